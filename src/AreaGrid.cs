@@ -78,10 +78,29 @@ internal partial class AreaGrid
 	/// <summary>Adds every area of other to the set.</summary>
 	internal void 쑇(AreaGrid other)
 	{
-		for (int i = 0; i < other.count; i++)
+		GridRect[] otherAreas = other.areas;
+		int otherCount = other.count;
+		for (int i = 0; i < otherCount; i++)
 		{
-			GridRect area = other.areas[i];
+			GridRect area = otherAreas[i];
 			식(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
+		}
+	}
+
+	/// <summary>Adds every area of other to the set (a copy of other's areas into an empty set).</summary>
+	internal void 쎒(AreaGrid other)
+	{
+		쑇(other);
+	}
+
+	/// <summary>Takes every area of other out of the set.</summary>
+	internal void 뽔(AreaGrid other)
+	{
+		GridRect[] otherAreas = other.areas;
+		int otherCount = other.count;
+		for (int i = 0; i < otherCount; i++)
+		{
+			쀉(otherAreas[i]);
 		}
 	}
 

@@ -301,7 +301,7 @@ internal abstract partial class AxisLayout
 
         internal override void 韁(ChartRenderState A_0)
         {
-            if (A_0.Phase != 㘴.쀉)
+            if (A_0.Phase != RenderPhase.Rendering)
             {
                 return;
             }

@@ -120,11 +120,11 @@ internal abstract partial class AxisLayout
             }
         }
 
-        internal void Measure(ChartRenderState A_0, 欻 A_1, bool A_2, bool A_3)
+        internal void Measure(ChartRenderState A_0, ChartAxis A_1, bool A_2, bool A_3)
         {
             RenderContext renderer = A_0.Renderer;
             慕 style = A_0.윛();
-            欻.TickLabelSet tickLabels = A_1.쟐();
+            ChartAxis.TickLabelSet tickLabels = A_1.쟐();
             AxisLabelItem sample = A_0.LabelItem;
             font = tickLabels.Font;
             sample.믐();

@@ -32,10 +32,10 @@ internal abstract partial class AxisLayout
             return multiLevel;
         }
 
-        internal void Load(欻 A_0)
+        internal void Load(ChartAxis A_0)
         {
-            欻.TickLabelSet tickLabels = A_0.쟐();
-            鵮.AxisGroup2 group = A_0.셳(true);
+            ChartAxis.TickLabelSet tickLabels = A_0.쟐();
+            ChartLayout.AxisGroup2 group = A_0.셳(true);
             ChartSeries series = group.쭙();
             陗.ChartCache groupCache = group.쪤();
             cache = null;

@@ -10,7 +10,7 @@ internal abstract partial class AxisLayout
     private readonly AxisLabelMetrics labelMetrics;
     private readonly AxisTickLayout tickLayout;
     private readonly AxisLabelItem.AxisLabelLine.AxisLabelLineCollection labelLines;
-    private 欻 axis;
+    private ChartAxis axis;
     private AxisLayout crossAxis;
     private AxisScale scale;
     /// <summary>
@@ -56,7 +56,7 @@ internal abstract partial class AxisLayout
         labelLines = new AxisLabelItem.AxisLabelLine.AxisLabelLineCollection(this);
     }
 
-    internal 欻 GetAxis()
+    internal ChartAxis GetAxis()
     {
         return axis;
     }
@@ -157,7 +157,7 @@ internal abstract partial class AxisLayout
         return GetActiveScale().IsInRange(A_0, A_1, A_2);
     }
 
-    internal void SetAxis(欻 A_0)
+    internal void SetAxis(ChartAxis A_0)
     {
         axis = A_0;
     }
@@ -170,7 +170,7 @@ internal abstract partial class AxisLayout
     internal void Initialize(沥.ChartTypeState.AxisUsage A_0)
     {
         SpreadsheetGear.Charts.AxisType type = axis.Type;
-        欻.AxisOptions options = axis.㩲();
+        ChartAxis.AxisOptions options = axis.㩲();
         鐽 kind = axis.종();
         bool categoryIsVertical = A_0.쓼();
         isSuppressed = A_0.얱();
@@ -204,7 +204,7 @@ internal abstract partial class AxisLayout
         {
             if (crossAxis != null)
             {
-                欻.AxisOptions crossOptions = crossAxis.GetAxis().㩲();
+                ChartAxis.AxisOptions crossOptions = crossAxis.GetAxis().㩲();
                 bool crossesAtMaximum = crossOptions.举() == SpreadsheetGear.Charts.AxisCrosses.Maximum;
                 bool crossReversed = crossOptions.쎒();
                 bool labelsLow = tickLabelPosition == SpreadsheetGear.Charts.TickLabelPosition.Low;
@@ -321,7 +321,7 @@ internal abstract partial class AxisLayout
     /// </summary>
     protected virtual void OnLayoutPart(ChartRenderState A_0, ChartPart A_1)
     {
-        if (A_1 == ChartPart.삾 && HasTitle())
+        if (A_1 == ChartPart.Value2 && HasTitle())
         {
             GetTitleLayout().ReserveSpace(A_0);
         }
@@ -388,7 +388,7 @@ internal abstract partial class AxisLayout
     internal void Draw(ChartRenderState A_0)
     {
         // Draws only in one render mode of the context. Other modes return without drawing.
-        if (A_0.Phase != 㘴.쀉)
+        if (A_0.Phase != RenderPhase.Rendering)
         {
             return;
         }
@@ -524,7 +524,7 @@ internal abstract partial class AxisLayout
         return plotBounds.쎒();
     }
 
-    private 鵮.AxisGroup2 GetAxisGroup()
+    private ChartLayout.AxisGroup2 GetAxisGroup()
     {
         return GetAxis().셳(true);
     }
@@ -673,7 +673,7 @@ internal abstract partial class AxisLayout
         return activeScale;
     }
 
-    private 欻.TickLabelSet GetTickLabels()
+    private ChartAxis.TickLabelSet GetTickLabels()
     {
         return GetAxis().쟐();
     }
@@ -722,8 +722,8 @@ internal abstract partial class AxisLayout
     {
         return A_0 switch
         {
-            ChartPart.뽔 => true,
-            ChartPart.쀉 => IsLogAxis(),
+            ChartPart.Value0 => true,
+            ChartPart.Value1 => IsLogAxis(),
             _ => true,
         };
     }

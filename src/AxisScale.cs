@@ -307,7 +307,7 @@ internal abstract partial class AxisLayout
                 return ValueToCenterFraction(A_0);
             }
 
-            protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, 鵮.AxisGroup2 A_1)
+            protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
             {
                 intervalSpacing = options.䃏();
                 autoLabelStep = options.㽥();
@@ -374,7 +374,7 @@ internal abstract partial class AxisLayout
                     A_3 = labelFormat;
                 }
 
-                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, 鵮.AxisGroup2 A_1)
+                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
                 {
                     base.LoadOptions(A_0, A_1);
                     labelFormat = GetTickLabels().짯();
@@ -497,7 +497,7 @@ internal abstract partial class AxisLayout
                     labelSource.GetLabel(A_0, A_1, out A_2, out A_3);
                 }
 
-                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, 鵮.AxisGroup2 A_1)
+                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
                 {
                     base.LoadOptions(A_0, A_1);
                     labelSource.Load(GetAxis());
@@ -518,7 +518,7 @@ internal abstract partial class AxisLayout
 
                 protected override void SaveScaleData()
                 {
-                    ((欻.AxisOptions.CategoryAxisOptions.TimeCategoryOptions)options).뽔(labelStep, GetLabelMetrics().GetRotation(), crossesAt);
+                    ((ChartAxis.AxisOptions.CategoryAxisOptions.TimeCategoryOptions)options).뽔(labelStep, GetLabelMetrics().GetRotation(), crossesAt);
                 }
 
                 private int GetLabelCount()
@@ -683,7 +683,7 @@ internal abstract partial class AxisLayout
                     A_3 = labelFormat;
                 }
 
-                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, 鵮.AxisGroup2 A_1)
+                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
                 {
                     base.LoadOptions(A_0, A_1);
                     labelFormat = GetTickLabels().짯();
@@ -702,7 +702,7 @@ internal abstract partial class AxisLayout
 
                 protected override void SaveScaleData()
                 {
-                    ((欻.AxisOptions.CategoryAxisOptions.TimeCategoryOptions)options).뽔(GetMinDate(), GetMaxDate(), (double)step, crossesAt, stepUnit, GetBaseUnit());
+                    ((ChartAxis.AxisOptions.CategoryAxisOptions.TimeCategoryOptions)options).뽔(GetMinDate(), GetMaxDate(), (double)step, crossesAt, stepUnit, GetBaseUnit());
                 }
 
                 private SpreadsheetGear.Charts.TimeUnit GetBaseUnit()
@@ -972,7 +972,7 @@ internal abstract partial class AxisLayout
                 A_3 = labelFormat;
             }
 
-            protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, 鵮.AxisGroup2 A_1)
+            protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
             {
                 SpreadsheetGear.Charts.AxisType type = options.숨();
                 switch (type)
@@ -1015,7 +1015,7 @@ internal abstract partial class AxisLayout
 
             protected override void SaveScaleData()
             {
-                ((欻.AxisOptions.ValueAxisOptions)options).뽔(FromScaleValue(scaleMin), FromScaleValue(scaleMax), FromScaleValue(scaleMajor), FromScaleValue(scaleMinor), FromScaleValue(crossesAt));
+                ((ChartAxis.AxisOptions.ValueAxisOptions)options).뽔(FromScaleValue(scaleMin), FromScaleValue(scaleMax), FromScaleValue(scaleMajor), FromScaleValue(scaleMinor), FromScaleValue(crossesAt));
             }
 
             private double GetScaleSpan()
@@ -1508,7 +1508,7 @@ internal abstract partial class AxisLayout
                     A_2 = labelValue;
                 }
 
-                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, 鵮.AxisGroup2 A_1)
+                protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
                 {
                     base.LoadOptions(A_0, A_1);
                     logBase = options.抿();
@@ -1640,7 +1640,7 @@ internal abstract partial class AxisLayout
 
         private readonly AxisLayout owner;
 
-        private 欻.AxisOptions options;
+        private ChartAxis.AxisOptions options;
 
         private 鐽 scaleKind;
 
@@ -1692,7 +1692,7 @@ internal abstract partial class AxisLayout
 
         protected abstract void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3);
 
-        protected abstract void LoadOptions(沥.ChartTypeState.AxisUsage A_0, 鵮.AxisGroup2 A_1);
+        protected abstract void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1);
 
         protected abstract void SaveScaleData();
 
@@ -1730,7 +1730,7 @@ internal abstract partial class AxisLayout
             return true;
         }
 
-        internal void SetOptions(欻.AxisOptions A_0, 鐽 A_1)
+        internal void SetOptions(ChartAxis.AxisOptions A_0, 鐽 A_1)
         {
             options = A_0;
             scaleKind = A_1;
@@ -1910,12 +1910,12 @@ internal abstract partial class AxisLayout
             return owner;
         }
 
-        protected 欻 GetAxis()
+        protected ChartAxis GetAxis()
         {
             return GetOwner().GetAxis();
         }
 
-        protected 欻.AxisOptions GetOptions()
+        protected ChartAxis.AxisOptions GetOptions()
         {
             return options;
         }
@@ -1930,7 +1930,7 @@ internal abstract partial class AxisLayout
             return GetOptions().쀉();
         }
 
-        protected 鵮.AxisGroup2 GetAxisGroup()
+        protected ChartLayout.AxisGroup2 GetAxisGroup()
         {
             return GetOptions().뽔(true);
         }
@@ -1975,7 +1975,7 @@ internal abstract partial class AxisLayout
             return 1;
         }
 
-        protected 欻.TickLabelSet GetTickLabels()
+        protected ChartAxis.TickLabelSet GetTickLabels()
         {
             return GetOwner().GetTickLabels();
         }
@@ -2351,7 +2351,7 @@ internal abstract partial class AxisLayout
         /// </summary>
         internal void ReserveSpace(ChartRenderState A_0)
         {
-            欻.AxisTitleElement title = GetTitle();
+            ChartAxis.AxisTitleElement title = GetTitle();
             title.윛().쟐();
             if (!title.IncludeInLayout)
             {
@@ -2392,7 +2392,7 @@ internal abstract partial class AxisLayout
                 ChartFrame context = GetChartContext();
                 헹 tickBounds = A_0.짯();
                 헹 plotBounds = A_0.쪤();
-                欻.AxisTitleElement title = GetTitle();
+                ChartAxis.AxisTitleElement title = GetTitle();
                 ElementLayout layout = title.윛();
                 layout.쟐();
                 float width = 삾();
@@ -2474,7 +2474,7 @@ internal abstract partial class AxisLayout
             {
                 RenderContext context = A_0.Renderer;
                 慕 style = A_0.윛();
-                欻.AxisTitleElement title = GetTitle();
+                ChartAxis.AxisTitleElement title = GetTitle();
                 int orientation = title.Orientation;
                 bool vertical = IsVertical();
                 int maxWidth = A_0.GetMaxWidth(vertical);
@@ -2496,7 +2496,7 @@ internal abstract partial class AxisLayout
             return 铲.삾;
         }
 
-        private 欻 GetOwnerAxis()
+        private ChartAxis GetOwnerAxis()
         {
             return GetOwner().GetAxis();
         }
@@ -2511,9 +2511,9 @@ internal abstract partial class AxisLayout
             return GetOwnerAxis().AxisTitle;
         }
 
-        private 欻.AxisTitleElement GetTitle()
+        private ChartAxis.AxisTitleElement GetTitle()
         {
-            return (欻.AxisTitleElement)GetAxisTitle();
+            return (ChartAxis.AxisTitleElement)GetAxisTitle();
         }
 
         private ChartRenderer GetRenderer()

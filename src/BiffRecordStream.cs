@@ -109,7 +109,7 @@ internal abstract class BiffStreamBase {
 	internal int GetOffset(int index) {
 		if (index < Offsets.얱()) {
 			int offset = Offsets.식(index);
-			workbook.GetExternalLinksInternal().쑇(offset);
+			workbook.GetExternalLinksInternal().AddReference(offset);
 			return offset;
 		}
 		this.OnCorruptData();

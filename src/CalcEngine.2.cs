@@ -500,7 +500,7 @@ internal sealed partial class CalcEngine : 鲴 {
     private ValueStack<ResultSlot> referenceSet;
     internal FrameSlot frame;
     private ValueStack<FrameSlot> framePool;
-    internal readonly CalcHost Engine;
+    internal readonly 꼖 Engine;
     internal CellColumn.Navigator CurrentCell;
     internal ValueInfo valueInfo;
     internal GridRect cellValue;
@@ -524,9 +524,9 @@ internal sealed partial class CalcEngine : 鲴 {
     internal SpreadsheetGear.ReferenceStyle referenceMode;
     internal EscapedNameBuffer formulaText;
     internal bool hasEnded;
-    internal 壔.Segment currentSegment;
+    internal 壔.凇 currentSegment;
     internal 壔.SegmentLink pendingSegment;
-    internal 壔.Segment spareSegment;
+    internal 壔.凇 spareSegment;
     internal 壔.儍.셳 emitter;
     internal bool isSeparated;
     internal bool isMerged;
@@ -551,7 +551,7 @@ internal sealed partial class CalcEngine : 鲴 {
     private int nodeCount;
     private int nodeStart;
     private NumberFormat spareFormat;
-    private 壔.Segment[] segments;
+    private 壔.凇[] segments;
     private int segmentIndex;
     private int segmentCount;
 
@@ -652,14 +652,14 @@ internal sealed partial class CalcEngine : 鲴 {
       spareFormat = null;
       segments = null;
       // A segment index of -1 means no segment has been pushed. ActiveSegment must not be read
-      // until PushSegment has run.
+      // until PushSlot has run.
       segmentIndex = -1;
       segmentCount = 0;
       formulaText = EscapedNameBuffer.SharedScratch;
       hasEnded = false;
-      currentSegment = new 壔.Segment();
+      currentSegment = new 壔.凇();
       pendingSegment = null;
-      spareSegment = new 壔.Segment();
+      spareSegment = new 壔.凇();
       linkedWorkbook = null;
       emitter = default(壔.儍.셳);
       isSeparated = false;
@@ -706,9 +706,9 @@ internal sealed partial class CalcEngine : 鲴 {
         TextCursor source = new TextCursor(DefaultContext, formulaText);
         // Parsing needs a segment buffer of its own, so a segment is pushed for the duration of
         // the parse and popped afterwards.
-        this.PushSegment();
-        formulaResult.Parse(Engine, ref source, ref this.ActiveSegment.Buffer, false);
-        this.PopSegment();
+        this.PushSlot();
+        formulaResult.Parse(Engine, ref source, ref this.ActiveSegment.dnp, false);
+        this.PopSlot();
         return formulaResult;
       }
     }
@@ -772,7 +772,7 @@ internal sealed partial class CalcEngine : 鲴 {
       set { columnIndex = value; }
     }
 
-    internal 壔.Segment ActiveSegment {
+    internal 壔.凇 ActiveSegment {
       get { return SegmentArray[SegmentIndex]; }
     }
 
@@ -843,9 +843,9 @@ internal sealed partial class CalcEngine : 鲴 {
         alternateFormat = new NumberFormat();
         DefaultContext.GetFormat(ref formulaText, 4);
         TextCursor source = new TextCursor(DefaultContext, formulaText);
-        this.PushSegment();
-        alternateFormat.Parse(Engine, ref source, ref this.ActiveSegment.Buffer, false);
-        this.PopSegment();
+        this.PushSlot();
+        alternateFormat.Parse(Engine, ref source, ref this.ActiveSegment.dnp, false);
+        this.PopSlot();
         return alternateFormat;
       }
     }
@@ -942,7 +942,7 @@ internal sealed partial class CalcEngine : 鲴 {
       }
     }
 
-    internal 壔.Segment[] SegmentArray {
+    internal 壔.凇[] SegmentArray {
       get { return segments; }
     }
 

@@ -766,7 +766,7 @@ internal sealed partial class CalcEngine : 鲴
 	{
 		if (right.IsConstant() && !left.IsConstant())
 		{
-			CompilerState compiler = GetCompilerState();
+			CompilerState compiler = GetFrame();
 			// The status is cleared before evaluating, so an error left by an earlier evaluation
 			// cannot make this exponent look failed.
 			compiler.state.ResetStatus();
@@ -931,7 +931,7 @@ internal sealed partial class CalcEngine : 鲴
 		// the normal path and the exception path.
 		BeginParse();
 		isSuspended = true;
-		CompilerState pState = GetCompilerState();
+		CompilerState pState = GetFrame();
 		pState.state.Attach(cell.Workbook);
 
 		try
@@ -1108,7 +1108,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal void Compile(Chains.Navigator navigator, bool separated, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)
 	{
-		CompilerState compiler = GetCompilerState();
+		CompilerState compiler = GetFrame();
 		compiler.state.Attach(in navigator);
 		// Compiling from a navigator uses the full sheet limits.
 		Compile(navigator.GetFormula(), false, separated, false, out tokens, out operands);
@@ -1117,7 +1117,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal void Compile(int row, int column, 壔.Formula2 formula, bool option, bool separated, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)
 	{
-		CompilerState compiler = GetCompilerState();
+		CompilerState compiler = GetFrame();
 		compiler.state.SetRow(row);
 		compiler.state.SetColumn(column);
 		Compile(formula, option, separated, false, out tokens, out operands);
@@ -1125,7 +1125,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal void Compile(壔.Formula2 formula, bool option, bool separated, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)
 	{
-		CompilerState compiler = GetCompilerState();
+		CompilerState compiler = GetFrame();
 		compiler.state.SetColumn(0);
 		compiler.state.SetRow(0);
 		// With no cell given, the origin is row 0, column 0 and the legacy limits apply.
@@ -1134,7 +1134,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	private void Compile(壔.Formula2 formula, bool option, bool separated, bool legacyLimits, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)
 	{
-		CompilerState compiler = GetCompilerState();
+		CompilerState compiler = GetFrame();
 		compiler.state.isSeparated = separated;
 		compiler.state.emitter.Reset(option);
 		if (!legacyLimits)

@@ -332,7 +332,7 @@ internal sealed partial class CalcEngine : 鲴
 		this.Refresh();
 	}
 
-	internal string EvaluateToText(SheetImpl sheet, 壔.Formula2 formula, int row, int column)
+	internal string EvaluateToText(Worksheet sheet, 壔.Formula2 formula, int row, int column)
 	{
 		// The flag makes IsRecalcActive report true while the text is produced. It is always
 		// cleared, even when evaluation throws.
@@ -355,7 +355,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 	}
 
-	internal 壔.EvalResult Evaluate(SheetImpl sheet, 壔.Formula2 formula, int row, int column, bool resolve = false)
+	internal 壔.EvalResult Evaluate(Worksheet sheet, 壔.Formula2 formula, int row, int column, bool resolve = false)
 	{
 		CalcEngine.CompilerState frame = this.GetFrame();
 		if (!Host.NeverRecalc)
@@ -385,16 +385,16 @@ internal sealed partial class CalcEngine : 鲴
 			formula.Calc(ref frame.state, result);
 			// An error recorded in the context is copied onto the result, so callers see it as the
 			// formula's value.
-			if (frame.state.HasError())
+			if (frame.state.HasError)
 			{
-				((壔.ResultBase)result).SetError(frame.state.Error());
+				((壔.ResultBase)result).SetError(frame.state.Error);
 			}
 			if (resolve)
 			{
 				result.Resolve(ref frame.state);
 			}
 			// Sheet and unit are cleared so the shared frame holds no reference after this call.
-			frame.state.SetSheet((SheetImpl)null);
+			frame.state.SetSheet((Worksheet)null);
 			frame.state.SetUnit((CalcChain)null);
 			frame.state.End();
 			return result;
@@ -405,7 +405,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 	}
 
-	internal void EvaluateForChart(SheetImpl sheet, 壔.Formula2 formula, Charts.ChartCache cache, bool flag, int index)
+	internal void EvaluateForChart(Worksheet sheet, 壔.Formula2 formula, Charts.ChartCache cache, bool flag, int index)
 	{
 		CalcEngine.CompilerState frame = this.GetFrame();
 		if (!Host.NeverRecalc)
@@ -438,12 +438,12 @@ internal sealed partial class CalcEngine : 鲴
 			壔.EvalResult result = frame.state.CreateResult();
 			frame.state.Reset();
 			formula.Calc(ref frame.state, result);
-			if (frame.state.HasError())
+			if (frame.state.HasError)
 			{
-				((壔.ResultBase)result).SetError(frame.state.Error());
+				((壔.ResultBase)result).SetError(frame.state.Error);
 			}
 			result.WriteTo(ref frame.state, cache, flag, index);
-			frame.state.SetSheet((SheetImpl)null);
+			frame.state.SetSheet((Worksheet)null);
 			frame.state.SetUnit((CalcChain)null);
 			frame.state.End();
 		}
@@ -689,7 +689,7 @@ internal sealed partial class CalcEngine : 鲴
 		return new 壔.NumberLiteral(value);
 	}
 
-	internal 壔.Formula2 CreateAreaReference(SheetImpl sheet, int firstSheet, int lastSheet, int firstRow, int firstColumn, int lastRow, int lastColumn, RefFlags rowFlags, RefFlags columnFlags, bool firstRowAbsolute, bool firstColumnAbsolute, bool lastRowAbsolute, bool lastColumnAbsolute)
+	internal 壔.Formula2 CreateAreaReference(Worksheet sheet, int firstSheet, int lastSheet, int firstRow, int firstColumn, int lastRow, int lastColumn, RefFlags rowFlags, RefFlags columnFlags, bool firstRowAbsolute, bool firstColumnAbsolute, bool lastRowAbsolute, bool lastColumnAbsolute)
 	{
 		return new 壔.AreaRef(sheet, firstRow, firstColumn, lastRow, lastColumn, rowFlags, columnFlags, firstRowAbsolute, firstColumnAbsolute, lastRowAbsolute, lastColumnAbsolute);
 	}
@@ -705,12 +705,12 @@ internal sealed partial class CalcEngine : 鲴
 		return this.ParseFormula(tokenIndex, block, (壔.䭥)null, false, false, ParseMode.Normal, block.GetSheet(), false, false, true, false);
 	}
 
-	internal 壔.Formula2 ParseFormula(ref TextCursor cursor, SheetImpl sheet, int row, int column, SpreadsheetGear.ReferenceStyle style)
+	internal 壔.Formula2 ParseFormula(ref TextCursor cursor, Worksheet sheet, int row, int column, SpreadsheetGear.ReferenceStyle style)
 	{
 		return this.ParseFormula(ref cursor, sheet, row, column, ParseMode.Normal, style, sheet, CalcEngine.FormulaParser.ExecState.Reference, false, false, true, false);
 	}
 
-	internal 壔.Formula2 ParseSharedFormula(ref TextCursor cursor, SheetImpl sheet, GridRect range, SpreadsheetGear.ReferenceStyle style)
+	internal 壔.Formula2 ParseSharedFormula(ref TextCursor cursor, Worksheet sheet, GridRect range, SpreadsheetGear.ReferenceStyle style)
 	{
 		壔.Formula2 formula = this.ParseFormula(ref cursor, sheet, range.GetRow(), range.GetColumn(), ParseMode.Shared, style, sheet, CalcEngine.FormulaParser.ExecState.Reference, false, false, true, !range.IsSingleCell());
 		if (formula == null)

@@ -22,16 +22,16 @@ internal partial class CellColumn : 㡎
 					{
 						int first;
 						// When evaluation is skipped, only cells from the first unevaluated one
-						// onward are tested; otherwise the run is evaluated first and EvaluateRun
+						// onward are tested; otherwise the run is evaluated first and ResolveRows
 						// gives the start index.
-						if (cx.SkipEvaluation())
+						if (cx.얱())
 						{
-							first = FirstUnevaluated(Cells.Items, ChainLinks(), cursor.Row, cursor.Column, count);
+							first = CountReadyRows(Cells.Items, ChainLinks(), cursor.Row, cursor.Column, count);
 						}
 						else
 						{
 							cx.ParseCursor = cursor;
-							first = EvaluateRun(ref cx, count);
+							first = ResolveRows(ref cx, count);
 						}
 						// With a row sink, the rule match alone marks the row. Otherwise TakeRow
 						// decides, and only taken rows are accumulated.
@@ -96,7 +96,7 @@ internal partial class CellColumn : 㡎
 							int code = IntValues.Items[cursor.Column + i];
 							if (MatchesRule(ref cx, ref cx.frame.Rule, code) && cx.frame.TakeRow(ref cx, cursor.Row + i - cx.StartRow))
 							{
-								PushCoded(ref cx, code);
+								PushBoolOrError(ref cx, code);
 							}
 						}
 					}
@@ -123,7 +123,7 @@ internal partial class CellColumn : 㡎
 								}
 								else if (cx.frame.TakeRow(ref cx, cursor.Row + i - cx.StartRow))
 								{
-									PushCoded(ref cx, code);
+									PushBoolOrError(ref cx, code);
 								}
 							}
 						}
@@ -179,7 +179,7 @@ internal partial class CellColumn : 㡎
 				Cells.Items[cx.ParseCursor.Column].PushValue(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 				break;
 			case CellKind.LogicalOrError:
-				PushCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
+				PushBoolOrError(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 				break;
 		}
 	}
@@ -198,7 +198,7 @@ internal partial class CellColumn : 㡎
 			case CellKind.Formula:
 				return Cells.Items[cx.ParseCursor.Column].TryPushValue(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.LogicalOrError:
-				PushCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
+				PushBoolOrError(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 				break;
 		}
 		return false;
@@ -835,7 +835,7 @@ internal partial class CellColumn : 㡎
 
 	internal bool TryGetItem(int row, ref ItemRef item)
 	{
-		return Segments.Storage[FindSegmentIndex(row)].TryGetItem(this, row, ref item);
+		return Segments.Storage[FindSegmentIndex(row)].TryGetItemRef(this, row, ref item);
 	}
 
 	/// <summary>
@@ -853,11 +853,11 @@ internal partial class CellColumn : 㡎
 				return null;
 			}
 			// Waits before taking the snapshot; the snapshot is then compared with the live array
-			// after FindSegment so that a lookup made against a swapped array is discarded.
+			// after FindSegmentIndex so that a lookup made against a swapped array is discarded.
 			AsyncBridge.SpinWait();
 			Segment[] segments = Segments.Storage;
 			int segment = FindSegmentIndex(row);
-			// FindSegment ran against the current storage; if that is no longer the array captured
+			// FindSegmentIndex ran against the current storage; if that is no longer the array captured
 			// above, the index may not belong to it, so start again.
 			if (segments != Segments.Storage)
 			{
@@ -876,13 +876,13 @@ internal partial class CellColumn : 㡎
 			{
 				continue;
 			}
-			int link = cells[offset].LinkIndex();
+			int link = cells[offset].CellIndex;
 			ChainLink[] links = owner.톶();
 			// The link index comes from the cell and may be stale, so it is bounds-checked and the
 			// link must still cover this row before its formula is trusted.
-			if (link < links.Length && links[link].Covers(row))
+			if (link < links.Length && links[link].찎(row))
 			{
-				壔.Formula2 formula = links[link].Formula();
+				壔.Formula2 formula = links[link].퉫();
 				if (formula != null)
 				{
 					return formula;
@@ -969,7 +969,7 @@ internal partial class CellColumn : 㡎
 				SetText(row, probe.Index, track);
 				break;
 			case CellKind.LogicalOrError:
-				SetCoded(row, probe.EncodedValue(), track);
+				SetCoded(row, probe.GetIndex(), track);
 				break;
 			default:
 				ClearCells(row, 1, track);
@@ -989,7 +989,7 @@ internal partial class CellColumn : 㡎
 		int position = row - Segments.Storage[segment].FirstIndex;
 		if (position != 0)
 		{
-			result = Cells.Items[offset + position - 1].LinkIndex();
+			result = Cells.Items[offset + position - 1].CellIndex;
 			if (ChainLinks()[result].TryExtend(row, formula))
 			{
 				return result;
@@ -1010,7 +1010,7 @@ internal partial class CellColumn : 㡎
 		int link = LinkFormula(row, formula);
 		formula.Attach(LinkPool());
 		Cells.Items[index].Bind(Context, link, ref CellSlots.Items[index]);
-		if (ChainLinks()[link].Owner() == null)
+		if (ChainLinks()[link].Owner == null)
 		{
 			LinkPool().Release(link);
 		}
@@ -1029,7 +1029,7 @@ internal partial class CellColumn : 㡎
 		Cells.Items[slot].Assign(this, row, formula, ref CellSlots.Items[slot]);
 		if (retain)
 		{
-			LinkPool().Release(Cells.Items[slot].LinkIndex());
+			LinkPool().Release(Cells.Items[slot].CellIndex);
 		}
 	}
 
@@ -1084,7 +1084,7 @@ internal partial class CellColumn : 㡎
 		return default(T);
 	}
 
-	internal void VisitCell(int row, CellVisitor visitor)
+	internal void VisitCell(int row, 걂 visitor)
 	{
 		Segment segment = Segments.Storage[FindSegmentIndex(row)];
 		if (segment.Kind == CellKind.Formula)
@@ -1097,13 +1097,13 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal void VisitFormulas(int row, int limit, CellVisitor visitor)
+	internal void VisitFormulas(int row, int limit, 걂 visitor)
 	{
 		int segment = FindSegmentIndex(row);
 		int next;
 		do
 		{
-			if (!Segments.Storage[segment].VisitFormulas(this, row, limit, visitor))
+			if (!Segments.Storage[segment].VisitChains(this, row, limit, visitor))
 			{
 				break;
 			}
@@ -1113,13 +1113,13 @@ internal partial class CellColumn : 㡎
 		while (next < Segments.Storage.Length);
 	}
 
-	internal void VisitItems(int row, int limit, CellVisitor visitor)
+	internal void VisitItems(int row, int limit, 걂 visitor)
 	{
 		int segment = FindSegmentIndex(row);
 		int next;
 		do
 		{
-			if (!Segments.Storage[segment].VisitItems(this, row, limit, visitor))
+			if (!Segments.Storage[segment].VisitCells(this, row, limit, visitor))
 			{
 				break;
 			}

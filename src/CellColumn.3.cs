@@ -105,7 +105,7 @@ internal partial class CellColumn : 㡎
 	internal void ForEachSegment(int row, int count, 곷 visitor)
 	{
 		int index = this.FindSegmentIndex(row);
-		while (this.Segments.Storage[index].뽔(this, row, count, visitor))
+		while (this.Segments.Storage[index].VisitChainLinks(this, row, count, visitor))
 		{
 			int next = this.Segments.NextPhysical(index);
 			index = next;
@@ -117,7 +117,7 @@ internal partial class CellColumn : 㡎
 	}
 	internal bool SegmentContains(int row, int segmentIndex)
 	{
-		return this.Segments.Storage[segmentIndex].쀉(row);
+		return this.Segments.Storage[segmentIndex].Contains(row);
 	}
 	/// <summary>
 	/// Returns the last segment whose FirstIndex is at or below row. Segments live in a gap buffer,
@@ -232,7 +232,7 @@ internal partial class CellColumn : 㡎
 	}
 	internal SpreadsheetGear.Advanced.Cells.IValue GetValue(int row)
 	{
-		return this.Segments.Storage[this.FindSegmentIndex(row)].쑇(this, row);
+		return this.Segments.Storage[this.FindSegmentIndex(row)].GetValue(this, row);
 	}
 	/// <summary>
 	/// Returns the data index for one row of the given kind. Inside a run of that kind the slot is
@@ -258,7 +258,7 @@ internal partial class CellColumn : 㡎
 			}
 			if (offset == segment.Length)
 			{
-				return this.Segments.Storage[index].쀉<T, TBlock>(this, ref values, segment.Length + 1) + offset;
+				return this.Segments.Storage[index].Resize<T, TBlock>(this, ref values, segment.Length + 1) + offset;
 			}
 		}
 		else
@@ -273,7 +273,7 @@ internal partial class CellColumn : 㡎
 			int next = this.Segments.NextPhysical(index);
 			if (next < this.Segments.Storage.Length && row + 1 == this.Segments.Storage[next].FirstIndex && this.Segments.Storage[next].Kind == kind)
 			{
-				return this.Segments.Storage[next].뽔<T, TBlock>(this, ref values, 1);
+				return this.Segments.Storage[next].GrowFront<T, TBlock>(this, ref values, 1);
 			}
 		}
 		return this.AddSegment<T, TBlock>(ref values, this.Segments.ToLogical(index) + 1, kind, row, 1);
@@ -327,8 +327,8 @@ internal partial class CellColumn : 㡎
 		int[] sourceItems = sourceValues.Items;
 		for (int i = 0; i < count; i++)
 		{
-			int id = this.StringTable().뽔(this.Workbook(), source.Workbook(), sourceItems[sourceOffset + position]);
-			this.StringTable().쀉(id, this, row + i);
+			int id = this.StringTable().Copy(this.Workbook(), source.Workbook(), sourceItems[sourceOffset + position]);
+			this.StringTable().AddReference(id, this, row + i);
 			targetItems[offset + i] = id;
 			position++;
 			if (position == period)
@@ -359,7 +359,7 @@ internal partial class CellColumn : 㡎
 		int copied = 0;
 		while (true)
 		{
-			if (remaining != 0 && source.Cells.쀉(sourceOffset + position).CellIndex == chain)
+			if (remaining != 0 && source.Cells[sourceOffset + position].CellIndex == chain)
 			{
 				sourceCells[sourceOffset + position].뽔(source, sourceRow + position, ref sourceSlots[sourceOffset + position], this, row + copied, ref targetCells[offset + copied], ref targetSlots[offset + copied], link);
 				remaining--;
@@ -384,7 +384,7 @@ internal partial class CellColumn : 㡎
 				remaining = Math.Min(((context != null) ? context.종 : 1048576) - 1, count - copied - 1);
 				if (remaining > 0)
 				{
-					chain = source.Cells.쀉(sourceOffset + position).CellIndex;
+					chain = source.Cells[sourceOffset + position].CellIndex;
 				}
 				else
 				{
@@ -410,8 +410,8 @@ internal partial class CellColumn : 㡎
 		int[] targetItems = target.Items;
 		for (int i = 0; i < count; i++)
 		{
-			int id = this.StringTable().뽔(this.Workbook(), source.Workbook(), sourceItems[sourceOffset + i]);
-			this.StringTable().쀉(id, this, row + i);
+			int id = this.StringTable().Copy(this.Workbook(), source.Workbook(), sourceItems[sourceOffset + i]);
+			this.StringTable().AddReference(id, this, row + i);
 			targetItems[offset + i] = id;
 		}
 	}
@@ -446,24 +446,24 @@ internal partial class CellColumn : 㡎
 			this.ClearRows(segment.GetLastIndex() + 1, growth, notify);
 			// ClearRows can add or remove segments, so the earlier index may no longer be valid.
 			index = this.FindSegmentIndex(row);
-			return this.Segments.Storage[index].쀉<T, TBlock>(this, ref values, segment.Length + growth) + offset;
+			return this.Segments.Storage[index].Resize<T, TBlock>(this, ref values, segment.Length + growth) + offset;
 		}
 		if (offset >= segment.Length)
 		{
 			next = this.Segments.NextPhysical(index);
 			// The new rows end inside a following run of the same kind that starts no later than
 			// row+count, so that run is grown backwards instead of adding a segment.
-			if (next < this.Segments.Storage.Length && row + count >= this.Segments.Storage[next].FirstIndex && row + count - 1 <= this.Segments.Storage[next].뽔() && this.Segments.Storage[next].Kind == kind)
+			if (next < this.Segments.Storage.Length && row + count >= this.Segments.Storage[next].FirstIndex && row + count - 1 <= this.Segments.Storage[next].GetLastIndex() && this.Segments.Storage[next].Kind == kind)
 			{
 				if (release)
 				{
 					int overlap = row + count - this.Segments.Storage[next].FirstIndex;
 					if (overlap != 0)
 					{
-						this.Segments.Storage[next].뽔(this, this.Segments.Storage[next].FirstIndex, overlap);
+						this.Segments.Storage[next].ReleaseRange(this, this.Segments.Storage[next].FirstIndex, overlap);
 					}
 				}
-				return this.Segments.Storage[next].뽔<T, TBlock>(this, ref values, this.Segments.Storage[next].FirstIndex - row);
+				return this.Segments.Storage[next].GrowFront<T, TBlock>(this, ref values, this.Segments.Storage[next].FirstIndex - row);
 			}
 		}
 		// Rows of another kind overlap the target range, so they are cleared and the allocation is
@@ -484,7 +484,7 @@ internal partial class CellColumn : 㡎
 	{
 		cursor.Row = row;
 		CellColumn.CellKind kind = this.Locate(ref cursor);
-		int last = this.Segments.Storage[cursor.SegmentIndex].뽔();
+		int last = this.Segments.Storage[cursor.SegmentIndex].GetLastIndex();
 		if (kind == CellColumn.CellKind.Text && row <= last)
 		{
 			SharedStringTable strings = this.StringTable();
@@ -513,17 +513,17 @@ internal partial class CellColumn : 㡎
 	}
 	internal EscapedNameBuffer.NameEntry[] GetNameEntries(int row)
 	{
-		return this.Segments.Storage[this.FindSegmentIndex(row)].쓼(this, row);
+		return this.Segments.Storage[this.FindSegmentIndex(row)].GetNameEntries(this, row);
 	}
     [SpecialName] 
 	internal int GetRowLimit()
 	{
-		return this.Segments.Storage[this.Segments.ToLogical()].뽔() + 1;
+		return this.Segments.Storage[this.Segments.LastPhysicalIndex].GetLastIndex() + 1;
 	}
 	internal int GetRunEnd(int row)
 	{
 		int index = this.FindSegmentIndex(row);
-		int last = this.Segments.Storage[index].뽔();
+		int last = this.Segments.Storage[index].GetLastIndex();
 		int result;
 		if (row <= last)
 		{
@@ -543,7 +543,7 @@ internal partial class CellColumn : 㡎
 		int result;
 		row++;
 		int index = this.FindSegmentIndex(row);
-		if (row <= this.Segments.Storage[index].뽔())
+		if (row <= this.Segments.Storage[index].GetLastIndex())
 		{
 			result = row;
 			return result;
@@ -565,7 +565,7 @@ internal partial class CellColumn : 㡎
 	{
 		int result;
 		int index = this.FindSegmentIndex(row);
-		int last = this.Segments.Storage[index].뽔();
+		int last = this.Segments.Storage[index].GetLastIndex();
 		if (row <= last)
 		{
 			result = this.Segments.Storage[index].FirstIndex;
@@ -627,7 +627,7 @@ internal partial class CellColumn : 㡎
 		while (count > 0)
 		{
 			int index = this.FindSegmentIndex(row);
-			int occupied = this.Segments.Storage[index].뽔() - row + 1;
+			int occupied = this.Segments.Storage[index].GetLastIndex() - row + 1;
 			if (occupied > 0)
 			{
 				row += occupied;
@@ -956,7 +956,7 @@ internal partial class CellColumn : 㡎
 		// from 1 on are real segments.
 		for (int i = 1; i < count; i++)
 		{
-			this.Segments.Storage[this.Segments.ToPhysical(i)].삾(this);
+			this.Segments.Storage[this.Segments.ToPhysical(i)].ReleaseAll(this);
 		}
 	}
 	/// <summary>
@@ -966,7 +966,7 @@ internal partial class CellColumn : 㡎
 	internal void ClearRows(int row, int count, bool notify)
 	{
 		int index = this.FindSegmentIndex(row);
-		while (index < this.Segments.Storage.Length && this.Segments.Storage[index].뽔(this, row, count, ref index, notify))
+		while (index < this.Segments.Storage.Length && this.Segments.Storage[index].ClearRange(this, row, count, ref index, notify))
 		{
 			index = this.Segments.NextPhysical(index);
 		}
@@ -982,7 +982,7 @@ internal partial class CellColumn : 㡎
 		while (index < this.Segments.Storage.Length)
 		{
 			int first = this.Segments.Storage[index].FirstIndex;
-			int last = this.Segments.Storage[index].뽔();
+			int last = this.Segments.Storage[index].GetLastIndex();
 			CellColumn.CellKind kind = this.Segments.Storage[index].Kind;
 			if (current < first)
 			{
@@ -1009,7 +1009,7 @@ internal partial class CellColumn : 㡎
 		int count = this.SegmentCount();
 		for (int i = 1; i < count; i++)
 		{
-			this.Segments.Storage[this.Segments.ToPhysical(i)].뽔(ref context, this);
+			this.Segments.Storage[this.Segments.ToPhysical(i)].Evaluate(ref context, this);
 		}
 	}
 	/// <summary>
@@ -1046,7 +1046,7 @@ internal partial class CellColumn : 㡎
 					}
 					slotOffset = segments[slot].DataOffset;
 					slotLength = segments[slot].Length;
-					slotStart = this.CellSlots.뽔(ref slotOffset, ref slotLength, slots, slotStart, count, ref slotPosition, rangeStart, rangeEnd, false);
+					slotStart = this.CellSlots.CopyBlock(ref slotOffset, ref slotLength, slots, slotStart, count, ref slotPosition, rangeStart, rangeEnd, false);
 					break;
 				case CellColumn.CellKind.Text:
 				case CellColumn.CellKind.LogicalOrError:
@@ -1063,7 +1063,7 @@ internal partial class CellColumn : 㡎
 		}
 		if (typeof(T) == typeof(Worksheet.ArrayGuard))
 		{
-			this.CellSlots.뽔<T, TBlock>(slots, ref values, position);
+			this.CellSlots.Attach<T, TBlock>(slots, ref values, position);
 		}
 	}
 	internal static bool ToBoolean(int code)
@@ -1117,7 +1117,7 @@ internal partial class CellColumn : 㡎
 		int count = this.SegmentCount();
 		for (int i = 1; i < count; i++)
 		{
-			this.Segments.Storage[this.Segments.ToPhysical(i)].뽔(this);
+			this.Segments.Storage[this.Segments.ToPhysical(i)].UpdateFormulas(this);
 		}
 	}
 	[Conditional("DEBUG")]
@@ -1133,7 +1133,7 @@ internal partial class CellColumn : 㡎
 		int index = this.FindSegmentIndex(row);
 		while (true)
 		{
-			this.Segments.Storage[index].뽔(this, row, delta, ref index);
+			this.Segments.Storage[index].ShiftAfterDelete(this, row, delta, ref index);
 			int next = this.Segments.NextPhysical(index);
 			index = next;
 			if (next >= this.Segments.Storage.Length)
@@ -1145,9 +1145,9 @@ internal partial class CellColumn : 㡎
 	internal void Clear()
 	{
 		this.Segments.Clear();
-		this.DoubleValues.뽔(this);
-		this.Cells.뽔(this);
-		this.IntValues.뽔(this);
+		this.DoubleValues.Compact(this);
+		this.Cells.Compact(this);
+		this.IntValues.Compact(this);
 	}
 	/// <summary>
 	/// Moves every row from row onward by delta. A segment that straddles row is split first, and
@@ -1166,7 +1166,7 @@ internal partial class CellColumn : 㡎
 			int first = segment.FirstIndex;
 			if (row <= first)
 			{
-				this.Segments.Storage[index].얱(this, delta);
+				this.Segments.Storage[index].ShiftBy(this, delta);
 			}
 			else
 			{
@@ -1203,7 +1203,7 @@ internal partial class CellColumn : 㡎
 					index = this.Segments.ToPhysical(position);
 					int next = this.Segments.NextPhysical(index);
 					this.Segments.Storage[index].Length -= tail.Length;
-					this.Segments.Storage[next].얱(this, delta);
+					this.Segments.Storage[next].ShiftBy(this, delta);
 					index = next;
 				}
 			}
@@ -1215,7 +1215,7 @@ internal partial class CellColumn : 㡎
 		int count = this.SegmentCount();
 		for (int i = 1; i < count; i++)
 		{
-			this.Segments.Storage[this.Segments.ToPhysical(i)].뽔(this, ref counter1, ref counter2, ref counter3, ref counter4, ref counter5, ref counter6, ref counter7, ref counter8, ref counter9, ref counter10, ref counter11, ref total1, ref total2);
+			this.Segments.Storage[this.Segments.ToPhysical(i)].CollectStatistics(this, ref counter1, ref counter2, ref counter3, ref counter4, ref counter5, ref counter6, ref counter7, ref counter8, ref counter9, ref counter10, ref counter11, ref total1, ref total2);
 		}
 	}
 	internal void NotifyRow(int row)
@@ -1229,6 +1229,6 @@ internal partial class CellColumn : 㡎
 	{
 		cursor.Row = row;
 		this.Locate(ref cursor);
-		return this.Segments.Storage[cursor.SegmentIndex].뽔(this, row, ref probe);
+		return this.Segments.Storage[cursor.SegmentIndex].TryGetProbe(this, row, ref probe);
 	}
 }

@@ -20,18 +20,18 @@ internal partial class CellColumn : 㡎
                     int done = 0;
                     while (done < count)
                     {
-                        if (!ctx.IsSettled())
+                        if (!ctx.얱())
                             Cells.Items[ctx.ParseCursor.Column].Calculate(ref ctx);
-                        int link = Cells.Items[ctx.ParseCursor.Column].LinkIndex();
+                        int link = Cells.Items[ctx.ParseCursor.Column].CellIndex;
                         // Formula cells sharing one link are handled as a block: the step runs
                         // from the cursor row to the link's Cursor row, clipped to what is left of
                         // the run and never below 1. For example, with the cursor at row 10, the
                         // link Cursor at 14 and 3 rows left in the run, step is min(5, 3) = 3.
-                        int step = Math.Max(Math.Min(ctx.ChainLinks()[link].Cursor - ctx.ParseCursor.Row + 1, count - done), 1);
+                        int step = Math.Max(Math.Min(ChainLinks()[link].Cursor - ctx.ParseCursor.Row + 1, count - done), 1);
                         // When the link is not dirty, the cached slot values are compared
                         // directly. Otherwise each cell's own Compare runs, which may evaluate the
                         // cell before comparing.
-                        if (!ctx.ChainLinks()[link].IsDirty())
+                        if (!ChainLinks()[link].NeedsUpdate())
                         {
                             for (int i = 0; i < step; i++)
                             {
@@ -126,13 +126,13 @@ internal partial class CellColumn : 㡎
                         int done = 0;
                         while (done < count)
                         {
-                            if (!ctx.IsSettled())
+                            if (!ctx.얱())
                                 Cells.Items[ctx.ParseCursor.Column].Calculate(ref ctx);
-                            int link = Cells.Items[ctx.ParseCursor.Column].LinkIndex();
+                            int link = Cells.Items[ctx.ParseCursor.Column].CellIndex;
                             // This is the same link-block stepping as in FindMatch: at least 1
                             // row, and at most what remains of the run.
-                            int step = Math.Max(Math.Min(ctx.ChainLinks()[link].Cursor - ctx.ParseCursor.Row + 1, count - done), 1);
-                            if (!ctx.ChainLinks()[link].IsDirty())
+                            int step = Math.Max(Math.Min(ChainLinks()[link].Cursor - ctx.ParseCursor.Row + 1, count - done), 1);
+                            if (!ChainLinks()[link].NeedsUpdate())
                             {
                                 for (int i = 0; i < step; i++)
                                 {
@@ -184,7 +184,7 @@ internal partial class CellColumn : 㡎
                 case CellKind.Formula:
                     // The settled leading formula cells are bulk-copied from their cached slots.
                     // The rest are added one by one through AddValue.
-                    settled = SettledPrefix(Cells.Items, ChainLinks(), ctx.ParseCursor.Row, ctx.ParseCursor.Column, count);
+                    settled = CountReadyRows(Cells.Items, ChainLinks(), ctx.ParseCursor.Row, ctx.ParseCursor.Column, count);
                     if (settled != 0)
                         ctx.Values.Add(CellSlots.Items, ctx.ParseCursor.Column, settled);
                     for (int i = settled; i < count; i++)
@@ -192,7 +192,7 @@ internal partial class CellColumn : 㡎
                     break;
                 case CellKind.LogicalOrError:
                     for (int i = 0; i < count; i++)
-                        AddCoded(ref ctx, IntValues.Items[ctx.ParseCursor.Column + i]);
+                        PushBoolOrError(ref ctx, IntValues.Items[ctx.ParseCursor.Column + i]);
                     break;
             }
             ctx.ParseCursor.Row += count;
@@ -249,7 +249,7 @@ internal partial class CellColumn : 㡎
 
     internal bool HasCells()
     {
-        return !Cells.IsEmpty();
+        return !Cells.IsEmpty;
     }
 
     internal bool IsFormula(int row)
@@ -309,7 +309,7 @@ internal partial class CellColumn : 㡎
                 if (cursor.Kind == CellKind.Formula)
                 {
                     for (int i = 0; i < count; i++)
-                        ChainLinks()[Cells.Items[cursor.Column + i].LinkIndex()].Invalidate(this, firstRow, lastRow);
+                        ChainLinks()[Cells.Items[cursor.Column + i].CellIndex].Invalidate(this, firstRow, lastRow);
                 }
                 cursor.Row += count;
                 if (cursor.Row > lastRow)
@@ -409,10 +409,10 @@ internal partial class CellColumn : 㡎
             // overlaps a following run.
             if (next < Segments.Storage.Length && endRow >= Segments.Storage[next].FirstIndex)
                 endRow = Segments.Storage[next].FirstIndex - 1;
-            int index = InsertRun<Worksheet.ArrayGuard, Block>(ref Cells, firstRow, endRow - firstRow + 1, CellKind.Formula, true, true);
+            int index = AllocateSlots<Worksheet.ArrayGuard, Block>(ref Cells, firstRow, endRow - firstRow + 1, CellKind.Formula, true, true);
             // All cells in one chunk share a single link, and the loop moves that link's End
             // forward to the last attached row.
-            int link = AllocateLink(firstRow, formula);
+            int link = LinkFormula(firstRow, formula);
             Worksheet.ArrayGuard[] guards = Cells.Items;
             double[] slots = CellSlots.Items;
             ChainLink[] links = ChainLinks();
@@ -436,13 +436,13 @@ internal partial class CellColumn : 㡎
         {
             // Each segment reports whether to continue. A false return stops the walk before the
             // remaining segments are reached.
-            if (!Segments.Storage[segment].Aggregate(this, firstRow, lastRow, ref sum, ref count))
+            if (!Segments.Storage[segment].Sum(this, firstRow, lastRow, ref sum, ref count))
                 break;
             segment = Segments.NextPhysical(segment);
         } while (segment < Segments.Storage.Length);
     }
 
-    internal void Visit(int firstRow, int lastRow, CellVisitor visitor)
+    internal void Visit(int firstRow, int lastRow, 걂 visitor)
     {
         int segment = FindSegmentIndex(firstRow);
         do
@@ -496,7 +496,7 @@ internal partial class CellColumn : 㡎
             if (segments[segment].Kind == CellKind.Formula)
             {
                 ctx.ParseCursor.SegmentIndex = segment;
-                return segments[segment].Begin(ref ctx);
+                return segments[segment].BeginScan(ref ctx);
             }
         } while (segments[segment].GetLastIndex() < ctx.EndRow);
         return 0;
@@ -508,7 +508,7 @@ internal partial class CellColumn : 㡎
         if (segment < Segments.Storage.Length)
         {
             ctx.ParseCursor.SegmentIndex = segment;
-            return Segments.Storage[segment].Begin(ref ctx);
+            return Segments.Storage[segment].BeginScan(ref ctx);
         }
         return 0;
     }
@@ -527,7 +527,7 @@ internal partial class CellColumn : 㡎
         if (segment < Segments.Storage.Length)
         {
             cursor.SegmentIndex = segment;
-            return Segments.Storage[segment].Enter(ref cursor, lastRow);
+            return Segments.Storage[segment].BeginScan(ref cursor, lastRow);
         }
         return 0;
     }
@@ -550,7 +550,7 @@ internal partial class CellColumn : 㡎
     {
         int segment = Segments.NextPhysical(ctx.ParseCursor.SegmentIndex);
         if (segment < Segments.Storage.Length)
-            return Segments.Storage[segment].BeginSpan(ref ctx, segment);
+            return Segments.Storage[segment].Advance(ref ctx, segment);
         ctx.ParseCursor.Kind = CellKind.Empty;
         // Past the last segment, the rest of the range up to EndRow is reported as one empty span.
         return ctx.EndRow - ctx.ParseCursor.Row + 1;
@@ -570,7 +570,7 @@ internal partial class CellColumn : 㡎
     {
         int segment = Segments.NextPhysical(cursor.SegmentIndex);
         if (segment < Segments.Storage.Length)
-            return Segments.Storage[segment].EnterSpan(ref cursor, lastRow, segment);
+            return Segments.Storage[segment].Advance(ref cursor, lastRow, segment);
         cursor.Kind = CellKind.Empty;
         return lastRow - cursor.Row + 1;
     }
@@ -591,7 +591,7 @@ internal partial class CellColumn : 㡎
                     ctx.Results.Add(DoubleValues.Items, ctx.ParseCursor.Column, count);
                     break;
                 case CellKind.Formula:
-                    settled = SettledCount(ref ctx, count);
+                    settled = CountReady(ref ctx, count);
                     if (settled != 0)
                         ctx.Results.Add(CellSlots.Items, ctx.ParseCursor.Column, settled);
                     for (int i = settled; i < count; i++)
@@ -652,7 +652,7 @@ internal partial class CellColumn : 㡎
                             ctx.ParseCursor = cursor;
                             // The settled prefix is tested against cached slots. Cells after it go
                             // through Matches on the cell, which may evaluate them.
-                            settled = SettledCount(ref ctx, count);
+                            settled = CountReady(ref ctx, count);
                             for (int j = 0; j < settled; j++)
                             {
                                 for (int end = range.Mask.NextSpan(cursor.Row - ctx.StartRow, ref j, settled); j < end; j++)
@@ -694,7 +694,7 @@ internal partial class CellColumn : 㡎
                             {
                                 for (int end = range.Mask.NextSpan(cursor.Row - ctx.StartRow, ref j, count); j < end; j++)
                                 {
-                                    if (!MatchesCoded(ref ctx, ref range.RuleState, IntValues.Items[cursor.Column + j]))
+                                    if (!MatchesRule(ref ctx, ref range.RuleState, IntValues.Items[cursor.Column + j]))
                                         range.Mask.Exclude(cursor.Row + j - ctx.StartRow);
                                 }
                             }
@@ -761,9 +761,9 @@ internal partial class CellColumn : 㡎
                             {
                                 ctx.ParseCursor = cursor;
                                 ctx.ParseCursor.Advance(j);
-                                // SettledCount is measured from the start of the included stretch,
+                                // CountReady is measured from the start of the included stretch,
                                 // so the parse cursor is first moved forward to j.
-                                int settled = SettledCount(ref ctx, end - j);
+                                int settled = CountReady(ref ctx, end - j);
                                 if (settled != 0)
                                 {
                                     range.Count += settled;
@@ -834,7 +834,7 @@ internal partial class CellColumn : 㡎
                 break;
             case CellKind.Formula:
                 ref Worksheet.ArrayGuard guard = ref Cells.Items[ctx.ParseCursor.Column];
-                if (!ctx.IsSettled())
+                if (!ctx.얱())
                     guard.Calculate(ref ctx);
                 if (slot.Collecting && slot.Target != null)
                 {
@@ -873,7 +873,7 @@ internal partial class CellColumn : 㡎
                 if (!slot.Collecting)
                 {
                     int value = IntValues.Items[ctx.ParseCursor.Column];
-                    if (MatchesCoded(ref ctx, ref slot.Rule, value) && slot.Accept(ref ctx, 0))
+                    if (MatchesRule(ref ctx, ref slot.Rule, value) && slot.Accept(ref ctx, 0))
                     {
                         ApplyCoded(ref ctx, value);
                         return;
@@ -882,7 +882,7 @@ internal partial class CellColumn : 㡎
                 else
                 {
                     int value = IntValues.Items[ctx.ParseCursor.Column];
-                    if (MatchesCoded(ref ctx, ref slot.Rule, value))
+                    if (MatchesRule(ref ctx, ref slot.Rule, value))
                     {
                         if (IsBooleanCode(value))
                         {
@@ -946,16 +946,16 @@ internal partial class CellColumn : 㡎
                     case CellKind.Formula:
                         int settled;
                         // When the context is already settled, the settled prefix is only
-                        // measured. Otherwise SettlePrefix is called, which works from
+                        // measured. Otherwise ResolveRows is called, which works from
                         // ctx.ParseCursor, so the cursor is set to this run first.
-                        if (ctx.IsSettled())
+                        if (ctx.얱())
                         {
-                            settled = SettledPrefix(Cells.Items, ChainLinks(), cursor.Row, cursor.Column, count);
+                            settled = CountReadyRows(Cells.Items, ChainLinks(), cursor.Row, cursor.Column, count);
                         }
                         else
                         {
                             ctx.ParseCursor = cursor;
-                            settled = SettlePrefix(ref ctx, count);
+                            settled = ResolveRows(ref ctx, count);
                         }
                         if (settled != 0)
                             slot.Rule.Apply(ref ctx, CellSlots.Items, cursor.Column, settled, ref slot, cursor.Row - ctx.StartRow);
@@ -1007,7 +1007,7 @@ internal partial class CellColumn : 㡎
                             for (int i = 0; i < count; i++)
                             {
                                 int value = IntValues.Items[cursor.Column + i];
-                                if (MatchesCoded(ref ctx, ref slot.Rule, value) && slot.Accept(ref ctx, cursor.Row + i - ctx.StartRow))
+                                if (MatchesRule(ref ctx, ref slot.Rule, value) && slot.Accept(ref ctx, cursor.Row + i - ctx.StartRow))
                                     ApplyCoded(ref ctx, value);
                             }
                         }
@@ -1016,7 +1016,7 @@ internal partial class CellColumn : 㡎
                             for (int i = 0; i < count; i++)
                             {
                                 int value = IntValues.Items[cursor.Column + i];
-                                if (MatchesCoded(ref ctx, ref slot.Rule, value))
+                                if (MatchesRule(ref ctx, ref slot.Rule, value))
                                 {
                                     if (IsBooleanCode(value))
                                     {

@@ -1031,20 +1031,20 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		}));
 	}
 
-	internal void CollectForSave(嫳 tables)
+	internal void CollectForSave(WorkbookPools tables)
 	{
 		// 65535 marks a record with no id yet, so each record and its font, borders and fill are
 		// collected only once per save.
 		if (((詒<CellFormat>)this).뽔() == 65535)
 		{
 			if (IsCellStyleXf())
-				tables.왦.뽔(this);
+				tables.StyleFormatList.AddWithoutReference(this);
 			else
-				tables.얱.뽔(this);
+				tables.CellFormatList.AddWithoutReference(this);
 			((SharedItem<CellFormat, CellFormatCollection>.Pool)base.GetPool()).AssignIndex(this);
-			fill.CollectUnindexed((System.Collections.Generic.List<Fill>)tables.셳);
-			((SharedItem<忦, 忦.BorderCollection>)borders).CollectUnindexed((System.Collections.Generic.List<忦>)tables.삾);
-			font.CollectUnindexed((System.Collections.Generic.List<FontRecord>)tables.쑇);
+			fill.CollectUnindexed((System.Collections.Generic.List<Fill>)tables.FillList);
+			((SharedItem<忦, 忦.BorderCollection>)borders).CollectUnindexed((System.Collections.Generic.List<忦>)tables.BorderList);
+			font.CollectUnindexed((System.Collections.Generic.List<FontRecord>)tables.FontList);
 		}
 	}
 
@@ -1207,16 +1207,16 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 			}
 		}));
 		numberFormat = base.GetWorkbook().Ớ().GetOrDefault(numFmtId);
-		嫳 tables = reader.GetPackage().폕;
-		font = tables.쑇.뽔(fontId);
-		fill = tables.셳.뽔(fillId);
-		borders = tables.삾.뽔(borderId);
+		WorkbookPools tables = reader.GetPackage().폕;
+		font = tables.FontList[fontId];
+		fill = tables.FillList[fillId];
+		borders = tables.BorderList[borderId];
 		// When xfId is missing or out of range for the style records read so far, the workbook is
 		// told about the tables and its default style record is used as the parent.
 		if (IsCellStyleXf())
 			cellStyleXf = null;
-		else if (xfId >= 0 && xfId < tables.왦.Count)
-			cellStyleXf = tables.왦.뽔(xfId);
+		else if (xfId >= 0 && xfId < tables.StyleFormatList.Count)
+			cellStyleXf = tables.StyleFormatList[xfId];
 		else
 		{
 			base.GetWorkbook().쀉(tables);
@@ -1555,16 +1555,16 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 			ushort protection = ((BiffStreamBase)reader).ReadUInt16();
 			CellFormat parent = null;
 			CellFormatCollection target = this;
-			int countBefore = reader.Cache.얱.Count;
+			int countBefore = reader.Cache.CellFormatList.Count;
 			CellFormat xf;
 			if ((protection & 4) == 0)
 			{
 				int parentId = protection >> 4;
-				if (parentId >= reader.Cache.얱.Count)
+				if (parentId >= reader.Cache.CellFormatList.Count)
 					parentId = 0;
-				parent = reader.Cache.얱.뽔(parentId);
+				parent = reader.Cache.CellFormatList[parentId];
 				if (!parent.IsCellStyleXf())
-					parent = reader.Cache.얱.뽔(0);
+					parent = reader.Cache.CellFormatList[0];
 				xf = this.TakeSpare();
 			}
 			else
@@ -1581,7 +1581,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 			ushort fillColors = ((BiffStreamBase)reader).ReadUInt16();
 			xf.ReadRecord(parent, recordFont, recordNumberFormat, protection, alignment, options, borderStyles, borderColors, extra, fillColors);
 			xf = target.Intern(xf);
-			reader.Cache.얱.쀉(xf);
+			reader.Cache.CellFormatList.AddAndReference(xf);
 			// The record read when 15 records were already cached, that is the sixteenth, is
 			// passed to the workbook if it is a cell record.
 			if (countBefore == 15 && !xf.IsCellStyleXf())
@@ -1617,14 +1617,14 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 
 		internal void ReadXf(StyleElementReader reader)
 		{
-			娾<CellFormat, CellFormatCollection> list = IsCellStyleXfs() ? reader.GetPackage().폕.왦 : reader.GetPackage().폕.얱;
+			PooledList<CellFormat, CellFormatCollection> list = IsCellStyleXfs() ? reader.GetPackage().폕.StyleFormatList : reader.GetPackage().폕.CellFormatList;
 			CellFormat xf = this.TakeSpare();
 			xf.Read(reader);
 			xf = this.Intern(xf);
 			// The first cell record read from XML is passed to the workbook.
 			if (list.Count == 0 && !IsCellStyleXfs())
 				this.GetWorkbook().뽔(xf);
-			list.쀉(xf);
+			list.AddAndReference(xf);
 		}
 
 		/// <summary>

@@ -10,7 +10,7 @@ internal partial class CellColumn {
 		/// </summary>
 		internal void DetachCells(int linkIndex, int segmentIndex) {
 			Segment segment = Owner.Segments.Storage[segmentIndex];
-			ChainLink[] links = this.GetLinks();
+			ChainLink[] links = Owner.ChainLinks();
 			Worksheet.ArrayGuard[] cells = Owner.Cells.Items;
 			int index = Start - segment.FirstIndex;
 			int last = End - segment.FirstIndex;
@@ -321,15 +321,15 @@ internal partial class CellColumn {
 		internal Worksheet.CellAlignmentKind GetValueKind() {
 			switch (Kind) {
 				case CellKind.Number:
-					return Worksheet.CellAlignmentKind.Number;
+					return Worksheet.CellAlignmentKind.쀉;
 				case CellKind.Text:
-					return Worksheet.CellAlignmentKind.Text;
+					return Worksheet.CellAlignmentKind.삾;
 				case CellKind.Formula:
 					return Cell.GetValueKind();
 				default:
 					if (!CellColumn.IsBooleanCode(this.GetIndex()))
-						return Worksheet.CellAlignmentKind.Error;
-					return Worksheet.CellAlignmentKind.Boolean;
+						return Worksheet.CellAlignmentKind.숨;
+					return Worksheet.CellAlignmentKind.셳;
 			}
 		}
 
@@ -346,7 +346,7 @@ internal partial class CellColumn {
 				case CellKind.Number:
 					return Number;
 				case CellKind.Formula:
-					if (Cell.GetValueKind() != Worksheet.CellAlignmentKind.Number)
+					if (Cell.GetValueKind() != Worksheet.CellAlignmentKind.쀉)
 						return 0d;
 					return Number;
 				default:
@@ -632,7 +632,7 @@ internal partial class CellColumn {
 		/// </summary>
 		internal void RemoveItems<T, TPolicy>(CellColumn store, ref FreeListArray<T, TPolicy> list, int offset, int count, ref int segmentIndex) where TPolicy : struct, 㤃 {
 			if (offset == 0) {
-				list.RemoveRange(DataOffset, count);
+				list.Free(DataOffset, count);
 				if (Length != count) {
 					DataOffset += count;
 					FirstIndex += count;
@@ -644,7 +644,7 @@ internal partial class CellColumn {
 				segmentIndex = store.Segments.ToPhysical(position - 1);
 				return;
 			}
-			list.RemoveRange(DataOffset + offset, count);
+			list.Free(DataOffset + offset, count);
 			if (offset + count == Length) {
 				Length -= count;
 				return;
@@ -652,7 +652,7 @@ internal partial class CellColumn {
 			int oldLength = Length;
 			Length = offset;
 			int next = store.Segments.ToLogical(segmentIndex) + 1;
-			store.InsertSegment<T, TPolicy>(ref list, next, Kind, FirstIndex + offset + count, DataOffset + offset + count, oldLength - (offset + count));
+			store.AddSegment<T, TPolicy>(ref list, next, Kind, FirstIndex + offset + count, DataOffset + offset + count, oldLength - (offset + count));
 			segmentIndex = store.Segments.ToPhysical(next);
 		}
 
@@ -661,9 +661,9 @@ internal partial class CellColumn {
 		/// runs also cut their matching CellSlots so the two stay aligned.
 		/// </summary>
 		internal void CutItems<T, TPolicy>(CellColumn store, ref FreeListArray<T, TPolicy> list, int offset, int count, ref int segmentIndex) where TPolicy : struct, 㤃 {
-			int newOffset = list.Cut(DataOffset, Length, offset, count);
+			int newOffset = list.RemoveRange(DataOffset, Length, offset, count);
 			if (typeof(T) == typeof(Worksheet.ArrayGuard)) {
-				store.CellSlots.Cut(DataOffset, Length, offset, count);
+				store.CellSlots.RemoveRange(DataOffset, Length, offset, count);
 			}
 			DataOffset = newOffset;
 			if ((Length -= count) == 0) {
@@ -698,7 +698,7 @@ internal partial class CellColumn {
 				case CellKind.Text:
 					int[] values = store.IntValues.Items;
 					for (; first <= last; first++) {
-						store.StringTable().Release(values[DataOffset + first], store, FirstIndex + first);
+						store.StringTable().ReleaseReference(values[DataOffset + first], store, FirstIndex + first);
 					}
 					return;
 			}
@@ -761,7 +761,7 @@ internal partial class CellColumn {
 						if (release) {
 							int[] values = store.IntValues.Items;
 							for (int i = 0; i < count; i++) {
-								store.StringTable().Release(values[DataOffset + first + i], store, FirstIndex + first + i);
+								store.StringTable().ReleaseReference(values[DataOffset + first + i], store, FirstIndex + first + i);
 							}
 						}
 						this.RemoveItems<int, Block>(store, ref store.IntValues, first, count, ref segmentIndex);
@@ -858,7 +858,7 @@ internal partial class CellColumn {
 				last += DataOffset;
 				switch (Kind) {
 					case CellKind.Number:
-						accumulator.AddRange(store.DoubleValues.Items, first, length);
+						accumulator.臖(store.DoubleValues.Items, first, length);
 						break;
 					case CellKind.Formula:
 						Worksheet.ArrayGuard[] cells = store.Cells.Items;
@@ -867,7 +867,7 @@ internal partial class CellColumn {
 						int plain = CellColumn.CountReadyRows(cells, store.ChainLinks(), from, first, length);
 						double[] slots = store.CellSlots.Items;
 						if (plain != 0) {
-							accumulator.AddRange(slots, first, plain);
+							accumulator.臖(slots, first, plain);
 							first += plain;
 						}
 						while (first <= last) {
@@ -900,7 +900,7 @@ internal partial class CellColumn {
 							ItemRef item = new ItemRef(store.StringTable());
 							int[] values = store.IntValues.Items;
 							while (first <= last) {
-								item.SetIndex(values[first++]);
+								item.뽔(values[first++]);
 								visitor.VisitText(ref item);
 							}
 						}
@@ -930,13 +930,13 @@ internal partial class CellColumn {
 		internal void FreeItems(CellColumn store) {
 			switch (Kind) {
 				case CellKind.Number:
-					store.DoubleValues.RemoveRange(DataOffset, Length);
+					store.DoubleValues.Free(DataOffset, Length);
 					return;
 				case CellKind.Formula:
-					store.Cells.RemoveRange(DataOffset, Length);
+					store.Cells.Free(DataOffset, Length);
 					return;
 				default:
-					store.IntValues.RemoveRange(DataOffset, Length);
+					store.IntValues.Free(DataOffset, Length);
 					return;
 			}
 		}

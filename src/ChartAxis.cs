@@ -525,7 +525,7 @@ internal abstract class ChartAxis : IAxis
     /// Owner accessors. Callers must not use them after Detach, which clears owner.
     /// </summary>
     internal 沥.ChartTypeState.AxisUsage GetAxisUsage() { return owner.GetAxisUsage(); }
-    internal 鵮.AxisGroup2 GetAxisGroup(bool create) { return owner.뽔(create); }
+    internal ChartLayout.AxisGroup2 GetAxisGroup(bool create) { return owner.뽔(create); }
     internal bool IsView3DRightAngle() { return this.GetChart().IsView3DRightAngle(); }
 
     internal ChartAxis GetCrossingAxis()
@@ -1564,7 +1564,7 @@ internal abstract class ChartAxis : IAxis
             return axis.GetAxisUsage();
         }
 
-        internal 鵮.AxisGroup2 GetAxisGroup(bool create)
+        internal ChartLayout.AxisGroup2 GetAxisGroup(bool create)
         {
             return axis.GetAxisGroup(create);
         }

@@ -2,8 +2,10 @@ using System;
 
 /// <summary>
 /// What part of a chart a change touched; passed with each change notice up to the worksheet and
-/// workbook. Members other than the axis ones are named at their callers by number only
-/// (4 title, 7 data table, 8 format, 12 display, 13 chart, 14 3-D view).
+/// workbook. Some members are named at their callers by number only (4 title, 7 data table,
+/// 14 3-D view); the values of the chart group and series members are those the other build's
+/// copies of ChartGroup and ChartSeries2 pass. 13 is a change to the whole chart, named
+/// CategoryType, SeriesList and Colors by its callers.
 /// </summary>
 internal enum 跛
 {
@@ -11,7 +13,16 @@ internal enum 跛
 	AxisPosition = 1,
 	AxisScale = 2,
 	AxisTitle = 3,
-	CategoryType = 13
+	Format = 5,
+	Elements = 6,
+	Marker = 8,
+	SeriesData = 12,
+	CategoryType = 13,
+	SeriesList = 13,
+	Colors = 13,
+	SeriesFormat = 15,
+	ErrorBars = 16,
+	Trendline = 17
 }
 
 /// <summary>
@@ -146,4 +157,46 @@ internal enum 铲
 	컢 = 22,
 	큌 = 24,
 	톶 = 26
+}
+
+/// <summary>
+/// The state of a chart point's value (ChartLayout, SortKey2). When two states meet the higher
+/// value wins (SortKey2.GetEffectiveKind), so the default 쀉 loses to every other. 쀉 and 셳 plot
+/// as zero when blanks are drawn as zero and not at all otherwise, 삾 is never plotted and 뽔 is
+/// a value that is plotted.
+/// </summary>
+internal enum 鈞
+{
+	쀉 = 0,
+	셳 = 1,
+	삾 = 2,
+	뽔 = 3
+}
+
+/// <summary>
+/// A layout stage of the chart's axes (AxisLayout.OnProcessStage), run in the order ChartFrame
+/// gives: 삾 measures the labels, 쀉 sets the tick band on its edge, 숨 and 식 fit the labels to
+/// the scale (식 for log axes, 숨 for the others), 뽔 moves the tick band to the cross position,
+/// 셳 places ticks and labels, 쎒 arranges the title.
+/// </summary>
+internal enum AxisStyleOptions
+{
+	뽔,
+	쀉,
+	삾,
+	셳,
+	숨,
+	식,
+	쎒
+}
+
+/// <summary>
+/// A draw layer of the chart's axes (AxisLayout.OnDraw): 뽔 the axis line and its ticks, 쀉 the
+/// gridlines (minor under major), 삾 the labels and the title.
+/// </summary>
+internal enum LegendStyleOptions
+{
+	뽔,
+	쀉,
+	삾
 }

@@ -4,7 +4,7 @@ using System;
 /// Base for the plot-area and chart-area frames; both share one group-renderer collection and axis
 /// set and differ only in which rectangle GetBounds returns.
 /// </summary>
-internal abstract class ChartFrame : 㬧
+internal abstract class ChartFrame : ISelectable
 {
 	#region Private Fields
 
@@ -93,14 +93,14 @@ internal abstract class ChartFrame : 㬧
 			else
 			{
 				args.ResetMargins();
-				axes.Draw(args, ChartPart.쀉);
+				axes.Draw(args, ChartPart.Value1);
 				args.ApplyMargins(ref inner, true);
 			}
 			args.SetBounds(inner, outer);
 			axes.Draw(args, AxisStyleOptions.쀉);
 			axes.Draw(args, AxisStyleOptions.숨);
 			args.ResetMargins();
-			axes.Draw(args, ChartPart.뽔);
+			axes.Draw(args, ChartPart.Value0);
 			// A manual layout fixes the inner box, so the outer box is grown back out from it
 			// rather than kept from the first pass.
 			if (useActive)
@@ -207,14 +207,14 @@ internal abstract class ChartFrame : 㬧
 
 	#region Interface Implementation
 
-	铲 㬧.쀉()
+	铲 ISelectable.쀉()
 	{
 		return 铲.쳃;
 	}
 	/// <summary>
 	/// Formatting protection adds a flag to the handles drawn around the frame.
 	/// </summary>
-	void 㬧.쀉(RenderContext context, SelectionHandles handles)
+	void ISelectable.쀉(RenderContext context, SelectionHandles handles)
 	{
 		묛 flags = 묛.얱;
 		if (this.GetChart().ProtectFormatting)
@@ -223,7 +223,7 @@ internal abstract class ChartFrame : 㬧
 		}
 		handles.뽔(context, GetBounds(), flags);
 	}
-	bool 㬧.쀉(int x, int y)
+	bool ISelectable.쀉(int x, int y)
 	{
 		return GetBounds().삾(x, y);
 	}

@@ -81,7 +81,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			// cast never wraps.
 			ChartUtil.CheckRange(value, 0.0, 300.0, "BubbleScale");
 			bubbleScale = (ushort)value;
-			OnChanged(ChangeKind.Format, ChangeFlags.Layout | ChangeFlags.Legend, InvalidateFlags.None);
+			OnChanged(跛.Format, ChangeFlags.Layout | ChangeFlags.Legend, InvalidateFlags.None);
 		}
 	}
 
@@ -102,7 +102,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			holeSize = (ushort)value;
 			// Hole size decides between the Pie and Doughnut families, so the cached flags are
 			// dropped.
-			OnChanged(ChangeKind.Format, ChangeFlags.Plot, InvalidateFlags.Flags);
+			OnChanged(跛.Format, ChangeFlags.Plot, InvalidateFlags.Flags);
 		}
 	}
 
@@ -133,7 +133,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			// Rounded rather than truncated, so 359.6 becomes 360, which the range check allows.
 			int a = (int)Math.Round(value);
 			SetFirstSliceAngle(a);
-			OnChanged(ChangeKind.Format, ChangeFlags.None, InvalidateFlags.None);
+			OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
 		}
 	}
 
@@ -152,7 +152,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			ChartUtil.CheckRange(value, 0.0, 500.0, "GapWidth");
 			// Truncating cast: 99.9 is stored as 99.
 			gapWidth = (ushort)value;
-			OnChanged(ChangeKind.Format, ChangeFlags.None, InvalidateFlags.None);
+			OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
 		}
 	}
 
@@ -169,7 +169,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			if (shading != value)
 			{
 				shading = value;
-				OnChanged(ChangeKind.Format, ChangeFlags.None, InvalidateFlags.None);
+				OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
 			}
 		}
 	}
@@ -195,7 +195,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				{
 					RemoveDropLines();
 				}
-				OnChanged(ChangeKind.Elements, ChangeFlags.Legend, InvalidateFlags.None);
+				OnChanged(跛.Elements, ChangeFlags.Legend, InvalidateFlags.None);
 			}
 		}
 	}
@@ -221,7 +221,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				}
 				// Hi-lo lines feed IsStockHlc, which changes the chart type, so flags are
 				// invalidated.
-				OnChanged(ChangeKind.Elements, ChangeFlags.Plot | ChangeFlags.Legend, InvalidateFlags.Flags);
+				OnChanged(跛.Elements, ChangeFlags.Plot | ChangeFlags.Legend, InvalidateFlags.Flags);
 			}
 		}
 	}
@@ -244,7 +244,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			CheckWrite();
 			// No support check here; this writes straight to the category axis labels.
 			SetRadarLabels(value);
-			OnChanged(ChangeKind.Elements, ChangeFlags.Layout, InvalidateFlags.None);
+			OnChanged(跛.Elements, ChangeFlags.Layout, InvalidateFlags.None);
 		}
 	}
 
@@ -267,7 +267,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				{
 					RemoveSeriesLines();
 				}
-				OnChanged(ChangeKind.Elements, ChangeFlags.None, InvalidateFlags.None);
+				OnChanged(跛.Elements, ChangeFlags.None, InvalidateFlags.None);
 			}
 		}
 	}
@@ -292,7 +292,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 					RemoveUpDownBars();
 				}
 				// Up-down bars feed IsStockOhlc, so the derived chart type must be recomputed.
-				OnChanged(ChangeKind.Elements, ChangeFlags.Plot | ChangeFlags.Legend, InvalidateFlags.Flags);
+				OnChanged(跛.Elements, ChangeFlags.Plot | ChangeFlags.Legend, InvalidateFlags.Flags);
 			}
 		}
 	}
@@ -313,7 +313,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			ChartUtil.CheckRange(value, -100.0, 100.0, "Overlap");
 			// Truncating cast to short: -50.9 is stored as -50.
 			overlap = (short)value;
-			OnChanged(ChangeKind.Format, ChangeFlags.None, InvalidateFlags.None);
+			OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
 		}
 	}
 
@@ -351,7 +351,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				// Rounded: 74.5 becomes 74 under banker's rounding, 74.6 becomes 75.
 				int a = (int)Math.Round(value);
 				split.SetSecondPlotSize(a);
-				OnChanged(ChangeKind.Format, ChangeFlags.None, InvalidateFlags.None);
+				OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
 			}
 		}
 	}
@@ -370,7 +370,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		{
 			CheckWrite();
 			showNegativeBubbles = value;
-			OnChanged(ChangeKind.Format, ChangeFlags.None, InvalidateFlags.None);
+			OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
 		}
 	}
 
@@ -385,7 +385,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			CheckWrite();
 			ChartUtil.CheckEnum(value);
 			sizeRepresents = value;
-			OnChanged(ChangeKind.Format, ChangeFlags.None, InvalidateFlags.None);
+			OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
 		}
 	}
 
@@ -407,7 +407,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			if (HasSplitSettings())
 			{
 				split.SetSplitType(value);
-				OnChanged(ChangeKind.Format, ChangeFlags.None, InvalidateFlags.None);
+				OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
 			}
 		}
 	}
@@ -429,7 +429,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			if (HasSplitSettings())
 			{
 				split.SetSplitValue(value);
-				OnChanged(ChangeKind.Format, ChangeFlags.None, InvalidateFlags.None);
+				OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
 			}
 		}
 	}
@@ -460,7 +460,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				varyByCategories = value;
 				// Vary-colors changes legend entries and colors, and the flags cache depends on
 				// it.
-				OnChanged(ChangeKind.Colors, ChangeFlags.Layout | ChangeFlags.Legend | ChangeFlags.Colors, InvalidateFlags.Flags);
+				OnChanged(跛.Colors, ChangeFlags.Layout | ChangeFlags.Legend | ChangeFlags.Colors, InvalidateFlags.Flags);
 			}
 		}
 	}
@@ -483,7 +483,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			{
 				RemoveLeaderLines();
 			}
-			OnChanged(ChangeKind.Format, ChangeFlags.None, InvalidateFlags.None);
+			OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
 		}
 	}
 
@@ -1043,7 +1043,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 
 	void DataLabelFormat.IDataLabelOptions.OnFormatChanged()
 	{
-		OnChanged(ChangeKind.Format, ChangeFlags.None, InvalidateFlags.None);
+		OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
 	}
 
 	void DataLabelFormat.IDataLabelOptions.SetTextProperties(TextProperties properties)
@@ -1935,7 +1935,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// <summary>
 	/// Caches are cleared before the model is notified so listeners see fresh state.
 	/// </summary>
-	internal void OnChanged(ChangeKind kind, ChangeFlags changeFlags, InvalidateFlags invalidate)
+	internal void OnChanged(跛 kind, ChangeFlags changeFlags, InvalidateFlags invalidate)
 	{
 		Invalidate(invalidate);
 		GetModel().OnChanged(kind, changeFlags);

@@ -15,7 +15,7 @@ internal abstract class ChartGroupRenderer
 
 	private readonly ChartGroupRenderer.GroupRendererCollection groupRenderers;
 
-	private readonly 䈹.SeriesCollection2 seriesData;
+	private readonly Element.SeriesCollection2 seriesData;
 
 	private ChartGroup chartGroup;
 	private ChartGroupType plotType;
@@ -31,7 +31,7 @@ internal abstract class ChartGroupRenderer
 
 	#region Abstract Methods
 
-	internal abstract 䈹 CreateSeriesRenderer();
+	internal abstract Element CreateSeriesRenderer();
 
 	internal abstract void Prepare(ChartRenderState args);
 	internal abstract void PaintLayer(ChartRenderState args);
@@ -43,7 +43,7 @@ internal abstract class ChartGroupRenderer
 	internal ChartGroupRenderer(ChartGroupRenderer.GroupRendererCollection renderers)
 	{
 		groupRenderers = renderers;
-		seriesData = new 䈹.SeriesCollection2(this);
+		seriesData = new Element.SeriesCollection2(this);
 	}
 
 	#endregion
@@ -62,7 +62,7 @@ internal abstract class ChartGroupRenderer
 	{
 		return groupKind;
 	}
-	internal 鵮.SeriesLayout GetSeriesLayout()
+	internal ChartLayout.SeriesLayout GetSeriesLayout()
 	{
 		return this.GetChartGroup().쑇(true);
 	}
@@ -82,7 +82,7 @@ internal abstract class ChartGroupRenderer
 	{
 		return groupRenderers.GetFrame();
 	}
-	internal 䈹.SeriesCollection2 GetSeriesData()
+	internal Element.SeriesCollection2 GetSeriesData()
 	{
 		return seriesData;
 	}
@@ -112,7 +112,7 @@ internal abstract class ChartGroupRenderer
 	/// </summary>
 	protected void PaintUnsupportedMessage(ChartRenderState args, string message)
 	{
-		if (args.Phase == 㘴.쀉 && args.ChartTheme == default(ㅁ))
+		if (args.Phase == RenderPhase.Rendering && args.ChartTheme == default(ㅁ))
 		{
 			RenderContext context = args.Renderer;
 			慕 clip = args.윛();
@@ -164,7 +164,7 @@ internal abstract class ChartGroupRenderer
 		{
 			args.SelectAxisSet(this.GetChartGroup().hjm());
 			seriesData.뽔(args);
-			鵮.SeriesLayout layout = this.GetSeriesLayout();
+			ChartLayout.SeriesLayout layout = this.GetSeriesLayout();
 			bool showDropLines = layout.셳();
 			bool showHighLow = layout.삾();
 			bool showUpDownBars = layout.쀉();
@@ -322,7 +322,7 @@ internal abstract class ChartGroupRenderer
 		internal override void PaintLayer(ChartRenderState args)
 		{
 			ㅁ layer = args.ChartTheme;
-			if (args.Phase != 㘴.쀉)
+			if (args.Phase != RenderPhase.Rendering)
 			{
 				return;
 			}
@@ -480,9 +480,9 @@ internal abstract class ChartGroupRenderer
 
 			#region Internal Methods
 
-			internal override 䈹 CreateSeriesRenderer()
+			internal override Element CreateSeriesRenderer()
 			{
-				return new 䈹.CategoryRenderer.뽔(seriesData);
+				return new Element.CategoryRenderer.AreaRenderer(seriesData);
 			}
 
 			#endregion
@@ -510,9 +510,9 @@ internal abstract class ChartGroupRenderer
 
 			#region Internal Methods
 
-			internal override 䈹 CreateSeriesRenderer()
+			internal override Element CreateSeriesRenderer()
 			{
-				return new 䈹.CategoryRenderer.쀉(seriesData);
+				return new Element.CategoryRenderer.BarRenderer(seriesData);
 			}
 
 			#endregion
@@ -531,9 +531,9 @@ internal abstract class ChartGroupRenderer
 
 			#region Internal Methods
 
-			internal override 䈹 CreateSeriesRenderer()
+			internal override Element CreateSeriesRenderer()
 			{
-				return new 䈹.CategoryRenderer.삾(seriesData);
+				return new Element.CategoryRenderer.VariantA(seriesData);
 			}
 			internal override void PaintLayer(ChartRenderState args)
 			{
@@ -556,9 +556,9 @@ internal abstract class ChartGroupRenderer
 
 			#region Internal Methods
 
-			internal override 䈹 CreateSeriesRenderer()
+			internal override Element CreateSeriesRenderer()
 			{
-				return new 䈹.CategoryRenderer.셳(seriesData);
+				return new Element.CategoryRenderer.VariantB(seriesData);
 			}
 			internal override void PaintLayer(ChartRenderState args)
 			{
@@ -581,9 +581,9 @@ internal abstract class ChartGroupRenderer
 
 			#region Internal Methods
 
-			internal override 䈹 CreateSeriesRenderer()
+			internal override Element CreateSeriesRenderer()
 			{
-				return new 䈹.CategoryRenderer.숨(seriesData);
+				return new Element.CategoryRenderer.VariantC(seriesData);
 			}
 			internal override void PaintLayer(ChartRenderState args)
 			{
@@ -607,9 +607,9 @@ internal abstract class ChartGroupRenderer
 
 			#region Internal Methods
 
-			internal override 䈹 CreateSeriesRenderer()
+			internal override Element CreateSeriesRenderer()
 			{
-				return new 䈹.CategoryRenderer.식(seriesData);
+				return new Element.CategoryRenderer.LineRenderer(seriesData);
 			}
 
 			#endregion
@@ -644,9 +644,9 @@ internal abstract class ChartGroupRenderer
 
 			#region Internal Methods
 
-			internal override 䈹 CreateSeriesRenderer()
+			internal override Element CreateSeriesRenderer()
 			{
-				return new 䈹.CategoryRenderer.PieRenderer(seriesData);
+				return new Element.CategoryRenderer.PieRenderer(seriesData);
 			}
 
 			#endregion
@@ -674,13 +674,13 @@ internal abstract class ChartGroupRenderer
 
 			#region Internal Methods
 
-			internal override 䈹 CreateSeriesRenderer()
+			internal override Element CreateSeriesRenderer()
 			{
 				if (this.GetChartGroup().횩())
 				{
-					return new 䈹.CategoryRenderer.LabelledRenderer.BubbleRenderer(seriesData);
+					return new Element.CategoryRenderer.LabelledRenderer.BubbleRenderer(seriesData);
 				}
-				return new 䈹.CategoryRenderer.LabelledRenderer.쀉(seriesData);
+				return new Element.CategoryRenderer.LabelledRenderer.RadarLineRenderer(seriesData);
 			}
 
 			#endregion
@@ -712,9 +712,9 @@ internal abstract class ChartGroupRenderer
 			{
 			}
 
-			internal override 䈹 CreateSeriesRenderer()
+			internal override Element CreateSeriesRenderer()
 			{
-				return new 䈹.SimpleRenderer.뽔(seriesData);
+				return new Element.SimpleRenderer.VariantA(seriesData);
 			}
 			internal override void PaintLayer(ChartRenderState args)
 			{
@@ -729,9 +729,9 @@ internal abstract class ChartGroupRenderer
 			{
 			}
 
-			internal override 䈹 CreateSeriesRenderer()
+			internal override Element CreateSeriesRenderer()
 			{
-				return new 䈹.SimpleRenderer.쀉(seriesData);
+				return new Element.SimpleRenderer.VariantB(seriesData);
 			}
 			internal override void PaintLayer(ChartRenderState args)
 			{
@@ -746,9 +746,9 @@ internal abstract class ChartGroupRenderer
 			{
 			}
 
-			internal override 䈹 CreateSeriesRenderer()
+			internal override Element CreateSeriesRenderer()
 			{
-				return new 䈹.SimpleRenderer.삾(seriesData);
+				return new Element.SimpleRenderer.VariantC(seriesData);
 			}
 			internal override void PaintLayer(ChartRenderState args)
 			{
@@ -763,9 +763,9 @@ internal abstract class ChartGroupRenderer
 			{
 			}
 
-			internal override 䈹 CreateSeriesRenderer()
+			internal override Element CreateSeriesRenderer()
 			{
-				return new 䈹.SimpleRenderer.셳(seriesData);
+				return new Element.SimpleRenderer.VariantD(seriesData);
 			}
 			internal override void PaintLayer(ChartRenderState args)
 			{
@@ -780,9 +780,9 @@ internal abstract class ChartGroupRenderer
 			{
 			}
 
-			internal override 䈹 CreateSeriesRenderer()
+			internal override Element CreateSeriesRenderer()
 			{
-				return new 䈹.SimpleRenderer.숨(seriesData);
+				return new Element.SimpleRenderer.VariantE(seriesData);
 			}
 			internal override void PaintLayer(ChartRenderState args)
 			{
@@ -797,9 +797,9 @@ internal abstract class ChartGroupRenderer
 			{
 			}
 
-			internal override 䈹 CreateSeriesRenderer()
+			internal override Element CreateSeriesRenderer()
 			{
-				return new 䈹.SimpleRenderer.식(seriesData);
+				return new Element.SimpleRenderer.VariantF(seriesData);
 			}
 			internal override void PaintLayer(ChartRenderState args)
 			{

@@ -528,19 +528,16 @@ internal class ChartHelper {
 		return product;
 	}
 	/// <summary>
-	/// The logarithm of value to the axis's log base; an exact power of the base gives its whole
-	/// exponent, so 1000 to base 10 is 3 and not 2.9999999999999996.
+	/// The logarithm of value to the axis's log base.
 	/// </summary>
 	internal static double Log(double value, double logBase) {
-		double exponent = Math.Log(value) / Math.Log(logBase);
-		double rounded = Math.Round(exponent);
-		return Math.Pow(logBase, rounded) == value ? rounded : exponent;
+		return MathUtil.Log(value, logBase);
 	}
 	/// <summary>
 	/// The log base raised to exponent: the inverse of Log.
 	/// </summary>
 	internal static double Power(double logBase, double exponent) {
-		return Math.Pow(logBase, exponent);
+		return MathUtil.Power(logBase, exponent);
 	}
 	/// <summary>
 	/// Maps each chart type to its plot kind. VHLC and VOHLC stock types, Combination and any
@@ -817,15 +814,15 @@ internal class ChartHelper {
 	/// <summary>
 	/// Unknown kinds return an empty string.
 	/// </summary>
-	internal static string GetElementName(ChartElementKind kind) {
+	internal static string GetElementName(铲 kind) {
 		switch (kind) {
-			case ChartElementKind.ChartArea:
+			case 铲.셳:
 				return ChartHelper.ChartAreaName;
-			case ChartElementKind.ChartTitle:
+			case 铲.숨:
 				return "Chart Title";
-			case ChartElementKind.Legend:
+			case 铲.쪤:
 				return ChartHelper.LegendName;
-			case ChartElementKind.PlotArea:
+			case 铲.쳃:
 				return ChartHelper.PlotAreaName;
 			default:
 				return "";

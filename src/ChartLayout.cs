@@ -222,7 +222,7 @@ internal class ChartLayout
         internal void Initialize()
         {
             SeriesLayout.SeriesLayoutList layouts = GetSeriesLayouts();
-            欻 axis = null;
+            ChartAxis axis = null;
             NumberFormat format = GetChart().왦();
             categoryFormat = format;
             valueFormat = format;
@@ -260,7 +260,7 @@ internal class ChartLayout
                         categoryCache = null;
                         categoryData = categories;
                         axis = group.줺();
-                        欻.AxisOptions options = axis.㩲();
+                        ChartAxis.AxisOptions options = axis.㩲();
                         if (options.慕() || !options.쀉().쎒() || options.䭪() == CategoryType.CategoryScale || categories.풊() != 躕.삾 || categories.GetDataMode() != 贫.쀉 || (categories.ᵰ() & 蒯.쀉) == 0 || categories.HasDirtyCache())
                             continue;
                         switch (options.䭪())
@@ -397,11 +397,11 @@ internal class ChartLayout
 
             private void LinkSharedAxis(int index, AxisType axisType)
             {
-                欻 axis = GetChart().GetAxes().뽔(axisType, index);
+                ChartAxis axis = GetChart().GetAxes().뽔(axisType, index);
                 if (axis == null || axis.윛())
                     return;
                 AxisGroup2 other = null;
-                欻 otherAxis;
+                ChartAxis otherAxis;
                 if (index == 0)
                 {
                     otherAxis = GetChart().GetAxes().뽔(axisType, 1);
@@ -495,7 +495,7 @@ internal class ChartLayout
         private readonly DataSeries.DataSeriesList seriesList;
         private SortKey2.KeyCollection2 hiLoKeys;
         private SortKey2.KeyCollection2 upDownKeys;
-        private 韁 stackTotals;
+        private Matrix stackTotals;
         private bool hasDropLines;
         private bool hasHiLoLines;
         private bool hasUpDownBars;
@@ -1093,9 +1093,9 @@ internal class ChartLayout
         private 陗.ChartCache valuesCache;
         private 陗.ChartCache categoriesCache;
         private 陗.ChartCache sizesCache;
-        private 韁 xMatrix;
-        private 韁 yMatrix;
-        private 韁 stackedMatrix;
+        private Matrix xMatrix;
+        private Matrix yMatrix;
+        private Matrix stackedMatrix;
         private bool isStacked;
         private bool hasSizes;
         private bool preserveX;
@@ -1169,11 +1169,11 @@ internal class ChartLayout
 
         internal int GetValidCount() => validCount;
 
-        internal 韁 ValueMatrix() => xMatrix;
+        internal Matrix ValueMatrix() => xMatrix;
 
-        internal 韁 GetYMatrix() => yMatrix;
+        internal Matrix GetYMatrix() => yMatrix;
 
-        internal 韁 GetStackedMatrix() => stackedMatrix;
+        internal Matrix GetStackedMatrix() => stackedMatrix;
 
         internal void GetPoint(int pointIndex, out double x, out double y, out 鈞 state)
         {
@@ -1193,11 +1193,11 @@ internal class ChartLayout
             stacked = GetStackedMatrix().식(pointIndex, 0);
         }
 
-        internal bool BuildRegressionInput(LayoutContext context, out 韁 xValues, out 韁 yValues, double intercept, bool fitIntercept, bool addConstant, bool logX, bool logY, int order)
+        internal bool BuildRegressionInput(LayoutContext context, out Matrix xValues, out Matrix yValues, double intercept, bool fitIntercept, bool addConstant, bool logX, bool logY, int order)
         {
             AxisGroup2 axisGroup = context.GetAxisGroup();
-            韁 sourceX = ValueMatrix();
-            韁 sourceY = GetYMatrix();
+            Matrix sourceX = ValueMatrix();
+            Matrix sourceY = GetYMatrix();
             xValues = sourceX;
             yValues = sourceY;
             bool polynomial = order > 1;
@@ -1607,7 +1607,7 @@ internal class ChartLayout
         {
             private readonly ErrorBarList list;
             private ChartSeries2.ErrorBar2 errorBar;
-            private 韁 points;
+            private Matrix points;
 
             internal ErrorBarSet(ErrorBarList list) => this.list = list;
 
@@ -1644,7 +1644,7 @@ internal class ChartLayout
                 double stdDevY = list.GetStdDevY();
                 double stdErrX = list.GetStdErrX();
                 double stdErrY = list.GetStdErrY();
-                points = new 韁(count, 2);
+                points = new Matrix(count, 2);
                 bool percentStacked = group.팠();
                 蘙 direction = errorBar.숨();
                 ErrorBarType type = errorBar.셳();
@@ -1866,8 +1866,8 @@ internal class ChartLayout
         {
             private readonly TrendlineList list;
             private ChartSeries2.Trendline trendline;
-            private 韁 movingAverage;
-            private 韁.Vector coefficients;
+            private Matrix movingAverage;
+            private Matrix.Vector coefficients;
             private double start;
             private double end;
             private double scaledStart;
@@ -1921,11 +1921,11 @@ internal class ChartLayout
 
             internal bool IsSmooth() => isSmooth;
 
-            internal 韁 GetCurve(韁.MatrixPool pool, int count, double curveStart, double curveEnd)
+            internal Matrix GetCurve(Matrix.MatrixPool pool, int count, double curveStart, double curveEnd)
             {
                 if (GetTrendlineType() == TrendlineType.MovingAvg)
                     return movingAverage;
-                韁 curve = pool.뽔(count, 2);
+                Matrix curve = pool.뽔(count, 2);
                 EvaluateCurve(null, curve, count, curveStart, curveEnd);
                 return curve;
             }
@@ -2094,7 +2094,7 @@ internal class ChartLayout
                     int resultCount = pointCount - lag;
                     if (resultCount < 2)
                         return;
-                    movingAverage = new 韁(resultCount, 2);
+                    movingAverage = new Matrix(resultCount, 2);
                     isSmooth = false;
                     int produced = 0;
                     for (int i = 0; i < pointCount; i++)
@@ -2186,14 +2186,14 @@ internal class ChartLayout
                     bool linearFit = order < 2;
                     bool needsStatistics = RequiresFitStatistics();
                     bool addConstant = fitIntercept && !linearFit | needsStatistics;
-                    if (!series.BuildRegressionInput(context, out 韁 xValues, out 韁 yValues, fixedIntercept, fitIntercept, addConstant, logX, logY, order))
+                    if (!series.BuildRegressionInput(context, out Matrix xValues, out Matrix yValues, fixedIntercept, fitIntercept, addConstant, logX, logY, order))
                         return;
                     int rows = xValues.윛();
                     int columns = xValues.쳃();
                     int termCount = addConstant ? columns - 1 : columns;
-                    韁 design = xValues;
-                    韁 observed = null;
-                    韁.Vector solution;
+                    Matrix design = xValues;
+                    Matrix observed = null;
+                    Matrix.Vector solution;
                     double constant = 0.0;
                     if (!linearFit | needsStatistics)
                     {
@@ -2233,7 +2233,7 @@ internal class ChartLayout
                         int constantIndex = design.쳃() - (columns - termCount);
                         constant = fitIntercept ? solution.쀉(constantIndex) : 0.0;
                         intercept = fitIntercept ? solution.쀉(constantIndex) : fixedIntercept;
-                        coefficients = new 韁.Vector(termCount);
+                        coefficients = new Matrix.Vector(termCount);
                         int source = 0;
                         for (int k = 0; k < termCount; k++)
                         {
@@ -2260,11 +2260,11 @@ internal class ChartLayout
                     EvaluateCurve(context, null, steps, start, end);
                     if (needsStatistics)
                     {
-                        韁.Vector residuals = context.GetMatrixPool().삾(designColumns);
-                        韁.Vector fitted = yValues.셳(0);
+                        Matrix.Vector residuals = context.GetMatrixPool().삾(designColumns);
+                        Matrix.Vector fitted = yValues.셳(0);
                         for (int row = 0; row < rows; row++)
                             fitted.뽔(row, 巇.쀉(predictorCount, design.종(), design.숨(row, 0), design.찎(), solution.data, solution.offset, 1) + constant);
-                        韁.LeastAngleSolver.FitStatistics statistics = new 韁.LeastAngleSolver.FitStatistics(rows, designColumns, design, observed.셳(0), ref solution, ref fitted, ref residuals, context.GetMatrixPool(), fitIntercept);
+                        Matrix.LeastAngleSolver.FitStatistics statistics = new Matrix.LeastAngleSolver.FitStatistics(rows, designColumns, design, observed.셳(0), ref solution, ref fitted, ref residuals, context.GetMatrixPool(), fitIntercept);
                         rSquared = statistics.뽔;
                     }
                     hasFit = true;
@@ -2299,7 +2299,7 @@ internal class ChartLayout
                 scaledEnd = scale.쀉(scaledEnd);
             }
 
-            private void EvaluateCurve(LayoutContext context, 韁 curve, int count, double curveStart, double curveEnd)
+            private void EvaluateCurve(LayoutContext context, Matrix curve, int count, double curveStart, double curveEnd)
             {
                 DataSeries series = GetSeries();
                 鸣 scale = series.GetSeriesLayout().GetAxisGroup().GetCategoryScale();
@@ -2459,8 +2459,8 @@ internal class ChartLayout
         private SeriesLayout seriesLayout;
         private AxisGroup2 axisGroup;
         private DataSeries series;
-        private 韁.MatrixPool matrixPool;
-        private 韁.MatrixPool secondaryMatrixPool;
+        private Matrix.MatrixPool matrixPool;
+        private Matrix.MatrixPool secondaryMatrixPool;
         private double categoryLogBase;
         private double valueLogBase;
         private double minValue;
@@ -2492,15 +2492,15 @@ internal class ChartLayout
 
         internal bool HasValueLogScale() => valueLogBase > 0.0;
 
-        internal 韁.MatrixPool GetMatrixPool()
+        internal Matrix.MatrixPool GetMatrixPool()
         {
-            matrixPool ??= new 韁.MatrixPool();
+            matrixPool ??= new Matrix.MatrixPool();
             return matrixPool;
         }
 
-        internal 韁.MatrixPool GetSecondaryMatrixPool()
+        internal Matrix.MatrixPool GetSecondaryMatrixPool()
         {
-            secondaryMatrixPool ??= new 韁.MatrixPool();
+            secondaryMatrixPool ??= new Matrix.MatrixPool();
             return secondaryMatrixPool;
         }
 
@@ -2643,8 +2643,8 @@ internal class ChartLayout
         {
             seriesLayout = layout;
             axisGroup = layout.GetAxisGroup();
-            欻.AxisOptions categoryOptions = GetChartGroup().줺().㩲();
-            欻.AxisOptions valueOptions = GetChartGroup().종().㩲();
+            ChartAxis.AxisOptions categoryOptions = GetChartGroup().줺().㩲();
+            ChartAxis.AxisOptions valueOptions = GetChartGroup().종().㩲();
             categoryLogBase = GetLogBase(categoryOptions);
             valueLogBase = GetLogBase(valueOptions);
             ResetValueRange();
@@ -2700,7 +2700,7 @@ internal class ChartLayout
             return growth > 0.0 && range + growth > range * 1.01;
         }
 
-        private double GetLogBase(欻.AxisOptions options)
+        private double GetLogBase(ChartAxis.AxisOptions options)
         {
             if (options.慕() && options.搩() == ScaleType.Logarithmic)
                 return options.抿();

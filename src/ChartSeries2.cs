@@ -27,7 +27,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 if (AxisGroup != value)
                 {
                     GetGroups().MoveSeries(this, group.GetChartType(), (int)value, false);
-                    OnChanged(ChangeKind.SeriesList, ChangeFlags.Groups);
+                    OnChanged(跛.SeriesList, ChangeFlags.Groups);
                 }
             }
             else
@@ -55,7 +55,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 ApplyBarShape(value);
             }
-            GetChartGroup().NotifyChanged(ChangeKind.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
+            GetChartGroup().NotifyChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
         }
     }
 
@@ -72,7 +72,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             BeginEdit();
             GetChartGroup().CheckDataKind(DataKind.BubbleSizes);
             data.GetBubbleSizesRef().SetValue(value, true);
-            OnChanged(ChangeKind.SeriesData, ChangeFlags.Data);
+            OnChanged(跛.SeriesData, ChangeFlags.Data);
         }
     }
 
@@ -121,7 +121,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             int explosion = (int)Math.Round(value);
             GetStyle().GetExplosion().Set(explosion);
             GetPoints().SetExplosion(explosion);
-            GetChartGroup().NotifyChanged(ChangeKind.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
+            GetChartGroup().NotifyChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
         }
     }
 
@@ -144,7 +144,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             BeginEdit();
             GetStyle().GetOptions().SetBubble3D(value);
             GetPoints().SetHas3DEffect(value);
-            GetChartGroup().NotifyChanged(ChangeKind.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
+            GetChartGroup().NotifyChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
         }
     }
 
@@ -160,7 +160,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             GetChartGroup().SupportsDataLabels();
             BeginEdit();
             GetPoints().SetHasDataLabels(value);
-            OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+            OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
         }
     }
 
@@ -194,7 +194,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             else
             {
                 DisposeErrorBars();
-                OnChanged(ChangeKind.ErrorBars, ChangeFlags.Data | ChangeFlags.Legend);
+                OnChanged(跛.ErrorBars, ChangeFlags.Data | ChangeFlags.Legend);
             }
         }
     }
@@ -227,7 +227,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             BeginEdit();
             GetStyle().GetFormat().SetInvertIfNegative(value);
             GetPoints().SetInvertIfNegative(value);
-            OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+            OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
         }
     }
 
@@ -250,7 +250,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             BeginEdit();
             GetStyle().GetMarker().SetBackgroundColor(value);
             GetPoints().SetMarkerBackgroundColor(value);
-            OnChanged(ChangeKind.Marker, ChangeFlags.Redraw);
+            OnChanged(跛.Marker, ChangeFlags.Redraw);
         }
     }
 
@@ -265,7 +265,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             BeginEdit();
             GetStyle().GetMarker().SetForegroundColor(value);
             GetPoints().SetMarkerForegroundColor(value);
-            OnChanged(ChangeKind.Marker, ChangeFlags.Redraw);
+            OnChanged(跛.Marker, ChangeFlags.Redraw);
         }
     }
 
@@ -282,7 +282,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             int size = (int)Math.Round(value);
             GetStyle().GetMarker().SetSize(size);
             GetPoints().SetMarkerSize(size);
-            OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+            OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
         }
     }
 
@@ -298,7 +298,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             Guard.CheckEnum(value);
             GetStyle().GetMarker().SetStyle(value);
             GetPoints().SetMarkerStyle(value);
-            GetChartGroup().NotifyChanged(ChangeKind.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
+            GetChartGroup().NotifyChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
         }
     }
 
@@ -320,7 +320,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             BeginEdit();
             GetChartGroup().CheckDataKind(DataKind.Name);
             data.GetNameRef().SetText(value, true);
-            OnChanged(ChangeKind.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
+            OnChanged(跛.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
         }
     }
 
@@ -334,7 +334,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         set
         {
             BeginEdit();
-            GetChartGroup().NotifyChanged(ChangeKind.SeriesList, ChangeFlags.Data | ChangeFlags.Layout | ChangeFlags.Names, InvalidateScope.Series);
+            GetChartGroup().NotifyChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Layout | ChangeFlags.Names, InvalidateScope.Series);
         }
     }
 
@@ -361,7 +361,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             BeginEdit();
             GetStyle().GetOptions().SetSmooth(value);
             GetPoints().SetSmooth(value);
-            GetChartGroup().NotifyChanged(ChangeKind.SeriesFormat, ChangeFlags.Data | ChangeFlags.Layout | ChangeFlags.Legend, InvalidateScope.Series);
+            GetChartGroup().NotifyChanged(跛.SeriesFormat, ChangeFlags.Data | ChangeFlags.Layout | ChangeFlags.Legend, InvalidateScope.Series);
         }
     }
 
@@ -386,7 +386,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             GetChart().CheckWritable(false);
             GetChartGroup().CheckDataKind(DataKind.Values);
             data.GetValuesRef().SetValue(value, false);
-            OnChanged(ChangeKind.SeriesData, ChangeFlags.Data);
+            OnChanged(跛.SeriesData, ChangeFlags.Data);
         }
     }
 
@@ -403,7 +403,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             GetChart().CheckWritable(false);
             GetChartGroup().CheckDataKind(DataKind.Categories);
             data.GetCategoriesRef().SetValue(value, true);
-            OnChanged(ChangeKind.SeriesData, ChangeFlags.Data);
+            OnChanged(跛.SeriesData, ChangeFlags.Data);
         }
     }
 
@@ -412,7 +412,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         沥 chart = GetChart();
         chart.CheckWritable();
         collection.Remove(this);
-        chart.OnChanged(ChangeKind.SeriesList, ChangeFlags.Data | ChangeFlags.Names);
+        chart.OnChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Names);
     }
 
     public IErrorBars ErrorBar(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, double amount)
@@ -425,7 +425,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         {
             errorBars = null;
         }
-        OnChanged(ChangeKind.ErrorBars, ChangeFlags.Data | ChangeFlags.Legend);
+        OnChanged(跛.ErrorBars, ChangeFlags.Data | ChangeFlags.Legend);
         return errorBars;
     }
 
@@ -439,7 +439,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         {
             errorBars = null;
         }
-        OnChanged(ChangeKind.ErrorBars, ChangeFlags.Data | ChangeFlags.Legend);
+        OnChanged(跛.ErrorBars, ChangeFlags.Data | ChangeFlags.Legend);
         return errorBars;
     }
 
@@ -528,7 +528,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
     {
         BeginEdit();
         data.GetBubbleSizesRef().SetFormula(formula, true);
-        OnChanged(ChangeKind.SeriesData, ChangeFlags.Data);
+        OnChanged(跛.SeriesData, ChangeFlags.Data);
     }
 
     internal string GetNameFormula()
@@ -541,7 +541,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
     {
         BeginEdit();
         data.GetNameRef().SetText(formula, true);
-        OnChanged(ChangeKind.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
+        OnChanged(跛.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
     }
 
     internal string GetXValuesFormula()
@@ -554,7 +554,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
     {
         BeginEdit();
         data.GetCategoriesRef().SetFormula(formula, true);
-        OnChanged(ChangeKind.SeriesData, ChangeFlags.Data);
+        OnChanged(跛.SeriesData, ChangeFlags.Data);
     }
 
     internal string GetValuesFormula()
@@ -567,7 +567,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
     {
         BeginEdit();
         data.GetValuesRef().SetFormula(formula, false);
-        OnChanged(ChangeKind.SeriesData, ChangeFlags.Data);
+        OnChanged(跛.SeriesData, ChangeFlags.Data);
     }
 
     internal SeriesData.DataPoint.DataPointCollection GetPoints()
@@ -954,7 +954,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         if (Guard.SupportsSeriesChartType(Guard.GetGroupKind(chartType)))
         {
             GetGroups().MoveSeries(this, chartType, GetAxisGroupIndex(), true);
-            OnChanged(ChangeKind.SeriesList, ChangeFlags.Groups);
+            OnChanged(跛.SeriesList, ChangeFlags.Groups);
             return;
         }
         if (applyToChart)
@@ -989,7 +989,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         GetChart().CheckWritable();
     }
 
-    private void OnChanged(ChangeKind kind, ChangeFlags flags)
+    private void OnChanged(跛 kind, ChangeFlags flags)
     {
         GetChart().OnChanged(kind, flags);
     }
@@ -1069,7 +1069,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             SeriesData seriesData = series.GetData();
             seriesData.GetValuesRef().SetConstant(1d);
             seriesData.GetCategoriesRef().SetDefaultCategories();
-            OnChanged(ChangeKind.SeriesList, ChangeFlags.Data | ChangeFlags.Names);
+            OnChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Names);
             return series;
         }
 
@@ -1355,7 +1355,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return new ChartSeries2(this, seriesData);
         }
 
-        private void OnChanged(ChangeKind kind, ChangeFlags flags)
+        private void OnChanged(跛 kind, ChangeFlags flags)
         {
             chart.OnChanged(kind, flags);
         }
@@ -1808,7 +1808,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     if (Explosion != explosion)
                     {
                         GetOrCreateStyle().GetExplosion().Set(explosion);
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
             }
@@ -1844,7 +1844,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         label = GetOrCreateLabel();
                         label.SetVisible(value);
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
             }
@@ -1861,7 +1861,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     if (InvertIfNegative != value)
                     {
                         GetOrCreateStyle().GetFormat().SetInvertIfNegative(value);
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
             }
@@ -1878,7 +1878,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     if (MarkerBackgroundColor != value)
                     {
                         GetOrCreateStyle().GetMarker().SetBackgroundColor(value);
-                        OnChanged(ChangeKind.Marker, ChangeFlags.Redraw);
+                        OnChanged(跛.Marker, ChangeFlags.Redraw);
                     }
                 }
             }
@@ -1895,7 +1895,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     if (MarkerForegroundColor != value)
                     {
                         GetOrCreateStyle().GetMarker().SetForegroundColor(value);
-                        OnChanged(ChangeKind.Marker, ChangeFlags.Redraw);
+                        OnChanged(跛.Marker, ChangeFlags.Redraw);
                     }
                 }
             }
@@ -1914,7 +1914,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     if (MarkerSize != size)
                     {
                         GetOrCreateStyle().GetMarker().SetSize(size);
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
             }
@@ -1932,7 +1932,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     if (MarkerStyle != value)
                     {
                         GetOrCreateStyle().GetMarker().SetStyle(value);
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
             }
@@ -1949,7 +1949,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     if (GetChartGroup().SplitType == ChartSplitType.Custom)
                     {
                         inSecondaryPlot = value;
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
             }
@@ -1996,7 +1996,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 {
                     BeginEdit();
                     GetOrCreateLabel().GetNumberFormatRef().SetNumberFormat(GetChart().ParseNumberFormat(value));
-                    OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                    OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                 }
             }
 
@@ -2021,7 +2021,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         {
                             pointLabel.GetNumberFormatRef().SetNumberFormat(GetChart().ParseNumberFormat(GetDefaultNumberFormat()));
                         }
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
             }
@@ -2051,7 +2051,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 {
                     BeginEdit();
                     GetOrCreateLabel().SetOrientation(value, true);
-                    OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                    OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                 }
             }
 
@@ -2066,7 +2066,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 {
                     BeginEdit();
                     GetOrCreateLabel().SetPosition(value, true);
-                    OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                    OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                 }
             }
 
@@ -2082,7 +2082,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     if (GetEffectiveLabel().GetLabelFormat().ShowBubbleSize() != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.BubbleSize, value);
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
             }
@@ -2099,7 +2099,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     if (GetEffectiveLabel().GetLabelFormat().ShowCategoryName() != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.CategoryName, value);
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
             }
@@ -2116,7 +2116,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     if (GetEffectiveLabel().GetLabelFormat().ShowLegendKey() != value)
                     {
                         GetOrCreateLabel().GetLabelFormat().SetShowLegendKey(value);
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
             }
@@ -2133,7 +2133,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     if (GetEffectiveLabel().GetLabelFormat().ShowPercentage() != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Percentage, value);
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
             }
@@ -2150,7 +2150,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     if (GetEffectiveLabel().GetLabelFormat().ShowValue() != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Value, value);
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
             }
@@ -2496,7 +2496,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 GetChart().CheckWritable();
             }
 
-            private void OnChanged(ChangeKind kind, ChangeFlags flags)
+            private void OnChanged(跛 kind, ChangeFlags flags)
             {
                 GetChart().OnChanged(kind, flags);
             }
@@ -2695,7 +2695,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
 
@@ -2739,7 +2739,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
 
@@ -2777,7 +2777,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
 
@@ -2818,7 +2818,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
 
@@ -2845,7 +2845,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
 
@@ -2874,7 +2874,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
 
@@ -2903,7 +2903,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
 
@@ -2929,7 +2929,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
 
@@ -2958,7 +2958,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
 
@@ -2987,7 +2987,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 }
                             }
                         }
-                        OnChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
 
@@ -4303,7 +4303,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     GetChart().CheckWritable();
                 }
 
-                private void OnChanged(ChangeKind kind, ChangeFlags flags)
+                private void OnChanged(跛 kind, ChangeFlags flags)
                 {
                     GetChart().OnChanged(kind, flags);
                 }
@@ -4367,7 +4367,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     internal override void OnLabelChanged()
                     {
                         points.ReleaseLabelLayouts();
-                        NotifyChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                        NotifyChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
 
                     internal override void OnFontChanged(FontInfo font)
@@ -4498,7 +4498,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal override void OnLabelChanged()
                 {
-                    NotifyChanged(ChangeKind.SeriesFormat, ChangeFlags.Redraw);
+                    NotifyChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                 }
 
                 internal override void OnFontChanged(FontInfo font)
@@ -4970,7 +4970,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                             bar.SetEndStyle(value);
                         }
                     }
-                    OnChanged(ChangeKind.ErrorBars, ChangeFlags.Redraw);
+                    OnChanged(跛.ErrorBars, ChangeFlags.Redraw);
                 }
             }
 
@@ -5593,7 +5593,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return new ErrorBar2(this, barData);
             }
 
-            private void OnChanged(ChangeKind kind, ChangeFlags flags)
+            private void OnChanged(跛 kind, ChangeFlags flags)
             {
                 GetChart().OnChanged(kind, flags);
             }
@@ -5837,7 +5837,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 BeginEdit();
                 Guard.CheckRange(value, 0d, GetMaximumBackward(), "Backward");
                 backward = value;
-                OnChanged(ChangeKind.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
+                OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
             }
         }
 
@@ -5863,7 +5863,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 BeginEdit();
                 SetDisplayEquation(value);
-                OnChanged(ChangeKind.Trendline, ChangeFlags.Redraw);
+                OnChanged(跛.Trendline, ChangeFlags.Redraw);
             }
         }
 
@@ -5877,7 +5877,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 BeginEdit();
                 SetDisplayRSquared(value);
-                OnChanged(ChangeKind.Trendline, ChangeFlags.Legend);
+                OnChanged(跛.Trendline, ChangeFlags.Legend);
             }
         }
 
@@ -5900,7 +5900,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 BeginEdit();
                 Guard.CheckMinimum(value, 0d, "Forward");
                 forward = value;
-                OnChanged(ChangeKind.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
+                OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
             }
         }
 
@@ -5930,7 +5930,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 {
                     intercept = value;
                     interceptIsAuto = false;
-                    OnChanged(ChangeKind.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
+                    OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
                 }
             }
         }
@@ -5952,7 +5952,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         intercept = 0d;
                     }
-                    OnChanged(ChangeKind.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
+                    OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
                 }
             }
         }
@@ -5995,7 +5995,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 BeginEdit();
                 GetNameRef().SetLiteral(value);
-                OnChanged(ChangeKind.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
+                OnChanged(跛.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
             }
         }
 
@@ -6019,7 +6019,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         GetNameRef().SetLiteral(null);
                     }
                 }
-                OnChanged(ChangeKind.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
+                OnChanged(跛.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
             }
         }
 
@@ -6041,7 +6041,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     case TrendlineType.Polynomial:
                         Guard.CheckRange(value, 2, 6, "Order");
                         orderOrPeriod = (byte)value;
-                        OnChanged(ChangeKind.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
+                        OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
                         return;
                     case TrendlineType.MovingAvg:
                         Guard.ThrowInvalidOperation();
@@ -6067,7 +6067,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 {
                     Guard.CheckRange(value, 2, GetMaximumPeriod(), "Period");
                     orderOrPeriod = (byte)value;
-                    OnChanged(ChangeKind.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
+                    OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
                     return;
                 }
                 Guard.ThrowInvalidOperation();
@@ -6095,7 +6095,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             沥 chart = GetChart();
             chart.CheckWritable();
             collection.Remove(this);
-            chart.OnChanged(ChangeKind.SeriesList, ChangeFlags.Data | ChangeFlags.Legend | ChangeFlags.Names);
+            chart.OnChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Legend | ChangeFlags.Names);
         }
 
         bool IDataLabel.AutoText
@@ -6140,7 +6140,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 BeginEdit();
                 GetLabel().GetNumberFormatRef().SetNumberFormat(GetChart().ParseNumberFormat(value));
-                OnChanged(ChangeKind.Trendline, ChangeFlags.Redraw);
+                OnChanged(跛.Trendline, ChangeFlags.Redraw);
             }
         }
 
@@ -6164,7 +6164,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         GetLabel().GetNumberFormatRef().SetNumberFormat(GetChart().ParseNumberFormat(GetDefaultNumberFormat()));
                     }
-                    OnChanged(ChangeKind.Trendline, ChangeFlags.Redraw);
+                    OnChanged(跛.Trendline, ChangeFlags.Redraw);
                 }
             }
         }
@@ -6194,7 +6194,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 BeginEdit();
                 GetLabel().SetOrientation(value, true);
-                OnChanged(ChangeKind.Trendline, ChangeFlags.Redraw);
+                OnChanged(跛.Trendline, ChangeFlags.Redraw);
             }
         }
 
@@ -6418,7 +6418,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             BeginEdit();
             Guard.CheckEnum(type);
             ApplyType(type, reset);
-            OnChanged(ChangeKind.Trendline, ChangeFlags.Data | ChangeFlags.Legend | ChangeFlags.Names);
+            OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend | ChangeFlags.Names);
         }
 
         internal void ReadXml(StyleElementReader reader)
@@ -6601,7 +6601,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             GetChart().CheckWritable();
         }
 
-        private void OnChanged(ChangeKind kind, ChangeFlags flags)
+        private void OnChanged(跛 kind, ChangeFlags flags)
         {
             GetChart().OnChanged(kind, flags);
         }
@@ -6687,7 +6687,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 Guard.CheckEnum(type);
                 Guard.CheckTrendlineCount(Count);
                 Trendline trendline = Add(null, type, true);
-                OnChanged(ChangeKind.SeriesList, ChangeFlags.Data | ChangeFlags.Legend | ChangeFlags.Names);
+                OnChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Legend | ChangeFlags.Names);
                 return trendline;
             }
 
@@ -6833,7 +6833,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return new Trendline(this, trendlineData);
             }
 
-            private void OnChanged(ChangeKind kind, ChangeFlags flags)
+            private void OnChanged(跛 kind, ChangeFlags flags)
             {
                 GetChart().OnChanged(kind, flags);
             }

@@ -178,6 +178,27 @@ internal partial struct 毫
 		return SpreadsheetGear.Color.FromArgb(value);
 	}
 
+	/// <summary>
+	/// An automatic colour becomes palette index 65, as a solid fill's colour and a pattern colour
+	/// keep it (the BIFF reader gives a solid foreground 65 too).
+	/// </summary>
+	internal void ResolveAutomaticAsForeground()
+	{
+		if (윛())
+		{
+			this = eeh;
+		}
+	}
+
+	/// <summary>An automatic colour becomes palette index 64, as a font and a patterned fill's colour keep it.</summary>
+	internal void ResolveAutomaticAsBackground()
+	{
+		if (윛())
+		{
+			this = eei;
+		}
+	}
+
 	public override int GetHashCode()
 	{
 		return HashCode.Combine(defined, kind, value, tint);

@@ -635,7 +635,7 @@ internal partial class CellColumn : 㡎
 					result = SpreadsheetGear.ValueType.Number;
 					break;
 				case CellColumn.CellKind.Formula:
-					result = store.Cells.Items[this.DataOffset + offset].얱(store.Dependencies(), index);
+					result = store.Cells.Items[this.DataOffset + offset].GetCellValueType(store.Dependencies(), index);
 					break;
 				case CellColumn.CellKind.Text:
 					result = SpreadsheetGear.ValueType.Text;

@@ -503,7 +503,7 @@ internal sealed partial class CalcEngine : 鲴
     internal bool ParseArrayLiteral()
     {
       this.compilerState.state.컢();
-      壔.剼 table = this.compilerState.state.㓅().삾(1, 1);
+      壔.剼 table = this.compilerState.state.ActiveSegment.삾(1, 1);
       this.compilerState.state.풊();
       int leadingSpaces = this.operandCount;
       int columns = 1;
@@ -693,7 +693,7 @@ internal sealed partial class CalcEngine : 鲴
         if (definedName != null)
         {
           Worksheet nameSheet = definedName.쭙();
-          areaEnd = nameSheet != null ? area.뽔(nameSheet.get_Index()) : (壔.AreaReferencePtg.AreaEndPtg) null;
+          areaEnd = nameSheet != null ? area.뽔(nameSheet.Index) : (壔.AreaReferencePtg.AreaEndPtg) null;
           if ((object) ((SharedItem<壔.另, 壔.另.CellReferenceState>) definedName).GetWorkbook() == (object) this.workbook)
           {
             range = (壔.䰚) this.workbook.GetPivotCachesInternal().뽔(area, areaEnd, areaEnd, false);
@@ -704,7 +704,7 @@ internal sealed partial class CalcEngine : 鲴
             range = (壔.䰚) this.workbook.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
             this.compiler.Position.뽔((覝) range);
             TextCursor localName = new TextCursor(this.lexer.Locale, definedName.찎());
-            addedName = (壔.䭥) range.얱().셳().뽔(nameSheet != null ? nameSheet.get_Index() : -1, localName, (string) null, (壔.Formula2) null, definedName, default(壔.䭥.NameFlags));
+            addedName = (壔.䭥) range.얱().셳().뽔(nameSheet != null ? nameSheet.Index : -1, localName, (string) null, (壔.Formula2) null, definedName, default(壔.䭥.NameFlags));
             this.compiler.Position.뽔((覝) addedName);
             definedName = (壔.另) null;
           }

@@ -8,7 +8,7 @@ using SpreadsheetGear.Shapes;
 internal class DataPointSets {
     [DefaultMember("Item")]
     internal class PointSetCollection {
-        private readonly 䈹.CategoryRenderer categoryRenderer;
+        private readonly Element.CategoryRenderer categoryRenderer;
 
         private readonly 咖<DataPointSets> sets;
 
@@ -84,7 +84,7 @@ internal class DataPointSets {
             }
         }
 
-        internal PointSetCollection(䈹.CategoryRenderer renderer) {
+        internal PointSetCollection(Element.CategoryRenderer renderer) {
             categoryRenderer = renderer;
             sets = new 咖<DataPointSets>();
         }

@@ -781,7 +781,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 					Fill value = this.collection.TakeSpare();
 					value.Read(reader, false);
 					value = this.collection.Intern(value);
-					reader.GetContext().StyleSheet.Fills.Add(value);
+					reader.GetPackage().폕.FillList.AddAndReference(value);
 				}
 				else
 				{

@@ -31,7 +31,7 @@ partial class Worksheet
                     if (criteria == null) criteria = "";
                     var workbookSet = worksheet.ckb;
                     workbookSet.formulaBuffer.숨(criteria);
-                    TextCursor cursor = new TextCursor(workbookSet.턁(), workbookSet.formulaBuffer);
+                    TextCursor cursor = new TextCursor(workbookSet.GetLocale(), workbookSet.formulaBuffer);
                     criterionOperator = CriteriaBase.뽔(ref cursor);
                     // The third argument is true only for equality, which lets the parser read the
                     // value with rules that apply to equal.
@@ -143,7 +143,7 @@ partial class Worksheet
                 {
                     var workbookSet = worksheet.GetWorkbookSet();
 
-                    霌 comparer = workbookSet.턁();
+                    霌 comparer = workbookSet.GetLocale();
                     bool hasWildcards = false;
                     bool isBlankCriterion = false;
                     if (valueSet.짯())
@@ -155,7 +155,7 @@ partial class Worksheet
                     }
 
                     if (criterionOperator == CriteriaSide.쀉 && !hasWildcards)
-                        worksheet.뽔(row, column, out text);
+                        worksheet.TryGetDisplayText(row, column, out text);
                     // Trims leading and trailing spaces. trailing is only measured when some
                     // characters are left after the leading ones, so an all-space string is not
                     // counted twice. For example, "  ab " with leading 2 and trailing 1 keeps the
@@ -221,7 +221,7 @@ partial class Worksheet
                 /// </summary>
                 private bool MatchesDisplayText(Worksheet worksheet, int row, int column)
                 {
-                    worksheet.뽔(row, column, out var text);
+                    worksheet.TryGetDisplayText(row, column, out var text);
                     int trailing = text.식();
                     if (trailing != 0)
                         text.윛(text.찎() - trailing);

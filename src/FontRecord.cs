@@ -884,7 +884,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             font = this.Intern(font);
             // Fonts are added in file order after interning, so later records can refer to them by
             // position even when two entries share a record.
-            stream.Cache.Fonts.Add(font);
+            stream.Cache.FontList.AddAndReference(font);
             return font;
         }
         internal void ReadFontTable(StyleElementReader reader) {
@@ -1008,7 +1008,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             font.Initialize(this.GetWorkbookSet().GetDefaultFontSizeTwips(), FontFlags.None, FontRecord.DefaultTextColor, SpreadsheetGear.UnderlineStyle.None, SpreadsheetGear.Themes.ThemeFont.None, 0, 0, this.GetWorkbookSet().DefaultFontName);
             font.ReadXml(reader, false);
             font = this.Intern(font);
-            reader.GetContext().StyleSheet.Fonts.Add(font);
+            reader.GetPackage().폕.FontList.AddAndReference(font);
         }
         internal void WriteBiff(BiffRecordStream stream) {
             FontRecord target = this.GetWorkbook().GetStylesInternal();

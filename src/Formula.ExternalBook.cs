@@ -388,55 +388,55 @@ internal partial class 壔
 			{
 				if (this.Values() == null || this.Values().GetType() != this.읎().GetType())
 				{
-					reader.ꜷ();
+					reader.OnCorruptData();
 				}
 				// Column range is inclusive. If the first column exceeds the last, no cells
 				// are read.
-				int lastColumn = reader.힡();
-				int column = reader.힡();
-				int row = reader.ᭋ();
+				int lastColumn = reader.ReadByte();
+				int column = reader.ReadByte();
+				int row = reader.ReadUInt16();
 				// Each cell is a type tag plus an 8-byte payload. Tag 0 is empty, 1 a number,
 				// 2 a string by offset and length, 4 a boolean in the first byte, and 16 an
 				// error code.
 				for (; column <= lastColumn; column++)
 				{
-					int type = reader.힡();
+					int type = reader.ReadByte();
 					switch (type)
 					{
 					case 0:
-						reader.펾(8);
+						reader.Skip(8);
 						break;
 					case 1:
-						reader.즣(8);
-						if (reader.쯸(0))
+						reader.EnsureAvailable(8);
+						if (reader.TryPeekDouble(0))
 						{
-							this.Values().쐲(row, column, reader.duz, false);
+							this.Values().쐲(row, column, reader.DoubleValue, false);
 						}
 						else
 						{
 							this.Values().쓹(row, column, ValueError.Num);
 						}
-						reader.풅(8);
+						reader.Advance(8);
 						break;
 					case 2:
 					{
-						int offset = reader.ᭋ();
-						int length = reader.힡();
-						reader.쐲(offset, length, ref reader.dva);
-						int stringIndex = this.Values().ckk.쐲(ref reader.dva);
+						int offset = reader.ReadUInt16();
+						int length = reader.ReadByte();
+						reader.쐲(offset, length, ref reader.TextBuilder);
+						int stringIndex = this.Values().ckk.쐲(ref reader.TextBuilder);
 						this.Values().죜(row, column, stringIndex);
 						break;
 					}
 					case 4:
-						this.Values().즣(row, column, reader.정(0) != 0);
-						reader.펾(8);
+						this.Values().즣(row, column, reader.PeekByte(0) != 0);
+						reader.Skip(8);
 						break;
 					case 16:
-						this.Values().쓹(row, column, Worksheet.쐲((sg_聙)(int)reader.정(0)));
-						reader.펾(8);
+						this.Values().쓹(row, column, Worksheet.ToValueError((瑧)(int)reader.PeekByte(0)));
+						reader.Skip(8);
 						break;
 					default:
-						reader.ꜷ();
+						reader.OnCorruptData();
 						break;
 					}
 				}

@@ -233,4 +233,78 @@ internal partial class 壔
 			return context.漿(this);
 		}
 	}
+
+	/// <summary>A deleted cell (RefErr token): it evaluates to #REF!.</summary>
+	internal partial class 䢖 : Formula2
+	{
+		internal 䢖(儍.쀉 token)
+			: base(token, 0, 0)
+		{
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			return other is 䢖 && other.턁() == 턁();
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return this;
+		}
+	}
+
+	/// <summary>
+	/// A deleted cell through an external sheet entry (RefErr3d token): it evaluates to #REF!.
+	/// </summary>
+	internal partial class 䥋 : Formula2
+	{
+		private readonly 䰚 externalSheet;
+
+		internal 䥋(儍.쀉 token, 䰚 externalSheet)
+			: base(token, 0, 0)
+		{
+			this.externalSheet = externalSheet;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			䥋 reference = other as 䥋;
+			return reference != null && reference.턁() == 턁() && reference.externalSheet == externalSheet;
+		}
+
+		/// <summary>The sheet entry is mapped as the adjuster maps it for 宨.</summary>
+		internal override Formula2 Clone(䳏 context)
+		{
+			䰚 sheet = context.牛(externalSheet);
+			return sheet == externalSheet ? this : context.쓹(new 䥋(턁(), sheet));
+		}
+	}
+
+	/// <summary>
+	/// A deleted area through an external sheet entry (AreaErr3d token; 䳏 makes one when a 宨
+	/// cannot be shifted): it evaluates to #REF!.
+	/// </summary>
+	internal partial class NumericLiteralNode : Formula2
+	{
+		private readonly 䰚 externalSheet;
+
+		internal NumericLiteralNode(儍.쀉 token, 䰚 externalSheet)
+			: base(token, 0, 0)
+		{
+			this.externalSheet = externalSheet;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			NumericLiteralNode reference = other as NumericLiteralNode;
+			return reference != null && reference.턁() == 턁() && reference.externalSheet == externalSheet;
+		}
+
+		/// <summary>The sheet entry is mapped as the adjuster maps it for 宨.</summary>
+		internal override Formula2 Clone(䳏 context)
+		{
+			䰚 sheet = context.牛(externalSheet);
+			return sheet == externalSheet ? this : context.쓹(new NumericLiteralNode(턁(), sheet));
+		}
+	}
 }

@@ -366,6 +366,13 @@ internal partial class 壔
 				length += 2;
 			}
 
+			/// <summary>Writes a 16-bit value over two bytes already written, at position.</summary>
+			internal void WriteUInt16At(int value, int position)
+			{
+				buffer[position] = (byte)value;
+				buffer[position + 1] = (byte)(value >> 8);
+			}
+
 			internal void WriteToken(쀉 token)
 			{
 				Grow(1);

@@ -12,7 +12,7 @@ internal partial class 壔
         /// </summary>
         private double ComputeAccruedInterest(ref CalcEngine.CalcContext state, int issue, int firstInterest, int settlement, double rate, double par, int frequency, int basisCode, bool calcFromIssue)
         {
-            if (!state.HasError())
+            if (!state.HasError)
             {
                 bool use1904 = this.Use1904();
                 // Returns #NUM! for a date serial that is invalid or zero, for issue on or after
@@ -34,7 +34,7 @@ internal partial class 壔
                     basisCode < 0 || 
                     basisCode > 4)
                 {
-                    state.SetError(SpreadsheetGear.ValueError.Num);
+                    state.Error = SpreadsheetGear.ValueError.Num;
                 }
                 else
                 {
@@ -158,7 +158,7 @@ internal partial class 壔
                             next.SetNext(current, first, frequency, use1904);
                             // SetPrevious, PeriodDays or SetNext may set an error on state. The
                             // loop must stop before using dates or a divisor from a failed step.
-                            if (state.HasError())
+                            if (state.HasError)
                             {
                                 return 0.0;
                             }
@@ -224,7 +224,7 @@ internal partial class 壔
                         // invalid date.
                         if (year > 9999)
                         {
-                            state.SetError(SpreadsheetGear.ValueError.Num);
+                            state.Error = SpreadsheetGear.ValueError.Num;
                             return 0.0;
                         }
                         if (month > 12)
@@ -274,15 +274,15 @@ internal partial class 壔
 
         internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
             // Par defaults to 1000 when its argument is missing, and the basis defaults to 0
             // unless all five arguments are present.
-            double par = (!state.Stack()[index + 3].IsMissing()) ? this.StackToDouble(ref state, state.Stack()[index + 3]) : 1000.0;
-            result.SetNumber(this.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToDouble(ref state, state.Stack()[index + 2]), par, (this.ChildCount() != 5) ? 0 : this.StackToInt(ref state, state.Stack()[index + 4])));
+            double par = (!state.SegmentArray[index + 3].IsMissing()) ? this.StackToDouble(ref state, state.SegmentArray[index + 3]) : 1000.0;
+            result.SetValue(this.Compute(ref state, this.StackToInt(ref state, state.SegmentArray[index]), this.StackToInt(ref state, state.SegmentArray[index + 1]), this.StackToDouble(ref state, state.SegmentArray[index + 2]), par, (this.ChildCount() != 5) ? 0 : this.StackToInt(ref state, state.SegmentArray[index + 4])));
         }
 
         internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
@@ -297,7 +297,7 @@ internal partial class 壔
 
         private double Compute(ref CalcEngine.CalcContext state, int issue, int settlement, double rate, double par, int basisCode)
         {
-            if (!state.HasError())
+            if (!state.HasError)
             {
                 bool use1904 = this.Use1904();
                 int issueSerial = issue;
@@ -306,7 +306,7 @@ internal partial class 壔
                 // even when they pass the serial range check.
                 if (!DateSerial.IsValidSerial((double)issue, use1904) || !DateSerial.IsValidSerial((double)settlement, use1904) || issueSerial == 0 || settlementSerial == 0 || issueSerial >= settlementSerial || rate <= 0.0 || par <= 0.0 || basisCode < 0 || basisCode > 4)
                 {
-                    state.SetError(SpreadsheetGear.ValueError.Num);
+                    state.Error = SpreadsheetGear.ValueError.Num;
                 }
                 else
                 {
@@ -330,12 +330,12 @@ internal partial class 壔
 
         internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(壔.CumulativeInterestFunction.Compute(ref state, this.StackToDouble(ref state, state.Stack()[index]), this.StackToDouble(ref state, state.Stack()[index + 1]), this.StackToDouble(ref state, state.Stack()[index + 2]), this.StackToDouble(ref state, state.Stack()[index + 3]), this.StackToDouble(ref state, state.Stack()[index + 4]), this.StackToDouble(ref state, state.Stack()[index + 5]), true));
+            result.SetValue(壔.CumulativeInterestFunction.Compute(ref state, this.StackToDouble(ref state, state.SegmentArray[index]), this.StackToDouble(ref state, state.SegmentArray[index + 1]), this.StackToDouble(ref state, state.SegmentArray[index + 2]), this.StackToDouble(ref state, state.SegmentArray[index + 3]), this.StackToDouble(ref state, state.SegmentArray[index + 4]), this.StackToDouble(ref state, state.SegmentArray[index + 5]), true));
         }
 
         internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
@@ -350,19 +350,19 @@ internal partial class 壔
 
         internal static double Compute(ref CalcEngine.CalcContext state, double rate, double periods, double presentValue, double startPeriod, double endPeriod, double type, bool interest)
         {
-            if (!state.HasError())
+            if (!state.HasError)
             {
                 // The end period is capped at 2147483646 so that it and first - 1 stay within int
                 // range wherever these helpers may convert them. type must be exactly 0 (payment
                 // at the end of each period) or 1 (payment at the beginning).
                 if (rate <= 0.0 || periods < endPeriod || presentValue <= 0.0 || startPeriod < 1.0 || endPeriod < startPeriod || (type != 0.0 && type != 1.0) || endPeriod > 2147483646.0)
                 {
-                    state.SetError(SpreadsheetGear.ValueError.Num);
+                    state.Error = SpreadsheetGear.ValueError.Num;
                 }
                 else
                 {
                     double payment = 壔.PaymentHelper.Payment(ref state, rate, periods, presentValue, 0.0, type);
-                    if (!state.HasError())
+                    if (!state.HasError)
                     {
                         double growth = 1.0 + rate;
                         // Fractional periods are rounded inward. For example, start 2.3 and end
@@ -418,12 +418,12 @@ internal partial class 壔
 
         internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(壔.CumulativeInterestFunction.Compute(ref state, this.StackToDouble(ref state, state.Stack()[index]), this.StackToDouble(ref state, state.Stack()[index + 1]), this.StackToDouble(ref state, state.Stack()[index + 2]), this.StackToDouble(ref state, state.Stack()[index + 3]), this.StackToDouble(ref state, state.Stack()[index + 4]), this.StackToDouble(ref state, state.Stack()[index + 5]), false));
+            result.SetValue(壔.CumulativeInterestFunction.Compute(ref state, this.StackToDouble(ref state, state.SegmentArray[index]), this.StackToDouble(ref state, state.SegmentArray[index + 1]), this.StackToDouble(ref state, state.SegmentArray[index + 2]), this.StackToDouble(ref state, state.SegmentArray[index + 3]), this.StackToDouble(ref state, state.SegmentArray[index + 4]), this.StackToDouble(ref state, state.SegmentArray[index + 5]), false));
         }
 
         internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
@@ -447,12 +447,12 @@ internal partial class 壔
 
         internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(壔.CouponDaysFromStartFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
+            result.SetValue(壔.CouponDaysFromStartFunction.Compute(ref state, this.StackToInt(ref state, state.SegmentArray[index]), this.StackToInt(ref state, state.SegmentArray[index + 1]), this.StackToInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
 
         internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
@@ -467,13 +467,13 @@ internal partial class 壔
 
         internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
-            if (!state.HasError())
+            if (!state.HasError)
             {
                 // The frequency must be 1, 2 or 4 and the basis must be from 0 to 4. Settlement
                 // must come strictly before maturity.
                 if (!DateSerial.IsValidSerial((double)settlement, use1904) || !DateSerial.IsValidSerial((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
                 {
-                    state.SetError(SpreadsheetGear.ValueError.Num);
+                    state.Error = SpreadsheetGear.ValueError.Num;
                 }
                 else
                 {
@@ -487,7 +487,7 @@ internal partial class 壔
                     // returned.
                     if (days < 0)
                     {
-                        state.SetError(SpreadsheetGear.ValueError.Num);
+                        state.Error = SpreadsheetGear.ValueError.Num;
                     }
                     else
                     {
@@ -509,12 +509,12 @@ internal partial class 壔
 
         internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(壔.CouponPeriodDaysFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
+            result.SetValue(壔.CouponPeriodDaysFunction.Compute(ref state, this.StackToInt(ref state, state.SegmentArray[index]), this.StackToInt(ref state, state.SegmentArray[index + 1]), this.StackToInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
 
         internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
@@ -529,11 +529,11 @@ internal partial class 壔
 
         internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
-            if (!state.HasError())
+            if (!state.HasError)
             {
                 if (!DateSerial.IsValidSerial((double)settlement, use1904) || !DateSerial.IsValidSerial((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
                 {
-                    state.SetError(SpreadsheetGear.ValueError.Num);
+                    state.Error = SpreadsheetGear.ValueError.Num;
                 }
                 else
                 {
@@ -545,7 +545,7 @@ internal partial class 壔
                     double days = settle.PeriodDays(mature, frequency, basis, use1904, true);
                     if (days < 0.0)
                     {
-                        state.SetError(SpreadsheetGear.ValueError.Num);
+                        state.Error = SpreadsheetGear.ValueError.Num;
                     }
                     else
                     {
@@ -567,12 +567,12 @@ internal partial class 壔
 
         internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(壔.CouponDaysToNextFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
+            result.SetValue(壔.CouponDaysToNextFunction.Compute(ref state, this.StackToInt(ref state, state.SegmentArray[index]), this.StackToInt(ref state, state.SegmentArray[index + 1]), this.StackToInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
 
         internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
@@ -587,11 +587,11 @@ internal partial class 壔
 
         internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
-            if (!state.HasError())
+            if (!state.HasError)
             {
                 if (!DateSerial.IsValidSerial((double)settlement, use1904) || !DateSerial.IsValidSerial((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
                 {
-                    state.SetError(SpreadsheetGear.ValueError.Num);
+                    state.Error = SpreadsheetGear.ValueError.Num;
                 }
                 else
                 {
@@ -603,7 +603,7 @@ internal partial class 壔
                     double days = 壔.CouponDate.DaysToNextCoupon(settle, mature, frequency, basis, use1904, true);
                     if (days < 0.0)
                     {
-                        state.SetError(SpreadsheetGear.ValueError.Num);
+                        state.Error = SpreadsheetGear.ValueError.Num;
                     }
                     else
                     {
@@ -626,12 +626,12 @@ internal partial class 壔
 
         internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(壔.NextCouponDateFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
+            result.SetValue(壔.NextCouponDateFunction.Compute(ref state, this.StackToInt(ref state, state.SegmentArray[index]), this.StackToInt(ref state, state.SegmentArray[index + 1]), this.StackToInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
 
         internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
@@ -646,11 +646,11 @@ internal partial class 壔
 
         internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
-            if (!state.HasError())
+            if (!state.HasError)
             {
                 if (!DateSerial.IsValidSerial((double)settlement, use1904) || !DateSerial.IsValidSerial((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
                 {
-                    state.SetError(SpreadsheetGear.ValueError.Num);
+                    state.Error = SpreadsheetGear.ValueError.Num;
                 }
                 else
                 {
@@ -677,12 +677,12 @@ internal partial class 壔
 
         internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(壔.CouponCountFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
+            result.SetValue(壔.CouponCountFunction.Compute(ref state, this.StackToInt(ref state, state.SegmentArray[index]), this.StackToInt(ref state, state.SegmentArray[index + 1]), this.StackToInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
 
         internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
@@ -697,11 +697,11 @@ internal partial class 壔
 
         internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
-            if (!state.HasError())
+            if (!state.HasError)
             {
                 if (!DateSerial.IsValidSerial((double)settlement, use1904) || !DateSerial.IsValidSerial((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
                 {
-                    state.SetError(SpreadsheetGear.ValueError.Num);
+                    state.Error = SpreadsheetGear.ValueError.Num;
                 }
                 else
                 {
@@ -712,7 +712,7 @@ internal partial class 壔
                     int count = 壔.CouponDate.CouponCount(settle, mature, frequency, use1904);
                     if (count < 0)
                     {
-                        state.SetError(SpreadsheetGear.ValueError.Num);
+                        state.Error = SpreadsheetGear.ValueError.Num;
                     }
                     else
                     {
@@ -747,12 +747,12 @@ internal partial class 壔
 
         internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
         {
-            result.SetNumber(壔.PreviousCouponDateFunction.Compute(ref state, this.StackToInt(ref state, state.Stack()[index]), this.StackToInt(ref state, state.Stack()[index + 1]), this.StackToInt(ref state, state.Stack()[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.Stack()[index + 3]), this.Use1904()));
+            result.SetValue(壔.PreviousCouponDateFunction.Compute(ref state, this.StackToInt(ref state, state.SegmentArray[index]), this.StackToInt(ref state, state.SegmentArray[index + 1]), this.StackToInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
 
         internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
@@ -767,11 +767,11 @@ internal partial class 壔
 
         internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
-            if (!state.HasError())
+            if (!state.HasError)
             {
                 if (!DateSerial.IsValidSerial((double)settlement, use1904) || !DateSerial.IsValidSerial((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
                 {
-                    state.SetError(SpreadsheetGear.ValueError.Num);
+                    state.Error = SpreadsheetGear.ValueError.Num;
                 }
                 else
                 {
@@ -795,7 +795,7 @@ internal partial class 壔
 
         internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
         {
-            ((壔.匬)result).SetNumber(this.EvaluateNumber(ref state));
+            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)

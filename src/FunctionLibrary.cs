@@ -144,9 +144,9 @@ internal partial class 壔
 			// system, so it is reported as #NUM.
 			if (previous.Serial() <= 0)
 			{
-				state.SetError(Num);
+				state.Error = Num;
 			}
-			if (state.HasError())
+			if (state.HasError)
 			{
 				return false;
 			}
@@ -187,9 +187,9 @@ internal partial class 壔
 			previous.SetPrevious(settlement, maturity, frequency, date1904);
 			if (previous.Serial() <= 0)
 			{
-				state.SetError(Num);
+				state.Error = Num;
 			}
-			if (state.HasError())
+			if (state.HasError)
 			{
 				return false;
 			}
@@ -319,9 +319,9 @@ internal partial class 壔
 				// An advance that cannot be made, such as one beyond the date range, becomes #NUM.
 				if (!periodEnd.TryAdvance(periodStart, frequency, date1904))
 				{
-					state.SetError(Num);
+					state.Error = Num;
 				}
-				if (state.HasError())
+				if (state.HasError)
 				{
 					return false;
 				}
@@ -518,13 +518,13 @@ internal partial class 壔
 
 		internal override void Calculate(ref CalcEngine.CalcContext state, 壔.ResultBase result)
 		{
-			((壔.匬)result).SetNumber(CalculateNumber(ref state));
+			((壔.匬)result).SetValue(CalculateNumber(ref state));
 		}
 
 		internal override void CalculateFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
 		{
 			// The basis argument is optional; when only six arguments are given it defaults to 0.
-			result.SetNumber(this.Compute(ref state, this.GetInt(ref state, state.Stack()[index]), this.GetInt(ref state, state.Stack()[index + 1]), this.GetDouble(ref state, state.Stack()[index + 2]), this.GetDouble(ref state, state.Stack()[index + 3]), this.GetDouble(ref state, state.Stack()[index + 4]), this.GetInt(ref state, state.Stack()[index + 5]), (base.ChildCount() == 7) ? this.GetInt(ref state, state.Stack()[index + 6]) : 0));
+			result.SetValue(this.Compute(ref state, this.GetInt(ref state, state.SegmentArray[index]), this.GetInt(ref state, state.SegmentArray[index + 1]), this.GetDouble(ref state, state.SegmentArray[index + 2]), this.GetDouble(ref state, state.SegmentArray[index + 3]), this.GetDouble(ref state, state.SegmentArray[index + 4]), this.GetInt(ref state, state.SegmentArray[index + 5]), (base.ChildCount() == 7) ? this.GetInt(ref state, state.SegmentArray[index + 6]) : 0));
 		}
 
 		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref CellData.CellValue2 value)
@@ -539,14 +539,14 @@ internal partial class 壔
 
 		internal double Compute(ref CalcEngine.CalcContext state, int settlementSerial, int maturitySerial, double rate, double yield, double redemption, int frequency, int basisCode)
 		{
-			if (!state.HasError())
+			if (!state.HasError)
 			{
 				bool date1904 = this.UsesDate1904();
 				// Frequency must be 1, 2 or 4, and the basis code must be 0 to 4. Settlement must
 				// come strictly before maturity.
 				if (!壔.CouponDate.IsValid((double)settlementSerial, date1904) || !壔.CouponDate.IsValid((double)maturitySerial, date1904) || settlementSerial >= maturitySerial || rate < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
 				{
-					state.SetError(Num);
+					state.Error = Num;
 				}
 				else
 				{
@@ -561,7 +561,7 @@ internal partial class 壔
 						double price = this.PriceAt(ref state, rate, yield, redemption, ref terms);
 						return state.CheckNumber(price);
 					}
-					state.SetError(Num);
+					state.Error = Num;
 				}
 			}
 			return 0.0;
@@ -607,12 +607,12 @@ internal partial class 壔
 
 		internal override void Calculate(ref CalcEngine.CalcContext state, 壔.ResultBase result)
 		{
-			((壔.匬)result).SetNumber(CalculateNumber(ref state));
+			((壔.匬)result).SetValue(CalculateNumber(ref state));
 		}
 
 		internal override void CalculateFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
 		{
-			result.SetNumber(Compute(ref state, this.GetInt(ref state, state.Stack()[index]), this.GetInt(ref state, state.Stack()[index + 1]), this.GetDouble(ref state, state.Stack()[index + 2]), this.GetDouble(ref state, state.Stack()[index + 3]), this.GetDouble(ref state, state.Stack()[index + 4]), this.GetInt(ref state, state.Stack()[index + 5]), (base.ChildCount() == 7) ? this.GetInt(ref state, state.Stack()[index + 6]) : 0));
+			result.SetValue(Compute(ref state, this.GetInt(ref state, state.SegmentArray[index]), this.GetInt(ref state, state.SegmentArray[index + 1]), this.GetDouble(ref state, state.SegmentArray[index + 2]), this.GetDouble(ref state, state.SegmentArray[index + 3]), this.GetDouble(ref state, state.SegmentArray[index + 4]), this.GetInt(ref state, state.SegmentArray[index + 5]), (base.ChildCount() == 7) ? this.GetInt(ref state, state.SegmentArray[index + 6]) : 0));
 		}
 
 		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref CellData.CellValue2 value)
@@ -627,12 +627,12 @@ internal partial class 壔
 
 		internal double Compute(ref CalcEngine.CalcContext state, int settlementSerial, int maturitySerial, double rate, double price, double redemption, int frequency, int basisCode)
 		{
-			if (!state.HasError())
+			if (!state.HasError)
 			{
 				bool date1904 = this.UsesDate1904();
 				if (!壔.CouponDate.IsValid((double)settlementSerial, date1904) || !壔.CouponDate.IsValid((double)maturitySerial, date1904) || settlementSerial >= maturitySerial || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
 				{
-					state.SetError(Num);
+					state.Error = Num;
 				}
 				else
 				{
@@ -668,7 +668,7 @@ internal partial class 壔
 						}
 						return state.CheckNumber(yield);
 					}
-					state.SetError(Num);
+					state.Error = Num;
 				}
 			}
 			return 0.0;
@@ -688,12 +688,12 @@ internal partial class 壔
 
 		internal override void Calculate(ref CalcEngine.CalcContext state, 壔.ResultBase result)
 		{
-			((壔.匬)result).SetNumber(CalculateNumber(ref state));
+			((壔.匬)result).SetValue(CalculateNumber(ref state));
 		}
 
 		internal override void CalculateFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
 		{
-			result.SetNumber(this.Compute(ref state, this.GetInt(ref state, state.Stack()[index]), this.GetInt(ref state, state.Stack()[index + 1]), this.GetInt(ref state, state.Stack()[index + 2]), this.GetInt(ref state, state.Stack()[index + 3]), this.GetDouble(ref state, state.Stack()[index + 4]), this.GetDouble(ref state, state.Stack()[index + 5]), this.GetDouble(ref state, state.Stack()[index + 6]), this.GetInt(ref state, state.Stack()[index + 7]), (base.ChildCount() == 9) ? this.GetInt(ref state, state.Stack()[index + 8]) : 0));
+			result.SetValue(this.Compute(ref state, this.GetInt(ref state, state.SegmentArray[index]), this.GetInt(ref state, state.SegmentArray[index + 1]), this.GetInt(ref state, state.SegmentArray[index + 2]), this.GetInt(ref state, state.SegmentArray[index + 3]), this.GetDouble(ref state, state.SegmentArray[index + 4]), this.GetDouble(ref state, state.SegmentArray[index + 5]), this.GetDouble(ref state, state.SegmentArray[index + 6]), this.GetInt(ref state, state.SegmentArray[index + 7]), (base.ChildCount() == 9) ? this.GetInt(ref state, state.SegmentArray[index + 8]) : 0));
 		}
 
 		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref CellData.CellValue2 value)
@@ -708,14 +708,14 @@ internal partial class 壔
 
 		internal double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int issue, int firstCoupon, double rate, double yield, double redemption, int frequency, int basis)
 		{
-			if (!state.HasError())
+			if (!state.HasError)
 			{
 				bool date1904 = this.UsesDate1904();
 				// The issue date must be a positive serial. Dates must be ordered issue <
 				// settlement < first coupon < maturity, and the yield may not be negative.
 				if (!壔.CouponDate.IsValid((double)settlement, date1904) || !壔.CouponDate.IsValid((double)maturity, date1904) || !壔.CouponDate.IsValid((double)issue, date1904) || !壔.CouponDate.IsValid((double)firstCoupon, date1904) || issue <= 0 || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || yield < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
 				{
-					state.SetError(Num);
+					state.Error = Num;
 				}
 				else
 				{
@@ -725,7 +725,7 @@ internal partial class 壔
 						double price = this.PriceAt(ref state, rate, yield, redemption, ref terms);
 						return state.CheckNumber(price);
 					}
-					state.SetError(Num);
+					state.Error = Num;
 				}
 			}
 			return 0.0;
@@ -761,12 +761,12 @@ internal partial class 壔
 
 		internal override void Calculate(ref CalcEngine.CalcContext state, 壔.ResultBase result)
 		{
-			((壔.匬)result).SetNumber(CalculateNumber(ref state));
+			((壔.匬)result).SetValue(CalculateNumber(ref state));
 		}
 
 		internal override void CalculateFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
 		{
-			result.SetNumber(Compute(ref state, this.GetInt(ref state, state.Stack()[index]), this.GetInt(ref state, state.Stack()[index + 1]), this.GetInt(ref state, state.Stack()[index + 2]), this.GetInt(ref state, state.Stack()[index + 3]), this.GetDouble(ref state, state.Stack()[index + 4]), this.GetDouble(ref state, state.Stack()[index + 5]), this.GetDouble(ref state, state.Stack()[index + 6]), this.GetInt(ref state, state.Stack()[index + 7]), (base.ChildCount() == 9) ? this.GetInt(ref state, state.Stack()[index + 8]) : 0));
+			result.SetValue(Compute(ref state, this.GetInt(ref state, state.SegmentArray[index]), this.GetInt(ref state, state.SegmentArray[index + 1]), this.GetInt(ref state, state.SegmentArray[index + 2]), this.GetInt(ref state, state.SegmentArray[index + 3]), this.GetDouble(ref state, state.SegmentArray[index + 4]), this.GetDouble(ref state, state.SegmentArray[index + 5]), this.GetDouble(ref state, state.SegmentArray[index + 6]), this.GetInt(ref state, state.SegmentArray[index + 7]), (base.ChildCount() == 9) ? this.GetInt(ref state, state.SegmentArray[index + 8]) : 0));
 		}
 
 		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref CellData.CellValue2 value)
@@ -781,14 +781,14 @@ internal partial class 壔
 
 		internal double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int issue, int firstCoupon, double rate, double price, double redemption, int frequency, int basis)
 		{
-			if (!state.HasError())
+			if (!state.HasError)
 			{
 				bool date1904 = this.UsesDate1904();
 				// Same ordering checks as for the price, plus a positive price. The yield is
 				// always found by the iterative solver.
 				if (!壔.CouponDate.IsValid((double)settlement, date1904) || !壔.CouponDate.IsValid((double)maturity, date1904) || !壔.CouponDate.IsValid((double)issue, date1904) || !壔.CouponDate.IsValid((double)firstCoupon, date1904) || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
 				{
-					state.SetError(Num);
+					state.Error = Num;
 				}
 				else
 				{
@@ -799,7 +799,7 @@ internal partial class 壔
 						yield = SolveYield(ref state, rate, price, redemption, ref terms);
 						return state.CheckNumber(yield);
 					}
-					state.SetError(Num);
+					state.Error = Num;
 				}
 			}
 			return 0.0;
@@ -819,12 +819,12 @@ internal partial class 壔
 
 		internal override void Calculate(ref CalcEngine.CalcContext state, 壔.ResultBase result)
 		{
-			((壔.匬)result).SetNumber(CalculateNumber(ref state));
+			((壔.匬)result).SetValue(CalculateNumber(ref state));
 		}
 
 		internal override void CalculateFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
 		{
-			result.SetNumber(this.Compute(ref state, this.GetInt(ref state, state.Stack()[index]), this.GetInt(ref state, state.Stack()[index + 1]), this.GetInt(ref state, state.Stack()[index + 2]), this.GetDouble(ref state, state.Stack()[index + 3]), this.GetDouble(ref state, state.Stack()[index + 4]), this.GetDouble(ref state, state.Stack()[index + 5]), this.GetInt(ref state, state.Stack()[index + 6]), (base.ChildCount() == 8) ? this.GetInt(ref state, state.Stack()[index + 7]) : 0));
+			result.SetValue(this.Compute(ref state, this.GetInt(ref state, state.SegmentArray[index]), this.GetInt(ref state, state.SegmentArray[index + 1]), this.GetInt(ref state, state.SegmentArray[index + 2]), this.GetDouble(ref state, state.SegmentArray[index + 3]), this.GetDouble(ref state, state.SegmentArray[index + 4]), this.GetDouble(ref state, state.SegmentArray[index + 5]), this.GetInt(ref state, state.SegmentArray[index + 6]), (base.ChildCount() == 8) ? this.GetInt(ref state, state.SegmentArray[index + 7]) : 0));
 		}
 
 		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref CellData.CellValue2 value)

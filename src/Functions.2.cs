@@ -20,7 +20,7 @@ internal partial class 壔
 				this.ProcessTwoSample(ref A_0, A_1, A_2, A_3, A_4, A_5);
 				return;
 			}
-			A_0.SetError(ValueError.Num);
+			A_0.Error = ValueError.Num;
 		}
 		/// <summary>
 		/// Paired t-test over the element-wise differences. A single-cell first range never reaches
@@ -47,8 +47,8 @@ internal partial class 壔
 				// Two scratch results are pushed so each cell read has its own target. They must
 				// be popped before returning.
 				A_0.PushValuePair();
-				壔.凇 a_ = A_0.CalcStack()[A_0.CalcStackIndex() - 1];
-				壔.凇 a_2 = A_0.GetTopValue();
+				壔.凇 a_ = A_0.SegmentArray[A_0.SegmentIndex - 1];
+				壔.凇 a_2 = A_0.ActiveSegment;
 				bool num5 = num == num3 && num2 == num4;
 				num6 = 0;
 				double num7 = 0.0;
@@ -182,7 +182,7 @@ internal partial class 壔
 			}
 			if (!handled)
 			{
-				A_0.SetError(ValueError.Div0);
+				A_0.Error = ValueError.Div0;
 			}
 			// Restores the caller's statistics state on every path, including the error paths.
 			A_0.Stats.EvaluateSum = num;
@@ -254,23 +254,23 @@ internal partial class 壔
 		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			base.Arguments[0].Calc(ref A_0, A_1);
-			A_0.PushArrayArg();
-			壔.凇 value = A_0.GetTopValue();
+			A_0.PushSlot();
+			壔.凇 value = A_0.ActiveSegment;
 			base.Arguments[1].Calc(ref A_0, value);
 			壔.凇 a_ = null;
 			if (this.ChildCount() == 3)
 			{
-				A_0.PushArrayArg();
-				a_ = A_0.GetTopValue();
+				A_0.PushSlot();
+				a_ = A_0.ActiveSegment;
 				base.Arguments[2].Calc(ref A_0, a_);
 			}
 			this.Process(ref A_0, A_1, value, a_, A_1);
 			// Pops the scratch values pushed for the second and optional third arguments.
-			A_0.PopCalcStack(this.ChildCount() - 1);
+			A_0.PopSlots(this.ChildCount() - 1);
 		}
 		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 壔.匬 A_2)
 		{
-			this.Process(ref A_0, A_0.CalcStack()[A_1], A_0.CalcStack()[A_1 + 1], (this.ChildCount() == 3) ? A_0.CalcStack()[A_1 + 2] : null, A_2);
+			this.Process(ref A_0, A_0.SegmentArray[A_1], A_0.SegmentArray[A_1 + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_1 + 2] : null, A_2);
 		}
 		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
@@ -279,9 +279,9 @@ internal partial class 壔
 			if (this.HasArrayArguments() || A_0.InJumpMode())
 			{
 				bool wasJumping = A_0.IsJumping();
-				int calcStackIndex = A_0.CalcStackIndex();
-				A_0.PushArrayArg();
-				壔.凇 a_ = A_0.GetTopValue();
+				int calcStackIndex = A_0.SegmentIndex;
+				A_0.PushSlot();
+				壔.凇 a_ = A_0.ActiveSegment;
 				base.Arguments[0].Calc(ref A_0, a_);
 				// An error or early result from the first argument short-circuits before any other
 				// argument is evaluated.
@@ -292,8 +292,8 @@ internal partial class 壔
 					A_0.RestoreIsJumping(wasJumping);
 					return;
 				}
-				A_0.PushArrayArg();
-				壔.凇 a_2 = A_0.GetTopValue();
+				A_0.PushSlot();
+				壔.凇 a_2 = A_0.ActiveSegment;
 				壔.Formula2 function = base.Arguments[1];
 				if (function.NeedsArrayCalc())
 				{
@@ -306,8 +306,8 @@ internal partial class 壔
 				bool flag = IsArrayResult(ref A_0, base.Arguments[1], a_2);
 				if (this.ChildCount() == 3)
 				{
-					A_0.PushArrayArg();
-					壔.凇 a_3 = A_0.GetTopValue();
+					A_0.PushSlot();
+					壔.凇 a_3 = A_0.ActiveSegment;
 					function = base.Arguments[2];
 					if (function.NeedsArrayCalc())
 					{
@@ -329,7 +329,7 @@ internal partial class 壔
 					if (flag)
 					{
 						this.UpdateJumpOperators(ref A_0, calcStackIndex + 1, false);
-						A_1.SetOperator(ref A_0, A_0.CalcStack()[calcStackIndex + 1], false);
+						A_1.SetOperator(ref A_0, A_0.SegmentArray[calcStackIndex + 1], false);
 					}
 					else
 					{
@@ -341,7 +341,7 @@ internal partial class 壔
 					A_1.SetRef(A_0.GetRefResult());
 				}
 				// Drops everything pushed since entry, however many arguments were evaluated.
-				A_0.PopCalcStack(A_0.CalcStackIndex() - calcStackIndex);
+				A_0.PopSlots(A_0.SegmentIndex - calcStackIndex);
 				A_0.RestoreIsJumping(wasJumping);
 				return;
 			}
@@ -393,7 +393,7 @@ internal partial class 壔
 			}
 			if (!done)
 			{
-				A_0.SetError((num5 == 0) ? ValueError.NA : ValueError.Div0);
+				A_0.Error = (num5 == 0) ? ValueError.NA : ValueError.Div0;
 			}
 			A_0.Stats.EvaluateSum = num;
 			A_0.Stats.EvaluateSum2 = num2;
@@ -424,12 +424,12 @@ internal partial class 壔
 		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			this.Process(ref A_0, false);
-			((壔.匬)A_1).SetNumber(A_0.ResultValue);
+			((壔.匬)A_1).SetValue(A_0.ResultValue);
 		}
 		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			this.Process(ref A_0, true);
-			((壔.匬)A_1).SetNumber(A_0.ResultValue);
+			((壔.匬)A_1).SetValue(A_0.ResultValue);
 		}
 		internal override void CalcCell(ref CalcEngine.CalcContext A_0, ref CellData.CellValue2 A_1)
 		{
@@ -455,7 +455,7 @@ internal partial class 壔
 				A_0.Stats.CurrentFunction = this;
 				A_0.Stats.EvaluateCount = 0;
 				this.EvaluateJumpArguments(ref A_0, 1);
-				((壔.匬)A_0.GetTopValue()).SetNumber(this.FindMode(ref A_0, evaluations));
+				((壔.匬)A_0.ActiveSegment).SetValue(this.FindMode(ref A_0, evaluations));
 				A_0.Stats.EvaluateCount = evaluateCount;
 				A_0.Stats.SetFrequencyCount(frequencyCount);
 				A_0.Stats.SetEvaluations(evaluations);
@@ -522,7 +522,7 @@ internal partial class 壔
 			{
 				return A_0.Stats.EvaluationStack()[A_0.Stats.Evaluations() - evaluateCount + num];
 			}
-			A_0.SetError(ValueError.NA);
+			A_0.Error = ValueError.NA;
 			return 0.0;
 		}
 	}
@@ -564,7 +564,7 @@ internal partial class 壔
 				A_0.Stats.CurrentFunction = this;
 				A_0.Stats.EvaluateCount = 0;
 				this.EvaluateJumpArguments(ref A_0, 1);
-				壔.凇 value = A_0.GetTopValue();
+				壔.凇 value = A_0.ActiveSegment;
 				this.Process(ref A_0, evaluations, value);
 				A_0.Stats.EvaluateCount = evaluateCount;
 				A_0.Stats.SetFrequencyCount(frequencyCount);
@@ -640,12 +640,12 @@ internal partial class 壔
 				{
 					if (flags[num4 + j] == num2)
 					{
-						A_2.GetArray().GetItem(num6++, 0).SetNumber(A_0.Stats.EvaluationStack()[A_0.Stats.Evaluations() - evaluateCount + j]);
+						A_2.GetArray().GetItem(num6++, 0).SetValue(A_0.Stats.EvaluationStack()[A_0.Stats.Evaluations() - evaluateCount + j]);
 					}
 				}
 				return;
 			}
-			A_0.SetError(ValueError.NA);
+			A_0.Error = ValueError.NA;
 		}
 	}
 	/// <summary>
@@ -679,15 +679,15 @@ internal partial class 壔
 		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			base.Arguments[0].Calc(ref A_0, A_1);
-			A_0.PushArrayArg();
-			壔.凇 value = A_0.GetTopValue();
+			A_0.PushSlot();
+			壔.凇 value = A_0.ActiveSegment;
 			base.Arguments[1].Calc(ref A_0, value);
 			this.Process(ref A_0, A_1, value, A_1);
 			A_0.PopArrayArg();
 		}
 		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 壔.匬 A_2)
 		{
-			this.Process(ref A_0, A_0.CalcStack()[A_1], A_0.CalcStack()[A_1 + 1], A_2);
+			this.Process(ref A_0, A_0.SegmentArray[A_1], A_0.SegmentArray[A_1 + 1], A_2);
 		}
 		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
@@ -697,8 +697,8 @@ internal partial class 壔
 		{
 			if (this.IsJumpAble(ref A_0, true))
 			{
-				壔.凇 value = A_0.GetTopValue();
-				this.Process(ref A_0, value, A_0.CalcStack()[A_0.CalcStackIndex() + 1], value);
+				壔.凇 value = A_0.ActiveSegment;
+				this.Process(ref A_0, value, A_0.SegmentArray[A_0.SegmentIndex + 1], value);
 			}
 		}
 		internal override bool SupportsOperator(int A_0)
@@ -760,7 +760,7 @@ internal partial class 壔
 						// treated as exact, so no interpolation happens.
 						if (num5 <= num2 * 2.220446049250313E-16)
 						{
-							A_3.SetNumber(evaluationStack[num4]);
+							A_3.SetValue(evaluationStack[num4]);
 						}
 						else
 						{
@@ -769,21 +769,21 @@ internal partial class 壔
 					}
 					else if (num4 == num - 1 && MathFunctions.SpecialRound(ref num2, ref num3) == 0)
 					{
-						A_3.SetNumber(evaluationStack[num4]);
+						A_3.SetValue(evaluationStack[num4]);
 					}
 					else
 					{
-						A_0.SetError(ValueError.Num);
+						A_0.Error = ValueError.Num;
 					}
 				}
 				else
 				{
-					A_0.SetError(ValueError.Num);
+					A_0.Error = ValueError.Num;
 				}
 			}
 			else
 			{
-				A_0.SetError(ValueError.Num);
+				A_0.Error = ValueError.Num;
 			}
 			// Restores the evaluation stack height, discarding the values this call collected.
 			A_0.Stats.SetEvaluations(evaluations);
@@ -828,9 +828,9 @@ internal partial class 壔
 			if (this.HasArrayArguments() || A_0.InJumpMode())
 			{
 				bool wasJumping = A_0.IsJumping();
-				int calcStackIndex = A_0.CalcStackIndex();
-				A_0.PushArrayArg();
-				壔.凇 a_ = A_0.GetTopValue();
+				int calcStackIndex = A_0.SegmentIndex;
+				A_0.PushSlot();
+				壔.凇 a_ = A_0.ActiveSegment;
 				base.Arguments[0].Calc(ref A_0, a_);
 				if (A_0.HasValue())
 				{
@@ -839,8 +839,8 @@ internal partial class 壔
 					A_0.RestoreIsJumping(wasJumping);
 					return;
 				}
-				A_0.PushArrayArg();
-				壔.凇 a_2 = A_0.GetTopValue();
+				A_0.PushSlot();
+				壔.凇 a_2 = A_0.ActiveSegment;
 				壔.Formula2 function = base.Arguments[1];
 				if (function.NeedsArrayCalc())
 				{
@@ -854,8 +854,8 @@ internal partial class 壔
 				壔.凇 a_3 = null;
 				if (this.ChildCount() == 3)
 				{
-					A_0.PushArrayArg();
-					a_3 = A_0.GetTopValue();
+					A_0.PushSlot();
+					a_3 = A_0.ActiveSegment;
 					function = base.Arguments[2];
 					if (function.NeedsArrayCalc())
 					{
@@ -875,7 +875,7 @@ internal partial class 壔
 					if (flag)
 					{
 						this.UpdateJumpOperators(ref A_0, calcStackIndex + 1, false);
-						A_1.SetOperator(ref A_0, A_0.CalcStack()[calcStackIndex + 1], false);
+						A_1.SetOperator(ref A_0, A_0.SegmentArray[calcStackIndex + 1], false);
 					}
 					else
 					{
@@ -886,7 +886,7 @@ internal partial class 壔
 				{
 					A_1.SetRef(A_0.GetRefResult());
 				}
-				A_0.PopCalcStack(A_0.CalcStackIndex() - calcStackIndex);
+				A_0.PopSlots(A_0.SegmentIndex - calcStackIndex);
 				A_0.RestoreIsJumping(wasJumping);
 				return;
 			}
@@ -894,13 +894,13 @@ internal partial class 壔
 		}
 		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 壔.匬 A_2)
 		{
-			this.Process(ref A_0, A_2, A_0.CalcStack()[A_1], A_0.CalcStack()[A_1 + 1], (this.ChildCount() == 3) ? A_0.CalcStack()[A_1 + 2] : null);
+			this.Process(ref A_0, A_2, A_0.SegmentArray[A_1], A_0.SegmentArray[A_1 + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_1 + 2] : null);
 		}
 		internal override void OnJump(ref CalcEngine.CalcContext A_0)
 		{
 			if (this.IsJumpAble(ref A_0, true))
 			{
-				this.Process(ref A_0, (壔.匬)A_0.GetTopValue(), A_0.GetTopValue(), A_0.CalcStack()[A_0.CalcStackIndex() + 1], (this.ChildCount() == 3) ? A_0.CalcStack()[A_0.CalcStackIndex() + 2] : null);
+				this.Process(ref A_0, (壔.匬)A_0.ActiveSegment, A_0.ActiveSegment, A_0.SegmentArray[A_0.SegmentIndex + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_0.SegmentIndex + 2] : null);
 			}
 		}
 		internal override bool SupportsOperator(int A_0)
@@ -910,18 +910,18 @@ internal partial class 壔
 		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			base.Arguments[0].Calc(ref A_0, A_1);
-			A_0.PushArrayArg();
-			壔.凇 value = A_0.GetTopValue();
+			A_0.PushSlot();
+			壔.凇 value = A_0.ActiveSegment;
 			base.Arguments[1].Calc(ref A_0, value);
 			壔.凇 a_ = null;
 			if (this.ChildCount() == 3)
 			{
-				A_0.PushArrayArg();
-				a_ = A_0.GetTopValue();
+				A_0.PushSlot();
+				a_ = A_0.ActiveSegment;
 				base.Arguments[2].Calc(ref A_0, a_);
 			}
 			this.Process(ref A_0, (壔.匬)A_1, A_1, value, a_);
-			A_0.PopCalcStack(this.ChildCount() - 1);
+			A_0.PopSlots(this.ChildCount() - 1);
 		}
 		private void Process(ref CalcEngine.CalcContext A_0, 壔.匬 A_1, 壔.凇 A_2, 壔.凇 A_3, 壔.凇 A_4)
 		{
@@ -986,7 +986,7 @@ internal partial class 壔
 					}
 					else
 					{
-						A_0.SetError(ValueError.NA);
+						A_0.Error = ValueError.NA;
 					}
 				}
 				else if (num2 == evaluationStack[num6])
@@ -999,7 +999,7 @@ internal partial class 壔
 				}
 				else
 				{
-					A_0.SetError(ValueError.NA);
+					A_0.Error = ValueError.NA;
 				}
 				// A significance above 20 leaves the result unrounded. Zero or negative
 				// significance, or no values, gives #N/A.
@@ -1013,11 +1013,11 @@ internal partial class 壔
 					num2 = System.Math.Floor(num2);
 					MathFunctions.ExcelRound(ref num2, -num3);
 				}
-				A_1.SetNumber(num2);
+				A_1.SetValue(num2);
 			}
 			else
 			{
-				A_0.SetError(ValueError.NA);
+				A_0.Error = ValueError.NA;
 			}
 			A_0.Stats.SetEvaluations(evaluations);
 			A_0.Stats.Mode = evalMode;

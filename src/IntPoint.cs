@@ -24,7 +24,7 @@ internal struct IntPoint
 	}
 	public override int GetHashCode()
 	{
-		return sg_앱.븹(this.GetX(), this.GetY());
+		return 繍.뽔(this.GetX(), this.GetY());
 	}
 	public static bool operator ==(IntPoint left, IntPoint right)
 	{

@@ -2,7 +2,7 @@ using System;
 using 잓.韔;
 using 잓.钆;
 
-internal class LegendPanel : UIElement.Appearance.AppearanceVariant, 㬧
+internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 {
 	internal class SeriesItem
 	{
@@ -20,7 +20,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, 㬧
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal 鵮.삾.뽔 GetEntry()
+			internal ChartLayout.삾.뽔 GetEntry()
 			{
 				return item.GetEntry();
 			}
@@ -33,7 +33,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, 㬧
 
 			internal void Paint(ChartRenderState context)
 			{
-				if (context.Phase != 㘴.쀉)
+				if (context.Phase != RenderPhase.Rendering)
 				{
 					return;
 				}
@@ -145,14 +145,14 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, 㬧
 				return useLineSymbols;
 			}
 
-			internal void Load(鵮.삾.뽔.LegendEntryList entries)
+			internal void Load(ChartLayout.삾.뽔.LegendEntryList entries)
 			{
 				items.식();
-				咖<鵮.삾.뽔> list = entries.쀉();
+				咖<ChartLayout.삾.뽔> list = entries.쀉();
 				int count = list.쓼();
 				for (int i = 0; i < count; i++)
 				{
-					鵮.삾.뽔 entry = list.셳(i);
+					ChartLayout.삾.뽔 entry = list.셳(i);
 					if (!entry.숨())
 					{
 						SeriesItem item = new SeriesItem(this);
@@ -180,7 +180,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, 㬧
 				for (int i = 0; i < count; i++)
 				{
 					SeriesItem item = items.셳(i);
-					鵮.삾.뽔 entry = item.GetEntry();
+					ChartLayout.삾.뽔 entry = item.GetEntry();
 					SpreadsheetGear.IFont font = entry.FontSource().폕();
 					string text = entry.쀉();
 					SeriesLabelLayout label = item.label;
@@ -451,7 +451,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, 㬧
 
 		private readonly SeriesMarkerPainter markerPainter;
 
-		private 鵮.삾.뽔 entry;
+		private ChartLayout.삾.뽔 entry;
 
 		private 潹 kind;
 
@@ -465,7 +465,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, 㬧
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal 鵮.삾.뽔 GetEntry()
+		internal ChartLayout.삾.뽔 GetEntry()
 		{
 			return entry;
 		}
@@ -506,7 +506,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, 㬧
 			return bounds.쑇();
 		}
 
-		internal void SetEntry(鵮.삾.뽔 legendEntry)
+		internal void SetEntry(ChartLayout.삾.뽔 legendEntry)
 		{
 			entry = legendEntry;
 			kind = entry.식().짯();
@@ -521,7 +521,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, 㬧
 			markerPainter.Offset(GetLeft(), GetTop());
 			switch (context.Phase)
 			{
-			case 㘴.쀉:
+			case RenderPhase.Rendering:
 			{
 				RenderContext renderContext = context.Renderer;
 				慕 measure = context.윛();
@@ -761,12 +761,12 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, 㬧
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	铲 㬧.쀉()
+	铲 ISelectable.쀉()
 	{
 		return 铲.쪤;
 	}
 
-	void 㬧.쀉(RenderContext renderContext, SelectionHandles handles)
+	void ISelectable.쀉(RenderContext renderContext, SelectionHandles handles)
 	{
 		묛 handleFlags = 묛.얱;
 		if (GetChart().ProtectFormatting)
@@ -777,7 +777,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, 㬧
 		handles.뽔(renderContext, bounds, handleFlags);
 	}
 
-	bool 㬧.쀉(int x, int y)
+	bool ISelectable.쀉(int x, int y)
 	{
 		return bounds.삾(x, y);
 	}

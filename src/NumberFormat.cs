@@ -3911,7 +3911,7 @@ internal class NumberFormat : 裨
 		}
 		else if (value.츭())
 		{
-			output.text.숨(workbookSet.GetLocale().뽔(value.큌()));
+			output.text.숨(workbookSet.GetLocale().ErrorText(value.큌()));
 		}
 		return true;
 	}

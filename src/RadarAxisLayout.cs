@@ -107,7 +107,7 @@ internal abstract partial class AxisLayout
 
             internal override void 韁(ChartRenderState A_0)
             {
-                if (A_0.Phase != 㘴.쀉)
+                if (A_0.Phase != RenderPhase.Rendering)
                 {
                     return;
                 }
@@ -201,7 +201,7 @@ internal abstract partial class AxisLayout
         protected override void OnLayoutPart(ChartRenderState A_0, ChartPart A_1)
         {
             base.OnLayoutPart(A_0, A_1);
-            if (A_1 != ChartPart.뽔 && A_1 != ChartPart.쀉)
+            if (A_1 != ChartPart.Value0 && A_1 != ChartPart.Value1)
             {
                 return;
             }
@@ -266,7 +266,7 @@ internal abstract partial class AxisLayout
             {
             case AxisStyleOptions.삾:
             {
-                鵮.AxisGroup2 group = GetAxisGroup();
+                ChartLayout.AxisGroup2 group = GetAxisGroup();
                 // One spoke per category, with angleStep = 360 / count. Example: 5 categories give
                 // 72 degrees. With no categories the step is 0 and nothing is laid out later.
                 spokeCount = group.종();
@@ -283,7 +283,7 @@ internal abstract partial class AxisLayout
                 // They are measured as vertical, near-side labels.
                 if (chartType != null && chartType.HasRadarAxisLabels)
                 {
-                    欻 labelAxis = chartType.줺();
+                    ChartAxis labelAxis = chartType.줺();
                     radarLabelMetrics = new AxisLabelMetrics();
                     radarLabelSource = new AxisLabelSource();
                     radarLabelSource.Load(labelAxis);

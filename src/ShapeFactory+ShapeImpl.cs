@@ -202,12 +202,12 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (this.IsCalcAutoSizeText)
 					{
-						RenderContext context = this.Worksheet.GetRenderContext();
-						TextBody text = this.shape.GetTextBody();
+						RenderDevice context = this.Worksheet.GetRenderContext();
+						TextBody text = this.shape.EnsureText();
 						double width, height;
-						if (text.HasText())
+						if (text.HasText)
 						{
-							context.MeasureText(text, 0.0, out width, out height);
+							context.MeasureTextBody(text, 0.0, out width, out height);
 							// Adding 0.5 before rounding pushes a measured width that has any
 							// fraction up to the next whole pixel before it is converted to
 							// points.
@@ -731,7 +731,7 @@ internal partial class ShapeFactory : IDrawingNode
 				ObjRecord obj = shape.Obj;
 				// The first member added is marked as the group head, and members are numbered
 				// from 1 in the order they were added.
-				obj.JoinGroup(this, count == 0, obj.GetId(), count + 1);
+				obj.JoinGroup(this, count == 0, obj.GetObjectId(), count + 1);
 				this.식(shape);
 			}
 
@@ -759,7 +759,7 @@ internal partial class ShapeFactory : IDrawingNode
 					}
 					else
 					{
-						previousLink.SetNextId(obj.GetId());
+						previousLink.SetNextId(obj.GetObjectId());
 						ObjRecord.FormulaRecord record = obj.GetFormulaRecord();
 						if (record != null)
 						{
@@ -795,7 +795,7 @@ internal partial class ShapeFactory : IDrawingNode
 				}
 				// This closes the ring. It assumes the group is not empty, which is always true
 				// because groups are created only when a member is added.
-				previousLink.SetNextId(first.GetId());
+				previousLink.SetNextId(first.GetObjectId());
 				try
 				{
 					if (this.HasActive)
@@ -969,7 +969,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						return 1;
 					}
-					if (obj1.Obj.GetId() < obj2.Obj.GetId())
+					if (obj1.Obj.GetObjectId() < obj2.Obj.GetObjectId())
 					{
 						return -1;
 					}
@@ -1103,7 +1103,7 @@ internal partial class ShapeFactory : IDrawingNode
 					this.EnsureValid();
 					ObjRecord obj = this.Controls[0]._obj;
 					this.CheckEditable(obj);
-					return obj.GetMin();
+					return obj.GetMinValue();
 				}
 				set
 				{
@@ -1112,7 +1112,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						ObjRecord obj = this.Controls[j]._obj;
 						this.CheckEditable(obj);
-						obj.SetMin(value);
+						obj.SetMinValue(value);
 					}
 					this.Controls.NotifyChanged(ShapeChange.Format);
 				}
@@ -1125,7 +1125,7 @@ internal partial class ShapeFactory : IDrawingNode
 					this.EnsureValid();
 					ObjRecord obj = this.Controls[0]._obj;
 					this.CheckEditable(obj);
-					return obj.GetMax();
+					return obj.GetMaxValue();
 				}
 				set
 				{
@@ -1134,7 +1134,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						ObjRecord obj = this.Controls[j]._obj;
 						this.CheckEditable(obj);
-						obj.SetMax(value);
+						obj.SetMaxValue(value);
 					}
 					this.Controls.NotifyChanged(ShapeChange.Format);
 				}
@@ -1147,7 +1147,7 @@ internal partial class ShapeFactory : IDrawingNode
 					this.EnsureValid();
 					ObjRecord obj = this.Controls[0]._obj;
 					this.CheckEditable(obj);
-					return obj.GetLargeChange();
+					return obj.GetPageChange();
 				}
 				set
 				{
@@ -1156,7 +1156,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						ObjRecord obj = this.Controls[j]._obj;
 						this.CheckEditable(obj);
-						obj.SetLargeChange(value);
+						obj.SetPageChange(value);
 					}
 					this.Controls.NotifyChanged(ShapeChange.Format);
 				}
@@ -1317,7 +1317,7 @@ internal partial class ShapeFactory : IDrawingNode
 				get
 				{
 					this.EnsureValid();
-					return this.Group.GetRange();
+					return this.Group.ToShapeRange();
 				}
 			}
 

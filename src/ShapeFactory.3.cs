@@ -115,8 +115,8 @@ internal partial class ShapeFactory
 					switch (localName)
 					{
 						case "shapelayout": ReadShapeLayout(_shapes, xr); break; // Sheet shape layout settings.
-						case "group": { var _group = _shapes.EnsureRootShape(false); Read(_shapes, _group, _shapes.RootShape, xr); } break;
-						default: { var _group = _shapes.EnsureRootShape(false); Read(_shapes, _group, _shapes.RootShape, null, xr); } break;
+						case "group": { var _group = _shapes.EnsureChildShapes(false); Read(_shapes, _group, _shapes.RootShape, xr); } break;
+						default: { var _group = _shapes.EnsureChildShapes(false); Read(_shapes, _group, _shapes.RootShape, null, xr); } break;
 					} // switch (localName)
 				} // void ReadXml(ShapeCollection _shapes, ㇱ xr)
 
@@ -126,11 +126,11 @@ internal partial class ShapeFactory
 				static ShapeImpl CreateFromShapeType(ShapeCollection _shapes, ShapeImpl _parent)
 				{
 					var _shape = new ShapeImpl(_shapes.GetWorkbook(), _shapes, _parent, false);
-					_shape._flags |= ShapeFactory.줺.얱 | ShapeFactory.줺.윛;
+					_shape._flags |= ShapeFactory.ShapeFlags.HaveAnchor | ShapeFactory.ShapeFlags.HaveShapeType;
 
 					if (_shapes.RootShape != _parent)
 					{
-						_shape._flags |= ShapeFactory.줺.쀉;
+						_shape._flags |= ShapeFactory.ShapeFlags.Child;
 						_shape.EnsureChildAnchor();
 					}
 					else
@@ -182,7 +182,7 @@ internal partial class ShapeFactory
 					ShapeImpl _shape = CreateFromShapeType(_shapes, _parent);
 					_shape._type = ShapeFactory.ShapeCode.NotPrimitive;
 					_shape._obj = new ObjRecord(_shape, ObjRecord.ObjType.Group, 0, ObjRecord.ShapeFlags.Default);
-					_shape._flags |= ShapeFactory.줺.뽔;
+					_shape._flags |= ShapeFactory.ShapeFlags.Group;
 					ChildShapeCollection _children = _shape.EnsureChildShapes(_parent.IsPatriarch ? null : _parent.ChildShapes);
 
 					int internalID;
@@ -579,7 +579,7 @@ internal partial class ShapeFactory
 					_shape._obj.쀉(internalID);
 					_shape.ApplyControlProperties(_shape._obj.GetObjType(), true);
 					_shapes.AddShapeRefs(1);
-					_siblings.윛(_shape);
+					_siblings.Add(_shape);
 					ShapeCollection.삾(_shape);
 				} // void PrepareAndInsertIntoSiblings(...)
 				#endregion Reading
@@ -655,7 +655,7 @@ internal partial class ShapeFactory
 			{
 				_shape._type = (ShapeFactory.ShapeCode)(byte)xr.RecordInstance;
 				_shape._id = _shape._shapeID = xr.ReadInt32();
-				_shape._flags = (ShapeFactory.줺)(int)xr.ReadUInt32();
+				_shape._flags = (ShapeFactory.ShapeFlags)(int)xr.ReadUInt32();
 			}
 
 			#endregion Reading
@@ -677,7 +677,7 @@ internal partial class ShapeFactory
 			{
 				if (SerializeObjectForX(_shape))
 				{
-					bool hasChildren = (_shape._flags & ShapeFactory.줺.뽔) != 0;
+					bool hasChildren = (_shape._flags & ShapeFactory.ShapeFlags.Group) != 0;
 
 					if (hasChildren)
 						xw.BeginContainer(DrawingRecords.RecordType.SpgrContainer, 0);
@@ -731,7 +731,7 @@ internal partial class ShapeFactory
 
 					if (_shape._clientAnchor != null)
 						_shape._clientAnchor.WriteBinary(xw);
-					else if ((_shape._flags & ShapeFactory.줺.얱) != 0)
+					else if ((_shape._flags & ShapeFactory.ShapeFlags.HaveAnchor) != 0)
 					{
 						xw.BeginRecord(DrawingRecords.RecordType.ChildAnchor, 0, 0);
 
@@ -815,7 +815,7 @@ internal partial class ShapeFactory
 			{
 				xw.WriteStartElement(elementName, "");
 				bool isFormControl = shapeType == SpreadsheetGear.Shapes.ShapeType.FormControl;
-				뽔(_shape, isFormControl, true, xw);
+				WriteMacro(_shape, isFormControl, true, xw);
 
 				xw.WriteAttribute("textlink", "");
 				if (_shape.HasText)
@@ -823,8 +823,8 @@ internal partial class ShapeFactory
 					xw.삾("fLocksText", _shape._text.LockText);
 				}
 
-				쎒(_shape, shapeType, xw, elementName);
-				셳(_shape, shapeType, xw, elementName);
+				WriteNvSpPr(_shape, shapeType, xw, elementName);
+				WriteSpPr(_shape, shapeType, xw, elementName);
 
 				var _style = _shape._style;
 				if (_style != null)
@@ -853,7 +853,7 @@ internal partial class ShapeFactory
 					_siblings = _parent.ChildShapes;
 
 				groupReader.Shape.EnsureChildShapes(_siblings);
-				groupReader.Shape._flags |= ShapeFactory.줺.뽔;
+				groupReader.Shape._flags |= ShapeFactory.ShapeFlags.Group;
 				groupReader.Element.뽔(OpenXmlPackage.bqu, new SimpleCallback(groupReader.삾));
 				groupReader.Shape._obj.SetObjType(ObjRecord.ObjType.Group);
 				groupReader.Element.GetShapeRegistry().PopOffset();
@@ -865,17 +865,17 @@ internal partial class ShapeFactory
 				ShapeCollection _shapes = _shape._shapes;
 				ChildShapeCollection _children = _shape.ChildShapes;
 				ShapeImpl _child = new ShapeImpl(worksheet, _shapes, _shape, true);
-				_child._flags |= ShapeFactory.줺.쀉 | ShapeFactory.줺.얱 | ShapeFactory.줺.윛;
+				_child._flags |= ShapeFactory.ShapeFlags.Child | ShapeFactory.ShapeFlags.HaveAnchor | ShapeFactory.ShapeFlags.HaveShapeType;
 				_child.EnsureChildAnchor();
-				_children.윛(_child);
+				_children.Add(_child);
 				ReadAnchoredShape(_child, reader);
 			}
 
 			internal static void WriteGroupShape(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter xw, string elementName)
 			{
 				xw.WriteStartElement(elementName, "");
-				식(_shape, shapeType, xw, elementName);
-				쀉(_shape, xw, elementName);
+				WriteNvGrpSpPr(_shape, shapeType, xw, elementName);
+				WriteGrpSpPr(_shape, xw, elementName);
 
 				for (ShapeImpl _child = _shape._childShapes.FirstShape; _child != null; _child = _child.Next)
 				{
@@ -893,7 +893,7 @@ internal partial class ShapeFactory
 							xw.WriteAttribute("Requires", "a14");
 						}
 
-						쑇(_child, childType, xw, elementName);
+						WriteShapeElement(_child, childType, xw, elementName);
 
 						if (isFormControl)
 						{
@@ -920,9 +920,9 @@ internal partial class ShapeFactory
 			internal static void WriteConnector(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter xw, string elementName)
 			{
 				xw.WriteStartElement(elementName, "");
-				뽔(_shape, false, true, xw);
+				WriteMacro(_shape, false, true, xw);
 				WriteConnectorNonVisual(_shape, shapeType, xw, elementName);
-				셳(_shape, shapeType, xw, elementName);
+				WriteSpPr(_shape, shapeType, xw, elementName);
 
 				if (_shape._style != null)
 					_shape._style.뽔(xw, elementName);
@@ -941,7 +941,7 @@ internal partial class ShapeFactory
 			internal static void WriteConnectorNonVisual(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter xw, string elementName)
 			{
 				xw.WriteStartElement(elementName, "");
-				숨(_shape, shapeType, xw, elementName);
+				WriteCNvPr(_shape, shapeType, xw, elementName);
 				WriteConnectorLocks(_shape, xw, elementName);
 				xw.WriteEndElement();
 			}
@@ -972,13 +972,13 @@ internal partial class ShapeFactory
 						ReadGroupShape(_shape, reader);
 						return;
 					case "graphicFrame":
-						얱(_shape, reader);
+						ReadGraphicFrame(_shape, reader);
 						return;
 					case "cxnSp":
 						ReadConnector(_shape, reader);
 						return;
 					case "pic":
-						쓼(_shape, reader);
+						ReadPicture(_shape, reader);
 						return;
 					default:
 						reader.ThrowCorrupt();

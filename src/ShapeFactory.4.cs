@@ -8,7 +8,7 @@ internal partial class ShapeFactory
 	{
 		internal partial class ShapeXmlCodec
 		{
-			internal static void WriteShapeElement(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			internal static void WriteShapeElement(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
 				switch (shapeType)
 				{
@@ -22,7 +22,7 @@ internal partial class ShapeFactory
 					WriteGroupShape(shape, shapeType, writer, prefix);
 					break;
 				case ShapeType.Line:
-					WriteConnectionShape(shape, shapeType, writer, prefix);
+					WriteConnector(shape, shapeType, writer, prefix);
 					break;
 				default:
 					WriteShape(shape, shapeType, writer, prefix);
@@ -38,7 +38,7 @@ internal partial class ShapeFactory
 				state.Element.ReadChildren(state.ReadChild);
 			}
 
-			internal static void WriteNvSpPr(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			internal static void WriteNvSpPr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
 				writer.StartElement(prefix, "nvSpPr");
 				WriteCNvPr(shape, shapeType, writer, prefix);
@@ -54,7 +54,7 @@ internal partial class ShapeFactory
 				state.Element.ReadChildren(state.ReadChild);
 			}
 
-			internal static void WriteNvGrpSpPr(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			internal static void WriteNvGrpSpPr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
 				writer.StartElement(prefix, "nvGrpSpPr");
 				WriteCNvPr(shape, shapeType, writer, prefix);
@@ -85,7 +85,7 @@ internal partial class ShapeFactory
 				state.Element.ReadAllChildren(state.ReadChild);
 			}
 
-			internal static void WriteCNvPr(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			internal static void WriteCNvPr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
 				// When identity is omitted, the id is written as 0 and the name as empty.
 				bool omitIdentity = writer.GetOptions().OmitsIdentity(shape);
@@ -133,7 +133,7 @@ internal partial class ShapeFactory
 				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
 			}
 
-			internal static void WriteCNvSpPr(ShapeImpl shape, DrawingXmlWriter writer, string prefix)
+			internal static void WriteCNvSpPr(ShapeImpl shape, XmlPartWriter writer, string prefix)
 			{
 				writer.StartElement(prefix, "cNvSpPr");
 				writer.WriteAttributeIfTrue("txBox", shape._type == MsoShapeType.TextBox);
@@ -154,7 +154,7 @@ internal partial class ShapeFactory
 				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
 			}
 
-			internal static void WriteCNvGrpSpPr(ShapeImpl shape, DrawingXmlWriter writer, string prefix)
+			internal static void WriteCNvGrpSpPr(ShapeImpl shape, XmlPartWriter writer, string prefix)
 			{
 				writer.StartElement(prefix, "cNvGrpSpPr");
 				writer.EndElement();
@@ -186,7 +186,7 @@ internal partial class ShapeFactory
 				}
 			}
 
-			internal static void WriteSpPr(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			internal static void WriteSpPr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
 				writer.StartElement(prefix, "spPr");
 				ShapePropertyList properties = shape._properties;
@@ -246,7 +246,7 @@ internal partial class ShapeFactory
 				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
 			}
 
-			internal static void WriteGrpSpPr(ShapeImpl shape, DrawingXmlWriter writer, string prefix)
+			internal static void WriteGrpSpPr(ShapeImpl shape, XmlPartWriter writer, string prefix)
 			{
 				writer.StartElement(prefix, "grpSpPr");
 				WriteTransform(shape, writer, "a", OpenXmlPackage.DrawingMlNamespace, true);
@@ -262,7 +262,7 @@ internal partial class ShapeFactory
 				shape._style.ApplyTo(shape._properties);
 			}
 
-			internal static void ReadShape(ShapeImpl shape, StyleElementReader reader)
+			internal static void ReadTransform(ShapeImpl shape, StyleElementReader reader)
 			{
 				GenericShapeReader state = new GenericShapeReader();
 				state.Element = reader;
@@ -272,7 +272,7 @@ internal partial class ShapeFactory
 				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
 			}
 
-			internal static void WriteTransform(ShapeImpl shape, DrawingXmlWriter writer, string prefix, string ns, bool includeAnchor)
+			internal static void WriteTransform(ShapeImpl shape, XmlPartWriter writer, string prefix, string ns, bool includeAnchor)
 			{
 				writer.StartElement(prefix, "xfrm", ns);
 				if (shape.IsHorizontalFlip)
@@ -329,7 +329,7 @@ internal partial class ShapeFactory
 				writer.EndElement();
 			}
 
-			internal static void ReadGroupShape(ShapeImpl shape, StyleElementReader reader)
+			internal static void ReadPresetGeometry(ShapeImpl shape, StyleElementReader reader)
 			{
 				GeometryReader state = new GeometryReader();
 				state.Element = reader;
@@ -353,11 +353,11 @@ internal partial class ShapeFactory
 				}
 			}
 
-			internal static void WriteAnchors(ShapeImpl shape, DrawingXmlWriter writer)
+			internal static void WriteAnchors(ShapeImpl shape, XmlPartWriter writer)
 			{
 				// Read before any output, so children are walked even when this shape writes no
 				// anchor of its own.
-				bool hasChildren = (shape._flags & ShapeFlags.HasChildren) != 0;
+				bool hasChildren = (shape._flags & ShapeFlags.Group) != 0;
 				if (shape.IsPatriarch)
 				{
 					switch (shape.ClientType)
@@ -451,7 +451,7 @@ internal partial class ShapeFactory
 				}
 				if (hasChildren)
 				{
-					for (ShapeImpl child = shape._childShapes.First(); child != null; child = child.Next)
+					for (ShapeImpl child = shape._childShapes.FirstShape; child != null; child = child.Next)
 					{
 						WriteAnchors(child, writer);
 					}
@@ -474,10 +474,10 @@ internal partial class ShapeFactory
 				state.Element.ReadAllChildren(OpenXmlPackage.FrameNamespace, state.ReadChild);
 			}
 
-			internal static void WriteGraphicFrame(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			internal static void WriteGraphicFrame(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
 				writer.StartElement(prefix, "graphicFrame");
-				WriteShapeAttributes(shape, false, true, writer);
+				WriteMacro(shape, false, true, writer);
 				string ns = ((prefix == "xdr") ? OpenXmlPackage.SpreadsheetDrawingNamespace : OpenXmlPackage.ChartDrawingNamespace);
 				WriteNvGraphicFramePr(shape, shapeType, writer, prefix, ns);
 				WriteTransform(shape, writer, prefix, ns, false);
@@ -499,13 +499,13 @@ internal partial class ShapeFactory
 				}
 			}
 
-			internal static void WritePicture(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			internal static void WritePicture(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
 				ShapePropertyList properties = shape._properties;
 				writer.StartElement(prefix, "pic");
 				// Shape attributes are written before the non-visual properties, so their order
 				// inside the element follows the call order here.
-				WriteShapeAttributes(shape, false, false, writer);
+				WriteMacro(shape, false, false, writer);
 				WriteNvPicPr(shape, shapeType, writer, prefix);
 				writer.StartElement(prefix, "blipFill");
 				writer.StartElement("a", "blip", OpenXmlPackage.DrawingMlNamespace);
@@ -577,7 +577,7 @@ internal partial class ShapeFactory
 				state.Element.ReadChildren(state.ReadChild);
 			}
 
-			internal static void WriteNvPicPr(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix)
+			internal static void WriteNvPicPr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
 				writer.StartElement(prefix, "nvPicPr");
 				WriteCNvPr(shape, shapeType, writer, prefix);
@@ -609,7 +609,7 @@ internal partial class ShapeFactory
 				shape._properties.SetUInt(ShapeProperty.PropertyId.GroupShapeFlags, state.BooleanFlags);
 			}
 
-			private static void WriteLockAttributes(ShapeImpl shape, DrawingXmlWriter writer)
+			private static void WriteLockAttributes(ShapeImpl shape, XmlPartWriter writer)
 			{
 				// Each lock bit maps to one attribute: 1 noGrp, 2 noAdjustHandles, 8 noEditPoints,
 				// 0x10 noCrop, 0x20 noSelect, 0x40 noMove, 0x80 noChangeAspect, 0x100 noRot. When
@@ -655,7 +655,7 @@ internal partial class ShapeFactory
 				}
 			}
 
-			internal static void WriteCNvPicPr(ShapeImpl shape, DrawingXmlWriter writer, string prefix)
+			internal static void WriteCNvPicPr(ShapeImpl shape, XmlPartWriter writer, string prefix)
 			{
 				writer.StartElement(prefix, "cNvPicPr");
 				writer.StartElement("a", "picLocks", OpenXmlPackage.DrawingMlNamespace);
@@ -678,7 +678,7 @@ internal partial class ShapeFactory
 				state.Element.ReadAllChildren(OpenXmlPackage.FramePropertiesNamespace, state.ReadChild);
 			}
 
-			internal static void WriteNvGraphicFramePr(ShapeImpl shape, ShapeType shapeType, DrawingXmlWriter writer, string prefix, string ns)
+			internal static void WriteNvGraphicFramePr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix, string ns)
 			{
 				writer.StartElement(prefix, "nvGraphicFramePr", ns);
 				WriteCNvPr(shape, shapeType, writer, prefix);
@@ -697,7 +697,7 @@ internal partial class ShapeFactory
 				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
 			}
 
-			internal static void WriteCNvGraphicFramePr(ShapeImpl shape, DrawingXmlWriter writer, string prefix, string ns)
+			internal static void WriteCNvGraphicFramePr(ShapeImpl shape, XmlPartWriter writer, string prefix, string ns)
 			{
 				writer.StartElement(prefix, "cNvGraphicFramePr", ns);
 				// The noGrp graphic-frame lock is written only for a worksheet-client frame on a
@@ -725,7 +725,7 @@ internal partial class ShapeFactory
 				}
 			}
 
-			internal static void WriteChartGraphic(ShapeImpl shape, DrawingXmlWriter writer)
+			internal static void WriteChartGraphic(ShapeImpl shape, XmlPartWriter writer)
 			{
 				string chartNamespace = OpenXmlPackage.ChartNamespace;
 				string chartPrefix = "c";
@@ -735,7 +735,7 @@ internal partial class ShapeFactory
 				string partName = writer.GetPartNames().NextChartPartName();
 				string relationshipType = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chart";
 				string contentType = "application/vnd.openxmlformats-officedocument.drawingml.chart+xml";
-				Action<DrawingXmlWriter> writePart = shape._chart.WriteChartPart;
+				Action<XmlPartWriter> writePart = shape._chart.WriteChartPart;
 				writer.StartElement("a", "graphic", OpenXmlPackage.DrawingMlNamespace);
 				writer.StartElement("a", "graphicData");
 				writer.WriteAttribute("uri", chartNamespace);
@@ -749,14 +749,14 @@ internal partial class ShapeFactory
 				writer.AddPart(partName, relationshipType, contentType, relationshipId, writePart);
 			}
 
-			internal static void WriteControls(ShapeCollection shapes, ShapeImpl shape, DrawingXmlWriter writer)
+			internal static void WriteControls(ShapeCollection shapes, ShapeImpl shape, XmlPartWriter writer)
 			{
 				ControlWriter control = new ControlWriter();
 				control.Shape = shape;
 				// The patriarch opens the controls list inside a choice requiring x14, and groups
 				// only recurse. Each form control that has a control part writes its own wrapped
 				// control entry.
-				if (control.Shape.IsPatriarch || (control.Shape._flags & ShapeFlags.HasChildren) != 0)
+				if (control.Shape.IsPatriarch || (control.Shape._flags & ShapeFlags.Group) != 0)
 				{
 					if (control.Shape.IsPatriarch)
 					{
@@ -766,7 +766,7 @@ internal partial class ShapeFactory
 						writer.WriteAttribute("Requires", "x14");
 						writer.StartElement("controls");
 					}
-					for (ShapeImpl child = control.Shape._childShapes.First(); child != null; child = child.Next)
+					for (ShapeImpl child = control.Shape._childShapes.FirstShape; child != null; child = child.Next)
 					{
 						WriteControls(shapes, child, writer);
 					}
@@ -864,7 +864,7 @@ internal partial class ShapeFactory
 				}
 			}
 
-			internal static void WriteControlProperties(ShapeImpl shape, DrawingXmlWriter writer)
+			internal static void WriteControlProperties(ShapeImpl shape, XmlPartWriter writer)
 			{
 				ObjRecord record = shape._obj;
 				writer.GetXmlWriter().WriteStartElement("formControlPr", OpenXmlPackage.Spreadsheet2009Namespace);

@@ -517,7 +517,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "xfrm":
 						{
-							ShapeFactory.ShapeImpl.ShapeXmlCodec.윛(this.Shape, this.Element);
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadTransform(this.Shape, this.Element);
 							return;
 						}
 						case "prstGeom":
@@ -526,7 +526,7 @@ internal partial class ShapeFactory : IDrawingNode
 							// skipped and does not overwrite the type.
 							if (this.Shape._type != (ShapeFactory.ShapeCode)75 && this.Shape._type != ShapeFactory.ShapeCode.TextBox)
 							{
-								ShapeFactory.ShapeImpl.ShapeXmlCodec.왦(this.Shape, this.Element);
+								ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadPresetGeometry(this.Shape, this.Element);
 								return;
 							}
 							this.Element.SkipElement();
@@ -591,7 +591,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "xfrm":
 						{
-							ShapeFactory.ShapeImpl.ShapeXmlCodec.윛(this.Shape, this.Element);
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadTransform(this.Shape, this.Element);
 							return;
 						}
 						case "extLst":
@@ -647,7 +647,7 @@ internal partial class ShapeFactory : IDrawingNode
 						case "graphicFrame":
 						case "pic":
 						{
-							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadPicture(this.Shape, this.Element);
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadChildShape(this.Shape, this.Element);
 							return;
 						}
 					}
@@ -668,7 +668,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 				internal void ReadChoice()
 				{
-					ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadPicture(this.Shape, this.Element);
+					ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadChildShape(this.Shape, this.Element);
 					return;
 				}
 			}
@@ -868,7 +868,7 @@ internal partial class ShapeFactory : IDrawingNode
 					}
 					if (name2 == "xfrm")
 					{
-						ShapeFactory.ShapeImpl.ShapeXmlCodec.윛(this.Shape, this.Element);
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadTransform(this.Shape, this.Element);
 						return;
 					}
 					((XmlPartReader)this.Element).SkipIgnorable();

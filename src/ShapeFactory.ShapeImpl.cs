@@ -584,7 +584,7 @@ internal partial class ShapeFactory : IDrawingNode
 
         internal bool Locked
         {
-            get { return _obj == null ? false : _obj.GetLocked(); }
+            get { return _obj == null ? false : _obj.IsLocked(); }
         }
 
         bool IShape.Locked
@@ -596,7 +596,7 @@ internal partial class ShapeFactory : IDrawingNode
                 {
                     // The control record is loaded before its lock is read or written.
                     _obj.EnsureLoaded();
-                    return _obj.GetLocked();
+                    return _obj.IsLocked();
                 }
                 return false;
             }
@@ -611,7 +611,7 @@ internal partial class ShapeFactory : IDrawingNode
                     _obj.EnsureLoaded();
                     // Shapes without a control record ignore this setter and always read as
                     // unlocked.
-                    if (_obj.GetLocked() != value)
+                    if (_obj.IsLocked() != value)
                     {
                         _obj.SetLocked(value);
                         this.NotifyChanged(ShapeChange.Locks);
@@ -966,13 +966,13 @@ internal partial class ShapeFactory : IDrawingNode
         internal bool PrintObject
         {
             // This assumes a control record exists; a shape without one fails here.
-            get { return _obj.GetPrintObject(); }
+            get { return _obj.IsPrintable(); }
             set
             {
                 // Print changes are stored and notified only when the value differs.
-                if (_obj.GetPrintObject() != value)
+                if (_obj.IsPrintable() != value)
                 {
-                    _obj.SetPrintObject(value);
+                    _obj.SetPrintable(value);
                     this.NotifyChanged(ShapeChange.Print);
                 }
             }
@@ -1295,7 +1295,7 @@ internal partial class ShapeFactory : IDrawingNode
                 this.CheckSheetValid();
                 // The position is this shape's index in the sheet's z-order list, counted from the
                 // back.
-                return _shapes.GetZOrder(true).IndexOf(this);
+                return _shapes.EnsureChildShapes(true).IndexOf(this);
             }
         }
 
@@ -1310,7 +1310,7 @@ internal partial class ShapeFactory : IDrawingNode
             }
             else
             {
-                this._shapes.GetZOrder(true).BringForward(this);
+                this._shapes.EnsureChildShapes(true).BringForward(this);
             }
             this.NotifyChanged(ShapeChange.ZOrder);
         }
@@ -1324,7 +1324,7 @@ internal partial class ShapeFactory : IDrawingNode
             }
             else
             {
-                this._shapes.GetZOrder(true).BringToFront(this);
+                this._shapes.EnsureChildShapes(true).BringToFront(this);
             }
             this.NotifyChanged(ShapeChange.ZOrder);
         }

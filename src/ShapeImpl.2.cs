@@ -78,7 +78,7 @@ internal partial class ShapeFactory
             /// Appends at the end and raises this list's index and every parent's index by the
             /// shape plus its nested descendants.
             /// </summary>
-            internal void 윛(ShapeImpl shape)
+            internal void Add(ShapeImpl shape)
             {
                 if (First != null)
                 {
@@ -92,14 +92,14 @@ internal partial class ShapeFactory
                 Count3++;
 
                 // Example: a group with 3 nested shapes raises the index by 4.
-                쀉((shape._childShapes == null ? 1 : shape._childShapes.짯() + 1));
+                쀉((shape._childShapes == null ? 1 : shape._childShapes.CurrentIndex + 1));
                 뽔(shape, 1);
             }
 
             /// <summary>
             /// A position past the end leaves nextShape null.
             /// </summary>
-            internal void 쀉(ShapeImpl shape, int position)
+            internal void Insert(ShapeImpl shape, int position)
             {
                 ShapeImpl nextShape = First;
                 while (position != 0 && nextShape != null)
@@ -108,17 +108,17 @@ internal partial class ShapeFactory
                     nextShape = nextShape._next;
                 }
 
-                쀉(shape, nextShape);
+                Insert(shape, nextShape);
             }
 
             /// <summary>
             /// Inserts before nextShape. nextShape is dereferenced, so it must not be null here.
             /// </summary>
-            internal void 쀉(ShapeImpl shape, ShapeImpl nextShape)
+            internal void Insert(ShapeImpl shape, ShapeImpl nextShape)
             {
                 ++Count3; // Increment number of shapes
 
-                쀉((shape._childShapes == null ? 1 : shape._childShapes.짯() + 1));
+                쀉((shape._childShapes == null ? 1 : shape._childShapes.CurrentIndex + 1));
 
                 // A group placed in front of a chart is put in the Deferred run and counted directly, so
                 // it is not passed through the per-key update that would also register its
@@ -171,7 +171,7 @@ internal partial class ShapeFactory
             /// Moving down one place reinserts the shape before the shape two ahead; a null target
             /// means the end.
             /// </summary>
-            internal void 얱(ShapeImpl shape)
+            internal void BringForward(ShapeImpl shape)
             {
                 // Move a shape down, i.e. swap with next shape.
                 ShapeImpl next = shape._next;
@@ -187,7 +187,7 @@ internal partial class ShapeFactory
                 }
             }
 
-            internal void 쓼(ShapeImpl shape)
+            internal void BringToFront(ShapeImpl shape)
             {
                 if (shape._next != null)
                 {
@@ -208,14 +208,14 @@ internal partial class ShapeFactory
             /// Depth-first: a group is tested before its children are searched; objects must be
             /// large enough for all matches.
             /// </summary>
-            internal void 뽔(뺩 criteria, ShapeImpl[] objects, ref int index)
+            internal void CollectIn(ShapeRange criteria, ShapeImpl[] objects, ref int index)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
-                    if (criteria.뽔(shape))
+                    if (criteria.Contains(shape))
                         objects[index++] = shape;
                     if (shape.IsGroup)
-                        shape.ChildShapes.뽔(criteria, objects, ref index);
+                        shape.ChildShapes.CollectIn(criteria, objects, ref index);
                 }
             }
 
@@ -223,7 +223,7 @@ internal partial class ShapeFactory
             /// Returns the type shared by all shapes, or Mixed on the first difference. First must
             /// be non-null.
             /// </summary>
-            internal AutoShapeType 얱()
+            internal AutoShapeType GetAutoShapeType()
             {
                 // Optimize for common path
                 AutoShapeType type = First.AutoShapeType;
@@ -239,44 +239,44 @@ internal partial class ShapeFactory
             }
 
             /// <summary>
-            /// Array size is taken from 쭙(), which must be at least the number of direct shapes.
+            /// Array size is taken from Count, which must be at least the number of direct shapes.
             /// </summary>
-            internal 뺩 쓼()
+            internal ShapeRange ToShapeRange()
             {
-                ShapeImpl[] objects = new ShapeImpl[쭙()];
+                ShapeImpl[] objects = new ShapeImpl[Count];
                 int index = 0;
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     objects[index++] = shape;
 
-                return new 뺩(GetContext(), (IShape[])objects, false);
+                return new ShapeRange(GetContext(), (IShape[])objects, false);
             }
 
             /// <summary>
             /// Computes a shape's index counting only shapes of the same sort key before it, plus
             /// their nested children; children of a group start just after their parent's index.
             /// </summary>
-            internal int 쑇(ShapeImpl shape)
+            internal int IndexOf(ShapeImpl shape)
             {
                 ChildSortKey sortKey = 셳(shape);
                 bool chart = (sortKey == ChildSortKey.Deferred);
-                int result = shape.IsChild ? 쑇(shape._parentGroup) + 1 : 0;
+                int result = shape.IsChild ? IndexOf(shape._parentGroup) + 1 : 0;
 
                 while ((shape = shape._prev) != null)
                 {
                     if (sortKey == 셳(shape))
                     {
                         if (shape._childShapes != null)
-                            result += shape._childShapes.짯();
+                            result += shape._childShapes.CurrentIndex;
                         result++;
                     }
                     else if (chart && shape._childShapes != null)
-                        result += shape._childShapes.짯();
+                        result += shape._childShapes.CurrentIndex;
                 }
 
                 // Deferred shapes are numbered after all standard shapes, so the standard count is
                 // added as an offset.
                 if (chart)
-                    result += (삾() - PendingChanges);
+                    result += (GetTotalCount() - PendingChanges);
 
                 return result;
             }
@@ -284,7 +284,7 @@ internal partial class ShapeFactory
             /// <summary>
             /// Moving up one place reinserts the shape before its former previous shape.
             /// </summary>
-            internal void 쎒(ShapeImpl shape)
+            internal void SendBackward(ShapeImpl shape)
             {
                 if (shape._prev != null)
                 {
@@ -298,7 +298,7 @@ internal partial class ShapeFactory
                 }
             }
 
-            internal void 식(ShapeImpl shape)
+            internal void SendToBack(ShapeImpl shape)
             {
                 if (shape._prev != null)
                 {
@@ -319,14 +319,14 @@ internal partial class ShapeFactory
             /// The copy skips internal controls and fills the list passed by reference, which the
             /// constructor sets.
             /// </summary>
-            internal ChildShapeCollection 뽔(ShapeCollection shapes, ChildShapeCollection parent, ShapeImpl parentShape, ref ChildShapeCollection list)
+            internal ChildShapeCollection CloneTo(ShapeCollection shapes, ChildShapeCollection parent, ShapeImpl parentShape, ref ChildShapeCollection list)
             {
                 new ChildShapeCollection(shapes.GetOwner(), parent, ref list);
 
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
                     if (!shape.IsInternalControl)
-                        list.윛(shape.Clone(shapes.GetWorkbook(), shapes, parentShape));
+                        list.Add(shape.Clone(shapes.GetWorkbook(), shapes, parentShape));
                 }
 
                 return list;
@@ -380,7 +380,7 @@ internal partial class ShapeFactory
             /// The next shape is captured before RefreshState in case refreshing relinks the
             /// current one.
             /// </summary>
-            internal void 쎒()
+            internal void RefreshBounds()
             {
                 ShapeImpl nextNextShape = null;
 
@@ -391,7 +391,7 @@ internal partial class ShapeFactory
                 }
             }
 
-            internal ShapeImpl 숨(int wid)
+            internal ShapeImpl FindByMsoID(int wid)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
@@ -402,7 +402,7 @@ internal partial class ShapeFactory
                 return null;
             }
 
-            internal ShapeImpl 셳(int objectId)
+            internal ShapeImpl FindByObjID(int objectId)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
@@ -413,7 +413,7 @@ internal partial class ShapeFactory
                 return null;
             }
 
-            internal ShapeImpl 쀉(string name)
+            internal ShapeImpl FindByNameProperty(string name)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
@@ -424,10 +424,10 @@ internal partial class ShapeFactory
                 return null;
             }
 
-            internal void 뽔(壔.䳏 callback)
+            internal void AdjustReferences(壔.䳏 callback)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
-                    shape.뽔(callback);
+                    shape.AdjustReferences(callback);
             }
 
             internal void 식()
@@ -436,37 +436,37 @@ internal partial class ShapeFactory
                     shape.줺();
             }
 
-            internal void 숨()
+            internal void Refresh()
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.RefreshState();
             }
 
-            internal void 쀉(Action<ShapeImpl> action)
+            internal void ForEachRecursive(Action<ShapeImpl> action)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.ForEachShape(action);
             }
 
-            internal void 뽔(Action<ShapeImpl> action)
+            internal void ForEach(Action<ShapeImpl> action)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     action(shape);
             }
 
-            internal void 뽔(랗 source, RenderDevice offset, bool flag, ref GridRect oldBounds, ref GridRect newBounds)
+            internal void CollectBounds(랗 source, RenderDevice offset, bool flag, ref GridRect oldBounds, ref GridRect newBounds)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.CollectBounds(source, offset, flag, ref oldBounds, ref newBounds);
             }
 
-            internal void 뽔(랗 source, RenderDevice offset, bool flag)
+            internal void CollectBounds(랗 source, RenderDevice offset, bool flag)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.CollectBounds(source, offset, flag);
             }
 
-            internal void 뽔(랗 source, RenderDevice offset, ref 헹 current)
+            internal void CollectBounds(랗 source, RenderDevice offset, ref 헹 current)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.CollectChildBounds(source, offset, ref current);
@@ -478,7 +478,30 @@ internal partial class ShapeFactory
                     shape.UpdateLayoutState(ref bounds);
             }
 
-            internal bool 셳()
+            internal void Attach()
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                    shape.Attach();
+            }
+
+            internal void Detach()
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                    shape.Detach();
+            }
+
+            internal void PrepareForSave()
+            {
+                for (ShapeImpl shape = First; shape != null; shape = shape._next)
+                    shape.PrepareForSave();
+            }
+
+            internal ShapeImpl GetLast()
+            {
+                return Last;
+            }
+
+            internal bool NeedsUpdate()
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
@@ -488,13 +511,13 @@ internal partial class ShapeFactory
                 return false;
             }
 
-            internal void 뽔(int firstRow, int firstCol, int lastRow, int lastCol, bool isInserting, bool copyRowHeight, bool updateAnchors)
+            internal void OnCellsShifted(int firstRow, int firstCol, int lastRow, int lastCol, bool isInserting, bool copyRowHeight, bool updateAnchors)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.OnCellsShifted(firstRow, firstCol, lastRow, lastCol, isInserting, copyRowHeight, updateAnchors);
             }
 
-            internal void 뽔(bool isInserting, bool updateAnchors)
+            internal void OnSheetChanged(bool isInserting, bool updateAnchors)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.OnSheetChanged(isInserting, updateAnchors);
@@ -516,7 +539,7 @@ internal partial class ShapeFactory
                 throw new ArgumentOutOfRangeException("Invalid group shape index.");
             }
 
-            internal ShapeImpl 뽔(string name)
+            internal ShapeImpl FindByName(string name)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
@@ -560,23 +583,23 @@ internal partial class ShapeFactory
             }
 
             [System.Runtime.CompilerServices.SpecialName]
-            internal int 삾()
+            internal int GetTotalCount()
             {
-                return 쭙() - Flags;
+                return Count - Flags;
             }
 
             /// <summary>
             /// Positions are split into two runs: non-chart-sorted shapes first, then the Deferred
-            /// ones counted by PendingChanges. Example: 삾() - PendingChanges = 4 standard shapes,
+            /// ones counted by PendingChanges. Example: GetTotalCount() - PendingChanges = 4 standard shapes,
             /// so position 6 is the third Deferred shape.
             /// </summary>
-            internal ShapeImpl 뽔(int position)
+            internal ShapeImpl GetAt(int position)
             {
-                int standardCount = 삾() - PendingChanges;
+                int standardCount = GetTotalCount() - PendingChanges;
                 // When every shape falls in one run, the plain positional lookup is used and the
                 // bookmarks are skipped.
                 if (standardCount == Count3 || PendingChanges == Count3)
-                    return 식(position);
+                    return this[position];
 
                 if (position < standardCount)
                     return FindByKey(ChildSortKey.Normal, position, ref Head, ref Version, standardCount);
@@ -719,7 +742,7 @@ internal partial class ShapeFactory
             /// Removal reverses insertion: unlink, drop the count, shrink parent indexes by one,
             /// then undo the per-key counters.
             /// </summary>
-            internal void 쀉(ShapeImpl child)
+            internal void Remove(ShapeImpl child)
             {
                 뽔(child);
                 --Count3;
@@ -802,7 +825,7 @@ internal partial class ShapeFactory
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
-                internal Comment 뽔(int index)
+                internal Comment GetAt(int index)
                 {
                     EnsureSorted();
                     return sortedComments[index];
@@ -818,7 +841,7 @@ internal partial class ShapeFactory
                 /// Deletes comments in the range. The sorted array is a snapshot, so deletions
                 /// during the loop do not disturb it.
                 /// </summary>
-                internal void 쀉(int firstRow, int firstCol, int lastRow, int lastCol)
+                internal void Shift(int firstRow, int firstCol, int lastRow, int lastCol)
                 {
                     Comment note;
                     if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out note))
@@ -841,7 +864,7 @@ internal partial class ShapeFactory
                     }
                 }
 
-                internal void 뽔(ShapeCollection shapes, ShapeImpl sheetShape, int firstRow, int firstCol, int lastRow, int lastCol, int firstRowDest, int firstColDest, int lastRowDest, int lastColDest, bool transpose)
+                internal void CopyFrom(ShapeCollection shapes, ShapeImpl sheetShape, int firstRow, int firstCol, int lastRow, int lastCol, int firstRowDest, int firstColDest, int lastRowDest, int lastColDest, bool transpose)
                 {
                     Comment note;
                     if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out note))
@@ -871,8 +894,8 @@ internal partial class ShapeFactory
                 /// </summary>
                 private static void CopyComment(ShapeCollection shapes, ShapeImpl sheetShape, Comment note, int firstRow, int firstCol, int lastRow, int lastCol, int firstRowDest, int firstColDest, int lastRowDest, int lastColDest, bool transpose)
                 {
-                    int noteRow = note.셳();
-                    int noteCol = note.숨();
+                    int noteRow = note.Row;
+                    int noteCol = note.Column;
                     ShapeImpl parentShape = note.쀉();
                     if (!transpose)
                         CopyCommentTo(shapes, sheetShape, parentShape, note, lastRow - firstRow + 1, lastCol - firstCol + 1, firstRowDest + noteRow - firstRow, firstColDest + noteCol - firstCol, firstRowDest, firstColDest, lastRowDest, lastColDest);
@@ -890,20 +913,20 @@ internal partial class ShapeFactory
                     ChildShapeCollection sheetShapes = shapes.EnsureChildShapes();
                     for (; row <= lastRowDest; row += rowStep)
                     {
-                        int noteDeltaRow = row - note.셳();
+                        int noteDeltaRow = row - note.Row;
                         for (; col <= lastColDest; col += colStep)
                         {
                             ShapeImpl newParentShape = copyShape.Clone(shapes.GetWorkbook(), shapes, sheetShape);
                             newParentShape.숨(false);
 
                             Comment newNote = newParentShape.Note;
-                            newNote.뽔(newNote.셳() + noteDeltaRow);
+                            newNote.Row = newNote.Row + noteDeltaRow;
 
-                            int noteDeltaCol = col - note.숨();
-                            newNote.쀉(newNote.숨() + noteDeltaCol);
+                            int noteDeltaCol = col - note.Column;
+                            newNote.Column = newNote.Column + noteDeltaCol;
 
                             double left, top, width, height;
-                            newParentShape.Worksheet.뽔(newNote.셳(), newNote.숨(), out left, out top, out width, out height);
+                            newParentShape.Worksheet.뽔(newNote.Row, newNote.Column, out left, out top, out width, out height);
                             // The copy keeps the source note's size but is placed at its new cell.
                             if (copyShape._clientAnchor != null)
                             {
@@ -913,14 +936,14 @@ internal partial class ShapeFactory
                             }
                             newParentShape._clientAnchor.쀉(left, top, width, height);
 
-                            sheetShapes.윛(newParentShape);
+                            sheetShapes.Add(newParentShape);
                             newParentShape.NotifyChanged(ShapeChange.Added);
                         }
                         col = initialCol;
                     }
                 }
 
-                internal Comment 뽔(int row, int col)
+                internal Comment Find(int row, int col)
                 {
                     searchKey.뽔(row);
                     searchKey.쀉(col);
@@ -931,12 +954,12 @@ internal partial class ShapeFactory
                 /// Gathers comments in the range keyed by cell; visible ones get their anchors
                 /// adjusted for print or screen.
                 /// </summary>
-                internal void 뽔(ref GridRect range, ref Dictionary<龈, Comment> founds, bool isPrint)
+                internal void Collect(ref GridRect range, ref Dictionary<龈, Comment> founds, bool isPrint)
                 {
-                    int firstRow = range.쟐();
-                    int firstCol = range.쵸();
-                    int lastRow = range.윛();
-                    int lastCol = range.쳃();
+                    int firstRow = range.MinRow;
+                    int firstCol = range.MinColumn;
+                    int lastRow = range.MaxRow;
+                    int lastCol = range.MaxColumn;
                     Comment single;
                     if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out single))
                     {
@@ -966,7 +989,7 @@ internal partial class ShapeFactory
                     if (founds == null)
                         founds = new Dictionary<龈, Comment>();
                     // Add throws if the same cell is already in founds.
-                    founds.Add(new 龈(note.셳(), note.숨()), note);
+                    founds.Add(new 龈(note.Row, note.Column), note);
 
                     if (note.get_Visible())
                     {
@@ -974,17 +997,17 @@ internal partial class ShapeFactory
                         if (isPrint)
                         {
                             anchor.셳(true);
-                            anchor.쀉(true);
+                            anchor.ResolveRowAnchor(true);
                         }
                         else
                         {
-                            anchor.쓼();
-                            anchor.쟐();
+                            anchor.ResolveColumnAnchor();
+                            anchor.ResolveWidth();
                         }
                     }
                 }
 
-                internal void 뽔(int firstRow, int firstCol, int lastRow, int lastCol, ref bool fAutoSize, ref bool fAutoPosition)
+                internal void Check(int firstRow, int firstCol, int lastRow, int lastCol, ref bool fAutoSize, ref bool fAutoPosition)
                 {
                     Comment note;
                     if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out note))
@@ -1009,7 +1032,7 @@ internal partial class ShapeFactory
                     }
                 }
 
-                internal bool 뽔(int firstRow, int firstCol, int lastRow, int lastCol)
+                internal bool Contains(int firstRow, int firstCol, int lastRow, int lastCol)
                 {
                     Comment note;
                     if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out note))
@@ -1036,7 +1059,7 @@ internal partial class ShapeFactory
                     MarkDirty();
                 }
 
-                internal void 뽔(int firstRow, int firstCol, int lastRow, int lastCol, bool visible)
+                internal void SetVisible(int firstRow, int firstCol, int lastRow, int lastCol, bool visible)
                 {
                     Comment note;
                     if (TryGetSingle(firstRow, firstCol, lastRow, lastCol, out note))
@@ -1137,7 +1160,7 @@ internal partial class ShapeFactory
                 {
                     if ((firstRow == lastRow) && (firstCol == lastCol))
                     {
-                        note = 뽔(firstRow, firstCol);
+                        note = Find(firstRow, firstCol);
                         return true;
                     }
                     note = null;

@@ -26,7 +26,7 @@ internal partial class ShapeFactory
         ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
         if (children == null)
           return;
-        children.뽔(range, change, flag, ref oldBounds, ref newBounds);
+        children.CollectBounds(range, change, flag, ref oldBounds, ref newBounds);
       }
 
       internal void ApplyRangeChange(랗 range, RenderDevice change, bool flag)
@@ -34,7 +34,7 @@ internal partial class ShapeFactory
         ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
         if (children == null)
           return;
-        children.뽔(range, change, flag);
+        children.CollectBounds(range, change, flag);
       }
 
       /// <summary>
@@ -141,11 +141,11 @@ internal partial class ShapeFactory
         // bytes and the format.
         this.NormalizeImage(ref data, out format);
         ShapeFactory.Blip.BlipCollection blips = this.GetOwnerSheet().blipStore;
-        ShapeFactory.Blip blip = blips.삾();
+        ShapeFactory.Blip blip = blips.TakeSpare();
         blip.뽔(this.GetWorkbook(), data, format);
         // The blip is passed back through the store, and the returned instance is the one used.
         // This lets the store hand back a blip it already holds instead of the new one.
-        blip = blips.삾(blip);
+        blip = blips.Intern(blip);
         ((SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>) blip).AddReference();
         // The properties and anchor placement depend on what owns the collection. The second case
         // clears the property list first, and the default case also sets the anchor placement.
@@ -321,7 +321,7 @@ internal partial class ShapeFactory
         ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
         if (children == null)
           return 0;
-        return children.삾();
+        return children.GetTotalCount();
       }
 
       internal int GetShapeRefCount()
@@ -417,7 +417,7 @@ internal partial class ShapeFactory
       {
         if (this.RootShape == null)
           return;
-        this.RootShape.뽔(visitor);
+        this.RootShape.AdjustReferences(visitor);
       }
 
       internal void RefreshAll()
@@ -694,7 +694,7 @@ internal partial class ShapeFactory
         {
           this.RootShape = new ShapeImpl(this.GetWorkbook(), this, (ShapeImpl) null, true);
           this.RootShape._type = ShapeFactory.ShapeCode.NotPrimitive;
-          this.RootShape._flags = ShapeFactory.줺.뽔 | ShapeFactory.줺.삾;
+          this.RootShape._flags = ShapeFactory.ShapeFlags.Group | ShapeFactory.ShapeFlags.Patriarch;
           if (assignId)
           {
             if (this.ShapeIdBase == 0)
@@ -812,7 +812,7 @@ internal partial class ShapeFactory
                   break;
                 }
                 ShapeImpl.ChildShapeCollection children = reader.currentShape.EnsureChildShapes(reader.ActiveLayer);
-                reader.ActiveLayer.윛(reader.currentShape);
+                reader.ActiveLayer.Add(reader.currentShape);
                 reader.ActiveLayer = children;
                 break;
               // A shape record closes the current shape. If no container opened one, a bare shape
@@ -821,7 +821,7 @@ internal partial class ShapeFactory
                 reader.previousShape = reader.currentShape;
                 reader.currentShape = (ShapeImpl) null;
                 if (reader.previousShape == null)
-                  reader.ActiveLayer.윛(reader.previousShape = new ShapeImpl(collection.GetWorkbook(), collection, reader.activeShape, true));
+                  reader.ActiveLayer.Add(reader.previousShape = new ShapeImpl(collection.GetWorkbook(), collection, reader.activeShape, true));
                 reader.SaveState();
                 break;
               case DrawingRecords.RecordType.Spgr:
@@ -954,12 +954,12 @@ internal partial class ShapeFactory
           handler.Shape = new ShapeImpl(collection.GetWorkbook(), collection, collection.RootShape, true);
           handler.Anchor = new ShapeImpl.ClientAnchor(handler.Shape);
           handler.Shape._clientAnchor = handler.Anchor;
-          handler.Shape._flags = handler.Shape._flags | ShapeFactory.줺.얱 | ShapeFactory.줺.윛;
+          handler.Shape._flags = handler.Shape._flags | ShapeFactory.ShapeFlags.HaveAnchor | ShapeFactory.ShapeFlags.HaveShapeType;
           handler.Anchor.SetPlacementFlags(placement);
-          children.윛(handler.Shape);
+          children.Add(handler.Shape);
           handler.Reader.ForEachAttribute(new SimpleCallback(handler.ReadAttribute));
           handler.Reader.뽔(OpenXmlPackage.bqu, new SimpleCallback(handler.ReadChild));
-          handler.Anchor.숨();
+          handler.Anchor.Validate();
           return handler.Shape;
         }
 
@@ -1046,7 +1046,7 @@ internal partial class ShapeFactory
           handler.삾 = new ShapeImpl(collection.GetWorkbook(), collection, collection.RootShape, true);
           handler.쀉 = new ShapeImpl.ClientAnchor(handler.삾);
           handler.삾._clientAnchor = handler.쀉;
-          handler.삾._flags = handler.삾._flags | ShapeFactory.줺.얱 | ShapeFactory.줺.윛;
+          handler.삾._flags = handler.삾._flags | ShapeFactory.ShapeFlags.HaveAnchor | ShapeFactory.ShapeFlags.HaveShapeType;
           handler.쀉.뽔(placement);
           children.윛(handler.삾);
           handler.iau.쀉(OpenXmlPackage.횩, new SimpleCallback(handler.뽔));

@@ -20,7 +20,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     TextBody ITextBodySource.GetTextBody(int index)
     {
         Check();
-        return shapes[index].GetTextBody();
+        return shapes[index].EnsureText();
     }
 
     ShapeProperty.ShapePropertyList IShapePropertySource.this[int index]
@@ -867,7 +867,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         for (int i = 0; i < count; i++)
             if (shapes[i].Type == ShapeType.Group)
             {
-                int childCount = shapes[i].ChildShapes.GetCount();
+                int childCount = shapes[i].ChildShapes.Count;
                 // A group of n children replaces one entry, so it adds n-1; for example, two plain
                 // shapes plus a group of 3 gives capacity 5.
                 capacity += (childCount - 1);

@@ -670,7 +670,7 @@ internal class ShapeUtilities : HelperBase
 			{
 				List<IShape> list = new List<IShape>();
 				AddIShapes(list, sr);
-				return new ShapeRangeImpl((shape as ShapeFactory.ShapeImpl).Client, list.ToArray(), true);
+				return new ShapeRange((shape as ShapeFactory.ShapeImpl).Client, list.ToArray(), true);
 			}
 		}
 		return sr;

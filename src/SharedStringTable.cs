@@ -130,24 +130,24 @@ internal class SharedStringTable
     }
 
     /// <summary>
-    /// Release a reference to the specified string index.
+    /// Add a reference to the specified string index.
     /// </summary>
-    internal void Release(int index)
+    internal void AddReference(int index)
     {
         var shard = this[index];
-        shard.Records[GetLocalIndex(index)].숨(shard, index);
+        shard.Records[GetLocalIndex(index)].AddReference(shard, index);
     }
 
     /// <summary>
-    /// Release a reference to the specified string index and notify the worksheet's context.
+    /// Add a reference to the specified string index and notify the worksheet's context.
     /// </summary>
     /// <param name="index">The string index.</param>
     /// <param name="sheet">The worksheet.</param>
     /// <param name="cell">The linear index of the cell referencing the string.</param>
-    internal void Release(int index, CellColumn sheet, int cell)
+    internal void AddReference(int index, CellColumn sheet, int cell)
     {
         var shard = this[index];
-        shard.Records[GetLocalIndex(index)].숨(shard, index);
+        shard.Records[GetLocalIndex(index)].AddReference(shard, index);
 
         // The context is optional here; the cell is only notified when it exists.
         if (null != sheet.Context)
@@ -177,7 +177,7 @@ internal class SharedStringTable
     /// <param name="sourceIndex">The source string index.</param>
     internal int Copy(坪 target, 坪 source, ref Worksheet.CellRecord record, SharedStringTable sourceTable, int sourceIndex)
     {
-        var hashcode = record.뽔(sourceTable[sourceIndex], sourceIndex);
+        var hashcode = record.GetHash(sourceTable[sourceIndex], sourceIndex);
         return this.GetShardForHash(hashcode).Copy(target, source, ref record, sourceTable, sourceIndex, hashcode);
     }
 
@@ -191,7 +191,7 @@ internal class SharedStringTable
         // The normal-form check runs before hashing so that the shard-level comparison can skip
         // normalisation for values already in normal form.
         var identicalToNormalForm = value.츭();
-        var hashcode = Worksheet.CellRecord.뽔(ref value, arguments);
+        var hashcode = Worksheet.CellRecord.ComputeHash(ref value, arguments);
         return this.GetShardForHash(hashcode).Add(ref value, arguments, identicalToNormalForm, hashcode);
     }
 
@@ -258,7 +258,7 @@ internal class SharedStringTable
             var table = this[resultIndex];
             // Each string read counts as one reference for the index it maps to, including
             // duplicates that collapse onto an existing entry.
-            table.Records[GetLocalIndex(resultIndex)].숨(table, resultIndex);
+            table.Records[GetLocalIndex(resultIndex)].AddReference(table, resultIndex);
             result.쀉(index, resultIndex);
         }
         return result;
@@ -299,7 +299,7 @@ internal class SharedStringTable
         {
             var value = values[index];
             var table = this[value];
-            table.Records[GetLocalIndex(value)].셳(table, value);
+            table.Records[GetLocalIndex(value)].ReleaseReference(table, value);
         }
     }
 
@@ -363,13 +363,13 @@ internal class SharedStringTable
             var t = shards[shard];
             var s = t.Records;
             for (var y = 0; y < s.Length; y++)
-                if (s[y].숨())
+                if (!s[y].IsEmpty)
                 {
-                    s[y].쀉(t, ref set.addressBuffer);
+                    s[y].CopyTo(t, ref set.addressBuffer);
                     // Records are written in shard order and then local order, which is the same
                     // order CreateIndexMap numbers them in. The written position therefore matches
                     // the remapped index.
-                    owner.ᾏ().뽔(context, "si", ref set.addressBuffer, s[y].뽔(this, MakeIndex(shard, y)));
+                    owner.ᾏ().뽔(context, "si", ref set.addressBuffer, s[y].GetEntries(this, MakeIndex(shard, y)));
                 }
         }
         writer.WriteEndElement();
@@ -383,7 +383,7 @@ internal class SharedStringTable
     internal void AddDependencies(int index, ref EscapedNameBuffer value)
     {
         var t = this[index];
-        t.Records[GetLocalIndex(index)].쀉(t, ref value);
+        t.Records[GetLocalIndex(index)].CopyTo(t, ref value);
     }
 
     /// <summary>
@@ -392,7 +392,7 @@ internal class SharedStringTable
     internal string GetString(int index)
     {
         var table = this[index];
-        return table.Records[GetLocalIndex(index)].뽔(table);
+        return table.Records[GetLocalIndex(index)].GetString(table);
     }
 
     /// <summary>
@@ -401,7 +401,7 @@ internal class SharedStringTable
     internal object GetComputedValue(int index)
     {
         var table = this[index];
-        return table.Records[GetLocalIndex(index)].뽔(table, this.WorkbookSet);
+        return table.Records[GetLocalIndex(index)].GetValue(table, this.WorkbookSet);
     }
 
     /// <summary>
@@ -418,7 +418,7 @@ internal class SharedStringTable
     internal int Evaluate(int index, ref CalcEngine.CalcContext context, 壔.凇 options)
     {
         var table = this[index];
-        return table.Records[GetLocalIndex(index)].뽔(table, ref context, options);
+        return table.Records[GetLocalIndex(index)].CompareWithValue(table, ref context, options);
     }
     /// <summary>
     /// Set the computed value for the formula at the specified index but don't store the value to the string-table, just attach it to a cell.
@@ -433,7 +433,7 @@ internal class SharedStringTable
     {
         var table = this[index];
         // Returns 1 when the entry has no references and 0 otherwise.
-        return table.Records[GetLocalIndex(index)].삾(table) == 0 ? 1 : 0;
+        return table.Records[GetLocalIndex(index)].GetReferenceCount(table) == 0 ? 1 : 0;
     }
     /// <summary>
     /// Update the provided formula value to include references to all the formula's
@@ -451,7 +451,7 @@ internal class SharedStringTable
     internal void ReleaseReference(int index)
     {
         var shard = this[index];
-        shard.Records[GetLocalIndex(index)].셳(shard, index);
+        shard.Records[GetLocalIndex(index)].ReleaseReference(shard, index);
     }
 
     /// <summary>
@@ -460,7 +460,7 @@ internal class SharedStringTable
     internal void ReleaseReference(int index, CellColumn sheet, int cell)
     {
         var shard = this[index];
-        shard.Records[GetLocalIndex(index)].셳(shard, index);
+        shard.Records[GetLocalIndex(index)].ReleaseReference(shard, index);
         sheet.Context.횩(cell, sheet.Epoch);
     }
 
@@ -491,7 +491,7 @@ internal class SharedStringTable
             gap.쎒();
             var gapSize = 0;
             for (var i = 0; i < s.Length; i++)
-                if (s[i].숨())
+                if (!s[i].IsEmpty)
                 {
                     // Once the map has started, the unused slots skipped since the last used entry
                     // are filled with int.MinValue. This keeps map offsets aligned with local
@@ -509,7 +509,7 @@ internal class SharedStringTable
                         gap.식((index - indexBase));
                     }
                     ++index;
-                    stringLength += s[i].쀉(t);
+                    stringLength += s[i].GetLength(t);
                     gapSize = 0;
                 }
                 else ++gapSize;
@@ -545,7 +545,7 @@ internal class SharedStringTable
             var t = this[shard];
             var s = t.Records;
             for (var y = 0; y < s.Length; y++)
-                if (s[y].숨())
+                if (!s[y].IsEmpty)
                 {
                     // Every eighth written string starts a new block, and its stream position is
                     // recorded for the index record written after the strings.
@@ -554,11 +554,11 @@ internal class SharedStringTable
                         info[bucket].Offset = writer.StreamOffset();
                         info[bucket++].Length = (short)(writer.CurrentRecordLength() + 4);
                     }
-                    s[y].쀉(t, ref writer.TextBuilder);
+                    s[y].CopyTo(t, ref writer.TextBuilder);
                     var value = writer.TextBuilder;
                     var total = value.찎();
 
-                    var args = s[y].뽔(this, MakeIndex(shard, y));
+                    var args = s[y].GetEntries(this, MakeIndex(shard, y));
 
                     writer.EnsureSpace(null != args ? 5 : 3);
                     ((BiffStreamBase)writer).WriteUInt16(value.찎());
@@ -754,7 +754,7 @@ internal class SharedStringTable
 
             // Populate empty strings list.
             for (var i = 0; i < this.records.Length; i++)
-                this.records[i].뽔(i + 1);
+                this.records[i].SetFlags(i + 1);
 
             // Create buckets.
             this.buckets = new int[capacity * 4 / 3];
@@ -775,11 +775,11 @@ internal class SharedStringTable
             heapSize += this.storage.Items.Length;
 
             for (var i = 0; i < this.records.Length; i++)
-                if (this.records[i].숨())
+                if (!this.records[i].IsEmpty)
                 {
                     ++uniqueStringCount;
-                    totalStringLength += this.records[i].쀉(this);
-                    stringLength += this.records[i].삾(this);
+                    totalStringLength += this.records[i].GetLength(this);
+                    stringLength += this.records[i].GetReferenceCount(this);
                 }
                 else ++unusedStringCount;
             uniqueCount += uniqueStringCount;
@@ -801,7 +801,7 @@ internal class SharedStringTable
                 {
                     // Count the length of the list.
                     var length = 1;
-                    while (EndMarker != (index = this.records[index].뽔()))
+                    while (EndMarker != (index = this.records[index].Link))
                         ++length;
 
                     if (length > longestList)
@@ -821,7 +821,7 @@ internal class SharedStringTable
             {
                 var result = 0;
                 for (var index = 0; index < this.records.Length; index++)
-                    if (this.records[index].숨())
+                    if (!this.records[index].IsEmpty)
                         ++result;
                 return result;
             }
@@ -838,7 +838,7 @@ internal class SharedStringTable
 
             // Populate empty strings list.
             for (var i = 0; i < this.records.Length; i++)
-                this.records[i].쀉(i + 1);
+                this.records[i].Clear(i + 1);
 
             // Clear buckets.
             for (var i = 0; i < this.buckets.Length; i++)
@@ -883,11 +883,11 @@ internal class SharedStringTable
             {
                 for (var i = 0; i < oldSize; i++)
                 {
-                    var hashcode = records[i].뽔(this, SharedStringTable.MakeIndex(BucketIndex, i));
+                    var hashcode = records[i].GetHash(this, SharedStringTable.MakeIndex(BucketIndex, i));
                     var bucket = this.GetBucket(hashcode);
                     var head = buckets[bucket];
                     buckets[bucket] = i;
-                    records[i].삾(head);
+                    records[i].Link = head;
                 }
             }
         }
@@ -916,7 +916,7 @@ internal class SharedStringTable
             // New slots are linked in ascending order, and the last one points past the end. The
             // old tail, which pointed at the old length, now continues into them.
             for (var table = records; index < table.Length; index++)
-                table[index].뽔(index + 1);
+                table[index].SetFlags(index + 1);
         }
 
         /// <summary>
@@ -937,9 +937,9 @@ internal class SharedStringTable
             while (iterator != EndMarker)
             {
                 index = SharedStringTable.MakeIndex(BucketIndex, iterator);
-                if (records[iterator].뽔(this, index, ref record, sourceTable[sourceIndex], sourceIndex))
+                if (records[iterator].EqualsRecord(this, index, ref record, sourceTable[sourceIndex], sourceIndex))
                     return index;
-                iterator = records[iterator].뽔();
+                iterator = records[iterator].Link;
             }
 
             // Check table size and resize if needed.
@@ -953,13 +953,13 @@ internal class SharedStringTable
             }
 
             // Create unique string entry.
-            freeHead = records[iterator].뽔();
-            var args = record.뽔(sourceTable, sourceIndex);
+            freeHead = records[iterator].Link;
+            var args = record.GetEntries(sourceTable, sourceIndex);
             if (null != args)
                 args = target.ᾏ().뽔(args, source, false);
             index = SharedStringTable.MakeIndex(BucketIndex, iterator);
             // The new record becomes the head of its chain, linking to the previous head.
-            records[iterator].뽔(this, index, ref record, sourceTable[sourceIndex], args, buckets[bucket]);
+            records[iterator].Store(this, index, ref record, sourceTable[sourceIndex], args, buckets[bucket]);
             buckets[bucket] = iterator;
 
             return index;
@@ -982,9 +982,9 @@ internal class SharedStringTable
             while (iterator != EndMarker)
             {
                 index = SharedStringTable.MakeIndex(BucketIndex, iterator);
-                if (records[iterator].뽔(this, index, ref value, identicalToNormalForm, arguments))
+                if (records[iterator].Matches(this, index, ref value, identicalToNormalForm, arguments))
                     return index;
-                iterator = records[iterator].뽔();
+                iterator = records[iterator].Link;
             }
             iterator = freeHead;
             if (iterator == records.Length)
@@ -993,9 +993,9 @@ internal class SharedStringTable
                 // Grow changed the bucket count, so the bucket computed before it is stale.
                 bucket = GetBucket(hashCode);
             }
-            freeHead = records[iterator].뽔();
+            freeHead = records[iterator].Link;
             index = SharedStringTable.MakeIndex(BucketIndex, iterator);
-            records[iterator].뽔(this, index, ref value, identicalToNormalForm, arguments, buckets[bucket]);
+            records[iterator].Store(this, index, ref value, identicalToNormalForm, arguments, buckets[bucket]);
             // A new entry always takes the slot that was freeHead before the call.
             // SharedStringReader relies on this to tell new entries from existing ones.
             buckets[bucket] = iterator;
@@ -1011,14 +1011,14 @@ internal class SharedStringTable
             // Unlink string.
             var local = SharedStringTable.GetLocalIndex(index);
             // The hash has to be recomputed to find the chain the record is linked into.
-            var hashcode = records[local].뽔(this, index);
+            var hashcode = records[local].GetHash(this, index);
 
             var bucket = GetBucket(hashcode);
             var previous = buckets[bucket];
             if (previous == local)
             {
                 // Head of list.
-                buckets[bucket] = records[local].뽔();
+                buckets[bucket] = records[local].Link;
             }
             else
             {
@@ -1027,10 +1027,10 @@ internal class SharedStringTable
                 {
                     // The loop has no end check, so the record must actually be linked in this
                     // chain.
-                    var current = records[previous].뽔();
+                    var current = records[previous].Link;
                     if (current == local)
                     {
-                        records[previous].삾(records[local].뽔());
+                        records[previous].Link = records[local].Link;
                         break;
                     }
                     previous = current;
@@ -1038,7 +1038,7 @@ internal class SharedStringTable
             }
 
             // Save this slot as empty for future use.
-            records[local].삾(freeHead);
+            records[local].Link = freeHead;
             freeHead = local;
         }
 
@@ -1047,7 +1047,7 @@ internal class SharedStringTable
         /// </summary>
         private void InsertConcurrent(int localIndex)
         {
-            var hashcode = records[localIndex].뽔(this, SharedStringTable.MakeIndex(BucketIndex, localIndex));
+            var hashcode = records[localIndex].GetHash(this, SharedStringTable.MakeIndex(BucketIndex, localIndex));
             var bucket = GetBucket(hashcode);
             int head;
             do
@@ -1057,7 +1057,7 @@ internal class SharedStringTable
             while (System.Threading.Interlocked.CompareExchange(ref buckets[bucket], localIndex, head) != head);
             // The record's next link is set after it is published as the head, so it must not be
             // read before all insertions finish.
-            records[localIndex].삾(head);
+            records[localIndex].Link = head;
         }
         #endregion
     }
@@ -1177,7 +1177,7 @@ internal class SharedStringTable
                     {
                         Workbook.ᾏ().쀉(Reader, ref Value, out var args);
                         var identicalToNormalForm = Value.츭();
-                        var hashcode = Worksheet.CellRecord.뽔(ref Value, args);
+                        var hashcode = Worksheet.CellRecord.ComputeHash(ref Value, args);
                         var t = Table.GetShardForHash(hashcode);
                         // Captured before Add. A returned slot other than this one means the
                         // string matched an existing entry instead of taking a new slot.
@@ -1191,7 +1191,7 @@ internal class SharedStringTable
                             for (var i = 0; i < args.Length; i++)
                                 ((SharedItem<FontRecord, FontRecord.FontTable>)args[i].쀉()).Release();
                         }
-                        t.Records[local].셳(t);
+                        t.Records[local].IncrementReference(t);
                         // Indices follow document order, so the n-th si element maps to the n-th
                         // entry, duplicates included.
                         Indices.식(tableIndex);

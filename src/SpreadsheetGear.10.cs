@@ -3,7 +3,7 @@
 /// </summary>
 internal class SheetProxy : SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable
 {
-	private readonly kd inner;
+	private readonly Worksheet inner;
 	public int Index
 	{
 		get
@@ -108,11 +108,11 @@ internal class SheetProxy : SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable
 	{
 		this.inner.Select();
 	}
-	internal SheetProxy(kd sheet)
+	internal SheetProxy(Worksheet sheet)
 	{
 		this.inner = sheet;
 	}
-	internal kd GetSheet()
+	internal Worksheet GetSheet()
 	{
 		return this.inner;
 	}
@@ -128,7 +128,7 @@ internal struct RgbColor
 	}
 	public override int GetHashCode()
 	{
-		return sg_䉔.裷(this.red.GetHashCode(), this.green.GetHashCode(), this.blue.GetHashCode());
+		return 繍.뽔(this.red.GetHashCode(), this.green.GetHashCode(), this.blue.GetHashCode());
 	}
 	public static bool operator ==(RgbColor left, RgbColor right)
 	{
@@ -155,35 +155,44 @@ internal struct RgbColor
 	}
 	internal void Clamp()
 	{
-		sg_贩.親(ref this.red);
-		sg_贩.親(ref this.green);
-		sg_贩.親(ref this.blue);
+		MathUtil.NormalizeInPlace(ref this.red);
+		MathUtil.NormalizeInPlace(ref this.green);
+		MathUtil.NormalizeInPlace(ref this.blue);
 	}
-	internal double GetRed()
+	internal double Red
 	{
-		return this.red;
+		get
+		{
+			return this.red;
+		}
+		set
+		{
+			this.red = value;
+		}
 	}
-	internal void SetRed(double value)
+	internal double Green
 	{
-		this.red = value;
+		get
+		{
+			return this.green;
+		}
+		set
+		{
+			this.green = value;
+		}
 	}
-	internal double GetGreen()
+	internal double Blue
 	{
-		return this.green;
+		get
+		{
+			return this.blue;
+		}
+		set
+		{
+			this.blue = value;
+		}
 	}
-	internal void SetGreen(double value)
-	{
-		this.green = value;
-	}
-	internal double GetBlue()
-	{
-		return this.blue;
-	}
-	internal void SetBlue(double value)
-	{
-		this.blue = value;
-	}
-	internal void SetFromRgb(int rgb)
+	internal void SetArgb(int rgb)
 	{
 		// Reads 0xRRGGBB with red in bits 16-23; bits above 23 are masked off and ignored.
 		this.red = (double)(rgb >> 16 & 255) * 0.00392156862745098;
@@ -194,7 +203,7 @@ internal struct RgbColor
 	{
 		// Channels are scaled back by 255 and rounded; values outside 0..1 give components outside
 		// 0..255 unless Clamp ran first.
-		return SpreadsheetGear.Color.FromArgb(alpha, (int)System.Math.Round(this.red * 255.0), (int)System.Math.Round(this.green * 255.0), (int)System.Math.Round(this.blue * 255.0));
+		return SpreadsheetGear.Color.FromArgb(alpha, SpreadsheetGear.Color.FromArgb((int)System.Math.Round(this.red * 255.0), (int)System.Math.Round(this.green * 255.0), (int)System.Math.Round(this.blue * 255.0)));
 	}
 	internal SpreadsheetGear.Color ToColor()
 	{
@@ -205,32 +214,32 @@ internal struct RgbColor
 		// Alpha in 0..1 is rounded to a byte, e.g. 0.5 becomes 128.
 		return this.ToColor((int)System.Math.Round(alpha * 255.0));
 	}
-	internal yp ToHsl()
+	internal HslColor ToHsl()
 	{
 		// Min and max are found in one pass; the else branches are sound because a value below the
 		// running min cannot also exceed the running max.
-		double min = this.GetRed();
+		double min = this.Red;
 		double max = min;
-		if (this.GetGreen() < min)
+		if (this.Green < min)
 		{
-			min = this.GetGreen();
+			min = this.Green;
 		}
 		else
 		{
-			if (this.GetGreen() > max)
+			if (this.Green > max)
 			{
-				max = this.GetGreen();
+				max = this.Green;
 			}
 		}
-		if (this.GetBlue() < min)
+		if (this.Blue < min)
 		{
-			min = this.GetBlue();
+			min = this.Blue;
 		}
 		else
 		{
-			if (this.GetBlue() > max)
+			if (this.Blue > max)
 			{
-				max = this.GetBlue();
+				max = this.Blue;
 			}
 		}
 		double delta = max - min;
@@ -245,19 +254,19 @@ internal struct RgbColor
 			// Saturation divides delta by max+min when lightness is at most 0.5, else by
 			// 2-max-min; delta is non-zero here, so neither divisor is zero for channels in 0..1.
 			saturation = ((lightness <= 0.5) ? (delta / (max + min)) : (delta / (2.0 - max - min)));
-			if (this.GetRed() == max)
+			if (this.Red == max)
 			{
-				hue = (this.GetGreen() - this.GetBlue()) * scale;
+				hue = (this.Green - this.Blue) * scale;
 			}
 			else
 			{
-				if (this.GetGreen() == max)
+				if (this.Green == max)
 				{
-					hue = 120.0 + (this.GetBlue() - this.GetRed()) * scale;
+					hue = 120.0 + (this.Blue - this.Red) * scale;
 				}
 				else
 				{
-					hue = 240.0 + (this.GetRed() - this.GetGreen()) * scale;
+					hue = 240.0 + (this.Red - this.Green) * scale;
 				}
 			}
 			// Only the red-is-max branch can go negative, when blue exceeds green; e.g. (1, 0,
@@ -267,6 +276,61 @@ internal struct RgbColor
 				hue += 360.0;
 			}
 		}
-		return new yp(hue, saturation, lightness);
+		// The hue goes out as a fraction of a turn, as ThemeColor keeps it.
+		return new HslColor(hue / 360.0, saturation, lightness);
+	}
+}
+/// <summary>
+/// A colour as hue, saturation and luminance, each 0 to 1; the hue is a fraction of a turn, so
+/// 120 degrees is 1/3.
+/// </summary>
+internal struct HslColor
+{
+	internal double Hue;
+	internal double Saturation;
+	internal double Luminance;
+	internal HslColor(double hue, double saturation, double luminance)
+	{
+		this.Hue = hue;
+		this.Saturation = saturation;
+		this.Luminance = luminance;
+	}
+	internal RgbColor ToRgb()
+	{
+		if (this.Saturation == 0.0)
+		{
+			return new RgbColor(this.Luminance, this.Luminance, this.Luminance);
+		}
+		double q = this.Luminance <= 0.5 ? this.Luminance * (1.0 + this.Saturation) : this.Luminance + this.Saturation - this.Luminance * this.Saturation;
+		double p = 2.0 * this.Luminance - q;
+		return new RgbColor(HueToChannel(p, q, this.Hue + 1.0 / 3.0), HueToChannel(p, q, this.Hue), HueToChannel(p, q, this.Hue - 1.0 / 3.0));
+	}
+	internal SpreadsheetGear.Color ToColor(double alpha)
+	{
+		return this.ToRgb().ToColor(alpha);
+	}
+	private static double HueToChannel(double p, double q, double hue)
+	{
+		if (hue < 0.0)
+		{
+			hue += 1.0;
+		}
+		if (hue > 1.0)
+		{
+			hue -= 1.0;
+		}
+		if (hue < 1.0 / 6.0)
+		{
+			return p + (q - p) * 6.0 * hue;
+		}
+		if (hue < 0.5)
+		{
+			return q;
+		}
+		if (hue < 2.0 / 3.0)
+		{
+			return p + (q - p) * (2.0 / 3.0 - hue) * 6.0;
+		}
+		return p;
 	}
 }

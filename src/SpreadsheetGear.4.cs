@@ -109,7 +109,7 @@ internal sealed partial class CalcEngine : 鲴 {
             if (((壔.匬)lookupValue).짯()) {
                 霌.뽔(ref lookupValue.dnp, ref flags);
             }
-            壔.凇 candidate = this.㓅();
+            壔.凇 candidate = this.ActiveSegment;
             if (vertical) {
                 for (int row = 0; row < rows; row++) {
                     lookupArray.쀉(ref this, row, 0, (壔.匬)candidate);
@@ -185,7 +185,7 @@ internal sealed partial class CalcEngine : 鲴 {
             // When the lookup value is itself an error, that error is propagated instead of
             // searching.
             if (((壔.匬)lookupValue).츭()) {
-                this.삾(((壔.匬)lookupValue).큌());
+                this.Error = ((壔.匬)lookupValue).큌();
                 return -1;
             }
             if (!IsSuccess()) {
@@ -206,7 +206,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 if (EndRow >= cache.식()) {
                     EndRow = cache.식() - 1;
                     if (EndRow < StartRow) {
-                        this.삾(SpreadsheetGear.ValueError.NA);
+                        this.Error = SpreadsheetGear.ValueError.NA;
                         return -1;
                     }
                 }
@@ -233,7 +233,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 if (functionId == 28 && lookupValue.식(ref this, lookupArray) == 0) {
                     return 0;
                 }
-                this.삾(((壔.匬)lookupValue).짯() ? SpreadsheetGear.ValueError.Value : SpreadsheetGear.ValueError.NA);
+                this.Error = ((壔.匬)lookupValue).짯() ? SpreadsheetGear.ValueError.Value : SpreadsheetGear.ValueError.NA;
                 return -1;
             }
         }
@@ -254,7 +254,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 }
                 return 0d;
             }
-            this.삾(divisor == 0d ? SpreadsheetGear.ValueError.Div0 : SpreadsheetGear.ValueError.Num);
+            this.Error = divisor == 0d ? SpreadsheetGear.ValueError.Div0 : SpreadsheetGear.ValueError.Num;
             return 0d;
         }
 
@@ -305,7 +305,7 @@ internal sealed partial class CalcEngine : 鲴 {
                     }
                 }
             }
-            this.삾(SpreadsheetGear.ValueError.Num);
+            this.Error = SpreadsheetGear.ValueError.Num;
             return 0d;
         }
 
@@ -328,11 +328,11 @@ internal sealed partial class CalcEngine : 鲴 {
         }
 
         internal void PopSlot() {
-            this.䈴--;
+            this.segmentIndex--;
         }
 
         internal void PopSlots(int count) {
-            this.䈴 -= count;
+            this.segmentIndex -= count;
         }
 
         /// <summary>
@@ -346,11 +346,11 @@ internal sealed partial class CalcEngine : 鲴 {
                     if (number != 0d) {
                         return 1d;
                     }
-                    this.삾(SpreadsheetGear.ValueError.Num);
+                    this.Error = SpreadsheetGear.ValueError.Num;
                     return 0d;
                 }
                 if (result == 0d) {
-                    this.삾(SpreadsheetGear.ValueError.Div0);
+                    this.Error = SpreadsheetGear.ValueError.Div0;
                     return 0d;
                 }
                 // When the positive power overflows, System.Math.Pow is called directly with the
@@ -370,7 +370,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 }
                 return 0d;
             }
-            this.삾(SpreadsheetGear.ValueError.Num);
+            this.Error = SpreadsheetGear.ValueError.Num;
             return 0d;
         }
 
@@ -448,20 +448,21 @@ internal sealed partial class CalcEngine : 鲴 {
         }
 
         /// <summary>
-        /// The slot index 䈴 is pre-incremented. Storage grows by calling 뽔 once the index reaches
-        /// capacity 䋩, so the top slot always stays inside the buffer.
+        /// The slot index segmentIndex is pre-incremented. Storage grows by calling
+        /// EnsureValueCapacity once the index reaches the capacity segmentCount, so the top slot
+        /// always stays inside the buffer.
         /// </summary>
         internal void PushSlot() {
-            int top = this.䈴 + 1;
-            this.䈴 = top;
-            if (top == this.䋩) {
-                this.뽔(this.䋩 + 1);
+            int top = this.segmentIndex + 1;
+            this.segmentIndex = top;
+            if (top == this.segmentCount) {
+                this.EnsureValueCapacity(this.segmentCount + 1);
             }
         }
 
         internal void PushSlots(int count) {
-            if ((this.䈴 += count) >= this.䋩) {
-                this.뽔(this.䈴 + 1);
+            if ((this.segmentIndex += count) >= this.segmentCount) {
+                this.EnsureValueCapacity(this.segmentIndex + 1);
             }
         }
 
@@ -511,7 +512,7 @@ internal sealed partial class CalcEngine : 鲴 {
                         }
                     }
                 }
-                this.삾(SpreadsheetGear.ValueError.Value);
+                this.Error = SpreadsheetGear.ValueError.Value;
             }
         }
 
@@ -604,7 +605,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 return number;
             }
             if (mode == global::MathUtil.RoundingMode.식 && number != 0d) {
-                this.삾(SpreadsheetGear.ValueError.Num);
+                this.Error = SpreadsheetGear.ValueError.Num;
             }
             return 0d;
         }
@@ -684,7 +685,7 @@ internal sealed partial class CalcEngine : 鲴 {
             }
             this.PopToken();
             this.PushSlot();
-            ((壔.匬)this.㓅()).뽔(ref this, error);
+            ((壔.匬)this.ActiveSegment).뽔(ref this, error);
         }
 
         internal bool ExchangeDateFlag() {
@@ -700,7 +701,7 @@ internal sealed partial class CalcEngine : 鲴 {
             if (DefaultContext().셳(ref text)) {
                 return false;
             }
-            this.삾(SpreadsheetGear.ValueError.Value);
+            this.Error = SpreadsheetGear.ValueError.Value;
             return false;
         }
 
@@ -741,7 +742,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 return Accumulator;
             }
             end = false;
-            this.삾(SpreadsheetGear.ValueError.Value);
+            this.Error = SpreadsheetGear.ValueError.Value;
             return 0d;
         }
 
@@ -867,7 +868,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 }
                 return 0d;
             }
-            this.삾(SpreadsheetGear.ValueError.Num);
+            this.Error = SpreadsheetGear.ValueError.Num;
             return 0d;
         }
 
@@ -886,7 +887,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 }
                 return 0d;
             }
-            this.삾(SpreadsheetGear.ValueError.Num);
+            this.Error = SpreadsheetGear.ValueError.Num;
             return 0d;
         }
 
@@ -898,7 +899,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 }
                 return 0d;
             }
-            this.삾(SpreadsheetGear.ValueError.Num);
+            this.Error = SpreadsheetGear.ValueError.Num;
             return 0d;
         }
 
@@ -911,7 +912,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 }
                 return 0d;
             }
-            this.삾(SpreadsheetGear.ValueError.Num);
+            this.Error = SpreadsheetGear.ValueError.Num;
             return 0d;
         }
 
@@ -930,7 +931,7 @@ internal sealed partial class CalcEngine : 鲴 {
                     }
                 }
             } else {
-                this.삾(SpreadsheetGear.ValueError.Num);
+                this.Error = SpreadsheetGear.ValueError.Num;
             }
             return 0d;
         }
@@ -999,7 +1000,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 }
                 return 0d;
             }
-            this.삾(SpreadsheetGear.ValueError.Num);
+            this.Error = SpreadsheetGear.ValueError.Num;
             return 0d;
         }
 
@@ -1012,7 +1013,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 }
                 return 0d;
             }
-            this.삾(SpreadsheetGear.ValueError.Num);
+            this.Error = SpreadsheetGear.ValueError.Num;
             return 0d;
         }
 
@@ -1035,7 +1036,7 @@ internal sealed partial class CalcEngine : 鲴 {
                     return 0d;
                 }
             }
-            this.삾(SpreadsheetGear.ValueError.Num);
+            this.Error = SpreadsheetGear.ValueError.Num;
             return 0d;
         }
 

@@ -599,16 +599,16 @@ internal sealed partial class CalcEngine : 鲴
     /// </summary>
     private void EnsureValueCapacity(int minimum)
     {
-      int size = this.䋩 * 3 / 2;
+      int size = this.segmentCount * 3 / 2;
       if (size < 4)
         size = 4;
       if (size < minimum)
         size = minimum;
-      global::ArrayUtil.Resize<壔.凇>(ref this.䅿, size);
-      while (this.䋩 < this.䅿.Length)
+      global::ArrayUtil.Resize<壔.凇>(ref this.segments, size);
+      while (this.segmentCount < this.segments.Length)
       {
-        this.䅿[this.䋩] = new 壔.凇();
-        this.䋩++;
+        this.segments[this.segmentCount] = new 壔.凇();
+        this.segmentCount++;
       }
     }
 
@@ -658,7 +658,7 @@ internal sealed partial class CalcEngine : 鲴
       [SpecialName]
       private 壔.凇[] GetValues()
       {
-        return compiler.state.SegmentArray();
+        return compiler.state.SegmentArray;
       }
 
       /// <summary>
@@ -774,7 +774,7 @@ internal sealed partial class CalcEngine : 鲴
           if (row >= 0 && row < rows && column >= 0 && column < columns)
           {
             compiler.state.컢();
-            壔.凇 result = compiler.state.㓅();
+            壔.凇 result = compiler.state.ActiveSegment;
             value.쀉(ref compiler.state, row, column, (壔.匬)result);
             compiler.state.풊();
             return result;

@@ -135,7 +135,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 if (HasChart && Chart.ProtectSelection || clientChart != null && clientChart.IsSelectionProtected()) {
                     throw new System.InvalidOperationException(Worksheet.GetCulture().ShapeSelectionProtected);
                 }
-                ((SpreadsheetGear.IWorksheetWindowInfo)Worksheet.GetWindowInfo()).SetSelection(new ShapeRangeImpl(Client, this), replace);
+                ((SpreadsheetGear.IWorksheetWindowInfo)Worksheet.GetWindowInfo()).SetSelection(new ShapeRange(Client, this), replace);
             }
         public void SendBackward() {
                 // Reordering skips the protection check. Only sheet validity is checked before the
@@ -147,7 +147,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     _parentGroup.ChildShapes.SendBackward(this);
                 } else {
                     // Top-level shapes are reordered in the collection's sorted list.
-                    _shapes.GetSortedList(true).SendBackward(this);
+                    _shapes.EnsureChildShapes(true).SendBackward(this);
                 }
                 this.NotifyChanged(ShapeChange.ZOrder);
             }
@@ -156,7 +156,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 if (IsChild) {
                     _parentGroup.ChildShapes.SendToBack(this);
                 } else {
-                    _shapes.GetSortedList(true).SendToBack(this);
+                    _shapes.EnsureChildShapes(true).SendToBack(this);
                 }
                 this.NotifyChanged(ShapeChange.ZOrder);
             }
@@ -187,7 +187,7 @@ internal partial class ShapeFactory : IDrawingNode {
                         ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle client = Worksheet;
                         return client;
                     }
-                    return _shapes.GetClient();
+                    return _shapes.GetOwner();
                 }
             }
         internal ChartImpl ClientChart {
@@ -274,7 +274,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     // Top-level shapes use the collection's list. Grouped shapes use their
                     // parent's children.
                     if (_parentGroup == null) {
-                        return _shapes.GetList();
+                        return _shapes.GetChildShapes();
                     }
                     return _parentGroup.ChildShapes;
                 }
@@ -474,7 +474,7 @@ internal partial class ShapeFactory : IDrawingNode {
             }
         internal void NotifyObjTypeAdded(ObjRecord.ObjType objType) {
                 if (_shapes != null) {
-                    _shapes.OnObjTypeAdded(objType);
+                    _shapes.InvalidateGroupsFor(objType);
                 }
             }
         /// <summary>
@@ -907,7 +907,7 @@ internal partial class ShapeFactory : IDrawingNode {
         internal int ObjID {
                 get {
                     if (_obj != null) {
-                        return _obj.GetId();
+                        return _obj.GetObjectId();
                     }
                     // -1 means the shape has no object record.
                     return -1;

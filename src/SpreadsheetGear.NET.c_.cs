@@ -293,7 +293,7 @@ internal partial class ShapeFactory : IDrawingNode
 		/// </summary>
 		internal IShapeRange UngroupCore(bool notify)
 		{
-			ShapeRangeImpl range = ChildShapes.ToShapeRange();
+			ShapeRange range = ChildShapes.ToShapeRange();
 			ChildShapes.ForEach(new Action<ShapeImpl>(DetachChild));
 			_parentGroup.ChildShapes.Remove(this);
 			Release(notify);
@@ -380,7 +380,7 @@ internal partial class ShapeFactory : IDrawingNode
 			/// The result is sized for the whole range and then trimmed to the shapes actually
 			/// found on this sheet; for example, a range of 5 with 3 matches returns 3.
 			/// </summary>
-			internal ShapeImpl[] GetShapesIn(ShapeRangeImpl range)
+			internal ShapeImpl[] GetShapesIn(ShapeRange range)
 			{
 				ShapeImpl[] shapes = new ShapeImpl[range.Count];
 				int count = 0;
@@ -404,7 +404,7 @@ internal partial class ShapeFactory : IDrawingNode
 			/// </summary>
 			IShape IShapes.this[string name] { get { VerifySheet(); ChildShapeCollection children = GetChildShapes(); if (children != null) return children.FindByName(name); return null; } }
 
-			IShapeRange IShapes.GetShapeRange(IShape[] shapes) { VerifySheet(); return new ShapeRangeImpl(GetOwner(), shapes, true); }
+			IShapeRange IShapes.GetShapeRange(IShape[] shapes) { VerifySheet(); return new ShapeRange(GetOwner(), shapes, true); }
 
 			IShape IShapes.AddChart(double left, double top, double width, double height)
 			{
@@ -683,7 +683,7 @@ internal partial class ShapeFactory : IDrawingNode
 					// Each member leaves the sheet-level list before MakeChildOf replaces its
 					// client anchor with a child anchor, so no shape is held in both lists at
 					// once.
-					GetChildShapes().Detach(shapeImpl2);
+					GetChildShapes().Remove(shapeImpl2);
 					shapeImpl2.MakeChildOf(shapeImpl);
 					groupChildren.Add(shapeImpl2);
 				}
@@ -758,7 +758,7 @@ internal partial class ShapeFactory : IDrawingNode
 					comments.Check(row1, column1, row2, column2, ref first, ref second);
 			}
 
-			internal void CollectComments(ref GridRect rect, ref Dictionary<CellPosition, CommentImpl> map, bool flag)
+			internal void CollectComments(ref GridRect rect, ref Dictionary<龈, Comment> map, bool flag)
 			{
 				ChildShapeCollection.CommentCollection comments = GetComments();
 				if (comments != null)
@@ -769,7 +769,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				ChildShapeCollection.CommentCollection comments = GetComments();
 				if (comments != null)
-					comments.Clear(row1, column1, row2, column2, flag);
+					comments.SetVisible(row1, column1, row2, column2, flag);
 			}
 
 			internal bool HasComments(int row1, int column1, int row2, int column2)

@@ -61,7 +61,7 @@ internal abstract partial class AxisLayout
         {
             base.OnLayoutPart(A_0, A_1);
             // Label space is reserved only in the two label parts.
-            if (A_1 != ChartPart.뽔 && A_1 != ChartPart.쀉)
+            if (A_1 != ChartPart.Value0 && A_1 != ChartPart.Value1)
             {
                 return;
             }

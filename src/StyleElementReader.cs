@@ -4,16 +4,16 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 {
 	private OpenXmlPackage package;
 
-	private 䭥 part;
+	private SpreadsheetGear.IO.Packaging.IPackagePart part;
 
 	internal StyleElementReader(OpenXmlPackage sourcePackage, string path)
-		: base(path, OpenXmlPackage.뽔(), sourcePackage.팠())
+		: base(path, OpenXmlPackage.ReadXmlSettings(), sourcePackage.WorkbookSet.GetLocale())
 	{
 		package = sourcePackage;
 	}
 
-	internal StyleElementReader(OpenXmlPackage sourcePackage, 䭥 sourcePart, System.IO.Stream stream)
-		: base(stream, OpenXmlPackage.뽔(), sourcePackage.팠())
+	internal StyleElementReader(OpenXmlPackage sourcePackage, SpreadsheetGear.IO.Packaging.IPackagePart sourcePart, System.IO.Stream stream)
+		: base(stream, OpenXmlPackage.ReadXmlSettings(), sourcePackage.WorkbookSet.GetLocale())
 	{
 		package = sourcePackage;
 		part = sourcePart;
@@ -21,36 +21,36 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 
 	internal void BeginContext()
 	{
-		if (this.GetPackage().쟐())
+		if (this.GetPackage().HasPartContext)
 		{
-			this.GetPackage().종().셳();
+			this.GetPackage().PartContext.셳();
 		}
 	}
 
 	internal void EndContext()
 	{
-		if (this.GetPackage().쟐())
+		if (this.GetPackage().HasPartContext)
 		{
-			this.GetPackage().종().쀉();
+			this.GetPackage().PartContext.쀉();
 		}
 	}
 
 	[SpecialName]
 	internal PartContext GetContext()
 	{
-		return this.GetPackage().종();
+		return this.GetPackage().PartContext;
 	}
 
 	[SpecialName]
 	internal ChartConverter GetChartConverter()
 	{
-		return this.GetPackage().윛();
+		return this.GetPackage().ChartConverter;
 	}
 
 	[SpecialName]
 	internal ShapeRegistry GetShapeRegistry()
 	{
-		return this.GetPackage().왦();
+		return this.GetPackage().CurrentShapeRegistry;
 	}
 
 	[SpecialName]
@@ -73,8 +73,8 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 
 	internal StyleElementReader OpenRelatedReader(string relationshipId)
 	{
-		䭥 relatedPart;
-		StyleElementReader reader = package.쀉(part, relationshipId, out relatedPart);
+		SpreadsheetGear.IO.Packaging.IPackagePart relatedPart;
+		StyleElementReader reader = package.OpenRequiredRelatedReader(part, relationshipId, out relatedPart);
 		// The related reader's stream is reopened before it is handed back.
 		reader.ReopenStream();
 		return reader;
@@ -82,7 +82,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 
 	internal StyleElementReader TryOpenRelatedReader(string relationshipId)
 	{
-		StyleElementReader reader = package.쀉(part, relationshipId);
+		StyleElementReader reader = package.OpenRelatedReader(part, relationshipId);
 		if (reader != null)
 		{
 			reader.ReopenStream();
@@ -92,7 +92,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 
 	internal ㇱ OpenRelatedPart(string relationshipId)
 	{
-		䭥 relatedPart;
+		SpreadsheetGear.IO.Packaging.IPackagePart relatedPart;
 		ㇱ relatedReader = package.뽔(part, relationshipId, out relatedPart);
 		relatedReader.ReopenStream();
 		return relatedReader;
@@ -100,15 +100,15 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 
 	internal System.IO.Stream OpenRelatedStream(string relationshipId)
 	{
-		return package.삾(part, relationshipId);
+		return package.OpenRelatedStream(part, relationshipId);
 	}
 
 	internal System.Uri GetRelatedUri(string relationshipId)
 	{
-		䰚 relationship = part.쓼(relationshipId);
+		SpreadsheetGear.IO.Packaging.IPackageRelationship relationship = part.GetRelationship(relationshipId);
 		if (relationship != null)
 		{
-			return this.GetPackage().뽔(part.쓼(), relationship.팠());
+			return this.GetPackage().ResolveUri(part.Uri, relationship.TargetUri);
 		}
 		// A relationship id that does not resolve is reported and null is returned.
 		this.ThrowCorrupt();
@@ -117,7 +117,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 
 	internal string GetRelationshipTarget(string relationshipId)
 	{
-		string target = part.셳(relationshipId);
+		string target = part.GetExternalTarget(relationshipId);
 		if (target == null)
 		{
 			this.ThrowCorrupt();
@@ -125,9 +125,9 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		return target;
 	}
 
-	internal 䰚 FindRelationship(string relationshipId)
+	internal SpreadsheetGear.IO.Packaging.IPackageRelationship FindRelationship(string relationshipId)
 	{
-		return package.뽔(part, relationshipId);
+		return package.GetRelationship(part, relationshipId);
 	}
 
 	internal 毫 ReadColor(bool isBackground, bool swapSystemColors)
@@ -496,12 +496,12 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 
 	internal int MapIndex(int index)
 	{
-		return package.셳(index);
+		return package.GetSheetIndex(index);
 	}
 
 	internal override void ThrowCorrupt()
 	{
-		package.쵸();
+		package.MissingPart();
 	}
 
 	internal void MarkUnsupported()

@@ -70,9 +70,9 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		get { return (object)this as DrawingItem; }
 	}
 
-	internal FontInfo FirstRunFont
+	internal FontRecord FirstRunFont
 	{
-		get { return runs[0].GetFont(); }
+		get { return runs[0].쀉(); }
 	}
 
 	internal bool HasRuns
@@ -286,23 +286,23 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		{
 			for (int i = 0; i < runs.Length; i++)
 			{
-				runs[i].GetFont().AddRef();
+				runs[i].쀉().AddReference();
 			}
 		}
 	}
 
-	internal void ApplyFonts(FontInfo first, FontInfo second)
+	internal void ApplyFonts(FontRecord first, FontRecord second)
 	{
 		if (runs != null)
 		{
 			for (int i = 0; i < runs.Length; i++)
 			{
-				FontInfo current = runs[i].GetFont();
-				FontInfo.FontTable fonts = Sheet.GetWorkbook().GetFonts();
+				FontRecord current = runs[i].쀉();
+				FontRecord.FontTable fonts = Sheet.GetWorkbook().GetFonts();
 				// Each run font is copied, merged with first and then second, so second wins on
 				// conflicts. It is then interned and swapped in, with the new reference added
 				// before the old one is released.
-				FontInfo merged = fonts.CreateEditable(current);
+				FontRecord merged = fonts.CreateEditable(current);
 				if (first != null)
 				{
 					merged.MergeFrom(first);
@@ -314,9 +314,9 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				merged.Normalize();
 				merged.ClearSpecified();
 				merged = fonts.Intern(merged);
-				merged.AddRef();
+				merged.AddReference();
 				current.Release();
-				runs[i].SetFont(merged);
+				runs[i].뽔(merged);
 			}
 		}
 	}
@@ -329,13 +329,13 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			// into the new single-run array.
 			for (int i = keepFirst ? 1 : 0; i < runs.Length; i++)
 			{
-				runs[i].GetFont().Release();
+				runs[i].쀉().Release();
 			}
 			// The first font is re-anchored at position 0. If there are no runs, runs becomes
 			// null.
 			if (keepFirst && HasRuns)
 			{
-				FontInfo font = FirstRunFont;
+				FontRecord font = FirstRunFont;
 				runs = new EscapedNameBuffer.NameEntry[1];
 				runs[0] = new EscapedNameBuffer.NameEntry(0, font);
 				return;
@@ -351,7 +351,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		ReleaseRuns(true);
 	}
 
-	internal void SetFont(FontInfo font)
+	internal void SetFont(FontRecord font)
 	{
 		// The supplied font is stored without AddRef. The caller supplies the reference this run
 		// will own.
@@ -876,7 +876,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 	private void ReadRunProperties(StyleElementReader reader, bool apply)
 	{
 		TextReadState state = reader.GetRunState();
-		FontInfo font = CreateRunFont(state);
+		FontRecord font = CreateRunFont(state);
 		reader.ReadAttributes(ReadAttribute);
 		reader.ReadChildElements(ReadChild);
 		state.SetLastFont(font);
@@ -983,11 +983,11 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 
 	private void ApplyDefaultRunFont(TextReadState state)
 	{
-		FontInfo font = CreateRunFont(state);
+		FontRecord font = CreateRunFont(state);
 		ApplyRunFont(state, font);
 	}
 
-	private void ApplyRunFont(TextReadState state, FontInfo font)
+	private void ApplyRunFont(TextReadState state, FontRecord font)
 	{
 		if (state.GetPendingFont() != null)
 		{
@@ -1004,14 +1004,14 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		}
 	}
 
-	private FontInfo GetDefaultFont(bool paragraphLevel)
+	private FontRecord GetDefaultFont(bool paragraphLevel)
 	{
 		return host.GetDefaultFont(paragraphLevel);
 	}
 
-	private FontInfo CreateRunFont(TextReadState state)
+	private FontRecord CreateRunFont(TextReadState state)
 	{
-		FontInfo font = Sheet.GetWorkbook().GetFonts().CreateEditable(state.GetDefaultFont());
+		FontRecord font = Sheet.GetWorkbook().GetFonts().CreateEditable(state.GetDefaultFont());
 		if (state.IsHostMode())
 		{
 			// In chart mode a run font starts with nothing marked specified, so only attributes
@@ -1031,10 +1031,10 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			if (runs == null)
 			{
 				runs = new EscapedNameBuffer.NameEntry[1];
-				FontInfo font = GetDefaultFont(false);
+				FontRecord font = GetDefaultFont(false);
 				runs[0] = new EscapedNameBuffer.NameEntry(0, font);
 				// The default run owns one font reference, which ReleaseRuns later gives back.
-				font.AddRef();
+				font.AddReference();
 			}
 		}
 	}
@@ -1172,7 +1172,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 	{
 		writer.WriteStartElement("a", "p", OpenXmlPackage.DrawingNamespace);
 		bool chartText = IsChartText;
-		FontInfo defaultFont = GetDefaultFont(true);
+		FontRecord defaultFont = GetDefaultFont(true);
 		WriteParagraphProperties(writer, defaultFont, chartText);
 		if (runs != null)
 		{
@@ -1180,7 +1180,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			// current where the previous one stopped.
 			for (int count = runs.Length, i = runIndex; i < count; i++)
 			{
-				int runStart = runs[i].GetPosition();
+				int runStart = runs[i].뽔();
 				// A run that begins before this paragraph still covers its start when it is the
 				// last run. Otherwise the loop moves to later runs, which may also cover the
 				// start.
@@ -1202,13 +1202,13 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				if (runStart < end)
 				{
 					writer.WriteStartElement("a", "r", OpenXmlPackage.DrawingNamespace);
-					FontInfo font = runs[i].GetFont();
+					FontRecord font = runs[i].쀉();
 					WriteRunProperties(writer, "rPr", font, defaultFont, chartText);
 					int next = i + 1;
 					int runEnd;
 					if (next < count)
 					{
-						runEnd = runs[next].GetPosition();
+						runEnd = runs[next].뽔();
 						// A run may span a line break, so its end is clipped to the paragraph end.
 						// The remainder is written in the next paragraph.
 						runEnd = Math.Min(runEnd, end);
@@ -1229,7 +1229,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				}
 				else
 				{
-					WriteRunProperties(writer, "endParaRPr", runs[i].GetFont(), defaultFont, chartText);
+					WriteRunProperties(writer, "endParaRPr", runs[i].쀉(), defaultFont, chartText);
 					break;
 				}
 			}
@@ -1240,7 +1240,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 	/// <summary>
 	/// Writes the a:pPr element of a paragraph.
 	/// </summary>
-	private void WriteParagraphProperties(XmlPartWriter writer, FontInfo defaultFont, bool chartText)
+	private void WriteParagraphProperties(XmlPartWriter writer, FontRecord defaultFont, bool chartText)
 	{
 		writer.WriteStartElement("a", "pPr", OpenXmlPackage.DrawingNamespace);
 		if (chartText)
@@ -1273,7 +1273,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 	/// <summary>
 	/// Writes a:rPr, a:defRPr or a:endParaRPr with the attributes in which the font differs from the default.
 	/// </summary>
-	private void WriteRunProperties(XmlPartWriter writer, string elementName, FontInfo font, FontInfo defaultFont, bool chartText)
+	private void WriteRunProperties(XmlPartWriter writer, string elementName, FontRecord font, FontRecord defaultFont, bool chartText)
 	{
 		bool writeAll = host.RequiresFullFont(false, out bool writeFillAndName);
 		writer.WriteStartElement("a", elementName, OpenXmlPackage.DrawingNamespace);
@@ -1361,68 +1361,68 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 
 	#region Binary records
 
-	internal void ReadFontWithColor(BiffStream stream, int rgb, bool addRef)
+	internal void ReadFontWithColor(BiffRecordStream stream, int rgb, bool addRef)
 	{
-		FontInfo font = stream.ReadFont();
-		FontInfo.FontTable fonts = Sheet.GetWorkbook().GetFonts();
-		FontInfo editable = fonts.CreateEditable(font);
+		FontRecord font = stream.ReadFont();
+		FontRecord.FontTable fonts = Sheet.GetWorkbook().GetFonts();
+		FontRecord editable = fonts.CreateEditable(font);
 		// The packed RGB value is split into bytes 0xRRGGBB, so 0x112233 gives 0x11, 0x22, 0x33.
 		editable.SetColor(FontColor.FromRgb(rgb >> 16 & 255, rgb >> 8 & 255, rgb & 255));
 		font = fonts.Intern(editable);
 		if (addRef)
 		{
-			font.AddRef();
+			font.AddReference();
 		}
 		SetFont(font);
 	}
 
-	internal void WriteFontRecord(BiffStream stream)
+	internal void WriteFontRecord(BiffRecordStream stream)
 	{
 		if (HasRuns)
 		{
-			FontInfo font = FirstRunFont;
+			FontRecord font = FirstRunFont;
 			// A Font record is written only when the host requires it or the first run differs
 			// from the default font.
 			if (host.RequiresFullFont(true, out bool _) || !ReferenceEquals(font, GetDefaultFont(false)))
 			{
-				stream.BeginRecord(BiffStream.RecordType.Font);
-				stream.WriteFont(font);
+				stream.BeginRecord(BiffRecordStream.RecordType.FontX);
+				stream.WriteFontIndex(font);
 				stream.EndRecord();
 			}
 		}
 	}
 
-	internal void ReadRuns(BiffStream stream)
+	internal void ReadRuns(BiffRecordStream stream)
 	{
 		ushort count = stream.ReadUInt16();
 		runs = new EscapedNameBuffer.NameEntry[count];
 		for (int i = 0; i < count; i++)
 		{
 			int position = stream.ReadInt16();
-			FontInfo font = stream.ReadFont();
+			FontRecord font = stream.ReadFont();
 			runs[i] = new EscapedNameBuffer.NameEntry(position, font);
 		}
 	}
 
-	internal void WriteRuns(BiffStream stream)
+	internal void WriteRuns(BiffRecordStream stream)
 	{
 		// A runs record is written only for two or more runs. A single run is covered by the Font
 		// record.
 		if (HasMultipleRuns)
 		{
-			stream.BeginRecord(BiffStream.RecordType.TextRuns);
+			stream.BeginRecord(BiffRecordStream.RecordType.AlRuns);
 			int count = runs.Length;
 			stream.WriteUInt16(count);
 			for (int i = 0; i < count; i++)
 			{
-				stream.WriteUInt16(runs[i].GetPosition());
-				stream.WriteFont(runs[i].GetFont());
+				stream.WriteUInt16(runs[i].뽔());
+				stream.WriteFontIndex(runs[i].쀉());
 			}
 			stream.EndRecord();
 		}
 	}
 
-	internal void ReadTextObject(BiffStream stream)
+	internal void ReadTextObject(BiffRecordStream stream)
 	{
 		flags = (TextFlags)stream.ReadUInt16();
 		orientation = (OrientationKind)stream.ReadUInt16();
@@ -1434,9 +1434,9 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		// runs.
 		int runCount = stream.ReadUInt16() / 8;
 		stream.Skip(4);
-		if (stream.GetRemaining() != 0)
+		if (stream.RemainingLength() != 0)
 		{
-			stream.Skip(stream.GetRemaining());
+			stream.Skip(stream.RemainingLength());
 		}
 		if (length != 0 || runCount != 0)
 		{
@@ -1451,7 +1451,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			for (int i = 0; i < runCount; i++)
 			{
 				int position = stream.ReadUInt16();
-				FontInfo font;
+				FontRecord font;
 				// The last run is read with font 0 and its font index is skipped. This matches the
 				// closing run that the writer emits with zeros in place of a font.
 				if (i < runCount - 1)
@@ -1466,7 +1466,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				runs[i] = new EscapedNameBuffer.NameEntry(position, font);
 				// Every run read from the binary record holds a font reference, including the
 				// closing run.
-				font.AddRef();
+				font.AddReference();
 				stream.Skip(4);
 			}
 		}
@@ -1521,11 +1521,11 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		internal static void Write(TextBody body, ObjectRecords.Context context)
 		{
 			body.objectData.Write(context);
-			BiffStream stream = context.GetStream();
+			BiffRecordStream stream = context.GetStream();
 			// The object record is closed before the Txo record. A Drawing record is reopened at
 			// the end for the caller to continue.
 			stream.EndRecord();
-			stream.BeginRecord(BiffStream.RecordType.Txo);
+			stream.BeginRecord(BiffRecordStream.RecordType.Txo);
 			stream.WriteUInt16((ushort)body.flags);
 			stream.WriteUInt16((ushort)body.orientation);
 			stream.WriteZeros(6);
@@ -1539,7 +1539,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				runCount = body.runs.Length;
 				// The last run starts before the end of the text, so the binary record needs an
 				// extra closing run whose position equals the text length.
-				if (body.runs[runCount - 1].GetPosition() < body.text.GetLength())
+				if (body.runs[runCount - 1].뽔() < body.text.GetLength())
 				{
 					closingRun = 1;
 				}
@@ -1554,14 +1554,14 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			// run size in the header.
 			if (length != 0)
 			{
-				stream.BeginRecord(BiffStream.RecordType.Continue);
+				stream.BeginRecord(BiffRecordStream.RecordType.Continue);
 				stream.WriteString(length, -1, ref body.text);
 				stream.EndRecord();
-				stream.BeginRecord(BiffStream.RecordType.Continue);
+				stream.BeginRecord(BiffRecordStream.RecordType.Continue);
 				for (int i = 0; i < runCount; i++)
 				{
-					stream.WriteUInt16(body.runs[i].GetPosition());
-					stream.WriteFont(body.runs[i].GetFont());
+					stream.WriteUInt16(body.runs[i].뽔());
+					stream.WriteFontIndex(body.runs[i].쀉());
 					stream.WriteZeros(4);
 				}
 				if (closingRun != 0)
@@ -1571,7 +1571,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				}
 				stream.EndRecord();
 			}
-			stream.BeginRecord(BiffStream.RecordType.Drawing);
+			stream.BeginRecord(BiffRecordStream.RecordType.MsoDrawing);
 		}
 	}
 
@@ -1610,11 +1610,11 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		bool IsChartText { get; }
 		bool RequiresFullFont(bool binary, out bool writeFillAndName);
 		void NotifyChanged(ChangeKind kind);
-		FontInfo GetDefaultFont(bool paragraphLevel);
+		FontRecord GetDefaultFont(bool paragraphLevel);
 		string GetDefaultText();
 		void Delete();
 		void GetRotation(out double rotation, out bool vertical, out bool isDefault);
 		void SetRotation(double rotation, bool vertical);
-		void AdjustFont(FontInfo font);
+		void AdjustFont(FontRecord font);
 	}
 }

@@ -396,7 +396,7 @@ internal partial class ThemeColor
                 // If no known color child is found the result stays a default builder, whose kind
                 // is Hsl with zero components.
                 handler.Result = default(ColorBuilder);
-                handler.Element.ReadChildElements(new ReaderCallback(handler.Handle));
+                handler.Element.ReadChildren(new SimpleCallback(handler.Handle));
                 return handler.Result;
             }
 
@@ -408,7 +408,7 @@ internal partial class ThemeColor
                 // These attributes are read as percentages into the components, which are left as
                 // stored with no scaling or clamping.
                 handler.Result._kind = ColorKind.ScRgb;
-                handler.Element.ReadAttributes(new ReaderCallback(handler.Handle));
+                handler.Element.ForEachAttribute(new SimpleCallback(handler.Handle));
                 return ReadTransforms(handler.Result, handler.Element);
             }
 
@@ -417,7 +417,7 @@ internal partial class ThemeColor
                 ColorTransformHandler handler = new ColorTransformHandler();
                 handler.Result = color;
                 handler.Reader = reader;
-                handler.Reader.ReadChildElements(new ReaderCallback(handler.Handle));
+                handler.Reader.ReadChildren(new SimpleCallback(handler.Handle));
                 return handler.Result;
             }
 
@@ -430,7 +430,7 @@ internal partial class ThemeColor
                 // priority over val when both are present.
                 handler.Index = -1;
                 handler.Value = null;
-                handler.Element.ReadAttributes(new ReaderCallback(handler.Handle));
+                handler.Element.ForEachAttribute(new SimpleCallback(handler.Handle));
                 if (handler.Index >= 0)
                 {
                     color.SetLegacyIndex(handler.Index);
@@ -451,7 +451,7 @@ internal partial class ThemeColor
                 handler.Element = reader;
                 handler.Result = default(ColorBuilder);
                 handler.Result._kind = ColorKind.Hsl;
-                handler.Element.ReadAttributes(new ReaderCallback(handler.Handle));
+                handler.Element.ForEachAttribute(new SimpleCallback(handler.Handle));
                 return ReadTransforms(handler.Result, handler.Element);
             }
 
@@ -481,7 +481,7 @@ internal partial class ThemeColor
                 handler.UnknownAsWindowText = unknownAsWindowText;
                 handler.Result = default(ColorBuilder);
                 handler.Result._kind = ColorKind.SystemColor;
-                handler.Element.ReadAttributes(new ReaderCallback(handler.Handle));
+                handler.Element.ForEachAttribute(new SimpleCallback(handler.Handle));
                 return ReadTransforms(handler.Result, handler.Element);
             }
 
@@ -518,7 +518,7 @@ internal partial class ThemeColor
                 handler.Element = reader;
                 handler.Result = default(ColorBuilder);
                 handler.Result._kind = ColorKind.Scheme;
-                handler.Element.ReadAttributes(new ReaderCallback(handler.Handle));
+                handler.Element.ForEachAttribute(new SimpleCallback(handler.Handle));
                 return ReadTransforms(handler.Result, handler.Element);
             }
 
@@ -535,7 +535,7 @@ internal partial class ThemeColor
                 handler.Element = reader;
                 handler.Result = default(ColorBuilder);
                 handler.Result._kind = ColorKind.Preset;
-                handler.Element.ReadAttributes(new ReaderCallback(handler.Handle));
+                handler.Element.ForEachAttribute(new SimpleCallback(handler.Handle));
                 return ReadTransforms(handler.Result, handler.Element);
             }
 
@@ -587,7 +587,7 @@ internal partial class ThemeColor
                         Result.PresetColorValue = ParsePresetColor(Element.GetReader().Value);
                         return;
                     }
-                    ((XmlPartReader)Element).SkipAttribute();
+                    ((XmlPartReader)Element).CheckAttribute();
                 }
             }
 
@@ -610,7 +610,7 @@ internal partial class ThemeColor
                             Result.Blue = Element.ReadPercentage();
                             return;
                         default:
-                            ((XmlPartReader)Element).SkipAttribute();
+                            ((XmlPartReader)Element).CheckAttribute();
                             return;
                     }
                 }
@@ -629,22 +629,22 @@ internal partial class ThemeColor
                     switch (Reader.LocalName())
                     {
                         case "alpha":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Alpha, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Alpha, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "alphaMod":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.AlphaMod, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.AlphaMod, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "alphaOff":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.AlphaOff, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.AlphaOff, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "blue":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Blue, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Blue, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "blueMod":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.BlueMod, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.BlueMod, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "blueOff":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.BlueOff, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.BlueOff, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "comp":
                             transforms.Add(new ColorTransform(ColorTransform.TransformKind.Comp));
@@ -656,24 +656,24 @@ internal partial class ThemeColor
                             transforms.Add(new ColorTransform(ColorTransform.TransformKind.Gray));
                             return;
                         case "green":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Green, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Green, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "greenMod":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.GreenMod, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.GreenMod, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "greenOff":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.GreenOff, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.GreenOff, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "hue":
                             // Hue is stored as a fraction of a turn. Example: 180 degrees gives
                             // 0.5.
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Hue, (float)(Reader.ReadAngle("val") * (1.0 / 360))));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Hue, (float)(Reader.ReadAngleAttribute("val") * (1.0 / 360))));
                             return;
                         case "hueMod":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.HueMod, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.HueMod, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "hueOff":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.HueOff, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.HueOff, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "inv":
                             transforms.Add(new ColorTransform(ColorTransform.TransformKind.Inv));
@@ -682,37 +682,37 @@ internal partial class ThemeColor
                             transforms.Add(new ColorTransform(ColorTransform.TransformKind.InvGamma));
                             return;
                         case "lum":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Lum, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Lum, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "lumMod":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.LumMod, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.LumMod, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "lumOff":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.LumOff, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.LumOff, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "red":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Red, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Red, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "redMod":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.RedMod, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.RedMod, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "redOff":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.RedOff, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.RedOff, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "sat":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Sat, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Sat, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "satMod":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.SatMod, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.SatMod, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "satOff":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.SatOff, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.SatOff, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "shade":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Shade, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Shade, Reader.ReadPercentageAttribute("val")));
                             return;
                         case "tint":
-                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Tint, Reader.ReadPercentage("val")));
+                            transforms.Add(new ColorTransform(ColorTransform.TransformKind.Tint, Reader.ReadPercentageAttribute("val")));
                             return;
                         default:
                             ((XmlPartReader)Reader).SkipElement();
@@ -732,13 +732,13 @@ internal partial class ThemeColor
                     switch (Element.CurrentLocalName())
                     {
                         case "val":
-                            Value = ((XmlPartReader)Element).ReadString();
+                            Value = ((XmlPartReader)Element).GetValue();
                             return;
                         case "legacySpreadsheetColorIndex":
                             Index = ((XmlPartReader)Element).ReadInt();
                             return;
                         default:
-                            ((XmlPartReader)Element).SkipAttribute();
+                            ((XmlPartReader)Element).CheckAttribute();
                             return;
                     }
                 }
@@ -763,7 +763,7 @@ internal partial class ThemeColor
                             Result.Luminance = Element.ReadPercentage();
                             return;
                         default:
-                            ((XmlPartReader)Element).SkipAttribute();
+                            ((XmlPartReader)Element).CheckAttribute();
                             return;
                     }
                 }
@@ -781,7 +781,7 @@ internal partial class ThemeColor
                     switch (Element.CurrentLocalName())
                     {
                         case "val":
-                            string name = ((XmlPartReader)Element).ReadString();
+                            string name = ((XmlPartReader)Element).GetValue();
                             // With windowAsWhite, "window" is read as RGB white, which switches
                             // the kind to Rgb and clears the modifiers.
                             if (WindowAsWhite && name == "window")
@@ -795,7 +795,7 @@ internal partial class ThemeColor
                         case "lastClr":
                             break;
                         default:
-                            ((XmlPartReader)Element).SkipAttribute();
+                            ((XmlPartReader)Element).CheckAttribute();
                             break;
                     }
                 }
@@ -813,7 +813,7 @@ internal partial class ThemeColor
                         Result.SchemeIndex = ParseSchemeColor(Element.GetReader().Value);
                         return;
                     }
-                    ((XmlPartReader)Element).SkipAttribute();
+                    ((XmlPartReader)Element).CheckAttribute();
                 }
             }
         }

@@ -13,7 +13,7 @@ internal partial class ThemeColor
         /// Empty colors write nothing. Indexed colors are written as srgbClr with the palette index
         /// kept in an extension attribute.
         /// </summary>
-        internal static void Write(ThemeColor color, DrawingXmlWriter writer)
+        internal static void Write(ThemeColor color, XmlPartWriter writer)
         {
             switch (color._kind)
             {
@@ -28,25 +28,25 @@ internal partial class ThemeColor
             }
         }
 
-        internal static void WriteScRgb(ThemeColor color, DrawingXmlWriter writer)
+        internal static void WriteScRgb(ThemeColor color, XmlPartWriter writer)
         {
             writer.WriteStartElement("a", "scrgbClr");
-            writer.WritePercentage("r", (double)color.Red);
-            writer.WritePercentage("g", (double)color.Green);
-            writer.WritePercentage("b", (double)color.Blue);
+            writer.WritePercentageAttribute("r", (double)color.Red);
+            writer.WritePercentageAttribute("g", (double)color.Green);
+            writer.WritePercentageAttribute("b", (double)color.Blue);
             WriteTransforms(color, writer);
             writer.WriteEndElement();
         }
 
         // Serializes the modifier collection of a color inside its tag.
-        internal static void WriteTransforms(ThemeColor color, DrawingXmlWriter writer)
+        internal static void WriteTransforms(ThemeColor color, XmlPartWriter writer)
         {
             if (color._modifiers != null)
                 for (int i = 0; i < color._modifiers.Count; i++)
                     ColorTransform.TransformXmlWriter.Write(color._modifiers[i], writer);
         }
 
-        internal static void WriteSrgb(ThemeColor color, DrawingXmlWriter writer)
+        internal static void WriteSrgb(ThemeColor color, XmlPartWriter writer)
         {
             writer.WriteStartElement("a", "srgbClr");
             ColorKind type = color._kind;
@@ -57,36 +57,36 @@ internal partial class ThemeColor
                 int rgb = (int)Math.Round((double)(color.Red * 255f)) << 16 |
                           (int)Math.Round((double)(color.Green * 255f)) << 8 |
                           (int)Math.Round((double)(color.Blue * 255f));
-                writer.WriteHex("val", rgb);
+                writer.WriteHexAttribute("val", rgb);
             }
             else // legacy indexed colors
             {
                 int legacyIndex = color.IndexValue;
                 // Writes the resolved palette color as val so readers that ignore the a14
                 // attribute still get a concrete color.
-                SpreadsheetGear.Color fixedColor = color.GetOpaqueColor(writer.GetPart().GetColorContext());
+                SpreadsheetGear.Color fixedColor = color.GetOpaqueColor(writer.GetPackageWriter().Workbook);
                 int fixedRgb = fixedColor.R << 16 | fixedColor.G << 8 | fixedColor.B;
-                writer.WriteHex("val", fixedRgb);
+                writer.WriteHexAttribute("val", fixedRgb);
                 // Marks the a14 namespace as ignorable so readers that do not know it can still
                 // load the element.
                 writer.WriteAttribute("mc", "Ignorable", OpenXmlPackage.MarkupCompatibilityNamespace, "a14");
-                writer.WriteAttribute("a14", "legacySpreadsheetColorIndex", OpenXmlPackage.Drawing2010Namespace, legacyIndex);
+                writer.WriteIntAttribute("a14", "legacySpreadsheetColorIndex", OpenXmlPackage.A14Namespace, legacyIndex);
             }
             WriteTransforms(color, writer);
             writer.WriteEndElement();
         }
 
-        internal static void WriteHsl(ThemeColor color, DrawingXmlWriter writer)
+        internal static void WriteHsl(ThemeColor color, XmlPartWriter writer)
         {
             writer.WriteStartElement("a", "hslClr");
-            writer.WriteAngle("hue", color.Hue * 360d);
-            writer.WritePercentage("sat", (double)color.Saturation);
-            writer.WritePercentage("lum", (double)color.Luminance);
+            writer.WriteAngleAttribute("hue", color.Hue * 360d);
+            writer.WritePercentageAttribute("sat", (double)color.Saturation);
+            writer.WritePercentageAttribute("lum", (double)color.Luminance);
             WriteTransforms(color, writer);
             writer.WriteEndElement();
         }
 
-        internal static void WriteSystemColor(ThemeColor color, DrawingXmlWriter writer)
+        internal static void WriteSystemColor(ThemeColor color, XmlPartWriter writer)
         {
             writer.WriteStartElement("a", "sysClr");
             writer.WriteAttribute("val", SystemColorName(color.SystemColorValue));
@@ -124,7 +124,7 @@ internal partial class ThemeColor
             }
         }
 
-        internal static void WriteSchemeColor(ThemeColor color, DrawingXmlWriter writer)
+        internal static void WriteSchemeColor(ThemeColor color, XmlPartWriter writer)
         {
             writer.WriteStartElement("a", "schemeClr");
             writer.WriteAttribute("val", SchemeColorName(color.SchemeIndex));
@@ -136,7 +136,7 @@ internal partial class ThemeColor
         {
             return _presetNames[(byte)color];
         }
-        internal static void WritePresetColor(ThemeColor color, DrawingXmlWriter writer)
+        internal static void WritePresetColor(ThemeColor color, XmlPartWriter writer)
         {
             writer.WriteStartElement("a", "prstClr");
             writer.WriteAttribute("val", PresetColorName(color.PresetColorValue));
@@ -220,15 +220,15 @@ internal partial class ThemeColor
 
         internal class TransformXmlWriter
         {
-            internal static void Write(ColorTransform transform, DrawingXmlWriter writer, string name)
+            internal static void Write(ColorTransform transform, XmlPartWriter writer, string name)
             {
                 writer.WriteStartElement("a", name);
                 // Values are written as percentages, so 1 means 100%.
-                writer.WritePercentage("val", (double)transform._value);
+                writer.WritePercentageAttribute("val", (double)transform._value);
                 writer.WriteEndElement();
             }
 
-            internal static void Write(ColorTransform transform, DrawingXmlWriter writer)
+            internal static void Write(ColorTransform transform, XmlPartWriter writer)
             {
                 switch (transform._kind)
                 {
@@ -245,7 +245,7 @@ internal partial class ThemeColor
                     case TransformKind.GreenMod: Write(transform, writer, "greenMod"); return;
                     case TransformKind.GreenOff: Write(transform, writer, "greenOff"); return;
                     case TransformKind.Hue: writer.WriteStartElement("a", "hue");
-                        writer.WriteAngle("val", transform._value * 360d);
+                        writer.WriteAngleAttribute("val", transform._value * 360d);
                         writer.WriteEndElement(); return;
                     case TransformKind.HueMod: Write(transform, writer, "hueMod"); return;
                     case TransformKind.HueOff: Write(transform, writer, "hueOff"); return;

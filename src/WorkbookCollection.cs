@@ -203,7 +203,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 
 	internal 坪 OpenWorkbookInternal( string name )
 	{
-		using (Stream stream = FileHelper.OpenRead(name))
+		using (Stream stream = File.OpenRead(name))
 		{
 			// Allow file names (including UNC paths) to take advantage of the IWorkbook.OpenFilePath
 			// set on the workbook set.  For now, only handle up to 2nd character for drive letter so users can use
@@ -340,14 +340,14 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 			stream.Seek(0, SeekOrigin.Begin);
 			
 			// Check to see if it's an Excel stream...
-			if (CompoundFileStore.IsCompoundFile(start))
+			if (CompoundFile.HasSignature(start))
 			{
 				// Open up the Excel store.  At this point, we have valid data that represents one or more workbooks
 				// so we can create the store object for the purposes of opening the workbook.
-				CompoundFileStore store = CompoundFileStore.Open(stream);
+				CompoundFile store = CompoundFile.Open(stream);
 				try
 				{
-					CompoundFileEntry workbookEntry = store.FindEntry("Workbook", 0);
+					CompoundFileStream workbookEntry = store.OpenStream("Workbook", 0);
 
 					if (workbookEntry != null)
 					{
@@ -360,7 +360,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 						return wb;
 					}
 					
-					workbookEntry = store.FindEntry("EncryptionInfo", 0);
+					workbookEntry = store.OpenStream("EncryptionInfo", 0);
 
 					if (workbookEntry != null)
 					{
@@ -370,7 +370,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 						try
 						{		
 							var decryptedPackage =
-									OpenXmlPackage.OpenEncrypted(
+									OpenXmlPackage.CreateFrom(
 										store, workbookEntry, WorkbookSet);
 
 							坪 wb = OpenWorkbook(decryptedPackage, name, displayWaitScreen);
@@ -405,7 +405,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 
 					// A store with a "Book" entry but no "Workbook" entry gets a specific message;
 					// any other store falls through to the generic unsupported-format error.
-					if (store.FindEntry("Book", 0) != null)
+					if (store.OpenStream("Book", 0) != null)
 					{
 						throw new InvalidOperationException("Unable to open Excel 95 workbooks.\r\n\r\nOpen the workbook in Excel and save as an Excel 97 or later workbook.");
 					}
@@ -416,14 +416,14 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 				{
 					// The store is closed on every path, including after a successful return, so
 					// the workbook must not need the store once CompleteOpen returns.
-					store.Close();
+					store.Release();
 				}
 			}
-			else if (OpenXmlPackage.IsPackage(start))
+			else if (OpenXmlPackage.IsZip(start))
 			{
 				// Open up the package and see if there is a workbook in it.  If there is, we open that
 				// up, otherwise the file type is unknown...
-				坪 wb = OpenWorkbook(OpenXmlPackage.Open(stream, WorkbookSet), name, displayWaitScreen);
+				坪 wb = OpenWorkbook(OpenXmlPackage.CreateFrom(stream, WorkbookSet), name, displayWaitScreen);
 
 				if (wb != null) 
 				{
@@ -483,7 +483,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 	#region Private Methods
 	private static Stream MakeSeekable(Stream stream)
 	{
-		return StreamHelper.ToSeekable(stream);
+		return SeekableStream.FromStream(stream);
 	}
 	#endregion
 }

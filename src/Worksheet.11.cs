@@ -1051,7 +1051,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         {
                             return false;
                         }
-                        this.셳().뽔(je.찎(), (捯)uniqueSet);
+                        this.셳().VisitAreas(je.찎(), (捯)uniqueSet);
                         // The XOR picks the test. For Duplicate the result is true when the count
                         // is not 1. For Unique it is true when the count is exactly 1.
                         return (dupeUnique == SpreadsheetGear.DupeUnique.Duplicate) ^ (uniqueSet.뽔() == 1);
@@ -1101,15 +1101,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         case "aboveAverage":
                             // These attributes set the rule's type themselves, so they take effect
                             // whether they come before or after "type".
-                            rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
+                            rule.SetConditionType(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
                             rule.AboveAverageSettings().SetIsAbove(((XmlPartReader)element).ReadBoolean());
                             return;
                         case "percent":
-                            rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
+                            rule.SetConditionType(SpreadsheetGear.FormatConditionType.Top10);
                             rule.Top10Settings().SetPercent(((XmlPartReader)element).ReadBoolean());
                             return;
                         case "bottom":
-                            rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
+                            rule.SetConditionType(SpreadsheetGear.FormatConditionType.Top10);
                             rule.Top10Settings().SetTopBottom(SpreadsheetGear.TopBottom.Bottom);
                             return;
                         case "operator":
@@ -1122,11 +1122,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             rule.삾(element);
                             return;
                         case "rank":
-                            rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
+                            rule.SetConditionType(SpreadsheetGear.FormatConditionType.Top10);
                             rule.Top10Settings().SetRank((int)((XmlPartReader)element).ReadUInt());
                             return;
                         case "stdDev":
-                            rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
+                            rule.SetConditionType(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
                             // A stdDev attribute implies inclusive comparison, matching
                             // SetAboveBelow, because the writer never emits equalAverage alongside
                             // stdDev.
@@ -1134,7 +1134,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             rule.AboveAverageSettings().SetStdDevCount((int)((XmlPartReader)element).ReadUInt());
                             return;
                         case "equalAverage":
-                            rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
+                            rule.SetConditionType(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
                             rule.AboveAverageSettings().SetIncludeEqual(((XmlPartReader)element).ReadBoolean());
                             return;
                         default:
@@ -1224,15 +1224,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             rule.stopIfTrue = ((XmlPartReader)element).ReadBoolean();
                             return;
                         case "aboveAverage":
-                            rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
+                            rule.SetConditionType(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
                             rule.AboveAverageSettings().SetIsAbove(((XmlPartReader)element).ReadBoolean());
                             return;
                         case "percent":
-                            rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
+                            rule.SetConditionType(SpreadsheetGear.FormatConditionType.Top10);
                             rule.Top10Settings().SetPercent(((XmlPartReader)element).ReadBoolean());
                             return;
                         case "bottom":
-                            rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
+                            rule.SetConditionType(SpreadsheetGear.FormatConditionType.Top10);
                             rule.Top10Settings().SetTopBottom(SpreadsheetGear.TopBottom.Bottom);
                             return;
                         case "operator":
@@ -1245,15 +1245,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             rule.삾(element);
                             return;
                         case "rank":
-                            rule.뽔(SpreadsheetGear.FormatConditionType.Top10);
+                            rule.SetConditionType(SpreadsheetGear.FormatConditionType.Top10);
                             rule.Top10Settings().SetRank((int)((XmlPartReader)element).ReadUInt());
                             return;
                         case "stdDev":
-                            rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
+                            rule.SetConditionType(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
                             rule.AboveAverageSettings().SetStdDevCount((int)((XmlPartReader)element).ReadUInt());
                             return;
                         case "equalAverage":
-                            rule.뽔(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
+                            rule.SetConditionType(SpreadsheetGear.FormatConditionType.AboveAverageCondition);
                             rule.AboveAverageSettings().SetIncludeEqual(((XmlPartReader)element).ReadBoolean());
                             return;
                         case "id":

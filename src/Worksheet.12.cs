@@ -775,13 +775,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			AreaEnumerator areas = new AreaEnumerator(this);
 			while (areas.쀉(out GridRect rect))
 			{
-				worksheet.ClearValues(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true);
+				worksheet.ClearRangeContents(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true);
 				// Row and column ranges, or entire rows and columns, also clear the row or column
 				// level formats.
-				worksheet.ClearFormats(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, this.IsRowRange() || rect.SpansAllColumns, this.IsColumnRange() || rect.SpansAllRows, true, false, true);
-				worksheet.ClearConditionalFormats(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
-				worksheet.ClearDataValidation(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
-				worksheet.ClearComments(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+				worksheet.ClearCellsInternal(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, this.IsRowRange() || rect.SpansAllColumns, this.IsColumnRange() || rect.SpansAllRows, true, false, true);
+				worksheet.UpdateRulesRange(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+				worksheet.ClearCommentsRange(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+				worksheet.NotifyShapesOfRange(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 			}
 			if (removeHyperlinks)
 			{
@@ -803,7 +803,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			AreaEnumerator areas = new AreaEnumerator(this);
 			while (areas.쀉(out GridRect rect))
 			{
-				worksheet.ClearComments(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+				worksheet.NotifyShapesOfRange(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 			}
 		}
 
@@ -897,7 +897,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			AreaEnumerator areas = new AreaEnumerator(this);
 			while (areas.쀉(out GridRect rect))
 			{
-				worksheet.ClearValues(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true);
+				worksheet.ClearRangeContents(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true);
 			}
 		}
 
@@ -908,8 +908,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			AreaEnumerator areas = new AreaEnumerator(this);
 			while (areas.쀉(out GridRect rect))
 			{
-				worksheet.ClearConditionalFormats(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
-				worksheet.ClearFormats(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, this.IsRowRange() || rect.SpansAllColumns, this.IsColumnRange() || rect.SpansAllRows, true, false, true);
+				worksheet.UpdateRulesRange(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+				worksheet.ClearCellsInternal(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, this.IsRowRange() || rect.SpansAllColumns, this.IsColumnRange() || rect.SpansAllRows, true, false, true);
 			}
 			this.NotifyChanged(ChangeFlags.Formats);
 			this.UpdateAutoFilter();

@@ -568,14 +568,14 @@ internal partial class Worksheet
                     worksheet.cellStore.AddMergedArea(rect);
                     if (rect.RowCount > 1 || rect.ColumnCount > 1) {
                         if (rect.RowCount > 1) {
-                            worksheet.ClearHyperlinks(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn);
-                            worksheet.ClearComments(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn);
-                            worksheet.ClearValidation(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn);
+                            worksheet.ClearRuleArea(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn);
+                            worksheet.NotifyShapesOfRange(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn);
+                            worksheet.ClearCommentsRange(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn);
                         }
                         if (rect.ColumnCount > 1) {
-                            worksheet.ClearHyperlinks(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn);
-                            worksheet.ClearComments(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn);
-                            worksheet.ClearValidation(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn);
+                            worksheet.ClearRuleArea(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn);
+                            worksheet.NotifyShapesOfRange(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn);
+                            worksheet.ClearCommentsRange(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn);
                         }
                         // 1048576 is one past the last row index and marks "no cell found". The
                         // column loop is capped by the number of stored columns, since no cells
@@ -603,9 +603,9 @@ internal partial class Worksheet
                             }
                         }
                         if (rect.RowCount > 1)
-                            worksheet.ClearCells(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn, true);
+                            worksheet.ClearRangeContents(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn, true);
                         if (rect.ColumnCount > 1)
-                            worksheet.ClearCells(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn, true);
+                            worksheet.ClearRangeContents(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn, true);
                         worksheet.FinishMerge(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
                     }
                 }

@@ -355,7 +355,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     while (text[0] == '=' || loading)
                     {
                         ReferenceStyle style;
-                        if (loading && !sheet.ckd.셳()) style = ReferenceStyle.A1; else style = context.㓅();
+                        if (loading && !sheet.ckd.셳()) style = ReferenceStyle.A1; else style = context.GetReferenceStyle();
                         formula = engine.뽔(locale, text, sheet, row, column, (矰)(isList ? 1 : 0), style, sheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
                         if (formula == null)
                         {
@@ -420,7 +420,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 for (int i = 0; i < range.GetAreaCount(); i++)
                 {
                     GridRect area = range.삾(i);
-                    range.worksheet.얱(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
+                    range.worksheet.ClearCommentsRange(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
                 }
                 range.윛();
             }

@@ -308,7 +308,7 @@ internal partial class Worksheet
 			// 16383 is the last column index, so the scan cannot run past the sheet.
 			while (column < 16383)
 			{
-				int columnWidth = OwnerSheet.숨(metrics, column);
+				int columnWidth = OwnerSheet.GetColumnWidthPixels(metrics, column);
 				totalWidth += columnWidth;
 				int overflow = totalWidth - splitWidth;
 				if (overflow < 0)
@@ -343,7 +343,7 @@ internal partial class Worksheet
 			int splitHeight = metrics.쓼(Math.Max(Split.셳 - ColumnHeaderHeight, 20));
 			while (row < 1048575)
 			{
-				int rowHeight = OwnerSheet.뽔(metrics, row);
+				int rowHeight = OwnerSheet.GetRowHeightPixels(metrics, row);
 				totalHeight += rowHeight;
 				int overflow = totalHeight - splitHeight;
 				if (overflow < 0)
@@ -471,7 +471,7 @@ internal partial class Worksheet
 			if (columns != 0)
 			{
 				RenderDevice metrics = GetMetrics();
-				columns = metrics.윛(OwnerSheet.삾(metrics, FirstColumn, lastColumn - 1));
+				columns = metrics.윛(OwnerSheet.GetColumnsWidthPixels(metrics, FirstColumn, lastColumn - 1));
 				왦(columns);
 				columns += RowHeaderWidth;
 			}
@@ -499,7 +499,7 @@ internal partial class Worksheet
 			if (rows != 0)
 			{
 				RenderDevice metrics = GetMetrics();
-				rows = metrics.왦(OwnerSheet.뽔(metrics, FirstRow, FirstRow + rows - 1));
+				rows = metrics.왦(OwnerSheet.GetRowsHeightPixels(metrics, FirstRow, FirstRow + rows - 1));
 				왦(rows);
 				rows += ColumnHeaderHeight;
 			}

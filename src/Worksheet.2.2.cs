@@ -55,7 +55,7 @@ partial class Worksheet
 			get
 			{
 				SharedStringTable.StringBucket bucket = this.cellRef.쑇();
-				return bucket.식()[this.cellRef.식()].GetString(bucket);
+				return bucket.Records[this.cellRef.식()].GetString(bucket);
 			}
 		}
 
@@ -82,7 +82,7 @@ partial class Worksheet
 			// The bucket is fetched first because the record holds only an offset into that
 			// bucket's byte buffer.
 			SharedStringTable.StringBucket bucket = this.cellRef.쑇();
-			bucket.식()[this.cellRef.식()].GetText(bucket, builder);
+			bucket.Records[this.cellRef.식()].GetText(bucket, builder);
 		}
 	}
 }

@@ -248,13 +248,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			rowOffset = -rowCount;
 		}
-		this.셳(top, left, bottom, right, false);
-		this.왦(top, left, bottom, right);
-		this.얱(top, left, bottom, right);
-		this.윛(top, left, bottom, right);
+		this.ClearRangeContents(top, left, bottom, right, false);
+		this.UpdateRulesRange(top, left, bottom, right);
+		this.ClearCommentsRange(top, left, bottom, right);
+		this.NotifyShapesOfRange(top, left, bottom, right);
 		if (shift == DeleteShiftDirection.Left)
 		{
-			this.뽔(top, left, bottom, 16383, false, true, true);
+			this.AdjustShapes(top, left, bottom, 16383, false, true, true);
 			// Only when whole columns are deleted are column widths, flags, styles, validations
 			// and column storage shifted; a partial column delete moves cells only within the rows
 			// given.
@@ -362,7 +362,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		else
 		{
-			this.뽔(top, left, 1048575, right, true, false, true);
+			this.AdjustShapes(top, left, 1048575, right, true, false, true);
 			// Row heights, row flags and row formats shift only for full-row deletes, or when the
 			// active auto filter covers the deleted area.
 			if (columnCount == 16384 || (autoFilterApplied && autoFilter.뽔(top, left, bottom, right)))
@@ -470,12 +470,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal bool LookupFormatKey(ref EscapedNameBuffer key)
 	{
-		return ckb.턁().쀉(ref formatKey, ref key);
+		return ckb.GetLocale().쀉(ref formatKey, ref key);
 	}
 
 	internal bool MatchesFormatKey(EscapedNameBuffer key)
 	{
-		return ckb.턁().쀉(ref formatKey, ref key);
+		return ckb.GetLocale().쀉(ref formatKey, ref key);
 	}
 
 	internal bool CursorMatches(TextCursor cursor)
@@ -650,7 +650,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal int GetColumnWidthPixels(RenderDevice metrics, int column)
 	{
-		if (column != 16384 && !this.쑇(column))
+		if (column != 16384 && !this.IsColumnHidden(column))
 		{
 			return metrics.짯(columnWidths.쭙(column));
 		}
@@ -688,7 +688,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal double GetColumnWidthPoints(RenderDevice metrics, int column)
 	{
-		if (column != 16384 && !this.쑇(column))
+		if (column != 16384 && !this.IsColumnHidden(column))
 		{
 			return metrics.종(columnWidths.쭙(column));
 		}
@@ -1095,7 +1095,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal void CreateCursor(out TextCursor cursor)
 	{
-		cursor = new TextCursor(ckb.턁(), formatKey);
+		cursor = new TextCursor(ckb.GetLocale(), formatKey);
 	}
 
 	internal int GetRowOutlineLevel(int row)
@@ -1112,7 +1112,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		// Pending row heights are refreshed for this row before they are read.
 		cjw(row, row);
-		if (!this.식(row))
+		if (!this.IsRowHidden(row))
 		{
 			return columnHeights.쭙(row);
 		}
@@ -1124,7 +1124,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		if (row != 1048576)
 		{
 			cjw(row, row);
-			if (!this.식(row))
+			if (!this.IsRowHidden(row))
 			{
 				return metrics.쓼(columnHeights.쭙(row));
 			}
@@ -1167,7 +1167,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		if (row != 1048576)
 		{
 			cjw(row, row);
-			if (!this.식(row))
+			if (!this.IsRowHidden(row))
 			{
 				// Raw heights are stored in twentieths of a point, so 300 becomes 15 points.
 				return (double)columnHeights.쭙(row) / 20.0;

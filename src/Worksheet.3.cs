@@ -151,7 +151,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// </summary>
 	private int FindRowEdge(int row, int column, int direction)
 	{
-		CellColumn cells = base.GetColumn(column);
+		CellColumn cells = base.삾(column);
 		bool startOnValue = cells.HasValue(row);
 		bool firstStep = true;
 		int result = row;
@@ -258,7 +258,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int column = firstColumn;
 				while (true)
 				{
-					base.GetColumn(column).LoadValue(row, value, true);
+					base.삾(column).LoadValue(row, value, true);
 					if (!value.IsEmpty())
 					{
 						GetNumberFormat(row, column, DisplayMode.Clipboard).Format(ckd, value, ref scratch.textBuilder, 11, activeSelection.DisplayZeros);
@@ -288,7 +288,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	internal string GetFormulaText(int row, int column, SpreadsheetGear.ReferenceStyle referenceStyle)
 	{
 		scratch.formulaText.SetLength(0);
-		base.GetColumn(column).WriteFormula(ref scratch.engine.GetCompilerState().state, row, ref scratch.formulaText, referenceStyle, false);
+		base.삾(column).WriteFormula(ref scratch.engine.GetCompilerState().state, row, ref scratch.formulaText, referenceStyle, false);
 		if (scratch.formulaText.Length() == 0)
 		{
 			return "";
@@ -1097,7 +1097,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		if (result > row + 1)
 		{
-			CellColumn cells = base.GetColumn(column);
+			CellColumn cells = base.삾(column);
 			if (cells.Count() > row)
 			{
 				next = cells.NextRow(row + 1);
@@ -1239,7 +1239,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (sourceLast >= firstRow && source.HasCellsBetween(firstRow, sourceLast))
 					{
 						copied = sourceLast - firstRow + 1;
-						CellColumn[] cells = base.EnsureColumns(target);
+						CellColumn[] cells = base.쀉(target);
 						cells[target].CopyCells(source, firstRow, firstRow, copied, copied, false, true, null, false, false, true);
 						cells[target].InvalidateRows(firstRow, sourceLast);
 					}

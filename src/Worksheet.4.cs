@@ -102,7 +102,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		changeStamp = 0L;
 		if (recalculate && autoRecalc)
 		{
-			this.쭙();
+			this.ResetCells();
 		}
 	}
 
@@ -111,10 +111,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		switch (kind)
 		{
 		// Shapes of other kinds reach only the listeners.
-		case 묠.ValueSourceKind.삾:
+		case ObjRecord.ValueSourceKind.AutoFilter:
 			this.쎒((ShapeFactory.ShapeImpl)(object)shape);
 			break;
-		case 묠.ValueSourceKind.숨:
+		case ObjRecord.ValueSourceKind.DataValidation:
 			comments.쀉((ShapeFactory.ShapeImpl)(object)shape);
 			break;
 		}

@@ -121,7 +121,7 @@ partial class Worksheet
 		{
 			if (this.IsShortHeader)
 			{
-				int shortSize = bucket.숨()[this.offset + 1];
+				int shortSize = bucket.Storage[this.offset + 1];
 				if (!this.IsByteText)
 				{
 					shortSize *= 2;
@@ -152,7 +152,7 @@ partial class Worksheet
 				this.flags |= 268435456u;
 				if (this.HasFormulas)
 				{
-					EscapedNameBuffer.NameEntry[] entries = bucket.Owner.쀉(index);
+					EscapedNameBuffer.NameEntry[] entries = bucket.Owner.GetPendingArguments(index);
 					for (int i = 0; i < entries.Length; i++)
 					{
 						((SharedItem<FontRecord, FontRecord.FontTable>)entries[i].쀉()).AddReference();
@@ -185,11 +185,11 @@ partial class Worksheet
 			// kept.
 			if (count == 1u)
 			{
-				bucket.쀉(index);
+				bucket.Remove(index);
 				if (this.HasFormulas)
 				{
-					EscapedNameBuffer.NameEntry[] entries = bucket.Owner.쀉(index);
-					bucket.Owner.뽔(index);
+					EscapedNameBuffer.NameEntry[] entries = bucket.Owner.GetPendingArguments(index);
+					bucket.Owner.RemovePendingArguments(index);
 					for (int i = 0; i < entries.Length; i++)
 					{
 						((SharedItem<FontRecord, FontRecord.FontTable>)entries[i].쀉()).Release();
@@ -197,7 +197,7 @@ partial class Worksheet
 				}
 				// This must run before offset is reset, because GetByteSize reads the length
 				// through offset.
-				bucket.뽔(this.offset, this.GetByteSize(bucket));
+				bucket.UpdateStorage(this.offset, this.GetByteSize(bucket));
 				this.offset = 0;
 				this.flags &= 134217727u;
 				return;
@@ -212,10 +212,10 @@ partial class Worksheet
 				int start = this.DataOffset;
 				if (this.IsByteText)
 				{
-					return (char)bucket.숨()[start + index];
+					return (char)bucket.Storage[start + index];
 				}
 				// 16-bit characters are stored little-endian: low byte first.
-				return (char)(bucket.숨()[start + index * 2] | bucket.숨()[start + index * 2 + 1] << 8);
+				return (char)(bucket.Storage[start + index * 2] | bucket.Storage[start + index * 2 + 1] << 8);
 			}
 		}
 
@@ -223,29 +223,29 @@ partial class Worksheet
 		{
 			if (!this.IsShortHeader)
 			{
-				return bucket.숨()[this.offset + 4] | bucket.숨()[this.offset + 4 + 1] << 8;
+				return bucket.Storage[this.offset + 4] | bucket.Storage[this.offset + 4 + 1] << 8;
 			}
-			return bucket.숨()[this.offset + 1];
+			return bucket.Storage[this.offset + 1];
 		}
 
 		internal void SetLength(SharedStringTable.StringBucket bucket, int length)
 		{
 			if (this.IsShortHeader)
 			{
-				bucket.숨()[this.offset + 1] = (byte)length;
+				bucket.Storage[this.offset + 1] = (byte)length;
 				return;
 			}
-			bucket.숨()[this.offset + 4] = (byte)length;
-			bucket.숨()[this.offset + 4 + 1] = (byte)(length >> 8);
+			bucket.Storage[this.offset + 4] = (byte)length;
+			bucket.Storage[this.offset + 4 + 1] = (byte)(length >> 8);
 		}
 
 		internal uint GetReferenceCount(SharedStringTable.StringBucket bucket)
 		{
 			if (!this.IsShortHeader)
 			{
-				return (uint)(bucket.숨()[this.offset] | bucket.숨()[this.offset + 1] << 8 | bucket.숨()[this.offset + 2] << 16 | bucket.숨()[this.offset + 3] << 24);
+				return (uint)(bucket.Storage[this.offset] | bucket.Storage[this.offset + 1] << 8 | bucket.Storage[this.offset + 2] << 16 | bucket.Storage[this.offset + 3] << 24);
 			}
-			return (uint)bucket.숨()[this.offset];
+			return (uint)bucket.Storage[this.offset];
 		}
 
 		internal void SetReferenceCount(SharedStringTable.StringBucket bucket, uint count)
@@ -258,24 +258,24 @@ partial class Worksheet
 				// count bytes.
 				if (count <= 255u)
 				{
-					bucket.숨()[this.offset] = (byte)count;
+					bucket.Storage[this.offset] = (byte)count;
 					return;
 				}
 				int length = this.GetLength(bucket);
 				int byteSize = this.GetByteSize(bucket);
-				int newOffset = bucket.쎒(byteSize + 4);
+				int newOffset = bucket.Allocate(byteSize + 4);
 				// Copies only the character data (byteSize minus the 2-byte short header) into the
 				// space after the new 6-byte header.
-				global::ArrayUtil.Copy(bucket.숨(), this.DataOffset, bucket.숨(), newOffset + 6, byteSize - 2);
-				bucket.뽔(this.offset, byteSize);
+				global::ArrayUtil.Copy(bucket.Storage, this.DataOffset, bucket.Storage, newOffset + 6, byteSize - 2);
+				bucket.UpdateStorage(this.offset, byteSize);
 				this.offset = newOffset;
 				this.flags |= 536870912u;
 				this.SetLength(bucket, length);
 			}
-			bucket.숨()[this.offset] = (byte)count;
-			bucket.숨()[this.offset + 1] = (byte)(count >> 8);
-			bucket.숨()[this.offset + 2] = (byte)(count >> 16);
-			bucket.숨()[this.offset + 3] = (byte)(count >> 24);
+			bucket.Storage[this.offset] = (byte)count;
+			bucket.Storage[this.offset + 1] = (byte)(count >> 8);
+			bucket.Storage[this.offset + 2] = (byte)(count >> 16);
+			bucket.Storage[this.offset + 3] = (byte)(count >> 24);
 		}
 
 		internal int CompareToBlank(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context)
@@ -335,14 +335,14 @@ partial class Worksheet
 		{
 			// The pattern length is passed as 찎()+1 and starts at 1, matching the 1-based
 			// character layout that CopyTo writes.
-			return context.DefaultContext().뽔(pattern.컢(), 1, pattern.찎() + 1, bucket.숨(), this.DataOffset, 0, this.GetLength(bucket), argFlags, this.IsByteText);
+			return context.DefaultContext().뽔(pattern.컢(), 1, pattern.찎() + 1, bucket.Storage, this.DataOffset, 0, this.GetLength(bucket), argFlags, this.IsByteText);
 		}
 
 		internal bool EqualsText(ref CalcEngine.CalcContext context, SharedStringTable.StringBucket bucket, ref EscapedNameBuffer text)
 		{
 			// The lengths are checked first, so the character comparison never reads past this
 			// record's data.
-			return text.찎() == this.GetLength(bucket) && (this.IsByteText ? context.DefaultContext().쀉(ref text, bucket.숨(), this.DataOffset) : context.DefaultContext().뽔(ref text, bucket.숨(), this.DataOffset));
+			return text.찎() == this.GetLength(bucket) && (this.IsByteText ? context.DefaultContext().쀉(ref text, bucket.Storage, this.DataOffset) : context.DefaultContext().뽔(ref text, bucket.Storage, this.DataOffset));
 		}
 
 		internal bool ToLogical(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context)
@@ -391,12 +391,12 @@ partial class Worksheet
 
 		internal string GetString(SharedStringTable.StringBucket bucket)
 		{
-			byte[] data = bucket.숨();
+			byte[] data = bucket.Storage;
 			int length = this.GetLength(bucket);
 			// Decodes into the engine's shared address buffer, so the result is only valid until
 			// that buffer is next used.
-			bucket.쎒().addressBuffer.윛(length);
-			char[] chars = bucket.쎒().addressBuffer.컢();
+			bucket.WorkbookSet.addressBuffer.윛(length);
+			char[] chars = bucket.WorkbookSet.addressBuffer.컢();
 			int start = this.DataOffset;
 			if (this.IsByteText)
 			{
@@ -413,7 +413,7 @@ partial class Worksheet
 					chars[j + 1] = (char)(data[start + j * 2] | data[start + j * 2 + 1] << 8);
 				}
 			}
-			return bucket.쎒().addressBuffer.ToString();
+			return bucket.WorkbookSet.addressBuffer.ToString();
 		}
 
 		internal void GetText(SharedStringTable.StringBucket bucket, System.Text.StringBuilder builder)
@@ -422,7 +422,7 @@ partial class Worksheet
 			// Sets the builder length first, so any previous contents are replaced rather than
 			// appended to.
 			builder.Length = length;
-			byte[] data = bucket.숨();
+			byte[] data = bucket.Storage;
 			int start = this.DataOffset;
 			if (this.IsByteText)
 			{
@@ -443,7 +443,7 @@ partial class Worksheet
 			int length = this.GetLength(bucket);
 			buffer.윛(length);
 			char[] chars = buffer.컢();
-			byte[] data = bucket.숨();
+			byte[] data = bucket.Storage;
 			int start = this.DataOffset;
 			if (this.IsByteText)
 			{
@@ -461,7 +461,7 @@ partial class Worksheet
 
 		internal void GetRawData(SharedStringTable.StringBucket bucket, out byte[] data, out int length, out int start, out bool isByteText)
 		{
-			data = bucket.숨();
+			data = bucket.Storage;
 			length = this.GetLength(bucket);
 			start = this.DataOffset;
 			isByteText = this.IsByteText;
@@ -491,7 +491,7 @@ partial class Worksheet
 			int length = this.GetLength(bucket);
 			buffer.윛(position + length);
 			char[] chars = buffer.컢();
-			byte[] data = bucket.숨();
+			byte[] data = bucket.Storage;
 			int start = this.DataOffset;
 			// The new text goes right after the existing characters, taking the 1-based buffer
 			// layout into account.
@@ -527,17 +527,17 @@ partial class Worksheet
 			int hash;
 			if (this.IsByteText)
 			{
-				hash = 繍.쀉(bucket.숨(), this.DataOffset, this.GetLength(bucket));
+				hash = 繍.쀉(bucket.Storage, this.DataOffset, this.GetLength(bucket));
 			}
 			else
 			{
-				hash = 繍.뽔(bucket.숨(), this.DataOffset, this.GetLength(bucket));
+				hash = 繍.뽔(bucket.Storage, this.DataOffset, this.GetLength(bucket));
 			}
 			// Records carrying entries include them in the hash, so the same text with different
 			// entries hashes differently.
 			if (this.HasFormulas)
 			{
-				hash = 繍.뽔(hash, EscapedNameBuffer.NameEntry.NameEntryArray.뽔(bucket.Owner.쀉(index)));
+				hash = 繍.뽔(hash, EscapedNameBuffer.NameEntry.NameEntryArray.뽔(bucket.Owner.GetPendingArguments(index)));
 			}
 			return hash;
 		}
@@ -571,7 +571,7 @@ partial class Worksheet
 			{
 				return false;
 			}
-			return !this.HasFormulas || EscapedNameBuffer.NameEntry.NameEntryArray.뽔(bucket.Owner.쀉(index), entries);
+			return !this.HasFormulas || EscapedNameBuffer.NameEntry.NameEntryArray.뽔(bucket.Owner.GetPendingArguments(index), entries);
 		}
 
 		internal bool EqualsChars(SharedStringTable.StringBucket bucket, int index, ref EscapedNameBuffer text)
@@ -581,7 +581,7 @@ partial class Worksheet
 			{
 				return false;
 			}
-			byte[] data = bucket.숨();
+			byte[] data = bucket.Storage;
 			int start = this.DataOffset;
 			if (this.IsByteText)
 			{
@@ -621,11 +621,11 @@ partial class Worksheet
 			}
 			// Compares the raw bytes, which is only valid because KindBits were already checked to
 			// be equal, so both records use the same character width.
-			if (!铭.뽔(bucket.숨(), this.DataOffset, otherBucket.숨(), other.DataOffset, this.IsByteText ? length : (length * 2)))
+			if (!铭.뽔(bucket.Storage, this.DataOffset, otherBucket.Storage, other.DataOffset, this.IsByteText ? length : (length * 2)))
 			{
 				return false;
 			}
-			if (this.HasFormulas && !EscapedNameBuffer.NameEntry.NameEntryArray.뽔(bucket.Owner.쀉(index), otherBucket.Owner.쀉(otherIndex)))
+			if (this.HasFormulas && !EscapedNameBuffer.NameEntry.NameEntryArray.뽔(bucket.Owner.GetPendingArguments(index), otherBucket.Owner.GetPendingArguments(otherIndex)))
 			{
 				return false;
 			}
@@ -636,7 +636,7 @@ partial class Worksheet
 		{
 			if (this.HasFormulas)
 			{
-				return table.쀉(index);
+				return table.GetPendingArguments(index);
 			}
 			return null;
 		}
@@ -670,12 +670,12 @@ partial class Worksheet
 			// The count is written before the length because the count is stored first in the
 			// header; a starting count of 0 always fits the chosen header, so no relocation
 			// happens here.
-			this.offset = bucket.쎒(headerSize + byteLength);
+			this.offset = bucket.Allocate(headerSize + byteLength);
 			this.SetReferenceCount(bucket, 0u);
 			this.SetLength(bucket, length);
 			if (entries != null)
 			{
-				bucket.Owner.뽔(index, entries);
+				bucket.Owner.AddPendingArguments(index, entries);
 				this.flags |= 1073741824u;
 			}
 		}
@@ -684,7 +684,7 @@ partial class Worksheet
 		{
 			int length = text.찎();
 			this.Allocate(bucket, index, length, isByteText, entries, initialFlags);
-			byte[] data = bucket.숨();
+			byte[] data = bucket.Storage;
 			int start = this.DataOffset;
 			if (isByteText)
 			{
@@ -709,7 +709,7 @@ partial class Worksheet
 			bool isByteText = source.IsByteText;
 			this.Allocate(bucket, index, length, isByteText, entries, initialFlags);
 			// Copies raw bytes, keeping the source's character width, which Allocate also used.
-			global::ArrayUtil.Copy(sourceBucket.숨(), source.DataOffset, bucket.숨(), this.DataOffset, this.IsByteText ? length : (length * 2));
+			global::ArrayUtil.Copy(sourceBucket.Storage, source.DataOffset, bucket.Storage, this.DataOffset, this.IsByteText ? length : (length * 2));
 		}
 	}
 }

@@ -117,7 +117,7 @@ internal partial class Worksheet
                       reader.ReadCellReference(ref row, ref column);
                       break;
                     case "t":
-                      cellState = this.뽔(reader, value);
+                      cellState = this.readCellType(reader, value);
                       break;
                     case "s":
                       cellStyleIndex = ((XmlPartReader) reader).ReadInt(0, 65534);
@@ -298,7 +298,7 @@ internal partial class Worksheet
                           Formula2 formula = base.뽔().뽔(ref formulaText, this, row, column, SpreadsheetGear.ReferenceStyle.A1);
                           if (formula == null)
                             reader.ThrowCorrupt();
-                          this.뽔(row, column, formula);
+                          this.SetFormulaCell(row, column, formula);
                           base.뽔().쾗();
                           break;
                         case FormulaKind.Shared:
@@ -315,7 +315,7 @@ internal partial class Worksheet
                             }
                             else
                             {
-                              this.뽔(row, column, sharedFormula);
+                              this.SetFormulaCell(row, column, sharedFormula);
                               if (sharedFormulas == null)
                                 sharedFormulas = new List<Formula2>();
                               while (sharedFormulas.Count < sharedIndex)
@@ -332,7 +332,7 @@ internal partial class Worksheet
                             if (sharedFormulas == null || sharedIndex < 0 || sharedIndex >= sharedFormulas.Count || sharedFormulas[sharedIndex] == null)
                               reader.ThrowCorrupt();
                             Formula2 masterFormula = sharedFormulas[sharedIndex];
-                            this.뽔(row, column, masterFormula);
+                            this.SetFormulaCell(row, column, masterFormula);
                           }
                           break;
                         case FormulaKind.Array:
@@ -362,7 +362,7 @@ internal partial class Worksheet
                       if (sharedFormulas == null || sharedIndex < 0 || sharedIndex >= sharedFormulas.Count || sharedFormulas[sharedIndex] == null)
                         reader.ThrowCorrupt();
                       Formula2 masterFormula = sharedFormulas[sharedIndex];
-                      this.뽔(row, column, masterFormula);
+                      this.SetFormulaCell(row, column, masterFormula);
                     }
                     if (!value.컢())
                       this.뽔(row, column, value);
@@ -631,7 +631,7 @@ internal partial class Worksheet
         Formula2 formula = base.뽔().뽔(ref cursor, this, row, column, referenceStyle);
         if (formula == null)
           return false;
-        this.뽔(row, column, formula);
+        this.SetFormulaCell(row, column, formula);
         isFormula = true;
       }
       else if (cursor.턁())
@@ -741,7 +741,7 @@ internal partial class Worksheet
       cursor.쑇('=');
       try
       {
-        Formula2 formula = base.뽔().뽔(ref cursor, this, new GridRect(firstRow, firstColumn, lastRow, lastColumn), this.ckb.㓅());
+        Formula2 formula = base.뽔().뽔(ref cursor, this, new GridRect(firstRow, firstColumn, lastRow, lastColumn), this.ckb.GetReferenceStyle());
         if (formula == null)
           return false;
         base.쀉(firstColumn)[firstColumn].뽔(firstRow, formula, true);
@@ -757,7 +757,7 @@ internal partial class Worksheet
     else
     {
       bool formatChanged;
-      if (!this.EnterText(firstRow, firstColumn, text, this.ckb.㓅(), out formatChanged, true))
+      if (!this.EnterText(firstRow, firstColumn, text, this.ckb.GetReferenceStyle(), out formatChanged, true))
         return false;
       if (firstRow != lastRow || firstColumn != lastColumn)
       {
@@ -765,7 +765,7 @@ internal partial class Worksheet
         try
         {
           躐 pasteMode = 躐.Default;
-          this.뽔(this, firstRow, firstColumn, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, false, formatChanged, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref pasteMode, false, false, false, false, false);
+          this.CopyRange(this, firstRow, firstColumn, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, false, formatChanged, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref pasteMode, false, false, false, false, false);
           this.MarkColumnsChanged(firstColumn, lastColumn, false);
         }
         finally
@@ -920,7 +920,7 @@ internal partial class Worksheet
       string text = (string) value;
       if (text.Length != 0 || this.GetFormat(row, column).흞().식())
       {
-        this.EnterText(row, column, text, this.ckb.㓅(), out formatChanged, false);
+        this.EnterText(row, column, text, this.ckb.GetReferenceStyle(), out formatChanged, false);
         return;
       }
       this.흞(row, column);
@@ -1057,15 +1057,15 @@ internal partial class Worksheet
           if (!changed)
           {
             changed = true;
-            if (this.뽔(ref flags))
+            if (this.IsRowSet(ref flags))
             {
               this.흞();
-              this.뽔(start, 0, 1048575, 16383, true, false, false);
+              this.AdjustShapes(start, 0, 1048575, 16383, true, false, false);
             }
             else
             {
               this.횩();
-              this.뽔(0, start, 1048575, 16383, false, true, false);
+              this.AdjustShapes(0, start, 1048575, 16383, false, true, false);
             }
           }
           flags.쀉(start, end, -25, newValue & 24);

@@ -42,7 +42,7 @@ partial class Worksheet
         {
             꼖 engine = navigator.쎒().ckb;
             engine.addressBuffer.윛(0);
-            this.뽔(engine, ref engine.calcEngine.쭙().eko, navigator.턁(), ref engine.addressBuffer, engine.㓅(), false);
+            this.뽔(engine, ref engine.calcEngine.쭙().eko, navigator.턁(), ref engine.addressBuffer, engine.GetReferenceStyle(), false);
             return engine.addressBuffer.ToString();
         }
 
@@ -148,7 +148,7 @@ partial class Worksheet
         {
             꼖 engine = navigator.쎒().ckb;
             engine.addressBuffer.윛(0);
-            this.뽔(navigator.찎(), ref engine.calcEngine.쭙().eko, navigator.턁(), ref engine.addressBuffer, engine.㓅(), false);
+            this.뽔(navigator.찎(), ref engine.calcEngine.쭙().eko, navigator.턁(), ref engine.addressBuffer, engine.GetReferenceStyle(), false);
             engine.addressBuffer.쀉(builder);
         }
 
@@ -205,9 +205,9 @@ partial class Worksheet
 
         internal void InitializeFormula(CellColumn owner, int row, 壔.Formula2 formula, ref double value)
         {
-            꼖 engine = owner.쑇();
+            꼖 engine = owner.Dependencies();
             this.cellIndex = engine.sheetRegistry.셳();
-            engine.톶()[this.cellIndex].뽔(owner, row, row, row - 1, formula);
+            engine.GetChains()[this.cellIndex].뽔(owner, row, row, row - 1, formula);
             value = 0.0;
             this.flags = (byte)(owner.Context.cjq() ? 2 : 0);
             this.complexFlag = 0;
@@ -223,7 +223,7 @@ partial class Worksheet
 
         internal void Refresh(꼖 engine)
         {
-            engine.톶()[this.CellIndex].쓼(this.CellIndex);
+            engine.GetChains()[this.CellIndex].쓼(this.CellIndex);
         }
 
         internal CellFlags Flags
@@ -271,7 +271,7 @@ partial class Worksheet
 
         internal int GetSpan(꼖 engine)
         {
-            return engine.톶()[this.cellIndex].큌();
+            return engine.GetChains()[this.cellIndex].큌();
         }
 
         internal void Evaluate(ref CalcEngine.CalcContext context)
@@ -281,19 +281,19 @@ partial class Worksheet
 
         internal 壔.Formula2 GetFormula(꼖 engine)
         {
-            return engine.톶()[this.CellIndex].퉫();
+            return engine.GetChains()[this.CellIndex].퉫();
         }
 
         internal void Release(꼖 engine)
         {
             this.쑇();
-            engine.톶()[this.CellIndex].왦(this.CellIndex);
+            engine.GetChains()[this.CellIndex].왦(this.CellIndex);
         }
 
         internal void SetFormula(꼖 engine, int row, 壔.Formula2 formula)
         {
             int index = this.CellIndex;
-            CellColumn.ChainLink[] links = engine.톶();
+            CellColumn.ChainLink[] links = engine.GetChains();
             // A link that can be updated in place is rewritten directly; otherwise this row gets
             // its own new link, and the old link is split at this row.
             if (links[index].턁())
@@ -305,7 +305,7 @@ partial class Worksheet
             // Adding a link can grow the link array, so it is fetched again after each allocation
             // before any index is used.
             int newIndex = engine.sheetRegistry.셳();
-            links = engine.톶();
+            links = engine.GetChains();
             links[newIndex].뽔(links[index].Owner, row, row, row - 1, formula);
             if (this.HasPayload)
             {
@@ -315,14 +315,14 @@ partial class Worksheet
             // The formula is retained once for the new link before the old one is split.
             formula.啋();
             links[index].삾(index, row);
-            links = engine.톶();
+            links = engine.GetChains();
             this.NotifyMoved(links, newIndex, index, true, true);
         }
 
         internal int SetFormulas(꼖 engine, Worksheet.ArrayGuard[] items, int start, int row, int count, 壔.Formula2 formula)
         {
             int index = this.CellIndex;
-            CellColumn.ChainLink[] links = engine.톶();
+            CellColumn.ChainLink[] links = engine.GetChains();
             if (links[index].Start == row && links[index].츭() == count)
             {
                 links[index].뽔(formula);
@@ -338,11 +338,11 @@ partial class Worksheet
                     count = available;
                 }
                 int newIndex = engine.sheetRegistry.셳();
-                links = engine.톶();
+                links = engine.GetChains();
                 links[newIndex].뽔(links[index].Owner, row, row + count - 1, row - 1, formula);
                 formula.啋();
                 links[index].쀉(index, row, row + count - 1);
-                links = engine.톶();
+                links = engine.GetChains();
                 for (int i = 0; i < count; i++)
                 {
                     // Every slot in the block is pointed at the new link, and each one with a
@@ -361,13 +361,13 @@ partial class Worksheet
         internal int SetFormulaBlock(꼖 engine, int row, int count, 壔.Formula2 formula)
         {
             int index = this.CellIndex;
-            CellColumn.ChainLink[] links = engine.톶();
+            CellColumn.ChainLink[] links = engine.GetChains();
             // Nothing is done when the block already covers exactly these rows.
             if (links[index].Start != row || links[index].츭() != count)
             {
                 links[index].뽔(index, row, row + count - 1);
                 int newIndex = engine.sheetRegistry.셳();
-                links = engine.톶();
+                links = engine.GetChains();
                 links[newIndex].뽔(links[index].Owner, row, row + count - 1, row - 1, formula);
                 if (links[index].짯())
                 {
@@ -376,7 +376,7 @@ partial class Worksheet
                 this.cellIndex = newIndex;
                 formula.啋();
                 links[index].쀉(index, row, row + count - 1);
-                links = engine.톶();
+                links = engine.GetChains();
                 this.NotifyMoved(links, newIndex, index, true, true);
             }
             return count;
@@ -430,7 +430,7 @@ partial class Worksheet
         internal void EnsureRow(꼖 engine, int row)
         {
             // Calls 쎒 only when the current link does not already cover the row.
-            if (!engine.톶()[this.CellIndex].쟐(row))
+            if (!engine.GetChains()[this.CellIndex].쟐(row))
             {
                 this.쎒(engine, row);
             }

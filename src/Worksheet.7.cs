@@ -312,7 +312,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							continue;
 						}
 					}
-					cellFormat = this.뽔(row, column, out runEnd, ref styledColumns);
+					cellFormat = this.GetFormatAcross(row, column, out runEnd, ref styledColumns);
 					if (cellFormat != null)
 					{
 						while (true)
@@ -808,7 +808,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					else
 					{
 						bool parsed;
-						if (!sheet.뽔(row, column, text, SpreadsheetGear.ReferenceStyle.A1, firstHint, secondHint, out parsed, false))
+						if (!sheet.EnterValue(row, column, text, SpreadsheetGear.ReferenceStyle.A1, firstHint, secondHint, out parsed, false))
 						{
 							sheet.쀉(row, column, ref text);
 						}

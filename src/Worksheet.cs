@@ -276,7 +276,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				{
 					while (current != 0)
 					{
-						int segment = column.왦(current - 1);
+						int segment = column.FindSegmentIndex(current - 1);
 						// Stops when row current-1 lies past the end of its segment, meaning a gap
 						// above. Otherwise it jumps to the segment start and keeps climbing.
 						if (current - 1 > column.Segments.btz[segment].뽔())
@@ -318,8 +318,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				CellColumn column = columns[i];
 				while (true)
 				{
-					int segment = column.왦(current + 1);
-					CellColumn.CellKind kind = column.윛(current + 1, segment);
+					int segment = column.FindSegmentIndex(current + 1);
+					CellColumn.CellKind kind = column.GetKind(current + 1, segment);
 					if (kind == CellColumn.CellKind.숨)
 					{
 						break;
@@ -328,7 +328,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					if (kind == CellColumn.CellKind.쀉)
 					{
 						int link = column.Cells.쀉(column.Segments.btz[segment].eco + (current + 1 - column.Segments.btz[segment].ecm)).쭙();
-						CellColumn.ChainLink[] links = column.윛();
+						CellColumn.ChainLink[] links = column.ChainLinks();
 						if (links[link].퉫().헴())
 						{
 							break;
@@ -588,7 +588,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		cjl();
 		関.왦(formula.Length);
-		return 뽔(formula, ckb.㓅());
+		return ParseRange(formula, ckb.GetReferenceStyle());
 	}
 	/// <summary>
 	/// Reads ranges separated by the list separator. If any item fails to parse or the text does
@@ -603,7 +603,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		List<IRange> list = new List<IRange>();
 		while (true)
 		{
-			IRange item = 뽔(ref cursor, (CalcEngine.FormulaParser.ExecState)1, ckb.㓅());
+			IRange item = ParseRange(ref cursor, (CalcEngine.FormulaParser.ExecState)1, ckb.GetReferenceStyle());
 			if (item == null)
 			{
 				break;
@@ -698,7 +698,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			return false;
 		}
 
-		return ckb.턁().쀉(ref formatKey, ref other.formatKey);
+		return ckb.GetLocale().쀉(ref formatKey, ref other.formatKey);
 	}
 	public override int GetHashCode()
 	{
@@ -1156,7 +1156,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	public ISheet MoveAfter(ISheet sheet)
 	{
 		cjl();
-		this.뽔(sheet, "Move sheet");
+		this.CheckSameWorkbook(sheet, "Move sheet");
 		ckd.팠();
 		int index = sheet.Index;
 		if (index != Index)
@@ -1176,7 +1176,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	public ISheet MoveBefore(ISheet sheet)
 	{
 		cjl();
-		this.뽔(sheet, "Move sheet");
+		this.CheckSameWorkbook(sheet, "Move sheet");
 		ckd.팠();
 		int index = sheet.Index;
 		if (index != Index)
@@ -1332,7 +1332,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (cells.쭙(row))
 			{
 				cells.뽔(row, 1, true);
-				뽔(column, false);
+				MarkColumnChanged(column, false);
 				숨(row, column, false);
 			}
 		}
@@ -1345,7 +1345,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	void IValues.SetError(int row, int column, ValueError error)
 	{
 		base.뽔(row, column, error);
-		뽔(column, false);
+		MarkColumnChanged(column, false);
 		숨(row, column, false);
 	}
 
@@ -1372,11 +1372,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
 		cursor.쑇('=');
-		if (!TryParseFormula(ref cursor, row, column, ckb.㓅()))
+		if (!TryParseFormula(ref cursor, row, column, ckb.GetReferenceStyle()))
 		{
 			throw new ArgumentException("Invalid cell formula.");
 		}
-		뽔(column, true);
+		MarkColumnChanged(column, true);
 		숨(row, column, false);
 	}
 	void IValues.SetFormula(int row, int column, string formula)
@@ -1392,13 +1392,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	void IValues.SetLogical(int row, int column, bool value)
 	{
 		base.뽔(row, column, value);
-		뽔(column, false);
+		MarkColumnChanged(column, false);
 		숨(row, column, false);
 	}
 	void IValues.SetNumber(int row, int column, double value)
 	{
 		base.쀉(row, column, value, true);
-		뽔(column, false);
+		MarkColumnChanged(column, false);
 		숨(row, column, false);
 	}
 
@@ -1412,7 +1412,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		ckb.formulaBuffer.숨(text);
 		SetTextCell(row, column, ref ckb.formulaBuffer);
-		뽔(column, false);
+		MarkColumnChanged(column, false);
 		숨(row, column, false);
 	}
 
@@ -1425,7 +1425,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		ckb.formulaBuffer.삾(text);
 		base.뽔(row, column, ckd.GetExternalLinksInternal().뽔(ref ckb.formulaBuffer));
-		뽔(column, false);
+		MarkColumnChanged(column, false);
 		숨(row, column, false);
 	}
 

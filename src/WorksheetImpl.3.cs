@@ -456,7 +456,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     땳 c=땳.Default;
                     bool d=false;
                     bool flag2=false;
-                    a.뽔(A_0,A_1,ref b,ref c,ref d,ref flag2);
+                    a.ResolveBorders(A_0,A_1,ref b,ref c,ref d,ref flag2);
                     if (this.bmc()==AutoFilterOperator.Icon)
                         return c.icon==this.icon.삾();
                     return c.icon==SpreadsheetGear.Icon.NoCellIcon;

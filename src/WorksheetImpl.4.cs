@@ -363,7 +363,7 @@ partial class Worksheet {
 					// An unfrozen split is read back in points, and its width is never taken as
 					// less than 20 after the offset is removed. A frozen split is the width of its
 					// columns from the scroll column on.
-					return (!IsFrozen()) ? metrics.숨(System.Math.Max(Split.삾 - RowHeaderWidth, 20)) : metrics.삾(OwnerSheet.삾(metrics, FirstColumn, FirstColumn + Split.삾 - 1));
+					return (!IsFrozen()) ? metrics.숨(System.Math.Max(Split.삾 - RowHeaderWidth, 20)) : metrics.삾(OwnerSheet.GetColumnsWidthPixels(metrics, FirstColumn, FirstColumn + Split.삾 - 1));
 				}
 				return 0;
 			}
@@ -431,7 +431,7 @@ partial class Worksheet {
 				EnsureValid();
 				if(Split.셳 != 0) {
 					var metrics = GetMetrics();
-					return (!IsFrozen()) ? metrics.셳(System.Math.Max(Split.셳 - ColumnHeaderHeight, 20)) : metrics.쀉(OwnerSheet.뽔(metrics, FirstRow, FirstRow + Split.셳 - 1));
+					return (!IsFrozen()) ? metrics.셳(System.Math.Max(Split.셳 - ColumnHeaderHeight, 20)) : metrics.쀉(OwnerSheet.GetRowsHeightPixels(metrics, FirstRow, FirstRow + Split.셳 - 1));
 				}
 				return 0;
 			}
@@ -494,12 +494,12 @@ partial class Worksheet {
 
 			if(column != 0) {
 				関.윛(column - 1);
-				points = OwnerSheet.쀉(metrics, 0, column - 1);
+				points = OwnerSheet.GetColumnsWidthPoints(metrics, 0, column - 1);
 			}
 
 			if(col != 0) {
 				関.윛(column);
-				points += (OwnerSheet.셳(metrics, column) * col);
+				points += (OwnerSheet.GetColumnWidthPoints(metrics, column) * col);
 			}
 
 			return points;
@@ -523,7 +523,7 @@ partial class Worksheet {
 			double points = 0;
 			if(rowIndex != 0) {
 				関.쓼(rowIndex - 1);
-				points = OwnerSheet.컢(0, rowIndex - 1);
+				points = OwnerSheet.RowsHeightInPoints(0, rowIndex - 1);
 			}
 
 			if(row != 0) {

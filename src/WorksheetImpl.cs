@@ -731,7 +731,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 	}
 
-	internal void CheckShapeEditable(뺩 shape)
+	internal void CheckShapeEditable(ShapeRange shape)
 	{
 		// A shape with no defined lock state counts as locked.
 		if (AreObjectsProtected() && (shape.get_Locked() || !shape.get_LockedDefined()))
@@ -760,7 +760,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 	}
 
-	internal void CheckTextEditable(뺩 shape)
+	internal void CheckTextEditable(ShapeRange shape)
 	{
 		if (AreObjectsProtected())
 		{
@@ -931,7 +931,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				right++;
 			}
 			cellStore.뽔(ref top, ref left, ref bottom, ref right);
-			if (area.셳(top, left, bottom, right))
+			if (area.IsSameAs(top, left, bottom, right))
 			{
 				break;
 			}

@@ -27,10 +27,10 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 					// A blank format is filled from the stream and then passed through the pool,
 					// which may return a different, shared instance. Only that returned instance
 					// is recorded.
-					潴 format = this.삾();
+					潴 format = this.TakeSpare();
 					format.쀉(reader);
-					format = this.삾(format);
-					reader.쾗().폕.윛.쀉(format);
+					format = this.Intern(format);
+					reader.GetPackage().폕.DifferentialFormatList.AddAndReference(format);
 					return;
 				}
 				((XmlPartReader)reader).SkipIgnorable();
@@ -195,14 +195,14 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 			// An empty format code is routed through a separate step before the pool lookup.
 			if (buffer.formulaBuffer.찎() == 0)
 				buffer.턁().식(ref buffer.formulaBuffer);
-			this.numberFormat = base.GetWorkbook().Ớ().뽔(buffer.formulaBuffer, true);
+			this.numberFormat = base.GetWorkbook().Ớ().AddFormat(buffer.formulaBuffer, true);
 		}
 		else
 		{
 			// With neither a code nor an id, the number format is left unchanged.
 			if (id == -1)
 				return;
-			this.numberFormat = base.GetWorkbook().Ớ().숨(id);
+			this.numberFormat = base.GetWorkbook().Ớ().GetOrDefault(id);
 		}
 	}
 
@@ -218,7 +218,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 		if (this.font != null && this.font.GetExplicitFlags() != 0)
 			this.font.WriteXml(writer, false, this.font.GetFlags());
 		if (this.numberFormat != null)
-			this.numberFormat.뽔(writer);
+			this.numberFormat.WriteXml(writer);
 		if (this.fill != null && this.fill.AppliedFlags() != 0)
 			this.fill.Write(writer, this.fill.GetFlags(), true);
 		if (this.border != null && this.border.쎒() != 0)
@@ -542,14 +542,14 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 	internal FontRecord 뽔(ref FontRecord target)
 	{
 		if (target == null)
-			target = base.GetWorkbook().ᾏ().숨(this.font);
+			target = base.GetWorkbook().ᾏ().CreateCopy(this.font);
 		return target;
 	}
 
 	internal Fill 뽔(ref Fill target)
 	{
 		if (target == null)
-			target = base.GetWorkbook().풊().숨(this.fill);
+			target = base.GetWorkbook().풊().CreateCopy(this.fill);
 		return target;
 	}
 
@@ -576,49 +576,49 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 			((BiffStreamBase)reader).ReadUInt16();
 			switch (kind)
 			{
-				case CellFormat.AttributeKind.뽔:
+				case CellFormat.AttributeKind.LegacyForegroundColor:
 					this.뽔(ref fill).SetColor(reader.ReadRgbColor());
 					fill.SetColorSet(true);
 					break;
-				case CellFormat.AttributeKind.쀉:
+				case CellFormat.AttributeKind.LegacyBackgroundColor:
 					this.뽔(ref fill).SetPatternColor(reader.ReadRgbColor());
 					fill.SetPatternColorSet(true);
 					break;
-				case CellFormat.AttributeKind.삾:
+				case CellFormat.AttributeKind.ForegroundColor:
 					this.뽔(ref fill);
 					fill.SetPatternColor(reader.ReadFullColor());
 					fill.SetPatternColorSet(true);
 					break;
-				case CellFormat.AttributeKind.셳:
+				case CellFormat.AttributeKind.BackgroundColor:
 					this.뽔(ref fill);
 					fill.SetColor(reader.ReadFullColor());
 					fill.SetColorSet(true);
 					break;
-				case CellFormat.AttributeKind.왦:
+				case CellFormat.AttributeKind.TextColor:
 					this.뽔(ref font).SetColor(reader.ReadFullColor());
 					font.SetColorSet(true);
 					break;
-				case CellFormat.AttributeKind.윛:
+				case CellFormat.AttributeKind.FontScheme:
 					this.뽔(ref font).SetThemeFont((SpreadsheetGear.Themes.ThemeFont)(int)((BiffStreamBase)reader).ReadByte());
 					font.SetColorSet(true);
 					break;
-				case CellFormat.AttributeKind.식:
+				case CellFormat.AttributeKind.TopBorderColor:
 					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeTop);
 					border.셳(true);
 					break;
-				case CellFormat.AttributeKind.쎒:
+				case CellFormat.AttributeKind.BottomBorderColor:
 					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeBottom);
 					border.쀉(true);
 					break;
-				case CellFormat.AttributeKind.쑇:
+				case CellFormat.AttributeKind.LeftBorderColor:
 					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeLeft);
 					border.삾(true);
 					break;
-				case CellFormat.AttributeKind.쓼:
+				case CellFormat.AttributeKind.RightBorderColor:
 					this.뽔(reader, ref border, SpreadsheetGear.BordersIndex.EdgeRight);
 					border.뽔(true);
 					break;
-				case CellFormat.AttributeKind.얱:
+				case CellFormat.AttributeKind.DiagonalBorderColor:
 					// Diagonal attributes are applied only when the border already marks a
 					// diagonal direction; otherwise the value is read and ignored.
 					if (border == null)
@@ -728,7 +728,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 			if ((object)base.GetWorkbook() == (object)((SharedItem<潴, 潴.DifferentialFormatCollection>)source).GetWorkbook())
 				this.numberFormat = source.numberFormat;
 			else
-				this.numberFormat = base.GetWorkbook().Ớ().뽔(source.numberFormat);
+				this.numberFormat = base.GetWorkbook().Ớ().Intern(source.numberFormat);
 		}
 		base.MarkModified();
 	}

@@ -1918,7 +1918,7 @@ internal class 沥 :
 
     private ChartTypeState typeState;
 
-    private 鵮 layoutCache;
+    private ChartLayout layoutCache;
 
     private View3DImpl view3D;
 
@@ -2849,17 +2849,17 @@ internal class 沥 :
         }
     }
 
-    internal 鵮.AxisGroup2 쀉(int index, bool value)
+    internal ChartLayout.AxisGroup2 쀉(int index, bool value)
     {
         return Ớ().쀉(index, value);
     }
 
-    internal 鵮.SeriesLayout 뽔(int index, bool value)
+    internal ChartLayout.SeriesLayout 뽔(int index, bool value)
     {
         return Ớ().뽔(index, value);
     }
 
-    internal 鵮.삾.뽔.LegendEntryList 쎒(bool value)
+    internal ChartLayout.삾.뽔.LegendEntryList 쎒(bool value)
     {
         return Ớ().쀉(value);
     }
@@ -2868,7 +2868,7 @@ internal class 沥 :
     /// The layout cache is refreshed only after the series have been updated for the current
     /// calculation state.
     /// </summary>
-    internal 鵮 Ớ()
+    internal ChartLayout Ớ()
     {
         쵸();
         츭();
@@ -3019,7 +3019,7 @@ internal class 沥 :
     {
         if (layoutCache == null)
         {
-            layoutCache = new 鵮(this);
+            layoutCache = new ChartLayout(this);
         }
     }
 
@@ -3380,8 +3380,8 @@ internal class 沥 :
         axes.쀉();
         if (withDefaults)
         {
-            欻 categoryAxis = axes.GetAxis(AxisType.Category, 0);
-            欻 valueAxis = axes.GetAxis(AxisType.Value, 0);
+            ChartAxis categoryAxis = axes.GetAxis(AxisType.Category, 0);
+            ChartAxis valueAxis = axes.GetAxis(AxisType.Value, 0);
             categoryAxis.쟐().쀉(TickMark.Outside);
             valueAxis.쟐().쀉(TickMark.Outside);
             valueAxis.뽔(瀮.쀉, true);
@@ -4015,7 +4015,7 @@ internal class 沥 :
         BiffRecordStream.RecordType previousType = reader.CurrentRecordType;
         List<ChartSeries2.SeriesData> seriesList = ((BiffStreamBase)reader).GetSeriesDataList();
         ChartAxisGroup axisGroup = null;
-        欻 axis = null;
+        ChartAxis axis = null;
         DataLabelFormat label = null;
         默 textFormat = null;
         ChartLegend legendObject = null;

@@ -138,7 +138,7 @@ internal abstract class LockedObject
     /// <summary>
     /// Comes from the host only when no context is set. Otherwise it is the context's Host.
     /// </summary>
-    internal WorkbookLock WorkbookLock
+    internal 꼖 WorkbookLock
     {
         get
         {
@@ -250,7 +250,7 @@ internal abstract class LockedObject
     {
         get
         {
-            WorkbookLock workbookLock = this.WorkbookLock;
+            꼖 workbookLock = this.WorkbookLock;
             if (workbookLock != null && workbookLock.HasLock)
             {
                 int count = workbookLock.GetLockCount();
@@ -301,12 +301,12 @@ internal abstract class LockedObject
         {
             if (LockDepth == 1)
             {
-                this.WorkbookLock.ReleaseLock(releaseAll);
+                this.WorkbookLock.ExitLock(releaseAll);
             }
         }
         else
         {
-            this.WorkbookLock.ReleaseLock(releaseAll);
+            this.WorkbookLock.ExitLock(releaseAll);
         }
         --LockDepth;
     }
@@ -315,6 +315,32 @@ internal abstract class LockedObject
     internal void CheckLock()
     {
     }
+}
+
+/// <summary>
+/// Where a locked object without a host takes its lock: the workbook set that holds the lock
+/// (Host), and whether calls must be marshalled to another thread.
+/// </summary>
+internal interface LockContext
+{
+    꼖 Host { get; }
+
+    bool IsInvokeRequired();
+}
+
+/// <summary>
+/// A control that hosts a locked object: it gives the lock context and the workbook set's lock,
+/// tells whether calls must be marshalled, and holds the locked object it hosts.
+/// </summary>
+internal interface HostControl
+{
+    LockContext GetLockContext();
+
+    꼖 GetWorkbookLock();
+
+    bool InvokeRequired { get; }
+
+    void SetLockedObject(LockedObject lockedObject);
 }
 
 internal static class TaskHelpers

@@ -585,7 +585,7 @@ internal partial class 壔
 			{
 				// Text parsing may report an error into the state; the saved error is restored
 				// afterwards so converting in place leaves the state's error as it was.
-				ValueError savedError = state.낉();
+				ValueError savedError = state.Error;
 				SetValue(state.黌(ref dnp));
 				state.鷝(savedError);
 				break;
@@ -705,7 +705,7 @@ internal partial class 壔
 
 		internal void SetErrorFrom(ref CalcEngine.CalcContext state)
 		{
-			SetErrorCode(state.낉());
+			SetErrorCode(state.Error);
 			SetKind(匱.숨);
 		}
 
@@ -724,16 +724,16 @@ internal partial class 壔
 				cell.鳮(ref state, dno);
 				break;
 			case 匱.셳:
-				cell.鳮(state.ecd, 줺());
+				cell.鳮(state.Engine, 줺());
 				break;
 			case 匱.삾:
-				cell.鷝(state.ecd, ref dnp);
+				cell.鷝(state.Engine, ref dnp);
 				break;
 			case 匱.숨:
-				cell.鳮(state.ecd, 큌());
+				cell.鳮(state.Engine, 큌());
 				break;
 			default:
-				cell.ClearNumber(state.ecd);
+				cell.ClearNumber(state.Engine);
 				break;
 			}
 		}
@@ -1480,29 +1480,29 @@ internal partial class 壔
 
 		internal virtual void EvaluateInto(ref CalcEngine.CalcContext state, 凇 target, 匬 result)
 		{
-			凇 current = state.ꨀ();
+			凇 current = state.ActiveSegment;
 			// When the target is already the current one, evaluation goes straight into the result
 			// without pushing a new one.
 			if ((object)target == (object)current)
 			{
-				CalcFromStack(ref state, state.씓(), result);
+				CalcFromStack(ref state, state.SegmentIndex, result);
 				return;
 			}
 			// A new one is pushed and filled from the target; it must be popped after evaluation
 			// whichever branch runs.
-			state.ힿ();
-			凇 value = state.ꨀ();
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
 			value.鳮(ref state, target, true);
 			if ((object)result != (object)current)
 			{
-				CalcFromStack(ref state, state.씓(), result);
+				CalcFromStack(ref state, state.SegmentIndex, result);
 			}
 			else
 			{
-				CalcFromStack(ref state, state.씓(), value);
+				CalcFromStack(ref state, state.SegmentIndex, value);
 				value.鷝(ref state, result);
 			}
-			state.퐃();
+			state.PopSlot();
 		}
 	}
 }

@@ -7,9 +7,9 @@ internal sealed partial class MatchFunction : 壔.FunctionBase {
 internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result) {
 if (this.궼() || state.노()) {
 bool savedFlag = state.ឮ();
-int stackBase = state.씓();
-state.ힿ();
-壔.凇 lookupValue = state.ꨀ();
+int stackBase = state.SegmentIndex;
+state.PushSlot();
+壔.凇 lookupValue = state.ActiveSegment;
 壔.Formula2 argument = this.dji[0];
 if (argument.뜒()) {
 argument.譲(ref state, lookupValue);
@@ -17,19 +17,19 @@ argument.譲(ref state, lookupValue);
 else {
 argument.魑(ref state, lookupValue);
 }
-if (state.뜒()) {
-state.퐃();
-result.龻(state.낉());
+if (state.HasError) {
+state.PopSlot();
+result.SetValue(state.Error);
 state.鳮(savedFlag);
 }else {
 bool isArray = ꂪ(ref state, argument, lookupValue);
-state.ힿ();
-壔.凇 values = state.ꨀ();
+state.PushSlot();
+壔.凇 values = state.ActiveSegment;
 this.dji[1].魑(ref state, values);
 壔.凇 order = null;
 if (this.ChildCount() == 3) {
-state.ힿ();
-order = state.ꨀ();
+state.PushSlot();
+order = state.ActiveSegment;
 argument = this.dji[2];
 if (argument.뜒()) {
 argument.譲(ref state, order);
@@ -44,16 +44,16 @@ isArray = true;
 if (state.렁()) {
 if (isArray) {
 this.鷝(ref state, stackBase + 1, false);
-result.鳮(ref state, state.쉆()[stackBase + 1], false);
+result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
 }
 else {
 this.魑(ref state, result);
 }
 }
 else {
-result.龻(state.낉());
+result.SetValue(state.Error);
 }
-state.ꊈ(state.씓() - stackBase);
+state.ꊈ(state.SegmentIndex - stackBase);
 state.鳮(savedFlag);
 }
 }
@@ -62,11 +62,11 @@ this.魑(ref state, result);
 }
 }
 internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {
-this.FindPosition(ref state, result, state.쉆()[index], state.쉆()[index + 1], ((this.ChildCount() == 3) ? state.쉆()[index + 2] : null));
+this.FindPosition(ref state, result, state.SegmentArray[index], state.SegmentArray[index + 1], ((this.ChildCount() == 3) ? state.SegmentArray[index + 2] : null));
 }
 internal override void 剿(ref CalcEngine.CalcContext state) {
 if (this.黌(ref state, true)) {
-this.FindPosition(ref state, (壔.匬)state.ꨀ(), state.ꨀ(), state.쉆()[state.씓() + 1], ((this.ChildCount() == 3) ? state.쉆()[state.씓() + 2] : null));
+this.FindPosition(ref state, (壔.匬)state.ActiveSegment, state.ActiveSegment, state.SegmentArray[state.SegmentIndex + 1], ((this.ChildCount() == 3) ? state.SegmentArray[state.SegmentIndex + 2] : null));
 }
 }
 internal override bool 赐(int index) {
@@ -74,13 +74,13 @@ return index > 0;
 }
 private void EvaluateAll(ref CalcEngine.CalcContext state, 壔.凇 result) {
 this.dji[0].魑(ref state, result);
-state.ힿ();
-壔.凇 values = state.ꨀ();
+state.PushSlot();
+壔.凇 values = state.ActiveSegment;
 this.dji[1].魑(ref state, values);
 壔.凇 order = null;
 if (this.ChildCount() == 3) {
-state.ힿ();
-order = state.ꨀ();
+state.PushSlot();
+order = state.ActiveSegment;
 this.dji[2].魑(ref state, order);
 }
 this.FindPosition(ref state, (壔.匬)result, result, values, order);
@@ -92,8 +92,8 @@ state.ꊈ(this.ChildCount() - 1);
 /// non-zero order counts from the smallest value up.
 /// </summary>
 private void FindPosition(ref CalcEngine.CalcContext state, 壔.匬 result, 壔.凇 lookupValue, 壔.凇 values, 壔.凇 order) {
-if (state.뜒()) {
-result.龻(state.낉());
+if (state.HasError) {
+result.SetValue(state.Error);
 }
 else {
 壔.Formula2 savedNode = state.ecl.ddl;
@@ -117,7 +117,7 @@ int high = state.ecl.ddp() - 1;
 int mid = (low + high) / 2;
 for (;;) {
 if (low > high) {
-result.鷝(ref state, ValueError.NA);
+result.SetError(ref state, ValueError.NA);
 break;
 }
 if (target > sorted[mid]) {
@@ -139,9 +139,9 @@ while (last < count - 1 &&
 sorted[last + 1] == sorted[mid]) {
 last++;
 }
-result.鷝((mid + last) / 2d - start + 1d);
+result.SetValue((mid + last) / 2d - start + 1d);
 }else {
-result.鷝((double_)(mid - start + 1));
+result.SetValue((double_)(mid - start + 1));
 }
 break;
 }
@@ -156,9 +156,9 @@ first--;
 }
 // This averages the descending rank across the tie run. For example, with ddp()=10 and ties at
 // 5..7, the rank is 10 - (7+5)/2 = 4.
-result.鷝(state.ecl.ddp() - (mid + first) / 2d);
+result.SetValue(state.ecl.ddp() - (mid + first) / 2d);
 }else {
-result.鷝((double_)(state.ecl.ddp() - mid));
+result.SetValue((double_)(state.ecl.ddp() - mid));
 }
 break;
 }
@@ -189,9 +189,9 @@ internal WorkdayBase(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] argument
 /// </summary>
 internal override void 仃(ref CalcEngine.CalcContext state, double_ value) {
 int serial = (int)value;
-if (!state.뜒()) {
+if (!state.HasError) {
 if (serial < 0 || serial > 2958465) {
-state.鳮(ValueError.Num);
+state.Error = ValueError.Num;
 return;
 }
 if (!state.ecl.궼 || (serial >= state.ecl.ddn && serial <= state.ecl.ddo)) {
@@ -206,10 +206,10 @@ state.ecl.黌(value);
 }
 }
 internal override void 侲(ref CalcEngine.CalcContext state) {
-state.鳮(ValueError.Value);
+state.Error = ValueError.Value;
 }
 internal override void 傡(ref CalcEngine.CalcContext state, bool value) {
-state.鳮(ValueError.Value);
+state.Error = ValueError.Value;
 }
 /// <summary>
 /// Returns the number of working days per week and rewrites the argument as a 7-character mask in
@@ -223,16 +223,16 @@ case 壔.觕.龻:
 // An omitted or empty weekend argument falls back to pattern 1, "0000011", which gives 5 working
 // days.
 if (argument.뽹()) {
-argument.鷝(WeekendMasks[1]);
+argument.SetValue(WeekendMasks[1]);
 return (int)WorkdaysPerWeek[1];
 }
-((壔.匬)argument).鷝(ref state, ValueError.Num);
+((壔.匬)argument).SetError(ref state, ValueError.Num);
 return 0;
 case 壔.觕.黌: {
 EscapedNameBuffer mask = argument.셗();
 // A string mask must be exactly 7 characters, each '0' or '1'. Any other character yields #VALUE!.
 if (mask.ꍷ() != 7) {
-((壔.匬)argument).鷝(ref state, ValueError.Value);
+((壔.匬)argument).SetError(ref state, ValueError.Value);
 return 0;
 }
 int workdays = 0;
@@ -242,7 +242,7 @@ workdays++;
 }
 else {
 if (mask.ꂪ(i) != '1') {
-((壔.匬)argument).鷝(ref state, ValueError.Value);
+((壔.匬)argument).SetError(ref state, ValueError.Value);
 return 0;
 }
 }
@@ -250,19 +250,19 @@ return 0;
 return workdays;
 }
 case 壔.觕.ꂪ:
-((壔.匬)argument).鷝(ref state, ValueError.Num);
+((壔.匬)argument).SetError(ref state, ValueError.Num);
 return 0;
 case 壔.觕.鷝: {
 int code = state.eed(argument.쁨());
 if (code > 0 && code < 18 && !string.IsNullOrEmpty(WeekendMasks[code])) {
-argument.鷝(WeekendMasks[code]);
+argument.SetValue(WeekendMasks[code]);
 return (int)WorkdaysPerWeek[code];
 }
-((壔.匬)argument).鷝(ref state, ValueError.Num);
+((壔.匬)argument).SetError(ref state, ValueError.Num);
 return 0;
 }
 }
-((壔.匬)argument).鷝(ref state, ValueError.Num);
+((壔.匬)argument).SetError(ref state, ValueError.Num);
 return 0;
 }
 /// <summary>
@@ -332,8 +332,8 @@ internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result) {
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
-state.ힿ();
-壔.凇 weekendArgument = state.ꨀ();
+state.PushSlot();
+壔.凇 weekendArgument = state.ActiveSegment;
 if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
@@ -357,17 +357,17 @@ this.dji[3].魑(ref state, result);
 // then used as the output.
 this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (壔.匬)result);
 if (this.ChildCount() > 2) {
-state.퐃();
+state.PopSlot();
 }
 }
 internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result) {
 if (this.궼() || state.노()) {
 bool savedFlag = state.ឮ();
-int stackBase = state.씓();
+int stackBase = state.SegmentIndex;
 bool hasArray = false;
 for (int i = 0; i < this.ChildCount(); i++) {
-state.ힿ();
-壔.凇 value = state.ꨀ();
+state.PushSlot();
+壔.凇 value = state.ActiveSegment;
 壔.Formula2 argument = this.dji[i];
 if (argument.뜒()) {
 argument.譲(ref state, value);
@@ -382,16 +382,16 @@ hasArray = true;
 if (state.렁()) {
 if (hasArray) {
 this.鷝(ref state, stackBase + 1, false);
-result.鳮(ref state, state.쉆()[stackBase + 1], false);
+result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
 }
 else {
 this.魑(ref state, result);
 }
 }
 else {
-result.龻(state.낉());
+result.SetValue(state.Error);
 }
-state.ꊈ(state.씓() - stackBase);
+state.ꊈ(state.SegmentIndex - stackBase);
 state.鳮(savedFlag);
 }else {
 this.魑(ref state, result);
@@ -404,21 +404,21 @@ internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() >= 3) {
-壔.凇 weekendArgument = state.쉆()[index + 2];
+壔.凇 weekendArgument = state.SegmentArray[index + 2];
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.렁()) {
 weekend = weekendArgument.셗();
 }
 }
-this.SetResult(ref state, ꂪ(ref state, state.쉆()[index]), ꂪ(ref state, state.쉆()[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.쉆()[index + 3] : null, result);
+this.SetResult(ref state, ꂪ(ref state, state.SegmentArray[index]), ꂪ(ref state, state.SegmentArray[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.SegmentArray[index + 3] : null, result);
 }
 internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
 壔.凇 holidays = null;
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
-state.ힿ();
-壔.凇 weekendArgument = state.ꨀ();
+state.PushSlot();
+壔.凇 weekendArgument = state.ActiveSegment;
 if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
@@ -430,8 +430,8 @@ if (state.렁()) {
 weekend = weekendArgument.셗();
 }
 if (this.ChildCount() == 4) {
-state.ힿ();
-holidays = state.ꨀ();
+state.PushSlot();
+holidays = state.ActiveSegment;
 if (this.dji[3].뜒()) {
 this.dji[3].譲(ref state, holidays);
 }
@@ -448,8 +448,8 @@ internal override double_ 罏(ref CalcEngine.CalcContext state) {
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
-state.ힿ();
-壔.凇 weekendArgument = state.ꨀ();
+state.PushSlot();
+壔.凇 weekendArgument = state.ActiveSegment;
 if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
@@ -461,8 +461,8 @@ if (state.렁()) {
 weekend = weekendArgument.셗();
 }
 if (this.ChildCount() == 4) {
-state.ힿ();
-holidays = state.ꨀ();
+state.PushSlot();
+holidays = state.ActiveSegment;
 if (this.dji[3].뜒()) {
 this.dji[3].譲(ref state, holidays);
 }
@@ -476,7 +476,7 @@ state.ꊈ(this.ChildCount() - 2);
 return value;
 }
 private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 壔.凇 holidays, 壔.匬 result) {
-result.鷝(this.AddWorkdays(ref state, startDate, days, weekend, workdaysPerWeek, holidays));
+result.SetValue(this.AddWorkdays(ref state, startDate, days, weekend, workdaysPerWeek, holidays));
 }
 /// <summary>
 /// Moves from startDate by days working days, skipping weekend days and any holidays in the sorted
@@ -489,11 +489,11 @@ int remaining = (int)days;
 // A mask of all '1' characters gives zero working days per week, which would otherwise loop
 // forever or divide by zero.
 if (workdaysPerWeek < 1) {
-state.鳮(ValueError.Value);
+state.Error = ValueError.Value;
 return 0.0;
 }
-if (!sg_溁.鷝(startDate, use1904) || days > 2958465.0 || days < -2958465.0 || state.뜒()) {
-state.鳮(ValueError.Num);
+if (!sg_溁.鷝(startDate, use1904) || days > 2958465.0 || days < -2958465.0 || state.HasError) {
+state.Error = ValueError.Num;
 return 0.0;
 }
 // Zero days returns the truncated start date, even when that date is a weekend day or a holiday.
@@ -518,7 +518,7 @@ state.ecl.뉧 = 壔.䆱.EvalMode.鳮;
 state.ecl.ddl = this;
 state.ecl.궼 = false;
 this.鷝(ref state, holidays);
-if (!state.뜒() && state.ecl.ddp() > stackBase) {
+if (!state.HasError && state.ecl.ddp() > stackBase) {
 sg_ꚅ.龻(state.ecl.ꨀ(), stackBase, state.ecl.ddp() - stackBase);
 holidayEnd = state.ecl.ddp();
 for (int i = stackBase; i < holidayEnd; i++) {
@@ -649,7 +649,7 @@ state.ecl.ꑦ();
 if (sg_溁.鳮(target, use1904)) {
 return target;
 }
-state.鳮(ValueError.Num);
+state.Error = ValueError.Num;
 return 0.0;
 }
 }
@@ -660,8 +660,8 @@ internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result) {
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
-state.ힿ();
-壔.凇 weekendArgument = state.ꨀ();
+state.PushSlot();
+壔.凇 weekendArgument = state.ActiveSegment;
 if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
@@ -683,17 +683,17 @@ this.dji[3].魑(ref state, result);
 }
 this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (壔.匬)result);
 if (this.ChildCount() > 2) {
-state.퐃();
+state.PopSlot();
 }
 }
 internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result) {
 if (this.궼() || state.노()) {
 bool savedFlag = state.ឮ();
-int stackBase = state.씓();
+int stackBase = state.SegmentIndex;
 bool hasArray = false;
 for (int i = 0; i < this.ChildCount(); i++) {
-state.ힿ();
-壔.凇 value = state.ꨀ();
+state.PushSlot();
+壔.凇 value = state.ActiveSegment;
 壔.Formula2 argument = this.dji[i];
 if (argument.뜒()) {
 argument.譲(ref state, value);
@@ -708,16 +708,16 @@ hasArray = true;
 if (state.렁()) {
 if (hasArray) {
 this.鷝(ref state, stackBase + 1, false);
-result.鳮(ref state, state.쉆()[stackBase + 1], false);
+result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
 }
 else {
 this.魑(ref state, result);
 }
 }
 else {
-result.龻(state.낉());
+result.SetValue(state.Error);
 }
-state.ꊈ(state.씓() - stackBase);
+state.ꊈ(state.SegmentIndex - stackBase);
 state.鳮(savedFlag);
 }else {
 this.魑(ref state, result);
@@ -730,21 +730,21 @@ internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() >= 3) {
-壔.凇 weekendArgument = state.쉆()[index + 2];
+壔.凇 weekendArgument = state.SegmentArray[index + 2];
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.렁()) {
 weekend = weekendArgument.셗();
 }
 }
-this.SetResult(ref state, ꂪ(ref state, state.쉆()[index]), ꂪ(ref state, state.쉆()[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.쉆()[index + 3] : null, result);
+this.SetResult(ref state, ꂪ(ref state, state.SegmentArray[index]), ꂪ(ref state, state.SegmentArray[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.SegmentArray[index + 3] : null, result);
 }
 internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
 壔.凇 holidays = null;
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
-state.ힿ();
-壔.凇 weekendArgument = state.ꨀ();
+state.PushSlot();
+壔.凇 weekendArgument = state.ActiveSegment;
 if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
@@ -756,8 +756,8 @@ if (state.렁()) {
 weekend = weekendArgument.셗();
 }
 if (this.ChildCount() == 4) {
-state.ힿ();
-holidays = state.ꨀ();
+state.PushSlot();
+holidays = state.ActiveSegment;
 if (this.dji[3].뜒()) {
 this.dji[3].譲(ref state, holidays);
 }
@@ -774,8 +774,8 @@ internal override double_ 罏(ref CalcEngine.CalcContext state) {
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
-state.ힿ();
-壔.凇 weekendArgument = state.ꨀ();
+state.PushSlot();
+壔.凇 weekendArgument = state.ActiveSegment;
 if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
@@ -787,8 +787,8 @@ if (state.렁()) {
 weekend = weekendArgument.셗();
 }
 if (this.ChildCount() == 4) {
-state.ힿ();
-holidays = state.ꨀ();
+state.PushSlot();
+holidays = state.ActiveSegment;
 if (this.dji[3].뜒()) {
 this.dji[3].譲(ref state, holidays);
 }
@@ -802,7 +802,7 @@ state.ꊈ(this.ChildCount() - 2);
 return value;
 }
 private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 壔.凇 holidays, 壔.匬 result) {
-result.鷝(this.CountWorkdays(ref state, startDate, endDate, weekend, workdaysPerWeek, holidays));
+result.SetValue(this.CountWorkdays(ref state, startDate, endDate, weekend, workdaysPerWeek, holidays));
 }
 /// <summary>
 /// Counts working days from startDate to endDate, including both ends. Reversed dates give a
@@ -812,8 +812,8 @@ private double_ CountWorkdays(ref CalcEngine.CalcContext state, double_ startDat
 bool use1904 = this.黌();
 int startSerial = (int)startDate;
 int endSerial = (int)endDate;
-if (!sg_溁.鷝(startDate, use1904) || !sg_溁.鷝(endDate, use1904) || state.뜒()) {
-state.鳮(ValueError.Num);
+if (!sg_溁.鷝(startDate, use1904) || !sg_溁.鷝(endDate, use1904) || state.HasError) {
+state.Error = ValueError.Num;
 return 0.0;
 }
 int reversed = 0;
@@ -859,7 +859,7 @@ state.ecl.곍 = weekend;
 state.ecl.뉧 = 壔.䆱.EvalMode.鳮;
 state.ecl.ddl = this;
 this.鷝(ref state, holidays);
-if (!state.뜒() && state.ecl.ddp() > stackBase) {
+if (!state.HasError && state.ecl.ddp() > stackBase) {
 sg_ꚅ.龻(state.ecl.ꨀ(), stackBase, state.ecl.ddp() - stackBase);
 int holidayEnd = state.ecl.ddp();
 int distinctHolidays = 0;
@@ -890,19 +890,19 @@ internal class FloorFunction : 壔.DayCountBase {
 internal FloorFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(owner, kind, (壔.NodeFlags)16512, arguments, parent){
 }
 internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result) {
-((壔.匬)result).鷝(this.罏(ref state));
+((壔.匬)result).SetValue(this.罏(ref state));
 }
 internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {
-result.鷝(this.RoundDown(ref state, 壔.鷝(ref state, state.쉆()[index]), (this.ChildCount() == 2) ? 壔.鳮(ref state, state.쉆()[index + 1], 0.0) : 1.0));
+result.SetValue(this.RoundDown(ref state, 壔.鷝(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? 壔.鳮(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
 }
 internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result) {
 if (this.궼() || state.노()) {
 bool savedFlag = state.ឮ();
-int stackBase = state.씓();
+int stackBase = state.SegmentIndex;
 bool hasArray = false;
 for (int i = 0; i < this.ChildCount(); i++) {
-state.ힿ();
-壔.凇 value = state.ꨀ();
+state.PushSlot();
+壔.凇 value = state.ActiveSegment;
 壔.Formula2 argument = this.dji[i];
 if (argument.뜒()) {
 argument.譲(ref state, value);
@@ -917,16 +917,16 @@ hasArray = true;
 if (state.렁()) {
 if (hasArray) {
 this.鷝(ref state, stackBase + 1, false);
-result.鳮(ref state, state.쉆()[stackBase + 1], false);
+result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
 }
 else {
 this.魑(ref state, result);
 }
 }
 else {
-result.龻(state.낉());
+result.SetValue(state.Error);
 }
-state.ꊈ(state.씓() - stackBase);
+state.ꊈ(state.SegmentIndex - stackBase);
 state.鳮(savedFlag);
 }else {
 this.魑(ref state, result);
@@ -946,7 +946,7 @@ return this.RoundDown(ref state, 壔.鷝(ref state, this.dji[0]), (this.ChildCou
 /// normal double range, or that is zero, returns 0.
 /// </summary>
 private double_ RoundDown(ref CalcEngine.CalcContext state, double_ number, double_ significance) {
-if (!state.뜒()) {
+if (!state.HasError) {
 significance = System.Math.Abs(significance);
 double rounded = MathFunctions.MathUtil.鷝(number / significance);
 if (rounded != 0.0) {
@@ -966,11 +966,11 @@ internal partial class CeilingFunction : 壔.DayCountBase {
 internal CeilingFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(owner, kind, (壔.NodeFlags)16512, arguments, parent){
 }
 internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result) {
-((壔.匬)result).鷝(this.罏(ref state));
+((壔.匬)result).SetValue(this.罏(ref state));
 }
 internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {
-if (!state.뜒()) {
-result.鷝(this.鳮(ref state, 壔.鷝(ref state, state.쉆()[index]), (this.ChildCount() == 2) ? 壔.鳮(ref state, state.쉆()[index + 1], 0.0) : 1.0));
+if (!state.HasError) {
+result.SetValue(this.鳮(ref state, 壔.鷝(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? 壔.鳮(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
 }
 }
 internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {

@@ -272,10 +272,10 @@ internal partial class 壔
         }
         if (result.dnp.ꍷ() == 0)
         {
-            result.龻(ValueError.Value);
+            result.SetValue(ValueError.Value);
             if (!tolerateEmpty)
             {
-                state.鳮(ValueError.Value);
+                state.Error = ValueError.Value;
                 return;
             }
         }
@@ -288,32 +288,32 @@ internal partial class 壔
             // never taken as a boolean.
             if (lexer.鳮(ref result.dno, false, false) != TextCursor.MatchResult.ꠢ)
             {
-                result.쟠();
+                result.MarkNumber();
                 return;
             }
             int num = 0;
             if (lexer.鳮(ref result.dno, ref num, state.eed(), -1, false))
             {
-                result.쟠();
+                result.MarkNumber();
                 return;
             }
             if (lexer.鳮(ref result.dno, state.eed()))
             {
-                result.쟠();
+                result.MarkNumber();
                 return;
             }
             if (lexer.鳮(out bool flag))
             {
                 // A boolean is accepted only when nothing follows it apart from what 덖 skips.
-                // Otherwise the value falls through to 죏.
+                // Otherwise the value falls through to MarkText.
                 lexer.덖();
                 if (lexer.ꍷ())
                 {
-                    result.龻(flag);
+                    result.SetValue(flag);
                     return;
                 }
             }
-            result.죏();
+            result.MarkText();
         }
     }
 

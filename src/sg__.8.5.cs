@@ -66,7 +66,7 @@ internal partial class 壔
 				}
 				return 0.0;
 			}
-			state.鳮(SpreadsheetGear.ValueError.Num);
+			state.Error = SpreadsheetGear.ValueError.Num;
 			return 0.0;
 		}
 		
@@ -91,12 +91,12 @@ internal partial class 壔
 		
 		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
-			((匬)result).鷝(鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state)));
+			((匬)result).SetValue(鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state)));
 		}
 		
 		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
-			result.鷝(鳮(ref state, state.쉆()[index].맟(ref state), state.쉆()[(index + 1)].맟(ref state), state.쉆()[(index + 2)].dmc(ref state), state.쉆()[(index + 3)].ꠢ(ref state)));
+			result.SetValue(鳮(ref state, state.SegmentArray[index].맟(ref state), state.SegmentArray[(index + 1)].맟(ref state), state.SegmentArray[(index + 2)].dmc(ref state), state.SegmentArray[(index + 3)].ꠢ(ref state)));
 		}
 		
 		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
@@ -134,7 +134,7 @@ internal partial class 壔
 						return ((magnitude < 2.2250738585072014E-308) ? 0.0 : result);
 					}
 				}
-				state.鳮(SpreadsheetGear.ValueError.Num);
+				state.Error = SpreadsheetGear.ValueError.Num;
 			}
 			return 0.0;
 		}
@@ -259,12 +259,12 @@ internal partial class 壔
 		
 		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
-			((匬)result).鷝(state.黌(this.djn.罏(ref state), this.djo.罏(ref state)));
+			((匬)result).SetValue(state.黌(this.djn.罏(ref state), this.djo.罏(ref state)));
 		}
 		
 		internal override void 搼(ref CalcEngine.CalcContext state, 壔.凇 left, 壔.凇 right, 匬 result)
 		{
-			result.鷝(state.黌(left.dmc(ref state), right.dmc(ref state)));
+			result.SetValue(state.黌(left.dmc(ref state), right.dmc(ref state)));
 		}
 		
 		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
@@ -320,11 +320,11 @@ internal partial class 壔
 		{
 			// The info-type slot, and the reference slot when present, are taken from the state
 			// before evaluation. They are released again by the call at the end of this method.
-			state.ힿ();
-			壔.凇 infoType = state.ꨀ();
+			state.PushSlot();
+			壔.凇 infoType = state.ActiveSegment;
 			infoType.죏();
-			state.ힿ();
-			壔.凇 reference = state.ꨀ();
+			state.PushSlot();
+			壔.凇 reference = state.ActiveSegment;
 			dji[0].冐(ref state, ref infoType.dnp);
 			// With only one argument there is no reference, and EvaluateInfo then reports #N/A.
 			if (this.ChildCount() == 2)
@@ -339,7 +339,7 @@ internal partial class 壔
 				}
 				if (!reference.ꍷ())
 				{
-					((匬)result).鷝(ref state, SpreadsheetGear.ValueError.Value);
+					((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Value);
 				}
 			}
 			else
@@ -352,18 +352,18 @@ internal partial class 壔
 		
 		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
-			state.ힿ();
-			壔.凇 infoType = state.ꨀ();
+			state.PushSlot();
+			壔.凇 infoType = state.ActiveSegment;
 			infoType.죏();
-			state.쉆()[index].鷝(ref state, ref infoType.dnp);
-			state.ힿ();
+			state.SegmentArray[index].鷝(ref state, ref infoType.dnp);
+			state.PushSlot();
 			壔.凇 reference = null;
 			if (this.ChildCount() == 2)
 			{
-				reference = state.쉆()[(index + 1)];
+				reference = state.SegmentArray[(index + 1)];
 				if (!reference.ꍷ())
 				{
-					result.鷝(ref state, SpreadsheetGear.ValueError.Value);
+					result.SetError(ref state, SpreadsheetGear.ValueError.Value);
 				}
 			}
 			this.EvaluateInfo(ref state, infoType.셗(), reference, result);
@@ -372,13 +372,13 @@ internal partial class 壔
 		
 		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
 		{
-			state.ힿ();
-			壔.凇 infoType = state.ꨀ();
+			state.PushSlot();
+			壔.凇 infoType = state.ActiveSegment;
 			infoType.죏();
-			state.ힿ();
-			壔.凇 reference = state.ꨀ();
-			state.ힿ();
-			壔.凇 result = state.ꨀ();
+			state.PushSlot();
+			壔.凇 reference = state.ActiveSegment;
+			state.PushSlot();
+			壔.凇 result = state.ActiveSegment;
 			dji[0].冐(ref state, ref infoType.dnp);
 			if (this.ChildCount() == 2)
 			{
@@ -392,7 +392,7 @@ internal partial class 壔
 				}
 				if (!reference.ꍷ())
 				{
-					((匬)result).鷝(ref state, SpreadsheetGear.ValueError.Value);
+					((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Value);
 				}
 			}
 			else
@@ -400,7 +400,7 @@ internal partial class 壔
 				reference = null;
 			}
 			this.EvaluateInfo(ref state, infoType.셗(), reference, (匬)result);
-			if (state.뜒())
+			if (state.HasError)
 			{
 				state.龻(ref cell);
 			}
@@ -422,7 +422,7 @@ internal partial class 壔
 		
 		private void EvaluateInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer infoType, 壔.凇 reference, 匬 result)
 		{
-			if (state.뜒())
+			if (state.HasError)
 			{
 				return;
 			}
@@ -431,17 +431,17 @@ internal partial class 壔
 			// any other check is made.
 			if (reference == null || reference.鳮() == null || (sheet = reference.鳮().Worksheet) == null)
 			{
-				result.鷝(ref state, SpreadsheetGear.ValueError.NA);
+				result.SetError(ref state, SpreadsheetGear.ValueError.NA);
 				return;
 			}
 			if (reference.ꨀ() == 壔.觕.ꊈ || reference.ꨀ() == 壔.觕.ꑦ)
 			{
-				result.鷝(ref state, SpreadsheetGear.ValueError.Ref);
+				result.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 				return;
 			}
 			if (!reference.ꍷ())
 			{
-				result.鷝(ref state, SpreadsheetGear.ValueError.Value);
+				result.SetError(ref state, SpreadsheetGear.ValueError.Value);
 				return;
 			}
 			int row = reference.dlo;
@@ -461,7 +461,7 @@ internal partial class 壔
 			{
 				case 0:
 				{
-					result.鷝("");
+					result.SetValue("");
 					sg_呝 owner = reference.鳮().Worksheet;
 					// The workbook and sheet prefix is added only when the referenced sheet
 					// differs from the sheet returned by state.궼().
@@ -483,19 +483,19 @@ internal partial class 壔
 						prefix.龻('!');
 						result.黌(ref prefix);
 					}
-					state.ecd.鳮(row, column, 0, 0, true, true, false, false, state.ecy, ref result.dnp);
+					state.Engine.鳮(row, column, 0, 0, true, true, false, false, state.ecy, ref result.dnp);
 					return;
 				}
 				case 1:
 				{
 					// Row and column are zero-based here, so one is added to report them
 					// one-based.
-					result.鷝((double)(column + 1));
+					result.SetValue((double)(column + 1));
 					return;
 				}
 				case 2:
 				{
-					result.鷝((double)(sheet.노(row, column).ꆙ().鳮(ref state.ecn, sheet.맟())));
+					result.SetValue((double)(sheet.노(row, column).ꆙ().鳮(ref state.ecn, sheet.맟())));
 					return;
 				}
 				case 3:
@@ -507,14 +507,14 @@ internal partial class 壔
 					}
 					else
 					{
-						result.鷝(ref state, SpreadsheetGear.ValueError.Value);
+						result.SetError(ref state, SpreadsheetGear.ValueError.Value);
 					}
 					return;
 				}
 				case 4:
 				{
-					result.鷝("$A:");
-					state.ecd.鳮(row, column, 0, 0, true, true, false, false, state.ecy, ref result.dnp);
+					result.SetValue("$A:");
+					state.Engine.鳮(row, column, 0, 0, true, true, false, false, state.ecy, ref result.dnp);
 					return;
 				}
 				case 5:
@@ -543,21 +543,21 @@ internal partial class 壔
 				}
 				case 6:
 				{
-					result.鷝("");
+					result.SetValue("");
 					if (!sheet.노(row, column).ꆙ().鳮(ref result.dnp, ref state.ecn, sheet.맟()))
 					{
-						result.鷝(ref state, SpreadsheetGear.ValueError.Value);
+						result.SetError(ref state, SpreadsheetGear.ValueError.Value);
 					}
 					return;
 				}
 				case 7:
 				{
-					result.鷝((double)sheet.노(row, column).ꆙ().ꨀ());
+					result.SetValue((double)sheet.노(row, column).ꆙ().ꨀ());
 					return;
 				}
 				case 8:
 				{
-					result.鷝("");
+					result.SetValue("");
 					switch (sheet.노(row, column).Ꙅ())
 					{
 						case SpreadsheetGear.HAlign.General:
@@ -592,17 +592,17 @@ internal partial class 壔
 				}
 				case 9:
 				{
-					result.鷝((double)(sheet.노(row, column).ꕕ() ? 1 : 0));
+					result.SetValue((double)(sheet.노(row, column).ꕕ() ? 1 : 0));
 					return;
 				}
 				case 10:
 				{
-					result.鷝((double)(row + 1));
+					result.SetValue((double)(row + 1));
 					return;
 				}
 				case 11:
 				{
-					result.鷝((double)(sheet.Index + 1));
+					result.SetValue((double)(sheet.Index + 1));
 					return;
 				}
 				case 12:
@@ -617,11 +617,11 @@ internal partial class 壔
 						// running.
 						if (kind == 壔.觕.鳮)
 						{
-							result.鷝("b");
+							result.SetValue("b");
 						}
 						else if (kind == 壔.觕.黌)
 						{
-							result.鷝("l");
+							result.SetValue("l");
 						}
 						else if (kind == 壔.觕.ꂪ)
 						{
@@ -630,16 +630,16 @@ internal partial class 壔
 								return;
 							}
 							state.죏();
-							result.鷝("v");
+							result.SetValue("v");
 						}
 						else
 						{
-							result.鷝("v");
+							result.SetValue("v");
 						}
 					}
 					else
 					{
-						result.鷝(ref state, SpreadsheetGear.ValueError.Value);
+						result.SetError(ref state, SpreadsheetGear.ValueError.Value);
 					}
 					return;
 				}
@@ -647,12 +647,12 @@ internal partial class 壔
 				{
 					// The stored column width is divided by 262.6 and rounded to a whole number.
 					double width = (double)sheet.ColumnFormats.ꆙ(column) / 262.6;
-					result.鷝(Math.Round(width));
+					result.SetValue(Math.Round(width));
 					return;
 				}
 				default:
 				{
-					result.鷝(ref state, SpreadsheetGear.ValueError.Value);
+					result.SetError(ref state, SpreadsheetGear.ValueError.Value);
 					return;
 				}
 			}
@@ -672,12 +672,12 @@ internal partial class 壔
 		
 		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
-			((匬)result).鷝(state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+			((匬)result).SetValue(state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
 		}
 		
 		internal override void 搼(ref CalcEngine.CalcContext state, 壔.凇 left, 壔.凇 right, 匬 result)
 		{
-			result.鷝(state.鳮(left.dmc(ref state), state.곍(right.dmc(ref state))));
+			result.SetValue(state.鳮(left.dmc(ref state), state.곍(right.dmc(ref state))));
 		}
 		
 		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
@@ -709,12 +709,12 @@ internal partial class 壔
 		
 		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
-			((匬)result).鷝(state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+			((匬)result).SetValue(state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
 		}
 		
 		internal override void 搼(ref CalcEngine.CalcContext state, 壔.凇 left, 壔.凇 right, 匬 result)
 		{
-			result.鷝(state.龻(left.dmc(ref state), state.곍(right.dmc(ref state))));
+			result.SetValue(state.龻(left.dmc(ref state), state.곍(right.dmc(ref state))));
 		}
 		
 		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
@@ -747,21 +747,21 @@ internal partial class 壔
 		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			this.djn.魑(ref state, result);
-			state.ힿ();
-			壔.凇 expected = state.ꨀ();
+			state.PushSlot();
+			壔.凇 expected = state.ActiveSegment;
 			this.djo.魑(ref state, expected);
-			((匬)result).鷝(鳮(ref state, result, expected));
-			state.퐃();
+			((匬)result).SetValue(鳮(ref state, result, expected));
+			state.PopSlot();
 		}
 		
 		internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			this.djn.譲(ref state, result);
-			state.ힿ();
-			壔.凇 expected = state.ꨀ();
+			state.PushSlot();
+			壔.凇 expected = state.ActiveSegment;
 			this.djo.譲(ref state, expected);
-			((匬)result).鷝(鳮(ref state, result, expected));
-			state.퐃();
+			((匬)result).SetValue(鳮(ref state, result, expected));
+			state.PopSlot();
 		}
 		
 		internal override void 剿(ref CalcEngine.CalcContext state)
@@ -769,9 +769,9 @@ internal partial class 壔
 			壔.凇 actual;
 			if (this.黌(ref state, false))
 			{
-				actual = state.쉆()[state.씓() - 1];
-				((匬)actual).鷝(鳮(ref state, actual, state.쉆()[state.씓()]));
-				state.퐃();
+				actual = state.SegmentArray[state.SegmentIndex - 1];
+				((匬)actual).鷝(鳮(ref state, actual, state.SegmentArray[state.SegmentIndex]));
+				state.PopSlot();
 			}
 		}
 
@@ -790,8 +790,8 @@ internal partial class 壔
 				if ((actualRows * actualColumns) == (expectedRows * expectedColumns))
 				{
 					state.퓲();
-					壔.凇 actualValue = state.쉆()[state.씓() - 1];
-					壔.凇 expectedValue = state.ꨀ();
+					壔.凇 actualValue = state.SegmentArray[state.SegmentIndex - 1];
+					壔.凇 expectedValue = state.ActiveSegment;
 					double sum = 0.0;
 					bool sameShape = (actualRows == expectedRows) && (actualColumns == expectedColumns);
 					int count = 0;
@@ -826,7 +826,7 @@ internal partial class 壔
 								}
 								else
 								{
-									state.鳮(SpreadsheetGear.ValueError.Div0);
+									state.Error = SpreadsheetGear.ValueError.Div0;
 								}
 							}
 						}
@@ -838,11 +838,11 @@ internal partial class 壔
 						long degreesOfFreedom = (Math.Max(actualRows - 1, 1) * Math.Max(actualColumns - 1, 1));
 						return state.鳮(sum, degreesOfFreedom);
 					}
-					((匬)actualRange).鷝(ref state, SpreadsheetGear.ValueError.Div0);
+					((匬)actualRange).SetError(ref state, SpreadsheetGear.ValueError.Div0);
 					return 0.0;
 				}
 			}
-			((匬)actualRange).鷝(ref state, SpreadsheetGear.ValueError.NA);
+			((匬)actualRange).SetError(ref state, SpreadsheetGear.ValueError.NA);
 			return 0.0;
 		}
 	}
@@ -858,7 +858,7 @@ internal partial class 壔
 			// The selector is read as a number in 1..ChildCount-1, so it picks directly among
 			// dji[1] onward.
 			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
-			if (!state.뜒())
+			if (!state.HasError)
 			{
 				dji[choice].魑(ref state, result);
 			}
@@ -866,19 +866,19 @@ internal partial class 壔
 		
 		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
-			壔.凇 selector = state.쉆()[index];
+			壔.凇 selector = state.SegmentArray[index];
 			int choice = selector.龻(ref state, 1, this.ChildCount() - 1);
-			if (!state.뜒())
+			if (!state.HasError)
 			{
 				// When result and selector share a slot, the chosen value is moved into it from
 				// its own slot rather than copied out.
 				if (((object) result) == ((object) selector))
 				{
-					selector.鳮(ref state, state.쉆()[index + choice], false);
+					selector.鳮(ref state, state.SegmentArray[index + choice], false);
 				}
 				else
 				{
-					state.쉆()[index + choice].鷝(ref state, result);
+					state.SegmentArray[index + choice].鷝(ref state, result);
 				}
 				if (result.맟())
 				{
@@ -887,7 +887,7 @@ internal partial class 壔
 			}
 			else
 			{
-				result.龻(state.낉());
+				result.SetValue(state.Error);
 			}
 		}
 		
@@ -902,17 +902,17 @@ internal partial class 壔
 				// is cleared so that the other choices can still be used.
 				if (龻(ref state, selector, result))
 				{
-					int start = state.씓();
+					int start = state.SegmentIndex;
 					for (int i = 1; i < this.ChildCount(); i++)
 					{
-						state.ힿ();
-						壔.凇 value = state.ꨀ();
+						state.PushSlot();
+						壔.凇 value = state.ActiveSegment;
 						壔.Formula2 argument = dji[i];
 						argument.譲(ref state, value);
 						ꂪ(ref state, argument, value);
-						if (state.뜒())
+						if (state.HasError)
 						{
-							state.ꨀ().붛(ref state);
+							state.ActiveSegment.붛(ref state);
 							state.죏();
 						}
 					}
@@ -922,7 +922,7 @@ internal partial class 壔
 				else
 				{
 					choice = result.龻(ref state, 1, this.ChildCount() - 1);
-					if (!state.뜒())
+					if (!state.HasError)
 					{
 						dji[choice].譲(ref state, result);
 					}
@@ -933,7 +933,7 @@ internal partial class 壔
 		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
 		{
 			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
-			if (!state.뜒())
+			if (!state.HasError)
 			{
 				dji[choice].鱀(ref state, ref cell);
 			}
@@ -953,7 +953,7 @@ internal partial class 壔
 			}
 			else
 			{
-				state.鳮(SpreadsheetGear.ValueError.Value);
+				state.Error = SpreadsheetGear.ValueError.Value;
 				if (state.ecl.ꂪ())
 				{
 					state.쪭();
@@ -964,7 +964,7 @@ internal partial class 壔
 		internal override double 罏(ref CalcEngine.CalcContext state)
 		{
 			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
-			if (!state.뜒())
+			if (!state.HasError)
 			{
 				return dji[choice].罏(ref state);
 			}
@@ -973,14 +973,14 @@ internal partial class 壔
 		
 		internal override void 剿(ref CalcEngine.CalcContext state)
 		{
-			壔.凇 selector = state.ꨀ();
+			壔.凇 selector = state.ActiveSegment;
 			if (this.ꜳ(ref state, selector))
 			{
 				state.팔();
 				int choice = selector.龻(ref state, 1, this.ChildCount() - 1);
-				if (!state.뜒())
+				if (!state.HasError)
 				{
-					state.퐃();
+					state.PopSlot();
 					dji[choice].逝(ref state);
 				}
 			}
@@ -989,7 +989,7 @@ internal partial class 壔
 		internal override void 象(ref CalcEngine.CalcContext state)
 		{
 			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
-			if (!state.뜒())
+			if (!state.HasError)
 			{
 				dji[choice].象(ref state);
 			}
@@ -1015,37 +1015,37 @@ internal partial class 壔
 			// method.
 			state.ecz.ꆙ((offsetStart + count));
 			dji[0].粂(ref state);
-			state.ede.鳮(壔.儍.쀉.둅);
-			state.ede.鳮(壔.儍.鳮.鷝);
-			state.ede.dib((count - 1));
-			int tableStart = state.ede.鷝();
+			state.emitter.WriteToken(壔.儍.쀉.턁);
+			state.emitter.WriteByte((int)壔.儍.뽔.쀉);
+			state.emitter.WriteUInt16((count - 1));
+			int tableStart = state.emitter.뽔();
 			// A jump table with two entries per argument is reserved, and each entry is filled
 			// with the offset of that choice's code.
-			state.ede.ꂪ((count * 2));
+			state.emitter.WriteUInt16((count * 2));
 			for (int i = 1; i < count; i++)
 			{
-				state.ede.鳮((state.ede.鷝() - tableStart), (tableStart + ((i - 1) * 2)));
+				state.emitter.WriteUInt16At((state.emitter.뽔() - tableStart), (tableStart + ((i - 1) * 2)));
 				dji[i].粂(ref state);
 				if (((i + 1) == count) && (callback != null))
 				{
 					callback.鳮(ref state);
 				}
-				state.ede.鳮(壔.儍.쀉.둅);
-				state.ede.鳮(壔.儍.鳮.黌);
-				state.ecz.鳮((offsetStart + i) - 1, (char) state.ede.鷝());
-				state.ede.ꂪ(2);
+				state.emitter.WriteToken(壔.儍.쀉.턁);
+				state.emitter.WriteByte((int)壔.儍.뽔.삾);
+				state.ecz.鳮((offsetStart + i) - 1, (char) state.emitter.뽔());
+				state.emitter.WriteUInt16(2);
 			}
-			state.ede.鳮((state.ede.鷝() - tableStart), (tableStart + ((count - 1) * 2)));
-			state.ede.鳮(this.똣());
-			state.ede.鷝(count);
-			state.ede.dib(this.蓩());
-			int end = state.ede.鷝();
+			state.emitter.WriteUInt16At((state.emitter.뽔() - tableStart), (tableStart + ((count - 1) * 2)));
+			state.emitter.WriteToken(this.똣());
+			state.emitter.WriteByte(count);
+			state.emitter.WriteUInt16(this.蓩());
+			int end = state.emitter.뽔();
 			for (int i = 1; i < count; i++)
 			{
 				int position = state.ecz.ꂪ((offsetStart + i) - 1);
 				// Each choice's end jump is patched to skip over the rest of the code. The 3
 				// accounts for the bytes that follow the recorded position.
-				state.ede.鳮((end - position) - 3, position);
+				state.emitter.WriteUInt16At((end - position) - 3, position);
 			}
 			state.ecz.ꆙ(offsetStart);
 		}
@@ -1094,14 +1094,14 @@ internal partial class 壔
 						range = new GridRect(0, state.ꑦ());
 					}
 					int rowCount = range.ꆙ();
-					sg_驢 values = result.鷝(1, rowCount);
+					sg_驢 values = result.SetValue(1, rowCount);
 					for (int i = 0; i < rowCount; i++)
 					{
 						values.鳮(0, i, (double) (range.龻() + i + 1));
 					}
 					return;
 				}
-				((匬) result).鷝((double) (state.ꑦ() + 1));
+				((匬) result).SetValue((double) (state.ꑦ() + 1));
 			}
 			else
 			{

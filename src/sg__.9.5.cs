@@ -6,36 +6,36 @@ internal partial class 壔 {
 	internal sealed partial class 늨 : 䒿 {
 		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail) {
 			djr.粂(ref state);
-			state.ede.鳮(儍.쀉.둅);
-			state.ede.鳮(䬇.鳮.鳮);
-			state.ede.ꂪ(2);
-			int conditionJump = state.ede.鷝();
+			state.emitter.WriteToken(儍.쀉.턁);
+			state.emitter.WriteByte((int)儍.뽔.뽔);
+			state.emitter.WriteUInt16(2);
+			int conditionJump = state.emitter.뽔();
 			djs.粂(ref state);
 			if (this.djt != null) {
-				state.ede.鳮(儍.쀉.둅);
-				state.ede.鳮(䬇.鳮.黌);
-				state.ede.ꂪ(2);
+				state.emitter.WriteToken(儍.쀉.턁);
+				state.emitter.WriteByte((int)儍.뽔.삾);
+				state.emitter.WriteUInt16(2);
 			}
-			int elseJump = state.ede.鷝();
+			int elseJump = state.emitter.뽔();
 			if (this.djt != null) {
 				this.djt.粂(ref state);
 			}
 			if (tail != null) {
 				tail.鳮(ref state);
 			}
-			state.ede.鳮(儍.쀉.둅);
-			state.ede.鳮(䬇.鳮.黌);
-			state.ede.ꂪ(2);
-			int endJump = state.ede.鷝();
-			state.ede.鳮(this.똣());
-			state.ede.鷝(this.ChildCount());
-			state.ede.dib(this.蓩());
-			int end = state.ede.鷝();
-			state.ede.鳮(((this.djt != null) ? elseJump : endJump) - conditionJump, conditionJump - 2);
+			state.emitter.WriteToken(儍.쀉.턁);
+			state.emitter.WriteByte((int)儍.뽔.삾);
+			state.emitter.WriteUInt16(2);
+			int endJump = state.emitter.뽔();
+			state.emitter.WriteToken(this.똣());
+			state.emitter.WriteByte(this.ChildCount());
+			state.emitter.WriteUInt16(this.蓩());
+			int end = state.emitter.뽔();
+			state.emitter.WriteUInt16At(((this.djt != null) ? elseJump : endJump) - conditionJump, conditionJump - 2);
 			if (this.djt != null) {
-				state.ede.鳮(end - elseJump - 1, elseJump - 2);
+				state.emitter.WriteUInt16At(end - elseJump - 1, elseJump - 2);
 			}
-			state.ede.鳮(end - endJump - 1, endJump - 2);
+			state.emitter.WriteUInt16At(end - endJump - 1, endJump - 2);
 		}
 	}
 
@@ -52,15 +52,15 @@ internal partial class 壔 {
 			double column = 0.0;
 			double area = 1.0;
 			if (this.ChildCount() >= 2) {
-				row = state.쉆()[index + 1].dmc(ref state);
+				row = state.SegmentArray[index + 1].dmc(ref state);
 				if (this.ChildCount() >= 3) {
-					column = state.쉆()[index + 2].dmc(ref state);
+					column = state.SegmentArray[index + 2].dmc(ref state);
 					if (this.ChildCount() == 4) {
-						area = state.쉆()[index + 3].dmc(ref state);
+						area = state.SegmentArray[index + 3].dmc(ref state);
 					}
 				}
 			}
-			state.쉆()[index].鳮(ref state, row, column, area, this.ChildCount());
+			state.SegmentArray[index].鳮(ref state, row, column, area, this.ChildCount());
 		}
 
 		internal override void 譲(ref CalcEngine.CalcContext state, 凇 result) {
@@ -68,13 +68,13 @@ internal partial class 壔 {
 		}
 
 		internal override void 剿(ref CalcEngine.CalcContext state) {
-			int first = state.씓() - (this.ChildCount() - 1);
+			int first = state.SegmentIndex - (this.ChildCount() - 1);
 			for (int i = 1; i < this.ChildCount(); i++) {
-				if (!this.鷝(ref state, state.쉆()[first + i], i)) {
+				if (!this.鷝(ref state, state.SegmentArray[first + i], i)) {
 					return;
 				}
 			}
-			this.䳥(ref state, first, state.쉆()[first]);
+			this.䳥(ref state, first, state.SegmentArray[first]);
 			state.팔();
 			state.ꊈ(this.ChildCount() - 1);
 		}
@@ -102,8 +102,8 @@ internal partial class 壔 {
 			double column = 0.0;
 			double area = 1.0;
 			if (this.ChildCount() >= 2) {
-				state.ힿ();
-				凇 argument = state.ꨀ();
+				state.PushSlot();
+				凇 argument = state.ActiveSegment;
 				if (!asArray) {
 					this.dji[1].魑(ref state, argument);
 				}
@@ -129,10 +129,10 @@ internal partial class 壔 {
 						area = argument.dmc(ref state);
 					}
 				}
-				state.퐃();
+				state.PopSlot();
 			}
 			result.鳮(ref state, row, column, area, this.ChildCount());
-			if (state.뜒()) {
+			if (state.HasError) {
 				result.붛(ref state);
 			}
 		}
@@ -170,9 +170,9 @@ internal partial class 壔 {
 		}
 
 		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 target) {
-			凇 text = state.쉆()[index];
+			凇 text = state.SegmentArray[index];
 			text.딴(ref state);
-			bool a1Style = (this.ChildCount() > 1) ? state.쉆()[index + 1].ꂪ(ref state, true) : true;
+			bool a1Style = (this.ChildCount() > 1) ? state.SegmentArray[index + 1].ꂪ(ref state, true) : true;
 			if (!state.렁()) {
 				return;
 			}
@@ -180,14 +180,14 @@ internal partial class 壔 {
 				EvaluateReference(ref state, text, a1Style, true);
 				return;
 			}
-			state.ힿ();
-			凇 reference = state.ꨀ();
+			state.PushSlot();
+			凇 reference = state.ActiveSegment;
 			((匬)reference).黌(ref text.dnp);
 			if (state.렁()) {
 				EvaluateReference(ref state, reference, a1Style, true);
 				reference.鷝(ref state, target);
 			}
-			state.퐃();
+			state.PopSlot();
 		}
 
 		internal override Formula2.qw 藘(ref CalcEngine.CalcContext state, int index, 叡 mode, bool isArray = false) {
@@ -202,7 +202,7 @@ internal partial class 壔 {
 		}
 
 		private static void EvaluateReference(ref CalcEngine.CalcContext state, 凇 result, bool a1Style, bool asArray) {
-			꼖 workbooks = state.ecd;
+			꼖 workbooks = state.Engine;
 			sg_呝 currentSheet = state.궼();
 			坪 currentBook = currentSheet.Owner;
 			霌 settings = workbooks.칩();
@@ -312,7 +312,7 @@ internal partial class 壔 {
 					}
 				}
 			}
-			((匬)result).鷝(ref state, SpreadsheetGear.ValueError.Ref);
+			((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Ref);
 		}
 	}
 
@@ -326,32 +326,32 @@ internal partial class 壔 {
 		}
 
 		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
-			state.ힿ();
-			凇 key = state.ꨀ();
+			state.PushSlot();
+			凇 key = state.ActiveSegment;
 			key.죏();
 			djk.冐(ref state, ref key.dnp);
 			this.ReturnInfo(ref state, key.셗(), result);
-			state.퐃();
+			state.PopSlot();
 		}
 
 		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 target) {
-			state.ힿ();
-			凇 key = state.ꨀ();
+			state.PushSlot();
+			凇 key = state.ActiveSegment;
 			key.죏();
-			state.쉆()[index].鷝(ref state, ref key.dnp);
-			this.ReturnInfo(ref state, state.쉆()[index].셗(), target);
-			state.퐃();
+			state.SegmentArray[index].鷝(ref state, ref key.dnp);
+			this.ReturnInfo(ref state, state.SegmentArray[index].셗(), target);
+			state.PopSlot();
 		}
 
 		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
-			state.ힿ();
-			凇 key = state.ꨀ();
-			key.鷝("");
-			state.ힿ();
-			凇 value = state.ꨀ();
+			state.PushSlot();
+			凇 key = state.ActiveSegment;
+			key.SetValue("");
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
 			djk.冐(ref state, ref key.dnp);
 			this.ReturnInfo(ref state, key.셗(), value);
-			if (!state.뜒()) {
+			if (!state.HasError) {
 				if (value.뮽()) {
 					result.鳮(ref state, value.쁨());
 				}
@@ -366,7 +366,7 @@ internal partial class 壔 {
 		}
 
 		internal void ReturnInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer key, 匬 target) {
-			while (!state.뜒()) {
+			while (!state.HasError) {
 				int index = 12;
 				while (index-- > 0) {
 					if (sg_ꝴ.鳮(ref key, ref 땵.InfoKeys[index], state.맟()) == 0) {
@@ -375,10 +375,10 @@ internal partial class 壔 {
 				}
 				switch (index) {
 				case 0:
-					target.鷝(ref state, SpreadsheetGear.ValueError.Value);
+					target.SetError(ref state, SpreadsheetGear.ValueError.Value);
 					return;
 				case 1: {
-					꼖 workbooks = state.ecd;
+					꼖 workbooks = state.Engine;
 					int count = workbooks.죏();
 					int sheets = 0;
 					while (count-- > 0) {
@@ -388,34 +388,34 @@ internal partial class 壔 {
 					return;
 				}
 				case 2:
-					target.鷝("");
+					target.SetValue("");
 					return;
 				case 3:
 					if (sg_龻.黌 != null) {
 						target.鷝(sg_龻.黌);
 					}
 					else {
-						target.鷝(ref state, SpreadsheetGear.ValueError.Value);
+						target.SetError(ref state, SpreadsheetGear.ValueError.Value);
 					}
 					return;
 				case 4:
-					target.鷝((short)state.ecd.첋().鷝 == 0 ? "Manual" : "Automatic");
+					target.鷝((short)state.Engine.첋().鷝 == 0 ? "Manual" : "Automatic");
 					return;
 				case 5:
-					target.鷝(ref state, SpreadsheetGear.ValueError.Value);
+					target.SetError(ref state, SpreadsheetGear.ValueError.Value);
 					return;
 				case 6:
 					if (sg_龻.龻 != null) {
 						target.鷝(sg_龻.龻);
 					}
 					else {
-						target.鷝(ref state, SpreadsheetGear.ValueError.Value);
+						target.SetError(ref state, SpreadsheetGear.ValueError.Value);
 					}
 					return;
 				case 7:
 				case 8:
 				case 9:
-					target.鷝(ref state, SpreadsheetGear.ValueError.NA);
+					target.SetError(ref state, SpreadsheetGear.ValueError.NA);
 					return;
 				case 10:
 					target.鷝(1.0);
@@ -424,7 +424,7 @@ internal partial class 壔 {
 					target.鷝(0.0);
 					return;
 				default:
-					target.鷝(ref state, SpreadsheetGear.ValueError.Value);
+					target.SetError(ref state, SpreadsheetGear.ValueError.Value);
 					return;
 				}
 			}
@@ -457,7 +457,7 @@ internal partial class 壔 {
 		}
 
 		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
-			((匬)result).鷝(state.딴(djk.罏(ref state)));
+			((匬)result).SetValue(state.딴(djk.罏(ref state)));
 		}
 
 		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 target) {
@@ -482,11 +482,11 @@ internal partial class 壔 {
 		}
 
 		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
-			((匬)result).鷝(this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0));
+			((匬)result).SetValue(this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0));
 		}
 
 		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 target) {
-			((匬)target).鷝(this.ComputePaymentPart(ref state, state.쉆()[index].dmc(ref state), state.쉆()[index + 1].dmc(ref state), state.쉆()[index + 2].dmc(ref state), state.쉆()[index + 3].dmc(ref state), (this.ChildCount() > 4) ? state.쉆()[index + 4].dmc(ref state) : 0.0, (this.ChildCount() > 5) ? state.쉆()[index + 5].dmc(ref state) : 0.0));
+			((匬)target).鷝(this.ComputePaymentPart(ref state, state.SegmentArray[index].dmc(ref state), state.SegmentArray[index + 1].dmc(ref state), state.SegmentArray[index + 2].dmc(ref state), state.SegmentArray[index + 3].dmc(ref state), (this.ChildCount() > 4) ? state.SegmentArray[index + 4].dmc(ref state) : 0.0, (this.ChildCount() > 5) ? state.SegmentArray[index + 5].dmc(ref state) : 0.0));
 		}
 
 		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
@@ -554,12 +554,12 @@ internal partial class 壔 {
 		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
 			this.dji[0].魑(ref state, result);
 			this.ComputeRate(ref state, result, (this.ChildCount() == 2) ? this.dji[1].罏(ref state) : 0.1);
-			((匬)result).鷝(state.ecu);
+			((匬)result).SetValue(state.ecu);
 		}
 
 		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 target) {
-			凇 values = state.쉆()[index];
-			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? state.쉆()[index + 1].dmc(ref state) : 0.1);
+			凇 values = state.SegmentArray[index];
+			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? state.SegmentArray[index + 1].dmc(ref state) : 0.1);
 			target.鷝(state.ecu);
 		}
 
@@ -578,18 +578,18 @@ internal partial class 壔 {
 		}
 
 		private void EvaluateRate(ref CalcEngine.CalcContext state) {
-			state.ힿ();
-			凇 values = state.ꨀ();
+			state.PushSlot();
+			凇 values = state.ActiveSegment;
 			this.dji[0].魑(ref state, values);
 			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? this.dji[1].罏(ref state) : 0.1);
-			state.퐃();
+			state.PopSlot();
 		}
 
 		private void ComputeRate(ref CalcEngine.CalcContext state, 凇 values, double guess) {
 			if (guess <= -1.0) {
-				state.鳮(SpreadsheetGear.ValueError.Value);
+				state.Error = SpreadsheetGear.ValueError.Value;
 			}
-			if (state.뜒()) {
+			if (state.HasError) {
 				state.ecu = 0.0;
 				return;
 			}
@@ -606,8 +606,8 @@ internal partial class 壔 {
 				values.ꊈ(ref state);
 			}
 			else {
-				state.ힿ();
-				凇 cell = state.ꨀ();
+				state.PushSlot();
+				凇 cell = state.ActiveSegment;
 				for (int row = 0; row < rows; row++) {
 					for (int column = 0; column < columns; column++) {
 						values.鳮(ref state, row, column, (匬)cell);
@@ -616,7 +616,7 @@ internal partial class 壔 {
 						}
 					}
 				}
-				state.퐃();
+				state.PopSlot();
 			}
 			bool hasPositive = false;
 			bool hasNegative = false;
@@ -651,7 +651,7 @@ internal partial class 壔 {
 		internal partial struct RateSolverState {
 			internal static void 鳮(ref CalcEngine.CalcContext state, double guess, int start, bool isDated, int baseDate, int endDate) {
 				state.ecu = 0.0;
-				while (!state.뜒()) {
+				while (!state.HasError) {
 					double factor = guess + 1.0;
 					RateSolverState solver = default(RateSolverState);
 					solver.isDated = isDated;
@@ -671,7 +671,7 @@ internal partial class 壔 {
 					}
 					else {
 						if (guess == 0.1) {
-							state.鳮(SpreadsheetGear.ValueError.Num);
+							state.Error = SpreadsheetGear.ValueError.Num;
 							return;
 						}
 						guess = 0.1;
@@ -681,7 +681,7 @@ internal partial class 壔 {
 
 			internal void 鳮(ref CalcEngine.CalcContext state, double rate, int start, ref vg outcome) {
 				int iterations = 0;
-				if (!state.뜒()) {
+				if (!state.HasError) {
 					double bestRate = double.PositiveInfinity;
 					double bestError = double.PositiveInfinity;
 					bool stop = false;

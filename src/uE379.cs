@@ -135,7 +135,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
 					忦 border = base.TakeSpare();
 					border.뽔(reader, pending);
 					border = this.Intern(border);
-					reader.GetContext().StyleSheet.Borders.Add(border);
+					reader.GetPackage().폕.BorderList.AddAndReference(border);
 					return;
 				}
 				((XmlPartReader)reader).SkipIgnorable();

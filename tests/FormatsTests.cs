@@ -154,4 +154,21 @@ public class FormatsTests
 		Assert.Equal(SpreadsheetGear.Themes.ThemeFont.None, ColorSchemeMapper.ParseFontScheme("none"));
 		Assert.Equal(unchecked((int)0xFF4F81BD), new ColorSchemeMapper().뽔(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1).RGB.ToArgb());
 	}
+
+	[Fact]
+	public void OnlyAnAutomaticColourResolvesToASystemPaletteIndex()
+	{
+		毫 solid = 毫.eef;
+		solid.ResolveAutomaticAsForeground();
+		Assert.True(毫.쀉(solid, 毫.eeh));
+		毫 font = 毫.eef;
+		font.ResolveAutomaticAsBackground();
+		Assert.True(毫.쀉(font, 毫.eei));
+		毫 rgb = 毫.뽔(1, 2, 3);
+		rgb.ResolveAutomaticAsForeground();
+		Assert.True(毫.쀉(rgb, 毫.뽔(1, 2, 3)));
+		毫 empty = 毫.eeg;
+		empty.ResolveAutomaticAsBackground();
+		Assert.True(empty.쓼());
+	}
 }

@@ -420,10 +420,10 @@ using SpreadsheetGear;
                         if (usedRange == null)
                             usedRange = 関.뽔(worksheet.GetUsedRangeInternal());
                         if (current.SpansAllRows)
-                            current.셳(usedRange.area.MinRow, usedRange.area.MaxRow);
+                            current.SetRows(usedRange.area.MinRow, usedRange.area.MaxRow);
                         if (current.SpansAllColumns)
-                            current.삾(usedRange.area.MinColumn, usedRange.area.MaxColumn);
-                        if (current.식())
+                            current.SetColumns(usedRange.area.MinColumn, usedRange.area.MaxColumn);
+                        if (current.IsValid())
                         {
                             // Area 0 is also stored in the area field, so both copies must be kept
                             // in step.
@@ -558,12 +558,12 @@ using SpreadsheetGear;
             /// </summary>
             private void ClipSearchArea(ref GridRect usedRange, ref GridRect current, ref GridRect preparedArea, ref bool prepared)
             {
-                if (current.쀉(usedRange))
-                    current.MaxRow = usedRange;
+                if (current.Intersects(usedRange))
+                    current.Intersect(usedRange);
                 else
                     current.Max = current.Min;
 
-                if (!preparedArea.쀉(ref current))
+                if (!preparedArea.Intersects(ref current))
                 {
                     if (prepared)
                     {
@@ -778,7 +778,7 @@ using SpreadsheetGear;
                                 {
                                     if (kind == CellColumn.CellKind.Formula)
                                     {
-                                        壔.Formula2 formula = column.Segments.btz[segment].식(column, row);
+                                        壔.Formula2 formula = column.Segments.Storage[segment].GetFormula(column, row);
                                         isArray = formula.쵸();
                                         if (isArray)
                                         {
@@ -1087,9 +1087,9 @@ using SpreadsheetGear;
                         case InsertShiftDirection.Right:
                             if (worksheet.autoFilterApplied && !area.SpansAllRows)
                                 ThrowFilteredRows();
-                            area.숨(16383);
+                            area.MaxColumn = 16383;
                             뽔(true, false, true, false, prepareKind);
-                            area.숨(range.MaxColumn);
+                            area.MaxColumn = range.MaxColumn;
                             // For example, inserting 3 columns checks that columns 16381..16383 of
                             // those rows are free.
                             fits = worksheet.삾(area.MinRow, 16384 - area.ColumnCount, area.MaxRow, 16383);
@@ -1103,12 +1103,12 @@ using SpreadsheetGear;
                                 // down by the header height.
                                 int insideListObjectHeaderHeight = worksheet.쪤(area.MinRow, area.MaxRow);
                                 if (insideListObjectHeaderHeight > 0)
-                                    area.삾(area.MinRow + insideListObjectHeaderHeight - 1);
+                                    area.MaxRow = area.MinRow + insideListObjectHeaderHeight - 1;
                             }
                             int lastRow = area.MaxRow;
-                            area.삾(1048575);
+                            area.MaxRow = 1048575;
                             뽔(true, false, true, false, prepareKind);
-                            area.삾(lastRow);
+                            area.MaxRow = lastRow;
                             // For example, inserting 5 rows checks that rows 1048571..1048575 of
                             // those columns are free.
                             fits = worksheet.삾(1048576 - area.RowCount, area.MinColumn, 1048575, area.MaxColumn);

@@ -23,7 +23,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal CellColumn 뺑;
 	///<exclude/>
-	protected static CellColumn[] 얱;
+	protected static CellColumn[] emptyColumns;
 	#endregion
 	#region 뺆()
 	///<exclude/>
@@ -32,10 +32,10 @@ internal partial class 戅 : ChannelCollection
 		// Drops trailing columns whose 빥() is 0. Count can reach 0, and resizing to zero leaves an
 		// empty array rather than null.
 		int count = ckf.Length;
-		while (count != 0 && ckf[count - 1].빥() == 0) count--;
+		while (count != 0 && ckf[count - 1].GetRowLimit() == 0) count--;
 		if (count < ckf.Length) Array.Resize(ref ckf, count);
 		for (int i = 0; i < ckf.Length; i++)
-			ckf[i].븹();
+			ckf[i].Clear();
 	}
 	#endregion//戅.뺆()
 	#region 변수
@@ -53,8 +53,8 @@ internal partial class 戅 : ChannelCollection
 		뺑 = new CellColumn(this, 16384);
 		ckb = book;
 		// Starts on the shared empty array. The first write through 쀉(column) replaces it with a
-		// fresh array, so 얱 itself is never filled.
-		ckf = 얱;
+		// fresh array, so emptyColumns itself is never filled.
+		ckf = emptyColumns;
 	}//戅()
 	///<exclude/>
 	internal 戅(坪 sheet, 鲴 parent) : base(sheet.workbookSet, parent, 鵩.삾, 鵩.쀉)
@@ -69,7 +69,7 @@ internal partial class 戅 : ChannelCollection
 			ckc = sheet.뿛();
 		else
 			ckc = new SharedStringTable(ckb);
-		ckf = 얱;
+		ckf = emptyColumns;
 	}//戅(坪,鲴)
 	#endregion//Constructors
 	#region Item
@@ -98,7 +98,7 @@ internal partial class 戅 : ChannelCollection
 		return
 		(
 			column < columns.Length &&
-			columns[column].븹(row, ref result)
+			columns[column].TryGetItem(row, ref result)
 		);
 	}
 	///<exclude/>
@@ -118,7 +118,7 @@ internal partial class 戅 : ChannelCollection
 	internal bool 뽔(int row, int column, 壔.匬 value, bool option)
 	{
 		if (column < this.ckf.Length)
-			return this.ckf[column].븹(row, value, option);
+			return this.ckf[column].TryCopyAt(row, value, option);
 		value.뺆();
 		return false;
 	}//戅.븹(壔.匬)
@@ -126,15 +126,15 @@ internal partial class 戅 : ChannelCollection
 	internal void 뽔(int row, int column, 壔.匬 value)
 	{
 		if (column < this.ckf.Length)
-			this.ckf[column].븹(row, value);
+			this.ckf[column].CopyAt(row, value);
 	}//戅.븹(壔.匬,)
 	///<exclude/>
-	internal bool 븹(int row, int column, ref double value, bool option)
+	internal bool 뽔(int row, int column, ref double value, bool option)
 	{
-		return column < this.ckf.Length && this.ckf[column].븹(row, ref value, option);
+		return column < this.ckf.Length && this.ckf[column].TryGetNumberAt(row, ref value, option);
 	}
 	///<exclude/>
-	internal void 븹(int row, int column, ref CellColumn[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
+	internal void 뽔(int row, int column, ref CellColumn[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
 	{
 		// btc is raised for the whole copy and cleared afterwards. If a copy throws, it stays set.
 		cke.btc = true;
@@ -144,7 +144,7 @@ internal partial class 戅 : ChannelCollection
 		// Clamps to the stored columns, then trims columns that hold nothing in rows row..lastRow,
 		// so target grows only as far as the last column that has data.
 		if (lastColumn >= ckf.Length) lastColumn = ckf.Length - 1;
-		while (lastColumn >= column && !ckf[lastColumn].뺑(row, lastRow)) lastColumn--;
+		while (lastColumn >= column && !ckf[lastColumn].HasAny(row, lastRow)) lastColumn--;
 		if (column <= lastColumn)
 		{
 			int last = targetColumn + (lastColumn - column);
@@ -160,7 +160,7 @@ internal partial class 戅 : ChannelCollection
 		}
 		while (column <= lastColumn)
 		{
-			target[targetColumn].븹(ckf[column], row, targetRow, rowCount, true);
+			target[targetColumn].FillGapsFrom(ckf[column], row, targetRow, rowCount, true);
 			targetColumn++;
 			column++;
 		}
@@ -175,7 +175,7 @@ internal partial class 戅 : ChannelCollection
 			// When the state is already 빥 and the column isn't stored, there is nothing to act on,
 			// so the method returns without growing the table.
 			if (state.dgo == CellColumn.qw.빥) return;
-			columns = 븹(column);
+			columns = GrowColumns(column);
 		}
 		columns[column].븹(row, ref state, option1, option2, option3);
 	}//void 븹(ref 慐.qx,int,int,bool,bool,bool)
@@ -198,7 +198,7 @@ internal partial class 戅 : ChannelCollection
 		IValue r;
 		CellColumn[] columns = ckf;
 		if (column < columns.Length)
-			r = columns[column].뺑(row);
+			r = columns[column].GetValue(row);
 		else
 			r = null;
 		return r;
@@ -210,7 +210,7 @@ internal partial class 戅 : ChannelCollection
 		int length = columns.Length;
 		int column = lastColumn;
 		if (column >= length) column = length - 1;
-		while (column >= firstColumn && !columns[column].뺑(firstRow, lastRow)) column--;
+		while (column >= firstColumn && !columns[column].HasAny(firstRow, lastRow)) column--;
 		// Returns how many trailing columns in lastColumn..firstColumn are empty over the row
 		// span. If all are empty, this is lastColumn - firstColumn + 1.
 		return lastColumn - column;
@@ -235,16 +235,16 @@ internal partial class 戅 : ChannelCollection
 	}
 	#endregion//븺
 	///<exclude/>
-	internal int 빏(int row, int column) { return (column < ckf.Length)?ckf[column].뻩(row):1048576; }
+	internal int 빏(int row, int column) { return (column < ckf.Length)?ckf[column].NextOccupied(row):1048576; }
 	///<exclude/>
-	internal bool 셳(int row, int column) { return column < ckf.Length && ckf[column].뻞(row); }
+	internal bool 셳(int row, int column) { return column < ckf.Length && ckf[column].IsOccupied(row); }
 	///<exclude/>
 	internal void 쀉(int row, int column, double value, bool notify)
 	{
 		CellColumn cells = 쀉(column)[column];
-		cells.븹(row, value, true);
+		cells.SetNumber(row, value, true);
 		if (notify && cke.쁪()) 
-			cke.뼶(row, column).븹(ref cells.dfb.bhw[cells.뻴(row)]);
+			cke.뼶(row, column).븹(ref cells.dfb.bhw[cells.GetDataIndex(row)]);
 		return;
 	}//쀉
 	#region 븹
@@ -260,19 +260,19 @@ internal partial class 戅 : ChannelCollection
 		{
 			if (magnitude >= 2.2250738585072014E-308)
 			{
-				cells.븹(row, value, true);
+				cells.SetNumber(row, value, true);
 				if (notify && cke.쁪()) 
-					cke.뼶(row, column).븹(ref cells.dfb.bhw[cells.뻴(row)]);
+					cke.뼶(row, column).븹(ref cells.dfb.bhw[cells.GetDataIndex(row)]);
 			}
 			else
 			{
-				cells.븹(row, 0d, true);
+				cells.SetNumber(row, 0d, true);
 				return;
 			}
 		}
 		else
 		{
-			cells.븹(row, ValueError.Num, true);
+			cells.SetError(row, ValueError.Num, true);
 			return;
 		}
 	}//븹
@@ -298,12 +298,12 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 뽔(int row,int column,ValueError error)
 	{
-		쀉(column)[column].븹(row, error, true);
+		쀉(column)[column].SetError(row, error, true);
 	}//void 븹(int,int,ValueError)
 	///<exclude/>
 	internal void 뽔(int row,int column,bool value)
 	{
-		쀉(column)[column].븹(row, value, true);
+		쀉(column)[column].SetLogical(row, value, true);
 	}//void 븹(int,int,bool)
 	///<exclude/>
 	internal double 빰(ref CalcEngine.CalcContext range)
@@ -329,7 +329,7 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				r += ckf[range.StartCol].뽌(ref range);
+				r += ckf[range.StartCol].CountEntries(ref range);
 				range.StartCol++;
 			}
 		}
@@ -365,7 +365,7 @@ internal partial class 戅 : ChannelCollection
 			{
 				while (range.StartCol <= range.EndCol)
 				{
-					ckf[range.StartCol].뼕(ref range);
+					ckf[range.StartCol].PushRange(ref range);
 					range.StartCol++;
 				}
 			}
@@ -379,9 +379,9 @@ internal partial class 戅 : ChannelCollection
 				// just past the run it returned, and stops when no run remains.
 				for (int row = firstRow; row <= lastRow; row = range.EndRow + 1)
 				{
-					if (!worksheet.븹(row, lastRow, ref range.StartRow, ref range.EndRow))
+					if (!worksheet.NextVisibleRowBlock(row, lastRow, ref range.StartRow, ref range.EndRow))
 						break;
-					ckf[range.StartCol].뼕(ref range);
+					ckf[range.StartCol].PushRange(ref range);
 				}
 				range.StartCol ++;
 			}
@@ -406,7 +406,7 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				ckf[range.StartCol].뼫(ref range);
+				ckf[range.StartCol].PushAll(ref range);
 				range.StartCol++;
 			}
 		}
@@ -420,7 +420,7 @@ internal partial class 戅 : ChannelCollection
 		range.뼫();
 		壔.켑 value = range.솈();
 		for (int column = range.StartCol; column <= lastColumn; column++)
-			ckf[column].븹(ref range, value, ref result);
+			ckf[column].WriteArray(ref range, value, ref result);
 		range.뾃();
 	}//void 븹(ref 狽.CalcContext,ref 壔.삋)
 	///<exclude/>
@@ -431,7 +431,7 @@ internal partial class 戅 : ChannelCollection
 		壔.켑 value = range.솈();
 		壔.mu target = (壔.mu)range.Values.csg;
 		for (int column = range.StartCol; column <= lastColumn; column++)
-			columns[column].븹(ref range, value, target);
+			columns[column].WriteArray(ref range, value, target);
 		range.뾃();
 	}//void 븹(ref 狽.CalcContext,慐[])
 	///<exclude/>
@@ -475,7 +475,7 @@ internal partial class 戅 : ChannelCollection
 			{
 				if (range.StartCol < ckf.Length)
 				{
-					ckf[range.StartCol].비(ref range, source.뺲(), index);
+					ckf[range.StartCol].CopyValues(ref range, source.뺲(), index);
 				}
 				else
 				{
@@ -523,7 +523,7 @@ internal partial class 戅 : ChannelCollection
 	}
 	#endregion//븹
 	///<exclude/>
-	internal object 븹(int row, int column) { return (column < ckf.Length)?ckf[column].뺧(row):null; }
+	internal object 븹(int row, int column) { return (column < ckf.Length)?ckf[column].GetNavigator(row):null; }
 	///<exclude/>
 	internal bool 븹(ref CalcEngine.CalcContext range, 壔.켑 cursor) { return 븹(ref range, ckf, cursor); }
 	///<exclude/>
@@ -567,7 +567,7 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				ckf[range.StartCol].뺽(ref range);
+				ckf[range.StartCol].CollectResults(ref range);
 				range.StartCol++;
 			}
 		}
@@ -588,9 +588,9 @@ internal partial class 戅 : ChannelCollection
 		for (int column = area.MinColumn; column <= lastColumn; column++)
 		{
 			cells = 삾(column); lastRow = area.MaxRow;
-			if (lastRow >= cells.빥())
+			if (lastRow >= cells.GetRowLimit())
 			{
-				lastRow = cells.빥();
+				lastRow = cells.GetRowLimit();
 				if (lastRow < area.MinRow) lastRow = area.MinRow;
 			}
 			for (row = area.MinRow; row <= lastRow; row++)
@@ -609,8 +609,8 @@ internal partial class 戅 : ChannelCollection
 		// written.
 		end = Math.Min(columns.Length, 256);
 		for (start = 0; start < end; start++)
-			if (columns[start].빥() > maxRows)
-				maxRows = columns[start].빥();
+			if (columns[start].GetRowLimit() > maxRows)
+				maxRows = columns[start].GetRowLimit();
 		if (maxRows > 65536)
 			maxRows = 65536;
 		start = 0;
@@ -618,7 +618,7 @@ internal partial class 戅 : ChannelCollection
 		{
 			// Trailing columns with no data in this row are dropped. Since rows only increase,
 			// they stay dropped for later rows.
-			while (end > 0 && columns[end - 1].빥() <= row)
+			while (end > 0 && columns[end - 1].GetRowLimit() <= row)
 				end--;
 			for (int column = start; column < end; column++)
 			{
@@ -631,7 +631,7 @@ internal partial class 戅 : ChannelCollection
 					// spanning column..lastRun. The loop below writes each value in that run.
 					while (lastRun + 1 < end)
 					{
-						if (!columns[lastRun + 1].뻞(row))
+						if (!columns[lastRun + 1].IsOccupied(row))
 							break;
 						lastRun++;
 					}
@@ -675,7 +675,7 @@ internal partial class 戅 : ChannelCollection
 					// A leading column whose data ends above this row is skipped from now on.
 					if (column == start)
 					{
-						if (row >= cells.빥())
+						if (row >= cells.GetRowLimit())
 							start++;
 					}
 				}
@@ -685,7 +685,7 @@ internal partial class 戅 : ChannelCollection
 	}//int 븹(屝)
 	#endregion
 	///<exclude/>
-	internal void 븹(XmlPartWriter writer)
+	internal void 삾(XmlPartWriter writer)
 	{
 		int maxRows = 0, i, end, length;
 		壔.켑 value = new 壔.켑();
@@ -693,13 +693,13 @@ internal partial class 戅 : ChannelCollection
 		CellColumn[] columns = ckf;
 		end = columns.Length;
 		for (i = 0; i < end; i++)
-			if ((length = columns[i].빥()) > maxRows) maxRows = length;
+			if ((length = columns[i].GetRowLimit()) > maxRows) maxRows = length;
 		// 각 셀을 행 단위로 돌며 처리한다.
 		int start = 0;
 		for (int row = 0; row < maxRows; row++)
 		{
 			// row 의 셀 정보가 없는 끝쪽 慐 를 제외한다.
-			while (end > 0 && columns[end - 1].빥() <= row)
+			while (end > 0 && columns[end - 1].GetRowLimit() <= row)
 				end--;
 			bool rowStarted = false;
 			for (int column = start; column < end; column++)
@@ -738,7 +738,7 @@ internal partial class 戅 : ChannelCollection
 				}
 				else if (column == start)
 				{
-					if (row >= columns[column].빥())
+					if (row >= columns[column].GetRowLimit())
 						start++;
 				}
 			}
@@ -780,10 +780,10 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal CellColumn[] 쀉(int column)
 	{
-		return (column < ckf.Length) ? ckf : 븹(column);
+		return (column < ckf.Length) ? ckf : GrowColumns(column);
 	}
 	///<exclude/>
-	protected CellColumn[] 븹(int column)
+	protected CellColumn[] GrowColumns(int column)
 	{
 		// The table is never grown to fewer than 7 columns (a minimum of 6 plus 1), so small first
 		// writes don't trigger a chain of resizes.
@@ -822,9 +822,9 @@ internal partial class 戅 : ChannelCollection
 	/// </summary>
 	static 戅()
 	{
-		// 얱 must be set before bvf is built, because the constructor copies it into ckf; built the
+		// emptyColumns must be set before bvf is built, because the constructor copies it into ckf; built the
 		// other way round, ckf would be null.
-		얱 = new CellColumn[0];
+		emptyColumns = new CellColumn[0];
 		bvf = new 戅(new 꼖());
 		븹(ValueError.Null);
 		븹(ValueError.Div0);

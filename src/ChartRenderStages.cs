@@ -1,0 +1,64 @@
+/// <summary>
+/// What a chart render state is doing (ChartRenderState.BeginRender, BeginHitTest).
+/// </summary>
+internal enum RenderPhase
+{
+	None,
+	Rendering,
+	HitTesting
+}
+
+/// <summary>
+/// A phase of an axis scale's layout (AxisScaleBase.RunPhase): 쀉 loads the axis options,
+/// 삾 lays out the tick labels, 뽔 places them.
+/// </summary>
+internal enum 㛩
+{
+	뽔,
+	쀉,
+	삾
+}
+
+/// <summary>
+/// A step of fitting an axis scale to its labels (AdjustForLabels): 뽔 resets the ticks,
+/// 쀉 adjusts rotation or step until the labels fit.
+/// </summary>
+internal enum 㞞
+{
+	뽔,
+	쀉
+}
+
+/// <summary>
+/// A step of laying out an axis title (AxisTitleLayout.Arrange): 쀉 measures it, 뽔 places it.
+/// </summary>
+internal enum れ
+{
+	뽔,
+	쀉
+}
+
+/// <summary>
+/// A layer chart groups are painted in (ChartFrame paints 삾, 숨, 셳, 쀉, 뽔 and 식 in that
+/// order); a group's series go to the back layer 삾 or the front layer 쀉.
+/// </summary>
+internal enum ㅁ
+{
+	뽔,
+	쀉,
+	삾,
+	셳,
+	숨,
+	식
+}
+
+/// <summary>
+/// The kind of scale an axis has (ChartAxis.AxisOptions.GetKind): 뽔 category, 쀉 value,
+/// 삾 time-scale category.
+/// </summary>
+internal enum 鐽
+{
+	뽔,
+	쀉,
+	삾
+}
