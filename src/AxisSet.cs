@@ -193,13 +193,13 @@ internal class AxisSet {
 
 	private void RenderForPart(ChartRenderState painter) {
 		if (HasCategoryAxis()) {
-			categoryAxis.셳(painter);
+			categoryAxis.LayoutPart(painter);
 		}
 		if (HasValueAxis()) {
-			valueAxis.셳(painter);
+			valueAxis.LayoutPart(painter);
 		}
 		if (HasSeriesAxis()) {
-			seriesAxis.셳(painter);
+			seriesAxis.LayoutPart(painter);
 		}
 	}
 
@@ -222,46 +222,46 @@ internal class AxisSet {
 		// All axes are created before any is configured, and each gets its group axis before the
 		// usage.
 		if (HasCategoryAxis()) {
-			categoryAxis.뽔(group.GetAxis(SpreadsheetGear.Charts.AxisType.Category));
+			categoryAxis.SetAxis(group.GetAxis(SpreadsheetGear.Charts.AxisType.Category));
 		}
 		if (HasValueAxis()) {
-			valueAxis.뽔(group.GetAxis(SpreadsheetGear.Charts.AxisType.Value));
+			valueAxis.SetAxis(group.GetAxis(SpreadsheetGear.Charts.AxisType.Value));
 		}
 		if (HasSeriesAxis()) {
-			seriesAxis.뽔(group.GetAxis(SpreadsheetGear.Charts.AxisType.Series));
+			seriesAxis.SetAxis(group.GetAxis(SpreadsheetGear.Charts.AxisType.Series));
 		}
 		if (HasCategoryAxis()) {
-			categoryAxis.뽔(usage);
+			categoryAxis.Initialize(usage);
 		}
 		if (HasValueAxis()) {
-			valueAxis.뽔(usage);
+			valueAxis.Initialize(usage);
 		}
 		if (HasSeriesAxis()) {
-			seriesAxis.뽔(usage);
+			seriesAxis.Initialize(usage);
 		}
 	}
 
 	private void FinishLayout() {
 		if (HasCategoryAxis()) {
-			categoryAxis.ᵰ();
+			categoryAxis.ResolveSharedScale();
 		}
 		if (HasValueAxis()) {
-			valueAxis.ᵰ();
+			valueAxis.ResolveSharedScale();
 		}
 		if (HasSeriesAxis()) {
-			seriesAxis.ᵰ();
+			seriesAxis.ResolveSharedScale();
 		}
 	}
 
 	private void RenderForAxisStyle(ChartRenderState painter) {
 		if (HasCategoryAxis()) {
-			categoryAxis.삾(painter);
+			categoryAxis.ProcessStage(painter);
 		}
 		if (HasValueAxis()) {
-			valueAxis.삾(painter);
+			valueAxis.ProcessStage(painter);
 		}
 		if (HasSeriesAxis()) {
-			seriesAxis.삾(painter);
+			seriesAxis.ProcessStage(painter);
 		}
 	}
 
@@ -271,13 +271,13 @@ internal class AxisSet {
 	/// </summary>
 	private void RenderForLegendStyle(ChartRenderState painter) {
 		if (HasValueAxis()) {
-			valueAxis.쀉(painter);
+			valueAxis.Draw(painter);
 		}
 		if (HasCategoryAxis()) {
-			categoryAxis.쀉(painter);
+			categoryAxis.Draw(painter);
 		}
 		if (HasSeriesAxis()) {
-			seriesAxis.쀉(painter);
+			seriesAxis.Draw(painter);
 		}
 	}
 }

@@ -71,6 +71,15 @@ internal sealed partial class CalcEngine : 鲴
 		}
 		FormatKind.Add(kernel);
 	}
+	/// <summary>
+	/// Runs last in the static constructor: adds the functions given by argument counts alone, then
+	/// makes every defined function findable by name.
+	/// </summary>
+	private static void Commit(ref 壔.FunctionEntry.ResultFactory factory)
+	{
+		壔.RegisterArgumentCounts(ref factory);
+		factory.Commit(ref FormatKind);
+	}
 	[SpecialName]
 	internal CellColumn.ChainLink[] GetChainLinks()
 	{

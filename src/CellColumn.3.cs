@@ -1088,7 +1088,7 @@ internal partial class CellColumn : 㡎
 			cell.뽔(owner, ref slot, true);
 			return;
 		default:
-			cell.뽔(owner, ref slot, (ValueError)code);
+			cell.SetError(owner, ref slot, (ValueError)code);
 			return;
 		}
 	}
@@ -1096,7 +1096,7 @@ internal partial class CellColumn : 㡎
 	{
 		if (!CellColumn.IsBooleanCode(code))
 		{
-			return formatter.뽔(CellColumn.ToValueError(code));
+			return formatter.ErrorText(CellColumn.ToValueError(code));
 		}
 		return formatter.뽔(CellColumn.ToBoolean(code));
 	}

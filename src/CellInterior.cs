@@ -28,7 +28,7 @@ partial class Worksheet
                     { Initialize(filterOperator, source.셳()); return; }
                     colorOperator = filterOperator;
                     var formats = column.owner.owner.ckd.횩();
-                    var format = formats.삾();
+                    var format = formats.TakeSpare();
                     format.쓼();
                     var fill = format.쎒();
                     fill.뽔(Fill.FillFlags.All);
@@ -54,14 +54,14 @@ partial class Worksheet
                             break;
                     }
 
-                    cellFormat = formats.삾(format);
+                    cellFormat = formats.Intern(format);
                 }
 
                 private void Initialize(SpreadsheetGear.AutoFilterOperator filterOperator, SpreadsheetGear.Color color)
                 {
                     colorOperator = filterOperator;
                     var formats = cmy.owner.owner.ckd.횩();
-                    var format = formats.삾();
+                    var format = formats.TakeSpare();
                     format.쓼();
                     var fill = format.쎒();
                     fill.뽔(Fill.FillFlags.All);
@@ -90,7 +90,7 @@ partial class Worksheet
                             fill.삾(毫.eei);
                             break;
                     }
-                    cellFormat = formats.삾(format);
+                    cellFormat = formats.Intern(format);
                 }
 
                 internal CellInterior(AutoFilterColumn column) : base(column) { }
@@ -122,8 +122,8 @@ partial class Worksheet
                     var copy = new CellInterior(column);
                     copy.colorOperator = colorOperator;
                     var formats = column.owner.owner.ckd.횩();
-                    var format = formats.숨(cellFormat);
-                    copy.cellFormat = formats.삾(format);
+                    var format = formats.CreateCopy(cellFormat);
+                    copy.cellFormat = formats.Intern(format);
                     return copy;
                 }
 
@@ -140,9 +140,9 @@ partial class Worksheet
                 internal void ReadBinary(BiffRecordStream reader, bool isCellColor)
                 {
                     var formats = reader.쵸().횩();
-                    var format = formats.삾();
+                    var format = formats.TakeSpare();
                     format.삾(reader);
-                    cellFormat = formats.삾(format);
+                    cellFormat = formats.Intern(format);
                     var fill = cellFormat.셳();
                     if (isCellColor)
                         colorOperator = (fill != null && fill.GetPattern() == SpreadsheetGear.Pattern.Solid &&

@@ -35,7 +35,7 @@ public int Count
     {
         ValidateWorkbookSet();
         EscapedNameBuffer Sprite;
-        NameEntry[] Spans;
+        EscapedNameBuffer.NameEntry[] Spans;
         m_bi.GetText(out Sprite, out Spans);
         // Can be less than m_Length when the text is shorter than the span. It goes negative when
         // m_Start lies beyond the end of the text.
@@ -56,13 +56,13 @@ internal FontRecord StartFont
     get
     {
         EscapedNameBuffer Sprite;
-        NameEntry[] Spans;
+        EscapedNameBuffer.NameEntry[] Spans;
         m_bi.GetText(out Sprite, out Spans);
-        FontRecord Result = Spans[0].GetFont();
+        FontRecord Result = Spans[0].쀉();
         // The last run whose start is at or before m_Start holds the span start. Spans[0] is read
         // without a check, so this requires at least one run.
-        for (int i = 1; i < Spans.Length && Spans[i].GetStart() <= m_Start; i++)
-            Result = Spans[i].GetFont();
+        for (int i = 1; i < Spans.Length && Spans[i].뽔() <= m_Start; i++)
+            Result = Spans[i].쀉();
         return Result;
     }
 }
@@ -78,7 +78,7 @@ public string Text
     get
     {
         ValidateWorkbookSet();
-        NameEntry[] Spans;
+        EscapedNameBuffer.NameEntry[] Spans;
         EscapedNameBuffer Sprite;
         m_bi.GetText(out Sprite, out Spans);
         // A span that begins at or past the end of the text reads as an empty string and does not
@@ -90,7 +90,7 @@ public string Text
     set
     {
         ValidateWorkbookSet(false);
-        NameEntry[] Charas;
+        EscapedNameBuffer.NameEntry[] Charas;
         EscapedNameBuffer Sprite; 
         m_bi.GetText(out Sprite, out Charas);
 
@@ -122,54 +122,54 @@ public string Text
             {
                 // Determine if this range is one of those runs that are affected by the
                 // replaced range.
-                if (Charas[i].GetStart() >= OldStart)
+                if (Charas[i].뽔() >= OldStart)
                 {
                     // Runs before index i start before the edited text and are copied as they are.
                     // The loop then handles run i and every run after it.
-                    NameEntry [] NewRanges = new NameEntry[Charas.Length];
+                    EscapedNameBuffer.NameEntry [] NewRanges = new EscapedNameBuffer.NameEntry[Charas.Length];
 
                     Array.Copy(Charas, NewRanges, i);
 
                     int NewRangeCount = i;
                     for (int j = i; j < Charas.Length; j++)
                     {
-                        NameEntry Chara = Charas[j];
+                        EscapedNameBuffer.NameEntry Chara = Charas[j];
                         // A run that starts inside the replaced text keeps its start. When the
                         // text was empty, the first run is kept as well, so a cell with no text
                         // still keeps its leading font.
-                        if (Chara.GetStart() < OldStart + OldLength || (j == 0 && IsEmpty))
+                        if (Chara.뽔() < OldStart + OldLength || (j == 0 && IsEmpty))
                         {
                             
-                            if (Chara.GetStart() < OldLength + NewLength)
+                            if (Chara.뽔() < OldLength + NewLength)
                             {
-                                NewRanges[NewRangeCount++] = new NameEntry(Chara.GetStart(), Chara.GetFont());
-                                Chara.GetFont().AddRef();
+                                NewRanges[NewRangeCount++] = new EscapedNameBuffer.NameEntry(Chara.뽔(), Chara.쀉());
+                                Chara.쀉().AddReference();
                             }
                         }
                         else
                         {
                             // Runs after the replaced text shift by the change in length. Example:
                             // replacing 3 characters with 5 moves a run at 10 to 12.
-                            int NewStart = Chara.GetStart() - (OldLength - NewLength);
+                            int NewStart = Chara.뽔() - (OldLength - NewLength);
                             // When the shift makes a run start at the same place as the one before
                             // it, the later run takes that place, so no run ever has zero width.
-                            if (NewRangeCount > 0 && NewStart == NewRanges[NewRangeCount - 1].GetStart())
+                            if (NewRangeCount > 0 && NewStart == NewRanges[NewRangeCount - 1].뽔())
                                 NewRangeCount--;
-                            NewRanges[NewRangeCount++] = new NameEntry(NewStart, Chara.GetFont());
-                            Chara.GetFont().AddRef();
+                            NewRanges[NewRangeCount++] = new EscapedNameBuffer.NameEntry(NewStart, Chara.쀉());
+                            Chara.쀉().AddReference();
                         }
                         
                         // Each kept run gets its own AddRef above, and this Release drops the old
                         // array's reference. The font counts therefore stay balanced even for runs
                         // that are dropped.
-                        Chara.GetFont().Release();
+                        Chara.쀉().Release();
                     }
 
                     // Runs may have been merged or dropped, so the array is trimmed to the runs
                     // that are actually used before it is stored.
                     if (NewRangeCount < Charas.Length)
                     {
-                        Charas = new NameEntry[NewRangeCount];
+                        Charas = new EscapedNameBuffer.NameEntry[NewRangeCount];
                         Array.Copy(NewRanges, Charas, NewRangeCount);
                         break;
                     }
@@ -229,7 +229,7 @@ internal void Revalidate()
 
     ValidateWorkbookSet();
 
-    NameEntry[] Charas;
+    EscapedNameBuffer.NameEntry[] Charas;
     EscapedNameBuffer Sprite;
     m_bi.GetText(out Sprite, out Charas);
     bool MadeValid = false;
@@ -239,14 +239,14 @@ internal void Revalidate()
         int Length = Math.Min(Sprite.GetLength() - Start, m_Length);
         for (int i = 0; i < Charas.Length; i++)
         {
-            if (Start + Length <= Charas[i].GetStart() && MadeValid)
+            if (Start + Length <= Charas[i].뽔() && MadeValid)
                 break;
             // A run covers the span start when it is the last run or the next run begins after
             // Start. Runs are ordered by start, so only the run holding Start and the runs after
             // it up to the span end are visited.
-            if (i + 1 == Charas.Length || Start < Charas[i + 1].GetStart()) // This range is in our range.
+            if (i + 1 == Charas.Length || Start < Charas[i + 1].뽔()) // This range is in our range.
             {
-                FontRecord Src = Charas[i].GetFont();
+                FontRecord Src = Charas[i].쀉();
                 if (MadeValid)
                     m_Font.UpdateStructure(Src);
                 else
@@ -281,8 +281,8 @@ internal struct FormatRunCursor
                m_SpanCount;
     FontRecord  m_Current;
     FontRecord  m_NewFont;
-    NameEntry[] m_NewSpans;
-    NameEntry[] m_Spans;
+    EscapedNameBuffer.NameEntry[] m_NewSpans;
+    EscapedNameBuffer.NameEntry[] m_Spans;
     EscapedNameBuffer m_Sprite;
 
     internal FormatRunCursor(CharacterRange.CharacterFont cfi)
@@ -306,10 +306,10 @@ internal struct FormatRunCursor
         // comes before every run, and the setters' loops then do nothing.
         while (m_SpansIndex < m_SpanCount)
         {
-            if (m_Spans[m_SpansIndex].GetStart() <= m_Start)
+            if (m_Spans[m_SpansIndex].뽔() <= m_Start)
             {
-                this.m_Current = this.m_Spans[m_SpansIndex].GetFont();
-                if (m_Spans[m_SpansIndex].GetStart() == m_Start)
+                this.m_Current = this.m_Spans[m_SpansIndex].쀉();
+                if (m_Spans[m_SpansIndex].뽔() == m_Start)
                     break;
             }
             else
@@ -335,19 +335,19 @@ internal struct FormatRunCursor
             // object as the run kept before it, and the dropped reference is released.
             for (int i = 1; i < m_NewSpans.Length; ++i)
             {
-                NameEntry Range = m_NewSpans[i];
+                EscapedNameBuffer.NameEntry Range = m_NewSpans[i];
                 // Adjacent runs are merged when they refer to the very same font object.
-                bool SkipFontOverride = (Range.GetStart() == m_NewSpans[NewCount].GetStart() && Range.GetStart() == m_Sprite.GetLength());
+                bool SkipFontOverride = (Range.뽔() == m_NewSpans[NewCount].뽔() && Range.뽔() == m_Sprite.GetLength());
 
-                if (((object)Range.GetFont()) != m_NewSpans[NewCount].GetFont() || SkipFontOverride)
+                if (((object)Range.쀉()) != m_NewSpans[NewCount].쀉() || SkipFontOverride)
                     m_NewSpans[++NewCount] = Range;
                 else
-                    Range.GetFont().Release();
+                    Range.쀉().Release();
             }
             int Length = NewCount + 1;
             if (m_NewSpans.Length != Length)
             {
-                NameEntry[] NewRuns = new NameEntry[Length];
+                EscapedNameBuffer.NameEntry[] NewRuns = new EscapedNameBuffer.NameEntry[Length];
                 Array.Copy(m_NewSpans, NewRuns, Length);
                 m_NewSpans = NewRuns;
             }
@@ -371,22 +371,22 @@ internal struct FormatRunCursor
                     if (m_End >= m_Sprite.GetLength())
                         break;
                     m_Spans =
-                    m_NewSpans = new NameEntry[m_SpanCount = 1];
-                    m_Spans[0].Set(m_End, m_Current);
-                    m_Current.AddRef();
+                    m_NewSpans = new EscapedNameBuffer.NameEntry[m_SpanCount = 1];
+                    m_Spans[0].뽔(m_End, m_Current);
+                    m_Current.AddReference();
                     break;
                 }
-                else if (m_Spans[0].GetStart() > m_End)
+                else if (m_Spans[0].뽔() > m_End)
                 {
-                    m_NewSpans = new NameEntry[m_SpanCount + 1];
+                    m_NewSpans = new EscapedNameBuffer.NameEntry[m_SpanCount + 1];
                     Array.Copy(m_Spans, 0, m_NewSpans, 1, m_SpanCount);
                     m_Spans = m_NewSpans;
-                    m_Spans[0].Set(m_End, m_Current);
-                    m_Current.AddRef();
+                    m_Spans[0].뽔(m_End, m_Current);
+                    m_Current.AddReference();
                     ++m_SpanCount;
                     break;
                 }
-                else if (m_Spans[0].GetStart() != 0)
+                else if (m_Spans[0].뽔() != 0)
                     break;
             }
             // Interning makes equal fonts share one object. Reference comparisons against
@@ -394,26 +394,26 @@ internal struct FormatRunCursor
             m_NewFont = m_Characters.m_bi.GetWorkbook().GetFonts().Intern(m_NewFont);
             if (m_SpansIndex < m_SpanCount)
             {
-                if (m_Spans[m_SpansIndex].GetStart() < m_Start)
+                if (m_Spans[m_SpansIndex].뽔() < m_Start)
                 {
                     ++m_SpansIndex;
                     // The next run already holds the same interned font, so it is moved back to
                     // start at m_Start instead of adding a run.
-                    if (m_SpansIndex < m_SpanCount && (object)m_Spans[m_SpansIndex].GetFont() == m_NewFont)
-                        m_Spans[m_SpansIndex].SetStart(m_Start);
+                    if (m_SpansIndex < m_SpanCount && (object)m_Spans[m_SpansIndex].쀉() == m_NewFont)
+                        m_Spans[m_SpansIndex].뽔(m_Start);
                     else
                     {
                         // A run that starts after m_End means the text between m_End and that run
                         // needs its own run that keeps the old font.
-                        bool MakeAndInsertPostTextSpan = m_End < m_Spans[m_SpansIndex].GetStart();
-                        m_NewSpans = new NameEntry[m_SpanCount + 1 + (MakeAndInsertPostTextSpan ? 1 : 0)];
+                        bool MakeAndInsertPostTextSpan = m_End < m_Spans[m_SpansIndex].뽔();
+                        m_NewSpans = new EscapedNameBuffer.NameEntry[m_SpanCount + 1 + (MakeAndInsertPostTextSpan ? 1 : 0)];
                         Array.Copy(m_Spans, m_NewSpans, m_SpansIndex);
-                        m_NewSpans[m_SpansIndex].Set(m_Start, m_NewFont);
-                        m_NewFont.AddRef();
+                        m_NewSpans[m_SpansIndex].뽔(m_Start, m_NewFont);
+                        m_NewFont.AddReference();
                         if (MakeAndInsertPostTextSpan)
                         {
-                            m_NewSpans[m_SpansIndex + 1].Set(m_End, m_Current);
-                            m_Current.AddRef();
+                            m_NewSpans[m_SpansIndex + 1].뽔(m_End, m_Current);
+                            m_Current.AddReference();
                         }
                         if (m_SpansIndex < m_SpanCount)
                             Array.Copy(m_Spans, m_SpansIndex, m_NewSpans, m_SpansIndex + 1 + (MakeAndInsertPostTextSpan ? 1 : 0), m_SpanCount - m_SpansIndex);
@@ -421,20 +421,20 @@ internal struct FormatRunCursor
                         m_Spans = m_NewSpans;
                     }
                 }
-                else if (m_Spans[m_SpansIndex].GetStart() > m_Start)
+                else if (m_Spans[m_SpansIndex].뽔() > m_Start)
                 {
-                    bool MakeAndInsertPostTextSpan = m_End < m_Spans[m_SpansIndex].GetStart();
-                    if ((object)m_Spans[0].GetFont() == m_NewFont && !MakeAndInsertPostTextSpan)
-                        m_Spans[0].SetStart(m_Start);
+                    bool MakeAndInsertPostTextSpan = m_End < m_Spans[m_SpansIndex].뽔();
+                    if ((object)m_Spans[0].쀉() == m_NewFont && !MakeAndInsertPostTextSpan)
+                        m_Spans[0].뽔(m_Start);
                     else
                     {
-                        m_NewSpans = new NameEntry[m_SpanCount + 1  + (MakeAndInsertPostTextSpan ? 1 : 0)];
-                        m_NewSpans[0].Set(m_Start, m_NewFont);
-                        m_NewFont.AddRef();
+                        m_NewSpans = new EscapedNameBuffer.NameEntry[m_SpanCount + 1  + (MakeAndInsertPostTextSpan ? 1 : 0)];
+                        m_NewSpans[0].뽔(m_Start, m_NewFont);
+                        m_NewFont.AddReference();
                         if (MakeAndInsertPostTextSpan)
                         {
-                            m_NewSpans[1].Set(m_End, m_Current);
-                            m_Current.AddRef();
+                            m_NewSpans[1].뽔(m_End, m_Current);
+                            m_Current.AddReference();
                         }
                         Array.Copy(m_Spans, 0, m_NewSpans, 1 + (MakeAndInsertPostTextSpan ? 1 : 0), m_SpanCount);
                         m_SpanCount += 1 + (MakeAndInsertPostTextSpan ? 1 : 0);
@@ -447,16 +447,16 @@ internal struct FormatRunCursor
             if (m_SpansIndex == m_SpanCount)
             {
                 bool MakeAndInsertPostTextSpan = m_End < m_Sprite.GetLength();
-                m_NewSpans = new NameEntry[m_SpanCount + 1 + (MakeAndInsertPostTextSpan ? 1 : 0)];
+                m_NewSpans = new EscapedNameBuffer.NameEntry[m_SpanCount + 1 + (MakeAndInsertPostTextSpan ? 1 : 0)];
                 if (m_Spans != null)
                     Array.Copy(m_Spans, m_NewSpans, m_SpanCount);
                 m_Spans = m_NewSpans;
-                m_Spans[m_SpanCount].Set(m_Start, m_NewFont);
-                m_NewFont.AddRef();
+                m_Spans[m_SpanCount].뽔(m_Start, m_NewFont);
+                m_NewFont.AddReference();
                 if (MakeAndInsertPostTextSpan)
                 {
-                    m_Spans[m_SpanCount + 1].Set(m_End, m_Current);
-                    m_Current.AddRef();
+                    m_Spans[m_SpanCount + 1].뽔(m_End, m_Current);
+                    m_Current.AddReference();
                 }
                 m_SpanCount += 1 + (MakeAndInsertPostTextSpan ? 1 : 0);
                 m_SpansIndex = m_SpanCount;
@@ -464,21 +464,21 @@ internal struct FormatRunCursor
             }
             // The current run reaches past m_End, so it is split. The copy at m_End keeps the old
             // font and takes a new reference.
-            if (m_SpansIndex + 1 < m_SpanCount && m_Spans[m_SpansIndex + 1].GetStart() > m_End || m_SpansIndex + 1 == m_SpanCount && m_End < m_Sprite.GetLength())
+            if (m_SpansIndex + 1 < m_SpanCount && m_Spans[m_SpansIndex + 1].뽔() > m_End || m_SpansIndex + 1 == m_SpanCount && m_End < m_Sprite.GetLength())
             {
-                m_NewSpans = new NameEntry[m_SpanCount + 1];
+                m_NewSpans = new EscapedNameBuffer.NameEntry[m_SpanCount + 1];
                 Array.Copy(m_Spans, m_NewSpans, m_SpansIndex + 1);
                 Array.Copy(m_Spans, m_SpansIndex, m_NewSpans, m_SpansIndex + 1, m_SpanCount - m_SpansIndex);
                 m_Spans = m_NewSpans;
-                m_Spans[m_SpansIndex + 1].SetStart(m_End);
-                m_Spans[m_SpansIndex + 1].GetFont().AddRef();
+                m_Spans[m_SpansIndex + 1].뽔(m_End);
+                m_Spans[m_SpansIndex + 1].쀉().AddReference();
                 ++m_SpanCount;
             }
             // AddRef comes before the Release on the old font. If the two are the same object, its
             // count can never reach zero between the calls.
-            m_NewFont.AddRef();
-            m_Spans[m_SpansIndex].GetFont().Release();
-            m_Spans[m_SpansIndex].SetFont(m_NewFont);
+            m_NewFont.AddReference();
+            m_Spans[m_SpansIndex].쀉().Release();
+            m_Spans[m_SpansIndex].뽔(m_NewFont);
             break;
         }
         m_NewFont = null;
@@ -497,10 +497,10 @@ internal struct FormatRunCursor
         ++m_SpansIndex;
         if (m_SpansIndex < m_SpanCount)
         {
-            m_Start = m_Spans[m_SpansIndex].GetStart();
+            m_Start = m_Spans[m_SpansIndex].뽔();
             if (m_Start < m_End)
             {
-                m_Current = m_Spans[m_SpansIndex].GetFont();
+                m_Current = m_Spans[m_SpansIndex].쀉();
                 return;
             }
         }
@@ -561,8 +561,8 @@ internal sealed class CharacterFont : FontObjectBase, IFont
     public bool BoldDefined { get { Revalidate(); return boldDefined; } }
 
     internal bool colorDefined;
-    internal ColorSpec color;
-    public ColorSpec InternalColor
+    internal 毫 color;
+    public 毫 InternalColor
     {
         get { Revalidate(); return color; }
         set
@@ -571,7 +571,7 @@ internal sealed class CharacterFont : FontObjectBase, IFont
             CharacterRange.FormatRunCursor Enum = new CharacterRange.FormatRunCursor(this);
             while (Enum.Current != null)
             {
-                if (ColorSpec.Differs(Enum.Current.GetColor(), value))
+                if (毫.뽔(Enum.Current.GetColor(), value))
                 {
                     Enum.BeginEdit().SetColor(value);
                     Enum.Apply();
@@ -584,11 +584,11 @@ internal sealed class CharacterFont : FontObjectBase, IFont
     /// <include file='RangeDoc.xml' path='//Member[@name="Color"]/*' />
     public SpreadsheetGear.Color Color 
     { 
-        get { return InternalColor.ToColor(m_Workbook, true); }
+        get { return InternalColor.숨(m_Workbook, true); }
         set
         {   
             Prepare();
-            InternalColor = ColorSpec.FromColor(value, true);
+            InternalColor = 毫.뽔(value, true);
         }
     }
 
@@ -598,16 +598,16 @@ internal sealed class CharacterFont : FontObjectBase, IFont
     /// <include file='RangeDoc.xml' path='//Member[@name="ColorIndex"]/*' />
     public int ColorIndex 
     { 
-        get { Revalidate(); return color.ToColorIndex(m_Workbook, true); }
+        get { Revalidate(); return color.셳(m_Workbook, true); }
         set 
         {
             Prepare();
-            ColorSpec spec = ColorSpec.FromColorIndex(value);
+            毫 spec = 毫.쀉(value);
 
             CharacterRange.FormatRunCursor range = new CharacterRange.FormatRunCursor(this);
             while (range.Current != null)
             {
-                if (ColorSpec.Differs(range.Current.GetColor(), spec))
+                if (毫.뽔(range.Current.GetColor(), spec))
                 {
                     range.BeginEdit().SetColor(spec);
                     range.Apply();
@@ -827,7 +827,7 @@ internal sealed class CharacterFont : FontObjectBase, IFont
     /// <include file='RangeDoc.xml' path='//Member[@name="ThemeColor"]/*' />
     public ColorSchemeIndex ThemeColor 
     { 
-        get { Revalidate(); return color.GetThemeColor(); }
+        get { Revalidate(); return color.식(); }
         set
         {
             Prepare();
@@ -835,8 +835,8 @@ internal sealed class CharacterFont : FontObjectBase, IFont
             while (Enum.Current != null)
             {
                 // Keeps each run's existing tint and changes only the theme colour slot.
-                ColorSpec u = ColorSpec.FromThemeColor(value, Enum.Current.GetColor().GetTint());
-                if (ColorSpec.Differs(Enum.Current.GetColor(), u))
+                毫 u = 毫.뽔(value, Enum.Current.GetColor().줺());
+                if (毫.뽔(Enum.Current.GetColor(), u))
                 {
                     Enum.BeginEdit().SetColor(u);
                     Enum.Apply();
@@ -849,17 +849,17 @@ internal sealed class CharacterFont : FontObjectBase, IFont
     /// <include file='RangeDoc.xml' path='//Member[@name="TintAndShade"]/*' />
     public double TintAndShade 
     { 
-        get { Revalidate(); return color.GetTintAndShade(); }
+        get { Revalidate(); return color.짯(); }
         set
         {
             Prepare();
             CharacterRange.FormatRunCursor Enum = new CharacterRange.FormatRunCursor(this);
             while (Enum.Current != null)
             {
-                ColorSpec u = ColorSpec.FromThemeColor(Enum.Current.GetColor().GetThemeColor(), (int)ColorSpec.ValidateTintAndShade(value));
+                毫 u = 毫.뽔(Enum.Current.GetColor().식(), (int)毫.뽔(value));
                 // The tint is applied only to runs whose result is a theme colour. Runs with a
                 // plain colour keep their colour unchanged.
-                if (u.GetKind() == ColorSpec.ColorKind.Theme && ColorSpec.Differs(Enum.Current.GetColor(), u))
+                if (u.쑇() == 毫.ColorKind.셳 && 毫.뽔(Enum.Current.GetColor(), u))
                 {
                     Enum.BeginEdit().SetColor(u);
                     Enum.Apply();
@@ -903,7 +903,7 @@ internal sealed class CharacterFont : FontObjectBase, IFont
         if (m_Bold != src.IsBold())
             boldDefined = false;
 
-        if (ColorSpec.Differs(color, src.GetColor()))
+        if (毫.뽔(color, src.GetColor()))
             colorDefined = false;
 
         if (m_Size != src.GetSize())

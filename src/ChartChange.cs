@@ -200,3 +200,63 @@ internal enum LegendStyleOptions
 	쀉,
 	삾
 }
+
+/// <summary>
+/// What a chart text is linked to, as the binary object-link record stores it: 쀉 the chart title,
+/// 삾 the value axis title, 셳 the category axis title, 숨 a series or data point label, 식 the
+/// series axis title.
+/// </summary>
+internal enum 邴
+{
+	쀉 = 1,
+	삾 = 2,
+	셳 = 3,
+	숨 = 4,
+	식 = 7
+}
+
+/// <summary>
+/// Which lines of a chart group a binary chart-line record formats: 뽔 drop lines, 쀉 high-low
+/// lines, 삾 series lines, 셳 leader lines.
+/// </summary>
+internal enum 矵
+{
+	뽔 = 0,
+	쀉 = 1,
+	삾 = 2,
+	셳 = 3
+}
+
+/// <summary>
+/// Which default text a binary default-text record introduces: 뽔 and 쀉 the chart group's data
+/// label defaults, 삾 all text of the chart area.
+/// </summary>
+internal enum 蕤
+{
+	뽔 = 0,
+	쀉 = 1,
+	삾 = 2
+}
+
+/// <summary>
+/// Which surface a 3-D wall format belongs to (WallFloorImpl): 뽔 the floor, 쀉 the back wall,
+/// 삾 the side wall.
+/// </summary>
+internal enum 霑
+{
+	뽔,
+	쀉,
+	삾
+}
+
+/// <summary>
+/// What a chart reset brings back (沥.뽔(options)): 뽔 the defaults (a legend, the value axis
+/// line), 쀉 the default formats, 삾 hides only what is visible.
+/// </summary>
+[Flags]
+internal enum 裭
+{
+	뽔 = 0x1,
+	쀉 = 0x2,
+	삾 = 0x4
+}

@@ -508,7 +508,7 @@ internal partial class CellColumn : 㡎
 					result = store.Cells.Items[offset].삾(store.Dependencies(), index, ref store.CellSlots.Items[offset]);
 					return result;
 				case CellColumn.CellKind.Text:
-					result = store.StringTable().식(store.IntValues.Items[offset]);
+					result = store.StringTable().GetString(store.IntValues.Items[offset]);
 					return result;
 				default:
 					packed = (int)store.IntValues.Items[offset];

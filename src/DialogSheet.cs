@@ -3,8 +3,8 @@
 /// </summary>
 internal class DialogSheet : 戅, SpreadsheetGear.IDialogSheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable
 {
-	internal DialogSheet(Workbook workbook)
-		: base(workbook)
+	internal DialogSheet(坪 workbook)
+		: base(workbook, workbook)
 	{
 	}
 }

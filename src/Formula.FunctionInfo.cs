@@ -5,7 +5,7 @@ internal partial class 壔
 	/// least and most arguments it takes, the class of its result, and the class each argument is
 	/// taken in.
 	/// </summary>
-	internal class 侣
+	internal partial class 侣
 	{
 		internal readonly short Index;
 

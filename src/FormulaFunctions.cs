@@ -12,9 +12,9 @@ internal partial class 壔
 		// is registered with counts alone.
 		OperandClass[] aggregateArgumentTypes = new OperandClass[]
 		{
-			ArgumentType.Value,
-			ArgumentType.Value,
-			ArgumentType.Reference
+			OperandClass.Value,
+			OperandClass.Value,
+			OperandClass.Reference
 		};
 		writer.Add(CalcEngine.ATFuncNum.ACCRINT, 6, 8);
 		writer.Add(CalcEngine.ATFuncNum.ACCRINTM, 3, 5);
@@ -22,7 +22,7 @@ internal partial class 壔
 		// Value and Reference, and the array covers positions one to three. For example, with 5
 		// arguments the array gives Value, Value, Reference for the first three, and the remaining
 		// two are described by the single kinds.
-		writer.Add(CalcEngine.ATFuncNum.AGGREGATE, 3, 255, ArgumentType.Value, ArgumentType.Reference, aggregateArgumentTypes);
+		writer.Add(CalcEngine.ATFuncNum.AGGREGATE, 3, 255, OperandClass.Value, OperandClass.Reference, aggregateArgumentTypes);
 		writer.Add(CalcEngine.ATFuncNum.AMORDEGRC, 6, 7);
 		writer.Add(CalcEngine.ATFuncNum.AMORLINC, 6, 7);
 		writer.Add(CalcEngine.ATFuncNum.BESSELI, 2, 2);

@@ -378,7 +378,7 @@ internal partial class ShapeFactory : IDrawingNode
 						this.Element.SkipElement();
 						return;
 					}
-					this.Shape._properties.쀉(this.Element, this.Shape._type);
+					this.Shape._properties.LoadHiddenFill(this.Element, this.Shape._type);
 					return;
 				}
 
@@ -389,7 +389,7 @@ internal partial class ShapeFactory : IDrawingNode
 						this.Element.SkipElement();
 						return;
 					}
-					this.Shape._properties.뽔(this.Element, this.Shape._type);
+					this.Shape._properties.LoadHiddenLine(this.Element, this.Shape._type);
 					return;
 				}
 			}
@@ -537,7 +537,7 @@ internal partial class ShapeFactory : IDrawingNode
 							this.HasLine = true;
 							// Line properties read here default to a width of 12700 when the
 							// element gives none.
-							this.Shape._properties.뽔(this.Element, this.Shape._type, 12700);
+							this.Shape._properties.LoadLine(this.Element, this.Shape._type, 12700);
 							return;
 						}
 						case "custGeom":
@@ -564,7 +564,7 @@ internal partial class ShapeFactory : IDrawingNode
 						return;
 					}
 					this.HasFill = true;
-					this.Shape._properties.삾(this.Element, this.Shape._type);
+					this.Shape._properties.LoadFill(this.Element, this.Shape._type);
 					return;
 				}
 			}
@@ -606,7 +606,7 @@ internal partial class ShapeFactory : IDrawingNode
 						this.Element.SkipElement();
 						return;
 					}
-					this.Shape._properties.삾(this.Element, this.Shape._type);
+					this.Shape._properties.LoadFill(this.Element, this.Shape._type);
 					return;
 				}
 			}

@@ -310,7 +310,7 @@ internal partial class ShapeFactory : IDrawingNode {
             // A colour that does not parse leaves the existing fill colour unchanged.
             if (!reader.뽔(out fillColor))
               break;
-            properties.삾((ShapeProperty.PropertyId) 385, fillColor);
+            properties.SetUInt((ShapeProperty.PropertyId) 385, fillColor);
             break;
           case "filled":
             properties.SetFlag(ShapeProperty.ShapeFillFlags.숨, reader.쀉(true));
@@ -324,7 +324,7 @@ internal partial class ShapeFactory : IDrawingNode {
             uint strokeColor;
             if (!reader.뽔(out strokeColor))
               break;
-            properties.삾((ShapeProperty.PropertyId) 448, strokeColor);
+            properties.SetUInt((ShapeProperty.PropertyId) 448, strokeColor);
             break;
           case "stroked":
             properties.SetFlag(ShapeProperty.찎.셳, reader.쀉(true));
@@ -335,7 +335,7 @@ internal partial class ShapeFactory : IDrawingNode {
               break;
             // Stroke weight is converted to the internal unit before storage, and a value that
             // does not parse is ignored.
-            properties.삾((ShapeProperty.PropertyId) 459, ShapeProperty.PointsToEmu(strokeWeight));
+            properties.SetUInt((ShapeProperty.PropertyId) 459, ShapeProperty.PointsToEmu(strokeWeight));
             break;
           case "style":
             reader.삾(reader.쓼(), shape);

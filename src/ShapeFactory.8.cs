@@ -967,17 +967,17 @@ internal partial class ShapeFactory : IDrawingNode {
     }
 
     internal enum StatusCode {
-        뽔 = 0,
-        쀉 = 1,
-        삾 = 2,
-        셳 = 3,
-        숨 = 4,
-        식 = 5,
-        쎒 = 6,
-        쑇 = 7,
-        쓼 = 8,
-        얱 = 9,
-        왦 = 10,
+        Solid = 0,
+        DashSys = 1,
+        DotSys = 2,
+        DashDotSys = 3,
+        DashDotDotSys = 4,
+        Dot = 5,
+        Dash = 6,
+        LongDash = 7,
+        DashDot = 8,
+        LongDashDot = 9,
+        LongDashDotDot = 10,
     }
 
     public enum SortOrder2 {

@@ -991,7 +991,7 @@ internal partial class ShapeFactory
                     // Add throws if the same cell is already in founds.
                     founds.Add(new 龈(note.Row, note.Column), note);
 
-                    if (note.get_Visible())
+                    if (note.Visible)
                     {
                         ClientAnchor anchor = note.쀉()._clientAnchor;
                         if (isPrint)
@@ -1066,7 +1066,7 @@ internal partial class ShapeFactory
                     {
                         if (note != null)
                         {
-                            note.set_Visible(visible);
+                            note.Visible = visible;
                             return;
                         }
                     }
@@ -1075,7 +1075,7 @@ internal partial class ShapeFactory
                         ForEachUnordered(delegate(Comment comment)
                         {
                             if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
-                                comment.set_Visible(visible);
+                                comment.Visible = visible;
                         });
                     }
                 }
@@ -1104,7 +1104,7 @@ internal partial class ShapeFactory
                     Dictionary<string, int> authorIndexes = new Dictionary<string, int>(1);
                     for (int i = 0; i < count; i++)
                     {
-                        string author = sortedComments[i].get_Author();
+                        string author = sortedComments[i].Author;
                         int authorIndex;
                         if (!authorIndexes.TryGetValue(author, out authorIndex))
                         {
@@ -1119,7 +1119,7 @@ internal partial class ShapeFactory
                     for (int i = 0; i < count; i++)
                     {
                         Comment note = sortedComments[i];
-                        int authorIndex = authorIndexes[note.get_Author()];
+                        int authorIndex = authorIndexes[note.Author];
                         note.뽔(writer, authorIndex);
                     }
                     writer.WriteEndElement();
@@ -1238,6 +1238,24 @@ internal partial class ShapeFactory
                     public Comment Note;
                     public CommentsReadState Parent;
                 }
+            }
+        }
+
+        /// <summary>
+        /// This object holds what is needed to undo a shape duplication: the original, the
+        /// duplicate and the duplicate's list position.
+        /// </summary>
+        internal class ShapeGroupMover
+        {
+            private ShapeImpl originalShape;
+            private ShapeImpl duplicatedShape;
+            private int index;
+
+            internal ShapeGroupMover(ShapeImpl originalShape, ShapeImpl duplicatedShape, int index)
+            {
+                this.originalShape = originalShape;
+                this.duplicatedShape = duplicatedShape;
+                this.index = index;
             }
         }
 

@@ -43,13 +43,13 @@ internal partial class ShapeFactory : IDrawingNode
         switch (value)
         {
           case "shortdash":
-            return ShapeFactory.StatusCode.ShortDash;
+            return ShapeFactory.StatusCode.DashSys;
           case "shortdot":
-            return ShapeFactory.StatusCode.ShortDot;
+            return ShapeFactory.StatusCode.DotSys;
           case "shortdashdot":
-            return ShapeFactory.StatusCode.ShortDashDot;
+            return ShapeFactory.StatusCode.DashDotSys;
           case "shortddashdotdot":
-            return ShapeFactory.StatusCode.ShortDashDotDot;
+            return ShapeFactory.StatusCode.DashDotDotSys;
           case "dot":
             return ShapeFactory.StatusCode.Dot;
           case "dash":
@@ -74,13 +74,13 @@ internal partial class ShapeFactory : IDrawingNode
       {
         switch (dashStyle)
         {
-          case ShapeFactory.StatusCode.ShortDash:
+          case ShapeFactory.StatusCode.DashSys:
             return "shortdash";
-          case ShapeFactory.StatusCode.ShortDot:
+          case ShapeFactory.StatusCode.DotSys:
             return "shortdot";
-          case ShapeFactory.StatusCode.ShortDashDot:
+          case ShapeFactory.StatusCode.DashDotSys:
             return "shortdashdot";
-          case ShapeFactory.StatusCode.ShortDashDotDot:
+          case ShapeFactory.StatusCode.DashDotDotSys:
             return "shortddashdotdot";
           case ShapeFactory.StatusCode.Dot:
             return "dot";

@@ -728,14 +728,14 @@ internal class Validation
 		}
 	}
 
-	internal static 槌 ToImpl(SpreadsheetGear.IChartSheet chartSheet)
+	internal static ChartSheetImpl ToImpl(SpreadsheetGear.IChartSheet chartSheet)
 	{
-		return Cast<SpreadsheetGear.IChartSheet, 槌>(chartSheet);
+		return Cast<SpreadsheetGear.IChartSheet, ChartSheetImpl>(chartSheet);
 	}
 
-	internal static 槌 ToImpl(SpreadsheetGear.IChartSheet chartSheet, string name)
+	internal static ChartSheetImpl ToImpl(SpreadsheetGear.IChartSheet chartSheet, string name)
 	{
-		return CastChecked<SpreadsheetGear.IChartSheet, 槌>(chartSheet, name);
+		return CastChecked<SpreadsheetGear.IChartSheet, ChartSheetImpl>(chartSheet, name);
 	}
 
 	internal static Worksheet ToImpl(SpreadsheetGear.IWorksheet worksheet)

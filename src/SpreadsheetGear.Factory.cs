@@ -172,7 +172,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 // The non-short-circuit & evaluates both operands. This is harmless because
                 // countShape is a plain bool.
                 if (shapes != null & countShape) {
-                    shapes.AddCount(1);
+                    shapes.AddShapeRefs(1);
                 }
             }
         internal ShapeFactory.ShapeImpl.ChildShapeCollection ChildShapes {
@@ -488,10 +488,10 @@ internal partial class ShapeFactory : IDrawingNode {
                     // A cloned patriarch gets a drawing id and a shape id but no object id, and
                     // becomes the target collection's patriarch.
                     if (IsPatriarch) {
-                        id = shapes.AllocateId();
-                        shapeID = shapes.AllocateShapeId();
+                        id = shapes.NextObjectId();
+                        shapeID = shapes.NextShapeNumber();
                         objID = 0;
-                        shapes.SetPatriarch(copy);
+                        shapes.SetRootShape(copy);
                     } else {
                         // Ids for non-patriarch shapes depend on the object type, on the dropdown
                         // source and, for chart groups, on whether the group holds a control. This
@@ -967,7 +967,7 @@ internal partial class ShapeFactory : IDrawingNode {
         private void EnsureId() {
                 // Ids are assigned lazily at save time. A shape that already has an id keeps it.
                 if (_id == 0) {
-                    _id = ParentShapes.AllocateId();
+                    _id = ParentShapes.NextObjectId();
                     int index;
                     // The current Name is stored as a property only for a shape that is not a
                     // patriarch and not a dropdown, whose new id differs from its shape id, and

@@ -499,8 +499,3 @@ internal class SizeLimits
     internal const int MaxByte = 255;
 }
 
-internal class DialogSheet : 戅, IDialogSheet, ISheet, IPrintable, IFactoryChild
-{
-    internal DialogSheet(SheetsImpl sheets) : base(sheets) {
-    }
-}

@@ -5,22 +5,22 @@ using System.Xml;
 /// <summary>
 /// An <see cref="XmlPartWriter"/> specifically for writing legacy VML drawing content.
 /// </summary>
-class VmlDrawingWriter : XmlPartWriter
+class VmlShapeWriter : XmlPartWriter
 {
     /// <summary>
     /// Set by SetDrawing; every getter and writer that uses the workbook or sheet reads it from
     /// here, so SetDrawing must be called before them.
     /// </summary>
-    sg_팦.eu.ev drawing;
-    sg_즽 sheet;
+    ShapeFactory.ShapeImpl.ShapeCollection drawing;
+    RenderDevice sheet;
     double standardSize;
     /// <summary>
     /// One scratch buffer shared by the attribute writers. Each writer clears it before use, so a
     /// writer must not be called while another is still building its value.
     /// </summary>
-    sg_잗 buffer = sg_잗.dzn;
+    EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
 
-    internal VmlDrawingWriter(sg_섄 packageWriter, RENNOTIA.IO.Packaging.IPackagePart packagePart, XmlWriter xmlWriter, Stream output, int firstRelationshipId)
+    internal VmlShapeWriter(OpenXmlPackage packageWriter, SpreadsheetGear.IO.Packaging.IPackagePart packagePart, XmlWriter xmlWriter, Stream output, int firstRelationshipId)
         : base(packageWriter, packagePart, xmlWriter, output, firstRelationshipId)
     {
     }
@@ -31,32 +31,32 @@ class VmlDrawingWriter : XmlPartWriter
         // on every call.
         if (standardSize == 0.0)
         {
-            sg_쓸 style = this.GetWorkbook().삋();
+            FontRecord style = this.GetWorkbook().GetStylesInternal();
             // Converts twips to points at 72 points per 1440 twips. For example, 300 twips * 72 /
             // 1440 = 15 pt.
-            standardSize = GetSheet().쥻(sg_쥏.빥, style) * 72.0 / 1440.0;
+            standardSize = GetSheet().MeasureHeight(샃.숨, style) * 72.0 / 1440.0;
         }
         return standardSize;
     }
 
-    internal sg_즽 GetSheet()
+    internal RenderDevice GetSheet()
     {
         return sheet;
     }
 
-    internal sg_퍝 GetDrawingModel()
+    internal WorkbookFormat GetDrawingModel()
     {
-        return this.GetDrawing().뻿();
+        return this.GetDrawing().GetVersion();
     }
 
-    internal sg_팦.eu.ev GetDrawing()
+    internal ShapeFactory.ShapeImpl.ShapeCollection GetDrawing()
     {
         return drawing;
     }
 
-    internal sg_쌵 GetWorkbook()
+    internal 坪 GetWorkbook()
     {
-        return this.GetDrawing().뻈().섥();
+        return this.GetDrawing().GetWorkbook().GetWorkbook();
     }
 
     /// <summary>
@@ -64,19 +64,19 @@ class VmlDrawingWriter : XmlPartWriter
     /// </summary>
     void AppendPoints(double points)
     {
-        buffer.비(points);
-        buffer.빰("pt");
+        buffer.쀉(points);
+        buffer.Append("pt");
     }
 
     /// <summary>
     /// Returns false and appends nothing when the property is absent. Callers use the result to
     /// decide whether to emit the attribute.
     /// </summary>
-    bool AppendPoints(sg_팼 property)
+    bool AppendPoints(ShapeProperty property)
     {
         if (property != null)
         {
-            double points = sg_팼.비(property.비());
+            double points = ShapeProperty.EmuToPoints(property.RawValue);
             this.AppendPoints(points);
             return true;
         }
@@ -85,18 +85,18 @@ class VmlDrawingWriter : XmlPartWriter
 
     internal void WritePairAttribute(string name, double first, double second)
     {
-        this.buffer.뺲(0);
+        this.buffer.SetLength(0);
         // When both values are zero the attribute is still written, but with an empty value.
         if ((first != 0 || second != 0))
         {
-            this.buffer.비(first);
-            this.buffer.빏(',');
-            this.buffer.비(second);
+            this.buffer.쀉(first);
+            this.buffer.Append(',');
+            this.buffer.쀉(second);
         }
         this.WriteBufferAttribute(name, ref this.buffer);
     }
 
-    internal void WriteFixedAttribute(string name, sg_팼 property)
+    internal void WriteFixedAttribute(string name, ShapeProperty property)
     {
         this.WriteFixedAttribute(null, name, 0, property);
     }
@@ -105,27 +105,27 @@ class VmlDrawingWriter : XmlPartWriter
     /// Skipped when the property is absent or equals defaultValue. Non-zero values get an "f"
     /// suffix, for example 65536 becomes "65536f", while zero is written bare as "0".
     /// </summary>
-    internal void WriteFixedAttribute(string prefix, string name, uint defaultValue, sg_팼 property)
+    internal void WriteFixedAttribute(string prefix, string name, uint defaultValue, ShapeProperty property)
     {
         if (property != null)
         {
-            uint value = property.비();
+            uint value = property.RawValue;
             if (value != defaultValue)
             {
-                this.buffer.뺲(0);
-                this.buffer.븹(value);
+                this.buffer.SetLength(0);
+                this.buffer.뽔(value);
                 if (value > 0)
                 {
-                    this.buffer.빏('f');
+                    this.buffer.Append('f');
                 }
                 this.WriteBufferAttribute(prefix, name, null, ref this.buffer);
             }
         }
     }
 
-    internal void WritePointsAttribute(string name, sg_팼 property)
+    internal void WritePointsAttribute(string name, ShapeProperty property)
     {
-        this.buffer.뺲(0);
+        this.buffer.SetLength(0);
         if (this.AppendPoints(property))
         {
             this.WriteBufferAttribute(name, ref this.buffer);
@@ -139,19 +139,19 @@ class VmlDrawingWriter : XmlPartWriter
     {
         if (percent != 0)
         {
-            this.buffer.뺲(0);
-            this.buffer.뺧(percent);
-            this.buffer.빏('%');
+            this.buffer.SetLength(0);
+            this.buffer.왦(percent);
+            this.buffer.Append('%');
             this.WriteBufferAttribute(name, ref this.buffer);
         }
     }
 
-    internal void WriteColorAttribute(string name, sg_팼 property)
+    internal void WriteColorAttribute(string name, ShapeProperty property)
     {
         if (property != null)
         {
-            this.buffer.뺲(0);
-            this.AppendColor(property.비());
+            this.buffer.SetLength(0);
+            this.AppendColor(property.RawValue);
             this.WriteBufferAttribute(name, ref this.buffer);
         }
     }
@@ -161,11 +161,11 @@ class VmlDrawingWriter : XmlPartWriter
         // A top byte of 0xFF short-circuits to "none" before any index or RGB decoding.
         if ((colorValue & 0xFF000000u) == 0xFF000000u)
         {
-            this.buffer.빰("none");
+            this.buffer.Append("none");
         }
         else
         {
-            bool isIndexed = (colorValue & 0xFF000000u) == sg_팼.fsi;
+            bool isIndexed = (colorValue & 0xFF000000u) == ShapeProperty.DefaultFlagValue;
             SpreadsheetGear.Color color;
             if (isIndexed)
             {
@@ -184,143 +184,143 @@ class VmlDrawingWriter : XmlPartWriter
             // through to "#rrggbb" in lowercase hex.
             if (color == SpreadsheetGear.SystemColors.븹)
             {
-                this.buffer.빰("buttonFace");
+                this.buffer.Append("buttonFace");
             }
             else if (color == SpreadsheetGear.SystemColors.뺆)
             {
-                this.buffer.빰("infoBackground");
+                this.buffer.Append("infoBackground");
             }
             else if (color == SpreadsheetGear.SystemColors.뺑)
             {
-                this.buffer.빰("none");
+                this.buffer.Append("none");
             }
             else if (color == SpreadsheetGear.SystemColors.Window)
             {
-                this.buffer.빰("window");
+                this.buffer.Append("window");
             }
             else if (color == SpreadsheetGear.SystemColors.WindowText)
             {
-                this.buffer.빰("windowText");
+                this.buffer.Append("windowText");
             }
             else if (color == SpreadsheetGear.Colors.Black)
             {
-                this.buffer.빰("black");
+                this.buffer.Append("black");
             }
             else if (color == SpreadsheetGear.Colors.Silver)
             {
-                this.buffer.빰("silver");
+                this.buffer.Append("silver");
             }
             else if (color == SpreadsheetGear.Colors.Gray)
             {
-                this.buffer.빰("gray");
+                this.buffer.Append("gray");
             }
             else if (color == SpreadsheetGear.Colors.White)
             {
-                this.buffer.빰("white");
+                this.buffer.Append("white");
             }
             else if (color == SpreadsheetGear.Colors.Maroon)
             {
-                this.buffer.빰("maroon");
+                this.buffer.Append("maroon");
             }
             else if (color == SpreadsheetGear.Colors.Red)
             {
-                this.buffer.빰("red");
+                this.buffer.Append("red");
             }
             else if (color == SpreadsheetGear.Colors.Purple)
             {
-                this.buffer.빰("purple");
+                this.buffer.Append("purple");
             }
             else if (color == SpreadsheetGear.Colors.Fuchsia)
             {
-                this.buffer.빰("fuchsia");
+                this.buffer.Append("fuchsia");
             }
             else if (color == SpreadsheetGear.Colors.Green)
             {
-                this.buffer.빰("green");
+                this.buffer.Append("green");
             }
             else if (color == SpreadsheetGear.Colors.Lime)
             {
-                this.buffer.빰("lime");
+                this.buffer.Append("lime");
             }
             else if (color == SpreadsheetGear.Colors.Olive)
             {
-                this.buffer.빰("olive");
+                this.buffer.Append("olive");
             }
             else if (color == SpreadsheetGear.Colors.Yellow)
             {
-                this.buffer.빰("yellow");
+                this.buffer.Append("yellow");
             }
             else if (color == SpreadsheetGear.Colors.Navy)
             {
-                this.buffer.빰("navy");
+                this.buffer.Append("navy");
             }
             else if (color == SpreadsheetGear.Colors.Blue)
             {
-                this.buffer.빰("blue");
+                this.buffer.Append("blue");
             }
             else if (color == SpreadsheetGear.Colors.Teal)
             {
-                this.buffer.빰("teal");
+                this.buffer.Append("teal");
             }
             else if (color == SpreadsheetGear.Colors.Aqua)
             {
-                this.buffer.빰("aqua");
+                this.buffer.Append("aqua");
             }
             else
             {
-                this.buffer.빰("#");
-                this.buffer.빰(((color.R << 16 | color.G << 8 | color.B).ToString("x6")));
+                this.buffer.Append("#");
+                this.buffer.Append(((color.R << 16 | color.G << 8 | color.B).ToString("x6")));
             }
             // Indexed colors keep their palette index after the name or hex value, for example
             // "red [10]".
             if (isIndexed)
             {
-                this.buffer.빰(" [");
-                this.buffer.븹(colorValue);
-                this.buffer.빰("]");
+                this.buffer.Append(" [");
+                this.buffer.뽔(colorValue);
+                this.buffer.Append("]");
             }
         }
     }
 
-    internal void WriteGradientAttribute(string name, sg_팼 property)
+    internal void WriteGradientAttribute(string name, ShapeProperty property)
     {
         // No attribute is written unless the property exists and reports true from 빻.
-        if (property != null && property.빻())
+        if (property != null && property.IsComplex)
         {
-            sg_팼.ald entries = property.뺆();
-            sg_팼.alg entry = new sg_팼.alg();
-            this.buffer.뺲(0);
-            while (entries.븹(entry))
+            ShapeProperty.BinaryTableReader entries = property.CreateTableReader();
+            ShapeProperty.ColorOpacityRecord entry = new ShapeProperty.ColorOpacityRecord();
+            this.buffer.SetLength(0);
+            while (entries.TryRead(entry))
             {
                 // Entries are separated by ';', with none before the first entry.
-                if (this.buffer.뻿() > 0)
+                if (this.buffer.Length() > 0)
                 {
-                    this.buffer.빏(';');
+                    this.buffer.Append(';');
                 }
-                float position = entry.븹();
+                float position = entry.Opacity;
                 // Positions strictly inside (0,1) are converted and suffixed "f ". The endpoints 0
                 // and 1, and anything outside that range, are written as truncated integers
                 // followed by a space.
                 if (position > 0 && position < 1)
                 {
-                    this.buffer.븹(sg_팼.븹(position));
-                    this.buffer.빰("f ");
+                    this.buffer.뽔(ShapeProperty.FloatToFixed(position));
+                    this.buffer.Append("f ");
                 }
                 else
                 {
-                    this.buffer.뺧((int)position);
-                    this.buffer.빏(' ');
+                    this.buffer.왦((int)position);
+                    this.buffer.Append(' ');
                 }
-                this.AppendColor(sg_팼.뻓.빏(entry.비()));
+                this.AppendColor((uint)entry.Color);
             }
             this.WriteBufferAttribute(name, ref this.buffer);
         }
     }
 
-    internal void WriteShapeStyleAttribute(string name, sg_팦.eu shape, bool tightWrap)
+    internal void WriteShapeStyleAttribute(string name, ShapeFactory.ShapeImpl shape, bool tightWrap)
     {
-        this.buffer.뺲(0);
-        this.buffer.빰("position:absolute; ");
+        this.buffer.SetLength(0);
+        this.buffer.Append("position:absolute; ");
         // Child shapes use absolute left/top/width/height scaled by 12700/100 and rounded, so 100
         // becomes 12700. Top-level shapes use margins in points plus a z-index.
         if (shape.get_IsChild())
@@ -329,111 +329,111 @@ class VmlDrawingWriter : XmlPartWriter
             long top = ((long)Math.Round((shape.빻(false) * 12700.0 / 100.0)));
             long width = ((long)Math.Round((shape.쀇() * 12700.0 / 100.0)));
             long height = ((long)Math.Round((shape.샘() * 12700.0 / 100.0)));
-            this.buffer.빰("left:");
-            this.buffer.븹(left);
-            this.buffer.빰(";top:");
-            this.buffer.븹(top);
-            this.buffer.빰(";width:");
-            this.buffer.븹(width);
-            this.buffer.빰(";height:");
-            this.buffer.븹(height);
+            this.buffer.Append("left:");
+            this.buffer.뽔(left);
+            this.buffer.Append(";top:");
+            this.buffer.뽔(top);
+            this.buffer.Append(";width:");
+            this.buffer.뽔(width);
+            this.buffer.Append(";height:");
+            this.buffer.뽔(height);
         }
         else
         {
-            sg_팦.eu.ajg bounds = shape.비();
-            this.buffer.빰("margin-left:");
+            ShapeFactory.ShapeImpl.ClientAnchor bounds = shape.비();
+            this.buffer.Append("margin-left:");
             this.AppendPoints(bounds.뻴());
-            this.buffer.빰(";margin-top:");
+            this.buffer.Append(";margin-top:");
             this.AppendPoints(bounds.뻩());
-            this.buffer.빰(";width:");
+            this.buffer.Append(";width:");
             this.AppendPoints(bounds.뻞());
-            this.buffer.빰(";height:");
+            this.buffer.Append(";height:");
             this.AppendPoints(bounds.뻓());
-            this.buffer.빰(";z-index:");
+            this.buffer.Append(";z-index:");
             // The z-index comes from the document's counter, read once per shape.
-            this.buffer.뺧(this.GetDocument().빚());
+            this.buffer.왦(this.GetDocument().빚());
         }
         // Visibility is written when either flag is set. It reads "hidden" whenever 쀒 is true,
         // otherwise "visible".
         if (shape.뺲() || shape.쀒())
         {
-            this.buffer.빰(("; visibility:" + (shape.쀒() ? "hidden" : "visible")));
+            this.buffer.Append(("; visibility:" + (shape.쀒() ? "hidden" : "visible")));
         }
         if (tightWrap)
         {
-            this.buffer.빰("; mso-wrap-style:tight");
+            this.buffer.Append("; mso-wrap-style:tight");
         }
         this.WriteBufferAttribute(name, ref this.buffer);
     }
 
-    internal void WriteTextStyleAttribute(string name, sg_팦.eu shape)
+    internal void WriteTextStyleAttribute(string name, ShapeFactory.ShapeImpl shape)
     {
-        sg_팱 textFrame = shape.빰();
-        sg_팼.aea properties = shape.쳠();
-        this.buffer.뺲(0);
+        TextBody textFrame = shape.빰();
+        ShapeProperty.ShapePropertyList properties = shape.쳠();
+        this.buffer.SetLength(0);
         SpreadsheetGear.Shapes.TextOrientation orientation = textFrame.빻();
         // Any non-default orientation writes vertical layout flow. Only Upward and Vertical add an
         // alternate direction.
         if (orientation != default(SpreadsheetGear.Shapes.TextOrientation))
         {
-            this.buffer.빰("layout-flow:vertical;");
+            this.buffer.Append("layout-flow:vertical;");
             if (orientation == SpreadsheetGear.Shapes.TextOrientation.Upward)
             {
-                this.buffer.빰("mso-layout-flow-alt:bottom-to-top; ");
+                this.buffer.Append("mso-layout-flow-alt:bottom-to-top; ");
             }
             else if (orientation == SpreadsheetGear.Shapes.TextOrientation.Vertical)
             {
-                this.buffer.빰("mso-layout-flow-alt:top-to-bottom; ");
+                this.buffer.Append("mso-layout-flow-alt:top-to-bottom; ");
             }
         }
-        this.buffer.빰("mso-direction-alt:auto");
+        this.buffer.Append("mso-direction-alt:auto");
         if (properties.뺑())
         {
-            this.buffer.빰(";mso-fit-shape-to-text:t");
+            this.buffer.Append(";mso-fit-shape-to-text:t");
         }
         this.WriteBufferAttribute(name, ref this.buffer);
     }
 
-    internal void WriteInsetAttribute(string name, sg_팦.eu shape)
+    internal void WriteInsetAttribute(string name, ShapeFactory.ShapeImpl shape)
     {
-        sg_팼.aea properties = shape.쳠();
-        sg_팼 left = properties.빚((sg_팼.뻴)129);
-        sg_팼 top = properties.빚((sg_팼.뻴)130);
-        sg_팼 right = properties.빚((sg_팼.뻴)131);
-        sg_팼 bottom = properties.빚((sg_팼.뻴)132);
+        ShapeProperty.ShapePropertyList properties = shape.쳠();
+        ShapeProperty left = properties.빚((ShapeProperty.PropertyId)129);
+        ShapeProperty top = properties.빚((ShapeProperty.PropertyId)130);
+        ShapeProperty right = properties.빚((ShapeProperty.PropertyId)131);
+        ShapeProperty bottom = properties.빚((ShapeProperty.PropertyId)132);
         // Written when at least one side is set. A missing side leaves an empty slot between the
         // commas, for example ",3.6pt,,".
         if ((left != null || top != null || right != null || bottom != null))
         {
-            this.buffer.뺲(0);
+            this.buffer.SetLength(0);
             this.AppendPoints(left);
-            this.buffer.빏(',');
+            this.buffer.Append(',');
             this.AppendPoints(top);
-            this.buffer.빏(',');
+            this.buffer.Append(',');
             this.AppendPoints(right);
-            this.buffer.빏(',');
+            this.buffer.Append(',');
             this.AppendPoints(bottom);
             this.WriteBufferAttribute(name, ref this.buffer);
         }
     }
 
-    internal void WriteColorAttribute(string name, ref sg_쑴 color)
+    internal void WriteColorAttribute(string name, ref 毫 color)
     {
         // Automatic writes "auto" and Indexed writes the index number. Every other kind is
         // resolved to RGB against the workbook and written as lowercase "#rrggbb".
         switch (color.뺆())
         {
-            case sg_쑴.ra.븹: /*Automatic*/
+            case 毫.ColorKind.븹: /*Automatic*/
                 this.WriteAttribute("color", "auto");
                 break;
-            case sg_쑴.ra.비: /*Indexed*/
+            case 毫.ColorKind.비: /*Indexed*/
                 this.WriteIntAttribute("color", color.비());
                 break;
             default:
                 SpreadsheetGear.Color rgb = color.빥(this.GetWorkbook(), true);
-                this.buffer.뺲(0);
-                this.buffer.빰("#");
-                this.buffer.빰(((rgb.R << 16 | rgb.G << 8 | rgb.B).ToString("x6")));
+                this.buffer.SetLength(0);
+                this.buffer.Append("#");
+                this.buffer.Append(((rgb.R << 16 | rgb.G << 8 | rgb.B).ToString("x6")));
                 this.WriteBufferAttribute("color", ref this.buffer);
                 break;
         }
@@ -444,30 +444,30 @@ class VmlDrawingWriter : XmlPartWriter
     /// matches at indexes 0 and 2 give "1,3". With no match the attribute is written empty. Null
     /// items are skipped.
     /// </summary>
-    internal void WriteDataAttribute(sg_팦.akf[] items, int id)
+    internal void WriteDataAttribute(ShapeFactory.IdBlock[] items, int id)
     {
         // Uses its own buffer, so the shared scratch buffer is left untouched.
-        sg_잗 data = sg_잗.dzn;
-        data.뺲(0);
+        EscapedNameBuffer data = EscapedNameBuffer.SharedScratch;
+        data.SetLength(0);
         for (int count = items.Length, index = 0; index < count; index++)
         {
-            sg_팦.akf item = items[index];
+            ShapeFactory.IdBlock item = items[index];
             if (item != null && item.비() == id)
             {
-                if (data.뻿() > 0)
+                if (data.Length() > 0)
                 {
-                    data.빏(',');
+                    data.Append(',');
                 }
-                data.뺧((index + 1));
+                data.왦((index + 1));
             }
         }
         this.WriteBufferAttribute("data", ref data);
     }
 
-    internal void SetDrawing(sg_팦.eu.ev newDrawing)
+    internal void SetDrawing(ShapeFactory.ShapeImpl.ShapeCollection newDrawing)
     {
         drawing = newDrawing;
-        sheet = newDrawing.뻈().삷();
+        sheet = newDrawing.GetWorkbook().cji();
         // Called after the drawing and sheet are set, so the document state is changed only once
         // the new drawing is in place.
         this.GetDocument().븹(false);
@@ -499,7 +499,7 @@ class VmlDrawingWriter : XmlPartWriter
         }
     }
 
-    internal void WriteFlagAttribute(sg_섚 defaults, string name, uint flags, uint defaultFlags, uint mask, bool writeWhen)
+    internal void WriteFlagAttribute(ShapeTemplate defaults, string name, uint flags, uint defaultFlags, uint mask, bool writeWhen)
     {
         this.WriteFlagAttribute(defaults, null, name, flags, defaultFlags, mask, writeWhen);
     }
@@ -509,7 +509,7 @@ class VmlDrawingWriter : XmlPartWriter
     /// same bit in defaultFlags. Without defaults, it is written only when the bit's value equals
     /// writeWhen. Values are written as "t" or "f".
     /// </summary>
-    internal void WriteFlagAttribute(sg_섚 defaults, string prefix, string name, uint flags, uint defaultFlags, uint mask, bool writeWhen)
+    internal void WriteFlagAttribute(ShapeTemplate defaults, string prefix, string name, uint flags, uint defaultFlags, uint mask, bool writeWhen)
     {
         bool value = (flags & mask) != 0;
         bool write = defaults != null ? value != ((defaultFlags & mask) != 0) : value == writeWhen;

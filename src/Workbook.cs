@@ -30,6 +30,8 @@ internal partial class 坪 : 鲴, IWorkbook
 
 	private readonly SheetCollection sheetCollection;
 
+	private readonly ChartSheetCollection chartSheetCollection;
+
 	private IIconSets iconSets;
 
 	private bool isOpen;
@@ -37,6 +39,10 @@ internal partial class 坪 : 鲴, IWorkbook
 	internal bool SaveLinkValues;
 
 	internal bool isEncrypted;
+
+	private PasswordKey encryptionPassword;
+
+	private KeyDataProvider keyDataProvider;
 
 	private bool isClosed;
 
@@ -95,6 +101,7 @@ internal partial class 坪 : 鲴, IWorkbook
 		this.name = fullName = name;
 		this.displayWaitScreen = displayWaitScreen;
 		sheetCollection = new SheetCollection(this);
+		chartSheetCollection = new ChartSheetCollection(this);
 		cellFormats = new CellFormat.CellFormatCollection(this, false);
 		fills = new Fill.FillCollection(this);
 		styleFormats = new CellFormat.CellFormatCollection(this, true);
@@ -377,6 +384,31 @@ internal partial class 坪 : 鲴, IWorkbook
 		}
 	}
 
+	/// <summary>Whether the workbook is saved with the strong (primary) cipher.</summary>
+	internal bool UseStrongEncryption { get; set; }
+
+	/// <summary>The password an encrypted workbook was opened with.</summary>
+	internal void SetEncryptionPassword(PasswordKey password)
+	{
+		encryptionPassword = password;
+	}
+
+	/// <summary>
+	/// The password of a file read with its records encrypted, and whether the strong cipher was
+	/// in use (BiffRecordStream.InitDecryption).
+	/// </summary>
+	internal void SetEncryption(PasswordKey password, bool useStrongEncryption)
+	{
+		encryptionPassword = password;
+		UseStrongEncryption = useStrongEncryption;
+	}
+
+	/// <summary>The key data an encrypted package was opened with.</summary>
+	internal void SetKeyDataProvider(KeyDataProvider provider)
+	{
+		keyDataProvider = provider;
+	}
+
 	internal bool Date1904 { get; set; }
 
 	public IWorkbookSet WorkbookSet => workbookSet;
@@ -388,6 +420,8 @@ internal partial class 坪 : 鲴, IWorkbook
 	ISheets IWorkbook.Sheets => sheetCollection;
 
 	public IWorksheets Worksheets => sheetCollection;
+
+	public IChartSheets ChartSheets => chartSheetCollection;
 
 	public IIconSets IconSets => iconSets ?? (iconSets = new IconReference.IconSetEntry.IconSetCollection());
 
@@ -496,6 +530,76 @@ internal partial class 坪 : 鲴, IWorkbook
 			ISheet[] snapshot = new ISheet[workbook.sheetCount];
 			Array.Copy(workbook.sheets, snapshot, workbook.sheetCount);
 			return snapshot.GetEnumerator();
+		}
+	}
+
+	/// <summary>
+	/// The chart sheets of one workbook, in tab order: the sheets of type Chart, as callers of
+	/// IChartSheet see them. A new chart sheet goes after the last sheet.
+	/// </summary>
+	internal class ChartSheetCollection : IChartSheets
+	{
+		private readonly 坪 workbook;
+
+		internal ChartSheetCollection(坪 workbook)
+		{
+			this.workbook = workbook;
+		}
+
+		public int Count
+		{
+			get
+			{
+				int count = 0;
+				for (int i = 0; i < workbook.sheetCount; i++)
+				{
+					if (((ISheet)workbook.sheets[i]).Type == SheetType.Chart)
+					{
+						count++;
+					}
+				}
+				return count;
+			}
+		}
+
+		public IWorkbookSet WorkbookSet => workbook.workbookSet;
+
+		public IChartSheet Add()
+		{
+			return Insert(workbook.sheetCount);
+		}
+
+		public IChartSheet AddAfter(ISheet sheet)
+		{
+			return Insert(sheet.Index + 1);
+		}
+
+		public IChartSheet AddBefore(ISheet sheet)
+		{
+			return Insert(sheet.Index);
+		}
+
+		private IChartSheet Insert(int index)
+		{
+			return (IChartSheet)workbook.뽔(index, SheetType.Chart).getSheetImpl();
+		}
+
+		public bool Contains(IChartSheet chartSheet)
+		{
+			return chartSheet != null && chartSheet.Workbook == workbook;
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			System.Collections.Generic.List<IChartSheet> chartSheets = new System.Collections.Generic.List<IChartSheet>();
+			for (int i = 0; i < workbook.sheetCount; i++)
+			{
+				if (((ISheet)workbook.sheets[i]).Type == SheetType.Chart)
+				{
+					chartSheets.Add((IChartSheet)workbook.sheets[i].getSheetImpl());
+				}
+			}
+			return chartSheets.GetEnumerator();
 		}
 	}
 }

@@ -1084,7 +1084,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         case "type":
                             // The validity flag is combined with &=, so a type that is not
                             // recognised keeps the rule invalid even if later attributes parse.
-                            isRuleValid &= rule.숨(element);
+                            isRuleValid &= rule.ReadType(element);
                             return;
                         case "dxfId":
                             rule.dxfStyle = element.GetPackage().폕.윛.뽔(((XmlPartReader)element).ReadInt());
@@ -1113,13 +1113,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             rule.Top10Settings().SetTopBottom(SpreadsheetGear.TopBottom.Bottom);
                             return;
                         case "operator":
-                            rule.셳(element);
+                            rule.ReadOperator(element);
                             return;
                         case "text":
-                            rule.쀉(element);
+                            rule.ReadText(element);
                             return;
                         case "timePeriod":
-                            rule.삾(element);
+                            rule.ReadTimePeriod(element);
                             return;
                         case "rank":
                             rule.SetConditionType(SpreadsheetGear.FormatConditionType.Top10);
@@ -1161,10 +1161,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             switch (formulaIndex++)
                             {
                                 case 0:
-                                    rule.뽔(element, 1, anchorRow, anchorColumn);
+                                    rule.ReadFormula(element, 1, anchorRow, anchorColumn);
                                     return;
                                 case 1:
-                                    rule.뽔(element, 2, anchorRow, anchorColumn);
+                                    rule.ReadFormula(element, 2, anchorRow, anchorColumn);
                                     return;
                                 case 2:
                                     isRuleValid = false;
@@ -1184,7 +1184,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             rule.IconSetSettings().삾(element);
                             return;
                         case "extLst":
-                            rule.뽔(element);
+                            rule.ReadExtensionList(element);
                             return;
                         default:
                             ((XmlPartReader)element).SkipIgnorable();
@@ -1212,7 +1212,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     switch (element.CurrentLocalName())
                     {
                         case "type":
-                            isTypeValid &= rule.숨(element);
+                            isTypeValid &= rule.ReadType(element);
                             return;
                         case "priority":
                             // hasPriority records whether the attribute was present, so a missing
@@ -1236,13 +1236,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             rule.Top10Settings().SetTopBottom(SpreadsheetGear.TopBottom.Bottom);
                             return;
                         case "operator":
-                            rule.셳(element);
+                            rule.ReadOperator(element);
                             return;
                         case "text":
-                            rule.쀉(element);
+                            rule.ReadText(element);
                             return;
                         case "timePeriod":
-                            rule.삾(element);
+                            rule.ReadTimePeriod(element);
                             return;
                         case "rank":
                             rule.SetConditionType(SpreadsheetGear.FormatConditionType.Top10);

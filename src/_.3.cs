@@ -427,7 +427,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		switch (((SpreadsheetGear.ISheet)this).Type)
 		{
 		case SpreadsheetGear.SheetType.Chart:
-			sheetAdapter = new 槌(this, this.쪤());
+			sheetAdapter = new ChartSheetImpl(this, this.쪤());
 			break;
 		case SpreadsheetGear.SheetType.VisualBasicModule:
 			sheetAdapter = new 顶(this);

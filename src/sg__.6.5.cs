@@ -886,5 +886,92 @@ internal partial class 壔
         {
             FunctionNames[(byte)id] = name;
         }
+
+        /// <summary>
+        /// The add-in and newer functions, chained as CalcEngine's static constructor defines them
+        /// and found by name once CalcEngine.Commit has run.
+        /// </summary>
+        internal struct ResultFactory
+        {
+            private FunctionEntry first;
+
+            private System.Collections.Generic.Dictionary<string, FunctionEntry> byName;
+
+            /// <summary>A function given by its argument counts alone takes the classes of the add-in kernel (255).</summary>
+            internal void Add(CalcEngine.ATFuncNum id, int minArgs, int maxArgs)
+            {
+                Define(id, minArgs, maxArgs, OperandClass.Value, OperandClass.RepeatedReference, CalcEngine.Templates);
+            }
+
+            internal void Add(CalcEngine.ATFuncNum id, int minArgs, int maxArgs, OperandClass returnKind, OperandClass defaultKind, OperandClass[] argumentKinds)
+            {
+                Define(id, minArgs, maxArgs, returnKind, defaultKind, argumentKinds);
+            }
+
+            internal void Define(CalcEngine.ATFuncNum id, int minArgs, int maxArgs, OperandClass returnKind, OperandClass defaultKind, OperandClass[] argumentKinds)
+            {
+                FunctionEntry entry = new FunctionEntry(id, minArgs, maxArgs, returnKind, defaultKind, argumentKinds);
+                entry.next = first;
+                first = entry;
+            }
+
+            /// <summary>Indexes every defined entry by its name (case-insensitive) and hands each to the kernel table.</summary>
+            internal void Commit(ref 侣.KernelQueue kernels)
+            {
+                byName = new System.Collections.Generic.Dictionary<string, FunctionEntry>(StringComparer.OrdinalIgnoreCase);
+                for (FunctionEntry entry = first; entry != null; entry = entry.next)
+                {
+                    if (entry.name != null && !byName.ContainsKey(entry.name))
+                    {
+                        byName.Add(entry.name, entry);
+                        kernels.Add(entry);
+                    }
+                }
+            }
+
+            /// <summary>The entry whose name the cursor holds, or null.</summary>
+            internal FunctionEntry Create(TextCursor cursor)
+            {
+                FunctionEntry entry;
+                if (byName != null && byName.TryGetValue(cursor.ToString(), out entry))
+                {
+                    return entry;
+                }
+                return null;
+            }
+        }
+    }
+
+    internal partial class 侣
+    {
+        /// <summary>The functions of the table that carry a name, found by name (case-insensitive).</summary>
+        internal struct KernelQueue
+        {
+            private System.Collections.Generic.Dictionary<string, 侣> byName;
+
+            internal void Add(侣 kernel)
+            {
+                string text = kernel.뽔();
+                if (text == null)
+                {
+                    return;
+                }
+                if (byName == null)
+                {
+                    byName = new System.Collections.Generic.Dictionary<string, 侣>(StringComparer.OrdinalIgnoreCase);
+                }
+                byName[text] = kernel;
+            }
+
+            internal 侣 Lookup(TextCursor name)
+            {
+                侣 kernel;
+                if (byName != null && byName.TryGetValue(name.ToString(), out kernel))
+                {
+                    return kernel;
+                }
+                return null;
+            }
+        }
     }
 }

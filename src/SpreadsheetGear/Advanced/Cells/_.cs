@@ -92,7 +92,7 @@ internal partial class 戅 : ChannelCollection
 		return CellColumn.Navigator.뺧();
 	}//빰
 	///<exclude/>
-	internal bool 븹(int row, int column, ref CellColumn.qr result)
+	internal bool 븹(int row, int column, ref CellColumn.ItemRef result)
 	{
 		CellColumn[] columns = ckf;
 		return
@@ -167,26 +167,26 @@ internal partial class 戅 : ChannelCollection
 		cke.btc = false;
 	}//void 븹(int,int,慐[],int,int,int,int)
 	///<exclude/>
-	internal void 븹(ref CellColumn.qx state, int row, int column, bool option1, bool option2, bool option3)
+	internal void 븹(ref CellColumn.Probe state, int row, int column, bool option1, bool option2, bool option3)
 	{
 		CellColumn[] columns = ckf;
 		if (column >= columns.Length)
 		{
-			// When the state is already 빥 and the column isn't stored, there is nothing to act on,
+			// When the state is already Empty and the column isn't stored, there is nothing to act on,
 			// so the method returns without growing the table.
-			if (state.dgo == CellColumn.qw.빥) return;
+			if (state.Kind == CellColumn.CellKind.Empty) return;
 			columns = GrowColumns(column);
 		}
-		columns[column].븹(row, ref state, option1, option2, option3);
+		columns[column].SetFromProbe(row, ref state, option1, option2, option3);
 	}//void 븹(ref 慐.qx,int,int,bool,bool,bool)
 	///<exclude/>
-	internal bool 븹(ref CellColumn.qx state, int row, int column)
+	internal bool 븹(ref CellColumn.Probe state, int row, int column)
 	{
 		CellColumn[] columns = ckf;
 		if (column < columns.Length)
-			return columns[column].븹(ref state, row);
-		// A column past the table counts as exhausted. The state is marked 빥 so callers stop.
-		state.dgo = CellColumn.qw.빥;
+			return columns[column].ProbeCell(ref state, row);
+		// A column past the table counts as exhausted. The state is marked Empty so callers stop.
+		state.Kind = CellColumn.CellKind.Empty;
 		return false;
 	}//bool 븹(ref 慐.qx,int,int)
 	#endregion//비
@@ -321,7 +321,7 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				r += range.ParseCursor.빏(ckf[range.StartCol], range.StartRow).뼶(ref range);
+				r += range.ParseCursor.SetRow(ckf[range.StartCol], range.StartRow).뼶(ref range);
 				range.StartCol++;
 			}
 		}
@@ -357,7 +357,7 @@ internal partial class 戅 : ChannelCollection
 			{
 				while (range.StartCol <= range.EndCol)
 				{
-					range.ParseCursor.빏(ckf[range.StartCol], range.StartRow).뼠(ref range);
+					range.ParseCursor.SetRow(ckf[range.StartCol], range.StartRow).뼠(ref range);
 					range.StartCol++;
 				}
 			}
@@ -398,7 +398,7 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				range.ParseCursor.빏(ckf[range.StartCol], range.StartRow).뽁(ref range);
+				range.ParseCursor.SetRow(ckf[range.StartCol], range.StartRow).뽁(ref range);
 				range.StartCol++;
 			}
 		}
@@ -456,7 +456,7 @@ internal partial class 戅 : ChannelCollection
 			{
 				if (range.StartCol < ckf.Length)
 				{
-					range.ParseCursor.빏(ckf[range.StartCol], range.StartRow).븹(ref range, source.뺲(), index);
+					range.ParseCursor.SetRow(ckf[range.StartCol], range.StartRow).븹(ref range, source.뺲(), index);
 				}
 				else
 				{
@@ -559,7 +559,7 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				range.ParseCursor.빏(ckf[range.StartCol], range.StartRow).뺧(ref range);
+				range.ParseCursor.SetRow(ckf[range.StartCol], range.StartRow).뺧(ref range);
 				range.StartCol++;
 			}
 		}
@@ -811,7 +811,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal static CellColumn 븹(ref CalcEngine.CalcContext range, ValueError error)
 	{
-		return range.ParseCursor.븹(bvf, (int)error - 1, 0);
+		return range.ParseCursor.MoveTo(bvf, (int)error - 1, 0);
 	}
 	#endregion//빏
 	/// <summary>
