@@ -1,12 +1,12 @@
 internal class CurveBuilder
 {
-    internal static void AddCurve(ref sg_싾<sg_쩢> output, sg_쩢[] points, int offset, int count, double tension, bool closed, sg_쪃 clip)
+    internal static void AddCurve(ref 叡<팥> output, 팥[] points, int offset, int count, double tension, bool closed, 헹 clip)
     {
         // The output is cleared first, so it holds only this curve.
-        output.빰();
+        output.식();
         if (count == 1)
         {
-            output.빰(points[offset]);
+            output.식(points[offset]);
             return;
         }
 
@@ -32,7 +32,7 @@ internal class CurveBuilder
             {
                 // With two points, the open case draws a straight cubic and the closed case draws
                 // an out-and-back pair.
-                output.빰(points[offset]);
+                output.식(points[offset]);
                 if (!closed)
                 {
                     CurveBuilder.AddSegment(ref output, points[offset], points[offset], points[offset + 1], points[offset + 1], tension, clip);
@@ -49,45 +49,45 @@ internal class CurveBuilder
     /// Adds one cubic Hermite span from start to end, with tangents set by tension times the
     /// neighbour chord. It is sampled and only the parts touching clip are kept.
     /// </summary>
-    private static void AddSegment(ref sg_싾<sg_쩢> output, sg_쩢 previous, sg_쩢 start, sg_쩢 end, sg_쩢 next, double tension, sg_쪃 clip)
+    private static void AddSegment(ref 叡<팥> output, 팥 previous, 팥 start, 팥 end, 팥 next, double tension, 헹 clip)
     {
-        double startTangentX = tension * (double)(end.빏() - previous.빏());
-        double startTangentY = tension * (double)(end.비() - previous.비());
-        double endTangentX = tension * (double)(next.빏() - start.빏());
-        double endTangentY = tension * (double)(next.비() - start.비());
-        double cubicX = startTangentX + endTangentX + 2.0 * (double)start.빏() - 2.0 * (double)end.빏();
-        double cubicY = startTangentY + endTangentY + 2.0 * (double)start.비() - 2.0 * (double)end.비();
-        double quadraticX = -2.0 * startTangentX - endTangentX - 3.0 * (double)start.빏() + 3.0 * (double)end.빏();
-        double quadraticY = -2.0 * startTangentY - endTangentY - 3.0 * (double)start.비() + 3.0 * (double)end.비();
+        double startTangentX = tension * (double)(end.삾() - previous.삾());
+        double startTangentY = tension * (double)(end.쀉() - previous.쀉());
+        double endTangentX = tension * (double)(next.삾() - start.삾());
+        double endTangentY = tension * (double)(next.쀉() - start.쀉());
+        double cubicX = startTangentX + endTangentX + 2.0 * (double)start.삾() - 2.0 * (double)end.삾();
+        double cubicY = startTangentY + endTangentY + 2.0 * (double)start.쀉() - 2.0 * (double)end.쀉();
+        double quadraticX = -2.0 * startTangentX - endTangentX - 3.0 * (double)start.삾() + 3.0 * (double)end.삾();
+        double quadraticY = -2.0 * startTangentY - endTangentY - 3.0 * (double)start.쀉() + 3.0 * (double)end.쀉();
         double linearX = startTangentX;
         double linearY = startTangentY;
-        double constantX = (double)start.빏();
-        double constantY = (double)start.비();
+        double constantX = (double)start.삾();
+        double constantY = (double)start.쀉();
         // About four samples per unit of Manhattan distance between the ends. Spans shorter than
         // half a unit give at most one step and add nothing.
-        int steps = (int)System.Math.Round((double)(sg_뻈.빥(start.빏() - end.빏()) + sg_뻈.빥(start.비() - end.비())) * 4.0);
+        int steps = (int)System.Math.Round((double)(MathUtil.Abs(start.삾() - end.삾()) + MathUtil.Abs(start.쀉() - end.쀉())) * 4.0);
         if (steps > 1)
         {
             double stepSize = 1.0 / (double)(steps - 1);
-            sg_쩢 lastPoint = sg_쩢.emq;
+            팥 lastPoint = default(팥);
             bool startNewRun = true;
             for (int i = 1; i < steps; i++)
             {
                 double t = (double)i * stepSize;
-                sg_쩢 point = new sg_쩢((int)System.Math.Round(cubicX * t * t * t + quadraticX * t * t + linearX * t + constantX), (int)System.Math.Round(cubicY * t * t * t + quadraticY * t * t + linearY * t + constantY));
+                팥 point = new 팥((int)System.Math.Round(cubicX * t * t * t + quadraticX * t * t + linearX * t + constantX), (int)System.Math.Round(cubicY * t * t * t + quadraticY * t * t + linearY * t + constantY));
                 if (i > 1)
                 {
-                    sg_쪃 segmentBounds = sg_쪃.븹(lastPoint, point);
-                    if (clip.븹(segmentBounds))
+                    헹 segmentBounds = 헹.뽔(System.Math.Min(lastPoint.삾(), point.삾()), System.Math.Min(lastPoint.쀉(), point.쀉()), System.Math.Max(lastPoint.삾(), point.삾()), System.Math.Max(lastPoint.쀉(), point.쀉()));
+                    if (clip.뽔(segmentBounds))
                     {
                         // When a sample pair re-enters the clip area, its first point is emitted
                         // again so that the run starts at the right place.
                         if (startNewRun)
                         {
-                            output.빰(lastPoint);
+                            output.식(lastPoint);
                             startNewRun = false;
                         }
-                        output.빰(point);
+                        output.식(point);
                     }
                     else
                     {

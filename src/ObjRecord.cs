@@ -1733,7 +1733,7 @@ internal class ObjRecord
 				}
 			}
 			this.WriteVmlFormulaLink(writer);
-			writer.뽔("x", "NoThreeD", this.GetNoThreeD(), false);
+			writer.WriteTrueElement("x", "NoThreeD", this.GetNoThreeD(), false);
 			return;
 		}
 		case ObjType.ComboBox:
@@ -1751,12 +1751,12 @@ internal class ObjRecord
 				return;
 			}
 			list.WriteVml(writer);
-			writer.쀉("x", "DropStyle", "Combo");
+			writer.WriteTextElement("x", "DropStyle", "Combo");
 			((XmlPartWriter)writer).WriteIntTextElement("x", "DropLines", list.GetDropLines());
 			return;
 		}
 		case ObjType.GroupBox:
-			writer.뽔("x", "NoThreeD", this.GetNoThreeD(), false);
+			writer.WriteTrueElement("x", "NoThreeD", this.GetNoThreeD(), false);
 			return;
 		case ObjType.ListBox:
 		{
@@ -1765,7 +1765,7 @@ internal class ObjRecord
 			if (scroll != null)
 			{
 				// A list box's page size is the number of item rows that fit in its height.
-				int visibleRows = (int)Math.Round(this.shape.Height / writer.숨());
+				int visibleRows = (int)Math.Round(this.shape.Height / writer.GetStandardSize());
 				scroll.WriteVmlProperties(writer, visibleRows);
 			}
 			this.WriteVmlFormulaRange(writer);
@@ -1793,8 +1793,8 @@ internal class ObjRecord
 			{
 				this.WriteVmlFormulaLink(writer);
 			}
-			writer.뽔("x", "NoThreeD", this.GetNoThreeD(), false);
-			writer.뽔("x", "FirstButton", firstButton, false);
+			writer.WriteTrueElement("x", "NoThreeD", this.GetNoThreeD(), false);
+			writer.WriteTrueElement("x", "FirstButton", firstButton, false);
 			return;
 		}
 		case ObjType.Spinner:
@@ -1808,14 +1808,14 @@ internal class ObjRecord
 		{
 			scrollRecord.WriteVmlProperties(writer, -1);
 		}
-		writer.뽔("x", "NoThreeD", this.GetNoThreeD(), false);
+		writer.WriteTrueElement("x", "NoThreeD", this.GetNoThreeD(), false);
 	}
 	private void WriteVmlFormulaLink(VmlShapeWriter writer)
 	{
 		string text = this.GetLinkedCellFormula(true);
 		if (!string.IsNullOrEmpty(text))
 		{
-			writer.쀉("x", "FmlaLink", text);
+			writer.WriteTextElement("x", "FmlaLink", text);
 		}
 	}
 	private void WriteVmlFormulaRange(VmlShapeWriter writer)
@@ -1823,7 +1823,7 @@ internal class ObjRecord
 		string text = this.GetListFillRange();
 		if (!string.IsNullOrEmpty(text))
 		{
-			writer.쀉("x", "FmlaRange", text);
+			writer.WriteTextElement("x", "FmlaRange", text);
 		}
 	}
 	private ObjRecord(ShapeFactory.ShapeImpl owner)
@@ -2080,7 +2080,7 @@ internal class ObjRecord
 			((XmlPartWriter)writer).WriteIntTextElement("x", "Max", (int)this.GetMax());
 			((XmlPartWriter)writer).WriteIntTextElement("x", "Inc", (int)this.GetIncrement());
 			((XmlPartWriter)writer).WriteIntTextElement("x", "Page", (page != -1) ? page : ((int)this.GetPage()));
-			writer.뽔("x", "Horiz", this.IsHorizontal(), false);
+			writer.WriteTrueElement("x", "Horiz", this.IsHorizontal(), false);
 			((XmlPartWriter)writer).WriteIntTextElement("x", "Dx", (int)this.GetDx());
 		}
 		internal static int ReadFormula(BiffRecordStream reader, out 壔.Formula2 formula)
@@ -2887,14 +2887,14 @@ internal class ObjRecord
 			internal void WriteVml(VmlShapeWriter writer)
 			{
 				((XmlPartWriter)writer).WriteIntTextElement("x", "Sel", (int)this.selection);
-				writer.뽔("x", "NoThreeD2", this.noThreeD, false);
-				writer.쀉("x", "SelType", ObjRecord.ControlRecord.ListRecord.FormatVmlSelectionMode(this.selectionMode));
-				writer.쀉("x", "LCT", "Normal");
+				writer.WriteTrueElement("x", "NoThreeD2", this.noThreeD, false);
+				writer.WriteTextElement("x", "SelType", ObjRecord.ControlRecord.ListRecord.FormatVmlSelectionMode(this.selectionMode));
+				writer.WriteTextElement("x", "LCT", "Normal");
 				if (this.holder.formula == null)
 				{
 					for (int i = 0; i < this.count; i++)
 					{
-						writer.쀉("x", "ListItem", this.items[i]);
+						writer.WriteTextElement("x", "ListItem", this.items[i]);
 					}
 				}
 			}

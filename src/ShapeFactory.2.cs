@@ -252,7 +252,7 @@ internal partial class ShapeFactory : IDrawingNode
 		/// Picks the style set for shape text. Comments get one set and other form controls
 		/// another, while buttons share the workbook's main styles with ordinary shapes.
 		/// </summary>
-		FontInfo TextBody.ITextBodyHost.GetDefaultFont(bool flag)
+		FontRecord TextBody.ITextBodyHost.GetDefaultFont(bool flag)
 		{
 			var workbook = Workbook;
 			switch (Type)
@@ -271,7 +271,7 @@ internal partial class ShapeFactory : IDrawingNode
 		string TextBody.ITextBodyHost.GetDefaultText() { return null; }
 		void TextBody.ITextBodyHost.GetRotation(out double value, out bool first, out bool second) { value = 0.0; first = false; second = true; }
 		void TextBody.ITextBodyHost.SetRotation(double value, bool flag) {}
-		void TextBody.ITextBodyHost.AdjustFont(FontInfo style) {}
+		void TextBody.ITextBodyHost.AdjustFont(FontRecord style) {}
 
 		/// <summary>
 		/// A shape owns either a client anchor or a child anchor. When only the child anchor

@@ -49,7 +49,7 @@ internal partial class ShapeFactory
 					internal void Read()
 					{
 						Reader.LocalName();
-						ControlReaders.ReadAnchor(Shapes, Reader);
+						ControlReaders.ReadUserShapeAnchor(Shapes, Reader);
 					}
 				}
 
@@ -592,21 +592,21 @@ internal partial class ShapeFactory
 				/// </summary>
 				internal static void Write(ShapeCollection _shapes, VmlShapeWriter xw)
 				{
-					xw.뽔(_shapes);
-					xw.뽔("xml");
+					xw.SetDrawing(_shapes);
+					xw.WriteStartElement("xml");
 
 					#region GenerateNamespaces
-					xw.쀉("xmlns", "v", (string)null, ㇱ.VmlNamespaceUri);
-					xw.쀉("xmlns", "o", (string)null, ㇱ.쎒);
-					xw.쀉("xmlns", "x", (string)null, ㇱ.쑇);
+					xw.WriteAttribute("xmlns", "v", (string)null, ㇱ.VmlNamespaceUri);
+					xw.WriteAttribute("xmlns", "o", (string)null, ㇱ.쎒);
+					xw.WriteAttribute("xmlns", "x", (string)null, ㇱ.쑇);
 					#endregion GenerateNamespaces
 
 					// Write meta-data about the shapes.
-					xw.셳("o", "shapelayout");
-					xw.쀉("v", "ext", (string)null, "edit");
-					xw.셳("o", "idmap");
-					xw.쀉("v", "ext", (string)null, "edit");
-					xw.뽔(_shapes.GetOwnerSheet().idBlocks, _shapes.ObjectIdBase);
+					xw.WriteStartElement("o", "shapelayout");
+					xw.WriteAttribute("v", "ext", (string)null, "edit");
+					xw.WriteStartElement("o", "idmap");
+					xw.WriteAttribute("v", "ext", (string)null, "edit");
+					xw.WriteDataAttribute(_shapes.GetOwnerSheet().idBlocks, _shapes.ObjectIdBase);
 					((XmlPartWriter)xw).WriteEndElement();
 					((XmlPartWriter)xw).WriteEndElement();
 
@@ -820,7 +820,7 @@ internal partial class ShapeFactory
 				xw.WriteAttribute("textlink", "");
 				if (_shape.HasText)
 				{
-					xw.삾("fLocksText", _shape._text.LockText);
+					xw.WriteFalseAttribute("fLocksText", _shape._text.LockText);
 				}
 
 				WriteNvSpPr(_shape, shapeType, xw, elementName);

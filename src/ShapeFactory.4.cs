@@ -362,10 +362,10 @@ internal partial class ShapeFactory
 				{
 					switch (shape.ClientType)
 					{
-					case ClientKind.Chart:
+					case ShapeFactory.종.뽔:
 						writer.StartElement("c", "userShapes", OpenXmlPackage.ChartNamespace);
 						break;
-					case ClientKind.Worksheet:
+					case ShapeFactory.종.삾:
 						writer.StartElement("xdr", "wsDr", OpenXmlPackage.SpreadsheetDrawingNamespace);
 						writer.WriteAttribute("xmlns", "a", null, OpenXmlPackage.DrawingMlNamespace);
 						break;
@@ -381,7 +381,7 @@ internal partial class ShapeFactory
 					{
 						switch (shape.ClientType)
 						{
-						case ClientKind.Chart:
+						case ShapeFactory.종.뽔:
 							// In a chart, a group that holds a control is skipped as a whole
 							// element. Its children still get their own chance through the
 							// recursion after the switch.
@@ -396,7 +396,7 @@ internal partial class ShapeFactory
 								writer.EndElement();
 							}
 							break;
-						case ClientKind.Worksheet:
+						case ShapeFactory.종.삾:
 						{
 							bool isFormControl = shapeType == ShapeType.FormControl;
 							// A form control is wrapped in a compatibility choice that requires
@@ -702,7 +702,7 @@ internal partial class ShapeFactory
 				writer.StartElement(prefix, "cNvGraphicFramePr", ns);
 				// The noGrp graphic-frame lock is written only for a worksheet-client frame on a
 				// chart sheet.
-				if (shape.Worksheet.Type == SheetType.Chart && shape.ClientType == ClientKind.Worksheet)
+				if (shape.Worksheet.Type == SheetType.Chart && shape.ClientType == ShapeFactory.종.삾)
 				{
 					writer.StartElement("a", "graphicFrameLocks", OpenXmlPackage.DrawingMlNamespace);
 					writer.WriteAttribute("noGrp", true);

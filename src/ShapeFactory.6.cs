@@ -241,38 +241,38 @@ internal partial class ShapeFactory : IDrawingNode {
         ObjRecord.ObjType objType = obj.GetObjType();
         ShapeImpl.ClientAnchor anchor = ShapeImpl.GetClientAnchor(shape);
         string objectType = ShapeImpl.ShapeAttributeMapper.GetObjectTypeName(objType);
-        writer.셳("x", "ClientData");
-        writer.쑇("ObjectType", objectType);
-        writer.쀉("x", "MoveWithCells", anchor.MovesWithCells(), false);
-        writer.쀉("x", "SizeWithCells", anchor.SizesWithCells(), false);
+        writer.WriteStartElement("x", "ClientData");
+        writer.WriteAttribute("ObjectType", objectType);
+        writer.WriteFalseElement("x", "MoveWithCells", anchor.MovesWithCells(), false);
+        writer.WriteFalseElement("x", "SizeWithCells", anchor.SizesWithCells(), false);
         // Child shapes take their position from the enclosing group, so only top-level shapes
         // write an anchor.
         if (!shape.IsChild)
           anchor.WriteVmlAnchor(writer);
-        writer.쀉("x", "Locked", obj.식(), true);
-        writer.쀉("x", "PrintObject", obj.셳(), true);
-        writer.쀉("x", "AutoFill", obj.쑇(), true);
-        writer.쀉("x", "AutoLine", obj.쎒(), true);
+        writer.WriteFalseElement("x", "Locked", obj.식(), true);
+        writer.WriteFalseElement("x", "PrintObject", obj.셳(), true);
+        writer.WriteFalseElement("x", "AutoFill", obj.쑇(), true);
+        writer.WriteFalseElement("x", "AutoLine", obj.쎒(), true);
         string macro = obj.숨((XmlPartWriter) writer);
         if (macro != null)
-          writer.쀉("x", "FmlaMacro", macro);
+          writer.WriteTextElement("x", "FmlaMacro", macro);
         if (ShapeImpl.HasControlText(shape))
         {
           TextBody text = shape._text;
           // Left horizontal alignment and a vertical alignment of zero are not written, since they
           // count as the defaults.
           if (text.HorizontalAlignment != HAlign.Left)
-            writer.쀉("x", "TextHAlign", ShapeImpl.ShapeAttributeMapper.FormatHorizontalAlignment(text.HorizontalAlignment));
+            writer.WriteTextElement("x", "TextHAlign", ShapeImpl.ShapeAttributeMapper.FormatHorizontalAlignment(text.HorizontalAlignment));
           if ((int) text.VerticalAlignment != 0)
-            writer.쀉("x", "TextVAlign", ShapeImpl.ShapeAttributeMapper.FormatVerticalAlignment(text.VerticalAlignment));
-          writer.쀉("x", "LockText", text.LockText, true);
+            writer.WriteTextElement("x", "TextVAlign", ShapeImpl.ShapeAttributeMapper.FormatVerticalAlignment(text.VerticalAlignment));
+          writer.WriteFalseElement("x", "LockText", text.LockText, true);
           Comment note = text.쭙();
           // Row, column and visibility are written only when the text body carries a note.
           if (note != null)
           {
             ((XmlPartWriter) writer).뽔("x", "Row", note.셳());
             ((XmlPartWriter) writer).뽔("x", "Column", note.숨());
-            writer.뽔("x", "Visible", note.Visible, false);
+            writer.WriteTrueElement("x", "Visible", note.Visible, false);
           }
         }
         obj.삾(writer);
@@ -566,26 +566,26 @@ internal partial class ShapeFactory : IDrawingNode {
       {
         // Only in writer mode zero are the shape's stored properties written; in other modes only
         // the style attribute is emitted.
-        ShapeProperty.ShapePropertyList properties = (byte) writer.삾() == (byte) 0 ? shape._properties : (ShapeProperty.ShapePropertyList) null;
+        ShapeProperty.ShapePropertyList properties = (byte) writer.GetDrawingModel() == (byte) 0 ? shape._properties : (ShapeProperty.ShapePropertyList) null;
         if (properties != null)
         {
           ShapeProperty alt = properties.Find((ShapeProperty.PropertyId) 897);
           if (alt != null)
-            writer.쑇("alt", alt.StringValue);
+            writer.WriteAttribute("alt", alt.StringValue);
         }
         // The style attribute is written in every mode, before the early return below.
-        writer.뽔("style", shape, ShapeImpl.HasControlText(shape));
+        writer.WriteShapeStyleAttribute("style", shape, ShapeImpl.HasControlText(shape));
         if (properties == null)
           return;
-        writer.쀉("filled", properties.HasFlag(ShapeProperty.ShapeFillFlags.숨));
-        writer.쀉("fillcolor", properties.Find((ShapeProperty.PropertyId) 385));
-        writer.쀉("stroked", properties.HasFlag(ShapeProperty.찎.셳));
-        writer.쀉("strokecolor", properties.Find((ShapeProperty.PropertyId) 448));
-        writer.삾("strokeweight", properties.Find((ShapeProperty.PropertyId) 459));
+        writer.WriteVmlTrue("filled", properties.HasFlag(ShapeProperty.ShapeFillFlags.숨));
+        writer.WriteColorAttribute("fillcolor", properties.Find((ShapeProperty.PropertyId) 385));
+        writer.WriteVmlTrue("stroked", properties.HasFlag(ShapeProperty.찎.셳));
+        writer.WriteColorAttribute("strokecolor", properties.Find((ShapeProperty.PropertyId) 448));
+        writer.WritePointsAttribute("strokeweight", properties.Find((ShapeProperty.PropertyId) 459));
         // Inset mode is written only when it is "auto"; reading treats any other value as not
         // auto.
         if (properties.HasFlag(ShapeProperty.ShapeLockFlags.셳))
-          writer.쀉("o", "insetmode", (string) null, "auto");
+          writer.WriteAttribute("o", "insetmode", (string) null, "auto");
       }
 
       internal static void ReadShapeElement(ShapeImpl shape, ㇱ reader)
@@ -761,19 +761,19 @@ internal partial class ShapeFactory : IDrawingNode {
         // The fill element is written only if at least one of these four properties exists.
         if (color2 == null && opacity == null && (opacity2 == null && fillType == null))
           return;
-        writer.셳("v", "fill");
+        writer.WriteStartElement("v", "fill");
         // Opacity values are written relative to 65536, so a stored 32768 stands for one half.
-        writer.뽔((string) null, "opacity", 65536U, opacity);
-        writer.쀉("color2", color2);
-        writer.뽔("o", "opacity2", 65536U, opacity2);
+        writer.WriteFixedAttribute((string) null, "opacity", 65536U, opacity);
+        writer.WriteColorAttribute("color2", color2);
+        writer.WriteFixedAttribute("o", "opacity2", 65536U, opacity2);
         if (fillType != null)
         {
           ShapeFactory.ErrorCode kind = (ShapeFactory.ErrorCode) (int) fillType.RawValue;
           // For a fill kind of zero, recolor, colours and gradient settings are all left out.
           if ((int) kind != 0)
           {
-            writer.뽔("recolor", properties.HasFlag(ShapeProperty.ShapeFillFlags.쎒));
-            writer.뽔("colors", properties.Find((ShapeProperty.PropertyId) 407));
+            writer.WriteVmlBool("recolor", properties.HasFlag(ShapeProperty.ShapeFillFlags.쎒));
+            writer.WriteGradientAttribute("colors", properties.Find((ShapeProperty.PropertyId) 407));
             switch (kind)
             {
               case ShapeFactory.ErrorCode.쀉:
@@ -786,8 +786,8 @@ internal partial class ShapeFactory : IDrawingNode {
                 // A zero angle is not written; a non-zero angle is truncated to an integer.
                 if (angle != 0.0)
                   ((XmlPartWriter) writer).WriteIntAttribute("angle", (int) angle);
-                writer.뽔("focus", properties[(ShapeProperty.PropertyId) 396].숨());
-                writer.쑇("type", "gradient");
+                writer.WritePercentAttribute("focus", properties[(ShapeProperty.PropertyId) 396].IntValue);
+                writer.WriteAttribute("type", "gradient");
                 break;
               case ShapeFactory.ErrorCode.식:
               case ShapeFactory.ErrorCode.쎒:
@@ -797,25 +797,25 @@ internal partial class ShapeFactory : IDrawingNode {
                 // minus start: a left of 0.2 and a right of 0.7 give a width of 0.5.
                 double width = properties[(ShapeProperty.PropertyId) 399].DoubleValue - left;
                 double height = properties[(ShapeProperty.PropertyId) 400].DoubleValue - top;
-                writer.뽔("focusposition", left, top);
-                writer.뽔("focussize", width, height);
-                writer.뽔("focus", properties[(ShapeProperty.PropertyId) 396].숨());
-                writer.쑇("type", "gradientRadial");
+                writer.WritePairAttribute("focusposition", left, top);
+                writer.WritePairAttribute("focussize", width, height);
+                writer.WritePercentAttribute("focus", properties[(ShapeProperty.PropertyId) 396].IntValue);
+                writer.WriteAttribute("type", "gradientRadial");
                 break;
             }
           }
         }
         // Buttons always get detectmouseclick on their fill element.
         if (shape._obj.GetObjType() == ObjRecord.ObjType.Button)
-          writer.쀉("o", "detectmouseclick", (string) null, "t");
+          writer.WriteAttribute("o", "detectmouseclick", (string) null, "t");
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
       private static void WriteFormulas(ShapeImpl shape, VmlShapeWriter writer)
       {
-        if (writer.삾() != WorkbookFormat.OpenXml)
+        if (writer.GetDrawingModel() != WorkbookFormat.OpenXml)
           return;
-        writer.셳("v", "formulas");
+        writer.WriteStartElement("v", "formulas");
         ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "if lineDrawn pixelLineWidth 0");
         ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "sum @0 1 0");
         ShapeImpl.ShapeAttributeMapper.WriteFormula(shape, writer, "sum 0 0 @1");
@@ -835,8 +835,8 @@ internal partial class ShapeFactory : IDrawingNode {
 
       private static void WriteFormula(ShapeImpl shape, VmlShapeWriter writer, string equation)
       {
-        writer.셳("v", "f");
-        writer.쑇("eqn", equation);
+        writer.WriteStartElement("v", "f");
+        writer.WriteAttribute("eqn", equation);
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
@@ -856,7 +856,7 @@ internal partial class ShapeFactory : IDrawingNode {
       private static void WriteImageData(ShapeImpl shape, VmlShapeWriter writer)
       {
         ShapeProperty.ShapePropertyList properties = shape._properties;
-        writer.셳("v", "imagedata");
+        writer.WriteStartElement("v", "imagedata");
         ShapeFactory.Blip blip = properties.Find((ShapeProperty.PropertyId) 260).Blip;
         string relationId;
         // A relationship is created again when the blip has no id yet or when the id belongs to a
@@ -864,7 +864,7 @@ internal partial class ShapeFactory : IDrawingNode {
         if (blip.쀉() == null || blip.뽔() != shape.Client)
         {
           relationId = ((XmlPartWriter) writer).NextRelationshipId();
-          writer.뽔(blip.셳(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", relationId);
+          writer.CreateRelationship(blip.셳(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", relationId);
           // The new id and client are stored on the blip so that later writes for the same client
           // reuse one relationship.
           blip.뽔(relationId);
@@ -872,18 +872,18 @@ internal partial class ShapeFactory : IDrawingNode {
         }
         else
           relationId = blip.쀉();
-        writer.셳("croptop", properties.Find((ShapeProperty.PropertyId) 256));
-        writer.셳("cropbottom", properties.Find((ShapeProperty.PropertyId) 257));
-        writer.셳("cropleft", properties.Find((ShapeProperty.PropertyId) 258));
-        writer.셳("cropright", properties.Find((ShapeProperty.PropertyId) 259));
-        writer.쀉("o", "relid", (string) null, relationId);
+        writer.WriteFixedAttribute("croptop", properties.Find((ShapeProperty.PropertyId) 256));
+        writer.WriteFixedAttribute("cropbottom", properties.Find((ShapeProperty.PropertyId) 257));
+        writer.WriteFixedAttribute("cropleft", properties.Find((ShapeProperty.PropertyId) 258));
+        writer.WriteFixedAttribute("cropright", properties.Find((ShapeProperty.PropertyId) 259));
+        writer.WriteAttribute("o", "relid", (string) null, relationId);
         ShapeProperty titleProperty = properties.Find((ShapeProperty.PropertyId) 261);
         if (titleProperty != null)
         {
           string title = titleProperty.StringValue;
           // An empty title is not written.
           if (!string.IsNullOrEmpty(title))
-            writer.쀉("o", "title", (string) null, title);
+            writer.WriteAttribute("o", "title", (string) null, title);
         }
         ((XmlPartWriter) writer).WriteEndElement();
       }
@@ -930,25 +930,25 @@ internal partial class ShapeFactory : IDrawingNode {
         // If nothing differs from the defaults, no lock element is written.
         if (locks == null && shapeTypeLocks == null)
           return;
-        writer.셳("o", "lock");
-        writer.쀉("v", "ext", (string) null, "edit");
+        writer.WriteStartElement("o", "lock");
+        writer.WriteAttribute("v", "ext", (string) null, "edit");
         if (locks != null)
         {
           // Each lock name maps to one bit of the lock value, such as 128 for aspect ratio and 512
           // for ungrouping; each is compared with the same bit in the default.
-          writer.뽔(shapeType, "adjustHandles", lockValue, defaultLockValue, 2U, true);
-          writer.뽔(shapeType, "aspectratio", lockValue, defaultLockValue, 128U, true);
-          writer.뽔(shapeType, "cropping", lockValue, defaultLockValue, 16U, true);
-          writer.뽔(shapeType, "grouping", lockValue, defaultLockValue, 1U, true);
-          writer.뽔(shapeType, "position", lockValue, defaultLockValue, 64U, true);
-          writer.뽔(shapeType, "rotation", lockValue, defaultLockValue, 256U, true);
-          writer.뽔(shapeType, "selection", lockValue, defaultLockValue, 32U, true);
-          writer.뽔(shapeType, "text", lockValue, defaultLockValue, 4U, true);
-          writer.뽔(shapeType, "ungrouping", lockValue, defaultLockValue, 512U, true);
-          writer.뽔(shapeType, "verticies", lockValue, defaultLockValue, 8U, true);
+          writer.WriteFlagAttribute(shapeType, "adjustHandles", lockValue, defaultLockValue, 2U, true);
+          writer.WriteFlagAttribute(shapeType, "aspectratio", lockValue, defaultLockValue, 128U, true);
+          writer.WriteFlagAttribute(shapeType, "cropping", lockValue, defaultLockValue, 16U, true);
+          writer.WriteFlagAttribute(shapeType, "grouping", lockValue, defaultLockValue, 1U, true);
+          writer.WriteFlagAttribute(shapeType, "position", lockValue, defaultLockValue, 64U, true);
+          writer.WriteFlagAttribute(shapeType, "rotation", lockValue, defaultLockValue, 256U, true);
+          writer.WriteFlagAttribute(shapeType, "selection", lockValue, defaultLockValue, 32U, true);
+          writer.WriteFlagAttribute(shapeType, "text", lockValue, defaultLockValue, 4U, true);
+          writer.WriteFlagAttribute(shapeType, "ungrouping", lockValue, defaultLockValue, 512U, true);
+          writer.WriteFlagAttribute(shapeType, "verticies", lockValue, defaultLockValue, 8U, true);
         }
         if (shapeTypeLocks != null)
-          writer.뽔(shapeType, "shapetype", shapeTypeLockValue, defaultShapeTypeLockValue, 8U, true);
+          writer.WriteFlagAttribute(shapeType, "shapetype", shapeTypeLockValue, defaultShapeTypeLockValue, 8U, true);
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
@@ -982,17 +982,17 @@ internal partial class ShapeFactory : IDrawingNode {
         // type is given.
         if (allowed == null && connectType == null)
           return;
-        writer.셳("v", "path");
+        writer.WriteStartElement("v", "path");
         if (allowed != null)
         {
-          writer.뽔(shapeType, "shadowok", allowedValue, defaultAllowedValue, 32U, false);
-          writer.뽔(shapeType, "gradientshapeok", allowedValue, defaultAllowedValue, 2U, true);
-          writer.뽔(shapeType, "o", "extrusionok", allowedValue, defaultAllowedValue, 16U, false);
-          writer.뽔(shapeType, "strokeok", allowedValue, defaultAllowedValue, 8U, false);
-          writer.뽔(shapeType, "fillok", allowedValue, defaultAllowedValue, 1U, false);
+          writer.WriteFlagAttribute(shapeType, "shadowok", allowedValue, defaultAllowedValue, 32U, false);
+          writer.WriteFlagAttribute(shapeType, "gradientshapeok", allowedValue, defaultAllowedValue, 2U, true);
+          writer.WriteFlagAttribute(shapeType, "o", "extrusionok", allowedValue, defaultAllowedValue, 16U, false);
+          writer.WriteFlagAttribute(shapeType, "strokeok", allowedValue, defaultAllowedValue, 8U, false);
+          writer.WriteFlagAttribute(shapeType, "fillok", allowedValue, defaultAllowedValue, 1U, false);
         }
         if (connectType != null)
-          writer.쀉("o", "connecttype", (string) null, connectType);
+          writer.WriteAttribute("o", "connecttype", (string) null, connectType);
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
@@ -1007,10 +1007,10 @@ internal partial class ShapeFactory : IDrawingNode {
       private static void WriteShadow(ShapeImpl shape, VmlShapeWriter writer)
       {
         ShapeProperty.ShapePropertyList properties = shape._properties;
-        writer.셳("v", "shadow");
-        writer.뽔("on", properties.HasFlag(ShapeProperty.흞.쀉));
-        writer.쀉("color", properties.Find((ShapeProperty.PropertyId) 513));
-        writer.뽔("obscured", properties.HasFlag(ShapeProperty.흞.뽔));
+        writer.WriteStartElement("v", "shadow");
+        writer.WriteVmlBool("on", properties.HasFlag(ShapeProperty.흞.쀉));
+        writer.WriteColorAttribute("color", properties.Find((ShapeProperty.PropertyId) 513));
+        writer.WriteVmlBool("obscured", properties.HasFlag(ShapeProperty.흞.뽔));
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
@@ -1031,8 +1031,8 @@ internal partial class ShapeFactory : IDrawingNode {
         // A dash style of zero is treated as the default and writes no stroke element.
         if ((int) dashStyle == 0)
           return;
-        writer.셳("v", "stroke");
-        writer.쑇("dashstyle", ShapeImpl.ShapeAttributeMapper.FormatDashStyle(dashStyle));
+        writer.WriteStartElement("v", "stroke");
+        writer.WriteAttribute("dashstyle", ShapeImpl.ShapeAttributeMapper.FormatDashStyle(dashStyle));
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
@@ -1060,9 +1060,9 @@ internal partial class ShapeFactory : IDrawingNode {
           return;
         TextBody text = shape._text;
         ObjRecord.ObjType objType = shape._obj.GetObjType();
-        writer.셳("v", "textbox");
-        writer.쀉("style", shape);
-        writer.뽔("inset", shape);
+        writer.WriteStartElement("v", "textbox");
+        writer.WriteTextStyleAttribute("style", shape);
+        writer.WriteInsetAttribute("inset", shape);
         // These control types get singleclick off, and only they write their text runs inside the
         // div below.
         switch (objType)
@@ -1072,10 +1072,10 @@ internal partial class ShapeFactory : IDrawingNode {
           case ObjRecord.ObjType.OptionButton:
           case ObjRecord.ObjType.Label:
           case ObjRecord.ObjType.GroupBox:
-            writer.쀉("o", "singleclick", (string) null, "f");
+            writer.WriteAttribute("o", "singleclick", (string) null, "f");
             break;
         }
-        writer.뽔("div");
+        writer.WriteStartElement("div");
         string align;
         switch (text.HorizontalAlignment)
         {
@@ -1094,7 +1094,7 @@ internal partial class ShapeFactory : IDrawingNode {
         }
         // Alignments other than left, center and right write no style on the div.
         if (align != null)
-          writer.쑇("style", "text-align:" + align);
+          writer.WriteAttribute("style", "text-align:" + align);
         switch (objType)
         {
           case ObjRecord.ObjType.Button:
@@ -1131,9 +1131,9 @@ internal partial class ShapeFactory : IDrawingNode {
             // nothing is emitted for the group or any of its children.
             if (!shape.GroupHasControl)
               return;
-            writer.셳("v", "group");
+            writer.WriteStartElement("v", "group");
             ShapeImpl.ShapeAttributeMapper.뽔(shape, writer);
-            writer.뽔("style", shape, false);
+            writer.WriteShapeStyleAttribute("style", shape, false);
             double originX;
             double originY;
             double sizeX;
@@ -1155,8 +1155,8 @@ internal partial class ShapeFactory : IDrawingNode {
               sizeX = Math.Round(anchor.Width() * 12700.0 / 100.0);
               sizeY = Math.Round(anchor.Height() * 12700.0 / 100.0);
             }
-            writer.뽔("coordorigin", originX, originY);
-            writer.뽔("coordsize", sizeX, sizeY);
+            writer.WritePairAttribute("coordorigin", originX, originY);
+            writer.WritePairAttribute("coordsize", sizeX, sizeY);
             ShapeImpl.ShapeAttributeMapper.WriteLock(shape, (ShapeTemplate) null, writer);
             for (ShapeImpl child = shape._childShapes.FirstShape; child != null; child = child.Next)
               ShapeImpl.ShapeAttributeMapper.WriteShape(collection, child, writer);
@@ -1187,16 +1187,16 @@ internal partial class ShapeFactory : IDrawingNode {
             ShapeProperty.ShapePropertyList properties = templateShape.Properties;
             shapeType.SetName(typeId);
             shapeType.SetShapeType(type);
-            writer.셳("v", "shapetype");
-            writer.쑇("id", typeId);
+            writer.WriteStartElement("v", "shapetype");
+            writer.WriteAttribute("id", typeId);
             // 21600 by 21600 is the coordinate space in which the path strings and formulas below
             // are expressed.
-            writer.쑇("coordsize", "21600,21600");
-            writer.식("o", "spt", (int) (byte) type);
+            writer.WriteAttribute("coordsize", "21600,21600");
+            writer.WriteIntAttribute("o", "spt", (int) (byte) type);
             switch (type)
             {
               case ShapeFactory.ShapeCode.HostControl:
-                writer.쑇("path", "m,l,21600r21600,l21600,xe");
+                writer.WriteAttribute("path", "m,l,21600r21600,l21600,xe");
                 properties.SetFlag(ShapeProperty.종.식, false);
                 properties.SetFlag(ShapeProperty.종.숨, false);
                 properties.SetFlag(ShapeProperty.종.셳, false);
@@ -1206,10 +1206,10 @@ internal partial class ShapeFactory : IDrawingNode {
               // This branch marks the template as preferrelative, unfilled and unstroked, with a
               // path built from formula results @4, @5, @9 and @11.
               case (ShapeFactory.ShapeCode) 75:
-                writer.쀉("o", "preferrelative", true);
-                writer.쑇("path", "m@4@5l@4@11@9@11@9@5xe");
-                writer.삾("filled", false);
-                writer.삾("stroked", false);
+                writer.WriteVmlBool("o", "preferrelative", true);
+                writer.WriteAttribute("path", "m@4@5l@4@11@9@11@9@5xe");
+                writer.WriteVmlFalse("filled", false);
+                writer.WriteVmlFalse("stroked", false);
                 properties.SetFlag(ShapeProperty.종.숨, false);
                 properties.SetFlag(ShapeProperty.종.쀉, true);
                 properties.SetFlag(ShapeProperty.헴.쑇, true);
@@ -1217,13 +1217,13 @@ internal partial class ShapeFactory : IDrawingNode {
               default:
                 if (type == ShapeFactory.ShapeCode.TextBox)
                 {
-                  writer.쑇("path", "m,l,21600r21600,l21600,xe");
+                  writer.WriteAttribute("path", "m,l,21600r21600,l21600,xe");
                   properties.SetFlag(ShapeProperty.종.쀉, true);
                 }
                 break;
             }
-            writer.셳("v", "stroke");
-            writer.쑇("joinstyle", "miter");
+            writer.WriteStartElement("v", "stroke");
+            writer.WriteAttribute("joinstyle", "miter");
             ((XmlPartWriter) writer).WriteEndElement();
             // The formulas are emitted only when the writer is in the mode that WriteFormulas
             // checks; in any other mode the shapetype carries no formulas block.
@@ -1237,9 +1237,9 @@ internal partial class ShapeFactory : IDrawingNode {
             // defaults in place before other shapes compare their locks and path flags against it.
             registry.AddTemplate(shapeType);
           }
-          writer.셳("v", "shape");
+          writer.WriteStartElement("v", "shape");
           ShapeImpl.ShapeAttributeMapper.뽔(shape, writer);
-          writer.쑇("type", "#" + typeId);
+          writer.WriteAttribute("type", "#" + typeId);
           ShapeImpl.ShapeAttributeMapper.WriteShapeAttributes(shape, writer);
           ShapeImpl.ShapeAttributeMapper.WriteShapeChildren(shape, shapeType, writer);
           ((XmlPartWriter) writer).WriteEndElement();

@@ -3,7 +3,7 @@ using System;
 
 internal partial class ShapeFactory : IDrawingNode 
 { 
-	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, SpreadsheetGear.IFactoryChild, IShapeList, IShapePropertySource, IDrawingNode, ShapeText.ITextHost, ITextBodySource 
+	internal partial class ShapeImpl : SpreadsheetGear.Shapes.IShape, SpreadsheetGear.IFactoryChild, IShapeList, IShapePropertySource, IDrawingNode, TextBody.ITextBodyHost, ITextBodySource 
 	{ 
 		internal partial class ClientAnchor 
 		{ 

@@ -292,7 +292,7 @@ internal partial class ShapeFactory : IDrawingNode
             get { return new DoubleRect(this.Left, this.Top, this.Width, this.Height); }
         }
 
-        internal EmbeddedChart ChartImpl
+        internal 沥 ChartImpl
         {
             get { return _chart; }
         }

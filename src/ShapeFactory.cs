@@ -146,11 +146,11 @@ internal partial class ShapeFactory : IDrawingNode
         ShapeFactory.ShapeImpl.ShapeCollection shapes = sheet.GetShapeCollection();
         if (shapes != null)
         {
-          shapes.Normalize();
+          shapes.PrepareIds();
           // A chart sheet saved to Open XML with no shapes gets one chart of 320 by 240 points at
           // the origin, so the sheet still has a chart to write.
-          if (sheet.Type == SpreadsheetGear.SheetType.Chart && shapes.GetCount() == 0L)
-            shapes.AddChart(0.0, 0.0, 320.0, 240.0);
+          if (sheet.Type == SpreadsheetGear.SheetType.Chart && shapes.GetShapeCount() == 0L)
+            shapes.CreateChart(0.0, 0.0, 320.0, 240.0);
         }
       }
     }

@@ -132,7 +132,7 @@ internal partial class ShapeFactory
       /// </summary>
       internal ShapeImpl CreatePicture(string fileName, byte[] data, double left, double top, double width, double height)
       {
-        ShapeImpl shape = this.뽔((ShapeFactory.ShapeCode) (byte) 75, ObjRecord.ObjType.Picture, ObjRecord.ValueSourceKind.뽔, (ObjRecord.ShapeFlags) (ushort) 24593, left, top, width, height, true);
+        ShapeImpl shape = this.CreateShape((ShapeFactory.ShapeCode) (byte) 75, ObjRecord.ObjType.Picture, ObjRecord.ValueSourceKind.뽔, (ObjRecord.ShapeFlags) (ushort) 24593, left, top, width, height, true);
         global::ShapeProperty.ShapePropertyList properties = shape._properties;
         shape._obj.뽔(ObjRecord.RecordKind.숨, (ushort) ushort.MaxValue);
         shape._obj.뽔(ObjRecord.RecordKind.식, (ushort) 1);
@@ -544,8 +544,8 @@ internal partial class ShapeFactory
       {
         this.EnsureIdBase();
         if (this.ShapeIdBase == 0 || (++this.ShapeIdBase & 1023) == 0)
-          this.ShapeIdBase = this.GetOwnerSheet().삾(this.ShapeIdBase, this.ObjectIdBase);
-        this.GetOwnerSheet().뽔(this.ShapeIdBase, this.ObjectIdBase);
+          this.ShapeIdBase = this.GetOwnerSheet().AllocateBlock(this.ShapeIdBase, this.ObjectIdBase);
+        this.GetOwnerSheet().RecordShapeId(this.ShapeIdBase, this.ObjectIdBase);
         return this.ShapeIdBase;
       }
 
@@ -564,7 +564,7 @@ internal partial class ShapeFactory
         objectId = 0;
         shapeNumber = 0;
         objectNumber = 0;
-        if (force || ShapeFactory.뽔(objType, this.GetVersion()))
+        if (force || ShapeFactory.IsControl(objType, this.GetVersion()))
         {
           if ((ObjRecord.ValueSourceKind) 0 != source && source != ObjRecord.ValueSourceKind.숨)
             return;
@@ -634,26 +634,26 @@ internal partial class ShapeFactory
         ShapeFactory sheet = this.GetOwnerSheet();
         this.EnsureIdBase();
         if (this.ShapeRefCount == 0)
-          sheet.숨();
+          sheet.IncrementDrawingCount();
         this.ShapeRefCount += delta;
         if (this.ShapeRefCount == 0)
         {
           this.RootShape = (ShapeImpl) null;
-          sheet.삾(this.ObjectIdBase);
+          sheet.DecrementDrawingCount(this.ObjectIdBase);
           this.LastShapeNumber = 0;
         }
-        sheet.뽔(delta);
+        sheet.AddShapeCount(delta);
       }
 
       internal void ReserveIds(int count)
       {
         this.EnsureIdBase();
-        int id = this.GetOwnerSheet().쀉(this.ObjectIdBase, count);
+        int id = this.GetOwnerSheet().CreateBlock(this.ObjectIdBase, count);
         if (this.ShapeIdBase == 0)
         {
           this.ShapeIdBase = id;
           this.EnsureRootShape(false)._id = id;
-          this.GetOwnerSheet().뽔(this.ShapeIdBase, this.ObjectIdBase);
+          this.GetOwnerSheet().RecordShapeId(this.ShapeIdBase, this.ObjectIdBase);
         }
         else
           this.EnsureObjectId(this.ShapeIdBase = id);
@@ -665,12 +665,12 @@ internal partial class ShapeFactory
       internal int ReserveIdBlock()
       {
         this.EnsureIdBase();
-        int id = this.GetOwnerSheet().삾(this.ShapeIdBase, this.ObjectIdBase);
+        int id = this.GetOwnerSheet().AllocateBlock(this.ShapeIdBase, this.ObjectIdBase);
         if (this.ShapeIdBase == 0)
         {
           this.ShapeIdBase = id;
           this.EnsureRootShape(false)._id = id;
-          this.GetOwnerSheet().뽔(this.ShapeIdBase, this.ObjectIdBase);
+          this.GetOwnerSheet().RecordShapeId(this.ShapeIdBase, this.ObjectIdBase);
         }
         else
           this.EnsureObjectId(this.ShapeIdBase = id);
@@ -681,7 +681,7 @@ internal partial class ShapeFactory
       {
         if (this.ObjectIdBase != 0)
           return;
-        this.ObjectIdBase = this.GetOwnerSheet().쑇();
+        this.ObjectIdBase = this.GetOwnerSheet().GetNextDrawingId();
       }
 
       /// <summary>
@@ -828,7 +828,7 @@ internal partial class ShapeFactory
                 reader.frame.Read(reader);
                 break;
               case DrawingRecords.RecordType.Sp:
-                ShapeImpl.ShapeBinarySerializer.쀉(reader.previousShape, reader);
+                ShapeImpl.ShapeBinarySerializer.ReadHeader(reader.previousShape, reader);
                 break;
               case DrawingRecords.RecordType.Opt:
                 global::ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(reader.previousShape._properties, reader, (IDrawingNode) reader.previousShape, false);
@@ -889,7 +889,7 @@ internal partial class ShapeFactory
           writer.WriteInt32(collection.ShapeRefCount);
           writer.WriteInt32(collection.ShapeIdBase);
           writer.EndRecord();
-          ShapeImpl.ShapeBinarySerializer.뽔(collection.RootShape, writer);
+          ShapeImpl.ShapeBinarySerializer.SerializeForX(collection.RootShape, writer);
           if (writer.Stream.CurrentRecordLength() == 0)
             writer.Stream.쭙();
           else
@@ -918,7 +918,7 @@ internal partial class ShapeFactory
 
         internal static void WriteDrawing(ShapeCollection collection, XmlPartWriter writer)
         {
-          ShapeImpl.ShapeXmlCodec.숨(collection.RootShape, writer);
+          ShapeImpl.ShapeXmlCodec.WriteAnchors(collection.RootShape, writer);
         }
 
         /// <summary>
@@ -973,7 +973,7 @@ internal partial class ShapeFactory
 
         internal static void WriteControls(ShapeCollection collection, XmlPartWriter writer)
         {
-          ShapeImpl.ShapeXmlCodec.뽔(collection, collection.RootShape, writer);
+          ShapeImpl.ShapeXmlCodec.WriteControls(collection, collection.RootShape, writer);
         }
 
         /// <summary>
@@ -1002,7 +1002,7 @@ internal partial class ShapeFactory
             state.Shape.숨(true);
             state.Shape._type = ShapeFactory.ShapeCode.HostControl;
             state.Reader.ReadChildren(new SimpleCallback(state.ReadElement));
-            ShapeImpl.ShapeXmlCodec.뽔(state.Shape, state.RelationshipId, state.Reader);
+            ShapeImpl.ShapeXmlCodec.ReadControlProperties(state.Shape, state.RelationshipId, state.Reader);
             if (state.ShapeName != null)
               state.Shape._properties.SetString((global::ShapeProperty.PropertyId) (ushort) 896, state.ShapeName);
             ShapeCollection.삾(state.Shape);
@@ -1011,15 +1011,15 @@ internal partial class ShapeFactory
 
         internal static void ReadUserShapes(ShapeCollection collection, StyleElementReader reader)
         {
-          ShapeCollection.ControlReaders.숨 handler = new ShapeCollection.ControlReaders.숨();
-          handler.iat = reader;
-          handler.쀉 = collection;
-          handler.iat.턁().뽔(true);
-          handler.iat.뽔("userShapes", new string[2]
+          ShapeCollection.ControlReaders.DrawingChildReader handler = new ShapeCollection.ControlReaders.DrawingChildReader();
+          handler.Reader = reader;
+          handler.Shapes = collection;
+          handler.Reader.턁().뽔(true);
+          handler.Reader.뽔("userShapes", new string[2]
           {
             OpenXmlPackage.풊,
             OpenXmlPackage.횩
-          }, new SimpleCallback(handler.뽔));
+          }, new SimpleCallback(handler.Read));
         }
 
         private static void ReadUserShapeAnchor(ShapeCollection collection, StyleElementReader reader)
@@ -1040,22 +1040,22 @@ internal partial class ShapeFactory
 
         private static void ReadUserShapeAnchor(ShapeCollection collection, StyleElementReader reader, ShapeImpl.AnchorPlacement placement)
         {
-          ShapeCollection.ControlReaders.식 handler = new ShapeCollection.ControlReaders.식();
-          handler.iau = reader;
+          ShapeCollection.ControlReaders.AnchorChildReader handler = new ShapeCollection.ControlReaders.AnchorChildReader();
+          handler.Reader = reader;
           ShapeImpl.ChildShapeCollection children = collection.EnsureChildShapes(false);
-          handler.삾 = new ShapeImpl(collection.GetWorkbook(), collection, collection.RootShape, true);
-          handler.쀉 = new ShapeImpl.ClientAnchor(handler.삾);
-          handler.삾._clientAnchor = handler.쀉;
-          handler.삾._flags = handler.삾._flags | ShapeFactory.ShapeFlags.HaveAnchor | ShapeFactory.ShapeFlags.HaveShapeType;
-          handler.쀉.뽔(placement);
-          children.윛(handler.삾);
-          handler.iau.쀉(OpenXmlPackage.횩, new SimpleCallback(handler.뽔));
-          handler.쀉.숨();
+          handler.Shape = new ShapeImpl(collection.GetWorkbook(), collection, collection.RootShape, true);
+          handler.Anchor = new ShapeImpl.ClientAnchor(handler.Shape);
+          handler.Shape._clientAnchor = handler.Anchor;
+          handler.Shape._flags = handler.Shape._flags | ShapeFactory.ShapeFlags.HaveAnchor | ShapeFactory.ShapeFlags.HaveShapeType;
+          handler.Anchor.SetPlacementFlags(placement);
+          children.Add(handler.Shape);
+          handler.Reader.쀉(OpenXmlPackage.횩, new SimpleCallback(handler.Read));
+          handler.Anchor.Validate();
         }
 
         internal static void WriteUserShapes(ShapeCollection collection, XmlPartWriter writer)
         {
-          ShapeImpl.ShapeXmlCodec.숨(collection.RootShape, writer);
+          ShapeImpl.ShapeXmlCodec.WriteAnchors(collection.RootShape, writer);
         }
 
         private sealed class WsDrHandler
@@ -1151,7 +1151,7 @@ internal partial class ShapeFactory
               case "grpSp":
               case "cxnSp":
               case "graphicFrame":
-                ShapeImpl.ShapeXmlCodec.츭(this.Shape, this.Reader);
+                ShapeImpl.ShapeXmlCodec.ReadAnchoredShape(this.Shape, this.Reader);
                 break;
               case "clientData":
                 this.Anchor.ReadClientData(this.Reader);

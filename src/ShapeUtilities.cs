@@ -682,7 +682,7 @@ internal class ShapeUtilities : HelperBase
 	/// </summary>
 	internal static bool IsShowingComment(IComment comment)
 	{
-		CommentImpl commentImpl = comment as CommentImpl;
+		Comment commentImpl = comment as Comment;
 		return commentImpl != null && ((TextBody)commentImpl).GetWorksheet() != null && IsShowing(comment.Shape);
 	}
 

@@ -678,7 +678,7 @@ internal class SharedStringTable
         /// chain is empty.
         /// </summary>
         private int[] buckets;                      // Entry for each hashtable bucket - indices into records.
-        private 㩭<byte, 㦸> storage;               // Storage for all strings in the shard.
+        private FreeListArray<byte, 㦸> storage;               // Storage for all strings in the shard.
 
         #endregion Variables
 

@@ -32,7 +32,7 @@ internal sealed partial class CalcEngine : 鲴
       int scan = link;
       // When every link has already reached the threshold, nothing is left to do, so the method
       // returns without marking any link.
-      while (links[scan].숨() >= threshold)
+      while (links[scan].GetLevel() >= threshold)
       {
         scan = links[scan].헴();
         if (scan == 0)
@@ -51,7 +51,7 @@ internal sealed partial class CalcEngine : 鲴
       壔.叡 mode = (壔.叡)(trackDepth ? 0 : 1);
       while (true)
       {
-        if (links[link].숨() < threshold)
+        if (links[link].GetLevel() < threshold)
         {
           if (this.HasExternalLinks())
             return true;
@@ -67,7 +67,7 @@ internal sealed partial class CalcEngine : 鲴
           if ((formula.왦() ? CheckChain(this.ㇱ().Shadowed) & formula.枭(ref this, count, mode, false) : formula.枭(ref this, count, mode, false)) == (壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾))
           {
             links[link].뽔(玲.셳);
-            links[link].쀉(links[link].숨() + 1);
+            links[link].쀉(links[link].GetLevel() + 1);
             int next = links[link].헴();
             if (pendingIndex != 0)
             {
@@ -126,7 +126,7 @@ internal sealed partial class CalcEngine : 鲴
             if (link == 0)
               return this.HasExternalLinks();
             int pending = link;
-            while (links[pending].식() == 玲.삾)
+            while (links[pending].GetState() == 玲.삾)
             {
               links[pending].뽔(玲.쀉);
               pending = links[pending].헴();
@@ -139,10 +139,10 @@ internal sealed partial class CalcEngine : 鲴
           if (hasDeferred)
           {
             hasDeferred = false;
-            links[link].쀉(links[link].숨() + 1);
+            links[link].쀉(links[link].GetLevel() + 1);
             link = matchIndex != 0 ? links[matchIndex].헴() : root.Ớ();
             int pending = link;
-            while (links[pending].식() == 玲.삾)
+            while (links[pending].GetState() == 玲.삾)
             {
               links[pending].뽔(玲.쀉);
               pending = links[pending].헴();
@@ -151,7 +151,7 @@ internal sealed partial class CalcEngine : 鲴
             }
             continue;
           }
-          links[link].쀉(links[link].숨() + 1);
+          links[link].쀉(links[link].GetLevel() + 1);
         }
         links[link].뽔(玲.셳);
         if ((link = links[link].헴()) == 0)
@@ -268,7 +268,7 @@ internal sealed partial class CalcEngine : 鲴
             }
             if (evaluate)
             {
-              int chunkSize = current.쎒();
+              int chunkSize = current.GetTag();
               if (count > chunkSize && chunkSize != 65535)
               {
                 // One runner is cached on the context and reused across calls. Its links array is

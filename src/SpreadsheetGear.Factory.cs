@@ -129,7 +129,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 // protection, because selecting is not an edit.
                 this.CheckSheetValid();
                 Worksheet.NotifyShapeChanging(this);
-                ChartImpl clientChart = ClientChart;
+                沥 clientChart = ClientChart;
                 // Selection throws when the shape's own chart protects selection or when the chart
                 // hosting this shape protects selection.
                 if (HasChart && Chart.ProtectSelection || clientChart != null && clientChart.IsSelectionProtected()) {
@@ -190,11 +190,11 @@ internal partial class ShapeFactory : IDrawingNode {
                     return _shapes.GetOwner();
                 }
             }
-        internal ChartImpl ClientChart {
+        internal 沥 ClientChart {
                 get {
                     // This is null when the client is not a chart, for example when it is a
                     // worksheet.
-                    return (object)Client as ChartImpl;
+                    return (object)Client as 沥;
                 }
             }
         internal ShapeFactory.종 ClientType {
@@ -683,11 +683,11 @@ internal partial class ShapeFactory : IDrawingNode {
                 _chart.OnSheetChanged(first, second);
             }
         }
-        internal ChartImpl EnsureChart() {
+        internal 沥 EnsureChart() {
                 if (_chart != null) {
                     return _chart;
                 }
-                return _chart = new ChartImpl(Worksheet, this);
+                return _chart = new 沥(Worksheet, this);
             }
         internal ShapeFactory.ShapeImpl.ChildShapeCollection EnsureChildShapes(ShapeFactory.ShapeImpl.ChildShapeCollection parentList) {
                 if (_childShapes != null) {
@@ -711,7 +711,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 int firstColumn = _clientAnchor.Column();
                 int lastColumn = _clientAnchor.RightColumn();
                 bool noteVisible = false;
-                NoteText note = Note;
+                Comment note = Note;
                 GridRect noteCell;
                 noteCell = default(GridRect);
                 ShapeFactory.ShapeImpl.GroupState poppedUp;
@@ -854,7 +854,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     }
                 } else {
                     ShapeFactory.ShapeImpl.ClientAnchor printAnchor = null;
-                    NoteText note = Note;
+                    Comment note = Note;
                     if (note != null) {
                         int row = note.GetRow();
                         int column = note.GetColumn();
@@ -918,7 +918,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     return _text;
                 }
                 // Comment shapes get note text. All other shapes get a plain text body.
-                return _text = Type != SpreadsheetGear.Shapes.ShapeType.Comment ? new TextBody(this, (string)null) : new NoteText(this, (string)null);
+                return _text = Type != SpreadsheetGear.Shapes.ShapeType.Comment ? new TextBody(this, (string)null) : new Comment(this, (string)null);
             }
         private void RemoveChild(ShapeFactory.ShapeImpl child, bool notify) {
                 // Removing the last child clears the collection and turns the group back into an

@@ -423,7 +423,7 @@ internal partial class ShapeFactory : IDrawingNode
 			internal ShapeImpl CreateChart(double left, double top, double width, double height)
 			{
 				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
-				shapeImpl._chart = new ChartImpl(GetWorkbook(), shapeImpl);
+				shapeImpl._chart = new 沥(GetWorkbook(), shapeImpl);
 				shapeImpl._chart.Initialize(ChartTemplate.Default);
 				shapeImpl.InitializeProperties(false);
 				return shapeImpl;
@@ -432,7 +432,7 @@ internal partial class ShapeFactory : IDrawingNode
 			internal void LoadChart(ChartSource source)
 			{
 				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, 0.0, 0.0, 0.0, 0.0, false);
-				shapeImpl._chart = new ChartImpl(GetWorkbook(), shapeImpl);
+				shapeImpl._chart = new 沥(GetWorkbook(), shapeImpl);
 				shapeImpl._chart.Load(source);
 				shapeImpl.InitializeProperties(false);
 			}
@@ -448,7 +448,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// The workbook set's user name becomes the comment author.
 				string author = GetWorkbook().GetWorkbookSet().GetUserName();
 
-				CommentImpl comment = new CommentImpl(shapeImpl, text, row, column, TextBody.TextFlags.Standard, author);
+				Comment comment = new Comment(shapeImpl, text, row, column, TextBody.TextFlags.Standard, author);
 				shapeImpl._text = comment;
 
 				shapeImpl.ApplyDefaultProperties(ShapeType.Comment);

@@ -1,12 +1,12 @@
-internal class sg_퉶
+internal class 鸣
 {
-  private sg_쾫 axis;
+  private ChartAxis axis;
 
   private 浕 endDate;
 
   private 浕 startDate;
 
-  private sg_웑.tq categoryData;
+  private 陗.ChartCache categoryData;
 
   private SpreadsheetGear.Charts.TimeUnit baseUnit;
 
@@ -30,9 +30,9 @@ internal class sg_퉶
 
   private double stepSize;
 
-  internal sg_퉶() => this.endDate = new 浕();
+  internal 鸣() => this.endDate = new 浕();
 
-  internal sg_쾫.act 뺑() => this.axis.짓();
+  internal ChartAxis.AxisOptions 뺑() => this.axis.짓();
 
   internal SpreadsheetGear.Charts.TimeUnit 뺆() => this.baseUnit;
 
@@ -42,7 +42,7 @@ internal class sg_퉶
   /// Copies every field, including the date holders by reference, so the two instances share
   /// startDate and endDate.
   /// </summary>
-  internal void 븹(sg_퉶 A_0)
+  internal void 븹(鸣 A_0)
   {
     this.axis = A_0.axis;
     this.endDate = A_0.endDate;
@@ -61,7 +61,7 @@ internal class sg_퉶
     this.stepSize = A_0.stepSize;
   }
 
-  internal sg_웑.tq 빰() => this.categoryData;
+  internal 陗.ChartCache 빰() => this.categoryData;
 
   internal int 빥() => this.빰().비();
 
@@ -229,7 +229,7 @@ internal class sg_퉶
   /// valid it stays 0..0. Returns false when the range is not a valid date or the axis would have
   /// more than 32760 units.
   /// </summary>
-  internal bool 븹(sg_쾫 A_0, sg_트 A_1, int A_2)
+  internal bool 븹(ChartAxis A_0, ChartSeries A_1, int A_2)
   {
     this.axis = A_0;
     this.categoryData = A_1.뽌();
@@ -280,7 +280,7 @@ internal class sg_퉶
   /// </summary>
   internal void 빏(double A_0, double A_1)
   {
-    sg_쾫.act scaling = this.axis.짓();
+    ChartAxis.AxisOptions scaling = this.axis.짓();
     bool minAuto = scaling.쮋();
     bool maxAuto = scaling.쭪();
     double min = minAuto ? A_0 : scaling.쮀();
@@ -340,43 +340,43 @@ internal class sg_퉶
 
   private bool IsValidPoint(鈞 A_0) => A_0 == 鈞.븹;
 }
-internal class sg_튁 : sg_쿁.adm
+internal class 默 : ChartFormat.IFormatSource
 {
   private 沥 chart;
 
-  private sg_쿁 format;
+  private ChartFormat format;
 
-  private sg_턷 kind;
+  private 蠸 kind;
 
   private sg_턡 mode;
 
   private sg_턬 options;
 
-  沥 sg_쿁.adm.빏() => this.뺆();
+  沥 ChartFormat.IFormatSource.빏() => this.뺆();
 
-  痖 sg_쿁.adm.뺑() => 痖.비 | 痖.빏;
+  痖 ChartFormat.IFormatSource.뺑() => 痖.비 | 痖.빏;
 
-  void sg_쿁.adm.빏(痖 A_0)
+  void ChartFormat.IFormatSource.빏(痖 A_0)
   {
     if ((A_0 & 痖.비) == 0 || this.빻() != sg_턷.비)
       return;
     this.뺆().쀒();
   }
 
-  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out 酩 A_1)
+  void ChartFormat.IFormatSource.빏(out SpreadsheetGear.Color A_0, out 酩 A_1)
   {
     A_0 = SpreadsheetGear.SystemColors.Window;
     A_1 = 酩.비;
   }
 
-  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
+  void ChartFormat.IFormatSource.빏(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
   {
     A_0 = SpreadsheetGear.SystemColors.WindowText;
     A_1 = 謌.븹;
     A_2 = 证.븹;
   }
 
-  void sg_쿁.adm.빏(out ThemeColor A_0, out 酩 A_1)
+  void ChartFormat.IFormatSource.빏(out ThemeColor A_0, out 酩 A_1)
   {
     A_0 = new ThemeColor(걇.ama.빰);
     switch (this.빻())
@@ -395,7 +395,7 @@ internal class sg_튁 : sg_쿁.adm
     }
   }
 
-  void sg_쿁.adm.빏(out ThemeColor A_0, out 謌 A_1, out float A_2)
+  void ChartFormat.IFormatSource.빏(out ThemeColor A_0, out 謌 A_1, out float A_2)
   {
     A_0 = new ThemeColor(걇.ama.둀);
     switch (this.빻())
@@ -412,15 +412,15 @@ internal class sg_튁 : sg_쿁.adm
     A_2 = 0.75f;
   }
 
-  void sg_쿁.adm.빏(PropertyCategory A_0)
+  void ChartFormat.IFormatSource.빏(PropertyCategory A_0)
   {
   }
 
-  internal sg_쿁 뺑() => this.format;
+  internal ChartFormat 뺑() => this.format;
 
   internal 沥 뺆() => this.chart;
 
-  internal sg_턷 빻() => this.kind;
+  internal 蠸 빻() => this.kind;
 
   internal bool 빰() => (this.options & sg_턬.비) != 0;
 
@@ -434,7 +434,7 @@ internal class sg_튁 : sg_쿁.adm
       this.options &= ~sg_턬.븹;
   }
 
-  internal void 비(sg_튁 A_0)
+  internal void 비(默 A_0)
   {
     this.format.빚(A_0.format);
     this.mode = A_0.mode;
@@ -444,10 +444,10 @@ internal class sg_튁 : sg_쿁.adm
   internal void 빚()
   {
     this.chart = (沥) null;
-    this.format = (sg_쿁) null;
+    this.format = (ChartFormat) null;
   }
 
-  internal bool 븹(sg_튁 A_0) => this.options == A_0.options && this.mode == A_0.mode && this.format.빏(A_0.format);
+  internal bool 븹(默 A_0) => this.options == A_0.options && this.mode == A_0.mode && this.format.빏(A_0.format);
 
   internal void 빏()
   {
@@ -475,8 +475,8 @@ internal class sg_튁 : sg_쿁.adm
 
   internal void 비(BiffRecordStream A_0)
   {
-    this.mode = (sg_턡) ((sg_썷) A_0).빰();
-    this.options = (sg_턬) ((sg_썷) A_0).빰();
+    this.mode = (sg_턡) ((BiffRecordStream) A_0).빰();
+    this.options = (sg_턬) ((BiffRecordStream) A_0).빰();
   }
 
   internal bool 븹()
@@ -510,25 +510,25 @@ internal class sg_튁 : sg_쿁.adm
     if (!this.븹())
       return;
     A_0.비(BiffRecordStream.qg.쟎);
-    ((sg_썷) A_0).빚((int) this.mode);
-    ((sg_썷) A_0).빚((int) this.options);
+    ((BiffRecordStream) A_0).빚((int) this.mode);
+    ((BiffRecordStream) A_0).빚((int) this.options);
     A_0.빏();
     A_0.비();
     this.format.븹(A_0);
     A_0.븹();
   }
 
-  internal sg_튁(沥 A_0, sg_턷 A_1)
+  internal 默(沥 A_0, 蠸 A_1)
   {
     this.chart = A_0;
     this.kind = A_1;
-    this.format = new sg_쿁((sg_쿁.adm) this);
+    this.format = new ChartFormat((ChartFormat.IFormatSource) this);
   }
 }
-internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_튗.adj
+internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDataLabelOptions, ElementLayout.ILayoutHost
 {
-  private sg_튁 area;
-  private sg_튗 layout;
+  private 默 area;
+  private ElementLayout layout;
   private DataLabelFormat text;
   private SpreadsheetGear.Charts.LegendPosition position;
   private bool isVertical;
@@ -584,49 +584,49 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
     set => this.뺆().빥(value);
   }
 
-  bool DataLabelFormat.acy.뽗() => false;
+  bool DataLabelFormat.IDataLabelOptions.뽗() => false;
 
-  void DataLabelFormat.acy.뽗(bool A_0)
+  void DataLabelFormat.IDataLabelOptions.뽗(bool A_0)
   {
   }
 
-  int DataLabelFormat.acy.뽢() => 0;
+  int DataLabelFormat.IDataLabelOptions.뽢() => 0;
 
-  FontRecord DataLabelFormat.acy.뽢(bool A_0) => this.뺧().뿼();
+  FontRecord DataLabelFormat.IDataLabelOptions.뽢(bool A_0) => this.뺧().뿼();
 
-  string DataLabelFormat.acy.뽭() => (string) null;
+  string DataLabelFormat.IDataLabelOptions.뽭() => (string) null;
 
-  bool DataLabelFormat.acy.뽭(bool A_0) => false;
+  bool DataLabelFormat.IDataLabelOptions.뽭(bool A_0) => false;
 
-  bool DataLabelFormat.acy.뽸() => false;
+  bool DataLabelFormat.IDataLabelOptions.뽸() => false;
 
-  bool DataLabelFormat.acy.뾃() => false;
+  bool DataLabelFormat.IDataLabelOptions.뾃() => false;
 
-  void DataLabelFormat.acy.뾎()
+  void DataLabelFormat.IDataLabelOptions.뾎()
   {
     this.뺧().뻩();
     this.NotifyChanged(sg_왍.풀, 着.비 | 着.빥);
   }
 
-  void DataLabelFormat.acy.뽗(FontRecord A_0)
+  void DataLabelFormat.IDataLabelOptions.뽗(FontRecord A_0)
   {
   }
 
-  沥 sg_튗.adj.븹() => this.뺧();
+  沥 ElementLayout.ILayoutHost.븹() => this.뺧();
 
-  bool sg_튗.adj.비() => true;
+  bool ElementLayout.ILayoutHost.비() => true;
 
-  bool sg_튗.adj.빏() => true;
+  bool ElementLayout.ILayoutHost.빏() => true;
 
-  internal sg_쿁 뺲() => this.area.뺑();
+  internal ChartFormat 뺲() => this.area.뺑();
 
   internal 沥 뺧() => this.area.뺆();
 
-  internal sg_튁 뺜() => this.area;
+  internal 默 뺜() => this.area;
 
   internal bool 뺑() => this.isVertical;
 
-  internal sg_튗 뺆() => this.layout;
+  internal ElementLayout 뺆() => this.layout;
 
   internal SpreadsheetGear.Charts.LegendPosition 빻() => this.position;
 
@@ -636,14 +636,14 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
 
   internal void 빥() => this.text.빥();
 
-  internal void 븹(sg_썀 A_0)
+  internal void 븹(Worksheet A_0)
   {
     this.area.빚();
     this.layout.뻞();
     this.text.븹(A_0);
-    this.area = (sg_튁) null;
+    this.area = (默) null;
     this.text = (DataLabelFormat) null;
-    this.layout = (sg_튗) null;
+    this.layout = (ElementLayout) null;
   }
 
   internal void 븹(壔.쌉 A_0) => this.text.븹(A_0);
@@ -652,7 +652,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
 
   internal void 빏() => this.text.뺜();
 
-  internal void 븹(sg_튢 A_0, 壔.쌔 A_1)
+  internal void 븹(ChartLegend A_0, 壔.쌔 A_1)
   {
     this.position = A_0.position;
     this.extraFlag = A_0.extraFlag;
@@ -672,7 +672,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
     this.text.비(true);
   }
 
-  internal void 븹(sg_셆 A_0)
+  internal void 븹(StyleElementReader A_0)
   {
     // Child elements of the XML legend; unknown ones and legend entries are skipped so reading
     // stays in step.
@@ -717,7 +717,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
   /// "min" also means Corner, the reverse of GetPositionCodes with A_2 set.
   /// </summary>
   private SpreadsheetGear.Charts.LegendPosition ParsePosition(
-    sg_셆 A_0,
+    StyleElementReader A_0,
     string A_1,
     string A_2)
   {
@@ -795,9 +795,9 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
   internal void 비(BiffRecordStream A_0)
   {
     this.뺆().빏(A_0);
-    this.position = (SpreadsheetGear.Charts.LegendPosition) ((sg_썷) A_0).뺲();
-    ((sg_썷) A_0).뺲();
-    sg_텍 flags = (sg_텍) ((sg_썷) A_0).빰();
+    this.position = (SpreadsheetGear.Charts.LegendPosition) ((BiffRecordStream) A_0).뺲();
+    ((BiffRecordStream) A_0).뺲();
+    sg_텍 flags = (sg_텍) ((BiffRecordStream) A_0).빰();
     this.isVertical = (flags & sg_텍.빥) != 0;
     this.extraFlag = (flags & sg_텍.빰) != 0;
     this.뺆().비((flags & (sg_텍.븹 | sg_텍.빏 | sg_텍.빚)) != 0);
@@ -817,7 +817,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
       flags |= sg_텍.빰;
     if (this.뺆().뽢())
       flags |= sg_텍.븹 | sg_텍.빏 | sg_텍.빚;
-    ((sg_썷) A_0).빚((int) flags);
+    ((BiffRecordStream) A_0).빚((int) flags);
     A_0.빏();
     A_0.비();
     this.뺆().빚(A_0, this.extraFlag);
@@ -829,7 +829,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
 
   internal void 븹() => this.뺧().뻓();
 
-  private void NotifyChanged(sg_왍 A_0, 着 A_1) => this.뺧().븹(A_0, A_1);
+  private void NotifyChanged(跛 A_0, 着 A_1) => this.뺧().븹(A_0, A_1);
 
   /// <summary>
   /// Left, Right and Corner stack entries vertically; Top and Bottom lay them out horizontally.
@@ -853,42 +853,42 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
     this.뺆().빏(true);
   }
 
-  internal sg_튢(沥 A_0, sg_턷 A_1)
+  internal ChartLegend(沥 A_0, 蠸 A_1)
   {
-    this.area = new sg_튁(A_0, A_1);
-    this.text = new DataLabelFormat(A_0, (DataLabelFormat.acy) this);
-    this.layout = new sg_튗((sg_튗.adj) this);
+    this.area = new 默(A_0, A_1);
+    this.text = new DataLabelFormat(A_0, (DataLabelFormat.IDataLabelOptions) this);
+    this.layout = new ElementLayout((ElementLayout.ILayoutHost) this);
   }
 
-  internal class afm : DataLabelFormat.acy
+  internal class akv : DataLabelFormat.IDataLabelOptions
   {
     private 沥 chart;
     private DataLabelFormat text;
     private bool marked;
 
-    bool DataLabelFormat.acy.뽗() => false;
+    bool DataLabelFormat.IDataLabelOptions.뽗() => false;
 
-    void DataLabelFormat.acy.뽗(bool A_0)
+    void DataLabelFormat.IDataLabelOptions.뽗(bool A_0)
     {
     }
 
-    int DataLabelFormat.acy.뽢() => 0;
+    int DataLabelFormat.IDataLabelOptions.뽢() => 0;
 
-    FontRecord DataLabelFormat.acy.뽢(bool A_0) => this.chart.뽭().text.뽗();
+    FontRecord DataLabelFormat.IDataLabelOptions.뽢(bool A_0) => this.chart.뽭().text.뽗();
 
-    string DataLabelFormat.acy.뽭() => (string) null;
+    string DataLabelFormat.IDataLabelOptions.뽭() => (string) null;
 
-    bool DataLabelFormat.acy.뽭(bool A_0) => false;
+    bool DataLabelFormat.IDataLabelOptions.뽭(bool A_0) => false;
 
-    bool DataLabelFormat.acy.뽸() => false;
+    bool DataLabelFormat.IDataLabelOptions.뽸() => false;
 
-    bool DataLabelFormat.acy.뾃() => false;
+    bool DataLabelFormat.IDataLabelOptions.뾃() => false;
 
-    void DataLabelFormat.acy.뾎()
+    void DataLabelFormat.IDataLabelOptions.뾎()
     {
     }
 
-    void DataLabelFormat.acy.뽗(FontRecord A_0)
+    void DataLabelFormat.IDataLabelOptions.뽗(FontRecord A_0)
     {
     }
 
@@ -905,9 +905,9 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
       this.text.븹(A_0);
     }
 
-    internal void 빏(sg_썀 A_0) => this.ReleaseText(A_0);
+    internal void 빏(Worksheet A_0) => this.ReleaseText(A_0);
 
-    internal void 비(sg_썀 A_0)
+    internal void 비(Worksheet A_0)
     {
       this.ReleaseText(A_0);
       this.chart = (沥) null;
@@ -937,7 +937,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
     /// <summary>
     /// Copies the source text, creating one if needed, or releases ours when the source has none.
     /// </summary>
-    internal void 븹(sg_튢.afm A_0, 壔.쌔 A_1)
+    internal void 븹(ChartLegend.akv A_0, 壔.쌔 A_1)
     {
       DataLabelFormat source = A_0.text;
       if (source != null)
@@ -959,7 +959,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
     /// </summary>
     internal DataLabelFormat 븹(BiffRecordStream A_0)
     {
-      ushort num = ((sg_썷) A_0).빰();
+      ushort num = ((BiffRecordStream) A_0).빰();
       this.marked = ((int) num & 1) != 0;
       if (((int) num & 2) != 0)
         this.EnsureText(true);
@@ -973,13 +973,13 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
     internal void 븹(BiffRecordStream A_0, int A_1)
     {
       A_0.비(BiffRecordStream.qg.쟺);
-      ((sg_썷) A_0).빚(A_1);
+      ((BiffRecordStream) A_0).빚(A_1);
       ushort num = 0;
       if (this.marked)
         num |= (ushort) 1;
       if (this.빥())
         num |= (ushort) 2;
-      ((sg_썷) A_0).빚((int) num);
+      ((BiffRecordStream) A_0).빚((int) num);
       A_0.빏();
       if (this.빥())
       {
@@ -989,7 +989,7 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
       }
     }
 
-    private void ReleaseText(sg_썀 A_0)
+    private void ReleaseText(Worksheet A_0)
     {
       if (this.text == null)
         return;
@@ -1004,70 +1004,70 @@ internal class sg_튢 : SpreadsheetGear.Charts.ILegend, DataLabelFormat.acy, sg_
     {
       if (this.text == null)
       {
-        this.text = new DataLabelFormat(this.chart, (DataLabelFormat.acy) this);
+        this.text = new DataLabelFormat(this.chart, (DataLabelFormat.IDataLabelOptions) this);
         if (A_0)
           this.text.비(true);
       }
       return this.text;
     }
 
-    internal afm(沥 A_0) => this.chart = A_0;
+    internal akv(沥 A_0) => this.chart = A_0;
   }
 }
-internal class sg_튭 : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.Charts.IGridlines, SpreadsheetGear.Charts.IHiLoLines, SpreadsheetGear.Charts.ILeaderLines, SpreadsheetGear.Charts.ISeriesLines, sg_쿁.adm
+internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.Charts.IGridlines, SpreadsheetGear.Charts.IHiLoLines, SpreadsheetGear.Charts.ILeaderLines, SpreadsheetGear.Charts.ISeriesLines, ChartFormat.IFormatSource
 {
   private 沥 chart;
 
-  private sg_쿁 format;
+  private ChartFormat format;
 
   public SpreadsheetGear.Charts.IChartFormat Format => (SpreadsheetGear.Charts.IChartFormat) this.format;
 
-  沥 sg_쿁.adm.빏() => this.chart;
+  沥 ChartFormat.IFormatSource.빏() => this.chart;
 
-  痖 sg_쿁.adm.뺑() => 痖.빏;
+  痖 ChartFormat.IFormatSource.뺑() => 痖.빏;
 
-  void sg_쿁.adm.빏(痖 A_0)
+  void ChartFormat.IFormatSource.빏(痖 A_0)
   {
   }
 
-  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out 酩 A_1)
+  void ChartFormat.IFormatSource.빏(out SpreadsheetGear.Color A_0, out 酩 A_1)
   {
     A_0 = SpreadsheetGear.SystemColors.Window;
     A_1 = 酩.비;
   }
 
-  void sg_쿁.adm.빏(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
+  void ChartFormat.IFormatSource.빏(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
   {
     A_0 = SpreadsheetGear.SystemColors.WindowText;
     A_1 = 謌.븹;
     A_2 = 证.븹;
   }
 
-  void sg_쿁.adm.빏(out ThemeColor A_0, out 酩 A_1)
+  void ChartFormat.IFormatSource.빏(out ThemeColor A_0, out 酩 A_1)
   {
     A_0 = (ThemeColor) null;
     A_1 = 酩.븹;
   }
 
-  void sg_쿁.adm.빏(out ThemeColor A_0, out 謌 A_1, out float A_2)
+  void ChartFormat.IFormatSource.빏(out ThemeColor A_0, out 謌 A_1, out float A_2)
   {
     A_0 = new ThemeColor(걇.ama.둀);
     A_1 = 謌.븹;
     A_2 = 0.75f;
   }
 
-  void sg_쿁.adm.빏(PropertyCategory A_0)
+  void ChartFormat.IFormatSource.빏(PropertyCategory A_0)
   {
   }
 
-  internal sg_쿁 빏() => this.format;
+  internal ChartFormat 빏() => this.format;
 
-  internal void 븹(sg_튭 A_0) => this.format.빚(A_0.format);
+  internal void 븹(LinesFormat A_0) => this.format.빚(A_0.format);
 
   internal void 비()
   {
     this.chart = (沥) null;
-    this.format = (sg_쿁) null;
+    this.format = (ChartFormat) null;
   }
 
   internal void 븹() => this.format.뻩();
@@ -1075,7 +1075,7 @@ internal class sg_튭 : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.Chart
   /// <summary>
   /// Only the shape properties element is read; other children are skipped.
   /// </summary>
-  internal void 븹(sg_셆 A_0)
+  internal void 븹(StyleElementReader A_0)
   {
     A_0.비(new SimpleCallback(() =>
     {
@@ -1095,9 +1095,9 @@ internal class sg_튭 : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.Chart
 
   internal void 븹(BiffRecordStream A_0) => this.format.비(A_0);
 
-  internal sg_튭(沥 A_0)
+  internal LinesFormat(沥 A_0)
   {
     this.chart = A_0;
-    this.format = new sg_쿁((sg_쿁.adm) this);
+    this.format = new ChartFormat((ChartFormat.IFormatSource) this);
   }
 }

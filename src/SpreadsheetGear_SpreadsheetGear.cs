@@ -83,7 +83,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 		{
 			movedTarget = (start = (destination = newIndex - baseIndex));
 		}
-		䅿<T>.뽔(Items, source, target, destination, length);
+		ArrayHelper<T>.Copy(Items, source, target, destination, length);
 		return targetIndex;
 	}
 
@@ -176,7 +176,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 		}
 		else
 		{
-			䅿<T>.뽔(Items, start + index + count, Items, start + index, length - (index + count));
+			ArrayHelper<T>.Copy(Items, start + index + count, Items, start + index, length - (index + count));
 			if (!IsDetached)
 			{
 				Free(start + length - count, count);
@@ -274,10 +274,10 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 			}
 			int newStart = ranges[beforeIndex].Start;
 			// The block slides left into the preceding free range, so the copy target is below the
-			// source. 䅿<T>.쀉() appears to gate clearing of the vacated tail [clearFrom, end).
+			// source. ArrayHelper<T>.NeedsClearing() appears to gate clearing of the vacated tail [clearFrom, end).
 			// Math.Max avoids wiping cells that the moved block now occupies.
-			䅿<T>.뽔(Items, start, Items, newStart, oldLength);
-			if (䅿<T>.쀉())
+			ArrayHelper<T>.Copy(Items, start, Items, newStart, oldLength);
+			if (ArrayHelper<T>.NeedsClearing())
 			{
 				int clearFrom = Math.Max(start, newStart + oldLength);
 				ArrayUtil.Clear((Array)Items, clearFrom, end - clearFrom);
@@ -301,7 +301,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 		int result = Allocate(newLength, oldLength, ref moved, copier);
 		if (result != moved)
 		{
-			䅿<T>.뽔(Items, start, Items, result, oldLength);
+			ArrayHelper<T>.Copy(Items, start, Items, result, oldLength);
 			Free(start, oldLength);
 		}
 		return result;
@@ -373,8 +373,8 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 	internal void Free(int start, int length)
 	{
 		int last = start + length - 1;
-		// The freed cells are passed to 䅿<T>.뽔 before bookkeeping.
-		䅿<T>.뽔(Items, start, length);
+		// The freed cells are passed to ArrayHelper<T>.Clear before bookkeeping.
+		ArrayHelper<T>.Clear(Items, start, length);
 		FreeRange[] ranges = freeRanges;
 		int rangeCount = freeRangeCount;
 		// Freeing the tail lowers usedEnd instead of adding a range. If the last free range
@@ -934,9 +934,9 @@ internal struct GapBuffer<T>
 				GapStart = (GapLength = 0);
 				return;
 			}
-			// Trailing null entries are dropped as well when 䅿<T>.쀉() holds, so the trimmed array
+			// Trailing null entries are dropped as well when ArrayHelper<T>.NeedsClearing() holds, so the trimmed array
 			// ends at the last non-null item.
-			if (!䅿<T>.쀉() || array[this.ToPhysical(count - 1)] != null)
+			if (!ArrayHelper<T>.NeedsClearing() || array[this.ToPhysical(count - 1)] != null)
 			{
 				break;
 			}
@@ -946,12 +946,12 @@ internal struct GapBuffer<T>
 		int head = Math.Min(count, GapStart);
 		if (head != 0)
 		{
-			䅿<T>.뽔(array, trimmed, head);
+			ArrayHelper<T>.Copy(array, trimmed, head);
 		}
 		int tail = count - head;
 		if (tail != 0)
 		{
-			䅿<T>.뽔(array, GapStart + GapLength, trimmed, GapStart, tail);
+			ArrayHelper<T>.Copy(array, GapStart + GapLength, trimmed, GapStart, tail);
 		}
 		Storage = trimmed;
 		GapStart = count;
@@ -979,12 +979,12 @@ internal struct GapBuffer<T>
 		}
 		T[] newStorage = new T[capacity];
 		int added = newStorage.Length - array.Length;
-		䅿<T>.뽔(array, newStorage, GapStart);
+		ArrayHelper<T>.Copy(array, newStorage, GapStart);
 		int tail = count - GapStart;
 		if (tail != 0)
 		{
 			// The tail is copied to the end of the new array, so the extra space joins the gap.
-			䅿<T>.뽔(array, GapStart + GapLength, newStorage, newStorage.Length - tail, tail);
+			ArrayHelper<T>.Copy(array, GapStart + GapLength, newStorage, newStorage.Length - tail, tail);
 		}
 		Storage = newStorage;
 		GapLength += added;
@@ -1037,7 +1037,7 @@ internal struct GapBuffer<T>
 
 	internal void RemoveAt(int index)
 	{
-		if (䅿<T>.쀉())
+		if (ArrayHelper<T>.NeedsClearing())
 		{
 			Storage[this.ToPhysical(index)] = default(T);
 		}
@@ -1107,10 +1107,10 @@ internal struct GapBuffer<T>
 				int source = index;
 				int destination = index + GapLength;
 				int length = GapStart - index;
-				䅿<T>.뽔(array, source, array, destination, length);
+				ArrayHelper<T>.Copy(array, source, array, destination, length);
 				// After items shift right past the gap, the old slots that are now in the gap are
 				// cleared, at most GapLength of them.
-				䅿<T>.뽔(array, source, Math.Min(length, GapLength));
+				ArrayHelper<T>.Clear(array, source, Math.Min(length, GapLength));
 			}
 			else
 			{
@@ -1119,7 +1119,7 @@ internal struct GapBuffer<T>
 				int tailLength = this.Count - GapStart;
 				int remaining = this.Count - index;
 				int length = tailLength - remaining;
-				䅿<T>.뽔(array, source, array, destination, length);
+				ArrayHelper<T>.Copy(array, source, array, destination, length);
 				int clearFrom = Math.Max(destination + length, source);
 				if (clearFrom < index)
 				{
@@ -1128,7 +1128,7 @@ internal struct GapBuffer<T>
 				int clearTo = array.Length - remaining;
 				if (clearFrom < clearTo)
 				{
-					䅿<T>.뽔(array, clearFrom, clearTo - clearFrom);
+					ArrayHelper<T>.Clear(array, clearFrom, clearTo - clearFrom);
 				}
 			}
 		}

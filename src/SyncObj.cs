@@ -11,7 +11,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// </summary>
 		public SpreadsheetGear.IRange this [string reference ] {
 			get {
-				this .쓼 () ;
+				this .CheckAccess () ;
 				꼖 scratch =worksheet .ckb ;
 				int baseRow =area .MinRow ;
 				int baseCol =area .MinColumn ;
@@ -126,7 +126,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// rewritten only when its value differs or the group's defined flag is unset. A change
 			// notice is raised only if some cell was actually rewritten.
 			set {
-				쓼 () ;
+				CheckAccess () ;
 				뽔 (false, false, false, true ,鸞 .쀉 );
 				bool changed = false;
 				CellCursor cursor = new CellCursor (this ,false ) ;
@@ -210,18 +210,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public double ColumnWidth {
 			get {
-				쓼 ();
+				CheckAccess ();
 				bool defined;
 				return 삾 (out defined );
 			}
 			set {
-				쓼 ();
+				CheckAccess ();
 				쀉 (value ) ;
 			}
 		}
 		public bool ColumnWidthDefined {
 			get {
-				쓼 ();
+				CheckAccess ();
 				bool defined;
 				삾(out defined );
 				return defined;
@@ -229,7 +229,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public IComment Comment {
 			get {
-				쓼 ();
+				CheckAccess ();
 				식();
 				ShapeFactory .ShapeImpl .ShapeCollection drawing = worksheet .chartDrawing ;
 				if (drawing !=null ) {
@@ -277,7 +277,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// </summary>
 		public SpreadsheetGear.IRange CurrentArray {
 			get {
-				쓼 ();
+				CheckAccess ();
 				壔.Formula2 formula =((戅 )worksheet ).쎒 (area .MinRow ,area .MinColumn );
 				if (formula !=null &&壔.Formula2 .뽔 (formula .屝 () ))
 					return new CellRange (worksheet ,formula .嫳 () );
@@ -286,7 +286,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.IRange CurrentRegion {
 			get {
-				쓼 ();
+				CheckAccess ();
 				GridRect region =new GridRect (area .MinRow ,area .MinColumn );
 				worksheet .삾 (ref region );
 				if (!region .셳 (area ))
@@ -296,25 +296,25 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.IRange EndDown {
 			get {
-				쓼 ();
+				CheckAccess ();
 				return new CellRange (worksheet ,worksheet .쀉 (area .Min .삾 () ,area .Min .쑇 () ,1 ),area .Min .쑇 () );
 			}
 		}
 		public SpreadsheetGear.IRange EndLeft {
 			get {
-				쓼 ();
+				CheckAccess ();
 				return new CellRange (worksheet ,area .Min .삾 (),worksheet .삾 (area .Min .삾 () ,area .Min .쑇 () ,-1 ));
 			}
 		}
 		public SpreadsheetGear.IRange EndRight {
 			get {
-				쓼 ();
+				CheckAccess ();
 				return new CellRange (worksheet ,area .Min .삾 (),worksheet .삾 (area .Min .삾 () ,area .Min .쑇 () ,1 ));
 			}
 		}
 		public SpreadsheetGear.IRange EndUp {
 			get {
-				쓼 ();
+				CheckAccess ();
 				return new CellRange (worksheet ,worksheet .쀉 (area .Min .삾 () ,area .Min .쑇 () ,-1 ),area .Min .쑇 () );
 			}
 		}
@@ -329,7 +329,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// </summary>
 		public SpreadsheetGear.IRange EntireMergeArea {
 			get {
-				쓼 ();
+				CheckAccess ();
 				GridRect rect =area ;
 				bool merged =worksheet .쀉 (ref rect );
 				GridRect [] areas =GetAreas ();
@@ -367,7 +367,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public string Entry {
 			get {
-				쓼 ();
+				CheckAccess ();
 				return worksheet .식 (area .MinRow ,area .MinColumn ,false );
 			}
 		}
@@ -383,19 +383,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool FormatConditionsDefined {
 			get {
-				쓼 ();
+				CheckAccess ();
 				return worksheet .borderResolver .뽔 (this );
 			}
 		}
 		public string Formula {
 			get {
-				쓼 ();
+				CheckAccess ();
 				return worksheet .뽔 (area .MinRow ,area .MinColumn ,worksheet .ckb .GetReferenceStyle ());
 			}
 			// The formula is parsed into the top-left cell. When the range is more than one cell,
 			// it is then copied to every area so relative references shift per cell.
 			set {
-				쓼 ();
+				CheckAccess ();
 				뽔 (true ,false ,false ,true ,鸞 .뽔 );
 				躐 dirty = 躐 .쀉 ;
 				int row =area .MinRow;
@@ -415,7 +415,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return Formula ;
 			}
 			set {
-				쓼 ();
+				CheckAccess ();
 				// Unlike Formula, the third flag is true and the whole rectangle is passed, so one
 				// array formula covers the full area.
 				뽔 (true ,false ,true ,true ,鸞 .뽔 );
@@ -429,7 +429,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return 왦 ().폕 () ;
 			}
 			set {
-				쓼 ();
+				CheckAccess ();
 				뽔 (false, false, false, true, 鸞 .뽔 );
 				bool changed = false;
 				CellCursor cursor = new CellCursor (this ,false );
@@ -453,11 +453,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public string FormulaR1C1 {
 			get {
-				쓼 ();
+				CheckAccess ();
 				return worksheet .뽔 (area .MinRow ,area .MinColumn ,SpreadsheetGear.ReferenceStyle.R1C1 );
 			}
 			set {
-				쓼 ();
+				CheckAccess ();
 				뽔 (true ,false ,false ,true ,鸞 .뽔 );
 				躐 dirty = 躐 .쀉 ;
 				bool simple;
@@ -482,7 +482,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// Tests each area in turn and stops at the first one that contains a comment.
 		/// </summary>
 		internal bool HasCommentInRange () {
-			쓼 ();
+			CheckAccess ();
 			ShapeFactory .ShapeImpl .ShapeCollection drawing =worksheet .chartDrawing ;
 			if (drawing !=null ) {
 				int i =0 ;
@@ -507,20 +507,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool HasValidation {
 			get {
-				쓼 ();
+				CheckAccess ();
 				bool found;
 				return worksheet .comments .뽔 (this ,out found) !=null ;
 			}
 		}
 		public double Height {
 			get {
-				쓼 ();
+				CheckAccess ();
 				return worksheet .컢 (area .MinRow ,area .MaxRow );
 			}
 		}
 		public bool Hidden {
 			get {
-				쓼 ();
+				CheckAccess ();
 				if ((뽔 () &RangeKind .뽔 )!=0 )
 					return worksheet .쑇 (area .MinColumn );
 				else if ((뽔 () &RangeKind .쀉 )!=0 )
@@ -531,7 +531,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// Rows are hidden for a range of row kind, otherwise columns. Each area span is
 			// applied in one call.
 			set {
-				쓼 ();
+				CheckAccess ();
 				쀉 ();
 				bool columns =쾗 ();
 				// Bit 4 marks rows and bit 2 marks columns in the flags passed to the worksheet.
@@ -551,7 +551,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return 왦 ().쾗 ();
 			}
 			set {
-				쓼 ();
+				CheckAccess ();
 				뽔 (false, false, false, true ,鸞 .쀉 );
 				bool changed = false;
 				// Values outside the HAlign set are rejected before any cell is touched.
@@ -589,7 +589,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// Any nonzero indent forces alignment to Left unless it is already Left, Right or
 			// Distributed. For example, a centered cell given indent 2 becomes left-aligned.
 			set {
-				쓼 ();
+				CheckAccess ();
 				뽔 (false, false, false, true ,鸞 .쀉 );
 				bool changed = false;
 				// This call checks the value's range before the loop runs.
@@ -654,7 +654,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// </summary>
 		public bool IsVolatileOrCircularFormula {
 			get {
-				쓼 ();
+				CheckAccess ();
 				if (!area .짯 () ||GetAreas ()!=null )
 					throw new InvalidOperationException ();
 				CellColumn.Navigator navigator =((戅 )worksheet ).쑇 (area .MinRow ,area .MinColumn );
@@ -670,7 +670,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return 왦 ().쭙 () ;
 			}
 			set {
-				쓼 ();
+				CheckAccess ();
 				뽔 (false, false, false, true ,鸞 .뽔 );
 				bool changed =false ;
 				CellCursor cursor = new CellCursor (this ,false );
@@ -694,24 +694,24 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.IRange MergeArea {
 			get {
-				쓼 ();
+				CheckAccess ();
 				식 ();
 				return worksheet .cellStore .뽔 (this );
 			}
 		}
 		public bool MergeCells {
 			get {
-				쓼 ();
+				CheckAccess ();
 				return worksheet .셳 (Row ,Column );
 			}
 			set {
-				쓼 ();
+				CheckAccess ();
 				뽔 (value );
 			}
 		}
 		public bool MergeCellsDefined {
 			get {
-				쓼 ();
+				CheckAccess ();
 				// A single cell is reported as defined without looking at the merge store.
 				if (쵸 ())
 					return true ;
@@ -729,7 +729,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.IName Name {
 			get {
-				쓼 ();
+				CheckAccess ();
 				if (GetAreaCount () ==1 ) {
 					foreach (壔.另 name in worksheet .ckd .cec ().숨 ()) {
 						if (name .뽔 (worksheet ,ref area ))
@@ -748,7 +748,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// hidden, the result is null.
 		/// </summary>
 		public SpreadsheetGear.IRange FindUnlockedAndVisible(bool vertical ,bool previous ) {
-			쓼 ();
+			CheckAccess ();
 			식 ();
 			龈 cell =worksheet .뽔 (area .MinRow ,area .MinColumn ,vertical ,previous );
 			if (cell .삾 () !=area .MinRow ||cell .쑇 () !=area .MinColumn )
@@ -762,7 +762,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return 왦 ().짯 () ;
 			}
 			set {
-				쓼 ();
+				CheckAccess ();
 				뽔 (false, false, false, true ,鸞 .쀉 );
 				꼖 scratch =worksheet .ckb ;
 				// A null value is rejected. An empty string is replaced in the buffer before
@@ -795,26 +795,26 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public NumberFormatType NumberFormatType {
 			get {
-				쓼 ();
+				CheckAccess ();
 				// Only the top-left cell's format is classified. The two masked flags refine a
 				// plain section into Time or Number, and otherwise it is None.
 				NumberFormat.SectionFlags flags =worksheet .쟐 (Row ,Column ).흞 ().셳 ();
-				switch (flags &~(眻.SectionFlags.왦 |眻.SectionFlags.삾 )) {
-					case 眻.SectionFlags.뽔 :
-						if ((flags &眻.SectionFlags.왦 )!=0 )
+				switch (flags &~(NumberFormat.SectionFlags.AmPm |NumberFormat.SectionFlags.Number )) {
+					case NumberFormat.SectionFlags.None :
+						if ((flags &NumberFormat.SectionFlags.AmPm )!=0 )
 							return NumberFormatType.Time ;
-						if ((flags &眻.SectionFlags.삾 )!=0 )
+						if ((flags &NumberFormat.SectionFlags.Number )!=0 )
 							return NumberFormatType.Number ;
 						return NumberFormatType.None ;
-					case 眻.SectionFlags.쀉 : return NumberFormatType.General ;
-					case 眻.SectionFlags.셳 : return NumberFormatType.Currency ;
-					case 眻.SectionFlags.쓼 : return NumberFormatType.Date ;
-					case 眻.SectionFlags.얱 : return NumberFormatType.Time ;
-					case 眻.SectionFlags.쓼 |眻.SectionFlags.얱 : return NumberFormatType.DateTime ;
-					case 眻.SectionFlags.숨 : return NumberFormatType.Scientific ;
-					case 眻.SectionFlags.식 : return NumberFormatType.Percent ;
-					case 眻.SectionFlags.쎒 : return NumberFormatType.Fraction ;
-					case 眻.SectionFlags.쑇 : return NumberFormatType.Text ;
+					case NumberFormat.SectionFlags.General : return NumberFormatType.General ;
+					case NumberFormat.SectionFlags.Currency : return NumberFormatType.Currency ;
+					case NumberFormat.SectionFlags.Date : return NumberFormatType.Date ;
+					case NumberFormat.SectionFlags.Time : return NumberFormatType.Time ;
+					case NumberFormat.SectionFlags.Date |NumberFormat.SectionFlags.Time : return NumberFormatType.DateTime ;
+					case NumberFormat.SectionFlags.Scientific : return NumberFormatType.Scientific ;
+					case NumberFormat.SectionFlags.Percent : return NumberFormatType.Percent ;
+					case NumberFormat.SectionFlags.Fraction : return NumberFormatType.Fraction ;
+					case NumberFormat.SectionFlags.Text : return NumberFormatType.Text ;
 				}
 				return NumberFormatType.General ;
 			}
@@ -829,7 +829,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return 왦 ().쟐 () ;
 			}
 			set {
-				쓼 ();
+				CheckAccess ();
 				뽔 (false, false, false, true ,鸞 .쀉 );
 				// Accepts degrees from -90 to 90, plus 255. Any other value throws before any cell
 				// changes.
@@ -864,13 +864,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// </summary>
 		public int OutlineLevel {
 			get {
-				쓼 ();
+				CheckAccess ();
 				쀉 ();
 				bool defined ;
 				return 쀉 (out defined ) +1;
 			}
 			set {
-				쓼 ();
+				CheckAccess ();
 				if (value >=1 &&value <=8 ) {
 					쀉 ();
 					if (츭 () )
@@ -885,7 +885,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool OutlineLevelDefined {
 			get {
-				쓼 ();
+				CheckAccess ();
 				bool defined =false;
 				if ((뽔 () & (RangeKind .뽔 |RangeKind .쀉 ))!=0 )
 					쀉 (out defined );
@@ -894,7 +894,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.PageBreak PageBreak {
 			set {
-				쓼 ();
+				CheckAccess ();
 				// A manual break goes before this range's row, spanning columns 0 through 16383,
 				// and before its column, spanning rows 0 through 1048575. Row 0 and column 0
 				// cannot take a break, and nothing set at all throws.
@@ -943,7 +943,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// Only '\0', meaning no prefix, and the apostrophe are accepted.
 		/// </summary>
 		public void 뽔 (char value ) {
-			쓼 ();
+			CheckAccess ();
 			뽔 (true ,true ,false ,true ,鸞 .쀉 );
 			bool hasPrefix ;
 			if (value ==0L)
@@ -992,18 +992,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public double RowHeight {
 			get {
-				쓼 ();
+				CheckAccess ();
 				bool defined;
 				return 뽔 (out defined );
 			}
 			set {
-				쓼 ();
+				CheckAccess ();
 				뽔 (value ) ;
 			}
 		}
 		public bool RowHeightDefined {
 			get {
-				쓼 ();
+				CheckAccess ();
 				bool defined;
 				뽔 (out defined );
 				return defined;
@@ -1016,7 +1016,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool ShowDetail {
 			get {
-				쓼 ();
+				CheckAccess ();
 				쀉 ();
 				if (츭 ())
 				{
@@ -1031,7 +1031,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 			set {
-				쓼 ();
+				CheckAccess ();
 				쀉 ();
 				bool rows =츭 ();
 				worksheet .뽔 (rows ,쾗 () ,false ,false );
@@ -1051,7 +1051,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return 왦 ().쓼 () ;
 			}
 			set {
-				쓼 ();
+				CheckAccess ();
 				뽔 (false, false, false, true ,鸞 .쀉 );
 				bool changed = false;
 				CellCursor cursor = new CellCursor (this ,false );
@@ -1078,7 +1078,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return 왦 ().쎒 () ;
 			}
 			set {
-				쓼 ();
+				CheckAccess ();
 				뽔 (false, false, false, true ,鸞 .쀉 );
 				if (뽔 (((CellStyleRecord )value ).쑇 ()))
 					뽔 (躐 .셳 );
@@ -1112,7 +1112,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public string Text {
 			get {
-				쓼 ();
+				CheckAccess ();
 				if (쵸 () ) {
 					worksheet .뽔 (ref area ,ix.AreaOperation .x01 );
 					string value =worksheet .뽔 (area .MinRow ,area .MinColumn ,DisplayMode .쀉 );
@@ -1129,7 +1129,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool ValidationDefined {
 			get {
-				쓼 ();
+				CheckAccess ();
 				return worksheet .comments .쀉 (this );
 			}
 		}

@@ -49,7 +49,7 @@ internal struct TextCursor
 		{
 			return TextCursor.IsAsciiLetter(next);
 		}
-		return ParseLocale.IsDigit(first);
+		return 霌.IsDigit(first);
 	}
 
 	/// <summary>
@@ -386,13 +386,13 @@ internal struct TextCursor
 					// thus becomes rows 2 to 5, with the marker kept on row 5.
 					if (first > last)
 					{
-						SwapHelper.Swap(ref first, ref last);
-						SwapHelper.Swap(ref firstAbsolute, ref lastAbsolute);
+						Utilities.Swap(ref first, ref last);
+						Utilities.Swap(ref firstAbsolute, ref lastAbsolute);
 					}
 					// A row range must not run into a name character or '!'. Without this check,
 					// "1:2abc" would be read as rows 1 to 2, and "1:2!" would be read as a
 					// reference instead of a sheet name.
-					if (!GridLimits.IsValidRowRange(first, last) || ParseLocale.IsNameChar(this.Current) || this.IsAtSheetSeparator())
+					if (!Validation.IsValidRows(first, last) || 霌.IsNameChar(this.Current) || this.IsAtSheetSeparator())
 					{
 						this.start = saved;
 						return false;
@@ -415,10 +415,10 @@ internal struct TextCursor
 					int last = this.ReadColumnLetters();
 					if (first > last)
 					{
-						SwapHelper.Swap(ref first, ref last);
-						SwapHelper.Swap(ref firstAbsolute, ref lastAbsolute);
+						Utilities.Swap(ref first, ref last);
+						Utilities.Swap(ref firstAbsolute, ref lastAbsolute);
 					}
-					if (GridLimits.IsValidColumnRange(first, last) && !ParseLocale.IsNameChar(this.Current) && !this.IsAtSheetSeparator())
+					if (Validation.IsValidColumns(first, last) && !霌.IsNameChar(this.Current) && !this.IsAtSheetSeparator())
 					{
 						range = new GridRect(0, first, 1048575, last);
 						range.Min.셳(!firstAbsolute);
@@ -462,12 +462,12 @@ internal struct TextCursor
 					}
 					if (first > last)
 					{
-						SwapHelper.Swap(ref first, ref last);
-						SwapHelper.Swap(ref firstRelative, ref lastRelative);
+						Utilities.Swap(ref first, ref last);
+						Utilities.Swap(ref firstRelative, ref lastRelative);
 					}
-					if (GridLimits.IsValidRowRange(first, last))
+					if (Validation.IsValidRows(first, last))
 					{
-						if (!ParseLocale.IsNameChar(this.Current))
+						if (!霌.IsNameChar(this.Current))
 						{
 							range = new GridRect(first, 0, last, 16383);
 							range.Min.뽔(firstRelative);
@@ -481,7 +481,7 @@ internal struct TextCursor
 						int column;
 						bool columnRelative;
 						bool columnHasNumber;
-						if (this.TryParseR1C1Part(this.locale.ColumnPrefix, out column, out columnRelative, out columnHasNumber, baseColumn) && !ParseLocale.IsNameChar(this.Current))
+						if (this.TryParseR1C1Part(this.locale.ColumnPrefix, out column, out columnRelative, out columnHasNumber, baseColumn) && !霌.IsNameChar(this.Current))
 						{
 							range = new GridRect(first, column, last, column);
 							range.Min.뽔(firstRelative);
@@ -500,7 +500,7 @@ internal struct TextCursor
 					{
 						this.Position = this.start - spaces;
 					}
-					if (!ParseLocale.IsNameChar(this.Current))
+					if (!霌.IsNameChar(this.Current))
 					{
 						range = new GridRect(first, 0, first, 16383);
 						range.Min.뽔(firstRelative);
@@ -535,10 +535,10 @@ internal struct TextCursor
 					}
 					if (first > last)
 					{
-						SwapHelper.Swap(ref first, ref last);
-						SwapHelper.Swap(ref firstRelative, ref lastRelative);
+						Utilities.Swap(ref first, ref last);
+						Utilities.Swap(ref firstRelative, ref lastRelative);
 					}
-					if (GridLimits.IsValidColumnRange(first, last) && !ParseLocale.IsNameChar(this.Current))
+					if (Validation.IsValidColumns(first, last) && !霌.IsNameChar(this.Current))
 					{
 						range = new GridRect(0, first, 1048575, last);
 						range.Min.셳(firstRelative);
@@ -554,7 +554,7 @@ internal struct TextCursor
 					{
 						this.Position = this.start - spaces;
 					}
-					if (!ParseLocale.IsNameChar(this.Current))
+					if (!霌.IsNameChar(this.Current))
 					{
 						range = new GridRect(0, first, 1048575, first);
 						range.Min.셳(firstRelative);
@@ -686,7 +686,7 @@ internal struct TextCursor
 	{
 		if (yearLength <= (year < 100 ? 2 : 4) && monthLength <= 2 && dayLength <= 2)
 		{
-			return DateSerial.FromDate(year, month, day, date1904, false);
+			return 浕.뽔(year, month, day, date1904, false);
 		}
 		return -1;
 	}
@@ -737,7 +737,7 @@ internal struct TextCursor
 				break;
 			}
 			this.SkipSpaces();
-			if (!ParseLocale.IsDigit(this.Current))
+			if (!霌.IsDigit(this.Current))
 			{
 				break;
 			}
@@ -799,7 +799,7 @@ internal struct TextCursor
 		first = second = -1;
 		int month = -1;
 		bool dayOnly = false;
-		if (ParseLocale.IsDigit(this.Current))
+		if (霌.IsDigit(this.Current))
 		{
 			if (!this.TryReadNumber(out first, ref firstLength))
 			{
@@ -813,7 +813,7 @@ internal struct TextCursor
 		if (this.TryParseMonthName(out month))
 		{
 			this.SkipDateDelimiter();
-			if (ParseLocale.IsDigit(this.Current))
+			if (霌.IsDigit(this.Current))
 			{
 				if (first == -1)
 				{
@@ -826,7 +826,7 @@ internal struct TextCursor
 					if (this.SkipDateSeparator())
 					{
 						this.SkipSpaces();
-						if (!ParseLocale.IsDigit(this.Current) || !this.TryReadNumber(out second, ref secondLength))
+						if (!霌.IsDigit(this.Current) || !this.TryReadNumber(out second, ref secondLength))
 						{
 							this.Position = saved;
 							return false;
@@ -834,13 +834,13 @@ internal struct TextCursor
 					}
 					else if (this.Skip(this.locale.ListSeparator()))
 					{
-						if (!ParseLocale.IsBlank(this.Current))
+						if (!霌.IsBlank(this.Current))
 						{
 							this.Position = saved;
 							return false;
 						}
 						this.SkipSpaces();
-						if (!ParseLocale.IsDigit(this.Current) || !this.TryReadNumber(out second, ref secondLength))
+						if (!霌.IsDigit(this.Current) || !this.TryReadNumber(out second, ref secondLength))
 						{
 							this.Position = saved;
 							return false;
@@ -975,7 +975,7 @@ internal struct TextCursor
 			this.SkipWhitespace();
 			if (this.AtEnd)
 			{
-				double serial = DateSerial.FromDate(year, month, day, date1904);
+				double serial = 浕.뽔(year, month, day, date1904, false);
 				if (!(serial < 0d))
 				{
 					if (hasTime)
@@ -1016,7 +1016,7 @@ internal struct TextCursor
 			if (this.TryParseTime(out time, ref format))
 			{
 				time += serial;
-				if (DateSerial.IsValid(time, date1904))
+				if (浕.삾(time, date1904))
 				{
 					value = time;
 					format = 22;
@@ -1034,7 +1034,7 @@ internal struct TextCursor
 			if (this.TryParseDate(out serial, ref format, date1904, defaultYear))
 			{
 				time += serial;
-				if (DateSerial.IsValid(time, date1904))
+				if (浕.삾(time, date1904))
 				{
 					value = time;
 					format = 22;
@@ -1134,36 +1134,36 @@ internal struct TextCursor
 		return this.TrySkipWord(this.locale.FalseText);
 	}
 
-	internal bool TryParseComparison(ref ComparisonOperator op)
+	internal bool TryParseComparison(ref 壔.儍.쀉 op)
 	{
 		char c = this.Current;
 		switch (c)
 		{
 		case '<':
-			op = ComparisonOperator.LessThan;
+			op = 壔.儍.쀉.얱;
 			this.Advance();
 			switch (this.Current)
 			{
 			case '=':
-				op = ComparisonOperator.LessOrEqual;
+				op = 壔.儍.쀉.왦;
 				this.Advance();
 				break;
 			case '>':
-				op = ComparisonOperator.NotEqual;
+				op = 壔.儍.쀉.줺;
 				this.Advance();
 				break;
 			}
 			return true;
 		case '=':
-			op = ComparisonOperator.Equal;
+			op = 壔.儍.쀉.윛;
 			this.Advance();
 			return true;
 		case '>':
-			op = ComparisonOperator.GreaterThan;
+			op = 壔.儍.쀉.종;
 			this.Advance();
 			if (this.Current == '=')
 			{
-				op = ComparisonOperator.GreaterOrEqual;
+				op = 壔.儍.쀉.쟐;
 				this.Advance();
 			}
 			return true;
@@ -1177,7 +1177,7 @@ internal struct TextCursor
 	/// </summary>
 	internal bool TryReadNumber(out int value, ref int length)
 	{
-		if (ParseLocale.IsDigit(this.Current))
+		if (霌.IsDigit(this.Current))
 		{
 			int begin = this.start;
 			if (this.TryReadInteger(out value))
@@ -1484,7 +1484,7 @@ internal struct TextCursor
 							digits++;
 						}
 					}
-					else if (culture.IsGroupSeparator(c) && digits != 0 && ParseLocale.IsDigit(this[-1]) && this.Remaining >= 4 && ParseLocale.IsDigit(this[1]) && ParseLocale.IsDigit(this[2]) && ParseLocale.IsDigit(this[3]))
+					else if (culture.IsGroupSeparator(c) && digits != 0 && 霌.IsDigit(this[-1]) && this.Remaining >= 4 && 霌.IsDigit(this[1]) && 霌.IsDigit(this[2]) && 霌.IsDigit(this[3]))
 					{
 						sign |= TextCursor.NumberFlags.Thousands;
 					}
@@ -1535,7 +1535,7 @@ internal struct TextCursor
 				{
 					kind = TextCursor.NumberFlags.Currency;
 				}
-				else if (ParseLocale.IsBlank(c))
+				else if (霌.IsBlank(c))
 				{
 					this.Advance();
 				}
@@ -1639,7 +1639,7 @@ internal struct TextCursor
 				}
 				kind |= TextCursor.NumberFlags.Currency;
 			}
-			else if (ParseLocale.IsBlank(c))
+			else if (霌.IsBlank(c))
 			{
 				this.Advance();
 			}
@@ -1654,7 +1654,7 @@ internal struct TextCursor
 				int beforeFraction = this.start;
 				double numerator = 0d;
 				bool isFraction = false;
-				if (ParseLocale.IsDigit(c))
+				if (霌.IsDigit(c))
 				{
 					// Mixed form "1 1/2": the digits after the space are the numerator, and the
 					// result is 1 + 1/2 = 1.5.
@@ -1813,7 +1813,7 @@ internal struct TextCursor
 		}
 		bool negative = false;
 		char decimalSeparator = this.locale.DecimalSeparator();
-		while (!ParseLocale.IsDigit(c) && c != decimalSeparator)
+		while (!霌.IsDigit(c) && c != decimalSeparator)
 		{
 			if (c == '-')
 			{
@@ -1823,7 +1823,7 @@ internal struct TextCursor
 				}
 				negative = true;
 			}
-			else if (!ParseLocale.IsBlank(c))
+			else if (!霌.IsBlank(c))
 			{
 				return false;
 			}
@@ -2006,7 +2006,7 @@ internal struct TextCursor
 		}
 		bool negative = false;
 		char decimalSeparator = this.locale.DecimalSeparator();
-		while (!ParseLocale.IsDigit(c) && c != decimalSeparator)
+		while (!霌.IsDigit(c) && c != decimalSeparator)
 		{
 			if (c == '-')
 			{
@@ -2016,7 +2016,7 @@ internal struct TextCursor
 				}
 				negative = true;
 			}
-			else if (!ParseLocale.IsBlank(c))
+			else if (!霌.IsBlank(c))
 			{
 				return this.TryParseSpecialValue<TNumber, TDigit>(out value);
 			}
@@ -2457,7 +2457,7 @@ internal struct TextCursor
 				return false;
 			}
 		}
-		if (length < this.end - this.start && ParseLocale.IsNameChar(this[length]))
+		if (length < this.end - this.start && 霌.IsNameChar(this[length]))
 		{
 			return false;
 		}
@@ -2473,7 +2473,7 @@ internal struct TextCursor
 	{
 		char c = this.Current;
 		name = new TextCursor(this.locale, this.buffer, this.start, this.start);
-		if (!ParseLocale.IsNameStart(c))
+		if (!霌.IsNameStart(c))
 		{
 			return false;
 		}
@@ -2482,7 +2482,7 @@ internal struct TextCursor
 			this.Advance();
 			c = this.Current;
 		}
-		while (ParseLocale.IsNameChar(c));
+		while (霌.IsNameChar(c));
 		name.End = this.start;
 		return true;
 	}
@@ -2491,7 +2491,7 @@ internal struct TextCursor
 	{
 		char c = this.Current;
 		name = new TextCursor(this.locale, this.buffer, this.start, this.start);
-		if (!ParseLocale.IsNameChar(c))
+		if (!霌.IsNameChar(c))
 		{
 			return false;
 		}
@@ -2500,7 +2500,7 @@ internal struct TextCursor
 			this.Advance();
 			c = this.Current;
 		}
-		while (ParseLocale.IsNameChar(c));
+		while (霌.IsNameChar(c));
 		name.End = this.start;
 		return true;
 	}
@@ -2560,7 +2560,7 @@ internal struct TextCursor
 			}
 			return true;
 		}
-		if (!ParseLocale.IsNameStart(c))
+		if (!霌.IsNameStart(c))
 		{
 			return false;
 		}
@@ -2569,7 +2569,7 @@ internal struct TextCursor
 			this.Advance();
 			c = this.Current;
 		}
-		while (ParseLocale.IsNameChar(c));
+		while (霌.IsNameChar(c));
 		name.End = this.start;
 		return true;
 	}
@@ -2605,7 +2605,7 @@ internal struct TextCursor
 		value = 0d;
 		char c = this.Current;
 		int count = 0;
-		if (ParseLocale.IsDigit(c))
+		if (霌.IsDigit(c))
 		{
 			value = c - '0';
 			while (true)
@@ -2613,7 +2613,7 @@ internal struct TextCursor
 				count++;
 				this.Advance();
 				c = this.Current;
-				if (!ParseLocale.IsDigit(c))
+				if (!霌.IsDigit(c))
 				{
 					return true;
 				}
@@ -2710,15 +2710,15 @@ internal struct TextCursor
 	/// character, are at most 255 long, and do not parse as a reference. The position is always
 	/// restored.
 	/// </summary>
-	internal bool LooksLikeName(ReferenceSettings settings)
+	internal bool LooksLikeName(꼖 settings)
 	{
 		int saved = this.start;
 		bool result = false;
 		GridRect range;
-		if (ParseLocale.IsNameStart(this.Current) && !this.TryParseRange(0, 0, out range, settings.GetReferenceStyle(), false, false))
+		if (霌.IsNameStart(this.Current) && !this.TryParseRange(0, 0, out range, settings.GetReferenceStyle(), false, false))
 		{
 			int index = this.start + 1;
-			while (index < this.end && ParseLocale.IsNameChar(this.buffer.CharAt(index)))
+			while (index < this.end && 霌.IsNameChar(this.buffer.CharAt(index)))
 			{
 				index++;
 			}
@@ -2794,7 +2794,7 @@ internal struct TextCursor
 				return false;
 			}
 		}
-		if (row >= 0 && row <= 1048575 && column >= 0 && column <= 16383 && !ParseLocale.IsNameChar(this.Current) && !this.IsAtSheetSeparator())
+		if (row >= 0 && row <= 1048575 && column >= 0 && column <= 16383 && !霌.IsNameChar(this.Current) && !this.IsAtSheetSeparator())
 		{
 			cell.셳(columnRelative);
 			cell.뽔(rowRelative);
@@ -2815,10 +2815,10 @@ internal struct TextCursor
 		bool result = false;
 		ushort saved = this.start;
 		this.SkipAbsoluteMarker();
-		if (GridLimits.IsValidColumn(this.ReadColumnLetters()))
+		if (Validation.IsValidColumn(this.ReadColumnLetters()))
 		{
 			this.SkipAbsoluteMarker();
-			if (GridLimits.IsValidRow(this.ReadRowNumber()) && !char.IsLetter(this.Current))
+			if (Validation.IsValidRow(this.ReadRowNumber()) && !char.IsLetter(this.Current))
 			{
 				result = true;
 			}
@@ -2834,7 +2834,7 @@ internal struct TextCursor
 		int parsedColumn = this.ReadColumnLetters();
 		this.SkipAbsoluteMarker();
 		int parsedRow = this.ReadRowNumber();
-		if (parsedRow >= 0 && parsedRow <= 1048575 && parsedColumn >= 0 && parsedColumn <= 16383 && !ParseLocale.IsNameChar(this.Current))
+		if (parsedRow >= 0 && parsedRow <= 1048575 && parsedColumn >= 0 && parsedColumn <= 16383 && !霌.IsNameChar(this.Current))
 		{
 			row = parsedRow;
 			column = parsedColumn;
@@ -2856,7 +2856,7 @@ internal struct TextCursor
 		{
 			char[] chars = this.buffer.GetChars();
 			char c = chars[index + 1];
-			int column = ParseLocale.ColumnLetterIndex(c);
+			int column = 霌.ColumnLetterIndex(c);
 			if (column >= 0)
 			{
 				column++;
@@ -2864,7 +2864,7 @@ internal struct TextCursor
 				if (++index < this.end)
 				{
 					c = chars[index + 1];
-					int letter = ParseLocale.ColumnLetterIndex(c);
+					int letter = 霌.ColumnLetterIndex(c);
 					if (letter >= 0)
 					{
 						column = column * 26 + letter + 1;
@@ -2872,7 +2872,7 @@ internal struct TextCursor
 						if (++index < this.end)
 						{
 							c = chars[index + 1];
-							letter = ParseLocale.ColumnLetterIndex(c);
+							letter = 霌.ColumnLetterIndex(c);
 							if (letter >= 0)
 							{
 								column = column * 26 + letter + 1;
@@ -2909,7 +2909,7 @@ internal struct TextCursor
 		{
 			return false;
 		}
-		if (this.Current == '[' || ParseLocale.IsDigit(this.Current))
+		if (this.Current == '[' || 霌.IsDigit(this.Current))
 		{
 			relative = this.Skip('[');
 			if (!this.TryReadInteger(out index))
@@ -2951,7 +2951,7 @@ internal struct TextCursor
 	/// Converts text to a number for a calculation. It first tries the locale-aware number reader,
 	/// then date/time. If both fail, #VALUE! is set on the context.
 	/// </summary>
-	internal double ParseValue(ref CalcContext context, char decimalSeparator, char groupSeparator)
+	internal double ParseValue(ref CalcEngine.CalcContext context, char decimalSeparator, char groupSeparator)
 	{
 		double value = 0d;
 		if (this.TryParseLocaleNumber(ref context, ref value, ref decimalSeparator, ref groupSeparator))
@@ -3013,7 +3013,7 @@ internal struct TextCursor
 	/// Some malformed inputs raise #VALUE! on the context and still return true, so that the caller
 	/// does not go on to try other readers.
 	/// </summary>
-	private bool TryParseLocaleNumber(ref CalcContext context, ref double value, ref char decimalSeparator, ref char groupSeparator)
+	private bool TryParseLocaleNumber(ref CalcEngine.CalcContext context, ref double value, ref char decimalSeparator, ref char groupSeparator)
 	{
 		value = 0d;
 		int saved = this.start;
@@ -3241,7 +3241,7 @@ internal struct TextCursor
 				c = this.AdvanceSkippingWhitespace();
 			}
 			int exponentValue = 0;
-			if (ParseLocale.IsDigit(c))
+			if (霌.IsDigit(c))
 			{
 				do
 				{
@@ -3258,7 +3258,7 @@ internal struct TextCursor
 						return true;
 					}
 				}
-				while (ParseLocale.IsDigit(c));
+				while (霌.IsDigit(c));
 			}
 			else
 			{
@@ -3353,7 +3353,7 @@ internal struct TextCursor
 	/// Locale-tolerant version of TryParseDate. It skips whitespace and group separators between
 	/// parts. The default year comes from context.DateDayCount() instead of the clock.
 	/// </summary>
-	private bool TryParseLocaleDate(ref CalcContext context, out int serial, char decimalSeparator, char groupSeparator, ref int format, bool date1904, int defaultYear = -1)
+	private bool TryParseLocaleDate(ref CalcEngine.CalcContext context, out int serial, char decimalSeparator, char groupSeparator, ref int format, bool date1904, int defaultYear = -1)
 	{
 		serial = 0;
 		int first = 0;
@@ -3405,7 +3405,7 @@ internal struct TextCursor
 			{
 				c = this.AdvanceSkippingWhitespace();
 			}
-			if (!ParseLocale.IsDigit(c))
+			if (!霌.IsDigit(c))
 			{
 				break;
 			}
@@ -3458,7 +3458,7 @@ internal struct TextCursor
 		first = second = -1;
 		int month = -1;
 		this.SkipChars(groupSeparator);
-		if (ParseLocale.IsDigit(this.Current))
+		if (霌.IsDigit(this.Current))
 		{
 			if (!this.TryReadLocaleNumber(out first, decimalSeparator, groupSeparator, ref firstLength))
 			{
@@ -3475,12 +3475,12 @@ internal struct TextCursor
 			if (this.SkipDateSeparator())
 			{
 				this.SkipChars(groupSeparator);
-				if (!ParseLocale.IsDigit(this.Current) && first != -1)
+				if (!霌.IsDigit(this.Current) && first != -1)
 				{
 					this.Position = saved;
 					return false;
 				}
-				if (ParseLocale.IsDigit(this.Current))
+				if (霌.IsDigit(this.Current))
 				{
 					if (first == -1)
 					{
@@ -3493,7 +3493,7 @@ internal struct TextCursor
 						if (this.SkipDateSeparator())
 						{
 							this.SkipChars(groupSeparator);
-							if (!ParseLocale.IsDigit(this.Current) || !this.TryReadLocaleNumber(out second, decimalSeparator, groupSeparator, ref secondLength))
+							if (!霌.IsDigit(this.Current) || !this.TryReadLocaleNumber(out second, decimalSeparator, groupSeparator, ref secondLength))
 							{
 								this.Position = saved;
 								return false;
@@ -3507,7 +3507,7 @@ internal struct TextCursor
 								return false;
 							}
 							this.SkipWhitespaceChars();
-							if (!ParseLocale.IsDigit(this.Current) || !this.TryReadLocaleNumber(out second, decimalSeparator, groupSeparator, ref secondLength))
+							if (!霌.IsDigit(this.Current) || !this.TryReadLocaleNumber(out second, decimalSeparator, groupSeparator, ref secondLength))
 							{
 								this.Position = saved;
 								return false;
@@ -3562,7 +3562,7 @@ internal struct TextCursor
 		return false;
 	}
 
-	private bool TryParseLocaleDateTime(ref CalcContext context, ref double value, char decimalSeparator, char groupSeparator, ref int format, bool date1904, int defaultYear = -1)
+	private bool TryParseLocaleDateTime(ref CalcEngine.CalcContext context, ref double value, char decimalSeparator, char groupSeparator, ref int format, bool date1904, int defaultYear = -1)
 	{
 		int saved = this.start;
 		int serial = 0;
@@ -3572,7 +3572,7 @@ internal struct TextCursor
 			if (this.TryParseLocaleTime(out time, decimalSeparator, groupSeparator, ref format))
 			{
 				time += serial;
-				if (DateSerial.IsValid(time, date1904))
+				if (浕.삾(time, date1904))
 				{
 					value = time;
 					format = 22;
@@ -3590,7 +3590,7 @@ internal struct TextCursor
 			if (this.TryParseLocaleDate(ref context, out serial, decimalSeparator, groupSeparator, ref format, date1904, defaultYear))
 			{
 				time += serial;
-				if (DateSerial.IsValid(time, date1904))
+				if (浕.삾(time, date1904))
 				{
 					value = time;
 					format = 22;
@@ -3764,7 +3764,7 @@ internal struct TextCursor
 	private bool TryReadLocaleNumber(out int value, char decimalSeparator, char groupSeparator, ref int length)
 	{
 		this.SkipChars(groupSeparator);
-		if (ParseLocale.IsDigit(this.Current))
+		if (霌.IsDigit(this.Current))
 		{
 			int begin = this.start;
 			if (this.TryReadLocaleInteger(out value, decimalSeparator, groupSeparator, 1000000))
@@ -3772,7 +3772,7 @@ internal struct TextCursor
 				length = 0;
 				for (; begin < this.start; begin++)
 				{
-					if (ParseLocale.IsDigit(this[begin - this.start]))
+					if (霌.IsDigit(this[begin - this.start]))
 					{
 						length = length + 1;
 					}
@@ -3787,7 +3787,7 @@ internal struct TextCursor
 	private bool TryReadLocaleNumber(out int value, char decimalSeparator, char groupSeparator, int maxDigits, ref int length)
 	{
 		this.SkipChars(groupSeparator);
-		if (ParseLocale.IsDigit(this.Current))
+		if (霌.IsDigit(this.Current))
 		{
 			int begin = this.start;
 			if (this.TryReadLocaleInteger(out value, decimalSeparator, groupSeparator, maxDigits))
@@ -3795,7 +3795,7 @@ internal struct TextCursor
 				length = 0;
 				for (; begin < this.start; begin++)
 				{
-					if (ParseLocale.IsDigit(this[begin - this.start]))
+					if (霌.IsDigit(this[begin - this.start]))
 					{
 						length = length + 1;
 					}

@@ -127,7 +127,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 
 	internal class SegmentCollection : 咖<䗂>, 快, 㡎, 䙷
 	{
-		private 㩭<崗, 㦸> values;
+		private FreeListArray<崗, 㦸> values;
 
 		private 慕 owner;
 
@@ -324,7 +324,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 			return values.뽔(ref position, ref cursor, buffer, start, count, ref written, first, last, true);
 		}
 
-		void 㡎.삾<TValue, TInfo>(ref 㩭<TValue, TInfo> list, TValue[] buffer, int position, int count, ref int written, int first, int last)
+		void 㡎.삾<TValue, TInfo>(ref FreeListArray<TValue, TInfo> list, TValue[] buffer, int position, int count, ref int written, int first, int last)
 		{
 			崗[] items = (崗[])(object)buffer;
 			for (int i = 0; i < this.쓼(); i++)

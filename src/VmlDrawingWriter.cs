@@ -172,7 +172,7 @@ class VmlShapeWriter : XmlPartWriter
                 // For indexed colors the low 24 bits are the palette index looked up in the
                 // workbook. The masked value is kept for the " [n]" suffix below.
                 colorValue = colorValue & 0x00FFFFFFu;
-                color = this.GetWorkbook().비((int)colorValue);
+                color = this.GetWorkbook().삾((int)colorValue);
             }
             else
             {
@@ -182,15 +182,15 @@ class VmlShapeWriter : XmlPartWriter
             }
             // Recognized system and named colors are written by name. Any other color falls
             // through to "#rrggbb" in lowercase hex.
-            if (color == SpreadsheetGear.SystemColors.븹)
+            if (color == SpreadsheetGear.Color.FromKnownColor(SpreadsheetGear.Color.KnownColor.ButtonFace))
             {
                 this.buffer.Append("buttonFace");
             }
-            else if (color == SpreadsheetGear.SystemColors.뺆)
+            else if (color == SpreadsheetGear.Color.FromKnownColor(SpreadsheetGear.Color.KnownColor.Info))
             {
                 this.buffer.Append("infoBackground");
             }
-            else if (color == SpreadsheetGear.SystemColors.뺑)
+            else if (color == SpreadsheetGear.SystemColors.Transparent)
             {
                 this.buffer.Append("none");
             }
@@ -323,12 +323,12 @@ class VmlShapeWriter : XmlPartWriter
         this.buffer.Append("position:absolute; ");
         // Child shapes use absolute left/top/width/height scaled by 12700/100 and rounded, so 100
         // becomes 12700. Top-level shapes use margins in points plus a z-index.
-        if (shape.get_IsChild())
+        if (shape.IsChild)
         {
-            long left = ((long)Math.Round((shape.뺜(false) * 12700.0 / 100.0)));
-            long top = ((long)Math.Round((shape.빻(false) * 12700.0 / 100.0)));
-            long width = ((long)Math.Round((shape.쀇() * 12700.0 / 100.0)));
-            long height = ((long)Math.Round((shape.샘() * 12700.0 / 100.0)));
+            long left = ((long)Math.Round((shape.GetChildLeft(false) * 12700.0 / 100.0)));
+            long top = ((long)Math.Round((shape.GetChildTop(false) * 12700.0 / 100.0)));
+            long width = ((long)Math.Round((shape.ChildWidth * 12700.0 / 100.0)));
+            long height = ((long)Math.Round((shape.ChildHeight * 12700.0 / 100.0)));
             this.buffer.Append("left:");
             this.buffer.뽔(left);
             this.buffer.Append(";top:");
@@ -340,24 +340,24 @@ class VmlShapeWriter : XmlPartWriter
         }
         else
         {
-            ShapeFactory.ShapeImpl.ClientAnchor bounds = shape.비();
+            ShapeFactory.ShapeImpl.ClientAnchor bounds = shape.GetClientAnchor();
             this.buffer.Append("margin-left:");
-            this.AppendPoints(bounds.뻴());
+            this.AppendPoints(bounds.Left());
             this.buffer.Append(";margin-top:");
-            this.AppendPoints(bounds.뻩());
+            this.AppendPoints(bounds.Top());
             this.buffer.Append(";width:");
-            this.AppendPoints(bounds.뻞());
+            this.AppendPoints(bounds.Width());
             this.buffer.Append(";height:");
-            this.AppendPoints(bounds.뻓());
+            this.AppendPoints(bounds.Height());
             this.buffer.Append(";z-index:");
             // The z-index comes from the document's counter, read once per shape.
-            this.buffer.왦(this.GetDocument().빚());
+            this.buffer.왦(this.GetDocument().NextCounter());
         }
         // Visibility is written when either flag is set. It reads "hidden" whenever 쀒 is true,
         // otherwise "visible".
-        if (shape.뺲() || shape.쀒())
+        if (shape.IsComment || shape.Hidden)
         {
-            this.buffer.Append(("; visibility:" + (shape.쀒() ? "hidden" : "visible")));
+            this.buffer.Append(("; visibility:" + (shape.Hidden ? "hidden" : "visible")));
         }
         if (tightWrap)
         {
@@ -368,10 +368,10 @@ class VmlShapeWriter : XmlPartWriter
 
     internal void WriteTextStyleAttribute(string name, ShapeFactory.ShapeImpl shape)
     {
-        TextBody textFrame = shape.빰();
-        ShapeProperty.ShapePropertyList properties = shape.쳠();
+        TextBody textFrame = shape.EnsureText();
+        ShapeProperty.ShapePropertyList properties = shape.Properties;
         this.buffer.SetLength(0);
-        SpreadsheetGear.Shapes.TextOrientation orientation = textFrame.빻();
+        SpreadsheetGear.Shapes.TextOrientation orientation = textFrame.Orientation;
         // Any non-default orientation writes vertical layout flow. Only Upward and Vertical add an
         // alternate direction.
         if (orientation != default(SpreadsheetGear.Shapes.TextOrientation))
@@ -387,7 +387,7 @@ class VmlShapeWriter : XmlPartWriter
             }
         }
         this.buffer.Append("mso-direction-alt:auto");
-        if (properties.뺑())
+        if (properties.IsAutoSize())
         {
             this.buffer.Append(";mso-fit-shape-to-text:t");
         }
@@ -396,11 +396,11 @@ class VmlShapeWriter : XmlPartWriter
 
     internal void WriteInsetAttribute(string name, ShapeFactory.ShapeImpl shape)
     {
-        ShapeProperty.ShapePropertyList properties = shape.쳠();
-        ShapeProperty left = properties.빚((ShapeProperty.PropertyId)129);
-        ShapeProperty top = properties.빚((ShapeProperty.PropertyId)130);
-        ShapeProperty right = properties.빚((ShapeProperty.PropertyId)131);
-        ShapeProperty bottom = properties.빚((ShapeProperty.PropertyId)132);
+        ShapeProperty.ShapePropertyList properties = shape.Properties;
+        ShapeProperty left = properties.Find((ShapeProperty.PropertyId)129);
+        ShapeProperty top = properties.Find((ShapeProperty.PropertyId)130);
+        ShapeProperty right = properties.Find((ShapeProperty.PropertyId)131);
+        ShapeProperty bottom = properties.Find((ShapeProperty.PropertyId)132);
         // Written when at least one side is set. A missing side leaves an empty slot between the
         // commas, for example ",3.6pt,,".
         if ((left != null || top != null || right != null || bottom != null))
@@ -421,16 +421,16 @@ class VmlShapeWriter : XmlPartWriter
     {
         // Automatic writes "auto" and Indexed writes the index number. Every other kind is
         // resolved to RGB against the workbook and written as lowercase "#rrggbb".
-        switch (color.뺆())
+        switch (color.쑇())
         {
-            case 毫.ColorKind.븹: /*Automatic*/
+            case 毫.ColorKind.뽔: /*Automatic*/
                 this.WriteAttribute("color", "auto");
                 break;
-            case 毫.ColorKind.비: /*Indexed*/
-                this.WriteIntAttribute("color", color.비());
+            case 毫.ColorKind.쀉: /*Indexed*/
+                this.WriteIntAttribute("color", (int)color.쎒());
                 break;
             default:
-                SpreadsheetGear.Color rgb = color.빥(this.GetWorkbook(), true);
+                SpreadsheetGear.Color rgb = color.숨(this.GetWorkbook(), true);
                 this.buffer.SetLength(0);
                 this.buffer.Append("#");
                 this.buffer.Append(((rgb.R << 16 | rgb.G << 8 | rgb.B).ToString("x6")));
@@ -452,7 +452,7 @@ class VmlShapeWriter : XmlPartWriter
         for (int count = items.Length, index = 0; index < count; index++)
         {
             ShapeFactory.IdBlock item = items[index];
-            if (item != null && item.비() == id)
+            if (item != null && item.GetDrawingId() == id)
             {
                 if (data.Length() > 0)
                 {
@@ -470,7 +470,7 @@ class VmlShapeWriter : XmlPartWriter
         sheet = newDrawing.GetWorkbook().cji();
         // Called after the drawing and sheet are set, so the document state is changed only once
         // the new drawing is in place.
-        this.GetDocument().븹(false);
+        this.GetDocument().Reset(false);
     }
 
     internal void WriteVmlBool(string name, bool value)

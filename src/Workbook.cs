@@ -435,6 +435,12 @@ internal partial class 坪 : 鲴, IWorkbook
 		return sheets[index];
 	}
 
+	/// <summary>Whether sheet is one of the workbook's sheets.</summary>
+	internal bool ContainsSheet(Worksheet sheet)
+	{
+		return Array.IndexOf(sheets, sheet, 0, sheetCount) >= 0;
+	}
+
 	internal CalcEngine ḥ()
 	{
 		return workbookSet.calcEngine;
@@ -501,12 +507,12 @@ internal partial class 坪 : 鲴, IWorkbook
 		/// </summary>
 		internal static ISheet 뽔(Worksheet sheet)
 		{
-			return sheet;
+			return sheet.getSheetImpl();
 		}
 
 		public int Count => workbook.sheetCount;
 
-		public ISheet this[int index] => workbook.sheets[index];
+		public ISheet this[int index] => 뽔(workbook.sheets[index]);
 
 		IWorksheet IWorksheets.this[int index] => workbook.sheets[index];
 

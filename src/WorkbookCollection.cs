@@ -410,7 +410,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 						throw new InvalidOperationException("Unable to open Excel 95 workbooks.\r\n\r\nOpen the workbook in Excel and save as an Excel 97 or later workbook.");
 					}
 
-					CompoundFileStore.ThrowUnsupportedFormat();
+					CompoundFile.ThrowUnsupportedFormat();
 				}
 				finally
 				{
@@ -469,7 +469,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 		{
 			using (spreadsheetStream)
 			{
-				坪 wb = spreadsheetStream.LoadWorkbook(WorkbookSet, name, displayWaitScreen);
+				坪 wb = spreadsheetStream.ReadWorkbook(WorkbookSet, name, displayWaitScreen);
 				WorkbookSet.AddWorkbook(wb);
 				wb.CompleteOpen();
 				return wb;

@@ -615,7 +615,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                     internal override void ComputeValue(Worksheet.CellRange A_0, ref EscapedNameBuffer A_1)
                     {
-                        string cellAddress = owner.ᵰ().ckb.GetAddress(A_0.get_Row(), A_0.get_Column());
+                        string cellAddress = owner.ᵰ().ckb.GetAddress(A_0.Row, A_0.Column);
                         if (UsesStdDev())
                         {
                             string text = A_0.GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
@@ -637,7 +637,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             A_1.식("=");
                         }
                         A_1.식("AVERAGE( ");
-                        int areaCount = A_0.get_AreaCount();
+                        int areaCount = A_0.AreaCount;
                         for (int i = 0; i < areaCount; i++)
                         {
                             if (i > 0)
@@ -871,7 +871,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                     internal override void ComputeValue(Worksheet.CellRange A_0, ref EscapedNameBuffer A_1)
                     {
-                        string cellAddress = owner.ᵰ().ckb.GetAddress(A_0.get_Row(), A_0.get_Column());
+                        string cellAddress = owner.ᵰ().ckb.GetAddress(A_0.Row, A_0.Column);
                         string text = A_0.GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
                         if (topBottom == SpreadsheetGear.TopBottom.Bottom)
                         {
@@ -1004,9 +1004,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                     internal override void ComputeValue(Worksheet.CellRange A_0, ref EscapedNameBuffer A_1)
                     {
-                        string cellAddress = owner.ᵰ().ckb.GetAddress(A_0.get_Row(), A_0.get_Column());
+                        string cellAddress = owner.ᵰ().ckb.GetAddress(A_0.Row, A_0.Column);
                         A_1.식("=AND(");
-                        int areaCount = A_0.get_AreaCount();
+                        int areaCount = A_0.AreaCount;
                         for (int i = 0; i < areaCount; i++)
                         {
                             if (i > 0)

@@ -391,7 +391,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				filler.Fill(worksheet, area, rect, direction, type, date, trend);
 			}
-			worksheet.RefreshColumns(target.area.MinColumn, target.area.MaxColumn, false);
+			worksheet.MarkColumnsChanged(target.area.MinColumn, target.area.MaxColumn, false);
 			target.NotifyChanged(ChangeFlags.Values);
 		}
 
@@ -412,7 +412,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			worksheet.CheckArrays(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 			DataSeriesFiller filler = default(DataSeriesFiller);
 			filler.Fill(worksheet, area, fillDown ? DataSeriesFiller.FillDirection.Down : DataSeriesFiller.FillDirection.Right, type, date, step, stop, trend);
-			worksheet.RefreshColumns(area.MinColumn, area.MaxColumn, false);
+			worksheet.MarkColumnsChanged(area.MinColumn, area.MaxColumn, false);
 			this.NotifyChanged(ChangeFlags.Values);
 		}
 

@@ -117,7 +117,7 @@ internal partial class Worksheet
                 // formulasMoved is set by the comparer when cells holding formulas change place,
                 // and only then is a recalculation run.
                 bool changed = new SortItem.SortComparer(worksheet, area, orientation, caseSensitive, keys).Sort(ref formulasMoved);
-                worksheet.RefreshColumns(area.MinColumn, area.MaxColumn, changed);
+                worksheet.MarkColumnsChanged(area.MinColumn, area.MaxColumn, changed);
                 OnChanged(RangeChange.Content);
                 if (formulasMoved)
                     GetCalculation().Recalculate(CalcReason.Sort);
@@ -181,7 +181,7 @@ internal partial class Worksheet
             // Old contents are cleared before the table formula is written so that no stale cells
             // remain inside the result block.
             worksheet.ClearArea(firstRow, firstColumn, lastRow, lastColumn);
-            worksheet.RefreshColumns(firstColumn, lastColumn, true);
+            worksheet.MarkColumnsChanged(firstColumn, lastColumn, true);
             Formulas.Formula2 formula = ((戅)worksheet).GetFormulaFactory().CreateTableFormula(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
             worksheet.SetTableFormula(formula, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, true);
             OnChanged(RangeChange.Content);

@@ -38,9 +38,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
             internal ValidationImpl(CellRange range) { this.range = range; }
 
-            private int Column { get { return range.get_Column(); } }
+            private int Column { get { return range.Column; } }
 
-            private int Row { get { return range.get_Row(); } }
+            private int Row { get { return range.Row; } }
 
             internal void EnsureValid() { range.쓼(); }
 
@@ -266,8 +266,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 Worksheet sheet = range.worksheet;
                 try
                 {
-                    int row = range.get_Row();
-                    int column = range.get_Column();
+                    int row = range.Row;
+                    int column = range.Column;
                     霌 locale = sheet.cjn();
                     first = CreateFormula(sheet, row, column, type, op, formula1, 1, false, locale);
                     second = CreateFormula(sheet, row, column, type, op, formula2, 2, false, locale);
@@ -296,8 +296,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 Worksheet sheet = range.worksheet;
                 try
                 {
-                    int row = range.get_Row();
-                    int column = range.get_Column();
+                    int row = range.Row;
+                    int column = range.Column;
                     霌 locale = sheet.cjn();
                     first = CreateFormula(sheet, row, column, type, op, formula1, 1, false, locale);
                     second = CreateFormula(sheet, row, column, type, op, formula2, 2, false, locale);
@@ -391,7 +391,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         bool flag;
                         if (cursor.뽔(ref number, false, false) != TextCursor.NumberFlags.쟐)
                             formula = engine.셳(engine.뽔(number));
-                        else if (cursor.뽔(ref number, ref dateFlags, sheet.ckd.get_Date1904(), -1, false))
+                        else if (cursor.뽔(ref number, ref dateFlags, sheet.ckd.Date1904, -1, false))
                             formula = engine.셳(engine.뽔(number));
                         else if (cursor.뽔(out flag) && cursor.쎒())
                             formula = engine.삾(flag);
@@ -629,9 +629,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             if (sortKey.DataOption == SpreadsheetGear.SortDataOption.Normal)
                             {
                                 if (((壔.匬)state.LeftKey).짯())
-                                    state.LeftKey.뽔(ws.cjn(), ws.ckd.get_Date1904(), 壔.匬.EvalMode.쀉, -1);
+                                    state.LeftKey.뽔(ws.cjn(), ws.ckd.Date1904, 壔.匬.EvalMode.쀉, -1);
                                 if (((壔.匬)state.RightKey).짯())
-                                    state.RightKey.뽔(ws.cjn(), ws.ckd.get_Date1904(), 壔.匬.EvalMode.쀉, -1);
+                                    state.RightKey.뽔(ws.cjn(), ws.ckd.Date1904, 壔.匬.EvalMode.쀉, -1);
                             }
                             // The case-sensitive locale comparison is used only when matchCase is
                             // set and both values pass that check. Every other pair uses the
@@ -870,7 +870,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                         Comment shape;
                                         if (shapes.TryGetValue(new 龈(source, left + c), out shape))
                                         {
-                                            if (shape.get_Visible())
+                                            if (shape.Visible)
                                                 shape.쀉().쀉().쀉(target - shape.셳());
                                             // The first shape that has to move detaches every
                                             // anchored shape at once. They are reattached after
@@ -970,7 +970,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                         Comment shape;
                                         if (shapes.TryGetValue(new 龈(top + r, source), out shape))
                                         {
-                                            if (shape.get_Visible())
+                                            if (shape.Visible)
                                                 shape.쀉().쀉().뽔(target - shape.숨());
                                             if (!shapesDetached)
                                             {

@@ -206,7 +206,7 @@ partial class Worksheet
         internal void InitializeFormula(CellColumn owner, int row, 壔.Formula2 formula, ref double value)
         {
             꼖 engine = owner.Dependencies();
-            this.cellIndex = engine.sheetRegistry.셳();
+            this.cellIndex = engine.sheetRegistry.Allocate();
             engine.GetChains()[this.cellIndex].뽔(owner, row, row, row - 1, formula);
             value = 0.0;
             this.flags = (byte)(owner.Context.cjq() ? 2 : 0);
@@ -304,7 +304,7 @@ partial class Worksheet
             }
             // Adding a link can grow the link array, so it is fetched again after each allocation
             // before any index is used.
-            int newIndex = engine.sheetRegistry.셳();
+            int newIndex = engine.sheetRegistry.Allocate();
             links = engine.GetChains();
             links[newIndex].뽔(links[index].Owner, row, row, row - 1, formula);
             if (this.HasPayload)
@@ -337,7 +337,7 @@ partial class Worksheet
                 {
                     count = available;
                 }
-                int newIndex = engine.sheetRegistry.셳();
+                int newIndex = engine.sheetRegistry.Allocate();
                 links = engine.GetChains();
                 links[newIndex].뽔(links[index].Owner, row, row + count - 1, row - 1, formula);
                 formula.啋();
@@ -366,7 +366,7 @@ partial class Worksheet
             if (links[index].Start != row || links[index].츭() != count)
             {
                 links[index].뽔(index, row, row + count - 1);
-                int newIndex = engine.sheetRegistry.셳();
+                int newIndex = engine.sheetRegistry.Allocate();
                 links = engine.GetChains();
                 links[newIndex].뽔(links[index].Owner, row, row + count - 1, row - 1, formula);
                 if (links[index].짯())

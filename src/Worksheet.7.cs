@@ -995,7 +995,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						if (sheet.뽔(row, column, scratch, true))
 						{
-							sheet.GetFormat(row, column).NumberFormat().뽔(sheet.GetWorkbook(), scratch, ref sheet.GetWorkbookSet().fjt, 11, sheet.GetWindowInfo().get_DisplayZeros());
+							sheet.GetFormat(row, column).NumberFormat().뽔(sheet.GetWorkbook(), scratch, ref sheet.GetWorkbookSet().fjt, 11, sheet.GetWindowInfo().DisplayZeros);
 							EscapedNameBuffer text = sheet.ckb.fjt.삾();
 							char[] chars = text.컢();
 							int length = text.찎();
@@ -1184,14 +1184,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal bool ShowsButtonAt(int row, int column)
 		{
-			return row == filterRange.MinRow && filterRange.쀉(column) && columns[column - filterRange.MinColumn].쑇();
+			return row == filterRange.MinRow && filterRange.ContainsColumn(column) && columns[column - filterRange.MinColumn].쑇();
 		}
 
 		internal void DeleteCells(int firstRow, int firstColumn, int lastRow, int lastColumn, int shiftRows, int shiftColumns)
 		{
 			int affectedLastRow = (shiftRows != 0) ? 1048575 : lastRow;
 			int affectedLastColumn = (shiftColumns != 0) ? 16383 : lastColumn;
-			if (filterRange.쀉(firstRow, firstColumn, affectedLastRow, affectedLastColumn))
+			if (filterRange.Intersects(firstRow, firstColumn, affectedLastRow, affectedLastColumn))
 			{
 				int offset;
 				int count;
@@ -1215,8 +1215,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 					}
 				}
-				filterRange.숨(firstRow, firstColumn, lastRow, lastColumn);
-				filterRange.쀉(firstRow, firstColumn, affectedLastRow, affectedLastColumn, shiftRows, shiftColumns);
+				filterRange.TrimBy(firstRow, firstColumn, lastRow, lastColumn);
+				filterRange.AdjustForRemoval(firstRow, firstColumn, affectedLastRow, affectedLastColumn, shiftRows, shiftColumns);
 				owner.SetSecondaryLayoutPending();
 			}
 		}
@@ -1225,7 +1225,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			int affectedLastRow = (shiftRows != 0) ? 1048575 : lastRow;
 			int affectedLastColumn = (shiftColumns != 0) ? 16383 : lastColumn;
-			if (filterRange.쀉(firstRow, firstColumn, affectedLastRow, affectedLastColumn))
+			if (filterRange.Intersects(firstRow, firstColumn, affectedLastRow, affectedLastColumn))
 			{
 				int offset;
 				int count;
@@ -1240,7 +1240,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						columns[index].뽔(index);
 					}
 				}
-				filterRange.뽔(firstRow, firstColumn, affectedLastRow, affectedLastColumn, shiftRows, shiftColumns);
+				filterRange.AdjustForInsert(firstRow, firstColumn, affectedLastRow, affectedLastColumn, shiftRows, shiftColumns);
 				owner.SetSecondaryLayoutPending();
 			}
 		}

@@ -17,7 +17,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				while (index < cells.Length)
 				{
 					GridRect area = cells[index];
-					if (area.쀉(A_0, A_1, A_2, A_3))
+					if (area.Intersects(A_0, A_1, A_2, A_3))
 					{
 						this.version++;
 						int lastRow = area.MaxRow + A_4;
@@ -26,14 +26,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// than kept with its bounds inverted.
 						if (lastRow >= A_0 && lastColumn >= A_1)
 						{
-							cells[index].삾(area.MinRow + A_4, area.MinColumn + A_5, lastRow, lastColumn);
+							cells[index].Set(area.MinRow + A_4, area.MinColumn + A_5, lastRow, lastColumn);
 							if (index > 0)
 							{
 								int previous = this.areas.쎒(index);
 								// Only the area just before is compared. A single flag is set here
 								// so the list is sorted once at the end, not after every moved
 								// area.
-								if (previous >= 0 && cells[previous].삾(ref cells[index]) > 0)
+								if (previous >= 0 && cells[previous].CompareTo(ref cells[index]) > 0)
 								{
 									needsSort = true;
 								}
@@ -73,11 +73,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// Take the next index before moving the area. The move can put this area out
 					// of order, and the scan must still go on to its old neighbour.
 					int next = this.areas.쓼(index);
-					if (cells[index].쀉(A_0, A_1, A_2, A_3))
+					if (cells[index].Intersects(A_0, A_1, A_2, A_3))
 					{
 						this.version++;
-						cells[index].쑇(A_4, A_5);
-						if (next < cells.Length && cells[index].삾(ref cells[next]) > 0)
+						cells[index].Offset(A_4, A_5);
+						if (next < cells.Length && cells[index].CompareTo(ref cells[next]) > 0)
 						{
 							needsSort = true;
 						}
@@ -185,7 +185,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		int IComparer<GridRect>.Compare(GridRect A_0, GridRect A_1)
 		{
-			return A_0.삾(ref A_1);
+			return A_0.CompareTo(ref A_1);
 		}
 
 		internal struct MergeAreaCursor
@@ -219,7 +219,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int index = this.position;
 				// The loop has no end check. It must only be called for a cell known to lie in
 				// some area.
-				while (!cells[index].쎒(A_0, A_1))
+				while (!cells[index].Contains(A_0, A_1))
 				{
 					index = this.owner.areas.쓼(index);
 				}

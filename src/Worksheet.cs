@@ -471,7 +471,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		if (top <= bottom && left <= right)
 		{
-			area.삾(top, left, bottom, right);
+			area.Set(top, left, bottom, right);
 			return true;
 		}
 		return false;
@@ -1331,7 +1331,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			CellColumn cells = ckf[column];
 			if (cells.쭙(row))
 			{
-				cells.뽔(row, 1, true);
+				cells.SetNumber(row, 1, true);
 				MarkColumnChanged(column, false);
 				숨(row, column, false);
 			}

@@ -181,7 +181,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         writer.WriteStartElement("sheetPr");
         if (hasTabColor)
         {
-            writer.뽔("tabColor", this.tabColor, false);
+            writer.WriteColorElement("tabColor", this.tabColor, false);
         }
         writer.WriteEndElement();
     }
@@ -241,7 +241,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             }
             if (hasTabColor)
             {
-                writer.뽔("tabColor", this.tabColor, false);
+                writer.WriteColorElement("tabColor", this.tabColor, false);
             }
             if (writeOutline)
             {
@@ -267,8 +267,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     private void writePageSetUpPr(XmlPartWriter writer)
     {
         writer.WriteStartElement("pageSetUpPr");
-        writer.삾("autoPageBreaks", this.autoCalc);
-        writer.쀉("fitToPage", this.objectsHost().FitToPagesEnabled);
+        writer.WriteFalseAttribute("autoPageBreaks", this.autoCalc);
+        writer.WriteTrueAttribute("fitToPage", this.objectsHost().FitToPagesEnabled);
         writer.WriteEndElement();
     }
 
@@ -283,9 +283,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     private void writeOutlinePr(XmlPartWriter writer)
     {
         writer.WriteStartElement("outlinePr");
-        writer.쀉("applyStyles", this.dirtyState.Expanded);
-        writer.삾("summaryBelow", this.dirtyState.SummaryBelow);
-        writer.삾("summaryRight", this.dirtyState.ApplyStyles);
+        writer.WriteTrueAttribute("applyStyles", this.dirtyState.Expanded);
+        writer.WriteFalseAttribute("summaryBelow", this.dirtyState.SummaryBelow);
+        writer.WriteFalseAttribute("summaryRight", this.dirtyState.ApplyStyles);
         writer.삾("showOutlineSymbols", this.activeSelection.찎());
         writer.WriteEndElement();
     }
@@ -439,7 +439,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     private void writeDimension(XmlPartWriter writer)
     {
         writer.WriteStartElement("dimension");
-        writer.뽔("ref", ref this.dimension);
+        writer.WriteRangeAttribute("ref", ref this.dimension);
         writer.WriteEndElement();
     }
 
@@ -454,12 +454,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     private void writePageMargins(XmlPartWriter writer)
     {
         writer.WriteStartElement("pageMargins");
-        writer.쀉("left", this.objectsHost().LeftMarginInches);
+        writer.WriteNumberAttribute("left", this.objectsHost().LeftMarginInches);
         writer.쀉("right", this.objectsHost().컢);
         writer.쀉("top", this.objectsHost().쾗);
-        writer.쀉("bottom", this.objectsHost().BottomMarginInches);
-        writer.쀉("header", this.objectsHost().HeaderMarginInches);
-        writer.쀉("footer", this.objectsHost().FooterMarginInches);
+        writer.WriteNumberAttribute("bottom", this.objectsHost().BottomMarginInches);
+        writer.WriteNumberAttribute("header", this.objectsHost().HeaderMarginInches);
+        writer.WriteNumberAttribute("footer", this.objectsHost().FooterMarginInches);
         writer.WriteEndElement();
     }
 
@@ -481,7 +481,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             writer.WriteStartElement("drawing");
             string relationshipId = writer.NextRelationshipId();
             writer.GetXmlWriter().WriteAttributeString("r", "id", null, relationshipId);
-            writer.뽔(writer.GetPackageWriter().뽔(this.chartDrawing.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", relationshipId, new Action<XmlPartWriter>(this.쀉));
+            writer.뽔(writer.GetPackageWriter().뽔(this.chartDrawing.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", relationshipId, new Action<XmlPartWriter>(this.WriteShapes));
             writer.WriteEndElement();
         }
     }
@@ -510,13 +510,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 writer.WriteStartElement("legacyDrawing");
                 string relationshipId = writer.NextRelationshipId();
                 writer.WriteAttribute("r", "id", null, relationshipId);
-                writer.뽔(writer.GetPackageWriter().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", relationshipId, new Action<VmlShapeWriter>(this.쀉));
+                writer.뽔(writer.GetPackageWriter().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", relationshipId, new Action<VmlShapeWriter>(this.WriteVmlShapes));
                 writer.WriteEndElement();
             }
             if (hasComments)
             {
                 string relationshipId = writer.NextRelationshipId();
-                writer.뽔(writer.GetPackageWriter().쓼(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/comments", "application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml", relationshipId, new Action<XmlPartWriter>(this.뽔));
+                writer.뽔(writer.GetPackageWriter().쓼(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/comments", "application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml", relationshipId, new Action<XmlPartWriter>(this.WriteShapeParts));
             }
         }
     }
@@ -537,7 +537,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             writer.WriteStartElement("legacyDrawingHF");
             string relationshipId = writer.NextRelationshipId();
             writer.WriteAttribute("r", "id", null, relationshipId);
-            writer.뽔(writer.GetPackageWriter().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", relationshipId, new Action<VmlShapeWriter>(this.뽔));
+            writer.뽔(writer.GetPackageWriter().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", relationshipId, new Action<VmlShapeWriter>(this.WriteChartVmlShapes));
             writer.WriteEndElement();
         }
     }
@@ -619,10 +619,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         {
             // Widths are stored in 1/256 of a character. 0.00390625 is 1/256, so a stored 2304
             // writes 9.0.
-            writer.쀉("defaultColWidth", (double)this.columnWidths.줺() * 0.00390625);
+            writer.WriteNumberAttribute("defaultColWidth", (double)this.columnWidths.줺() * 0.00390625);
         }
         // Heights are stored in twentieths of a point, so a stored 300 writes 15.0.
-        writer.쀉("defaultRowHeight", (double)this.columnHeights.줺() / 20.0);
+        writer.WriteNumberAttribute("defaultRowHeight", (double)this.columnHeights.줺() / 20.0);
         RowFlags defaultRowFlags = (RowFlags)(ushort)this.rowFlags.줺();
         writer.WriteTrueAttribute("customHeight", (defaultRowFlags & RowFlags.셳) != 0);
         writer.WriteTrueAttribute("zeroHeight", (defaultRowFlags & RowFlags.쀉) != 0);
@@ -713,7 +713,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     writer.WriteNumberAttribute("width", (double)width * 0.00390625);
                     if (((SharedItem<CellFormat, CellFormat.CellFormatCollection>)style).GetIndex() != 0)
                     {
-                        writer.삾("style", ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)style).GetIndex());
+                        writer.WriteIntAttribute("style", ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)style).GetIndex());
                     }
                     // The flag bits are 0-2 outline level, 8 hidden, 16 collapsed, 32 customWidth,
                     // 64 bestFit and 128 phonetic.

@@ -550,7 +550,7 @@ partial class Worksheet {
 			if(activeCellAreaIndex < 0 || activeCellAreaIndex >= selectionRange.GetAreaCount())
 				throw new System.ArgumentOutOfRangeException("Invalid activeCellAreaIndex.");
 
-			if(!selectionRange.삾(activeCellAreaIndex).쎒(activeRange.Row, activeRange.Column))
+			if(!selectionRange.삾(activeCellAreaIndex).Contains(activeRange.Row, activeRange.Column))
 				throw new System.ArgumentOutOfRangeException("Active cell must be contained by active area of selection.");
 
 			ActivePane2.Select(selectionRange, activeCellAreaIndex, activeRange, userSelection);

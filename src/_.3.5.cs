@@ -1012,6 +1012,40 @@ internal partial class 壔
 		}
 	}
 
+	/// <summary>
+	/// Holds one formula of a rule, validation or condition value: the formula it holds keeps a
+	/// use (啋) until another one takes its place.
+	/// </summary>
+	internal sealed class 凂
+	{
+		private Formula2 formula;
+
+		internal Formula2 뽔()
+		{
+			return formula;
+		}
+
+		/// <summary>
+		/// Taking a new formula adds a use to it before the old one is released, so holding the
+		/// same formula again keeps it alive.
+		/// </summary>
+		internal void 뽔(CalcEngine engine, Formula2 value)
+		{
+			if (!ReferenceEquals(formula, value))
+			{
+				if (value != null)
+				{
+					value.啋();
+				}
+				if (formula != null)
+				{
+					formula.堟(engine);
+				}
+				formula = value;
+			}
+		}
+	}
+
 	internal abstract partial class Formula2 : 簮, 糣<Formula2>
 	{
 		protected NodeFlags options;
@@ -1421,6 +1455,22 @@ internal partial class 壔
 				{
 					妉(i).啋();
 				}
+			}
+		}
+
+		/// <summary>
+		/// Releases a use that 啋 added: the last one releases the children and drops the node from
+		/// the engine's shared nodes (CalcEngine.Intern).
+		/// </summary>
+		internal virtual void 堟(CalcEngine owner)
+		{
+			if (--visitCount == 0)
+			{
+				for (int i = 0; i < ChildCount(); i++)
+				{
+					妉(i).堟(owner);
+				}
+				owner.RemoveDirtyCell(this);
 			}
 		}
 

@@ -33,7 +33,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		set
 		{
-			// The workbook is locked before the comparison, even when the value does not change.
+			// The lock is verified before the comparison, even when the value does not change.
 			lockWorkbook();
 			if (enableSelection != value)
 			{
@@ -356,7 +356,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void lockWorkbook()
 	{
-		ckb.ょ();
+		ckb.VerifyLock();
 	}
 
 	internal bool isSheetProtected()
@@ -1058,8 +1058,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	private void RefreshFiltersIfNeeded()
 	{
 		꼖 workbookSet = ckb;
-		// & binds tighter than |, so this reads as filterDirty | (pending recalc & 얱()).
-		if (filterDirty | workbookSet.calcEngine.HasPendingRecalc() & workbookSet.얱())
+		// & binds tighter than |, so this reads as filterDirty | (pending recalc & IsRecalcAllowed()).
+		if (filterDirty | workbookSet.calcEngine.HasPendingRecalc() & workbookSet.IsRecalcAllowed())
 		{
 			this.쀉(0, 16383, false);
 		}

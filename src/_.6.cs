@@ -13,7 +13,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     /// the last row of interest.
     /// </summary>
     private Worksheet worksheet;
-    private 㯗<GridRect> areas;
+    private GapBuffer<GridRect> areas;
     /// <summary>
     /// maxWidth is the largest 왦() of any area ever added. It only grows, because removals leave it
     /// alone. A scan that starts maxWidth - 1 rows early therefore still reaches every area that
@@ -59,8 +59,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       {
         GridRect[] mine = areas.Storage;
         GridRect[] theirs = other.areas.Storage;
-        var i = areas.얱(0);
-        var j = other.areas.얱(0);
+        var i = areas.ToPhysical(0);
+        var j = other.areas.ToPhysical(0);
         while (true)
         {
           if (mine[i].쀉(ref theirs[j]) == false)
@@ -71,8 +71,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
           {
             break;
           }
-          i = areas.쓼(i);
-          j = other.areas.쓼(j);
+          i = areas.NextPhysical(i);
+          j = other.areas.NextPhysical(j);
         }
       }
       return true;
@@ -108,7 +108,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         // Start early enough to catch areas that begin above row1 but extend into it. For example,
         // with maxWidth 3 and row1 10, the scan starts at areas beginning on row 8.
         var i=this.뽔(row1 - maxWidth + 1);
-        for (; i < cells.Length && cells[i].쟐()<=row2; i=areas.쓼(i))
+        for (; i < cells.Length && cells[i].쟐()<=row2; i=areas.NextPhysical(i))
         {
           if (cells[i].쀉(row1, col1, row2, col2))
           {
@@ -165,7 +165,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (this.쀉() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(range.MinRow - maxWidth + 1); i < cells.Length && cells[i].MinRow <= range.MaxRow; i = areas.쓼(i))
+        for (int i = this.뽔(range.MinRow - maxWidth + 1); i < cells.Length && cells[i].MinRow <= range.MaxRow; i = areas.NextPhysical(i))
         {
           if (cells[i].쀉(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn))
           {
@@ -198,7 +198,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         int col1 = range.MinColumn;
         int row2 = range.MaxRow;
         int col2 = range.MaxColumn;
-        for (; i < cells.Length && cells[i].MinRow <= row2; i = areas.쓼(i))
+        for (; i < cells.Length && cells[i].MinRow <= row2; i = areas.NextPhysical(i))
         {
           if (cells[i].쀉(range))
           {
@@ -224,7 +224,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (this.쀉() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow-1 <= row2; i = areas.쓼(i))
+        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow-1 <= row2; i = areas.NextPhysical(i))
         {
           if (cells[i].MaxRow+1 >= row1 && cells[i].MinColumn-1 <= col2 && cells[i].MaxColumn + 1 >= col1 && worksheet.왦(cells[i].MinRow, cells[i].MinColumn))
           {
@@ -239,7 +239,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (this.쀉() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(range.MinRow - 1); i < cells.Length && cells[i].MinRow <= range.MaxRow; i = areas.쓼(i))
+        for (int i = this.뽔(range.MinRow - 1); i < cells.Length && cells[i].MinRow <= range.MaxRow; i = areas.NextPhysical(i))
         {
           if (cells[i].쀉(range))
           {
@@ -266,7 +266,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (this.쀉() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.쓼(i))
+        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.NextPhysical(i))
         {
           if (cells[i].쀉(row1, col1, row2, col2) && cells[i].ColumnCount != 1)
           {
@@ -301,7 +301,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (this.쀉() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.쓼(i))
+        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.NextPhysical(i))
         {
           if (cells[i].쀉(row1, col1, row2, col2))
           {
@@ -344,7 +344,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       {
         GridRect[] cells = areas.Storage;
         int i = this.뽔(row - maxWidth + 1);
-        for (; i < cells.Length && cells[i].MinRow <= row; i = areas.쓼(i))
+        for (; i < cells.Length && cells[i].MinRow <= row; i = areas.NextPhysical(i))
         {
           // This area starts at or above row but does not contain the cell. Keep looking, since a
           // later area on the same or an earlier start row may contain it.
@@ -369,7 +369,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (this.쀉() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.쓼(i))
+        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.NextPhysical(i))
         {
           if (cells[i].쀉(row1, col1, row2, col2) && !cells[i].쎒(row1, col1, row2, col2))
           {
@@ -441,7 +441,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
           }
           // The match is the next live slot after mid, which may sit across the gap. That is why 쓼
           // is used instead of mid + 1.
-          return areas.쓼(mid);
+          return areas.NextPhysical(mid);
         }
         // The rows are equal. Keep moving left until the previous slot starts on a different row,
         // so the first of several areas on this row is returned.
@@ -495,14 +495,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             // Removing shifts the gap. The storage index is turned into a logical position first,
             // and then mapped back, so the scan resumes at the element that followed the removed
             // one.
-            int position = areas.식(i);
-            areas.삾(position);
+            int position = areas.ToLogical(i);
+            areas.RemoveAt(position);
             ++version;
-            i = areas.얱(position);
+            i = areas.ToPhysical(position);
           }
           else
           {
-            i = areas.쓼(i);
+            i = areas.NextPhysical(i);
           }
         }
       }
@@ -532,7 +532,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
               found.식(cells[i]);
             }
             // Stops at the end of storage. 쓼 past the last slot yields cells.Length.
-            if ((i = source.areas.쓼(i)) >= cells.Length)
+            if ((i = source.areas.NextPhysical(i)) >= cells.Length)
             {
               break;
             }
@@ -615,23 +615,23 @@ internal partial class Worksheet
       switch (kind)
       {
         case Worksheet.CellAlignmentKind.쀉:
-          target.뽔(index, value, flag);
+          target.SetNumber(index, value, flag);
           break;
         case Worksheet.CellAlignmentKind.뽔:
-          target.뽔(index, 0, flag);
+          target.SetNumber(index, 0, flag);
           break;
         case Worksheet.CellAlignmentKind.삾:
         case Worksheet.CellAlignmentKind.식:
-          SharedStringTable strings = target.왦();
+          SharedStringTable strings = target.StringTable();
           int id = strings.뽔(kind == Worksheet.CellAlignmentKind.삾 ? this.쀉(source.Context)[this.숨(ref value)] : EscapedNameBuffer.SharedScratch);
-          strings.쀉(id, target, index);
-          target.쀉(index, id, flag);
+          strings.AddReference(id, target, index);
+          target.SetText(index, id, flag);
           break;
         case Worksheet.CellAlignmentKind.셳:
           target.뽔(index, this.삾(ref value), flag);
           break;
         default:
-          target.뽔(index, this.셳(ref value), flag);
+          target.SetNumber(index, this.셳(ref value), flag);
           break;
       }
     }

@@ -11,7 +11,7 @@ internal partial class CellColumn : 㡎 {
             return this.셳 == CellColumn.CellKind.쀉;
         }
         internal void 뽔(CellColumn block) {
-            block.Cells.btl[Column].뽔(block.쑇(), Row);
+            block.Cells.btl[Column].뽔(block.Dependencies(), Row);
         }
     }
     /// <summary>
@@ -104,7 +104,7 @@ internal partial class CellColumn : 㡎 {
 
         [System.Runtime.CompilerServices.SpecialName]
         internal int GetNodeIndex() {
-            return GetNodes()[GetNodeLink()].숨();
+            return GetNodes()[GetNodeLink()].GetLevel();
         }
         public override string ToString() {
             if (owner == null) {
@@ -126,7 +126,7 @@ internal partial class CellColumn : 㡎 {
         internal Navigator(CellColumn block, int row) {
             owner = block;
             start = row;
-            current = block.쳃(row);
+            current = block.GetDataIndex(row);
         }
         internal Navigator(CellColumn block, int row, int slot) {
             owner = block;
@@ -157,14 +157,14 @@ internal partial class CellColumn : 㡎 {
         internal void 뽔(CellColumn block, int row) {
             owner = block;
             start = row;
-            current = block.쳃(row);
+            current = block.GetDataIndex(row);
         }
         /// <summary>
         /// Call this after the block's layout changes. It recomputes the slot from the row, because
         /// current is a cached position into the cell arrays.
         /// </summary>
         internal void Refresh() {
-            current = owner.쳃(start);
+            current = owner.GetDataIndex(start);
         }
         public override bool Equals(object obj) {
             if (obj is CellColumn.Navigator) {
@@ -275,7 +275,7 @@ internal partial class CellColumn : 㡎 {
             // the new run may sit in a different block.
             start = links[next].Start;
             owner = links[next].Owner;
-            current = owner.쳃(start);
+            current = owner.GetDataIndex(start);
         }
         /// <summary>
         /// This is a simpler forward step that only follows positive child links, skipping runs
@@ -289,7 +289,7 @@ internal partial class CellColumn : 㡎 {
 
                     if (start <= links[link].End) {
                         owner = links[link].Owner;
-                        current = owner.쳃(start);
+                        current = owner.GetDataIndex(start);
                         return;
                     }
                 }
@@ -356,7 +356,7 @@ internal partial class CellColumn : 㡎 {
             // A backward jump lands on the last row of the previous run, not its first row.
             owner = links[previous].Owner;
             start = links[previous].End;
-            current = owner.쳃(start);
+            current = owner.GetDataIndex(start);
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal CellColumn.Navigator Next() {
@@ -543,11 +543,11 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal 坪 쳃() {
-            return owner.쓼();
+            return owner.Workbook();
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal 꼖 찎() {
-            return owner.쑇();
+            return owner.Dependencies();
         }
         internal void 쭙() {
             this.폕()[this.퉫()].쎒();
@@ -621,7 +621,7 @@ internal partial class CellColumn : 㡎 {
             if (!owner.쟐()) {
                 return false;
             }
-            return owner.Segments.btz[this.톶().왦(start)].쀉(start, current);
+            return owner.Segments.btz[this.톶().FindSegmentIndex(start)].쀉(start, current);
         }
         internal void 뽔(ref CalcEngine.CalcContext context) {
             this.폕()[this.퉫()].왦(ref context);
@@ -662,7 +662,7 @@ internal partial class CellColumn : 㡎 {
                 EscapedNameBuffer buffer = default(EscapedNameBuffer);
 
                 buffer.삾('[');
-                buffer.식(Owner.쓼().get_Name().ToString());
+                buffer.식(Owner.Workbook().get_Name().ToString());
                 buffer.삾(']');
                 buffer.식(Owner.Context.get_Name().ToString());
                 buffer.삾('!');
@@ -676,19 +676,19 @@ internal partial class CellColumn : 㡎 {
             style = formula;
             Start = first;
             End = last;
-            this.식(cursor);
+            this.SetCursor(cursor);
             childLink = (parentLink = 0);
             this.윛();
         }
         internal void 뽔(ref CellColumn.ChainLink other, int link, int first, int last) {
             Owner = other.Owner;
-            this.삾(other.쎒());
-            this.뽔(other.셳());
-            this.뽔(other.식());
+            this.삾(other.GetTag());
+            this.뽔(other.GetMode());
+            this.뽔(other.GetState());
             style = other.style;
             Start = first;
             End = last;
-            this.식(other.Cursor);
+            this.SetCursor(other.Cursor);
             childLink = (parentLink = 0);
             style.啋();
             this.쑇(link);
@@ -697,7 +697,7 @@ internal partial class CellColumn : 㡎 {
             this = default(CellColumn.ChainLink);
         }
         internal bool IsEmpty() {
-            return Owner == null && style == null && source == null && this.셳() == 0 && this.쎒() == 0 && this.짯() == false && this.숨() == 0 && this.식() == 玲.뽔;
+            return Owner == null && style == null && source == null && this.GetMode() == 0 && this.GetTag() == 0 && this.짯() == false && this.GetLevel() == 0 && this.GetState() == 玲.뽔;
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal CellColumn.Navigator ToCursor() {
@@ -748,14 +748,14 @@ internal partial class CellColumn : 㡎 {
                     // this order would lose it.
                     this.퉫().堟(engine.calcEngine);
                     Reset();
-                    engine.sheetRegistry.뽔(link);
+                    engine.sheetRegistry.Free(link);
                     return;
                 }
-                this.숨(last + 1);
+                this.SetStart(last + 1);
                 return;
             } else {
                 if (last >= End) {
-                    this.셳(first - 1);
+                    this.SetEnd(first - 1);
                     return;
                 }
                 this.뽔(link, first, last);
@@ -767,10 +767,10 @@ internal partial class CellColumn : 㡎 {
             // takes the smaller half. For example, a run of 10..20 with rows 12..13 removed has 2
             // rows in front and 7 after, so a new link takes 14..20.
             if (first - Start >= End - last) {
-                this.쀉(link, last + 1, first - 1, Owner.왦(last + 1));
+                this.쀉(link, last + 1, first - 1, Owner.FindSegmentIndex(last + 1));
                 return;
             }
-            this.뽔(link, first - 1, last + 1, Owner.왦(first));
+            this.뽔(link, first - 1, last + 1, Owner.FindSegmentIndex(first));
         }
         /// <summary>
         /// Splits off rows splitStart..End into a new link that shares this run's formula. The
@@ -778,24 +778,24 @@ internal partial class CellColumn : 㡎 {
         /// to keepEnd.
         /// </summary>
         internal void 쀉(int link, int splitStart, int keepEnd, int segment) {
-            int created = this.찎().sheetRegistry.셳();
+            int created = this.찎().sheetRegistry.Allocate();
             CellColumn.ChainLink[] links = this.찎().톶();
             links[created].뽔(Owner, splitStart, End, Cursor, this.퉫());
             this.퉫().啋();
-            links[link].셳(keepEnd);
+            links[link].SetEnd(keepEnd);
             links[created].뽔(created, segment);
             if (this.폕() != null) {
                 this.폕().쀉(created, link, false, false);
             }
         }
         internal void 뽔(int link, int splitEnd, int keepStart, int segment) {
-            int created = this.찎().sheetRegistry.셳();
+            int created = this.찎().sheetRegistry.Allocate();
             CellColumn.ChainLink[] links = this.찎().톶();
             // The front piece ends at splitEnd, so its Cursor is capped there. This keeps Cursor
             // from pointing past the piece's End.
             links[created].뽔(Owner, Start, splitEnd, System.Math.Min(Cursor, splitEnd), this.퉫());
             this.퉫().啋();
-            links[link].숨(keepStart);
+            links[link].SetStart(keepStart);
             links[created].뽔(created, segment);
             if (this.폕() != null) {
                 this.폕().뽔(created, link, false, false);
@@ -960,7 +960,7 @@ internal partial class CellColumn : 㡎 {
             }
             if ((int)this.폕().퉫() <= 4) {
                 if (this.폕().퉫() == 鵩.짯) {
-                    this.뽔(((鯿)block.Context).쀉(block.쑇(), block.Epoch));
+                    this.뽔(((鯿)block.Context).쀉(block.Dependencies(), block.Epoch));
                     return;
                 }
                 this.폕().쑇();
@@ -1004,7 +1004,7 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal CellColumn.ChainLink[] 쾗() {
-            return Owner.쑇().톶();
+            return Owner.Dependencies().톶();
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool 컢() {
@@ -1020,7 +1020,7 @@ internal partial class CellColumn : 㡎 {
             ref CellColumn.ChainLink other = ref this.쾗()[link];
             if (other.Start - 1 == End && (object)other.Owner == (object)Owner && (object)other.퉫() == (object)this.퉫() && (object)other.폕() == (object)this.폕() && other.Generation == Generation) {
                 if (other.Cursor <= End || this.컢()) {
-                    int segment = Owner.왦(Start);
+                    int segment = Owner.FindSegmentIndex(Start);
                     int segmentEnd = Owner.Segments.btz[segment].뽔();
                     return other.End <= segmentEnd;
                 }
@@ -1046,8 +1046,8 @@ internal partial class CellColumn : 㡎 {
                 if (atEnd) {
                     Cursor = other.Cursor;
                 }
-                if (this.숨() < other.숨()) {
-                    this.쀉(other.숨());
+                if (this.GetLevel() < other.GetLevel()) {
+                    this.쀉(other.GetLevel());
                 }
                 other.쑇(link);
                 this.줺(other.헴());
@@ -1062,15 +1062,15 @@ internal partial class CellColumn : 㡎 {
                     this.폕().slots[(int)Generation].삾()[-this.헴()].last = link;
                 }
                 other.Reset();
-                engine.sheetRegistry.뽔(otherLink);
+                engine.sheetRegistry.Free(otherLink);
                 return link;
             }
             other.Start = Start;
             if (!this.쀉()) {
                 other.Cursor = Cursor;
             }
-            if (other.숨() < this.숨()) {
-                other.쀉(this.숨());
+            if (other.GetLevel() < this.GetLevel()) {
+                other.쀉(this.GetLevel());
             }
             this.쑇(otherLink);
             int parent = this.픿();
@@ -1085,7 +1085,7 @@ internal partial class CellColumn : 㡎 {
                 this.폕().slots[(int)Generation].삾()[-parent].first = otherLink;
             }
             Reset();
-            engine.sheetRegistry.뽔(link);
+            engine.sheetRegistry.Free(link);
             return otherLink;
         }
         internal int 쓼(int link) {
@@ -1108,15 +1108,15 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal 坪 쵸() {
-            return Owner.쓼();
+            return Owner.Workbook();
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal CalcEngine 쳃() {
-            return Owner.얱();
+            return Owner.Calculator();
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal 꼖 찎() {
-            return Owner.쑇();
+            return Owner.Dependencies();
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal Worksheet 쭙() {
@@ -1141,10 +1141,10 @@ internal partial class CellColumn : 㡎 {
             return false;
         }
         internal void 뽔(걂 action) {
-            this.뽔(Start, End, Owner.왦(Start), action);
+            this.뽔(Start, End, Owner.FindSegmentIndex(Start), action);
         }
         internal void 뽔(int first, int last, 걂 action) {
-            this.뽔(first, last, Owner.왦(first), action);
+            this.뽔(first, last, Owner.FindSegmentIndex(first), action);
         }
         /// <summary>
         /// Applies the action to each cell from first to last, inclusive. The rows are converted to
@@ -1160,7 +1160,7 @@ internal partial class CellColumn : 㡎 {
             }
         }
         internal void 쑇(int link) {
-            this.뽔(link, Owner.왦(Start));
+            this.뽔(link, Owner.FindSegmentIndex(Start));
         }
     }
 }

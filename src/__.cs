@@ -9,27 +9,27 @@ internal partial class CellColumn : 㡎
 	/// </summary>
 	private static readonly Segment[] DefaultBlocks;
 
-	internal 㯗<Segment> Segments;
+	internal GapBuffer<Segment> Segments;
 
 	/// <summary>
 	/// Number cells; a segment's DataOffset plus (index - FirstIndex) gives the slot for a row in
 	/// the list that matches its kind.
 	/// </summary>
-	internal 㩭<double, Block> DoubleValues;
+	internal FreeListArray<double, Block> DoubleValues;
 
 	/// <summary>
 	/// Formula cells, kept in step with CellSlots: item i of each belongs to the same cell, so both
 	/// must grow and shrink together.
 	/// </summary>
-	internal 㩭<Worksheet.ArrayGuard, Block> Cells;
+	internal FreeListArray<Worksheet.ArrayGuard, Block> Cells;
 
-	internal 㩭<double, Block> CellSlots;
+	internal FreeListArray<double, Block> CellSlots;
 
 	/// <summary>
 	/// Holds shared-string ids for text segments and packed logical/error codes for the other
 	/// integer kind.
 	/// </summary>
-	internal 㩭<int, Block> IntValues;
+	internal FreeListArray<int, Block> IntValues;
 
 	internal readonly 戅 Owner;
 
@@ -58,7 +58,7 @@ internal partial class CellColumn : 㡎
 	{
 		// Rows past the segment's last index fall into the default kind 숨 rather than the
 		// segment's stored kind.
-		if (index <= Segments.Storage[segment].뽔())
+		if (index <= Segments.Storage[segment].GetLastIndex())
 		{
 			return Segments.Storage[segment].Kind;
 		}
@@ -83,7 +83,7 @@ internal partial class CellColumn : 㡎
 		case CellKind.삾:
 			return Worksheet.CellAlignmentKind.삾;
 		case CellKind.셳:
-			if (삾(IntValues.쀉(cursor.Column)))
+			if (IsBooleanCode(IntValues.쀉(cursor.Column)))
 			{
 				return Worksheet.CellAlignmentKind.셳;
 			}
@@ -95,7 +95,7 @@ internal partial class CellColumn : 㡎
 
 	internal SpreadsheetGear.ValueType GetValueType(int index)
 	{
-		int segment = 왦(index);
+		int segment = FindSegmentIndex(index);
 		return Segments.Storage[segment].뽔(this, index);
 	}
 
@@ -125,7 +125,7 @@ internal partial class CellColumn : 㡎
 
 	internal int GetDataIndex(int index)
 	{
-		int segment = 왦(index);
+		int segment = FindSegmentIndex(index);
 		// Caller must pass a row that 왦 maps to a segment whose kind has data; for the default
 		// kind the offset means nothing.
 		return Segments.Storage[segment].DataOffset + index - Segments.Storage[segment].FirstIndex;
@@ -133,7 +133,7 @@ internal partial class CellColumn : 㡎
 
 	internal int GetDataIndex(int index, out int segment)
 	{
-		int found = 왦(index);
+		int found = FindSegmentIndex(index);
 		segment = found;
 		return Segments.Storage[found].DataOffset + index - Segments.Storage[found].FirstIndex;
 	}
@@ -193,22 +193,22 @@ internal partial class CellColumn : 㡎
 		Segments.쀉(position, segment);
 	}
 
-	private int AddSegment<TItem, TBlock>(ref 㩭<TItem, TBlock> values, int position, CellKind kind, int start, int size) where TBlock : struct, 㤃
+	private int AddSegment<TItem, TBlock>(ref FreeListArray<TItem, TBlock> values, int position, CellKind kind, int start, int size) where TBlock : struct, 㤃
 	{
 		InsertSegment(position, new Segment(kind, start));
 		// The segment is located again through 얱 after insertion, since the shift can change where
 		// the new entry lives.
-		return Segments.Storage[Segments.얱(position)].쀉<TItem, TBlock>(this, ref values, size);
+		return Segments.Storage[Segments.ToPhysical(position)].Resize<TItem, TBlock>(this, ref values, size);
 	}
 
-	private void AddSegment<TItem, TBlock>(ref 㩭<TItem, TBlock> values, int position, CellKind kind, int start, int first, int second) where TBlock : struct, 㤃
+	private void AddSegment<TItem, TBlock>(ref FreeListArray<TItem, TBlock> values, int position, CellKind kind, int start, int first, int second) where TBlock : struct, 㤃
 	{
 		InsertSegment(position, new Segment(kind, start, first, second));
 	}
 
 	internal bool ProbeCell(ref Probe probe, int index)
 	{
-		return Segments.Storage[왦(index)].뽔(this, index, ref probe);
+		return Segments.Storage[FindSegmentIndex(index)].TryGetProbe(this, index, ref probe);
 	}
 
 	/// <summary>
@@ -249,7 +249,7 @@ internal partial class CellColumn : 㡎
 						int code = IntValues.Items[cursor.Column];
 						// The packed code decides the call: when 삾(code) holds it is a logical
 						// value, otherwise it is passed as an error.
-						matches = 삾(code) ? criteria.ḥ(cursor.Row, epoch, 숨(code)) : criteria.Ớ(cursor.Row, epoch, 셳(code));
+						matches = IsBooleanCode(code) ? criteria.ḥ(cursor.Row, epoch, ToBoolean(code)) : criteria.Ớ(cursor.Row, epoch, ToValueError(code));
 						break;
 					}
 					default:
@@ -359,9 +359,9 @@ internal partial class CellColumn : 㡎
 	/// </summary>
 	internal static void PushBoolOrError(ref CalcEngine.CalcContext context, int code)
 	{
-		if (삾(code))
+		if (IsBooleanCode(code))
 		{
-			bool isTrue = 숨(code);
+			bool isTrue = ToBoolean(code);
 			if (context.Values.쭙())
 			{
 				if (isTrue)
@@ -380,7 +380,7 @@ internal partial class CellColumn : 㡎
 		}
 		else
 		{
-			context.삾(셳(code));
+			context.삾(ToValueError(code));
 			if (context.Values.쭙())
 			{
 				context.FlushState();
@@ -395,7 +395,7 @@ internal partial class CellColumn : 㡎
 	internal bool Search(ref CalcEngine.CalcContext context, ref int position, int lowerBound, ref int upperBound, 壔.匱 matcher)
 	{
 		int index = position + 1;
-		int segment = 왦(index);
+		int segment = FindSegmentIndex(index);
 		int startSegment = segment;
 		if (index <= upperBound)
 		{
@@ -407,7 +407,7 @@ internal partial class CellColumn : 㡎
 				}
 				// 쓼 steps to the next segment; reaching Storage.Length means the column has no
 				// more segments.
-				if ((segment = Segments.쓼(segment)) >= Segments.Storage.Length)
+				if ((segment = Segments.NextPhysical(segment)) >= Segments.Storage.Length)
 				{
 					break;
 				}
@@ -424,7 +424,7 @@ internal partial class CellColumn : 㡎
 				// downward from there.
 				if (Segments.Storage[segment].FirstIndex <= index)
 				{
-					while (Segments.Storage[segment].뽔() >= lowerBound)
+					while (Segments.Storage[segment].GetLastIndex() >= lowerBound)
 					{
 						if (Segments.Storage[segment].뽔(ref context, this, index, lowerBound, matcher, ref position, -1))
 						{
@@ -620,7 +620,7 @@ internal partial class CellColumn : 㡎
 
 	internal void PushAll(ref CalcEngine.CalcContext context)
 	{
-		for (int count = 쳃(ref context); count != 0; count = 쪤(ref context))
+		for (int count = FirstRun(ref context); count != 0; count = NextRun(ref context))
 		{
 			switch (context.ParseCursor.셳)
 			{
@@ -670,17 +670,17 @@ internal partial class CellColumn : 㡎
 
 	internal void FormatCell(int index, bool quote, out EscapedNameBuffer buffer)
 	{
-		Segments.Storage[왦(index)].뽔(this, index, quote, out buffer);
+		Segments.Storage[FindSegmentIndex(index)].뽔(this, index, quote, out buffer);
 	}
 
 	internal void FormatCell(ref CalcEngine.CalcContext context, int index, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle style, bool quote)
 	{
-		Segments.Storage[왦(index)].뽔(ref context, this, index, ref buffer, style, quote);
+		Segments.Storage[FindSegmentIndex(index)].뽔(ref context, this, index, ref buffer, style, quote);
 	}
 
 	internal void WriteArray(ref CalcEngine.CalcContext context, 壔.凇 evaluator, 壔.ArrayWriter writer)
 	{
-		for (int count = 쳃(ref context); count != 0; count = 쪤(ref context))
+		for (int count = FirstRun(ref context); count != 0; count = NextRun(ref context))
 		{
 			switch (context.ParseCursor.셳)
 			{
@@ -731,7 +731,7 @@ internal partial class CellColumn : 㡎
 
 	internal void WriteArray(ref CalcEngine.CalcContext context, 壔.凇 evaluator, ref 壔.ArrayWriter2 writer)
 	{
-		for (int count = 쳃(ref context); count != 0; count = 쪤(ref context))
+		for (int count = FirstRun(ref context); count != 0; count = NextRun(ref context))
 		{
 			switch (context.ParseCursor.셳)
 			{
@@ -819,7 +819,7 @@ internal partial class CellColumn : 㡎
 
 	internal void PushRange(ref CalcEngine.CalcContext context)
 	{
-		for (int count = 쳃(ref context); count != 0; count = 쪤(ref context))
+		for (int count = FirstRun(ref context); count != 0; count = NextRun(ref context))
 		{
 			switch (context.ParseCursor.셳)
 			{
@@ -907,21 +907,21 @@ internal partial class CellColumn : 㡎
 									}
 								}
 							}
-							else if ((int)link.식() < 3)
+							else if ((int)link.GetState() < 3)
 							{
 								int head = context.ChainHead.GetNodeLink();
 								if (linkIndex != head)
 								{
 									// Outside the head link, this returns at once when the head's
 									// 숨() value is nonzero and the link's 식() state is not 0.
-									if (links[head].숨() != 0 && (int)link.식() != 0)
+									if (links[head].GetLevel() != 0 && (int)link.GetState() != 0)
 									{
 										return true;
 									}
 									found = true;
 									// A link already in state 삾 is not queued again, so each one
 									// is deferred only once.
-									if (link.식() != 玲.삾)
+									if (link.GetState() != 玲.삾)
 									{
 										context.hasDeferred = true;
 										context.㘯().뽔(head, linkIndex);
@@ -1131,7 +1131,7 @@ internal partial class CellColumn : 㡎
 	private static void ReadBoolOrError(ref CalcEngine.CalcContext context, int code, ref double value)
 	{
 		value = 0.0;
-		if (삾(code))
+		if (IsBooleanCode(code))
 		{
 			if (context.IsReadOnly)
 			{
@@ -1140,7 +1140,7 @@ internal partial class CellColumn : 㡎
 		}
 		else
 		{
-			context.삾(셳(code));
+			context.삾(ToValueError(code));
 		}
 	}
 
@@ -1252,7 +1252,7 @@ internal partial class CellColumn : 㡎
 	{
 		霌.ArgFlags flags = default(霌.ArgFlags);
 		霌.뽔(ref pattern, ref flags);
-		for (int count = 쳃(ref context); count != 0; count = 쪤(ref context))
+		for (int count = FirstRun(ref context); count != 0; count = NextRun(ref context))
 		{
 			switch (context.ParseCursor.셳)
 			{

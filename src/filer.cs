@@ -31,19 +31,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			switch (this.element.LocalName())
 			{
 				case "sheetPr":
-					this.sheet.LoadChartSheetProperties(this.element);
+					this.sheet.readChartSheetPr(this.element);
 					break;
 				case "sheetViews":
-					this.sheet.LoadChartSheetViews(this.element);
+					this.sheet.readChartSheetViews(this.element);
 					break;
 				case "sheetProtection":
-					this.sheet.LoadChartSheetProtection(this.element);
+					this.sheet.readChartProtection(this.element);
 					break;
 				case "customSheetViews":
-					this.element.Skip();
+					this.element.SkipElement();
 					break;
 				case "pageMargins":
-					this.sheet.LoadPageMargins(this.element);
+					this.sheet.readPageMargins(this.element);
 					break;
 				case "pageSetup":
 					this.sheet.GetPageSetup().LoadPageSetup(this.element);
@@ -52,25 +52,25 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.sheet.GetPageSetup().LoadHeaderFooter(this.element);
 					break;
 				case "drawing":
-					this.sheet.LoadDrawing(this.element);
+					this.sheet.readDrawing(this.element);
 					break;
 				case "legacyDrawing":
 					this.sheet.GetDrawingHost().LoadLegacyDrawing(this.element);
 					break;
 				case "legacyDrawingHF":
-					this.element.Skip();
+					this.element.SkipElement();
 					break;
 				case "picture":
-					this.element.Skip();
+					this.element.SkipElement();
 					break;
 				case "webPublishItems":
-					this.element.Skip();
+					this.element.SkipElement();
 					break;
 				case "extLst":
-					this.element.Skip();
+					this.element.SkipElement();
 					break;
 				default:
-					this.element.ReadUnknownElement();
+					this.element.SkipIgnorable();
 					break;
 			}
 		}
@@ -88,15 +88,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal void ReadElement()
 		{
 			if (element.LocalName() == "sheetPr")
-				sheet.LoadSheetProperties(element);
+				sheet.readSheetPr(element);
 			else if (element.LocalName() == "dimension")
-				sheet.LoadDimension(element);
+				sheet.readDimension(element);
 			else if (element.LocalName() == "sheetViews")
-				sheet.LoadSheetViews(element);
+				sheet.readSheetViews(element);
 			else if (element.LocalName() == "sheetFormatPr")
-				sheet.LoadSheetFormat(element);
+				sheet.readSheetFormat(element);
 			else if (element.LocalName() == "cols")
-				sheet.LoadColumns(element);
+				sheet.readColumns(element);
 			else if (element.LocalName() == "sheetData")
 			{
 				// An empty sheetData element holds no rows, so neither the cell load nor
@@ -105,35 +105,35 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					// The Excel2007 flag is passed so the cell loader can take that writer's
 					// output into account.
-					sheet.LoadSheetData(element, (options & XlsxReader.AppVersionFlags.Excel2007) != 0);
+					sheet.ReadSheetData(element, (options & XlsxReader.AppVersionFlags.Excel2007) != 0);
 					((戅)sheet).FinishCellLoad();
 				}
 			}
 			else if (element.LocalName() == "sheetCalcPr")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "sheetProtection")
-				sheet.LoadProtection(element);
+				sheet.readProtection(element);
 			else if (element.LocalName() == "protectedRanges")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "scenarios")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "autoFilter")
 			{
 				if (FeatureSwitch.isEnabled)
-					sheet.LoadAutoFilter(element);
+					sheet.readAutoFilter(element);
 				else
-					element.Skip();
+					element.SkipElement();
 			}
 			else if (element.LocalName() == "sortState")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "dataConsolidate")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "customSheetViews")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "mergeCells")
-				sheet.LoadMergeCells(element);
+				sheet.readMergeCells(element);
 			else if (element.LocalName() == "phoneticPr")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "conditionalFormatting")
 				sheet.borderResolver.Load(element, (options & XlsxReader.AppVersionFlags.Excel2010) != 0);
 			else if (element.LocalName() == "dataValidations")
@@ -143,7 +143,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			else if (element.LocalName() == "printOptions")
 				sheet.GetPageSetup().LoadPrintOptions(element);
 			else if (element.LocalName() == "pageMargins")
-				sheet.LoadPageMargins(element);
+				sheet.readPageMargins(element);
 			else if (element.LocalName() == "pageSetup")
 				sheet.GetPageSetup().LoadPageSetup(element);
 			else if (element.LocalName() == "headerFooter")
@@ -153,23 +153,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			else if (element.LocalName() == "colBreaks")
 				sheet.dataValidations.Load(element, false);
 			else if (element.LocalName() == "customProperties")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "cellWatches")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "ignoredErrors")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "smartTags")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "drawing")
-				sheet.LoadDrawing(element);
+				sheet.readDrawing(element);
 			else if (element.LocalName() == "legacyDrawing")
 				sheet.LoadLegacyDrawing(element);
 			else if (element.LocalName() == "legacyDrawingHF")
 				sheet.LoadLegacyDrawingHeaderFooter(element);
 			else if (element.LocalName() == "picture")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "oleObjects")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "controls")
 			{
 				// Controls are read only when objects are enabled; otherwise the element is left
@@ -181,11 +181,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 			else if (element.LocalName() == "webPublishItems")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "tableParts")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "extLst")
-				sheet.LoadExtensions(element);
+				sheet.readExtList(element);
 			else if (element.LocalName() == "AlternateContent")
 				element.ReadChildren(OpenXmlPackage.MarkupCompatibilityNamespace, delegate
 				{
@@ -201,13 +201,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								}
 							}
 							else
-								element.Skip();
+								element.SkipElement();
 						});
 					else
-						element.Skip();
+						element.SkipElement();
 				});
 			else
-				element.ReadUnknownElement();
+				element.SkipIgnorable();
 		}
 	}
 
@@ -231,13 +231,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						if (element.LocalName() == "conditionalFormattings")
 							sheet.borderResolver.Load(element);
 						else
-							((xRec)element).UnknownElement();
+							((XmlPartReader)element).SkipIgnorable();
 					});
 				else
-					element.Skip();
+					element.SkipElement();
 			}
 			else
-				element.ReadUnknownElement();
+				element.SkipIgnorable();
 		}
 	}
 
@@ -251,13 +251,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				// Only the extension with this uri holds conditional formattings; any other ext
 				// element is skipped whole.
-				if ((this.owner.element as xRec).Value() == "{78C0D931-6437-407d-A8EE-F0AAD7539E65}")
+				if ((this.owner.element as XmlPartReader).GetValue() == "{78C0D931-6437-407d-A8EE-F0AAD7539E65}")
 					state = ExtensionState.ConditionalFormattings;
 				else
-					this.owner.element.IgnoreAttribute();
+					this.owner.element.CheckAttribute();
 			}
 			else
-				(this.owner.element as xRec).UnknownAttribute();
+				(this.owner.element as XmlPartReader).CheckAttribute();
 		}
 	}
 
@@ -274,10 +274,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (a == "codeName")
 				{
 					if (sheet.loadOptions.ReadVBA)
-						sheet.codeName.SetValue((element as xRec).Value());
+						sheet.codeName.SetValue((element as XmlPartReader).GetValue());
 				}
 				else
-					(element as xRec).UnknownAttribute();
+					(element as XmlPartReader).CheckAttribute();
 			}
 		}
 		internal void ReadElement()
@@ -285,7 +285,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (element.LocalName() == "tabColor")
 				sheet.tabColor = element.ReadColor(false, false);
 			else
-				(element as xRec).UnknownElement();
+				(element as XmlPartReader).SkipIgnorable();
 		}
 	}
 
@@ -298,14 +298,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			switch (element.CurrentLocalName())
 			{
 				case "transitionEvaluation":
-					sheet.isRightToLeft = (element as xRec).BoolValue();
+					sheet.isRightToLeft = (element as XmlPartReader).ReadBoolean();
 					break;
 				case "transitionEntry":
-					sheet.showFormulas = (element as xRec).BoolValue();
+					sheet.showFormulas = (element as XmlPartReader).ReadBoolean();
 					break;
 				case "codeName":
 					if (sheet.loadOptions.ReadVBA)
-						sheet.codeName.SetValue((element as xRec).Value());
+						sheet.codeName.SetValue((element as XmlPartReader).GetValue());
 					break;
 				case "syncHorizontal":
 					break;
@@ -320,7 +320,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				case "enableFormatConditionsCalculation":
 					break;
 				default:
-					(element as xRec).UnknownAttribute();
+					(element as XmlPartReader).CheckAttribute();
 					break;
 			}
 		}
@@ -329,11 +329,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (element.LocalName() == "tabColor")
 				sheet.tabColor = element.ReadColor(false, false);
 			else if (element.LocalName() == "outlinePr")
-				sheet.LoadOutlineProperties(element);
+				sheet.readOutlinePr(element);
 			else if (element.LocalName() == "pageSetUpPr")
-				sheet.LoadPageSetupProperties(element);
+				sheet.readPageSetUpPr(element);
 			else
-				(element as xRec).UnknownElement();
+				(element as XmlPartReader).SkipIgnorable();
 		}
 	}
 
@@ -346,13 +346,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			switch (element.CurrentLocalName())
 			{
 				case "autoPageBreaks":
-					this.sheet.autoCalc = (element as xRec).BoolValue();
+					this.sheet.autoCalc = (element as XmlPartReader).ReadBoolean();
 					break;
 				case "fitToPage":
-					this.sheet.GetPageSetup().FitToPagesEnabled = (element as xRec).BoolValue();
+					this.sheet.GetPageSetup().FitToPagesEnabled = (element as XmlPartReader).ReadBoolean();
 					break;
 				default:
-					(element as xRec).UnknownAttribute();
+					(element as XmlPartReader).CheckAttribute();
 					break;
 			}
 		}
@@ -367,19 +367,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			switch (element.CurrentLocalName())
 			{
 				case "applyStyles":
-					this.sheet.dirtyState.Expanded = (element as xRec).BoolValue();
+					this.sheet.dirtyState.Expanded = (element as XmlPartReader).ReadBoolean();
 					break;
 				case "summaryBelow":
-					this.sheet.dirtyState.SummaryBelow = (element as xRec).BoolValue();
+					this.sheet.dirtyState.SummaryBelow = (element as XmlPartReader).ReadBoolean();
 					break;
 				case "summaryRight":
-					this.sheet.dirtyState.ApplyStyles = (element as xRec).BoolValue();
+					this.sheet.dirtyState.ApplyStyles = (element as XmlPartReader).ReadBoolean();
 					break;
 				case "showOutlineSymbols":
-					this.sheet.activeSelection.SetShowOutlineSymbols((element as xRec).BoolValue());
+					this.sheet.activeSelection.SetShowOutlineSymbols((element as XmlPartReader).ReadBoolean());
 					break;
 				default:
-					(element as xRec).UnknownAttribute();
+					(element as XmlPartReader).CheckAttribute();
 					break;
 			}
 		}
@@ -402,77 +402,77 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				case "password":
 					// Only the legacy 16-bit hash of the password text is kept.
-					this.passwordHash = StyleElementReader.HashPassword((this.element as xRec).Value());
+					this.passwordHash = StyleElementReader.HashPassword((this.element as XmlPartReader).GetValue());
 					break;
 				case "content":
 				case "sheet":
-					this.sheet.SetProtectContents((this.element as xRec).BoolValue());
+					this.sheet.SetProtectContents((this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "algorithmName":
-					this.algorithmName = this.element.ReadString();
+					this.algorithmName = this.element.GetValue();
 					break;
 				case "hashValue":
 					// Modern protection stores the hash and salt as base64; a malformed value
 					// throws FormatException.
-					this.hashValue = System.Convert.FromBase64String((this.element as xRec).Value());
+					this.hashValue = System.Convert.FromBase64String((this.element as XmlPartReader).GetValue());
 					break;
 				case "saltValue":
-					this.saltValue = System.Convert.FromBase64String((this.element as xRec).Value());
+					this.saltValue = System.Convert.FromBase64String((this.element as XmlPartReader).GetValue());
 					break;
 				case "spinCount":
-					this.spinCount = (this.element as xRec).UIntValue();
+					this.spinCount = (this.element as XmlPartReader).ReadUInt();
 					break;
 				case "formatCells":
 					// The file stores these flags as "is protected", so each one is negated to
 					// give the allow setting.
-					this.sheet.GetProtection().SetAllowFormatCells(!(this.element as xRec).BoolValue());
+					this.sheet.GetProtection().SetAllowFormatCells(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "formatColumns":
-					this.sheet.GetProtection().SetAllowFormatColumns(!(this.element as xRec).BoolValue());
+					this.sheet.GetProtection().SetAllowFormatColumns(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "formatRows":
-					this.sheet.GetProtection().SetAllowFormatRows(!(this.element as xRec).BoolValue());
+					this.sheet.GetProtection().SetAllowFormatRows(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "insertColumns":
-					this.sheet.GetProtection().SetAllowInsertColumns(!(this.element as xRec).BoolValue());
+					this.sheet.GetProtection().SetAllowInsertColumns(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "insertRows":
-					this.sheet.GetProtection().SetAllowInsertRows(!(this.element as xRec).BoolValue());
+					this.sheet.GetProtection().SetAllowInsertRows(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "insertHyperlinks":
-					this.sheet.GetProtection().SetAllowInsertHyperlinks(!(this.element as xRec).BoolValue());
+					this.sheet.GetProtection().SetAllowInsertHyperlinks(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "deleteColumns":
-					this.sheet.GetProtection().SetAllowDeleteColumns(!(this.element as xRec).BoolValue());
+					this.sheet.GetProtection().SetAllowDeleteColumns(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "deleteRows":
-					this.sheet.GetProtection().SetAllowDeleteRows(!(this.element as xRec).BoolValue());
+					this.sheet.GetProtection().SetAllowDeleteRows(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "sort":
-					this.sheet.GetProtection().SetAllowSort(!(this.element as xRec).BoolValue());
+					this.sheet.GetProtection().SetAllowSort(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "autoFilter":
-					this.sheet.GetProtection().SetAllowAutoFilter(!(this.element as xRec).BoolValue());
+					this.sheet.GetProtection().SetAllowAutoFilter(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "pivotTables":
-					this.sheet.GetProtection().SetAllowPivotTables(!(this.element as xRec).BoolValue());
+					this.sheet.GetProtection().SetAllowPivotTables(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "selectLockedCells":
 					// Both select flags are negated as well and kept in this context rather than
 					// being written to the sheet here.
-					this.selectLockedCells = !(this.element as xRec).BoolValue();
+					this.selectLockedCells = !(this.element as XmlPartReader).ReadBoolean();
 					break;
 				case "selectUnlockedCells":
-					this.selectUnlockedCells = !(this.element as xRec).BoolValue();
+					this.selectUnlockedCells = !(this.element as XmlPartReader).ReadBoolean();
 					break;
 				case "objects":
-					this.sheet.SetProtectObjects((this.element as xRec).BoolValue());
+					this.sheet.SetProtectObjects((this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "scenarios":
-					this.sheet.SetProtectScenarios((this.element as xRec).BoolValue());
+					this.sheet.SetProtectScenarios((this.element as XmlPartReader).ReadBoolean());
 					break;
 				default:
-					(this.element as xRec).UnknownAttribute();
+					(this.element as XmlPartReader).CheckAttribute();
 					break;
 			}
 		}
@@ -493,18 +493,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				sheet.autoFilter = new AutoFilterImpl(sheet, range);
 			}
 			else
-				(element as xRec).UnknownAttribute();
+				(element as XmlPartReader).CheckAttribute();
 		}
 		internal void ReadElement()
 		{
 			if (element.LocalName() == "filterColumn")
 				sheet.autoFilter.LoadFilterColumn(element);
 			else if (element.LocalName() == "sortState")
-				element.Skip();
+				element.SkipElement();
 			else if (element.LocalName() == "extLst")
-				element.Skip();
+				element.SkipElement();
 			else
-				(element as xRec).UnknownElement();
+				(element as XmlPartReader).SkipIgnorable();
 		}
 	}
 
@@ -516,19 +516,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			string a = element.CurrentLocalName();
 			if (a == "left")
-				this.sheet.GetPageSetup().LeftMarginInches = (element as xRec).DoubleValue();
+				this.sheet.GetPageSetup().LeftMarginInches = (element as XmlPartReader).ReadDouble();
 			else if (a == "right")
-				this.sheet.GetPageSetup().RightMarginInches = (element as xRec).DoubleValue();
+				this.sheet.GetPageSetup().RightMarginInches = (element as XmlPartReader).ReadDouble();
 			else if (a == "top")
-				this.sheet.GetPageSetup().TopMarginInches = (element as xRec).DoubleValue();
+				this.sheet.GetPageSetup().TopMarginInches = (element as XmlPartReader).ReadDouble();
 			else if (a == "bottom")
-				this.sheet.GetPageSetup().BottomMarginInches = (element as xRec).DoubleValue();
+				this.sheet.GetPageSetup().BottomMarginInches = (element as XmlPartReader).ReadDouble();
 			else if (a == "header")
-				this.sheet.GetPageSetup().HeaderMarginInches = (element as xRec).DoubleValue();
+				this.sheet.GetPageSetup().HeaderMarginInches = (element as XmlPartReader).ReadDouble();
 			else if (a == "footer")
-				this.sheet.GetPageSetup().FooterMarginInches = (element as xRec).DoubleValue();
+				this.sheet.GetPageSetup().FooterMarginInches = (element as XmlPartReader).ReadDouble();
 			else
-				(element as xRec).UnknownAttribute();
+				(element as XmlPartReader).CheckAttribute();
 		}
 	}
 
@@ -540,7 +540,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			if (element.CurrentLocalName() == "id")
 			{
-				string relationshipId = (this.element as xRec).Value();
+				string relationshipId = (this.element as XmlPartReader).GetValue();
 				if (this.sheet.loadOptions.ReadObjects)
 				{
 					// The related part is disposed once the drawing has been read from it.
@@ -553,7 +553,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 			else
-				(this.element as xRec).UnknownAttribute();
+				(this.element as XmlPartReader).CheckAttribute();
 		}
 	}
 
@@ -565,7 +565,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			if (element.CurrentLocalName() == "id")
 			{
-				string a = (this.element as xRec).Value();
+				string a = (this.element as XmlPartReader).GetValue();
 				if (this.sheet.loadOptions.ReadObjects)
 				{
 					VmlPart part = this.element.OpenVmlPart(a);
@@ -580,7 +580,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 			else
-				(element as xRec).UnknownAttribute();
+				(element as XmlPartReader).CheckAttribute();
 		}
 	}
 
@@ -592,7 +592,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			if (element.CurrentLocalName() == "id")
 			{
-				string relationshipId = (this.element as xRec).Value();
+				string relationshipId = (this.element as XmlPartReader).GetValue();
 				VmlPart part = this.element.OpenVmlPart(relationshipId);
 				using (part)
 				{
@@ -605,7 +605,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 			else
-				(element as xRec).UnknownAttribute();
+				(element as XmlPartReader).CheckAttribute();
 		}
 	}
 
@@ -627,9 +627,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 			else if (a == "extLst")
-				element.Skip();
+				element.SkipElement();
 			else
-				(element as xRec).UnknownElement();
+				(element as XmlPartReader).SkipIgnorable();
 		}
 	}
 
@@ -654,14 +654,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// baseColWidth is counted in characters; 1.42578125 is added before scaling to
 					// 1/256 units, so 8 gives round((8 + 1.42578125) * 256) = 2413. It is ignored
 					// once defaultColWidth has set the default, whichever attribute comes first.
-					this.sheet.columnWidths.SetDefault((int)Math.Round((((xRec)this.element).DoubleValue() + 1.42578125) * 256.0));
+					this.sheet.columnWidths.SetDefault((int)Math.Round((((XmlPartReader)this.element).ReadDouble() + 1.42578125) * 256.0));
 					this.sheet.hasCustomColumnWidth = true;
 					break;
 				case "defaultColWidth":
 					// Widths are stored in 1/256 character units, so 9.14 becomes round(9.14 *
 					// 256) = 2340. A width that rounds to 0 marks default columns hidden and
 					// leaves the stored default width unchanged.
-					int a = (int)Math.Round(((xRec)this.element).DoubleValue() * 256.0);
+					int a = (int)Math.Round(((XmlPartReader)this.element).ReadDouble() * 256.0);
 					if (a == 0)
 						this.defaultColumnFlags |= ColumnFlags.Hidden;
 					else
@@ -674,7 +674,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				case "defaultRowHeight":
 					// Heights are stored in twentieths of a point, so 15 becomes 300. A height
 					// that rounds to 0 marks default rows hidden instead of setting the default.
-					int b = (int)Math.Round(((xRec)this.element).DoubleValue() * 20.0);
+					int b = (int)Math.Round(((XmlPartReader)this.element).ReadDouble() * 20.0);
 					if (b == 0)
 						this.defaultRowFlags |= RowFlags.Hidden;
 					else
@@ -693,15 +693,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.defaultRowFlags |= RowFlags.ThickBottom;
 					break;
 				case "outlineLevelRow":
-					((xRec)this.element).IntValue(0, 7);
+					((XmlPartReader)this.element).ReadInt(0, 7);
 					this.sheet.dirtyState.SetRowOutlines(true);
 					break;
 				case "outlineLevelCol":
-					((xRec)this.element).IntValue(0, 7);
+					((XmlPartReader)this.element).ReadInt(0, 7);
 					this.sheet.dirtyState.SetColumnOutlines(true);
 					break;
 				default:
-					(element as xRec).UnknownAttribute();
+					(element as XmlPartReader).CheckAttribute();
 					break;
 			}
 		}
@@ -755,7 +755,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				this.nextColumn = column.maxIndex + 1;
 			}
 			else
-				((xRec)element).UnknownElement();
+				((XmlPartReader)element).SkipIgnorable();
 		}
 	}
 
@@ -774,52 +774,52 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				case "min":
 					// min and max in the file are 1-based; they are kept zero-based here. Without
 					// a min or max attribute they stay at -1.
-					minIndex = ((xRec)this.owner.element).IntValue() - 1;
+					minIndex = ((XmlPartReader)this.owner.element).ReadInt() - 1;
 					break;
 				case "max":
-					this.maxIndex = ((xRec)this.owner.element).IntValue() - 1;
+					this.maxIndex = ((XmlPartReader)this.owner.element).ReadInt() - 1;
 					break;
 				case "width":
 					// Width is capped at 255 characters before scaling, so the largest stored
 					// value is 255 * 256 = 65280.
-					this.width = (int)Math.Round(Math.Min(((xRec)this.owner.element).DoubleValue(), 255.0) * 256.0);
+					this.width = (int)Math.Round(Math.Min(((XmlPartReader)this.owner.element).ReadDouble(), 255.0) * 256.0);
 					break;
 				case "style":
-					this.styleIndex = ((xRec)this.owner.element).IntValue();
+					this.styleIndex = ((XmlPartReader)this.owner.element).ReadInt();
 					break;
 				case "hidden":
-					if (!((xRec)this.owner.element).BoolValue())
+					if (!((XmlPartReader)this.owner.element).ReadBoolean())
 						break;
 					this.flags |= ColumnFlags.Hidden;
 					break;
 				case "bestFit":
-					if (!((xRec)this.owner.element).BoolValue())
+					if (!((XmlPartReader)this.owner.element).ReadBoolean())
 						break;
 					this.flags |= ColumnFlags.BestFit;
 					break;
 				case "customWidth":
-					if (!((xRec)this.owner.element).BoolValue())
+					if (!((XmlPartReader)this.owner.element).ReadBoolean())
 						break;
 					this.flags |= ColumnFlags.CustomWidth;
 					break;
 				case "phonetic":
-					if (!((xRec)this.owner.element).BoolValue())
+					if (!((XmlPartReader)this.owner.element).ReadBoolean())
 						break;
 					this.flags |= ColumnFlags.Phonetic;
 					break;
 				case "outlineLevel":
 					// Outline level 0..7 is ORed into the low three bits, which is the
 					// OutlineLevelMask of ColumnFlags.
-					this.flags = (ColumnFlags)((ushort)this.flags | (ushort)((xRec)this.owner.element).IntValue(0, 7));
+					this.flags = (ColumnFlags)((ushort)this.flags | (ushort)((XmlPartReader)this.owner.element).ReadInt(0, 7));
 					this.owner.sheet.dirtyState.SetColumnOutlines(true);
 					break;
 				case "collapsed":
-					if (!((xRec)this.owner.element).BoolValue())
+					if (!((XmlPartReader)this.owner.element).ReadBoolean())
 						break;
 					this.flags |= ColumnFlags.Collapsed;
 					break;
 				default:
-					(this.owner.element as xRec).UnknownAttribute();
+					(this.owner.element as XmlPartReader).CheckAttribute();
 					break;
 			}
 		}
@@ -847,10 +847,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.overlapFound = true;
 				this.sheet.cellStore.Add(range);
 				this.lastRange = range;
-				(element as xRec).EndElement();
+				(element as XmlPartReader).ReadToEndElement();
 			}
 			else
-				(element as xRec).UnknownElement();
+				(element as XmlPartReader).SkipIgnorable();
 		}
 	}
 
@@ -892,9 +892,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		private enum FormulaKind
 	{
-		None,
 		Normal,
 		Array,
+		DataTable,
 		Shared
 	}
 
@@ -902,26 +902,26 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		private enum FormulaFlags
 	{
 		None = 0,
-		Volatile = 1,
-		ArrayFormula = 2,
-		SharedFormula = 4,
-		TableFormula = 8,
-		Dirty = 16,
-		Calculating = 32,
-		Circular = 64,
-		ExternalReference = 128,
+		HasFormula = 1,
+		AlwaysCalculateArray = 2,
+		DataTable2D = 4,
+		DataTableRow = 8,
+		Deleted1 = 16,
+		Deleted2 = 32,
+		CalculateCell = 64,
+		SharedIndex = 128,
 		DynamicArray = 256
 	}
 
 		private enum CellState
 	{
-		Empty,
+		Zero,
 		Number,
-		Text,
-		Logical,
+		SharedString,
+		Boolean,
 		Error,
-		Formula,
-		Reference
+		String,
+		InlineString
 	}
 
 		private struct CellPosition

@@ -162,7 +162,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							return;
 						case CellColumn.CellKind.삾:
 							this.StringIndex = probe.Index;
-							cells.왦().쑇(probe.Index);
+							cells.StringTable().쑇(probe.Index);
 							return;
 						case CellColumn.CellKind.셳:
 							this.CodeValue = probe.식();
@@ -177,7 +177,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							this.valueTarget.堟(((戅)this.sheet).뽔());
 							break;
 						case CellColumn.CellKind.삾:
-							((戅)this.sheet).삾(this.area.쑇()).왦().셳(this.StringIndex);
+							((戅)this.sheet).삾(this.area.쑇()).StringTable().셳(this.StringIndex);
 							break;
 					}
 
@@ -200,7 +200,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						case CellColumn.CellKind.삾:
 							int stringIndex = this.StringIndex;
 							((戅)this.sheet).삾(row, column, stringIndex);
-							this.sheet.ckc.쀉(stringIndex, ((戅)this.sheet).삾(column), row);
+							this.sheet.ckc.AddReference(stringIndex, ((戅)this.sheet).삾(column), row);
 							break;
 						case CellColumn.CellKind.셳:
 							((戅)this.sheet).쀉(row, column, this.CodeValue);
@@ -260,7 +260,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							CellColumn slot = cellSlots[i2];
 							// Each saved slot is cleared from index 0 through its count before the
 							// array is dropped.
-							slot.뽔(0, slot.식(), true);
+							slot.SetNumber(0, slot.식(), true);
 						}
 
 						cellSlots = null;

@@ -18,7 +18,7 @@ internal partial class Worksheet
 				// Allocating a link can grow the link array, so the array must be fetched again
 				// before any index is used; holding the old reference would write into a stale
 				// copy.
-				int created = book.sheetRegistry.셳();
+				int created = book.sheetRegistry.Allocate();
 				links = book.톶();
 				links[created].뽔(ref links[current], created, position, position);
 				// The old link gives up the row now owned by the new one, so the two links never
@@ -44,14 +44,14 @@ internal partial class Worksheet
 			{
 				return this.쭙();
 			}
-			int created = book.sheetRegistry.셳();
+			int created = book.sheetRegistry.Allocate();
 			links = book.톶();
 			// Example: Start 10, End 20, position 16 gives 6 >= 4, so the tail 16..20 goes to the
 			// new link and the current link keeps 10..15.
 			if (position - links[current].Start >= links[current].End - position)
 			{
 				links[created].뽔(ref links[current], created, position, links[current].End);
-				links[current].셳(position - 1);
+				links[current].SetEnd(position - 1);
 				if (links[current].폕() != null)
 				{
 					links[current].폕().쀉(created, current, false, false);
@@ -61,7 +61,7 @@ internal partial class Worksheet
 			// In the other branch the head Start..position-1 goes to the new link and the current
 			// link is narrowed to begin at position, so the current link is the one returned.
 			links[created].뽔(ref links[current], created, links[current].Start, position - 1);
-			links[current].숨(position);
+			links[current].SetStart(position);
 			if (links[current].폕() != null)
 			{
 				links[current].폕().뽔(created, current, false, false);
@@ -86,20 +86,20 @@ internal partial class Worksheet
 			// 10..12 moves to a new link and the current link keeps 13..20.
 			if (position + 1 - links[current].Start >= links[current].End - (position + 1))
 			{
-				int created = book.sheetRegistry.셳();
+				int created = book.sheetRegistry.Allocate();
 				links = book.톶();
 				links[created].뽔(ref links[current], created, position + 1, links[current].End);
-				links[current].셳(position);
+				links[current].SetEnd(position);
 				if (links[current].폕() != null)
 				{
 					links[current].폕().쀉(created, current, false, false);
 				}
 				return current;
 			}
-			int split = book.sheetRegistry.셳();
+			int split = book.sheetRegistry.Allocate();
 			links = book.톶();
 			links[split].뽔(ref links[current], split, links[current].Start, position);
-			links[current].숨(position + 1);
+			links[current].SetStart(position + 1);
 			if (links[current].폕() != null)
 			{
 				links[current].폕().뽔(split, current, false, false);
@@ -1140,7 +1140,7 @@ internal partial class Worksheet
 		/// </summary>
 		internal void 쀉(CellColumn cells, int offset)
 		{
-			꼖 book = cells.쑇();
+			꼖 book = cells.Dependencies();
 			CellColumn.ChainLink[] links = book.톶();
 			links[this.쭙()].Start += offset;
 			links[this.쭙()].End += offset;
@@ -1150,7 +1150,7 @@ internal partial class Worksheet
 
 		internal void 뽔(CellColumn cells, int offset)
 		{
-			cells.쑇().톶()[this.쭙()].윛(offset);
+			cells.Dependencies().톶()[this.쭙()].윛(offset);
 		}
 
 		/// <summary>
@@ -1161,7 +1161,7 @@ internal partial class Worksheet
 		internal int 뽔(CellColumn cells, int first, int last, Worksheet.ArrayGuard[] guards, int guardIndex)
 		{
 			int current = this.쭙();
-			꼖 book = cells.쑇();
+			꼖 book = cells.Dependencies();
 			CellColumn.ChainLink[] links = book.톶();
 			int start = links[current].Start;
 			int end = links[current].End;
@@ -1183,7 +1183,7 @@ internal partial class Worksheet
 					{
 						last = end;
 					}
-					int created = book.sheetRegistry.셳();
+					int created = book.sheetRegistry.Allocate();
 					links = book.톶();
 					links[created].뽔(cells, first, last, first - 1, links[current].퉫());
 					// guardIndex must move forward once for each row so that the guards stay
@@ -1208,19 +1208,19 @@ internal partial class Worksheet
 
 		internal int 뽔(CellColumn source, int sourceRow, ref double value, CellColumn target, int targetRow, 壔.䶄 copier, ref Worksheet.ArrayGuard destination, int slot, bool keepLinks)
 		{
-			꼖 targetBook = target.쑇();
+			꼖 targetBook = target.Dependencies();
 			// A destination that already holds a link detaches it before the new formula is
 			// written.
 			if (destination.쭙() != 0)
 			{
 				destination.쀉(targetBook, targetRow, ref target.CellSlots.btl[slot]);
 			}
-			壔.Formula2 formula = this.얱(source.쑇());
+			壔.Formula2 formula = this.얱(source.Dependencies());
 			if (copier != null)
 			{
 				Worksheet sheet = target.Context;
 				bool shared;
-				矰 table = this.뽔(source.쑇(), out shared);
+				矰 table = this.뽔(source.Dependencies(), out shared);
 				壔.Formula2 adjusted = copier.뽔(formula, sourceRow, source.Epoch, targetRow, target.Epoch, table, sheet, shared);
 				if (adjusted == null)
 				{
@@ -1240,7 +1240,7 @@ internal partial class Worksheet
 				int linkIndex = destination.쭙();
 				if (targetBook.톶()[linkIndex].폕() == null)
 				{
-					target.얱().쀉(linkIndex);
+					target.Calculator().쀉(linkIndex);
 				}
 			}
 			else
@@ -1255,7 +1255,7 @@ internal partial class Worksheet
 		{
 			if (destination.쭙() != 0)
 			{
-				destination.쀉(target.쑇(), targetRow, ref slotValue);
+				destination.쀉(target.Dependencies(), targetRow, ref slotValue);
 			}
 			destination.뽔(target.Context, slot, ref slotValue, source.Context, ref this, ref value);
 		}

@@ -53,4 +53,15 @@ public class CoreBookTests
 		Assert.Equal(4, CellCount(grid));
 		Assert.Equal(16382L * 1048574L, CellCount(other));
 	}
+
+	[Fact]
+	public void DateSerialsCountTheTwentyNinthOfFebruary1900AndStartThe1904SystemAtZero()
+	{
+		Assert.Equal(60, DateTimeUtil.GetSerial(1900, 2, 29, false));
+		Assert.Equal(61, DateTimeUtil.GetSerial(1900, 3, 1, false));
+		Assert.Equal(-1, DateTimeUtil.GetSerial(1900, 2, 30, false));
+		Assert.Equal(36526, DateTimeUtil.GetSerial(2000, 1, 1, false));
+		Assert.Equal(0, DateTimeUtil.GetSerial(1904, 1, 1, true));
+		Assert.Equal(DateTimeUtil.GetSerial(1929, 1, 1, false), DateTimeUtil.GetSerial(29, 1, 1, false, true));
+	}
 }
