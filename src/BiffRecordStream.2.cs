@@ -381,7 +381,7 @@ internal class BiffRecordStream : BiffStreamBase
 
 	internal int ReadMappedUInt16()
 	{
-		return FormulaTokens.AreaReferencePtg.AreaEndPtg.MapIndex(base.ReadUInt16());
+		return 壔.AreaReferencePtg.AreaEndPtg.쐲(base.ReadUInt16());
 	}
 
 	internal EscapedNameBuffer.NameEntry[] ReadRuns(ref int count, int maxPosition)

@@ -2281,8 +2281,8 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
                 return;
             }
             // The operands are swapped so the outer loop runs over the shorter one.
-            SwapHelper.Swap<ulong[]>(ref mine, ref other);
-            SwapHelper.Swap<uint>(ref myCount, ref otherCount);
+            Utilities.Swap<ulong[]>(ref mine, ref other);
+            Utilities.Swap<uint>(ref myCount, ref otherCount);
         }
         else if (otherCount == 2u)
         {

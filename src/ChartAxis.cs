@@ -2912,16 +2912,15 @@ internal abstract class ChartAxis : IAxis
             return numberFormat;
         }
 
-        bool DataLabelFormat.IDataLabelOptions.쟐() { return this.IsAutoOrientation(); }
-        void DataLabelFormat.IDataLabelOptions.쟐(bool value) { this.SetAutoOrientation(value); }
-        int DataLabelFormat.IDataLabelOptions.퉫() { return 0; }
-        FontRecord DataLabelFormat.IDataLabelOptions.퉫(bool value) { return this.GetChart().ḥ(); }
-        string DataLabelFormat.IDataLabelOptions.팠() { return null; }
-        bool DataLabelFormat.IDataLabelOptions.팠(bool value) { return false; }
-        bool DataLabelFormat.IDataLabelOptions.폕() { return false; }
-        bool DataLabelFormat.IDataLabelOptions.풊() { return true; }
-        void DataLabelFormat.IDataLabelOptions.픿() { this.OnChanged(跛.Axis, 着.쀉); }
-        void DataLabelFormat.IDataLabelOptions.쟐(FontRecord font) { }
+        bool DataLabelFormat.IDataLabelOptions.VerticalText { get { return this.IsAutoOrientation(); } set { this.SetAutoOrientation(value); } }
+        int DataLabelFormat.IDataLabelOptions.DefaultRotation { get { return 0; } }
+        FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool value) { return this.GetChart().ḥ(); }
+        string DataLabelFormat.IDataLabelOptions.GetAutoText() { return null; }
+        bool DataLabelFormat.IDataLabelOptions.ShouldSerialize(bool value) { return false; }
+        bool DataLabelFormat.IDataLabelOptions.HasManualLayout { get { return false; } }
+        bool DataLabelFormat.IDataLabelOptions.AlwaysWriteRotation { get { return true; } }
+        void DataLabelFormat.IDataLabelOptions.OnTextChanged() { this.OnChanged(跛.Axis, 着.쀉); }
+        void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord font) { }
 
         internal bool IsAutoOrientation() { return (flags & 餰.셳) != 0; }
 

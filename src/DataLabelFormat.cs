@@ -94,7 +94,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		options.OnTextChanged();
 	}
 
-	RunFormat TextBody.ITextBodyHost.GetDefaultRunFormat(bool forSerialization)
+	FontRecord TextBody.ITextBodyHost.GetDefaultRunFormat(bool forSerialization)
 	{
 		return options.GetDefaultRunFormat(forSerialization);
 	}
@@ -159,7 +159,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		options.VerticalText = verticalText;
 	}
 
-	void TextBody.ITextBodyHost.SetDefaultRunFormat(RunFormat format)
+	void TextBody.ITextBodyHost.SetDefaultRunFormat(FontRecord format)
 	{
 		options.SetDefaultRunFormat(format);
 	}
@@ -327,7 +327,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		get { return series; }
 	}
 
-	internal RunFormat TextRunFormat
+	internal FontRecord TextRunFormat
 	{
 		get
 		{
@@ -627,12 +627,12 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		return ObjectUtil.AreEqual(series.GetSourceLink(), other.series.GetSourceLink());
 	}
 
-	internal void ApplyRunFormat(RunFormat format)
+	internal void ApplyRunFormat(FontRecord format)
 	{
 		this.ApplyRunFormat(format, null);
 	}
 
-	internal void ApplyRunFormat(RunFormat format, RunFormat previous)
+	internal void ApplyRunFormat(FontRecord format, FontRecord previous)
 	{
 		if (textBody != null)
 		{
@@ -1073,12 +1073,12 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	{
 		bool VerticalText { get; set; }
 		int DefaultRotation { get; }
-		RunFormat GetDefaultRunFormat(bool forSerialization);
+		FontRecord GetDefaultRunFormat(bool forSerialization);
 		string GetAutoText();
 		bool HasManualLayout { get; }
 		bool AlwaysWriteRotation { get; }
 		bool ShouldSerialize(bool keepTextFormatPr);
 		void OnTextChanged();
-		void SetDefaultRunFormat(RunFormat format);
+		void SetDefaultRunFormat(FontRecord format);
 	}
 }

@@ -23,7 +23,7 @@ internal FillFormat
 SpreadsheetGear.Pattern pattern
 ,SpreadsheetGear.Color color
 ,SpreadsheetGear.Color patternColor
-,GradientFill gradient
+,Fill.GradientFill gradient
 )
 {
 this.Initialize
@@ -39,7 +39,7 @@ public override int GetHashCode(
 )
 {
 // Colors are hashed by ARGB to match IsEqual, which compares the same way.
-int hash = HashHelper.Combine
+int hash = 繍.뽔
 (
 (
 int
@@ -61,7 +61,7 @@ if
 (
 fillGradient!=null
 )
-hash +=HashHelper.Combine
+hash +=繍.뽔
 (
 fillGradient.
 GetHashCode
@@ -74,7 +74,7 @@ return hash
 }
 internal SpreadsheetGear.Color GetColor()
 { return fillColor;}
-internal GradientFill GetGradient()
+internal Fill.GradientFill GetGradient()
 { return fillGradient;}
 internal SpreadsheetGear.Pattern GetPattern()
 { return fillPattern;}
@@ -134,7 +134,7 @@ private void Initialize
 SpreadsheetGear.Pattern pattern
 ,SpreadsheetGear.Color color
 ,SpreadsheetGear.Color patternColor
-,GradientFill gradient
+,Fill.GradientFill gradient
 )
 {
 fillPattern=pattern
@@ -152,6 +152,6 @@ private SpreadsheetGear.Color fillColor
 ;
 private SpreadsheetGear.Color fillPatternColor
 ;
-private GradientFill fillGradient
+private Fill.GradientFill fillGradient
 ;
 }

@@ -225,11 +225,11 @@ internal partial class 壔
 				// values given to 䭥.
 				if (kind == null)
 				{
-					return record.Cache.쟐.뽔(this.뽔());
+					return record.Cache.QuoteList[this.뽔()];
 				}
 				int first = SheetIndex(this.뽔());
 				int second = SheetIndex(this.뽔());
-				return kind.쐲(record.쵸(), first, second);
+				return kind.쐲(record.Workbook, first, second);
 			}
 
 			internal byte 숨()

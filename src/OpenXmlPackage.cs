@@ -994,14 +994,14 @@ internal class OpenXmlPackage : IDisposable
 				number = ++chartSheetCount;
 				relationshipType = ChartsheetRelationshipType;
 				contentType = ChartsheetContentType;
-				write = new Action<XmlPartWriter>(workbook.식(i).WriteChartSheet);
+				write = new Action<XmlPartWriter>(workbook.식(i).writeChartsheet);
 				break;
 			default:
 				folder = "worksheets/sheet";
 				number = ++worksheetCount;
 				relationshipType = WorksheetRelationshipType;
 				contentType = WorksheetContentType;
-				write = new Action<XmlPartWriter>(workbook.식(i).WriteWorksheet);
+				write = new Action<XmlPartWriter>(workbook.식(i).writeWorksheet);
 				break;
 			}
 			AddPartWriteJob(workbookPart, xlDir + folder + number.ToString() + ".xml", relationshipType, contentType, FormatRelationshipId(i), write);

@@ -299,7 +299,7 @@ internal partial class ShapeFactory : IDrawingNode
 			/// </summary>
 			internal void Normalize()
 			{
-				this.EnsureResolved();
+				this.ResolveAnchors();
 				if (this.ColumnAnchorResolved & this.RightResolved & this.RowAnchorResolved & this.BottomResolved)
 				{
 					switch (this.ClientType)
@@ -442,11 +442,11 @@ internal partial class ShapeFactory : IDrawingNode
 				ShapeImpl shapeImpl;
 				if (bytes == null)
 				{
-					shapeImpl = this.GetShapes().AddPicture(filename, 0.0, 0.0, 0.0, 0.0);
+					shapeImpl = this.GetShapes().CreatePicture(filename, 0.0, 0.0, 0.0, 0.0);
 				}
 				else
 				{
-					shapeImpl = this.GetShapes().AddPicture(filename, bytes, 0.0, 0.0, 0.0, 0.0);
+					shapeImpl = this.GetShapes().CreatePicture(filename, bytes, 0.0, 0.0, 0.0, 0.0);
 				}
 				if (fUseOriginalSize)
 				{
@@ -851,13 +851,13 @@ internal partial class ShapeFactory : IDrawingNode
 				/// </summary>
 				internal void Build()
 				{
-					if (this.Context.GetShapeList() == null)
+					if (this.Context.GetChildShapes() == null)
 					{
 						return;
 					}
 					咖<ShapeImpl> optionButtons = new 咖<ShapeImpl>();
 					咖<ShapeImpl> groupBoxes = new 咖<ShapeImpl>();
-					this.Context.GetShapeList().ForEach(shape =>
+					this.Context.GetChildShapes().ForEach(shape =>
 					{
 						ObjRecord obj = shape.Obj;
 						if (obj != null)
@@ -888,7 +888,7 @@ internal partial class ShapeFactory : IDrawingNode
 							for (int i = 0; i < groupBoxes.쓼(); i++)
 							{
 								ShapeImpl groupBox = groupBoxes.셳(i);
-								BoundsRect bounds = groupBox.Bounds;
+								DoubleRectangle bounds = groupBox.Bounds;
 								OverlapGroup group = null;
 								int j = 0;
 								int startIndex = -1;
@@ -959,8 +959,8 @@ internal partial class ShapeFactory : IDrawingNode
 				/// </summary>
 				int IComparer<ShapeImpl>.Compare(ShapeImpl obj1, ShapeImpl obj2)
 				{
-					BoundsRect bounds = obj1.Bounds;
-					BoundsRect bounds2 = obj2.Bounds;
+					DoubleRectangle bounds = obj1.Bounds;
+					DoubleRectangle bounds2 = obj2.Bounds;
 					if (bounds2.Contains(bounds))
 					{
 						return -1;
@@ -1486,7 +1486,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					for (ShapeImpl shape = this.First; shape != null; shape = shape._next)
 					{
-						if (shape.HasName(name))
+						if (shape.NameEquals(name))
 						{
 							return shape;
 						}

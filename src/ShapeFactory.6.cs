@@ -577,9 +577,9 @@ internal partial class ShapeFactory : IDrawingNode {
         writer.WriteShapeStyleAttribute("style", shape, ShapeImpl.HasControlText(shape));
         if (properties == null)
           return;
-        writer.WriteVmlTrue("filled", properties.HasFlag(ShapeProperty.ShapeFillFlags.숨));
+        writer.WriteVmlBool("filled", properties.HasFlag(ShapeProperty.ShapeFillFlags.숨));
         writer.WriteColorAttribute("fillcolor", properties.Find((ShapeProperty.PropertyId) 385));
-        writer.WriteVmlTrue("stroked", properties.HasFlag(ShapeProperty.찎.셳));
+        writer.WriteVmlBool("stroked", properties.HasFlag(ShapeProperty.찎.셳));
         writer.WriteColorAttribute("strokecolor", properties.Find((ShapeProperty.PropertyId) 448));
         writer.WritePointsAttribute("strokeweight", properties.Find((ShapeProperty.PropertyId) 459));
         // Inset mode is written only when it is "auto"; reading treats any other value as not
@@ -772,7 +772,7 @@ internal partial class ShapeFactory : IDrawingNode {
           // For a fill kind of zero, recolor, colours and gradient settings are all left out.
           if ((int) kind != 0)
           {
-            writer.WriteVmlBool("recolor", properties.HasFlag(ShapeProperty.ShapeFillFlags.쎒));
+            writer.WriteVmlTrue("recolor", properties.HasFlag(ShapeProperty.ShapeFillFlags.쎒));
             writer.WriteGradientAttribute("colors", properties.Find((ShapeProperty.PropertyId) 407));
             switch (kind)
             {
@@ -1008,9 +1008,9 @@ internal partial class ShapeFactory : IDrawingNode {
       {
         ShapeProperty.ShapePropertyList properties = shape._properties;
         writer.WriteStartElement("v", "shadow");
-        writer.WriteVmlBool("on", properties.HasFlag(ShapeProperty.흞.쀉));
+        writer.WriteVmlTrue("on", properties.HasFlag(ShapeProperty.흞.쀉));
         writer.WriteColorAttribute("color", properties.Find((ShapeProperty.PropertyId) 513));
-        writer.WriteVmlBool("obscured", properties.HasFlag(ShapeProperty.흞.뽔));
+        writer.WriteVmlTrue("obscured", properties.HasFlag(ShapeProperty.흞.뽔));
         ((XmlPartWriter) writer).WriteEndElement();
       }
 

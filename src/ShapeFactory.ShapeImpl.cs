@@ -159,7 +159,7 @@ internal partial class ShapeFactory : IDrawingNode
             }
         }
 
-        internal CommentNote Note
+        internal Comment Note
         {
             get { return _text == null ? null : _text.GetNote(); }
         }
@@ -287,9 +287,9 @@ internal partial class ShapeFactory : IDrawingNode
             }
         }
 
-        internal DoubleRect Bounds
+        internal DoubleRectangle Bounds
         {
-            get { return new DoubleRect(this.Left, this.Top, this.Width, this.Height); }
+            get { return new DoubleRectangle(this.Left, this.Top, this.Width, this.Height); }
         }
 
         internal 沥 ChartImpl
@@ -1072,7 +1072,7 @@ internal partial class ShapeFactory : IDrawingNode
             }
         }
 
-        internal SpType RawType
+        internal ShapeFactory.ShapeCode RawType
         {
             get { return _type; }
             set { _type = value; }
@@ -1154,7 +1154,7 @@ internal partial class ShapeFactory : IDrawingNode
                 this.CheckSheetValid();
                 // A comment shape is visible only when its note is visible, whatever its own
                 // hidden flag says.
-                CommentNote note = this.Note;
+                Comment note = this.Note;
                 if (note != null && !note.Visible)
                     return false;
                 // The client is synchronized before the hidden flag is read.

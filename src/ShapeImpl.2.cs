@@ -138,7 +138,7 @@ internal partial class ShapeFactory
             /// Ungroups in place: the group's children are spliced in right after it and its child
             /// list is discarded. Child counts are added only after the splice.
             /// </summary>
-            internal void 왦(ShapeImpl shape)
+            internal void Ungroup(ShapeImpl shape)
             {
                 ChildShapeCollection children = shape._childShapes;
 
@@ -1401,7 +1401,7 @@ internal partial class ShapeFactory
                 double num2;
                 double num3;
                 double num4;
-                shape.촌().삷().GetImageMetrics().븹(shape.PictureFormat, out num, out num2, out num3, out num4);
+                shape.Worksheet.cji().GetImageMetrics().븹(shape.PictureFormat, out num, out num2, out num3, out num4);
                 return Math.Max(num2 * 72.0 / num4, 0.5);
             }
 
@@ -1411,7 +1411,7 @@ internal partial class ShapeFactory
                 double num2;
                 double num3;
                 double num4;
-                shape.촌().삷().GetImageMetrics().븹(shape.PictureFormat, out num, out num2, out num3, out num4);
+                shape.Worksheet.cji().GetImageMetrics().븹(shape.PictureFormat, out num, out num2, out num3, out num4);
                 return Math.Max(num * 72.0 / num3, 0.5);
             }
 
@@ -1521,14 +1521,14 @@ internal partial class ShapeFactory
                 get
                 {
                     this.CheckRead();
-                    sg_쌵 palette = shape.촌().bvi;
-                    return shape.쳠().비(palette, (global::ShapeProperty.PropertyId)263).비(palette);
+                    坪 palette = shape.Workbook;
+                    return shape._properties.GetColor(palette, (global::ShapeProperty.PropertyId)263).비(palette);
                 }
                 set
                 {
                     this.BeginChange();
-                    sg_쌵 palette = shape.촌().bvi;
-                    shape.쳠().븹(palette, (global::ShapeProperty.PropertyId)263, new sg_퍇(value), (sg_퍇)null);
+                    坪 palette = shape.Workbook;
+                    shape._properties.SetColor(palette, (global::ShapeProperty.PropertyId)263, new ColorSpec(value), (ColorSpec)null);
                 }
             }
 

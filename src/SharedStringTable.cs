@@ -286,7 +286,7 @@ internal class SharedStringTable
     /// </summary>
     internal void Load(OpenXmlPackage package)
     {
-        Load(package.쀉());
+        Load(package.SheetIndexMap);
     }
 
     /// <summary>
@@ -410,7 +410,7 @@ internal class SharedStringTable
     internal void SetComputedValue(int index, 壔.匬 value)
     {
         var table = this[index];
-        table.Records[GetLocalIndex(index)].뽔(table, value);
+        table.Records[GetLocalIndex(index)].LoadInto(table, value);
     }
     /// <summary>
     /// Evaluate the formula at the specified index.
@@ -426,7 +426,7 @@ internal class SharedStringTable
     internal void AttachComputedValue(int index, 壔.匬 value)
     {
         var table = this[index];
-        table.Records[GetLocalIndex(index)].쀉(table, value);
+        table.Records[GetLocalIndex(index)].CopyInto(table, value);
     }
 
     internal int GetUnusedFlag(int index)
@@ -442,7 +442,7 @@ internal class SharedStringTable
     internal void AttachDependencies(int index, ref EscapedNameBuffer value)
     {
         var table = this[index];
-        table.Records[GetLocalIndex(index)].뽔(table, ref value);
+        table.Records[GetLocalIndex(index)].WriteTo(table, ref value);
     }
 
     /// <summary>
@@ -566,7 +566,7 @@ internal class SharedStringTable
                     // Limits the text in this record so the string fits within the 8 * 1028 byte
                     // record limit. Two more bytes are reserved when a run count follows.
                     var count = Math.Min(total, (8 * 1028) - writer.CurrentRecordLength() - 1 - (null != args ? 2 : 0));
-                    var copy = value.쎒(0, count);
+                    var copy = value.IsCompressible(0, count);
 
                     // The low attribute bit records whether the copied text needed wide
                     // characters. Bit 8 marks that runs follow, matching the bit ReadBinary
@@ -587,7 +587,7 @@ internal class SharedStringTable
                         {
                             writer.EnsureSpace(4);
                             ((BiffStreamBase)writer).WriteUInt16(args[a].뽔());
-                            writer.뽔(args[a].쀉());
+                            writer.WriteFontIndex(args[a].쀉());
                         }
                     }
                     ++run;

@@ -698,9 +698,9 @@ internal class Validation
 		return CastChecked<SpreadsheetGear.IRange, Worksheet.CellRange>(range, name);
 	}
 
-	internal static 뺩 ToImpl(SpreadsheetGear.Shapes.IShapeRange shapeRange)
+	internal static ShapeRange ToImpl(SpreadsheetGear.Shapes.IShapeRange shapeRange)
 	{
-		return Cast<SpreadsheetGear.Shapes.IShapeRange, 뺩>(shapeRange);
+		return Cast<SpreadsheetGear.Shapes.IShapeRange, ShapeRange>(shapeRange);
 	}
 
 	internal static ShapeFactory.ShapeImpl ToImpl(SpreadsheetGear.Shapes.IShape shape, string name)
@@ -713,9 +713,9 @@ internal class Validation
 		return CastChecked<SpreadsheetGear.Charts.IChart, 沥>(chart, name);
 	}
 
-	internal static 뺩 ToImpl(SpreadsheetGear.Shapes.IShapeRange shapeRange, string name)
+	internal static ShapeRange ToImpl(SpreadsheetGear.Shapes.IShapeRange shapeRange, string name)
 	{
-		return CastChecked<SpreadsheetGear.Shapes.IShapeRange, 뺩>(shapeRange, name);
+		return CastChecked<SpreadsheetGear.Shapes.IShapeRange, ShapeRange>(shapeRange, name);
 	}
 
 	internal static void ValidateSheet(SpreadsheetGear.ISheet sheet, string name)

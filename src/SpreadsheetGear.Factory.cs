@@ -302,7 +302,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     return _worksheet;
                 }
             }
-        public WorkbookImpl Workbook {
+        public 坪 Workbook {
                 get {
                     return _worksheet.Workbook;
                 }
@@ -700,7 +700,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// Reports the on-screen pixel extents of this shape and its children for one pane. Shapes
         /// without a client anchor report nothing.
         /// </summary>
-        internal void CollectBounds(ShapeLayoutSink sink, ViewScale scale, bool showObjects, ref GridRect visibleRange, ref GridRect paneRange) {
+        internal void CollectBounds(랗 sink, RenderDevice scale, bool showObjects, ref GridRect visibleRange, ref GridRect paneRange) {
                 if (_clientAnchor == null) {
                     return;
                 }
@@ -772,15 +772,15 @@ internal partial class ShapeFactory : IDrawingNode {
                         }
                         double noteLeft, noteTop;
                         Worksheet.GetNotePosition(_clientAnchor.Width(), _clientAnchor.Height(), ref noteCell, ref visibleRange, ref paneRange, out noteLeft, out noteTop);
-                        left = scale.ToPixelsX(noteLeft);
-                        top = scale.ToPixelsY(noteTop);
+                        left = scale.PointsToPixelsX(noteLeft);
+                        top = scale.PointsToPixelsY(noteTop);
                     }
                     lineWeight = _properties.GetLineFormat().GetWeight();
                     // One pixel is added so that the outer box always covers the stroke. For
                     // example, a line weight of 2 px gives 3, and outerLeft becomes left - 1
                     // through integer division.
-                    lineWidthX = scale.ToPixelsX(lineWeight) + 1;
-                    lineWidthY = scale.ToPixelsY(lineWeight) + 1;
+                    lineWidthX = scale.PointsToPixelsX(lineWeight) + 1;
+                    lineWidthY = scale.PointsToPixelsY(lineWeight) + 1;
                     outerLeft = left - lineWidthX / 2;
                     outerTop = top - lineWidthY / 2;
                     outerWidth += lineWidthX;
@@ -788,8 +788,8 @@ internal partial class ShapeFactory : IDrawingNode {
                     // The non-short-circuit | lets a visible note report itself even when the
                     // shape's extent is empty.
                     if ((outerWidth > 0 && outerHeight > 0) | noteVisible) {
-                        PixelRect bounds = new PixelRect(left, top, width, height);
-                        PixelRect outerBounds = new PixelRect(outerLeft, outerTop, outerWidth, outerHeight);
+                        헹 bounds = new 헹(left, top, width, height);
+                        헹 outerBounds = new 헹(outerLeft, outerTop, outerWidth, outerHeight);
                         sink.Add(scale, this, bounds, outerBounds);
                         if (_childShapes != null) {
                             _childShapes.CollectBounds(sink, scale, ref bounds);
@@ -801,19 +801,19 @@ internal partial class ShapeFactory : IDrawingNode {
         /// Full-sheet variant with no range clipping. The outer bounds equal the inner bounds, with
         /// no line padding.
         /// </summary>
-        internal void CollectBounds(ShapeLayoutSink sink, ViewScale scale, bool showObjects) {
+        internal void CollectBounds(랗 sink, RenderDevice scale, bool showObjects) {
                 if (!showObjects || Hidden || _clientAnchor == null) {
                     return;
                 }
                 int left, top, width, height;
                 _clientAnchor.GetPixelOffsets(scale, out left, out top, out width, out height);
-                PixelRect bounds = new PixelRect(left, top, width, height);
+                헹 bounds = new 헹(left, top, width, height);
                 sink.Add(scale, this, bounds, bounds);
                 if (_childShapes != null) {
                     _childShapes.CollectBounds(sink, scale, ref bounds);
                 }
             }
-        internal void CollectChildBounds(ShapeLayoutSink sink, ViewScale scale, ref PixelRect parentBounds) {
+        internal void CollectChildBounds(랗 sink, RenderDevice scale, ref 헹 parentBounds) {
                 int parentWidth = parentBounds.GetWidth();
                 int parentHeight = parentBounds.GetHeight();
                 // A parent with zero width or height hides this child and all its descendants.
@@ -826,7 +826,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     int top = parentTop + (int)System.Math.Round(_childAnchor.GetFlippedTop(this) * parentHeight);
                     int width = (int)System.Math.Round(_childAnchor.Width * parentWidth);
                     int height = (int)System.Math.Round(_childAnchor.Height * parentHeight);
-                    PixelRect bounds = new PixelRect(left, top, width, height);
+                    헹 bounds = new 헹(left, top, width, height);
                     sink.Add(scale, this, bounds, bounds);
                     if (_childShapes != null) {
                         _childShapes.CollectBounds(sink, scale, ref bounds);

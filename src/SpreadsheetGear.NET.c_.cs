@@ -295,8 +295,8 @@ internal partial class ShapeFactory : IDrawingNode
 		{
 			ShapeRange range = ChildShapes.ToShapeRange();
 			ChildShapes.ForEach(new Action<ShapeImpl>(DetachChild));
-			_parentGroup.ChildShapes.Remove(this);
-			Release(notify);
+			_parentGroup.ChildShapes.Ungroup(this);
+			Delete(notify);
 			return range;
 		}
 
@@ -411,7 +411,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// In the Xls format, when the owner chart is not embedded in a shapes collection,
 				// the chart is added to the parent drawing's shapes instead, and that call does
 				// its own checks. The edit check below runs only for the local path.
-				if (GetVersion() == WorkbookFormat.Biff && !GetOwnerChart().IsEmbeddedInShapes())
+				if (GetVersion() == WorkbookFormat.Biff && !GetChartOwner().IsEmbeddedInShapes())
 					return GetOwner().GetParentShapes().AddChart(left, top, width, height);
 				VerifyEditable();
 
@@ -531,7 +531,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				// Same redirect as AddChart: in the Xls format with a chart that is not embedded,
 				// form controls go to the parent shapes.
-				if (GetVersion() == WorkbookFormat.Biff && !GetOwnerChart().IsEmbeddedInShapes())
+				if (GetVersion() == WorkbookFormat.Biff && !GetChartOwner().IsEmbeddedInShapes())
 					return GetOwner().GetParentShapes().AddFormControl(type, left, top, width, height);
 
 				VerifyEditable();

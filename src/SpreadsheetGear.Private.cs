@@ -338,7 +338,7 @@ internal class 鸣
     return true;
   }
 
-  private bool IsValidPoint(鈞 A_0) => A_0 == 鈞.븹;
+  private bool IsValidPoint(鈞 A_0) => A_0 == 鈞.뽔;
 }
 internal class 默 : ChartFormat.IFormatSource
 {
@@ -348,17 +348,17 @@ internal class 默 : ChartFormat.IFormatSource
 
   private 蠸 kind;
 
-  private sg_턡 mode;
+  private FrameMode mode;
 
-  private sg_턬 options;
+  private FrameOptions options;
 
   沥 ChartFormat.IFormatSource.빏() => this.뺆();
 
-  痖 ChartFormat.IFormatSource.뺑() => 痖.비 | 痖.빏;
+  痖 ChartFormat.IFormatSource.뺑() => 痖.쀉 | 痖.삾;
 
   void ChartFormat.IFormatSource.빏(痖 A_0)
   {
-    if ((A_0 & 痖.비) == 0 || this.빻() != sg_턷.비)
+    if ((A_0 & 痖.쀉) == 0 || this.빻() != 蠸.쀉)
       return;
     this.뺆().쀒();
   }
@@ -366,14 +366,14 @@ internal class 默 : ChartFormat.IFormatSource
   void ChartFormat.IFormatSource.빏(out SpreadsheetGear.Color A_0, out 酩 A_1)
   {
     A_0 = SpreadsheetGear.SystemColors.Window;
-    A_1 = 酩.비;
+    A_1 = 酩.쀉;
   }
 
   void ChartFormat.IFormatSource.빏(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
   {
     A_0 = SpreadsheetGear.SystemColors.WindowText;
-    A_1 = 謌.븹;
-    A_2 = 证.븹;
+    A_1 = 謌.뽔;
+    A_2 = 证.뽔;
   }
 
   void ChartFormat.IFormatSource.빏(out ThemeColor A_0, out 酩 A_1)
@@ -381,16 +381,16 @@ internal class 默 : ChartFormat.IFormatSource
     A_0 = new ThemeColor(걇.ama.빰);
     switch (this.빻())
     {
-      case sg_턷.빏:
-      case sg_턷.빚:
-      case sg_턷.빥:
-        A_1 = 酩.븹;
+      case 蠸.삾:
+      case 蠸.셳:
+      case 蠸.숨:
+        A_1 = 酩.뽔;
         break;
-      case sg_턷.비:
-        A_1 = !this.뺆().쀳().븹() ? 酩.븹 : 酩.비;
+      case 蠸.쀉:
+        A_1 = !this.뺆().쀳().븹() ? 酩.뽔 : 酩.쀉;
         break;
       default:
-        A_1 = 酩.비;
+        A_1 = 酩.쀉;
         break;
     }
   }
@@ -400,13 +400,13 @@ internal class 默 : ChartFormat.IFormatSource
     A_0 = new ThemeColor(걇.ama.둀);
     switch (this.빻())
     {
-      case sg_턷.비:
-      case sg_턷.빥:
-      case sg_턷.빚:
-        A_1 = 謌.빰;
+      case 蠸.쀉:
+      case 蠸.숨:
+      case 蠸.셳:
+        A_1 = 謌.식;
         break;
       default:
-        A_1 = 謌.븹;
+        A_1 = 謌.뽔;
         break;
     }
     A_2 = 0.75f;
@@ -422,16 +422,16 @@ internal class 默 : ChartFormat.IFormatSource
 
   internal 蠸 빻() => this.kind;
 
-  internal bool 빰() => (this.options & sg_턬.비) != 0;
+  internal bool 빰() => (this.options & FrameOptions.AutoPosition) != 0;
 
-  internal bool 빥() => (this.options & sg_턬.븹) != 0;
+  internal bool 빥() => (this.options & FrameOptions.AutoSize) != 0;
 
   internal void 븹(bool A_0)
   {
     if (A_0)
-      this.options |= sg_턬.븹;
+      this.options |= FrameOptions.AutoSize;
     else
-      this.options &= ~sg_턬.븹;
+      this.options &= ~FrameOptions.AutoSize;
   }
 
   internal void 비(默 A_0)
@@ -452,22 +452,22 @@ internal class 默 : ChartFormat.IFormatSource
   internal void 빏()
   {
     this.format.뻩();
-    this.mode = sg_턡.븹;
-    this.options = sg_턬.븹 | sg_턬.비;
+    this.mode = FrameMode.Regular;
+    this.options = FrameOptions.AutoSize | FrameOptions.AutoPosition;
   }
 
   internal void 비()
   {
     switch (this.빻())
     {
-      case sg_턷.븹:
-      case sg_턷.비:
-      case sg_턷.빥:
+      case 蠸.뽔:
+      case 蠸.쀉:
+      case 蠸.숨:
         this.format.뺽();
         this.format.뺧();
         break;
-      case sg_턷.빏:
-      case sg_턷.빚:
+      case 蠸.삾:
+      case 蠸.셳:
         this.format.뻈();
         break;
     }
@@ -475,8 +475,8 @@ internal class 默 : ChartFormat.IFormatSource
 
   internal void 비(BiffRecordStream A_0)
   {
-    this.mode = (sg_턡) ((BiffRecordStream) A_0).빰();
-    this.options = (sg_턬) ((BiffRecordStream) A_0).빰();
+    this.mode = (FrameMode) ((BiffStreamBase) A_0).ReadUInt16();
+    this.options = (FrameOptions) ((BiffStreamBase) A_0).ReadUInt16();
   }
 
   internal bool 븹()
@@ -488,13 +488,13 @@ internal class 默 : ChartFormat.IFormatSource
     {
       switch (this.빻())
       {
-        case sg_턷.빏:
-        case sg_턷.빚:
+        case 蠸.삾:
+        case 蠸.셳:
           result = true;
           break;
-        case sg_턷.븹:
-        case sg_턷.비:
-        case sg_턷.빥:
+        case 蠸.뽔:
+        case 蠸.쀉:
+        case 蠸.숨:
           result = !this.format.뼠() || !this.format.뽁();
           break;
       }
@@ -509,13 +509,13 @@ internal class 默 : ChartFormat.IFormatSource
   {
     if (!this.븹())
       return;
-    A_0.비(BiffRecordStream.qg.쟎);
-    ((BiffRecordStream) A_0).빚((int) this.mode);
-    ((BiffRecordStream) A_0).빚((int) this.options);
-    A_0.빏();
-    A_0.비();
+    A_0.BeginRecord(BiffRecordStream.RecordType.Frame);
+    ((BiffStreamBase) A_0).WriteUInt16((int) this.mode);
+    ((BiffStreamBase) A_0).WriteUInt16((int) this.options);
+    A_0.EndRecord();
+    A_0.WriteBegin();
     this.format.븹(A_0);
-    A_0.븹();
+    A_0.WriteEnd();
   }
 
   internal 默(沥 A_0, 蠸 A_1)
@@ -568,7 +568,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
       this.븹();
       鰄.븹(value);
       this.SetPosition(value);
-      this.NotifyChanged(sg_왍.풀, 着.비 | 着.빥);
+      this.NotifyChanged(sg_왍.풀, 着.쀉 | 着.숨);
     }
   }
 
@@ -584,31 +584,30 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     set => this.뺆().빥(value);
   }
 
-  bool DataLabelFormat.IDataLabelOptions.뽗() => false;
+  bool DataLabelFormat.IDataLabelOptions.VerticalText { get => false; 
+    set
+    {
+    } }
 
-  void DataLabelFormat.IDataLabelOptions.뽗(bool A_0)
-  {
-  }
+  int DataLabelFormat.IDataLabelOptions.DefaultRotation { get => 0; }
 
-  int DataLabelFormat.IDataLabelOptions.뽢() => 0;
+  FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.뺧().뿼();
 
-  FontRecord DataLabelFormat.IDataLabelOptions.뽢(bool A_0) => this.뺧().뿼();
+  string DataLabelFormat.IDataLabelOptions.GetAutoText() => (string) null;
 
-  string DataLabelFormat.IDataLabelOptions.뽭() => (string) null;
+  bool DataLabelFormat.IDataLabelOptions.ShouldSerialize(bool A_0) => false;
 
-  bool DataLabelFormat.IDataLabelOptions.뽭(bool A_0) => false;
+  bool DataLabelFormat.IDataLabelOptions.HasManualLayout { get => false; }
 
-  bool DataLabelFormat.IDataLabelOptions.뽸() => false;
+  bool DataLabelFormat.IDataLabelOptions.AlwaysWriteRotation { get => false; }
 
-  bool DataLabelFormat.IDataLabelOptions.뾃() => false;
-
-  void DataLabelFormat.IDataLabelOptions.뾎()
+  void DataLabelFormat.IDataLabelOptions.OnTextChanged()
   {
     this.뺧().뻩();
-    this.NotifyChanged(sg_왍.풀, 着.비 | 着.빥);
+    this.NotifyChanged(sg_왍.풀, 着.쀉 | 着.숨);
   }
 
-  void DataLabelFormat.IDataLabelOptions.뽗(FontRecord A_0)
+  void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord A_0)
   {
   }
 
@@ -666,7 +665,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
   {
     this.position = SpreadsheetGear.Charts.LegendPosition.Right;
     this.isVertical = true;
-    this.extraFlag = this.area.빻() == sg_턷.빏;
+    this.extraFlag = this.area.빻() == 蠸.삾;
     this.area.빏();
     this.layout.뻓();
     this.text.비(true);
@@ -795,36 +794,36 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
   internal void 비(BiffRecordStream A_0)
   {
     this.뺆().빏(A_0);
-    this.position = (SpreadsheetGear.Charts.LegendPosition) ((BiffRecordStream) A_0).뺲();
-    ((BiffRecordStream) A_0).뺲();
-    sg_텍 flags = (sg_텍) ((BiffRecordStream) A_0).빰();
-    this.isVertical = (flags & sg_텍.빥) != 0;
-    this.extraFlag = (flags & sg_텍.빰) != 0;
-    this.뺆().비((flags & (sg_텍.븹 | sg_텍.빏 | sg_텍.빚)) != 0);
+    this.position = (SpreadsheetGear.Charts.LegendPosition) ((BiffStreamBase) A_0).ReadByte();
+    ((BiffStreamBase) A_0).ReadByte();
+    LegendFlags flags = (LegendFlags) ((BiffStreamBase) A_0).ReadUInt16();
+    this.isVertical = (flags & LegendFlags.Vertical) != 0;
+    this.extraFlag = (flags & LegendFlags.WasDataTable) != 0;
+    this.뺆().비((flags & (LegendFlags.AutoPosition | LegendFlags.AutoPositionX | LegendFlags.AutoPositionY)) != 0);
   }
 
   internal void 븹(BiffRecordStream A_0)
   {
-    A_0.비(BiffRecordStream.qg.쟯);
+    A_0.BeginRecord(BiffRecordStream.RecordType.Legend);
     this.뺆().빥(A_0, this.extraFlag);
-    A_0.뺆((int) this.position);
-    A_0.뺆(1);
-    sg_텍 flags = sg_텍.비;
+    A_0.WriteByte((int) this.position);
+    A_0.WriteByte(1);
+    LegendFlags flags = LegendFlags.Reserved;
     // The vertical bit is written only while the layout also reports its automatic state.
     if (this.isVertical && this.뺆().뽗())
-      flags |= sg_텍.빥;
+      flags |= LegendFlags.Vertical;
     if (this.extraFlag)
-      flags |= sg_텍.빰;
+      flags |= LegendFlags.WasDataTable;
     if (this.뺆().뽢())
-      flags |= sg_텍.븹 | sg_텍.빏 | sg_텍.빚;
-    ((BiffRecordStream) A_0).빚((int) flags);
-    A_0.빏();
-    A_0.비();
+      flags |= LegendFlags.AutoPosition | LegendFlags.AutoPositionX | LegendFlags.AutoPositionY;
+    ((BiffStreamBase) A_0).WriteUInt16((int) flags);
+    A_0.EndRecord();
+    A_0.WriteBegin();
     this.뺆().빚(A_0, this.extraFlag);
     this.text.비(A_0);
     this.area.븹(this.뺆().뽗());
     this.area.븹(A_0);
-    A_0.븹();
+    A_0.WriteEnd();
   }
 
   internal void 븹() => this.뺧().뻓();
@@ -866,29 +865,32 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     private DataLabelFormat text;
     private bool marked;
 
-    bool DataLabelFormat.IDataLabelOptions.뽗() => false;
+    bool DataLabelFormat.IDataLabelOptions.VerticalText { get => false; 
+        set
+        {
+      } }
 
     void DataLabelFormat.IDataLabelOptions.뽗(bool A_0)
     {
     }
 
-    int DataLabelFormat.IDataLabelOptions.뽢() => 0;
+    int DataLabelFormat.IDataLabelOptions.DefaultRotation { get => 0; }
 
-    FontRecord DataLabelFormat.IDataLabelOptions.뽢(bool A_0) => this.chart.뽭().text.뽗();
+    FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.chart.뽭().text.뽗();
 
-    string DataLabelFormat.IDataLabelOptions.뽭() => (string) null;
+    string DataLabelFormat.IDataLabelOptions.GetAutoText() => (string) null;
 
-    bool DataLabelFormat.IDataLabelOptions.뽭(bool A_0) => false;
+    bool DataLabelFormat.IDataLabelOptions.ShouldSerialize(bool A_0) => false;
 
-    bool DataLabelFormat.IDataLabelOptions.뽸() => false;
+    bool DataLabelFormat.IDataLabelOptions.HasManualLayout { get => false; }
 
-    bool DataLabelFormat.IDataLabelOptions.뾃() => false;
+    bool DataLabelFormat.IDataLabelOptions.AlwaysWriteRotation { get => false; }
 
-    void DataLabelFormat.IDataLabelOptions.뾎()
+    void DataLabelFormat.IDataLabelOptions.OnTextChanged()
     {
     }
 
-    void DataLabelFormat.IDataLabelOptions.뽗(FontRecord A_0)
+    void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord A_0)
     {
     }
 
@@ -959,7 +961,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     /// </summary>
     internal DataLabelFormat 븹(BiffRecordStream A_0)
     {
-      ushort num = ((BiffRecordStream) A_0).빰();
+      ushort num = ((BiffStreamBase) A_0).ReadUInt16();
       this.marked = ((int) num & 1) != 0;
       if (((int) num & 2) != 0)
         this.EnsureText(true);
@@ -972,20 +974,20 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     /// </summary>
     internal void 븹(BiffRecordStream A_0, int A_1)
     {
-      A_0.비(BiffRecordStream.qg.쟺);
-      ((BiffRecordStream) A_0).빚(A_1);
+      A_0.BeginRecord(BiffRecordStream.RecordType.LegendException);
+      ((BiffStreamBase) A_0).WriteUInt16(A_1);
       ushort num = 0;
       if (this.marked)
         num |= (ushort) 1;
       if (this.빥())
         num |= (ushort) 2;
-      ((BiffRecordStream) A_0).빚((int) num);
-      A_0.빏();
+      ((BiffStreamBase) A_0).WriteUInt16((int) num);
+      A_0.EndRecord();
       if (this.빥())
       {
-        A_0.비();
+        A_0.WriteBegin();
         this.text.비(A_0);
-        A_0.븹();
+        A_0.WriteEnd();
       }
     }
 
@@ -1024,7 +1026,7 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
 
   沥 ChartFormat.IFormatSource.빏() => this.chart;
 
-  痖 ChartFormat.IFormatSource.뺑() => 痖.빏;
+  痖 ChartFormat.IFormatSource.뺑() => 痖.삾;
 
   void ChartFormat.IFormatSource.빏(痖 A_0)
   {
@@ -1033,26 +1035,26 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
   void ChartFormat.IFormatSource.빏(out SpreadsheetGear.Color A_0, out 酩 A_1)
   {
     A_0 = SpreadsheetGear.SystemColors.Window;
-    A_1 = 酩.비;
+    A_1 = 酩.쀉;
   }
 
   void ChartFormat.IFormatSource.빏(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
   {
     A_0 = SpreadsheetGear.SystemColors.WindowText;
-    A_1 = 謌.븹;
-    A_2 = 证.븹;
+    A_1 = 謌.뽔;
+    A_2 = 证.뽔;
   }
 
   void ChartFormat.IFormatSource.빏(out ThemeColor A_0, out 酩 A_1)
   {
     A_0 = (ThemeColor) null;
-    A_1 = 酩.븹;
+    A_1 = 酩.뽔;
   }
 
   void ChartFormat.IFormatSource.빏(out ThemeColor A_0, out 謌 A_1, out float A_2)
   {
     A_0 = new ThemeColor(걇.ama.둀);
-    A_1 = 謌.븹;
+    A_1 = 謌.뽔;
     A_2 = 0.75f;
   }
 
@@ -1100,4 +1102,44 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
     this.chart = A_0;
     this.format = new ChartFormat((ChartFormat.IFormatSource) this);
   }
+}
+/// <summary>
+/// The element a frame or legend belongs to; legends of kind 삾 keep the extra flag set.
+/// </summary>
+internal enum 蠸
+{
+  뽔,
+  쀉,
+  삾,
+  셳,
+  숨,
+}
+/// <summary>
+/// The frame type word of the binary Frame record.
+/// </summary>
+internal enum FrameMode
+{
+  Regular,
+}
+/// <summary>
+/// The option bits of the binary Frame record.
+/// </summary>
+[System.Flags]
+internal enum FrameOptions
+{
+  AutoSize = 1,
+  AutoPosition = 2,
+}
+/// <summary>
+/// The flag word of the binary Legend record; Reserved is always written.
+/// </summary>
+[System.Flags]
+internal enum LegendFlags
+{
+  AutoPosition = 1,
+  Reserved = 2,
+  AutoPositionX = 4,
+  AutoPositionY = 8,
+  Vertical = 16,
+  WasDataTable = 32,
 }

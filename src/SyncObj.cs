@@ -99,7 +99,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (関 .셳 (row ,col ))
 					return new CellRange (worksheet ,row ,col ) ;
 				else
-					throw new System.ArgumentException (worksheet .ckd .ceg ().ezk ) ;
+					throw new System.ArgumentException (worksheet .ckd .GetWorkbookSetCulture ().ezk ) ;
 			}
 		}
 		/// <summary>
@@ -115,7 +115,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (関 .뽔 (row1 ,column1 ,row2 ,column2 ))
 					return new CellRange (worksheet ,new GridRect (row1 ,column1 ,row2 ,column2 )) ;
 				else
-					throw new System .ArgumentException (worksheet .ckd .ceg ().ezk ) ;
+					throw new System .ArgumentException (worksheet .ckd .GetWorkbookSetCulture ().ezk ) ;
 			}
 		}
 		public bool AddIndent {

@@ -2,18 +2,18 @@ using System.Threading.Tasks;
 
 internal class TaskGroup
 {
-	private sg_싾<Task> tasks;
+	private 叡<Task> tasks;
 
 	internal TaskGroup()
 	{
-		tasks.빻();
+		tasks.쎒();
 	}
 
 	internal void Add(Task task)
 	{
 		lock (this)
 		{
-			tasks.빰(task);
+			tasks.식(task);
 		}
 	}
 
@@ -30,11 +30,11 @@ internal class TaskGroup
 			lock (this)
 			{
 				// Index only moves forward, since completed tasks never become incomplete again.
-				for (; index < tasks.뺜(); index++)
+				for (; index < tasks.얱(); index++)
 				{
-					if (!tasks[index].IsCompleted)
+					if (!tasks.식(index).IsCompleted)
 					{
-						task = tasks[index];
+						task = tasks.식(index);
 						break;
 					}
 				}

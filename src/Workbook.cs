@@ -175,6 +175,15 @@ internal partial class 坪 : 鲴, IWorkbook
 		sheetReferences.쓹(workbook, first, last);
 	}
 
+	/// <summary>
+	/// A sheet of workbook was moved (꼖.BroadcastChange): the sheet references into that workbook
+	/// keep their first sheet no later than their last.
+	/// </summary>
+	internal void 뽔(坪 workbook, int index)
+	{
+		sheetReferences.쐲(workbook, index, index);
+	}
+
 	/// <summary>The sheet references (own and external) that the workbook's formulas use.</summary>
 	internal 壔.䰚.QuoteEntry GetPivotCachesInternal()
 	{
@@ -306,6 +315,56 @@ internal partial class 坪 : 鲴, IWorkbook
 			sheets[i].SetCachedRowIndex(i);
 		}
 		return sheet;
+	}
+
+	/// <summary>
+	/// Removes sheets first to last (Worksheet.Delete): each is torn down, every workbook of the set
+	/// pulls in its references to them, and the sheets after them move down.
+	/// </summary>
+	internal void 뽔(int first, int last)
+	{
+		for (int i = first; i <= last; i++)
+		{
+			sheets[i].disposeState();
+		}
+		workbookSet.BroadcastRemoval(this, first, last);
+		int count = last - first + 1;
+		Array.Copy(sheets, last + 1, sheets, first, sheetCount - last - 1);
+		sheetCount -= count;
+		Array.Clear(sheets, sheetCount, count);
+		for (int i = first; i < sheetCount; i++)
+		{
+			sheets[i].SetCachedRowIndex(i);
+		}
+	}
+
+	/// <summary>
+	/// Moves sheet to index, its place once taken out (Worksheet.MoveAfter/MoveBefore); the sheets
+	/// between move one place, and every workbook of the set is told (꼖.BroadcastChange).
+	/// </summary>
+	internal void 뽔(Worksheet sheet, int index)
+	{
+		int from = sheet.Index;
+		if (from < index)
+		{
+			Array.Copy(sheets, from + 1, sheets, from, index - from);
+		}
+		else
+		{
+			Array.Copy(sheets, index, sheets, index + 1, from - index);
+		}
+		sheets[index] = sheet;
+		for (int i = Math.Min(from, index); i <= Math.Max(from, index); i++)
+		{
+			sheets[i].SetCachedRowIndex(i);
+		}
+		workbookSet.BroadcastChange(this, index);
+	}
+
+	/// <summary>Selects sheet (Worksheet.Select): it becomes the active sheet of the workbook's window.</summary>
+	internal void 뽔(Worksheet sheet)
+	{
+		windowInfo.ActiveSheet = sheet;
 	}
 
 	private string GetUniqueSheetName()

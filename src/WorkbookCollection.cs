@@ -214,7 +214,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 				// for 'c' followed by ":\x.xls". The file itself is already open, so this changes
 				// only the name the workbook gets.
 				workbookSet.addressBuffer.Append(workbookSet.GetPathResolver().GetDriveRoot(name[0]));
-				workbookSet.addressBuffer.Append(name, 1, name.Length - 1);
+				workbookSet.addressBuffer.Append(name.Substring(1));
 				name = workbookSet.addressBuffer.ToString();
 			}
 

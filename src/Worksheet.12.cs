@@ -66,11 +66,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					bool flag = false;
 					CellCursor cursor = new CellCursor(this, false);
-					while (cursor.Current() != null)
+					while (cursor.GetCurrentCell() != null)
 					{
-						if (cursor.Current().VerticalAlignment() != value || !cursor.Current().IsAlignmentDefined())
+						if (cursor.GetCurrentCell().VerticalAlignment() != value || !cursor.GetCurrentCell().IsAlignmentDefined())
 						{
-							CellFormat format = cursor.GetWritable();
+							CellFormat format = cursor.GetEditableCell();
 							format.SetVerticalAlignment(value);
 							format.SetAlignmentDefined(true);
 							flag = true;
@@ -128,13 +128,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				this.뽔(false, false, false, true, 鸞.쀉);
 				bool flag = false;
 				CellCursor cursor = new CellCursor(this, false);
-				while (cursor.Current() != null)
+				while (cursor.GetCurrentCell() != null)
 				{
 					// Cells whose alignment is not yet explicitly defined are written even if the
 					// value already matches, so the alignment becomes explicit.
-					if (cursor.Current().WrapText() != value || !cursor.Current().IsAlignmentDefined())
+					if (cursor.GetCurrentCell().WrapText() != value || !cursor.GetCurrentCell().IsAlignmentDefined())
 					{
-						CellFormat format = cursor.GetWritable();
+						CellFormat format = cursor.GetEditableCell();
 						format.SetWrapText(value);
 						format.SetAlignmentDefined(true);
 						flag = true;

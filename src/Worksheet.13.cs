@@ -437,9 +437,9 @@ internal partial class Worksheet
         }
         internal void ClearMarkedCells() {
             CellCursor cursor = new CellCursor(this, false);
-            while (cursor.Current() != null)
+            while (cursor.GetCurrentCell() != null)
             {
-                if (cursor.Current().IsPending())
+                if (cursor.GetCurrentCell().IsPending())
                 {
                     CellEntry entry = cursor.GetEntry();
                     entry.SetPending(false);

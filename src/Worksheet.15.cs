@@ -1061,7 +1061,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 坪 owner = ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).GetWorkbook();
                 CellFormat copy = owner.헴().숨(format);
                 copy.식(existing);
-                CellFormat result = owner.헴().삾(copy);
+                CellFormat result = owner.헴().Intern(copy);
                 ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)result).AddReference();
                 format = result;
                 return result;

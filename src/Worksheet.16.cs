@@ -809,19 +809,19 @@ internal partial class Worksheet
 						reader.NoOp();
 						return;
 					case "showFormulas":
-						view.쓼(((XmlPartReader)reader).ReadBoolean());
+						view.SetDisplayFormulas(((XmlPartReader)reader).ReadBoolean());
 						return;
 					case "showGridLines":
-						view.쑇(((XmlPartReader)reader).ReadBoolean());
+						view.SetDisplayGridlines(((XmlPartReader)reader).ReadBoolean());
 						return;
 					case "showRowColHeaders":
-						view.쎒(((XmlPartReader)reader).ReadBoolean());
+						view.SetDisplayHeadings(((XmlPartReader)reader).ReadBoolean());
 						return;
 					case "showZeros":
-						view.셳(((XmlPartReader)reader).ReadBoolean());
+						view.SetDisplayZeros(((XmlPartReader)reader).ReadBoolean());
 						return;
 					case "rightToLeft":
-						view.숨(((XmlPartReader)reader).ReadBoolean());
+						view.SetDisplayRightToLeft(((XmlPartReader)reader).ReadBoolean());
 						return;
 					case "tabSelected":
 						reader.NoOp();
@@ -830,10 +830,10 @@ internal partial class Worksheet
 						reader.NoOp();
 						return;
 					case "showOutlineSymbols":
-						view.식(((XmlPartReader)reader).ReadBoolean());
+						view.SetDisplayOutline(((XmlPartReader)reader).ReadBoolean());
 						return;
 					case "defaultGridColor":
-						view.얱(((XmlPartReader)reader).ReadBoolean());
+						view.SetDefaultGridColor(((XmlPartReader)reader).ReadBoolean());
 						return;
 					case "showWhiteSpace":
 						reader.NoOp();
@@ -930,7 +930,7 @@ internal partial class Worksheet
 						view.Split.쀉(column);
 						return;
 					case "activePane":
-						activePane = ActiveCellState.뽔(((XmlPartReader)reader).GetValue(), reader);
+						activePane = ActiveCellState.ParsePaneKind(((XmlPartReader)reader).GetValue(), reader);
 						return;
 					case "state":
 						string state = reader.GetReader().Value;
@@ -964,7 +964,7 @@ internal partial class Worksheet
 				switch (reader.CurrentLocalName())
 				{
 					case "pane":
-						pane = ActiveCellState.뽔(((XmlPartReader)reader).GetValue(), reader);
+						pane = ActiveCellState.ParsePaneKind(((XmlPartReader)reader).GetValue(), reader);
 						return;
 					case "activeCell":
 						activeCell = 関.뽔(worksheet.Cells[((XmlPartReader)reader).GetValue()]);
@@ -1033,7 +1033,7 @@ internal partial class Worksheet
 		private double step;
 		private double stopValue;
 		private bool trend;
-		private List<쀉> series;
+		private List<SeriesSegment> series;
 
 		private static bool IsForward(FillDirection fillDirection)
 		{
@@ -1054,7 +1054,7 @@ internal partial class Worksheet
 			stopValue = double.NaN;
 			// The default series type never uses a trend.
 			trend = seriesType == default(SpreadsheetGear.DataSeriesType) ? false : useTrend;
-			this.뽔();
+			this.Fill();
 		}
 
 		internal void InitSeries(Worksheet sheet, GridRect range, FillDirection fillDirection, SpreadsheetGear.DataSeriesType seriesType, SpreadsheetGear.DataSeriesDate dateType, double stepValue, double stop, bool useTrend)
@@ -1113,7 +1113,7 @@ internal partial class Worksheet
 						sourceRange.MaxColumn = row;
 						targetRange.MinColumn = row;
 						targetRange.MaxColumn = row;
-						this.뽔();
+						this.Fill();
 					}
 					return;
 				case FillDirection.Down:
@@ -1138,7 +1138,7 @@ internal partial class Worksheet
 						sourceRange.MaxRow = column;
 						targetRange.MinRow = column;
 						targetRange.MaxRow = column;
-						this.뽔();
+						this.Fill();
 					}
 					return;
 				case FillDirection.Left:
@@ -1169,7 +1169,7 @@ internal partial class Worksheet
 						sourceRange.MaxColumn = row;
 						targetRange.MinColumn = row;
 						targetRange.MaxColumn = row;
-						this.뽔();
+						this.Fill();
 					}
 					return;
 				case FillDirection.Up:
@@ -1198,7 +1198,7 @@ internal partial class Worksheet
 						sourceRange.MaxRow = column;
 						targetRange.MinRow = column;
 						targetRange.MaxRow = column;
-						this.뽔();
+						this.Fill();
 					}
 					return;
 				default:

@@ -264,7 +264,7 @@ internal partial class Worksheet
                         ((XmlPartReader) reader).ReadToEndElement();
                         break;
                       case CellState.String:
-                        reader.뽔(ref value.dnp);
+                        reader.CopyValue(ref value.dnp);
                         value.숨();
                         ((XmlPartReader) reader).ReadToEndElement();
                         break;
@@ -563,7 +563,7 @@ internal partial class Worksheet
         {
           CellFormat builder = this.ckd.헴().숨(current);
           builder.뽔(format);
-          newFormat = this.ckd.헴().삾(builder);
+          newFormat = this.ckd.헴().Intern(builder);
           if ((object) newFormat == (object) defaultFormat)
             newFormat = null;
         }
@@ -579,7 +579,7 @@ internal partial class Worksheet
     {
       CellFormat builder = this.ckd.헴().숨(cellFormat);
       builder.뽔(format);
-      cellFormat = this.ckd.헴().삾(builder);
+      cellFormat = this.ckd.헴().Intern(builder);
     }
     if ((object) cellFormat == (object) this.종(row, column))
       cellFormat = null;
@@ -593,7 +593,7 @@ internal partial class Worksheet
       return;
     CellFormat builder = this.ckd.헴().숨(cellFormat);
     builder.짯(quotePrefix);
-    this.쀉(row, column, this.ckd.헴().삾(builder));
+    this.쀉(row, column, this.ckd.헴().Intern(builder));
   }
 
   internal bool EnterValue(
@@ -719,7 +719,7 @@ internal partial class Worksheet
       }
       if (newFormat != null)
       {
-        this.쀉(row, column, this.ckd.헴().삾(newFormat));
+        this.쀉(row, column, this.ckd.헴().Intern(newFormat));
         formatChanged = true;
       }
       this.MarkColumnChanged(column, isFormula);

@@ -80,7 +80,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if ((flags & RowFlags.뽔) != 0)
 				{
 					output.뽔(" outlineLevel=\"");
-					writer.쀉((ushort)flags & 7u);
+					writer.WriteToStream((ushort)flags & 7u);
 					output.뽔('"');
 				}
 				if ((flags & RowFlags.삾) != 0)
@@ -274,7 +274,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 							case 壔.匱.쀉:
 								output.뽔("<v>");
-								writer.삾(value.dno);
+								writer.WriteToStream(value.dno);
 								output.뽔("</v>");
 								break;
 							case 壔.匱.삾:
@@ -727,13 +727,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	private void WriteShapes(XmlPartWriter writer)
 	{
-		writer.GetPackageWriter().쀉((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+		writer.GetPackageWriter().PushShapeRegistry((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
 		ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.삾(chartDrawing, writer);
 	}
 
 	private void WriteVmlShapes(VmlShapeWriter writer)
 	{
-		((XmlPartWriter)writer).GetPackageWriter().쀉((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+		((XmlPartWriter)writer).GetPackageWriter().PushShapeRegistry((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
 		ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.뽔(chartDrawing, writer);
 	}
 

@@ -41,16 +41,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 						else
 						{
-							int slot = this.areas.식(index);
-							this.areas.삾(slot);
+							int slot = this.areas.ToLogical(index);
+							this.areas.RemoveAt(slot);
 							// Removing the area frees its slot, so the next live index comes from
 							// the slot itself. The continue skips the normal advance, which would
 							// otherwise pass over an area.
-							index = this.areas.얱(slot);
+							index = this.areas.ToPhysical(slot);
 							continue;
 						}
 					}
-					index = this.areas.쓼(index);
+					index = this.areas.NextPhysical(index);
 				}
 				if (needsSort)
 				{
@@ -72,7 +72,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					// Take the next index before moving the area. The move can put this area out
 					// of order, and the scan must still go on to its old neighbour.
-					int next = this.areas.쓼(index);
+					int next = this.areas.NextPhysical(index);
 					if (cells[index].Intersects(A_0, A_1, A_2, A_3))
 					{
 						this.version++;
@@ -102,13 +102,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				if (cells[previous].뽔(ref cells[current]))
 				{
-					int slot = this.areas.식(current);
-					this.areas.삾(slot);
+					int slot = this.areas.ToLogical(current);
+					this.areas.RemoveAt(slot);
 					// After a removal, the pair to compare next is recomputed from the freed slot.
 					// A chain of three or more adjacent matches then collapses into one.
-					previous = this.areas.얱(slot - 1);
-					current = this.areas.얱(slot);
-					count = this.areas.얱(this.areas.숨());
+					previous = this.areas.ToPhysical(slot - 1);
+					current = this.areas.ToPhysical(slot);
+					count = this.areas.ToPhysical(this.areas.숨());
 				}
 				else
 				{
@@ -123,14 +123,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			GridRect[] cells = this.areas.Storage;
 			// The legacy format keeps rows 0..65535 and columns 0..255. Only areas that start
 			// inside that row range and pass 셳 are counted.
-			for (int i = this.areas.얱(0); i < cells.Length && cells[i].MinRow <= 65535; i = this.areas.쓼(i))
+			for (int i = this.areas.ToPhysical(0); i < cells.Length && cells[i].MinRow <= 65535; i = this.areas.NextPhysical(i))
 			{
 				if (cells[i].셳())
 				{
 					total++;
 				}
 			}
-			int index = this.areas.얱(0);
+			int index = this.areas.ToPhysical(0);
 			int written = 0;
 			while (true)
 			{
@@ -146,7 +146,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				do
 				{
 					GridRect area = cells[index];
-					index = this.areas.쓼(index);
+					index = this.areas.NextPhysical(index);
 					if (area.셳())
 					{
 						((BiffStreamBase)A_0).WriteUInt16(area.MinRow);
@@ -164,7 +164,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal void 뽔(XmlPartWriter A_0)
 		{
-			int index = this.areas.얱(0);
+			int index = this.areas.ToPhysical(0);
 			GridRect[] cells = this.areas.Storage;
 			// With no areas, no mergeCells element is written at all.
 			if (index < cells.Length)
@@ -174,9 +174,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				do
 				{
 					A_0.WriteStartElement("mergeCell");
-					A_0.뽔("ref", ref cells[index]);
+					A_0.WriteRangeAttribute("ref", ref cells[index]);
 					A_0.WriteEndElement();
-					index = this.areas.쓼(index);
+					index = this.areas.NextPhysical(index);
 				}
 				while (index < cells.Length);
 				A_0.WriteEndElement();
@@ -221,7 +221,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// some area.
 				while (!cells[index].Contains(A_0, A_1))
 				{
-					index = this.owner.areas.쓼(index);
+					index = this.owner.areas.NextPhysical(index);
 				}
 				A_2 = cells[index].MinColumn;
 				A_3 = cells[index].MaxColumn;
@@ -243,7 +243,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int lastColumn = cells[index].MaxColumn;
 				while (lastRow < A_0)
 				{
-					index = this.owner.areas.쓼(index);
+					index = this.owner.areas.NextPhysical(index);
 					this.position = index;
 					if (index >= cells.Length)
 					{
@@ -262,7 +262,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				while (lastRow < A_0 || lastColumn < A_1 || firstColumn > A_1)
 				{
-					index = this.owner.areas.쓼(index);
+					index = this.owner.areas.NextPhysical(index);
 					if (index >= cells.Length)
 					{
 						return false;

@@ -63,7 +63,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         this.writeDrawing(writer);
         this.쪤().뽔(writer);
         xmlWriter.WriteEndElement();
-        writer.GetPackageWriter().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+        writer.GetPackageWriter().PopShapeRegistry((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
     }
 
     /// <summary>
@@ -162,7 +162,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         this.writeControls(writer);
         this.writeExtList(writer);
         xmlWriter.WriteEndElement();
-        writer.GetPackageWriter().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+        writer.GetPackageWriter().PopShapeRegistry((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
     }
 
     private void readChartSheetPr(StyleElementReader reader)
@@ -481,7 +481,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             writer.WriteStartElement("drawing");
             string relationshipId = writer.NextRelationshipId();
             writer.GetXmlWriter().WriteAttributeString("r", "id", null, relationshipId);
-            writer.뽔(writer.GetPackageWriter().뽔(this.chartDrawing.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", relationshipId, new Action<XmlPartWriter>(this.WriteShapes));
+            writer.WritePart(writer.GetPackageWriter().NewDrawingPartUri(this.chartDrawing.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", relationshipId, new Action<XmlPartWriter>(this.WriteShapes));
             writer.WriteEndElement();
         }
     }
@@ -510,13 +510,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 writer.WriteStartElement("legacyDrawing");
                 string relationshipId = writer.NextRelationshipId();
                 writer.WriteAttribute("r", "id", null, relationshipId);
-                writer.뽔(writer.GetPackageWriter().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", relationshipId, new Action<VmlShapeWriter>(this.WriteVmlShapes));
+                writer.WritePart(writer.GetPackageWriter().NewVmlDrawingPartUri(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", relationshipId, new Action<VmlShapeWriter>(this.WriteVmlShapes));
                 writer.WriteEndElement();
             }
             if (hasComments)
             {
                 string relationshipId = writer.NextRelationshipId();
-                writer.뽔(writer.GetPackageWriter().쓼(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/comments", "application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml", relationshipId, new Action<XmlPartWriter>(this.WriteShapeParts));
+                writer.WritePart(writer.GetPackageWriter().NewCommentsPartUri(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/comments", "application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml", relationshipId, new Action<XmlPartWriter>(this.WriteShapeParts));
             }
         }
     }
@@ -537,7 +537,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             writer.WriteStartElement("legacyDrawingHF");
             string relationshipId = writer.NextRelationshipId();
             writer.WriteAttribute("r", "id", null, relationshipId);
-            writer.뽔(writer.GetPackageWriter().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", relationshipId, new Action<VmlShapeWriter>(this.WriteChartVmlShapes));
+            writer.WritePart(writer.GetPackageWriter().NewVmlDrawingPartUri(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", relationshipId, new Action<VmlShapeWriter>(this.WriteChartVmlShapes));
             writer.WriteEndElement();
         }
     }
@@ -564,7 +564,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         if (this.chartDrawing != null && this.chartDrawing.LayoutState.뽔 > 0)
         {
-            writer.GetPackageWriter().쀉((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+            writer.GetPackageWriter().PushShapeRegistry((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
             ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.쀉(this.chartDrawing, writer);
         }
     }

@@ -37,7 +37,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 }
                 /// <summary>
                 /// Sets fromValue to the first serial of the period that lies A_1 periods away from
-                /// the current date. Sets 삾 to the first serial after that period. A_1 is 1 for
+                /// the current date. Sets toValue to the first serial after that period. A_1 is 1 for
                 /// next, 0 for this and -1 for last. A period value not listed leaves both fields
                 /// as they were.
                 /// </summary>
@@ -46,12 +46,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     // All periods are measured from this one reading of the current date. Do not
                     // read the clock again in a later step.
                     DateTime 
-                        now=CalcEngine.폕();
+                        now=CalcEngine.GetNow();
                     switch(A_0)
                     {
                         case DynamicPeriod.Day: //日
                             fromValue=this.ToSerial(now.AddDays(A_1));
-                            this.삾=fromValue+1;
+                            this.toValue=fromValue+1;
                             break;
 
                         case DynamicPeriod.Week: //周
@@ -65,7 +65,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                                 A_1-=dayOfWeek;
                             fromValue=this.ToSerial(now.AddDays(A_1));
                             // A week always spans exactly 7 serials from its Sunday.
-                            this.삾=fromValue+7;
+                            this.toValue=fromValue+7;
                             break;
                         case DynamicPeriod.Month: // mounth
                             // Snap to day 1 before adding months. AddMonths clamps the day to the
@@ -78,7 +78,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                             fromValue=this.ToSerial(now);
                             // The end is day 1 of the following month, so months of 28 to 31 days
                             // all work without counting days.
-                            this.삾=this.ToSerial(now.AddMonths(1));
+                            this.toValue=this.ToSerial(now.AddMonths(1));
                             break;
                         case DynamicPeriod.Quarter:
                             // The date is snapped to day 1 here for the same reason as in the
@@ -95,14 +95,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                             now=now.AddMonths(A_1);
                             this.fromValue=this.ToSerial(now);
                             // A quarter is three calendar months from its first day.
-                            this.삾=this.ToSerial(now.AddMonths(3));
+                            this.toValue=this.ToSerial(now.AddMonths(3));
                             break;
                         case DynamicPeriod.Year:
                             int year=now.Year+A_1;
                             // A year is built from January 1 directly, so the current month and
                             // day play no part.
                             fromValue=this.ToSerial(new DateTime(year,1,1));
-                            this.삾=this.ToSerial(new DateTime(year+1,1,1));
+                            this.toValue=this.ToSerial(new DateTime(year+1,1,1));
                             break;
                     }
                 }
@@ -172,11 +172,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         // The start is January 1 of the current year. The end is tomorrow, so
                         // today's serial still falls below the upper bound.
                         case DynamicFilterCriteria.YearToDate:
-                            DateTime now=CalcEngine.폕();
+                            DateTime now=CalcEngine.GetNow();
                             DateTime dateTime=now.AddDays(1);
                             int year=now.Year;
                             this.fromValue=this.ToSerial(new DateTime(year,1,1));
-                            this.삾=this.ToSerial(dateTime);
+                            this.toValue=this.ToSerial(dateTime);
                             break;
                     }
                 }
@@ -189,9 +189,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     A_0.WriteStartElement("dynamicFilter");
                     A_0.WriteAttribute("type",FormatCriteria(A_0,this.criteria));
                     if (!Double.IsNaN(this.fromValue))
-                        A_0.쀉("val",fromValue);
-                    if (!double.IsNaN(this.삾))
-                        A_0.쀉("maxVal",this.삾);
+                        A_0.WriteNumberAttribute("val",fromValue);
+                    if (!double.IsNaN(this.toValue))
+                        A_0.WriteNumberAttribute("maxVal",this.toValue);
                     A_0.WriteEndElement();
                 }
                 /// <summary>

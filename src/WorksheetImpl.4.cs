@@ -363,7 +363,7 @@ partial class Worksheet {
 					// An unfrozen split is read back in points, and its width is never taken as
 					// less than 20 after the offset is removed. A frozen split is the width of its
 					// columns from the scroll column on.
-					return (!IsFrozen()) ? metrics.숨(System.Math.Max(Split.삾 - RowHeaderWidth, 20)) : metrics.삾(OwnerSheet.GetColumnsWidthPixels(metrics, FirstColumn, FirstColumn + Split.삾 - 1));
+					return (!IsFrozen()) ? metrics.숨(System.Math.Max(Split.삾 - RowHeaderWidth, 20)) : metrics.PixelsToPointsX(OwnerSheet.GetColumnsWidthPixels(metrics, FirstColumn, FirstColumn + Split.삾 - 1));
 				}
 				return 0;
 			}
@@ -431,7 +431,7 @@ partial class Worksheet {
 				EnsureValid();
 				if(Split.셳 != 0) {
 					var metrics = GetMetrics();
-					return (!IsFrozen()) ? metrics.셳(System.Math.Max(Split.셳 - ColumnHeaderHeight, 20)) : metrics.쀉(OwnerSheet.GetRowsHeightPixels(metrics, FirstRow, FirstRow + Split.셳 - 1));
+					return (!IsFrozen()) ? metrics.셳(System.Math.Max(Split.셳 - ColumnHeaderHeight, 20)) : metrics.PixelsToPointsY(OwnerSheet.GetRowsHeightPixels(metrics, FirstRow, FirstRow + Split.셳 - 1));
 				}
 				return 0;
 			}
@@ -763,8 +763,8 @@ partial class Worksheet {
 		internal void WritePane(XmlPartWriter writer, Worksheet sheet) {
 			if((Split.삾 | Split.셳) != 0) {
 				writer.WriteStartElement("pane");
-				writer.삾("xSplit", Split.삾);
-				writer.삾("ySplit", Split.셳);
+				writer.WriteIntAttribute("xSplit", Split.삾);
+				writer.WriteIntAttribute("ySplit", Split.셳);
 				writer.WriteRangeAttribute("topLeftCell", new 龈(Split.뽔(), Split.쀉()));
 				if(ActivePane2.PaneType != PaneKind.TopLeft)
 					writer.WriteAttribute("activePane", GetPaneKindName(ActivePane2.PaneType));
@@ -846,7 +846,7 @@ partial class Worksheet {
 					CellRange activeCell = pane.ActiveCell;
 					writer.WriteRangeAttribute("activeCell", new 龈(activeCell.Row, activeCell.Column));
 					if(areaIndex != 0)
-						writer.삾("activeCellId", areaIndex);
+						writer.WriteIntAttribute("activeCellId", areaIndex);
 					if(!selection.쵸() || selection.Row != 0 || selection.Column != 0) {
 						writer.GetXmlWriter().WriteStartAttribute("sqref");
 						selection.뽔(writer);

@@ -661,7 +661,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	public void Add(Function customFunction)
 	{
 		VerifyLock();
-		calcEngine.쀉(customFunction);
+		calcEngine.RegisterFunction(customFunction);
 	}
 
 	[Conditional("DEBUG")]
@@ -684,7 +684,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	public void Calculate()
 	{
 		VerifyLock();
-		calcEngine.쀉(HasLock && BackgroundCalculation && GetCalculation() != Calculation.Manual, false);
+		calcEngine.Calculate(HasLock && BackgroundCalculation && GetCalculation() != Calculation.Manual, false);
 	}
 
 	public void CalculateFull()
@@ -701,13 +701,13 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	public void CalculateFullRebuild()
 	{
 		VerifyLock();
-		calcEngine.횩();
+		calcEngine.CalculateRebuild();
 	}
 
 	public void RunCalculation()
 	{
 		VerifyLock();
-		calcEngine.셳(false);
+		calcEngine.CalculatePending(false);
 	}
 
 	internal void VerifyLock()
@@ -841,7 +841,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	private void DisposeCore()
 	{
 		isDisposing = true;
-		calcEngine.톶();
+		calcEngine.ShutdownExec();
 		workbookCollection.CloseAll();
 		NotifyChange(鈙.Disposed);
 		if (renderCache != null)
@@ -896,7 +896,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	{
 		VerifyLock();
 		sheetRegistry.삾();
-		calcEngine.퉫();
+		calcEngine.TrimCaches();
 		if (workbookCount < workbooks.Length)
 		{
 			Array.Resize(ref workbooks, workbookCount);
@@ -1806,11 +1806,11 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 	}
 
-	internal void BroadcastRemoval(坪 workbook, int first, int count)
+	internal void BroadcastRemoval(坪 workbook, int first, int last)
 	{
 		for (int i = 0; i < workbookCount; i++)
 		{
-			workbooks[i].쀉(workbook, first, count);
+			workbooks[i].쀉(workbook, first, last);
 		}
 	}
 

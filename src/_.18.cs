@@ -38,56 +38,67 @@ internal class 沥 :
             get { return 종(); }
         }
 
-        bool DataLabelFormat.IDataLabelOptions.쟐()
+        bool DataLabelFormat.IDataLabelOptions.VerticalText
         {
-            return false;
+            get
+            {
+                return false;
+            }
+            set
+            {
+            }
         }
 
-        void DataLabelFormat.IDataLabelOptions.쟐(bool value)
+        int DataLabelFormat.IDataLabelOptions.DefaultRotation
         {
+            get
+            {
+                return 0;
+            }
         }
 
-        int DataLabelFormat.IDataLabelOptions.퉫()
-        {
-            return 0;
-        }
-
-        FontRecord DataLabelFormat.IDataLabelOptions.퉫(bool value)
+        FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool value)
         {
             return CreateDefaultFont();
         }
 
-        string DataLabelFormat.IDataLabelOptions.팠()
+        string DataLabelFormat.IDataLabelOptions.GetAutoText()
         {
             return null;
         }
 
-        bool DataLabelFormat.IDataLabelOptions.팠(bool value)
+        bool DataLabelFormat.IDataLabelOptions.ShouldSerialize(bool value)
         {
             return value;
         }
 
-        bool DataLabelFormat.IDataLabelOptions.폕()
+        bool DataLabelFormat.IDataLabelOptions.HasManualLayout
         {
-            return false;
+            get
+            {
+                return false;
+            }
         }
 
-        bool DataLabelFormat.IDataLabelOptions.풊()
+        bool DataLabelFormat.IDataLabelOptions.AlwaysWriteRotation
         {
-            return false;
+            get
+            {
+                return false;
+            }
         }
 
         /// <summary>
         /// Changing the label options clears cached fonts across the chart before the change is
         /// announced, so listeners see the state after the clear.
         /// </summary>
-        void DataLabelFormat.IDataLabelOptions.픿()
+        void DataLabelFormat.IDataLabelOptions.OnTextChanged()
         {
             GetChart().쳃();
             Notify((跛)13, 着.쀉 | 着.숨);
         }
 
-        void DataLabelFormat.IDataLabelOptions.쟐(FontRecord value)
+        void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord value)
         {
         }
 

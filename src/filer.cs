@@ -376,7 +376,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.sheet.dirtyState.ApplyStyles = (element as XmlPartReader).ReadBoolean();
 					break;
 				case "showOutlineSymbols":
-					this.sheet.activeSelection.SetShowOutlineSymbols((element as XmlPartReader).ReadBoolean());
+					this.sheet.activeSelection.SetDisplayOutline((element as XmlPartReader).ReadBoolean());
 					break;
 				default:
 					(element as XmlPartReader).CheckAttribute();

@@ -23,7 +23,7 @@ namespace SpreadsheetGear.Data.Core.ASTStructures
 					sg_䢟[] array = new sg_䢟[System.Math.Max(capacity * 2, 4)];
 					if (capacity != 0)
 					{
-						sg_뤶.裷(this.items, array, capacity);
+						System.Array.Copy(this.items, array, capacity);
 					}
 					this.items = array;
 				}

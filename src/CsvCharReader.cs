@@ -1,0 +1,27 @@
+using System.IO;
+
+/// <summary>
+/// The characters of a csv or text file, one at a time, with one character of look-ahead, as
+/// Worksheet.CsvExporter.Import reads them.
+/// </summary>
+internal class 䟜
+{
+	private readonly TextReader reader;
+
+	internal 䟜(TextReader reader)
+	{
+		this.reader = reader;
+	}
+
+	/// <summary>The next character, or -1 at the end.</summary>
+	internal int Read()
+	{
+		return reader.Read();
+	}
+
+	/// <summary>The next character without taking it, or -1 at the end.</summary>
+	internal int 삾()
+	{
+		return reader.Peek();
+	}
+}
