@@ -16,24 +16,24 @@ partial class Worksheet
                     internal void WriteXml(XmlPartWriter writer)
                     {
                         writer.WriteStartElement("dateGroupItem");
-                        writer.삾("year", this.셳());
+                        writer.WriteIntAttribute("year", this.셳());
                         // The nesting relies on the enum order Year < Month < Day < Hour < Minute
                         // < Second. None is 255 and passes every test, so it would write all six
                         // fields.
                         if (this.쎒() >= DateTimeGrouping.Month)
                         {
-                            writer.삾("month", this.식());
+                            writer.WriteIntAttribute("month", this.식());
                             if (this.쎒() >= DateTimeGrouping.Day)
                             {
-                                writer.삾("day", this.숨());
+                                writer.WriteIntAttribute("day", this.숨());
                                 if (this.쎒() >= DateTimeGrouping.Hour)
                                 {
-                                    writer.삾("hour", this.삾());
+                                    writer.WriteIntAttribute("hour", this.삾());
                                     if (this.쎒() >= DateTimeGrouping.Minute)
                                     {
-                                        writer.삾("minute", this.쀉());
+                                        writer.WriteIntAttribute("minute", this.쀉());
                                         if (this.쎒() >= DateTimeGrouping.Second)
-                                            writer.삾("second", this.뽔());
+                                            writer.WriteIntAttribute("second", this.뽔());
                                     }
                                 }
                             }

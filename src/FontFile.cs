@@ -13,7 +13,7 @@ class FontFile
 	{
 		// The hash is case-sensitive on the name. Names that charSet treats as equal but that
 		// differ in case can hash differently.
-		return HashHelper.Combine(baseName.GetHashCode(), (int)style);
+		return 繍.뽔(baseName.GetHashCode(), (int)style);
 	}
 
 	public override bool Equals(object obj)

@@ -166,6 +166,12 @@ internal partial class 壔
 			return other is 崒 && other.턁() == 턁();
 		}
 
+		/// <summary>A deleted reference evaluates to #REF!.</summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			target.SetError(ref state, SpreadsheetGear.ValueError.Ref);
+		}
+
 		internal override Formula2 Clone(䳏 context)
 		{
 			return this;
@@ -247,6 +253,12 @@ internal partial class 壔
 			return other is 䢖 && other.턁() == 턁();
 		}
 
+		/// <summary>A deleted reference evaluates to #REF!.</summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			target.SetError(ref state, SpreadsheetGear.ValueError.Ref);
+		}
+
 		internal override Formula2 Clone(䳏 context)
 		{
 			return this;
@@ -270,6 +282,12 @@ internal partial class 壔
 		{
 			䥋 reference = other as 䥋;
 			return reference != null && reference.턁() == 턁() && reference.externalSheet == externalSheet;
+		}
+
+		/// <summary>A deleted reference evaluates to #REF!.</summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			target.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 		}
 
 		/// <summary>The sheet entry is mapped as the adjuster maps it for 宨.</summary>
@@ -298,6 +316,12 @@ internal partial class 壔
 		{
 			NumericLiteralNode reference = other as NumericLiteralNode;
 			return reference != null && reference.턁() == 턁() && reference.externalSheet == externalSheet;
+		}
+
+		/// <summary>A deleted reference evaluates to #REF!.</summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			target.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 		}
 
 		/// <summary>The sheet entry is mapped as the adjuster maps it for 宨.</summary>

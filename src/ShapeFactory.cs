@@ -142,7 +142,7 @@ internal partial class ShapeFactory : IDrawingNode
       坪 workbook = this.GetWorkbook();
       for (int index = 0; index < workbook.GetSheetCountInternal(); ++index)
       {
-        SheetCore sheet = workbook.GetSheetInternal(index);
+        Worksheet sheet = workbook.식(index);
         ShapeFactory.ShapeImpl.ShapeCollection shapes = sheet.GetShapeCollection();
         if (shapes != null)
         {

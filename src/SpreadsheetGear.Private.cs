@@ -584,10 +584,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     set => this.뺆().빥(value);
   }
 
-  bool DataLabelFormat.IDataLabelOptions.VerticalText { get => false; 
-    set
-    {
-    } }
+  bool DataLabelFormat.IDataLabelOptions.VerticalText { get => false; set { } }
 
   int DataLabelFormat.IDataLabelOptions.DefaultRotation { get => 0; }
 
@@ -865,10 +862,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     private DataLabelFormat text;
     private bool marked;
 
-    bool DataLabelFormat.IDataLabelOptions.VerticalText { get => false; 
-        set
-        {
-      } }
+    bool DataLabelFormat.IDataLabelOptions.VerticalText { get => false; set { } }
 
     void DataLabelFormat.IDataLabelOptions.뽗(bool A_0)
     {

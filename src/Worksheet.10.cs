@@ -370,7 +370,7 @@ internal partial class Worksheet {
 							writer.WriteIntAttribute("maxLength", (int)maxLength);
 						}
 						if (!showValue) {
-							writer.셳("showValue", showValue);
+							writer.WriteBoolAttribute("showValue", showValue);
 						}
 						minPoint.쀉(writer);
 						maxPoint.쀉(writer);
@@ -386,13 +386,13 @@ internal partial class Worksheet {
 						if (maxLength != 90) {
 							writer.WriteIntAttribute("maxLength", (int)maxLength);
 						}
-						writer.쀉("border", border);
-						writer.삾("gradient", gradient);
-						writer.쀉("negativeBarColorSameAsPositive", negativeBarColorSameAsPositive);
+						writer.WriteTrueAttribute("border", border);
+						writer.WriteFalseAttribute("gradient", gradient);
+						writer.WriteTrueAttribute("negativeBarColorSameAsPositive", negativeBarColorSameAsPositive);
 						// Border-related settings and colours are written only when a border is
 						// shown.
 						if (border) {
-							writer.삾("negativeBarBorderColorSameAsPositive", negativeBorderColorSameAsPositive);
+							writer.WriteFalseAttribute("negativeBarBorderColorSameAsPositive", negativeBorderColorSameAsPositive);
 						}
 						if (axisPosition != DataBarAxisPosition.Automatic) {
 							this.WriteAxisPosition(writer);

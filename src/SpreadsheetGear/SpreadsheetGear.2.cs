@@ -927,7 +927,7 @@ namespace SpreadsheetGear
         bool AllowSorting { get; set; }
         bool AllowUsingPivotTables { get; set; }
     }
-    public interface IRange : IEnumerable, IPrintable
+    public interface IRange : IEnumerable, IPrintable, IFactoryChild
     {
         bool AddIndent { get; set; }
         bool AddIndentDefined { get; }
@@ -1155,7 +1155,7 @@ namespace SpreadsheetGear
         void Delete();
         void Modify(ValidationType type, ValidationAlertStyle alertStyle, ValidationOperator op, string formula1, string formula2);
     }
-    public interface IWorkbook
+    public interface IWorkbook : IFactoryChild
     {
         IChartSheets ChartSheets { get; }
         string FullName { get; }
@@ -1164,7 +1164,7 @@ namespace SpreadsheetGear
         IWorkbookSet WorkbookSet { get; }
         IWorksheets Worksheets { get; }
     }
-    public interface IWorkbookSet
+    public interface IWorkbookSet : IFactoryChild
     {
         string AltStartupPath { get; set; }
         bool BackgroundCalculation { get; set; }

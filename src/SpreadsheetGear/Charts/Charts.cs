@@ -308,7 +308,7 @@ namespace SpreadsheetGear.Charts
         double Top { get; set; }
     }
 
-    public interface IChart
+    public interface IChart : IFactoryChild
     {
         bool AutoScaling { get; set; }
         IAxes Axes { get; }
