@@ -211,10 +211,10 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			for (int i = 0; i < Passes.Length; i++)
 			{
-				CalcLevel level = Passes[i];
+				鵩 level = Passes[i];
 				// Passes are ordered by level, so the loop stops once it passes the level of the
 				// group's tail because no deeper units can exist.
-				if (level > group.Tail.GetLevel())
+				if (level > group.삾.GetKind())
 				{
 					break;
 				}
@@ -346,7 +346,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 		return false;
 	}
-	private void CollectNodes(鲴 group, ref CalcContext context, CalcLevel level)
+	private void CollectNodes(鲴 group, ref CalcContext context, 鵩 level)
 	{
 		if (this.IsCancelled())
 		{
@@ -354,7 +354,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 		// Levels below the primary recurse into dirty child groups, or add each dirty leaf unit.
 		// An empty unit is cleared rather than queued so that it drops out of later passes.
-		if (level < group.Primary.GetLevel())
+		if (level < group.Primary.GetKind())
 		{
 			int count;
 			if ((count = group.짯()) != 0)
@@ -391,7 +391,7 @@ internal sealed partial class CalcEngine : 鲴
 				return;
 			}
 		}
-		else if (level == group.Primary.GetLevel())
+		else if (level == group.Primary.GetKind())
 		{
 			if (group.Primary.HasBitTwo())
 			{
@@ -405,7 +405,7 @@ internal sealed partial class CalcEngine : 鲴
 				}
 			}
 		}
-		else if (level == group.Shadowed.GetLevel())
+		else if (level == group.Shadowed.GetKind())
 		{
 			if (group.Shadowed.HasBitTwo())
 			{
@@ -419,13 +419,13 @@ internal sealed partial class CalcEngine : 鲴
 				}
 			}
 		}
-		else if (!group.Tail.IsEmptyNode())
+		else if (!group.삾.IsEmptyNode())
 		{
-			this.AddNode(group.Tail);
+			this.AddNode(group.삾);
 		}
 		else
 		{
-			group.Tail.ClearDirty();
+			group.삾.ClearDirty();
 			// An empty tail is cleared and detached from the group so later collections stop
 			// visiting it.
 			group.ClearTail();
@@ -944,7 +944,7 @@ internal sealed partial class CalcEngine : 鲴
 			Cell = operand;
 			isStrict = strict;
 			flags = argumentFlags;
-			SetComparison(壔.Criteria.Comparison.Equal);
+			SetComparison(壔.儍.쀉.윛);
 			operand.Prepare(ref context);
 			IsActive = ((壔.匬)operand).짯();
 			IsZero = false;
@@ -958,7 +958,7 @@ internal sealed partial class CalcEngine : 鲴
 				{
 					// A strict equality test on text becomes an exact match when the criterion
 					// text is empty or has no operator marker.
-					if (strict && GetComparison() == 壔.Criteria.Comparison.Equal && (Cell.Text.Length() == 0 || !IsZero))
+					if (strict && GetComparison() == 壔.儍.쀉.윛 && (Cell.Text.Length() == 0 || !IsZero))
 					{
 						flags |= ArgRules.ArgFlags.ExactMatch;
 					}
@@ -987,15 +987,15 @@ internal sealed partial class CalcEngine : 鲴
 		/// greater. For example, LessOrEqual is 1|2 = 3 and NotEqual is 1|4 = 5. Any unlisted
 		/// operator is treated as Greater (4).
 		/// </summary>
-		internal static byte MaskFor(壔.Criteria.Comparison op)
+		internal static byte MaskFor(壔.儍.쀉 op)
 		{
 			return op switch
 			{
-				壔.Criteria.Comparison.Less => 1, 
-				壔.Criteria.Comparison.LessOrEqual => 3, 
-				壔.Criteria.Comparison.NotEqual => 5, 
-				壔.Criteria.Comparison.Equal => 2, 
-				壔.Criteria.Comparison.GreaterOrEqual => 6, 
+				壔.儍.쀉.얱 => 1, 
+				壔.儍.쀉.왦 => 3, 
+				壔.儍.쀉.줺 => 5, 
+				壔.儍.쀉.윛 => 2, 
+				壔.儍.쀉.쟐 => 6, 
 				_ => 4, 
 			};
 		}
@@ -1008,7 +1008,7 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			if (this.IsTextOperand())
 			{
-				return GetComparison() != 壔.Criteria.Comparison.NotEqual;
+				return GetComparison() != 壔.儍.쀉.줺;
 			}
 			return false;
 		}
@@ -1016,7 +1016,7 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			if (this.IsTextOperand())
 			{
-				if (GetComparison() == 壔.Criteria.Comparison.Equal)
+				if (GetComparison() == 壔.儍.쀉.윛)
 				{
 					if (Cell.Text.Length() == 0)
 					{
@@ -1034,7 +1034,7 @@ internal sealed partial class CalcEngine : 鲴
 					}
 					return context.DefaultContext.MatchText(bucket, ref Cell.Text, ref record, flags);
 				}
-				if (GetComparison() == 壔.Criteria.Comparison.NotEqual)
+				if (GetComparison() == 壔.儍.쀉.줺)
 				{
 					if (record.GetLength(bucket) == 0 && Cell.Text.Length() == 0)
 					{
@@ -1061,7 +1061,7 @@ internal sealed partial class CalcEngine : 鲴
 				{
 					return false;
 				}
-				if (GetComparison() == 壔.Criteria.Comparison.Equal)
+				if (GetComparison() == 壔.儍.쀉.윛)
 				{
 					if (Scratch == null)
 					{
@@ -1083,7 +1083,7 @@ internal sealed partial class CalcEngine : 鲴
 						return false;
 					}
 				}
-				else if (GetComparison() != 壔.Criteria.Comparison.NotEqual)
+				else if (GetComparison() != 壔.儍.쀉.줺)
 				{
 					return false;
 				}
@@ -1094,7 +1094,7 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			if (this.IsTextOperand())
 			{
-				if (GetComparison() == 壔.Criteria.Comparison.Equal)
+				if (GetComparison() == 壔.儍.쀉.윛)
 				{
 					if (Cell.Text.Length() == 0)
 					{
@@ -1109,7 +1109,7 @@ internal sealed partial class CalcEngine : 鲴
 					}
 					return context.DefaultContext.MatchText(ref Cell.Text, ref text, flags);
 				}
-				if (GetComparison() == 壔.Criteria.Comparison.NotEqual)
+				if (GetComparison() == 壔.儍.쀉.줺)
 				{
 					if (text.Length() == 0 && Cell.Text.Length() == 0)
 					{
@@ -1133,7 +1133,7 @@ internal sealed partial class CalcEngine : 鲴
 				{
 					return false;
 				}
-				if (GetComparison() == 壔.Criteria.Comparison.Equal)
+				if (GetComparison() == 壔.儍.쀉.윛)
 				{
 					if (Scratch == null)
 					{
@@ -1150,7 +1150,7 @@ internal sealed partial class CalcEngine : 鲴
 						return false;
 					}
 				}
-				else if (GetComparison() != 壔.Criteria.Comparison.NotEqual)
+				else if (GetComparison() != 壔.儍.쀉.줺)
 				{
 					return false;
 				}
@@ -1231,7 +1231,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			// A non-number criterion can match numbers only through NotEqual. A literal error
 			// criterion that did not come from text parsing matches nothing.
-			if ((IsActive || !((壔.匬)Cell).IsError()) && this.GetComparison() == 壔.Criteria.Comparison.NotEqual)
+			if ((IsActive || !((壔.匬)Cell).IsError()) && this.GetComparison() == 壔.儍.쀉.줺)
 			{
 				if (slot.Target != null)
 				{
@@ -1279,7 +1279,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			if (Cell != null)
 			{
-				if (GetComparison() != 壔.Criteria.Comparison.NotEqual || (!IsActive && ((壔.匬)Cell).IsError()))
+				if (GetComparison() != 壔.儍.쀉.줺 || (!IsActive && ((壔.匬)Cell).IsError()))
 				{
 					return false;
 				}
@@ -1298,7 +1298,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			if (Cell != null)
 			{
-				if (GetComparison() != 壔.Criteria.Comparison.NotEqual || (!IsActive && ((壔.匬)Cell).IsError()))
+				if (GetComparison() != 壔.儍.쀉.줺 || (!IsActive && ((壔.匬)Cell).IsError()))
 				{
 					return false;
 				}
@@ -1319,7 +1319,7 @@ internal sealed partial class CalcEngine : 鲴
 						return false;
 					}
 				}
-				else if (GetComparison() != 壔.Criteria.Comparison.NotEqual || (!IsActive && ((壔.匬)Cell).IsError()))
+				else if (GetComparison() != 壔.儍.쀉.줺 || (!IsActive && ((壔.匬)Cell).IsError()))
 				{
 					return false;
 				}
@@ -1340,7 +1340,7 @@ internal sealed partial class CalcEngine : 鲴
 						return false;
 					}
 				}
-				else if (GetComparison() != 壔.Criteria.Comparison.NotEqual)
+				else if (GetComparison() != 壔.儍.쀉.줺)
 				{
 					return false;
 				}
@@ -1356,12 +1356,12 @@ internal sealed partial class CalcEngine : 鲴
 				{
 					switch (GetComparison())
 					{
-					case 壔.Criteria.Comparison.Equal:
+					case 壔.儍.쀉.윛:
 						// An empty Equal criterion is eligible unless strict mode requires the
 						// operator marker. A non-empty NotEqual criterion is also eligible.
 						// Ordered text comparisons never are.
 						return Cell.Text.Length() == 0 && (!isStrict || IsZero);
-					case 壔.Criteria.Comparison.NotEqual:
+					case 壔.儍.쀉.줺:
 						return Cell.Text.Length() != 0;
 					default:
 						return false;
@@ -1369,11 +1369,11 @@ internal sealed partial class CalcEngine : 鲴
 				}
 				if (kind == 壔.匱.숨)
 				{
-					return IsActive && GetComparison() == 壔.Criteria.Comparison.NotEqual;
+					return IsActive && GetComparison() == 壔.儍.쀉.줺;
 				}
 				// Kind 0 and NotEqual stay eligible. Every other kind with another operator does
 				// not.
-				if (kind != 0 && GetComparison() != 壔.Criteria.Comparison.NotEqual)
+				if (kind != 0 && GetComparison() != 壔.儍.쀉.줺)
 				{
 					return false;
 				}
@@ -1401,31 +1401,31 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			switch (GetComparison())
 			{
-			case 壔.Criteria.Comparison.Less:
+			case 壔.儍.쀉.얱:
 				if (order >= 0)
 				{
 					return false;
 				}
 				break;
-			case 壔.Criteria.Comparison.LessOrEqual:
+			case 壔.儍.쀉.왦:
 				if (order > 0)
 				{
 					return false;
 				}
 				break;
-			case 壔.Criteria.Comparison.NotEqual:
+			case 壔.儍.쀉.줺:
 				if (order == 0 && !IsTerminal)
 				{
 					return false;
 				}
 				break;
-			case 壔.Criteria.Comparison.Equal:
+			case 壔.儍.쀉.윛:
 				if (order != 0 || IsTerminal)
 				{
 					return false;
 				}
 				break;
-			case 壔.Criteria.Comparison.GreaterOrEqual:
+			case 壔.儍.쀉.쟐:
 				if (order < 0)
 				{
 					return false;
@@ -1441,12 +1441,12 @@ internal sealed partial class CalcEngine : 鲴
 			return true;
 		}
 		[SpecialName]
-		internal 壔.Criteria.Comparison GetComparison()
+		internal 壔.儍.쀉 GetComparison()
 		{
-			return (壔.Criteria.Comparison)comparison;
+			return (壔.儍.쀉)comparison;
 		}
 		[SpecialName]
-		internal void SetComparison(壔.Criteria.Comparison op)
+		internal void SetComparison(壔.儍.쀉 op)
 		{
 			comparison = (byte)op;
 		}

@@ -877,7 +877,7 @@ internal partial class CellColumn : 㡎
 				continue;
 			}
 			int link = cells[offset].CellIndex;
-			ChainLink[] links = owner.톶();
+			ChainLink[] links = owner.GetChains();
 			// The link index comes from the cell and may be stale, so it is bounds-checked and the
 			// link must still cover this row before its formula is trusted.
 			if (link < links.Length && links[link].찎(row))
@@ -990,14 +990,14 @@ internal partial class CellColumn : 㡎
 		if (position != 0)
 		{
 			result = Cells.Items[offset + position - 1].CellIndex;
-			if (ChainLinks()[result].TryExtend(row, formula))
+			if (ChainLinks()[result].뽔(row, formula))
 			{
 				return result;
 			}
 		}
 		result = Dependencies().sheetRegistry.Allocate();
-		ChainLinks()[result].Initialize(this, row, row, row - 1, formula);
-		formula.AddRef();
+		ChainLinks()[result].뽔(this, row, row, row - 1, formula);
+		formula.啋();
 		return result;
 	}
 
@@ -1005,14 +1005,14 @@ internal partial class CellColumn : 㡎
 	{
 		// The reference taken here is balanced by releasing the link when nothing ended up owning
 		// it.
-		formula.AddRef();
+		formula.啋();
 		int index = AllocateSlot<Worksheet.ArrayGuard, Block>(ref Cells, row, CellKind.Formula, track);
 		int link = LinkFormula(row, formula);
-		formula.Attach(LinkPool());
+		formula.堟(Calculator());
 		Cells.Items[index].Bind(Context, link, ref CellSlots.Items[index]);
 		if (ChainLinks()[link].Owner == null)
 		{
-			LinkPool().Release(link);
+			Calculator().쀉(link);
 		}
 	}
 
@@ -1023,13 +1023,13 @@ internal partial class CellColumn : 㡎
 	{
 		if (retain)
 		{
-			formula.AddRef();
+			formula.啋();
 		}
 		int slot = AllocateSlot<Worksheet.ArrayGuard, Block>(ref Cells, row, CellKind.Formula, track);
 		Cells.Items[slot].Assign(this, row, formula, ref CellSlots.Items[slot]);
 		if (retain)
 		{
-			LinkPool().Release(Cells.Items[slot].CellIndex);
+			Calculator().쀉(Cells.Items[slot].CellIndex);
 		}
 	}
 

@@ -309,7 +309,7 @@ internal partial class CellColumn : 㡎
                 if (cursor.Kind == CellKind.Formula)
                 {
                     for (int i = 0; i < count; i++)
-                        ChainLinks()[Cells.Items[cursor.Column + i].CellIndex].Invalidate(this, firstRow, lastRow);
+                        ChainLinks()[Cells.Items[cursor.Column + i].CellIndex].뽔(this, firstRow, lastRow);
                 }
                 cursor.Row += count;
                 if (cursor.Row > lastRow)
@@ -328,12 +328,12 @@ internal partial class CellColumn : 㡎
         if (HasCells())
         {
             Navigator navigator = GetNavigator(firstRow);
-            if (!navigator.IsAtEnd())
+            if (!navigator.흞())
                 navigator.CountItems();
             if (firstRow < lastRow)
             {
                 navigator = GetNavigator(firstRow);
-                if (!navigator.IsAtEnd())
+                if (!navigator.흞())
                     navigator.GetRunKind();
             }
         }

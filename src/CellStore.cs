@@ -153,8 +153,8 @@ internal partial class CellColumn {
 				while (true) {
 					int index = Head;
 					if (index != 0) {
-						// Allocate follows childLink while Free and Grow write the link with
-						// SetNext, so these must name the same field for the free list to hold
+						// Allocate follows childLink while Free and Grow write the link with 줺
+						// (its setter), so these must name the same field for the free list to hold
 						// together.
 						Head = Nodes[index].childLink;
 						return index;
@@ -168,13 +168,13 @@ internal partial class CellColumn {
 			/// order. First it counts the used slots: the length minus slot 0 minus every free
 			/// entry.
 			/// </summary>
-			internal void Compact() {
+			internal void 삾() {
 				ChainLink[] source = Nodes;
 				int count = source.Length - 1;
 				int free = Head;
 				while (free != 0) {
 					count--;
-					free = source[free].GetNext();
+					free = source[free].헴();
 				}
 				// No links are in use, so the store falls back to the shared one-slot array.
 				if (count == 0) {
@@ -192,21 +192,21 @@ internal partial class CellColumn {
 				// less ends the chain.
 				Context.calcEngine.RemapLinks((ref int first, ref int last) => {
 					int sourceIndex = first;
-					int previous = source[sourceIndex].GetPrevious();
+					int previous = source[sourceIndex].픿();
 					first = nextIndex;
 					while (true) {
 						ref ChainLink link = ref target[nextIndex];
 						link = source[sourceIndex];
-						link.SetPrevious(previous);
+						link.종(previous);
 						previous = nextIndex;
-						sourceIndex = link.GetNext();
+						sourceIndex = link.헴();
 						link.SetIndex(nextIndex);
 						nextIndex++;
 						if (sourceIndex <= 0) {
 							last = nextIndex - 1;
 							return;
 						}
-						link.SetNext(nextIndex);
+						link.줺(nextIndex);
 					}
 				});
 			}
@@ -216,7 +216,7 @@ internal partial class CellColumn {
 			/// index.
 			/// </summary>
 			internal void Free(int index) {
-				Nodes[index].SetNext(Head);
+				Nodes[index].줺(Head);
 				Head = index;
 			}
 
@@ -231,18 +231,18 @@ internal partial class CellColumn {
 				Head = length;
 				ChainLink[] nodes = Nodes;
 				for (int i = length; i < nodes.Length; i++) {
-					nodes[i].SetNext(i + 1);
+					nodes[i].줺(i + 1);
 				}
-				nodes[nodes.Length - 1].SetNext(0);
+				nodes[nodes.Length - 1].줺(0);
 			}
 
 			/// <summary>
 			/// Unlinks every slot, including slot 0 and the free ones. The array itself is kept.
 			/// </summary>
-			internal void ResetAll() {
+			internal void Clear() {
 				ChainLink[] nodes = Nodes;
 				for (int i = 0; i < nodes.Length; i++) {
-					nodes[i].Unlink();
+					nodes[i].풊();
 				}
 			}
 

@@ -1934,7 +1934,7 @@ internal class ChartLayout
             {
                 TrendlineType trendlineType = GetEffectiveType();
                 沥 chart = GetChart();
-                EscapedNameBuffer richText = chart.큌().fka;
+                EscapedNameBuffer richText = chart.큌().addressBuffer;
                 richText.윛(0);
                 NumberFormat format = labelFormat.픿().헴() ?? chart.왦();
                 color = SpreadsheetGear.Colors.Empty;

@@ -93,7 +93,7 @@ internal sealed partial class CalcEngine : 鲴
                   default:
                     return false;
                 }
-                this.currentFunction = this.Compiler.뽔(ref this.cursor.Name, CalcEngine.IsLoading);
+                this.currentFunction = this.Compiler.ParseResult(ref this.cursor.Name, CalcEngine.IsLoading);
                 if (this.currentFunction == null)
                   this.currentFunction = CalcEngine.DefaultFormat;
                 this.currentOp = 壔.儍.쀉.헴;
@@ -599,7 +599,7 @@ internal sealed partial class CalcEngine : 鲴
             if (!this.cursor.Name.뽔(this.Host))
               return false;
             壔.FunctionEntry result = (壔.FunctionEntry) null;
-            if (allowFunctions && !this.cursor.IsResolved() && (result = this.Compiler.뽔(ref this.cursor.Name, false)) != null)
+            if (allowFunctions && !this.cursor.IsResolved() && (result = this.Compiler.ParseResult(ref this.cursor.Name, false)) != null)
             {
               if (!result.IsFutureFunction)
               {

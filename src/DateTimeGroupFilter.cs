@@ -8,6 +8,70 @@ partial class Worksheet
             {
                 internal partial struct DateGroupItemWriter
                 {
+                    private readonly byte grouping;
+
+                    private readonly byte month;
+
+                    private readonly byte day;
+
+                    private readonly short year;
+
+                    private readonly byte hour;
+
+                    private readonly byte minute;
+
+                    private readonly byte second;
+
+                    internal DateTimeGrouping 쎒()
+                    {
+                        return (DateTimeGrouping)this.grouping;
+                    }
+
+                    internal int 식()
+                    {
+                        return this.month;
+                    }
+
+                    internal int 숨()
+                    {
+                        return this.day;
+                    }
+
+                    internal int 셳()
+                    {
+                        return this.year;
+                    }
+
+                    internal int 삾()
+                    {
+                        return this.hour;
+                    }
+
+                    internal int 쀉()
+                    {
+                        return this.minute;
+                    }
+
+                    internal int 뽔()
+                    {
+                        return this.second;
+                    }
+
+                    /// <summary>
+                    /// Year is truncated to short and the other fields to byte, so out-of-range
+                    /// values wrap.
+                    /// </summary>
+                    internal DateGroupItemWriter(DateTimeGrouping grouping, int year, int month, int day, int hour, int minute, int second)
+                    {
+                        this.grouping = (byte)grouping;
+                        this.year = (short)year;
+                        this.month = (byte)month;
+                        this.day = (byte)day;
+                        this.hour = (byte)hour;
+                        this.minute = (byte)minute;
+                        this.second = (byte)second;
+                    }
+
                     /// <summary>
                     /// Writes one dateGroupItem element. Each finer unit is written only when the
                     /// grouping reaches it, so a Day grouping emits year, month and day and stops

@@ -101,7 +101,7 @@ internal partial class ShapeFactory
 					if (xr.GetReader().ReadToFollowing("xml", ""))
 					{
 						xr.뽔(_shapes);
-						xr.뽔(ㇱ.쓼, new SimpleCallback(delegate { ReadXml(_shapes, xr); }));
+						xr.뽔(ㇱ.ReadElementText, new SimpleCallback(delegate { ReadXml(_shapes, xr); }));
 					}
 				}
 
@@ -147,22 +147,22 @@ internal partial class ShapeFactory
 				/// </summary>
 				static void ReadShapeLayout(ShapeCollection _shapes, ㇱ xr)
 				{
-					xr.삾(new SimpleCallback(delegate { xr.횩(); }));
-					xr.쀉(ㇱ.쎒, new SimpleCallback(delegate
+					xr.ForEachAttribute(new SimpleCallback(delegate { xr.NoOp(); }));
+					xr.ReadChildren(ㇱ.ReadBoundedDouble, new SimpleCallback(delegate
 					{
 						switch (xr.LocalName())
 						{
 							case "idmap":
-								xr.삾(new SimpleCallback(delegate
+								xr.ForEachAttribute(new SimpleCallback(delegate
 								{
 									if (xr.CurrentLocalName() == "data")
-										xr.뽔(xr.쓼(), _shapes);
+										xr.뽔(xr.ReadElementText(), _shapes);
 									else
-										xr.횩();
+										xr.NoOp();
 								}));
 								break;
 							default:
-								xr.헴();
+								xr.SkipElement();
 								break;
 						}
 					}));
@@ -176,7 +176,7 @@ internal partial class ShapeFactory
 				/// <param name="xr">Reader positioned on the group element.</param>
 				static void Read(ShapeCollection _shapes, ChildShapeCollection _siblings, ShapeImpl _parent, ㇱ xr)
 				{
-					ShapeRegistry registry = xr.식();
+					ShapeRegistry registry = xr.MarkUnsupported();
 					registry.PushNewOffset();
 
 					ShapeImpl _shape = CreateFromShapeType(_shapes, _parent);
@@ -194,7 +194,7 @@ internal partial class ShapeFactory
 
 					_shape._obj.쀉(internalID);
 					// Now read all contained shapes.
-					xr.뽔(ㇱ.쓼, new SimpleCallback(delegate { ReadXml2(_shapes, _children, _shape, xr); }));
+					xr.뽔(ㇱ.ReadElementText, new SimpleCallback(delegate { ReadXml2(_shapes, _children, _shape, xr); }));
 
 					if (_children.Count == 0)
 					{
@@ -216,27 +216,27 @@ internal partial class ShapeFactory
 							{
 								// Read shape type info.
 								var shapeTypeInfo = new ShapeTemplate(_shapes.GetWorkbook(), _shapes);
-								xr.삾(new SimpleCallback(delegate
+								xr.ForEachAttribute(new SimpleCallback(delegate
 								{
 									switch (xr.CurrentLocalName())
 									{
-										case "id": shapeTypeInfo.SetName(xr.쓼()); break;
-										case "spt": shapeTypeInfo.SetShapeType((ShapeFactory.ShapeCode)(byte)xr.쟐()); break;
+										case "id": shapeTypeInfo.SetName(xr.ReadElementText()); break;
+										case "spt": shapeTypeInfo.SetShapeType((ShapeFactory.ShapeCode)(byte)xr.ReadFlag()); break;
 										case "master":
-										case "spid": xr.횩(); break;
+										case "spid": xr.NoOp(); break;
 										default: ShapeAttributeMapper.ReadShapeAttribute(shapeTypeInfo.GetShape(), xr); break;
 									}
 								}));
-								xr.뽔(ㇱ.쓼, new SimpleCallback(delegate
+								xr.뽔(ㇱ.ReadElementText, new SimpleCallback(delegate
 								{
 									if (xr.LocalName() == "complex")
-										xr.헴();
+										xr.SkipElement();
 									else
 										ShapeAttributeMapper.ReadShapeElement(shapeTypeInfo.GetShape(), xr);
 								}));
 
 								if (shapeTypeInfo.IsDefined())
-									xr.식().뽔(shapeTypeInfo);
+									xr.MarkUnsupported().뽔(shapeTypeInfo);
 							}
 							break;
 						case "shape":
@@ -248,18 +248,18 @@ internal partial class ShapeFactory
 								if (_shape.IsUnsupported || isListedShapeType)
 									break;
 
-								xr.식();
+								xr.MarkUnsupported();
 								_shape.MarkUnsupported();
 
 								ShapeFactory.ShapeCode type = _shape._type;
 								if (type == ShapeFactory.ShapeCode.PictureFrame)
 								{
-									if (xr.삾() == WorkbookFormat.OpenXml)
+									if (xr.ReadPercentage() == WorkbookFormat.OpenXml)
 									{
 										_shape.ClearUnsupported();
 										_shape._obj = new ObjRecord(_shape, ObjRecord.ObjType.Picture, 0, ObjRecord.ShapeFlags.Default);
 										_shape._clientAnchor.SetPlacementFlags(AnchorPlacement.FreeFloating);
-										xr.뽔(ㇱ.쓼, new SimpleCallback(delegate
+										xr.뽔(ㇱ.ReadElementText, new SimpleCallback(delegate
 										{
 											xr.LocalName();
 											ShapeAttributeMapper.ReadShapeElement(_shape, xr);
@@ -267,16 +267,16 @@ internal partial class ShapeFactory
 									}
 									else
 									{
-										xr.헴();
+										xr.SkipElement();
 									}
 								}
 								else if (type == ShapeFactory.ShapeCode.HostControl || type == ShapeFactory.ShapeCode.TextBox)
 								{
-									xr.뽔(ㇱ.쓼, new SimpleCallback(delegate { ReadShapeChild(_shape, xr); }));
+									xr.뽔(ㇱ.ReadElementText, new SimpleCallback(delegate { ReadShapeChild(_shape, xr); }));
 								}
 								else
 								{
-									xr.헴();
+									xr.SkipElement();
 								}
 
 								// Do any last minute prepping for insertion.
@@ -293,10 +293,10 @@ internal partial class ShapeFactory
 						case "oval":
 						case "rect":
 						case "polyline":
-							xr.헴();
+							xr.SkipElement();
 							break;
 						default:
-							xr.헴();
+							xr.SkipElement();
 							break;
 					} // switch (xr.LocalName())
 				}
@@ -309,10 +309,10 @@ internal partial class ShapeFactory
 					switch (xr.LocalName())
 					{
 						case "ClientData":
-							xr.삾(new SimpleCallback(delegate { ReadClientDataAttribute(_shape, xr); }));
+							xr.ForEachAttribute(new SimpleCallback(delegate { ReadClientDataAttribute(_shape, xr); }));
 							if (_shape.IsUnsupported)
 							{
-								xr.헴();
+								xr.SkipElement();
 								return;
 							}
 							ShapeAttributeMapper.ReadClientData(_shape, xr);
@@ -320,7 +320,7 @@ internal partial class ShapeFactory
 						case "equationxml":
 						case "ink":
 						case "iscomment":
-							xr.헴();
+							xr.SkipElement();
 							break;
 						default:
 							ShapeAttributeMapper.ReadShapeElement(_shape, xr);
@@ -335,11 +335,11 @@ internal partial class ShapeFactory
 				{
 					if (xr.CurrentLocalName() != "ObjectType")
 					{
-						xr.횩();
+						xr.NoOp();
 						return;
 					}
 
-					ObjRecord.ObjType objType = ShapeAttributeMapper.ParseObjectType(xr.쓼());
+					ObjRecord.ObjType objType = ShapeAttributeMapper.ParseObjectType(xr.ReadElementText());
 
 					switch (objType)
 					{
@@ -369,20 +369,20 @@ internal partial class ShapeFactory
 					internalID = 0;
 					isListedShapeType = false;
 
-					ShapeRegistry registry = xr.식();
+					ShapeRegistry registry = xr.MarkUnsupported();
 
 					// Read basic shape info.
 					string id = null;
 					string spID = null;
 					string type = null;
 
-					xr.삾(new SimpleCallback(delegate
+					xr.ForEachAttribute(new SimpleCallback(delegate
 					{
 						switch (xr.CurrentLocalName())
 						{
-							case "id": id = xr.쓼(); break;
-							case "spid": spID = xr.쓼(); break;
-							case "type": type = xr.쓼(); break;
+							case "id": id = xr.ReadElementText(); break;
+							case "spid": spID = xr.ReadElementText(); break;
+							case "type": type = xr.ReadElementText(); break;
 						} // switch (xr.CurrentLocalName())
 					}
 					));
@@ -397,7 +397,7 @@ internal partial class ShapeFactory
 
 						int idInt;
 
-						if (xr.뽔(spID, out idInt))
+						if (xr.TryGetIntAttribute(spID, out idInt))
 							_shape._id = idInt;
 					}
 					else if (id != null)
@@ -410,7 +410,7 @@ internal partial class ShapeFactory
 
 						int idInt;
 
-						if (xr.뽔(id, out idInt))
+						if (xr.TryGetIntAttribute(id, out idInt))
 						{
 							_shape._id = idInt;
 							id = null;
@@ -437,7 +437,7 @@ internal partial class ShapeFactory
 						}
 						else
 						{
-							xr.쭙();
+							xr.ThrowCorrupt();
 						}
 
 						if (group == null || group.GetDrawingId() != _shapes.GetObjectIdBase())
@@ -461,7 +461,7 @@ internal partial class ShapeFactory
 						else
 						{
 							_shape.MarkUnsupported();
-							xr.헴();
+							xr.SkipElement();
 							return _shape;
 						}
 					}
@@ -492,7 +492,7 @@ internal partial class ShapeFactory
 					if (isListedShapeType)
 					{
 						_shape._obj.쀉(internalID);
-						xr.헴();
+						xr.SkipElement();
 						return _shape;
 					}
 
@@ -502,7 +502,7 @@ internal partial class ShapeFactory
 						shapeTypeInfo.ApplyTo(_shape);
 					}
 
-					xr.삾(new SimpleCallback(delegate
+					xr.ForEachAttribute(new SimpleCallback(delegate
 					{
 						switch (xr.CurrentLocalName())
 						{
@@ -511,7 +511,7 @@ internal partial class ShapeFactory
 							case "id":
 							case "spid":
 							case "type":
-								xr.횩();
+								xr.NoOp();
 								break;
 							default:
 								ShapeAttributeMapper.ReadShapeAttribute(_shape, xr);
@@ -542,7 +542,7 @@ internal partial class ShapeFactory
 							break;
 
 						default:
-							xr.헴();
+							xr.SkipElement();
 							break;
 					}
 				} // void ReadXml2(...)
@@ -597,8 +597,8 @@ internal partial class ShapeFactory
 
 					#region GenerateNamespaces
 					xw.WriteAttribute("xmlns", "v", (string)null, ㇱ.VmlNamespaceUri);
-					xw.WriteAttribute("xmlns", "o", (string)null, ㇱ.쎒);
-					xw.WriteAttribute("xmlns", "x", (string)null, ㇱ.쑇);
+					xw.WriteAttribute("xmlns", "o", (string)null, ㇱ.ReadBoundedDouble);
+					xw.WriteAttribute("xmlns", "x", (string)null, ㇱ.ReadElementContent);
 					#endregion GenerateNamespaces
 
 					// Write meta-data about the shapes.
@@ -887,9 +887,9 @@ internal partial class ShapeFactory
 
 						if (isFormControl)
 						{
-							xw.삾("mc", "AlternateContent", OpenXmlPackage.ḥ);
-							xw.삾("mc", "Choice", OpenXmlPackage.ḥ);
-							xw.WriteAttribute("xmlns", "a14", (string)null, OpenXmlPackage.ᰆ);
+							xw.WriteStartElement("mc", "AlternateContent", OpenXmlPackage.MarkupCompatibilityNamespace);
+							xw.WriteStartElement("mc", "Choice", OpenXmlPackage.MarkupCompatibilityNamespace);
+							xw.WriteAttribute("xmlns", "a14", (string)null, OpenXmlPackage.A14Namespace);
 							xw.WriteAttribute("Requires", "a14");
 						}
 
@@ -950,7 +950,7 @@ internal partial class ShapeFactory
 			{
 				풊 locksReader = new 풊();
 				locksReader.Element = reader;
-				locksReader.Element.쀉(OpenXmlPackage.bpy, new SimpleCallback(locksReader.뽔));
+				locksReader.Element.쀉(OpenXmlPackage.DrawingNamespace, new SimpleCallback(locksReader.뽔));
 			}
 
 			internal static void WriteConnectorLocks(ShapeImpl _shape, XmlPartWriter xw, string elementName)

@@ -40,10 +40,10 @@ internal partial class ShapeFactory
 
 			internal static void WriteNvSpPr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
-				writer.StartElement(prefix, "nvSpPr");
+				writer.WriteStartElement(prefix, "nvSpPr");
 				WriteCNvPr(shape, shapeType, writer, prefix);
 				WriteCNvSpPr(shape, writer, prefix);
-				writer.EndElement();
+				writer.WriteEndElement();
 			}
 
 			internal static void ReadNvGrpSpPr(ShapeImpl shape, StyleElementReader reader)
@@ -56,10 +56,10 @@ internal partial class ShapeFactory
 
 			internal static void WriteNvGrpSpPr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
-				writer.StartElement(prefix, "nvGrpSpPr");
+				writer.WriteStartElement(prefix, "nvGrpSpPr");
 				WriteCNvPr(shape, shapeType, writer, prefix);
 				WriteCNvGrpSpPr(shape, writer, prefix);
-				writer.EndElement();
+				writer.WriteEndElement();
 			}
 
 			internal static void ReadCNvPr(ShapeImpl shape, StyleElementReader reader)
@@ -68,7 +68,7 @@ internal partial class ShapeFactory
 				state.Element = reader;
 				state.Shape = shape;
 				state.Element.ReadAttributes(state.ReadAttribute);
-				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 				// Ids are reserved only on a normal load. While pasting, the incoming id is not
 				// reserved, so it cannot claim an id already used in the target collection.
 				if (!state.Element.GetContext().IsPasting())
@@ -89,8 +89,8 @@ internal partial class ShapeFactory
 			{
 				// When identity is omitted, the id is written as 0 and the name as empty.
 				bool omitIdentity = writer.GetOptions().OmitsIdentity(shape);
-				writer.StartElement(prefix, "cNvPr");
-				writer.WriteAttribute("id", omitIdentity ? 0 : shape._shapeID);
+				writer.WriteStartElement(prefix, "cNvPr");
+				writer.WriteIntAttribute("id", omitIdentity ? 0 : shape._shapeID);
 				writer.WriteAttribute("name", omitIdentity ? "" : shape.Name);
 				// Form controls are always written hidden, whatever the shape's Hidden flag says,
 				// and they carry a compatibility extension naming the shape by its MSO id.
@@ -108,20 +108,20 @@ internal partial class ShapeFactory
 				}
 				if (shape.Hidden | isFormControl)
 				{
-					writer.WriteAttribute("hidden", true);
+					writer.WriteBoolAttribute("hidden", true);
 				}
 				if (isFormControl)
 				{
-					writer.StartElement("a", "extLst");
-					writer.StartElement("a", "ext");
+					writer.WriteStartElement("a", "extLst");
+					writer.WriteStartElement("a", "ext");
 					writer.WriteAttribute("uri", "{63B3BB69-23CF-44E3-9099-C40C66FF867C}");
-					writer.StartElement("a14", "compatExt");
+					writer.WriteStartElement("a14", "compatExt");
 					writer.WriteAttribute("spid", "_x0000_s" + shape.MsoID);
-					writer.EndElement();
-					writer.EndElement();
-					writer.EndElement();
+					writer.WriteEndElement();
+					writer.WriteEndElement();
+					writer.WriteEndElement();
 				}
-				writer.EndElement();
+				writer.WriteEndElement();
 			}
 
 			internal static void ReadCNvSpPr(ShapeImpl shape, StyleElementReader reader)
@@ -130,34 +130,34 @@ internal partial class ShapeFactory
 				state.Element = reader;
 				state.Shape = shape;
 				state.Element.ReadAttributes(state.ReadAttribute);
-				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 			}
 
 			internal static void WriteCNvSpPr(ShapeImpl shape, XmlPartWriter writer, string prefix)
 			{
-				writer.StartElement(prefix, "cNvSpPr");
+				writer.WriteStartElement(prefix, "cNvSpPr");
 				writer.WriteAttributeIfTrue("txBox", shape._type == MsoShapeType.TextBox);
 				// When identity is omitted, the shape is also written as not text-editable.
 				if (writer.GetOptions().OmitsIdentity(shape))
 				{
-					writer.StartElement("a", "spLocks", OpenXmlPackage.DrawingMlNamespace);
-					writer.WriteAttribute("noTextEdit", true);
-					writer.EndElement();
+					writer.WriteStartElement("a", "spLocks", OpenXmlPackage.DrawingNamespace);
+					writer.WriteBoolAttribute("noTextEdit", true);
+					writer.WriteEndElement();
 				}
-				writer.EndElement();
+				writer.WriteEndElement();
 			}
 
 			internal static void ReadCNvGrpSpPr(ShapeImpl shape, StyleElementReader reader)
 			{
 				GrpLocksReader state = new GrpLocksReader();
 				state.Element = reader;
-				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 			}
 
 			internal static void WriteCNvGrpSpPr(ShapeImpl shape, XmlPartWriter writer, string prefix)
 			{
-				writer.StartElement(prefix, "cNvGrpSpPr");
-				writer.EndElement();
+				writer.WriteStartElement(prefix, "cNvGrpSpPr");
+				writer.WriteEndElement();
 			}
 
 			internal static void ReadSpPr(ShapeImpl shape, StyleElementReader reader)
@@ -168,7 +168,7 @@ internal partial class ShapeFactory
 				state.Element.ReadAttributes(state.ReadAttribute);
 				state.HasFill = false;
 				state.HasLine = false;
-				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 				// Default fill and line are applied only when no style supplies them and the
 				// element itself had no fill or line child. HasFill and HasLine must be reset
 				// before the children are read so that the child readers can set them.
@@ -188,7 +188,7 @@ internal partial class ShapeFactory
 
 			internal static void WriteSpPr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
-				writer.StartElement(prefix, "spPr");
+				writer.WriteStartElement(prefix, "spPr");
 				ShapePropertyList properties = shape._properties;
 				bool isFormControl = shapeType == ShapeType.FormControl;
 				// For form controls, only check boxes and option buttons keep their own fill, line
@@ -197,24 +197,24 @@ internal partial class ShapeFactory
 				{
 					writer.WriteAttribute("bwMode", "auto");
 				}
-				WriteTransform(shape, writer, "a", OpenXmlPackage.DrawingMlNamespace, !isFormControl);
-				writer.StartElement("a", "prstGeom", OpenXmlPackage.DrawingMlNamespace);
+				WriteTransform(shape, writer, "a", OpenXmlPackage.DrawingNamespace, !isFormControl);
+				writer.WriteStartElement("a", "prstGeom", OpenXmlPackage.DrawingNamespace);
 				string presetName = ShapeFactory.GetPresetName(shape._type);
 				writer.WriteAttribute("prst", presetName);
-				writer.StartElement("a", "avLst");
-				writer.EndElement();
-				writer.EndElement();
+				writer.WriteStartElement("a", "avLst");
+				writer.WriteEndElement();
+				writer.WriteEndElement();
 				if (isFormControl)
 				{
 					switch (shape._obj.GetObjType())
 					{
 					default:
-						writer.StartElement("a", "noFill");
-						writer.EndElement();
-						writer.StartElement("a", "ln");
-						writer.StartElement("a", "noFill");
-						writer.EndElement();
-						writer.EndElement();
+						writer.WriteStartElement("a", "noFill");
+						writer.WriteEndElement();
+						writer.WriteStartElement("a", "ln");
+						writer.WriteStartElement("a", "noFill");
+						writer.WriteEndElement();
+						writer.WriteEndElement();
 						break;
 					case ObjRecord.ObjType.CheckBox:
 					case ObjRecord.ObjType.OptionButton:
@@ -234,7 +234,7 @@ internal partial class ShapeFactory
 						properties.WriteEffects(writer);
 					}
 				}
-				writer.EndElement();
+				writer.WriteEndElement();
 			}
 
 			internal static void ReadGrpSpPr(ShapeImpl shape, StyleElementReader reader)
@@ -243,14 +243,14 @@ internal partial class ShapeFactory
 				state.Element = reader;
 				state.Shape = shape;
 				state.Element.ReadAttributes(state.ReadAttribute);
-				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 			}
 
 			internal static void WriteGrpSpPr(ShapeImpl shape, XmlPartWriter writer, string prefix)
 			{
-				writer.StartElement(prefix, "grpSpPr");
-				WriteTransform(shape, writer, "a", OpenXmlPackage.DrawingMlNamespace, true);
-				writer.EndElement();
+				writer.WriteStartElement(prefix, "grpSpPr");
+				WriteTransform(shape, writer, "a", OpenXmlPackage.DrawingNamespace, true);
+				writer.WriteEndElement();
 			}
 
 			internal static void ReadStyle(ShapeImpl shape, StyleElementReader reader)
@@ -269,19 +269,19 @@ internal partial class ShapeFactory
 				state.Shape = shape;
 				state.Element.ReadAttributes(state.ReadAttribute);
 				state.Context = state.Element.GetContext();
-				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 			}
 
 			internal static void WriteTransform(ShapeImpl shape, XmlPartWriter writer, string prefix, string ns, bool includeAnchor)
 			{
-				writer.StartElement(prefix, "xfrm", ns);
+				writer.WriteStartElement(prefix, "xfrm", ns);
 				if (shape.IsHorizontalFlip)
 				{
-					writer.WriteAttribute("flipH", true);
+					writer.WriteBoolAttribute("flipH", true);
 				}
 				if (shape.IsVerticalFlip)
 				{
-					writer.WriteAttribute("flipV", true);
+					writer.WriteBoolAttribute("flipV", true);
 				}
 				double x = 0.0;
 				double y = 0.0;
@@ -305,28 +305,28 @@ internal partial class ShapeFactory
 					cx = Math.Round(clientAnchor.Width() * 12700.0);
 					cy = Math.Round(clientAnchor.Height() * 12700.0);
 				}
-				writer.StartElement("a", "off", OpenXmlPackage.DrawingMlNamespace);
-				writer.WriteAttribute("x", x);
-				writer.WriteAttribute("y", y);
-				writer.EndElement();
-				writer.StartElement("a", "ext", OpenXmlPackage.DrawingMlNamespace);
-				writer.WriteAttribute("cx", cx);
-				writer.WriteAttribute("cy", cy);
-				writer.EndElement();
+				writer.WriteStartElement("a", "off", OpenXmlPackage.DrawingNamespace);
+				writer.WriteNumberAttribute("x", x);
+				writer.WriteNumberAttribute("y", y);
+				writer.WriteEndElement();
+				writer.WriteStartElement("a", "ext", OpenXmlPackage.DrawingNamespace);
+				writer.WriteNumberAttribute("cx", cx);
+				writer.WriteNumberAttribute("cy", cy);
+				writer.WriteEndElement();
 				// Groups write a child offset and extent equal to their own offset and extent, so
 				// child coordinates map one to one onto the group's space with no scaling.
 				if (shape.IsGroup)
 				{
-					writer.StartElement("a", "chOff");
-					writer.WriteAttribute("x", x);
-					writer.WriteAttribute("y", y);
-					writer.EndElement();
-					writer.StartElement("a", "chExt");
-					writer.WriteAttribute("cx", cx);
-					writer.WriteAttribute("cy", cy);
-					writer.EndElement();
+					writer.WriteStartElement("a", "chOff");
+					writer.WriteNumberAttribute("x", x);
+					writer.WriteNumberAttribute("y", y);
+					writer.WriteEndElement();
+					writer.WriteStartElement("a", "chExt");
+					writer.WriteNumberAttribute("cx", cx);
+					writer.WriteNumberAttribute("cy", cy);
+					writer.WriteEndElement();
 				}
-				writer.EndElement();
+				writer.WriteEndElement();
 			}
 
 			internal static void ReadPresetGeometry(ShapeImpl shape, StyleElementReader reader)
@@ -363,11 +363,11 @@ internal partial class ShapeFactory
 					switch (shape.ClientType)
 					{
 					case ShapeFactory.종.뽔:
-						writer.StartElement("c", "userShapes", OpenXmlPackage.ChartNamespace);
+						writer.WriteStartElement("c", "userShapes", OpenXmlPackage.ChartNamespace);
 						break;
 					case ShapeFactory.종.삾:
-						writer.StartElement("xdr", "wsDr", OpenXmlPackage.SpreadsheetDrawingNamespace);
-						writer.WriteAttribute("xmlns", "a", null, OpenXmlPackage.DrawingMlNamespace);
+						writer.WriteStartElement("xdr", "wsDr", OpenXmlPackage.SpreadsheetDrawingNamespace);
+						writer.WriteAttribute("xmlns", "a", null, OpenXmlPackage.DrawingNamespace);
 						break;
 					}
 				}
@@ -390,10 +390,10 @@ internal partial class ShapeFactory
 								// Only a two-cell placement maps to a relative-size anchor;
 								// absolute and one-cell placements both become an absolute-size
 								// anchor.
-								writer.StartElement("cdr", (anchor.GetPlacement() != AnchorPlacement.TwoCell) ? "absSizeAnchor" : "relSizeAnchor", OpenXmlPackage.ChartDrawingNamespace);
+								writer.WriteStartElement("cdr", (anchor.GetPlacement() != AnchorPlacement.TwoCell) ? "absSizeAnchor" : "relSizeAnchor", OpenXmlPackage.ChartDrawingNamespace);
 								anchor.WriteRelativeAnchor(writer);
 								WriteShapeElement(shape, shapeType, writer, "cdr");
-								writer.EndElement();
+								writer.WriteEndElement();
 							}
 							break;
 						case ShapeFactory.종.삾:
@@ -404,16 +404,16 @@ internal partial class ShapeFactory
 							// open count: anchor, choice, then the alternate content.
 							if (isFormControl)
 							{
-								writer.StartElement("mc", "AlternateContent", OpenXmlPackage.MarkupCompatibilityNamespace);
-								writer.StartElement("mc", "Choice", OpenXmlPackage.MarkupCompatibilityNamespace);
-								writer.WriteAttribute("xmlns", "a14", null, OpenXmlPackage.Drawing2010Namespace);
+								writer.WriteStartElement("mc", "AlternateContent", OpenXmlPackage.MarkupCompatibilityNamespace);
+								writer.WriteStartElement("mc", "Choice", OpenXmlPackage.MarkupCompatibilityNamespace);
+								writer.WriteAttribute("xmlns", "a14", null, OpenXmlPackage.A14Namespace);
 								writer.WriteAttribute("Requires", "a14");
 							}
 							// Chart sheets get an absolute anchor; every other sheet gets a
 							// two-cell anchor.
 							if (shape.Worksheet.Type != SheetType.Chart)
 							{
-								writer.StartElement("xdr", "twoCellAnchor");
+								writer.WriteStartElement("xdr", "twoCellAnchor");
 								// A two-cell placement writes no editAs attribute and leaves the
 								// default.
 								switch (anchor.GetPlacement())
@@ -429,20 +429,20 @@ internal partial class ShapeFactory
 							}
 							else
 							{
-								writer.StartElement("xdr", "absoluteAnchor");
+								writer.WriteStartElement("xdr", "absoluteAnchor");
 								anchor.WriteAbsoluteAnchor(writer);
 							}
 							WriteShapeElement(shape, shapeType, writer, "xdr");
 							// Client data is written after the shape element and before the anchor
 							// closes.
 							anchor.WriteClientData(writer);
-							writer.EndElement();
+							writer.WriteEndElement();
 							if (isFormControl)
 							{
-								writer.EndElement();
-								writer.StartElement("mc", "Fallback");
-								writer.EndElement();
-								writer.EndElement();
+								writer.WriteEndElement();
+								writer.WriteStartElement("mc", "Fallback");
+								writer.WriteEndElement();
+								writer.WriteEndElement();
 							}
 							break;
 						}
@@ -461,7 +461,7 @@ internal partial class ShapeFactory
 				// worksheet opens no element, yet this still closes one.
 				if (shape.IsPatriarch)
 				{
-					writer.EndElement();
+					writer.WriteEndElement();
 				}
 			}
 
@@ -476,13 +476,13 @@ internal partial class ShapeFactory
 
 			internal static void WriteGraphicFrame(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
-				writer.StartElement(prefix, "graphicFrame");
+				writer.WriteStartElement(prefix, "graphicFrame");
 				WriteMacro(shape, false, true, writer);
 				string ns = ((prefix == "xdr") ? OpenXmlPackage.SpreadsheetDrawingNamespace : OpenXmlPackage.ChartDrawingNamespace);
 				WriteNvGraphicFramePr(shape, shapeType, writer, prefix, ns);
 				WriteTransform(shape, writer, prefix, ns, false);
 				WriteChartGraphic(shape, writer);
-				writer.EndElement();
+				writer.WriteEndElement();
 			}
 
 			internal static void ReadPicture(ShapeImpl shape, StyleElementReader reader)
@@ -502,13 +502,13 @@ internal partial class ShapeFactory
 			internal static void WritePicture(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
 				ShapePropertyList properties = shape._properties;
-				writer.StartElement(prefix, "pic");
+				writer.WriteStartElement(prefix, "pic");
 				// Shape attributes are written before the non-visual properties, so their order
 				// inside the element follows the call order here.
 				WriteMacro(shape, false, false, writer);
 				WriteNvPicPr(shape, shapeType, writer, prefix);
-				writer.StartElement(prefix, "blipFill");
-				writer.StartElement("a", "blip", OpenXmlPackage.DrawingMlNamespace);
+				writer.WriteStartElement(prefix, "blipFill");
+				writer.WriteStartElement("a", "blip", OpenXmlPackage.DrawingNamespace);
 				writer.WriteAttribute("xmlns", "r", null, OpenXmlPackage.RelationshipsNamespace);
 				// Assumes every picture carries a PictureBlip property; a picture without one
 				// fails here before anything is written for its blip.
@@ -520,7 +520,7 @@ internal partial class ShapeFactory
 				// second relationship.
 				if (relationshipId == null || blip.GetClient() != shape.Client)
 				{
-					relationshipId = writer.NewRelationshipId();
+					relationshipId = writer.NextRelationshipId();
 					writer.AddRelationship(blip.GetPartName(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", relationshipId);
 					blip.SetRelationshipId(relationshipId);
 					blip.SetClient(shape.Client);
@@ -528,36 +528,36 @@ internal partial class ShapeFactory
 				// Must come after the relationship check, so the embed id always names a
 				// relationship added to this part.
 				writer.WriteAttribute("r", "embed", null, relationshipId);
-				writer.EndElement();
-				writer.StartElement("a", "srcRect", OpenXmlPackage.DrawingMlNamespace);
+				writer.WriteEndElement();
+				writer.WriteStartElement("a", "srcRect", OpenXmlPackage.DrawingNamespace);
 				double crop = properties.GetFraction(ShapeProperty.PropertyId.CropFromBottom);
 				if (crop != 0.0)
 				{
-					writer.WritePercentAttribute("b", crop);
+					writer.WritePercentageAttribute("b", crop);
 				}
 				crop = properties.GetFraction(ShapeProperty.PropertyId.CropFromLeft);
 				if (crop != 0.0)
 				{
-					writer.WritePercentAttribute("l", crop);
+					writer.WritePercentageAttribute("l", crop);
 				}
 				crop = properties.GetFraction(ShapeProperty.PropertyId.CropFromRight);
 				if (crop != 0.0)
 				{
-					writer.WritePercentAttribute("r", crop);
+					writer.WritePercentageAttribute("r", crop);
 				}
 				crop = properties.GetFraction(ShapeProperty.PropertyId.CropFromTop);
 				if (crop != 0.0)
 				{
-					writer.WritePercentAttribute("t", crop);
+					writer.WritePercentageAttribute("t", crop);
 				}
-				writer.EndElement();
-				writer.StartElement("a", "stretch", OpenXmlPackage.DrawingMlNamespace);
-				writer.StartElement("a", "fillRect", OpenXmlPackage.DrawingMlNamespace);
-				writer.EndElement();
-				writer.EndElement();
-				writer.EndElement();
+				writer.WriteEndElement();
+				writer.WriteStartElement("a", "stretch", OpenXmlPackage.DrawingNamespace);
+				writer.WriteStartElement("a", "fillRect", OpenXmlPackage.DrawingNamespace);
+				writer.WriteEndElement();
+				writer.WriteEndElement();
+				writer.WriteEndElement();
 				WriteSpPr(shape, shapeType, writer, prefix);
-				writer.EndElement();
+				writer.WriteEndElement();
 			}
 
 			internal static void ReadBlipFill(ShapeImpl shape, StyleElementReader reader)
@@ -566,7 +566,7 @@ internal partial class ShapeFactory
 				state.Element = reader;
 				state.Shape = shape;
 				state.Element.ReadAttributes(state.ReadAttribute);
-				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 			}
 
 			internal static void ReadNvPicPr(ShapeImpl shape, StyleElementReader reader)
@@ -579,10 +579,10 @@ internal partial class ShapeFactory
 
 			internal static void WriteNvPicPr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
-				writer.StartElement(prefix, "nvPicPr");
+				writer.WriteStartElement(prefix, "nvPicPr");
 				WriteCNvPr(shape, shapeType, writer, prefix);
 				WriteCNvPicPr(shape, writer, prefix);
-				writer.EndElement();
+				writer.WriteEndElement();
 			}
 
 			internal static void ReadCNvPicPr(ShapeImpl shape, StyleElementReader reader)
@@ -591,7 +591,7 @@ internal partial class ShapeFactory
 				state.Element = reader;
 				state.Shape = shape;
 				state.Element.ReadAttributes(state.ReadAttribute);
-				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 			}
 
 			private static void ReadLocks(ShapeImpl shape, StyleElementReader reader, bool isGroupLocks)
@@ -617,51 +617,51 @@ internal partial class ShapeFactory
 				uint locks = shape._properties.GetUInt(ShapeProperty.PropertyId.ProtectionFlags, shape.LockDefault);
 				if ((locks & 1) != 0)
 				{
-					writer.WriteAttribute("noGrp", true);
+					writer.WriteBoolAttribute("noGrp", true);
 				}
 				if ((locks & 0x20) != 0)
 				{
-					writer.WriteAttribute("noSelect", true);
+					writer.WriteBoolAttribute("noSelect", true);
 				}
 				if ((locks & 0x100) != 0)
 				{
-					writer.WriteAttribute("noRot", true);
+					writer.WriteBoolAttribute("noRot", true);
 				}
 				if ((locks & 0x80) != 0)
 				{
-					writer.WriteAttribute("noChangeAspect", true);
+					writer.WriteBoolAttribute("noChangeAspect", true);
 				}
 				if ((locks & 0x40) != 0)
 				{
-					writer.WriteAttribute("noMove", true);
+					writer.WriteBoolAttribute("noMove", true);
 				}
 				if ((locks & 8) != 0)
 				{
-					writer.WriteAttribute("noEditPoints", true);
+					writer.WriteBoolAttribute("noEditPoints", true);
 				}
 				if ((locks & 2) != 0)
 				{
-					writer.WriteAttribute("noAdjustHandles", true);
+					writer.WriteBoolAttribute("noAdjustHandles", true);
 				}
 				// noChangeShapeType comes from bit 8 of the group shape flags, not from the
 				// protection flags.
 				if ((shape._properties.GetUInt(ShapeProperty.PropertyId.GroupShapeFlags, 0u) & 8) != 0)
 				{
-					writer.WriteAttribute("noChangeShapeType", true);
+					writer.WriteBoolAttribute("noChangeShapeType", true);
 				}
 				if ((locks & 0x10) != 0)
 				{
-					writer.WriteAttribute("noCrop", true);
+					writer.WriteBoolAttribute("noCrop", true);
 				}
 			}
 
 			internal static void WriteCNvPicPr(ShapeImpl shape, XmlPartWriter writer, string prefix)
 			{
-				writer.StartElement(prefix, "cNvPicPr");
-				writer.StartElement("a", "picLocks", OpenXmlPackage.DrawingMlNamespace);
+				writer.WriteStartElement(prefix, "cNvPicPr");
+				writer.WriteStartElement("a", "picLocks", OpenXmlPackage.DrawingNamespace);
 				WriteLockAttributes(shape, writer);
-				writer.EndElement();
-				writer.EndElement();
+				writer.WriteEndElement();
+				writer.WriteEndElement();
 			}
 
 			internal static void ReadNvGraphicFramePr(ShapeImpl shape, StyleElementReader reader)
@@ -680,10 +680,10 @@ internal partial class ShapeFactory
 
 			internal static void WriteNvGraphicFramePr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix, string ns)
 			{
-				writer.StartElement(prefix, "nvGraphicFramePr", ns);
+				writer.WriteStartElement(prefix, "nvGraphicFramePr", ns);
 				WriteCNvPr(shape, shapeType, writer, prefix);
 				WriteCNvGraphicFramePr(shape, writer, prefix, ns);
-				writer.EndElement();
+				writer.WriteEndElement();
 			}
 
 			internal static void ReadCNvGraphicFramePr(ShapeImpl shape, StyleElementReader reader)
@@ -694,21 +694,21 @@ internal partial class ShapeFactory
 				{
 					state.Element.MarkUnsupported();
 				}
-				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 			}
 
 			internal static void WriteCNvGraphicFramePr(ShapeImpl shape, XmlPartWriter writer, string prefix, string ns)
 			{
-				writer.StartElement(prefix, "cNvGraphicFramePr", ns);
+				writer.WriteStartElement(prefix, "cNvGraphicFramePr", ns);
 				// The noGrp graphic-frame lock is written only for a worksheet-client frame on a
 				// chart sheet.
 				if (shape.Worksheet.Type == SheetType.Chart && shape.ClientType == ShapeFactory.종.삾)
 				{
-					writer.StartElement("a", "graphicFrameLocks", OpenXmlPackage.DrawingMlNamespace);
-					writer.WriteAttribute("noGrp", true);
-					writer.EndElement();
+					writer.WriteStartElement("a", "graphicFrameLocks", OpenXmlPackage.DrawingNamespace);
+					writer.WriteBoolAttribute("noGrp", true);
+					writer.WriteEndElement();
 				}
-				writer.EndElement();
+				writer.WriteEndElement();
 			}
 
 			internal static void ReadGraphic(ShapeImpl shape, StyleElementReader reader)
@@ -716,7 +716,7 @@ internal partial class ShapeFactory
 				ChartReferenceReader state = new ChartReferenceReader();
 				state.Element = reader;
 				state.Shape = shape;
-				state.Element.ReadChildren(OpenXmlPackage.DrawingMlNamespace, state.ReadChild);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 				// A graphic frame that yields no chart is marked for removal rather than kept
 				// empty.
 				if (state.Shape._chart == null)
@@ -736,16 +736,16 @@ internal partial class ShapeFactory
 				string relationshipType = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chart";
 				string contentType = "application/vnd.openxmlformats-officedocument.drawingml.chart+xml";
 				Action<XmlPartWriter> writePart = shape._chart.WriteChartPart;
-				writer.StartElement("a", "graphic", OpenXmlPackage.DrawingMlNamespace);
-				writer.StartElement("a", "graphicData");
+				writer.WriteStartElement("a", "graphic", OpenXmlPackage.DrawingNamespace);
+				writer.WriteStartElement("a", "graphicData");
 				writer.WriteAttribute("uri", chartNamespace);
-				writer.StartElement(chartPrefix, "chart", chartNamespace);
+				writer.WriteStartElement(chartPrefix, "chart", chartNamespace);
 				writer.WriteAttribute("xmlns", "r", null, OpenXmlPackage.RelationshipsNamespace);
-				string relationshipId = writer.NewRelationshipId();
+				string relationshipId = writer.NextRelationshipId();
 				writer.WriteAttribute("r", "id", null, relationshipId);
-				writer.EndElement();
-				writer.EndElement();
-				writer.EndElement();
+				writer.WriteEndElement();
+				writer.WriteEndElement();
+				writer.WriteEndElement();
 				writer.AddPart(partName, relationshipType, contentType, relationshipId, writePart);
 			}
 
@@ -760,11 +760,11 @@ internal partial class ShapeFactory
 				{
 					if (control.Shape.IsPatriarch)
 					{
-						writer.StartElement("mc", "AlternateContent", OpenXmlPackage.MarkupCompatibilityNamespace);
+						writer.WriteStartElement("mc", "AlternateContent", OpenXmlPackage.MarkupCompatibilityNamespace);
 						writer.WriteAttribute("xmlns", "mc", null, OpenXmlPackage.MarkupCompatibilityNamespace);
-						writer.StartElement("mc", "Choice", OpenXmlPackage.MarkupCompatibilityNamespace);
+						writer.WriteStartElement("mc", "Choice", OpenXmlPackage.MarkupCompatibilityNamespace);
 						writer.WriteAttribute("Requires", "x14");
-						writer.StartElement("controls");
+						writer.WriteStartElement("controls");
 					}
 					for (ShapeImpl child = control.Shape._childShapes.FirstShape; child != null; child = child.Next)
 					{
@@ -772,9 +772,9 @@ internal partial class ShapeFactory
 					}
 					if (control.Shape.IsPatriarch)
 					{
-						writer.EndElement();
-						writer.EndElement();
-						writer.EndElement();
+						writer.WriteEndElement();
+						writer.WriteEndElement();
+						writer.WriteEndElement();
 					}
 				}
 				else
@@ -782,22 +782,22 @@ internal partial class ShapeFactory
 					ShapeType shapeType = ShapeImpl.GetShapeType(control.Shape);
 					if (shapeType == ShapeType.FormControl && ShapeImpl.HasControlPart(control.Shape))
 					{
-						writer.StartElement("mc", "AlternateContent", OpenXmlPackage.MarkupCompatibilityNamespace);
+						writer.WriteStartElement("mc", "AlternateContent", OpenXmlPackage.MarkupCompatibilityNamespace);
 						writer.WriteAttribute("xmlns", "mc", null, OpenXmlPackage.MarkupCompatibilityNamespace);
-						writer.StartElement("mc", "Choice", OpenXmlPackage.MarkupCompatibilityNamespace);
+						writer.WriteStartElement("mc", "Choice", OpenXmlPackage.MarkupCompatibilityNamespace);
 						writer.WriteAttribute("Requires", "x14");
-						writer.StartElement("control");
+						writer.WriteStartElement("control");
 						writer.WriteAttribute("name", control.Shape.Name);
-						writer.WriteAttribute("shapeId", control.Shape._shapeID);
+						writer.WriteIntAttribute("shapeId", control.Shape._shapeID);
 						// Each control gets a fresh control-properties part and relationship id,
 						// and that part is filled by the control writer.
-						string relationshipId = writer.NewRelationshipId();
+						string relationshipId = writer.NextRelationshipId();
 						writer.WriteAttribute("r", "id", null, relationshipId);
 						writer.AddPart(writer.GetPartNames().NextControlPropertiesPartName(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/ctrlProp", "application/vnd.ms-excel.controlproperties+xml", relationshipId, control.WriteProperties);
 						WriteControlPr(control.Shape, shapeType, writer);
-						writer.EndElement();
-						writer.EndElement();
-						writer.EndElement();
+						writer.WriteEndElement();
+						writer.WriteEndElement();
+						writer.WriteEndElement();
 					}
 				}
 			}
@@ -812,7 +812,7 @@ internal partial class ShapeFactory
 				state.Element = state.Element.OpenPart(partName);
 				using (state.Element)
 				{
-					if (state.Element.GetReader().ReadToFollowing("formControlPr", OpenXmlPackage.Spreadsheet2009Namespace))
+					if (state.Element.GetReader().ReadToFollowing("formControlPr", OpenXmlPackage.X14Namespace))
 					{
 						// MSODrawing marks "no supported type". When objectType is missing or
 						// unknown, or the part has no formControlPr, the shape is marked for
@@ -853,7 +853,7 @@ internal partial class ShapeFactory
 							{
 								state.Record.SetSelectedValue(state.Selection, false);
 							}
-							state.Element.ReadChildren(OpenXmlPackage.Spreadsheet2009Namespace, state.ReadChild);
+							state.Element.ReadChildren(OpenXmlPackage.X14Namespace, state.ReadChild);
 							break;
 						}
 					}
@@ -867,11 +867,11 @@ internal partial class ShapeFactory
 			internal static void WriteControlProperties(ShapeImpl shape, XmlPartWriter writer)
 			{
 				ObjRecord record = shape._obj;
-				writer.GetXmlWriter().WriteStartElement("formControlPr", OpenXmlPackage.Spreadsheet2009Namespace);
+				writer.GetXmlWriter().WriteStartElement("formControlPr", OpenXmlPackage.X14Namespace);
 				// Types with no name here write a null objectType.
 				writer.WriteAttribute("objectType", FormatObjectType(record.GetObjType()));
 				record.WriteProperties(writer);
-				writer.EndElement();
+				writer.WriteEndElement();
 			}
 
 			internal static void ReadListItems(ObjRecord.ControlRecord.ListRecord items, StyleElementReader reader)
@@ -879,7 +879,7 @@ internal partial class ShapeFactory
 				FormControlStateReader state = new FormControlStateReader();
 				state.Element = reader;
 				state.Items = items;
-				state.Element.ReadChildren(OpenXmlPackage.Spreadsheet2009Namespace, state.ReadChild);
+				state.Element.ReadChildren(OpenXmlPackage.X14Namespace, state.ReadChild);
 			}
 
 			internal static ObjRecord.ObjType ParseObjectType(string value)

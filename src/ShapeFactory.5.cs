@@ -331,17 +331,17 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.쀉:
 						{
-							this.Element.ReadChildren(OpenXmlPackage.ᰆ, new SimpleCallback(this.ReadCompatExt));
+							this.Element.ReadChildren(OpenXmlPackage.A14Namespace, new SimpleCallback(this.ReadCompatExt));
 							return;
 						}
 						case ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.삾:
 						{
-							this.Element.ReadChildren(OpenXmlPackage.ᰆ, new SimpleCallback(this.ReadHiddenFill));
+							this.Element.ReadChildren(OpenXmlPackage.A14Namespace, new SimpleCallback(this.ReadHiddenFill));
 							return;
 						}
 						case ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.셳:
 						{
-							this.Element.ReadChildren(OpenXmlPackage.ᰆ, new SimpleCallback(this.ReadHiddenLine));
+							this.Element.ReadChildren(OpenXmlPackage.A14Namespace, new SimpleCallback(this.ReadHiddenLine));
 							return;
 						}
 					}
@@ -624,7 +624,7 @@ internal partial class ShapeFactory : IDrawingNode
 					// else are skipped, so each shape inside is created once.
 					if (name == "AlternateContent")
 					{
-						this.Element.ReadChildren(OpenXmlPackage.ḥ, new SimpleCallback(this.ReadAlternateContent));
+						this.Element.ReadChildren(OpenXmlPackage.MarkupCompatibilityNamespace, new SimpleCallback(this.ReadAlternateContent));
 						return;
 					}
 					switch (name)
@@ -662,7 +662,7 @@ internal partial class ShapeFactory : IDrawingNode
 						this.Element.SkipElement();
 						return;
 					}
-					this.Element.ReadChildren(OpenXmlPackage.bqg, new SimpleCallback(this.ReadChoice));
+					this.Element.ReadChildren(OpenXmlPackage.SpreadsheetDrawingNamespace, new SimpleCallback(this.ReadChoice));
 					return;
 				}
 
@@ -846,9 +846,9 @@ internal partial class ShapeFactory : IDrawingNode
 					// Children in these two namespaces hold the frame's own properties; a
 					// bpy-namespace child is only read as the graphic, and children in any other
 					// namespace are left unread.
-					if (!((XmlPartReader)this.Element).IsInNamespace(OpenXmlPackage.bqg) && !((XmlPartReader)this.Element).IsInNamespace(OpenXmlPackage.횩))
+					if (!((XmlPartReader)this.Element).IsInNamespace(OpenXmlPackage.SpreadsheetDrawingNamespace) && !((XmlPartReader)this.Element).IsInNamespace(OpenXmlPackage.ChartDrawingNamespace))
 					{
-						if (((XmlPartReader)this.Element).IsInNamespace(OpenXmlPackage.bpy))
+						if (((XmlPartReader)this.Element).IsInNamespace(OpenXmlPackage.DrawingNamespace))
 						{
 							string name = this.Element.LocalName();
 							if (name == "graphic")
@@ -1279,11 +1279,11 @@ internal partial class ShapeFactory : IDrawingNode
 					string attribute = this.Element.GetReader().GetAttribute("uri");
 					// The chart URI reads and loads the chart part. The other accepted URI still
 					// makes the shape a chart and opens the part, but its content is not loaded.
-					chartReader.IsChartUri = (attribute == OpenXmlPackage.풊);
-					bool flag = attribute == OpenXmlPackage.픿;
+					chartReader.IsChartUri = (attribute == OpenXmlPackage.ChartNamespace);
+					bool flag = attribute == OpenXmlPackage.ChartExNamespace;
 					if (chartReader.IsChartUri || flag)
 					{
-						string message = chartReader.IsChartUri ? OpenXmlPackage.풊 : OpenXmlPackage.픿;
+						string message = chartReader.IsChartUri ? OpenXmlPackage.ChartNamespace : OpenXmlPackage.ChartExNamespace;
 						this.Element.ReadChildren(message, new SimpleCallback(chartReader.ReadChart));
 						return;
 					}

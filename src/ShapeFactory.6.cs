@@ -215,7 +215,7 @@ internal partial class ShapeFactory : IDrawingNode {
         parser.쎒 = false;
         parser.쑇 = false;
         parser.숨 = -1;
-        parser.Reader.쀉(ㇱ.쑇, new SimpleCallback(parser.뽔));
+        parser.Reader.쀉(ㇱ.ReadElementContent, new SimpleCallback(parser.뽔));
         // If a text body is present but either flag was not set while parsing the client data, the
         // shape is told to fix up its text; the two flags start false just above.
         if (parser.식 != null && (!parser.쎒 || !parser.쑇))
@@ -281,27 +281,27 @@ internal partial class ShapeFactory : IDrawingNode {
 
       internal static void ReadShapeAttribute(ShapeImpl shape, ㇱ reader)
       {
-        ShapeRegistry registry = reader.식();
+        ShapeRegistry registry = reader.MarkUnsupported();
         ShapeProperty.ShapePropertyList properties = shape._properties;
         string name = reader.CurrentLocalName();
         switch (name)
         {
           case "alt":
-            properties.SetString((ShapeProperty.PropertyId) 897, reader.쓼());
+            properties.SetString((ShapeProperty.PropertyId) 897, reader.ReadElementText());
             break;
           case "coordorigin":
             double originX;
             double originY;
             // Coordinate origin and size are kept only for groups and only when the value parses
             // as a pair; otherwise the attribute is dropped.
-            if (!shape.IsGroup || !reader.뽔(reader.쓼(), out originX, out originY))
+            if (!shape.IsGroup || !reader.뽔(reader.ReadElementText(), out originX, out originY))
               break;
             registry.PeekOffset().SetOrigin(originX, originY);
             break;
           case "coordsize":
             double sizeX;
             double sizeY;
-            if (!shape.IsGroup || !reader.뽔(reader.쓼(), out sizeX, out sizeY))
+            if (!shape.IsGroup || !reader.뽔(reader.ReadElementText(), out sizeX, out sizeY))
               break;
             registry.PeekOffset().SetExtent(sizeX, sizeY);
             break;
@@ -317,7 +317,7 @@ internal partial class ShapeFactory : IDrawingNode {
             break;
           case "insetmode":
             // Only the exact string "auto" sets the flag; anything else clears it.
-            bool insetAuto = reader.쓼() == "auto";
+            bool insetAuto = reader.ReadElementText() == "auto";
             properties.SetFlag(ShapeProperty.ShapeLockFlags.셳, insetAuto);
             break;
           case "strokecolor":
@@ -331,233 +331,233 @@ internal partial class ShapeFactory : IDrawingNode {
             break;
           case "strokeweight":
             double strokeWeight;
-            if (!reader.뽔(reader.쓼(), out strokeWeight))
+            if (!reader.TryParseDouble(reader.ReadElementText(), out strokeWeight))
               break;
             // Stroke weight is converted to the internal unit before storage, and a value that
             // does not parse is ignored.
             properties.SetUInt((ShapeProperty.PropertyId) 459, ShapeProperty.PointsToEmu(strokeWeight));
             break;
           case "style":
-            reader.삾(reader.쓼(), shape);
+            reader.삾(reader.ReadElementText(), shape);
             break;
           // Every attribute not handled above, whether listed or not, is skipped the same way.
           default:
             if (name == "adj")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "ole")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "allowincell")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "connecttype")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "dgmnodekind")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "chromakey")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "dgmlayout")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "forcedash")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "hrnoshade")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "regroupid")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "userdrawn")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "bullet")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "button")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "bwmode")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "bwpure")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "target")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "hralign")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "oleicon")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "opacity")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "allowoverlap")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "dgmlayoutmru")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "class")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "hrpct")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "hrstd")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "print")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "title")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "borderbottomcolor")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "doubleclicknotify")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "borderleftcolor")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "borderrightcolor")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "bordertopcolor")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "preferrelative")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "bwnormal")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "insetpen")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "clip")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "href")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "oned")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "path")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "cliptowrap")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "userhidden")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "wrapcoords")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "connectortype")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
             if (name == "hr")
             {
-              reader.횩();
+              reader.NoOp();
               break;
             }
-            reader.횩();
+            reader.NoOp();
             break;
         }
       }
@@ -618,80 +618,80 @@ internal partial class ShapeFactory : IDrawingNode {
           default:
             if (reader.LocalName() == "skew")
             {
-              reader.헴();
+              reader.SkipElement();
               break;
             }
             if (reader.LocalName() == "wrap")
             {
-              reader.헴();
+              reader.SkipElement();
               break;
             }
             if (reader.LocalName() == "bordertop")
             {
-              reader.헴();
+              reader.SkipElement();
               break;
             }
             if (reader.LocalName() == "extrusion")
             {
-              reader.헴();
+              reader.SkipElement();
               break;
             }
             if (reader.LocalName() == "callout")
             {
-              reader.헴();
+              reader.SkipElement();
               break;
             }
             if (reader.LocalName() == "handles")
             {
-              reader.헴();
+              reader.SkipElement();
               break;
             }
             if (reader.LocalName() == "anchorlock")
             {
-              reader.헴();
+              reader.SkipElement();
               break;
             }
             if (reader.LocalName() == "borderleft")
             {
-              reader.헴();
+              reader.SkipElement();
               break;
             }
             if (reader.LocalName() == "borderbottom")
             {
-              reader.헴();
+              reader.SkipElement();
               break;
             }
             if (reader.LocalName() == "borderright")
             {
-              reader.헴();
+              reader.SkipElement();
               break;
             }
             if (reader.LocalName() == "clippath")
             {
-              reader.헴();
+              reader.SkipElement();
               break;
             }
             if (reader.LocalName() == "formulas")
             {
-              reader.헴();
+              reader.SkipElement();
               break;
             }
             if (reader.LocalName() == "textdata")
             {
-              reader.헴();
+              reader.SkipElement();
               break;
             }
             if (reader.LocalName() == "textpath")
             {
-              reader.헴();
+              reader.SkipElement();
               break;
             }
             if (reader.LocalName() == "signatureline")
             {
-              reader.헴();
+              reader.SkipElement();
               break;
             }
-            reader.헴();
+            reader.SkipElement();
             break;
         }
       }

@@ -1086,7 +1086,7 @@ internal partial class ShapeFactory
                     state.Reader = reader;
                     state.Owner = this;
                     state.Authors = null;
-                    state.Reader.ReadDescendants("comments", OpenXmlPackage.bpx, new SimpleCallback(state.ReadRoot));
+                    state.Reader.ReadDescendants("comments", OpenXmlPackage.CommentsNamespace, new SimpleCallback(state.ReadRoot));
                 }
 
                 /// <summary>
@@ -1096,7 +1096,7 @@ internal partial class ShapeFactory
                 internal void 뽔(XmlPartWriter writer)
                 {
                     EnsureSorted();
-                    writer.GetXmlWriter().WriteStartElement("comments", OpenXmlPackage.bpx);
+                    writer.GetXmlWriter().WriteStartElement("comments", OpenXmlPackage.CommentsNamespace);
 
                     writer.WriteStartElement("authors");
 

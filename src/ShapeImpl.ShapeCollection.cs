@@ -911,8 +911,8 @@ internal partial class ShapeFactory
           handler.Reader.GetShapeRegistry().Reset(true);
           handler.Reader.ReadDescendants("wsDr", new string[2]
           {
-            OpenXmlPackage.bqg,
-            OpenXmlPackage.ḥ
+            OpenXmlPackage.SpreadsheetDrawingNamespace,
+            OpenXmlPackage.MarkupCompatibilityNamespace
           }, new SimpleCallback(handler.ReadElement));
         }
 
@@ -1014,11 +1014,11 @@ internal partial class ShapeFactory
           ShapeCollection.ControlReaders.DrawingChildReader handler = new ShapeCollection.ControlReaders.DrawingChildReader();
           handler.Reader = reader;
           handler.Shapes = collection;
-          handler.Reader.턁().뽔(true);
-          handler.Reader.뽔("userShapes", new string[2]
+          handler.Reader.GetShapeRegistry().뽔(true);
+          handler.Reader.ReadDescendants("userShapes", new string[2]
           {
-            OpenXmlPackage.풊,
-            OpenXmlPackage.횩
+            OpenXmlPackage.ChartNamespace,
+            OpenXmlPackage.ChartDrawingNamespace
           }, new SimpleCallback(handler.Read));
         }
 
@@ -1049,7 +1049,7 @@ internal partial class ShapeFactory
           handler.Shape._flags = handler.Shape._flags | ShapeFactory.ShapeFlags.HaveAnchor | ShapeFactory.ShapeFlags.HaveShapeType;
           handler.Anchor.SetPlacementFlags(placement);
           children.Add(handler.Shape);
-          handler.Reader.쀉(OpenXmlPackage.횩, new SimpleCallback(handler.Read));
+          handler.Reader.ReadChildren(OpenXmlPackage.ChartDrawingNamespace, new SimpleCallback(handler.Read));
           handler.Anchor.Validate();
         }
 
@@ -1067,7 +1067,7 @@ internal partial class ShapeFactory
           {
             if (this.Reader.LocalName() == "AlternateContent")
             {
-              this.Reader.ReadChildren(OpenXmlPackage.ḥ, new SimpleCallback(this.ReadAlternateContent));
+              this.Reader.ReadChildren(OpenXmlPackage.MarkupCompatibilityNamespace, new SimpleCallback(this.ReadAlternateContent));
               return;
             }
             ShapeCollection.ControlReaders.ReadAnchor(this.Collection, this.Reader);
@@ -1081,7 +1081,7 @@ internal partial class ShapeFactory
           {
             if (this.Reader.LocalName() == "Choice")
             {
-              this.Reader.ReadChildren(OpenXmlPackage.bqg, new SimpleCallback(this.ReadChoice));
+              this.Reader.ReadChildren(OpenXmlPackage.SpreadsheetDrawingNamespace, new SimpleCallback(this.ReadChoice));
             }
             else
             {
@@ -1172,7 +1172,7 @@ internal partial class ShapeFactory
             switch (this.Reader.LocalName())
             {
               case "AlternateContent":
-                this.Reader.ReadChildren(OpenXmlPackage.ḥ, new SimpleCallback(this.ReadAlternateContent));
+                this.Reader.ReadChildren(OpenXmlPackage.MarkupCompatibilityNamespace, new SimpleCallback(this.ReadAlternateContent));
                 break;
               case "control":
                 this.Reader.SkipElement();
@@ -1187,7 +1187,7 @@ internal partial class ShapeFactory
           {
             if (this.Reader.LocalName() == "Choice")
             {
-              this.Reader.ReadChildren(OpenXmlPackage.bqk, new SimpleCallback(this.ReadChoice));
+              this.Reader.ReadChildren(OpenXmlPackage.WorksheetNamespace, new SimpleCallback(this.ReadChoice));
             }
             else
             {

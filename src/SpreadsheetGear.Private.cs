@@ -32,17 +32,17 @@ internal class 鸣
 
   internal 鸣() => this.endDate = new 浕();
 
-  internal ChartAxis.AxisOptions 뺑() => this.axis.짓();
+  internal ChartAxis.AxisOptions 쓼() => this.axis.GetOptions();
 
-  internal SpreadsheetGear.Charts.TimeUnit 뺆() => this.baseUnit;
+  internal SpreadsheetGear.Charts.TimeUnit 쑇() => this.baseUnit;
 
-  internal int 빻() => this.unitCount + 1;
+  internal int 쎒() => this.unitCount + 1;
 
   /// <summary>
   /// Copies every field, including the date holders by reference, so the two instances share
   /// startDate and endDate.
   /// </summary>
-  internal void 븹(鸣 A_0)
+  internal void 뽔(鸣 A_0)
   {
     this.axis = A_0.axis;
     this.endDate = A_0.endDate;
@@ -61,40 +61,40 @@ internal class 鸣
     this.stepSize = A_0.stepSize;
   }
 
-  internal 陗.ChartCache 빰() => this.categoryData;
+  internal 陗.ChartCache 식() => this.categoryData;
 
-  internal int 빥() => this.빰().비();
+  internal int 숨() => this.식().비();
 
-  internal bool 빚() => this.빰().뺜();
+  internal bool 셳() => this.식().뺜();
 
-  internal double 빏() => this.maximum;
+  internal double 삾() => this.maximum;
 
-  internal double 비() => this.minimum;
+  internal double 쀉() => this.minimum;
 
-  internal void 븹(SortKey2 A_0)
+  internal void 뽔(SortKey2 A_0)
   {
     if (!this.IsValidPoint(A_0.뺜()))
       return;
     double a = A_0.빻();
-    int b = this.비(a);
+    int b = this.쀉(a);
     A_0.빏((double) b);
   }
 
-  internal int 비(double A_0) => this.CountUnits(this.minimum, A_0);
+  internal int 쀉(double A_0) => this.CountUnits(this.minimum, A_0);
 
   /// <summary>
   /// Maps a serial to a unit position along the axis; a zero-width range maps everything to 0.
   /// </summary>
-  internal double 븹(double A_0)
+  internal double 뽔(double A_0)
   {
     double d = System.Math.Abs(this.maximum - this.minimum);
     double num = d > 0.0 ? (A_0 - this.minimum) / d : 0.0;
     return num * (double) this.unitCount;
   }
 
-  internal double 븹(int A_0, out 鈞 A_1) => this.categoryData.븹(A_0, out A_1);
+  internal double 뽔(int A_0, out 鈞 A_1) => this.categoryData.븹(A_0, out A_1);
 
-  internal void 븹(int A_0, out double A_1, out double A_2)
+  internal void 뽔(int A_0, out double A_1, out double A_2)
   {
     A_1 = this.minimum;
     A_2 = this.maximum;
@@ -103,28 +103,28 @@ internal class 鸣
   /// <summary>
   /// Returns the serial reached after A_1 base units from A_0, truncated to the base unit.
   /// </summary>
-  internal double 빚(double A_0, double A_1)
+  internal double 셳(double A_0, double A_1)
   {
-    this.븹(this.baseUnit, A_0, (int) A_1);
-    double value = this.븹();
-    return this.븹(this.baseUnit, value);
+    this.뽔(this.baseUnit, A_0, (int) A_1);
+    double value = this.뽔();
+    return this.뽔(this.baseUnit, value);
   }
 
   /// <summary>
   /// Fills the list with one tick per step from minimum up to maximum inclusive. The loop stops
   /// when the next value does not grow, which ends it once the clamped maximum serial repeats.
   /// </summary>
-  internal void 븹(咖<壔.썷> A_0, SpreadsheetGear.Charts.TimeUnit A_1, int A_2)
+  internal void 뽔(咖<壔.匬> A_0, SpreadsheetGear.Charts.TimeUnit A_1, int A_2)
   {
-    A_0.빚();
-    this.븹(A_1, this.minimum, A_2);
+    A_0.식();
+    this.뽔(A_1, this.minimum, A_2);
     double value = this.minimum;
     while (value <= this.maximum)
     {
-      壔.썷 tick = new 壔.썷(false);
+      壔.匬 tick = new 壔.匬(false);
       tick.비(value);
-      A_0.빚(tick);
-      double next = this.븹();
+      A_0.식(tick);
+      double next = this.뽔();
       if (!(next > value))
         break;
       value = next;
@@ -136,9 +136,9 @@ internal class 鸣
   /// because stepIndex starts at 1, so index 1 maps exactly to the start date. For Years the scale
   /// is 12 months per step and the origin is still counted in months.
   /// </summary>
-  internal void 븹(SpreadsheetGear.Charts.TimeUnit A_0, double A_1, int A_2)
+  internal void 뽔(SpreadsheetGear.Charts.TimeUnit A_0, double A_1, int A_2)
   {
-    this.startDate.빥(A_1, this.date1904);
+    this.startDate.숨(A_1, this.date1904);
     this.stepSize = A_2;
     this.stepIndex = 1.0;
     this.stepScale = 1.0;
@@ -149,11 +149,11 @@ internal class 鸣
         this.stepOrigin = (double) this.startDate.뼠() - this.stepScale;
         break;
       case SpreadsheetGear.Charts.TimeUnit.Months:
-        this.stepOrigin = (double) 븹(ref this.startDate) - this.stepScale;
+        this.stepOrigin = (double) 뽔(ref this.startDate) - this.stepScale;
         break;
       case SpreadsheetGear.Charts.TimeUnit.Years:
         this.stepScale *= 12.0;
-        this.stepOrigin = (double) 븹(ref this.startDate) - this.stepScale;
+        this.stepOrigin = (double) 뽔(ref this.startDate) - this.stepScale;
         break;
     }
   }
@@ -164,7 +164,7 @@ internal class 鸣
   /// the position is a month count (year*12 + month-1); e.g. start March 2020 as Months with step 2
   /// gives origin 24242 and the first position 1+2+24242 = 24245, which is 2020*12+5, so June 2020.
   /// </summary>
-  internal double 븹()
+  internal double 뽔()
   {
     this.stepIndex += this.stepSize;
     double value;
@@ -176,14 +176,14 @@ internal class 鸣
       case SpreadsheetGear.Charts.TimeUnit.Months:
       case SpreadsheetGear.Charts.TimeUnit.Years:
         // The start date's day of month is kept on every step, with a floor of 1.
-        day = System.Math.Max(this.startDate.뼕(), 1);
+        day = System.Math.Max(this.startDate.쵸(), 1);
         int months = (int) System.Math.Round(position);
         int month = months % 12;
         year = months / 12;
         // When the kept day does not exist in the target month the conversion gives a negative
         // value, so the day is lowered until it fits, but never below 28; a start on the 31st
         // steps to the 30th or the 28th/29th in short months.
-        for (value = 浕.븹(year, month + 1, day, this.date1904, true); value < 0.0 && day > 28; value = 浕.븹(year, month + 1, day, this.date1904, true))
+        for (value = 浕.뽔(year, month + 1, day, this.date1904, true); value < 0.0 && day > 28; value = 浕.뽔(year, month + 1, day, this.date1904, true))
           --day;
         break;
       default:
@@ -192,7 +192,7 @@ internal class 鸣
     }
     // An out-of-range serial is clamped to 2958465 so callers still get a value that compares
     // greater than earlier ticks.
-    if (!浕.빏(value, this.date1904))
+    if (!浕.삾(value, this.date1904))
       value = 2958465.0;
     return value;
   }
@@ -201,9 +201,9 @@ internal class 鸣
   /// Truncates a serial down to the start of its unit: the same day, the first of the month, or the
   /// first of January.
   /// </summary>
-  internal double 븹(SpreadsheetGear.Charts.TimeUnit A_0, double A_1)
+  internal double 뽔(SpreadsheetGear.Charts.TimeUnit A_0, double A_1)
   {
-    this.endDate.빥(A_1, this.date1904);
+    this.endDate.숨(A_1, this.date1904);
     double num;
     switch (A_0)
     {
@@ -211,10 +211,10 @@ internal class 鸣
         num = (double) this.endDate.뼠();
         break;
       case SpreadsheetGear.Charts.TimeUnit.Months:
-        num = 浕.븹(this.endDate.빰(), this.endDate.뺽(), 1, this.date1904, true);
+        num = 浕.뽔(this.endDate.식(), this.endDate.쟐(), 1, this.date1904, true);
         break;
       case SpreadsheetGear.Charts.TimeUnit.Years:
-        num = 浕.븹(this.endDate.빰(), 1, 1, this.date1904, true);
+        num = 浕.뽔(this.endDate.식(), 1, 1, this.date1904, true);
         break;
       default:
         num = (double) this.endDate.뼠();
@@ -229,22 +229,22 @@ internal class 鸣
   /// valid it stays 0..0. Returns false when the range is not a valid date or the axis would have
   /// more than 32760 units.
   /// </summary>
-  internal bool 븹(ChartAxis A_0, ChartSeries A_1, int A_2)
+  internal bool 뽔(ChartAxis A_0, ChartSeries A_1, int A_2)
   {
     this.axis = A_0;
     this.categoryData = A_1.뽌();
     this.pointCount = A_2;
-    this.date1904 = this.axis.뻴().뼶().Date1904;
-    double minValue = this.빰().빻();
-    double maxValue = this.빰().빥();
-    if (this.pointCount < this.빥())
+    this.date1904 = this.axis.GetChart().뼶().Date1904;
+    double minValue = this.식().빻();
+    double maxValue = this.식().빥();
+    if (this.pointCount < this.숨())
     {
       minValue = 0.0;
       maxValue = 0.0;
       bool found = false;
       for (int index = 0; index < this.pointCount; ++index)
       {
-        double value = this.븹(index, out 鈞 status);
+        double value = this.뽔(index, out 鈞 status);
         if (this.IsValidPoint(status))
         {
           if (found)
@@ -262,7 +262,7 @@ internal class 鸣
         }
       }
     }
-    if (this.뺑().쫅())
+    if (this.쓼().GetBaseUnitIsAuto())
     {
       // An automatic base unit picks from the data interval in days: below 28 gives days, 28 up to
       // 365 gives months, and 365 or more gives years.
@@ -270,21 +270,21 @@ internal class 鸣
       this.baseUnit = interval >= 28.0 ? (interval >= 365.0 ? SpreadsheetGear.Charts.TimeUnit.Years : SpreadsheetGear.Charts.TimeUnit.Months) : SpreadsheetGear.Charts.TimeUnit.Days;
     }
     else
-      this.baseUnit = this.뺑().쪯();
-    return this.SetRange(minValue, maxValue) && this.빻() <= 32760;
+      this.baseUnit = this.쓼().GetBaseUnit();
+    return this.SetRange(minValue, maxValue) && this.쎒() <= 32760;
   }
 
   /// <summary>
   /// Applies manual minimum and maximum where set. If only one end is automatic and the data would
   /// cross the fixed end, the automatic end is pulled onto it so the range never inverts.
   /// </summary>
-  internal void 빏(double A_0, double A_1)
+  internal void 삾(double A_0, double A_1)
   {
-    ChartAxis.AxisOptions scaling = this.axis.짓();
-    bool minAuto = scaling.쮋();
-    bool maxAuto = scaling.쭪();
-    double min = minAuto ? A_0 : scaling.쮀();
-    double max = maxAuto ? A_1 : scaling.쭟();
+    ChartAxis.AxisOptions scaling = this.axis.GetOptions();
+    bool minAuto = scaling.GetMinimumScaleIsAuto();
+    bool maxAuto = scaling.GetMaximumScaleIsAuto();
+    double min = minAuto ? A_0 : scaling.GetMinimumScale();
+    double max = maxAuto ? A_1 : scaling.GetMaximumScale();
     if (minAuto && !maxAuto && min > max)
       min = max;
     if (maxAuto && !minAuto && max < min)
@@ -295,7 +295,7 @@ internal class 鸣
     if (this.unitCount <= 2147483646)
       return;
     this.unitCount = 2147483646;
-    this.maximum = this.빚(this.minimum, (double) this.unitCount);
+    this.maximum = this.셳(this.minimum, (double) this.unitCount);
   }
 
   /// <summary>
@@ -303,24 +303,24 @@ internal class 鸣
   /// </summary>
   private int CountUnits(double A_0, double A_1)
   {
-    this.startDate.빥(A_0, this.date1904);
-    this.endDate.빥(A_1, this.date1904);
+    this.startDate.숨(A_0, this.date1904);
+    this.endDate.숨(A_1, this.date1904);
     switch (this.baseUnit)
     {
       case SpreadsheetGear.Charts.TimeUnit.Days:
       default:
         return this.endDate.뼠() - this.startDate.뼠();
       case SpreadsheetGear.Charts.TimeUnit.Months:
-        return 븹(ref this.endDate) - 븹(ref this.startDate);
+        return 뽔(ref this.endDate) - 뽔(ref this.startDate);
       case SpreadsheetGear.Charts.TimeUnit.Years:
-        return this.endDate.빰() - this.startDate.빰();
+        return this.endDate.식() - this.startDate.식();
     }
   }
 
   /// <summary>
   /// Months since year zero: year*12 + month - 1, e.g. March 2020 gives 24242.
   /// </summary>
-  internal static int 븹(ref 浕 A_0) => A_0.빰() * 12 + A_0.뺽() - 1;
+  internal static int 뽔(ref 浕 A_0) => A_0.식() * 12 + A_0.쟐() - 1;
 
   /// <summary>
   /// Rejects invalid date serials, swaps nothing but raises a maximum below the minimum to the
@@ -328,12 +328,12 @@ internal class 鸣
   /// </summary>
   private bool SetRange(double A_0, double A_1)
   {
-    if (!浕.빏(A_0, this.date1904) || !浕.빏(A_1, this.date1904))
+    if (!浕.삾(A_0, this.date1904) || !浕.삾(A_1, this.date1904))
       return false;
     if (A_1 < A_0)
       A_1 = A_0;
-    this.minimum = this.븹(this.baseUnit, A_0);
-    this.maximum = this.븹(this.baseUnit, A_1);
+    this.minimum = this.뽔(this.baseUnit, A_0);
+    this.maximum = this.뽔(this.baseUnit, A_1);
     this.unitCount = this.CountUnits(this.minimum, this.maximum);
     return true;
   }
@@ -352,34 +352,34 @@ internal class 默 : ChartFormat.IFormatSource
 
   private FrameOptions options;
 
-  沥 ChartFormat.IFormatSource.빏() => this.뺆();
+  沥 ChartFormat.IFormatSource.GetChart() => this.쑇();
 
-  痖 ChartFormat.IFormatSource.뺑() => 痖.쀉 | 痖.삾;
+  痖 ChartFormat.IFormatSource.GetParts() => 痖.쀉 | 痖.삾;
 
-  void ChartFormat.IFormatSource.빏(痖 A_0)
+  void ChartFormat.IFormatSource.Prepare(痖 A_0)
   {
-    if ((A_0 & 痖.쀉) == 0 || this.빻() != 蠸.쀉)
+    if ((A_0 & 痖.쀉) == 0 || this.쎒() != 蠸.쀉)
       return;
-    this.뺆().쀒();
+    this.쑇().쀒();
   }
 
-  void ChartFormat.IFormatSource.빏(out SpreadsheetGear.Color A_0, out 酩 A_1)
+  void ChartFormat.IFormatSource.GetFillColorDefaults(out SpreadsheetGear.Color A_0, out 酩 A_1)
   {
     A_0 = SpreadsheetGear.SystemColors.Window;
     A_1 = 酩.쀉;
   }
 
-  void ChartFormat.IFormatSource.빏(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
+  void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
   {
     A_0 = SpreadsheetGear.SystemColors.WindowText;
     A_1 = 謌.뽔;
     A_2 = 证.뽔;
   }
 
-  void ChartFormat.IFormatSource.빏(out ThemeColor A_0, out 酩 A_1)
+  void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor A_0, out 酩 A_1)
   {
     A_0 = new ThemeColor(걇.ama.빰);
-    switch (this.빻())
+    switch (this.쎒())
     {
       case 蠸.삾:
       case 蠸.셳:
@@ -387,7 +387,7 @@ internal class 默 : ChartFormat.IFormatSource
         A_1 = 酩.뽔;
         break;
       case 蠸.쀉:
-        A_1 = !this.뺆().쀳().븹() ? 酩.뽔 : 酩.쀉;
+        A_1 = !this.쑇().쀳().븹() ? 酩.뽔 : 酩.쀉;
         break;
       default:
         A_1 = 酩.쀉;
@@ -395,10 +395,10 @@ internal class 默 : ChartFormat.IFormatSource
     }
   }
 
-  void ChartFormat.IFormatSource.빏(out ThemeColor A_0, out 謌 A_1, out float A_2)
+  void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor A_0, out 謌 A_1, out float A_2)
   {
     A_0 = new ThemeColor(걇.ama.둀);
-    switch (this.빻())
+    switch (this.쎒())
     {
       case 蠸.쀉:
       case 蠸.숨:
@@ -412,21 +412,21 @@ internal class 默 : ChartFormat.IFormatSource
     A_2 = 0.75f;
   }
 
-  void ChartFormat.IFormatSource.빏(PropertyCategory A_0)
+  void ChartFormat.IFormatSource.OnChanged(PropertyCategory A_0)
   {
   }
 
-  internal ChartFormat 뺑() => this.format;
+  internal ChartFormat 쓼() => this.format;
 
-  internal 沥 뺆() => this.chart;
+  internal 沥 쑇() => this.chart;
 
-  internal 蠸 빻() => this.kind;
+  internal 蠸 쎒() => this.kind;
 
-  internal bool 빰() => (this.options & FrameOptions.AutoPosition) != 0;
+  internal bool 식() => (this.options & FrameOptions.AutoPosition) != 0;
 
-  internal bool 빥() => (this.options & FrameOptions.AutoSize) != 0;
+  internal bool 숨() => (this.options & FrameOptions.AutoSize) != 0;
 
-  internal void 븹(bool A_0)
+  internal void 뽔(bool A_0)
   {
     if (A_0)
       this.options |= FrameOptions.AutoSize;
@@ -434,31 +434,31 @@ internal class 默 : ChartFormat.IFormatSource
       this.options &= ~FrameOptions.AutoSize;
   }
 
-  internal void 비(默 A_0)
+  internal void 쀉(默 A_0)
   {
-    this.format.빚(A_0.format);
+    this.format.CopyFrom(A_0.format);
     this.mode = A_0.mode;
     this.options = A_0.options;
   }
 
-  internal void 빚()
+  internal void 셳()
   {
     this.chart = (沥) null;
     this.format = (ChartFormat) null;
   }
 
-  internal bool 븹(默 A_0) => this.options == A_0.options && this.mode == A_0.mode && this.format.빏(A_0.format);
+  internal bool 뽔(默 A_0) => this.options == A_0.options && this.mode == A_0.mode && this.format.FormatEquals(A_0.format);
 
-  internal void 빏()
+  internal void 삾()
   {
-    this.format.뻩();
+    this.format.ResetToAutomatic();
     this.mode = FrameMode.Regular;
     this.options = FrameOptions.AutoSize | FrameOptions.AutoPosition;
   }
 
-  internal void 비()
+  internal void 쀉()
   {
-    switch (this.빻())
+    switch (this.쎒())
     {
       case 蠸.뽔:
       case 蠸.쀉:
@@ -473,20 +473,20 @@ internal class 默 : ChartFormat.IFormatSource
     }
   }
 
-  internal void 비(BiffRecordStream A_0)
+  internal void 쀉(BiffRecordStream A_0)
   {
     this.mode = (FrameMode) ((BiffStreamBase) A_0).ReadUInt16();
     this.options = (FrameOptions) ((BiffStreamBase) A_0).ReadUInt16();
   }
 
-  internal bool 븹()
+  internal bool 뽔()
   {
     // The record is needed whenever mode or options differ from the defaults set in 빏; otherwise
     // it depends on the kind and on whether the format still holds its automatic fill and line.
-    bool result = this.mode != 0 || !this.빰() || !this.빥();
+    bool result = this.mode != 0 || !this.식() || !this.숨();
     if (!result)
     {
-      switch (this.빻())
+      switch (this.쎒())
       {
         case 蠸.삾:
         case 蠸.셳:
@@ -495,7 +495,7 @@ internal class 默 : ChartFormat.IFormatSource
         case 蠸.뽔:
         case 蠸.쀉:
         case 蠸.숨:
-          result = !this.format.뼠() || !this.format.뽁();
+          result = !this.format.IsFillAutomatic() || !this.format.IsLineAutomatic();
           break;
       }
     }
@@ -505,16 +505,16 @@ internal class 默 : ChartFormat.IFormatSource
   /// <summary>
   /// Writes nothing when 븹() says the area matches the defaults.
   /// </summary>
-  internal void 븹(BiffRecordStream A_0)
+  internal void 뽔(BiffRecordStream A_0)
   {
-    if (!this.븹())
+    if (!this.뽔())
       return;
     A_0.BeginRecord(BiffRecordStream.RecordType.Frame);
     ((BiffStreamBase) A_0).WriteUInt16((int) this.mode);
     ((BiffStreamBase) A_0).WriteUInt16((int) this.options);
     A_0.EndRecord();
     A_0.WriteBegin();
-    this.format.븹(A_0);
+    this.format.Write(A_0);
     A_0.WriteEnd();
   }
 
@@ -536,36 +536,36 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   public SpreadsheetGear.IFont Font => this.text.뽌();
 
-  public SpreadsheetGear.Charts.IChartFormat Format => (SpreadsheetGear.Charts.IChartFormat) this.뺲();
+  public SpreadsheetGear.Charts.IChartFormat Format => (SpreadsheetGear.Charts.IChartFormat) this.쟐();
 
   public double Height
   {
-    get => this.뺆().뿛();
-    set => this.뺆().뺆(value);
+    get => this.쑇().뿛();
+    set => this.쑇().뺆(value);
   }
 
   public bool IncludeInLayout
   {
-    get => this.뺆().뿐();
-    set => this.뺆().빥(value);
+    get => this.쑇().뿐();
+    set => this.쑇().빥(value);
   }
 
   public double Left
   {
-    get => this.뺆().뿅();
-    set => this.뺆().빻(value);
+    get => this.쑇().뿅();
+    set => this.쑇().빻(value);
   }
 
   public SpreadsheetGear.Charts.LegendPosition Position
   {
     // A legend without an automatic layout position reports Custom rather than its stored
     // position.
-    get => !this.뺆().뽭() ? SpreadsheetGear.Charts.LegendPosition.Custom : this.빻();
+    get => !this.쑇().뽭() ? SpreadsheetGear.Charts.LegendPosition.Custom : this.쎒();
     set
     {
       // The chart is prepared before validating the value, and the change is then reported for
       // redraw.
-      this.븹();
+      this.뽔();
       鰄.븹(value);
       this.SetPosition(value);
       this.NotifyChanged(sg_왍.풀, 着.쀉 | 着.숨);
@@ -574,21 +574,21 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   public double Top
   {
-    get => this.뺆().뾺();
-    set => this.뺆().빰(value);
+    get => this.쑇().뾺();
+    set => this.쑇().빰(value);
   }
 
   public double Width
   {
-    get => this.뺆().뾯();
-    set => this.뺆().빥(value);
+    get => this.쑇().뾯();
+    set => this.쑇().빥(value);
   }
 
   bool DataLabelFormat.IDataLabelOptions.VerticalText { get => false; set { } }
 
   int DataLabelFormat.IDataLabelOptions.DefaultRotation { get => 0; }
 
-  FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.뺧().뿼();
+  FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.윛().뿼();
 
   string DataLabelFormat.IDataLabelOptions.GetAutoText() => (string) null;
 
@@ -600,7 +600,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   void DataLabelFormat.IDataLabelOptions.OnTextChanged()
   {
-    this.뺧().뻩();
+    this.윛().뻩();
     this.NotifyChanged(sg_왍.풀, 着.쀉 | 着.숨);
   }
 
@@ -608,33 +608,33 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
   {
   }
 
-  沥 ElementLayout.ILayoutHost.븹() => this.뺧();
+  沥 ElementLayout.ILayoutHost.뽔() => this.윛();
 
-  bool ElementLayout.ILayoutHost.비() => true;
+  bool ElementLayout.ILayoutHost.쀉() => true;
 
-  bool ElementLayout.ILayoutHost.빏() => true;
+  bool ElementLayout.ILayoutHost.삾() => true;
 
-  internal ChartFormat 뺲() => this.area.뺑();
+  internal ChartFormat 쟐() => this.area.쓼();
 
-  internal 沥 뺧() => this.area.뺆();
+  internal 沥 윛() => this.area.쑇();
 
-  internal 默 뺜() => this.area;
+  internal 默 왦() => this.area;
 
-  internal bool 뺑() => this.isVertical;
+  internal bool 쓼() => this.isVertical;
 
-  internal ElementLayout 뺆() => this.layout;
+  internal ElementLayout 쑇() => this.layout;
 
-  internal SpreadsheetGear.Charts.LegendPosition 빻() => this.position;
+  internal SpreadsheetGear.Charts.LegendPosition 쎒() => this.position;
 
-  internal DataLabelFormat 빰() => this.text;
+  internal DataLabelFormat 식() => this.text;
 
-  internal void 븹(FontRecord A_0) => this.text.븹(A_0);
+  internal void 뽔(FontRecord A_0) => this.text.븹(A_0);
 
-  internal void 빥() => this.text.빥();
+  internal void 숨() => this.text.빥();
 
-  internal void 븹(Worksheet A_0)
+  internal void 뽔(Worksheet A_0)
   {
-    this.area.빚();
+    this.area.셳();
     this.layout.뻞();
     this.text.븹(A_0);
     this.area = (默) null;
@@ -642,37 +642,37 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.layout = (ElementLayout) null;
   }
 
-  internal void 븹(壔.쌉 A_0) => this.text.븹(A_0);
+  internal void 뽔(壔.䳏 A_0) => this.text.븹(A_0);
 
-  internal void 빚() => this.text.뺧();
+  internal void 셳() => this.text.뺧();
 
-  internal void 빏() => this.text.뺜();
+  internal void 삾() => this.text.뺜();
 
-  internal void 븹(ChartLegend A_0, 壔.쌔 A_1)
+  internal void 뽔(ChartLegend A_0, 壔.䶄 A_1)
   {
     this.position = A_0.position;
     this.extraFlag = A_0.extraFlag;
     this.isVertical = A_0.isVertical;
-    this.area.비(A_0.area);
+    this.area.쀉(A_0.area);
     this.layout.븹(A_0.layout);
     this.text.븹(A_0.text, A_1);
   }
 
-  internal void 비()
+  internal void 쀉()
   {
     this.position = SpreadsheetGear.Charts.LegendPosition.Right;
     this.isVertical = true;
-    this.extraFlag = this.area.빻() == 蠸.삾;
-    this.area.빏();
+    this.extraFlag = this.area.쎒() == 蠸.삾;
+    this.area.삾();
     this.layout.뻓();
     this.text.비(true);
   }
 
-  internal void 븹(StyleElementReader A_0)
+  internal void 뽔(StyleElementReader A_0)
   {
     // Child elements of the XML legend; unknown ones and legend entries are skipped so reading
     // stays in step.
-    A_0.비(new SimpleCallback(() =>
+    A_0.ReadChildren(new SimpleCallback(() =>
     {
       switch (A_0.LocalName())
       {
@@ -680,7 +680,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
           ((XmlPartReader) A_0).SkipElement();
           break;
         case "spPr":
-          this.뺲().븹(A_0);
+          this.쟐().ReadShapeProperties(A_0);
           break;
         case "txPr":
           this.text.븹(A_0);
@@ -691,7 +691,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
           this.SetPosition(newPosition);
           break;
         case "layout":
-          this.뺆().빚(A_0);
+          this.쑇().빚(A_0);
           break;
         case "legendEntry":
           ((XmlPartReader) A_0).CheckAttributes();
@@ -699,7 +699,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
           break;
         case "overlay":
           // The XML overlay flag is the inverse of IncludeInLayout.
-          this.뺆().빚(!A_0.뺽());
+          this.쑇().빚(!A_0.ReadFlag());
           break;
         default:
           ((XmlPartReader) A_0).SkipIgnorable();
@@ -771,15 +771,15 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     }
   }
 
-  internal void 븹(XmlPartWriter A_0)
+  internal void 뽔(XmlPartWriter A_0)
   {
     A_0.WriteStartElement("c", "legend");
     // XML always writes Corner as "tr", since false is passed here.
     this.GetPositionCodes(out string code, out string _, false);
     A_0.WriteValElement("c", "legendPos", code);
-    this.뺆().빏(A_0);
-    this.뺆().비(A_0);
-    this.뺲().븹(A_0, false);
+    this.쑇().빏(A_0);
+    this.쑇().비(A_0);
+    this.쟐().WriteShapeProperties(A_0, false);
     this.text.븹(A_0, "txPr", false, false);
     A_0.WriteEndElement();
   }
@@ -788,44 +788,44 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
   /// The binary read skips one field after the position; flags carry the vertical bit, the extra
   /// bit and any of three automatic-size bits.
   /// </summary>
-  internal void 비(BiffRecordStream A_0)
+  internal void 쀉(BiffRecordStream A_0)
   {
-    this.뺆().빏(A_0);
+    this.쑇().빏(A_0);
     this.position = (SpreadsheetGear.Charts.LegendPosition) ((BiffStreamBase) A_0).ReadByte();
     ((BiffStreamBase) A_0).ReadByte();
     LegendFlags flags = (LegendFlags) ((BiffStreamBase) A_0).ReadUInt16();
     this.isVertical = (flags & LegendFlags.Vertical) != 0;
     this.extraFlag = (flags & LegendFlags.WasDataTable) != 0;
-    this.뺆().비((flags & (LegendFlags.AutoPosition | LegendFlags.AutoPositionX | LegendFlags.AutoPositionY)) != 0);
+    this.쑇().비((flags & (LegendFlags.AutoPosition | LegendFlags.AutoPositionX | LegendFlags.AutoPositionY)) != 0);
   }
 
-  internal void 븹(BiffRecordStream A_0)
+  internal void 뽔(BiffRecordStream A_0)
   {
     A_0.BeginRecord(BiffRecordStream.RecordType.Legend);
-    this.뺆().빥(A_0, this.extraFlag);
+    this.쑇().빥(A_0, this.extraFlag);
     A_0.WriteByte((int) this.position);
     A_0.WriteByte(1);
     LegendFlags flags = LegendFlags.Reserved;
     // The vertical bit is written only while the layout also reports its automatic state.
-    if (this.isVertical && this.뺆().뽗())
+    if (this.isVertical && this.쑇().뽗())
       flags |= LegendFlags.Vertical;
     if (this.extraFlag)
       flags |= LegendFlags.WasDataTable;
-    if (this.뺆().뽢())
+    if (this.쑇().뽢())
       flags |= LegendFlags.AutoPosition | LegendFlags.AutoPositionX | LegendFlags.AutoPositionY;
     ((BiffStreamBase) A_0).WriteUInt16((int) flags);
     A_0.EndRecord();
     A_0.WriteBegin();
-    this.뺆().빚(A_0, this.extraFlag);
+    this.쑇().빚(A_0, this.extraFlag);
     this.text.비(A_0);
-    this.area.븹(this.뺆().뽗());
-    this.area.븹(A_0);
+    this.area.뽔(this.쑇().뽗());
+    this.area.뽔(A_0);
     A_0.WriteEnd();
   }
 
-  internal void 븹() => this.뺧().뻓();
+  internal void 뽔() => this.윛().뻓();
 
-  private void NotifyChanged(跛 A_0, 着 A_1) => this.뺧().븹(A_0, A_1);
+  private void NotifyChanged(跛 A_0, 着 A_1) => this.윛().븹(A_0, A_1);
 
   /// <summary>
   /// Left, Right and Corner stack entries vertically; Top and Bottom lay them out horizontally.
@@ -846,7 +846,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
         this.isVertical = false;
         break;
     }
-    this.뺆().빏(true);
+    this.쑇().빏(true);
   }
 
   internal ChartLegend(沥 A_0, 蠸 A_1)
@@ -888,42 +888,42 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     {
     }
 
-    internal bool 빰() => this.marked;
+    internal bool 식() => this.marked;
 
-    internal bool 빥() => this.text != null;
+    internal bool 숨() => this.text != null;
 
-    internal DataLabelFormat 빚() => this.text;
+    internal DataLabelFormat 셳() => this.text;
 
-    internal void 븹(FontRecord A_0)
+    internal void 뽔(FontRecord A_0)
     {
       if (this.text == null)
         return;
       this.text.븹(A_0);
     }
 
-    internal void 빏(Worksheet A_0) => this.ReleaseText(A_0);
+    internal void 삾(Worksheet A_0) => this.ReleaseText(A_0);
 
-    internal void 비(Worksheet A_0)
+    internal void 쀉(Worksheet A_0)
     {
       this.ReleaseText(A_0);
       this.chart = (沥) null;
     }
 
-    internal void 븹(壔.쌉 A_0)
+    internal void 뽔(壔.䳏 A_0)
     {
       if (this.text == null)
         return;
       this.text.븹(A_0);
     }
 
-    internal void 빏()
+    internal void 삾()
     {
       if (this.text == null)
         return;
       this.text.뺧();
     }
 
-    internal void 비()
+    internal void 쀉()
     {
       if (this.text == null)
         return;
@@ -933,7 +933,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     /// <summary>
     /// Copies the source text, creating one if needed, or releases ours when the source has none.
     /// </summary>
-    internal void 븹(ChartLegend.akv A_0, 壔.쌔 A_1)
+    internal void 뽔(ChartLegend.akv A_0, 壔.䶄 A_1)
     {
       DataLabelFormat source = A_0.text;
       if (source != null)
@@ -943,7 +943,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
       this.marked = A_0.marked;
     }
 
-    internal void 븹()
+    internal void 뽔()
     {
       this.marked = false;
       this.text = (DataLabelFormat) null;
@@ -953,7 +953,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     /// Bit 1 sets the marked flag and bit 2 means a text format follows, which is then created with
     /// defaults.
     /// </summary>
-    internal DataLabelFormat 븹(BiffRecordStream A_0)
+    internal DataLabelFormat 뽔(BiffRecordStream A_0)
     {
       ushort num = ((BiffStreamBase) A_0).ReadUInt16();
       this.marked = ((int) num & 1) != 0;
@@ -966,18 +966,18 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     /// The flag word mirrors the one read in 븹(屝); the text block is written only when bit 2 is
     /// set.
     /// </summary>
-    internal void 븹(BiffRecordStream A_0, int A_1)
+    internal void 뽔(BiffRecordStream A_0, int A_1)
     {
       A_0.BeginRecord(BiffRecordStream.RecordType.LegendException);
       ((BiffStreamBase) A_0).WriteUInt16(A_1);
       ushort num = 0;
       if (this.marked)
         num |= (ushort) 1;
-      if (this.빥())
+      if (this.숨())
         num |= (ushort) 2;
       ((BiffStreamBase) A_0).WriteUInt16((int) num);
       A_0.EndRecord();
-      if (this.빥())
+      if (this.숨())
       {
         A_0.WriteBegin();
         this.text.비(A_0);
@@ -1018,78 +1018,78 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
 
   public SpreadsheetGear.Charts.IChartFormat Format => (SpreadsheetGear.Charts.IChartFormat) this.format;
 
-  沥 ChartFormat.IFormatSource.빏() => this.chart;
+  沥 ChartFormat.IFormatSource.GetChart() => this.chart;
 
-  痖 ChartFormat.IFormatSource.뺑() => 痖.삾;
+  痖 ChartFormat.IFormatSource.GetParts() => 痖.삾;
 
-  void ChartFormat.IFormatSource.빏(痖 A_0)
+  void ChartFormat.IFormatSource.Prepare(痖 A_0)
   {
   }
 
-  void ChartFormat.IFormatSource.빏(out SpreadsheetGear.Color A_0, out 酩 A_1)
+  void ChartFormat.IFormatSource.GetFillColorDefaults(out SpreadsheetGear.Color A_0, out 酩 A_1)
   {
     A_0 = SpreadsheetGear.SystemColors.Window;
     A_1 = 酩.쀉;
   }
 
-  void ChartFormat.IFormatSource.빏(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
+  void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
   {
     A_0 = SpreadsheetGear.SystemColors.WindowText;
     A_1 = 謌.뽔;
     A_2 = 证.뽔;
   }
 
-  void ChartFormat.IFormatSource.빏(out ThemeColor A_0, out 酩 A_1)
+  void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor A_0, out 酩 A_1)
   {
     A_0 = (ThemeColor) null;
     A_1 = 酩.뽔;
   }
 
-  void ChartFormat.IFormatSource.빏(out ThemeColor A_0, out 謌 A_1, out float A_2)
+  void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor A_0, out 謌 A_1, out float A_2)
   {
     A_0 = new ThemeColor(걇.ama.둀);
     A_1 = 謌.뽔;
     A_2 = 0.75f;
   }
 
-  void ChartFormat.IFormatSource.빏(PropertyCategory A_0)
+  void ChartFormat.IFormatSource.OnChanged(PropertyCategory A_0)
   {
   }
 
-  internal ChartFormat 빏() => this.format;
+  internal ChartFormat 삾() => this.format;
 
-  internal void 븹(LinesFormat A_0) => this.format.빚(A_0.format);
+  internal void 뽔(LinesFormat A_0) => this.format.CopyFrom(A_0.format);
 
-  internal void 비()
+  internal void 쀉()
   {
     this.chart = (沥) null;
     this.format = (ChartFormat) null;
   }
 
-  internal void 븹() => this.format.뻩();
+  internal void 뽔() => this.format.ResetToAutomatic();
 
   /// <summary>
   /// Only the shape properties element is read; other children are skipped.
   /// </summary>
-  internal void 븹(StyleElementReader A_0)
+  internal void 뽔(StyleElementReader A_0)
   {
-    A_0.비(new SimpleCallback(() =>
+    A_0.ReadChildren(new SimpleCallback(() =>
     {
       if (A_0.LocalName() == "spPr")
-        this.format.븹(A_0);
+        this.format.ReadShapeProperties(A_0);
       else
         ((XmlPartReader) A_0).SkipIgnorable();
     }));
   }
 
-  internal void 븹(XmlPartWriter A_0, string A_1)
+  internal void 뽔(XmlPartWriter A_0, string A_1)
   {
     A_0.WriteStartElement("c", A_1);
-    this.format.븹(A_0, false);
+    this.format.WriteShapeProperties(A_0, false);
     A_0.WriteEndElement();
   }
 
-  internal void 븹(BiffRecordStream A_0) => this.format.비(A_0);
+  internal void 뽔(BiffRecordStream A_0) => this.format.비(A_0);
 
   internal LinesFormat(沥 A_0)
   {

@@ -20,13 +20,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				GridRect rect ;
 				// The separator comes from the workbook's settings, not a fixed comma, so the
 				// count below matches what the parser will split on.
-				char separator =this .쳃 ().쟐 () ;
+				char separator =this .GetLocale ().쟐 () ;
 				int separatorCount = 0 ;
 				int pos = 0 ;
 				// Counts separators up front so the area array can be sized once: "A1,B2,C3" gives
 				// 2 separators and 3 areas. A single address keeps areas null and yields a plain
 				// CellRange.
-				while ((pos =뽔 (reference ,pos ,separator )) <reference .Length ) {
+				while ((pos =FindUnquoted (reference ,pos ,separator )) <reference .Length ) {
 					separatorCount ++ ;
 					pos ++ ;
 				}
@@ -37,10 +37,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				do {
 					// With no separator the whole string is one part. Otherwise each part ends at
 					// the next separator, or at the string's end for the last part.
-					int end = separatorCount == 0 ? reference .Length : 뽔 (reference ,start ,separator );
+					int end = separatorCount == 0 ? reference .Length : FindUnquoted (reference ,start ,separator );
 					scratch .addressBuffer .뽔 (reference, start, end - start);
 					start = end;
-					TextCursor cursor = new TextCursor (this .쳃 (), scratch .addressBuffer );
+					TextCursor cursor = new TextCursor (this .GetLocale (), scratch .addressBuffer );
 					// A reference that is not an entire row or entire column must have its row
 					// span, or its column span, inside the sheet after the base offset is added.
 					// Failing that is treated like a parse failure.
@@ -120,7 +120,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool AddIndent {
 			get {
-				return 왦 ().흞 () ;
+				return FormatAccess.흞 () ;
 			}
 			// The same pattern is used by every format setter here. Each cell's record is
 			// rewritten only when its value differs or the group's defined flag is unset. A change
@@ -130,22 +130,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				뽔 (false, false, false, true ,鸞 .쀉 );
 				bool changed = false;
 				CellCursor cursor = new CellCursor (this ,false ) ;
-				while (cursor .쎒 () !=null ) {
-					if (cursor .쎒 ().JustifyLastLine ()!=value ||!cursor .쎒 ().쳃 ()) {
-						CellFormat format = cursor .셳 () ;
-						format .쵸 (value ) ;
-						format .윛 (true );
+				while (cursor .GetCurrentCell () !=null ) {
+					if (cursor .GetCurrentCell ().JustifyLastLine ()!=value ||!cursor .GetCurrentCell ().ApplyAlignment ()) {
+						CellFormat format = cursor .GetEditableCell () ;
+						format .SetJustifyLastLine (value ) ;
+						format .SetApplyAlignment (true );
 						changed = true;
 					}
-					cursor .쀉 ();
+					cursor .MoveNext ();
 				}
 				if (changed )
-					뽔 (躐 .셳 );
+					OnChanged (躐 .셳 );
 			}
 		}
 		public bool AddIndentDefined {
 			get {
-				return 왦 ().횩 () ;
+				return FormatAccess.횩 () ;
 			}
 		}
 		public string Address {
@@ -157,7 +157,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get {
 				if (!worksheet .㞙 ())
 					return true ;
-				CellFormatAccess ownerA = 왦 () ;
+				CellFormatAccess ownerA = FormatAccess ;
 				return !ownerA .쭙 () &&ownerA .쪤 () ;
 			}
 		}
@@ -173,7 +173,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public IBorders Borders {
 			get {
-				return 왦 ().픿 ();
+				return FormatAccess.픿 ();
 			}
 		}
 		public SpreadsheetGear.IRange Cells {
@@ -196,7 +196,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// with the same areas and the new kind is built.
 		/// </summary>
 		private CellRange 삾(RangeKind row) {
-			if (뽔 ()==row )
+			if (Kind==row )
 				return this ;
 			GridRect [] areas = GetAreas ();
 			if (areas ==null )
@@ -205,25 +205,25 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.IRange Columns {
 			get {
-				return 삾(RangeKind .뽔 );
+				return 삾(RangeKind .Columns );
 			}
 		}
 		public double ColumnWidth {
 			get {
 				CheckAccess ();
 				bool defined;
-				return 삾 (out defined );
+				return GetColumnWidth (out defined );
 			}
 			set {
 				CheckAccess ();
-				쀉 (value ) ;
+				SetColumnWidth (value ) ;
 			}
 		}
 		public bool ColumnWidthDefined {
 			get {
 				CheckAccess ();
 				bool defined;
-				삾(out defined );
+				GetColumnWidth (out defined );
 				return defined;
 			}
 		}
@@ -244,9 +244,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// </summary>
 		public int Count {
 			get {
-				if (츭 ())
+				if (IsRowRange ())
 					return area .RowCount ;
-				else if (쾗 ())
+				else if (IsColumnRange ())
 					return area .ColumnCount ;
 				else {
 					long cellCount =CellCount ;
@@ -320,7 +320,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.IRange EntireColumn {
 			get {
-				return 쀉(RangeKind .뽔 );
+				return GetEntire (RangeKind .Columns );
 			}
 		}
 		/// <summary>
@@ -362,7 +362,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.IRange EntireRow {
 			get {
-				return 쀉(RangeKind .쀉 );
+				return GetEntire (RangeKind .Rows );
 			}
 		}
 		public string Entry {
@@ -373,7 +373,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.IFont Font {
 			get {
-				return 왦 ().풊 () ;
+				return FormatAccess.풊 () ;
 			}
 		}
 		public SpreadsheetGear.IFormatConditions FormatConditions {
@@ -421,34 +421,34 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				뽔 (true ,false ,true ,true ,鸞 .뽔 );
 				if (!worksheet .뽔 (area .MinRow ,area .MinColumn ,area .MaxRow ,area .MaxColumn ,value ))
 					throw new ArgumentException ("Invalid array formula.");
-				뽔 (躐 .쀉 );
+				OnChanged (躐 .쀉 );
 			}
 		}
 		public bool FormulaHidden {
 			get {
-				return 왦 ().폕 () ;
+				return FormatAccess.폕 () ;
 			}
 			set {
 				CheckAccess ();
 				뽔 (false, false, false, true, 鸞 .뽔 );
 				bool changed = false;
 				CellCursor cursor = new CellCursor (this ,false );
-				while (cursor .쎒 () !=null ) {
-					if (cursor .쎒 ().횩 ()!=value ||!cursor .쎒 ().쪤 ()) {
-						CellFormat format = cursor .셳 ();
-						format .쳃 (value );
-						format .쓼 (true );
+				while (cursor .GetCurrentCell () !=null ) {
+					if (cursor .GetCurrentCell ().Hidden ()!=value ||!cursor .GetCurrentCell ().ApplyProtection ()) {
+						CellFormat format = cursor .GetEditableCell ();
+						format .SetHidden (value );
+						format .SetApplyProtection (true );
 						changed = true;
 					}
-					cursor .쀉 ();
+					cursor .MoveNext ();
 				}
 				if (changed )
-					뽔 (躐 .셳 );
+					OnChanged (躐 .셳 );
 			}
 		}
 		public bool FormulaHiddenDefined {
 			get {
-				return 왦 ().팠 () ;
+				return FormatAccess.팠 () ;
 			}
 		}
 		public string FormulaR1C1 {
@@ -470,12 +470,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool HasArray {
 			get {
-				return 왦 ().퉫 () ;
+				return FormatAccess.퉫 () ;
 			}
 		}
 		public bool HasArrayDefined {
 			get {
-				return 왦 ().톶 ();
+				return FormatAccess.톶 ();
 			}
 		}
 		/// <summary>
@@ -502,7 +502,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool HasFormulaDefined {
 			get {
-				return 왦 ().큌 () ;
+				return FormatAccess.큌 () ;
 			}
 		}
 		public bool HasValidation {
@@ -521,34 +521,34 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public bool Hidden {
 			get {
 				CheckAccess ();
-				if ((뽔 () &RangeKind .뽔 )!=0 )
+				if ((Kind &RangeKind .Columns )!=0 )
 					return worksheet .쑇 (area .MinColumn );
-				else if ((뽔 () &RangeKind .쀉 )!=0 )
+				else if ((Kind &RangeKind .Rows )!=0 )
 					return worksheet .식 (area .MinRow );
 				else
-					throw new InvalidOperationException (this .쳃 ().흞 );
+					throw new InvalidOperationException (this .GetLocale ().흞 );
 			}
 			// Rows are hidden for a range of row kind, otherwise columns. Each area span is
 			// applied in one call.
 			set {
 				CheckAccess ();
-				쀉 ();
-				bool columns =쾗 ();
+				EnsureEntireRowsOrColumns ();
+				bool columns =IsColumnRange ();
 				// Bit 4 marks rows and bit 2 marks columns in the flags passed to the worksheet.
-				worksheet .뽔 ((鸞 )(uint )((츭 ()?4:0 )|(columns?2:0)));
-				뽔 (츭 () ,columns ,false );
+				worksheet .뽔 ((鸞 )(uint )((IsRowRange ()?4:0 )|(columns?2:0)));
+				뽔 (IsRowRange () ,columns ,false );
 				AreaEnumerator enumerator = new AreaEnumerator (this ,columns );
 				GridRect rect;
 				while (enumerator .쀉 (out rect )) {
 					if (columns ) worksheet .셳 (rect .MinColumn ,rect .MaxColumn ,value );
 					else worksheet .뽔 (rect .MinRow ,rect .MaxRow ,value );
 				}
-				뽔 (躐 .식 );
+				OnChanged (躐 .식 );
 			}
 		}
 		public SpreadsheetGear.HAlign HorizontalAlignment {
 			get {
-				return 왦 ().쾗 ();
+				return FormatAccess.쾗 ();
 			}
 			set {
 				CheckAccess ();
@@ -557,24 +557,24 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// Values outside the HAlign set are rejected before any cell is touched.
 				if (関 .뽔 (value )) {
 					CellCursor cursor = new CellCursor (this ,false );
-					while (cursor .쎒 () !=null ) {
-						if (cursor .쎒 ().폕 ()!=value ||!cursor .쎒 ().쳃 ()) {
-							CellFormat format = cursor .셳 ();
-							format .쀉 (value );
-							format .윛 (true );
+					while (cursor .GetCurrentCell () !=null ) {
+						if (cursor .GetCurrentCell ().HorizontalAlignment ()!=value ||!cursor .GetCurrentCell ().ApplyAlignment ()) {
+							CellFormat format = cursor .GetEditableCell ();
+							format .SetHorizontalAlignment (value );
+							format .SetApplyAlignment (true );
 							changed = true;
 						}
-						cursor .쀉 ();
+						cursor .MoveNext ();
 					}
 					if (changed )
-						뽔 (躐 .셳 );
+						OnChanged (躐 .셳 );
 				}else
 					throw new ArgumentException ("Invalid HAlign value.") ;
 			}
 		}
 		public bool HorizontalAlignmentDefined {
 			get {
-				return 왦 ().컢 ();
+				return FormatAccess.컢 ();
 			}
 		}
 		public SpreadsheetGear.IHyperlinks Hyperlinks {
@@ -584,7 +584,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public int IndentLevel {
 			get {
-				return 왦 ().츭 () ;
+				return FormatAccess.츭 () ;
 			}
 			// Any nonzero indent forces alignment to Left unless it is already Left, Right or
 			// Distributed. For example, a centered cell given indent 2 becomes left-aligned.
@@ -595,26 +595,26 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// This call checks the value's range before the loop runs.
 				関.얱 (value );
 				CellCursor cursor = new CellCursor (this ,false );
-				while (cursor .쎒 () !=null ) {
-					HAlign align =cursor .쎒 ().폕 ();
+				while (cursor .GetCurrentCell () !=null ) {
+					HAlign align =cursor .GetCurrentCell ().HorizontalAlignment ();
 					if (value !=0 &&align !=HAlign.Left &&align !=HAlign.Right &&align !=HAlign.Distributed )
 						align =HAlign.Left ;
-					if (cursor .쎒 ().팠 ()!=value ||cursor .쎒 ().폕 ()!=align ||!cursor .쎒 ().쳃 ()) {
-						CellFormat format = cursor .셳 ();
-						format .삾 (value );
-						format .쀉 (align );
-						format .윛 (true );
+					if (cursor .GetCurrentCell ().Indent ()!=value ||cursor .GetCurrentCell ().HorizontalAlignment ()!=align ||!cursor .GetCurrentCell ().ApplyAlignment ()) {
+						CellFormat format = cursor .GetEditableCell ();
+						format .SetIndent (value );
+						format .SetHorizontalAlignment (align );
+						format .SetApplyAlignment (true );
 						changed = true;
 					}
-					cursor .쀉 ();
+					cursor .MoveNext ();
 				}
 				if (changed )
-					뽔 (躐 .셳 );
+					OnChanged (躐 .셳 );
 			}
 		}
 		public SpreadsheetGear.IInterior Interior {
 			get {
-				return 왦 ().쳃 ();
+				return FormatAccess.쳃 ();
 			}
 		}
 		/// <summary>
@@ -667,29 +667,29 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool Locked {
 			get {
-				return 왦 ().쭙 () ;
+				return FormatAccess.쭙 () ;
 			}
 			set {
 				CheckAccess ();
 				뽔 (false, false, false, true ,鸞 .뽔 );
 				bool changed =false ;
 				CellCursor cursor = new CellCursor (this ,false );
-				while (cursor .쎒 () !=null ) {
-					if (cursor .쎒 ().풊 ()!=value ||!cursor .쎒 ().쪤 ()) {
-						CellFormat format = cursor .셳 ();
-						format .쪤 (value );
-						format .쓼 (true );
+				while (cursor .GetCurrentCell () !=null ) {
+					if (cursor .GetCurrentCell ().Locked ()!=value ||!cursor .GetCurrentCell ().ApplyProtection ()) {
+						CellFormat format = cursor .GetEditableCell ();
+						format .SetLocked (value );
+						format .SetApplyProtection (true );
 						changed =true ;
 					}
-					cursor .쀉 () ;
+					cursor .MoveNext () ;
 				}
 				if (changed )
-					뽔 (躐 .셳 );
+					OnChanged (躐 .셳 );
 			}
 		}
 		public bool LockedDefined {
 			get {
-				return 왦 ().쪤 () ;
+				return FormatAccess.쪤 () ;
 			}
 		}
 		public SpreadsheetGear.IRange MergeArea {
@@ -740,7 +740,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 		internal NumberFormat GetCellFormat () {
-			return 왦 ().줺 ();
+			return FormatAccess.줺 ();
 		}
 		/// <summary>
 		/// Moves to the next or previous cell that is unlocked and visible. When the search returns
@@ -759,7 +759,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public string NumberFormat {
 			get {
-				return 왦 ().짯 () ;
+				return FormatAccess.짯 () ;
 			}
 			set {
 				CheckAccess ();
@@ -777,20 +777,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					throw new ArgumentException("Invalid number format.");
 				bool changed =false;
 				CellCursor cursor = new CellCursor (this ,false );
-				while (cursor .쎒 () !=null ) {
+				while (cursor .GetCurrentCell () !=null ) {
 					// Formats are compared by reference, since the parser returns a shared format
 					// instance.
-					if ((object )cursor .쎒 ().흞 () !=(object)format ||!cursor .쎒 ().츭 ()) {
-						CellFormat record =cursor .셳 ();
-						record .뽔 (format );
-						record .종 (true );
+					if ((object )cursor .GetCurrentCell ().NumberFormat () !=(object)format ||!cursor .GetCurrentCell ().ApplyNumberFormat ()) {
+						CellFormat record =cursor .GetEditableCell ();
+						record .SetNumberFormat (format );
+						record .SetApplyNumberFormat (true );
 						changed =true;
 					}
-					cursor .쀉 ();
+					cursor .MoveNext ();
 				}
 				얱 ();
 				if (changed )
-					뽔 (躐 .셳 );
+					OnChanged (躐 .셳 );
 			}
 		}
 		public NumberFormatType NumberFormatType {
@@ -798,35 +798,35 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CheckAccess ();
 				// Only the top-left cell's format is classified. The two masked flags refine a
 				// plain section into Time or Number, and otherwise it is None.
-				NumberFormat.SectionFlags flags =worksheet .쟐 (Row ,Column ).흞 ().셳 ();
-				switch (flags &~(NumberFormat.SectionFlags.AmPm |NumberFormat.SectionFlags.Number )) {
-					case NumberFormat.SectionFlags.None :
-						if ((flags &NumberFormat.SectionFlags.AmPm )!=0 )
+				global::NumberFormat.SectionFlags flags =worksheet .쟐 (Row ,Column ).흞 ().셳 ();
+				switch (flags &~(global::NumberFormat.SectionFlags.AmPm |global::NumberFormat.SectionFlags.Number )) {
+					case global::NumberFormat.SectionFlags.None :
+						if ((flags &global::NumberFormat.SectionFlags.AmPm )!=0 )
 							return NumberFormatType.Time ;
-						if ((flags &NumberFormat.SectionFlags.Number )!=0 )
+						if ((flags &global::NumberFormat.SectionFlags.Number )!=0 )
 							return NumberFormatType.Number ;
 						return NumberFormatType.None ;
-					case NumberFormat.SectionFlags.General : return NumberFormatType.General ;
-					case NumberFormat.SectionFlags.Currency : return NumberFormatType.Currency ;
-					case NumberFormat.SectionFlags.Date : return NumberFormatType.Date ;
-					case NumberFormat.SectionFlags.Time : return NumberFormatType.Time ;
-					case NumberFormat.SectionFlags.Date |NumberFormat.SectionFlags.Time : return NumberFormatType.DateTime ;
-					case NumberFormat.SectionFlags.Scientific : return NumberFormatType.Scientific ;
-					case NumberFormat.SectionFlags.Percent : return NumberFormatType.Percent ;
-					case NumberFormat.SectionFlags.Fraction : return NumberFormatType.Fraction ;
-					case NumberFormat.SectionFlags.Text : return NumberFormatType.Text ;
+					case global::NumberFormat.SectionFlags.General : return NumberFormatType.General ;
+					case global::NumberFormat.SectionFlags.Currency : return NumberFormatType.Currency ;
+					case global::NumberFormat.SectionFlags.Date : return NumberFormatType.Date ;
+					case global::NumberFormat.SectionFlags.Time : return NumberFormatType.Time ;
+					case global::NumberFormat.SectionFlags.Date |global::NumberFormat.SectionFlags.Time : return NumberFormatType.DateTime ;
+					case global::NumberFormat.SectionFlags.Scientific : return NumberFormatType.Scientific ;
+					case global::NumberFormat.SectionFlags.Percent : return NumberFormatType.Percent ;
+					case global::NumberFormat.SectionFlags.Fraction : return NumberFormatType.Fraction ;
+					case global::NumberFormat.SectionFlags.Text : return NumberFormatType.Text ;
 				}
 				return NumberFormatType.General ;
 			}
 		}
 		public bool NumberFormatDefined {
 			get {
-				return 왦 ().종 () ;
+				return FormatAccess.종 () ;
 			}
 		}
 		public int Orientation {
 			get {
-				return 왦 ().쟐 () ;
+				return FormatAccess.쟐 () ;
 			}
 			set {
 				CheckAccess ();
@@ -836,18 +836,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (value >=-90 &&value <=90 ||value ==255 ) {
 					bool changed = false;
 					CellCursor cursor = new CellCursor (this ,false );
-					while (cursor .쎒 () !=null ) {
-						if (cursor .쎒 ().턁 ()!=value ||!cursor .쎒 ().쳃 ()) {
-							CellFormat format = cursor .셳 ();
-							format .쀉 (value );
-							format .윛 (true );
+					while (cursor .GetCurrentCell () !=null ) {
+						if (cursor .GetCurrentCell ().TextRotation ()!=value ||!cursor .GetCurrentCell ().ApplyAlignment ()) {
+							CellFormat format = cursor .GetEditableCell ();
+							format .SetTextRotation (value );
+							format .SetApplyAlignment (true );
 							changed =true;
 						}
-						cursor .쀉 ();
+						cursor .MoveNext ();
 					}
 					if (changed ) {
 						쪤 ();
-						뽔 (躐 .셳 );
+						OnChanged (躐 .셳 );
 					}
 				}else
 					throw new ArgumentOutOfRangeException ("Invalid Orientation.") ;
@@ -855,7 +855,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool OrientationDefined {
 			get {
-				return 왦 ().윛 () ;
+				return FormatAccess.윛 () ;
 			}
 		}
 		/// <summary>
@@ -865,20 +865,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public int OutlineLevel {
 			get {
 				CheckAccess ();
-				쀉 ();
+				EnsureEntireRowsOrColumns ();
 				bool defined ;
-				return 쀉 (out defined ) +1;
+				return GetOutlineLevel (out defined ) +1;
 			}
 			set {
 				CheckAccess ();
 				if (value >=1 &&value <=8 ) {
-					쀉 ();
-					if (츭 () )
+					EnsureEntireRowsOrColumns ();
+					if (IsRowRange () )
 						worksheet .뽔 (鸞 .셳 );
-					if (쾗 () )
+					if (IsColumnRange () )
 						worksheet .뽔 (鸞 .삾 );
-					뽔 (value -1);
-					뽔 (躐 .祲 );
+					SetOutlineLevel (value -1);
+					OnChanged (躐 .祲 );
 				}else
 					throw new ArgumentException ("OutlineLevel must be between 1 and 8.") ;
 			}
@@ -887,8 +887,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get {
 				CheckAccess ();
 				bool defined =false;
-				if ((뽔 () & (RangeKind .뽔 |RangeKind .쀉 ))!=0 )
-					쀉 (out defined );
+				if ((Kind & (RangeKind .Columns |RangeKind .Rows ))!=0 )
+					GetOutlineLevel (out defined );
 				return defined ;
 			}
 		}
@@ -900,12 +900,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// cannot take a break, and nothing set at all throws.
 				if (value ==PageBreak.Manual ) {
 					bool set =false ;
-					if (Row !=0 &&!쾗 () ) {
-						worksheet .horizontalBreaks .뽔 (Row ,0 ,16383 );
+					if (Row !=0 &&!IsColumnRange () ) {
+						worksheet .horizontalBreaks .AddBreak (Row ,0 ,16383 );
 						set =true;
 					}
-					if (Column !=0 &&!츭 () ) {
-						worksheet .dataValidations .뽔 (Column ,0 ,1048575 );
+					if (Column !=0 &&!IsRowRange () ) {
+						worksheet .dataValidations .AddBreak (Column ,0 ,1048575 );
 						set =true;
 					}
 					if (!set )
@@ -914,20 +914,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// A range spanning every column clears only its row break. One spanning every
 					// row clears only its column break. One spanning both clears every break on
 					// the sheet.
-					bool fullWidth =츭 () ||area .MinColumn==0 &&area .MaxColumn==16383 ;
-					bool fullHeight =쾗 () ||area .MinRow==0 &&area .MaxRow==1048575 ;
+					bool fullWidth =IsRowRange () ||area .MinColumn==0 &&area .MaxColumn==16383 ;
+					bool fullHeight =IsColumnRange () ||area .MinRow==0 &&area .MaxRow==1048575 ;
 					if (fullWidth ) {
 						if (fullHeight ) {
-							worksheet .horizontalBreaks .쀉 ();
-							worksheet .dataValidations .쀉 ();
+							worksheet .horizontalBreaks .Clear ();
+							worksheet .dataValidations .Clear ();
 						}else
-							worksheet .horizontalBreaks .뽔 (Row );
+							worksheet .horizontalBreaks .RemoveBreaksAt (Row );
 					}else {
 						if (fullHeight )
-							worksheet .dataValidations .뽔 (Column );
+							worksheet .dataValidations .RemoveBreaksAt (Column );
 						else {
-							worksheet .horizontalBreaks .뽔 (Row );
-							worksheet .dataValidations .뽔 (Column );
+							worksheet .horizontalBreaks .RemoveBreaksAt (Row );
+							worksheet .dataValidations .RemoveBreaksAt (Column );
 						}
 					}
 				}else
@@ -936,7 +936,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public char PrefixCharacter {
 			get {
-				return 왦 ().왦 () ;
+				return FormatAccess.왦 () ;
 			}
 		}
 		/// <summary>
@@ -954,21 +954,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				throw new ArgumentException ("PrefixCharacter must be '\\0' or '\\''.");
 			bool changed =false;
 			CellCursor loData = new CellCursor (this, false);
-			while (loData .쎒 () !=null )
+			while (loData .GetCurrentCell () !=null )
 			{
-				if (loData .쎒 () .큌 () !=hasPrefix )
+				if (loData .GetCurrentCell () .HasPrefix () !=hasPrefix )
 				{
-					loData .셳 () .짯 (hasPrefix );
+					loData .GetEditableCell () .SetHasPrefix (hasPrefix );
 					changed =true;
 				}
-				loData .쀉 ();
+				loData .MoveNext ();
 			}
 			if (changed )
-				뽔 (躐 .셳 );
+				OnChanged (躐 .셳 );
 		}
 		public bool PrefixCharacterDefined {
 			get {
-				return 왦 ().얱 () ;
+				return FormatAccess.얱 () ;
 			}
 		}
 		public SpreadsheetGear.IRange Range {
@@ -979,6 +979,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal void 뽔 (out int loRow ,out int loCol ) {
 			loRow =area .MinRow;
 			loCol =area .MinColumn;
+		}
+		/// <summary>
+		/// The workbook set's locale: list separator and messages.
+		/// </summary>
+		internal 霌 GetLocale () {
+			return worksheet .cjn () ;
 		}
 		public int Row {
 			get {
@@ -994,31 +1000,31 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get {
 				CheckAccess ();
 				bool defined;
-				return 뽔 (out defined );
+				return GetRowHeight (out defined );
 			}
 			set {
 				CheckAccess ();
-				뽔 (value ) ;
+				SetRowHeight (value ) ;
 			}
 		}
 		public bool RowHeightDefined {
 			get {
 				CheckAccess ();
 				bool defined;
-				뽔 (out defined );
+				GetRowHeight (out defined );
 				return defined;
 			}
 		}
 		public SpreadsheetGear.IRange Rows {
 			get {
-				return 삾(RangeKind .쀉 );
+				return 삾(RangeKind .Rows );
 			}
 		}
 		public bool ShowDetail {
 			get {
 				CheckAccess ();
-				쀉 ();
-				if (츭 ())
+				EnsureEntireRowsOrColumns ();
+				if (IsRowRange ())
 				{
 					셳 ();
 					worksheet .dirtyState .쀉 ();
@@ -1032,9 +1038,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set {
 				CheckAccess ();
-				쀉 ();
-				bool rows =츭 ();
-				worksheet .뽔 (rows ,쾗 () ,false ,false );
+				EnsureEntireRowsOrColumns ();
+				bool rows =IsRowRange ();
+				worksheet .뽔 (rows ,IsColumnRange () ,false ,false );
 				worksheet .뽔 (0,0,1048575,16383 ,rows ,!rows ,false );
 				if (rows ) {
 					셳 ();
@@ -1048,40 +1054,40 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool ShrinkToFit {
 			get {
-				return 왦 ().쓼 () ;
+				return FormatAccess.쓼 () ;
 			}
 			set {
 				CheckAccess ();
 				뽔 (false, false, false, true ,鸞 .쀉 );
 				bool changed = false;
 				CellCursor cursor = new CellCursor (this ,false );
-				while (cursor .쎒 () !=null ) {
-					if (cursor .쎒 ().컢 ()!=value ||!cursor .쎒 ().쳃 ()) {
-						CellFormat format = cursor .셳 ();
-						format .줺 (value );
-						format .윛 (true );
+				while (cursor .GetCurrentCell () !=null ) {
+					if (cursor .GetCurrentCell ().ShrinkToFit ()!=value ||!cursor .GetCurrentCell ().ApplyAlignment ()) {
+						CellFormat format = cursor .GetEditableCell ();
+						format .SetShrinkToFit (value );
+						format .SetApplyAlignment (true );
 						changed =true;
 					}
-					cursor .쀉 ();
+					cursor .MoveNext ();
 				}
 				if (changed )
-					뽔 (躐 .셳 );
+					OnChanged (躐 .셳 );
 			}
 		}
 		public bool ShrinkToFitDefined {
 			get {
-				return 왦 ().쑇 () ;
+				return FormatAccess.쑇 () ;
 			}
 		}
 		public SpreadsheetGear.IStyle Style {
 			get {
-				return 왦 ().쎒 () ;
+				return FormatAccess.쎒 () ;
 			}
 			set {
 				CheckAccess ();
 				뽔 (false, false, false, true ,鸞 .쀉 );
 				if (뽔 (((CellStyleRecord )value ).쑇 ()))
-					뽔 (躐 .셳 );
+					OnChanged (躐 .셳 );
 			}
 		}
 		/// <summary>
@@ -1092,22 +1098,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			bool loAnyChanges =false;
 			CellCursor loData = new CellCursor (this ,false );
 			while (true ) {
-				CellFormat loCurrentStyle =loData .쎒 ();
+				CellFormat loCurrentStyle =loData .GetCurrentCell ();
 				if (loCurrentStyle ==null )
 					break ;
 				if (!loCurrentStyle .셳 (loStyle )) {
-					loCurrentStyle =loData .셳 ();
+					loCurrentStyle =loData .GetEditableCell ();
 					loCurrentStyle .SetShared (loStyle );
 					loCurrentStyle .뽔 (false );
 					loAnyChanges =true ;
 				}
-				loData .쀉 ();
+				loData .MoveNext ();
 			}
 			return loAnyChanges;
 		}
 		public bool StyleDefined {
 			get {
-				return 왦 ().식 () ;
+				return FormatAccess.식 () ;
 			}
 		}
 		public string Text {

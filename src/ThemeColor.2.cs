@@ -90,7 +90,7 @@ internal partial class ThemeColor
             SetArgb(argb);
         }
 
-        internal ColorBuilder(ShapeProperty.ShapeColor colorModel)
+        internal ColorBuilder(ShapeProperty.RgbColorValue colorModel)
         {
             _modifiers = null;
             _index = 0;
@@ -282,9 +282,9 @@ internal partial class ThemeColor
         {
             SetRgb(color.R, color.G, color.B);
         }
-        internal void SetColor(ref ShapeProperty.ShapeColor color)
+        internal void SetColor(ref ShapeProperty.RgbColorValue color)
         {
-            SetRgb(color.R, color.G, color.B);
+            SetRgb(color.Red, color.Green, color.Blue);
         }
         internal void SetArgb(int argb)
         {

@@ -320,7 +320,7 @@ internal partial class Worksheet {
 						axisPosition = DataBarAxisPosition.Automatic;
 						reader.Reader.ForEachAttribute(new SimpleCallback(reader.ReadAttribute));
 						reader.Count = 0;
-						reader.Reader.ReadChildren(OpenXmlPackage.bqa, new SimpleCallback(reader.ReadElement));
+						reader.Reader.ReadChildren(OpenXmlPackage.X14Namespace, new SimpleCallback(reader.ReadElement));
 						if (reader.Count != 2) {
 							reader.Reader.ThrowCorrupt();
 						}
@@ -1009,7 +1009,7 @@ internal partial class Worksheet {
 						reader.숨 = criteria.쓼();
 						reader.셳 = 0;
 						reader.식 = 0;
-						reader.element.ReadChildren(OpenXmlPackage.bqa, new SimpleCallback(reader.뽔));
+						reader.element.ReadChildren(OpenXmlPackage.X14Namespace, new SimpleCallback(reader.뽔));
 						if (reader.셳 != reader.숨) {
 							reader.element.ThrowCorrupt();
 						}

@@ -130,7 +130,7 @@ internal partial class Worksheet
 			List<ShapeFactory.ShapeImpl> shapes = null;
 			// The active cell is only moved when the sheet is in that condition, selection is
 			// enabled, and the current cell is locked.
-			if (OwnerSheet.㞙() && OwnerSheet.ⶳ() != default(SpreadsheetGear.EnableSelection) && OwnerSheet.ⶳ() != SpreadsheetGear.EnableSelection.NoSelection)
+			if (OwnerSheet.㞙() && OwnerSheet.getEnableSelection() != default(SpreadsheetGear.EnableSelection) && OwnerSheet.getEnableSelection() != SpreadsheetGear.EnableSelection.NoSelection)
 			{
 				SpreadsheetGear.IRange cell = OwnerSheet.GetWindowInfo().ActiveCell;
 				if (cell.Locked)
@@ -145,7 +145,7 @@ internal partial class Worksheet
 				沥 owner = SelectedShapes.식();
 				if (owner == null || !owner.IsSelectionProtected())
 				{
-					bool protectLocked = OwnerSheet.㘯() && (SelectedShapes.Locked || !SelectedShapes.LockedDefined);
+					bool protectLocked = OwnerSheet.GetProtectDrawingObjects() && (SelectedShapes.Locked || !SelectedShapes.LockedDefined);
 					int count = SelectedShapes.Count;
 					shapes = new List<ShapeFactory.ShapeImpl>();
 					for (int i = 0; i < count; i++)
@@ -251,7 +251,7 @@ internal partial class Worksheet
 			// One removed shape that is also selected clears the whole shape selection.
 			for (int i = 0; i < shapes.Count; i++)
 			{
-				if (SelectedShapes.뽔(shapes.쑇(i)))
+				if (SelectedShapes.뽔(shapes[i]))
 				{
 					SelectedShapes = null;
 					if (notify)

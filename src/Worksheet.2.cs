@@ -761,7 +761,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal void FormatNumber(NumberFormat format, double value, out EscapedNameBuffer result)
 	{
 		NumberFormat timeFormat = null;
-		ckb.fjz.윛(0);
+		ckb.formulaBuffer.윛(0);
 		// A date-like format on a value in the date range is shown as date, time or both; other
 		// values fall through to general number text.
 		if (format.왦() && 浕.삾(value, ckd.Date1904))
@@ -787,31 +787,31 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (format.쎒() && global::MathUtil.얱(value * 100.0))
 			{
 				value *= 100.0;
-				ckb.fjz.삾(value, cjn());
-				ckb.fjz.삾('%');
-				result = ckb.fjz;
+				ckb.formulaBuffer.삾(value, cjn());
+				ckb.formulaBuffer.삾('%');
+				result = ckb.formulaBuffer;
 				return;
 			}
-			ckb.fjz.삾(value, cjn());
-			result = ckb.fjz;
+			ckb.formulaBuffer.삾(value, cjn());
+			result = ckb.formulaBuffer;
 			return;
 		}
 		CalcEngine.CompilerState compiler = base.뽔().쭙();
 		compiler.state.컢();
 		壔.匬 operand = compiler.state.㓅();
 		operand.쀉(value);
-		format.뽔(ckd, operand, ref ckb.fjt, 11, true);
+		format.뽔(ckd, operand, ref ckb.formatOutput, 11, true);
 		// For date and time together, the date text is saved, two spaces are appended, then the
 		// time text is formatted after it.
 		if (timeFormat != null)
 		{
-			operand.dnp.쀉(ref ckb.fjt.윛);
+			operand.dnp.쀉(ref ckb.formatOutput.윛);
 			operand.dnp.식("  ");
-			timeFormat.뽔(ckd, operand, ref ckb.fjt, 11, true);
-			ckb.fjt.윛.뽔(0, ref operand.dnp);
+			timeFormat.뽔(ckd, operand, ref ckb.formatOutput, 11, true);
+			ckb.formatOutput.윛.뽔(0, ref operand.dnp);
 		}
 		compiler.state.풊();
-		result = ckb.fjt.삾();
+		result = ckb.formatOutput.삾();
 	}
 
 	private void AccumulateColumns(int top, int left, int bottom, int right, ref double total, ref int count)

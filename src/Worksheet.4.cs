@@ -83,16 +83,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void OnShapeChanged(IShapeList shape, ShapeChange change)
 	{
-		// Only shapes for which 滄 returns false reset the change stamp and mark the sheet dirty;
+		// Only lists that are not a single shape (IsShape false) reset the change stamp and mark the sheet dirty;
 		// the workbook is notified either way.
-		if (!shape.滄())
+		if (!shape.IsShape)
 		{
 			changeStamp = 0L;
 			dirty = true;
 		}
-		if (change == 轅.싈 || change == 轅.쎒)
+		if (change == ShapeChange.싈 || change == ShapeChange.쎒)
 		{
-			shape.쑇(0).ParentShapes.쀉(shape);
+			shape[0].ParentShapes.쀉(shape);
 		}
 		ckd.뽔(shape, change);
 	}
@@ -112,7 +112,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 		// Shapes of other kinds reach only the listeners.
 		case ObjRecord.ValueSourceKind.AutoFilter:
-			this.쎒((ShapeFactory.ShapeImpl)(object)shape);
+			this.DetachShape((ShapeFactory.ShapeImpl)(object)shape);
 			break;
 		case ObjRecord.ValueSourceKind.DataValidation:
 			comments.쀉((ShapeFactory.ShapeImpl)(object)shape);
@@ -120,7 +120,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		for (int i = 0; i < listeners.얱(); i++)
 		{
-			listeners.식(i).뽔(shape, added);
+			listeners.식(i).OnShapesRemoved(shape, added);
 		}
 	}
 
@@ -142,7 +142,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		for (int i = 0; i < listeners.얱(); i++)
 		{
-			listeners.식(i).쎒();
+			listeners.식(i).RestrictSelection();
 		}
 	}
 

@@ -290,7 +290,7 @@ partial class Worksheet
 			this.CopyTo(bucket, ref context.formulaText);
 			// The comparison is made from the other side, so the result is negated to give this
 			// record's order.
-			return -context.DefaultContext().삾(ref text, ref context.formulaText);
+			return -context.DefaultContext.삾(ref text, ref context.formulaText);
 		}
 
 		internal int CompareWithFormula(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, 壔.Formula2 formula)
@@ -335,14 +335,14 @@ partial class Worksheet
 		{
 			// The pattern length is passed as 찎()+1 and starts at 1, matching the 1-based
 			// character layout that CopyTo writes.
-			return context.DefaultContext().뽔(pattern.컢(), 1, pattern.찎() + 1, bucket.Storage, this.DataOffset, 0, this.GetLength(bucket), argFlags, this.IsByteText);
+			return context.DefaultContext.뽔(pattern.컢(), 1, pattern.찎() + 1, bucket.Storage, this.DataOffset, 0, this.GetLength(bucket), argFlags, this.IsByteText);
 		}
 
 		internal bool EqualsText(ref CalcEngine.CalcContext context, SharedStringTable.StringBucket bucket, ref EscapedNameBuffer text)
 		{
 			// The lengths are checked first, so the character comparison never reads past this
 			// record's data.
-			return text.찎() == this.GetLength(bucket) && (this.IsByteText ? context.DefaultContext().쀉(ref text, bucket.Storage, this.DataOffset) : context.DefaultContext().뽔(ref text, bucket.Storage, this.DataOffset));
+			return text.찎() == this.GetLength(bucket) && (this.IsByteText ? context.DefaultContext.쀉(ref text, bucket.Storage, this.DataOffset) : context.DefaultContext.뽔(ref text, bucket.Storage, this.DataOffset));
 		}
 
 		internal bool ToLogical(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context)

@@ -521,10 +521,10 @@ internal partial class Worksheet
   {
     if (Worksheet.NeedsQuotePrefix(ch))
     {
-      this.ckb.fjz.쀉('\'');
-      this.ckb.fjz.삾(ch);
+      this.ckb.formulaBuffer.쀉('\'');
+      this.ckb.formulaBuffer.삾(ch);
       bool formatChanged;
-      this.EnterValue(row, column, this.ckb.fjz, SpreadsheetGear.ReferenceStyle.A1, false, false, out formatChanged, false);
+      this.EnterValue(row, column, this.ckb.formulaBuffer, SpreadsheetGear.ReferenceStyle.A1, false, false, out formatChanged, false);
     }
     else
     {
@@ -534,8 +534,8 @@ internal partial class Worksheet
       }
       else
       {
-        this.ckb.fjz.쀉(ch);
-        this.쀉(row, column, ref this.ckb.fjz);
+        this.ckb.formulaBuffer.쀉(ch);
+        this.쀉(row, column, ref this.ckb.formulaBuffer);
       }
     }
   }
@@ -545,8 +545,8 @@ internal partial class Worksheet
     関.왦(text.Length);
     bool markAsText = false;
     bool mayBeNumber = false;
-    this.ckb.fjz.뽔(text, ref markAsText, ref mayBeNumber);
-    return this.EnterValue(row, column, this.ckb.fjz, referenceStyle, markAsText, mayBeNumber, out formatChanged, checkCell);
+    this.ckb.formulaBuffer.뽔(text, ref markAsText, ref mayBeNumber);
+    return this.EnterValue(row, column, this.ckb.formulaBuffer, referenceStyle, markAsText, mayBeNumber, out formatChanged, checkCell);
   }
 
   internal void SetNumberFormat(int firstRow, int lastRow, int column, NumberFormat format)
@@ -901,8 +901,8 @@ internal partial class Worksheet
 
   internal void SetString(int row, int column, string text)
   {
-    this.ckb.fjz.숨(text);
-    base.뽔(row, column, this.ckd.cek().뽔(ref this.ckb.fjz));
+    this.ckb.formulaBuffer.숨(text);
+    base.뽔(row, column, this.ckd.cek().뽔(ref this.ckb.formulaBuffer));
     this.MarkColumnChanged(column, false);
   }
 

@@ -21,7 +21,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		䋩 output = writer.FlushStream();
 		output.뽔("<sheetData>");
 		壔.凇 value = new 壔.凇();
-		CalcEngine.CompilerState compilerState = ckb.fju.쭙();
+		CalcEngine.CompilerState compilerState = ckb.calcEngine.쭙();
 		RowFlags defaultRowFlags = (RowFlags)(ushort)((ushort)rowFlags.줺() & 65279);
 		int lastWrittenRow = -1;
 		int firstColumn = dataRange.MinColumn;
@@ -180,11 +180,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										{
 											output.뽔(" ca=\"1\"");
 										}
-										ckb.fjz.윛(0);
-										navigator.뽔(ref compilerState.state, ref ckb.fjz, SpreadsheetGear.ReferenceStyle.A1, false);
-										output.쀉(ref ckb.fjz, 1, ckb.fjz.찎() - 1);
+										ckb.formulaBuffer.윛(0);
+										navigator.뽔(ref compilerState.state, ref ckb.formulaBuffer, SpreadsheetGear.ReferenceStyle.A1, false);
+										output.쀉(ref ckb.formulaBuffer, 1, ckb.formulaBuffer.찎() - 1);
 										output.뽔('>');
-										output.뽔(ref ckb.fjz, 1, ckb.fjz.찎() - 1);
+										output.뽔(ref ckb.formulaBuffer, 1, ckb.formulaBuffer.찎() - 1);
 										output.뽔("</f>");
 									}
 									else if (volatileFormula)
@@ -255,11 +255,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 											output.뽔('"');
 											sharedIndex++;
 										}
-										ckb.fjz.윛(0);
-										navigator.뽔(ref compilerState.state, ref ckb.fjz, SpreadsheetGear.ReferenceStyle.A1, false);
-										output.쀉(ref ckb.fjz, 1, ckb.fjz.찎() - 1);
+										ckb.formulaBuffer.윛(0);
+										navigator.뽔(ref compilerState.state, ref ckb.formulaBuffer, SpreadsheetGear.ReferenceStyle.A1, false);
+										output.쀉(ref ckb.formulaBuffer, 1, ckb.formulaBuffer.찎() - 1);
 										output.뽔('>');
-										output.뽔(ref ckb.fjz, 1, ckb.fjz.찎() - 1);
+										output.뽔(ref ckb.formulaBuffer, 1, ckb.formulaBuffer.찎() - 1);
 										output.뽔("</f>");
 									}
 									else
@@ -757,7 +757,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			int row = 0;
 			int column = 0;
-			EscapedNameBuffer text = sheet.ckb.fjz;
+			EscapedNameBuffer text = sheet.ckb.formulaBuffer;
 			text.윛(0);
 			bool firstHint = false;
 			bool secondHint = false;
@@ -995,8 +995,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						if (sheet.뽔(row, column, scratch, true))
 						{
-							sheet.GetFormat(row, column).NumberFormat().뽔(sheet.GetWorkbook(), scratch, ref sheet.GetWorkbookSet().fjt, 11, sheet.GetWindowInfo().DisplayZeros);
-							EscapedNameBuffer text = sheet.ckb.fjt.삾();
+							sheet.GetFormat(row, column).NumberFormat().뽔(sheet.GetWorkbook(), scratch, ref sheet.GetWorkbookSet().formatOutput, 11, sheet.GetWindowInfo().DisplayZeros);
+							EscapedNameBuffer text = sheet.ckb.formatOutput.삾();
 							char[] chars = text.컢();
 							int length = text.찎();
 							bool quoted = false;

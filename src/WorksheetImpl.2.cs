@@ -40,8 +40,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         context.element = reader;
         context.쀉 = this;
         뽔(SpreadsheetGear.SheetType.Chart);
-        context.element.뽔("chartsheet", OpenXmlPackage.bqk, new SimpleCallback(context.뽔));
-        context.element.쾗().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+        context.element.ReadDescendants("chartsheet", OpenXmlPackage.WorksheetNamespace, new SimpleCallback(context.뽔));
+        context.element.GetPackage().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
     }
 
     /// <summary>
@@ -51,8 +51,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     internal void writeChartsheet(XmlPartWriter writer)
     {
         XmlWriter xmlWriter = writer.GetXmlWriter();
-        xmlWriter.WriteStartElement("chartsheet", OpenXmlPackage.헴);
-        xmlWriter.WriteAttributeString("xmlns", "r", null, OpenXmlPackage.Ớ);
+        xmlWriter.WriteStartElement("chartsheet", OpenXmlPackage.MainNamespace);
+        xmlWriter.WriteAttributeString("xmlns", "r", null, OpenXmlPackage.RelationshipsNamespace);
         this.쵸();
         this.writeChartSheetPr(writer);
         this.writeChartSheetViews(writer);
@@ -82,13 +82,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         // over. An exception part way through leaves it true.
         IsDirty = true;
         ᾏ();
-        context.element.폕();
-        context.element.뽔("worksheet", new string[]
+        context.element.BeginContext();
+        context.element.ReadDescendants("worksheet", new string[]
         {
-            OpenXmlPackage.bqk,
-            OpenXmlPackage.ḥ
+            OpenXmlPackage.WorksheetNamespace,
+            OpenXmlPackage.MarkupCompatibilityNamespace
         }, new SimpleCallback(context.삾));
-        context.element.쾗().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+        context.element.GetPackage().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
         IsDirty = false;
     }
 
@@ -97,7 +97,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         ExtListReader context = new ExtListReader();
         context.element = reader;
         context.sheet = this;
-        context.element.뽔(new SimpleCallback(context.쀉));
+        context.element.ReadChildren(new SimpleCallback(context.쀉));
     }
 
     private void writeExtList(XmlPartWriter writer)
@@ -106,7 +106,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         {
             writer.WriteStartElement("extLst");
             writer.WriteStartElement("ext");
-            writer.GetXmlWriter().WriteAttributeString("xmlns", "x14", null, OpenXmlPackage.bqa);
+            writer.GetXmlWriter().WriteAttributeString("xmlns", "x14", null, OpenXmlPackage.X14Namespace);
             // This uri is the fixed extension identifier for x14 conditional formatting and must
             // be written exactly as it is.
             writer.WriteAttribute("uri", "{78C0D931-6437-407d-A8EE-F0AAD7539E65}");
@@ -129,15 +129,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         // This must run before writeSheetFormat, which reads the row defaults it adjusts.
         this.normalizeRowDefaults();
         XmlWriter xmlWriter = writer.GetXmlWriter();
-        xmlWriter.WriteStartElement("worksheet", OpenXmlPackage.bqk);
-        xmlWriter.WriteAttributeString("xmlns", "r", null, OpenXmlPackage.Ớ);
-        xmlWriter.WriteAttributeString("xmlns", "xdr", null, OpenXmlPackage.bqg);
-        xmlWriter.WriteAttributeString("xmlns", "x14", null, OpenXmlPackage.bqa);
-        xmlWriter.WriteAttributeString("xmlns", "mc", null, OpenXmlPackage.ḥ);
+        xmlWriter.WriteStartElement("worksheet", OpenXmlPackage.WorksheetNamespace);
+        xmlWriter.WriteAttributeString("xmlns", "r", null, OpenXmlPackage.RelationshipsNamespace);
+        xmlWriter.WriteAttributeString("xmlns", "xdr", null, OpenXmlPackage.SpreadsheetDrawingNamespace);
+        xmlWriter.WriteAttributeString("xmlns", "x14", null, OpenXmlPackage.X14Namespace);
+        xmlWriter.WriteAttributeString("xmlns", "mc", null, OpenXmlPackage.MarkupCompatibilityNamespace);
         // mc:Ignorable names the x14ac prefix, so the x14ac namespace declaration must stay on
         // this element.
         xmlWriter.WriteAttributeString("mc", "Ignorable", null, "x14ac");
-        xmlWriter.WriteAttributeString("xmlns", "x14ac", null, OpenXmlPackage.bqb);
+        xmlWriter.WriteAttributeString("xmlns", "x14ac", null, OpenXmlPackage.X14AcNamespace);
         this.writeSheetPr(writer);
         this.writeDimension(writer);
         this.writeSheetViews(writer);
@@ -170,8 +170,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         SheetPrTabContext context = new SheetPrTabContext();
         context.element = reader;
         context.sheet = this;
-        context.element.삾(new SimpleCallback(context.쀉));
-        context.element.뽔(new SimpleCallback(context.뽔));
+        context.element.ForEachAttribute(new SimpleCallback(context.쀉));
+        context.element.ReadChildren(new SimpleCallback(context.뽔));
     }
 
     private void writeChartSheetPr(XmlPartWriter writer)
@@ -211,8 +211,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         OutlinePrContext context = new OutlinePrContext();
         context.element = reader;
         context.sheet = this;
-        context.element.삾(new SimpleCallback(context.쀉));
-        context.element.뽔(new SimpleCallback(context.뽔));
+        context.element.ForEachAttribute(new SimpleCallback(context.쀉));
+        context.element.ReadChildren(new SimpleCallback(context.뽔));
     }
 
     private void writeSheetPr(XmlPartWriter writer)
@@ -260,7 +260,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         PageSetUpPrReader context = new PageSetUpPrReader();
         context.element = reader;
         context.쀉 = this;
-        context.element.삾(new SimpleCallback(context.뽔));
+        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
         ((XmlPartReader)context.element).ReadEmptyContent();
     }
 
@@ -277,7 +277,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         OutlinePrReader context = new OutlinePrReader();
         context.element = reader;
         context.쀉 = this;
-        context.element.삾(new SimpleCallback(context.뽔));
+        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
     }
 
     private void writeOutlinePr(XmlPartWriter writer)
@@ -304,7 +304,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         // the selection mode untouched.
         context.쓼 = true;
         context.쑇 = true;
-        context.element.삾(new SimpleCallback(context.뽔));
+        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
         // 쑇 false with 쓼 true selects UnlockedCells. Both false selects NoSelection.
         if (!context.쑇)
         {
@@ -411,8 +411,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         AutoFilterReader context = new AutoFilterReader();
         context.element = reader;
         context.sheet = this;
-        context.element.삾(new SimpleCallback(context.쀉));
-        context.element.뽔(new SimpleCallback(context.뽔));
+        context.element.ForEachAttribute(new SimpleCallback(context.쀉));
+        context.element.ReadChildren(new SimpleCallback(context.뽔));
         this.㵁();
     }
 
@@ -448,7 +448,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         PageMarginsContext context = new PageMarginsContext();
         context.element = reader;
         context.쀉 = this;
-        context.element.삾(new SimpleCallback(context.뽔));
+        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
     }
 
     private void writePageMargins(XmlPartWriter writer)
@@ -468,7 +468,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         ColsContext context = new ColsContext();
         context.element = reader;
         context.쀉 = this;
-        context.element.삾(new SimpleCallback(context.뽔));
+        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
         ((XmlPartReader)context.element).ReadEmptyContent();
     }
 
@@ -491,7 +491,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         DrawingContext context = new DrawingContext();
         context.element = reader;
         context.쀉 = this;
-        context.element.삾(new SimpleCallback(context.뽔));
+        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
         ((XmlPartReader)context.element).ReadEmptyContent();
     }
 
@@ -526,7 +526,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         ControlReader context = new ControlReader();
         context.element = reader;
         context.쀉 = this;
-        context.element.삾(new SimpleCallback(context.뽔));
+        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
         ((XmlPartReader)context.element).ReadEmptyContent();
     }
 
@@ -575,7 +575,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         context.element = reader;
         context.삾 = this;
         context.쀉 = 0;
-        context.element.쀉(new SimpleCallback(context.뽔));
+        context.element.ReadElement(new SimpleCallback(context.뽔));
     }
 
     /// <summary>
@@ -601,7 +601,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         context.숨 = (RowFlags)(ushort)this.rowFlags.줺();
         context.셳 = (ColumnFlags)(ushort)this.columnFlags.줺();
         context.쀉 = false;
-        context.element.삾(new SimpleCallback(context.뽔));
+        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
         this.rowFlags.쪤((ushort)context.숨);
         this.columnFlags.쪤((ushort)context.셳);
     }
@@ -648,7 +648,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         context.element = reader;
         context.쀉 = this;
         context.삾 = 0;
-        context.element.쀉(new SimpleCallback(context.뽔));
+        context.element.ReadElement(new SimpleCallback(context.뽔));
     }
 
     /// <summary>
@@ -813,13 +813,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         context.쀉 = this;
         int count;
         // When a count attribute is present, it is passed to cellStore before any child is read.
-        if (context.element.뽔("count", out count))
+        if (context.element.TryGetIntAttribute("count", out count))
         {
             this.cellStore.쀉(count);
         }
         context.삾 = default(GridRect);
         context.셳 = false;
-        context.element.뽔(new SimpleCallback(context.뽔));
+        context.element.ReadChildren(new SimpleCallback(context.뽔));
         if (context.셳)
         {
             this.cellStore.뽔();

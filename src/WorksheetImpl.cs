@@ -776,11 +776,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if (㞙())
 		{
-			if (!((int)ⶳ() != 0))
+			if (!((int)getEnableSelection() != 0))
 			{
 				return true;
 			}
-			return ⶳ() == SpreadsheetGear.EnableSelection.UnlockedCells && !쟐(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
+			return getEnableSelection() == SpreadsheetGear.EnableSelection.UnlockedCells && !쟐(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 		}
 		return true;
 	}

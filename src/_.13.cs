@@ -7,9 +7,9 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 		{
 		}
 
-		internal void 뽔(dl reader)
+		internal void 뽔(StyleElementReader reader)
 		{
-			reader.삾(new SimpleCallback(() =>
+			reader.ForEachAttribute(new SimpleCallback(() =>
 			{
 				if (reader.CurrentLocalName() == "count")
 				{
@@ -20,7 +20,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 				}
 				((XmlPartReader)reader).CheckAttribute();
 			}));
-			reader.뽔(new SimpleCallback(() =>
+			reader.ReadChildren(new SimpleCallback(() =>
 			{
 				if (reader.LocalName() == "dxf")
 				{
@@ -130,32 +130,32 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 	/// Reads our DifferentialFormatting.
 	/// </summary>
 	/// <param name="reader">The document stream.</param>
-	internal void 쀉(dl reader)
+	internal void 쀉(StyleElementReader reader)
 	{
-		reader.뽔(OpenXmlPackage.bqj, new SimpleCallback(() =>
+		reader.ReadElement(OpenXmlPackage.bqj, new SimpleCallback(() =>
 		{
 			switch (reader.LocalName())
 			{
 				case "font":
-					this.쑇().뽔(reader, false);
+					this.쑇().ReadXml(reader, false);
 					break;
 				case "numFmt":
 					this.뽔(reader);
 					break;
 				case "fill":
-					this.쎒().뽔(reader, true);
+					this.쎒().Read(reader, true);
 					break;
 				case "alignment":
-					reader.헴();
+					reader.SkipElement();
 					break;
 				case "border":
 					this.식().뽔(reader);
 					break;
 				case "protection":
-					reader.헴();
+					reader.SkipElement();
 					break;
 				case "extLst":
-					reader.헴();
+					reader.SkipElement();
 					break;
 				default:
 					((XmlPartReader)reader).SkipIgnorable();
@@ -169,16 +169,16 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 	/// Reads our NumberFormat.
 	/// </summary>
 	/// <param name="reader">The document stream.</param>
-	internal void 뽔(dl reader)
+	internal void 뽔(StyleElementReader reader)
 	{
 		int id = -1;
 		string res = null;
-		reader.삾(new SimpleCallback(() =>
+		reader.ForEachAttribute(new SimpleCallback(() =>
 		{
 			switch (reader.CurrentLocalName())
 			{
 				case "formatCode":
-					res = reader.쀉();
+					res = reader.GetValue();
 					break;
 				case "numFmtId":
 					id = ((XmlPartReader)reader).ReadInt();
@@ -361,7 +361,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 	/// <param name="group">Receives the attribute group.</param>
 	internal void 뽔(BiffRecordStream writer, ref CellFormat.CellFormatAttribute.AttributeGroup group)
 	{
-		坪 book = writer.쵸();
+		坪 book = writer.Workbook;
 		// Writing starts from the default mask. Section bits are OR'd in, and each "unchanged" bit
 		// is cleared for every part that is set, so a cleared bit marks a written value.
 		uint flags = 2151677951;
@@ -646,7 +646,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 	{
 		CellFormat.CellFormatAttribute.AttributeGroup group = null;
 		this.뽔(writer, ref group);
-		group.뽔(writer);
+		group.WriteInline(writer);
 	}
 
 	internal void 쓼()
@@ -661,7 +661,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 	internal FontRecord 쑇()
 	{
 		if (this.font == null)
-			this.font = new FontRecord(base.GetPool().쓼().ᾏ(), FontRecord.FontFlags.풊);
+			this.font = new FontRecord(base.GetPool().GetWorkbook().ᾏ(), FontRecord.FontFlags.Differential);
 		return this.font;
 	}
 
@@ -672,7 +672,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 	internal Fill 쎒()
 	{
 		if (this.fill == null)
-			this.fill = new Fill(base.GetPool().쓼().풊(), Fill.FillFlags.Empty);
+			this.fill = new Fill(base.GetPool().GetWorkbook().풊(), Fill.FillFlags.Empty);
 		return this.fill;
 	}
 
@@ -683,7 +683,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 	internal 忦 식()
 	{
 		if (this.border == null)
-			this.border = new 忦(base.GetPool().쓼().픿(), (忦.BorderFlags)1024);
+			this.border = new 忦(base.GetPool().GetWorkbook().픿(), (忦.BorderFlags)1024);
 		return this.border;
 	}
 
@@ -696,7 +696,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 	{
 		// Both the presence checks and the value checks must pass. The number format is compared
 		// by reference, which relies on formats being shared through the workbook's pool.
-		if (!Fill.HaveSameAppliedFlags(this.fill, other.fill) || !FontRecord.HaveSameExplicitFlags(this.font, other.font) || !忦.뽔(this.border, other.border) || this.border != null && other.border != null && !this.border.쀉(other.border) || this.fill != null && other.fill != null && !this.fill.뽔(other.fill) || this.font != null && other.font != null && !this.font.SetUnderline(other.font))
+		if (!Fill.HaveSameAppliedFlags(this.fill, other.fill) || !FontRecord.HaveSameExplicitFlags(this.font, other.font) || !忦.뽔(this.border, other.border) || this.border != null && other.border != null && !this.border.쀉(other.border) || this.fill != null && other.fill != null && !this.fill.IsEqual(other.fill) || this.font != null && other.font != null && !this.font.IsEquivalent(other.font))
 			return false;
 		return (object)this.numberFormat == (object)other.numberFormat;
 	}
@@ -718,9 +718,9 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 		if (source.border != null)
 			this.식().CopyFrom(source.border);
 		if (source.fill != null)
-			this.쎒().䅿(source.fill);
+			this.쎒().CopyFrom(source.fill);
 		if (source.font != null)
-			this.쑇().䅿(source.font);
+			this.쑇().CopyFrom(source.font);
 		if (source.numberFormat != null)
 		{
 			// Within the same workbook the number format object is shared. Across workbooks it is

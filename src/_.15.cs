@@ -695,7 +695,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal void CalculateFullInternal(bool rebuild)
 	{
-		calcEngine.뽔(HasLock && BackgroundCalculation && GetCalculation() != Calculation.Manual, rebuild);
+		calcEngine.CalculateFull(HasLock && BackgroundCalculation && GetCalculation() != Calculation.Manual, rebuild);
 	}
 
 	public void CalculateFullRebuild()

@@ -3464,8 +3464,8 @@ internal class 沥 :
         if (value != null && !value.컢())
         {
             꼖 workbook = 큌();
-            numberFormat.뽔(턁(), value, ref workbook.fjt, 11, true);
-            return workbook.fjt.삾();
+            numberFormat.뽔(턁(), value, ref workbook.formatOutput, 11, true);
+            return workbook.formatOutput.삾();
         }
         return EscapedNameBuffer.SharedScratch;
     }
@@ -3475,8 +3475,8 @@ internal class 沥 :
         if (value != null && !value.컢())
         {
             꼖 workbook = 큌();
-            numberFormat.뽔(턁(), value, ref workbook.fjt, 11, true);
-            result.식(ref workbook.fjt.윛);
+            numberFormat.뽔(턁(), value, ref workbook.formatOutput, 11, true);
+            result.식(ref workbook.formatOutput.윛);
         }
     }
 
@@ -3489,11 +3489,11 @@ internal class 沥 :
         if (includeEmpty || !value.컢())
         {
             꼖 workbook = 큌();
-            numberFormat.뽔(턁(), value, ref workbook.fjt, 11, true);
-            result.식(ref workbook.fjt.윛);
-            if (workbook.fjt.식())
+            numberFormat.뽔(턁(), value, ref workbook.formatOutput, 11, true);
+            result.식(ref workbook.formatOutput.윛);
+            if (workbook.formatOutput.식())
             {
-                color = workbook.fjt.쓼();
+                color = workbook.formatOutput.쓼();
             }
         }
     }
@@ -3510,9 +3510,9 @@ internal class 沥 :
         compilerState.state.컢();
         壔.匬 number = compilerState.state.㓅();
         number.쀉(value);
-        numberFormat.뽔(턁(), number, ref workbook.fjt, width, true);
+        numberFormat.뽔(턁(), number, ref workbook.formatOutput, width, true);
         compilerState.state.풊();
-        result.식(ref workbook.fjt.윛);
+        result.식(ref workbook.formatOutput.윛);
     }
 
     internal NumberFormat 왦()

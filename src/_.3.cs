@@ -174,9 +174,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		saved = autoFilter2;
 		autoFilter2 = null;
-		this.쓼(false);
-		this.쑇(false);
-		this.쎒(false);
+		this.SetProtectContents(false);
+		this.SetProtectDrawingObjects(false);
+		this.SetProtectScenarios(false);
 	}
 
 	/// <summary>
@@ -184,9 +184,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// </summary>
 	internal void RestoreAutoFilter2(bool first, bool second, bool third, ꥮ saved)
 	{
-		this.쓼(first);
-		this.쑇(second);
-		this.쎒(third);
+		this.SetProtectContents(first);
+		this.SetProtectDrawingObjects(second);
+		this.SetProtectScenarios(third);
 		autoFilter2 = saved;
 	}
 
@@ -587,23 +587,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		ArrayFormulaCheck check = new ArrayFormulaCheck();
 		check.firstRow = firstRow;
-		check.쀉 = firstColumn;
-		check.삾 = lastRow;
-		check.셳 = lastColumn;
+		check.firstColumn = firstColumn;
+		check.lastRow = lastRow;
+		check.lastColumn = lastColumn;
 		// The sheet is only checked when the range holds locked cells. Whole rows mean columns 0
 		// through 16383, and whole columns mean rows 0 through 1048575. The non-short-circuit &
 		// evaluates both comparisons.
-		if (checkProtection && this.㞙() && !IsProtected(flags, check.셳 == 16383 & check.쀉 == 0, check.삾 == 1048575 & check.firstRow == 0) && HasLockedCells(check.firstRow, check.쀉, check.삾, check.셳))
+		if (checkProtection && this.㞙() && !IsProtected(flags, check.lastColumn == 16383 & check.firstColumn == 0, check.lastRow == 1048575 & check.firstRow == 0) && HasLockedCells(check.firstRow, check.firstColumn, check.lastRow, check.lastColumn))
 		{
 			throw new InvalidOperationException(getWorkbookHost().쳃);
 		}
-		CopyFlags result = (CopyFlags)(collectFlags ? (int)cellStore.셳(check.firstRow, check.쀉, check.삾, check.셳) : 0);
+		CopyFlags result = (CopyFlags)(collectFlags ? (int)cellStore.셳(check.firstRow, check.firstColumn, check.lastRow, check.lastColumn) : 0);
 		if ((notifyEdges | notifyAll) & (formatsChanged | fullRecalcPending))
 		{
 			// Columns at or beyond ckf.Length have no stored cells, so the range is clamped to
 			// them.
-			int last = Math.Min(check.셳, ckf.Length - 1);
-			int first = check.쀉;
+			int last = Math.Min(check.lastColumn, ckf.Length - 1);
+			int first = check.firstColumn;
 			if (first <= last)
 			{
 				// With notifyAll, every column is notified over the full row span. Otherwise only
@@ -614,32 +614,32 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					for (int i = first; i <= last; i++)
 					{
-						NotifyColumnRows(ckf[i], check.firstRow, check.삾);
+						NotifyColumnRows(ckf[i], check.firstRow, check.lastRow);
 					}
 				}
 				else
 				{
-					걂 callback = new 걂(check.뽔);
+					걂 callback = new 걂(check.Verify);
 					// Column 0 has no left neighbour, so it is treated as an interior column.
 					if (first != 0)
 					{
-						NotifyColumnRows(ckf[first], check.firstRow, check.삾, callback);
+						NotifyColumnRows(ckf[first], check.firstRow, check.lastRow, callback);
 						first++;
 					}
 					// The right edge is skipped when the range was clamped or reaches the last
 					// column, 16383.
-					if (first <= last && last == check.셳 && last < 16383)
+					if (first <= last && last == check.lastColumn && last < 16383)
 					{
-						NotifyColumnRows(ckf[last], check.firstRow, check.삾, callback);
+						NotifyColumnRows(ckf[last], check.firstRow, check.lastRow, callback);
 						last--;
 					}
 					for (int j = first; j <= last; j++)
 					{
 						CellColumn column = ckf[j];
 						NotifyColumnRows(column, check.firstRow, check.firstRow, callback);
-						if (check.삾 > check.firstRow)
+						if (check.lastRow > check.firstRow)
 						{
-							NotifyColumnRows(column, check.삾, check.삾, callback);
+							NotifyColumnRows(column, check.lastRow, check.lastRow, callback);
 						}
 					}
 				}

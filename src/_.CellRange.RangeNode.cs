@@ -143,8 +143,8 @@ internal partial class Worksheet
 								this.cellBlocks[slot].뽔(ref worksheet.cellBlocks[column], area.MinRow, area.MaxRow, firstRow, lastRow);
 							}
 						}
-						this.뽔(this.range.츭(), area.SpansAllColumns, ref worksheet.cellFormats, ref this.rowState, area.MinRow, area.MaxRow, 1048575);
-						this.뽔(this.range.쾗(), area.SpansAllRows, ref worksheet.columnStyles, ref columnState, area.MinColumn, area.MaxColumn, 16383);
+						this.뽔(this.range.IsRowRange(), area.SpansAllColumns, ref worksheet.cellFormats, ref this.rowState, area.MinRow, area.MaxRow, 1048575);
+						this.뽔(this.range.IsColumnRange(), area.SpansAllRows, ref worksheet.columnStyles, ref columnState, area.MinColumn, area.MaxColumn, 16383);
 					}
 					if ((options & RestoreOptions.Hyperlinks) != 0 && worksheet.chartDrawing != null)
 					{

@@ -31,7 +31,7 @@ internal partial class 壔
         {
             // On success, text is cut to the part the parser did not consume. The new length is
             // the old length minus the parser's remaining count.
-            text.ꜳ(text.ꍷ() - lexer.Ꙅ());
+            text.SetLength(text.GetLength() - lexer.Remaining);
             return true;
         }
         return false;
@@ -124,7 +124,7 @@ internal partial class 壔
 
     internal static bool 뽔(霌 charInfo, ref EscapedNameBuffer text, bool allowLeadingDigit)
     {
-        return 뽔(charInfo, ref text, 0, text.ꍷ(), allowLeadingDigit);
+        return 뽔(charInfo, ref text, 0, text.GetLength(), allowLeadingDigit);
     }
 
     /// <summary>
@@ -136,7 +136,7 @@ internal partial class 壔
     {
         if (length > 0)
         {
-            char c = text.ꂪ(start);
+            char c = text.CharAt(start);
             // A leading character that fails the first test is allowed only when allowLeadingDigit
             // is set and it passes the ꆙ check. Otherwise quoting is required.
             if (!霌.黌(c))
@@ -155,7 +155,7 @@ internal partial class 壔
                 {
                     return true;
                 }
-                if (霌.ꆙ(text.ꂪ(start + 1)))
+                if (霌.ꆙ(text.CharAt(start + 1)))
                 {
                     TextCursor lexer = new TextCursor(charInfo, text, start + 1, start + length);
                     int number;
@@ -177,7 +177,7 @@ internal partial class 壔
             for (int j = 1; j < length; j++)
             {
                 char previous = c;
-                c = text.ꂪ(start + j);
+                c = text.CharAt(start + j);
                 if (!霌.鷝(c))
                 {
                     return true;
@@ -270,7 +270,7 @@ internal partial class 壔
                 result.dnp.노();
             }
         }
-        if (result.dnp.ꍷ() == 0)
+        if (result.dnp.GetLength() == 0)
         {
             result.SetValue(ValueError.Value);
             if (!tolerateEmpty)

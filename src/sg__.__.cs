@@ -33,7 +33,7 @@ internal partial class Worksheet: 戅, IWorksheet, ISheet, IPrintable, Spreadshe
 	private bool isSelected2;
 	private bool isDirty;
 	private ItemList<TextBuffer> calcChain;
-	internal FlagRuns ColumnFlags;
+	internal FlagRuns RowHeights;
 	private bool layoutStale;
 	private DrawingModel.DrawingObject.DrawingList drawings;
 	private AccessModes flags;

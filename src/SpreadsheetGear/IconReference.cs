@@ -30,7 +30,7 @@ namespace SpreadsheetGear.Data.Core.Icons
 
 		public override int GetHashCode()
 		{
-			return sg_䉔.裷((int)GetIconSetId(), GetIndex());
+			return 繍.뽔((int)GetIconSetId(), GetIndex());
 		}
 
 		int IIcon.Index

@@ -15,7 +15,7 @@ using SpreadsheetGear;
             /// </summary>
             internal void CopySpecial(IRange destination, PasteType pasteType, PasteOperation operation, bool skipBlanks, bool transpose, CellRange origin)
             {
-                CheckDisposedAndCells();
+                EnsureSingleArea();
 
                 CellRange target = 関.뽔(destination, "destination");
                 뽔(false, false, true, false, 鸞.뽔);
@@ -131,7 +131,7 @@ using SpreadsheetGear;
             /// </summary>
             internal void CopyArea(int srcFirstRow, int srcFirstCol, int srcLastRow, int srcLastCol, int dstFirstRow, int dstFirstCol, int dstLastRow, int dstLastCol, bool keepSourceRows)
             {
-                CheckDisposedAndCells();
+                EnsureSingleArea();
                 worksheet.뽔(true, false, true, false, 鸞.뽔, srcFirstRow, srcFirstCol, srcLastRow, srcLastCol);
                 worksheet.뽔(true, false, true, true, 鸞.뽔, dstFirstRow, dstFirstCol, dstLastRow, dstLastCol);
 
@@ -185,8 +185,8 @@ using SpreadsheetGear;
 
             public void CopyFromDataTable(DataTable dataTable, SpreadsheetGear.Data.SetDataFlags flags)
             {
-                CheckDisposed();
-                CheckDisposedAndCells();
+                CheckAccess();
+                EnsureSingleArea();
 
                 DataColumnCollection columns = dataTable.Columns;
                 int numCols = columns.Count;
@@ -397,8 +397,8 @@ using SpreadsheetGear;
 
             private void DeleteCore(DeleteShiftDirection direction, 鸞 prepareKind)
             {
-                CheckDisposed();
-                CheckDisposedAndCells();
+                CheckAccess();
+                EnsureSingleArea();
                 worksheet.뽔(prepareKind);
                 DeleteCells(direction);
                 뽔(躐.삾);
@@ -872,7 +872,7 @@ using SpreadsheetGear;
 
             public IRange Find(string what, IRange after, FindLookIn lookIn, LookAt lookAt, SearchOrder searchOrder, SearchDirection searchDirection, bool caseSensitive)
             {
-                CheckDisposed();
+                CheckAccess();
                 int Address = 0;
                 int Address2 = 0;
 
@@ -884,7 +884,7 @@ using SpreadsheetGear;
 
             public int Replace(string what, string replacement, LookAt lookAt, SearchOrder searchOrder, bool caseSensitive)
             {
-                CheckDisposed();
+                CheckAccess();
                 int Address = 0;
                 int Address2 = 0;
 
@@ -914,7 +914,7 @@ using SpreadsheetGear;
             /// </summary>
             public string GetAddress(bool rowAbsolute, bool colAbsolute, ReferenceStyle referenceStyle, bool external, IRange relativeTo)
             {
-                CheckDisposed();
+                CheckAccess();
 
                 꼖 workbook = worksheet.ckb;
                 if (workbook == null)
@@ -1000,7 +1000,7 @@ using SpreadsheetGear;
 
             public DataSet GetDataSet(SpreadsheetGear.Data.GetDataFlags flags)
             {
-                CheckDisposed();
+                CheckAccess();
                 DataSet DataSet = new DataSet();
                 for (int i = 0; i < GetAreaCount(); i++)
                     DataSet.Tables.Add(뽔(i, flags));
@@ -1009,7 +1009,7 @@ using SpreadsheetGear;
 
             public DataTable GetDataTable(SpreadsheetGear.Data.GetDataFlags flags)
             {
-                CheckDisposed();
+                CheckAccess();
                 return 뽔(0, flags);
             }
 
@@ -1025,7 +1025,7 @@ using SpreadsheetGear;
 
             public void Group()
             {
-                CheckDisposed();
+                CheckAccess();
                 쀉(1);
             }
 
@@ -1073,8 +1073,8 @@ using SpreadsheetGear;
             /// </summary>
             private void InsertCore(InsertShiftDirection direction, 鸞 prepareKind)
             {
-                CheckDisposed();
-                CheckDisposedAndCells();
+                CheckAccess();
+                EnsureSingleArea();
                 worksheet.뽔(prepareKind);
                 bool fits;
                 GridRect range = area;

@@ -1,0 +1,223 @@
+using global::System;
+using SpreadsheetGear;
+
+/// <summary>
+/// A hyperlink of a worksheet: the cells it covers and where it leads. The worksheet keeps its
+/// hyperlinks in a <see cref="ConditionalRules"/> list; a HYPERLINK formula yields a detached one.
+/// </summary>
+internal class 羷 : IHyperlink
+{
+	/// <summary>A growable list of items in the order they were added.</summary>
+	internal class RuleList<T> where T : class
+	{
+		internal T[] items = new T[4];
+		internal int count;
+
+		/// <summary>The number of items.</summary>
+		internal int 쀉()
+		{
+			return count;
+		}
+
+		internal void Append(T item)
+		{
+			if (count == items.Length)
+			{
+				Array.Resize(ref items, count * 2);
+			}
+			items[count++] = item;
+		}
+
+		internal void RemoveAt(int index)
+		{
+			count--;
+			Array.Copy(items, index + 1, items, index, count - index);
+			items[count] = null;
+		}
+	}
+
+	/// <summary>The hyperlinks of one worksheet.</summary>
+	internal class ConditionalRules : RuleList<羷>, IHyperlinks
+	{
+		internal readonly Worksheet worksheet;
+
+		internal ConditionalRules(Worksheet worksheet)
+		{
+			this.worksheet = worksheet;
+		}
+
+		internal 羷 뽔(int index)
+		{
+			return items[index];
+		}
+
+		/// <summary>Adds a copy of source covering area (copying cells).</summary>
+		internal void 뽔(羷 source, GridRect area)
+		{
+			Append(new 羷(this, area, source));
+		}
+
+		/// <summary>Puts back a hyperlink saved before an edit.</summary>
+		internal void 삾(羷 link)
+		{
+			Append(new 羷(this, link.area, link));
+		}
+
+		/// <summary>Removes every hyperlink that touches the area.</summary>
+		internal void 뽔(int firstRow, int firstColumn, int lastRow, int lastColumn)
+		{
+			for (int i = count - 1; i >= 0; i--)
+			{
+				if (items[i].뽔(firstRow, firstColumn, lastRow, lastColumn))
+				{
+					RemoveAt(i);
+				}
+			}
+		}
+
+		/// <summary>Counts the hyperlinks from start up to end that touch area.</summary>
+		internal int 뽔(ref GridRect area, int start, int end)
+		{
+			int found = 0;
+			for (int i = start; i < end; i++)
+			{
+				if (items[i].area.Intersects(ref area))
+				{
+					found++;
+				}
+			}
+			return found;
+		}
+
+		/// <summary>Moves hyperlinks for inserted rows or columns; those pushed off the grid go.</summary>
+		internal void Shift(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowOffset, int columnOffset)
+		{
+			for (int i = count - 1; i >= 0; i--)
+			{
+				if (!items[i].area.AdjustForInsert(firstRow, firstColumn, lastRow, lastColumn, rowOffset, columnOffset))
+				{
+					RemoveAt(i);
+				}
+			}
+		}
+
+		/// <summary>Moves hyperlinks for deleted rows or columns (negative offsets); those inside the deleted band go.</summary>
+		internal void 쀉(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowOffset, int columnOffset)
+		{
+			for (int i = count - 1; i >= 0; i--)
+			{
+				if (!items[i].area.AdjustForRemoval(firstRow, firstColumn, lastRow, lastColumn, rowOffset, columnOffset))
+				{
+					RemoveAt(i);
+				}
+			}
+		}
+
+		internal IHyperlink Add(IRange anchor, string address, string subAddress, string screenTip, string textToDisplay)
+		{
+			GridRect area = new GridRect(anchor.Row, anchor.Column, anchor.Row + anchor.RowCount - 1, anchor.Column + anchor.ColumnCount - 1);
+			羷 link = new 羷(this, area, screenTip, false, textToDisplay, subAddress, address, null);
+			Append(link);
+			return link;
+		}
+
+		int IHyperlinks.Count => count;
+
+		IHyperlink IHyperlinks.this[int index]
+		{
+			get
+			{
+				if (index < 0 || index >= count)
+				{
+					throw new IndexOutOfRangeException();
+				}
+				return items[index];
+			}
+		}
+
+		IHyperlink IHyperlinks.Add(IRange anchor, string address, string subAddress, string screenTip, string textToDisplay)
+		{
+			return Add(anchor, address, subAddress, screenTip, textToDisplay);
+		}
+
+		void IHyperlinks.Delete()
+		{
+			while (count != 0)
+			{
+				RemoveAt(count - 1);
+			}
+		}
+	}
+
+	private readonly ConditionalRules owner;
+	private GridRect area;
+	internal string screenTip;
+	internal bool flag;
+	internal string textToDisplay;
+	internal string subAddress;
+	internal string address;
+	internal string target;
+
+	/// <summary>Only address and subAddress are known from the callers; the other texts are named by IHyperlinks.Add.</summary>
+	internal 羷(ConditionalRules owner, GridRect area, string screenTip, bool flag, string textToDisplay, string subAddress, string address, string target)
+	{
+		this.owner = owner;
+		this.area = area;
+		this.screenTip = screenTip;
+		this.flag = flag;
+		this.textToDisplay = textToDisplay;
+		this.subAddress = subAddress;
+		this.address = address;
+		this.target = target;
+	}
+
+	/// <summary>A copy of source covering area.</summary>
+	internal 羷(ConditionalRules owner, GridRect area, 羷 source)
+		: this(owner, area, source.screenTip, source.flag, source.textToDisplay, source.subAddress, source.address, source.target)
+	{
+	}
+
+	/// <summary>The cells the hyperlink covers.</summary>
+	internal GridRect 식()
+	{
+		return area;
+	}
+
+	internal bool 뽔(GridRect other)
+	{
+		return area.IsSameAs(ref other);
+	}
+
+	internal bool 뽔(int row, int column)
+	{
+		return area.Contains(row, column);
+	}
+
+	internal bool 뽔(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		return area.Intersects(firstRow, firstColumn, lastRow, lastColumn);
+	}
+
+	/// <summary>Moves a one-row hyperlink to row (row sort).</summary>
+	internal void 쀉(int row)
+	{
+		area.SetRows(row, row);
+	}
+
+	/// <summary>Moves a one-column hyperlink to column (column sort).</summary>
+	internal void 뽔(int column)
+	{
+		area.SetColumns(column, column);
+	}
+
+	internal void Delete()
+	{
+		for (int i = owner.count - 1; i >= 0; i--)
+		{
+			if (owner.items[i] == this)
+			{
+				owner.RemoveAt(i);
+			}
+		}
+	}
+}
