@@ -357,7 +357,7 @@ internal class BuiltinDocumentProperties
     var count = BuiltinDefinitions.Length;
     for (int i = 0; i < count; ++i)
     {
-      if (沠.뽔((string)BuiltinDefinitions[i].Name, A_0))
+      if (FormatWin.NamesEqual((string)BuiltinDefinitions[i].Name, A_0))
         return GetOrAdd(i);
     }
 
@@ -396,7 +396,7 @@ internal class BuiltinDocumentProperties
     CheckOpen();
     var property = GetOrAdd(A_0, true);
     if (property.숨() != null)
-      沠.삾(A_0);
+      FormatWin.ThrowDuplicate(A_0);
     else if (A_1 == null)
       throw new System.ArgumentNullException("value");
     property.삾(A_1);

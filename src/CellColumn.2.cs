@@ -543,14 +543,14 @@ internal partial class CellColumn : 㡎
 			case CellKind.Number:
 				cx.PrepareStack();
 				cx.PushSlot();
-				((壔.ValueSink)cx.Top()).SetNumber(DoubleValues.Items[cx.ParseCursor.Column]);
+				((壔.匬)cx.Top()).쀉(DoubleValues.Items[cx.ParseCursor.Column]);
 				return;
 			case CellKind.Formula:
 				if (Cells.Items[cx.ParseCursor.Column].HasValue(ref cx))
 				{
 					cx.PrepareStack();
 					cx.PushSlot();
-					Cells.Items[cx.ParseCursor.Column].CopyTo(ref cx, (壔.ValueSink)cx.Top(), ref CellSlots.Items[cx.ParseCursor.Column]);
+					Cells.Items[cx.ParseCursor.Column].CopyTo(ref cx, (壔.匬)cx.Top(), ref CellSlots.Items[cx.ParseCursor.Column]);
 					return;
 				}
 				break;
@@ -560,13 +560,13 @@ internal partial class CellColumn : 㡎
 					cx.PushSlot();
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					bucket.Records[SharedStringTable.GetLocalIndex(index)].CopyTo(bucket, (壔.ValueSink)cx.Top());
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].CopyTo(bucket, (壔.匬)cx.Top());
 					return;
 				}
 			case CellKind.LogicalOrError:
 				cx.PrepareStack();
 				cx.PushSlot();
-				((壔.ValueSink)cx.Top()).SetCoded(IntValues.Items[cx.ParseCursor.Column]);
+				((壔.匬)cx.Top()).뽔(IntValues.Items[cx.ParseCursor.Column]);
 				return;
 			default:
 				cx.PrepareStack();
@@ -576,12 +576,12 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal bool TryCopyTo(ref CalcEngine.CalcContext cx, 壔.ValueSink obj)
+	internal bool TryCopyTo(ref CalcEngine.CalcContext cx, 壔.匬 obj)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				obj.SetNumber(DoubleValues.Items[cx.ParseCursor.Column]);
+				obj.쀉(DoubleValues.Items[cx.ParseCursor.Column]);
 				return true;
 			case CellKind.Formula:
 				if (Cells.Items[cx.ParseCursor.Column].HasValue(ref cx))
@@ -648,12 +648,12 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal void CopyTo(ref CalcEngine.CalcContext cx, 壔.ValueSink obj)
+	internal void CopyTo(ref CalcEngine.CalcContext cx, 壔.匬 obj)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				obj.SetNumber(DoubleValues.Items[cx.ParseCursor.Column]);
+				obj.쀉(DoubleValues.Items[cx.ParseCursor.Column]);
 				break;
 			case CellKind.Formula:
 				Cells.Items[cx.ParseCursor.Column].CopyTo(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
@@ -669,17 +669,17 @@ internal partial class CellColumn : 㡎
 				obj.SetCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 				break;
 			default:
-				obj.SetBlank();
+				obj.쑇();
 				break;
 		}
 	}
 
-	internal void CopyValueTo(ref CalcEngine.CalcContext cx, 壔.ValueSink obj)
+	internal void CopyValueTo(ref CalcEngine.CalcContext cx, 壔.匬 obj)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				obj.SetNumber(DoubleValues.Items[cx.ParseCursor.Column]);
+				obj.쀉(DoubleValues.Items[cx.ParseCursor.Column]);
 				break;
 			case CellKind.Formula:
 				Cells.Items[cx.ParseCursor.Column].CopyValueTo(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
@@ -695,24 +695,24 @@ internal partial class CellColumn : 㡎
 				obj.SetCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 				break;
 			default:
-				obj.SetBlank();
+				obj.쑇();
 				break;
 		}
 	}
 
-	internal bool TryCopyAt(int row, 壔.ValueSink sink, bool skip_nulls)
+	internal bool TryCopyAt(int row, 壔.匬 sink, bool skip_nulls)
 	{
-		return Segments.Storage[FindSegmentIndex(row)].TryCopy(this, row, sink, skip_nulls);
+		return Segments.Storage[FindSegmentIndex(row)].WriteValue(this, row, sink, skip_nulls);
 	}
 
-	internal void CopyAt(int row, 壔.ValueSink sink)
+	internal void CopyAt(int row, 壔.匬 sink)
 	{
-		Segments.Storage[FindSegmentIndex(row)].Copy(this, row, sink);
+		Segments.Storage[FindSegmentIndex(row)].WriteFormula(this, row, sink);
 	}
 
 	internal bool HasValueAt(int row)
 	{
-		return Segments.Storage[FindSegmentIndex(row)].HasValue(this, row);
+		return Segments.Storage[FindSegmentIndex(row)].HasCellAlignment(this, row);
 	}
 
 	internal bool TryGetNumberAt(int row, ref double obj, bool skip_nulls)
@@ -972,7 +972,7 @@ internal partial class CellColumn : 㡎
 				SetCoded(row, probe.GetIndex(), track);
 				break;
 			default:
-				ClearCells(row, 1, track);
+				ClearRows(row, 1, track);
 				break;
 		}
 	}

@@ -533,6 +533,28 @@ internal partial class CellColumn : 㡎
     }
 
     /// <summary>
+    /// Like NextRun, but steps over runs of kind Empty, as NextFormulaRun steps over all but
+    /// formula runs.
+    /// </summary>
+    internal int NextValueRun(ref CellCursor cursor, int lastRow)
+    {
+        Segment[] segments = Segments.Storage;
+        int segment = cursor.SegmentIndex;
+        do
+        {
+            segment = Segments.NextPhysical(segment);
+            if (segment >= segments.Length)
+                break;
+            if (segments[segment].Kind != CellKind.Empty)
+            {
+                cursor.SegmentIndex = segment;
+                return segments[segment].BeginScan(ref cursor, lastRow);
+            }
+        } while (segments[segment].GetLastIndex() < lastRow);
+        return 0;
+    }
+
+    /// <summary>
     /// Unlike FirstRun, a span also covers gaps. A leading gap is returned as its own span, ending
     /// at the row before the next segment, or at 1048575, and clipped to EndRow.
     /// </summary>

@@ -141,7 +141,7 @@ internal abstract class ChartAxis : IAxis
     {
         get
         {
-            return format.삾();
+            return format.GetFormat();
         }
     }
 
@@ -558,12 +558,12 @@ internal abstract class ChartAxis : IAxis
 
     internal bool IsVisible()
     {
-        return format.삾().츭();
+        return format.GetFormat().츭();
     }
 
     internal void SetVisible(bool visible)
     {
-        ChartFormat source = format.삾();
+        ChartFormat source = format.GetFormat();
         source.숨(visible);
         if (visible)
             source.뽔(true);
@@ -656,7 +656,7 @@ internal abstract class ChartAxis : IAxis
                 {
                     majorGridlines = new LinesFormat(this.GetChart());
                     if (initialize)
-                        majorGridlines.뽔();
+                        majorGridlines.Reset();
                 }
                 return majorGridlines;
             case 瀮.삾:
@@ -664,7 +664,7 @@ internal abstract class ChartAxis : IAxis
                 {
                     minorGridlines = new LinesFormat(this.GetChart());
                     if (initialize)
-                        minorGridlines.뽔();
+                        minorGridlines.Reset();
                 }
                 return minorGridlines;
             default:
@@ -679,14 +679,14 @@ internal abstract class ChartAxis : IAxis
             case 瀮.쀉:
                 if (majorGridlines != null)
                 {
-                    majorGridlines.쀉();
+                    majorGridlines.Dispose();
                     majorGridlines = null;
                 }
                 break;
             case 瀮.삾:
                 if (minorGridlines != null)
                 {
-                    minorGridlines.쀉();
+                    minorGridlines.Dispose();
                     minorGridlines = null;
                 }
                 break;
@@ -711,13 +711,13 @@ internal abstract class ChartAxis : IAxis
     /// </summary>
     internal void CopyFrom(ChartAxis source, 壔.䶄 context)
     {
-        format.뽔(source.format);
+        format.CopyFrom(source.format);
         if (source.majorGridlines != null)
-            this.GetLines(瀮.쀉, false).뽔(source.majorGridlines);
+            this.GetLines(瀮.쀉, false).CopyFrom(source.majorGridlines);
         else
             this.RemoveLines(瀮.쀉);
         if (source.minorGridlines != null)
-            this.GetLines(瀮.삾, false).뽔(source.minorGridlines);
+            this.GetLines(瀮.삾, false).CopyFrom(source.minorGridlines);
         else
             this.RemoveLines(瀮.삾);
         tickLabels.CopyFrom(source.tickLabels, context);
@@ -729,8 +729,8 @@ internal abstract class ChartAxis : IAxis
 
     internal virtual void SetDefaults()
     {
-        format.뽔();
-        format.삾().숨(true);
+        format.Reset();
+        format.GetFormat().숨(true);
         tickLabels.SetDefaults();
         majorGridlines = null;
         minorGridlines = null;
@@ -815,9 +815,9 @@ internal abstract class ChartAxis : IAxis
         this.WriteAxisPosition(writer);
 
         if (majorGridlines != null)
-            majorGridlines.뽔(writer, "majorGridlines");
+            majorGridlines.Write(writer, "majorGridlines");
         if (minorGridlines != null)
-            minorGridlines.뽔(writer, "minorGridlines");
+            minorGridlines.Write(writer, "minorGridlines");
         if (axisTitle != null)
             axisTitle.삾(writer);
 
@@ -846,7 +846,7 @@ internal abstract class ChartAxis : IAxis
 
         // A deleted axis writes no shape or text properties, only its structural settings.
         if (visible)
-            format.삾().뽔(writer, false);
+            format.GetFormat().뽔(writer, false);
 
         if (visible)
             tickLabels.GetFormat().뽔(writer, "txPr", false, false);
@@ -3314,7 +3314,7 @@ internal abstract class ChartAxis : IAxis
                         break;
                     }
                 case "spPr":
-                    Axis.format.삾().뽔(Element);
+                    Axis.format.GetFormat().뽔(Element);
                     break;
                 case "txPr":
                     Axis.tickLabels.GetFormat().뽔(Element);

@@ -1014,7 +1014,7 @@ internal class ChartLayout
                                     }
                                     else
                                     {
-                                        LegendPosition position = legend.쎒();
+                                        LegendPosition position = legend.GetPosition();
                                         if (position != LegendPosition.Bottom && position != LegendPosition.Top)
                                             reverse = group.퉫();
                                     }

@@ -50,8 +50,8 @@ partial class Worksheet
                 /// <summary>The kind of area operation that applying the criteria runs as.</summary>
                 internal virtual RuleComparer.AreaOperation ᾏ() { return RuleComparer.AreaOperation.뽔; }
 
-                /// <summary>Writes the criteria into the AutoFilter record.</summary>
-                internal abstract void bmg(BiffRecordStream writer);
+                /// <summary>Writes the criteria into the AutoFilter record; only custom criteria put any there.</summary>
+                internal virtual void bmg(BiffRecordStream writer) { }
 
                 /// <summary>Writes the criteria part of the AutoFilter12 record.</summary>
                 internal virtual void bmi(BiffRecordStream writer) { }

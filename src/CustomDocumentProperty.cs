@@ -7,19 +7,19 @@ internal class CustomDocumentProperty
   , SpreadsheetGear.IDocumentProperty
 {
   private object propertyValue;
-  private 沠 collection;
+  private FormatWin collection;
   private string propertyName;
 
-  internal CustomDocumentProperty(沠 A_0) { collection = A_0; }
+  internal CustomDocumentProperty(FormatWin A_0) { collection = A_0; }
 
-  internal CustomDocumentProperty(沠 A_0, string A_1, object A_2)
+  internal CustomDocumentProperty(FormatWin A_0, string A_1, object A_2)
   {
     collection = A_0;
     propertyName = A_1;
     propertyValue = A_2;
   }
 
-  internal CustomDocumentProperty(沠 A_0, dl A_1)
+  internal CustomDocumentProperty(FormatWin A_0, dl A_1)
   {
     collection = A_0;
     Read(A_1);
@@ -144,7 +144,7 @@ internal class CustomDocumentProperty
 
   [System.Runtime.CompilerServices.MethodImpl(
     System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-  internal 沠 GetCollection() { return collection; }
+  internal FormatWin GetCollection() { return collection; }
 
   SpreadsheetGear.IDocumentProperties SpreadsheetGear.IDocumentProperty.Parent
   {
@@ -259,7 +259,7 @@ internal class CustomDocumentProperty
     return valid;
   }
 
-  internal void SetCollection(沠 A_0)
+  internal void SetCollection(FormatWin A_0)
   {
     collection = A_0;
   }
@@ -312,7 +312,7 @@ internal class CustomDocumentProperty
 
   bool 糣<CustomDocumentProperty>.壔(CustomDocumentProperty A_0)
   {
-    return 沠.뽔(this.GetName(), A_0.GetName());
+    return FormatWin.NamesEqual(this.GetName(), A_0.GetName());
   }
 
   private sealed class PropertyReader

@@ -9,57 +9,59 @@ internal partial struct EscapedNameBuffer
 	/// <summary>Makes room for at least capacity characters.</summary>
 	internal void EnsureCapacity(int capacity)
 	{
-		if (capacity > length)
+		if (capacity > 찎())
 		{
-			Reserve(capacity - length);
+			Reserve(capacity - 찎());
 		}
 	}
 
 	/// <summary>Replaces the text with count one-byte characters from data at offset.</summary>
 	internal void SetCompressed(byte[] data, int offset, int count)
 	{
-		length = 0;
+		쭙();
 		AppendCompressed(data, offset, count);
 	}
 
 	internal void AppendCompressed(byte[] data, int offset, int count)
 	{
 		Reserve(count);
+		int length = chars[0];
 		for (int i = 0; i < count; i++)
 		{
-			chars[length + i] = (char)data[offset + i];
+			chars[length + 1 + i] = (char)data[offset + i];
 		}
-		length += count;
+		chars[0] = (char)(length + count);
 	}
 
 	/// <summary>Replaces the text with count two-byte characters from data at offset.</summary>
 	internal void SetUnicode(byte[] data, int offset, int count)
 	{
-		length = 0;
+		쭙();
 		AppendUnicode(data, offset, count);
 	}
 
 	internal void AppendUnicode(byte[] data, int offset, int count)
 	{
 		Reserve(count);
+		int length = chars[0];
 		for (int i = 0; i < count; i++)
 		{
-			chars[length + i] = (char)(data[offset + 2 * i] | data[offset + 2 * i + 1] << 8);
+			chars[length + 1 + i] = (char)(data[offset + 2 * i] | data[offset + 2 * i + 1] << 8);
 		}
-		length += count;
+		chars[0] = (char)(length + count);
 	}
 
 	/// <summary>True when every character fits in one byte, so the text can be stored compressed.</summary>
 	internal bool IsCompressible()
 	{
-		return IsCompressible(0, length);
+		return IsCompressible(0, 찎());
 	}
 
 	internal bool IsCompressible(int start, int count)
 	{
 		for (int i = start; i < start + count; i++)
 		{
-			if (chars[i] > 255)
+			if (chars[i + 1] > 255)
 			{
 				return false;
 			}

@@ -83,9 +83,9 @@ internal partial struct EscapedNameBuffer
 	/// <summary>Writes the characters as they are.</summary>
 	internal void 뽔(XmlWriter writer)
 	{
-		if (length != 0)
+		if (찎() != 0)
 		{
-			writer.WriteChars(chars, 0, length);
+			writer.WriteChars(chars, 1, 찎());
 		}
 	}
 
@@ -94,7 +94,7 @@ internal partial struct EscapedNameBuffer
 	{
 		if (count != 0)
 		{
-			writer.WriteChars(chars, offset, count);
+			writer.WriteChars(chars, offset + 1, count);
 		}
 	}
 
@@ -105,13 +105,13 @@ internal partial struct EscapedNameBuffer
 		{
 			return;
 		}
-		string escaped = Escape(chars, offset, offset + count);
+		string escaped = Escape(chars, offset + 1, offset + 1 + count);
 		if (escaped != null)
 		{
 			writer.WriteString(escaped);
 			return;
 		}
-		writer.WriteChars(chars, offset, count);
+		writer.WriteChars(chars, offset + 1, count);
 	}
 
 	/// <summary>Appends an unsigned integer in decimal digits.</summary>

@@ -3,27 +3,26 @@ using System.Globalization;
 using System.Numerics;
 
 /// <summary>
-/// A growable run of UTF-16 text held in a char array and a length. The array grows by doubling
-/// and is made on the first write, so a default buffer is empty. A copy shares the array until
-/// one of the two grows it, so a copy that is written to is assigned back by the callers.
+/// A growable run of UTF-16 text held in a char array whose slot 0 stores the length and slots
+/// 1..length hold the characters. The array grows by doubling and is made on the first write, so
+/// a default buffer is empty. A copy shares the array, and so the length in slot 0, until one of
+/// the two grows it, so a copy that is written to is assigned back by the callers.
 /// </summary>
 internal partial struct EscapedNameBuffer
 {
 	private char[] chars;
 
-	private int length;
-
 	internal EscapedNameBuffer(string text)
 	{
-		chars = text.ToCharArray();
-		length = chars.Length;
+		chars = new char[text.Length + 1];
+		chars[0] = (char)text.Length;
+		text.CopyTo(0, chars, 1, text.Length);
 	}
 
 	/// <summary>An empty buffer with room for capacity characters.</summary>
 	internal EscapedNameBuffer(int capacity)
 	{
-		chars = new char[capacity];
-		length = 0;
+		chars = new char[capacity + 1];
 	}
 
 	/// <summary>An empty buffer to start from; its array is made on the first write.</summary>
@@ -35,31 +34,33 @@ internal partial struct EscapedNameBuffer
 		}
 	}
 
+	/// <summary>Makes room for extra more characters past the length.</summary>
 	private void Reserve(int extra)
 	{
-		if (chars == null || length + extra > chars.Length)
+		int length = 찎();
+		if (chars == null || length + extra >= chars.Length)
 		{
-			char[] larger = new char[Math.Max(length + extra, Math.Max(16, length * 2))];
+			char[] larger = new char[Math.Max(length + extra, Math.Max(16, length * 2)) + 1];
 			if (length != 0)
 			{
-				Array.Copy(chars, larger, length);
+				Array.Copy(chars, larger, length + 1);
 			}
 			chars = larger;
 		}
 	}
 
-	/// <summary>The number of characters.</summary>
+	/// <summary>The number of characters, held in slot 0.</summary>
 	internal int 찎()
 	{
-		return length;
+		return chars == null ? 0 : chars[0];
 	}
 
 	internal int GetLength()
 	{
-		return length;
+		return 찎();
 	}
 
-	/// <summary>The array that holds the characters; only the first 찎() are text.</summary>
+	/// <summary>The array that holds the text: slot 0 the length, the characters at 1..찎().</summary>
 	internal char[] 컢()
 	{
 		return chars;
@@ -70,56 +71,63 @@ internal partial struct EscapedNameBuffer
 		return chars;
 	}
 
+	/// <summary>The character at index, counted from 0.</summary>
 	internal char 짯(int index)
 	{
-		return chars[index];
+		return chars[index + 1];
 	}
 
 	internal char CharAt(int index)
 	{
-		return chars[index];
+		return chars[index + 1];
 	}
 
 	/// <summary>Whether there is any text.</summary>
 	internal bool 쪤()
 	{
-		return length != 0;
+		return 찎() != 0;
 	}
 
 	/// <summary>Cuts or extends the text to a length; extending keeps what the array holds.</summary>
 	internal void 윛(int newLength)
 	{
-		Reserve(newLength - length);
-		length = newLength;
+		Reserve(newLength - 찎());
+		chars[0] = (char)newLength;
 	}
 
 	internal void 쭙()
 	{
-		length = 0;
+		if (chars != null)
+		{
+			chars[0] = '\0';
+		}
 	}
 
 	internal void 삾(char c)
 	{
 		Reserve(1);
-		chars[length++] = c;
+		int length = chars[0] + 1;
+		chars[0] = (char)length;
+		chars[length] = c;
 	}
 
 	internal void 식(string text)
 	{
 		Reserve(text.Length);
-		text.CopyTo(0, chars, length, text.Length);
-		length += text.Length;
+		int length = chars[0];
+		text.CopyTo(0, chars, length + 1, text.Length);
+		chars[0] = (char)(length + text.Length);
 	}
 
 	internal void 식(ref EscapedNameBuffer other)
 	{
-		쀉(other.chars, 0, other.length);
+		쀉(other.chars, 1, other.찎());
 	}
 
 	/// <summary>Appends count characters of other's text from start.</summary>
 	internal void 삾(ref EscapedNameBuffer other, int start, int count)
 	{
-		쀉(other.chars, start, count);
+		쀉(other.chars, start + 1, count);
 	}
 
 	/// <summary>
@@ -140,40 +148,44 @@ internal partial struct EscapedNameBuffer
 	internal void 쀉(char[] source, int start, int count)
 	{
 		Reserve(count);
+		int length = chars[0];
 		if (count != 0)
 		{
-			Array.Copy(source, start, chars, length, count);
+			Array.Copy(source, start, chars, length + 1, count);
 		}
-		length += count;
+		chars[0] = (char)(length + count);
 	}
 
 	/// <summary>Appends c count times.</summary>
 	internal void 쀉(char c, int count)
 	{
 		Reserve(count);
-		for (int i = 0; i < count; i++)
+		int length = chars[0];
+		for (int i = 1; i <= count; i++)
 		{
-			chars[length++] = c;
+			chars[length + i] = c;
 		}
+		chars[0] = (char)(length + count);
 	}
 
 	/// <summary>Replaces the character at index.</summary>
 	internal void 쀉(int index, char c)
 	{
-		chars[index] = c;
+		chars[index + 1] = c;
 	}
 
 	/// <summary>Replaces the text with a copy of other's.</summary>
 	internal void 쀉(ref EscapedNameBuffer other)
 	{
-		length = 0;
-		쀉(other.chars, 0, other.length);
+		int count = other.찎();
+		쭙();
+		쀉(other.chars, 1, count);
 	}
 
 	/// <summary>Replaces the text with a string.</summary>
 	internal void 숨(string text)
 	{
-		length = 0;
+		쭙();
 		식(text);
 	}
 
@@ -181,12 +193,13 @@ internal partial struct EscapedNameBuffer
 	internal void 뽔(int index, char c, int count)
 	{
 		Reserve(count);
-		Array.Copy(chars, index, chars, index + count, length - index);
-		for (int i = 0; i < count; i++)
+		int length = chars[0];
+		Array.Copy(chars, index + 1, chars, index + count + 1, length - index);
+		for (int i = 1; i <= count; i++)
 		{
 			chars[index + i] = c;
 		}
-		length += count;
+		chars[0] = (char)(length + count);
 	}
 
 	internal void 뽔(int index, char c)
@@ -197,18 +210,20 @@ internal partial struct EscapedNameBuffer
 	/// <summary>Removes the character at index.</summary>
 	internal void 쎒(int index)
 	{
-		Array.Copy(chars, index + 1, chars, index, length - index - 1);
-		length--;
+		int length = chars[0] - 1;
+		chars[0] = (char)length;
+		Array.Copy(chars, index + 2, chars, index + 1, length - index);
 	}
 
 	/// <summary>Whether both hold the same text.</summary>
 	internal bool 뽔(ref EscapedNameBuffer other)
 	{
-		if (length != other.length)
+		int length = 찎();
+		if (length != other.찎())
 		{
 			return false;
 		}
-		for (int i = 0; i < length; i++)
+		for (int i = 1; i <= length; i++)
 		{
 			if (chars[i] != other.chars[i])
 			{
@@ -263,12 +278,12 @@ internal partial struct EscapedNameBuffer
 
 	internal int Length()
 	{
-		return length;
+		return 찎();
 	}
 
 	internal bool IsEmpty()
 	{
-		return length == 0;
+		return 찎() == 0;
 	}
 
 	internal void SetLength(int newLength)
@@ -305,9 +320,9 @@ internal partial struct EscapedNameBuffer
 	/// <summary>The index of c at or after start, or -1.</summary>
 	internal int IndexOf(char c, int start)
 	{
-		for (int i = start; i < length; i++)
+		for (int i = start; i < 찎(); i++)
 		{
-			if (chars[i] == c)
+			if (chars[i + 1] == c)
 			{
 				return i;
 			}
@@ -317,7 +332,7 @@ internal partial struct EscapedNameBuffer
 
 	internal string Substring(int start, int count)
 	{
-		return new string(chars, start, count);
+		return new string(chars, start + 1, count);
 	}
 
 	/// <summary>
@@ -351,10 +366,10 @@ internal partial struct EscapedNameBuffer
 
 	public override string ToString()
 	{
-		if (length == 0)
+		if (찎() == 0)
 		{
 			return string.Empty;
 		}
-		return new string(chars, 0, length);
+		return new string(chars, 1, 찎());
 	}
 }

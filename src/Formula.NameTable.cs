@@ -62,11 +62,11 @@ internal partial class 壔
 				{
 					dhy = A_0.Cache.읎.Count;
 				}
-				壔.䭥.NameFlags uf = (壔.䭥.NameFlags) A_0.ᭋ();
+				壔.䭥.NameFlags uf = (壔.䭥.NameFlags) A_0.ReadUInt16();
 				// The file stores the sheet 1-based, with 0 for none. Subtracting 1 gives the -1
 				// "no sheet" value.
 				int sheetIndex = A_0.dvw() - 1;
-				A_0.펾(2);
+				A_0.Skip(2);
 				int nameLength = A_0.힡();
 				int nameOptions = A_0.힡();
 				壔.Formula2 ur = null;
@@ -80,16 +80,16 @@ internal partial class 壔
 					// reader would be misaligned for the next record.
 					if (this.dhz.즣())
 					{
-						int formulaLength = A_0.ᭋ();
+						int formulaLength = A_0.ReadUInt16();
 						if (formulaLength > 0)
 						{
 							if (A_0.틷().SaveLinkValues || this.dhz.죜())
 							{
-								ur = A_0.펾().fab.쐲(formulaLength, A_0, item, false, true, 矰.쓹, null, true, false, false, false);
+								ur = A_0.Document.calcEngine.쐲(formulaLength, A_0, item, false, true, 矰.쓹, null, true, false, false, false);
 							}
 							else
 							{
-								A_0.펾(formulaLength);
+								A_0.Skip(formulaLength);
 							}
 						}
 					}
@@ -295,7 +295,7 @@ internal partial class 壔
 
 		internal SpreadsheetGear.CustomFunctions.Function 욇()
 		{
-			return this.GetWorkbookSet().fab.쐲(쐲(true));
+			return this.GetWorkbookSet().calcEngine.쐲(쐲(true));
 		}
 
 		internal bool 읎()
@@ -449,7 +449,7 @@ internal partial class 壔
 			dht = EscapedNameBuffer.EmptyValue;
 			if (dhv != null)
 			{
-				dhv.臧(this.쬱().亙());
+				dhv.堟(this.쬱().亙());
 			}
 			this.쬱().圦();
 		}
@@ -465,7 +465,7 @@ internal partial class 壔
 		internal void 쓹(bool A_0)
 		{
 			壔.䭥.NameTable2 collection = this.GetPool();
-			CalcEngine calc = collection.GetWorkbookSet().fab;
+			CalcEngine calc = collection.GetWorkbookSet().calcEngine;
 			壔.AreaReferencePtg link = collection.dhz;
 			坪 source = link.쿛();
 			壔.另 target = null;
@@ -540,7 +540,7 @@ internal partial class 壔
 						}
 						if (dhv != null)
 						{
-							dhv.臧(this.GetWorkbookSet().fab);
+							dhv.堟(this.GetWorkbookSet().calcEngine);
 						}
 					}
 					dhv = formula;
@@ -720,7 +720,7 @@ internal partial class 壔
 			if (ui.욇.fag.즣() != 0)
 			{
 				TextCursor parser = new TextCursor(ui.dio.즣(), ui.욇.fag);
-				CalcEngine fab = ui.욇.fab;
+				CalcEngine fab = ui.욇.calcEngine;
 				parser.읎('=');
 				ur = fab.쐲(ref parser, this.GetWorkbook().읎(0), 0, 0, 矰.쓹, SpreadsheetGear.ReferenceStyle.A1, null, (CalcEngine.zb.zc) 2, false, true, false, false);
 			}
@@ -776,7 +776,7 @@ internal partial class 壔
 					꼖 book = this.GetWorkbookSet();
 					book.fag.정(0);
 					book.fag.욇('=');
-					book.fab.쐲(ref book.fab.efx().ehj, this.GetWorkbook().엀(0), 0, 0, dhv, SpreadsheetGear.ReferenceStyle.A1, ref book.fag);
+					book.calcEngine.쐲(ref book.calcEngine.efx().ehj, this.GetWorkbook().엀(0), 0, 0, dhv, SpreadsheetGear.ReferenceStyle.A1, ref book.fag);
 					A_0.쓹("refersTo", ref book.fag);
 				}
 			}
@@ -814,10 +814,10 @@ internal partial class 壔
 			{
 				if (this.GetWorkbook().SaveLinkValues)
 				{
-					CalcEngine fab = A_0.펾().fab;
+					CalcEngine fab = A_0.Document.calcEngine;
 					壔.儍.욇 head;
 					壔.儍.욇 tail;
-					A_0.펾().fab.쐲(dhv, true, false, out head, out tail);
+					A_0.Document.calcEngine.쐲(dhv, true, false, out head, out tail);
 					A_0.ᝨ(head.쓹());
 					A_0.쓹(head.쐲(), 0, head.쓹());
 					if (tail.쓹() != 0)

@@ -165,7 +165,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			internal void Measure(ChartRenderState context)
 			{
 				ChartLegend legend = panel.GetChartLegend();
-				ElementLayout layout = legend.쑇();
+				ElementLayout layout = legend.GetLayout();
 				ChartRenderer renderer = panel.GetRenderer();
 				RenderContext renderContext = context.Renderer;
 				慕 measure = context.윛();
@@ -648,7 +648,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			group.Measure(context);
 			break;
 		case 㐕.쀉:
-			if (!GetChartLegend().쑇().폕())
+			if (!GetChartLegend().GetLayout().폕())
 			{
 				// Any legend layout that is not automatic switches to the grid arrangement,
 				// replacing the mode the size phase chose.

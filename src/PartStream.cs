@@ -98,7 +98,7 @@ internal class PartStream : Stream
 	/// </summary>
 	internal void 뽔(ref EscapedNameBuffer buffer, int start, int count)
 	{
-		string text = new string(buffer.컢(), start, count);
+		string text = new string(buffer.컢(), start + 1, count);
 		text = EscapedNameBuffer.EscapeText(text).Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;");
 		뽔(text);
 	}

@@ -540,27 +540,27 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   public double Height
   {
-    get => this.쑇().뿛();
-    set => this.쑇().뺆(value);
+    get => this.GetLayout().뿛();
+    set => this.GetLayout().뺆(value);
   }
 
   public bool IncludeInLayout
   {
-    get => this.쑇().뿐();
-    set => this.쑇().빥(value);
+    get => this.GetLayout().뿐();
+    set => this.GetLayout().빥(value);
   }
 
   public double Left
   {
-    get => this.쑇().뿅();
-    set => this.쑇().빻(value);
+    get => this.GetLayout().뿅();
+    set => this.GetLayout().빻(value);
   }
 
   public SpreadsheetGear.Charts.LegendPosition Position
   {
     // A legend without an automatic layout position reports Custom rather than its stored
     // position.
-    get => !this.쑇().뽭() ? SpreadsheetGear.Charts.LegendPosition.Custom : this.쎒();
+    get => !this.GetLayout().뽭() ? SpreadsheetGear.Charts.LegendPosition.Custom : this.GetPosition();
     set
     {
       // The chart is prepared before validating the value, and the change is then reported for
@@ -574,14 +574,14 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   public double Top
   {
-    get => this.쑇().뾺();
-    set => this.쑇().빰(value);
+    get => this.GetLayout().뾺();
+    set => this.GetLayout().빰(value);
   }
 
   public double Width
   {
-    get => this.쑇().뾯();
-    set => this.쑇().빥(value);
+    get => this.GetLayout().뾯();
+    set => this.GetLayout().빥(value);
   }
 
   bool DataLabelFormat.IDataLabelOptions.VerticalText { get => false; set { } }
@@ -622,9 +622,9 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   internal bool 쓼() => this.isVertical;
 
-  internal ElementLayout 쑇() => this.layout;
+  internal ElementLayout GetLayout() => this.layout;
 
-  internal SpreadsheetGear.Charts.LegendPosition 쎒() => this.position;
+  internal SpreadsheetGear.Charts.LegendPosition GetPosition() => this.position;
 
   internal DataLabelFormat 식() => this.text;
 
@@ -691,7 +691,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
           this.SetPosition(newPosition);
           break;
         case "layout":
-          this.쑇().빚(A_0);
+          this.GetLayout().빚(A_0);
           break;
         case "legendEntry":
           ((XmlPartReader) A_0).CheckAttributes();
@@ -699,7 +699,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
           break;
         case "overlay":
           // The XML overlay flag is the inverse of IncludeInLayout.
-          this.쑇().빚(!A_0.ReadFlag());
+          this.GetLayout().빚(!A_0.ReadFlag());
           break;
         default:
           ((XmlPartReader) A_0).SkipIgnorable();
@@ -777,8 +777,8 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     // XML always writes Corner as "tr", since false is passed here.
     this.GetPositionCodes(out string code, out string _, false);
     A_0.WriteValElement("c", "legendPos", code);
-    this.쑇().빏(A_0);
-    this.쑇().비(A_0);
+    this.GetLayout().빏(A_0);
+    this.GetLayout().비(A_0);
     this.쟐().WriteShapeProperties(A_0, false);
     this.text.븹(A_0, "txPr", false, false);
     A_0.WriteEndElement();
@@ -790,35 +790,35 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
   /// </summary>
   internal void 쀉(BiffRecordStream A_0)
   {
-    this.쑇().빏(A_0);
+    this.GetLayout().빏(A_0);
     this.position = (SpreadsheetGear.Charts.LegendPosition) ((BiffStreamBase) A_0).ReadByte();
     ((BiffStreamBase) A_0).ReadByte();
     LegendFlags flags = (LegendFlags) ((BiffStreamBase) A_0).ReadUInt16();
     this.isVertical = (flags & LegendFlags.Vertical) != 0;
     this.extraFlag = (flags & LegendFlags.WasDataTable) != 0;
-    this.쑇().비((flags & (LegendFlags.AutoPosition | LegendFlags.AutoPositionX | LegendFlags.AutoPositionY)) != 0);
+    this.GetLayout().비((flags & (LegendFlags.AutoPosition | LegendFlags.AutoPositionX | LegendFlags.AutoPositionY)) != 0);
   }
 
   internal void 뽔(BiffRecordStream A_0)
   {
     A_0.BeginRecord(BiffRecordStream.RecordType.Legend);
-    this.쑇().빥(A_0, this.extraFlag);
+    this.GetLayout().빥(A_0, this.extraFlag);
     A_0.WriteByte((int) this.position);
     A_0.WriteByte(1);
     LegendFlags flags = LegendFlags.Reserved;
     // The vertical bit is written only while the layout also reports its automatic state.
-    if (this.isVertical && this.쑇().뽗())
+    if (this.isVertical && this.GetLayout().뽗())
       flags |= LegendFlags.Vertical;
     if (this.extraFlag)
       flags |= LegendFlags.WasDataTable;
-    if (this.쑇().뽢())
+    if (this.GetLayout().뽢())
       flags |= LegendFlags.AutoPosition | LegendFlags.AutoPositionX | LegendFlags.AutoPositionY;
     ((BiffStreamBase) A_0).WriteUInt16((int) flags);
     A_0.EndRecord();
     A_0.WriteBegin();
-    this.쑇().빚(A_0, this.extraFlag);
+    this.GetLayout().빚(A_0, this.extraFlag);
     this.text.비(A_0);
-    this.area.뽔(this.쑇().뽗());
+    this.area.뽔(this.GetLayout().뽗());
     this.area.뽔(A_0);
     A_0.WriteEnd();
   }
@@ -846,7 +846,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
         this.isVertical = false;
         break;
     }
-    this.쑇().빏(true);
+    this.GetLayout().빏(true);
   }
 
   internal ChartLegend(沥 A_0, 蠸 A_1)
@@ -1056,22 +1056,22 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
   {
   }
 
-  internal ChartFormat 삾() => this.format;
+  internal ChartFormat GetFormat() => this.format;
 
-  internal void 뽔(LinesFormat A_0) => this.format.CopyFrom(A_0.format);
+  internal void CopyFrom(LinesFormat A_0) => this.format.CopyFrom(A_0.format);
 
-  internal void 쀉()
+  internal void Dispose()
   {
     this.chart = (沥) null;
     this.format = (ChartFormat) null;
   }
 
-  internal void 뽔() => this.format.ResetToAutomatic();
+  internal void Reset() => this.format.ResetToAutomatic();
 
   /// <summary>
   /// Only the shape properties element is read; other children are skipped.
   /// </summary>
-  internal void 뽔(StyleElementReader A_0)
+  internal void Read(StyleElementReader A_0)
   {
     A_0.ReadChildren(new SimpleCallback(() =>
     {
@@ -1082,7 +1082,7 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
     }));
   }
 
-  internal void 뽔(XmlPartWriter A_0, string A_1)
+  internal void Write(XmlPartWriter A_0, string A_1)
   {
     A_0.WriteStartElement("c", A_1);
     this.format.WriteShapeProperties(A_0, false);

@@ -44,7 +44,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// A reference that is not an entire row or entire column must have its row
 					// span, or its column span, inside the sheet after the base offset is added.
 					// Failing that is treated like a parse failure.
-					if (!cursor .뽔 (baseRow, baseCol, out rect, ReferenceStyle.A1 ,true ,false )
+					if (!cursor .TryParseRange (baseRow, baseCol, out rect, ReferenceStyle.A1 ,true ,false )
 						|| ((!rect .SpansAllRows && !関 .삾 (rect .MinRow +baseRow ,rect .MaxRow +baseRow )) || (!rect .SpansAllColumns && !関 .숨 (rect .MinColumn +baseCol ,rect .MaxColumn +baseCol ))) ) {
 						// A bad part that is not the last one cannot be a name, because names are
 						// only tried once start has reached the end.
@@ -64,18 +64,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					// The rectangle is normalised before the bounds check and before it is shifted
 					// by the base row and column.
-					rect .얱 ();
+					rect .Normalize ();
 					if (関 .뽔 (rect .MinRow +baseRow ,rect .MinColumn +baseCol ,rect .MaxRow +baseRow ,rect .MaxColumn +baseCol ))
-						rect .쑇 (baseRow ,baseCol );
+						rect .Offset (baseRow ,baseCol );
 					else
 						break ;
 					if (areas !=null )
 						areas [areaIndex ] =rect ;
 					areaIndex ++ ;
-					cursor .쓼 () ;
+					cursor .SkipSpaces () ;
 					// Characters left after the reference within this part make the whole address
 					// invalid.
-					if (!cursor .턁 ())
+					if (!cursor .AtEnd)
 						break ;
 					if (start ==reference .Length ) {
 						if (areas !=null )
@@ -262,11 +262,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// </summary>
 		public long CellCount {
 			get {
-				long count =area .쭙 () ;
+				long count =area .CellCount ;
 				GridRect[] areas =GetAreas ();
 				if (areas !=null ) {
 					for (int k =1 ;k <areas .Length ;k ++ )
-						count +=areas [k ].쭙 ();
+						count +=areas [k ].CellCount;
 				}
 				return count ;
 			}
@@ -288,8 +288,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get {
 				CheckAccess ();
 				GridRect region =new GridRect (area .MinRow ,area .MinColumn );
-				worksheet .삾 (ref region );
-				if (!region .셳 (area ))
+				worksheet .ExpandToCurrentRegion (ref region );
+				if (!region .IsSameAs (area ))
 					return new CellRange (worksheet ,region );
 				return this ;
 			}
@@ -297,7 +297,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public SpreadsheetGear.IRange EndDown {
 			get {
 				CheckAccess ();
-				return new CellRange (worksheet ,worksheet .쀉 (area .Min .삾 () ,area .Min .쑇 () ,1 ),area .Min .쑇 () );
+				return new CellRange (worksheet ,worksheet .FindRowEdge (area .Min .삾 () ,area .Min .쑇 () ,1 ),area .Min .쑇 () );
 			}
 		}
 		public SpreadsheetGear.IRange EndLeft {
@@ -315,7 +315,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public SpreadsheetGear.IRange EndUp {
 			get {
 				CheckAccess ();
-				return new CellRange (worksheet ,worksheet .쀉 (area .Min .삾 () ,area .Min .쑇 () ,-1 ),area .Min .쑇 () );
+				return new CellRange (worksheet ,worksheet .FindRowEdge (area .Min .삾 () ,area .Min .쑇 () ,-1 ),area .Min .쑇 () );
 			}
 		}
 		public SpreadsheetGear.IRange EntireColumn {
@@ -331,7 +331,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get {
 				CheckAccess ();
 				GridRect rect =area ;
-				bool merged =worksheet .쀉 (ref rect );
+				bool merged =worksheet .GetMergeArea (ref rect );
 				GridRect [] areas =GetAreas ();
 				if (areas ==null ) {
 					if (!merged )
@@ -353,7 +353,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (++index ==areas .Length )
 						break ;
 					rect =areas [index ];
-					merged =worksheet .쀉 (ref rect );
+					merged =worksheet .GetMergeArea (ref rect );
 				}while (true );
 				if (result ==null )
 					return this ;
@@ -403,11 +403,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				bool simple;
 				// The final argument asks the worksheet to validate the formula. A failed parse
 				// throws before any copy is made.
-				if (!worksheet .뽔 (row ,col ,value ,worksheet .ckb .GetReferenceStyle (),out simple ,true ))
+				if (!worksheet .EnterText (row ,col ,value ,worksheet .ckb .GetReferenceStyle (),out simple ,true ))
 					throw new ArgumentException ("Invalid formula.") ;
-				if (!쵸 ())
+				if (!IsSingleCell)
 					뽔 (simple ,ref dirty );
-				뽔 (dirty );
+				OnChanged (dirty );
 			}
 		}
 		public string FormulaArray {
@@ -419,7 +419,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// Unlike Formula, the third flag is true and the whole rectangle is passed, so one
 				// array formula covers the full area.
 				뽔 (true ,false ,true ,true ,鸞 .뽔 );
-				if (!worksheet .뽔 (area .MinRow ,area .MinColumn ,area .MaxRow ,area .MaxColumn ,value ))
+				if (!worksheet .EnterRangeValue (area .MinRow ,area .MinColumn ,area .MaxRow ,area .MaxColumn ,value ))
 					throw new ArgumentException ("Invalid array formula.");
 				OnChanged (躐 .쀉 );
 			}
@@ -461,11 +461,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				뽔 (true ,false ,false ,true ,鸞 .뽔 );
 				躐 dirty = 躐 .쀉 ;
 				bool simple;
-				if (!worksheet .뽔 (area .MinRow ,area .MinColumn ,value ,SpreadsheetGear.ReferenceStyle.R1C1 ,out simple ,true ))
+				if (!worksheet .EnterText (area .MinRow ,area .MinColumn ,value ,SpreadsheetGear.ReferenceStyle.R1C1 ,out simple ,true ))
 					throw new ArgumentException ("Invalid formula.") ;
-				if (!area .짯 ())
+				if (!area .IsSingleCell)
 					뽔 (simple ,ref dirty );
-				뽔 (dirty );
+				OnChanged (dirty );
 			}
 		}
 		public bool HasArray {
@@ -515,16 +515,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public double Height {
 			get {
 				CheckAccess ();
-				return worksheet .컢 (area .MinRow ,area .MaxRow );
+				return worksheet .RowsHeightInPoints (area .MinRow ,area .MaxRow );
 			}
 		}
 		public bool Hidden {
 			get {
 				CheckAccess ();
 				if ((Kind &RangeKind .Columns )!=0 )
-					return worksheet .쑇 (area .MinColumn );
+					return worksheet .IsColumnHidden (area .MinColumn );
 				else if ((Kind &RangeKind .Rows )!=0 )
-					return worksheet .식 (area .MinRow );
+					return worksheet .IsRowHidden (area .MinRow );
 				else
 					throw new InvalidOperationException (this .GetLocale ().흞 );
 			}
@@ -535,13 +535,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				EnsureEntireRowsOrColumns ();
 				bool columns =IsColumnRange ();
 				// Bit 4 marks rows and bit 2 marks columns in the flags passed to the worksheet.
-				worksheet .뽔 ((鸞 )(uint )((IsRowRange ()?4:0 )|(columns?2:0)));
-				뽔 (IsRowRange () ,columns ,false );
+				worksheet .CheckProtection ((鸞 )(uint )((IsRowRange ()?4:0 )|(columns?2:0)));
+				BeginChange (IsRowRange () ,columns ,false );
 				AreaEnumerator enumerator = new AreaEnumerator (this ,columns );
 				GridRect rect;
 				while (enumerator .쀉 (out rect )) {
-					if (columns ) worksheet .셳 (rect .MinColumn ,rect .MaxColumn ,value );
-					else worksheet .뽔 (rect .MinRow ,rect .MaxRow ,value );
+					if (columns ) worksheet .SetColumnsHidden (rect .MinColumn ,rect .MaxColumn ,value );
+					else worksheet .SetRowsHidden (rect .MinRow ,rect .MaxRow ,value );
 				}
 				OnChanged (躐 .식 );
 			}
@@ -655,7 +655,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public bool IsVolatileOrCircularFormula {
 			get {
 				CheckAccess ();
-				if (!area .짯 () ||GetAreas ()!=null )
+				if (!area .IsSingleCell ||GetAreas ()!=null )
 					throw new InvalidOperationException ();
 				CellColumn.Navigator navigator =((戅 )worksheet ).쑇 (area .MinRow ,area .MinColumn );
 				if (!navigator .흞 ()) {
@@ -713,7 +713,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get {
 				CheckAccess ();
 				// A single cell is reported as defined without looking at the merge store.
-				if (쵸 ())
+				if (IsSingleCell)
 					return true ;
 				int i =0 ;
 				GridRect rect =area ;
@@ -753,7 +753,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			龈 cell =worksheet .뽔 (area .MinRow ,area .MinColumn ,vertical ,previous );
 			if (cell .삾 () !=area .MinRow ||cell .쑇 () !=area .MinColumn )
 				return new CellRange (worksheet ,cell );
-			if ((worksheet .㞙 () &&worksheet .쟐 (cell .삾 () ,cell .쑇 () ).풊 ())||worksheet .식 (cell .삾 () )||worksheet .쑇 (cell .쑇 () ))
+			if ((worksheet .㞙 () &&worksheet .GetFormat (cell .삾 () ,cell .쑇 () ).Locked ())||worksheet .IsRowHidden (cell .삾 () )||worksheet .IsColumnHidden (cell .쑇 () ))
 				return null ;
 			return this ;
 		}
@@ -798,7 +798,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CheckAccess ();
 				// Only the top-left cell's format is classified. The two masked flags refine a
 				// plain section into Time or Number, and otherwise it is None.
-				global::NumberFormat.SectionFlags flags =worksheet .쟐 (Row ,Column ).흞 ().셳 ();
+				global::NumberFormat.SectionFlags flags =worksheet .GetFormat (Row ,Column ).NumberFormat ().셳 ();
 				switch (flags &~(global::NumberFormat.SectionFlags.AmPm |global::NumberFormat.SectionFlags.Number )) {
 					case global::NumberFormat.SectionFlags.None :
 						if ((flags &global::NumberFormat.SectionFlags.AmPm )!=0 )
@@ -874,9 +874,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (value >=1 &&value <=8 ) {
 					EnsureEntireRowsOrColumns ();
 					if (IsRowRange () )
-						worksheet .뽔 (鸞 .셳 );
+						worksheet .CheckProtection (鸞 .셳 );
 					if (IsColumnRange () )
-						worksheet .뽔 (鸞 .삾 );
+						worksheet .CheckProtection (鸞 .삾 );
 					SetOutlineLevel (value -1);
 					OnChanged (躐 .祲 );
 				}else
@@ -1026,12 +1026,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				EnsureEntireRowsOrColumns ();
 				if (IsRowRange ())
 				{
-					셳 ();
+					EnsureSingleRow ();
 					worksheet .dirtyState .쀉 ();
 					return worksheet .쀉 (ref worksheet .rowFlags ,area .MinRow ,worksheet .dirtyState .SummaryBelow );
 				}else
 				{
-					숨 ();
+					EnsureSingleColumn ();
 					worksheet .dirtyState .뽔 ();
 					return worksheet .쀉 (ref worksheet .columnFlags ,area .MinColumn ,worksheet .dirtyState .ApplyStyles );
 				}
@@ -1043,10 +1043,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				worksheet .뽔 (rows ,IsColumnRange () ,false ,false );
 				worksheet .뽔 (0,0,1048575,16383 ,rows ,!rows ,false );
 				if (rows ) {
-					셳 ();
+					EnsureSingleRow ();
 					worksheet .뽔 (ref worksheet .rowFlags ,area .MinRow ,worksheet .dirtyState .SummaryBelow ,value );
 				}else {
-					숨 ();
+					EnsureSingleColumn ();
 					worksheet .뽔 (ref worksheet .columnFlags ,area .MinColumn ,worksheet .dirtyState .ApplyStyles ,value );
 				}
 				worksheet .뽔 (迺 .沾 );
@@ -1119,7 +1119,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public string Text {
 			get {
 				CheckAccess ();
-				if (쵸 () ) {
+				if (IsSingleCell ) {
 					worksheet .뽔 (ref area ,ix.AreaOperation .x01 );
 					string value =worksheet .뽔 (area .MinRow ,area .MinColumn ,DisplayMode .쀉 );
 					worksheet .cjh () ;
@@ -1156,7 +1156,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// Under an active filter, only the row runs reported by the worksheet are
 						// pasted, so the rows between those runs get no copy.
 						if (!worksheet .autoFilterApplied)
-							worksheet .뽔 (worksheet ,row ,col ,row ,col ,other .MinRow ,other .MinColumn ,other .MaxRow ,other .MaxColumn ,false ,loSimpleFormula ,false ,true ,true ,false ,false ,PasteOperation.None ,false ,ref loDirty ,false ,false ,false ,false ,false );
+							worksheet .CopyRange (worksheet ,row ,col ,row ,col ,other .MinRow ,other .MinColumn ,other .MaxRow ,other .MaxColumn ,false ,loSimpleFormula ,false ,true ,true ,false ,false ,PasteOperation.None ,false ,ref loDirty ,false ,false ,false ,false ,false );
 						else {
 							// The filter flag is cleared while pasting and restored in finally,
 							// even when a paste throws.
@@ -1169,7 +1169,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								while (row2 <lastRow ) {
 									if (!worksheet .쀉 (row2 +1 ,lastRow ,ref row1 ,ref row2 ,false ) )
 										break;
-									worksheet .뽔 (worksheet ,row ,col ,row ,col ,row1 ,other .MinColumn ,row2 ,other .MaxColumn ,false ,loSimpleFormula ,false ,true ,true ,false ,false ,PasteOperation.None ,false ,ref loDirty ,false ,false ,false ,false ,false );
+									worksheet .CopyRange (worksheet ,row ,col ,row ,col ,row1 ,other .MinColumn ,row2 ,other .MaxColumn ,false ,loSimpleFormula ,false ,true ,true ,false ,false ,PasteOperation.None ,false ,ref loDirty ,false ,false ,false ,false ,false );
 								}
 							}finally {
 								worksheet .autoFilterApplied =true;

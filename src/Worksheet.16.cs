@@ -142,7 +142,7 @@ internal partial class Worksheet
 			}
 			if (SelectedShapes != null)
 			{
-				沥 owner = SelectedShapes.식();
+				沥 owner = SelectedShapes.GetChartClient();
 				if (owner == null || !owner.IsSelectionProtected())
 				{
 					bool protectLocked = OwnerSheet.GetProtectDrawingObjects() && (SelectedShapes.Locked || !SelectedShapes.LockedDefined);
@@ -251,7 +251,7 @@ internal partial class Worksheet
 			// One removed shape that is also selected clears the whole shape selection.
 			for (int i = 0; i < shapes.Count; i++)
 			{
-				if (SelectedShapes.뽔(shapes[i]))
+				if (SelectedShapes.Contains(shapes[i]))
 				{
 					SelectedShapes = null;
 					if (notify)
@@ -304,7 +304,7 @@ internal partial class Worksheet
 			RenderDevice metrics = GetMetrics();
 			// The split width is never taken as less than 20, even when the header width is equal
 			// to or larger than XSplit.
-			int splitWidth = metrics.얱(Math.Max(Split.삾 - RowHeaderWidth, 20));
+			int splitWidth = metrics.TwipsToPixelsX(Math.Max(Split.삾 - RowHeaderWidth, 20));
 			// 16383 is the last column index, so the scan cannot run past the sheet.
 			while (column < 16383)
 			{
@@ -340,7 +340,7 @@ internal partial class Worksheet
 			int row = FirstRow;
 			int totalHeight = 0;
 			RenderDevice metrics = GetMetrics();
-			int splitHeight = metrics.쓼(Math.Max(Split.셳 - ColumnHeaderHeight, 20));
+			int splitHeight = metrics.TwipsToPixelsY(Math.Max(Split.셳 - ColumnHeaderHeight, 20));
 			while (row < 1048575)
 			{
 				int rowHeight = OwnerSheet.GetRowHeightPixels(metrics, row);
@@ -446,7 +446,7 @@ internal partial class Worksheet
 				if (TopRowTarget < TopRow)
 					TopRowTarget = TopRow;
 				RenderDevice metrics = GetMetrics();
-				return metrics.윛(metrics.줺(TopRowTarget));
+				return metrics.PixelsToTwipsX(metrics.GetRowHeaderWidth(TopRowTarget));
 			}
 		}
 
@@ -457,7 +457,7 @@ internal partial class Worksheet
 				RenderDevice metrics = GetMetrics();
 				if (!GetDisplayHeadings())
 					return 0;
-				return metrics.왦(metrics.종());
+				return metrics.PixelsToTwipsY(metrics.GetDefaultRowHeight());
 			}
 		}
 
@@ -471,8 +471,8 @@ internal partial class Worksheet
 			if (columns != 0)
 			{
 				RenderDevice metrics = GetMetrics();
-				columns = metrics.윛(OwnerSheet.GetColumnsWidthPixels(metrics, FirstColumn, lastColumn - 1));
-				왦(columns);
+				columns = metrics.PixelsToTwipsX(OwnerSheet.GetColumnsWidthPixels(metrics, FirstColumn, lastColumn - 1));
+				AssertValidSplitSize(columns);
 				columns += RowHeaderWidth;
 			}
 			// This method returns true when the split had to change.
@@ -499,8 +499,8 @@ internal partial class Worksheet
 			if (rows != 0)
 			{
 				RenderDevice metrics = GetMetrics();
-				rows = metrics.왦(OwnerSheet.GetRowsHeightPixels(metrics, FirstRow, FirstRow + rows - 1));
-				왦(rows);
+				rows = metrics.PixelsToTwipsY(OwnerSheet.GetRowsHeightPixels(metrics, FirstRow, FirstRow + rows - 1));
+				AssertValidSplitSize(rows);
 				rows += ColumnHeaderHeight;
 			}
 			if (Split.셳 != rows || lastRow > Split.뽔() || IsFrozen())

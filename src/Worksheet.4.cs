@@ -153,11 +153,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		ckd.뽔(this, change);
 	}
 
-	internal void OnRowsChanged(int first, int count, bool inserted)
+	internal void OnCellChanged(int row, int column, bool flag)
 	{
 		changeStamp = 0L;
 		dirty = true;
-		ckd.뽔(this, first, count, inserted);
+		ckd.뽔(this, row, column, flag);
 	}
 
 	internal void OnAreaChanged(int row1, int column1, int row2, int column2, bool inserted)

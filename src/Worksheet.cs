@@ -802,9 +802,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				throw new InvalidOperationException("Cannot give two sheets the same name.");
 			}
 
-			헴();
+			RegisterSheet();
 			formatKey.셳(value);
-			픿();
+			NotifySheetRenamed();
 			base.뽔().Primary.쀉(true);
 			뽔((迺)1);
 		}
@@ -843,9 +843,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				throw new InvalidOperationException("Cannot fix sheet name for Open XML.");
 			}
 
-			헴();
+			RegisterSheet();
 			formatKey.쀉(ref ckb.addressBuffer);
-			픿();
+			NotifySheetRenamed();
 			base.뽔().Primary.쀉(true);
 			뽔((迺)1);
 		}
@@ -972,7 +972,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			}
 			RenderDevice widths = getZoomState();
 			int width = columnWidths.줺();
-			return widths.쟐(width);
+			return widths.ColumnUnitsToCharacters(width);
 		}
 		set
 		{
@@ -980,7 +980,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (value != StandardWidth || !hasCustomColumnWidth)
 			{
 				関.삾(value);
-				int width = getZoomState().삾(value);
+				int width = getZoomState().CharactersToColumnUnits(value);
 				columnWidths.쪤(width);
 				hasCustomColumnWidth = true;
 				뽔((迺)3);
@@ -1333,7 +1333,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				cells.SetNumber(row, 1, true);
 				MarkColumnChanged(column, false);
-				숨(row, column, false);
+				OnCellChanged(row, column, false);
 			}
 		}
 	}
@@ -1346,7 +1346,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		base.뽔(row, column, error);
 		MarkColumnChanged(column, false);
-		숨(row, column, false);
+		OnCellChanged(row, column, false);
 	}
 
 	private void SetFormulaCell(int row, int column, 壔.Formula2 formula)
@@ -1377,7 +1377,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			throw new ArgumentException("Invalid cell formula.");
 		}
 		MarkColumnChanged(column, true);
-		숨(row, column, false);
+		OnCellChanged(row, column, false);
 	}
 	void IValues.SetFormula(int row, int column, string formula)
 	{
@@ -1393,13 +1393,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		base.뽔(row, column, value);
 		MarkColumnChanged(column, false);
-		숨(row, column, false);
+		OnCellChanged(row, column, false);
 	}
 	void IValues.SetNumber(int row, int column, double value)
 	{
 		base.쀉(row, column, value, true);
 		MarkColumnChanged(column, false);
-		숨(row, column, false);
+		OnCellChanged(row, column, false);
 	}
 
 	internal void ResetDrawings()
@@ -1413,7 +1413,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		ckb.formulaBuffer.숨(text);
 		SetTextCell(row, column, ref ckb.formulaBuffer);
 		MarkColumnChanged(column, false);
-		숨(row, column, false);
+		OnCellChanged(row, column, false);
 	}
 
 	private void SetTextCell(int row, int column, ref EscapedNameBuffer text)
@@ -1426,7 +1426,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		ckb.formulaBuffer.삾(text);
 		base.뽔(row, column, ckd.GetExternalLinksInternal().뽔(ref ckb.formulaBuffer));
 		MarkColumnChanged(column, false);
-		숨(row, column, false);
+		OnCellChanged(row, column, false);
 	}
 
 	bool IValues.ValidateNumber(ref double number)

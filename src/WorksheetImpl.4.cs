@@ -19,7 +19,7 @@ partial class Worksheet {
 		double scaledSplitColumnPoints;
 		double splitRowPoints;
 		double scaledSplitRowPoints;
-		internal 뺩 SelectedShapes;
+		internal ShapeRange SelectedShapes;
 		internal ushort ZoomPercent;
 		internal bool ZoomToFit;
 		internal ushort OutlineLevel2;
@@ -363,13 +363,13 @@ partial class Worksheet {
 					// An unfrozen split is read back in points, and its width is never taken as
 					// less than 20 after the offset is removed. A frozen split is the width of its
 					// columns from the scroll column on.
-					return (!IsFrozen()) ? metrics.숨(System.Math.Max(Split.삾 - RowHeaderWidth, 20)) : metrics.PixelsToPointsX(OwnerSheet.GetColumnsWidthPixels(metrics, FirstColumn, FirstColumn + Split.삾 - 1));
+					return (!IsFrozen()) ? metrics.TwipsToPointsX(System.Math.Max(Split.삾 - RowHeaderWidth, 20)) : metrics.PixelsToPointsX(OwnerSheet.GetColumnsWidthPixels(metrics, FirstColumn, FirstColumn + Split.삾 - 1));
 				}
 				return 0;
 			}
 			set {
 				EnsureValid();
-				int size = GetMetrics().숨(value);
+				int size = GetMetrics().PointsToTwipsX(value);
 				AssertValidSplitSize(size);
 				// A non-zero split in points is stored with the RowHeaderWidth offset added, and the getter
 				// removes it again. Zero means no split and gets no offset.
@@ -431,13 +431,13 @@ partial class Worksheet {
 				EnsureValid();
 				if(Split.셳 != 0) {
 					var metrics = GetMetrics();
-					return (!IsFrozen()) ? metrics.셳(System.Math.Max(Split.셳 - ColumnHeaderHeight, 20)) : metrics.PixelsToPointsY(OwnerSheet.GetRowsHeightPixels(metrics, FirstRow, FirstRow + Split.셳 - 1));
+					return (!IsFrozen()) ? metrics.TwipsToPointsY(System.Math.Max(Split.셳 - ColumnHeaderHeight, 20)) : metrics.PixelsToPointsY(OwnerSheet.GetRowsHeightPixels(metrics, FirstRow, FirstRow + Split.셳 - 1));
 				}
 				return 0;
 			}
 			set {
 				EnsureValid();
-				int size = GetMetrics().셳(value);
+				int size = GetMetrics().PointsToTwipsY(value);
 				AssertValidSplitSize(size);
 				if(size > 0)
 					size += ColumnHeaderHeight;
@@ -560,39 +560,39 @@ partial class Worksheet {
 		public void SetSelection(SpreadsheetGear.Shapes.IShapeRange selection, bool replace) {
 			EnsureValid();
 			var shapes = (selection != null) ? 関.뽔(selection, "selection") : null;
-			뺩 newSelection;
+			ShapeRange newSelection;
 
 			// Adding to an existing shape selection needs both selections on the same sheet. A
 			// chart on a chart sheet can't be combined with other shapes.
 			if(!replace && SelectedShapes != null) {
-				if(SelectedShapes.쎒() != shapes.쎒())
+				if(SelectedShapes.GetClient() != shapes.GetClient())
 					throw new System.InvalidOperationException("Selected shapes must be on the same sheet or chart.");
 				
-				if(shapes.쎒().쑇() == default) {
+				if(shapes.GetClient().ClientType == default) {
 					if(shapes.ShapeType == SpreadsheetGear.Shapes.ShapeType.Chart || SelectedShapes.ShapeType == SpreadsheetGear.Shapes.ShapeType.Chart)
 						throw new System.InvalidOperationException("A chart on a chart sheet cannot be selected with other shapes.");
 				}
 
-				newSelection = new 뺩(SelectedShapes, selection);
+				newSelection = new ShapeRange(SelectedShapes, selection);
 			}
 			else newSelection = shapes;
 
 			// Selection listeners are notified only when the selection object actually changes.
 			if(newSelection != SelectedShapes) {
-				newSelection?.삾();
+				newSelection?.CheckSelect();
 				SelectedShapes = newSelection;
 				NotifyChanged(鎃.Selection);
 			}
 		}
 
-		internal void SetSelectedShapes(뺩 shapes) {
+		internal void SetSelectedShapes(ShapeRange shapes) {
 			if(SelectedShapes != shapes)
 				SelectedShapes = shapes;
 		}
 
 		internal void SetSelectedShapes(List<ShapeFactory.ShapeImpl> shapes) {
 			// An empty or null list clears the shape selection.
-			SelectedShapes = (shapes != null && shapes.Count != 0) ? new 뺩(OwnerSheet, shapes) : null;
+			SelectedShapes = (shapes != null && shapes.Count != 0) ? new ShapeRange(OwnerSheet, shapes) : null;
 		}
 
 		internal void RestoreSelection(List<ShapeFactory.ShapeImpl> shapes, CellRange selection) {
@@ -600,7 +600,7 @@ partial class Worksheet {
 				ActivePane2.SelectSingle(selection);
 
 			if(shapes != null)
-				SelectedShapes = (shapes.Count != 0) ? new 뺩(OwnerSheet, shapes) : null;
+				SelectedShapes = (shapes.Count != 0) ? new ShapeRange(OwnerSheet, shapes) : null;
 
 			NotifyChanged(鎃.Selection);
 		}

@@ -906,11 +906,11 @@ internal partial class 壔
             /// </summary>
             internal void 쐲(BiffRecordStream A_0, 壔.AreaReferencePtg.xa A_1)
             {
-                int num = A_0.ᭋ();
+                int num = A_0.ReadUInt16();
                 A_0.Cache.첿.Capacity = num;
                 for (int i = 0; i < num; i++)
                 {
-                    int num1 = A_0.ᭋ();
+                    int num1 = A_0.ReadUInt16();
                     if (num1 >= A_0.Cache.정.Count)
                     {
                         A_0.ꜷ();

@@ -268,28 +268,28 @@ class XmlPartWriter : IDisposable
     {
         val.쭙();
         val.왦(value);
-        this.writer.WriteChars(val.컢(), 0, val.찎());
+        this.writer.WriteChars(val.컢(), 1, val.찎());
     }
 
     internal void WriteNumber(uint value)
     {
         val.쭙();
         val.뽔(value);
-        this.writer.WriteChars(val.컢(), 0, val.찎());
+        this.writer.WriteChars(val.컢(), 1, val.찎());
     }
 
     internal void WriteNumber(long value)
     {
         val.쭙();
         val.뽔(value);
-        this.writer.WriteChars(val.컢(), 0, val.찎());
+        this.writer.WriteChars(val.컢(), 1, val.찎());
     }
 
     internal void WriteNumber(double value)
     {
         val.쭙();
         val.쀉(value);
-        this.writer.WriteChars(val.컢(), 0, val.찎());
+        this.writer.WriteChars(val.컢(), 1, val.찎());
     }
 
     /// <summary>
@@ -300,7 +300,7 @@ class XmlPartWriter : IDisposable
     {
         val.쭙();
         val.쀉(Math.Round(value, digits, MidpointRounding.AwayFromZero));
-        this.writer.WriteChars(val.컢(), 0, val.찎());
+        this.writer.WriteChars(val.컢(), 1, val.찎());
     }
 
     /// <summary>
@@ -807,7 +807,7 @@ class XmlPartWriter : IDisposable
         val.식("</");
         val.식(name);
         val.삾('>');
-        this.writer.WriteRaw(val.컢(), 0, val.찎());
+        this.writer.WriteRaw(val.컢(), 1, val.찎());
     }
 
     /// <summary>

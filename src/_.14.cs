@@ -47,8 +47,8 @@ internal class 餫
 
 	static int FindBuiltinDefinition(int propertyId, bool isSummaryInformation)
 	{
-		for (int a = 0; a < 瀩.BuiltinDefinitions.Length; a++)
-			if (瀩.BuiltinDefinitions[a].삾 == propertyId && 瀩.BuiltinDefinitions[a].셳 == isSummaryInformation)
+		for (int a = 0; a < BuiltinDocumentProperties.BuiltinDefinitions.Length; a++)
+			if (BuiltinDocumentProperties.BuiltinDefinitions[a].Pid == propertyId && BuiltinDocumentProperties.BuiltinDefinitions[a].InSummaryInformation == isSummaryInformation)
 				return a;
 		return -1;
 	}
@@ -219,7 +219,7 @@ internal class 餫
 							// offset count minus the dictionary and code page entries.
 							offsets.식((uint)stream.Position);
 							a_write.Write(0);
-							沠 arrayOfDocProps = context.쵸().ㄼ();
+							FormatWin arrayOfDocProps = context.쵸().ㄼ();
 							for (int i = 0; i < arrayOfDocProps.식(); i++)
 							{
 								a_write.Write(i + 2);
@@ -257,12 +257,12 @@ internal class 餫
 							悛 property = arrayOfSIPs.식(i);
 							if (property != null && property.숨() is object theobj)
 							{
-								ref var definition = ref 瀩.BuiltinDefinitions[property.쓼()];
-								if (definition.셳 == isSummaryInformation)
+								ref var definition = ref BuiltinDocumentProperties.BuiltinDefinitions[property.쓼()];
+								if (definition.InSummaryInformation == isSummaryInformation)
 								{
 									if (pass == 0)
 									{
-										a_write.Write((uint)definition.삾);
+										a_write.Write((uint)definition.Pid);
 										a_write.Write(0);
 									}
 									else
@@ -283,7 +283,7 @@ internal class 餫
 					}
 					else
 					{
-						沠 arrayOfDocProps = a_workbookParts.ㄼ();
+						FormatWin arrayOfDocProps = a_workbookParts.ㄼ();
 						for (int i = 0; i < arrayOfDocProps.식(); i++)
 						{
 							版 submain = arrayOfDocProps.뽔(i);

@@ -2945,7 +2945,7 @@ internal class 沥 :
 
     internal bool HasVisibleContent()
     {
-        return !plotArea.셳().픿() || legend != null && !legend.쑇().픿();
+        return !plotArea.셳().픿() || legend != null && !legend.GetLayout().픿();
     }
 
     internal bool 흞()
@@ -4151,7 +4151,7 @@ internal class 沥 :
                     {
                         if (legendObject != null)
                         {
-                            legendObject.쑇().뽔(legendObject.왦().숨());
+                            legendObject.GetLayout().뽔(legendObject.왦().숨());
                         }
                         legendObject = null;
                         legendDepth = 0;
@@ -4345,7 +4345,7 @@ internal class 沥 :
                         legendDepth = depth;
                         legendObject.왦().쀉();
                         legendObject.쀉(reader);
-                        layout = legendObject.쑇();
+                        layout = legendObject.GetLayout();
                     }
                     else if (reader.CurrentRecordType == (BiffRecordStream.RecordType)21)
                     {

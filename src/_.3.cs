@@ -397,7 +397,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	internal void setSuspended(bool value)
 	{
 		autoRecalc = value;
-		this.쭙();
+		this.ResetCells();
 	}
 
 	internal EscapedNameBuffer getDefaultStyle()

@@ -62,7 +62,7 @@ internal partial class CellColumn : 㡎
 		{
 			return Segments.Storage[segment].Kind;
 		}
-		return CellKind.숨;
+		return CellKind.Empty;
 	}
 
 	internal string GetString(int index, int segment)
@@ -76,13 +76,13 @@ internal partial class CellColumn : 㡎
 
 	internal Worksheet.CellAlignmentKind GetAlignment(ref CellCursor cursor)
 	{
-		switch (cursor.셳)
+		switch (cursor.Kind)
 		{
-		case CellKind.뽔:
+		case CellKind.Number:
 			return Worksheet.CellAlignmentKind.쀉;
-		case CellKind.삾:
+		case CellKind.Text:
 			return Worksheet.CellAlignmentKind.삾;
-		case CellKind.셳:
+		case CellKind.LogicalOrError:
 			if (IsBooleanCode(IntValues.쀉(cursor.Column)))
 			{
 				return Worksheet.CellAlignmentKind.셳;
@@ -119,7 +119,7 @@ internal partial class CellColumn : 㡎
 	{
 		DefaultBlocks = new Segment[1]
 		{
-			new Segment(CellKind.숨, 0)
+			new Segment(CellKind.Empty, 0)
 		};
 	}
 
@@ -230,21 +230,21 @@ internal partial class CellColumn : 㡎
 				if (includeFiltered || (flags & Worksheet.RowFlags.쀉) == 0)
 				{
 					bool matches;
-					switch (cursor.셳)
+					switch (cursor.Kind)
 					{
-					case CellKind.뽔:
+					case CellKind.Number:
 						matches = criteria.bme(cursor.Row, epoch, DoubleValues.Items[cursor.Column]);
 						break;
-					case CellKind.쀉:
+					case CellKind.Formula:
 						matches = Cells.Items[cursor.Column].뽔(Dependencies(), cursor.Row, criteria, ref CellSlots.Items[cursor.Column]);
 						break;
-					case CellKind.삾:
+					case CellKind.Text:
 						// The text is expanded into the sheet's shared addressBuffer, so this call
 						// must finish before another user of that buffer runs.
 						StringTable().쀉(IntValues.Items[cursor.Column], ref sheet.ckb.addressBuffer);
 						matches = criteria.ᵰ(cursor.Row, epoch, sheet.ckb.addressBuffer);
 						break;
-					case CellKind.셳:
+					case CellKind.LogicalOrError:
 					{
 						int code = IntValues.Items[cursor.Column];
 						// The packed code decides the call: when 삾(code) holds it is a logical
@@ -291,9 +291,9 @@ internal partial class CellColumn : 㡎
 		int total = 0;
 		for (int count = 짯(ref context); count != 0; count = 줺(ref context))
 		{
-			switch (context.ParseCursor.셳)
+			switch (context.ParseCursor.Kind)
 			{
-			case CellKind.쀉:
+			case CellKind.Formula:
 			{
 				// Rows before the CountReady result are left out of the sum; only the rest are
 				// counted through each cell.
@@ -303,7 +303,7 @@ internal partial class CellColumn : 㡎
 				}
 				break;
 			}
-			case CellKind.삾:
+			case CellKind.Text:
 			{
 				for (int i = 0; i < count; i++)
 				{
@@ -311,7 +311,7 @@ internal partial class CellColumn : 㡎
 				}
 				break;
 			}
-			case CellKind.숨:
+			case CellKind.Empty:
 				total += count;
 				break;
 			}
@@ -332,13 +332,13 @@ internal partial class CellColumn : 㡎
 		{
 		default:
 			return;
-		case CellKind.뽔:
+		case CellKind.Number:
 			context.큌(DoubleValues.Items[context.ParseCursor.Column]);
 			return;
-		case CellKind.쀉:
+		case CellKind.Formula:
 			Cells.Items[context.ParseCursor.Column].윛(ref context, ref CellSlots.Items[context.ParseCursor.Column]);
 			return;
-		case CellKind.삾:
+		case CellKind.Text:
 			// Text adds nothing unless the value collector asks for it, in which case the state is
 			// flushed.
 			if (context.Values.쭙())
@@ -347,7 +347,7 @@ internal partial class CellColumn : 㡎
 				return;
 			}
 			break;
-		case CellKind.셳:
+		case CellKind.LogicalOrError:
 			PushBoolOrError(ref context, IntValues.Items[context.ParseCursor.Column]);
 			break;
 		}
@@ -448,11 +448,11 @@ internal partial class CellColumn : 㡎
 	{
 		switch (쀉(ref context.ParseCursor))
 		{
-		case CellKind.쀉:
+		case CellKind.Formula:
 			return Cells.Items[context.ParseCursor.Column].얱(ref context);
-		case CellKind.삾:
+		case CellKind.Text:
 			return StringTable().숨(IntValues.Items[context.ParseCursor.Column]);
-		case CellKind.숨:
+		case CellKind.Empty:
 			return 1;
 		default:
 			return 0;
@@ -622,12 +622,12 @@ internal partial class CellColumn : 㡎
 	{
 		for (int count = FirstRun(ref context); count != 0; count = NextRun(ref context))
 		{
-			switch (context.ParseCursor.셳)
+			switch (context.ParseCursor.Kind)
 			{
-			case CellKind.뽔:
+			case CellKind.Number:
 				context.삾(DoubleValues.Items, context.ParseCursor.Column, count);
 				break;
-			case CellKind.쀉:
+			case CellKind.Formula:
 			{
 				int ready = CountReady(ref context, count);
 				if (ready != 0)
@@ -642,7 +642,7 @@ internal partial class CellColumn : 㡎
 				}
 				break;
 			}
-			case CellKind.삾:
+			case CellKind.Text:
 				if (context.Values.쭙())
 				{
 					for (int i = 0; i < count; i++)
@@ -682,12 +682,12 @@ internal partial class CellColumn : 㡎
 	{
 		for (int count = FirstRun(ref context); count != 0; count = NextRun(ref context))
 		{
-			switch (context.ParseCursor.셳)
+			switch (context.ParseCursor.Kind)
 			{
-			case CellKind.뽔:
+			case CellKind.Number:
 				writer.槌(ref context, DoubleValues.Items, context.ParseCursor.Column, count);
 				break;
-			case CellKind.쀉:
+			case CellKind.Formula:
 			{
 				int ready = CountReady(ref context, count);
 				if (ready != 0)
@@ -700,7 +700,7 @@ internal partial class CellColumn : 㡎
 				}
 				break;
 			}
-			case CellKind.삾:
+			case CellKind.Text:
 			{
 				for (int i = 0; i < count; i++)
 				{
@@ -733,9 +733,9 @@ internal partial class CellColumn : 㡎
 	{
 		for (int count = FirstRun(ref context); count != 0; count = NextRun(ref context))
 		{
-			switch (context.ParseCursor.셳)
+			switch (context.ParseCursor.Kind)
 			{
-			case CellKind.뽔:
+			case CellKind.Number:
 			{
 				for (int i = 0; i < count; i++)
 				{
@@ -743,7 +743,7 @@ internal partial class CellColumn : 㡎
 				}
 				break;
 			}
-			case CellKind.쀉:
+			case CellKind.Formula:
 			{
 				int ready = CountReady(ref context, count);
 				for (int i = 0; i < ready; i++)
@@ -756,7 +756,7 @@ internal partial class CellColumn : 㡎
 				}
 				break;
 			}
-			case CellKind.삾:
+			case CellKind.Text:
 			{
 				for (int i = 0; i < count; i++)
 				{
@@ -798,20 +798,20 @@ internal partial class CellColumn : 㡎
 		{
 		default:
 			return;
-		case CellKind.뽔:
+		case CellKind.Number:
 			context.Values.뽔(DoubleValues.Items[context.ParseCursor.Column]);
 			return;
-		case CellKind.쀉:
+		case CellKind.Formula:
 			if (!Cells.Items[context.ParseCursor.Column].쎒(ref context))
 			{
 				Cells.Items[context.ParseCursor.Column].셳(ref context, ref CellSlots.Items[context.ParseCursor.Column]);
 				return;
 			}
 			break;
-		case CellKind.삾:
+		case CellKind.Text:
 			context.Values.셳(1);
 			return;
-		case CellKind.셳:
+		case CellKind.LogicalOrError:
 			context.Values.뽔(ref context, IntValues.Items, context.ParseCursor.Column, 1);
 			break;
 		}
@@ -821,18 +821,18 @@ internal partial class CellColumn : 㡎
 	{
 		for (int count = FirstRun(ref context); count != 0; count = NextRun(ref context))
 		{
-			switch (context.ParseCursor.셳)
+			switch (context.ParseCursor.Kind)
 			{
-			case CellKind.뽔:
+			case CellKind.Number:
 				context.Values.뽔(DoubleValues.Items, context.ParseCursor.Column, count);
 				break;
-			case CellKind.쀉:
+			case CellKind.Formula:
 				PushCells(ref context, count);
 				// PushCells has already moved the cursor across the run, so count is set to 0 to
 				// keep the row advance below from moving it again.
 				count = 0;
 				break;
-			case CellKind.삾:
+			case CellKind.Text:
 				context.Values.셳(count);
 				break;
 			default:
@@ -1013,7 +1013,7 @@ internal partial class CellColumn : 㡎
 		int count = 쀉(out cursor, firstRow, lastRow);
 		while (count != 0)
 		{
-			if (cursor.셳 == CellKind.쀉)
+			if (cursor.Kind == CellKind.Formula)
 			{
 				ChainLink[] links = ChainLinks();
 				if (!checkChains)
@@ -1083,12 +1083,12 @@ internal partial class CellColumn : 㡎
 	{
 		for (int count = 짯(ref context); count != 0; count = 줺(ref context))
 		{
-			switch (context.ParseCursor.셳)
+			switch (context.ParseCursor.Kind)
 			{
-			case CellKind.뽔:
+			case CellKind.Number:
 				ArrayUtil.Copy(DoubleValues.Items, context.ParseCursor.Column, target, offset, count);
 				break;
-			case CellKind.쀉:
+			case CellKind.Formula:
 			{
 				int ready = CountReady(ref context, count);
 				if (ready != 0)
@@ -1101,8 +1101,8 @@ internal partial class CellColumn : 㡎
 				}
 				break;
 			}
-			case CellKind.삾:
-			case CellKind.숨:
+			case CellKind.Text:
+			case CellKind.Empty:
 				context.쀉(target, offset, count);
 				break;
 			default:
@@ -1148,14 +1148,14 @@ internal partial class CellColumn : 㡎
 	{
 		switch (쀉(ref context.ParseCursor))
 		{
-		case CellKind.뽔:
+		case CellKind.Number:
 			target[offset] = DoubleValues.Items[context.ParseCursor.Column];
 			return;
-		case CellKind.쀉:
+		case CellKind.Formula:
 			target[offset] = Cells.Items[context.ParseCursor.Column].쎒(ref context, ref CellSlots.Items[context.ParseCursor.Column]);
 			return;
-		case CellKind.삾:
-		case CellKind.숨:
+		case CellKind.Text:
+		case CellKind.Empty:
 			context.쀉(target, offset, 1);
 			return;
 		default:
@@ -1169,9 +1169,9 @@ internal partial class CellColumn : 㡎
 		for (int count = 짯(ref context); count != 0; count = 줺(ref context))
 		{
 			int baseIndex = target.삾(row, column);
-			switch (context.ParseCursor.셳)
+			switch (context.ParseCursor.Kind)
 			{
-			case CellKind.뽔:
+			case CellKind.Number:
 			{
 				for (int i = 0; i < count; i++)
 				{
@@ -1179,7 +1179,7 @@ internal partial class CellColumn : 㡎
 				}
 				break;
 			}
-			case CellKind.쀉:
+			case CellKind.Formula:
 			{
 				int ready = CountReady(ref context, count);
 				for (int i = 0; i < ready; i++)
@@ -1192,7 +1192,7 @@ internal partial class CellColumn : 㡎
 				}
 				break;
 			}
-			case CellKind.삾:
+			case CellKind.Text:
 			{
 				for (int i = 0; i < count; i++)
 				{
@@ -1200,7 +1200,7 @@ internal partial class CellColumn : 㡎
 				}
 				break;
 			}
-			case CellKind.셳:
+			case CellKind.LogicalOrError:
 			{
 				for (int i = 0; i < count; i++)
 				{
@@ -1228,14 +1228,14 @@ internal partial class CellColumn : 㡎
 		hasValue = true;
 		switch (쀉(ref context.ParseCursor))
 		{
-		case CellKind.뽔:
+		case CellKind.Number:
 			// The result is negated, so its sign is the reverse of the evaluator's own comparison.
 			return -evaluator.뽔(ref context, ref DoubleValues.Items[context.ParseCursor.Column]);
-		case CellKind.쀉:
+		case CellKind.Formula:
 			return Cells.Items[context.ParseCursor.Column].삾(ref context, evaluator, ref CellSlots.Items[context.ParseCursor.Column]);
-		case CellKind.삾:
+		case CellKind.Text:
 			return StringTable().뽔(IntValues.Items[context.ParseCursor.Column], ref context, evaluator);
-		case CellKind.셳:
+		case CellKind.LogicalOrError:
 			return -evaluator.쀉(ref context, IntValues.Items[context.ParseCursor.Column]);
 		default:
 			// Empty cells report hasValue false but still return a comparison result.
@@ -1254,9 +1254,9 @@ internal partial class CellColumn : 㡎
 		霌.뽔(ref pattern, ref flags);
 		for (int count = FirstRun(ref context); count != 0; count = NextRun(ref context))
 		{
-			switch (context.ParseCursor.셳)
+			switch (context.ParseCursor.Kind)
 			{
-			case CellKind.쀉:
+			case CellKind.Formula:
 			{
 				int done = 0;
 				while (done < count)
@@ -1287,7 +1287,7 @@ internal partial class CellColumn : 㡎
 				count = 0;
 				break;
 			}
-			case CellKind.삾:
+			case CellKind.Text:
 			{
 				SharedStringTable table = StringTable();
 				// The flags decide which string matcher is used, and the loop is chosen once for

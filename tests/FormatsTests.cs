@@ -92,6 +92,12 @@ public class FormatsTests
 		text.왦(-12);
 		text.쓼(0x409);
 		Assert.Equal("xxbc---12409", text.ToString());
+		// Slot 0 holds the length and the characters sit at 1..length, as the callers that write
+		// the array directly expect.
+		Assert.Equal((char)12, text.컢()[0]);
+		text.윛(13);
+		text.컢()[13] = '!';
+		Assert.Equal("xxbc---12409!", text.ToString());
 	}
 
 	[Fact]

@@ -68,7 +68,7 @@ using SpreadsheetGear;
                             if (!skip)
                             {
                                 if (validating)
-                                    target.찎().뽔(true, operation != PasteOperation.None, true, true, prepareKind, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn);
+                                    target.worksheet.PrepareRangeChange(true, operation != PasteOperation.None, true, true, prepareKind, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn);
                                 else
                                 {
                                     switch (pasteType)
@@ -78,7 +78,7 @@ using SpreadsheetGear;
                                             target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, true, false, pasteType == PasteType.AllExceptBorders, true, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, true, true, false, false);
                                             break;
                                         case PasteType.ColumnWidths:
-                                            target.worksheet.뽔(worksheet, area.MinColumn, area.MaxColumn, targetArea.MinColumn, targetArea.MaxColumn);
+                                            target.worksheet.CopyColumnInfo(worksheet, area.MinColumn, area.MaxColumn, targetArea.MinColumn, targetArea.MaxColumn);
                                             changeKind = 躐.쎒;
                                             break;
                                         case PasteType.Comments:
@@ -132,8 +132,8 @@ using SpreadsheetGear;
             internal void CopyArea(int srcFirstRow, int srcFirstCol, int srcLastRow, int srcLastCol, int dstFirstRow, int dstFirstCol, int dstLastRow, int dstLastCol, bool keepSourceRows)
             {
                 EnsureSingleArea();
-                worksheet.뽔(true, false, true, false, 鸞.뽔, srcFirstRow, srcFirstCol, srcLastRow, srcLastCol);
-                worksheet.뽔(true, false, true, true, 鸞.뽔, dstFirstRow, dstFirstCol, dstLastRow, dstLastCol);
+                worksheet.PrepareRangeChange(true, false, true, false, 鸞.뽔, srcFirstRow, srcFirstCol, srcLastRow, srcLastCol);
+                worksheet.PrepareRangeChange(true, false, true, true, 鸞.뽔, dstFirstRow, dstFirstCol, dstLastRow, dstLastCol);
 
                 躐 changeKind = 躐.쀉;
 
@@ -257,9 +257,9 @@ using SpreadsheetGear;
                 // With InsertCells only the template rows are prepared here, because the rows
                 // added later are created by the insert itself.
                 if (insertCells)
-                    sheet.뽔(true, false, true, true, 鸞.뽔, firstRow, firstCol, firstRow + headerRows + 1, firstCol + numCols - 1);
+                    sheet.PrepareRangeChange(true, false, true, true, 鸞.뽔, firstRow, firstCol, firstRow + headerRows + 1, firstCol + numCols - 1);
                 else if (headerRows + numRows >= 1)
-                    sheet.뽔(true, false, true, true, 鸞.뽔, firstRow, firstCol, firstRow + headerRows + numRows - 1, firstCol + numCols - 1);
+                    sheet.PrepareRangeChange(true, false, true, true, 鸞.뽔, firstRow, firstCol, firstRow + headerRows + numRows - 1, firstCol + numCols - 1);
 
                 for (; ; )
                 {
@@ -279,7 +279,7 @@ using SpreadsheetGear;
                         switch (numRows)
                         {
                             default:
-                                sheet.뽔(firstRow + 1, firstCol, lastRow - 1, lastCol, InsertShiftDirection.Down);
+                                sheet.InsertCells(firstRow + 1, firstCol, lastRow - 1, lastCol, InsertShiftDirection.Down);
                                 // Copies formulas and formats from the first template row into the
                                 // inserted rows for any target columns to the right of the table's
                                 // columns, so those columns keep the template content.
@@ -298,10 +298,10 @@ using SpreadsheetGear;
                             case 2:
                                 break;
                             case 0:
-                                sheet.뽔(firstRow, firstCol, lastRow, lastCol, DeleteShiftDirection.Up);
+                                sheet.DeleteCells(firstRow, firstCol, lastRow, lastCol, DeleteShiftDirection.Up);
                                 break;
                             case 1:
-                                sheet.뽔(firstRow, firstCol, firstRow, lastCol, DeleteShiftDirection.Up);
+                                sheet.DeleteCells(firstRow, firstCol, firstRow, lastCol, DeleteShiftDirection.Up);
                                 break;
                         }
                     }
@@ -455,7 +455,7 @@ using SpreadsheetGear;
                 for (int i = 0; i < range_list_count; i++)
                 {
                     GridRect oArea = range_list[i];
-                    worksheet.뽔(oArea.MinRow, oArea.MinColumn, oArea.MaxRow, oArea.MaxColumn, shiftDir);
+                    worksheet.InsertCells(oArea.MinRow, oArea.MinColumn, oArea.MaxRow, oArea.MaxColumn, shiftDir);
                 }
             }
 
@@ -500,7 +500,7 @@ using SpreadsheetGear;
                     if (hasAutoFilter)
                         worksheet.얱(true);
                     PrepareDelete(firstRow, firstCol, lastRow, lastCol, direction);
-                    worksheet.뽔(firstRow, firstCol, lastRow, lastCol, direction);
+                    worksheet.DeleteCells(firstRow, firstCol, lastRow, lastCol, direction);
                 }
                 else
                 {
@@ -516,7 +516,7 @@ using SpreadsheetGear;
                         worksheet.얱(true);
 
                     for (int j = 0; j < count; j++)
-                        worksheet.뽔(range_list[j].MinRow, range_list[j].MinColumn, range_list[j].MaxRow, range_list[j].MaxColumn, direction);
+                        worksheet.DeleteCells(range_list[j].MinRow, range_list[j].MinColumn, range_list[j].MaxRow, range_list[j].MaxColumn, direction);
                 }
             }
 
@@ -535,20 +535,20 @@ using SpreadsheetGear;
                         if (!関.식(firstRow, lastRow))
                         {
                             clearAll = false;
-                            worksheet.뽔(true, false, true, false, 鸞.뽔, firstRow, firstCol, lastRow, 16383);
+                            worksheet.PrepareRangeChange(true, false, true, false, 鸞.뽔, firstRow, firstCol, lastRow, 16383);
                         }
                         break;
                     case DeleteShiftDirection.Up:
                         if (!関.쎒(firstCol, lastCol))
                         {
                             clearAll = false;
-                            worksheet.뽔(true, false, true, false, 鸞.뽔, firstRow, firstCol, 1048575, lastCol);
+                            worksheet.PrepareRangeChange(true, false, true, false, 鸞.뽔, firstRow, firstCol, 1048575, lastCol);
                         }
                         break;
                     default:
                         throw new ArgumentOutOfRangeException("Invalid DeleteShiftDirection");
                 }
-                worksheet.뽔(clearAll, false, clearAll, true, 鸞.뽔, firstRow, firstCol, lastRow, lastCol);
+                worksheet.PrepareRangeChange(clearAll, false, clearAll, true, 鸞.뽔, firstRow, firstCol, lastRow, lastCol);
             }
 
             /// <summary>
@@ -1116,7 +1116,7 @@ using SpreadsheetGear;
                     }
                     if (!fits)
                         throw new InvalidOperationException("Insert would force values beyond worksheet bounds.");
-                    worksheet.뽔(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, direction);
+                    worksheet.InsertCells(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, direction);
                     뽔(躐.식);
                 }
                 finally
