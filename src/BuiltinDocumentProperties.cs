@@ -1,12 +1,13 @@
 using System;
 using System.Xml;
+using SpreadsheetGear;
 
 internal class BuiltinDocumentProperties
   : SpreadsheetGear.IBuiltinDocumentProperties
   , SpreadsheetGear.IDocumentProperties
 {
   private 坪 workbook;
-  private 叡<悛> items;
+  private 叡<DocumentProperty> items;
   private int activeCount;
 
   internal BuiltinDocumentProperties(坪 A_0)
@@ -134,7 +135,7 @@ internal class BuiltinDocumentProperties
       int count = items.얱();
       var properties = items.쓼();
       for (int i = 0; i < count; ++i)
-        properties[i].쑇();
+        properties[i].ClearValue();
       MarkChanged();
     }
   }
@@ -163,23 +164,23 @@ internal class BuiltinDocumentProperties
 
     var author = GetOrAdd(BuiltinPropertyIds.AuthorId);
     var user = workbook.workbookSet.㐐() ?? "SpreadsheetGear User";
-    if (author.숨() == null)
+    if (author.GetValue() == null)
     {
-      author.뽔(user);
+      author.LoadValue(user);
       fChanged = true;
     }
     if (A_1)
-      GetOrAdd(BuiltinPropertyIds.LastAuthorId).뽔(user);
+      GetOrAdd(BuiltinPropertyIds.LastAuthorId).LoadValue(user);
 
     var created = GetOrAdd(BuiltinPropertyIds.CreationDateId);
-    object now = A_1 || (created.숨() == null) ? (object)CustomDocumentProperty.Now() : null;
-    if (created.숨() == null)
+    object now = A_1 || (created.GetValue() == null) ? (object)CustomDocumentProperty.Now() : null;
+    if (created.GetValue() == null)
     {
-      created.뽔(now);
+      created.SetValue(now);
       fChanged = true;
     }
     if (A_1)
-      GetOrAdd(BuiltinPropertyIds.LastSaveTimeId).뽔(now);
+      GetOrAdd(BuiltinPropertyIds.LastSaveTimeId).SetValue(now);
 
     if (fChanged && A_0)
       NotifyChanged();
@@ -188,21 +189,21 @@ internal class BuiltinDocumentProperties
   private string GetString(int A_0)
   {
     CheckOpen();
-    return (string)Find(A_0)?.숨();
+    return (string)Find(A_0)?.GetValue();
   }
 
   private int? GetInt(int A_0)
   {
     CheckOpen();
     var property = Find(A_0);
-    var val = (property == null) ? null : property.숨();
+    var val = (property == null) ? null : property.GetValue();
     return (val == null) ? (int?)null : (int?)val;
   }
 
   private void SetString(int A_0, string A_1)
   {
     CheckOpen();
-    悛 property;
+    DocumentProperty property;
     if (A_1 != null)
     {
       CustomDocumentProperty.ValidateString(A_1, true, true);
@@ -210,31 +211,31 @@ internal class BuiltinDocumentProperties
     }
     else
       property = Find(A_0);
-    if (property != null && property.쀉((object)A_1))
+    if (property != null && property.StoreValue((object)A_1))
       MarkChanged();
   }
 
   private void SetRevisionNumber(int? A_0)
   {
     CheckOpen();
-    悛 revision;
+    DocumentProperty revision;
     if (A_0.HasValue)
     {
       revision = GetOrAdd(BuiltinPropertyIds.RevisionNumberId);
-      悛.뽔(A_0.Value, true);
+      DocumentProperty.ValidateRevisionNumber(A_0.Value, true);
     }
     else
     {
       revision = Find(BuiltinPropertyIds.RevisionNumberId);
     }
-    if ((revision != null) && revision.쀉((object)A_0))
+    if ((revision != null) && revision.StoreValue((object)A_0))
       MarkChanged();
   }
 
   private System.DateTime? GetDate(int A_0)
   {
     CheckOpen();
-    var val = Find(A_0)?.숨();
+    var val = Find(A_0)?.GetValue();
     return (val == null) ? (DateTime?)null : (DateTime?)val;
   }
 
@@ -246,13 +247,13 @@ internal class BuiltinDocumentProperties
     {
       var dateTime = A_1.Value;
       CustomDocumentProperty.ValidateDate(ref dateTime, true);
-      fChanged = GetOrAdd(A_0).쀉(dateTime);
+      fChanged = GetOrAdd(A_0).StoreValue(dateTime);
     }
     else
     {
       var property = Find(A_0);
       if (property != null)
-        fChanged = property.쑇();
+        fChanged = property.ClearValue();
     }
     if (fChanged)
       MarkChanged();
@@ -262,7 +263,7 @@ internal class BuiltinDocumentProperties
   {
     if (!IsEmpty())
     {
-      GetOrAdd(BuiltinPropertyIds.LastPrintDateId).뽔(CustomDocumentProperty.Now());
+      GetOrAdd(BuiltinPropertyIds.LastPrintDateId).LoadValue(CustomDocumentProperty.Now());
       NotifyChanged();
     }
   }
@@ -274,7 +275,7 @@ internal class BuiltinDocumentProperties
 
   [System.Runtime.CompilerServices.MethodImpl(
     System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-  internal ref 叡<悛> GetProperties()
+  internal ref 叡<DocumentProperty> GetProperties()
   {
     return ref items;
   }
@@ -286,22 +287,22 @@ internal class BuiltinDocumentProperties
     for (int i = 0; i < count; ++i)
     {
       var property = properties[i];
-      if ((property.숨() != null) && (BuiltinDefinitions[property.쓼()].InSummaryInformation == A_0))
+      if ((property.GetValue() != null) && (BuiltinDefinitions[property.GetIndex()].InSummaryInformation == A_0))
         return true;
     }
     return false;
   }
 
-  internal 悛 Find(int A_0)
+  internal DocumentProperty Find(int A_0)
   {
     var count = items.얱();
     var properties = items.쓼();
     for (int i = 0; i < count; ++i)
     {
       var property = properties[i];
-      if (property.쓼() >= A_0)
+      if (property.GetIndex() >= A_0)
       {
-        if (property.쓼() == A_0)
+        if (property.GetIndex() == A_0)
           return property;
         break;
       }
@@ -309,7 +310,7 @@ internal class BuiltinDocumentProperties
     return null;
   }
 
-  internal 悛 GetOrAdd(int A_0)
+  internal DocumentProperty GetOrAdd(int A_0)
   {
     var count = items.얱();
     var properties = items.쓼();
@@ -317,14 +318,14 @@ internal class BuiltinDocumentProperties
     for (index = 0; index < count; ++index)
     {
       var property = properties[index];
-      if (property.쓼() >= A_0)
+      if (property.GetIndex() >= A_0)
       {
-        if (property.쓼() == A_0)
+        if (property.GetIndex() == A_0)
           return property;
         break;
       }
     }
-    var newProperty = new 悛(workbook, A_0);
+    var newProperty = new DocumentProperty(workbook, A_0);
     items.뽔(index, newProperty);
     return newProperty;
   }
@@ -342,7 +343,7 @@ internal class BuiltinDocumentProperties
       for (int i = 0; i < count; ++i)
       {
         var property = properties[i];
-        if (property.숨() != null)
+        if (property.GetValue() != null)
         {
           if (index-- == 0)
             return property;
@@ -352,7 +353,7 @@ internal class BuiltinDocumentProperties
     }
   }
 
-  internal 悛 GetOrAdd(string A_0, bool A_1)
+  internal DocumentProperty GetOrAdd(string A_0, bool A_1)
   {
     var count = BuiltinDefinitions.Length;
     for (int i = 0; i < count; ++i)
@@ -383,34 +384,34 @@ internal class BuiltinDocumentProperties
 
   internal void MarkChanged()
   {
-    workbook.쀉(邯.DocumentPropertiesChanged);
+    workbook.쀉(邯.DocumentProperties);
   }
 
   internal void NotifyChanged()
   {
-    workbook.뽔(邯.DocumentPropertiesChanged);
+    workbook.뽔(邯.DocumentProperties);
   }
 
   SpreadsheetGear.IDocumentProperty SpreadsheetGear.IDocumentProperties.Add(string A_0, object A_1)
   {
     CheckOpen();
     var property = GetOrAdd(A_0, true);
-    if (property.숨() != null)
+    if (property.GetValue() != null)
       FormatWin.ThrowDuplicate(A_0);
     else if (A_1 == null)
       throw new System.ArgumentNullException("value");
-    property.삾(A_1);
+    property.AssignValue(A_1);
     return property;
   }
 
   internal struct BuiltinPropertyDefinition
   {
     internal readonly string Name;
-    internal readonly 烞 Type;
+    internal readonly DocumentPropertyKind Type;
     internal readonly byte Pid;
     internal readonly bool InSummaryInformation;
 
-    internal BuiltinPropertyDefinition(string A_0, 烞 A_1, int A_2, bool A_3 = true)
+    internal BuiltinPropertyDefinition(string A_0, DocumentPropertyKind A_1, int A_2, bool A_3 = true)
     {
       this.Name = A_0; this.Type = A_1; this.Pid = (byte)A_2; this.InSummaryInformation = A_3;
     }
@@ -429,32 +430,32 @@ internal class BuiltinDocumentProperties
 
   internal static readonly BuiltinDocumentProperties.BuiltinPropertyDefinition[] BuiltinDefinitions =
   {
-    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Title",           烞.셳,  2),
-    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Subject",         烞.셳,  3),
-    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Author",          烞.셳,  4),
-    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Keywords",        烞.셳,  5),
-    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Comments",        烞.셳,  6),
-    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Last author",     烞.셳,  8),
-    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Revision number", 烞.뽔,  9),
-    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Last print date", 烞.삾, 11),
-    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Creation date",   烞.삾, 12),
-    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Last save time",  烞.삾, 13),
-    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Category",        烞.셳, 2, false),
-    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Content status",  烞.셳, 27, false),
-    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Language",        烞.셳, 28, false),
-    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Document version",烞.셳, 29, false),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Title",           DocumentPropertyKind.Text,  2),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Subject",         DocumentPropertyKind.Text,  3),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Author",          DocumentPropertyKind.Text,  4),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Keywords",        DocumentPropertyKind.Text,  5),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Comments",        DocumentPropertyKind.Text,  6),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Last author",     DocumentPropertyKind.Text,  8),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Revision number", DocumentPropertyKind.Integer,  9),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Last print date", DocumentPropertyKind.Date, 11),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Creation date",   DocumentPropertyKind.Date, 12),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Last save time",  DocumentPropertyKind.Date, 13),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Category",        DocumentPropertyKind.Text, 2, false),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Content status",  DocumentPropertyKind.Text, 27, false),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Language",        DocumentPropertyKind.Text, 28, false),
+    new BuiltinDocumentProperties.BuiltinPropertyDefinition("Document version",DocumentPropertyKind.Text, 29, false),
   };
 
   private void WriteString(XmlPartWriter A_0, string A_1, string A_2, int A_3)
   {
-    object value = Find(A_3)?.숨();
+    object value = Find(A_3)?.GetValue();
     if (value != null)
       A_0.WritePreservedTextElement(A_1, A_2, (string)value, false);
   }
 
   private void WriteInt(XmlPartWriter A_0, string A_1, string A_2, int A_3)
   {
-    object value = Find(A_3)?.숨();
+    object value = Find(A_3)?.GetValue();
     if (value != null)
       A_0.WriteIntTextElement(A_1, A_2, (int)value);
   }
@@ -466,14 +467,14 @@ internal class BuiltinDocumentProperties
 
   private void WriteDate(XmlPartWriter A_0, string A_1, string A_2, int A_3)
   {
-    object value = Find(A_3)?.숨();
+    object value = Find(A_3)?.GetValue();
     if (value != null)
       A_0.WriteTextElement(A_1, A_2, FormatDateTime((System.DateTime)(DateTime)value));
   }
 
   private void WriteW3cDate(XmlPartWriter A_0, string A_1, int A_2)
   {
-    object value = Find(A_2)?.숨();
+    object value = Find(A_2)?.GetValue();
     if (value != null)
     {
       A_0.WriteStartElement("dcterms", A_1, OpenXmlPackage.DcTermsNamespace);
@@ -532,25 +533,25 @@ internal class BuiltinDocumentProperties
     {
       switch (Reader.LocalName())
       {
-        case "title": Owner.GetOrAdd(BuiltinPropertyIds.FirstId).뽔(Reader.ReadElementContent()); break;
-        case "subject": Owner.GetOrAdd(BuiltinPropertyIds.SubjectId).뽔(Reader.ReadElementContent()); break;
-        case "creator": Owner.GetOrAdd(BuiltinPropertyIds.AuthorId).뽔(Reader.ReadElementContent()); break;
-        case "keywords": Owner.GetOrAdd(BuiltinPropertyIds.KeywordsId).뽔(Reader.ReadElementContent()); break;
-        case "description": Owner.GetOrAdd(BuiltinPropertyIds.CommentsId).뽔(Reader.ReadElementContent()); break;
-        case "lastModifiedBy": Owner.GetOrAdd(BuiltinPropertyIds.LastAuthorId).뽔(Reader.ReadElementContent()); break;
+        case "title": Owner.GetOrAdd(BuiltinPropertyIds.FirstId).LoadValue(Reader.ReadElementContent()); break;
+        case "subject": Owner.GetOrAdd(BuiltinPropertyIds.SubjectId).LoadValue(Reader.ReadElementContent()); break;
+        case "creator": Owner.GetOrAdd(BuiltinPropertyIds.AuthorId).LoadValue(Reader.ReadElementContent()); break;
+        case "keywords": Owner.GetOrAdd(BuiltinPropertyIds.KeywordsId).LoadValue(Reader.ReadElementContent()); break;
+        case "description": Owner.GetOrAdd(BuiltinPropertyIds.CommentsId).LoadValue(Reader.ReadElementContent()); break;
+        case "lastModifiedBy": Owner.GetOrAdd(BuiltinPropertyIds.LastAuthorId).LoadValue(Reader.ReadElementContent()); break;
         case "revision":
           ((XmlPartReader)Reader).ReadTextToParser();
           int revision;
-          if (悛.뽔(Reader.valueParser, out revision))
-            Owner.GetOrAdd(BuiltinPropertyIds.RevisionNumberId).뽔((object)revision);
+          if (DocumentProperty.TryParseRevisionNumber(Reader.valueParser, out revision))
+            Owner.GetOrAdd(BuiltinPropertyIds.RevisionNumberId).SetValue((object)revision);
           break;
-        case "language": Owner.GetOrAdd(BuiltinPropertyIds.LanguageId).뽔(Reader.ReadElementContent()); break;
-        case "version": Owner.GetOrAdd(BuiltinPropertyIds.DocumentVersionId).뽔(Reader.ReadElementContent()); break;
-        case "lastPrinted": Owner.GetOrAdd(BuiltinPropertyIds.LastPrintDateId).뽔(ReadDateTime(Reader)); break;
-        case "created": Owner.GetOrAdd(BuiltinPropertyIds.CreationDateId).뽔(ReadDateTime(Reader)); break;
-        case "modified": Owner.GetOrAdd(BuiltinPropertyIds.LastSaveTimeId).뽔(ReadDateTime(Reader)); break;
-        case "category": Owner.GetOrAdd(BuiltinPropertyIds.CategoryId).뽔(Reader.ReadElementContent()); break;
-        case "contentStatus": Owner.GetOrAdd(BuiltinPropertyIds.ContentStatusId).뽔(Reader.ReadElementContent()); break;
+        case "language": Owner.GetOrAdd(BuiltinPropertyIds.LanguageId).LoadValue(Reader.ReadElementContent()); break;
+        case "version": Owner.GetOrAdd(BuiltinPropertyIds.DocumentVersionId).LoadValue(Reader.ReadElementContent()); break;
+        case "lastPrinted": Owner.GetOrAdd(BuiltinPropertyIds.LastPrintDateId).LoadValue(ReadDateTime(Reader)); break;
+        case "created": Owner.GetOrAdd(BuiltinPropertyIds.CreationDateId).LoadValue(ReadDateTime(Reader)); break;
+        case "modified": Owner.GetOrAdd(BuiltinPropertyIds.LastSaveTimeId).LoadValue(ReadDateTime(Reader)); break;
+        case "category": Owner.GetOrAdd(BuiltinPropertyIds.CategoryId).LoadValue(Reader.ReadElementContent()); break;
+        case "contentStatus": Owner.GetOrAdd(BuiltinPropertyIds.ContentStatusId).LoadValue(Reader.ReadElementContent()); break;
         case "contentType": break;
         case "identifier": break;
         default: Reader.FailCorrupt(); break;

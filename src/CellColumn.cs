@@ -516,7 +516,7 @@ internal partial class CellColumn : 㡎
     internal int FirstRun(out CellCursor cursor, int firstRow, int lastRow)
     {
         cursor = new CellCursor(firstRow, FindSegmentIndex(firstRow));
-        if (Segments.Storage[cursor.SegmentIndex].Locate(ref cursor) != CellKind.Empty)
+        if (Locate(ref cursor) != CellKind.Empty)
             return Math.Min(Segments.Storage[cursor.SegmentIndex].GetLastIndex(), lastRow) - firstRow + 1;
         return NextRun(ref cursor, lastRow);
     }

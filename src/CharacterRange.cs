@@ -107,7 +107,7 @@ public string Text
         // long throws and leaves the cell unchanged.
         FontValidation.CheckRange(Sprite.GetLength() - OldLength + NewLength);
 
-        WorkbookSetCore Proxy = m_bi.GetWorkbook().workbookSet;
+        꼖 Proxy = m_bi.GetWorkbook().workbookSet;
         // The new text is built in the workbook set's shared buffer as prefix + value + suffix.
         // That buffer is then handed to SetText, so nothing may use it between here and that call.
         Proxy.addressBuffer.Assign(ref Sprite, 0, OldStart);

@@ -1184,18 +1184,18 @@ internal abstract class ChartAxis : IAxis
         tickLabels.Save(writer);
 
         this.WriteLinesHeader(writer, 瀮.뽔);
-        format.뽔(writer);
+        format.WriteBiff(writer);
 
         if (majorGridlines != null)
         {
             this.WriteLinesHeader(writer, 瀮.쀉);
-            majorGridlines.뽔(writer);
+            majorGridlines.WriteBiff(writer);
         }
 
         if (minorGridlines != null)
         {
             this.WriteLinesHeader(writer, 瀮.삾);
-            minorGridlines.뽔(writer);
+            minorGridlines.WriteBiff(writer);
         }
 
         if (this.IsView3DRightAngle())
@@ -3267,10 +3267,10 @@ internal abstract class ChartAxis : IAxis
                         Axis.SetVisible(false);
                     break;
                 case "majorGridlines":
-                    Axis.GetLines(瀮.쀉, true).뽔(Element);
+                    Axis.GetLines(瀮.쀉, true).Read(Element);
                     break;
                 case "minorGridlines":
-                    Axis.GetLines(瀮.삾, true).뽔(Element);
+                    Axis.GetLines(瀮.삾, true).Read(Element);
                     break;
                 case "title":
                     {

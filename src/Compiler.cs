@@ -615,7 +615,7 @@ internal sealed partial class CalcEngine : 鲴
                 definedName = names.뽔(ref this.cursor.Name, (Worksheet) null, false);
                 if (definedName == null)
                 {
-                  definedName = (壔.另) ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).삾();
+                  definedName = (壔.另) ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).TakeSpare();
                   壔.Formula2 errorValue = this.compiler.삾((壔.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Name));
                   definedName.뽔(escaped, (Worksheet) null, errorValue, false, false, (string) null, 0);
                   definedName.왦();
@@ -629,7 +629,7 @@ internal sealed partial class CalcEngine : 鲴
             }
             else
             {
-              definedName = (壔.另) ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).삾();
+              definedName = (壔.另) ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).TakeSpare();
               definedName.뽔(ref this.cursor.Name, this.cursor.IsResolved() ? sheet : (Worksheet) null, true, true, (string) null, 0);
               this.compiler.Position.뽔((覝) definedName);
             }

@@ -19,7 +19,7 @@ internal class CustomDocumentProperty
     propertyValue = A_2;
   }
 
-  internal CustomDocumentProperty(FormatWin A_0, dl A_1)
+  internal CustomDocumentProperty(FormatWin A_0, StyleElementReader A_1)
   {
     collection = A_0;
     Read(A_1);
@@ -27,11 +27,11 @@ internal class CustomDocumentProperty
 
   [System.Runtime.CompilerServices.MethodImpl(
     System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-  internal 坪 GetWorkbook() { return collection.숨(); }
+  internal 坪 GetWorkbook() { return collection.Workbook; }
 
   [System.Runtime.CompilerServices.MethodImpl(
     System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-  internal 烞 GetValueType() { return ClassifyValue(propertyValue); }
+  internal DocumentPropertyKind GetValueType() { return ClassifyValue(propertyValue); }
 
   internal static System.DateTime TruncateToSeconds(System.DateTime A_0)
   {
@@ -113,8 +113,8 @@ internal class CustomDocumentProperty
       CheckOpen();
       if (propertyName != value)
       {
-        collection.셳(value);
-        var ps = collection.쎒();
+        collection.ValidateNewName(value);
+        var ps = collection.GetTable();
         ps.Remove(this);
         propertyName = value;
         ps.Add(this);
@@ -153,7 +153,7 @@ internal class CustomDocumentProperty
 
   internal void DeleteInternal()
   {
-    collection.쀉(this);
+    collection.Remove(this);
     Detach();
   }
 
@@ -161,9 +161,9 @@ internal class CustomDocumentProperty
   {
     CheckOpen();
     var props = collection;
-    props.쀉(this);
+    props.Remove(this);
     Detach();
-    props.쀉();
+    props.MarkChanged();
   }
 
   [System.Runtime.CompilerServices.MethodImpl(
@@ -189,30 +189,30 @@ internal class CustomDocumentProperty
 
   private void CheckOpen()
   {
-    collection.삾();
+    collection.EnsureLoaded();
   }
 
   private void MarkChanged()
   {
-    collection.쀉();
+    collection.MarkChanged();
   }
 
-  internal static 烞 ClassifyValue(object A_0)
+  internal static DocumentPropertyKind ClassifyValue(object A_0)
   {
     if (A_0 is string)
-      return 烞.셳;
+      return DocumentPropertyKind.Text;
     if (A_0 is System.DateTime)
-      return 烞.삾;
+      return DocumentPropertyKind.Date;
     if (A_0 is bool)
-      return 烞.쀉;
+      return DocumentPropertyKind.Boolean;
     if (A_0 is int)
-      return 烞.뽔;
+      return DocumentPropertyKind.Integer;
     if (A_0 is double)
-      return 烞.숨;
-    return (A_0 == null) ? 烞.식 : 烞.쎒;
+      return DocumentPropertyKind.Double;
+    return (A_0 == null) ? DocumentPropertyKind.Null : DocumentPropertyKind.Other;
   }
 
-  internal static 烞 CheckValueType(object A_0)
+  internal static DocumentPropertyKind CheckValueType(object A_0)
   {
     var vt = ClassifyValue(A_0);
     if ((int)vt >= 5)
@@ -269,16 +269,16 @@ internal class CustomDocumentProperty
     collection = null;
   }
 
-  private void Read(dl A_0)
+  private void Read(StyleElementReader A_0)
   {
     var loader = new CustomDocumentProperty.PropertyReader() { owner = this, reader = A_0 };
     if (loader.reader.LocalName() == "property")
     {
-      loader.reader.삾(loader.ReadAttribute);
-      loader.reader.쀉(OpenXmlPackage.bql, loader.ReadValue);
+      loader.reader.ForEachAttribute(loader.ReadAttribute);
+      loader.reader.ReadChildren(OpenXmlPackage.DocPropsVTypesNamespace, loader.ReadValue);
     }
     else
-      loader.reader.쭙();
+      loader.reader.SkipElement();
     if ((propertyValue != null) && (!CustomDocumentProperty.Validate(ref propertyValue, false, false)))
       propertyValue = null;
   }
@@ -291,7 +291,7 @@ internal class CustomDocumentProperty
     A_0.WriteAttribute("name", propertyName);
     switch (GetValue())
     {
-      case string s: A_0.쀉("vt", "lpwstr", s, false); break;
+      case string s: A_0.WritePreservedTextElement("vt", "lpwstr", s, false); break;
       case System.DateTime d: A_0.WriteTextElement("vt", "filetime", BuiltinDocumentProperties.FormatDateTime(d)); break;
       case int i: A_0.WriteIntTextElement("vt", "i4", i); break;
       case bool b: A_0.WriteBoolValueElement("vt", "bool", b); break;
@@ -302,7 +302,7 @@ internal class CustomDocumentProperty
 
   public override int GetHashCode()
   {
-    return 繍.뽔(this.GetName());
+    return HashHelper.뽔(this.GetName());
   }
 
   int 糣<CustomDocumentProperty>.GetBaseHashCode()
@@ -317,7 +317,7 @@ internal class CustomDocumentProperty
 
   private sealed class PropertyReader
   {
-    public dl reader;
+    public StyleElementReader reader;
     public CustomDocumentProperty owner;
 
     internal void ReadAttribute()
@@ -338,7 +338,7 @@ internal class CustomDocumentProperty
       {
         switch (reader.LocalName())
         {
-          case "lpwstr": owner.propertyValue = reader.쑇(); break;
+          case "lpwstr": owner.propertyValue = reader.ReadElementContent(); break;
           case "bool": owner.propertyValue = reader.GetReader().ReadElementContentAsBoolean(); break;
           case "i4": owner.propertyValue = reader.GetReader().ReadElementContentAsInt(); break;
           case "r8": owner.propertyValue = reader.GetReader().ReadElementContentAsDouble(); break;

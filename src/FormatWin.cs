@@ -6,7 +6,7 @@ internal class FormatWin : IDocumentProperties
     private const int FirstPropertyId = 2;
     private 坪 workbook;
     private SmallList<CustomDocumentProperty> properties;
-    private KeyedSet<CustomDocumentProperty>.Table propertyTable;
+    private 綘<CustomDocumentProperty>.뽔 propertyTable;
     private CustomDocumentProperty probe;
 
     internal FormatWin(坪 owner) {
@@ -14,9 +14,9 @@ internal class FormatWin : IDocumentProperties
         properties.Clear();
     }
 
-    internal KeyedSet<CustomDocumentProperty>.Table GetTable() {
+    internal 綘<CustomDocumentProperty>.뽔 GetTable() {
         if (propertyTable == null)
-            propertyTable = new KeyedSet<CustomDocumentProperty>.Table(1);
+            propertyTable = new 綘<CustomDocumentProperty>.뽔(1);
         return propertyTable;
     }
 
@@ -54,7 +54,7 @@ internal class FormatWin : IDocumentProperties
     // Takes over the given properties and removes those whose names are invalid
     // or already taken by an earlier property.
     internal void Load(CustomDocumentProperty[] items, ref SmallList<int> ids) {
-        propertyTable = new KeyedSet<CustomDocumentProperty>.Table(items.Length);
+        propertyTable = new 綘<CustomDocumentProperty>.뽔(items.Length);
         properties.AddRange(items);
 
         for (int i = 0; i < properties.Count(); ++i) {
@@ -116,7 +116,7 @@ internal class FormatWin : IDocumentProperties
     }
 
     internal void MarkChanged() {
-        workbook.OnChanged(WorkbookChange.DocumentProperties);
+        workbook.쀉(邯.DocumentProperties);
     }
 
     internal bool Owns(CustomDocumentProperty property) {

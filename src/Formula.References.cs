@@ -202,6 +202,12 @@ internal partial class 壔
 			return name != null && name.턁() == 턁() && (object)name.definedName == definedName && name.sheet == sheet;
 		}
 
+		/// <summary>The name's formula is evaluated into the target; a name without one gives #NAME?.</summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			definedName.쐲(ref state, target);
+		}
+
 		internal override Formula2 Clone(䳏 context)
 		{
 			return context.湸(this);
@@ -232,6 +238,17 @@ internal partial class 壔
 		{
 			㬧 name = other as 㬧;
 			return name != null && name.턁() == 턁() && name.externalSheet == externalSheet && (object)name.externalName == externalName && (object)name.definedName == definedName;
+		}
+
+		/// <summary>The other workbook's name, or else this workbook's name of the other sheet, is evaluated into the target.</summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			if (externalName != null)
+			{
+				externalName.쐲(ref state, target);
+				return;
+			}
+			definedName.쐲(ref state, target);
 		}
 
 		internal override Formula2 Clone(䳏 context)

@@ -74,11 +74,11 @@ internal interface Cell {
     /// SpecialName only sets a metadata flag. Callers still invoke these as ordinary methods.
     /// </summary>
     [SpecialName]
-    CellData GetData();
+    坪 GetWorkbook();
     [SpecialName]
-    long GetId();
-    void GetNames(out EscapedNameBuffer buffer, out EscapedNameBuffer.NameEntry[] entries);
-    void SetNames(ref EscapedNameBuffer buffer, EscapedNameBuffer.NameEntry[] entries);
+    long GetChangeIndex();
+    void GetText(out EscapedNameBuffer buffer, out EscapedNameBuffer.NameEntry[] entries);
+    void SetText(ref EscapedNameBuffer buffer, EscapedNameBuffer.NameEntry[] entries);
 }
 internal interface LayerInfo {
     LayerData GetLayer();

@@ -1089,7 +1089,7 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
     A_0.WriteEndElement();
   }
 
-  internal void 뽔(BiffRecordStream A_0) => this.format.비(A_0);
+  internal void WriteBiff(BiffRecordStream A_0) => this.format.WriteLineFormat(A_0);
 
   internal LinesFormat(沥 A_0)
   {

@@ -1027,27 +1027,27 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (IsRowRange ())
 				{
 					EnsureSingleRow ();
-					worksheet .dirtyState .쀉 ();
-					return worksheet .쀉 (ref worksheet .rowFlags ,area .MinRow ,worksheet .dirtyState .SummaryBelow );
+					worksheet .dirtyState .UpdateRows ();
+					return worksheet .IsExpanded (ref worksheet .rowFlags ,area .MinRow ,worksheet .dirtyState .SummaryBelow );
 				}else
 				{
 					EnsureSingleColumn ();
-					worksheet .dirtyState .뽔 ();
-					return worksheet .쀉 (ref worksheet .columnFlags ,area .MinColumn ,worksheet .dirtyState .ApplyStyles );
+					worksheet .dirtyState .UpdateColumns ();
+					return worksheet .IsExpanded (ref worksheet .columnFlags ,area .MinColumn ,worksheet .dirtyState .ApplyStyles );
 				}
 			}
 			set {
 				CheckAccess ();
 				EnsureEntireRowsOrColumns ();
 				bool rows =IsRowRange ();
-				worksheet .뽔 (rows ,IsColumnRange () ,false ,false );
-				worksheet .뽔 (0,0,1048575,16383 ,rows ,!rows ,false );
+				worksheet .CheckFormatPermission (rows ,IsColumnRange () ,false ,false );
+				worksheet .AdjustShapes (0,0,1048575,16383 ,rows ,!rows ,false );
 				if (rows ) {
 					EnsureSingleRow ();
-					worksheet .뽔 (ref worksheet .rowFlags ,area .MinRow ,worksheet .dirtyState .SummaryBelow ,value );
+					worksheet .ShowDetail (ref worksheet .rowFlags ,area .MinRow ,worksheet .dirtyState .SummaryBelow ,value );
 				}else {
 					EnsureSingleColumn ();
-					worksheet .뽔 (ref worksheet .columnFlags ,area .MinColumn ,worksheet .dirtyState .ApplyStyles ,value );
+					worksheet .ShowDetail (ref worksheet .columnFlags ,area .MinColumn ,worksheet .dirtyState .ApplyStyles ,value );
 				}
 				worksheet .뽔 (迺 .沾 );
 			}
@@ -1167,7 +1167,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								int row1 =0;
 								int row2 =firstRow -1;
 								while (row2 <lastRow ) {
-									if (!worksheet .쀉 (row2 +1 ,lastRow ,ref row1 ,ref row2 ,false ) )
+									if (!worksheet .NextVisibleRows (row2 +1 ,lastRow ,ref row1 ,ref row2 ,false ) )
 										break;
 									worksheet .CopyRange (worksheet ,row ,col ,row ,col ,row1 ,other .MinColumn ,row2 ,other .MaxColumn ,false ,loSimpleFormula ,false ,true ,true ,false ,false ,PasteOperation.None ,false ,ref loDirty ,false ,false ,false ,false ,false );
 								}

@@ -1476,22 +1476,22 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 
 	#region Cell
 
-	WorkbookData Cell.Workbook
+	坪 Cell.GetWorkbook()
 	{
-		get { return host.GetSheet().Workbook; }
+		return host.GetSheet().Workbook;
 	}
 
-	long Cell.ChangeStamp
+	long Cell.GetChangeIndex()
 	{
-		get { return host.GetSheet().GetChangeStamp(); }
+		return host.GetSheet().GetChangeStamp();
 	}
 
-	void Cell.GetRichText(out EscapedNameBuffer value, out EscapedNameBuffer.NameEntry[] valueRuns)
+	void Cell.GetText(out EscapedNameBuffer value, out EscapedNameBuffer.NameEntry[] valueRuns)
 	{
 		GetRichText(out value, out valueRuns);
 	}
 
-	void Cell.SetRichText(ref EscapedNameBuffer value, EscapedNameBuffer.NameEntry[] valueRuns)
+	void Cell.SetText(ref EscapedNameBuffer value, EscapedNameBuffer.NameEntry[] valueRuns)
 	{
 		// Text is reassigned only when the content differs. The runs are always replaced and then
 		// backed by a default run if text exists.

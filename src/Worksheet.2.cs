@@ -631,7 +631,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		int limit = Math.Min(ignoreColumn ? rowHeight : GetColumnWidthPixels(metrics, column), rowHeight);
 		FontRecord font = columnStyles.줺().Font();
 		int fontHeight = metrics.MeasureHeight(샃.쾗, font);
-		int fontPixels = metrics.쓼(fontHeight);
+		int fontPixels = metrics.TwipsToPixelsY(fontHeight);
 		// Never exceeds the row height, the column width unless ignored, or the default font
 		// height, and never goes below zero.
 		return Math.Max(Math.Min(limit, fontPixels), 0);
@@ -640,7 +640,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal int GetPaddedHeight(RenderDevice metrics, int height)
 	{
 		// Adds 24 raw height units before converting to pixels.
-		return metrics.쓼(height + 24);
+		return metrics.TwipsToPixelsY(height + 24);
 	}
 
 	internal int GetColumnWidthRaw(int column)
@@ -652,7 +652,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if (column != 16384 && !this.IsColumnHidden(column))
 		{
-			return metrics.짯(columnWidths.쭙(column));
+			return metrics.ColumnUnitsToPixels(columnWidths.쭙(column));
 		}
 		return 0;
 	}
@@ -675,7 +675,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			}
 			if ((flags & 8) == 0)
 			{
-				total += metrics.짯(width) * (next - first);
+				total += metrics.ColumnUnitsToPixels(width) * (next - first);
 			}
 			if (next > last)
 			{
@@ -690,7 +690,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if (column != 16384 && !this.IsColumnHidden(column))
 		{
-			return metrics.종(columnWidths.쭙(column));
+			return metrics.ColumnUnitsToPoints(columnWidths.쭙(column));
 		}
 		return 0.0;
 	}
@@ -699,7 +699,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if (column != 16384)
 		{
-			return metrics.종(columnWidths.쭙(column));
+			return metrics.ColumnUnitsToPoints(columnWidths.쭙(column));
 		}
 		return 0.0;
 	}
@@ -730,7 +730,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			}
 			first = next;
 		}
-		return metrics.종(total);
+		return metrics.ColumnUnitsToPoints(total);
 	}
 
 	internal double GetColumnOffsetPoints(RenderDevice metrics, int column)
@@ -1126,7 +1126,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			cjw(row, row);
 			if (!this.IsRowHidden(row))
 			{
-				return metrics.쓼(columnHeights.쭙(row));
+				return metrics.TwipsToPixelsY(columnHeights.쭙(row));
 			}
 		}
 		return 0;
@@ -1151,7 +1151,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			}
 			if ((flags & 8) == 0)
 			{
-				total += metrics.쓼(height) * (next - first);
+				total += metrics.TwipsToPixelsY(height) * (next - first);
 			}
 			if (next > last)
 			{
@@ -1211,7 +1211,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if ((flags & 8) == 0 && width != 0)
 			{
 				lastVisible = next;
-				double unit = metrics.짯(width);
+				double unit = metrics.ColumnUnitsToPixels(width);
 				int count = next - column;
 				double span = unit * (double)count;
 				offset -= span;
@@ -1266,7 +1266,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if ((flags & 8) == 0 && width != 0)
 			{
 				lastVisible = next;
-				double unit = metrics.종(width);
+				double unit = metrics.ColumnUnitsToPoints(width);
 				int count = next - column;
 				double span = unit * (double)count;
 				offset -= span;

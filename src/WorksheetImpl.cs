@@ -41,7 +41,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				{
 					visibleEnd = next;
 					int count = next - row;
-					double size = measurer.쓼(rowHeight);
+					double size = measurer.TwipsToPixelsY(rowHeight);
 					double total = size * count;
 					height -= total;
 					if (height <= 0.0)
@@ -515,7 +515,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 									}
 									else
 									{
-										int mergedWidth = measurer.짯(columnWidths.쭙(column));
+										int mergedWidth = measurer.ColumnUnitsToPixels(columnWidths.쭙(column));
 										if (merged)
 										{
 											mergedCells.뽔(row, column, out var mergeFirst, out var mergeLast);
@@ -528,7 +528,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 												column++;
 												if (!쑇(column))
 												{
-													mergedWidth += measurer.짯(columnWidths.쭙(column));
+													mergedWidth += measurer.ColumnUnitsToPixels(columnWidths.쭙(column));
 												}
 											}
 										}
@@ -543,7 +543,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 												column++;
 												if (!쑇(column))
 												{
-													mergedWidth += measurer.짯(columnWidths.쭙(column));
+													mergedWidth += measurer.ColumnUnitsToPixels(columnWidths.쭙(column));
 												}
 											}
 										}
@@ -559,8 +559,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 									뽔(row, column, ref textStyle, ref adjusted);
 									double textWidth;
 									double textHeight;
-									measurer.뽔(cells, ref cursor, format, textStyle, width, out textWidth, out textHeight, false);
-									int fitHeight = measurer.식(textHeight);
+									measurer.MeasureCell(cells, ref cursor, format, textStyle, width, out textWidth, out textHeight, false);
+									int fitHeight = measurer.PixelsToTwipsY(textHeight);
 									if (fitHeight > height)
 									{
 										height = fitHeight;
@@ -589,8 +589,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 									double valueHeight;
 									NumberFormat valueStyle = format.NumberFormat();
 									뽔(row, column, ref valueStyle, ref flag);
-									measurer.뽔(cells, ref cursor, format, valueStyle, 0, out valueWidth, out valueHeight, false);
-									int valueFitHeight = measurer.식(Math.Ceiling(valueHeight));
+									measurer.MeasureCell(cells, ref cursor, format, valueStyle, 0, out valueWidth, out valueHeight, false);
+									int valueFitHeight = measurer.PixelsToTwipsY(Math.Ceiling(valueHeight));
 									if (valueFitHeight > height)
 									{
 										height = valueFitHeight;

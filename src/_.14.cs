@@ -167,7 +167,7 @@ internal class 餫
 			a_write.Write(OsVersion);
 			a_write.Write(ClassIdLow);
 			a_write.Write(ClassIdHigh);
-			bool indSum = isSummaryInformation || a_workbookParts.ㇱ().뽔(false);
+			bool indSum = isSummaryInformation || a_workbookParts.ㇱ().HasProperties(false);
 			// A second section, holding the user-defined properties, is written only for the
 			// document-summary stream and only when custom properties exist.
 			var numSets = (uint)((!isSummaryInformation && a_workbookParts.ㄼ().식() != 0) & indSum ? 2 : 1);
@@ -220,10 +220,10 @@ internal class 餫
 							offsets.식((uint)stream.Position);
 							a_write.Write(0);
 							FormatWin arrayOfDocProps = context.쵸().ㄼ();
-							for (int i = 0; i < arrayOfDocProps.식(); i++)
+							for (int i = 0; i < arrayOfDocProps.LoadedCount; i++)
 							{
 								a_write.Write(i + 2);
-								var documentProperty = arrayOfDocProps.뽔(i).쎒();
+								var documentProperty = arrayOfDocProps[i].GetName();
 								var documentPropertyBytes = context.쾗(encoding.GetMaxByteCount(documentProperty.Length));
 								int numWritten = encoding.GetBytes(documentProperty, 0, documentProperty.Length, documentPropertyBytes, 0);
 								documentPropertyBytes[numWritten++] = 0;
@@ -251,13 +251,13 @@ internal class 餫
 
 					if (indSumCase)
 					{
-						ref var arrayOfSIPs = ref a_workbookParts.ㇱ().숨();
+						ref var arrayOfSIPs = ref a_workbookParts.ㇱ().GetProperties();
 						for (int i = 0; i < arrayOfSIPs.얱(); i++)
 						{
-							悛 property = arrayOfSIPs.식(i);
-							if (property != null && property.숨() is object theobj)
+							DocumentProperty property = arrayOfSIPs.식(i);
+							if (property != null && property.GetValue() is object theobj)
 							{
-								ref var definition = ref BuiltinDocumentProperties.BuiltinDefinitions[property.쓼()];
+								ref var definition = ref BuiltinDocumentProperties.BuiltinDefinitions[property.GetIndex()];
 								if (definition.InSummaryInformation == isSummaryInformation)
 								{
 									if (pass == 0)
@@ -270,7 +270,7 @@ internal class 餫
 										offsets.식((uint)stream.Position);
 										// Property index 6 is always written as text, whatever its
 										// stored value type.
-										if (property.쓼() == 6)
+										if (property.GetIndex() == 6)
 										{
 											theobj = theobj.ToString();
 										}
@@ -284,9 +284,9 @@ internal class 餫
 					else
 					{
 						FormatWin arrayOfDocProps = a_workbookParts.ㄼ();
-						for (int i = 0; i < arrayOfDocProps.식(); i++)
+						for (int i = 0; i < arrayOfDocProps.LoadedCount; i++)
 						{
-							版 submain = arrayOfDocProps.뽔(i);
+							CustomDocumentProperty submain = arrayOfDocProps[i];
 							if (pass == 0)
 							{
 								a_write.Write(i + 2);
@@ -295,7 +295,7 @@ internal class 餫
 							else
 							{
 								offsets.식((uint)stream.Position);
-								WriteValue(context, a_write, submain.식(), encoding);
+								WriteValue(context, a_write, submain.GetValue(), encoding);
 							}
 						}
 					}

@@ -2,13 +2,13 @@ using System;
 
 internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
-	internal ꥮ GetAutoFilter2(string text)
+	internal ProtectionPassword GetAutoFilter2(string text)
 	{
 		// The filter is created only for non-null, non-empty text. Otherwise the current value is
 		// returned, and it may be null.
 		if (autoFilter2 == null && text != null && text.Length != 0)
 		{
-			autoFilter2 = new ꥮ(ckb);
+			autoFilter2 = new ProtectionPassword(ckb);
 		}
 		return autoFilter2;
 	}
@@ -16,11 +16,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// <summary>
 	/// Unlike GetAutoFilter2, this never returns null.
 	/// </summary>
-	internal ꥮ EnsureAutoFilter2()
+	internal ProtectionPassword EnsureAutoFilter2()
 	{
 		if (autoFilter2 == null)
 		{
-			autoFilter2 = new ꥮ(ckb);
+			autoFilter2 = new ProtectionPassword(ckb);
 		}
 		return autoFilter2;
 	}
@@ -170,7 +170,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal void DetachAutoFilter2(ref ꥮ saved)
+	internal void DetachAutoFilter2(ref ProtectionPassword saved)
 	{
 		saved = autoFilter2;
 		autoFilter2 = null;
@@ -182,7 +182,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// <summary>
 	/// Undoes DetachAutoFilter2. The three flags are restored before the saved filter is put back.
 	/// </summary>
-	internal void RestoreAutoFilter2(bool first, bool second, bool third, ꥮ saved)
+	internal void RestoreAutoFilter2(bool first, bool second, bool third, ProtectionPassword saved)
 	{
 		this.SetProtectContents(first);
 		this.SetProtectDrawingObjects(second);
@@ -771,7 +771,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			return;
 		}
 		RowFlags flags = (RowFlags)(ushort)rowFlags.쭙(row);
-		if ((flags & RowFlags.쎒) == 0)
+		if ((flags & RowFlags.CustomFormat) == 0)
 		{
 			return;
 		}
@@ -806,7 +806,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			int value;
 			rowFlags.뽔(row, out start, out end, out value);
 			RowFlags flags = (RowFlags)(ushort)value;
-			if ((flags & RowFlags.쎒) != 0)
+			if ((flags & RowFlags.CustomFormat) != 0)
 			{
 				// The run is clamped so flags on rows past lastRow stay untouched. 0xFEFF clears
 				// only bit 0x100.
@@ -1186,7 +1186,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			borderResolver.뽔(source.borderResolver);
 			comments.뽔(source.comments);
 			autoCalc = source.autoCalc;
-			horizontalBreaks.뽔(source.horizontalBreaks);
+			horizontalBreaks.CopyFrom(source.horizontalBreaks);
 			this.뽔(source.짯());
 			RegisterSheet();
 			EscapedNameBuffer name = ckb.addressBuffer;
@@ -1249,13 +1249,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			formatKey = new EscapedNameBuffer(ref name);
 			NotifySheetRenamed();
 			chartLink = null;
-			dirtyState.뽔(source.dirtyState);
+			dirtyState.CopyFrom(source.dirtyState);
 			if (source.pageSetupData != null)
 			{
 				objectsHost().뽔(source.pageSetupData);
 			}
 			autoRecalc = source.autoRecalc;
-			autoFilter2 = ((source.autoFilter2 != null) ? new ꥮ(ckb, source.autoFilter2) : null);
+			autoFilter2 = ((source.autoFilter2 != null) ? new ProtectionPassword(ckb, source.autoFilter2) : null);
 			evalContext.뽔(source.getProtection());
 			setEnableSelection(source.getEnableSelection());
 			if (source.chartDrawing != null && source.chartDrawing.쪤() != 0)
@@ -1271,7 +1271,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			isRightToLeft = source.isRightToLeft;
 			showFormulas = source.showFormulas;
 			visibility = source.visibility;
-			dataValidations.뽔(source.dataValidations);
+			dataValidations.CopyFrom(source.dataValidations);
 			// Only as many window states are copied as both sheets have.
 			for (int i = 0; i < Math.Min(listeners.얱(), source.listeners.얱()); i++)
 			{

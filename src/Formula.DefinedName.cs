@@ -1,0 +1,1268 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+internal partial class 壔
+{
+	#region class 另
+
+	internal sealed partial class 另 : SharedItem<另, 另.CellReferenceState>, SpreadsheetGear.IName, Engine.IFormulaOwner, 糣<另>
+	{
+		/// <summary>
+		/// Name flags; the BIFF and XML option bits are mapped one by one when read or written.
+		/// </summary>
+		[System.Flags]
+		internal enum Flags : byte
+		{
+			Visible = 0x01,
+			Function = 0x02,
+			Procedure = 0x04,
+			Local = 0x08,
+			BuiltIn = 0x10,
+			PublishToServer = 0x20,
+			WorkbookParameter = 0x40,
+			Marked = 0x80
+		}
+
+		private string drn;
+		private Flags dro;
+		private byte drp;
+		private EscapedNameBuffer drq;
+		private Formula2 drr;
+		private Worksheet drs;
+		private int drt;
+		private int dru;
+
+		internal 另(CellReferenceState owner)
+			: base(owner)
+		{
+			drt = -1;
+			drq = EscapedNameBuffer.EmptyValue;
+			dro = Flags.Visible;
+		}
+
+		internal override 另 GetSelf()
+		{
+			return this;
+		}
+
+		internal override void CopyFrom(另 other)
+		{
+			drn = other.drn;
+			dro = other.dro;
+			drp = other.drp;
+			drq = other.drq;
+			drs = other.drs;
+		}
+
+		/// <summary>The sheet of a local name; null for a workbook-level name.</summary>
+		internal Worksheet 쭙()
+		{
+			return drs;
+		}
+
+		/// <summary>The formula the name refers to; null while the name is only used.</summary>
+		internal Formula2 쪤()
+		{
+			return drr;
+		}
+
+		internal Formula2 ᝨ()
+		{
+			return drr;
+		}
+
+		internal EscapedNameBuffer 찎()
+		{
+			return drq;
+		}
+
+		internal 坪 千()
+		{
+			return this.GetWorkbook();
+		}
+
+		/// <summary>The kind of the name's formula, as 䭥.첿 reports it for a link; none without one.</summary>
+		internal 矌 ᠯ()
+		{
+			if (drr != null)
+				return drr.쿛();
+			return 矌.쐲;
+		}
+
+		/// <summary>Removes the name: it keeps no formula (the filter database name of a sheet whose filter is switched off).</summary>
+		internal void 팠()
+		{
+			SetFormula((Formula2)null, false);
+		}
+
+		internal bool IsEvaluating()
+		{
+			return drt >= 0;
+		}
+
+		internal void EndEvaluation()
+		{
+			drt = -1;
+		}
+
+		internal void 쐲(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			if (drr != null && this.BeginEvaluation())
+			{
+				drr.Calc(ref state, target);
+				EndEvaluation();
+				return;
+			}
+			target.SetError(ref state, SpreadsheetGear.ValueError.Name);
+		}
+
+		internal Formula2.qw 쐲(ref CalcEngine.CalcContext state, int index, 叡 context, bool force)
+		{
+			if (drr != null && this.BeginEvaluation())
+			{
+				Formula2.qw result = drr.枭(ref state, index, context, force);
+				EndEvaluation();
+				return result;
+			}
+			return Formula2.qw.쀉 | Formula2.qw.삾;
+		}
+
+		#region Evaluation
+
+		internal void 엀(ref CalcEngine.CalcContext stack)
+		{
+			if (drr != null && this.BeginEvaluation())
+			{
+				dru = stack.eko();
+				drr.餹(ref stack);
+				return;
+			}
+			if (this.IsEvaluating() && dru > 0 && dru == stack.eko())
+			{
+				dru = 0;
+				EndEvaluation();
+				stack.え();
+				return;
+			}
+			stack.え();
+			stack.㐫();
+			((匬)stack.켔()).삾(ref stack, SpreadsheetGear.ValueError.Name);
+		}
+
+		internal void Adjust(Engine.Adjuster adjuster)
+		{
+			if (drr != null && this.BeginEvaluation())
+			{
+				adjuster.Begin();
+				SetFormula(drr.Adjust(adjuster), true);
+				EndEvaluation();
+				adjuster.End();
+			}
+		}
+
+		internal void Resolve(ref FormulaParser.EvalStack stack)
+		{
+			if (drr != null && this.BeginEvaluation())
+			{
+				drr.Resolve(ref stack);
+				EndEvaluation();
+			}
+		}
+
+		#endregion
+
+		#region Formula text
+
+		internal void GetFormulaText(SpreadsheetGear.ReferenceStyle style, bool absolute, ref EscapedNameBuffer text)
+		{
+			if (this.쪤() != null)
+			{
+				text.Append('=');
+				坪 context = this.GetPool().GetWorkbook();
+				Worksheet sheet;
+				if (IsLocal)
+					sheet = drs;
+				else if (absolute)
+					sheet = this.GetWorkbook().SheetAt(0);
+				else
+					sheet = this.GetWorkbook().ActiveSheet();
+				int row = 0;
+				int column = 0;
+				if (!absolute)
+					GetOrigin(out row, out column);
+				FormulaParser.PrintState state = context.parser.GetPrintState();
+				state.settings.definedName = true;
+				context.parser.Print(ref state.settings, GetPrintFlags(), row, column, this.쪤(), style, ref text);
+				state.settings.definedName = false;
+				return;
+			}
+			text.SetLength(0);
+		}
+
+		internal void GetKey(out TextCursor result)
+		{
+			result = new TextCursor(this.GetWorkbook().GetStrings(), drq);
+		}
+
+		#endregion
+
+		#region Set
+
+		internal void 뽔(EscapedNameBuffer text, Worksheet sheet, Formula2 expression, bool visible, bool updateBuiltIn, string comment, int group)
+		{
+			drq.Assign(ref text);
+			Set(sheet, expression, visible, updateBuiltIn, comment, group);
+		}
+
+		internal void 왦()
+		{
+			IsFunction = true;
+			IsProcedure = true;
+		}
+
+		internal void 뽔(ref TextCursor source, Worksheet sheet, bool visible, bool updateBuiltIn, string comment, int group)
+		{
+			source.CopyTo(ref drq);
+			Set(sheet, null, visible, updateBuiltIn, comment, group);
+		}
+
+		internal void Set(Worksheet sheet, Formula2 expression, bool visible, bool updateBuiltIn, string comment, int group)
+		{
+			drs = sheet;
+			IsLocal = sheet != null;
+			IsShown = visible;
+			drn = comment;
+			drp = (byte)group;
+			if (updateBuiltIn)
+				this.UpdateBuiltIn();
+			SetFormula(expression, false);
+			this.Rehash();
+		}
+
+		private void UpdateBuiltIn()
+		{
+			int index = this.FindBuiltInIndex();
+			SetBuiltInIndex(this.FindBuiltInIndex());
+			if (index >= 0)
+			{
+				dro |= Flags.BuiltIn;
+				drq.Assign(ref this.GetWorkbook().GetStrings().BuiltInNames[index]);
+				return;
+			}
+			dro &= ~Flags.BuiltIn;
+		}
+
+		#endregion
+
+		internal bool 뽔(Worksheet sheet, ref GridRect area)
+		{
+			return drr != null && drr.TryGetRange(sheet, ref area);
+		}
+
+		private int FindBuiltInIndex()
+		{
+			return this.BuiltInTable().IndexOf(ref drq);
+		}
+
+		internal SpreadsheetGear.IRange 뽔(Worksheet sheet)
+		{
+			if (drr != null)
+			{
+				FormulaParser parser = sheet.GetParser();
+				int row, column;
+				GetOrigin(out row, out column);
+				Engine.RangeExpression range = drr as Engine.RangeExpression;
+				if (range != null)
+					return range.GetRange(sheet, row, column);
+				Engine.CellExpression cell = drr as Engine.CellExpression;
+				if (cell != null)
+					return cell.GetRange(sheet, row, column);
+				return parser.Evaluate(sheet, drr, row, column, false).ToRange();
+			}
+			return null;
+		}
+
+		#region Loading/saving
+
+		private 另 Load(XmlPartReader reader)
+		{
+			LoadHandler handler = new LoadHandler();
+			handler.Reader = reader;
+			handler.Owner = this;
+			drq.SetLength(0);
+			drn = null;
+			dro = Flags.Visible;
+			handler.Reader.ReadAttributes(new XmlHandler(handler.Handle));
+			this.Rehash();
+			另 result = this.GetPool()[this];
+			if (result == null)
+				result = this;
+			else
+			{
+				uint references = result.DetachReferences();
+				result.drm = drm;
+				result.drn = drn;
+				result.dro = dro;
+				result.drp = drp;
+				result.drq = drq;
+				result.drs = drs;
+				result.RestoreReferences(references);
+			}
+			坪 context = this.GetWorkbook();
+			handler.Reader.ReadText(ref context.formulaText);
+			if (context.formulaText.Length() != 0)
+			{
+				result.Lock();
+				try
+				{
+					result.SetFormula(context.formulaText, handler.Reader.GetStrings(), true, SpreadsheetGear.ReferenceStyle.A1);
+				}
+				finally
+				{
+					result.Unlock();
+				}
+			}
+			return result;
+		}
+
+		internal void Save(XmlPartWriter writer)
+		{
+			Flags flags = dro;
+			坪 context = this.GetWorkbook();
+			writer.WriteStartElement("definedName");
+			EscapedNameBuffer text;
+			if ((flags & Flags.BuiltIn) != 0)
+			{
+				context.formulaText.Assign("");
+				context.formulaText.Append(ref drq);
+				text = context.formulaText;
+			}
+			else
+				text = drq;
+			writer.WriteAttribute("name", ref text);
+			if (drn != null)
+				writer.WriteAttribute("comment", drn);
+			if (IsLocal)
+				writer.WriteAttribute("localSheetId", drs.Index);
+			if ((flags & Flags.Visible) == 0)
+				writer.WriteAttribute("hidden", true);
+			if ((flags & Flags.PublishToServer) != 0)
+				writer.WriteAttribute("publishToServer", true);
+			if ((flags & Flags.WorkbookParameter) != 0)
+				writer.WriteAttribute("workbookParameter", true);
+			if (this.쪤() != null)
+			{
+				GetFormulaText(SpreadsheetGear.ReferenceStyle.A1, true, ref context.formulaText);
+				writer.WriteText(ref context.formulaText, 1, context.formulaText.Length() - 1);
+			}
+			writer.WriteEndElement();
+		}
+
+		#endregion
+
+		internal override void Reset()
+		{
+			this.GetPool().ClearSorted();
+			drq = EscapedNameBuffer.EmptyValue;
+			drs = null;
+			IsLocal = false;
+			if (drr != null)
+			{
+				drr.Release(this.GetWorkbook().GetParser());
+				drr = null;
+			}
+		}
+
+		private void GetOrigin(out int row, out int column)
+		{
+			this.GetWorkbook().view.ActiveCell().GetPosition(out row, out column);
+		}
+
+		internal void SetFormula(EscapedNameBuffer text, StringTable strings, bool absolute, SpreadsheetGear.ReferenceStyle style)
+		{
+			坪 context = this.GetPool().GetWorkbook();
+			try
+			{
+				TextCursor source = new TextCursor(strings, text);
+				FormulaParser parser = context.parser;
+				if (absolute || source.StartsWith('='))
+				{
+					Worksheet sheet = drs;
+					if (sheet == null)
+						sheet = absolute ? this.GetWorkbook().GetSheet(0) : this.GetWorkbook().ActiveSheet();
+					int row = 0;
+					int column = 0;
+					if (!absolute)
+						GetOrigin(out row, out column);
+					Formula2 expression = parser.Parse(ref source, sheet, row, column, ParseContext.另, style, drs, FormulaParser.Options.Target.Name, false, true, false, false);
+					if (expression != null)
+					{
+						SetFormula(expression, !absolute);
+						return;
+					}
+				}
+				else
+				{
+					SetFormula(parser.CreateConstant(parser.ParseValue(ref source, this.GetWorkbook())), true);
+					return;
+				}
+				throw new ArgumentException(string.Format("Invalid defined name '{0}' formula: \"{1}\".", drq.ToString(), text.ToString()));
+			}
+			finally
+			{
+				context.parser.EndUse();
+			}
+		}
+
+		internal void SetFormula(Formula2 expression, bool notify)
+		{
+			if (drr != expression)
+			{
+				坪 context = this.GetWorkbook();
+				context.Unregister(this, drr);
+				Engine.ChangeKind change = Engine.ChangeKind.None;
+				bool wasVolatile = false;
+				FormulaParser parser = context.parser;
+				if (drr == null)
+				{
+					expression.Activate();
+					drr = expression;
+					if (this.GetReferenceCount() != 0u)
+						expression.AddReference();
+					this.Lock();
+					this.GetPool().ClearSorted();
+				}
+				else
+				{
+					change = drr.Activate();
+					wasVolatile = drr.IsVolatile();
+					if (expression != null)
+					{
+						expression.Activate();
+						expression.AddReference();
+						drr.Release(parser);
+						drr = expression;
+					}
+					else
+					{
+						drr.Release(parser);
+						drr = null;
+						this.Unlock();
+						this.GetPool().ClearSorted();
+					}
+				}
+				if (notify)
+				{
+					if (Engine.NeedsRecalc(change) | wasVolatile)
+						parser.MarkDirty();
+					parser.Recalculate();
+				}
+			}
+		}
+
+		internal bool BeginEvaluation()
+		{
+			if (drt == -1)
+			{
+				drt = 0;
+				return true;
+			}
+			return false;
+		}
+
+		internal void Relink()
+		{
+			if (drr != null && drr.NeedsRelink())
+				drr.Relink(this.GetWorkbook().parser);
+		}
+
+		internal void Save(BiffStream stream)
+		{
+			stream.BeginRecord(BiffStream.RecordType.Label);
+			ushort options = 0;
+			if (!IsShown)
+				options = 1;
+			if (IsFunction)
+				options |= 2;
+			if (IsProcedure)
+				options |= 8;
+			if (drp < 64)
+				options |= (ushort)(drp << 6);
+			EscapedNameBuffer text = drq;
+			int length;
+			int encoding;
+			Engine.Tokens.Chunk tokens;
+			Engine.Tokens.Chunk extra;
+			if (this.IsBuiltIn())
+			{
+				options |= 32;
+				int index = this.BuiltInIndex();
+				if (index >= 0)
+				{
+					text = new EscapedNameBuffer(1);
+					text.Add((char)index);
+				}
+			}
+			stream.WriteUInt16(options);
+			stream.WriteByte(0);
+			length = text.Length();
+			encoding = text.IsAscii() ? 0 : 1;
+			stream.WriteByte(length);
+			tokens = default(Engine.Tokens.Chunk);
+			extra = default(Engine.Tokens.Chunk);
+			if (drr != null)
+			{
+				stream.GetContext().parser.Compile(drr, false, false, out tokens, out extra);
+				stream.WriteUInt16(tokens.Length());
+			}
+			else
+				stream.WriteUInt16(0);
+			stream.WriteUInt16(0);
+			stream.WriteUInt16(drs == null ? 0 : drs.Index + 1);
+			stream.WriteByte(0);
+			stream.WriteByte(0);
+			stream.WriteByte(0);
+			stream.WriteByte(0);
+			stream.WriteByte(encoding);
+			stream.WriteChars(ref text, length, encoding);
+			if (tokens.Length() != 0)
+			{
+				stream.WriteBytes(tokens.Bytes(), 0, tokens.Length());
+				if (extra.Length() != 0)
+					stream.WriteBytes(extra.Bytes(), 0, extra.Length());
+			}
+			stream.EndRecord();
+		}
+
+		#region Flag properties
+
+		private bool Marked
+		{
+			get { return (dro & Flags.Marked) != 0; }
+			set
+			{
+				if (value)
+					dro |= Flags.Marked;
+				else
+					dro &= ~Flags.Marked;
+			}
+		}
+
+		private bool IsShown
+		{
+			get { return (dro & Flags.Visible) != 0; }
+			set
+			{
+				if (value)
+					dro |= Flags.Visible;
+				else
+					dro &= ~Flags.Visible;
+			}
+		}
+
+		private bool IsProcedure
+		{
+			get { return (dro & Flags.Procedure) != 0; }
+			set
+			{
+				if (value)
+					dro |= Flags.Procedure;
+				else
+					dro &= ~Flags.Procedure;
+			}
+		}
+
+		private bool IsFunction
+		{
+			get { return (dro & Flags.Function) != 0; }
+			set
+			{
+				if (value)
+					dro |= Flags.Function;
+				else
+					dro &= ~Flags.Function;
+			}
+		}
+
+		private bool IsLocal
+		{
+			get { return (dro & Flags.Local) != 0; }
+			set
+			{
+				if (value)
+					dro |= Flags.Local;
+				else
+					dro &= ~Flags.Local;
+			}
+		}
+
+		#endregion
+
+		void Engine.IFormulaOwner.FormulaReplaced(FormulaParser parser, Formula2 expression)
+		{
+			if (base.IsAlive)
+				SetFormula(expression, true);
+		}
+
+		bool 糣<另>.壔(另 other)
+		{
+			return this.GetCulture().욇(ref drq, ref other.drq) && drs == other.drs;
+		}
+
+		#region class CellReferenceState
+
+		internal sealed partial class CellReferenceState : SharedItem<另, CellReferenceState>.Pool, SpreadsheetGear.INames, IEnumerable, IComparer<另>
+		{
+			private bool hasSheetViews;
+			private 另[] sorted;
+			private int sortedCount;
+
+			#region INames interface
+
+			SpreadsheetGear.IName SpreadsheetGear.INames.this[int index]
+			{
+				get
+				{
+					this.CheckValid();
+					EnsureSorted();
+					if (index >= 0 && index < sortedCount)
+						return sorted[index];
+					throw new IndexOutOfRangeException();
+				}
+			}
+
+			SpreadsheetGear.IName SpreadsheetGear.INames.this[string name]
+			{
+				get
+				{
+					this.CheckValid();
+					this.GetWorkbook().nameText.Assign(name);
+					return this[this.GetWorkbook().nameText, null];
+				}
+			}
+
+			int SpreadsheetGear.INames.Count
+			{
+				get
+				{
+					this.CheckValid();
+					EnsureSorted();
+					return sortedCount;
+				}
+			}
+
+			SpreadsheetGear.IName SpreadsheetGear.INames.Add(string name, string formula)
+			{
+				this.CheckValid();
+				另 defined = Define(name, formula, this.GetWorkbook().GetReferenceStyle(), null);
+				this.GetWorkbook().RaiseEvent(WorkbookEvent.NamesChanged);
+				return defined;
+			}
+
+			SpreadsheetGear.IName SpreadsheetGear.INames.Add(string name, string formula, SpreadsheetGear.ReferenceStyle referenceStyle)
+			{
+				this.CheckValid();
+				另 defined = Define(name, formula, referenceStyle, null);
+				this.GetWorkbook().RaiseEvent(WorkbookEvent.NamesChanged);
+				return defined;
+			}
+
+			bool SpreadsheetGear.INames.Contains(SpreadsheetGear.IName name)
+			{
+				this.CheckValid();
+				if (name != null)
+				{
+					另 item = (另)name;
+					if (item.GetReferenceCount() != 0u && item.GetPool() == this)
+						return true;
+				}
+				return false;
+			}
+
+			public IEnumerator GetEnumerator()
+			{
+				this.CheckValid();
+				EnsureSorted();
+				另[] names = sorted;
+				if (sortedCount != names.Length)
+				{
+					names = new 另[sortedCount];
+					ArrayUtil.Copy(sorted, names, sortedCount);
+				}
+				return names.GetEnumerator();
+			}
+
+			#endregion
+
+			internal CellReferenceState(坪 workbook)
+				: base(workbook, 3)
+			{
+			}
+
+			internal 另 this[EscapedNameBuffer text, Worksheet scope]
+			{
+				get
+				{
+					Worksheet sheet;
+					TextCursor key;
+					if (TryParseName(ref text, out sheet, out key, this.GetWorkbook().GetReferenceStyle()))
+					{
+						if (sheet != null)
+						{
+							if (scope != null && sheet != scope)
+								return null;
+						}
+						else
+							sheet = scope;
+						return 뽔(ref key, sheet, false);
+					}
+					return null;
+				}
+			}
+
+			internal 另 Define(string name, string formula, SpreadsheetGear.ReferenceStyle style, Worksheet scope)
+			{
+				if (name == null || formula == null)
+					throw new ArgumentNullException();
+				坪 context = this.GetWorkbook();
+				context.nameText.Assign(name);
+				Worksheet sheet;
+				TextCursor key;
+				while (TryParseName(ref context.nameText, out sheet, out key, style))
+				{
+					if (sheet != null)
+					{
+						if (scope != null && sheet != scope)
+							break;
+					}
+					else
+						sheet = scope;
+
+					另 defined = null;
+					if (sheet == null)
+						defined = 뽔(ref key, this.GetWorkbook().ActiveSheet(), false);
+					if (defined == null)
+						defined = 뽔(ref key, sheet, false);
+					if (defined == null)
+					{
+						defined = this.TakeSpare();
+						defined.뽔(ref key, sheet, true, true, null, 0);
+					}
+					context.formulaText.Assign(formula);
+					defined.Lock();
+					try
+					{
+						defined.SetFormula(context.formulaText, context.GetStrings(), false, style);
+					}
+					finally
+					{
+						defined.Unlock();
+					}
+					return defined;
+				}
+				throw new ArgumentException("Illegal defined name.");
+			}
+
+			internal void InvalidateRange(int first, int last)
+			{
+				DirtyRange range = new DirtyRange();
+				range.First = first;
+				range.Last = last;
+				ForEachUnordered(new Action<另>(range.Apply));
+			}
+
+			#region Sorting
+
+			internal void EnsureSorted()
+			{
+				if (sorted == null)
+				{
+					另[] names = this.ValuesUnordered;
+					sorted = names;
+					if (names.Length > 1)
+						Sorter.Sort(names, 0, names.Length, this, true);
+					sortedCount = 0;
+					while (sortedCount < names.Length)
+					{
+						另 name = names[sortedCount];
+						name.SetSortIndex(sortedCount);
+						if (name.쪤() == null)
+						{
+							int index = sortedCount;
+							while (++index < names.Length)
+								names[index].SetSortIndex(index);
+							return;
+						}
+						sortedCount++;
+					}
+				}
+			}
+
+			internal 另[] GetSorted()
+			{
+				EnsureSorted();
+				return sorted;
+			}
+
+			internal void 뽔(PooledList<另, CellReferenceState> list)
+			{
+				另 previous = null;
+				sortedCount = 0;
+				int count = list.Count;
+				if (count == this.Count)
+				{
+					for (int index = 0; index < count; index++)
+					{
+						另 name = list[index];
+						if (name.GetReferenceCount() == 0u || previous != null && previous.CompareTo(name) > 0)
+							return;
+						if (name.쪤() != null)
+							sortedCount++;
+						name.SetSortIndex(index);
+						previous = name;
+					}
+					sorted = list.ToArray();
+				}
+			}
+
+			internal void ClearSorted()
+			{
+				if (sorted != null)
+				{
+					sorted = null;
+					if (hasSheetViews)
+					{
+						for (int count = this.GetWorkbook().SheetCount(), index = 0; index < count; index++)
+						{
+							NameStore view = this.GetWorkbook().SheetAt(index).sheetNames;
+							if (view != null)
+								view.Clear();
+						}
+					}
+				}
+			}
+
+			int IComparer<另>.Compare(另 x, 另 y)
+			{
+				return x.CompareTo(y);
+			}
+
+			#endregion
+
+			internal void ResetAll()
+			{
+				ForEachUnordered(Cached.ResetAction ?? (Cached.ResetAction = new Action<另>(Cached.Instance.Reset)));
+			}
+
+			internal void UpdateAll()
+			{
+				ForEachUnordered(Cached.UpdateAction ?? (Cached.UpdateAction = new Action<另>(Cached.Instance.Update)));
+			}
+
+			#region Copying between sheets
+
+			private void CopyName(Worksheet source, 另 name, Worksheet target, Engine.SheetCopier copier)
+			{
+				if (name.GetReplacement() == null)
+				{
+					另 copy = 쐲(name.찎(), target, false);
+					if (copy == null)
+					{
+						copy = this.TakeSpare();
+						copy.뽔(name.찎(), target, null, name.IsShown, false, null, 0);
+						另.Flags copied = ~(另.Flags.Marked | 另.Flags.Local);
+						copy.dro = (copy.dro & ~copied) | (name.dro & copied);
+						copy.drm = name.drm;
+						copier.Begin();
+						copy.SetFormula(copier.Copy(name.쪤(), 0, 0, 0, 0, ParseContext.另, target, false), false);
+						copier.End();
+					}
+					name.MergeInto(copy);
+					copier.GetProgress().Step();
+				}
+			}
+
+			private bool AppliesTo(另 name, Worksheet sheet)
+			{
+				Formula2 formula = name.쪤();
+				return formula != null && (name.drs == sheet || name.drs == null && formula.RefersTo(sheet));
+			}
+
+			internal void CopyNames(Worksheet source, Worksheet target, Engine.SheetCopier copier)
+			{
+				CopyScope scope = new CopyScope();
+				scope.Owner = this;
+				scope.Source = source;
+				scope.Target = target;
+				scope.Copier = copier;
+				if (scope.Source.workbook == scope.Target.workbook)
+				{
+					SameWorkbookCopy local = new SameWorkbookCopy();
+					local.Scope = scope;
+					local.Pending = new List<另>();
+					local.Scope.Source.workbook.GetNames().ForEach(new Action<另>(local.Collect));
+					for (int index = 0; index < local.Pending.Count; index++)
+						CopyName(local.Scope.Source, local.Pending[index], local.Scope.Target, local.Scope.Copier);
+					return;
+				}
+				scope.Source.workbook.GetNames().ForEach(new Action<另>(scope.Copy));
+			}
+
+			#endregion
+
+			#region Lookup and creation
+
+			internal 另 뽔(ref TextCursor key, Worksheet sheet, bool requireFormula)
+			{
+				另 result;
+				另 probe = this.TakeSpare();
+				key.CopyTo(ref probe.drq);
+				probe.drs = sheet;
+				probe.IsLocal = sheet != null;
+				result = this[probe];
+				if ((result != null && result.쪤() == null) & requireFormula)
+					result = null;
+				this.ReturnSpare(probe);
+				return result;
+			}
+
+			internal 另 쐲(EscapedNameBuffer text, Worksheet sheet, bool requireFormula)
+			{
+				另 probe = this.TakeSpare();
+				EscapedNameBuffer saved = probe.drq;
+				probe.drq = text;
+				probe.drs = sheet;
+				probe.IsLocal = sheet != null;
+				另 result = this[probe];
+				if ((result != null && result.쪤() == null) & requireFormula)
+					result = null;
+				probe.drq = saved;
+				this.ReturnSpare(probe);
+				return result;
+			}
+
+			internal void Adjust(Engine.Adjuster adjuster)
+			{
+				AdjustScope scope = new AdjustScope();
+				scope.Adjuster = adjuster;
+				ForEachUnordered(new Action<另>(scope.Apply));
+			}
+
+			internal NameStore 뽔(Worksheet sheet)
+			{
+				return new NameStore(sheet);
+			}
+
+			internal void GetSheetNames(Worksheet sheet, out 另[] names)
+			{
+				EnsureSorted();
+				int count = 0;
+				另[] result;
+				for (int index = 0; index < sortedCount; index++)
+				{
+					if (sorted[index].drs == sheet)
+						count++;
+				}
+				result = new 另[count];
+				count = 0;
+				for (int index = 0; index < sortedCount; index++)
+				{
+					另 name = sorted[index];
+					if (name.drs == sheet)
+						result[count++] = name;
+				}
+				names = result;
+			}
+
+			internal 另 Create(EscapedNameBuffer text, Worksheet sheet, bool updateBuiltIn)
+			{
+				另 name = this.TakeSpare();
+				name.뽔(text, sheet, null, true, updateBuiltIn, null, 0);
+				return name;
+			}
+
+			internal 另 뽔(TextCursor key, Worksheet sheet, bool updateBuiltIn)
+			{
+				另 name = this.TakeSpare();
+				name.뽔(ref key, sheet, true, updateBuiltIn, null, 0);
+				return name;
+			}
+
+			internal 另 뽔(PooledList<另, CellReferenceState> list, int index, bool create)
+			{
+				if (index >= 0)
+				{
+					if (index < list.Count)
+						return list[index];
+					if (create)
+					{
+						while (index >= list.Count)
+						{
+							另 name = this.CreateItem();
+							name.SetSortIndex(list.Count);
+							list.Add(name);
+						}
+						return list[index];
+					}
+				}
+				this.GetWorkbook().ReportInvalidIndex();
+				return null;
+			}
+
+			internal override 另 CreateItem()
+			{
+				return new 另(this);
+			}
+
+			internal bool TryParseName(ref EscapedNameBuffer text, out Worksheet sheet, out TextCursor key, SpreadsheetGear.ReferenceStyle style)
+			{
+				sheet = null;
+				key = new TextCursor(this.GetWorkbook().GetStrings(), text);
+				NameTokenizer tokenizer = new NameTokenizer();
+				Engine.Tokens.Kind kind = tokenizer.Scan(this.GetWorkbook(), ref key, 0, 0, style, false);
+				if (key.AtEnd())
+				{
+					key = tokenizer.token;
+					if (key.IsValidName(this.GetWorkbook()))
+					{
+						switch (kind)
+						{
+							case Engine.Tokens.Kind.Identifier:
+								sheet = tokenizer.GetSheet(this.GetWorkbook());
+								return true;
+							case Engine.Tokens.Kind.QualifiedIdentifier:
+								sheet = tokenizer.GetSheet(this.GetWorkbook());
+								return sheet != null;
+						}
+					}
+				}
+				return false;
+			}
+
+			#endregion
+
+			#region Loading/saving
+
+			internal void Load(XmlPartReader reader)
+			{
+				LoadScope scope = new LoadScope();
+				scope.Reader = reader;
+				scope.Owner = this;
+				scope.HasFormulas = false;
+				scope.Reader.ReadChildren(new XmlHandler(scope.Handle));
+				if (scope.HasFormulas)
+				{
+					PooledList<另, CellReferenceState> names = scope.Reader.GetWorkbookReader().names.Items;
+					FormulaParser parser = this.GetParser();
+					parser.resolving = true;
+					for (int index = 0; index < names.Count; index++)
+					{
+						Formula2 formula = names.Get(index).쪤();
+						if (formula != null && formula.NeedsRelink())
+							formula.Relink(parser);
+					}
+					parser.resolving = false;
+				}
+			}
+
+			internal void Save(XmlPartWriter writer)
+			{
+				if (this.Count != 0)
+				{
+					EnsureSorted();
+					另[] names = sorted;
+					if (names.Length != 0 && names[0].쪤() != null)
+					{
+						writer.WriteStartElement("definedNames");
+						for (int index = 0; index < names.Length; index++)
+						{
+							if (names[index].쪤() == null)
+								break;
+							names[index].Save(writer);
+						}
+						writer.WriteEndElement();
+					}
+				}
+			}
+
+			internal void Read(BiffStream stream)
+			{
+				stream.inLabel = true;
+				ushort options = stream.ReadUInt16();
+				stream.ReadByte();
+				int length = stream.ReadByte();
+				int formulaLength = stream.ReadUInt16();
+				stream.Skip(2);
+				int sheetIndex = stream.ReadIndex() - 1;
+				Worksheet sheet = sheetIndex >= 0 ? stream.GetWorkbook().GetSheet(sheetIndex) : null;
+				stream.ReadByte();
+				int descriptionLength = stream.ReadByte();
+				int helpTopicLength = stream.ReadByte();
+				stream.ReadByte();
+				int encoding = stream.ReadByte();
+				另 name = 뽔(stream.names.Items, stream.labelIndex, true);
+				uint references = name.DetachReferences();
+				stream.ReadChars(length, encoding, ref name.drq);
+				TextCursor key;
+				CellReference reference;
+				bool visible;
+				if (length == 1)
+				{
+					int index = this.GetWorkbook().GetStrings().IndexOfBuiltIn(ref name.drq);
+					if (index >= 0)
+					{
+						name.SetBuiltInIndex(index);
+						options |= 32;
+					}
+				}
+				else
+				{
+					int index = name.FindBuiltInIndex();
+					name.SetBuiltInIndex(index);
+					if (index >= 0)
+						options |= 32;
+				}
+				key = new TextCursor(this.GetWorkbook().GetStrings(), name.drq);
+				if (key.TryParseReference(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))
+					name.drq.SetChar(0, '_');
+				visible = (options & 1) == 0;
+				name.Set(sheet, null, visible, false, null, name.drp);
+				if ((options & 2) != 0)
+					name.IsFunction = true;
+				if ((options & 8) != 0)
+					name.IsProcedure = true;
+				if ((options & 32) != 0)
+					name.dro |= 另.Flags.BuiltIn;
+				name.drp = (byte)((options & 4032) >> 6);
+				while (this[name] != null)
+				{
+					name.drq.SetChar(0, '_');
+					name.SetBuiltInIndex(-1);
+					name.dro &= ~另.Flags.BuiltIn;
+				}
+				name.RestoreReferences(references);
+				if (formulaLength != 0)
+					name.SetFormula(this.GetWorkbook().parser.ReadFormula(formulaLength, stream, null, true, true, ParseContext.另, sheet, true, false, false, false), false);
+				if (descriptionLength != 0)
+					stream.ReadChars(descriptionLength, stream.ReadByte(), ref this.GetWorkbook().nameText);
+				if (helpTopicLength != 0)
+					stream.ReadChars(helpTopicLength, stream.ReadByte(), ref this.GetWorkbook().nameText);
+				if (references != 0u)
+					stream.namesUsed = true;
+				stream.labelIndex++;
+				stream.inLabel = false;
+			}
+
+			internal void Save(BiffStream stream)
+			{
+				foreach (另 name in sorted)
+					name.Save(stream);
+			}
+
+			#endregion
+
+			#region class NameStore
+
+			internal sealed partial class NameStore : SpreadsheetGear.INames, IEnumerable
+			{
+				private 另[] names;
+				private Worksheet sheet;
+
+				public SpreadsheetGear.IName this[int index]
+				{
+					get
+					{
+						CheckValid();
+						EnsureLoaded();
+						if (index >= 0 && index < names.Length)
+							return names[index];
+						throw new IndexOutOfRangeException();
+					}
+				}
+
+				SpreadsheetGear.IName SpreadsheetGear.INames.this[string name]
+				{
+					get
+					{
+						CheckValid();
+						Context().nameText.Assign(name);
+						return Owner()[Context().nameText, sheet];
+					}
+				}
+
+				public int Count
+				{
+					get
+					{
+						CheckValid();
+						EnsureLoaded();
+						return names.Length;
+					}
+				}
+
+				SpreadsheetGear.IName SpreadsheetGear.INames.Add(string name, string formula)
+				{
+					CheckValid();
+					另 defined = Owner().Define(name, formula, Context().GetReferenceStyle(), sheet);
+					Owner().GetWorkbook().RaiseEvent(WorkbookEvent.NamesChanged);
+					return defined;
+				}
+
+				SpreadsheetGear.IName SpreadsheetGear.INames.Add(string name, string formula, SpreadsheetGear.ReferenceStyle referenceStyle)
+				{
+					CheckValid();
+					另 defined = Owner().Define(name, formula, referenceStyle, sheet);
+					Owner().GetWorkbook().RaiseEvent(WorkbookEvent.NamesChanged);
+					return defined;
+				}
+
+				bool SpreadsheetGear.INames.Contains(SpreadsheetGear.IName name)
+				{
+					CheckValid();
+					if (name != null)
+					{
+						另 item = (另)name;
+						return item.GetRefCount() != 0u && item.drs == sheet;
+					}
+					return false;
+				}
+
+				public IEnumerator GetEnumerator()
+				{
+					CheckValid();
+					EnsureLoaded();
+					return names.GetEnumerator();
+				}
+
+				internal NameStore(Worksheet sheet)
+				{
+					this.sheet = sheet;
+					Owner().hasSheetViews = true;
+				}
+
+				internal void CheckValid()
+				{
+					sheet.CheckValid();
+				}
+
+				internal void EnsureLoaded()
+				{
+					if (names == null)
+						sheet.workbook.GetNames().GetSheetNames(sheet, out names);
+				}
+
+				internal void Clear()
+				{
+					names = null;
+				}
+			}
+
+			#endregion
+		}
+
+		#endregion
+	}
+
+	#endregion
+}
