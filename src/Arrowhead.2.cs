@@ -323,7 +323,7 @@ internal partial class Arrowhead
 
 		internal static bool HasCalloutPointer(ShapeRenderer renderer)
 		{
-			if (renderer.账() != null)
+			if (renderer.Layer != null)
 			{
 				팥 anchor = GetAnchorPoint(renderer);
 				// A pointer exists only when the anchor lies outside the shape bounds.
@@ -334,7 +334,7 @@ internal partial class Arrowhead
 
 		private static 팥 GetAnchorPoint(ShapeRenderer renderer)
 		{
-			팥 point = renderer.账().뽔();
+			팥 point = renderer.Layer.뽔();
 			// The anchor sits 2 units below the stored point.
 			return new 팥(point.삾(), point.쀉() + 2);
 		}

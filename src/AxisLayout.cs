@@ -170,16 +170,16 @@ internal abstract partial class AxisLayout
     internal void Initialize(沥.ChartTypeState.AxisUsage A_0)
     {
         SpreadsheetGear.Charts.AxisType type = axis.Type;
-        ChartAxis.AxisOptions options = axis.㩲();
-        鐽 kind = axis.종();
+        ChartAxis.AxisOptions options = axis.GetOptions();
+        鐽 kind = axis.GetAxisKind();
         bool categoryIsVertical = A_0.쓼();
         isSuppressed = A_0.얱();
-        isReversed = options.쎒();
-        isVisible = axis.윛();
+        isReversed = options.GetReversePlotOrder();
+        isVisible = axis.IsVisible();
         majorTickMark = axis.MajorTickMark;
         minorTickMark = axis.MinorTickMark;
-        tickLabelPosition = axis.쟐().쓼();
-        crossAxis = axisSet.뽔(type);
+        tickLabelPosition = axis.GetTickLabels().GetPosition();
+        crossAxis = axisSet.OtherAxis(type);
         crossesAtFarSide = false;
         labelsOnFarSide = false;
         // A suppressed axis still shows labels, but only next to the axis. Low and High both
@@ -204,9 +204,9 @@ internal abstract partial class AxisLayout
         {
             if (crossAxis != null)
             {
-                ChartAxis.AxisOptions crossOptions = crossAxis.GetAxis().㩲();
-                bool crossesAtMaximum = crossOptions.举() == SpreadsheetGear.Charts.AxisCrosses.Maximum;
-                bool crossReversed = crossOptions.쎒();
+                ChartAxis.AxisOptions crossOptions = crossAxis.GetAxis().GetOptions();
+                bool crossesAtMaximum = crossOptions.GetCrosses() == SpreadsheetGear.Charts.AxisCrosses.Maximum;
+                bool crossReversed = crossOptions.GetReversePlotOrder();
                 bool labelsLow = tickLabelPosition == SpreadsheetGear.Charts.TickLabelPosition.Low;
                 bool labelsHigh = tickLabelPosition == SpreadsheetGear.Charts.TickLabelPosition.High;
                 crossesAtFarSide = crossesAtMaximum;
@@ -263,7 +263,7 @@ internal abstract partial class AxisLayout
         switch (kind)
         {
         case 鐽.쀉:
-            switch (options.搩())
+            switch (options.GetScaleType())
             {
             case SpreadsheetGear.Charts.ScaleType.Linear:
                 scale = new AxisScale.NumericScaleBase.LinearScale(this);
@@ -298,9 +298,9 @@ internal abstract partial class AxisLayout
     /// </summary>
     internal void ResolveSharedScale()
     {
-        if (GetAxisGroup().뽔(GetAxisType(), out var index))
+        if (GetAxisGroup().TryGetSharedIndex(GetAxisType(), out var index))
         {
-            AxisLayout shared = GetAxisSet().뽔(index, GetAxisType());
+            AxisLayout shared = GetAxisSet().GetAxis(index, GetAxisType());
             if (shared != null)
             {
                 activeScale = shared.GetScale();
@@ -486,12 +486,12 @@ internal abstract partial class AxisLayout
 
     private 沥 GetChartState()
     {
-        return GetChartContext().쎒();
+        return GetChartContext().GetHost();
     }
 
     private ChartRenderer GetRenderer()
     {
-        return GetChartContext().식();
+        return GetChartContext().GetChartRenderer();
     }
 
     private int GetPlotBottom()
@@ -526,7 +526,7 @@ internal abstract partial class AxisLayout
 
     private ChartLayout.AxisGroup2 GetAxisGroup()
     {
-        return GetAxis().셳(true);
+        return GetAxis().GetAxisGroup(true);
     }
 
     private bool HasTickLabels()
@@ -643,7 +643,7 @@ internal abstract partial class AxisLayout
 
     private ChartFrame GetChartContext()
     {
-        return GetAxisSet().쀉();
+        return GetAxisSet().Owner();
     }
 
     private AxisLabelMetrics GetLabelMetrics()
@@ -675,7 +675,7 @@ internal abstract partial class AxisLayout
 
     private ChartAxis.TickLabelSet GetTickLabels()
     {
-        return GetAxis().쟐();
+        return GetAxis().GetTickLabels();
     }
 
     /// <summary>
@@ -776,8 +776,8 @@ internal abstract partial class AxisLayout
     /// </summary>
     private void UpdateBounds(ChartRenderState A_0)
     {
-        plotBounds = A_0.Host.줺();
-        axisBounds = A_0.쪤();
+        plotBounds = A_0.Host.Bounds;
+        axisBounds = A_0.PlotBounds;
         innerBounds = A_0.GetCenteredSquare(axisBounds);
     }
 }

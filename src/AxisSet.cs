@@ -66,7 +66,7 @@ internal class AxisSet {
 					ChartAxisGroup group = groups.셳(index);
 					ChartGroup info = group.GetChartGroup();
 					// Only groups whose info is present and passes its check get a set.
-					if (info != null && info.픿()) {
+					if (info != null && info.SupportsEffects()) {
 						AxisSet set = new AxisSet(this);
 						set.Initialize(group);
 						sets.식(set);

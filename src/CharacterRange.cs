@@ -9,7 +9,7 @@ internal sealed class CharacterRange : ICharacters
 {
 
 readonly Cell m_bi;
-readonly AccessGuard m_Guard;
+readonly 새 m_Guard;
 readonly CharacterFont m_Font;
 readonly int m_Start;
 readonly int m_Length;
@@ -105,7 +105,7 @@ public string Text
         int NewLength = value.Length;
         // The length after the edit is checked before the buffer is written, so text that is too
         // long throws and leaves the cell unchanged.
-        FontValidation.CheckRange(Sprite.GetLength() - OldLength + NewLength);
+        関.쟐(Sprite.GetLength() - OldLength + NewLength);
 
         꼖 Proxy = m_bi.GetWorkbook().workbookSet;
         // The new text is built in the workbook set's shared buffer as prefix + value + suffix.
@@ -208,7 +208,7 @@ public void Insert(string text) { Text = text; }
 /// <param name="start">The start of the characters.</param>
 /// <param name="length">The length of the characters.</param>
 /// <param name="guard">Guards access to the workbook set.</param>
-internal CharacterRange(Cell bi, int start, int length, AccessGuard guard)
+internal CharacterRange(Cell bi, int start, int length, 새 guard)
 {
     m_bi = bi;
     m_Start = start;
@@ -263,9 +263,9 @@ internal void Revalidate()
     m_ShapeChangeIndex = m_bi.GetChangeIndex();
 }
 
-private void ValidateWorkbookSet() { m_Guard.CheckRead(); }
+private void ValidateWorkbookSet() { m_Guard.ValidateRead(); }
 
-private void ValidateWorkbookSet(bool strict) { m_Guard.CheckWrite(strict); }
+private void ValidateWorkbookSet(bool strict) { m_Guard.ValidateWrite(strict); }
 
 //--------------------
 // struct FormatRunCursor
@@ -651,7 +651,7 @@ internal sealed class CharacterFont : FontObjectBase, IFont
         set
         {
             Prepare();
-            FontValidation.ValidateName(value);
+            関.쀉(value);
             CharacterRange.FormatRunCursor Enum = new CharacterRange.FormatRunCursor(this);
             while (Enum.Current != null)
             {
@@ -731,7 +731,7 @@ internal sealed class CharacterFont : FontObjectBase, IFont
             // Size is stored in twentieths of a point. Example: 10.5 is stored as 210, and the
             // rounding means 10.52 is also stored as 210.
             double NewSize = Math.Round(value * 20.0);
-            FontValidation.ValidateSize(NewSize);
+            関.뽔(NewSize);
             int NewSizeInt = (int)NewSize;
             CharacterRange.FormatRunCursor Enum = new CharacterRange.FormatRunCursor(this);
             while (Enum.Current != null)
@@ -914,7 +914,7 @@ internal sealed class CharacterFont : FontObjectBase, IFont
 
         // Font names are compared without regard to case here, so names that differ only in case
         // keep NameDefined true.
-        if (TextComparers.IgnoreCase.Compare(m_Name, src.GetName()) != 0)
+        if (霌.嫳.삾(m_Name, src.GetName()) != 0)
             m_NameDefined = false;
 
         if (m_OutlineFont != src.IsOutline())

@@ -831,13 +831,13 @@ internal class ChartHelper {
 	/// <summary>
 	/// Thin, Medium and Thick map to 1, 2 and 3. Every other weight maps to 0.25.
 	/// </summary>
-	internal static float GetLineWidth(BorderWeightKind weight) {
+	internal static float GetLineWidth(SpreadsheetGear.BorderWeight weight) {
 		switch (weight) {
-			case BorderWeightKind.Thin:
+			case SpreadsheetGear.BorderWeight.Thin:
 				return 1f;
-			case BorderWeightKind.Medium:
+			case SpreadsheetGear.BorderWeight.Medium:
 				return 2f;
-			case BorderWeightKind.Thick:
+			case SpreadsheetGear.BorderWeight.Thick:
 				return 3f;
 			default:
 				return 0.25f;

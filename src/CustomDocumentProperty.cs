@@ -73,7 +73,7 @@ internal class CustomDocumentProperty
   internal static bool ValidateDouble(ref double A_0, bool A_1)
   {
     double doub = A_0;
-    if (MathUtil.뽔(ref A_0) && (Math.Abs(A_0) <= 1.79769313486231E+308))
+    if (MathUtil.ZeroIfNotNormal(ref A_0) && (Math.Abs(A_0) <= 1.79769313486231E+308))
       return true;
 
     if (A_1)
@@ -302,7 +302,7 @@ internal class CustomDocumentProperty
 
   public override int GetHashCode()
   {
-    return HashHelper.뽔(this.GetName());
+    return 繍.뽔(this.GetName());
   }
 
   int 糣<CustomDocumentProperty>.GetBaseHashCode()

@@ -459,7 +459,7 @@ internal sealed partial class CalcEngine : 鲴 {
 
                                     externalName = externalSheet.얱().찎().뽔((BiffStreamBase)record, nameIndex);
                                 } else {
-                                    definedName = record.Workbook.GetDefinedNamesInternal().뽔(record.Cache.숨, nameIndex, localNames);
+                                    definedName = record.Workbook.GetDefinedNamesInternal().뽔(record.Cache.CellReferenceList, nameIndex, localNames);
                                 }
 
                                 node = new global::壔.㬧(token, externalSheet, externalName, definedName);
@@ -735,7 +735,7 @@ internal sealed partial class CalcEngine : 鲴 {
     }
 
     private static Formula2 CreateNameReference(BiffRecordStream record, bool localNames, Worksheet sheet, ref global::壔.儍.삾 reader, global::壔.儍.쀉 token) {
-        壔.另 definedName = record.Workbook.GetDefinedNamesInternal().뽔(record.Cache.숨, reader.뽔() - 1, localNames);
+        壔.另 definedName = record.Workbook.GetDefinedNamesInternal().뽔(record.Cache.CellReferenceList, reader.뽔() - 1, localNames);
         // A name that belongs to another sheet is encoded as an external name token. The offset 57
         // + (token - 35) keeps the class variant, that is reference, value or array.
         if (definedName.쭙() != null && definedName.쭙() != sheet) {

@@ -5,7 +5,7 @@ internal class FormatWin : IDocumentProperties
 {
     private const int FirstPropertyId = 2;
     private 坪 workbook;
-    private SmallList<CustomDocumentProperty> properties;
+    private GapList<CustomDocumentProperty> properties;
     private 綘<CustomDocumentProperty>.뽔 propertyTable;
     private CustomDocumentProperty probe;
 
@@ -28,7 +28,7 @@ internal class FormatWin : IDocumentProperties
 
     internal CustomDocumentProperty this[int index] {
         get {
-            return properties.GetAt(index);
+            return properties[index];
         }
     }
 
@@ -53,12 +53,12 @@ internal class FormatWin : IDocumentProperties
 
     // Takes over the given properties and removes those whose names are invalid
     // or already taken by an earlier property.
-    internal void Load(CustomDocumentProperty[] items, ref SmallList<int> ids) {
+    internal void Load(CustomDocumentProperty[] items, ref GapList<int> ids) {
         propertyTable = new 綘<CustomDocumentProperty>.뽔(items.Length);
-        properties.AddRange(items);
+        properties.Attach(items);
 
         for (int i = 0; i < properties.Count(); ++i) {
-            CustomDocumentProperty p = properties.GetAt(i);
+            CustomDocumentProperty p = properties[i];
             // A property stays only when its name is valid and the table returns that same
             // instance, so a later duplicate name is dropped and the earlier one keeps its place;
             // the index steps back after a removal so the next item is not skipped.
@@ -81,13 +81,13 @@ internal class FormatWin : IDocumentProperties
             if (index < 0 || index >= properties.Count())
                 throw new IndexOutOfRangeException();
 
-            return properties.GetAt(index);
+            return properties[index];
         }
     }
 
     internal static bool NamesEqual(string first, string second)
     {
-        return NameComparer.Instance.Matches(first, second);
+        return 霌.屝.NamesEqual(first, second);
     }
 
     /// <summary>
@@ -191,7 +191,7 @@ internal class FormatWin : IDocumentProperties
         int n = properties.Count();
         if (n != 0) {
             for (int i = 0; i < n; ++i)
-                properties.GetAt(i).Detach();
+                properties[i].Detach();
             properties.Clear();
             // The table is dropped rather than emptied; GetTable rebuilds it on the next lookup.
             propertyTable = null;
@@ -223,7 +223,7 @@ internal class FormatWin : IDocumentProperties
 
         int count = properties.Count();
         for (int i = 0; i < count; ++i)
-            properties.GetAt(i).Write(writer, i + 2);
+            properties[i].Write(writer, i + 2);
         writer.WriteEndElement();
     }
 

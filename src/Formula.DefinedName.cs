@@ -6,6 +6,9 @@ internal partial class 壔
 {
 	#region class 另
 
+	/// <summary>
+	/// A defined name of a workbook, global or local to a sheet, and (nested) the workbook's names.
+	/// </summary>
 	internal sealed partial class 另 : SharedItem<另, 另.CellReferenceState>, SpreadsheetGear.IName, Engine.IFormulaOwner, 糣<另>
 	{
 		/// <summary>
@@ -39,6 +42,14 @@ internal partial class 壔
 			drt = -1;
 			drq = EscapedNameBuffer.EmptyValue;
 			dro = Flags.Visible;
+		}
+
+		/// <summary>
+		/// The hash covers the same fields as the equality test, the name and the sheet (as 䭥's does).
+		/// </summary>
+		public override int GetHashCode()
+		{
+			return 繍.뽔(繍.HashFolded(drq.GetChars(), 1, drq.GetLength()), drs == null ? -1 : drs.Index);
 		}
 
 		internal override 另 GetSelf()
@@ -93,7 +104,22 @@ internal partial class 壔
 		/// <summary>Removes the name: it keeps no formula (the filter database name of a sheet whose filter is switched off).</summary>
 		internal void 팠()
 		{
-			SetFormula((Formula2)null, false);
+			SetFormula((Formula2)null, true);
+		}
+
+		string SpreadsheetGear.IName.Name
+		{
+			get { return drq.ToString(); }
+		}
+
+		SpreadsheetGear.IRange SpreadsheetGear.IName.RefersToRange
+		{
+			get { return 뽔(drs ?? (this.GetWorkbook().ActiveSheet as Worksheet)); }
+		}
+
+		void SpreadsheetGear.IName.Delete()
+		{
+			팠();
 		}
 
 		internal bool IsEvaluating()
@@ -184,9 +210,9 @@ internal partial class 壔
 				if (IsLocal)
 					sheet = drs;
 				else if (absolute)
-					sheet = this.GetWorkbook().SheetAt(0);
+					sheet = this.GetWorkbook().식(0);
 				else
-					sheet = this.GetWorkbook().ActiveSheet();
+					sheet = (this.GetWorkbook().ActiveSheet as Worksheet);
 				int row = 0;
 				int column = 0;
 				if (!absolute)
@@ -313,14 +339,14 @@ internal partial class 壔
 			handler.Reader.ReadText(ref context.formulaText);
 			if (context.formulaText.Length() != 0)
 			{
-				result.Lock();
+				result.AddReference();
 				try
 				{
 					result.SetFormula(context.formulaText, handler.Reader.GetStrings(), true, SpreadsheetGear.ReferenceStyle.A1);
 				}
 				finally
 				{
-					result.Unlock();
+					result.Release();
 				}
 			}
 			return result;
@@ -369,7 +395,7 @@ internal partial class 壔
 			IsLocal = false;
 			if (drr != null)
 			{
-				drr.Release(this.GetWorkbook().GetParser());
+				drr.堟(this.GetContext());
 				drr = null;
 			}
 		}
@@ -390,12 +416,12 @@ internal partial class 壔
 				{
 					Worksheet sheet = drs;
 					if (sheet == null)
-						sheet = absolute ? this.GetWorkbook().GetSheet(0) : this.GetWorkbook().ActiveSheet();
+						sheet = absolute ? this.GetWorkbook().식(0) : (this.GetWorkbook().ActiveSheet as Worksheet);
 					int row = 0;
 					int column = 0;
 					if (!absolute)
 						GetOrigin(out row, out column);
-					Formula2 expression = parser.Parse(ref source, sheet, row, column, ParseContext.另, style, drs, FormulaParser.Options.Target.Name, false, true, false, false);
+					Formula2 expression = parser.Parse(ref source, sheet, row, column, ParseContext.DefinedName, style, drs, FormulaParser.Options.Target.Name, false, true, false, false);
 					if (expression != null)
 					{
 						SetFormula(expression, !absolute);
@@ -429,8 +455,8 @@ internal partial class 壔
 					expression.Activate();
 					drr = expression;
 					if (this.GetReferenceCount() != 0u)
-						expression.AddReference();
-					this.Lock();
+						expression.啋();
+					this.AddReference();
 					this.GetPool().ClearSorted();
 				}
 				else
@@ -440,15 +466,15 @@ internal partial class 壔
 					if (expression != null)
 					{
 						expression.Activate();
-						expression.AddReference();
-						drr.Release(parser);
+						expression.啋();
+						drr.堟(this.GetContext());
 						drr = expression;
 					}
 					else
 					{
-						drr.Release(parser);
+						drr.堟(this.GetContext());
 						drr = null;
-						this.Unlock();
+						this.Release();
 						this.GetPool().ClearSorted();
 					}
 				}
@@ -624,7 +650,7 @@ internal partial class 壔
 			{
 				get
 				{
-					this.CheckValid();
+					this.EnsureWorkbookOpen();
 					EnsureSorted();
 					if (index >= 0 && index < sortedCount)
 						return sorted[index];
@@ -636,7 +662,7 @@ internal partial class 壔
 			{
 				get
 				{
-					this.CheckValid();
+					this.EnsureWorkbookOpen();
 					this.GetWorkbook().nameText.Assign(name);
 					return this[this.GetWorkbook().nameText, null];
 				}
@@ -646,7 +672,7 @@ internal partial class 壔
 			{
 				get
 				{
-					this.CheckValid();
+					this.EnsureWorkbookOpen();
 					EnsureSorted();
 					return sortedCount;
 				}
@@ -654,7 +680,7 @@ internal partial class 壔
 
 			SpreadsheetGear.IName SpreadsheetGear.INames.Add(string name, string formula)
 			{
-				this.CheckValid();
+				this.EnsureWorkbookOpen();
 				另 defined = Define(name, formula, this.GetWorkbook().GetReferenceStyle(), null);
 				this.GetWorkbook().RaiseEvent(WorkbookEvent.NamesChanged);
 				return defined;
@@ -662,7 +688,7 @@ internal partial class 壔
 
 			SpreadsheetGear.IName SpreadsheetGear.INames.Add(string name, string formula, SpreadsheetGear.ReferenceStyle referenceStyle)
 			{
-				this.CheckValid();
+				this.EnsureWorkbookOpen();
 				另 defined = Define(name, formula, referenceStyle, null);
 				this.GetWorkbook().RaiseEvent(WorkbookEvent.NamesChanged);
 				return defined;
@@ -670,7 +696,7 @@ internal partial class 壔
 
 			bool SpreadsheetGear.INames.Contains(SpreadsheetGear.IName name)
 			{
-				this.CheckValid();
+				this.EnsureWorkbookOpen();
 				if (name != null)
 				{
 					另 item = (另)name;
@@ -682,7 +708,7 @@ internal partial class 壔
 
 			public IEnumerator GetEnumerator()
 			{
-				this.CheckValid();
+				this.EnsureWorkbookOpen();
 				EnsureSorted();
 				另[] names = sorted;
 				if (sortedCount != names.Length)
@@ -741,7 +767,7 @@ internal partial class 壔
 
 					另 defined = null;
 					if (sheet == null)
-						defined = 뽔(ref key, this.GetWorkbook().ActiveSheet(), false);
+						defined = 뽔(ref key, (this.GetWorkbook().ActiveSheet as Worksheet), false);
 					if (defined == null)
 						defined = 뽔(ref key, sheet, false);
 					if (defined == null)
@@ -750,14 +776,14 @@ internal partial class 壔
 						defined.뽔(ref key, sheet, true, true, null, 0);
 					}
 					context.formulaText.Assign(formula);
-					defined.Lock();
+					defined.AddReference();
 					try
 					{
 						defined.SetFormula(context.formulaText, context.GetStrings(), false, style);
 					}
 					finally
 					{
-						defined.Unlock();
+						defined.Release();
 					}
 					return defined;
 				}
@@ -833,9 +859,9 @@ internal partial class 壔
 					sorted = null;
 					if (hasSheetViews)
 					{
-						for (int count = this.GetWorkbook().SheetCount(), index = 0; index < count; index++)
+						for (int count = this.GetWorkbook().GetSheetCountInternal(), index = 0; index < count; index++)
 						{
-							NameStore view = this.GetWorkbook().SheetAt(index).sheetNames;
+							NameStore view = this.GetWorkbook().식(index).chartLink;
 							if (view != null)
 								view.Clear();
 						}
@@ -862,7 +888,7 @@ internal partial class 壔
 
 			#region Copying between sheets
 
-			private void CopyName(Worksheet source, 另 name, Worksheet target, Engine.SheetCopier copier)
+			private void CopyName(Worksheet source, 另 name, Worksheet target, 䶄 copier)
 			{
 				if (name.GetReplacement() == null)
 				{
@@ -875,7 +901,7 @@ internal partial class 壔
 						copy.dro = (copy.dro & ~copied) | (name.dro & copied);
 						copy.drm = name.drm;
 						copier.Begin();
-						copy.SetFormula(copier.Copy(name.쪤(), 0, 0, 0, 0, ParseContext.另, target, false), false);
+						copy.SetFormula(copier.뽔(name.쪤(), 0, 0, 0, 0, ParseContext.DefinedName, target, false), false);
 						copier.End();
 					}
 					name.MergeInto(copy);
@@ -889,24 +915,24 @@ internal partial class 壔
 				return formula != null && (name.drs == sheet || name.drs == null && formula.RefersTo(sheet));
 			}
 
-			internal void CopyNames(Worksheet source, Worksheet target, Engine.SheetCopier copier)
+			internal void 뽔(Worksheet source, Worksheet target, 䶄 copier)
 			{
 				CopyScope scope = new CopyScope();
 				scope.Owner = this;
 				scope.Source = source;
 				scope.Target = target;
 				scope.Copier = copier;
-				if (scope.Source.workbook == scope.Target.workbook)
+				if (scope.Source.ckd == scope.Target.ckd)
 				{
 					SameWorkbookCopy local = new SameWorkbookCopy();
 					local.Scope = scope;
 					local.Pending = new List<另>();
-					local.Scope.Source.workbook.GetNames().ForEach(new Action<另>(local.Collect));
+					local.Scope.Source.ckd.GetDefinedNamesInternal().ForEachUnordered(new Action<另>(local.Collect));
 					for (int index = 0; index < local.Pending.Count; index++)
 						CopyName(local.Scope.Source, local.Pending[index], local.Scope.Target, local.Scope.Copier);
 					return;
 				}
-				scope.Source.workbook.GetNames().ForEach(new Action<另>(scope.Copy));
+				scope.Source.ckd.GetDefinedNamesInternal().ForEachUnordered(new Action<另>(scope.Copy));
 			}
 
 			#endregion
@@ -1143,7 +1169,7 @@ internal partial class 壔
 				}
 				name.RestoreReferences(references);
 				if (formulaLength != 0)
-					name.SetFormula(this.GetWorkbook().parser.ReadFormula(formulaLength, stream, null, true, true, ParseContext.另, sheet, true, false, false, false), false);
+					name.SetFormula(this.GetWorkbook().parser.ReadFormula(formulaLength, stream, null, true, true, ParseContext.DefinedName, sheet, true, false, false, false), false);
 				if (descriptionLength != 0)
 					stream.ReadChars(descriptionLength, stream.ReadByte(), ref this.GetWorkbook().nameText);
 				if (helpTopicLength != 0)
@@ -1246,10 +1272,21 @@ internal partial class 壔
 					sheet.CheckValid();
 				}
 
+				/// <summary>The names of the sheet's workbook.</summary>
+				private CellReferenceState Owner()
+				{
+					return sheet.ckd.GetDefinedNamesInternal();
+				}
+
+				private 坪 Context()
+				{
+					return sheet.ckd;
+				}
+
 				internal void EnsureLoaded()
 				{
 					if (names == null)
-						sheet.workbook.GetNames().GetSheetNames(sheet, out names);
+						sheet.ckd.GetDefinedNamesInternal().GetSheetNames(sheet, out names);
 				}
 
 				internal void Clear()

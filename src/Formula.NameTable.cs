@@ -379,7 +379,7 @@ internal partial class 壔
 			return dhu;
 		}
 
-		internal 壔.Formula2.ut 쐲(ref CalcEngine.CalcContext A_0, int A_1, 壔.拏 A_2, bool A_3)
+		internal 壔.Formula2.qw 쐲(ref CalcEngine.CalcContext A_0, int A_1, 壔.叡 A_2, bool A_3)
 		{
 			if (dhr != null)
 			{
@@ -387,11 +387,11 @@ internal partial class 壔
 			}
 			if (dhv != null && A_0.쐲((object) dhv))
 			{
-				壔.Formula2.ut result = dhv.邬(ref A_0, A_1, A_2, A_3);
+				壔.Formula2.qw result = dhv.枭(ref A_0, A_1, A_2, A_3);
 				A_0.쓹((object) dhv);
 				return result;
 			}
-			return 壔.Formula2.ut.쓹 | 壔.Formula2.ut.엀;
+			return 壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾;
 		}
 
 		internal override void Reset()
@@ -477,7 +477,7 @@ internal partial class 壔
 			{
 				if (sheet >= 0 && sheet < source.Ↄ())
 				{
-					target = source.ᠯ().쐲(dht, source.삾(sheet), true);
+					target = source.GetDefinedNamesInternal().쐲(dht, source.삾(sheet), true);
 				}
 				else
 				{
@@ -485,7 +485,7 @@ internal partial class 壔
 				}
 				if (target == null)
 				{
-					target = source.ᠯ().쐲(dht, (Worksheet) null, true);
+					target = source.GetDefinedNamesInternal().쐲(dht, (Worksheet) null, true);
 					if (target != null)
 					{
 						sheet = -1;
@@ -515,10 +515,10 @@ internal partial class 壔
 						{
 							// The source name's formula is copied into this workbook's context.
 							// When no copy results, a #REF! formula is used instead.
-							壔.嬉 copier = new 壔.嬉(source.삾(0), collection.dhz.千().엀(0), false, default(GridRect), default(GridRect), false, false);
+							壔.䶄 copier = new 壔.䶄(source.삾(0), collection.dhz.千().엀(0), false, default(GridRect), default(GridRect), false, false);
 							recalculate = calc.eek.쐲() == 0 && state != 0u;
 							copier.쐲(true);
-							formula = copier.쐲(sourceFormula, 0, 0, 0, 0, 矰.쓹, (Worksheet) null, false);
+							formula = copier.뽔(sourceFormula, 0, 0, 0, 0, 矰.쓹, (Worksheet) null, false);
 						}
 						if (formula == null)
 						{
@@ -842,13 +842,6 @@ internal partial class 壔
 		{
 			return dhp;
 		}
-	}
-
-	internal enum 拏 : int
-	{
-		쐲,
-		쓹,
-		엀
 	}
 
 	[Flags]

@@ -70,12 +70,12 @@ class NullRenderContext : RenderContext
 	}
 
 	/// <summary>
-	/// Text height is still computed from the layout at the current scale, so layout code that
-	/// depends on it works even though nothing is drawn.
+	/// Text height is still taken from the layout, so layout code that depends on it works even
+	/// though nothing is drawn.
 	/// </summary>
 	internal override double MeasureTextFormat(TextBlock textLayout)
 	{
-		return textLayout.GetHeight(this.GetScale());
+		return textLayout.TextHeight();
 	}
 
 	/// <summary>

@@ -364,8 +364,8 @@ internal partial class ShapeFactory : IDrawingNode
 				case ObjRecord.ObjType.GroupBox:
 				case ObjRecord.ObjType.ComboBox:
 					// Standard controls need the matching shape code and must not have the
-					// object's 줺 flag set.
-					return shape._type == ShapeFactory.ShapeCode.HostControl && !reserved.줺();
+					// object's internal (UI object) flag set.
+					return shape._type == ShapeFactory.ShapeCode.HostControl && !reserved.IsInternal();
 				case ObjRecord.ObjType.Picture:
 					// A picture object counts only as a picture frame in a collection of kind WorkbookFormat.OpenXml,
 					// and only when its image data is present.

@@ -249,11 +249,11 @@ internal partial class ShapeFactory : IDrawingNode {
         // write an anchor.
         if (!shape.IsChild)
           anchor.WriteVmlAnchor(writer);
-        writer.WriteFalseElement("x", "Locked", obj.식(), true);
-        writer.WriteFalseElement("x", "PrintObject", obj.셳(), true);
-        writer.WriteFalseElement("x", "AutoFill", obj.쑇(), true);
-        writer.WriteFalseElement("x", "AutoLine", obj.쎒(), true);
-        string macro = obj.숨((XmlPartWriter) writer);
+        writer.WriteFalseElement("x", "Locked", obj.IsLocked(), true);
+        writer.WriteFalseElement("x", "PrintObject", obj.IsPrintable(), true);
+        writer.WriteFalseElement("x", "AutoFill", obj.IsAutoFill(), true);
+        writer.WriteFalseElement("x", "AutoLine", obj.IsAutoLine(), true);
+        string macro = obj.GetChartMacro((XmlPartWriter) writer);
         if (macro != null)
           writer.WriteTextElement("x", "FmlaMacro", macro);
         if (ShapeImpl.HasControlText(shape))

@@ -1004,7 +1004,7 @@ internal partial class ShapeFactory : IDrawingNode
 					case ShapeFactory.종.쀉:
 					{
 						flags = ShapeFactory.ShapeImpl.AnchorPlacement.FreeFloating;
-						RenderDevice metrics = Worksheet.cji();
+						RenderDevice metrics = Worksheet.getZoomState();
 						Width2 = metrics.PixelsToPointsX((int)reader.ReadUInt32());
 						Height2 = metrics.PixelsToPointsY((int)reader.ReadUInt32());
 						SizeResolved = LeftResolved = TopResolved = leftFixed = true;
@@ -1019,7 +1019,7 @@ internal partial class ShapeFactory : IDrawingNode
 						{
 							flags = ShapeFactory.ShapeImpl.AnchorPlacement.FreeFloating;
 						}
-						RenderDevice metrics = Worksheet.cji();
+						RenderDevice metrics = Worksheet.getZoomState();
 						ColumnIndex = (short)reader.ReadUInt16();
 						int columnOffset = reader.ReadUInt16();
 						RowIndex = reader.ReadUInt16();
@@ -1279,7 +1279,7 @@ internal partial class ShapeFactory : IDrawingNode
 			internal void WriteBinary(DrawingRecords.DrawingStream writer) 
 			{ 
 				writer.BeginRecord(DrawingRecords.RecordType.ClientAnchor, 0, 0);
-				RenderDevice metrics = Worksheet.cji();
+				RenderDevice metrics = Worksheet.getZoomState();
 				switch (ClientType)
 				{
 					case ShapeFactory.종.뽔:

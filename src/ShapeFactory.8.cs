@@ -468,7 +468,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     this.headerBytes[2] = 26;
                 }
                 double left, top, width, height, dpiX, dpiY;
-                if (worksheet.cji().GetImageHandler().GetImageDimensions(data, out left, out top, out width, out height, out dpiX, out dpiY))
+                if (worksheet.getZoomState().GetImageHandler().GetImageDimensions(data, out left, out top, out width, out height, out dpiX, out dpiY))
                 {
                     double right = left + width;
                     double bottom = top + height;

@@ -143,7 +143,7 @@ internal partial class ShapeFactory : IDrawingNode
       for (int index = 0; index < workbook.GetSheetCountInternal(); ++index)
       {
         Worksheet sheet = workbook.식(index);
-        ShapeFactory.ShapeImpl.ShapeCollection shapes = sheet.GetShapeCollection();
+        ShapeFactory.ShapeImpl.ShapeCollection shapes = sheet.getChartShapes();
         if (shapes != null)
         {
           shapes.PrepareIds();

@@ -1401,7 +1401,7 @@ internal partial class ShapeFactory
                 double num2;
                 double num3;
                 double num4;
-                shape.Worksheet.cji().GetImageMetrics().븹(shape.PictureFormat, out num, out num2, out num3, out num4);
+                shape.Worksheet.getZoomState().GetImageMetrics().븹(shape.PictureFormat, out num, out num2, out num3, out num4);
                 return Math.Max(num2 * 72.0 / num4, 0.5);
             }
 
@@ -1411,7 +1411,7 @@ internal partial class ShapeFactory
                 double num2;
                 double num3;
                 double num4;
-                shape.Worksheet.cji().GetImageMetrics().븹(shape.PictureFormat, out num, out num2, out num3, out num4);
+                shape.Worksheet.getZoomState().GetImageMetrics().븹(shape.PictureFormat, out num, out num2, out num3, out num4);
                 return Math.Max(num * 72.0 / num3, 0.5);
             }
 

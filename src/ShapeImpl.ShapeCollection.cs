@@ -75,13 +75,13 @@ internal partial class ShapeFactory
           // The conversion is tried only after the three signature checks fail. If it returns
           // null, the picture cannot be stored, so the method throws instead of keeping bytes in
           // an unknown format.
-          data = this.GetWorkbook().cji().쟚().벊(data);
+          data = this.GetWorkbook().getZoomState().쟚().벊(data);
           if (data == null)
             throw new InvalidOperationException("Unable to convert the image to PNG format.");
           format = ShapeFactory.ImageFormat.Png;
         }
         // The resulting format is reported for recognised and converted data alike.
-        this.GetWorkbook().cji().쟚().멫(format);
+        this.GetWorkbook().getZoomState().쟚().멫(format);
       }
 
       /// <summary>

@@ -68,7 +68,7 @@ internal class ShapeSelection2 {
     internal string SelectionName() {
         if (IsSingle()) {
             if (IsChartSelected()) {
-                return 鰄.뽔(Chart().풊().셳());
+                return ChartHelper.GetElementName(Chart().풊().셳());
             }
             return First().Name;
         }

@@ -5,11 +5,11 @@
 /// </summary>
 internal enum 迺
 {
-	/// <summary>The outline's automatic styles.</summary>
+	/// <summary>The outline settings or the page breaks.</summary>
 	괓 = 5,
 	/// <summary>The page setup.</summary>
 	Page = 6,
-	/// <summary>The outline's summary rows or columns.</summary>
+	/// <summary>The outline's summary rows or columns (range outline setters).</summary>
 	沾 = 7,
 	/// <summary>Data was written into the sheet in bulk (copied from a data table).</summary>
 	DataLoaded = 8,

@@ -486,7 +486,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 	{
 		TextReadState state = reader.GetRunState();
 		state.SetHostMode(IsChartText);
-		reader.ReadChildElements(OpenXmlPackage.DrawingNamespace, ReadChild);
+		reader.ReadChildren(OpenXmlPackage.DrawingNamespace, ReadChild);
 
 		void ReadChild()
 		{
@@ -496,12 +496,12 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				ReadBodyProperties(reader);
 				return;
 			case "lstStyle":
-				reader.Skip();
+				reader.SkipElement();
 				return;
 			case "p":
 				break;
 			default:
-				reader.SkipUnknownElement();
+				reader.SkipIgnorable();
 				return;
 			}
 			// Every paragraph after the first adds a newline to the text. In chart mode the
@@ -535,7 +535,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		// The default anchor is Top. The anchor attribute only overrides it when present, so "t"
 		// needs no action.
 		VerticalAlignment = SpreadsheetGear.VAlign.Top;
-		reader.ReadAttributes(ReadAttribute);
+		reader.ForEachAttribute(ReadAttribute);
 		if (state.IsRotationSet())
 		{
 			host.SetRotation(rotation, vertical);
@@ -543,17 +543,17 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		}
 		if (host.GetShapeProperties() != null)
 		{
-			reader.ReadChildElements(ReadChild);
+			reader.ReadChildren(ReadChild);
 			return;
 		}
-		reader.Skip();
+		reader.SkipElement();
 
 		void ReadAttribute()
 		{
 			switch (reader.CurrentLocalName())
 			{
 			case "anchor":
-				switch (reader.ReadAttributeValue())
+				switch (reader.GetValue())
 				{
 				case "t":
 					return;
@@ -570,7 +570,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 					VerticalAlignment = SpreadsheetGear.VAlign.Distributed;
 					return;
 				default:
-					reader.ReportInvalidValue();
+					reader.FailCorrupt();
 					return;
 				}
 			case "rot":
@@ -580,11 +580,11 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				{
 					return;
 				}
-				rotation = reader.ReadDoubleAttribute();
+				rotation = reader.ReadDouble();
 				state.SetRotationSet(true);
 				return;
 			case "vert":
-				string value = reader.ReadAttributeValue();
+				string value = reader.GetValue();
 				if (state.IsHostMode())
 				{
 					switch (value)
@@ -600,7 +600,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 					case "wordArtVertRtl":
 						break;
 					default:
-						reader.ReportInvalidValue();
+						reader.FailCorrupt();
 						break;
 					}
 					// In chart mode any vert attribute marks rotation as set, even a value other
@@ -632,7 +632,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 					reader.IgnoreAttribute();
 					return;
 				default:
-					reader.ReportInvalidValue();
+					reader.FailCorrupt();
 					return;
 				}
 			case "lIns":
@@ -655,10 +655,10 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		{
 			if (reader.LocalName() == "spAutoFit")
 			{
-				host.GetShapeProperties().SetAutoFit(reader.ReadFlagElement());
+				host.GetShapeProperties().SetAutoFit(reader.ReadFlag());
 				return;
 			}
-			reader.Skip();
+			reader.SkipElement();
 		}
 	}
 
@@ -667,7 +667,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		ShapePropertyList properties = host.GetShapeProperties();
 		if (properties != null)
 		{
-			int value = reader.ReadIntAttribute();
+			int value = reader.ReadInt();
 			properties.Set(id, (uint)value);
 			return;
 		}
@@ -678,7 +678,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 	{
 		TextReadState state = reader.GetRunState();
 		state.SetDefaultFont(GetDefaultFont(true));
-		reader.ReadChildElements(OpenXmlPackage.DrawingNamespace, ReadChild);
+		reader.ReadChildren(OpenXmlPackage.DrawingNamespace, ReadChild);
 
 		void ReadChild()
 		{
@@ -693,18 +693,18 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 					state.SetParagraphFont(state.GetCurrentFont());
 					return;
 				}
-				reader.Skip();
+				reader.SkipElement();
 				return;
 			case "br":
-				reader.ReadChildElements(ReadBreakChild);
+				reader.ReadChildren(ReadBreakChild);
 				text.Append("\n");
 				return;
 			case "fld":
-				reader.Skip();
+				reader.SkipElement();
 				return;
 			case "r":
 				state.BeginRun();
-				reader.ReadChildElements(ReadRunChild);
+				reader.ReadChildren(ReadRunChild);
 				return;
 			case "endParaRPr":
 				if (state.IsHostMode())
@@ -721,7 +721,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				state.SetHasEndParagraphFont(true);
 				return;
 			default:
-				reader.SkipUnknownElement();
+				reader.SkipIgnorable();
 				return;
 			}
 		}
@@ -734,7 +734,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				ReadRunProperties(reader, true);
 				return;
 			}
-			reader.SkipUnknownElement();
+			reader.SkipIgnorable();
 		}
 
 		void ReadRunChild()
@@ -749,7 +749,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			case "t":
 				break;
 			default:
-				reader.SkipUnknownElement();
+				reader.SkipIgnorable();
 				return;
 			}
 			// A t element with no preceding rPr still needs a run entry, so the default run font
@@ -765,7 +765,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			// text handling.
 			if ((Sheet.GetWorkbook().GetVersionFlags() & (WorkbookData.AppVersionFlags.PreserveWhitespace | WorkbookData.AppVersionFlags.RawText)) != 0)
 			{
-				value = reader.ReadRawText();
+				value = reader.ReadTextWithWhitespace();
 			}
 			else
 			{
@@ -834,8 +834,8 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 	private void ReadParagraphProperties(StyleElementReader reader)
 	{
 		reader.GetRunState().SetCurrentFont(null);
-		reader.ReadAttributes(ReadAttribute);
-		reader.ReadChildElements(ReadChild);
+		reader.ForEachAttribute(ReadAttribute);
+		reader.ReadChildren(ReadChild);
 
 		void ReadAttribute()
 		{
@@ -854,10 +854,10 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				reader.IgnoreAttribute();
 				return;
 			case "algn":
-				flags = flags & ~TextFlags.HorizontalMask | ParseAlignment(reader.ReadAttributeValue());
+				flags = flags & ~TextFlags.HorizontalMask | ParseAlignment(reader.GetValue());
 				return;
 			default:
-				reader.HandleUnknownAttribute();
+				reader.CheckAttribute();
 				return;
 			}
 		}
@@ -869,7 +869,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				ReadRunProperties(reader, true);
 				return;
 			}
-			reader.Skip();
+			reader.SkipElement();
 		}
 	}
 
@@ -877,8 +877,8 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 	{
 		TextReadState state = reader.GetRunState();
 		FontRecord font = CreateRunFont(state);
-		reader.ReadAttributes(ReadAttribute);
-		reader.ReadChildElements(ReadChild);
+		reader.ForEachAttribute(ReadAttribute);
+		reader.ReadChildren(ReadChild);
 		state.SetLastFont(font);
 		if (apply)
 		{
@@ -907,19 +907,19 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			case "sz":
 				// DrawingML sizes are in hundredths of a point. Multiplying by 0.2 gives the
 				// stored unit, so sz=1100 becomes 220. The writer multiplies by 5 to go back.
-				font.SetSize((int)Math.Round(reader.ReadIntAttribute() * 0.2));
+				font.SetSize((int)Math.Round(reader.ReadInt() * 0.2));
 				font.SetSizeSpecified(true);
 				return;
 			case "b":
-				font.SetBold(reader.ReadBoolAttribute());
+				font.SetBold(reader.ReadBoolean());
 				font.SetBoldSpecified(true);
 				return;
 			case "i":
-				font.SetItalic(reader.ReadBoolAttribute());
+				font.SetItalic(reader.ReadBoolean());
 				font.SetItalicSpecified(true);
 				return;
 			case "u":
-				string underline = reader.ReadAttributeValue();
+				string underline = reader.GetValue();
 				if (underline == "sng" || underline == "words")
 				{
 					font.SetUnderline(SpreadsheetGear.UnderlineStyle.Single);
@@ -932,11 +932,11 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				}
 				return;
 			case "strike":
-				font.SetStrikethrough(reader.ReadAttributeValue() == "sngStrike");
+				font.SetStrikethrough(reader.GetValue() == "sngStrike");
 				font.SetStrikethroughSpecified(true);
 				return;
 			case "baseline":
-				int baseline = reader.ReadIntAttribute();
+				int baseline = reader.ReadInt();
 				// Only baselines at or beyond these thresholds map to sub or superscript. Smaller
 				// offsets are dropped. The writer emits exactly these two values.
 				if (baseline <= -25000)
@@ -951,7 +951,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				}
 				return;
 			default:
-				reader.HandleUnknownAttribute();
+				reader.CheckAttribute();
 				return;
 			}
 		}
@@ -975,7 +975,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				font.SetNameSpecified(true);
 				return;
 			default:
-				reader.Skip();
+				reader.SkipElement();
 				return;
 			}
 		}
@@ -1101,7 +1101,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			host.GetRotation(out double rotation, out bool vertical, out bool isDefault);
 			if (!isDefault)
 			{
-				writer.WriteAttribute("rot", rotation);
+				writer.WriteNumberAttribute("rot", rotation);
 				string vert = vertical ? "wordArtVert" : "horz";
 				writer.WriteAttribute("vert", vert);
 			}
@@ -1140,7 +1140,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				WriteInset(writer, "bIns", properties, ShapeProperty.PropertyId.TextBottom);
 			}
 			// VAlign Top writes no anchor. Justify and Distributed are written as ctr.
-			writer.WriteAttribute("rtlCol", false);
+			writer.WriteBoolAttribute("rtlCol", false);
 			value = null;
 			switch (VerticalAlignment)
 			{
@@ -1288,15 +1288,15 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			if (writeAll || defaultFont.GetSize() != font.GetSize())
 			{
 				// This is the inverse of the read scaling: a stored 220 is written as sz=1100.
-				writer.WriteAttribute("sz", font.GetSize() * 5);
+				writer.WriteIntAttribute("sz", font.GetSize() * 5);
 			}
 			if (writeAll || defaultFont.IsBold() != font.IsBold())
 			{
-				writer.WriteAttribute("b", font.IsBold());
+				writer.WriteBoolAttribute("b", font.IsBold());
 			}
 			if (font.IsItalic())
 			{
-				writer.WriteAttribute("i", font.IsItalic());
+				writer.WriteBoolAttribute("i", font.IsItalic());
 			}
 			if ((int)font.GetUnderline() != 0)
 			{
@@ -1330,7 +1330,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			}
 			if (baseline != 0)
 			{
-				writer.WriteAttribute("baseline", baseline);
+				writer.WriteIntAttribute("baseline", baseline);
 			}
 			if (writeFillAndName || FontColor.Differ(defaultFont.GetColor(), font.GetColor()))
 			{

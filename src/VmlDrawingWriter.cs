@@ -387,7 +387,7 @@ class VmlShapeWriter : XmlPartWriter
             }
         }
         this.buffer.Append("mso-direction-alt:auto");
-        if (properties.IsAutoSize())
+        if (properties.FitShapeToText)
         {
             this.buffer.Append(";mso-fit-shape-to-text:t");
         }
@@ -467,7 +467,7 @@ class VmlShapeWriter : XmlPartWriter
     internal void SetDrawing(ShapeFactory.ShapeImpl.ShapeCollection newDrawing)
     {
         drawing = newDrawing;
-        sheet = newDrawing.GetWorkbook().cji();
+        sheet = newDrawing.GetWorkbook().getZoomState();
         // Called after the drawing and sheet are set, so the document state is changed only once
         // the new drawing is in place.
         this.GetDocument().Reset(false);

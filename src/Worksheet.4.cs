@@ -92,7 +92,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		if (change == ShapeChange.싈 || change == ShapeChange.쎒)
 		{
-			shape[0].ParentShapes.쀉(shape);
+			shape[0].ParentShapes.InvalidateGroups(shape);
 		}
 		ckd.뽔(shape, change);
 	}

@@ -806,15 +806,15 @@ internal partial class Worksheet
 			{
 				// Priority and ItemText are left out, so rules equal under IsEquivalent with
 				// ignorePriority hash alike.
-				var rv = HashHelper.Combine((int) conditionType, (int) Operator3, (int) TextOperator2, (int) TimePeriod, StopIfTrue2 ? 3 : 2);
+				var rv = 繍.뽔((int) conditionType, (int) Operator3, (int) TextOperator2, (int) TimePeriod, StopIfTrue2 ? 3 : 2);
 				if (Format != null)
-					rv = HashHelper.Combine(rv, Format.GetHashCode());
+					rv = 繍.뽔(rv, Format.GetHashCode());
 				if (Formula12.Get() != null)
-					rv = HashHelper.Combine(rv, Formula12.Get().GetHashCode());
+					rv = 繍.뽔(rv, Formula12.Get().GetHashCode());
 				if (Formula22.Get() != null)
-					rv = HashHelper.Combine(rv, Formula22.Get().GetHashCode());
+					rv = 繍.뽔(rv, Formula22.Get().GetHashCode());
 				if (DataBarExtension != null)
-					rv = HashHelper.Combine(rv, DataBarExtension.GetHashCode());
+					rv = 繍.뽔(rv, DataBarExtension.GetHashCode());
 				return rv;
 			}
 

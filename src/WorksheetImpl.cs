@@ -252,7 +252,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		int last = column;
 		double total = 0.0;
 		bool found = false;
-		RenderDevice measurer = cji();
+		RenderDevice measurer = getZoomState();
 		while (NextVisibleColumns(start, lastColumn, ref first, ref last, true))
 		{
 			total += 쀉(measurer, first, last);
@@ -431,7 +431,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		CellStore.ip mergedCells = default(CellStore.ip);
 		RuleComparer.CellChange change = default(RuleComparer.CellChange);
 		bool changeStarted = false;
-		RenderDevice measurer = cji();
+		RenderDevice measurer = getZoomState();
 		mergedCells.뽔(cellStore, firstRow);
 		int row = firstRow;
 		int endRow;

@@ -605,7 +605,7 @@ internal partial class 壔
         /// A single sheet that has no backing sheet object gives false and is never treated as an
         /// error value.
         /// </summary>
-        internal bool 쐲(ref CalcEngine.CalcContext A_0, 壔.Formula2 A_1, 壔.拏 A_2)
+        internal bool 쐲(ref CalcEngine.CalcContext A_0, 壔.Formula2 A_1, 壔.叡 A_2)
         {
             if (this.읎() != null)
             {
@@ -1115,7 +1115,7 @@ internal partial class 壔
         protected System.Collections.Generic.List<慐.yk> djk;
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal CalcEngine 엀()
+        internal CalcEngine 얱()
         {
             return this.djd;
         }
@@ -1319,7 +1319,7 @@ internal partial class 壔
         }
     }
 
-    internal partial class 嬉 : 壔.䳏
+    internal partial class 䶄 : 壔.䳏
     {
         private int djl;
 
@@ -1347,9 +1347,9 @@ internal partial class 壔
 
         private Worksheet 춆;
 
-        internal int 칍;
+        internal int 종;
 
-        internal 嬉(Worksheet A_0, Worksheet A_1, bool A_2, GridRect A_3, GridRect A_4, bool A_5, bool A_6) : base(A_0.䋰(), A_1.ckd)
+        internal 䶄(Worksheet A_0, Worksheet A_1, bool A_2, GridRect A_3, GridRect A_4, bool A_5, bool A_6) : base(A_0.䋰(), A_1.ckd)
         {
             this.sourceSheet = A_0;
             this.targetSheet = A_1;
@@ -1358,14 +1358,14 @@ internal partial class 壔
             this.secondRange = A_4;
             this.firstOption = A_5;
             this.secondOption = A_6;
-            this.칍 = 1048576;
+            this.종 = 1048576;
         }
 
         /// <summary>
-        /// Resets 칍 to 1048576 before the walk, so 涱 can lower it. It is clamped to at least 1
+        /// Resets 종 to 1048576 before the walk, so 涱 can lower it. It is clamped to at least 1
         /// afterwards.
         /// </summary>
-        internal 壔.Formula2 쐲(壔.Formula2 A_0, int A_1, int A_2, int A_3, int A_4, 矰 A_5, Worksheet A_6, bool A_7)
+        internal 壔.Formula2 뽔(壔.Formula2 A_0, int A_1, int A_2, int A_3, int A_4, 矰 A_5, Worksheet A_6, bool A_7)
         {
             this.sourceRow = A_1;
             this.sourceColumn = A_2;
@@ -1374,11 +1374,11 @@ internal partial class 壔
             this.djb = A_5;
             this.djc = A_7;
             this.춆 = A_6;
-            this.칍 = 1048576;
+            this.종 = 1048576;
             A_0 = A_0.Clone(this);
-            if (this.칍 < 1)
+            if (this.종 < 1)
             {
-                this.칍 = 1;
+                this.종 = 1;
             }
             return A_0;
         }
@@ -1403,7 +1403,7 @@ internal partial class 壔
             // change. Otherwise the original is reused.
             if (this.읎() || this.targetSheet != this.sourceSheet || num != A_0.쬱() || num2 != A_0.춆() || num1 != A_0.욇() || num3 != A_0.정() || flag != A_0.첿() || flag2 != A_0.칍() || flag1 != A_0.읎() || flag3 != A_0.죜())
             {
-                return this.쓹(this.엀().CreateAreaReference(A_0.턁(), this.targetSheet, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
+                return this.쓹(this.얱().CreateAreaReference(A_0.턁(), this.targetSheet, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
             }
             return A_0;
         }
@@ -1425,14 +1425,14 @@ internal partial class 壔
             }
             if (this.읎() || nullable != A_0.엀() || num != A_0.쬱() || num2 != A_0.춆() || num1 != A_0.욇() || num3 != A_0.정() || flag != A_0.첿() || flag2 != A_0.칍() || flag1 != A_0.읎() || flag3 != A_0.죜())
             {
-                return this.쓹(this.엀().CreateExternalAreaReference(A_0.턁(), nullable, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
+                return this.쓹(this.얱().CreateExternalAreaReference(A_0.턁(), nullable, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
             }
             return A_0;
         }
 
         /// <summary>
         /// Shifts the block by the move offset, clipped to firstRange before and secondRange after.
-        /// 칍 takes the rows left below the target row, for example 1 when the end row equals djl.
+        /// 종 takes the rows left below the target row, for example 1 when the end row equals djl.
         /// If the source cell was not the block's anchor, the block is looked up at its new place
         /// on the target sheet and not rebuilt.
         /// </summary>
@@ -1444,7 +1444,7 @@ internal partial class 壔
             bool flag = sgꣅ.cow.쐲(this.sourceRow, this.sourceColumn);
             sgꣅ.Offset(this.djl - this.sourceRow, this.targetColumn - this.sourceColumn);
             sgꣅ.욇(this.secondRange);
-            this.칍 = sgꣅ.춆() - this.djl + 1;
+            this.종 = sgꣅ.춆() - this.djl + 1;
             if (flag)
             {
                 壔.Formula2 ur = A_0.荵(0).Clone(this);
@@ -1466,7 +1466,7 @@ internal partial class 壔
             {
                 return this.쓹(new 壔.㩲(A_0.턁(), nullable, this.춆));
             }
-            return this.엀().뽔(SpreadsheetGear.ValueError.NA);
+            return this.얱().뽔(SpreadsheetGear.ValueError.NA);
         }
     }
 }
