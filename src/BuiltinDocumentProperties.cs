@@ -163,7 +163,7 @@ internal class BuiltinDocumentProperties
     items.셳(4);
 
     var author = GetOrAdd(BuiltinPropertyIds.AuthorId);
-    var user = workbook.workbookSet.㐐() ?? "SpreadsheetGear User";
+    var user = workbook.workbookSet.GetUserName() ?? "SpreadsheetGear User";
     if (author.GetValue() == null)
     {
       author.LoadValue(user);

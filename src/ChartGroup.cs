@@ -729,9 +729,9 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		return flags;
 	}
 
-	internal ChartLayouts.SeriesLayout GetSeriesLayout(bool create)
+	internal ChartLayout.SeriesLayout GetSeriesLayout(bool create)
 	{
-		return GetModel().GetSeriesLayout(index, create);
+		return GetModel().Ớ().GetSeriesLayout(index, create);
 	}
 
 	/// <summary>

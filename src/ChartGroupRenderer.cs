@@ -64,7 +64,7 @@ internal abstract class ChartGroupRenderer
 	}
 	internal ChartLayout.SeriesLayout GetSeriesLayout()
 	{
-		return this.GetChartGroup().쑇(true);
+		return this.GetChartGroup().GetSeriesLayout(true);
 	}
 	internal bool HasDropLines()
 	{
@@ -162,12 +162,12 @@ internal abstract class ChartGroupRenderer
 		/// </summary>
 		internal override void Prepare(ChartRenderState args)
 		{
-			args.SelectAxisSet(this.GetChartGroup().hjm());
+			args.SelectAxisSet(this.GetChartGroup().GetAxisGroup());
 			seriesData.뽔(args);
 			ChartLayout.SeriesLayout layout = this.GetSeriesLayout();
-			bool showDropLines = layout.셳();
-			bool showHighLow = layout.삾();
-			bool showUpDownBars = layout.쀉();
+			bool showDropLines = layout.HasDropLines();
+			bool showHighLow = layout.HasHiLoLines();
+			bool showUpDownBars = layout.HasUpDownBars();
 			if (showHighLow)
 			{
 				if (highLowLines == null)
@@ -194,8 +194,8 @@ internal abstract class ChartGroupRenderer
 			{
 				AxisLayout categoryAxis = args.GetAxis(AxisType.Category);
 				AxisLayout valueAxis = args.GetAxis(AxisType.Value);
-				SortKey2.KeyCollection2 points = layout.쎒();
-				int count = categoryAxis.셳(points.쀉());
+				SortKey2.KeyCollection2 points = layout.GetHiLoKeys();
+				int count = categoryAxis.ClampScaleIndex(points.GetCount());
 				if (showHighLow)
 				{
 					highLowLines.SetCapacity(count);
@@ -215,15 +215,15 @@ internal abstract class ChartGroupRenderer
 				int lastDropBottom = int.MinValue;
 				for (int i = 0; i < count; i++)
 				{
-					SortKey2 point = points.숨(i);
+					SortKey2 point = points.GetItem(i);
 					if (point.쟐())
 					{
 						double category = point.쑇();
 						double low = point.쀉();
 						double high = point.셳();
-						int x = categoryAxis.삾(category);
-						int top = valueAxis.삾(high);
-						int bottom = valueAxis.삾(low);
+						int x = categoryAxis.ValueToPosition(category);
+						int top = valueAxis.ValueToPosition(high);
+						int bottom = valueAxis.ValueToPosition(low);
 						// Screen y can grow downward, so top and bottom are ordered after mapping
 						// rather than assumed from high and low.
 						if (top > bottom)
@@ -275,25 +275,25 @@ internal abstract class ChartGroupRenderer
 				}
 				AxisLayout barCategoryAxis = args.GetAxis(AxisType.Category);
 				AxisLayout barValueAxis = args.GetAxis(AxisType.Value);
-				SortKey2.KeyCollection2 bars = layout.식();
-				int barCount = barCategoryAxis.셳(bars.쀉());
+				SortKey2.KeyCollection2 bars = layout.GetUpDownKeys();
+				int barCount = barCategoryAxis.ClampScaleIndex(bars.GetCount());
 				upBars.Initialize(barCount);
 				downBars.Initialize(barCount);
 				// Gap width is a percentage. Example: 150 gives a factor of 2.5, so a 100-pixel
 				// category slot yields a 40-pixel bar centred on the category.
-				double gapFactor = this.GetChartGroup().get_GapWidth() * 0.01 + 1d;
+				double gapFactor = this.GetChartGroup().GapWidth * 0.01 + 1d;
 				for (int i = 0; i < barCount; i++)
 				{
-					SortKey2 bar = bars.숨(i);
+					SortKey2 bar = bars.GetItem(i);
 					if (bar.쟐())
 					{
 						double category = bar.쑇();
 						double open = bar.셳();
 						double close = bar.쀉();
-						int width = (int) (barCategoryAxis.셳(category) / gapFactor);
-						int left = barCategoryAxis.삾(category) - width / 2;
-						int openY = barValueAxis.삾(open);
-						int closeY = barValueAxis.삾(close);
+						int width = (int) (barCategoryAxis.GetCategoryWidth(category) / gapFactor);
+						int left = barCategoryAxis.ValueToPosition(category) - width / 2;
+						int openY = barValueAxis.ValueToPosition(open);
+						int closeY = barValueAxis.ValueToPosition(close);
 						int top = System.Math.Min(openY, closeY);
 						int height = ArrayUtil.Abs(closeY - openY);
 						// A bar whose open exceeds its close goes in the down set; equal values
@@ -352,40 +352,40 @@ internal abstract class ChartGroupRenderer
 					bool save = this.UsesSaveRestore();
 					if (save)
 					{
-						context.쀉();
+						context.BeginGroup();
 					}
 					seriesData.뽔(args, 㤈.셳);
 					if (save)
 					{
-						context.뽔();
+						context.EndGroup();
 					}
 				}
 				if (paintDropLines)
 				{
-					퉰 stroke = args.CreatePen(this.GetChartGroup().get_DropLines().Format);
+					퉰 stroke = args.CreatePen(this.GetChartGroup().DropLines.Format);
 					dropLines.Draw(context, stroke);
 				}
 				if (paintHighLow)
 				{
-					퉰 stroke = args.CreatePen(this.GetChartGroup().get_HiLoLines().Format);
+					퉰 stroke = args.CreatePen(this.GetChartGroup().HiLoLines.Format);
 					highLowLines.Draw(context, stroke);
 				}
 				if (paintBars)
 				{
-					upBars.Paint(args, this.GetChartGroup().get_UpBars().Format, false);
-					downBars.Paint(args, this.GetChartGroup().get_DownBars().Format, true);
+					upBars.Paint(args, this.GetChartGroup().UpBars.Format, false);
+					downBars.Paint(args, this.GetChartGroup().DownBars.Format, true);
 				}
 				if (paintSeries)
 				{
 					bool save = this.UsesSaveRestore();
 					if (save)
 					{
-						context.쀉();
+						context.BeginGroup();
 					}
 					seriesData.뽔(args, 㤈.숨);
 					if (save)
 					{
-						context.뽔();
+						context.EndGroup();
 					}
 				}
 				if (initialize)
@@ -419,11 +419,11 @@ internal abstract class ChartGroupRenderer
 			case ㅁ.식:
 				if (interactive && seriesData.쀉())
 				{
-					context.쀉();
+					context.BeginGroup();
 					args.BeginPlotClip(0, 0);
 					seriesData.뽔(args, 㤈.식);
 					args.EndPlotClip();
-					context.뽔();
+					context.EndGroup();
 					seriesData.뽔(args, 㤈.쎒);
 				}
 				return;
@@ -455,7 +455,7 @@ internal abstract class ChartGroupRenderer
 			case ChartGroupType.Scatter:
 				return ㅁ.쀉;
 			case ChartGroupType.Radar:
-				if (this.GetChartGroup().횩())
+				if (this.GetChartGroup().IsFilled())
 				{
 					return ㅁ.삾;
 				}
@@ -537,7 +537,7 @@ internal abstract class ChartGroupRenderer
 			}
 			internal override void PaintLayer(ChartRenderState args)
 			{
-				this.PaintUnsupportedMessage(args, this.GetChartGroup().hjw() ? "Bar of Pie Chart Rendering Not Supported" : "Pie of Pie Chart Rendering Not Supported");
+				this.PaintUnsupportedMessage(args, this.GetChartGroup().IsBarOfPie() ? "Bar of Pie Chart Rendering Not Supported" : "Pie of Pie Chart Rendering Not Supported");
 			}
 
 			#endregion
@@ -676,7 +676,7 @@ internal abstract class ChartGroupRenderer
 
 			internal override Element CreateSeriesRenderer()
 			{
-				if (this.GetChartGroup().횩())
+				if (this.GetChartGroup().IsFilled())
 				{
 					return new Element.CategoryRenderer.LabelledRenderer.BubbleRenderer(seriesData);
 				}

@@ -237,11 +237,11 @@ internal class ChartLayout
             {
                 SeriesLayout seriesLayout = layouts[i];
                 ChartGroup group = seriesLayout.GetChartGroup();
-                if (group.hjm() != GetIndex())
+                if (group.GetAxisGroup() != GetIndex())
                     continue;
                 DataSeries.DataSeriesList seriesList = seriesLayout.GetSeriesList();
                 maxPoints = Math.Max(maxPoints, seriesList.GetMaxPointCount());
-                bool isScatter = group.풊();
+                bool isScatter = group.IsScatter();
                 int seriesCount = seriesList.GetCount();
                 for (int j = 0; j < seriesCount; j++)
                 {
@@ -259,8 +259,8 @@ internal class ChartLayout
                     {
                         categoryCache = null;
                         categoryData = categories;
-                        axis = group.줺();
-                        ChartAxis.AxisOptions options = axis.㩲();
+                        axis = group.GetCategoryAxis();
+                        ChartAxis.AxisOptions options = axis.GetOptions();
                         if (options.慕() || !options.쀉().쎒() || options.䭪() == CategoryType.CategoryScale || categories.풊() != 躕.삾 || categories.GetDataMode() != 贫.쀉 || (categories.ᵰ() & 蒯.쀉) == 0 || categories.HasDirtyCache())
                             continue;
                         switch (options.䭪())
@@ -325,7 +325,7 @@ internal class ChartLayout
             {
                 SeriesLayout seriesLayout = layouts[i];
                 ChartGroup group = seriesLayout.GetChartGroup();
-                if (group.hjm() != GetIndex())
+                if (group.GetAxisGroup() != GetIndex())
                     continue;
                 double layoutMinValue = seriesLayout.GetMinValue();
                 double layoutMaxValue = seriesLayout.GetMaxValue();
@@ -368,7 +368,7 @@ internal class ChartLayout
             for (int i = 0; i < layoutCount; i++)
             {
                 SeriesLayout seriesLayout = layouts[i];
-                if (seriesLayout.GetChartGroup().hjm() == GetIndex())
+                if (seriesLayout.GetChartGroup().GetAxisGroup() == GetIndex())
                 {
                     context.SetAxisGroup(this);
                     seriesLayout.ApplyCategoryScale(context);
@@ -398,14 +398,14 @@ internal class ChartLayout
             private void LinkSharedAxis(int index, AxisType axisType)
             {
                 ChartAxis axis = GetChart().GetAxes().뽔(axisType, index);
-                if (axis == null || axis.윛())
+                if (axis == null || axis.IsVisible())
                     return;
                 AxisGroup2 other = null;
                 ChartAxis otherAxis;
                 if (index == 0)
                 {
                     otherAxis = GetChart().GetAxes().뽔(axisType, 1);
-                    if (otherAxis != null && otherAxis.윛())
+                    if (otherAxis != null && otherAxis.IsVisible())
                         other = groups.셳(1);
                 }
                 else
@@ -513,7 +513,7 @@ internal class ChartLayout
             seriesList = new DataSeries.DataSeriesList(this);
         }
 
-        internal AxisGroup2 GetAxisGroup() => GetLayout().GetAxisGroup(GetChartGroup().hjm(), true);
+        internal AxisGroup2 GetAxisGroup() => GetLayout().GetAxisGroup(GetChartGroup().GetAxisGroup(), true);
 
         internal ChartGroup GetChartGroup() => chartGroup;
 
@@ -593,15 +593,15 @@ internal class ChartLayout
                 {
                     bool hasSeries = seriesCount > 0;
                     bool hasSeveralSeries = seriesCount > 1;
-                    bool blanksAsZero = chartGroup.ᵰ() == DisplayBlanksAs.Zero;
-                    ChartGroup.ChartGroupFlags flags = chartGroup.ḥ();
-                    hasDropLines = hasSeries && chartGroup.HasDropLines && flags.쓼();
-                    hasHiLoLines = hasSeveralSeries && chartGroup.HasHiLoLines && flags.쎒();
-                    hasUpDownBars = hasSeveralSeries && chartGroup.HasUpDownBars && flags.쀉();
+                    bool blanksAsZero = chartGroup.GetEffectiveDisplayBlanksAs() == DisplayBlanksAs.Zero;
+                    ChartGroup.ChartGroupFlags flags = chartGroup.GetFlags();
+                    hasDropLines = hasSeries && chartGroup.HasDropLines && flags.SupportsDropLines();
+                    hasHiLoLines = hasSeveralSeries && chartGroup.HasHiLoLines && flags.SupportsHiLoLines();
+                    hasUpDownBars = hasSeveralSeries && chartGroup.HasUpDownBars && flags.SupportsUpDownBars();
                     bool separateSigns = flags.셳();
                     bool valueLog = context.HasValueLogScale();
-                    bool percentStacked = chartGroup.팠();
-                    bool stacked = chartGroup.퉫();
+                    bool percentStacked = chartGroup.IsStacked100();
+                    bool stacked = chartGroup.IsAnyStacked();
                     bool needsHiLo = hasHiLoLines || hasDropLines;
                     bool needsUpDown = hasUpDownBars;
                     if (stacked | needsHiLo | needsUpDown)
@@ -948,7 +948,7 @@ internal class ChartLayout
                     {
                         SeriesLayout seriesLayout = layouts[i];
                         ChartGroup group = seriesLayout.GetChartGroup();
-                        if (!group.픿())
+                        if (!group.SupportsEffects())
                             continue;
                         switch (group.GetPlotKind())
                         {
@@ -961,7 +961,7 @@ internal class ChartLayout
                             case ChartGroupType.Scatter:
                             {
                                 entryPerPoint = false;
-                                if (multipleGroups || group.횩())
+                                if (multipleGroups || group.IsFilled())
                                     break;
                                 DataSeries.DataSeriesList seriesList = seriesLayout.GetSeriesList();
                                 if (seriesList.GetCount() != 1)
@@ -981,7 +981,7 @@ internal class ChartLayout
                     if (entryPerPoint)
                     {
                         SeriesLayout first = layouts.GetFirst();
-                        if (first.GetChartGroup().픿())
+                        if (first.GetChartGroup().SupportsEffects())
                         {
                             DataSeries series = first.GetSeriesList().GetFirst();
                             if (series != null)
@@ -1000,7 +1000,7 @@ internal class ChartLayout
                             SeriesLayout seriesLayout = layouts[i];
                             ChartGroup group = seriesLayout.GetChartGroup();
                             DataSeries.DataSeriesList seriesList = seriesLayout.GetSeriesList();
-                            if (!group.픿())
+                            if (!group.SupportsEffects())
                                 continue;
                             bool reverse = false;
                             switch (group.GetPlotKind())
@@ -1008,15 +1008,15 @@ internal class ChartLayout
                                 case ChartGroupType.Area:
                                 case ChartGroupType.Bar:
                                 case ChartGroupType.Line:
-                                    if (group.큌())
+                                    if (group.IsHorizontal())
                                     {
-                                        reverse = !group.퉫() && !group.줺().㩲().쎒();
+                                        reverse = !group.IsAnyStacked() && !group.GetCategoryAxis().GetOptions().GetReversePlotOrder();
                                     }
                                     else
                                     {
                                         LegendPosition position = legend.GetPosition();
                                         if (position != LegendPosition.Bottom && position != LegendPosition.Top)
-                                            reverse = group.퉫();
+                                            reverse = group.IsAnyStacked();
                                     }
                                     break;
                             }
@@ -1042,7 +1042,7 @@ internal class ChartLayout
                         for (int i = 0; i < groupCount; i++)
                         {
                             SeriesLayout seriesLayout = layouts[i];
-                            if (!seriesLayout.GetChartGroup().픿())
+                            if (!seriesLayout.GetChartGroup().SupportsEffects())
                                 continue;
                             DataSeries.DataSeriesList seriesList = seriesLayout.GetSeriesList();
                             int seriesCount = seriesList.GetCount();
@@ -1276,10 +1276,10 @@ internal class ChartLayout
             valuesCache = data.쟐().톶();
             categoriesCache = data.쪤().톶();
             sizesCache = data.쭙().톶();
-            preserveX = group.hjy();
-            isCategoryBased = !group.풊();
-            isStacked = group.퉫();
-            hasSizes = group.hjx();
+            preserveX = group.HasValueCategoryAxis();
+            isCategoryBased = !group.IsScatter();
+            isStacked = group.IsAnyStacked();
+            hasSizes = group.IsBubble();
             pointCount = valuesCache != null ? valuesCache.쀉() : 0;
         }
 
@@ -1364,7 +1364,7 @@ internal class ChartLayout
             if (!HasPoints())
                 return;
             ChartGroup group = context.GetChartGroup();
-            ChartGroup.ChartGroupFlags flags = group.ḥ();
+            ChartGroup.ChartGroupFlags flags = group.GetFlags();
             bool hasErrorBars = HasErrorBars();
             bool hasTrendlines = HasTrendlines();
             bool smooth = chartSeries.Smooth && flags.숨();
@@ -1374,7 +1374,7 @@ internal class ChartLayout
             context.GetMatrixPool().뽔();
             try
             {
-                DisplayBlanksAs blanks = group.ᵰ();
+                DisplayBlanksAs blanks = group.GetEffectiveDisplayBlanksAs();
                 int count = GetPointCount();
                 double sumX = 0.0;
                 double sumY = 0.0;
@@ -1645,7 +1645,7 @@ internal class ChartLayout
                 double stdErrX = list.GetStdErrX();
                 double stdErrY = list.GetStdErrY();
                 points = new Matrix(count, 2);
-                bool percentStacked = group.팠();
+                bool percentStacked = group.IsStacked100();
                 蘙 direction = errorBar.숨();
                 ErrorBarType type = errorBar.셳();
                 double amount = errorBar.삾();
@@ -2423,7 +2423,7 @@ internal class ChartLayout
 
                 internal void CreateTrendlines(LayoutContext context)
                 {
-                    if (!context.GetChartGroup().ḥ().삾())
+                    if (!context.GetChartGroup().GetFlags().SupportsTrendlines())
                         return;
                     咖<ChartSeries2.Trendline> list = GetChartSeries().쟐().쑇();
                     int count = list.쓼();
@@ -2643,8 +2643,8 @@ internal class ChartLayout
         {
             seriesLayout = layout;
             axisGroup = layout.GetAxisGroup();
-            ChartAxis.AxisOptions categoryOptions = GetChartGroup().줺().㩲();
-            ChartAxis.AxisOptions valueOptions = GetChartGroup().종().㩲();
+            ChartAxis.AxisOptions categoryOptions = GetChartGroup().GetCategoryAxis().GetOptions();
+            ChartAxis.AxisOptions valueOptions = GetChartGroup().GetValueAxis().GetOptions();
             categoryLogBase = GetLogBase(categoryOptions);
             valueLogBase = GetLogBase(valueOptions);
             ResetValueRange();

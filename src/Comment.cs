@@ -213,18 +213,18 @@ internal class Comment : TextBody, IComment
     /// <param name="comment">The writer.</param>
     /// <param name="authorId">Index of the comment's author.</param>
     internal void SaveText(
-        XlsxWriter comment,
+        XmlPartWriter comment,
         int authorId
     )
     {
-        comment.StartElement("comment");
+        comment.WriteStartElement("comment");
         // The cell reference is built from the zero based row and column.
-        string address = GetSheet().GetWorkbookSet().GetAddress(this.Row, this.Column);
-        comment.WriteAttribute("ref", address);
+        GridRect address = new GridRect(this.Row, this.Column);
+        comment.WriteRangeAttribute("ref", ref address);
         // authorId is the caller's index into the shared author list, not the author text.
-        comment.WriteAttribute("authorId", authorId);
-        WriteText(comment, "text");
-        comment.EndElement();
+        comment.WriteIntAttribute("authorId", authorId);
+        WriteRichText(comment, "text");
+        comment.WriteEndElement();
     }
 
     /// <summary>Writes the comment as a binary record.</summary>

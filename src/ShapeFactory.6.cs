@@ -197,42 +197,42 @@ internal partial class ShapeFactory : IDrawingNode {
       {
         ClientDataParser parser = new ClientDataParser();
         parser.Reader = reader;
-        parser.윛 = shape;
-        parser.셳 = parser.윛._obj;
-        parser.쓼 = parser.윛._text;
-        parser.식 = parser.쓼?.쭙();
-        parser.삾 = parser.윛._clientAnchor;
-        parser.쀉 = parser.윛.ClientType;
+        parser.Shape = shape;
+        parser.Record = parser.Shape._obj;
+        parser.Text = parser.Shape._text;
+        parser.Note = parser.Text?.쭙();
+        parser.Anchor = parser.Shape._clientAnchor;
+        parser.Mode = parser.Shape.ClientType;
         // These flags are cleared before parsing so that only values present in the client data
         // end up set.
-        parser.셳.식(false);
-        parser.얱 = parser.셳.뽔(ObjRecord.RecordKind.얱);
-        if (parser.얱 != null)
-          parser.얱.뽔(false);
-        parser.왦 = parser.셳.뽔(ObjRecord.RecordKind.쪤) as ObjRecord.ControlRecord.ListRecord;
-        if (parser.왦 != null)
-          parser.왦.뽔(false);
-        parser.쎒 = false;
-        parser.쑇 = false;
-        parser.숨 = -1;
-        parser.Reader.쀉(ㇱ.ReadElementContent, new SimpleCallback(parser.뽔));
+        parser.Record.식(false);
+        parser.Control = parser.Record.뽔(ObjRecord.RecordKind.얱);
+        if (parser.Control != null)
+          parser.Control.뽔(false);
+        parser.List = parser.Record.뽔(ObjRecord.RecordKind.쪤) as ObjRecord.ControlRecord.ListRecord;
+        if (parser.List != null)
+          parser.List.뽔(false);
+        parser.HasRow = false;
+        parser.HasColumn = false;
+        parser.State = -1;
+        parser.Reader.쀉(ㇱ.ReadElementContent, new SimpleCallback(parser.ReadElement));
         // If a text body is present but either flag was not set while parsing the client data, the
         // shape is told to fix up its text; the two flags start false just above.
-        if (parser.식 != null && (!parser.쎒 || !parser.쑇))
-          parser.윛.烣();
-        if (parser.삾 != null)
+        if (parser.Note != null && (!parser.HasRow || !parser.HasColumn))
+          parser.Shape.烣();
+        if (parser.Anchor != null)
         {
           // An anchor read with this placement is changed to placement 3 before the anchor is
           // finalised.
-          if (parser.삾.츭() == ShapeImpl.AnchorPlacement.DontMove)
-            parser.삾.뽔((ShapeImpl.AnchorPlacement) 3);
-          parser.삾.숨();
+          if (parser.Anchor.츭() == ShapeImpl.AnchorPlacement.DontMove)
+            parser.Anchor.뽔((ShapeImpl.AnchorPlacement) 3);
+          parser.Anchor.숨();
         }
         // The value starts at -1 as a sentinel; it is applied to the object only when the parser
         // set a real value.
-        if (parser.숨 == -1)
+        if (parser.State == -1)
           return;
-        parser.셳.뽔((double) parser.숨, false);
+        parser.Record.뽔((double) parser.State, false);
       }
 
       internal static void WriteClientData(ShapeImpl shape, VmlShapeWriter writer)
@@ -270,8 +270,8 @@ internal partial class ShapeFactory : IDrawingNode {
           // Row, column and visibility are written only when the text body carries a note.
           if (note != null)
           {
-            ((XmlPartWriter) writer).뽔("x", "Row", note.셳());
-            ((XmlPartWriter) writer).뽔("x", "Column", note.숨());
+            ((XmlPartWriter) writer).WriteIntTextElement("x", "Row", note.Row);
+            ((XmlPartWriter) writer).WriteIntTextElement("x", "Column", note.Column);
             writer.WriteTrueElement("x", "Visible", note.Visible, false);
           }
         }

@@ -67,7 +67,7 @@ internal partial class ShapeFactory
 
                     Comment note = shape.Note;
                     shape.ClearUnsupported();
-                    note.뽔(row, col, flags, value);
+                    note.Assign(row, col, flags, value);
 
                     // The comment is registered again so the collection includes its cell data.
                     UpdateComments(shape, true);
@@ -343,7 +343,7 @@ internal partial class ShapeFactory
                 while (shape != null)
                 {
                     Comment note = shape.Note;
-                    if (note != null && note.뽔(firstRow, firstCol, lastRow, lastCol))
+                    if (note != null && note.WithinBounds(firstRow, firstCol, lastRow, lastCol))
                     {
                         ShapeImpl parentSheetShape = shape.Clone(쟐(), null, null);
                         if (founds == null)
@@ -849,7 +849,7 @@ internal partial class ShapeFactory
                         if (note != null)
                         {
                             // Delete a single shape
-                            note.쀉().Delete();
+                            note.OwnerShape.Delete();
                         }
                     }
                     else
@@ -858,8 +858,8 @@ internal partial class ShapeFactory
                         EnsureSorted();
                         foreach (Comment comment in sortedComments)
                         {
-                            if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
-                                comment.쀉().Delete();
+                            if (comment.WithinBounds(firstRow, firstCol, lastRow, lastCol))
+                                comment.OwnerShape.Delete();
                         }
                     }
                 }
@@ -881,7 +881,7 @@ internal partial class ShapeFactory
                         EnsureSorted();
                         foreach (Comment comment in sortedComments)
                         {
-                            if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
+                            if (comment.WithinBounds(firstRow, firstCol, lastRow, lastCol))
                                 CopyComment(shapes, sheetShape, comment, firstRow, firstCol, lastRow, lastCol, firstRowDest, firstColDest, lastRowDest, lastColDest, transpose);
                         }
                     }
@@ -896,7 +896,7 @@ internal partial class ShapeFactory
                 {
                     int noteRow = note.Row;
                     int noteCol = note.Column;
-                    ShapeImpl parentShape = note.쀉();
+                    ShapeImpl parentShape = note.OwnerShape;
                     if (!transpose)
                         CopyCommentTo(shapes, sheetShape, parentShape, note, lastRow - firstRow + 1, lastCol - firstCol + 1, firstRowDest + noteRow - firstRow, firstColDest + noteCol - firstCol, firstRowDest, firstColDest, lastRowDest, lastColDest);
                     else
@@ -926,7 +926,7 @@ internal partial class ShapeFactory
                             newNote.Column = newNote.Column + noteDeltaCol;
 
                             double left, top, width, height;
-                            newParentShape.Worksheet.뽔(newNote.Row, newNote.Column, out left, out top, out width, out height);
+                            newParentShape.Worksheet.GetCommentPosition(newNote.Row, newNote.Column, out left, out top, out width, out height);
                             // The copy keeps the source note's size but is placed at its new cell.
                             if (copyShape._clientAnchor != null)
                             {
@@ -945,8 +945,8 @@ internal partial class ShapeFactory
 
                 internal Comment Find(int row, int col)
                 {
-                    searchKey.뽔(row);
-                    searchKey.쀉(col);
+                    searchKey.Row = row;
+                    searchKey.Column = col;
                     return this[searchKey];
                 }
 
@@ -977,7 +977,7 @@ internal partial class ShapeFactory
                         // written back.
                         ForEachUnordered(delegate(Comment note)
                         {
-                            if (note.뽔(firstRow, firstCol, lastRow, lastCol))
+                            if (note.WithinBounds(firstRow, firstCol, lastRow, lastCol))
                                 AddFound(note, ref localFounds, isPrint);
                         });
                         founds = localFounds;
@@ -993,10 +993,10 @@ internal partial class ShapeFactory
 
                     if (note.Visible)
                     {
-                        ClientAnchor anchor = note.쀉()._clientAnchor;
+                        ClientAnchor anchor = note.OwnerShape._clientAnchor;
                         if (isPrint)
                         {
-                            anchor.셳(true);
+                            anchor.ResolveHeight(true);
                             anchor.ResolveRowAnchor(true);
                         }
                         else
@@ -1014,7 +1014,7 @@ internal partial class ShapeFactory
                     {
                         if (note != null)
                         {
-                            note.뽔(ref fAutoSize, ref fAutoPosition);
+                            note.CheckVisibility(ref fAutoSize, ref fAutoPosition);
                             return;
                         }
                     }
@@ -1024,8 +1024,8 @@ internal partial class ShapeFactory
                         bool localAutoPosition = fAutoPosition;
                         ForEachUnordered(delegate(Comment comment)
                         {
-                            if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
-                                comment.뽔(ref localfAutoSize, ref localAutoPosition);
+                            if (comment.WithinBounds(firstRow, firstCol, lastRow, lastCol))
+                                comment.CheckVisibility(ref localfAutoSize, ref localAutoPosition);
                         });
                         fAutoSize = localfAutoSize;
                         fAutoPosition = localAutoPosition;
@@ -1045,7 +1045,7 @@ internal partial class ShapeFactory
                         bool found = false;
                         ForEachUnordered(delegate(Comment comment)
                         {
-                            if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
+                            if (comment.WithinBounds(firstRow, firstCol, lastRow, lastCol))
                                 found = true;
                         });
                         return found;
@@ -1074,7 +1074,7 @@ internal partial class ShapeFactory
                     {
                         ForEachUnordered(delegate(Comment comment)
                         {
-                            if (comment.뽔(firstRow, firstCol, lastRow, lastCol))
+                            if (comment.WithinBounds(firstRow, firstCol, lastRow, lastCol))
                                 comment.Visible = visible;
                         });
                     }
@@ -1120,7 +1120,7 @@ internal partial class ShapeFactory
                     {
                         Comment note = sortedComments[i];
                         int authorIndex = authorIndexes[note.Author];
-                        note.뽔(writer, authorIndex);
+                        note.SaveText(writer, authorIndex);
                     }
                     writer.WriteEndElement();
 
@@ -1131,7 +1131,7 @@ internal partial class ShapeFactory
                 {
                     EnsureSorted();
                     for (int i = 0, count = sortedComments.Length; i < count; i++)
-                        sortedComments[i].뽔(reader);
+                        sortedComments[i].SaveText(reader);
                 }
 
                 /// <summary>
@@ -1169,7 +1169,7 @@ internal partial class ShapeFactory
 
                 int IComparer<Comment>.Compare(Comment x, Comment y)
                 {
-                    return x.쀉(y);
+                    return x.CompareTo(y);
                 }
 
                 private sealed class CommentsReadState
@@ -1222,7 +1222,7 @@ internal partial class ShapeFactory
                             Reader.ForEachAttribute(new SimpleCallback(state.뽔));
                             if (state.Note != null)
                             {
-                                state.Note.뽔(Reader, state.Author);
+                                state.Note.Read(Reader, state.Author);
                                 return;
                             }
                             Reader.SkipElement();
@@ -1237,6 +1237,33 @@ internal partial class ShapeFactory
                     public string Author;
                     public Comment Note;
                     public CommentsReadState Parent;
+
+                    /// <summary>
+                    /// Reads one attribute of a comment element. An authorId outside the author
+                    /// list is not range-checked here.
+                    /// </summary>
+                    internal void 뽔()
+                    {
+                        StyleElementReader reader = Parent.Reader;
+                        switch (reader.CurrentLocalName())
+                        {
+                            case "authorId":
+                                Author = Parent.Authors.셳(((XmlPartReader)reader).ReadInt());
+                                return;
+                            case "ref":
+                                int row = -1;
+                                int column = -1;
+                                reader.ReadCellReference(ref row, ref column);
+                                Note = Parent.Owner.Find(row, column);
+                                return;
+                            case "guid":
+                            case "shapeId":
+                                break;
+                            default:
+                                ((XmlPartReader)reader).CheckAttribute();
+                                break;
+                        }
+                    }
                 }
             }
         }
@@ -1401,7 +1428,7 @@ internal partial class ShapeFactory
                 double num2;
                 double num3;
                 double num4;
-                shape.Worksheet.getZoomState().GetImageMetrics().븹(shape.PictureFormat, out num, out num2, out num3, out num4);
+                shape.Worksheet.getZoomState().GetImageHandler().GetPictureSize(shape.PictureFormat, out num, out num2, out num3, out num4);
                 return Math.Max(num2 * 72.0 / num4, 0.5);
             }
 
@@ -1411,7 +1438,7 @@ internal partial class ShapeFactory
                 double num2;
                 double num3;
                 double num4;
-                shape.Worksheet.getZoomState().GetImageMetrics().븹(shape.PictureFormat, out num, out num2, out num3, out num4);
+                shape.Worksheet.getZoomState().GetImageHandler().GetPictureSize(shape.PictureFormat, out num, out num2, out num3, out num4);
                 return Math.Max(num * 72.0 / num3, 0.5);
             }
 

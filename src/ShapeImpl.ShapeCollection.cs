@@ -75,13 +75,13 @@ internal partial class ShapeFactory
           // The conversion is tried only after the three signature checks fail. If it returns
           // null, the picture cannot be stored, so the method throws instead of keeping bytes in
           // an unknown format.
-          data = this.GetWorkbook().getZoomState().쟚().벊(data);
+          data = this.GetWorkbook().getZoomState().GetImageHandler().ConvertImage(data);
           if (data == null)
             throw new InvalidOperationException("Unable to convert the image to PNG format.");
           format = ShapeFactory.ImageFormat.Png;
         }
         // The resulting format is reported for recognised and converted data alike.
-        this.GetWorkbook().getZoomState().쟚().멫(format);
+        this.GetWorkbook().getZoomState().GetImageHandler().ValidateImageFormat(format);
       }
 
       /// <summary>
@@ -1014,7 +1014,7 @@ internal partial class ShapeFactory
           ShapeCollection.ControlReaders.DrawingChildReader handler = new ShapeCollection.ControlReaders.DrawingChildReader();
           handler.Reader = reader;
           handler.Shapes = collection;
-          handler.Reader.GetShapeRegistry().뽔(true);
+          handler.Reader.GetShapeRegistry().Reset(true);
           handler.Reader.ReadDescendants("userShapes", new string[2]
           {
             OpenXmlPackage.ChartNamespace,

@@ -241,7 +241,7 @@ internal partial class ShapeFactory : IDrawingNode
         public ShapeFactory.ShapeImpl.ClientAnchor Anchor;
         public ObjRecord Record;
         public int State;
-        public CommentData Note;
+        public Comment Note;
         public bool HasRow;
         public bool HasColumn;
         public TextBody Text;
@@ -348,25 +348,25 @@ internal partial class ShapeFactory : IDrawingNode
               this.Record.SetFirstButton(this.Reader.ReadBoolean(true));
               break;
             case "FmlaLink":
-              this.Record.SetLinkFormula(this.Reader.ReadElementText(), false, true);
+              this.Record.SetLinkedCellFormula(this.Reader.ReadElementText(), false, true);
               break;
             case "FmlaMacro":
               this.Record.SetMacro(this.Reader.ReadElementText());
               break;
             case "FmlaRange":
-              this.Record.SetRangeFormula(this.Reader.ReadElementText(), true);
+              this.Record.SetListFillRange(this.Reader.ReadElementText(), true);
               break;
             case "PrintObject":
-              this.Record.SetPrintObject(this.Reader.ReadBoolean(true));
+              this.Record.SetPrintable(this.Reader.ReadBoolean(true));
               break;
             case "Row":
               // The row and column limits match the largest worksheet, 1048576 rows by 16384
               // columns, given as zero-based indices.
-              this.Note.SetRow(this.Reader.ReadInt32(0, 1048575));
+              this.Note.Row = this.Reader.ReadInt32(0, 1048575);
               this.HasRow = true;
               break;
             case "Column":
-              this.Note.SetColumn(this.Reader.ReadInt32(0, 16383));
+              this.Note.Column = this.Reader.ReadInt32(0, 16383);
               this.HasColumn = true;
               break;
             case "Locked":
@@ -877,18 +877,18 @@ internal partial class ShapeFactory : IDrawingNode
               switch (this.Reader.GetAttributeValue())
               {
                 case "gradient":
-                  fillType = ShapeFactory.ErrorCode.Gradient;
+                  fillType = ShapeFactory.ErrorCode.숨;
                   break;
                 case "gradientRadial":
-                  fillType = ShapeFactory.ErrorCode.GradientRadial;
+                  fillType = ShapeFactory.ErrorCode.식;
                   break;
                 default:
-                  fillType = ShapeFactory.ErrorCode.Solid;
+                  fillType = ShapeFactory.ErrorCode.뽔;
                   break;
               }
               // A solid fill type is never written, so a missing FillType property means solid.
               // Unknown types also count as solid.
-              if (fillType == ShapeFactory.ErrorCode.Solid)
+              if (fillType == ShapeFactory.ErrorCode.뽔)
                 break;
               this.Properties.SetUInt(ShapeProperty.PropertyId.FillType, (uint) fillType);
               break;

@@ -188,9 +188,8 @@ internal class SharedStringTable
     /// <param name="arguments">The formula arguments (can be <b>null</b>).</param>
     internal int Add(ref EscapedNameBuffer value, EscapedNameBuffer.NameEntry[] arguments)
     {
-        // The normal-form check runs before hashing so that the shard-level comparison can skip
-        // normalisation for values already in normal form.
-        var identicalToNormalForm = value.츭();
+        // Whether every character fits in one byte: the shard stores and compares such text as bytes.
+        var identicalToNormalForm = value.IsCompressible();
         var hashcode = Worksheet.CellRecord.ComputeHash(ref value, arguments);
         return this.GetShardForHash(hashcode).Add(ref value, arguments, identicalToNormalForm, hashcode);
     }
@@ -200,7 +199,7 @@ internal class SharedStringTable
     /// </summary>
     /// <param name="value">The value.</param>
     /// <param name="arguments">The formula arguments (can be <b>null</b>).</param>
-    /// <param name="identicalToNormalForm">If value <b>true</b>, the string is known to be identical to its normalized form.</param>
+    /// <param name="identicalToNormalForm">If value <b>true</b>, every character of the string fits in one byte (EscapedNameBuffer.IsCompressible).</param>
     /// <param name="hashCode">The hash code.</param>
     internal int Add(ref EscapedNameBuffer value, EscapedNameBuffer.NameEntry[] arguments, bool identicalToNormalForm, int hashCode)
     {
@@ -369,7 +368,7 @@ internal class SharedStringTable
                     // Records are written in shard order and then local order, which is the same
                     // order CreateIndexMap numbers them in. The written position therefore matches
                     // the remapped index.
-                    owner.ᾏ().뽔(context, "si", ref set.addressBuffer, s[y].GetEntries(this, MakeIndex(shard, y)));
+                    owner.ᾏ().WriteRichText(context, "si", ref set.addressBuffer, s[y].GetEntries(this, MakeIndex(shard, y)));
                 }
         }
         writer.WriteEndElement();
@@ -678,7 +677,7 @@ internal class SharedStringTable
         /// chain is empty.
         /// </summary>
         private int[] buckets;                      // Entry for each hashtable bucket - indices into records.
-        private FreeListArray<byte, 㦸> storage;               // Storage for all strings in the shard.
+        private FreeListArray<byte, MaxGridLimits> storage;               // Storage for all strings in the shard.
 
         #endregion Variables
 
@@ -692,7 +691,7 @@ internal class SharedStringTable
             // Starts small; Grow expands the records as strings are added.
             this.Initialize(3);
 
-            this.storage.삾();
+            this.storage.Clear();
 
             // Reserves one byte of storage before any string is stored.
             this.Allocate(1);
@@ -731,7 +730,7 @@ internal class SharedStringTable
         /// </summary>
         internal void UpdateStorage(int first, int second)
         {
-            this.storage.뽔(first, second);
+            this.storage.Free(first, second);
         }
 
         /// <summary>
@@ -740,7 +739,7 @@ internal class SharedStringTable
         /// <param name="length">The length of the value to store, in bytes.</param>
         internal int Allocate(int length)
         {
-            return this.storage.뽔(length, (㡎)null);
+            return this.storage.Allocate(length, (㡎)null);
         }
 
         /// <summary>
@@ -956,7 +955,7 @@ internal class SharedStringTable
             freeHead = records[iterator].Link;
             var args = record.GetEntries(sourceTable, sourceIndex);
             if (null != args)
-                args = target.ᾏ().뽔(args, source, false);
+                args = target.ᾏ().CopyRuns(args, source, false);
             index = SharedStringTable.MakeIndex(BucketIndex, iterator);
             // The new record becomes the head of its chain, linking to the previous head.
             records[iterator].Store(this, index, ref record, sourceTable[sourceIndex], args, buckets[bucket]);
@@ -970,7 +969,7 @@ internal class SharedStringTable
         /// </summary>
         /// <param name="value">The value.</param>
         /// <param name="arguments">The formula arguments (can be <b>null</b>).</param>
-        /// <param name="identicalToNormalForm">If value <b>true</b>, the string is known to be identical to its normalized form.</param>
+        /// <param name="identicalToNormalForm">If value <b>true</b>, every character of the string fits in one byte (EscapedNameBuffer.IsCompressible).</param>
         /// <param name="hashCode">The hash code.</param>
         internal int Add(ref EscapedNameBuffer value, EscapedNameBuffer.NameEntry[] arguments, bool identicalToNormalForm, int hashCode)
         {
@@ -1175,8 +1174,8 @@ internal class SharedStringTable
             {
                 case "si":
                     {
-                        Workbook.ᾏ().쀉(Reader, ref Value, out var args);
-                        var identicalToNormalForm = Value.츭();
+                        Workbook.ᾏ().ReadRichText(Reader, ref Value, out var args);
+                        var identicalToNormalForm = Value.IsCompressible();
                         var hashcode = Worksheet.CellRecord.ComputeHash(ref Value, args);
                         var t = Table.GetShardForHash(hashcode);
                         // Captured before Add. A returned slot other than this one means the

@@ -566,7 +566,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
       // The chart is prepared before validating the value, and the change is then reported for
       // redraw.
       this.뽔();
-      鰄.븹(value);
+      ChartHelper.Validate(value);
       this.SetPosition(value);
       this.NotifyChanged(sg_왍.풀, 着.쀉 | 着.숨);
     }

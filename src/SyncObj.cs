@@ -54,9 +54,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							// The name is looked up in the worksheet's scope first, then again
 							// from the raw buffer with no sheet. A name with nothing to refer to
 							// ends the loop and throws.
-							壔.另 name =worksheet .ckd .cec ().뽔 (ref cursor, worksheet ,true ) ;
+							壔.另 name =worksheet .ckd .GetDefinedNamesInternal ().뽔 (ref cursor, worksheet ,true ) ;
 							if (name ==null )
-								name =worksheet .ckd .cec ().뽔 (scratch .addressBuffer, (Worksheet )null ) ;
+								name =worksheet .ckd .GetDefinedNamesInternal ().뽔 (scratch .addressBuffer, (Worksheet )null ) ;
 							if (name ==null ||name .쪤 () ==null )
 								break ;
 							return name .뽔 (worksheet );
@@ -731,7 +731,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get {
 				CheckAccess ();
 				if (GetAreaCount () ==1 ) {
-					foreach (壔.另 name in worksheet .ckd .cec ().숨 ()) {
+					foreach (壔.另 name in worksheet .ckd .GetDefinedNamesInternal ().숨 ()) {
 						if (name .뽔 (worksheet ,ref area ))
 							return name ;
 					}

@@ -70,6 +70,12 @@ internal partial class 坪 : 鲴, IWorkbook
 
 	private ColorSchemeMapper theme;
 
+	private 壔.另.CellReferenceState definedNames;
+
+	private BuiltinDocumentProperties builtinProperties;
+
+	private FormatWin customProperties;
+
 	/// <summary>The workbook's window, the first of its windows.</summary>
 	internal readonly WindowInfo windowInfo;
 
@@ -137,9 +143,33 @@ internal partial class 坪 : 鲴, IWorkbook
 	}
 
 	/// <summary>The workbook's fonts.</summary>
+	internal FontRecord.FontTable GetFonts()
+	{
+		return fonts;
+	}
+
+	/// <summary>The old name of GetFonts, until its callers use that.</summary>
 	internal FontRecord.FontTable ᾏ()
 	{
 		return fonts;
+	}
+
+	/// <summary>The workbook's defined names, made on first use.</summary>
+	internal 壔.另.CellReferenceState GetDefinedNamesInternal()
+	{
+		return definedNames ?? (definedNames = new 壔.另.CellReferenceState(this));
+	}
+
+	/// <summary>The workbook's built-in document properties, made on first use.</summary>
+	internal BuiltinDocumentProperties ㇱ()
+	{
+		return builtinProperties ?? (builtinProperties = new BuiltinDocumentProperties(this));
+	}
+
+	/// <summary>The workbook's custom document properties, made on first use.</summary>
+	internal FormatWin ㄼ()
+	{
+		return customProperties ?? (customProperties = new FormatWin(this));
 	}
 
 	/// <summary>The workbook's borders.</summary>
@@ -472,6 +502,8 @@ internal partial class 坪 : 鲴, IWorkbook
 
 	public IWorkbookSet WorkbookSet => workbookSet;
 
+	IFactory IFactoryChild.Factory => 꼖.GetFactory();
+
 	public string FullName => fullName;
 
 	internal SheetCollection Sheets => sheetCollection;
@@ -481,6 +513,9 @@ internal partial class 坪 : 鲴, IWorkbook
 	public IWorksheets Worksheets => sheetCollection;
 
 	public IChartSheets ChartSheets => chartSheetCollection;
+
+	/// <summary>The active sheet of the workbook's window.</summary>
+	internal ISheet ActiveSheet => windowInfo.ActiveSheet;
 
 	public IIconSets IconSets => iconSets ?? (iconSets = new IconReference.IconSetEntry.IconSetCollection());
 

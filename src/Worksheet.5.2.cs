@@ -621,7 +621,7 @@ partial class Worksheet
 			}
 			// Compares the raw bytes, which is only valid because KindBits were already checked to
 			// be equal, so both records use the same character width.
-			if (!铭.뽔(bucket.Storage, this.DataOffset, otherBucket.Storage, other.DataOffset, this.IsByteText ? length : (length * 2)))
+			if (!Utilities.AreEqual(bucket.Storage, this.DataOffset, otherBucket.Storage, other.DataOffset, this.IsByteText ? length : (length * 2)))
 			{
 				return false;
 			}

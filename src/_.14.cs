@@ -60,7 +60,7 @@ internal class 餫
 		// context is signalled instead.
 		if (codePage == int.MinValue)
 		{
-			context.筹();
+			context.OnCorruptData();
 		}
 		else if (codePage == 1200)
 		{
@@ -69,14 +69,14 @@ internal class 餫
 			int byteCount = length * 2;
 			while ((byteCount & 3) != 0)
 				byteCount++;
-			byte[] bytes = context.쾗(byteCount);
+			byte[] bytes = context.EnsureBufferCapacity(byteCount);
 			if (reader.Read(bytes, 0, byteCount) != byteCount)
-				context.筹();
+				context.OnCorruptData();
 			// Trailing NUL characters are trimmed, so a string stored as all zeros ends up empty.
 			while (length > 0 && bytes[length * 2 - 1] == 0 && bytes[length * 2 - 2] == 0)
 				length--;
-			context.쳃().fka.윛(length);
-			char[] chars = context.쳃().fka.컢();
+			context.Document.addressBuffer.윛(length);
+			char[] chars = context.Document.addressBuffer.컢();
 			for (int i = 0; i < length; i++)
 				chars[i + 1] = (char)(bytes[i * 2] | (bytes[i * 2 + 1] << 8));
 			result = new string(chars, 1, length);
@@ -94,7 +94,7 @@ internal class 餫
 					encoding = Encoding.ASCII;
 				}
 			}
-			byte[] bytes = context.쾗(length);
+			byte[] bytes = context.EnsureBufferCapacity(length);
 			reader.Read(bytes, 0, length);
 			// Trailing zero bytes, including the terminator, are trimmed before decoding.
 			while (length != 0 && bytes[length - 1] == 0)
@@ -111,7 +111,7 @@ internal class 餫
 	{
 		if (value is string text)
 		{
-			var buffer = context.쾗(encoding.GetMaxByteCount(text.Length));
+			var buffer = context.EnsureBufferCapacity(encoding.GetMaxByteCount(text.Length));
 			int numWritten = encoding.GetBytes(text, 0, text.Length, buffer, 0);
 			// The count includes the NUL terminator and is rounded up to a multiple of four. For
 			// example, 5 bytes plus NUL gives 6, padded to 8.
@@ -160,7 +160,7 @@ internal class 餫
 		using (stream)
 		using (BinaryWriter a_write = new BinaryWriter(stream))
 		{
-			坪 a_workbookParts = context.쵸();
+			坪 a_workbookParts = context.Workbook;
 
 			a_write.Write(ByteOrderMark);
 			a_write.Write(FormatVersion);
@@ -170,7 +170,7 @@ internal class 餫
 			bool indSum = isSummaryInformation || a_workbookParts.ㇱ().HasProperties(false);
 			// A second section, holding the user-defined properties, is written only for the
 			// document-summary stream and only when custom properties exist.
-			var numSets = (uint)((!isSummaryInformation && a_workbookParts.ㄼ().식() != 0) & indSum ? 2 : 1);
+			var numSets = (uint)((!isSummaryInformation && a_workbookParts.ㄼ().LoadedCount != 0) & indSum ? 2 : 1);
 			a_write.Write(numSets);
 			long summaryInfoPos = 0L, docSumInfoPos = 0L;
 			for (int a_setNum = 0; a_setNum < numSets; a_setNum++)
@@ -219,12 +219,12 @@ internal class 餫
 							// offset count minus the dictionary and code page entries.
 							offsets.식((uint)stream.Position);
 							a_write.Write(0);
-							FormatWin arrayOfDocProps = context.쵸().ㄼ();
+							FormatWin arrayOfDocProps = context.Workbook.ㄼ();
 							for (int i = 0; i < arrayOfDocProps.LoadedCount; i++)
 							{
 								a_write.Write(i + 2);
 								var documentProperty = arrayOfDocProps[i].GetName();
-								var documentPropertyBytes = context.쾗(encoding.GetMaxByteCount(documentProperty.Length));
+								var documentPropertyBytes = context.EnsureBufferCapacity(encoding.GetMaxByteCount(documentProperty.Length));
 								int numWritten = encoding.GetBytes(documentProperty, 0, documentProperty.Length, documentPropertyBytes, 0);
 								documentPropertyBytes[numWritten++] = 0;
 								a_write.Write(numWritten);

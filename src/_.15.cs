@@ -573,7 +573,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return areaReference;
 	}
 
-	internal void SetAreaReference(壔.AreaReferencePtg value)
+	internal void SetCurrentAreaReference(壔.AreaReferencePtg value)
 	{
 		areaReference = value;
 	}
@@ -583,7 +583,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return openXmlPackage;
 	}
 
-	internal void SetOpenXmlPackage(OpenXmlPackage value)
+	internal void SetCurrentPackage(OpenXmlPackage value)
 	{
 		openXmlPackage = value;
 	}

@@ -454,18 +454,18 @@ internal class 沥 :
             internal void 뽔(ChartGroup group)
             {
                 groupCount++;
-                group.hjm();
-                is3D = group.큌();
+                group.GetAxisGroup();
+                is3D = group.IsHorizontal();
                 isUsed = true;
                 // A later group never changes the direction, except that a radar-kind group below
                 // always forces it.
                 if (groupCount == 1)
                 {
-                    if (group.hjx())
+                    if (group.IsBubble())
                     {
                         direction = 魏.뽔;
                     }
-                    else if (group.풊())
+                    else if (group.IsScatter())
                     {
                         direction = 魏.셳;
                     }
@@ -620,7 +620,7 @@ internal class 沥 :
                 ChartTypeInternal kind = group.GetChartFamily();
                 // Each group feeds either the primary or the secondary axis usage, chosen by its
                 // axis index. Any index other than 0 counts as secondary.
-                뽔(group.hjm()).뽔(group);
+                뽔(group.GetAxisGroup()).뽔(group);
                 if (i == 0)
                 {
                     chartType = type;
@@ -1557,7 +1557,7 @@ internal class 沥 :
             switch (group.GetPlotKind())
             {
                 case ChartGroupType.Bar:
-                    if (group.큌())
+                    if (group.IsHorizontal())
                     {
                         쀉(false);
                         perspective = 30;
@@ -1606,7 +1606,7 @@ internal class 沥 :
             switch (group.GetPlotKind())
             {
                 case ChartGroupType.Bar:
-                    if (group.큌())
+                    if (group.IsHorizontal())
                     {
                         usePerspective = false;
                         // For this plot kind, when the group reports the condition tested,

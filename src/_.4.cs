@@ -838,7 +838,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		壔.䶄 context = (flags & ItemFlags.셳) != 0 ? new 壔.䶄(source, this, (flags & ItemFlags.쎒) != 0, new GridRect(sourceTop, sourceLeft, sourceBottom, sourceRight), new GridRect(targetTop, targetLeft, targetBottom, targetRight), (flags & ItemFlags.쑇) != 0, (flags & ItemFlags.쓼) != 0) : null;
 		if ((flags & ItemFlags.쑇) != 0)
 		{
-			ckd.cec().뽔(source, this, context);
+			ckd.GetDefinedNamesInternal().뽔(source, this, context);
 		}
 		int sourceColumnCount = sourceRight - sourceLeft + 1;
 		int targetColumnCount = targetRight - targetLeft + 1;
