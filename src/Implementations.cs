@@ -634,7 +634,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // Any exception from querying the printer is swallowed. The reset defaults
                     // stay in place and the flag is already cleared.
                     try {
-                        this.풊.cji().ftj(this);
+                        this.풊.getZoomState().ftj(this);
                     } catch (System.Exception) {
                     }
                 }

@@ -3083,7 +3083,7 @@ internal class 沥 :
         {
             try
             {
-                쾗().cji().㓊(this);
+                쾗().getZoomState().㓊(this);
             }
             catch
             {
