@@ -430,9 +430,9 @@ internal class BiffRecordStream : BiffStreamBase
 	{
 		int index = Buffer[offset] | Buffer[offset + 1] << 8;
 		settings = Cache.CellFormatList[index];
-		// A deleted style, or one without a format or font, is replaced by the workbook default,
-		// so callers always get a usable style.
-		if (settings.IsDeleted() || settings.GetFormat() == null || settings.GetFormat().GetFont() == null)
+		// A style record, or one without a number format or font, is replaced by the workbook
+		// default, so callers always get a usable cell format.
+		if (settings.IsCellStyleXf() || settings.NumberFormat() == null || settings.Font() == null)
 		{
 			settings = Workbook.뽔();
 		}

@@ -853,10 +853,10 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 			foregroundIndex = backgroundIndex = 82;
 		else
 		{
-			// For the patterns picked out by Fill.IsPatterned, the two indexes are swapped by 铭.뽔 before the
+			// For the patterns picked out by Fill.IsPatterned, the two indexes are swapped by Utilities.Swap before the
 			// range check.
 			if (global::Fill.IsPatterned(pattern))
-				铭.뽔(ref foregroundIndex, ref backgroundIndex);
+				Utilities.Swap(ref foregroundIndex, ref backgroundIndex);
 			if (foregroundIndex < 8 || foregroundIndex >= 64)
 				foregroundIndex = pattern == SpreadsheetGear.Pattern.Solid ? 65 : 64;
 			if (backgroundIndex < 8 || backgroundIndex >= 64)
@@ -1388,7 +1388,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 			foregroundIndex = fill.GetColor().뽔(base.GetWorkbook(), pattern != SpreadsheetGear.Pattern.Solid);
 			backgroundIndex = fill.GetPatternColor().뽔(base.GetWorkbook(), false);
 			if (global::Fill.IsPatterned(pattern))
-				铭.뽔(ref foregroundIndex, ref backgroundIndex);
+				Utilities.Swap(ref foregroundIndex, ref backgroundIndex);
 			// Indexes of 64 and above are written as 64 or 65. For Solid the foreground gets 65
 			// and the background 64; other patterns get the reverse.
 			if (foregroundIndex >= 64)

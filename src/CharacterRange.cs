@@ -655,7 +655,7 @@ internal sealed class CharacterFont : FontObjectBase, IFont
             CharacterRange.FormatRunCursor Enum = new CharacterRange.FormatRunCursor(this);
             while (Enum.Current != null)
             {
-                if (!m_Workbook.workbookSet.GetFontNameComparer().AreEqual(Enum.Current.GetName(), value))
+                if (!m_Workbook.workbookSet.GetLocale().NamesEqual(Enum.Current.GetName(), value))
                 {
                     Enum.BeginEdit().SetName(value);
                     Enum.Apply();

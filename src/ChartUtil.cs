@@ -1149,7 +1149,7 @@ internal abstract class RangeCalculator
 
 internal class FontKey
 {
-  internal FontNameComparer fontNameComparer;
+  internal 霌 fontNameComparer;
   internal string name;
   internal FontStyleFlags style;
   internal double size;
@@ -1166,10 +1166,10 @@ internal class FontKey
   {
     FontKey other = obj as FontKey;
     // Names are compared with this key's comparer, and sizes and zoom compare exactly.
-    return other != null && fontNameComparer.AreEqual(other.name, this.name) && other.variant == this.variant && other.style == this.style && other.size == this.size && other.zoom == this.zoom;
+    return other != null && fontNameComparer.NamesEqual(other.name, this.name) && other.variant == this.variant && other.style == this.style && other.size == this.size && other.zoom == this.zoom;
   }
 
-  internal void Set(FontNameComparer comparer, string name, FontStyleFlags style, double size, double zoom)
+  internal void Set(霌 comparer, string name, FontStyleFlags style, double size, double zoom)
   {
     this.fontNameComparer = comparer;
     this.name = name;

@@ -229,28 +229,29 @@ internal class Comment : TextBody, IComment
 
     /// <summary>Writes the comment as a binary record.</summary>
     /// <param name="bine">The record writer.</param>
-    internal void SaveText(RecordWriter bine)
+    internal void SaveText(BiffRecordStream bine)
     {
-        bine.StartRecord(RecordWriter.RecordType.Comment);
-        ((RecordWriterBase)bine).WriteInt32(position.GetRow());
-        ((RecordWriterBase)bine).WriteInt32(position.GetColumn());
-        ((RecordWriterBase)bine).WriteInt32((ushort)flags);
-        ((RecordWriterBase)bine).WriteInt32(OwnerShape.ObjID);
-        // A null author and an empty author are both written as an empty text record, so the
+        bine.BeginRecord(BiffRecordStream.RecordType.Note);
+        bine.WriteUInt16(position.GetRow());
+        bine.WriteUInt16(position.GetColumn());
+        bine.WriteUInt16((ushort)flags);
+        bine.WriteUInt16(OwnerShape.ObjID);
+        // A null author and an empty author are both written as an empty string, so the
         // record layout is the same either way.
         if (this.author != null && this.author.Length != 0)
         {
-            bine.TextBuilder.SetText(author);
-            bine.WriteTextRecord(ref bine.TextBuilder);
-            ((RecordWriterBase)bine).WriteLength(1);
+            bine.TextBuilder.쭙();
+            bine.TextBuilder.식(author);
+            bine.WriteString(ref bine.TextBuilder);
+            bine.WriteZeros(1);
         }
         else
         {
             // Clearing the builder stops text left from an earlier record from being written as
             // this author.
-            bine.TextBuilder.Clear();
-            bine.WriteTextRecord(ref bine.TextBuilder);
-            ((RecordWriterBase)bine).WriteLength(1);
+            bine.TextBuilder.쭙();
+            bine.WriteString(ref bine.TextBuilder);
+            bine.WriteZeros(1);
         }
 
         bine.EndRecord();

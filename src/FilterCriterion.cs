@@ -203,7 +203,7 @@ partial class Worksheet
                         return MatchesDisplayText(worksheet, row, column);
                     if (!valueSet.찎())
                         return criterionOperator == CriteriaSide.숨;
-                    return MatchesComparison(铭.뽔(logical, valueSet.줺()));
+                    return MatchesComparison(Utilities.Compare(logical, valueSet.줺()));
                 }
 
                 internal bool Matches(Worksheet worksheet, int row, int column, SpreadsheetGear.ValueError error)

@@ -494,7 +494,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         }
         writer.WriteEndElement();
     }
-    private void ApplyMarkupElement(VmlShapeReader reader) {
+    private void ApplyMarkupElement(ㇱ reader) {
         string a = reader.LocalName();
         switch (a) {
         case "b":
@@ -1028,7 +1028,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 }
             });
         }
-        internal void ReadRichText(VmlShapeReader reader, ref EscapedNameBuffer text, out EscapedNameBuffer.NameEntry[] runs) {
+        internal void ReadRichText(ㇱ reader, ref EscapedNameBuffer text, out EscapedNameBuffer.NameEntry[] runs) {
             EscapedNameBuffer buffer = text;
             buffer.SetLength(0);
             EscapedNameBuffer.NameEntry[] entries = null;
@@ -1036,18 +1036,18 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 if (reader.LocalName() == "font") {
                     this.ReadMarkupFont(reader, ref buffer, ref entries);
                 } else {
-                    reader.Skip();
+                    reader.SkipElement();
                 }
             });
             text = buffer;
             runs = entries;
         }
-        private void ReadMarkupFont(VmlShapeReader reader, ref EscapedNameBuffer text, ref EscapedNameBuffer.NameEntry[] runs) {
+        private void ReadMarkupFont(ㇱ reader, ref EscapedNameBuffer text, ref EscapedNameBuffer.NameEntry[] runs) {
             꼖 settings = this.GetWorkbookSet();
             // Markup fonts also begin as a copy of the default style font; only face, size and
             // color are read from attributes.
             FontRecord font = this.CreateCopy(this.GetWorkbook().GetStylesInternal());
-            reader.ReadAttributes(() => {
+            reader.ForEachAttribute(() => {
                 switch (reader.CurrentLocalName()) {
                 case "face":
                     string face = reader.GetValue();
@@ -1060,7 +1060,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 case "size":
                     // Size comes as an integer in twentieths of a point, matching what
                     // WriteMarkupText writes, and is raised to at least 20.
-                    ushort d = (ushort)reader.GetIntValue();
+                    ushort d = (ushort)reader.ReadInt();
                     if (d < 20) {
                         d = 20;
                     }
@@ -1075,13 +1075,13 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                         } else if (value[0] == '#') {
                             font.color = 毫.뽔(value.Substring(1));
                         } else {
-                            int index = reader.GetIntValue();
+                            int index = reader.ReadInt();
                             font.color = 毫.삾(index);
                         }
                     }
                     break;
                 default:
-                    reader.Ignore();
+                    reader.NoOp();
                     break;
                 }
             });
@@ -1097,10 +1097,10 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         /// a style bit, and other end tags are passed over. Nesting depth grows with the number of
         /// nodes.
         /// </summary>
-        private void ReadMarkupContent(VmlShapeReader reader, FontRecord font, ref EscapedNameBuffer text) {
+        private void ReadMarkupContent(ㇱ reader, FontRecord font, ref EscapedNameBuffer text) {
             XmlReader xmlReader = reader.GetReader();
             if (!xmlReader.IsEmptyElement) {
-                reader.Advance();
+                reader.ReadNext();
                 switch (xmlReader.NodeType) {
                 case XmlNodeType.Text:
                     text.Append(xmlReader.Value);

@@ -499,8 +499,8 @@ internal partial class 壔
 
 		internal void Relink()
 		{
-			if (drr != null && drr.NeedsRelink())
-				drr.Relink(this.GetWorkbook().parser);
+			if (drr != null && drr.흞())
+				drr.浕(this.GetContext());
 		}
 
 		internal void Save(BiffStream stream)

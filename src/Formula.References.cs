@@ -63,9 +63,27 @@ internal partial class 壔
 			return area != null && area.GetType() == GetType() && area.턁() == 턁() && area.sheet == sheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
 		}
 
+		/// <summary>
+		/// The area, placed from the cell being calculated, is put in the context and evaluated by
+		/// the sheet into the target.
+		/// </summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			state.StartRow = firstRowRelative ? (firstRow + state.currentRow) & 1048575 : firstRow;
+			state.StartCol = firstColumnRelative ? (firstColumn + state.currentCol) & 16383 : firstColumn;
+			state.EndRow = lastRowRelative ? (lastRow + state.currentRow) & 1048575 : lastRow;
+			state.EndCol = lastColumnRelative ? (lastColumn + state.currentCol) & 16383 : lastColumn;
+			sheet.쀉(ref state, target);
+		}
+
 		internal override Formula2 Clone(䳏 context)
 		{
 			return context.氣(this);
+		}
+
+		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
+		internal override void 浕(CalcEngine owner)
+		{
 		}
 	}
 
@@ -147,9 +165,28 @@ internal partial class 壔
 			return area != null && area.GetType() == GetType() && area.턁() == 턁() && area.externalSheet == externalSheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
 		}
 
+		/// <summary>
+		/// The area, placed from the cell being calculated, is put in the context and evaluated
+		/// through the sheet entry: one sheet gives its cells, a span #VALUE!, no sheet #REF!.
+		/// </summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			뽔(state.currentRow, state.currentCol, out GridRect area);
+			state.StartRow = area.MinRow;
+			state.StartCol = area.MinColumn;
+			state.EndRow = area.MaxRow;
+			state.EndCol = area.MaxColumn;
+			externalSheet.쐲(ref state, target);
+		}
+
 		internal override Formula2 Clone(䳏 context)
 		{
 			return context.泪(this);
+		}
+
+		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
+		internal override void 浕(CalcEngine owner)
+		{
 		}
 	}
 
@@ -175,6 +212,11 @@ internal partial class 壔
 		internal override Formula2 Clone(䳏 context)
 		{
 			return this;
+		}
+
+		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
+		internal override void 浕(CalcEngine owner)
+		{
 		}
 	}
 
@@ -211,6 +253,11 @@ internal partial class 壔
 		internal override Formula2 Clone(䳏 context)
 		{
 			return context.湸(this);
+		}
+
+		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
+		internal override void 浕(CalcEngine owner)
+		{
 		}
 	}
 
@@ -255,6 +302,11 @@ internal partial class 壔
 		{
 			return context.漿(this);
 		}
+
+		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
+		internal override void 浕(CalcEngine owner)
+		{
+		}
 	}
 
 	/// <summary>A deleted cell (RefErr token): it evaluates to #REF!.</summary>
@@ -279,6 +331,11 @@ internal partial class 壔
 		internal override Formula2 Clone(䳏 context)
 		{
 			return this;
+		}
+
+		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
+		internal override void 浕(CalcEngine owner)
+		{
 		}
 	}
 
@@ -313,6 +370,11 @@ internal partial class 壔
 			䰚 sheet = context.牛(externalSheet);
 			return sheet == externalSheet ? this : context.쓹(new 䥋(턁(), sheet));
 		}
+
+		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
+		internal override void 浕(CalcEngine owner)
+		{
+		}
 	}
 
 	/// <summary>
@@ -346,6 +408,106 @@ internal partial class 壔
 		{
 			䰚 sheet = context.牛(externalSheet);
 			return sheet == externalSheet ? this : context.쓹(new NumericLiteralNode(턁(), sheet));
+		}
+
+		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
+		internal override void 浕(CalcEngine owner)
+		{
+		}
+	}
+
+	/// <summary>
+	/// A number constant (Num token); the parser may negate it in place while it is still its own
+	/// (CalcEngine.2.cs folds -5 into the literal -5).
+	/// </summary>
+	internal partial class NumberLiteral : Formula2
+	{
+		private double value;
+
+		internal NumberLiteral(double value)
+			: base(儍.쀉.폕, 0, 0)
+		{
+			this.value = value;
+		}
+
+		internal double Value() => value;
+
+		internal void Value(double value)
+		{
+			this.value = value;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			NumberLiteral number = other as NumberLiteral;
+			return number != null && number.턁() == 턁() && number.value == value;
+		}
+
+		/// <summary>The constant is the result.</summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			target.SetNumber(ref state, value);
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return this;
+		}
+
+		/// <summary>A constant has nothing to bind again.</summary>
+		internal override void 浕(CalcEngine owner)
+		{
+		}
+	}
+
+	/// <summary>
+	/// Spaces written around an operand (space attribute token): the count in the high byte, the
+	/// kind in the low byte. It evaluates to its operand.
+	/// </summary>
+	internal partial class 悛 : Formula2
+	{
+		private readonly ushort spacing;
+
+		private Formula2 operand;
+
+		internal 悛(ushort spacing, Formula2 operand)
+			: base(儍.쀉.턁, 0, operand.GetFlags(), 1)
+		{
+			this.spacing = spacing;
+			this.operand = operand;
+		}
+
+		internal override Formula2 妉(int index)
+		{
+			return operand;
+		}
+
+		internal override void SetChild(int index, Formula2 child)
+		{
+			operand = child;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			悛 space = other as 悛;
+			return space != null && space.spacing == spacing && space.operand == operand;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			operand.Calc(ref state, target);
+		}
+
+		/// <summary>The operand is mapped; an unchanged operand keeps this node.</summary>
+		internal override Formula2 Clone(䳏 context)
+		{
+			Formula2 mapped = operand.Clone(context);
+			return mapped == operand ? this : context.쓹(new 悛(spacing, mapped));
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+			operand.浕(owner);
 		}
 	}
 }

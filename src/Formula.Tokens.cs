@@ -350,7 +350,7 @@ internal partial class 壔
 				// two 16-bit values.
 				if (!twoPartSheets)
 				{
-					WriteUInt16(sheet.你());
+					WriteUInt16(sheet.GetIndex());
 					return;
 				}
 				sheet.쐲(out ushort first, out ushort second);

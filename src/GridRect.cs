@@ -5,10 +5,10 @@ internal struct GridRect {
 
 	internal static GridRect CreateOrdered(int firstRow, int firstColumn, int lastRow, int lastColumn) {
 		if (firstRow > lastRow) {
-			铭.뽔(ref firstRow, ref lastRow);
+			Utilities.Swap(ref firstRow, ref lastRow);
 		}
 		if (firstColumn > lastColumn) {
-			铭.뽔(ref firstColumn, ref lastColumn);
+			Utilities.Swap(ref firstColumn, ref lastColumn);
 		}
 		return new GridRect(firstRow, firstColumn, lastRow, lastColumn);
 	}
@@ -532,16 +532,16 @@ internal struct GridRect {
 
 	internal static void Order(ref int first, ref int second) {
 		if (first > second) {
-			铭.뽔(ref first, ref second);
+			Utilities.Swap(ref first, ref second);
 		}
 	}
 
 	internal static void Order(ref int firstRow, ref int firstColumn, ref int lastRow, ref int lastColumn) {
 		if (firstRow > lastRow) {
-			铭.뽔(ref firstRow, ref lastRow);
+			Utilities.Swap(ref firstRow, ref lastRow);
 		}
 		if (firstColumn > lastColumn) {
-			铭.뽔(ref firstColumn, ref lastColumn);
+			Utilities.Swap(ref firstColumn, ref lastColumn);
 		}
 	}
 

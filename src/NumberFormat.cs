@@ -690,9 +690,9 @@ internal class NumberFormat : 裨
 
 		internal bool ContentEquals(ref FormatOutput other)
 		{
-			if (text.뽔(ref other.text) && hasColor == other.hasColor && (!hasColor || color.Equals(other.GetColor())) && fillCount == other.fillCount && paddingCount == other.paddingCount && 铭.뽔(fillChars, other.fillChars, fillCount) && 铭.뽔(fillPositions, other.fillPositions, fillCount))
+			if (text.뽔(ref other.text) && hasColor == other.hasColor && (!hasColor || color.Equals(other.GetColor())) && fillCount == other.fillCount && paddingCount == other.paddingCount && Utilities.AreEqual(fillChars, other.fillChars, fillCount) && Utilities.AreEqual(fillPositions, other.fillPositions, fillCount))
 			{
-				return 铭.뽔(paddingPositions, other.paddingPositions, paddingCount);
+				return Utilities.AreEqual(paddingPositions, other.paddingPositions, paddingCount);
 			}
 			return false;
 		}

@@ -17,7 +17,7 @@ internal class PathBuilder {
         return fullPath;
     }
     internal void SetFullPath(string path) {
-        path = Util.Normalize(path);
+        path = Utilities.GetFileName(path);
         fullPath = path;
         fullPathBuffer.숨(path);
         // The file name starts after the last '/', '\\' or ':'. For "C:\\a\\b.xlsx", start is 5,

@@ -112,7 +112,7 @@ internal class ProtectionPassword {
                     }
                     // A stored salted hash takes precedence over the legacy hash.
                     if (hashValue != null) {
-                        if (Util.ArraysEqual(hashValue, this.ComputeHash(candidate))) {
+                        if (Utilities.AreEqual(hashValue, this.ComputeHash(candidate))) {
                             password = candidate;
                             isProtected = protect;
                             return true;

@@ -100,7 +100,7 @@ internal partial class ShapeFactory
 				// property is present and non-empty.
 				if (description != null)
 				{
-					string descriptionText = description.GetString();
+					string descriptionText = description.StringValue;
 					if (descriptionText.Length != 0)
 					{
 						writer.WriteAttribute("descr", descriptionText);

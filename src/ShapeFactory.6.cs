@@ -313,12 +313,12 @@ internal partial class ShapeFactory : IDrawingNode {
             properties.SetUInt((ShapeProperty.PropertyId) 385, fillColor);
             break;
           case "filled":
-            properties.SetFlag(ShapeProperty.ShapeFillFlags.숨, reader.쀉(true));
+            properties.SetFlag(ShapeProperty.ShapeFillFlags.Filled, reader.쀉(true));
             break;
           case "insetmode":
             // Only the exact string "auto" sets the flag; anything else clears it.
             bool insetAuto = reader.ReadElementText() == "auto";
-            properties.SetFlag(ShapeProperty.ShapeLockFlags.셳, insetAuto);
+            properties.SetFlag(ShapeProperty.ShapeLockFlags.AutoTextMargin, insetAuto);
             break;
           case "strokecolor":
             uint strokeColor;
@@ -577,14 +577,14 @@ internal partial class ShapeFactory : IDrawingNode {
         writer.WriteShapeStyleAttribute("style", shape, ShapeImpl.HasControlText(shape));
         if (properties == null)
           return;
-        writer.WriteVmlBool("filled", properties.HasFlag(ShapeProperty.ShapeFillFlags.숨));
+        writer.WriteVmlBool("filled", properties.HasFlag(ShapeProperty.ShapeFillFlags.Filled));
         writer.WriteColorAttribute("fillcolor", properties.Find((ShapeProperty.PropertyId) 385));
         writer.WriteVmlBool("stroked", properties.HasFlag(ShapeProperty.찎.셳));
         writer.WriteColorAttribute("strokecolor", properties.Find((ShapeProperty.PropertyId) 448));
         writer.WritePointsAttribute("strokeweight", properties.Find((ShapeProperty.PropertyId) 459));
         // Inset mode is written only when it is "auto"; reading treats any other value as not
         // auto.
-        if (properties.HasFlag(ShapeProperty.ShapeLockFlags.셳))
+        if (properties.HasFlag(ShapeProperty.ShapeLockFlags.AutoTextMargin))
           writer.WriteAttribute("o", "insetmode", (string) null, "auto");
       }
 
@@ -772,7 +772,7 @@ internal partial class ShapeFactory : IDrawingNode {
           // For a fill kind of zero, recolor, colours and gradient settings are all left out.
           if ((int) kind != 0)
           {
-            writer.WriteVmlTrue("recolor", properties.HasFlag(ShapeProperty.ShapeFillFlags.쎒));
+            writer.WriteVmlTrue("recolor", properties.HasFlag(ShapeProperty.ShapeFillFlags.Recolor));
             writer.WriteGradientAttribute("colors", properties.Find((ShapeProperty.PropertyId) 407));
             switch (kind)
             {
@@ -1008,9 +1008,9 @@ internal partial class ShapeFactory : IDrawingNode {
       {
         ShapeProperty.ShapePropertyList properties = shape._properties;
         writer.WriteStartElement("v", "shadow");
-        writer.WriteVmlTrue("on", properties.HasFlag(ShapeProperty.흞.쀉));
+        writer.WriteVmlTrue("on", properties.HasFlag(ShapeProperty.ShadowFlags.On));
         writer.WriteColorAttribute("color", properties.Find((ShapeProperty.PropertyId) 513));
-        writer.WriteVmlTrue("obscured", properties.HasFlag(ShapeProperty.흞.뽔));
+        writer.WriteVmlTrue("obscured", properties.HasFlag(ShapeProperty.ShadowFlags.Obscured));
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
@@ -1201,7 +1201,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 properties.SetFlag(ShapeProperty.종.숨, false);
                 properties.SetFlag(ShapeProperty.종.셳, false);
                 properties.SetFlag(ShapeProperty.종.뽔, false);
-                properties.SetFlag(ShapeProperty.ShapeTextFlags.셳, true);
+                properties.SetFlag(ShapeProperty.ShapeTextFlags.PreferRelativeResize, true);
                 break;
               // This branch marks the template as preferrelative, unfilled and unstroked, with a
               // path built from formula results @4, @5, @9 and @11.

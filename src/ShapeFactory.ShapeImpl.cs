@@ -631,7 +631,7 @@ internal partial class ShapeFactory : IDrawingNode
                 op = _properties.Find(ShapeProperty.PropertyId.ShapeName, out complex_size);
                 
                 if (op != null)
-                    name = op.GetString();
+                    name = op.StringValue;
 
                 // With no stored name, a default is built from the shape kind plus NameID, e.g.
                 // "Rectangle 3".
@@ -857,7 +857,7 @@ internal partial class ShapeFactory : IDrawingNode
                 op = _properties.Find(ShapeProperty.PropertyId.ShapeName, out complex_size);
 
                 if (op != null)
-                    result = op.GetString();
+                    result = op.StringValue;
 
                 if (result == null || result.Length == 0)
                 {

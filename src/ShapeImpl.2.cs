@@ -39,7 +39,7 @@ internal partial class ShapeFactory
             /// </summary>
             internal void 뽔(BiffRecordStream reader)
             {
-                DrawingRecords.DrawingStream layer = reader.줺();
+                DrawingRecords.DrawingStream layer = reader.GetSheetDrawing();
                 int row = ((BiffStreamBase)reader).ReadUInt16();
                 int col = ((BiffStreamBase)reader).ReadUInt16();
                 Comment.CommentFlags flags = (Comment.CommentFlags)((BiffStreamBase)reader).ReadUInt16();
@@ -63,7 +63,7 @@ internal partial class ShapeFactory
                     // An out-of-range cell is reported to the reader before the note is still
                     // applied.
                     if (!関.셳(row, col))
-                        reader.筹();
+                        reader.OnCorruptData();
 
                     Comment note = shape.Note;
                     shape.ClearUnsupported();

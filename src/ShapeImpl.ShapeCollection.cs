@@ -715,7 +715,7 @@ internal partial class ShapeFactory
 
       internal bool TryAttachChart(BiffRecordStream chart)
       {
-        ShapeImpl shape = chart.줺().previousShape;
+        ShapeImpl shape = chart.GetSheetDrawing().previousShape;
         if (shape == null || shape.IsUnsupported)
           return false;
         shape.EnsureChart().숨(chart);
@@ -737,9 +737,9 @@ internal partial class ShapeFactory
       {
         DrawingRecords.DrawingStream reader;
         if (this.GetOwnerKind() == ShapeFactory.종.뽔)
-          reader = chart.쟐();
+          reader = chart.GetChartDrawing();
         else
-          reader = chart.줺();
+          reader = chart.GetSheetDrawing();
         ShapeImpl shape = reader.previousShape;
         if (shape != null && shape._obj == null)
         {
@@ -756,13 +756,13 @@ internal partial class ShapeFactory
       {
         DrawingRecords.DrawingStream reader;
         if (this.GetOwnerKind() == ShapeFactory.종.뽔)
-          reader = chart.쟐();
+          reader = chart.GetChartDrawing();
         else
-          reader = chart.줺();
+          reader = chart.GetSheetDrawing();
         ShapeImpl shape = reader.previousShape;
         if (shape == null)
           return;
-        shape.EnsureText().뽔(chart);
+        shape.EnsureText().ReadTextObject(chart);
       }
 
       private void InvalidateGroupsForShape(ShapeImpl shape)
@@ -781,7 +781,7 @@ internal partial class ShapeFactory
       {
         internal static void Read(ShapeCollection collection, DrawingRecords.DrawingStream reader)
         {
-          while (reader.쭙())
+          while (reader.HasError)
           {
             reader.ReadHeader();
             DrawingRecords.RecordType recordType = reader.RecordType;
@@ -891,7 +891,7 @@ internal partial class ShapeFactory
           writer.EndRecord();
           ShapeImpl.ShapeBinarySerializer.SerializeForX(collection.RootShape, writer);
           if (writer.Stream.CurrentRecordLength() == 0)
-            writer.Stream.쭙();
+            writer.Stream.RewindHeader();
           else
             writer.Stream.EndRecord();
           writer.EndContainer();

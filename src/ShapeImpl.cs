@@ -19,7 +19,7 @@ internal partial class ShapeFactory : IDrawingNode
         ShapeProperty nameProperty = shape._properties.Find(ShapeProperty.PropertyId.ShapeName, out int _);
         if (nameProperty != null)
         {
-          string name = nameProperty.GetString();
+          string name = nameProperty.StringValue;
           if (!string.IsNullOrEmpty(name))
           {
             writer.WriteAttribute("o", "spid", (string) null, spid);
@@ -441,7 +441,7 @@ internal partial class ShapeFactory : IDrawingNode
               if (!this.Reader.ReadBoolean(true))
                 break;
               this.Note.SetVisible(true);
-              this.Shape.SetVisibleInternal(true);
+              this.Shape.SetVisible(true);
               break;
             case "Accel2":
             case "Camera":
@@ -575,37 +575,37 @@ internal partial class ShapeFactory : IDrawingNode
           switch (this.Reader.CurrentLocalName())
           {
             case "adjusthandles":
-              this.Properties.SetFlag(ShapeProperty.LockFlags.AdjustHandles, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.ProtectionFlags.AdjustHandles, this.Reader.GetBooleanAttribute(true));
               break;
             case "aspectratio":
-              this.Properties.SetFlag(ShapeProperty.LockFlags.AspectRatio, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.ProtectionFlags.AspectRatio, this.Reader.GetBooleanAttribute(true));
               break;
             case "cropping":
-              this.Properties.SetFlag(ShapeProperty.LockFlags.Cropping, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.ProtectionFlags.Cropping, this.Reader.GetBooleanAttribute(true));
               break;
             case "grouping":
-              this.Properties.SetFlag(ShapeProperty.LockFlags.Grouping, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.ProtectionFlags.Grouping, this.Reader.GetBooleanAttribute(true));
               break;
             case "position":
-              this.Properties.SetFlag(ShapeProperty.LockFlags.Position, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.ProtectionFlags.Position, this.Reader.GetBooleanAttribute(true));
               break;
             case "rotation":
-              this.Properties.SetFlag(ShapeProperty.LockFlags.Rotation, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.ProtectionFlags.Rotation, this.Reader.GetBooleanAttribute(true));
               break;
             case "selection":
-              this.Properties.SetFlag(ShapeProperty.LockFlags.Selection, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.ProtectionFlags.Selection, this.Reader.GetBooleanAttribute(true));
               break;
             case "shapetype":
               this.Properties.SetFlag(ShapeProperty.ShapeTextFlags.LockShapeType, this.Reader.GetBooleanAttribute(true));
               break;
             case "text":
-              this.Properties.SetFlag(ShapeProperty.LockFlags.Text, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.ProtectionFlags.Text, this.Reader.GetBooleanAttribute(true));
               break;
             case "ungrouping":
-              this.Properties.SetFlag(ShapeProperty.LockFlags.Ungrouping, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.ProtectionFlags.Ungrouping, this.Reader.GetBooleanAttribute(true));
               break;
             case "verticies":
-              this.Properties.SetFlag(ShapeProperty.LockFlags.Vertices, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.ProtectionFlags.Vertices, this.Reader.GetBooleanAttribute(true));
               break;
             case "ext":
               this.Reader.IgnoreAttribute();
@@ -634,25 +634,25 @@ internal partial class ShapeFactory : IDrawingNode
               this.Properties.SetFlag(ShapeProperty.LineFlags.ArrowOk, this.Reader.GetBooleanAttribute(true));
               break;
             case "extrusionok":
-              this.Properties.SetFlag(ShapeProperty.PathFlags.ExtrusionOk, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.GeometryOptionFlags.ExtrusionOk, this.Reader.GetBooleanAttribute(true));
               break;
             case "fillok":
-              this.Properties.SetFlag(ShapeProperty.PathFlags.FillOk, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.GeometryOptionFlags.FillOk, this.Reader.GetBooleanAttribute(true));
               break;
             case "gradientshapeok":
-              this.Properties.SetFlag(ShapeProperty.PathFlags.GradientShapeOk, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.GeometryOptionFlags.GradientShapeOk, this.Reader.GetBooleanAttribute(true));
               break;
             case "insetpenok":
               this.Properties.SetFlag(ShapeProperty.LineFlags.InsetPenOk, this.Reader.GetBooleanAttribute(true));
               break;
             case "shadowok":
-              this.Properties.SetFlag(ShapeProperty.PathFlags.ShadowOk, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.GeometryOptionFlags.ShadowOk, this.Reader.GetBooleanAttribute(true));
               break;
             case "strokeok":
-              this.Properties.SetFlag(ShapeProperty.PathFlags.StrokeOk, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.GeometryOptionFlags.StrokeOk, this.Reader.GetBooleanAttribute(true));
               break;
             case "textpathok":
-              this.Properties.SetFlag(ShapeProperty.PathFlags.TextPathOk, this.Reader.GetBooleanAttribute(true));
+              this.Properties.SetFlag(ShapeProperty.GeometryOptionFlags.TextPathOk, this.Reader.GetBooleanAttribute(true));
               break;
             case "connectangles":
             case "connectlocs":

@@ -504,8 +504,8 @@ internal class ShapeProperty
 		Flag1 = 1,
 		Flag2 = 2,
 		Flag4 = 4,
-		Flag8 = 8,
-		Flag16 = 0x10,
+		LockShapeType = 8,
+		PreferRelativeResize = 0x10,
 		Flag32 = 0x20,
 		Flag64 = 0x40,
 		Flag128 = 0x80,
@@ -522,7 +522,7 @@ internal class ShapeProperty
 		Flag1 = 1,
 		Flag2 = 2,
 		Flag4 = 4,
-		Flag8 = 8,
+		AutoTextMargin = 8,
 		Flag16 = 0x10,
 		Mask = 0x1FF,
 		None = 0,
@@ -640,9 +640,9 @@ internal class ShapeProperty
 		Flag2 = 2,
 		Flag4 = 4,
 		Flag8 = 8,
-		Flag16 = 0x10,
-		Flag32 = 0x20,
-		Flag64 = 0x40,
+		Filled = 0x10,
+		Rotate = 0x20,
+		Recolor = 0x40,
 		Mask = 0x1F,
 		None = 0,
 		Default = 0x1C
@@ -651,12 +651,12 @@ internal class ShapeProperty
 	[Flags]
 	internal enum GeometryOptionFlags : uint
 	{
-		Flag1 = 1,
-		Flag2 = 2,
-		Flag4 = 4,
-		Flag8 = 8,
-		Flag16 = 0x10,
-		Flag32 = 0x20,
+		FillOk = 1,
+		GradientShapeOk = 2,
+		TextPathOk = 4,
+		StrokeOk = 8,
+		ExtrusionOk = 0x10,
+		ShadowOk = 0x20,
 		Flag64 = 0x40,
 		Mask = 0x3F,
 		None = 0,
@@ -737,8 +737,8 @@ internal class ShapeProperty
 		Flag2 = 2,
 		Flag4 = 4,
 		Flag8 = 8,
-		Flag16 = 0x10,
-		Flag32 = 0x20,
+		ArrowOk = 0x10,
+		InsetPenOk = 0x20,
 		Flag64 = 0x40,
 		Flag128 = 0x80,
 		Flag256 = 0x100,
@@ -1392,16 +1392,16 @@ internal class ShapeProperty
 	[Flags]
 	internal enum ProtectionFlags : uint
 	{
-		Flag1 = 1,
-		Flag2 = 2,
-		Flag4 = 4,
-		Flag8 = 8,
-		Flag16 = 0x10,
-		Flag32 = 0x20,
-		Flag64 = 0x40,
-		Flag128 = 0x80,
-		Flag256 = 0x100,
-		Flag512 = 0x200,
+		Grouping = 1,
+		AdjustHandles = 2,
+		Text = 4,
+		Vertices = 8,
+		Cropping = 0x10,
+		Selection = 0x20,
+		Position = 0x40,
+		AspectRatio = 0x80,
+		Rotation = 0x100,
+		Ungrouping = 0x200,
 		Mask = 0x1FF,
 		None = 0,
 		Default = 0
@@ -1421,8 +1421,8 @@ internal class ShapeProperty
 	[Flags]
 	internal enum ShadowFlags : uint
 	{
-		Flag1 = 1,
-		Flag2 = 2,
+		Obscured = 1,
+		On = 2,
 		Mask = 3,
 		None = 0,
 		Default = 0
@@ -3426,7 +3426,7 @@ internal class ShapeProperty
 			case FillKind.LineBackColor:
 				return PropertyGroup.LineBack;
 			case FillKind.FillOrLineColor:
-				if (!list.HasFlag(ShapeFillFlags.Flag16))
+				if (!list.HasFlag(ShapeFillFlags.Filled))
 				{
 					return PropertyGroup.Line;
 				}

@@ -465,7 +465,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		Sheet.GetWorkbook().GetFonts().WriteRichText(writer, elementName, ref text, runs);
 	}
 
-	internal void ReadRichText(VmlShapeReader reader)
+	internal void ReadRichText(ㇱ reader)
 	{
 		Sheet.GetWorkbook().GetFonts().ReadRichText(reader, ref text, out runs);
 	}

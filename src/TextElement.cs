@@ -703,7 +703,7 @@ internal abstract class TextElement : LayoutElement {
 				string text = buffer.뽔(start, runLength);
 				if (decode)
 				{
-					text = 铭.뽔(text);
+					text = Utilities.ConvertToCrLf(text);
 				}
 				run.쀉(text);
 				start = end;
@@ -717,7 +717,7 @@ internal abstract class TextElement : LayoutElement {
 		string wholeText = buffer.ToString();
 		if (decode)
 		{
-			wholeText = 铭.뽔(wholeText);
+			wholeText = Utilities.ConvertToCrLf(wholeText);
 		}
 		this.SetText(wholeText);
 	}

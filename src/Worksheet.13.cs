@@ -285,7 +285,7 @@ internal partial class Worksheet
         /// gives two areas. Any token that does not parse is treated as a corrupt stream. Empty
         /// text leaves count at 0 and passes a null list to Create.
         /// </summary>
-        internal static CellRange Parse(Worksheet worksheet, 坪 context, string text)
+        internal static CellRange Parse(Worksheet worksheet, 霌 context, string text)
         {
             GridRect first = default(GridRect);
             List<GridRect> rects = null;

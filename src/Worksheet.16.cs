@@ -236,7 +236,7 @@ internal partial class Worksheet
 
 		internal RenderDevice GetMetrics()
 		{
-			return OwnerSheet.ComputeZoomState(this.츭(), Zoom);
+			return OwnerSheet.ComputeZoomState(this.GetDisplayFormulas(), Zoom);
 		}
 
 		internal void NotifyChanged(鎃 change)
@@ -372,7 +372,7 @@ internal partial class Worksheet
 		internal void SetActivePane(PaneKind kind)
 		{
 			ActivePane2 = GetPane(kind);
-			OwnerSheet.왦();
+			OwnerSheet.SetAllLayoutPending();
 		}
 
 		internal PaneKind GetPaneKind(int index)
@@ -670,7 +670,7 @@ internal partial class Worksheet
 				if (!ReferenceEquals(view.ActivePane2, this) && !view.IsFrozen())
 				{
 					view.ActivePane2 = this;
-					view.OwnerSheet.왦();
+					view.OwnerSheet.SetAllLayoutPending();
 					view.NotifyChanged(鎃.ActivePane);
 				}
 			}
@@ -753,8 +753,8 @@ internal partial class Worksheet
 				}
 				else
 				{
-					SelectionRange = other.SelectionRange.뽔(view.OwnerSheet);
-					visibleRange = other.visibleRange.뽔(view.OwnerSheet);
+					SelectionRange = other.SelectionRange.CopyTo(view.OwnerSheet);
+					visibleRange = other.visibleRange.CopyTo(view.OwnerSheet);
 				}
 				activeIndex = other.activeIndex;
 			}
@@ -786,7 +786,7 @@ internal partial class Worksheet
 					selection = value;
 					// Every change of the selection goes through this setter so the sheet is told
 					// of it.
-					view.OwnerSheet.윛();
+					view.OwnerSheet.SetPrimaryLayoutPending();
 				}
 			}
 		}
@@ -975,7 +975,7 @@ internal partial class Worksheet
 						activeCellIndex = ((XmlPartReader)reader).ReadInt();
 						return;
 					case "sqref":
-						selection = CellRange.뽔(worksheet, reader.GetDefaultMode(), ((XmlPartReader)reader).GetValue());
+						selection = CellRange.Parse(worksheet, reader.GetDefaultMode(), ((XmlPartReader)reader).GetValue());
 						return;
 					default:
 						((XmlPartReader)reader).CheckAttribute();
@@ -1095,13 +1095,13 @@ internal partial class Worksheet
 							// This is the last column with data, capped at the end of the range. A
 							// row is skipped when it has no data in the range, or when it is
 							// already full and no trend is asked for.
-							column = Math.Min(range.MaxRow, rowData.식() - 1);
+							column = Math.Min(range.MaxRow, rowData.GetRowLimit() - 1);
 							if (column < range.MinRow)
 								continue;
 							if (column >= range.MaxRow && !useTrend)
 								continue;
 						}
-						else if (range.MinRow >= rowData.식() || !rowData.쭙(range.MinRow))
+						else if (range.MinRow >= rowData.GetRowLimit() || !rowData.IsOccupied(range.MinRow))
 						{
 							continue;
 						}
@@ -1149,17 +1149,17 @@ internal partial class Worksheet
 						if (findData)
 						{
 							int firstColumn = range.MinRow;
-							if (firstColumn >= rowData.식())
+							if (firstColumn >= rowData.GetRowLimit())
 								continue;
 							column = firstColumn;
 							// For a leftward fill, the first column holding data in the range
 							// becomes the source start, and the target ends just before it.
-							while (column < range.MaxRow && !rowData.쭙(column))
+							while (column < range.MaxRow && !rowData.IsOccupied(column))
 								column++;
 							if (column <= range.MinRow && !useTrend)
 								continue;
 						}
-						else if (range.MinRow >= rowData.식() || !rowData.쭙(range.MaxRow))
+						else if (range.MinRow >= rowData.GetRowLimit() || !rowData.IsOccupied(range.MaxRow))
 						{
 							continue;
 						}

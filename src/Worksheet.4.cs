@@ -134,7 +134,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	internal void OnRangeChanged(SpreadsheetGear.IRange range)
 	{
 		// Runs before the change stamp is reset and the workbook is notified.
-		this.윛();
+		this.SetPrimaryLayoutPending();
 		this.OnRangeChanged(range, 躐.뤵);
 	}
 

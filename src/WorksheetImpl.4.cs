@@ -171,10 +171,10 @@ partial class Worksheet {
 				var activeCell = GetActiveCell();
 				// The selection is only replaced when something changes. A shape selection counts
 				// as a change, so selecting cells clears it.
-				if(activeCell.Row != row || activeCell.Column != column || !GetRangeSelection().쀉(range) || SelectedShapes != null) {
+				if(activeCell.Row != row || activeCell.Column != column || !GetRangeSelection().RangeEquals(range) || SelectedShapes != null) {
 					// A single-area range is used as it is. Otherwise the active cell is the
 					// top-left cell of the range.
-					ActivePane2.Select(range, 0, range.쵸() ? range : new CellRange(OwnerSheet, row, column), true);
+					ActivePane2.Select(range, 0, range.IsSingleCell ? range : new CellRange(OwnerSheet, row, column), true);
 					NotifyChanged(鎃.Selection);
 				}
 			}
@@ -507,12 +507,12 @@ partial class Worksheet {
 
 		public double PointsToColumn(double x) {
 			EnsureValid();
-			return OwnerSheet.쀉(GetMetrics(), x);
+			return OwnerSheet.GetColumnFromPoints(GetMetrics(), x);
 		}
 
 		public double PointsToRow(double y) {
 			EnsureValid();
-			return OwnerSheet.쀉(y);
+			return OwnerSheet.PointsToRow(y);
 		}
 
 		public double RowToPoints(double row) {
@@ -528,7 +528,7 @@ partial class Worksheet {
 
 			if(row != 0) {
 				関.쓼(rowIndex);
-				points += (OwnerSheet.쪤(rowIndex) * row);
+				points += (OwnerSheet.GetRowHeightPoints(rowIndex) * row);
 			}
 
 			return points;
@@ -541,7 +541,7 @@ partial class Worksheet {
 		internal void SetSelectionCore(IRange selection, IRange activeCell, int activeCellAreaIndex, bool userSelection) {
 			EnsureValid();
 			var activeRange = 関.뽔(activeCell, "activeCell");
-			activeRange.쭙();
+			activeRange.EnsureSingleCell();
 
 			var selectionRange = 関.뽔(selection, "selection");
 
@@ -615,7 +615,7 @@ partial class Worksheet {
 			ViewFlags = FormatStyle.Default;
 			PaneCache = new PaneInfo[4];
 			ActivePane2 = GetPane(PaneKind.TopLeft);
-			sheet.왦();
+			sheet.SetAllLayoutPending();
 		}
 
 		internal ActiveCellState(ActiveCellState other) : this(other.OwnerSheet) { CopyFrom(other); }
@@ -703,8 +703,8 @@ partial class Worksheet {
 			// Files turn off zoom-to-fit unless they set it. A new window in the constructor
 			// defaults to true.
 			ZoomToFit = false;
-			state.reader.삾(state.ReadAttribute);
-			state.reader.뽔(state.ReadElement);
+			state.reader.ForEachAttribute(state.ReadAttribute);
+			state.reader.ReadChildren(state.ReadElement);
 		}
 
 		internal void WriteSheetView(XmlPartWriter writer, Worksheet sheet) {
@@ -738,7 +738,7 @@ partial class Worksheet {
 			// out zoomScale.
 			if(ZoomPercent != 100 && ZoomPercent != 0) {
 				if(!isChart || !ZoomToFit)
-					writer.삾("zoomScale", ZoomPercent);
+					writer.WriteIntAttribute("zoomScale", ZoomPercent);
 			}
 
 			writer.WriteIntAttribute("workbookViewId", Index);
@@ -756,7 +756,7 @@ partial class Worksheet {
 			state.reader = reader;
 			state.view = this;
 			state.activePane = PaneKind.TopLeft;
-			state.reader.삾(state.ReadAttribute);
+			state.reader.ForEachAttribute(state.ReadAttribute);
 			SetActivePane(state.activePane);
 		}
 
@@ -813,7 +813,7 @@ partial class Worksheet {
 			state.activeCell = null;
 			state.selection = null;
 			state.activeCellIndex = 0;
-			state.reader.삾(state.ReadAttribute);
+			state.reader.ForEachAttribute(state.ReadAttribute);
 
 			// A missing sqref falls back to the active cell, and with neither present to A1. A
 			// missing active cell becomes the top-left cell of a multi-area selection.
@@ -824,7 +824,7 @@ partial class Worksheet {
 			}
 
 			if(state.activeCell == null)
-				state.activeCell = state.selection.쵸() ? state.selection : new CellRange(state.worksheet, state.selection.Row, state.selection.Column);
+				state.activeCell = state.selection.IsSingleCell ? state.selection : new CellRange(state.worksheet, state.selection.Row, state.selection.Column);
 
 			this.GetPane(state.pane).Select(state.selection, state.activeCellIndex, state.activeCell, false);
 		}
@@ -838,7 +838,7 @@ partial class Worksheet {
 
 				// The top-left pane with just A1 selected is the default, so no selection element
 				// is written for it.
-				if(kind != PaneKind.TopLeft || !selection.쵸() || selection.Row != 0 || selection.Column != 0) {
+				if(kind != PaneKind.TopLeft || !selection.IsSingleCell || selection.Row != 0 || selection.Column != 0) {
 					writer.WriteStartElement("selection");
 					if(kind != PaneKind.TopLeft)
 						writer.WriteAttribute("pane", GetPaneKindName(kind));
@@ -847,9 +847,9 @@ partial class Worksheet {
 					writer.WriteRangeAttribute("activeCell", new 龈(activeCell.Row, activeCell.Column));
 					if(areaIndex != 0)
 						writer.WriteIntAttribute("activeCellId", areaIndex);
-					if(!selection.쵸() || selection.Row != 0 || selection.Column != 0) {
+					if(!selection.IsSingleCell || selection.Row != 0 || selection.Column != 0) {
 						writer.GetXmlWriter().WriteStartAttribute("sqref");
-						selection.뽔(writer);
+						selection.WriteAddress(writer);
 						writer.GetXmlWriter().WriteEndAttribute();
 					}
 					writer.WriteEndElement();

@@ -1065,7 +1065,8 @@ internal partial class 壔
 
 		internal abstract Formula2 Clone(䳏 context);
 
-		internal abstract void Bind(CalcEngine owner);
+		/// <summary>Binds the node again to the engine's names and sheets (readable Rebind); callers first ask 흞.</summary>
+		internal abstract void 浕(CalcEngine owner);
 
 		internal Formula2(儍.쀉 code, NodeFlags flags, int children)
 		{

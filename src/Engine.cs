@@ -1,7 +1,0 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-
-internal partial class Engine
-{
-}
