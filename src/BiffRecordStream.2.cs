@@ -241,7 +241,7 @@ internal class BiffRecordStream : BiffStreamBase
 		SavedMark = ArrayUtil.ReadUInt16(Buffer, offset);
 		SavedLimit = Buffer[offset + 2];
 		SelectStyleAt(offset + 4);
-		Context.AddRun(SavedMark, SavedLimit, settings);
+		Context.SetCellFormatIfDifferent(SavedMark, SavedLimit, settings);
 	}
 
 	internal int ReadString(ref EscapedNameBuffer buffer)

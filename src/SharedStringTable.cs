@@ -151,7 +151,7 @@ internal class SharedStringTable
 
         // The context is optional here; the cell is only notified when it exists.
         if (null != sheet.Context)
-            sheet.Context.횩(cell, sheet.Epoch);
+            sheet.Context.UpdateRowHeightFlag(cell, sheet.Epoch);
     }
 
     /// <summary>
@@ -460,7 +460,7 @@ internal class SharedStringTable
     {
         var shard = this[index];
         shard.Records[GetLocalIndex(index)].ReleaseReference(shard, index);
-        sheet.Context.횩(cell, sheet.Epoch);
+        sheet.Context.UpdateRowHeightFlag(cell, sheet.Epoch);
     }
 
     /// <summary>

@@ -133,7 +133,7 @@ internal partial class Worksheet
                 defaultFormat = this.columnStyles.왦(column);
               CellFormat cellFormat = reader.GetPackage().폕.얱.뽔(cellStyleIndex);
               if ((object) cellFormat != (object) defaultFormat)
-                this.쀉(row, column, cellFormat);
+                this.SetCellFormat(row, column, cellFormat);
               if (!isEmpty)
               {
                 reader.ReadAndMoveToContent();
