@@ -977,7 +977,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 worker.삾 = 0;
                 // Counting runs in parallel only for 4096 or more hyperlinks, split into blocks of
                 // 1024. For example, 5000 hyperlinks make 5 blocks.
-                if (worker.count >= 4096 && RuntimeConfig.bms) {
+                if (worker.count >= 4096 && RuntimeConfig.ParallelEnabled) {
                     int blocks = worker.count + 1024 - 1 >> 10;
                     System.Threading.Tasks.Parallel.For<int>(0, blocks, Worksheet.CellRange.ZeroProvider.쀉 ?? (Worksheet.CellRange.ZeroProvider.쀉 = new System.Func<int>(Worksheet.CellRange.ZeroProvider.Instance.뽔)), new System.Func<int, System.Threading.Tasks.ParallelLoopState, int, int>(worker.뽔), new System.Action<int>(worker.뽔));
                     return worker.삾;

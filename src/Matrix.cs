@@ -457,7 +457,7 @@ internal class Matrix
         // Runs in parallel only when there is more than one output column and Rows * inA.Rows
         // reaches 2500 (for example 50 x 50). Each task writes one output column and nothing else,
         // so the tasks do not share writes.
-        if (RuntimeConfig.AllowParallel && Cols > 1 && Rows * inA.Rows >= 2500)
+        if (RuntimeConfig.ParallelEnabled && Cols > 1 && Rows * inA.Rows >= 2500)
         {
             Parallel.For(0, Cols, c => MultiplyColumn(_values, ColOffset(c), Rows, inA.Values, inA.Offset, inA.Stride, inB.Values, inB.ColOffset(c), inA.Rows));
             return;

@@ -876,7 +876,7 @@ internal class SharedStringTable
             this.CreateBuckets(newSize);
 
             // Use multiple threads if enabled to speed up the computation.
-            if (RuntimeConfig.bms)
+            if (RuntimeConfig.ParallelEnabled)
                 Parallel.For(0, oldSize, this.InsertConcurrent);
             else
             {

@@ -75,7 +75,7 @@ internal sealed partial class CalcEngine : 鲴
               if (trackDepth && depth < 255)
               {
                 root.뽔(depth, link, pendingIndex);
-                if (isVolatileResult || !RuntimeConfig.bms)
+                if (isVolatileResult || !RuntimeConfig.ParallelEnabled)
                   links[link].얱();
               }
               pendingIndex = 0;
@@ -83,7 +83,7 @@ internal sealed partial class CalcEngine : 鲴
             else if (trackDepth && depth + 1 < 255)
             {
               root.쀉(depth + 1, link);
-              if (isVolatileResult || !RuntimeConfig.bms)
+              if (isVolatileResult || !RuntimeConfig.ParallelEnabled)
                 links[link].얱();
             }
             isVolatileResult = false;
@@ -197,7 +197,7 @@ internal sealed partial class CalcEngine : 鲴
         if (CalculateChain(first))
           return true;
       }
-      if (!RuntimeConfig.bms)
+      if (!RuntimeConfig.ParallelEnabled)
       {
         for (int i = 0; i < tree.slots.Length; i++)
         {
@@ -258,7 +258,7 @@ internal sealed partial class CalcEngine : 鲴
         if (count > 1)
         {
           bool evaluate = true;
-          if (RuntimeConfig.bms)
+          if (RuntimeConfig.ParallelEnabled)
           {
             if (current.쓼())
             {
