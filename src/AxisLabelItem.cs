@@ -5,7 +5,7 @@ internal abstract partial class AxisLayout
     /// <summary>
     /// One tick label text element on an axis.
     /// </summary>
-    internal class AxisLabelItem : 㯜
+    internal class AxisLabelItem : DataLabelDrawObject
     {
         internal class AxisLabelLine
         {
@@ -265,7 +265,7 @@ internal abstract partial class AxisLayout
                 int count = items.쓼();
                 for (int i = 0; i < count; i++)
                 {
-                    items.셳(i).韁(A_0);
+                    items.셳(i).Paint(A_0);
                 }
             }
 
@@ -299,20 +299,23 @@ internal abstract partial class AxisLayout
             return 샃.턁;
         }
 
-        internal override void 韁(ChartRenderState A_0)
+        internal override void Paint(ChartRenderState A_0)
         {
             if (A_0.Phase != RenderPhase.Rendering)
             {
                 return;
             }
             RenderContext renderer = A_0.Renderer;
-            慕 style = A_0.윛();
-            base.뽔(renderer, style);
+            ScanContext style = A_0.Target;
+            base.Draw(renderer, style);
         }
 
-        protected override 铲 顶()
+        protected override 铲 SelectionKind
         {
-            return 铲.쀉;
+            get
+            {
+                return 铲.쀉;
+            }
         }
     }
 }

@@ -123,7 +123,7 @@ internal abstract partial class AxisLayout
         internal void Measure(ChartRenderState A_0, ChartAxis A_1, bool A_2, bool A_3)
         {
             RenderContext renderer = A_0.Renderer;
-            慕 style = A_0.윛();
+            ScanContext style = A_0.Target;
             ChartAxis.TickLabelSet tickLabels = A_1.쟐();
             AxisLabelItem sample = A_0.LabelItem;
             font = tickLabels.Font;
@@ -186,7 +186,7 @@ internal abstract partial class AxisLayout
         {
             // Converts the font size into pixels with the supplied unit converter.
             double size = 100 * GetFontSize() / 100.0;
-            return A_0.쀉(size);
+            return A_0.PointsToPixelsX(size);
         }
     }
 }

@@ -34,8 +34,8 @@ internal abstract partial class AxisLayout
 
         internal void Load(ChartAxis A_0)
         {
-            ChartAxis.TickLabelSet tickLabels = A_0.쟐();
-            ChartLayout.AxisGroup2 group = A_0.셳(true);
+            ChartAxis.TickLabelSet tickLabels = A_0.GetTickLabels();
+            ChartLayout.AxisGroup2 group = A_0.GetAxisGroup(true);
             ChartSeries series = group.쭙();
             陗.ChartCache groupCache = group.쪤();
             cache = null;
@@ -61,7 +61,7 @@ internal abstract partial class AxisLayout
                     indexValue = new 壔.匬(false);
                 }
             }
-            format = tickLabels.짯();
+            format = tickLabels.GetNumberFormat();
             multiLevel = group.식();
         }
 

@@ -406,7 +406,7 @@ internal abstract partial class AxisLayout
             labelLines.Draw(A_0);
             if (HasTitle())
             {
-                GetTitleLayout().韁(A_0);
+                GetTitleLayout().Paint(A_0);
             }
             break;
         case LegendStyleOptions.뽔:

@@ -1753,7 +1753,7 @@ internal abstract partial class AxisLayout
                 }
                 坪 state = GetChartState().턁();
                 RenderContext renderer = A_0.Renderer;
-                慕 style = A_0.윛();
+                ScanContext style = A_0.Target;
                 RenderDevice units = A_0.DataIsEmpty;
                 SpreadsheetGear.IFont font = GetLabelMetrics().GetFont();
                 bool vertical = IsVertical();
@@ -2331,7 +2331,7 @@ internal abstract partial class AxisLayout
     /// <summary>
     /// Layout element for an axis title, placed beyond the tick labels on the axis's side.
     /// </summary>
-    internal class AxisTitleLayout : 㯜
+    internal class AxisTitleLayout : DataLabelDrawObject
     {
         private readonly AxisLayout owner;
 
@@ -2390,8 +2390,8 @@ internal abstract partial class AxisLayout
             {
                 ChartRenderer renderer = GetRenderer();
                 ChartFrame context = GetChartContext();
-                헹 tickBounds = A_0.짯();
-                헹 plotBounds = A_0.쪤();
+                헹 tickBounds = A_0.ChartBounds;
+                헹 plotBounds = A_0.PlotBounds;
                 ChartAxis.AxisTitleElement title = GetTitle();
                 ElementLayout layout = title.윛();
                 layout.쟐();
@@ -2458,42 +2458,45 @@ internal abstract partial class AxisLayout
                     float right = left + width;
                     float bottom = top + height;
                     rect = 횮.뽔(left, top, right, bottom);
-                    renderer.뽔(layout, rect);
+                    renderer.StoreLayout(layout, rect);
                 }
                 else
                 {
-                    rect = renderer.뽔(layout);
+                    rect = renderer.ToRect(layout);
                     rect.쀉(width);
                     rect.뽔(height);
                 }
-                renderer.뽔(ref rect);
+                renderer.ClampToBounds(ref rect);
                 뽔(rect);
                 break;
             }
             case れ.쀉:
             {
                 RenderContext context = A_0.Renderer;
-                慕 style = A_0.윛();
+                ScanContext style = A_0.Target;
                 ChartAxis.AxisTitleElement title = GetTitle();
                 int orientation = title.Orientation;
                 bool vertical = IsVertical();
                 int maxWidth = A_0.GetMaxWidth(vertical);
                 int maxHeight = A_0.GetMaxHeight(vertical);
                 SpreadsheetGear.Shapes.ITextFrame textFrame = ((龍)title).쀉();
-                뽔(context, style, textFrame, orientation, (float)maxWidth, (float)maxHeight, TextFormatFlags.쎒);
+                Init(context, style, textFrame, orientation, (float)maxWidth, (float)maxHeight, TextFormatFlags.쎒);
                 break;
             }
             }
         }
 
-        protected override SpreadsheetGear.Charts.IChartFormat 깡()
+        protected override SpreadsheetGear.Charts.IChartFormat GetChartFormat()
         {
             return GetAxisTitle().Format;
         }
 
-        protected override 铲 顶()
+        protected override 铲 SelectionKind
         {
-            return 铲.삾;
+            get
+            {
+                return 铲.삾;
+            }
         }
 
         private ChartAxis GetOwnerAxis()

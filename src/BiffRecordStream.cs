@@ -312,6 +312,10 @@ internal abstract class BiffStreamBase {
 		offset += Position;
 		return (short)(Buffer[offset] | (Buffer[offset + 1] << 8));
 	}
+	internal ushort PeekUInt16(int offset) {
+		offset += Position;
+		return (ushort)(Buffer[offset] | (Buffer[offset + 1] << 8));
+	}
 	internal int ReadInt32() {
 		if (DataEnd - Position >= 4) {
 			int result = (((Buffer[Position + 3] << 8 | Buffer[Position + 2]) << 8 | Buffer[Position + 1]) << 8) | Buffer[Position];

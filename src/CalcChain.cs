@@ -184,7 +184,7 @@ internal class CalcChain
 	[SpecialName]
 	internal CellColumn.ChainLink[] GetLinks()
 	{
-		return store.톶();
+		return store.GetChains();
 	}
 
 	[Conditional("DEBUG")]
@@ -345,7 +345,7 @@ internal class CalcChain
 		}
 		if (index != 0)
 		{
-			return store.톶()[index].ToCursor();
+			return store.GetChains()[index].ToCursor();
 		}
 		return CellColumn.Navigator.왦();
 	}
@@ -1146,7 +1146,7 @@ internal class CalcChain
 		SetFlags(ReadFlags() & (魊)(-9));
 	}
 
-	internal bool ProcessSlot(CalcEngine handler, int generation)
+	internal bool CollectRanges(CalcEngine handler, int generation)
 	{
 		if (generation < slots.Length)
 		{
@@ -1157,7 +1157,7 @@ internal class CalcChain
 				ClearDirty();
 				for (int i = 1; i < count; i++)
 				{
-					handler.뽔(this, items[i].first);
+					handler.AddRange(this, items[i].first);
 				}
 				return true;
 			}

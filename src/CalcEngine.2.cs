@@ -442,7 +442,7 @@ internal sealed partial class CalcEngine : 鲴 {
     /// one, a state is acquired from the owner instead.
     /// </summary>
     internal CompilerState ForCurrentThread() {
-      if (state.ownerId != AsyncBridge.CurrentId()) {
+      if (state.ownerId != AsyncBridge.GetCurrentThreadId()) {
         return state.Owner.RentFrame();
       }
       return this;
@@ -513,10 +513,11 @@ internal sealed partial class CalcEngine : 鲴 {
     internal NumberFormat.FormatOutput textBuffer;
     internal int iterationsLeft;
     internal bool hasSpill;
-    internal readonly MatrixMath.MatrixPool auxiliaryData;
+    internal readonly Matrix.MatrixPool auxiliaryData;
     internal bool IsReadOnly;
     internal CellColumn.Navigator SnapshotCell;
     internal 壔.FunctionResult functionResult;
+    internal 壔.StatsContext Stats;
     internal double Accumulator;
     internal double lastValue;
     internal double tempValue;
@@ -564,7 +565,7 @@ internal sealed partial class CalcEngine : 鲴 {
       if (壔.IsValidName(context, ref text, start, length, false)) {
         return true;
       }
-      if (Engine.GetPackage() != null && start > 0 && start == functionDepth) {
+      if (Engine.GetOpenXmlPackage() != null && start > 0 && start == functionDepth) {
         return new TextCursor(context, text, start, start + length).IsIdentifier();
       }
       return false;
@@ -597,7 +598,7 @@ internal sealed partial class CalcEngine : 鲴 {
       matchIndex = 0;
       ChainHead = default(CellColumn.Navigator);
       ParseCursor = default(CellColumn.CellCursor);
-      CurrentCell = CellChain.Navigator.CreateEmpty();
+      CurrentCell = CellColumn.Navigator.왦();
       StartCol = EndCol = 0;
       formulaResult = null;
       HasResult = false;
@@ -627,12 +628,13 @@ internal sealed partial class CalcEngine : 鲴 {
       inRange = forceRecalc = dateFlag = keepValue = false;
       functionDepth = 0;
       hasSpill = false;
-      auxiliaryData = new MatrixMath.MatrixPool();
+      auxiliaryData = new Matrix.MatrixPool();
       IsReadOnly = false;
-      SnapshotCell = CellChain.Navigator.CreateEmpty();
+      SnapshotCell = CellColumn.Navigator.왦();
       Accumulator = lastValue = tempValue = 0d;
       Results = default(ResultSlot);
       functionResult = null;
+      Stats = new 壔.StatsContext();
       localScope = default(LocalScope);
       random = DoubleBits.WellRandom.Create();
       cellValues = null;
@@ -823,16 +825,16 @@ internal sealed partial class CalcEngine : 鲴 {
       }
     }
 
-    internal bool IsNumeric {
-      get { return inRange; }
+    internal bool IsNumeric() {
+      return inRange;
     }
 
-    internal bool IsText {
-      get { return forceRecalc; }
+    internal bool IsText() {
+      return forceRecalc;
     }
 
-    internal bool IsLogical {
-      get { return keepValue; }
+    internal bool IsLogical() {
+      return keepValue;
     }
 
     internal NumberFormat AlternateText {
@@ -850,25 +852,25 @@ internal sealed partial class CalcEngine : 鲴 {
       }
     }
 
-    internal bool HasExternalLinks {
-      get { return Engine.HasLinks(); }
+    internal bool HasExternalLinks() {
+      return Engine.HasLinks();
     }
 
-    internal bool IsDate {
-      get { return dateFlag; }
+    internal bool IsDate() {
+      return dateFlag;
     }
 
     internal bool HasError {
       get { return lastError != SpreadsheetGear.ValueError.None; }
     }
 
-    internal bool IsSuccess {
-      get { return lastError == SpreadsheetGear.ValueError.None; }
+    internal bool IsSuccess() {
+      return lastError == SpreadsheetGear.ValueError.None;
     }
 
     internal FormatContext ReferenceContext {
       get {
-        OpenXmlPackage package = Engine.GetPackage();
+        OpenXmlPackage package = Engine.GetOpenXmlPackage();
         if (package != null) {
           return package.GetContext();
         }
@@ -880,8 +882,8 @@ internal sealed partial class CalcEngine : 鲴 {
       get { return Engine.GetContext(); }
     }
 
-    internal double TodaySerial {
-      get { return Engine.GetToday(); }
+    internal double TodaySerial() {
+      return Engine.GetToday();
     }
 
     /// <summary>
@@ -898,11 +900,9 @@ internal sealed partial class CalcEngine : 鲴 {
       }
     }
 
-    internal int DateDayCount {
-      get {
-        Owner.RefreshClock();
-        return Owner.baseYear;
-      }
+    internal int DateDayCount() {
+      Owner.RefreshClock();
+      return Owner.baseYear;
     }
 
     internal bool HasFallback {
@@ -950,8 +950,8 @@ internal sealed partial class CalcEngine : 鲴 {
       get { return nodes; }
     }
 
-    internal int NodeCount {
-      get { return nodeCount; }
+    internal int NodeCount() {
+      return nodeCount;
     }
 
     internal int SegmentIndex {

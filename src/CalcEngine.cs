@@ -83,7 +83,7 @@ internal sealed partial class CalcEngine : 鲴
 	[SpecialName]
 	internal CellColumn.ChainLink[] GetChainLinks()
 	{
-		return Host.GetChainLinks();
+		return Host.GetChains();
 	}
 	internal CompilerState ProcessNode(int index, ParallelLoopState loopState, CompilerState frame)
 	{
@@ -282,7 +282,7 @@ internal sealed partial class CalcEngine : 鲴
 							// A unit leaves the working set only after it reports no ranges for
 							// this pass and has nothing pending. The survivors are compacted in
 							// place at the front of units, and their order is kept.
-							if (!unit.ProcessSlot(this, pass) && unit.PendingCount() == 0)
+							if (!unit.CollectRanges(this, pass) && unit.PendingCount() == 0)
 							{
 								unit.ClearDirty();
 							}

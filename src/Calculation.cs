@@ -1009,10 +1009,10 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal void Clear(坪 book)
 	{
-		ColumnRange.Clear(book);
-		RootUnit.Clear(book);
-		Primary.Clear(book);
-		Shadowed.Clear(book);
+		ColumnRange.RemoveAll(book);
+		RootUnit.RemoveAll(book);
+		Primary.RemoveAll(book);
+		Shadowed.RemoveAll(book);
 		base.Dependents.Clear(book);
 	}
 
@@ -1035,8 +1035,8 @@ internal sealed partial class CalcEngine : 鲴
 		// cleared again.
 		if (!needsRefresh)
 		{
-			Chains.ChainLink[] links = Host.GetChainLinks();
-			int index = ColumnRange.GetFirst();
+			CellColumn.ChainLink[] links = Host.GetChains();
+			int index = ColumnRange.GetHead();
 			// Links form a list ended by index 0, so slot 0 is never a real link.
 			while (index != 0)
 			{
@@ -1045,7 +1045,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			// RootUnit is disabled while its links are begun and is committed afterwards.
 			RootUnit.SetEnabled(false);
-			int rootIndex = RootUnit.GetFirst();
+			int rootIndex = RootUnit.GetHead();
 			while (rootIndex != 0)
 			{
 				links[rootIndex].Begin();
@@ -1084,7 +1084,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	#region Formula text and token output
 
-	internal void WriteFormula(ref CalcContext context, Chains.Navigator navigator, 壔.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
+	internal void WriteFormula(ref CalcContext context, CellColumn.Navigator navigator, 壔.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
 	{
 		context.Attach(in navigator);
 		context.referenceMode = referenceStyle;
@@ -1106,7 +1106,7 @@ internal sealed partial class CalcEngine : 鲴
 		context.Attach((Worksheet)null);
 	}
 
-	internal void Compile(Chains.Navigator navigator, bool separated, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)
+	internal void Compile(CellColumn.Navigator navigator, bool separated, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)
 	{
 		CompilerState compiler = GetFrame();
 		compiler.state.Attach(in navigator);

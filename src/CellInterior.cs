@@ -31,26 +31,26 @@ partial class Worksheet
                     var format = formats.TakeSpare();
                     format.쓼();
                     var fill = format.쎒();
-                    fill.뽔(Fill.FillFlags.All);
-                    fill.뽔(source.쀉());
+                    fill.AddFlags(Fill.FillFlags.All);
+                    fill.ApplyPattern(source.쀉());
                     switch (source.쀉())
                     {
                         case SpreadsheetGear.Pattern.None: 뽔(fill); break;
                         case SpreadsheetGear.Pattern.Solid:
                             // For a solid fill the match colour goes in 삾, beside white in 셳,
                             // which is the same layout Initialize uses for CellColor.
-                            fill.셳(毫.뽔(255, 255, 255));
-                            fill.삾(毫.뽔(source.셳()));
+                            fill.SetColor(毫.뽔(255, 255, 255));
+                            fill.SetPatternColor(毫.뽔(source.셳()));
                             break;
 
                         case SpreadsheetGear.Pattern.LinearGradient:
                         case SpreadsheetGear.Pattern.RectangularGradient:
-                            fill.줺().삾(source.삾());
+                            fill.Gradient().삾(source.삾());
                             break;
 
                         default:
-                            fill.셳(毫.뽔(source.셳()));
-                            fill.삾(毫.뽔(source.뽔()));
+                            fill.SetColor(毫.뽔(source.셳()));
+                            fill.SetPatternColor(毫.뽔(source.뽔()));
                             break;
                     }
 
@@ -64,30 +64,30 @@ partial class Worksheet
                     var format = formats.TakeSpare();
                     format.쓼();
                     var fill = format.쎒();
-                    fill.뽔(Fill.FillFlags.All);
+                    fill.AddFlags(Fill.FillFlags.All);
                     // FontColor stores its colour in the fill with the same layout as CellColor.
                     // MatchesCell and GetFilterColor then read it back from 윛 with a font flag.
                     switch (colorOperator)
                     {
                         case SpreadsheetGear.AutoFilterOperator.CellColor:
-                            fill.셳(SpreadsheetGear.Pattern.Solid);
-                            fill.셳(毫.뽔(255, 255, 255));
-                            fill.삾(毫.뽔(color));
+                            fill.SetPattern(SpreadsheetGear.Pattern.Solid);
+                            fill.SetColor(毫.뽔(255, 255, 255));
+                            fill.SetPatternColor(毫.뽔(color));
                             break;
                         case SpreadsheetGear.AutoFilterOperator.FontColor:
-                            fill.셳(SpreadsheetGear.Pattern.Solid);
-                            fill.셳(毫.뽔(255, 255, 255));
-                            fill.삾(毫.뽔(color));
+                            fill.SetPattern(SpreadsheetGear.Pattern.Solid);
+                            fill.SetColor(毫.뽔(255, 255, 255));
+                            fill.SetPatternColor(毫.뽔(color));
                             break;
                         case SpreadsheetGear.AutoFilterOperator.AutomaticFontColor:
-                            fill.셳(SpreadsheetGear.Pattern.Solid);
-                            fill.셳(毫.eeh);
-                            fill.삾(毫.eef);
+                            fill.SetPattern(SpreadsheetGear.Pattern.Solid);
+                            fill.SetColor(毫.eeh);
+                            fill.SetPatternColor(毫.eef);
                             break;
                         case SpreadsheetGear.AutoFilterOperator.NoFill:
-                            fill.셳(SpreadsheetGear.Pattern.None);
-                            fill.셳(毫.eeh);
-                            fill.삾(毫.eei);
+                            fill.SetPattern(SpreadsheetGear.Pattern.None);
+                            fill.SetColor(毫.eeh);
+                            fill.SetPatternColor(毫.eei);
                             break;
                     }
                     cellFormat = formats.Intern(format);
@@ -243,7 +243,7 @@ partial class Worksheet
                     {
                         var font = cellFormatInfo.Font();
 
-                        var fontFlags = FontRecord.FontFlags.뽔;
+                        var fontFlags = FontRecord.FontFlags.None;
                         var underline = SpreadsheetGear.UnderlineStyle.None;
                         var fontColor = font.GetColor();
                         var color = fontColor.숨(workbook, true);

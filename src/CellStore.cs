@@ -325,7 +325,7 @@ internal partial class CellColumn {
 				case CellKind.Text:
 					return Worksheet.CellAlignmentKind.삾;
 				case CellKind.Formula:
-					return Cell.GetValueKind();
+					return Cell.식();
 				default:
 					if (!CellColumn.IsBooleanCode(this.GetIndex()))
 						return Worksheet.CellAlignmentKind.숨;
@@ -346,7 +346,7 @@ internal partial class CellColumn {
 				case CellKind.Number:
 					return Number;
 				case CellKind.Formula:
-					if (Cell.GetValueKind() != Worksheet.CellAlignmentKind.쀉)
+					if (Cell.식() != Worksheet.CellAlignmentKind.쀉)
 						return 0d;
 					return Number;
 				default:
@@ -458,7 +458,7 @@ internal partial class CellColumn {
 			int epoch = store.Epoch;
 			// On a protected sheet, hidden cells yield the shared empty scratch text instead of
 			// their value.
-			if (!sheet.IsProtected() || !sheet.GetCellStyle(row, epoch).IsHidden()) {
+			if (!sheet.㞙() || !sheet.GetCellStyle(row, epoch).IsHidden()) {
 				int offset = row - FirstIndex;
 				if (offset < Length) {
 					switch (Kind) {
@@ -466,7 +466,7 @@ internal partial class CellColumn {
 							sheet.FormatNumber(sheet.GetCellStyle(row, epoch).GetNumberFormat(), store.DoubleValues.Items[DataOffset + offset], out text);
 							return;
 						case CellKind.Text:
-							꼖 workbookSet = sheet.workbookSetData;
+							꼖 workbookSet = sheet.ckb;
 							// Text cells styled with a quote prefix are shown with a leading
 							// apostrophe.
 							if (!sheet.GetCellStyle(row, epoch).HasQuotePrefix()) {
@@ -480,11 +480,11 @@ internal partial class CellColumn {
 							text = workbookSet.addressBuffer;
 							return;
 						case CellKind.Formula:
-							store.Cells.Items[DataOffset + offset].GetDisplayText(sheet.workbookSetData, row, flag, out text);
+							store.Cells.Items[DataOffset + offset].GetDisplayText(sheet.ckb, row, flag, out text);
 							return;
 						default:
-							sheet.workbookSetData.addressBuffer.AssignText(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.GetCulture()));
-							text = sheet.workbookSetData.addressBuffer;
+							sheet.ckb.addressBuffer.AssignText(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.cjn()));
+							text = sheet.ckb.addressBuffer;
 							return;
 					}
 				}
@@ -499,7 +499,7 @@ internal partial class CellColumn {
 			if (offset < Length) {
 				switch (Kind) {
 					case CellKind.Number:
-						buffer.AppendNumber(store.DoubleValues.Items[DataOffset + offset], workbookSet.GetNumberCulture());
+						buffer.AppendNumber(store.DoubleValues.Items[DataOffset + offset], workbookSet.GetLocale());
 						return;
 					case CellKind.Text:
 						store.StringTable().AppendTo(store.IntValues.Items[DataOffset + offset], ref buffer);
@@ -508,7 +508,7 @@ internal partial class CellColumn {
 						store.Cells.Items[DataOffset + offset].AppendFormula(workbookSet, ref context, row, ref buffer, style, flag);
 						return;
 					default:
-						buffer.AppendText(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.GetCulture()));
+						buffer.AppendText(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.cjn()));
 						return;
 				}
 			}

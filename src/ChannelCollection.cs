@@ -17,12 +17,12 @@ internal class ChannelCollection : 鲴
 		this.itemKind = (byte)itemKind;
 	}
 
-	internal 骕 GetOrCreate(꼖 workbook, int index)
+	internal CalcChain GetOrCreate(꼖 workbook, int index)
 	{
 		return (index < this.짯()) ? this.종()[index] : this.CreateUpTo(workbook, index);
 	}
 
-	internal 骕 GetOrNull(int index)
+	internal CalcChain GetOrNull(int index)
 	{
 		return (index < this.짯()) ? this.종()[index] : null;
 	}
@@ -35,9 +35,9 @@ internal class ChannelCollection : 鲴
 	/// <summary>
 	/// Grows the array when needed, then creates every missing item up to and including index.
 	/// </summary>
-	private 骕 CreateUpTo(꼖 workbook, int index)
+	private CalcChain CreateUpTo(꼖 workbook, int index)
 	{
-		骕[] array = base.Channels;
+		CalcChain[] array = base.Channels;
 		bool flag = index >= array.Length;
 		if (flag)
 		{
@@ -50,7 +50,7 @@ internal class ChannelCollection : 鲴
 			{
 				capacity = 16384;
 			}
-			array = new 骕[capacity];
+			array = new CalcChain[capacity];
 			ArrayUtil.Copy((Array)base.Channels, (Array)array, (int)this.Count2);
 			base.Channels = array;
 		}
@@ -58,7 +58,7 @@ internal class ChannelCollection : 鲴
 		ushort current;
 		do
 		{
-			array[(int)this.Count2] = new 骕(workbook, this, this.GetItemKind(), 魊.삾, this.Count2);
+			array[(int)this.Count2] = new CalcChain(workbook, this, this.GetItemKind(), 魊.삾, this.Count2);
 			self = this;
 			current = this.Count2;
 			self.Count2 = (ushort)(current + 1);

@@ -849,7 +849,7 @@ internal abstract class ChartAxis : IAxis
             format.GetFormat().뽔(writer, false);
 
         if (visible)
-            tickLabels.GetFormat().뽔(writer, "txPr", false, false);
+            tickLabels.GetFormat().WriteTextProperties(writer, "txPr", false, false);
 
         writer.WriteCountValElement("c", "crossAx", crossAxis.GetAxisId());
 
@@ -2947,7 +2947,7 @@ internal abstract class ChartAxis : IAxis
 
         internal void ApplyFont(FontRecord font)
         {
-            format.뽔(font);
+            format.ApplyRunFormat(font);
         }
 
         internal void ResetText()
@@ -2957,7 +2957,7 @@ internal abstract class ChartAxis : IAxis
 
         internal void Detach(Worksheet context)
         {
-            format.뽔(context);
+            format.Dispose(context);
             axis = null;
             format = null;
         }
@@ -2982,7 +2982,7 @@ internal abstract class ChartAxis : IAxis
             flags = source.flags;
             majorTickMark = source.majorTickMark;
             minorTickMark = source.minorTickMark;
-            format.뽔(source.format, context);
+            format.CopyFrom(source.format, context);
             position = source.position;
         }
 

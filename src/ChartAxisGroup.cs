@@ -46,7 +46,7 @@ internal class ChartAxisGroup
 
     internal ChartGroup GetChartGroup()
     {
-        return GetChartGroups().GetByAxisGroup(GetIndex());
+        return GetChartGroups().FindInAxisGroup(GetIndex());
     }
 
     internal ChartGroup.ChartGroupCollection GetChartGroups()
@@ -56,7 +56,7 @@ internal class ChartAxisGroup
 
     internal 沥.ChartTypeState.AxisUsage GetAxisUsage()
     {
-        return GetChart().GetAxisUsage(GetIndex());
+        return GetChart().뽔(GetIndex());
     }
 
     internal AxisGroupData.AxisGroup2 GetAxisGroupData(bool create)
@@ -64,7 +64,7 @@ internal class ChartAxisGroup
         return GetChart().GetAxisGroup(GetIndex(), create);
     }
 
-    internal void Release(ReleaseContext context)
+    internal void Release(Worksheet context)
     {
         _categoryAxis.Release(context);
         _valueAxis.Release(context);
@@ -82,7 +82,7 @@ internal class ChartAxisGroup
         _seriesAxis.ApplyLayout(layout);
     }
 
-    internal void Relocate(FormulaContext.Relocator relocator)
+    internal void Relocate(壔.䳏 relocator)
     {
         _categoryAxis.Relocate(relocator);
         _valueAxis.Relocate(relocator);
@@ -103,7 +103,7 @@ internal class ChartAxisGroup
         _seriesAxis.Update();
     }
 
-    internal void CopyFrom(ChartAxisGroup source, FormulaContext.CopyMap map)
+    internal void CopyFrom(ChartAxisGroup source, 壔.䶄 map)
     {
         // The index is copied before the axes so they see the right group while copying.
         _index = source._index;
@@ -174,7 +174,7 @@ internal class ChartAxisGroup
     /// usage requires one. Group 0 writes category, value, series; group 1 writes value before
     /// category and never a series axis. Other indexes write nothing.
     /// </summary>
-    internal void WriteRecords(ChartRecordWriter writer)
+    internal void WriteRecords(BiffRecordStream writer)
     {
         沥.ChartTypeState.AxisUsage usage = GetAxisUsage();
 
@@ -217,7 +217,7 @@ internal class ChartAxisGroup
         }
     }
 
-    internal void WriteXml(ChartXmlWriter writer)
+    internal void WriteXml(XmlPartWriter writer)
     {
         沥.ChartTypeState.AxisUsage usage = GetAxisUsage();
 
@@ -399,14 +399,14 @@ internal class ChartAxisGroup
             }
         }
 
-        internal void Release(ReleaseContext context)
+        internal void Release(Worksheet context)
         {
             ReleaseAll(context);
             _groups = null;
             _chart = null;
         }
 
-        internal void Relocate(FormulaContext.Relocator relocator)
+        internal void Relocate(壔.䳏 relocator)
         {
             for (int i = 0; i < _groups.쓼(); ++i)
             {
@@ -440,7 +440,7 @@ internal class ChartAxisGroup
             return null;
         }
 
-        internal void CopyFrom(AxisGroups source, FormulaContext.CopyMap map)
+        internal void CopyFrom(AxisGroups source, 壔.䶄 map)
         {
             // Groups are rebuilt rather than copied in place, so the count always matches the
             // source.
@@ -478,7 +478,7 @@ internal class ChartAxisGroup
         /// </summary>
         internal void Reset()
         {
-            ReleaseAll(_chart.GetReleaseContext());
+            ReleaseAll(_chart.쾗());
             GetOrCreate(0);
         }
 
@@ -491,7 +491,7 @@ internal class ChartAxisGroup
             // categories.
             for (int i = 0; i < chartGroups.Count; ++i)
             {
-                switch (chartGroups.GetItems().GetItem(i).GetPlotKind())
+                switch (chartGroups.GetList().셳(i).GetPlotKind())
                 {
                     case ChartGroupType.Line:
                     case ChartGroupType.Bar:
@@ -515,7 +515,7 @@ internal class ChartAxisGroup
 
             for (int i = 0; i < chartGroups.Count; ++i)
             {
-                ChartGroupType kind = chartGroups.GetItems().GetItem(i).GetPlotKind();
+                ChartGroupType kind = chartGroups.GetList().셳(i).GetPlotKind();
 
                 if (kind == ChartGroupType.Radar)
                 {
@@ -592,7 +592,7 @@ internal class ChartAxisGroup
                 // With no axes read yet and one group, this is 0. Once more than one axis has been
                 // read, later axes go to group 1.
                 groupIndex = GetCount() - 1;
-                ChartConverter converter = reader.GetConverter();
+                ChartConverter converter = reader.GetChartConverter();
                 int axisCount = converter.GetAxes().GetCount();
 
                 if (axisCount > 1)
@@ -644,7 +644,7 @@ internal class ChartAxisGroup
             axis.ReadXml(reader, elementKind);
         }
 
-        internal void WriteRecords(ChartRecordWriter writer)
+        internal void WriteRecords(BiffRecordStream writer)
         {
             for (int count = _groups.쓼(), i = 0; i < count; ++i)
             {
@@ -658,11 +658,11 @@ internal class ChartAxisGroup
         /// </summary>
         private ChartAxis FindAxisForRead(AxisType axisType, SpreadsheetGear.Charts.AxisGroup group, out bool hasAxis)
         {
-            _chart.ValidateRead();
-            ArgumentValidator.CheckEnum(group);
-            ArgumentValidator.CheckEnum(axisType);
+            _chart.쪤();
+            ChartHelper.Validate(group);
+            ChartHelper.Validate(axisType);
             int groupIndex = (int)group;
-            hasAxis = _chart.GetAxisUsage(groupIndex).HasAxis(axisType, false);
+            hasAxis = _chart.뽔(groupIndex).HasAxis(axisType, false);
 
             if (!hasAxis)
             {
@@ -674,11 +674,11 @@ internal class ChartAxisGroup
 
         private ChartAxis FindAxisForWrite(AxisType axisType, SpreadsheetGear.Charts.AxisGroup group, out bool hasAxis)
         {
-            _chart.ValidateWrite();
-            ArgumentValidator.CheckEnum(group);
-            ArgumentValidator.CheckEnum(axisType);
+            _chart.짯();
+            ChartHelper.Validate(group);
+            ChartHelper.Validate(axisType);
             int groupIndex = (int)group;
-            hasAxis = _chart.GetAxisUsage(groupIndex).HasAxis(axisType, false);
+            hasAxis = _chart.뽔(groupIndex).HasAxis(axisType, false);
 
             if (!hasAxis)
             {
@@ -688,7 +688,7 @@ internal class ChartAxisGroup
             return GetAxis(axisType, groupIndex);
         }
 
-        private void ReleaseAll(ReleaseContext context)
+        private void ReleaseAll(Worksheet context)
         {
             for (int i = 0; i < _groups.쓼(); ++i)
             {
@@ -700,7 +700,7 @@ internal class ChartAxisGroup
 
         private void Remove(ChartAxisGroup group)
         {
-            group.Release(_chart.GetReleaseContext());
+            group.Release(_chart.쾗());
             _groups.Remove(group);
         }
 

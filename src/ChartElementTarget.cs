@@ -169,7 +169,7 @@ internal class ChartElementTarget
                     ChartSeries2.ErrorBar2.ErrorBarCollection errorBars = GetErrorBars(chart);
                     if (errorBars != null)
                     {
-                        result = errorBars.쀉((kind == 铲.얱) ? ((玷)2) : ((玷)3));
+                        result = errorBars.CreateFormatCollection((kind == 铲.얱) ? ((玷)2) : ((玷)3));
                     }
                     break;
                 }
@@ -396,8 +396,8 @@ internal class ChartElementTarget
     {
         Init(targetKind);
         ChartSeries2 obj = (ChartSeries2)(object)series;
-        seriesIndex = obj.찎();
-        chartGroupIndex = obj.큌();
+        seriesIndex = obj.GetIndex();
+        chartGroupIndex = obj.GetGroupIndex();
     }
 
     /// <summary>
@@ -408,7 +408,7 @@ internal class ChartElementTarget
     {
         Init(targetKind);
         ChartSeries2.Trendline impl = (ChartSeries2.Trendline)(object)trendline;
-        seriesIndex = impl.쎒().찎();
+        seriesIndex = impl.GetSeries().GetIndex();
         trendlineIndex = trendline.Index;
     }
 
@@ -508,7 +508,7 @@ internal class ChartElementTarget
 
     private IAxis FindAxis(IChart chart)
     {
-        return ((沥)(object)chart).GetAxes().뽔(axisType, axisGroup);
+        return ((沥)(object)chart).GetAxes().GetAxis(axisType, axisGroup);
     }
 
     private IAxisTitle GetAxisTitle(IChart chart)
@@ -568,7 +568,7 @@ internal class ChartElementTarget
         ChartSeries2 obj = (ChartSeries2)(object)GetSeries(chart);
         if (obj != null)
         {
-            return obj.쳃();
+            return obj.GetErrorBars();
         }
         return null;
     }

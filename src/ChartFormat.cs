@@ -429,7 +429,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal Color GetFillColor()
 	{
 		EnsureFill();
-		SpreadsheetGear.Color color = base.식().쀉(GetColorContext());
+		SpreadsheetGear.Color color = base.GetFill().쀉(GetColorContext());
 		return Color.FromArgb((int)color.R, (int)color.G, (int)color.B);
 	}
 
@@ -437,14 +437,14 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void SetFillColor(Color A_0)
 	{
 		SetFillAutomatic(A_0: false);
-		base.식().삾(A_0);
+		base.GetFill().삾(A_0);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal Color GetLineColor()
 	{
 		EnsureLine();
-		SpreadsheetGear.Color color = base.숨().셳().쀉(GetColorContext());
+		SpreadsheetGear.Color color = base.GetLine().셳().쀉(GetColorContext());
 		return Color.FromArgb((int)color.R, (int)color.G, (int)color.B);
 	}
 
@@ -452,7 +452,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void SetLineColor(Color A_0)
 	{
 		SetLineAutomatic(A_0: false);
-		base.숨().셳().삾(A_0);
+		base.GetLine().셳().삾(A_0);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -650,7 +650,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	internal double GetLineWeight()
 	{
-		return base.숨().삾();
+		return base.GetLine().삾();
 	}
 
 	internal void ResetToAutomatic()
@@ -1007,12 +1007,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void SetNoLine()
 	{
 		SetLineAutomatic(A_0: false);
-		base.숨().셳().줺();
+		base.GetLine().셳().줺();
 	}
 
 	internal void SetLineWeight(double A_0)
 	{
-		base.숨().뽔(A_0);
+		base.GetLine().뽔(A_0);
 	}
 
 	internal void EnsureFormats()
@@ -1124,9 +1124,9 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	{
 		if (base.쑇())
 		{
-			return !base.뽔(ShapeProperty.ShapeFillFlags.숨);
+			return !base.HasFlag(ShapeProperty.ShapeFillFlags.Filled);
 		}
-		return base.식().쭙() == ShapeFill.FillKind.None;
+		return base.GetFill().쭙() == ShapeFill.FillKind.None;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -1140,9 +1140,9 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	{
 		if (base.쎒())
 		{
-			return !base.뽔(ShapeProperty.찎.셳);
+			return !base.HasFlag(ShapeProperty.찎.셳);
 		}
-		return base.숨().셳().쭙() == ShapeFill.FillKind.None;
+		return base.GetLine().셳().쭙() == ShapeFill.FillKind.None;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -1191,7 +1191,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 				ThemeColor A_3;
 				酩 A_4;
 				source.GetFillDefaults(out A_3, out A_4);
-				ShapeFill A_5 = base.식();
+				ShapeFill A_5 = base.GetFill();
 				// Only this pattern value puts the default color into the fill; any other pattern
 				// clears the fill.
 				if (A_4 == 酩.쀉)
@@ -1232,7 +1232,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 				謌 A_5;
 				float A_6;
 				source.GetLineDefaults(out A_4, out A_5, out A_6);
-				멫 A_7 = base.숨();
+				멫 A_7 = base.GetLine();
 				// A zero line style from the defaults gives a solid line at the default weight;
 				// any other style clears the line fill.
 				if (A_5 == 0)
@@ -1252,7 +1252,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			謌 A_9;
 			float A_10;
 			source.GetLineDefaults(out A_8, out A_9, out A_10);
-			멫 A_11 = base.숨();
+			멫 A_11 = base.GetLine();
 			A_11.뽔(SpreadsheetGear.Shapes.LineDashStyle.Solid, A_11.삾(), A_8);
 			lineWidthPending = false;
 		}

@@ -33,7 +33,7 @@ internal abstract class ChartFrame : ISelectable
 	}
 	internal SpreadsheetGear.Charts.IChart GetChart()
 	{
-		return chartRenderer.Chart();
+		return chartRenderer.Chart;
 	}
 	internal ChartGroupRenderer.GroupRendererCollection GetGroupRenderers()
 	{
@@ -41,7 +41,7 @@ internal abstract class ChartFrame : ISelectable
 	}
 	internal 沥 GetHost()
 	{
-		return chartRenderer.헴();
+		return chartRenderer.ChartInternal;
 	}
 	internal ChartRenderer GetChartRenderer()
 	{
@@ -49,11 +49,11 @@ internal abstract class ChartFrame : ISelectable
 	}
 	internal SpreadsheetGear.Charts.IPlotArea GetPlotArea()
 	{
-		return chartRenderer.쭙();
+		return chartRenderer.PlotArea;
 	}
 	internal 沥.PlotAreaImpl GetPlotAreaImpl()
 	{
-		return chartRenderer.쪤();
+		return chartRenderer.PlotAreaInternal;
 	}
 	internal 헹 GetClientBounds()
 	{
@@ -71,14 +71,14 @@ internal abstract class ChartFrame : ISelectable
 	/// </summary>
 	internal void Layout(ChartRenderState args)
 	{
-		㲑 state = args.횩();
-		if (state.식())
+		PendingChanges state = args.Host.Dirty;
+		if (state.HasFlag8())
 		{
 			沥.PlotAreaImpl plotArea = this.GetPlotAreaImpl();
 			ElementLayout activeLayout = plotArea.셳();
 			ElementLayout selectedLayout = plotArea.삾();
 			bool useActive = activeLayout.턁();
-			횮 outer = chartRenderer.뽔(activeLayout);
+			횮 outer = chartRenderer.ToRect(activeLayout);
 			횮 inner = outer;
 			args.SetBounds(inner, outer);
 			axes.Draw(args, AxisStyleOptions.삾);
@@ -88,7 +88,7 @@ internal abstract class ChartFrame : ISelectable
 			// it is derived by shrinking the outer one by the measured axis space.
 			if (useActive)
 			{
-				inner = chartRenderer.뽔(selectedLayout);
+				inner = chartRenderer.ToRect(selectedLayout);
 			}
 			else
 			{
@@ -107,7 +107,7 @@ internal abstract class ChartFrame : ISelectable
 			{
 				outer = inner;
 				args.ApplyMargins(ref outer, false);
-				chartRenderer.뽔(ref outer);
+				chartRenderer.ClampToBounds(ref outer);
 			}
 			inner = outer;
 			args.ApplyMargins(ref inner, true);
@@ -135,21 +135,21 @@ internal abstract class ChartFrame : ISelectable
 			// Only the rectangle the layout did not fix is written back to its layout.
 			if (useActive)
 			{
-				chartRenderer.뽔(activeLayout, outer);
+				chartRenderer.StoreLayout(activeLayout, outer);
 			}
 			else
 			{
-				chartRenderer.뽔(selectedLayout, inner);
+				chartRenderer.StoreLayout(selectedLayout, inner);
 			}
 			// Groups are prepared after the bounds are stored because their preparation reads the
 			// plot bounds.
 			groupRenderers.Prepare(args);
-			state.쀉(ㇶ.쓼);
+			state.Clear(ㇶ.쓼);
 		}
 	}
 	internal void Invalidate()
 	{
-		this.GetChartRenderer().쾗().뽔(ㇶ.쀉 | ㇶ.숨 | ㇶ.쓼 | ㇶ.왦);
+		this.GetChartRenderer().Dirty.Add(ㇶ.쀉 | ㇶ.숨 | ㇶ.쓼 | ㇶ.왦);
 	}
 	/// <summary>
 	/// Nothing is drawn when the bounds have zero or negative size. Fill, axis layer, outline and
@@ -171,7 +171,7 @@ internal abstract class ChartFrame : ISelectable
 				context = args.Renderer;
 				format = this.GetPlotArea().Format;
 				더 brush = args.CreateBrush(format, bounds, false);
-				context.ᾔ(brush, bounds);
+				context.FillArea(brush, bounds);
 			}
 			axes.Draw(args, LegendStyleOptions.쀉);
 			if (rendering)
@@ -199,7 +199,7 @@ internal abstract class ChartFrame : ISelectable
 		if (!clientBounds.Equals((object)value))
 		{
 			clientBounds = value;
-			this.GetChartRenderer().쾗().뽔(ㇶ.쓼);
+			this.GetChartRenderer().Dirty.Add(ㇶ.쓼);
 		}
 	}
 
@@ -221,7 +221,7 @@ internal abstract class ChartFrame : ISelectable
 		{
 			flags |= 묛.왦;
 		}
-		handles.뽔(context, GetBounds(), flags);
+		handles.Add(context, GetBounds(), flags);
 	}
 	bool ISelectable.쀉(int x, int y)
 	{

@@ -56,19 +56,19 @@ internal partial class ChartGroup
 				if (Allowed(ChartXmlParts.Wireframe))
 				{
 					// The file stores wireframe, the inverse of filled.
-					group.filled = !node.ReadBoolVal();
+					group.filled = !node.ReadBool();
 				}
 				break;
 			case "varyColors":
 				if (Allowed(ChartXmlParts.VaryColors))
 				{
-					group.varyByCategories = node.ReadBoolVal();
+					group.varyByCategories = node.ReadBool();
 				}
 				break;
 			case "ser":
 			{
 				// Every series is attached to this group's current index when created.
-				ChartSeries2 series = model.GetSeriesCollection().CreateSeries(group.Index);
+				ChartSeries2 series = model.폕().CreateSeries(group.Index);
 				ChartConverter.SeriesAdapter.DataPointAdapter pointAdapter = adapter.GetPointAdapter(series);
 				series.ReadXml(node, pointAdapter, group, seriesKind);
 				break;
@@ -106,7 +106,7 @@ internal partial class ChartGroup
 			case "bandFmts":
 				if (Allowed(ChartXmlParts.BandFormats))
 				{
-					((XmlElementReader)node).NoteUnsupported();
+					node.MarkUnsupported();
 					node.SkipElement();
 				}
 				break;
@@ -120,7 +120,7 @@ internal partial class ChartGroup
 				if (Allowed(ChartXmlParts.GapDepth))
 				{
 					// Out-of-range values fall back to 150.
-					model.GetView3D().SetGapDepth((short)node.ReadIntVal(0, 500, 150));
+					model.톶().셳((short)node.ReadIntVal(0, 500, 150));
 				}
 				break;
 			case "overlap":
@@ -132,14 +132,14 @@ internal partial class ChartGroup
 			case "shape":
 				if (Allowed(ChartXmlParts.Shape))
 				{
-					BarShape shape = group.seriesFormat.GetShape().Read(node);
+					BarShape shape = group.seriesFormat.GetBarShape().Read(node);
 					adapter.SetBarShape(shape);
 				}
 				break;
 			case "bubble3D":
 				if (Allowed(hasBubbleProps))
 				{
-					group.seriesFormat.GetEffects().ReadBubble3D(node);
+					group.seriesFormat.GetSmooth().ReadBubble3D(node);
 				}
 				break;
 			case "bubbleScale":
@@ -151,7 +151,7 @@ internal partial class ChartGroup
 			case "showNegBubbles":
 				if (Allowed(hasBubbleProps))
 				{
-					group.showNegativeBubbles = node.ReadBoolVal();
+					group.showNegativeBubbles = node.ReadBool();
 				}
 				break;
 			case "sizeRepresents":
@@ -208,14 +208,14 @@ internal partial class ChartGroup
 			case "marker":
 				if (Allowed(ChartXmlParts.Marker))
 				{
-					MarkerStyle style = (node.ReadBoolVal() ? MarkerStyle.Automatic : MarkerStyle.None);
-					group.seriesFormat.SetLineStyle(true, false, style);
+					MarkerStyle style = (node.ReadBool() ? MarkerStyle.Automatic : MarkerStyle.None);
+					group.seriesFormat.ApplyLineAndMarkers(true, false, style);
 				}
 				break;
 			case "smooth":
 				if (Allowed(ChartXmlParts.Smooth))
 				{
-					group.seriesFormat.GetEffects().ReadSmooth(node);
+					group.seriesFormat.GetSmooth().ReadSmooth(node);
 				}
 				break;
 			case "axId":
@@ -229,7 +229,7 @@ internal partial class ChartGroup
 				node.SkipElement();
 				break;
 			default:
-				((XmlElementReader)node).SkipUnknown();
+				node.SkipIgnorable();
 				break;
 			}
 		}
@@ -246,14 +246,14 @@ internal partial class ChartGroup
 		{
 			if (!supported)
 			{
-				node.ReportInvalid();
+				node.ThrowCorrupt();
 			}
 			return supported;
 		}
 
 		private void ReadBarDirection()
 		{
-			switch (((XmlElementReader)node).ReadStringVal("col"))
+			switch (node.ReadOptionalStringAttribute("val", "col"))
 			{
 			case "bar":
 				group.horizontal = true;
@@ -262,7 +262,7 @@ internal partial class ChartGroup
 				group.horizontal = false;
 				break;
 			default:
-				node.ReportInvalid();
+				node.ThrowCorrupt();
 				break;
 			}
 		}
@@ -272,7 +272,7 @@ internal partial class ChartGroup
 			// When plain grouping is not allowed, this is bar grouping, whose default is
 			// clustered.
 			bool barGrouping = (parts & ChartXmlParts.Grouping) == 0;
-			switch (((XmlElementReader)node).ReadStringVal(barGrouping ? "clustered" : "standard"))
+			switch (node.ReadOptionalStringAttribute("val", barGrouping ? "clustered" : "standard"))
 			{
 			case "standard":
 				break;
@@ -280,7 +280,7 @@ internal partial class ChartGroup
 				// Clustering is stored only for 3-D views; for 2-D bars it is implied.
 				if (model.IsView3DRightAngle())
 				{
-					model.GetView3D().SetClustered(true);
+					model.톶().삾(true);
 				}
 				break;
 			case "percentStacked":
@@ -292,62 +292,62 @@ internal partial class ChartGroup
 				group.stacked = true;
 				break;
 			default:
-				node.ReportInvalid();
+				node.ThrowCorrupt();
 				break;
 			}
 		}
 
 		private void ReadRadarStyle()
 		{
-			switch (((XmlElementReader)node).ReadStringVal("standard"))
+			switch (node.ReadOptionalStringAttribute("val", "standard"))
 			{
 			case "standard":
-				group.seriesFormat.SetLineStyle(true, false, MarkerStyle.None);
+				group.seriesFormat.ApplyLineAndMarkers(true, false, MarkerStyle.None);
 				break;
 			case "marker":
-				group.seriesFormat.SetLineStyle(true, false, MarkerStyle.Automatic);
+				group.seriesFormat.ApplyLineAndMarkers(true, false, MarkerStyle.Automatic);
 				break;
 			case "filled":
 				group.filled = true;
-				group.seriesFormat.SetLineStyle(true, false, MarkerStyle.None);
+				group.seriesFormat.ApplyLineAndMarkers(true, false, MarkerStyle.None);
 				break;
 			default:
-				node.ReportInvalid();
+				node.ThrowCorrupt();
 				break;
 			}
 		}
 
 		private void ReadScatterStyle()
 		{
-			switch (((XmlElementReader)node).ReadStringVal("marker"))
+			switch (node.ReadOptionalStringAttribute("val", "marker"))
 			{
 			case "none":
-				group.seriesFormat.SetLineStyle(false, false, MarkerStyle.None);
+				group.seriesFormat.ApplyLineAndMarkers(false, false, MarkerStyle.None);
 				break;
 			case "line":
-				group.seriesFormat.SetLineStyle(true, false, MarkerStyle.None);
+				group.seriesFormat.ApplyLineAndMarkers(true, false, MarkerStyle.None);
 				break;
 			case "lineMarker":
-				group.seriesFormat.SetLineStyle(true, false, MarkerStyle.Automatic);
+				group.seriesFormat.ApplyLineAndMarkers(true, false, MarkerStyle.Automatic);
 				break;
 			case "marker":
-				group.seriesFormat.SetLineStyle(false, false, MarkerStyle.Automatic);
+				group.seriesFormat.ApplyLineAndMarkers(false, false, MarkerStyle.Automatic);
 				break;
 			case "smooth":
-				group.seriesFormat.SetLineStyle(true, true, MarkerStyle.None);
+				group.seriesFormat.ApplyLineAndMarkers(true, true, MarkerStyle.None);
 				break;
 			case "smoothMarker":
-				group.seriesFormat.SetLineStyle(true, true, MarkerStyle.Automatic);
+				group.seriesFormat.ApplyLineAndMarkers(true, true, MarkerStyle.Automatic);
 				break;
 			default:
-				node.ReportInvalid();
+				node.ThrowCorrupt();
 				break;
 			}
 		}
 
 		private void ReadSizeRepresents()
 		{
-			switch (((XmlElementReader)node).ReadStringVal("area"))
+			switch (node.ReadOptionalStringAttribute("val", "area"))
 			{
 			case "area":
 				group.sizeRepresents = SizeRepresents.Area;
@@ -356,7 +356,7 @@ internal partial class ChartGroup
 				group.sizeRepresents = SizeRepresents.Width;
 				break;
 			default:
-				node.ReportInvalid();
+				node.ThrowCorrupt();
 				break;
 			}
 		}
@@ -376,7 +376,7 @@ internal partial class ChartGroup
 			{
 			case "dLbl":
 			case "delete":
-				node.ReportInvalid();
+				node.ThrowCorrupt();
 				break;
 			case "showLeaderLines":
 			case "leaderLines":

@@ -7,17 +7,17 @@ internal partial class ChartGroup
 	{
 		private 沥 model;
 
-		private ItemList<ChartGroup> items;
+		private 咖<ChartGroup> items;
 
 		public IChartGroup this[int index]
 		{
 			get
 			{
-				return items.Get(index);
+				return items.셳(index);
 			}
 		}
 
-		public int Count => items.GetCount();
+		public int Count => items.쓼();
 
 		internal 沥 GetModel()
 		{
@@ -26,10 +26,10 @@ internal partial class ChartGroup
 
 		internal ChartGroup GetFirst()
 		{
-			return items.Get(0);
+			return items.셳(0);
 		}
 
-		internal ItemList<ChartGroup> GetList()
+		internal 咖<ChartGroup> GetList()
 		{
 			return items;
 		}
@@ -44,7 +44,7 @@ internal partial class ChartGroup
 			return GetOrCreate(Count);
 		}
 
-		internal void Dispose(DisposeContext context)
+		internal void Dispose(Worksheet context)
 		{
 			DisposeGroups(context);
 			items = null;
@@ -53,38 +53,38 @@ internal partial class ChartGroup
 
 		internal void ApplyFontMap(坪.FontMap fontMap)
 		{
-			int num = items.GetCount();
+			int num = items.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				items.Get(i).ApplyFontMap(fontMap);
+				items.셳(i).ApplyFontMap(fontMap);
 			}
 		}
 
 		internal void RefreshLabels()
 		{
-			int num = items.GetCount();
+			int num = items.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				items.Get(i).RefreshLabels();
+				items.셳(i).RefreshLabels();
 			}
 		}
 
 		internal void InvalidateLabels()
 		{
-			int num = items.GetCount();
+			int num = items.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				items.Get(i).InvalidateLabels();
+				items.셳(i).InvalidateLabels();
 			}
 		}
 
 		internal int CountInAxisGroup(int axisGroup)
 		{
 			int num = 0;
-			int num2 = items.GetCount();
+			int num2 = items.쓼();
 			for (int i = 0; i < num2; i++)
 			{
-				if (items.Get(i).axisGroup == axisGroup)
+				if (items.셳(i).axisGroup == axisGroup)
 				{
 					num++;
 				}
@@ -94,10 +94,10 @@ internal partial class ChartGroup
 
 		internal ChartGroup FindInAxisGroup(int axisGroup)
 		{
-			int num = items.GetCount();
+			int num = items.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				ChartGroup group = items.Get(i);
+				ChartGroup group = items.셳(i);
 				if (group.axisGroup == axisGroup)
 				{
 					return group;
@@ -109,10 +109,10 @@ internal partial class ChartGroup
 		internal int CountSeriesInAxisGroup(int axisGroup)
 		{
 			int num = 0;
-			int num2 = items.GetCount();
+			int num2 = items.쓼();
 			for (int i = 0; i < num2; i++)
 			{
-				ChartGroup group = items.Get(i);
+				ChartGroup group = items.셳(i);
 				if (group.axisGroup == axisGroup)
 				{
 					num += group.GetSeries().Count;
@@ -121,33 +121,33 @@ internal partial class ChartGroup
 			return num;
 		}
 
-		internal void CopyFrom(ChartGroupCollection source, 坪.CopyContext context)
+		internal void CopyFrom(ChartGroupCollection source, 壔.䶄 context)
 		{
-			items.Clear();
-			ItemList<ChartGroup> sourceItems = source.items;
-			int num = sourceItems.GetCount();
-			items.SetCapacity(num);
+			items.식();
+			咖<ChartGroup> sourceItems = source.items;
+			int num = sourceItems.쓼();
+			items.쀉(num);
 			for (int i = 0; i < num; i++)
 			{
-				ChartGroup sourceGroup = sourceItems.Get(i);
+				ChartGroup sourceGroup = sourceItems.셳(i);
 				ChartGroup copy = new ChartGroup(this);
 				copy.CopyFrom(sourceGroup, context);
-				items.Add(copy);
+				items.식(copy);
 			}
 		}
 
-		internal void Invalidate(InvalidateFlags invalidate)
+		internal void Invalidate(InvalidateScope invalidate)
 		{
-			int num = items.GetCount();
+			int num = items.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				items.Get(i).Invalidate(invalidate);
+				items.셳(i).Invalidate(invalidate);
 			}
 		}
 
 		internal void Clear()
 		{
-			DisposeGroups(model.GetDisposeContext());
+			DisposeGroups(model.쾗());
 		}
 
 		/// <summary>
@@ -159,9 +159,9 @@ internal partial class ChartGroup
 			{
 				ChartGroup group = new ChartGroup(this);
 				group.Initialize(Count);
-				items.Add(group);
+				items.식(group);
 			}
-			return items.Get(index);
+			return items.셳(index);
 		}
 
 		/// <summary>
@@ -170,8 +170,8 @@ internal partial class ChartGroup
 		/// </summary>
 		internal ChartGroup SetSeriesChartType(ChartSeries2 series, ChartType chartType, int axisGroup, bool changeType)
 		{
-			ChartGroupType plotKind = ChartUtil.GetPlotKind(chartType);
-			ChartTypeInternal family = ChartUtil.GetChartFamily(chartType);
+			ChartGroupType plotKind = ChartHelper.GetPlotKind(chartType);
+			ChartTypeInternal family = ChartHelper.GetAxisLayout(chartType);
 			string message;
 			bool valid = false;
 			bool primaryOk;
@@ -224,7 +224,7 @@ internal partial class ChartGroup
 			}
 			if (!valid)
 			{
-				ChartUtil.ThrowInvalidOperation(message);
+				ChartHelper.ThrowInvalidOperation(message);
 			}
 			ChartGroup group = Find(family, plotKind, axisGroup);
 			bool applyType;
@@ -241,8 +241,8 @@ internal partial class ChartGroup
 			ChartGroup current = series.GetChartGroup();
 			if (group != current)
 			{
-				series.SetChartGroupIndex(group.Index);
-				Invalidate(InvalidateFlags.Series);
+				series.SetGroupIndex(group.Index);
+				Invalidate(InvalidateScope.Series);
 			}
 			if (applyType)
 			{
@@ -268,17 +268,17 @@ internal partial class ChartGroup
 		/// </summary>
 		internal void RemoveEmpty()
 		{
-			int num = items.GetCount();
+			int num = items.쓼();
 			int num2 = num;
 			while (num2-- > 0)
 			{
-				ChartGroup group = items.Get(num2);
+				ChartGroup group = items.셳(num2);
 				SeriesCollection2 series = group.GetSeries();
 				series.EnsureLoaded();
 				if (series.IsEmpty() && num > 1)
 				{
 					Remove(group);
-					num = items.GetCount();
+					num = items.쓼();
 				}
 			}
 		}
@@ -287,10 +287,10 @@ internal partial class ChartGroup
 		{
 			bool flag = false;
 			bool flag2 = false;
-			int num = items.GetCount();
+			int num = items.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				switch (items.Get(i).GetAxisGroup())
+				switch (items.셳(i).GetAxisGroup())
 				{
 				default:
 					continue;
@@ -306,12 +306,12 @@ internal partial class ChartGroup
 			// only if more than one group remains.
 			if (!flag)
 			{
-				items.Get(0).SetAxisGroup(0);
+				items.셳(0).SetAxisGroup(0);
 				flag2 = num > 1;
 			}
 			if (!flag2)
 			{
-				model.GetAxes().SetGroupCount(1);
+				model.GetAxes().SetCount(1);
 			}
 		}
 
@@ -325,12 +325,12 @@ internal partial class ChartGroup
 			FixAxisGroups();
 			if (sort)
 			{
-				items.Sort((IComparer<ChartGroup>)this);
+				items.뽔((IComparer<ChartGroup>)this);
 			}
-			int num = items.GetCount();
+			int num = items.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				ChartGroup group = items.Get(i);
+				ChartGroup group = items.셳(i);
 				group.index = i;
 				group.GetSeries().SetChartGroupIndex(i);
 			}
@@ -346,25 +346,25 @@ internal partial class ChartGroup
 			while (count < Count)
 			{
 				// Always removes at position count until Count drops to it.
-				Remove(items.Get(count));
+				Remove(items.셳(count));
 			}
 		}
 
-		internal void WriteXml(XmlChartWriter writer)
+		internal void WriteXml(XmlPartWriter writer)
 		{
-			int num = items.GetCount();
+			int num = items.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				items.Get(i).WriteXml(writer);
+				items.셳(i).WriteXml(writer);
 			}
 		}
 
 		internal void WriteBiff(BiffRecordStream stream, int axisGroup)
 		{
-			int num = items.GetCount();
+			int num = items.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				ChartGroup group = items.Get(i);
+				ChartGroup group = items.셳(i);
 				if (group.axisGroup == axisGroup)
 				{
 					group.WriteBiff(stream);
@@ -374,26 +374,26 @@ internal partial class ChartGroup
 
 		private void Remove(ChartGroup group)
 		{
-			group.Dispose(model.GetDisposeContext());
+			group.Dispose(model.쾗());
 			items.Remove(group);
 		}
 
-		private void DisposeGroups(DisposeContext context)
+		private void DisposeGroups(Worksheet context)
 		{
-			int num = items.GetCount();
+			int num = items.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				items.Get(i).Dispose(context);
+				items.셳(i).Dispose(context);
 			}
-			items.Clear();
+			items.식();
 		}
 
 		private ChartGroup Find(ChartTypeInternal family, ChartGroupType plotKind, int axisGroup)
 		{
-			int num = items.GetCount();
+			int num = items.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				ChartGroup group = items.Get(i);
+				ChartGroup group = items.셳(i);
 				if (group.GetAxisGroup() == axisGroup && group.GetPlotKind() == plotKind && group.GetChartFamily() == family)
 				{
 					return group;
@@ -405,17 +405,17 @@ internal partial class ChartGroup
 		private void GetAxisCompatibility(ChartTypeInternal family, out bool primaryOk, out bool secondaryOk)
 		{
 			primaryOk = (secondaryOk = true);
-			int num = items.GetCount();
+			int num = items.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				ChartGroup group = items.Get(i);
+				ChartGroup group = items.셳(i);
 				switch (group.GetAxisGroup())
 				{
 				case 0:
-					primaryOk = ChartUtil.AreFamiliesCompatible(group.GetChartFamily(), family);
+					primaryOk = ChartHelper.HaveSameAxes(group.GetChartFamily(), family);
 					break;
 				case 1:
-					secondaryOk = ChartUtil.AreFamiliesCompatible(group.GetChartFamily(), family);
+					secondaryOk = ChartHelper.HaveSameAxes(group.GetChartFamily(), family);
 					break;
 				}
 			}
@@ -424,10 +424,10 @@ internal partial class ChartGroup
 		private bool AllSupportSecondaryAxis()
 		{
 			bool flag = true;
-			int num = items.GetCount();
+			int num = items.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				if (!ChartUtil.SupportsSecondaryAxis(items.Get(i).GetChartFamily()))
+				if (!ChartHelper.Is2DLayout(items.셳(i).GetChartFamily()))
 				{
 					flag = false;
 					break;
@@ -444,7 +444,7 @@ internal partial class ChartGroup
 		internal ChartGroupCollection(沥 model)
 		{
 			this.model = model;
-			items = new ItemList<ChartGroup>();
+			items = new 咖<ChartGroup>();
 		}
 	}
 }

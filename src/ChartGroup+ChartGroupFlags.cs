@@ -14,7 +14,7 @@ internal partial class ChartGroup
 
 		private ChartTypeInternal family;
 
-		private FormatKind formatKind;
+		private 潹 formatKind;
 
 		private bool surface;
 
@@ -50,7 +50,7 @@ internal partial class ChartGroup
 			return family;
 		}
 
-		internal FormatKind GetFormatKind()
+		internal 潹 GetFormatKind()
 		{
 			return formatKind;
 		}
@@ -133,7 +133,7 @@ internal partial class ChartGroup
 			trendlines = false;
 			upDownBars = false;
 			varyColors = false;
-			formatKind = FormatKind.Fill;
+			formatKind = 潹.삾;
 			SeriesCollection2 series = this.owner.GetSeries();
 			// Series are refreshed first so the count and the chart type below are current.
 			series.RefreshAll();
@@ -196,7 +196,7 @@ internal partial class ChartGroup
 				else
 				{
 					family = ChartTypeInternal.Line;
-					formatKind = FormatKind.Line;
+					formatKind = 潹.셳;
 					errorBarsY = true;
 					dropLines = true;
 					hiLoLines = true;
@@ -227,7 +227,7 @@ internal partial class ChartGroup
 				{
 					markers = true;
 					varyColors = count == 1;
-					formatKind = FormatKind.Line;
+					formatKind = 潹.셳;
 				}
 				break;
 			case ChartGroupType.Scatter:
@@ -238,18 +238,18 @@ internal partial class ChartGroup
 				varyColors = count == 1;
 				if (!this.owner.IsBubble())
 				{
-					formatKind = FormatKind.Line;
+					formatKind = 潹.셳;
 				}
 				break;
 			case ChartGroupType.Surface:
 			{
 				// The result is unused; surface type is resolved later by GetChartType.
-				this.owner.GetModel().GetView3D().IsTopView();
+				this.owner.GetModel().톶().셳();
 				family = ChartTypeInternal.Surface;
 				surface = true;
 				if (!this.owner.IsFilled())
 				{
-					formatKind = FormatKind.Wire;
+					formatKind = 潹.식;
 				}
 				break;
 			}

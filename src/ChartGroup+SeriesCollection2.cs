@@ -10,22 +10,22 @@ internal partial class ChartGroup
 	{
 		private ChartGroup owner;
 
-		private ItemList<ChartSeries2> items;
+		private 咖<ChartSeries2> items;
 
 		public ISeries this[int index]
 		{
 			get
 			{
-				return GetList().Get(index);
+				return GetList().셳(index);
 			}
 		}
 
-		public int Count => GetList().GetCount();
+		public int Count => GetList().쓼();
 
 		public ISeries Add()
 		{
 			// Series can only be added through the main chart series collection.
-			ChartUtil.ThrowInvalidOperation("This operation is only valid on the main chart series collection.");
+			ChartHelper.ThrowInvalidOperation("This operation is only valid on the main chart series collection.");
 			return null;
 		}
 
@@ -34,7 +34,7 @@ internal partial class ChartGroup
 			return owner.GetModel();
 		}
 
-		internal ItemList<ChartSeries2> GetList()
+		internal 咖<ChartSeries2> GetList()
 		{
 			EnsureLoaded();
 			return items;
@@ -43,7 +43,7 @@ internal partial class ChartGroup
 		internal ChartSeries2 GetFirst()
 		{
 			// Throws or fails on an empty list; callers check HasAny first.
-			return GetList().Get(0);
+			return GetList().셳(0);
 		}
 
 		internal bool HasAny()
@@ -68,21 +68,21 @@ internal partial class ChartGroup
 
 		internal void ApplyFormat(DataSeriesFormat format)
 		{
-			ItemList<ChartSeries2> list = GetList();
-			int num = list.GetCount();
+			咖<ChartSeries2> list = GetList();
+			int num = list.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				list.Get(i).ApplyFormat(format);
+				list.셳(i).ApplyFormat(format);
 			}
 		}
 
 		internal void RefreshAll()
 		{
-			ItemList<ChartSeries2> list = GetList();
-			int num = list.GetCount();
+			咖<ChartSeries2> list = GetList();
+			int num = list.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				list.Get(i).Refresh();
+				list.셳(i).Refresh();
 			}
 		}
 
@@ -95,31 +95,31 @@ internal partial class ChartGroup
 
 		internal void SetChartGroupIndex(int groupIndex)
 		{
-			ItemList<ChartSeries2> list = GetList();
-			int num = list.GetCount();
+			咖<ChartSeries2> list = GetList();
+			int num = list.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				list.Get(i).SetChartGroupIndex(groupIndex);
+				list.셳(i).SetGroupIndex(groupIndex);
 			}
 		}
 
 		internal void ApplyChartType(ChartType chartType, int axisGroup)
 		{
-			ItemList<ChartSeries2> list = GetList();
-			int num = list.GetCount();
+			咖<ChartSeries2> list = GetList();
+			int num = list.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				list.Get(i).ApplyChartType(chartType, axisGroup);
+				list.셳(i).OnChartTypeChanged(chartType, axisGroup);
 			}
 		}
 
 		internal void SetBarShape(BarShape shape)
 		{
-			ItemList<ChartSeries2> list = GetList();
-			int num = list.GetCount();
+			咖<ChartSeries2> list = GetList();
+			int num = list.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				list.Get(i).SetBarShape(shape);
+				list.셳(i).ApplyBarShape(shape);
 			}
 		}
 
@@ -127,7 +127,7 @@ internal partial class ChartGroup
 		{
 			if (items != null)
 			{
-				items.Clear();
+				items.식();
 				items = null;
 			}
 		}
@@ -142,15 +142,15 @@ internal partial class ChartGroup
 			// Filters on the owner's current Index, so a reindex without Invalidate leaves stale
 			// members.
 			int num = owner.Index;
-			items = new ItemList<ChartSeries2>();
-			ItemList<ChartSeries2> all = model.GetSeriesCollection().GetList();
-			int num2 = all.GetCount();
+			items = new 咖<ChartSeries2>();
+			咖<ChartSeries2> all = model.폕().GetItems();
+			int num2 = all.쓼();
 			for (int i = 0; i < num2; i++)
 			{
-				ChartSeries2 series = all.Get(i);
-				if (series.GetChartGroupIndex() == num)
+				ChartSeries2 series = all.셳(i);
+				if (series.GetGroupIndex() == num)
 				{
-					items.Add(series);
+					items.식(series);
 				}
 			}
 		}
@@ -159,25 +159,25 @@ internal partial class ChartGroup
 		{
 			if (HasAny())
 			{
-				GetFirst().GetCustomSplit().Read(reader);
+				GetFirst().GetPoints().ReadCustomSplit(reader);
 			}
 		}
 
-		internal void WriteCustomSplit(XmlChartWriter writer)
+		internal void WriteCustomSplit(XmlPartWriter writer)
 		{
 			if (HasAny())
 			{
-				GetFirst().GetCustomSplit().Write(writer);
+				GetFirst().GetPoints().WriteCustomSplit(writer);
 			}
 		}
 
-		internal void WriteXml(XmlChartWriter writer, ChartGroup group, SeriesXmlKind seriesKind)
+		internal void WriteXml(XmlPartWriter writer, ChartGroup group, SeriesXmlKind seriesKind)
 		{
-			ItemList<ChartSeries2> list = GetList();
-			int num = list.GetCount();
+			咖<ChartSeries2> list = GetList();
+			int num = list.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				list.Get(i).WriteXml(writer, group, seriesKind);
+				list.셳(i).WriteXml(writer, group, seriesKind);
 			}
 		}
 
@@ -185,7 +185,7 @@ internal partial class ChartGroup
 		{
 			if (HasAny())
 			{
-				GetFirst().GetCustomSplit().ReadBiff(stream);
+				GetFirst().GetPoints().ReadSplitRecord(stream);
 			}
 		}
 
@@ -193,7 +193,7 @@ internal partial class ChartGroup
 		{
 			if (HasAny())
 			{
-				GetFirst().GetCustomSplit().WriteBiff(stream);
+				GetFirst().GetPoints().WriteSplitRecord(stream);
 			}
 		}
 

@@ -67,13 +67,13 @@ internal partial class ChartGroup
 			case ChartSplitType.Custom:
 				break;
 			case ChartSplitType.PercentValue:
-				ChartUtil.CheckMinimum(newValue, 0.0, "SplitValue");
+				ChartHelper.CheckMinimum(newValue, 0.0, "SplitValue");
 				// Negatives throw; values above 100 are clamped, so 150 becomes 100 and 33.9
 				// becomes 33.
 				percent = (ushort)Math.Min(newValue, 100.0);
 				break;
 			case ChartSplitType.Position:
-				ChartUtil.CheckMinimum(newValue, 0.0, "SplitValue");
+				ChartHelper.CheckMinimum(newValue, 0.0, "SplitValue");
 				// Clamped to 32000 and truncated.
 				position = (ushort)Math.Min(newValue, 32000.0);
 				break;
@@ -122,7 +122,7 @@ internal partial class ChartGroup
 
 		internal void ReadOfPieType(StyleElementReader reader)
 		{
-			switch (((XmlElementReader)reader).ReadStringVal("pie"))
+			switch (reader.ReadOptionalStringAttribute("val", "pie"))
 			{
 			case "bar":
 				kind = OfPieKind.Bar;
@@ -131,12 +131,12 @@ internal partial class ChartGroup
 				kind = OfPieKind.Pie;
 				break;
 			default:
-				reader.ReportInvalid();
+				reader.ThrowCorrupt();
 				break;
 			}
 		}
 
-		internal void WriteOfPieType(XmlChartWriter writer)
+		internal void WriteOfPieType(XmlPartWriter writer)
 		{
 			string text;
 			if (kind == OfPieKind.Bar)
@@ -147,17 +147,17 @@ internal partial class ChartGroup
 			{
 				text = "pie";
 			}
-			writer.WriteStringVal("c", "ofPieType", text);
+			writer.WriteValElement("c", "ofPieType", text);
 		}
 
 		internal void ReadCustomSplit(StyleElementReader reader)
 		{
-			((XmlElementReader)reader).NoteUnsupported();
+			reader.MarkUnsupported();
 			// Custom split data is read even if the split type is not Custom; only a report is
 			// made.
 			if (splitType != ChartSplitType.Custom)
 			{
-				reader.ReportInvalid();
+				reader.ThrowCorrupt();
 			}
 			owner.GetSeries().ReadCustomSplit(reader);
 		}
@@ -172,7 +172,7 @@ internal partial class ChartGroup
 			case ChartSplitType.PercentValue:
 				if (num < 0.0 || num > 100.0)
 				{
-					reader.ReportInvalid();
+					reader.ThrowCorrupt();
 				}
 				// Out-of-range values are reported but still cast; 150 stays 150, while a negative
 				// wraps when cast to ushort.
@@ -181,7 +181,7 @@ internal partial class ChartGroup
 			case ChartSplitType.Position:
 				if (num < 0.0 || num > 32000.0)
 				{
-					reader.ReportInvalid();
+					reader.ThrowCorrupt();
 				}
 				position = (ushort)num;
 				break;
@@ -193,7 +193,7 @@ internal partial class ChartGroup
 
 		internal void ReadSplitType(StyleElementReader reader)
 		{
-			switch (((XmlElementReader)reader).ReadStringVal("auto"))
+			switch (reader.ReadOptionalStringAttribute("val", "auto"))
 			{
 			case "auto":
 				automatic = true;
@@ -212,12 +212,12 @@ internal partial class ChartGroup
 				SetSplitType(ChartSplitType.Value);
 				break;
 			default:
-				reader.ReportInvalid();
+				reader.ThrowCorrupt();
 				break;
 			}
 		}
 
-		internal void WriteSplit(XmlChartWriter writer)
+		internal void WriteSplit(XmlPartWriter writer)
 		{
 			// Automatic splits write nothing, so a reader falls back to auto with Position.
 			if (automatic)
@@ -246,14 +246,14 @@ internal partial class ChartGroup
 				value2 = value;
 				break;
 			}
-			writer.WriteStringVal("c", "splitType", text);
+			writer.WriteValElement("c", "splitType", text);
 			if (flag)
 			{
 				owner.GetSeries().WriteCustomSplit(writer);
 			}
 			else
 			{
-				writer.WriteDoubleVal("c", "splitPos", value2);
+				writer.WriteDoubleValElement("c", "splitPos", value2);
 			}
 		}
 
@@ -262,9 +262,9 @@ internal partial class ChartGroup
 			SetSecondPlotSize(reader.ReadIntVal(5, 200, 75));
 		}
 
-		internal void WriteSecondPieSize(XmlChartWriter writer)
+		internal void WriteSecondPieSize(XmlPartWriter writer)
 		{
-			writer.WriteIntVal("c", "secondPieSize", secondPlotSize);
+			writer.WriteIntValElement("c", "secondPieSize", secondPlotSize);
 		}
 
 		/// <summary>

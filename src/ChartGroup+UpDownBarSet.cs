@@ -34,7 +34,7 @@ internal partial class ChartGroup
 						node.SkipElement();
 						break;
 					default:
-						((XmlElementReader)node).SkipUnknown();
+						node.SkipIgnorable();
 						break;
 					}
 				}
@@ -87,20 +87,20 @@ internal partial class ChartGroup
 				UpDownBarsReader barsReader = new UpDownBarsReader();
 				barsReader.node = reader;
 				barsReader.pair = this;
-				barsReader.node.ReadChildren(new ElementCallback(barsReader.Handle));
+				barsReader.node.ReadChildren(new SimpleCallback(barsReader.Handle));
 			}
 
-			internal void Write(XmlChartWriter writer)
+			internal void Write(XmlPartWriter writer)
 			{
-				writer.StartElement("c", "upDownBars");
+				writer.WriteStartElement("c", "upDownBars");
 				// The default 150 is omitted.
 				if (group.gapWidth != 150)
 				{
-					writer.WriteIntVal("c", "gapWidth", group.gapWidth);
+					writer.WriteIntValElement("c", "gapWidth", group.gapWidth);
 				}
 				upBars.Write(writer, "upBars");
 				downBars.Write(writer, "downBars");
-				writer.EndElement();
+				writer.WriteEndElement();
 			}
 
 			internal void ReadBiff(BiffRecordStream stream)
@@ -137,7 +137,7 @@ internal partial class ChartGroup
 				}
 				else
 				{
-					((XmlElementReader)node).SkipUnknown();
+					node.SkipIgnorable();
 				}
 			}
 		}
@@ -150,24 +150,24 @@ internal partial class ChartGroup
 
 		public IChartFormat Format => format;
 
-		沥 ChartFormat.IFormatSource.GetModel()
+		沥 ChartFormat.IFormatSource.GetChart()
 		{
 			return GetModel();
 		}
 
-		FormatFeatures ChartFormat.IFormatSource.GetFeatures()
+		痖 ChartFormat.IFormatSource.GetParts()
 		{
-			return FormatFeatures.Fill | FormatFeatures.Line;
+			return 痖.쀉 | 痖.삾;
 		}
 
-		void ChartFormat.IFormatSource.SetFeatures(FormatFeatures features)
+		void ChartFormat.IFormatSource.Prepare(痖 features)
 		{
 		}
 
 		/// <summary>
 		/// Down bars default to window-text color and up bars to window color.
 		/// </summary>
-		void ChartFormat.IFormatSource.GetDefaultFill(out Color color, out FillKind fill)
+		void ChartFormat.IFormatSource.GetFillColorDefaults(out Color color, out 酩 fill)
 		{
 			if (GetKind() == UpDownBarKind.Down)
 			{
@@ -177,38 +177,38 @@ internal partial class ChartGroup
 			{
 				color = SystemColors.Window;
 			}
-			fill = FillKind.Solid;
+			fill = 酩.쀉;
 		}
 
-		void ChartFormat.IFormatSource.GetDefaultLine(out Color color, out DashKind dash, out LineWeightKind weight)
+		void ChartFormat.IFormatSource.GetLineColorDefaults(out Color color, out 謌 dash, out 证 weight)
 		{
 			color = SystemColors.WindowText;
-			dash = DashKind.Solid;
-			weight = LineWeightKind.Hairline;
+			dash = 謌.뽔;
+			weight = 证.뽔;
 		}
 
-		void ChartFormat.IFormatSource.GetDefaultFill(out DrawingColor color, out FillKind fill)
+		void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor color, out 酩 fill)
 		{
 			if (GetKind() == UpDownBarKind.Down)
 			{
-				color = new DrawingColor(DrawingColor.SystemColorKind.WindowText);
+				color = new ThemeColor(걇.SystemColorKind.WindowText);
 			}
 			else
 			{
-				color = new DrawingColor(DrawingColor.SystemColorKind.Window);
+				color = new ThemeColor(걇.SystemColorKind.Window);
 			}
-			fill = FillKind.Solid;
+			fill = 酩.쀉;
 		}
 
-		void ChartFormat.IFormatSource.GetDefaultLine(out DrawingColor color, out DashKind dash, out float width)
+		void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor color, out 謌 dash, out float width)
 		{
-			color = new DrawingColor(DrawingColor.SystemColorKind.WindowText);
-			dash = DashKind.Solid;
+			color = new ThemeColor(걇.SystemColorKind.WindowText);
+			dash = 謌.뽔;
 			// 0.75 pt matches the hairline weight of the legacy default.
 			width = 0.75f;
 		}
 
-		void ChartFormat.IFormatSource.ApplyTheme(ThemeContext theme)
+		void ChartFormat.IFormatSource.OnChanged(PropertyCategory theme)
 		{
 		}
 
@@ -245,7 +245,7 @@ internal partial class ChartGroup
 
 		private void Reset()
 		{
-			format.Reset();
+			format.ResetToAutomatic();
 		}
 
 		private void Read(StyleElementReader reader)
@@ -253,16 +253,16 @@ internal partial class ChartGroup
 			UpDownBarsPropsReader propsReader = new UpDownBarsPropsReader();
 			propsReader.node = reader;
 			propsReader.owner = this;
-			propsReader.node.ReadChildren(new ElementCallback(propsReader.Handle));
+			propsReader.node.ReadChildren(new SimpleCallback(propsReader.Handle));
 		}
 
-		private void Write(XmlChartWriter writer, string elementName)
+		private void Write(XmlPartWriter writer, string elementName)
 		{
-			if (format.HasContent(true))
+			if (format.HasExplicitFormat(true))
 			{
-				writer.StartElement("c", elementName);
-				format.Write(writer, false);
-				writer.EndElement();
+				writer.WriteStartElement("c", elementName);
+				format.WriteShapeProperties(writer, false);
+				writer.WriteEndElement();
 			}
 		}
 
@@ -271,9 +271,9 @@ internal partial class ChartGroup
 			stream.BeginRecord(BiffRecordStream.RecordType.DropBar);
 			((BiffStreamBase)stream).WriteUInt16(GetGroup().gapWidth);
 			stream.EndRecord();
-			stream.BeginBlock();
-			format.WriteBiff(stream);
-			stream.EndBlock();
+			stream.WriteBegin();
+			format.Write(stream);
+			stream.WriteEnd();
 		}
 
 		internal UpDownBarSet(UpDownBarPair pair, UpDownBarKind kind)

@@ -79,9 +79,9 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			CheckWrite();
 			// The cast truncates, so 150.7 is stored as 150; the range check runs first so the
 			// cast never wraps.
-			ChartUtil.CheckRange(value, 0.0, 300.0, "BubbleScale");
+			ChartHelper.CheckRange(value, 0.0, 300.0, "BubbleScale");
 			bubbleScale = (ushort)value;
-			OnChanged(跛.Format, ChangeFlags.Layout | ChangeFlags.Legend, InvalidateFlags.None);
+			OnChanged(跛.Format, ChangeFlags.Layout | ChangeFlags.Legend, InvalidateScope.None);
 		}
 	}
 
@@ -98,11 +98,11 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			CheckWrite();
 			// The lower bound is 10, so a doughnut set here always keeps HasHole true and never
 			// turns back into a pie.
-			ChartUtil.CheckRange(value, 10.0, 90.0, "DoughnutHoleSize");
+			ChartHelper.CheckRange(value, 10.0, 90.0, "DoughnutHoleSize");
 			holeSize = (ushort)value;
 			// Hole size decides between the Pie and Doughnut families, so the cached flags are
 			// dropped.
-			OnChanged(跛.Format, ChangeFlags.Plot, InvalidateFlags.Flags);
+			OnChanged(跛.Format, ChangeFlags.Plot, InvalidateScope.Flags);
 		}
 	}
 
@@ -129,11 +129,11 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		set
 		{
 			CheckWrite();
-			ChartUtil.CheckRange(value, 0.0, 360.0, "FirstSliceAngle");
+			ChartHelper.CheckRange(value, 0.0, 360.0, "FirstSliceAngle");
 			// Rounded rather than truncated, so 359.6 becomes 360, which the range check allows.
 			int a = (int)Math.Round(value);
 			SetFirstSliceAngle(a);
-			OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
+			OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
 		}
 	}
 
@@ -149,10 +149,10 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		{
 			CheckGapWidth();
 			CheckWrite();
-			ChartUtil.CheckRange(value, 0.0, 500.0, "GapWidth");
+			ChartHelper.CheckRange(value, 0.0, 500.0, "GapWidth");
 			// Truncating cast: 99.9 is stored as 99.
 			gapWidth = (ushort)value;
-			OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
+			OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
 		}
 	}
 
@@ -169,7 +169,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			if (shading != value)
 			{
 				shading = value;
-				OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
+				OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
 			}
 		}
 	}
@@ -195,7 +195,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				{
 					RemoveDropLines();
 				}
-				OnChanged(跛.Elements, ChangeFlags.Legend, InvalidateFlags.None);
+				OnChanged(跛.Elements, ChangeFlags.Legend, InvalidateScope.None);
 			}
 		}
 	}
@@ -221,7 +221,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				}
 				// Hi-lo lines feed IsStockHlc, which changes the chart type, so flags are
 				// invalidated.
-				OnChanged(跛.Elements, ChangeFlags.Plot | ChangeFlags.Legend, InvalidateFlags.Flags);
+				OnChanged(跛.Elements, ChangeFlags.Plot | ChangeFlags.Legend, InvalidateScope.Flags);
 			}
 		}
 	}
@@ -244,7 +244,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			CheckWrite();
 			// No support check here; this writes straight to the category axis labels.
 			SetRadarLabels(value);
-			OnChanged(跛.Elements, ChangeFlags.Layout, InvalidateFlags.None);
+			OnChanged(跛.Elements, ChangeFlags.Layout, InvalidateScope.None);
 		}
 	}
 
@@ -267,7 +267,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				{
 					RemoveSeriesLines();
 				}
-				OnChanged(跛.Elements, ChangeFlags.None, InvalidateFlags.None);
+				OnChanged(跛.Elements, ChangeFlags.None, InvalidateScope.None);
 			}
 		}
 	}
@@ -292,7 +292,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 					RemoveUpDownBars();
 				}
 				// Up-down bars feed IsStockOhlc, so the derived chart type must be recomputed.
-				OnChanged(跛.Elements, ChangeFlags.Plot | ChangeFlags.Legend, InvalidateFlags.Flags);
+				OnChanged(跛.Elements, ChangeFlags.Plot | ChangeFlags.Legend, InvalidateScope.Flags);
 			}
 		}
 	}
@@ -310,10 +310,10 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		set
 		{
 			CheckWrite();
-			ChartUtil.CheckRange(value, -100.0, 100.0, "Overlap");
+			ChartHelper.CheckRange(value, -100.0, 100.0, "Overlap");
 			// Truncating cast to short: -50.9 is stored as -50.
 			overlap = (short)value;
-			OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
+			OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
 		}
 	}
 
@@ -345,13 +345,13 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			CheckWrite();
 			// The range is checked even when there is no split, but the value is then dropped
 			// silently.
-			ChartUtil.CheckRange(value, 5.0, 200.0, "SecondPlotSize");
+			ChartHelper.CheckRange(value, 5.0, 200.0, "SecondPlotSize");
 			if (HasSplitSettings())
 			{
 				// Rounded: 74.5 becomes 74 under banker's rounding, 74.6 becomes 75.
 				int a = (int)Math.Round(value);
 				split.SetSecondPlotSize(a);
-				OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
+				OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
 			}
 		}
 	}
@@ -370,7 +370,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		{
 			CheckWrite();
 			showNegativeBubbles = value;
-			OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
+			OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
 		}
 	}
 
@@ -383,9 +383,9 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		set
 		{
 			CheckWrite();
-			ChartUtil.CheckEnum(value);
+			ChartHelper.Validate(value);
 			sizeRepresents = value;
-			OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
+			OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
 		}
 	}
 
@@ -403,11 +403,11 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		set
 		{
 			CheckWrite();
-			ChartUtil.CheckEnum(value);
+			ChartHelper.Validate(value);
 			if (HasSplitSettings())
 			{
 				split.SetSplitType(value);
-				OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
+				OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
 			}
 		}
 	}
@@ -429,7 +429,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			if (HasSplitSettings())
 			{
 				split.SetSplitValue(value);
-				OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
+				OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
 			}
 		}
 	}
@@ -460,7 +460,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				varyByCategories = value;
 				// Vary-colors changes legend entries and colors, and the flags cache depends on
 				// it.
-				OnChanged(跛.Colors, ChangeFlags.Layout | ChangeFlags.Legend | ChangeFlags.Colors, InvalidateFlags.Flags);
+				OnChanged(跛.Colors, ChangeFlags.Layout | ChangeFlags.Legend | ChangeFlags.Colors, InvalidateScope.Flags);
 			}
 		}
 	}
@@ -483,7 +483,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			{
 				RemoveLeaderLines();
 			}
-			OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
+			OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
 		}
 	}
 
@@ -537,7 +537,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		return 0;
 	}
 
-	internal FormatKind GetChartFormat()
+	internal 潹 GetChartFormat()
 	{
 		return GetFlags().GetFormatKind();
 	}
@@ -671,7 +671,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		}
 	}
 
-	internal ChartAxes.AxisGroups GetAxisGroups()
+	internal ChartAxisGroup.AxisGroups GetAxisGroups()
 	{
 		return GetModel().GetAxes();
 	}
@@ -809,7 +809,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	internal bool IsDepthLayout()
 	{
 		// Depth layout means a 3-D view that is neither clustered nor stacked.
-		if (!GetModel().GetView3D().IsClustered())
+		if (!GetModel().톶().식())
 		{
 			return !IsStacked();
 		}
@@ -978,23 +978,23 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// The group-level series format asks for no format kind, point index or theme; these members
 	/// are deliberate no-ops.
 	/// </summary>
-	FormatKind DataSeriesFormat.ISeriesHost.GetFormatKind()
+	潹 DataSeriesFormat.ISeriesHost.GetGroupType()
 	{
-		return FormatKind.None;
+		return 潹.뽔;
 	}
 
-	沥 DataSeriesFormat.ISeriesHost.GetModel()
+	沥 DataSeriesFormat.ISeriesHost.GetPalette()
 	{
 		return GetModel();
 	}
 
-	bool DataSeriesFormat.ISeriesHost.TryGetPointIndex(out int pointIndex)
+	bool DataSeriesFormat.ISeriesHost.TryGetPointCount(out int pointIndex)
 	{
 		pointIndex = 0;
 		return false;
 	}
 
-	void DataSeriesFormat.ISeriesHost.ApplyTheme(ThemeContext theme)
+	void DataSeriesFormat.ISeriesHost.ApplyFillFormat(PropertyCategory theme)
 	{
 	}
 
@@ -1043,7 +1043,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 
 	void DataLabelFormat.IDataLabelOptions.OnFormatChanged()
 	{
-		OnChanged(跛.Format, ChangeFlags.None, InvalidateFlags.None);
+		OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
 	}
 
 	void DataLabelFormat.IDataLabelOptions.SetTextProperties(TextProperties properties)
@@ -1054,7 +1054,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// Series are released first, then labels and the optional line parts; references are cleared
 	/// so later use fails fast.
 	/// </summary>
-	internal void Dispose(DisposeContext context)
+	internal void Dispose(Worksheet context)
 	{
 		seriesCollection.Dispose();
 		seriesLabels.Dispose(context);
@@ -1095,7 +1095,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	{
 		if (!IsDataKindValid(kind))
 		{
-			ChartUtil.ThrowNotSupported();
+			ChartHelper.ThrowInvalidForChartType();
 		}
 	}
 
@@ -1103,7 +1103,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	{
 		if (!GetFlags().SupportsErrorBars(direction))
 		{
-			ChartUtil.ThrowNotSupported();
+			ChartHelper.ThrowInvalidForChartType();
 		}
 	}
 
@@ -1112,7 +1112,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		CheckRead();
 		if (!GetFlags().SupportsGapWidth())
 		{
-			ChartUtil.ThrowNotSupported();
+			ChartHelper.ThrowInvalidForChartType();
 		}
 	}
 
@@ -1120,7 +1120,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	{
 		if (!GetFlags().SupportsTrendlines())
 		{
-			ChartUtil.ThrowNotSupported();
+			ChartHelper.ThrowInvalidForChartType();
 		}
 	}
 
@@ -1151,9 +1151,9 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	internal ChartType GetChartType(ChartTypeInternal family)
 	{
 		ChartSeries2 firstSeries = (GetSeries().HasAny() ? GetSeries().GetFirst() : null);
-		DataSeriesFormat format = ((firstSeries != null) ? firstSeries.GetFormat() : null);
-		BarShape shape = seriesFormat.GetShape().GetBarShape();
-		bool smooth = seriesFormat.GetEffects().IsSmooth();
+		DataSeriesFormat format = ((firstSeries != null) ? firstSeries.GetStyle() : null);
+		BarShape shape = seriesFormat.GetBarShape().GetShape();
+		bool smooth = seriesFormat.GetSmooth().IsSmooth();
 		bool exploded = seriesFormat.GetExplosion().IsExploded();
 		// With no series the type defaults to lines and markers shown.
 		bool hasLines = true;
@@ -1162,9 +1162,9 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		if (format != null)
 		{
 			hasLines = format.GetLines().IsVisible();
-			hasMarkers = format.GetMarkers().IsVisible();
+			hasMarkers = format.GetMarker().HasMarker();
 			exploded = format.GetExplosion().IsExploded();
-			bubble3D = format.GetEffects().IsBubble3D();
+			bubble3D = format.GetSmooth().IsBubble3D();
 		}
 		return GetChartType(family, shape, hasLines, hasMarkers, exploded, bubble3D, smooth);
 	}
@@ -1175,15 +1175,15 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// </summary>
 	internal ChartType GetChartType(ChartSeries2 series)
 	{
-		DataSeriesFormat format = series.GetFormat();
-		BarShape shape = format.GetShape().GetBarShape();
-		bool smooth = format.GetEffects().IsSmooth();
-		bool exploded = GetSeries().GetFirst().GetFormat()
+		DataSeriesFormat format = series.GetStyle();
+		BarShape shape = format.GetBarShape().GetShape();
+		bool smooth = format.GetSmooth().IsSmooth();
+		bool exploded = GetSeries().GetFirst().GetStyle()
 			.GetExplosion()
 			.IsExploded();
 		bool hasLines = format.GetLines().IsVisible();
-		bool hasMarkers = format.GetMarkers().IsVisible();
-		bool bubble3D = format.GetEffects().IsBubble3D();
+		bool hasMarkers = format.GetMarker().HasMarker();
+		bool bubble3D = format.GetSmooth().IsBubble3D();
 		return GetChartType(GetChartFamily(), shape, hasLines, hasMarkers, exploded, bubble3D, smooth);
 	}
 
@@ -1285,7 +1285,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		{
 			// Only 3-D columns split into clustered and depth variants; 3-D bars are always
 			// treated as clustered.
-			bool clustered = GetModel().GetView3D().IsClustered();
+			bool clustered = GetModel().톶().식();
 			switch (shape)
 			{
 			case BarShape.ConeToMax:
@@ -1448,7 +1448,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			return ChartType.XYScatterLinesNoMarkers;
 		case ChartTypeInternal.Surface:
 		{
-			bool topView = GetModel().GetView3D().IsTopView();
+			bool topView = GetModel().톶().셳();
 			if (IsFilled())
 			{
 				if (topView)
@@ -1526,7 +1526,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	internal void SetAxisGroup(int group)
 	{
 		AssignAxisGroup(group);
-		Invalidate(InvalidateFlags.Flags);
+		Invalidate(InvalidateScope.Flags);
 	}
 
 	/// <summary>
@@ -1754,11 +1754,11 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		}
 		// The view, split and helper lines are set before AssignAxisGroup and flag invalidation,
 		// so the flags rebuild from the new state.
-		GetModel().SetChartEx(false);
-		沥.View3DImpl view3D = GetModel().GetView3D();
-		view3D.SetThreeD(threeD);
-		view3D.SetClustered(clustered);
-		view3D.SetTopView(topView);
+		GetModel().식(false);
+		沥.View3DImpl view3D = GetModel().톶();
+		view3D.숨(threeD);
+		view3D.삾(clustered);
+		view3D.뽔(topView);
 		if (ofPieKind != OfPieKind.None)
 		{
 			EnsureSplit(true).SetKind(ofPieKind);
@@ -1781,7 +1781,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		}
 		// Series and axes receive the type only after the flags cache is cleared.
 		AssignAxisGroup(group);
-		Invalidate(InvalidateFlags.Flags);
+		Invalidate(InvalidateScope.Flags);
 		seriesFormat.ApplyChartType(chartType, group);
 		GetSeries().ApplyChartType(chartType, group);
 		GetAxisGroups().ApplyChartType(chartType, group);
@@ -1796,23 +1796,23 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 
 	internal void SetBarShape(BarShape shape)
 	{
-		seriesFormat.GetShape().SetBarShape(shape);
+		seriesFormat.GetBarShape().SetShape(shape);
 		GetSeries().SetBarShape(shape);
 	}
 
 	internal void SetPlotKind(ChartGroupType kind)
 	{
 		plotKind = kind;
-		Invalidate(InvalidateFlags.Flags);
+		Invalidate(InvalidateScope.Flags);
 	}
 
-	internal void Invalidate(InvalidateFlags invalidate)
+	internal void Invalidate(InvalidateScope invalidate)
 	{
-		if ((invalidate & InvalidateFlags.Flags) != 0)
+		if ((invalidate & InvalidateScope.Flags) != 0)
 		{
 			flags = null;
 		}
-		if ((invalidate & InvalidateFlags.Series) != 0)
+		if ((invalidate & InvalidateScope.Series) != 0)
 		{
 			seriesCollection.Invalidate();
 		}
@@ -1935,7 +1935,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// <summary>
 	/// Caches are cleared before the model is notified so listeners see fresh state.
 	/// </summary>
-	internal void OnChanged(跛 kind, ChangeFlags changeFlags, InvalidateFlags invalidate)
+	internal void OnChanged(跛 kind, ChangeFlags changeFlags, InvalidateScope invalidate)
 	{
 		Invalidate(invalidate);
 		GetModel().OnChanged(kind, changeFlags);
@@ -1954,7 +1954,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		ChartGroupType kindOfPlot = ToPlotKind(kind);
 		// Plot kind is set before children are read so the readers below see the right kind.
 		SetPlotKind(kindOfPlot);
-		ChartConverter converter = elementReader.node.GetConverter();
+		ChartConverter converter = elementReader.node.GetChartConverter();
 		elementReader.adapter = converter.GetSeriesAdapter(this);
 		switch (kind)
 		{
@@ -1979,14 +1979,14 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		}
 		elementReader.hasBubbleProps = ((elementReader.parts & ChartXmlParts.BubbleProps) != 0);
 		elementReader.hasOfPie = ((elementReader.parts & ChartXmlParts.OfPie) != 0);
-		elementReader.node.ReadChildren(new ElementCallback(elementReader.Handle));
+		elementReader.node.ReadChildren(new SimpleCallback(elementReader.Handle));
 	}
 
 	/// <summary>
 	/// Elements are written in a fixed order; changing it changes the shape of the written XML
 	/// element.
 	/// </summary>
-	private void WriteXml(XmlChartWriter writer)
+	private void WriteXml(XmlPartWriter writer)
 	{
 		沥 model = GetModel();
 		ChartXmlKind kind = GetXmlKind();
@@ -1995,10 +1995,10 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		string root_name = GetXmlName(kind);
 		bool threeD = model.IsView3DRightAngle();
 		bool ofPie = (parts & ChartXmlParts.OfPie) != 0;
-		writer.StartElement("c", root_name);
+		writer.WriteStartElement("c", root_name);
 		if ((parts & ChartXmlParts.BarDirection) != 0)
 		{
-			writer.WriteStringVal("c", "barDir", horizontal ? "bar" : "col");
+			writer.WriteValElement("c", "barDir", horizontal ? "bar" : "col");
 		}
 		if ((parts & ChartXmlParts.Grouping) != 0)
 		{
@@ -2011,7 +2011,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			{
 				value = "standard";
 			}
-			writer.WriteStringVal("c", "grouping", value);
+			writer.WriteValElement("c", "grouping", value);
 		}
 		if ((parts & ChartXmlParts.BarGrouping) != 0)
 		{
@@ -2020,7 +2020,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			{
 				value2 = ((!stacked100) ? "stacked" : "percentStacked");
 			}
-			else if (!threeD || model.GetView3D().IsClustered())
+			else if (!threeD || model.톶().식())
 			{
 				value2 = "clustered";
 			}
@@ -2028,7 +2028,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			{
 				value2 = "standard";
 			}
-			writer.WriteStringVal("c", "grouping", value2);
+			writer.WriteValElement("c", "grouping", value2);
 		}
 		if ((parts & ChartXmlParts.RadarStyle) != 0)
 		{
@@ -2039,7 +2039,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				ChartType.RadarMarkers => "marker", 
 				_ => "standard", 
 			};
-			writer.WriteStringVal("c", "radarStyle", value3);
+			writer.WriteValElement("c", "radarStyle", value3);
 		}
 		if ((parts & ChartXmlParts.ScatterStyle) != 0)
 		{
@@ -2052,7 +2052,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				ChartType.XYScatterSmoothNoMarkers => "smooth", 
 				_ => "none", 
 			};
-			writer.WriteStringVal("c", "scatterStyle", value4);
+			writer.WriteValElement("c", "scatterStyle", value4);
 		}
 		if (ofPie)
 		{
@@ -2061,11 +2061,11 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		// Wireframe is written only when the surface is unfilled.
 		if ((parts & ChartXmlParts.Wireframe) != 0 && !filled)
 		{
-			writer.WriteBoolVal("c", "wireframe", true);
+			writer.WriteExplicitBoolElement("c", "wireframe", true);
 		}
 		if ((parts & ChartXmlParts.VaryColors) != 0)
 		{
-			writer.WriteBoolVal("c", "varyColors", varyByCategories);
+			writer.WriteExplicitBoolElement("c", "varyColors", varyByCategories);
 		}
 		GetSeries().WriteXml(writer, this, seriesKind);
 		if ((parts & ChartXmlParts.DropLines) != 0 && dropLines != null)
@@ -2082,20 +2082,20 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		}
 		if ((parts & ChartXmlParts.BandFormats) != 0)
 		{
-			writer.StartElement("c", "bandFmts");
-			writer.EndElement();
+			writer.WriteStartElement("c", "bandFmts");
+			writer.WriteEndElement();
 		}
 		// The default 150 is omitted, except of-pie groups, which always write it.
 		if ((parts & ChartXmlParts.GapWidth) != 0 && (ofPie || gapWidth != 150))
 		{
-			writer.WriteIntVal("c", "gapWidth", gapWidth);
+			writer.WriteIntValElement("c", "gapWidth", gapWidth);
 		}
 		if ((parts & ChartXmlParts.GapDepth) != 0)
 		{
-			int num = model.GetView3D().GetGapDepth();
+			int num = model.톶().얱();
 			if (num != 150)
 			{
-				writer.WriteIntVal("c", "gapDepth", num);
+				writer.WriteIntValElement("c", "gapDepth", num);
 			}
 		}
 		if ((parts & ChartXmlParts.Overlap) != 0 && overlap != 0)
@@ -2105,23 +2105,23 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		}
 		if ((parts & ChartXmlParts.Shape) != 0)
 		{
-			seriesFormat.GetShape().Write(writer);
+			seriesFormat.GetBarShape().Write(writer);
 		}
-		if ((parts & ChartXmlParts.Marker) != 0 && seriesFormat.GetMarkers().IsVisible())
+		if ((parts & ChartXmlParts.Marker) != 0 && seriesFormat.GetMarker().HasMarker())
 		{
-			writer.WriteBoolVal("c", "marker", true);
+			writer.WriteExplicitBoolElement("c", "marker", true);
 		}
 		if ((parts & ChartXmlParts.Smooth) != 0)
 		{
-			seriesFormat.GetEffects().WriteSmooth(writer);
+			seriesFormat.GetSmooth().WriteSmooth(writer);
 		}
 		if ((parts & ChartXmlParts.BubbleProps) != 0)
 		{
 			writer.WriteScaleVal("c", "bubbleScale", bubbleScale);
-			writer.WriteBoolVal("c", "showNegBubbles", showNegativeBubbles);
+			writer.WriteExplicitBoolElement("c", "showNegBubbles", showNegativeBubbles);
 			if (sizeRepresents != SizeRepresents.Area)
 			{
-				writer.WriteStringVal("c", "sizeRepresents", "w");
+				writer.WriteValElement("c", "sizeRepresents", "w");
 			}
 		}
 		if (ofPie)
@@ -2131,7 +2131,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		}
 		if ((parts & ChartXmlParts.FirstSliceAngle) != 0)
 		{
-			writer.WriteIntVal("c", "firstSliceAng", firstSliceAngle);
+			writer.WriteIntValElement("c", "firstSliceAng", firstSliceAngle);
 		}
 		if ((parts & ChartXmlParts.HoleSize) != 0)
 		{
@@ -2151,7 +2151,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				GetAxis(AxisType.Series).WriteAxisId(writer);
 			}
 		}
-		writer.EndElement();
+		writer.WriteEndElement();
 	}
 
 	private void ReadDataLabels(StyleElementReader reader, ChartConverter.SeriesAdapter adapter)
@@ -2160,7 +2160,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		labelsReader.node = reader;
 		labelsReader.group = this;
 		labelsReader.adapter = adapter;
-		labelsReader.node.ReadChildren(new ElementCallback(labelsReader.Handle));
+		labelsReader.node.ReadChildren(new SimpleCallback(labelsReader.Handle));
 	}
 
 	internal void ReadLeaderLines(StyleElementReader reader)
@@ -2173,10 +2173,10 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			}
 			else
 			{
-				reader.ReportInvalid();
+				reader.ThrowCorrupt();
 			}
 		}
-		else if (reader.ReadBoolVal())
+		else if (reader.ReadBool())
 		{
 			EnsureLeaderLines(true);
 		}
@@ -2185,7 +2185,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// <summary>
 	/// Only pie families write leader lines; every other case writes showLeaderLines as false.
 	/// </summary>
-	internal void WriteLeaderLines(XmlChartWriter writer)
+	internal void WriteLeaderLines(XmlPartWriter writer)
 	{
 		bool flag = false;
 		if (leaderLines != null)
@@ -2195,8 +2195,8 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			case ChartTypeInternal.Pie:
 			case ChartTypeInternal.Pie3D:
 				flag = true;
-				writer.WriteBoolVal("c", "showLeaderLines", flag);
-				if (leaderLines.GetFormat().HasAnyContent(true, false, true))
+				writer.WriteExplicitBoolElement("c", "showLeaderLines", flag);
+				if (leaderLines.GetFormat().HasExplicitFormat(true, false, true))
 				{
 					leaderLines.Write(writer, "leaderLines");
 				}
@@ -2205,7 +2205,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		}
 		if (!flag)
 		{
-			writer.WriteBoolVal("c", "showLeaderLines", false);
+			writer.WriteExplicitBoolElement("c", "showLeaderLines", false);
 		}
 	}
 
@@ -2289,7 +2289,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			ChartGroupType.Pie => threeD ? ChartXmlKind.Pie3D : (HasHole() ? ChartXmlKind.Doughnut : ChartXmlKind.Pie), 
 			ChartGroupType.Radar => ChartXmlKind.Radar, 
 			ChartGroupType.Scatter => IsBubble() ? ChartXmlKind.Bubble : ChartXmlKind.Scatter, 
-			ChartGroupType.Surface => model.GetView3D().IsTopView() ? ChartXmlKind.Surface : ChartXmlKind.Surface3D, 
+			ChartGroupType.Surface => model.톶().셳() ? ChartXmlKind.Surface : ChartXmlKind.Surface3D, 
 			_ => ChartXmlKind.Bar, 
 		};
 	}
@@ -2509,7 +2509,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		((BiffStreamBase)stream).WriteUInt16(num);
 		((BiffStreamBase)stream).WriteUInt16(index);
 		stream.EndRecord();
-		stream.BeginBlock();
+		stream.WriteBegin();
 		bool threeD = GetModel().IsView3DRightAngle();
 		bool writeShape = false;
 		bool writeExplosion = false;
@@ -2562,7 +2562,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			((BiffStreamBase)stream).WriteUInt16(num2);
 			stream.EndRecord();
 			// A shape record is needed only for 3-D bars with a non-zero bar shape.
-			writeShape = (threeD && (int)seriesFormat.GetShape().GetBarShape() != 0);
+			writeShape = (threeD && (int)seriesFormat.GetBarShape().GetShape() != 0);
 			break;
 		}
 		case ChartGroupType.BopPop:
@@ -2586,7 +2586,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			}
 			((BiffStreamBase)stream).WriteUInt16(num3);
 			stream.EndRecord();
-			writeSmooth = (!threeD && seriesFormat.GetEffects().IsSmooth());
+			writeSmooth = (!threeD && seriesFormat.GetSmooth().IsSmooth());
 			break;
 		}
 		case ChartGroupType.Pie:
@@ -2645,7 +2645,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			}
 			((BiffStreamBase)stream).WriteUInt16(num5);
 			stream.EndRecord();
-			writeSmooth = (!threeD && seriesFormat.GetEffects().IsSmooth());
+			writeSmooth = (!threeD && seriesFormat.GetSmooth().IsSmooth());
 			break;
 		}
 		case ChartGroupType.Surface:
@@ -2665,10 +2665,10 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			break;
 		}
 		}
-		GetModel().GetView3D().WriteBiff(stream, this);
+		GetModel().톶().뽔(stream, this);
 		if (index == 0 && GetModel().HasLegend)
 		{
-			GetModel().GetLegend().WriteBiff(stream);
+			GetModel().픿().WriteBiff(stream);
 		}
 		if (upDownBars != null)
 		{
@@ -2684,7 +2684,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			// written without a shape.
 			seriesFormat.WriteBiff(stream, 0, !writeShape);
 		}
-		stream.EndBlock();
+		stream.WriteEnd();
 	}
 
 	private void WriteChartLine(BiffRecordStream stream, ChartLineKind kind, LinesFormat lines)
@@ -2702,7 +2702,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// Copies every field and optional part; parts absent in the source are removed here so nothing
 	/// stale remains.
 	/// </summary>
-	private void CopyFrom(ChartGroup source, 坪.CopyContext context)
+	private void CopyFrom(ChartGroup source, 壔.䶄 context)
 	{
 		shading = source.shading;
 		axisGroup = source.axisGroup;
@@ -2775,7 +2775,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		}
 		varyByCategories = source.varyByCategories;
 		// All caches are dropped because plot kind and the series mapping may have changed.
-		Invalidate(InvalidateFlags.All);
+		Invalidate(InvalidateScope.All);
 	}
 
 	private void Initialize(int groupIndex)
@@ -2808,17 +2808,17 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		seriesFormat.Reset();
 		seriesLabels.Reset(true);
 		groupLabels.Reset(true);
-		Invalidate(InvalidateFlags.All);
+		Invalidate(InvalidateScope.All);
 	}
 
 	private void CheckRead()
 	{
-		GetModel().CheckReadable();
+		GetModel().쪤();
 	}
 
 	private void CheckWrite()
 	{
-		GetModel().CheckWritable();
+		GetModel().짯();
 	}
 
 	private SplitSettings EnsureSplit(bool reset)

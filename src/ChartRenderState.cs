@@ -17,6 +17,7 @@ internal class ChartRenderState
 	private readonly AxisLayout.AxisLabelItem _labelItem;
 	private readonly Transforms.MatrixPool _matrixPool;
 	private readonly ResourceCache _resources;
+	private readonly ScanContext _target;
 	private AxisLayout _categoryAxis;
 	private AxisLayout _valueAxis;
 	private DefaultAppearance _appearance;
@@ -32,7 +33,7 @@ internal class ChartRenderState
 	private ChartPart _part;
 	private AxisStyleOptions _axisStyle;
 	private LegendStyleOptions _legendStyle;
-	private ThemeInfo _chartTheme;
+	private ㅁ _chartTheme;
 	private RenderPass _pass;
 	private ChartTransform _transformKind;
 	private int _smallGap;
@@ -54,6 +55,7 @@ internal class ChartRenderState
 		_borderRunBuilder = new BorderRun.BorderRunBuilder();
 		_matrixPool = new Transforms.MatrixPool();
 		_resources = new ResourceCache();
+		_target = new ScanContext();
 	}
 
 	internal ChartPart Part
@@ -74,7 +76,7 @@ internal class ChartRenderState
 		set { _legendStyle = value; }
 	}
 
-	internal ThemeInfo ChartTheme
+	internal ㅁ ChartTheme
 	{
 		get { return _chartTheme; }
 		set { _chartTheme = value; }
@@ -86,7 +88,7 @@ internal class ChartRenderState
 	/// Despite its name, this returns the renderer's device metrics; it is only usable while a
 	/// renderer is set.
 	/// </summary>
-	internal RenderDevice DataIsEmpty => Renderer.Metrics;
+	internal RenderDevice DataIsEmpty => Renderer.GetDevice();
 
 	internal RenderContext Renderer => _renderer;
 
@@ -105,6 +107,11 @@ internal class ChartRenderState
 		get { return _forPrinting; }
 		set { _forPrinting = value; }
 	}
+
+	/// <summary>
+	/// Text layout state that the pass's text elements are laid out and drawn with.
+	/// </summary>
+	internal ScanContext Target => _target;
 
 	internal LabelCache LabelCache => _labelCache;
 
@@ -179,7 +186,7 @@ internal class ChartRenderState
 
 	internal 헹 PlotBounds => _plotBounds;
 
-	internal 沥 Model => this.Host.Model;
+	internal 沥 Model => this.Host.ChartInternal;
 
 	internal HitTester HitTester => _hitTester;
 
@@ -255,29 +262,30 @@ internal class ChartRenderState
 		헹 rect = _host.Bounds;
 		// One extra pixel on width and height keeps the right and bottom edge strokes inside the
 		// clip.
-		rect.쎒()++;
-		rect.식()++;
+		rect.셳(rect.쎒() + 1);
+		rect.삾(rect.식() + 1);
 		this.IntersectClip(rect);
 	}
 
 	internal void ClipToPlotArea()
 	{
-		헹 rect = _host.PlotLayout.Bounds;
+		헹 rect = _host.Frame.GetPlotBounds();
 		if (IsKindA)
 		{
 			// For KindA the plot rect is clipped at the origin, keeping only its size.
-			rect.식(rect.숨(0));
+			rect.식(0);
+			rect.숨(0);
 		}
-		rect.쎒()++;
-		rect.식()++;
+		rect.셳(rect.쎒() + 1);
+		rect.삾(rect.식() + 1);
 		this.IntersectClip(rect);
 	}
 
 	internal void BeginPlotClip(int dx, int dy)
 	{
-		헹 rect = _host.Model.PlotBounds;
-		rect.쎒()++;
-		rect.식()++;
+		헹 rect = _host.Frame.GetPlotBounds();
+		rect.셳(rect.쎒() + 1);
+		rect.삾(rect.식() + 1);
 		rect.쀉(dx, dy);
 		// For KindC the current appearance is captured here and restored in EndPlotClip, so these
 		// two calls must be paired.
@@ -383,17 +391,17 @@ internal class ChartRenderState
 
 	internal int CategoryToPixel(double value)
 	{
-		return _categoryAxis.ToPixel(value);
+		return _categoryAxis.ValueToPosition(value);
 	}
 
 	internal int ValueToPixel(double value)
 	{
-		return _valueAxis.ToPixel(value);
+		return _valueAxis.ValueToPosition(value);
 	}
 
-	internal 더 CreateBrush(IFillFormat fill, RenderPath path, bool invert = false)
+	internal 더 CreateBrush(IFillFormat fill, ShapeCanvas path, bool invert = false)
 	{
-		return _renderer.CreateBrush(fill, path, invert);
+		return _renderer.CreatePathFill(fill, path, invert);
 	}
 
 	internal 더 CreateBrush(IChartFormat format, 헹 bounds, bool invert = false)
@@ -413,12 +421,12 @@ internal class ChartRenderState
 
 	internal 더 CreateBrush(IFillFormat fill, 헹 bounds, bool fitToBounds, bool rotateWithShape, bool invertIfNegative, bool invert = false)
 	{
-		return _renderer.CreateBrush(fill, bounds, fitToBounds, rotateWithShape, invertIfNegative, invert);
+		return _renderer.CreateRectangleFill(fill, bounds, fitToBounds, rotateWithShape, invertIfNegative, invert);
 	}
 
 	internal 더 CreateBrush(IFillFormat fill, 팥[] points, bool fitToBounds, bool invert = false)
 	{
-		return _renderer.CreateBrush(fill, points, fitToBounds, invert);
+		return _renderer.CreatePolygonFill(fill, points, fitToBounds, invert);
 	}
 
 	internal 퉰 CreatePen(IChartFormat format)
@@ -428,12 +436,12 @@ internal class ChartRenderState
 
 	internal 퉰 CreatePen(ILineFormat line)
 	{
-		return _renderer.CreatePen(line);
+		return _renderer.CreateLinePen(line);
 	}
 
 	internal 퉰 CreatePen(ILineFormat line, float width, 꼛 lineCap, 꿐 lineJoin)
 	{
-		return _renderer.CreatePen(line, width, lineCap, lineJoin);
+		return _renderer.CreateLinePen(line, width, lineCap, lineJoin);
 	}
 
 	internal 咖<팥> GetPointList(int listIndex, int capacity)
@@ -458,11 +466,11 @@ internal class ChartRenderState
 	{
 		_categoryAxis = null;
 		_valueAxis = null;
-		AxisSet axisSet = this.Model.AxisSets.Get(index);
+		AxisSet axisSet = this.Host.Frame.GetAxes().Item(index);
 		if (axisSet != null)
 		{
-			_categoryAxis = axisSet.GetAxis(AxisType.Category);
-			_valueAxis = axisSet.GetAxis(AxisType.Value);
+			_categoryAxis = axisSet.Item(AxisType.Category);
+			_valueAxis = axisSet.Item(AxisType.Value);
 		}
 	}
 
@@ -475,10 +483,10 @@ internal class ChartRenderState
 		RenderDevice metrics = DataIsEmpty;
 		// The gaps are fixed in points (2, 3, 6 and 8) and converted to pixels for the current
 		// device.
-		_smallGap = metrics.PointsToPixels(2d);
-		_mediumGap = metrics.PointsToPixels(3d);
-		_largeGap = metrics.PointsToPixels(6d);
-		_extraLargeGap = metrics.PointsToPixels(8d);
+		_smallGap = metrics.PointsToPixelsX(2d);
+		_mediumGap = metrics.PointsToPixelsX(3d);
+		_largeGap = metrics.PointsToPixelsX(6d);
+		_extraLargeGap = metrics.PointsToPixelsX(8d);
 	}
 
 	internal void BeginHitTest(HitTestMode mode, HitTestElement element, int x, int y)
@@ -499,8 +507,8 @@ internal class ChartRenderState
 
 	internal void SetBounds(횮 chartBounds, 횮 plotBounds)
 	{
-		_chartBounds = IntRect.Round(chartBounds);
-		_plotBounds = IntRect.Round(plotBounds);
+		_chartBounds = 헹.뽔(chartBounds);
+		_plotBounds = 헹.뽔(plotBounds);
 	}
 
 	/// <summary>

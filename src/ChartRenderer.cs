@@ -35,15 +35,15 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
 
     internal IChartArea ChartArea => Chart.ChartArea;
 
-    internal ChartImpl.ChartAreaImpl ChartAreaInternal => (ChartImpl.ChartAreaImpl)ChartArea;
+    internal 沥.ChartAreaImpl ChartAreaInternal => (沥.ChartAreaImpl)ChartArea;
 
-    internal ChartImpl ChartInternal => (ChartImpl)Chart;
+    internal 沥 ChartInternal => (沥)Chart;
 
     internal ChartContainer Container => _container;
 
     internal IChartTitle ChartTitle => Chart.ChartTitle;
 
-    internal ChartImpl.ChartTitleImpl ChartTitleInternal => (ChartImpl.ChartTitleImpl)ChartTitle;
+    internal 沥.ChartTitleImpl ChartTitleInternal => (沥.ChartTitleImpl)ChartTitle;
 
     internal bool CheckFormatState
     {
@@ -59,7 +59,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
 
     internal int Height => _layout.GetHeight();
 
-    internal DirtyState Dirty => _pass.GetDirtyState();
+    internal PendingChanges Dirty => _pass.GetDirtyState();
 
     internal int Left => _layout.GetLeft();
 
@@ -73,7 +73,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
 
     internal IPlotArea PlotArea => Chart.PlotArea;
 
-    internal ChartImpl.PlotAreaImpl PlotAreaInternal => (ChartImpl.PlotAreaImpl)PlotArea;
+    internal 沥.PlotAreaImpl PlotAreaInternal => (沥.PlotAreaImpl)PlotArea;
 
     internal ChartFrame Frame => _frame;
 
@@ -125,35 +125,35 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
     /// Unlike the integer version, an element wider or taller than the chart is moved to 0 and cut
     /// to the chart's size instead of shifted. Edges are truncated to int for the comparisons.
     /// </summary>
-    internal void ClampToBounds(ref FloatRect rect)
+    internal void ClampToBounds(ref 횮 rect)
     {
-        int left = (int)rect.GetLeft();
-        int top = (int)rect.GetTop();
-        int right = (int)rect.GetRight();
-        int bottom = (int)rect.GetBottom();
-        int width = (int)rect.GetWidth();
-        int height = (int)rect.GetHeight();
+        int left = (int)rect.쑇();
+        int top = (int)rect.쎒();
+        int right = (int)(rect.쑇() + rect.식());
+        int bottom = (int)(rect.쎒() + rect.숨());
+        int width = (int)rect.식();
+        int height = (int)rect.숨();
         if (width > Width)
         {
             rect.SetX(0f);
-            rect.SetWidth(Width);
+            rect.쀉(Width);
         }
         else
         {
             if (right > Right)
-                rect.SetX(rect.GetX() - (right - Right));
+                rect.SetX(rect.쑇() - (right - Right));
             if (left < Left)
                 rect.SetX(Left);
         }
         if (height > Height)
         {
             rect.SetY(0f);
-            rect.SetHeight(Height);
+            rect.뽔(Height);
             // The rect already spans the full height, so the vertical shifts are skipped.
             return;
         }
         if (bottom > GetModelWidth())
-            rect.SetY(rect.GetY() - (bottom - GetModelWidth()));
+            rect.SetY(rect.쎒() - (bottom - GetModelWidth()));
         if (top < Top)
             rect.SetY(Top);
     }
@@ -209,7 +209,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
         SelectionState selection = Selection;
         if (CheckFormatState)
         {
-            ChartImpl.ChartFormatState state = Container.GetFormatState();
+            沥.ChartFormatState state = Container.GetFormatState();
             if (state != null)
             {
                 if (state.GetSelectedKind() != selection.GetSelectedKind())
@@ -240,7 +240,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
         if (!Bounds.Equals(bounds))
         {
             _layout.SetBounds(bounds);
-            Dirty.Invalidate(DirtyParts.AxisLayout | DirtyParts.Layout | DirtyParts.Title | DirtyParts.LegendLayout, ChangeFlags.Size);
+            Dirty.Add(ㇶ.AxisLayout | ㇶ.쓼 | ㇶ.Title | ㇶ.LegendLayout, ChangeFlags.Size);
         }
     }
 
@@ -255,8 +255,8 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
         坪 workbook = pass.DataIsEmpty();
         // Captured here and set back at the end of layout.
         Calculation calculation = workbook.GetWorkbook().GetCalculation();
-        DirtyState dirty = pass.GetDirtyState();
-        ChartImpl chart = ChartInternal;
+        PendingChanges dirty = pass.GetDirtyState();
+        沥 chart = ChartInternal;
         if (pass.IsAttached())
             Attach(context);
         chart.BeginLayout();
@@ -269,38 +269,38 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
             else
                 _frame = new ChartFrame.PlotAreaFrame(this);
             _frame.Initialize();
-            dirty.Invalidate(DirtyParts.Layout);
-            dirty.Validate(DirtyParts.Frame);
+            dirty.Add(ㇶ.쓼);
+            dirty.Clear(ㇶ.Frame);
         }
         if (dirty.IsAxesDirty())
         {
             _frame.GetAxes().Update(chart.Axes);
-            dirty.Validate(DirtyParts.Axes);
+            dirty.Clear(ㇶ.Axes);
         }
         if (dirty.IsChartGroupsDirty())
         {
             _frame.GetGroups().Update(chart.ChartGroups);
-            dirty.Validate(DirtyParts.ChartGroups);
+            dirty.Clear(ㇶ.ChartGroups);
         }
         if (dirty.IsGroupDataDirty())
         {
             _frame.GetGroups().Process();
-            dirty.Validate(DirtyParts.GroupData);
+            dirty.Clear(ㇶ.GroupData);
         }
         if (dirty.IsLegendDirty())
         {
             EnsureLegend(pass);
             if (HasLegend)
                 LegendView.Update(Chart.Legend);
-            dirty.Validate(DirtyParts.Legend);
+            dirty.Clear(ㇶ.Legend);
         }
         if (dirty.IsLegendLayoutDirty())
         {
             EnsureLegend(pass);
             if (HasLegend)
                 LegendView.Layout(pass, LegendLayoutStage.Initial);
-            dirty.Invalidate(DirtyParts.Layout);
-            dirty.Validate(DirtyParts.LegendLayout);
+            dirty.Add(ㇶ.쓼);
+            dirty.Clear(ㇶ.LegendLayout);
         }
         // Enter and Leave bracket the title, axis, positioning and frame layout steps.
         Enter(context, false);
@@ -309,18 +309,18 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
             EnsureTitle();
             if (HasTitle)
                 Title.Layout(pass);
-            dirty.Invalidate(DirtyParts.Layout);
-            dirty.Validate(DirtyParts.Title);
+            dirty.Add(ㇶ.쓼);
+            dirty.Clear(ㇶ.Title);
         }
         if (dirty.IsAxisLayoutDirty())
         {
             _frame.GetAxes().Layout(pass, AxisStyleOptions.Default);
-            dirty.Invalidate(DirtyParts.Layout);
-            dirty.Validate(DirtyParts.AxisLayout);
+            dirty.Add(ㇶ.쓼);
+            dirty.Clear(ㇶ.AxisLayout);
         }
         // The plot starts inset by the margin on every side. The title and legend then take space
         // from it only when they are included in layout.
-        if (dirty.IsLayoutDirty())
+        if (dirty.HasFlag8())
         {
             int width = Width;
             int height = Height;
@@ -348,20 +348,20 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
                 int titleLeft = (width - titleWidth) / 2;
                 int titleRight = titleLeft + titleWidth;
                 titleBottom = titleTop + titleHeight;
-                FloatRect titleRect;
+                횮 titleRect;
                 // An automatic title stores its computed rect back as fractions. A manual title
                 // takes its position from the stored fractions but its size from the measured
                 // text.
                 if (titleLayout.IsAutomatic())
                 {
-                    titleRect = FloatRect.FromLTRB(titleLeft, titleTop, titleRight, titleBottom);
+                    titleRect = 횮.뽔(titleLeft, titleTop, titleRight, titleBottom);
                     StoreLayout(titleLayout, titleRect);
                 }
                 else
                 {
                     titleRect = ToRect(titleLayout);
-                    titleRect.SetWidth(titleWidth);
-                    titleRect.SetHeight(titleHeight);
+                    titleRect.쀉(titleWidth);
+                    titleRect.뽔(titleHeight);
                 }
                 ClampToBounds(ref titleRect);
                 Title.SetBounds(titleRect);
@@ -427,16 +427,16 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
                     legendLeft = legendTop = 0;
                 int legendRight = legendLeft + legendWidth;
                 int legendBottom = legendTop + legendHeight;
-                FloatRect legendRect;
+                횮 legendRect;
                 if (legendLayout.IsAutomatic())
-                    legendRect = FloatRect.FromLTRB(legendLeft, legendTop, legendRight, legendBottom);
+                    legendRect = 횮.뽔(legendLeft, legendTop, legendRight, legendBottom);
                 else
                 {
                     legendRect = ToRect(legendLayout);
                     if (legendLayout.IsSizeAutomatic())
                     {
-                        legendRect.SetWidth(legendWidth);
-                        legendRect.SetHeight(legendHeight);
+                        legendRect.쀉(legendWidth);
+                        legendRect.뽔(legendHeight);
                     }
                 }
                 // The legend layout is stored before clamping, in both the automatic and manual
@@ -446,13 +446,13 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
                 LegendView.SetBounds(legendRect);
                 LegendView.Layout(pass, LegendLayoutStage.Arrange);
             }
-            FloatRect plotRect = FloatRect.FromLTRB(plotLeft, plotTop, plotRight, plotBottom);
+            횮 plotRect = 횮.뽔(plotLeft, plotTop, plotRight, plotBottom);
             pass.SetPlotBounds(plotRect);
             ElementLayout plotLayout = PlotAreaInternal.GetInsideLayout();
             plotLayout.Update();
             bool automatic = plotLayout.IsAutomatic();
             bool useDefault = plotLayout.UsesDefaultBounds();
-            FloatRect innerRect;
+            횮 innerRect;
             if (automatic)
             {
                 // For an automatic plot area, the axes are measured against the plot rect, and the
@@ -469,11 +469,11 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
             StoreLayout(plotLayout, innerRect);
             ClampToBounds(ref innerRect);
             _frame.SetBounds(innerRect);
-            dirty.Validate(DirtyParts.Layout);
+            dirty.Clear(ㇶ.쓼);
         }
         // The frame is laid out on every pass, whether or not positioning ran.
         _frame.Layout(pass);
-        dirty.Validate(DirtyParts.Plot);
+        dirty.Clear(ㇶ.Plot);
         Leave(context, false);
         // Shapes are laid out after Leave, synchronously, over the whole chart. When there are no
         // shapes, the Shapes change is validated so it does not stay pending.
@@ -486,7 +486,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
                 TaskHelpers.Wait(Shapes.LayoutAsync(null, context));
             }
             else
-                dirty.Validate(ChangeFlags.Shapes);
+                dirty.Clear(ChangeFlags.Shapes);
         }
         chart.EndLayout();
         workbook.GetWorkbook().SetCalculation(calculation);
@@ -495,7 +495,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
     /// <summary>
     /// Layout values are fractions of the chart size. Example: x=0.25 with width 400 gives 100.
     /// </summary>
-    internal FloatRect ToRect(ElementLayout layout)
+    internal 횮 ToRect(ElementLayout layout)
     {
         layout.Update();
         double width = Width;
@@ -504,23 +504,23 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
         float y = (float)(layout.GetY() * height);
         float w = (float)(layout.GetWidth() * width);
         float h = (float)(layout.GetHeight() * height);
-        return new FloatRect(x, y, w, h);
+        return new 횮(x, y, w, h);
     }
 
     /// <summary>
     /// This is the inverse of ToRect. Example: left 100 with width 400 stores 0.25. Nothing is
     /// stored at zero width or height, which avoids dividing by zero.
     /// </summary>
-    internal void StoreLayout(ElementLayout layout, FloatRect rect)
+    internal void StoreLayout(ElementLayout layout, 횮 rect)
     {
         double width = Width;
         double height = Height;
         if (width > 0d && height > 0d)
         {
-            layout.SetX(rect.GetLeft() / width);
-            layout.SetWidth(rect.GetWidth() / width);
-            layout.SetY(rect.GetTop() / height);
-            layout.SetHeight(rect.GetHeight() / height);
+            layout.SetX(rect.쑇() / width);
+            layout.SetWidth(rect.식() / width);
+            layout.SetY(rect.쎒() / height);
+            layout.SetHeight(rect.숨() / height);
             layout.Commit();
         }
     }
@@ -612,7 +612,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
             context.BeginGroup();
             format = ChartArea.Format;
             더 fill = pass.GetDrawFill(format, Bounds, false);
-            context.FillRect(fill, Bounds);
+            context.FillRectangle(fill, Bounds);
             pass.BeginContent();
         }
         else
@@ -648,9 +648,9 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
 
     bool ISelectable.HitTest(int x, int y) => Contains(x, y);
 
-    void IViewHost.Validate(DirtyParts parts) => Dirty.Validate(parts);
+    void IViewHost.Validate(ㇶ parts) => Dirty.Clear(parts);
 
-    void IViewHost.Validate(ChangeFlags changes) => Dirty.Validate(changes);
+    void IViewHost.Validate(ChangeFlags changes) => Dirty.Clear(changes);
 
     void IViewHost.AddListener(object listener) => Container.AddListener(listener);
 
@@ -671,13 +671,13 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
 
     ShapeSelection2 IViewHost.GetSelection() => Container.GetSelection();
 
-    DirtyParts IViewHost.GetDirtyParts() => Dirty.GetParts();
+    ㇶ IViewHost.GetDirtyParts() => Dirty.GetState();
 
     ChartContainer IViewHost.GetContainer() => _container;
 
-    Task<ChangeFlags> IViewHost.GetChangesAsync(LockedObject locked) => TaskHelpers.FromResult<ChangeFlags>(Dirty.GetChanges());
+    Task<ChangeFlags> IViewHost.GetChangesAsync(LockedObject locked) => TaskHelpers.FromResult<ChangeFlags>(Dirty.GetChangeFlags());
 
-    ChangeFlags IViewHost.GetChanges() => Dirty.GetChanges();
+    ChangeFlags IViewHost.GetChanges() => Dirty.GetChangeFlags();
 
     void IViewHost.Commit(bool value)
     {
@@ -739,6 +739,6 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
 
         private IChartTitle ChartTitle => _renderer.ChartTitle;
 
-        private ChartImpl.ChartTitleImpl TitleInternal => _renderer.ChartTitleInternal;
+        private 沥.ChartTitleImpl TitleInternal => _renderer.ChartTitleInternal;
     }
 }

@@ -2,8 +2,28 @@ using System;
 using System.Diagnostics;
 using SpreadsheetGear.Charts;
 
-internal class ChartSeries2 : ISeries, IStyleSet
+internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 {
+    /// <summary>
+    /// What series data belongs to: a series, an error bar or a trendline.
+    /// </summary>
+    internal interface IStyleSet
+    {
+        潹 GetFormatStyle();
+
+        ChartGroup GetChartGroup();
+
+        string GetName(int index);
+
+        void GetDataSourceInfo(SeriesDataKind kind, out SourceKind sourceKind, out DataValueKind valueKind);
+
+        bool IsSeries();
+
+        bool SupportsData(SeriesDataKind kind);
+
+        void WriteRecords(BiffRecordStream stream);
+    }
+
     private SeriesCollection2 collection;
     private SeriesData data;
     private Trendline.TrendlineCollection trendlines;
@@ -20,9 +40,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
         set
         {
             BeginEdit();
-            Guard.CheckEnum(value);
+            ChartHelper.Validate(value);
             ChartGroup group = GetChartGroup();
-            if (Guard.SupportsSecondaryAxis(group.GetGroupKind()))
+            if (ChartHelper.Is2DLayout(group.GetChartFamily()))
             {
                 if (AxisGroup != value)
                 {
@@ -32,7 +52,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             }
             else
             {
-                Guard.ThrowNotSupported();
+                ChartHelper.ThrowInvalidForChartType();
             }
         }
     }
@@ -41,12 +61,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
     {
         get
         {
-            return GetStyle().GetShape().Get();
+            return GetStyle().GetBarShape().GetShape();
         }
         set
         {
             BeginEdit();
-            Guard.CheckEnum(value);
+            ChartHelper.Validate(value);
             if (GetChartGroup().IsStacked())
             {
                 GetChartGroup().SetBarShape(value);
@@ -55,7 +75,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 ApplyBarShape(value);
             }
-            GetChartGroup().NotifyChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
         }
     }
 
@@ -64,13 +84,13 @@ internal class ChartSeries2 : ISeries, IStyleSet
         get
         {
             BeginRead();
-            GetChartGroup().CheckDataKind(DataKind.BubbleSizes);
+            GetChartGroup().CheckDataKind(SeriesDataKind.BubbleSizes);
             return data.GetBubbleSizesRef().GetFormula();
         }
         set
         {
             BeginEdit();
-            GetChartGroup().CheckDataKind(DataKind.BubbleSizes);
+            GetChartGroup().CheckDataKind(SeriesDataKind.BubbleSizes);
             data.GetBubbleSizesRef().SetValue(value, true);
             OnChanged(跛.SeriesData, ChangeFlags.Data);
         }
@@ -112,16 +132,16 @@ internal class ChartSeries2 : ISeries, IStyleSet
     {
         get
         {
-            return GetStyle().GetExplosion().Get();
+            return GetStyle().GetExplosion().GetValue();
         }
         set
         {
             BeginEdit();
-            Guard.CheckMinimum(value, 0d, "Explosion");
+            ChartHelper.CheckMinimum(value, 0d, "Explosion");
             int explosion = (int)Math.Round(value);
-            GetStyle().GetExplosion().Set(explosion);
+            GetStyle().GetExplosion().SetValue(explosion);
             GetPoints().SetExplosion(explosion);
-            GetChartGroup().NotifyChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
         }
     }
 
@@ -129,7 +149,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
     {
         get
         {
-            return GetPoints().CreateFormatCollection(FormatTarget.Series);
+            return GetPoints().CreateFormatCollection(玷.Series);
         }
     }
 
@@ -137,14 +157,14 @@ internal class ChartSeries2 : ISeries, IStyleSet
     {
         get
         {
-            return GetStyle().GetOptions().GetBubble3D();
+            return GetStyle().GetSmooth().IsBubble3D();
         }
         set
         {
             BeginEdit();
-            GetStyle().GetOptions().SetBubble3D(value);
+            GetStyle().GetSmooth().SetBubble3D(value);
             GetPoints().SetHas3DEffect(value);
-            GetChartGroup().NotifyChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
         }
     }
 
@@ -153,11 +173,11 @@ internal class ChartSeries2 : ISeries, IStyleSet
         get
         {
             BeginRead();
-            return GetChartGroup().SupportsDataLabels() && GetPoints().HasVisibleLabels();
+            return GetChartGroup().SupportsLabels() && GetPoints().HasVisibleLabels();
         }
         set
         {
-            GetChartGroup().SupportsDataLabels();
+            GetChartGroup().SupportsLabels();
             BeginEdit();
             GetPoints().SetHasDataLabels(value);
             OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
@@ -178,7 +198,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             bool supportsY = group.GetFlags().SupportsErrorBars(ErrorBarDirection.Y);
             if (!supportsX && !supportsY)
             {
-                Guard.ThrowNotSupported();
+                ChartHelper.ThrowInvalidForChartType();
             }
             if (value)
             {
@@ -243,12 +263,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
     {
         get
         {
-            return GetStyle().GetMarker().GetBackgroundColor();
+            return GetStyle().GetMarker().GetBackColor();
         }
         set
         {
             BeginEdit();
-            GetStyle().GetMarker().SetBackgroundColor(value);
+            GetStyle().GetMarker().SetBackColor(value);
             GetPoints().SetMarkerBackgroundColor(value);
             OnChanged(跛.Marker, ChangeFlags.Redraw);
         }
@@ -258,12 +278,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
     {
         get
         {
-            return GetStyle().GetMarker().GetForegroundColor();
+            return GetStyle().GetMarker().GetForeColor();
         }
         set
         {
             BeginEdit();
-            GetStyle().GetMarker().SetForegroundColor(value);
+            GetStyle().GetMarker().SetForeColor(value);
             GetPoints().SetMarkerForegroundColor(value);
             OnChanged(跛.Marker, ChangeFlags.Redraw);
         }
@@ -278,7 +298,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         set
         {
             BeginEdit();
-            Guard.CheckRange(value, 2d, 72d, "MarkerSize");
+            ChartHelper.CheckRange(value, 2d, 72d, "MarkerSize");
             int size = (int)Math.Round(value);
             GetStyle().GetMarker().SetSize(size);
             GetPoints().SetMarkerSize(size);
@@ -295,10 +315,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
         set
         {
             BeginEdit();
-            Guard.CheckEnum(value);
+            ChartHelper.Validate(value);
             GetStyle().GetMarker().SetStyle(value);
             GetPoints().SetMarkerStyle(value);
-            GetChartGroup().NotifyChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
         }
     }
 
@@ -307,7 +327,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         get
         {
             BeginRead();
-            GetChartGroup().CheckDataKind(DataKind.Name);
+            GetChartGroup().CheckDataKind(SeriesDataKind.Name);
             ChartSeries nameRef = data.GetEvaluatedNameRef();
             if (nameRef.HasTextValue() || nameRef.HasFormulaRef())
             {
@@ -318,7 +338,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         set
         {
             BeginEdit();
-            GetChartGroup().CheckDataKind(DataKind.Name);
+            GetChartGroup().CheckDataKind(SeriesDataKind.Name);
             data.GetNameRef().SetText(value, true);
             OnChanged(跛.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
         }
@@ -334,7 +354,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         set
         {
             BeginEdit();
-            GetChartGroup().NotifyChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Layout | ChangeFlags.Names, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Layout | ChangeFlags.Names, InvalidateScope.Series);
         }
     }
 
@@ -354,14 +374,14 @@ internal class ChartSeries2 : ISeries, IStyleSet
     {
         get
         {
-            return GetStyle().GetOptions().GetSmooth();
+            return GetStyle().GetSmooth().IsSmooth();
         }
         set
         {
             BeginEdit();
-            GetStyle().GetOptions().SetSmooth(value);
+            GetStyle().GetSmooth().SetSmooth(value);
             GetPoints().SetSmooth(value);
-            GetChartGroup().NotifyChanged(跛.SeriesFormat, ChangeFlags.Data | ChangeFlags.Layout | ChangeFlags.Legend, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesFormat, ChangeFlags.Data | ChangeFlags.Layout | ChangeFlags.Legend, InvalidateScope.Series);
         }
     }
 
@@ -378,13 +398,13 @@ internal class ChartSeries2 : ISeries, IStyleSet
         get
         {
             BeginRead();
-            GetChartGroup().CheckDataKind(DataKind.Values);
+            GetChartGroup().CheckDataKind(SeriesDataKind.Values);
             return data.GetValuesRef().GetFormula();
         }
         set
         {
-            GetChart().CheckWritable(false);
-            GetChartGroup().CheckDataKind(DataKind.Values);
+            GetChart().셳(false);
+            GetChartGroup().CheckDataKind(SeriesDataKind.Values);
             data.GetValuesRef().SetValue(value, false);
             OnChanged(跛.SeriesData, ChangeFlags.Data);
         }
@@ -395,13 +415,13 @@ internal class ChartSeries2 : ISeries, IStyleSet
         get
         {
             BeginRead();
-            GetChartGroup().CheckDataKind(DataKind.Categories);
+            GetChartGroup().CheckDataKind(SeriesDataKind.Categories);
             return data.GetCategoriesRef().GetFormula();
         }
         set
         {
-            GetChart().CheckWritable(false);
-            GetChartGroup().CheckDataKind(DataKind.Categories);
+            GetChart().셳(false);
+            GetChartGroup().CheckDataKind(SeriesDataKind.Categories);
             data.GetCategoriesRef().SetValue(value, true);
             OnChanged(跛.SeriesData, ChangeFlags.Data);
         }
@@ -410,7 +430,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
     public void Delete()
     {
         沥 chart = GetChart();
-        chart.CheckWritable();
+        chart.짯();
         collection.Remove(this);
         chart.OnChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Names);
     }
@@ -418,8 +438,8 @@ internal class ChartSeries2 : ISeries, IStyleSet
     public IErrorBars ErrorBar(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, double amount)
     {
         BeginEdit();
-        GetChartGroup().CheckErrorBarDirection(direction);
-        Guard.CheckErrorBar(direction, include, type, false);
+        GetChartGroup().CheckErrorBars(direction);
+        ChartHelper.Validate(direction, include, type, false);
         EnsureErrorBars().Set(direction, include, type, amount, null, null, true);
         if (!errorBars.HasAny())
         {
@@ -432,8 +452,8 @@ internal class ChartSeries2 : ISeries, IStyleSet
     public IErrorBars ErrorBar(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, string plusValues, string minusValues)
     {
         BeginEdit();
-        GetChartGroup().CheckErrorBarDirection(direction);
-        Guard.CheckErrorBar(direction, include, type, true);
+        GetChartGroup().CheckErrorBars(direction);
+        ChartHelper.Validate(direction, include, type, true);
         EnsureErrorBars().Set(direction, include, type, 0d, plusValues, minusValues, true);
         if (!errorBars.HasAny())
         {
@@ -445,7 +465,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
     internal int GetAxisGroupIndex()
     {
-        return GetChartGroup().GetAxisGroupIndex();
+        return GetChartGroup().GetAxisGroup();
     }
 
     internal 沥 GetChart()
@@ -478,14 +498,14 @@ internal class ChartSeries2 : ISeries, IStyleSet
         chartGroup = null;
     }
 
-    internal GroupKind GetGroupKind()
+    internal ChartTypeInternal GetGroupKind()
     {
-        return GetChartGroup().GetGroupKind();
+        return GetChartGroup().GetChartFamily();
     }
 
     internal ChartLayout.SeriesLayout GetLayout(bool create)
     {
-        return GetChartGroup().GetLayout(create);
+        return GetChartGroup().GetSeriesLayout(create);
     }
 
     internal ChartLayout.PlotSeries GetPlotLayout(bool create)
@@ -586,7 +606,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         _ = errorBars;
     }
 
-    internal void Dispose(DisposeContext context)
+    internal void Dispose(Worksheet context)
     {
         DisposeErrorBars();
         trendlines.Dispose(context);
@@ -597,7 +617,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         chartGroup = null;
     }
 
-    internal void UpdateReferences(Core.ReferenceUpdate update)
+    internal void UpdateReferences(壔.䳏 update)
     {
         data.UpdateReferences(update);
         if (errorBars != null)
@@ -672,7 +692,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         return GetChartGroup().GetAxis(axisType);
     }
 
-    internal void CopyFrom(ChartSeries2 source, Core.CopyContext context)
+    internal void CopyFrom(ChartSeries2 source, 壔.䶄 context)
     {
         chartGroup = null;
         groupIndex = source.groupIndex;
@@ -697,11 +717,11 @@ internal class ChartSeries2 : ISeries, IStyleSet
     {
         ChartGroup group = GetChartGroup();
         data.OnChartTypeChanged(chartType);
-        if (!group.SupportsBubbleSizes())
+        if (!group.IsBubble())
         {
             data.GetBubbleSizesRef().Clear();
         }
-        GetStyle().OnChartTypeChanged(chartType, axisGroupIndex);
+        GetStyle().ApplyChartType(chartType, axisGroupIndex);
         GetPoints().OnChartTypeChanged(chartType, axisGroupIndex);
         ChartGroup.ChartGroupFlags flags = group.GetFlags();
         if (errorBars != null)
@@ -721,7 +741,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         }
         if (!flags.SupportsTrendlines())
         {
-            trendlines.Clear(GetChart().GetDisposeContext());
+            trendlines.Clear(GetChart().쾗());
         }
     }
 
@@ -757,7 +777,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
     {
         if (errorBars != null)
         {
-            errorBars.Dispose(GetChart().GetDisposeContext());
+            errorBars.Dispose(GetChart().쾗());
             errorBars = null;
         }
     }
@@ -773,22 +793,22 @@ internal class ChartSeries2 : ISeries, IStyleSet
         seriesReader.elements = GetXmlElements(seriesReader.chartGroup, seriesReader.family);
         seriesReader.isXY = (seriesReader.elements & SeriesElements.XYValues) != 0;
         seriesReader.lineWidth = GetDefaultLineWidth(seriesReader.chartGroup, seriesReader.family);
-        seriesReader.reader.ReadChildren(new ElementHandler(seriesReader.Read));
+        seriesReader.reader.ReadChildren(new SimpleCallback(seriesReader.Read));
     }
 
-    internal void WriteXml(ChartXmlWriter writer, ChartGroup group, SeriesXmlKind family)
+    internal void WriteXml(XmlPartWriter writer, ChartGroup group, SeriesXmlKind family)
     {
         DataSeriesFormat style = GetStyle();
-        DataSeriesFormat defaultStyle = group.GetDefaultStyle();
-        ShapeFormat format = style.GetFormat();
+        DataSeriesFormat defaultStyle = group.GetSeriesFormat();
+        ChartFormat format = style.GetFormat();
         SeriesElements elements = GetXmlElements(group, family);
         double lineWidth = GetDefaultLineWidth(group, family);
         bool isThinLine = lineWidth == 0.75;
         GetData().EvaluateReferences();
-        writer.StartElement("c", "ser");
-        writer.WriteIndexElement("c", "idx", style.GetSeriesIndex());
-        writer.WriteIndexElement("c", "order", GetIndex());
-        GetData().GetNameRef().Write(writer, RefKind.Text, "tx");
+        writer.WriteStartElement("c", "ser");
+        writer.WriteIndexValElement("c", "idx", style.GetSeriesIndex());
+        writer.WriteIndexValElement("c", "order", GetIndex());
+        GetData().GetNameRef().WriteData(writer, SeriesElement.Text, "tx");
         format.WriteShapeProperties(writer, isThinLine, true, lineWidth, false);
         if ((elements & SeriesElements.InvertIfNegative) != 0)
         {
@@ -824,31 +844,31 @@ internal class ChartSeries2 : ISeries, IStyleSet
         }
         if ((elements & SeriesElements.XYValues) != 0)
         {
-            GetData().GetCategoriesRef().Write(writer, RefKind.Categories, "xVal");
-            GetData().GetValuesRef().Write(writer, RefKind.Numbers, "yVal");
+            GetData().GetCategoriesRef().WriteData(writer, SeriesElement.Categories, "xVal");
+            GetData().GetValuesRef().WriteData(writer, SeriesElement.Values, "yVal");
         }
         else
         {
-            GetData().GetCategoriesRef().Write(writer, RefKind.Categories, "cat");
-            GetData().GetValuesRef().Write(writer, RefKind.Numbers, "val");
+            GetData().GetCategoriesRef().WriteData(writer, SeriesElement.Categories, "cat");
+            GetData().GetValuesRef().WriteData(writer, SeriesElement.Values, "val");
         }
         if ((elements & SeriesElements.BubbleSize) != 0)
         {
-            GetData().GetBubbleSizesRef().Write(writer, RefKind.Numbers, "bubbleSize");
+            GetData().GetBubbleSizesRef().WriteData(writer, SeriesElement.Values, "bubbleSize");
         }
         if ((elements & SeriesElements.Bubble3D) != 0)
         {
-            style.GetOptions().WriteBubble3D(writer);
+            style.GetSmooth().WriteBubble3D(writer);
         }
-        if ((elements & SeriesElements.Shape) != 0 && defaultStyle.GetShape().Get() != style.GetShape().Get())
+        if ((elements & SeriesElements.Shape) != 0 && defaultStyle.GetBarShape().GetShape() != style.GetBarShape().GetShape())
         {
-            style.GetShape().Write(writer);
+            style.GetBarShape().Write(writer);
         }
         if ((elements & SeriesElements.Smooth) != 0)
         {
-            GetStyle().GetOptions().WriteSmooth(writer);
+            GetStyle().GetSmooth().WriteSmooth(writer);
         }
-        writer.EndElement();
+        writer.WriteEndElement();
     }
 
     internal SeriesElements GetXmlElements(ChartGroup group, SeriesXmlKind family)
@@ -945,13 +965,13 @@ internal class ChartSeries2 : ISeries, IStyleSet
     internal void SetChartType(ChartType chartType, bool applyToChart)
     {
         BeginEdit();
-        Guard.CheckChartType(chartType, true);
+        ChartHelper.Validate(chartType, true);
         if (GetChart().IsSingleGroup() && GetChart().IsUniformType())
         {
             GetChart().ChartType = chartType;
             return;
         }
-        if (Guard.SupportsSeriesChartType(Guard.GetGroupKind(chartType)))
+        if (ChartHelper.Is2DNonScatterLayout(ChartHelper.GetAxisLayout(chartType)))
         {
             GetGroups().MoveSeries(this, chartType, GetAxisGroupIndex(), true);
             OnChanged(跛.SeriesList, ChangeFlags.Groups);
@@ -962,7 +982,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             GetChart().ChartType = chartType;
             return;
         }
-        Guard.ThrowNotSupported();
+        ChartHelper.ThrowInvalidForChartType();
     }
 
     internal void SetRanges(SpreadsheetGear.IRange name, SpreadsheetGear.IRange xValues, SpreadsheetGear.IRange values, SpreadsheetGear.IRange bubbleSizes)
@@ -975,18 +995,18 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
     internal void ApplyBarShape(BarShape shape)
     {
-        GetStyle().GetShape().Set(shape);
+        GetStyle().GetBarShape().SetShape(shape);
         GetPoints().SetBarShape(shape);
     }
 
     private void BeginRead()
     {
-        GetChart().CheckReadable();
+        GetChart().쪤();
     }
 
     private void BeginEdit()
     {
-        GetChart().CheckWritable();
+        GetChart().짯();
     }
 
     private void OnChanged(跛 kind, ChangeFlags flags)
@@ -994,7 +1014,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         GetChart().OnChanged(kind, flags);
     }
 
-    ChartFormatStyle IStyleSet.GetFormatStyle()
+    潹 IStyleSet.GetFormatStyle()
     {
         return GetChartGroup().GetChartFormat();
     }
@@ -1009,7 +1029,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         return Name;
     }
 
-    void IStyleSet.GetDataSourceInfo(DataKind kind, out SourceKind sourceKind, out DataValueKind valueKind)
+    void IStyleSet.GetDataSourceInfo(SeriesDataKind kind, out SourceKind sourceKind, out DataValueKind valueKind)
     {
         GetChartGroup().GetDataSourceInfo(kind, out sourceKind, out valueKind);
     }
@@ -1019,14 +1039,14 @@ internal class ChartSeries2 : ISeries, IStyleSet
         return true;
     }
 
-    bool IStyleSet.SupportsData(DataKind kind)
+    bool IStyleSet.SupportsData(SeriesDataKind kind)
     {
-        return kind != DataKind.BubbleSizes || GetChartGroup().SupportsBubbleSizes();
+        return kind != SeriesDataKind.BubbleSizes || GetChartGroup().IsBubble();
     }
 
-    void IStyleSet.WriteRecords(RecordStream stream)
+    void IStyleSet.WriteRecords(BiffRecordStream stream)
     {
-        stream.BeginRecord(RecordStream.RecordType.SeriesToChartGroup);
+        stream.BeginRecord(BiffRecordStream.RecordType.SerToCrt);
         stream.WriteInt32(groupIndex);
         stream.EndRecord();
     }
@@ -1042,13 +1062,13 @@ internal class ChartSeries2 : ISeries, IStyleSet
     internal class SeriesCollection2 : ISeriesCollection
     {
         private 沥 chart;
-        private ItemList<ChartSeries2> items;
+        private 咖<ChartSeries2> items;
 
         public int Count
         {
             get
             {
-                return items.GetCount();
+                return items.쓼();
             }
         }
 
@@ -1056,14 +1076,14 @@ internal class ChartSeries2 : ISeries, IStyleSet
         {
             get
             {
-                return items.Get(index);
+                return items.셳(index);
             }
         }
 
         ISeries ISeriesCollection.Add()
         {
-            chart.CheckWritable();
-            Guard.CheckSeriesCount(Count);
+            chart.짯();
+            ChartHelper.CheckSeriesCount(Count);
             ChartSeries2 series, unused;
             AddSeries(Count, 0, out series, out unused);
             SeriesData seriesData = series.GetData();
@@ -1075,45 +1095,45 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
         internal void RemoveEmpty()
         {
-            for (int i = items.GetCount() - 1; i >= 0; i--)
+            for (int i = items.쓼() - 1; i >= 0; i--)
             {
-                if (items.Get(i) == null)
+                if (items.셳(i) == null)
                 {
-                    items.RemoveAt(i);
+                    items.삾(i);
                 }
             }
         }
 
-        internal ItemList<ChartSeries2> GetItems()
+        internal 咖<ChartSeries2> GetItems()
         {
             return items;
         }
 
         internal void ApplyDefaultFont(FontInfo font)
         {
-            for (int count = items.GetCount(), i = 0; i < count; i++)
+            for (int count = items.쓼(), i = 0; i < count; i++)
             {
-                items.Get(i).ApplyDefaultFont(font);
+                items.셳(i).ApplyDefaultFont(font);
             }
         }
 
         internal void ReleaseLayouts()
         {
-            for (int count = items.GetCount(), i = 0; i < count; i++)
+            for (int count = items.쓼(), i = 0; i < count; i++)
             {
-                items.Get(i).ReleaseLayouts();
+                items.셳(i).ReleaseLayouts();
             }
         }
 
         internal void ReleaseLegendEntries()
         {
-            for (int count = items.GetCount(), i = 0; i < count; i++)
+            for (int count = items.쓼(), i = 0; i < count; i++)
             {
-                items.Get(i).ReleaseLegendEntries();
+                items.셳(i).ReleaseLegendEntries();
             }
         }
 
-        internal void Dispose(DisposeContext context)
+        internal void Dispose(Worksheet context)
         {
             DisposeAll(context);
             items = null;
@@ -1127,57 +1147,57 @@ internal class ChartSeries2 : ISeries, IStyleSet
             ChartGroup.ChartGroupCollection groups = chart.GetChartGroups();
             for (int end = index + removeCount, i = index; i < end; i++)
             {
-                items.Get(i).Dispose(chart.GetDisposeContext());
+                items.셳(i).Dispose(chart.쾗());
             }
-            items.RemoveRange(index, removeCount);
+            items.뽔(index, removeCount);
             groups.Invalidate(InvalidateScope.All);
             groups.SetDirty(false);
         }
 
-        internal void UpdateReferences(Core.ReferenceUpdate update)
+        internal void UpdateReferences(壔.䳏 update)
         {
-            for (int count = items.GetCount(), i = 0; i < count; i++)
+            for (int count = items.쓼(), i = 0; i < count; i++)
             {
-                items.Get(i).UpdateReferences(update);
+                items.셳(i).UpdateReferences(update);
             }
         }
 
         internal void SaveState()
         {
-            for (int count = items.GetCount(), i = 0; i < count; i++)
+            for (int count = items.쓼(), i = 0; i < count; i++)
             {
-                items.Get(i).SaveState();
+                items.셳(i).SaveState();
             }
         }
 
         internal void RestoreState()
         {
-            for (int count = items.GetCount(), i = 0; i < count; i++)
+            for (int count = items.쓼(), i = 0; i < count; i++)
             {
-                items.Get(i).RestoreState();
+                items.셳(i).RestoreState();
             }
         }
 
         internal void EvaluateReferences()
         {
-            for (int count = items.GetCount(), i = 0; i < count; i++)
+            for (int count = items.쓼(), i = 0; i < count; i++)
             {
-                items.Get(i).EvaluateReferences();
+                items.셳(i).EvaluateReferences();
             }
         }
 
-        internal void CopyFrom(SeriesCollection2 source, Core.CopyContext context)
+        internal void CopyFrom(SeriesCollection2 source, 壔.䶄 context)
         {
-            items.Clear();
-            ItemList<ChartSeries2> sourceItems = source.items;
-            int count = sourceItems.GetCount();
-            items.EnsureCapacity(count);
+            items.식();
+            咖<ChartSeries2> sourceItems = source.items;
+            int count = sourceItems.쓼();
+            items.쀉(count);
             for (int i = 0; i < count; i++)
             {
-                ChartSeries2 sourceSeries = sourceItems.Get(i);
+                ChartSeries2 sourceSeries = sourceItems.셳(i);
                 ChartSeries2 series = CreateEmpty();
                 series.CopyFrom(sourceSeries, context);
-                items.Add(series);
+                items.식(series);
             }
         }
 
@@ -1191,18 +1211,18 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
         internal void Clear()
         {
-            DisposeAll(chart.GetDisposeContext());
+            DisposeAll(chart.쾗());
         }
 
         internal int GetFirstUnusedIndex()
         {
-            int count = items.GetCount();
+            int count = items.쓼();
             for (int index = 0; index < count; index++)
             {
                 bool used = false;
                 for (int i = 0; i < count; i++)
                 {
-                    if (items.Get(i).GetStyle().GetSeriesIndex() == index)
+                    if (items.셳(i).GetStyle().GetSeriesIndex() == index)
                     {
                         used = true;
                         break;
@@ -1222,7 +1242,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             int next = count;
             for (int i = 0; i < count; i++)
             {
-                DataSeriesFormat style = items.Get(i).GetStyle();
+                DataSeriesFormat style = items.셳(i).GetStyle();
                 if (style.GetSeriesIndex() + 1 > next)
                 {
                     next = style.GetSeriesIndex() + 1;
@@ -1248,7 +1268,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 Add(null, groupIndex);
             }
-            return items.Get(index);
+            return items.셳(index);
         }
 
         internal ChartSeries2 Add(SeriesData seriesData, int groupIndex)
@@ -1263,18 +1283,18 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 ChartGroupType plotKind = group.GetPlotKind();
                 if (plotKind == ChartGroupType.BopPop || plotKind == ChartGroupType.Pie)
                 {
-                    seriesData.CreateStyle(Count, group.GetDefaultStyle());
+                    seriesData.CreateStyle(Count, group.GetSeriesFormat());
                 }
                 else
                 {
-                    seriesData.EnsureStyle(GetFirstUnusedIndex(), true).OnChartTypeChanged(group.GetChartType(), group.GetAxisGroupIndex());
+                    seriesData.EnsureStyle(GetFirstUnusedIndex(), true).ApplyChartType(group.GetChartType(), group.GetAxisGroup());
                 }
                 seriesData.ResetReferences(true);
                 created = true;
             }
             series = new ChartSeries2(this, seriesData);
             series.Initialize(groupIndex);
-            items.Add(series);
+            items.식(series);
             if (created)
             {
                 groups.Invalidate(InvalidateScope.All);
@@ -1286,7 +1306,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         internal void SetAt(ChartSeries2 series, int position)
         {
             EnsureCount(position + 1);
-            items.Set(position, series);
+            items.쀉(position, series);
         }
 
         internal void SetCount(int count)
@@ -1297,25 +1317,25 @@ internal class ChartSeries2 : ISeries, IStyleSet
             }
             while (count < Count)
             {
-                Remove(items.Get(count));
+                Remove(items.셳(count));
             }
         }
 
-        internal void WriteSeriesRecords(RecordStream stream)
+        internal void WriteSeriesRecords(BiffRecordStream stream)
         {
             int index = 0;
-            int count = items.GetCount();
+            int count = items.쓼();
             for (int i = 0; i < count; i++)
             {
-                items.Get(i).data.WriteRecords(stream, index++);
+                items.셳(i).data.WriteRecords(stream, index++);
             }
             for (int i = 0; i < count; i++)
             {
-                index = items.Get(i).trendlines.WriteRecords(stream, index);
+                index = items.셳(i).trendlines.WriteRecords(stream, index);
             }
             for (int i = 0; i < count; i++)
             {
-                ChartSeries2 series = items.Get(i);
+                ChartSeries2 series = items.셳(i);
                 if (series.errorBars != null)
                 {
                     index = series.errorBars.WriteRecords(stream, index);
@@ -1323,29 +1343,29 @@ internal class ChartSeries2 : ISeries, IStyleSet
             }
         }
 
-        internal void WriteLabelRecords(RecordStream stream)
+        internal void WriteLabelRecords(BiffRecordStream stream)
         {
             int index = 0;
-            int count = items.GetCount();
+            int count = items.쓼();
             for (int i = 0; i < count; i++)
             {
-                items.Get(i).GetPoints().WriteLabelRecords(stream, index++);
+                items.셳(i).GetPoints().WriteLabelRecords(stream, index++);
             }
             for (int i = 0; i < count; i++)
             {
-                index = items.Get(i).trendlines.WriteLabelRecords(stream, index);
+                index = items.셳(i).trendlines.WriteLabelRecords(stream, index);
             }
         }
 
         private void EnsureCount(int count)
         {
-            if (items.GetCount() < count)
+            if (items.쓼() < count)
             {
-                items.EnsureCapacity(count);
+                items.쀉(count);
             }
-            while (items.GetCount() < count)
+            while (items.쓼() < count)
             {
-                items.Add(null);
+                items.식(null);
             }
         }
 
@@ -1360,19 +1380,19 @@ internal class ChartSeries2 : ISeries, IStyleSet
             chart.OnChanged(kind, flags);
         }
 
-        private void DisposeAll(DisposeContext context)
+        private void DisposeAll(Worksheet context)
         {
-            for (int count = items.GetCount(), i = 0; i < count; i++)
+            for (int count = items.쓼(), i = 0; i < count; i++)
             {
-                items.Get(i).Dispose(context);
+                items.셳(i).Dispose(context);
             }
-            items.Clear();
+            items.식();
         }
 
         internal SeriesCollection2(沥 owner)
         {
             chart = owner;
-            items = new ItemList<ChartSeries2>();
+            items = new 咖<ChartSeries2>();
         }
     }
 
@@ -1403,12 +1423,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return GetPoints().GetLegendEntry();
         }
 
-        ChartFormatStyle DataSeriesFormat.ISeriesHost.GetFormatStyle()
+        潹 DataSeriesFormat.ISeriesHost.GetGroupType()
         {
             return GetFormatStyle();
         }
 
-        沥 DataSeriesFormat.ISeriesHost.GetChart()
+        沥 DataSeriesFormat.ISeriesHost.GetPalette()
         {
             return chart;
         }
@@ -1419,7 +1439,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return false;
         }
 
-        void DataSeriesFormat.ISeriesHost.OnStyleChanged(StyleChange change)
+        void DataSeriesFormat.ISeriesHost.ApplyFillFormat(PropertyCategory change)
         {
             GetPoints().ClearStyleCache();
         }
@@ -1438,27 +1458,27 @@ internal class ChartSeries2 : ISeries, IStyleSet
         {
         }
 
-        ChartSeries ChartSeries.IChartHost.GetReference(DataKind kind)
+        ChartSeries ChartSeries.IChartHost.GetReference(SeriesDataKind kind)
         {
             return GetReference(kind);
         }
 
-        void ChartSeries.IChartHost.GetDataSourceInfo(DataKind kind, out SourceKind sourceKind, out DataValueKind valueKind)
+        void ChartSeries.IChartHost.GetDataSourceInfo(SeriesDataKind kind, out SourceKind sourceKind, out DataValueKind valueKind)
         {
             owner.GetDataSourceInfo(kind, out sourceKind, out valueKind);
         }
 
-        bool ChartSeries.IChartHost.SupportsData(DataKind kind)
+        bool ChartSeries.IChartHost.SupportsData(SeriesDataKind kind)
         {
             return owner.SupportsData(kind);
         }
 
-        bool ChartSeries.IChartHost.IsFixed(DataKind kind)
+        bool ChartSeries.IChartHost.IsFixed(SeriesDataKind kind)
         {
             return false;
         }
 
-        private ChartFormatStyle GetFormatStyle()
+        private 潹 GetFormatStyle()
         {
             return owner.GetFormatStyle();
         }
@@ -1545,7 +1565,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         {
         }
 
-        internal void Dispose(DisposeContext context)
+        internal void Dispose(Worksheet context)
         {
             nameRef.Dispose(context);
             valuesRef.Dispose(context);
@@ -1561,7 +1581,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             chart = null;
         }
 
-        internal void UpdateReferences(Core.ReferenceUpdate update)
+        internal void UpdateReferences(壔.䳏 update)
         {
             nameRef.UpdateReferences(update);
             valuesRef.UpdateReferences(update);
@@ -1649,17 +1669,17 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return points.GetOrCreate(pointIndex).EnsureStyle(index, pointIndex, applyDefaults);
         }
 
-        internal ChartSeries GetReference(DataKind kind)
+        internal ChartSeries GetReference(SeriesDataKind kind)
         {
             switch (kind)
             {
-                case DataKind.Name:
+                case SeriesDataKind.Name:
                     return nameRef;
-                case DataKind.Values:
+                case SeriesDataKind.Values:
                     return valuesRef;
-                case DataKind.Categories:
+                case SeriesDataKind.Categories:
                     return categoriesRef;
-                case DataKind.BubbleSizes:
+                case SeriesDataKind.BubbleSizes:
                     return bubbleSizesRef;
                 default:
                     return null;
@@ -1682,7 +1702,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             nameRef.ClearCache();
         }
 
-        internal void CopyFrom(SeriesData source, Core.CopyContext context)
+        internal void CopyFrom(SeriesData source, 壔.䶄 context)
         {
             bubbleSizesRef.CopyFrom(source.bubbleSizesRef, context);
             categoriesRef.CopyFrom(source.categoriesRef, context);
@@ -1728,7 +1748,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             ClearCaches();
         }
 
-        internal void ReadSeriesRecord(RecordStream stream)
+        internal void ReadSeriesRecord(BiffRecordStream stream)
         {
             ReferenceKind categoriesKind = (ReferenceKind)stream.ReadInt32();
             ReferenceKind valuesKind = (ReferenceKind)stream.ReadInt32();
@@ -1741,10 +1761,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
             bubbleSizesRef.SetReference(bubbleSizesKind, bubbleSizesCount);
         }
 
-        internal void WriteRecords(RecordStream stream, int seriesIndex)
+        internal void WriteRecords(BiffRecordStream stream, int seriesIndex)
         {
             EvaluateReferences();
-            stream.BeginRecord(RecordStream.RecordType.Series);
+            stream.BeginRecord(BiffRecordStream.RecordType.Series);
             stream.WriteInt32((int)categoriesRef.GetDataMode());
             stream.WriteInt32((int)valuesRef.GetDataMode());
             stream.WriteInt32(categoriesRef.GetCount());
@@ -1752,7 +1772,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             stream.WriteInt32((int)bubbleSizesRef.GetDataMode());
             stream.WriteInt32(bubbleSizesRef.GetCount());
             stream.EndRecord();
-            stream.WriteBeginBlock();
+            stream.WriteBegin();
             nameRef.WriteRecords(stream);
             valuesRef.WriteRecords(stream);
             categoriesRef.WriteRecords(stream);
@@ -1760,16 +1780,16 @@ internal class ChartSeries2 : ISeries, IStyleSet
             points.WriteStyleRecords(stream, seriesIndex);
             owner.WriteRecords(stream);
             points.WriteLegendRecords(stream);
-            stream.WriteEndBlock();
+            stream.WriteEnd();
         }
 
         internal SeriesData(沥 owner)
         {
             chart = owner;
-            nameRef = new ChartSeries(this, DataKind.Name);
-            valuesRef = new ChartSeries(this, DataKind.Values);
-            categoriesRef = new ChartSeries(this, DataKind.Categories);
-            bubbleSizesRef = new ChartSeries(this, DataKind.BubbleSizes);
+            nameRef = new ChartSeries(this, SeriesDataKind.Name);
+            valuesRef = new ChartSeries(this, SeriesDataKind.Values);
+            categoriesRef = new ChartSeries(this, SeriesDataKind.Categories);
+            bubbleSizesRef = new ChartSeries(this, SeriesDataKind.BubbleSizes);
             points = new SeriesData.DataPoint.DataPointCollection(this);
         }
 
@@ -1798,16 +1818,16 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 get
                 {
-                    return GetStyle().GetExplosion().Get();
+                    return GetStyle().GetExplosion().GetValue();
                 }
                 set
                 {
                     BeginEdit();
-                    Guard.CheckMinimum(value, 0d, "Explosion");
+                    ChartHelper.CheckMinimum(value, 0d, "Explosion");
                     int explosion = (int)Math.Round(value);
                     if (Explosion != explosion)
                     {
-                        GetOrCreateStyle().GetExplosion().Set(explosion);
+                        GetOrCreateStyle().GetExplosion().SetValue(explosion);
                         OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
@@ -1826,7 +1846,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 get
                 {
                     BeginRead();
-                    if (!GetChartGroup().SupportsDataLabels())
+                    if (!GetChartGroup().SupportsLabels())
                     {
                         return false;
                     }
@@ -1838,7 +1858,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 }
                 set
                 {
-                    GetChartGroup().SupportsDataLabels();
+                    GetChartGroup().SupportsLabels();
                     BeginEdit();
                     if (HasDataLabel != value)
                     {
@@ -1870,14 +1890,14 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 get
                 {
-                    return GetStyle().GetMarker().GetBackgroundColor();
+                    return GetStyle().GetMarker().GetBackColor();
                 }
                 set
                 {
                     BeginEdit();
                     if (MarkerBackgroundColor != value)
                     {
-                        GetOrCreateStyle().GetMarker().SetBackgroundColor(value);
+                        GetOrCreateStyle().GetMarker().SetBackColor(value);
                         OnChanged(跛.Marker, ChangeFlags.Redraw);
                     }
                 }
@@ -1887,14 +1907,14 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 get
                 {
-                    return GetStyle().GetMarker().GetForegroundColor();
+                    return GetStyle().GetMarker().GetForeColor();
                 }
                 set
                 {
                     BeginEdit();
                     if (MarkerForegroundColor != value)
                     {
-                        GetOrCreateStyle().GetMarker().SetForegroundColor(value);
+                        GetOrCreateStyle().GetMarker().SetForeColor(value);
                         OnChanged(跛.Marker, ChangeFlags.Redraw);
                     }
                 }
@@ -1909,7 +1929,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 set
                 {
                     BeginEdit();
-                    Guard.CheckRange(value, 2d, 72d, "MarkerSize");
+                    ChartHelper.CheckRange(value, 2d, 72d, "MarkerSize");
                     int size = (int)Math.Round(value);
                     if (MarkerSize != size)
                     {
@@ -1928,7 +1948,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 set
                 {
                     BeginEdit();
-                    Guard.CheckEnum(value);
+                    ChartHelper.Validate(value);
                     if (MarkerStyle != value)
                     {
                         GetOrCreateStyle().GetMarker().SetStyle(value);
@@ -1995,7 +2015,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 set
                 {
                     BeginEdit();
-                    GetOrCreateLabel().GetNumberFormatRef().SetNumberFormat(GetChart().ParseNumberFormat(value));
+                    GetOrCreateLabel().GetNumberFormatRef().SetNumberFormat(GetChart().뽔(value));
                     OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                 }
             }
@@ -2019,7 +2039,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         }
                         else
                         {
-                            pointLabel.GetNumberFormatRef().SetNumberFormat(GetChart().ParseNumberFormat(GetDefaultNumberFormat()));
+                            pointLabel.GetNumberFormatRef().SetNumberFormat(GetChart().뽔(GetDefaultNumberFormat()));
                         }
                         OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
@@ -2074,12 +2094,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().GetLabelFormat().ShowBubbleSize();
+                    return GetEffectiveLabel().GetLabelFormat().ShowBubbleSize;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().GetLabelFormat().ShowBubbleSize() != value)
+                    if (GetEffectiveLabel().GetLabelFormat().ShowBubbleSize != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.BubbleSize, value);
                         OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
@@ -2091,12 +2111,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().GetLabelFormat().ShowCategoryName();
+                    return GetEffectiveLabel().GetLabelFormat().ShowCategoryName;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().GetLabelFormat().ShowCategoryName() != value)
+                    if (GetEffectiveLabel().GetLabelFormat().ShowCategoryName != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.CategoryName, value);
                         OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
@@ -2108,14 +2128,14 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().GetLabelFormat().ShowLegendKey();
+                    return GetEffectiveLabel().GetLabelFormat().ShowLegendKey;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().GetLabelFormat().ShowLegendKey() != value)
+                    if (GetEffectiveLabel().GetLabelFormat().ShowLegendKey != value)
                     {
-                        GetOrCreateLabel().GetLabelFormat().SetShowLegendKey(value);
+                        GetOrCreateLabel().GetLabelFormat().ShowLegendKey = value;
                         OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
@@ -2125,12 +2145,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().GetLabelFormat().ShowPercentage();
+                    return GetEffectiveLabel().GetLabelFormat().ShowPercentage;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().GetLabelFormat().ShowPercentage() != value)
+                    if (GetEffectiveLabel().GetLabelFormat().ShowPercentage != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Percentage, value);
                         OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
@@ -2142,12 +2162,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().GetLabelFormat().ShowValue();
+                    return GetEffectiveLabel().GetLabelFormat().ShowValue;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().GetLabelFormat().ShowValue() != value)
+                    if (GetEffectiveLabel().GetLabelFormat().ShowValue != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Value, value);
                         OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
@@ -2227,12 +2247,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return GetChart().GetSettings();
             }
 
-            ChartFormatStyle DataSeriesFormat.ISeriesHost.GetFormatStyle()
+            潹 DataSeriesFormat.ISeriesHost.GetGroupType()
             {
                 return points.GetData().GetFormatStyle();
             }
 
-            沥 DataSeriesFormat.ISeriesHost.GetChart()
+            沥 DataSeriesFormat.ISeriesHost.GetPalette()
             {
                 return GetChart();
             }
@@ -2242,7 +2262,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return points.TryGetPointCount(out count);
             }
 
-            void DataSeriesFormat.ISeriesHost.OnStyleChanged(StyleChange change)
+            void DataSeriesFormat.ISeriesHost.ApplyFillFormat(PropertyCategory change)
             {
             }
 
@@ -2264,7 +2284,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 }
             }
 
-            internal void ReleaseLayouts(DisposeContext context)
+            internal void ReleaseLayouts(Worksheet context)
             {
                 ReleaseLabelLayout();
                 ReleaseLegendEntry(context);
@@ -2278,7 +2298,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 }
             }
 
-            internal void ReleaseLegendEntry(DisposeContext context)
+            internal void ReleaseLegendEntry(Worksheet context)
             {
                 if (legendEntry != null)
                 {
@@ -2286,7 +2306,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 }
             }
 
-            internal void Dispose(DisposeContext context)
+            internal void Dispose(Worksheet context)
             {
                 DisposeLabel(context);
                 DisposeLegendEntry(context);
@@ -2294,7 +2314,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 points = null;
             }
 
-            internal void UpdateReferences(Core.ReferenceUpdate update)
+            internal void UpdateReferences(壔.䳏 update)
             {
                 if (label != null)
                 {
@@ -2375,15 +2395,15 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 GetOrCreateStyle();
                 pointReader.format = style.GetFormat();
                 pointReader.format.SetInvertIfNegative(false);
-                pointReader.reader.ReadChildren(new ElementHandler(pointReader.Read));
+                pointReader.reader.ReadChildren(new SimpleCallback(pointReader.Read));
             }
 
-            internal void WriteXml(ChartXmlWriter writer, SeriesElements elements, DataSeriesFormat seriesStyle, bool isThinLine, double lineWidth)
+            internal void WriteXml(XmlPartWriter writer, SeriesElements elements, DataSeriesFormat seriesStyle, bool isThinLine, double lineWidth)
             {
                 if (style != null)
                 {
-                    ShapeFormat format = style.GetFormat();
-                    ShapeFormat seriesFormat = seriesStyle.GetFormat();
+                    ChartFormat format = style.GetFormat();
+                    ChartFormat seriesFormat = seriesStyle.GetFormat();
                     bool writeInvert = false;
                     bool writeMarker = false;
                     bool writeExplosion = false;
@@ -2399,7 +2419,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                     if ((elements & SeriesElements.Explosion) != 0)
                     {
-                        writeExplosion = !(style.GetExplosion().Get() == seriesStyle.GetExplosion().Get());
+                        writeExplosion = !(style.GetExplosion().GetValue() == seriesStyle.GetExplosion().GetValue());
                     }
                     writeShape = !format.HasSameFill(seriesFormat);
                     if (isThinLine && !writeShape)
@@ -2412,8 +2432,8 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                     if (writeInvert | writeMarker | writeExplosion | writeShape | writePicture)
                     {
-                        writer.StartElement("c", "dPt");
-                        writer.WriteIndexElement("c", "idx", index);
+                        writer.WriteStartElement("c", "dPt");
+                        writer.WriteIndexValElement("c", "idx", index);
                         if ((elements & SeriesElements.InvertIfNegative) != 0)
                         {
                             format.WriteInvertIfNegative(writer);
@@ -2434,7 +2454,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         {
                             format.WritePictureOptions(writer);
                         }
-                        writer.EndElement();
+                        writer.WriteEndElement();
                     }
                 }
             }
@@ -2458,7 +2478,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         }
                         return;
                     case "extLst":
-                        reader.SkipExtensions();
+                        reader.SkipElement();
                         return;
                     default:
                         label.ReadElement(reader, info);
@@ -2466,10 +2486,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 }
             }
 
-            internal void WriteLabelXml(ChartXmlWriter writer, DataLabelFormat defaultFormat, bool writeText)
+            internal void WriteLabelXml(XmlPartWriter writer, DataLabelFormat defaultFormat, bool writeText)
             {
-                writer.StartElement("c", "dLbl");
-                writer.WriteIndexElement("c", "idx", index);
+                writer.WriteStartElement("c", "dLbl");
+                writer.WriteIndexValElement("c", "idx", index);
                 if (label.IsVisible())
                 {
                     label.GetLayout().Write(writer);
@@ -2481,19 +2501,19 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 }
                 else
                 {
-                    writer.WriteElement("c", "delete", true);
+                    writer.WriteBoolElement("c", "delete", true);
                 }
-                writer.EndElement();
+                writer.WriteEndElement();
             }
 
             private void BeginRead()
             {
-                GetChart().CheckReadable();
+                GetChart().쪤();
             }
 
             private void BeginEdit()
             {
-                GetChart().CheckWritable();
+                GetChart().짯();
             }
 
             private void OnChanged(跛 kind, ChangeFlags flags)
@@ -2501,7 +2521,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 GetChart().OnChanged(kind, flags);
             }
 
-            private void DisposeLabel(DisposeContext context)
+            private void DisposeLabel(Worksheet context)
             {
                 if (label != null)
                 {
@@ -2510,7 +2530,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 }
             }
 
-            private void DisposeLegendEntry(DisposeContext context)
+            private void DisposeLegendEntry(Worksheet context)
             {
                 if (legendEntry != null)
                 {
@@ -2519,10 +2539,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 }
             }
 
-            private void CopyFrom(SeriesData.DataPoint source, Core.CopyContext context)
+            private void CopyFrom(SeriesData.DataPoint source, 壔.䶄 context)
             {
                 沥 chart = GetChart();
-                DisposeContext disposeContext = chart.GetDisposeContext();
+                Worksheet disposeContext = chart.쾗();
                 index = source.index;
                 inSecondaryPlot = source.inSecondaryPlot;
                 DataSeriesFormat sourceStyle = source.style;
@@ -2608,10 +2628,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 points = owner;
             }
 
-            internal class DataPointCollection : IPoints, IDataLabels, ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource, DataSeriesFormat.ISeriesHost, ShapeFormat.ChartFormatCollection.IFormatOwner
+            internal class DataPointCollection : IPoints, IDataLabels, ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource, DataSeriesFormat.ISeriesHost, ChartFormat.ChartFormatCollection.IFormatOwner
             {
                 private SeriesData data;
-                private ItemList<SeriesData.DataPoint> items;
+                private 咖<SeriesData.DataPoint> items;
                 private SeriesData.DataPoint.DataPointCollection.CollectionDataLabels labels;
                 private ChartLegend.LegendEntry legendEntry;
                 private DataSeriesFormat sharedStyle;
@@ -2658,14 +2678,14 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 {
                     if (index < 0 || index >= GetCheckedPointCount())
                     {
-                        Guard.ThrowIndexOutOfRange();
+                        ChartHelper.ThrowIndexOutOfRange();
                     }
                     return GetOrCreate(index);
                 }
 
                 private int GetCheckedPointCount()
                 {
-                    GetChart().CheckWritable(false);
+                    GetChart().셳(false);
                     return GetPointCount();
                 }
 
@@ -2679,13 +2699,13 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         if (!value)
                         {
-                            Guard.ThrowArgument("Value must be true.");
+                            ChartHelper.ThrowArgument("Value must be true.");
                         }
                         BeginEdit();
                         GetDefaultLabels().ResetText();
-                        for (int count = items.GetCount(), i = 0; i < count; i++)
+                        for (int count = items.쓼(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.Get(i);
+                            SeriesData.DataPoint point = items.셳(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -2711,7 +2731,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 {
                     get
                     {
-                        return CreateFormatCollection(FormatTarget.DataLabels);
+                        return CreateFormatCollection(玷.DataLabels);
                     }
                 }
 
@@ -2725,11 +2745,11 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     set
                     {
                         BeginEdit();
-                        NumberFormat format = GetChart().ParseNumberFormat(value);
+                        NumberFormat format = GetChart().뽔(value);
                         GetDefaultLabels().GetNumberFormatRef().SetNumberFormat(format);
-                        for (int count = items.GetCount(), i = 0; i < count; i++)
+                        for (int count = items.쓼(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.Get(i);
+                            SeriesData.DataPoint point = items.셳(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -2753,7 +2773,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     set
                     {
                         BeginEdit();
-                        int count = items.GetCount();
+                        int count = items.쓼();
                         NumberFormat format;
                         if (value)
                         {
@@ -2761,13 +2781,13 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         }
                         else
                         {
-                            Guard.CheckPointCount(count);
-                            format = GetChart().ParseNumberFormat(GetDefaultNumberFormat());
+                            ChartHelper.CheckDataPointCount(count);
+                            format = GetChart().뽔(GetDefaultNumberFormat());
                         }
                         GetDefaultLabels().GetNumberFormatRef().SetNumberFormat(format);
                         for (int i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.Get(i);
+                            SeriesData.DataPoint point = items.셳(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -2806,9 +2826,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         BeginEdit();
                         GetDefaultLabels().SetOrientation(value, true);
-                        for (int count = items.GetCount(), i = 0; i < count; i++)
+                        for (int count = items.쓼(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.Get(i);
+                            SeriesData.DataPoint point = items.셳(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -2833,9 +2853,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         BeginEdit();
                         GetDefaultLabels().SetPosition(value, true);
-                        for (int count = items.GetCount(), i = 0; i < count; i++)
+                        for (int count = items.쓼(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.Get(i);
+                            SeriesData.DataPoint point = items.셳(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -2853,24 +2873,24 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().GetLabelFormat().ShowBubbleSize();
+                        return GetDefaultLabels().GetLabelFormat().ShowBubbleSize;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().GetLabelFormat().ShowBubbleSize() != value)
+                        if (GetDefaultLabels().GetLabelFormat().ShowBubbleSize != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.BubbleSize, value);
                         }
-                        for (int count = items.GetCount(), i = 0; i < count; i++)
+                        for (int count = items.쓼(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.Get(i);
+                            SeriesData.DataPoint point = items.셳(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.GetLabelFormat().SetShowBubbleSize(value);
+                                    pointLabel.GetLabelFormat().ShowBubbleSize = value;
                                 }
                             }
                         }
@@ -2882,24 +2902,24 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().GetLabelFormat().ShowCategoryName();
+                        return GetDefaultLabels().GetLabelFormat().ShowCategoryName;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().GetLabelFormat().ShowCategoryName() != value)
+                        if (GetDefaultLabels().GetLabelFormat().ShowCategoryName != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.CategoryName, value);
                         }
-                        for (int count = items.GetCount(), i = 0; i < count; i++)
+                        for (int count = items.쓼(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.Get(i);
+                            SeriesData.DataPoint point = items.셳(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.GetLabelFormat().SetShowCategoryName(value);
+                                    pointLabel.GetLabelFormat().ShowCategoryName = value;
                                 }
                             }
                         }
@@ -2911,21 +2931,21 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().GetLabelFormat().ShowLegendKey();
+                        return GetDefaultLabels().GetLabelFormat().ShowLegendKey;
                     }
                     set
                     {
                         BeginEdit();
-                        GetDefaultLabels().GetLabelFormat().SetShowLegendKey(value);
-                        for (int count = items.GetCount(), i = 0; i < count; i++)
+                        GetDefaultLabels().GetLabelFormat().ShowLegendKey = value;
+                        for (int count = items.쓼(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.Get(i);
+                            SeriesData.DataPoint point = items.셳(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.GetLabelFormat().SetShowLegendKey(value);
+                                    pointLabel.GetLabelFormat().ShowLegendKey = value;
                                 }
                             }
                         }
@@ -2937,24 +2957,24 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().GetLabelFormat().ShowPercentage();
+                        return GetDefaultLabels().GetLabelFormat().ShowPercentage;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().GetLabelFormat().ShowPercentage() != value)
+                        if (GetDefaultLabels().GetLabelFormat().ShowPercentage != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.Percentage, value);
                         }
-                        for (int count = items.GetCount(), i = 0; i < count; i++)
+                        for (int count = items.쓼(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.Get(i);
+                            SeriesData.DataPoint point = items.셳(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.GetLabelFormat().SetShowPercentage(value);
+                                    pointLabel.GetLabelFormat().ShowPercentage = value;
                                 }
                             }
                         }
@@ -2966,24 +2986,24 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().GetLabelFormat().ShowValue();
+                        return GetDefaultLabels().GetLabelFormat().ShowValue;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().GetLabelFormat().ShowValue() != value)
+                        if (GetDefaultLabels().GetLabelFormat().ShowValue != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.Value, value);
                         }
-                        for (int count = items.GetCount(), i = 0; i < count; i++)
+                        for (int count = items.쓼(), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.Get(i);
+                            SeriesData.DataPoint point = items.셳(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.GetLabelFormat().SetShowValue(value);
+                                    pointLabel.GetLabelFormat().ShowValue = value;
                                 }
                             }
                         }
@@ -2993,15 +3013,15 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void SetBarShape(BarShape shape)
                 {
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
-                                pointStyle.GetShape().Set(shape);
+                                pointStyle.GetBarShape().SetShape(shape);
                             }
                         }
                     }
@@ -3043,7 +3063,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     return labels;
                 }
 
-                internal ShapeFormat GetLabelsShapeFormat()
+                internal ChartFormat GetLabelsShapeFormat()
                 {
                     if (labels == null)
                     {
@@ -3054,15 +3074,15 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void SetExplosion(int explosion)
                 {
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
-                                pointStyle.GetExplosion().Set(explosion);
+                                pointStyle.GetExplosion().SetValue(explosion);
                             }
                         }
                     }
@@ -3071,15 +3091,15 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void SetHas3DEffect(bool value)
                 {
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
-                                pointStyle.GetOptions().SetBubble3D(value);
+                                pointStyle.GetSmooth().SetBubble3D(value);
                             }
                         }
                     }
@@ -3097,7 +3117,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void SetHasDataLabels(bool value)
                 {
-                    DisposeContext context = GetChart().GetDisposeContext();
+                    Worksheet context = GetChart().쾗();
                     if (value)
                     {
                         EnsureLabels(LabelDefaultKind.Basic).SetVisible(true);
@@ -3106,9 +3126,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         DisposeLabels(context);
                     }
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             point.DisposeLabel(context);
@@ -3118,9 +3138,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void SetInvertIfNegative(bool value)
                 {
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3135,10 +3155,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal int GetStoredCount()
                 {
-                    return items.GetCount();
+                    return items.쓼();
                 }
 
-                internal ItemList<SeriesData.DataPoint> GetItems()
+                internal 咖<SeriesData.DataPoint> GetItems()
                 {
                     return items;
                 }
@@ -3150,15 +3170,15 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void SetMarkerBackgroundColor(SpreadsheetGear.Color color)
                 {
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
-                                pointStyle.GetMarker().SetBackgroundColor(color);
+                                pointStyle.GetMarker().SetBackColor(color);
                             }
                         }
                     }
@@ -3167,15 +3187,15 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void SetMarkerForegroundColor(SpreadsheetGear.Color color)
                 {
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
-                                pointStyle.GetMarker().SetForegroundColor(color);
+                                pointStyle.GetMarker().SetForeColor(color);
                             }
                         }
                     }
@@ -3184,9 +3204,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void SetMarkerSize(int size)
                 {
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3201,9 +3221,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void SetMarkerStyle(MarkerStyle markerStyle)
                 {
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3218,15 +3238,15 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void SetSmooth(bool value)
                 {
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
-                                pointStyle.GetOptions().SetSmooth(value);
+                                pointStyle.GetSmooth().SetSmooth(value);
                             }
                         }
                     }
@@ -3235,7 +3255,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal bool VaryColors()
                 {
-                    return GetChartGroup().VaryColorsByPoint();
+                    return GetChartGroup().VariesColors();
                 }
 
                 internal bool TryGetPointCount(out int count)
@@ -3263,7 +3283,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 string ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource.GetEntryName(int index)
                 {
                     ChartSource.ChartCache cache = data.GetCategoriesRef().GetCache();
-                    Core.CellValue value = null;
+                    壔.匬 value = null;
                     NumberFormat format = null;
                     if (cache != null)
                     {
@@ -3286,12 +3306,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     return point.GetLegendEntry();
                 }
 
-                ChartFormatStyle DataSeriesFormat.ISeriesHost.GetFormatStyle()
+                潹 DataSeriesFormat.ISeriesHost.GetGroupType()
                 {
                     return GetData().GetFormatStyle();
                 }
 
-                沥 DataSeriesFormat.ISeriesHost.GetChart()
+                沥 DataSeriesFormat.ISeriesHost.GetPalette()
                 {
                     return GetChart();
                 }
@@ -3301,16 +3321,16 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     return TryGetPointCount(out count);
                 }
 
-                void DataSeriesFormat.ISeriesHost.OnStyleChanged(StyleChange change)
+                void DataSeriesFormat.ISeriesHost.ApplyFillFormat(PropertyCategory change)
                 {
                 }
 
-                沥 ShapeFormat.ChartFormatCollection.IFormatOwner.GetChart()
+                沥 ChartFormat.ChartFormatCollection.IFormatOwner.GetChart()
                 {
                     return GetChart();
                 }
 
-                long ShapeFormat.ChartFormatCollection.IFormatOwner.GetVersion()
+                long ChartFormat.ChartFormatCollection.IFormatOwner.GetVersion()
                 {
                     if (version != 0L)
                     {
@@ -3322,39 +3342,39 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     return next;
                 }
 
-                void ShapeFormat.ChartFormatCollection.IFormatOwner.CollectFormats(ItemList<ShapeFormat> formats, FormatTarget target)
+                void ChartFormat.ChartFormatCollection.IFormatOwner.LoadFormats(咖<ChartFormat> formats, 玷 target)
                 {
                     switch (target)
                     {
-                        case FormatTarget.DataLabels:
+                        case 玷.DataLabels:
                             if (labels != null)
                             {
-                                formats.Add(labels.GetChartFormat());
+                                formats.식(labels.GetChartFormat());
                             }
-                            for (int count = items.GetCount(), i = 0; i < count; i++)
+                            for (int count = items.쓼(), i = 0; i < count; i++)
                             {
-                                SeriesData.DataPoint point = items.Get(i);
+                                SeriesData.DataPoint point = items.셳(i);
                                 if (point != null)
                                 {
                                     DataLabelBase pointLabel = point.label;
                                     if (pointLabel != null)
                                     {
-                                        formats.Add(pointLabel.GetChartFormat());
+                                        formats.식(pointLabel.GetChartFormat());
                                     }
                                 }
                             }
                             return;
-                        case FormatTarget.Series:
-                            formats.Add(GetData().GetStyle().GetFormat());
-                            for (int count = items.GetCount(), i = 0; i < count; i++)
+                        case 玷.Series:
+                            formats.식(GetData().GetStyle().GetFormat());
+                            for (int count = items.쓼(), i = 0; i < count; i++)
                             {
-                                SeriesData.DataPoint point = items.Get(i);
+                                SeriesData.DataPoint point = items.셳(i);
                                 if (point != null)
                                 {
                                     DataSeriesFormat pointStyle = point.style;
                                     if (pointStyle != null)
                                     {
-                                        formats.Add(pointStyle.GetFormat());
+                                        formats.식(pointStyle.GetFormat());
                                     }
                                 }
                             }
@@ -3362,9 +3382,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                 }
 
-                void ShapeFormat.ChartFormatCollection.IFormatOwner.OnFormatChanged(StyleChange change, FormatTarget target)
+                void ChartFormat.ChartFormatCollection.IFormatOwner.OnChanged(PropertyCategory change, 玷 target)
                 {
-                    if (target == FormatTarget.Series)
+                    if (target == 玷.Series)
                     {
                         ClearStyleCache();
                     }
@@ -3378,31 +3398,31 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 [Conditional("DEBUG")]
                 internal void CheckState()
                 {
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        items.Get(i);
+                        items.셳(i);
                     }
                 }
 
-                internal void Dispose(DisposeContext context)
+                internal void Dispose(Worksheet context)
                 {
                     DisposeLabels(context);
                     DisposeLegendEntry(context);
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             point.Dispose(context);
                         }
                     }
-                    items.Clear();
+                    items.식();
                     items = null;
                     data = null;
                     sharedStyle = null;
                 }
 
-                internal void UpdateReferences(Core.ReferenceUpdate update)
+                internal void UpdateReferences(壔.䳏 update)
                 {
                     if (labels != null)
                     {
@@ -3412,9 +3432,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         legendEntry.UpdateReferences(update);
                     }
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             point.UpdateReferences(update);
@@ -3432,9 +3452,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         legendEntry.SaveState();
                     }
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             point.SaveState();
@@ -3452,9 +3472,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         legendEntry.RestoreState();
                     }
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             point.RestoreState();
@@ -3462,29 +3482,29 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                 }
 
-                internal void CopyFrom(SeriesData.DataPoint.DataPointCollection source, Core.CopyContext context)
+                internal void CopyFrom(SeriesData.DataPoint.DataPointCollection source, 壔.䶄 context)
                 {
-                    items.Clear();
-                    ItemList<SeriesData.DataPoint> sourceItems = source.items;
-                    int count = sourceItems.GetCount();
-                    items.EnsureCapacity(count);
+                    items.식();
+                    咖<SeriesData.DataPoint> sourceItems = source.items;
+                    int count = sourceItems.쓼();
+                    items.쀉(count);
                     沥 chart;
-                    DisposeContext disposeContext;
+                    Worksheet disposeContext;
                     DataLabelBase sourceLabels;
                     ChartLegend.LegendEntry sourceEntry;
                     for (int i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint sourcePoint = sourceItems.Get(i);
+                        SeriesData.DataPoint sourcePoint = sourceItems.셳(i);
                         SeriesData.DataPoint point = null;
                         if (sourcePoint != null)
                         {
                             point = CreatePoint();
                             point.CopyFrom(sourcePoint, context);
                         }
-                        items.Add(point);
+                        items.식(point);
                     }
                     chart = GetChart();
-                    disposeContext = chart.GetDisposeContext();
+                    disposeContext = chart.쾗();
                     sourceLabels = source.labels;
                     if (sourceLabels != null)
                     {
@@ -3514,7 +3534,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     GetData().GetStyle();
                     for (int count = Math.Min(GetStoredCount(), GetPointCount()), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null && point.style != null)
                         {
                             return false;
@@ -3530,7 +3550,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     FontInfo entryFont = font;
                     if (labels != null && labels.GetLabelFormat().HasFont())
                     {
-                        if (Guard.UsesLegacyLabelFonts(GetSettings()))
+                        if (ChartUtil.UsesLegacyLabelFonts(GetSettings()))
                         {
                             labelFont = labels.GetLabelFormat().GetFontInfo();
                         }
@@ -3543,9 +3563,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         legendEntry.ApplyFont(font);
                     }
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             point.ApplyFonts(labelFont, labelFallbackFont, entryFont);
@@ -3559,7 +3579,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void ReleaseLayouts()
                 {
-                    DisposeContext context = GetChart().GetDisposeContext();
+                    Worksheet context = GetChart().쾗();
                     if (labels != null)
                     {
                         labels.ReleaseLayout();
@@ -3568,9 +3588,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         legendEntry.Release(context);
                     }
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             point.ReleaseLayouts(context);
@@ -3580,14 +3600,14 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void ReleaseLegendEntries()
                 {
-                    DisposeContext context = GetChart().GetDisposeContext();
+                    Worksheet context = GetChart().쾗();
                     if (legendEntry != null)
                     {
                         legendEntry.Release(context);
                     }
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             point.ReleaseLegendEntry(context);
@@ -3597,9 +3617,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void ReleaseLabelLayouts()
                 {
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             point.ReleaseLabelLayout();
@@ -3609,9 +3629,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal void ResetStyleCaches()
                 {
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
@@ -3623,9 +3643,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                 }
 
-                internal ShapeFormat.ChartFormatCollection CreateFormatCollection(FormatTarget target)
+                internal ChartFormat.ChartFormatCollection CreateFormatCollection(玷 target)
                 {
-                    return new ShapeFormat.ChartFormatCollection(this, target);
+                    return new ChartFormat.ChartFormatCollection(this, target);
                 }
 
                 internal SeriesData.DataPoint CreatePoint()
@@ -3635,11 +3655,11 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 internal SeriesData.DataPoint TryGetPoint(int index)
                 {
-                    if (index >= items.GetCount())
+                    if (index >= items.쓼())
                     {
                         return null;
                     }
-                    return items.Get(index);
+                    return items.셳(index);
                 }
 
                 internal DataSeriesFormat GetPointStyle(int index)
@@ -3685,7 +3705,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         if (varyMarker)
                         {
                             DataSeriesFormat.MarkerState seriesMarker = seriesStyle.GetMarker();
-                            ShapeFormat markerFormat = seriesMarker.GetFormat();
+                            ChartFormat markerFormat = seriesMarker.GetFormat();
                             bool autoMarker = seriesMarker.IsAutomatic();
                             bool autoFill = markerFormat.IsAutoFill();
                             bool autoLine = markerFormat.IsAutoLine();
@@ -3693,7 +3713,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                             {
                                 result = GetSharedStyle(index);
                                 DataSeriesFormat.MarkerState marker = result.GetMarker();
-                                ShapeFormat format = marker.GetFormat();
+                                ChartFormat format = marker.GetFormat();
                                 if (autoMarker)
                                 {
                                     marker.SetAutomatic(true);
@@ -3712,7 +3732,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     return result;
                 }
 
-                internal ShapeFormat GetVariedFormat(int index, bool varyFill, bool varyLine, bool varyMarker)
+                internal ChartFormat GetVariedFormat(int index, bool varyFill, bool varyLine, bool varyMarker)
                 {
                     DataSeriesFormat pointStyle = GetVariedStyle(index, varyFill, varyLine, varyMarker);
                     if (pointStyle == null)
@@ -3739,7 +3759,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     sharedStyle = null;
                 }
 
-                internal ShapeFormat GetSeriesFormat()
+                internal ChartFormat GetSeriesFormat()
                 {
                     return GetSeriesStyle().GetFormat();
                 }
@@ -3787,16 +3807,16 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     color = SpreadsheetGear.Colors.Empty;
                     string separator = ", ";
                     bool useSourceFormat = numberFormat == null;
-                    bool showCategory = format.ShowCategoryName();
-                    bool showValue = format.ShowValue();
-                    bool showBubbleSize = format.ShowBubbleSize();
-                    bool showPercentage = format.ShowPercentage();
+                    bool showCategory = format.ShowCategoryName;
+                    bool showValue = format.ShowValue;
+                    bool showBubbleSize = format.ShowBubbleSize;
+                    bool showPercentage = format.ShowPercentage;
                     bool hasText = false;
                     if (showCategory)
                     {
                         ChartSeries categories = data.GetCategoriesRef();
                         ChartSource.ChartCache categoryCache = categories.GetCache();
-                        Core.CellValue categoryValue = categoryCache.GetValue(index);
+                        壔.匬 categoryValue = categoryCache.GetValue(index);
                         bool isText = categories.GetValueKind() == DataValueKind.Text;
                         if (useSourceFormat && categoryValue != null)
                         {
@@ -3812,7 +3832,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                             buffer.Append(separator);
                         }
                         ChartSource.ChartCache valueCache = data.GetValuesRef().GetCache();
-                        Core.CellValue value = valueCache.GetValue(index);
+                        壔.匬 value = valueCache.GetValue(index);
                         bool isText = true;
                         if (useSourceFormat && value != null)
                         {
@@ -3828,7 +3848,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                             buffer.Append(separator);
                         }
                         ChartSource.ChartCache bubbleCache = data.GetBubbleSizesRef().GetCache();
-                        Core.CellValue bubbleSize = bubbleCache.GetValue(index);
+                        壔.匬 bubbleSize = bubbleCache.GetValue(index);
                         if (useSourceFormat && bubbleSize != null)
                         {
                             numberFormat = bubbleCache.GetNumberFormat(index);
@@ -3862,12 +3882,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 internal SeriesData.DataPoint GetOrCreate(int index)
                 {
                     EnsureCount(index + 1);
-                    SeriesData.DataPoint point = items.Get(index);
+                    SeriesData.DataPoint point = items.셳(index);
                     if (point == null)
                     {
                         point = CreatePoint();
                         point.Initialize(index);
-                        items.Set(index, point);
+                        items.쀉(index, point);
                     }
                     return point;
                 }
@@ -3906,14 +3926,14 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         labels = new SeriesData.DataPoint.DataPointCollection.CollectionDataLabels(this, format);
                         format.SetVisibleByDefault(false);
                         format.SetAutoText(true);
-                        format.SetShowCategoryName(true);
+                        format.ShowCategoryName = true;
                     }
                     return labels;
                 }
 
                 internal void DeleteLabels()
                 {
-                    DisposeLabels(GetChart().GetDisposeContext());
+                    DisposeLabels(GetChart().쾗());
                 }
 
                 internal ChartLegend.LegendEntry EnsureLegendEntry(bool applyDefaults)
@@ -3935,15 +3955,15 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         labels.OnChartTypeChanged(chartType);
                     }
-                    for (int count = items.GetCount(), i = 0; i < count; i++)
+                    for (int count = items.쓼(), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
-                                pointStyle.OnChartTypeChanged(chartType, axisGroupIndex);
+                                pointStyle.ApplyChartType(chartType, axisGroupIndex);
                             }
                             DataLabelBase pointLabel = point.label;
                             if (pointLabel != null)
@@ -3958,7 +3978,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 internal void SetPoint(SeriesData.DataPoint point, int index)
                 {
                     EnsureCount(index + 1);
-                    items.Set(index, point);
+                    items.쀉(index, point);
                     point.index = index;
                     if (point.style != null)
                     {
@@ -3971,21 +3991,21 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     SeriesData.DataPoint.DataPointCollection.PieSplitReader splitReader = new SeriesData.DataPoint.DataPointCollection.PieSplitReader();
                     splitReader.reader = reader;
                     splitReader.points = this;
-                    splitReader.reader.ReadChildren(new ElementHandler(splitReader.Read));
+                    splitReader.reader.ReadChildren(new SimpleCallback(splitReader.Read));
                 }
 
-                internal void WriteCustomSplit(ChartXmlWriter writer)
+                internal void WriteCustomSplit(XmlPartWriter writer)
                 {
-                    writer.StartElement("c", "custSplit");
+                    writer.WriteStartElement("c", "custSplit");
                     for (int count = Math.Min(GetStoredCount(), GetPointCount()), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null && point.inSecondaryPlot)
                         {
-                            writer.WriteIndexElement("c", "secondPiePt", point.GetIndex());
+                            writer.WriteIndexValElement("c", "secondPiePt", point.GetIndex());
                         }
                     }
-                    writer.EndElement();
+                    writer.WriteEndElement();
                 }
 
                 internal void ReadDataLabels(StyleElementReader reader, ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.LabelGroupAdapter groupAdapter, ChartGroup group)
@@ -3996,10 +4016,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     labelsReader.groupAdapter = groupAdapter;
                     labelsReader.chartGroup = group;
                     labelsReader.info = labelsReader.groupAdapter.GetGroupLabelInfo();
-                    labelsReader.reader.ReadChildren(new ElementHandler(labelsReader.Read));
+                    labelsReader.reader.ReadChildren(new SimpleCallback(labelsReader.Read));
                 }
 
-                internal void WriteDataLabels(ChartXmlWriter writer, bool chartEx = false)
+                internal void WriteDataLabels(XmlPartWriter writer, bool chartEx = false)
                 {
                     int count = Math.Min(GetStoredCount(), GetPointCount());
                     bool hasDefaults = labels != null && labels.IsVisible();
@@ -4009,7 +4029,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         for (int i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.Get(i);
+                            SeriesData.DataPoint point = items.셳(i);
                             if (point != null && point.label != null && point.label.IsVisible())
                             {
                                 hasAny = true;
@@ -4021,15 +4041,15 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         if (chartEx)
                         {
-                            writer.StartElement("cx", "dataLabels");
+                            writer.WriteStartElement("cx", "dataLabels");
                         }
                         else
                         {
-                            writer.StartElement("c", "dLbls");
+                            writer.WriteStartElement("c", "dLbls");
                         }
                         for (int i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.Get(i);
+                            SeriesData.DataPoint point = items.셳(i);
                             if (point != null)
                             {
                                 DataLabelBase pointLabel = point.label;
@@ -4054,9 +4074,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         }
                         else if (!chartEx)
                         {
-                            writer.WriteElement("c", "delete", true);
+                            writer.WriteBoolElement("c", "delete", true);
                         }
-                        writer.EndElement();
+                        writer.WriteEndElement();
                     }
                 }
 
@@ -4068,7 +4088,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     labelReader.groupAdapter = groupAdapter;
                     labelReader.point = null;
                     labelReader.info = null;
-                    labelReader.reader.ReadChildren(new ElementHandler(labelReader.Read));
+                    labelReader.reader.ReadChildren(new SimpleCallback(labelReader.Read));
                     if (labelReader.point != null)
                     {
                         SeriesData.DataPoint.PointDataLabel pointLabel = labelReader.point.label;
@@ -4079,16 +4099,16 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                     else
                     {
-                        labelReader.reader.Skip();
+                        labelReader.reader.SkipElement();
                     }
                 }
 
-                internal void WriteDataPoints(ChartXmlWriter writer, SeriesElements elements, bool isThinLine, double lineWidth, bool chartEx = false)
+                internal void WriteDataPoints(XmlPartWriter writer, SeriesElements elements, bool isThinLine, double lineWidth, bool chartEx = false)
                 {
                     DataSeriesFormat seriesStyle = GetData().GetStyle();
                     for (int count = Math.Min(GetStoredCount(), GetPointCount()), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             point.WriteXml(writer, elements, seriesStyle, isThinLine, lineWidth);
@@ -4096,10 +4116,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                 }
 
-                internal void ReadSplitRecord(RecordStream stream)
+                internal void ReadSplitRecord(BiffRecordStream stream)
                 {
                     int count = stream.ReadInt32();
-                    byte[] bits = stream.ReadBytes(stream.GetRemainingLength());
+                    byte[] bits = stream.ReadBytes(stream.RemainingLength());
                     int offset = (bits.Length * 8 - count) % 8;
                     for (int i = 0; i < count; i++)
                     {
@@ -4111,16 +4131,16 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                 }
 
-                internal void WriteSplitRecord(RecordStream stream)
+                internal void WriteSplitRecord(BiffRecordStream stream)
                 {
-                    stream.BeginRecord(RecordStream.RecordType.CustomSplit);
+                    stream.BeginRecord(BiffRecordStream.RecordType.BopPopCustom);
                     int count = Math.Min(GetStoredCount(), GetRecordCount());
                     stream.WriteInt32(count);
                     byte[] bits = new byte[count / 8 + 1];
                     int offset = (bits.Length * 8 - count) % 8;
                     for (int i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null && point.inSecondaryPlot)
                         {
                             int bitIndex = offset + i;
@@ -4129,7 +4149,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                             bits[byteIndex] |= (byte)(128 >> bitInByte);
                         }
                     }
-                    stream.WriteBytes(bits);
+                    stream.Write(bits);
                     stream.EndRecord();
                 }
 
@@ -4174,22 +4194,22 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 kind = LabelDefaultKind.Basic;
                             }
                             DataLabelFormat format = EnsureLabels(kind).GetLabelFormat();
-                            format.SetShowBubbleSize(showBubbleSize);
-                            format.SetShowCategoryName(showCategory);
-                            format.SetShowPercentage(showPercentage);
-                            format.SetShowValue(showValue);
+                            format.ShowBubbleSize = showBubbleSize;
+                            format.ShowCategoryName = showCategory;
+                            format.ShowPercentage = showPercentage;
+                            format.ShowValue = showValue;
                         }
                         seriesStyle.SetPendingLabelFlags(PendingLabelFlags.None);
                     }
                 }
 
-                internal void WriteStyleRecords(RecordStream stream, int seriesIndex)
+                internal void WriteStyleRecords(BiffRecordStream stream, int seriesIndex)
                 {
                     ChartGroup group = GetChartGroup();
                     bool writeAll;
                     DataSeriesFormat seriesStyle;
-                    GroupKind kind = group.GetGroupKind();
-                    if (kind == GroupKind.Pie || kind == GroupKind.Doughnut)
+                    ChartTypeInternal kind = group.GetChartFamily();
+                    if (kind == ChartTypeInternal.Pie || kind == ChartTypeInternal.Doughnut)
                     {
                         writeAll = false;
                     }
@@ -4198,7 +4218,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         writeAll = true;
                     }
                     seriesStyle = GetData().GetStyle();
-                    seriesStyle.WriteRecords(stream, seriesIndex, writeAll);
+                    seriesStyle.Write(stream, seriesIndex, writeAll);
                     if (data.owner.IsSeries())
                     {
                         if (group.GetFlags().HidesPointFormats())
@@ -4212,27 +4232,27 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 DataSeriesFormat pointStyle = GetVariedStyle(i, true, true, true);
                                 if (pointStyle != null)
                                 {
-                                    pointStyle.WriteRecords(stream, seriesIndex, writeAll);
+                                    pointStyle.Write(stream, seriesIndex, writeAll);
                                 }
                             }
                             return;
                         }
                         for (int count = Math.Min(GetStoredCount(), GetRecordCount()), i = 0; i < count; i++)
                         {
-                            SeriesData.DataPoint point = items.Get(i);
+                            SeriesData.DataPoint point = items.셳(i);
                             if (point != null)
                             {
                                 DataSeriesFormat pointStyle = point.style;
-                                if (pointStyle != null && !pointStyle.IsSameAs(seriesStyle))
+                                if (pointStyle != null && !pointStyle.IsIdentical(seriesStyle))
                                 {
-                                    pointStyle.WriteRecords(stream, seriesIndex, writeAll);
+                                    pointStyle.Write(stream, seriesIndex, writeAll);
                                 }
                             }
                         }
                     }
                 }
 
-                internal void WriteLabelRecords(RecordStream stream, int seriesIndex)
+                internal void WriteLabelRecords(BiffRecordStream stream, int seriesIndex)
                 {
                     DataLabelFormat defaultFormat = labels != null ? labels.GetLabelFormat() : null;
                     if (defaultFormat != null && labels.IsVisible())
@@ -4241,7 +4261,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                     for (int count = Math.Min(GetStoredCount(), GetRecordCount()), i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             DataLabelFormat pointFormat = point.label != null ? point.label.GetLabelFormat() : null;
@@ -4256,7 +4276,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                 }
 
-                internal void WriteLegendRecords(RecordStream stream)
+                internal void WriteLegendRecords(BiffRecordStream stream)
                 {
                     int count = Math.Min(GetStoredCount(), GetRecordCount());
                     if (GetChartGroup().GetFlags().HidesPointFormats())
@@ -4265,7 +4285,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                     for (int i = 0; i < count; i++)
                     {
-                        SeriesData.DataPoint point = items.Get(i);
+                        SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
                             ChartLegend.LegendEntry entry = point.legendEntry;
@@ -4283,24 +4303,24 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
                 private void EnsureCount(int count)
                 {
-                    if (items.GetCount() < count)
+                    if (items.쓼() < count)
                     {
-                        items.EnsureCapacity(count);
+                        items.쀉(count);
                     }
-                    while (items.GetCount() < count)
+                    while (items.쓼() < count)
                     {
-                        items.Add(null);
+                        items.식(null);
                     }
                 }
 
                 private void BeginRead()
                 {
-                    GetChart().CheckReadable();
+                    GetChart().쪤();
                 }
 
                 private void BeginEdit()
                 {
-                    GetChart().CheckWritable();
+                    GetChart().짯();
                 }
 
                 private void OnChanged(跛 kind, ChangeFlags flags)
@@ -4308,7 +4328,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     GetChart().OnChanged(kind, flags);
                 }
 
-                private void DisposeLabels(DisposeContext context)
+                private void DisposeLabels(Worksheet context)
                 {
                     if (labels != null)
                     {
@@ -4317,7 +4337,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                 }
 
-                private void DisposeLegendEntry(DisposeContext context)
+                private void DisposeLegendEntry(Worksheet context)
                 {
                     if (legendEntry != null)
                     {
@@ -4329,7 +4349,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 internal DataPointCollection(SeriesData owner)
                 {
                     data = owner;
-                    items = new ItemList<SeriesData.DataPoint>();
+                    items = new 咖<SeriesData.DataPoint>();
                     labels = null;
                     legendEntry = null;
                     sharedStyle = null;
@@ -4389,11 +4409,11 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         if (reader.LocalName() == "secondPiePt")
                         {
-                            int index = reader.ReadIntValue();
+                            int index = reader.ReadSingleValInt();
                             points.GetOrCreate(index).inSecondaryPlot = true;
                             return;
                         }
-                        reader.SkipUnknown();
+                        reader.SkipIgnorable();
                     }
                 }
 
@@ -4420,7 +4440,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 chartGroup.ReadLeaderLines(reader);
                                 return;
                             case "extLst":
-                                reader.SkipExtensions();
+                                reader.SkipElement();
                                 return;
                             default:
                                 LabelDefaultKind kind = LabelDefaultKind.Basic;
@@ -4444,9 +4464,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         {
                             if (point != null)
                             {
-                                reader.Skip();
+                                reader.SkipElement();
                             }
-                            int index = reader.ReadIntValue();
+                            int index = reader.ReadSingleValInt();
                             point = points.GetOrCreate(index);
                             info = groupAdapter.GetAdapter(point).GetLabelInfo();
                             return;
@@ -4516,7 +4536,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 public StyleElementReader reader;
                 public SeriesData.DataPoint point;
                 public SeriesElements elements;
-                public ShapeFormat format;
+                public ChartFormat format;
                 public double lineWidth;
 
                 internal void Read()
@@ -4524,7 +4544,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     switch (reader.LocalName())
                     {
                         case "idx":
-                            int index = reader.ReadIntValue();
+                            int index = reader.ReadSingleValInt();
                             point.points.SetPoint(point, index);
                             return;
                         case "invertIfNegative":
@@ -4533,7 +4553,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 format.ReadInvertIfNegative(reader);
                                 return;
                             }
-                            reader.Skip();
+                            reader.SkipElement();
                             return;
                         case "marker":
                             if ((elements & SeriesElements.Marker) != 0)
@@ -4541,15 +4561,15 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 point.style.GetMarker().Read(reader);
                                 return;
                             }
-                            reader.Skip();
+                            reader.SkipElement();
                             return;
                         case "bubble3D":
                             if ((elements & SeriesElements.Bubble3D) != 0)
                             {
-                                point.style.GetOptions().ReadBubble3D(reader);
+                                point.style.GetSmooth().ReadBubble3D(reader);
                                 return;
                             }
-                            reader.Skip();
+                            reader.SkipElement();
                             return;
                         case "explosion":
                             if ((elements & SeriesElements.Explosion) != 0)
@@ -4557,7 +4577,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 point.style.GetExplosion().Read(reader);
                                 return;
                             }
-                            reader.Skip();
+                            reader.SkipElement();
                             return;
                         case "spPr":
                             format.ReadShapeProperties(reader, lineWidth);
@@ -4568,13 +4588,13 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 format.ReadPictureOptions(reader);
                                 return;
                             }
-                            reader.Skip();
+                            reader.SkipElement();
                             return;
                         case "extLst":
-                            reader.SkipExtensions();
+                            reader.SkipElement();
                             return;
                         default:
-                            reader.SkipUnknown();
+                            reader.SkipIgnorable();
                             return;
                     }
                 }
@@ -4589,7 +4609,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         internal bool ShowsAnyContent()
         {
             DataLabelFormat format = GetLabelFormat();
-            return format.ShowValue() | format.ShowCategoryName() | format.ShowPercentage() | format.ShowBubbleSize();
+            return format.ShowValue | format.ShowCategoryName | format.ShowPercentage | format.ShowBubbleSize;
         }
 
         internal void SetShowsContent(bool value)
@@ -4599,15 +4619,15 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 if (!ShowsAnyContent())
                 {
-                    format.SetShowValue(true);
+                    format.ShowValue = true;
                 }
             }
             else
             {
-                format.SetShowBubbleSize(false);
-                format.SetShowPercentage(false);
-                format.SetShowCategoryName(false);
-                format.SetShowValue(false);
+                format.ShowBubbleSize = false;
+                format.ShowPercentage = false;
+                format.ShowCategoryName = false;
+                format.ShowValue = false;
             }
         }
 
@@ -4635,23 +4655,23 @@ internal class ChartSeries2 : ISeries, IStyleSet
         internal void OnChartTypeChanged(ChartType chartType)
         {
             ChartGroup group = GetChartGroup();
-            if (!group.SupportsLabelPosition(GetLabelFormat().GetPosition()))
+            if (!group.IsLabelPositionValid(GetLabelFormat().Position))
             {
-                GetLabelFormat().SetPosition(DataLabelPosition.Automatic);
+                GetLabelFormat().Position = DataLabelPosition.Automatic;
             }
-            if (!group.SupportsLabelContent(LabelContent.BubbleSize))
+            if (!group.IsLabelContentValid(LabelContent.BubbleSize))
             {
-                GetLabelFormat().SetShowBubbleSize(false);
+                GetLabelFormat().ShowBubbleSize = false;
             }
-            if (!group.SupportsLabelContent(LabelContent.Percentage))
+            if (!group.IsLabelContentValid(LabelContent.Percentage))
             {
-                GetLabelFormat().SetShowPercentage(false);
+                GetLabelFormat().ShowPercentage = false;
             }
         }
 
         internal DataLabelPosition GetPosition(bool resolveCustom)
         {
-            DataLabelPosition position = GetLabelFormat().GetPosition();
+            DataLabelPosition position = GetLabelFormat().Position;
             if (resolveCustom && !GetLabelFormat().GetLayout().IsAutomatic())
             {
                 position = DataLabelPosition.Custom;
@@ -4689,7 +4709,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         {
             if (validate)
             {
-                Guard.CheckOrientation(orientation);
+                ChartHelper.CheckOrientation(orientation);
             }
             GetLabelFormat().SetOrientation(orientation);
         }
@@ -4698,35 +4718,35 @@ internal class ChartSeries2 : ISeries, IStyleSet
         {
             if (validate)
             {
-                Guard.CheckEnum(position);
-                if (!GetChartGroup().SupportsLabelPosition(position))
+                ChartHelper.Validate(position);
+                if (!GetChartGroup().IsLabelPositionValid(position))
                 {
-                    Guard.ThrowNotSupported();
+                    ChartHelper.ThrowInvalidForChartType();
                 }
             }
-            GetLabelFormat().SetPosition(position);
+            GetLabelFormat().Position = position;
             GetLabelFormat().GetLayout().SetAutomatic(true);
         }
 
         internal void SetContent(LabelContent content, bool value)
         {
-            if (!GetChartGroup().SupportsLabelContent(content))
+            if (!GetChartGroup().IsLabelContentValid(content))
             {
-                Guard.ThrowNotSupported();
+                ChartHelper.ThrowInvalidForChartType();
             }
             switch (content)
             {
                 case LabelContent.BubbleSize:
-                    GetLabelFormat().SetShowBubbleSize(value);
+                    GetLabelFormat().ShowBubbleSize = value;
                     return;
                 case LabelContent.CategoryName:
-                    GetLabelFormat().SetShowCategoryName(value);
+                    GetLabelFormat().ShowCategoryName = value;
                     return;
                 case LabelContent.Percentage:
-                    GetLabelFormat().SetShowPercentage(value);
+                    GetLabelFormat().ShowPercentage = value;
                     return;
                 case LabelContent.Value:
-                    GetLabelFormat().SetShowValue(value);
+                    GetLabelFormat().ShowValue = value;
                     return;
                 default:
                     return;
@@ -4747,7 +4767,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         private EndStyleCap endStyle;
         private double amount;
 
-        internal ShapeFormat GetFormat()
+        internal ChartFormat GetFormat()
         {
             return GetStyle().GetFormat();
         }
@@ -4783,7 +4803,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         {
         }
 
-        internal void Dispose(DisposeContext context)
+        internal void Dispose(Worksheet context)
         {
             data.Dispose(context);
             data = null;
@@ -4825,7 +4845,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             amount = value;
         }
 
-        internal void UpdateReferences(Core.ReferenceUpdate update)
+        internal void UpdateReferences(壔.䳏 update)
         {
             data.UpdateReferences(update);
         }
@@ -4840,7 +4860,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             data.RestoreState();
         }
 
-        internal void ReadRecord(RecordStream stream)
+        internal void ReadRecord(BiffRecordStream stream)
         {
             barType = (ErrorBarType)stream.ReadByte();
             endStyle = (EndStyleCap)stream.ReadByte();
@@ -4853,12 +4873,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
             }
         }
 
-        void IStyleSet.WriteRecords(RecordStream stream)
+        void IStyleSet.WriteRecords(BiffRecordStream stream)
         {
-            stream.BeginRecord(RecordStream.RecordType.SeriesParent);
+            stream.BeginRecord(BiffRecordStream.RecordType.SerParent);
             stream.WriteInt32(collection.GetSeries().GetIndex() + 1);
             stream.EndRecord();
-            stream.BeginRecord(RecordStream.RecordType.ErrorBar);
+            stream.BeginRecord(BiffRecordStream.RecordType.SerAuxErrBar);
             stream.WriteByte((byte)side);
             stream.WriteByte((byte)barType);
             stream.WriteByte((byte)endStyle);
@@ -4880,7 +4900,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return null;
         }
 
-        void IStyleSet.GetDataSourceInfo(DataKind kind, out SourceKind sourceKind, out DataValueKind valueKind)
+        void IStyleSet.GetDataSourceInfo(SeriesDataKind kind, out SourceKind sourceKind, out DataValueKind valueKind)
         {
             sourceKind = SourceKind.Literal;
             valueKind = DataValueKind.Numeric;
@@ -4891,18 +4911,18 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return false;
         }
 
-        bool IStyleSet.SupportsData(DataKind kind)
+        bool IStyleSet.SupportsData(SeriesDataKind kind)
         {
-            if (kind == DataKind.BubbleSizes)
+            if (kind == SeriesDataKind.BubbleSizes)
             {
                 return false;
             }
-            return kind == DataKind.Categories || kind == DataKind.Values;
+            return kind == SeriesDataKind.Categories || kind == SeriesDataKind.Values;
         }
 
-        ChartFormatStyle IStyleSet.GetFormatStyle()
+        潹 IStyleSet.GetFormatStyle()
         {
-            return ChartFormatStyle.ErrorBar;
+            return 潹.쀉;
         }
 
         ChartGroup IStyleSet.GetChartGroup()
@@ -4910,7 +4930,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return collection.GetSeries().GetChartGroup();
         }
 
-        private void CopyFrom(ErrorBar2 source, Core.CopyContext context)
+        private void CopyFrom(ErrorBar2 source, 壔.䶄 context)
         {
             data.CopyFrom(source.data, context);
             endStyle = source.endStyle;
@@ -4945,10 +4965,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
             data.SetOwner(this);
         }
 
-        internal class ErrorBarCollection : IErrorBars, ShapeFormat.ChartFormatCollection.IFormatOwner
+        internal class ErrorBarCollection : IErrorBars, ChartFormat.ChartFormatCollection.IFormatOwner
         {
             private ChartSeries2 series;
-            private ItemList<ErrorBar2> bars;
+            private 咖<ErrorBar2> bars;
             private long version;
             private long versionCounter;
 
@@ -4960,11 +4980,11 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 }
                 set
                 {
-                    GetChart().CheckWritable();
-                    Guard.CheckEnum(value);
-                    for (int count = bars.GetCount(), i = 0; i < count; i++)
+                    GetChart().짯();
+                    ChartHelper.Validate(value);
+                    for (int count = bars.쓼(), i = 0; i < count; i++)
                     {
-                        ErrorBar2 bar = bars.Get(i);
+                        ErrorBar2 bar = bars.셳(i);
                         if (bar != null)
                         {
                             bar.SetEndStyle(value);
@@ -4978,7 +4998,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 get
                 {
-                    return CreateFormatCollection(FormatTarget.ErrorBars);
+                    return CreateFormatCollection(玷.ErrorBars);
                 }
             }
 
@@ -4989,14 +5009,14 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
             internal int GetSlotCount()
             {
-                return bars.GetCount();
+                return bars.쓼();
             }
 
             internal ErrorBar2 GetFirst()
             {
-                for (int count = bars.GetCount(), i = 0; i < count; i++)
+                for (int count = bars.쓼(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.Get(i);
+                    ErrorBar2 bar = bars.셳(i);
                     if (bar != null)
                     {
                         return bar;
@@ -5005,7 +5025,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return null;
             }
 
-            internal ItemList<ErrorBar2> GetItems()
+            internal 咖<ErrorBar2> GetItems()
             {
                 return bars;
             }
@@ -5015,12 +5035,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return series;
             }
 
-            沥 ShapeFormat.ChartFormatCollection.IFormatOwner.GetChart()
+            沥 ChartFormat.ChartFormatCollection.IFormatOwner.GetChart()
             {
                 return GetChart();
             }
 
-            long ShapeFormat.ChartFormatCollection.IFormatOwner.GetVersion()
+            long ChartFormat.ChartFormatCollection.IFormatOwner.GetVersion()
             {
                 if (version != 0L)
                 {
@@ -5032,40 +5052,40 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return next;
             }
 
-            void ShapeFormat.ChartFormatCollection.IFormatOwner.CollectFormats(ItemList<ShapeFormat> formats, FormatTarget target)
+            void ChartFormat.ChartFormatCollection.IFormatOwner.LoadFormats(咖<ChartFormat> formats, 玷 target)
             {
-                for (int count = bars.GetCount(), i = 0; i < count; i++)
+                for (int count = bars.쓼(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.Get(i);
+                    ErrorBar2 bar = bars.셳(i);
                     if (bar != null)
                     {
                         bool include = false;
                         ErrorBarSide barSide = bar.GetSide();
                         if (barSide == ErrorBarSide.XPlus || barSide == ErrorBarSide.XMinus)
                         {
-                            include = target == FormatTarget.ErrorBars || target == FormatTarget.XErrorBars;
+                            include = target == 玷.ErrorBars || target == 玷.XErrorBars;
                         }
                         else if (barSide == ErrorBarSide.YPlus || barSide == ErrorBarSide.YMinus)
                         {
-                            include = target == FormatTarget.ErrorBars || target == FormatTarget.YErrorBars;
+                            include = target == 玷.ErrorBars || target == 玷.YErrorBars;
                         }
                         if (include)
                         {
-                            formats.Add(bar.GetFormat());
+                            formats.식(bar.GetFormat());
                         }
                     }
                 }
             }
 
-            void ShapeFormat.ChartFormatCollection.IFormatOwner.OnFormatChanged(StyleChange change, FormatTarget target)
+            void ChartFormat.ChartFormatCollection.IFormatOwner.OnChanged(PropertyCategory change, 玷 target)
             {
             }
 
-            internal ShapeFormat.ChartFormatCollection CreateFormatCollection(FormatTarget target)
+            internal ChartFormat.ChartFormatCollection CreateFormatCollection(玷 target)
             {
                 if (HasFormatTarget(target))
                 {
-                    return new ShapeFormat.ChartFormatCollection(this, target);
+                    return new ChartFormat.ChartFormatCollection(this, target);
                 }
                 return null;
             }
@@ -5078,23 +5098,23 @@ internal class ChartSeries2 : ISeries, IStyleSet
             [Conditional("DEBUG")]
             internal void CheckState()
             {
-                for (int count = bars.GetCount(), i = 0; i < count; i++)
+                for (int count = bars.쓼(), i = 0; i < count; i++)
                 {
-                    bars.Get(i);
+                    bars.셳(i);
                 }
             }
 
-            internal void Dispose(DisposeContext context)
+            internal void Dispose(Worksheet context)
             {
-                for (int count = bars.GetCount(), i = 0; i < count; i++)
+                for (int count = bars.쓼(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.Get(i);
+                    ErrorBar2 bar = bars.셳(i);
                     if (bar != null)
                     {
                         bar.Dispose(context);
                     }
                 }
-                bars.Clear();
+                bars.식();
                 bars = null;
                 series = null;
             }
@@ -5104,11 +5124,11 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 int slot = (int)barSide - 1;
                 if (slot < GetSlotCount())
                 {
-                    ErrorBar2 bar = bars.Get(slot);
+                    ErrorBar2 bar = bars.셳(slot);
                     if (bar != null)
                     {
-                        bar.Dispose(GetChart().GetDisposeContext());
-                        bars.Set(slot, null);
+                        bar.Dispose(GetChart().쾗());
+                        bars.쀉(slot, null);
                         ResetVersion();
                     }
                 }
@@ -5129,11 +5149,11 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 }
             }
 
-            internal void UpdateReferences(Core.ReferenceUpdate update)
+            internal void UpdateReferences(壔.䳏 update)
             {
-                for (int count = bars.GetCount(), i = 0; i < count; i++)
+                for (int count = bars.쓼(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.Get(i);
+                    ErrorBar2 bar = bars.셳(i);
                     if (bar != null)
                     {
                         bar.UpdateReferences(update);
@@ -5143,9 +5163,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
             internal void SaveState()
             {
-                for (int count = bars.GetCount(), i = 0; i < count; i++)
+                for (int count = bars.쓼(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.Get(i);
+                    ErrorBar2 bar = bars.셳(i);
                     if (bar != null)
                     {
                         bar.SaveState();
@@ -5155,9 +5175,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
             internal void RestoreState()
             {
-                for (int count = bars.GetCount(), i = 0; i < count; i++)
+                for (int count = bars.쓼(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.Get(i);
+                    ErrorBar2 bar = bars.셳(i);
                     if (bar != null)
                     {
                         bar.RestoreState();
@@ -5165,31 +5185,31 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 }
             }
 
-            internal void CopyFrom(ErrorBar2.ErrorBarCollection source, Core.CopyContext context)
+            internal void CopyFrom(ErrorBar2.ErrorBarCollection source, 壔.䶄 context)
             {
-                bars.Clear();
-                ItemList<ErrorBar2> sourceBars = source.bars;
-                int count = sourceBars.GetCount();
-                bars.EnsureCapacity(count);
+                bars.식();
+                咖<ErrorBar2> sourceBars = source.bars;
+                int count = sourceBars.쓼();
+                bars.쀉(count);
                 for (int i = 0; i < count; i++)
                 {
-                    ErrorBar2 sourceBar = sourceBars.Get(i);
+                    ErrorBar2 sourceBar = sourceBars.셳(i);
                     ErrorBar2 bar = null;
                     if (sourceBar != null)
                     {
                         bar = CreateEmpty();
                         bar.CopyFrom(sourceBar, context);
                     }
-                    bars.Add(bar);
+                    bars.식(bar);
                 }
                 ResetVersion();
             }
 
             internal void FinishLoading()
             {
-                for (int count = bars.GetCount(), i = 0; i < count; i++)
+                for (int count = bars.쓼(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.Get(i);
+                    ErrorBar2 bar = bars.셳(i);
                     if (bar != null)
                     {
                         bar.data.FinishLoading(null);
@@ -5199,9 +5219,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
             internal void EvaluateReferences()
             {
-                for (int count = bars.GetCount(), i = 0; i < count; i++)
+                for (int count = bars.쓼(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.Get(i);
+                    ErrorBar2 bar = bars.셳(i);
                     if (bar != null)
                     {
                         bar.GetReference().Evaluate();
@@ -5213,10 +5233,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 ErrorBar2 plusBar = null;
                 ErrorBar2 minusBar = null;
-                int count = bars.GetCount();
+                int count = bars.쓼();
                 for (int i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.Get(i);
+                    ErrorBar2 bar = bars.셳(i);
                     if (bar != null)
                     {
                         switch (bar.GetSide())
@@ -5288,9 +5308,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
             internal bool HasAny()
             {
-                for (int count = bars.GetCount(), i = 0; i < count; i++)
+                for (int count = bars.쓼(), i = 0; i < count; i++)
                 {
-                    if (bars.Get(i) != null)
+                    if (bars.셳(i) != null)
                     {
                         return true;
                     }
@@ -5298,15 +5318,15 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return false;
             }
 
-            internal bool HasFormatTarget(FormatTarget target)
+            internal bool HasFormatTarget(玷 target)
             {
                 switch (target)
                 {
-                    case FormatTarget.ErrorBars:
+                    case 玷.ErrorBars:
                         return HasAny();
-                    case FormatTarget.XErrorBars:
+                    case 玷.XErrorBars:
                         return HasDirection(ErrorBarDirection.X);
-                    case FormatTarget.YErrorBars:
+                    case 玷.YErrorBars:
                         return HasDirection(ErrorBarDirection.Y);
                     default:
                         return false;
@@ -5315,9 +5335,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
             internal bool HasDirection(ErrorBarDirection direction)
             {
-                for (int count = bars.GetCount(), i = 0; i < count; i++)
+                for (int count = bars.쓼(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.Get(i);
+                    ErrorBar2 bar = bars.셳(i);
                     if (bar != null)
                     {
                         ErrorBarSide barSide = bar.GetSide();
@@ -5344,20 +5364,20 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 int slot = (int)barSide - 1;
                 EnsureCount(slot + 1);
-                ErrorBar2 bar = bars.Get(slot);
+                ErrorBar2 bar = bars.셳(slot);
                 if (bar == null)
                 {
                     bar = new ErrorBar2(this, barData);
                     bar.Initialize(barSide);
-                    bars.Set(slot, bar);
+                    bars.쀉(slot, bar);
                     ResetVersion();
                 }
                 return bar;
             }
 
-            internal ItemList<ErrorBar2> Set(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, double amount, string plusValues, string minusValues, bool applyValues)
+            internal 咖<ErrorBar2> Set(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, double amount, string plusValues, string minusValues, bool applyValues)
             {
-                ItemList<ErrorBar2> created = new ItemList<ErrorBar2>();
+                咖<ErrorBar2> created = new 咖<ErrorBar2>();
                 if (include == ErrorBarInclude.None)
                 {
                     RemoveDirection(direction);
@@ -5396,7 +5416,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         minusBar.SetValues(amount, minusValues);
                     }
-                    created.Add(minusBar);
+                    created.식(minusBar);
                 }
                 else
                 {
@@ -5409,7 +5429,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     {
                         plusBar.SetValues(amount, plusValues);
                     }
-                    created.Add(plusBar);
+                    created.식(plusBar);
                 }
                 else
                 {
@@ -5437,14 +5457,14 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 barReader.direction = ErrorBarDirection.Y;
                 barReader.include = ErrorBarInclude.Both;
                 barReader.type = ErrorBarType.FixedValue;
-                barReader.reader.ReadChildren(new ElementHandler(barReader.Read));
+                barReader.reader.ReadChildren(new SimpleCallback(barReader.Read));
                 if (barReader.created == null)
                 {
-                    barReader.reader.Skip();
+                    barReader.reader.SkipElement();
                 }
             }
 
-            internal void WriteXml(ChartXmlWriter writer, ChartGroup group)
+            internal void WriteXml(XmlPartWriter writer, ChartGroup group)
             {
                 ErrorBar2 xFirst = null;
                 ErrorBar2 xPlus = null;
@@ -5454,9 +5474,9 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 ErrorBar2 yMinus = null;
                 ErrorBarInclude xInclude = ErrorBarInclude.None;
                 ErrorBarInclude yInclude = ErrorBarInclude.None;
-                for (int count = bars.GetCount(), i = 0; i < count; i++)
+                for (int count = bars.쓼(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.Get(i);
+                    ErrorBar2 bar = bars.셳(i);
                     if (bar != null)
                     {
                         switch (bar.GetSide())
@@ -5484,13 +5504,13 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 WriteErrorBarsXml(writer, group, ErrorBarDirection.Y, yInclude, yFirst, yPlus, yMinus);
             }
 
-            private void WriteErrorBarsXml(ChartXmlWriter writer, ChartGroup group, ErrorBarDirection direction, ErrorBarInclude include, ErrorBar2 first, ErrorBar2 plusBar, ErrorBar2 minusBar)
+            private void WriteErrorBarsXml(XmlPartWriter writer, ChartGroup group, ErrorBarDirection direction, ErrorBarInclude include, ErrorBar2 first, ErrorBar2 plusBar, ErrorBar2 minusBar)
             {
                 if (include == ErrorBarInclude.None)
                 {
                     return;
                 }
-                writer.StartElement("c", "errBars");
+                writer.WriteStartElement("c", "errBars");
                 if (group.IsHorizontal())
                 {
                     direction = ErrorBarDirection.X;
@@ -5544,28 +5564,28 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         break;
                 }
                 writer.WriteValElement("c", "errValType", typeText);
-                writer.WriteElement("c", "noEndCap", first.GetEndStyle() == EndStyleCap.NoCap);
+                writer.WriteBoolElement("c", "noEndCap", first.GetEndStyle() == EndStyleCap.NoCap);
                 if (writePlus)
                 {
-                    plusBar.GetEvaluatedReference().Write(writer, RefKind.Numbers, "plus");
+                    plusBar.GetEvaluatedReference().WriteData(writer, SeriesElement.Values, "plus");
                 }
                 if (writeMinus)
                 {
-                    minusBar.GetEvaluatedReference().Write(writer, RefKind.Numbers, "minus");
+                    minusBar.GetEvaluatedReference().WriteData(writer, SeriesElement.Values, "minus");
                 }
                 if (writeAmount)
                 {
-                    writer.WriteElement("c", "val", first.GetAmount());
+                    writer.WriteDoubleValElement("c", "val", first.GetAmount());
                 }
                 first.GetFormat().Write(writer, false);
-                writer.EndElement();
+                writer.WriteEndElement();
             }
 
-            internal int WriteRecords(RecordStream stream, int index)
+            internal int WriteRecords(BiffRecordStream stream, int index)
             {
-                for (int count = bars.GetCount(), i = 0; i < count; i++)
+                for (int count = bars.쓼(), i = 0; i < count; i++)
                 {
-                    ErrorBar2 bar = bars.Get(i);
+                    ErrorBar2 bar = bars.셳(i);
                     if (bar != null)
                     {
                         bar.data.WriteRecords(stream, index);
@@ -5577,13 +5597,13 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
             private void EnsureCount(int count)
             {
-                if (bars.GetCount() < count)
+                if (bars.쓼() < count)
                 {
-                    bars.EnsureCapacity(count);
+                    bars.쀉(count);
                 }
-                while (bars.GetCount() < count)
+                while (bars.쓼() < count)
                 {
-                    bars.Add(null);
+                    bars.식(null);
                 }
             }
 
@@ -5611,7 +5631,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             internal ErrorBarCollection(ChartSeries2 owner)
             {
                 series = owner;
-                bars = new ItemList<ErrorBar2>();
+                bars = new 咖<ErrorBar2>();
             }
 
             private sealed class ErrorBarReader
@@ -5622,7 +5642,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 public bool isHorizontal;
                 public ErrorBarInclude include;
                 public ErrorBarType type;
-                public ItemList<ErrorBar2> created;
+                public 咖<ErrorBar2> created;
                 public ErrorBar2.ErrorBarCollection collection;
 
                 internal void Read()
@@ -5630,7 +5650,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     switch (reader.LocalName())
                     {
                         case "errDir":
-                            switch (reader.ReadStringValue())
+                            switch (reader.ReadValAttribute())
                             {
                                 case "x":
                                     if (allowX)
@@ -5638,13 +5658,13 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                         direction = ErrorBarDirection.X;
                                         break;
                                     }
-                                    reader.Skip();
+                                    reader.SkipElement();
                                     break;
                                 case "y":
                                     direction = ErrorBarDirection.Y;
                                     break;
                                 default:
-                                    reader.Skip();
+                                    reader.SkipElement();
                                     break;
                             }
                             if (isHorizontal)
@@ -5665,7 +5685,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                     include = ErrorBarInclude.PlusValues;
                                     return;
                                 default:
-                                    reader.Skip();
+                                    reader.SkipElement();
                                     return;
                             }
                         case "errValType":
@@ -5687,19 +5707,19 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                     type = ErrorBarType.StError;
                                     break;
                                 default:
-                                    reader.Skip();
+                                    reader.SkipElement();
                                     break;
                             }
                             created = collection.Set(direction, include, type, 0d, null, null, false);
                             return;
                         case "noEndCap":
-                            if (created == null || !reader.ReadBoolValue())
+                            if (created == null || !reader.ReadBool())
                             {
                                 return;
                             }
-                            for (int i = 0; i < created.GetCount(); i++)
+                            for (int i = 0; i < created.쓼(); i++)
                             {
-                                created.Get(i).SetEndStyle(EndStyleCap.NoCap);
+                                created.셳(i).SetEndStyle(EndStyleCap.NoCap);
                             }
                             return;
                         case "plus":
@@ -5709,22 +5729,22 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                     return;
                                 }
                                 int readCount = 0;
-                                for (int i = 0; i < created.GetCount(); i++)
+                                for (int i = 0; i < created.쓼(); i++)
                                 {
-                                    ErrorBar2 bar = created.Get(i);
+                                    ErrorBar2 bar = created.셳(i);
                                     if (bar.GetBarType() == ErrorBarType.Custom)
                                     {
                                         ErrorBarSide barSide = bar.GetSide();
                                         if (barSide == ErrorBarSide.XPlus || barSide == ErrorBarSide.YPlus)
                                         {
-                                            bar.GetReference().Read(reader, RefKind.Numbers);
+                                            bar.GetReference().ReadData(reader, SeriesElement.Values);
                                             readCount++;
                                         }
                                     }
                                 }
                                 if (readCount == 0)
                                 {
-                                    reader.SkipExtensions();
+                                    reader.SkipElement();
                                 }
                                 return;
                             }
@@ -5735,22 +5755,22 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                     return;
                                 }
                                 int readCount = 0;
-                                for (int i = 0; i < created.GetCount(); i++)
+                                for (int i = 0; i < created.쓼(); i++)
                                 {
-                                    ErrorBar2 bar = created.Get(i);
+                                    ErrorBar2 bar = created.셳(i);
                                     if (bar.GetBarType() == ErrorBarType.Custom)
                                     {
                                         ErrorBarSide barSide = bar.GetSide();
                                         if (barSide == ErrorBarSide.XMinus || barSide == ErrorBarSide.YMinus)
                                         {
-                                            bar.GetReference().Read(reader, RefKind.Numbers);
+                                            bar.GetReference().ReadData(reader, SeriesElement.Values);
                                             readCount++;
                                         }
                                     }
                                 }
                                 if (readCount == 0)
                                 {
-                                    reader.SkipExtensions();
+                                    reader.SkipElement();
                                 }
                                 return;
                             }
@@ -5761,10 +5781,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                     return;
                                 }
                                 bool applied = false;
-                                double value = reader.ReadDoubleValue();
-                                for (int i = 0; i < created.GetCount(); i++)
+                                double value = reader.ReadSingleValDouble();
+                                for (int i = 0; i < created.쓼(); i++)
                                 {
-                                    ErrorBar2 bar = created.Get(i);
+                                    ErrorBar2 bar = created.셳(i);
                                     ErrorBarType barType = bar.GetBarType();
                                     if (barType == ErrorBarType.FixedValue || barType == ErrorBarType.Percent || barType == ErrorBarType.StDev)
                                     {
@@ -5774,7 +5794,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 }
                                 if (!applied)
                                 {
-                                    reader.Skip();
+                                    reader.SkipElement();
                                 }
                                 return;
                             }
@@ -5784,10 +5804,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 {
                                     return;
                                 }
-                                ShapeFormat format = null;
-                                for (int i = 0; i < created.GetCount(); i++)
+                                ChartFormat format = null;
+                                for (int i = 0; i < created.쓼(); i++)
                                 {
-                                    ErrorBar2 bar = created.Get(i);
+                                    ErrorBar2 bar = created.셳(i);
                                     if (format == null)
                                     {
                                         format = bar.GetFormat();
@@ -5801,10 +5821,10 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 return;
                             }
                         case "extLst":
-                            reader.SkipExtensions();
+                            reader.SkipElement();
                             return;
                         default:
-                            reader.SkipUnknown();
+                            reader.SkipIgnorable();
                             return;
                     }
                 }
@@ -5835,7 +5855,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             set
             {
                 BeginEdit();
-                Guard.CheckRange(value, 0d, GetMaximumBackward(), "Backward");
+                ChartHelper.CheckRange(value, 0d, GetMaximumBackward(), "Backward");
                 backward = value;
                 OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
             }
@@ -5898,7 +5918,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             set
             {
                 BeginEdit();
-                Guard.CheckMinimum(value, 0d, "Forward");
+                ChartHelper.CheckMinimum(value, 0d, "Forward");
                 forward = value;
                 OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
             }
@@ -6039,12 +6059,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 switch (Type)
                 {
                     case TrendlineType.Polynomial:
-                        Guard.CheckRange(value, 2, 6, "Order");
+                        ChartHelper.CheckRange(value, 2, 6, "Order");
                         orderOrPeriod = (byte)value;
                         OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
                         return;
                     case TrendlineType.MovingAvg:
-                        Guard.ThrowInvalidOperation();
+                        ChartHelper.ThrowInvalidForTrendlineType();
                         return;
                 }
             }
@@ -6065,12 +6085,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 BeginEdit();
                 if (Type == TrendlineType.MovingAvg)
                 {
-                    Guard.CheckRange(value, 2, GetMaximumPeriod(), "Period");
+                    ChartHelper.CheckRange(value, 2, GetMaximumPeriod(), "Period");
                     orderOrPeriod = (byte)value;
                     OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
                     return;
                 }
-                Guard.ThrowInvalidOperation();
+                ChartHelper.ThrowInvalidForTrendlineType();
             }
         }
 
@@ -6093,7 +6113,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         public void Delete()
         {
             沥 chart = GetChart();
-            chart.CheckWritable();
+            chart.짯();
             collection.Remove(this);
             chart.OnChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Legend | ChangeFlags.Names);
         }
@@ -6139,7 +6159,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             set
             {
                 BeginEdit();
-                GetLabel().GetNumberFormatRef().SetNumberFormat(GetChart().ParseNumberFormat(value));
+                GetLabel().GetNumberFormatRef().SetNumberFormat(GetChart().뽔(value));
                 OnChanged(跛.Trendline, ChangeFlags.Redraw);
             }
         }
@@ -6162,7 +6182,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                     }
                     else
                     {
-                        GetLabel().GetNumberFormatRef().SetNumberFormat(GetChart().ParseNumberFormat(GetDefaultNumberFormat()));
+                        GetLabel().GetNumberFormatRef().SetNumberFormat(GetChart().뽔(GetDefaultNumberFormat()));
                     }
                     OnChanged(跛.Trendline, ChangeFlags.Redraw);
                 }
@@ -6202,12 +6222,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
         {
             get
             {
-                Guard.ThrowNotApplicable();
+                ChartHelper.ThrowInvalidForTrendlineLabel();
                 return DataLabelPosition.Automatic;
             }
             set
             {
-                Guard.ThrowNotApplicable();
+                ChartHelper.ThrowInvalidForTrendlineLabel();
             }
         }
 
@@ -6215,12 +6235,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
         {
             get
             {
-                Guard.ThrowNotApplicable();
+                ChartHelper.ThrowInvalidForTrendlineLabel();
                 return false;
             }
             set
             {
-                Guard.ThrowNotApplicable();
+                ChartHelper.ThrowInvalidForTrendlineLabel();
             }
         }
 
@@ -6228,12 +6248,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
         {
             get
             {
-                Guard.ThrowNotApplicable();
+                ChartHelper.ThrowInvalidForTrendlineLabel();
                 return false;
             }
             set
             {
-                Guard.ThrowNotApplicable();
+                ChartHelper.ThrowInvalidForTrendlineLabel();
             }
         }
 
@@ -6241,12 +6261,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
         {
             get
             {
-                Guard.ThrowNotApplicable();
+                ChartHelper.ThrowInvalidForTrendlineLabel();
                 return false;
             }
             set
             {
-                Guard.ThrowNotApplicable();
+                ChartHelper.ThrowInvalidForTrendlineLabel();
             }
         }
 
@@ -6254,12 +6274,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
         {
             get
             {
-                Guard.ThrowNotApplicable();
+                ChartHelper.ThrowInvalidForTrendlineLabel();
                 return false;
             }
             set
             {
-                Guard.ThrowNotApplicable();
+                ChartHelper.ThrowInvalidForTrendlineLabel();
             }
         }
 
@@ -6267,12 +6287,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
         {
             get
             {
-                Guard.ThrowNotApplicable();
+                ChartHelper.ThrowInvalidForTrendlineLabel();
                 return false;
             }
             set
             {
-                Guard.ThrowNotApplicable();
+                ChartHelper.ThrowInvalidForTrendlineLabel();
             }
         }
 
@@ -6310,7 +6330,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             }
         }
 
-        internal ShapeFormat GetFormat()
+        internal ChartFormat GetFormat()
         {
             return GetStyle().GetFormat();
         }
@@ -6391,14 +6411,14 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return collection.GetSeries();
         }
 
-        internal void Dispose(DisposeContext context)
+        internal void Dispose(Worksheet context)
         {
             data.Dispose(context);
             data = null;
             collection = null;
         }
 
-        internal void UpdateReferences(Core.ReferenceUpdate update)
+        internal void UpdateReferences(壔.䳏 update)
         {
             data.UpdateReferences(update);
         }
@@ -6416,7 +6436,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
         internal void SetType(TrendlineType type, bool reset)
         {
             BeginEdit();
-            Guard.CheckEnum(type);
+            ChartHelper.Validate(type);
             ApplyType(type, reset);
             OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend | ChangeFlags.Names);
         }
@@ -6426,15 +6446,15 @@ internal class ChartSeries2 : ISeries, IStyleSet
             Trendline.TrendlineReader trendlineReader = new Trendline.TrendlineReader();
             trendlineReader.reader = reader;
             trendlineReader.trendline = this;
-            trendlineReader.reader.ReadChildren(new ElementHandler(trendlineReader.Read));
+            trendlineReader.reader.ReadChildren(new SimpleCallback(trendlineReader.Read));
         }
 
-        internal void WriteXml(ChartXmlWriter writer)
+        internal void WriteXml(XmlPartWriter writer)
         {
-            writer.StartElement("c", "trendline");
+            writer.WriteStartElement("c", "trendline");
             if (!NameIsAuto)
             {
-                writer.WriteElement("c", "name", GetCustomName());
+                writer.WriteTextElement("c", "name", GetCustomName());
             }
             GetFormat().Write(writer, false);
             string typeText;
@@ -6463,34 +6483,34 @@ internal class ChartSeries2 : ISeries, IStyleSet
             writer.WriteValElement("c", "trendlineType", typeText);
             if (type == TrendlineType.Polynomial)
             {
-                writer.WriteElement("c", "order", (int)orderOrPeriod);
+                writer.WriteIntValElement("c", "order", (int)orderOrPeriod);
             }
             if (type == TrendlineType.MovingAvg)
             {
-                writer.WriteElement("c", "period", (int)orderOrPeriod);
+                writer.WriteIntValElement("c", "period", (int)orderOrPeriod);
             }
             if (forward != 0d)
             {
-                writer.WriteElement("c", "forward", forward);
+                writer.WriteDoubleValElement("c", "forward", forward);
             }
             if (backward != 0d)
             {
-                writer.WriteElement("c", "backward", backward);
+                writer.WriteDoubleValElement("c", "backward", backward);
             }
             if (!InterceptIsAuto)
             {
-                writer.WriteElement("c", "intercept", intercept);
+                writer.WriteDoubleValElement("c", "intercept", intercept);
             }
-            writer.WriteElement("c", "dispRSqr", displayRSquared);
-            writer.WriteElement("c", "dispEq", displayEquation);
+            writer.WriteBoolElement("c", "dispRSqr", displayRSquared);
+            writer.WriteBoolElement("c", "dispEq", displayEquation);
             if (HasLabel())
             {
                 GetLabel().WriteTrendlineLabel(writer);
             }
-            writer.EndElement();
+            writer.WriteEndElement();
         }
 
-        internal void ReadRecord(RecordStream stream)
+        internal void ReadRecord(BiffRecordStream stream)
         {
             trendlineType = (TrendlineType)stream.ReadByte();
             orderOrPeriod = stream.ReadByte();
@@ -6510,12 +6530,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
             stream.ReadDouble(ref backward);
         }
 
-        void IStyleSet.WriteRecords(RecordStream stream)
+        void IStyleSet.WriteRecords(BiffRecordStream stream)
         {
-            stream.BeginRecord(RecordStream.RecordType.SeriesParent);
+            stream.BeginRecord(BiffRecordStream.RecordType.SerParent);
             stream.WriteInt32(GetSeries().GetIndex() + 1);
             stream.EndRecord();
-            stream.BeginRecord(RecordStream.RecordType.Trendline);
+            stream.BeginRecord(BiffRecordStream.RecordType.SerAuxTrend);
             stream.WriteByte((byte)trendlineType);
             stream.WriteByte(orderOrPeriod);
             if (interceptIsAuto)
@@ -6539,7 +6559,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return Name;
         }
 
-        void IStyleSet.GetDataSourceInfo(DataKind kind, out SourceKind sourceKind, out DataValueKind valueKind)
+        void IStyleSet.GetDataSourceInfo(SeriesDataKind kind, out SourceKind sourceKind, out DataValueKind valueKind)
         {
             sourceKind = SourceKind.Literal;
             valueKind = DataValueKind.Label;
@@ -6550,18 +6570,18 @@ internal class ChartSeries2 : ISeries, IStyleSet
             return false;
         }
 
-        bool IStyleSet.SupportsData(DataKind kind)
+        bool IStyleSet.SupportsData(SeriesDataKind kind)
         {
-            if (kind == DataKind.BubbleSizes)
+            if (kind == SeriesDataKind.BubbleSizes)
             {
                 return false;
             }
-            return kind == DataKind.Name;
+            return kind == SeriesDataKind.Name;
         }
 
-        ChartFormatStyle IStyleSet.GetFormatStyle()
+        潹 IStyleSet.GetFormatStyle()
         {
-            return ChartFormatStyle.Trendline;
+            return 潹.숨;
         }
 
         ChartGroup IStyleSet.GetChartGroup()
@@ -6593,12 +6613,12 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
         private void BeginRead()
         {
-            GetChart().CheckReadable();
+            GetChart().쪤();
         }
 
         private void BeginEdit()
         {
-            GetChart().CheckWritable();
+            GetChart().짯();
         }
 
         private void OnChanged(跛 kind, ChangeFlags flags)
@@ -6606,7 +6626,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             GetChart().OnChanged(kind, flags);
         }
 
-        private void CopyFrom(Trendline source, Core.CopyContext context)
+        private void CopyFrom(Trendline source, 壔.䶄 context)
         {
             data.CopyFrom(source.data, context);
             backward = source.backward;
@@ -6662,13 +6682,13 @@ internal class ChartSeries2 : ISeries, IStyleSet
         internal class TrendlineCollection : ITrendlines
         {
             private ChartSeries2 series;
-            private ItemList<Trendline> items;
+            private 咖<Trendline> items;
 
             public int Count
             {
                 get
                 {
-                    return items.GetCount();
+                    return items.쓼();
                 }
             }
 
@@ -6676,16 +6696,16 @@ internal class ChartSeries2 : ISeries, IStyleSet
             {
                 get
                 {
-                    return items.Get(index);
+                    return items.셳(index);
                 }
             }
 
             ITrendline ITrendlines.Add(TrendlineType type)
             {
-                GetChart().CheckWritable();
-                GetChartGroup().CheckWritable();
-                Guard.CheckEnum(type);
-                Guard.CheckTrendlineCount(Count);
+                GetChart().짯();
+                GetChartGroup().CheckTrendlines();
+                ChartHelper.Validate(type);
+                ChartHelper.CheckTrendlineCount(Count);
                 Trendline trendline = Add(null, type, true);
                 OnChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Legend | ChangeFlags.Names);
                 return trendline;
@@ -6701,7 +6721,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return series.GetChart();
             }
 
-            internal ItemList<Trendline> GetItems()
+            internal 咖<Trendline> GetItems()
             {
                 return items;
             }
@@ -6713,70 +6733,70 @@ internal class ChartSeries2 : ISeries, IStyleSet
 
             internal void Remove(Trendline trendline)
             {
-                trendline.Dispose(GetChart().GetDisposeContext());
+                trendline.Dispose(GetChart().쾗());
                 items.Remove(trendline);
             }
 
-            internal void Clear(DisposeContext context)
+            internal void Clear(Worksheet context)
             {
-                for (int count = items.GetCount(), i = 0; i < count; i++)
+                for (int count = items.쓼(), i = 0; i < count; i++)
                 {
-                    items.Get(i).Dispose(context);
+                    items.셳(i).Dispose(context);
                 }
-                items.Clear();
+                items.식();
             }
 
-            internal void Dispose(DisposeContext context)
+            internal void Dispose(Worksheet context)
             {
                 Clear(context);
                 items = null;
                 series = null;
             }
 
-            internal void UpdateReferences(Core.ReferenceUpdate update)
+            internal void UpdateReferences(壔.䳏 update)
             {
-                for (int count = items.GetCount(), i = 0; i < count; i++)
+                for (int count = items.쓼(), i = 0; i < count; i++)
                 {
-                    items.Get(i).UpdateReferences(update);
+                    items.셳(i).UpdateReferences(update);
                 }
             }
 
             internal void SaveState()
             {
-                for (int count = items.GetCount(), i = 0; i < count; i++)
+                for (int count = items.쓼(), i = 0; i < count; i++)
                 {
-                    items.Get(i).SaveState();
+                    items.셳(i).SaveState();
                 }
             }
 
             internal void RestoreState()
             {
-                for (int count = items.GetCount(), i = 0; i < count; i++)
+                for (int count = items.쓼(), i = 0; i < count; i++)
                 {
-                    items.Get(i).RestoreState();
+                    items.셳(i).RestoreState();
                 }
             }
 
-            internal void CopyFrom(Trendline.TrendlineCollection source, Core.CopyContext context)
+            internal void CopyFrom(Trendline.TrendlineCollection source, 壔.䶄 context)
             {
-                items.Clear();
-                ItemList<Trendline> sourceItems = source.items;
-                int count = sourceItems.GetCount();
-                items.EnsureCapacity(count);
+                items.식();
+                咖<Trendline> sourceItems = source.items;
+                int count = sourceItems.쓼();
+                items.쀉(count);
                 for (int i = 0; i < count; i++)
                 {
-                    Trendline sourceTrendline = sourceItems.Get(i);
+                    Trendline sourceTrendline = sourceItems.셳(i);
                     Trendline trendline = CreateEmpty();
                     trendline.CopyFrom(sourceTrendline, context);
-                    items.Add(trendline);
+                    items.식(trendline);
                 }
             }
 
             internal void FinishLoading()
             {
-                for (int count = items.GetCount(), i = 0; i < count; i++)
+                for (int count = items.쓼(), i = 0; i < count; i++)
                 {
-                    items.Get(i).data.FinishLoading(null);
+                    items.셳(i).data.FinishLoading(null);
                 }
             }
 
@@ -6790,7 +6810,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 }
                 Trendline trendline = new Trendline(this, trendlineData);
                 trendline.Initialize(Count, type, applyType);
-                items.Add(trendline);
+                items.식(trendline);
                 return trendline;
             }
 
@@ -6799,29 +6819,29 @@ internal class ChartSeries2 : ISeries, IStyleSet
                 return Add(null, TrendlineType.Linear, true);
             }
 
-            internal void WriteXml(ChartXmlWriter writer)
+            internal void WriteXml(XmlPartWriter writer)
             {
-                for (int count = items.GetCount(), i = 0; i < count; i++)
+                for (int count = items.쓼(), i = 0; i < count; i++)
                 {
-                    items.Get(i).WriteXml(writer);
+                    items.셳(i).WriteXml(writer);
                 }
             }
 
-            internal int WriteRecords(RecordStream stream, int index)
+            internal int WriteRecords(BiffRecordStream stream, int index)
             {
-                for (int count = items.GetCount(), i = 0; i < count; i++)
+                for (int count = items.쓼(), i = 0; i < count; i++)
                 {
-                    items.Get(i).data.WriteRecords(stream, index);
+                    items.셳(i).data.WriteRecords(stream, index);
                     index++;
                 }
                 return index;
             }
 
-            internal int WriteLabelRecords(RecordStream stream, int index)
+            internal int WriteLabelRecords(BiffRecordStream stream, int index)
             {
-                for (int count = items.GetCount(), i = 0; i < count; i++)
+                for (int count = items.쓼(), i = 0; i < count; i++)
                 {
-                    items.Get(i).GetPoints().WriteLabelRecords(stream, index);
+                    items.셳(i).GetPoints().WriteLabelRecords(stream, index);
                     index++;
                 }
                 return index;
@@ -6841,7 +6861,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
             internal TrendlineCollection(ChartSeries2 owner)
             {
                 series = owner;
-                items = new ItemList<Trendline>();
+                items = new 咖<Trendline>();
             }
         }
 
@@ -6884,7 +6904,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                                 type = TrendlineType.Power;
                                 break;
                             default:
-                                reader.Skip();
+                                reader.SkipElement();
                                 break;
                         }
                         trendline.ApplyType(type, true);
@@ -6896,31 +6916,31 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         trendline.orderOrPeriod = (byte)reader.ReadIntValue(2, 255, 2);
                         return;
                     case "forward":
-                        double forwardValue = reader.ReadDoubleValue();
+                        double forwardValue = reader.ReadSingleValDouble();
                         trendline.forward = Math.Max(0d, forwardValue);
                         return;
                     case "backward":
-                        double backwardValue = reader.ReadDoubleValue();
+                        double backwardValue = reader.ReadSingleValDouble();
                         trendline.backward = Math.Max(0d, backwardValue);
                         return;
                     case "intercept":
                         trendline.interceptIsAuto = false;
-                        trendline.intercept = reader.ReadDoubleValue();
+                        trendline.intercept = reader.ReadSingleValDouble();
                         return;
                     case "dispRSqr":
-                        trendline.SetDisplayRSquared(reader.ReadBoolValue());
+                        trendline.SetDisplayRSquared(reader.ReadBool());
                         return;
                     case "dispEq":
-                        trendline.SetDisplayEquation(reader.ReadBoolValue());
+                        trendline.SetDisplayEquation(reader.ReadBool());
                         return;
                     case "trendlineLbl":
                         trendline.GetPoints().EnsureTrendlineLabel().ReadTrendlineLabel(reader);
                         return;
                     case "extLst":
-                        reader.SkipExtensions();
+                        reader.SkipElement();
                         return;
                     default:
-                        reader.SkipUnknown();
+                        reader.SkipIgnorable();
                         return;
                 }
             }
@@ -6943,15 +6963,15 @@ internal class ChartSeries2 : ISeries, IStyleSet
             switch (reader.LocalName())
             {
                 case "idx":
-                    int index = reader.ReadIntValue();
+                    int index = reader.ReadSingleValInt();
                     series.GetData().EnsureStyle(index, true);
                     return;
                 case "order":
-                    int order = reader.ReadIntValue();
+                    int order = reader.ReadSingleValInt();
                     series.collection.SetAt(series, order);
                     return;
                 case "tx":
-                    series.GetData().GetNameRef().Read(reader, RefKind.Text);
+                    series.GetData().GetNameRef().ReadData(reader, SeriesElement.Text);
                     return;
                 case "spPr":
                     series.GetStyle().GetFormat().ReadShapeProperties(reader, lineWidth);
@@ -6962,7 +6982,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         series.GetStyle().GetFormat().ReadInvertIfNegative(reader);
                         return;
                     }
-                    reader.Skip();
+                    reader.SkipElement();
                     return;
                 case "pictureOptions":
                     if ((elements & SeriesElements.PictureOptions) != 0)
@@ -6970,7 +6990,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         series.GetStyle().GetFormat().ReadPictureOptions(reader);
                         return;
                     }
-                    reader.Skip();
+                    reader.SkipElement();
                     return;
                 case "marker":
                     if ((elements & SeriesElements.Marker) != 0)
@@ -6978,7 +6998,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         series.GetStyle().GetMarker().Read(reader);
                         return;
                     }
-                    reader.Skip();
+                    reader.SkipElement();
                     return;
                 case "explosion":
                     if ((elements & SeriesElements.Explosion) != 0)
@@ -6986,7 +7006,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         series.GetStyle().GetExplosion().Read(reader);
                         return;
                     }
-                    reader.Skip();
+                    reader.SkipElement();
                     return;
                 case "dPt":
                     if ((elements & SeriesElements.DataPoints) != 0)
@@ -6994,7 +7014,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         series.GetPoints().CreatePoint().ReadXml(reader, elements, lineWidth);
                         return;
                     }
-                    reader.Skip();
+                    reader.SkipElement();
                     return;
                 case "dLbls":
                     if ((elements & SeriesElements.DataLabels) != 0)
@@ -7003,7 +7023,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         series.GetPoints().ReadDataLabels(reader, labelGroup, chartGroup);
                         return;
                     }
-                    reader.Skip();
+                    reader.SkipElement();
                     return;
                 case "trendline":
                     if ((elements & SeriesElements.Trendlines) != 0)
@@ -7011,7 +7031,7 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         series.trendlines.AddDefault().ReadXml(reader);
                         return;
                     }
-                    reader.Skip();
+                    reader.SkipElement();
                     return;
                 case "errBars":
                     if ((elements & SeriesElements.ErrorBars) != 0)
@@ -7019,77 +7039,77 @@ internal class ChartSeries2 : ISeries, IStyleSet
                         series.EnsureErrorBars().ReadXml(reader, chartGroup, family);
                         return;
                     }
-                    reader.Skip();
+                    reader.SkipElement();
                     return;
                 case "cat":
                     if (!isXY)
                     {
-                        series.GetData().GetCategoriesRef().Read(reader, RefKind.Categories);
+                        series.GetData().GetCategoriesRef().ReadData(reader, SeriesElement.Categories);
                         return;
                     }
-                    reader.Skip();
+                    reader.SkipElement();
                     return;
                 case "val":
                     if (!isXY)
                     {
-                        series.GetData().GetValuesRef().Read(reader, RefKind.Numbers);
+                        series.GetData().GetValuesRef().ReadData(reader, SeriesElement.Values);
                         return;
                     }
-                    reader.Skip();
+                    reader.SkipElement();
                     return;
                 case "xVal":
                     if (isXY)
                     {
-                        series.GetData().GetCategoriesRef().Read(reader, RefKind.Categories);
+                        series.GetData().GetCategoriesRef().ReadData(reader, SeriesElement.Categories);
                         return;
                     }
-                    reader.Skip();
+                    reader.SkipElement();
                     return;
                 case "yVal":
                     if (isXY)
                     {
-                        series.GetData().GetValuesRef().Read(reader, RefKind.Numbers);
+                        series.GetData().GetValuesRef().ReadData(reader, SeriesElement.Values);
                         return;
                     }
-                    reader.Skip();
+                    reader.SkipElement();
                     return;
                 case "bubbleSize":
                     if ((elements & SeriesElements.BubbleSize) != 0)
                     {
-                        series.GetData().GetBubbleSizesRef().Read(reader, RefKind.Numbers);
+                        series.GetData().GetBubbleSizesRef().ReadData(reader, SeriesElement.Values);
                         return;
                     }
-                    reader.Skip();
+                    reader.SkipElement();
                     return;
                 case "bubble3D":
                     if ((elements & SeriesElements.Bubble3D) != 0)
                     {
-                        series.GetStyle().GetOptions().ReadBubble3D(reader);
+                        series.GetStyle().GetSmooth().ReadBubble3D(reader);
                         return;
                     }
-                    reader.Skip();
+                    reader.SkipElement();
                     return;
                 case "shape":
                     if ((elements & SeriesElements.Shape) != 0)
                     {
-                        BarShape shape = series.GetStyle().GetShape().Read(reader);
+                        BarShape shape = series.GetStyle().GetBarShape().Read(reader);
                         pointAdapter.SetBarShape(shape);
                         return;
                     }
-                    reader.Skip();
+                    reader.SkipElement();
                     return;
                 case "smooth":
                     if ((elements & SeriesElements.Smooth) == 0)
                     {
                         break;
                     }
-                    series.GetStyle().GetOptions().ReadSmooth(reader);
+                    series.GetStyle().GetSmooth().ReadSmooth(reader);
                     return;
                 case "extLst":
-                    reader.SkipExtensions();
+                    reader.SkipElement();
                     return;
                 default:
-                    reader.SkipUnknown();
+                    reader.SkipIgnorable();
                     break;
             }
         }

@@ -146,11 +146,11 @@ internal partial class CellColumn : 㡎
 					// applies.
 					if (CellColumn.IsBooleanCode(packed))
 					{
-						result = Worksheet.LogicalValue.뽔(CellColumn.ToBoolean(packed));
+						result = Worksheet.LogicalValue.FromBoolean(CellColumn.ToBoolean(packed));
 					}
 					else
 					{
-						result = Worksheet.ErrorValue.뽔(CellColumn.ToValueError(packed));
+						result = Worksheet.ErrorValue.FromError(CellColumn.ToValueError(packed));
 					}
 					break;
 				}
@@ -200,7 +200,7 @@ internal partial class CellColumn : 㡎
 			壔.Formula2 result;
 			if (offset < this.Length && this.Kind == CellColumn.CellKind.Formula)
 			{
-				result = store.Cells.Items[this.DataOffset + offset].얱(store.Dependencies());
+				result = store.Cells.Items[this.DataOffset + offset].GetFormula(store.Dependencies());
 			}
 			else
 			{

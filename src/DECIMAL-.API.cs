@@ -18,7 +18,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 
 	private enum Tag : int { Positive = 0x1, Negative = 0x3, Zero = 0x5, Special = 0x7, Error = 0x7 }
 
-	public override string ToString() => ((왦)this).ToString();
+	public override string ToString() => ((DoubleDouble)this).ToString();
 
 	internal bool IsExact
 	{
@@ -54,7 +54,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 	static bool IsExtendedBits(ulong x) => (x & 0x1) != 0;
 
 	[MethodImpl(AggressiveInlining)]
-	public static implicit operator ExtendedDouble(왦 number) => new ExtendedDouble(number);
+	public static implicit operator ExtendedDouble(DoubleDouble number) => new ExtendedDouble(number);
 	[MethodImpl(AggressiveInlining)]
 	public static implicit operator ExtendedDouble(double number) => new ExtendedDouble(number);
 	[MethodImpl(AggressiveInlining)]
@@ -67,16 +67,16 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 	public static implicit operator ExtendedDouble(uint number) => new ExtendedDouble(number);
 
 	[MethodImpl(AggressiveInlining)]
-	public static explicit operator long(ExtendedDouble number) => 왦.윛((왦)number);
+	public static explicit operator long(ExtendedDouble number) => 왦.윛((DoubleDouble)number);
 	[MethodImpl(AggressiveInlining)]
-	public static explicit operator ulong(ExtendedDouble number) => 왦.ToUInt64((왦)number);
+	public static explicit operator ulong(ExtendedDouble number) => 왦.ToUInt64((DoubleDouble)number);
 	[MethodImpl(AggressiveInlining)]
-	public static explicit operator int(ExtendedDouble number) => 왦.종((왦)number);
+	public static explicit operator int(ExtendedDouble number) => 왦.종((DoubleDouble)number);
 	[MethodImpl(AggressiveInlining)]
-	public static explicit operator uint(ExtendedDouble number) => 왦.쟐((왦)number);
+	public static explicit operator uint(ExtendedDouble number) => 왦.쟐((DoubleDouble)number);
 
 	[MethodImpl(AggressiveInlining)]
-	public static explicit operator 왦(ExtendedDouble number)
+	public static explicit operator DoubleDouble(ExtendedDouble number)
 	{
 		// Normalizing rewrites number in place, so the loop runs again and then takes the exact
 		// branch with the repacked bits.
@@ -85,11 +85,11 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 			if (number.Bits == 0)
 				return 왦.숨(number.Value);
 			if (number.IsExact)
-				return new 왦(number.Value, Residual(number.Bits));
+				return new DoubleDouble(number.Value, Residual(number.Bits));
 			// A false result means the tag marked a special value, which is returned as its kind
 			// without another pass.
 			if (!number.Normalize())
-				return new 왦(UnpackKind(number.Bits));
+				return new DoubleDouble(UnpackKind(number.Bits));
 		}
 	}
 
@@ -112,7 +112,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 	}
 
 	[MethodImpl(AggressiveInlining)]
-	internal ExtendedDouble(왦 number) { Pack(number.큌(), number.쾗(), out Value, out Bits); }
+	internal ExtendedDouble(DoubleDouble number) { Pack(number.큌(), number.쾗(), out Value, out Bits); }
 	[MethodImpl(AggressiveInlining)]
 	internal ExtendedDouble(long number)
 	{
@@ -255,13 +255,13 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 		double residual;
 		if (TryGetResidual(value, bits, out residual))
 		{
-			왦 scaled = new 왦(value, residual);
+			DoubleDouble scaled = new DoubleDouble(value, residual);
 			scaled.뽔(ExponentOffset(bits));
 			high = scaled.큌();
 			low = scaled.쾗();
 			return true;
 		}
-		왦 special = new 왦(UnpackKind(bits));
+		DoubleDouble special = new DoubleDouble(UnpackKind(bits));
 		high = special.큌();
 		low = special.쾗();
 		return false;

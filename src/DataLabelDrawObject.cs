@@ -8,9 +8,9 @@ using SpreadsheetGear.Shapes;
 /// Text block for a chart label that can be selected. Subclasses choose the selection kind and may
 /// supply the chart format used when painting.
 /// </summary>
-internal abstract class DataLabelDrawObject : TextElement.GlyphBlock, ISelectable
+internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
 {
-    protected abstract SelectableKind SelectionKind { get; }
+    protected abstract 铲 SelectionKind { get; }
 
     internal void Init(ITextFrame textFrame, int xm, TextFormatFlags alignments)
     {
@@ -74,7 +74,7 @@ internal abstract class DataLabelDrawObject : TextElement.GlyphBlock, ISelectabl
         AutoText = wordWrap;
     }
 
-    internal void Init(RenderContext obj, Matrix matrix, float width1000, float height1000)
+    internal void Init(RenderContext obj, ScanContext matrix, float width1000, float height1000)
     {
         if (IsOptionA())
         {
@@ -98,7 +98,7 @@ internal abstract class DataLabelDrawObject : TextElement.GlyphBlock, ISelectabl
 
     internal void Init(
         RenderContext obj,
-        Matrix matrix,
+        ScanContext matrix,
         ITextFrame textFrame,
         int xm,
         float width1000,
@@ -111,7 +111,7 @@ internal abstract class DataLabelDrawObject : TextElement.GlyphBlock, ISelectabl
 
     internal void Init(
         RenderContext obj,
-        Matrix matrix,
+        ScanContext matrix,
         IFont font,
         string text,
         int xm,
@@ -123,12 +123,11 @@ internal abstract class DataLabelDrawObject : TextElement.GlyphBlock, ISelectabl
         Init(obj, matrix, width1000, height1000);
     }
 
-    internal virtual void Paint(RenderPass pass)
+    internal virtual void Paint(ChartRenderState pass)
     {
         IChartFormat format;
-        RenderStage stage = pass.GetStage();
-        // Only the foreground stage paints; every other stage does nothing.
-        if (stage != RenderStage.Foreground)
+        // Only the rendering phase paints; every other phase does nothing.
+        if (pass.Phase != RenderPhase.Rendering)
             return;
 
         // The default GetChartFormat returns null, so a subclass painted through this overload
@@ -137,33 +136,33 @@ internal abstract class DataLabelDrawObject : TextElement.GlyphBlock, ISelectabl
         Paint(pass, format.Fill, format.Line);
     }
 
-    internal void Paint(RenderPass pass, IFillFormat fill, ILineFormat defaultLine)
+    internal void Paint(ChartRenderState pass, IFillFormat fill, ILineFormat defaultLine)
     {
-        RenderContext surface = pass.Renderer();
-        Matrix matrix = pass.GetMatrix();
-        더 drawFill = pass.GetDrawFill(fill, GetBounds(), false);
-        퉰 drawLine = pass.GetDrawLine(defaultLine);
-        Init(surface, matrix, drawFill, drawLine);
+        RenderContext surface = pass.Renderer;
+        ScanContext matrix = pass.Target;
+        더 drawFill = pass.CreateBrush(fill, GetBounds(), false);
+        퉰 drawLine = pass.CreatePen(defaultLine);
+        Draw(surface, matrix, drawFill, drawLine);
     }
 
-    internal override void Init(RenderContext surface, Matrix matrix)
+    internal override void Draw(RenderContext surface, ScanContext matrix)
     {
         // Selection is cleared on every re-init so it does not carry over from an earlier pass.
-        IsSelected = false;
-        base.Init(surface, matrix);
+        SetSelected(false);
+        base.Draw(surface, matrix);
     }
     
-    internal override void Init(RenderContext surface, Matrix matrix, 더 fill, 퉰 line)
+    internal override void Draw(RenderContext surface, ScanContext matrix, 더 fill, 퉰 line)
     {
-        IsSelected = false;
-        base.Init(surface, matrix, fill, line);
+        SetSelected(false);
+        base.Draw(surface, matrix, fill, line);
     }
 
     protected virtual IChartFormat GetChartFormat() => null;
 
-    SelectableKind ISelectable.Kind => SelectionKind;
+    铲 ISelectable.쀉() => SelectionKind;
 
-    void ISelectable.DrawHandles(RenderContext context, SelectionHandles handles) => handles.Draw(context, GetBounds(), HandleOptions.Default, false);
+    void ISelectable.쀉(RenderContext context, SelectionHandles handles) => handles.Add(context, GetBounds(), HandleOptions.Default, false);
 
-    bool ISelectable.HitTest(int x, int y) => GetBounds().Contains(x, y);
+    bool ISelectable.쀉(int x, int y) => GetBounds().Contains(x, y);
 }

@@ -533,7 +533,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// <summary>
 	/// The sub-objects are disposed and set to null, so any later call on this instance fails.
 	/// </summary>
-	internal void Dispose(DrawingContext context)
+	internal void Dispose(Worksheet context)
 	{
 		this.DeleteTextBody();
 		series.Dispose(context);
@@ -584,7 +584,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// This copies all state. An existing text body is disposed first, and the source body is
 	/// cloned with this instance as its host so that the two never share one.
 	/// </summary>
-	internal void CopyFrom(DataLabelFormat source, SeriesLink.CopyContext context)
+	internal void CopyFrom(DataLabelFormat source, 壔.䶄 context)
 	{
 		styleIndex = source.styleIndex;
 		textColor = source.textColor;
@@ -703,7 +703,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// only written inside the text properties. Without it a non-default angle would be lost on
 	/// save.
 	/// </summary>
-	internal void WriteTextProperties(OpenXmlWriter writer, string elementName, bool force, bool chartEx = false)
+	internal void WriteTextProperties(XmlPartWriter writer, string elementName, bool force, bool chartEx = false)
 	{
 		bool rotationChanged;
 		if (options.AlwaysWriteRotation)

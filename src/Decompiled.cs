@@ -91,9 +91,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				// The dimensions record only updates the used-range end fields; cells are never
 				// clipped against it.
-				int usedRowEnd = reader.쪤(4);
-				reader.쭙(8);
-				int usedColumnEnd = reader.쭙(10);
+				int usedRowEnd = reader.PeekInt32(4);
+				reader.PeekInt16(8);
+				int usedColumnEnd = reader.PeekInt16(10);
 				ckg = usedRowEnd;
 				ckh = usedColumnEnd;
 				continue;
@@ -112,12 +112,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				reader.EnsureAvailable(14);
 				reader.AddFormattingRun(0);
-				if (reader.쵸(6))
+				if (reader.TryPeekDouble(6))
 				{
-					base.쀉(reader.컢(), reader.쾗(), reader.DoubleValue, false);
+					base.쀉(reader.Mark, reader.Limit, reader.DoubleValue, false);
 					continue;
 				}
-				base.뽔(reader.컢(), reader.쾗(), SpreadsheetGear.ValueError.Num);
+				base.뽔(reader.Mark, reader.Limit, SpreadsheetGear.ValueError.Num);
 				continue;
 			case 4:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Label)
@@ -128,7 +128,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.AddFormattingRun(0);
 				reader.Skip(6);
 				reader.ReadString(ref reader.TextBuilder);
-				base.뽔(reader.컢(), reader.쾗(), ckd.cek().뽔(ref reader.TextBuilder));
+				base.뽔(reader.Mark, reader.Limit, ckd.cek().뽔(ref reader.TextBuilder));
 				if (reader.RemainingLength() != 2)
 				{
 					continue;
@@ -142,13 +142,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				reader.EnsureAvailable(8);
 				reader.AddFormattingRun(0);
-				byte boolOrError = reader.츭(6);
-				if (reader.츭(7) == 0)
+				byte boolOrError = reader.PeekByte(6);
+				if (reader.PeekByte(7) == 0)
 				{
-					base.뽔(reader.컢(), reader.쾗(), boolOrError != 0);
+					base.뽔(reader.Mark, reader.Limit, boolOrError != 0);
 					continue;
 				}
-				base.뽔(reader.컢(), reader.쾗(), 뽔((瑧)boolOrError));
+				base.뽔(reader.Mark, reader.Limit, 뽔((瑧)boolOrError));
 				continue;
 			case 6:
 				if (reader.CurrentRecordType != FormulaRecord && reader.CurrentRecordType != Formula4Record)
@@ -160,50 +160,50 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// When the two bytes at offsets 12 and 13 are both 255 the cached result is not a
 				// number: byte 6 then gives its kind (0 or 3 empty, 1 boolean, 2 error) and byte 8
 				// gives its value. Any other kind is rejected.
-				if (reader.퉫(12) != 255 || reader.퉫(13) != 255)
+				if (reader.PeekByte(12) != 255 || reader.PeekByte(13) != 255)
 				{
 					cellValue.뽔(reader, 6);
 				}
 				else
 				{
-					switch (reader.퉫(6))
+					switch (reader.PeekByte(6))
 					{
 					case 0:
 					case 3:
 						cellValue.쎒();
 						break;
 					case 1:
-						cellValue.뽔(reader.퉫(8) != 0);
+						cellValue.뽔(reader.PeekByte(8) != 0);
 						break;
 					case 2:
-						cellValue.쀉(뽔((瑧)reader.퉫(8)));
+						cellValue.쀉(뽔((瑧)reader.PeekByte(8)));
 						break;
 					default:
-						reader.筹();
+						reader.OnCorruptData();
 						break;
 					}
 				}
-				reader.쟐(14);
-				int formulaLength = reader.쟐(20);
-				reader.쓼(22);
+				reader.PeekUInt16(14);
+				int formulaLength = reader.PeekUInt16(20);
+				reader.Skip(22);
 				// A five-byte expression whose first token is 1 or 2 points to a shared or table
 				// formula anchored at the row and column read from offsets 1 and 3. Any other
 				// expression is parsed as an ordinary formula.
-				if (formulaLength != 5 || reader.퉫(0) != 1 && reader.퉫(0) != 2)
+				if (formulaLength != 5 || reader.PeekByte(0) != 1 && reader.PeekByte(0) != 2)
 				{
-					this.뽔(reader.컢(), reader.쾗(), formulaParser.뽔(formulaLength, reader));
+					this.뽔(reader.Mark, reader.Limit, formulaParser.뽔(formulaLength, reader));
 				}
 				else
 				{
 					reader.EnsureAvailable(5);
-					int sharedRow = reader.쟐(1);
-					int sharedColumn = reader.쟐(3);
+					int sharedRow = reader.PeekUInt16(1);
+					int sharedColumn = reader.PeekUInt16(3);
 					// A cell that is not the anchor is given a reference to the anchor's formula;
 					// only the anchor cell reads the record that follows, which must be a shared,
 					// table or array formula record.
-					if (sharedRow != reader.컢() || sharedColumn != reader.쾗())
+					if (sharedRow != reader.Mark || sharedColumn != reader.Limit)
 					{
-						this.뽔(reader.컢(), reader.쾗(), base.쎒(sharedRow, sharedColumn));
+						this.뽔(reader.Mark, reader.Limit, base.쎒(sharedRow, sharedColumn));
 					}
 					else
 					{
@@ -212,27 +212,27 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						bool isTable = reader.CurrentRecordType == BiffRecordStream.RecordType.Table;
 						if (!isShared && !isTable && reader.CurrentRecordType != BiffRecordStream.RecordType.ShrFmla)
 						{
-							reader.筹();
+							reader.OnCorruptData();
 						}
 						GridRect sharedArea = default(GridRect);
 						if (!isTable)
 						{
 							reader.EnsureAvailable(6);
-							sharedArea.셳(reader.쟐(0));
-							sharedArea.삾(reader.쟐(2));
-							sharedArea.식((int)reader.츭(4));
-							sharedArea.숨((int)reader.츭(5));
-							reader.쓼(6);
+							sharedArea.MinRow = reader.PeekUInt16(0);
+							sharedArea.MaxRow = reader.PeekUInt16(2);
+							sharedArea.MinColumn = (int)reader.PeekByte(4);
+							sharedArea.MaxColumn = (int)reader.PeekByte(5);
+							reader.Skip(6);
 						}
-						if (!sharedArea.식())
+						if (!sharedArea.IsValid())
 						{
-							reader.筹();
+							reader.OnCorruptData();
 						}
 						if (isShared)
 						{
 							reader.EnsureAvailable(6);
-							reader.쟐(0);
-							reader.쓼(6);
+							reader.PeekUInt16(0);
+							reader.Skip(6);
 						}
 						else if (!isTable)
 						{
@@ -241,27 +241,27 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						if (isTable)
 						{
 							reader.EnsureAvailable(16);
-							int tableFirstRow = reader.쟐(0);
-							int tableLastRow = reader.쟐(2);
-							int tableFirstColumn = reader.츭(4);
-							int tableLastColumn = reader.츭(5);
-							sharedArea.삾(tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn);
-							// Min is set to -1 for table ranges, so sharedArea.식() accepts the
+							int tableFirstRow = reader.PeekUInt16(0);
+							int tableLastRow = reader.PeekUInt16(2);
+							int tableFirstColumn = reader.PeekByte(4);
+							int tableLastColumn = reader.PeekByte(5);
+							sharedArea.Set(tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn);
+							// Min is set to -1 for table ranges, so sharedArea.IsValid() accepts the
 							// area that is then checked with 関.뽔 instead.
 							sharedArea.Min.쀉(-1, -1);
 							if (!関.뽔(tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn))
 							{
-								reader.筹();
+								reader.OnCorruptData();
 							}
-							int tableOptions = reader.쟐(6);
+							int tableOptions = reader.PeekUInt16(6);
 							bool hasInputMode = (tableOptions & 0xC) != 0;
 							bool notSingleColumnInput = (tableOptions & 0xC) != 4;
 							bool firstInputDeleted = (tableOptions & 0x10) != 0;
 							bool secondInputDeleted = (tableOptions & 0x20) != 0;
-							int firstInputRow = reader.쟐(8);
-							int firstInputColumn = reader.쟐(10);
-							int secondInputRow = reader.쟐(12);
-							int secondInputColumn = reader.쟐(14);
+							int firstInputRow = reader.PeekUInt16(8);
+							int firstInputColumn = reader.PeekUInt16(10);
+							int secondInputRow = reader.PeekUInt16(12);
+							int secondInputColumn = reader.PeekUInt16(14);
 							龈 firstInput;
 							// A column of 65535 marks an input cell that is absent; it is then
 							// treated exactly as one flagged as deleted.
@@ -284,7 +284,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								secondInput = default(龈);
 								secondInputDeleted = true;
 							}
-							this.뽔(reader.컢(), reader.쾗(), formulaParser.뽔(this, reader.컢(), reader.쾗(), tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn, firstInput, secondInput, hasInputMode, notSingleColumnInput, firstInputDeleted, secondInputDeleted));
+							this.뽔(reader.Mark, reader.Limit, formulaParser.뽔(this, reader.Mark, reader.Limit, tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn, firstInput, secondInput, hasInputMode, notSingleColumnInput, firstInputDeleted, secondInputDeleted));
 						}
 						else
 						{
@@ -301,14 +301,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								formula = formulaParser.뽔(formulaLength, reader);
 							}
-							this.뽔(reader.컢(), reader.쾗(), formula);
+							this.뽔(reader.Mark, reader.Limit, formula);
 						}
 					}
 				}
 				// The cached value is stored after the formula so it is attached to the cell that
 				// already holds that formula; a string result arrives in the next record (case 7),
 				// which stores the cell again with the text.
-				this.뽔(reader.컢(), reader.쾗(), cellValue);
+				this.뽔(reader.Mark, reader.Limit, cellValue);
 				continue;
 			case 7:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.String)
@@ -317,7 +317,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				reader.ReadString(ref cellValue.dnp);
 				cellValue.숨();
-				this.뽔(reader.컢(), reader.쾗(), cellValue);
+				this.뽔(reader.Mark, reader.Limit, cellValue);
 				continue;
 			case 8:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Row)
@@ -325,17 +325,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					continue;
 				}
 				reader.EnsureAvailable(16);
-				int rowIndex = reader.쟐(0);
-				int rowColumnEnd = reader.쟐(4);
+				int rowIndex = reader.PeekUInt16(0);
+				int rowColumnEnd = reader.PeekUInt16(4);
 				if (!関.삾(rowIndex) || !関.숨(rowColumnEnd))
 				{
-					reader.筹();
+					reader.OnCorruptData();
 				}
 				// The top bit of the height word is masked off; a height of zero is replaced by
 				// the default height and the row is also marked with the 쀉 flag.
-				int rowHeight = reader.쟐(6) & 0x7FFF;
-				int rowOptionsLow = reader.쟐(12);
-				int rowOptionsHigh = reader.쟐(14);
+				int rowHeight = reader.PeekUInt16(6) & 0x7FFF;
+				int rowOptionsLow = reader.PeekUInt16(12);
+				int rowOptionsHigh = reader.PeekUInt16(14);
 				RowFlags rowFlagValue = (RowFlags)(ushort)(rowOptionsLow & 7);
 				if ((ushort)rowFlagValue != 0)
 				{
@@ -343,28 +343,28 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if ((rowOptionsLow & 0x10) != 0)
 				{
-					rowFlagValue |= RowFlags.삾;
+					rowFlagValue |= RowFlags.Collapsed;
 				}
 				if ((rowOptionsLow & 0x20) != 0)
 				{
-					rowFlagValue |= RowFlags.쀉;
+					rowFlagValue |= RowFlags.Hidden;
 				}
 				if ((rowOptionsLow & 0x40) != 0)
 				{
-					rowFlagValue |= RowFlags.셳;
+					rowFlagValue |= RowFlags.CustomHeight;
 				}
 				if ((rowOptionsHigh & 0x1000) != 0)
 				{
-					rowFlagValue |= RowFlags.숨;
+					rowFlagValue |= RowFlags.ThickTop;
 				}
 				if ((rowOptionsHigh & 0x2000) != 0)
 				{
-					rowFlagValue |= RowFlags.식;
+					rowFlagValue |= RowFlags.ThickBottom;
 				}
 				if (rowHeight == 0)
 				{
 					rowHeight = columnHeights.줺();
-					rowFlagValue |= RowFlags.쀉;
+					rowFlagValue |= RowFlags.Hidden;
 				}
 				rowFlags.삾(rowIndex, (int)(ushort)rowFlagValue);
 				columnHeights.삾(rowIndex, rowHeight);
@@ -394,7 +394,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// record. Any other begin record fails the load.
 				if (((BiffStreamBase)reader).ReadUInt16() != 1536)
 				{
-					reader.筹();
+					reader.OnCorruptData();
 				}
 				if (((BiffStreamBase)reader).ReadUInt16() == 32)
 				{
@@ -413,10 +413,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						continue;
 					}
-					reader.筹();
+					reader.OnCorruptData();
 					continue;
 				}
-				reader.筹();
+				reader.OnCorruptData();
 				endOfSheet = true;
 				break;
 			case 10:
@@ -451,7 +451,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				SpreadsheetGear.Calculation calculation = (SpreadsheetGear.Calculation)(short)((BiffStreamBase)reader).ReadUInt16();
 				if (!関.뽔(calculation))
 				{
-					reader.筹();
+					reader.OnCorruptData();
 				}
 				if (calcSettings == null)
 				{
@@ -468,7 +468,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				SpreadsheetGear.ReferenceStyle referenceStyle = (SpreadsheetGear.ReferenceStyle)((BiffStreamBase)reader).ReadInt16();
 				if (!関.뽔(referenceStyle))
 				{
-					reader.筹();
+					reader.OnCorruptData();
 				}
 				if (calcSettings == null)
 				{
@@ -485,7 +485,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				if (!((BiffStreamBase)reader).윛())
+				if (!((BiffStreamBase)reader).TryReadDouble())
 				{
 					continue;
 				}
@@ -575,7 +575,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// below the area count fails the load.
 				if (!ActiveCellState.삾(pane) || !関.셳(activeRow, activeColumn) || activeIndex >= areaCount)
 				{
-					reader.筹();
+					reader.OnCorruptData();
 				}
 				int areaFirstRow = ((BiffStreamBase)reader).ReadUInt16();
 				int areaLastRow = ((BiffStreamBase)reader).ReadUInt16();
@@ -606,9 +606,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 						if (!関.뽔(areaFirstRow, areaFirstColumn, areaLastRow, areaLastColumn))
 						{
-							reader.筹();
+							reader.OnCorruptData();
 						}
-						areas[areaIndex].삾(areaFirstRow, areaFirstColumn, areaLastRow, areaLastColumn);
+						areas[areaIndex].Set(areaFirstRow, areaFirstColumn, areaLastRow, areaLastColumn);
 						if (++areaIndex == areaCount)
 						{
 							break;
@@ -636,7 +636,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				reader.筹();
+				reader.OnCorruptData();
 				continue;
 			case 37:
 				if (reader.CurrentRecordType != DefaultRowHeightRecord)
@@ -648,26 +648,26 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				RowFlags defaultRowFlags = 0;
 				if ((rowOptions & 1) != 0)
 				{
-					defaultRowFlags = RowFlags.셳;
+					defaultRowFlags = RowFlags.CustomHeight;
 				}
 				if ((rowOptions & 2) != 0)
 				{
-					defaultRowFlags |= RowFlags.쀉;
+					defaultRowFlags |= RowFlags.Hidden;
 				}
 				if ((rowOptions & 4) != 0)
 				{
-					defaultRowFlags |= RowFlags.숨;
+					defaultRowFlags |= RowFlags.ThickTop;
 				}
 				if ((rowOptions & 8) != 0)
 				{
-					defaultRowFlags |= RowFlags.식;
+					defaultRowFlags |= RowFlags.ThickBottom;
 				}
 				if (defaultRowHeight == 0)
 				{
-					// A default height of zero is replaced by 255 and the row flag 쀉 is set, as in
+					// A default height of zero is replaced by 255 and the row flag Hidden is set, as in
 					// the row records.
 					defaultRowHeight = 255;
-					defaultRowFlags |= RowFlags.쀉;
+					defaultRowFlags |= RowFlags.Hidden;
 				}
 				rowFlags.쪤((ushort)defaultRowFlags);
 				columnHeights.쪤(defaultRowHeight);
@@ -728,7 +728,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						continue;
 					}
-					ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(this.턁(), reader.줺());
+					ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(this.턁(), reader.GetSheetDrawing());
 				}
 				else if (previousType == BiffRecordStream.RecordType.Pls)
 				{
@@ -765,7 +765,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				ActiveCellState.PaneKind activePane = (ActiveCellState.PaneKind)((BiffStreamBase)reader).ReadUInt16();
 				if (!ActiveCellState.삾(activePane))
 				{
-					reader.筹();
+					reader.OnCorruptData();
 				}
 				activeSelection.쀉(activePane);
 				continue;
@@ -798,7 +798,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				// An object whose first three words are 21, 18 and 15 sets the sheet's 뽔 flag
 				// before the object goes to the shape reader.
-				if (reader.RemainingLength() > 6 && reader.쟐(0) == 21 && reader.쟐(2) == 18 && reader.쟐(4) == 15)
+				if (reader.RemainingLength() > 6 && reader.PeekUInt16(0) == 21 && reader.PeekUInt16(2) == 18 && reader.PeekUInt16(4) == 15)
 				{
 					this.뽔(true);
 				}
@@ -851,7 +851,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(this.큌(), reader.ReadByte());
+				ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(this.큌(), reader.GetWorkbookDrawing());
 				continue;
 			case 103:
 				if (reader.CurrentRecordType != FeatureHeaderRecord)
@@ -879,11 +879,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					continue;
 				}
 				reader.EnsureAvailable(10);
-				int firstColumn = reader.쟐(0);
-				int lastColumn = reader.쟐(2);
-				int columnWidth = reader.쟐(4);
+				int firstColumn = reader.PeekUInt16(0);
+				int lastColumn = reader.PeekUInt16(2);
+				int columnWidth = reader.PeekUInt16(4);
 				reader.SelectStyle(6);
-				int columnOptions = reader.쟐(8);
+				int columnOptions = reader.PeekUInt16(8);
 				// Columns between the last column record and this one receive the default column
 				// style, so gaps in the column records still get a style.
 				if (firstColumn > nextColumn)
@@ -895,12 +895,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// way later, after the flags are built.
 				if (lastColumn == 256)
 				{
-					columnStyles.쎒(reader.찎());
+					columnStyles.쎒(reader.Settings);
 					lastColumn = 16383;
 				}
 				if (!関.숨(firstColumn, lastColumn))
 				{
-					reader.筹();
+					reader.OnCorruptData();
 				}
 				ColumnFlags columnFlagValue = (ColumnFlags)(ushort)((columnOptions >> 8) & 7);
 				if ((ushort)columnFlagValue != 0)
@@ -909,30 +909,30 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if ((columnOptions & 1) != 0)
 				{
-					columnFlagValue |= ColumnFlags.쀉;
+					columnFlagValue |= ColumnFlags.Hidden;
 				}
 				if ((columnOptions & 2) != 0)
 				{
-					columnFlagValue |= ColumnFlags.셳;
+					columnFlagValue |= ColumnFlags.CustomWidth;
 				}
 				if ((columnOptions & 4) != 0)
 				{
-					columnFlagValue |= ColumnFlags.숨;
+					columnFlagValue |= ColumnFlags.BestFit;
 				}
 				if ((columnOptions & 8) != 0)
 				{
-					columnFlagValue |= ColumnFlags.식;
+					columnFlagValue |= ColumnFlags.Phonetic;
 				}
 				if ((columnOptions & 0x1000) != 0)
 				{
-					columnFlagValue |= ColumnFlags.삾;
+					columnFlagValue |= ColumnFlags.Collapsed;
 				}
 				if (lastColumn == 255)
 				{
 					lastColumn = 16383;
 				}
-				columnStyles.뽔(firstColumn, lastColumn, reader.찎());
-				// A stored width of zero marks the columns with flag 쀉 and keeps their current
+				columnStyles.뽔(firstColumn, lastColumn, reader.Settings);
+				// A stored width of zero marks the columns with flag Hidden and keeps their current
 				// width.
 				if (columnWidth != 0)
 				{
@@ -940,7 +940,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				else
 				{
-					columnFlagValue |= ColumnFlags.쀉;
+					columnFlagValue |= ColumnFlags.Hidden;
 				}
 				columnFlags.뽔(firstColumn, lastColumn, (int)(ushort)columnFlagValue);
 				nextColumn = lastColumn + 1;
@@ -952,10 +952,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					reader.AddFormattingRun(0);
 					if ((int)reader.ReadRk(6) == 0)
 					{
-						base.쀉(reader.컢(), reader.쾗(), reader.DoubleValue, false);
+						base.쀉(reader.Mark, reader.Limit, reader.DoubleValue, false);
 						continue;
 					}
-					base.뽔(reader.컢(), reader.쾗(), SpreadsheetGear.ValueError.Num);
+					base.뽔(reader.Mark, reader.Limit, SpreadsheetGear.ValueError.Num);
 					continue;
 				}
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.AutoFilter12)
@@ -1047,7 +1047,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// The filter is created only when the sheet's filter database name exists and its
 				// area spans exactly the stored column count; otherwise filtering is switched off
 				// and that name is removed.
-				if (this.뽔(out filterName, out filterArea) && filterArea.찎() == filterColumnCount)
+				if (this.뽔(out filterName, out filterArea) && filterArea.ColumnCount == filterColumnCount)
 				{
 					autoFilter = new AutoFilterImpl(this, filterArea);
 					continue;
@@ -1079,7 +1079,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// gives a zoom of 75 percent.
 				if (zoomDenominator == 0)
 				{
-					reader.筹();
+					reader.OnCorruptData();
 				}
 				activeSelection.ZoomPercent = (ushort)(zoomNumerator * 100 / zoomDenominator);
 				continue;
@@ -1151,21 +1151,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					continue;
 				}
 				reader.EnsureAvailable(4);
-				int rkRow = reader.쟐(0);
-				int rkColumn = reader.쟐(2);
+				int rkRow = reader.PeekUInt16(0);
+				int rkColumn = reader.PeekUInt16(2);
 				// Each value is six bytes after a four-byte header and the record ends with a
 				// two-byte last column, so for example a 22-byte record from column 2 gives (22 -
 				// 4) / 6 = 3 columns, 2 to 4.
 				int rkLastColumn = rkColumn + (reader.RemainingLength() - 4) / 6 - 1;
 				if (!関.삾(rkRow) || !関.숨(rkColumn, rkLastColumn))
 				{
-					reader.筹();
+					reader.OnCorruptData();
 				}
 				int rkOffset = 4;
 				while (rkColumn <= rkLastColumn)
 				{
 					reader.SelectStyle(rkOffset);
-					this.쀉(rkRow, rkColumn, reader.찎());
+					this.쀉(rkRow, rkColumn, reader.Settings);
 					if ((int)reader.ReadRk(rkOffset + 2) == 0)
 					{
 						base.쀉(rkRow, rkColumn, reader.DoubleValue, false);
@@ -1182,21 +1182,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (reader.CurrentRecordType == BiffRecordStream.RecordType.MulBlank)
 				{
 					reader.EnsureAvailable(4);
-					int blankRow = reader.쟐(0);
-					int blankColumn = reader.퉫(2);
+					int blankRow = reader.PeekUInt16(0);
+					int blankColumn = reader.PeekByte(2);
 					// Each blank cell has two bytes after the four-byte header and the last two
 					// bytes give the last column, so a record of 12 bytes from column 5 covers 5 +
 					// 4 - 2 = columns 5 to 7.
 					int blankLastColumn = blankColumn + ((reader.RemainingLength() - 4) >> 1) - 2;
 					if (!関.삾(blankRow) || !関.숨(blankColumn, blankLastColumn))
 					{
-						reader.筹();
+						reader.OnCorruptData();
 					}
 					int blankOffset = 4;
 					while (blankColumn <= blankLastColumn)
 					{
 						reader.SelectStyle(blankOffset);
-						this.쀉(blankRow, blankColumn, reader.찎());
+						this.쀉(blankRow, blankColumn, reader.Settings);
 						blankColumn++;
 						blankOffset += 2;
 					}
@@ -1221,7 +1221,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int runCount = ((BiffStreamBase)reader).ReadUInt16();
 				EscapedNameBuffer.NameEntry[] nameEntries = reader.ReadRuns(ref runCount, nameBuffer.찎());
 				int stringIndex = ckd.cek().뽔(ref nameBuffer, nameEntries);
-				base.뽔(reader.컢(), reader.쾗(), stringIndex);
+				base.뽔(reader.Mark, reader.Limit, stringIndex);
 				continue;
 			case 229:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.MergeCells)
@@ -1236,25 +1236,25 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				GridRect mergeArea = default(GridRect);
 				for (; mergeIndex < mergeEnd; mergeIndex++)
 				{
-					mergeArea.셳((int)((BiffStreamBase)reader).ReadUInt16());
-					mergeArea.삾((int)((BiffStreamBase)reader).ReadUInt16());
-					mergeArea.식((int)((BiffStreamBase)reader).ReadUInt16());
-					mergeArea.숨((int)((BiffStreamBase)reader).ReadUInt16());
-					if (mergeArea.쟐() == 0 && mergeArea.윛() == 65535)
+					mergeArea.MinRow = (int)((BiffStreamBase)reader).ReadUInt16();
+					mergeArea.MaxRow = (int)((BiffStreamBase)reader).ReadUInt16();
+					mergeArea.MinColumn = (int)((BiffStreamBase)reader).ReadUInt16();
+					mergeArea.MaxColumn = (int)((BiffStreamBase)reader).ReadUInt16();
+					if (mergeArea.MinRow == 0 && mergeArea.MaxRow == 65535)
 					{
-						mergeArea.삾(1048575);
+						mergeArea.MaxRow = 1048575;
 					}
-					if (mergeArea.쵸() == 0 && mergeArea.쳃() == 255)
+					if (mergeArea.MinColumn == 0 && mergeArea.MaxColumn == 255)
 					{
-						mergeArea.숨(16383);
+						mergeArea.MaxColumn = 16383;
 					}
-					if (!mergeArea.식())
+					if (!mergeArea.IsValid())
 					{
-						reader.筹();
+						reader.OnCorruptData();
 					}
 					// Each area is compared with the one before it, and if any is out of order the
 					// store is sorted once after the whole sheet is read, not on every insert.
-					if (mergeIndex != 0 && previousArea.삾(ref mergeArea) > 0)
+					if (mergeIndex != 0 && previousArea.CompareTo(ref mergeArea) > 0)
 					{
 						areasOutOfOrder = true;
 					}
@@ -1271,7 +1271,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.쀉(this.턁(), reader.줺());
+				ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(this.턁(), reader.GetSheetDrawing());
 				continue;
 			case 237:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.MsoDrawingSelection)
@@ -1289,7 +1289,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				for (int shapeIndex = 0; shapeIndex < shapeCount; shapeIndex++)
 				{
 					int shapeId = ((BiffStreamBase)reader).ReadInt32();
-					ShapeFactory.ShapeImpl shape = shapes.식(shapeId);
+					ShapeFactory.ShapeImpl shape = shapes.FindById(shapeId);
 					if (shape != null)
 					{
 						if (selectedShapes == null)
@@ -1308,7 +1308,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.EnsureAvailable(10);
 				reader.AddFormattingRun(0);
 				uint rkValue = reader.PeekUInt32(6);
-				base.쀉(reader.쾗())[reader.쾗()].쀉(reader.컢(), reader.턁((int)rkValue), true);
+				base.쀉(reader.Limit)[reader.Limit].쀉(reader.Mark, reader.LookupSummary((int)rkValue), true);
 				continue;
 			default:
 				continue;

@@ -11,7 +11,7 @@ internal sealed partial class CalcEngine : 鲴 {
         }
         Formula2[] stack = cells;
         int top = -1;
-        CalcEngine.CompilerState compilerState = this.쭙();
+        CalcEngine.CompilerState compilerState = this.GetFrame();
         // The compiler state is bound to the workbook for the length of the parse and is set back
         // to null on both the success path and the failure path.
         compilerState.state.뽔(record.Workbook);

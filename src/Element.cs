@@ -22,13 +22,13 @@ internal abstract class Element
 	/// Renders calculated values.
 	/// </summary>
 	/// <param name="par">params</param>
-	internal abstract void OnRenderValues(RenderPass par);
+	internal abstract void OnRenderValues(ChartRenderState par);
 
 	/// <summary>
 	/// Renders shapes.
 	/// </summary>
 	/// <param name="par">param</param>
-	internal abstract void OnRenderShapes(RenderPass par);
+	internal abstract void OnRenderShapes(ChartRenderState par);
 
 	internal Element(SeriesCollection2 collection)
 	{
@@ -101,7 +101,7 @@ internal abstract class Element
 	/// the trend lines call GetCategoryCenter while they calculate. Values must therefore be laid
 	/// out before the lines.
 	/// </summary>
-	private void Calculate(RenderPass par)
+	private void Calculate(ChartRenderState par)
 	{
 		this.OnRenderValues(par);
 		if (this.HasSeriesLines)
@@ -110,7 +110,7 @@ internal abstract class Element
 		}
 	}
 
-	private void AddErrorBarPoint(RenderPass par, int index, int x, int y)
+	private void AddErrorBarPoint(ChartRenderState par, int index, int x, int y)
 	{
 		errorBars.AddPoint(par, index, x, y);
 	}
@@ -119,7 +119,7 @@ internal abstract class Element
 	/// Series and Markers both go to OnRenderShapes, and each renderer decides which of the two it
 	/// draws on. Other layers with nothing to draw are ignored.
 	/// </summary>
-	private void Render(RenderPass par)
+	private void Render(ChartRenderState par)
 	{
 		switch (par.Layer)
 		{
@@ -208,7 +208,7 @@ internal abstract class Element
 			/// Renders calculated values.
 			/// </summary>
 			/// <param name="par">params</param>
-			internal override void OnRenderValues(RenderPass par)
+			internal override void OnRenderValues(ChartRenderState par)
 			{
 				ChartGroup group = this.ChartGroup;
 				AxisLayout categoryAxis = par.GetAxis(AxisType.Category);
@@ -247,9 +247,9 @@ internal abstract class Element
 						// Without a base value the area reaches down to where the value axis is
 						// crossed.
 						double startY = key.HasBase ? key.BaseValue : horizontalIntercept;
-						int ptX = categoryAxis.ToPixel(x);
-						int ptY = valueAxis.ToPixel(value);
-						int ptStartY = valueAxis.ToPixel(startY);
+						int ptX = categoryAxis.ValueToPosition(x);
+						int ptY = valueAxis.ValueToPosition(value);
+						int ptStartY = valueAxis.ValueToPosition(startY);
 
 						// A key landing on the same three pixels as the previous plotted key adds
 						// nothing, not even an error bar point or a label.
@@ -310,13 +310,13 @@ internal abstract class Element
 			/// Renders shapes.
 			/// </summary>
 			/// <param name="par">param</param>
-			internal override void OnRenderShapes(RenderPass par)
+			internal override void OnRenderShapes(ChartRenderState par)
 			{
 				// Area shapes are painted only on the Series layer and only in paint mode.
 				if (par.Layer == RenderLayer.Markers)
 					return;
 
-				if (par.Mode != RenderMode.Paint)
+				if (par.Phase != RenderPhase.Rendering)
 					return;
 
 				pointSets.Render(par);
@@ -365,7 +365,7 @@ internal abstract class Element
 			/// Renders calculated values.
 			/// </summary>
 			/// <param name="par">params</param>
-			internal override void OnRenderValues(RenderPass par)
+			internal override void OnRenderValues(ChartRenderState par)
 			{
 				ChartGroup group = this.ChartGroup;
 				AxisLayout categoryAxis = par.GetAxis(AxisType.Category);
@@ -417,10 +417,10 @@ internal abstract class Element
 						double startValue = key.HasBase ? key.BaseValue : horizontalIntercept;
 						double barStart, barEnd;
 						this.GetBarBounds(x, out barStart, out barEnd);
-						int ptStart = categoryAxis.ToPixel(barStart);
-						int ptEnd = categoryAxis.ToPixel(barEnd);
-						int ptY = valueAxis.ToPixel(value);
-						int ptStartY = valueAxis.ToPixel(startValue);
+						int ptStart = categoryAxis.ValueToPosition(barStart);
+						int ptEnd = categoryAxis.ValueToPosition(barEnd);
+						int ptY = valueAxis.ValueToPosition(value);
+						int ptStartY = valueAxis.ValueToPosition(startValue);
 						// A bar narrower than one pixel still gets a width of one.
 						if (ptStart == ptEnd)
 						{
@@ -533,12 +533,12 @@ internal abstract class Element
 			/// Renders shapes.
 			/// </summary>
 			/// <param name="par">param</param>
-			internal override void OnRenderShapes(RenderPass par)
+			internal override void OnRenderShapes(ChartRenderState par)
 			{
 				if (par.Layer == RenderLayer.Markers)
 					return;
 
-				if (par.Mode != RenderMode.Paint)
+				if (par.Phase != RenderPhase.Rendering)
 					return;
 
 				bars.Render(par);
@@ -596,12 +596,12 @@ internal abstract class Element
 			/// <summary>
 			/// Places no shapes; only the data label layouts are refreshed.
 			/// </summary>
-			internal override void OnRenderValues(RenderPass par)
+			internal override void OnRenderValues(ChartRenderState par)
 			{
 				this.ResetDataLabelLayouts();
 			}
 
-			internal override void OnRenderShapes(RenderPass par)
+			internal override void OnRenderShapes(ChartRenderState par)
 			{
 			}
 		}
@@ -613,12 +613,12 @@ internal abstract class Element
 			{
 			}
 
-			internal override void OnRenderValues(RenderPass par)
+			internal override void OnRenderValues(ChartRenderState par)
 			{
 				this.ResetDataLabelLayouts();
 			}
 
-			internal override void OnRenderShapes(RenderPass par)
+			internal override void OnRenderShapes(ChartRenderState par)
 			{
 			}
 		}
@@ -630,12 +630,12 @@ internal abstract class Element
 			{
 			}
 
-			internal override void OnRenderValues(RenderPass par)
+			internal override void OnRenderValues(ChartRenderState par)
 			{
 				this.ResetDataLabelLayouts();
 			}
 
-			internal override void OnRenderShapes(RenderPass par)
+			internal override void OnRenderShapes(ChartRenderState par)
 			{
 			}
 		}
@@ -659,10 +659,10 @@ internal abstract class Element
 			/// Renders calculated values.
 			/// </summary>
 			/// <param name="par">params</param>
-			internal override void OnRenderValues(RenderPass par)
+			internal override void OnRenderValues(ChartRenderState par)
 			{
 				ChartGroup group = this.ChartGroup;
-				UnitConverter converter = par.DataIsEmpty;
+				RenderDevice converter = par.DataIsEmpty;
 				沥.SeriesLayout layout = this.SeriesLayout;
 				AxisLayout categoryAxis = par.GetAxis(AxisType.Category);
 				AxisLayout valueAxis = par.GetAxis(AxisType.Value);
@@ -738,8 +738,8 @@ internal abstract class Element
 						bool visible = false;
 						double xval = key.Category;
 						double yvalue = key.Value;
-						int x = categoryAxis.ToPixel(xval);
-						int y = valueAxis.ToPixel(yvalue);
+						int x = categoryAxis.ValueToPosition(xval);
+						int y = valueAxis.ValueToPosition(yvalue);
 						int markerWidth = 0;
 						MarkerStyle markerType = MarkerStyle.None;
 
@@ -801,7 +801,7 @@ internal abstract class Element
 									state = defaultState;
 								}
 								int size = state.Size;
-								markerWidth = converter.PointsToPixels(size);
+								markerWidth = converter.PointsToPixelsX(size);
 								markerType = state.Style;
 								// Points outside either axis range stay in the marker list with no
 								// marker style, so the line still passes through them, but they
@@ -867,11 +867,11 @@ internal abstract class Element
 			/// Renders shapes.
 			/// </summary>
 			/// <param name="par">param</param>
-			internal override void OnRenderShapes(RenderPass par)
+			internal override void OnRenderShapes(ChartRenderState par)
 			{
 				// Unlike the other renderers, line markers are handed both the Series and the
 				// Markers layer.
-				if (par.Mode != RenderMode.Paint)
+				if (par.Phase != RenderPhase.Rendering)
 					return;
 
 				markers.Render(par);
@@ -917,7 +917,7 @@ internal abstract class Element
 			/// Renders calculated values.
 			/// </summary>
 			/// <param name="par">params</param>
-			internal override void OnRenderValues(RenderPass par)
+			internal override void OnRenderValues(ChartRenderState par)
 			{
 				ChartGroup group = this.ChartGroup;
 				ChartSeries2 series = this.Series;
@@ -1022,12 +1022,12 @@ internal abstract class Element
 			/// Renders shapes.
 			/// </summary>
 			/// <param name="par">param</param>
-			internal override void OnRenderShapes(RenderPass par)
+			internal override void OnRenderShapes(ChartRenderState par)
 			{
 				if (par.Layer == RenderLayer.Markers)
 					return;
 
-				if (par.Mode != RenderMode.Paint)
+				if (par.Phase != RenderPhase.Rendering)
 					return;
 
 				slices.Render(par);
@@ -1061,7 +1061,7 @@ internal abstract class Element
 			/// <summary>
 			/// Centres the point's label, if it has one, on the given pixel.
 			/// </summary>
-			private void AddDataLabel(RenderPass par, SortKey2 key, int x, int y)
+			private void AddDataLabel(ChartRenderState par, SortKey2 key, int x, int y)
 			{
 				DataLabel dataLabel = dataLabels.Create(par, key);
 				if (dataLabel != null)
@@ -1086,10 +1086,10 @@ internal abstract class Element
 
 				internal DataPointSets.PointSetCollection PointSets { get { return pointSets; } }
 
-				internal override void OnRenderValues(RenderPass par)
+				internal override void OnRenderValues(ChartRenderState par)
 				{
 					RenderContext context = par.Renderer;
-					AxisLayout.RadarAxisLayout axis = par.RadarAxis;
+					AxisLayout.RadarAxisLayout axis = par.GetRadarAxis();
 					SortKey2.KeyCollection2 keys = this.PointKeys;
 					bool renderZeros = this.RenderZeros;
 					int count = keys.Count;
@@ -1113,12 +1113,12 @@ internal abstract class Element
 					pointSets.AddRun(points);
 				}
 
-				internal override void OnRenderShapes(RenderPass par)
+				internal override void OnRenderShapes(ChartRenderState par)
 				{
 					if (par.Layer == RenderLayer.Markers)
 						return;
 
-					if (par.Mode != RenderMode.Paint)
+					if (par.Phase != RenderPhase.Rendering)
 						return;
 
 					pointSets.Render(par);
@@ -1137,11 +1137,11 @@ internal abstract class Element
 
 				internal PointMarkers.DataPointMarkerCollection Markers { get { return markers; } }
 
-				internal override void OnRenderValues(RenderPass par)
+				internal override void OnRenderValues(ChartRenderState par)
 				{
 					RenderContext context = par.Renderer;
-					UnitConverter converter = par.DataIsEmpty;
-					AxisLayout.RadarAxisLayout axis = par.RadarAxis;
+					RenderDevice converter = par.DataIsEmpty;
+					AxisLayout.RadarAxisLayout axis = par.GetRadarAxis();
 					ChartSeries2 series = this.Series;
 					SortKey2.KeyCollection2 keys = this.PointKeys;
 					ChartSeries2.SeriesData.DataPoint.DataPointCollection points = this.DataPoints;
@@ -1206,7 +1206,7 @@ internal abstract class Element
 									state = defaultState;
 								}
 								int size = state.Size;
-								markerWidth = converter.PointsToPixels(size);
+								markerWidth = converter.PointsToPixelsX(size);
 								markerType = state.Style;
 								// A value outside the radar axis range still takes part in the
 								// path but gets no marker and no label.
@@ -1225,12 +1225,12 @@ internal abstract class Element
 					}
 				}
 
-				internal override void OnRenderShapes(RenderPass par)
+				internal override void OnRenderShapes(ChartRenderState par)
 				{
 					if (par.Layer == RenderLayer.Markers)
 						return;
 
-					if (par.Mode != RenderMode.Paint)
+					if (par.Phase != RenderPhase.Rendering)
 						return;
 
 					markers.Render(par);
@@ -1256,12 +1256,12 @@ internal abstract class Element
 			/// <summary>
 			/// Places no shapes; only the data label layouts are refreshed.
 			/// </summary>
-			internal override void OnRenderValues(RenderPass par)
+			internal override void OnRenderValues(ChartRenderState par)
 			{
 				this.ResetDataLabelLayouts();
 			}
 
-			internal override void OnRenderShapes(RenderPass par)
+			internal override void OnRenderShapes(ChartRenderState par)
 			{
 			}
 		}
@@ -1273,12 +1273,12 @@ internal abstract class Element
 			{
 			}
 
-			internal override void OnRenderValues(RenderPass par)
+			internal override void OnRenderValues(ChartRenderState par)
 			{
 				this.ResetDataLabelLayouts();
 			}
 
-			internal override void OnRenderShapes(RenderPass par)
+			internal override void OnRenderShapes(ChartRenderState par)
 			{
 			}
 		}
@@ -1290,12 +1290,12 @@ internal abstract class Element
 			{
 			}
 
-			internal override void OnRenderValues(RenderPass par)
+			internal override void OnRenderValues(ChartRenderState par)
 			{
 				this.ResetDataLabelLayouts();
 			}
 
-			internal override void OnRenderShapes(RenderPass par)
+			internal override void OnRenderShapes(ChartRenderState par)
 			{
 			}
 		}
@@ -1307,12 +1307,12 @@ internal abstract class Element
 			{
 			}
 
-			internal override void OnRenderValues(RenderPass par)
+			internal override void OnRenderValues(ChartRenderState par)
 			{
 				this.ResetDataLabelLayouts();
 			}
 
-			internal override void OnRenderShapes(RenderPass par)
+			internal override void OnRenderShapes(ChartRenderState par)
 			{
 			}
 		}
@@ -1324,12 +1324,12 @@ internal abstract class Element
 			{
 			}
 
-			internal override void OnRenderValues(RenderPass par)
+			internal override void OnRenderValues(ChartRenderState par)
 			{
 				this.ResetDataLabelLayouts();
 			}
 
-			internal override void OnRenderShapes(RenderPass par)
+			internal override void OnRenderShapes(ChartRenderState par)
 			{
 			}
 		}
@@ -1341,12 +1341,12 @@ internal abstract class Element
 			{
 			}
 
-			internal override void OnRenderValues(RenderPass par)
+			internal override void OnRenderValues(ChartRenderState par)
 			{
 				this.ResetDataLabelLayouts();
 			}
 
-			internal override void OnRenderShapes(RenderPass par)
+			internal override void OnRenderShapes(ChartRenderState par)
 			{
 			}
 		}
@@ -1434,7 +1434,7 @@ internal abstract class Element
 			}
 		}
 
-		internal void Calculate(RenderPass par)
+		internal void Calculate(ChartRenderState par)
 		{
 			for (int count = items.Count, i = 0; i < count; i++)
 			{
@@ -1442,7 +1442,7 @@ internal abstract class Element
 			}
 		}
 
-		internal void Render(RenderPass par, RenderLayer layer)
+		internal void Render(ChartRenderState par, RenderLayer layer)
 		{
 			// Each Element.Render chooses what to draw from the pass's layer, so the layer must be
 			// set first.
@@ -1535,7 +1535,7 @@ internal abstract class Element
 				labels.EnsureCapacity(capacity);
 			}
 
-			internal DataLabel Create(RenderPass par, SortKey2 key)
+			internal DataLabel Create(ChartRenderState par, SortKey2 key)
 			{
 				return this.Create(par, (int)key.Index);
 			}
@@ -1545,7 +1545,7 @@ internal abstract class Element
 			/// Values take precedence over rich text, and rich text over plain text. A value color
 			/// is applied only when it is not empty. Each call creates a new DataLabel.
 			/// </summary>
-			internal DataLabel Create(RenderPass par, int index)
+			internal DataLabel Create(ChartRenderState par, int index)
 			{
 				DataLabel dataLabel = null;
 				ChartSeries2.SeriesData.DataPoint.DataPointCollection points = this.Owner.DataPoints;
@@ -1607,7 +1607,7 @@ internal abstract class Element
 				labels.Add(dataLabel);
 			}
 
-			internal void Render(RenderPass par)
+			internal void Render(ChartRenderState par)
 			{
 				int count = this.Count;
 				if (count > 0)
@@ -1706,7 +1706,7 @@ internal abstract class Element
 		/// x and y arrive as category pixel and value pixel. The error range replaces the
 		/// coordinate along the bar's direction, and the pair is swapped for horizontal charts.
 		/// </summary>
-		private void AddPoint(RenderPass par, int index, int x, int y)
+		private void AddPoint(ChartRenderState par, int index, int x, int y)
 		{
 			double low, high;
 			ErrorValueStatus status;
@@ -1719,13 +1719,13 @@ internal abstract class Element
 				int y2 = y;
 				if (this.vertical)
 				{
-					y = par.ToPixelY(low);
-					y2 = par.ToPixelY(high);
+					y = par.ValueToPixel(low);
+					y2 = par.ValueToPixel(high);
 				}
 				else
 				{
-					x = par.ToPixelX(low);
-					x2 = par.ToPixelX(high);
+					x = par.CategoryToPixel(low);
+					x2 = par.CategoryToPixel(high);
 				}
 				if (this.horizontalChart)
 				{
@@ -1748,7 +1748,7 @@ internal abstract class Element
 			}
 		}
 
-		internal void Render(RenderPass par)
+		internal void Render(ChartRenderState par)
 		{
 			// The collection forwards every error bar layer to every set, and each set draws only
 			// on its own.
@@ -1826,7 +1826,7 @@ internal abstract class Element
 				}
 			}
 
-			internal void AddPoint(RenderPass par, int index, int x, int y)
+			internal void AddPoint(ChartRenderState par, int index, int x, int y)
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
@@ -1834,7 +1834,7 @@ internal abstract class Element
 				}
 			}
 
-			internal void Render(RenderPass par)
+			internal void Render(ChartRenderState par)
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
@@ -1902,8 +1902,8 @@ internal abstract class Element
 				if (categoryAxis.IsValid(xValue) && valueAxis.IsValid(yValue))
 				{
 					this.lastX = xValue;
-					x = categoryAxis.ToPixel(xValue);
-					y = valueAxis.ToPixel(yValue);
+					x = categoryAxis.ValueToPosition(xValue);
+					y = valueAxis.ValueToPosition(yValue);
 					if (this.swapAxes)
 					{
 						int swap = x;
@@ -1922,7 +1922,7 @@ internal abstract class Element
 			this.model = model;
 		}
 
-		private void Calculate(RenderPass par)
+		private void Calculate(ChartRenderState par)
 		{
 			// Begin and End bracket the calculator's use. The finally block ends it and drops the
 			// per-pass axes and curve on every exit, including the early return.
@@ -1934,7 +1934,7 @@ internal abstract class Element
 				ChartLayout layout = renderer.Layout;
 				Element element = this.Owner;
 				RenderContext context = par.Renderer;
-				UnitConverter converter = par.DataIsEmpty;
+				RenderDevice converter = par.DataIsEmpty;
 				FontCache fonts = par.Fonts;
 				categoryAxis = par.GetAxis(AxisType.Category);
 				valueAxis = par.GetAxis(AxisType.Value);
@@ -1962,10 +1962,10 @@ internal abstract class Element
 						start = fromX;
 						end = toX;
 					}
-					int startPixel = categoryAxis.ToPixel(start);
-					int span = FastMath.Abs(categoryAxis.ToPixel(end) - startPixel);
+					int startPixel = categoryAxis.ValueToPosition(start);
+					int span = FastMath.Abs(categoryAxis.ValueToPosition(end) - startPixel);
 					int pixels = Math.Max(0, span);
-					if (context.Dpi <= 144d)
+					if (context.GetDpiX() <= 144d)
 					{
 						pointCount = pixels;
 					}
@@ -2103,7 +2103,7 @@ internal abstract class Element
 			}
 		}
 
-		private void DrawLine(RenderPass par)
+		private void DrawLine(ChartRenderState par)
 		{
 			if (this.HasPoints)
 			{
@@ -2113,7 +2113,7 @@ internal abstract class Element
 			}
 		}
 
-		private void DrawLabel(RenderPass par)
+		private void DrawLabel(ChartRenderState par)
 		{
 			if (this.HasLabel)
 			{
@@ -2157,7 +2157,7 @@ internal abstract class Element
 				}
 			}
 
-			internal void Calculate(RenderPass par)
+			internal void Calculate(ChartRenderState par)
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
@@ -2165,7 +2165,7 @@ internal abstract class Element
 				}
 			}
 
-			internal void RenderLines(RenderPass par)
+			internal void RenderLines(ChartRenderState par)
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
@@ -2173,7 +2173,7 @@ internal abstract class Element
 				}
 			}
 
-			internal void RenderLabels(RenderPass par)
+			internal void RenderLabels(ChartRenderState par)
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{

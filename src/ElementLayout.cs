@@ -387,9 +387,9 @@ internal class ElementLayout
     [System.Diagnostics.Conditional("DEBUG")]
     internal void CheckValues()
     {
-        if (this.Parent is ChartImpl.PlotAreaImpl)
+        if (this.Parent is 沥.PlotAreaImpl)
         {
-            ChartImpl.PlotAreaImpl plot = (ChartImpl.PlotAreaImpl)this.Parent;
+            沥.PlotAreaImpl plot = (沥.PlotAreaImpl)this.Parent;
             plot.CheckValues();
         }
     }
@@ -875,7 +875,7 @@ internal class ElementLayout
             writer.WriteValElement("c", "layoutTarget", "inner");
     }
 
-    private ChartImpl.ChartAreaImpl ChartElementReal
+    private 沥.ChartAreaImpl ChartElementReal
     {
         get
         {
@@ -915,7 +915,7 @@ internal class ElementLayout
         }
     }
 
-    private ChartImpl RealArea
+    private 沥 RealArea
     {
         get
         {
@@ -1173,7 +1173,7 @@ internal class ElementLayout
     
     internal interface ILayoutHost
     {
-        ChartImpl Chart { get; }
+        沥 Chart { get; }
 
         bool IsXlsLayoutNeeded { get; }
 

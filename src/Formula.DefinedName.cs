@@ -518,8 +518,8 @@ internal partial class 壔
 			EscapedNameBuffer text = drq;
 			int length;
 			int encoding;
-			Engine.Tokens.Chunk tokens;
-			Engine.Tokens.Chunk extra;
+			儍.셳 tokens;
+			儍.셳 extra;
 			if (this.IsBuiltIn())
 			{
 				options |= 32;
@@ -535,12 +535,12 @@ internal partial class 壔
 			length = text.Length();
 			encoding = text.IsAscii() ? 0 : 1;
 			stream.WriteByte(length);
-			tokens = default(Engine.Tokens.Chunk);
-			extra = default(Engine.Tokens.Chunk);
+			tokens = default(儍.셳);
+			extra = default(儍.셳);
 			if (drr != null)
 			{
 				stream.GetContext().parser.Compile(drr, false, false, out tokens, out extra);
-				stream.WriteUInt16(tokens.Length());
+				stream.WriteUInt16(tokens.뽔());
 			}
 			else
 				stream.WriteUInt16(0);
@@ -552,11 +552,11 @@ internal partial class 壔
 			stream.WriteByte(0);
 			stream.WriteByte(encoding);
 			stream.WriteChars(ref text, length, encoding);
-			if (tokens.Length() != 0)
+			if (tokens.뽔() != 0)
 			{
-				stream.WriteBytes(tokens.Bytes(), 0, tokens.Length());
-				if (extra.Length() != 0)
-					stream.WriteBytes(extra.Bytes(), 0, extra.Length());
+				stream.WriteBytes(tokens.쀉(), 0, tokens.뽔());
+				if (extra.뽔() != 0)
+					stream.WriteBytes(extra.쀉(), 0, extra.뽔());
 			}
 			stream.EndRecord();
 		}

@@ -431,7 +431,7 @@ internal partial class 壔
 			this.Process(ref A_0, true);
 			((壔.匬)A_1).SetValue(A_0.ResultValue);
 		}
-		internal override void CalcCell(ref CalcEngine.CalcContext A_0, ref CellData.CellValue2 A_1)
+		internal override void CalcCell(ref CalcEngine.CalcContext A_0, ref Worksheet.CellValue2 A_1)
 		{
 			this.Process(ref A_0, false);
 			A_1.SetDefaultNumber(ref A_0);
@@ -660,7 +660,7 @@ internal partial class 壔
 		{
 			this.variantCode = A_4;
 		}
-		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, CellData.CellValue2[] A_1, int A_2, int A_3)
+		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, Worksheet.CellValue2[] A_1, int A_2, int A_3)
 		{
 			A_0.Stats.AddValues(A_1, A_2, A_3);
 		}
@@ -807,7 +807,7 @@ internal partial class 壔
 		{
 			A_0.Stats.AddValues(A_1, A_2, A_3);
 		}
-		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, CellData.CellValue2[] A_1, int A_2, int A_3)
+		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, Worksheet.CellValue2[] A_1, int A_2, int A_3)
 		{
 			A_0.Stats.AddValues(A_1, A_2, A_3);
 		}
@@ -1032,7 +1032,7 @@ internal partial class 壔
 		{
 			this.quartileMode = A_4;
 		}
-		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, CellData.CellValue2[] A_1, int A_2, int A_3)
+		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, Worksheet.CellValue2[] A_1, int A_2, int A_3)
 		{
 			A_0.Stats.AddValues(A_1, A_2, A_3);
 		}

@@ -105,7 +105,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		return false;
 	}
 
-	internal override 蚒 bdy()
+	internal override 샃 bdy()
 	{
 		return qgi;
 	}
@@ -129,7 +129,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			// This branch builds shape-based elements, with a reusable scratch layout and writer;
 			// the other branch builds live cell layouts and drops both.
 			qgg = new CellLayout();
-			qgh = new 뚌();
+			qgh = new ScanContext();
 			qgd = new LayoutShape.LayoutShapeList();
 			qge = new LayoutShape.LayoutShapeList();
 			qgf = new LayoutShape();
@@ -144,7 +144,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		qgd = new CellLayout.CellLayoutList();
 		qge = new CellLayout.CellLayoutList();
 		qgf = new CellLayout();
-		qgf.cta().SetLayoutMode(蚒.os);
+		qgf.cta().SetLayoutMode(샃.os);
 	}
 
 	internal void UpdateLayout(RenderContext A_0)
@@ -208,8 +208,8 @@ internal partial class HeaderLayout : 阷.ObjectBase
 
 	internal override void qgx(RenderContext A_0)
 	{
-		翷 hs = A_0.ῶ((薇)4);
-		翷 hs2 = A_0.ῶ((薇)13);
+		더 hs = A_0.GetBackgroundBrush((뺤)4);
+		더 hs2 = A_0.GetBackgroundBrush((뺤)13);
 		퉰 rgn = A_0.ojy((蔮)2);
 		Render(A_0, hs, hs2, rgn, qgc.qxy().qwq(), true, false);
 	}
@@ -217,8 +217,8 @@ internal partial class HeaderLayout : 阷.ObjectBase
 	internal void RenderPrint(RenderContext A_0)
 	{
 		늹 settings = Worksheet().㐭();
-		翷 hs = A_0.ῶ((薇)5);
-		翷 hs2 = A_0.ῶ((薇)14);
+		더 hs = A_0.GetBackgroundBrush((뺤)5);
+		더 hs2 = A_0.GetBackgroundBrush((뺤)14);
 		퉰 item = A_0.ojy((蔮)3);
 		// Sheet headers are drawn only if printing includes them; the corner also needs the second
 		// setting.
@@ -236,7 +236,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		qgm = A_3;
 	}
 
-	private void Render(RenderContext A_0, 翷 A_1, 翷 A_2, 퉰 A_3, 놮 A_4, bool A_5, bool A_6)
+	private void Render(RenderContext A_0, 더 A_1, 더 A_2, 퉰 A_3, 놮 A_4, bool A_5, bool A_6)
 	{
 		UpdateLayout(A_0);
 		bwl(A_0, true);
@@ -355,7 +355,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		bwm(A_0, true);
 	}
 
-	private void RenderHeader(RenderContext A_0, HeaderItem A_1, 翷 A_2, 퉰 A_3, bool A_4, bool A_5)
+	private void RenderHeader(RenderContext A_0, HeaderItem A_1, 더 A_2, 퉰 A_3, bool A_4, bool A_5)
 	{
 		CellLayout layout = A_1.cta();
 		// Computed once, before any visibility change, and reused by both branches.
@@ -417,7 +417,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				{
 					layout = qge.Ⱞ().Add();
 				}
-				layout.SetLayoutMode((蚒)4);
+				layout.SetLayoutMode((샃)4);
 				layout.bys(position, qgl, size, qgm);
 				// -1 marks "no column" so the layout refers to a whole row.
 				layout.SetPosition(-1, index);
@@ -479,7 +479,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				{
 					layout = qgd.Ⱞ().Add();
 				}
-				layout.SetLayoutMode(蚒.Ⱞ);
+				layout.SetLayoutMode(샃.Ⱞ);
 				layout.bys(qgj, position, qgk, size);
 				layout.SetPosition(index, -1);
 				layout.osd(GetHeaderText(index));
@@ -537,10 +537,10 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		if (A_0.ojr() && A_0.ojn().ohf)
 		{
 			// The mode depends on both context checks; all other cases use the default mode.
-			qgi = 蚒.コ;
+			qgi = 샃.コ;
 			return;
 		}
-		qgi = 蚒.ず;
+		qgi = 샃.ず;
 	}
 
 	private 녕.AxisInfo RowAxis()

@@ -29,17 +29,17 @@ internal class ImageHandler
     /// pictureFormat must be a PictureFormat2, since the cast is dereferenced directly. The stored
     /// size is used first, and DeterminePictureSize is only the fallback.
     /// </summary>
-    internal void GetPictureSize(IPictureFormat pictureFormat, out double left, out double top, out double width, out double height)
+    internal void GetPictureSize(IPictureFormat pictureFormat, out double width, out double height, out double dpiX, out double dpiY)
     {
-        if (!(pictureFormat as ShapeFactory.ShapeImpl.PictureFormat2).식().뽔(out left, out top, out width, out height))
+        if (!(pictureFormat as ShapeFactory.ShapeImpl.PictureFormat2).식().뽔(out width, out height, out dpiX, out dpiY))
         {
-            this.DeterminePictureSize(pictureFormat, out left, out top, out width, out height);
+            this.DeterminePictureSize(pictureFormat, out width, out height, out dpiX, out dpiY);
         }
     }
     
-    internal virtual void DeterminePictureSize(IPictureFormat pictureFormat, out double left, out double top, out double width, out double height)
+    internal virtual void DeterminePictureSize(IPictureFormat pictureFormat, out double width, out double height, out double dpiX, out double dpiY)
     {
-        height = (width = (top = (left = 0.0)));
+        dpiY = (dpiX = (height = (width = 0.0)));
         throw new InvalidOperationException("Unable to determine picture size.");
     }
 }

@@ -6,14 +6,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 try {
                     // Only areas that span entire rows are reported. Any exception while resolving
                     // the name yields an empty string instead of propagating.
-                    SpreadsheetGear.IRange titles = this.풊.뽔(this.풊.cjn().ezm, SpreadsheetGear.ReferenceStyle.R1C1);
+                    SpreadsheetGear.IRange titles = this.worksheet.ParseRange(this.worksheet.cjn().ezm, SpreadsheetGear.ReferenceStyle.R1C1);
                     if (titles != null) {
                         System.Text.StringBuilder text = new System.Text.StringBuilder();
                         for (int i = 0; i < titles.AreaCount; i++) {
                             SpreadsheetGear.IRange area = titles.GetArea(i);
                             if (area.IsEntireRows) {
                                 if (text.Length != 0) {
-                                    text.Append(this.풊.cjn().쟐());
+                                    text.Append(this.worksheet.cjn().ListSeparator());
                                 }
                                 text.Append(area.Address);
                             }
@@ -28,13 +28,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 this.CheckAccess();
                 SpreadsheetGear.IRange rows = null;
                 if (value != null && value.Length != 0) {
-                    rows = this.풊.뽔(value, SpreadsheetGear.ReferenceStyle.R1C1);
+                    rows = this.worksheet.ParseRange(value, SpreadsheetGear.ReferenceStyle.R1C1);
                     // Only a single area that is not made of whole columns is accepted.
                     if (rows == null || rows.AreaCount != 1 || rows.IsEntireColumns) {
                         throw new System.ArgumentException(string.Concat("Invalid print title rows: '", value, "'."));
                     }
                 }
-                꼖 workbook = this.풊.ckb;
+                꼖 workbook = this.worksheet.ckb;
                 System.Text.StringBuilder formula = new System.Text.StringBuilder();
                 formula.Append('=');
                 // The title name holds columns first, then rows, joined by the separator.
@@ -47,17 +47,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         rows = rows.EntireRow;
                     }
                     if (formula.Length > 1) {
-                        formula.Append(workbook.턁().쟐());
+                        formula.Append(workbook.GetLocale().ListSeparator());
                     }
                     formula.Append(rows.Address);
                 }
                 // A formula of just "=" means neither columns nor rows are set. In that case the
                 // name is deleted instead of stored.
                 if (formula.Length > 1) {
-                    this.풊.Names.Add(this.풊.cjn().ezm, formula.ToString(), SpreadsheetGear.ReferenceStyle.R1C1);
+                    this.worksheet.Names.Add(this.worksheet.cjn().ezm, formula.ToString(), SpreadsheetGear.ReferenceStyle.R1C1);
                     return;
                 }
-                SpreadsheetGear.IName name = this.풊.Names[this.풊.cjn().ezm];
+                SpreadsheetGear.IName name = this.worksheet.Names[this.worksheet.cjn().ezm];
                 if (name != null) {
                     name.Delete();
                 }
@@ -97,28 +97,28 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             get {
                 // Margins are stored in inches and exposed in points. For example, 0.7 inches
                 // reads back as 50.4 points.
-                return this.컢 * 72d;
+                return this.RightMarginInches * 72d;
             }
             set {
                 this.CheckAccess();
                 // The point value is converted to inches before the comparison, so the change
                 // check works in stored units.
                 value /= 72d;
-                if (this.컢 != value) {
-                    this.컢 = value;
+                if (this.RightMarginInches != value) {
+                    this.RightMarginInches = value;
                     this.MarkChanged();
                 }
             }
         }
         public double TopMargin {
             get {
-                return this.쾗 * 72d;
+                return this.TopMarginInches * 72d;
             }
             set {
                 this.CheckAccess();
                 value /= 72d;
-                if (this.쾗 != value) {
-                    this.쾗 = value;
+                if (this.TopMarginInches != value) {
+                    this.TopMarginInches = value;
                     this.MarkChanged();
                 }
             }
@@ -130,7 +130,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 // While fit-to-pages is enabled, the getter reports 100 instead of the stored
                 // zoom.
                 if (!FitToPagesEnabled) {
-                    return this.큌;
+                    return this.ZoomValue;
                 }
                 return 100;
             }
@@ -143,15 +143,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 this.EnsurePrinterDefaults();
                 // Setting a zoom turns fit-to-pages off. It still counts as a change when
                 // fit-to-pages was on, even if the stored zoom is already equal.
-                if (this.큌 != value || FitToPagesEnabled) {
+                if (this.ZoomValue != value || FitToPagesEnabled) {
                     FitToPagesEnabled = false;
-                    this.큌 = value;
+                    this.ZoomValue = value;
                     this.MarkChanged();
                 }
             }
         }
         internal PageSetup2(Worksheet worksheet) {
-            this.풊 = worksheet;
+            this.worksheet = worksheet;
             // Flag 4 marks the printer defaults as not yet applied. The first
             // EnsurePrinterDefaults therefore resets paper, quality, copies, orientation and zoom.
             PrintFlags = 4;
@@ -160,17 +160,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             FirstPage = TallPages = WidePages = 1;
             FooterTexts = new string[3];
             FooterTexts[0] = FooterTexts[1] = FooterTexts[2] = "";
-            BottomMarginInches = this.쾗 = 0.75;
-            LeftMarginInches = this.컢 = 0.7;
+            BottomMarginInches = this.TopMarginInches = 0.75;
+            LeftMarginInches = this.RightMarginInches = 0.7;
             HeaderMarginInches = FooterMarginInches = 0.3;
             // This initial zoom is replaced by 100 when the printer defaults are first applied.
             // That happens because the constructor sets flag 4.
-            this.큌 = 255;
+            this.ZoomValue = 255;
             GridlinesSet = true;
         }
         internal void ApplyLegacyMargins() {
-            BottomMarginInches = this.쾗 = 1d;
-            LeftMarginInches = this.컢 = 0.75;
+            BottomMarginInches = this.TopMarginInches = 1d;
+            LeftMarginInches = this.RightMarginInches = 0.75;
             HeaderMarginInches = FooterMarginInches = 0.5;
         }
         [System.Runtime.CompilerServices.SpecialName]
@@ -295,7 +295,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             PrintFlags = (ushort)(PrintFlags & -3073 | (int)value << 10);
         }
         internal void CheckAccess() {
-            this.풊.cjl();
+            this.worksheet.cjl();
         }
         internal void CopyFrom(Worksheet.PageSetup2 source) {
             PrintFlags = source.PrintFlags;
@@ -329,10 +329,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             PrintGridlinesValue = source.PrintGridlinesValue;
             PrintHeadingsValue = source.PrintHeadingsValue;
             PrintQualityValue = source.PrintQualityValue;
-            this.츭 = source.츭;
-            this.컢 = source.컢;
-            this.쾗 = source.쾗;
-            this.큌 = source.큌;
+            this.PrintQualityVerticalValue = source.PrintQualityVerticalValue;
+            this.RightMarginInches = source.RightMarginInches;
+            this.TopMarginInches = source.TopMarginInches;
+            this.ZoomValue = source.ZoomValue;
         }
         internal void WriteFooter(ref EscapedNameBuffer buffer) {
             this.WriteSections(ref buffer, FooterTexts);
@@ -377,13 +377,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         }
         internal void ReadSetupRecord(BiffRecordStream record) {
             PaperSizeValue = (SpreadsheetGear.PaperSize)((BiffStreamBase)record).ReadUInt16();
-            this.큌 = ((BiffStreamBase)record).ReadUInt16();
+            this.ZoomValue = ((BiffStreamBase)record).ReadUInt16();
             FirstPage = ((BiffStreamBase)record).ReadUInt16();
             WidePages = ((BiffStreamBase)record).ReadUInt16();
             TallPages = ((BiffStreamBase)record).ReadUInt16();
             PrintFlags = ((BiffStreamBase)record).ReadUInt16();
             PrintQualityValue = ((BiffStreamBase)record).ReadUInt16();
-            this.츭 = ((BiffStreamBase)record).ReadUInt16();
+            this.PrintQualityVerticalValue = ((BiffStreamBase)record).ReadUInt16();
             ((BiffStreamBase)record).ReadDouble(ref HeaderMarginInches);
             ((BiffStreamBase)record).ReadDouble(ref FooterMarginInches);
             OptionsMask = ((BiffStreamBase)record).ReadUInt16();
@@ -429,8 +429,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     if (PaperSizeValue != SpreadsheetGear.PaperSize.Letter) {
                         writer.WriteIntAttribute("paperSize", (int)PaperSizeValue);
                     }
-                    if (this.큌 != 100 && !isChart) {
-                        writer.삾("scale", this.큌);
+                    if (this.ZoomValue != 100 && !isChart) {
+                        writer.WriteIntAttribute("scale", this.ZoomValue);
                     }
                 }
                 if (this.UsesFirstPageNumber() && FirstPage != 1) {
@@ -486,8 +486,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     if (PrintQualityValue != 0 && PrintQualityValue != 600) {
                         writer.WriteIntAttribute("horizontalDpi", (int)PrintQualityValue);
                     }
-                    if (this.츭 != 0 && this.츭 != 600) {
-                        writer.WriteIntAttribute("verticalDpi", (int)this.츭);
+                    if (this.PrintQualityVerticalValue != 0 && this.PrintQualityVerticalValue != 600) {
+                        writer.WriteIntAttribute("verticalDpi", (int)this.PrintQualityVerticalValue);
                     }
                     if (OptionsMask > 1) {
                         writer.WriteIntAttribute("copies", (int)OptionsMask);
@@ -551,16 +551,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             // All three sections are cleared first, so sections missing from the input read as
             // empty strings.
             sections[0] = sections[1] = sections[2] = "";
-            TextCursor cursor = new TextCursor(this.풊.cjn(), buffer);
+            TextCursor cursor = new TextCursor(this.worksheet.cjn(), buffer);
             int current = 1;
             int start = 0;
-            霌 host = this.풊.cjn();
-            while (!cursor.턁()) {
+            霌 host = this.worksheet.cjn();
+            while (!cursor.AtEnd) {
                 // A section code is recognised only when the check on the cursor passes. A lone
                 // trailing '&' is copied as ordinary text.
-                if (cursor.셳(0) == '&' && cursor.츭() > 1) {
+                if (cursor[0] == '&' && cursor.Remaining > 1) {
                     int next;
-                    switch (host.삾(cursor.셳(1))) {
+                    switch (host.ToUpper(cursor[1])) {
                     case 'L':
                         next = 0;
                         break;
@@ -573,15 +573,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     default:
                         // Unknown '&' codes are stepped over without moving start, so they stay
                         // inside the current section's text.
-                        cursor.뽔(2);
+                        cursor.Advance(2);
                         continue;
                     }
                     AppendText(ref sections[current], ref cursor, start);
-                    cursor.뽔(2);
-                    start = cursor.컢();
+                    cursor.Advance(2);
+                    start = cursor.Position;
                     current = next;
                 } else {
-                    cursor.쑇();
+                    cursor.Advance();
                 }
             }
             AppendText(ref sections[current], ref cursor, start);
@@ -601,12 +601,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         /// Nothing is appended when the cursor has not moved past start.
         /// </summary>
         private static void AppendText(ref string section, ref TextCursor cursor, int start) {
-            if (cursor.컢() > start) {
+            if (cursor.Position > start) {
                 if (section.Length != 0) {
-                    section = section + cursor.쀉(start, cursor.컢() - start);
+                    section = section + cursor.Substring(start, cursor.Position - start);
                     return;
                 }
-                section = cursor.쀉(start, cursor.컢() - start);
+                section = cursor.Substring(start, cursor.Position - start);
             }
         }
         private static void ValidateFitToPages(int value) {
@@ -622,8 +622,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             OptionsMask = 1;
             this.SetOrientation(this.IsChartPage() ? SpreadsheetGear.PageOrientation.Landscape : SpreadsheetGear.PageOrientation.Portrait);
             PaperSizeValue = SpreadsheetGear.PaperSize.Letter;
-            PrintQualityValue = this.츭 = 600;
-            this.큌 = 100;
+            PrintQualityValue = this.PrintQualityVerticalValue = 600;
+            this.ZoomValue = 100;
         }
         internal void InitializePrinterDefaults(bool queryPrinter) {
             // This runs only while flag 4 is set, so later calls do nothing.
@@ -634,14 +634,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // Any exception from querying the printer is swallowed. The reset defaults
                     // stay in place and the flag is already cleared.
                     try {
-                        this.풊.getZoomState().ftj(this);
+                        this.worksheet.getZoomState().ftj(this);
                     } catch (System.Exception) {
                     }
                 }
             }
         }
         private void MarkChanged() {
-            this.풊.뽔(迺.Page);
+            this.worksheet.뽔(迺.Page);
         }
         /// <summary>
         /// A null value is stored as an empty string. A change is raised only when the text
@@ -658,57 +658,52 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         }
         private ShapeFactory.ShapeImpl.PictureGraphic GetPicture(string position) {
             ShapeFactory.ShapeImpl shape;
-            if (this.풊.cjt() != null) {
-                shape = this.풊.cjt().뽔(position);
+            if (this.worksheet.getChartShapesBackup() != null) {
+                shape = this.worksheet.getChartShapesBackup().FindByName(position);
             } else {
                 shape = null;
             }
-            return new ShapeFactory.ShapeImpl.PictureGraphic(this.풊, shape, position);
+            return new ShapeFactory.ShapeImpl.PictureGraphic(this.worksheet, shape, position);
         }
-        [System.Runtime.CompilerServices.SpecialName]
-        ShapeFactory.종 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇() {
-            return ShapeFactory.종.쀉;
+        ShapeFactory.종 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.ClientType {
+            get { return ShapeFactory.종.쀉; }
         }
-        [System.Runtime.CompilerServices.SpecialName]
-        WorkbookFormat ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쓼() {
-            return 궱.쀉;
+        WorkbookFormat ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Format {
+            get { return WorkbookFormat.OpenXml; }
         }
-        [System.Runtime.CompilerServices.SpecialName]
-        ShapeFactory.ShapeImpl.ShapeCollection ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.얱() {
-            return null;
+        ShapeFactory.ShapeImpl.ShapeCollection ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Owner {
+            get { return null; }
         }
-        [System.Runtime.CompilerServices.SpecialName]
-        SpreadsheetGear.Shapes.IShapes ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.왦() {
-            return null;
+        SpreadsheetGear.Shapes.IShapes ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Shapes {
+            get { return null; }
         }
-        [System.Runtime.CompilerServices.SpecialName]
-        Worksheet ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.윛() {
-            return this.풊;
+        Worksheet ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Worksheet {
+            get { return this.worksheet; }
         }
-        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(bool value) {
+        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(bool value) {
         }
-        ShapeFactory ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쓼(bool create) {
-            return this.풊.ckd.뽔(궱.쀉, create);
+        ShapeFactory ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.GetFactory(bool create) {
+            return this.worksheet.ckd.뽔(WorkbookFormat.OpenXml, create);
         }
-        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(IShapeList shape, bool value, ObjRecord.ValueSourceKind source) {
+        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(IShapeList shape, bool value, ObjRecord.ValueSourceKind source) {
         }
-        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(IShapeList shape, ShapeChange change) {
+        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(IShapeList shape, ShapeChange change) {
             this.MarkChanged();
         }
-        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.쑇(double value) {
+        void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(double value) {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal 沥 GetChartHost() {
-            return this.턁;
+            return this.graphicsOwner;
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal void SetChartHost(沥 chart) {
-            this.턁 = chart;
+            this.graphicsOwner = chart;
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool IsChartPage() {
             if (this.GetChartHost() == null) {
-                return this.풊.Type == SpreadsheetGear.SheetType.Chart;
+                return this.worksheet.Type == SpreadsheetGear.SheetType.Chart;
             }
             return this.GetChartHost().IsEmbeddedInShapes();
         }
@@ -719,8 +714,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             if (!this.IsBlackAndWhite() && !this.IsDraft() && !this.UsesFirstPageNumber() && this.GetOrientation() != SpreadsheetGear.PageOrientation.Portrait) {
                 if ((int)PaperSizeValue == 0 || PaperSizeValue == SpreadsheetGear.PaperSize.Letter) {
                     if (PrintQualityValue == 0 || PrintQualityValue == 600) {
-                        if (this.츭 == 0 || this.츭 == 600) {
-                            if (OptionsMask <= 1 && BottomMarginInches == 0.75 && this.쾗 == 0.75 && LeftMarginInches == 0.7 && this.컢 == 0.7 && HeaderMarginInches == 0.3 && FooterMarginInches == 0.3 && !this.HasText(HeaderTexts)) {
+                        if (this.PrintQualityVerticalValue == 0 || this.PrintQualityVerticalValue == 600) {
+                            if (OptionsMask <= 1 && BottomMarginInches == 0.75 && this.TopMarginInches == 0.75 && LeftMarginInches == 0.7 && this.RightMarginInches == 0.7 && HeaderMarginInches == 0.3 && FooterMarginInches == 0.3 && !this.HasText(HeaderTexts)) {
                                 return this.HasText(FooterTexts);
                             }
                         }
@@ -772,7 +767,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     this.owner.PaperSizeValue = (SpreadsheetGear.PaperSize)((XmlPartReader)reader).ReadInt();
                     return;
                 case "scale":
-                    this.owner.큌 = ((XmlPartReader)reader).ReadInt();
+                    this.owner.ZoomValue = ((XmlPartReader)reader).ReadInt();
                     return;
                 case "firstPageNumber":
                     pageNumber = ((XmlPartReader)reader).ReadLong();
@@ -871,7 +866,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 case "verticalDpi":
                     ushort verticalDpi;
                     if (((XmlPartReader)reader).TryReadUShort(out verticalDpi)) {
-                        this.owner.츭 = verticalDpi;
+                        this.owner.PrintQualityVerticalValue = verticalDpi;
                     }
                     return;
                 case "copies":
@@ -906,12 +901,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 case "oddHeader":
                     // The workbook's shared address buffer is reused for parsing, so it must not
                     // be in use elsewhere during this call.
-                    reader.ReadElementTextInto(ref owner.풊.ckb.addressBuffer);
-                    owner.ParseHeader(ref owner.풊.ckb.addressBuffer);
+                    reader.ReadElementTextInto(ref owner.worksheet.ckb.addressBuffer);
+                    owner.ParseHeader(ref owner.worksheet.ckb.addressBuffer);
                     return;
                 case "oddFooter":
-                    reader.ReadElementTextInto(ref owner.풊.ckb.addressBuffer);
-                    owner.ParseFooter(ref owner.풊.ckb.addressBuffer);
+                    reader.ReadElementTextInto(ref owner.worksheet.ckb.addressBuffer);
+                    owner.ParseFooter(ref owner.worksheet.ckb.addressBuffer);
                     return;
                 // Even and first-page sections are skipped, so only the odd header and footer are
                 // kept.
@@ -943,22 +938,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         }
         SpreadsheetGear.IFactory SpreadsheetGear.IFactoryChild.Factory {
             get {
-                return 꼖.㞙();
+                return 꼖.GetFactory();
             }
         }
         SpreadsheetGear.IHyperlink SpreadsheetGear.IHyperlinks.Add(SpreadsheetGear.IRange anchor, string address, string subAddress, string screenTip, string textToDisplay) {
-            this.쓼();
+            this.CheckAccess();
             return worksheet.cellRules.Add(anchor, address, subAddress, screenTip, textToDisplay);
         }
         SpreadsheetGear.IHyperlink SpreadsheetGear.IHyperlinks.this[int index] {
             get {
-                this.쓼();
+                this.CheckAccess();
                 羷.ConditionalRules rules = worksheet.cellRules;
                 // The index counts only hyperlinks that pass the area test against this range. If
                 // too few match, IndexOutOfRangeException is thrown.
                 for (int count = ((羷.RuleList<羷>)rules).쀉(), i = 0; i < count; i++) {
                     羷 hyperlink = rules.뽔(i);
-                    if (hyperlink.식().쀉(area)) {
+                    if (hyperlink.식().Intersects(area)) {
                         if (index == 0) {
                             return hyperlink;
                         }
@@ -972,7 +967,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             get {
                 Worksheet.CellRange.ParallelSortWorker worker = new Worksheet.CellRange.ParallelSortWorker();
                 worker.쀉 = this;
-                this.쓼();
+                this.CheckAccess();
                 worker.count = ((羷.RuleList<羷>)worksheet.cellRules).쀉();
                 worker.삾 = 0;
                 // Counting runs in parallel only for 4096 or more hyperlinks, split into blocks of
@@ -986,24 +981,24 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             }
         }
         void SpreadsheetGear.IHyperlinks.Delete() {
-            this.쓼();
+            this.CheckAccess();
             羷.ConditionalRules rules = worksheet.cellRules;
             int index = ((羷.RuleList<羷>)rules).쀉();
             // The loop walks backwards, so deleting an entry does not shift the entries not yet
             // visited.
             while (index != 0) {
                 羷 hyperlink = rules.뽔(index = index - 1);
-                if (hyperlink.식().쀉(area)) {
+                if (hyperlink.식().Intersects(area)) {
                     hyperlink.Delete();
                 }
             }
         }
         public override bool Equals(object obj) {
             Worksheet.CellRange other = obj as Worksheet.CellRange;
-            if (other != null && (object)worksheet == (object)other.worksheet && GetAreaCount() == other.GetAreaCount() && this.뽔() == other.뽔() && area.셳(other.area)) {
+            if (other != null && (object)worksheet == (object)other.worksheet && GetAreaCount() == other.GetAreaCount() && this.Kind == other.Kind && area.IsSameAs(other.area)) {
                 // Area 0 was already compared through area, so the loop starts at index 1.
                 for (int i = 1; i < GetAreaCount(); i++) {
-                    if (!GetAreas()[i].셳(other.GetAreas()[i])) {
+                    if (!GetAreas()[i].IsSameAs(other.GetAreas()[i])) {
                         return false;
                     }
                 }
@@ -1012,13 +1007,38 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             return false;
         }
         public override int GetHashCode() {
-            return 繍.뽔(繍.뽔(繍.뽔(繍.뽔(繍.뽔(worksheet.GetBaseHashCode(), (int)this.뽔()), area.쵸()), area.쳃()), area.쟐()), area.윛());
+            return 繍.뽔(繍.뽔(繍.뽔(繍.뽔(繍.뽔(((糣<Worksheet>)worksheet).GetBaseHashCode(), (int)this.Kind), area.MinColumn), area.MaxColumn), area.MinRow), area.MaxRow);
         }
         public override string ToString() {
             if (worksheet.ckb != null) {
                 return string.Concat(worksheet.ToString(), "!", Address);
             }
             return Address;
+        }
+        /// <summary>
+        /// Counts the hyperlinks that meet the range, block by block of 1024, for the parallel count.
+        /// </summary>
+        internal sealed class ParallelSortWorker {
+            internal Worksheet.CellRange 쀉;
+            internal int count;
+            internal int 삾;
+            internal int 뽔(int block, System.Threading.Tasks.ParallelLoopState state, int subtotal) {
+                int start = block << 10;
+                return subtotal + 쀉.worksheet.cellRules.뽔(ref 쀉.area, start, System.Math.Min(start + 1024, count));
+            }
+            internal void 뽔(int subtotal) {
+                System.Threading.Interlocked.Add(ref 삾, subtotal);
+            }
+        }
+        /// <summary>
+        /// Gives each parallel worker its starting subtotal of zero.
+        /// </summary>
+        internal sealed class ZeroProvider {
+            internal static readonly ZeroProvider Instance = new ZeroProvider();
+            internal static System.Func<int> 쀉;
+            internal int 뽔() {
+                return 0;
+            }
         }
         /// <summary>
         /// Quoted stretches are skipped so that a target inside quotes is not matched. An unmatched

@@ -105,6 +105,26 @@ internal class 咖<T>
 	}
 
 	/// <summary>
+	/// The index of the first item equal to item, or -1.
+	/// </summary>
+	internal int IndexOf(T item)
+	{
+		return Array.IndexOf(items, item, 0, count);
+	}
+
+	/// <summary>
+	/// Removes the first item equal to item, if there is one.
+	/// </summary>
+	internal void Remove(T item)
+	{
+		int index = IndexOf(item);
+		if (index >= 0)
+		{
+			뽔(index, 1);
+		}
+	}
+
+	/// <summary>
 	/// Removes length items from start on and moves the later ones down.
 	/// </summary>
 	internal void 뽔(int start, int length)

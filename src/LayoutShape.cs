@@ -101,10 +101,10 @@ internal class LayoutShape : ICellLayoutSink
         int top = Top();
         int width = Width();
         int height = Height();
-        context.FillRect(fill, left, top, width, height);
+        context.FillRectangle(fill, left, top, width, height);
         if (!run.HasNoLength())
             run.RenderRun(context, measurer.Glyphs(), left + AnchorX(), top + AnchorY());
-        context.DrawRect(pen, left, top, width, height);
+        context.DrawRectangle(pen, left, top, width, height);
     }
 
     internal void SetOffset(int x, int y)
@@ -143,9 +143,9 @@ internal class LayoutShape : ICellLayoutSink
     /// Shape list that also collects glyphs for text layout. Runs refer to glyphs by their index in
     /// this list.
     /// </summary>
-    internal class LayoutShapeList : ItemList<LayoutShape>, IGlyphSink
+    internal class LayoutShapeList : ItemList<LayoutShape>, 快
     {
-        private ValueList<Glyph> glyphs;
+        private ValueList<CharacterInfo> glyphs;
 
         internal LayoutShapeList()
         {
@@ -171,7 +171,7 @@ internal class LayoutShape : ICellLayoutSink
         }
 
         [SpecialName]
-        bool IGlyphSink.SupportsShaping() => false;
+        bool 快.줺() => false;
 
         [SpecialName]
         int HeaderLayout.HeaderCollection.Count() => Count();
@@ -183,7 +183,7 @@ internal class LayoutShape : ICellLayoutSink
         /// Mode 0 returns the new glyph's index. Any other mode returns the index that was passed
         /// in.
         /// </summary>
-        int IGlyphSink.AddGlyph(ref Glyph glyph, int index, int mode)
+        int 快.줺(ref CharacterInfo glyph, int index, int mode)
         {
             glyphs.Add(glyph);
             if (mode != 0)
@@ -191,40 +191,40 @@ internal class LayoutShape : ICellLayoutSink
             return glyphs.Count() - 1;
         }
 
-        void IGlyphSink.GetGlyph(int index, out Glyph glyph)
+        void 快.줺(int index, out CharacterInfo glyph)
         {
             glyph = glyphs.Get(index);
         }
 
-        void IGlyphSink.GetCharIndex(int index, out int charIndex, out double advance)
+        void 快.줺(int index, out int charIndex, out double advance)
         {
-            Glyph[] buffer = glyphs.Items();
-            charIndex = buffer[index].CharIndex;
-            advance = buffer[index].Advance;
+            CharacterInfo[] buffer = glyphs.Items();
+            charIndex = buffer[index].CodePoint;
+            advance = buffer[index].NumericValue;
         }
 
-        void IGlyphSink.GetGlyphId(int index, out ushort glyphId, out double advance)
+        void 快.줺(int index, out ushort glyphId, out double advance)
         {
-            Glyph[] buffer = glyphs.Items();
-            glyphId = buffer[index].GlyphId;
-            advance = buffer[index].Advance;
+            CharacterInfo[] buffer = glyphs.Items();
+            glyphId = buffer[index].CharValue;
+            advance = buffer[index].NumericValue;
         }
 
-        void IGlyphSink.GetAdvance(int index, out double advance, out bool isSpace)
+        void 快.줺(int index, out double advance, out bool isSpace)
         {
-            Glyph[] buffer = glyphs.Items();
-            advance = buffer[index].Advance;
-            isSpace = buffer[index].IsSpace();
+            CharacterInfo[] buffer = glyphs.Items();
+            advance = buffer[index].NumericValue;
+            isSpace = buffer[index].IsWhitespace();
         }
 
-        void IGlyphSink.SetRange(int start, int length)
+        void 快.줺(int start, int length)
         {
         }
 
         /// <summary>
         /// Shaping is not supported here, which matches SupportsShaping returning false.
         /// </summary>
-        int IGlyphSink.Shape(ref int start, ref int end, Glyph[] buffer, int offset, int count, ref int position, int flags, int limit)
+        int 快.줺(ref int start, ref int end, CharacterInfo[] buffer, int offset, int count, ref int position, int flags, int limit)
         {
             return -1;
         }

@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear.Shapes;
 
-internal class LineFormat
+internal class LineFormatImpl
 {
 	private LineCap cap;
 
@@ -23,7 +23,7 @@ internal class LineFormat
 
 	private byte endArrowheadLength;
 
-	private FillFormat fill;
+	private FillFormatImpl fill;
 
 	private int width;
 
@@ -34,11 +34,11 @@ internal class LineFormat
 	/// Accent1 theme color shaded to 50%. Width starts at 0 until ApplyDefault, Read or SetWeight
 	/// sets it.
 	/// </summary>
-	internal LineFormat()
+	internal LineFormatImpl()
 	{
 		ColorSpec.ColorBuilder builder = new ColorSpec.ColorBuilder(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1);
 		builder.AddTransform(new ColorSpec.ColorTransform(ColorSpec.ColorTransform.TransformKind.Shade, 0.5f));
-		fill = new FillFormat(builder.Build());
+		fill = new FillFormatImpl(builder.Build());
 		SetRawDashStyle(LineDashStyle.Solid);
 		SetBeginArrowheadStyle(ArrowheadStyle.None);
 		SetEndArrowheadStyle(ArrowheadStyle.None);
@@ -167,7 +167,7 @@ internal class LineFormat
 		endArrowheadLength = (byte)value;
 	}
 
-	internal FillFormat GetFill()
+	internal FillFormatImpl GetFill()
 	{
 		return fill;
 	}
@@ -178,13 +178,13 @@ internal class LineFormat
 	/// </summary>
 	internal double GetWeight()
 	{
-		return ShapeProperty.ToPoints((uint)width);
+		return ShapeProperty.EmuToPoints((uint)width);
 	}
 
 	internal void SetWeight(double value)
 	{
 		// The converted value is truncated to an int, so fractional units are lost.
-		width = (int)ShapeProperty.FromPoints(value);
+		width = (int)ShapeProperty.PointsToEmu(value);
 	}
 
 	internal int GetWidth()
@@ -222,7 +222,7 @@ internal class LineFormat
 	/// override is applied first so that a "w" attribute in the markup still replaces it. Pass -1
 	/// to keep the current width. Returns whether the element carried an explicit fill child.
 	/// </summary>
-	internal bool Read(StyleElementReader reader, ShapeFactory.ShapeType shapeType, int widthOverride, bool keepDefaultFill)
+	internal bool Load(StyleElementReader reader, ShapeFactory.ShapeCode shapeType, int widthOverride, bool keepDefaultFill)
 	{
 		LineParseContext context = new LineParseContext();
 		context.Element = reader;
@@ -232,10 +232,10 @@ internal class LineFormat
 		{
 			width = widthOverride;
 		}
-		context.Element.ReadAttributes(new Action(context.ReadLineAttribute));
+		context.Element.ForEachAttribute(new SimpleCallback(context.ReadLineAttribute));
 		// Cleared just before the children are read, so only a fill element inside this ln counts.
 		context.HasFill = false;
-		context.Element.ReadChildren(new Action(context.ReadLineChild));
+		context.Element.ReadChildren(new SimpleCallback(context.ReadLineChild));
 		// Without an explicit fill, the shape-type default is applied unless the caller asks to
 		// keep the fill already set.
 		if (!context.HasFill && !keepDefaultFill)
@@ -249,11 +249,11 @@ internal class LineFormat
 	/// Picture frames and host controls always get a 1 pt width, whatever defaultWidth is. Other
 	/// shape types take defaultWidth.
 	/// </summary>
-	internal void ApplyDefault(ShapeFactory.ShapeType shapeType, int defaultWidth)
+	internal void SetDefault(ShapeFactory.ShapeCode shapeType, int defaultWidth)
 	{
-		if (shapeType == ShapeFactory.ShapeType.PictureFrame || shapeType == ShapeFactory.ShapeType.HostControl)
+		if (shapeType == ShapeFactory.ShapeCode.PictureFrame || shapeType == ShapeFactory.ShapeCode.HostControl)
 		{
-			width = (int)ShapeProperty.FromPoints(1.0);
+			width = (int)ShapeProperty.PointsToEmu(1.0);
 		}
 		else
 		{
@@ -268,11 +268,11 @@ internal class LineFormat
 	/// defaults are omitted unless writeAll is set. Arrowhead ends are written only when their
 	/// style is not None, even with writeAll.
 	/// </summary>
-	internal void Write(XmlPartWriter writer, ShapeFactory.ShapeType shapeType, bool writeAll, int level)
+	internal void Write(XmlPartWriter writer, ShapeFactory.ShapeCode shapeType, bool writeAll, int level)
 	{
-		writer.StartElement("a", "ln", OpenXmlPackage.DrawingML);
+		writer.WriteStartElement("a", "ln", OpenXmlPackage.DrawingNamespace);
 		// Width is always written, including 0.
-		writer.WriteAttribute("w", width);
+		writer.WriteIntAttribute("w", width);
 		if (writeAll || cap != LineCap.Flat)
 		{
 			writer.WriteAttribute("cap", FormatCap(cap));
@@ -288,15 +288,15 @@ internal class LineFormat
 		fill.Write(writer, shapeType);
 		if (writeAll || GetRawDashStyle() != LineDashStyle.Solid)
 		{
-			writer.StartElement("a", "prstDash");
+			writer.WriteStartElement("a", "prstDash");
 			// The raw style is written, so a round-cap dot becomes "dot", and the round look
 			// survives only through the cap attribute.
 			writer.WriteAttribute("val", FormatDashStyle(GetRawDashStyle()));
-			writer.EndElement();
+			writer.WriteEndElement();
 		}
 		if (GetBeginArrowheadStyle() != ArrowheadStyle.None)
 		{
-			writer.StartElement("a", "headEnd");
+			writer.WriteStartElement("a", "headEnd");
 			writer.WriteAttribute("type", FormatArrowheadStyle(GetBeginArrowheadStyle()));
 			// Medium is the implied default and Mixed has no markup value, so neither produces a
 			// len attribute.
@@ -308,11 +308,11 @@ internal class LineFormat
 			{
 				writer.WriteAttribute("w", FormatArrowheadWidth(GetBeginArrowheadWidth()));
 			}
-			writer.EndElement();
+			writer.WriteEndElement();
 		}
 		if (GetEndArrowheadStyle() != ArrowheadStyle.None)
 		{
-			writer.StartElement("a", "tailEnd");
+			writer.WriteStartElement("a", "tailEnd");
 			writer.WriteAttribute("type", FormatArrowheadStyle(GetEndArrowheadStyle()));
 			if (GetEndArrowheadLength() != ArrowheadLength.Medium && GetEndArrowheadLength() != ArrowheadLength.Mixed)
 			{
@@ -322,12 +322,12 @@ internal class LineFormat
 			{
 				writer.WriteAttribute("w", FormatArrowheadWidth(GetEndArrowheadWidth()));
 			}
-			writer.EndElement();
+			writer.WriteEndElement();
 		}
-		writer.EndElement();
+		writer.WriteEndElement();
 	}
 
-	internal SpreadsheetGear.Color GetColor(ColorContext context)
+	internal SpreadsheetGear.Color GetColor(坪 context)
 	{
 		return fill.GetFill().ResolveColor(context);
 	}
@@ -337,7 +337,7 @@ internal class LineFormat
 	/// the stored value, but width and fill are always written. When the fill is hidden, only the
 	/// Line flag is updated, and the other line properties keep whatever the list already holds.
 	/// </summary>
-	internal void WriteProperties(ShapeProperty.ShapePropertyList properties)
+	internal void SaveTo(ShapeProperty.ShapePropertyList properties)
 	{
 		properties.SetSection(ShapeProperty.Section.Line);
 		properties.SetFlag(ShapeProperty.FlagId.Line, fill.IsVisible(), properties.FlagDefault(true));
@@ -403,7 +403,7 @@ internal class LineFormat
 	/// Loads the line from the binary property list. When the Line flag is off, only width and fill
 	/// are taken and the fill is hidden. Dash, cap and arrowheads then keep their previous values.
 	/// </summary>
-	internal void ReadProperties(ShapeProperty.ShapePropertyList properties)
+	internal void LoadFrom(ShapeProperty.ShapePropertyList properties)
 	{
 		if (!properties.GetFlag(ShapeProperty.FlagId.Line, properties.FlagDefault(true)))
 		{
@@ -429,7 +429,7 @@ internal class LineFormat
 		SetEndArrowheadLength(ToArrowheadLength((ShapeFactory.ScaleMode)properties[ShapeProperty.PropertyId.LineEndArrowLength].RawValue));
 	}
 
-	internal void CopyFrom(LineFormat other)
+	internal void CopyFrom(LineFormatImpl other)
 	{
 		CopyFrom(other, null);
 	}
@@ -439,7 +439,7 @@ internal class LineFormat
 	/// over. The fill is copied into the existing FillFormat instead of sharing the other object's
 	/// instance. colors is passed through to that fill copy.
 	/// </summary>
-	internal void CopyFrom(LineFormat other, ColorSpec colors)
+	internal void CopyFrom(LineFormatImpl other, ColorSpec colors)
 	{
 		cap = other.cap;
 		compoundStyle = other.compoundStyle;
@@ -864,7 +864,7 @@ internal class LineFormat
 	{
 		public StyleElementReader Element;
 
-		public LineFormat Owner;
+		public LineFormatImpl Owner;
 
 		public bool HasFill;
 
@@ -872,7 +872,7 @@ internal class LineFormat
 		/// Despite its name, this is the shape type, passed to the fill defaults and to noFill
 		/// reading.
 		/// </summary>
-		public ShapeFactory.ShapeType SchemeColor;
+		public ShapeFactory.ShapeCode SchemeColor;
 
 		internal void ReadLineAttribute()
 		{
@@ -880,19 +880,19 @@ internal class LineFormat
 			{
 			case "w":
 				// Replaces any width override given to Read.
-				Owner.width = ((OpenXmlReader)Element).ReadIntValue();
+				Owner.width = Element.ReadInt();
 				break;
 			case "cap":
-				Owner.cap = LineFormat.ParseCap(Element.GetReader().Value);
+				Owner.cap = LineFormatImpl.ParseCap(Element.GetReader().Value);
 				break;
 			case "cmpd":
-				Owner.compoundStyle = LineFormat.ParseCompoundStyle(Element.GetReader().Value);
+				Owner.compoundStyle = LineFormatImpl.ParseCompoundStyle(Element.GetReader().Value);
 				break;
 			case "algn":
-				Owner.alignment = LineFormat.ParseAlignment(Element.GetReader().Value);
+				Owner.alignment = LineFormatImpl.ParseAlignment(Element.GetReader().Value);
 				break;
 			default:
-				((OpenXmlReader)Element).SkipUnknownAttribute();
+				Element.CheckAttribute();
 				break;
 			}
 		}
@@ -923,13 +923,13 @@ internal class LineFormat
 				Owner.fill.ReadPatternFill(Element);
 				break;
 			case "prstDash":
-				Element.ReadAttributes(new Action(this.ReadDashAttribute));
+				Element.ForEachAttribute(new SimpleCallback(this.ReadDashAttribute));
 				break;
 			case "headEnd":
-				Element.ReadAttributes(new Action(this.ReadHeadEndAttribute));
+				Element.ForEachAttribute(new SimpleCallback(this.ReadHeadEndAttribute));
 				break;
 			case "tailEnd":
-				Element.ReadAttributes(new Action(this.ReadTailEndAttribute));
+				Element.ForEachAttribute(new SimpleCallback(this.ReadTailEndAttribute));
 				break;
 			// Child elements that are recognised but not stored here are skipped whole.
 			case "custDash":
@@ -940,7 +940,7 @@ internal class LineFormat
 				Element.SkipElement();
 				break;
 			default:
-				((OpenXmlReader)Element).SkipUnknownElement();
+				Element.SkipIgnorable();
 				break;
 			}
 		}
@@ -952,11 +952,11 @@ internal class LineFormat
 		{
 			if (Element.CurrentLocalName() == "val")
 			{
-				Owner.SetRawDashStyle(LineFormat.ParseDashStyle(Element.GetReader().Value));
+				Owner.SetRawDashStyle(LineFormatImpl.ParseDashStyle(Element.GetReader().Value));
 			}
 			else
 			{
-				((OpenXmlReader)Element).SkipUnknownAttribute();
+				Element.CheckAttribute();
 			}
 		}
 
@@ -965,16 +965,16 @@ internal class LineFormat
 			switch (Element.CurrentLocalName())
 			{
 			case "type":
-				Owner.SetBeginArrowheadStyle(LineFormat.ParseArrowheadStyle(Element.GetReader().Value));
+				Owner.SetBeginArrowheadStyle(LineFormatImpl.ParseArrowheadStyle(Element.GetReader().Value));
 				break;
 			case "len":
-				Owner.SetBeginArrowheadLength(LineFormat.ParseArrowheadLength(Element.GetReader().Value));
+				Owner.SetBeginArrowheadLength(LineFormatImpl.ParseArrowheadLength(Element.GetReader().Value));
 				break;
 			case "w":
-				Owner.SetBeginArrowheadWidth(LineFormat.ParseArrowheadWidth(Element.GetReader().Value));
+				Owner.SetBeginArrowheadWidth(LineFormatImpl.ParseArrowheadWidth(Element.GetReader().Value));
 				break;
 			default:
-				((OpenXmlReader)Element).SkipUnknownAttribute();
+				Element.CheckAttribute();
 				break;
 			}
 		}
@@ -984,16 +984,16 @@ internal class LineFormat
 			switch (Element.CurrentLocalName())
 			{
 			case "type":
-				Owner.SetEndArrowheadStyle(LineFormat.ParseArrowheadStyle(Element.GetReader().Value));
+				Owner.SetEndArrowheadStyle(LineFormatImpl.ParseArrowheadStyle(Element.GetReader().Value));
 				break;
 			case "len":
-				Owner.SetEndArrowheadLength(LineFormat.ParseArrowheadLength(Element.GetReader().Value));
+				Owner.SetEndArrowheadLength(LineFormatImpl.ParseArrowheadLength(Element.GetReader().Value));
 				break;
 			case "w":
-				Owner.SetEndArrowheadWidth(LineFormat.ParseArrowheadWidth(Element.GetReader().Value));
+				Owner.SetEndArrowheadWidth(LineFormatImpl.ParseArrowheadWidth(Element.GetReader().Value));
 				break;
 			default:
-				((OpenXmlReader)Element).SkipUnknownAttribute();
+				Element.CheckAttribute();
 				break;
 			}
 		}
@@ -1009,6 +1009,17 @@ internal class LineFormat
 		ThickThin,
 		ThinThick,
 		Triple
+	}
+
+	/// <summary>
+	/// The line's end cap. The values are the binary property codes (SaveTo and LoadFrom store them
+	/// as they are): Round 0, Square 1, Flat 2.
+	/// </summary>
+	internal enum LineCap : byte
+	{
+		Round,
+		Square,
+		Flat
 	}
 
 	/// <summary>

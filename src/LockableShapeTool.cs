@@ -24,7 +24,7 @@ internal abstract class LockableShapeTool : ShapeBase
 	/// <summary>
 	/// Hit testing is a plain bounds check without the tolerance, and fails for parts of a chart.
 	/// </summary>
-	internal override bool HitTest(DrawingContext drawingContext, int hitToleranceInPixels, int x, int y)
+	internal override bool HitTest(RenderDevice drawingContext, int hitToleranceInPixels, int x, int y)
 	{
 		return !this.isPartOfChart && GetBounds().Contains(x, y);
 	}

@@ -1009,7 +1009,7 @@ internal class ObjRecord
 	internal string GetChartMacro(XmlPartWriter writer)
 	{
 		OpenXmlPackage package = writer.GetPackageWriter();
-		if (package.줺() && package.퉫().줺())
+		if (package.IsMacroEnabled && package.Workbook.HasVbaProject())
 		{
 			return this.GetMacro();
 		}
@@ -1068,7 +1068,7 @@ internal class ObjRecord
 				return;
 			case RecordKind.RadioButtonData:
 			{
-				byte[] data = reader.컢(length);
+				byte[] data = reader.ReadBytes(length);
 				this.records.Add(new ControlRecord.ObjectLinkRecord(data));
 				break;
 			}
@@ -1091,7 +1091,7 @@ internal class ObjRecord
 			}
 			default:
 			{
-				byte[] data = reader.컢(length);
+				byte[] data = reader.ReadBytes(length);
 				this.records.Add(new ControlRecord(kind, data));
 				break;
 			}
@@ -1711,7 +1711,7 @@ internal class ObjRecord
 	{
 		if (this.shape.HasText)
 		{
-			writer.쀉("lockText", this.shape.EnsureText().윛());
+			writer.WriteTrueAttribute("lockText", this.shape.EnsureText().윛());
 		}
 	}
 	internal void WriteVmlClientData(VmlShapeWriter writer)
@@ -2091,7 +2091,7 @@ internal class ObjRecord
 			reader.Skip(4);
 			if (size != 0)
 			{
-				formula = reader.쳃().calcEngine.뽔(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.츭(), true, false, false, false);
+				formula = reader.Document.calcEngine.뽔(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
 				formula.啋();
 			}
 			else
@@ -2121,7 +2121,7 @@ internal class ObjRecord
 				{
 					壔.儍.셳 encoded;
 					壔.儍.셳 extra;
-					writer.쳃().calcEngine.뽔(formula, false, false, out encoded, out extra);
+					writer.Document.calcEngine.뽔(formula, false, false, out encoded, out extra);
 					this.info = new System.Nullable<壔.儍.셳>(encoded);
 					return;
 				}
@@ -2251,13 +2251,13 @@ internal class ObjRecord
 		{
 			private 壔.Formula2 formula;
 			private Worksheet worksheet;
-			internal FormulaRecord(ObjRecord.RecordKind kind, int length, BiffRecordStream reader) : this(reader.츭(), kind)
+			internal FormulaRecord(ObjRecord.RecordKind kind, int length, BiffRecordStream reader) : this(reader.CurrentContext, kind)
 			{
 				if (length != 0)
 				{
 					int size = ((BiffStreamBase)reader).ReadUInt16();
 					reader.Skip(4);
-					this.formula = reader.쳃().calcEngine.뽔(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.츭(), true, false, false, false);
+					this.formula = reader.Document.calcEngine.뽔(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
 					this.formula.啋();
 					reader.Skip(1);
 				}
@@ -2335,7 +2335,7 @@ internal class ObjRecord
 					((BiffStreamBase)writer).WriteUInt16((int)this.GetKind());
 					壔.儍.셳 encoded;
 					壔.儍.셳 extra;
-					writer.쳃().calcEngine.뽔(this.formula, false, false, out encoded, out extra);
+					writer.Document.calcEngine.뽔(this.formula, false, false, out encoded, out extra);
 					((BiffStreamBase)writer).WriteUInt16(encoded.뽔() + 7);
 					((BiffStreamBase)writer).WriteUInt16(encoded.뽔());
 					((BiffStreamBase)writer).WriteZeros(4);
@@ -2373,7 +2373,7 @@ internal class ObjRecord
 			/// and per-item flags. On failure the formula taken so far is released before
 			/// rethrowing.
 			/// </summary>
-			internal ListRecord(int length, BiffRecordStream reader, ObjRecord owner) : this(reader.츭())
+			internal ListRecord(int length, BiffRecordStream reader, ObjRecord owner) : this(reader.CurrentContext)
 			{
 				this.holder = new ObjRecord.ControlRecord.FormulaHolder(reader);
 				try

@@ -11,7 +11,7 @@ internal abstract partial class AxisLayout
         /// <summary>
         /// Category label drawn at the outer end of a radar spoke.
         /// </summary>
-        internal class RadarLabel : 㯜
+        internal class RadarLabel : DataLabelDrawObject
         {
             internal class RadarLabelCollection
             {
@@ -79,7 +79,7 @@ internal abstract partial class AxisLayout
                     int count = labels.쓼();
                     for (int i = 0; i < count; i++)
                     {
-                        labels.셳(i).韁(A_0);
+                        labels.셳(i).Paint(A_0);
                     }
                 }
 
@@ -105,20 +105,23 @@ internal abstract partial class AxisLayout
                 return 샃.턁;
             }
 
-            internal override void 韁(ChartRenderState A_0)
+            internal override void Paint(ChartRenderState A_0)
             {
                 if (A_0.Phase != RenderPhase.Rendering)
                 {
                     return;
                 }
                 RenderContext renderer = A_0.Renderer;
-                慕 style = A_0.윛();
-                base.뽔(renderer, style);
+                ScanContext style = A_0.Target;
+                base.Draw(renderer, style);
             }
 
-            protected override 铲 顶()
+            protected override 铲 SelectionKind
             {
-                return 铲.츭;
+                get
+                {
+                    return 铲.츭;
+                }
             }
         }
 
@@ -317,8 +320,8 @@ internal abstract partial class AxisLayout
                 if (HasRadarLabels())
                 {
                     RenderContext renderer = A_0.Renderer;
-                    慕 style = A_0.윛();
-                    A_0.DataIsEmpty;
+                    ScanContext style = A_0.Target;
+                    RenderDevice units = A_0.DataIsEmpty;
                     坪 state = GetChartState().턁();
                     SpreadsheetGear.IFont font = radarLabelMetrics.GetFont();
                     int rotation = radarLabelMetrics.GetRotation();
@@ -335,7 +338,7 @@ internal abstract partial class AxisLayout
                         format.뽔(state, value, ref label.lineLayout, 11, true);
                         EscapedNameBuffer buffer = label.lineLayout.삾();
                         string text = buffer.ToString();
-                        label.뽔(renderer, style, font, text, rotation, width, height, flags);
+                        label.Init(renderer, style, font, text, rotation, width, height, flags);
                         if (label.lineLayout.식())
                         {
                             label.뽔(label.lineLayout.쓼());
@@ -392,9 +395,9 @@ internal abstract partial class AxisLayout
                     퉰 format = A_0.CreatePen(axis.Format);
                     // The renderer state is pushed and popped around each spoke batch, because the
                     // drawing changes that state.
-                    renderer.쀉();
+                    renderer.BeginGroup();
                     spokeTicks.DrawAxisLines(renderer, format);
-                    renderer.뽔();
+                    renderer.EndGroup();
                 }
                 break;
             case LegendStyleOptions.쀉:
@@ -402,17 +405,17 @@ internal abstract partial class AxisLayout
                 {
                     RenderContext renderer = A_0.Renderer;
                     퉰 minorFormat = A_0.CreatePen(axis.MinorGridlines.Format);
-                    renderer.쀉();
+                    renderer.BeginGroup();
                     spokeTicks.DrawMinorGridlines(renderer, minorFormat);
-                    renderer.뽔();
+                    renderer.EndGroup();
                 }
                 if (HasMajorGridlines())
                 {
                     RenderContext renderer = A_0.Renderer;
                     퉰 majorFormat = A_0.CreatePen(axis.MajorGridlines.Format);
-                    renderer.쀉();
+                    renderer.BeginGroup();
                     spokeTicks.DrawMajorGridlines(renderer, majorFormat);
-                    renderer.뽔();
+                    renderer.EndGroup();
                 }
                 break;
             case LegendStyleOptions.삾:

@@ -368,9 +368,9 @@ internal abstract class RenderContext : IDisposable
         AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(grid);
         while (cursor.삾())
         {
-            헹 bounds;
-            cursor.뽔(out bounds);
-            this.FillArea(brush, bounds);
+            GridRect area;
+            cursor.뽔(out area);
+            this.FillArea(brush, new 헹(area.MinColumn, area.MinRow, area.MaxColumn - area.MinColumn + 1, area.MaxRow - area.MinRow + 1));
         }
     }
     

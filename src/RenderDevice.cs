@@ -18,7 +18,7 @@ internal abstract class RenderDevice
     
     private GraphicsTransform cache;
     
-    protected 종 Transform;
+    protected Rotation Transform;
     
     private StringBuilder lineBuilder;
     
@@ -350,13 +350,13 @@ internal abstract class RenderDevice
     }
     
     /// <summary>
-    /// Transform is never assigned in this base class, so a derived class has to set it before this
-    /// runs.
+    /// Transform keeps the sine and cosine of the last angle, so a repeated angle skips the trig
+    /// calls.
     /// </summary>
     internal void RotateExtent(double angle, ref double width, ref double height)
     {
-        this.Transform.뽔(angle);
-        this.Transform.뽔(ref width, ref height);
+        this.Transform.SetAngle(angle);
+        this.Transform.GetRotatedSize(ref width, ref height);
     }
     
     /// <summary>

@@ -335,6 +335,26 @@ internal enum 꿐
 }
 
 /// <summary>
+/// Parts of a view that wait to be laid out or drawn again: one bit each, set by invalidation and
+/// cleared once the part is done (PendingChanges, 凇). 쓼 is the layout of the plot area.
+/// </summary>
+[System.Flags]
+internal enum ㇶ
+{
+	쀉 = 1,
+	삾 = 2,
+	셳 = 4,
+	윛 = 8,
+	숨 = 0x10,
+	쎒 = 0x20,
+	쑇 = 0x40,
+	쓼 = 0x80,
+	얱 = 0x100,
+	왦 = 0x200,
+	식 = 0x400
+}
+
+/// <summary>
 /// The render state of a RenderContext.
 /// </summary>
 internal enum 벅
@@ -379,7 +399,8 @@ internal enum 샃
 	큌,
 	숨,
 	컢,
-	식
+	식,
+	쵸
 }
 
 /// <summary>

@@ -41,7 +41,7 @@ internal class SelectionHandles
 		}
 		if (DrawMode == HandleMode.Framed)
 		{
-			int halfSize = graphics.GetDevice().쎒(150) / 2;
+			int halfSize = graphics.GetDevice().TwipsToDeviceX(150) / 2;
 			bounds.쀉(halfSize, halfSize);
 		}
 		if ((pointTypes & 묛.쀉) != 0)
@@ -143,7 +143,7 @@ internal class SelectionHandles
 			for (int i = 0; i < points.Count; i++)
 			{
 				헹 handleBounds = points[i].Bounds;
-				graphics.좊(backgroundBrush, pen, handleBounds);
+				graphics.FillShape(backgroundBrush, pen, handleBounds);
 			}
 		}
 	}
@@ -178,7 +178,7 @@ internal class SelectionHandles
 			더 brush = graphics.CreatePatternBrush(style, SpreadsheetGear.SystemColors.Window, SpreadsheetGear.SystemColors.WindowText);
 			for (int j = 0; j < bounds.Count; j++)
 			{
-				graphics.ᾔ(brush, bounds[j]);
+				graphics.FillArea(brush, bounds[j]);
 			}
 			break;
 		}
@@ -205,7 +205,7 @@ internal class SelectionHandles
 	/// </summary>
 	internal void Resize(RenderContext graphics, 헹 bounds)
 	{
-		int size = graphics.GetDevice().쎒(120);
+		int size = graphics.GetDevice().TwipsToDeviceX(120);
 		bounds.쀉(size, size);
 		int left = bounds.쓼();
 		int top = bounds.쑇();
@@ -258,7 +258,7 @@ internal class SelectionHandles
 		case 멦.쀉:
 			break;
 		}
-		int halfSize = graphics.GetDevice().쎒(150) / 2;
+		int halfSize = graphics.GetDevice().TwipsToDeviceX(150) / 2;
 		// The box is centered on the chosen point and spans twice the half size.
 		헹 handleBounds = 헹.뽔(x - halfSize, y - halfSize, x + halfSize, y + halfSize);
 		return new EdgeHandle(handleBounds, position, maintainScale);

@@ -40,7 +40,7 @@ internal abstract class ShapeBase : Appearance {
 			return ! IsLayoutPending() ? GetDrawer().GetActiveShape() : null;
 		}
 
-		[SpecialName] internal DrawingContext GetDrawingContext() {
+		[SpecialName] internal RenderDevice GetDrawingContext() {
 			return GetRenderContext() == null ? null : GetRenderContext().GetDrawingContext();
 		}
 
@@ -328,7 +328,7 @@ internal abstract class ShapeBase : Appearance {
 				if ( this.bounds.Contains( x, y ) ) {
 					// The drawing context is acquired per call and released in finally, even when
 					// a shape is found and returned early.
-					DrawingContext drawingContext = this.GetViewHost().AcquireDrawingContext();
+					RenderDevice drawingContext = this.GetViewHost().AcquireDrawingContext();
 					try {
 						int c_i = this.GetCount();
 						while ( c_i-- > 0 ) {
@@ -463,7 +463,7 @@ internal abstract class ShapeBase : Appearance {
 	#endregion
 
 	#region Constructors
-	internal abstract bool HitTest( DrawingContext drawingContext, int tolerance, int x, int y );
+	internal abstract bool HitTest( RenderDevice drawingContext, int tolerance, int x, int y );
 	internal abstract void DrawContent( RenderContext context );
 
 	internal ShapeBase( ShapeCollection container ) {
@@ -633,11 +633,11 @@ internal abstract class ShapeBase : Appearance {
 		this.disposed = true;
 	}
 
-	[SpecialName] protected DrawingContext GetDrawingContext() {
-		DrawingContext drawingContext = this.GetContainer().GetDrawingContext();
+	[SpecialName] protected RenderDevice GetDrawingContext() {
+		RenderDevice drawingContext = this.GetContainer().GetDrawingContext();
 		// Outside a render pass the collection has no context, so the worksheet's drawing context
 		// is used instead.
-		return drawingContext != null ? drawingContext : this.GetShapeImpl().Worksheet.GetDrawingContext();
+		return drawingContext != null ? drawingContext : this.GetShapeImpl().Worksheet.getZoomState();
 	}
 
 	protected FillBrush CreateFillBrush( RenderContext context ) {
@@ -796,7 +796,7 @@ internal class ChartShape : ShapeBase, IChartHost {
 		base.Dispose();
 	}
 
-	internal override bool HitTest( DrawingContext drawingContext, int tolerance, int x, int y ) {
+	internal override bool HitTest( RenderDevice drawingContext, int tolerance, int x, int y ) {
 		// The hit area grows by the larger of the tolerance and half the border width. For
 		// example, tolerance 2 with a line width of 6 inflates the bounds by 3.
 		int inflate = System.Math.Max( tolerance, this.GetLineWidth() / 2 );
@@ -876,7 +876,7 @@ internal class ChartShape : ShapeBase, IChartHost {
 	ShapeSelection2 IChartHost.GetShapeSelection() {
 		return base.GetViewHost().GetShapeSelection();
 	}
-	DrawingContext IChartHost.AcquireDrawingContext() {
+	RenderDevice IChartHost.AcquireDrawingContext() {
 		return base.GetViewHost().AcquireDrawingContext();
 	}
 	void IChartHost.ReleaseDrawingContext() {

@@ -33,7 +33,7 @@ internal partial class ShapeFactory : IDrawingNode
 					}
 					// The offset is capped at the row height, so an offset larger than its row
 					// cannot push the top into the following row.
-					double value = this.Worksheet.GetGridMetrics().RowToPoints(this.RowIndex) + Math.Min(this.Worksheet.RowHeight(this.RowIndex), this.RowOffsetPoints());
+					double value = this.Worksheet.GetWindowInfo().RowToPoints(this.RowIndex) + Math.Min(this.Worksheet.GetRowHeightPoints(this.RowIndex), this.RowOffsetPoints());
 					if (!this.TopResolved)
 					{
 						this.Top2 = value;
@@ -89,7 +89,7 @@ internal partial class ShapeFactory : IDrawingNode
 					// The right edge is the start of the right column plus its offset, capped at
 					// that column's width. Width is then that edge minus Left2, so Left2 must be
 					// resolved before the subtraction.
-					double value = worksheet.GetGridMetrics().ColumnToPoints(this.RightColumnIndex) + Math.Min(worksheet.ColumnWidth(worksheet.GetGridMetrics().GetRenderContext(), this.RightColumnIndex), this.RightColumnOffsetPoints());
+					double value = worksheet.GetWindowInfo().ColumnToPoints(this.RightColumnIndex) + Math.Min(worksheet.GetColumnWidthPoints(worksheet.GetWindowInfo().GetMetrics(), this.RightColumnIndex), this.RightColumnOffsetPoints());
 
 					if (!this.LeftResolved)
 					{
@@ -154,12 +154,12 @@ internal partial class ShapeFactory : IDrawingNode
 					}
 					else
 					{
-						double num = this.Worksheet.GetGridMetrics().PointsToRow(this.Top2);
+						double num = this.Worksheet.GetWindowInfo().PointsToRow(this.Top2);
 						this.RowIndex = (int)num;
 						// The fractional part of the row position is scaled by that row's own
 						// height, so rows of different heights give different offsets for the same
 						// fraction.
-						this.RowOffset = Math.Round(this.Worksheet.RowHeight(this.RowIndex) * (num - this.RowIndex) * 12700.0);
+						this.RowOffset = Math.Round(this.Worksheet.GetRowHeightPoints(this.RowIndex) * (num - this.RowIndex) * 12700.0);
 						if (updateVersion)
 							this.Version = this.Worksheet.GetVersion();
 					}
@@ -182,9 +182,9 @@ internal partial class ShapeFactory : IDrawingNode
 					}
 					else
 					{
-						double num = this.Worksheet.GetGridMetrics().PointsToColumn(this.Left2);
+						double num = this.Worksheet.GetWindowInfo().PointsToColumn(this.Left2);
 						this.ColumnIndex = (short)num;
-						this.ColumnOffset = Math.Round(this.Worksheet.ColumnWidth(this.Worksheet.GetRenderContext(), this.ColumnIndex) * (num - this.ColumnIndex) * 12700.0);
+						this.ColumnOffset = Math.Round(this.Worksheet.GetColumnWidthPoints(this.Worksheet.getZoomState(), this.ColumnIndex) * (num - this.ColumnIndex) * 12700.0);
 					}
 
 					this.ColumnAnchorResolved = true;
@@ -202,7 +202,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					if (this.IsCalcAutoSizeText)
 					{
-						RenderDevice context = this.Worksheet.GetRenderContext();
+						RenderDevice context = this.Worksheet.getZoomState();
 						TextBody text = this.shape.EnsureText();
 						double width, height;
 						if (text.HasText)
@@ -223,7 +223,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						// The outline weight is added to both dimensions so the border is not
 						// drawn over the text.
-						double margin = this.shape.Properties.GetLineFormat().GetWeight();
+						double margin = this.shape.Properties.GetLine().GetWeight();
 						width += margin;
 						height += margin;
 						this.Width2 = width;
@@ -252,9 +252,9 @@ internal partial class ShapeFactory : IDrawingNode
 					}
 					else
 					{
-						double num = this.Worksheet.GetGridMetrics().PointsToRow(this.Top2 + this.Height2);
+						double num = this.Worksheet.GetWindowInfo().PointsToRow(this.Top2 + this.Height2);
 						this.BottomRowIndex = (int)num;
-						this.BottomRowOffset = Math.Round(this.Worksheet.RowHeight(this.BottomRowIndex) * (num - this.BottomRowIndex) * 12700.0);
+						this.BottomRowOffset = Math.Round(this.Worksheet.GetRowHeightPoints(this.BottomRowIndex) * (num - this.BottomRowIndex) * 12700.0);
 						if (updateVersion)
 							this.Version = this.Worksheet.GetVersion();
 					}
@@ -279,9 +279,9 @@ internal partial class ShapeFactory : IDrawingNode
 					}
 					else
 					{
-						double num = this.Worksheet.GetGridMetrics().PointsToColumn(this.Left2 + this.Width2);
+						double num = this.Worksheet.GetWindowInfo().PointsToColumn(this.Left2 + this.Width2);
 						this.RightColumnIndex = (short)num;
-						this.RightColumnOffset = Math.Round(this.Worksheet.ColumnWidth(this.Worksheet.GetRenderContext(), this.RightColumnIndex) * (num - this.RightColumnIndex) * 12700.0);
+						this.RightColumnOffset = Math.Round(this.Worksheet.GetColumnWidthPoints(this.Worksheet.getZoomState(), this.RightColumnIndex) * (num - this.RightColumnIndex) * 12700.0);
 					}
 
 					this.RightResolved = true;
@@ -452,7 +452,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					double dpiX;
 					double dpiY;
-					this.Worksheet.GetRenderContext().GetImageMeasurer().GetImageSize(shapeImpl.PictureFormat, out width, out height, out dpiX, out dpiY);
+					this.Worksheet.getZoomState().GetImageHandler().GetPictureSize(shapeImpl.PictureFormat, out width, out height, out dpiX, out dpiY);
 					// Converts pixels to points at 72 points per inch. For example, 96 pixels at
 					// 96 dpi gives 72 points. The result is never below 0.5 points.
 					width = Math.Max(width * 72.0 / dpiX, 0.5);
@@ -565,7 +565,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal void CheckEditable()
 			{
-				this.Worksheet.CheckProtection();
+				this.Worksheet.CheckObjectsEditable();
 			}
 
 			internal bool HasShape
@@ -646,7 +646,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			private ShapeCollection GetShapes()
 			{
-				return this.Worksheet.GetShapes();
+				return this.Worksheet.GetChartDrawing();
 			}
 
 			internal PictureGraphic(Worksheet worksheet, ShapeImpl shapeImpl, string headerFooterPosition)
@@ -742,7 +742,7 @@ internal partial class ShapeFactory : IDrawingNode
 			private void Initialize()
 			{
 				ObjRecord first = null;
-				Formula2 formula = null;
+				壔.Formula2 formula = null;
 				ObjRecord.ObjectLinkRecord previousLink = null;
 				for (int i = 0; i < this.쓼(); i++)
 				{

@@ -491,7 +491,7 @@ internal partial class ShapeFactory : IDrawingNode
 			return dirty;
 		}
 
-		IFactory IFactoryChild.Factory { get { return 꼖.㞙(); } }
+		IFactory IFactoryChild.Factory { get { return 꼖.GetFactory(); } }
 		global::ShapeProperty.ShapePropertyList IShapePropertySource.this[int index] { get { return _properties; } }
 		ShapeImpl IShapeList.this[int index] { get { return this; } }
 		bool IShapeList.IsShape { get { return true; } }

@@ -19,10 +19,10 @@ internal partial class ShapeFactory
 								Reader.GetShapeRegistry().TryGetShape(shapeId, out Shape);
 								return;
 							case "id":
-								삾 = ((XmlPartReader)Reader).GetValue();
+								RelationshipId = ((XmlPartReader)Reader).GetValue();
 								return;
 							case "name":
-								셳 = ((XmlPartReader)Reader).GetValue();
+								ShapeName = ((XmlPartReader)Reader).GetValue();
 								return;
 							default:
 								((XmlPartReader)Reader).CheckAttribute();
@@ -101,7 +101,7 @@ internal partial class ShapeFactory
 					if (xr.GetReader().ReadToFollowing("xml", ""))
 					{
 						xr.뽔(_shapes);
-						xr.뽔(ㇱ.ReadElementText, new SimpleCallback(delegate { ReadXml(_shapes, xr); }));
+						xr.ReadChildren(ㇱ.Namespaces, new SimpleCallback(delegate { ReadXml(_shapes, xr); }));
 					}
 				}
 
@@ -148,7 +148,7 @@ internal partial class ShapeFactory
 				static void ReadShapeLayout(ShapeCollection _shapes, ㇱ xr)
 				{
 					xr.ForEachAttribute(new SimpleCallback(delegate { xr.NoOp(); }));
-					xr.ReadChildren(ㇱ.ReadBoundedDouble, new SimpleCallback(delegate
+					xr.ReadChildren(ㇱ.OfficeNamespaceUri, new SimpleCallback(delegate
 					{
 						switch (xr.LocalName())
 						{
@@ -176,7 +176,7 @@ internal partial class ShapeFactory
 				/// <param name="xr">Reader positioned on the group element.</param>
 				static void Read(ShapeCollection _shapes, ChildShapeCollection _siblings, ShapeImpl _parent, ㇱ xr)
 				{
-					ShapeRegistry registry = xr.MarkUnsupported();
+					ShapeRegistry registry = xr.GetShapeRegistry();
 					registry.PushNewOffset();
 
 					ShapeImpl _shape = CreateFromShapeType(_shapes, _parent);
@@ -192,9 +192,9 @@ internal partial class ShapeFactory
 					if (_shape.IsUnsupported)
 						return;
 
-					_shape._obj.쀉(internalID);
+					_shape._obj.SetObjectId(internalID);
 					// Now read all contained shapes.
-					xr.뽔(ㇱ.ReadElementText, new SimpleCallback(delegate { ReadXml2(_shapes, _children, _shape, xr); }));
+					xr.ReadChildren(ㇱ.Namespaces, new SimpleCallback(delegate { ReadXml2(_shapes, _children, _shape, xr); }));
 
 					if (_children.Count == 0)
 					{
@@ -227,7 +227,7 @@ internal partial class ShapeFactory
 										default: ShapeAttributeMapper.ReadShapeAttribute(shapeTypeInfo.GetShape(), xr); break;
 									}
 								}));
-								xr.뽔(ㇱ.ReadElementText, new SimpleCallback(delegate
+								xr.ReadChildren(ㇱ.Namespaces, new SimpleCallback(delegate
 								{
 									if (xr.LocalName() == "complex")
 										xr.SkipElement();
@@ -236,7 +236,7 @@ internal partial class ShapeFactory
 								}));
 
 								if (shapeTypeInfo.IsDefined())
-									xr.MarkUnsupported().뽔(shapeTypeInfo);
+									xr.GetShapeRegistry().뽔(shapeTypeInfo);
 							}
 							break;
 						case "shape":
@@ -248,7 +248,7 @@ internal partial class ShapeFactory
 								if (_shape.IsUnsupported || isListedShapeType)
 									break;
 
-								xr.MarkUnsupported();
+								xr.GetShapeRegistry();
 								_shape.MarkUnsupported();
 
 								ShapeFactory.ShapeCode type = _shape._type;
@@ -259,7 +259,7 @@ internal partial class ShapeFactory
 										_shape.ClearUnsupported();
 										_shape._obj = new ObjRecord(_shape, ObjRecord.ObjType.Picture, 0, ObjRecord.ShapeFlags.Default);
 										_shape._clientAnchor.SetPlacementFlags(AnchorPlacement.FreeFloating);
-										xr.뽔(ㇱ.ReadElementText, new SimpleCallback(delegate
+										xr.ReadChildren(ㇱ.Namespaces, new SimpleCallback(delegate
 										{
 											xr.LocalName();
 											ShapeAttributeMapper.ReadShapeElement(_shape, xr);
@@ -272,7 +272,7 @@ internal partial class ShapeFactory
 								}
 								else if (type == ShapeFactory.ShapeCode.HostControl || type == ShapeFactory.ShapeCode.TextBox)
 								{
-									xr.뽔(ㇱ.ReadElementText, new SimpleCallback(delegate { ReadShapeChild(_shape, xr); }));
+									xr.ReadChildren(ㇱ.Namespaces, new SimpleCallback(delegate { ReadShapeChild(_shape, xr); }));
 								}
 								else
 								{
@@ -369,7 +369,7 @@ internal partial class ShapeFactory
 					internalID = 0;
 					isListedShapeType = false;
 
-					ShapeRegistry registry = xr.MarkUnsupported();
+					ShapeRegistry registry = xr.GetShapeRegistry();
 
 					// Read basic shape info.
 					string id = null;
@@ -491,7 +491,7 @@ internal partial class ShapeFactory
 
 					if (isListedShapeType)
 					{
-						_shape._obj.쀉(internalID);
+						_shape._obj.SetObjectId(internalID);
 						xr.SkipElement();
 						return _shape;
 					}
@@ -565,7 +565,7 @@ internal partial class ShapeFactory
 						if (_shape._text != null)
 							_shape._text.쎒();
 						if (_shape._obj != null)
-							_shape._obj.뽔(false);
+							_shape._obj.Release(false);
 						// Clear unknown/unsupported properties.
 						var props = _shape._properties;
 
@@ -576,7 +576,7 @@ internal partial class ShapeFactory
 					}
 
 					_shape._shapeID = _shape._id;
-					_shape._obj.쀉(internalID);
+					_shape._obj.SetObjectId(internalID);
 					_shape.ApplyControlProperties(_shape._obj.GetObjType(), true);
 					_shapes.AddShapeRefs(1);
 					_siblings.Add(_shape);
@@ -597,8 +597,8 @@ internal partial class ShapeFactory
 
 					#region GenerateNamespaces
 					xw.WriteAttribute("xmlns", "v", (string)null, ㇱ.VmlNamespaceUri);
-					xw.WriteAttribute("xmlns", "o", (string)null, ㇱ.ReadBoundedDouble);
-					xw.WriteAttribute("xmlns", "x", (string)null, ㇱ.ReadElementContent);
+					xw.WriteAttribute("xmlns", "o", (string)null, ㇱ.OfficeNamespaceUri);
+					xw.WriteAttribute("xmlns", "x", (string)null, ㇱ.ExcelNamespaceUri);
 					#endregion GenerateNamespaces
 
 					// Write meta-data about the shapes.
@@ -757,7 +757,7 @@ internal partial class ShapeFactory
 							if (_shape._obj != null)
 							{
 								xw.Stream.EndRecord();
-								_shape._obj.뽔(xw.Stream);
+								_shape._obj.Write(xw.Stream);
 								if (_shape._chart != null)
 									_shape._chart.뽔(xw.Stream, true);
 								xw.Stream.BeginRecord(BiffRecordStream.RecordType.MsoDrawing);
@@ -802,13 +802,13 @@ internal partial class ShapeFactory
 			{
 				ShapeBodyReader bodyReader = new ShapeBodyReader();
 				bodyReader.Element = reader;
-				bodyReader.삾 = _shape;
+				bodyReader.Shape = _shape;
 				bodyReader.LocksText = true;
-				bodyReader.Element.ForEachAttribute(new SimpleCallback(bodyReader.쀉));
-				bodyReader.Element.ReadChildren(new SimpleCallback(bodyReader.뽔));
+				bodyReader.Element.ForEachAttribute(new SimpleCallback(bodyReader.ReadAttribute));
+				bodyReader.Element.ReadChildren(new SimpleCallback(bodyReader.ReadChild));
 
-				if (bodyReader.삾.HasText)
-					bodyReader.삾._text.셳(bodyReader.LocksText);
+				if (bodyReader.Shape.HasText)
+					bodyReader.Shape._text.셳(bodyReader.LocksText);
 			}
 
 			internal static void WriteShape(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter xw, string elementName)
@@ -854,7 +854,7 @@ internal partial class ShapeFactory
 
 				groupReader.Shape.EnsureChildShapes(_siblings);
 				groupReader.Shape._flags |= ShapeFactory.ShapeFlags.Group;
-				groupReader.Element.뽔(OpenXmlPackage.bqu, new SimpleCallback(groupReader.삾));
+				groupReader.Element.뽔(OpenXmlPackage.bqu, new SimpleCallback(groupReader.ReadChild));
 				groupReader.Shape._obj.SetObjType(ObjRecord.ObjType.Group);
 				groupReader.Element.GetShapeRegistry().PopOffset();
 			}
@@ -913,8 +913,8 @@ internal partial class ShapeFactory
 				ShapeChildReader childReader = new ShapeChildReader();
 				childReader.Element = reader;
 				childReader.Owner = _shape;
-				childReader.Element.ForEachAttribute(new SimpleCallback(childReader.쀉));
-				childReader.Element.ReadChildren(new SimpleCallback(childReader.뽔));
+				childReader.Element.ForEachAttribute(new SimpleCallback(childReader.ReadAttribute));
+				childReader.Element.ReadChildren(new SimpleCallback(childReader.ReadChild));
 			}
 
 			internal static void WriteConnector(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter xw, string elementName)
@@ -932,10 +932,10 @@ internal partial class ShapeFactory
 
 			internal static void ReadConnectorNonVisual(ShapeImpl _shape, StyleElementReader reader)
 			{
-				폕 nonVisualReader = new 폕();
+				NvCxnSpPrReader nonVisualReader = new NvCxnSpPrReader();
 				nonVisualReader.Element = reader;
-				nonVisualReader.쀉 = _shape;
-				nonVisualReader.Element.쀉(new SimpleCallback(nonVisualReader.뽔));
+				nonVisualReader.Shape = _shape;
+				nonVisualReader.Element.ReadElement(new SimpleCallback(nonVisualReader.ReadChild));
 			}
 
 			internal static void WriteConnectorNonVisual(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter xw, string elementName)
@@ -948,9 +948,9 @@ internal partial class ShapeFactory
 
 			internal static void ReadConnectorLocks(ShapeImpl _shape, StyleElementReader reader)
 			{
-				풊 locksReader = new 풊();
+				CxnSpPrReader locksReader = new CxnSpPrReader();
 				locksReader.Element = reader;
-				locksReader.Element.쀉(OpenXmlPackage.DrawingNamespace, new SimpleCallback(locksReader.뽔));
+				locksReader.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, new SimpleCallback(locksReader.ReadChild));
 			}
 
 			internal static void WriteConnectorLocks(ShapeImpl _shape, XmlPartWriter xw, string elementName)

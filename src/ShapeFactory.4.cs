@@ -67,7 +67,7 @@ internal partial class ShapeFactory
 				ShapeAnchorReader state = new ShapeAnchorReader();
 				state.Element = reader;
 				state.Shape = shape;
-				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ForEachAttribute(state.ReadAttribute);
 				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 				// Ids are reserved only on a normal load. While pasting, the incoming id is not
 				// reserved, so it cannot claim an id already used in the target collection.
@@ -82,7 +82,7 @@ internal partial class ShapeFactory
 				ExtensionReader state = new ExtensionReader();
 				state.Element = reader;
 				state.Shape = shape;
-				state.Element.ReadAllChildren(state.ReadChild);
+				state.Element.ReadChildren(state.ReadChild);
 			}
 
 			internal static void WriteCNvPr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
@@ -129,14 +129,14 @@ internal partial class ShapeFactory
 				TextBoxShapeReader state = new TextBoxShapeReader();
 				state.Element = reader;
 				state.Shape = shape;
-				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ForEachAttribute(state.ReadAttribute);
 				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 			}
 
 			internal static void WriteCNvSpPr(ShapeImpl shape, XmlPartWriter writer, string prefix)
 			{
 				writer.WriteStartElement(prefix, "cNvSpPr");
-				writer.WriteAttributeIfTrue("txBox", shape._type == MsoShapeType.TextBox);
+				writer.WriteTrueAttribute("txBox", shape._type == MsoShapeType.TextBox);
 				// When identity is omitted, the shape is also written as not text-editable.
 				if (writer.GetOptions().OmitsIdentity(shape))
 				{
@@ -165,7 +165,7 @@ internal partial class ShapeFactory
 				ShapeDefaultsReader state = new ShapeDefaultsReader();
 				state.Element = reader;
 				state.Shape = shape;
-				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ForEachAttribute(state.ReadAttribute);
 				state.HasFill = false;
 				state.HasLine = false;
 				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
@@ -242,7 +242,7 @@ internal partial class ShapeFactory
 				ClientAnchorReader state = new ClientAnchorReader();
 				state.Element = reader;
 				state.Shape = shape;
-				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ForEachAttribute(state.ReadAttribute);
 				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 			}
 
@@ -267,7 +267,7 @@ internal partial class ShapeFactory
 				GenericShapeReader state = new GenericShapeReader();
 				state.Element = reader;
 				state.Shape = shape;
-				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ForEachAttribute(state.ReadAttribute);
 				state.Context = state.Element.GetContext();
 				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 			}
@@ -334,8 +334,8 @@ internal partial class ShapeFactory
 				GeometryReader state = new GeometryReader();
 				state.Element = reader;
 				state.Shape = shape;
-				state.Element.ReadAttributes(state.ReadAttribute);
-				state.Element.ReadAllChildren(state.ReadChild);
+				state.Element.ForEachAttribute(state.ReadAttribute);
+				state.Element.ReadChildren(state.ReadChild);
 			}
 
 			private static void ResolvePresetGeometry(ShapeImpl shape, string presetName, out MsoShapeType kind, out ObjRecord.ObjType objType)
@@ -470,8 +470,8 @@ internal partial class ShapeFactory
 				GraphicFrameReader state = new GraphicFrameReader();
 				state.Element = reader;
 				state.Shape = shape;
-				state.Element.ReadAttributes(state.ReadAttribute);
-				state.Element.ReadAllChildren(OpenXmlPackage.FrameNamespace, state.ReadChild);
+				state.Element.ForEachAttribute(state.ReadAttribute);
+				state.Element.ReadChildren(OpenXmlPackage.FrameNamespace, state.ReadChild);
 			}
 
 			internal static void WriteGraphicFrame(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
@@ -491,8 +491,8 @@ internal partial class ShapeFactory
 				state.Element = reader;
 				state.Shape = shape;
 				state.Shape._type = MsoShapeType.PictureFrame;
-				state.Element.ReadAttributes(state.ReadAttribute);
-				state.Element.ReadAllChildren(state.ReadChild);
+				state.Element.ForEachAttribute(state.ReadAttribute);
+				state.Element.ReadChildren(state.ReadChild);
 				if (state.Shape._obj == null)
 				{
 					state.Element.MarkUnsupported();
@@ -565,7 +565,7 @@ internal partial class ShapeFactory
 				BlipFillReader state = new BlipFillReader();
 				state.Element = reader;
 				state.Shape = shape;
-				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ForEachAttribute(state.ReadAttribute);
 				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 			}
 
@@ -590,7 +590,7 @@ internal partial class ShapeFactory
 				PicLocksReader state = new PicLocksReader();
 				state.Element = reader;
 				state.Shape = shape;
-				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ForEachAttribute(state.ReadAttribute);
 				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 			}
 
@@ -604,7 +604,7 @@ internal partial class ShapeFactory
 				// the attributes survive.
 				state.Locks = 8388608u;
 				state.BooleanFlags = shape._properties.GetUInt(ShapeProperty.PropertyId.GroupShapeFlags, 0u);
-				state.Element.ReadAttributes(state.ReadAttribute);
+				state.Element.ForEachAttribute(state.ReadAttribute);
 				shape._properties.SetUInt(ShapeProperty.PropertyId.ProtectionFlags, state.Locks);
 				shape._properties.SetUInt(ShapeProperty.PropertyId.GroupShapeFlags, state.BooleanFlags);
 			}
@@ -675,7 +675,7 @@ internal partial class ShapeFactory
 				{
 					state.Element.MarkUnsupported();
 				}
-				state.Element.ReadAllChildren(OpenXmlPackage.FramePropertiesNamespace, state.ReadChild);
+				state.Element.ReadChildren(OpenXmlPackage.FramePropertiesNamespace, state.ReadChild);
 			}
 
 			internal static void WriteNvGraphicFramePr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix, string ns)
@@ -732,7 +732,7 @@ internal partial class ShapeFactory
 				// A new chart part name and relationship id are taken on every write. The part is
 				// registered after the reference element is closed, and it is written by the
 				// chart's own writer.
-				string partName = writer.GetPartNames().NextChartPartName();
+				string partName = writer.GetPackageWriter().NewChartPartUri();
 				string relationshipType = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chart";
 				string contentType = "application/vnd.openxmlformats-officedocument.drawingml.chart+xml";
 				Action<XmlPartWriter> writePart = shape._chart.WriteChartPart;
@@ -746,7 +746,7 @@ internal partial class ShapeFactory
 				writer.WriteEndElement();
 				writer.WriteEndElement();
 				writer.WriteEndElement();
-				writer.AddPart(partName, relationshipType, contentType, relationshipId, writePart);
+				writer.WritePart(partName, relationshipType, contentType, relationshipId, writePart);
 			}
 
 			internal static void WriteControls(ShapeCollection shapes, ShapeImpl shape, XmlPartWriter writer)
@@ -793,8 +793,8 @@ internal partial class ShapeFactory
 						// and that part is filled by the control writer.
 						string relationshipId = writer.NextRelationshipId();
 						writer.WriteAttribute("r", "id", null, relationshipId);
-						writer.AddPart(writer.GetPartNames().NextControlPropertiesPartName(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/ctrlProp", "application/vnd.ms-excel.controlproperties+xml", relationshipId, control.WriteProperties);
-						WriteControlPr(control.Shape, shapeType, writer);
+						writer.WritePart(writer.GetPackageWriter().NewControlPropertiesPartUri(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/ctrlProp", "application/vnd.ms-excel.controlproperties+xml", relationshipId, new Action<XmlPartWriter>(control.Write));
+						WriteControlProperties(control.Shape, shapeType, writer);
 						writer.WriteEndElement();
 						writer.WriteEndElement();
 						writer.WriteEndElement();
@@ -809,7 +809,7 @@ internal partial class ShapeFactory
 				state.Shape = shape;
 				// The reader is replaced by one opened on the properties part, and that part
 				// reader is disposed when the block ends.
-				state.Element = state.Element.OpenPart(partName);
+				state.Element = state.Element.OpenRelatedReader(partName);
 				using (state.Element)
 				{
 					if (state.Element.GetReader().ReadToFollowing("formControlPr", OpenXmlPackage.X14Namespace))
@@ -818,40 +818,40 @@ internal partial class ShapeFactory
 						// unknown, or the part has no formControlPr, the shape is marked for
 						// removal.
 						state.ObjectType = ObjRecord.ObjType.MSODrawing;
-						state.Element.ReadAttributes(state.ReadObjectType);
+						state.Element.ForEachAttribute(state.ReadObjectType);
 						switch (state.ObjectType)
 						{
 						case ObjRecord.ObjType.MSODrawing:
 							state.Shape.MarkForRemoval();
-							state.Element.SkipToEnd();
+							state.Element.SkipElement();
 							break;
 						default:
-							state.Record = state.Shape._obj;
-							state.Record.SetObjType(state.ObjectType);
+							state.Obj = state.Shape._obj;
+							state.Obj.SetObjType(state.ObjectType);
 							// The record set must be rebuilt for the new type before the value and
 							// list records are looked up.
-							state.Record.BuildRecords();
+							state.Obj.BuildRecords();
 							state.Shape.ApplyObjType(state.ObjectType, true);
-							state.Record.SetLocked(false);
+							state.Obj.SetLocked(false);
 							if (state.Shape.HasText)
 							{
 								state.Shape._text.LockText = false;
 							}
 							// Value and list records may be absent for some control types, hence
-							// the null checks. Both are cleared to a not-dirty state before the
+							// the null checks. Their flags are cleared and the value zeroed before the
 							// attributes are read.
-							state.Value = state.Record.GetRecord(ObjRecord.RecordKind.Value);
-							state.Value?.SetDirty(false);
-							state.Value?.SetValue(0.0);
-							state.List = state.Record.GetRecord(ObjRecord.RecordKind.List) as ObjRecord.ControlRecord.ListRecord;
-							state.List?.SetDirty(false);
+							state.Control = state.Obj.FindRecord(ObjRecord.RecordKind.ScrollBar);
+							state.Control?.SetHorizontal(false);
+							state.Control?.WriteCurrent(0.0);
+							state.List = state.Obj.FindRecord(ObjRecord.RecordKind.ListBoxData) as ObjRecord.ControlRecord.ListRecord;
+							state.List?.SetNoThreeD(false);
 							// -1 marks "no selection read"; the selected value is set only when an
 							// attribute changed it.
-							state.Selection = -1.0;
-							state.Element.ReadAttributes(state.ReadAttribute);
-							if (state.Selection != -1.0)
+							state.Value = -1.0;
+							state.Element.ForEachAttribute(state.ReadAttribute);
+							if (state.Value != -1.0)
 							{
-								state.Record.SetSelectedValue(state.Selection, false);
+								state.Obj.SetValue(state.Value, false);
 							}
 							state.Element.ReadChildren(OpenXmlPackage.X14Namespace, state.ReadChild);
 							break;
@@ -870,7 +870,7 @@ internal partial class ShapeFactory
 				writer.GetXmlWriter().WriteStartElement("formControlPr", OpenXmlPackage.X14Namespace);
 				// Types with no name here write a null objectType.
 				writer.WriteAttribute("objectType", FormatObjectType(record.GetObjType()));
-				record.WriteProperties(writer);
+				record.WriteFormControlProperties(writer);
 				writer.WriteEndElement();
 			}
 

@@ -64,11 +64,11 @@ internal partial class ShapeFactory : IDrawingNode
 				writer.WriteStartElement("controlPr");
 				// defaultSize and autoPict are always written as false; the other flags come from
 				// the object record.
-				writer.삾("locked", obj.식());
+				writer.WriteFalseAttribute("locked", obj.IsLocked());
 				writer.WriteFalseAttribute("defaultSize", false);
-				writer.삾("print", obj.셳());
-				writer.삾("autoFill", obj.쑇());
-				writer.삾("autoLine", obj.쎒());
+				writer.WriteFalseAttribute("print", obj.IsPrintable());
+				writer.WriteFalseAttribute("autoFill", obj.IsAutoFill());
+				writer.WriteFalseAttribute("autoLine", obj.IsAutoLine());
 				writer.WriteFalseAttribute("autoPict", false);
 				// Neither the object is skipped nor an empty macro written, so the macro attribute
 				// only appears when the object has one.
@@ -100,7 +100,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					// The object returns null when it has no macro; only then does control fall
 					// through to the empty-value case below.
-					string macro = shape._obj.숨(writer);
+					string macro = shape._obj.GetChartMacro(writer);
 					if (macro != null)
 					{
 						writer.WriteAttribute("macro", macro);
@@ -270,7 +270,7 @@ internal partial class ShapeFactory : IDrawingNode
 							{
 								return;
 							}
-							this.Shape._obj.쀉(text);
+							this.Shape._obj.SetMacro(text);
 							return;
 						}
 						case "name":
@@ -325,21 +325,21 @@ internal partial class ShapeFactory : IDrawingNode
 					}
 					// Reset before the attributes are read so a URI that matches nothing falls to
 					// the skip at the end of the switch.
-					uriReader.ExtKind = ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.뽔;
+					uriReader.ExtKind = ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.Start;
 					this.Element.ForEachAttribute(new SimpleCallback(uriReader.ReadUri));
 					switch (uriReader.ExtKind)
 					{
-						case ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.쀉:
+						case ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.Properties:
 						{
 							this.Element.ReadChildren(OpenXmlPackage.A14Namespace, new SimpleCallback(this.ReadCompatExt));
 							return;
 						}
-						case ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.삾:
+						case ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.Body:
 						{
 							this.Element.ReadChildren(OpenXmlPackage.A14Namespace, new SimpleCallback(this.ReadHiddenFill));
 							return;
 						}
-						case ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.셳:
+						case ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.End:
 						{
 							this.Element.ReadChildren(OpenXmlPackage.A14Namespace, new SimpleCallback(this.ReadHiddenLine));
 							return;
@@ -418,16 +418,16 @@ internal partial class ShapeFactory : IDrawingNode
 							{
 								return;
 							}
-							this.ExtKind = ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.셳;
+							this.ExtKind = ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.End;
 							return;
 						}
 					}
 					else
 					{
-						this.ExtKind = ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.쀉;
+						this.ExtKind = ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.Properties;
 						return;
 					}
-					this.ExtKind = ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.삾;
+					this.ExtKind = ShapeFactory.ShapeImpl.ShapeXmlCodec.ReaderStep.Body;
 					return;
 				}
 			}
@@ -787,7 +787,7 @@ internal partial class ShapeFactory : IDrawingNode
 					ObjRecord.ObjType objType;
 					ShapeFactory.ShapeImpl.ShapeXmlCodec.뽔(this.Shape, value, out shapeType, out objType);
 					this.Shape._type = shapeType;
-					this.Shape._obj.뽔(objType);
+					this.Shape._obj.SetObjType(objType);
 					// Only when this check is false is the shape flagged through 쀉(true).
 					if (this.Element.GetShapeRegistry().쑇())
 					{
@@ -1341,7 +1341,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 				internal void Write(XmlPartWriter writer)
 				{
-					ShapeFactory.ShapeImpl.ShapeXmlCodec.쀉(this.Shape, writer);
+					ShapeFactory.ShapeImpl.ShapeXmlCodec.WriteControlProperties(this.Shape, writer);
 					return;
 				}
 			}
@@ -1380,7 +1380,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						case "checked":
 						{
-							this.Value = ObjRecord.뽔(((XmlPartReader)this.Element).GetValue());
+							this.Value = ObjRecord.ParseCheckedState(((XmlPartReader)this.Element).GetValue());
 							return;
 						}
 						case "colored":
@@ -1392,12 +1392,12 @@ internal partial class ShapeFactory : IDrawingNode
 						{
 							// dropLines is read unsigned and cast to int; a value above
 							// int.MaxValue becomes negative.
-							this.List.삾((int)((XmlPartReader)this.Element).ReadUInt());
+							this.List.SetDropLines((int)((XmlPartReader)this.Element).ReadUInt());
 							return;
 						}
 						case "dx":
 						{
-							this.Control.왦(((XmlPartReader)this.Element).ReadUInt());
+							this.Control.SetDx(((XmlPartReader)this.Element).ReadUInt());
 							return;
 						}
 						case "editVal":
@@ -1408,17 +1408,17 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "firstButton":
 						{
-							this.Obj.쎒(((XmlPartReader)this.Element).ReadBoolean());
+							this.Obj.SetFirstButton(((XmlPartReader)this.Element).ReadBoolean());
 							return;
 						}
 						case "fmlaLink":
 						{
-							this.Obj.뽔(((XmlPartReader)this.Element).GetValue(), false, true);
+							this.Obj.SetLinkedCellFormula(((XmlPartReader)this.Element).GetValue(), false, true);
 							return;
 						}
 						case "fmlaRange":
 						{
-							this.Obj.쀉(((XmlPartReader)this.Element).GetValue(), true);
+							this.Obj.SetListFillRange(((XmlPartReader)this.Element).GetValue(), true);
 							return;
 						}
 						case "fmlaTxbx":
@@ -1434,12 +1434,12 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "horiz":
 						{
-							this.Control.뽔(((XmlPartReader)this.Element).ReadBoolean());
+							this.Control.SetHorizontal(((XmlPartReader)this.Element).ReadBoolean());
 							return;
 						}
 						case "inc":
 						{
-							this.Control.뽔((double)((XmlPartReader)this.Element).ReadUInt());
+							this.Control.SetIncrement((double)((XmlPartReader)this.Element).ReadUInt());
 							return;
 						}
 						case "lockText":
@@ -1451,22 +1451,22 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "max":
 						{
-							this.Control.삾((double)((XmlPartReader)this.Element).ReadUInt());
+							this.Control.WriteMax((double)((XmlPartReader)this.Element).ReadUInt());
 							return;
 						}
 						case "min":
 						{
-							this.Control.숨((double)((XmlPartReader)this.Element).ReadUInt());
+							this.Control.WriteMin((double)((XmlPartReader)this.Element).ReadUInt());
 							return;
 						}
 						case "noThreeD":
 						{
-							this.Obj.식(((XmlPartReader)this.Element).ReadBoolean());
+							this.Obj.SetNoThreeD(((XmlPartReader)this.Element).ReadBoolean());
 							return;
 						}
 						case "noThreeD2":
 						{
-							this.List.뽔(((XmlPartReader)this.Element).ReadBoolean());
+							this.List.SetNoThreeD(((XmlPartReader)this.Element).ReadBoolean());
 							return;
 						}
 						case "objectType":
@@ -1476,7 +1476,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "page":
 						{
-							this.Control.쀉((double)((XmlPartReader)this.Element).ReadUInt());
+							this.Control.SetPage((double)((XmlPartReader)this.Element).ReadUInt());
 							return;
 						}
 						case "passwordEdit":
@@ -1494,7 +1494,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "seltype":
 						{
-							this.List.삾(ObjRecord.ControlRecord.ListRecord.뽔(((XmlPartReader)this.Element).GetValue()));
+							this.List.SetSelectionMode(ObjRecord.ControlRecord.ListRecord.ParseSelectionMode(((XmlPartReader)this.Element).GetValue()));
 							return;
 						}
 						case "textHAlign":
@@ -1509,7 +1509,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "val":
 						{
-							this.Control.쎒((double)((XmlPartReader)this.Element).ReadUInt());
+							this.Control.WriteCurrent((double)((XmlPartReader)this.Element).ReadUInt());
 							return;
 						}
 						case "xmlns":
@@ -1529,7 +1529,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						// The item list fills the list record; each item's val text is added in
 						// document order.
-						ShapeFactory.ShapeImpl.ShapeXmlCodec.뽔(this.List, this.Element);
+						ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadListItems(this.List, this.Element);
 						return;
 					}
 					if (name == "extLst")
@@ -1574,7 +1574,7 @@ internal partial class ShapeFactory : IDrawingNode
 						return;
 					}
 					string value = ((XmlPartReader)this.Element).GetValue();
-					this.Items.삾(value);
+					this.Items.AddItem(value);
 					return;
 				}
 			}

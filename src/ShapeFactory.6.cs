@@ -54,19 +54,19 @@ internal partial class ShapeFactory : IDrawingNode {
           switch (this.Element.CurrentLocalName())
           {
             case "locked":
-              this.Target.삾(((XmlPartReader) this.Element).ReadBoolean());
+              this.Target.SetLocked(((XmlPartReader) this.Element).ReadBoolean());
               break;
             case "print":
-              this.Target.쀉(((XmlPartReader) this.Element).ReadBoolean());
+              this.Target.SetPrintable(((XmlPartReader) this.Element).ReadBoolean());
               break;
             case "autoFill":
-              this.Target.숨(((XmlPartReader) this.Element).ReadBoolean());
+              this.Target.SetAutoFill(((XmlPartReader) this.Element).ReadBoolean());
               break;
             case "autoLine":
-              this.Target.셳(((XmlPartReader) this.Element).ReadBoolean());
+              this.Target.SetAutoLine(((XmlPartReader) this.Element).ReadBoolean());
               break;
             case "macro":
-              this.Target.쀉(((XmlPartReader) this.Element).GetValue());
+              this.Target.SetMacro(((XmlPartReader) this.Element).GetValue());
               break;
             default:
               // These object attributes are recognised but ignored; anything else falls through to
@@ -153,7 +153,7 @@ internal partial class ShapeFactory : IDrawingNode {
               ShapeImpl.ShapeXmlCodec.ReadCNvPr(this.Shape, this.Element);
               break;
             case "cNvCxnSpPr":
-              ShapeImpl.ShapeXmlCodec.컢(this.Shape, this.Element);
+              ShapeImpl.ShapeXmlCodec.ReadConnectorLocks(this.Shape, this.Element);
               break;
             default:
               ((XmlPartReader) this.Element).SkipIgnorable();
@@ -205,17 +205,17 @@ internal partial class ShapeFactory : IDrawingNode {
         parser.Mode = parser.Shape.ClientType;
         // These flags are cleared before parsing so that only values present in the client data
         // end up set.
-        parser.Record.식(false);
-        parser.Control = parser.Record.뽔(ObjRecord.RecordKind.얱);
+        parser.Record.SetNoThreeD(false);
+        parser.Control = parser.Record.FindRecord(ObjRecord.RecordKind.ScrollBar);
         if (parser.Control != null)
-          parser.Control.뽔(false);
-        parser.List = parser.Record.뽔(ObjRecord.RecordKind.쪤) as ObjRecord.ControlRecord.ListRecord;
+          parser.Control.SetHorizontal(false);
+        parser.List = parser.Record.FindRecord(ObjRecord.RecordKind.ListBoxData) as ObjRecord.ControlRecord.ListRecord;
         if (parser.List != null)
-          parser.List.뽔(false);
+          parser.List.SetNoThreeD(false);
         parser.HasRow = false;
         parser.HasColumn = false;
         parser.State = -1;
-        parser.Reader.쀉(ㇱ.ReadElementContent, new SimpleCallback(parser.ReadElement));
+        parser.Reader.ReadChildren(ㇱ.ExcelNamespaceUri, new SimpleCallback(parser.ReadElement));
         // If a text body is present but either flag was not set while parsing the client data, the
         // shape is told to fix up its text; the two flags start false just above.
         if (parser.Note != null && (!parser.HasRow || !parser.HasColumn))
@@ -232,7 +232,7 @@ internal partial class ShapeFactory : IDrawingNode {
         // set a real value.
         if (parser.State == -1)
           return;
-        parser.Record.뽔((double) parser.State, false);
+        parser.Record.SetValue((double) parser.State, false);
       }
 
       internal static void WriteClientData(ShapeImpl shape, VmlShapeWriter writer)
@@ -275,13 +275,13 @@ internal partial class ShapeFactory : IDrawingNode {
             writer.WriteTrueElement("x", "Visible", note.Visible, false);
           }
         }
-        obj.삾(writer);
+        obj.WriteVmlClientData(writer);
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
       internal static void ReadShapeAttribute(ShapeImpl shape, ㇱ reader)
       {
-        ShapeRegistry registry = reader.MarkUnsupported();
+        ShapeRegistry registry = reader.GetShapeRegistry();
         ShapeProperty.ShapePropertyList properties = shape._properties;
         string name = reader.CurrentLocalName();
         switch (name)
@@ -844,13 +844,13 @@ internal partial class ShapeFactory : IDrawingNode {
       {
         ImageDataParser parser = new ImageDataParser();
         parser.Reader = reader;
-        parser.쀉 = shape;
+        parser.Shape = shape;
         // Image data is read only in the mode this check tests; otherwise the element is left
         // unread by this method.
         if (parser.Reader.삾() != WorkbookFormat.OpenXml)
           return;
-        parser.삾 = parser.쀉._properties;
-        parser.Reader.삾(new SimpleCallback(parser.뽔));
+        parser.Properties = parser.Shape._properties;
+        parser.Reader.ForEachAttribute(new SimpleCallback(parser.ReadAttribute));
       }
 
       private static void WriteImageData(ShapeImpl shape, VmlShapeWriter writer)
@@ -1132,7 +1132,7 @@ internal partial class ShapeFactory : IDrawingNode {
             if (!shape.GroupHasControl)
               return;
             writer.WriteStartElement("v", "group");
-            ShapeImpl.ShapeAttributeMapper.뽔(shape, writer);
+            ShapeImpl.ShapeAttributeMapper.WriteShapeId(shape, writer);
             writer.WriteShapeStyleAttribute("style", shape, false);
             double originX;
             double originY;
@@ -1238,7 +1238,7 @@ internal partial class ShapeFactory : IDrawingNode {
             registry.AddTemplate(shapeType);
           }
           writer.WriteStartElement("v", "shape");
-          ShapeImpl.ShapeAttributeMapper.뽔(shape, writer);
+          ShapeImpl.ShapeAttributeMapper.WriteShapeId(shape, writer);
           writer.WriteAttribute("type", "#" + typeId);
           ShapeImpl.ShapeAttributeMapper.WriteShapeAttributes(shape, writer);
           ShapeImpl.ShapeAttributeMapper.WriteShapeChildren(shape, shapeType, writer);

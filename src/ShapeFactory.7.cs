@@ -88,10 +88,10 @@ internal partial class ShapeFactory : IDrawingNode
 				state.Reader = reader;
 				state.쀉 = -1d;
 				state.삾 = -1d;
-				state.Reader.쀉(new SimpleCallback(state.뽔));
+				state.Reader.ReadChildren(new SimpleCallback(state.뽔));
 				if (state.쀉 == -1d || state.삾 == -1d)
 				{
-					state.Reader.쭙();
+					state.Reader.ThrowCorrupt();
 				}
 				x = state.쀉;
 				y = state.삾;
@@ -245,7 +245,7 @@ internal partial class ShapeFactory : IDrawingNode
 							// The cached values are stale once the sheet's version differs from
 							// the one stored by ResolveHeight. Version is then reset to 0 and the
 							// flags cleared, so the next read recomputes them.
-							bool stale = !(Version == worksheet.cjo());
+							bool stale = !(Version == worksheet.GetVersion());
 							ResolveBottomAnchor(false);
 							ResolveRowAnchor(false);
 							if (stale)
@@ -260,7 +260,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						if (TopResolved | BottomResolved)
 						{
-							bool stale = !(Version == worksheet.cjo());
+							bool stale = !(Version == worksheet.GetVersion());
 							ResolveHeight(false);
 							ResolveRowAnchor(false);
 							if (stale)
@@ -275,7 +275,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						if (RowAnchorResolved | BottomResolved)
 						{
-							bool stale = !(Version == worksheet.cjo());
+							bool stale = !(Version == worksheet.GetVersion());
 							ResolveHeight(false);
 							ResolveTop(false);
 							if (stale)
@@ -303,20 +303,20 @@ internal partial class ShapeFactory : IDrawingNode
 				bool columnsVisible;
 				if (ColumnIndex == RightColumnIndex)
 				{
-					columnsVisible = worksheet.쎒((int)ColumnIndex);
+					columnsVisible = worksheet.IsColumnVisible((int)ColumnIndex);
 				}
 				else
 				{
-					columnsVisible = worksheet.식((int)ColumnIndex, (int)RightColumnIndex);
+					columnsVisible = worksheet.AnyColumnVisible((int)ColumnIndex, (int)RightColumnIndex);
 				}
 				bool rowsVisible;
 				if (RowIndex == BottomRowIndex)
 				{
-					rowsVisible = worksheet.숨(RowIndex);
+					rowsVisible = worksheet.IsRowVisible(RowIndex);
 				}
 				else
 				{
-					rowsVisible = worksheet.숨(RowIndex, BottomRowIndex);
+					rowsVisible = worksheet.AnyRowVisible(RowIndex, BottomRowIndex);
 				}
 				if (columnsVisible & rowsVisible)
 				{
@@ -326,8 +326,8 @@ internal partial class ShapeFactory : IDrawingNode
 						// last visible column and the bottom edge of its last visible row, and the
 						// clip is never negative. Otherwise the absolute size in points is used as
 						// it is.
-						clipWidth = System.Math.Max(System.Math.Min(width, rightCells + worksheet.숨(metrics, (int)RightColumnIndex) - left), 0);
-						clipHeight = System.Math.Max(System.Math.Min(height, bottomCells + worksheet.뽔(metrics, BottomRowIndex) - top), 0);
+						clipWidth = System.Math.Max(System.Math.Min(width, rightCells + worksheet.GetColumnWidthPixels(metrics, (int)RightColumnIndex) - left), 0);
+						clipHeight = System.Math.Max(System.Math.Min(height, bottomCells + worksheet.GetRowHeightPixels(metrics, BottomRowIndex) - top), 0);
 						if (width > clipWidth)
 						{
 							width = clipWidth;
@@ -359,13 +359,13 @@ internal partial class ShapeFactory : IDrawingNode
 				// a negative distance, and the origin column itself gives 0.
 				if (column > origin)
 				{
-					cells = worksheet.삾(metrics, origin, column - 1);
+					cells = worksheet.GetColumnsWidthPixels(metrics, origin, column - 1);
 				}
 				else
 				{
 					if (column < origin)
 					{
-						cells = -worksheet.삾(metrics, column, origin - 1);
+						cells = -worksheet.GetColumnsWidthPixels(metrics, column, origin - 1);
 					}
 				}
 				cellsWidth = cells;
@@ -377,13 +377,13 @@ internal partial class ShapeFactory : IDrawingNode
 				int cells = 0;
 				if (row > origin)
 				{
-					cells = worksheet.뽔(metrics, origin, row - 1);
+					cells = worksheet.GetRowsHeightPixels(metrics, origin, row - 1);
 				}
 				else
 				{
 					if (row < origin)
 					{
-						cells = -worksheet.뽔(metrics, row, origin - 1);
+						cells = -worksheet.GetRowsHeightPixels(metrics, row, origin - 1);
 					}
 				}
 				cellsHeight = cells;
@@ -441,7 +441,7 @@ internal partial class ShapeFactory : IDrawingNode
 				}
 				else
 				{
-					if (shape._obj != null && shape._obj.줺())
+					if (shape._obj != null && shape._obj.IsInternal())
 					{
 						return false;
 					}
@@ -732,14 +732,14 @@ internal partial class ShapeFactory : IDrawingNode
 				state.Reader = reader;
 				state.쀉 = true;
 				state.삾 = true;
-				state.Reader.삾(new SimpleCallback(state.뽔));
+				state.Reader.ForEachAttribute(new SimpleCallback(state.뽔));
 				ObjRecord obj = shape.Obj;
 				if (obj != null)
 				{
-					obj.삾(state.쀉);
-					obj.쀉(state.삾);
+					obj.SetLocked(state.쀉);
+					obj.SetPrintable(state.삾);
 				}
-				state.Reader.헴();
+				state.Reader.SkipElement();
 			}
 
 			internal void WriteClientData(XmlPartWriter writer) 
@@ -748,8 +748,8 @@ internal partial class ShapeFactory : IDrawingNode
 				ObjRecord obj = shape.Obj;
 				if (obj != null)
 				{
-					writer.삾("fLocksWithSheet", obj.식());
-					writer.삾("fPrintsWithSheet", obj.셳());
+					writer.WriteFalseAttribute("fLocksWithSheet", obj.IsLocked());
+					writer.WriteFalseAttribute("fPrintsWithSheet", obj.IsPrintable());
 				}
 				writer.WriteEndElement();
 			}
@@ -774,12 +774,12 @@ internal partial class ShapeFactory : IDrawingNode
 				state.쀉 = -1;
 				state.숨 = 0d;
 				state.삾 = 0d;
-				state.Reader.쀉(new SimpleCallback(state.뽔));
+				state.Reader.ReadChildren(new SimpleCallback(state.뽔));
 				// When the point is missing its row or column, the reader is finished with and the
 				// values stay at -1.
 				if (state.셳 == -1 || state.쀉 == -1)
 				{
-					state.Reader.쭙();
+					state.Reader.ThrowCorrupt();
 				}
 				rowOffset = state.숨;
 				columnOffset = state.삾;
@@ -824,7 +824,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{ 
 				ResolveAnchors();
 				EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
-				RenderDevice metrics = writer.셳();
+				RenderDevice metrics = writer.GetSheet();
 				if (ClientType == ShapeFactory.종.뽔)
 				{
 					for (int i = 0; i < 8; i++)
@@ -936,8 +936,8 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 					}
 				}
-				writer.셳("x", "Anchor");
-				writer.쀉(ref buffer);
+				writer.WriteStartElement("x", "Anchor");
+				writer.WriteContent(ref buffer);
 				((XmlPartWriter)writer).WriteEndElement();
 			}
 
@@ -1078,10 +1078,10 @@ internal partial class ShapeFactory : IDrawingNode
 						// Offsets are turned into EMUs using the size of the cell they sit in, so
 						// they are converted only after the swaps and carries have fixed the final
 						// cells.
-						ColumnOffset = FromBiffOffset(columnOffset, Worksheet.삾(metrics, (int)ColumnIndex), 1024);
-						RowOffset = FromBiffOffset(rowOffset, Worksheet.짯(RowIndex), 256);
-						RightColumnOffset = FromBiffOffset(rightColumnOffset, Worksheet.삾(metrics, (int)RightColumnIndex), 1024);
-						BottomRowOffset = FromBiffOffset(bottomRowOffset, Worksheet.짯(BottomRowIndex), 256);
+						ColumnOffset = FromBiffOffset(columnOffset, Worksheet.GetColumnWidthPointsIncludingHidden(metrics, (int)ColumnIndex), 1024);
+						RowOffset = FromBiffOffset(rowOffset, Worksheet.GetRowHeightPointsIncludingHidden(RowIndex), 256);
+						RightColumnOffset = FromBiffOffset(rightColumnOffset, Worksheet.GetColumnWidthPointsIncludingHidden(metrics, (int)RightColumnIndex), 1024);
+						BottomRowOffset = FromBiffOffset(bottomRowOffset, Worksheet.GetRowHeightPointsIncludingHidden(BottomRowIndex), 256);
 						RightResolved = BottomResolved = ColumnAnchorResolved = RowAnchorResolved = true;
 						break;
 					}
@@ -1321,13 +1321,13 @@ internal partial class ShapeFactory : IDrawingNode
 						// The placement is written as an unsigned 16-bit value.
 						writer.WriteInt16((int)(ushort)(short)placement);
 						writer.WriteInt16((int)ColumnIndex);
-						writer.WriteInt16(ToBiffOffset(ColumnOffset, Worksheet.삾(metrics, (int)ColumnIndex), 1024));
+						writer.WriteInt16(ToBiffOffset(ColumnOffset, Worksheet.GetColumnWidthPointsIncludingHidden(metrics, (int)ColumnIndex), 1024));
 						writer.WriteInt16(RowIndex);
-						writer.WriteInt16(ToBiffOffset(RowOffset, Worksheet.짯(RowIndex), 256));
+						writer.WriteInt16(ToBiffOffset(RowOffset, Worksheet.GetRowHeightPointsIncludingHidden(RowIndex), 256));
 						writer.WriteInt16((int)RightColumnIndex);
-						writer.WriteInt16(ToBiffOffset(RightColumnOffset, Worksheet.삾(metrics, (int)RightColumnIndex), 1024));
+						writer.WriteInt16(ToBiffOffset(RightColumnOffset, Worksheet.GetColumnWidthPointsIncludingHidden(metrics, (int)RightColumnIndex), 1024));
 						writer.WriteInt16(BottomRowIndex);
-						writer.WriteInt16(ToBiffOffset(BottomRowOffset, Worksheet.짯(BottomRowIndex), 256));
+						writer.WriteInt16(ToBiffOffset(BottomRowOffset, Worksheet.GetRowHeightPointsIncludingHidden(BottomRowIndex), 256));
 						break;
 					}
 				}
@@ -1373,7 +1373,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						// The bottom offset is capped at the height of its row, so an offset
 						// larger than the row cannot push the bottom into the next row.
-						double bottom = Worksheet.ㄼ().RowToPoints(BottomRowIndex) + System.Math.Min(Worksheet.쪤(BottomRowIndex), BottomRowOffsetPoints());
+						double bottom = Worksheet.GetWindowInfo().RowToPoints(BottomRowIndex) + System.Math.Min(Worksheet.GetRowHeightPoints(BottomRowIndex), BottomRowOffsetPoints());
 						// This is checked again after computing the bottom, because the row
 						// lookups above may already have resolved the size as a side effect.
 						if (!SizeResolved)
@@ -1386,7 +1386,7 @@ internal partial class ShapeFactory : IDrawingNode
 								// The sheet version is recorded only on request, so that
 								// EnsureCurrent can later tell whether the cached height has gone
 								// stale.
-								Version = Worksheet.cjo();
+								Version = Worksheet.GetVersion();
 							}
 						}
 					}
@@ -1424,7 +1424,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						// As with the height, the column offset is capped at the column width, and
 						// leftFixed is checked again after the lookups.
-						double left = Worksheet.ㄼ().ColumnToPoints(ColumnIndex) + System.Math.Min(Worksheet.셳(Worksheet.ㄼ().식(), (int)ColumnIndex), ColumnOffsetPoints());
+						double left = Worksheet.GetWindowInfo().ColumnToPoints(ColumnIndex) + System.Math.Min(Worksheet.GetColumnWidthPoints(Worksheet.GetWindowInfo().GetMetrics(), (int)ColumnIndex), ColumnOffsetPoints());
 						if (!leftFixed)
 						{
 							Left2 = left;
@@ -1446,6 +1446,97 @@ internal partial class ShapeFactory : IDrawingNode
 					changed = true;
 				}
 				return changed;
+			}
+
+			/// <summary>Reads xdr:clientData: fLocksWithSheet into 쀉, fPrintsWithSheet into 삾.</summary>
+			private sealed class SheetProtectionReader
+			{
+				public StyleElementReader Reader;
+				public bool 쀉;
+				public bool 삾;
+
+				internal void 뽔()
+				{
+					switch (Reader.CurrentLocalName())
+					{
+						case "fLocksWithSheet":
+							// Only these two flags are read; other entries are skipped.
+							쀉 = Reader.ReadBoolean();
+							break;
+
+						case "fPrintsWithSheet":
+							삾 = Reader.ReadBoolean();
+							break;
+
+						default:
+							Reader.CheckAttribute();
+							break;
+					}
+				}
+			}
+
+			/// <summary>Reads an xdr:from/xdr:to point: column 쀉, column offset 삾, row 셳, row offset 숨.</summary>
+			private sealed class CellAnchorReader
+			{
+				public StyleElementReader Reader;
+				public short 쀉;
+				public double 삾;
+				public int 셳;
+				public double 숨;
+
+				internal void 뽔()
+				{
+					switch (Reader.LocalName())
+					{
+						case "col":
+							// Column is limited to 0..16384 and row to 0..1048576; offsets below
+							// zero become zero.
+							쀉 = (short)Reader.ReadInt(0, 16384);
+							break;
+
+						case "colOff":
+							삾 = Math.Max(Reader.ReadDouble(), 0.0);
+							break;
+
+						case "row":
+							셳 = Reader.ReadInt(0, 1048576);
+							break;
+
+						case "rowOff":
+							숨 = Math.Max(Reader.ReadDouble(), 0.0);
+							break;
+
+						default:
+							Reader.SkipIgnorable();
+							break;
+					}
+				}
+			}
+
+			/// <summary>Reads a relative point (x into 쀉, y into 삾) of a chart's user-shape anchor.</summary>
+			private sealed class PointReader
+			{
+				public StyleElementReader Reader;
+				public double 쀉;
+				public double 삾;
+
+				internal void 뽔()
+				{
+					switch (Reader.LocalName())
+					{
+						case "x":
+							쀉 = Reader.ReadDouble();
+							break;
+
+						case "y":
+							삾 = Reader.ReadDouble();
+							break;
+
+						default:
+							Reader.SkipIgnorable();
+							break;
+					}
+				}
 			}
 		}
 

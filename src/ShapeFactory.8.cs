@@ -980,25 +980,28 @@ internal partial class ShapeFactory : IDrawingNode {
         LongDashDotDot = 10,
     }
 
+    /// <summary>OfficeArt line-end (arrowhead) style, as stored in the binary line properties.</summary>
     public enum SortOrder2 {
-        뽔 = 0,
-        쀉 = 1,
-        삾 = 2,
-        셳 = 3,
-        숨 = 4,
-        식 = 5,
+        None = 0,
+        Triangle = 1,
+        Stealth = 2,
+        Diamond = 3,
+        Oval = 4,
+        Open = 5,
     }
 
+    /// <summary>OfficeArt line-end (arrowhead) width.</summary>
     public enum FillStyle {
-        뽔 = 0,
-        쀉 = 1,
-        삾 = 2,
+        Narrow = 0,
+        Medium = 1,
+        Wide = 2,
     }
 
+    /// <summary>OfficeArt line-end (arrowhead) length.</summary>
     public enum ScaleMode {
-        뽔 = 0,
-        쀉 = 1,
-        삾 = 2,
+        Short = 0,
+        Medium = 1,
+        Long = 2,
     }
 
     internal enum AnchorKind {

@@ -140,7 +140,7 @@ internal partial class ShapeFactory : IDrawingNode
                 this.BeginChange(false);
                 // Only shapes whose Type is AutoShape may be given another auto shape type.
                 if (this.Type != ShapeType.AutoShape)
-                    throw new InvalidOperationException(Workbook.GetStrings().ShapeNotAutoShape);
+                    throw new InvalidOperationException(Workbook.GetWorkbookSetCulture().ShapeNotAutoShape);
                 _type = ShapeFactory.GetShapeCode(value);
                 this.NotifyChanged(ShapeChange.Format);
             }
@@ -204,7 +204,7 @@ internal partial class ShapeFactory : IDrawingNode
                 // For a group, fill and line are read through the range of its children.
                 if (this.IsGroup)
                     return this.GroupItems.Range.Fill;
-                return new FillFormatImpl(this, false);
+                return new ShapeFillFormat(this, false);
             }
         }
 
@@ -541,7 +541,7 @@ internal partial class ShapeFactory : IDrawingNode
                 this.CheckSheetValid();
                 if (this.IsGroup)
                     return this.GroupItems.Range.Line;
-                return new LineFormatImpl(this);
+                return new ShapeLineFormat(this);
             }
         }
 
@@ -607,7 +607,7 @@ internal partial class ShapeFactory : IDrawingNode
                 {
                     // Changing the lock needs the sheet to allow shape edits, and only raises a
                     // notification when the value changes.
-                    this.Worksheet.EnsureShapeEditable(this);
+                    this.Worksheet.CheckShapeEditable(this);
                     _obj.EnsureLoaded();
                     // Shapes without a control record ignore this setter and always read as
                     // unlocked.
@@ -980,12 +980,12 @@ internal partial class ShapeFactory : IDrawingNode
 
         public ISheet Sheet
         {
-            get { return Worksheet.AsSheet(); }
+            get { return Worksheet.getSheetImpl(); }
         }
 
         public ITextFrame TextFrame
         {
-            get { return new TextFrameImpl(this); }
+            get { return new 새(this); }
         }
 
         internal double GetChildTop(bool flipped)
@@ -1158,7 +1158,7 @@ internal partial class ShapeFactory : IDrawingNode
                 if (note != null && !note.Visible)
                     return false;
                 // The client is synchronized before the hidden flag is read.
-                this.Client.Synchronize(false);
+                this.Client.Update(false);
                 return !this.Hidden;
             }
             set
@@ -1166,7 +1166,7 @@ internal partial class ShapeFactory : IDrawingNode
                 this.CheckSheetValid();
                 // Charts embedded in shapes cannot be hidden.
                 if (this.HasChart && _chart.IsEmbeddedInShapes())
-                    throw new InvalidOperationException(this.Worksheet.GetStrings().CannotHideEmbeddedChart);
+                    throw new InvalidOperationException(this.Worksheet.cjn().CannotHideEmbeddedChart);
                 // Hidden equals value exactly when the request differs from the current
                 // visibility, so only real changes are stored and notified.
                 if (this.Hidden == value)
@@ -1369,7 +1369,7 @@ internal partial class ShapeFactory : IDrawingNode
                 {
                     // Each property entry is released before the property set is dropped further
                     // down.
-                    _properties.GetAt(i).Release();
+                    _properties[i].ReleaseBlip();
                 }
             }
 

@@ -339,7 +339,7 @@ internal class ShapeFill
 		// The fill flags group is selected before the flag is written; the filled flag records
 		// whether this is anything other than no fill.
 		properties.뽔((ShapeProperty.폕)6);
-		properties.뽔(ShapeProperty.ShapeFillFlags.숨, this.GetKind() != ShapeFill.FillKind.None, properties.셳(true));
+		properties.SetFlag(ShapeProperty.ShapeFillFlags.Filled, this.GetKind() != ShapeFill.FillKind.None, properties.셳(true));
 		if (this.GetKind() != ShapeFill.FillKind.None)
 			fill.WriteProperties(properties, baseColor);
 	}
@@ -348,7 +348,7 @@ internal class ShapeFill
 	{
 		// When the filled flag is off, colors are still read so that they survive a later switch
 		// back to a visible fill.
-		if (!properties.쀉(ShapeProperty.ShapeFillFlags.숨, properties.셳(true)))
+		if (!properties.HasFlag(ShapeProperty.ShapeFillFlags.Filled, properties.셳(true)))
 		{
 			fill = new ShapeFill.NoFillStrategy(this);
 			fill.ReadProperties(ShapeFactory.ErrorCode.뽔, properties);
@@ -356,7 +356,7 @@ internal class ShapeFill
 		}
 		// The fill kind is read from property 384 before any strategy is chosen, because the kind
 		// decides which strategy parses the rest of the record.
-		ShapeFactory.ErrorCode kind = (ShapeFactory.ErrorCode)(int)properties.식((ShapeProperty.PropertyId)384).삾();
+		ShapeFactory.ErrorCode kind = (ShapeFactory.ErrorCode)(int)properties[(ShapeProperty.PropertyId)384].삾();
 		// Only kinds 4 through 8 are treated as gradients. If the gradient reader rejects the
 		// kind, the code falls back to a solid fill.
 		if ((int)kind != 0 && (uint)((int)kind - 4) <= 4u)
@@ -972,7 +972,7 @@ internal class ShapeFill
 					kind = (ShapeFactory.ErrorCode)(this.scaled ? 7 : 4);
 					// The binary form stores the angle as (450 - angle) mod 360, so a markup angle
 					// of 90 is written as 0 and 0 is written as 90. ReadProperties inverts this.
-					properties.삾((ShapeProperty.PropertyId)395, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔((450.0f - this.angle) % 360.0f)));
+					properties.SetUInt((ShapeProperty.PropertyId)395, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔((450.0f - this.angle) % 360.0f)));
 					break;
 
 				case ShapeFill.GradientPathKind.SHAPE:
@@ -984,32 +984,32 @@ internal class ShapeFill
 					kind = ShapeFactory.ErrorCode.식;
 					break;
 			}
-			properties.삾((ShapeProperty.PropertyId)384, (uint)kind);
+			properties.SetUInt((ShapeProperty.PropertyId)384, (uint)kind);
 			// Colors are written only when at least one stop exists. With two stops, only the end
 			// colors are recorded; the full stop table is written only for three or more stops.
 			if (this.stops.Count > 0)
 			{
-				properties.뽔(properties.뽔(), ShapeProperty.PropertyGroup.숨, this.stops[0].GetColor(), baseColor, false);
-				properties.뽔(properties.뽔(), ShapeProperty.PropertyGroup.식, this.stops[this.stops.Count - 1].GetColor(), baseColor, false);
+				properties.SetColor(properties.Workbook, ShapeProperty.PropertyGroup.Fill, this.stops[0].GetColor(), baseColor, false);
+				properties.SetColor(properties.Workbook, ShapeProperty.PropertyGroup.FillBack, this.stops[this.stops.Count - 1].GetColor(), baseColor, false);
 				if (this.stops.Count > 2)
 				{
 					ShapeProperty.BinaryTableWriter gsLst = new ShapeProperty.BinaryTableWriter(this.stops.Count);
 					ShapeProperty.ColorOpacityRecord gs = new ShapeProperty.ColorOpacityRecord();
 					foreach (ShapeFill.GradientStop nativeGradientStop in this.stops)
-						gsLst.뽔((ShapeProperty.쪤)gs.뽔(new ShapeProperty.컢(properties.뽔(), nativeGradientStop.GetColor(), baseColor), nativeGradientStop.GetPosition()));
+						gsLst.뽔((ShapeProperty.쪤)gs.뽔(new ShapeProperty.컢(properties.Workbook, nativeGradientStop.GetColor(), baseColor), nativeGradientStop.GetPosition()));
 					properties.쀉(new ShapeProperty((ShapeProperty.PropertyId)407, gsLst.뽔()));
 				}
 			}
-			properties.삾((ShapeProperty.PropertyId)396, 100u);
-			properties.뽔(ShapeProperty.ShapeFillFlags.식, this.rotateWithShape);
+			properties.SetUInt((ShapeProperty.PropertyId)396, 100u);
+			properties.SetFlag(ShapeProperty.ShapeFillFlags.Rotate, this.rotateWithShape);
 			if (!this.fillToRect.숨())
 			{
-				properties.삾((ShapeProperty.PropertyId)397, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(this.fillToRect.iti)));
-				properties.삾((ShapeProperty.PropertyId)398, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(this.fillToRect.itj)));
+				properties.SetUInt((ShapeProperty.PropertyId)397, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(this.fillToRect.iti)));
+				properties.SetUInt((ShapeProperty.PropertyId)398, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(this.fillToRect.itj)));
 				// The right and bottom edges are written as 1 minus the inset, while
 				// ReadProperties reads those fields back unchanged. This asymmetry is kept as is.
-				properties.삾((ShapeProperty.PropertyId)399, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(1.0f - this.fillToRect.itk)));
-				properties.삾((ShapeProperty.PropertyId)400, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(1.0f - this.fillToRect.itl)));
+				properties.SetUInt((ShapeProperty.PropertyId)399, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(1.0f - this.fillToRect.itk)));
+				properties.SetUInt((ShapeProperty.PropertyId)400, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(1.0f - this.fillToRect.itl)));
 			}
 		}
 
@@ -1038,7 +1038,7 @@ internal class ShapeFill
 				default:
 					return false;
 			}
-			float val = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.PropertyId)395).삾()));
+			float val = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties[(ShapeProperty.PropertyId)395].삾()));
 			if (val < 0.0f)
 			{
 				// A negative stored angle maps as (-val + 270) mod 360; for example -30 becomes
@@ -1053,24 +1053,24 @@ internal class ShapeFill
 				// form returns the original angle for non-negative values.
 				this.angle = (450.0f - (val % 360.0f)) % 360.0f;
 			}
-			int tilty = properties.식((ShapeProperty.PropertyId)396).숨();
+			int tilty = properties[(ShapeProperty.PropertyId)396].숨();
 			// Out-of-range values from -100 to 100 are discarded as 0.
 			if (tilty < -100 || 100 < tilty)
 				tilty = 0;
 			this.stops.Clear();
-			ShapeProperty gsLst = properties.셳((ShapeProperty.PropertyId)407);
+			ShapeProperty gsLst = properties.Find((ShapeProperty.PropertyId)407);
 			if (gsLst != null && gsLst.쑇())
 			{
 				ShapeProperty.BinaryTableReader gsIter = gsLst.쓼();
 				ShapeProperty.ColorOpacityRecord gs = new ShapeProperty.ColorOpacityRecord();
 				while (gsIter.뽔((ShapeProperty.쪤)gs))
-					this.stops.Add(new ShapeFill.GradientStop(gs.뽔(), gs.쀉().쀉(properties, properties.뽔())));
+					this.stops.Add(new ShapeFill.GradientStop(gs.뽔(), gs.쀉().쀉(properties, properties.Workbook)));
 			}
 			int count = this.stops.Count;
 			if (count > 0)
 			{
-				float x = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.PropertyId)388).삾()));
-				float y = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.PropertyId)386).삾())) - x;
+				float x = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties[(ShapeProperty.PropertyId)388].삾()));
+				float y = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties[(ShapeProperty.PropertyId)386].삾())) - x;
 				float leftPos = this.stops[0].GetPosition();
 				float rightPos = this.stops[count - 1].GetPosition() - leftPos;
 
@@ -1093,8 +1093,8 @@ internal class ShapeFill
 			}
 			else
 			{
-				ThemeColor gsNativeColor0 = properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.숨);
-				ThemeColor gsNativeColor1 = properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.식);
+				ThemeColor gsNativeColor0 = properties.GetColor(properties.Workbook, ShapeProperty.PropertyGroup.Fill);
+				ThemeColor gsNativeColor1 = properties.GetColor(properties.Workbook, ShapeProperty.PropertyGroup.FillBack);
 				// The stop colors are swapped when the angle is 90 and tilty is negative, or at
 				// other angles when tilty lies strictly between 0 and 100.
 				if ((this.angle == 90.0f) ? tilty < 0 : (0 < tilty && tilty < 100))
@@ -1118,7 +1118,7 @@ internal class ShapeFill
 			// scaled is reassigned here because the same flag is also set in the switch above;
 			// both depend only on kind.
 			this.scaled = kind == ShapeFactory.ErrorCode.쑇;
-			this.rotateWithShape = properties.뽔(ShapeProperty.ShapeFillFlags.식);
+			this.rotateWithShape = properties.HasFlag(ShapeProperty.ShapeFillFlags.Rotate);
 			if (kind == ShapeFactory.ErrorCode.쑇)
 			{
 				// Scaled linear gradients carry no fill-to rectangle, so any stored rectangle
@@ -1127,10 +1127,10 @@ internal class ShapeFill
 			}
 			else
 			{
-				this.fillToRect = new 뷴(ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.PropertyId)397).삾())),
-					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.PropertyId)398).삾())),
-					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.PropertyId)399).삾())),
-					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties.식((ShapeProperty.PropertyId)400).삾())));
+				this.fillToRect = new 뷴(ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties[(ShapeProperty.PropertyId)397].삾())),
+					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties[(ShapeProperty.PropertyId)398].삾())),
+					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties[(ShapeProperty.PropertyId)399].삾())),
+					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties[(ShapeProperty.PropertyId)400].삾())));
 				// tileRect is set only when the rectangle matches one of the five known
 				// alignments; otherwise it keeps its previous value.
 				if (뷴.쀉(this.fillToRect, BottomRightFill))
@@ -1465,13 +1465,13 @@ internal class ShapeFill
 
 		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, ThemeColor baseColor)
 		{
-			properties.뽔(ShapeProperty.ShapeFillFlags.숨, false);
+			properties.SetFlag(ShapeProperty.ShapeFillFlags.Filled, false);
 		}
 
 		internal override bool ReadProperties(ShapeFactory.ErrorCode kind, ShapeProperty.ShapePropertyList properties)
 		{
-			this.SetForeColor(properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.숨));
-			this.SetBackColor(properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.식));
+			this.SetForeColor(properties.GetColor(properties.Workbook, ShapeProperty.PropertyGroup.Fill));
+			this.SetBackColor(properties.GetColor(properties.Workbook, ShapeProperty.PropertyGroup.FillBack));
 			return (true);
 		}
 	}
@@ -1759,15 +1759,15 @@ internal class ShapeFill
 		{
 			// Kind 0 marks a solid fill. Both colors are written even when the back color is
 			// unused.
-			properties.삾((ShapeProperty.PropertyId)384, 0u);
-			properties.뽔(properties.뽔(), ShapeProperty.PropertyGroup.숨, this.GetForeColor(), baseColor, true);
-			properties.뽔(properties.뽔(), ShapeProperty.PropertyGroup.식, this.GetBackColor(), baseColor, true);
+			properties.SetUInt((ShapeProperty.PropertyId)384, 0u);
+			properties.SetColor(properties.Workbook, ShapeProperty.PropertyGroup.Fill, this.GetForeColor(), baseColor, true);
+			properties.SetColor(properties.Workbook, ShapeProperty.PropertyGroup.FillBack, this.GetBackColor(), baseColor, true);
 		}
 
 		internal override bool ReadProperties(ShapeFactory.ErrorCode kind, ShapeProperty.ShapePropertyList properties)
 		{
-			this.SetForeColor(properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.숨));
-			this.SetBackColor(properties.쀉(properties.뽔(), ShapeProperty.PropertyGroup.식));
+			this.SetForeColor(properties.GetColor(properties.Workbook, ShapeProperty.PropertyGroup.Fill));
+			this.SetBackColor(properties.GetColor(properties.Workbook, ShapeProperty.PropertyGroup.FillBack));
 			return (true);
 		}
 

@@ -25,6 +25,12 @@ internal partial class ShapeFactory
                 return GetContext().Worksheet;
             }
 
+            /// <summary>Workbook of the sheet that holds this layer.</summary>
+            internal 坪 OwnerWorkbook()
+            {
+                return 쟐().GetWorkbook();
+            }
+
             internal void 윛()
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
@@ -677,9 +683,9 @@ internal partial class ShapeFactory
                             {
                                 switch (obj.GetValueSource())
                                 {
-                                    case ObjRecord.ValueSourceKind.뽔:
+                                    case ObjRecord.ValueSourceKind.None:
                                         return ChildSortKey.Normal;
-                                    case ObjRecord.ValueSourceKind.숨:
+                                    case ObjRecord.ValueSourceKind.DataValidation:
                                         return ChildSortKey.Deferred;
                                     default:
                                         return ChildSortKey.삾;
@@ -1555,7 +1561,7 @@ internal partial class ShapeFactory
                 {
                     this.BeginChange();
                     坪 palette = shape.Workbook;
-                    shape._properties.SetColor(palette, (global::ShapeProperty.PropertyId)263, new ColorSpec(value), (ColorSpec)null);
+                    shape._properties.SetColor(palette, (global::ShapeProperty.PropertyId)263, new ThemeColor(value), (ThemeColor)null);
                 }
             }
 

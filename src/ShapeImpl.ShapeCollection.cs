@@ -132,10 +132,10 @@ internal partial class ShapeFactory
       /// </summary>
       internal ShapeImpl CreatePicture(string fileName, byte[] data, double left, double top, double width, double height)
       {
-        ShapeImpl shape = this.CreateShape((ShapeFactory.ShapeCode) (byte) 75, ObjRecord.ObjType.Picture, ObjRecord.ValueSourceKind.뽔, (ObjRecord.ShapeFlags) (ushort) 24593, left, top, width, height, true);
+        ShapeImpl shape = this.CreateShape((ShapeFactory.ShapeCode) (byte) 75, ObjRecord.ObjType.Picture, ObjRecord.ValueSourceKind.None, (ObjRecord.ShapeFlags) (ushort) 24593, left, top, width, height, true);
         global::ShapeProperty.ShapePropertyList properties = shape._properties;
-        shape._obj.뽔(ObjRecord.RecordKind.숨, (ushort) ushort.MaxValue);
-        shape._obj.뽔(ObjRecord.RecordKind.식, (ushort) 1);
+        shape._obj.AddUInt16Record(ObjRecord.RecordKind.ClipboardFormat, (ushort) ushort.MaxValue);
+        shape._obj.AddUInt16Record(ObjRecord.RecordKind.PictureOptions, (ushort) 1);
         ShapeFactory.ImageFormat format;
         // The image must be normalised before the blip is filled, because the blip stores both the
         // bytes and the format.
@@ -566,7 +566,7 @@ internal partial class ShapeFactory
         objectNumber = 0;
         if (force || ShapeFactory.IsControl(objType, this.GetVersion()))
         {
-          if ((ObjRecord.ValueSourceKind) 0 != source && source != ObjRecord.ValueSourceKind.숨)
+          if ((ObjRecord.ValueSourceKind) 0 != source && source != ObjRecord.ValueSourceKind.DataValidation)
             return;
           objectId = this.NextObjectId();
           // Otherwise the shape number simply equals the object id.
@@ -789,7 +789,7 @@ internal partial class ShapeFactory
             {
               case DrawingRecords.RecordType.DgContainer:
                 reader.SaveState();
-                reader.윛();
+                reader.ClearShapes();
                 break;
               case DrawingRecords.RecordType.Dg:
                 collection.ObjectIdBase = reader.RecordInstance;
@@ -831,7 +831,7 @@ internal partial class ShapeFactory
                 ShapeImpl.ShapeBinarySerializer.ReadHeader(reader.previousShape, reader);
                 break;
               case DrawingRecords.RecordType.Opt:
-                global::ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(reader.previousShape._properties, reader, (IDrawingNode) reader.previousShape, false);
+                global::ShapeProperty.ShapePropertyList.PropertyListSerializer.Read(reader.previousShape._properties, reader, (IDrawingNode) reader.previousShape, false);
                 break;
               case DrawingRecords.RecordType.Anchor:
               case DrawingRecords.RecordType.ChildAnchor:
@@ -850,7 +850,7 @@ internal partial class ShapeFactory
                 break;
               case DrawingRecords.RecordType.ClientTextbox:
                 TextBody text = reader.previousShape.EnsureText();
-                TextBody.TextBodySerializer.쀉(text, reader);
+                TextBody.TextBodySerializer.Read(text, reader);
                 // Only text of that type on a supported shape registers the shape with the reader.
                 if (text is Comment && !reader.previousShape.IsUnsupported)
                 {
@@ -866,7 +866,7 @@ internal partial class ShapeFactory
                 break;
               default:
                 if (recordType == (DrawingRecords.RecordType) 61729 || recordType == (DrawingRecords.RecordType) 61730)
-                  global::ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(reader.previousShape._properties, reader, (IDrawingNode) reader.previousShape, false);
+                  global::ShapeProperty.ShapePropertyList.PropertyListSerializer.Read(reader.previousShape._properties, reader, (IDrawingNode) reader.previousShape, false);
                 else
                   reader.SkipBytes(reader.RecordLength);
                 break;

@@ -7,7 +7,7 @@ using SpreadsheetGear.Shapes;
 /// </summary>
 internal class ShapeLineFormat : ILineFormat
 {
-    private ShapeSelection shapes;
+    private IShapePropertySource shapes;
 
     [System.Runtime.CompilerServices.SpecialName]
     internal IFillFormat GetFillFormat()
@@ -297,27 +297,27 @@ internal class ShapeLineFormat : ILineFormat
         }
     }
 
-    internal ShapeLineFormat(ShapeSelection shapes)
+    internal ShapeLineFormat(IShapePropertySource shapes)
     {
         this.shapes = shapes;
     }
 
     private void CheckRead()
     {
-        this.shapes.VerifyReadable();
+        this.shapes.CheckRead();
     }
 
     private void CheckWrite()
     {
-        this.shapes.VerifyWritable();
+        this.shapes.CheckWrite();
     }
 
-    private LineData FirstLine()
+    private LineFormatImpl FirstLine()
     {
-        return this.shapes.GetShape(0).GetLine();
+        return this.shapes[0].GetLine();
     }
 
-    private bool AllEqual<T>(Func<LineData, T> selector)
+    private bool AllEqual<T>(Func<LineFormatImpl, T> selector)
     {
         // With one shape there is nothing to compare, so the selector is not called.
         if (this.shapes.Count == 1)
@@ -325,12 +325,12 @@ internal class ShapeLineFormat : ILineFormat
             return true;
         }
         int a = this.shapes.Count;
-        T b = selector(this.shapes.GetShape(0).GetLine());
+        T b = selector(this.shapes[0].GetLine());
         for (int d = 1; d < a; d++)
         {
             // Equals is used so value types such as the enum styles compare by value; it stops at
             // the first shape that differs.
-            if (!b.Equals(selector(this.shapes.GetShape(d).GetLine())))
+            if (!b.Equals(selector(this.shapes[d].GetLine())))
             {
                 return false;
             }
@@ -338,8 +338,8 @@ internal class ShapeLineFormat : ILineFormat
         return true;
     }
 
-    private void UpdateLines(Action<LineData> update)
+    private void UpdateLines(Action<LineFormatImpl> update)
     {
-        ShapeProperty.ShapePropertyList.Update(this.shapes, update);
+        ShapeProperty.ShapePropertyList.ForEachLine(this.shapes, update);
     }
 }

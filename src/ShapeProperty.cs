@@ -1643,7 +1643,7 @@ internal class ShapeProperty
 
 		private IDrawingNode owner;
 
-		private FillFormatImpl fill;
+		private ShapeFill fill;
 
 		private ListState fillState;
 
@@ -1765,18 +1765,18 @@ internal class ShapeProperty
 			return true;
 		}
 
-		internal static bool AllFills(ShapeFormatCollection targets, bool fromLine, Predicate<FillFormatImpl> predicate)
+		internal static bool AllFills(ShapeFormatCollection targets, bool fromLine, Predicate<ShapeFill> predicate)
 		{
 			return All(targets, list => predicate(fromLine ? list.GetLine().GetFill() : list.GetFill()));
 		}
 
-		internal static void ForEachFill(ShapeFormatCollection targets, bool fromLine, Action<FillFormatImpl> action)
+		internal static void ForEachFill(ShapeFormatCollection targets, bool fromLine, Action<ShapeFill> action)
 		{
 			int count = targets.Count;
 			for (int i = 0; i < count; i++)
 			{
 				ShapePropertyList list = targets.GetList(i);
-				FillFormatImpl fillFormat = fromLine ? list.GetLine().GetFill() : list.GetFill();
+				ShapeFill fillFormat = fromLine ? list.GetLine().GetFill() : list.GetFill();
 				action(fillFormat);
 				// Each list is notified after its own change, which also marks the cached format
 				// as Modified.
@@ -1848,7 +1848,7 @@ internal class ShapeProperty
 			return null;
 		}
 
-		internal void SetColor(坪 workbook, PropertyGroup group, ColorSpec color, ColorSpec fallback, bool withOpacity = false)
+		internal void SetColor(坪 workbook, PropertyGroup group, ThemeColor color, ThemeColor fallback, bool withOpacity = false)
 		{
 			// All four ids of the group are removed first, so a new colour never inherits an old
 			// opacity or extended colour.
@@ -1866,7 +1866,7 @@ internal class ShapeProperty
 			}
 		}
 
-		internal void SetColor(坪 workbook, PropertyId id, ColorSpec color, ColorSpec fallback)
+		internal void SetColor(坪 workbook, PropertyId id, ThemeColor color, ThemeColor fallback)
 		{
 			uint raw;
 			if (color.GetKind() == ColorKind.Indexed)
@@ -1882,19 +1882,19 @@ internal class ShapeProperty
 			SetUInt(id, raw);
 		}
 
-		internal ColorSpec GetColor(坪 workbook, PropertyId id)
+		internal ThemeColor GetColor(坪 workbook, PropertyId id)
 		{
 			return GetColorBuilder(workbook, id).Build();
 		}
 
-		internal ColorSpec GetColor(坪 workbook, PropertyGroup group)
+		internal ThemeColor GetColor(坪 workbook, PropertyGroup group)
 		{
 			return GetColorBuilder(workbook, group).Build();
 		}
 
-		private ColorBuilder GetColorBuilder(坪 workbook, PropertyGroup group)
+		private ThemeColor.ColorBuilder GetColorBuilder(坪 workbook, PropertyGroup group)
 		{
-			ColorBuilder builder = GetColorBuilder(workbook, group.ColorId);
+			ThemeColor.ColorBuilder builder = GetColorBuilder(workbook, group.ColorId);
 			if (group.OpacityId != PropertyId.None)
 			{
 				float opacity = this[group.OpacityId].FloatValue;
@@ -1902,13 +1902,13 @@ internal class ShapeProperty
 				// transform group.
 				if (opacity != 1f)
 				{
-					builder.Add(new ColorTransform(TransformKind.Alpha, opacity));
+					builder.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.Alpha, opacity));
 				}
 			}
 			return builder;
 		}
 
-		private ColorBuilder GetColorBuilder(坪 workbook, PropertyId id)
+		private ThemeColor.ColorBuilder GetColorBuilder(坪 workbook, PropertyId id)
 		{
 			return ((ColorRef)this[id].rawValue).GetColorBuilder(this, workbook, 0);
 		}
@@ -1960,14 +1960,14 @@ internal class ShapeProperty
 		/// binary, otherwise it is seeded from the owner's theme defaults. With no defaults its
 		/// state stays at the enum's zero value, Modified.
 		/// </summary>
-		internal FillFormatImpl GetFill()
+		internal ShapeFill GetFill()
 		{
 			if (fill == null)
 			{
-				fill = new FillFormatImpl();
+				fill = new ShapeFill();
 				if (loadedFromProperties)
 				{
-					fill.LoadFrom(this);
+					fill.ReadProperties(this);
 					fillState = ListState.FromProperties;
 				}
 				else
@@ -1975,7 +1975,7 @@ internal class ShapeProperty
 					ShapeStyle defaults = owner.GetStyle();
 					if (defaults != null)
 					{
-						defaults.ApplyDefaults(owner.GetWorkbook().GetThemeInternal(), fill);
+						defaults.ApplyFillStyle(owner.GetWorkbook().GetThemeInternal(), fill);
 						fillState = ListState.FromDefaults;
 					}
 				}
@@ -1983,7 +1983,7 @@ internal class ShapeProperty
 			return fill;
 		}
 
-		internal FillFormatImpl GetFill(bool fromLine)
+		internal ShapeFill GetFill(bool fromLine)
 		{
 			if (!fromLine)
 			{
@@ -2007,7 +2007,7 @@ internal class ShapeProperty
 					ShapeStyle defaults = owner.GetStyle();
 					if (defaults != null)
 					{
-						defaults.ApplyDefaults(owner.GetWorkbook().GetThemeInternal(), line);
+						defaults.ApplyLineStyle(owner.GetWorkbook().GetThemeInternal(), line);
 						lineState = ListState.FromDefaults;
 					}
 				}
@@ -2345,7 +2345,7 @@ internal class ShapeProperty
 			{
 				if (fill == null)
 				{
-					fill = new FillFormatImpl();
+					fill = new ShapeFill();
 				}
 				fill.CopyFrom(source.fill);
 			}
@@ -2449,7 +2449,7 @@ internal class ShapeProperty
 			// A format still equal to what was read is not rewritten.
 			if (fill != null && fillState != ListState.FromProperties)
 			{
-				fill.SaveTo(this, owner.GetStyle() == null ? null : owner.GetStyle().GetDefaultColor(PropertyGroup.Fill, Workbook.GetThemeInternal()));
+				fill.WriteProperties(this, owner.GetStyle() == null ? null : owner.GetStyle().GetColor(PropertyGroup.Fill, Workbook.GetThemeInternal()));
 			}
 			if (!fillOnly && line != null && lineState != ListState.FromProperties)
 			{
@@ -2457,7 +2457,7 @@ internal class ShapeProperty
 			}
 		}
 
-		internal bool LoadLine(StyleElementReader reader, ShapeFactory.ElementCode code, int styleIndex)
+		internal bool LoadLine(StyleElementReader reader, ShapeFactory.ShapeCode code, int styleIndex)
 		{
 			if (owner.GetStyle() != null)
 			{
@@ -2480,7 +2480,7 @@ internal class ShapeProperty
 			return line.Load(reader, code, styleIndex, IsLineApplicable(false));
 		}
 
-		internal void InitLine(ShapeFactory.ElementCode code, int styleIndex)
+		internal void InitLine(ShapeFactory.ShapeCode code, int styleIndex)
 		{
 			if (line == null)
 			{
@@ -2493,7 +2493,7 @@ internal class ShapeProperty
 			line.Init(code, styleIndex);
 		}
 
-		internal void WriteLine(DrawingXmlWriter writer, ShapeFactory.ElementCode code, int styleIndex)
+		internal void WriteLine(DrawingXmlWriter writer, ShapeFactory.ShapeCode code, int styleIndex)
 		{
 			if (loadedFromProperties)
 			{
@@ -2506,7 +2506,7 @@ internal class ShapeProperty
 			}
 		}
 
-		internal void LoadFill(StyleElementReader reader, ShapeFactory.ElementCode code)
+		internal void LoadFill(StyleElementReader reader, ShapeFactory.ShapeCode code)
 		{
 			if (owner.GetStyle() != null)
 			{
@@ -2516,29 +2516,29 @@ internal class ShapeProperty
 			}
 			else if (fill == null)
 			{
-				fill = new FillFormatImpl();
+				fill = new ShapeFill();
 			}
 			else
 			{
-				fill.Reset();
+				fill.Clear();
 			}
-			fill.Load(reader, code);
+			fill.ReadXml(reader, code);
 		}
 
-		internal void InitFill(ShapeFactory.ElementCode code)
+		internal void InitFill(ShapeFactory.ShapeCode code)
 		{
 			if (fill == null)
 			{
-				fill = new FillFormatImpl();
+				fill = new ShapeFill();
 			}
 			else
 			{
-				fill.Reset();
+				fill.Clear();
 			}
-			fill.Init(code);
+			fill.ResetNoFill(code);
 		}
 
-		internal void WriteFill(DrawingXmlWriter writer, ShapeFactory.ElementCode code)
+		internal void WriteFill(DrawingXmlWriter writer, ShapeFactory.ShapeCode code)
 		{
 			if (loadedFromProperties)
 			{
@@ -2554,7 +2554,7 @@ internal class ShapeProperty
 		/// <summary>
 		/// Only a solidFill child is understood. It is loaded into the fill and marked hidden.
 		/// </summary>
-		internal void LoadHiddenFill(StyleElementReader reader, ShapeFactory.ElementCode code)
+		internal void LoadHiddenFill(StyleElementReader reader, ShapeFactory.ShapeCode code)
 		{
 			reader.ReadChildren(OpenXmlPackage.DrawingMLNamespace, delegate
 			{
@@ -2570,7 +2570,7 @@ internal class ShapeProperty
 			});
 		}
 
-		internal void LoadHiddenLine(StyleElementReader reader, ShapeFactory.ElementCode code)
+		internal void LoadHiddenLine(StyleElementReader reader, ShapeFactory.ShapeCode code)
 		{
 			reader.ReadAttributes(delegate
 			{
@@ -2616,7 +2616,7 @@ internal class ShapeProperty
 					writer.WriteAttribute("uri", "{909E8E84-426E-40DD-AFC4-6F175D3DCCD1}");
 					writer.WriteStartElement("a14", "hiddenFill", OpenXmlPackage.Drawing2010Namespace);
 					writer.WriteStartElement("a", "solidFill");
-					ColorSerializer.Write(fill.GetColor(), writer);
+					ThemeColor.ColorSerializer.Write(fill.GetColor(), writer);
 					writer.WriteEndElement();
 					writer.WriteEndElement();
 					writer.WriteEndElement();
@@ -2628,7 +2628,7 @@ internal class ShapeProperty
 					writer.WriteStartElement("a14", "hiddenLine", OpenXmlPackage.Drawing2010Namespace);
 					writer.WriteNumberAttribute("w", line.GetWidth());
 					writer.WriteStartElement("a", "solidFill");
-					ColorSerializer.Write(line.GetFill().GetColor(), writer);
+					ThemeColor.ColorSerializer.Write(line.GetFill().GetColor(), writer);
 					writer.WriteEndElement();
 					writer.WriteEndElement();
 					writer.WriteEndElement();
@@ -2652,7 +2652,7 @@ internal class ShapeProperty
 				return true;
 			}
 			isNone = false;
-			ColorSpec fillColor = GetColor(workbook, PropertyId.Prop385);
+			ThemeColor fillColor = GetColor(workbook, PropertyId.Prop385);
 			color = fillColor.GetColor(workbook);
 			colorIndex = fillColor.GetColorIndex(workbook);
 			return false;
@@ -2759,7 +2759,7 @@ internal class ShapeProperty
 					dashStyle = LineDashStyle.LongDashDotDot;
 					break;
 				}
-				lineFormat.Set(dashStyle, width, new ColorSpec(color));
+				lineFormat.Set(dashStyle, width, new ThemeColor(color));
 			}
 			lineState = ListState.Modified;
 		}
@@ -3096,7 +3096,7 @@ internal class ShapeProperty
 			raw = (uint)color;
 		}
 
-		internal RgbColorValue(坪 workbook, ColorSpec color, ColorSpec fallback)
+		internal RgbColorValue(坪 workbook, ThemeColor color, ThemeColor fallback)
 		{
 			SpreadsheetGear.Color resolved = color.Resolve(workbook, fallback);
 			Red = resolved.R;
@@ -3504,7 +3504,7 @@ internal class ShapeProperty
 			this.raw = raw;
 		}
 
-		internal ColorRef(坪 workbook, ColorSpec color, ColorSpec fallback)
+		internal ColorRef(坪 workbook, ThemeColor color, ThemeColor fallback)
 		{
 			raw = (uint)new RgbColorValue(workbook, color, fallback);
 		}
@@ -3563,30 +3563,30 @@ internal class ShapeProperty
 			}
 		}
 
-		internal ColorSpec GetColor(ShapePropertyList list, 坪 workbook)
+		internal ThemeColor GetColor(ShapePropertyList list, 坪 workbook)
 		{
 			return GetColor(list, workbook, 0);
 		}
 
-		internal ColorBuilder GetColorBuilder(ShapePropertyList list, 坪 workbook)
+		internal ThemeColor.ColorBuilder GetColorBuilder(ShapePropertyList list, 坪 workbook)
 		{
 			return GetColorBuilder(list, workbook, 0);
 		}
 
-		internal ColorSpec GetColor(ShapePropertyList list, 坪 workbook, int visited)
+		internal ThemeColor GetColor(ShapePropertyList list, 坪 workbook, int visited)
 		{
 			return GetColorBuilder(list, workbook, visited).Build();
 		}
 
-		internal ColorBuilder GetColorBuilder(ShapePropertyList list, 坪 workbook, int visited)
+		internal ThemeColor.ColorBuilder GetColorBuilder(ShapePropertyList list, 坪 workbook, int visited)
 		{
-			ColorBuilder builder = default(ColorBuilder);
+			ThemeColor.ColorBuilder builder = default(ThemeColor.ColorBuilder);
 			switch (Kind)
 			{
 			case ColorKind.Rgb:
 			{
 				RgbColorValue rgb = (RgbColorValue)this;
-				builder = new ColorBuilder(rgb);
+				builder = new ThemeColor.ColorBuilder(rgb);
 				break;
 			}
 			case ColorKind.SystemColor:
@@ -3597,7 +3597,7 @@ internal class ShapeProperty
 					// Indexes beyond the table leave the builder at its default value.
 					if (systemColor.Index < KnownColors.Length)
 					{
-						builder = new ColorBuilder(SpreadsheetGear.Color.FromKnownColor(KnownColors[systemColor.Index]));
+						builder = new ThemeColor.ColorBuilder(SpreadsheetGear.Color.FromKnownColor(KnownColors[systemColor.Index]));
 					}
 					break;
 				}
@@ -3618,21 +3618,21 @@ internal class ShapeProperty
 				}
 				// Darken and Lighten become Shade and Tint of amount/255, wrapped in a group so
 				// they apply after the referenced colour's own transforms.
-				builder.Add(new ColorTransform(TransformKind.BeginGroup));
+				builder.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.BeginGroup));
 				SystemColorRef.FillStyle style = systemColor.Modification;
 				if (style == SystemColorRef.FillStyle.Darken)
 				{
-					builder.Add(new ColorTransform(TransformKind.Shade, systemColor.Amount / 255f));
+					builder.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.Shade, systemColor.Amount / 255f));
 				}
 				else if (style == SystemColorRef.FillStyle.Lighten)
 				{
-					builder.Add(new ColorTransform(TransformKind.Tint, systemColor.Amount / 255f));
+					builder.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.Tint, systemColor.Amount / 255f));
 				}
-				builder.Add(new ColorTransform(TransformKind.EndGroup));
+				builder.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.EndGroup));
 				break;
 			}
 			case ColorKind.Invalid:
-				builder = new ColorBuilder(SpreadsheetGear.Colors.Empty);
+				builder = new ThemeColor.ColorBuilder(SpreadsheetGear.Colors.Empty);
 				break;
 			}
 			return builder;

@@ -14,7 +14,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     private List<ShapeImpl> shapes;
     private ClientHandle client;
 
-    IFactory IFactoryChild.Factory { get { return FactoryHelper.GetFactory(); } }
+    IFactory IFactoryChild.Factory { get { return 꼖.GetFactory(); } }
 
     #region interface members
     TextBody ITextBodySource.GetTextBody(int index)
@@ -141,7 +141,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     {
         get
         {
-            return new FillFormat(this, false);
+            return new ShapeFillFormat(this, false);
         }
     }
 
@@ -280,7 +280,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     {
         get
         {
-            return new LineFormat(this);
+            return new ShapeLineFormat(this);
         }
     }
 
@@ -397,7 +397,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
 
     public SpreadsheetGear.Shapes.ITextFrame TextFrame
     {
-        get { return new ShapeRangeTextFrame(this); }
+        get { return new 새(this); }
     }
 
     public double Top

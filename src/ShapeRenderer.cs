@@ -130,7 +130,7 @@ internal class ShapeRenderer : ShapeBase {
 							context.GetDevice().ApplyTransform(canvas, lineBounds, 0d, IsFlippedHorizontally(), IsFlippedVertically());
 							context.FillPathWithPen(brush, pen, canvas);
 							Color color = ShapeUtilities.GetLineColor(lineFormat, false);
-							더 arrowBrush = context.CreateBrush(color, true);
+							더 arrowBrush = context.CreateSolidBrush(color, true);
 							퉰 arrowPen = context.CreatePen(color, width, LineCapStyle.Round, LineJoinStyle.Round, LineDashStyle.Solid);
 							arrowheads.Draw(context, arrowBrush, arrowPen);
 							return;
@@ -167,14 +167,14 @@ internal class ShapeRenderer : ShapeBase {
 					// by all four crops, so only the uncropped region lands in the destination.
 					// For example, a 100-point-wide shape with 10 cropped on each side maps a
 					// source 120 points wide, starting at -10, onto a 100-point destination.
-					pictureRenderer.SetSourceRect(-device.ToPixelsX(cropLeft), -device.ToPixelsY(cropTop), device.ToPixelsX(fullWidth + cropLeft), device.ToPixelsY(fullHeight + cropTop));
-					pictureRenderer.SetDestinationRect(0, 0, device.ToPixelsX(width), device.ToPixelsY(height));
+					pictureRenderer.SetSourceRect(-device.PointsToPixelsX(cropLeft), -device.PointsToPixelsY(cropTop), device.PointsToPixelsX(fullWidth + cropLeft), device.PointsToPixelsY(fullHeight + cropTop));
+					pictureRenderer.SetDestinationRect(0, 0, device.PointsToPixelsX(width), device.PointsToPixelsY(height));
 				} else {
 					pictureRenderer.SetCropped(false);
 					// An uncropped picture keeps any destination rectangle already set and only
 					// falls back to the full shape size when none exists.
 					if (!pictureRenderer.GetDestinationRect().IsSet()) {
-						pictureRenderer.SetDestinationRect(0, 0, device.ToPixelsX(GetShape().Width), device.ToPixelsY(GetShape().Height));
+						pictureRenderer.SetDestinationRect(0, 0, device.PointsToPixelsX(GetShape().Width), device.PointsToPixelsY(GetShape().Height));
 					}
 				}
 				pictureRenderer.Draw(context, GetBrush(context), GetPen(context));
@@ -328,7 +328,7 @@ internal class ShapeRenderer : ShapeBase {
 			// vertical shifts; left-to-right uses no offset.
 			commentConnector = ConnectorLine.ArrowheadPair.CreateCommentConnector(this, commentConnector, rightToLeft ? -GetHorizontalShift() : 0, rightToLeft ? -GetVerticalShift() : 0);
 			Color color = ShapeUtilities.GetLineColor(GetShape().Line, true);
-			더 brush = context.CreateBrush(color, true);
+			더 brush = context.CreateSolidBrush(color, true);
 			퉰 pen = context.CreatePen(color, 1d, LineCapStyle.Round, LineJoinStyle.Round, LineDashStyle.Solid);
 			commentConnector.Draw(context, brush, pen);
 		} else {
@@ -365,8 +365,8 @@ internal class ShapeRenderer : ShapeBase {
 			BoundsRect bounds = owner.GetLocalBounds();
 			frame.SetBounds(bounds);
 			double lineWeight = owner.GetModel().Properties.GetLine().GetWeight();
-			int insetX = context.GetDevice().ToPixelsX(lineWeight) / 2;
-			int insetY = context.GetDevice().ToPixelsY(lineWeight) / 2;
+			int insetX = context.GetDevice().PointsToPixelsX(lineWeight) / 2;
+			int insetY = context.GetDevice().PointsToPixelsY(lineWeight) / 2;
 			bounds.Inflate(-insetX, -insetY);
 			SetBounds(bounds);
 			if (HasRotation()) {

@@ -7,7 +7,7 @@ using SpreadsheetGear.Themes;
 /// </summary>
 internal class ShapeStyle
 {
-    static FillStyle defaultFill;
+    static ShapeFill defaultFill;
     static LineStyle defaultLine;
     private StyleRef effectRef;
     private StyleRef fillRef;
@@ -38,7 +38,7 @@ internal class ShapeStyle
     /// Only the fill and line references supply colors; any other group returns false with a None
     /// system color.
     /// </summary>
-    internal bool TryGetColor(ShapeProperty.PropertyGroup group, out ColorBase color, ColorSchemeMapper theme)
+    internal bool TryGetColor(ShapeProperty.PropertyGroup group, out ThemeColor color, ColorSchemeMapper theme)
     {
         switch (group.Kind)
         {
@@ -47,14 +47,14 @@ internal class ShapeStyle
             case ShapeProperty.PropertyKind.Line:
                 return lnRef.TryGetColor(out color, theme);
             default:
-                color = new ColorBase(ColorBase.SystemColorKind.None);
+                color = new ThemeColor(ThemeColor.SystemColorKind.None);
                 return false;
         }
     }
 
-    internal ColorBase GetColor(ShapeProperty.PropertyGroup group, ColorSchemeMapper theme)
+    internal ThemeColor GetColor(ShapeProperty.PropertyGroup group, ColorSchemeMapper theme)
     {
-        ColorBase color;
+        ThemeColor color;
         TryGetColor(group, out color, theme);
         return color;
     }
@@ -95,18 +95,18 @@ internal class ShapeStyle
     {
         if (isLine)
         {
-            this.lnRef.Set(1, new ColorBase(ColorSchemeIndex.Accent1));
-            this.fillRef.Set(0, new ColorBase(ColorSchemeIndex.Accent1));
+            this.lnRef.Set(1, new ThemeColor(ColorSchemeIndex.Accent1));
+            this.fillRef.Set(0, new ThemeColor(ColorSchemeIndex.Accent1));
         }
         else
         {
-            ColorBase.ColorBuilder builder = new ColorBase.ColorBuilder(ColorSchemeIndex.Accent1);
-            builder.AddTransform(new ColorBase.ColorTransform(ColorBase.ColorTransform.TransformKind.Shade, 0.15f));
+            ThemeColor.ColorBuilder builder = new ThemeColor.ColorBuilder(ColorSchemeIndex.Accent1);
+            builder.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.Shade, 0.15f));
             this.lnRef.Set(2, builder.ToColor());
-            this.fillRef.Set(1, new ColorBase(ColorSchemeIndex.Accent1));
+            this.fillRef.Set(1, new ThemeColor(ColorSchemeIndex.Accent1));
         }
-        this.effectRef.Set(0, new ColorBase(ColorSchemeIndex.Accent1));
-        this.fontRef.Set(ThemeFont.Minor, new ColorBase(ColorSchemeIndex.Background1));
+        this.effectRef.Set(0, new ThemeColor(ColorSchemeIndex.Accent1));
+        this.fontRef.Set(ThemeFont.Minor, new ThemeColor(ColorSchemeIndex.Background1));
     }
 
     /// <summary>
@@ -115,11 +115,11 @@ internal class ShapeStyle
     /// </summary>
     internal void ApplyFillColor(ShapeProperty.ShapePropertyList properties)
     {
-        ColorBase color;
-        if (!TryGetColor(ShapeProperty.PropertyGroup.FillColor, out color, properties.GetWorkbook().GetThemeInternal()))
-            color = properties.GetDefault(properties.GetWorkbook(), ShapeProperty.PropertyGroup.FillColor);
-        properties.SetValue(properties.GetWorkbook(), ShapeProperty.PropertyGroup.FillColor, color, null, false);
-        GetFillStyle(properties.GetWorkbook().GetThemeInternal()).ApplyTo(properties, color);
+        ThemeColor color;
+        if (!TryGetColor(ShapeProperty.PropertyGroup.Fill, out color, properties.Workbook.GetThemeInternal()))
+            color = properties.GetColor(properties.Workbook, ShapeProperty.PropertyGroup.Fill);
+        properties.SetColor(properties.Workbook, ShapeProperty.PropertyGroup.Fill, color, null, false);
+        GetFillStyle(properties.Workbook.GetThemeInternal()).WriteProperties(properties, color);
     }
 
     /// <summary>
@@ -127,7 +127,7 @@ internal class ShapeStyle
     /// </summary>
     static ShapeStyle()
     {
-        defaultFill = new FillStyle();
+        defaultFill = new ShapeFill();
         defaultLine = new LineStyle();
         defaultFill.SetColor(Colors.Transparent);
         defaultFill.SetTransparency(1d);
@@ -137,7 +137,7 @@ internal class ShapeStyle
     /// Index 1-999 picks theme fill styles (1-based); above 1000 picks background fills, so 1001 is
     /// the first one. Both 0 and exactly 1000 yield the transparent default.
     /// </summary>
-    internal FillStyle GetFillStyle(ColorSchemeMapper theme)
+    internal ShapeFill GetFillStyle(ColorSchemeMapper theme)
     {
         int index = this.fillRef.Index;
         if (index > 0)
@@ -150,9 +150,9 @@ internal class ShapeStyle
         return defaultFill;
     }
 
-    internal void ApplyFillStyle(ColorSchemeMapper theme, FillStyle fillStyle)
+    internal void ApplyFillStyle(ColorSchemeMapper theme, ShapeFill fillStyle)
     {
-        fillStyle.Set(this.GetFillStyle(theme), this.fillRef.Color);
+        fillStyle.CopyFrom(this.GetFillStyle(theme), this.fillRef.Color);
     }
 
     /// <summary>
@@ -174,9 +174,9 @@ internal class ShapeStyle
     private struct StyleRef
     {
         private int index;
-        private ColorBase color;
+        private ThemeColor color;
 
-        internal ColorBase Color
+        internal ThemeColor Color
         {
             get { return color; }
         }
@@ -189,16 +189,16 @@ internal class ShapeStyle
         internal StyleRef(StyleRef other)
         {
             index = other.index;
-            color = new ColorBase(other.color);
+            color = new ThemeColor(other.color);
         }
 
-        internal void Set(int index, ColorBase color)
+        internal void Set(int index, ThemeColor color)
         {
             this.index = index;
             this.color = color;
         }
 
-        internal void Set(ThemeFont index, ColorBase color)
+        internal void Set(ThemeFont index, ThemeColor color)
         {
             this.index = (int) index;
             this.color = color;
@@ -208,14 +208,14 @@ internal class ShapeStyle
         /// Returns the stored override when present; otherwise black with false, so callers can
         /// substitute their own default.
         /// </summary>
-        internal bool TryGetColor(out ColorBase color, ColorSchemeMapper theme)
+        internal bool TryGetColor(out ThemeColor color, ColorSchemeMapper theme)
         {
             if (this.color != null)
             {
                 color = this.color;
                 return true;
             }
-            color = new ColorBase(Colors.Black);
+            color = new ThemeColor(Colors.Black);
             return false;
         }
 
@@ -240,9 +240,9 @@ internal class ShapeStyle
             else if (indexReader.Index < 0 || indexReader.Index > maxIndex)
                 indexReader.Reader.MarkInvalid();
             index = indexReader.Index;
-            ColorBase col = null;
+            ThemeColor col = null;
             if (!indexReader.Reader.GetReader().IsEmptyElement)
-                col = ColorBase.ColorSerializer.Read(indexReader.Reader, allowNoColor, false);
+                col = ThemeColor.ColorSerializer.Read(indexReader.Reader, allowNoColor, false);
             color = col;
         }
 
@@ -254,7 +254,7 @@ internal class ShapeStyle
             else
                 archive.WriteAttribute("idx", ColorSchemeMapper.GetThemeFontName((ThemeFont) index));
             if (color != null)
-                ColorBase.ColorSerializer.Write(color, archive);
+                ThemeColor.ColorSerializer.Write(color, archive);
             archive.EndElement();
         }
 

@@ -46,10 +46,10 @@ internal class ShapeUtilities : HelperBase
 		return GetColor(fillFormat.ForeColor, fillFormat.Transparency);
 	}
 
-	internal static ShapeObject.ValueSourceKind GetValueSourceKind(IShape shape)
+	internal static ObjRecord.ValueSourceKind GetValueSourceKind(IShape shape)
 	{
-		ShapeObject obj = ((ShapeFactory.ShapeImpl)shape).Obj;
-		return obj == null ? ShapeObject.ValueSourceKind.None : obj.GetValueSourceKind();
+		ObjRecord obj = ((ShapeFactory.ShapeImpl)shape).Obj;
+		return obj == null ? ObjRecord.ValueSourceKind.None : obj.GetValueSourceKind();
 	}
 
 	internal static Color GetColor(ILineFormat lineFormat, bool useStandardOutlineIfNone)
@@ -181,14 +181,14 @@ internal class ShapeUtilities : HelperBase
 	internal static bool IsLockedShape(IShape shape)
 	{
 		ShapeFactory.ShapeImpl workShape = shape as ShapeFactory.ShapeImpl;
-		if (workShape.Worksheet.IsProtected())
+		if (workShape.Worksheet.㞙())
 		{
 			if (IsPartOfChart(shape)) return false;//Part of a chart can't be locked.
 			if (shape.Locked) return true;
 		}
 		if (workShape.HasChart && workShape.Chart.ProtectSelection)
 			return true;
-		if (workShape.ClientChart is ClientChart clientChart)
+		if (workShape.ClientChart is 沥 clientChart)
 			return clientChart.IsSelectionProtected();
 
 		return false;
@@ -201,7 +201,7 @@ internal class ShapeUtilities : HelperBase
 	internal static bool IsLockedText(IShape shape)
 	{
 		ShapeFactory.ShapeImpl workShape = shape as ShapeFactory.ShapeImpl;
-		if (workShape.Worksheet.IsProtected())
+		if (workShape.Worksheet.㞙())
 		{
 			if (IsPartOfChart(shape)) return false;//Part of a chart can't have locked text.
 			return !workShape.HasText || workShape.TextFrame.LockText;
@@ -218,7 +218,7 @@ internal class ShapeUtilities : HelperBase
 		if (shape.HasChart &&
 			(shape.Chart.ProtectSelection || shape.Chart.ProtectFormatting))
 			return true;
-		if ((shape as ShapeFactory.ShapeImpl).ClientChart is ClientChart clientChart)
+		if ((shape as ShapeFactory.ShapeImpl).ClientChart is 沥 clientChart)
 			return clientChart.IsAnyProtected();
 		return false;
 	}
@@ -603,7 +603,7 @@ internal class ShapeUtilities : HelperBase
 
 	internal static bool IsPartOfChart(IShape shape)
 	{
-		ShapeObject obj = ((ShapeFactory.ShapeImpl)shape).Obj;
+		ObjRecord obj = ((ShapeFactory.ShapeImpl)shape).Obj;
 		return obj != null && obj.IsPartOfXYPlot();
 	}
 
@@ -612,8 +612,8 @@ internal class ShapeUtilities : HelperBase
 	/// </summary>
 	internal static bool HasValueSource(IShape shape)
 	{
-		ShapeObject.ValueSourceKind kind = GetValueSourceKind(shape);
-		return kind == ShapeObject.ValueSourceKind.Cell || kind == ShapeObject.ValueSourceKind.Formula;
+		ObjRecord.ValueSourceKind kind = GetValueSourceKind(shape);
+		return kind == ObjRecord.ValueSourceKind.Cell || kind == ObjRecord.ValueSourceKind.Formula;
 	}
 
 	internal static bool IsSupported(IShape shape)

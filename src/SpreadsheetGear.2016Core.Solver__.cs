@@ -271,7 +271,7 @@ internal class 筹
                                 // Interpolates from the previous point and the current point
                                 // toward target. The result is accepted only if it lies strictly
                                 // inside the low and high bracket.
-                                guess = NumberUtility.Interpolate(this.previousInput, this.previousResult, input, result, target);
+                                guess = MathUtil.LinearInterpolate(this.previousInput, this.previousResult, input, result, target);
                                 if (!(guess <= Math.Min(this.lowInput, this.highInput)) && !(guess >= Math.Max(this.lowInput, this.highInput)))
                                 {
                                     done = true;
@@ -282,11 +282,11 @@ internal class 筹
                                     // retried against the bracket end on the other side of target.
                                     if (result < target)
                                     {
-                                        guess = NumberUtility.Interpolate(this.highInput, this.highResult, input, result, target);
+                                        guess = MathUtil.LinearInterpolate(this.highInput, this.highResult, input, result, target);
                                     }
                                     else
                                     {
-                                        guess = NumberUtility.Interpolate(this.lowInput, this.lowResult, input, result, target);
+                                        guess = MathUtil.LinearInterpolate(this.lowInput, this.lowResult, input, result, target);
                                     }
                                     if (!(guess <= Math.Min(this.lowInput, this.highInput)) && !(guess >= Math.Max(this.lowInput, this.highInput)))
                                     {
@@ -503,10 +503,10 @@ internal class 筹
         this.tolerance = Math.Max(Math.Abs(targetValue) * 1E-08, 1E-07);
         this.strategy = strategy;
         this.worksheet = (Worksheet)resultRange.Worksheet;
-        this.workbookSet = this.worksheet.ꂽ();
+        this.workbookSet = this.worksheet.GetWorkbookSet();
         // The workbook-set version is recorded so that TryStep can stop if the workbook set
         // changes between steps.
-        this.workbookSetVersion = this.GetWorkbookSet().ꅰ();
+        this.workbookSetVersion = this.GetWorkbookSet().NextUniqueId();
         this.changingCell.裷(true, false, true, true);
         this.changingCell.ꅰ();
         this.resultCell.ꅰ();
@@ -526,7 +526,7 @@ internal class 筹
         // The calculation mode is forced to Automatic so that each input write recalculates the
         // result cell. The original mode is restored afterwards, and the workbook set is
         // recalculated once if that mode's value is 0.
-        SpreadsheetGear.Calculation calculation = this.workbookSet.鍴();
+        SpreadsheetGear.Calculation calculation = this.workbookSet.GetCalculation();
         ((IWorkbookSet)this.workbookSet).Calculation = SpreadsheetGear.Calculation.Automatic;
         do
         {
@@ -595,8 +595,8 @@ internal class 筹
                     this.currentResult = double.NaN;
                 }
                 double next = this.strategy.NextGuess(this.currentResult, this.targetValue, this.currentInput, this.iterations);
-                // The search stops when the guess repeats or when the guess is rejected by NumberUtility.MakeFiniteOrZero.
-                if (next == this.currentInput || !NumberUtility.MakeFiniteOrZero(ref next))
+                // The search stops when the guess repeats or when the guess is rejected by MathUtil.ZeroIfNotNormal.
+                if (next == this.currentInput || !MathUtil.ZeroIfNotNormal(ref next))
                 {
                     result = false;
                 }
@@ -622,7 +622,7 @@ internal class 筹
         // Only the check is done under the lock. Step itself runs outside it.
         lock (this)
         {
-            if (this.cancelled || this.worksheet.IsDisposed || this.workbookSetVersion != this.GetWorkbookSet().ꅰ())
+            if (this.cancelled || this.worksheet.IsDisposed || this.workbookSetVersion != this.GetWorkbookSet().NextUniqueId())
             {
                 canStep = false;
             }
@@ -631,11 +631,11 @@ internal class 筹
         {
             stepped = this.Step();
         }
-        // When stepping ends, this solver clears itself from the workbook set's enj field, but
+        // When stepping ends, this solver clears itself from the workbook set's pendingWork field, but
         // only if it is still the one stored there.
-        if (!stepped && ReferenceEquals(this.GetWorkbookSet().enj, this))
+        if (!stepped && ReferenceEquals(this.GetWorkbookSet().pendingWork, this))
         {
-            this.GetWorkbookSet().enj = null;
+            this.GetWorkbookSet().pendingWork = null;
         }
         return stepped;
     }

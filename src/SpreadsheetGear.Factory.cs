@@ -133,7 +133,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 // Selection throws when the shape's own chart protects selection or when the chart
                 // hosting this shape protects selection.
                 if (HasChart && Chart.ProtectSelection || clientChart != null && clientChart.IsSelectionProtected()) {
-                    throw new System.InvalidOperationException(Worksheet.GetCulture().ShapeSelectionProtected);
+                    throw new System.InvalidOperationException(Worksheet.cjn().ShapeSelectionProtected);
                 }
                 ((SpreadsheetGear.IWorksheetWindowInfo)Worksheet.GetWindowInfo()).SetSelection(new ShapeRange(Client, this), replace);
             }
@@ -304,7 +304,7 @@ internal partial class ShapeFactory : IDrawingNode {
             }
         public 坪 Workbook {
                 get {
-                    return _worksheet.Workbook;
+                    return _worksheet.GetWorkbook();
                 }
             }
         private void CheckSheetValid() {
@@ -330,7 +330,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 // The hosting chart's formatting protection also blocks edits. In that case
                 // embedded stays false and the formatting message is used.
                 if (HasChart && _chart.GetProtectFormatting() | (embedded = _chart.IsEmbeddedInShapes()) || ClientChart != null && ClientChart.IsFormattingProtected()) {
-                    throw new System.InvalidOperationException(embedded ? Worksheet.GetCulture().CannotEditEmbeddedChart : Worksheet.GetCulture().ChartFormattingProtected);
+                    throw new System.InvalidOperationException(embedded ? Worksheet.cjn().CannotEditEmbeddedChart : Worksheet.cjn().ChartFormattingProtected);
                 }
                 // The change notice fires only after all checks pass.
                 Worksheet.NotifyShapeChanging(this);
@@ -341,10 +341,10 @@ internal partial class ShapeFactory : IDrawingNode {
         /// </summary>
         private void CheckNotProtected() {
                 if (HasChart && _chart.IsEmbeddedInShapes()) {
-                    throw new System.InvalidOperationException(Worksheet.GetCulture().CannotEditEmbeddedChart);
+                    throw new System.InvalidOperationException(Worksheet.cjn().CannotEditEmbeddedChart);
                 }
                 if (ClientChart != null && ClientChart.IsFormattingProtected()) {
-                    throw new System.InvalidOperationException(Worksheet.GetCulture().ChartFormattingProtected);
+                    throw new System.InvalidOperationException(Worksheet.cjn().ChartFormattingProtected);
                 }
             }
         private void BeginFormatChange() {
@@ -446,7 +446,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     case ObjRecord.ObjType.ScrollBar:
                     case ObjRecord.ObjType.ListBox:
                     case ObjRecord.ObjType.GroupBox:
-                    case ObjRecord.ObjType.DropDown:
+                    case ObjRecord.ObjType.ComboBox:
                         // The controls listed here always throw. Other object types, such as
                         // comments or option buttons, pass.
                         throw new System.InvalidOperationException(Workbook.GetWorkbookSetCulture().CannotModifyControl);
@@ -549,7 +549,7 @@ internal partial class ShapeFactory : IDrawingNode {
         internal bool NameEquals(string name) {
                 // Names are compared using the worksheet culture's rules, not an ordinal
                 // comparison.
-                return Worksheet.GetCulture().NamesEqual(Name, name);
+                return Worksheet.cjn().NamesEqual(Name, name);
             }
         internal ShapeFactory.ShapeImpl FindByObjID(int objID) {
                 if (ObjID == objID) {
@@ -641,7 +641,7 @@ internal partial class ShapeFactory : IDrawingNode {
             }
         internal bool IsCalcAutoSizeText {
                 get {
-                    return IsComment && HasText && Properties.IsAutoSize();
+                    return IsComment && HasText && Properties.FitShapeToText;
                 }
             }
         TextBody ITextBodySource.GetTextBody(int index) {
@@ -719,8 +719,8 @@ internal partial class ShapeFactory : IDrawingNode {
                 int noteRow, noteColumn;
                 GridRect noteArea;
                 if (note != null) {
-                    noteRow = note.GetRow();
-                    noteColumn = note.GetColumn();
+                    noteRow = note.Row;
+                    noteColumn = note.Column;
                     // A note whose cell sits on a hidden row or column contributes nothing, not
                     // even its indicator.
                     if (Worksheet.IsRowHidden(noteRow) || Worksheet.IsColumnHidden(noteColumn)) {
@@ -729,11 +729,11 @@ internal partial class ShapeFactory : IDrawingNode {
                     noteCell = new GridRect(noteRow, noteColumn);
                     // The note cell grows to its merged area so that the indicator covers the
                     // whole merged cell.
-                    Worksheet.ExpandToMergedArea(ref noteCell);
+                    Worksheet.ExpandMerged(ref noteCell);
                     noteArea = noteCell;
                     // The note counts as visible if either its cell or its box touches the visible
                     // range.
-                    noteArea.Include(firstRow, firstColumn, lastRow, lastColumn);
+                    noteArea.Union(firstRow, firstColumn, lastRow, lastColumn);
                     if (visibleRange.Intersects(noteArea)) {
                         sink.Add(scale, this, noteCell);
                         noteVisible = true;
@@ -761,7 +761,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     break;
                 }
                 int left, top, width, outerWidth, height, outerHeight;
-                if (visible && _clientAnchor.GetVisibleBounds(scale, Worksheet, visibleRange.GetRow(), visibleRange.GetColumn(), out left, out top, out width, out height, out outerWidth, out outerHeight)) {
+                if (visible && _clientAnchor.GetVisibleBounds(scale, Worksheet, visibleRange.MinRow, visibleRange.MinColumn, out left, out top, out width, out height, out outerWidth, out outerHeight)) {
                     double lineWeight;
                     int lineWidthX, lineWidthY, outerLeft, outerTop;
                     // A popped-up note is placed next to its cell by GetNotePosition rather than
@@ -771,11 +771,11 @@ internal partial class ShapeFactory : IDrawingNode {
                             return;
                         }
                         double noteLeft, noteTop;
-                        Worksheet.GetNotePosition(_clientAnchor.Width(), _clientAnchor.Height(), ref noteCell, ref visibleRange, ref paneRange, out noteLeft, out noteTop);
+                        Worksheet.GetCommentOffset(_clientAnchor.Width(), _clientAnchor.Height(), ref noteCell, ref visibleRange, ref paneRange, out noteLeft, out noteTop);
                         left = scale.PointsToPixelsX(noteLeft);
                         top = scale.PointsToPixelsY(noteTop);
                     }
-                    lineWeight = _properties.GetLineFormat().GetWeight();
+                    lineWeight = _properties.GetLine().GetWeight();
                     // One pixel is added so that the outer box always covers the stroke. For
                     // example, a line weight of 2 px gives 3, and outerLeft becomes left - 1
                     // through integer division.
@@ -814,12 +814,12 @@ internal partial class ShapeFactory : IDrawingNode {
                 }
             }
         internal void CollectChildBounds(랗 sink, RenderDevice scale, ref 헹 parentBounds) {
-                int parentWidth = parentBounds.GetWidth();
-                int parentHeight = parentBounds.GetHeight();
+                int parentWidth = parentBounds.쎒();
+                int parentHeight = parentBounds.식();
                 // A parent with zero width or height hides this child and all its descendants.
                 if (parentWidth > 0 && parentHeight > 0) {
-                    int parentLeft = parentBounds.GetLeft();
-                    int parentTop = parentBounds.GetTop();
+                    int parentLeft = parentBounds.쓼();
+                    int parentTop = parentBounds.쑇();
                     // Child positions are fractions of the parent box. For example, a parent 200
                     // px wide at left 10 with a relative left of 0.25 gives 10 + 50 = 60.
                     int left = parentLeft + (int)System.Math.Round(_childAnchor.GetFlippedLeft(this) * parentWidth);
@@ -856,8 +856,8 @@ internal partial class ShapeFactory : IDrawingNode {
                     ShapeFactory.ShapeImpl.ClientAnchor printAnchor = null;
                     Comment note = Note;
                     if (note != null) {
-                        int row = note.GetRow();
-                        int column = note.GetColumn();
+                        int row = note.Row;
+                        int column = note.Column;
                         // These widen the collection's row and column range to include every note
                         // cell.
                         if (row < shapes.LayoutState.MinRow) {
@@ -891,10 +891,10 @@ internal partial class ShapeFactory : IDrawingNode {
                     }
                     // When drawing objects are hidden, nothing extends the print area through an
                     // anchor.
-                    if (printAnchor != null && Worksheet.Workbook.DisplayDrawingObjects != SpreadsheetGear.DisplayDrawingObjects.Hide) {
+                    if (printAnchor != null && Worksheet.GetWorkbook().DisplayDrawingObjects != SpreadsheetGear.DisplayDrawingObjects.Hide) {
                         printAnchor.EnsureCurrent();
                         printAnchor.ResolveAnchors();
-                        printArea.Include(printAnchor.Row(), printAnchor.Column(), printAnchor.BottomRow(), printAnchor.RightColumn());
+                        printArea.Union(printAnchor.Row(), printAnchor.Column(), printAnchor.BottomRow(), printAnchor.RightColumn());
                     }
                 }
                 if (_childShapes != null) {
@@ -941,7 +941,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     if (category == PropertyCategory.Layout && _clientAnchor != null) {
                         // An auto-sized shape cannot keep MoveAndSize placement, so it is
                         // downgraded to Move before sizing is applied.
-                        if (Properties.IsAutoSize() && _clientAnchor.GetPlacement() == SpreadsheetGear.Shapes.Placement.MoveAndSize) {
+                        if (Properties.FitShapeToText && _clientAnchor.GetPlacement() == SpreadsheetGear.Shapes.Placement.MoveAndSize) {
                             _clientAnchor.SetPlacement(SpreadsheetGear.Shapes.Placement.Move);
                         }
                         // Any layout change re-applies auto size.

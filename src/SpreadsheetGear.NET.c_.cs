@@ -280,9 +280,9 @@ internal partial class ShapeFactory : IDrawingNode
 			// CannotUngroupChild.
 			Validate(false);
 			if (!IsGroup)
-				throw new InvalidOperationException(Worksheet.GetMessages().NotAGroup);
+				throw new InvalidOperationException(Worksheet.cjn().NotAGroup);
 			if (IsChild)
-				throw new InvalidOperationException(Worksheet.GetMessages().CannotUngroupChild);
+				throw new InvalidOperationException(Worksheet.cjn().CannotUngroupChild);
 			return UngroupCore(true);
 		}
 
@@ -464,7 +464,7 @@ internal partial class ShapeFactory : IDrawingNode
 				ShapeImpl shapeImpl = CreatePicture(filename, left, top, 0.0, 0.0);
 
 				double width; double height; double dpiX; double dpiY;
-				GetWorkbook().GetWorkbook().GetImageDecoder().Measure(shapeImpl.PictureFormat, out width, out height, out dpiX, out dpiY);
+				GetWorkbook().getZoomState().GetImageHandler().GetPictureSize(shapeImpl.PictureFormat, out width, out height, out dpiX, out dpiY);
 
 				// Converts the decoded pixel size to points at 72 per inch; for example 960 pixels
 				// at 96 dpi gives 960 * 72 / 96 = 720 points. Each side is held to at least 0.5
@@ -640,7 +640,7 @@ internal partial class ShapeFactory : IDrawingNode
 				if (GetVersion() == WorkbookFormat.Biff)
 				{
 					shapeImpl._properties.GetFill().SetDefault(ShapeFactory.ShapeCode.TextBox);
-					shapeImpl._properties.GetLine().SetDefault(ShapeFactory.ShapeCode.TextBox, (int)ShapeProperty.ToEmu(1.0));
+					shapeImpl._properties.GetLine().SetDefault(ShapeFactory.ShapeCode.TextBox, (int)ShapeProperty.PointsToEmu(1.0));
 				}
 				else
 				{

@@ -636,7 +636,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
   {
     this.area.셳();
     this.layout.뻞();
-    this.text.븹(A_0);
+    this.text.Dispose(A_0);
     this.area = (默) null;
     this.text = (DataLabelFormat) null;
     this.layout = (ElementLayout) null;
@@ -655,7 +655,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.isVertical = A_0.isVertical;
     this.area.쀉(A_0.area);
     this.layout.븹(A_0.layout);
-    this.text.븹(A_0.text, A_1);
+    this.text.CopyFrom(A_0.text, A_1);
   }
 
   internal void 쀉()
@@ -780,7 +780,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.GetLayout().빏(A_0);
     this.GetLayout().비(A_0);
     this.쟐().WriteShapeProperties(A_0, false);
-    this.text.븹(A_0, "txPr", false, false);
+    this.text.WriteTextProperties(A_0, "txPr", false, false);
     A_0.WriteEndElement();
   }
 
@@ -898,7 +898,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     {
       if (this.text == null)
         return;
-      this.text.븹(A_0);
+      this.text.ApplyRunFormat(A_0);
     }
 
     internal void 삾(Worksheet A_0) => this.ReleaseText(A_0);
@@ -937,7 +937,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     {
       DataLabelFormat source = A_0.text;
       if (source != null)
-        this.EnsureText(false).븹(source, A_1);
+        this.EnsureText(false).CopyFrom(source, A_1);
       else
         this.ReleaseText(this.chart.뼠());
       this.marked = A_0.marked;
@@ -989,7 +989,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     {
       if (this.text == null)
         return;
-      this.text.븹(A_0);
+      this.text.Dispose(A_0);
       this.text = (DataLabelFormat) null;
     }
 

@@ -399,7 +399,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           }
           else
           {
-            copy.dxfStyle = newOwner.뽔().ckd.횩().숨(this.dxfStyle);
+            copy.dxfStyle = newOwner.뽔().ckd.횩().CreateCopy(this.dxfStyle);
             if (shareFormat)
               copy.찎();
             else
@@ -818,41 +818,41 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         FontRecord font = this.턁();
         if (font == null)
           return;
-        if (font.쪤() && (mask & FontRecord.FontFlags.쭙) != 0)
+        if (font.쪤() && (mask & FontRecord.FontFlags.BoldSet) != 0)
         {
-          if (font.ḥ())
-            style = style | FontRecord.FontFlags.쀉;
+          if (font.IsBold())
+            style = style | FontRecord.FontFlags.Bold;
           else
-            style = style & ~FontRecord.FontFlags.쀉;
-          mask = mask & (FontRecord.FontFlags.윛 | FontRecord.FontFlags.쟐 | FontRecord.FontFlags.종 | FontRecord.FontFlags.줺 | FontRecord.FontFlags.짯 | FontRecord.FontFlags.쪤 | FontRecord.FontFlags.찎 | FontRecord.FontFlags.쳃 | FontRecord.FontFlags.쵸 | FontRecord.FontFlags.츭 | FontRecord.FontFlags.컢 | FontRecord.FontFlags.쾗 | FontRecord.FontFlags.큌 | FontRecord.FontFlags.턁 | FontRecord.FontFlags.톶 | FontRecord.FontFlags.퉫 | FontRecord.FontFlags.팠 | FontRecord.FontFlags.풊);
+            style = style & ~FontRecord.FontFlags.Bold;
+          mask = mask & (FontRecord.FontFlags.CoreMask | FontRecord.FontFlags.Frozen | FontRecord.FontFlags.MetricsResolved | FontRecord.FontFlags.NameSet | FontRecord.FontFlags.CharsetSet | FontRecord.FontFlags.FamilySet | FontRecord.FontFlags.ItalicSet | FontRecord.FontFlags.StrikethroughSet | FontRecord.FontFlags.ShadowSet | FontRecord.FontFlags.CondenseSet | FontRecord.FontFlags.ExtendSet | FontRecord.FontFlags.ColorSet | FontRecord.FontFlags.SizeSet | FontRecord.FontFlags.UnderlineSet | FontRecord.FontFlags.VerticalAlignSet | FontRecord.FontFlags.SchemeSet | FontRecord.FontFlags.OutlineSet | FontRecord.FontFlags.Differential);
         }
-        if (font.줺() && (mask & FontRecord.FontFlags.찎) != 0)
+        if (font.줺() && (mask & FontRecord.FontFlags.ItalicSet) != 0)
         {
           if (font.IsItalic())
-            style = style | FontRecord.FontFlags.삾;
+            style = style | FontRecord.FontFlags.Italic;
           else
-            style = style & ~FontRecord.FontFlags.삾;
-          mask = mask & (FontRecord.FontFlags.윛 | FontRecord.FontFlags.쟐 | FontRecord.FontFlags.종 | FontRecord.FontFlags.줺 | FontRecord.FontFlags.짯 | FontRecord.FontFlags.쪤 | FontRecord.FontFlags.쭙 | FontRecord.FontFlags.쳃 | FontRecord.FontFlags.쵸 | FontRecord.FontFlags.츭 | FontRecord.FontFlags.컢 | FontRecord.FontFlags.쾗 | FontRecord.FontFlags.큌 | FontRecord.FontFlags.턁 | FontRecord.FontFlags.톶 | FontRecord.FontFlags.퉫 | FontRecord.FontFlags.팠 | FontRecord.FontFlags.풊);
+            style = style & ~FontRecord.FontFlags.Italic;
+          mask = mask & (FontRecord.FontFlags.CoreMask | FontRecord.FontFlags.Frozen | FontRecord.FontFlags.MetricsResolved | FontRecord.FontFlags.NameSet | FontRecord.FontFlags.CharsetSet | FontRecord.FontFlags.FamilySet | FontRecord.FontFlags.BoldSet | FontRecord.FontFlags.StrikethroughSet | FontRecord.FontFlags.ShadowSet | FontRecord.FontFlags.CondenseSet | FontRecord.FontFlags.ExtendSet | FontRecord.FontFlags.ColorSet | FontRecord.FontFlags.SizeSet | FontRecord.FontFlags.UnderlineSet | FontRecord.FontFlags.VerticalAlignSet | FontRecord.FontFlags.SchemeSet | FontRecord.FontFlags.OutlineSet | FontRecord.FontFlags.Differential);
         }
-        if (font.왦() && (mask & FontRecord.FontFlags.쳃) != 0)
+        if (font.왦() && (mask & FontRecord.FontFlags.StrikethroughSet) != 0)
         {
           if (font.IsStrikethrough())
-            style = style | FontRecord.FontFlags.셳;
+            style = style | FontRecord.FontFlags.Strikethrough;
           else
-            style = style & ~FontRecord.FontFlags.셳;
-          mask = mask & (FontRecord.FontFlags.윛 | FontRecord.FontFlags.쟐 | FontRecord.FontFlags.종 | FontRecord.FontFlags.줺 | FontRecord.FontFlags.짯 | FontRecord.FontFlags.쪤 | FontRecord.FontFlags.쭙 | FontRecord.FontFlags.찎 | FontRecord.FontFlags.쵸 | FontRecord.FontFlags.츭 | FontRecord.FontFlags.컢 | FontRecord.FontFlags.쾗 | FontRecord.FontFlags.큌 | FontRecord.FontFlags.턁 | FontRecord.FontFlags.톶 | FontRecord.FontFlags.퉫 | FontRecord.FontFlags.팠 | FontRecord.FontFlags.풊);
+            style = style & ~FontRecord.FontFlags.Strikethrough;
+          mask = mask & (FontRecord.FontFlags.CoreMask | FontRecord.FontFlags.Frozen | FontRecord.FontFlags.MetricsResolved | FontRecord.FontFlags.NameSet | FontRecord.FontFlags.CharsetSet | FontRecord.FontFlags.FamilySet | FontRecord.FontFlags.BoldSet | FontRecord.FontFlags.ItalicSet | FontRecord.FontFlags.ShadowSet | FontRecord.FontFlags.CondenseSet | FontRecord.FontFlags.ExtendSet | FontRecord.FontFlags.ColorSet | FontRecord.FontFlags.SizeSet | FontRecord.FontFlags.UnderlineSet | FontRecord.FontFlags.VerticalAlignSet | FontRecord.FontFlags.SchemeSet | FontRecord.FontFlags.OutlineSet | FontRecord.FontFlags.Differential);
         }
-        if (font.얱() && (mask & FontRecord.FontFlags.턁) != 0)
+        if (font.얱() && (mask & FontRecord.FontFlags.UnderlineSet) != 0)
         {
-          underline = font.픿();
-          mask = mask & (FontRecord.FontFlags.윛 | FontRecord.FontFlags.쟐 | FontRecord.FontFlags.종 | FontRecord.FontFlags.줺 | FontRecord.FontFlags.짯 | FontRecord.FontFlags.쪤 | FontRecord.FontFlags.쭙 | FontRecord.FontFlags.찎 | FontRecord.FontFlags.쳃 | FontRecord.FontFlags.쵸 | FontRecord.FontFlags.츭 | FontRecord.FontFlags.컢 | FontRecord.FontFlags.쾗 | FontRecord.FontFlags.큌 | FontRecord.FontFlags.톶 | FontRecord.FontFlags.퉫 | FontRecord.FontFlags.팠 | FontRecord.FontFlags.풊);
+          underline = font.GetUnderline();
+          mask = mask & (FontRecord.FontFlags.CoreMask | FontRecord.FontFlags.Frozen | FontRecord.FontFlags.MetricsResolved | FontRecord.FontFlags.NameSet | FontRecord.FontFlags.CharsetSet | FontRecord.FontFlags.FamilySet | FontRecord.FontFlags.BoldSet | FontRecord.FontFlags.ItalicSet | FontRecord.FontFlags.StrikethroughSet | FontRecord.FontFlags.ShadowSet | FontRecord.FontFlags.CondenseSet | FontRecord.FontFlags.ExtendSet | FontRecord.FontFlags.ColorSet | FontRecord.FontFlags.SizeSet | FontRecord.FontFlags.VerticalAlignSet | FontRecord.FontFlags.SchemeSet | FontRecord.FontFlags.OutlineSet | FontRecord.FontFlags.Differential);
         }
-        if (!font.종() || (mask & FontRecord.FontFlags.쾗) == 0)
+        if (!font.종() || (mask & FontRecord.FontFlags.ColorSet) == 0)
           return;
         color = font.GetColor().숨(this.GetSettings(), true);
         hasColor = true;
         // Setting the colour also clears more bits than the colour bit alone.
-        mask = mask & (FontRecord.FontFlags.윛 | FontRecord.FontFlags.쟐 | FontRecord.FontFlags.종 | FontRecord.FontFlags.퉫 | FontRecord.FontFlags.폕 | FontRecord.FontFlags.풊);
+        mask = mask & (FontRecord.FontFlags.CoreMask | FontRecord.FontFlags.Frozen | FontRecord.FontFlags.MetricsResolved | FontRecord.FontFlags.SchemeSet | FontRecord.FontFlags.AppearanceSet | FontRecord.FontFlags.Differential);
       }
 
       /// <summary>

@@ -5,13 +5,13 @@ internal class TextBlock : TextElement
 {
 	private TextBlock.ParagraphLayout paragraphLayout;
 
-	internal void EnsureLayout(RenderContext context, LineBreakState state)
+	internal void EnsureLayout(RenderContext context, ScanContext state)
 	{
 		if (IsLayoutDirty)
 			PerformLayout(context, state);
 	}
 
-	internal void FitToElement(RenderContext context, LineBreakState state)
+	internal void FitToElement(RenderContext context, ScanContext state)
 	{
 		base.ResetSize();
 		SetTopSpread(ElementWidth);
@@ -19,48 +19,48 @@ internal class TextBlock : TextElement
 		EnsureLayout(context, state);
 	}
 
-	internal double GetLineHeight(FontContext context)
+	internal double GetLineHeight(RenderDevice context)
 	{
 		return FindTallestFont(context, TextState).LineHeight;
 	}
 
-	internal double GetCharWidth(FontContext context)
+	internal double GetCharWidth(RenderDevice context)
 	{
 		return FindWidestFont(context, TextState).CharWidth;
 	}
 
-	internal virtual void PerformLayout(RenderContext context, LineBreakState state)
+	internal virtual void PerformLayout(RenderContext context, ScanContext state)
 	{
 		if (context.IsImmediate)
 		{
-			Layout(context.MeasureContext, state);
+			Layout(context.GetDevice(), state);
 			return;
 		}
 		context.ApplyTextFormat(this);
 	}
 
-	internal void Layout(FontContext context, LineBreakState state)
+	internal void Layout(RenderDevice context, ScanContext state)
 	{
 		// Glyphs are counted for every kind except Plain. Segment counts and glyph indexes stay
 		// zero for plain text.
 		state.SetCountsGlyphs(Kind != ElementKind.Plain);
 		ParagraphLayout paragraph = GetParagraphLayout();
 		ElementKind marginKind = MarginKind;
-		TextRun.ParagraphList paragraphs = TextState;
-		FontMetrics tallestFont = FindTallestFont(context, paragraphs);
+		얶.ParagraphList paragraphs = TextState;
+		捴 tallestFont = FindTallestFont(context, paragraphs);
 		TextMargins margins = tallestFont.GetMargins(context, marginKind);
 		float horizontalMargin = margins.Left + margins.Right;
 		float verticalMargin = margins.Top + margins.Bottom;
 		double lineHeight = tallestFont.LineHeight;
-		bool optionA = IsOptionA;
-		bool autoSize = IsAutoSize;
-		bool smallRotation = HasSmallRotation;
-		bool autoRotation = IsAutoRotation;
-		bool multipleLines = HasMultipleLines;
+		bool optionA = IsOptionA();
+		bool autoSize = IsAutoSize();
+		bool smallRotation = HasSmallRotation();
+		bool autoRotation = IsAutoRotation();
+		bool multipleLines = HasMultipleLines();
 		// Only the first break index is looked at, and only when there are multiple lines.
 		int breakIndex = multipleLines ? base.GetBreakIndex(0) : -1;
 		bool wrap = WrapText;
-		int rotation = Rotation;
+		int rotation = Rotation();
 		int lineCount = 1;
 		double textWidth = 0d;
 		double textHeight = 0d;
@@ -74,8 +74,8 @@ internal class TextBlock : TextElement
 		}
 		else
 		{
-			maxWidth = TopSpread;
-			maxHeight = TopValue;
+			maxWidth = TopSpread();
+			maxHeight = TopValue();
 		}
 
 		bool fits = true;
@@ -113,7 +113,7 @@ internal class TextBlock : TextElement
 					// A small rotation turns the box into the width and height that the unrotated
 					// text may use.
 					if (smallRotation && !IsFixedSize)
-						LayoutMath.ApplyRotation(rotation, ref maxWidth, ref maxHeight);
+						ChartUtil.FitRotatedSize(rotation, ref maxWidth, ref maxHeight);
 				}
 				if (ShowsEllipsis)
 					ellipsisMode = IsEllipsisForced ? EllipsisMode.Forced : EllipsisMode.Fitted;
@@ -194,32 +194,32 @@ internal class TextBlock : TextElement
 			boxHeight = rotatedBoxHeight = outerHeight;
 			if (smallRotation)
 			{
-				context.RotateExtents(rotation, ref rotatedBoxWidth, ref rotatedBoxHeight);
-				context.RotateExtents(rotation, ref rotatedContentWidth, ref rotatedContentHeight);
+				context.RotateExtent(rotation, ref rotatedBoxWidth, ref rotatedBoxHeight);
+				context.RotateExtent(rotation, ref rotatedContentWidth, ref rotatedContentHeight);
 				// Margins are rotated along with the box and split evenly per side, so a rotated
 				// text box keeps symmetric padding.
-				if (!IsOptionL)
+				if (!IsOptionL())
 				{
 					double marginWidth = margins.Left + margins.Right;
 					double marginHeight = margins.Top + margins.Bottom;
-					context.RotateExtents(rotation, ref marginWidth, ref marginHeight);
+					context.RotateExtent(rotation, ref marginWidth, ref marginHeight);
 					float half;
-					margins.Right = half = LayoutMath.ToSingle(marginWidth * 0.5);
+					margins.Right = half = ChartUtil.ToFloat(marginWidth * 0.5);
 					margins.Left = half;
-					margins.Bottom = half = LayoutMath.ToSingle(marginHeight * 0.5);
+					margins.Bottom = half = ChartUtil.ToFloat(marginHeight * 0.5);
 					margins.Top = half;
 				}
 			}
 		}
 
-		base.SetOuterWidth(LayoutMath.ToSingle(boxWidth));
-		SetOuterHeight(LayoutMath.ToSingle(boxHeight));
-		SetTopSpread(LayoutMath.ToSingle(rotatedBoxWidth));
-		SetTopValue(LayoutMath.ToSingle(rotatedBoxHeight));
+		base.SetOuterWidth(ChartUtil.ToFloat(boxWidth));
+		SetOuterHeight(ChartUtil.ToFloat(boxHeight));
+		SetTopSpread(ChartUtil.ToFloat(rotatedBoxWidth));
+		SetTopValue(ChartUtil.ToFloat(rotatedBoxHeight));
 		base.SetContentWidth(contentWidth);
 		SetContentHeight(contentHeight);
-		SetSideSpread(LayoutMath.ToSingle(rotatedContentWidth));
-		SetSideValue(LayoutMath.ToSingle(rotatedContentHeight));
+		SetSideSpread(ChartUtil.ToFloat(rotatedContentWidth));
+		SetSideValue(ChartUtil.ToFloat(rotatedContentHeight));
 		base.SetMargins(margins);
 		if (optionA)
 		{
@@ -236,36 +236,36 @@ internal class TextBlock : TextElement
 		SetLayoutDirty(false);
 	}
 
-	internal virtual void Draw(RenderContext context, LineBreakState state)
+	internal virtual void Draw(RenderContext context, ScanContext state)
 	{
 		Draw(context, state, null, null);
 	}
 
-	internal virtual void Draw(RenderContext context, LineBreakState state, 더 brush, 퉰 pen)
+	internal virtual void Draw(RenderContext context, ScanContext state, 더 brush, 퉰 pen)
 	{
 		if (context.IsImmediate)
 		{
 			int x, y, width, height;
 			// Pixel bounds include one more pixel each way for padded kinds. The fill covers that
 			// area before the text.
-			GetPixelBounds(state.Bounds, out x, out y, out width, out height);
+			GetPixelBounds(state.GetMode(), out x, out y, out width, out height);
 			context.FillBox(brush, x, y, width, height);
 			EnsureLayout(context, state);
 			ParagraphLayout paragraph = GetParagraphLayout();
 			if (paragraph.HasLines)
 			{
-				IGlyphSink sink = state.GlyphSink;
-				bool smallRotation = HasSmallRotation;
-				bool autoRotation = IsAutoRotation;
-				bool multipleLines = HasMultipleLines;
+				快 sink = state.GetPrimaryCollector();
+				bool smallRotation = HasSmallRotation();
+				bool autoRotation = IsAutoRotation();
+				bool multipleLines = HasMultipleLines();
 				bool centerOnAnchor = base.IsCenteredOnAnchor;
 				TextMargins margins = Margins;
-				int anchorX = AnchorX;
+				int anchorX = AnchorX();
 				double contentWidth = ContentWidth;
 				double contentHeight = ContentHeight;
-				float rotatedWidth = SideSpread;
-				float rotatedHeight = SideValue;
-				int rotation = Rotation;
+				float rotatedWidth = SideSpread();
+				float rotatedHeight = SideValue();
+				int rotation = Rotation();
 				TextAnchor horizontal = HorizontalAnchor;
 				TextAnchor vertical = VerticalAnchor;
 				TextAnchor resolvedHorizontal, resolvedVertical;
@@ -297,7 +297,7 @@ internal class TextBlock : TextElement
 				}
 				if (smallRotation)
 				{
-					DrawTransform transform = context.MeasureContext.CreateTransform();
+					DrawTransform transform = context.GetDevice().CreateTransform();
 					// Rotation is about the unrotated text center. The transform then moves that
 					// center onto the center of the rotated extents placed with the same anchors.
 					double centerX = textX + contentWidth / 2d;
@@ -326,10 +326,10 @@ internal class TextBlock : TextElement
 		DrawDeferred(context, brush, pen);
 	}
 
-	internal void CollectText(RenderContext context, LineBreakState state, TextCollector collector)
+	internal void CollectText(RenderContext context, ScanContext state, TextCollector collector)
 	{
 		int x, y, width, height;
-		GetPixelBounds(state.Bounds, out x, out y, out width, out height);
+		GetPixelBounds(state.GetMode(), out x, out y, out width, out height);
 		EnsureLayout(context, state);
 		ParagraphLayout paragraph = GetParagraphLayout();
 		if (paragraph.HasLines)
@@ -355,12 +355,12 @@ internal class TextBlock : TextElement
 		return paragraph.FirstSegment;
 	}
 
-	internal void ReleaseGlyphs(IGlyphSink sink)
+	internal void ReleaseGlyphs(快 sink)
 	{
 		GetParagraphLayout().ReleaseGlyphs(sink);
 	}
 
-	internal int CopyGlyphs(IGlyphSink sink, GlyphInfo[] target, int offset, int length, ref int cursor, int from, int to)
+	internal int CopyGlyphs(快 sink, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
 	{
 		return GetParagraphLayout().CopyGlyphs(sink, target, offset, length, ref cursor, from, to);
 	}
@@ -368,24 +368,24 @@ internal class TextBlock : TextElement
 	/// <summary>
 	/// Returns null when there are no runs. Callers then dereference it.
 	/// </summary>
-	private FontMetrics FindTallestFont(FontContext context, TextRun.ParagraphList paragraphs)
+	private 捴 FindTallestFont(RenderDevice context, 얶.ParagraphList paragraphs)
 	{
-		FontMetrics tallest = null;
+		捴 tallest = null;
 		for (int count = paragraphs.Count, i = 0; i < count; i++)
 		{
-			FontMetrics font = context.GetFont(paragraphs.GetRun(i));
+			捴 font = context.GetFont(paragraphs.GetRun(i));
 			if (tallest == null || font.LineHeight > tallest.LineHeight)
 				tallest = font;
 		}
 		return tallest;
 	}
 
-	private FontMetrics FindWidestFont(FontContext context, TextRun.ParagraphList paragraphs)
+	private 捴 FindWidestFont(RenderDevice context, 얶.ParagraphList paragraphs)
 	{
-		FontMetrics widest = null;
+		捴 widest = null;
 		for (int count = paragraphs.Count, i = 0; i < count; i++)
 		{
-			FontMetrics font = context.GetFont(paragraphs.GetRun(i));
+			捴 font = context.GetFont(paragraphs.GetRun(i));
 			if (widest == null || font.CharWidth > widest.CharWidth)
 				widest = font;
 		}
@@ -421,7 +421,7 @@ internal class TextBlock : TextElement
 		get
 		{
 			TextAnchor anchor;
-			switch (HorizontalAlignment)
+			switch (HorizontalAlignment())
 			{
 				// Center across selection and distributed align like center. Left, fill, justify
 				// and the rest fall back to near.
@@ -446,7 +446,7 @@ internal class TextBlock : TextElement
 		get
 		{
 			TextAnchor anchor;
-			switch (base.VerticalAlignment)
+			switch (base.VerticalAlignment())
 			{
 				case SpreadsheetGear.VAlign.Top:
 				case SpreadsheetGear.VAlign.Justify:
@@ -471,7 +471,7 @@ internal class TextBlock : TextElement
 		ElementKind kind = Kind;
 		// The unpadded kinds and option A use the exact bounds. All others gain a pixel in width
 		// and height so text can touch the right and bottom edges.
-		if (kind != ElementKind.UnpaddedA && kind != ElementKind.UnpaddedB && kind != ElementKind.UnpaddedC && kind != ElementKind.UnpaddedD && !IsOptionA)
+		if (kind != ElementKind.UnpaddedA && kind != ElementKind.UnpaddedB && kind != ElementKind.UnpaddedC && kind != ElementKind.UnpaddedD && !IsOptionA())
 		{
 			width++;
 			height++;
@@ -626,28 +626,28 @@ internal class TextBlock : TextElement
 		}
 	}
 
-	internal class GlyphBlock : TextBlock, IGlyphSink
+	internal class GlyphBlock : TextBlock, 快
 	{
-		private ValueList<GlyphInfo> glyphs;
+		private ValueList<CharacterInfo> glyphs;
 
 		internal GlyphBlock()
 		{
 			glyphs.Initialize();
 		}
 
-		internal override void PerformLayout(RenderContext context, LineBreakState state)
+		internal override void PerformLayout(RenderContext context, ScanContext state)
 		{
 			// In compact mode the element is removed from any deferred series during layout and
 			// added back afterwards. With an immediate context it collects its own glyphs, with
 			// the list cleared first.
-			if (context.MeasureContext.IsCompact)
+			if (context.GetDevice().IsCompact)
 			{
 				bool detached;
 				Detach(context, false, out detached);
 				if (context.IsImmediate)
 				{
 					glyphs.Clear();
-					state.SetGlyphSink(this);
+					state.SetPrimaryCollector(this);
 				}
 				base.PerformLayout(context, state);
 				Reattach(context, false, detached);
@@ -656,14 +656,14 @@ internal class TextBlock : TextElement
 			base.PerformLayout(context, state);
 		}
 
-		internal override void Draw(RenderContext context, LineBreakState state, 더 brush, 퉰 pen)
+		internal override void Draw(RenderContext context, ScanContext state, 더 brush, 퉰 pen)
 		{
-			if (context.MeasureContext.IsCompact)
+			if (context.GetDevice().IsCompact)
 			{
 				bool detached;
 				Detach(context, true, out detached);
 				if (context.IsImmediate)
-					state.SetGlyphSink(this);
+					state.SetPrimaryCollector(this);
 				base.Draw(context, state, brush, pen);
 				Reattach(context, true, detached);
 				return;
@@ -695,16 +695,16 @@ internal class TextBlock : TextElement
 			}
 		}
 
-		bool IGlyphSink.TracksGlyphs
+		bool 快.줺()
 		{
-			get { return false; }
+			return false;
 		}
 
 		/// <summary>
 		/// The first glyph of a segment (count 0) gets its own new index as the start. Later glyphs
 		/// keep the existing start, which assumes glyphs arrive in order.
 		/// </summary>
-		int IGlyphSink.AddGlyph(ref GlyphInfo glyph, int startIndex, int count)
+		int 快.줺(ref CharacterInfo glyph, int startIndex, int count)
 		{
 			glyphs.Add(glyph);
 			if (count != 0)
@@ -712,40 +712,40 @@ internal class TextBlock : TextElement
 			return glyphs.Count - 1;
 		}
 
-		void IGlyphSink.GetGlyph(int index, out GlyphInfo glyph)
+		void 快.줺(int index, out CharacterInfo glyph)
 		{
 			glyph = glyphs.GetAt(index);
 		}
 
-		void IGlyphSink.GetGlyphCode(int index, out int codePoint, out double width)
+		void 快.줺(int index, out int codePoint, out double width)
 		{
-			GlyphInfo[] items = glyphs.Items;
+			CharacterInfo[] items = glyphs.Items;
 			codePoint = items[index].CodePoint;
 			width = items[index].NumericValue;
 		}
 
-		void IGlyphSink.GetGlyphChar(int index, out ushort character, out double width)
+		void 快.줺(int index, out ushort character, out double width)
 		{
-			GlyphInfo[] items = glyphs.Items;
+			CharacterInfo[] items = glyphs.Items;
 			character = items[index].CharValue;
 			width = items[index].NumericValue;
 		}
 
-		void IGlyphSink.GetGlyphWidth(int index, out double width, out bool isWhitespace)
+		void 快.줺(int index, out double width, out bool isWhitespace)
 		{
-			GlyphInfo[] items = glyphs.Items;
+			CharacterInfo[] items = glyphs.Items;
 			width = items[index].NumericValue;
-			isWhitespace = items[index].IsWhitespace;
+			isWhitespace = items[index].IsWhitespace();
 		}
 
-		void IGlyphSink.ReleaseGlyphs(int startIndex, int count)
+		void 快.줺(int startIndex, int count)
 		{
 		}
 
 		/// <summary>
 		/// -1 is returned, and the offset is not moved forward.
 		/// </summary>
-		int IGlyphSink.CopyGlyphs(ref int startIndex, ref int count, GlyphInfo[] target, int offset, int length, ref int cursor, int from, int to)
+		int 快.줺(ref int startIndex, ref int count, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
 		{
 			return -1;
 		}
@@ -760,16 +760,16 @@ internal class TextBlock : TextElement
 			get { return kind; }
 		}
 
-		internal int GetLineHeightInPixels(FontContext context, ElementKind elementKind, TextFormat format)
+		internal int GetLineHeightInPixels(RenderDevice context, ElementKind elementKind, TextFormat format)
 		{
-			FontMetrics font = context.GetFont(format);
+			捴 font = context.GetFont(format);
 			TextMargins margins = font.GetMargins(context, ElementKind.Cell);
 			// Line height in pixels uses cell margins whatever kind is passed.
 			double height = font.LineHeight + (margins.Top + margins.Bottom);
 			return context.ToPixels(height);
 		}
 
-		internal void Measure(FontContext context, LineBreakState state, ElementKind elementKind, TextFormat format, string text, bool vertical, bool option, double maxWidth, double maxHeight, out double width, out double height)
+		internal void Measure(RenderDevice context, ScanContext state, ElementKind elementKind, TextFormat format, string text, bool vertical, bool option, double maxWidth, double maxHeight, out double width, out double height)
 		{
 			kind = elementKind;
 			width = height = 0d;
@@ -781,7 +781,7 @@ internal class TextBlock : TextElement
 			// does not fit on one line, goes through a full layout.
 			if (!vertical)
 			{
-				FontMetrics font = context.GetFont(format);
+				捴 font = context.GetFont(format);
 				TextMargins margins = font.GetMargins(context, elementKind);
 				float horizontalMargin = margins.Left + margins.Right;
 				float verticalMargin = margins.Top + margins.Bottom;
@@ -831,33 +831,33 @@ internal class TextBlock : TextElement
 			SetText(text);
 			if (vertical)
 				SetRotation(255);
-			SetTopSpread(LayoutMath.ToSingle(availableWidth));
-			SetTopValue(LayoutMath.ToSingle(availableHeight));
+			SetTopSpread(ChartUtil.ToFloat(availableWidth));
+			SetTopValue(ChartUtil.ToFloat(availableHeight));
 			Layout(context, state);
-			width = TopSpread;
-			height = TopValue;
+			width = TopSpread();
+			height = TopValue();
 		}
 
-		internal void Measure(FontContext context, LineBreakState state, ElementKind elementKind, EscapedNameBuffer.NameEntry[] entries, ref EscapedNameBuffer buffer, TextFormat format, int rotation, double maxWidth, out double width, out double height)
+		internal void Measure(RenderDevice context, ScanContext state, ElementKind elementKind, EscapedNameBuffer.NameEntry[] entries, ref EscapedNameBuffer buffer, TextFormat format, int rotation, double maxWidth, out double width, out double height)
 		{
 			kind = elementKind;
 			Reset();
 			SetText(ref buffer, entries, format);
 			SetRotation(rotation);
-			SetTopSpread(LayoutMath.ToSingle(maxWidth));
+			SetTopSpread(ChartUtil.ToFloat(maxWidth));
 			// A zero height limit lets the name list grow to any height, bounded only by maxWidth.
 			SetTopValue(0f);
 			Layout(context, state);
-			width = TopSpread;
-			height = TopValue;
+			width = TopSpread();
+			height = TopValue();
 		}
 	}
 
 	internal class LineLayout
 	{
 		private ValueList<TextBlock.TextSegment> segments;
-		private FontMetrics font;
-		private FontMetrics tallestFont;
+		private 捴 font;
+		private 捴 tallestFont;
 		private SpreadsheetGear.Color color;
 		private double width;
 
@@ -915,12 +915,12 @@ internal class TextBlock : TextElement
 			}
 		}
 
-		internal void AddGlyph(LineBreakState state, ref GlyphInfo glyph, bool justify)
+		internal void AddGlyph(ScanContext state, ref CharacterInfo glyph, bool justify)
 		{
 			// In justify mode, a visible glyph after trailing space closes the segment and inserts
 			// an EndOfLine marker. Draw later widens each marker by breakSpacing to spread the
 			// words.
-			if (justify && !glyph.IsWhitespace && SegmentCount > 0 && Segments[SegmentCount - 1].InTrailingSpace)
+			if (justify && !glyph.IsWhitespace() && SegmentCount > 0 && Segments[SegmentCount - 1].InTrailingSpace)
 			{
 				CommitSegment(state);
 				segments.Add(TextSegment.EndOfLine);
@@ -929,28 +929,28 @@ internal class TextBlock : TextElement
 			bool isBreak;
 			// A new segment opens lazily on the first glyph after a format change or commit. It
 			// takes the line's current font and color.
-			if (!state.HasOpenSegment)
+			if (!state.HasCurrentIndex())
 			{
-				state.OpenSegment(SegmentCount);
+				state.SetCurrentIndex(SegmentCount);
 				TextSegment segment = TextSegment.Empty;
 				segment.SetFormat(font, color);
 				segments.Add(segment);
 			}
-			index = state.OpenSegmentIndex;
+			index = state.GetCurrentIndex();
 			Segments[index].AddGlyph(state, ref glyph, out isBreak);
 			// Each break opportunity records where a later Split should cut. That is the segment,
 			// the tallest font so far and the line width up to the break.
 			if (isBreak)
 			{
-				state.SetBreakSegment(index);
-				state.SetBreakFont(tallestFont);
+				state.SetEndIndex(index);
+				state.SetResult(tallestFont);
 				// Example: with 80 committed and a break width of 25 in the open segment, the line
 				// keeps 105 if it is split here.
-				state.SetBreakLineWidth(width + state.BreakWidth);
+				state.SetEndValue(width + state.GetStartValue());
 			}
 		}
 
-		internal void AddEllipsis(IGlyphSink sink, EllipsisMode mode, double maxWidth)
+		internal void AddEllipsis(快 sink, EllipsisMode mode, double maxWidth)
 		{
 			int dotsLeft = 3;
 			int index = SegmentCount;
@@ -960,7 +960,7 @@ internal class TextBlock : TextElement
 			while (index-- > 0)
 			{
 				TextSegment segment = Segments[index];
-				GlyphInfo dot;
+				CharacterInfo dot;
 				segment.Font.GetEllipsisGlyph(out dot);
 				double ellipsisWidth = dot.NumericValue * dotsLeft;
 				double segmentWidth = segment.TrimmedWidth;
@@ -983,7 +983,7 @@ internal class TextBlock : TextElement
 			}
 		}
 
-		internal void Finish(LineBreakState state)
+		internal void Finish(ScanContext state)
 		{
 			if (SegmentCount > 0)
 			{
@@ -991,25 +991,25 @@ internal class TextBlock : TextElement
 				// When the last segment is already committed, its trailing space was counted in
 				// width and is removed here. An open segment is added by CommitSegment below using
 				// its trimmed width.
-				if (!state.HasOpenSegment)
+				if (!state.HasCurrentIndex())
 					width -= Segments[SegmentCount - 1].TrailingWidth;
 			}
 			CommitSegment(state);
 		}
 
-		internal void Split(LineBreakState state, out LineLayout nextLine)
+		internal void Split(ScanContext state, out LineLayout nextLine)
 		{
 			// -1 means no break opportunity was recorded on this line. The line is then only
 			// finished, and nextLine is null so the caller starts no new line.
-			int breakSegment = state.BreakSegment;
+			int breakSegment = state.GetEndIndex();
 			if (breakSegment != -1)
 			{
 				TextSegment remainder;
 				Segments[breakSegment].Split(state, out remainder);
-				width = state.BreakLineWidth;
-				tallestFont = state.BreakFont;
+				width = state.GetEndValue();
+				tallestFont = state.GetResult();
 				nextLine = new LineLayout();
-				state.ResetBreak();
+				state.ResetPositions();
 				if (!remainder.IsEmpty)
 					nextLine.Append(state, ref remainder);
 				int count = SegmentCount;
@@ -1037,15 +1037,15 @@ internal class TextBlock : TextElement
 			Finish(state);
 		}
 
-		internal double GetWidth(LineBreakState state)
+		internal double GetWidth(ScanContext state)
 		{
 			double result = Width;
-			if (state.HasOpenSegment)
-				result += Segments[state.OpenSegmentIndex].Width;
+			if (state.HasCurrentIndex())
+				result += Segments[state.GetCurrentIndex()].Width;
 			return result;
 		}
 
-		internal void Draw(RenderContext context, IGlyphSink sink, double x, double y, double breakSpacing)
+		internal void Draw(RenderContext context, 快 sink, double x, double y, double breakSpacing)
 		{
 			for (int i = 0; i < SegmentCount; i++)
 			{
@@ -1056,9 +1056,9 @@ internal class TextBlock : TextElement
 			}
 		}
 
-		internal void SetFormat(LineBreakState state, FontMetrics font, SpreadsheetGear.Color color)
+		internal void SetFormat(ScanContext state, 捴 font, SpreadsheetGear.Color color)
 		{
-			if (state.HasOpenSegment)
+			if (state.HasCurrentIndex())
 			{
 				CommitSegment(state);
 				// On a format change mid-line, the tallest font only grows. On a fresh line, the
@@ -1074,44 +1074,44 @@ internal class TextBlock : TextElement
 			this.color = color;
 		}
 
-		internal int CopyGlyphs(IGlyphSink sink, GlyphInfo[] target, int offset, int length, ref int cursor, int from, int to)
+		internal int CopyGlyphs(快 sink, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
 		{
 			for (int i = 0; i < SegmentCount; i++)
 				offset = Segments[i].CopyGlyphs(sink, target, offset, length, ref cursor, from, to);
 			return offset;
 		}
 
-		internal void ReleaseGlyphs(IGlyphSink sink)
+		internal void ReleaseGlyphs(快 sink)
 		{
 			for (int i = 0; i < SegmentCount; i++)
 				Segments[i].ReleaseGlyphs(sink);
 		}
 
-		private void Append(LineBreakState state, ref TextSegment segment)
+		private void Append(ScanContext state, ref TextSegment segment)
 		{
 			SetFormat(state, segment.Font, segment.Color);
-			state.OpenSegment(SegmentCount);
+			state.SetCurrentIndex(SegmentCount);
 			segments.Add(segment);
 		}
 
-		private void CommitSegment(LineBreakState state)
+		private void CommitSegment(ScanContext state)
 		{
-			if (state.HasOpenSegment)
+			if (state.HasCurrentIndex())
 			{
 				// Trailing space counts in the width only for a single unwrapped, unjustified line
 				// without ellipsis, as decided in EndLine.
 				if (state.KeepsTrailingSpace)
-					width += Segments[state.OpenSegmentIndex].Width;
+					width += Segments[state.GetCurrentIndex()].Width;
 				else
-					width += Segments[state.OpenSegmentIndex].TrimmedWidth;
-				state.CloseSegment();
+					width += Segments[state.GetCurrentIndex()].TrimmedWidth;
+				state.ClearCurrentIndex();
 			}
 		}
 	}
 
 	internal struct TextSegment
 	{
-		private FontMetrics font;
+		private 捴 font;
 		private SpreadsheetGear.Color color;
 		private double trimmedWidth;
 		private double width;
@@ -1127,7 +1127,7 @@ internal class TextBlock : TextElement
 			EndOfLine.IsLineBreak = true;
 		}
 
-		internal FontMetrics Font
+		internal 捴 Font
 		{
 			get { return font; }
 		}
@@ -1234,25 +1234,25 @@ internal class TextBlock : TextElement
 			get { return width; }
 		}
 
-		internal void AddGlyph(LineBreakState state, ref GlyphInfo glyph, out bool isBreak)
+		internal void AddGlyph(ScanContext state, ref CharacterInfo glyph, out bool isBreak)
 		{
 			isBreak = false;
 			// The glyph width is added after the break bookkeeping. A break recorded here
 			// therefore measures the segment without the current glyph for spaces, and with it for
 			// dashes.
 			double newWidth = width + glyph.NumericValue;
-			if (glyph.IsWhitespace)
+			if (glyph.IsWhitespace())
 			{
 				// Only the first space of a run records the break width, so trimmedWidth stays at
 				// the width before the whole trailing run.
 				if (!InTrailingSpace)
 				{
-					state.SetBreakWidth(trimmedWidth = width);
+					state.SetStartValue(trimmedWidth = width);
 					InTrailingSpace = true;
 				}
 				// The break count includes this space, so a split keeps the spaces on the first
 				// line, and the remainder starts with the next glyph.
-				state.SetBreakCount(Count + 1);
+				state.SetStartIndex(Count + 1);
 				BreaksAtSpace = true;
 				isBreak = true;
 			}
@@ -1262,8 +1262,8 @@ internal class TextBlock : TextElement
 				// counts toward its trimmed width.
 				if (glyph.Category == UnicodeCategory.DashPunctuation)
 				{
-					state.SetBreakWidth(trimmedWidth = newWidth);
-					state.SetBreakCount(Count + 1);
+					state.SetStartValue(trimmedWidth = newWidth);
+					state.SetStartIndex(Count + 1);
 					BreaksAtSpace = false;
 					isBreak = true;
 				}
@@ -1271,40 +1271,40 @@ internal class TextBlock : TextElement
 				{
 					// A visible glyph after spaces moves the break width back to just before that
 					// glyph. This keeps breakWidth in step with BreakCount for the split.
-					state.SetBreakWidth(width);
+					state.SetStartValue(width);
 				}
 				InTrailingSpace = false;
 			}
 			width = newWidth;
 			if (state.CountsGlyphs)
 			{
-				IGlyphSink sink = state.GlyphSink;
+				快 sink = state.GetPrimaryCollector();
 				if (sink != null)
 				{
 					// The sink returns the start index to store. GlyphBlock returns the new
 					// glyph's own index for the first glyph and keeps the existing start
 					// afterwards, so it relies on the glyphs of a segment being added next to each
 					// other.
-					StartIndex = sink.AddGlyph(ref glyph, StartIndex, Count);
+					StartIndex = sink.줺(ref glyph, StartIndex, Count);
 					OwnsGlyphs = true;
 				}
 				Count++;
 			}
 		}
 
-		internal void Split(LineBreakState state, out TextSegment remainder)
+		internal void Split(ScanContext state, out TextSegment remainder)
 		{
 			// BreakCount and BreakWidth come from the state recorded by the last break. They must
 			// describe this segment, which LineLayout makes sure of by recording the break segment
 			// together with them.
 			int currentCount = Count;
-			int breakCount = state.BreakCount;
+			int breakCount = state.GetStartIndex();
 			if (breakCount < currentCount)
 			{
 				remainder = Empty;
 				int remainderCount = currentCount - breakCount;
 				int remainderStart = StartIndex + breakCount;
-				double breakWidth = state.BreakWidth;
+				double breakWidth = state.GetStartValue();
 				remainder.SetFormat(font, color);
 				remainder.OwnsGlyphs = OwnsGlyphs;
 				remainder.StartIndex = remainderStart;
@@ -1326,7 +1326,7 @@ internal class TextBlock : TextElement
 			Close();
 		}
 
-		internal bool InsertEllipsis(IGlyphSink sink, ref GlyphInfo dot, ref int dotsLeft, ref double ellipsisWidth, bool fitsWhole, bool isFirst)
+		internal bool InsertEllipsis(快 sink, ref CharacterInfo dot, ref int dotsLeft, ref double ellipsisWidth, bool fitsWhole, bool isFirst)
 		{
 			int index = StartIndex + Count;
 			double glyphWidth;
@@ -1337,7 +1337,7 @@ internal class TextBlock : TextElement
 			{
 				while (--index >= StartIndex)
 				{
-					sink.GetGlyphWidth(index, out glyphWidth, out isSpace);
+					sink.줺(index, out glyphWidth, out isSpace);
 					if (!isSpace)
 						break;
 					Count--;
@@ -1359,7 +1359,7 @@ internal class TextBlock : TextElement
 			// keeps at least its own ellipsis.
 			while (--index >= StartIndex)
 			{
-				sink.GetGlyphWidth(index, out glyphWidth, out isSpace);
+				sink.줺(index, out glyphWidth, out isSpace);
 				ellipsisWidth -= glyphWidth;
 				width -= glyphWidth - dotWidth;
 				dotsLeft--;
@@ -1373,7 +1373,7 @@ internal class TextBlock : TextElement
 					// right after the last visible glyph.
 					while (--index >= StartIndex)
 					{
-						sink.GetGlyphWidth(index, out glyphWidth, out isSpace);
+						sink.줺(index, out glyphWidth, out isSpace);
 						if (!isSpace)
 							break;
 						Count--;
@@ -1387,7 +1387,7 @@ internal class TextBlock : TextElement
 			return false;
 		}
 
-		internal double Draw(RenderContext context, IGlyphSink sink, double x, double y)
+		internal double Draw(RenderContext context, 快 sink, double x, double y)
 		{
 			return Draw(context, sink, Font, x, y);
 		}
@@ -1397,12 +1397,12 @@ internal class TextBlock : TextElement
 		/// mixed fonts share one baseline. The returned advance is TrimmedWidth, so trailing spaces
 		/// do not move the next segment.
 		/// </summary>
-		internal double Draw(RenderContext context, IGlyphSink sink, FontMetrics lineFont, double x, double y)
+		internal double Draw(RenderContext context, 快 sink, 捴 lineFont, double x, double y)
 		{
 			double ascent = lineFont.Ascent;
 			if (Font.IsUnderline)
 			{
-				퉰 underlinePen = context.GetPen(Color, Font.UnderlineThickness);
+				퉰 underlinePen = context.CreatePen(Color, Font.UnderlineThickness);
 				int left = (int)x;
 				int right = (int)Math.Ceiling(x + Width);
 				// Underline position and thickness come from the segment's own font. Strikeout
@@ -1412,7 +1412,7 @@ internal class TextBlock : TextElement
 			}
 			if (Font.IsStrikeout)
 			{
-				퉰 strikeoutPen = context.GetPen(Color, lineFont.StrikeoutThickness);
+				퉰 strikeoutPen = context.CreatePen(Color, lineFont.StrikeoutThickness);
 				int left = (int)x;
 				int right = (int)Math.Ceiling(x + Width);
 				int lineY = (int)Math.Ceiling(y + ascent - lineFont.StrikeoutPosition);
@@ -1427,13 +1427,13 @@ internal class TextBlock : TextElement
 			flags |= SegmentFlags.Closed;
 		}
 
-		internal void SetFormat(FontMetrics font, SpreadsheetGear.Color color)
+		internal void SetFormat(捴 font, SpreadsheetGear.Color color)
 		{
 			this.font = font;
 			this.color = color;
 		}
 
-		internal bool Matches(IGlyphSink sink, IGlyphSink otherSink, ref TextSegment other)
+		internal bool Matches(快 sink, 快 otherSink, ref TextSegment other)
 		{
 			// Segments match only with the same font instance, color, flags and glyph codes. Glyph
 			// widths are read but not compared.
@@ -1443,10 +1443,10 @@ internal class TextBlock : TextElement
 				{
 					int code;
 					double glyphWidth;
-					sink.GetGlyphCode(i + StartIndex, out code, out glyphWidth);
+					sink.줺(i + StartIndex, out code, out glyphWidth);
 					int otherCode;
 					double otherWidth;
-					otherSink.GetGlyphCode(i + other.StartIndex, out otherCode, out otherWidth);
+					otherSink.줺(i + other.StartIndex, out otherCode, out otherWidth);
 					if (code != otherCode)
 						return false;
 				}
@@ -1455,23 +1455,23 @@ internal class TextBlock : TextElement
 			return false;
 		}
 
-		internal void ReleaseGlyphs(IGlyphSink sink)
+		internal void ReleaseGlyphs(快 sink)
 		{
 			if (OwnsGlyphs)
 			{
-				sink.ReleaseGlyphs(StartIndex, Count);
+				sink.줺(StartIndex, Count);
 				Count = 0;
 				StartIndex = 0;
 				OwnsGlyphs = false;
 			}
 		}
 
-		internal int CopyGlyphs(IGlyphSink sink, GlyphInfo[] target, int offset, int length, ref int cursor, int from, int to)
+		internal int CopyGlyphs(快 sink, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
 		{
 			if (OwnsGlyphs)
 			{
 				int glyphCount = Count;
-				offset = sink.CopyGlyphs(ref startIndex, ref glyphCount, target, offset, length, ref cursor, from, to);
+				offset = sink.줺(ref startIndex, ref glyphCount, target, offset, length, ref cursor, from, to);
 				Count = glyphCount;
 			}
 			return offset;
@@ -1531,7 +1531,7 @@ internal class TextBlock : TextElement
 	internal class ParagraphLayout : ItemList<TextBlock.LineLayout>
 	{
 		private LineLayout currentLine;
-		private FontMetrics currentFont;
+		private 捴 currentFont;
 		private SpreadsheetGear.Color currentColor;
 		private TextAnchor horizontalAnchor;
 		private TextAnchor verticalAnchor;
@@ -1621,17 +1621,17 @@ internal class TextBlock : TextElement
 			currentFont = null;
 		}
 
-		internal void Discard(LineBreakState state)
+		internal void Discard(ScanContext state)
 		{
-			IGlyphSink sink = state.GlyphSink;
+			快 sink = state.GetPrimaryCollector();
 			// Glyphs are released only for a sink that tracks them. GlyphBlock reports false, so
 			// its list is cleared in PerformLayout instead.
-			if (sink != null && sink.TracksGlyphs)
+			if (sink != null && sink.줺())
 				ReleaseGlyphs(sink);
 			ResetLayout();
 		}
 
-		internal void Begin(LineBreakState state, TextAnchor horizontal, TextAnchor vertical, EllipsisMode ellipsis, bool wrap, bool stack, bool overflow, double availableWidth, double availableHeight)
+		internal void Begin(ScanContext state, TextAnchor horizontal, TextAnchor vertical, EllipsisMode ellipsis, bool wrap, bool stack, bool overflow, double availableWidth, double availableHeight)
 		{
 			// Begin always drops any earlier layout and releases its glyphs, so repeated layouts
 			// do not pile up glyph storage.
@@ -1646,17 +1646,17 @@ internal class TextBlock : TextElement
 			maxHeight = availableHeight;
 		}
 
-		internal void AddParagraphs(FontContext context, LineBreakState state, TextRun.ParagraphList paragraphs, int breakIndex)
+		internal void AddParagraphs(RenderDevice context, ScanContext state, 얶.ParagraphList paragraphs, int breakIndex)
 		{
 			bool useFallback = state.UsesFontFallback;
 			bool justify = HorizontalAnchor == TextAnchor.Justify;
 			int charCount = 0;
 			for (int runCount = paragraphs.Count, runIndex = 0; runIndex < runCount; runIndex++)
 			{
-				TextRun run = paragraphs.GetRun(runIndex);
+				얶 run = paragraphs.GetRun(runIndex);
 				string text = run.Text;
 				int length = text.Length;
-				FontMetrics runFont = context.GetFont(run);
+				捴 runFont = context.GetFont(run);
 				SetFormat(state, runFont, run.Color);
 				for (int charIndex = 0; charIndex < length; charIndex++)
 				{
@@ -1676,11 +1676,11 @@ internal class TextBlock : TextElement
 					}
 					else
 					{
-						FontMetrics glyphFont = runFont;
-						GlyphInfo glyph;
+						捴 glyphFont = runFont;
+						CharacterInfo glyph;
 						glyphFont.GetGlyph(ch, text, ref charIndex, out glyph);
 						// Characters with no glyph are skipped and do not advance charCount.
-						if (!glyph.IsPresent)
+						if (!glyph.HasCodePoint())
 							continue;
 						if (useFallback)
 						{
@@ -1699,7 +1699,7 @@ internal class TextBlock : TextElement
 						// A glyph is placed when it fits, when it is whitespace, so spaces never
 						// force a wrap, or when the line is still empty, so an over-wide glyph
 						// cannot loop forever.
-						if (lineWidth <= maxWidth || glyph.IsWhitespace || HasCurrentLine && !currentLine.HasSegments)
+						if (lineWidth <= maxWidth || glyph.IsWhitespace() || HasCurrentLine && !currentLine.HasSegments)
 						{
 							EnsureLine(state).AddGlyph(state, ref glyph, justify);
 						}
@@ -1730,14 +1730,14 @@ internal class TextBlock : TextElement
 			}
 		}
 
-		internal void Finish(LineBreakState state)
+		internal void Finish(ScanContext state)
 		{
 			EndLine(state, true);
 			currentFont = null;
 			finished = true;
 		}
 
-		internal void BreakLine(LineBreakState state, bool startNewLine)
+		internal void BreakLine(ScanContext state, bool startNewLine)
 		{
 			EnsureLine(state);
 			EndLine(state, false);
@@ -1745,7 +1745,7 @@ internal class TextBlock : TextElement
 				EnsureLine(state);
 		}
 
-		internal void Draw(RenderContext context, IGlyphSink sink, double x, double y, double boxWidth, double boxHeight)
+		internal void Draw(RenderContext context, 快 sink, double x, double y, double boxWidth, double boxHeight)
 		{
 			if (lineCount > 0)
 			{
@@ -1800,7 +1800,7 @@ internal class TextBlock : TextElement
 			}
 		}
 
-		internal void SetFormat(LineBreakState state, FontMetrics font, SpreadsheetGear.Color color)
+		internal void SetFormat(ScanContext state, 捴 font, SpreadsheetGear.Color color)
 		{
 			currentFont = font;
 			currentColor = color;
@@ -1812,14 +1812,14 @@ internal class TextBlock : TextElement
 			EnsureLine(state);
 		}
 
-		internal int CopyGlyphs(IGlyphSink sink, GlyphInfo[] target, int offset, int length, ref int cursor, int from, int to)
+		internal int CopyGlyphs(快 sink, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
 		{
 			for (int i = 0; i < base.Count; i++)
 				offset = GetItem(i).CopyGlyphs(sink, target, offset, length, ref cursor, from, to);
 			return offset;
 		}
 
-		internal void ReleaseGlyphs(IGlyphSink sink)
+		internal void ReleaseGlyphs(快 sink)
 		{
 			for (int i = 0; i < base.Count; i++)
 				GetItem(i).ReleaseGlyphs(sink);
@@ -1859,7 +1859,7 @@ internal class TextBlock : TextElement
 			finished = true;
 		}
 
-		private void EndLine(LineBreakState state, bool isLast)
+		private void EndLine(ScanContext state, bool isLast)
 		{
 			if (HasCurrentLine)
 			{
@@ -1872,7 +1872,7 @@ internal class TextBlock : TextElement
 			}
 		}
 
-		private void WrapLine(LineBreakState state)
+		private void WrapLine(ScanContext state)
 		{
 			if (HasCurrentLine)
 			{
@@ -1888,14 +1888,14 @@ internal class TextBlock : TextElement
 			}
 		}
 
-		private LineLayout EnsureLine(LineBreakState state)
+		private LineLayout EnsureLine(ScanContext state)
 		{
 			if (!HasCurrentLine)
 			{
 				currentLine = new LineLayout();
 				// Every new line starts with no pending break, so Split never cuts at a position
 				// from a previous line.
-				state.ResetBreak();
+				state.ResetPositions();
 				currentLine.SetFormat(state, currentFont, currentColor);
 				Add(currentLine);
 			}
@@ -1905,14 +1905,14 @@ internal class TextBlock : TextElement
 
 	internal class LayoutList : UIElement.UIList<TextBlock>
 	{
-		private LineBreakState state;
+		private ScanContext state;
 
 		internal LayoutList()
 		{
-			State = new LineBreakState();
+			State = new ScanContext();
 		}
 
-		internal LineBreakState State
+		internal ScanContext State
 		{
 			get { return state; }
 			set { state = value; }
@@ -1923,4 +1923,26 @@ internal class TextBlock : TextElement
 			return new TextBlock.GlyphBlock();
 		}
 	}
+}
+
+/// <summary>
+/// Where a text block places its text along one direction of its box.
+/// </summary>
+internal enum TextAnchor
+{
+	Near,
+	Center,
+	Far,
+	Justify
+}
+
+/// <summary>
+/// Whether a truncated text block ends its last line with an ellipsis: Fitted adds it only where
+/// it fits, Forced always.
+/// </summary>
+internal enum EllipsisMode
+{
+	None,
+	Fitted,
+	Forced
 }

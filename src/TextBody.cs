@@ -302,7 +302,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				// Each run font is copied, merged with first and then second, so second wins on
 				// conflicts. It is then interned and swapped in, with the new reference added
 				// before the old one is released.
-				FontRecord merged = fonts.CreateEditable(current);
+				FontRecord merged = fonts.CreateCopy(current);
 				if (first != null)
 				{
 					merged.MergeFrom(first);
@@ -312,7 +312,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 					merged.MergeFrom(second);
 				}
 				merged.Normalize();
-				merged.ClearSpecified();
+				merged.ClearExplicitFlags();
 				merged = fonts.Intern(merged);
 				merged.AddReference();
 				current.Release();
@@ -908,32 +908,32 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				// DrawingML sizes are in hundredths of a point. Multiplying by 0.2 gives the
 				// stored unit, so sz=1100 becomes 220. The writer multiplies by 5 to go back.
 				font.SetSize((int)Math.Round(reader.ReadInt() * 0.2));
-				font.SetSizeSpecified(true);
+				font.SetSizeSet(true);
 				return;
 			case "b":
 				font.SetBold(reader.ReadBoolean());
-				font.SetBoldSpecified(true);
+				font.SetBoldSet(true);
 				return;
 			case "i":
 				font.SetItalic(reader.ReadBoolean());
-				font.SetItalicSpecified(true);
+				font.SetItalicSet(true);
 				return;
 			case "u":
 				string underline = reader.GetValue();
 				if (underline == "sng" || underline == "words")
 				{
 					font.SetUnderline(SpreadsheetGear.UnderlineStyle.Single);
-					font.SetUnderlineSpecified(true);
+					font.SetUnderlineSet(true);
 				}
 				else if (underline == "dbl")
 				{
 					font.SetUnderline(SpreadsheetGear.UnderlineStyle.Double);
-					font.SetUnderlineSpecified(true);
+					font.SetUnderlineSet(true);
 				}
 				return;
 			case "strike":
 				font.SetStrikethrough(reader.GetValue() == "sngStrike");
-				font.SetStrikethroughSpecified(true);
+				font.SetStrikethroughSet(true);
 				return;
 			case "baseline":
 				int baseline = reader.ReadInt();
@@ -942,12 +942,12 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				if (baseline <= -25000)
 				{
 					font.SetSubscript(true);
-					font.SetScriptSpecified(true);
+					font.SetVerticalAlignSet(true);
 				}
 				else if (baseline >= 30000)
 				{
 					font.SetSuperscript(true);
-					font.SetScriptSpecified(true);
+					font.SetVerticalAlignSet(true);
 				}
 				return;
 			default:
@@ -963,7 +963,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			case "solidFill":
 				DrawingColor color = reader.GetReader().IsEmptyElement ? new DrawingColor() : DrawingColor.ColorSerializer.Read(reader, true, true);
 				font.SetColor(color.Resolve(Sheet.Workbook));
-				font.SetColorSpecified(true);
+				font.SetColorSet(true);
 				return;
 			case "latin":
 				string typeface = reader.GetReader().GetAttribute("typeface");
@@ -972,7 +972,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 					typeface = Sheet.Settings.DefaultFontName;
 				}
 				font.SetName(typeface);
-				font.SetNameSpecified(true);
+				font.SetNameSet(true);
 				return;
 			default:
 				reader.SkipElement();
@@ -1016,8 +1016,8 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		{
 			// In chart mode a run font starts with nothing marked specified, so only attributes
 			// actually present count as overrides.
-			font.ClearSpecified();
-			font.ResetDefaults();
+			font.ClearExplicitFlags();
+			font.ResetToDefault();
 		}
 		return font;
 	}
@@ -1365,7 +1365,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 	{
 		FontRecord font = stream.ReadFont();
 		FontRecord.FontTable fonts = Sheet.GetWorkbook().GetFonts();
-		FontRecord editable = fonts.CreateEditable(font);
+		FontRecord editable = fonts.CreateCopy(font);
 		// The packed RGB value is split into bytes 0xRRGGBB, so 0x112233 gives 0x11, 0x22, 0x33.
 		editable.SetColor(FontColor.FromRgb(rgb >> 16 & 255, rgb >> 8 & 255, rgb & 255));
 		font = fonts.Intern(editable);

@@ -58,7 +58,7 @@ internal struct ValueList<Type>
         }
       else if( value < m_top )
         {
-        ArrayOps<Type>.Clear( m_all_items, value, m_top - value );
+        ArrayHelper<Type>.Clear( m_all_items, value, m_top - value );
         m_top = value;
         }
       }
@@ -114,7 +114,7 @@ internal struct ValueList<Type>
     if( ( m_top + srcLength ) > m_all_items.Length )
       InternalStackResize( m_top + srcLength );
 
-    ArrayOps<Type>.Copy( src, srcStart, m_all_items, m_top, srcLength );
+    ArrayHelper<Type>.Copy( src, srcStart, m_all_items, m_top, srcLength );
     m_top += srcLength;
     }
 
@@ -122,7 +122,7 @@ internal struct ValueList<Type>
     {
     if( m_top != 0 )
       {
-      ArrayOps<Type>.Clear( m_all_items, 0, m_top );
+      ArrayHelper<Type>.Clear( m_all_items, 0, m_top );
       m_top = 0;
       }
     }
@@ -132,7 +132,7 @@ internal struct ValueList<Type>
     if( m_all_items.Length != capacity )
       m_all_items = capacity != 0 ? new Type[capacity] : s_empty_array;
     else if( m_top != 0 )
-      ArrayOps<Type>.Clear( m_all_items, 0, m_top );
+      ArrayHelper<Type>.Clear( m_all_items, 0, m_top );
 
     m_top = 0;
     }
@@ -148,7 +148,7 @@ internal struct ValueList<Type>
   internal System.Collections.IEnumerator GetEnumerator()
     {
     Type[] xcopy = new Type[m_top];
-    ArrayOps<Type>.Copy( m_all_items, 0, xcopy, 0, xcopy.Length );
+    ArrayHelper<Type>.Copy( m_all_items, 0, xcopy, 0, xcopy.Length );
     return xcopy.GetEnumerator();
     }
 
@@ -161,7 +161,7 @@ internal struct ValueList<Type>
     Type[] items = m_all_items;
 
     if( move_count != 0 )
-      ArrayOps<Type>.Copy( items, i, items, i + 1, move_count );
+      ArrayHelper<Type>.Copy( items, i, items, i + 1, move_count );
 
     items[i] = t;
     m_top++;
@@ -243,7 +243,7 @@ internal struct ValueList<Type>
     Type[] items = m_all_items;
 
     if( num != 0 )
-      ArrayOps<Type>.Copy( items, index + 1, items, index, num );
+      ArrayHelper<Type>.Copy( items, index + 1, items, index, num );
 
     items[index + num] = default(Type);
     m_top--;
@@ -257,27 +257,27 @@ internal struct ValueList<Type>
       Type[] items = m_all_items;
 
       if( num != 0 )
-        ArrayOps<Type>.Copy( items, index + count, items, index, num );
+        ArrayHelper<Type>.Copy( items, index + count, items, index, num );
 
-      ArrayOps<Type>.Clear( items, index + num, count );
+      ArrayHelper<Type>.Clear( items, index + num, count );
       m_top -= count;
       }
     }
 
   internal void Sort()
     {
-    ArraySorter.Sort<Type>( m_all_items, 0, m_top, Comparer<Type>.Default, true );
+    SortHelper.뽔<Type>( m_all_items, 0, m_top, Comparer<Type>.Default, true );
     }
 
   internal void Sort( IComparer<Type> comparer )
     {
-    ArraySorter.Sort<Type>( m_all_items, 0, m_top, comparer, true );
+    SortHelper.뽔<Type>( m_all_items, 0, m_top, comparer, true );
     }
 
   internal Type[] ToArray()
     {
     Type[] arr = new Type[m_top];
-    ArrayOps<Type>.Copy( m_all_items, 0, arr, 0, arr.Length );
+    ArrayHelper<Type>.Copy( m_all_items, 0, arr, 0, arr.Length );
     return arr;
     }
 
@@ -288,7 +288,7 @@ internal struct ValueList<Type>
       {
       Type[] arr = new Type[exactly_double_el];
       if( m_top != 0 )
-        ArrayOps<Type>.Copy( m_all_items, 0, arr, 0, m_top );
+        ArrayHelper<Type>.Copy( m_all_items, 0, arr, 0, m_top );
       m_all_items = arr;
       }
     }
@@ -299,7 +299,7 @@ internal struct ValueList<Type>
     Type[] new_items = new Type[new_count];
 
     if( m_top != 0 )
-      ArrayOps<Type>.Copy( m_all_items, 0, new_items, 0, m_top );
+      ArrayHelper<Type>.Copy( m_all_items, 0, new_items, 0, m_top );
 
     m_all_items = new_items;
     }

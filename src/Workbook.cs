@@ -52,6 +52,8 @@ internal partial class 坪 : 鲴, IWorkbook
 
 	private readonly CellFormat.CellFormatCollection styleFormats;
 
+	private readonly CellStyleRecord.CellStyleCollection cellStyles;
+
 	private readonly FontRecord.FontTable fonts;
 
 	private readonly 忦.BorderCollection borders;
@@ -111,6 +113,7 @@ internal partial class 坪 : 鲴, IWorkbook
 		cellFormats = new CellFormat.CellFormatCollection(this, false);
 		fills = new Fill.FillCollection(this);
 		styleFormats = new CellFormat.CellFormatCollection(this, true);
+		cellStyles = new CellStyleRecord.CellStyleCollection(this);
 		fonts = new FontRecord.FontTable(this);
 		borders = new 忦.BorderCollection(this);
 		differentialFormats = new 潴.DifferentialFormatCollection(this);
@@ -140,6 +143,12 @@ internal partial class 坪 : 鲴, IWorkbook
 	internal CellFormat.CellFormatCollection 흞()
 	{
 		return styleFormats;
+	}
+
+	/// <summary>The workbook's named cell styles.</summary>
+	internal CellStyleRecord.CellStyleCollection GetCellStyles()
+	{
+		return cellStyles;
 	}
 
 	/// <summary>The workbook's fonts.</summary>
@@ -212,6 +221,28 @@ internal partial class 坪 : 鲴, IWorkbook
 	internal void 뽔(坪 workbook, int index)
 	{
 		sheetReferences.쐲(workbook, index, index);
+	}
+
+	/// <summary>
+	/// count sheets were inserted at first in workbook (꼖.BroadcastInsertion): the sheet references
+	/// into that workbook keep their first sheet no later than their last.
+	/// </summary>
+	internal void 뽔(坪 workbook, int first, int count)
+	{
+		sheetReferences.쐲(workbook, first, first + count - 1);
+	}
+
+	/// <summary>Trims the workbook's tables to their items (꼖.GC).</summary>
+	internal void 쾗()
+	{
+		cellFormats.GC();
+		fills.GC();
+		styleFormats.GC();
+		cellStyles.GC();
+		fonts.GC();
+		borders.GC();
+		differentialFormats.GC();
+		sheetReferences.GC();
 	}
 
 	/// <summary>The sheet references (own and external) that the workbook's formulas use.</summary>
@@ -410,6 +441,33 @@ internal partial class 坪 : 鲴, IWorkbook
 	}
 
 	/// <summary>
+	/// Which Excel versions' features a package being read carries, as the worksheet reader
+	/// passes them on (filer.cs: sheet data from 2007, borders and comments from 2010).
+	/// </summary>
+	[Flags]
+	internal enum AppVersionFlags
+	{
+		Excel2007 = 1,
+		Excel2010 = 2
+	}
+
+	/// <summary>
+	/// Opens a stream that is neither a binary nor a package workbook as a text file
+	/// (WorkbookCollection.OpenWorkbookInternal): its comma-separated values go to the first
+	/// worksheet of a new workbook, which the caller then adds to the set.
+	/// </summary>
+	internal static class CsvLoader
+	{
+		internal static 坪 Load(꼖 workbookSet, string name, bool displayWaitScreen, System.IO.Stream stream)
+		{
+			坪 workbook = new 坪(workbookSet, name, displayWaitScreen);
+			Worksheet sheet = workbook.뽔(0, SheetType.Worksheet);
+			Worksheet.CsvExporter.Import(sheet, new 䟜(new System.IO.StreamReader(stream)), ',');
+			return workbook;
+		}
+	}
+
+	/// <summary>
 	/// Leaves the workbook set; the workbook no longer counts as open.
 	/// </summary>
 	internal void Close()
@@ -499,6 +557,9 @@ internal partial class 坪 : 鲴, IWorkbook
 	}
 
 	internal bool Date1904 { get; set; }
+
+	/// <summary>How the workbook's drawing objects are shown; a new workbook shows them.</summary>
+	internal DisplayDrawingObjects DisplayDrawingObjects { get; set; }
 
 	public IWorkbookSet WorkbookSet => workbookSet;
 

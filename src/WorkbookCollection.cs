@@ -210,10 +210,10 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 			// a-z.
 			if (name.Length > 2 && char.IsLower(name[0]) && name[1] == ':')
 			{
-				// Only a lowercase drive letter is rewritten: "c:\x.xls" becomes the resolved root
-				// for 'c' followed by ":\x.xls". The file itself is already open, so this changes
+				// Only a lowercase drive letter is rewritten: "c:\x.xls" becomes "C:\x.xls" (the
+				// letter upper-cased in the set's culture). The file itself is already open, so this changes
 				// only the name the workbook gets.
-				workbookSet.addressBuffer.Append(workbookSet.GetPathResolver().GetDriveRoot(name[0]));
+				workbookSet.addressBuffer.Append(workbookSet.GetLocale().ToUpper(name[0]));
 				workbookSet.addressBuffer.Append(name.Substring(1));
 				name = workbookSet.addressBuffer.ToString();
 			}
@@ -316,11 +316,11 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 	/// <summary>
 	/// Detects the format from the first 8 bytes and rewinds after the probe, so every loader gets
 	/// the stream from offset 0. Non-seekable input is wrapped first because both seeks need it.
-	/// Every path, including throws, runs EndOpen to balance BeginOpen.
+	/// The set counts as busy while it runs; every path, including throws, ends that.
 	/// </summary>
 	internal 坪 OpenWorkbookInternal(string name, bool displayWaitScreen, Stream stream)
 	{
-		WorkbookSet.BeginOpen();
+		WorkbookSet.IncrementBusy();
 		
 		try
 		{
@@ -450,7 +450,7 @@ internal class WorkbookCollection : IWorkbooks, IEnumerable
 		}
 		finally
 		{
-			WorkbookSet.EndOpen();
+			WorkbookSet.DecrementBusy();
 		}
 		// Reached only if nothing above returned; the throw before the finally means this line
 		// never actually returns.

@@ -93,6 +93,15 @@ internal interface 줿
 }
 
 /// <summary>
+/// Asked before the set closes all its workbooks (WorkbookCollection.CloseAll), once for each; one
+/// cancel keeps every workbook open.
+/// </summary>
+internal interface WorkbookCloseHandler
+{
+	void BeforeClose(坪 workbook, ref bool cancel);
+}
+
+/// <summary>
 /// The waiters of a workbook set's lock, first come first served: a ring of entries from the head
 /// (쑇) on; 뽔 adds an entry at the end and returns it to fill.
 /// </summary>

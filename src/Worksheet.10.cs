@@ -653,7 +653,7 @@ internal partial class Worksheet {
 						get {
 							base.삾();
 							GridRect range = base.숨().Range2();
-							return base.숨().삾(range.쟐(), range.쵸());
+							return base.숨().삾(range.MinRow, range.MinColumn);
 						}
 						set {
 							base.삾();
@@ -984,14 +984,14 @@ internal partial class Worksheet {
 						IconSetAttributeReader reader = new IconSetAttributeReader();
 						reader.element = element;
 						reader.owner = this;
-						reader.element.ForEachAttribute(new SimpleCallback(reader.쀉));
+						reader.element.ForEachAttribute(new SimpleCallback(reader.ReadAttribute));
 						// Criteria must exist before the child elements are read, since the
 						// expected count comes from them.
 						this.EnsureCriteria();
-						reader.셳 = criteria.쓼();
-						reader.삾 = 0;
-						reader.element.ReadChildren(new SimpleCallback(reader.뽔));
-						if (reader.삾 != reader.셳) {
+						reader.criterionCount = criteria.쓼();
+						reader.criterionReadCount = 0;
+						reader.element.ReadChildren(new SimpleCallback(reader.ReadElement));
+						if (reader.criterionReadCount != reader.criterionCount) {
 							reader.element.ThrowCorrupt();
 						}
 					}
@@ -1000,22 +1000,22 @@ internal partial class Worksheet {
 						IconSetElementReader reader = new IconSetElementReader();
 						reader.element = element;
 						reader.owner = this;
-						reader.삾 = false;
-						reader.element.ForEachAttribute(new SimpleCallback(reader.쀉));
+						reader.isCustom = false;
+						reader.element.ForEachAttribute(new SimpleCallback(reader.ReadAttribute));
 						this.EnsureCriteria();
-						if (reader.삾) {
+						if (reader.isCustom) {
 							this.뽔();
 						}
-						reader.숨 = criteria.쓼();
-						reader.셳 = 0;
-						reader.식 = 0;
-						reader.element.ReadChildren(OpenXmlPackage.X14Namespace, new SimpleCallback(reader.뽔));
-						if (reader.셳 != reader.숨) {
+						reader.criterionCount = criteria.쓼();
+						reader.criterionReadCount = 0;
+						reader.iconReadCount = 0;
+						reader.element.ReadChildren(OpenXmlPackage.X14Namespace, new SimpleCallback(reader.ReadElement));
+						if (reader.criterionReadCount != reader.criterionCount) {
 							reader.element.ThrowCorrupt();
 						}
 						// With custom icons there must be one per criterion; without them, no
 						// cfIcon elements are allowed.
-						if (this.HasCustomIcons() ? (reader.식 != reader.숨) : (reader.식 > 0)) {
+						if (this.HasCustomIcons() ? (reader.iconReadCount != reader.criterionCount) : (reader.iconReadCount > 0)) {
 							reader.element.ThrowCorrupt();
 						}
 					}

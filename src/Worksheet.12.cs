@@ -538,13 +538,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			// A block scan must not pass the autofilter header row. When the header is the first
 			// row, the block is just that row. Otherwise the scan stops one row above the header.
-			if (worksheet.autoFilter != null && worksheet.autoFilter.HeaderRow() >= firstRow && worksheet.autoFilter.HeaderRow() <= lastRow)
+			if (worksheet.autoFilter != null && worksheet.autoFilter.GetFirstRow() >= firstRow && worksheet.autoFilter.GetFirstRow() <= lastRow)
 			{
-				if (worksheet.autoFilter.HeaderRow() == firstRow)
+				if (worksheet.autoFilter.GetFirstRow() == firstRow)
 				{
 					return firstRow;
 				}
-				lastRow = worksheet.autoFilter.HeaderRow() - 1;
+				lastRow = worksheet.autoFilter.GetFirstRow() - 1;
 			}
 			return worksheet.borderResolver.FindLimit(firstRow, lastRow, column);
 		}
@@ -839,15 +839,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (flag || !flag2)
 			{
-				worksheet.ClearOutlineLevels(ref worksheet.rowFlags, num, lastRow, worksheet.dirtyState.SummaryBelow);
-				worksheet.dirtyState.SetRowsGrouped(false);
+				worksheet.ResetBlockFlags(ref worksheet.rowFlags, num, lastRow, worksheet.dirtyState.SummaryBelow);
+				worksheet.dirtyState.MarkRowsChanged(false);
 			}
 			if (flag2 || !flag)
 			{
-				worksheet.ClearOutlineLevels(ref worksheet.columnFlags, num2, num3, worksheet.dirtyState.ApplyStyles);
-				worksheet.dirtyState.SetColumnsGrouped(false);
+				worksheet.ResetBlockFlags(ref worksheet.columnFlags, num2, num3, worksheet.dirtyState.ApplyStyles);
+				worksheet.dirtyState.MarkColumnsChanged(false);
 			}
-			worksheet.NotifySheetChanged(SheetChange.Outline);
+			worksheet.뽔(迺.괓);
 		}
 
 		internal void GetShapeFlags(out bool first, out bool second)

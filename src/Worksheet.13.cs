@@ -541,12 +541,12 @@ internal partial class Worksheet
             bool changed = false;
             if (IsColumnRange()) {
                 worksheet.CheckProtection(鸞.삾);
-                changed = worksheet.ChangeOutlineLevel(ref worksheet.columnFlags, area.MinColumn, area.MaxColumn, delta);
-                worksheet.dirtyState.SetColumnsDirty(true);
+                changed = worksheet.AdjustOutlineLevels(ref worksheet.columnFlags, area.MinColumn, area.MaxColumn, delta);
+                worksheet.dirtyState.MarkColumnsChanged(true);
             }
             if (IsRowRange()) {
-                changed |= worksheet.ChangeOutlineLevel(ref worksheet.rowFlags, area.MinRow, area.MaxRow, delta);
-                worksheet.dirtyState.SetRowsDirty(true);
+                changed |= worksheet.AdjustOutlineLevels(ref worksheet.rowFlags, area.MinRow, area.MaxRow, delta);
+                worksheet.dirtyState.MarkRowsChanged(true);
             }
             if (!changed)
                 throw new InvalidOperationException("Outline level cannot be set " + (delta > 0 ? "higher." : "lower."));
@@ -648,7 +648,7 @@ internal partial class Worksheet
             return flags;
         }
         private void CheckAccess() {
-            worksheet.CheckAccess();
+            worksheet.cjl();
         }
         private void EnsureNotEntireRowsOrColumns() {
             if ((Kind & (RangeKind.Columns | RangeKind.Rows)) != 0)
@@ -932,11 +932,11 @@ internal partial class Worksheet
         private void SetOutlineLevel(int level) {
             if ((Kind & RangeKind.Columns) != 0) {
                 worksheet.columnFlags.SetBits(area.MinColumn, area.MaxColumn, -8, level);
-                worksheet.dirtyState.SetColumnsDirty(true);
+                worksheet.dirtyState.MarkColumnsChanged(true);
             }
             if ((Kind & RangeKind.Rows) != 0) {
                 worksheet.rowFlags.SetBits(area.MinRow, area.MaxRow, -8, level);
-                worksheet.dirtyState.SetRowsDirty(true);
+                worksheet.dirtyState.MarkRowsChanged(true);
             }
         }
         /// <summary>
@@ -981,10 +981,10 @@ internal partial class Worksheet
             int mask = -297;
             int bits = units == 0 ? 40 : 32;
             while (true) {
-                for (int i = 0; i < worksheet.listeners.Count(); i++) {
-                    ActiveCellState state = worksheet.listeners.Get(i);
-                    state.FrozenColumnCache = worksheet.AdjustForHiddenRows(ref worksheet.rowFlags, row, lastRow, units == 0, state.GetScrollRow());
-                    state.FrozenRowCache = worksheet.AdjustForHiddenRows(ref worksheet.rowFlags, row, lastRow, units == 0, state.GetSplitRow());
+                for (int i = 0; i < worksheet.listeners.얱(); i++) {
+                    ActiveCellState state = worksheet.listeners.식(i);
+                    state.FrozenColumnCache = worksheet.AdjustForHidden(ref worksheet.rowFlags, row, lastRow, units == 0, state.GetScrollRow());
+                    state.FrozenRowCache = worksheet.AdjustForHidden(ref worksheet.rowFlags, row, lastRow, units == 0, state.GetSplitRow());
                 }
                 if (row != 0 || lastRow != 1048575) {
                     if (units != 0)
@@ -998,8 +998,8 @@ internal partial class Worksheet
                     }
                 }
                 worksheet.rowFlags.SetBits(row, lastRow, mask, bits);
-                for (int i = 0; i < worksheet.listeners.Count(); i++) {
-                    ActiveCellState state = worksheet.listeners.Get(i);
+                for (int i = 0; i < worksheet.listeners.얱(); i++) {
+                    ActiveCellState state = worksheet.listeners.식(i);
                     state.SetScrollRow(state.FrozenColumnCache);
                     state.SetSplitRow(state.FrozenRowCache);
                 }

@@ -319,13 +319,13 @@ internal partial class Worksheet
 			/// </summary>
 			private void CollectCell(CellFormat format, GridRect area, int row, int column)
 			{
-				BorderSet borders = format.GetBorders();
-				BorderLine top = borders.Get(BordersIndex.EdgeTop);
-				BorderLine left = borders.Get(BordersIndex.EdgeLeft);
-				BorderLine bottom = borders.Get(BordersIndex.EdgeBottom);
-				BorderLine right = borders.Get(BordersIndex.EdgeRight);
-				BorderLine diagonalDown = borders.Get(BordersIndex.DiagonalDown);
-				BorderLine diagonalUp = borders.Get(BordersIndex.DiagonalUp);
+				忦 borders = format.Borders();
+				BorderLine top = borders[BordersIndex.EdgeTop];
+				BorderLine left = borders[BordersIndex.EdgeLeft];
+				BorderLine bottom = borders[BordersIndex.EdgeBottom];
+				BorderLine right = borders[BordersIndex.EdgeRight];
+				BorderLine diagonalDown = borders[BordersIndex.DiagonalDown];
+				BorderLine diagonalUp = borders[BordersIndex.DiagonalUp];
 				var topIndex = BordersIndex.InsideHorizontal;
 				var bottomIndex = BordersIndex.InsideHorizontal;
 				var leftIndex = BordersIndex.InsideVertical;
@@ -464,7 +464,7 @@ internal partial class Worksheet
 			{
 				CellRange owner = range;
 				CellFormat format = owner.worksheet.GetFormat(row, column);
-				BorderLine neighbor = format.GetBorders().Get(index);
+				BorderLine neighbor = format.Borders()[index];
 				int order = neighbor.Compare(false, line, false, owner.worksheet.workbook);
 				if (order > 0)
 				{
@@ -937,7 +937,7 @@ internal partial class Worksheet
 
 			private void ApplyEdge(ref CellCursor cursor, BordersIndex index)
 			{
-				edge = cursor.GetCurrentCell().GetBorders().Get(index);
+				edge = cursor.GetCurrentCell().Borders()[index];
 				if (UpdateEdge())
 				{
 					CellFormat cell = cursor.GetEditableCell();
@@ -949,7 +949,7 @@ internal partial class Worksheet
 
 		private struct RangeEnumerator2
 		{
-			private CellFormatAccess.CharacterRange.RunReader textRunReader;
+			private CellFormatAccess.CharacterRange.FontRunEditor textRunReader;
 
 			private bool usesCellCursor;
 
@@ -969,17 +969,17 @@ internal partial class Worksheet
 			/// The cell cursor is used for cell-level access or for a character range starting at
 			/// 0. Character ranges also get a run reader.
 			/// </summary>
-			internal RangeEnumerator2(CellFormatAccess.FontProxy font)
+			internal RangeEnumerator2(CellFormatAccess.CharactersFont font)
 			{
 				RangeBase owner = font.GetOwner();
 				var access = owner as CellFormatAccess;
 				var characters = owner as CellFormatAccess.CharacterRange;
 				source = access;
-				CellRange range = owner.GetRange();
+				CellRange range = owner.ㄼ();
 				range.BeginChange(false, false, false, true, ChangeScope.Formats);
 				usesCellCursor = false;
 				cellCursor = default(CellCursor);
-				textRunReader = default(CellFormatAccess.CharacterRange.RunReader);
+				textRunReader = default(CellFormatAccess.CharacterRange.FontRunEditor);
 				currentArea = default(GridRect);
 				column = (row = (areaIndex = 0));
 				if (access != null || characters.GetStart() == 0)
@@ -989,17 +989,17 @@ internal partial class Worksheet
 				}
 				if (characters != null)
 				{
-					textRunReader = new CellFormatAccess.CharacterRange.RunReader(characters);
+					textRunReader = new CellFormatAccess.CharacterRange.FontRunEditor(characters);
 				}
 			}
 
-			internal FontData GetFont()
+			internal FontRecord GetFont()
 			{
 				if (usesCellCursor)
 				{
 					return cellCursor.GetCurrentCell().Font();
 				}
-				return textRunReader.GetFont();
+				return textRunReader.GetCurrentFont();
 			}
 
 			internal bool HasOwnFont()
@@ -1009,14 +1009,14 @@ internal partial class Worksheet
 				{
 					return true;
 				}
-				return cellCursor.GetCurrentCell().HasOwnFont();
+				return cellCursor.GetCurrentCell().ApplyFont();
 			}
 
-			internal FontData GetEditableFont()
+			internal FontRecord GetEditableFont()
 			{
 				if (!usesCellCursor)
 				{
-					return textRunReader.GetEditableFont();
+					return textRunReader.BeginEdit();
 				}
 				return cellCursor.GetEditableFont();
 			}
@@ -1027,16 +1027,16 @@ internal partial class Worksheet
 				{
 					if (cellCursor.GetCellCache() != null)
 					{
-						cellCursor.GetCellCache().MarkFontChanged(true);
+						cellCursor.GetCellCache().SetApplyFont(true);
 					}
 					if (source == null && cellCursor.GetFormatCache() != null)
 					{
-						textRunReader.SetFont(cellCursor.GetCurrentCell().Font());
+						textRunReader.AddTrailingFont(cellCursor.GetCurrentCell().Font());
 					}
 				}
 				else
 				{
-					textRunReader.MarkChanged();
+					textRunReader.ApplyEditedFont();
 				}
 			}
 
@@ -1057,7 +1057,7 @@ internal partial class Worksheet
 					if (source != null)
 					{
 						areaIndex = 0;
-						currentArea = source.GetRange().area;
+						currentArea = source.ㄼ().area;
 						// Here column steps through rows and row through columns, as the
 						// assignments show. column starts one before the first row because the
 						// scan pre-increments it.
@@ -1068,13 +1068,13 @@ internal partial class Worksheet
 				if (source != null)
 				{
 					textRunReader.MoveNext();
-					if (textRunReader.GetFont() != null)
+					if (textRunReader.GetCurrentFont() != null)
 					{
 						return;
 					}
 					while (true)
 					{
-						Worksheet sheet = source.GetRange().worksheet;
+						Worksheet sheet = source.ㄼ().worksheet;
 						if (row < sheet.cellColumns.Length)
 						{
 							// The scan stops at the last stored row of that column. Example: for
@@ -1098,7 +1098,7 @@ internal partial class Worksheet
 						if (++row > currentArea.GetLastColumn())
 						{
 							areaIndex++;
-							GridRect[] areas = source.GetRange().GetAreas();
+							GridRect[] areas = source.ㄼ().GetAreas();
 							// A null area array means there is only one area, so the walk ends
 							// after it.
 							if (areas == null || areaIndex == areas.Length)
@@ -1121,7 +1121,7 @@ internal partial class Worksheet
 			internal bool TryLoadTextCell()
 			{
 				ItemRef item = default(ItemRef);
-				Worksheet sheet = source.GetRange().worksheet;
+				Worksheet sheet = source.ㄼ().worksheet;
 				if (!((戅)sheet).TryGetItem(column, row, ref item))
 				{
 					return false;
@@ -1133,7 +1133,7 @@ internal partial class Worksheet
 				}
 				CellRange cell = new CellRange(sheet, column, row);
 				CellFormatAccess.CharacterRange characters = (CellFormatAccess.CharacterRange)cell.GetCharacters(0, item.GetLength());
-				textRunReader = new CellFormatAccess.CharacterRange.RunReader(characters);
+				textRunReader = new CellFormatAccess.CharacterRange.FontRunEditor(characters);
 				return true;
 			}
 		}
@@ -1156,7 +1156,7 @@ internal partial class Worksheet
 
 			private bool hasWritten;
 
-			private FontData formatCache;
+			private FontRecord formatCache;
 
 			private CellFormat cellCache;
 
@@ -1227,7 +1227,7 @@ internal partial class Worksheet
 				return cellCache;
 			}
 
-			internal FontData GetFormatCache()
+			internal FontRecord GetFormatCache()
 			{
 				return formatCache;
 			}
@@ -1272,13 +1272,13 @@ internal partial class Worksheet
 			/// Both editable getters cache their result, so repeated edits to the same cell share
 			/// one copy.
 			/// </summary>
-			internal FontData GetEditableFont()
+			internal FontRecord GetEditableFont()
 			{
 				if (formatCache != null)
 				{
 					return formatCache;
 				}
-				return formatCache = owner.worksheet.workbook.GetFonts().GetEditable(currentCell.Font());
+				return formatCache = owner.worksheet.workbook.GetFonts().CreateCopy(currentCell.Font());
 			}
 
 			internal CellFormat GetEditableCell()
@@ -1287,7 +1287,7 @@ internal partial class Worksheet
 				{
 					return cellCache;
 				}
-				return cellCache = cellFactory.GetEditable(currentCell);
+				return cellCache = cellFactory.CreateCopy(currentCell);
 			}
 
 			/// <summary>

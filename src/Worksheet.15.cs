@@ -391,9 +391,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         bool flag;
                         if (cursor.뽔(ref number, false, false) != TextCursor.NumberFlags.쟐)
                             formula = engine.셳(engine.뽔(number));
-                        else if (cursor.뽔(ref number, ref dateFlags, sheet.ckd.Date1904, -1, false))
+                        else if (cursor.TryParseDateTime(ref number, ref dateFlags, sheet.ckd.Date1904, -1, false))
                             formula = engine.셳(engine.뽔(number));
-                        else if (cursor.뽔(out flag) && cursor.쎒())
+                        else if (cursor.TryParseBoolean(out flag) && cursor.쎒())
                             formula = engine.삾(flag);
                         else
                             formula = engine.셳(engine.뽔(ref sheet.ckb.addressBuffer, sheet.ckd));
@@ -569,9 +569,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // An empty cell sorts after a non-empty one whatever the key's direction,
                     // because the 1 and -1 returned here ignore KeySign. Two empty cells tie on
                     // this key and fall through to the next key.
-                    if (cursorA.셳 != CellColumn.CellKind.숨)
+                    if (cursorA.Kind != CellColumn.CellKind.Empty)
                     {
-                        if (cursorB.셳 != CellColumn.CellKind.숨)
+                        if (cursorB.Kind != CellColumn.CellKind.Empty)
                         {
                             CellAlignmentKind kind = columnA.삾(ref cursorA);
                             int result;
@@ -581,8 +581,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 {
                                 case CellAlignmentKind.뽔:
                                 case CellAlignmentKind.쀉:
-                                    double numberA = columnA.Segments.btz[cursorA.eab].셳(columnA, cursorA.Row);
-                                    double numberB = columnB.Segments.btz[cursorB.eab].셳(columnB, cursorB.Row);
+                                    double numberA = columnA.Segments.Storage[cursorA.SegmentIndex].GetDouble(columnA, cursorA.Row);
+                                    double numberB = columnB.Segments.Storage[cursorB.SegmentIndex].GetDouble(columnB, cursorB.Row);
                                     // A numeric pair is decided here. For ascending order KeySign
                                     // is positive, so the larger value goes later.
                                     if (numberA > numberB) return sortKey.KeySign;
@@ -598,16 +598,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     {
                                         if (state == null)
                                             state = GetState();
-                                        EscapedNameBuffer nameA = columnA.Segments.btz[cursorA.eab].뽔(columnA, cursorA.Row, ref state.LeftBuffer, false);
-                                        EscapedNameBuffer nameB = columnB.Segments.btz[cursorB.eab].뽔(columnB, cursorB.Row, ref state.RightBuffer, false);
+                                        EscapedNameBuffer nameA = columnA.Segments.Storage[cursorA.SegmentIndex].GetText(columnA, cursorA.Row, ref state.LeftBuffer, false);
+                                        EscapedNameBuffer nameB = columnB.Segments.Storage[cursorB.SegmentIndex].GetText(columnB, cursorB.Row, ref state.RightBuffer, false);
                                         int compared = matchCase ? ws.cjn().셳(ref nameA, ref nameB) : ws.cjn().삾(ref nameA, ref nameB);
                                         if (compared == 0) continue;
                                         return compared * sortKey.KeySign;
                                     }
                                     break;
                                 case CellAlignmentKind.셳:
-                                    bool flagA = columnA.Segments.btz[cursorA.eab].삾(columnA, cursorA.Row);
-                                    bool flagB = columnB.Segments.btz[cursorB.eab].삾(columnB, cursorB.Row);
+                                    bool flagA = columnA.Segments.Storage[cursorA.SegmentIndex].GetLogical(columnA, cursorA.Row);
+                                    bool flagB = columnB.Segments.Storage[cursorB.SegmentIndex].GetLogical(columnB, cursorB.Row);
                                     if (flagA == flagB) continue;
                                     // For ascending order false sorts before true.
                                     if (!flagA)
@@ -621,8 +621,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // scratch state.
                             if (state == null)
                                 state = GetState();
-                            columnA.Segments.btz[cursorA.eab].뽔(columnA, cursorA.Row, (壔.匬)state.LeftKey, false);
-                            columnB.Segments.btz[cursorB.eab].뽔(columnB, cursorB.Row, (壔.匬)state.RightKey, false);
+                            columnA.Segments.Storage[cursorA.SegmentIndex].WriteValue(columnA, cursorA.Row, (壔.匬)state.LeftKey, false);
+                            columnB.Segments.Storage[cursorB.SegmentIndex].WriteValue(columnB, cursorB.Row, (壔.匬)state.RightKey, false);
                             // With the Normal data option, each value that passes the check above
                             // is evaluated in the locale with the workbook's 1904 date setting
                             // before the two are compared.
@@ -644,7 +644,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         }
                         else return -1;
                     }
-                    else if (cursorB.셳 != CellColumn.CellKind.숨) return 1;
+                    else if (cursorB.Kind != CellColumn.CellKind.Empty) return 1;
                 }
                 // All keys tied, so the original positions decide. This keeps the sort stable and
                 // never reports two distinct items as equal.
@@ -687,7 +687,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     while (position != 0)
                     {
                         position--;
-                        if (sheet.식(range.MinRow + position))
+                        if (sheet.IsRowHidden(range.MinRow + position))
                             items[position].index = position;
                         else
                         {
@@ -907,7 +907,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             {
                                 // The probed cell content is written into the last target of the
                                 // cycle.
-                                if (probes[c].Kind == CellColumn.CellKind.쀉)
+                                if (probes[c].Kind == CellColumn.CellKind.Formula)
                                     probes[c].Cell.뽔(((戅)ws).삾(left + c), target);
                                 ((戅)ws).삾(left + c).뽔(target, ref probes[c], false, false, true);
                             }

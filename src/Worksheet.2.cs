@@ -9,7 +9,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		for (int i = 0; i < ((羷.RuleList<羷>)source.cellRules).쀉(); i++)
 		{
 			羷 rule = source.cellRules.뽔(i);
-			if (rule.식().쀉(srcTop, srcLeft, srcBottom, srcRight))
+			if (rule.식().Intersects(srcTop, srcLeft, srcBottom, srcRight))
 			{
 				// Tiles the source block over the destination in steps of the source height and
 				// width, so a 2x3 source copied to a 4x6 area is applied four times.
@@ -262,7 +262,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				columnWidths.얱(left, columnCount);
 				columnFlags.얱(left, columnCount);
-				dirtyState.쀉(false);
+				dirtyState.MarkColumnsChanged(false);
 				columnStyles.쑇(left, columnCount);
 				for (int i = 0; i < listeners.얱(); i++)
 				{
@@ -369,7 +369,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				columnHeights.얱(top, rowCount);
 				rowFlags.얱(top, rowCount);
-				dirtyState.뽔(false);
+				dirtyState.MarkRowsChanged(false);
 				cellFormats.쑇(top, rowCount);
 			}
 			if (columnCount == 16384)
@@ -480,9 +480,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal bool CursorMatches(TextCursor cursor)
 	{
-		if (cursor.쀉(ref formatKey))
+		if (cursor.TrySkipIgnoreCase(ref formatKey))
 		{
-			return cursor.턁();
+			return cursor.AtEnd;
 		}
 		return false;
 	}
@@ -622,7 +622,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal int GetOutlineColumnLevelCount()
 	{
-		return dirtyState.식();
+		return dirtyState.ColumnLevels;
 	}
 
 	internal int GetClippedRowHeight(RenderDevice metrics, int row, int column, bool ignoreColumn)
@@ -1105,7 +1105,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal int GetOutlineRowLevelCount()
 	{
-		return dirtyState.숨();
+		return dirtyState.RowLevels;
 	}
 
 	internal int GetRowHeightRaw(int row)

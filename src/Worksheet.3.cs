@@ -152,7 +152,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	private int FindRowEdge(int row, int column, int direction)
 	{
 		CellColumn cells = base.삾(column);
-		bool startOnValue = cells.HasValue(row);
+		bool startOnValue = cells.HasValueAt(row);
 		bool firstStep = true;
 		int result = row;
 		while (true)
@@ -165,7 +165,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			rowFlags.GetRun(next, out var runStart, out var runEnd, out var flags);
 			if ((flags & 8) == 0)
 			{
-				if (cells.HasValue(next))
+				if (cells.HasValueAt(next))
 				{
 					if (!startOnValue)
 					{
@@ -662,7 +662,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						runEnd = ckf.Length - 1;
 					}
-					while (current < runEnd && !ckf[current + 1].HasValue(row) && (object)cellFormat == cellBlocks[current + 1].GetValue(row))
+					while (current < runEnd && !ckf[current + 1].HasValueAt(row) && (object)cellFormat == cellBlocks[current + 1].GetValue(row))
 					{
 						current++;
 					}
@@ -866,14 +866,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	private static void ExtendRowBounds(CellColumn cells, ref int firstRow, ref int lastRow)
 	{
-		int last = cells.Count() - 1;
+		int last = cells.GetRowLimit() - 1;
 		if (last >= 0)
 		{
 			if (last > lastRow)
 			{
 				lastRow = last;
 			}
-			int first = cells.FirstRow();
+			int first = cells.GetFirstRow();
 			if (first < firstRow)
 			{
 				firstRow = first;
@@ -921,7 +921,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		if (column < ckf.Length)
 		{
-			return ckf[column].HasValue(row);
+			return ckf[column].HasValueAt(row);
 		}
 		return false;
 	}
@@ -930,7 +930,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		if (column < ckf.Length)
 		{
-			return ckf[column].HasEntry(row);
+			return ckf[column].IsOccupied(row);
 		}
 		return false;
 	}
@@ -943,7 +943,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		for (int i = firstColumn; i <= lastColumn; i++)
 		{
-			if (ckf[i].HasCellsBetween(firstRow, lastRow))
+			if (ckf[i].HasAny(firstRow, lastRow))
 			{
 				return true;
 			}
@@ -959,7 +959,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		if (column < ckf.Length)
 		{
-			bool hasCell = ckf[column].HasCell(row, out var cellNext);
+			bool hasCell = ckf[column].TryGetRunEnd(row, out var cellNext);
 			if (cellNext < nextRow)
 			{
 				nextRow = cellNext;
@@ -986,7 +986,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	private bool 쓼(int row, int column)
 	{
-		if (column < ckf.Length && row < ckf[column].Count())
+		if (column < ckf.Length && row < ckf[column].GetRowLimit())
 		{
 			return true;
 		}
@@ -1060,7 +1060,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				column++;
 				if (column < cells.Length)
 				{
-					if (cells[column].Count() == 0)
+					if (cells[column].GetRowLimit() == 0)
 					{
 						continue;
 					}
@@ -1098,9 +1098,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		if (result > row + 1)
 		{
 			CellColumn cells = base.삾(column);
-			if (cells.Count() > row)
+			if (cells.GetRowLimit() > row)
 			{
-				next = cells.NextRow(row + 1);
+				next = cells.NextOccupied(row + 1);
 				if (next < result)
 				{
 					result = next;
@@ -1132,7 +1132,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				columnWidths.InsertRange(firstColumn, columnCount);
 				columnFlags.InsertRange(firstColumn, columnCount);
 				columnFlags.SetBits(firstColumn, lastColumn, 8, false);
-				dirtyState.ResetColumns(false);
+				dirtyState.MarkColumnsChanged(false);
 				columnStyles.Insert(firstColumn, columnCount, ckd.GetAllocator(), columnStyles.GetValue(firstColumn));
 				for (int i = 0; i < listeners.얱(); i++)
 				{
@@ -1145,7 +1145,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// data needs.
 				for (int column = ckf.Length - 1; column >= firstColumn; column--)
 				{
-					if (ckf[column].Count() == 0)
+					if (ckf[column].GetRowLimit() == 0)
 					{
 						continue;
 					}
@@ -1235,13 +1235,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					int copied = 0;
 					CellColumn source = ckf[target - columnCount];
-					int sourceLast = System.Math.Min(lastRow, source.Count() - 1);
-					if (sourceLast >= firstRow && source.HasCellsBetween(firstRow, sourceLast))
+					int sourceLast = System.Math.Min(lastRow, source.GetRowLimit() - 1);
+					if (sourceLast >= firstRow && source.HasAny(firstRow, sourceLast))
 					{
 						copied = sourceLast - firstRow + 1;
 						CellColumn[] cells = base.쀉(target);
-						cells[target].CopyCells(source, firstRow, firstRow, copied, copied, false, true, null, false, false, true);
-						cells[target].InvalidateRows(firstRow, sourceLast);
+						cells[target].CopyRange(source, firstRow, firstRow, copied, copied, false, true, null, false, false, true);
+						cells[target].InvalidateRange(firstRow, sourceLast);
 					}
 					// Rows of the band that received no copied cells are opened by InsertRows,
 					// which pushes the target's own cells at those rows out of the way.
@@ -1343,7 +1343,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				columnHeights.InsertRange(firstRow, rowCount);
 				rowFlags.InsertRange(firstRow, rowCount);
 				rowFlags.SetBits(firstRow, lastRow, 8, false);
-				dirtyState.ResetRows(false);
+				dirtyState.MarkRowsChanged(false);
 				CellFormat fill = cellFormats.GetValue(firstRow) ?? DefaultFormat();
 				cellFormats.Insert(firstRow, rowCount, ckd.GetAllocator(), fill);
 				for (int i = 0; i < listeners.얱(); i++)
@@ -1415,9 +1415,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						row++;
 					}
 				}
-				if (column < ckf.Length && firstRow < ckf[column].Count())
+				if (column < ckf.Length && firstRow < ckf[column].GetRowLimit())
 				{
-					ckf[column].ShiftRows(firstRow, rowOffset);
+					ckf[column].ShiftRowsFrom(firstRow, rowOffset);
 				}
 			}
 			borderResolver.Shift(firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset);
@@ -1448,7 +1448,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		int last = System.Math.Min(lastColumn, ckf.Length - 1);
 		for (int i = firstColumn; i <= last; i++)
 		{
-			if (ckf[i].HasCellsBetween(firstRow, lastRow))
+			if (ckf[i].HasAny(firstRow, lastRow))
 			{
 				return false;
 			}

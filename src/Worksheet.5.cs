@@ -52,7 +52,7 @@ internal partial class Worksheet
                 break;
               case "outlineLevel":
                 flags = (RowFlags) (ushort) ((ushort) flags | (ushort) ((XmlPartReader) reader).ReadInt(0, 7));
-                this.dirtyState.뽔(true);
+                this.dirtyState.MarkRowsChanged(true);
                 break;
               case "collapsed":
                 if (((XmlPartReader) reader).ReadBoolean())
@@ -142,7 +142,7 @@ internal partial class Worksheet
                   isEmpty = xmlReader.IsEmptyElement;
                   formulaFlags = FormulaFlags.HasFormula;
                   formulaKind = FormulaKind.Normal;
-                  formulaText.식();
+                  formulaText.Reset();
                   if (xmlReader.MoveToFirstAttribute())
                   {
                     do
@@ -258,7 +258,7 @@ internal partial class Worksheet
                       case CellState.Error:
                         reader.LoadParser(false);
                         SpreadsheetGear.ValueError error;
-                        if (!reader.valueParser.뽔(out error))
+                        if (!reader.valueParser.TryParseError(out error))
                           error = SpreadsheetGear.ValueError.NA;
                         value.쀉(error);
                         ((XmlPartReader) reader).ReadToEndElement();
@@ -290,7 +290,7 @@ internal partial class Worksheet
                     reader.SkipElement();
                   if (formulaFlags != 0)
                   {
-                    if (!formulaText.턁())
+                    if (!formulaText.AtEnd)
                     {
                       switch (formulaKind)
                       {
@@ -377,19 +377,19 @@ internal partial class Worksheet
                       {
                         case CellState.Number:
                           if (value.쵸())
-                            columnCells.뽔(row, value.dno, true);
+                            columnCells.SetNumber(row, value.dno, true);
                           break;
                         case CellState.Zero:
-                          columnCells.뽔(row, 0.0, true);
+                          columnCells.SetNumber(row, 0.0, true);
                           break;
                         case CellState.SharedString:
                           base.뽔(row, column, reader.MapIndex(sharedStringIndex));
                           break;
                         case CellState.Boolean:
-                          columnCells.뽔(row, value.줺(), true);
+                          columnCells.SetLogical(row, value.줺(), true);
                           break;
                         case CellState.Error:
-                          columnCells.뽔(row, value.큌(), true);
+                          columnCells.SetError(row, value.큌(), true);
                           break;
                         case CellState.String:
                           int textIndex = this.ckd.cek().뽔(ref value.dnp);
@@ -425,7 +425,7 @@ internal partial class Worksheet
   internal void SetFormulaRange(Formula2 formula, int row, int column, int firstRow, int firstColumn, int lastRow, int lastColumn, bool isArray)
   {
     base.쀉(lastColumn);
-    this.ckf[column].뽔(row, formula, true);
+    this.ckf[column].SetFormula(row, formula, true);
     for (int index = firstColumn; index <= lastColumn; ++index)
       this.ckf[index].뽔(formula, row, column, isArray, firstRow, lastRow);
   }
@@ -491,7 +491,7 @@ internal partial class Worksheet
       state.짯(state.FrozenColumnCache);
       state.줺(state.FrozenRowCache);
     }
-    this.dirtyState.쀉(false);
+    this.dirtyState.MarkColumnsChanged(false);
     this.횩();
   }
 
@@ -555,11 +555,11 @@ internal partial class Worksheet
     {
       int runEnd;
       CellFormat current = this.뽔(firstRow, lastRow, column, out runEnd);
-      if ((object) current.흞() != (object) format)
+      if ((object) current.NumberFormat() != (object) format)
       {
         CellFormat defaultFormat = this.종(firstRow, column);
         CellFormat newFormat = null;
-        if ((object) defaultFormat.흞() != (object) format)
+        if ((object) defaultFormat.NumberFormat() != (object) format)
         {
           CellFormat builder = this.ckd.헴().숨(current);
           builder.뽔(format);
@@ -575,7 +575,7 @@ internal partial class Worksheet
 
   internal void SetCellNumberFormat(int row, int column, CellFormat cellFormat, NumberFormat format)
   {
-    if ((object) cellFormat.흞() != (object) format)
+    if ((object) cellFormat.NumberFormat() != (object) format)
     {
       CellFormat builder = this.ckd.헴().숨(cellFormat);
       builder.뽔(format);
@@ -608,7 +608,7 @@ internal partial class Worksheet
   {
     formatChanged = false;
     CellFormat cellFormat = this.GetFormat(row, column);
-    int formatIndex = cellFormat.흞().종();
+    int formatIndex = cellFormat.NumberFormat().종();
     bool setTextFlag = false;
     bool isFormula = false;
     TextCursor cursor = new TextCursor(this.cjn(), text);
@@ -617,16 +617,16 @@ internal partial class Worksheet
     try
     {
       bool quoted = cursor.쑇('\'');
-      NumberFormat numberFormat = cellFormat.흞();
-      NumberFormat.SectionFlags sectionFlags = numberFormat.셳();
-      if (quoted || sectionFlags == 眻.SectionFlags.Text)
+      NumberFormat numberFormat = cellFormat.NumberFormat();
+      NumberFormat.SectionFlags sectionFlags = numberFormat.GetFlags();
+      if (quoted || sectionFlags == NumberFormat.SectionFlags.Text)
       {
         if (quoted)
           text.쎒(0);
         base.뽔(row, column, this.ckd.cek().뽔(ref text));
         setTextFlag = markAsText;
       }
-      else if (cursor.쾗() > 1 && cursor.쑇('='))
+      else if (cursor.Remaining > 1 && cursor.Skip('='))
       {
         Formula2 formula = base.뽔().뽔(ref cursor, this, row, column, referenceStyle);
         if (formula == null)
@@ -634,7 +634,7 @@ internal partial class Worksheet
         this.SetFormulaCell(row, column, formula);
         isFormula = true;
       }
-      else if (cursor.턁())
+      else if (cursor.AtEnd)
       {
         base.뽔(row, column, 1, true);
       }
@@ -645,12 +645,12 @@ internal partial class Worksheet
         if (mayBeNumber)
         {
           double number = 0.0;
-          if (cursor.뽔(ref number, ref formatIndex, !numberFormat.왦() && sectionFlags != 眻.SectionFlags.Number, false))
+          if (cursor.TryParseFormattedNumber(ref number, ref formatIndex, !numberFormat.왦() && sectionFlags != NumberFormat.SectionFlags.Number, false))
           {
             base.쀉(row, column, number, true);
             handled = true;
           }
-          else if (cursor.뽔(ref number, ref formatIndex, this.ckd.Date1904, -1, false))
+          else if (cursor.TryParseDateTime(ref number, ref formatIndex, this.ckd.Date1904, -1, false))
           {
             base.쀉(row, column, number, true);
             handled = true;
@@ -659,20 +659,20 @@ internal partial class Worksheet
             tryBoolean = false;
         }
         bool booleanValue;
-        if (!handled && tryBoolean && cursor.뽔(out booleanValue))
+        if (!handled && tryBoolean && cursor.TryParseBoolean(out booleanValue))
         {
-          cursor.쟐();
-          if (cursor.턁())
+          cursor.SkipSpaces();
+          if (cursor.AtEnd)
           {
             base.뽔(row, column, booleanValue);
             handled = true;
           }
         }
         SpreadsheetGear.ValueError errorValue;
-        if (!handled && cursor.뽔(out errorValue))
+        if (!handled && cursor.TryParseError(out errorValue))
         {
-          cursor.쟐();
-          if (cursor.턁())
+          cursor.SkipSpaces();
+          if (cursor.AtEnd)
           {
             base.뽔(row, column, errorValue);
             handled = true;
@@ -695,19 +695,19 @@ internal partial class Worksheet
       if (formatIndex != numberFormat.종())
       {
         NumberFormat parsedFormat = this.ckd.Ớ().식(formatIndex);
-        NumberFormat.SectionFlags parsedFlags = parsedFormat.셳();
+        NumberFormat.SectionFlags parsedFlags = parsedFormat.GetFlags();
         switch (parsedFlags)
         {
-          case 眻.SectionFlags.Date:
-            if (sectionFlags == (眻.SectionFlags.Date | 眻.SectionFlags.Time))
+          case NumberFormat.SectionFlags.Date:
+            if (sectionFlags == (NumberFormat.SectionFlags.Date | NumberFormat.SectionFlags.Time))
               sectionFlags = parsedFlags;
             break;
-          case 眻.SectionFlags.Date | 眻.SectionFlags.Time:
-            if (sectionFlags == 眻.SectionFlags.Date || sectionFlags == 眻.SectionFlags.Time)
+          case NumberFormat.SectionFlags.Date | NumberFormat.SectionFlags.Time:
+            if (sectionFlags == NumberFormat.SectionFlags.Date || sectionFlags == NumberFormat.SectionFlags.Time)
               sectionFlags = parsedFlags;
             break;
         }
-        if (cellFormat.흞().쟐() && ((ushort) parsedFlags & 507) != ((ushort) sectionFlags & 507) && sectionFlags != 眻.SectionFlags.Custom)
+        if (cellFormat.NumberFormat().쟐() && ((ushort) parsedFlags & 507) != ((ushort) sectionFlags & 507) && sectionFlags != NumberFormat.SectionFlags.Custom)
         {
           if ((ushort) sectionFlags != 0 || !numberFormat.줺())
           {
@@ -738,7 +738,7 @@ internal partial class Worksheet
       this.GetFormat(firstRow, firstColumn);
       EscapedNameBuffer buffer = new EscapedNameBuffer(text);
       TextCursor cursor = new TextCursor(this.cjn(), buffer);
-      cursor.쑇('=');
+      cursor.Skip('=');
       try
       {
         Formula2 formula = base.뽔().뽔(ref cursor, this, new GridRect(firstRow, firstColumn, lastRow, lastColumn), this.ckb.GetReferenceStyle());
@@ -844,7 +844,7 @@ internal partial class Worksheet
       state.종(state.FrozenColumnCache);
       state.쟐(state.FrozenRowCache);
     }
-    this.dirtyState.뽔(false);
+    this.dirtyState.MarkRowsChanged(false);
     this.흞();
   }
 

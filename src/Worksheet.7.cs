@@ -53,7 +53,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				rowFormat = null;
 			}
-			if (column <= lastCellColumn || ((flags & RowFlags.셳) != 0 && height != columnHeights.줺() || (flags != defaultRowFlags || rowFormat != null)))
+			if (column <= lastCellColumn || ((flags & RowFlags.CustomHeight) != 0 && height != columnHeights.줺() || (flags != defaultRowFlags || rowFormat != null)))
 			{
 				output.뽔("<row");
 				if (lastWrittenRow + cellRefStep != row)
@@ -69,29 +69,29 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					writer.WriteToStream(height / 20d);
 					output.뽔('"');
 				}
-				if ((flags & RowFlags.쀉) != 0)
+				if ((flags & RowFlags.Hidden) != 0)
 				{
 					output.뽔(" hidden=\"1\"");
 				}
-				if ((flags & RowFlags.셳) != 0)
+				if ((flags & RowFlags.CustomHeight) != 0)
 				{
 					output.뽔(" customHeight=\"1\"");
 				}
-				if ((flags & RowFlags.뽔) != 0)
+				if ((flags & RowFlags.OutlineLevelMask) != 0)
 				{
 					output.뽔(" outlineLevel=\"");
 					writer.WriteToStream((ushort)flags & 7u);
 					output.뽔('"');
 				}
-				if ((flags & RowFlags.삾) != 0)
+				if ((flags & RowFlags.Collapsed) != 0)
 				{
 					output.뽔(" collapsed=\"1\"");
 				}
-				if ((flags & RowFlags.숨) != 0)
+				if ((flags & RowFlags.ThickTop) != 0)
 				{
 					output.뽔(" thickTop=\"1\"");
 				}
-				if ((flags & RowFlags.식) != 0)
+				if ((flags & RowFlags.ThickBottom) != 0)
 				{
 					output.뽔(" thickBot=\"1\"");
 				}
@@ -114,10 +114,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (column < positions.Length)
 					{
 						CellColumn cells = ckf[column];
-						cursor.뽔(cells, ref positions[column].삾, row);
-						if (cursor.셳 != CellColumn.CellKind.숨)
+						cursor.SeekFrom(cells, ref positions[column].Index, row);
+						if (cursor.Kind != CellColumn.CellKind.Empty)
 						{
-							if (cursor.셳 == CellColumn.CellKind.쀉)
+							if (cursor.Kind == CellColumn.CellKind.Formula)
 							{
 								navigator.뽔(cells, ref cursor);
 							}
@@ -142,11 +142,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								writer.WriteToStream((uint)styleIndex);
 								output.뽔('"');
 							}
-							cells.Segments.btz[cursor.eab].뽔(cells, row, (壔.匬)value, false);
+							cells.Segments.Storage[cursor.SegmentIndex].WriteValue(cells, row, (壔.匬)value, false);
 							switch (value.쎒())
 							{
 							case 壔.匱.삾:
-								output.뽔((cursor.셳 == CellColumn.CellKind.쀉) ? " t=\"str\"" : " t=\"s\"");
+								output.뽔((cursor.Kind == CellColumn.CellKind.Formula) ? " t=\"str\"" : " t=\"s\"");
 								break;
 							case 壔.匱.셳:
 								output.뽔(" t=\"b\"");
@@ -158,7 +158,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								break;
 							}
 							output.뽔('>');
-							if (cursor.셳 == CellColumn.CellKind.쀉)
+							if (cursor.Kind == CellColumn.CellKind.Formula)
 							{
 								壔.Formula2 formula = navigator.삾();
 								bool volatileFormula = formula.왦() | navigator.얱().흞() | navigator.쟐();
@@ -278,7 +278,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								output.뽔("</v>");
 								break;
 							case 壔.匱.삾:
-								if (cursor.셳 != CellColumn.CellKind.쀉)
+								if (cursor.Kind != CellColumn.CellKind.Formula)
 								{
 									output.뽔("<v>");
 									writer.WriteToStream((uint)writer.GetPackageWriter().쀉(cells.IntValues.btl[cursor.Column]));
@@ -598,38 +598,38 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	[System.Runtime.CompilerServices.SpecialName]
 	private bool IsPrimaryLayoutPending()
 	{
-		return (pageLayout & PageLayout.뽔) != 0;
+		return (pageLayout & PageLayout.FitWidth) != 0;
 	}
 
 	private void SetPrimaryLayoutPending()
 	{
-		pageLayout |= PageLayout.뽔;
+		pageLayout |= PageLayout.FitWidth;
 	}
 
 	private void SetAllLayoutPending()
 	{
-		pageLayout = (PageLayout.뽔 | PageLayout.쀉);
+		pageLayout = (PageLayout.FitWidth | PageLayout.FitHeight);
 	}
 
 	private void ClearPrimaryLayoutPending()
 	{
-		pageLayout &= ~PageLayout.뽔;
+		pageLayout &= ~PageLayout.FitWidth;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	private bool IsSecondaryLayoutPending()
 	{
-		return (pageLayout & PageLayout.쀉) != 0;
+		return (pageLayout & PageLayout.FitHeight) != 0;
 	}
 
 	private void SetSecondaryLayoutPending()
 	{
-		pageLayout |= PageLayout.쀉;
+		pageLayout |= PageLayout.FitHeight;
 	}
 
 	private void ClearSecondaryLayoutPending()
 	{
-		pageLayout &= ~PageLayout.쀉;
+		pageLayout &= ~PageLayout.FitHeight;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

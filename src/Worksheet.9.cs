@@ -29,7 +29,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							cells[index].Set(area.MinRow + A_4, area.MinColumn + A_5, lastRow, lastColumn);
 							if (index > 0)
 							{
-								int previous = this.areas.쎒(index);
+								int previous = this.areas.PreviousPhysical(index);
 								// Only the area just before is compared. A single flag is set here
 								// so the list is sorted once at the end, not after every moved
 								// area.
@@ -95,12 +95,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			this.areas.뽔(this);
 			GridRect[] cells = this.areas.Storage;
-			int count = this.areas.숨();
+			int count = this.areas.Count;
 			int previous = 0;
 			int current = 1;
 			while (current < count)
 			{
-				if (cells[previous].뽔(ref cells[current]))
+				if (cells[previous].IsSameAs(ref cells[current]))
 				{
 					int slot = this.areas.ToLogical(current);
 					this.areas.RemoveAt(slot);
@@ -108,7 +108,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// A chain of three or more adjacent matches then collapses into one.
 					previous = this.areas.ToPhysical(slot - 1);
 					current = this.areas.ToPhysical(slot);
-					count = this.areas.ToPhysical(this.areas.숨());
+					count = this.areas.ToPhysical(this.areas.Count);
 				}
 				else
 				{
@@ -125,7 +125,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// inside that row range and pass 셳 are counted.
 			for (int i = this.areas.ToPhysical(0); i < cells.Length && cells[i].MinRow <= 65535; i = this.areas.NextPhysical(i))
 			{
-				if (cells[i].셳())
+				if (cells[i].FitsSmallGrid())
 				{
 					total++;
 				}
@@ -147,7 +147,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					GridRect area = cells[index];
 					index = this.areas.NextPhysical(index);
-					if (area.셳())
+					if (area.FitsSmallGrid())
 					{
 						((BiffStreamBase)A_0).WriteUInt16(area.MinRow);
 						((BiffStreamBase)A_0).WriteUInt16(Math.Min(area.MaxRow, 65535));

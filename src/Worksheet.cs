@@ -272,19 +272,19 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			for (int i = firstColumn; i <= lastColumn; i++)
 			{
 				CellColumn column = columns[i];
-				if (current <= column.식())
+				if (current <= column.GetRowLimit())
 				{
 					while (current != 0)
 					{
 						int segment = column.FindSegmentIndex(current - 1);
 						// Stops when row current-1 lies past the end of its segment, meaning a gap
 						// above. Otherwise it jumps to the segment start and keeps climbing.
-						if (current - 1 > column.Segments.btz[segment].뽔())
+						if (current - 1 > column.Segments.Storage[segment].GetLastIndex())
 						{
 							break;
 						}
 
-						current = column.Segments.btz[segment].ecm;
+						current = column.Segments.Storage[segment].FirstIndex;
 					}
 				}
 			}
@@ -299,7 +299,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	}
 	/// <summary>
 	/// Mirrors ExtendUp toward higher rows. Chained cells jump to the chain end, and plain segments
-	/// jump to their last row, until the next row is empty (CellKind.숨) or the chain test stops it.
+	/// jump to their last row, until the next row is empty (CellKind.Empty) or the chain test stops it.
 	/// </summary>
 	private static bool ExtendDown(CellColumn[] columns, ref int row, int firstColumn, int lastColumn)
 	{
@@ -320,14 +320,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				{
 					int segment = column.FindSegmentIndex(current + 1);
 					CellColumn.CellKind kind = column.GetKind(current + 1, segment);
-					if (kind == CellColumn.CellKind.숨)
+					if (kind == CellColumn.CellKind.Empty)
 					{
 						break;
 					}
 
-					if (kind == CellColumn.CellKind.쀉)
+					if (kind == CellColumn.CellKind.Formula)
 					{
-						int link = column.Cells.쀉(column.Segments.btz[segment].eco + (current + 1 - column.Segments.btz[segment].ecm)).쭙();
+						int link = column.Cells.Items[column.Segments.Storage[segment].DataOffset + (current + 1 - column.Segments.Storage[segment].FirstIndex)].CellIndex;
 						CellColumn.ChainLink[] links = column.ChainLinks();
 						if (links[link].퉫().헴())
 						{
@@ -338,7 +338,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					}
 					else
 					{
-						current = column.Segments.btz[segment].뽔();
+						current = column.Segments.Storage[segment].GetLastIndex();
 					}
 				}
 			}
@@ -352,15 +352,15 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return false;
 	}
 	/// <summary>
-	/// Highest last-used row across the columns, taken from 식() minus one. The caller must keep
+	/// Highest last-used row across the columns, taken from GetRowLimit() minus one. The caller must keep
 	/// firstColumn and lastColumn inside the array.
 	/// </summary>
 	private static int GetLastRow(CellColumn[] columns, int firstColumn, int lastColumn)
 	{
-		int lastRow = columns[firstColumn].식() - 1;
+		int lastRow = columns[firstColumn].GetRowLimit() - 1;
 		while (++firstColumn <= lastColumn)
 		{
-			int columnLastRow = columns[firstColumn].식() - 1;
+			int columnLastRow = columns[firstColumn].GetRowLimit() - 1;
 			if (lastRow < columnLastRow)
 			{
 				lastRow = columnLastRow;
@@ -485,7 +485,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		get
 		{
-			return 꼖.㞙();
+			return 꼖.GetFactory();
 		}
 	}
 
@@ -499,7 +499,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		if (bucketMap != null)
 		{
 			deferred.쀉 = new 꿋(this);
-			bucketMap.ForEachUnordered(new Action<CellKey>(deferred.뽔));
+			bucketMap.ForEachUnordered(new Action<CellKey>(deferred.Run));
 		}
 	}
 	/// <summary>
@@ -609,12 +609,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				break;
 			}
 			list.Add(item);
-			cursor.쓼();
-			if (cursor.턁())
+			cursor.SkipWhitespace();
+			if (cursor.AtEnd)
 			{
 				return list.ToArray();
 			}
-			if (!cursor.쭙())
+			if (!cursor.SkipListSeparator())
 			{
 				break;
 			}
@@ -630,11 +630,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		関.왦(formula.Length);
 		ckb.formulaBuffer.숨(formula);
 		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
-		object result = 뽔(ref cursor, (CalcEngine.FormulaParser.ExecState)2);
+		object result = EvaluateFormula(ref cursor, (CalcEngine.FormulaParser.ExecState)2);
 		if (result != null)
 		{
-			cursor.쓼();
-			if (!cursor.턁())
+			cursor.SkipWhitespace();
+			if (!cursor.AtEnd)
 			{
 				result = null;
 			}
@@ -650,18 +650,18 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		List<object> list = new List<object>();
 		while (true)
 		{
-			object item = 뽔(ref cursor, (CalcEngine.FormulaParser.ExecState)1);
+			object item = EvaluateFormula(ref cursor, (CalcEngine.FormulaParser.ExecState)1);
 			if (item == null)
 			{
 				break;
 			}
 			list.Add(item);
-			cursor.쓼();
-			if (cursor.턁())
+			cursor.SkipWhitespace();
+			if (cursor.AtEnd)
 			{
 				return list.ToArray();
 			}
-			if (!cursor.쭙())
+			if (!cursor.SkipListSeparator())
 			{
 				break;
 			}
@@ -1351,7 +1351,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	private void SetFormulaCell(int row, int column, 壔.Formula2 formula)
 	{
-		base.쀉(column)[column].뽔(row, formula, true);
+		base.쀉(column)[column].SetFormula(row, formula, true);
 	}
 	private bool TryParseFormula(ref TextCursor cursor, int row, int column, ReferenceStyle referenceStyle)
 	{
@@ -1371,7 +1371,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	private void ParseFormulaCell(int row, int column)
 	{
 		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
-		cursor.쑇('=');
+		cursor.Skip('=');
 		if (!TryParseFormula(ref cursor, row, column, ckb.GetReferenceStyle()))
 		{
 			throw new ArgumentException("Invalid cell formula.");

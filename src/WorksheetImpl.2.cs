@@ -26,7 +26,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     internal void readTabColorIndex(BiffRecordStream record)
     {
         // Only the low 7 bits carry the index, which gives a range of 0 to 127.
-        int colorIndex = (record.쪤(16) & 127);
+        int colorIndex = (record.PeekInt32(16) & 127);
         // Indices outside 8 to 63 are ignored and leave tabColor unchanged.
         if (colorIndex >= 8 && colorIndex <= 63)
         {
@@ -38,10 +38,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         ChartSheetContext context = new ChartSheetContext();
         context.element = reader;
-        context.쀉 = this;
+        context.sheet = this;
         뽔(SpreadsheetGear.SheetType.Chart);
-        context.element.ReadDescendants("chartsheet", OpenXmlPackage.WorksheetNamespace, new SimpleCallback(context.뽔));
-        context.element.GetPackage().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+        context.element.ReadDescendants("chartsheet", OpenXmlPackage.WorksheetNamespace, new SimpleCallback(context.ReadElement));
+        context.element.GetPackage().PopShapeRegistry((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
     }
 
     /// <summary>
@@ -87,8 +87,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         {
             OpenXmlPackage.WorksheetNamespace,
             OpenXmlPackage.MarkupCompatibilityNamespace
-        }, new SimpleCallback(context.삾));
-        context.element.GetPackage().뽔((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
+        }, new SimpleCallback(context.ReadElement));
+        context.element.GetPackage().PopShapeRegistry((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
         IsDirty = false;
     }
 
@@ -97,7 +97,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         ExtListReader context = new ExtListReader();
         context.element = reader;
         context.sheet = this;
-        context.element.ReadChildren(new SimpleCallback(context.쀉));
+        context.element.ReadChildren(new SimpleCallback(context.ReadElement));
     }
 
     private void writeExtList(XmlPartWriter writer)
@@ -170,8 +170,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         SheetPrTabContext context = new SheetPrTabContext();
         context.element = reader;
         context.sheet = this;
-        context.element.ForEachAttribute(new SimpleCallback(context.쀉));
-        context.element.ReadChildren(new SimpleCallback(context.뽔));
+        context.element.ForEachAttribute(new SimpleCallback(context.ReadAttribute));
+        context.element.ReadChildren(new SimpleCallback(context.ReadElement));
     }
 
     private void writeChartSheetPr(XmlPartWriter writer)
@@ -211,8 +211,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         OutlinePrContext context = new OutlinePrContext();
         context.element = reader;
         context.sheet = this;
-        context.element.ForEachAttribute(new SimpleCallback(context.쀉));
-        context.element.ReadChildren(new SimpleCallback(context.뽔));
+        context.element.ForEachAttribute(new SimpleCallback(context.ReadAttribute));
+        context.element.ReadChildren(new SimpleCallback(context.ReadElement));
     }
 
     private void writeSheetPr(XmlPartWriter writer)
@@ -224,7 +224,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         bool writePageSetUp = !this.autoCalc || this.objectsHost().FitToPagesEnabled;
         // sheetPr is emitted only when at least one child or attribute is needed. The codeName
         // test repeats the inner one, so a code name alone still opens the element.
-        if (this.isRightToLeft || this.showFormulas || hasTabColor || writeOutline || writePageSetUp || (!this.codeName.쵸() && writer.GetPackageWriter().줺()))
+        if (this.isRightToLeft || this.showFormulas || hasTabColor || writeOutline || writePageSetUp || (!this.codeName.IsEmpty() && writer.GetPackageWriter().IsMacroEnabled))
         {
             writer.WriteStartElement("sheetPr");
             if (this.isRightToLeft)
@@ -235,7 +235,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             {
                 writer.WriteBoolAttribute("transitionEntry", true);
             }
-            if (!this.codeName.쵸() && writer.GetPackageWriter().줺())
+            if (!this.codeName.IsEmpty() && writer.GetPackageWriter().IsMacroEnabled)
             {
                 writer.WriteBufferAttribute("codeName", ref this.codeName);
             }
@@ -259,8 +259,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         PageSetUpPrReader context = new PageSetUpPrReader();
         context.element = reader;
-        context.쀉 = this;
-        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
+        context.sheet = this;
+        context.element.ForEachAttribute(new SimpleCallback(context.ReadAttribute));
         ((XmlPartReader)context.element).ReadEmptyContent();
     }
 
@@ -276,8 +276,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         OutlinePrReader context = new OutlinePrReader();
         context.element = reader;
-        context.쀉 = this;
-        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
+        context.sheet = this;
+        context.element.ForEachAttribute(new SimpleCallback(context.ReadAttribute));
     }
 
     private void writeOutlinePr(XmlPartWriter writer)
@@ -286,7 +286,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         writer.WriteTrueAttribute("applyStyles", this.dirtyState.Expanded);
         writer.WriteFalseAttribute("summaryBelow", this.dirtyState.SummaryBelow);
         writer.WriteFalseAttribute("summaryRight", this.dirtyState.ApplyStyles);
-        writer.삾("showOutlineSymbols", this.activeSelection.찎());
+        writer.WriteFalseAttribute("showOutlineSymbols", this.activeSelection.찎());
         writer.WriteEndElement();
     }
 
@@ -294,21 +294,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         ProtectionContext context = new ProtectionContext();
         context.element = reader;
-        context.삾 = this;
-        context.쀉 = 0;
-        context.셳 = null;
-        context.숨 = null;
-        context.식 = null;
-        context.쎒 = 0U;
+        context.sheet = this;
+        context.passwordHash = 0;
+        context.algorithmName = null;
+        context.hashValue = null;
+        context.saltValue = null;
+        context.spinCount = 0U;
         // Both flags start true, so a sheetProtection element without selection attributes leaves
         // the selection mode untouched.
-        context.쓼 = true;
-        context.쑇 = true;
-        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
-        // 쑇 false with 쓼 true selects UnlockedCells. Both false selects NoSelection.
-        if (!context.쑇)
+        context.selectUnlockedCells = true;
+        context.selectLockedCells = true;
+        context.element.ForEachAttribute(new SimpleCallback(context.ReadAttribute));
+        // Locked cells not selectable with unlocked ones selectable gives UnlockedCells; neither gives NoSelection.
+        if (!context.selectLockedCells)
         {
-            if (context.쓼)
+            if (context.selectUnlockedCells)
             {
                 뽔(SpreadsheetGear.EnableSelection.UnlockedCells);
             }
@@ -317,7 +317,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 뽔(SpreadsheetGear.EnableSelection.NoSelection);
             }
         }
-        this.autoFilter2 = ꥮ.뽔(this.ckb, context.셳, context.숨, context.식, context.쎒, context.쀉);
+        this.autoFilter2 = ProtectionPassword.Create(this.ckb, context.algorithmName, context.hashValue, context.saltValue, context.spinCount, context.passwordHash);
     }
 
     private void writeProtection(XmlPartWriter writer)
@@ -411,8 +411,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         AutoFilterReader context = new AutoFilterReader();
         context.element = reader;
         context.sheet = this;
-        context.element.ForEachAttribute(new SimpleCallback(context.쀉));
-        context.element.ReadChildren(new SimpleCallback(context.뽔));
+        context.element.ForEachAttribute(new SimpleCallback(context.ReadAttribute));
+        context.element.ReadChildren(new SimpleCallback(context.ReadElement));
         this.㵁();
     }
 
@@ -447,16 +447,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         PageMarginsContext context = new PageMarginsContext();
         context.element = reader;
-        context.쀉 = this;
-        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
+        context.sheet = this;
+        context.element.ForEachAttribute(new SimpleCallback(context.ReadAttribute));
     }
 
     private void writePageMargins(XmlPartWriter writer)
     {
         writer.WriteStartElement("pageMargins");
         writer.WriteNumberAttribute("left", this.objectsHost().LeftMarginInches);
-        writer.쀉("right", this.objectsHost().컢);
-        writer.쀉("top", this.objectsHost().쾗);
+        writer.WriteNumberAttribute("right", this.objectsHost().컢);
+        writer.WriteNumberAttribute("top", this.objectsHost().쾗);
         writer.WriteNumberAttribute("bottom", this.objectsHost().BottomMarginInches);
         writer.WriteNumberAttribute("header", this.objectsHost().HeaderMarginInches);
         writer.WriteNumberAttribute("footer", this.objectsHost().FooterMarginInches);
@@ -467,21 +467,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         ColsContext context = new ColsContext();
         context.element = reader;
-        context.쀉 = this;
-        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
+        context.sheet = this;
+        context.element.ForEachAttribute(new SimpleCallback(context.ReadAttribute));
         ((XmlPartReader)context.element).ReadEmptyContent();
     }
 
     private void writeDrawing(XmlPartWriter writer)
     {
-        // The drawing element is written only when LayoutState.삾 exceeds 큌(), the count that
+        // The drawing element is written only when LayoutState.ShapeCount exceeds GetCommentCount(), the count that
         // writeLegacyDrawing treats as comments.
-        if (this.chartDrawing != null && this.chartDrawing.LayoutState.삾 > this.chartDrawing.큌())
+        if (this.chartDrawing != null && this.chartDrawing.LayoutState.ShapeCount > this.chartDrawing.GetCommentCount())
         {
             writer.WriteStartElement("drawing");
             string relationshipId = writer.NextRelationshipId();
             writer.GetXmlWriter().WriteAttributeString("r", "id", null, relationshipId);
-            writer.WritePart(writer.GetPackageWriter().NewDrawingPartUri(this.chartDrawing.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", relationshipId, new Action<XmlPartWriter>(this.WriteShapes));
+            writer.WritePart(writer.GetPackageWriter().NewDrawingPartUri(this.chartDrawing.GetObjectIdBase()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/drawing", "application/vnd.openxmlformats-officedocument.drawing+xml", relationshipId, new Action<XmlPartWriter>(this.WriteShapes));
             writer.WriteEndElement();
         }
     }
@@ -490,8 +490,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         DrawingContext context = new DrawingContext();
         context.element = reader;
-        context.쀉 = this;
-        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
+        context.sheet = this;
+        context.element.ForEachAttribute(new SimpleCallback(context.ReadAttribute));
         ((XmlPartReader)context.element).ReadEmptyContent();
     }
 
@@ -503,8 +503,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         if (this.chartDrawing != null)
         {
-            bool hasComments = this.chartDrawing.큌() > 0;
-            bool hasShapes = this.chartDrawing.LayoutState.뽔 > 0;
+            bool hasComments = this.chartDrawing.GetCommentCount() > 0;
+            bool hasShapes = this.chartDrawing.LayoutState.ControlCount > 0;
             if (hasComments || hasShapes)
             {
                 writer.WriteStartElement("legacyDrawing");
@@ -525,14 +525,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         ControlReader context = new ControlReader();
         context.element = reader;
-        context.쀉 = this;
-        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
+        context.sheet = this;
+        context.element.ForEachAttribute(new SimpleCallback(context.ReadAttribute));
         ((XmlPartReader)context.element).ReadEmptyContent();
     }
 
     private void writeLegacyDrawingHF(XmlPartWriter writer)
     {
-        if (this.chartManager != null && this.chartManager.쪤() > 0)
+        if (this.chartManager != null && this.chartManager.GetShapeCount() > 0)
         {
             writer.WriteStartElement("legacyDrawingHF");
             string relationshipId = writer.NextRelationshipId();
@@ -545,7 +545,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     private void readComments(StyleElementReader reader)
     {
         // Without comments, the comments part is never opened.
-        if (this.chartDrawing.큌() <= 0)
+        if (this.chartDrawing.GetCommentCount() <= 0)
         {
             return;
         }
@@ -555,17 +555,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             // The part reader is disposed even if parsing throws.
             using (commentsReader)
             {
-                this.chartDrawing.쾗().뽔(commentsReader);
+                this.chartDrawing.GetComments().뽔(commentsReader);
             }
         }
     }
 
     private void writeControls(XmlPartWriter writer)
     {
-        if (this.chartDrawing != null && this.chartDrawing.LayoutState.뽔 > 0)
+        if (this.chartDrawing != null && this.chartDrawing.LayoutState.ControlCount > 0)
         {
             writer.GetPackageWriter().PushShapeRegistry((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
-            ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.쀉(this.chartDrawing, writer);
+            ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.WriteControls(this.chartDrawing, writer);
         }
     }
 
@@ -573,9 +573,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         SheetViewsContext context = new SheetViewsContext();
         context.element = reader;
-        context.삾 = this;
-        context.쀉 = 0;
-        context.element.ReadElement(new SimpleCallback(context.뽔));
+        context.sheet = this;
+        context.viewIndex = 0;
+        context.element.ReadElement(new SimpleCallback(context.ReadElement));
     }
 
     /// <summary>
@@ -595,23 +595,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         SheetFormatContext context = new SheetFormatContext();
         context.element = reader;
-        context.삾 = this;
+        context.sheet = this;
         // The context starts from the current defaults, so attributes missing from sheetFormatPr
         // keep their existing values. Only the low 16 bits survive the round trip.
-        context.숨 = (RowFlags)(ushort)this.rowFlags.줺();
-        context.셳 = (ColumnFlags)(ushort)this.columnFlags.줺();
-        context.쀉 = false;
-        context.element.ForEachAttribute(new SimpleCallback(context.뽔));
-        this.rowFlags.쪤((ushort)context.숨);
-        this.columnFlags.쪤((ushort)context.셳);
+        context.defaultRowFlags = (RowFlags)(ushort)this.rowFlags.줺();
+        context.defaultColumnFlags = (ColumnFlags)(ushort)this.columnFlags.줺();
+        context.hasDefaultColWidth = false;
+        context.element.ForEachAttribute(new SimpleCallback(context.ReadAttribute));
+        this.rowFlags.쪤((ushort)context.defaultRowFlags);
+        this.columnFlags.쪤((ushort)context.defaultColumnFlags);
     }
 
     private void writeSheetFormat(XmlPartWriter writer)
     {
         writer.WriteStartElement("sheetFormatPr");
-        // A set ColumnFlags.쀉 forces defaultColWidth to 0 and takes precedence over a custom
+        // A set ColumnFlags.Hidden forces defaultColWidth to 0 and takes precedence over a custom
         // width.
-        if ((this.getColumnStyles() & ColumnFlags.쀉) != 0)
+        if ((this.getColumnStyles() & ColumnFlags.Hidden) != 0)
         {
             writer.WriteIntAttribute("defaultColWidth", 0);
         }
@@ -624,10 +624,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         // Heights are stored in twentieths of a point, so a stored 300 writes 15.0.
         writer.WriteNumberAttribute("defaultRowHeight", (double)this.columnHeights.줺() / 20.0);
         RowFlags defaultRowFlags = (RowFlags)(ushort)this.rowFlags.줺();
-        writer.WriteTrueAttribute("customHeight", (defaultRowFlags & RowFlags.셳) != 0);
-        writer.WriteTrueAttribute("zeroHeight", (defaultRowFlags & RowFlags.쀉) != 0);
-        writer.WriteTrueAttribute("thickTop", (defaultRowFlags & RowFlags.숨) != 0);
-        writer.WriteTrueAttribute("thickBottom", (defaultRowFlags & RowFlags.식) != 0);
+        writer.WriteTrueAttribute("customHeight", (defaultRowFlags & RowFlags.CustomHeight) != 0);
+        writer.WriteTrueAttribute("zeroHeight", (defaultRowFlags & RowFlags.Hidden) != 0);
+        writer.WriteTrueAttribute("thickTop", (defaultRowFlags & RowFlags.ThickTop) != 0);
+        writer.WriteTrueAttribute("thickBottom", (defaultRowFlags & RowFlags.ThickBottom) != 0);
         int level;
         // Stored levels are one above the written value. A stored 3 writes outlineLevelRow 2, and
         // 0 writes nothing.
@@ -646,9 +646,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         ColumnsContext context = new ColumnsContext();
         context.element = reader;
-        context.쀉 = this;
-        context.삾 = 0;
-        context.element.ReadElement(new SimpleCallback(context.뽔));
+        context.sheet = this;
+        context.nextColumn = 0;
+        context.element.ReadElement(new SimpleCallback(context.ReadElement));
     }
 
     /// <summary>
@@ -662,7 +662,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         bool colsStarted = false;
         ColumnFlags defaultFlags = this.getColumnStyles();
         int defaultWidth = this.columnWidths.줺();
-        if ((defaultFlags & ColumnFlags.쀉) != 0)
+        if ((defaultFlags & ColumnFlags.Hidden) != 0)
         {
             defaultWidth = 0;
         }
@@ -810,17 +810,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         MergeCellReader context = new MergeCellReader();
         context.element = reader;
-        context.쀉 = this;
+        context.sheet = this;
         int count;
         // When a count attribute is present, it is passed to cellStore before any child is read.
         if (context.element.TryGetIntAttribute("count", out count))
         {
             this.cellStore.쀉(count);
         }
-        context.삾 = default(GridRect);
-        context.셳 = false;
-        context.element.ReadChildren(new SimpleCallback(context.뽔));
-        if (context.셳)
+        context.lastRange = default(GridRect);
+        context.overlapFound = false;
+        context.element.ReadChildren(new SimpleCallback(context.ReadElement));
+        if (context.overlapFound)
         {
             this.cellStore.뽔();
         }
@@ -838,47 +838,47 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     private static CellState readCellType(StyleElementReader reader, 壔.匬 target)
     {
         reader.LoadParser(false);
-        switch (reader.valueParser.큌())
+        switch (reader.valueParser.Current)
         {
             case 'n':
-                if (reader.valueParser.츭() == 1)
+                if (reader.valueParser.Remaining == 1)
                 {
-                    return CellState.뽔;
+                    return CellState.Number;
                 }
                 break;
             case 's':
-                if (reader.valueParser.츭() == 1)
+                if (reader.valueParser.Remaining == 1)
                 {
-                    return CellState.식;
+                    return CellState.SharedString;
                 }
-                if (reader.valueParser.쀉("str"))
+                if (reader.valueParser.TextEquals("str"))
                 {
                     target.쎒();
-                    return CellState.쎒;
+                    return CellState.String;
                 }
                 break;
             case 'b':
-                if (reader.valueParser.츭() == 1)
+                if (reader.valueParser.Remaining == 1)
                 {
-                    return CellState.삾;
+                    return CellState.Boolean;
                 }
                 break;
             case 'e':
-                if (reader.valueParser.츭() == 1)
+                if (reader.valueParser.Remaining == 1)
                 {
-                    return CellState.셳;
+                    return CellState.Error;
                 }
                 break;
             case 'i':
-                if (reader.valueParser.쀉("inlineStr"))
+                if (reader.valueParser.TextEquals("inlineStr"))
                 {
                     target.쎒();
-                    return CellState.숨;
+                    return CellState.InlineString;
                 }
                 break;
         }
-        // Any other value goes through 쭙 and returns the same state as "n".
+        // Any other value is reported as corrupt and returns the same state as "n".
         reader.ThrowCorrupt();
-        return CellState.뽔;
+        return CellState.Number;
     }
 }

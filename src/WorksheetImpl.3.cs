@@ -540,23 +540,23 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     }
                 }
                 /// <summary>
-                /// Runs 삾 on each column in list order.
+                /// Runs ApplyToRows on each column in list order.
                 /// </summary>
                 internal void EvaluateAll()
                 {
                     for (int index=0; index<Count; index++)
                     {
-                        base[index].삾();
+                        base[index].ApplyToRows();
                     }
                 }
                 /// <summary>
-                /// Calls 뽔(true) on every column.
+                /// Calls Clear(true) on every column.
                 /// </summary>
                 internal void ClearAll()
                 {
                     for (int index=0; index<Count; index++)
                     {
-                        base[index].뽔(true);
+                        base[index].Clear(true);
                     }
                 }
             }
@@ -713,14 +713,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         {
             get
             {
-                return reference.폕()[reference.퉫()].셳(ref reference,ref reference.팠()[reference.퉫()]);
+                return reference.폕()[reference.퉫()].GetError(ref reference,ref reference.팠()[reference.퉫()]);
             }
         }
         string IValue.Formula
         {
             get
             {
-                return reference.폕()[reference.퉫()].뽔(ref reference);
+                return reference.폕()[reference.퉫()].GetFormulaText(ref reference);
             }
         }
         bool IValue.HasFormula
@@ -734,37 +734,37 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         {
             get
             {
-                return reference.폕()[reference.퉫()].삾(ref reference,ref reference.팠()[reference.퉫()]);
+                return reference.폕()[reference.퉫()].GetLogical(ref reference,ref reference.팠()[reference.퉫()]);
             }
         }
         double IValue.Number
         {
             get
             {
-                return reference.폕()[reference.퉫()].쀉(ref reference,ref reference.팠()[reference.퉫()]);
+                return reference.폕()[reference.퉫()].GetNumber(ref reference,ref reference.팠()[reference.퉫()]);
             }
         }
         string IValue.Text
         {
             get
             {
-                return reference.폕()[reference.퉫()].뽔(ref reference,ref reference.팠()[reference.퉫()]);
+                return reference.폕()[reference.퉫()].GetText(ref reference,ref reference.팠()[reference.퉫()]);
             }
         }
         SpreadsheetGear.Advanced.Cells.ValueType IValue.Type
         {
             get
             {
-                return reference.폕()[reference.퉫()].왦(reference.찎(),reference.턁());
+                return reference.폕()[reference.퉫()].GetValueType(reference.찎(),reference.턁());
             }
         }
         void IValue.GetFormula(StringBuilder A_0)
         {
-            reference.폕()[reference.퉫()].뽔(ref reference,A_0);
+            reference.폕()[reference.퉫()].GetFormulaText(ref reference,A_0);
         }
         void IValue.GetText(StringBuilder A_0)
         {
-            reference.폕()[reference.퉫()].뽔(ref reference,ref reference.팠()[reference.퉫()],A_0,reference.턁());
+            reference.폕()[reference.퉫()].GetText(ref reference,ref reference.팠()[reference.퉫()],A_0,reference.턁());
         }
         /// <summary>
         /// Two references are equal when they share the same 톶 object (a reference comparison) and

@@ -1,47 +1,47 @@
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, ISheetInternal, SpreadsheetGear.ITab, IIndexedItem<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	private partial struct DataSeriesFiller
 	{
 		internal void Fill()
 		{
-			ColumnCells.Probe probe = default(ColumnCells.Probe);
-			ColumnCells.CellCursor cursor = default(ColumnCells.CellCursor);
-			this.얱 = new System.Collections.Generic.List<SeriesSegment>();
+			CellColumn.Probe probe = default(CellColumn.Probe);
+			CellColumn.CellCursor cursor = default(CellColumn.CellCursor);
+			this.series = new System.Collections.Generic.List<SeriesSegment>();
 			// Any other direction fills nothing.
-			switch (this.셳)
+			switch (this.direction)
 			{
 				default:
 					return;
 				case FillDirection.Down:
 				{
-					for (int column = sourceRange.FirstColumn(); column <= sourceRange.LastColumn(); column++)
+					for (int column = sourceRange.MinColumn; column <= sourceRange.MaxColumn; column++)
 					{
-						this.얱.Clear();
+						this.series.Clear();
 						SeriesSegment segment = new SeriesSegment();
-						this.얱.Add(segment);
+						this.series.Add(segment);
 						segment.Init(this, column, true, true);
-						ColumnCells cells = ((戅)worksheet).GetColumn(column);
-						for (int row = sourceRange.FirstRow(); row <= sourceRange.LastRow(); row++)
+						CellColumn cells = ((戅)worksheet).삾(column);
+						for (int row = sourceRange.MinRow; row <= sourceRange.MaxRow; row++)
 						{
-							cells.Seek(row, ref cursor, ref probe);
-							SeriesSegment next = segment.Add(row, cells, ref cursor, ref probe, worksheet.GetStyle(row, column).GetFormat());
+							cells.RunProbe(row, ref cursor, ref probe);
+							SeriesSegment next = segment.Add(row, cells, ref cursor, ref probe, worksheet.GetFormat(row, column).NumberFormat());
 							if (next != segment)
-								this.얱.Add(segment = next);
+								this.series.Add(segment = next);
 						}
 
-						segment.Complete(this.얱.Count == 1);
+						segment.Complete(this.series.Count == 1);
 						int index = 0;
 						// One branch fills from the source start and the other from the target
 						// start. The loop then ends at the far edge of the target.
-						int position = this.쓼 ? sourceRange.FirstRow() : this.삾.FirstRow();
-						while (position <= this.삾.LastRow())
+						int position = this.trend ? sourceRange.MinRow : this.targetRange.MinRow;
+						while (position <= this.targetRange.MaxRow)
 						{
-							SeriesSegment current = this.얱[index];
+							SeriesSegment current = this.series[index];
 							// Segments are used round-robin until the target is full or a segment
 							// returns false.
-							if (++index == this.얱.Count)
+							if (++index == this.series.Count)
 								index = 0;
-							if (!current.Fill(ref position, this.삾.LastRow(), this.얱.Count))
+							if (!current.Fill(ref position, this.targetRange.MaxRow, this.series.Count))
 								break;
 						}
 					}
@@ -51,30 +51,30 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				case FillDirection.Right:
 				{
-					for (int row = sourceRange.FirstRow(); row <= sourceRange.LastRow(); row++)
+					for (int row = sourceRange.MinRow; row <= sourceRange.MaxRow; row++)
 					{
-						this.얱.Clear();
+						this.series.Clear();
 						SeriesSegment segment = new SeriesSegment();
-						this.얱.Add(segment);
+						this.series.Add(segment);
 						segment.Init(this, row, false, true);
-						for (int column = sourceRange.FirstColumn(); column <= sourceRange.LastColumn(); column++)
+						for (int column = sourceRange.MinColumn; column <= sourceRange.MaxColumn; column++)
 						{
-							ColumnCells cells = ((戅)worksheet).GetColumn(column);
-							cells.Seek(row, ref cursor, ref probe);
-							SeriesSegment next = segment.Add(column, cells, ref cursor, ref probe, worksheet.GetStyle(row, column).GetFormat());
+							CellColumn cells = ((戅)worksheet).삾(column);
+							cells.RunProbe(row, ref cursor, ref probe);
+							SeriesSegment next = segment.Add(column, cells, ref cursor, ref probe, worksheet.GetFormat(row, column).NumberFormat());
 							if (next != segment)
-								this.얱.Add(segment = next);
+								this.series.Add(segment = next);
 						}
 
-						segment.Complete(this.얱.Count == 1);
+						segment.Complete(this.series.Count == 1);
 						int index = 0;
-						int position = this.쓼 ? sourceRange.FirstColumn() : this.삾.FirstColumn();
-						while (position <= this.삾.LastColumn())
+						int position = this.trend ? sourceRange.MinColumn : this.targetRange.MinColumn;
+						while (position <= this.targetRange.MaxColumn)
 						{
-							SeriesSegment current = this.얱[index];
-							if (++index == this.얱.Count)
+							SeriesSegment current = this.series[index];
+							if (++index == this.series.Count)
 								index = 0;
-							if (!current.Fill(ref position, this.삾.LastColumn(), this.얱.Count))
+							if (!current.Fill(ref position, this.targetRange.MaxColumn, this.series.Count))
 								break;
 						}
 					}
@@ -84,30 +84,30 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				case FillDirection.Up:
 				{
-					for (int column = sourceRange.FirstColumn(); column <= sourceRange.LastColumn(); column++)
+					for (int column = sourceRange.MinColumn; column <= sourceRange.MaxColumn; column++)
 					{
-						this.얱.Clear();
+						this.series.Clear();
 						SeriesSegment segment = new SeriesSegment();
-						this.얱.Add(segment);
+						this.series.Add(segment);
 						segment.Init(this, column, true, false);
-						ColumnCells cells = ((戅)worksheet).GetColumn(column);
-						for (int row = sourceRange.LastRow(); row >= sourceRange.FirstRow(); row--)
+						CellColumn cells = ((戅)worksheet).삾(column);
+						for (int row = sourceRange.MaxRow; row >= sourceRange.MinRow; row--)
 						{
-							cells.Seek(row, ref cursor, ref probe);
-							SeriesSegment next = segment.Add(row, cells, ref cursor, ref probe, worksheet.GetStyle(row, column).GetFormat());
+							cells.RunProbe(row, ref cursor, ref probe);
+							SeriesSegment next = segment.Add(row, cells, ref cursor, ref probe, worksheet.GetFormat(row, column).NumberFormat());
 							if (next != segment)
-								this.얱.Add(segment = next);
+								this.series.Add(segment = next);
 						}
 
-						segment.Complete(this.얱.Count == 1);
+						segment.Complete(this.series.Count == 1);
 						int index = 0;
-						int position = this.쓼 ? sourceRange.LastRow() : this.삾.LastRow();
-						while (position >= this.삾.FirstRow())
+						int position = this.trend ? sourceRange.MaxRow : this.targetRange.MaxRow;
+						while (position >= this.targetRange.MinRow)
 						{
-							SeriesSegment current = this.얱[index];
-							if (++index == this.얱.Count)
+							SeriesSegment current = this.series[index];
+							if (++index == this.series.Count)
 								index = 0;
-							if (!current.Fill(ref position, this.삾.FirstRow(), this.얱.Count))
+							if (!current.Fill(ref position, this.targetRange.MinRow, this.series.Count))
 								break;
 						}
 					}
@@ -117,30 +117,30 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				case FillDirection.Left:
 				{
-					for (int row = sourceRange.FirstRow(); row <= sourceRange.LastRow(); row++)
+					for (int row = sourceRange.MinRow; row <= sourceRange.MaxRow; row++)
 					{
-						this.얱.Clear();
+						this.series.Clear();
 						SeriesSegment segment = new SeriesSegment();
-						this.얱.Add(segment);
+						this.series.Add(segment);
 						segment.Init(this, row, false, false);
-						for (int column = sourceRange.LastColumn(); column >= sourceRange.FirstColumn(); column--)
+						for (int column = sourceRange.MaxColumn; column >= sourceRange.MinColumn; column--)
 						{
-							ColumnCells cells = ((戅)worksheet).GetColumn(column);
-							cells.Seek(row, ref cursor, ref probe);
-							SeriesSegment next = segment.Add(column, cells, ref cursor, ref probe, worksheet.GetStyle(row, column).GetFormat());
+							CellColumn cells = ((戅)worksheet).삾(column);
+							cells.RunProbe(row, ref cursor, ref probe);
+							SeriesSegment next = segment.Add(column, cells, ref cursor, ref probe, worksheet.GetFormat(row, column).NumberFormat());
 							if (next != segment)
-								this.얱.Add(segment = next);
+								this.series.Add(segment = next);
 						}
 
-						segment.Complete(this.얱.Count == 1);
+						segment.Complete(this.series.Count == 1);
 						int index = 0;
-						int position = this.쓼 ? sourceRange.LastColumn() : this.삾.LastColumn();
-						while (position >= this.삾.FirstColumn())
+						int position = this.trend ? sourceRange.MaxColumn : this.targetRange.MaxColumn;
+						while (position >= this.targetRange.MinColumn)
 						{
-							SeriesSegment current = this.얱[index];
-							if (++index == this.얱.Count)
+							SeriesSegment current = this.series[index];
+							if (++index == this.series.Count)
 								index = 0;
-							if (!current.Fill(ref position, this.삾.FirstColumn(), this.얱.Count))
+							if (!current.Fill(ref position, this.targetRange.MinColumn, this.series.Count))
 								break;
 						}
 					}
@@ -183,7 +183,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			private SeriesState state;
 			private System.Collections.Generic.List<int> indices;
 			private System.Collections.Generic.List<double> values;
-			private FormatInfo format;
+			private NumberFormat format;
 			private DateParts startDate;
 			private double timeFraction;
 			private int week;
@@ -229,36 +229,36 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				this.forward = A_3;
 			}
 
-			private bool AreCompatible(FormatInfo A_0, FormatInfo A_1)
+			private bool AreCompatible(NumberFormat A_0, NumberFormat A_1)
 			{
-				SectionFlags first = A_0.GetFlags();
-				SectionFlags second = A_1.GetFlags();
+				NumberFormat.SectionFlags first = A_0.GetFlags();
+				NumberFormat.SectionFlags second = A_1.GetFlags();
 				if (first == second)
 					return true;
-				if ((first & SectionFlags.General) != 0)
+				if ((first & NumberFormat.SectionFlags.General) != 0)
 				{
-					if ((second & SectionFlags.Number) != 0)
+					if ((second & NumberFormat.SectionFlags.Number) != 0)
 						return true;
 				}
-				else if ((second & SectionFlags.General) != 0)
+				else if ((second & NumberFormat.SectionFlags.General) != 0)
 				{
-					if ((first & SectionFlags.Number) != 0)
+					if ((first & NumberFormat.SectionFlags.Number) != 0)
 						return true;
 				}
 				else
 				{
-					if (((first | second) & (SectionFlags.Date | SectionFlags.Time)) != 0)
-						return ((first & (SectionFlags.Date | SectionFlags.Time)) != 0) == ((second & (SectionFlags.Date | SectionFlags.Time)) != 0);
-					if (((first | second) & SectionFlags.Text) != 0)
-						return (first & SectionFlags.Text) == (second & SectionFlags.Text);
+					if (((first | second) & (NumberFormat.SectionFlags.Date | NumberFormat.SectionFlags.Time)) != 0)
+						return ((first & (NumberFormat.SectionFlags.Date | NumberFormat.SectionFlags.Time)) != 0) == ((second & (NumberFormat.SectionFlags.Date | NumberFormat.SectionFlags.Time)) != 0);
+					if (((first | second) & NumberFormat.SectionFlags.Text) != 0)
+						return (first & NumberFormat.SectionFlags.Text) == (second & NumberFormat.SectionFlags.Text);
 				}
 
 				return false;
 			}
 
-			internal SeriesSegment Add(int A_0, ColumnCells A_1, ref ColumnCells.CellCursor A_2, ref ColumnCells.Probe A_3, FormatInfo A_4)
+			internal SeriesSegment Add(int A_0, CellColumn A_1, ref CellColumn.CellCursor A_2, ref CellColumn.Probe A_3, NumberFormat A_4)
 			{
-				bool trend = executor.쓼;
+				bool trend = executor.trend;
 				if (this.count == 0)
 				{
 					this.start = A_0;
@@ -286,7 +286,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					long value;
 					System.Collections.Generic.List<string> items;
 					int itemIndex;
-					ScratchBuffers buffers = this.Worksheet.ParserBuffer;
+					꼖 buffers = this.Worksheet.ckb;
 					SeriesState next = this.Classify(A_1, ref A_2, ref A_3, ref buffers.formulaBuffer, out position, out width,
 						out value, out items, out itemIndex);
 					if (next == this.state)
@@ -403,7 +403,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				bool firstUpper = false;
 				int upperCount = 0;
 				int length = A_0.Length();
-				CaseMapper mapper = this.Worksheet.ParserBuffer.GetCaseMapper();
+				CaseMapper mapper = this.Worksheet.ckb.GetCaseMapper();
 				for (int i = 0; i < length; i++)
 				{
 					if (mapper.IsUpper(A_0.CharAt(i)))
@@ -468,8 +468,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							target = new GridRect(A_1, this.line, A_0, this.line);
 							// When the remaining target is shorter than the source, a backward
 							// copy keeps the source cells nearest the target.
-							if (target.RowCount() < source.RowCount())
-								source.SetFirstRow(source.LastRow() - target.RowCount() + 1);
+							if (target.RowCount < source.RowCount)
+								source.MinRow = source.MaxRow - target.RowCount + 1;
 						}
 					}
 					else
@@ -482,14 +482,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						else
 						{
 							target = new GridRect(this.line, A_1, this.line, A_0);
-							if (target.ColumnCount() < source.ColumnCount())
-								source.SetFirstColumn(source.LastColumn() - target.ColumnCount() + 1);
+							if (target.ColumnCount < source.ColumnCount)
+								source.MinColumn = source.MaxColumn - target.ColumnCount + 1;
 						}
 					}
 
 					CopyOutcome outcome = CopyOutcome.None;
-					this.Worksheet.CopyRange(this.Worksheet, source.FirstRow(), source.FirstColumn(), source.LastRow(), source.LastColumn(),
-						target.FirstRow(), target.FirstColumn(), target.LastRow(), target.LastColumn(), true, false, false, true, true,
+					this.Worksheet.CopyRange(this.Worksheet, source.MinRow, source.MinColumn, source.MaxRow, source.MaxColumn,
+						target.MinRow, target.MinColumn, target.MaxRow, target.MaxColumn, true, false, false, true, true,
 						false, false, SpreadsheetGear.PasteOperation.None, false, ref outcome, false, false, false, false, false);
 					// The position moves past the copied block so the caller continues from the
 					// next cell.
@@ -517,7 +517,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						column = A_0;
 					}
 
-					ScratchBuffers buffers = this.Worksheet.ParserBuffer;
+					꼖 buffers = this.Worksheet.ckb;
 					switch (this.state)
 					{
 						case SeriesState.Numeric:
@@ -533,12 +533,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									this.counter++;
 								}
 
-								this.Worksheet.ClearCells(row, column, row, column, false);
+								this.Worksheet.ClearRangeContents(row, column, row, column, false);
 								break;
 							}
 
 							double value = this.NextValue();
-							if (!NumberUtil.IsFinite(ref value))
+							if (!MathUtil.IsNormalOrZero(ref value))
 							{
 								((戅) this.Worksheet).SetError(row, column, SpreadsheetGear.ValueError.Num);
 								break;
@@ -619,7 +619,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								this.number += this.increment;
 								if (this.number < 0)
 								{
-									this.increment = NumberUtil.Negate(this.increment);
+									this.increment = -this.increment;
 									this.number += this.increment * 2;
 								}
 							}
@@ -635,7 +635,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 							buffers.formulaBuffer.Append(ref this.template, this.numberPosition, this.template.Length() - this.numberPosition);
 							this.Worksheet.SetText(row, column, ref buffers.formulaBuffer);
-							if (this.Worksheet.GetStyle(sourceRow, sourceColumn).HasQuotePrefix())
+							if (this.Worksheet.GetFormat(sourceRow, sourceColumn).HasQuotePrefix())
 							{
 								this.Worksheet.SetQuotePrefix(row, column, true);
 							}
@@ -646,13 +646,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					// Type 0 copies the matching source style cell by cell. Other types apply the
 					// first source style through the segment format.
-					if (executor.seriesType == 0)
+					if (executor.type == 0)
 					{
-						this.Worksheet.SetStyle(row, column, this.Worksheet.GetStyle(sourceRow, sourceColumn));
+						this.Worksheet.SetStyle(row, column, this.Worksheet.GetFormat(sourceRow, sourceColumn));
 					}
 					else
 					{
-						this.Worksheet.ApplyStyle(row, column, this.Worksheet.GetStyle(formatRow, formatColumn), this.format);
+						this.Worksheet.ApplyStyle(row, column, this.Worksheet.GetFormat(formatRow, formatColumn), this.format);
 					}
 
 					// The style source cycles through the segment in the fill direction.
@@ -701,14 +701,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.counter = this.values.Count;
 					if (1 == this.counter)
 					{
-						if (null != this.indices && executor.seriesType == SpreadsheetGear.DataSeriesType.DataSeriesLinear)
+						if (null != this.indices && executor.type == SpreadsheetGear.DataSeriesType.DataSeriesLinear)
 						{
 							// For a lone linear value, the intercept is shifted by its 1-based
 							// position inside the segment.
 							this.intercept -= this.indices[0] - 1;
 						}
 
-						switch (executor.seriesType)
+						switch (executor.type)
 						{
 							case SpreadsheetGear.DataSeriesType.AutoFill:
 							{
@@ -721,7 +721,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										this.step = (this.forward) ? (0.041666666666666664) : (-0.041666666666666664);
 									}
 								}
-								else if (1 < this.count && executor.seriesType == 0)
+								else if (1 < this.count && executor.type == 0)
 								{
 									this.numericOnly = true;
 								}
@@ -739,7 +739,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 							case SpreadsheetGear.DataSeriesType.Chronological:
 							{
-								this.startDate.Set(this.intercept, this.Worksheet.Workbook2.Date1904);
+								this.startDate.Set(this.intercept, this.Worksheet.ckd.Date1904);
 								switch (executor.dateUnit)
 								{
 									case SpreadsheetGear.DataSeriesDate.Day:
@@ -766,7 +766,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									case SpreadsheetGear.DataSeriesDate.Weekday:
 									{
 										if ((0 <= this.intercept && 1 > this.intercept) || DateParts.IsValidDate(this.intercept
-												, this.Worksheet.Workbook2.Date1904))
+												, this.Worksheet.ckd.Date1904))
 										{
 											// The offset is added before dividing by 7 and taken
 											// off again in NextValue, so the week and weekday are
@@ -828,9 +828,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					else
 					{
-						if (!executor.쓼 && this.format.IsDateTime())
+						if (!executor.trend && this.format.IsDateTime())
 						{
-							bool date1904 = this.Worksheet.Workbook2.Date1904;
+							bool date1904 = this.Worksheet.ckd.Date1904;
 							this.startDate.Set(this.values[0], date1904);
 							DateParts next = default(DateParts);
 							next.Set(this.values[1], date1904);
@@ -898,7 +898,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// Growth fits a straight line through the logarithms. Exp then turns the
 						// slope into a ratio, so zero or negative values give non-finite results
 						// and end in Skip.
-						if (executor.seriesType == SpreadsheetGear.DataSeriesType.Growth)
+						if (executor.type == SpreadsheetGear.DataSeriesType.Growth)
 						{
 							for (int i = 0; i < this.values.Count; i++)
 							{
@@ -906,15 +906,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							}
 						}
 
-						NumberUtil.LinearFit(this.indices, this.values, out this.step, out this.intercept);
-						if (executor.seriesType == SpreadsheetGear.DataSeriesType.Growth)
+						MathUtil.LinearRegression(this.indices, this.values, out this.step, out this.intercept);
+						if (executor.type == SpreadsheetGear.DataSeriesType.Growth)
 						{
 							this.step = System.Math.Exp(this.step);
 							// The intercept is converted so that multiplying by the ratio yields
 							// the next value in NextValue.
 							this.intercept = (System.Math.Exp(this.intercept) * this.step) - this.step;
 						}
-						else if (executor.seriesType == 0 && this.count != this.indices.Count)
+						else if (executor.type == 0 && this.count != this.indices.Count)
 						{
 							// When blanks split the numbers, a fit by cell position is compared
 							// with a fit by sequence 1..n. Whichever fit predicts more values more
@@ -928,7 +928,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							}
 
 							double sequenceStep, sequenceIntercept;
-							NumberUtil.LinearFit(sequence, this.values, out sequenceStep, out sequenceIntercept);
+							MathUtil.LinearRegression(sequence, this.values, out sequenceStep, out sequenceIntercept);
 							int positionalHits = 0;
 							int sequenceHits = 0;
 							bool positionalWhole = System.Math.Floor(this.step) == this.step
@@ -940,9 +940,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								double positional = this.intercept + this.indices[i] * this.step;
 								double sequential = sequenceIntercept + sequence[i] * sequenceStep;
 								double actual = this.values[i];
-								if (NumberUtil.IsFinite(ref positional))
+								if (MathUtil.IsNormalOrZero(ref positional))
 								{
-									if (NumberUtil.IsFinite(ref sequential))
+									if (MathUtil.IsNormalOrZero(ref sequential))
 									{
 										double difference = System.Math.Abs(positional - actual) - System.Math.Abs(sequential - actual);
 										if (difference < 0)
@@ -966,7 +966,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										positionalHits++;
 									}
 								}
-								else if (NumberUtil.IsFinite(ref sequential))
+								else if (MathUtil.IsNormalOrZero(ref sequential))
 								{
 									sequenceHits++;
 								}
@@ -989,28 +989,28 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 						// A fit that produced a non-finite slope or intercept disables the segment
 						// entirely.
-						if (!NumberUtil.IsFinite(ref this.step) || !NumberUtil.IsFinite(ref this.intercept))
+						if (!MathUtil.IsNormalOrZero(ref this.step) || !MathUtil.IsNormalOrZero(ref this.intercept))
 						{
 							this.state = SeriesState.Skip;
 							return;
 						}
 					}
 
-					if (executor.쓼)
+					if (executor.trend)
 					{
 						this.counter = 0;
 					}
 
-					if (executor.seriesType == SpreadsheetGear.DataSeriesType.Growth)
+					if (executor.type == SpreadsheetGear.DataSeriesType.Growth)
 					{
 						this.intercept += this.step;
 						this.growthRatio = this.step;
 						// For Growth, step holds ratio^counter, so NextValue continues from the
 						// last source value. growthRatio keeps the base ratio.
-						this.step = NumberUtil.Pow(this.step, this.counter);
+						this.step = MathUtil.Power(this.step, this.counter);
 					}
 				}
-				else if (executor.seriesType == SpreadsheetGear.DataSeriesType.Chronological)
+				else if (executor.type == SpreadsheetGear.DataSeriesType.Chronological)
 				{
 					// Chronological fills only numeric segments. Any other segment is left
 					// untouched.
@@ -1029,7 +1029,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (this.values == null)
 				{
 					this.values = new System.Collections.Generic.List<double>();
-					if (executor.seriesType == 0 || executor.쓼)
+					if (executor.type == 0 || executor.trend)
 					{
 						this.indices = new System.Collections.Generic.List<int>();
 					}
@@ -1044,7 +1044,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 
-			private SeriesState Classify(ColumnCells A_0, ref ColumnCells.CellCursor A_1, ref ColumnCells.Probe A_2, ref EscapedNameBuffer A_3, out int A_4, out int A_5,
+			private SeriesState Classify(CellColumn A_0, ref CellColumn.CellCursor A_1, ref CellColumn.Probe A_2, ref EscapedNameBuffer A_3, out int A_4, out int A_5,
 					out long A_6, out System.Collections.Generic.List<string> A_7, out int A_8)
 			{
 				A_4 = 0;
@@ -1056,7 +1056,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					if (A_1.HasFormula())
 					{
-						if (executor.seriesType == 0)
+						if (executor.type == 0)
 						{
 							return SeriesState.Copy;
 						}
@@ -1064,7 +1064,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// The cell is recalculated and sought again, because recalculation can
 						// leave the cursor stale.
 						A_1.Recalculate(A_0);
-						A_0.Seek(A_1.Row, ref A_1, ref A_2);
+						A_0.RunProbe(A_1.Row, ref A_1, ref A_2);
 					}
 
 					switch (A_2.GetKind())
@@ -1077,30 +1077,30 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 						case CellAlignmentKind.Left:
 						{
-							if (executor.seriesType != 0)
+							if (executor.type != 0)
 							{
 								return SeriesState.Skip;
 							}
 
-							EscapedNameBuffer text = A_2.GetText(A_0, ref A_1, ref this.Worksheet.ParserBuffer.addressBuffer, false);
-							TextCursor reader = new TextCursor(this.Worksheet.GetNumberCulture(), text, 0, text.Length());
+							EscapedNameBuffer text = A_2.GetText(A_0, ref A_1, ref this.Worksheet.ckb.addressBuffer, false);
+							TextCursor reader = new TextCursor(this.Worksheet.cjn(), text, 0, text.Length());
 							int numberStart = reader.SkipWhitespace();
 							if (reader.TryReadInteger(out A_6))
 							{
 								// A leading integer counts only when it is followed by a space or
 								// by the end. Trailing spaces alone give it a digit width, so zero
 								// padding is kept.
-								if (reader.AtEnd() || (' ' == reader.Current()))
+								if (reader.AtEnd || (' ' == reader.Current))
 								{
-									int numberEnd = reader.Position();
+									int numberEnd = reader.Position;
 									reader.SkipWhitespace();
-									if (reader.AtEnd())
+									if (reader.AtEnd)
 									{
 										A_5 = numberEnd - numberStart;
 									}
 									else
 									{
-										reader.SetPosition(numberEnd);
+										reader.Position = numberEnd;
 									}
 
 									A_3.CopyFrom(ref text, 0, A_4 = numberStart);
@@ -1122,10 +1122,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										--A_4;
 									}
 
-									reader = new TextCursor(this.Worksheet.GetNumberCulture(), text, A_4, end + 1);
+									reader = new TextCursor(this.Worksheet.cjn(), text, A_4, end + 1);
 									if (reader.TryReadInteger(out A_6))
 									{
-										A_5 = reader.Position() - A_4;
+										A_5 = reader.Position - A_4;
 										A_3.CopyFrom(ref text, 0, A_4);
 										return SeriesState.TextNumber;
 									}
@@ -1158,7 +1158,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			private double NextValue()
 			{
-				bool date1904 = this.Worksheet.Workbook2.Date1904;
+				bool date1904 = this.Worksheet.ckd.Date1904;
 				double value;
 				if (SeriesState.Weekday == this.state)
 				{
@@ -1203,7 +1203,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return result;
 				}
 
-				if (SpreadsheetGear.DataSeriesType.Growth != executor.seriesType)
+				if (SpreadsheetGear.DataSeriesType.Growth != executor.type)
 				{
 					value = (++this.counter * this.step) + this.intercept;
 				}
@@ -1213,7 +1213,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.step *= this.growthRatio;
 				}
 
-				if (!NumberUtil.IsFinite(ref value))
+				if (!MathUtil.IsNormalOrZero(ref value))
 				{
 					return System.Double.NaN;
 				}
@@ -1256,7 +1256,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				if (!this.format.IsDateTime())
 				{
-					return NumberUtil.Normalize(value);
+					return MathUtil.Normalize(value);
 				}
 
 				// A backward hourly series that goes below zero wraps to the same hour of the
@@ -1279,7 +1279,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public int lastRow;
 		public int lastColumn;
 
-		internal void Verify(ScratchBuffers A_0, ref ArrayGuard A_1)
+		internal void Verify(꼖 A_0, ref ArrayGuard A_1)
 		{
 			FormulaEngine.Formula2 formula = A_1.GetFormula(A_0);
 			FormulaEngine.Formula2.ArrayFormulaFlags flags = formula.GetArrayFlags();
@@ -1291,14 +1291,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// The row and column holding a data table's inputs are excluded from its range
 					// before the containment check.
 					int value;
-					value = range.FirstRow();
-					range.SetFirstRow(value + 1);
-					value = range.FirstColumn();
-					range.SetFirstColumn(value + 1);
+					value = range.MinRow;
+					range.MinRow = value + 1;
+					value = range.MinColumn;
+					range.MinColumn = value + 1;
 				}
 
 				// An edit that covers only part of an array formula or data table is rejected.
-				if (!range.IsInside(this.firstRow, this.firstColumn, this.lastRow, this.lastColumn))
+				if (!range.IsWithin(this.firstRow, this.firstColumn, this.lastRow, this.lastColumn))
 				{
 					throw new System.InvalidOperationException(
 							"Operation is not valid for a partial array formula or data table.");
@@ -1307,9 +1307,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	private sealed class DeferredAction
+	private sealed partial class DeferredAction
 	{
-		public System.Action<ActionContext> Callback;
-		public ActionContext Argument;
+		public System.Action<꿋> Callback;
+		public 꿋 쀉;
 	}
 }

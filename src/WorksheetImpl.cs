@@ -228,7 +228,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal void GetCommentPosition(int row, int column, out double left, out double top, out double width, out double height)
 	{
 		GridRect cell = new GridRect(row, column);
-		셳(ref cell);
+		ExpandMerged(ref cell);
 		width = 86.39999999999999;
 		height = 54.0;
 		GridRect sheet = new GridRect(0, 0, 1048575, 16383);
@@ -255,7 +255,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		RenderDevice measurer = getZoomState();
 		while (NextVisibleColumns(start, lastColumn, ref first, ref last, true))
 		{
-			total += 쀉(measurer, first, last);
+			total += GetColumnsWidthPoints(measurer, first, last);
 			if (total >= width + 9.0)
 			{
 				found = true;
@@ -276,7 +276,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			total = 0.0;
 			while (PreviousVisibleColumns(start, firstColumn, ref first, ref last, true))
 			{
-				total += 쀉(measurer, first, last);
+				total += GetColumnsWidthPoints(measurer, first, last);
 				if (total >= width + 9.0)
 				{
 					found = true;
@@ -354,17 +354,17 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	WorkbookFormat ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Format
 	{
-		get { return 궱.뽔; }
+		get { return WorkbookFormat.Biff; }
 	}
 
 	ShapeFactory.ShapeImpl.ShapeCollection ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Owner
 	{
-		get { return cjs(); }
+		get { return GetChartDrawing(); }
 	}
 
 	SpreadsheetGear.Shapes.IShapes ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Shapes
 	{
-		get { return cjs(); }
+		get { return GetChartDrawing(); }
 	}
 
 	Worksheet ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Worksheet
@@ -379,7 +379,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	ShapeFactory ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.GetFactory(bool create)
 	{
-		return Workbook2.뽔(궱.뽔, create);
+		return ckd.뽔(WorkbookFormat.Biff, create);
 	}
 
 	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(IShapeList shape, bool value, ObjRecord.ValueSourceKind source)
@@ -417,7 +417,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			return chartManager;
 		}
-		return chartManager = new ShapeFactory.ShapeImpl.ShapeCollection(cjp());
+		return chartManager = new ShapeFactory.ShapeImpl.ShapeCollection(GetPageSetup());
 	}
 
 	/// <summary>
@@ -671,7 +671,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	private void CheckProtection(鸞 permission)
 	{
-		if (㞙() && !삾(permission))
+		if (㞙() && !IsAllowed(permission))
 		{
 			throw new InvalidOperationException(cjn().ezc);
 		}
@@ -690,10 +690,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal bool CheckFormatPermission(bool rows, bool columns, bool quiet = false, bool throwAlways = false)
 	{
 		bool allowed = true;
-		if ((columns | rows) & 㞙() & (quiet | !쀉(鸞.짯)))
+		if ((columns | rows) & 㞙() & (quiet | !IsAllowed(鸞.짯)))
 		{
 			鸞 permission = (鸞)((uint)(rows ? 4 : 0) | (uint)(columns ? 2 : 0));
-			allowed &= 쀉(permission);
+			allowed &= IsAllowed(permission);
 			if (!allowed && (!quiet || throwAlways))
 			{
 				throw new InvalidOperationException(cjn().ezc);
@@ -734,7 +734,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal void CheckShapeEditable(ShapeRange shape)
 	{
 		// A shape with no defined lock state counts as locked.
-		if (AreObjectsProtected() && (shape.get_Locked() || !shape.get_LockedDefined()))
+		if (AreObjectsProtected() && (shape.Locked || !shape.LockedDefined))
 		{
 			throw new InvalidOperationException(cjn().ezd);
 		}
@@ -764,7 +764,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if (AreObjectsProtected())
 		{
-			SpreadsheetGear.Shapes.ITextFrame textFrame = shape.get_TextFrame();
+			SpreadsheetGear.Shapes.ITextFrame textFrame = shape.TextFrame;
 			if (textFrame.LockText || !textFrame.LockTextDefined)
 			{
 				throw new InvalidOperationException(cjn().ezd);
@@ -1164,25 +1164,6 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal int CountVisibleRows(int firstRow, int lastRow)
 	{
 		return CountVisible(ref rowFlags, firstRow, lastRow);
-	}
-
-	private int CountVisible(ref BlockSet flags, int first, int last)
-	{
-		int count = 0;
-		while (first <= last)
-		{
-			flags.뽔(first, out var blockFirst, out var blockLast, out var value);
-			if (blockLast > last)
-			{
-				blockLast = last;
-			}
-			if ((value & 8) == 0)
-			{
-				count += blockLast - first + 1;
-			}
-			first = blockLast + 1;
-		}
-		return count;
 	}
 
 	/// <summary>

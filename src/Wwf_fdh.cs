@@ -1112,7 +1112,7 @@ internal partial class 壔
 
         protected bool djj;
 
-        protected System.Collections.Generic.List<慐.yk> djk;
+        protected System.Collections.Generic.List<CellColumn.Navigator> djk;
 
         [System.Runtime.CompilerServices.SpecialName]
         internal CalcEngine 얱()
@@ -1160,7 +1160,7 @@ internal partial class 壔
             this.dld = 1;
         }
 
-        internal virtual void 猢(ref 慐.yk A_0)
+        internal virtual void 䧻(ref CellColumn.Navigator A_0)
         {
         }
 
@@ -1292,7 +1292,7 @@ internal partial class 壔
         }
 
         /// <summary>
-        /// Runs the queued 猢 callbacks once, then drops the list. Queuing again later starts a new
+        /// Runs the queued 䧻 callbacks once, then drops the list. Queuing again later starts a new
         /// list.
         /// </summary>
         internal void 첿()
@@ -1302,18 +1302,18 @@ internal partial class 壔
                 int count = this.djk.Count;
                 for (int i = 0; i < count; i++)
                 {
-                    慐.yk item = this.djk[i];
-                    this.猢(ref item);
+                    CellColumn.Navigator item = this.djk[i];
+                    this.䧻(ref item);
                 }
                 this.djk = null;
             }
         }
 
-        protected void 쐲(慐.yk A_0)
+        protected void 쐲(CellColumn.Navigator A_0)
         {
             if (this.djk == null)
             {
-                this.djk = new System.Collections.Generic.List<慐.yk>();
+                this.djk = new System.Collections.Generic.List<CellColumn.Navigator>();
             }
             this.djk.Add(A_0);
         }

@@ -136,14 +136,14 @@ class XmlPartWriter : IDisposable
         return "rId" + id;
     }
 
-    internal void WritePart(string partName, string contentType, string relationshipType, string relationshipId, Action<XmlPartWriter> write)
+    internal void WritePart(string partName, string relationshipType, string contentType, string relationshipId, Action<XmlPartWriter> write)
     {
-        this.xml.AddPartWriteJob(this.part, partName, contentType, relationshipType, relationshipId, write);
+        this.xml.AddPartWriteJob(this.part, partName, relationshipType, contentType, relationshipId, write);
     }
 
-    internal void WritePart(string partName, string contentType, string relationshipType, string relationshipId, Action<VmlShapeWriter> write)
+    internal void WritePart(string partName, string relationshipType, string contentType, string relationshipId, Action<VmlShapeWriter> write)
     {
-        this.xml.AddPartWriteJob(this.part, partName, contentType, relationshipType, relationshipId, write);
+        this.xml.AddPartWriteJob(this.part, partName, relationshipType, contentType, relationshipId, write);
     }
 
     internal void CreateRelationship(Uri target, string relationshipType, string id)

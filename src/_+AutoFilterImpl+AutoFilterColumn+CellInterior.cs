@@ -55,9 +55,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           潴 current = this.cellFormat;
           // Edits go to a copy from the collection and never to the shared format in place, since
           // other criteria may point at the same differential format.
-          潴 editable = formats.숨(current);
+          潴 editable = formats.CreateCopy(current);
           modify(editable.셳());
-          潴 result = formats.삾(editable);
+          潴 result = formats.Intern(editable);
           // A different instance comes back when the edited format matches one already in the
           // collection or was added as new. The old reference is then released and the new one
           // retained before the field is switched, and the owner is told that the filter changed.
@@ -76,7 +76,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         {
           this.EnsureOpen();
           Fill fill = this.GetFill();
-          switch (fill.종())
+          switch (fill.GetPattern())
           {
             case Pattern.None:
               return 毫.eeg;
@@ -87,12 +87,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
               pattern = !pattern;
               break;
           }
-          return pattern ? fill.윛() : fill.쟐();
+          return pattern ? fill.GetPatternColor() : fill.GetColor();
         }
 
         void SetColor(Fill fill, 毫 color, bool pattern)
         {
-          switch (fill.종())
+          switch (fill.GetPattern())
           {
             case Pattern.None:
             case Pattern.Solid:
@@ -104,28 +104,28 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
               break;
           }
           if (pattern)
-            fill.뽔(color, true);
+            fill.ApplyPatternColor(color, true);
           else
-            fill.쀉(color, true);
+            fill.ApplyColor(color, true);
           this.UpdateOperator(fill);
         }
 
         void SetPattern(Fill fill, Pattern pattern)
         {
-          fill.쀉(pattern, true);
+          fill.ApplyPattern(pattern, true);
           switch (pattern)
           {
             case Pattern.Solid:
               // When the fill becomes solid, its two colours are swapped so the visible colour
               // stays the same under the solid slot rule.
-              毫 sourceColor1 = fill.쟐();
-              fill.셳(fill.윛());
-              fill.삾(sourceColor1);
+              毫 sourceColor1 = fill.GetColor();
+              fill.SetColor(fill.GetPatternColor());
+              fill.SetPatternColor(sourceColor1);
               break;
             case Pattern.LinearGradient:
             case Pattern.RectangularGradient:
               // Switching to a gradient resets the gradient stops.
-              fill.줺().쀉();
+              fill.Gradient().쀉();
               break;
           }
           this.UpdateOperator(fill);
@@ -133,14 +133,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
         void UpdateOperator(Fill fill)
         {
-          switch (fill.종())
+          switch (fill.GetPattern())
           {
             // Clearing the pattern makes this a no-fill filter and sets both colours to fixed
             // values; any other pattern makes it a cell-colour filter.
             case Pattern.None:
               this.colorOperator = AutoFilterOperator.NoFill;
-              fill.셳(毫.eeh);
-              fill.삾(毫.eei);
+              fill.SetColor(毫.eeh);
+              fill.SetPatternColor(毫.eei);
               break;
             default:
               this.colorOperator = AutoFilterOperator.CellColor;
@@ -175,7 +175,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           get
           {
             this.EnsureOpen();
-            switch (this.GetFill().종())
+            switch (this.GetFill().GetPattern())
             {
               case Pattern.LinearGradient:
                 // A new gradient wrapper is returned on each call, and only while the fill is one
@@ -196,7 +196,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           get
           {
             this.EnsureOpen();
-            return this.GetFill().종();
+            return this.GetFill().GetPattern();
           }
           set => this.ModifyFormat(fill => this.SetPattern(fill, value));
         }
@@ -261,7 +261,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         }
 
         [SpecialName]
-        Fill.GradientFill 菵.쀉() => this.GetFill().줺();
+        Fill.GradientFill 菵.쀉() => this.GetFill().Gradient();
 
         [SpecialName]
         毫 菵.bdu() => throw new NotSupportedException();
@@ -299,13 +299,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           {
             get
             {
-              if (index < 0 || index >= this.GetGradientFill().윛())
+              if (index < 0 || index >= this.GetGradientFill().StopCount())
                 throw new IndexOutOfRangeException("Invalid color stop index.");
               return this.CreateStop(index);
             }
           }
 
-          int IColorStops.Count => this.GetGradientFill().윛();
+          int IColorStops.Count => this.GetGradientFill().StopCount();
 
           IColorStop IColorStops.Add(double position)
           {
@@ -315,8 +315,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             {
               // Adding a stop returns its sorted index, which is then passed to the second call
               // before the wrapper for that index is made.
-              newIndex = fill.줺().뽔(position);
-              fill.줺().쎒(newIndex);
+              newIndex = fill.Gradient().AddStop(position);
+              fill.Gradient().NormalizeStopColor(newIndex);
             });
             return this.CreateStop(newIndex);
           }
@@ -324,7 +324,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           void IColorStops.Clear()
           {
             this.GetGradientFill();
-            this.interior.ModifyFormat(fill => fill.줺().삾());
+            this.interior.ModifyFormat(fill => fill.Gradient().ClearStops());
           }
 
           GradientStop CreateStop(int index) => new GradientStop(this, index);
@@ -335,9 +335,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             Fill fill = this.interior.GetFill();
             // Every use checks again that the fill is still the gradient kind this wrapper was
             // made for, so a wrapper becomes invalid once the pattern changes.
-            if (fill.줺() == null || fill.종() != this.GetPatternKind())
+            if (fill.Gradient() == null || fill.GetPattern() != this.GetPatternKind())
               throw new InvalidOperationException("Invalid gradient object.");
-            return fill.줺();
+            return fill.Gradient();
           }
 
           internal class GradientStop : IColorStop
@@ -353,46 +353,46 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
             Color IColorStop.Color
             {
-              get => this.GetGradientFill().쀉(this.stopIndex);
+              get => this.GetGradientFill().GetStopRgb(this.stopIndex);
               set
               {
                 this.GetGradientFill();
-                this.gradient.interior.ModifyFormat(fill => fill.줺().뽔(this.stopIndex, 毫.뽔(value)));
+                this.gradient.interior.ModifyFormat(fill => fill.Gradient().SetStopColor(this.stopIndex, 毫.뽔(value)));
               }
             }
 
             double IColorStop.Position
             {
-              get => this.GetGradientFill().뽔(this.stopIndex);
+              get => this.GetGradientFill().GetStopPosition(this.stopIndex);
               set
               {
                 this.GetGradientFill();
                 // The position is checked before the format is copied, so a rejected value leaves
                 // the format unchanged.
-                Fill.GradientFill.쀉(value);
+                Fill.GradientFill.CheckPosition(value);
                 // Moving a stop may reorder the stops, so the index returned by the edit replaces
                 // the stored index.
-                this.gradient.interior.ModifyFormat(fill => this.stopIndex = fill.줺().뽔(this.stopIndex, value));
+                this.gradient.interior.ModifyFormat(fill => this.stopIndex = fill.Gradient().SetStopPosition(this.stopIndex, value));
               }
             }
 
             ColorSchemeIndex IColorStop.ThemeColor
             {
-              get => this.GetGradientFill().셳(this.stopIndex).식();
+              get => this.GetGradientFill().GetStopColor(this.stopIndex).식();
               set
               {
                 this.GetGradientFill();
                 this.gradient.interior.ModifyFormat(fill =>
                 {
                   Color rgb = this.쀉().GetThemeInternal().뽔(value).RGB;
-                  fill.줺().뽔(this.stopIndex, 毫.뽔(rgb));
+                  fill.Gradient().SetStopColor(this.stopIndex, 毫.뽔(rgb));
                 });
               }
             }
 
             double IColorStop.TintAndShade
             {
-              get => this.GetGradientFill().셳(this.stopIndex).짯();
+              get => this.GetGradientFill().GetStopColor(this.stopIndex).짯();
               set
               {
               }
@@ -401,7 +401,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             void IColorStop.Delete()
             {
               this.GetGradientFill();
-              this.gradient.interior.ModifyFormat(fill => fill.줺().식(this.stopIndex));
+              this.gradient.interior.ModifyFormat(fill => fill.Gradient().RemoveStop(this.stopIndex));
               // After Delete the wrapper is detached, and any later use throws. Wrappers for stops
               // further along keep their old indexes, which may now point at a different stop or
               // be out of range.
@@ -418,7 +418,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
               Fill.GradientFill gradientFill = this.gradient.GetGradientFill();
               // The stored index is checked against the current count on every access, because
               // stops may have been removed through another wrapper.
-              if (this.stopIndex >= gradientFill.윛())
+              if (this.stopIndex >= gradientFill.StopCount())
                 throw new InvalidOperationException("Invalid color stop index.");
               return gradientFill;
             }
@@ -433,11 +433,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
             double ILinearGradient.Degree
             {
-              get => this.GetGradientFill().왦();
+              get => this.GetGradientFill().GetDegree();
               set
               {
                 this.GetGradientFill();
-                this.interior.ModifyFormat(fill => fill.줺().쑇(value));
+                this.interior.ModifyFormat(fill => fill.Gradient().SetDegree(value));
               }
             }
 
@@ -454,47 +454,47 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
             double IRectangularGradient.RectangleBottom
             {
-              get => this.GetGradientFill().얱();
+              get => this.GetGradientFill().GetBottom();
               set
               {
                 this.GetGradientFill();
                 // Each rectangle edge is checked before editing, so an invalid value throws
                 // without changing the format.
-                Fill.GradientFill.삾(value);
-                this.interior.ModifyFormat(fill => fill.줺().쎒(value));
+                Fill.GradientFill.CheckEdge(value);
+                this.interior.ModifyFormat(fill => fill.Gradient().SetBottom(value));
               }
             }
 
             double IRectangularGradient.RectangleLeft
             {
-              get => this.GetGradientFill().쓼();
+              get => this.GetGradientFill().GetLeft();
               set
               {
                 this.GetGradientFill();
-                Fill.GradientFill.삾(value);
-                this.interior.ModifyFormat(fill => fill.줺().식(value));
+                Fill.GradientFill.CheckEdge(value);
+                this.interior.ModifyFormat(fill => fill.Gradient().SetLeft(value));
               }
             }
 
             double IRectangularGradient.RectangleRight
             {
-              get => this.GetGradientFill().쑇();
+              get => this.GetGradientFill().GetRight();
               set
               {
                 this.GetGradientFill();
-                Fill.GradientFill.삾(value);
-                this.interior.ModifyFormat(fill => fill.줺().숨(value));
+                Fill.GradientFill.CheckEdge(value);
+                this.interior.ModifyFormat(fill => fill.Gradient().SetRight(value));
               }
             }
 
             double IRectangularGradient.RectangleTop
             {
-              get => this.GetGradientFill().쎒();
+              get => this.GetGradientFill().GetTop();
               set
               {
                 this.GetGradientFill();
-                Fill.GradientFill.삾(value);
-                this.interior.ModifyFormat(fill => fill.줺().셳(value));
+                Fill.GradientFill.CheckEdge(value);
+                this.interior.ModifyFormat(fill => fill.Gradient().SetTop(value));
               }
             }
 

@@ -21,13 +21,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             set
             {
                 this.EnsureValid();
-                this.쟐.뽔(鸞.뽔);
+                this.owner.CheckProtection(鸞.뽔);
                 // The enum value is compared as zero or non-zero, so any non-zero value is treated
                 // as Right (or Below).
                 if (ApplyStyles != ((uint)(int)value != 0))
                 {
                     ApplyStyles = !ApplyStyles;
-                    this.쟐.뽔(迺.괓);
+                    this.owner.뽔(迺.괓);
                 }
             }
         }
@@ -46,11 +46,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             set
             {
                 this.EnsureValid();
-                this.쟐.뽔(鸞.뽔);
+                this.owner.CheckProtection(鸞.뽔);
                 if (SummaryBelow != ((uint)(int)value != 0))
                 {
                     SummaryBelow = !SummaryBelow;
-                    this.쟐.뽔(迺.괓);
+                    this.owner.뽔(迺.괓);
                 }
             }
         }
@@ -64,12 +64,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         {
             this.EnsureValid();
             // Each axis is touched only when a positive level count is asked for.
-            this.쟐.뽔((rowLevels > 0), (columnLevels > 0), false, false);
+            this.owner.CheckFormatPermission((rowLevels > 0), (columnLevels > 0), false, false);
             // A non-short-circuit OR, so both rows and columns are always updated even when the
             // first reports a change.
-            if (this.쟐.뽔(ref this.쟐.rowFlags, rowLevels, this.쟐.dirtyState.SummaryBelow) | this.쟐.뽔(ref this.쟐.columnFlags, columnLevels, this.쟐.dirtyState.ApplyStyles))
+            if (this.owner.ApplyOutlineLevel(ref this.owner.rowFlags, rowLevels, this.owner.dirtyState.SummaryBelow) | this.owner.ApplyOutlineLevel(ref this.owner.columnFlags, columnLevels, this.owner.dirtyState.ApplyStyles))
             {
-                this.쟐.뽔(迺.괓);
+                this.owner.뽔(迺.괓);
             }
         }
 
@@ -79,7 +79,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             {
                 this.EnsureValid();
                 this.UpdateColumns();
-                return (int)this.얱;
+                return (int)this.visibleColumnLevels;
             }
         }
 
@@ -89,13 +89,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             {
                 // Unlike ColumnLevels, this getter does not call EnsureValid first.
                 this.UpdateRows();
-                return (int)this.쓼;
+                return (int)this.visibleRowLevels;
             }
         }
 
         internal Outline2(Worksheet worksheet)
         {
-            this.쟐 = worksheet;
+            this.owner = worksheet;
             // Both summary sides default to true, i.e. summary rows below and summary columns to
             // the right.
             SummaryBelow = (ApplyStyles = true);
@@ -103,7 +103,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
         internal void EnsureValid()
         {
-            this.쟐.cjl();
+            this.owner.cjl();
         }
 
         internal void CopyFrom(Worksheet.Outline2 source)
@@ -111,37 +111,37 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             Expanded = source.Expanded;
             SummaryBelow = source.SummaryBelow;
             ApplyStyles = source.ApplyStyles;
-            this.쎒 = source.쎒;
-            this.쑇 = source.쑇;
-            this.쓼 = source.쓼;
-            this.얱 = source.얱;
-            this.왦 = source.왦;
-            this.윛 = source.윛;
+            this.rowLevels = source.rowLevels;
+            this.columnLevels = source.columnLevels;
+            this.visibleRowLevels = source.visibleRowLevels;
+            this.visibleColumnLevels = source.visibleColumnLevels;
+            this.rowsChanged = source.rowsChanged;
+            this.columnsChanged = source.columnsChanged;
             RowLevelsChanged = source.RowLevelsChanged;
             AutoStyle = source.AutoStyle;
         }
 
         internal void MarkColumnsChanged(bool changed)
         {
-            this.윛 = true;
+            this.columnsChanged = true;
             AutoStyle |= changed;
         }
 
         internal void MarkRowsChanged(bool changed)
         {
-            this.왦 = true;
+            this.rowsChanged = true;
             RowLevelsChanged |= changed;
         }
 
         internal void ReadRecord(BiffRecordStream record)
         {
-            this.쎒 = ((BiffStreamBase)record).ReadUInt16();
-            this.쑇 = ((BiffStreamBase)record).ReadUInt16();
-            this.쓼 = ((BiffStreamBase)record).ReadUInt16();
-            this.얱 = ((BiffStreamBase)record).ReadUInt16();
+            this.rowLevels = ((BiffStreamBase)record).ReadUInt16();
+            this.columnLevels = ((BiffStreamBase)record).ReadUInt16();
+            this.visibleRowLevels = ((BiffStreamBase)record).ReadUInt16();
+            this.visibleColumnLevels = ((BiffStreamBase)record).ReadUInt16();
             // Levels just read from the record count as current, so nothing is recomputed until a
             // row or column is marked changed.
-            this.왦 = (this.윛 = false);
+            this.rowsChanged = (this.columnsChanged = false);
         }
 
         internal void Update()
@@ -152,19 +152,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
         internal void UpdateRows()
         {
-            if (this.왦)
+            if (this.rowsChanged)
             {
-                this.ComputeLevels(ref this.쟐.rowFlags, out this.쎒, out this.쓼, ref RowLevelsChanged, SummaryBelow);
-                this.왦 = false;
+                this.ComputeLevels(ref this.owner.rowFlags, out this.rowLevels, out this.visibleRowLevels, ref RowLevelsChanged, SummaryBelow);
+                this.rowsChanged = false;
             }
         }
 
         internal void UpdateColumns()
         {
-            if (this.윛)
+            if (this.columnsChanged)
             {
-                this.ComputeLevels(ref this.쟐.columnFlags, out this.쑇, out this.얱, ref AutoStyle, ApplyStyles);
-                this.윛 = false;
+                this.ComputeLevels(ref this.owner.columnFlags, out this.columnLevels, out this.visibleColumnLevels, ref AutoStyle, ApplyStyles);
+                this.columnsChanged = false;
             }
         }
 
@@ -172,10 +172,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         {
             // Update runs first so that the four values written are current for the present flags.
             this.Update();
-            ((BiffStreamBase)record).WriteUInt16((int)this.쎒);
-            ((BiffStreamBase)record).WriteUInt16((int)this.쑇);
-            ((BiffStreamBase)record).WriteUInt16((int)this.쓼);
-            ((BiffStreamBase)record).WriteUInt16((int)this.얱);
+            ((BiffStreamBase)record).WriteUInt16((int)this.rowLevels);
+            ((BiffStreamBase)record).WriteUInt16((int)this.columnLevels);
+            ((BiffStreamBase)record).WriteUInt16((int)this.visibleRowLevels);
+            ((BiffStreamBase)record).WriteUInt16((int)this.visibleColumnLevels);
         }
 
         /// <summary>
@@ -991,15 +991,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				return this.줺();
+				return this.IsBlackAndWhite();
 			}
 			set
 			{
-				this.쎒();
-				if (this.줺() != value)
+				this.CheckAccess();
+				if (this.IsBlackAndWhite() != value)
 				{
-					this.숨(value);
-					this.셳();
+					this.SetBlackAndWhite(value);
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1012,14 +1012,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set
 			{
-				this.쎒();
+				this.CheckAccess();
 				// Margins are stored in inches and exposed in points, e.g. 54 points is stored as
 				// 0.75.
 				value /= 72.0;
 				if (BottomMarginInches != value)
 				{
 					BottomMarginInches = value;
-					this.셳();
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1028,13 +1028,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				this.쎒();
+				this.CheckAccess();
 				return FooterTexts[1];
 			}
 			set
 			{
-				this.쎒();
-				this.뽔(ref FooterTexts[1], value);
+				this.CheckAccess();
+				this.SetText(ref FooterTexts[1], value);
 			}
 		}
 
@@ -1042,7 +1042,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				return this.뽔("CF");
+				return this.GetPicture("CF");
 			}
 		}
 
@@ -1050,13 +1050,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				this.쎒();
+				this.CheckAccess();
 				return HeaderTexts[1];
 			}
 			set
 			{
-				this.쎒();
-				this.뽔(ref HeaderTexts[1], value);
+				this.CheckAccess();
+				this.SetText(ref HeaderTexts[1], value);
 			}
 		}
 
@@ -1064,7 +1064,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				return this.뽔("CH");
+				return this.GetPicture("CH");
 			}
 		}
 
@@ -1076,11 +1076,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set
 			{
-				this.쎒();
+				this.CheckAccess();
 				if (CenterHorizontal != value)
 				{
 					CenterHorizontal = value;
-					this.셳();
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1093,11 +1093,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set
 			{
-				this.쎒();
+				this.CheckAccess();
 				if (CenterVertical != value)
 				{
 					CenterVertical = value;
-					this.셳();
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1106,15 +1106,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				return this.종();
+				return this.IsDraft();
 			}
 			set
 			{
-				this.쎒();
-				if (this.종() != value)
+				this.CheckAccess();
+				if (this.IsDraft() != value)
 				{
-					this.셳(value);
-					this.셳();
+					this.SetDraft(value);
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1125,7 +1125,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				// When the flag read through 쟐 is off, page numbering is automatic and the stored
 				// FirstPage is ignored, so 0 is returned.
-				if (!this.쟐())
+				if (!this.UsesFirstPageNumber())
 				{
 					return 0;
 				}
@@ -1133,7 +1133,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set
 			{
-				this.쎒();
+				this.CheckAccess();
 				if (value < 0)
 				{
 					throw new ArgumentOutOfRangeException(string.Format("IPageSetup.FirstPageNumber must be between 0 and {0}.", int.MaxValue));
@@ -1141,17 +1141,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// Setting 0 turns the flag off and leaves the old FirstPage value in place.
 				if (value == 0)
 				{
-					if (this.쟐())
+					if (this.UsesFirstPageNumber())
 					{
-						this.삾(false);
-						this.셳();
+						this.SetUseFirstPageNumber(false);
+						this.MarkChanged();
 					}
 				}
-				else if (!this.쟐() || FirstPage != value)
+				else if (!this.UsesFirstPageNumber() || FirstPage != value)
 				{
-					this.삾(true);
+					this.SetUseFirstPageNumber(true);
 					FirstPage = value;
-					this.셳();
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1164,11 +1164,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set
 			{
-				this.쎒();
+				this.CheckAccess();
 				if (FitToPagesEnabled != value)
 				{
 					FitToPagesEnabled = value;
-					this.셳();
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1181,9 +1181,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set
 			{
-				this.쎒();
+				this.CheckAccess();
 				// Whatever 뽔 checks comes before the cast to ushort.
-				this.뽔(value);
+				ValidateFitToPages(value);
 				// A non-zero count turns fit-to-pages on; it goes off only when both tall and wide
 				// are zero.
 				bool flag = FitToPagesEnabled;
@@ -1199,7 +1199,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					FitToPagesEnabled = flag;
 					TallPages = (ushort)value;
-					this.셳();
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1212,8 +1212,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set
 			{
-				this.쎒();
-				this.뽔(value);
+				this.CheckAccess();
+				ValidateFitToPages(value);
 				bool flag = FitToPagesEnabled;
 				if (value != 0)
 				{
@@ -1227,7 +1227,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					FitToPagesEnabled = flag;
 					WidePages = (ushort)value;
-					this.셳();
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1240,12 +1240,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set
 			{
-				this.쎒();
+				this.CheckAccess();
 				value /= 72.0;
 				if (FooterMarginInches != value)
 				{
 					FooterMarginInches = value;
-					this.셳();
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1258,12 +1258,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set
 			{
-				this.쎒();
+				this.CheckAccess();
 				value /= 72.0;
 				if (HeaderMarginInches != value)
 				{
 					HeaderMarginInches = value;
-					this.셳();
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1272,13 +1272,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				this.쎒();
+				this.CheckAccess();
 				return FooterTexts[0];
 			}
 			set
 			{
-				this.쎒();
-				this.뽔(ref FooterTexts[0], value);
+				this.CheckAccess();
+				this.SetText(ref FooterTexts[0], value);
 			}
 		}
 
@@ -1286,7 +1286,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				return this.뽔("LF");
+				return this.GetPicture("LF");
 			}
 		}
 
@@ -1294,13 +1294,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				this.쎒();
+				this.CheckAccess();
 				return HeaderTexts[0];
 			}
 			set
 			{
-				this.쎒();
-				this.뽔(ref HeaderTexts[0], value);
+				this.CheckAccess();
+				this.SetText(ref HeaderTexts[0], value);
 			}
 		}
 
@@ -1308,7 +1308,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				return this.뽔("LH");
+				return this.GetPicture("LH");
 			}
 		}
 
@@ -1320,12 +1320,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set
 			{
-				this.쎒();
+				this.CheckAccess();
 				value /= 72.0;
 				if (LeftMarginInches != value)
 				{
 					LeftMarginInches = value;
-					this.셳();
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1334,15 +1334,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				return this.왦();
+				return this.GetOrder();
 			}
 			set
 			{
-				this.쎒();
-				if (this.왦() != value)
+				this.CheckAccess();
+				if (this.GetOrder() != value)
 				{
-					this.뽔(value);
-					this.셳();
+					this.SetOrder(value);
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1351,18 +1351,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				this.쎒();
-				this.식();
-				return this.얱();
+				this.CheckAccess();
+				this.EnsurePrinterDefaults();
+				return this.GetOrientation();
 			}
 			set
 			{
-				this.쎒();
-				this.식();
-				if (this.얱() != value)
+				this.CheckAccess();
+				this.EnsurePrinterDefaults();
+				if (this.GetOrientation() != value)
 				{
-					this.뽔(value);
-					this.셳();
+					this.SetOrientation(value);
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1371,18 +1371,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				this.쎒();
-				this.식();
+				this.CheckAccess();
+				this.EnsurePrinterDefaults();
 				return (int)PrintQualityValue;
 			}
 			set
 			{
-				this.쎒();
+				this.CheckAccess();
 				if ((int)(ushort)value != value)
 				{
 					throw new ArgumentOutOfRangeException("PrintQuality must be between 0 and 65535.");
 				}
-				this.식();
+				this.EnsurePrinterDefaults();
 				// Setting 0 also resets the vertical quality, so it counts as a change even when
 				// the horizontal value is already 0.
 				if ((int)PrintQualityValue != value || (value == 0 && this.PrintQualityVerticalValue != 0))
@@ -1392,7 +1392,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						this.PrintQualityVerticalValue = 0;
 					}
-					this.셳();
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1401,22 +1401,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				this.쎒();
-				this.식();
+				this.CheckAccess();
+				this.EnsurePrinterDefaults();
 				return (int)this.PrintQualityVerticalValue;
 			}
 			set
 			{
-				this.쎒();
+				this.CheckAccess();
 				if ((int)(ushort)value != value)
 				{
 					throw new ArgumentOutOfRangeException("PrintQualityVertical must be between 0 and 65535.");
 				}
-				this.식();
+				this.EnsurePrinterDefaults();
 				if ((int)this.PrintQualityVerticalValue != value)
 				{
 					this.PrintQualityVerticalValue = (ushort)value;
-					this.셳();
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1425,18 +1425,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				this.쎒();
-				this.식();
+				this.CheckAccess();
+				this.EnsurePrinterDefaults();
 				return PaperSizeValue;
 			}
 			set
 			{
-				this.쎒();
-				this.식();
+				this.CheckAccess();
+				this.EnsurePrinterDefaults();
 				if (PaperSizeValue != value)
 				{
 					PaperSizeValue = value;
-					this.셳();
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1445,15 +1445,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				return this.쓼();
+				return this.GetPrintComments();
 			}
 			set
 			{
-				this.쎒();
-				if (this.쓼() != value)
+				this.CheckAccess();
+				if (this.GetPrintComments() != value)
 				{
-					this.뽔(value);
-					this.셳();
+					this.SetPrintComments(value);
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1462,15 +1462,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				return this.쑇();
+				return this.GetPrintErrors();
 			}
 			set
 			{
-				this.쎒();
-				if (this.쑇() != value)
+				this.CheckAccess();
+				if (this.GetPrintErrors() != value)
 				{
-					this.뽔(value);
-					this.셳();
+					this.SetPrintErrors(value);
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1483,14 +1483,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set
 			{
-				this.쎒();
+				this.CheckAccess();
 				// The first explicit set always counts as a change so that GridlinesSet becomes
 				// true.
 				if (PrintGridlinesValue != value || !GridlinesSet)
 				{
 					PrintGridlinesValue = value;
 					GridlinesSet = true;
-					this.셳();
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1503,11 +1503,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set
 			{
-				this.쎒();
+				this.CheckAccess();
 				if (PrintHeadingsValue != value)
 				{
 					PrintHeadingsValue = value;
-					this.셳();
+					this.MarkChanged();
 				}
 			}
 		}
@@ -1516,7 +1516,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				return !(this.쓼() == SpreadsheetGear.PrintLocation.NoComments);
+				return !(this.GetPrintComments() == SpreadsheetGear.PrintLocation.NoComments);
 			}
 			set
 			{
@@ -1528,7 +1528,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				this.쎒();
+				this.CheckAccess();
 				try
 				{
 					// Errors while resolving the print-area name are swallowed and give an empty
@@ -1546,12 +1546,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set
 			{
-				this.쎒();
+				this.CheckAccess();
 				// A null or empty value removes the print-area name rather than storing an empty
 				// one.
 				if (value != null && value.Length != 0)
 				{
-					SpreadsheetGear.IRange range = this.worksheet.뽔(value, SpreadsheetGear.ReferenceStyle.A1);
+					SpreadsheetGear.IRange range = this.worksheet.ParseRange(value, SpreadsheetGear.ReferenceStyle.A1);
 					if (range == null)
 					{
 						throw new ArgumentException("Invalid print area: '" + value + "'.");
@@ -1571,10 +1571,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				this.쎒();
+				this.CheckAccess();
 				try
 				{
-					SpreadsheetGear.IRange range = this.worksheet.뽔(this.worksheet.cjn().ezm, SpreadsheetGear.ReferenceStyle.A1);
+					SpreadsheetGear.IRange range = this.worksheet.ParseRange(this.worksheet.cjn().ezm, SpreadsheetGear.ReferenceStyle.A1);
 					if (range != null)
 					{
 						StringBuilder stringBuilder = new StringBuilder();
@@ -1585,7 +1585,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								if (stringBuilder.Length != 0)
 								{
-									stringBuilder.Append(this.worksheet.cjn().쟐());
+									stringBuilder.Append(this.worksheet.cjn().ListSeparator());
 								}
 								stringBuilder.Append(area.Address);
 							}
@@ -1600,11 +1600,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set
 			{
-				this.쎒();
+				this.CheckAccess();
 				SpreadsheetGear.IRange range = null;
 				if (value != null && value.Length != 0)
 				{
-					range = this.worksheet.뽔(value, SpreadsheetGear.ReferenceStyle.A1);
+					range = this.worksheet.ParseRange(value, SpreadsheetGear.ReferenceStyle.A1);
 					// Only one area is accepted, and whole rows are refused; a partial range is
 					// widened to whole columns.
 					if (range == null || range.AreaCount != 1 || range.IsEntireRows)
@@ -1630,7 +1630,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					if (stringBuilder.Length > 1)
 					{
-						stringBuilder.Append(workbookSettings.턁().쟐());
+						stringBuilder.Append(workbookSettings.GetLocale().ListSeparator());
 					}
 					stringBuilder.Append(text);
 				}

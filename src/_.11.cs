@@ -4,10 +4,61 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 {
     internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
     {
+        /// <summary>
+        /// Base of a range's format view and of its character spans: the range they stand for, and
+        /// the refresh of the values they cache from its cells.
+        /// </summary>
+        internal abstract class RangeBase
+        {
+            internal abstract Worksheet.CellRange ㄼ();
+
+            internal abstract void ㇱ();
+        }
+
         internal sealed partial class CellFormatAccess : Worksheet.CellRange.RangeBase
         {
             internal sealed partial class CharacterRange : Worksheet.CellRange.RangeBase, SpreadsheetGear.ICharacters
             {
+                private readonly Worksheet.CellRange dbw;
+
+                private readonly Worksheet.CellRange.CellFormatAccess.CharactersFont dbx;
+
+                private readonly int dby;
+
+                private readonly int dbz;
+
+                private long 숨;
+
+                public SpreadsheetGear.IWorkbookSet WorkbookSet => dbw.GetWorkbookSet();
+
+                public int Count
+                {
+                    get
+                    {
+                        EnsureValid();
+                        // A hidden formula on a protected sheet reports zero characters, as does a
+                        // non-text cell.
+                        if (!IsHidden())
+                        {
+                            int stringIndex = GetStringIndex();
+                            if (stringIndex != -1)
+                            {
+                                SharedStringTable.StringBucket bucket = dbw.worksheet.ckc.쓼(stringIndex);
+                                int length = bucket.식()[SharedStringTable.윛(stringIndex)].삾(bucket);
+                                if (dby < length)
+                                {
+                                    // Clipped to the text: for text length 10, start 7 and length
+                                    // 5 this gives 3.
+                                    return System.Math.Min(dbz, length - dby);
+                                }
+                            }
+                        }
+                        return 0;
+                    }
+                }
+
+                public SpreadsheetGear.IFont Font => dbx;
+
                 public string Text
                 {
                     get
@@ -124,10 +175,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                                 }
                                                 else
                                                 {
-                                                    Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(ㄼ(), bSparseCellsOnly: false);
-                                                    if (!object.ReferenceEquals(cursor.쎒().Font(), run.쀉()))
+                                                    Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(ㄼ(), false);
+                                                    if (!object.ReferenceEquals(cursor.GetCurrentCell().Font(), run.쀉()))
                                                     {
-                                                        cursor.셳().뽔(run.쀉());
+                                                        cursor.GetEditableCell().SetFont(run.쀉());
                                                         cursor.얱().쟐(bCleared: true);
                                                         cursor.쀉();
                                                     }
@@ -461,7 +512,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // Interns the edited font through the workbook's font table, so equal
                             // fonts are the same object and reference comparisons below are
                             // meaningful.
-                            editedFont = range.worksheet.ckd.ᾏ().삾(editedFont);
+                            editedFont = range.worksheet.ckd.ᾏ().Intern(editedFont);
                             if (runIndex < runCount)
                             {
                                 // The current run started before position, so the edit begins
@@ -578,7 +629,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             }
                             runs = ownedRuns;
                         }
-                        return editedFont = range.worksheet.ckd.ᾏ().숨(currentFont);
+                        return editedFont = range.worksheet.ckd.ᾏ().CreateCopy(currentFont);
                     }
 
                     internal void MoveNext()
@@ -675,19 +726,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     set
                     {
                         CheckWorkbook();
-                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
+                        Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
                         bool changed = false;
-                        while (iterator.식() != null)
+                        while (iterator.GetFont() != null)
                         {
                             // A run is rewritten when its value differs, or when 숨() is false, so
                             // the value is written even where it already matches.
-                            if (iterator.식().ḥ() != value || !iterator.숨())
+                            if (iterator.GetFont().IsBold() != value || !iterator.HasOwnFont())
                             {
-                                iterator.셳().쾗(value);
-                                iterator.삾();
+                                iterator.GetEditableFont().SetBold(value);
+                                iterator.MarkChanged();
                                 changed = true;
                             }
-                            iterator.쀉();
+                            iterator.MoveNext();
                         }
                         if (changed)
                         {
@@ -719,19 +770,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 public void 셳(毫 value)
                 {
                     CheckWorkbook();
-                    Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
+                    Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
                     bool changed = false;
-                    while (iterator.식() != null)
+                    while (iterator.GetFont() != null)
                     {
                         // 毫.뽔(a, b) is true when the colours differ, the same test Merge uses to
                         // clear colorDefined.
-                        if (毫.뽔(iterator.식().GetColor(), value) || !iterator.숨())
+                        if (毫.뽔(iterator.GetFont().GetColor(), value) || !iterator.HasOwnFont())
                         {
-                            iterator.셳().뽔(value);
-                            iterator.삾();
+                            iterator.GetEditableFont().SetColor(value);
+                            iterator.MarkChanged();
                             changed = true;
                         }
-                        iterator.쀉();
+                        iterator.MoveNext();
                     }
                     if (changed)
                     {
@@ -772,20 +823,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     set
                     {
                         CheckWorkbook();
-                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
+                        Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
                         // Builds the colour from a palette index once, outside the loop. Every run
                         // gets the same value.
                         毫 newColor = 毫.쀉(value);
                         bool changed = false;
-                        while (iterator.식() != null)
+                        while (iterator.GetFont() != null)
                         {
-                            if (毫.뽔(iterator.식().GetColor(), newColor) || !iterator.숨())
+                            if (毫.뽔(iterator.GetFont().GetColor(), newColor) || !iterator.HasOwnFont())
                             {
-                                iterator.셳().뽔(newColor);
-                                iterator.삾();
+                                iterator.GetEditableFont().SetColor(newColor);
+                                iterator.MarkChanged();
                                 changed = true;
                             }
-                            iterator.쀉();
+                            iterator.MoveNext();
                         }
                         if (changed)
                         {
@@ -804,17 +855,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     set
                     {
                         CheckWorkbook();
-                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
+                        Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
                         bool changed = false;
-                        while (iterator.식() != null)
+                        while (iterator.GetFont() != null)
                         {
-                            if (iterator.식().IsItalic() != value || !iterator.숨())
+                            if (iterator.GetFont().IsItalic() != value || !iterator.HasOwnFont())
                             {
-                                iterator.셳().컢(value);
-                                iterator.삾();
+                                iterator.GetEditableFont().SetItalic(value);
+                                iterator.MarkChanged();
                                 changed = true;
                             }
-                            iterator.쀉();
+                            iterator.MoveNext();
                         }
                         if (changed)
                         {
@@ -843,17 +894,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         CheckWorkbook();
                         関.쀉(value);
-                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
+                        Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
                         bool changed = false;
-                        while (iterator.식() != null)
+                        while (iterator.GetFont() != null)
                         {
-                            if (!this.GetWorkbook().workbookSet.턁().뽔(iterator.식().GetName(), value) || !iterator.숨())
+                            if (!this.GetWorkbook().workbookSet.턁().뽔(iterator.GetFont().GetName(), value) || !iterator.HasOwnFont())
                             {
-                                iterator.셳().뽔(value);
-                                iterator.삾();
+                                iterator.GetEditableFont().뽔(value);
+                                iterator.MarkChanged();
                                 changed = true;
                             }
-                            iterator.쀉();
+                            iterator.MoveNext();
                         }
                         if (changed)
                         {
@@ -881,17 +932,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     set
                     {
                         CheckWorkbook();
-                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
+                        Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
                         bool changed = false;
-                        while (iterator.식() != null)
+                        while (iterator.GetFont() != null)
                         {
-                            if (iterator.식().IsOutline() != value || !iterator.숨())
+                            if (iterator.GetFont().IsOutline() != value || !iterator.HasOwnFont())
                             {
-                                iterator.셳().츭(value);
-                                iterator.삾();
+                                iterator.GetEditableFont().SetOutline(value);
+                                iterator.MarkChanged();
                                 changed = true;
                             }
-                            iterator.쀉();
+                            iterator.MoveNext();
                         }
                         if (changed)
                         {
@@ -919,17 +970,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     set
                     {
                         CheckWorkbook();
-                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
+                        Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
                         bool changed = false;
-                        while (iterator.식() != null)
+                        while (iterator.GetFont() != null)
                         {
-                            if (iterator.식().IsShadow() != value || !iterator.숨())
+                            if (iterator.GetFont().IsShadow() != value || !iterator.HasOwnFont())
                             {
-                                iterator.셳().쵸(value);
-                                iterator.삾();
+                                iterator.GetEditableFont().SetShadow(value);
+                                iterator.MarkChanged();
                                 changed = true;
                             }
-                            iterator.쀉();
+                            iterator.MoveNext();
                         }
                         if (changed)
                         {
@@ -963,17 +1014,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         double rounded = System.Math.Round(value * 20.0);
                         関.뽔(rounded);
                         int twips = (int)rounded;
-                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
+                        Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
                         bool changed = false;
-                        while (iterator.식() != null)
+                        while (iterator.GetFont() != null)
                         {
-                            if (iterator.식().GetSize() != twips || !iterator.숨())
+                            if (iterator.GetFont().GetSize() != twips || !iterator.HasOwnFont())
                             {
-                                iterator.셳().뽔(twips);
-                                iterator.삾();
+                                iterator.GetEditableFont().뽔(twips);
+                                iterator.MarkChanged();
                                 changed = true;
                             }
-                            iterator.쀉();
+                            iterator.MoveNext();
                         }
                         if (changed)
                         {
@@ -1001,17 +1052,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     set
                     {
                         CheckWorkbook();
-                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
+                        Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
                         bool changed = false;
-                        while (iterator.식() != null)
+                        while (iterator.GetFont() != null)
                         {
-                            if (iterator.식().IsStrikethrough() != value || !iterator.숨())
+                            if (iterator.GetFont().IsStrikethrough() != value || !iterator.HasOwnFont())
                             {
-                                iterator.셳().쳃(value);
-                                iterator.삾();
+                                iterator.GetEditableFont().SetStrikethrough(value);
+                                iterator.MarkChanged();
                                 changed = true;
                             }
-                            iterator.쀉();
+                            iterator.MoveNext();
                         }
                         if (changed)
                         {
@@ -1039,17 +1090,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     set
                     {
                         CheckWorkbook();
-                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
+                        Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
                         bool changed = false;
-                        while (iterator.식() != null)
+                        while (iterator.GetFont() != null)
                         {
-                            if (iterator.식().흞() != value || !iterator.숨())
+                            if (iterator.GetFont().IsSubscript() != value || !iterator.HasOwnFont())
                             {
-                                iterator.셳().찎(value);
-                                iterator.삾();
+                                iterator.GetEditableFont().SetSubscript(value);
+                                iterator.MarkChanged();
                                 changed = true;
                             }
-                            iterator.쀉();
+                            iterator.MoveNext();
                         }
                         if (changed)
                         {
@@ -1077,17 +1128,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     set
                     {
                         CheckWorkbook();
-                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
+                        Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
                         bool changed = false;
-                        while (iterator.식() != null)
+                        while (iterator.GetFont() != null)
                         {
-                            if (iterator.식().횩() != value || !iterator.숨())
+                            if (iterator.GetFont().IsSuperscript() != value || !iterator.HasOwnFont())
                             {
-                                iterator.셳().쭙(value);
-                                iterator.삾();
+                                iterator.GetEditableFont().SetSuperscript(value);
+                                iterator.MarkChanged();
                                 changed = true;
                             }
-                            iterator.쀉();
+                            iterator.MoveNext();
                         }
                         if (changed)
                         {
@@ -1115,20 +1166,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     set
                     {
                         CheckWorkbook();
-                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
+                        Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
                         bool changed = false;
-                        while (iterator.식() != null)
+                        while (iterator.GetFont() != null)
                         {
                             // Keeps each run's existing tint (줺) and replaces only the theme slot,
                             // so runs with different tints stay different.
-                            毫 newColor = 毫.뽔(value, iterator.식().GetColor().줺());
-                            if (毫.뽔(iterator.식().GetColor(), newColor) || !iterator.숨())
+                            毫 newColor = 毫.뽔(value, iterator.GetFont().GetColor().줺());
+                            if (毫.뽔(iterator.GetFont().GetColor(), newColor) || !iterator.HasOwnFont())
                             {
-                                iterator.셳().뽔(newColor);
-                                iterator.삾();
+                                iterator.GetEditableFont().SetColor(newColor);
+                                iterator.MarkChanged();
                                 changed = true;
                             }
-                            iterator.쀉();
+                            iterator.MoveNext();
                         }
                         if (changed)
                         {
@@ -1147,23 +1198,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     set
                     {
                         CheckWorkbook();
-                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
+                        Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
                         bool changed = false;
-                        while (iterator.식() != null)
+                        while (iterator.GetFont() != null)
                         {
                             // Tint applies only to colours of kind 셳. Runs with other colour kinds
                             // are left unchanged.
-                            if (iterator.식().GetColor().쑇() == 毫.ColorKind.셳)
+                            if (iterator.GetFont().GetColor().쑇() == 毫.ColorKind.셳)
                             {
-                                毫 newColor = 毫.뽔(iterator.식().GetColor().식(), (int)毫.뽔(value));
-                                if (毫.뽔(iterator.식().GetColor(), newColor) || !iterator.숨())
+                                毫 newColor = 毫.뽔(iterator.GetFont().GetColor().식(), (int)毫.뽔(value));
+                                if (毫.뽔(iterator.GetFont().GetColor(), newColor) || !iterator.HasOwnFont())
                                 {
-                                    iterator.셳().뽔(newColor);
-                                    iterator.삾();
+                                    iterator.GetEditableFont().SetColor(newColor);
+                                    iterator.MarkChanged();
                                     changed = true;
                                 }
                             }
-                            iterator.쀉();
+                            iterator.MoveNext();
                         }
                         if (changed)
                         {
@@ -1182,17 +1233,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     set
                     {
                         CheckWorkbook();
-                        Worksheet.CellRange.lg iterator = new Worksheet.CellRange.lg(this);
+                        Worksheet.CellRange.RangeEnumerator2 iterator = new Worksheet.CellRange.RangeEnumerator2(this);
                         bool changed = false;
-                        while (iterator.식() != null)
+                        while (iterator.GetFont() != null)
                         {
-                            if (iterator.식().픿() != value || !iterator.숨())
+                            if (iterator.GetFont().GetUnderline() != value || !iterator.HasOwnFont())
                             {
-                                iterator.셳().쀉(value);
-                                iterator.삾();
+                                iterator.GetEditableFont().SetUnderline(value);
+                                iterator.MarkChanged();
                                 changed = true;
                             }
-                            iterator.쀉();
+                            iterator.MoveNext();
                         }
                         if (changed)
                         {
@@ -1331,9 +1382,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 internal SpreadsheetGear.Pattern PatternKind;
                 internal bool PatternKindDefined;
                 internal 毫 PatternColorValue;
-                internal bool PatternColorDefined;
+                internal bool PatternColorValueDefined;
                 internal Fill.GradientFill GradientValue;
-                internal bool GradientDefined;
+                internal bool GradientValueDefined;
                 internal readonly Worksheet.CellRange.CellFormatAccess Owner;
                 private readonly 坪 workbook;
 
@@ -1347,39 +1398,39 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     get
                     {
-                        쀉();
+                        Refresh();
                         // The flag passed with the colour depends on whether the pattern is Solid,
                         // which affects how the stored colour is reported.
                         return CellColor.숨(workbook, PatternKind != SpreadsheetGear.Pattern.Solid);
                     }
                     set
                     {
-                        뽔();
+                        CheckWorkbook();
                         Owner.dbn.뽔(bCreatePageBreaks: false, bEntireRowOrColumn: false, bCalcModified: false, bDataModified: true, 鸞.쀉);
                         bool changed = false;
-                        Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, bSparseCellsOnly: false);
-                        while (cursor.쎒() != null)
+                        Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, false);
+                        while (cursor.GetCurrentCell() != null)
                         {
-                            SpreadsheetGear.Pattern pattern = cursor.쎒().톶().종();
+                            SpreadsheetGear.Pattern pattern = cursor.GetCurrentCell().Fill().GetPattern();
                             // The new colour is built per cell, because its form depends on that
                             // cell's current pattern (Fill.삾).
                             毫 newColor = 毫.뽔(value, Fill.IsPatterned(pattern));
-                            if (毫.뽔(cursor.쎒().톶().쟐(), newColor) || !cursor.쎒().쭙())
+                            if (毫.뽔(cursor.GetCurrentCell().Fill().GetColor(), newColor) || !cursor.GetCurrentCell().ApplyFill())
                             {
-                                CellFormat format = cursor.셳();
+                                CellFormat format = cursor.GetEditableCell();
                                 // Fills are interned: a copy is edited and then re-registered, so
                                 // other cells sharing the old fill are unaffected.
-                                Fill fill = workbook.풊().숨(format.톶());
+                                Fill fill = workbook.풊().CreateCopy(format.Fill());
                                 fill.ApplyColor(newColor);
-                                format.뽔(workbook.풊().삾(fill));
-                                format.얱(bCleared: true);
+                                format.SetFill(workbook.풊().Intern(fill));
+                                format.SetApplyFill(true);
                                 changed = true;
                             }
                             cursor.쀉();
                         }
                         if (changed)
                         {
-                            삾();
+                            NotifyChanged();
                         }
                     }
                 }
@@ -1387,40 +1438,40 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 [System.Runtime.CompilerServices.SpecialName]
                 public 毫 bdu()
                 {
-                    쀉();
+                    Refresh();
                     return CellColor;
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
                 public void bdv(毫 color)
                 {
-                    뽔();
+                    CheckWorkbook();
                     // A colour for which 쓼() holds removes the fill by setting Pattern to None,
                     // instead of storing a colour.
                     if (!color.쓼())
                     {
                         Owner.dbn.뽔(bCreatePageBreaks: false, bEntireRowOrColumn: false, bCalcModified: false, bDataModified: true, 鸞.쀉);
                         bool changed = false;
-                        Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, bSparseCellsOnly: false);
-                        while (cursor.쎒() != null)
+                        Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, false);
+                        while (cursor.GetCurrentCell() != null)
                         {
-                            SpreadsheetGear.Pattern pattern = cursor.쎒().톶().종();
+                            SpreadsheetGear.Pattern pattern = cursor.GetCurrentCell().Fill().GetPattern();
                             // Cells with pattern 0 are always rewritten, so giving them a colour
                             // also gives them a fill.
-                            if (毫.뽔(cursor.쎒().톶().쟐(), color) || !cursor.쎒().쭙() || pattern == 0)
+                            if (毫.뽔(cursor.GetCurrentCell().Fill().GetColor(), color) || !cursor.GetCurrentCell().ApplyFill() || pattern == 0)
                             {
-                                CellFormat format = cursor.셳();
-                                Fill fill = workbook.풊().숨(format.톶());
+                                CellFormat format = cursor.GetEditableCell();
+                                Fill fill = workbook.풊().CreateCopy(format.Fill());
                                 fill.ApplyColor(color);
-                                format.뽔(workbook.풊().삾(fill));
-                                format.얱(bCleared: true);
+                                format.SetFill(workbook.풊().Intern(fill));
+                                format.SetApplyFill(true);
                                 changed = true;
                             }
                             cursor.쀉();
                         }
                         if (changed)
                         {
-                            삾();
+                            NotifyChanged();
                         }
                     }
                     else
@@ -1433,7 +1484,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     get
                     {
-                        쀉();
+                        Refresh();
                         return CellColorDefined;
                     }
                 }
@@ -1442,37 +1493,37 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     get
                     {
-                        쀉();
+                        Refresh();
                         return CellColor.셳(workbook, PatternKind != SpreadsheetGear.Pattern.Solid);
                     }
                     set
                     {
-                        뽔();
+                        CheckWorkbook();
                         // Index -2 clears the fill by setting Pattern to None. Other indexes
                         // become a colour whose form depends on each cell's pattern.
                         if (value != -2)
                         {
                             Owner.dbn.뽔(bCreatePageBreaks: false, bEntireRowOrColumn: false, bCalcModified: false, bDataModified: true, 鸞.쀉);
                             bool changed = false;
-                            Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, bSparseCellsOnly: false);
-                            while (cursor.쎒() != null)
+                            Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, false);
+                            while (cursor.GetCurrentCell() != null)
                             {
-                                SpreadsheetGear.Pattern pattern = cursor.쎒().톶().종();
+                                SpreadsheetGear.Pattern pattern = cursor.GetCurrentCell().Fill().GetPattern();
                                 毫 newColor = (Fill.IsPatterned(pattern) ? 毫.쀉(value) : 毫.뽔(value));
-                                if (毫.뽔(cursor.쎒().톶().쟐(), newColor) || !cursor.쎒().쭙() || pattern == 0)
+                                if (毫.뽔(cursor.GetCurrentCell().Fill().GetColor(), newColor) || !cursor.GetCurrentCell().ApplyFill() || pattern == 0)
                                 {
-                                    CellFormat format = cursor.셳();
-                                    Fill fill = workbook.풊().숨(format.톶());
+                                    CellFormat format = cursor.GetEditableCell();
+                                    Fill fill = workbook.풊().CreateCopy(format.Fill());
                                     fill.ApplyColor(newColor);
-                                    format.뽔(workbook.풊().삾(fill));
-                                    format.얱(bCleared: true);
+                                    format.SetFill(workbook.풊().Intern(fill));
+                                    format.SetApplyFill(true);
                                     changed = true;
                                 }
                                 cursor.쀉();
                             }
                             if (changed)
                             {
-                                삾();
+                                NotifyChanged();
                             }
                         }
                         else
@@ -1486,7 +1537,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     get
                     {
-                        쀉();
+                        Refresh();
                         // A gradient exists only for the two gradient patterns. Other patterns,
                         // and mixed patterns, return null.
                         switch (PatternKind)
@@ -1494,7 +1545,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             case SpreadsheetGear.Pattern.LinearGradient:
                                 return new Worksheet.CellRange.CellFormatAccess.Interior2.GradientBase.LinearGradient2(this);
                             case SpreadsheetGear.Pattern.RectangularGradient:
-                                return new Worksheet.CellRange.CellFormatAccess.Interior2.GradientBase.삾(this);
+                                return new Worksheet.CellRange.CellFormatAccess.Interior2.GradientBase.RectangularGradient(this);
                             default:
                                 return null;
                         }

@@ -758,12 +758,12 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal void Schedule(걂 item)
 	{
-		calcEngine.쭙().eko.뽔(calcEngine, item);
+		calcEngine.GetFrame().state.뽔(calcEngine, item);
 	}
 
 	internal void Schedule(곷 item)
 	{
-		calcEngine.뽔(item);
+		calcEngine.ApplyToAll(item);
 	}
 
 	internal void ForEachCell(Action<CellColumn> action)
@@ -1394,7 +1394,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 					}
 				}
 			}
-			else if (!RunDeferredActions() && startBackground && BackgroundCalculation && lockState == LockState.Idle && GetCalculation() != Calculation.Manual && calcEngine.HasPendingRecalc() && !calcEngine.식())
+			else if (!RunDeferredActions() && startBackground && BackgroundCalculation && lockState == LockState.Idle && GetCalculation() != Calculation.Manual && calcEngine.HasPendingRecalc() && !calcEngine.IsCalculating())
 			{
 				TaskHelpers.RunDispose(this);
 				lockState = LockState.Queued;
@@ -1437,7 +1437,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		{
 			if (!isDisposing && activeCommandManager != null)
 			{
-				if (!BackgroundCalculation && GetCalculation() != Calculation.Manual && calcEngine.HasPendingRecalc() && !calcEngine.식())
+				if (!BackgroundCalculation && GetCalculation() != Calculation.Manual && calcEngine.HasPendingRecalc() && !calcEngine.IsCalculating())
 				{
 					RunCalculation();
 				}
@@ -1460,7 +1460,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	public void Remove(Function customFunction)
 	{
 		VerifyLock();
-		calcEngine.뽔(customFunction);
+		calcEngine.Clear(customFunction);
 	}
 
 	/// <summary>
@@ -1793,7 +1793,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 		workbooks[workbookCount++] = workbook;
 		CalcEngine engine = calcEngine;
-		engine.뽔(workbooks, workbookCount);
+		engine.SetChildren(workbooks, workbookCount);
 		engine.쳃();
 		engine.풊();
 	}
@@ -2083,7 +2083,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 		workbookCount--;
 		workbooks[workbookCount] = null;
-		calcEngine.뽔(workbooks, workbookCount);
+		calcEngine.SetChildren(workbooks, workbookCount);
 		if (workbookCount == 0)
 		{
 			// With no workbooks left, the set reverts to the shared default settings.
@@ -2395,7 +2395,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 					calcEngine.Tracker.쀉();
 				}
 			}
-			while (!morePending && pendingWork != null && pendingWork.뽔());
+			while (!morePending && pendingWork != null && pendingWork.TryStep());
 		}
 		finally
 		{
@@ -2598,6 +2598,12 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	internal bool HasNoWaiters()
 	{
 		return waiters.쎒();
+	}
+
+	/// <summary>The handler asked before all workbooks close; null when none is set.</summary>
+	internal WorkbookCloseHandler GetCloseHandler()
+	{
+		return closeHandler;
 	}
 
 	internal void IncrementBusy()
@@ -2816,6 +2822,8 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	private bool isMarked;
 
 	private int busyCount;
+
+	private WorkbookCloseHandler closeHandler;
 
 	private ᵰ activeCommandManager;
 

@@ -183,7 +183,7 @@ internal class 沥 :
         internal void 뽔(Worksheet sheet)
         {
             formatHolder.셳();
-            labelFormat.뽔(sheet);
+            labelFormat.Dispose(sheet);
             formatHolder = null;
             labelFormat = null;
         }
@@ -206,7 +206,7 @@ internal class 沥 :
         internal void 뽔(ChartAreaImpl source, 壔.䶄 context)
         {
             formatHolder.쀉(source.formatHolder);
-            labelFormat.뽔(source.labelFormat, context);
+            labelFormat.CopyFrom(source.labelFormat, context);
             height = source.height;
             width = source.width;
             left = source.left;
@@ -831,7 +831,7 @@ internal class 沥 :
             writer.WriteExplicitBoolElement("c", "showOutline", HasBorderOutline);
             writer.WriteExplicitBoolElement("c", "showKeys", ShowLegendKey);
             legendHolder.쟐().뽔(writer, false);
-            legendHolder.식().뽔(writer, "txPr", false, false);
+            legendHolder.식().WriteTextProperties(writer, "txPr", false, false);
             writer.WriteEndElement();
         }
 
@@ -2047,10 +2047,10 @@ internal class 沥 :
                 ChartType volumeType = ChartType.ColumnClustered;
                 ChartType stockType = withOpen ? ChartType.StockOHLC : ChartType.StockHLC;
                 axes.SetCount(2);
-                chartGroups.뽔(2);
-                ChartGroup volumeGroup = chartGroups.왦().셳(0);
-                ChartGroup stockGroup = chartGroups.왦().셳(1);
-                咖<ChartSeries2> series = seriesCollection.왦();
+                chartGroups.SetCount(2);
+                ChartGroup volumeGroup = chartGroups.GetList().셳(0);
+                ChartGroup stockGroup = chartGroups.GetList().셳(1);
+                咖<ChartSeries2> series = seriesCollection.GetItems();
                 int count = series.쓼();
                 series.셳(0).쀉(0);
                 for (int i = 1; i < count; i++)
@@ -2064,9 +2064,9 @@ internal class 沥 :
             else
             {
                 axes.SetCount(1);
-                chartGroups.뽔(1);
-                ChartGroup group = chartGroups.왦().셳(0);
-                咖<ChartSeries2> series = seriesCollection.왦();
+                chartGroups.SetCount(1);
+                ChartGroup group = chartGroups.GetList().셳(0);
+                咖<ChartSeries2> series = seriesCollection.GetItems();
                 int count = series.쓼();
                 for (int j = 0; j < count; j++)
                 {
@@ -2695,7 +2695,7 @@ internal class 沥 :
                         pairedValues = data[0, i, dataRows - 1, i];
                     }
                 }
-                seriesCollection.뽔(seriesIndex++, axisGroupIndex, out ChartSeries2 created, out ChartSeries2 extra);
+                seriesCollection.AddSeries(seriesIndex++, axisGroupIndex, out ChartSeries2 created, out ChartSeries2 extra);
                 created.뽔(name, seriesCategories, seriesValues, pairedValues);
                 // When the collection adds an extra series, the index moves past it so later
                 // series do not overwrite it.
@@ -2706,7 +2706,7 @@ internal class 沥 :
             }
             // Series from the final index onward are trimmed, so series left over from earlier
             // data are removed.
-            seriesCollection.쀉(seriesIndex);
+            seriesCollection.SetCount(seriesIndex);
         }
         else
         {
@@ -2758,14 +2758,14 @@ internal class 沥 :
                         pairedValues = data[j, 0, j, dataColumns - 1];
                     }
                 }
-                seriesCollection.뽔(seriesIndex++, axisGroupIndex, out ChartSeries2 created, out ChartSeries2 extra);
+                seriesCollection.AddSeries(seriesIndex++, axisGroupIndex, out ChartSeries2 created, out ChartSeries2 extra);
                 created.뽔(name, seriesCategories, seriesValues, pairedValues);
                 if (extra != null)
                 {
                     seriesIndex++;
                 }
             }
-            seriesCollection.쀉(seriesIndex);
+            seriesCollection.SetCount(seriesIndex);
         }
         뽔((跛)13, 着.쀉 | 着.숨);
     }
@@ -2893,7 +2893,7 @@ internal class 沥 :
 
     internal ChartGroup ᵰ()
     {
-        return chartGroups.윛();
+        return chartGroups.GetFirst();
     }
 
     internal WallFloorImpl GetFloor()
@@ -3101,7 +3101,7 @@ internal class 沥 :
         // when nothing is pending, so a pending recalculation triggers another pass later.
         if ((engine.셳() != lastCalcVersion || workbook.NextUniqueId() != lastUniqueId) && !engine.HasPendingRecalc() || layoutCache == null)
         {
-            seriesCollection.식();
+            seriesCollection.EvaluateReferences();
             if (!engine.HasPendingRecalc())
             {
                 lastCalcVersion = engine.뽔();
@@ -3113,7 +3113,7 @@ internal class 沥 :
     internal void 뽔(FontRecord font)
     {
         axes.뽔(font);
-        seriesCollection.뽔(font);
+        seriesCollection.ApplyDefaultFont(font);
         if (dataTable != null)
         {
             dataTable.뽔(font);
@@ -3131,7 +3131,7 @@ internal class 沥 :
     internal void 쳃()
     {
         axes.숨();
-        seriesCollection.얱();
+        seriesCollection.ReleaseLayouts();
         if (dataTable != null)
         {
             dataTable.쎒();
@@ -3149,7 +3149,7 @@ internal class 沥 :
 
     internal void 찎()
     {
-        seriesCollection.쓼();
+        seriesCollection.ReleaseLegendEntries();
     }
 
     /// <summary>
@@ -3222,8 +3222,8 @@ internal class 沥 :
         RemoveLegend();
         RemoveDataTable();
         axes.쀉(sheet);
-        seriesCollection.쀉(sheet);
-        chartGroups.쀉(sheet);
+        seriesCollection.Dispose(sheet);
+        chartGroups.Dispose(sheet);
         chartArea.뽔(sheet);
         plotArea.뽔(sheet);
         floor.삾();
@@ -3254,7 +3254,7 @@ internal class 沥 :
     {
         context.삾();
         axes.뽔(context);
-        seriesCollection.뽔(context);
+        seriesCollection.UpdateReferences(context);
         chartGroups.뽔(context);
         chartArea.뽔(context);
         if (chartTitle != null)
@@ -3323,8 +3323,8 @@ internal class 沥 :
         壔.䶄 context = new 壔.䶄(sheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
         context.삾();
         沥 copy = new 沥(targetSheet, targetShape);
-        copy.seriesCollection.뽔(seriesCollection, context);
-        copy.chartGroups.뽔(chartGroups, context);
+        copy.seriesCollection.CopyFrom(seriesCollection, context);
+        copy.chartGroups.CopyFrom(chartGroups, context);
         copy.axes.뽔(axes, context);
         copy.backWall.뽔(backWall);
         copy.chartArea.뽔(chartArea, context);
@@ -3385,7 +3385,7 @@ internal class 沥 :
         chartGroups.식();
         if (withDefaults | withFormats)
         {
-            chartGroups.쓼();
+            chartGroups.Add();
         }
         seriesCollection.숨();
         axes.쀉();
@@ -3671,7 +3671,7 @@ internal class 沥 :
         뽔(font);
         if (font != null)
         {
-            areaText.뽔((FontRecord)null);
+            areaText.ApplyRunFormat((FontRecord)null);
         }
         chartArea.식();
         if (chartTitle != null)
@@ -3695,7 +3695,7 @@ internal class 沥 :
         WriteProtection(writer);
         WriteChart(writer);
         chartArea.종().WriteShapeProperties(writer, false);
-        chartArea.윛().뽔(writer, "txPr", false, false);
+        chartArea.윛().WriteTextProperties(writer, "txPr", false, false);
         WritePrintSettings(writer, false);
         WriteUserShapes(writer);
         writer.WriteEndElement();
@@ -3842,7 +3842,7 @@ internal class 沥 :
                 case "barChart":
                 case "doughnutChart":
                 case "surface3DChart":
-                    chartGroups.쓼().삾(reader);
+                    chartGroups.Add().ReadXml(reader);
                     break;
                 case "dateAx":
                 case "valAx":
@@ -3871,7 +3871,7 @@ internal class 沥 :
     {
         writer.WriteStartElement("c", "plotArea");
         plotArea.셳().삾(writer);
-        chartGroups.뽔(writer);
+        chartGroups.WriteXml(writer);
         axes.뽔(writer);
         if (dataTable != null)
         {
@@ -4542,7 +4542,7 @@ internal class 沥 :
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.SerToCrt)
                     {
                         ushort index = ((BiffStreamBase)reader).ReadUInt16();
-                        seriesCollection.뽔(series, (int)index);
+                        seriesCollection.SetAt(series, (int)index);
                     }
                     break;
                 case 74:
@@ -4574,7 +4574,7 @@ internal class 沥 :
                         reader.Skip(16);
                         ushort groupOrder = ((BiffStreamBase)reader).ReadUInt16();
                         ushort groupIndex = ((BiffStreamBase)reader).ReadUInt16();
-                        chartGroup = chartGroups.쀉((int)groupIndex);
+                        chartGroup = chartGroups.GetOrCreate((int)groupIndex);
                         chartGroupDepth = depth;
                         // The axis group must already be open, because a chart group record
                         // dereferences it without checking.
@@ -5114,7 +5114,7 @@ internal class 沥 :
         ((BiffStreamBase)writer).WriteUInt32((uint)(scaleY * 65536.0));
         writer.EndRecord();
         chartArea.왦().뽔(writer);
-        seriesCollection.쀉(writer);
+        seriesCollection.WriteSeriesRecords(writer);
         writer.BeginRecord(BiffRecordStream.RecordType.ShtProps);
         閧 flags = 閧.쀉 | 閧.숨;
         if (plotVisibleOnly)
@@ -5162,7 +5162,7 @@ internal class 沥 :
                 writer.EndRecord();
                 plotArea.숨().뽔(writer);
             }
-            chartGroups.뽔(writer, i);
+            chartGroups.WriteBiff(writer, i);
             writer.WriteEnd();
         }
         if (dataTable != null)
@@ -5174,7 +5174,7 @@ internal class 沥 :
             // The title is written as a linked label using link type 0,0.
             chartTitle.얱().뽔(writer, 邴.쀉, 0, 0);
         }
-        seriesCollection.뽔(writer);
+        seriesCollection.WriteLabelRecords(writer);
         writer.WriteEnd();
         WriteWindowRecord(writer);
         WriteZoomRecord(writer);

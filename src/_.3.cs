@@ -232,7 +232,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		EnsureWindowStates();
 		SetActiveWindowState(workbook.windowInfo.Index);
 		tabColor = 毫.eeg;
-		((鲴)this).뽔(骕.emptyNodes, 0);
+		((鲴)this).뽔(CalcChain.emptyNodes, 0);
 		cellRules = new 羷.ConditionalRules(this);
 		dirty = true;
 		꼖.CheckLicense();
@@ -1075,7 +1075,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal bool AdvanceChain(ref CalcEngine.CalcContext context, CellColumn column)
 	{
-		骕 nodes;
+		CalcChain nodes;
 		if (context.ChainHead.톶() == column)
 		{
 			nodes = ((鯿)context.ㇱ()).쀉(context.Engine, context.㤃());

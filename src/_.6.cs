@@ -1170,7 +1170,7 @@ internal partial class Worksheet
     /// </summary>
     internal void 뽔(꼖 workbookSet, int cell)
     {
-      if ((ushort)workbookSet.㬢() != 0 && !workbookSet.NeverRecalc)
+      if ((ushort)workbookSet.GetCalculation() != 0 && !workbookSet.NeverRecalc)
       {
         CalcEngine engine = workbookSet.calcEngine;
         if (engine.쭙().eko.ChainHead.흞())

@@ -589,7 +589,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             {
                 if (dxfStyle != null)
                 {
-                    潴 shared = owner.뽔().ckd.횩().숨(dxfStyle);
+                    潴 shared = owner.뽔().ckd.횩().CreateCopy(dxfStyle);
                     ((SharedItem<潴, 潴.DifferentialFormatCollection>)dxfStyle).Release();
                     dxfStyle = shared;
                 }
@@ -613,11 +613,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         FontRecord.FontFlags fontFlags = dxfStyle.쀉().GetExplicitFlags();
                         if (fontFlags != 0)
                         {
-                            if ((fontFlags & FontRecord.FontFlags.쾗) != 0)
+                            if ((fontFlags & FontRecord.FontFlags.ColorSet) != 0)
                             {
                                 value |= AreaOperation.쎒;
                             }
-                            if ((fontFlags & FontRecord.FontFlags.폕) != 0)
+                            if ((fontFlags & FontRecord.FontFlags.AppearanceSet) != 0)
                             {
                                 value |= AreaOperation.쑇;
                             }
@@ -656,7 +656,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     if (this.SupportsFormat())
                     {
-                        dxfStyle = ((SharedItem<潴, 潴.DifferentialFormatCollection>)dxfStyle).GetPool().삾(dxfStyle);
+                        dxfStyle = ((SharedItem<潴, 潴.DifferentialFormatCollection>)dxfStyle).GetPool().Intern(dxfStyle);
                         ((SharedItem<潴, 潴.DifferentialFormatCollection>)dxfStyle).AddReference();
                     }
                     else

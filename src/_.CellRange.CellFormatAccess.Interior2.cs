@@ -24,7 +24,7 @@ internal partial class Worksheet
 				Fill.GradientFill 菵.쀉()
 				{
 					this.Refresh();
-					return this.쎒;
+					return this.GradientValue;
 				}
 
 				/// <summary>
@@ -37,18 +37,18 @@ internal partial class Worksheet
 					this.Refresh();
 					// Prepares the range for a formatting change before any cell is touched; every
 					// setter in this class repeats this call first.
-					this.쓼.dbn.뽔(false, false, false, true, 鸞.쀉);
+					this.Owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 					bool changed = false;
-					CellCursor cursor = new CellCursor(this.쓼.dbn, false);
-					while (cursor.쎒() != null)
+					CellCursor cursor = new CellCursor(this.Owner.dbn, false);
+					while (cursor.GetCurrentCell() != null)
 					{
-						CellFormat cell = cursor.셳();
+						CellFormat cell = cursor.GetEditableCell();
 						// Formats are shared between cells, so the cell's format is copied before
 						// mutation and re-interned on the next line rather than edited in place.
-						Fill format = this.얱.풊().숨(cell.톶());
-						target.뽔(format.줺());
-						cell.뽔(this.얱.풊().삾(format));
-						cell.얱(true);
+						Fill format = this.workbook.풊().CreateCopy(cell.Fill());
+						target.뽔(format.Gradient());
+						cell.SetFill(this.workbook.풊().Intern(format));
+						cell.SetApplyFill(true);
 						changed = true;
 						cursor.쀉();
 					}
@@ -65,7 +65,7 @@ internal partial class Worksheet
 					get
 					{
 						this.Refresh();
-						return this.쑇;
+						return this.GradientValueDefined;
 					}
 				}
 
@@ -79,7 +79,7 @@ internal partial class Worksheet
 					set
 					{
 						this.CheckWorkbook();
-						this.쓼.dbn.뽔(false, false, false, true, 鸞.쀉);
+						this.Owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 						// Automatic is stored as Solid; reading Pattern back after setting
 						// Automatic yields Solid.
 						if (value == SpreadsheetGear.Pattern.Automatic)
@@ -88,19 +88,19 @@ internal partial class Worksheet
 						}
 						関.뽔(value);
 						bool changed = false;
-						CellCursor cursor = new CellCursor(this.쓼.dbn, false);
-						while (cursor.쎒() != null)
+						CellCursor cursor = new CellCursor(this.Owner.dbn, false);
+						while (cursor.GetCurrentCell() != null)
 						{
 							// A cell is rewritten when its pattern differs or when the cursor
 							// reports it lacks its own record, so such cells still get one even if
 							// the value already matches.
-							if (cursor.쎒().톶().종() != value || !cursor.쎒().쭙())
+							if (cursor.GetCurrentCell().Fill().GetPattern() != value || !cursor.GetCurrentCell().ApplyFill())
 							{
-								CellFormat cell = cursor.셳();
-								Fill format = this.얱.풊().숨(cell.톶());
-								format.뽔(value);
-								cell.뽔(this.얱.풊().삾(format));
-								cell.얱(true);
+								CellFormat cell = cursor.GetEditableCell();
+								Fill format = this.workbook.풊().CreateCopy(cell.Fill());
+								format.ApplyPattern(value);
+								cell.SetFill(this.workbook.풊().Intern(format));
+								cell.SetApplyFill(true);
 								changed = true;
 							}
 							cursor.쀉();
@@ -126,26 +126,26 @@ internal partial class Worksheet
 					get
 					{
 						this.Refresh();
-						return PatternColorValue.숨(this.얱, false);
+						return PatternColorValue.숨(this.workbook, false);
 					}
 					set
 					{
 						this.CheckWorkbook();
-						this.쓼.dbn.뽔(false, false, false, true, 鸞.쀉);
+						this.Owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 						bool changed = false;
 						毫 color = 毫.뽔(value, false);
-						CellCursor cursor = new CellCursor(this.쓼.dbn, false);
-						while (cursor.쎒() != null)
+						CellCursor cursor = new CellCursor(this.Owner.dbn, false);
+						while (cursor.GetCurrentCell() != null)
 						{
 							// Unset-pattern cells are always rewritten so a color set on a blank
 							// fill is actually recorded.
-							if (毫.뽔(cursor.쎒().톶().윛(), color) || cursor.쎒().톶().종() == UnsetPattern || !cursor.쎒().쭙())
+							if (毫.뽔(cursor.GetCurrentCell().Fill().GetPatternColor(), color) || cursor.GetCurrentCell().Fill().GetPattern() == UnsetPattern || !cursor.GetCurrentCell().ApplyFill())
 							{
-								CellFormat cell = cursor.셳();
-								Fill format = this.얱.풊().숨(cell.톶());
-								format.뽔(color);
-								cell.뽔(this.얱.풊().삾(format));
-								cell.얱(true);
+								CellFormat cell = cursor.GetEditableCell();
+								Fill format = this.workbook.풊().CreateCopy(cell.Fill());
+								format.ApplyPatternColor(color);
+								cell.SetFill(this.workbook.풊().Intern(format));
+								cell.SetApplyFill(true);
 								changed = true;
 							}
 							cursor.쀉();
@@ -157,45 +157,43 @@ internal partial class Worksheet
 					}
 				}
 
-				public 毫 PatternColorSpec
+				public 毫 㐐()
 				{
-					get
+					this.Refresh();
+					return PatternColorValue;
+				}
+
+				public void 㓅(毫 value)
+				{
+					this.CheckWorkbook();
+					// A color spec for which the check is true clears the fill by setting the
+					// pattern to None instead of storing it.
+					if (!value.쓼())
 					{
-						this.Refresh();
-						return PatternColorValue;
+						this.Owner.dbn.뽔(false, false, false, true, 鸞.쀉);
+						bool changed = false;
+						CellCursor cursor = new CellCursor(this.Owner.dbn, false);
+						while (cursor.GetCurrentCell() != null)
+						{
+							if (毫.뽔(cursor.GetCurrentCell().Fill().GetPatternColor(), value) || !cursor.GetCurrentCell().ApplyFill())
+							{
+								CellFormat cell = cursor.GetEditableCell();
+								Fill format = this.workbook.풊().CreateCopy(cell.Fill());
+								format.ApplyPatternColor(value);
+								cell.SetFill(this.workbook.풊().Intern(format));
+								cell.SetApplyFill(true);
+								changed = true;
+							}
+							cursor.쀉();
+						}
+						if (changed)
+						{
+							this.NotifyChanged();
+						}
 					}
-					set
+					else
 					{
-						this.CheckWorkbook();
-						// A color spec for which the check is true clears the fill by setting the
-						// pattern to None instead of storing it.
-						if (!value.쓼())
-						{
-							this.쓼.dbn.뽔(false, false, false, true, 鸞.쀉);
-							bool changed = false;
-							CellCursor cursor = new CellCursor(this.쓼.dbn, false);
-							while (cursor.쎒() != null)
-							{
-								if (毫.뽔(cursor.쎒().톶().윛(), value) || !cursor.쎒().쭙())
-								{
-									CellFormat cell = cursor.셳();
-									Fill format = this.얱.풊().숨(cell.톶());
-									format.뽔(value);
-									cell.뽔(this.얱.풊().삾(format));
-									cell.얱(true);
-									changed = true;
-								}
-								cursor.쀉();
-							}
-							if (changed)
-							{
-								this.NotifyChanged();
-							}
-						}
-						else
-						{
-							this.Pattern = SpreadsheetGear.Pattern.None;
-						}
+						this.Pattern = SpreadsheetGear.Pattern.None;
 					}
 				}
 
@@ -204,7 +202,7 @@ internal partial class Worksheet
 					get
 					{
 						this.Refresh();
-						return this.식;
+						return this.PatternColorValueDefined;
 					}
 				}
 
@@ -213,7 +211,7 @@ internal partial class Worksheet
 					get
 					{
 						this.Refresh();
-						return PatternColorValue.셳(this.얱, false);
+						return PatternColorValue.셳(this.workbook, false);
 					}
 					set
 					{
@@ -222,19 +220,19 @@ internal partial class Worksheet
 						// pattern to None.
 						if (value != -2)
 						{
-							this.쓼.dbn.뽔(false, false, false, true, 鸞.쀉);
+							this.Owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 							bool changed = false;
 							毫 color = 毫.뽔(value);
-							CellCursor cursor = new CellCursor(this.쓼.dbn, false);
-							while (cursor.쎒() != null)
+							CellCursor cursor = new CellCursor(this.Owner.dbn, false);
+							while (cursor.GetCurrentCell() != null)
 							{
-								if (毫.뽔(cursor.쎒().톶().윛(), color) || !cursor.쎒().쭙())
+								if (毫.뽔(cursor.GetCurrentCell().Fill().GetPatternColor(), color) || !cursor.GetCurrentCell().ApplyFill())
 								{
-									CellFormat cell = cursor.셳();
-									Fill format = this.얱.풊().숨(cell.톶());
-									format.뽔(color);
-									cell.뽔(this.얱.풊().삾(format));
-									cell.얱(true);
+									CellFormat cell = cursor.GetEditableCell();
+									Fill format = this.workbook.풊().CreateCopy(cell.Fill());
+									format.ApplyPatternColor(color);
+									cell.SetFill(this.workbook.풊().Intern(format));
+									cell.SetApplyFill(true);
 									changed = true;
 								}
 								cursor.쀉();
@@ -261,22 +259,22 @@ internal partial class Worksheet
 					set
 					{
 						this.CheckWorkbook();
-						this.쓼.dbn.뽔(false, false, false, true, 鸞.쀉);
+						this.Owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 						bool changed = false;
-						CellCursor cursor = new CellCursor(this.쓼.dbn, false);
-						while (cursor.쎒() != null)
+						CellCursor cursor = new CellCursor(this.Owner.dbn, false);
+						while (cursor.GetCurrentCell() != null)
 						{
-							Fill format = cursor.쎒().톶();
+							Fill format = cursor.GetCurrentCell().Fill();
 							// The cell's existing tint is carried over, so changing the theme slot
 							// keeps each cell's own tint and shade.
-							毫 color = 毫.뽔(value, format.윛().줺());
-							if (毫.뽔(format.윛(), color) || !cursor.쎒().쭙() || format.종() == UnsetPattern)
+							毫 color = 毫.뽔(value, format.GetPatternColor().줺());
+							if (毫.뽔(format.GetPatternColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
 							{
-								CellFormat cell = cursor.셳();
-								format = this.얱.풊().숨(format);
-								format.뽔(color);
-								cell.뽔(this.얱.풊().삾(format));
-								cell.얱(true);
+								CellFormat cell = cursor.GetEditableCell();
+								format = this.workbook.풊().CreateCopy(format);
+								format.ApplyPatternColor(color);
+								cell.SetFill(this.workbook.풊().Intern(format));
+								cell.SetApplyFill(true);
 								changed = true;
 							}
 							cursor.쀉();
@@ -298,33 +296,33 @@ internal partial class Worksheet
 					set
 					{
 						this.CheckWorkbook();
-						this.쓼.dbn.뽔(false, false, false, true, 鸞.쀉);
+						this.Owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 						bool changed = false;
-						CellCursor cursor = new CellCursor(this.쓼.dbn, false);
-						while (cursor.쎒() != null)
+						CellCursor cursor = new CellCursor(this.Owner.dbn, false);
+						while (cursor.GetCurrentCell() != null)
 						{
-							Fill format = cursor.쎒().톶();
+							Fill format = cursor.GetCurrentCell().Fill();
 							// Tint applies only to theme-based colors; cells of any other color
 							// kind are left untouched.
-							if (format.윛().쑇() == 毫.ColorKind.셳)
+							if (format.GetPatternColor().쑇() == 毫.ColorKind.셳)
 							{
 								// The tint is converted to the stored integer form before building
 								// the color, so values that convert alike compare equal and cause
 								// no rewrite.
-								毫 color = 毫.뽔(format.윛().식(), (int)毫.뽔(value));
-								if (毫.뽔(format.윛(), color) || !cursor.쎒().쭙() || format.종() == UnsetPattern)
+								毫 color = 毫.뽔(format.GetPatternColor().식(), (int)毫.뽔(value));
+								if (毫.뽔(format.GetPatternColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
 								{
-									CellFormat cell = cursor.셳();
-									format = this.얱.풊().숨(format);
-									format.삾(color);
+									CellFormat cell = cursor.GetEditableCell();
+									format = this.workbook.풊().CreateCopy(format);
+									format.SetPatternColor(color);
 									// A tinted pattern color on a never-filled cell would be
 									// invisible, so the pattern is forced to Solid.
-									if (format.종() == UnsetPattern)
+									if (format.GetPattern() == UnsetPattern)
 									{
-										format.셳(SpreadsheetGear.Pattern.Solid);
+										format.SetPattern(SpreadsheetGear.Pattern.Solid);
 									}
-									cell.뽔(this.얱.풊().삾(format));
-									cell.얱(true);
+									cell.SetFill(this.workbook.풊().Intern(format));
+									cell.SetApplyFill(true);
 									changed = true;
 								}
 							}
@@ -347,22 +345,22 @@ internal partial class Worksheet
 					set
 					{
 						this.CheckWorkbook();
-						this.쓼.dbn.뽔(false, false, false, true, 鸞.쀉);
+						this.Owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 						bool changed = false;
-						CellCursor cursor = new CellCursor(this.쓼.dbn, false);
-						while (cursor.쎒() != null)
+						CellCursor cursor = new CellCursor(this.Owner.dbn, false);
+						while (cursor.GetCurrentCell() != null)
 						{
-							Fill format = cursor.쎒().톶();
+							Fill format = cursor.GetCurrentCell().Fill();
 							// Same as PatternThemeColor but for the cell color, keeping each
 							// cell's existing tint.
-							毫 color = 毫.뽔(value, format.쟐().줺());
-							if (毫.뽔(format.쟐(), color) || !cursor.쎒().쭙() || format.종() == UnsetPattern)
+							毫 color = 毫.뽔(value, format.GetColor().줺());
+							if (毫.뽔(format.GetColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
 							{
-								CellFormat cell = cursor.셳();
-								format = this.얱.풊().숨(format);
-								format.쀉(color);
-								cell.뽔(this.얱.풊().삾(format));
-								cell.얱(true);
+								CellFormat cell = cursor.GetEditableCell();
+								format = this.workbook.풊().CreateCopy(format);
+								format.ApplyColor(color);
+								cell.SetFill(this.workbook.풊().Intern(format));
+								cell.SetApplyFill(true);
 								changed = true;
 							}
 							cursor.쀉();
@@ -384,24 +382,24 @@ internal partial class Worksheet
 					set
 					{
 						this.CheckWorkbook();
-						this.쓼.dbn.뽔(false, false, false, true, 鸞.쀉);
+						this.Owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 						bool changed = false;
-						CellCursor cursor = new CellCursor(this.쓼.dbn, false);
-						while (cursor.쎒() != null)
+						CellCursor cursor = new CellCursor(this.Owner.dbn, false);
+						while (cursor.GetCurrentCell() != null)
 						{
-							Fill format = cursor.쎒().톶();
+							Fill format = cursor.GetCurrentCell().Fill();
 							// Cells whose cell color is not theme-based are skipped, so their tint
 							// cannot be set here.
-							if (format.쟐().쑇() == 毫.ColorKind.셳)
+							if (format.GetColor().쑇() == 毫.ColorKind.셳)
 							{
-								毫 color = 毫.뽔(format.쟐().식(), (int)毫.뽔(value));
-								if (毫.뽔(format.쟐(), color) || !cursor.쎒().쭙() || format.종() == UnsetPattern)
+								毫 color = 毫.뽔(format.GetColor().식(), (int)毫.뽔(value));
+								if (毫.뽔(format.GetColor(), color) || !cursor.GetCurrentCell().ApplyFill() || format.GetPattern() == UnsetPattern)
 								{
-									CellFormat cell = cursor.셳();
-									format = this.얱.풊().숨(format);
-									format.쀉(color);
-									cell.뽔(this.얱.풊().삾(format));
-									cell.얱(true);
+									CellFormat cell = cursor.GetEditableCell();
+									format = this.workbook.풊().CreateCopy(format);
+									format.ApplyColor(color);
+									cell.SetFill(this.workbook.풊().Intern(format));
+									cell.SetApplyFill(true);
 									changed = true;
 								}
 							}
@@ -416,8 +414,8 @@ internal partial class Worksheet
 
 				internal Interior2(坪 workbook, CellFormatAccess owner)
 				{
-					this.얱 = workbook;
-					this.쓼 = owner;
+					this.workbook = workbook;
+					this.Owner = owner;
 				}
 
 				/// <summary>
@@ -426,41 +424,41 @@ internal partial class Worksheet
 				/// </summary>
 				internal void Merge(CellFormat cell)
 				{
-					Fill format = cell.톶();
-					if (毫.뽔(CellColor, format.쟐()))
+					Fill format = cell.Fill();
+					if (毫.뽔(CellColor, format.GetColor()))
 					{
 						CellColorDefined = false;
 					}
-					if (PatternKind != format.종())
+					if (PatternKind != format.GetPattern())
 					{
 						PatternKindDefined = false;
 					}
-					if (毫.뽔(PatternColorValue, format.윛()))
+					if (毫.뽔(PatternColorValue, format.GetPatternColor()))
 					{
-						this.식 = false;
+						this.PatternColorValueDefined = false;
 					}
 					// The gradient stays defined only while the pattern is uniform and every cell
 					// holds an equivalent gradient.
-					if (this.쑇)
+					if (this.GradientValueDefined)
 					{
 						if (PatternKindDefined)
 						{
-							if (this.쎒 != null && !this.쎒.쀉(format.줺()))
+							if (this.GradientValue != null && !this.GradientValue.IsEquivalent(format.Gradient()))
 							{
-								this.쑇 = false;
+								this.GradientValueDefined = false;
 								return;
 							}
 						}
 						else
 						{
-							this.쑇 = false;
+							this.GradientValueDefined = false;
 						}
 					}
 				}
 
 				internal void NotifyChanged()
 				{
-					this.쓼.dbn.뽔(InteriorChanged);
+					this.Owner.dbn.뽔(InteriorChanged);
 				}
 
 				/// <summary>
@@ -469,20 +467,20 @@ internal partial class Worksheet
 				/// </summary>
 				internal void Initialize(CellFormat cell)
 				{
-					Fill format = cell.톶();
-					CellColor = format.쟐();
+					Fill format = cell.Fill();
+					CellColor = format.GetColor();
 					CellColorDefined = true;
-					PatternKind = format.종();
+					PatternKind = format.GetPattern();
 					PatternKindDefined = true;
-					PatternColorValue = format.윛();
-					this.식 = true;
-					this.쎒 = format.줺();
-					this.쑇 = true;
+					PatternColorValue = format.GetPatternColor();
+					this.PatternColorValueDefined = true;
+					this.GradientValue = format.Gradient();
+					this.GradientValueDefined = true;
 				}
 
 				private void Refresh()
 				{
-					this.쓼.ㇱ();
+					this.Owner.ㇱ();
 					// With no fill, reported colors are reset so stale values from the merged
 					// formats are never returned.
 					if (PatternKind == UnsetPattern)
@@ -494,7 +492,7 @@ internal partial class Worksheet
 
 				private void CheckWorkbook()
 				{
-					this.얱.EnsureWorkbookOpen();
+					this.workbook.EnsureWorkbookOpen();
 				}
 
 				internal abstract class GradientBase : SpreadsheetGear.IGradient, SpreadsheetGear.IColorStops
@@ -508,7 +506,7 @@ internal partial class Worksheet
 						this.interior = interior;
 						// A gradient wrapper must only be built while the aggregate holds a
 						// gradient.
-						쎜.뽔(interior.쎒 != null);
+						쎜.뽔(interior.GradientValue != null);
 					}
 
 					SpreadsheetGear.IColorStops SpreadsheetGear.IGradient.ColorStops
@@ -524,7 +522,7 @@ internal partial class Worksheet
 					{
 						get
 						{
-							if (index < 0 || index >= this.GetFill().윛())
+							if (index < 0 || index >= this.GetFill().StopCount())
 							{
 								throw new IndexOutOfRangeException("Invalid color stop index.");
 							}
@@ -536,7 +534,7 @@ internal partial class Worksheet
 					{
 						get
 						{
-							return this.GetFill().윛();
+							return this.GetFill().StopCount();
 						}
 					}
 
@@ -544,23 +542,23 @@ internal partial class Worksheet
 					{
 						// Validates that the gradient is still present before mutating any cell.
 						this.GetFill();
-						CellFormatAccess owner = interior.쓼;
+						CellFormatAccess owner = interior.Owner;
 						owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 						bool changed = false;
 						int stopIndex = -1;
 						CellCursor cursor = new CellCursor(owner.dbn, false);
-						while (cursor.쎒() != null)
+						while (cursor.GetCurrentCell() != null)
 						{
 							// Only cells sharing the identical gradient instance are edited;
 							// others in the range keep their own gradient.
 							if (this.GetMatchingFill(cursor) != null)
 							{
-								坪 workbook = interior.얱;
-								CellFormat cell = cursor.셳();
-								Fill format = workbook.풊().숨(cell.톶());
-								stopIndex = format.줺().뽔(position);
-								cell.뽔(workbook.풊().삾(format));
-								cell.얱(true);
+								坪 workbook = interior.workbook;
+								CellFormat cell = cursor.GetEditableCell();
+								Fill format = workbook.풊().CreateCopy(cell.Fill());
+								stopIndex = format.Gradient().AddStop(position);
+								cell.SetFill(workbook.풊().Intern(format));
+								cell.SetApplyFill(true);
 								changed = true;
 							}
 							cursor.쀉();
@@ -577,20 +575,20 @@ internal partial class Worksheet
 					void SpreadsheetGear.IColorStops.Clear()
 					{
 						this.GetFill();
-						CellFormatAccess owner = interior.쓼;
+						CellFormatAccess owner = interior.Owner;
 						owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 						bool changed = false;
 						CellCursor cursor = new CellCursor(owner.dbn, false);
-						while (cursor.쎒() != null)
+						while (cursor.GetCurrentCell() != null)
 						{
 							if (this.GetMatchingFill(cursor) != null)
 							{
-								坪 workbook = interior.얱;
-								CellFormat cell = cursor.셳();
-								Fill format = workbook.풊().숨(cell.톶());
-								format.줺().삾();
-								cell.뽔(workbook.풊().삾(format));
-								cell.얱(true);
+								坪 workbook = interior.workbook;
+								CellFormat cell = cursor.GetEditableCell();
+								Fill format = workbook.풊().CreateCopy(cell.Fill());
+								format.Gradient().ClearStops();
+								cell.SetFill(workbook.풊().Intern(format));
+								cell.SetApplyFill(true);
 								changed = true;
 							}
 							cursor.쀉();
@@ -610,10 +608,10 @@ internal partial class Worksheet
 					{
 						interior.CheckWorkbook();
 						interior.Refresh();
-						Fill.GradientFill fill = interior.쎒;
+						Fill.GradientFill fill = interior.GradientValue;
 						// Throws once the range's fill is no longer a gradient of this wrapper's
 						// kind, so stale wrappers fail instead of editing other fills.
-						if (interior.쎒 == null || interior.PatternKind != this.GradientPattern)
+						if (interior.GradientValue == null || interior.PatternKind != this.GradientPattern)
 						{
 							throw new InvalidOperationException("Invalid gradient object.");
 						}
@@ -622,10 +620,10 @@ internal partial class Worksheet
 
 					private Fill.GradientFill GetMatchingFill(CellCursor cursor)
 					{
-						Fill.GradientFill fill = cursor.쎒().톶().줺();
+						Fill.GradientFill fill = cursor.GetCurrentCell().Fill().Gradient();
 						// Reference comparison: formats are interned, so equal gradients on
 						// different cells are expected to share one instance.
-						if ((object)fill != (object)interior.쎒)
+						if ((object)fill != (object)interior.GradientValue)
 						{
 							return null;
 						}
@@ -653,26 +651,26 @@ internal partial class Worksheet
 						{
 							get
 							{
-								return this.GetFill().쀉(index);
+								return this.GetFill().GetStopRgb(index);
 							}
 							set
 							{
 								this.GetFill();
-								CellFormatAccess owner = gradient.interior.쓼;
+								CellFormatAccess owner = gradient.interior.Owner;
 								owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
-								while (cursor.쎒() != null)
+								while (cursor.GetCurrentCell() != null)
 								{
 									Fill.GradientFill fill = this.GetMatchingFill(cursor);
-									if (fill != null && fill.쀉(index) != value)
+									if (fill != null && fill.GetStopRgb(index) != value)
 									{
 										坪 workbook = this.Workbook;
-										CellFormat cell = cursor.셳();
-										Fill format = workbook.풊().숨(cell.톶());
-										format.줺().뽔(index, 毫.뽔(value));
-										cell.뽔(workbook.풊().삾(format));
-										cell.얱(true);
+										CellFormat cell = cursor.GetEditableCell();
+										Fill format = workbook.풊().CreateCopy(cell.Fill());
+										format.Gradient().SetStopColor(index, 毫.뽔(value));
+										cell.SetFill(workbook.풊().Intern(format));
+										cell.SetApplyFill(true);
 										changed = true;
 									}
 									cursor.쀉();
@@ -688,31 +686,31 @@ internal partial class Worksheet
 						{
 							get
 							{
-								return this.GetFill().뽔(index);
+								return this.GetFill().GetStopPosition(index);
 							}
 							set
 							{
 								this.GetFill();
 								// Validates the position before touching any cell, so an
 								// out-of-range value changes nothing.
-								Fill.GradientFill.쀉(value);
-								CellFormatAccess owner = gradient.interior.쓼;
+								Fill.GradientFill.CheckPosition(value);
+								CellFormatAccess owner = gradient.interior.Owner;
 								owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
-								while (cursor.쎒() != null)
+								while (cursor.GetCurrentCell() != null)
 								{
 									Fill.GradientFill fill = this.GetMatchingFill(cursor);
-									if (fill != null && fill.뽔(index) != value)
+									if (fill != null && fill.GetStopPosition(index) != value)
 									{
 										坪 workbook = this.Workbook;
-										CellFormat cell = cursor.셳();
-										Fill format = workbook.풊().숨(cell.톶());
+										CellFormat cell = cursor.GetEditableCell();
+										Fill format = workbook.풊().CreateCopy(cell.Fill());
 										// Moving a stop can reorder the stops; the index is
 										// updated to follow this stop to its new slot.
-										index = format.줺().뽔(index, value);
-										cell.뽔(workbook.풊().삾(format));
-										cell.얱(true);
+										index = format.Gradient().SetStopPosition(index, value);
+										cell.SetFill(workbook.풊().Intern(format));
+										cell.SetApplyFill(true);
 										changed = true;
 									}
 									cursor.쀉();
@@ -728,30 +726,30 @@ internal partial class Worksheet
 						{
 							get
 							{
-								return this.GetFill().셳(index).식();
+								return this.GetFill().GetStopColor(index).식();
 							}
 							set
 							{
 								this.GetFill();
-								CellFormatAccess owner = gradient.interior.쓼;
+								CellFormatAccess owner = gradient.interior.Owner;
 								owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
-								while (cursor.쎒() != null)
+								while (cursor.GetCurrentCell() != null)
 								{
 									Fill.GradientFill fill = this.GetMatchingFill(cursor);
 									if (fill != null)
 									{
-										if (fill.셳(index).식() != value)
+										if (fill.GetStopColor(index).식() != value)
 										{
 											坪 workbook = this.Workbook;
-											CellFormat cell = cursor.셳();
-											Fill format = workbook.풊().숨(cell.톶());
+											CellFormat cell = cursor.GetEditableCell();
+											Fill format = workbook.풊().CreateCopy(cell.Fill());
 											// The new theme color takes its tint from the cell
 											// color, not from the stop's previous color.
-											format.줺().뽔(index, 毫.뽔(value, format.쟐().줺()));
-											cell.뽔(workbook.풊().삾(format));
-											cell.얱(true);
+											format.Gradient().SetStopColor(index, 毫.뽔(value, format.GetColor().줺()));
+											cell.SetFill(workbook.풊().Intern(format));
+											cell.SetApplyFill(true);
 											changed = true;
 										}
 									}
@@ -768,29 +766,29 @@ internal partial class Worksheet
 						{
 							get
 							{
-								return this.GetFill().셳(index).짯();
+								return this.GetFill().GetStopColor(index).짯();
 							}
 							set
 							{
 								// Tint is only settable on theme-based stops; for other stops the
 								// setter does nothing.
-								毫 color = this.GetFill().셳(index);
+								毫 color = this.GetFill().GetStopColor(index);
 								if (color.쑇() == 毫.ColorKind.셳)
 								{
-									CellFormatAccess owner = gradient.interior.쓼;
+									CellFormatAccess owner = gradient.interior.Owner;
 									owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 									bool changed = false;
 									CellCursor cursor = new CellCursor(owner.dbn, false);
-									while (cursor.쎒() != null)
+									while (cursor.GetCurrentCell() != null)
 									{
 										if (this.GetMatchingFill(cursor) != null && color.짯() != value)
 										{
 											坪 workbook = this.Workbook;
-											CellFormat cell = cursor.셳();
-											Fill format = workbook.풊().숨(cell.톶());
-											format.줺().뽔(index, 毫.뽔(color.식(), (int)毫.뽔(value)));
-											cell.뽔(workbook.풊().삾(format));
-											cell.얱(true);
+											CellFormat cell = cursor.GetEditableCell();
+											Fill format = workbook.풊().CreateCopy(cell.Fill());
+											format.Gradient().SetStopColor(index, 毫.뽔(color.식(), (int)毫.뽔(value)));
+											cell.SetFill(workbook.풊().Intern(format));
+											cell.SetApplyFill(true);
 											changed = true;
 										}
 										cursor.쀉();
@@ -806,20 +804,20 @@ internal partial class Worksheet
 						void SpreadsheetGear.IColorStop.Delete()
 						{
 							this.GetFill();
-							CellFormatAccess owner = gradient.interior.쓼;
+							CellFormatAccess owner = gradient.interior.Owner;
 							owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 							bool changed = false;
 							CellCursor cursor = new CellCursor(owner.dbn, false);
-							while (cursor.쎒() != null)
+							while (cursor.GetCurrentCell() != null)
 							{
 								if (this.GetMatchingFill(cursor) != null)
 								{
 									坪 workbook = this.Workbook;
-									CellFormat cell = cursor.셳();
-									Fill format = workbook.풊().숨(cell.톶());
-									format.줺().식(index);
-									cell.뽔(workbook.풊().삾(format));
-									cell.얱(true);
+									CellFormat cell = cursor.GetEditableCell();
+									Fill format = workbook.풊().CreateCopy(cell.Fill());
+									format.Gradient().RemoveStop(index);
+									cell.SetFill(workbook.풊().Intern(format));
+									cell.SetApplyFill(true);
 									changed = true;
 								}
 								cursor.쀉();
@@ -837,7 +835,7 @@ internal partial class Worksheet
 						{
 							get
 							{
-								return gradient.interior.얱;
+								return gradient.interior.workbook;
 							}
 						}
 
@@ -850,7 +848,7 @@ internal partial class Worksheet
 							Fill.GradientFill fill = gradient.GetFill();
 							// Guards against stops removed through another handle; the index may
 							// now exceed the stop count.
-							if (index >= fill.윛())
+							if (index >= fill.StopCount())
 							{
 								throw new InvalidOperationException("Invalid color stop index.");
 							}
@@ -878,26 +876,26 @@ internal partial class Worksheet
 						{
 							get
 							{
-								return this.GetFill().왦();
+								return this.GetFill().GetDegree();
 							}
 							set
 							{
 								this.GetFill();
-								CellFormatAccess owner = interior.쓼;
+								CellFormatAccess owner = interior.Owner;
 								owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
-								while (cursor.쎒() != null)
+								while (cursor.GetCurrentCell() != null)
 								{
 									Fill.GradientFill fill = base.GetMatchingFill(cursor);
-									if (fill != null && fill.왦() != value)
+									if (fill != null && fill.GetDegree() != value)
 									{
-										坪 workbook = interior.얱;
-										CellFormat cell = cursor.셳();
-										Fill format = workbook.풊().숨(cell.톶());
-										format.줺().쑇(value);
-										cell.뽔(workbook.풊().삾(format));
-										cell.얱(true);
+										坪 workbook = interior.workbook;
+										CellFormat cell = cursor.GetEditableCell();
+										Fill format = workbook.풊().CreateCopy(cell.Fill());
+										format.Gradient().SetDegree(value);
+										cell.SetFill(workbook.풊().Intern(format));
+										cell.SetApplyFill(true);
 										changed = true;
 									}
 									cursor.쀉();
@@ -928,29 +926,29 @@ internal partial class Worksheet
 						{
 							get
 							{
-								return base.GetFill().얱();
+								return base.GetFill().GetBottom();
 							}
 							set
 							{
 								base.GetFill();
 								// All four rectangle edges share the same range check before any
 								// cell is edited.
-								Fill.GradientFill.삾(value);
-								CellFormatAccess owner = interior.쓼;
+								Fill.GradientFill.CheckEdge(value);
+								CellFormatAccess owner = interior.Owner;
 								owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
-								while (cursor.쎒() != null)
+								while (cursor.GetCurrentCell() != null)
 								{
 									Fill.GradientFill fill = base.GetMatchingFill(cursor);
-									if (fill != null && fill.얱() != value)
+									if (fill != null && fill.GetBottom() != value)
 									{
-										坪 workbook = interior.얱;
-										CellFormat cell = cursor.셳();
-										Fill format = workbook.풊().숨(cell.톶());
-										format.줺().쎒(value);
-										cell.뽔(workbook.풊().삾(format));
-										cell.얱(true);
+										坪 workbook = interior.workbook;
+										CellFormat cell = cursor.GetEditableCell();
+										Fill format = workbook.풊().CreateCopy(cell.Fill());
+										format.Gradient().SetBottom(value);
+										cell.SetFill(workbook.풊().Intern(format));
+										cell.SetApplyFill(true);
 										changed = true;
 									}
 									cursor.쀉();
@@ -966,27 +964,27 @@ internal partial class Worksheet
 						{
 							get
 							{
-								return base.GetFill().쓼();
+								return base.GetFill().GetLeft();
 							}
 							set
 							{
 								base.GetFill();
-								Fill.GradientFill.삾(value);
-								CellFormatAccess owner = interior.쓼;
+								Fill.GradientFill.CheckEdge(value);
+								CellFormatAccess owner = interior.Owner;
 								owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
-								while (cursor.쎒() != null)
+								while (cursor.GetCurrentCell() != null)
 								{
 									Fill.GradientFill fill = base.GetMatchingFill(cursor);
-									if (fill != null && fill.쓼() != value)
+									if (fill != null && fill.GetLeft() != value)
 									{
-										坪 workbook = interior.얱;
-										CellFormat cell = cursor.셳();
-										Fill format = workbook.풊().숨(cell.톶());
-										format.줺().식(value);
-										cell.뽔(workbook.풊().삾(format));
-										cell.얱(true);
+										坪 workbook = interior.workbook;
+										CellFormat cell = cursor.GetEditableCell();
+										Fill format = workbook.풊().CreateCopy(cell.Fill());
+										format.Gradient().SetLeft(value);
+										cell.SetFill(workbook.풊().Intern(format));
+										cell.SetApplyFill(true);
 										changed = true;
 									}
 									cursor.쀉();
@@ -1002,27 +1000,27 @@ internal partial class Worksheet
 						{
 							get
 							{
-								return base.GetFill().쑇();
+								return base.GetFill().GetRight();
 							}
 							set
 							{
 								base.GetFill();
-								Fill.GradientFill.삾(value);
-								CellFormatAccess owner = interior.쓼;
+								Fill.GradientFill.CheckEdge(value);
+								CellFormatAccess owner = interior.Owner;
 								owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
-								while (cursor.쎒() != null)
+								while (cursor.GetCurrentCell() != null)
 								{
 									Fill.GradientFill fill = base.GetMatchingFill(cursor);
-									if (fill != null && fill.쑇() != value)
+									if (fill != null && fill.GetRight() != value)
 									{
-										坪 workbook = interior.얱;
-										CellFormat cell = cursor.셳();
-										Fill format = workbook.풊().숨(cell.톶());
-										format.줺().숨(value);
-										cell.뽔(workbook.풊().삾(format));
-										cell.얱(true);
+										坪 workbook = interior.workbook;
+										CellFormat cell = cursor.GetEditableCell();
+										Fill format = workbook.풊().CreateCopy(cell.Fill());
+										format.Gradient().SetRight(value);
+										cell.SetFill(workbook.풊().Intern(format));
+										cell.SetApplyFill(true);
 										changed = true;
 									}
 									cursor.쀉();
@@ -1038,27 +1036,27 @@ internal partial class Worksheet
 						{
 							get
 							{
-								return base.GetFill().쎒();
+								return base.GetFill().GetTop();
 							}
 							set
 							{
 								base.GetFill();
-								Fill.GradientFill.삾(value);
-								CellFormatAccess owner = interior.쓼;
+								Fill.GradientFill.CheckEdge(value);
+								CellFormatAccess owner = interior.Owner;
 								owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 								bool changed = false;
 								CellCursor cursor = new CellCursor(owner.dbn, false);
-								while (cursor.쎒() != null)
+								while (cursor.GetCurrentCell() != null)
 								{
 									Fill.GradientFill fill = base.GetMatchingFill(cursor);
-									if (fill != null && fill.쎒() != value)
+									if (fill != null && fill.GetTop() != value)
 									{
-										坪 workbook = interior.얱;
-										CellFormat cell = cursor.셳();
-										Fill format = workbook.풊().숨(cell.톶());
-										format.줺().셳(value);
-										cell.뽔(workbook.풊().삾(format));
-										cell.얱(true);
+										坪 workbook = interior.workbook;
+										CellFormat cell = cursor.GetEditableCell();
+										Fill format = workbook.풊().CreateCopy(cell.Fill());
+										format.Gradient().SetTop(value);
+										cell.SetFill(workbook.풊().Intern(format));
+										cell.SetApplyFill(true);
 										changed = true;
 									}
 									cursor.쀉();

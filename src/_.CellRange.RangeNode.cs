@@ -100,7 +100,7 @@ internal partial class Worksheet
 					this.autoFilter = new AutoFilterImpl(worksheet, worksheet.autoFilter);
 					// When filters are captured, the filter's own rows are saved as well, even
 					// outside the range.
-					this.뽔(ref worksheet.rowFlags, ref this.rowFlagBlock, this.autoFilter.줺(), this.autoFilter.종(), 1048575);
+					this.뽔(ref worksheet.rowFlags, ref this.rowFlagBlock, this.autoFilter.GetFirstRow(), this.autoFilter.GetLastRow(), 1048575);
 				}
 				if ((options & RestoreOptions.ConditionalFormats) != 0)
 				{
@@ -223,7 +223,7 @@ internal partial class Worksheet
 
 			internal void CheckRange()
 			{
-				this.range.쓼();
+				this.range.CheckAccess();
 			}
 
 			/// <summary>

@@ -863,7 +863,7 @@ internal partial class CellColumn : 㡎
 			{
 				int linkIndex = Cells.Items[context.ParseCursor.Column].쭙();
 				ref ChainLink link = ref links[linkIndex];
-				骕 chain = link.폕();
+				CalcChain chain = link.폕();
 				int linkEnd = link.End;
 				int row = context.ParseCursor.Row;
 				// The cursor jumps to the last row the link covers, capped at EndRow; the 쀉() call

@@ -84,7 +84,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		public StyleElementReader element;
 		public Worksheet sheet;
-		public XlsxReader.AppVersionFlags options;
+		public 坪.AppVersionFlags options;
 		internal void ReadElement()
 		{
 			if (element.LocalName() == "sheetPr")
@@ -105,7 +105,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					// The Excel2007 flag is passed so the cell loader can take that writer's
 					// output into account.
-					sheet.ReadSheetData(element, (options & XlsxReader.AppVersionFlags.Excel2007) != 0);
+					sheet.ReadSheetData(element, (options & 坪.AppVersionFlags.Excel2007) != 0);
 					((戅)sheet).FinishCellLoad();
 				}
 			}
@@ -135,9 +135,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			else if (element.LocalName() == "phoneticPr")
 				element.SkipElement();
 			else if (element.LocalName() == "conditionalFormatting")
-				sheet.borderResolver.Load(element, (options & XlsxReader.AppVersionFlags.Excel2010) != 0);
+				sheet.borderResolver.Load(element, (options & 坪.AppVersionFlags.Excel2010) != 0);
 			else if (element.LocalName() == "dataValidations")
-				sheet.comments.Load(element, (options & XlsxReader.AppVersionFlags.Excel2010) != 0);
+				sheet.comments.Load(element, (options & 坪.AppVersionFlags.Excel2010) != 0);
 			else if (element.LocalName() == "hyperlinks")
 				sheet.cellRules.Load(element);
 			else if (element.LocalName() == "printOptions")
@@ -176,8 +176,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// as it is.
 				if (sheet.loadOptions.ReadObjects)
 				{
-					element.GetContext().SetClient(sheet);
-					ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.Read(element);
+					element.GetPackage().PushShapeRegistry(sheet);
+					ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.ReadControls(element);
 				}
 			}
 			else if (element.LocalName() == "webPublishItems")
@@ -196,8 +196,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								if (sheet.loadOptions.ReadObjects)
 								{
-									element.GetContext().SetClient(sheet);
-									ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.Read(element);
+									element.GetPackage().PushShapeRegistry(sheet);
+									ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.ReadControls(element);
 								}
 							}
 							else
@@ -226,7 +226,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// The uri attribute must be read before the children, because it decides how they
 				// are parsed.
 				if (uriReader.state == ExtensionState.ConditionalFormattings)
-					element.ReadChildren(OpenXmlPackage.ExcelX14Namespace, delegate
+					element.ReadChildren(OpenXmlPackage.X14Namespace, delegate
 					{
 						if (element.LocalName() == "conditionalFormattings")
 							sheet.borderResolver.Load(element);
@@ -544,10 +544,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (this.sheet.loadOptions.ReadObjects)
 				{
 					// The related part is disposed once the drawing has been read from it.
-					StyleElementReader part = this.element.OpenRelatedPart(relationshipId);
+					StyleElementReader part = this.element.OpenRelatedReader(relationshipId);
 					using (part)
 					{
-						part.GetContext().SetClient(this.sheet);
+						part.GetPackage().PushShapeRegistry(this.sheet);
 						ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.ReadDrawing(this.sheet.GetShapes(), part);
 					}
 				}
@@ -568,11 +568,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				string a = (this.element as XmlPartReader).GetValue();
 				if (this.sheet.loadOptions.ReadObjects)
 				{
-					VmlPart part = this.element.OpenVmlPart(a);
+					ㇱ part = this.element.OpenRelatedPart(a);
 					using (part)
 					{
-						part.GetContext().SetClient(this.sheet);
-						ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Load(this.sheet.GetShapes(), part);
+						part.GetPackage().PushShapeRegistry(this.sheet);
+						ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Read(this.sheet.GetShapes(), part);
 					}
 					// The drawing is registered only when objects are read, after its shapes have
 					// loaded.
@@ -593,15 +593,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (element.CurrentLocalName() == "id")
 			{
 				string relationshipId = (this.element as XmlPartReader).GetValue();
-				VmlPart part = this.element.OpenVmlPart(relationshipId);
+				ㇱ part = this.element.OpenRelatedPart(relationshipId);
 				using (part)
 				{
 					ShapeFactory.ShapeImpl.ShapeCollection shapes = this.sheet.GetControlShapes();
 					// The client is set on the shared context only for the duration of the load
 					// and is cleared afterwards.
-					part.GetContext().SetClient(shapes.GetClient());
-					ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Load(shapes, part);
-					part.GetContext().ClearClient(shapes.GetClient());
+					part.GetPackage().PushShapeRegistry(shapes.GetOwner());
+					ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Read(shapes, part);
+					part.GetPackage().PopShapeRegistry(shapes.GetOwner());
 				}
 			}
 			else
@@ -732,7 +732,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					column.flags |= ColumnFlags.Hidden;
 					column.width = -1;
 				}
-				CellFormat style = element.GetContext().Workbook.Styles.Get(column.styleIndex);
+				CellFormat style = element.GetPackage().Workbook.Styles.Get(column.styleIndex);
 				// Columns skipped between the previous col element and this one get the default
 				// style, so gaps do not inherit a neighbour's style. This relies on col elements
 				// arriving in ascending order.

@@ -875,43 +875,43 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			private int conditionIndex;
 
-			public IAboveAverage AboveAverage => this.윛().AboveAverageSettings();
+			public IAboveAverage AboveAverage => this.GetFormat().AboveAverageSettings();
 
-			public IRange AppliesTo => this.윛().ょ();
+			public IRange AppliesTo => this.GetFormat().ょ();
 
 			public IBorders Borders {
 				get {
-					if (!this.윛().츭()) {
+					if (!this.GetFormat().츭()) {
 						return null;
 					}
 					return new mc(this, mc.md.숨);
 				}
 			}
 
-			public IColorScale ColorScale => this.윛().ColorScaleSettings();
+			public IColorScale ColorScale => this.GetFormat().ColorScaleSettings();
 
-			public IDatabar Databar => this.윛().DataBarSettings();
+			public IDatabar Databar => this.GetFormat().DataBarSettings();
 
-			public TimePeriods DateOperator => this.윛().TimePeriod();
+			public TimePeriods DateOperator => this.GetFormat().TimePeriod();
 
 			public IFont Font {
 				get {
-					if (!this.윛().츭()) {
+					if (!this.GetFormat().츭()) {
 						return null;
 					}
 					return this;
 				}
 			}
 
-			public string Formula1 => this.윛().쀉(this.쑇().Row, this.쑇().Column);
+			public string Formula1 => this.GetFormat().쀉(this.쑇().Row, this.쑇().Column);
 
-			public string Formula2 => this.윛().뽔(this.쑇().Row, this.쑇().Column);
+			public string Formula2 => this.GetFormat().뽔(this.쑇().Row, this.쑇().Column);
 
-			public IIconSetCondition IconSetCondition => this.윛().IconSetSettings();
+			public IIconSetCondition IconSetCondition => this.GetFormat().IconSetSettings();
 
 			public IInterior Interior {
 				get {
-					if (!this.윛().츭()) {
+					if (!this.GetFormat().츭()) {
 						return null;
 					}
 					return this;
@@ -920,7 +920,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			public string NumberFormat {
 				get {
-					Worksheet.RuleComparer.ConditionalFormat format = this.윛();
+					Worksheet.RuleComparer.ConditionalFormat format = this.GetFormat();
 					if (format.츭()) {
 						NumberFormat numberFormat = format.큌();
 						if (numberFormat != null) {
@@ -931,7 +931,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return null;
 				}
 				set {
-					if (!this.윛().츭()) {
+					if (!this.GetFormat().츭()) {
 						throw new NotSupportedException();
 					}
 
@@ -945,93 +945,93 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						buffer.턁().식(ref buffer.formulaBuffer);
 					}
 
-					NumberFormat numberFormat = this.숨().Ớ().뽔(buffer.formulaBuffer, false);
+					NumberFormat numberFormat = this.GetWorkbook().Ớ().뽔(buffer.formulaBuffer, false);
 					if (numberFormat == null) {
 						throw new ArgumentException("Invalid number format.");
 					}
 
-					mb edit = new mb(this);
-					if ((object)edit.삾().큌() != numberFormat) {
-						edit.쀉().뽔(numberFormat);
+					FormatEditor edit = new FormatEditor(this);
+					if ((object)edit.Original().큌() != numberFormat) {
+						edit.Edit().뽔(numberFormat);
 					}
 
-					edit.뽔();
+					edit.Commit();
 				}
 			}
 
-			public FormatConditionOperator Operator => this.윛().FormatOperator();
+			public FormatConditionOperator Operator => this.GetFormat().FormatOperator();
 
 			public bool StopIfTrue {
 				get {
-					return this.윛().StopIfTrue2();
+					return this.GetFormat().StopIfTrue2();
 				}
 				set {
-					Worksheet.RuleComparer.ConditionalFormat format = this.윛();
+					Worksheet.RuleComparer.ConditionalFormat format = this.GetFormat();
 					if (format.StopIfTrue2() != value) {
 						format.셳(value);
-						this.쀉();
+						this.NotifyChanged();
 					}
 				}
 			}
 
-			public string Text => this.윛().TextFormulaString();
+			public string Text => this.GetFormat().TextFormulaString();
 
-			public ContainsOperator TextOperator => this.윛().TextContainsOperator();
+			public ContainsOperator TextOperator => this.GetFormat().TextContainsOperator();
 
-			public ITop10 Top10 => this.윛().Top10Settings();
+			public ITop10 Top10 => this.GetFormat().Top10Settings();
 
-			public FormatConditionType Type => this.윛().ConditionType();
+			public FormatConditionType Type => this.GetFormat().ConditionType();
 
-			public IUniqueValues UniqueValues => this.윛().UniqueSettings();
+			public IUniqueValues UniqueValues => this.GetFormat().UniqueSettings();
 
 			public void Modify(SpreadsheetGear.FormatConditionType type)
 			{
-				this.식().borderResolver.뽔(type);
+				this.GetWorksheet().borderResolver.뽔(type);
 				this.ApplyModification(type, FormatConditionOperator.None, ContainsOperator.None, TimePeriods.None, null, null, null);
 			}
 
 			public void Modify(SpreadsheetGear.FormatConditionType type, FormatConditionOperator op, string formula1, string formula2)
 			{
-				this.식().borderResolver.뽔(type, ref op, formula1, formula2);
+				this.GetWorksheet().borderResolver.뽔(type, ref op, formula1, formula2);
 				this.ApplyModification(type, op, ContainsOperator.None, TimePeriods.None, formula1, formula2, null);
 			}
 
 			public void Modify(SpreadsheetGear.FormatConditionType type, ContainsOperator textOperator, string comparisonText)
 			{
-				this.식().borderResolver.뽔(type, textOperator, comparisonText);
+				this.GetWorksheet().borderResolver.뽔(type, textOperator, comparisonText);
 				this.ApplyModification(type, FormatConditionOperator.None, textOperator, TimePeriods.None, null, null, comparisonText);
 			}
 
 			public void Modify(SpreadsheetGear.FormatConditionType type, TimePeriods periodOperator)
 			{
-				this.식().borderResolver.뽔(type, periodOperator);
+				this.GetWorksheet().borderResolver.뽔(type, periodOperator);
 				this.ApplyModification(type, FormatConditionOperator.None, ContainsOperator.None, periodOperator, null, null, null);
 			}
 
 			private void ApplyModification(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.FormatConditionOperator op, SpreadsheetGear.ContainsOperator textOperator, SpreadsheetGear.TimePeriods periodOperator, string formula1, string formula2, string comparisonText)
 			{
-				this.쟐();
-				Worksheet sheet = this.식();
+				this.CheckCollection();
+				Worksheet sheet = this.GetWorksheet();
 				壔.Formula2 first = null;
 				壔.Formula2 second = null;
 				try {
-					mb edit = new mb(this);
+					FormatEditor edit = new FormatEditor(this);
 					// Both parsed formulas are released in the finally block whether the edit
 					// succeeds or throws.
 					sheet.borderResolver.뽔(type, op, textOperator, periodOperator, formula1, formula2, comparisonText, this.쓼(), out first, out second);
 					// The format is only rewritten when the new settings differ from the current
 					// ones.
-					if (!edit.삾().쀉(type, op, textOperator, periodOperator, first, second)) {
-						Worksheet.RuleComparer.ConditionalFormat format = edit.쀉();
+					if (!edit.Original().쀉(type, op, textOperator, periodOperator, first, second)) {
+						Worksheet.RuleComparer.ConditionalFormat format = edit.Edit();
 						format.뽔(type, op, textOperator, periodOperator, first, second);
-						if (this.쎒()) {
+						if (this.IsModifying()) {
 							format.ClearHandler();
 						}
 
 						format.Owner().쑇();
 					}
 
-					edit.뽔(躐.삾);
+					edit.Commit(躐.삾);
 				} finally {
 					first?.堟(((戅)sheet).뽔());
 					second?.堟(((戅)sheet).뽔());
@@ -1040,7 +1040,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			public void ModifyAppliesToRange(SpreadsheetGear.IRange range)
 			{
-				Worksheet.RuleComparer.ConditionalFormat format = this.윛();
+				Worksheet.RuleComparer.ConditionalFormat format = this.GetFormat();
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = format.Owner();
 				Worksheet.CellRange newRange = range as Worksheet.CellRange;
 				if (!rule.쀉(newRange)) {

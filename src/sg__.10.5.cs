@@ -15,7 +15,7 @@ if (argument.뜒()) {
 argument.譲(ref state, lookupValue);
 }
 else {
-argument.魑(ref state, lookupValue);
+argument.Calc(ref state, lookupValue);
 }
 if (state.HasError) {
 state.PopSlot();
@@ -25,7 +25,7 @@ state.鳮(savedFlag);
 bool isArray = ꂪ(ref state, argument, lookupValue);
 state.PushSlot();
 壔.凇 values = state.ActiveSegment;
-this.dji[1].魑(ref state, values);
+this.dji[1].Calc(ref state, values);
 壔.凇 order = null;
 if (this.ChildCount() == 3) {
 state.PushSlot();
@@ -35,7 +35,7 @@ if (argument.뜒()) {
 argument.譲(ref state, order);
 }
 else {
-argument.魑(ref state, order);
+argument.Calc(ref state, order);
 }
 if (ꂪ(ref state, argument, order)) {
 isArray = true;
@@ -47,7 +47,7 @@ this.鷝(ref state, stackBase + 1, false);
 result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
 }
 else {
-this.魑(ref state, result);
+this.Calc(ref state, result);
 }
 }
 else {
@@ -58,7 +58,7 @@ state.鳮(savedFlag);
 }
 }
 else {
-this.魑(ref state, result);
+this.Calc(ref state, result);
 }
 }
 internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {
@@ -73,22 +73,22 @@ internal override bool 赐(int index) {
 return index > 0;
 }
 private void EvaluateAll(ref CalcEngine.CalcContext state, 壔.凇 result) {
-this.dji[0].魑(ref state, result);
+this.dji[0].Calc(ref state, result);
 state.PushSlot();
 壔.凇 values = state.ActiveSegment;
-this.dji[1].魑(ref state, values);
+this.dji[1].Calc(ref state, values);
 壔.凇 order = null;
 if (this.ChildCount() == 3) {
 state.PushSlot();
 order = state.ActiveSegment;
-this.dji[2].魑(ref state, order);
+this.dji[2].Calc(ref state, order);
 }
 this.FindPosition(ref state, (壔.匬)result, result, values, order);
 state.ꊈ(this.ChildCount() - 1);
 }
 /// <summary>
 /// Computes the 1-based position of lookupValue within values after the collected numbers are
-/// sorted in place on the ecl stack. A null or zero order counts from the largest value down; a
+/// sorted in place on the Stats stack. A null or zero order counts from the largest value down; a
 /// non-zero order counts from the smallest value up.
 /// </summary>
 private void FindPosition(ref CalcEngine.CalcContext state, 壔.匬 result, 壔.凇 lookupValue, 壔.凇 values, 壔.凇 order) {
@@ -96,24 +96,24 @@ if (state.HasError) {
 result.SetValue(state.Error);
 }
 else {
-壔.Formula2 savedNode = state.ecl.ddl;
-壔.䆱.EvalMode savedMode = state.ecl.뉧;
-int start = state.ecl.ddp();
+壔.Formula2 savedNode = state.Stats.CurrentFunction;
+壔.StatsContext.EvalMode savedMode = state.Stats.Mode;
+int start = state.Stats.Evaluations();
 double_ target = lookupValue.dmc(ref state);
 // Evaluation is switched to a collecting mode with this node as the owner so that values pushes
-// its numbers onto the ecl stack. The saved mode and node are restored below, on both the found
+// its numbers onto the Stats stack. The saved mode and node are restored below, on both the found
 // and the not-found paths.
-state.ecl.뉧 = 壔.䆱.EvalMode.鳮;
-state.ecl.ddl = this;
+state.Stats.Mode = 壔.StatsContext.EvalMode.鳮;
+state.Stats.CurrentFunction = this;
 values.ꆙ(ref state);
-int count = state.ecl.ddp() - start;
+int count = state.Stats.Evaluations() - start;
 bool ascending = order != null && order.dmc(ref state) != 0;
 if (state.렁()) {
 // The slice from start up to ddp()-1 is treated as sorted ascending and binary-searched for an
 // exact match. A target that is missing from that slice yields #N/A.
-double_[] sorted = state.ecl.ꨀ();
+double_[] sorted = state.Stats.EvaluationStack();
 int low = start;
-int high = state.ecl.ddp() - 1;
+int high = state.Stats.Evaluations() - 1;
 int mid = (low + high) / 2;
 for (;;) {
 if (low > high) {
@@ -156,9 +156,9 @@ first--;
 }
 // This averages the descending rank across the tie run. For example, with ddp()=10 and ties at
 // 5..7, the rank is 10 - (7+5)/2 = 4.
-result.SetValue(state.ecl.ddp() - (mid + first) / 2d);
+result.SetValue(state.Stats.Evaluations() - (mid + first) / 2d);
 }else {
-result.SetValue((double_)(state.ecl.ddp() - mid));
+result.SetValue((double_)(state.Stats.Evaluations() - mid));
 }
 break;
 }
@@ -168,10 +168,10 @@ mid = (low + high) / 2;
 }
 // This drops the collected numbers and restores the prior evaluation context, so nested
 // evaluations see the stack exactly as it was.
-state.ecl.ꕕ(start);
-state.ecl.뉧 = savedMode;
-state.ecl.ddl = savedNode;
-state.ecl.ꑦ();
+state.Stats.SetEvaluations(start);
+state.Stats.Mode = savedMode;
+state.Stats.CurrentFunction = savedNode;
+state.Stats.EndScope();
 }
 }
 }
@@ -187,25 +187,25 @@ internal WorkdayBase(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] argument
 /// 0..2958465 raise #NUM!. When the restricted flag is set, only dates between ddn and ddo are
 /// kept. Holidays that fall on a weekend day are dropped, so they are never subtracted twice.
 /// </summary>
-internal override void 仃(ref CalcEngine.CalcContext state, double_ value) {
+internal override void PostProcess(ref CalcEngine.CalcContext state, double_ value) {
 int serial = (int)value;
 if (!state.HasError) {
 if (serial < 0 || serial > 2958465) {
 state.Error = ValueError.Num;
 return;
 }
-if (!state.ecl.궼 || (serial >= state.ecl.ddn && serial <= state.ecl.ddo)) {
+if (!state.Stats.HasDateWindow || (serial >= state.Stats.WindowStart && serial <= state.Stats.WindowEnd)) {
 浕 date = default(浕);
 date.龻((double)serial, this.黌());
 // DayIndexMap turns the day-of-week number (1..7) into a mask position (0..6). For example, day 1
 // maps to position 6 and day 2 maps to position 0.
-if (state.ecl.곍.ꂪ((int)DayIndexMap[date.꾚()]) == '0') {
-state.ecl.黌(value);
+if (state.Stats.WeekendMask.ꂪ((int)DayIndexMap[date.꾚()]) == '0') {
+state.Stats.NextStatistical(value);
 }
 }
 }
 }
-internal override void 侲(ref CalcEngine.CalcContext state) {
+internal override void PostProcess(ref CalcEngine.CalcContext state) {
 state.Error = ValueError.Value;
 }
 internal override void 傡(ref CalcEngine.CalcContext state, bool value) {
@@ -328,7 +328,7 @@ internal static EscapedNameBuffer DefaultWeekend = new EscapedNameBuffer("000001
 internal class WorkdayFunction : 壔.WorkdayBase {
 internal WorkdayFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
 }
-internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result) {
+internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result) {
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
@@ -338,7 +338,7 @@ if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
 else {
-this.dji[2].魑(ref state, weekendArgument);
+this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.렁()) {
@@ -349,7 +349,7 @@ if (this.dji[3].뜒()) {
 this.dji[3].譲(ref state, result);
 }
 else {
-this.dji[3].魑(ref state, result);
+this.dji[3].Calc(ref state, result);
 }
 }
 }
@@ -373,7 +373,7 @@ if (argument.뜒()) {
 argument.譲(ref state, value);
 }
 else {
-argument.魑(ref state, value);
+argument.Calc(ref state, value);
 }
 if (this.赐(i) && ꂪ(ref state, argument, value)) {
 hasArray = true;
@@ -385,7 +385,7 @@ this.鷝(ref state, stackBase + 1, false);
 result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
 }
 else {
-this.魑(ref state, result);
+this.Calc(ref state, result);
 }
 }
 else {
@@ -394,7 +394,7 @@ result.SetValue(state.Error);
 state.ꊈ(state.SegmentIndex - stackBase);
 state.鳮(savedFlag);
 }else {
-this.魑(ref state, result);
+this.Calc(ref state, result);
 }
 }
 internal override bool 赐(int index) {
@@ -423,7 +423,7 @@ if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
 else {
-this.dji[2].魑(ref state, weekendArgument);
+this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.렁()) {
@@ -436,7 +436,7 @@ if (this.dji[3].뜒()) {
 this.dji[3].譲(ref state, holidays);
 }
 else {
-this.dji[3].魑(ref state, holidays);
+this.dji[3].Calc(ref state, holidays);
 }
 }
 }
@@ -454,7 +454,7 @@ if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
 else {
-this.dji[2].魑(ref state, weekendArgument);
+this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.렁()) {
@@ -467,7 +467,7 @@ if (this.dji[3].뜒()) {
 this.dji[3].譲(ref state, holidays);
 }
 else {
-this.dji[3].魑(ref state, holidays);
+this.dji[3].Calc(ref state, holidays);
 }
 }
 }
@@ -503,32 +503,32 @@ return (double)current;
 int target = 0;
 int holidayEnd = -1;
 int holidayIndex = -1;
-state.ecl.ꍷ();
-壔.Formula2 savedNode = state.ecl.ddl;
-壔.䆱.EvalMode savedMode = state.ecl.뉧;
-int stackBase = state.ecl.ddp();
-EscapedNameBuffer savedWeekend = state.ecl.곍;
-bool savedRestricted = state.ecl.궼;
+state.Stats.BeginScope();
+壔.Formula2 savedNode = state.Stats.CurrentFunction;
+壔.StatsContext.EvalMode savedMode = state.Stats.Mode;
+int stackBase = state.Stats.Evaluations();
+EscapedNameBuffer savedWeekend = state.Stats.WeekendMask;
+bool savedRestricted = state.Stats.HasDateWindow;
 // Holidays are collected unrestricted (궼 = false) but filtered against the weekend, and then
 // sorted. holidayIndex is set to the first holiday that lies after the start when moving forward,
 // or to the last one before the start when moving backward.
 if (holidays != null && !holidays.맟()) {
-state.ecl.곍 = weekend;
-state.ecl.뉧 = 壔.䆱.EvalMode.鳮;
-state.ecl.ddl = this;
-state.ecl.궼 = false;
+state.Stats.WeekendMask = weekend;
+state.Stats.Mode = 壔.StatsContext.EvalMode.鳮;
+state.Stats.CurrentFunction = this;
+state.Stats.HasDateWindow = false;
 this.鷝(ref state, holidays);
-if (!state.HasError && state.ecl.ddp() > stackBase) {
-sg_ꚅ.龻(state.ecl.ꨀ(), stackBase, state.ecl.ddp() - stackBase);
-holidayEnd = state.ecl.ddp();
+if (!state.HasError && state.Stats.Evaluations() > stackBase) {
+sg_ꚅ.龻(state.Stats.EvaluationStack(), stackBase, state.Stats.Evaluations() - stackBase);
+holidayEnd = state.Stats.Evaluations();
 for (int i = stackBase; i < holidayEnd; i++) {
-if ((int)state.ecl.ꨀ()[i] >= current) {
+if ((int)state.Stats.EvaluationStack()[i] >= current) {
 if (remaining < 0) {
 holidayIndex = i - 1;
 break;
 }
 holidayIndex = i;
-if ((int)state.ecl.ꨀ()[i] != current) {
+if ((int)state.Stats.EvaluationStack()[i] != current) {
 break;
 }
 holidayIndex++;
@@ -567,7 +567,7 @@ dayOfWeek = 1;
 }
 target = current + weeks * 7;
 // Each holiday inside the skipped span adds one more working day that still has to be walked.
-while (holidayIndex < holidayEnd && (int)state.ecl.ꨀ()[holidayIndex] <= target) {
+while (holidayIndex < holidayEnd && (int)state.Stats.EvaluationStack()[holidayIndex] <= target) {
 holidayIndex++;
 left++;
 }
@@ -575,7 +575,7 @@ if (target <= 2958465) {
 while (left > 0) {
 // The value 48 is the character '0', meaning a working day in the mask.
 if (weekend.ꂪ((int)壔.WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
-if (holidayIndex < holidayEnd && (int)state.ecl.ꨀ()[holidayIndex] <= target) {
+if (holidayIndex < holidayEnd && (int)state.Stats.EvaluationStack()[holidayIndex] <= target) {
 holidayIndex++;
 }else {
 previous = left;
@@ -611,7 +611,7 @@ dayOfWeek = 7;
 // from holidayIndex.
 target = current - weeks * 7;
 if (holidayIndex > -1) {
-while (holidayIndex >= stackBase && (int)state.ecl.ꨀ()[holidayIndex] > target) {
+while (holidayIndex >= stackBase && (int)state.Stats.EvaluationStack()[holidayIndex] > target) {
 holidayIndex--;
 left++;
 }
@@ -619,7 +619,7 @@ left++;
 if (target >= 0) {
 while (left > 0) {
 if (weekend.ꂪ((int)壔.WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
-if (holidayIndex >= 0 && (int)state.ecl.ꨀ()[holidayIndex] >= target) {
+if (holidayIndex >= 0 && (int)state.Stats.EvaluationStack()[holidayIndex] >= target) {
 holidayIndex--;
 }else {
 previous = left;
@@ -640,12 +640,12 @@ target--;
 }
 // The context is restored before the range check, so that the error path leaves the stack and the
 // flags intact.
-state.ecl.궼 = savedRestricted;
-state.ecl.곍 = savedWeekend;
-state.ecl.ꕕ(stackBase);
-state.ecl.뉧 = savedMode;
-state.ecl.ddl = savedNode;
-state.ecl.ꑦ();
+state.Stats.HasDateWindow = savedRestricted;
+state.Stats.WeekendMask = savedWeekend;
+state.Stats.SetEvaluations(stackBase);
+state.Stats.Mode = savedMode;
+state.Stats.CurrentFunction = savedNode;
+state.Stats.EndScope();
 if (sg_溁.鳮(target, use1904)) {
 return target;
 }
@@ -656,7 +656,7 @@ return 0.0;
 internal class NetworkDaysFunction : 壔.WorkdayBase {
 internal NetworkDaysFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
 }
-internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result) {
+internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result) {
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
@@ -666,7 +666,7 @@ if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
 else {
-this.dji[2].魑(ref state, weekendArgument);
+this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.렁()) {
@@ -677,7 +677,7 @@ if (this.dji[3].뜒()) {
 this.dji[3].譲(ref state, result);
 }
 else {
-this.dji[3].魑(ref state, result);
+this.dji[3].Calc(ref state, result);
 }
 }
 }
@@ -699,7 +699,7 @@ if (argument.뜒()) {
 argument.譲(ref state, value);
 }
 else {
-argument.魑(ref state, value);
+argument.Calc(ref state, value);
 }
 if (this.赐(i) && ꂪ(ref state, argument, value)) {
 hasArray = true;
@@ -711,7 +711,7 @@ this.鷝(ref state, stackBase + 1, false);
 result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
 }
 else {
-this.魑(ref state, result);
+this.Calc(ref state, result);
 }
 }
 else {
@@ -720,7 +720,7 @@ result.SetValue(state.Error);
 state.ꊈ(state.SegmentIndex - stackBase);
 state.鳮(savedFlag);
 }else {
-this.魑(ref state, result);
+this.Calc(ref state, result);
 }
 }
 internal override bool 赐(int index) {
@@ -749,7 +749,7 @@ if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
 else {
-this.dji[2].魑(ref state, weekendArgument);
+this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.렁()) {
@@ -762,7 +762,7 @@ if (this.dji[3].뜒()) {
 this.dji[3].譲(ref state, holidays);
 }
 else {
-this.dji[3].魑(ref state, holidays);
+this.dji[3].Calc(ref state, holidays);
 }
 }
 }
@@ -780,7 +780,7 @@ if (this.dji[2].뜒()) {
 this.dji[2].譲(ref state, weekendArgument);
 }
 else {
-this.dji[2].魑(ref state, weekendArgument);
+this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.렁()) {
@@ -793,7 +793,7 @@ if (this.dji[3].뜒()) {
 this.dji[3].譲(ref state, holidays);
 }
 else {
-this.dji[3].魑(ref state, holidays);
+this.dji[3].Calc(ref state, holidays);
 }
 }
 }
@@ -842,43 +842,43 @@ count++;
 }
 }
 if (holidays != null && !holidays.맟()) {
-state.ecl.ꍷ();
-壔.Formula2 savedNode = state.ecl.ddl;
-壔.䆱.EvalMode savedMode = state.ecl.뉧;
-int stackBase = state.ecl.ddp();
-int savedStart = state.ecl.ddn;
-int savedEnd = state.ecl.ddo;
-EscapedNameBuffer savedWeekend = state.ecl.곍;
-bool savedRestricted = state.ecl.궼;
+state.Stats.BeginScope();
+壔.Formula2 savedNode = state.Stats.CurrentFunction;
+壔.StatsContext.EvalMode savedMode = state.Stats.Mode;
+int stackBase = state.Stats.Evaluations();
+int savedStart = state.Stats.WindowStart;
+int savedEnd = state.Stats.WindowEnd;
+EscapedNameBuffer savedWeekend = state.Stats.WeekendMask;
+bool savedRestricted = state.Stats.HasDateWindow;
 // Holidays are restricted to the start..end range and to weekdays, so only holidays that were
 // counted get removed.
-state.ecl.ddn = startSerial;
-state.ecl.ddo = endSerial;
-state.ecl.궼 = true;
-state.ecl.곍 = weekend;
-state.ecl.뉧 = 壔.䆱.EvalMode.鳮;
-state.ecl.ddl = this;
+state.Stats.WindowStart = startSerial;
+state.Stats.WindowEnd = endSerial;
+state.Stats.HasDateWindow = true;
+state.Stats.WeekendMask = weekend;
+state.Stats.Mode = 壔.StatsContext.EvalMode.鳮;
+state.Stats.CurrentFunction = this;
 this.鷝(ref state, holidays);
-if (!state.HasError && state.ecl.ddp() > stackBase) {
-sg_ꚅ.龻(state.ecl.ꨀ(), stackBase, state.ecl.ddp() - stackBase);
-int holidayEnd = state.ecl.ddp();
+if (!state.HasError && state.Stats.Evaluations() > stackBase) {
+sg_ꚅ.龻(state.Stats.EvaluationStack(), stackBase, state.Stats.Evaluations() - stackBase);
+int holidayEnd = state.Stats.Evaluations();
 int distinctHolidays = 0;
 // After sorting, duplicate holiday serials are subtracted only once.
 for (int i = stackBase; i < holidayEnd; i++) {
-if (i == stackBase || state.ecl.ꨀ()[i] != state.ecl.ꨀ()[i - 1]) {
+if (i == stackBase || state.Stats.EvaluationStack()[i] != state.Stats.EvaluationStack()[i - 1]) {
 distinctHolidays++;
 }
 }
 count -= distinctHolidays;
 }
-state.ecl.ddn = savedStart;
-state.ecl.ddo = savedEnd;
-state.ecl.궼 = savedRestricted;
-state.ecl.곍 = savedWeekend;
-state.ecl.ꕕ(stackBase);
-state.ecl.뉧 = savedMode;
-state.ecl.ddl = savedNode;
-state.ecl.ꑦ();
+state.Stats.WindowStart = savedStart;
+state.Stats.WindowEnd = savedEnd;
+state.Stats.HasDateWindow = savedRestricted;
+state.Stats.WeekendMask = savedWeekend;
+state.Stats.SetEvaluations(stackBase);
+state.Stats.Mode = savedMode;
+state.Stats.CurrentFunction = savedNode;
+state.Stats.EndScope();
 }
 if (reversed != 0) {
 count = -count;
@@ -889,7 +889,7 @@ return state.ꑦ((double)count);
 internal class FloorFunction : 壔.DayCountBase {
 internal FloorFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(owner, kind, (壔.NodeFlags)16512, arguments, parent){
 }
-internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result) {
+internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result) {
 ((壔.匬)result).SetValue(this.罏(ref state));
 }
 internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {
@@ -908,7 +908,7 @@ if (argument.뜒()) {
 argument.譲(ref state, value);
 }
 else {
-argument.魑(ref state, value);
+argument.Calc(ref state, value);
 }
 if (this.赐(i) && ꂪ(ref state, argument, value)) {
 hasArray = true;
@@ -920,7 +920,7 @@ this.鷝(ref state, stackBase + 1, false);
 result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
 }
 else {
-this.魑(ref state, result);
+this.Calc(ref state, result);
 }
 }
 else {
@@ -929,7 +929,7 @@ result.SetValue(state.Error);
 state.ꊈ(state.SegmentIndex - stackBase);
 state.鳮(savedFlag);
 }else {
-this.魑(ref state, result);
+this.Calc(ref state, result);
 }
 }
 internal override bool 赐(int index) {
@@ -965,7 +965,7 @@ return 0.0;
 internal partial class CeilingFunction : 壔.DayCountBase {
 internal CeilingFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(owner, kind, (壔.NodeFlags)16512, arguments, parent){
 }
-internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result) {
+internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result) {
 ((壔.匬)result).SetValue(this.罏(ref state));
 }
 internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {

@@ -78,9 +78,9 @@ internal partial class 壔
 		}
 	}
 
-	internal sealed class 粂 : ꝴ
+	internal sealed class BinomDistFunction : ꝴ
 	{
-		internal 粂(壔.儍.쀉 functionId, 壔.Formula2 successes, 壔.Formula2 trials, 壔.Formula2 probability, 壔.Formula2 cumulative) : base(functionId, (壔.NodeFlags)16512, successes, trials, probability, cumulative)
+		internal BinomDistFunction(壔.儍.쀉 functionId, 壔.Formula2 successes, 壔.Formula2 trials, 壔.Formula2 probability, 壔.Formula2 cumulative) : base(functionId, (壔.NodeFlags)16512, successes, trials, probability, cumulative)
 		{
 		}
 		
@@ -89,7 +89,7 @@ internal partial class 壔
 			return 273;
 		}
 		
-		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			((匬)result).SetValue(鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state)));
 		}
@@ -257,7 +257,7 @@ internal partial class 壔
 			return 288;
 		}
 		
-		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			((匬)result).SetValue(state.黌(this.djn.罏(ref state), this.djo.罏(ref state)));
 		}
@@ -283,7 +283,7 @@ internal partial class 壔
 		}
 	}
 
-	internal class 繠 : 櫅
+	internal class CellFunction : 櫅
 	{
 		/// <summary>
 		/// Entry positions are the case numbers in EvaluateInfo, so reordering this table changes
@@ -307,7 +307,7 @@ internal partial class 壔
 			 new EscapedNameBuffer("width")
 		};
 		
-		internal 繠(壔.儍.쀉 functionId, 壔.Formula2[] arguments) : base(functionId, (壔.NodeFlags)24576, arguments, 125)
+		internal CellFunction(壔.儍.쀉 functionId, 壔.Formula2[] arguments) : base(functionId, (壔.NodeFlags)24576, arguments, 125)
 		{
 		}
 		
@@ -316,7 +316,7 @@ internal partial class 壔
 			return 125;
 		}
 		
-		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			// The info-type slot, and the reference slot when present, are taken from the state
 			// before evaluation. They are released again by the call at the end of this method.
@@ -335,7 +335,7 @@ internal partial class 壔
 				}
 				else
 				{
-					dji[1].魑(ref state, reference);
+					dji[1].Calc(ref state, reference);
 				}
 				if (!reference.ꍷ())
 				{
@@ -388,7 +388,7 @@ internal partial class 壔
 				}
 				else
 				{
-					dji[1].魑(ref state, reference);
+					dji[1].Calc(ref state, reference);
 				}
 				if (!reference.ꍷ())
 				{
@@ -659,9 +659,9 @@ internal partial class 壔
 		}
 	}
 
-	internal sealed class SubtractFunction : 伄
+	internal sealed class ChiDistFunction : 伄
 	{
-		internal SubtractFunction(壔.儍.쀉 functionId, 壔.Formula2 left, 壔.Formula2 right) : base(functionId, (壔.NodeFlags)16512, left, right)
+		internal ChiDistFunction(壔.儍.쀉 functionId, 壔.Formula2 left, 壔.Formula2 right) : base(functionId, (壔.NodeFlags)16512, left, right)
 		{
 		}
 		
@@ -670,7 +670,7 @@ internal partial class 壔
 			return 274;
 		}
 		
-		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			((匬)result).SetValue(state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
 		}
@@ -696,9 +696,9 @@ internal partial class 壔
 		}
 	}
 
-	internal sealed class 耾 : 伄
+	internal sealed class ChiInvFunction : 伄
 	{
-		internal 耾(壔.儍.쀉 functionId, 壔.Formula2 left, 壔.Formula2 right) : base(functionId, (壔.NodeFlags)16512, left, right)
+		internal ChiInvFunction(壔.儍.쀉 functionId, 壔.Formula2 left, 壔.Formula2 right) : base(functionId, (壔.NodeFlags)16512, left, right)
 		{
 		}
 		
@@ -707,7 +707,7 @@ internal partial class 壔
 			return 275;
 		}
 		
-		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			((匬)result).SetValue(state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
 		}
@@ -733,9 +733,9 @@ internal partial class 壔
 		}
 	}
 
-	internal sealed class 脭 : 伄
+	internal sealed class ChiTestFunction : 伄
 	{
-		internal 脭(壔.儍.쀉 functionId, 壔.Formula2 actual, 壔.Formula2 expected) : base(functionId, (壔.NodeFlags)16512, actual, expected)
+		internal ChiTestFunction(壔.儍.쀉 functionId, 壔.Formula2 actual, 壔.Formula2 expected) : base(functionId, (壔.NodeFlags)16512, actual, expected)
 		{
 		}
 		
@@ -744,12 +744,12 @@ internal partial class 壔
 			return 306;
 		}
 		
-		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
-			this.djn.魑(ref state, result);
+			this.djn.Calc(ref state, result);
 			state.PushSlot();
 			壔.凇 expected = state.ActiveSegment;
-			this.djo.魑(ref state, expected);
+			this.djo.Calc(ref state, expected);
 			((匬)result).SetValue(鳮(ref state, result, expected));
 			state.PopSlot();
 		}
@@ -847,20 +847,20 @@ internal partial class 壔
 		}
 	}
 
-	internal sealed class 舜 : 櫅
+	internal sealed class ChooseFunction : 櫅
 	{
-		internal 舜(壔.儍.쀉 functionId, 壔.Formula2[] arguments) : base(functionId, 壔.NodeFlags.鳮 | CombineOptions(arguments) | (壔.NodeFlags)16384, arguments, 100)
+		internal ChooseFunction(壔.儍.쀉 functionId, 壔.Formula2[] arguments) : base(functionId, 壔.NodeFlags.鳮 | CombineOptions(arguments) | (壔.NodeFlags)16384, arguments, 100)
 		{
 		}
 		
-		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			// The selector is read as a number in 1..ChildCount-1, so it picks directly among
 			// dji[1] onward.
 			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
 			if (!state.HasError)
 			{
-				dji[choice].魑(ref state, result);
+				dji[choice].Calc(ref state, result);
 			}
 		}
 		
@@ -1063,22 +1063,22 @@ internal partial class 壔
 		}
 	}
 
-	internal sealed partial class 茋 : 櫅
+	internal sealed partial class ColumnFunction : 櫅
 	{
-		internal 茋(壔.儍.쀉 functionId, 壔.Formula2[] arguments) : base(functionId, (壔.NodeFlags)16 | (arguments.Length == 0 ? 壔.NodeFlags.ꑦ : 壔.NodeFlags.鳮) | (壔.NodeFlags)16384, arguments, 9)
+		internal ColumnFunction(壔.儍.쀉 functionId, 壔.Formula2[] arguments) : base(functionId, (壔.NodeFlags)16 | (arguments.Length == 0 ? 壔.NodeFlags.ꑦ : 壔.NodeFlags.鳮) | (壔.NodeFlags)16384, arguments, 9)
 		{
 		}
 		
-		internal override void 魑(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
 			this.譲(ref state, result);
 		}
 		
 		internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
-			// With no arguments, the row numbers come from the current formula's own range. An
-			// array formula gets one entry per row, for example rows 4 to 6 give 5, 6 and 7.
-			// Otherwise the result is the single one-based row of the current cell.
+			// With no arguments, the column numbers come from the current formula's own range. An
+			// array formula gets one entry per column, for example columns 4 to 6 give 5, 6 and 7.
+			// Otherwise the result is the single one-based column of the current cell.
 			if (this.ChildCount() == 0)
 			{
 				if (this.뜒())

@@ -39,11 +39,11 @@ internal partial class 壔 {
 		}
 	}
 
-	internal sealed class 뎗 : 櫅 {
-		internal 뎗(儍.쀉 token, Formula2[] arguments) : base(token, (壔.NodeFlags)16386, arguments, 29) {
+	internal sealed class IndexFunction : 櫅 {
+		internal IndexFunction(儍.쀉 token, Formula2[] arguments) : base(token, (壔.NodeFlags)16386, arguments, 29) {
 		}
 
-		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 			this.EvaluateArguments(ref state, result, false);
 		}
 
@@ -93,7 +93,7 @@ internal partial class 壔 {
 
 		private void EvaluateArguments(ref CalcEngine.CalcContext state, 凇 result, bool asArray) {
 			if (!asArray) {
-				this.dji[0].魑(ref state, result);
+				this.dji[0].Calc(ref state, result);
 			}
 			else {
 				this.dji[0].譲(ref state, result);
@@ -105,7 +105,7 @@ internal partial class 壔 {
 				state.PushSlot();
 				凇 argument = state.ActiveSegment;
 				if (!asArray) {
-					this.dji[1].魑(ref state, argument);
+					this.dji[1].Calc(ref state, argument);
 				}
 				else {
 					this.dji[1].譲(ref state, argument);
@@ -113,7 +113,7 @@ internal partial class 壔 {
 				row = argument.dmc(ref state);
 				if (this.ChildCount() >= 3) {
 					if (!asArray) {
-						this.dji[2].魑(ref state, argument);
+						this.dji[2].Calc(ref state, argument);
 					}
 					else {
 						this.dji[2].譲(ref state, argument);
@@ -121,7 +121,7 @@ internal partial class 壔 {
 					column = argument.dmc(ref state);
 					if (this.ChildCount() == 4) {
 						if (!asArray) {
-							this.dji[3].魑(ref state, argument);
+							this.dji[3].Calc(ref state, argument);
 						}
 						else {
 							this.dji[3].譲(ref state, argument);
@@ -138,13 +138,13 @@ internal partial class 壔 {
 		}
 	}
 
-	internal sealed class 뒆 : 櫅 {
-		internal 뒆(儍.쀉 token, Formula2[] arguments) : base(token, (壔.NodeFlags)57367, arguments, 148) {
+	internal sealed class IndirectFunction : 櫅 {
+		internal IndirectFunction(儍.쀉 token, Formula2[] arguments) : base(token, (壔.NodeFlags)57367, arguments, 148) {
 		}
 
-		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 			bool a1Style = true;
-			this.dji[0].魑(ref state, result);
+			this.dji[0].Calc(ref state, result);
 			result.딴(ref state);
 			if (this.ChildCount() > 1) {
 				a1Style = this.dji[1].铈(ref state, true);
@@ -306,7 +306,7 @@ internal partial class 壔 {
 								formula.譲(ref state, result);
 								return;
 							}
-							formula.魑(ref state, result);
+							formula.Calc(ref state, result);
 							return;
 						}
 					}
@@ -316,8 +316,8 @@ internal partial class 壔 {
 		}
 	}
 
-	internal sealed class 땵 : uw {
-		internal 땵(儍.쀉 token, Formula2 argument) : base(token, (壔.NodeFlags)24592, argument) {
+	internal sealed class InfoFunction : uw {
+		internal InfoFunction(儍.쀉 token, Formula2 argument) : base(token, (壔.NodeFlags)24592, argument) {
 		}
 
 		[SpecialName]
@@ -325,7 +325,7 @@ internal partial class 壔 {
 			return 244;
 		}
 
-		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 			state.PushSlot();
 			凇 key = state.ActiveSegment;
 			key.죏();
@@ -369,7 +369,7 @@ internal partial class 壔 {
 			while (!state.HasError) {
 				int index = 12;
 				while (index-- > 0) {
-					if (sg_ꝴ.鳮(ref key, ref 땵.InfoKeys[index], state.맟()) == 0) {
+					if (sg_ꝴ.鳮(ref key, ref InfoFunction.InfoKeys[index], state.맟()) == 0) {
 						break;
 					}
 				}
@@ -447,8 +447,8 @@ internal partial class 壔 {
 		};
 	}
 
-	internal sealed class 뙤 : uw {
-		internal 뙤(儍.쀉 token, Formula2 argument) : base(token, (壔.NodeFlags)16512, argument) {
+	internal sealed class IntFunction : uw {
+		internal IntFunction(儍.쀉 token, Formula2 argument) : base(token, (壔.NodeFlags)16512, argument) {
 		}
 
 		[SpecialName]
@@ -456,7 +456,7 @@ internal partial class 壔 {
 			return 25;
 		}
 
-		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 			((匬)result).SetValue(state.딴(djk.罏(ref state)));
 		}
 
@@ -477,11 +477,11 @@ internal partial class 壔 {
 		}
 	}
 
-	internal sealed class 띓 : 櫅 {
-		internal 띓(儍.쀉 token, Formula2[] arguments, int functionId) : base(token, (壔.NodeFlags)16512, arguments, functionId) {
+	internal sealed class PaymentPartFunction : 櫅 {
+		internal PaymentPartFunction(儍.쀉 token, Formula2[] arguments, int functionId) : base(token, (壔.NodeFlags)16512, arguments, functionId) {
 		}
 
-		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 			((匬)result).SetValue(this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0));
 		}
 
@@ -531,28 +531,28 @@ internal partial class 壔 {
 		}
 	}
 
-	internal sealed partial class 롂 : 驢 {
-		internal 롂(儍.쀉 token, Formula2[] arguments) : base(token, arguments, 62) {
+	internal sealed partial class IrrFunction : 驢 {
+		internal IrrFunction(儍.쀉 token, Formula2[] arguments) : base(token, arguments, 62) {
 		}
 
-		internal override void 袥(ref CalcEngine.CalcContext state, double[] values, int start, int count) {
-			state.ecl.鳮(values, start, count);
+		internal override void ArrayValue(ref CalcEngine.CalcContext state, double[] values, int start, int count) {
+			state.Stats.AddValues(values, start, count);
 		}
 
-		internal override void 覔(ref CalcEngine.CalcContext state, sg_呝.CellValue2[] values, int start, int count) {
-			state.ecl.鳮(values, start, count);
+		internal override void ArrayValue(ref CalcEngine.CalcContext state, Worksheet.CellValue2[] values, int start, int count) {
+			state.Stats.AddValues(values, start, count);
 		}
 
-		internal override void 仃(ref CalcEngine.CalcContext state, double value) {
-			state.ecl.黌(value);
+		internal override void PostProcess(ref CalcEngine.CalcContext state, double value) {
+			state.Stats.NextStatistical(value);
 		}
 
-		internal override void 侲(ref CalcEngine.CalcContext state) {
-			state.ecl.ꊈ();
+		internal override void PostProcess(ref CalcEngine.CalcContext state) {
+			state.Stats.NextStatistical();
 		}
 
-		internal override void 魑(ref CalcEngine.CalcContext state, 凇 result) {
-			this.dji[0].魑(ref state, result);
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+			this.dji[0].Calc(ref state, result);
 			this.ComputeRate(ref state, result, (this.ChildCount() == 2) ? this.dji[1].罏(ref state) : 0.1);
 			((匬)result).SetValue(state.ecu);
 		}
@@ -580,7 +580,7 @@ internal partial class 壔 {
 		private void EvaluateRate(ref CalcEngine.CalcContext state) {
 			state.PushSlot();
 			凇 values = state.ActiveSegment;
-			this.dji[0].魑(ref state, values);
+			this.dji[0].Calc(ref state, values);
 			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? this.dji[1].罏(ref state) : 0.1);
 			state.PopSlot();
 		}
@@ -593,12 +593,12 @@ internal partial class 壔 {
 				state.ecu = 0.0;
 				return;
 			}
-			state.ecl.ꍷ();
-			Formula2 savedOwner = state.ecl.ddl;
-			壔.䆱.EvalMode savedMode = state.ecl.뉧;
-			state.ecl.뉧 = 壔.䆱.EvalMode.鳮;
-			state.ecl.ddl = this;
-			int start = state.ecl.ddp();
+			state.Stats.BeginScope();
+			Formula2 savedOwner = state.Stats.CurrentFunction;
+			壔.StatsContext.EvalMode savedMode = state.Stats.Mode;
+			state.Stats.Mode = 壔.StatsContext.EvalMode.鳮;
+			state.Stats.CurrentFunction = this;
+			int start = state.Stats.Evaluations();
 			int rows = 1;
 			int columns = 1;
 			values.鳮(ref rows, ref columns);
@@ -612,7 +612,7 @@ internal partial class 壔 {
 					for (int column = 0; column < columns; column++) {
 						values.鳮(ref state, row, column, (匬)cell);
 						if (cell.뮽()) {
-							state.ecl.黌(cell.dno);
+							state.Stats.NextStatistical(cell.dno);
 						}
 					}
 				}
@@ -622,11 +622,11 @@ internal partial class 壔 {
 			bool hasNegative = false;
 			int index = start;
 			while (true) {
-				if (index == state.ecl.ddp()) {
+				if (index == state.Stats.Evaluations()) {
 					state.鳮((SpreadsheetGear.ValueError)((!values.붛() || values.뮽()) ? 6 : 3));
 					break;
 				}
-				double value = state.ecl.ꨀ()[index];
+				double value = state.Stats.EvaluationStack()[index];
 				if (value > 0.0) {
 					if (hasNegative) {
 						break;
@@ -642,10 +642,10 @@ internal partial class 壔 {
 				index++;
 			}
 			RateSolverState.鳮(ref state, guess, start, false, 0, 0);
-			state.ecl.ꕕ(start);
-			state.ecl.뉧 = savedMode;
-			state.ecl.ddl = savedOwner;
-			state.ecl.ꑦ();
+			state.Stats.SetEvaluations(start);
+			state.Stats.Mode = savedMode;
+			state.Stats.CurrentFunction = savedOwner;
+			state.Stats.EndScope();
 		}
 
 		internal partial struct RateSolverState {
@@ -738,7 +738,7 @@ internal partial class 壔 {
 			}
 
 			internal void 鳮(ref CalcEngine.CalcContext state, int start, double rate, ref double value, ref double derivative) {
-				Tuple<double, double> evaluation = this.isDated ? EvaluateDated(state.ecl.ꨀ(), start, state.ecl.ddp() - start, rate, (double)this.baseDate) : EvaluatePeriodic(state.ecl.ꨀ(), start, state.ecl.ddp() - start, rate);
+				Tuple<double, double> evaluation = this.isDated ? EvaluateDated(state.Stats.EvaluationStack(), start, state.Stats.Evaluations() - start, rate, (double)this.baseDate) : EvaluatePeriodic(state.Stats.EvaluationStack(), start, state.Stats.Evaluations() - start, rate);
 				value = evaluation.Item1;
 				derivative = evaluation.Item2;
 			}
@@ -781,7 +781,7 @@ internal partial class 壔 {
 					rate = 1.0E+07;
 				}
 				this.guessFactor = rate;
-				double span = this.isDated ? ((double)Math.Max(1, this.endDate - this.baseDate) / 365.0) : ((double)(state.ecl.ddp() - start));
+				double span = this.isDated ? ((double)Math.Max(1, this.endDate - this.baseDate) / 365.0) : ((double)(state.Stats.Evaluations() - start));
 				this.discountFactor = 鳮(span);
 				double value = this.鷝(ref state, rate, start);
 				if (MathFunctions.鳮(ref value)) {
@@ -799,8 +799,8 @@ internal partial class 壔 {
 						double total = 0.0;
 						int step = this.isDated ? 2 : 1;
 						int i = start;
-						while (i < state.ecl.ddp()) {
-							total += state.ecl.ꨀ()[i];
+						while (i < state.Stats.Evaluations()) {
+							total += state.Stats.EvaluationStack()[i];
 							i += step;
 						}
 						if (MathFunctions.鳮(ref total)) {
@@ -816,10 +816,10 @@ internal partial class 壔 {
 									this.鳮(ref state, start, ref this.positiveBracket, rate, ref outcome);
 								}
 								else {
-									for (int j = start; j < state.ecl.ddp(); j += step) {
-										double sign = (double)Math.Sign(state.ecl.ꨀ()[j]);
+									for (int j = start; j < state.Stats.Evaluations(); j += step) {
+										double sign = (double)Math.Sign(state.Stats.EvaluationStack()[j]);
 										if (this.isDated) {
-											if (state.ecl.ꨀ()[j + 1] != (double)this.baseDate) {
+											if (state.Stats.EvaluationStack()[j + 1] != (double)this.baseDate) {
 												continue;
 											}
 										}

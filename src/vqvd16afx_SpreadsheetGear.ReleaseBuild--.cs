@@ -865,12 +865,12 @@ internal static class MathUtil
         {
             return 0;
         }
-        // For near neighbours, both values are brought to a common scale by 식 before they are
+        // For near neighbours, both values are brought to a common scale by BigDecimal before they are
         // compared.
-        식<ulong> leftValue;
-        식<ulong>.뽔(leftBits, out leftValue);
-        식<ulong> rightValue;
-        식<ulong>.뽔(rightBits, out rightValue);
+        BigDecimal<ulong> leftValue;
+        BigDecimal<ulong>.뽔(leftBits, out leftValue);
+        BigDecimal<ulong> rightValue;
+        BigDecimal<ulong>.뽔(rightBits, out rightValue);
         leftValue.뽔(ref rightValue, true);
         int result = ((leftValue.헴() < rightValue.헴()) ? (-1) : ((leftValue.헴() <= rightValue.헴()) ? 0 : 1));
         // The comparison is made on magnitudes, so the result is negated for negative values.
@@ -1144,43 +1144,43 @@ internal static class MathUtil
             case 0:
                 return value;
             case 1:
-                return 쎒.찎(value);
+                return DecimalDivider.DivideBy10(value);
             case 2:
-                return 쎒.쭙(value);
+                return DecimalDivider.DivideBy100(value);
             case 3:
-                return 쎒.쪤(value);
+                return DecimalDivider.DivideBy1000(value);
             case 4:
-                return 쎒.짯(value);
+                return DecimalDivider.DivideBy10000(value);
             case 5:
-                return 쎒.줺(value);
+                return DecimalDivider.DivideBy100000(value);
             case 6:
-                return 쎒.종(value);
+                return DecimalDivider.DivideBy1000000(value);
             case 7:
-                return 쎒.쟐(value);
+                return DecimalDivider.DivideBy10000000(value);
             case 8:
-                return 쎒.윛(value);
+                return DecimalDivider.DivideBy100000000(value);
             case 9:
-                return 쎒.왦(value);
+                return DecimalDivider.DivideBy1000000000(value);
             case 10:
-                return 쎒.얱(value);
+                return DecimalDivider.DivideBy10000000000(value);
             case 11:
-                return 쎒.쓼(value);
+                return DecimalDivider.DivideBy100000000000(value);
             case 12:
-                return 쎒.쑇(value);
+                return DecimalDivider.DivideBy1000000000000(value);
             case 13:
-                return 쎒.DivideBy10000000000000(value);
+                return DecimalDivider.DivideBy10000000000000(value);
             case 14:
-                return 쎒.식(value);
+                return DecimalDivider.DivideBy100000000000000(value);
             case 15:
-                return 쎒.숨(value);
+                return DecimalDivider.DivideBy1000000000000000(value);
             case 16:
-                return 쎒.셳(value);
+                return DecimalDivider.DivideBy10000000000000000(value);
             case 17:
-                return 쎒.삾(value);
+                return DecimalDivider.DivideBy100000000000000000(value);
             case 18:
-                return 쎒.쀉(value);
+                return DecimalDivider.DivideBy1000000000000000000(value);
             case 19:
-                return 쎒.뽔(value);
+                return DecimalDivider.DivideBy10000000000000000000(value);
             default:
                 return 0uL;
         }
@@ -2039,14 +2039,14 @@ internal static class MathUtil
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static void RoundToDecimalPlaces(ref double value, int decimals)
     {
-        식<ulong> number;
-        식<ulong>.뽔(value, out number);
+        BigDecimal<ulong> number;
+        BigDecimal<ulong>.뽔(value, out number);
         // The scale is shifted by decimals, rounded to an integer by 윛(), then shifted back, so
         // the rounding happens in decimal rather than binary.
         number.ShiftScale(decimals);
         number.윛();
         number.ShiftScale(-decimals);
-        value = number.쓼();
+        value = number.ToDouble();
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -2191,22 +2191,22 @@ internal static class MathUtil
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static void NormalizeInPlace(ref double value)
     {
-        식<ulong> number;
-        식<ulong>.뽔(value, out number);
-        value = number.쓼();
+        BigDecimal<ulong> number;
+        BigDecimal<ulong>.뽔(value, out number);
+        value = number.ToDouble();
     }
 
     internal static void RoundSignificant(ref double value, int digits)
     {
-        식<ulong> number;
-        식<ulong>.뽔(value, out number);
+        BigDecimal<ulong> number;
+        BigDecimal<ulong>.뽔(value, out number);
         // 15 digits is treated as the natural precision of a double, so only the normalizing round
-        // trip through 식 is applied.
+        // trip through BigDecimal is applied.
         if (digits != 15)
         {
             number.뽔(digits, RoundingMode.HalfAwayFromZero);
         }
-        value = number.쓼();
+        value = number.ToDouble();
     }
 
     internal static void SetHighWord(ref double value, uint highWord)
@@ -2275,8 +2275,8 @@ internal static class MathUtil
         // test skips odd values without a division unless 쑇.쀉() is true.
         while ((쑇.쀉() || (value & 1) == 0) && value >= 10)
         {
-            ulong quotient = 쎒.찎(value);
-            // The quotient from 쎒.찎 is multiplied back, so a value whose last digit is not zero
+            ulong quotient = DecimalDivider.DivideBy10(value);
+            // The quotient from DivideBy10 is multiplied back, so a value whose last digit is not zero
             // stops the loop with the value and exponent unchanged.
             if (quotient * 10 != value)
             {
@@ -2619,7 +2619,7 @@ internal static class MathUtil
         internal static WellRandom Create()
         {
             WellRandom random = new WellRandom();
-            long seed = 㵁.식();
+            long seed = ElapsedTimer.GetTimestamp();
             // The 64-bit seed is split into two halves, and the counter makes generators created
             // at the same instant differ.
             random.Seed((int)seed, (int)(seed >> 32), Interlocked.Increment(ref seedCounter));

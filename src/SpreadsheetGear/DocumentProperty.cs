@@ -1,7 +1,6 @@
 using System;
 
 using SpreadsheetGear.Advanced.Cells;
-using SpreadsheetGear.Core;
 using SpreadsheetGear.Drawing;
 using SpreadsheetGear.Shapes;
 
@@ -132,14 +131,14 @@ namespace SpreadsheetGear
 
 		internal static bool TryParseRevisionNumber(string text, out int revisionNumber)
 		{
-			return TryParseRevisionNumber(new TextCursor(NumberParsing.Invariant, text), out revisionNumber);
+			return TryParseRevisionNumber(new TextCursor(霌.屝, text), out revisionNumber);
 		}
 
 		internal static bool TryParseRevisionNumber(TextCursor cursor, out int revisionNumber)
 		{
 			// The whole text must be one integer with nothing after it, and it must be zero or
 			// more; "12" passes while "12a" and "-1" fail.
-			return cursor.TryReadInteger(out revisionNumber) && cursor.IsAtEnd() && IsValidRevisionNumber(revisionNumber);
+			return cursor.TryReadInteger(out revisionNumber) && cursor.AtEnd && IsValidRevisionNumber(revisionNumber);
 		}
 
 		internal bool ValidateKind(DocumentPropertyKind kind, bool throwIfInvalid)
@@ -171,7 +170,7 @@ namespace SpreadsheetGear
 					case string str:
 						// A string is checked for kind before content; ValidateString is called
 						// with true as its second argument here and in LoadValue.
-						if (!this.ValidateKind(DocumentPropertyKind.Text, throwIfInvalid) || !PropertyValueValidator.ValidateString(str, true, throwIfInvalid))
+						if (!this.ValidateKind(DocumentPropertyKind.Text, throwIfInvalid) || !CustomDocumentProperty.ValidateString(str, true, throwIfInvalid))
 						{
 							return false;
 						}
@@ -179,7 +178,7 @@ namespace SpreadsheetGear
 
 					case System.DateTime time:
 					{
-						if (!this.ValidateKind(DocumentPropertyKind.Date, throwIfInvalid) || !PropertyValueValidator.ValidateDate(ref time, throwIfInvalid))
+						if (!this.ValidateKind(DocumentPropertyKind.Date, throwIfInvalid) || !CustomDocumentProperty.ValidateDate(ref time, throwIfInvalid))
 						{
 							return false;
 						}
@@ -229,7 +228,7 @@ namespace SpreadsheetGear
 				{
 					return false;
 				}
-				this.GetParent().OnValueAdded();
+				this.GetParent().IncrementCount();
 			}
 			else
 			{
@@ -237,7 +236,7 @@ namespace SpreadsheetGear
 				{
 					// Clearing a set value lowers the parent's count, so the count tracks exactly
 					// the properties whose value is non-null.
-					this.GetParent().OnValueRemoved();
+					this.GetParent().DecrementCount();
 				}
 				else
 				{
@@ -258,7 +257,7 @@ namespace SpreadsheetGear
 			if (this.value != null)
 			{
 				this.value = null;
-				this.GetParent().OnValueRemoved();
+				this.GetParent().DecrementCount();
 				return true;
 			}
 			return false;
@@ -276,12 +275,12 @@ namespace SpreadsheetGear
 		{
 			// The index must lie within the built-in definition table; name and kind both come
 			// from that entry.
-			return DocumentProperties.BuiltinDefinitions[this.index].Name;
+			return BuiltinDocumentProperties.BuiltinDefinitions[this.index].Name;
 		}
 
 		internal DocumentPropertyKind GetKind()
 		{
-			return DocumentProperties.BuiltinDefinitions[this.index].Kind;
+			return BuiltinDocumentProperties.BuiltinDefinitions[this.index].Type;
 		}
 
 		internal static System.Type GetValueType(DocumentPropertyKind kind)
@@ -312,9 +311,9 @@ namespace SpreadsheetGear
 			this.StoreValue(newValue);
 		}
 
-		internal DocumentProperties GetParent()
+		internal BuiltinDocumentProperties GetParent()
 		{
-			return this.owner.GetDocumentProperties();
+			return this.owner.ㇱ();
 		}
 
 		/// <summary>
@@ -323,13 +322,13 @@ namespace SpreadsheetGear
 		/// </summary>
 		internal void LoadValue(string text)
 		{
-			if (PropertyValueValidator.ValidateString(text, true, false))
+			if (CustomDocumentProperty.ValidateString(text, true, false))
 				this.StoreValue(text);
 		}
 
 		internal void LoadValue(System.DateTime date)
 		{
-			if (PropertyValueValidator.ValidateDate(ref date, false))
+			if (CustomDocumentProperty.ValidateDate(ref date, false))
 				this.StoreValue(date);
 		}
 
@@ -345,7 +344,7 @@ namespace SpreadsheetGear
 
 		private void MarkChanged()
 		{
-			this.owner.NotifyChanged(WorkbookChangeKind.DocumentProperties);
+			this.owner.쀉(邯.DocumentProperties);
 		}
 	}
 }

@@ -795,7 +795,7 @@ using SpreadsheetGear;
                                     // skipped rather than raising an error.
                                     if (worksheet.㞙())
                                     {
-                                        if (isArray ? worksheet.쟐(arrayArea.MinRow, arrayArea.MinColumn, arrayArea.MaxRow, arrayArea.MaxColumn) : worksheet.쟐(row, col).풊())
+                                        if (isArray ? worksheet.쟐(arrayArea.MinRow, arrayArea.MinColumn, arrayArea.MaxRow, arrayArea.MaxColumn) : worksheet.GetFormat(row, col).풊())
                                             break;
                                     }
                                 }

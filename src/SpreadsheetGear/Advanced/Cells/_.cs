@@ -66,7 +66,7 @@ internal partial class 戅 : ChannelCollection
 		// check assume that case.
 		cke = this as Worksheet;
 		if (null != cke) 
-			ckc = sheet.뿛();
+			ckc = sheet.GetExternalLinksInternal();
 		else
 			ckc = new SharedStringTable(ckb);
 		ckf = emptyColumns;
@@ -226,7 +226,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 숨()
 	{
-		base.븹(骕.dyl, 0);
+		base.븹(CalcChain.dyl, 0);
 		ckf = null;
 		ckb = null;
 		ckc = null;
