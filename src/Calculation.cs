@@ -23,19 +23,19 @@ internal sealed partial class CalcEngine : 鲴
 				node = new 壔.AbsFunction(kind, args[start]);
 				break;
 			case 99:
-				node = new 壔.AsinFunction(kind, args[start]);
+				node = new 壔.AcosFunction(kind, args[start]);
 				break;
 			case 233:
-				node = new 壔.AsinhFunction(kind, args[start]);
+				node = new 壔.AcoshFunction(kind, args[start]);
 				break;
 			case 75:
 				node = new 壔.AreasFunction(kind, args[start]);
 				break;
 			case 98:
-				node = new 壔.AcosFunction(kind, args[start]);
+				node = new 壔.AsinFunction(kind, args[start]);
 				break;
 			case 232:
-				node = new 壔.AcoshFunction(kind, args[start]);
+				node = new 壔.AsinhFunction(kind, args[start]);
 				break;
 			case 18:
 				node = new 壔.AtanFunction(kind, args[start]);
@@ -892,7 +892,7 @@ internal sealed partial class CalcEngine : 鲴
 		// The tracker is shut down first. Then the base state, chains, sheet registry and each
 		// worksheet's calculation are cleared before the final Reset.
 		ShutdownExec();
-		base.ClearBase();
+		base.ResetAll();
 		RootUnit.Clear();
 		ColumnRange.Clear();
 		Host.sheetRegistry.Clear();
@@ -1013,7 +1013,7 @@ internal sealed partial class CalcEngine : 鲴
 		RootUnit.RemoveAll(book);
 		Primary.RemoveAll(book);
 		Shadowed.RemoveAll(book);
-		base.Dependents.Clear(book);
+		base.삾.RemoveAll(book);
 	}
 
 	internal void DisposeIfToken(壔.Formula2 cell)
@@ -1062,11 +1062,11 @@ internal sealed partial class CalcEngine : 鲴
 		RootUnit.CopyFrom(ColumnRange);
 	}
 
-	internal override void Invalidate()
+	internal override void MarkDirty()
 	{
-		// Dependents are reset and state refreshed after the base invalidation, in that order.
-		base.Invalidate();
-		base.Dependents.Reset();
+		// The third chain (삾) is reset and state refreshed after the base invalidation, in that order.
+		base.MarkDirty();
+		base.삾.Reset();
 		RefreshState();
 	}
 

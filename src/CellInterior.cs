@@ -194,7 +194,7 @@ partial class Worksheet
 
                 private SpreadsheetGear.Color GetFilterColor()
                 {
-                    return 삾().윛().숨(쀉(), IsFontColorFilter());
+                    return GetFill().GetPatternColor().숨(GetWorkbook(), IsFontColorFilter());
                 }
 
                 internal override object bmd()
@@ -251,7 +251,7 @@ partial class Worksheet
                         bool outline = false;
                         worksheet.뽔(row, column, ref fontFlags, ref underline, ref color, ref strike, ref outline);
                         if (this.colorOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
-                            return 삾().윛().삾(workbook, true) == color.ToArgb();
+                            return GetFill().GetPatternColor().삾(workbook, true) == color.ToArgb();
                         // Automatic font colour matches only when the font has no explicit colour
                         // and the resolved colour is WindowText.
                         return fontColor.종() == false && color == SpreadsheetGear.SystemColors.WindowText;
@@ -270,22 +270,22 @@ partial class Worksheet
                         var conditional = false;
 
                         worksheet.뽔(row, column, ref pattern, ref cellColor, ref patternColor, ref gradient, ref conditional);
-                        var filterFill = this.삾();
+                        var filterFill = this.GetFill();
                         // The patterns must agree first. For NoFill, a match therefore means the
                         // cell also has no pattern.
-                        if (pattern == filterFill.종())
+                        if (pattern == filterFill.GetPattern())
                         {
                             if (this.colorOperator == SpreadsheetGear.AutoFilterOperator.CellColor)
                             {
                                 switch (pattern)
                                 {
                                     case SpreadsheetGear.Pattern.Solid:
-                                        return filterFill.윛().삾(workbook, false) == cellColor.ToArgb();
+                                        return filterFill.GetPatternColor().삾(workbook, false) == cellColor.ToArgb();
                                     case SpreadsheetGear.Pattern.LinearGradient:
                                     case SpreadsheetGear.Pattern.RectangularGradient:
-                                        return filterFill.줺().뽔(gradient);
+                                        return filterFill.Gradient().뽔(gradient);
                                     default:
-                                        return (filterFill.쟐().삾(workbook, false) == cellColor.ToArgb()) && (filterFill.윛().삾(workbook, true) == patternColor.ToArgb());
+                                        return (filterFill.GetColor().삾(workbook, false) == cellColor.ToArgb()) && (filterFill.GetPatternColor().삾(workbook, true) == patternColor.ToArgb());
                                 }
                             }
                             else

@@ -321,15 +321,15 @@ internal partial class CellColumn {
 		internal Worksheet.CellAlignmentKind GetValueKind() {
 			switch (Kind) {
 				case CellKind.Number:
-					return Worksheet.CellAlignmentKind.쀉;
+					return Worksheet.CellAlignmentKind.Number;
 				case CellKind.Text:
-					return Worksheet.CellAlignmentKind.삾;
+					return Worksheet.CellAlignmentKind.Text;
 				case CellKind.Formula:
 					return Cell.식();
 				default:
 					if (!CellColumn.IsBooleanCode(this.GetIndex()))
-						return Worksheet.CellAlignmentKind.숨;
-					return Worksheet.CellAlignmentKind.셳;
+						return Worksheet.CellAlignmentKind.Error;
+					return Worksheet.CellAlignmentKind.Logical;
 			}
 		}
 
@@ -346,7 +346,7 @@ internal partial class CellColumn {
 				case CellKind.Number:
 					return Number;
 				case CellKind.Formula:
-					if (Cell.식() != Worksheet.CellAlignmentKind.쀉)
+					if (Cell.식() != Worksheet.CellAlignmentKind.Number)
 						return 0d;
 					return Number;
 				default:

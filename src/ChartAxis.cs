@@ -781,7 +781,7 @@ internal abstract class ChartAxis : IAxis
         try
         {
             childReader.Element.ReadElement(new SimpleCallback(childReader.ReadElement));
-            childReader.Adapter.뽔();
+            childReader.Adapter.EndAxis();
         }
         catch
         {
@@ -879,7 +879,7 @@ internal abstract class ChartAxis : IAxis
             if (crosses != null)
                 writer.WriteValElement("c", "crosses", crosses);
             else
-                writer.쀉("c", "crossesAt", crossesAt);
+                writer.WriteDoubleValElement("c", "crossesAt", crossesAt);
         }
         if ((flags & 簳.셳) != 0)
         {
@@ -912,11 +912,11 @@ internal abstract class ChartAxis : IAxis
         if (hasTimeUnits && !this.GetOptions().GetBaseUnitIsAuto())
             this.WriteTimeUnit(writer, this.GetOptions().GetBaseUnit(), "baseTimeUnit");
         if (hasUnits && !this.GetOptions().GetMajorUnitIsAuto())
-            writer.쀉("c", "majorUnit", this.GetOptions().GetMajorUnit());
+            writer.WriteDoubleValElement("c", "majorUnit", this.GetOptions().GetMajorUnit());
         if (hasTimeUnits && !this.GetOptions().GetMajorUnitIsAuto())
             this.WriteTimeUnit(writer, this.GetOptions().GetMajorUnitScale(), "majorTimeUnit");
         if (hasUnits && !this.GetOptions().GetMinorUnitIsAuto())
-            writer.쀉("c", "minorUnit", this.GetOptions().GetMinorUnit());
+            writer.WriteDoubleValElement("c", "minorUnit", this.GetOptions().GetMinorUnit());
         if (hasTimeUnits && !this.GetOptions().GetMinorUnitIsAuto())
             this.WriteTimeUnit(writer, this.GetOptions().GetMinorUnitScale(), "minorTimeUnit");
 
@@ -937,7 +937,7 @@ internal abstract class ChartAxis : IAxis
 
         if ((flags & 簳.쑇) != 0 && this.GetOptions().GetScaleType() == ScaleType.Logarithmic)
         {
-            writer.쀉("c", "logBase", this.GetOptions().GetLogBase());
+            writer.WriteDoubleValElement("c", "logBase", this.GetOptions().GetLogBase());
         }
 
         writer.WriteValElement("c", "orientation", this.GetOptions().GetReversePlotOrder() ? "maxMin" : "minMax");
@@ -945,9 +945,9 @@ internal abstract class ChartAxis : IAxis
         if ((flags & 簳.얱) != 0)
         {
             if (!this.GetOptions().GetMaximumScaleIsAuto())
-                writer.쀉("c", "max", this.GetOptions().GetMaximumScale());
+                writer.WriteDoubleValElement("c", "max", this.GetOptions().GetMaximumScale());
             if (!this.GetOptions().GetMinimumScaleIsAuto())
-                writer.쀉("c", "min", this.GetOptions().GetMinimumScale());
+                writer.WriteDoubleValElement("c", "min", this.GetOptions().GetMinimumScale());
         }
 
         writer.WriteEndElement();
@@ -3039,7 +3039,7 @@ internal abstract class ChartAxis : IAxis
 
             int firstValue;
             int secondValue;
-            format.뽔(writer, out firstValue, out secondValue);
+            format.GetBiffTextColor(writer, out firstValue, out secondValue);
 
             // The two colour-auto bits are computed by the format writer, so they are cleared from
             // the saved flags.
@@ -3058,7 +3058,7 @@ internal abstract class ChartAxis : IAxis
             ((BiffStreamBase)writer).WriteUInt16((int)format.츭());
             writer.EndRecord();
 
-            format.뽔(writer);
+            format.WriteTextRecords(writer);
         }
 
         private void CheckRead()
@@ -3257,7 +3257,7 @@ internal abstract class ChartAxis : IAxis
                     Element.SkipElement();
                     break;
                 case "axId":
-                    Adapter.뽔(Element.ReadSingleValInt());
+                    Adapter.SetId(Element.ReadSingleValInt());
                     break;
                 case "scaling":
                     Axis.ReadScaling(Element);
@@ -3275,9 +3275,9 @@ internal abstract class ChartAxis : IAxis
                 case "title":
                     {
                         ChartAxis.AxisTitleElement title = Axis.EnsureTitle(true, false);
-                        ChartConverter.AxisAdapter.AxisTitleAdapter titleAdapter = Adapter.뽔(title);
+                        ChartConverter.AxisAdapter.AxisTitleAdapter titleAdapter = Adapter.CreateTitle(title);
                         title.셳(Element);
-                        titleAdapter.뽔();
+                        titleAdapter.EndReading();
                         break;
                     }
                 case "numFmt":
@@ -3326,13 +3326,13 @@ internal abstract class ChartAxis : IAxis
                         switch (((XmlPartReader)Element).ReadStringVal())
                         {
                             case "autoZero":
-                                Adapter.뽔(AxisCrosses.Automatic);
+                                Adapter.SetCrosses(AxisCrosses.Automatic);
                                 break;
                             case "max":
-                                Adapter.뽔(AxisCrosses.Maximum);
+                                Adapter.SetCrosses(AxisCrosses.Maximum);
                                 break;
                             case "min":
-                                Adapter.뽔(AxisCrosses.Minimum);
+                                Adapter.SetCrosses(AxisCrosses.Minimum);
                                 break;
                             default:
                                 Element.ThrowCorrupt();
@@ -3342,7 +3342,7 @@ internal abstract class ChartAxis : IAxis
                     break;
                 case "crossesAt":
                     if (Axis.Type != AxisType.Series)
-                        Adapter.뽔(Element.ReadSingleValDouble());
+                        Adapter.SetCrossesAt(Element.ReadSingleValDouble());
                     break;
                 case "crossBetween":
                     switch (((XmlPartReader)Element).ReadStringVal())

@@ -688,7 +688,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		fillState = 瑬.뽔;
 		SpreadsheetGear.Color color2 = ((BiffStreamBase)A_0).ReadColor();
 		A_0.Skip(2);
-		base.뽔(color2, pattern);
+		base.SetLegacyFill(color2, pattern);
 	}
 
 	/// <summary>
@@ -730,7 +730,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		}
 		lineState = 甡.뽔;
 		SpreadsheetGear.Color color2 = ((BiffStreamBase)A_0).ReadColor();
-		base.뽔(color2, lineStyle, weight);
+		base.SetLegacyLine(color2, lineStyle, weight);
 	}
 
 	internal void ReadUnusedRecord(BiffRecordStream A_0)
@@ -747,7 +747,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		SpreadsheetGear.Color A_ = SystemColors.Window;
 		int A_2 = 78;
 		bool A_3;
-		bool flag = base.뽔(ref A_, ref A_2, out A_3);
+		bool flag = base.GetLegacyFill(ref A_, ref A_2, out A_3);
 		int A_4 = A_.ToArgb();
 		int A_5 = SystemColors.WindowText.ToArgb();
 		int A_6 = 77;
@@ -798,7 +798,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		int A_2 = 77;
 		謌 A_3 = 謌.뽔;
 		证 A_4 = 证.뽔;
-		base.뽔(ref A_, ref A_2, ref A_3, ref A_4);
+		base.GetLegacyLine(ref A_, ref A_2, ref A_3, ref A_4);
 		int A_5 = A_.ToArgb();
 		A_0.BeginRecord(BiffRecordStream.RecordType.LineFormat);
 		((BiffStreamBase)A_0).WriteRgb(A_5);

@@ -71,7 +71,7 @@ internal abstract class ChartFrame : ISelectable
 	/// </summary>
 	internal void Layout(ChartRenderState args)
 	{
-		PendingChanges state = args.Host.Dirty;
+		PendingChanges state = args.GetDirtyState();
 		if (state.HasFlag8())
 		{
 			沥.PlotAreaImpl plotArea = this.GetPlotAreaImpl();

@@ -62,3 +62,19 @@ internal enum 鐽
 	쀉,
 	삾
 }
+
+/// <summary>
+/// The layer a chart group's series draw in one pass (ChartGroupRenderer passes it to the series
+/// elements): 뽔 data labels, 쀉 and 삾 the X and Y error bars, 셳 the series, 숨 their markers,
+/// 식 the series lines and 쎒 the labels of those lines.
+/// </summary>
+internal enum 㤈
+{
+	뽔,
+	쀉,
+	삾,
+	셳,
+	숨,
+	식,
+	쎒
+}

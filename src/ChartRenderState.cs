@@ -15,9 +15,11 @@ internal class ChartRenderState
 	private readonly 咖<팥> _pointList2;
 	private readonly BorderRun.BorderRunBuilder _borderRunBuilder;
 	private readonly AxisLayout.AxisLabelItem _labelItem;
-	private readonly Transforms.MatrixPool _matrixPool;
+	private readonly Matrix.MatrixPool _matrixPool;
 	private readonly ResourceCache _resources;
 	private readonly ScanContext _target;
+	private readonly PendingChanges _dirty;
+	private 㤈 _layer;
 	private AxisLayout _categoryAxis;
 	private AxisLayout _valueAxis;
 	private DefaultAppearance _appearance;
@@ -53,9 +55,10 @@ internal class ChartRenderState
 		_pointList1 = new 咖<팥>();
 		_pointList2 = new 咖<팥>();
 		_borderRunBuilder = new BorderRun.BorderRunBuilder();
-		_matrixPool = new Transforms.MatrixPool();
+		_matrixPool = new Matrix.MatrixPool();
 		_resources = new ResourceCache();
 		_target = new ScanContext();
+		_dirty = new PendingChanges();
 	}
 
 	internal ChartPart Part
@@ -112,6 +115,21 @@ internal class ChartRenderState
 	/// Text layout state that the pass's text elements are laid out and drawn with.
 	/// </summary>
 	internal ScanContext Target => _target;
+
+	/// <summary>
+	/// Parts of the chart that wait to be laid out or drawn again.
+	/// </summary>
+	internal PendingChanges GetDirtyState() => _dirty;
+
+	/// <summary>
+	/// The layer the series elements draw in this pass.
+	/// </summary>
+	internal 㤈 Layer => _layer;
+
+	internal void SetLayer(㤈 layer)
+	{
+		_layer = layer;
+	}
 
 	internal LabelCache LabelCache => _labelCache;
 
@@ -172,7 +190,7 @@ internal class ChartRenderState
 
 	internal int MaxLegendHeight => _host.Height * 80 / 100;
 
-	internal Transforms.MatrixPool MatrixPool => _matrixPool;
+	internal Matrix.MatrixPool MatrixPool => _matrixPool;
 
 	internal RenderPhase Phase => _phase;
 

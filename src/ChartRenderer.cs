@@ -10,7 +10,7 @@ using SpreadsheetGear.Shapes;
 internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelectable, IViewHost, IShapeChangeSink
 {
     private readonly ChartContainer _container;
-    private readonly RenderPass _pass;
+    private readonly ChartRenderState _pass;
     private ChartFrame _frame;
     private LegendRenderer _legend;
     private TitleRenderer _title;
@@ -21,7 +21,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
     internal ChartRenderer(ChartContainer container)
     {
         _container = container;
-        _pass = new RenderPass(this);
+        _pass = new ChartRenderState(this);
         _layout = new LayoutElement();
         _checkFormatState = true;
     }
@@ -69,7 +69,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
 
     internal LegendRenderer LegendView => _legend;
 
-    internal RenderPass Pass => _pass;
+    internal ChartRenderState Pass => _pass;
 
     internal IPlotArea PlotArea => Chart.PlotArea;
 
@@ -163,9 +163,9 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
     /// </summary>
     internal void UpdateLayout(RenderContext context)
     {
-        _pass.Begin(context, false);
+        _pass.BeginRender(context, false);
         PerformLayout(_pass);
-        _pass.End();
+        _pass.EndRender();
     }
 
     /// <summary>
@@ -195,9 +195,9 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
 
     internal override void Render(RenderContext context)
     {
-        _pass.Begin(context, true);
+        _pass.BeginRender(context, true);
         Process(_pass);
-        _pass.End();
+        _pass.EndRender();
     }
 
     /// <summary>
@@ -249,9 +249,9 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
     /// that moves an element validates its own part and invalidates Layout, so the final
     /// positioning step runs afterwards.
     /// </summary>
-    private void PerformLayout(RenderPass pass)
+    private void PerformLayout(ChartRenderState pass)
     {
-        RenderContext context = pass.Renderer();
+        RenderContext context = pass.Renderer;
         坪 workbook = pass.DataIsEmpty();
         // Captured here and set back at the end of layout.
         Calculation calculation = workbook.GetWorkbook().GetCalculation();
@@ -279,12 +279,12 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
         }
         if (dirty.IsChartGroupsDirty())
         {
-            _frame.GetGroups().Update(chart.ChartGroups);
+            _frame.GetGroupRenderers().Update(chart.ChartGroups);
             dirty.Clear(ㇶ.ChartGroups);
         }
         if (dirty.IsGroupDataDirty())
         {
-            _frame.GetGroups().Process();
+            _frame.GetGroupRenderers().Process();
             dirty.Clear(ㇶ.GroupData);
         }
         if (dirty.IsLegendDirty())
@@ -457,9 +457,9 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
             {
                 // For an automatic plot area, the axes are measured against the plot rect, and the
                 // rect is then adjusted to fit them.
-                pass.BeginPlotLayout();
+                pass.ResetMargins();
                 _frame.GetAxes().Layout(pass, ChartPart.PlotArea);
-                pass.AdjustPlotBounds(ref plotRect, true);
+                pass.ApplyMargins(ref plotRect, true);
             }
             if (automatic | useDefault)
                 innerRect = plotRect;
@@ -468,7 +468,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
             // Stored before clamping, so the stored fractions may extend past the chart.
             StoreLayout(plotLayout, innerRect);
             ClampToBounds(ref innerRect);
-            _frame.SetBounds(innerRect);
+            _frame.SetClientBounds(innerRect);
             dirty.Clear(ㇶ.쓼);
         }
         // The frame is laid out on every pass, whether or not positioning ran.
@@ -529,7 +529,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
     /// Creates or drops the legend to match the chart's HasLegend flag. Attach and detach happen
     /// only when the pass is attached.
     /// </summary>
-    private void EnsureLegend(RenderPass pass)
+    private void EnsureLegend(ChartRenderState pass)
     {
         if (Chart.HasLegend)
         {
@@ -537,18 +537,18 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
             {
                 _legend = new LegendRenderer(this);
                 if (pass.IsAttached())
-                    _legend.Attach(pass.Renderer(), 1);
+                    _legend.Attach(pass.Renderer, 1);
             }
         }
         else if (HasLegend)
         {
             if (pass.IsAttached())
-                _legend.Detach(pass.Renderer(), DetachMode.Dispose);
+                _legend.Detach(pass.Renderer, DetachMode.Dispose);
             _legend = null;
         }
     }
 
-    private void EnsureShapes(RenderPass pass)
+    private void EnsureShapes(ChartRenderState pass)
     {
         if (ChartInternal.HasDrawingObjects())
         {
@@ -557,8 +557,8 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
                 _shapes = new ShapeBase.ShapeCollection(this);
                 if (pass.IsAttached())
                 {
-                    _shapes.Attach(pass.Renderer());
-                    _shapes.GetOverlay().Attach(pass.Renderer());
+                    _shapes.Attach(pass.Renderer);
+                    _shapes.GetOverlay().Attach(pass.Renderer);
                 }
             }
         }
@@ -568,9 +568,9 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
             // itself.
             if (pass.IsAttached())
             {
-                _shapes.Invalidate(pass.Renderer(), true);
-                _shapes.GetOverlay().Detach(pass.Renderer(), DetachMode.Dispose);
-                _shapes.Detach(pass.Renderer(), DetachMode.Dispose);
+                _shapes.Invalidate(pass.Renderer, true);
+                _shapes.GetOverlay().Detach(pass.Renderer, DetachMode.Dispose);
+                _shapes.Detach(pass.Renderer, DetachMode.Dispose);
             }
             _shapes = null;
         }
@@ -594,14 +594,14 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
     /// A rendering pass lays out first. It then returns without drawing anything unless this pass
     /// kind always draws or the background is dirty. Other passes only visit.
     /// </summary>
-    private void Process(RenderPass pass)
+    private void Process(ChartRenderState pass)
     {
         RenderContext context = null;
         IChartFormat format = null;
         bool rendering = pass.IsRendererPhase();
         if (rendering)
         {
-            context = pass.Renderer();
+            context = pass.Renderer;
             // Read before PerformLayout runs.
             bool drawBackground = pass.IsKindB() || Dirty.IsBackgroundDirty();
             PerformLayout(pass);
@@ -611,14 +611,14 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
             Enter(context, true);
             context.BeginGroup();
             format = ChartArea.Format;
-            더 fill = pass.GetDrawFill(format, Bounds, false);
+            더 fill = pass.CreateBrush(format, Bounds, false);
             context.FillRectangle(fill, Bounds);
             pass.BeginContent();
         }
         else
             pass.Visit(this);
         if (rendering)
-            _frame.Draw(pass);
+            _frame.Paint(pass);
         if (HasTitle)
             Title.Paint(pass);
         if (HasLegend)
@@ -626,7 +626,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
         if (rendering)
         {
             pass.EndContent();
-            퉰 line = pass.GetDrawLine(format);
+            퉰 line = pass.CreatePen(format);
             context.DrawOutline(line, Bounds);
             Leave(context, true);
             // Shapes are drawn last, on top of the chart, outside the Enter and Leave group.
@@ -721,14 +721,14 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
         /// Measures the title text with word wrap, within the pass's maximum text size and the
         /// title's orientation.
         /// </summary>
-        internal void Layout(RenderPass pass)
+        internal void Layout(ChartRenderState pass)
         {
-            RenderContext context = pass.Renderer();
-            Matrix matrix = pass.GetMatrix();
+            RenderContext context = pass.Renderer;
+            ScanContext matrix = pass.Target;
             ITextOwner text = (ITextOwner)TitleInternal;
             int xm = text.GetOrientation();
-            int maxWidth = pass.GetMaxTextWidth();
-            int maxHeight = pass.GetMaxTextHeight();
+            int maxWidth = pass.MaxTitleWidth;
+            int maxHeight = pass.MaxTitleHeight;
             ITextFrame textFrame = text.GetTextFrame();
             Init(context, matrix, textFrame, xm, maxWidth, maxHeight, TextFormatFlags.WordWrap);
         }

@@ -508,9 +508,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         return GetChartGroup().GetSeriesLayout(create);
     }
 
-    internal ChartLayout.PlotSeries GetPlotLayout(bool create)
+    internal ChartLayout.DataSeries GetPlotLayout(bool create)
     {
-        return GetLayout(create).GetPlotSeries().Find(this);
+        return GetLayout(create).GetSeriesList().Find(this);
     }
 
     internal SortKey2.KeyCollection2 GetSortKeys()
@@ -1047,7 +1047,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     void IStyleSet.WriteRecords(BiffRecordStream stream)
     {
         stream.BeginRecord(BiffRecordStream.RecordType.SerToCrt);
-        stream.WriteInt32(groupIndex);
+        stream.WriteUInt16(groupIndex);
         stream.EndRecord();
     }
 
@@ -1396,7 +1396,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         }
     }
 
-    internal class SeriesData : ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource, ChartSeries.IChartHost, DataSeriesFormat.ISeriesHost
+    internal class SeriesData : ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource, ChartSeries.IChartHost, DataSeriesFormat.ISeriesHost
     {
         private IStyleSet owner;
         private 沥 chart;
@@ -1408,17 +1408,17 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         private DataSeriesFormat style;
         private bool styleIsNew;
 
-        DataSeriesFormat ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource.GetStyle(int index)
+        DataSeriesFormat ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetHost(int index)
         {
             return GetStyle();
         }
 
-        string ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource.GetEntryName(int index)
+        string ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetText(int index)
         {
             return owner.GetName(index);
         }
 
-        ChartLegend.LegendEntry ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource.GetLegendEntry(int index)
+        ChartLegend.akv ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetEntryOptions(int index)
         {
             return GetPoints().GetLegendEntry();
         }
@@ -1750,12 +1750,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         internal void ReadSeriesRecord(BiffRecordStream stream)
         {
-            ReferenceKind categoriesKind = (ReferenceKind)stream.ReadInt32();
-            ReferenceKind valuesKind = (ReferenceKind)stream.ReadInt32();
-            int categoriesCount = stream.ReadInt32();
-            int valuesCount = stream.ReadInt32();
-            ReferenceKind bubbleSizesKind = (ReferenceKind)stream.ReadInt32();
-            int bubbleSizesCount = stream.ReadInt32();
+            ReferenceKind categoriesKind = (ReferenceKind)stream.ReadUInt16();
+            ReferenceKind valuesKind = (ReferenceKind)stream.ReadUInt16();
+            int categoriesCount = stream.ReadUInt16();
+            int valuesCount = stream.ReadUInt16();
+            ReferenceKind bubbleSizesKind = (ReferenceKind)stream.ReadUInt16();
+            int bubbleSizesCount = stream.ReadUInt16();
             categoriesRef.SetReference(categoriesKind, categoriesCount);
             valuesRef.SetReference(valuesKind, valuesCount);
             bubbleSizesRef.SetReference(bubbleSizesKind, bubbleSizesCount);
@@ -1765,12 +1765,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             EvaluateReferences();
             stream.BeginRecord(BiffRecordStream.RecordType.Series);
-            stream.WriteInt32((int)categoriesRef.GetDataMode());
-            stream.WriteInt32((int)valuesRef.GetDataMode());
-            stream.WriteInt32(categoriesRef.GetCount());
-            stream.WriteInt32(valuesRef.GetCount());
-            stream.WriteInt32((int)bubbleSizesRef.GetDataMode());
-            stream.WriteInt32(bubbleSizesRef.GetCount());
+            stream.WriteUInt16((int)categoriesRef.GetDataMode());
+            stream.WriteUInt16((int)valuesRef.GetDataMode());
+            stream.WriteUInt16(categoriesRef.GetCount());
+            stream.WriteUInt16(valuesRef.GetCount());
+            stream.WriteUInt16((int)bubbleSizesRef.GetDataMode());
+            stream.WriteUInt16(bubbleSizesRef.GetCount());
             stream.EndRecord();
             stream.WriteBegin();
             nameRef.WriteRecords(stream);
@@ -1798,7 +1798,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             private SeriesData.DataPoint.DataPointCollection points;
             private DataSeriesFormat style;
             private SeriesData.DataPoint.PointDataLabel label;
-            private ChartLegend.LegendEntry legendEntry;
+            private ChartLegend.akv legendEntry;
             private bool inSecondaryPlot;
             private int index;
 
@@ -2010,7 +2010,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 get
                 {
                     BeginRead();
-                    return GetChart().FormatNumberFormat(GetEffectiveNumberFormat(), false).ToString();
+                    return GetChart().뽔(GetEffectiveNumberFormat(), false).ToString();
                 }
                 set
                 {
@@ -2237,7 +2237,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return index;
             }
 
-            internal ChartLegend.LegendEntry GetLegendEntry()
+            internal ChartLegend.akv GetLegendEntry()
             {
                 return legendEntry;
             }
@@ -2280,7 +2280,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
                 if (legendEntry != null)
                 {
-                    legendEntry.ApplyFont(entryFont);
+                    legendEntry.뽔(entryFont);
                 }
             }
 
@@ -2302,7 +2302,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (legendEntry != null)
                 {
-                    legendEntry.Release(context);
+                    legendEntry.삾(context);
                 }
             }
 
@@ -2322,7 +2322,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
                 if (legendEntry != null)
                 {
-                    legendEntry.UpdateReferences(update);
+                    legendEntry.뽔(update);
                 }
             }
 
@@ -2334,7 +2334,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
                 if (legendEntry != null)
                 {
-                    legendEntry.SaveState();
+                    legendEntry.삾();
                 }
             }
 
@@ -2346,7 +2346,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
                 if (legendEntry != null)
                 {
-                    legendEntry.RestoreState();
+                    legendEntry.쀉();
                 }
             }
 
@@ -2372,14 +2372,14 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return label;
             }
 
-            internal ChartLegend.LegendEntry EnsureLegendEntry(bool applyDefaults)
+            internal ChartLegend.akv EnsureLegendEntry(bool applyDefaults)
             {
                 if (legendEntry == null)
                 {
-                    legendEntry = new ChartLegend.LegendEntry(GetChart());
+                    legendEntry = new ChartLegend.akv(GetChart());
                     if (applyDefaults)
                     {
-                        legendEntry.ApplyDefaults();
+                        legendEntry.뽔();
                     }
                 }
                 return legendEntry;
@@ -2534,7 +2534,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (legendEntry != null)
                 {
-                    legendEntry.Dispose(context);
+                    legendEntry.쀉(context);
                     legendEntry = null;
                 }
             }
@@ -2565,10 +2565,10 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     DisposeLabel(disposeContext);
                 }
-                ChartLegend.LegendEntry sourceEntry = source.legendEntry;
+                ChartLegend.akv sourceEntry = source.legendEntry;
                 if (sourceEntry != null)
                 {
-                    EnsureLegendEntry(false).CopyFrom(sourceEntry, context);
+                    EnsureLegendEntry(false).뽔(sourceEntry, context);
                     return;
                 }
                 DisposeLegendEntry(disposeContext);
@@ -2628,12 +2628,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 points = owner;
             }
 
-            internal class DataPointCollection : IPoints, IDataLabels, ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource, DataSeriesFormat.ISeriesHost, ChartFormat.ChartFormatCollection.IFormatOwner
+            internal class DataPointCollection : IPoints, IDataLabels, ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource, DataSeriesFormat.ISeriesHost, ChartFormat.ChartFormatCollection.IFormatOwner
             {
                 private SeriesData data;
                 private 咖<SeriesData.DataPoint> items;
                 private SeriesData.DataPoint.DataPointCollection.CollectionDataLabels labels;
-                private ChartLegend.LegendEntry legendEntry;
+                private ChartLegend.akv legendEntry;
                 private DataSeriesFormat sharedStyle;
                 private long version;
                 private long versionCounter;
@@ -2740,7 +2740,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     get
                     {
                         BeginRead();
-                        return GetChart().FormatNumberFormat(GetEffectiveNumberFormat(), false).ToString();
+                        return GetChart().뽔(GetEffectiveNumberFormat(), false).ToString();
                     }
                     set
                     {
@@ -3163,7 +3163,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return items;
                 }
 
-                internal ChartLegend.LegendEntry GetLegendEntry()
+                internal ChartLegend.akv GetLegendEntry()
                 {
                     return legendEntry;
                 }
@@ -3270,7 +3270,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return GetChart().GetSettings();
                 }
 
-                DataSeriesFormat ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource.GetStyle(int index)
+                DataSeriesFormat ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetHost(int index)
                 {
                     DataSeriesFormat pointStyle = GetVariedStyle(index, true, true, true);
                     if (pointStyle == null)
@@ -3280,7 +3280,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return pointStyle;
                 }
 
-                string ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource.GetEntryName(int index)
+                string ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetText(int index)
                 {
                     ChartSource.ChartCache cache = data.GetCategoriesRef().GetCache();
                     壔.匬 value = null;
@@ -3296,7 +3296,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return GetChart().FormatValue(value, format).ToString();
                 }
 
-                ChartLegend.LegendEntry ChartLayout.LegendLayout.EntryLayout.ILegendEntrySource.GetLegendEntry(int index)
+                ChartLegend.akv ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetEntryOptions(int index)
                 {
                     SeriesData.DataPoint point = TryGetPoint(index);
                     if (point == null)
@@ -3430,7 +3430,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.UpdateReferences(update);
+                        legendEntry.뽔(update);
                     }
                     for (int count = items.쓼(), i = 0; i < count; i++)
                     {
@@ -3450,7 +3450,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.SaveState();
+                        legendEntry.삾();
                     }
                     for (int count = items.쓼(), i = 0; i < count; i++)
                     {
@@ -3470,7 +3470,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.RestoreState();
+                        legendEntry.쀉();
                     }
                     for (int count = items.쓼(), i = 0; i < count; i++)
                     {
@@ -3491,7 +3491,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     沥 chart;
                     Worksheet disposeContext;
                     DataLabelBase sourceLabels;
-                    ChartLegend.LegendEntry sourceEntry;
+                    ChartLegend.akv sourceEntry;
                     for (int i = 0; i < count; i++)
                     {
                         SeriesData.DataPoint sourcePoint = sourceItems.셳(i);
@@ -3519,7 +3519,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     sourceEntry = source.legendEntry;
                     if (sourceEntry != null)
                     {
-                        EnsureLegendEntry(false).CopyFrom(sourceEntry, context);
+                        EnsureLegendEntry(false).뽔(sourceEntry, context);
                     }
                     else
                     {
@@ -3561,7 +3561,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.ApplyFont(font);
+                        legendEntry.뽔(font);
                     }
                     for (int count = items.쓼(), i = 0; i < count; i++)
                     {
@@ -3586,7 +3586,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.Release(context);
+                        legendEntry.삾(context);
                     }
                     for (int count = items.쓼(), i = 0; i < count; i++)
                     {
@@ -3603,7 +3603,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     Worksheet context = GetChart().쾗();
                     if (legendEntry != null)
                     {
-                        legendEntry.Release(context);
+                        legendEntry.삾(context);
                     }
                     for (int count = items.쓼(), i = 0; i < count; i++)
                     {
@@ -3822,7 +3822,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         {
                             numberFormat = categoryCache.GetNumberFormat(index);
                         }
-                        chart.AppendValue(categoryValue, numberFormat, isText, ref buffer, ref color);
+                        chart.뽔(categoryValue, numberFormat, isText, ref buffer, ref color);
                         hasText = true;
                     }
                     if (showValue)
@@ -3838,7 +3838,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         {
                             numberFormat = valueCache.GetNumberFormat(index);
                         }
-                        chart.AppendValue(value, numberFormat, isText, ref buffer, ref color);
+                        chart.뽔(value, numberFormat, isText, ref buffer, ref color);
                         hasText = true;
                     }
                     if (showBubbleSize)
@@ -3853,7 +3853,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         {
                             numberFormat = bubbleCache.GetNumberFormat(index);
                         }
-                        chart.AppendBubbleSize(bubbleSize, numberFormat, ref buffer);
+                        chart.뽔(bubbleSize, numberFormat, ref buffer);
                         hasText = true;
                     }
                     if (showPercentage)
@@ -3870,9 +3870,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             double percentage = Math.Abs(valueCache.GetNumber(index, out kind)) / total;
                             if (useSourceFormat)
                             {
-                                numberFormat = chart.GetPercentFormat();
+                                numberFormat = chart.얱();
                             }
-                            chart.AppendNumber(percentage, numberFormat, 11, ref buffer);
+                            chart.뽔(percentage, numberFormat, 11, ref buffer);
                         }
                         hasText = true;
                     }
@@ -3936,14 +3936,14 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     DisposeLabels(GetChart().쾗());
                 }
 
-                internal ChartLegend.LegendEntry EnsureLegendEntry(bool applyDefaults)
+                internal ChartLegend.akv EnsureLegendEntry(bool applyDefaults)
                 {
                     if (legendEntry == null)
                     {
-                        legendEntry = new ChartLegend.LegendEntry(GetChart());
+                        legendEntry = new ChartLegend.akv(GetChart());
                         if (applyDefaults)
                         {
-                            legendEntry.ApplyDefaults();
+                            legendEntry.뽔();
                         }
                     }
                     return legendEntry;
@@ -4118,7 +4118,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void ReadSplitRecord(BiffRecordStream stream)
                 {
-                    int count = stream.ReadInt32();
+                    int count = stream.ReadUInt16();
                     byte[] bits = stream.ReadBytes(stream.RemainingLength());
                     int offset = (bits.Length * 8 - count) % 8;
                     for (int i = 0; i < count; i++)
@@ -4135,7 +4135,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     stream.BeginRecord(BiffRecordStream.RecordType.BopPopCustom);
                     int count = Math.Min(GetStoredCount(), GetRecordCount());
-                    stream.WriteInt32(count);
+                    stream.WriteUInt16(count);
                     byte[] bits = new byte[count / 8 + 1];
                     int offset = (bits.Length * 8 - count) % 8;
                     for (int i = 0; i < count; i++)
@@ -4288,16 +4288,16 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
-                            ChartLegend.LegendEntry entry = point.legendEntry;
+                            ChartLegend.akv entry = point.legendEntry;
                             if (entry != null)
                             {
-                                entry.WriteRecords(stream, i);
+                                entry.뽔(stream, i);
                             }
                         }
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.WriteRecords(stream, 65535);
+                        legendEntry.뽔(stream, 65535);
                     }
                 }
 
@@ -4341,7 +4341,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     if (legendEntry != null)
                     {
-                        legendEntry.Dispose(context);
+                        legendEntry.쀉(context);
                         legendEntry = null;
                     }
                 }
@@ -4866,7 +4866,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             endStyle = (EndStyleCap)stream.ReadByte();
             stream.Skip(1);
             stream.ReadDouble(ref amount);
-            int count = stream.ReadInt32();
+            int count = stream.ReadUInt16();
             if (barType == ErrorBarType.Custom)
             {
                 GetReference().SetReference(ReferenceKind.Formula, count);
@@ -4876,7 +4876,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         void IStyleSet.WriteRecords(BiffRecordStream stream)
         {
             stream.BeginRecord(BiffRecordStream.RecordType.SerParent);
-            stream.WriteInt32(collection.GetSeries().GetIndex() + 1);
+            stream.WriteUInt16(collection.GetSeries().GetIndex() + 1);
             stream.EndRecord();
             stream.BeginRecord(BiffRecordStream.RecordType.SerAuxErrBar);
             stream.WriteByte((byte)side);
@@ -4886,11 +4886,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             stream.WriteDouble(amount);
             if (barType == ErrorBarType.Custom)
             {
-                stream.WriteInt32(GetEvaluatedReference().GetCount());
+                stream.WriteUInt16(GetEvaluatedReference().GetCount());
             }
             else
             {
-                stream.WriteInt32(1);
+                stream.WriteUInt16(1);
             }
             stream.EndRecord();
         }
@@ -5673,7 +5673,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             }
                             return;
                         case "errBarType":
-                            switch (reader.ReadStringValue("both"))
+                            switch (reader.ReadOptionalStringAttribute("val", "both"))
                             {
                                 case "both":
                                     include = ErrorBarInclude.Both;
@@ -5689,7 +5689,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                     return;
                             }
                         case "errValType":
-                            switch (reader.ReadStringValue("fixedVal"))
+                            switch (reader.ReadOptionalStringAttribute("val", "fixedVal"))
                             {
                                 case "cust":
                                     type = ErrorBarType.Custom;
@@ -6154,7 +6154,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             get
             {
                 BeginRead();
-                return GetChart().FormatNumberFormat(GetEffectiveNumberFormat(), false).ToString();
+                return GetChart().뽔(GetEffectiveNumberFormat(), false).ToString();
             }
             set
             {
@@ -6191,7 +6191,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         private NumberFormat GetDefaultNumberFormat()
         {
-            return GetChart().GetGeneralNumberFormat();
+            return GetChart().왦();
         }
 
         private NumberFormat GetEffectiveNumberFormat()
@@ -6308,7 +6308,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         return "";
                     }
-                    ChartLayout.PlotSeries.TrendlineModel model = GetModel(true);
+                    ChartLayout.DataSeries.TrendlineModel model = GetModel(true);
                     if (model != null)
                     {
                         SpreadsheetGear.Color color;
@@ -6345,9 +6345,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return collection.GetChart();
         }
 
-        internal ChartLayout.PlotSeries.TrendlineModel GetModel(bool create)
+        internal ChartLayout.DataSeries.TrendlineModel GetModel(bool create)
         {
-            ChartLayout.PlotSeries plot = GetSeries().GetPlotLayout(create);
+            ChartLayout.DataSeries plot = GetSeries().GetPlotLayout(create);
             if (plot != null)
             {
                 return plot.GetTrendlines().Find(this);
@@ -6533,7 +6533,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         void IStyleSet.WriteRecords(BiffRecordStream stream)
         {
             stream.BeginRecord(BiffRecordStream.RecordType.SerParent);
-            stream.WriteInt32(GetSeries().GetIndex() + 1);
+            stream.WriteUInt16(GetSeries().GetIndex() + 1);
             stream.EndRecord();
             stream.BeginRecord(BiffRecordStream.RecordType.SerAuxTrend);
             stream.WriteByte((byte)trendlineType);
@@ -6883,7 +6883,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         return;
                     case "trendlineType":
                         TrendlineType type = TrendlineType.Linear;
-                        switch (reader.ReadStringValue("linear"))
+                        switch (reader.ReadOptionalStringAttribute("val", "linear"))
                         {
                             case "exp":
                                 type = TrendlineType.Exponential;

@@ -380,7 +380,7 @@ internal partial class CellColumn : 㡎
 			if (offset < this.Length && this.Kind == CellColumn.CellKind.Formula)
 			{
 				Worksheet.CellAlignmentKind alignment = store.Cells.Items[this.DataOffset + offset].윛();
-				result = (alignment == Worksheet.CellAlignmentKind.쀉 || alignment == Worksheet.CellAlignmentKind.뽔);
+				result = (alignment == Worksheet.CellAlignmentKind.Number || alignment == Worksheet.CellAlignmentKind.None);
 			}
 			else
 			{

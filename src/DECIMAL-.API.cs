@@ -26,7 +26,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 		get => IsExactBits(Bits);
 	}
 
-	internal 줺 Kind
+	internal FloatClass Kind
 	{
 		[MethodImpl(AggressiveInlining)]
 		get
@@ -174,7 +174,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 	}
 
 	[MethodImpl(AggressiveInlining)]
-	internal static void PackKind(줺 kind, out double value, out ulong bits)
+	internal static void PackKind(FloatClass kind, out double value, out ulong bits)
 	{
 		value = MathUtil.뽔(kind);
 		// The kind sits above the 3 tag bits and is sign-extended through sbyte, so UnpackKind
@@ -183,7 +183,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 	}
 
 	[MethodImpl(AggressiveInlining)]
-	internal static 줺 UnpackKind(ulong bits) => (줺)(sbyte)((uint)bits >> 3);
+	internal static FloatClass UnpackKind(ulong bits) => (FloatClass)(sbyte)((uint)bits >> 3);
 
 	[MethodImpl(AggressiveInlining)]
 	internal static void PackScaled(double high, double low, int scale, out double value, out ulong bits)
@@ -202,7 +202,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 		// A NaN payload maps to one kind, and infinities map to kinds chosen by sign.
 		if (highExponent == 0x7FFu)
 		{
-			PackKind((highBits & 0xFFFFFFFFFFFFFUL) != 0 ? 줺.쑇 : high == double.PositiveInfinity ? 줺.쎒 : 줺.식, out value, out bits);
+			PackKind((highBits & 0xFFFFFFFFFFFFFUL) != 0 ? FloatClass.NaN : high == double.PositiveInfinity ? FloatClass.PositiveInfinity : FloatClass.NegativeInfinity, out value, out bits);
 			return;
 		}
 		ulong lowBits = MathUtil.DoubleToUInt64Bits(low);
@@ -219,7 +219,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 		}
 		if (lowExponent == 0x7FFu)
 		{
-			PackKind((줺)6, out value, out bits);
+			PackKind((FloatClass)6, out value, out bits);
 			return;
 		}
 		if (residual != 0UL)
@@ -348,7 +348,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 		{
 			if (rightBits == 0)
 			{
-				왦.삾(leftValue, rightValue, out high, out low);
+				DoubleDouble.TwoProduct(leftValue, rightValue, out high, out low);
 			}
 			else if (IsExactBits(rightBits))
 			{
@@ -442,7 +442,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 		double high, low;
 		if (bits == 0)
 		{
-			왦.삾(value, factor, out high, out low);
+			DoubleDouble.TwoProduct(value, factor, out high, out low);
 		}
 		else if (IsExactBits(bits))
 		{

@@ -123,29 +123,29 @@ internal abstract class Element
 	{
 		switch (par.Layer)
 		{
-			case RenderLayer.DataLabels:
+			case 㤈.뽔:
 				this.DataLabels.Render(par);
 				return;
-			case RenderLayer.ErrorBars:
-			case RenderLayer.VerticalErrorBars:
+			case 㤈.쀉:
+			case 㤈.삾:
 				if (this.HasErrorBars)
 				{
 					errorBars.Render(par);
 					return;
 				}
 				break;
-			case RenderLayer.Series:
-			case RenderLayer.Markers:
+			case 㤈.셳:
+			case 㤈.숨:
 				this.OnRenderShapes(par);
 				return;
-			case RenderLayer.SeriesLines:
+			case 㤈.식:
 				if (this.HasSeriesLines)
 				{
 					seriesLines.RenderLines(par);
 					return;
 				}
 				break;
-			case RenderLayer.SeriesLineLabels:
+			case 㤈.쎒:
 				if (this.HasSeriesLines)
 				{
 					seriesLines.RenderLabels(par);
@@ -162,12 +162,12 @@ internal abstract class Element
 	/// </summary>
 	private void ResetDataLabelLayouts()
 	{
-		FastList<ChartSeries2.SeriesData.DataPoint> items = this.DataPoints.Items;
-		for (int count = items.Count, i = 0; i < count; i++)
+		咖<ChartSeries2.SeriesData.DataPoint> items = this.DataPoints.Items;
+		for (int count = items.쓼(), i = 0; i < count; i++)
 		{
-			if (items.Get(i) != null)
+			if (items.셳(i) != null)
 			{
-				ChartSeries2.DataLabelBase label = items.Get(i).DataLabel;
+				ChartSeries2.DataLabelBase label = items.셳(i).DataLabel;
 				if (label != null && label.IsVisible)
 				{
 					label.Layout.Update();
@@ -221,8 +221,8 @@ internal abstract class Element
 				double horizontalIntercept = valueAxis.GetCrossingValue(stacked);
 				int seriesCount = keys.Count;
 				seriesCount = categoryAxis.ClampPointCount(seriesCount);
-				FastList<IntPoint> topPoints = par.RentPointList(0, seriesCount);
-				FastList<IntPoint> basePoints = par.RentPointList(1, seriesCount);
+				咖<팥> topPoints = par.GetPointList(0, seriesCount);
+				咖<팥> basePoints = par.GetPointList(1, seriesCount);
 
 				pointSets.Reset(1);
 				dataLabels.Reset(seriesCount);
@@ -259,8 +259,8 @@ internal abstract class Element
 							continue;
 						}
 
-						topPoints.Add(new IntPoint(ptX, ptY));
-						basePoints.Add(new IntPoint(ptX, ptStartY));
+						topPoints.식(new 팥(ptX, ptY));
+						basePoints.식(new 팥(ptX, ptStartY));
 
 						lastOppositePtX = ptX;
 						lastOppositePtY = ptY;
@@ -298,8 +298,8 @@ internal abstract class Element
 					else
 					{
 						pointSets.AddRun(topPoints, basePoints);
-						topPoints.Clear();
-						basePoints.Clear();
+						topPoints.식();
+						basePoints.식();
 					}
 				}
 				// Flushes the run still open after the last key.
@@ -313,7 +313,7 @@ internal abstract class Element
 			internal override void OnRenderShapes(ChartRenderState par)
 			{
 				// Area shapes are painted only on the Series layer and only in paint mode.
-				if (par.Layer == RenderLayer.Markers)
+				if (par.Layer == 㤈.숨)
 					return;
 
 				if (par.Phase != RenderPhase.Rendering)
@@ -535,7 +535,7 @@ internal abstract class Element
 			/// <param name="par">param</param>
 			internal override void OnRenderShapes(ChartRenderState par)
 			{
-				if (par.Layer == RenderLayer.Markers)
+				if (par.Layer == 㤈.숨)
 					return;
 
 				if (par.Phase != RenderPhase.Rendering)
@@ -1024,7 +1024,7 @@ internal abstract class Element
 			/// <param name="par">param</param>
 			internal override void OnRenderShapes(ChartRenderState par)
 			{
-				if (par.Layer == RenderLayer.Markers)
+				if (par.Layer == 㤈.숨)
 					return;
 
 				if (par.Phase != RenderPhase.Rendering)
@@ -1093,7 +1093,7 @@ internal abstract class Element
 					SortKey2.KeyCollection2 keys = this.PointKeys;
 					bool renderZeros = this.RenderZeros;
 					int count = keys.Count;
-					FastList<IntPoint> points = par.RentPointList(0, count);
+					咖<팥> points = par.GetPointList(0, count);
 					pointSets.Reset(1);
 					dataLabels.Reset(count);
 					for (int i = 0; i < count; i++)
@@ -1106,7 +1106,7 @@ internal abstract class Element
 							int x, y, labelX, labelY;
 							double value = key.Value;
 							axis.GetPoint(context, i, value, out x, out y, out labelX, out labelY);
-							points.Add(new IntPoint(x, y));
+							points.식(new 팥(x, y));
 							this.AddDataLabel(par, key, labelX, labelY);
 						}
 					}
@@ -1115,7 +1115,7 @@ internal abstract class Element
 
 				internal override void OnRenderShapes(ChartRenderState par)
 				{
-					if (par.Layer == RenderLayer.Markers)
+					if (par.Layer == 㤈.숨)
 						return;
 
 					if (par.Phase != RenderPhase.Rendering)
@@ -1227,7 +1227,7 @@ internal abstract class Element
 
 				internal override void OnRenderShapes(ChartRenderState par)
 				{
-					if (par.Layer == RenderLayer.Markers)
+					if (par.Layer == 㤈.숨)
 						return;
 
 					if (par.Phase != RenderPhase.Rendering)
@@ -1358,7 +1358,7 @@ internal abstract class Element
 	internal class SeriesCollection2
 	{
 		private readonly ChartGroupData groupData;
-		private readonly FastList<Element> items;
+		private readonly 咖<Element> items;
 		private bool hasErrorBars;
 		private bool hasVerticalErrorBars;
 		private bool hasSeriesLines;
@@ -1366,10 +1366,10 @@ internal abstract class Element
 		internal SeriesCollection2(ChartGroupData groupData)
 		{
 			this.groupData = groupData;
-			this.items = new FastList<Element>();
+			this.items = new 咖<Element>();
 		}
 
-		internal Element this[int index] { get { return items.Get(index); } }
+		internal Element this[int index] { get { return items.셳(index); } }
 
 		internal ChartGroup ChartGroup { get { return this.GroupData.ChartGroup; } }
 
@@ -1379,7 +1379,7 @@ internal abstract class Element
 
 		internal 沥.SeriesLayout SeriesLayout { get { return this.GroupData.SeriesLayout; } }
 
-		internal int Count { get { return items.Count; } }
+		internal int Count { get { return items.쓼(); } }
 
 		internal bool HasItems { get { return this.Count > 0; } }
 
@@ -1393,7 +1393,7 @@ internal abstract class Element
 
 		internal void Build()
 		{
-			items.Clear();
+			items.식();
 			hasErrorBars = hasVerticalErrorBars = false;
 			hasSeriesLines = false;
 			bool firstSeriesOnly = false;
@@ -1426,7 +1426,7 @@ internal abstract class Element
 				{
 					hasSeriesLines = true;
 				}
-				items.Add(element);
+				items.식(element);
 				if (firstSeriesOnly)
 				{
 					break;
@@ -1436,20 +1436,20 @@ internal abstract class Element
 
 		internal void Calculate(ChartRenderState par)
 		{
-			for (int count = items.Count, i = 0; i < count; i++)
+			for (int count = items.쓼(), i = 0; i < count; i++)
 			{
-				items.Get(i).Calculate(par);
+				items.셳(i).Calculate(par);
 			}
 		}
 
-		internal void Render(ChartRenderState par, RenderLayer layer)
+		internal void Render(ChartRenderState par, 㤈 layer)
 		{
 			// Each Element.Render chooses what to draw from the pass's layer, so the layer must be
 			// set first.
 			par.SetLayer(layer);
-			for (int count = items.Count, i = 0; i < count; i++)
+			for (int count = items.쓼(), i = 0; i < count; i++)
 			{
-				items.Get(i).Render(par);
+				items.셳(i).Render(par);
 			}
 		}
 	}
@@ -1517,22 +1517,22 @@ internal abstract class Element
 		internal class DataLabelCollection
 		{
 			private readonly Element owner;
-			private readonly FastList<DataLabel> labels;
+			private readonly 咖<DataLabel> labels;
 
 			internal DataLabelCollection(Element owner)
 			{
 				this.owner = owner;
-				this.labels = new FastList<DataLabel>();
+				this.labels = new 咖<DataLabel>();
 			}
 
 			internal ChartRenderer ChartRenderer { get { return this.Owner.ChartRenderer; } }
 
-			internal int Count { get { return labels.Count; } }
+			internal int Count { get { return labels.쓼(); } }
 
 			internal void Reset(int capacity)
 			{
 				this.Clear();
-				labels.EnsureCapacity(capacity);
+				labels.쀉(capacity);
 			}
 
 			internal DataLabel Create(ChartRenderState par, SortKey2 key)
@@ -1604,7 +1604,7 @@ internal abstract class Element
 			internal void Add(DataLabel dataLabel, int x, int y, bool flipX, bool flipY)
 			{
 				dataLabel.Place(x, y, flipX, flipY);
-				labels.Add(dataLabel);
+				labels.식(dataLabel);
 			}
 
 			internal void Render(ChartRenderState par)
@@ -1618,7 +1618,7 @@ internal abstract class Element
 					ILineFormat defaultLine = defaultFormat != null ? defaultFormat.Line : null;
 					for (int i = 0; i < count; i++)
 					{
-						DataLabel dataLabel = labels.Get(i);
+						DataLabel dataLabel = labels.셳(i);
 						IFillFormat fill;
 						ILineFormat line;
 						// A point's own label format wins; otherwise the series default is used,
@@ -1643,7 +1643,7 @@ internal abstract class Element
 
 			private void Clear()
 			{
-				labels.Clear();
+				labels.식();
 			}
 		}
 	}
@@ -1656,7 +1656,7 @@ internal abstract class Element
 		private readonly ErrorBarCollection owner;
 		private readonly IntBounds.BoundsList bounds;
 		private 沥.SeriesModel.ErrorBarSet errorBarSet;
-		private RenderLayer layer;
+		private 㤈 layer;
 		private bool vertical;
 		private bool horizontalChart;
 		private int lastX1;
@@ -1672,7 +1672,7 @@ internal abstract class Element
 
 		internal int Count { get { return bounds.Count; } }
 
-		internal RenderLayer Layer { get { return layer; } }
+		internal 㤈 Layer { get { return layer; } }
 
 		private ChartSeries2.ErrorBar2 ErrorBar { get { return errorBarSet.ErrorBar; } }
 
@@ -1696,10 +1696,10 @@ internal abstract class Element
 			// on the shared error bar layer.
 			if (this.vertical && !this.horizontalChart)
 			{
-				layer = RenderLayer.VerticalErrorBars;
+				layer = 㤈.삾;
 				return;
 			}
-			layer = RenderLayer.ErrorBars;
+			layer = 㤈.쀉;
 		}
 
 		/// <summary>
@@ -1781,19 +1781,19 @@ internal abstract class Element
 		internal class ErrorBarCollection
 		{
 			private readonly Element owner;
-			private readonly FastList<ErrorBars> items;
+			private readonly 咖<ErrorBars> items;
 			private bool hasErrorBarLayer;
 			private bool hasVerticalErrorBarLayer;
 
 			internal ErrorBarCollection(Element owner)
 			{
 				this.owner = owner;
-				this.items = new FastList<ErrorBars>();
+				this.items = new 咖<ErrorBars>();
 			}
 
-			internal int Count { get { return items.Count; } }
+			internal int Count { get { return items.쓼(); } }
 
-			internal FastList<ErrorBars> Items { get { return items; } }
+			internal 咖<ErrorBars> Items { get { return items; } }
 
 			internal 沥.SeriesModel Model { get { return owner.Model; } }
 
@@ -1807,22 +1807,22 @@ internal abstract class Element
 			{
 				hasErrorBarLayer = hasVerticalErrorBarLayer = false;
 				沥.SeriesModel.ErrorBarSet.ErrorBarList list = this.Model.ErrorBars;
-				int count = list.Count;
+				int count = list.쓼();
 				for (int i = 0; i < count; i++)
 				{
-					沥.SeriesModel.ErrorBarSet errorBarSet = list.Get(i);
+					沥.SeriesModel.ErrorBarSet errorBarSet = list.셳(i);
 					ErrorBars errorBars = new ErrorBars(this);
 					errorBars.Initialize(errorBarSet);
 					switch (errorBars.Layer)
 					{
-						case RenderLayer.ErrorBars:
+						case 㤈.쀉:
 							hasErrorBarLayer = true;
 							break;
-						case RenderLayer.VerticalErrorBars:
+						case 㤈.삾:
 							hasVerticalErrorBarLayer = true;
 							break;
 					}
-					items.Add(errorBars);
+					items.식(errorBars);
 				}
 			}
 
@@ -1830,7 +1830,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.Get(i).AddPoint(par, index, x, y);
+					items.셳(i).AddPoint(par, index, x, y);
 				}
 			}
 
@@ -1838,7 +1838,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.Get(i).Render(par);
+					items.셳(i).Render(par);
 				}
 			}
 
@@ -1846,7 +1846,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.Get(i).Reset(capacity);
+					items.셳(i).Reset(capacity);
 				}
 			}
 		}
@@ -1946,7 +1946,7 @@ internal abstract class Element
 				double fromX = minX;
 				double toX = maxX;
 				int count;
-				FastList<IntPoint> list;
+				咖<팥> list;
 				int lastPixelX, lastPixelY;
 				// A straight trend line needs only its two end points. A curved one gets one point
 				// per pixel across its visible span, or that span converted to logical units above
@@ -1977,7 +1977,7 @@ internal abstract class Element
 				}
 				curve = this.Model.ComputePoints(par.TrendCalculator, pointCount, fromX, toX);
 				count = curve.Count;
-				list = par.RentPointList(0, count);
+				list = par.GetPointList(0, count);
 				lastPixelX = int.MinValue;
 				lastPixelY = int.MinValue;
 				for (int i = 0; i < count; i++)
@@ -1988,14 +1988,14 @@ internal abstract class Element
 						// Neighbouring curve points on the same pixel are merged.
 						if (lastPixelX != x || lastPixelY != y)
 						{
-							list.Add(new IntPoint(x, y));
+							list.식(new 팥(x, y));
 						}
 						lastPixelX = x;
 						lastPixelY = y;
 					}
 				}
 				// A line needs at least two distinct pixels; otherwise nothing is drawn.
-				if (list.Count > 1)
+				if (list.쓼() > 1)
 				{
 					this.points = list.ToArray();
 					bool hasLabel = false;
@@ -2125,17 +2125,17 @@ internal abstract class Element
 		internal class SeriesLineCollection
 		{
 			private readonly Element owner;
-			private readonly FastList<SeriesLine> items;
+			private readonly 咖<SeriesLine> items;
 
 			internal SeriesLineCollection(Element owner)
 			{
 				this.owner = owner;
-				this.items = new FastList<SeriesLine>();
+				this.items = new 咖<SeriesLine>();
 			}
 
 			internal ChartRenderer ChartRenderer { get { return this.Owner.ChartRenderer; } }
 
-			internal int Count { get { return items.Count; } }
+			internal int Count { get { return items.쓼(); } }
 
 			internal 沥.SeriesModel Model { get { return owner.Model; } }
 
@@ -2144,15 +2144,15 @@ internal abstract class Element
 			internal void Build()
 			{
 				沥.SeriesModel.TrendlineModel.TrendlineList list = this.Model.Trendlines;
-				for (int count = list.Count, i = 0; i < count; i++)
+				for (int count = list.쓼(), i = 0; i < count; i++)
 				{
-					沥.SeriesModel.TrendlineModel trendlineModel = list.Get(i);
+					沥.SeriesModel.TrendlineModel trendlineModel = list.셳(i);
 					// Only visible trend lines get a SeriesLine.
 					if (trendlineModel.IsVisible)
 					{
 						SeriesLine line = new SeriesLine(this);
 						line.Initialize(trendlineModel);
-						items.Add(line);
+						items.식(line);
 					}
 				}
 			}
@@ -2161,7 +2161,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.Get(i).Calculate(par);
+					items.셳(i).Calculate(par);
 				}
 			}
 
@@ -2169,7 +2169,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.Get(i).DrawLine(par);
+					items.셳(i).DrawLine(par);
 				}
 			}
 
@@ -2177,7 +2177,7 @@ internal abstract class Element
 			{
 				for (int count = this.Count, i = 0; i < count; i++)
 				{
-					items.Get(i).DrawLabel(par);
+					items.셳(i).DrawLabel(par);
 				}
 			}
 		}

@@ -553,7 +553,7 @@ internal class ElementLayout
         this.GetPosXY().ReadAutoXLS(reader);
     }
 
-    internal void WriteLayoutValuesXLS(BiffStreamBase writer)
+    internal void WriteLayoutValuesXLS(BiffRecordStream writer)
     {
         if (this.HasOuterCache)
         {
@@ -568,7 +568,7 @@ internal class ElementLayout
         this.GetPosWH().ReadAutoXLS(reader);
     }
 
-    internal void WriteInnerValuesXLS(BiffStreamBase writer, bool writeEmpty)
+    internal void WriteInnerValuesXLS(BiffRecordStream writer, bool writeEmpty)
     {
         if (this.HasInnerCache)
         {
@@ -578,13 +578,13 @@ internal class ElementLayout
         if (writeEmpty)
         {
             // Sixteen zero bytes take the place of the four Int32 values of the record body.
-            writer.Zeros(16);
+            writer.WriteZeros(16);
             return;
         }
         this.WriteDefaultValuesXLS(writer);
     }
 
-    internal void WriteXLS(BiffStreamBase writer, bool isPlotArea)
+    internal void WriteXLS(BiffRecordStream writer, bool isPlotArea)
     {
         if (this.HasOuterCache)
         {
@@ -604,7 +604,7 @@ internal class ElementLayout
         this.WriteLayoutXLS(writer, LayoutRecordMode.Relative, whMode, LayoutUnits.Relative, LayoutUnits.Points, false, true);
     }
     
-    internal void WriteAutomaticXLS(BiffStreamBase writer, bool writeValues)
+    internal void WriteAutomaticXLS(BiffRecordStream writer, bool writeValues)
     {
         if (this.HasOuterCache)
         {
@@ -624,7 +624,7 @@ internal class ElementLayout
         this.GetPosWH().ReadAutoXLS(reader);
     }
 
-    internal void WriteInnerXLS(BiffStreamBase writer, bool writeValues)
+    internal void WriteInnerXLS(BiffRecordStream writer, bool writeValues)
     {
         if (this.HasInnerCache)
         {
@@ -638,12 +638,12 @@ internal class ElementLayout
         }
         // Fixed values written when there is neither a cached record nor a request for real
         // values. They take the same 16 bytes as the four Int32 fields.
-        writer.Int32(-55);
-        writer.Int32(-79);
-        writer.Zeros(8);
+        writer.WriteInt32(-55);
+        writer.WriteInt32(-79);
+        writer.WriteZeros(8);
     }
 
-    internal void WriteEdgeXLS(BiffStreamBase writer, bool writeValues)
+    internal void WriteEdgeXLS(BiffRecordStream writer, bool writeValues)
     {
         if (this.HasOuterCache)
         {
@@ -658,25 +658,25 @@ internal class ElementLayout
         WriteEmptyLayoutXLS(writer, LayoutRecordMode.Auto, LayoutRecordMode.Auto);
     }
 
-    private void WriteLayoutXLS(BiffStreamBase writer, LayoutRecordMode xyMode, LayoutRecordMode whMode, LayoutUnits xyUnits, LayoutUnits whUnits, bool keepAutoXY, bool keepAutoWH)
+    private void WriteLayoutXLS(BiffRecordStream writer, LayoutRecordMode xyMode, LayoutRecordMode whMode, LayoutUnits xyUnits, LayoutUnits whUnits, bool keepAutoXY, bool keepAutoWH)
     {
-        writer.Record(BiffStream.RecordType.CrtLayout12);
-        writer.U16((int)xyMode);
-        writer.U16((int)whMode);
+        writer.BeginRecord(BiffRecordStream.RecordType.CrtLayout12);
+        writer.WriteUInt16((int)xyMode);
+        writer.WriteUInt16((int)whMode);
         this.WritePositionPtXLS(writer, xyUnits, whUnits, keepAutoXY, keepAutoWH, true);
-        writer.End();
+        writer.EndRecord();
     }
 
-    private static void WriteEmptyLayoutXLS(BiffStreamBase writer, LayoutRecordMode xyMode, LayoutRecordMode whMode)
+    private static void WriteEmptyLayoutXLS(BiffRecordStream writer, LayoutRecordMode xyMode, LayoutRecordMode whMode)
     {
-        writer.Record(BiffStream.RecordType.CrtLayout12);
-        writer.U16((int)xyMode);
-        writer.U16((int)whMode);
-        writer.Zeros(16);
-        writer.End();
+        writer.BeginRecord(BiffRecordStream.RecordType.CrtLayout12);
+        writer.WriteUInt16((int)xyMode);
+        writer.WriteUInt16((int)whMode);
+        writer.WriteZeros(16);
+        writer.EndRecord();
     }
 
-    private void WriteDefaultValuesXLS(BiffStreamBase writer)
+    private void WriteDefaultValuesXLS(BiffRecordStream writer)
     {
         this.WritePositionPtXLS(writer, LayoutUnits.Relative, LayoutUnits.Relative, false, false, false);
     }
@@ -684,7 +684,7 @@ internal class ElementLayout
     /// <summary>
     /// Write the X, Y, width and height values of a layout record.
     /// </summary>
-    private void WritePositionPtXLS(BiffStreamBase writer, LayoutUnits xyUnits, LayoutUnits whUnits, bool keepAutoXY, bool keepAutoWH, bool checkHost)
+    private void WritePositionPtXLS(BiffRecordStream writer, LayoutUnits xyUnits, LayoutUnits whUnits, bool keepAutoXY, bool keepAutoWH, bool checkHost)
     {
         int newXPos = 0;
         int newYPos = 0;
@@ -741,10 +741,10 @@ internal class ElementLayout
                 }
             }
         }
-        writer.Int32(newXPos);
-        writer.Int32(newYPos);
-        writer.Int32(newWidth);
-        writer.Int32(newHeight);
+        writer.WriteInt32(newXPos);
+        writer.WriteInt32(newYPos);
+        writer.WriteInt32(newWidth);
+        writer.WriteInt32(newHeight);
     }
 
     internal void ReadLayoutXML(StyleElementReader src)
@@ -756,7 +756,7 @@ internal class ElementLayout
         xySetter.Reader.ReadChildren(handlerXY);
     }
 
-    internal void WriteLayoutXML(ChartXmlWriter writer)
+    internal void WriteLayoutXML(XmlPartWriter writer)
     {
         this.CheckLayout();
         // Fully automatic elements write no layout element at all.
@@ -768,7 +768,7 @@ internal class ElementLayout
         }
     }
 
-    internal void SaveOverlayXML(ChartXmlWriter writer)
+    internal void SaveOverlayXML(XmlPartWriter writer)
     {
         // The value written is the inverse of OverlayFlag.
         writer.WriteValElement("c", "overlay", !this.OverlayFlag);
@@ -804,7 +804,7 @@ internal class ElementLayout
         target.CheckFactors();
     }
 
-    private void WriteManualLayoutXML(ChartXmlWriter writer)
+    private void WriteManualLayoutXML(XmlPartWriter writer)
     {
         ElementLayout ele;
         // With an outer target, the fractions written come from the extended record. The automatic
@@ -848,7 +848,7 @@ internal class ElementLayout
         return result;
     }
 
-    private void WriteLayoutModeXML(ChartXmlWriter writer, LayoutMode mode, string xy)
+    private void WriteLayoutModeXML(XmlPartWriter writer, LayoutMode mode, string xy)
     {
         // Factor is the default, so only edge mode is written.
         if (mode != LayoutMode.Factor)
@@ -868,7 +868,7 @@ internal class ElementLayout
         return result;
     }
 
-    private void WriteLayoutTargetXML(ChartXmlWriter writer, LayoutTargetType target)
+    private void WriteLayoutTargetXML(XmlPartWriter writer, LayoutTargetType target)
     {
         // Outer is the default, so only an inner target is written.
         if (target != LayoutTargetType.Outer)
@@ -1057,24 +1057,24 @@ internal class ElementLayout
 
         internal void ReadXLS(BiffStreamBase reader)
         {
-            this.xyMode = (LayoutRecordMode)reader.ReadU16();
-            this.whMode = (LayoutRecordMode)reader.ReadU16();
+            this.xyMode = (LayoutRecordMode)reader.ReadUInt16();
+            this.whMode = (LayoutRecordMode)reader.ReadUInt16();
             this.x = reader.ReadInt32();
             this.y = reader.ReadInt32();
             this.width = reader.ReadInt32();
             this.height = reader.ReadInt32();
         }
 
-        internal void WriteXLS(BiffStreamBase writer)
+        internal void WriteXLS(BiffRecordStream writer)
         {
-            writer.Record(BiffStream.RecordType.CrtLayout12);
-            writer.U16((int)this.xyMode);
-            writer.U16((int)this.whMode);
-            writer.Int32(this.x);
-            writer.Int32(this.y);
-            writer.Int32(this.width);
-            writer.Int32(this.height);
-            writer.End();
+            writer.BeginRecord(BiffRecordStream.RecordType.CrtLayout12);
+            writer.WriteUInt16((int)this.xyMode);
+            writer.WriteUInt16((int)this.whMode);
+            writer.WriteInt32(this.x);
+            writer.WriteInt32(this.y);
+            writer.WriteInt32(this.width);
+            writer.WriteInt32(this.height);
+            writer.EndRecord();
         }
 
         internal void ReadAutoXLS(BiffStreamBase reader)
@@ -1092,12 +1092,12 @@ internal class ElementLayout
         /// Writes only the four values, with no record header or modes, for use inside a record
         /// another method is writing.
         /// </summary>
-        internal void WriteXS(BiffStreamBase writer)
+        internal void WriteXS(BiffRecordStream writer)
         {
-            writer.Int32(this.x);
-            writer.Int32(this.y);
-            writer.Int32(this.width);
-            writer.Int32(this.height);
+            writer.WriteInt32(this.x);
+            writer.WriteInt32(this.y);
+            writer.WriteInt32(this.width);
+            writer.WriteInt32(this.height);
         }
 
         /// <summary>
@@ -1193,4 +1193,25 @@ internal class ElementLayout
     private bool eleIsOvr;
     private bool eleIsSpcXY;
     private bool eleIsSpcWH;
+}
+
+/// <summary>
+/// Which rectangle of a plot area a manual layout places (c:layoutTarget): the inner plot or the
+/// outer one with its axis labels.
+/// </summary>
+internal enum LayoutTargetType
+{
+    Inner,
+    Outer
+}
+
+/// <summary>
+/// The units in which a layout record's values are written: fractions of the chart, points, or
+/// offsets from the chart's edge.
+/// </summary>
+internal enum LayoutUnits
+{
+    Relative,
+    Points,
+    Edge
 }

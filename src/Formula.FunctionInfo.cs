@@ -31,6 +31,7 @@ internal partial class 壔
 			숨 = resultClass;
 			this.argumentClass = argumentClass;
 			this.argumentClasses = argumentClasses;
+			name = BuiltInName(id);
 		}
 
 		internal string 뽔()

@@ -15,7 +15,7 @@ internal abstract class ShapeBase : Appearance {
 		readonly IViewHost viewHost;
 		readonly ShapeDrawer drawer;
 		ShapeCache cache;
-		IntRect bounds;
+		헹 bounds;
 		RenderContext renderContext;
 		bool mayHaveCharts;
 		bool mayHaveFormControls;
@@ -65,31 +65,31 @@ internal abstract class ShapeBase : Appearance {
 		}
 
 		[SpecialName] internal int GetX() {
-			return bounds.X();
+			return bounds.쓼();
 		}
 
 		[SpecialName] internal int GetY() {
-			return bounds.Y();
+			return bounds.쑇();
 		}
 
 		[SpecialName] internal int GetWidth() {
-			return bounds.Width();
+			return bounds.쎒();
 		}
 
 		[SpecialName] internal int GetHeight() {
-			return bounds.Height();
+			return bounds.식();
 		}
 
 		[SpecialName] internal int GetRight() {
-			return bounds.Right();
+			return bounds.셳();
 		}
 
 		[SpecialName] internal int GetBottom() {
-			return bounds.Bottom();
+			return bounds.쀉();
 		}
 
 		[SpecialName] internal ShapeSelection2 GetShapeSelection() {
-			return viewHost.GetShapeSelection();
+			return viewHost.GetSelection();
 		}
 
 		[SpecialName] internal ShapeDrawer GetDrawer() {
@@ -106,8 +106,8 @@ internal abstract class ShapeBase : Appearance {
 			return cache;
 		}
 
-		internal ShapeBase AddShape( IShape shape, IntRect frame, IntRect clipFrame ) {
-			ChangeFlags flags = GetViewHost().GetChangeFlags();
+		internal ShapeBase AddShape( IShape shape, 헹 frame, 헹 clipFrame ) {
+			ChangeFlags flags = GetViewHost().GetChanges();
 			ShapeFactory.ShapeImpl impl = (ShapeFactory.ShapeImpl)shape;
 
 			// Skip unsupported shape types.
@@ -125,7 +125,7 @@ internal abstract class ShapeBase : Appearance {
 			ShapeBase result = rebuild ? null : Find( shape );
 			bool isNew = result == null;
 			if ( isNew ) {
-				result = GetViewHost().CreateCustomShape( this, shape );
+				result = GetViewHost().CreateTool( this, shape );
 				if ( result == null ) {
 					switch ( type ) {
 						case SGS.ShapeType.Comment:
@@ -144,7 +144,7 @@ internal abstract class ShapeBase : Appearance {
 							result = new ChartShape( this );
 							break;
 						case SGS.ShapeType.FormControl:
-							result = GetViewHost().CreateControlShape( this, shape );
+							result = GetViewHost().CreateLockedTool( this, shape );
 							break;
 						default:
 							break;
@@ -178,8 +178,8 @@ internal abstract class ShapeBase : Appearance {
 			// Frames arrive relative to the collection, and shapes keep bounds in the same space
 			// as the collection bounds. For example, a collection at (100, 50) turns a frame at
 			// (10, 10) into (110, 60).
-			frame.Offset( GetX(), GetY() );
-			clipFrame.Offset( GetX(), GetY() );
+			frame.뽔( GetX(), GetY() );
+			clipFrame.뽔( GetX(), GetY() );
 			result.SetBounds( frame );
 			result.SetClipBounds( clipFrame );
 			result.SetLive( true );
@@ -208,7 +208,7 @@ internal abstract class ShapeBase : Appearance {
 			this.Prepare( context );
 			base.EnterRender( context, false );
 
-			ChangeFlags changes = await TaskHelpers.RunLocked( context, lockedObject, this.GetViewHost().ProcessChangesAsync( lockedObject ) );
+			ChangeFlags changes = await TaskHelpers.RunLocked( context, lockedObject, this.GetViewHost().ProcessAsync( lockedObject ) );
 
 			if ( changes != 0 ) {
 				if ( ( changes & ChangeFlags.Rebuild ) != 0 ) {
@@ -315,8 +315,8 @@ internal abstract class ShapeBase : Appearance {
 			return null;
 		}
 
-		internal IntRect GetAreaBounds( AreaKind kind ) {
-			return this.GetViewHost().GetAreaBounds( this.bounds, kind );
+		internal 헹 GetAreaBounds( AreaKind kind ) {
+			return this.GetViewHost().Transform( this.bounds, kind );
 		}
 
 		/// <summary>
@@ -325,7 +325,7 @@ internal abstract class ShapeBase : Appearance {
 		/// </summary>
 		internal ShapeBase HitTest( int tolerance, int x, int y ) {
 			if ( !this.IsLayoutPending() ) {
-				if ( this.bounds.Contains( x, y ) ) {
+				if ( this.bounds.삾( x, y ) ) {
 					// The drawing context is acquired per call and released in finally, even when
 					// a shape is found and returned early.
 					RenderDevice drawingContext = this.GetViewHost().AcquireDrawingContext();
@@ -345,13 +345,13 @@ internal abstract class ShapeBase : Appearance {
 		}
 
 		internal ShapeBase HitTest( int x, int y ) {
-			if ( !this.IsLayoutPending() && this.bounds.Contains( x, y ) )
+			if ( !this.IsLayoutPending() && this.bounds.삾( x, y ) )
 				return this.GetDrawer().HitTest( x, y );
 			return null;
 		}
 
 		internal void HitTestHandle( int x, int y, bool selectedOnly, out EdgeHandle handle, out ShapeBase shape ) {
-			if ( !this.IsLayoutPending() && this.bounds.Contains( x, y ) ) {
+			if ( !this.IsLayoutPending() && this.bounds.삾( x, y ) ) {
 				this.GetDrawer().HitTestHandle( x, y, selectedOnly, out handle, out shape );
 			} else {
 				handle = EdgeHandle.Unset;
@@ -360,7 +360,7 @@ internal abstract class ShapeBase : Appearance {
 		}
 
 		internal bool IntersectsWith( ShapeBase shape ) {
-			return ! this.IsLayoutPending() && this.bounds.IntersectsWith( shape.GetBounds() );
+			return ! this.IsLayoutPending() && this.bounds.뽔( shape.GetBounds() );
 		}
 
 		internal override async Task RenderAsync( LockedObject lockedObject, RenderContext context ) {
@@ -403,8 +403,8 @@ internal abstract class ShapeBase : Appearance {
 		}
 
 		internal void SetBounds( int left, int top, int right, int bottom ) {
-			this.bounds.SetX( left );
-			this.bounds.SetY( top );
+			this.bounds.식( left );
+			this.bounds.숨( top );
 			this.bounds.SetRight( right );
 			this.bounds.SetBottom( bottom );
 		}
@@ -424,7 +424,7 @@ internal abstract class ShapeBase : Appearance {
 		/// them return nothing until the next update.
 		/// </summary>
 		[SpecialName] bool IsLayoutPending() {
-			ChangeFlags flags = this.GetViewHost().GetChangeFlags();
+			ChangeFlags flags = this.GetViewHost().GetChanges();
 			return ( flags & ChangeFlags.Layout ) != 0 || ( flags & ChangeFlags.Rebuild ) != 0;
 		}
 
@@ -453,8 +453,8 @@ internal abstract class ShapeBase : Appearance {
 	ShapeCollection container;
 	IShape userShape;
 	SGS.ShapeType shapeType;
-	IntRect bounds;
-	IntRect clipBounds;
+	헹 bounds;
+	헹 clipBounds;
 	bool disposed;
 	bool live;
 	bool fillVisible;
@@ -472,36 +472,36 @@ internal abstract class ShapeBase : Appearance {
 	#endregion
 
 	#region Properties
-	[SpecialName] internal IntRect GetBounds() {
+	[SpecialName] internal 헹 GetBounds() {
 		return this.bounds;
 	}
 
-	[SpecialName] internal IntRect GetLocalBounds() {
-		return new IntRect( 0, 0, this.GetWidth(), this.GetHeight() );
+	[SpecialName] internal 헹 GetLocalBounds() {
+		return new 헹( 0, 0, this.GetWidth(), this.GetHeight() );
 	}
 
 	[SpecialName] internal int GetX() {
-		return this.bounds.X();
+		return this.bounds.쓼();
 	}
 
 	[SpecialName] internal int GetY() {
-		return this.bounds.Y();
+		return this.bounds.쑇();
 	}
 
 	[SpecialName] internal int GetWidth() {
-		return this.bounds.Width();
+		return this.bounds.쎒();
 	}
 
 	[SpecialName] internal int GetHeight() {
-		return this.bounds.Height();
+		return this.bounds.식();
 	}
 
 	[SpecialName] internal int GetBottom() {
-		return this.bounds.Bottom();
+		return this.bounds.쀉();
 	}
 
 	[SpecialName] internal int GetRight() {
-		return this.bounds.Right();
+		return this.bounds.셳();
 	}
 
 	[SpecialName] internal bool IsFillVisible() {
@@ -552,19 +552,19 @@ internal abstract class ShapeBase : Appearance {
 	/// When the view is hosted inside a chart, bounds are relative to that chart and are shifted by
 	/// the chart's origin to give view coordinates.
 	/// </summary>
-	[SpecialName] internal virtual IntRect GetAbsoluteBounds() {
-		IntRect result = this.bounds;
+	[SpecialName] internal virtual 헹 GetAbsoluteBounds() {
+		헹 result = this.bounds;
 		IChartHost host = this.GetViewHost().GetChartHost();
 		if ( host != null ) {
-			IntRect offset = host.GetBounds();
-			result.SetX( result.X() + offset.X() );
-			result.SetY( result.Y() + offset.Y() );
+			헹 offset = host.GetBounds();
+			result.식( result.쓼() + offset.쓼() );
+			result.숨( result.쑇() + offset.쑇() );
 		}
 		return result;
 	}
 
 	[SpecialName] internal virtual SelectionHandles.HandleMode GetHandleMode() {
-		return SelectionHandles.HandleMode.Default;
+		return SelectionHandles.HandleMode.Normal;
 	}
 
 	[SpecialName] internal IShape GetShape() {
@@ -745,11 +745,11 @@ internal abstract class ShapeBase : Appearance {
 	internal virtual void Update( RenderContext context, ChangeFlags changes ) {
 	}
 
-	internal virtual void SetBounds( IntRect value ) {
+	internal virtual void SetBounds( 헹 value ) {
 		this.bounds = value;
 	}
 
-	internal virtual void SetClipBounds( IntRect value ) {
+	internal virtual void SetClipBounds( 헹 value ) {
 		this.clipBounds = value;
 	}
 	#endregion
@@ -800,9 +800,9 @@ internal class ChartShape : ShapeBase, IChartHost {
 		// The hit area grows by the larger of the tolerance and half the border width. For
 		// example, tolerance 2 with a line width of 6 inflates the bounds by 3.
 		int inflate = System.Math.Max( tolerance, this.GetLineWidth() / 2 );
-		IntRect rect = this.GetBounds();
-		rect.Inflate( inflate, inflate );
-		return rect.Contains( x, y );
+		헹 rect = this.GetBounds();
+		rect.쀉( inflate, inflate );
+		return rect.삾( x, y );
 	}
 
 	internal override void Initialize( IShape shape ) {
@@ -828,10 +828,10 @@ internal class ChartShape : ShapeBase, IChartHost {
 			renderer.GetShapes().QueueShapes( context, drawer );
 	}
 
-	internal override void SetBounds( IntRect value ) {
+	internal override void SetBounds( 헹 value ) {
 		base.SetBounds( value );
 		// The renderer's size tracks the shape bounds, so the chart lays out to the new frame.
-		renderer.SetSize( value.Width(), value.Height() );
+		renderer.SetSize( value.쎒(), value.식() );
 	}
 
 	[SpecialName] ChartUpdater GetChartUpdater() {
@@ -842,7 +842,7 @@ internal class ChartShape : ShapeBase, IChartHost {
 	[SpecialName] SGC.IChart IChartHost.GetChart() {
 		return this.GetChart();
 	}
-	[SpecialName] ChartModel.ChartFormatState IChartHost.GetChartFormatState() {
+	[SpecialName] ChartModel.ChartFormatState IChartHost.GetFormatState() {
 		return this.GetChartFormatState();
 	}
 	void IChartHost.Attach( object value ) {
@@ -851,30 +851,30 @@ internal class ChartShape : ShapeBase, IChartHost {
 	void IChartHost.Detach( object value ) {
 		base.GetViewHost().Detach( value );
 	}
-	LockableShapeTool IChartHost.CreateCustomShape( ShapeCollection collection, IShape shape ) {
-		return base.GetViewHost().CreateCustomShape( collection, shape );
+	LockableShapeTool IChartHost.CreateTool( ShapeCollection collection, IShape shape ) {
+		return base.GetViewHost().CreateTool( collection, shape );
 	}
-	LockableShapeTool IChartHost.CreateControlShape( ShapeCollection collection, IShape shape ) {
-		return base.GetViewHost().CreateControlShape( collection, shape );
+	LockableShapeTool IChartHost.CreateLockedTool( ShapeCollection collection, IShape shape ) {
+		return base.GetViewHost().CreateLockedTool( collection, shape );
 	}
-	IntRect IChartHost.GetBounds() {
+	헹 IChartHost.GetBounds() {
 		return this.GetBounds();
 	}
-	IntRect IChartHost.GetAreaBounds( IntRect frame, AreaKind kind ) {
+	헹 IChartHost.Transform( 헹 frame, AreaKind kind ) {
 		// Main, split and full areas come from the outer collection, converted into this chart's
 		// local coordinates. Other kinds are passed on to the view host unchanged.
 		if ( kind == AreaKind.Main || kind == AreaKind.Split || kind == AreaKind.Full )
 		{
-			IntRect result = base.GetContainer().GetAreaBounds( kind );
-			result.SetX( result.X() - this.GetX() );
-			result.SetY( result.Y() - this.GetY() );
+			헹 result = base.GetContainer().GetAreaBounds( kind );
+			result.식( result.쓼() - this.GetX() );
+			result.숨( result.쑇() - this.GetY() );
 			return result;
 		} else {
-			return base.GetViewHost().GetAreaBounds( frame, kind );
+			return base.GetViewHost().Transform( frame, kind );
 		}
 	}
-	ShapeSelection2 IChartHost.GetShapeSelection() {
-		return base.GetViewHost().GetShapeSelection();
+	ShapeSelection2 IChartHost.GetSelection() {
+		return base.GetViewHost().GetSelection();
 	}
 	RenderDevice IChartHost.AcquireDrawingContext() {
 		return base.GetViewHost().AcquireDrawingContext();
@@ -882,7 +882,7 @@ internal class ChartShape : ShapeBase, IChartHost {
 	void IChartHost.ReleaseDrawingContext() {
 		base.GetViewHost().ReleaseDrawingContext();
 	}
-	void IChartHost.OffsetPoint( int index, ref int x, ref int y ) {
+	void IChartHost.AdjustPosition( int index, ref int x, ref int y ) {
 		// Converts a point from chart-local coordinates to the coordinates of the enclosing
 		// collection.
 		x = x + this.GetX();

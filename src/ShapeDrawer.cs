@@ -82,7 +82,7 @@ internal class ShapeDrawer : UIElement.Appearance {
 				while (index-- > 0) {
 					ShapeDrawPass current = passes[index];
 					SelectionHandles handles = current.Handles();
-					SelectionHandles.HandleMode mode = handles.뽔();
+					SelectionHandles.HandleMode mode = handles.DrawMode;
 					// A pass counts as hit only when its handles are in one of the two modes and
 					// the point test succeeds.
 					if ((mode == SelectionHandles.HandleMode.Framed || mode == SelectionHandles.HandleMode.Dashed) && !handles.HitTestFrame(x, y).뽔()) {
@@ -103,7 +103,7 @@ internal class ShapeDrawer : UIElement.Appearance {
 				while (index-- > 0) {
 					ShapeDrawPass current = passes[index];
 					handle = current.Handles().HitTestHandle(x, y, extended);
-					if (!handle.셳()) {
+					if (!handle.IsUnset) {
 						shape = current.Shape();
 						break;
 					}
@@ -142,9 +142,9 @@ internal class ShapeDrawer : UIElement.Appearance {
 		context.BeginGroup();
 		passes.Clear();
 		// The clip is set and reset only when the collection is non-empty.
-		if (Shapes().톶() > 0) {
+		if (Shapes().GetCount() > 0) {
 			context.SetClip(Shapes().뽔(뛝.셳));
-			Shapes().뽔(context, this);
+			Shapes().QueueShapes(context, this);
 			context.ResetClip();
 		}
 		쀉(context, true);

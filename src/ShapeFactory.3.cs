@@ -221,7 +221,7 @@ internal partial class ShapeFactory
 									switch (xr.CurrentLocalName())
 									{
 										case "id": shapeTypeInfo.SetName(xr.ReadElementText()); break;
-										case "spt": shapeTypeInfo.SetShapeType((ShapeFactory.ShapeCode)(byte)xr.ReadFlag()); break;
+										case "spt": shapeTypeInfo.SetShapeType((ShapeFactory.ShapeCode)(byte)xr.ReadInt()); break;
 										case "master":
 										case "spid": xr.NoOp(); break;
 										default: ShapeAttributeMapper.ReadShapeAttribute(shapeTypeInfo.GetShape(), xr); break;

@@ -136,7 +136,7 @@ internal partial class ShapeFactory
 			internal static void WriteCNvSpPr(ShapeImpl shape, XmlPartWriter writer, string prefix)
 			{
 				writer.WriteStartElement(prefix, "cNvSpPr");
-				writer.WriteTrueAttribute("txBox", shape._type == MsoShapeType.TextBox);
+				writer.WriteTrueAttribute("txBox", shape._type == ShapeFactory.ShapeCode.TextBox);
 				// When identity is omitted, the shape is also written as not text-editable.
 				if (writer.GetOptions().OmitsIdentity(shape))
 				{
@@ -338,7 +338,7 @@ internal partial class ShapeFactory
 				state.Element.ReadChildren(state.ReadChild);
 			}
 
-			private static void ResolvePresetGeometry(ShapeImpl shape, string presetName, out MsoShapeType kind, out ObjRecord.ObjType objType)
+			private static void ResolvePresetGeometry(ShapeImpl shape, string presetName, out ShapeFactory.ShapeCode kind, out ObjRecord.ObjType objType)
 			{
 				kind = ShapeFactory.ParsePresetName(shape, presetName);
 				switch (kind)
@@ -346,8 +346,8 @@ internal partial class ShapeFactory
 				default:
 					objType = ShapeFactory.GetObjType(ShapeFactory.GetAutoShapeType(kind));
 					break;
-				case MsoShapeType.Line:
-				case MsoShapeType.StraightConnector:
+				case ShapeFactory.ShapeCode.Line:
+				case ShapeFactory.ShapeCode.헴:
 					objType = ObjRecord.ObjType.Line;
 					break;
 				}
@@ -490,7 +490,7 @@ internal partial class ShapeFactory
 				PictureReader state = new PictureReader();
 				state.Element = reader;
 				state.Shape = shape;
-				state.Shape._type = MsoShapeType.PictureFrame;
+				state.Shape._type = ShapeFactory.ShapeCode.PictureFrame;
 				state.Element.ForEachAttribute(state.ReadAttribute);
 				state.Element.ReadChildren(state.ReadChild);
 				if (state.Shape._obj == null)

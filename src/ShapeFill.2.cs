@@ -356,7 +356,7 @@ internal class ShapeFill
 		}
 		// The fill kind is read from property 384 before any strategy is chosen, because the kind
 		// decides which strategy parses the rest of the record.
-		ShapeFactory.ErrorCode kind = (ShapeFactory.ErrorCode)(int)properties[(ShapeProperty.PropertyId)384].삾();
+		ShapeFactory.ErrorCode kind = (ShapeFactory.ErrorCode)(int)properties[(ShapeProperty.PropertyId)384].UIntValue;
 		// Only kinds 4 through 8 are treated as gradients. If the gradient reader rejects the
 		// kind, the code falls back to a solid fill.
 		if ((int)kind != 0 && (uint)((int)kind - 4) <= 4u)
@@ -972,7 +972,7 @@ internal class ShapeFill
 					kind = (ShapeFactory.ErrorCode)(this.scaled ? 7 : 4);
 					// The binary form stores the angle as (450 - angle) mod 360, so a markup angle
 					// of 90 is written as 0 and 0 is written as 90. ReadProperties inverts this.
-					properties.SetUInt((ShapeProperty.PropertyId)395, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔((450.0f - this.angle) % 360.0f)));
+					properties.SetUInt((ShapeProperty.PropertyId)395, (uint)(ShapeProperty.FixedPoint)((450.0f - this.angle) % 360.0f));
 					break;
 
 				case ShapeFill.GradientPathKind.SHAPE:
@@ -996,20 +996,20 @@ internal class ShapeFill
 					ShapeProperty.BinaryTableWriter gsLst = new ShapeProperty.BinaryTableWriter(this.stops.Count);
 					ShapeProperty.ColorOpacityRecord gs = new ShapeProperty.ColorOpacityRecord();
 					foreach (ShapeFill.GradientStop nativeGradientStop in this.stops)
-						gsLst.뽔((ShapeProperty.쪤)gs.뽔(new ShapeProperty.컢(properties.Workbook, nativeGradientStop.GetColor(), baseColor), nativeGradientStop.GetPosition()));
-					properties.쀉(new ShapeProperty((ShapeProperty.PropertyId)407, gsLst.뽔()));
+						gsLst.Add((ShapeProperty.ITableEntry)gs.Set(new ShapeProperty.ColorRef(properties.Workbook, nativeGradientStop.GetColor(), baseColor), nativeGradientStop.GetPosition()));
+					properties.AddOrMerge(new ShapeProperty((ShapeProperty.PropertyId)407, gsLst.Data));
 				}
 			}
 			properties.SetUInt((ShapeProperty.PropertyId)396, 100u);
 			properties.SetFlag(ShapeProperty.ShapeFillFlags.Rotate, this.rotateWithShape);
 			if (!this.fillToRect.숨())
 			{
-				properties.SetUInt((ShapeProperty.PropertyId)397, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(this.fillToRect.iti)));
-				properties.SetUInt((ShapeProperty.PropertyId)398, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(this.fillToRect.itj)));
+				properties.SetUInt((ShapeProperty.PropertyId)397, (uint)(ShapeProperty.FixedPoint)(this.fillToRect.iti));
+				properties.SetUInt((ShapeProperty.PropertyId)398, (uint)(ShapeProperty.FixedPoint)(this.fillToRect.itj));
 				// The right and bottom edges are written as 1 minus the inset, while
 				// ReadProperties reads those fields back unchanged. This asymmetry is kept as is.
-				properties.SetUInt((ShapeProperty.PropertyId)399, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(1.0f - this.fillToRect.itk)));
-				properties.SetUInt((ShapeProperty.PropertyId)400, ShapeProperty.쟐.삾(ShapeProperty.쟐.뽔(1.0f - this.fillToRect.itl)));
+				properties.SetUInt((ShapeProperty.PropertyId)399, (uint)(ShapeProperty.FixedPoint)(1.0f - this.fillToRect.itk));
+				properties.SetUInt((ShapeProperty.PropertyId)400, (uint)(ShapeProperty.FixedPoint)(1.0f - this.fillToRect.itl));
 			}
 		}
 
@@ -1038,7 +1038,7 @@ internal class ShapeFill
 				default:
 					return false;
 			}
-			float val = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties[(ShapeProperty.PropertyId)395].삾()));
+			float val = (float)(ShapeProperty.FixedPoint)(properties[(ShapeProperty.PropertyId)395].UIntValue);
 			if (val < 0.0f)
 			{
 				// A negative stored angle maps as (-val + 270) mod 360; for example -30 becomes
@@ -1053,24 +1053,24 @@ internal class ShapeFill
 				// form returns the original angle for non-negative values.
 				this.angle = (450.0f - (val % 360.0f)) % 360.0f;
 			}
-			int tilty = properties[(ShapeProperty.PropertyId)396].숨();
+			int tilty = properties[(ShapeProperty.PropertyId)396].IntValue;
 			// Out-of-range values from -100 to 100 are discarded as 0.
 			if (tilty < -100 || 100 < tilty)
 				tilty = 0;
 			this.stops.Clear();
 			ShapeProperty gsLst = properties.Find((ShapeProperty.PropertyId)407);
-			if (gsLst != null && gsLst.쑇())
+			if (gsLst != null && gsLst.IsComplex)
 			{
-				ShapeProperty.BinaryTableReader gsIter = gsLst.쓼();
+				ShapeProperty.BinaryTableReader gsIter = gsLst.CreateTableReader();
 				ShapeProperty.ColorOpacityRecord gs = new ShapeProperty.ColorOpacityRecord();
-				while (gsIter.뽔((ShapeProperty.쪤)gs))
-					this.stops.Add(new ShapeFill.GradientStop(gs.뽔(), gs.쀉().쀉(properties, properties.Workbook)));
+				while (gsIter.TryRead((ShapeProperty.ITableEntry)gs))
+					this.stops.Add(new ShapeFill.GradientStop(gs.Opacity, gs.Color.GetColor(properties, properties.Workbook)));
 			}
 			int count = this.stops.Count;
 			if (count > 0)
 			{
-				float x = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties[(ShapeProperty.PropertyId)388].삾()));
-				float y = ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties[(ShapeProperty.PropertyId)386].삾())) - x;
+				float x = (float)(ShapeProperty.FixedPoint)(properties[(ShapeProperty.PropertyId)388].UIntValue);
+				float y = (float)(ShapeProperty.FixedPoint)(properties[(ShapeProperty.PropertyId)386].UIntValue) - x;
 				float leftPos = this.stops[0].GetPosition();
 				float rightPos = this.stops[count - 1].GetPosition() - leftPos;
 
@@ -1127,10 +1127,10 @@ internal class ShapeFill
 			}
 			else
 			{
-				this.fillToRect = new 뷴(ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties[(ShapeProperty.PropertyId)397].삾())),
-					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties[(ShapeProperty.PropertyId)398].삾())),
-					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties[(ShapeProperty.PropertyId)399].삾())),
-					ShapeProperty.쟐.쀉(ShapeProperty.쟐.뽔(properties[(ShapeProperty.PropertyId)400].삾())));
+				this.fillToRect = new 뷴((float)(ShapeProperty.FixedPoint)(properties[(ShapeProperty.PropertyId)397].UIntValue),
+					(float)(ShapeProperty.FixedPoint)(properties[(ShapeProperty.PropertyId)398].UIntValue),
+					(float)(ShapeProperty.FixedPoint)(properties[(ShapeProperty.PropertyId)399].UIntValue),
+					(float)(ShapeProperty.FixedPoint)(properties[(ShapeProperty.PropertyId)400].UIntValue));
 				// tileRect is set only when the rectangle matches one of the five known
 				// alignments; otherwise it keeps its previous value.
 				if (뷴.쀉(this.fillToRect, BottomRightFill))

@@ -677,7 +677,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
             if (validate)
             {
                 if (shape.Client != client || noCharts && shape.HasChart)
-                    throw new InvalidOperationException(client.GetHost().GetMessages().ShapeRangeInvalidShapes);
+                    throw new InvalidOperationException(client.Worksheet.cjn().ShapeRangeInvalidShapes);
             }
             this.shapes.Add(shape);
         }
@@ -701,7 +701,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         foreach (ShapeImpl shape in items)
         {
             if (shape.Client != client || noCharts && shape.HasChart)
-                throw new InvalidOperationException(client.GetHost().GetMessages().ShapeRangeInvalidShapes);
+                throw new InvalidOperationException(client.Worksheet.cjn().ShapeRangeInvalidShapes);
         }
         this.shapes = items;
     }
@@ -718,7 +718,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         if (client.ClientType == ShapeFactory.종.뽔)
         {
             if (a[0].HasChart || b[0].HasChart)
-                throw new InvalidOperationException(client.GetHost().GetMessages().ShapeRangeInvalidShapes);
+                throw new InvalidOperationException(client.Worksheet.cjn().ShapeRangeInvalidShapes);
         }
         shapes = new List<ShapeImpl>(a.Count + b.Count);
         shapes.AddRange(a.shapes);
@@ -730,9 +730,9 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         return client;
     }
 
-    internal ChartClient GetChartClient()
+    internal 沥 GetChartClient()
     {
-        return GetClient() as ChartClient;
+        return GetClient() as 沥;
     }
 
     /// <summary>
@@ -758,7 +758,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     /// </summary>
     internal void CheckSelect()
     {
-        ChartClient chartClient = GetChartClient();
+        沥 chartClient = GetChartClient();
         if (chartClient != null && chartClient.IsSelectionProtected())
             throw new InvalidOperationException(GetHost().GetMessages().ShapeSelectionProtected);
         for (int i = 0; i < shapes.Count; i++)
@@ -777,7 +777,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     private void CheckFormat()
     {
         int count = Count;
-        ChartClient chartClient = GetChartClient();
+        沥 chartClient = GetChartClient();
         if (chartClient != null && chartClient.IsFormattingProtected())
             throw new InvalidOperationException(GetHost().GetMessages().ShapeFormattingProtected);
         for (int i = 0; i < count; i++)

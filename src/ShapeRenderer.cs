@@ -54,7 +54,7 @@ internal class ShapeRenderer : ShapeBase {
 		bounds.Inflate(margin, margin);
 		bool hit = bounds.Contains(x, y);
 		if (hit) {
-			using (PathGeometry geometry = HasSeparateOutline ? CreateAutoShapeGeometry(device, IsFilled(), false) : CreateGeometry(device, false)) {
+			using (ShapeGeometry geometry = HasSeparateOutline ? CreateAutoShapeGeometry(device, IsFilled(), false) : CreateGeometry(device, false)) {
 				if (!geometry.IsEmpty()) {
 					bool checkOutline;
 					if (IsFilled()) {
@@ -102,15 +102,15 @@ internal class ShapeRenderer : ShapeBase {
 		// coordinates, and the empty-geometry branch below is never reached for them.
 		if (HasSeparateOutline) {
 			context.BeginGroup();
-			using (PathGeometry fillGeometry = CreateAutoShapeGeometry(context.GetDevice(), true, true)) {
+			using (ShapeGeometry fillGeometry = CreateAutoShapeGeometry(context.GetDevice(), true, true)) {
 				context.FillPath(GetBrush(context, fillGeometry), fillGeometry.GetPath());
 			}
-			using (PathGeometry outlineGeometry = CreateAutoShapeGeometry(context.GetDevice(), false, true)) {
+			using (ShapeGeometry outlineGeometry = CreateAutoShapeGeometry(context.GetDevice(), false, true)) {
 				context.DrawPath(GetPen(context), outlineGeometry.GetPath());
 			}
 			return;
 		}
-		using (PathGeometry geometry = CreateGeometry(context.GetDevice(), true)) {
+		using (ShapeGeometry geometry = CreateGeometry(context.GetDevice(), true)) {
 			if (!geometry.IsEmpty()) {
 				context.BeginGroup();
 				더 brush = GetBrush(context, geometry);
@@ -121,13 +121,13 @@ internal class ShapeRenderer : ShapeBase {
 					// arrowheads instead of the shared geometry; the canvas is released even when
 					// drawing throws.
 					if (TryGetArrowLine(out lineFormat)) {
-						ShapePath canvas = context.GetDevice().CreateShapeCanvas(GetShapeType());
+						ShapeCanvas canvas = context.GetDevice().CreateShapeCanvas(GetShapeType());
 						try {
 							// The width is at least one pixel, so a zero-width line still gets
 							// visible arrowheads and line bounds.
 							int width = Math.Max(GetLineWidth(), 1);
 							BoundsRect lineBounds = arrowheads.GetLineBounds((double)width);
-							context.GetDevice().ApplyTransform(canvas, lineBounds, 0d, IsFlippedHorizontally(), IsFlippedVertically());
+							context.GetDevice().DrawCanvas(canvas, lineBounds, 0d, IsFlippedHorizontally(), IsFlippedVertically());
 							context.FillPathWithPen(brush, pen, canvas);
 							Color color = ShapeUtilities.GetLineColor(lineFormat, false);
 							더 arrowBrush = context.CreateSolidBrush(color, true);
@@ -273,22 +273,22 @@ internal class ShapeRenderer : ShapeBase {
 		}
 	}
 
-	private PathGeometry CreateAutoShapeGeometry(RenderDevice device, bool forFill, bool local) {
-		ShapePath path = device.CreateAutoShapePath(GetShape().AutoShapeType, forFill);
+	private ShapeGeometry CreateAutoShapeGeometry(RenderDevice device, bool forFill, bool local) {
+		ShapeCanvas path = device.CreateAutoShapeCanvas(GetShape().AutoShapeType, forFill);
 		BoundsRect bounds = local ? GetLocalBounds() : GetBounds();
-		device.ApplyTransform(path, bounds, GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
-		return device.CreateGeometry(path, true, true);
+		device.DrawCanvas(path, bounds, GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
+		return device.CreateOutline(path, true, true);
 	}
 
-	private PathGeometry CreateGeometry(RenderDevice device, bool local) {
-		ShapePath fillPath = null;
-		ShapePath outlinePath = null;
+	private ShapeGeometry CreateGeometry(RenderDevice device, bool local) {
+		ShapeCanvas fillPath = null;
+		ShapeCanvas outlinePath = null;
 		switch (GetShapeType()) {
 		case ShapeType.AutoShape:
-			fillPath = device.CreateAutoShapePath(GetShape().AutoShapeType);
+			fillPath = device.CreateAutoShapeCanvas(GetShape().AutoShapeType);
 			AutoShapeType autoShapeType = GetShape().AutoShapeType;
 			if (autoShapeType == AutoShapeType.RightTriangle) {
-				outlinePath = device.CreatePath();
+				outlinePath = device.CreateCanvas();
 				outlinePath.AddFigures(fillPath.GetFigures());
 			} else {
 				int typeNumber = (int)autoShapeType;
@@ -306,15 +306,15 @@ internal class ShapeRenderer : ShapeBase {
 		}
 		BoundsRect bounds = local ? GetLocalBounds() : GetBounds();
 		if (fillPath != null) {
-			device.ApplyTransform(fillPath, bounds, GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
+			device.DrawCanvas(fillPath, bounds, GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
 		}
 		// A right triangle copies the fill figures into a separate outline path, so that path
 		// needs its own transform; when outline and fill are the same object a second transform
 		// would apply the rotation and flips twice.
 		if (outlinePath != null && (object)outlinePath != (object)fillPath) {
-			device.ApplyTransform(outlinePath, bounds, GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
+			device.DrawCanvas(outlinePath, bounds, GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
 		}
-		return device.CreateGeometry(fillPath, outlinePath, true);
+		return device.CreateOutline(fillPath, outlinePath, true);
 	}
 
 	private void DrawCommentArrow(RenderContext context) {

@@ -358,7 +358,7 @@ internal sealed partial class CalcEngine : 鲴
         SnapshotCell = node.Next();
         if (node.얱().HasBitSeven())
           return EvaluateRemaining(node);
-        double before = node.GetValueKind() == Worksheet.CellAlignmentKind.쀉 ? node.GetNumber() : 0d;
+        double before = node.GetValueKind() == Worksheet.CellAlignmentKind.Number ? node.GetNumber() : 0d;
         this.뽔(in node);
         node.쭙();
         node.삾().矰(ref this);
@@ -370,7 +370,7 @@ internal sealed partial class CalcEngine : 鲴
           if (Math.Abs(before) >= TodaySerial())
             node.얱().종();
         }
-        else if (kind == Worksheet.CellAlignmentKind.쀉 && Math.Abs(node.GetNumber() - before) >= TodaySerial())
+        else if (kind == Worksheet.CellAlignmentKind.Number && Math.Abs(node.GetNumber() - before) >= TodaySerial())
         {
           node.얱().종();
         }

@@ -412,7 +412,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// the chart is added to the parent drawing's shapes instead, and that call does
 				// its own checks. The edit check below runs only for the local path.
 				if (GetVersion() == WorkbookFormat.Biff && !GetChartOwner().IsEmbeddedInShapes())
-					return GetOwner().GetParentShapes().AddChart(left, top, width, height);
+					return GetOwner().Shapes.AddChart(left, top, width, height);
 				VerifyEditable();
 
 				ShapeImpl shape = CreateChart(left, top, width, height);
@@ -532,7 +532,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// Same redirect as AddChart: in the Xls format with a chart that is not embedded,
 				// form controls go to the parent shapes.
 				if (GetVersion() == WorkbookFormat.Biff && !GetChartOwner().IsEmbeddedInShapes())
-					return GetOwner().GetParentShapes().AddFormControl(type, left, top, width, height);
+					return GetOwner().Shapes.AddFormControl(type, left, top, width, height);
 
 				VerifyEditable();
 
@@ -595,7 +595,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// The filter drop-down is a cell-linked combo box with free-floating placement. It
 				// is given fixed 1-point bounds and no row growth; its protection, text and group
 				// flags are set directly rather than through ApplyControlProperties.
-				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.ComboBox, ObjRecord.ValueSourceKind.CellLink, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoFill, 1.0, 1.0, 1.0, 1.0, false);
+				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.ComboBox, ObjRecord.ValueSourceKind.AutoFilter, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoFill, 1.0, 1.0, 1.0, 1.0, false);
 				shapeImpl._clientAnchor.SetPlacement(Placement.FreeFloating);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.ProtectionBooleans, 0x1040104u);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 0x80008u);
@@ -607,10 +607,10 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal ShapeImpl CreateListDropDown()
 			{
-				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.ComboBox, ObjRecord.ValueSourceKind.ListSource, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoFill, 1.0, 1.0, 1.0, 1.0, false);
+				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.ComboBox, ObjRecord.ValueSourceKind.DataValidation, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoFill, 1.0, 1.0, 1.0, 1.0, false);
 				// The list drop-down matches the filter drop-down except that it uses a list value
 				// source and absolute placement.
-				shapeImpl._clientAnchor.SetPlacement(AnchorPlacement.Absolute);
+				shapeImpl._clientAnchor.SetPlacementFlags(AnchorPlacement.Absolute);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.ProtectionBooleans, 0x1040104u);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 0x80008u);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.GroupBooleans, 0x20000u);

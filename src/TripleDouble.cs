@@ -26,9 +26,9 @@ internal struct TripleDouble {
         middle = (low = 0.0);
     }
     internal static void ThreeSum(ref double first, ref double second, ref double third) {
-        왦.숨(first, second, out var s, out var err);
-        왦.숨(third, s, out first, out var err3);
-        왦.숨(err, err3, out second, out third);
+        DoubleDouble.TwoSum(first, second, out var s, out var err);
+        DoubleDouble.TwoSum(third, s, out first, out var err3);
+        DoubleDouble.TwoSum(err, err3, out second, out third);
     }
     /// <summary>
     /// Folds a fourth component into the three, starting from the lowest pair and moving up, then
@@ -36,25 +36,25 @@ internal struct TripleDouble {
     /// </summary>
     internal static void Renormalize(ref double first, ref double second, ref double third, double fourth) {
         double sum;
-        왦.숨(third, fourth, out sum, out fourth);
-        왦.숨(second, sum, out sum, out third);
-        왦.숨(first, sum, out first, out second);
+        DoubleDouble.TwoSum(third, fourth, out sum, out fourth);
+        DoubleDouble.TwoSum(second, sum, out sum, out third);
+        DoubleDouble.TwoSum(first, sum, out first, out second);
         if (second != 0.0) {
-            왦.식(second, third, out second, out third);
+            DoubleDouble.QuickTwoSum(second, third, out second, out third);
             if (third != 0.0) {
                 third += fourth;
             } else {
-                왦.식(second, fourth, out second, out third);
+                DoubleDouble.QuickTwoSum(second, fourth, out second, out third);
             }
         } else {
             // When the middle part cancels to zero, the remaining parts shift up one place and the
             // lowest is cleared.
-            왦.식(first, third, out first, out second);
+            DoubleDouble.QuickTwoSum(first, third, out first, out second);
             if (second != 0.0) {
-                왦.식(second, fourth, out second, out third);
+                DoubleDouble.QuickTwoSum(second, fourth, out second, out third);
                 return;
             }
-            왦.식(first, fourth, out first, out second);
+            DoubleDouble.QuickTwoSum(first, fourth, out first, out second);
             third = 0.0;
         }
     }
@@ -63,12 +63,12 @@ internal struct TripleDouble {
     /// leftover goes into Renormalize as the fourth component.
     /// </summary>
     internal void Multiply(double number) {
-        왦.삾(high, number, out high, out var err);
-        왦.삾(middle, number, out middle, out var hi2);
-        왦.삾(low, number, out var hi3, out var lo3);
-        왦.숨(err, middle, out middle, out low);
+        DoubleDouble.TwoProduct(high, number, out high, out var err);
+        DoubleDouble.TwoProduct(middle, number, out middle, out var hi2);
+        DoubleDouble.TwoProduct(low, number, out var hi3, out var lo3);
+        DoubleDouble.TwoSum(err, middle, out middle, out low);
         ThreeSum(ref low, ref hi2, ref hi3);
-        왦.숨(hi2, lo3, out hi2, out lo3);
+        DoubleDouble.TwoSum(hi2, lo3, out hi2, out lo3);
         Renormalize(ref high, ref middle, ref low, hi2);
     }
 }

@@ -583,10 +583,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					for (int i = rect.MinColumn; i <= rect.MaxColumn; i++)
 					{
 						double maxWidth = 0d;
-						CellColumn cells = ((戅)worksheet).GetColumnCells(i);
+						CellColumn cells = ((戅)worksheet).삾(i);
 						// Rows past the last stored cell in this column are empty, so the scan
 						// stops at the smaller of the two limits.
-						int lastRow = System.Math.Min(rect.MaxRow, cells.Count() - 1);
+						int lastRow = System.Math.Min(rect.MaxRow, cells.GetRowLimit() - 1);
 						CellColumn.CellCursor cursor = default(CellColumn.CellCursor);
 						int row = rect.MinRow;
 						int blockEnd = this.FindBlockEnd(rect.MinRow, lastRow, i);

@@ -64,7 +64,7 @@ internal partial class Worksheet
 
 			private readonly Border[] edges;
 
-			private ColorValue color;
+			private 毫 color;
 
 			private bool colorDefined;
 
@@ -88,7 +88,7 @@ internal partial class Worksheet
 			{
 				Refresh();
 				other.Refresh();
-				if (ColorValue.Differ(color, other.color) || colorDefined != other.colorDefined || lineStyle != other.lineStyle || lineStyleDefined != other.lineStyleDefined || weight != other.weight || weightDefined != other.weightDefined)
+				if (毫.뽔(color, other.color) || colorDefined != other.colorDefined || lineStyle != other.lineStyle || lineStyleDefined != other.lineStyleDefined || weight != other.weight || weightDefined != other.weightDefined)
 				{
 					return false;
 				}
@@ -147,7 +147,7 @@ internal partial class Worksheet
 					BeginEdit();
 					var format = default(BorderFormat);
 					format.SelectAll();
-					format.Set(ColorValue.FromColor(value, true));
+					format.Set(毫.뽔(value, true));
 					format.Apply(range);
 				}
 			}
@@ -173,7 +173,7 @@ internal partial class Worksheet
 					BeginEdit();
 					var format = default(BorderFormat);
 					format.SelectAll();
-					format.Set(ColorValue.FromColorIndex(value));
+					format.Set(毫.뽔(value));
 					format.Apply(range);
 				}
 			}
@@ -287,7 +287,7 @@ internal partial class Worksheet
 			{
 				if (isLoaded)
 				{
-					if (ColorValue.Differ(color, line.GetColor()))
+					if (毫.뽔(color, line.GetColor()))
 					{
 						colorDefined = false;
 					}
@@ -479,7 +479,7 @@ internal partial class Worksheet
 
 				private readonly BorderCollection borders;
 
-				private ColorValue color;
+				private 毫 color;
 
 				private bool colorDefined;
 
@@ -495,7 +495,7 @@ internal partial class Worksheet
 
 				internal bool SameAs(Border other)
 				{
-					return hasValue == other.hasValue && ColorValue.Same(color, other.color) && colorDefined == other.colorDefined && lineStyle == other.lineStyle && lineStyleDefined == other.lineStyleDefined && weight == other.weight && weightDefined == other.weightDefined;
+					return hasValue == other.hasValue && 毫.쀉(color, other.color) && colorDefined == other.colorDefined && lineStyle == other.lineStyle && lineStyleDefined == other.lineStyleDefined && weight == other.weight && weightDefined == other.weightDefined;
 				}
 
 				public IWorkbookSet WorkbookSet => borders.WorkbookSet;
@@ -512,7 +512,7 @@ internal partial class Worksheet
 						BeginEdit();
 						var format = default(BorderFormat);
 						format.Select(index);
-						format.Set(ColorValue.FromColor(value, true));
+						format.Set(毫.뽔(value, true));
 						format.Apply(borders.range);
 					}
 				}
@@ -538,7 +538,7 @@ internal partial class Worksheet
 						BeginEdit();
 						var format = default(BorderFormat);
 						format.Select(index);
-						format.Set(ColorValue.FromColorIndex(value));
+						format.Set(毫.뽔(value));
 						format.Apply(borders.range);
 					}
 				}
@@ -639,7 +639,7 @@ internal partial class Worksheet
 				{
 					if (hasValue)
 					{
-						if (ColorValue.Differ(color, line.GetColor()))
+						if (毫.뽔(color, line.GetColor()))
 						{
 							colorDefined = false;
 						}
@@ -668,13 +668,13 @@ internal partial class Worksheet
 					borders.BeginEdit();
 				}
 
-				public ColorValue GetColorValue()
+				public 毫 GetColorValue()
 				{
 					Refresh();
 					return color;
 				}
 
-				public void SetColorValue(ColorValue value)
+				public void SetColorValue(毫 value)
 				{
 					BeginEdit();
 					var format = default(BorderFormat);
@@ -689,7 +689,7 @@ internal partial class Worksheet
 		{
 			private BorderLine edge;
 
-			private ColorValue color;
+			private 毫 color;
 
 			private bool colorSet;
 
@@ -843,7 +843,7 @@ internal partial class Worksheet
 				range.EndChange(ChangeKind.Borders);
 			}
 
-			internal void Set(ColorValue value)
+			internal void Set(毫 value)
 			{
 				color = value;
 				colorSet = true;
@@ -889,11 +889,11 @@ internal partial class Worksheet
 					// existing theme colour.
 					if (themeColorSet)
 					{
-						color = ColorValue.FromTheme(themeColor, edge.GetColor().GetTint());
+						color = 毫.뽔(themeColor, edge.GetColor().GetTint());
 					}
 					else if (tintSet)
 					{
-						color = ColorValue.FromTheme(edge.GetColor().GetThemeColor(), tint);
+						color = 毫.뽔(edge.GetColor().GetThemeColor(), tint);
 					}
 					edge.SetColor(color);
 					// An empty colour turns the line off. A colour on an edge with no line gives

@@ -42,12 +42,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
             private int Row { get { return range.Row; } }
 
-            internal void EnsureValid() { range.쓼(); }
+            internal void EnsureValid() { range.CheckAccess(); }
 
             internal CommentCollection.ChartEntry GetValidation()
             {
                 CellRange target = range;
-                target.쓼();
+                target.CheckAccess();
                 bool consistent;
                 // A null result means no validation. consistent is false when cells of the range
                 // carry differing rules. Both cases throw, so callers never see null.
@@ -579,8 +579,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             {
                                 switch (kind)
                                 {
-                                case CellAlignmentKind.뽔:
-                                case CellAlignmentKind.쀉:
+                                case CellAlignmentKind.None:
+                                case CellAlignmentKind.Number:
                                     double numberA = columnA.Segments.Storage[cursorA.SegmentIndex].GetDouble(columnA, cursorA.Row);
                                     double numberB = columnB.Segments.Storage[cursorB.SegmentIndex].GetDouble(columnB, cursorB.Row);
                                     // A numeric pair is decided here. For ascending order KeySign
@@ -588,8 +588,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     if (numberA > numberB) return sortKey.KeySign;
                                     if (numberB > numberA) return -sortKey.KeySign;
                                     continue;
-                                case CellAlignmentKind.삾:
-                                case CellAlignmentKind.식:
+                                case CellAlignmentKind.Text:
+                                case CellAlignmentKind.EmptyText:
                                     // Text is only compared through the locale here when the key
                                     // asks for a non-Normal data option. matchCase picks between
                                     // the two locale comparisons. With Normal, text falls through
@@ -605,7 +605,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                         return compared * sortKey.KeySign;
                                     }
                                     break;
-                                case CellAlignmentKind.셳:
+                                case CellAlignmentKind.Logical:
                                     bool flagA = columnA.Segments.Storage[cursorA.SegmentIndex].GetLogical(columnA, cursorA.Row);
                                     bool flagB = columnB.Segments.Storage[cursorB.SegmentIndex].GetLogical(columnB, cursorB.Row);
                                     if (flagA == flagB) continue;

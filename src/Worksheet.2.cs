@@ -268,7 +268,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				{
 					listeners.식(i).OnColumnsDeleted(left, columnCount);
 				}
-				dataValidations.쀉(left, columnCount);
+				dataValidations.DeleteColumns(left, columnCount);
 				int remaining = ckf.Length - 1 - right;
 				int col;
 				if (remaining > 0)
@@ -322,18 +322,18 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					if (col + columnCount < ckf.Length)
 					{
 						CellColumn source = ckf[col + columnCount];
-						int lastRow = Math.Min(bottom, source.식() - 1);
-						if (lastRow >= top && source.얱(top, lastRow))
+						int lastRow = Math.Min(bottom, source.GetRowLimit() - 1);
+						if (lastRow >= top && source.HasAny(top, lastRow))
 						{
 							copied = lastRow - top + 1;
 							CellColumn target = ckf[col];
-							target.뽔(source, top, top, copied, copied, false, true, null, false, false, true);
-							target.삾(top, lastRow);
+							target.CopyRange(source, top, top, copied, copied, false, true, null, false, false, true);
+							target.InvalidateRange(top, lastRow);
 						}
 					}
 					if (copied < rowCount)
 					{
-						ckf[col].뽔(top + copied, rowCount - copied, false);
+						ckf[col].ClearRows(top + copied, rowCount - copied, false);
 					}
 				}
 				int lastColumn = Math.Max(cellBlocks.Length - 1, columnStyles.종());
@@ -378,7 +378,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				{
 					listeners.식(i).OnRowsDeleted(top, rowCount);
 				}
-				horizontalBreaks.삾(top, rowCount);
+				horizontalBreaks.DeleteRows(top, rowCount);
 			}
 			int lastColumn = Math.Max(ckf.Length, cellBlocks.Length) - 1;
 			lastColumn = Math.Max(lastColumn, columnStyles.종());
@@ -442,10 +442,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				}
 				if (col < ckf.Length)
 				{
-					int removed = Math.Min(bottom + 1, ckf[col].식()) - top;
+					int removed = Math.Min(bottom + 1, ckf[col].GetRowLimit()) - top;
 					if (removed > 0)
 					{
-						ckf[col].쀉(top, removed);
+						ckf[col].AdjustRows(top, removed);
 					}
 				}
 			}
@@ -823,7 +823,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		while (left <= right)
 		{
-			ckf[left].뽔(top, bottom, ref total, ref count);
+			ckf[left].Aggregate(top, bottom, ref total, ref count);
 			left++;
 		}
 	}
@@ -976,7 +976,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		try
 		{
-			壔.Formula2 formula = base.삾(column).종(row);
+			壔.Formula2 formula = base.삾(column).FindFormula(row);
 			if (formula != null && formula.식())
 			{
 				return true;
@@ -1006,7 +1006,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal 羷 GetHyperlink(int row, int column)
 	{
-		壔.Formula2 formula = base.삾(column).쟐(row);
+		壔.Formula2 formula = base.삾(column).GetFormula(row);
 		if (formula != null && formula.식())
 		{
 			string text = base.뽔().뽔(this, formula, row, column);

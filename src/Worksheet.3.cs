@@ -1138,7 +1138,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					listeners.식(i).OnColumnsInserted(firstColumn, columnCount);
 				}
-				dataValidations.ShiftColumns(firstColumn, columnCount);
+				dataValidations.InsertColumns(firstColumn, columnCount);
 				// Walk down from the highest column to find the last one with cells, then slide
 				// that column and every column to its left, down to firstColumn, by columnCount.
 				// Empty trailing columns are skipped so the array grows only as far as the real
@@ -1243,11 +1243,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						cells[target].CopyRange(source, firstRow, firstRow, copied, copied, false, true, null, false, false, true);
 						cells[target].InvalidateRange(firstRow, sourceLast);
 					}
-					// Rows of the band that received no copied cells are opened by InsertRows,
-					// which pushes the target's own cells at those rows out of the way.
+					// Rows of the band that received no copied cells are cleared in the target.
 					if (copied < rowCount && target < ckf.Length)
 					{
-						ckf[target].InsertRows(firstRow + copied, rowCount - copied, false);
+						ckf[target].ClearRows(firstRow + copied, rowCount - copied, false);
 					}
 				}
 				// Formats in the band are rebuilt per row run. NextFormatChange limits each run so
@@ -1280,7 +1279,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					if (column < ckf.Length)
 					{
-						ckf[column].InsertRows(firstRow, rowCount, false);
+						ckf[column].ClearRows(firstRow, rowCount, false);
 					}
 					if (column < cellBlocks.Length)
 					{
@@ -1350,7 +1349,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					listeners.식(i).OnRowsInserted(firstRow, rowCount);
 				}
-				horizontalBreaks.ShiftRows(firstRow, rowCount);
+				horizontalBreaks.InsertRows(firstRow, rowCount);
 			}
 			int lastFormattedRow = cellFormats.LastIndex();
 			// When there is no row format at or after firstRow - 1, each column's own block can

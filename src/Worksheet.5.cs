@@ -370,7 +370,7 @@ internal partial class Worksheet
                   else
                   {
                     CellColumn columnCells = base.쀉(column)[column];
-                    Formula2 existing = columnCells.쟐(row);
+                    Formula2 existing = columnCells.GetFormula(row);
                     if (existing == null || !Formula2.뽔(existing.屝()))
                     {
                       switch (cellState)

@@ -24,14 +24,14 @@ partial class Worksheet
         internal void SetError(꼖 engine, ref double value, SpreadsheetGear.ValueError error)
         {
             // Sets the error kind before writing the code, so the value is read as an error.
-            this.뽔(engine, CellAlignmentKind.숨, ref value);
+            this.뽔(engine, CellAlignmentKind.Error, ref value);
             value = (int)error;
         }
 
         internal SpreadsheetGear.ValueError GetError(ref CellColumn.Navigator navigator, ref double value)
         {
             this.뽔(navigator.찎(), navigator.턁());
-            if (this.식() != CellAlignmentKind.숨)
+            if (this.식() != CellAlignmentKind.Error)
             {
                 return SpreadsheetGear.ValueError.None;
             }
@@ -49,7 +49,7 @@ partial class Worksheet
         internal bool GetLogical(ref CellColumn.Navigator navigator, ref double value)
         {
             this.뽔(navigator.찎(), navigator.턁());
-            return this.식() == CellAlignmentKind.셳 && this.삾(ref value);
+            return this.식() == CellAlignmentKind.Logical && this.삾(ref value);
         }
 
         internal double GetNumber(ref CellColumn.Navigator navigator, ref double value)
@@ -57,11 +57,11 @@ partial class Worksheet
             this.뽔(navigator.찎(), navigator.턁());
             // A number reads directly from the value; the other numeric kind reads as 0; any other
             // kind gives NaN.
-            if (this.식() == CellAlignmentKind.쀉)
+            if (this.식() == CellAlignmentKind.Number)
             {
                 return value;
             }
-            if (this.식() == CellAlignmentKind.뽔)
+            if (this.식() == CellAlignmentKind.None)
             {
                 return 0.0;
             }
@@ -71,12 +71,12 @@ partial class Worksheet
         internal string GetText(ref CellColumn.Navigator navigator, ref double value)
         {
             this.뽔(navigator.찎(), navigator.턁());
-            if (this.식() == CellAlignmentKind.삾)
+            if (this.식() == CellAlignmentKind.Text)
             {
                 return this.GetFormulas(navigator.쎒())[this.GetStringIndex(ref value)].ToString();
             }
             // This text kind is always the empty string; other non-text kinds give null.
-            if (this.식() == CellAlignmentKind.식)
+            if (this.식() == CellAlignmentKind.EmptyText)
             {
                 return "";
             }
@@ -85,7 +85,7 @@ partial class Worksheet
 
         internal int GetStringIndex(ref double value)
         {
-            if (this.식() != CellAlignmentKind.삾)
+            if (this.식() != CellAlignmentKind.Text)
             {
                 return 0;
             }
@@ -113,13 +113,13 @@ partial class Worksheet
             this.뽔(engine, index);
             switch (this.식())
             {
-            case CellAlignmentKind.뽔:
-            case CellAlignmentKind.쀉:
+            case CellAlignmentKind.None:
+            case CellAlignmentKind.Number:
                 return SpreadsheetGear.Advanced.Cells.ValueType.Number;
-            case CellAlignmentKind.삾:
-            case CellAlignmentKind.식:
+            case CellAlignmentKind.Text:
+            case CellAlignmentKind.EmptyText:
                 return SpreadsheetGear.Advanced.Cells.ValueType.Text;
-            case CellAlignmentKind.셳:
+            case CellAlignmentKind.Logical:
                 return SpreadsheetGear.Advanced.Cells.ValueType.Logical;
             default:
                 return SpreadsheetGear.Advanced.Cells.ValueType.Error;
@@ -131,13 +131,13 @@ partial class Worksheet
             this.뽔(engine, index);
             switch (this.식())
             {
-            case CellAlignmentKind.뽔:
-            case CellAlignmentKind.쀉:
+            case CellAlignmentKind.None:
+            case CellAlignmentKind.Number:
                 return SpreadsheetGear.ValueType.Number;
-            case CellAlignmentKind.삾:
-            case CellAlignmentKind.식:
+            case CellAlignmentKind.Text:
+            case CellAlignmentKind.EmptyText:
                 return SpreadsheetGear.ValueType.Text;
-            case CellAlignmentKind.셳:
+            case CellAlignmentKind.Logical:
                 return SpreadsheetGear.ValueType.Logical;
             default:
                 return SpreadsheetGear.ValueType.Error;
@@ -156,7 +156,7 @@ partial class Worksheet
         {
             this.뽔(navigator.찎(), index);
             builder.Length = 0;
-            if (this.식() == CellAlignmentKind.삾)
+            if (this.식() == CellAlignmentKind.Text)
             {
                 this.GetFormulas(navigator.쎒())[this.GetStringIndex(ref value)].쀉(builder);
             }
@@ -178,23 +178,23 @@ partial class Worksheet
             this.flags = (byte)(sheet.cjq() ? 2 : 0);
             switch (other.식())
             {
-            case CellAlignmentKind.뽔:
+            case CellAlignmentKind.None:
                 this.complexFlag = 0;
                 value = 0.0;
                 return;
-            case CellAlignmentKind.쀉:
+            case CellAlignmentKind.Number:
                 this.complexFlag = 1;
                 value = otherValue;
                 return;
-            case CellAlignmentKind.삾:
+            case CellAlignmentKind.Text:
                 // String payloads are re-added from the source sheet's formula queue, because
                 // string indices are not valid across sheets.
                 this.뽔(sheet, ref other.GetFormulas(source)[other.GetStringIndex(ref otherValue)], ref value);
                 return;
-            case CellAlignmentKind.식:
+            case CellAlignmentKind.EmptyText:
                 this.셳(sheet.GetWorkbookSet(), ref value);
                 return;
-            case CellAlignmentKind.셳:
+            case CellAlignmentKind.Logical:
                 this.뽔(sheet.GetWorkbookSet(), ref value, other.삾(ref otherValue));
                 return;
             default:
@@ -257,7 +257,7 @@ partial class Worksheet
             {
                 // Relies on the declaration order of CellAlignmentKind: kinds after 쀉 carry a
                 // payload that the shared link counts.
-                return this.식() > CellAlignmentKind.쀉;
+                return this.식() > CellAlignmentKind.Number;
             }
         }
 
@@ -265,7 +265,7 @@ partial class Worksheet
         {
             get
             {
-                return this.식() <= CellAlignmentKind.쀉;
+                return this.식() <= CellAlignmentKind.Number;
             }
         }
 

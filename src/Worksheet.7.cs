@@ -1125,23 +1125,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			for (int index = 0; index < columns.Count; index++)
 			{
-				columns[index].뽔(source.columns[index]);
+				columns[index].CopyFrom(source.columns[index]);
 			}
 		}
 
 		internal void ReleaseShape(ShapeFactory.ShapeImpl shape)
 		{
-			AutoFilterColumn column = this.쀉(shape.쀉().iex());
+			AutoFilterColumn column = this.GetColumnAt(shape.쀉().iex());
 			if (column != null)
 			{
-				column.쀉(shape);
+				column.DetachShape(shape);
 			}
 		}
 
 		internal bool OwnsShape(ShapeFactory.ShapeImpl shape)
 		{
-			AutoFilterColumn column = this.쀉(shape.쀉().iex());
-			return column != null && column.뽔(shape);
+			AutoFilterColumn column = this.GetColumnAt(shape.쀉().iex());
+			return column != null && column.AttachShape(shape);
 		}
 
 		private bool TryGetDeletedColumns(int firstRow, int firstColumn, int lastRow, int lastColumn, out int offset, out int count)
@@ -1184,7 +1184,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal bool ShowsButtonAt(int row, int column)
 		{
-			return row == filterRange.MinRow && filterRange.ContainsColumn(column) && columns[column - filterRange.MinColumn].쑇();
+			return row == filterRange.MinRow && filterRange.ContainsColumn(column) && columns[column - filterRange.MinColumn].IsButtonVisible();
 		}
 
 		internal void DeleteCells(int firstRow, int firstColumn, int lastRow, int lastColumn, int shiftRows, int shiftColumns)
@@ -1199,16 +1199,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					for (int index = 0; index < count; index++)
 					{
-						columns[offset + index].뽔(true);
+						columns[offset + index].Clear(true);
 					}
 					columns.RemoveRange(offset, count);
 					for (; offset < columns.Count; offset++)
 					{
-						columns[offset].뽔(offset);
+						columns[offset].SetColumnIndex(offset);
 					}
 					if (owner.autoFilterApplied)
 					{
-						owner.㵁();
+						owner.UpdateAutoFilterApplied();
 						if (!owner.autoFilterApplied)
 						{
 							ShowAllData();
@@ -1237,7 +1237,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					for (int index = offset + count; index < columns.Count; index++)
 					{
-						columns[index].뽔(index);
+						columns[index].SetColumnIndex(index);
 					}
 				}
 				filterRange.AdjustForInsert(firstRow, firstColumn, affectedLastRow, affectedLastColumn, shiftRows, shiftColumns);

@@ -1331,7 +1331,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			CellColumn cells = ckf[column];
 			if (cells.쭙(row))
 			{
-				cells.SetNumber(row, 1, true);
+				cells.ClearRows(row, 1, true);
 				MarkColumnChanged(column, false);
 				OnCellChanged(row, column, false);
 			}

@@ -1069,13 +1069,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					switch (A_2.GetKind())
 					{
-						case CellAlignmentKind.Right:
-						case CellAlignmentKind.Center:
+						case CellAlignmentKind.Number:
+						case CellAlignmentKind.Logical:
 						{
 							return SeriesState.Numeric;
 						}
 
-						case CellAlignmentKind.Left:
+						case CellAlignmentKind.Text:
 						{
 							if (executor.type != 0)
 							{

@@ -506,7 +506,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 								// cells, or for runs centred across the selection, it uses the
 								// summed width of their non-hidden columns. Measuring with width 0
 								// means no width limit.
-								if (format.GetWorkbookSet() && cells.삾(ref cursor) == CellAlignmentKind.삾)
+								if (format.GetWorkbookSet() && cells.삾(ref cursor) == CellAlignmentKind.Text)
 								{
 									int width;
 									if (format.GetWorkbook())

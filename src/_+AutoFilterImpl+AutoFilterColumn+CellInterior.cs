@@ -12,7 +12,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
     {
       internal partial class CellInterior : AutoFilterColumn.CriteriaBase, 菵, IInterior
       {
-        internal override void WriteBiffRecord(BiffRecordStream pic)
+        internal override void bmi(BiffRecordStream pic)
         {
           // The condition count written here is 2 or 1 depending on this check, and the cell
           // format record comes after the fixed header.
@@ -28,7 +28,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           this.cellFormat.뽔(pic);
         }
 
-        internal override void WriteXml(XmlPartWriter picXml)
+        internal override void bmh(XmlPartWriter picXml)
         {
           picXml.WriteStartElement("colorFilter");
           picXml.삾("dxfId", this.cellFormat.GetIndex());
@@ -582,14 +582,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         internal override bool 횩() => true;
 
         [SpecialName]
-        internal override AutoFilterOperator FilterOperator() => AutoFilterOperator.Dynamic;
+        internal override AutoFilterOperator bmc() => AutoFilterOperator.Dynamic;
 
-        internal override object GetCriteriaValue()
+        internal override object bmd()
         {
           return this.criteria;
         }
 
-        internal override void WriteBiffRecord(BiffRecordStream record)
+        internal override void bmi(BiffRecordStream record)
         {
           int num1 = 0;
           AutoFilterColumn.CriteriaOperator num2 = AutoFilterColumn.CriteriaOperator.쀉;
@@ -658,7 +658,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           }
         }
 
-        internal override bool Matches(int row, int column, double value)
+        internal override bool bme(int row, int column, double value)
         {
           bool flag1 = false;
           switch (this.criteria)

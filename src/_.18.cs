@@ -2635,8 +2635,8 @@ internal class 沥 :
         bool topLeftEmpty = topLeft == null;
         bool topRightIsLabel = topRight != null && (topRight.Type == SpreadsheetGear.Advanced.Cells.ValueType.Text || topRightFormat.왦());
         bool bottomLeftIsLabel = bottomLeft != null && (bottomLeft.Type == SpreadsheetGear.Advanced.Cells.ValueType.Text || bottomLeftFormat.왦());
-        bool groupNeedsCategories = ᵰ().hjy();
-        bool usesPairs = ᵰ().hjx();
+        bool groupNeedsCategories = ᵰ().HasValueCategoryAxis();
+        bool usesPairs = ᵰ().IsBubble();
         // New series go on axis set 0 when the group collection reports the state tested, and
         // otherwise on the last axis set.
         int axisGroupIndex = GetChartGroups().얱() ? 0 : GetChartGroups().왦().쓼() - 1;
@@ -3221,7 +3221,7 @@ internal class 沥 :
         RemoveTitle();
         RemoveLegend();
         RemoveDataTable();
-        axes.쀉(sheet);
+        axes.Release(sheet);
         seriesCollection.Dispose(sheet);
         chartGroups.Dispose(sheet);
         chartArea.뽔(sheet);
@@ -3253,7 +3253,7 @@ internal class 沥 :
     internal void 뽔(壔.䳏 context)
     {
         context.삾();
-        axes.뽔(context);
+        axes.Relocate(context);
         seriesCollection.UpdateReferences(context);
         chartGroups.뽔(context);
         chartArea.뽔(context);
@@ -3325,7 +3325,7 @@ internal class 沥 :
         沥 copy = new 沥(targetSheet, targetShape);
         copy.seriesCollection.CopyFrom(seriesCollection, context);
         copy.chartGroups.CopyFrom(chartGroups, context);
-        copy.axes.뽔(axes, context);
+        copy.axes.CopyFrom(axes, context);
         copy.backWall.뽔(backWall);
         copy.chartArea.뽔(chartArea, context);
         if (dataTable != null)
@@ -3393,8 +3393,8 @@ internal class 沥 :
         {
             ChartAxis categoryAxis = axes.GetAxis(AxisType.Category, 0);
             ChartAxis valueAxis = axes.GetAxis(AxisType.Value, 0);
-            categoryAxis.쟐().쀉(TickMark.Outside);
-            valueAxis.쟐().쀉(TickMark.Outside);
+            categoryAxis.GetTickLabels().쀉(TickMark.Outside);
+            valueAxis.GetTickLabels().쀉(TickMark.Outside);
             valueAxis.뽔(瀮.쀉, true);
         }
         view3D.뽔();
@@ -3848,7 +3848,7 @@ internal class 沥 :
                 case "valAx":
                 case "catAx":
                 case "serAx":
-                    axes.뽔(reader);
+                    axes.ReadAxisXml(reader);
                     break;
                 case "dTable":
                     GetOrCreateDataTable(true).뽔(reader);
@@ -4542,7 +4542,7 @@ internal class 沥 :
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.SerToCrt)
                     {
                         ushort index = ((BiffStreamBase)reader).ReadUInt16();
-                        seriesCollection.SetAt(series, (int)index);
+                        seriesCollection.Add(series, (int)index);
                     }
                     break;
                 case 74:
@@ -4751,7 +4751,7 @@ internal class 沥 :
                         }
                         else if (axis != null)
                         {
-                            axis.쟐().쑇().뽔(reader, true);
+                            axis.GetTickLabels().쑇().뽔(reader, true);
                         }
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.LeftMargin)
@@ -4768,7 +4768,7 @@ internal class 沥 :
                 case 78:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.IFmtRecord && axis != null)
                     {
-                        axis.쟐().쟐().쀉(reader);
+                        axis.GetTickLabels().쟐().쀉(reader);
                     }
                     break;
                 case 39:
@@ -4884,13 +4884,13 @@ internal class 沥 :
                 case 32:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.CatSerRange)
                     {
-                        axis.㩲().䙷(reader);
+                        axis.GetOptions().䙷(reader);
                     }
                     break;
                 case 98:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.AxcExt)
                     {
-                        axis.㩲().宭(reader);
+                        axis.GetOptions().宭(reader);
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.SheetExt && isChartSheet)
                     {
@@ -4906,7 +4906,7 @@ internal class 沥 :
                 case 30:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Tick)
                     {
-                        axis.쟐().쀉(reader);
+                        axis.GetTickLabels().쀉(reader);
                     }
                     break;
                 case 99:

@@ -716,7 +716,7 @@ internal partial class 壔
 			SetKind(匱.숨);
 		}
 
-		internal void StoreTo(ref CalcEngine.CalcContext state, ref Worksheet.CellValue2 cell)
+		internal void StoreTo(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
 			switch (Kind())
 			{
@@ -1512,7 +1512,7 @@ internal partial class 壔
 			}
 		}
 
-		internal virtual void ArrayValue(ref CalcEngine.CalcContext state, Worksheet.CellValue2[] values, int start, int count)
+		internal virtual void ArrayValue(ref CalcEngine.CalcContext state, Worksheet.ArrayGuard[] values, int start, int count)
 		{
 			for (int i = 0; i < count; i++)
 			{

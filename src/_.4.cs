@@ -1113,8 +1113,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									CellAlignmentKind sourceKind = sourceProbe.쀉();
 									// A missing kind (default) counts as numeric with value 0,
 									// alongside real numbers.
-									numeric = sourceKind == CellAlignmentKind.쀉 || sourceKind == default(CellAlignmentKind);
-									if (sourceKind == CellAlignmentKind.쀉)
+									numeric = sourceKind == CellAlignmentKind.Number || sourceKind == default(CellAlignmentKind);
+									if (sourceKind == CellAlignmentKind.Number)
 									{
 										sourceValue = sourceProbe.뽔();
 									}
@@ -1131,7 +1131,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								if (numeric && hasTarget)
 								{
 									CellAlignmentKind targetKind = targetProbe.쀉();
-									if (targetKind == CellAlignmentKind.쀉)
+									if (targetKind == CellAlignmentKind.Number)
 									{
 										targetValue = targetProbe.뽔();
 									}

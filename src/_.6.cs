@@ -614,20 +614,20 @@ internal partial class Worksheet
       Worksheet.CellAlignmentKind kind = this.식();
       switch (kind)
       {
-        case Worksheet.CellAlignmentKind.쀉:
+        case Worksheet.CellAlignmentKind.Number:
           target.SetNumber(index, value, flag);
           break;
-        case Worksheet.CellAlignmentKind.뽔:
+        case Worksheet.CellAlignmentKind.None:
           target.SetNumber(index, 0, flag);
           break;
-        case Worksheet.CellAlignmentKind.삾:
-        case Worksheet.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.Text:
+        case Worksheet.CellAlignmentKind.EmptyText:
           SharedStringTable strings = target.StringTable();
-          int id = strings.뽔(kind == Worksheet.CellAlignmentKind.삾 ? this.쀉(source.Context)[this.숨(ref value)] : EscapedNameBuffer.SharedScratch);
+          int id = strings.뽔(kind == Worksheet.CellAlignmentKind.Text ? this.쀉(source.Context)[this.숨(ref value)] : EscapedNameBuffer.SharedScratch);
           strings.AddReference(id, target, index);
           target.SetText(index, id, flag);
           break;
-        case Worksheet.CellAlignmentKind.셳:
+        case Worksheet.CellAlignmentKind.Logical:
           target.뽔(index, this.삾(ref value), flag);
           break;
         default:
@@ -644,20 +644,20 @@ internal partial class Worksheet
       }
       switch (this.식())
       {
-        case Worksheet.CellAlignmentKind.쀉:
+        case Worksheet.CellAlignmentKind.Number:
           writer.쀉(value);
           return;
-        case Worksheet.CellAlignmentKind.뽔:
+        case Worksheet.CellAlignmentKind.None:
           writer.쀉(0d);
           return;
-        case Worksheet.CellAlignmentKind.삾:
+        case Worksheet.CellAlignmentKind.Text:
           writer.dnp.쀉(ref this.쟐(workbookSet)[this.숨(ref value)]);
           writer.숨();
           return;
-        case Worksheet.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.EmptyText:
           writer.쎒();
           return;
-        case Worksheet.CellAlignmentKind.셳:
+        case Worksheet.CellAlignmentKind.Logical:
           writer.뽔(this.삾(ref value));
           return;
         default:
@@ -672,12 +672,12 @@ internal partial class Worksheet
       {
         this.뽔(workbookSet, cell);
       }
-      if (this.식() == Worksheet.CellAlignmentKind.쀉)
+      if (this.식() == Worksheet.CellAlignmentKind.Number)
       {
         number = value;
         return true;
       }
-      if (this.식() == Worksheet.CellAlignmentKind.뽔)
+      if (this.식() == Worksheet.CellAlignmentKind.None)
       {
         number = 0d;
         return true;
@@ -690,17 +690,17 @@ internal partial class Worksheet
       CalcEngine engine = workbookSet.calcEngine;
       switch (this.식())
       {
-        case Worksheet.CellAlignmentKind.쀉:
+        case Worksheet.CellAlignmentKind.Number:
           return engine.뽔(value);
-        case Worksheet.CellAlignmentKind.뽔:
+        case Worksheet.CellAlignmentKind.None:
           return engine.ehv;
-        case Worksheet.CellAlignmentKind.삾:
+        case Worksheet.CellAlignmentKind.Text:
           EscapedNameBuffer text;
           this.뽔(workbookSet, ref value, out text);
           return engine.뽔(ref text, this.뽔(workbookSet));
-        case Worksheet.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.EmptyText:
           return engine.ehr;
-        case Worksheet.CellAlignmentKind.셳:
+        case Worksheet.CellAlignmentKind.Logical:
           return engine.삾(this.삾(ref value));
         default:
           return engine.뽔(this.셳(ref value));
@@ -742,7 +742,7 @@ internal partial class Worksheet
 
     internal void 셳(꼖 workbookSet, ref double value)
     {
-      this.뽔(workbookSet, Worksheet.CellAlignmentKind.식, ref value);
+      this.뽔(workbookSet, Worksheet.CellAlignmentKind.EmptyText, ref value);
     }
 
     internal void 쎒()
@@ -755,22 +755,22 @@ internal partial class Worksheet
       this.식(ref context);
       switch (this.식())
       {
-        case Worksheet.CellAlignmentKind.쀉:
+        case Worksheet.CellAlignmentKind.Number:
           target.뽔(ref context, ref targetValue, value);
           return;
-        case Worksheet.CellAlignmentKind.뽔:
+        case Worksheet.CellAlignmentKind.None:
           target.뽔(context.Engine, ref targetValue);
           break;
-        case Worksheet.CellAlignmentKind.삾:
+        case Worksheet.CellAlignmentKind.Text:
           target.뽔(target.쀉(context.Engine), ref this.쟐(context.Engine)[this.숨(ref value)], ref targetValue);
           break;
-        case Worksheet.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.EmptyText:
           target.셳(context.Engine, ref targetValue);
           break;
-        case Worksheet.CellAlignmentKind.셳:
+        case Worksheet.CellAlignmentKind.Logical:
           target.뽔(context.Engine, ref targetValue, this.삾(ref value));
           break;
-        case Worksheet.CellAlignmentKind.숨:
+        case Worksheet.CellAlignmentKind.Error:
           target.뽔(context.Engine, ref targetValue, this.셳(ref value));
           break;
       }
@@ -818,7 +818,7 @@ internal partial class Worksheet
       {
         if (number != 0)
         {
-          if (this.식() != Worksheet.CellAlignmentKind.쀉)
+          if (this.식() != Worksheet.CellAlignmentKind.Number)
           {
             this.삾(context.Engine, ref value);
           }
@@ -830,14 +830,14 @@ internal partial class Worksheet
             this.뽔(context.Engine, context.㕺(), ref value);
           }
         }
-        else if (this.식() != Worksheet.CellAlignmentKind.뽔)
+        else if (this.식() != Worksheet.CellAlignmentKind.None)
         {
           this.쀉(context.Engine, ref value);
           value = 0;
         }
         return;
       }
-      this.뽔(context.Engine, Worksheet.CellAlignmentKind.숨, ref value);
+      this.뽔(context.Engine, Worksheet.CellAlignmentKind.Error, ref value);
       this.뽔(ref value, context.Error());
       context.ᵰ();
     }
@@ -846,7 +846,7 @@ internal partial class Worksheet
     {
       if (number != 0)
       {
-        if (this.식() != Worksheet.CellAlignmentKind.쀉)
+        if (this.식() != Worksheet.CellAlignmentKind.Number)
         {
           this.삾(context.Engine, ref value);
         }
@@ -856,7 +856,7 @@ internal partial class Worksheet
           this.뽔(context.Engine, context.㕺(), ref value);
         }
       }
-      else if (this.식() != Worksheet.CellAlignmentKind.뽔)
+      else if (this.식() != Worksheet.CellAlignmentKind.None)
       {
         this.쀉(context.Engine, ref value);
         value = 0;
@@ -877,7 +877,7 @@ internal partial class Worksheet
         {
           if (magnitude >= 2.2250738585072014e-308)
           {
-            if (this.식() != Worksheet.CellAlignmentKind.쀉)
+            if (this.식() != Worksheet.CellAlignmentKind.Number)
             {
               this.삾(context.Engine, ref value);
             }
@@ -887,7 +887,7 @@ internal partial class Worksheet
               this.뽔(context.Engine, context.㕺(), ref value);
             }
           }
-          else if (this.식() != Worksheet.CellAlignmentKind.뽔)
+          else if (this.식() != Worksheet.CellAlignmentKind.None)
           {
             this.쀉(context.Engine, ref value);
             value = 0;
@@ -895,12 +895,12 @@ internal partial class Worksheet
         }
         else
         {
-          this.뽔(context.Engine, Worksheet.CellAlignmentKind.숨, ref value);
+          this.뽔(context.Engine, Worksheet.CellAlignmentKind.Error, ref value);
           this.뽔(ref value, SpreadsheetGear.ValueError.Num);
         }
         return;
       }
-      this.뽔(context.Engine, Worksheet.CellAlignmentKind.숨, ref value);
+      this.뽔(context.Engine, Worksheet.CellAlignmentKind.Error, ref value);
       this.뽔(ref value, context.Error());
       context.ᵰ();
     }
@@ -930,7 +930,7 @@ internal partial class Worksheet
 
     internal void 뽔(ref CalcEngine.CalcContext context, ref double value, double number)
     {
-      if (this.식() != Worksheet.CellAlignmentKind.쀉)
+      if (this.식() != Worksheet.CellAlignmentKind.Number)
       {
         this.삾(context.Engine, ref value);
       }
@@ -965,7 +965,7 @@ internal partial class Worksheet
       }
       CellColumn.ChainLink[] links = workbookSet.GetChains();
       links[this.쭙()].줺();
-      if (this.식() == Worksheet.CellAlignmentKind.삾)
+      if (this.식() == Worksheet.CellAlignmentKind.Text)
       {
         this.뽔(links[this.쭙()].쭙(), ref value);
       }
@@ -979,7 +979,7 @@ internal partial class Worksheet
 
     internal void 삾(꼖 workbookSet, ref double value)
     {
-      if (this.식() == Worksheet.CellAlignmentKind.삾)
+      if (this.식() == Worksheet.CellAlignmentKind.Text)
       {
         this.뽔(this.쀉(workbookSet), ref value);
       }
@@ -988,7 +988,7 @@ internal partial class Worksheet
 
     internal void 쀉(꼖 workbookSet, ref double value)
     {
-      if (this.식() == Worksheet.CellAlignmentKind.삾)
+      if (this.식() == Worksheet.CellAlignmentKind.Text)
       {
         this.뽔(this.쀉(workbookSet), ref value);
       }
@@ -1003,7 +1003,7 @@ internal partial class Worksheet
       int length = text.Length;
       if (length == 0)
       {
-        this.뽔(workbookSet, Worksheet.CellAlignmentKind.식, ref value);
+        this.뽔(workbookSet, Worksheet.CellAlignmentKind.EmptyText, ref value);
         return;
       }
       Worksheet sheet = this.쀉(workbookSet);
@@ -1020,7 +1020,7 @@ internal partial class Worksheet
     {
       SlotTable<EscapedNameBuffer> buffers = this.뽔(sheet);
       int slot;
-      if (this.식() == Worksheet.CellAlignmentKind.삾)
+      if (this.식() == Worksheet.CellAlignmentKind.Text)
       {
         slot = this.숨(ref value);
         EscapedNameBuffer buffer = buffers[slot];
@@ -1052,7 +1052,7 @@ internal partial class Worksheet
       int length = text.찎();
       if (length == 0)
       {
-        this.뽔(sheet.GetWorkbookSet(), Worksheet.CellAlignmentKind.식, ref value);
+        this.뽔(sheet.GetWorkbookSet(), Worksheet.CellAlignmentKind.EmptyText, ref value);
         return;
       }
       int slot = this.뽔(sheet, length, ref value);
@@ -1061,7 +1061,7 @@ internal partial class Worksheet
 
     internal void 뽔(꼖 workbookSet, ref double value)
     {
-      if (this.식() != Worksheet.CellAlignmentKind.뽔)
+      if (this.식() != Worksheet.CellAlignmentKind.None)
       {
         this.쀉(workbookSet, ref value);
         value = 0d;
@@ -1073,17 +1073,17 @@ internal partial class Worksheet
       this.식(ref context);
       switch (this.식())
       {
-        case Worksheet.CellAlignmentKind.쀉:
+        case Worksheet.CellAlignmentKind.Number:
           context.Values.뽔(value);
           return;
-        case Worksheet.CellAlignmentKind.뽔:
+        case Worksheet.CellAlignmentKind.None:
           context.Values.뽔(0);
           return;
-        case Worksheet.CellAlignmentKind.셳:
+        case Worksheet.CellAlignmentKind.Logical:
           context.Values.얱();
           break;
-        case Worksheet.CellAlignmentKind.삾:
-        case Worksheet.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.Text:
+        case Worksheet.CellAlignmentKind.EmptyText:
           context.Values.셳(1);
           break;
         default:
@@ -1095,11 +1095,11 @@ internal partial class Worksheet
     internal void 삾(ref CalcEngine.CalcContext context, ref double value)
     {
       this.식(ref context);
-      if (this.식() != Worksheet.CellAlignmentKind.쀉)
+      if (this.식() != Worksheet.CellAlignmentKind.Number)
       {
-        if (this.식() != Worksheet.CellAlignmentKind.뽔)
+        if (this.식() != Worksheet.CellAlignmentKind.None)
         {
-          if (this.식() == Worksheet.CellAlignmentKind.숨)
+          if (this.식() == Worksheet.CellAlignmentKind.Error)
           {
             context.삾(this.셳(ref value));
           }
@@ -1114,11 +1114,11 @@ internal partial class Worksheet
     internal bool 쀉(ref CalcEngine.CalcContext context, ref double value)
     {
       this.식(ref context);
-      if (this.식() != Worksheet.CellAlignmentKind.쀉)
+      if (this.식() != Worksheet.CellAlignmentKind.Number)
       {
-        if (this.식() != Worksheet.CellAlignmentKind.뽔)
+        if (this.식() != Worksheet.CellAlignmentKind.None)
         {
-          if (this.식() == Worksheet.CellAlignmentKind.숨)
+          if (this.식() == Worksheet.CellAlignmentKind.Error)
           {
             context.삾(this.셳(ref value));
           }
@@ -1133,11 +1133,11 @@ internal partial class Worksheet
 
     internal void 뽔(ref CalcEngine.CalcContext context, ref double value)
     {
-      if (this.식() != Worksheet.CellAlignmentKind.쀉)
+      if (this.식() != Worksheet.CellAlignmentKind.Number)
       {
-        if (this.식() != Worksheet.CellAlignmentKind.뽔)
+        if (this.식() != Worksheet.CellAlignmentKind.None)
         {
-          if (this.식() == Worksheet.CellAlignmentKind.숨)
+          if (this.식() == Worksheet.CellAlignmentKind.Error)
           {
             context.삾(this.셳(ref value));
           }
@@ -1152,9 +1152,9 @@ internal partial class Worksheet
     internal void 뽔(꼖 workbookSet, int cell, System.Action<double> callback, ref double value)
     {
       this.뽔(workbookSet, cell);
-      if (this.식() != Worksheet.CellAlignmentKind.쀉)
+      if (this.식() != Worksheet.CellAlignmentKind.Number)
       {
-        if (this.식() != Worksheet.CellAlignmentKind.뽔)
+        if (this.식() != Worksheet.CellAlignmentKind.None)
         {
           return;
         }
@@ -1215,16 +1215,16 @@ internal partial class Worksheet
       this.식(ref context);
       switch (this.식())
       {
-        case Worksheet.CellAlignmentKind.쀉:
+        case Worksheet.CellAlignmentKind.Number:
           return rule.뽔(ref context, value);
-        case Worksheet.CellAlignmentKind.뽔:
+        case Worksheet.CellAlignmentKind.None:
           return rule.뽔(ref context);
-        case Worksheet.CellAlignmentKind.삾:
+        case Worksheet.CellAlignmentKind.Text:
           return rule.뽔(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
-        case Worksheet.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.EmptyText:
           EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
           return rule.뽔(ref context, ref empty);
-        case Worksheet.CellAlignmentKind.셳:
+        case Worksheet.CellAlignmentKind.Logical:
           return rule.뽔(ref context, this.삾(ref value));
         default:
           return rule.뽔(ref context, this.셳(ref value));
@@ -1239,12 +1239,12 @@ internal partial class Worksheet
     {
       switch (this.식())
       {
-        case Worksheet.CellAlignmentKind.삾:
+        case Worksheet.CellAlignmentKind.Text:
           return includeText && rule.뽔(ref context, ref this.쀉(sheet)[this.숨(ref value)]);
-        case Worksheet.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.EmptyText:
           EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
           return includeText && rule.뽔(ref context, ref empty);
-        case Worksheet.CellAlignmentKind.숨:
+        case Worksheet.CellAlignmentKind.Error:
           return rule.뽔(ref context, this.셳(ref value));
         default:
           return false;
@@ -1255,15 +1255,15 @@ internal partial class Worksheet
     {
       switch (this.식())
       {
-        case Worksheet.CellAlignmentKind.쀉:
+        case Worksheet.CellAlignmentKind.Number:
           return rule.뽔(ref context, value);
-        case Worksheet.CellAlignmentKind.뽔:
+        case Worksheet.CellAlignmentKind.None:
           return rule.뽔(ref context);
-        case Worksheet.CellAlignmentKind.삾:
+        case Worksheet.CellAlignmentKind.Text:
           return includeText && rule.뽔(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
-        case Worksheet.CellAlignmentKind.식:
+        case Worksheet.CellAlignmentKind.EmptyText:
           return includeText && rule.뽔(ref context, ref EscapedNameBuffer.SharedScratch);
-        case Worksheet.CellAlignmentKind.셳:
+        case Worksheet.CellAlignmentKind.Logical:
           return rule.뽔(ref context, this.삾(ref value));
         default:
           return rule.뽔(ref context, this.셳(ref value));
@@ -1276,11 +1276,11 @@ internal partial class Worksheet
     /// </summary>
     internal void 뽔(ref CalcEngine.CalcContext context, ref CalcEngine.RangeCursor cursor, ref double value)
     {
-      if (this.식() != Worksheet.CellAlignmentKind.쀉)
+      if (this.식() != Worksheet.CellAlignmentKind.Number)
       {
-        if (this.식() != Worksheet.CellAlignmentKind.뽔)
+        if (this.식() != Worksheet.CellAlignmentKind.None)
         {
-          if (this.식() == Worksheet.CellAlignmentKind.숨)
+          if (this.식() == Worksheet.CellAlignmentKind.Error)
           {
             context.삾(this.셳(ref value));
           }

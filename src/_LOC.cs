@@ -277,7 +277,7 @@ internal class ViewTracker
 		bool valid = 関.뽔(firstRow, firstColumn, lastRow, lastColumn);
 		if (valid)
 		{
-			range.삾(firstRow, firstColumn, lastRow, lastColumn);
+			range.Set(firstRow, firstColumn, lastRow, lastColumn);
 		}
 		return valid;
 	}
@@ -554,12 +554,12 @@ internal class SelectionState
 	/// </summary>
 	internal bool SetActiveCell(int row1, int column1, int row2, int column2)
 	{
-		bool changed = !this.activeCell.셳(row1, column1, row2, column2);
+		bool changed = !this.activeCell.IsSameAs(row1, column1, row2, column2);
 		if (changed)
 		{
 			this.previousActiveCell = this.activeCell;
-			this.activeCell.삾(row1, column1, row2, column2);
-			this.activeCell.MaxRow = ;
+			this.activeCell.Set(row1, column1, row2, column2);
+			this.activeCell.Normalize();
 		}
 		return changed;
 	}

@@ -421,7 +421,7 @@ internal partial class CellColumn : 㡎 {
             this.폕()[this.퉫()].뽔(this.쎒(), ref buffer, ref this.팠()[this.퉫()]);
         }
         internal void Clear() {
-            if (this.폕()[this.퉫()].윛() != Worksheet.CellAlignmentKind.쀉) {
+            if (this.폕()[this.퉫()].윛() != Worksheet.CellAlignmentKind.Number) {
                 this.폕()[this.퉫()].삾(this.찎(), ref this.팠()[this.퉫()]);
             }
         }

@@ -79,15 +79,15 @@ internal partial class CellColumn : 㡎
 		switch (cursor.Kind)
 		{
 		case CellKind.Number:
-			return Worksheet.CellAlignmentKind.쀉;
+			return Worksheet.CellAlignmentKind.Number;
 		case CellKind.Text:
-			return Worksheet.CellAlignmentKind.삾;
+			return Worksheet.CellAlignmentKind.Text;
 		case CellKind.LogicalOrError:
 			if (IsBooleanCode(IntValues.쀉(cursor.Column)))
 			{
-				return Worksheet.CellAlignmentKind.셳;
+				return Worksheet.CellAlignmentKind.Logical;
 			}
-			return Worksheet.CellAlignmentKind.숨;
+			return Worksheet.CellAlignmentKind.Error;
 		default:
 			return Cells.쀉(cursor.Column).윛();
 		}

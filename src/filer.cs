@@ -222,7 +222,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (element.LocalName() == "ext")
 			{
 				uriReader.state = ExtensionState.None;
-				element.ReadAttributes(uriReader.ReadAttribute);
+				element.ForEachAttribute(uriReader.ReadAttribute);
 				// The uri attribute must be read before the children, because it decides how they
 				// are parsed.
 				if (uriReader.state == ExtensionState.ConditionalFormattings)
@@ -401,8 +401,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			switch (this.element.CurrentLocalName())
 			{
 				case "password":
-					// Only the legacy 16-bit hash of the password text is kept.
-					this.passwordHash = StyleElementReader.HashPassword((this.element as XmlPartReader).GetValue());
+					// The attribute holds the legacy 16-bit password hash in hex.
+					this.passwordHash = StyleElementReader.ParseHexUInt16((this.element as XmlPartReader).GetValue());
 					break;
 				case "content":
 				case "sheet":
@@ -723,7 +723,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				column.width = -1;
 				column.flags = (ColumnFlags)0;
 				column.styleIndex = 0;
-				element.ReadAttributes(column.ReadAttribute);
+				element.ForEachAttribute(column.ReadAttribute);
 				SheetLimits.ValidateColumns(column.minIndex, column.maxIndex);
 				// A zero width means hidden; width goes back to -1 so the width store is not
 				// touched below.
@@ -941,12 +941,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal enum CellAlignmentKind
 	{
-		General,
-		Left,
-		Center,
-		Right,
-		Fill,
-		Justify
+		None,
+		Number,
+		Text,
+		Logical,
+		Error,
+		EmptyText
 	}
 
 		/// <summary>

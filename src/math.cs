@@ -418,17 +418,17 @@ internal struct
     }
 
     /// <summary>
-    /// Negative exponents give default together with 줺.쀉. Exponents of MaxDigits or more give
-    /// MaxValue with 줺.쎒. 쭙 accepts any non-negative exponent.
+    /// Negative exponents give default together with FloatClass.Zero. Exponents of MaxDigits or more give
+    /// MaxValue with FloatClass.PositiveInfinity. 쭙 accepts any non-negative exponent.
     /// </summary>
-    internal static 줺
+    internal static FloatClass
         TryPow10(
             int A_0,
             out T A_1)
     {
         var
         result =
-            줺.삾;
+            FloatClass.Normal;
 
         if (A_0 >= 0)
         {
@@ -449,15 +449,15 @@ internal struct
                     MaxValue();
 
                 result =
-                    줺
+                    FloatClass
 
-                    .쎒;
+                    .PositiveInfinity;
             }
         }
         else
         {
             result =
-                줺.쀉;
+                FloatClass.Zero;
 
             A_1 =
                     default;
@@ -692,7 +692,7 @@ internal struct
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal static 줺
+    internal static FloatClass
         Classify(
             T A_0)
     {
@@ -700,12 +700,12 @@ internal struct
 
             return
                 (ulong)(object)A_0 == default
-                ? 줺
+                ? FloatClass
 
-                .쀉
-                : 줺
+                .Zero
+                : FloatClass
 
-                .삾;
+                .Normal;
 
         if (typeof(T) == typeof(쪤))
 

@@ -886,8 +886,8 @@ count = -count;
 return state.ꑦ((double)count);
 }
 }
-internal class FloorFunction : 壔.DayCountBase {
-internal FloorFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(owner, kind, (壔.NodeFlags)16512, arguments, parent){
+internal class FloorPreciseFunction : 壔.DayCountBase {
+internal FloorPreciseFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(owner, kind, (壔.NodeFlags)16512, arguments, parent){
 }
 internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result) {
 ((壔.匬)result).SetValue(this.罏(ref state));
@@ -962,8 +962,8 @@ return 0.0;
 return 0.0;
 }
 }
-internal partial class CeilingFunction : 壔.DayCountBase {
-internal CeilingFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(owner, kind, (壔.NodeFlags)16512, arguments, parent){
+internal partial class CeilingPreciseFunction : 壔.DayCountBase {
+internal CeilingPreciseFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(owner, kind, (壔.NodeFlags)16512, arguments, parent){
 }
 internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result) {
 ((壔.匬)result).SetValue(this.罏(ref state));

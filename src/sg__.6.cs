@@ -143,13 +143,13 @@ internal class 鲴
             int j = 0;
             while (j < itemCount)
             {
-                leafPools[j].짯();
+                leafPools[j].Clear();
                 j++;
             }
         }
-        Primary.짯();
-        Shadowed.짯();
-        삾.짯();
+        Primary.Clear();
+        Shadowed.Clear();
+        삾.Clear();
     }
 
     internal void ApplyToAll(걂 action)

@@ -3,7 +3,7 @@ using System;
 
 internal partial class 壔
 {
-	internal sealed partial class 箓 : 櫅
+	internal sealed partial class BetaFunction : 櫅
 	{
 		internal double 鳮(ref CalcEngine.CalcContext state, double value, double alpha, double beta, double lowerBound, double upperBound)
 		{
@@ -246,9 +246,9 @@ internal partial class 壔
 		}
 	}
 
-	internal sealed class 統 : 伄
+	internal sealed class CeilingFunction : 伄
 	{
-		internal 統(壔.儍.쀉 functionId, 壔.Formula2 left, 壔.Formula2 right) : base(functionId, (壔.NodeFlags)16512, left, right)
+		internal CeilingFunction(壔.儍.쀉 functionId, 壔.Formula2 left, 壔.Formula2 right) : base(functionId, (壔.NodeFlags)16512, left, right)
 		{
 		}
 		

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 internal partial class 壔 {
 
-	internal sealed partial class 늨 : 䒿 {
+	internal sealed partial class IfFunction : 䒿 {
 		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail) {
 			djr.粂(ref state);
 			state.emitter.WriteToken(儍.쀉.턁);

@@ -147,7 +147,7 @@ internal partial class Worksheet
 		/// </summary>
 		internal void 뽔(꼖 book, ref double value, bool flag)
 		{
-			this.뽔(book, Worksheet.CellAlignmentKind.셳, ref value);
+			this.뽔(book, Worksheet.CellAlignmentKind.Logical, ref value);
 			this.뽔(ref value, flag);
 		}
 
@@ -269,17 +269,17 @@ internal partial class Worksheet
 			this.식(ref context);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				return 壔.凇.뽔(ref value);
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				return 0;
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				return 壔.凇.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				return 0;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return 壔.凇.뽔(this.삾(ref value));
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -300,15 +300,15 @@ internal partial class Worksheet
 			this.식(ref context);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.뽔:
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.None:
+			case Worksheet.CellAlignmentKind.Number:
 				return -2;
-			case Worksheet.CellAlignmentKind.삾:
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.Text:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				return -1;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return (int)value - (offset ? 1 : 0);
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -328,9 +328,9 @@ internal partial class Worksheet
 			this.식(ref context);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				return global::MathUtil.CompareApprox(value, other);
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				if (0.0 < other)
 				{
 					return -1;
@@ -340,12 +340,12 @@ internal partial class Worksheet
 					return 1;
 				}
 				return 0;
-			case Worksheet.CellAlignmentKind.삾:
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.Text:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				return 1;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return 2;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -364,10 +364,10 @@ internal partial class Worksheet
 		{
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				return global::MathUtil.Compare(ref value, ref other);
 
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				if (0.0 < other)
 				{
 					return -1;
@@ -378,14 +378,14 @@ internal partial class Worksheet
 				}
 				return 0;
 
-			case Worksheet.CellAlignmentKind.삾:
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.Text:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				return 1;
 
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return 2;
 
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -406,16 +406,16 @@ internal partial class Worksheet
 			this.식(ref context);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.뽔:
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.None:
+			case Worksheet.CellAlignmentKind.Number:
 				return -1;
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				return context.DefaultContext().삾(ref this.쟐(context.Engine)[this.숨(ref value)], ref text);
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				return EscapedNameBuffer.SharedScratch.삾(ref text);
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return 1;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -435,17 +435,17 @@ internal partial class Worksheet
 			this.식(ref context);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				return -formula.䰚(ref context, ref value);
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				return -formula.䳏(ref context);
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				return -formula.儍(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				return -formula.뽔(ref context, EscapedNameBuffer.SharedScratch);
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return -formula.偘(ref context, this.삾(ref value));
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 				context.삾(this.셳(ref value));
 				return -1;
 			default:
@@ -458,17 +458,17 @@ internal partial class Worksheet
 			this.식(ref context);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				return -operand.쀉(ref context, ref value);
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				return -operand.톶(ref context);
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return -operand.셳(ref context, this.삾(ref value));
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -484,17 +484,17 @@ internal partial class Worksheet
 			this.식(ref context);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				return -operand.뽔(ref context, ref value);
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				return -operand.톶(ref context);
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return -operand.셳(ref context, this.삾(ref value));
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -513,17 +513,17 @@ internal partial class Worksheet
 		{
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				return -operand.쀉(ref context, ref value);
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				return -operand.톶(ref context);
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return -operand.셳(ref context, this.삾(ref value));
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -538,17 +538,17 @@ internal partial class Worksheet
 		{
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				return -operand.뽔(ref context, ref value);
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				return -operand.톶(ref context);
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return -operand.셳(ref context, this.삾(ref value));
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -568,7 +568,7 @@ internal partial class Worksheet
 			this.식(ref context);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				if (value > 0.0)
 				{
 					return 1;
@@ -578,14 +578,14 @@ internal partial class Worksheet
 					return -1;
 				}
 				return 0;
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				return 0;
-			case Worksheet.CellAlignmentKind.삾:
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.Text:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				return 1;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return 2;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -599,12 +599,12 @@ internal partial class Worksheet
 		internal int 얱(ref CalcEngine.CalcContext context)
 		{
 			this.식(ref context);
-			return (this.식() == Worksheet.CellAlignmentKind.식) ? 1 : 0;
+			return (this.식() == Worksheet.CellAlignmentKind.EmptyText) ? 1 : 0;
 		}
 
 		internal int 왦()
 		{
-			return (this.식() == Worksheet.CellAlignmentKind.식) ? 1 : 0;
+			return (this.식() == Worksheet.CellAlignmentKind.EmptyText) ? 1 : 0;
 		}
 
 		/// <summary>
@@ -617,13 +617,13 @@ internal partial class Worksheet
 			this.식(ref context);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				context.큌(value);
 				return;
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				context.FlushState();
 				return;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -633,14 +633,14 @@ internal partial class Worksheet
 				}
 				return;
 			}
-			case Worksheet.CellAlignmentKind.삾:
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.Text:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				if (context.Values.쭙())
 				{
 					context.FlushState();
 				}
 				return;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 			{
 				bool flag = this.삾(ref value);
 				if (context.Values.쭙())
@@ -668,13 +668,13 @@ internal partial class Worksheet
 		{
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				writer.㡎(ref context, value);
 				return;
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				writer.㡎(ref context, 0.0);
 				return;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -684,12 +684,12 @@ internal partial class Worksheet
 				}
 				return;
 			}
-			case Worksheet.CellAlignmentKind.삾:
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.Text:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				this.쀉(ref context, (壔.匬)operand, ref value);
 				writer.㡎(ref context, writer.식(ref context, operand));
 				return;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				writer.㦸(ref context, this.삾(ref value));
 				return;
 			default:
@@ -705,22 +705,22 @@ internal partial class Worksheet
 		{
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				writer.뽔(value);
 				return;
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				writer.뽔(0.0);
 				return;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 				context.삾(((壔.匬)operand).큌());
 				writer.뽔(context.Error());
 				break;
-			case Worksheet.CellAlignmentKind.삾:
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.Text:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				this.쀉(ref context, (壔.匬)operand, ref value);
 				writer.뽔(ref context, ((壔.匬)operand).쟐());
 				return;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				writer.뽔(SpreadsheetGear.ValueError.Value);
 				return;
 			default:
@@ -732,13 +732,13 @@ internal partial class Worksheet
 		{
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				context.큌(value);
 				return;
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				context.FlushState();
 				return;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.셳(ref value);
 				context.삾(valueError);
@@ -748,14 +748,14 @@ internal partial class Worksheet
 				}
 				return;
 			}
-			case Worksheet.CellAlignmentKind.삾:
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.Text:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				if (context.Values.쭙())
 				{
 					context.FlushState();
 				}
 				return;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 			{
 				bool flag = this.삾(ref value);
 				if (context.Values.쭙())
@@ -784,7 +784,7 @@ internal partial class Worksheet
 		/// </summary>
 		internal void 얱(ref CalcEngine.CalcContext context, ref double value)
 		{
-			if (this.식() == Worksheet.CellAlignmentKind.쀉)
+			if (this.식() == Worksheet.CellAlignmentKind.Number)
 			{
 				context.Values.삾(value);
 				return;
@@ -797,7 +797,7 @@ internal partial class Worksheet
 
 		internal SpreadsheetGear.ValueError 뽔(ref double value)
 		{
-			if (this.식() != Worksheet.CellAlignmentKind.숨)
+			if (this.식() != Worksheet.CellAlignmentKind.Error)
 			{
 				return SpreadsheetGear.ValueError.None;
 			}
@@ -817,17 +817,17 @@ internal partial class Worksheet
 			int detail = this.왦(book);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				return criteria.bme(row, detail, value);
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				return criteria.bme(row, detail, 0.0);
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				return criteria.ᵰ(row, detail, this.쟐(book)[this.숨(ref value)]);
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				return criteria.ᵰ(row, detail, EscapedNameBuffer.SharedScratch);
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return criteria.ḥ(row, detail, this.삾(ref value));
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 				return criteria.Ớ(row, detail, this.셳(ref value));
 			default:
 				return false;
@@ -843,18 +843,18 @@ internal partial class Worksheet
 			this.식(ref context);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return this.삾(ref value);
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				return value != 0.0;
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				return false;
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				return context.삾(ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				context.삾(SpreadsheetGear.ValueError.Value);
 				return false;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 				context.삾(this.셳(ref value));
 				return false;
 			default:
@@ -867,18 +867,18 @@ internal partial class Worksheet
 			this.식(ref context);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				return value;
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				return 0.0;
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				return context.쀉(ref this.쟐(context.Engine)[this.숨(ref value)]);
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				context.삾(SpreadsheetGear.ValueError.Value);
 				return 0.0;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return value;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 				context.삾(this.셳(ref value));
 				return 0.0;
 			default:
@@ -891,23 +891,23 @@ internal partial class Worksheet
 			this.식(ref context);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				text.윛(0);
 				text.뽔(value, context.DefaultContext());
 				return;
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				text.쀉('0');
 				return;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				text.숨(context.DefaultContext().뽔(this.삾(ref value)));
 				return;
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				text.쀉(ref this.쟐(context.Engine)[this.숨(ref value)]);
 				return;
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				text.윛(0);
 				return;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 				text.윛(0);
 				context.삾(this.셳(ref value));
 				return;
@@ -921,22 +921,22 @@ internal partial class Worksheet
 			this.식(ref context);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				result.쀉(value);
 				return;
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				result.쀉();
 				return;
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
 				return;
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				result.쎒();
 				return;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				result.뽔(this.삾(ref value));
 				return;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 				result.뽔(ref context, this.셳(ref value));
 				return;
 			default:
@@ -948,22 +948,22 @@ internal partial class Worksheet
 		{
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				result.쀉(value);
 				return;
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				result.쀉();
 				return;
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
 				return;
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				result.쎒();
 				return;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				result.뽔(this.삾(ref value));
 				return;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 				result.뽔(ref context, this.셳(ref value));
 				return;
 			default:
@@ -975,22 +975,22 @@ internal partial class Worksheet
 		{
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				result.쀉(value);
 				return;
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				result.쀉();
 				return;
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
 				return;
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				result.쎒();
 				return;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				result.뽔(this.삾(ref value));
 				return;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 				result.뽔(ref context, this.셳(ref value));
 				return;
 			default:
@@ -1015,22 +1015,22 @@ internal partial class Worksheet
 			}
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				result.쀉(value);
 				return true;
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				result.쀉();
 				return true;
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
 				return true;
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				result.쎒();
 				return true;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				result.뽔(this.삾(ref value));
 				return true;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 				result.뽔(ref context, this.셳(ref value));
 				return true;
 			default:
@@ -1043,15 +1043,15 @@ internal partial class Worksheet
 			this.식(ref context);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.Number:
+			case Worksheet.CellAlignmentKind.None:
 				return 壔.匱.쀉;
-			case Worksheet.CellAlignmentKind.삾:
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.Text:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				return 壔.匱.삾;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return 壔.匱.셳;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 				return 壔.匱.숨;
 			default:
 				return 壔.匱.숨;
@@ -1067,19 +1067,19 @@ internal partial class Worksheet
 			this.식(ref context);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				return value;
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				return 0.0;
-			case Worksheet.CellAlignmentKind.삾:
-			case Worksheet.CellAlignmentKind.셳:
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.Text:
+			case Worksheet.CellAlignmentKind.Logical:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				if (context.IsReadOnly)
 				{
 					context.삾(SpreadsheetGear.ValueError.Value);
 				}
 				return 0.0;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 				context.삾(this.셳(ref value));
 				return 0.0;
 			default:
@@ -1091,19 +1091,19 @@ internal partial class Worksheet
 		{
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				return value;
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				return 0.0;
-			case Worksheet.CellAlignmentKind.삾:
-			case Worksheet.CellAlignmentKind.셳:
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.Text:
+			case Worksheet.CellAlignmentKind.Logical:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				if (context.IsReadOnly)
 				{
 					context.삾(SpreadsheetGear.ValueError.Value);
 				}
 				return 0.0;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 				context.삾(this.셳(ref value));
 				return 0.0;
 			default:
@@ -1113,16 +1113,16 @@ internal partial class Worksheet
 
 		internal bool 뽔(ref CalcEngine.CalcContext context, ref EscapedNameBuffer text, 霌.ArgFlags flags, ref double value)
 		{
-			if (this.식() == Worksheet.CellAlignmentKind.삾)
+			if (this.식() == Worksheet.CellAlignmentKind.Text)
 			{
 				return context.DefaultContext().뽔(ref text, ref this.쟐(context.Engine)[this.숨(ref value)], flags);
 			}
-			return this.식() == Worksheet.CellAlignmentKind.식 && context.DefaultContext().뽔(ref text, ref EscapedNameBuffer.SharedScratch, flags);
+			return this.식() == Worksheet.CellAlignmentKind.EmptyText && context.DefaultContext().뽔(ref text, ref EscapedNameBuffer.SharedScratch, flags);
 		}
 
 		internal EscapedNameBuffer 식(꼖 book, ref double value)
 		{
-			if (this.식() == Worksheet.CellAlignmentKind.삾)
+			if (this.식() == Worksheet.CellAlignmentKind.Text)
 			{
 				return this.쟐(book)[this.숨(ref value)];
 			}
@@ -1270,7 +1270,7 @@ internal partial class Worksheet
 			Worksheet.CellAlignmentKind kind = this.윛();
 			if (kind != 0)
 			{
-				if (kind == Worksheet.CellAlignmentKind.쀉)
+				if (kind == Worksheet.CellAlignmentKind.Number)
 				{
 					sum += value;
 					count++;
@@ -1288,7 +1288,7 @@ internal partial class Worksheet
 			Worksheet.CellAlignmentKind kind = this.윛();
 			if (kind != 0)
 			{
-				if (kind == Worksheet.CellAlignmentKind.쀉)
+				if (kind == Worksheet.CellAlignmentKind.Number)
 				{
 					sink.脡(value);
 					return;
@@ -1304,13 +1304,13 @@ internal partial class Worksheet
 		{
 			switch (this.윛())
 			{
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				sink.聬(ref this.쟐(book)[this.숨(ref value)]);
 				return;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				sink.缂(CellColumn.뽔(this.삾(ref value)));
 				return;
-			case Worksheet.CellAlignmentKind.숨:
+			case Worksheet.CellAlignmentKind.Error:
 				sink.缂(CellColumn.뽔(this.셳(ref value)));
 				return;
 			default:
@@ -1333,15 +1333,15 @@ internal partial class Worksheet
 			this.뽔(book, row);
 			switch (this.식())
 			{
-			case Worksheet.CellAlignmentKind.쀉:
+			case Worksheet.CellAlignmentKind.Number:
 				return ꝏ.뽔(value);
-			case Worksheet.CellAlignmentKind.뽔:
+			case Worksheet.CellAlignmentKind.None:
 				return ꝏ.삾;
-			case Worksheet.CellAlignmentKind.삾:
+			case Worksheet.CellAlignmentKind.Text:
 				return this.쟐(book)[this.숨(ref value)].ToString();
-			case Worksheet.CellAlignmentKind.식:
+			case Worksheet.CellAlignmentKind.EmptyText:
 				return string.Empty;
-			case Worksheet.CellAlignmentKind.셳:
+			case Worksheet.CellAlignmentKind.Logical:
 				return ꝏ.뽔(this.삾(ref value));
 			default:
 				return ꝏ.뽔(this.셳(ref value));

@@ -1573,61 +1573,61 @@ internal static class MathUtil
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal static bool IsOrdinaryClass(줺 kind)
+    internal static bool IsOrdinaryClass(FloatClass kind)
     {
-        // These predicates depend on the ordering of 줺's underlying sbyte values.
+        // These predicates depend on the ordering of FloatClass's underlying sbyte values.
         return (sbyte)kind <= 1;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal static bool IsNumberClass(줺 kind)
+    internal static bool IsNumberClass(FloatClass kind)
     {
         return (sbyte)kind <= 3;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal static bool IsNormalClass(줺 kind)
+    internal static bool IsNormalClass(FloatClass kind)
     {
-        if (kind != 줺.삾)
+        if (kind != FloatClass.Normal)
         {
-            return kind == 줺.뽔;
+            return kind == FloatClass.NegativeNormal;
         }
         return true;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal static bool IsInfinityClass(줺 kind)
+    internal static bool IsInfinityClass(FloatClass kind)
     {
-        if (kind != 줺.쎒)
+        if (kind != FloatClass.PositiveInfinity)
         {
-            return kind == 줺.식;
+            return kind == FloatClass.NegativeInfinity;
         }
         return true;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal static bool IsNaNClass(줺 kind)
+    internal static bool IsNaNClass(FloatClass kind)
     {
         return (sbyte)kind >= 4;
     }
 
-    internal static double ClassToDouble(줺 kind)
+    internal static double ClassToDouble(FloatClass kind)
     {
         return kind switch
         {
-            줺.뽔 => -1.0,
-            줺.쀉 => 0.0,
-            줺.삾 => 1.0,
-            줺.셳 => double.Epsilon,
-            줺.숨 => 0.0,
-            줺.식 => double.NegativeInfinity,
-            줺.쎒 => double.PositiveInfinity,
+            FloatClass.NegativeNormal => -1.0,
+            FloatClass.Zero => 0.0,
+            FloatClass.Normal => 1.0,
+            FloatClass.Subnormal => double.Epsilon,
+            FloatClass.NegativeZero => 0.0,
+            FloatClass.NegativeInfinity => double.NegativeInfinity,
+            FloatClass.PositiveInfinity => double.PositiveInfinity,
             _ => double.NaN,
         };
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal static 줺 Classify(double value)
+    internal static FloatClass Classify(double value)
     {
         long bits = BitConverter.DoubleToInt64Bits(value);
         long exponentBits = bits & 0x7FF0000000000000L;
@@ -1636,7 +1636,7 @@ internal static class MathUtil
             if (exponentBits != 0x7FF0000000000000L)
             {
                 // Finite normals map to -1 for negative or 1 for positive, through sign | 1.
-                return (줺)(sbyte)((int)(bits >> 63) | 1);
+                return (FloatClass)(sbyte)((int)(bits >> 63) | 1);
             }
         }
         else
@@ -1645,23 +1645,23 @@ internal static class MathUtil
             {
                 // Classify puts subnormals in the same class as normals. ClassifyDetailed
                 // separates them.
-                return (줺)(sbyte)((int)(bits >> 63) | 1);
+                return (FloatClass)(sbyte)((int)(bits >> 63) | 1);
             }
-            return 줺.쀉;
+            return FloatClass.Zero;
         }
         if ((bits & 0xFFFFFFFFFFFFFL) == 0L)
         {
             if (bits < 0L)
             {
-                return 줺.식;
+                return FloatClass.NegativeInfinity;
             }
-            return 줺.쎒;
+            return FloatClass.PositiveInfinity;
         }
-        return 줺.쑇;
+        return FloatClass.NaN;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal static 줺 ClassifyDetailed(double value)
+    internal static FloatClass ClassifyDetailed(double value)
     {
         long bits = BitConverter.DoubleToInt64Bits(value);
         long exponentBits = bits & 0x7FF0000000000000L;
@@ -1669,7 +1669,7 @@ internal static class MathUtil
         {
             if (exponentBits != 0x7FF0000000000000L)
             {
-                return (줺)(sbyte)((int)(bits >> 63) | 1);
+                return (FloatClass)(sbyte)((int)(bits >> 63) | 1);
             }
         }
         else
@@ -1679,23 +1679,23 @@ internal static class MathUtil
             ulong signAndMantissa = (ulong)(bits & -9218868437227405313L);
             if (signAndMantissa == 0)
             {
-                return 줺.쀉;
+                return FloatClass.Zero;
             }
             if (signAndMantissa == HighBitUlong)
             {
-                return 줺.숨;
+                return FloatClass.NegativeZero;
             }
-            return 줺.셳;
+            return FloatClass.Subnormal;
         }
         if ((bits & 0xFFFFFFFFFFFFFL) == 0L)
         {
             if (bits < 0L)
             {
-                return 줺.식;
+                return FloatClass.NegativeInfinity;
             }
-            return 줺.쎒;
+            return FloatClass.PositiveInfinity;
         }
-        return 줺.쑇;
+        return FloatClass.NaN;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -64,4 +64,12 @@ public class CoreBookTests
 		Assert.Equal(0, DateTimeUtil.GetSerial(1904, 1, 1, true));
 		Assert.Equal(DateTimeUtil.GetSerial(1929, 1, 1, false), DateTimeUtil.GetSerial(29, 1, 1, false, true));
 	}
+
+	[Fact]
+	public void PowersOfTenAreTheNearestDoublesNotReciprocalsOfThePowers()
+	{
+		Assert.Equal(1e308, 윛.뽔(308));
+		Assert.Equal(1e-23, 윛.쀉(23));
+		Assert.NotEqual(1.0 / 윛.뽔(23), 윛.쀉(23));
+	}
 }

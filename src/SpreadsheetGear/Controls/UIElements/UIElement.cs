@@ -9,7 +9,7 @@ using System.Threading.Tasks;
     private object tag;
     private UIElementFlags flags;
 
-    internal abstract UIElementKind UIElementType { get; }
+    internal abstract 샃 숨();
 
     internal UIElement()
     {
@@ -91,7 +91,7 @@ using System.Threading.Tasks;
     [SpecialName]
     internal void SetTag(object value) => this.tag = value;
 
-    internal virtual UIElementKind UIElementTypeFont => this.UIElementType;
+    internal virtual 샃 UIElementTypeFont => this.숨();
 
     internal virtual void ClearUIElements()
     {
@@ -140,7 +140,7 @@ using System.Threading.Tasks;
 
     internal abstract class Appearance : UIElement
     {
-      internal override UIElementKind UIElementType => UIElementKind.Surface;
+      internal override 샃 숨() => 샃.Surface;
 
       internal virtual void AddUIElement(RenderContext g) => g.AddUIElement(this);
 
@@ -161,7 +161,7 @@ using System.Threading.Tasks;
 
       internal abstract class AppearanceVariant : UIElement.Appearance
       {
-        internal override UIElementKind UIElementType => UIElementKind.NestedSurface;
+        internal override 샃 숨() => 샃.NestedSurface;
       }
     }
 
