@@ -248,13 +248,13 @@ internal sealed partial class CalcEngine : 鲴 {
         book = this.workbook.GetExternalReferencesInternal().GetOrAdd(key);
       }
       sheetRef = this.workbook.GetPivotCachesInternal().GetOrAdd(book, (壔.AreaReferencePtg.AreaEndPtg)null, (壔.AreaReferencePtg.AreaEndPtg)null, false);
-      compiler.Position.Track((TrackedItem)sheetRef);
+      compiler.Position.뽔((覝)sheetRef);
       names = book.GetNames();
       name = names.Find(0, cursor.Name);
       if (name == null) {
         name = names.Add(0, cursor.Name, (string)null, (壔.Formula2)null, (壔.另)null, 壔.䭥.NameFlags.ExternalDefault);
       }
-      compiler.Position.Track((TrackedItem)name);
+      compiler.Position.뽔((覝)name);
       kernelIndex++;
       this.formulas[kernelIndex] = new 壔.ExternalNameNode(壔.儍.쀉.Ớ, sheetRef, name, null);
     }
@@ -469,7 +469,7 @@ internal sealed partial class CalcEngine : 鲴 {
     internal int currentRow;
     internal int currentCol;
     internal ResultSlot Results;
-    private SheetModel activeRefs;
+    private Worksheet activeRefs;
     private CellEntry cursor;
     private List<object> visitedNodes;
     internal int StartRow;
@@ -504,7 +504,7 @@ internal sealed partial class CalcEngine : 鲴 {
     internal CellColumn.Navigator CurrentCell;
     internal ValueInfo valueInfo;
     internal GridRect cellValue;
-    internal SheetModel activeSheet;
+    internal Worksheet activeSheet;
     internal bool InSingleCell;
     internal readonly CalcEngine Owner;
     internal readonly CompilerState FunctionContext;
@@ -541,12 +541,12 @@ internal sealed partial class CalcEngine : 鲴 {
     private StatementNode[] operandStack;
     private int iterationCount;
     private int operatorIndex;
-    private WorkbookModel workbook;
+    private 坪 workbook;
     private ArgumentBuffer argumentSpec;
     private 壔.FunctionResult pendingResult;
     private bool hasPendingResult;
     private NumberFormat alternateFormat;
-    private WorkbookModel linkedWorkbook;
+    private 坪 linkedWorkbook;
     internal DoubleBits.WellRandom random;
     private 壔.Formula2[] nodes;
     private int nodeCount;
@@ -561,7 +561,7 @@ internal sealed partial class CalcEngine : 鲴 {
     /// starts exactly at functionDepth, with a start greater than 0, the name may be a plain
     /// identifier instead.
     /// </summary>
-    internal bool IsValidName(FormatContext context, ref EscapedNameBuffer text, int start, int length) {
+    internal bool IsValidName(霌 context, ref EscapedNameBuffer text, int start, int length) {
       if (壔.IsValidName(context, ref text, start, length, false)) {
         return true;
       }
@@ -785,22 +785,22 @@ internal sealed partial class CalcEngine : 鲴 {
     internal bool IsDate1904 {
       get {
         if (activeRefs != null) {
-          return activeRefs.Workbook.Date1904;
+          return activeRefs.ckd.Date1904;
         }
         return WorkbookOptions.Date1904;
       }
     }
 
-    internal WorkbookModel WorkbookOptions {
+    internal 坪 WorkbookOptions {
       get { return workbook; }
       set { workbook = value; }
     }
 
-    internal WorkbookModel ActiveOptions {
-      get { return this.ActiveReferences.Workbook; }
+    internal 坪 ActiveOptions {
+      get { return this.ActiveReferences.ckd; }
     }
 
-    internal SheetModel ActiveReferences {
+    internal Worksheet ActiveReferences {
       get { return activeRefs; }
       set { activeRefs = value; }
     }
@@ -868,18 +868,18 @@ internal sealed partial class CalcEngine : 鲴 {
       return lastError == SpreadsheetGear.ValueError.None;
     }
 
-    internal FormatContext ReferenceContext {
+    internal 霌 ReferenceContext {
       get {
         OpenXmlPackage package = Engine.GetOpenXmlPackage();
         if (package != null) {
           return package.GetContext();
         }
-        return Engine.GetContext();
+        return Engine.GetLocale();
       }
     }
 
-    internal FormatContext DefaultContext {
-      get { return Engine.GetContext(); }
+    internal 霌 DefaultContext {
+      get { return Engine.GetLocale(); }
     }
 
     internal double TodaySerial() {
@@ -892,7 +892,7 @@ internal sealed partial class CalcEngine : 鲴 {
     /// </summary>
     internal double DateSerial {
       get {
-        Owner.RefreshClock();
+        Owner.EnsureToday();
         if (!this.IsDate1904) {
           return Owner.ticksBase;
         }
@@ -901,7 +901,7 @@ internal sealed partial class CalcEngine : 鲴 {
     }
 
     internal int DateDayCount() {
-      Owner.RefreshClock();
+      Owner.EnsureToday();
       return Owner.baseYear;
     }
 
@@ -925,7 +925,7 @@ internal sealed partial class CalcEngine : 鲴 {
 
     internal double TimeSerial {
       get {
-        Owner.RefreshClock();
+        Owner.EnsureToday();
         if (!this.IsDate1904) {
           return Owner.nowSerial;
         }
@@ -958,7 +958,7 @@ internal sealed partial class CalcEngine : 鲴 {
       get { return segmentIndex; }
     }
 
-    internal WorkbookModel LinkedWorkbook {
+    internal 坪 LinkedWorkbook {
       get { return linkedWorkbook; }
     }
 

@@ -416,11 +416,55 @@ internal sealed partial class CalcEngine : 鲴
 				// is made.
 				壔.Formula2[] arguments = new 壔.Formula2[count];
 				if (count > 0)
-					ArrayHelper.Copy(args, start, arguments, 0, count);
+					ArrayHelper<壔.Formula2>.Copy(args, start, arguments, 0, count);
 				node = new 壔.GenericFunction(kind, arguments, functionId);
 				break;
 		}
 		return node;
+	}
+
+	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, 壔.Formula2 argument, 坪 book)
+	{
+		// These overloads place their arguments in the shared operand array, build the call node,
+		// and then null the used slots, so no references stay behind in the array.
+		壔.Formula2[] operands = cells;
+		operands[0] = argument;
+		壔.Formula2 result = CreateFunction(kind, functionId, 0, 1, book);
+		operands[0] = null;
+		return result;
+	}
+
+	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, 壔.Formula2 first, 壔.Formula2 second, 坪 book)
+	{
+		壔.Formula2[] operands = cells;
+		operands[0] = first;
+		operands[1] = second;
+		壔.Formula2 result = CreateFunction(kind, functionId, 0, 2, book);
+		operands[0] = operands[1] = null;
+		return result;
+	}
+
+	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, 壔.Formula2 first, 壔.Formula2 second, 壔.Formula2 third, 矰 valueType, 坪 book)
+	{
+		壔.Formula2[] operands = cells;
+		operands[0] = first;
+		operands[1] = second;
+		operands[2] = third;
+		壔.Formula2 result = CreateFunction(kind, functionId, 0, 3, book);
+		operands[0] = operands[1] = operands[2] = null;
+		return result;
+	}
+
+	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, 壔.Formula2 first, 壔.Formula2 second, 壔.Formula2 third, 壔.Formula2 fourth, 坪 book)
+	{
+		壔.Formula2[] operands = cells;
+		operands[0] = first;
+		operands[1] = second;
+		operands[2] = third;
+		operands[3] = fourth;
+		壔.Formula2 result = CreateFunction(kind, functionId, 0, 4, book);
+		operands[0] = operands[1] = operands[2] = operands[3] = null;
+		return result;
 	}
 
 	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, int start, int count, TemplateFunction templateFunction, 坪 book)
@@ -444,7 +488,7 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			壔.Formula2[] arguments = new 壔.Formula2[count];
 			if (count > 0)
-				ArrayHelper.Copy(args, start, arguments, 0, count);
+				ArrayHelper<壔.Formula2>.Copy(args, start, arguments, 0, count);
 			if (functionId != 255)
 			{
 				// All other ids go to the array overload, which falls back to GenericFunction for

@@ -442,18 +442,18 @@ internal partial class CellColumn : 㡎
         } while (segment < Segments.Storage.Length);
     }
 
-    internal void Visit(int firstRow, int lastRow, 걂 visitor)
+    internal void Visit(int firstRow, int lastRow, 抺 visitor)
     {
         int segment = FindSegmentIndex(firstRow);
         do
         {
-            if (!Segments.Storage[segment].Visit(this, firstRow, lastRow, visitor))
+            if (!Segments.Storage[segment].Accumulate(this, firstRow, lastRow, visitor))
                 break;
             segment = Segments.NextPhysical(segment);
         } while (segment < Segments.Storage.Length);
     }
 
-    internal void Visit(int firstRow, int lastRow, CellSink sink)
+    internal void Visit(int firstRow, int lastRow, 捯 sink)
     {
         int segment = FindSegmentIndex(firstRow);
         do
@@ -643,7 +643,7 @@ internal partial class CellColumn : 㡎
     /// </summary>
     internal void Filter(ref CalcEngine.CalcContext ctx, ref CalcEngine.RangeCursor range)
     {
-        range.Mask.Begin(range.Key);
+        range.Blocks.Select(range.Index);
         CellCursor cursor;
         bool includeGaps = true;
         {
@@ -662,10 +662,10 @@ internal partial class CellColumn : 㡎
                             // NextSpan moves i forward to the next still-included row and returns
                             // the end of that included stretch. The outer while keeps going until
                             // the run is used up.
-                            for (int end = range.Mask.NextSpan(cursor.Row - ctx.StartRow, ref i, count); i < end; i++)
+                            for (int end = range.Blocks.NextBlock(cursor.Row - ctx.StartRow, ref i, count); i < end; i++)
                             {
-                                if (!range.RuleState.Matches(ref ctx, DoubleValues.Items[cursor.Column + i]))
-                                    range.Mask.Exclude(cursor.Row + i - ctx.StartRow);
+                                if (!range.RuleState.MatchNumber(ref ctx, DoubleValues.Items[cursor.Column + i]))
+                                    range.Blocks.Mark(cursor.Row + i - ctx.StartRow);
                             }
                         }
                         break;
@@ -677,19 +677,19 @@ internal partial class CellColumn : 㡎
                             settled = CountReady(ref ctx, count);
                             for (int j = 0; j < settled; j++)
                             {
-                                for (int end = range.Mask.NextSpan(cursor.Row - ctx.StartRow, ref j, settled); j < end; j++)
+                                for (int end = range.Blocks.NextBlock(cursor.Row - ctx.StartRow, ref j, settled); j < end; j++)
                                 {
-                                    if (!range.RuleState.Matches(ref ctx, CellSlots.Items[cursor.Column + j]))
-                                        range.Mask.Exclude(cursor.Row + j - ctx.StartRow);
+                                    if (!range.RuleState.MatchNumber(ref ctx, CellSlots.Items[cursor.Column + j]))
+                                        range.Blocks.Mark(cursor.Row + j - ctx.StartRow);
                                 }
                             }
                             int k = settled;
                             while (k < count)
                             {
-                                for (int end = range.Mask.NextSpan(cursor.Row - ctx.StartRow, ref k, count); k < end; k++)
+                                for (int end = range.Blocks.NextBlock(cursor.Row - ctx.StartRow, ref k, count); k < end; k++)
                                 {
                                     if (!Cells.Items[cursor.Column + k].Matches(ref ctx, ref range.RuleState, ref CellSlots.Items[cursor.Column + k], true))
-                                        range.Mask.Exclude(cursor.Row + k - ctx.StartRow);
+                                        range.Blocks.Mark(cursor.Row + k - ctx.StartRow);
                                 }
                             }
                             break;
@@ -699,12 +699,12 @@ internal partial class CellColumn : 㡎
                             int j = 0;
                             while (j < count)
                             {
-                                for (int end = range.Mask.NextSpan(cursor.Row - ctx.StartRow, ref j, count); j < end; j++)
+                                for (int end = range.Blocks.NextBlock(cursor.Row - ctx.StartRow, ref j, count); j < end; j++)
                                 {
                                     int id = IntValues.Items[cursor.Column + j];
                                     SharedStringTable.StringBucket bucket = StringTable()[id];
                                     if (!bucket.Records[SharedStringTable.GetLocalIndex(id)].Matches(bucket, ref ctx, ref range.RuleState))
-                                        range.Mask.Exclude(cursor.Row + j - ctx.StartRow);
+                                        range.Blocks.Mark(cursor.Row + j - ctx.StartRow);
                                 }
                             }
                             break;
@@ -714,17 +714,17 @@ internal partial class CellColumn : 㡎
                             int j = 0;
                             while (j < count)
                             {
-                                for (int end = range.Mask.NextSpan(cursor.Row - ctx.StartRow, ref j, count); j < end; j++)
+                                for (int end = range.Blocks.NextBlock(cursor.Row - ctx.StartRow, ref j, count); j < end; j++)
                                 {
                                     if (!MatchesRule(ref ctx, ref range.RuleState, IntValues.Items[cursor.Column + j]))
-                                        range.Mask.Exclude(cursor.Row + j - ctx.StartRow);
+                                        range.Blocks.Mark(cursor.Row + j - ctx.StartRow);
                                 }
                             }
                             break;
                         }
                     case CellKind.Empty:
-                        if (!range.RuleState.MatchesEmpty)
-                            range.Mask.ExcludeRange(cursor.Row - ctx.StartRow, count);
+                        if (!range.RuleState.MatchEmpty(ref ctx))
+                            range.Blocks.MarkRange(cursor.Row - ctx.StartRow, count);
                         else
                             includeGaps = false;
                         break;
@@ -737,7 +737,7 @@ internal partial class CellColumn : 㡎
                 nextCount = includeGaps ? NextSpan(ref cursor, ctx.EndRow) : NextRun(ref cursor, ctx.EndRow);
             }
         }
-        range.Mask.End(range.Key);
+        range.Blocks.Flush(range.Index);
     }
 
     internal void Gather(ref CalcEngine.CalcContext ctx, ref CalcEngine.RangeCursor range)
@@ -747,7 +747,7 @@ internal partial class CellColumn : 㡎
         int last = ctx.EndRow - ctx.StartRow;
         // Limits the walk to the first and last rows still set in the mask. If none are set, first
         // > last and nothing is gathered.
-        range.Mask.GetBounds(range.Key, ref first, ref last);
+        range.Blocks.Seek(range.Index, ref first, ref last);
         if (first > last)
             return;
         first += ctx.StartRow;
@@ -762,13 +762,13 @@ internal partial class CellColumn : 㡎
                     int i = 0;
                     while (i < count)
                     {
-                        int end = range.Mask.NextSpan(cursor.Row - ctx.StartRow, ref i, count);
+                        int end = range.Blocks.NextBlock(cursor.Row - ctx.StartRow, ref i, count);
                         if (i < end)
                         {
-                            range.Count += end - i;
+                            range.Total += end - i;
                             ctx.Results.Add(DoubleValues.Items, cursor.Column + i, end - i);
                             // Each included stretch of numbers is added in one bulk call, and
-                            // range.Count grows by its length.
+                            // range.Total grows by its length.
                             i = end;
                         }
                     }
@@ -778,7 +778,7 @@ internal partial class CellColumn : 㡎
                         int j = 0;
                         while (j < count)
                         {
-                            int end = range.Mask.NextSpan(cursor.Row - ctx.StartRow, ref j, count);
+                            int end = range.Blocks.NextBlock(cursor.Row - ctx.StartRow, ref j, count);
                             if (j < end)
                             {
                                 ctx.ParseCursor = cursor;
@@ -788,7 +788,7 @@ internal partial class CellColumn : 㡎
                                 int settled = CountReady(ref ctx, end - j);
                                 if (settled != 0)
                                 {
-                                    range.Count += settled;
+                                    range.Total += settled;
                                     ctx.Results.Add(CellSlots.Items, ctx.ParseCursor.Column, settled);
                                     j += settled;
                                 }
@@ -803,7 +803,7 @@ internal partial class CellColumn : 㡎
                         int j = 0;
                         while (j < count)
                         {
-                            for (int end = range.Mask.NextSpan(cursor.Row - ctx.StartRow, ref j, count); j < end; j++)
+                            for (int end = range.Blocks.NextBlock(cursor.Row - ctx.StartRow, ref j, count); j < end; j++)
                             {
                                 int value = IntValues.Items[cursor.Column + j];
                                 if (!IsBooleanCode(value))

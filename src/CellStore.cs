@@ -880,7 +880,7 @@ internal partial class CellColumn {
 			return true;
 		}
 
-		internal bool Visit(CellColumn store, int from, int to, ValueVisitor visitor) {
+		internal bool Visit(CellColumn store, int from, int to, 捯 visitor) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;
@@ -896,12 +896,12 @@ internal partial class CellColumn {
 				last += DataOffset;
 				switch (Kind) {
 					case CellKind.Text:
-						if (visitor.WantsText()) {
+						if (visitor.繍()) {
 							ItemRef item = new ItemRef(store.StringTable());
 							int[] values = store.IntValues.Items;
 							while (first <= last) {
 								item.뽔(values[first++]);
-								visitor.VisitText(ref item);
+								visitor.羷(ref item);
 							}
 						}
 						break;
@@ -911,14 +911,14 @@ internal partial class CellColumn {
 						first += CellColumn.CountReadyRows(cells, store.ChainLinks(), from, first, length);
 						꼖 workbookSet = store.Dependencies();
 						for (; first <= last; first++) {
-							cells[first].Visit(workbookSet, visitor, ref slots[first]);
+							cells[first].뽔(workbookSet, visitor, ref slots[first]);
 						}
 						break;
 					case CellKind.LogicalOrError:
-						if (visitor.WantsErrors()) {
+						if (visitor.綘()) {
 							int[] codes = store.IntValues.Items;
 							while (first <= last) {
-								visitor.VisitError(codes[first++]);
+								visitor.缂(codes[first++]);
 							}
 						}
 						break;

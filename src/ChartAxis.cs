@@ -3089,7 +3089,7 @@ internal abstract class ChartAxis : IAxis
 
         public IFont Font
         {
-            get { return this.얱().폕(); }
+            get { return this.얱().Font; }
         }
 
         public IChartFormat Format
@@ -3099,14 +3099,14 @@ internal abstract class ChartAxis : IAxis
 
         public bool IncludeInLayout
         {
-            get { return this.윛().hfs(); }
-            set { this.윛().숨(value); }
+            get { return this.윛().IsOverlay; }
+            set { this.윛().IsOverlay = value; }
         }
 
         public double Left
         {
-            get { return this.윛().hft(); }
-            set { this.윛().쎒(value); }
+            get { return this.윛().OffsetX; }
+            set { this.윛().OffsetX = value; }
         }
 
         public int Orientation
@@ -3117,8 +3117,8 @@ internal abstract class ChartAxis : IAxis
 
         public ChartElementPosition Position
         {
-            get { return this.윛().ᰆ(); }
-            set { this.윛().뽔(value); }
+            get { return this.윛().Position; }
+            set { this.윛().Position = value; }
         }
 
         /// <summary>
@@ -3139,8 +3139,8 @@ internal abstract class ChartAxis : IAxis
 
         public double Top
         {
-            get { return this.윛().hfu(); }
-            set { this.윛().식(value); }
+            get { return this.윛().OffsetY; }
+            set { this.윛().OffsetY = value; }
         }
 
         internal override FontRecord 晈(bool flag) { return this.쳃().ḥ(); }
@@ -3162,11 +3162,11 @@ internal abstract class ChartAxis : IAxis
 
         internal bool EnsureFont()
         {
-            if (!this.얱().퉫())
+            if (!this.얱().HasTextProperties)
             {
                 FontRecord font = this.CreateFont();
                 ((SharedItem<FontRecord, FontRecord.FontTable>)font).AddReference();
-                this.얱().식().뽔(font);
+                this.얱().GetOrCreateTextBody().SetFont(font);
                 return true;
             }
             return false;
@@ -3174,13 +3174,13 @@ internal abstract class ChartAxis : IAxis
 
         internal void ApplyOrientation()
         {
-            this.얱().뽔((ushort)this.曽());
+            this.얱().RawRotation = (ushort)this.曽();
         }
 
         internal void ApplyOrientation(bool horizontalBars)
         {
             bool vertical = axis.IsVertical(horizontalBars);
-            this.얱().뽔((ushort)this.GetRotation(vertical));
+            this.얱().RawRotation = (ushort)this.GetRotation(vertical);
         }
 
         internal override void 槑(Worksheet context)
@@ -3196,10 +3196,10 @@ internal abstract class ChartAxis : IAxis
 
         internal override void 欻(FontRecord font)
         {
-            if (!font.쪤())
+            if (!font.IsBoldSet())
             {
-                font.쾗(true);
-                font.쑇(true);
+                font.SetBold(true);
+                font.SetBoldSet(true);
             }
         }
 
@@ -3211,7 +3211,7 @@ internal abstract class ChartAxis : IAxis
             font.䅿(chart.ḥ());
             font.뽔();
             font.쀉();
-            font.쾗(true);
+            font.SetBold(true);
             return fonts.삾(font);
         }
 

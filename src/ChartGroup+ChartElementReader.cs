@@ -69,7 +69,7 @@ internal partial class ChartGroup
 			{
 				// Every series is attached to this group's current index when created.
 				ChartSeries2 series = model.폕().CreateSeries(group.Index);
-				ChartConverter.SeriesAdapter.DataPointAdapter pointAdapter = adapter.GetPointAdapter(series);
+				ChartConverter.SeriesAdapter.DataPointAdapter pointAdapter = adapter.AddPoint(series);
 				series.ReadXml(node, pointAdapter, group, seriesKind);
 				break;
 			}
@@ -222,7 +222,7 @@ internal partial class ChartGroup
 				if (Allowed(ChartXmlParts.AxisIds))
 				{
 					int axisId = node.ReadUIntVal();
-					adapter.AddAxisId(axisId);
+					adapter.AddGroupIndex(axisId);
 				}
 				break;
 			case "extLst":
@@ -388,8 +388,8 @@ internal partial class ChartGroup
 			default:
 			{
 				DataLabelFormat labels = group.GetLabels(DataLabelScope.Group);
-				ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.LabelState state = adapter.GetLabelState();
-				labels.Read(node, state);
+				ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.DefinedProperties state = adapter.GetLabelProperties();
+				labels.ReadElement(node, state);
 				break;
 			}
 			}

@@ -46,7 +46,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (AxisGroup != value)
                 {
-                    GetGroups().MoveSeries(this, group.GetChartType(), (int)value, false);
+                    GetGroups().SetSeriesChartType(this, group.GetChartType(), (int)value, false);
                     OnChanged(跛.SeriesList, ChangeFlags.Groups);
                 }
             }
@@ -973,7 +973,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         }
         if (ChartHelper.Is2DNonScatterLayout(ChartHelper.GetAxisLayout(chartType)))
         {
-            GetGroups().MoveSeries(this, chartType, GetAxisGroupIndex(), true);
+            GetGroups().SetSeriesChartType(this, chartType, GetAxisGroupIndex(), true);
             OnChanged(跛.SeriesList, ChangeFlags.Groups);
             return;
         }
@@ -1978,11 +1978,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().IsAutoText();
+                    return GetEffectiveLabel().IsDeleted;
                 }
                 set
                 {
-                    if (GetEffectiveLabel().IsAutoText() != value)
+                    if (GetEffectiveLabel().IsDeleted != value)
                     {
                         GetOrCreateLabel().SetAutoText(value);
                     }
@@ -1993,7 +1993,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetOrCreateLabel().GetLabelFormat().GetFont();
+                    return GetOrCreateLabel().얱().GetFont();
                 }
             }
 
@@ -2001,7 +2001,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetOrCreateLabel().GetChartFormat();
+                    return GetOrCreateLabel().쵸();
                 }
             }
 
@@ -2015,7 +2015,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 set
                 {
                     BeginEdit();
-                    GetOrCreateLabel().GetNumberFormatRef().SetNumberFormat(GetChart().뽔(value));
+                    GetOrCreateLabel().Series.SetNumberFormat(GetChart().뽔(value));
                     OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                 }
             }
@@ -2025,21 +2025,21 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 get
                 {
                     BeginRead();
-                    return !GetEffectiveLabel().GetNumberFormatRef().HasCachedValue();
+                    return !GetEffectiveLabel().Series.HasCachedValue();
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().GetNumberFormatRef().HasCachedValue() == value)
+                    if (GetEffectiveLabel().Series.HasCachedValue() == value)
                     {
                         DataLabelBase pointLabel = GetOrCreateLabel();
                         if (value)
                         {
-                            pointLabel.GetNumberFormatRef().SetNumberFormat(null);
+                            pointLabel.Series.SetNumberFormat(null);
                         }
                         else
                         {
-                            pointLabel.GetNumberFormatRef().SetNumberFormat(GetChart().뽔(GetDefaultNumberFormat()));
+                            pointLabel.Series.SetNumberFormat(GetChart().뽔(GetDefaultNumberFormat()));
                         }
                         OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
@@ -2053,7 +2053,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             private NumberFormat GetEffectiveNumberFormat()
             {
-                NumberFormat format = GetEffectiveLabel().GetNumberFormatRef().GetNumberFormat();
+                NumberFormat format = GetEffectiveLabel().Series.GetNumberFormat();
                 if (format == null)
                 {
                     format = GetDefaultNumberFormat();
@@ -2065,7 +2065,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().GetOrientation();
+                    return GetEffectiveLabel().왦();
                 }
                 set
                 {
@@ -2094,12 +2094,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().GetLabelFormat().ShowBubbleSize;
+                    return GetEffectiveLabel().얱().ShowBubbleSize;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().GetLabelFormat().ShowBubbleSize != value)
+                    if (GetEffectiveLabel().얱().ShowBubbleSize != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.BubbleSize, value);
                         OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
@@ -2111,12 +2111,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().GetLabelFormat().ShowCategoryName;
+                    return GetEffectiveLabel().얱().ShowCategoryName;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().GetLabelFormat().ShowCategoryName != value)
+                    if (GetEffectiveLabel().얱().ShowCategoryName != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.CategoryName, value);
                         OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
@@ -2128,14 +2128,14 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().GetLabelFormat().ShowLegendKey;
+                    return GetEffectiveLabel().얱().ShowLegendKey;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().GetLabelFormat().ShowLegendKey != value)
+                    if (GetEffectiveLabel().얱().ShowLegendKey != value)
                     {
-                        GetOrCreateLabel().GetLabelFormat().ShowLegendKey = value;
+                        GetOrCreateLabel().얱().ShowLegendKey = value;
                         OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
                 }
@@ -2145,12 +2145,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().GetLabelFormat().ShowPercentage;
+                    return GetEffectiveLabel().얱().ShowPercentage;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().GetLabelFormat().ShowPercentage != value)
+                    if (GetEffectiveLabel().얱().ShowPercentage != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Percentage, value);
                         OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
@@ -2162,12 +2162,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetEffectiveLabel().GetLabelFormat().ShowValue;
+                    return GetEffectiveLabel().얱().ShowValue;
                 }
                 set
                 {
                     BeginEdit();
-                    if (GetEffectiveLabel().GetLabelFormat().ShowValue != value)
+                    if (GetEffectiveLabel().얱().ShowValue != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Value, value);
                         OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
@@ -2181,18 +2181,18 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     BeginRead();
                     DataLabelBase effective = GetEffectiveLabel();
-                    if (effective.IsAutoText())
+                    if (effective.IsDeleted)
                     {
-                        return GetAutoText(effective.GetLabelFormat());
+                        return GetAutoText(effective.얱());
                     }
-                    return effective.GetText(false);
+                    return effective.쀉(false);
                 }
                 set
                 {
                     BeginEdit();
                     if (value != null && value.Length > 0)
                     {
-                        GetOrCreateLabel().SetText(value);
+                        GetOrCreateLabel().쀉(value);
                         return;
                     }
                     HasDataLabel = false;
@@ -2276,7 +2276,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (label != null)
                 {
-                    label.ApplyFonts(labelFont, labelFallbackFont);
+                    label.ApplyStyle(labelFont, labelFallbackFont);
                 }
                 if (legendEntry != null)
                 {
@@ -2318,7 +2318,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (label != null)
                 {
-                    label.UpdateReferences(update);
+                    label.뽔(update);
                 }
                 if (legendEntry != null)
                 {
@@ -2330,7 +2330,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (label != null)
                 {
-                    label.SaveState();
+                    label.쓼();
                 }
                 if (legendEntry != null)
                 {
@@ -2342,7 +2342,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (label != null)
                 {
-                    label.RestoreState();
+                    label.쑇();
                 }
                 if (legendEntry != null)
                 {
@@ -2469,7 +2469,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         info.SetDeleted(true);
                         return;
                     case "layout":
-                        label.GetLayout().Read(reader);
+                        label.윛().Read(reader);
                         return;
                     case "tx":
                         if (label.ReadText(reader) && reader.GetContext().HasRichText())
@@ -2481,7 +2481,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         reader.SkipElement();
                         return;
                     default:
-                        label.ReadElement(reader, info);
+                        label.ReadDataLabel(reader, info);
                         return;
                 }
             }
@@ -2492,12 +2492,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 writer.WriteIndexValElement("c", "idx", index);
                 if (label.IsVisible())
                 {
-                    label.GetLayout().Write(writer);
+                    label.윛().Write(writer);
                     if (label.WriteText(writer))
                     {
                         defaultFormat = null;
                     }
-                    label.WriteProperties(writer, defaultFormat, writeText);
+                    label.WriteDataLabelOptions(writer, defaultFormat, writeText);
                 }
                 else
                 {
@@ -2525,7 +2525,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (label != null)
                 {
-                    label.Dispose(context);
+                    label.槑(context);
                     label = null;
                 }
             }
@@ -2559,7 +2559,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     DataLabelFormat format = new DataLabelFormat(chart);
                     label = new SeriesData.DataPoint.PointDataLabel(this, format);
-                    label.CopyFrom(sourceLabel, context);
+                    label.뽔(sourceLabel, context);
                 }
                 else
                 {
@@ -2611,7 +2611,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     DataLabelBase defaults = points.GetDefaultLabels();
                     if (defaults != null)
                     {
-                        label.CopyFrom(defaults, null);
+                        label.뽔(defaults, null);
                     }
                     else
                     {
@@ -2693,7 +2693,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().IsAutoText();
+                        return GetDefaultLabels().IsDeleted;
                     }
                     set
                     {
@@ -2723,7 +2723,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().GetLabelFormat().GetFont();
+                        return GetDefaultLabels().얱().GetFont();
                     }
                 }
 
@@ -2746,7 +2746,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         BeginEdit();
                         NumberFormat format = GetChart().뽔(value);
-                        GetDefaultLabels().GetNumberFormatRef().SetNumberFormat(format);
+                        GetDefaultLabels().Series.SetNumberFormat(format);
                         for (int count = items.쓼(), i = 0; i < count; i++)
                         {
                             SeriesData.DataPoint point = items.셳(i);
@@ -2755,7 +2755,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.GetNumberFormatRef().SetNumberFormat(format);
+                                    pointLabel.Series.SetNumberFormat(format);
                                 }
                             }
                         }
@@ -2768,7 +2768,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     get
                     {
                         BeginRead();
-                        return !GetDefaultLabels().GetNumberFormatRef().HasCachedValue();
+                        return !GetDefaultLabels().Series.HasCachedValue();
                     }
                     set
                     {
@@ -2784,7 +2784,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             ChartHelper.CheckDataPointCount(count);
                             format = GetChart().뽔(GetDefaultNumberFormat());
                         }
-                        GetDefaultLabels().GetNumberFormatRef().SetNumberFormat(format);
+                        GetDefaultLabels().Series.SetNumberFormat(format);
                         for (int i = 0; i < count; i++)
                         {
                             SeriesData.DataPoint point = items.셳(i);
@@ -2793,7 +2793,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.GetNumberFormatRef().SetNumberFormat(format);
+                                    pointLabel.Series.SetNumberFormat(format);
                                 }
                             }
                         }
@@ -2808,7 +2808,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 private NumberFormat GetEffectiveNumberFormat()
                 {
-                    NumberFormat format = GetDefaultLabels().GetNumberFormatRef().GetNumberFormat();
+                    NumberFormat format = GetDefaultLabels().Series.GetNumberFormat();
                     if (format == null)
                     {
                         format = GetDefaultNumberFormat();
@@ -2820,7 +2820,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().GetOrientation();
+                        return GetDefaultLabels().왦();
                     }
                     set
                     {
@@ -2873,12 +2873,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().GetLabelFormat().ShowBubbleSize;
+                        return GetDefaultLabels().얱().ShowBubbleSize;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().GetLabelFormat().ShowBubbleSize != value)
+                        if (GetDefaultLabels().얱().ShowBubbleSize != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.BubbleSize, value);
                         }
@@ -2890,7 +2890,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.GetLabelFormat().ShowBubbleSize = value;
+                                    pointLabel.얱().ShowBubbleSize = value;
                                 }
                             }
                         }
@@ -2902,12 +2902,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().GetLabelFormat().ShowCategoryName;
+                        return GetDefaultLabels().얱().ShowCategoryName;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().GetLabelFormat().ShowCategoryName != value)
+                        if (GetDefaultLabels().얱().ShowCategoryName != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.CategoryName, value);
                         }
@@ -2919,7 +2919,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.GetLabelFormat().ShowCategoryName = value;
+                                    pointLabel.얱().ShowCategoryName = value;
                                 }
                             }
                         }
@@ -2931,12 +2931,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().GetLabelFormat().ShowLegendKey;
+                        return GetDefaultLabels().얱().ShowLegendKey;
                     }
                     set
                     {
                         BeginEdit();
-                        GetDefaultLabels().GetLabelFormat().ShowLegendKey = value;
+                        GetDefaultLabels().얱().ShowLegendKey = value;
                         for (int count = items.쓼(), i = 0; i < count; i++)
                         {
                             SeriesData.DataPoint point = items.셳(i);
@@ -2945,7 +2945,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.GetLabelFormat().ShowLegendKey = value;
+                                    pointLabel.얱().ShowLegendKey = value;
                                 }
                             }
                         }
@@ -2957,12 +2957,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().GetLabelFormat().ShowPercentage;
+                        return GetDefaultLabels().얱().ShowPercentage;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().GetLabelFormat().ShowPercentage != value)
+                        if (GetDefaultLabels().얱().ShowPercentage != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.Percentage, value);
                         }
@@ -2974,7 +2974,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.GetLabelFormat().ShowPercentage = value;
+                                    pointLabel.얱().ShowPercentage = value;
                                 }
                             }
                         }
@@ -2986,12 +2986,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().GetLabelFormat().ShowValue;
+                        return GetDefaultLabels().얱().ShowValue;
                     }
                     set
                     {
                         BeginEdit();
-                        if (GetDefaultLabels().GetLabelFormat().ShowValue != value)
+                        if (GetDefaultLabels().얱().ShowValue != value)
                         {
                             GetDefaultLabels().SetContent(LabelContent.Value, value);
                         }
@@ -3003,7 +3003,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    pointLabel.GetLabelFormat().ShowValue = value;
+                                    pointLabel.얱().ShowValue = value;
                                 }
                             }
                         }
@@ -3069,7 +3069,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         return null;
                     }
-                    return labels.GetChartFormat();
+                    return labels.쵸();
                 }
 
                 internal void SetExplosion(int explosion)
@@ -3349,7 +3349,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         case 玷.DataLabels:
                             if (labels != null)
                             {
-                                formats.식(labels.GetChartFormat());
+                                formats.식(labels.쵸());
                             }
                             for (int count = items.쓼(), i = 0; i < count; i++)
                             {
@@ -3359,7 +3359,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                     DataLabelBase pointLabel = point.label;
                                     if (pointLabel != null)
                                     {
-                                        formats.식(pointLabel.GetChartFormat());
+                                        formats.식(pointLabel.쵸());
                                     }
                                 }
                             }
@@ -3426,7 +3426,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     if (labels != null)
                     {
-                        labels.UpdateReferences(update);
+                        labels.뽔(update);
                     }
                     if (legendEntry != null)
                     {
@@ -3446,7 +3446,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     if (labels != null)
                     {
-                        labels.SaveState();
+                        labels.쓼();
                     }
                     if (legendEntry != null)
                     {
@@ -3466,7 +3466,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     if (labels != null)
                     {
-                        labels.RestoreState();
+                        labels.쑇();
                     }
                     if (legendEntry != null)
                     {
@@ -3510,7 +3510,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         DataLabelFormat format = new DataLabelFormat(chart);
                         labels = new SeriesData.DataPoint.DataPointCollection.CollectionDataLabels(this, format);
-                        labels.CopyFrom(sourceLabels, context);
+                        labels.뽔(sourceLabels, context);
                     }
                     else
                     {
@@ -3548,11 +3548,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     FontInfo labelFont = font;
                     FontInfo labelFallbackFont = font;
                     FontInfo entryFont = font;
-                    if (labels != null && labels.GetLabelFormat().HasFont())
+                    if (labels != null && labels.얱().HasFont())
                     {
                         if (ChartUtil.UsesLegacyLabelFonts(GetSettings()))
                         {
-                            labelFont = labels.GetLabelFormat().GetFontInfo();
+                            labelFont = labels.얱().GetFontInfo();
                         }
                         else
                         {
@@ -3573,7 +3573,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     if (labels != null)
                     {
-                        labels.ApplyFont(font);
+                        labels.뽔(font);
                     }
                 }
 
@@ -3692,23 +3692,23 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (VaryColors())
                     {
                         DataSeriesFormat seriesStyle = GetData().GetStyle();
-                        if (varyFill && seriesStyle.GetFormat().IsAutoFill())
+                        if (varyFill && seriesStyle.GetFormat().IsFillAutomatic())
                         {
                             result = GetSharedStyle(index);
-                            result.GetFormat().SetAutoFill(true);
+                            result.GetFormat().SetFillAutomatic(true);
                         }
-                        if (varyLine && seriesStyle.GetFormat().IsAutoLine())
+                        if (varyLine && seriesStyle.GetFormat().IsLineAutomatic())
                         {
                             result = GetSharedStyle(index);
-                            result.GetFormat().SetAutoLine(true);
+                            result.GetFormat().SetLineAutomatic(true);
                         }
                         if (varyMarker)
                         {
                             DataSeriesFormat.MarkerState seriesMarker = seriesStyle.GetMarker();
                             ChartFormat markerFormat = seriesMarker.GetFormat();
                             bool autoMarker = seriesMarker.IsAutomatic();
-                            bool autoFill = markerFormat.IsAutoFill();
-                            bool autoLine = markerFormat.IsAutoLine();
+                            bool autoFill = markerFormat.IsFillAutomatic();
+                            bool autoLine = markerFormat.IsLineAutomatic();
                             if (autoMarker | autoFill | autoLine)
                             {
                                 result = GetSharedStyle(index);
@@ -3720,11 +3720,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                                 if (autoFill)
                                 {
-                                    format.SetAutoFill(true);
+                                    format.SetFillAutomatic(true);
                                 }
                                 if (autoLine)
                                 {
-                                    format.SetAutoLine(true);
+                                    format.SetLineAutomatic(true);
                                 }
                             }
                         }
@@ -3782,7 +3782,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         DataLabelBase pointLabel = point.label;
                         if (pointLabel != null)
                         {
-                            return pointLabel.GetChartFormat();
+                            return pointLabel.쵸();
                         }
                     }
                     return null;
@@ -3803,7 +3803,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     沥 chart = GetChart();
                     EscapedNameBuffer buffer = chart.GetWorkbookState().NameBuffer;
                     buffer.SetLength(0);
-                    NumberFormat numberFormat = format.GetNumberFormatRef().GetNumberFormat();
+                    NumberFormat numberFormat = format.Series.GetNumberFormat();
                     color = SpreadsheetGear.Colors.Empty;
                     string separator = ", ";
                     bool useSourceFormat = numberFormat == null;
@@ -3913,7 +3913,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     else
                     {
-                        labels.SetLabelFormat(format);
+                        labels.Attach(format);
                     }
                     return labels;
                 }
@@ -4023,7 +4023,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     int count = Math.Min(GetStoredCount(), GetPointCount());
                     bool hasDefaults = labels != null && labels.IsVisible();
-                    DataLabelFormat defaultFormat = labels != null ? labels.GetLabelFormat() : null;
+                    DataLabelFormat defaultFormat = labels != null ? labels.얱() : null;
                     bool hasAny = hasDefaults;
                     if (!hasAny)
                     {
@@ -4055,10 +4055,10 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 DataLabelBase pointLabel = point.label;
                                 if (pointLabel != null)
                                 {
-                                    DataLabelFormat pointFormat = pointLabel.GetLabelFormat();
-                                    if (defaultFormat == null || !defaultFormat.IsSameAs(pointFormat))
+                                    DataLabelFormat pointFormat = pointLabel.얱();
+                                    if (defaultFormat == null || !defaultFormat.IsEqual(pointFormat))
                                     {
-                                        bool writeText = defaultFormat != null && !defaultFormat.HasSameText(pointFormat);
+                                        bool writeText = defaultFormat != null && !defaultFormat.IsTextBodyEqual(pointFormat);
                                         point.WriteLabelXml(writer, defaultFormat, writeText);
                                     }
                                 }
@@ -4068,7 +4068,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         {
                             if (!chartEx)
                             {
-                                labels.WriteProperties(writer, null, false);
+                                labels.WriteDataLabelOptions(writer, null, false);
                                 GetChartGroup().WriteLeaderLines(writer);
                             }
                         }
@@ -4092,7 +4092,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (labelReader.point != null)
                     {
                         SeriesData.DataPoint.PointDataLabel pointLabel = labelReader.point.label;
-                        if (pointLabel != null && !pointLabel.HasContent())
+                        if (pointLabel != null && !pointLabel.IsCustomized)
                         {
                             pointLabel.SetVisible(false);
                         }
@@ -4193,7 +4193,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             {
                                 kind = LabelDefaultKind.Basic;
                             }
-                            DataLabelFormat format = EnsureLabels(kind).GetLabelFormat();
+                            DataLabelFormat format = EnsureLabels(kind).얱();
                             format.ShowBubbleSize = showBubbleSize;
                             format.ShowCategoryName = showCategory;
                             format.ShowPercentage = showPercentage;
@@ -4254,22 +4254,22 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal void WriteLabelRecords(BiffRecordStream stream, int seriesIndex)
                 {
-                    DataLabelFormat defaultFormat = labels != null ? labels.GetLabelFormat() : null;
+                    DataLabelFormat defaultFormat = labels != null ? labels.얱() : null;
                     if (defaultFormat != null && labels.IsVisible())
                     {
-                        defaultFormat.WriteRecords(stream, LabelOwner.Series, seriesIndex, 65535);
+                        defaultFormat.WriteBiff(stream, 邴.숨, seriesIndex, 65535);
                     }
                     for (int count = Math.Min(GetStoredCount(), GetRecordCount()), i = 0; i < count; i++)
                     {
                         SeriesData.DataPoint point = items.셳(i);
                         if (point != null)
                         {
-                            DataLabelFormat pointFormat = point.label != null ? point.label.GetLabelFormat() : null;
+                            DataLabelFormat pointFormat = point.label != null ? point.label.얱() : null;
                             if (pointFormat != null)
                             {
-                                if (defaultFormat == null || !defaultFormat.IsSameAs(pointFormat))
+                                if (defaultFormat == null || !defaultFormat.IsEqual(pointFormat))
                                 {
-                                    pointFormat.WriteRecords(stream, LabelOwner.Series, seriesIndex, point.index);
+                                    pointFormat.WriteBiff(stream, 邴.숨, seriesIndex, point.index);
                                 }
                             }
                         }
@@ -4332,7 +4332,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     if (labels != null)
                     {
-                        labels.Dispose(context);
+                        labels.槑(context);
                         labels = null;
                     }
                 }
@@ -4364,33 +4364,33 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         return points.GetChartGroup();
                     }
 
-                    internal override FontInfo GetLabelFont(bool ignoreDefaults)
+                    internal override FontRecord 晈(bool ignoreDefaults)
                     {
-                        return GetOwnerChart().GetDefaultFont();
+                        return 쳃().ḥ();
                     }
 
-                    internal override string GetAutoText()
+                    internal override string 枲()
                     {
                         return null;
                     }
 
-                    internal override bool IsPointLabel()
+                    internal override bool 桧()
                     {
                         return false;
                     }
 
-                    internal override bool IsLinked(bool value)
+                    internal override bool 検(bool value)
                     {
                         return false;
                     }
 
-                    internal override void OnLabelChanged()
+                    internal override void 檆()
                     {
                         points.ReleaseLabelLayouts();
                         NotifyChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                     }
 
-                    internal override void OnFontChanged(FontInfo font)
+                    internal override void 欻(FontRecord font)
                     {
                     }
 
@@ -4444,7 +4444,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 return;
                             default:
                                 LabelDefaultKind kind = LabelDefaultKind.Basic;
-                                points.EnsureLabels(kind).ReadElement(reader, info);
+                                points.EnsureLabels(kind).ReadDataLabel(reader, info);
                                 return;
                         }
                     }
@@ -4488,40 +4488,40 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return point.GetChartGroup();
                 }
 
-                internal override FontInfo GetLabelFont(bool ignoreDefaults)
+                internal override FontRecord 晈(bool ignoreDefaults)
                 {
                     if (!ignoreDefaults)
                     {
                         DataLabelBase defaults = point.points.GetDefaultLabels();
                         if (defaults != null && defaults.IsVisible())
                         {
-                            return defaults.GetLabelFormat().GetFontInfo();
+                            return defaults.얱().TextRunFormat;
                         }
                     }
-                    return GetOwnerChart().GetDefaultFont();
+                    return 쳃().ḥ();
                 }
 
-                internal override string GetAutoText()
+                internal override string 枲()
                 {
-                    return point.GetAutoText(GetLabelFormat());
+                    return point.GetAutoText(얱());
                 }
 
-                internal override bool IsPointLabel()
+                internal override bool 桧()
                 {
                     return true;
                 }
 
-                internal override bool IsLinked(bool value)
+                internal override bool 検(bool value)
                 {
                     return false;
                 }
 
-                internal override void OnLabelChanged()
+                internal override void 檆()
                 {
                     NotifyChanged(跛.SeriesFormat, ChangeFlags.Redraw);
                 }
 
-                internal override void OnFontChanged(FontInfo font)
+                internal override void 欻(FontRecord font)
                 {
                 }
 
@@ -4602,19 +4602,19 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         }
     }
 
-    internal abstract class DataLabelBase : TextLabel
+    internal abstract class DataLabelBase : 龍
     {
         internal abstract ChartGroup GetChartGroup();
 
         internal bool ShowsAnyContent()
         {
-            DataLabelFormat format = GetLabelFormat();
+            DataLabelFormat format = 얱();
             return format.ShowValue | format.ShowCategoryName | format.ShowPercentage | format.ShowBubbleSize;
         }
 
         internal void SetShowsContent(bool value)
         {
-            DataLabelFormat format = GetLabelFormat();
+            DataLabelFormat format = 얱();
             if (value)
             {
                 if (!ShowsAnyContent())
@@ -4633,46 +4633,46 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         internal bool IsVisible()
         {
-            return ShowsAnyContent() || !IsAutoText();
+            return ShowsAnyContent() || !IsDeleted;
         }
 
         internal void SetVisible(bool value)
         {
             if (value)
             {
-                if (IsAutoText())
+                if (IsDeleted)
                 {
                     SetShowsContent(true);
                 }
-                GetLabelFormat().SetDeleted(false);
+                얱().SetDeleted(false);
                 return;
             }
-            SetAutoTextFlag(true);
+            IsDeleted = true;
             SetShowsContent(false);
-            GetLabelFormat().SetDeleted(true);
+            얱().SetDeleted(true);
         }
 
         internal void OnChartTypeChanged(ChartType chartType)
         {
             ChartGroup group = GetChartGroup();
-            if (!group.IsLabelPositionValid(GetLabelFormat().Position))
+            if (!group.IsLabelPositionValid(얱().Position))
             {
-                GetLabelFormat().Position = DataLabelPosition.Automatic;
+                얱().Position = DataLabelPosition.Automatic;
             }
             if (!group.IsLabelContentValid(LabelContent.BubbleSize))
             {
-                GetLabelFormat().ShowBubbleSize = false;
+                얱().ShowBubbleSize = false;
             }
             if (!group.IsLabelContentValid(LabelContent.Percentage))
             {
-                GetLabelFormat().ShowPercentage = false;
+                얱().ShowPercentage = false;
             }
         }
 
         internal DataLabelPosition GetPosition(bool resolveCustom)
         {
-            DataLabelPosition position = GetLabelFormat().Position;
-            if (resolveCustom && !GetLabelFormat().GetLayout().IsAutomatic())
+            DataLabelPosition position = 얱().Position;
+            if (resolveCustom && !얱().Layout.IsAutomatic())
             {
                 position = DataLabelPosition.Custom;
             }
@@ -4685,24 +4685,24 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         internal void ResetText()
         {
-            SetAutoTextFlag(true);
+            IsDeleted = true;
             SetShowsContent(true);
-            ClearText();
+            ClearRichText();
             Invalidate();
         }
 
         internal void SetAutoText(bool value)
         {
-            BeginTextChange();
+            BeginChange();
             if (value)
             {
                 ResetText();
             }
-            else if (IsAutoText())
+            else if (IsDeleted)
             {
-                SetAutoTextValue(GetAutoText());
+                SetTextCore(枲());
             }
-            OnLabelChanged();
+            檆();
         }
 
         internal void SetOrientation(int orientation, bool validate)
@@ -4711,7 +4711,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 ChartHelper.CheckOrientation(orientation);
             }
-            GetLabelFormat().SetOrientation(orientation);
+            얱().Rotation = orientation;
         }
 
         internal void SetPosition(DataLabelPosition position, bool validate)
@@ -4724,8 +4724,8 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     ChartHelper.ThrowInvalidForChartType();
                 }
             }
-            GetLabelFormat().Position = position;
-            GetLabelFormat().GetLayout().SetAutomatic(true);
+            얱().Position = position;
+            얱().Layout.SetAutomatic(true);
         }
 
         internal void SetContent(LabelContent content, bool value)
@@ -4737,16 +4737,16 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             switch (content)
             {
                 case LabelContent.BubbleSize:
-                    GetLabelFormat().ShowBubbleSize = value;
+                    얱().ShowBubbleSize = value;
                     return;
                 case LabelContent.CategoryName:
-                    GetLabelFormat().ShowCategoryName = value;
+                    얱().ShowCategoryName = value;
                     return;
                 case LabelContent.Percentage:
-                    GetLabelFormat().ShowPercentage = value;
+                    얱().ShowPercentage = value;
                     return;
                 case LabelContent.Value:
-                    GetLabelFormat().ShowValue = value;
+                    얱().ShowValue = value;
                     return;
                 default:
                     return;
@@ -6122,11 +6122,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             get
             {
-                return GetLabel().IsAutoText();
+                return GetLabel().IsDeleted;
             }
             set
             {
-                if (GetLabel().IsAutoText() != value)
+                if (GetLabel().IsDeleted != value)
                 {
                     GetLabel().SetAutoText(value);
                 }
@@ -6137,7 +6137,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             get
             {
-                return GetLabel().GetLabelFormat().GetFont();
+                return GetLabel().얱().GetFont();
             }
         }
 
@@ -6145,7 +6145,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             get
             {
-                return GetLabel().GetChartFormat();
+                return GetLabel().쵸();
             }
         }
 
@@ -6159,7 +6159,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             set
             {
                 BeginEdit();
-                GetLabel().GetNumberFormatRef().SetNumberFormat(GetChart().뽔(value));
+                GetLabel().Series.SetNumberFormat(GetChart().뽔(value));
                 OnChanged(跛.Trendline, ChangeFlags.Redraw);
             }
         }
@@ -6169,20 +6169,20 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             get
             {
                 BeginRead();
-                return !GetLabel().GetNumberFormatRef().HasCachedValue();
+                return !GetLabel().Series.HasCachedValue();
             }
             set
             {
                 BeginEdit();
-                if (GetLabel().GetNumberFormatRef().HasCachedValue() == value)
+                if (GetLabel().Series.HasCachedValue() == value)
                 {
                     if (value)
                     {
-                        GetLabel().GetNumberFormatRef().SetNumberFormat(null);
+                        GetLabel().Series.SetNumberFormat(null);
                     }
                     else
                     {
-                        GetLabel().GetNumberFormatRef().SetNumberFormat(GetChart().뽔(GetDefaultNumberFormat()));
+                        GetLabel().Series.SetNumberFormat(GetChart().뽔(GetDefaultNumberFormat()));
                     }
                     OnChanged(跛.Trendline, ChangeFlags.Redraw);
                 }
@@ -6196,7 +6196,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         private NumberFormat GetEffectiveNumberFormat()
         {
-            NumberFormat format = GetLabel().GetNumberFormatRef().GetNumberFormat();
+            NumberFormat format = GetLabel().Series.GetNumberFormat();
             if (format == null)
             {
                 format = GetDefaultNumberFormat();
@@ -6208,7 +6208,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             get
             {
-                return GetLabel().GetOrientation();
+                return GetLabel().왦();
             }
             set
             {
@@ -6302,7 +6302,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginRead();
                 DataLabelBase label = GetLabel();
-                if (label.IsAutoText())
+                if (label.IsDeleted)
                 {
                     if (Type == TrendlineType.MovingAvg)
                     {
@@ -6312,18 +6312,18 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (model != null)
                     {
                         SpreadsheetGear.Color color;
-                        return model.GetLabelText(label.GetLabelFormat(), out color);
+                        return model.GetLabelText(label.얱(), out color);
                     }
                     return "";
                 }
-                return label.GetText(false);
+                return label.쀉(false);
             }
             set
             {
                 BeginEdit();
                 if (value != null && value.Length > 0)
                 {
-                    GetLabel().SetText(value);
+                    GetLabel().쀉(value);
                     return;
                 }
                 SetHasLabel(false);
@@ -6879,7 +6879,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         trendline.GetNameRef().SetLiteral(name);
                         return;
                     case "spPr":
-                        trendline.GetFormat().Read(reader);
+                        trendline.GetFormat().ReadShapeProperties(reader);
                         return;
                     case "trendlineType":
                         TrendlineType type = TrendlineType.Linear;

@@ -1,31 +1,31 @@
 using System.Diagnostics;
 
-internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
+internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
 {
     private DataLabelFormat format;
 
-    internal abstract TextStyle CreateTextStyle(bool create);
+    internal abstract FontRecord 晈(bool create);
 
-    internal abstract string DefaultText { get; }
+    internal abstract string 枲();
 
-    internal abstract bool CheckOption(bool value);
+    internal abstract bool 検(bool value);
 
-    internal abstract bool IsVisible { get; }
+    internal abstract bool 桧();
 
-    internal abstract void OnChanged();
+    internal abstract void 檆();
 
-    internal abstract void OnTextStyleChanged(TextStyle style);
+    internal abstract void 欻(FontRecord style);
 
-    internal ChartTextLabel(DataLabelFormat format)
+    internal 龍(DataLabelFormat format)
     {
         Attach(format);
     }
 
-    internal ShapeFormat ShapeFormat => Container.GetShapeFormat();
+    internal ChartFormat 쵸() => format.Format;
 
-    internal ChartOwner Owner => format.GetOwner();
+    internal 沥 쳃() => format.Model;
 
-    internal ChartSeries Series => format.GetSeries();
+    internal ChartSeries Series => format.Series;
 
     internal ChartSeries UpdatedSeries
     {
@@ -36,9 +36,7 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
         }
     }
 
-    internal virtual int Priority => 0;
-
-    internal FormatContainer Container => format.GetContainer();
+    internal virtual int 曽() => 0;
 
     internal bool IsDeleted
     {
@@ -46,7 +44,7 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
         set => format.SetDeleted(value);
     }
 
-    internal bool HasCustomText => format.HasCustomText();
+    internal bool HasCustomText => format.HasCustomText;
 
     internal bool HasFormulaRef => Series.HasFormulaRef();
 
@@ -55,67 +53,72 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
     /// </summary>
     internal bool IsCustomized => IsDeleted || HasCustomText || HasFormulaRef;
 
-    internal ElementLayout Layout => format.GetLayout();
+    internal ElementLayout 윛() => format.Layout;
 
-    internal int Orientation
+    internal int 왦() => format.Rotation;
+
+    /// <summary>
+    /// Validation runs after the writable check, so an invalid value has already passed the owner's
+    /// change preparation before it throws.
+    /// </summary>
+    internal void 뽔(int value)
     {
-        get => format.GetOrientation();
-        // Validation runs after BeginChange, so an invalid value has already triggered the owner's
-        // change preparation before it throws.
-        set
-        {
-            BeginChange();
-            ChartChecks.CheckOrientation(value);
-            format.SetOrientation(value);
-            OnChanged();
-        }
+        BeginChange();
+        ChartHelper.CheckOrientation(value);
+        format.Rotation = value;
+        檆();
     }
 
-    internal DataLabelFormat Format => format;
+    internal DataLabelFormat 얱() => format;
 
-    internal virtual void CopyFrom(ChartTextLabel source, CopyContext.Options options)
+    internal virtual void 뽔(龍 source, 壔.䶄 context)
     {
-        format.CopyFrom(source.format, options);
+        format.CopyFrom(source.format, context);
     }
 
     /// <summary>
     /// After detaching, the format reference is null, so any later member access on this label will
     /// throw.
     /// </summary>
-    internal virtual void Detach(DetachContext context)
+    internal virtual void 槑(Worksheet context)
     {
-        format.Detach(context);
+        format.Dispose(context);
         format = null;
     }
 
-    internal void Remap(CopyContext.Fixup fixup)
+    internal void 뽔(壔.䳏 fixup)
     {
         format.Remap(fixup);
     }
 
-    internal void RestoreDefaults()
+    internal void 쓼()
     {
         format.RestoreDefaults();
     }
 
-    internal void ResetFormat()
+    internal void 쑇()
     {
         format.ResetFormat();
     }
 
+    internal void 숨()
+    {
+        format.ResetText();
+    }
+
     internal void BeginChange()
     {
-        Owner.PrepareChange();
+        쳃().짯();
     }
 
-    internal void ApplyStyle(TextStyle style)
+    internal void 뽔(FontRecord style)
     {
-        format.ApplyStyle(style);
+        format.ApplyRunFormat(style);
     }
 
-    internal void ApplyStyle(TextStyle style, TextStyle baseStyle)
+    internal void ApplyStyle(FontRecord style, FontRecord baseStyle)
     {
-        format.ApplyStyle(style, baseStyle);
+        format.ApplyRunFormat(style, baseStyle);
     }
 
     internal void UpdateSeries()
@@ -130,7 +133,7 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
 
     internal void ClearFormula()
     {
-        Series.ClearFormula();
+        Series.Clear();
     }
 
     internal void ClearRichText()
@@ -138,7 +141,7 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
         format.ClearRichText();
     }
 
-    internal TextFrame GetTextFrame()
+    internal SpreadsheetGear.Shapes.ITextFrame 쀉()
     {
         return format.GetTextFrame();
     }
@@ -149,19 +152,19 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
     /// </summary>
     internal string GetCurrentText(bool formulaText)
     {
-        Owner.EnsureCalculated();
-        return GetText(formulaText);
+        쳃().쪤();
+        return 쀉(formulaText);
     }
 
     /// <summary>
     /// Precedence is deleted, then formula link, then stored rich text; a deleted label reports its
     /// DefaultText rather than whatever text it still holds.
     /// </summary>
-    internal string GetText(bool formulaText)
+    internal string 쀉(bool formulaText)
     {
         if (IsDeleted)
         {
-            return DefaultText;
+            return 枲();
         }
         if (HasFormulaRef)
         {
@@ -169,18 +172,18 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
             {
                 // UpdatedSeries refreshes the series before the formula or its resolved value is
                 // read, so stale cached text is not returned.
-                return UpdatedSeries.FormulaText();
+                return UpdatedSeries.GetFormulaText();
             }
-            return UpdatedSeries.ResolvedText();
+            return UpdatedSeries.GetDisplayText();
         }
-        return format.Text();
+        return format.Text;
     }
 
-    internal void SetText(string text)
+    internal void 쀉(string text)
     {
         BeginChange();
         SetTextCore(text);
-        OnChanged();
+        檆();
     }
 
     /// <summary>
@@ -190,13 +193,13 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
     internal void SetTextCore(string text)
     {
         IsDeleted = false;
-        if (ChartChecks.IsFormula(text))
+        if (ChartHelper.IsFormula(text))
         {
-            Series.SetFormula(text, false);
+            Series.SetFormulaText(text, false);
             ClearRichText();
             return;
         }
-        GetTextFrame().Characters.Text = text;
+        쀉().Characters.Text = text;
         ClearFormula();
     }
 
@@ -207,32 +210,32 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
     internal void Attach(DataLabelFormat format)
     {
         this.format = format;
-        this.format.SetOptions(this);
+        this.format.Options = this;
     }
 
-    internal void Notify(ChangeSource source, ChangeInfo info)
+    internal void 뽔(跛 change, 着 flags)
     {
-        Owner.Notify(source, info);
+        쳃().뽔(change, flags);
     }
 
-    internal void ReadTitle(StyleElementReader element)
+    internal void 셳(StyleElementReader element)
     {
         TitleChildReader reader = new TitleChildReader();
         reader.Element = element;
         reader.Label = this;
-        reader.Element.ReadChildren(new ElementHandler(reader.Read));
+        reader.Element.ReadChildren(new SimpleCallback(reader.Read));
     }
 
     /// <summary>
     /// Child order follows the chart schema sequence for title: tx, layout, overlay, spPr, txPr.
     /// </summary>
-    internal void WriteTitle(ChartXmlWriter writer)
+    internal void 삾(XmlPartWriter writer)
     {
         writer.WriteStartElement("c", "title");
         WriteText(writer);
-        Layout.WriteLayout(writer);
-        Layout.WriteOverlay(writer);
-        ShapeFormat.Write(writer, false);
+        윛().WriteLayoutXML(writer);
+        윛().SaveOverlayXML(writer);
+        쵸().WriteShapeProperties(writer, false);
         WriteTextProperties(writer, null);
         writer.WriteEndElement();
     }
@@ -242,20 +245,20 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
         TrendlineChildReader reader = new TrendlineChildReader();
         reader.Element = element;
         reader.Label = this;
-        reader.Element.ReadChildren(new ElementHandler(reader.Read));
+        reader.Element.ReadChildren(new SimpleCallback(reader.Read));
     }
 
     /// <summary>
     /// In trendlineLbl the schema puts layout before tx, unlike title, so the order here differs
     /// from WriteTitle.
     /// </summary>
-    internal void WriteTrendlineLabel(ChartXmlWriter writer)
+    internal void WriteTrendlineLabel(XmlPartWriter writer)
     {
         writer.WriteStartElement("c", "trendlineLbl");
-        Layout.WriteLayout(writer);
+        윛().WriteLayoutXML(writer);
         WriteText(writer);
         Series.WriteNumberFormat(writer, false, false);
-        ShapeFormat.Write(writer, false);
+        쵸().WriteShapeProperties(writer, false);
         WriteTextProperties(writer, null);
         writer.WriteEndElement();
     }
@@ -269,21 +272,21 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
         // children are read.
         IsDeleted = false;
         reader.FoundRichText = false;
-        reader.Element.ReadChildren(new ElementHandler(reader.Read));
+        reader.Element.ReadChildren(new SimpleCallback(reader.Read));
         return reader.FoundRichText;
     }
 
     /// <summary>
     /// Returns whether a tx element was written; a deleted label writes nothing and yields false.
     /// </summary>
-    internal bool WriteText(ChartXmlWriter writer)
+    internal bool WriteText(XmlPartWriter writer)
     {
         if (!IsDeleted)
         {
             writer.WriteStartElement("c", "tx");
             if (HasFormulaRef)
             {
-                Series.WriteFormula(writer);
+                Series.WriteStrRef(writer);
             }
             else
             {
@@ -297,10 +300,10 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
 
     internal void ReadTextBody(StyleElementReader element)
     {
-        format.ReadTextBody(element);
+        format.ReadTextProperties(element);
     }
 
-    internal void WriteTextProperties(ChartXmlWriter writer, DataLabelFormat overrideFormat)
+    internal void WriteTextProperties(XmlPartWriter writer, DataLabelFormat overrideFormat)
     {
         DataLabelFormat source = format;
         bool hasOverride = overrideFormat != null;
@@ -308,7 +311,7 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
         {
             // The label's own text properties are written only when it has some that differ from
             // the override; otherwise the override body stands in for them.
-            if (!format.HasTextProperties() || format.SameTextProperties(overrideFormat))
+            if (!format.HasTextProperties || format.IsTextBodyEqual(overrideFormat))
             {
                 source = overrideFormat;
             }
@@ -323,27 +326,27 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
 
     internal void ReadDataLabel(StyleElementReader element, ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.ReadState state)
     {
-        format.Read(element, state);
+        format.ReadElement(element, state);
     }
 
-    internal void WriteDataLabelOptions(ChartXmlWriter writer, DataLabelFormat overrideFormat, bool linkedNumberFormat)
+    internal void WriteDataLabelOptions(XmlPartWriter writer, DataLabelFormat overrideFormat, bool linkedNumberFormat)
     {
         Series.WriteNumberFormat(writer, linkedNumberFormat, false);
-        ShapeFormat.Write(writer, false);
+        쵸().WriteShapeProperties(writer, false);
         WriteTextProperties(writer, overrideFormat);
-        string position = format.LabelPosition();
+        string position = format.GetPositionValue();
         if (position != null)
         {
-            writer.WriteValue("c", "dLblPos", position);
+            writer.WriteValElement("c", "dLblPos", position);
         }
-        writer.WriteBool("c", "showLegendKey", format.ShowLegendKey());
-        writer.WriteBool("c", "showVal", format.ShowValue());
-        writer.WriteBool("c", "showCatName", format.ShowCategoryName());
+        writer.WriteBoolElement("c", "showLegendKey", format.ShowLegendKey);
+        writer.WriteBoolElement("c", "showVal", format.ShowValue);
+        writer.WriteBoolElement("c", "showCatName", format.ShowCategoryName);
         // Series name is always written as false for these labels regardless of the format's
         // state.
-        writer.WriteBool("c", "showSerName", false);
-        writer.WriteBool("c", "showPercent", format.ShowPercent());
-        writer.WriteBool("c", "showBubbleSize", format.ShowBubbleSize());
+        writer.WriteExplicitBoolElement("c", "showSerName", false);
+        writer.WriteBoolElement("c", "showPercent", format.ShowPercentage);
+        writer.WriteBoolElement("c", "showBubbleSize", format.ShowBubbleSize);
     }
 
     /// <summary>
@@ -361,58 +364,58 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
     /// <summary>
     /// These labels are never linked; assignments are ignored.
     /// </summary>
-    bool DataLabelFormat.IDataLabelOptions.IsLinked
+    bool DataLabelFormat.IDataLabelOptions.VerticalText
     {
         get => false;
         set { }
     }
 
-    int DataLabelFormat.IDataLabelOptions.Priority => Priority;
+    int DataLabelFormat.IDataLabelOptions.DefaultRotation => 曽();
 
-    TextStyle DataLabelFormat.IDataLabelOptions.GetTextStyle(bool create)
+    FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool create)
     {
-        return CreateTextStyle(create);
+        return 晈(create);
     }
 
     /// <summary>
     /// Only visible labels that are deleted or formula-linked supply display text; null leaves the
     /// format to use its own text.
     /// </summary>
-    string DataLabelFormat.IDataLabelOptions.GetDisplayText()
+    string DataLabelFormat.IDataLabelOptions.GetAutoText()
     {
-        if (IsVisible)
+        if (桧())
         {
             if (IsDeleted || HasFormulaRef)
             {
-                return GetText(false);
+                return 쀉(false);
             }
         }
         return null;
     }
 
-    bool DataLabelFormat.IDataLabelOptions.IsOptionSet(bool value)
+    bool DataLabelFormat.IDataLabelOptions.ShouldSerialize(bool value)
     {
-        return CheckOption(value);
+        return 検(value);
     }
 
-    bool DataLabelFormat.IDataLabelOptions.IsVisible => IsVisible;
+    bool DataLabelFormat.IDataLabelOptions.HasManualLayout => 桧();
 
-    bool DataLabelFormat.IDataLabelOptions.IsDataLabel => false;
+    bool DataLabelFormat.IDataLabelOptions.AlwaysWriteRotation => false;
 
-    void DataLabelFormat.IDataLabelOptions.NotifyChanged()
+    void DataLabelFormat.IDataLabelOptions.OnTextChanged()
     {
-        OnChanged();
+        檆();
     }
 
-    void DataLabelFormat.IDataLabelOptions.ApplyTextStyle(TextStyle style)
+    void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord style)
     {
-        OnTextStyleChanged(style);
+        欻(style);
     }
 
     private sealed class TitleChildReader
     {
         public StyleElementReader Element;
-        public ChartTextLabel Label;
+        public 龍 Label;
 
         internal void Read()
         {
@@ -422,24 +425,24 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
                     Label.ReadText(Element);
                     return;
                 case "layout":
-                    Label.Layout.Read(Element);
+                    Label.윛().ReadLayoutXML(Element);
                     return;
                 case "overlay":
                     // The XML flag means the title overlays the plot area, which is the inverse of
                     // being included in layout.
-                    Label.Layout.SetIncludeInLayout(!Element.ReadBoolValue());
+                    Label.윛().IsOverlay = !Element.ReadBool();
                     return;
                 case "spPr":
-                    Label.ShapeFormat.Read(Element);
+                    Label.쵸().ReadShapeProperties(Element);
                     return;
                 case "txPr":
                     Label.ReadTextBody(Element);
                     return;
                 case "extLst":
-                    Element.Skip();
+                    Element.SkipElement();
                     return;
                 default:
-                    ((XmlElementReader)Element).SkipUnknown();
+                    Element.SkipIgnorable();
                     return;
             }
         }
@@ -448,14 +451,14 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
     private sealed class TrendlineChildReader
     {
         public StyleElementReader Element;
-        public ChartTextLabel Label;
+        public 龍 Label;
 
         internal void Read()
         {
             switch (Element.LocalName())
             {
                 case "layout":
-                    Label.Layout.Read(Element);
+                    Label.윛().ReadLayoutXML(Element);
                     return;
                 case "tx":
                     Label.ReadText(Element);
@@ -464,16 +467,16 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
                     Label.Series.ReadNumberFormat(Element);
                     return;
                 case "spPr":
-                    Label.ShapeFormat.Read(Element);
+                    Label.쵸().ReadShapeProperties(Element);
                     return;
                 case "txPr":
                     Label.ReadTextBody(Element);
                     return;
                 case "extLst":
-                    Element.Skip();
+                    Element.SkipElement();
                     return;
                 default:
-                    ((XmlElementReader)Element).SkipUnknown();
+                    Element.SkipIgnorable();
                     return;
             }
         }
@@ -482,7 +485,7 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
     private sealed class SeriesTextReader
     {
         public StyleElementReader Element;
-        public ChartTextLabel Label;
+        public 龍 Label;
         public bool FoundRichText;
 
         internal void Read()
@@ -490,14 +493,14 @@ internal abstract class ChartTextLabel : DataLabelFormat.IDataLabelOptions
             switch (Element.LocalName())
             {
                 case "strRef":
-                    Label.Series.ReadStringReference(Element);
+                    Label.Series.ReadStrRef(Element);
                     return;
                 case "rich":
                     Label.ReadTextBody(Element);
                     FoundRichText = true;
                     return;
                 default:
-                    ((XmlElementReader)Element).SkipUnknown();
+                    Element.SkipIgnorable();
                     return;
             }
         }

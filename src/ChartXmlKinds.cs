@@ -225,3 +225,23 @@ internal enum SeriesElement
 	Values,
 	Categories
 }
+
+/// <summary>
+/// Flags of a chart text (BIFF Text record grbit; DataLabelFormat). Visible (auto color) and
+/// SourceLinked are kept only in memory and are taken out before the record is written.
+/// </summary>
+[Flags]
+internal enum DataLabelFlags
+{
+	Visible = 0x1,
+	ShowLegendKey = 0x2,
+	ShowValue = 0x4,
+	SourceLinked = 0x8,
+	Deleted = 0x10,
+	Bold = 0x20,
+	Overlay = 0x80,
+	ShowCategoryAndPercentage = 0x800,
+	ShowPercentage = 0x1000,
+	ShowBubbleSize = 0x2000,
+	ShowCategoryName = 0x4000
+}

@@ -616,7 +616,7 @@ internal sealed partial class CalcEngine : 鲴
                 if (definedName == null)
                 {
                   definedName = (壔.另) ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).TakeSpare();
-                  壔.Formula2 errorValue = this.compiler.삾((壔.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Name));
+                  壔.Formula2 errorValue = this.compiler.Intern((壔.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Name));
                   definedName.뽔(escaped, (Worksheet) null, errorValue, false, false, (string) null, 0);
                   definedName.왦();
                   this.compiler.Position.뽔((覝) definedName);
@@ -738,7 +738,7 @@ internal sealed partial class CalcEngine : 鲴
       name = names.뽔(-1, this.cursor.Name);
       if (name == null)
       {
-        壔.Formula2 errorValue = owner.삾((壔.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Ref));
+        壔.Formula2 errorValue = owner.Intern((壔.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Ref));
         name = names.뽔(-1, text, formula, errorValue, (壔.另) null, default(壔.䭥.NameFlags));
       }
       owner.Position.뽔((覝) name);

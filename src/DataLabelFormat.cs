@@ -945,7 +945,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// before writing. Category plus percentage gets its extra combined flag. The position is
 	/// written as Custom only for a data point's label with a manual, non-automatic layout.
 	/// </summary>
-	internal void WriteBiff(BiffStreamBase stream, ObjectLinkType linkType, int linkIndex, int linkSubIndex)
+	internal void WriteBiff(BiffStreamBase stream, 邴 linkType, int linkIndex, int linkSubIndex)
 	{
 		BiffRecordStream record = (BiffRecordStream)stream;
 		stream.BeginRecord(BiffStream.RecordType.Text);
@@ -989,7 +989,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		record.WriteUInt16((int)writtenFlags);
 		record.WriteUInt16(colorIndex);
 		SpreadsheetGear.Charts.DataLabelPosition writtenPosition = position;
-		if (manualLayout && linkType == ObjectLinkType.DataPoint && !this.Layout.IsAutomatic)
+		if (manualLayout && linkType == 邴.숨 && !this.Layout.IsAutomatic)
 		{
 			writtenPosition = SpreadsheetGear.Charts.DataLabelPosition.Custom;
 		}

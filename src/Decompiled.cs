@@ -31,18 +31,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		// during the load see one state throughout; an exception thrown mid-load leaves it true.
 		IsDirty = true;
 		columnStyles.뽔(ckd.헴(), ckd.뽔(), 16383);
-		cjp().짯();
+		GetPageSetup().짯();
 		꼖.CalcSettings calcSettings = null;
 		// Calculation records are applied only when this is the first sheet read into a workbook
 		// whose settings are still default or empty; otherwise calcSettings stays null and cases
 		// 12, 13, 15, 16, 17 and 95 read their payload and drop it.
 		if (ckb.IsDefaultSettings())
 		{
-			ckb.뽔(calcSettings = new 꼖.CalcSettings());
+			ckb.SetCalcSettings(calcSettings = new 꼖.CalcSettings());
 		}
 		else if (ckb.GetWorksheetCount() == 0)
 		{
-			calcSettings = ckb.퉫();
+			calcSettings = ckb.GetCalcSettings();
 		}
 		bool hyperlinksLoaded = false;
 		ckd.헴();
@@ -128,7 +128,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.AddFormattingRun(0);
 				reader.Skip(6);
 				reader.ReadString(ref reader.TextBuilder);
-				base.뽔(reader.Mark, reader.Limit, ckd.cek().뽔(ref reader.TextBuilder));
+				base.뽔(reader.Mark, reader.Limit, ckd.GetExternalLinksInternal().Add(ref reader.TextBuilder));
 				if (reader.RemainingLength() != 2)
 				{
 					continue;
@@ -518,7 +518,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				ushort passwordHash = ((BiffStreamBase)reader).ReadUInt16();
 				if (passwordHash != 0)
 				{
-					cjc().뽔(passwordHash);
+					EnsureAutoFilter2().SetLegacyHash(passwordHash);
 				}
 				continue;
 			case 20:
@@ -526,14 +526,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				cjp().셳(reader);
+				GetPageSetup().셳(reader);
 				continue;
 			case 21:
 				if (reader.CurrentRecordType != FooterRecord)
 				{
 					continue;
 				}
-				cjp().숨(reader);
+				GetPageSetup().숨(reader);
 				continue;
 			case 26:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.VerticalPageBreaks)
@@ -677,42 +677,42 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				((BiffStreamBase)reader).ReadDouble(ref cjp().LeftMarginInches);
+				((BiffStreamBase)reader).ReadDouble(ref GetPageSetup().LeftMarginInches);
 				continue;
 			case 39:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.RightMargin)
 				{
 					continue;
 				}
-				((BiffStreamBase)reader).ReadDouble(ref cjp().컢);
+				((BiffStreamBase)reader).ReadDouble(ref GetPageSetup().컢);
 				continue;
 			case 40:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.TopMargin)
 				{
 					continue;
 				}
-				((BiffStreamBase)reader).ReadDouble(ref cjp().쾗);
+				((BiffStreamBase)reader).ReadDouble(ref GetPageSetup().쾗);
 				continue;
 			case 41:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.BottomMargin)
 				{
 					continue;
 				}
-				((BiffStreamBase)reader).ReadDouble(ref cjp().BottomMarginInches);
+				((BiffStreamBase)reader).ReadDouble(ref GetPageSetup().BottomMarginInches);
 				continue;
 			case 42:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.PrintHeaders)
 				{
 					continue;
 				}
-				cjp().PrintHeadingsValue = ((BiffStreamBase)reader).ReadBoolean();
+				GetPageSetup().PrintHeadingsValue = ((BiffStreamBase)reader).ReadBoolean();
 				continue;
 			case 43:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.PrintGridLines)
 				{
 					continue;
 				}
-				cjp().PrintGridlinesValue = ((BiffStreamBase)reader).ReadBoolean();
+				GetPageSetup().PrintGridlinesValue = ((BiffStreamBase)reader).ReadBoolean();
 				continue;
 			case 60:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Continue)
@@ -732,7 +732,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				else if (previousType == BiffRecordStream.RecordType.Pls)
 				{
-					cjp().쀉(reader);
+					GetPageSetup().쀉(reader);
 				}
 				continue;
 			case 62:
@@ -774,7 +774,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				cjp().삾(reader);
+				GetPageSetup().삾(reader);
 				continue;
 			case 85:
 				if (reader.CurrentRecordType != DefaultColumnWidthRecord)
@@ -870,7 +870,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// headers are ignored.
 				if (featureType == 2 && featureSize == uint.MaxValue)
 				{
-					cjd().쀉(reader);
+					getProtection().Read(reader);
 				}
 				continue;
 			case 125:
@@ -987,7 +987,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				dirtyState.Expanded = (sheetOptions & 0x20) != 0;
 				dirtyState.SummaryBelow = (sheetOptions & 0x40) != 0;
 				dirtyState.ApplyStyles = (sheetOptions & 0x80) != 0;
-				cjp().FitToPagesEnabled = (sheetOptions & 0x100) != 0;
+				GetPageSetup().FitToPagesEnabled = (sheetOptions & 0x100) != 0;
 				// Page-break view is on only when bits 0x600 equal 0x400.
 				activeSelection.식((sheetOptions & 0x600) == 1024);
 				continue;
@@ -996,21 +996,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				cjp().GridlinesSet = ((BiffStreamBase)reader).ReadBoolean();
+				GetPageSetup().GridlinesSet = ((BiffStreamBase)reader).ReadBoolean();
 				continue;
 			case 131:
 				if (reader.CurrentRecordType != HorizontalCenterRecord)
 				{
 					continue;
 				}
-				cjp().CenterHorizontal = ((BiffStreamBase)reader).ReadBoolean();
+				GetPageSetup().CenterHorizontal = ((BiffStreamBase)reader).ReadBoolean();
 				continue;
 			case 132:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.VCenter)
 				{
 					continue;
 				}
-				cjp().CenterVertical = ((BiffStreamBase)reader).ReadBoolean();
+				GetPageSetup().CenterVertical = ((BiffStreamBase)reader).ReadBoolean();
 				continue;
 			case 153:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.StandardWidth)
@@ -1088,7 +1088,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				cjp().뽔(reader);
+				GetPageSetup().뽔(reader);
 				continue;
 			case 170:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.UserSViewBegin)
@@ -1220,7 +1220,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				EscapedNameBuffer nameBuffer = new EscapedNameBuffer(ref reader.TextBuilder);
 				int runCount = ((BiffStreamBase)reader).ReadUInt16();
 				EscapedNameBuffer.NameEntry[] nameEntries = reader.ReadRuns(ref runCount, nameBuffer.찎());
-				int stringIndex = ckd.cek().뽔(ref nameBuffer, nameEntries);
+				int stringIndex = ckd.GetExternalLinksInternal().Add(ref nameBuffer, nameEntries);
 				base.뽔(reader.Mark, reader.Limit, stringIndex);
 				continue;
 			case 229:
@@ -1321,7 +1321,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		this.㵁();
 		if (calcSettings != null)
 		{
-			ckb.뽔(calcSettings);
+			ckb.SetCalcSettings(calcSettings);
 		}
 		// Printer settings exactly 8224 bytes long are dropped after loading.
 		if (pageSetupData != null && pageSetupData.PrinterSettings != null && pageSetupData.PrinterSettings.Length == 8224)

@@ -9,7 +9,7 @@ internal partial class 壔
 	/// <summary>
 	/// A defined name of a workbook, global or local to a sheet, and (nested) the workbook's names.
 	/// </summary>
-	internal sealed partial class 另 : SharedItem<另, 另.CellReferenceState>, SpreadsheetGear.IName, Engine.IFormulaOwner, 糣<另>
+	internal sealed partial class 另 : SharedItem<另, 另.CellReferenceState>, SpreadsheetGear.IName, IFormulaOwner, 糣<另>
 	{
 		/// <summary>
 		/// Name flags; the BIFF and XML option bits are mapped one by one when read or written.
@@ -176,12 +176,12 @@ internal partial class 壔
 			((匬)stack.켔()).삾(ref stack, SpreadsheetGear.ValueError.Name);
 		}
 
-		internal void Adjust(Engine.Adjuster adjuster)
+		internal void Adjust(䳏 adjuster)
 		{
 			if (drr != null && this.BeginEvaluation())
 			{
 				adjuster.Begin();
-				SetFormula(drr.Adjust(adjuster), true);
+				SetFormula(drr.Clone(adjuster), true);
 				EndEvaluation();
 				adjuster.End();
 			}
@@ -228,7 +228,7 @@ internal partial class 壔
 
 		internal void GetKey(out TextCursor result)
 		{
-			result = new TextCursor(this.GetWorkbook().GetStrings(), drq);
+			result = new TextCursor(this.GetCulture(), drq);
 		}
 
 		#endregion
@@ -336,13 +336,13 @@ internal partial class 壔
 				result.RestoreReferences(references);
 			}
 			坪 context = this.GetWorkbook();
-			handler.Reader.ReadText(ref context.formulaText);
-			if (context.formulaText.Length() != 0)
+			handler.Reader.ReadText(ref context.workbookSet.formulaBuffer);
+			if (context.workbookSet.formulaBuffer.Length() != 0)
 			{
 				result.AddReference();
 				try
 				{
-					result.SetFormula(context.formulaText, handler.Reader.GetStrings(), true, SpreadsheetGear.ReferenceStyle.A1);
+					result.SetFormula(context.workbookSet.formulaBuffer, this.GetCulture(), true, SpreadsheetGear.ReferenceStyle.A1);
 				}
 				finally
 				{
@@ -360,27 +360,27 @@ internal partial class 壔
 			EscapedNameBuffer text;
 			if ((flags & Flags.BuiltIn) != 0)
 			{
-				context.formulaText.Assign("");
-				context.formulaText.Append(ref drq);
-				text = context.formulaText;
+				context.workbookSet.formulaBuffer.숨("");
+				context.workbookSet.formulaBuffer.식(ref drq);
+				text = context.workbookSet.formulaBuffer;
 			}
 			else
 				text = drq;
-			writer.WriteAttribute("name", ref text);
+			writer.WriteTextAttribute("name", ref text);
 			if (drn != null)
 				writer.WriteAttribute("comment", drn);
 			if (IsLocal)
-				writer.WriteAttribute("localSheetId", drs.Index);
+				writer.WriteIntAttribute("localSheetId", drs.Index);
 			if ((flags & Flags.Visible) == 0)
-				writer.WriteAttribute("hidden", true);
+				writer.WriteBoolAttribute("hidden", true);
 			if ((flags & Flags.PublishToServer) != 0)
-				writer.WriteAttribute("publishToServer", true);
+				writer.WriteBoolAttribute("publishToServer", true);
 			if ((flags & Flags.WorkbookParameter) != 0)
-				writer.WriteAttribute("workbookParameter", true);
+				writer.WriteBoolAttribute("workbookParameter", true);
 			if (this.쪤() != null)
 			{
-				GetFormulaText(SpreadsheetGear.ReferenceStyle.A1, true, ref context.formulaText);
-				writer.WriteText(ref context.formulaText, 1, context.formulaText.Length() - 1);
+				GetFormulaText(SpreadsheetGear.ReferenceStyle.A1, true, ref context.workbookSet.formulaBuffer);
+				writer.WriteContent(ref context.workbookSet.formulaBuffer, 1, context.workbookSet.formulaBuffer.Length() - 1);
 			}
 			writer.WriteEndElement();
 		}
@@ -405,14 +405,14 @@ internal partial class 壔
 			this.GetWorkbook().view.ActiveCell().GetPosition(out row, out column);
 		}
 
-		internal void SetFormula(EscapedNameBuffer text, StringTable strings, bool absolute, SpreadsheetGear.ReferenceStyle style)
+		internal void SetFormula(EscapedNameBuffer text, 霌 strings, bool absolute, SpreadsheetGear.ReferenceStyle style)
 		{
 			坪 context = this.GetPool().GetWorkbook();
 			try
 			{
 				TextCursor source = new TextCursor(strings, text);
 				FormulaParser parser = context.parser;
-				if (absolute || source.StartsWith('='))
+				if (absolute || source.StartsWith("="))
 				{
 					Worksheet sheet = drs;
 					if (sheet == null)
@@ -625,7 +625,7 @@ internal partial class 壔
 
 		#endregion
 
-		void Engine.IFormulaOwner.FormulaReplaced(FormulaParser parser, Formula2 expression)
+		void IFormulaOwner.ReplaceFormula(CalcEngine engine, Formula2 expression)
 		{
 			if (base.IsAlive)
 				SetFormula(expression, true);
@@ -663,8 +663,8 @@ internal partial class 壔
 				get
 				{
 					this.EnsureWorkbookOpen();
-					this.GetWorkbook().nameText.Assign(name);
-					return this[this.GetWorkbook().nameText, null];
+					this.GetWorkbookSet().addressBuffer.숨(name);
+					return this[this.GetWorkbookSet().addressBuffer, null];
 				}
 			}
 
@@ -681,7 +681,7 @@ internal partial class 壔
 			SpreadsheetGear.IName SpreadsheetGear.INames.Add(string name, string formula)
 			{
 				this.EnsureWorkbookOpen();
-				另 defined = Define(name, formula, this.GetWorkbook().GetReferenceStyle(), null);
+				另 defined = Define(name, formula, this.GetWorkbookSet().GetReferenceStyle(), null);
 				this.GetWorkbook().RaiseEvent(WorkbookEvent.NamesChanged);
 				return defined;
 			}
@@ -732,7 +732,7 @@ internal partial class 壔
 				{
 					Worksheet sheet;
 					TextCursor key;
-					if (TryParseName(ref text, out sheet, out key, this.GetWorkbook().GetReferenceStyle()))
+					if (TryParseName(ref text, out sheet, out key, this.GetWorkbookSet().GetReferenceStyle()))
 					{
 						if (sheet != null)
 						{
@@ -752,10 +752,10 @@ internal partial class 壔
 				if (name == null || formula == null)
 					throw new ArgumentNullException();
 				坪 context = this.GetWorkbook();
-				context.nameText.Assign(name);
+				context.workbookSet.addressBuffer.숨(name);
 				Worksheet sheet;
 				TextCursor key;
-				while (TryParseName(ref context.nameText, out sheet, out key, style))
+				while (TryParseName(ref context.workbookSet.addressBuffer, out sheet, out key, style))
 				{
 					if (sheet != null)
 					{
@@ -775,11 +775,11 @@ internal partial class 壔
 						defined = this.TakeSpare();
 						defined.뽔(ref key, sheet, true, true, null, 0);
 					}
-					context.formulaText.Assign(formula);
+					context.workbookSet.formulaBuffer.숨(formula);
 					defined.AddReference();
 					try
 					{
-						defined.SetFormula(context.formulaText, context.GetStrings(), false, style);
+						defined.SetFormula(context.workbookSet.formulaBuffer, this.GetCulture(), false, style);
 					}
 					finally
 					{
@@ -968,7 +968,7 @@ internal partial class 壔
 				return result;
 			}
 
-			internal void Adjust(Engine.Adjuster adjuster)
+			internal void Adjust(䳏 adjuster)
 			{
 				AdjustScope scope = new AdjustScope();
 				scope.Adjuster = adjuster;
@@ -1044,13 +1044,13 @@ internal partial class 壔
 			internal bool TryParseName(ref EscapedNameBuffer text, out Worksheet sheet, out TextCursor key, SpreadsheetGear.ReferenceStyle style)
 			{
 				sheet = null;
-				key = new TextCursor(this.GetWorkbook().GetStrings(), text);
+				key = new TextCursor(this.GetCulture(), text);
 				NameTokenizer tokenizer = new NameTokenizer();
 				Engine.Tokens.Kind kind = tokenizer.Scan(this.GetWorkbook(), ref key, 0, 0, style, false);
-				if (key.AtEnd())
+				if (key.AtEnd)
 				{
 					key = tokenizer.token;
-					if (key.IsValidName(this.GetWorkbook()))
+					if (key.LooksLikeName(this.GetWorkbookSet()))
 					{
 						switch (kind)
 						{
@@ -1131,7 +1131,7 @@ internal partial class 壔
 				uint references = name.DetachReferences();
 				stream.ReadChars(length, encoding, ref name.drq);
 				TextCursor key;
-				CellReference reference;
+				龈 reference;
 				bool visible;
 				if (length == 1)
 				{
@@ -1149,8 +1149,8 @@ internal partial class 壔
 					if (index >= 0)
 						options |= 32;
 				}
-				key = new TextCursor(this.GetWorkbook().GetStrings(), name.drq);
-				if (key.TryParseReference(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))
+				key = new TextCursor(this.GetCulture(), name.drq);
+				if (key.TryParseCell(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))
 					name.drq.SetChar(0, '_');
 				visible = (options & 1) == 0;
 				name.Set(sheet, null, visible, false, null, name.drp);
@@ -1171,9 +1171,9 @@ internal partial class 壔
 				if (formulaLength != 0)
 					name.SetFormula(this.GetWorkbook().parser.ReadFormula(formulaLength, stream, null, true, true, ParseContext.DefinedName, sheet, true, false, false, false), false);
 				if (descriptionLength != 0)
-					stream.ReadChars(descriptionLength, stream.ReadByte(), ref this.GetWorkbook().nameText);
+					stream.ReadChars(descriptionLength, stream.ReadByte(), ref this.GetWorkbookSet().addressBuffer);
 				if (helpTopicLength != 0)
-					stream.ReadChars(helpTopicLength, stream.ReadByte(), ref this.GetWorkbook().nameText);
+					stream.ReadChars(helpTopicLength, stream.ReadByte(), ref this.GetWorkbookSet().addressBuffer);
 				if (references != 0u)
 					stream.namesUsed = true;
 				stream.labelIndex++;
@@ -1212,8 +1212,8 @@ internal partial class 壔
 					get
 					{
 						CheckValid();
-						Context().nameText.Assign(name);
-						return Owner()[Context().nameText, sheet];
+						Context().workbookSet.addressBuffer.숨(name);
+						return Owner()[Context().workbookSet.addressBuffer, sheet];
 					}
 				}
 
@@ -1230,7 +1230,7 @@ internal partial class 壔
 				SpreadsheetGear.IName SpreadsheetGear.INames.Add(string name, string formula)
 				{
 					CheckValid();
-					另 defined = Owner().Define(name, formula, Context().GetReferenceStyle(), sheet);
+					另 defined = Owner().Define(name, formula, Context().workbookSet.GetReferenceStyle(), sheet);
 					Owner().GetWorkbook().RaiseEvent(WorkbookEvent.NamesChanged);
 					return defined;
 				}

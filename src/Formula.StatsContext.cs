@@ -116,7 +116,7 @@ internal partial class 壔
 			}
 		}
 
-		internal void AddValues(Worksheet.CellValue2[] values, int start, int count)
+		internal void AddValues(Worksheet.ArrayGuard[] values, int start, int count)
 		{
 			for (int i = 0; i < count; i++)
 			{

@@ -527,7 +527,7 @@ internal partial class 壔
 			result.SetValue(this.Compute(ref state, this.GetInt(ref state, state.SegmentArray[index]), this.GetInt(ref state, state.SegmentArray[index + 1]), this.GetDouble(ref state, state.SegmentArray[index + 2]), this.GetDouble(ref state, state.SegmentArray[index + 3]), this.GetDouble(ref state, state.SegmentArray[index + 4]), this.GetInt(ref state, state.SegmentArray[index + 5]), (base.ChildCount() == 7) ? this.GetInt(ref state, state.SegmentArray[index + 6]) : 0));
 		}
 
-		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref Worksheet.CellValue2 value)
+		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value)
 		{
 			value.SetNumber(ref state, this.Compute(ref state, this.GetInt(ref state, arguments[0]), this.GetInt(ref state, arguments[1]), this.GetDouble(ref state, arguments[2]), this.GetDouble(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetInt(ref state, arguments[5]), (base.ChildCount() == 7) ? this.GetInt(ref state, arguments[6]) : 0));
 		}
@@ -615,7 +615,7 @@ internal partial class 壔
 			result.SetValue(Compute(ref state, this.GetInt(ref state, state.SegmentArray[index]), this.GetInt(ref state, state.SegmentArray[index + 1]), this.GetDouble(ref state, state.SegmentArray[index + 2]), this.GetDouble(ref state, state.SegmentArray[index + 3]), this.GetDouble(ref state, state.SegmentArray[index + 4]), this.GetInt(ref state, state.SegmentArray[index + 5]), (base.ChildCount() == 7) ? this.GetInt(ref state, state.SegmentArray[index + 6]) : 0));
 		}
 
-		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref Worksheet.CellValue2 value)
+		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value)
 		{
 			value.SetNumber(ref state, Compute(ref state, GetInt(ref state, arguments[0]), GetInt(ref state, arguments[1]), this.GetDouble(ref state, arguments[2]), this.GetDouble(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), GetInt(ref state, arguments[5]), (base.ChildCount() == 7) ? GetInt(ref state, arguments[6]) : 0));
 		}
@@ -696,7 +696,7 @@ internal partial class 壔
 			result.SetValue(this.Compute(ref state, this.GetInt(ref state, state.SegmentArray[index]), this.GetInt(ref state, state.SegmentArray[index + 1]), this.GetInt(ref state, state.SegmentArray[index + 2]), this.GetInt(ref state, state.SegmentArray[index + 3]), this.GetDouble(ref state, state.SegmentArray[index + 4]), this.GetDouble(ref state, state.SegmentArray[index + 5]), this.GetDouble(ref state, state.SegmentArray[index + 6]), this.GetInt(ref state, state.SegmentArray[index + 7]), (base.ChildCount() == 9) ? this.GetInt(ref state, state.SegmentArray[index + 8]) : 0));
 		}
 
-		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref Worksheet.CellValue2 value)
+		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value)
 		{
 			value.SetNumber(ref state, this.Compute(ref state, this.GetInt(ref state, arguments[0]), this.GetInt(ref state, arguments[1]), this.GetInt(ref state, arguments[2]), this.GetInt(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetDouble(ref state, arguments[5]), this.GetDouble(ref state, arguments[6]), this.GetInt(ref state, arguments[7]), (base.ChildCount() == 9) ? this.GetInt(ref state, arguments[8]) : 0));
 		}
@@ -769,7 +769,7 @@ internal partial class 壔
 			result.SetValue(Compute(ref state, this.GetInt(ref state, state.SegmentArray[index]), this.GetInt(ref state, state.SegmentArray[index + 1]), this.GetInt(ref state, state.SegmentArray[index + 2]), this.GetInt(ref state, state.SegmentArray[index + 3]), this.GetDouble(ref state, state.SegmentArray[index + 4]), this.GetDouble(ref state, state.SegmentArray[index + 5]), this.GetDouble(ref state, state.SegmentArray[index + 6]), this.GetInt(ref state, state.SegmentArray[index + 7]), (base.ChildCount() == 9) ? this.GetInt(ref state, state.SegmentArray[index + 8]) : 0));
 		}
 
-		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref Worksheet.CellValue2 value)
+		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value)
 		{
 			value.SetNumber(ref state, Compute(ref state, GetInt(ref state, arguments[0]), GetInt(ref state, arguments[1]), GetInt(ref state, arguments[2]), GetInt(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetDouble(ref state, arguments[5]), this.GetDouble(ref state, arguments[6]), GetInt(ref state, arguments[7]), (base.ChildCount() == 9) ? GetInt(ref state, arguments[8]) : 0));
 		}
@@ -827,7 +827,7 @@ internal partial class 壔
 			result.SetValue(this.Compute(ref state, this.GetInt(ref state, state.SegmentArray[index]), this.GetInt(ref state, state.SegmentArray[index + 1]), this.GetInt(ref state, state.SegmentArray[index + 2]), this.GetDouble(ref state, state.SegmentArray[index + 3]), this.GetDouble(ref state, state.SegmentArray[index + 4]), this.GetDouble(ref state, state.SegmentArray[index + 5]), this.GetInt(ref state, state.SegmentArray[index + 6]), (base.ChildCount() == 8) ? this.GetInt(ref state, state.SegmentArray[index + 7]) : 0));
 		}
 
-		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref Worksheet.CellValue2 value)
+		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value)
 		{
 			value.SetNumber(ref state, this.Compute(ref state, this.GetInt(ref state, arguments[0]), this.GetInt(ref state, arguments[1]), this.GetInt(ref state, arguments[2]), this.GetDouble(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetDouble(ref state, arguments[5]), this.GetInt(ref state, arguments[6]), (base.ChildCount() == 8) ? this.GetInt(ref state, arguments[7]) : 0));
 		}

@@ -2,8 +2,12 @@ using SpreadsheetGear;
 
 internal partial class 壔
 {
-	internal sealed partial class TTestFunction : FunctionBase
+	internal sealed partial class TTestFunction : 櫅
 	{
+		internal TTestFunction(儍.쀉 kind, 壔.Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 316)
+		{
+		}
+
 		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, int A_3, int A_4, 壔.匬 A_5)
 		{
 			// Only tails 1 and 2 and types 1 to 3 are accepted. Anything else is #NUM! before
@@ -407,9 +411,9 @@ internal partial class 壔
 	/// Most frequent value. Frequencies and collected values live on shared stacks, so each call
 	/// works inside its own scope and restores the counters afterwards.
 	/// </summary>
-	internal sealed class ModeFunction : FunctionBase
+	internal sealed class ModeFunction : 櫅
 	{
-		internal ModeFunction(CalcEngine A_0, ComparisonFunction.Creator A_1, 壔.Formula2[] A_2, 壔.Formula2 A_3) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
+		internal ModeFunction(儍.쀉 kind, 壔.Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 330)
 		{
 		}
 		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
@@ -431,7 +435,7 @@ internal partial class 壔
 			this.Process(ref A_0, true);
 			((壔.匬)A_1).SetValue(A_0.ResultValue);
 		}
-		internal override void CalcCell(ref CalcEngine.CalcContext A_0, ref Worksheet.CellValue2 A_1)
+		internal override void CalcCell(ref CalcEngine.CalcContext A_0, ref Worksheet.ArrayGuard A_1)
 		{
 			this.Process(ref A_0, false);
 			A_1.SetDefaultNumber(ref A_0);
@@ -483,7 +487,7 @@ internal partial class 壔
 			{
 				for (int i = 0; i < this.ChildCount(); i++)
 				{
-					base.Arguments[i].CollectValues(ref A_0);
+					dji[i].CollectValues(ref A_0);
 				}
 			}
 			// FindMode must run before the counters are restored, because it reads the window this
@@ -660,7 +664,7 @@ internal partial class 壔
 		{
 			this.variantCode = A_4;
 		}
-		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, Worksheet.CellValue2[] A_1, int A_2, int A_3)
+		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, Worksheet.ArrayGuard[] A_1, int A_2, int A_3)
 		{
 			A_0.Stats.AddValues(A_1, A_2, A_3);
 		}
@@ -796,18 +800,19 @@ internal partial class 壔
 	/// Percent rank of x within the collected values. The optional third argument is the
 	/// significance and defaults to 3.
 	/// </summary>
-	internal sealed class PercentRankFunction : FunctionBase
+	internal sealed class PercentRankFunction : 櫅
 	{
 		private int rankMode;
-		internal PercentRankFunction(CalcEngine A_0, ComparisonFunction.Creator A_1, 壔.Formula2[] A_2, 壔.Formula2 A_3, int A_4) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
+		/// <summary>PERCENTRANK ranks as the inclusive variant (rankMode 179, i/(n-1)).</summary>
+		internal PercentRankFunction(儍.쀉 kind, 壔.Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 329)
 		{
-			this.rankMode = A_4;
+			this.rankMode = 179;
 		}
 		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, double[] A_1, int A_2, int A_3)
 		{
 			A_0.Stats.AddValues(A_1, A_2, A_3);
 		}
-		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, Worksheet.CellValue2[] A_1, int A_2, int A_3)
+		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, Worksheet.ArrayGuard[] A_1, int A_2, int A_3)
 		{
 			A_0.Stats.AddValues(A_1, A_2, A_3);
 		}
@@ -831,7 +836,7 @@ internal partial class 壔
 				int calcStackIndex = A_0.SegmentIndex;
 				A_0.PushSlot();
 				壔.凇 a_ = A_0.ActiveSegment;
-				base.Arguments[0].Calc(ref A_0, a_);
+				dji[0].Calc(ref A_0, a_);
 				if (A_0.HasValue())
 				{
 					A_0.PopArrayArg();
@@ -841,7 +846,7 @@ internal partial class 壔
 				}
 				A_0.PushSlot();
 				壔.凇 a_2 = A_0.ActiveSegment;
-				壔.Formula2 function = base.Arguments[1];
+				壔.Formula2 function = dji[1];
 				if (function.NeedsArrayCalc())
 				{
 					function.CalcArray(ref A_0, a_2);
@@ -856,7 +861,7 @@ internal partial class 壔
 				{
 					A_0.PushSlot();
 					a_3 = A_0.ActiveSegment;
-					function = base.Arguments[2];
+					function = dji[2];
 					if (function.NeedsArrayCalc())
 					{
 						function.CalcArray(ref A_0, a_3);
@@ -909,16 +914,16 @@ internal partial class 壔
 		}
 		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
-			base.Arguments[0].Calc(ref A_0, A_1);
+			dji[0].Calc(ref A_0, A_1);
 			A_0.PushSlot();
 			壔.凇 value = A_0.ActiveSegment;
-			base.Arguments[1].Calc(ref A_0, value);
+			dji[1].Calc(ref A_0, value);
 			壔.凇 a_ = null;
 			if (this.ChildCount() == 3)
 			{
 				A_0.PushSlot();
 				a_ = A_0.ActiveSegment;
-				base.Arguments[2].Calc(ref A_0, a_);
+				dji[2].Calc(ref A_0, a_);
 			}
 			this.Process(ref A_0, (壔.匬)A_1, A_1, value, a_);
 			A_0.PopSlots(this.ChildCount() - 1);
@@ -1032,7 +1037,7 @@ internal partial class 壔
 		{
 			this.quartileMode = A_4;
 		}
-		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, Worksheet.CellValue2[] A_1, int A_2, int A_3)
+		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, Worksheet.ArrayGuard[] A_1, int A_2, int A_3)
 		{
 			A_0.Stats.AddValues(A_1, A_2, A_3);
 		}

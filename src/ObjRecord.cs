@@ -470,11 +470,11 @@ internal class ObjRecord
 		CalcEngine recalc = ((戅)this.worksheet).뽔();
 		if (recalc.셳() != this.refreshStamp)
 		{
-			if (!recalc.HasPendingRecalc() || (short)recalc.Host.㬢() == 0 || this.refreshStamp != -1 || !recalc.Host.쑇())
+			if (!recalc.HasPendingRecalc() || (short)recalc.Host.GetCalculation() == 0 || this.refreshStamp != -1 || !recalc.Host.쑇())
 			{
 				this.UpdateFromSources(listItems, value, forWrite);
 				this.refreshStamp = -1;
-				if (!recalc.HasPendingRecalc() || (short)recalc.Host.㬢() == 0)
+				if (!recalc.HasPendingRecalc() || (short)recalc.Host.GetCalculation() == 0)
 				{
 					this.refreshStamp = recalc.뽔();
 				}
@@ -1487,9 +1487,9 @@ internal class ObjRecord
 		workbookSet.formulaBuffer.숨(formula);
 		// A leading '=' is accepted and skipped; fileFormat picks the file's formula syntax
 		// instead of the user's.
-		TextCursor cursor = new TextCursor(fileFormat ? workbookSet.㕺().팠() : workbookSet.턁(), workbookSet.formulaBuffer);
+		TextCursor cursor = new TextCursor(fileFormat ? workbookSet.㕺().팠() : workbookSet.GetLocale(), workbookSet.formulaBuffer);
 		cursor.쑇('=');
-		壔.Formula2 result = workbookSet.calcEngine.뽔(ref cursor, this.worksheet, 0, 0, 矰.쀉, workbookSet.㓅(), this.worksheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
+		壔.Formula2 result = workbookSet.calcEngine.뽔(ref cursor, this.worksheet, 0, 0, 矰.쀉, workbookSet.GetReferenceStyle(), this.worksheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
 		if (result != null)
 		{
 			return result;
@@ -1505,7 +1505,7 @@ internal class ObjRecord
 			壔.Formula2 formula = record.GetFormula();
 			if (formula != null)
 			{
-				workbookSet.calcEngine.뽔(ref workbookSet.calcEngine.쭙().state, this.worksheet, 0, 0, formula, workbookSet.㓅(), ref workbookSet.addressBuffer);
+				workbookSet.calcEngine.뽔(ref workbookSet.calcEngine.쭙().state, this.worksheet, 0, 0, formula, workbookSet.GetReferenceStyle(), ref workbookSet.addressBuffer);
 			}
 		}
 		if (workbookSet.addressBuffer.찎() == 0)
@@ -2735,7 +2735,7 @@ internal class ObjRecord
 						}
 						else
 						{
-							text = workbookSet.턁().뽔(cellValue.큌());
+							text = workbookSet.GetLocale().뽔(cellValue.큌());
 						}
 					}
 					this.items[i] = text;

@@ -37,6 +37,8 @@ internal class OpenXmlPackage : IDisposable
 	private WriteCache writeCache;
 	private 叡<int> sheetIndexMap;
 	internal WriteState writeState;
+	/// <summary>The style tables read so far, by file index (cellXfs, fonts, fills, ...).</summary>
+	internal WorkbookPools 폕;
 
 	internal const string ChartClassId = "{78C0D931-6437-407d-A8EE-F0AAD7539E65}";
 	internal const string ImageClassId = "{D5CDD505-2E9C-101B-9397-08002B2CF9AE}";

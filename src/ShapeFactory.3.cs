@@ -854,7 +854,7 @@ internal partial class ShapeFactory
 
 				groupReader.Shape.EnsureChildShapes(_siblings);
 				groupReader.Shape._flags |= ShapeFactory.ShapeFlags.Group;
-				groupReader.Element.뽔(OpenXmlPackage.bqu, new SimpleCallback(groupReader.ReadChild));
+				groupReader.Element.ReadChildren(OpenXmlPackage.DrawingCompatibilityNamespaces, new SimpleCallback(groupReader.ReadChild));
 				groupReader.Shape._obj.SetObjType(ObjRecord.ObjType.Group);
 				groupReader.Element.GetShapeRegistry().PopOffset();
 			}

@@ -471,7 +471,7 @@ internal partial class ShapeFactory
 				state.Element = reader;
 				state.Shape = shape;
 				state.Element.ForEachAttribute(state.ReadAttribute);
-				state.Element.ReadChildren(OpenXmlPackage.FrameNamespace, state.ReadChild);
+				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespaces, state.ReadChild);
 			}
 
 			internal static void WriteGraphicFrame(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
@@ -513,17 +513,17 @@ internal partial class ShapeFactory
 				// Assumes every picture carries a PictureBlip property; a picture without one
 				// fails here before anything is written for its blip.
 				Blip blip = properties.Find(ShapeProperty.PropertyId.PictureBlip).GetBlip();
-				string relationshipId = blip.GetRelationshipId();
+				string relationshipId = blip.쀉();
 				// A new image relationship is made when the blip has none yet or when it was last
 				// related from another client. Its id and client are stored back on the blip, so
 				// later pictures in the same client that share this blip reuse the id and add no
 				// second relationship.
-				if (relationshipId == null || blip.GetClient() != shape.Client)
+				if (relationshipId == null || blip.뽔() != shape.Client)
 				{
 					relationshipId = writer.NextRelationshipId();
-					writer.AddRelationship(blip.GetPartName(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", relationshipId);
-					blip.SetRelationshipId(relationshipId);
-					blip.SetClient(shape.Client);
+					writer.CreateRelationship(blip.셳(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", relationshipId);
+					blip.뽔(relationshipId);
+					blip.뽔(shape.Client);
 				}
 				// Must come after the relationship check, so the embed id always names a
 				// relationship added to this part.
@@ -675,7 +675,7 @@ internal partial class ShapeFactory
 				{
 					state.Element.MarkUnsupported();
 				}
-				state.Element.ReadChildren(OpenXmlPackage.FramePropertiesNamespace, state.ReadChild);
+				state.Element.ReadChildren(OpenXmlPackage.ShapeNamespaces, state.ReadChild);
 			}
 
 			internal static void WriteNvGraphicFramePr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix, string ns)

@@ -958,7 +958,7 @@ internal partial class ShapeFactory
           handler.Anchor.SetPlacementFlags(placement);
           children.Add(handler.Shape);
           handler.Reader.ForEachAttribute(new SimpleCallback(handler.ReadAttribute));
-          handler.Reader.뽔(OpenXmlPackage.bqu, new SimpleCallback(handler.ReadChild));
+          handler.Reader.ReadChildren(OpenXmlPackage.DrawingCompatibilityNamespaces, new SimpleCallback(handler.ReadChild));
           handler.Anchor.Validate();
           return handler.Shape;
         }
@@ -968,7 +968,7 @@ internal partial class ShapeFactory
           ShapeCollection.ControlReaders.ControlShapeHandler handler = new ShapeCollection.ControlReaders.ControlShapeHandler();
           handler.Reader = reader;
           handler.Reader.GetShapeRegistry().Reset(false);
-          handler.Reader.뽔(OpenXmlPackage.ⱉ, new SimpleCallback(handler.ReadElement));
+          handler.Reader.ReadChildren(OpenXmlPackage.WorksheetNamespaces, new SimpleCallback(handler.ReadElement));
         }
 
         internal static void WriteControls(ShapeCollection collection, XmlPartWriter writer)

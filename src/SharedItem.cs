@@ -76,7 +76,7 @@ where TRow : SharedItem<TV, TRow>.Pool
         if (GetWorkbookSet().IsFlagSet())
         {
             base.셳 = A_0;
-            GetWorkbookSet().뽔((裨)this);
+            GetWorkbookSet().AddPendingItem((裨)this);
             A_0.AddReference();
         }
     }

@@ -116,7 +116,7 @@ internal sealed partial class CalcEngine : 鲴 {
                     // Text is compared to text through the default context using those flags; a
                     // text candidate that differs is skipped without the general comparison.
                     if (((壔.匬)candidate).짯() && ((壔.匬)lookupValue).짯()) {
-                        if (DefaultContext().뽔(ref lookupValue.dnp, ref candidate.dnp, flags)) {
+                        if (DefaultContext.뽔(ref lookupValue.dnp, ref candidate.dnp, flags)) {
                             lastError = SpreadsheetGear.ValueError.None;
                             this.PopSlot();
                             return row;
@@ -143,7 +143,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 for (int column = 0; column < columns; column++) {
                     lookupArray.쀉(ref this, 0, column, (壔.匬)candidate);
                     if (((壔.匬)candidate).짯() && ((壔.匬)lookupValue).짯()) {
-                        if (DefaultContext().뽔(ref lookupValue.dnp, ref candidate.dnp, flags)) {
+                        if (DefaultContext.뽔(ref lookupValue.dnp, ref candidate.dnp, flags)) {
                             lastError = SpreadsheetGear.ValueError.None;
                             this.PopSlot();
                             return column;
@@ -695,10 +695,10 @@ internal sealed partial class CalcEngine : 鲴 {
         }
 
         internal bool ParseLogical(ref EscapedNameBuffer text) {
-            if (DefaultContext().숨(ref text)) {
+            if (DefaultContext.숨(ref text)) {
                 return true;
             }
-            if (DefaultContext().셳(ref text)) {
+            if (DefaultContext.셳(ref text)) {
                 return false;
             }
             this.Error = SpreadsheetGear.ValueError.Value;
@@ -706,11 +706,11 @@ internal sealed partial class CalcEngine : 鲴 {
         }
 
         internal bool TryParseLogical(ref EscapedNameBuffer text, out bool value) {
-            if (DefaultContext().숨(ref text)) {
+            if (DefaultContext.숨(ref text)) {
                 return value = true;
             }
             value = false;
-            if (DefaultContext().셳(ref text)) {
+            if (DefaultContext.셳(ref text)) {
                 return true;
             }
             return false;
@@ -718,7 +718,7 @@ internal sealed partial class CalcEngine : 鲴 {
 
         internal bool TryParseDateSerial(ref EscapedNameBuffer text, ref double value) {
             int format = 0;
-            TextCursor reader = new TextCursor(DefaultContext(), text);
+            TextCursor reader = new TextCursor(DefaultContext, text);
             reader.쟐();
             // A successful parse keeps only the whole-day part of the serial.
             if (reader.뽔(ref value, ref format, this.㐐(), DateDayCount(), false)) {
@@ -729,7 +729,7 @@ internal sealed partial class CalcEngine : 鲴 {
         }
 
         internal double ParseNumber(ref EscapedNameBuffer text) {
-            TextCursor reader = new TextCursor(DefaultContext(), text);
+            TextCursor reader = new TextCursor(DefaultContext, text);
             // end is set before parsing and cleared only on failure. A plain number is tried
             // first, then a date or time.
             end = true;
@@ -748,7 +748,7 @@ internal sealed partial class CalcEngine : 鲴 {
 
         internal bool TryParseTimeFraction(ref EscapedNameBuffer text, ref double value) {
             int format = 0;
-            TextCursor reader = new TextCursor(DefaultContext(), text);
+            TextCursor reader = new TextCursor(DefaultContext, text);
             reader.쟐();
             if (reader.뽔(ref value, ref format, this.㐐(), DateDayCount(), false)) {
                 // Keeps only the fractional day. Example: 45000.75 gives 0.75.

@@ -688,7 +688,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			owner.쑇();
 			owner.흞();
 			owner.dirtyState.뽔(false);
-			GetRange().뽔(躐.AutoFilter);
+			GetRange().OnChanged(躐.AutoFilter);
 		}
 
 		internal CellRange GetRange()

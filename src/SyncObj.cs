@@ -1121,7 +1121,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CheckAccess ();
 				if (IsSingleCell ) {
 					worksheet .뽔 (ref area ,ix.AreaOperation .x01 );
-					string value =worksheet .뽔 (area .MinRow ,area .MinColumn ,DisplayMode .쀉 );
+					string value =worksheet .뽔 (area .MinRow ,area .MinColumn ,DisplayMode .Display );
 					worksheet .cjh () ;
 					return value ;
 				}

@@ -70,6 +70,8 @@ internal partial class 坪 : 鲴, IWorkbook
 
 	private CellFormat defaultFormat;
 
+	private CellStyleRecord normalStyle;
+
 	private ColorSchemeMapper theme;
 
 	private 壔.另.CellReferenceState definedNames;
@@ -77,6 +79,18 @@ internal partial class 坪 : 鲴, IWorkbook
 	private BuiltinDocumentProperties builtinProperties;
 
 	private FormatWin customProperties;
+
+	/// <summary>The workbook's shape factories, one for each drawing format.</summary>
+	private readonly ShapeFactory.DocumentContext drawings;
+
+	/// <summary>
+	/// Scratch run store over rows of the row-wide formats that a range's format edit gathers and
+	/// then folds back into a sheet (Worksheet.CellRange.CellCursor).
+	/// </summary>
+	internal CellBlock rowFormats;
+
+	/// <summary>The VBA project a macro-enabled package was read with, kept to be written back.</summary>
+	private byte[] vbaProject;
 
 	/// <summary>The workbook's window, the first of its windows.</summary>
 	internal readonly WindowInfo windowInfo;
@@ -122,6 +136,17 @@ internal partial class 坪 : 鲴, IWorkbook
 		sheetReferences = new 壔.䰚.QuoteEntry(this);
 		windowInfo = new WindowInfo(this, 0);
 		windowInfos.Add(windowInfo);
+		drawings = new ShapeFactory.DocumentContext(this);
+		rowFormats.뽔(cellFormats, (CellFormat)null, 1048575);
+	}
+
+	/// <summary>
+	/// The shape factory of the drawing format (a sheet's ClientHandle.GetFactory): made, with its
+	/// default properties, when create asks for it; else null while the workbook has none.
+	/// </summary>
+	internal ShapeFactory 뽔(WorkbookFormat format, bool create)
+	{
+		return create ? drawings.뽔(format, true) : drawings.뽔(format);
 	}
 
 	/// <summary>The workbook's windows; each worksheet keeps one window state per window.</summary>
@@ -266,19 +291,65 @@ internal partial class 坪 : 鲴, IWorkbook
 	}
 
 	/// <summary>
-	/// The workbook's default cell format: the Normal style's font and the General number format
-	/// (number format 0).
+	/// The workbook's default cell format: the Normal style's font, number format, borders and
+	/// fill, with the Normal style's format as its parent (CellFormat.InitializeDefault).
 	/// </summary>
 	internal CellFormat 뽔()
 	{
 		if (defaultFormat == null)
 		{
 			CellFormat format = cellFormats.TakeSpare();
-			format.SetFont(GetStylesInternal());
-			format.SetNumberFormat(numberFormats.GetItem(0));
+			format.InitializeDefault();
 			defaultFormat = cellFormats.Intern(format);
 		}
 		return defaultFormat;
+	}
+
+	/// <summary>
+	/// The default cell format a file gives (the first cell format of a package, the sixteenth
+	/// record of a binary file).
+	/// </summary>
+	internal void 뽔(CellFormat format)
+	{
+		defaultFormat = format;
+	}
+
+	/// <summary>
+	/// Lets visitor see, and replace, every cell format reference of the workbook's sheets and the
+	/// workbook's default format (a merged duplicate is pointed at its twin).
+	/// </summary>
+	internal void 뽔(StyleVisitor visitor)
+	{
+		for (int i = 0; i < sheetCount; i++)
+		{
+			sheets[i].VisitFormats(visitor);
+		}
+		if (defaultFormat != null)
+		{
+			visitor(ref defaultFormat);
+		}
+	}
+
+	/// <summary>
+	/// The Normal style, whose style format every new cell format starts from
+	/// (CellFormat.InitializeDefault): the Normal font, the General number format (0), no borders
+	/// and no fill. Made on first use, on a style format built here, since
+	/// CellStyleCollection.뽔(0, 0) would start from this style itself.
+	/// </summary>
+	internal CellStyleRecord 쀉()
+	{
+		if (normalStyle == null)
+		{
+			CellFormat xf = styleFormats.TakeSpare();
+			xf.Initialize(GetStylesInternal(), numberFormats.GetItem(0), borders.뽔(), fills.CreateEmpty());
+			xf = styleFormats.Intern(xf);
+			if (xf.CellStyle() == null)
+			{
+				cellStyles.뽔(xf);
+			}
+			normalStyle = xf.CellStyle();
+		}
+		return normalStyle;
 	}
 
 	/// <summary>The workbook's theme; a workbook that no file gave one has the default theme.</summary>
@@ -422,10 +493,181 @@ internal partial class 坪 : 鲴, IWorkbook
 		workbookSet.BroadcastChange(this, index);
 	}
 
+	/// <summary>
+	/// A package save begins (OpenXmlPackage.Save): the shape factories drop unused pictures,
+	/// number their shapes, and write their pictures into the package.
+	/// </summary>
+	internal void BeginWrite(OpenXmlPackage package)
+	{
+		drawings.셳();
+		drawings.삾();
+		drawings.뽔(package);
+	}
+
+	/// <summary>The save has ended, written or not: the pictures forget their package parts.</summary>
+	internal void EndWrite()
+	{
+		drawings.뽔();
+		drawings.쀉();
+	}
+
+	/// <summary>
+	/// Whether the package gets a core properties part: the built-in properties first take their
+	/// defaults (BuiltinDocumentProperties.SetDefaults, with the same two flags).
+	/// </summary>
+	internal bool HasCoreProperties(bool notify, bool saving)
+	{
+		BuiltinDocumentProperties properties = ㇱ();
+		properties.SetDefaults(notify, saving);
+		return !properties.IsEmpty();
+	}
+
+	internal void WriteCoreProperties(XmlPartWriter writer)
+	{
+		ㇱ().Write(writer);
+	}
+
+	internal void WriteCustomProperties(XmlPartWriter writer)
+	{
+		ㄼ().Write(writer);
+	}
+
+	/// <summary>
+	/// The workbook element of workbook.xml, its children in the schema's order: the 1904 date
+	/// system, the window's active tab, the sheets (each with the relationship id that
+	/// OpenXmlPackage gives the part of sheet i), then the defined names.
+	/// </summary>
+	internal void WriteWorkbookElement(XmlPartWriter writer)
+	{
+		System.Xml.XmlWriter xmlWriter = writer.GetXmlWriter();
+		xmlWriter.WriteStartElement("workbook", OpenXmlPackage.WorksheetNamespace);
+		xmlWriter.WriteAttributeString("xmlns", "r", null, OpenXmlPackage.RelationshipsNamespace);
+		if (Date1904)
+		{
+			writer.WriteStartElement("workbookPr");
+			writer.WriteBoolAttribute("date1904", true);
+			writer.WriteEndElement();
+		}
+		writer.WriteStartElement("bookViews");
+		writer.WriteStartElement("workbookView");
+		if (windowInfo.종() != 0)
+		{
+			writer.WriteIntAttribute("activeTab", windowInfo.종());
+		}
+		writer.WriteEndElement();
+		writer.WriteEndElement();
+		writer.WriteStartElement("sheets");
+		for (int i = 0; i < sheetCount; i++)
+		{
+			Worksheet sheet = sheets[i];
+			writer.WriteStartElement("sheet");
+			writer.WriteAttribute("name", sheet.Name);
+			writer.WriteIntAttribute("sheetId", i + 1);
+			if (sheet.Visible == SheetVisibility.Hidden)
+			{
+				writer.WriteAttribute("state", "hidden");
+			}
+			else if (sheet.Visible == SheetVisibility.VeryHidden)
+			{
+				writer.WriteAttribute("state", "veryHidden");
+			}
+			writer.WriteAttribute("r", "id", OpenXmlPackage.RelationshipsNamespace, writer.GetPackageWriter().FormatRelationshipId(i));
+			writer.WriteEndElement();
+		}
+		writer.WriteEndElement();
+		GetDefinedNamesInternal().Save(writer);
+		xmlWriter.WriteEndElement();
+	}
+
+	/// <summary>Whether the workbook holds a VBA project (read from a macro-enabled package).</summary>
+	internal bool HasVbaProject()
+	{
+		return vbaProject != null;
+	}
+
+	internal void WriteVbaProject(System.IO.Stream stream)
+	{
+		stream.Write(vbaProject, 0, vbaProject.Length);
+	}
+
 	/// <summary>Selects sheet (Worksheet.Select): it becomes the active sheet of the workbook's window.</summary>
 	internal void 뽔(Worksheet sheet)
 	{
 		windowInfo.ActiveSheet = sheet;
+	}
+
+	/// <summary>
+	/// Once sheets are deleted or hidden, each window's active sheet is again a visible sheet.
+	/// </summary>
+	internal void 톶()
+	{
+		foreach (WindowInfo window in windowInfos)
+		{
+			window.EnsureVisibleActiveSheet();
+		}
+	}
+
+	/// <summary>
+	/// The workbook is about to change (its sheets copied, deleted or moved): the set's command
+	/// manager, if one is attached, is told.
+	/// </summary>
+	internal void 뽔(酤 change)
+	{
+		workbookSet.GetActiveCommandManager()?.OnWorkbookChanging(this, change);
+	}
+
+	/// <summary>The workbook was changed by an edit (its sheets, its document properties): told as 뽔(邯).</summary>
+	internal void 쀉(邯 change)
+	{
+		뽔(change);
+	}
+
+	/// <summary>
+	/// The workbook has changed, also where a save or a print brings its document properties up to
+	/// date: the set's command manager, if one is attached, is told.
+	/// </summary>
+	internal void 뽔(邯 change)
+	{
+		workbookSet.GetActiveCommandManager()?.OnWorkbookChanged(this, change);
+	}
+
+	/// <summary>A sheet's settings changed (Worksheet.뽔(迺)); the command manager is told.</summary>
+	internal void 뽔(Worksheet sheet, 迺 change)
+	{
+		workbookSet.GetActiveCommandManager()?.OnSheetChanged(sheet, change);
+	}
+
+	internal void 뽔(IRange range, 躐 change)
+	{
+		workbookSet.GetActiveCommandManager()?.OnRangeChanged(range, change);
+	}
+
+	internal void 뽔(SpreadsheetGear.Charts.IChart chart, 跛 change)
+	{
+		workbookSet.GetActiveCommandManager()?.OnChartChanged(chart, change);
+	}
+
+	internal void 뽔(IShapeList shapes, ShapeChange change)
+	{
+		workbookSet.GetActiveCommandManager()?.OnShapeChanged(shapes, change);
+	}
+
+	/// <summary>The value of a cell of sheet changed (Worksheet.OnCellChanged).</summary>
+	internal void 뽔(Worksheet sheet, int row, int column, bool fireRangeChanged)
+	{
+		workbookSet.GetActiveCommandManager()?.OnValueChanged(sheet, row, column, fireRangeChanged);
+	}
+
+	/// <summary>The values of an area of sheet changed (Worksheet.OnAreaChanged).</summary>
+	internal void 뽔(Worksheet sheet, int row1, int column1, int row2, int column2, bool fireRangeChanged)
+	{
+		workbookSet.GetActiveCommandManager()?.OnValueChanged(sheet, row1, column1, row2, column2, fireRangeChanged);
+	}
+
+	/// <summary>A sheet window's state changed (Worksheet.OnActiveCellChanged).</summary>
+	internal void 뽔(Worksheet.ActiveCellState window, 鎃 change)
+	{
+		workbookSet.GetActiveCommandManager()?.OnWorksheetWindowInfoChanged(window, change);
 	}
 
 	private string GetUniqueSheetName()
@@ -630,6 +872,32 @@ internal partial class 坪 : 鲴, IWorkbook
 		internal int 종()
 		{
 			return activeSheet;
+		}
+
+		/// <summary>
+		/// Moves the active sheet off a deleted or hidden sheet: to the first visible sheet from its
+		/// place on, else to the last visible sheet before it.
+		/// </summary>
+		internal void EnsureVisibleActiveSheet()
+		{
+			int count = workbook.sheetCount;
+			int start = Math.Min(activeSheet, count - 1);
+			for (int i = start; i < count; i++)
+			{
+				if (workbook.sheets[i].Visible == SheetVisibility.Visible)
+				{
+					activeSheet = i;
+					return;
+				}
+			}
+			for (int i = start - 1; i >= 0; i--)
+			{
+				if (workbook.sheets[i].Visible == SheetVisibility.Visible)
+				{
+					activeSheet = i;
+					return;
+				}
+			}
 		}
 
 		public ISheet ActiveSheet

@@ -44,6 +44,15 @@ internal enum 账
 }
 
 /// <summary>
+/// What is about to change in a workbook, as its changing notification (坪.뽔(酤)) tells the
+/// command manager: 뽔, its sheets (copied, deleted or moved).
+/// </summary>
+internal enum 酤
+{
+	뽔
+}
+
+/// <summary>
 /// The command manager (a view's host) attached to a workbook set: told of changes, of the end of
 /// calculations and of the lock's release.
 /// </summary>
@@ -82,6 +91,29 @@ internal interface ᵰ
 
 	/// <summary>Sets up the image handler that drawing uses.</summary>
 	void 蛓();
+
+	/// <summary>A workbook is about to change (坪.뽔(酤)).</summary>
+	void OnWorkbookChanging(坪 workbook, 酤 change);
+
+	/// <summary>A workbook has changed (坪.쀉(邯), 坪.뽔(邯)).</summary>
+	void OnWorkbookChanged(坪 workbook, 邯 change);
+
+	/// <summary>A sheet's settings have changed.</summary>
+	void OnSheetChanged(Worksheet sheet, 迺 change);
+
+	void OnRangeChanged(SpreadsheetGear.IRange range, 躐 change);
+
+	void OnChartChanged(SpreadsheetGear.Charts.IChart chart, 跛 change);
+
+	void OnShapeChanged(IShapeList shapes, ShapeChange change);
+
+	/// <summary>The value of a cell has changed; fireRangeChanged asks for a range change as well.</summary>
+	void OnValueChanged(Worksheet sheet, int row, int column, bool fireRangeChanged);
+
+	/// <summary>The values of an area have changed.</summary>
+	void OnValueChanged(Worksheet sheet, int row1, int column1, int row2, int column2, bool fireRangeChanged);
+
+	void OnWorksheetWindowInfoChanged(SpreadsheetGear.IWorksheetWindowInfo windowInfo, 鎃 change);
 }
 
 /// <summary>

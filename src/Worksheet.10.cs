@@ -1064,7 +1064,7 @@ internal partial class Worksheet {
 								writer.WriteStartElement("x14", "cfIcon");
 								string value = (icon.삾() == Icon.NoCellIcon) ? "NoIcons" : 脡.IconSetNames.뽔(icon.쀉());
 								writer.WriteAttribute("iconSet", value);
-								writer.삾("iconId", icon.뽔());
+								writer.WriteIntAttribute("iconId", icon.뽔());
 								writer.WriteEndElement();
 							}
 						}

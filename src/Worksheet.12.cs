@@ -19,7 +19,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				this.CheckAccess();
 				this.뽔(true, false, false, true, 鸞.뽔);
-				ChangeFlags changes = ChangeFlags.None;
+				躐 changes = 躐.뽔;
 				int row = area.MinRow;
 				int column = area.MinColumn;
 				bool changed;
@@ -46,7 +46,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					worksheet.SetValue(row, column, value, out changed, this);
 					this.UpdateChanges(changed, ref changes);
 				}
-				this.NotifyChanged(changes);
+				this.OnChanged(changes);
 			}
 		}
 
@@ -79,7 +79,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					if (flag)
 					{
-						this.NotifyChanged(ChangeFlags.Formats);
+						this.OnChanged(躐.셳);
 					}
 				}
 				else
@@ -146,7 +146,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// Wrapping changes row heights, so auto row heights are recomputed before
 					// change notification.
 					this.UpdateAutoHeights();
-					this.NotifyChanged(ChangeFlags.Formats);
+					this.OnChanged(躐.셳);
 				}
 			}
 		}
@@ -269,9 +269,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 			case SpreadsheetGear.AutoFillType.FillCopy:
 			{
-				// Deferred collects the change flags from the copies, and target.NotifyChanged at
+				// The change kind starts as values and collects the kinds of the copies; target.OnChanged at
 				// the end of the method reports them once.
-				ChangeFlags changes = ChangeFlags.Deferred;
+				躐 changes = 躐.쀉;
 				if (direction == DataSeriesFiller.FillDirection.Down || direction == DataSeriesFiller.FillDirection.Right)
 				{
 					worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, true, false);
@@ -392,7 +392,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				filler.Fill(worksheet, area, rect, direction, type, date, trend);
 			}
 			worksheet.MarkColumnsChanged(target.area.MinColumn, target.area.MaxColumn, false);
-			target.NotifyChanged(ChangeFlags.Values);
+			target.OnChanged(躐.쀉);
 		}
 
 		private void CheckNoAutoFilter()
@@ -413,7 +413,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			DataSeriesFiller filler = default(DataSeriesFiller);
 			filler.Fill(worksheet, area, fillDown ? DataSeriesFiller.FillDirection.Down : DataSeriesFiller.FillDirection.Right, type, date, step, stop, trend);
 			worksheet.MarkColumnsChanged(area.MinColumn, area.MaxColumn, false);
-			this.NotifyChanged(ChangeFlags.Values);
+			this.OnChanged(躐.쀉);
 		}
 
 		public void FillDown()
@@ -739,13 +739,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			compiler.state.Exit();
 			if (this.IsColumnRange())
 			{
-				worksheet.UpdateColumnLayout();
+				worksheet.RefreshIfPending();
 			}
 			else if (flagsCleared)
 			{
-				worksheet.UpdateRowLayout();
+				worksheet.RefreshFiltersIfNeeded();
 			}
-			this.NotifyChanged(ChangeFlags.FormatsAndSizes);
+			this.OnChanged(躐.얱);
 		}
 
 		internal void RefreshAreas()
@@ -787,7 +787,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				this.RemoveHyperlinks();
 			}
-			this.NotifyChanged(ChangeFlags.Values);
+			this.OnChanged(躐.쀉);
 			this.UpdateAutoFilter();
 		}
 
@@ -887,7 +887,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			this.CheckAccess();
 			this.ClearContentsCore();
-			this.NotifyChanged(ChangeFlags.Values);
+			this.OnChanged(躐.쀉);
 			this.UpdateAutoFilter();
 		}
 
@@ -911,7 +911,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				worksheet.UpdateRulesRange(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 				worksheet.ClearCellsInternal(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, this.IsRowRange() || rect.SpansAllColumns, this.IsColumnRange() || rect.SpansAllRows, true, false, true);
 			}
-			this.NotifyChanged(ChangeFlags.Formats);
+			this.OnChanged(躐.셳);
 			this.UpdateAutoFilter();
 		}
 
@@ -926,7 +926,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				this.Recalculate(true);
 			}
-			ChangeFlags changes = ChangeFlags.None;
+			躐 changes = 躐.뽔;
 			// The batch scope is always ended, even when a copy throws.
 			worksheet.batchScope.Begin();
 			try
@@ -945,9 +945,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						continue;
 					}
 					bool skip;
-					// AdjustDestination can resize rect to match the source, or mark the area to
+					// FitDestination can resize rect to match the source, or mark the area to
 					// be skipped. Merges it removed are restored after the copy.
-					bool restoreMerges = this.AdjustDestination(ref rect, false, out skip);
+					bool restoreMerges = this.FitDestination(ref rect, false, out skip);
 					if (!skip)
 					{
 						target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, false, false);
@@ -962,18 +962,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				worksheet.batchScope.End();
 			}
-			target.NotifyChanged(changes);
+			target.OnChanged(changes);
 		}
 
 		public void Copy(SpreadsheetGear.IRange destination, SpreadsheetGear.PasteType pasteType, SpreadsheetGear.PasteOperation pasteOperation, bool skipBlanks, bool transpose)
 		{
 			this.CheckAccess();
-			this.CopyCore(destination, pasteType, pasteOperation, skipBlanks, transpose, (CellRange)null);
+			this.CopySpecial(destination, pasteType, pasteOperation, skipBlanks, transpose, (CellRange)null);
 		}
 
 		private void Recalculate(bool value)
 		{
-			worksheet.Recalculate(value, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
+			worksheet.InvalidateColumns(value, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 		}
 	}
 }

@@ -118,7 +118,7 @@ internal partial class Worksheet
                 // and only then is a recalculation run.
                 bool changed = new SortItem.SortComparer(worksheet, area, orientation, caseSensitive, keys).Sort(ref formulasMoved);
                 worksheet.MarkColumnsChanged(area.MinColumn, area.MaxColumn, changed);
-                OnChanged(RangeChange.Content);
+                OnChanged(躐.쀉);
                 if (formulasMoved)
                     GetCalculation().Recalculate(CalcReason.Sort);
             }
@@ -184,7 +184,7 @@ internal partial class Worksheet
             worksheet.MarkColumnsChanged(firstColumn, lastColumn, true);
             Formulas.Formula2 formula = ((戅)worksheet).GetFormulaFactory().CreateTableFormula(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
             worksheet.SetTableFormula(formula, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, true);
-            OnChanged(RangeChange.Content);
+            OnChanged(躐.쀉);
         }
 
         public void Ungroup() {
@@ -429,7 +429,7 @@ internal partial class Worksheet
         }
         internal void CopyFrom(CellRange source) {
             꼖 workbookSet = worksheet.ckb;
-            if (source.GetWorkbookSet() == workbookSet && workbookSet.Contains((IWorkbook)source.worksheet.ckd) && source.worksheet.ckd.ContainsSheet(source.worksheet))
+            if (source.GetWorkbookSet() == workbookSet && workbookSet.ContainsWorkbook((IWorkbook)source.worksheet.ckd) && source.worksheet.ckd.ContainsSheet(source.worksheet))
             {
                 Formulas.RangeCopier copier = new Formulas.RangeCopier(source.worksheet, source.area.MinRow, source.area.MinColumn, source.area.MaxRow, source.area.MaxColumn, worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
                 copier.Copy();
@@ -550,7 +550,7 @@ internal partial class Worksheet
             }
             if (!changed)
                 throw new InvalidOperationException("Outline level cannot be set " + (delta > 0 ? "higher." : "lower."));
-            OnChanged(RangeChange.Outline);
+            OnChanged(躐.祲);
         }
         /// <summary>
         /// Each area is handled on its own. Any old merges that overlap the area are removed first,
@@ -597,7 +597,7 @@ internal partial class Worksheet
                             // before the other cells are cleared, so the merged cell keeps that
                             // value.
                             if (firstRow != rect.MinRow || firstColumn != rect.MinColumn) {
-                                RangeChange change = RangeChange.None;
+                                躐 change = 躐.뽔;
                                 worksheet.CopyRange(worksheet, firstRow, firstColumn, firstRow, firstColumn, rect.MinRow, rect.MinColumn, rect.MinRow, rect.MinColumn, true, false, false, true, true, false, false,
                                     PasteOperation.None, false, ref change, false, true, true, true, false);
                             }
@@ -611,9 +611,9 @@ internal partial class Worksheet
                 }
             }
             while (++index < GetAreaCount());
-            OnChanged(RangeChange.Content);
+            OnChanged(躐.쀉);
         }
-        internal void OnChanged(RangeChange change) {
+        internal void OnChanged(躐 change) {
             worksheet.OnRangeChanged((IRange)this, change);
         }
         internal void NotifyUsed() {
@@ -723,7 +723,7 @@ internal partial class Worksheet
                     first = false;
                 else
                     writer.GetXmlWriter().WriteString(" ");
-                writer.WriteText(workbookSet.FormatAddress(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn));
+                writer.WriteText(workbookSet.GetRangeAddress(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn).ToString());
             }
         }
         /// <summary>
@@ -923,7 +923,7 @@ internal partial class Worksheet
                 column = areas[areaIndex].MinColumn;
                 lastColumn = areas[areaIndex].MaxColumn;
             }
-            OnChanged(RangeChange.Size);
+            OnChanged(躐.쎒);
         }
         /// <summary>
         /// The mask -8 keeps every bit except the low three, so level should be in the range 0 to
@@ -1011,7 +1011,7 @@ internal partial class Worksheet
                 row = areas[areaIndex].MinRow;
                 lastRow = areas[areaIndex].MaxRow;
             }
-            OnChanged(RangeChange.Size);
+            OnChanged(躐.쎒);
         }
         private RangeKind Kind {
             get { return (RangeKind)area.Min.OutlineLevel; }

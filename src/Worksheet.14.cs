@@ -138,7 +138,7 @@ internal partial class Worksheet
 				get
 				{
 					Refresh();
-					return color.ToColor(range.worksheet.workbook, true);
+					return color.ToColor(range.worksheet.ckd, true);
 				}
 				// Every collection-level setter checks editability first, then selects the four
 				// outer and two inside edges. Diagonals are left unchanged.
@@ -166,7 +166,7 @@ internal partial class Worksheet
 				get
 				{
 					Refresh();
-					return color.ToColorIndex(range.worksheet.workbook, true);
+					return color.ToColorIndex(range.worksheet.ckd, true);
 				}
 				set
 				{
@@ -330,7 +330,7 @@ internal partial class Worksheet
 				var bottomIndex = BordersIndex.InsideHorizontal;
 				var leftIndex = BordersIndex.InsideVertical;
 				var rightIndex = BordersIndex.InsideVertical;
-				if (row == area.GetFirstRow())
+				if (row == area.MinRow)
 				{
 					Merge(top);
 					// An outer side also reads the adjoining cell's opposite border. If that one
@@ -343,7 +343,7 @@ internal partial class Worksheet
 					}
 					topIndex = BordersIndex.EdgeTop;
 				}
-				if (row == area.GetLastRow())
+				if (row == area.MaxRow)
 				{
 					Merge(bottom);
 					if (row < 1048575)
@@ -352,7 +352,7 @@ internal partial class Worksheet
 					}
 					bottomIndex = BordersIndex.EdgeBottom;
 				}
-				if (column == area.GetFirstColumn())
+				if (column == area.MinColumn)
 				{
 					Merge(left);
 					if (column > 0)
@@ -361,7 +361,7 @@ internal partial class Worksheet
 					}
 					leftIndex = BordersIndex.EdgeLeft;
 				}
-				if (column == area.GetLastColumn())
+				if (column == area.MaxColumn)
 				{
 					Merge(right);
 					if (column < 16383)
@@ -398,17 +398,17 @@ internal partial class Worksheet
 				{
 					edges[i].hasValue = false;
 				}
-				sheet.workbook.GetCellFormats();
+				sheet.ckd.헴();
 				int areaCount = range.GetAreaCount();
 				for (int i = 0; i < areaCount; i++)
 				{
 					// Area 0 is taken from range.area and the others from GetAreas().
 					GridRect area = ((i != 0) ? range.GetAreas()[i] : range.area);
-					int lastColumn = area.GetLastColumn(), firstColumn = area.GetFirstColumn();
+					int lastColumn = area.MaxColumn, firstColumn = area.MinColumn;
 					for (int column = firstColumn; column <= lastColumn; column++)
 					{
-						int row = area.GetFirstRow();
-						int lastRow = area.GetLastRow();
+						int row = area.MinRow;
+						int lastRow = area.MaxRow;
 						CellFormat format = sheet.GetFormat(row, column);
 						CollectCell(format, area, row, column);
 						// The first and last rows are always collected, and each only once. A
@@ -426,20 +426,20 @@ internal partial class Worksheet
 								// read the neighbouring column, so the jump is cut short at that
 								// column's next change too. Without this, a neighbour border that
 								// changes inside the skipped run would be missed.
-								sheet.NextFormatRow(ref nextRow, column);
-								if (column == area.GetFirstColumn() && column != 0)
+								sheet.NextFormatChange(ref nextRow, column);
+								if (column == area.MinColumn && column != 0)
 								{
 									int leftRow = row;
-									sheet.NextFormatRow(ref leftRow, column - 1);
+									sheet.NextFormatChange(ref leftRow, column - 1);
 									if (leftRow < nextRow)
 									{
 										nextRow = leftRow;
 									}
 								}
-								if (column == area.GetLastColumn() && column != 16383)
+								if (column == area.MaxColumn && column != 16383)
 								{
 									int rightRow = row;
-									sheet.NextFormatRow(ref rightRow, column + 1);
+									sheet.NextFormatChange(ref rightRow, column + 1);
 									if (rightRow < nextRow)
 									{
 										nextRow = rightRow;
@@ -457,7 +457,7 @@ internal partial class Worksheet
 
 			private void BeginEdit()
 			{
-				range.EnsureEditable();
+				range.CheckAccess();
 			}
 
 			private void MergeNeighbor(ref BorderLine line, int row, int column, BordersIndex index)
@@ -465,7 +465,7 @@ internal partial class Worksheet
 				CellRange owner = range;
 				CellFormat format = owner.worksheet.GetFormat(row, column);
 				BorderLine neighbor = format.Borders()[index];
-				int order = neighbor.Compare(false, line, false, owner.worksheet.workbook);
+				int order = neighbor.Compare(false, line, false, owner.worksheet.ckd);
 				if (order > 0)
 				{
 					line = neighbor;
@@ -505,7 +505,7 @@ internal partial class Worksheet
 					get
 					{
 						Refresh();
-						return color.ToColor(borders.range.worksheet.workbook, true);
+						return color.ToColor(borders.range.worksheet.ckd, true);
 					}
 					set
 					{
@@ -531,7 +531,7 @@ internal partial class Worksheet
 					get
 					{
 						Refresh();
-						return color.ToColorIndex(borders.range.worksheet.workbook, true);
+						return color.ToColorIndex(borders.range.worksheet.ckd, true);
 					}
 					set
 					{
@@ -769,7 +769,7 @@ internal partial class Worksheet
 			/// </summary>
 			internal void Apply(CellRange range)
 			{
-				range.BeginChange(false, false, false, true, ChangeScope.Formats);
+				range.뽔(false, false, false, true, 鸞.쀉);
 				CellCursor cursor = new CellCursor(range, true);
 				while (cursor.GetCurrentCell() != null)
 				{
@@ -779,50 +779,50 @@ internal partial class Worksheet
 					int row = cursor.GetColumn();
 					if (cursor.Area.ContainsRow(row))
 					{
-						if (column <= cursor.Area.GetFirstColumn())
+						if (column <= cursor.Area.MinColumn)
 						{
 							if (cursor.GetRowOnEdge() ? insideVertical : edgeLeft)
 							{
 								ApplyEdge(ref cursor, BordersIndex.EdgeLeft);
 							}
 						}
-						else if (column <= cursor.Area.GetLastColumn() && insideVertical)
+						else if (column <= cursor.Area.MaxColumn && insideVertical)
 						{
 							ApplyEdge(ref cursor, BordersIndex.EdgeLeft);
 						}
-						if (column >= cursor.Area.GetLastColumn())
+						if (column >= cursor.Area.MaxColumn)
 						{
 							if (cursor.GetRowOnEdge() ? insideVertical : edgeRight)
 							{
 								ApplyEdge(ref cursor, BordersIndex.EdgeRight);
 							}
 						}
-						else if (column >= cursor.Area.GetFirstColumn() && insideVertical)
+						else if (column >= cursor.Area.MinColumn && insideVertical)
 						{
 							ApplyEdge(ref cursor, BordersIndex.EdgeRight);
 						}
 					}
 					if (cursor.Area.ContainsColumn(column))
 					{
-						if (row <= cursor.Area.GetFirstRow())
+						if (row <= cursor.Area.MinRow)
 						{
 							if (cursor.GetContinuesBeyondArea() ? insideHorizontal : edgeTop)
 							{
 								ApplyEdge(ref cursor, BordersIndex.EdgeTop);
 							}
 						}
-						else if (row <= cursor.Area.GetLastRow() && insideHorizontal)
+						else if (row <= cursor.Area.MaxRow && insideHorizontal)
 						{
 							ApplyEdge(ref cursor, BordersIndex.EdgeTop);
 						}
-						if (row >= cursor.Area.GetLastRow())
+						if (row >= cursor.Area.MaxRow)
 						{
 							if (cursor.GetContinuesBeyondArea() ? insideHorizontal : edgeBottom)
 							{
 								ApplyEdge(ref cursor, BordersIndex.EdgeBottom);
 							}
 						}
-						else if (row >= cursor.Area.GetFirstRow() && insideHorizontal)
+						else if (row >= cursor.Area.MinRow && insideHorizontal)
 						{
 							ApplyEdge(ref cursor, BordersIndex.EdgeBottom);
 						}
@@ -840,7 +840,7 @@ internal partial class Worksheet
 					}
 					cursor.MoveNext();
 				}
-				range.EndChange(ChangeKind.Borders);
+				range.OnChanged(躐.FormatAndBorders);
 			}
 
 			internal void Set(毫 value)
@@ -976,7 +976,7 @@ internal partial class Worksheet
 				var characters = owner as CellFormatAccess.CharacterRange;
 				source = access;
 				CellRange range = owner.ㄼ();
-				range.BeginChange(false, false, false, true, ChangeScope.Formats);
+				range.뽔(false, false, false, true, 鸞.쀉);
 				usesCellCursor = false;
 				cellCursor = default(CellCursor);
 				textRunReader = default(CellFormatAccess.CharacterRange.FontRunEditor);
@@ -1061,8 +1061,8 @@ internal partial class Worksheet
 						// Here column steps through rows and row through columns, as the
 						// assignments show. column starts one before the first row because the
 						// scan pre-increments it.
-						column = currentArea.GetFirstRow() - 1;
-						row = currentArea.GetFirstColumn();
+						column = currentArea.MinRow - 1;
+						row = currentArea.MinColumn;
 					}
 				}
 				if (source != null)
@@ -1075,12 +1075,12 @@ internal partial class Worksheet
 					while (true)
 					{
 						Worksheet sheet = source.ㄼ().worksheet;
-						if (row < sheet.cellColumns.Length)
+						if (row < sheet.ckf.Length)
 						{
 							// The scan stops at the last stored row of that column. Example: for
 							// area rows 0..99 and a column with 10 stored rows, only rows 0..9 are
 							// scanned.
-							int last = Math.Min(currentArea.GetLastRow(), sheet.cellColumns[row].GetRowCount() - 1);
+							int last = Math.Min(currentArea.MaxRow, sheet.ckf[row].GetRowLimit() - 1);
 							while (++column <= last)
 							{
 								if (TryLoadTextCell())
@@ -1093,9 +1093,9 @@ internal partial class Worksheet
 						{
 							// Past the last stored column, the scan jumps to the area's last
 							// column so the increment below moves on to the next area.
-							row = currentArea.GetLastColumn();
+							row = currentArea.MaxColumn;
 						}
-						if (++row > currentArea.GetLastColumn())
+						if (++row > currentArea.MaxColumn)
 						{
 							areaIndex++;
 							GridRect[] areas = source.ㄼ().GetAreas();
@@ -1106,9 +1106,9 @@ internal partial class Worksheet
 								return;
 							}
 							currentArea = areas[areaIndex];
-							row = currentArea.GetFirstColumn();
+							row = currentArea.MinColumn;
 						}
-						column = currentArea.GetFirstRow() - 1;
+						column = currentArea.MinRow - 1;
 					}
 				}
 				textRunReader.MoveNext();
@@ -1183,12 +1183,12 @@ internal partial class Worksheet
 				columnIndex = (column = 0);
 				rowOnEdge = (continuesBeyondArea = false);
 				hasWritten = false;
-				phase = WriteStep.Start;
+				phase = WriteStep.Cells;
 				Area = default(GridRect);
 				formatCache = null;
 				cellCache = null;
 				currentCell = null;
-				cellFactory = range.worksheet.workbook.GetCellFormats();
+				cellFactory = range.worksheet.ckd.헴();
 				Start();
 			}
 
@@ -1261,7 +1261,7 @@ internal partial class Worksheet
 						return;
 					}
 				}
-				CellFormat rowFormat = GetWorksheet().workbook.rowFormats.Get(GetColumn());
+				CellFormat rowFormat = GetWorksheet().ckd.rowFormats.Get(GetColumn());
 				if (rowFormat != null && rowFormat != currentCell)
 				{
 					GetEditableCell();
@@ -1278,7 +1278,7 @@ internal partial class Worksheet
 				{
 					return formatCache;
 				}
-				return formatCache = owner.worksheet.workbook.GetFonts().CreateCopy(currentCell.Font());
+				return formatCache = owner.worksheet.ckd.GetFonts().CreateCopy(currentCell.Font());
 			}
 
 			internal CellFormat GetEditableCell()
@@ -1312,6 +1312,314 @@ internal partial class Worksheet
 				{
 					currentCell = sheet.cellFormats.Get(column);
 				}
+			}
+
+			/// <summary>
+			/// Writes the edited copy of the current cell back (interned), then advances. Here
+			/// columnIndex is the column and column the row (as in Apply). A run of cells sharing
+			/// one format is written in one step; at the end of an area the next area starts.
+			/// </summary>
+			internal void MoveNext()
+			{
+				Worksheet sheet = owner.worksheet;
+				// A font edit is merged into the cell format before the write and is then
+				// dropped, so each font is applied only once.
+				if (formatCache != null)
+				{
+					GetEditableCell().SetFont(sheet.ckd.GetFonts().Intern(formatCache));
+					cellCache.SetApplyFont(true);
+					formatCache = null;
+				}
+				// A cell format is passed through the pool before it is stored.
+				if (cellCache != null)
+				{
+					cellCache = cellFactory.Intern(cellCache);
+				}
+				int last;
+				switch (phase)
+				{
+					case WriteStep.Cells:
+					{
+						int first, end;
+						CellFormat baseFormat;
+						CellFormat blockFormat = null;
+						sheet.cellFormats.TryGetRun(column, out first, out end, out baseFormat);
+						// The run written in one step is the narrowest of the row-format run, the
+						// cell block's own run and the area-cell run, so one format applies over
+						// the whole span.
+						last = System.Math.Min(end, Area.MaxRow);
+						if (columnIndex < sheet.cellBlocks.Length)
+						{
+							sheet.cellBlocks[columnIndex].TryGetRun(column, out first, out end, out blockFormat);
+							if (end < last)
+							{
+								last = end;
+							}
+						}
+						if (rowOnEdge)
+						{
+							sheet.ckd.rowFormats.TryGetRun(column, out first, out end, out baseFormat);
+							if (end < last)
+							{
+								last = end;
+							}
+						}
+						if (baseFormat == null)
+						{
+							baseFormat = sheet.columnStyles.Get(columnIndex);
+						}
+						// While this flag is set, a run of several rows is cut so that the first
+						// row is written alone and the run stops one row before the last row. For
+						// example, with bounds 2..10, a run 2..8 becomes 2..2 and a run 5..10
+						// becomes 5..9.
+						if (useAllCells && last > column)
+						{
+							if (column <= Area.MinRow)
+							{
+								last = column;
+							}
+							else if (last >= Area.MaxRow)
+							{
+								last = System.Math.Max(column, Area.MaxRow - 1);
+							}
+						}
+						// A pending format is only written when it differs from the underlying
+						// base format. If it equals the base and the block holds its own entry,
+						// that entry is cleared instead, so the cell falls back to the base.
+						if (cellCache != null)
+						{
+							if (!ReferenceEquals(cellCache, baseFormat))
+							{
+								sheet.EnsureColumn(columnIndex);
+								sheet.cellBlocks[columnIndex].SetRange(column, last, cellCache);
+								sheet.PromoteTrailingFormat(ref sheet.cellBlocks[columnIndex], columnIndex);
+								hasWritten = true;
+							}
+							else if (blockFormat != null)
+							{
+								sheet.cellBlocks[columnIndex].ClearRange(column, last);
+								hasWritten = true;
+							}
+							cellCache = null;
+						}
+						else if (ReferenceEquals(blockFormat, baseFormat))
+						{
+							sheet.cellBlocks[columnIndex].ClearRange(column, last);
+							hasWritten = true;
+						}
+						column = last + 1;
+						// Past the last row of the area the walk moves to the next column;
+						// otherwise it goes on down the same column from the row after the run.
+						if (column <= Area.MaxRow)
+						{
+							currentCell = sheet.GetFormat(column, columnIndex);
+							ApplyRowFormat();
+							return;
+						}
+						columnIndex++;
+						if (columnIndex <= Area.MaxColumn)
+						{
+							bool pastEnd = false;
+							// If nothing was written in the previous column, that column lies
+							// beyond the stored blocks, and it shares its column style with this
+							// one, the whole run of identical columns is skipped in one step.
+							if (!hasWritten && columnIndex - 1 >= sheet.cellBlocks.Length && ReferenceEquals(sheet.columnStyles.Get(columnIndex - 1), sheet.columnStyles.Get(columnIndex)))
+							{
+								int next = sheet.columnStyles.NextChange(columnIndex);
+								if (useAllCells)
+								{
+									// While this flag is set, a skipped run is cut short so that
+									// the first column, and the column before the last, are still
+									// visited one at a time.
+									if (columnIndex <= Area.MinColumn + 1)
+									{
+										next = columnIndex;
+									}
+									else if (next >= Area.MaxColumn - 1)
+									{
+										next = System.Math.Max(columnIndex, Area.MaxColumn - 1);
+									}
+								}
+								// The jump may land past the last column of the area; pastEnd
+								// then sends the cursor on to the next area.
+								columnIndex = next;
+								pastEnd = next > Area.MaxColumn;
+							}
+							if (!pastEnd)
+							{
+								hasWritten = false;
+								column = Area.MinRow;
+								currentCell = sheet.GetFormat(column, columnIndex);
+								ApplyRowFormat();
+								return;
+							}
+						}
+						// Area-wide row formats gathered during this pass are folded back into the
+						// row formats over the area's rows, and the scratch store is then cleared.
+						if (rowOnEdge)
+						{
+							sheet.cellFormats.뽔(ref sheet.ckd.rowFormats, Area.MinRow, Area.MaxRow, Area.MinRow, Area.MaxRow);
+							sheet.ckd.rowFormats.Reset();
+						}
+						Start();
+						return;
+					}
+					case WriteStep.Rows:
+						// The row-format phase steps over runs of rows that share one stored
+						// format. A run ends one row before the index returned for the next
+						// change.
+						last = sheet.cellFormats.NextChange(column) - 1;
+						if (useAllCells && last > column)
+						{
+							if (column <= Area.MinRow)
+							{
+								last = column;
+							}
+							else if (last >= Area.MaxRow)
+							{
+								last = System.Math.Max(column, Area.MaxRow - 1);
+							}
+						}
+						if (cellCache == null)
+						{
+							cellCache = sheet.cellFormats.Get(column);
+						}
+						if (cellCache != null)
+						{
+							// The row format is only recorded in the area-cell store when the
+							// column styles are not all that format.
+							if (!sheet.HasUniformColumnStyle(cellCache))
+							{
+								sheet.ckd.rowFormats.SetRange(column, last, cellCache);
+							}
+							cellCache = null;
+						}
+						column = last + 1;
+						if (column <= Area.MaxRow)
+						{
+							LoadCurrentCell();
+							if (currentCell != null)
+							{
+								return;
+							}
+						}
+						// Once the rows are done, the cell phase starts at the first row of the
+						// area's current column.
+						phase = WriteStep.Cells;
+						column = Area.MinRow;
+						currentCell = sheet.GetFormat(column, columnIndex);
+						ApplyRowFormat();
+						return;
+					case WriteStep.Columns:
+						// The column run is capped at the area's last column, so later areas never
+						// get formats written to columns outside this area.
+						last = System.Math.Min(sheet.columnStyles.NextChange(columnIndex) - 1, Area.MaxColumn);
+						if (useAllCells && last > columnIndex)
+						{
+							if (columnIndex <= Area.MinColumn)
+							{
+								last = columnIndex;
+							}
+							else if (last >= Area.MaxColumn)
+							{
+								last = System.Math.Max(columnIndex, Area.MaxColumn - 1);
+							}
+						}
+						if (cellCache != null)
+						{
+							sheet.columnStyles.SetRange(columnIndex, last, cellCache);
+							cellCache = null;
+						}
+						columnIndex = last + 1;
+						if (columnIndex <= Area.MaxColumn)
+						{
+							currentCell = sheet.columnStyles.Get(columnIndex);
+							return;
+						}
+						// After the columns, the cursor goes back to the first column of the area
+						// and on to the row-format phase, or straight to the cell phase when the
+						// area does not span all columns.
+						columnIndex = Area.MinColumn;
+						if (rowOnEdge)
+						{
+							phase = WriteStep.Rows;
+							LoadCurrentCell();
+							if (currentCell != null)
+							{
+								return;
+							}
+						}
+						phase = WriteStep.Cells;
+						currentCell = sheet.GetFormat(column, columnIndex);
+						return;
+					// Sheet phase: the sheet-wide format is written once, and then the column
+					// phase begins.
+					default:
+						if (cellCache != null)
+						{
+							sheet.columnStyles.쎒(cellCache);
+							cellCache = null;
+						}
+						phase = WriteStep.Columns;
+						currentCell = owner.worksheet.columnStyles.Get(columnIndex);
+						return;
+				}
+			}
+
+			/// <summary>
+			/// Takes the next area's bounds and picks the starting phase; called first by the
+			/// constructor. Areas spanning all rows start at the sheet phase when they also span
+			/// all columns, and at the column-style phase otherwise; other areas try the
+			/// row-format phase first, then the cell phase. When no area is left, currentCell is
+			/// null, which marks the end.
+			/// </summary>
+			private void Start()
+			{
+				if (rowEnumerator.쀉(out Area))
+				{
+					rowOnEdge = Area.SpansAllColumns;
+					continuesBeyondArea = Area.SpansAllRows;
+					column = Area.MinRow;
+					columnIndex = Area.MinColumn;
+					if (continuesBeyondArea)
+					{
+						if (rowOnEdge)
+						{
+							phase = WriteStep.Sheet;
+							currentCell = owner.worksheet.columnStyles.GetDefault();
+							return;
+						}
+						phase = WriteStep.Columns;
+						currentCell = owner.worksheet.columnStyles.Get(columnIndex);
+						return;
+					}
+					if (rowOnEdge)
+					{
+						phase = WriteStep.Rows;
+						LoadCurrentCell();
+						if (currentCell != null)
+						{
+							return;
+						}
+					}
+					phase = WriteStep.Cells;
+					currentCell = owner.worksheet.GetFormat(column, columnIndex);
+					ApplyRowFormat();
+					return;
+				}
+				currentCell = null;
+			}
+
+			/// <summary>
+			/// The order follows the walk: the sheet format, then column styles, then row
+			/// formats, then single cells.
+			/// </summary>
+			internal enum WriteStep
+			{
+				Sheet,
+				Columns,
+				Rows,
+				Cells
 			}
 		}
 	}

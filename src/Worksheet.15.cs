@@ -573,9 +573,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         if (cursorB.Kind != CellColumn.CellKind.Empty)
                         {
-                            CellAlignmentKind kind = columnA.삾(ref cursorA);
+                            CellAlignmentKind kind = columnA.GetAlignment(ref cursorA);
                             int result;
-                            if (kind == columnB.삾(ref cursorB))
+                            if (kind == columnB.GetAlignment(ref cursorB))
                             {
                                 switch (kind)
                                 {
@@ -816,7 +816,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     if (column < ((戅)ws).식())
                                     {
                                         beyond = false;
-                                        ws.ckf[column].쓼(top + i, range.MaxRow);
+                                        ws.ckf[column].DetachRange(top + i, range.MaxRow);
                                     }
                                     if (beyond) break;
                                 }
@@ -833,7 +833,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             int startRow = top + i;
 
                             for (int c = 0; c < columnCount; c++)
-                                ((戅)ws).삾(left + c).뽔(ref probes[c], startRow);
+                                ((戅)ws).삾(left + c).ProbeCell(ref probes[c], startRow);
 
                             int current = i;
                             int target = startRow;
@@ -895,7 +895,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 for (int c = 0; c < columnCount; c++)
                                 {
                                     CellColumn column = ((戅)ws).삾(left + c);
-                                    moved |= column.셳(source, target);
+                                    moved |= column.CopyCell(source, target);
                                 }
 
                                 current = next;
@@ -909,7 +909,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 // cycle.
                                 if (probes[c].Kind == CellColumn.CellKind.Formula)
                                     probes[c].Cell.뽔(((戅)ws).삾(left + c), target);
-                                ((戅)ws).삾(left + c).뽔(target, ref probes[c], false, false, true);
+                                ((戅)ws).삾(left + c).SetFromProbe(target, ref probes[c], false, false, true);
                             }
                         }
                         else
@@ -994,10 +994,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 // the target column. moved records whether anything was copied.
                                 CellColumn targetColumn = ((戅)ws).쀉(target)[target];
 
-                                if (targetColumn.뽔(((戅)ws).삾(source), top, top, rowCount, rowCount, false, true, (壔.䶄)null, false, false, true))
+                                if (targetColumn.CopyRange(((戅)ws).삾(source), top, top, rowCount, rowCount, false, true, (壔.䶄)null, false, false, true))
                                 {
                                     moved = true;
-                                    targetColumn.쑇(top, range.MaxRow);
+                                    targetColumn.InvalidateRange(top, range.MaxRow);
                                 }
 
                                 for (int r = 0; r < rowCount; r++)
@@ -1031,7 +1031,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             }
 
                             if (target < ws.ckf.Length)
-                                ws.ckf[target].쑇(top, range.MaxRow);
+                                ws.ckf[target].InvalidateRange(top, range.MaxRow);
                         }
                     }
                 }

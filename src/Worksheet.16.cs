@@ -135,7 +135,7 @@ internal partial class Worksheet
 				SpreadsheetGear.IRange cell = OwnerSheet.GetWindowInfo().ActiveCell;
 				if (cell.Locked)
 				{
-					龈 area = OwnerSheet.픿(cell.Row, cell.Column);
+					龈 area = OwnerSheet.NextCellInRow(cell.Row, cell.Column);
 					if (area.삾() != cell.Row || area.쑇() != cell.Column)
 						activeCell = new CellRange(OwnerSheet, area);
 				}

@@ -755,7 +755,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal void FormatCellText(int row, int column, bool formatted, out EscapedNameBuffer text)
 	{
-		base.삾(column).뽔(row, formatted, out text);
+		base.삾(column).FormatCell(row, formatted, out text);
 	}
 
 	internal void FormatNumber(NumberFormat format, double value, out EscapedNameBuffer result)
@@ -836,7 +836,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		while (left <= right)
 		{
-			ckf[left].뽔(top, bottom, visitor);
+			ckf[left].Visit(top, bottom, visitor);
 			left++;
 		}
 	}
@@ -849,7 +849,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		while (left <= right)
 		{
-			ckf[left].뽔(top, bottom, visitor);
+			ckf[left].Visit(top, bottom, visitor);
 			left++;
 		}
 	}
@@ -1049,7 +1049,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal NumberFormat GetNumberFormat(int row, int column)
 	{
-		return GetNumberFormat(row, column, DisplayMode.뽔);
+		return GetNumberFormat(row, column, DisplayMode.None);
 	}
 
 	internal NumberFormat GetNumberFormat(int row, int column, DisplayMode mode)
@@ -1061,7 +1061,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal NumberFormat GetNumberFormat(int row, int column, DisplayMode mode, ref bool changed)
 	{
 		NumberFormat format = this.GetFormat(row, column).NumberFormat();
-		if ((mode & DisplayMode.쀉) != 0)
+		if ((mode & DisplayMode.Display) != 0)
 		{
 			changed = false;
 			뽔(row, column, ref format, ref changed);

@@ -1133,7 +1133,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				columnFlags.InsertRange(firstColumn, columnCount);
 				columnFlags.SetBits(firstColumn, lastColumn, 8, false);
 				dirtyState.MarkColumnsChanged(false);
-				columnStyles.Insert(firstColumn, columnCount, ckd.GetAllocator(), columnStyles.GetValue(firstColumn));
+				columnStyles.Insert(firstColumn, columnCount, ckd.헴(), columnStyles.GetValue(firstColumn));
 				for (int i = 0; i < listeners.얱(); i++)
 				{
 					listeners.식(i).OnColumnsInserted(firstColumn, columnCount);
@@ -1222,7 +1222,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					else
 					{
-						cellBlocks[column].Initialize(ckd.GetAllocator(), null, 1048575);
+						cellBlocks[column].Initialize(ckd.헴(), null, 1048575);
 					}
 				}
 			}
@@ -1344,7 +1344,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				rowFlags.SetBits(firstRow, lastRow, 8, false);
 				dirtyState.MarkRowsChanged(false);
 				CellFormat fill = cellFormats.GetValue(firstRow) ?? DefaultFormat();
-				cellFormats.Insert(firstRow, rowCount, ckd.GetAllocator(), fill);
+				cellFormats.Insert(firstRow, rowCount, ckd.헴(), fill);
 				for (int i = 0; i < listeners.얱(); i++)
 				{
 					listeners.식(i).OnRowsInserted(firstRow, rowCount);
@@ -1362,7 +1362,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					if (column < cellBlocks.Length)
 					{
-						cellBlocks[column].Insert(firstRow, rowCount, ckd.GetAllocator(), GetFormat(firstRow, column));
+						cellBlocks[column].Insert(firstRow, rowCount, ckd.헴(), GetFormat(firstRow, column));
 					}
 				}
 				else

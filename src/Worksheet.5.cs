@@ -281,7 +281,7 @@ internal partial class Worksheet
                     reader.ThrowCorrupt();
                   EscapedNameBuffer.NameEntry[] runs;
                   this.ckd.ᾏ().쀉(reader, ref value.dnp, out runs);
-                  int stringIndex = this.ckd.cek().뽔(ref value.dnp, runs);
+                  int stringIndex = this.ckd.GetExternalLinksInternal().뽔(ref value.dnp, runs);
                   base.뽔(row, column, stringIndex);
                 }
                 else
@@ -392,7 +392,7 @@ internal partial class Worksheet
                           columnCells.SetError(row, value.큌(), true);
                           break;
                         case CellState.String:
-                          int textIndex = this.ckd.cek().뽔(ref value.dnp);
+                          int textIndex = this.ckd.GetExternalLinksInternal().뽔(ref value.dnp);
                           base.뽔(row, column, textIndex);
                           break;
                         default:
@@ -427,7 +427,7 @@ internal partial class Worksheet
     base.쀉(lastColumn);
     this.ckf[column].SetFormula(row, formula, true);
     for (int index = firstColumn; index <= lastColumn; ++index)
-      this.ckf[index].뽔(formula, row, column, isArray, firstRow, lastRow);
+      this.ckf[index].AttachFormula(formula, row, column, isArray, firstRow, lastRow);
   }
 
   internal void RegisterObject(BiffRecordStream item)
@@ -457,7 +457,7 @@ internal partial class Worksheet
         runs = trimmed;
       }
     }
-    int stringIndex = this.ckd.cek().뽔(ref text, runs);
+    int stringIndex = this.ckd.GetExternalLinksInternal().뽔(ref text, runs);
     base.뽔(row, column, stringIndex);
   }
 
@@ -492,7 +492,7 @@ internal partial class Worksheet
       state.줺(state.FrozenRowCache);
     }
     this.dirtyState.MarkColumnsChanged(false);
-    this.횩();
+    this.RefreshIfPending();
   }
 
   internal static bool NeedsQuotePrefix(char ch)
@@ -623,7 +623,7 @@ internal partial class Worksheet
       {
         if (quoted)
           text.쎒(0);
-        base.뽔(row, column, this.ckd.cek().뽔(ref text));
+        base.뽔(row, column, this.ckd.GetExternalLinksInternal().뽔(ref text));
         setTextFlag = markAsText;
       }
       else if (cursor.Remaining > 1 && cursor.Skip('='))
@@ -680,7 +680,7 @@ internal partial class Worksheet
         }
         if (!handled)
         {
-          base.뽔(row, column, this.ckd.cek().뽔(ref text));
+          base.뽔(row, column, this.ckd.GetExternalLinksInternal().뽔(ref text));
           setTextFlag = markAsText;
         }
       }
@@ -744,9 +744,9 @@ internal partial class Worksheet
         Formula2 formula = base.뽔().뽔(ref cursor, this, new GridRect(firstRow, firstColumn, lastRow, lastColumn), this.ckb.GetReferenceStyle());
         if (formula == null)
           return false;
-        base.쀉(firstColumn)[firstColumn].뽔(firstRow, formula, true);
+        base.쀉(firstColumn)[firstColumn].SetFormula(firstRow, formula, true);
         for (int index = firstColumn; index <= lastColumn; ++index)
-          base.쀉(index)[index].뽔(formula, firstRow, firstColumn, true, firstRow, lastRow);
+          base.쀉(index)[index].AttachFormula(formula, firstRow, firstColumn, true, firstRow, lastRow);
         this.MarkColumnsChanged(firstColumn, lastColumn, true);
       }
       finally
@@ -845,7 +845,7 @@ internal partial class Worksheet
       state.쟐(state.FrozenRowCache);
     }
     this.dirtyState.MarkRowsChanged(false);
-    this.흞();
+    this.RefreshFiltersIfNeeded();
   }
 
   private int AdjustForHidden(ref BlockSet flags, int first, int last, bool hiding, int position)
@@ -902,7 +902,7 @@ internal partial class Worksheet
   internal void SetString(int row, int column, string text)
   {
     this.ckb.formulaBuffer.숨(text);
-    base.뽔(row, column, this.ckd.cek().뽔(ref this.ckb.formulaBuffer));
+    base.뽔(row, column, this.ckd.GetExternalLinksInternal().뽔(ref this.ckb.formulaBuffer));
     this.MarkColumnChanged(column, false);
   }
 
@@ -1059,12 +1059,12 @@ internal partial class Worksheet
             changed = true;
             if (this.IsRowSet(ref flags))
             {
-              this.흞();
+              this.RefreshFiltersIfNeeded();
               this.AdjustShapes(start, 0, 1048575, 16383, true, false, false);
             }
             else
             {
-              this.횩();
+              this.RefreshIfPending();
               this.AdjustShapes(0, start, 1048575, 16383, false, true, false);
             }
           }

@@ -95,12 +95,12 @@ partial class Worksheet
 
         private EscapedNameBuffer[] GetEngineFormulas(꼖 engine)
         {
-            return this.쀉(engine).formulaQueue.GetItems();
+            return this.쀉(engine).formulaQueue.Items;
         }
 
         internal EscapedNameBuffer[] GetFormulas(Worksheet sheet)
         {
-            return sheet.formulaQueue.GetItems();
+            return sheet.formulaQueue.Items;
         }
 
         private SlotTable<EscapedNameBuffer> GetFormulaQueue(Worksheet sheet)

@@ -69,7 +69,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		writer.EndRecord();
 
 		writer.BeginRecord(BiffWriter.RecordType.Guts);
-		dirtyState.Write(writer);
+		dirtyState.WriteRecord(writer);
 		writer.EndRecord();
 
 		writer.BeginRecord(BiffWriter.RecordType.DefaultRowHeight);

@@ -15,7 +15,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		int cellRefStep = ckb.fjd ? 1073741823 : 1;
 		for (int index = 0; index < positions.Length; index++)
 		{
-			positions[index].쀉 = -1;
+			positions[index].LastSharedRow = -1;
 		}
 		int sharedIndex = 0;
 		䋩 output = writer.FlushStream();
@@ -114,7 +114,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (column < positions.Length)
 					{
 						CellColumn cells = ckf[column];
-						cursor.SeekFrom(cells, ref positions[column].Index, row);
+						cursor.SeekFrom(cells, ref positions[column].SegmentHint, row);
 						if (cursor.Kind != CellColumn.CellKind.Empty)
 						{
 							if (cursor.Kind == CellColumn.CellKind.Formula)
@@ -242,7 +242,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									{
 										output.뽔(" ca=\"1\"");
 									}
-									if (positions[column].쀉 < row)
+									if (positions[column].LastSharedRow < row)
 									{
 										int sharedLastRow;
 										int sharedLastColumn;
@@ -265,7 +265,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									else
 									{
 										output.뽔(" t=\"shared\" si=\"");
-										writer.WriteToStream((uint)positions[column].뽔);
+										writer.WriteToStream((uint)positions[column].AnchorRow);
 										output.뽔("\" />");
 									}
 								}
@@ -423,7 +423,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (column < ckf.Length)
 			{
 				int cellsNextRow;
-				used |= ckf[column].뽔(row, out cellsNextRow);
+				used |= ckf[column].TryGetRunEnd(row, out cellsNextRow);
 				if (cellsNextRow < nextRow)
 				{
 					nextRow = cellsNextRow;
@@ -543,7 +543,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		if (column < ckf.Length)
 		{
-			return ckf[column].쓼(row);
+			return ckf[column].GetNameEntries(row);
 		}
 		return null;
 	}

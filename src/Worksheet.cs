@@ -88,7 +88,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	internal void ApplyFilterCriteria(int row, int column, int field, AutoFilterImpl.AutoFilterColumn.CriteriaBase criteria)
 	{
-		base.삾(column).뽔(row, field, !autoFilterApplied, criteria);
+		base.삾(column).ApplyFilter(row, field, !autoFilterApplied, criteria);
 		autoFilterApplied = true;
 	}
 	internal void UpdateAutoFilterApplied() => autoFilterApplied = autoFilter != null && autoFilter.HasActiveFilter();
@@ -108,11 +108,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			context.StartRow = firstRow;
 			context.EndRow = lastRow;
-			if (ckf[column].뽔(false, firstRow, lastRow, false))
+			if (ckf[column].HasPendingCells(false, firstRow, lastRow, false))
 			{
 				ckb.calcEngine.셳(false);
 			}
-			ckf[column].쵸(ref context);
+			ckf[column].CollectValues(ref context);
 			context.Values.삾(count);
 		}
 		return count;
@@ -159,7 +159,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		IName name = Names[cjn().ezn];
 		name?.Delete();
 		쑇();
-		range.뽔((躐)10);
+		range.OnChanged(躐.AutoFilter);
 	}
 	private bool TryGetFilterDatabase(out 壔.另 name, out GridRect area)
 	{
@@ -227,7 +227,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if (column < columns.Length)
 		{
-			return columns[column].얱(firstRow, lastRow);
+			return columns[column].HasAny(firstRow, lastRow);
 		}
 		return false;
 	}
@@ -244,7 +244,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 		while (firstColumn <= lastColumn)
 		{
-			if (columns[firstColumn].쭙(row))
+			if (columns[firstColumn].IsOccupied(row))
 			{
 				return true;
 			}
@@ -566,7 +566,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		workbook.팠();
 		workbook.뽔(酤.뽔);
 		Worksheet copy = workbook.뽔(sheet.Index + 1, Type);
-		copy.뽔(this);
+		copy.CopyFrom(this);
 		workbook.쀉((邯)0);
 		return 坪.SheetCollection.뽔(copy);
 	}
@@ -579,7 +579,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		workbook.팠();
 		workbook.뽔(酤.뽔);
 		Worksheet copy = workbook.뽔(sheet.Index, Type);
-		copy.뽔(this);
+		copy.CopyFrom(this);
 		workbook.쀉((邯)0);
 		return 坪.SheetCollection.뽔(copy);
 	}
@@ -1118,11 +1118,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			if (IsRowSet(ref blocks))
 			{
-				흞();
+				RefreshFiltersIfNeeded();
 			}
 			else
 			{
-				횩();
+				RefreshIfPending();
 			}
 		}
 	}
@@ -1317,7 +1317,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 		while (column1 <= column2)
 		{
-			ckf[column1++].뽔(row1, row2, action);
+			ckf[column1++].ForEachNumber(row1, row2, action);
 		}
 	}
 	/// <summary>
@@ -1329,7 +1329,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		if (column < ckf.Length)
 		{
 			CellColumn cells = ckf[column];
-			if (cells.쭙(row))
+			if (cells.IsOccupied(row))
 			{
 				cells.ClearRows(row, 1, true);
 				MarkColumnChanged(column, false);
@@ -1340,7 +1340,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	bool IValues.IsValidNumber(double number)
 	{
-		return global::MathUtil.삾(ref number);
+		return global::MathUtil.IsNormalOrZero(ref number);
 	}
 	void IValues.SetError(int row, int column, ValueError error)
 	{

@@ -43,8 +43,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             int stringIndex = GetStringIndex();
                             if (stringIndex != -1)
                             {
-                                SharedStringTable.StringBucket bucket = dbw.worksheet.ckc.쓼(stringIndex);
-                                int length = bucket.식()[SharedStringTable.윛(stringIndex)].삾(bucket);
+                                SharedStringTable.StringBucket bucket = dbw.worksheet.ckc[stringIndex];
+                                int length = bucket.Records[SharedStringTable.GetLocalIndex(stringIndex)].GetLength(bucket);
                                 if (dby < length)
                                 {
                                     // Clipped to the text: for text length 10, start 7 and length
@@ -75,14 +75,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             {
                                 throw new System.InvalidOperationException("Cell must be a text cell.");
                             }
-                            dbw.worksheet.ckc.쀉(stringIndex, ref dbw.GetWorkbookSet().addressBuffer);
+                            dbw.worksheet.ckc.AddDependencies(stringIndex, ref dbw.GetWorkbookSet().addressBuffer);
                             int length = dbw.GetWorkbookSet().addressBuffer.찎();
                             // A start at or past the end of the text yields an empty string
                             // instead of throwing. The length is clamped to what remains: for text
                             // of 10 characters, start 7 and length 5 return the last 3.
                             if (dby < length)
                             {
-                                return dbw.GetWorkbookSet().addressBuffer.뽔(dby, System.Math.Min(dbz, length - dby));
+                                return dbw.GetWorkbookSet().addressBuffer.Substring(dby, System.Math.Min(dbz, length - dby));
                             }
                         }
                         return "";
@@ -92,7 +92,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         EnsureValid();
                         // Marks the range as data-modified before any edit, so the change is
                         // recorded even if a later step throws.
-                        dbw.뽔(bCreatePageBreaks: false, bEntireRowOrColumn: false, bCalcModified: false, bDataModified: true, 鸞.뽔);
+                        dbw.뽔(false, false, false, true, 鸞.뽔);
                         // A null value is treated as a deletion of the addressed span.
                         if (value == null)
                         {
@@ -105,10 +105,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         }
                         EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
                         SharedStringTable table = dbw.worksheet.ckc;
-                        SharedStringTable.StringBucket bucket = table.쓼(stringIndex);
-                        int slot = SharedStringTable.윛(stringIndex);
-                        bucket.식()[slot].쀉(bucket, ref buffer);
-                        EscapedNameBuffer.NameEntry[] runs = bucket.식()[slot].뽔(table, stringIndex);
+                        SharedStringTable.StringBucket bucket = table[stringIndex];
+                        int slot = SharedStringTable.GetLocalIndex(stringIndex);
+                        bucket.Records[slot].CopyTo(bucket, ref buffer);
+                        EscapedNameBuffer.NameEntry[] runs = bucket.Records[slot].GetEntries(table, stringIndex);
                         // Start and removed count are clamped to the current text, so an
                         // out-of-range span becomes an append or a no-op removal. For text of 10
                         // characters, start 4, length 3 and value "ab": removed = 3, inserted = 2,
@@ -179,8 +179,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                                     if (!object.ReferenceEquals(cursor.GetCurrentCell().Font(), run.쀉()))
                                                     {
                                                         cursor.GetEditableCell().SetFont(run.쀉());
-                                                        cursor.얱().쟐(bCleared: true);
-                                                        cursor.쀉();
+                                                        cursor.GetCellCache().SetApplyFont(true);
+                                                        cursor.MoveNext();
                                                     }
                                                 }
                                             }
@@ -200,7 +200,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         // Stores the rebuilt text and runs as the cell's new rich text, then
                         // raises a data-change notification.
                         SetRichText(ref workbookSet.addressBuffer, runs, runCount);
-                        dbw.뽔(躐.Data);
+                        dbw.OnChanged(躐.Data);
                     }
                 }
 
@@ -238,16 +238,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 internal int GetStringIndex()
                 {
                     CellColumn column = ((戅)dbw.worksheet).삾(dbw.Column);
-                    int segmentIndex = column.왦(dbw.Row);
-                    CellColumn.Segment segment = column.Segments.btz[segmentIndex];
-                    if (segment.Kind == CellColumn.CellKind.삾)
+                    int segmentIndex = column.FindSegmentIndex(dbw.Row);
+                    CellColumn.Segment segment = column.Segments.Storage[segmentIndex];
+                    if (segment.Kind == CellColumn.CellKind.Text)
                     {
                         // The segment covers rows from FirstIndex for Length rows. Its values sit
                         // at DataOffset plus the row's offset within it.
                         int offset = dbw.Row - segment.FirstIndex;
                         if (offset < segment.Length)
                         {
-                            return column.IntValues.btl[segment.DataOffset + offset];
+                            return column.IntValues.Items[segment.DataOffset + offset];
                         }
                     }
                     return -1;
@@ -272,11 +272,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 internal override void ㇱ()
                 {
                     Worksheet sheet = dbw.worksheet;
-                    if (숨 == sheet.cjo())
+                    if (숨 == sheet.cachedHash())
                     {
                         return;
                     }
-                    EscapedNameBuffer.NameEntry[] runs = (IsHidden() ? null : sheet.뽔(dbw.Row, dbw.Column));
+                    EscapedNameBuffer.NameEntry[] runs = (IsHidden() ? null : sheet.GetNameEntries(dbw.Row, dbw.Column));
                     bool loaded = false;
                     // With no runs, or a span that starts before the first run, the leading
                     // characters use the cell's own font, which becomes the base for merging.
@@ -314,17 +314,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     }
                     // Recording the stamp after the merge keeps a partial result from being cached
                     // if loading throws.
-                    숨 = sheet.cjo();
+                    숨 = sheet.cachedHash();
                 }
 
                 internal void EnsureValid()
                 {
-                    dbw.쓼();
+                    dbw.CheckAccess();
                 }
 
                 internal void SetRichText(ref EscapedNameBuffer text, EscapedNameBuffer.NameEntry[] runs, int runCount)
                 {
-                    dbw.worksheet.뽔(dbw.Row, dbw.Column, ref text, runs, runCount);
+                    dbw.worksheet.SetRichText(dbw.Row, dbw.Column, ref text, runs, runCount);
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
@@ -374,17 +374,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         if (stringIndex != -1)
                         {
                             SharedStringTable table = range.worksheet.ckc;
-                            SharedStringTable.StringBucket bucket = table.쓼(stringIndex);
-                            int slot = SharedStringTable.윛(stringIndex);
-                            bucket.식()[slot].쀉(bucket, ref text);
-                            runs = bucket.식()[slot].뽔(table, stringIndex);
+                            SharedStringTable.StringBucket bucket = table[stringIndex];
+                            int slot = SharedStringTable.GetLocalIndex(stringIndex);
+                            bucket.Records[slot].CopyTo(bucket, ref text);
+                            runs = bucket.Records[slot].GetEntries(table, stringIndex);
                             if (runs != null)
                             {
                                 runCount = runs.Length;
                             }
                             // Without runs, the whole text uses the cell's font, which is the
                             // starting current font.
-                            currentFont = range.worksheet.쟐(range.Row, range.Column).Font();
+                            currentFont = range.worksheet.GetFormat(range.Row, range.Column).Font();
                         }
                         if (end > text.찎())
                         {
@@ -898,9 +898,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         bool changed = false;
                         while (iterator.GetFont() != null)
                         {
-                            if (!this.GetWorkbook().workbookSet.턁().뽔(iterator.GetFont().GetName(), value) || !iterator.HasOwnFont())
+                            if (!this.GetWorkbook().workbookSet.GetLocale().NamesEqual(iterator.GetFont().GetName(), value) || !iterator.HasOwnFont())
                             {
-                                iterator.GetEditableFont().뽔(value);
+                                iterator.GetEditableFont().SetName(value);
                                 iterator.MarkChanged();
                                 changed = true;
                             }
@@ -1361,7 +1361,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 private void NotifyChanged()
                 {
-                    owner.ㄼ().뽔(躐.Format);
+                    owner.ㄼ().OnChanged(躐.Format);
                 }
 
                 /// <summary>
@@ -1370,8 +1370,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 private void NotifyChangedAndAutoFit()
                 {
                     Worksheet.CellRange range = owner.ㄼ();
-                    range.쪤();
-                    range.뽔(躐.Format);
+                    range.InvalidateRows();
+                    range.OnChanged(躐.Format);
                 }
             }
 
@@ -1406,7 +1406,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     set
                     {
                         CheckWorkbook();
-                        Owner.dbn.뽔(bCreatePageBreaks: false, bEntireRowOrColumn: false, bCalcModified: false, bDataModified: true, 鸞.쀉);
+                        Owner.dbn.뽔(false, false, false, true, 鸞.쀉);
                         bool changed = false;
                         Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, false);
                         while (cursor.GetCurrentCell() != null)
@@ -1426,7 +1426,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 format.SetApplyFill(true);
                                 changed = true;
                             }
-                            cursor.쀉();
+                            cursor.MoveNext();
                         }
                         if (changed)
                         {
@@ -1450,7 +1450,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // instead of storing a colour.
                     if (!color.쓼())
                     {
-                        Owner.dbn.뽔(bCreatePageBreaks: false, bEntireRowOrColumn: false, bCalcModified: false, bDataModified: true, 鸞.쀉);
+                        Owner.dbn.뽔(false, false, false, true, 鸞.쀉);
                         bool changed = false;
                         Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, false);
                         while (cursor.GetCurrentCell() != null)
@@ -1467,7 +1467,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 format.SetApplyFill(true);
                                 changed = true;
                             }
-                            cursor.쀉();
+                            cursor.MoveNext();
                         }
                         if (changed)
                         {
@@ -1503,7 +1503,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         // become a colour whose form depends on each cell's pattern.
                         if (value != -2)
                         {
-                            Owner.dbn.뽔(bCreatePageBreaks: false, bEntireRowOrColumn: false, bCalcModified: false, bDataModified: true, 鸞.쀉);
+                            Owner.dbn.뽔(false, false, false, true, 鸞.쀉);
                             bool changed = false;
                             Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, false);
                             while (cursor.GetCurrentCell() != null)
@@ -1519,7 +1519,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     format.SetApplyFill(true);
                                     changed = true;
                                 }
-                                cursor.쀉();
+                                cursor.MoveNext();
                             }
                             if (changed)
                             {

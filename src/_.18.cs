@@ -1707,7 +1707,7 @@ internal class 沥 :
         {
             get
             {
-                return 얱().폕();
+                return 얱().Font;
             }
         }
 
@@ -1723,11 +1723,11 @@ internal class 沥 :
         {
             get
             {
-                return 윛().IsOverlay();
+                return 윛().IsOverlay;
             }
             set
             {
-                윛().숨(value);
+                윛().IsOverlay = value;
             }
         }
 
@@ -1735,11 +1735,11 @@ internal class 沥 :
         {
             get
             {
-                return 윛().OffsetX();
+                return 윛().OffsetX;
             }
             set
             {
-                윛().쎒(value);
+                윛().OffsetX = value;
             }
         }
 
@@ -1759,11 +1759,11 @@ internal class 沥 :
         {
             get
             {
-                return 윛().Position();
+                return 윛().Position;
             }
             set
             {
-                윛().뽔(value);
+                윛().Position = value;
             }
         }
 
@@ -1792,11 +1792,11 @@ internal class 沥 :
         {
             get
             {
-                return 윛().OffsetY();
+                return 윛().OffsetY;
             }
             set
             {
-                윛().식(value);
+                윛().OffsetY = value;
             }
         }
 
@@ -1836,11 +1836,11 @@ internal class 沥 :
         /// </summary>
         internal bool 삾()
         {
-            if (!얱().퉫())
+            if (!얱().HasTextProperties)
             {
                 FontRecord font = CreateDefaultFont();
                 ((SharedItem<FontRecord, FontRecord.FontTable>)font).AddReference();
-                얱().식().뽔(font);
+                얱().GetOrCreateTextBody().SetFont(font);
                 return true;
             }
             return false;
@@ -1862,15 +1862,15 @@ internal class 沥 :
         /// </summary>
         internal override void 欻(FontRecord font)
         {
-            if (!font.쪤())
+            if (!font.IsBoldSet())
             {
-                font.쾗(true);
-                font.쑇(true);
+                font.SetBold(true);
+                font.SetBoldSet(true);
             }
-            if (!font.쟐())
+            if (!font.IsSizeSet())
             {
-                font.뽔(360);
-                font.숨(true);
+                font.SetSize(360);
+                font.SetSizeSet(true);
             }
         }
 
@@ -1880,8 +1880,8 @@ internal class 沥 :
             FontRecord.FontTable fonts = chart.턁().ᾏ();
             FontRecord result = fonts.삾();
             result.䅿(chart.ḥ());
-            result.쾗(true);
-            result.뽔(360);
+            result.SetBold(true);
+            result.SetSize(360);
             return fonts.삾(result);
         }
 

@@ -377,7 +377,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			return changeStamp;
 		}
-		return changeStamp = ckd.GetFileSizeInternal();
+		return changeStamp = ckb.NextUniqueId();
 	}
 
 	private PageSetup2 objectsHost()

@@ -50,7 +50,7 @@ internal partial class Worksheet
 						cell.SetFill(this.workbook.풊().Intern(format));
 						cell.SetApplyFill(true);
 						changed = true;
-						cursor.쀉();
+						cursor.MoveNext();
 					}
 					// Listeners are notified only when at least one cell actually changed, so an
 					// empty range raises nothing.
@@ -103,7 +103,7 @@ internal partial class Worksheet
 								cell.SetApplyFill(true);
 								changed = true;
 							}
-							cursor.쀉();
+							cursor.MoveNext();
 						}
 						if (changed)
 						{
@@ -148,7 +148,7 @@ internal partial class Worksheet
 								cell.SetApplyFill(true);
 								changed = true;
 							}
-							cursor.쀉();
+							cursor.MoveNext();
 						}
 						if (changed)
 						{
@@ -184,7 +184,7 @@ internal partial class Worksheet
 								cell.SetApplyFill(true);
 								changed = true;
 							}
-							cursor.쀉();
+							cursor.MoveNext();
 						}
 						if (changed)
 						{
@@ -235,7 +235,7 @@ internal partial class Worksheet
 									cell.SetApplyFill(true);
 									changed = true;
 								}
-								cursor.쀉();
+								cursor.MoveNext();
 							}
 							if (changed)
 							{
@@ -277,7 +277,7 @@ internal partial class Worksheet
 								cell.SetApplyFill(true);
 								changed = true;
 							}
-							cursor.쀉();
+							cursor.MoveNext();
 						}
 						if (changed)
 						{
@@ -326,7 +326,7 @@ internal partial class Worksheet
 									changed = true;
 								}
 							}
-							cursor.쀉();
+							cursor.MoveNext();
 						}
 						if (changed)
 						{
@@ -363,7 +363,7 @@ internal partial class Worksheet
 								cell.SetApplyFill(true);
 								changed = true;
 							}
-							cursor.쀉();
+							cursor.MoveNext();
 						}
 						if (changed)
 						{
@@ -403,7 +403,7 @@ internal partial class Worksheet
 									changed = true;
 								}
 							}
-							cursor.쀉();
+							cursor.MoveNext();
 						}
 						if (changed)
 						{
@@ -458,7 +458,7 @@ internal partial class Worksheet
 
 				internal void NotifyChanged()
 				{
-					this.Owner.dbn.뽔(InteriorChanged);
+					this.Owner.dbn.OnChanged(InteriorChanged);
 				}
 
 				/// <summary>
@@ -506,7 +506,7 @@ internal partial class Worksheet
 						this.interior = interior;
 						// A gradient wrapper must only be built while the aggregate holds a
 						// gradient.
-						쎜.뽔(interior.GradientValue != null);
+						DebugHelper.Assert(interior.GradientValue != null);
 					}
 
 					SpreadsheetGear.IColorStops SpreadsheetGear.IGradient.ColorStops
@@ -561,7 +561,7 @@ internal partial class Worksheet
 								cell.SetApplyFill(true);
 								changed = true;
 							}
-							cursor.쀉();
+							cursor.MoveNext();
 						}
 						if (changed)
 						{
@@ -591,7 +591,7 @@ internal partial class Worksheet
 								cell.SetApplyFill(true);
 								changed = true;
 							}
-							cursor.쀉();
+							cursor.MoveNext();
 						}
 						if (changed)
 						{
@@ -673,7 +673,7 @@ internal partial class Worksheet
 										cell.SetApplyFill(true);
 										changed = true;
 									}
-									cursor.쀉();
+									cursor.MoveNext();
 								}
 								if (changed)
 								{
@@ -713,7 +713,7 @@ internal partial class Worksheet
 										cell.SetApplyFill(true);
 										changed = true;
 									}
-									cursor.쀉();
+									cursor.MoveNext();
 								}
 								if (changed)
 								{
@@ -753,7 +753,7 @@ internal partial class Worksheet
 											changed = true;
 										}
 									}
-									cursor.쀉();
+									cursor.MoveNext();
 								}
 								if (changed)
 								{
@@ -791,7 +791,7 @@ internal partial class Worksheet
 											cell.SetApplyFill(true);
 											changed = true;
 										}
-										cursor.쀉();
+										cursor.MoveNext();
 									}
 									if (changed)
 									{
@@ -820,7 +820,7 @@ internal partial class Worksheet
 									cell.SetApplyFill(true);
 									changed = true;
 								}
-								cursor.쀉();
+								cursor.MoveNext();
 							}
 							if (changed)
 							{
@@ -898,7 +898,7 @@ internal partial class Worksheet
 										cell.SetApplyFill(true);
 										changed = true;
 									}
-									cursor.쀉();
+									cursor.MoveNext();
 								}
 								if (changed)
 								{
@@ -951,7 +951,7 @@ internal partial class Worksheet
 										cell.SetApplyFill(true);
 										changed = true;
 									}
-									cursor.쀉();
+									cursor.MoveNext();
 								}
 								if (changed)
 								{
@@ -987,7 +987,7 @@ internal partial class Worksheet
 										cell.SetApplyFill(true);
 										changed = true;
 									}
-									cursor.쀉();
+									cursor.MoveNext();
 								}
 								if (changed)
 								{
@@ -1023,7 +1023,7 @@ internal partial class Worksheet
 										cell.SetApplyFill(true);
 										changed = true;
 									}
-									cursor.쀉();
+									cursor.MoveNext();
 								}
 								if (changed)
 								{
@@ -1059,7 +1059,7 @@ internal partial class Worksheet
 										cell.SetApplyFill(true);
 										changed = true;
 									}
-									cursor.쀉();
+									cursor.MoveNext();
 								}
 								if (changed)
 								{

@@ -274,7 +274,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (a == "codeName")
 				{
 					if (sheet.loadOptions.ReadVBA)
-						sheet.codeName.SetValue((element as XmlPartReader).GetValue());
+						sheet.codeName.숨((element as XmlPartReader).GetValue());
 				}
 				else
 					(element as XmlPartReader).CheckAttribute();
@@ -305,7 +305,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					break;
 				case "codeName":
 					if (sheet.loadOptions.ReadVBA)
-						sheet.codeName.SetValue((element as XmlPartReader).GetValue());
+						sheet.codeName.숨((element as XmlPartReader).GetValue());
 					break;
 				case "syncHorizontal":
 					break;
@@ -425,37 +425,37 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				case "formatCells":
 					// The file stores these flags as "is protected", so each one is negated to
 					// give the allow setting.
-					this.sheet.GetProtection().SetAllowFormatCells(!(this.element as XmlPartReader).ReadBoolean());
+					this.sheet.getProtection().SetAllowFormattingCells(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "formatColumns":
-					this.sheet.GetProtection().SetAllowFormatColumns(!(this.element as XmlPartReader).ReadBoolean());
+					this.sheet.getProtection().SetAllowFormattingColumns(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "formatRows":
-					this.sheet.GetProtection().SetAllowFormatRows(!(this.element as XmlPartReader).ReadBoolean());
+					this.sheet.getProtection().SetAllowFormattingRows(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "insertColumns":
-					this.sheet.GetProtection().SetAllowInsertColumns(!(this.element as XmlPartReader).ReadBoolean());
+					this.sheet.getProtection().SetAllowInsertingColumns(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "insertRows":
-					this.sheet.GetProtection().SetAllowInsertRows(!(this.element as XmlPartReader).ReadBoolean());
+					this.sheet.getProtection().SetAllowInsertingRows(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "insertHyperlinks":
-					this.sheet.GetProtection().SetAllowInsertHyperlinks(!(this.element as XmlPartReader).ReadBoolean());
+					this.sheet.getProtection().SetAllowInsertingHyperlinks(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "deleteColumns":
-					this.sheet.GetProtection().SetAllowDeleteColumns(!(this.element as XmlPartReader).ReadBoolean());
+					this.sheet.getProtection().SetAllowDeletingColumns(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "deleteRows":
-					this.sheet.GetProtection().SetAllowDeleteRows(!(this.element as XmlPartReader).ReadBoolean());
+					this.sheet.getProtection().SetAllowDeletingRows(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "sort":
-					this.sheet.GetProtection().SetAllowSort(!(this.element as XmlPartReader).ReadBoolean());
+					this.sheet.getProtection().SetAllowSorting(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "autoFilter":
-					this.sheet.GetProtection().SetAllowAutoFilter(!(this.element as XmlPartReader).ReadBoolean());
+					this.sheet.getProtection().SetAllowFiltering(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "pivotTables":
-					this.sheet.GetProtection().SetAllowPivotTables(!(this.element as XmlPartReader).ReadBoolean());
+					this.sheet.getProtection().SetAllowUsingPivotTables(!(this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "selectLockedCells":
 					// Both select flags are negated as well and kept in this context rather than
@@ -732,7 +732,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					column.flags |= ColumnFlags.Hidden;
 					column.width = -1;
 				}
-				CellFormat style = element.GetPackage().Workbook.Styles.Get(column.styleIndex);
+				CellFormat style = element.GetPackage().폕.CellFormatList[column.styleIndex];
 				// Columns skipped between the previous col element and this one get the default
 				// style, so gaps do not inherit a neighbour's style. This relies on col elements
 				// arriving in ascending order.
@@ -883,11 +883,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		Protection = 4096
 	}
 
+		/// <summary>
+		/// Display applies the number format of a matching conditional format; Formatted and
+		/// Clipboard are the same mode.
+		/// </summary>
 		[Flags]
 		internal enum DisplayMode
 	{
 		None = 0,
-		ShowFormulas = 1
+		Display = 1,
+		Formatted = Display,
+		Clipboard = Display
 	}
 
 		private enum FormulaKind
@@ -924,12 +930,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		InlineString
 	}
 
+		/// <summary>
+		/// Per-column state while cells are written: LastSharedRow ends the open shared-formula
+		/// block, whose anchor cell (or index) is AnchorRow/AnchorColumn; SegmentHint speeds the cursor.
+		/// </summary>
 		private struct CellPosition
 	{
-		internal int Row;
-		internal int Column;
-		internal int Index;
-		internal short Flags;
+		internal int AnchorRow;
+		internal int LastSharedRow;
+		internal int SegmentHint;
+		internal short AnchorColumn;
 	}
 
 		[Flags]

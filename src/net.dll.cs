@@ -801,7 +801,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				format.ᾏ();
 				format.셳(true);
-				this.range.뽔(躐.삾);
+				this.range.OnChanged(躐.삾);
 				// The new condition's index in the rule is the last one, rule count minus 1.
 				return new FormatCondition(this, rule, rule.쳃() - 1, formatConditions.쓼());
 			}
@@ -811,7 +811,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				this.삾();
 				this.range.뽔(false, false, true, true, 鸞.쀉);
 				this.range.worksheet.뽔(this.range);
-				this.range.뽔(躐.삾);
+				this.range.OnChanged(躐.삾);
 			}
 
 			internal FormatConditionCollection(Worksheet.CellRange range)
@@ -827,14 +827,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				this.삾();
 				Worksheet sheet = this.뽔();
-				if (lastVersion != sheet.cjo()) {
+				if (lastVersion != sheet.cachedHash()) {
 					if (formatConditions == null) {
 						formatConditions = new 咖<Worksheet.RuleComparer.ConditionalFormat>();
 					}
 
 					formatConditions.식();
 					sheet.borderResolver.뽔(this.range, formatConditions, out currentCondition, out isConsistent, limit);
-					lastVersion = sheet.cjo();
+					lastVersion = sheet.cachedHash();
 				}
 			}
 
@@ -1071,7 +1071,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					grid = new AreaGrid(16383, 1048575);
 					grid.쎒(oldRange);
 					grid.쎒(newRange);
-					Worksheet.CellRange.뽔(sheet, grid).뽔(躐.삾);
+					Worksheet.CellRange.뽔(sheet, grid).OnChanged(躐.삾);
 				}
 			}
 		}

@@ -3,16 +3,18 @@ using SpreadsheetGear;
 using double_ = System.Double;
 
 internal partial class 壔 {
-internal sealed partial class MatchFunction : 壔.FunctionBase {
-internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result) {
+internal sealed partial class MatchFunction : 壔.櫅 {
+internal MatchFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 64){
+}
+internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
 if (this.궼() || state.노()) {
 bool savedFlag = state.ឮ();
 int stackBase = state.SegmentIndex;
 state.PushSlot();
-壔.凇 lookupValue = state.ActiveSegment;
-壔.Formula2 argument = this.dji[0];
+凇 lookupValue = state.ActiveSegment;
+Formula2 argument = this.dji[0];
 if (argument.뜒()) {
-argument.譲(ref state, lookupValue);
+argument.CalcArray(ref state, lookupValue);
 }
 else {
 argument.Calc(ref state, lookupValue);
@@ -24,15 +26,15 @@ state.鳮(savedFlag);
 }else {
 bool isArray = ꂪ(ref state, argument, lookupValue);
 state.PushSlot();
-壔.凇 values = state.ActiveSegment;
+凇 values = state.ActiveSegment;
 this.dji[1].Calc(ref state, values);
-壔.凇 order = null;
+凇 order = null;
 if (this.ChildCount() == 3) {
 state.PushSlot();
 order = state.ActiveSegment;
 argument = this.dji[2];
 if (argument.뜒()) {
-argument.譲(ref state, order);
+argument.CalcArray(ref state, order);
 }
 else {
 argument.Calc(ref state, order);
@@ -41,7 +43,7 @@ if (ꂪ(ref state, argument, order)) {
 isArray = true;
 }
 }
-if (state.렁()) {
+if (state.IsSuccess()) {
 if (isArray) {
 this.鷝(ref state, stackBase + 1, false);
 result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
@@ -61,29 +63,29 @@ else {
 this.Calc(ref state, result);
 }
 }
-internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
 this.FindPosition(ref state, result, state.SegmentArray[index], state.SegmentArray[index + 1], ((this.ChildCount() == 3) ? state.SegmentArray[index + 2] : null));
 }
 internal override void 剿(ref CalcEngine.CalcContext state) {
 if (this.黌(ref state, true)) {
-this.FindPosition(ref state, (壔.匬)state.ActiveSegment, state.ActiveSegment, state.SegmentArray[state.SegmentIndex + 1], ((this.ChildCount() == 3) ? state.SegmentArray[state.SegmentIndex + 2] : null));
+this.FindPosition(ref state, (匬)state.ActiveSegment, state.ActiveSegment, state.SegmentArray[state.SegmentIndex + 1], ((this.ChildCount() == 3) ? state.SegmentArray[state.SegmentIndex + 2] : null));
 }
 }
 internal override bool 赐(int index) {
 return index > 0;
 }
-private void EvaluateAll(ref CalcEngine.CalcContext state, 壔.凇 result) {
+private void EvaluateAll(ref CalcEngine.CalcContext state, 凇 result) {
 this.dji[0].Calc(ref state, result);
 state.PushSlot();
-壔.凇 values = state.ActiveSegment;
+凇 values = state.ActiveSegment;
 this.dji[1].Calc(ref state, values);
-壔.凇 order = null;
+凇 order = null;
 if (this.ChildCount() == 3) {
 state.PushSlot();
 order = state.ActiveSegment;
 this.dji[2].Calc(ref state, order);
 }
-this.FindPosition(ref state, (壔.匬)result, result, values, order);
+this.FindPosition(ref state, (匬)result, result, values, order);
 state.ꊈ(this.ChildCount() - 1);
 }
 /// <summary>
@@ -91,24 +93,24 @@ state.ꊈ(this.ChildCount() - 1);
 /// sorted in place on the Stats stack. A null or zero order counts from the largest value down; a
 /// non-zero order counts from the smallest value up.
 /// </summary>
-private void FindPosition(ref CalcEngine.CalcContext state, 壔.匬 result, 壔.凇 lookupValue, 壔.凇 values, 壔.凇 order) {
+private void FindPosition(ref CalcEngine.CalcContext state, 匬 result, 凇 lookupValue, 凇 values, 凇 order) {
 if (state.HasError) {
 result.SetValue(state.Error);
 }
 else {
-壔.Formula2 savedNode = state.Stats.CurrentFunction;
-壔.StatsContext.EvalMode savedMode = state.Stats.Mode;
+Formula2 savedNode = state.Stats.CurrentFunction;
+StatsContext.EvalMode savedMode = state.Stats.Mode;
 int start = state.Stats.Evaluations();
-double_ target = lookupValue.dmc(ref state);
+double_ target = lookupValue.ToNumber(ref state);
 // Evaluation is switched to a collecting mode with this node as the owner so that values pushes
 // its numbers onto the Stats stack. The saved mode and node are restored below, on both the found
 // and the not-found paths.
-state.Stats.Mode = 壔.StatsContext.EvalMode.鳮;
+state.Stats.Mode = StatsContext.EvalMode.鳮;
 state.Stats.CurrentFunction = this;
 values.ꆙ(ref state);
 int count = state.Stats.Evaluations() - start;
-bool ascending = order != null && order.dmc(ref state) != 0;
-if (state.렁()) {
+bool ascending = order != null && order.ToNumber(ref state) != 0;
+if (state.IsSuccess()) {
 // The slice from start up to ddp()-1 is treated as sorted ascending and binary-searched for an
 // exact match. A target that is missing from that slice yields #N/A.
 double_[] sorted = state.Stats.EvaluationStack();
@@ -180,7 +182,7 @@ state.Stats.EndScope();
 /// per-value filter used while collecting holidays.
 /// </summary>
 internal class WorkdayBase : 壔.똣 {
-internal WorkdayBase(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(owner, kind, (壔.NodeFlags)16512, arguments, parent, option){
+internal WorkdayBase(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, (NodeFlags)16512, arguments, parent, option){
 }
 /// <summary>
 /// This is called once for each holiday value that is pushed during collection. Serials outside
@@ -215,24 +217,24 @@ state.Error = ValueError.Value;
 /// Returns the number of working days per week and rewrites the argument as a 7-character mask in
 /// which '0' marks a working day. On an error it returns 0 and stores the error in the argument.
 /// </summary>
-internal int ReadWeekend(ref CalcEngine.CalcContext state, 壔.凇 argument) {
+internal int ReadWeekend(ref CalcEngine.CalcContext state, 凇 argument) {
 argument.곍(ref state);
-壔.觕 valueKind = argument.ꨀ();
+觕 valueKind = argument.ꨀ();
 switch (valueKind) {
-case 壔.觕.龻:
+case 觕.龻:
 // An omitted or empty weekend argument falls back to pattern 1, "0000011", which gives 5 working
 // days.
 if (argument.뽹()) {
 argument.SetValue(WeekendMasks[1]);
 return (int)WorkdaysPerWeek[1];
 }
-((壔.匬)argument).SetError(ref state, ValueError.Num);
+((匬)argument).SetError(ref state, ValueError.Num);
 return 0;
-case 壔.觕.黌: {
+case 觕.黌: {
 EscapedNameBuffer mask = argument.셗();
 // A string mask must be exactly 7 characters, each '0' or '1'. Any other character yields #VALUE!.
 if (mask.ꍷ() != 7) {
-((壔.匬)argument).SetError(ref state, ValueError.Value);
+((匬)argument).SetError(ref state, ValueError.Value);
 return 0;
 }
 int workdays = 0;
@@ -242,27 +244,27 @@ workdays++;
 }
 else {
 if (mask.ꂪ(i) != '1') {
-((壔.匬)argument).SetError(ref state, ValueError.Value);
+((匬)argument).SetError(ref state, ValueError.Value);
 return 0;
 }
 }
 }
 return workdays;
 }
-case 壔.觕.ꂪ:
-((壔.匬)argument).SetError(ref state, ValueError.Num);
+case 觕.ꂪ:
+((匬)argument).SetError(ref state, ValueError.Num);
 return 0;
-case 壔.觕.鷝: {
+case 觕.鷝: {
 int code = state.eed(argument.쁨());
 if (code > 0 && code < 18 && !string.IsNullOrEmpty(WeekendMasks[code])) {
 argument.SetValue(WeekendMasks[code]);
 return (int)WorkdaysPerWeek[code];
 }
-((壔.匬)argument).SetError(ref state, ValueError.Num);
+((匬)argument).SetError(ref state, ValueError.Num);
 return 0;
 }
 }
-((壔.匬)argument).SetError(ref state, ValueError.Num);
+((匬)argument).SetError(ref state, ValueError.Num);
 return 0;
 }
 /// <summary>
@@ -326,27 +328,27 @@ internal static byte[] DayIndexMap = new byte[]{
 internal static EscapedNameBuffer DefaultWeekend = new EscapedNameBuffer("0000011");
 }
 internal class WorkdayFunction : 壔.WorkdayBase {
-internal WorkdayFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
+internal WorkdayFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
 }
-internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result) {
+internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 int workdaysPerWeek = 5;
-EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-壔.凇 weekendArgument = state.ActiveSegment;
+凇 weekendArgument = state.ActiveSegment;
 if (this.dji[2].뜒()) {
-this.dji[2].譲(ref state, weekendArgument);
+this.dji[2].CalcArray(ref state, weekendArgument);
 }
 else {
 this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
-if (state.렁()) {
+if (state.IsSuccess()) {
 weekend = weekendArgument.셗();
 }
 if (this.ChildCount() == 4) {
 if (this.dji[3].뜒()) {
-this.dji[3].譲(ref state, result);
+this.dji[3].CalcArray(ref state, result);
 }
 else {
 this.dji[3].Calc(ref state, result);
@@ -355,22 +357,22 @@ this.dji[3].Calc(ref state, result);
 }
 // When four arguments are given, the holidays argument is evaluated into result itself, which is
 // then used as the output.
-this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (壔.匬)result);
+this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (匬)result);
 if (this.ChildCount() > 2) {
 state.PopSlot();
 }
 }
-internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result) {
+internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
 if (this.궼() || state.노()) {
 bool savedFlag = state.ឮ();
 int stackBase = state.SegmentIndex;
 bool hasArray = false;
 for (int i = 0; i < this.ChildCount(); i++) {
 state.PushSlot();
-壔.凇 value = state.ActiveSegment;
-壔.Formula2 argument = this.dji[i];
+凇 value = state.ActiveSegment;
+Formula2 argument = this.dji[i];
 if (argument.뜒()) {
-argument.譲(ref state, value);
+argument.CalcArray(ref state, value);
 }
 else {
 argument.Calc(ref state, value);
@@ -379,7 +381,7 @@ if (this.赐(i) && ꂪ(ref state, argument, value)) {
 hasArray = true;
 }
 }
-if (state.렁()) {
+if (state.IsSuccess()) {
 if (hasArray) {
 this.鷝(ref state, stackBase + 1, false);
 result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
@@ -400,40 +402,40 @@ this.Calc(ref state, result);
 internal override bool 赐(int index) {
 return index == 2;
 }
-internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
 int workdaysPerWeek = 5;
-EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() >= 3) {
-壔.凇 weekendArgument = state.SegmentArray[index + 2];
+凇 weekendArgument = state.SegmentArray[index + 2];
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
-if (state.렁()) {
+if (state.IsSuccess()) {
 weekend = weekendArgument.셗();
 }
 }
 this.SetResult(ref state, ꂪ(ref state, state.SegmentArray[index]), ꂪ(ref state, state.SegmentArray[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.SegmentArray[index + 3] : null, result);
 }
-internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
-壔.凇 holidays = null;
+internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+凇 holidays = null;
 int workdaysPerWeek = 5;
-EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-壔.凇 weekendArgument = state.ActiveSegment;
+凇 weekendArgument = state.ActiveSegment;
 if (this.dji[2].뜒()) {
-this.dji[2].譲(ref state, weekendArgument);
+this.dji[2].CalcArray(ref state, weekendArgument);
 }
 else {
 this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
-if (state.렁()) {
+if (state.IsSuccess()) {
 weekend = weekendArgument.셗();
 }
 if (this.ChildCount() == 4) {
 state.PushSlot();
 holidays = state.ActiveSegment;
 if (this.dji[3].뜒()) {
-this.dji[3].譲(ref state, holidays);
+this.dji[3].CalcArray(ref state, holidays);
 }
 else {
 this.dji[3].Calc(ref state, holidays);
@@ -443,28 +445,28 @@ this.dji[3].Calc(ref state, holidays);
 result.鳮(ref state, this.AddWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
 state.ꊈ(this.ChildCount() - 2);
 }
-internal override double_ 罏(ref CalcEngine.CalcContext state) {
-壔.凇 holidays = null;
+internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
+凇 holidays = null;
 int workdaysPerWeek = 5;
-EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-壔.凇 weekendArgument = state.ActiveSegment;
+凇 weekendArgument = state.ActiveSegment;
 if (this.dji[2].뜒()) {
-this.dji[2].譲(ref state, weekendArgument);
+this.dji[2].CalcArray(ref state, weekendArgument);
 }
 else {
 this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
-if (state.렁()) {
+if (state.IsSuccess()) {
 weekend = weekendArgument.셗();
 }
 if (this.ChildCount() == 4) {
 state.PushSlot();
 holidays = state.ActiveSegment;
 if (this.dji[3].뜒()) {
-this.dji[3].譲(ref state, holidays);
+this.dji[3].CalcArray(ref state, holidays);
 }
 else {
 this.dji[3].Calc(ref state, holidays);
@@ -475,14 +477,14 @@ double_ value = this.AddWorkdays(ref state, this.黌(ref state, this.dji[0]), th
 state.ꊈ(this.ChildCount() - 2);
 return value;
 }
-private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 壔.凇 holidays, 壔.匬 result) {
+private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays, 匬 result) {
 result.SetValue(this.AddWorkdays(ref state, startDate, days, weekend, workdaysPerWeek, holidays));
 }
 /// <summary>
 /// Moves from startDate by days working days, skipping weekend days and any holidays in the sorted
 /// list. The result is the serial date that is reached.
 /// </summary>
-private double_ AddWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 壔.凇 holidays) {
+private double_ AddWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays) {
 bool use1904 = this.黌();
 int current = (int)startDate;
 int remaining = (int)days;
@@ -504,8 +506,8 @@ int target = 0;
 int holidayEnd = -1;
 int holidayIndex = -1;
 state.Stats.BeginScope();
-壔.Formula2 savedNode = state.Stats.CurrentFunction;
-壔.StatsContext.EvalMode savedMode = state.Stats.Mode;
+Formula2 savedNode = state.Stats.CurrentFunction;
+StatsContext.EvalMode savedMode = state.Stats.Mode;
 int stackBase = state.Stats.Evaluations();
 EscapedNameBuffer savedWeekend = state.Stats.WeekendMask;
 bool savedRestricted = state.Stats.HasDateWindow;
@@ -514,7 +516,7 @@ bool savedRestricted = state.Stats.HasDateWindow;
 // or to the last one before the start when moving backward.
 if (holidays != null && !holidays.맟()) {
 state.Stats.WeekendMask = weekend;
-state.Stats.Mode = 壔.StatsContext.EvalMode.鳮;
+state.Stats.Mode = StatsContext.EvalMode.鳮;
 state.Stats.CurrentFunction = this;
 state.Stats.HasDateWindow = false;
 this.鷝(ref state, holidays);
@@ -574,7 +576,7 @@ left++;
 if (target <= 2958465) {
 while (left > 0) {
 // The value 48 is the character '0', meaning a working day in the mask.
-if (weekend.ꂪ((int)壔.WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
+if (weekend.ꂪ((int)WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
 if (holidayIndex < holidayEnd && (int)state.Stats.EvaluationStack()[holidayIndex] <= target) {
 holidayIndex++;
 }else {
@@ -618,7 +620,7 @@ left++;
 }
 if (target >= 0) {
 while (left > 0) {
-if (weekend.ꂪ((int)壔.WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
+if (weekend.ꂪ((int)WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
 if (holidayIndex >= 0 && (int)state.Stats.EvaluationStack()[holidayIndex] >= target) {
 holidayIndex--;
 }else {
@@ -654,49 +656,49 @@ return 0.0;
 }
 }
 internal class NetworkDaysFunction : 壔.WorkdayBase {
-internal NetworkDaysFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
+internal NetworkDaysFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
 }
-internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result) {
+internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 int workdaysPerWeek = 5;
-EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-壔.凇 weekendArgument = state.ActiveSegment;
+凇 weekendArgument = state.ActiveSegment;
 if (this.dji[2].뜒()) {
-this.dji[2].譲(ref state, weekendArgument);
+this.dji[2].CalcArray(ref state, weekendArgument);
 }
 else {
 this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
-if (state.렁()) {
+if (state.IsSuccess()) {
 weekend = weekendArgument.셗();
 }
 if (this.ChildCount() == 4) {
 if (this.dji[3].뜒()) {
-this.dji[3].譲(ref state, result);
+this.dji[3].CalcArray(ref state, result);
 }
 else {
 this.dji[3].Calc(ref state, result);
 }
 }
 }
-this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (壔.匬)result);
+this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (匬)result);
 if (this.ChildCount() > 2) {
 state.PopSlot();
 }
 }
-internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result) {
+internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
 if (this.궼() || state.노()) {
 bool savedFlag = state.ឮ();
 int stackBase = state.SegmentIndex;
 bool hasArray = false;
 for (int i = 0; i < this.ChildCount(); i++) {
 state.PushSlot();
-壔.凇 value = state.ActiveSegment;
-壔.Formula2 argument = this.dji[i];
+凇 value = state.ActiveSegment;
+Formula2 argument = this.dji[i];
 if (argument.뜒()) {
-argument.譲(ref state, value);
+argument.CalcArray(ref state, value);
 }
 else {
 argument.Calc(ref state, value);
@@ -705,7 +707,7 @@ if (this.赐(i) && ꂪ(ref state, argument, value)) {
 hasArray = true;
 }
 }
-if (state.렁()) {
+if (state.IsSuccess()) {
 if (hasArray) {
 this.鷝(ref state, stackBase + 1, false);
 result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
@@ -726,40 +728,40 @@ this.Calc(ref state, result);
 internal override bool 赐(int index) {
 return index == 2;
 }
-internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
 int workdaysPerWeek = 5;
-EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() >= 3) {
-壔.凇 weekendArgument = state.SegmentArray[index + 2];
+凇 weekendArgument = state.SegmentArray[index + 2];
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
-if (state.렁()) {
+if (state.IsSuccess()) {
 weekend = weekendArgument.셗();
 }
 }
 this.SetResult(ref state, ꂪ(ref state, state.SegmentArray[index]), ꂪ(ref state, state.SegmentArray[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.SegmentArray[index + 3] : null, result);
 }
-internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
-壔.凇 holidays = null;
+internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+凇 holidays = null;
 int workdaysPerWeek = 5;
-EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-壔.凇 weekendArgument = state.ActiveSegment;
+凇 weekendArgument = state.ActiveSegment;
 if (this.dji[2].뜒()) {
-this.dji[2].譲(ref state, weekendArgument);
+this.dji[2].CalcArray(ref state, weekendArgument);
 }
 else {
 this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
-if (state.렁()) {
+if (state.IsSuccess()) {
 weekend = weekendArgument.셗();
 }
 if (this.ChildCount() == 4) {
 state.PushSlot();
 holidays = state.ActiveSegment;
 if (this.dji[3].뜒()) {
-this.dji[3].譲(ref state, holidays);
+this.dji[3].CalcArray(ref state, holidays);
 }
 else {
 this.dji[3].Calc(ref state, holidays);
@@ -769,28 +771,28 @@ this.dji[3].Calc(ref state, holidays);
 result.鳮(ref state, this.CountWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
 state.ꊈ(this.ChildCount() - 2);
 }
-internal override double_ 罏(ref CalcEngine.CalcContext state) {
-壔.凇 holidays = null;
+internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
+凇 holidays = null;
 int workdaysPerWeek = 5;
-EscapedNameBuffer weekend = 壔.WorkdayBase.DefaultWeekend;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
-壔.凇 weekendArgument = state.ActiveSegment;
+凇 weekendArgument = state.ActiveSegment;
 if (this.dji[2].뜒()) {
-this.dji[2].譲(ref state, weekendArgument);
+this.dji[2].CalcArray(ref state, weekendArgument);
 }
 else {
 this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
-if (state.렁()) {
+if (state.IsSuccess()) {
 weekend = weekendArgument.셗();
 }
 if (this.ChildCount() == 4) {
 state.PushSlot();
 holidays = state.ActiveSegment;
 if (this.dji[3].뜒()) {
-this.dji[3].譲(ref state, holidays);
+this.dji[3].CalcArray(ref state, holidays);
 }
 else {
 this.dji[3].Calc(ref state, holidays);
@@ -801,14 +803,14 @@ double_ value = this.CountWorkdays(ref state, this.黌(ref state, this.dji[0]), 
 state.ꊈ(this.ChildCount() - 2);
 return value;
 }
-private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 壔.凇 holidays, 壔.匬 result) {
+private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays, 匬 result) {
 result.SetValue(this.CountWorkdays(ref state, startDate, endDate, weekend, workdaysPerWeek, holidays));
 }
 /// <summary>
 /// Counts working days from startDate to endDate, including both ends. Reversed dates give a
 /// negative count of the same magnitude.
 /// </summary>
-private double_ CountWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 壔.凇 holidays) {
+private double_ CountWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays) {
 bool use1904 = this.黌();
 int startSerial = (int)startDate;
 int endSerial = (int)endDate;
@@ -830,21 +832,21 @@ date.龻((double)startSerial, use1904);
 // mask.
 int weeks = (endSerial - startSerial) / 7;
 int count = weeks * workdaysPerWeek;
-if (weekend.ꂪ((int)壔.WorkdayBase.DayIndexMap[date.꾚()]) == 48) {
+if (weekend.ꂪ((int)WorkdayBase.DayIndexMap[date.꾚()]) == 48) {
 count++;
 }
 int current = startSerial + weeks * 7;
 while (endSerial > current) {
 current++;
 date.龻((double)current, use1904);
-if (weekend.ꂪ((int)壔.WorkdayBase.DayIndexMap[date.꾚()]) == 48) {
+if (weekend.ꂪ((int)WorkdayBase.DayIndexMap[date.꾚()]) == 48) {
 count++;
 }
 }
 if (holidays != null && !holidays.맟()) {
 state.Stats.BeginScope();
-壔.Formula2 savedNode = state.Stats.CurrentFunction;
-壔.StatsContext.EvalMode savedMode = state.Stats.Mode;
+Formula2 savedNode = state.Stats.CurrentFunction;
+StatsContext.EvalMode savedMode = state.Stats.Mode;
 int stackBase = state.Stats.Evaluations();
 int savedStart = state.Stats.WindowStart;
 int savedEnd = state.Stats.WindowEnd;
@@ -856,7 +858,7 @@ state.Stats.WindowStart = startSerial;
 state.Stats.WindowEnd = endSerial;
 state.Stats.HasDateWindow = true;
 state.Stats.WeekendMask = weekend;
-state.Stats.Mode = 壔.StatsContext.EvalMode.鳮;
+state.Stats.Mode = StatsContext.EvalMode.鳮;
 state.Stats.CurrentFunction = this;
 this.鷝(ref state, holidays);
 if (!state.HasError && state.Stats.Evaluations() > stackBase) {
@@ -887,25 +889,25 @@ return state.ꑦ((double)count);
 }
 }
 internal class FloorPreciseFunction : 壔.DayCountBase {
-internal FloorPreciseFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(owner, kind, (壔.NodeFlags)16512, arguments, parent){
+internal FloorPreciseFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, (NodeFlags)16512, arguments, parent){
 }
-internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result) {
-((壔.匬)result).SetValue(this.罏(ref state));
+internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+((匬)result).SetValue(this.EvaluateNumber(ref state));
 }
-internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {
-result.SetValue(this.RoundDown(ref state, 壔.鷝(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? 壔.鳮(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
+result.SetValue(this.RoundDown(ref state, 鷝(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? 鳮(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
 }
-internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result) {
+internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
 if (this.궼() || state.노()) {
 bool savedFlag = state.ឮ();
 int stackBase = state.SegmentIndex;
 bool hasArray = false;
 for (int i = 0; i < this.ChildCount(); i++) {
 state.PushSlot();
-壔.凇 value = state.ActiveSegment;
-壔.Formula2 argument = this.dji[i];
+凇 value = state.ActiveSegment;
+Formula2 argument = this.dji[i];
 if (argument.뜒()) {
-argument.譲(ref state, value);
+argument.CalcArray(ref state, value);
 }
 else {
 argument.Calc(ref state, value);
@@ -914,7 +916,7 @@ if (this.赐(i) && ꂪ(ref state, argument, value)) {
 hasArray = true;
 }
 }
-if (state.렁()) {
+if (state.IsSuccess()) {
 if (hasArray) {
 this.鷝(ref state, stackBase + 1, false);
 result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
@@ -935,11 +937,11 @@ this.Calc(ref state, result);
 internal override bool 赐(int index) {
 return true;
 }
-internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
-result.鳮(ref state, this.RoundDown(ref state, 壔.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 壔.鳮(ref state, this.dji[1], 1.0) : 1.0));
+internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+result.鳮(ref state, this.RoundDown(ref state, 鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 鳮(ref state, this.dji[1], 1.0) : 1.0));
 }
-internal override double_ 罏(ref CalcEngine.CalcContext state) {
-return this.RoundDown(ref state, 壔.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 壔.鳮(ref state, this.dji[1], 1.0) : 1.0);
+internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
+return this.RoundDown(ref state, 鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 鳮(ref state, this.dji[1], 1.0) : 1.0);
 }
 /// <summary>
 /// Rounds number toward a multiple of |significance|. A result whose magnitude is outside the
@@ -963,21 +965,21 @@ return 0.0;
 }
 }
 internal partial class CeilingPreciseFunction : 壔.DayCountBase {
-internal CeilingPreciseFunction(CalcEngine owner, 壔.儍.쀉 kind, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(owner, kind, (壔.NodeFlags)16512, arguments, parent){
+internal CeilingPreciseFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, (NodeFlags)16512, arguments, parent){
 }
-internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result) {
-((壔.匬)result).SetValue(this.罏(ref state));
+internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+((匬)result).SetValue(this.EvaluateNumber(ref state));
 }
-internal override void 䳥(ref CalcEngine.CalcContext state, int index, 壔.匬 result) {
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
 if (!state.HasError) {
-result.SetValue(this.鳮(ref state, 壔.鷝(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? 壔.鳮(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
+result.SetValue(this.鳮(ref state, 鷝(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? 鳮(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
 }
 }
-internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
-result.鳮(ref state, this.鳮(ref state, 壔.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 壔.鳮(ref state, this.dji[1], 1.0) : 1.0));
+internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+result.鳮(ref state, this.鳮(ref state, 鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 鳮(ref state, this.dji[1], 1.0) : 1.0));
 }
-internal override double_ 罏(ref CalcEngine.CalcContext state) {
-return this.鳮(ref state, 壔.鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 壔.鳮(ref state, this.dji[1], 1.0) : 1.0);
+internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
+return this.鳮(ref state, 鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 鳮(ref state, this.dji[1], 1.0) : 1.0);
 }
 }
 }

@@ -5,6 +5,10 @@ internal partial class 壔
 {
 	internal sealed partial class BetaFunction : 櫅
 	{
+		internal BetaFunction(儍.쀉 functionId, Formula2[] arguments, int id) : base(functionId, (NodeFlags)16512, arguments, id)
+		{
+		}
+
 		internal double 鳮(ref CalcEngine.CalcContext state, double value, double alpha, double beta, double lowerBound, double upperBound)
 		{
 			// Non-positive shape parameters skip straight to #NUM!. NaN in either parameter also
@@ -37,7 +41,7 @@ internal partial class 壔
 				double result;
 				if (this.djj == 270)
 				{
-					result = sg_嘻.ꂪ(value, alpha, beta);
+					result = BetaDistribution.Cumulative(value, alpha, beta);
 				}
 				else
 				{
@@ -49,7 +53,7 @@ internal partial class 壔
 					}
 					// The unit-interval result is scaled back onto the bounds. Example: 0.5 with
 					// bounds 4 and 8 gives 0.5 * 4 + 4 = 6.
-					result = (sg_嘻.黌(value, alpha, beta) * (upperBound - lowerBound)) + lowerBound;
+					result = (BetaDistribution.InverseCumulative(value, alpha, beta) * (upperBound - lowerBound)) + lowerBound;
 				}
 				double magnitude = Math.Abs(result);
 				// Infinite or NaN results fail this test and are reported as #NUM!.
@@ -69,18 +73,24 @@ internal partial class 壔
 			state.Error = SpreadsheetGear.ValueError.Num;
 			return 0.0;
 		}
+
+		/// <summary>The value as 象 computes it, into the result.</summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			((匬)result).SetValue(this.鳮(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref DefaultScale) : 1.0));
+		}
 		
 		internal override void 象(ref CalcEngine.CalcContext state)
 		{
 			// A missing fourth argument defaults the lower bound to 0, and a missing fifth
 			// argument defaults the upper bound to 1.
-			state.eax.鳮(this.鳮(ref state, dji[0].罏(ref state), dji[1].罏(ref state), dji[2].罏(ref state), (this.ChildCount() > 3) ? dji[3].罏(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref 壔.DefaultScale) : 1.0));
+			state.eax.鳮(this.鳮(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref DefaultScale) : 1.0));
 		}
 	}
 
 	internal sealed class BinomDistFunction : ꝴ
 	{
-		internal BinomDistFunction(壔.儍.쀉 functionId, 壔.Formula2 successes, 壔.Formula2 trials, 壔.Formula2 probability, 壔.Formula2 cumulative) : base(functionId, (壔.NodeFlags)16512, successes, trials, probability, cumulative)
+		internal BinomDistFunction(儍.쀉 functionId, Formula2 successes, Formula2 trials, Formula2 probability, Formula2 cumulative) : base(functionId, (NodeFlags)16512, successes, trials, probability, cumulative)
 		{
 		}
 		
@@ -89,43 +99,43 @@ internal partial class 壔
 			return 273;
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state)));
+			((匬)result).SetValue(鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.EvaluateNumber(ref state), this.龻.敛(ref state)));
 		}
 		
-		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
-			result.SetValue(鳮(ref state, state.SegmentArray[index].맟(ref state), state.SegmentArray[(index + 1)].맟(ref state), state.SegmentArray[(index + 2)].dmc(ref state), state.SegmentArray[(index + 3)].ꠢ(ref state)));
+			result.SetValue(鳮(ref state, state.SegmentArray[index].ToInt(ref state), state.SegmentArray[(index + 1)].ToInt(ref state), state.SegmentArray[(index + 2)].ToNumber(ref state), state.SegmentArray[(index + 3)].ToBool(ref state)));
 		}
 		
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
-			cell.鳮(ref state, this.鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state)));
+			cell.鳮(ref state, 鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.EvaluateNumber(ref state), this.龻.敛(ref state)));
 		}
 		
-		internal override double 罏(ref CalcEngine.CalcContext state)
+		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			return this.鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state));
+			return 鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.EvaluateNumber(ref state), this.龻.敛(ref state));
 		}
 		
 		internal override void 象(ref CalcEngine.CalcContext state)
 		{
-			state.eax.鳮(this.鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.罏(ref state), this.龻.敛(ref state)));
+			state.eax.鳮(鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.EvaluateNumber(ref state), this.龻.敛(ref state)));
 		}
 
 		
 		internal static double 鳮(ref CalcEngine.CalcContext state, int successes, int trials, double probability, bool cumulative)
 		{
 			// When this state check fails, 0 is returned without setting an error.
-			if (state.렁())
+			if (state.IsSuccess())
 			{
 				// Successes must lie in 0..trials, trials must stay below int.MaxValue, and the
 				// probability must lie in [0, 1]. Anything else, or a non-finite result, yields
 				// #NUM!.
 				if ((((successes >= 0) && (successes <= trials)) && (trials < int.MaxValue)) && ((probability >= (double)0) && (probability <= (double)1)))
 				{
-					double result = cumulative ? sg_嫦.鷝(successes, trials, probability) : sg_嫦.鳮(successes, trials, probability);
+					double result = cumulative ? SpreadsheetGear.DiscreteDistributions.BinomialCumulative(successes, trials, probability) : SpreadsheetGear.DiscreteDistributions.BinomialProbability(successes, trials, probability);
 					double magnitude = Math.Abs(result);
 					if (magnitude <= double.MaxValue)
 					{
@@ -142,18 +152,18 @@ internal partial class 壔
 
 	internal abstract class ꝴ : 窤
 	{
-		protected 壔.Formula2 firstOperand;
+		protected Formula2 firstOperand;
 		
-		protected 壔.Formula2 鷝;
+		protected Formula2 鷝;
 
-		protected 壔.Formula2 黌;
+		protected Formula2 黌;
 		
-		protected 壔.Formula2 龻;
+		protected Formula2 龻;
 
 		/// <summary>
 		/// The node's options are the union of all four operands' options.
 		/// </summary>
-		internal ꝴ(壔.儍.쀉 functionId, 壔.NodeFlags flags, 壔.Formula2 first, 壔.Formula2 second, 壔.Formula2 third, 壔.Formula2 fourth) : base(functionId, flags, (((first.GetOptions() | second.GetOptions()) | third.GetOptions()) | fourth.GetOptions()), 4)
+		internal ꝴ(儍.쀉 functionId, NodeFlags flags, Formula2 first, Formula2 second, Formula2 third, Formula2 fourth) : base(functionId, flags, (((first.GetFlags() | second.GetFlags()) | third.GetFlags()) | fourth.GetFlags()), 4)
 		{
 			this.firstOperand = first;
 			this.鷝 = second;
@@ -161,7 +171,7 @@ internal partial class 壔
 			this.龻 = fourth;
 		}
 
-		internal override 壔.Formula2 痹(int index)
+		internal override Formula2 妉(int index)
 		{
 			switch (index)
 			{
@@ -176,7 +186,7 @@ internal partial class 壔
 			}
 		}
 
-		internal override void 盨(int index, 壔.Formula2 argument)
+		internal override void SetChild(int index, Formula2 argument)
 		{
 			switch (index)
 			{
@@ -195,34 +205,34 @@ internal partial class 壔
 			}
 		}
 		
-		internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
 		{
 			this.鳮(ref state, result, this.firstOperand, this.鷝, this.黌, this.龻);
 		}
 		
-		internal override 壔.Formula2 輮(壔.䑾 context)
+		internal override Formula2 Clone(䳏 context)
 		{
-			壔.Formula2 first = this.firstOperand.輮(context);
-			壔.Formula2 second = this.鷝.輮(context);
-			壔.Formula2 third = this.黌.輮(context);
-			壔.Formula2 fourth = this.龻.輮(context);
+			Formula2 first = this.firstOperand.Clone(context);
+			Formula2 second = this.鷝.Clone(context);
+			Formula2 third = this.黌.Clone(context);
+			Formula2 fourth = this.龻.Clone(context);
 			// When rewriting leaves every operand unchanged, the same node is reused rather than
 			// rebuilt.
 			if (((((first == this.firstOperand) && (second == this.鷝)) && (third == this.黌)) && (fourth == this.龻)))
 			{
 				return this;
 			}
-			return context.鷝(context.黌().鳮(this.똣(), this.蓩(), first, second, third, fourth, context.龻()));
+			return context.쓹(context.얱().CreateFunction(this.턁(), this.蓩(), first, second, third, fourth, context.욇()));
 		}
 		
-		internal override 壔.Formula2.EvalResult 藘(ref CalcEngine.CalcContext state, int index, 壔.叡 context, bool flag = false)
+		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, 叡 context, bool flag = false)
 		{
-			return (壔.Formula2.鳮(this.GetOptions()) & (this.firstOperand.藘(ref state, index, context, false) & this.鷝.藘(ref state, index, context, false))) & (this.黌.藘(ref state, index, context, false) & this.龻.藘(ref state, index, context, false));
+			return (Formula2.GetEvalResult(this.GetFlags()) & (this.firstOperand.枭(ref state, index, context, false) & this.鷝.枭(ref state, index, context, false))) & (this.黌.枭(ref state, index, context, false) & this.龻.枭(ref state, index, context, false));
 		}
 		
 		internal override void 踿(CalcEngine writer)
 		{
-			this.鳮(writer, (壔.NodeFlags)16512, this.firstOperand, this.鷝, this.黌, this.龻);
+			this.鳮(writer, (NodeFlags)16512, this.firstOperand, this.鷝, this.黌, this.龻);
 		}
 		
 		/// <summary>
@@ -230,7 +240,7 @@ internal partial class 壔
 		/// </summary>
 		internal override void 逝(ref CalcEngine.CalcContext state)
 		{
-			state.鳮((壔.Formula2)this);
+			state.鳮((Formula2)this);
 			this.龻.逝(ref state);
 			this.黌.逝(ref state);
 			this.鷝.逝(ref state);
@@ -248,7 +258,7 @@ internal partial class 壔
 
 	internal sealed class CeilingFunction : 伄
 	{
-		internal CeilingFunction(壔.儍.쀉 functionId, 壔.Formula2 left, 壔.Formula2 right) : base(functionId, (壔.NodeFlags)16512, left, right)
+		internal CeilingFunction(儍.쀉 functionId, Formula2 left, Formula2 right) : base(functionId, (NodeFlags)16512, left, right)
 		{
 		}
 		
@@ -257,29 +267,29 @@ internal partial class 壔
 			return 288;
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(state.黌(this.djn.罏(ref state), this.djo.罏(ref state)));
+			((匬)result).SetValue(state.黌(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state)));
 		}
 		
-		internal override void 搼(ref CalcEngine.CalcContext state, 壔.凇 left, 壔.凇 right, 匬 result)
+		internal override void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
 		{
-			result.SetValue(state.黌(left.dmc(ref state), right.dmc(ref state)));
+			result.SetValue(state.黌(left.ToNumber(ref state), right.ToNumber(ref state)));
 		}
 		
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
-			cell.鳮(ref state, state.黌(this.djn.罏(ref state), this.djo.罏(ref state)));
+			cell.鳮(ref state, state.黌(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state)));
 		}
 		
-		internal override double 罏(ref CalcEngine.CalcContext state)
+		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			return state.黌(this.djn.罏(ref state), this.djo.罏(ref state));
+			return state.黌(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state));
 		}
 		
 		internal override void 象(ref CalcEngine.CalcContext state)
 		{
-			state.eax.鳮(state.黌(this.djn.罏(ref state), this.djo.罏(ref state)));
+			state.eax.鳮(state.黌(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state)));
 		}
 	}
 
@@ -307,7 +317,7 @@ internal partial class 壔
 			 new EscapedNameBuffer("width")
 		};
 		
-		internal CellFunction(壔.儍.쀉 functionId, 壔.Formula2[] arguments) : base(functionId, (壔.NodeFlags)24576, arguments, 125)
+		internal CellFunction(儍.쀉 functionId, Formula2[] arguments) : base(functionId, (NodeFlags)24576, arguments, 125)
 		{
 		}
 		
@@ -316,22 +326,22 @@ internal partial class 壔
 			return 125;
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
 			// The info-type slot, and the reference slot when present, are taken from the state
 			// before evaluation. They are released again by the call at the end of this method.
 			state.PushSlot();
-			壔.凇 infoType = state.ActiveSegment;
+			凇 infoType = state.ActiveSegment;
 			infoType.죏();
 			state.PushSlot();
-			壔.凇 reference = state.ActiveSegment;
+			凇 reference = state.ActiveSegment;
 			dji[0].冐(ref state, ref infoType.dnp);
 			// With only one argument there is no reference, and EvaluateInfo then reports #N/A.
 			if (this.ChildCount() == 2)
 			{
 				if (dji[1].뜒())
 				{
-					dji[1].譲(ref state, reference);
+					dji[1].CalcArray(ref state, reference);
 				}
 				else
 				{
@@ -350,14 +360,14 @@ internal partial class 壔
 			state.턶();
 		}
 		
-		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
 			state.PushSlot();
-			壔.凇 infoType = state.ActiveSegment;
+			凇 infoType = state.ActiveSegment;
 			infoType.죏();
 			state.SegmentArray[index].鷝(ref state, ref infoType.dnp);
 			state.PushSlot();
-			壔.凇 reference = null;
+			凇 reference = null;
 			if (this.ChildCount() == 2)
 			{
 				reference = state.SegmentArray[(index + 1)];
@@ -370,21 +380,21 @@ internal partial class 壔
 			state.턶();
 		}
 		
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
 			state.PushSlot();
-			壔.凇 infoType = state.ActiveSegment;
+			凇 infoType = state.ActiveSegment;
 			infoType.죏();
 			state.PushSlot();
-			壔.凇 reference = state.ActiveSegment;
+			凇 reference = state.ActiveSegment;
 			state.PushSlot();
-			壔.凇 result = state.ActiveSegment;
+			凇 result = state.ActiveSegment;
 			dji[0].冐(ref state, ref infoType.dnp);
 			if (this.ChildCount() == 2)
 			{
 				if (dji[1].뜒())
 				{
-					dji[1].譲(ref state, reference);
+					dji[1].CalcArray(ref state, reference);
 				}
 				else
 				{
@@ -420,7 +430,7 @@ internal partial class 壔
 			state.ꊈ(3);
 		}
 		
-		private void EvaluateInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer infoType, 壔.凇 reference, 匬 result)
+		private void EvaluateInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer infoType, 凇 reference, 匬 result)
 		{
 			if (state.HasError)
 			{
@@ -434,7 +444,7 @@ internal partial class 壔
 				result.SetError(ref state, SpreadsheetGear.ValueError.NA);
 				return;
 			}
-			if (reference.ꨀ() == 壔.觕.ꊈ || reference.ꨀ() == 壔.觕.ꑦ)
+			if (reference.ꨀ() == 觕.ꊈ || reference.ꨀ() == 觕.ꑦ)
 			{
 				result.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 				return;
@@ -456,7 +466,7 @@ internal partial class 壔
 					break;
 				}
 			}
-			bool isCalculating = state.렁();
+			bool isCalculating = state.IsSuccess();
 			switch (index)
 			{
 				case 0:
@@ -472,7 +482,7 @@ internal partial class 壔
 						EscapedNameBuffer sheetName = owner.즾();
 						// The prefix is quoted when either the workbook name or the sheet name
 						// needs quoting.
-						bool quote = 壔.鳮(state.맟(), ref prefix, true) || 壔.鳮(state.맟(), ref sheetName, false);
+						bool quote = 鳮(state.맟(), ref prefix, true) || 鳮(state.맟(), ref sheetName, false);
 						prefix.鷝(0, '[');
 						prefix.龻(']');
 						prefix.鷝(ref sheetName);
@@ -500,8 +510,8 @@ internal partial class 壔
 				}
 				case 3:
 				{
-					壔.觕 kind = reference.ꨀ();
-					if ((kind == 壔.觕.ꆙ) || (kind == 壔.觕.ꍷ))
+					觕 kind = reference.ꨀ();
+					if ((kind == 觕.ꆙ) || (kind == 觕.ꍷ))
 					{
 						reference.鷝(ref state, result);
 					}
@@ -607,23 +617,23 @@ internal partial class 壔
 				}
 				case 12:
 				{
-					壔.觕 kind = reference.ꨀ();
-					if ((kind == 壔.觕.ꆙ) || (kind == 壔.觕.ꍷ))
+					觕 kind = reference.ꨀ();
+					if ((kind == 觕.ꆙ) || (kind == 觕.ꍷ))
 					{
 						reference.鷝(ref state, result);
 						kind = result.쌵();
 						// Blank cells give "b" and text cells give "l". Every other kind gives
 						// "v". For the kind ꂪ, nothing more is written unless a calculation is
 						// running.
-						if (kind == 壔.觕.鳮)
+						if (kind == 觕.鳮)
 						{
 							result.SetValue("b");
 						}
-						else if (kind == 壔.觕.黌)
+						else if (kind == 觕.黌)
 						{
 							result.SetValue("l");
 						}
-						else if (kind == 壔.觕.ꂪ)
+						else if (kind == 觕.ꂪ)
 						{
 							if (!isCalculating)
 							{
@@ -661,7 +671,7 @@ internal partial class 壔
 
 	internal sealed class ChiDistFunction : 伄
 	{
-		internal ChiDistFunction(壔.儍.쀉 functionId, 壔.Formula2 left, 壔.Formula2 right) : base(functionId, (壔.NodeFlags)16512, left, right)
+		internal ChiDistFunction(儍.쀉 functionId, Formula2 left, Formula2 right) : base(functionId, (NodeFlags)16512, left, right)
 		{
 		}
 		
@@ -670,35 +680,35 @@ internal partial class 壔
 			return 274;
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+			((匬)result).SetValue(state.鳮(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state))));
 		}
 		
-		internal override void 搼(ref CalcEngine.CalcContext state, 壔.凇 left, 壔.凇 right, 匬 result)
+		internal override void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
 		{
-			result.SetValue(state.鳮(left.dmc(ref state), state.곍(right.dmc(ref state))));
+			result.SetValue(state.鳮(left.ToNumber(ref state), state.곍(right.ToNumber(ref state))));
 		}
 		
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
-			cell.鳮(ref state, state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+			cell.鳮(ref state, state.鳮(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state))));
 		}
 		
-		internal override double 罏(ref CalcEngine.CalcContext state)
+		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			return state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state)));
+			return state.鳮(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state)));
 		}
 		
 		internal override void 象(ref CalcEngine.CalcContext state)
 		{
-			state.eax.鳮(state.鳮(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+			state.eax.鳮(state.鳮(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state))));
 		}
 	}
 
 	internal sealed class ChiInvFunction : 伄
 	{
-		internal ChiInvFunction(壔.儍.쀉 functionId, 壔.Formula2 left, 壔.Formula2 right) : base(functionId, (壔.NodeFlags)16512, left, right)
+		internal ChiInvFunction(儍.쀉 functionId, Formula2 left, Formula2 right) : base(functionId, (NodeFlags)16512, left, right)
 		{
 		}
 		
@@ -707,35 +717,35 @@ internal partial class 壔
 			return 275;
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+			((匬)result).SetValue(state.龻(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state))));
 		}
 		
-		internal override void 搼(ref CalcEngine.CalcContext state, 壔.凇 left, 壔.凇 right, 匬 result)
+		internal override void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
 		{
-			result.SetValue(state.龻(left.dmc(ref state), state.곍(right.dmc(ref state))));
+			result.SetValue(state.龻(left.ToNumber(ref state), state.곍(right.ToNumber(ref state))));
 		}
 		
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
-			cell.鳮(ref state, state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+			cell.鳮(ref state, state.龻(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state))));
 		}
 		
-		internal override double 罏(ref CalcEngine.CalcContext state)
+		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			return state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state)));
+			return state.龻(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state)));
 		}
 		
 		internal override void 象(ref CalcEngine.CalcContext state)
 		{
-			state.eax.鳮(state.龻(this.djn.罏(ref state), state.곍(this.djo.罏(ref state))));
+			state.eax.鳮(state.龻(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state))));
 		}
 	}
 
 	internal sealed class ChiTestFunction : 伄
 	{
-		internal ChiTestFunction(壔.儍.쀉 functionId, 壔.Formula2 actual, 壔.Formula2 expected) : base(functionId, (壔.NodeFlags)16512, actual, expected)
+		internal ChiTestFunction(儍.쀉 functionId, Formula2 actual, Formula2 expected) : base(functionId, (NodeFlags)16512, actual, expected)
 		{
 		}
 		
@@ -744,29 +754,29 @@ internal partial class 壔
 			return 306;
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
 			this.djn.Calc(ref state, result);
 			state.PushSlot();
-			壔.凇 expected = state.ActiveSegment;
+			凇 expected = state.ActiveSegment;
 			this.djo.Calc(ref state, expected);
 			((匬)result).SetValue(鳮(ref state, result, expected));
 			state.PopSlot();
 		}
 		
-		internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			this.djn.譲(ref state, result);
+			this.djn.CalcArray(ref state, result);
 			state.PushSlot();
-			壔.凇 expected = state.ActiveSegment;
-			this.djo.譲(ref state, expected);
+			凇 expected = state.ActiveSegment;
+			this.djo.CalcArray(ref state, expected);
 			((匬)result).SetValue(鳮(ref state, result, expected));
 			state.PopSlot();
 		}
 		
 		internal override void 剿(ref CalcEngine.CalcContext state)
 		{
-			壔.凇 actual;
+			凇 actual;
 			if (this.黌(ref state, false))
 			{
 				actual = state.SegmentArray[state.SegmentIndex - 1];
@@ -775,7 +785,7 @@ internal partial class 壔
 			}
 		}
 
-		internal static double 鳮(ref CalcEngine.CalcContext state, 壔.凇 actualRange, 壔.凇 expectedRange)
+		internal static double 鳮(ref CalcEngine.CalcContext state, 凇 actualRange, 凇 expectedRange)
 		{
 			int actualRows = 1;
 			int actualColumns = 1;
@@ -790,8 +800,8 @@ internal partial class 壔
 				if ((actualRows * actualColumns) == (expectedRows * expectedColumns))
 				{
 					state.퓲();
-					壔.凇 actualValue = state.SegmentArray[state.SegmentIndex - 1];
-					壔.凇 expectedValue = state.ActiveSegment;
+					凇 actualValue = state.SegmentArray[state.SegmentIndex - 1];
+					凇 expectedValue = state.ActiveSegment;
 					double sum = 0.0;
 					bool sameShape = (actualRows == expectedRows) && (actualColumns == expectedColumns);
 					int count = 0;
@@ -849,11 +859,11 @@ internal partial class 壔
 
 	internal sealed class ChooseFunction : 櫅
 	{
-		internal ChooseFunction(壔.儍.쀉 functionId, 壔.Formula2[] arguments) : base(functionId, 壔.NodeFlags.鳮 | CombineOptions(arguments) | (壔.NodeFlags)16384, arguments, 100)
+		internal ChooseFunction(儍.쀉 functionId, Formula2[] arguments) : base(functionId, NodeFlags.鳮 | CombineOptions(arguments) | (NodeFlags)16384, arguments, 100)
 		{
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
 			// The selector is read as a number in 1..ChildCount-1, so it picks directly among
 			// dji[1] onward.
@@ -864,9 +874,9 @@ internal partial class 壔
 			}
 		}
 		
-		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
-			壔.凇 selector = state.SegmentArray[index];
+			凇 selector = state.SegmentArray[index];
 			int choice = selector.龻(ref state, 1, this.ChildCount() - 1);
 			if (!state.HasError)
 			{
@@ -891,11 +901,11 @@ internal partial class 壔
 			}
 		}
 		
-		internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			壔.Formula2 selector = dji[0];
-			selector.譲(ref state, result);
-			if (state.렁())
+			Formula2 selector = dji[0];
+			selector.CalcArray(ref state, result);
+			if (state.IsSuccess())
 			{
 				int choice;
 				// On this path every choice is evaluated into its own slot. An error in one choice
@@ -906,9 +916,9 @@ internal partial class 壔
 					for (int i = 1; i < this.ChildCount(); i++)
 					{
 						state.PushSlot();
-						壔.凇 value = state.ActiveSegment;
-						壔.Formula2 argument = dji[i];
-						argument.譲(ref state, value);
+						凇 value = state.ActiveSegment;
+						Formula2 argument = dji[i];
+						argument.CalcArray(ref state, value);
 						ꂪ(ref state, argument, value);
 						if (state.HasError)
 						{
@@ -924,13 +934,13 @@ internal partial class 壔
 					choice = result.龻(ref state, 1, this.ChildCount() - 1);
 					if (!state.HasError)
 					{
-						dji[choice].譲(ref state, result);
+						dji[choice].CalcArray(ref state, result);
 					}
 				}
 			}
 		}
 		
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 cell)
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
 			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
 			if (!state.HasError)
@@ -961,19 +971,19 @@ internal partial class 壔
 			}
 		}
 		
-		internal override double 罏(ref CalcEngine.CalcContext state)
+		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
 			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
 			if (!state.HasError)
 			{
-				return dji[choice].罏(ref state);
+				return dji[choice].EvaluateNumber(ref state);
 			}
 			return 0.0;
 		}
 		
 		internal override void 剿(ref CalcEngine.CalcContext state)
 		{
-			壔.凇 selector = state.ActiveSegment;
+			凇 selector = state.ActiveSegment;
 			if (this.ꜳ(ref state, selector))
 			{
 				state.팔();
@@ -997,16 +1007,16 @@ internal partial class 壔
 		
 		internal override void 踿(CalcEngine writer)
 		{
-			this.鳮(writer, 壔.NodeFlags.鳮 | CombineOptions(dji) | (壔.NodeFlags)16384, dji);
+			this.鳮(writer, NodeFlags.鳮 | CombineOptions(dji) | (NodeFlags)16384, dji);
 		}
 		
 		internal override void 逝(ref CalcEngine.CalcContext state)
 		{
-			state.鳮((壔.Formula2)this);
+			state.鳮((Formula2)this);
 			dji[0].逝(ref state);
 		}
 		
-		internal override void 蛇(ref CalcEngine.CalcContext state, 壔.庢 callback)
+		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 callback)
 		{
 			int count = this.ChildCount();
 			int offsetStart = state.ecz.ꍷ();
@@ -1015,8 +1025,8 @@ internal partial class 壔
 			// method.
 			state.ecz.ꆙ((offsetStart + count));
 			dji[0].粂(ref state);
-			state.emitter.WriteToken(壔.儍.쀉.턁);
-			state.emitter.WriteByte((int)壔.儍.뽔.쀉);
+			state.emitter.WriteToken(儍.쀉.턁);
+			state.emitter.WriteByte((int)儍.뽔.쀉);
 			state.emitter.WriteUInt16((count - 1));
 			int tableStart = state.emitter.뽔();
 			// A jump table with two entries per argument is reserved, and each entry is filled
@@ -1030,8 +1040,8 @@ internal partial class 壔
 				{
 					callback.鳮(ref state);
 				}
-				state.emitter.WriteToken(壔.儍.쀉.턁);
-				state.emitter.WriteByte((int)壔.儍.뽔.삾);
+				state.emitter.WriteToken(儍.쀉.턁);
+				state.emitter.WriteByte((int)儍.뽔.삾);
 				state.ecz.鳮((offsetStart + i) - 1, (char) state.emitter.뽔());
 				state.emitter.WriteUInt16(2);
 			}
@@ -1050,31 +1060,31 @@ internal partial class 壔
 			state.ecz.ꆙ(offsetStart);
 		}
 
-		private static 壔.NodeFlags CombineOptions(壔.Formula2[] arguments)
+		private static NodeFlags CombineOptions(Formula2[] arguments)
 		{
 			// Only the choices are combined, not the selector. At least two arguments are assumed,
 			// because arguments[1] is read without a check.
-			壔.NodeFlags options = arguments[1].GetOptions();
+			NodeFlags options = arguments[1].GetFlags();
 			for (int i = 2; i < arguments.Length; i++)
 			{
-				options &= arguments[i].GetOptions();
+				options &= arguments[i].GetFlags();
 			}
-			return options & 壔.NodeFlags.궼;
+			return options & NodeFlags.궼;
 		}
 	}
 
 	internal sealed partial class ColumnFunction : 櫅
 	{
-		internal ColumnFunction(壔.儍.쀉 functionId, 壔.Formula2[] arguments) : base(functionId, (壔.NodeFlags)16 | (arguments.Length == 0 ? 壔.NodeFlags.ꑦ : 壔.NodeFlags.鳮) | (壔.NodeFlags)16384, arguments, 9)
+		internal ColumnFunction(儍.쀉 functionId, Formula2[] arguments) : base(functionId, (NodeFlags)16 | (arguments.Length == 0 ? NodeFlags.ꑦ : NodeFlags.鳮) | (NodeFlags)16384, arguments, 9)
 		{
 		}
 		
-		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			this.譲(ref state, result);
+			this.CalcArray(ref state, result);
 		}
 		
-		internal override void 譲(ref CalcEngine.CalcContext state, 壔.凇 result)
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
 		{
 			// With no arguments, the column numbers come from the current formula's own range. An
 			// array formula gets one entry per column, for example columns 4 to 6 give 5, 6 and 7.
@@ -1084,7 +1094,7 @@ internal partial class 壔
 				if (this.뜒())
 				{
 					GridRect range;
-					壔.嶳 source = !state.eap.맟() ? state.eap.헡() as 壔.嶳 : null;
+					嶳 source = !state.eap.맟() ? state.eap.헡() as 嶳 : null;
 					if (source != null)
 					{
 						range = source.矗();
@@ -1105,7 +1115,7 @@ internal partial class 壔
 			}
 			else
 			{
-				dji[0].譲(ref state, result);
+				dji[0].CalcArray(ref state, result);
 				result.鳮(ref state, false, this.뜒());
 			}
 		}

@@ -4,6 +4,20 @@ using System.Runtime.CompilerServices;
 internal partial class 壔 {
 
 	internal sealed partial class IfFunction : 䒿 {
+		internal IfFunction(儍.쀉 token, Formula2 condition, Formula2 whenTrue, Formula2 whenFalse) : base(token, 0, condition, whenTrue, whenFalse) {
+		}
+
+		/// <summary>The operands are mapped; unchanged operands keep this node.</summary>
+		internal override Formula2 Clone(䳏 context) {
+			Formula2 condition = djr.Clone(context);
+			Formula2 whenTrue = djs.Clone(context);
+			Formula2 whenFalse = djt != null ? djt.Clone(context) : null;
+			if (condition == djr && whenTrue == djs && whenFalse == djt) {
+				return this;
+			}
+			return context.쓹(new IfFunction(턁(), condition, whenTrue, whenFalse));
+		}
+
 		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail) {
 			djr.粂(ref state);
 			state.emitter.WriteToken(儍.쀉.턁);
@@ -40,30 +54,30 @@ internal partial class 壔 {
 	}
 
 	internal sealed class IndexFunction : 櫅 {
-		internal IndexFunction(儍.쀉 token, Formula2[] arguments) : base(token, (壔.NodeFlags)16386, arguments, 29) {
+		internal IndexFunction(儍.쀉 token, Formula2[] arguments) : base(token, (NodeFlags)16386, arguments, 29) {
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 			this.EvaluateArguments(ref state, result, false);
 		}
 
-		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 target) {
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
 			double row = 0.0;
 			double column = 0.0;
 			double area = 1.0;
 			if (this.ChildCount() >= 2) {
-				row = state.SegmentArray[index + 1].dmc(ref state);
+				row = state.SegmentArray[index + 1].ToNumber(ref state);
 				if (this.ChildCount() >= 3) {
-					column = state.SegmentArray[index + 2].dmc(ref state);
+					column = state.SegmentArray[index + 2].ToNumber(ref state);
 					if (this.ChildCount() == 4) {
-						area = state.SegmentArray[index + 3].dmc(ref state);
+						area = state.SegmentArray[index + 3].ToNumber(ref state);
 					}
 				}
 			}
 			state.SegmentArray[index].鳮(ref state, row, column, area, this.ChildCount());
 		}
 
-		internal override void 譲(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
 			this.EvaluateArguments(ref state, result, true);
 		}
 
@@ -74,17 +88,17 @@ internal partial class 壔 {
 					return;
 				}
 			}
-			this.䳥(ref state, first, state.SegmentArray[first]);
+			this.CalcFromStack(ref state, first, state.SegmentArray[first]);
 			state.팔();
 			state.ꊈ(this.ChildCount() - 1);
 		}
 
-		internal override Formula2.qw 藘(ref CalcEngine.CalcContext state, int index, 叡 mode, bool isArray = false) {
-			return this.鳮(ref state, index, mode, 0, 壔.鳮(壔.叡.鷝, mode));
+		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool isArray = false) {
+			return this.鳮(ref state, index, mode, 0, 鳮(叡.鷝, mode));
 		}
 
 		internal override void 踿(CalcEngine compiler) {
-			this.鳮(compiler, (壔.NodeFlags)16384, this.dji);
+			this.鳮(compiler, (NodeFlags)16384, this.dji);
 		}
 
 		internal override bool 赐(int argumentIndex) {
@@ -96,7 +110,7 @@ internal partial class 壔 {
 				this.dji[0].Calc(ref state, result);
 			}
 			else {
-				this.dji[0].譲(ref state, result);
+				this.dji[0].CalcArray(ref state, result);
 			}
 			double row = 0.0;
 			double column = 0.0;
@@ -108,25 +122,25 @@ internal partial class 壔 {
 					this.dji[1].Calc(ref state, argument);
 				}
 				else {
-					this.dji[1].譲(ref state, argument);
+					this.dji[1].CalcArray(ref state, argument);
 				}
-				row = argument.dmc(ref state);
+				row = argument.ToNumber(ref state);
 				if (this.ChildCount() >= 3) {
 					if (!asArray) {
 						this.dji[2].Calc(ref state, argument);
 					}
 					else {
-						this.dji[2].譲(ref state, argument);
+						this.dji[2].CalcArray(ref state, argument);
 					}
-					column = argument.dmc(ref state);
+					column = argument.ToNumber(ref state);
 					if (this.ChildCount() == 4) {
 						if (!asArray) {
 							this.dji[3].Calc(ref state, argument);
 						}
 						else {
-							this.dji[3].譲(ref state, argument);
+							this.dji[3].CalcArray(ref state, argument);
 						}
-						area = argument.dmc(ref state);
+						area = argument.ToNumber(ref state);
 					}
 				}
 				state.PopSlot();
@@ -139,7 +153,7 @@ internal partial class 壔 {
 	}
 
 	internal sealed class IndirectFunction : 櫅 {
-		internal IndirectFunction(儍.쀉 token, Formula2[] arguments) : base(token, (壔.NodeFlags)57367, arguments, 148) {
+		internal IndirectFunction(儍.쀉 token, Formula2[] arguments) : base(token, (NodeFlags)57367, arguments, 148) {
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
@@ -149,7 +163,7 @@ internal partial class 壔 {
 			if (this.ChildCount() > 1) {
 				a1Style = this.dji[1].铈(ref state, true);
 			}
-			if (state.렁()) {
+			if (state.IsSuccess()) {
 				EvaluateReference(ref state, result, a1Style, false);
 			}
 		}
@@ -158,7 +172,7 @@ internal partial class 壔 {
 			return false;
 		}
 
-		internal override void 譲(ref CalcEngine.CalcContext state, 凇 result) {
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
 			bool suspend = state.똣() && this.뺊();
 			if (suspend) {
 				state.eee();
@@ -169,11 +183,11 @@ internal partial class 壔 {
 			}
 		}
 
-		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 target) {
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
 			凇 text = state.SegmentArray[index];
 			text.딴(ref state);
 			bool a1Style = (this.ChildCount() > 1) ? state.SegmentArray[index + 1].ꂪ(ref state, true) : true;
-			if (!state.렁()) {
+			if (!state.IsSuccess()) {
 				return;
 			}
 			if (object.ReferenceEquals(text, target)) {
@@ -183,22 +197,22 @@ internal partial class 壔 {
 			state.PushSlot();
 			凇 reference = state.ActiveSegment;
 			((匬)reference).黌(ref text.dnp);
-			if (state.렁()) {
+			if (state.IsSuccess()) {
 				EvaluateReference(ref state, reference, a1Style, true);
 				reference.鷝(ref state, target);
 			}
 			state.PopSlot();
 		}
 
-		internal override Formula2.qw 藘(ref CalcEngine.CalcContext state, int index, 叡 mode, bool isArray = false) {
-			base.藘(ref state, index, mode, false);
+		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool isArray = false) {
+			base.枭(ref state, index, mode, false);
 			state.ꂪ(state.ecj.cdr);
 			state.ꊈ();
 			return ArgumentInfo.EvalResult.鳮;
 		}
 
 		internal override void 踿(CalcEngine compiler) {
-			this.鳮(compiler, (壔.NodeFlags)57367, this.dji);
+			this.鳮(compiler, (NodeFlags)57367, this.dji);
 		}
 
 		private static void EvaluateReference(ref CalcEngine.CalcContext state, 凇 result, bool a1Style, bool asArray) {
@@ -303,7 +317,7 @@ internal partial class 壔 {
 						Formula2 formula = definedName.딴();
 						if (formula is 畋 || formula is 呝) {
 							if (asArray) {
-								formula.譲(ref state, result);
+								formula.CalcArray(ref state, result);
 								return;
 							}
 							formula.Calc(ref state, result);
@@ -317,7 +331,7 @@ internal partial class 壔 {
 	}
 
 	internal sealed class InfoFunction : uw {
-		internal InfoFunction(儍.쀉 token, Formula2 argument) : base(token, (壔.NodeFlags)24592, argument) {
+		internal InfoFunction(儍.쀉 token, Formula2 argument) : base(token, (NodeFlags)24592, argument) {
 		}
 
 		[SpecialName]
@@ -334,7 +348,7 @@ internal partial class 壔 {
 			state.PopSlot();
 		}
 
-		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 target) {
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
 			state.PushSlot();
 			凇 key = state.ActiveSegment;
 			key.죏();
@@ -343,7 +357,7 @@ internal partial class 壔 {
 			state.PopSlot();
 		}
 
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
 			state.PushSlot();
 			凇 key = state.ActiveSegment;
 			key.SetValue("");
@@ -448,7 +462,7 @@ internal partial class 壔 {
 	}
 
 	internal sealed class IntFunction : uw {
-		internal IntFunction(儍.쀉 token, Formula2 argument) : base(token, (壔.NodeFlags)16512, argument) {
+		internal IntFunction(儍.쀉 token, Formula2 argument) : base(token, (NodeFlags)16512, argument) {
 		}
 
 		[SpecialName]
@@ -457,52 +471,52 @@ internal partial class 壔 {
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
-			((匬)result).SetValue(state.딴(djk.罏(ref state)));
+			((匬)result).SetValue(state.딴(djk.EvaluateNumber(ref state)));
 		}
 
 		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 target) {
-			target.鷝(state.딴(value.dmc(ref state)));
+			target.鷝(state.딴(value.ToNumber(ref state)));
 		}
 
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
-			result.鳮(ref state, state.딴(djk.罏(ref state)));
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+			result.鳮(ref state, state.딴(djk.EvaluateNumber(ref state)));
 		}
 
-		internal override double 罏(ref CalcEngine.CalcContext state) {
-			return state.딴(djk.罏(ref state));
+		internal override double EvaluateNumber(ref CalcEngine.CalcContext state) {
+			return state.딴(djk.EvaluateNumber(ref state));
 		}
 
 		internal override void 象(ref CalcEngine.CalcContext state) {
-			state.eax.鳮(state.딴(djk.罏(ref state)));
+			state.eax.鳮(state.딴(djk.EvaluateNumber(ref state)));
 		}
 	}
 
 	internal sealed class PaymentPartFunction : 櫅 {
-		internal PaymentPartFunction(儍.쀉 token, Formula2[] arguments, int functionId) : base(token, (壔.NodeFlags)16512, arguments, functionId) {
+		internal PaymentPartFunction(儍.쀉 token, Formula2[] arguments, int functionId) : base(token, (NodeFlags)16512, arguments, functionId) {
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
-			((匬)result).SetValue(this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0));
+			((匬)result).SetValue(this.ComputePaymentPart(ref state, this.dji[0].EvaluateNumber(ref state), this.dji[1].EvaluateNumber(ref state), this.dji[2].EvaluateNumber(ref state), this.dji[3].EvaluateNumber(ref state), (this.ChildCount() > 4) ? this.dji[4].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].EvaluateNumber(ref state) : 0.0));
 		}
 
-		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 target) {
-			((匬)target).鷝(this.ComputePaymentPart(ref state, state.SegmentArray[index].dmc(ref state), state.SegmentArray[index + 1].dmc(ref state), state.SegmentArray[index + 2].dmc(ref state), state.SegmentArray[index + 3].dmc(ref state), (this.ChildCount() > 4) ? state.SegmentArray[index + 4].dmc(ref state) : 0.0, (this.ChildCount() > 5) ? state.SegmentArray[index + 5].dmc(ref state) : 0.0));
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
+			((匬)target).鷝(this.ComputePaymentPart(ref state, state.SegmentArray[index].ToNumber(ref state), state.SegmentArray[index + 1].ToNumber(ref state), state.SegmentArray[index + 2].ToNumber(ref state), state.SegmentArray[index + 3].ToNumber(ref state), (this.ChildCount() > 4) ? state.SegmentArray[index + 4].ToNumber(ref state) : 0.0, (this.ChildCount() > 5) ? state.SegmentArray[index + 5].ToNumber(ref state) : 0.0));
 		}
 
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
-			result.鳮(ref state, this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0));
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+			result.鳮(ref state, this.ComputePaymentPart(ref state, this.dji[0].EvaluateNumber(ref state), this.dji[1].EvaluateNumber(ref state), this.dji[2].EvaluateNumber(ref state), this.dji[3].EvaluateNumber(ref state), (this.ChildCount() > 4) ? this.dji[4].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].EvaluateNumber(ref state) : 0.0));
 		}
 
-		internal override double 罏(ref CalcEngine.CalcContext state) {
-			return this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0);
+		internal override double EvaluateNumber(ref CalcEngine.CalcContext state) {
+			return this.ComputePaymentPart(ref state, this.dji[0].EvaluateNumber(ref state), this.dji[1].EvaluateNumber(ref state), this.dji[2].EvaluateNumber(ref state), this.dji[3].EvaluateNumber(ref state), (this.ChildCount() > 4) ? this.dji[4].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].EvaluateNumber(ref state) : 0.0);
 		}
 
 		internal override void 象(ref CalcEngine.CalcContext state) {
-			state.eax.鳮(this.ComputePaymentPart(ref state, this.dji[0].罏(ref state), this.dji[1].罏(ref state), this.dji[2].罏(ref state), this.dji[3].罏(ref state), (this.ChildCount() > 4) ? this.dji[4].罏(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].罏(ref state) : 0.0));
+			state.eax.鳮(this.ComputePaymentPart(ref state, this.dji[0].EvaluateNumber(ref state), this.dji[1].EvaluateNumber(ref state), this.dji[2].EvaluateNumber(ref state), this.dji[3].EvaluateNumber(ref state), (this.ChildCount() > 4) ? this.dji[4].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].EvaluateNumber(ref state) : 0.0));
 		}
 
 		internal double ComputePaymentPart(ref CalcEngine.CalcContext state, double rate, double period, double periods, double presentValue, double futureValue, double type) {
-			if (state.렁()) {
+			if (state.IsSuccess()) {
 				if (period >= 1.0 && period <= periods) {
 					double interest = 0.0;
 					double payment = Ṹ.鳮(ref state, rate, periods, presentValue, futureValue, type);
@@ -514,7 +528,7 @@ internal partial class 壔 {
 							interest = payment - (InstallmentHelper.鳮(ref state, rate, period - 2.0, payment, presentValue, type) - InstallmentHelper.鳮(ref state, rate, period - 1.0, payment, presentValue, type));
 						}
 					}
-					if (state.렁()) {
+					if (state.IsSuccess()) {
 						double value = (this.djj == 168) ? (payment - interest) : interest;
 						double magnitude = Math.Abs(value);
 						if (magnitude <= 1.7976931348623157E+308) {
@@ -539,7 +553,7 @@ internal partial class 壔 {
 			state.Stats.AddValues(values, start, count);
 		}
 
-		internal override void ArrayValue(ref CalcEngine.CalcContext state, Worksheet.CellValue2[] values, int start, int count) {
+		internal override void ArrayValue(ref CalcEngine.CalcContext state, Worksheet.ArrayGuard[] values, int start, int count) {
 			state.Stats.AddValues(values, start, count);
 		}
 
@@ -553,22 +567,22 @@ internal partial class 壔 {
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 			this.dji[0].Calc(ref state, result);
-			this.ComputeRate(ref state, result, (this.ChildCount() == 2) ? this.dji[1].罏(ref state) : 0.1);
+			this.ComputeRate(ref state, result, (this.ChildCount() == 2) ? this.dji[1].EvaluateNumber(ref state) : 0.1);
 			((匬)result).SetValue(state.ecu);
 		}
 
-		internal override void 䳥(ref CalcEngine.CalcContext state, int index, 匬 target) {
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
 			凇 values = state.SegmentArray[index];
-			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? state.SegmentArray[index + 1].dmc(ref state) : 0.1);
+			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? state.SegmentArray[index + 1].ToNumber(ref state) : 0.1);
 			target.鷝(state.ecu);
 		}
 
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref sg_呝.CellValue2 result) {
+		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
 			this.EvaluateRate(ref state);
 			result.SetDefaultNumber(ref state);
 		}
 
-		internal override double 罏(ref CalcEngine.CalcContext state) {
+		internal override double EvaluateNumber(ref CalcEngine.CalcContext state) {
 			this.EvaluateRate(ref state);
 			return state.ecu;
 		}
@@ -581,7 +595,7 @@ internal partial class 壔 {
 			state.PushSlot();
 			凇 values = state.ActiveSegment;
 			this.dji[0].Calc(ref state, values);
-			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? this.dji[1].罏(ref state) : 0.1);
+			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? this.dji[1].EvaluateNumber(ref state) : 0.1);
 			state.PopSlot();
 		}
 
@@ -595,8 +609,8 @@ internal partial class 壔 {
 			}
 			state.Stats.BeginScope();
 			Formula2 savedOwner = state.Stats.CurrentFunction;
-			壔.StatsContext.EvalMode savedMode = state.Stats.Mode;
-			state.Stats.Mode = 壔.StatsContext.EvalMode.鳮;
+			StatsContext.EvalMode savedMode = state.Stats.Mode;
+			state.Stats.Mode = StatsContext.EvalMode.鳮;
 			state.Stats.CurrentFunction = this;
 			int start = state.Stats.Evaluations();
 			int rows = 1;

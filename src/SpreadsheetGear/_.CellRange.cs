@@ -34,14 +34,14 @@ using SpreadsheetGear;
                         // For full-content pastes a pending full recalculation is run first when
                         // calculation is Automatic, so the copied values are current.
                         if (worksheet.fullRecalcPending && GetWorkbookSet().㬢() == Calculation.Automatic)
-                            쀉(true);
+                            Recalculate(true);
                         break;
                     case PasteType.Values:
                     case PasteType.ValuesAndNumberFormats:
                         // For values-only pastes a recalculation runs whenever the calculation
                         // mode is not the zero enum value, so the values written are up to date.
                         if (GetWorkbookSet().㬢() != 0)
-                            쀉(false);
+                            Recalculate(false);
                         break;
                     case PasteType.ColumnWidths:
                         prepareKind = 鸞.삾;
@@ -64,7 +64,7 @@ using SpreadsheetGear;
                             // The target area may be changed here to fit the source or the
                             // transposed shape; skip means that area gets nothing, and restore
                             // means the area must be put back after pasting.
-                            bool restore = 뽔(ref targetArea, transpose, out bool skip);
+                            bool restore = FitDestination(ref targetArea, transpose, out bool skip);
                             if (!skip)
                             {
                                 if (validating)
@@ -75,32 +75,32 @@ using SpreadsheetGear;
                                     {
                                         case PasteType.All:
                                         case PasteType.AllExceptBorders:
-                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, true, false, pasteType == PasteType.AllExceptBorders, true, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, true, true, false, false);
+                                            target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, true, false, pasteType == PasteType.AllExceptBorders, true, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, true, true, false, false);
                                             break;
                                         case PasteType.ColumnWidths:
                                             target.worksheet.CopyColumnInfo(worksheet, area.MinColumn, area.MaxColumn, targetArea.MinColumn, targetArea.MaxColumn);
                                             changeKind = 躐.쎒;
                                             break;
                                         case PasteType.Comments:
-                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, false, false, false, false, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, true, false, false);
+                                            target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, false, false, false, false, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, true, false, false);
                                             break;
                                         case PasteType.Formats:
-                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, true, false, false, false, false, skipBlanks, transpose, PasteOperation.None, false, ref changeKind, hasOrigin, false, false, false, false);
+                                            target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, true, false, false, false, false, skipBlanks, transpose, PasteOperation.None, false, ref changeKind, hasOrigin, false, false, false, false);
                                             break;
                                         case PasteType.Formulas:
-                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, false, false, true, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
+                                            target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, false, false, true, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
                                             break;
                                         case PasteType.FormulasAndNumberFormats:
-                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, true, false, true, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
+                                            target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, true, false, true, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
                                             break;
                                         case PasteType.Validation:
-                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, false, false, false, false, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, true, false, false, false);
+                                            target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, false, false, false, false, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, true, false, false, false);
                                             break;
                                         case PasteType.Values:
-                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, false, false, false, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
+                                            target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, false, false, false, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
                                             break;
                                         case PasteType.ValuesAndNumberFormats:
-                                            target.worksheet.뽔(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, true, false, false, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
+                                            target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, targetArea.MinRow, targetArea.MinColumn, targetArea.MaxRow, targetArea.MaxColumn, false, true, false, false, true, skipBlanks, transpose, operation, false, ref changeKind, hasOrigin, false, false, false, false);
                                             break;
                                     }
                                     if (restore)
@@ -122,7 +122,7 @@ using SpreadsheetGear;
                 if (origin != null && target.GetWorkbookSet() == origin.GetWorkbookSet())
                     target.뽔(origin);
 
-                target.뽔(changeKind);
+                target.OnChanged(changeKind);
             }
 
             /// <summary>
@@ -142,7 +142,7 @@ using SpreadsheetGear;
                 {
                     if (!worksheet.autoFilterApplied)
                     {
-                        worksheet.뽔(worksheet, srcFirstRow, srcFirstCol, srcLastRow, srcLastCol, dstFirstRow, dstFirstCol, dstLastRow, dstLastCol, true, false, false, true, true, false, false, PasteOperation.None, false, ref changeKind, false, true, false, false, false);
+                        worksheet.CopyRange(worksheet, srcFirstRow, srcFirstCol, srcLastRow, srcLastCol, dstFirstRow, dstFirstCol, dstLastRow, dstLastCol, true, false, false, true, true, false, false, PasteOperation.None, false, ref changeKind, false, true, false, false, false);
                     }
                     else
                     {
@@ -167,7 +167,7 @@ using SpreadsheetGear;
                                     srcFirstRow = blockFirst;
                                     srcLastRow = blockLast;
                                 }
-                                worksheet.뽔(worksheet, srcFirstRow, srcFirstCol, srcLastRow, srcLastCol, blockFirst, dstFirstCol, blockLast, dstLastCol, true, false, false, true, true, false, false, PasteOperation.None, false, ref changeKind, false, true, false, false, false);
+                                worksheet.CopyRange(worksheet, srcFirstRow, srcFirstCol, srcLastRow, srcLastCol, blockFirst, dstFirstCol, blockLast, dstLastCol, true, false, false, true, true, false, false, PasteOperation.None, false, ref changeKind, false, true, false, false, false);
                             }
                         }
                         finally { worksheet.autoFilterApplied = true; }
@@ -175,7 +175,7 @@ using SpreadsheetGear;
                 }
                 finally { worksheet.ckd.짯(); }
 
-                뽔(changeKind);
+                OnChanged(changeKind);
             }
 
             public void CopyDown()
@@ -290,7 +290,7 @@ using SpreadsheetGear;
                                     try
                                     {
                                         躐 changeKind = 躐.뽔;
-                                        sheet.뽔(sheet, firstRow, fillCol, firstRow, lastCol, firstRow + 1, fillCol, lastRow - 1, lastCol, false, false, false, true, true, false, false, PasteOperation.None, false, ref changeKind, false, true, true, false, false);
+                                        sheet.CopyRange(sheet, firstRow, fillCol, firstRow, lastCol, firstRow + 1, fillCol, lastRow - 1, lastCol, false, false, false, true, true, false, false, PasteOperation.None, false, ref changeKind, false, true, true, false, false);
                                     }
                                     finally { sheet.ckd.짯(); }
                                 }
@@ -401,7 +401,7 @@ using SpreadsheetGear;
                 EnsureSingleArea();
                 worksheet.뽔(prepareKind);
                 DeleteCells(direction);
-                뽔(躐.삾);
+                OnChanged(躐.삾);
             }
 
             /// <summary>
@@ -1117,7 +1117,7 @@ using SpreadsheetGear;
                     if (!fits)
                         throw new InvalidOperationException("Insert would force values beyond worksheet bounds.");
                     worksheet.InsertCells(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, direction);
-                    뽔(躐.식);
+                    OnChanged(躐.식);
                 }
                 finally
                 {

@@ -1,0 +1,217 @@
+using System;
+using SpreadsheetGear;
+
+internal partial class 壔
+{
+	/// <summary>
+	/// DATE(year, month, day) in the book's date system: years below 1900 count from 1900, months
+	/// and days past their range carry over; a date outside the system is #NUM!.
+	/// </summary>
+	internal sealed class DateFunction : 櫅
+	{
+		private readonly bool date1904;
+
+		internal DateFunction(儍.쀉 kind, Formula2 year, Formula2 month, Formula2 day, bool date1904)
+			: base(kind, (NodeFlags)16512, new Formula2[] { year, month, day }, 65)
+		{
+			this.date1904 = date1904;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double year = Math.Floor(dji[0].EvaluateNumber(ref state));
+			double month = Math.Floor(dji[1].EvaluateNumber(ref state));
+			double day = Math.Floor(dji[2].EvaluateNumber(ref state));
+			if (!state.HasError)
+			{
+				int serial = -1;
+				if (year >= 0.0 && year < 10000.0 && Math.Abs(month) < 1E6 && Math.Abs(day) < 1E8)
+				{
+					serial = DateTimeUtil.GetSerialWrapped((int)year, (int)month, (int)day, date1904);
+				}
+				if (serial < 0)
+				{
+					state.Error = ValueError.Num;
+				}
+				else
+				{
+					target.SetNumber(ref state, serial);
+					return;
+				}
+			}
+			target.SetErrorFrom(ref state);
+		}
+
+		/// <summary>The operands are mapped; a changed one makes a new DATE in the target book.</summary>
+		internal override Formula2 Clone(䳏 context)
+		{
+			Formula2[] arguments = context.쐲(dji);
+			if (arguments == dji)
+			{
+				return this;
+			}
+			return context.쓹(context.얱().CreateFunction(턁(), 65, arguments[0], arguments[1], arguments[2], default(矰), context.욇()));
+		}
+	}
+
+	/// <summary>
+	/// TIME(hour, minute, second): the fraction of a day of the whole parts, past 24 hours
+	/// wrapped; a negative time or a part past 32767 is #NUM!.
+	/// </summary>
+	internal sealed class TimeFunction : 櫅
+	{
+		internal TimeFunction(儍.쀉 kind, Formula2 hour, Formula2 minute, Formula2 second, bool date1904)
+			: base(kind, (NodeFlags)16512, new Formula2[] { hour, minute, second }, 66)
+		{
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double hour = Math.Floor(dji[0].EvaluateNumber(ref state));
+			double minute = Math.Floor(dji[1].EvaluateNumber(ref state));
+			double second = Math.Floor(dji[2].EvaluateNumber(ref state));
+			if (!state.HasError)
+			{
+				double seconds = hour * 3600.0 + minute * 60.0 + second;
+				if (hour > 32767.0 || minute > 32767.0 || second > 32767.0 || seconds < 0.0)
+				{
+					state.Error = ValueError.Num;
+				}
+				else
+				{
+					target.SetNumber(ref state, (seconds % DateTimeUtil.SecondsPerDay) / DateTimeUtil.SecondsPerDay);
+					return;
+				}
+			}
+			target.SetErrorFrom(ref state);
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			Formula2[] arguments = context.쐲(dji);
+			if (arguments == dji)
+			{
+				return this;
+			}
+			return context.쓹(context.얱().CreateFunction(턁(), 66, arguments[0], arguments[1], arguments[2], default(矰), context.욇()));
+		}
+	}
+
+	/// <summary>
+	/// A part of a date serial: DAY (67), MONTH (68), YEAR (69), HOUR (71), MINUTE (72) or
+	/// SECOND (73), in the book's date system; a serial outside the system is #NUM!.
+	/// </summary>
+	internal sealed class DatePartFunction : uw
+	{
+		private readonly int functionId;
+
+		private readonly bool date1904;
+
+		internal DatePartFunction(儍.쀉 kind, Formula2 serial, int functionId, bool date1904)
+			: base(kind, (NodeFlags)16512, serial)
+		{
+			this.functionId = functionId;
+			this.date1904 = date1904;
+		}
+
+		internal override int 蓩()
+		{
+			return functionId;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double value = djk.EvaluateNumber(ref state);
+			if (!state.HasError)
+			{
+				if (!DateTimeUtil.IsInRange(value, date1904))
+				{
+					state.Error = ValueError.Num;
+				}
+				else
+				{
+					DateTimeUtil date = default(DateTimeUtil);
+					// The clock parts are taken to the nearest second, the date parts as they stand.
+					if (functionId >= 71)
+					{
+						date.SetValueSeconds(value, date1904);
+					}
+					else
+					{
+						date.SetValue(value, date1904);
+					}
+					int part;
+					switch (functionId)
+					{
+					case 67:
+						part = date.Day;
+						break;
+					case 68:
+						part = date.Month;
+						break;
+					case 69:
+						part = date.Year;
+						break;
+					case 71:
+						part = date.Hour;
+						break;
+					case 72:
+						part = date.Minute;
+						break;
+					default:
+						part = date.Second;
+						break;
+					}
+					target.SetNumber(ref state, part);
+					return;
+				}
+			}
+			target.SetErrorFrom(ref state);
+		}
+	}
+
+	/// <summary>
+	/// WEEKDAY(serial [, type]): type 1 (the default) counts Sunday 1 to Saturday 7, type 2
+	/// Monday 1 to Sunday 7, type 3 Monday 0 to Sunday 6; another type or a serial outside the
+	/// date system is #NUM!.
+	/// </summary>
+	internal sealed class WeekdayFunction : 櫅
+	{
+		private readonly bool date1904;
+
+		internal WeekdayFunction(儍.쀉 kind, Formula2[] arguments, bool date1904)
+			: base(kind, (NodeFlags)16512, arguments, 70)
+		{
+			this.date1904 = date1904;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double value = dji[0].EvaluateNumber(ref state);
+			double type = dji.Length > 1 ? Math.Floor(dji[1].EvaluateNumber(ref state)) : 1.0;
+			if (!state.HasError)
+			{
+				if (!DateTimeUtil.IsInRange(value, date1904) || type < 1.0 || type > 3.0)
+				{
+					state.Error = ValueError.Num;
+				}
+				else
+				{
+					int serial = (int)Math.Floor(value) + (date1904 ? DateTimeUtil.Date1904Offset : 0);
+					int weekday = DateTimeUtil.GetWeekday(serial);
+					if (type == 2.0)
+					{
+						weekday = (weekday + 5) % 7 + 1;
+					}
+					else if (type == 3.0)
+					{
+						weekday = (weekday + 5) % 7;
+					}
+					target.SetNumber(ref state, weekday);
+					return;
+				}
+			}
+			target.SetErrorFrom(ref state);
+		}
+	}
+}

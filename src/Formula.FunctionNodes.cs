@@ -1,0 +1,367 @@
+internal partial class 壔
+{
+	internal abstract partial class Formula2
+	{
+		/// <summary>
+		/// The node's value as a number (V3 罏): the node is evaluated into a scratch slot of the
+		/// state, which is popped again.
+		/// </summary>
+		internal virtual double EvaluateNumber(ref CalcEngine.CalcContext state)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			Calc(ref state, value);
+			double number = value.ToNumber(ref state);
+			state.PopSlot();
+			return number;
+		}
+
+		/// <summary>The node's value as a whole number (V3 脭).</summary>
+		internal virtual int 脭(ref CalcEngine.CalcContext state)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			Calc(ref state, value);
+			int number = value.ToInt(ref state);
+			state.PopSlot();
+			return number;
+		}
+
+		/// <summary>The node's value as a logical (V3 敛).</summary>
+		internal virtual bool 敛(ref CalcEngine.CalcContext state)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			Calc(ref state, value);
+			bool flag = value.ToBool(ref state);
+			state.PopSlot();
+			return flag;
+		}
+
+		/// <summary>
+		/// The node's value as a number, where an empty value (an omitted argument) gives the
+		/// default (V3 菺).
+		/// </summary>
+		internal virtual double 菺(ref CalcEngine.CalcContext state, ref double defaultValue)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			Calc(ref state, value);
+			double number = value.IsEmpty() ? defaultValue : value.ToNumber(ref state);
+			state.PopSlot();
+			return number;
+		}
+
+		/// <summary>
+		/// Evaluates the node from its operands already on the state's slot stack, the first at
+		/// index (V3 䳥; EvaluateInto calls it). A node with no such form evaluates itself.
+		/// </summary>
+		internal virtual void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			Calc(ref state, value);
+			value.CopyTo(ref state, result);
+			state.PopSlot();
+		}
+
+		/// <summary>
+		/// Evaluates the node where an array result is wanted (V3 譲; the callers ask
+		/// NeedsArrayCalc first); a node with no array form evaluates itself.
+		/// </summary>
+		internal virtual void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			Calc(ref state, result);
+		}
+
+		/// <summary>True for a number constant, which the compiler folds into the node it builds.</summary>
+		internal bool IsConstant()
+		{
+			return this is NumberLiteral;
+		}
+	}
+
+	/// <summary>
+	/// A function over an argument array (INDEX, CHOOSE, CELL...): dji the arguments, djj the
+	/// function's code.
+	/// </summary>
+	internal abstract partial class 櫅 : Formula2
+	{
+		protected readonly Formula2[] dji;
+
+		protected readonly int djj;
+
+		internal 櫅(儍.쀉 kind, NodeFlags flags, Formula2[] arguments, int functionId)
+			: base(kind, flags, arguments.Length)
+		{
+			dji = arguments;
+			djj = functionId;
+		}
+
+		/// <summary>The function's code (its BIFF function number).</summary>
+		internal virtual int 蓩()
+		{
+			return djj;
+		}
+
+		internal override Formula2 妉(int index)
+		{
+			return dji[index];
+		}
+
+		internal override void SetChild(int index, Formula2 child)
+		{
+			dji[index] = child;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			櫅 function = other as 櫅;
+			if (function == null || function.GetType() != GetType() || function.턁() != 턁() || function.蓩() != 蓩() || function.dji.Length != dji.Length)
+			{
+				return false;
+			}
+			for (int i = 0; i < dji.Length; i++)
+			{
+				if (function.dji[i] != dji[i])
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		/// <summary>The arguments are mapped; unchanged arguments keep this node, others make a new call of the function.</summary>
+		internal override Formula2 Clone(䳏 context)
+		{
+			Formula2[] arguments = context.쐲(dji);
+			if (arguments == dji)
+			{
+				return this;
+			}
+			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), arguments, null, context.욇()));
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+			for (int i = 0; i < dji.Length; i++)
+			{
+				dji[i].浕(owner);
+			}
+		}
+
+		/// <summary>
+		/// Clone for a function the factory makes from its operands one by one (a fixed number of
+		/// them): changed arguments go through the engine's operand slots, as its CreateFunction
+		/// overloads do.
+		/// </summary>
+		protected Formula2 CloneFixedArity(䳏 context)
+		{
+			Formula2[] arguments = context.쐲(dji);
+			if (arguments == dji)
+			{
+				return this;
+			}
+			CalcEngine engine = context.얱();
+			ArrayHelper<Formula2>.Copy(arguments, 0, engine.cells, 0, arguments.Length);
+			Formula2 node = engine.CreateFunction(턁(), 蓩(), 0, arguments.Length, context.욇());
+			ArrayHelper<Formula2>.Clear(engine.cells, 0, arguments.Length);
+			return context.쓹(node);
+		}
+	}
+
+	/// <summary>A function over an argument array whose values it collects as numbers (IRR).</summary>
+	internal abstract partial class 驢 : 櫅
+	{
+		internal 驢(儍.쀉 kind, Formula2[] arguments, int functionId)
+			: base(kind, (NodeFlags)16512, arguments, functionId)
+		{
+		}
+	}
+
+	/// <summary>
+	/// A function of a fixed number of operands; the node's options take in the operands'
+	/// options (as ꝴ passes them).
+	/// </summary>
+	internal abstract partial class 窤 : Formula2
+	{
+		internal 窤(儍.쀉 kind, NodeFlags flags, NodeFlags operandFlags, int count)
+			: base(kind, flags, operandFlags, count)
+		{
+		}
+
+		/// <summary>The function's code (its BIFF function number).</summary>
+		internal abstract int 蓩();
+
+		public override bool 壔(Formula2 other)
+		{
+			窤 function = other as 窤;
+			if (function == null || function.GetType() != GetType() || function.턁() != 턁() || function.蓩() != 蓩())
+			{
+				return false;
+			}
+			for (int i = 0; i < ChildCount(); i++)
+			{
+				if (function.妉(i) != 妉(i))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+			for (int i = 0; i < ChildCount(); i++)
+			{
+				妉(i).浕(owner);
+			}
+		}
+	}
+
+	/// <summary>A function of one operand, djk.</summary>
+	internal abstract partial class uw : 窤
+	{
+		protected Formula2 djk;
+
+		internal uw(儍.쀉 kind, NodeFlags flags, Formula2 operand)
+			: base(kind, flags, operand.GetFlags(), 1)
+		{
+			djk = operand;
+		}
+
+		internal override Formula2 妉(int index)
+		{
+			return djk;
+		}
+
+		internal override void SetChild(int index, Formula2 child)
+		{
+			djk = child;
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			Formula2 operand = djk.Clone(context);
+			if (operand == djk)
+			{
+				return this;
+			}
+			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), operand, context.욇()));
+		}
+	}
+
+	/// <summary>A function of two operands, djn and djo.</summary>
+	internal abstract partial class 伄 : 窤
+	{
+		protected Formula2 djn;
+
+		protected Formula2 djo;
+
+		internal 伄(儍.쀉 kind, NodeFlags flags, Formula2 left, Formula2 right)
+			: base(kind, flags, left.GetFlags() | right.GetFlags(), 2)
+		{
+			djn = left;
+			djo = right;
+		}
+
+		internal override Formula2 妉(int index)
+		{
+			return index == 0 ? djn : djo;
+		}
+
+		internal override void SetChild(int index, Formula2 child)
+		{
+			if (index == 0)
+			{
+				djn = child;
+			}
+			else
+			{
+				djo = child;
+			}
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			Formula2 left = djn;
+			Formula2 right = djo;
+			if (!context.쐲(ref left, ref right))
+			{
+				return this;
+			}
+			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), left, right, context.욇()));
+		}
+	}
+
+	/// <summary>
+	/// IF: the condition djr, the value when true djs and, when given, the value when false djt.
+	/// </summary>
+	internal abstract partial class 䒿 : Formula2
+	{
+		protected Formula2 djr;
+
+		protected Formula2 djs;
+
+		protected Formula2 djt;
+
+		internal 䒿(儍.쀉 kind, NodeFlags flags, Formula2 condition, Formula2 whenTrue, Formula2 whenFalse)
+			: base(kind, flags, condition.GetFlags() | whenTrue.GetFlags() | (whenFalse != null ? whenFalse.GetFlags() : 0), whenFalse == null ? 2 : 3)
+		{
+			djr = condition;
+			djs = whenTrue;
+			djt = whenFalse;
+		}
+
+		/// <summary>The function's code: IF.</summary>
+		internal int 蓩()
+		{
+			return 1;
+		}
+
+		internal override Formula2 妉(int index)
+		{
+			switch (index)
+			{
+			case 0:
+				return djr;
+			case 1:
+				return djs;
+			default:
+				return djt;
+			}
+		}
+
+		internal override void SetChild(int index, Formula2 child)
+		{
+			switch (index)
+			{
+			case 0:
+				djr = child;
+				break;
+			case 1:
+				djs = child;
+				break;
+			default:
+				djt = child;
+				break;
+			}
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			䒿 function = other as 䒿;
+			return function != null && function.턁() == 턁() && function.djr == djr && function.djs == djs && function.djt == djt;
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+			djr.浕(owner);
+			djs.浕(owner);
+			if (djt != null)
+			{
+				djt.浕(owner);
+			}
+		}
+	}
+}

@@ -1,0 +1,533 @@
+using System;
+using SpreadsheetGear;
+
+internal partial class 壔
+{
+	/// <summary>
+	/// A function of one number: the argument is taken as a number, Compute gives the result; an
+	/// error of the state (the argument's, or one that Compute reports) becomes the result, and a
+	/// result that is not a finite number becomes #NUM!.
+	/// </summary>
+	internal abstract class UnaryMathFunction : uw
+	{
+		internal UnaryMathFunction(儍.쀉 kind, Formula2 argument)
+			: base(kind, (NodeFlags)16512, argument)
+		{
+		}
+
+		protected abstract double Compute(ref CalcEngine.CalcContext state, double value);
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double value = djk.EvaluateNumber(ref state);
+			if (!state.HasError)
+			{
+				value = Compute(ref state, value);
+			}
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetNumber(ref state, value);
+		}
+	}
+
+	/// <summary>A function of two numbers, as UnaryMathFunction.</summary>
+	internal abstract class BinaryMathFunction : 伄
+	{
+		internal BinaryMathFunction(儍.쀉 kind, Formula2 left, Formula2 right)
+			: base(kind, (NodeFlags)16512, left, right)
+		{
+		}
+
+		protected abstract double Compute(ref CalcEngine.CalcContext state, double left, double right);
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double left = djn.EvaluateNumber(ref state);
+			double right = djo.EvaluateNumber(ref state);
+			double value = 0.0;
+			if (!state.HasError)
+			{
+				value = Compute(ref state, left, right);
+			}
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetNumber(ref state, value);
+		}
+	}
+
+	/// <summary>A function of no arguments whose value never changes (PI, TRUE, FALSE, NA).</summary>
+	internal abstract class ConstantFunction : 窤
+	{
+		internal ConstantFunction(儍.쀉 kind)
+			: base(kind, (NodeFlags)16512, 0, 0)
+		{
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return this;
+		}
+	}
+
+	internal sealed class AbsFunction : UnaryMathFunction
+	{
+		internal AbsFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 24; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Abs(value); }
+	}
+
+	internal sealed class AcosFunction : UnaryMathFunction
+	{
+		internal AcosFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 99; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Acos(value); }
+	}
+
+	internal sealed class AcoshFunction : UnaryMathFunction
+	{
+		internal AcoshFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 233; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Acosh(value); }
+	}
+
+	internal sealed class AsinFunction : UnaryMathFunction
+	{
+		internal AsinFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 98; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Asin(value); }
+	}
+
+	internal sealed class AsinhFunction : UnaryMathFunction
+	{
+		internal AsinhFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 232; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Asinh(value); }
+	}
+
+	internal sealed class AtanFunction : UnaryMathFunction
+	{
+		internal AtanFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 18; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Atan(value); }
+	}
+
+	internal sealed class AtanhFunction : UnaryMathFunction
+	{
+		internal AtanhFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 234; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Atanh(value); }
+	}
+
+	internal sealed class CosFunction : UnaryMathFunction
+	{
+		internal CosFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 16; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Cos(value); }
+	}
+
+	internal sealed class CoshFunction : UnaryMathFunction
+	{
+		internal CoshFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 230; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Cosh(value); }
+	}
+
+	internal sealed class DegreesFunction : UnaryMathFunction
+	{
+		internal DegreesFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 343; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return value * (180.0 / Math.PI); }
+	}
+
+	/// <summary>EVEN: away from zero to the next even whole number (EVEN(1.5) = 2, EVEN(-1) = -2).</summary>
+	internal sealed class EvenFunction : UnaryMathFunction
+	{
+		internal EvenFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 279; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value)
+		{
+			double result = Math.Ceiling(Math.Abs(value) / 2.0) * 2.0;
+			return value < 0.0 ? -result : result;
+		}
+	}
+
+	internal sealed class ExpFunction : UnaryMathFunction
+	{
+		internal ExpFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 21; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Exp(value); }
+	}
+
+	/// <summary>FACT: the factorial of the whole part; a negative number is #NUM!, past 170 it overflows to #NUM!.</summary>
+	internal sealed class FactFunction : UnaryMathFunction
+	{
+		internal FactFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 184; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value)
+		{
+			if (value < 0.0)
+			{
+				state.Error = ValueError.Num;
+				return 0.0;
+			}
+			double count = Math.Floor(value);
+			if (count > 170.0)
+			{
+				return double.PositiveInfinity;
+			}
+			double result = 1.0;
+			for (int i = 2; i <= (int)count; i++)
+			{
+				result *= i;
+			}
+			return result;
+		}
+	}
+
+	/// <summary>FISHER: 0.5 * ln((1 + x) / (1 - x)); outside -1 &lt; x &lt; 1 the result is #NUM!.</summary>
+	internal sealed class FisherFunction : UnaryMathFunction
+	{
+		internal FisherFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 283; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value)
+		{
+			if (value <= -1.0 || value >= 1.0)
+			{
+				state.Error = ValueError.Num;
+				return 0.0;
+			}
+			return 0.5 * Math.Log((1.0 + value) / (1.0 - value));
+		}
+	}
+
+	/// <summary>FISHERINV: the inverse of FISHER, tanh(y).</summary>
+	internal sealed class FisherInvFunction : UnaryMathFunction
+	{
+		internal FisherInvFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 284; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Tanh(value); }
+	}
+
+	internal sealed class LnFunction : UnaryMathFunction
+	{
+		internal LnFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 22; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Log(value); }
+	}
+
+	internal sealed class Log10Function : UnaryMathFunction
+	{
+		internal Log10Function(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 23; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Log10(value); }
+	}
+
+	/// <summary>ODD: away from zero to the next odd whole number (ODD(0) = 1, ODD(2) = 3, ODD(-2) = -3).</summary>
+	internal sealed class OddFunction : UnaryMathFunction
+	{
+		internal OddFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 298; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value)
+		{
+			double result = Math.Ceiling((Math.Abs(value) + 1.0) / 2.0) * 2.0 - 1.0;
+			return value < 0.0 ? -result : result;
+		}
+	}
+
+	internal sealed class RadiansFunction : UnaryMathFunction
+	{
+		internal RadiansFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 342; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return value * (Math.PI / 180.0); }
+	}
+
+	internal sealed class SignFunction : UnaryMathFunction
+	{
+		internal SignFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 26; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Sign(value); }
+	}
+
+	internal sealed class SinFunction : UnaryMathFunction
+	{
+		internal SinFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 15; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Sin(value); }
+	}
+
+	internal sealed class SinhFunction : UnaryMathFunction
+	{
+		internal SinhFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 229; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Sinh(value); }
+	}
+
+	internal sealed class SqrtFunction : UnaryMathFunction
+	{
+		internal SqrtFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 20; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Sqrt(value); }
+	}
+
+	internal sealed class TanFunction : UnaryMathFunction
+	{
+		internal TanFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 17; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Tan(value); }
+	}
+
+	internal sealed class TanhFunction : UnaryMathFunction
+	{
+		internal TanhFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 231; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Tanh(value); }
+	}
+
+	/// <summary>ATAN2(x, y): the angle of the point (x, y); at the origin #DIV/0!.</summary>
+	internal sealed class Atan2Function : BinaryMathFunction
+	{
+		internal Atan2Function(儍.쀉 kind, Formula2 x, Formula2 y) : base(kind, x, y) { }
+		internal override int 蓩() { return 97; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double x, double y)
+		{
+			if (x == 0.0 && y == 0.0)
+			{
+				state.Error = ValueError.Div0;
+				return 0.0;
+			}
+			return Math.Atan2(y, x);
+		}
+	}
+
+	/// <summary>MOD(n, d): the remainder with the sign of the divisor; a zero divisor is #DIV/0!.</summary>
+	internal sealed class ModFunction : BinaryMathFunction
+	{
+		internal ModFunction(儍.쀉 kind, Formula2 number, Formula2 divisor) : base(kind, number, divisor) { }
+		internal override int 蓩() { return 39; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double number, double divisor)
+		{
+			if (divisor == 0.0)
+			{
+				state.Error = ValueError.Div0;
+				return 0.0;
+			}
+			return number - divisor * Math.Floor(number / divisor);
+		}
+	}
+
+	/// <summary>POWER(b, e): 0^0 is #NUM!, 0 to a negative power #DIV/0!.</summary>
+	internal sealed class PowerFunction : BinaryMathFunction
+	{
+		internal PowerFunction(儍.쀉 kind, Formula2 number, Formula2 power) : base(kind, number, power) { }
+		internal override int 蓩() { return 337; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double number, double power)
+		{
+			if (number == 0.0 && power <= 0.0)
+			{
+				state.Error = power == 0.0 ? ValueError.Num : ValueError.Div0;
+				return 0.0;
+			}
+			return Math.Pow(number, power);
+		}
+	}
+
+	/// <summary>COMBIN(n, k) of the whole parts: #NUM! unless 0 &lt;= k &lt;= n.</summary>
+	internal sealed class CombinFunction : BinaryMathFunction
+	{
+		internal CombinFunction(儍.쀉 kind, Formula2 number, Formula2 chosen) : base(kind, number, chosen) { }
+		internal override int 蓩() { return 276; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double number, double chosen)
+		{
+			number = Math.Floor(number);
+			chosen = Math.Floor(chosen);
+			if (number < 0.0 || chosen < 0.0 || number < chosen)
+			{
+				state.Error = ValueError.Num;
+				return 0.0;
+			}
+			double count = Math.Min(chosen, number - chosen);
+			double result = 1.0;
+			for (double i = 1.0; i <= count; i++)
+			{
+				result = result * (number - count + i) / i;
+			}
+			return Math.Round(result);
+		}
+	}
+
+	/// <summary>PERMUT(n, k) of the whole parts: #NUM! when n &lt;= 0, k &lt; 0 or n &lt; k.</summary>
+	internal sealed class PermutFunction : BinaryMathFunction
+	{
+		internal PermutFunction(儍.쀉 kind, Formula2 number, Formula2 chosen) : base(kind, number, chosen) { }
+		internal override int 蓩() { return 299; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double number, double chosen)
+		{
+			number = Math.Floor(number);
+			chosen = Math.Floor(chosen);
+			if (number <= 0.0 || chosen < 0.0 || number < chosen)
+			{
+				state.Error = ValueError.Num;
+				return 0.0;
+			}
+			double result = 1.0;
+			for (double i = number - chosen + 1.0; i <= number; i++)
+			{
+				result *= i;
+			}
+			return result;
+		}
+	}
+
+	internal sealed class PiFunction : ConstantFunction
+	{
+		internal PiFunction(儍.쀉 kind) : base(kind) { }
+		internal override int 蓩() { return 19; }
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, Math.PI); }
+	}
+
+	internal sealed class TrueFunction : ConstantFunction
+	{
+		internal TrueFunction(儍.쀉 kind) : base(kind) { }
+		internal override int 蓩() { return 34; }
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetValue(true); }
+	}
+
+	internal sealed class FalseFunction : ConstantFunction
+	{
+		internal FalseFunction(儍.쀉 kind) : base(kind) { }
+		internal override int 蓩() { return 35; }
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetValue(false); }
+	}
+
+	internal sealed class NaFunction : ConstantFunction
+	{
+		internal NaFunction(儍.쀉 kind) : base(kind) { }
+		internal override int 蓩() { return 10; }
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetError(ref state, ValueError.NA); }
+	}
+	/// <summary>
+	/// Rounds to a number of decimal places (negative: places left of the point) in the given
+	/// mode; numbers past 15 significant digits before the point keep their value.
+	/// </summary>
+	internal static double RoundToDigits(double value, double digits, MidpointRounding mode)
+	{
+		digits = Math.Truncate(digits);
+		if (digits >= 0.0)
+		{
+			if (Math.Abs(value) >= 1E15 || digits > 15.0)
+			{
+				return value;
+			}
+			return (double)Math.Round((decimal)value, (int)digits, mode);
+		}
+		if (digits < -308.0)
+		{
+			return 0.0;
+		}
+		double scale = Math.Pow(10.0, -digits);
+		return Math.Round(value / scale, mode) * scale;
+	}
+
+	/// <summary>ROUND(x, digits): half away from zero.</summary>
+	internal sealed class RoundFunction : BinaryMathFunction
+	{
+		internal RoundFunction(儍.쀉 kind, Formula2 number, Formula2 digits) : base(kind, number, digits) { }
+		internal override int 蓩() { return 27; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double number, double digits)
+		{
+			return RoundToDigits(number, digits, MidpointRounding.AwayFromZero);
+		}
+	}
+
+	/// <summary>ROUNDUP (212, away from zero) and ROUNDDOWN (213, toward zero).</summary>
+	internal sealed class RoundDirectionFunction : BinaryMathFunction
+	{
+		private readonly int functionId;
+
+		internal RoundDirectionFunction(儍.쀉 kind, Formula2 number, Formula2 digits, int functionId) : base(kind, number, digits)
+		{
+			this.functionId = functionId;
+		}
+
+		internal override int 蓩() { return functionId; }
+
+		protected override double Compute(ref CalcEngine.CalcContext state, double number, double digits)
+		{
+			MidpointRounding mode = functionId == 213 ? MidpointRounding.ToZero : (number < 0.0 ? MidpointRounding.ToNegativeInfinity : MidpointRounding.ToPositiveInfinity);
+			return RoundToDigits(number, digits, mode);
+		}
+	}
+
+	/// <summary>TRUNC(x [, digits]): toward zero, to no decimal places unless given.</summary>
+	internal sealed class TruncFunction : 櫅
+	{
+		internal TruncFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 197) { }
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double number = dji[0].EvaluateNumber(ref state);
+			double digits = dji.Length > 1 ? dji[1].EvaluateNumber(ref state) : 0.0;
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetNumber(ref state, RoundToDigits(number, digits, MidpointRounding.ToZero));
+		}
+	}
+
+	/// <summary>
+	/// FLOOR(x, significance): down to a multiple of the significance; a zero significance is
+	/// #DIV/0!, a positive number with a negative significance #NUM!.
+	/// </summary>
+	internal sealed class FloorFunction : BinaryMathFunction
+	{
+		internal FloorFunction(儍.쀉 kind, Formula2 number, Formula2 significance) : base(kind, number, significance) { }
+		internal override int 蓩() { return 285; }
+		protected override double Compute(ref CalcEngine.CalcContext state, double number, double significance)
+		{
+			if (significance == 0.0)
+			{
+				state.Error = ValueError.Div0;
+				return 0.0;
+			}
+			if (number > 0.0 && significance < 0.0)
+			{
+				state.Error = ValueError.Num;
+				return 0.0;
+			}
+			// A quotient within rounding noise of a whole number counts as that number, so
+			// FLOOR(2.5, 0.1) stays 2.5.
+			double quotient = number / significance;
+			double whole = Math.Round(quotient);
+			if (Math.Abs(quotient - whole) <= 1E-12 * Math.Max(1.0, Math.Abs(quotient)))
+			{
+				quotient = whole;
+			}
+			return Math.Floor(quotient) * significance;
+		}
+	}
+
+	/// <summary>NOT(logical).</summary>
+	internal sealed class NotFunction : uw
+	{
+		internal NotFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
+		internal override int 蓩() { return 38; }
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			bool value = djk.敛(ref state);
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetValue(!value);
+		}
+	}
+}

@@ -1,0 +1,616 @@
+using System;
+using SpreadsheetGear;
+
+internal partial class 壔
+{
+	/// <summary>
+	/// A function whose arguments are all taken as numbers: Compute gives the result from their
+	/// values; an error of the state (an argument's, or one Compute reports) becomes the result,
+	/// and a result that is not a finite number becomes #NUM!.
+	/// </summary>
+	internal abstract class NumericFunction : 櫅
+	{
+		/// <summary>True where the factory makes the function from its operands one by one (a fixed number of them).</summary>
+		private readonly bool fixedArity;
+
+		internal NumericFunction(儍.쀉 kind, Formula2[] arguments, int functionId, bool fixedArity)
+			: base(kind, (NodeFlags)16512, arguments, functionId)
+		{
+			this.fixedArity = fixedArity;
+		}
+
+		protected abstract double Compute(ref CalcEngine.CalcContext state, double[] values);
+
+		/// <summary>Reports an error to the state; the value returned is not used.</summary>
+		protected static double Fail(ref CalcEngine.CalcContext state, ValueError error)
+		{
+			state.Error = error;
+			return 0.0;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double[] values = new double[dji.Length];
+			for (int i = 0; i < dji.Length; i++)
+			{
+				values[i] = dji[i].EvaluateNumber(ref state);
+			}
+			double value = 0.0;
+			if (!state.HasError)
+			{
+				value = Compute(ref state, values);
+			}
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetNumber(ref state, value);
+		}
+
+		/// <summary>The arguments are mapped; changed ones make a new call of the function.</summary>
+		internal override Formula2 Clone(䳏 context)
+		{
+			return fixedArity ? CloneFixedArity(context) : base.Clone(context);
+		}
+	}
+
+	/// <summary>SLN(cost, salvage, life): straight-line depreciation; a zero life is #DIV/0!.</summary>
+	internal sealed class SlnFunction : NumericFunction
+	{
+		internal SlnFunction(儍.쀉 kind, Formula2 cost, Formula2 salvage, Formula2 life) : base(kind, new Formula2[] { cost, salvage, life }, 142, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			return v[2] == 0.0 ? Fail(ref state, ValueError.Div0) : (v[0] - v[1]) / v[2];
+		}
+	}
+
+	/// <summary>SYD(cost, salvage, life, period): sum-of-years' digits; #NUM! unless 0 &lt; period &lt;= life.</summary>
+	internal sealed class SydFunction : NumericFunction
+	{
+		internal SydFunction(儍.쀉 kind, Formula2 cost, Formula2 salvage, Formula2 life, Formula2 period) : base(kind, new Formula2[] { cost, salvage, life, period }, 143, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double life = v[2];
+			double period = v[3];
+			if (life <= 0.0 || period <= 0.0 || period > life)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			return (v[0] - v[1]) * (life - period + 1.0) * 2.0 / (life * (life + 1.0));
+		}
+	}
+
+	/// <summary>ISPMT(rate, period, periods, pv): the interest of a period of an even-principal loan.</summary>
+	internal sealed class IspmtFunction : NumericFunction
+	{
+		internal IspmtFunction(儍.쀉 kind, Formula2 rate, Formula2 period, Formula2 periods, Formula2 presentValue) : base(kind, new Formula2[] { rate, period, periods, presentValue }, 350, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			return v[2] == 0.0 ? Fail(ref state, ValueError.Div0) : v[3] * v[0] * (v[1] / v[2] - 1.0);
+		}
+	}
+
+	/// <summary>EXPONDIST(x, lambda, cumulative): #NUM! for x &lt; 0 or lambda &lt;= 0.</summary>
+	internal sealed class ExponDistFunction : NumericFunction
+	{
+		internal ExponDistFunction(儍.쀉 kind, Formula2 x, Formula2 lambda, Formula2 cumulative) : base(kind, new Formula2[] { x, lambda, cumulative }, 280, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double x = v[0];
+			double lambda = v[1];
+			if (x < 0.0 || lambda <= 0.0)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			return v[2] != 0.0 ? 1.0 - Math.Exp(-lambda * x) : lambda * Math.Exp(-lambda * x);
+		}
+	}
+
+	/// <summary>WEIBULL(x, alpha, beta, cumulative): #NUM! for x &lt; 0 or a shape or scale &lt;= 0.</summary>
+	internal sealed class WeibullFunction : NumericFunction
+	{
+		internal WeibullFunction(儍.쀉 kind, Formula2 x, Formula2 alpha, Formula2 beta, Formula2 cumulative) : base(kind, new Formula2[] { x, alpha, beta, cumulative }, 302, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double x = v[0];
+			double alpha = v[1];
+			double beta = v[2];
+			if (x < 0.0 || alpha <= 0.0 || beta <= 0.0)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			double power = Math.Pow(x / beta, alpha);
+			if (v[3] != 0.0)
+			{
+				return 1.0 - Math.Exp(-power);
+			}
+			return alpha / Math.Pow(beta, alpha) * Math.Pow(x, alpha - 1.0) * Math.Exp(-power);
+		}
+	}
+
+	/// <summary>POISSON(x, mean, cumulative) of the whole part of x: #NUM! for x &lt; 0 or mean &lt; 0.</summary>
+	internal sealed class PoissonFunction : NumericFunction
+	{
+		internal PoissonFunction(儍.쀉 kind, Formula2 x, Formula2 mean, Formula2 cumulative) : base(kind, new Formula2[] { x, mean, cumulative }, 300, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double count = Math.Floor(v[0]);
+			double mean = v[1];
+			if (count < 0.0 || mean < 0.0)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			if (mean == 0.0)
+			{
+				return count == 0.0 || v[2] != 0.0 ? 1.0 : 0.0;
+			}
+			// Each term is taken through its logarithm, so a large mean does not underflow e^-mean.
+			double logMean = Math.Log(mean);
+			if (v[2] == 0.0)
+			{
+				return Math.Exp(-mean + count * logMean - GammaFunctions.LogGamma(count + 1.0));
+			}
+			double sum = 0.0;
+			double logFactorial = 0.0;
+			for (double k = 0.0; k <= count; k++)
+			{
+				if (k > 0.0)
+				{
+					logFactorial += Math.Log(k);
+				}
+				sum += Math.Exp(-mean + k * logMean - logFactorial);
+			}
+			return Math.Min(sum, 1.0);
+		}
+	}
+
+	/// <summary>STANDARDIZE(x, mean, sd): #NUM! for sd &lt;= 0.</summary>
+	internal sealed class StandardizeFunction : NumericFunction
+	{
+		internal StandardizeFunction(儍.쀉 kind, Formula2 x, Formula2 mean, Formula2 deviation) : base(kind, new Formula2[] { x, mean, deviation }, 297, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			return v[2] <= 0.0 ? Fail(ref state, ValueError.Num) : (v[0] - v[1]) / v[2];
+		}
+	}
+
+	/// <summary>TDIST(x, degrees, tails) with whole degrees: #NUM! for x &lt; 0, degrees &lt; 1 or tails not 1 or 2.</summary>
+	internal sealed class TDistFunction : NumericFunction
+	{
+		internal TDistFunction(儍.쀉 kind, Formula2 x, Formula2 degrees, Formula2 tails) : base(kind, new Formula2[] { x, degrees, tails }, 301, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double degrees = Math.Floor(v[1]);
+			double tails = Math.Floor(v[2]);
+			if (v[0] < 0.0 || degrees < 1.0 || (tails != 1.0 && tails != 2.0))
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			return BetaDistribution.TDistributionTail(v[0], degrees, (int)tails);
+		}
+	}
+
+	/// <summary>TINV(probability, degrees): the two-tailed inverse; #NUM! for a probability outside (0, 1] or degrees &lt; 1.</summary>
+	internal sealed class TInvFunction : NumericFunction
+	{
+		internal TInvFunction(儍.쀉 kind, Formula2 probability, Formula2 degrees) : base(kind, new Formula2[] { probability, degrees }, 332, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double probability = v[0];
+			double degrees = Math.Floor(v[1]);
+			if (probability <= 0.0 || probability > 1.0 || degrees < 1.0)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			// P(|T| > t) = I(df / (df + t^2); df/2, 1/2), so t follows from the beta inverse.
+			double x = BetaDistribution.InverseCumulative(probability, degrees * 0.5, 0.5);
+			return Math.Sqrt(degrees * (1.0 - x) / x);
+		}
+	}
+
+	/// <summary>
+	/// FDIST (281, the right tail at x) and FINV (282, its inverse) with whole degrees: #NUM! for a
+	/// negative x, a probability outside [0, 1] or degrees &lt; 1.
+	/// </summary>
+	internal sealed class FDistributionFunction : NumericFunction
+	{
+		internal FDistributionFunction(儍.쀉 kind, Formula2 x, Formula2 degrees1, Formula2 degrees2, int functionId) : base(kind, new Formula2[] { x, degrees1, degrees2 }, functionId, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double degrees1 = Math.Floor(v[1]);
+			double degrees2 = Math.Floor(v[2]);
+			if (degrees1 < 1.0 || degrees2 < 1.0 || v[0] < 0.0 || (djj == 282 && v[0] > 1.0))
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			if (djj == 281)
+			{
+				return BetaDistribution.FDistributionRightTail(v[0], degrees1, degrees2);
+			}
+			// The right tail is I(d2 / (d2 + d1 f); d2/2, d1/2), inverted through the beta inverse.
+			double y = BetaDistribution.InverseCumulative(v[0], degrees2 * 0.5, degrees1 * 0.5);
+			return degrees2 * (1.0 - y) / (degrees1 * y);
+		}
+	}
+
+	/// <summary>HYPGEOMDIST(successes, sample, population successes, population) of whole numbers.</summary>
+	internal sealed class HypGeomDistFunction : NumericFunction
+	{
+		internal HypGeomDistFunction(儍.쀉 kind, Formula2 successes, Formula2 sample, Formula2 populationSuccesses, Formula2 population) : base(kind, new Formula2[] { successes, sample, populationSuccesses, population }, 289, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double successes = Math.Floor(v[0]);
+			double sample = Math.Floor(v[1]);
+			double populationSuccesses = Math.Floor(v[2]);
+			double population = Math.Floor(v[3]);
+			if (successes < 0.0 || successes > sample || successes > populationSuccesses || sample <= 0.0 || sample > population
+				|| populationSuccesses <= 0.0 || populationSuccesses > population || population >= int.MaxValue
+				|| successes < sample - population + populationSuccesses)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			return DiscreteDistributions.HypergeometricProbability((int)successes, (int)sample, (int)populationSuccesses, (int)population);
+		}
+	}
+
+	/// <summary>NEGBINOMDIST(failures, successes, probability): C(f + s - 1, s - 1) p^s (1 - p)^f.</summary>
+	internal sealed class NegBinomDistFunction : NumericFunction
+	{
+		internal NegBinomDistFunction(儍.쀉 kind, Formula2 failures, Formula2 successes, Formula2 probability) : base(kind, new Formula2[] { failures, successes, probability }, 292, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double failures = Math.Floor(v[0]);
+			double successes = Math.Floor(v[1]);
+			double probability = v[2];
+			if (failures < 0.0 || successes < 1.0 || probability < 0.0 || probability > 1.0 || failures + successes >= int.MaxValue)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			return DiscreteDistributions.Combinations((int)(failures + successes - 1.0), (int)(successes - 1.0)) * Math.Pow(probability, successes) * Math.Pow(1.0 - probability, failures);
+		}
+	}
+
+	/// <summary>CRITBINOM(trials, probability, alpha): the least count whose cumulative binomial reaches alpha.</summary>
+	internal sealed class CritBinomFunction : NumericFunction
+	{
+		internal CritBinomFunction(儍.쀉 kind, Formula2 trials, Formula2 probability, Formula2 alpha) : base(kind, new Formula2[] { trials, probability, alpha }, 278, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double trials = Math.Floor(v[0]);
+			if (trials < 0.0 || trials >= int.MaxValue)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			return DiscreteDistributions.CriticalBinomial((int)trials, v[1], v[2]);
+		}
+	}
+
+	/// <summary>NORMDIST(x, mean, sd, cumulative): #NUM! for sd &lt;= 0.</summary>
+	internal sealed class NormDistFunction : NumericFunction
+	{
+		internal NormDistFunction(儍.쀉 kind, Formula2 x, Formula2 mean, Formula2 deviation, Formula2 cumulative) : base(kind, new Formula2[] { x, mean, deviation, cumulative }, 293, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			if (v[2] <= 0.0)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			return v[3] != 0.0 ? NormalDistribution(v[0], v[1], v[2]) : NormalDensity(v[0], v[1], v[2]);
+		}
+	}
+
+	internal sealed class NormSDistFunction : NumericFunction
+	{
+		internal NormSDistFunction(儍.쀉 kind, Formula2 z) : base(kind, new Formula2[] { z }, 294, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			return StandardNormalDistribution(v[0]);
+		}
+	}
+
+	/// <summary>NORMINV(probability, mean, sd): #NUM! for a probability outside (0, 1) or sd &lt;= 0.</summary>
+	internal sealed class NormInvFunction : NumericFunction
+	{
+		internal NormInvFunction(儍.쀉 kind, Formula2 probability, Formula2 mean, Formula2 deviation) : base(kind, new Formula2[] { probability, mean, deviation }, 295, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			if (v[0] <= 0.0 || v[0] >= 1.0 || v[2] <= 0.0)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			return NormalInverse(v[0], v[1], v[2]);
+		}
+	}
+
+	/// <summary>NORMSINV(probability): #NUM! for a probability outside (0, 1).</summary>
+	internal sealed class NormSInvFunction : NumericFunction
+	{
+		internal NormSInvFunction(儍.쀉 kind, Formula2 probability) : base(kind, new Formula2[] { probability }, 296, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			return v[0] <= 0.0 || v[0] >= 1.0 ? Fail(ref state, ValueError.Num) : StandardNormalInverse(v[0]);
+		}
+	}
+
+	/// <summary>LOGNORMDIST(x, mean, sd): the cumulative log-normal; #NUM! for x &lt;= 0 or sd &lt;= 0.</summary>
+	internal sealed class LogNormDistFunction : NumericFunction
+	{
+		internal LogNormDistFunction(儍.쀉 kind, Formula2 x, Formula2 mean, Formula2 deviation) : base(kind, new Formula2[] { x, mean, deviation }, 290, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			return v[0] <= 0.0 || v[2] <= 0.0 ? Fail(ref state, ValueError.Num) : NormalDistribution(Math.Log(v[0]), v[1], v[2]);
+		}
+	}
+
+	/// <summary>LOGINV(probability, mean, sd): #NUM! for a probability outside (0, 1) or sd &lt;= 0.</summary>
+	internal sealed class LogInvFunction : NumericFunction
+	{
+		internal LogInvFunction(儍.쀉 kind, Formula2 probability, Formula2 mean, Formula2 deviation) : base(kind, new Formula2[] { probability, mean, deviation }, 291, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			if (v[0] <= 0.0 || v[0] >= 1.0 || v[2] <= 0.0)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			return Math.Exp(NormalInverse(v[0], v[1], v[2]));
+		}
+	}
+
+	/// <summary>CONFIDENCE(alpha, sd, size): the half width of the normal confidence interval.</summary>
+	internal sealed class ConfidenceFunction : NumericFunction
+	{
+		internal ConfidenceFunction(儍.쀉 kind, Formula2 alpha, Formula2 deviation, Formula2 size) : base(kind, new Formula2[] { alpha, deviation, size }, 277, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double size = Math.Floor(v[2]);
+			if (v[0] <= 0.0 || v[0] >= 1.0 || v[1] <= 0.0 || size < 1.0)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			return StandardNormalInverse(1.0 - v[0] / 2.0) * v[1] / Math.Sqrt(size);
+		}
+	}
+
+	/// <summary>GAMMALN(x): #NUM! for x &lt;= 0.</summary>
+	internal sealed class GammaLnFunction : NumericFunction
+	{
+		internal GammaLnFunction(儍.쀉 kind, Formula2 x) : base(kind, new Formula2[] { x }, 271, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			return v[0] <= 0.0 ? Fail(ref state, ValueError.Num) : GammaFunctions.LogGamma(v[0]);
+		}
+	}
+
+	/// <summary>
+	/// The time-value functions over rate, periods, payment, present and future value and the
+	/// payment type (0 at the end of a period, 1 at its start); a missing fourth or fifth argument
+	/// is 0.
+	/// </summary>
+	internal abstract class AnnuityFunction : NumericFunction
+	{
+		internal AnnuityFunction(儍.쀉 kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
+
+		protected static double Optional(double[] values, int index)
+		{
+			return index < values.Length ? values[index] : 0.0;
+		}
+
+		protected static double PaymentType(double[] values)
+		{
+			return Optional(values, 4) != 0.0 ? 1.0 : 0.0;
+		}
+	}
+
+	/// <summary>PV(rate, periods, payment [, fv [, type]]).</summary>
+	internal sealed class PvFunction : AnnuityFunction
+	{
+		internal PvFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 56) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double rate = v[0];
+			double periods = v[1];
+			double payment = v[2];
+			double future = Optional(v, 3);
+			if (rate == 0.0)
+			{
+				return -(payment * periods + future);
+			}
+			double growth = Math.Pow(1.0 + rate, periods);
+			return -(future + payment * (1.0 + rate * PaymentType(v)) * (growth - 1.0) / rate) / growth;
+		}
+	}
+
+	/// <summary>FV(rate, periods, payment [, pv [, type]]).</summary>
+	internal sealed class FvFunction : AnnuityFunction
+	{
+		internal FvFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 57) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double rate = v[0];
+			double periods = v[1];
+			double payment = v[2];
+			double present = Optional(v, 3);
+			if (rate == 0.0)
+			{
+				return -(present + payment * periods);
+			}
+			double growth = Math.Pow(1.0 + rate, periods);
+			return -(present * growth + payment * (1.0 + rate * PaymentType(v)) * (growth - 1.0) / rate);
+		}
+	}
+
+	/// <summary>PMT(rate, periods, pv [, fv [, type]]): no periods is #NUM!.</summary>
+	internal sealed class PmtFunction : AnnuityFunction
+	{
+		internal PmtFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 59) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double rate = v[0];
+			double periods = v[1];
+			double present = v[2];
+			double future = Optional(v, 3);
+			if (periods == 0.0)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			if (rate == 0.0)
+			{
+				return -(present + future) / periods;
+			}
+			double growth = Math.Pow(1.0 + rate, periods);
+			return -rate * (future + present * growth) / ((1.0 + rate * PaymentType(v)) * (growth - 1.0));
+		}
+	}
+
+	/// <summary>NPER(rate, payment, pv [, fv [, type]]): a zero payment at rate 0 is #NUM!.</summary>
+	internal sealed class NperFunction : AnnuityFunction
+	{
+		internal NperFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 58) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double rate = v[0];
+			double payment = v[1];
+			double present = v[2];
+			double future = Optional(v, 3);
+			if (rate == 0.0)
+			{
+				return payment == 0.0 ? Fail(ref state, ValueError.Num) : -(present + future) / payment;
+			}
+			double due = payment * (1.0 + rate * PaymentType(v));
+			return Math.Log((due - future * rate) / (due + present * rate)) / Math.Log(1.0 + rate);
+		}
+	}
+	/// <summary>LOG(x [, base]): base 10 unless given; #NUM! for x or base &lt;= 0, #DIV/0! for base 1.</summary>
+	internal sealed class LogFunction : NumericFunction
+	{
+		internal LogFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 109, false) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double number = v[0];
+			double logBase = v.Length > 1 ? v[1] : 10.0;
+			if (number <= 0.0 || logBase <= 0.0)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			return logBase == 1.0 ? Fail(ref state, ValueError.Div0) : Math.Log(number) / Math.Log(logBase);
+		}
+	}
+
+	/// <summary>
+	/// DDB(cost, salvage, life, period [, factor]): declining balance at factor / life (factor 2
+	/// unless given), never below the salvage; #NUM! for a negative cost or salvage, a life,
+	/// period or factor &lt;= 0, or a period past the life.
+	/// </summary>
+	internal sealed class DdbFunction : NumericFunction
+	{
+		internal DdbFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 144, false) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double cost = v[0];
+			double salvage = v[1];
+			double life = v[2];
+			double period = v[3];
+			double factor = v.Length > 4 ? v[4] : 2.0;
+			if (cost < 0.0 || salvage < 0.0 || life <= 0.0 || period <= 0.0 || factor <= 0.0 || period > life)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			double rate = factor / life;
+			double oldValue;
+			if (rate >= 1.0)
+			{
+				rate = 1.0;
+				oldValue = period == 1.0 ? cost : 0.0;
+			}
+			else
+			{
+				oldValue = cost * Math.Pow(1.0 - rate, period - 1.0);
+			}
+			double newValue = cost * Math.Pow(1.0 - rate, period);
+			double depreciation = newValue < salvage ? oldValue - salvage : oldValue - newValue;
+			return depreciation < 0.0 ? 0.0 : depreciation;
+		}
+	}
+
+	/// <summary>
+	/// DB(cost, salvage, life, period [, months]): fixed declining balance at the rate
+	/// 1 - (salvage / cost)^(1 / life) rounded to three places; the first year counts months / 12
+	/// of a year (12 unless given), the year after the life the rest.
+	/// </summary>
+	internal sealed class DbFunction : NumericFunction
+	{
+		internal DbFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 247, false) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double cost = v[0];
+			double salvage = v[1];
+			double life = Math.Floor(v[2]);
+			double period = Math.Floor(v[3]);
+			double months = v.Length > 4 ? Math.Floor(v[4]) : 12.0;
+			if (cost < 0.0 || salvage < 0.0 || life <= 0.0 || period <= 0.0 || months < 1.0 || months > 12.0 || period > life + (months == 12.0 ? 0.0 : 1.0))
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			if (cost == 0.0)
+			{
+				return 0.0;
+			}
+			double rate = Math.Round(1.0 - Math.Pow(salvage / cost, 1.0 / life), 3, MidpointRounding.AwayFromZero);
+			double total = cost * rate * months / 12.0;
+			double depreciation = total;
+			for (double year = 2.0; year <= period; year++)
+			{
+				depreciation = year > life ? (cost - total) * rate * (12.0 - months) / 12.0 : (cost - total) * rate;
+				total += depreciation;
+			}
+			return depreciation;
+		}
+	}
+
+	/// <summary>
+	/// DAYS360(start, end [, european]): days between two dates counting 30-day months; the US
+	/// method takes a start on the last of a month as the 30th and an end on the 31st as the 30th
+	/// when the start is the 30th or later, the European one takes every 31st as the 30th.
+	/// </summary>
+	internal sealed class Days360Function : NumericFunction
+	{
+		private readonly bool date1904;
+
+		internal Days360Function(儍.쀉 kind, Formula2[] arguments, bool date1904) : base(kind, arguments, 220, false)
+		{
+			this.date1904 = date1904;
+		}
+
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			if (!DateTimeUtil.IsInRange(v[0], date1904) || !DateTimeUtil.IsInRange(v[1], date1904))
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			DateTimeUtil start = default(DateTimeUtil);
+			start.SetValue(Math.Floor(v[0]), date1904);
+			DateTimeUtil end = default(DateTimeUtil);
+			end.SetValue(Math.Floor(v[1]), date1904);
+			int startDay = start.Day;
+			int endDay = end.Day;
+			if (v.Length > 2 && v[2] != 0.0)
+			{
+				startDay = Math.Min(startDay, 30);
+				endDay = Math.Min(endDay, 30);
+			}
+			else
+			{
+				if (start.IsLastDayOfMonth)
+				{
+					startDay = 30;
+				}
+				if (endDay == 31 && startDay >= 30)
+				{
+					endDay = 30;
+				}
+			}
+			return (end.Year - start.Year) * 360.0 + (end.Month - start.Month) * 30.0 + (endDay - startDay);
+		}
+	}
+}

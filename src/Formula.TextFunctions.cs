@@ -1,0 +1,432 @@
+using System;
+using System.Text;
+using SpreadsheetGear;
+
+internal partial class 壔
+{
+	/// <summary>The value of an argument as text (a number in its General form), evaluated into a scratch slot.</summary>
+	internal static string EvaluateText(ref CalcEngine.CalcContext state, Formula2 argument)
+	{
+		state.PushSlot();
+		凇 value = state.ActiveSegment;
+		argument.Calc(ref state, value);
+		EscapedNameBuffer text = default(EscapedNameBuffer);
+		value.ToText(ref state, ref text);
+		state.PopSlot();
+		return text.ToString();
+	}
+
+	/// <summary>A function of one text: the argument is taken as text, an error of the state becomes the result.</summary>
+	internal abstract class UnaryTextFunction : uw
+	{
+		internal UnaryTextFunction(儍.쀉 kind, Formula2 argument)
+			: base(kind, (NodeFlags)16512, argument)
+		{
+		}
+
+		protected abstract void Compute(ref CalcEngine.CalcContext state, string text, 凇 target);
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			string text = EvaluateText(ref state, djk);
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			Compute(ref state, text, target);
+		}
+	}
+
+	/// <summary>LEN (32) and LENB (211): the number of characters.</summary>
+	internal sealed class LenFunction : UnaryTextFunction
+	{
+		private readonly int functionId;
+
+		internal LenFunction(儍.쀉 kind, Formula2 argument, int functionId) : base(kind, argument)
+		{
+			this.functionId = functionId;
+		}
+
+		internal override int 蓩() { return functionId; }
+
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, 凇 target)
+		{
+			target.SetNumber(ref state, text.Length);
+		}
+	}
+
+	internal sealed class LowerFunction : UnaryTextFunction
+	{
+		internal LowerFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 112; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, 凇 target) { target.SetValue(text.ToLowerInvariant()); }
+	}
+
+	internal sealed class UpperFunction : UnaryTextFunction
+	{
+		internal UpperFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 113; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, 凇 target) { target.SetValue(text.ToUpperInvariant()); }
+	}
+
+	/// <summary>PROPER: a letter after a non-letter upper case, every other letter lower case.</summary>
+	internal sealed class ProperFunction : UnaryTextFunction
+	{
+		internal ProperFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 114; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, 凇 target)
+		{
+			StringBuilder result = new StringBuilder(text.Length);
+			bool afterLetter = false;
+			foreach (char c in text)
+			{
+				result.Append(afterLetter ? char.ToLowerInvariant(c) : char.ToUpperInvariant(c));
+				afterLetter = char.IsLetter(c);
+			}
+			target.SetValue(result.ToString());
+		}
+	}
+
+	/// <summary>TRIM: spaces at either end dropped, runs of spaces inside cut to one.</summary>
+	internal sealed class TrimFunction : UnaryTextFunction
+	{
+		internal TrimFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 118; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, 凇 target)
+		{
+			StringBuilder result = new StringBuilder(text.Length);
+			foreach (char c in text)
+			{
+				if (c != ' ' || (result.Length != 0 && result[result.Length - 1] != ' '))
+				{
+					result.Append(c);
+				}
+			}
+			if (result.Length != 0 && result[result.Length - 1] == ' ')
+			{
+				result.Length--;
+			}
+			target.SetValue(result.ToString());
+		}
+	}
+
+	/// <summary>CLEAN: the control characters 0 to 31 dropped.</summary>
+	internal sealed class CleanFunction : UnaryTextFunction
+	{
+		internal CleanFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 162; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, 凇 target)
+		{
+			StringBuilder result = new StringBuilder(text.Length);
+			foreach (char c in text)
+			{
+				if (c >= ' ')
+				{
+					result.Append(c);
+				}
+			}
+			target.SetValue(result.ToString());
+		}
+	}
+
+	/// <summary>EXACT(text1, text2): equal texts, case counting.</summary>
+	internal sealed class ExactFunction : 伄
+	{
+		internal ExactFunction(儍.쀉 kind, Formula2 left, Formula2 right) : base(kind, (NodeFlags)16512, left, right) { }
+		internal override int 蓩() { return 117; }
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			string left = EvaluateText(ref state, djn);
+			string right = EvaluateText(ref state, djo);
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetValue(string.Equals(left, right, StringComparison.Ordinal));
+		}
+	}
+
+	/// <summary>REPT(text, count): the text repeated; a negative count or a result past 32767 characters is #VALUE!.</summary>
+	internal sealed class ReptFunction : 伄
+	{
+		internal ReptFunction(儍.쀉 kind, Formula2 text, Formula2 count) : base(kind, (NodeFlags)16512, text, count) { }
+		internal override int 蓩() { return 30; }
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			string text = EvaluateText(ref state, djn);
+			double count = Math.Floor(djo.EvaluateNumber(ref state));
+			if (!state.HasError && (count < 0.0 || text.Length * count > 32767.0))
+			{
+				state.Error = ValueError.Value;
+			}
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			StringBuilder result = new StringBuilder(text.Length * (int)count);
+			for (int i = 0; i < (int)count; i++)
+			{
+				result.Append(text);
+			}
+			target.SetValue(result.ToString());
+		}
+	}
+	/// <summary>A function of an argument array whose values it takes as text or numbers, one by one.</summary>
+	internal abstract class TextArgumentsFunction : 櫅
+	{
+		private readonly bool fixedArity;
+
+		internal TextArgumentsFunction(儍.쀉 kind, Formula2[] arguments, int functionId, bool fixedArity)
+			: base(kind, (NodeFlags)16512, arguments, functionId)
+		{
+			this.fixedArity = fixedArity;
+		}
+
+		/// <summary>The result from the arguments; an error it reports to the state becomes the result.</summary>
+		protected abstract void Compute(ref CalcEngine.CalcContext state, 凇 target);
+
+		/// <summary>Argument index as text.</summary>
+		protected string Text(ref CalcEngine.CalcContext state, int index)
+		{
+			return EvaluateText(ref state, dji[index]);
+		}
+
+		/// <summary>The whole part of argument index, or the default where it is not given.</summary>
+		protected double Whole(ref CalcEngine.CalcContext state, int index, double defaultValue)
+		{
+			return index < dji.Length ? Math.Floor(dji[index].EvaluateNumber(ref state)) : defaultValue;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			Compute(ref state, target);
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+			}
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return fixedArity ? CloneFixedArity(context) : base.Clone(context);
+		}
+	}
+
+	/// <summary>LEFT (115), RIGHT (116), LEFTB (208), RIGHTB (209): the first or last count characters (default 1).</summary>
+	internal sealed class SubstringFunction : TextArgumentsFunction
+	{
+		internal SubstringFunction(儍.쀉 kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
+
+		protected override void Compute(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			string text = Text(ref state, 0);
+			double count = Whole(ref state, 1, 1.0);
+			if (state.HasError)
+			{
+				return;
+			}
+			if (count < 0.0)
+			{
+				state.Error = ValueError.Value;
+				return;
+			}
+			int length = (int)Math.Min(count, text.Length);
+			bool fromEnd = djj == 116 || djj == 209;
+			target.SetValue(fromEnd ? text.Substring(text.Length - length) : text.Substring(0, length));
+		}
+	}
+
+	/// <summary>MID (31) and MIDB (210): count characters from a one-based start; a start below 1 or a negative count is #VALUE!.</summary>
+	internal sealed class MidFunction : TextArgumentsFunction
+	{
+		internal MidFunction(儍.쀉 kind, Formula2 text, Formula2 start, Formula2 count, int functionId) : base(kind, new Formula2[] { text, start, count }, functionId, true) { }
+
+		protected override void Compute(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			string text = Text(ref state, 0);
+			double start = Whole(ref state, 1, 1.0);
+			double count = Whole(ref state, 2, 0.0);
+			if (state.HasError)
+			{
+				return;
+			}
+			if (start < 1.0 || count < 0.0)
+			{
+				state.Error = ValueError.Value;
+				return;
+			}
+			if (start > text.Length)
+			{
+				target.SetValue(string.Empty);
+				return;
+			}
+			int first = (int)start - 1;
+			target.SetValue(text.Substring(first, (int)Math.Min(count, text.Length - first)));
+		}
+	}
+
+	/// <summary>REPLACE (119) and REPLACEB (207): count characters from a one-based start replaced by the new text.</summary>
+	internal sealed class ReplaceFunction : TextArgumentsFunction
+	{
+		internal ReplaceFunction(儍.쀉 kind, Formula2 text, Formula2 start, Formula2 count, Formula2 newText, int functionId) : base(kind, new Formula2[] { text, start, count, newText }, functionId, true) { }
+
+		protected override void Compute(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			string text = Text(ref state, 0);
+			double start = Whole(ref state, 1, 1.0);
+			double count = Whole(ref state, 2, 0.0);
+			string newText = Text(ref state, 3);
+			if (state.HasError)
+			{
+				return;
+			}
+			if (start < 1.0 || count < 0.0)
+			{
+				state.Error = ValueError.Value;
+				return;
+			}
+			int first = (int)Math.Min(start - 1.0, text.Length);
+			int removed = (int)Math.Min(count, text.Length - first);
+			target.SetValue(text.Substring(0, first) + newText + text.Substring(first + removed));
+		}
+	}
+
+	/// <summary>
+	/// SUBSTITUTE(text, old, new [, instance]): every occurrence of the old text, or only the
+	/// instance-th; an instance below 1 is #VALUE!, an empty old text changes nothing.
+	/// </summary>
+	internal sealed class SubstituteFunction : TextArgumentsFunction
+	{
+		internal SubstituteFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 120, false) { }
+
+		protected override void Compute(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			string text = Text(ref state, 0);
+			string oldText = Text(ref state, 1);
+			string newText = Text(ref state, 2);
+			double instance = Whole(ref state, 3, 0.0);
+			if (state.HasError)
+			{
+				return;
+			}
+			if (dji.Length > 3 && instance < 1.0)
+			{
+				state.Error = ValueError.Value;
+				return;
+			}
+			if (oldText.Length == 0)
+			{
+				target.SetValue(text);
+				return;
+			}
+			if (dji.Length <= 3)
+			{
+				target.SetValue(text.Replace(oldText, newText, StringComparison.Ordinal));
+				return;
+			}
+			int position = -1;
+			for (double found = 0.0; found < instance; found++)
+			{
+				position = text.IndexOf(oldText, position + 1, StringComparison.Ordinal);
+				if (position < 0)
+				{
+					target.SetValue(text);
+					return;
+				}
+			}
+			target.SetValue(text.Substring(0, position) + newText + text.Substring(position + oldText.Length));
+		}
+	}
+
+	/// <summary>
+	/// FIND (124, FINDB 205: case counts, no wildcards) and SEARCH (82, SEARCHB 206: case ignored,
+	/// ? and * match any character or run, ~ takes the next one as it stands): the one-based
+	/// position of the text from a start (default 1); not found, or a start outside the text, is
+	/// #VALUE!.
+	/// </summary>
+	internal sealed class FindFunction : TextArgumentsFunction
+	{
+		internal FindFunction(儍.쀉 kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
+
+		protected override void Compute(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			string find = Text(ref state, 0);
+			string within = Text(ref state, 1);
+			double start = Whole(ref state, 2, 1.0);
+			if (state.HasError)
+			{
+				return;
+			}
+			if (start < 1.0 || start > within.Length + (find.Length == 0 ? 1 : 0))
+			{
+				state.Error = ValueError.Value;
+				return;
+			}
+			int first = (int)start - 1;
+			int position;
+			if (djj == 124 || djj == 205)
+			{
+				position = within.IndexOf(find, first, StringComparison.Ordinal);
+			}
+			else
+			{
+				System.Text.RegularExpressions.Match match = new System.Text.RegularExpressions.Regex(WildcardPattern(find), System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.CultureInvariant).Match(within, first);
+				position = match.Success ? match.Index : -1;
+			}
+			if (position < 0)
+			{
+				state.Error = ValueError.Value;
+				return;
+			}
+			target.SetNumber(ref state, position + 1);
+		}
+
+		private static string WildcardPattern(string find)
+		{
+			StringBuilder pattern = new StringBuilder();
+			for (int i = 0; i < find.Length; i++)
+			{
+				char c = find[i];
+				if (c == '~' && i + 1 < find.Length)
+				{
+					pattern.Append(System.Text.RegularExpressions.Regex.Escape(find[++i].ToString()));
+				}
+				else if (c == '?')
+				{
+					pattern.Append('.');
+				}
+				else if (c == '*')
+				{
+					pattern.Append(".*?");
+				}
+				else
+				{
+					pattern.Append(System.Text.RegularExpressions.Regex.Escape(c.ToString()));
+				}
+			}
+			return pattern.ToString();
+		}
+	}
+
+	/// <summary>CONCATENATE(text, ...): the texts joined.</summary>
+	internal sealed class ConcatenateFunction : TextArgumentsFunction
+	{
+		internal ConcatenateFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 336, false) { }
+
+		protected override void Compute(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			StringBuilder result = new StringBuilder();
+			for (int i = 0; i < dji.Length && !state.HasError; i++)
+			{
+				result.Append(Text(ref state, i));
+			}
+			if (!state.HasError)
+			{
+				target.SetValue(result.ToString());
+			}
+		}
+	}
+}

@@ -1,0 +1,22 @@
+/// <summary>
+/// Takes the cells of a column that are not numbers: shared-string items and formula texts, and
+/// the packed logical or error codes; a visitor says which of the two it wants (MatchCounter
+/// implements it; column visits feed it).
+/// </summary>
+internal interface 捯
+{
+	/// <summary>Whether the logical and error codes are wanted.</summary>
+	bool 綘();
+
+	/// <summary>Whether texts are wanted.</summary>
+	bool 繍();
+
+	/// <summary>A packed logical or error code.</summary>
+	void 缂(int code);
+
+	/// <summary>A text held in the shared-string table.</summary>
+	void 羷(ref CellColumn.ItemRef item);
+
+	/// <summary>A text result of a formula.</summary>
+	void 聬(ref EscapedNameBuffer text);
+}
