@@ -127,7 +127,7 @@ internal abstract partial class AxisLayout
             ChartAxis.TickLabelSet tickLabels = A_1.쟐();
             AxisLabelItem sample = A_0.LabelItem;
             font = tickLabels.Font;
-            sample.믐();
+            sample.Initialize();
             sample.쀉(font);
             sample.뽔("000000");
             sample.쀉(false);

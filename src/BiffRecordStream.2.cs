@@ -496,7 +496,7 @@ internal class BiffRecordStream : BiffStreamBase
 
 	internal override void ReportError(string message)
 	{
-		Document.AddWarning(message);
+		Document.ThrowIOException(message);
 	}
 
 	[System.Diagnostics.Conditional("DEBUG")]

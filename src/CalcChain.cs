@@ -248,7 +248,7 @@ internal class CalcChain
 				links[index].종(mergedTail);
 				do
 				{
-					links[index].쀉(0);
+					links[index].SetLevel(0);
 					index = links[index].헴();
 				}
 				while (index != 0);

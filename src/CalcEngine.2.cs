@@ -80,7 +80,7 @@ internal sealed partial class CalcEngine : 鲴 {
       this.SetOperandClass(currentOp);
       // The operand must be resolved under the percent's operand class before it is wrapped. After
       // wrapping, the class can no longer be applied to the inner node.
-      壔.Formula2.Resolve(ref this, ref this.formulas[kernelIndex]);
+      壔.Formula2.뽔(ref this, ref this.formulas[kernelIndex]);
       hasError = savedError;
       operatorState = savedClass;
       this.formulas[kernelIndex] = new 壔.PercentNode(this.formulas[kernelIndex]);
@@ -99,9 +99,9 @@ internal sealed partial class CalcEngine : 鲴 {
       // The right operand sits at the top slot and is resolved first. kernelIndex then drops to
       // the left operand, and kernelIndex + 1 still addresses the right operand in the switch
       // below.
-      壔.Formula2.Resolve(ref this, ref this.formulas[kernelIndex]);
+      壔.Formula2.뽔(ref this, ref this.formulas[kernelIndex]);
       kernelIndex--;
-      壔.Formula2.Resolve(ref this, ref this.formulas[kernelIndex]);
+      壔.Formula2.뽔(ref this, ref this.formulas[kernelIndex]);
       hasError = savedError;
       operatorState = savedClass;
       switch (op) {
@@ -183,7 +183,7 @@ internal sealed partial class CalcEngine : 鲴 {
         OperandClass savedClass = operatorState;
         bool savedError = hasError;
         this.SetOperandClass(op);
-        壔.Formula2.Resolve(ref this, ref this.formulas[kernelIndex]);
+        壔.Formula2.뽔(ref this, ref this.formulas[kernelIndex]);
         hasError = savedError;
         operatorState = savedClass;
         壔.Formula2 node = this.formulas[kernelIndex];
@@ -470,7 +470,7 @@ internal sealed partial class CalcEngine : 鲴 {
     internal int currentCol;
     internal ResultSlot Results;
     private Worksheet activeRefs;
-    private CellEntry cursor;
+    private CalcChain cursor;
     private List<object> visitedNodes;
     internal int StartRow;
     internal int StartCol;
@@ -489,7 +489,7 @@ internal sealed partial class CalcEngine : 鲴 {
     internal int pendingIndex;
     internal int functionDepth;
     internal LocalScope localScope;
-    internal CellEntry activeChain;
+    internal CalcChain activeChain;
     private bool inRange;
     private bool forceRecalc;
     private bool keepValue;
@@ -764,7 +764,7 @@ internal sealed partial class CalcEngine : 鲴 {
       currentCol = colBase = navigator.쾗();
     }
 
-    internal CellEntry Cursor {
+    internal CalcChain Cursor {
       get { return cursor; }
       set { cursor = value; }
     }

@@ -111,9 +111,9 @@ internal sealed partial class CalcEngine : 鲴
 
 	private bool needsFullRecalc;
 
-	private KeyedSet<壔.Formula2>.Table dirtyCells;
+	private 綘<壔.Formula2>.뽔 dirtyCells;
 
-	private KeyedSet<壔.NameNode>.Table definedNameCache;
+	private 綘<壔.NameNode>.뽔 definedNameCache;
 
 	private CalcEngine.CalcPhase phase;
 
@@ -158,8 +158,8 @@ internal sealed partial class CalcEngine : 鲴
 		recalcDepth = 1;
 		autoRecalc = true;
 		cells = new 壔.Formula2[512];
-		dirtyCells = new KeyedSet<壔.Formula2>.Table(7);
-		definedNameCache = new KeyedSet<壔.NameNode>.Table(7);
+		dirtyCells = new 綘<壔.Formula2>.뽔(7);
+		definedNameCache = new 綘<壔.NameNode>.뽔(7);
 		ColumnRange = new CalcChain(workbook, this, 鵩.짯, 魊.쀉, 0);
 		RootUnit = new CalcChain(workbook, this, 鵩.뽔, 魊.쀉, 0);
 		Position = default(CellPosition);
@@ -339,7 +339,7 @@ internal sealed partial class CalcEngine : 鲴
 		isEvaluating = true;
 		try
 		{
-			壔.EvalResult result = this.Evaluate(sheet, formula, row, column, true);
+			壔.凇 result = this.Evaluate(sheet, formula, row, column, true);
 			CalcEngine.CompilerState frame = this.GetFrame();
 			ref CalcEngine.CalcContext context = ref frame.state;
 			result.Finish(ref context);
@@ -355,7 +355,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 	}
 
-	internal 壔.EvalResult Evaluate(Worksheet sheet, 壔.Formula2 formula, int row, int column, bool resolve = false)
+	internal 壔.凇 Evaluate(Worksheet sheet, 壔.Formula2 formula, int row, int column, bool resolve = false)
 	{
 		CalcEngine.CompilerState frame = this.GetFrame();
 		if (!Host.NeverRecalc)
@@ -380,14 +380,14 @@ internal sealed partial class CalcEngine : 鲴
 			frame.state.SetColumn(value = column);
 			columnContext.SetBaseColumn(value);
 			frame.state.Begin();
-			壔.EvalResult result = frame.state.CreateResult();
+			壔.凇 result = frame.state.CreateResult();
 			frame.state.Reset();
 			formula.Calc(ref frame.state, result);
 			// An error recorded in the context is copied onto the result, so callers see it as the
 			// formula's value.
 			if (frame.state.HasError)
 			{
-				((壔.ResultBase)result).SetError(frame.state.Error);
+				result.SetErrorFrom(ref frame.state);
 			}
 			if (resolve)
 			{
@@ -435,12 +435,12 @@ internal sealed partial class CalcEngine : 鲴
 			rowContext.SetRow(row = baseColumn);
 			baseRowContext.SetBaseRow(row);
 			frame.state.Begin();
-			壔.EvalResult result = frame.state.CreateResult();
+			壔.凇 result = frame.state.CreateResult();
 			frame.state.Reset();
 			formula.Calc(ref frame.state, result);
 			if (frame.state.HasError)
 			{
-				((壔.ResultBase)result).SetError(frame.state.Error);
+				result.SetErrorFrom(ref frame.state);
 			}
 			result.WriteTo(ref frame.state, cache, flag, index);
 			frame.state.SetSheet((Worksheet)null);
@@ -696,7 +696,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal 壔.Formula2 ParseSharedFormula(int tokenIndex, CellBlock block, GridRect range)
 	{
-		壔.Formula2 formula = this.ParseFormula(tokenIndex, block, (壔.䭥)null, false, false, ParseMode.Shared, block.GetSheet(), false, false, true, !range.IsSingleCell());
+		壔.Formula2 formula = this.ParseFormula(tokenIndex, block, (壔.䭥)null, false, false, ParseMode.Shared, block.GetSheet(), false, false, true, !range.IsSingleCell);
 		return new 壔.RangeFormula(block.GetSheet(), range, formula);
 	}
 
@@ -712,7 +712,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal 壔.Formula2 ParseSharedFormula(ref TextCursor cursor, Worksheet sheet, GridRect range, SpreadsheetGear.ReferenceStyle style)
 	{
-		壔.Formula2 formula = this.ParseFormula(ref cursor, sheet, range.GetRow(), range.GetColumn(), ParseMode.Shared, style, sheet, CalcEngine.FormulaParser.ExecState.Reference, false, false, true, !range.IsSingleCell());
+		壔.Formula2 formula = this.ParseFormula(ref cursor, sheet, range.MinRow, range.MinColumn, ParseMode.Shared, style, sheet, CalcEngine.FormulaParser.ExecState.Reference, false, false, true, !range.IsSingleCell);
 		if (formula == null)
 		{
 			return null;

@@ -228,7 +228,7 @@ internal partial class CellColumn : 㡎
 					}
 					// Hashing an error value also records that error on the context.
 					SpreadsheetGear.ValueError value = ToValueError(num);
-					cx.SetError(value);
+					cx.SetLastError(value);
 					return 壔.ValueComparer.Hash(value);
 				}
 			default:
@@ -260,7 +260,7 @@ internal partial class CellColumn : 㡎
 					{
 						return (ToBoolean(num) ? 1 : 0) - (value ? 1 : 0);
 					}
-					cx.SetError(ToValueError(num));
+					cx.SetLastError(ToValueError(num));
 					return 1;
 				}
 			default:
@@ -292,7 +292,7 @@ internal partial class CellColumn : 㡎
 					{
 						return 2;
 					}
-					cx.SetError(ToValueError(num));
+					cx.SetLastError(ToValueError(num));
 					return 3;
 				}
 			default:
@@ -326,7 +326,7 @@ internal partial class CellColumn : 㡎
 					{
 						return 1;
 					}
-					cx.SetError(ToValueError(num));
+					cx.SetLastError(ToValueError(num));
 					return 2;
 				}
 			default:
@@ -359,7 +359,7 @@ internal partial class CellColumn : 㡎
 					{
 						return -obj.CompareBool(ref cx, ToBoolean(num));
 					}
-					cx.SetError(ToValueError(num));
+					cx.SetLastError(ToValueError(num));
 					return 1;
 				}
 			default:
@@ -445,7 +445,7 @@ internal partial class CellColumn : 㡎
 					{
 						return 2;
 					}
-					cx.SetError(ToValueError(num));
+					cx.SetLastError(ToValueError(num));
 					return 3;
 				}
 			default:
@@ -474,7 +474,7 @@ internal partial class CellColumn : 㡎
 					{
 						return ToBoolean(num);
 					}
-					cx.SetError(ToValueError(num));
+					cx.SetLastError(ToValueError(num));
 					return false;
 				}
 			default:
@@ -503,7 +503,7 @@ internal partial class CellColumn : 㡎
 					{
 						return ToBoolean(num) ? 1d : 0d;
 					}
-					cx.SetError(ToValueError(num));
+					cx.SetLastError(ToValueError(num));
 					return 0d;
 				}
 			default:
@@ -635,7 +635,7 @@ internal partial class CellColumn : 㡎
 					}
 					else
 					{
-						cx.SetError(ToValueError(num));
+						cx.SetLastError(ToValueError(num));
 						// An error leaves the buffer empty but still records the error on the
 						// context.
 						obj.Truncate(0);
@@ -785,7 +785,7 @@ internal partial class CellColumn : 㡎
 		{
 			return ToBoolean(index);
 		}
-		cx.SetError(ToValueError(index));
+		cx.SetLastError(ToValueError(index));
 		return false;
 	}
 
@@ -802,8 +802,8 @@ internal partial class CellColumn : 㡎
 
 	internal void Emit(ref CalcEngine.CalcContext cx, ref Navigator owner)
 	{
-		ref Worksheet.ArrayGuard piece = ref owner.Guards()[owner.Position()];
-		ref double padding = ref owner.Numbers()[owner.Position()];
+		ref Worksheet.ArrayGuard piece = ref owner.폕()[owner.퉫()];
+		ref double padding = ref owner.팠()[owner.퉫()];
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:

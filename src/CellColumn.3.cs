@@ -1142,9 +1142,9 @@ internal partial class CellColumn : 㡎
 			}
 		}
 	}
-	internal void Clear()
+	internal void TrimExcess()
 	{
-		this.Segments.Clear();
+		this.Segments.TrimExcess();
 		this.DoubleValues.Compact(this);
 		this.Cells.Compact(this);
 		this.IntValues.Compact(this);

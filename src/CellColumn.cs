@@ -634,7 +634,7 @@ internal partial class CellColumn : 㡎
     {
         // Any coded value that is not boolean is treated as an error code.
         if (!IsBooleanCode(value))
-            ctx.SetError(ToValueError(value));
+            ctx.SetLastError(ToValueError(value));
     }
 
     /// <summary>
@@ -808,7 +808,7 @@ internal partial class CellColumn : 㡎
                                 int value = IntValues.Items[cursor.Column + j];
                                 if (!IsBooleanCode(value))
                                 {
-                                    ctx.SetError(ToValueError(value));
+                                    ctx.SetLastError(ToValueError(value));
                                     // At the first coded error the context error is set and the
                                     // rest of this run is skipped. Later runs are still walked.
                                     j = count;

@@ -238,7 +238,7 @@ partial class Worksheet
                 {
                     var worksheet = cmy.owner.owner;
                     var workbook = worksheet.ckd;
-                    var cellFormatInfo = worksheet.쟐(row, column);
+                    var cellFormatInfo = worksheet.GetFormat(row, column);
                     if (this.IsFontColorFilter())
                     {
                         var font = cellFormatInfo.Font();
@@ -258,7 +258,7 @@ partial class Worksheet
                     }
                     else
                     {
-                        var fill = cellFormatInfo.톶();
+                        var fill = cellFormatInfo.Fill();
                         var pattern = fill.GetPattern();
                         var backColor = fill.GetColor();
                         var foreColor = fill.GetPatternColor();

@@ -299,7 +299,7 @@ internal partial class CellColumn {
 		}
 
 		internal 壔.Formula2 ToFormula(CellColumn store, 坪 workbook) {
-			CalcEngine engine = workbook.GetFormulaEngine();
+			CalcEngine engine = workbook.ḥ();
 			switch (Kind) {
 				case CellKind.Number:
 					return engine.CreateNumber(Number);
@@ -458,21 +458,21 @@ internal partial class CellColumn {
 			int epoch = store.Epoch;
 			// On a protected sheet, hidden cells yield the shared empty scratch text instead of
 			// their value.
-			if (!sheet.㞙() || !sheet.GetCellStyle(row, epoch).IsHidden()) {
+			if (!sheet.㞙() || !sheet.GetFormat(row, epoch).Hidden()) {
 				int offset = row - FirstIndex;
 				if (offset < Length) {
 					switch (Kind) {
 						case CellKind.Number:
-							sheet.FormatNumber(sheet.GetCellStyle(row, epoch).GetNumberFormat(), store.DoubleValues.Items[DataOffset + offset], out text);
+							sheet.FormatNumber(sheet.GetFormat(row, epoch).NumberFormat(), store.DoubleValues.Items[DataOffset + offset], out text);
 							return;
 						case CellKind.Text:
 							꼖 workbookSet = sheet.ckb;
 							// Text cells styled with a quote prefix are shown with a leading
 							// apostrophe.
-							if (!sheet.GetCellStyle(row, epoch).HasQuotePrefix()) {
-								store.StringTable().CopyTo(store.IntValues.Items[DataOffset + offset], ref workbookSet.addressBuffer);
+							if (!sheet.GetFormat(row, epoch).QuotePrefix()) {
+								store.StringTable().AddDependencies(store.IntValues.Items[DataOffset + offset], ref workbookSet.addressBuffer);
 							} else {
-								workbookSet.addressBuffer.Assign('\'');
+								workbookSet.addressBuffer.쭙(); workbookSet.addressBuffer.Append('\'');
 								store.StringTable().AppendTo(store.IntValues.Items[DataOffset + offset], ref workbookSet.addressBuffer);
 							}
 							// The returned text is the shared address buffer, so the next call
@@ -718,7 +718,7 @@ internal partial class CellColumn {
 				context.Begin(in navigator);
 				while (true) {
 					context.ChainHead.GetCell().Evaluate(ref context);
-					if (context.ChainHead.GetRow() == this.GetLastIndex())
+					if (context.ChainHead.턁() == this.GetLastIndex())
 						break;
 					context.MoveNext();
 				}
@@ -1051,7 +1051,7 @@ internal partial class CellColumn {
 					Navigator navigator = new Navigator(store, from, first);
 					while (true) {
 						visitor(ref navigator);
-						if (navigator.GetPosition() == last)
+						if (navigator.퉫() == last)
 							break;
 						navigator.MoveNext();
 					}

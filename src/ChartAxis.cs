@@ -525,7 +525,7 @@ internal abstract class ChartAxis : IAxis
     /// Owner accessors. Callers must not use them after Detach, which clears owner.
     /// </summary>
     internal 沥.ChartTypeState.AxisUsage GetAxisUsage() { return owner.GetAxisUsage(); }
-    internal ChartLayout.AxisGroup2 GetAxisGroup(bool create) { return owner.뽔(create); }
+    internal ChartLayout.AxisGroup2 GetAxisGroup(bool create) { return owner.GetAxisGroupData(create); }
     internal bool IsView3DRightAngle() { return this.GetChart().IsView3DRightAngle(); }
 
     internal ChartAxis GetCrossingAxis()
@@ -821,7 +821,7 @@ internal abstract class ChartAxis : IAxis
         if (axisTitle != null)
             axisTitle.삾(writer);
 
-        tickLabels.GetSeries().뽔(writer, false, false);
+        tickLabels.GetSeries().WriteNumberFormat(writer, false, false);
 
         this.WriteTickMark(writer, tickLabels.GetMajorTickMark(), "majorTickMark");
         this.WriteTickMark(writer, tickLabels.GetMinorTickMark(), "minorTickMark");
@@ -846,7 +846,7 @@ internal abstract class ChartAxis : IAxis
 
         // A deleted axis writes no shape or text properties, only its structural settings.
         if (visible)
-            format.GetFormat().뽔(writer, false);
+            format.GetFormat().WriteShapeProperties(writer, false);
 
         if (visible)
             tickLabels.GetFormat().WriteTextProperties(writer, "txPr", false, false);
@@ -1233,7 +1233,7 @@ internal abstract class ChartAxis : IAxis
                     kind = 邴.셳;
                     break;
             }
-            axisTitle.얱().뽔(writer, kind, 0, 0);
+            axisTitle.얱().WriteBiff(writer, kind, 0, 0);
         }
     }
 
@@ -1270,8 +1270,8 @@ internal abstract class ChartAxis : IAxis
             axisTitle = this.CreateTitle(titleFormat);
             if (setDefaults)
             {
-                titleFormat.쀉(false);
-                titleFormat.얱(true);
+                titleFormat.SetDefaults(false);
+                titleFormat.SetDeleted(true);
             }
             if (initialize)
             {
@@ -2172,7 +2172,7 @@ internal abstract class ChartAxis : IAxis
                     if (tickLabelSpacingIsAuto)
                         tickLabelSpacing = autoTickLabelSpacing;
                     if (axis.GetTickLabels().IsAutoOrientation())
-                        axis.GetTickLabels().GetFormat().뽔(autoOrientation);
+                        axis.GetTickLabels().GetFormat().Rotation = autoOrientation;
                     // The automatic crossing is stored truncated to 16 bits, matching the binary
                     // category-range field.
                     if (crosses != AxisCrosses.Custom)
@@ -2565,7 +2565,7 @@ internal abstract class ChartAxis : IAxis
             internal override void AdjustLoaded(ChartGroup group)
             {
                 bool logarithmic = this.GetScaleType() == ScaleType.Logarithmic;
-                bool percent = group.팠();
+                bool percent = group.IsStacked100();
 
                 if (!minimumScaleIsAuto)
                     minimumScale = this.FromStoredValue(logarithmic, percent, minimumScale);
@@ -2830,7 +2830,7 @@ internal abstract class ChartAxis : IAxis
         private TickLabelPosition position;
         private 餰 flags;
 
-        public IFont Font { get { return format.폕(); } }
+        public IFont Font { get { return format.Font; } }
 
         public string NumberFormat
         {
@@ -2842,7 +2842,7 @@ internal abstract class ChartAxis : IAxis
             set
             {
                 this.CheckWrite();
-                this.GetSeries().뽔(this.GetChart().뽔(value));
+                this.GetSeries().SetNumberFormat(this.GetChart().뽔(value));
                 this.OnChanged(跛.Axis, 着.쀉);
             }
         }
@@ -2862,9 +2862,9 @@ internal abstract class ChartAxis : IAxis
                 if (this.GetSeries().HasCachedValue() == value)
                 {
                     if (value)
-                        this.GetSeries().뽔((NumberFormat)null);
+                        this.GetSeries().SetNumberFormat((NumberFormat)null);
                     else
-                        this.GetSeries().뽔(this.GetChart().뽔(this.GetDefaultNumberFormat()));
+                        this.GetSeries().SetNumberFormat(this.GetChart().뽔(this.GetDefaultNumberFormat()));
                     this.OnChanged(跛.Axis, 着.쀉);
                 }
             }
@@ -2887,7 +2887,7 @@ internal abstract class ChartAxis : IAxis
                 if (isAuto)
                     orientation = 0;
                 ChartHelper.CheckOrientation(orientation);
-                format.뽔(orientation);
+                format.Rotation = orientation;
                 this.OnChanged(跛.Axis, 着.쀉);
             }
         }
@@ -2896,7 +2896,7 @@ internal abstract class ChartAxis : IAxis
         {
             if (this.IsAutoOrientation())
                 return int.MinValue;
-            return format.쵸();
+            return format.Rotation;
         }
 
         private NumberFormat GetDefaultNumberFormat()
@@ -2906,7 +2906,7 @@ internal abstract class ChartAxis : IAxis
 
         internal NumberFormat GetNumberFormat()
         {
-            NumberFormat numberFormat = this.GetSeries().헴();
+            NumberFormat numberFormat = this.GetSeries().GetNumberFormat();
             if (numberFormat == null)
                 numberFormat = this.GetDefaultNumberFormat();
             return numberFormat;
@@ -2933,7 +2933,7 @@ internal abstract class ChartAxis : IAxis
         }
 
         internal 沥 GetChart() { return axis.GetChart(); }
-        internal ChartSeries GetSeries() { return format.픿(); }
+        internal ChartSeries GetSeries() { return format.Series; }
         internal AxisType GetAxisType() { return axis.Type; }
 
         internal TickMark GetMajorTickMark() { return majorTickMark; }
@@ -2952,7 +2952,7 @@ internal abstract class ChartAxis : IAxis
 
         internal void ResetText()
         {
-            format.숨();
+            format.ResetText();
         }
 
         internal void Detach(Worksheet context)
@@ -2964,17 +2964,17 @@ internal abstract class ChartAxis : IAxis
 
         internal void Apply(壔.䳏 source)
         {
-            format.뽔(source);
+            format.UpdateReferences(source);
         }
 
         internal void Refresh()
         {
-            format.왦();
+            format.ActivateSeries();
         }
 
         internal void Update()
         {
-            format.얱();
+            format.DeactivateSeries();
         }
 
         internal void CopyFrom(ChartAxis.TickLabelSet source, 壔.䶄 context)
@@ -2992,7 +2992,7 @@ internal abstract class ChartAxis : IAxis
             minorTickMark = TickMark.None;
             position = TickLabelPosition.NextToAxis;
             flags = 餰.셳;
-            format.쀉(false);
+            format.SetDefaults(false);
         }
 
         /// <summary>
@@ -3017,24 +3017,24 @@ internal abstract class ChartAxis : IAxis
             majorTickMark = (TickMark)((BiffStreamBase)reader).ReadByte();
             minorTickMark = (TickMark)((BiffStreamBase)reader).ReadByte();
             position = (TickLabelPosition)((BiffStreamBase)reader).ReadByte();
-            format.쀉((ushort)((BiffStreamBase)reader).ReadByte());
+            format.SetStyleIndex((ushort)((BiffStreamBase)reader).ReadByte());
             reader.Skip(4);
             reader.Skip(16);
             flags = (餰)((BiffStreamBase)reader).ReadUInt16();
-            format.왦((flags & 餰.뽔) != 0);
+            format.SetVisible((flags & 餰.뽔) != 0);
             format.윛((flags & 餰.쀉) != 0);
-            format.쀉(((BiffStreamBase)reader).ReadColor().ToArgb());
-            format.뽔(((BiffStreamBase)reader).ReadUInt16());
+            format.TextColor = ((BiffStreamBase)reader).ReadColor().ToArgb();
+            format.RawRotation = ((BiffStreamBase)reader).ReadUInt16();
             if (format.IsVisible())
             {
-                format.왦(false);
-                format.쀉(SystemColors.WindowText.ToArgb());
+                format.SetVisible(false);
+                format.TextColor = SystemColors.WindowText.ToArgb();
             }
         }
 
         internal void Save(BiffRecordStream writer)
         {
-            this.GetSeries().뽔(writer);
+            this.GetSeries().WriteFormatRecord(writer);
             writer.BeginRecord(BiffRecordStream.RecordType.Tick);
 
             int firstValue;
@@ -3055,7 +3055,7 @@ internal abstract class ChartAxis : IAxis
             ((BiffStreamBase)writer).WriteZeros(16);
             ((BiffStreamBase)writer).WriteUInt16((int)savedFlags);
             ((BiffStreamBase)writer).WriteUInt16(secondValue);
-            ((BiffStreamBase)writer).WriteUInt16((int)format.츭());
+            ((BiffStreamBase)writer).WriteUInt16((int)format.RawRotation);
             writer.EndRecord();
 
             format.WriteTextRecords(writer);
@@ -3281,7 +3281,7 @@ internal abstract class ChartAxis : IAxis
                         break;
                     }
                 case "numFmt":
-                    Axis.tickLabels.GetSeries().얱(Element);
+                    Axis.tickLabels.GetSeries().ReadNumberFormat(Element);
                     break;
                 case "majorTickMark":
                     Axis.tickLabels.SetMajorTickMark(Axis.ReadTickMark(Element));
@@ -3314,10 +3314,10 @@ internal abstract class ChartAxis : IAxis
                         break;
                     }
                 case "spPr":
-                    Axis.format.GetFormat().뽔(Element);
+                    Axis.format.GetFormat().ReadShapeProperties(Element);
                     break;
                 case "txPr":
-                    Axis.tickLabels.GetFormat().뽔(Element);
+                    Axis.tickLabels.GetFormat().ReadTextProperties(Element);
                     break;
                 // Series axes ignore crossing elements in markup.
                 case "crosses":

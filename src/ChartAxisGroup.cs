@@ -59,16 +59,16 @@ internal class ChartAxisGroup
         return GetChart().뽔(GetIndex());
     }
 
-    internal AxisGroupData.AxisGroup2 GetAxisGroupData(bool create)
+    internal ChartLayout.AxisGroup2 GetAxisGroupData(bool create)
     {
-        return GetChart().GetAxisGroup(GetIndex(), create);
+        return GetChart().쀉(GetIndex(), create);
     }
 
     internal void Release(Worksheet context)
     {
-        _categoryAxis.Release(context);
-        _valueAxis.Release(context);
-        _seriesAxis.Release(context);
+        _categoryAxis.Detach(context);
+        _valueAxis.Detach(context);
+        _seriesAxis.Detach(context);
         _categoryAxis = null;
         _valueAxis = null;
         _seriesAxis = null;
@@ -84,16 +84,16 @@ internal class ChartAxisGroup
 
     internal void Relocate(壔.䳏 relocator)
     {
-        _categoryAxis.Relocate(relocator);
-        _valueAxis.Relocate(relocator);
-        _seriesAxis.Relocate(relocator);
+        _categoryAxis.Apply(relocator);
+        _valueAxis.Apply(relocator);
+        _seriesAxis.Apply(relocator);
     }
 
     internal void Invalidate()
     {
-        _categoryAxis.Invalidate();
-        _valueAxis.Invalidate();
-        _seriesAxis.Invalidate();
+        _categoryAxis.Refresh();
+        _valueAxis.Refresh();
+        _seriesAxis.Refresh();
     }
 
     internal void Update()
@@ -130,25 +130,25 @@ internal class ChartAxisGroup
         _seriesAxis.ApplyChartType(chartType);
     }
 
-    internal void ApplyDefaults(ChartDefaults defaults)
+    internal void ApplyDefaults(FontRecord defaults)
     {
-        _categoryAxis.ApplyDefaults(defaults);
-        _valueAxis.ApplyDefaults(defaults);
-        _seriesAxis.ApplyDefaults(defaults);
+        _categoryAxis.ApplyFont(defaults);
+        _valueAxis.ApplyFont(defaults);
+        _seriesAxis.ApplyFont(defaults);
     }
 
     internal void Suspend()
     {
-        _categoryAxis.Suspend();
-        _valueAxis.Suspend();
-        _seriesAxis.Suspend();
+        _categoryAxis.EnsureTitleFont();
+        _valueAxis.EnsureTitleFont();
+        _seriesAxis.EnsureTitleFont();
     }
 
     internal void Resume()
     {
-        _categoryAxis.Resume();
-        _valueAxis.Resume();
-        _seriesAxis.Resume();
+        _categoryAxis.ResetText();
+        _valueAxis.ResetText();
+        _seriesAxis.ResetText();
     }
 
     internal void AttachChartGroup()
@@ -178,10 +178,10 @@ internal class ChartAxisGroup
     {
         沥.ChartTypeState.AxisUsage usage = GetAxisUsage();
 
-        bool hasCategory = usage.HasAxis(AxisType.Category, false);
-        bool hasValue = usage.HasAxis(AxisType.Value, false);
-        bool hasSeries = usage.HasAxis(AxisType.Series, false);
-        bool requiresCategory = usage.RequiresCategoryAxis();
+        bool hasCategory = usage.뽔(AxisType.Category, false);
+        bool hasValue = usage.뽔(AxisType.Value, false);
+        bool hasSeries = usage.뽔(AxisType.Series, false);
+        bool requiresCategory = usage.숨();
         bool writeCategory = hasCategory | requiresCategory;
 
         switch (GetIndex())
@@ -189,29 +189,29 @@ internal class ChartAxisGroup
             case 0:
                 if (writeCategory)
                 {
-                    _categoryAxis.WriteRecords(writer);
+                    _categoryAxis.SaveRecords(writer);
                 }
 
                 if (hasValue)
                 {
-                    _valueAxis.WriteRecords(writer);
+                    _valueAxis.SaveRecords(writer);
                 }
 
                 if (hasSeries)
                 {
-                    _seriesAxis.WriteRecords(writer);
+                    _seriesAxis.SaveRecords(writer);
                 }
                 break;
 
             case 1:
                 if (hasValue)
                 {
-                    _valueAxis.WriteRecords(writer);
+                    _valueAxis.SaveRecords(writer);
                 }
 
                 if (writeCategory)
                 {
-                    _categoryAxis.WriteRecords(writer);
+                    _categoryAxis.SaveRecords(writer);
                 }
                 break;
         }
@@ -221,24 +221,24 @@ internal class ChartAxisGroup
     {
         沥.ChartTypeState.AxisUsage usage = GetAxisUsage();
 
-        bool hasCategory = usage.HasAxis(AxisType.Category, false);
-        bool hasValue = usage.HasAxis(AxisType.Value, false);
-        bool hasSeries = usage.HasAxis(AxisType.Series, false);
-        bool requiresCategory = usage.RequiresCategoryAxis();
+        bool hasCategory = usage.뽔(AxisType.Category, false);
+        bool hasValue = usage.뽔(AxisType.Value, false);
+        bool hasSeries = usage.뽔(AxisType.Series, false);
+        bool requiresCategory = usage.숨();
 
         if (hasCategory | requiresCategory)
         {
-            _categoryAxis.WriteAxisXml(writer);
+            _categoryAxis.Write(writer);
         }
 
         if (hasValue)
         {
-            _valueAxis.WriteAxisXml(writer);
+            _valueAxis.Write(writer);
         }
 
         if (hasSeries)
         {
-            _seriesAxis.WriteAxisXml(writer);
+            _seriesAxis.Write(writer);
         }
 
         // Axis id references are written only when no category axis is forced.
@@ -246,17 +246,17 @@ internal class ChartAxisGroup
         {
             if (hasCategory)
             {
-                _categoryAxis.WriteAxisIdXml(writer);
+                _categoryAxis.WriteAxisId(writer);
             }
 
             if (hasValue)
             {
-                _valueAxis.WriteAxisIdXml(writer);
+                _valueAxis.WriteAxisId(writer);
             }
 
             if (hasSeries)
             {
-                _seriesAxis.WriteAxisIdXml(writer);
+                _seriesAxis.WriteAxisId(writer);
             }
         }
     }
@@ -342,7 +342,7 @@ internal class ChartAxisGroup
                     // the maximum.
                     if (visible && index == AxisType.Category && group == SpreadsheetGear.Charts.AxisGroup.Secondary)
                     {
-                        axis.GetCrossAxis().GetScale().SetCrosses(AxisCrosses.Maximum);
+                        axis.GetCrossingAxis().GetScale().SetCrosses(AxisCrosses.Maximum);
                     }
 
                     OnChanged(ChangeFlags.Axes, ChangeScope.All);
@@ -375,7 +375,7 @@ internal class ChartAxisGroup
             return _groups;
         }
 
-        internal void ApplyDefaults(ChartDefaults defaults)
+        internal void ApplyDefaults(FontRecord defaults)
         {
             for (int i = 0; i < _groups.쓼(); ++i)
             {
@@ -593,7 +593,7 @@ internal class ChartAxisGroup
                 // read, later axes go to group 1.
                 groupIndex = GetCount() - 1;
                 ChartConverter converter = reader.GetChartConverter();
-                int axisCount = converter.GetAxes().GetCount();
+                int axisCount = converter.GetAxes().쓼();
 
                 if (axisCount > 1)
                 {
@@ -624,7 +624,7 @@ internal class ChartAxisGroup
 
             ChartAxis axis = GetOrCreate(groupIndex).GetAxis(axisType);
             // Major tick marks default to outside before the element's own settings are read.
-            axis.GetTickMarkFormat().SetMajor(TickMark.Outside);
+            axis.GetTickLabels().SetMajorTickMark(TickMark.Outside);
 
             switch (scaleKind)
             {
@@ -641,7 +641,7 @@ internal class ChartAxisGroup
                     break;
             }
 
-            axis.ReadXml(reader, elementKind);
+            axis.Read(reader, elementKind);
         }
 
         internal void WriteRecords(BiffRecordStream writer)
@@ -662,7 +662,7 @@ internal class ChartAxisGroup
             ChartHelper.Validate(group);
             ChartHelper.Validate(axisType);
             int groupIndex = (int)group;
-            hasAxis = _chart.뽔(groupIndex).HasAxis(axisType, false);
+            hasAxis = _chart.뽔(groupIndex).뽔(axisType, false);
 
             if (!hasAxis)
             {
@@ -678,7 +678,7 @@ internal class ChartAxisGroup
             ChartHelper.Validate(group);
             ChartHelper.Validate(axisType);
             int groupIndex = (int)group;
-            hasAxis = _chart.뽔(groupIndex).HasAxis(axisType, false);
+            hasAxis = _chart.뽔(groupIndex).뽔(axisType, false);
 
             if (!hasAxis)
             {

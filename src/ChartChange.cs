@@ -260,3 +260,62 @@ internal enum 裭
 	쀉 = 0x2,
 	삾 = 0x4
 }
+
+/// <summary>
+/// Flags of the BIFF ShtProps record: 쀉 manual series allocation, 삾 plot visible cells only,
+/// 셳 do not size with the window, 숨 manual plot area, 식 always automatic plot area.
+/// </summary>
+[Flags]
+internal enum 閧
+{
+	쀉 = 0x1,
+	삾 = 0x2,
+	셳 = 0x4,
+	숨 = 0x8,
+	식 = 0x10
+}
+
+/// <summary>
+/// A chart's pending refresh state (沥.refreshFlags): 뽔 none, 쀉 and 삾 set by change flags,
+/// 셳 a refresh is pending.
+/// </summary>
+[Flags]
+internal enum 稔
+{
+	뽔 = 0,
+	쀉 = 0x1,
+	삾 = 0x2,
+	셳 = 0x4
+}
+
+/// <summary>
+/// Why a chart asks for a refresh (沥.뽔(reason)); 삾 checks the plot-area layout.
+/// </summary>
+internal enum 竉
+{
+	뽔,
+	쀉,
+	삾
+}
+
+/// <summary>
+/// What kind of chart 沥.쓼() reports: 셳 for a classic chart, 뽔 for a chartEx.
+/// </summary>
+internal enum 糨
+{
+	뽔 = 0,
+	셳 = 3
+}
+
+/// <summary>
+/// How an axis set is used by its chart groups: 뽔 bubble, 쀉 100% stacked, 삾 radar, 셳 scatter,
+/// 숨 the other category charts.
+/// </summary>
+internal enum 魏
+{
+	뽔,
+	쀉,
+	삾,
+	셳,
+	숨
+}

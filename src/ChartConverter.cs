@@ -8,17 +8,17 @@ internal class ChartConverter
   private ShapeFactory.ShapeImpl worksheetShape;
   private ShapeFactory.ShapeImpl chartShape;
   private ShapeFactory.ShapeImpl chartPlaceholderShape;
-  private readonly ItemList<ChartConverter.SeriesAdapter> series;
-  private readonly ItemList<ChartConverter.AxisAdapter> axes;
-  private ItemList<ChartConverter.SeriesAdapter> standardSeries;
-  private ItemList<ChartConverter.SeriesAdapter> scatterSeries;
+  private readonly 咖<ChartConverter.SeriesAdapter> series;
+  private readonly 咖<ChartConverter.AxisAdapter> axes;
+  private 咖<ChartConverter.SeriesAdapter> standardSeries;
+  private 咖<ChartConverter.SeriesAdapter> scatterSeries;
   private Dictionary<int, ChartSeries2.SeriesData> seriesDataByFormatIndex;
   private ChartConverter.AxisAdapter currentAxis;
   private int categoryAxisCount;
   private int valueAxisCount;
   private short chartIndex;
 
-  internal ItemList<ChartConverter.AxisAdapter> GetAxes() => this.axes;
+  internal 咖<ChartConverter.AxisAdapter> GetAxes() => this.axes;
 
   internal int GetCategoryAxisCount() => this.categoryAxisCount;
 
@@ -28,10 +28,10 @@ internal class ChartConverter
 
   internal bool HasScatterSeries()
   {
-    return this.scatterSeries != null && this.scatterSeries.Count() > 0;
+    return this.scatterSeries != null && this.scatterSeries.쓼() > 0;
   }
 
-  internal bool HasStandardSeries() => this.standardSeries != null && this.standardSeries.Count() > 0;
+  internal bool HasStandardSeries() => this.standardSeries != null && this.standardSeries.쓼() > 0;
 
   /// <summary>
   /// True when scatter series exist and no standard series shares the first scatter series' first
@@ -44,10 +44,10 @@ internal class ChartConverter
       return false;
     if (this.HasStandardSeries())
     {
-      ChartConverter.SeriesAdapter scatter = this.scatterSeries.Get(0);
-      for (int index = 0; index < this.standardSeries.Count(); ++index)
+      ChartConverter.SeriesAdapter scatter = this.scatterSeries.셳(0);
+      for (int index = 0; index < this.standardSeries.쓼(); ++index)
       {
-        if (this.standardSeries.Get(index).ContainsGroup(scatter.GetFirstGroupIndex()))
+        if (this.standardSeries.셳(index).ContainsGroup(scatter.GetFirstGroupIndex()))
           return false;
       }
     }
@@ -80,10 +80,10 @@ internal class ChartConverter
   /// </summary>
   internal ChartConverter.SeriesAdapter FindSeries(ChartPlot plot)
   {
-    int count = this.series.Count();
+    int count = this.series.쓼();
     for (int index = 0; index < count; ++index)
     {
-      ChartConverter.SeriesAdapter adapter = this.series.Get(index);
+      ChartConverter.SeriesAdapter adapter = this.series.셳(index);
       if (ReferenceEquals(adapter.GetSource(), plot))
         return adapter;
     }
@@ -96,14 +96,14 @@ internal class ChartConverter
   /// </summary>
   internal ChartConverter.SeriesAdapter FindSeriesByGroup(int groupIndex)
   {
-    int count = this.series.Count();
+    int count = this.series.쓼();
     for (int index = 0; index < count; ++index)
     {
-      ChartConverter.SeriesAdapter adapter = this.series.Get(index);
+      ChartConverter.SeriesAdapter adapter = this.series.셳(index);
       if (adapter.ContainsGroup(groupIndex))
         return adapter;
     }
-    return this.series.Get(0);
+    return this.series.셳(0);
   }
 
   /// <summary>
@@ -192,7 +192,7 @@ internal class ChartConverter
         ++this.valueAxisCount;
         break;
     }
-    this.axes.Add(this.currentAxis);
+    this.axes.식(this.currentAxis);
     return this.currentAxis;
   }
 
@@ -209,16 +209,16 @@ internal class ChartConverter
       case ChartGroupType.Bar:
       case ChartGroupType.Line:
         if (this.standardSeries == null)
-          this.standardSeries = new ItemList<ChartConverter.SeriesAdapter>();
-        this.standardSeries.Add(adapter);
+          this.standardSeries = new 咖<ChartConverter.SeriesAdapter>();
+        this.standardSeries.식(adapter);
         break;
       case ChartGroupType.Scatter:
         if (this.scatterSeries == null)
-          this.scatterSeries = new ItemList<ChartConverter.SeriesAdapter>();
-        this.scatterSeries.Add(adapter);
+          this.scatterSeries = new 咖<ChartConverter.SeriesAdapter>();
+        this.scatterSeries.식(adapter);
         break;
     }
-    this.series.Add(adapter);
+    this.series.식(adapter);
     return adapter;
   }
 
@@ -230,7 +230,7 @@ internal class ChartConverter
   /// </summary>
   internal void Complete(StyleElementReader reader)
   {
-    int seriesCount = this.series.Count();
+    int seriesCount = this.series.쓼();
     if (seriesCount < 1)
       reader.ReportInvalidContent();
     // Axis groups must be set on every series before any axis or series Apply runs, so the
@@ -238,7 +238,7 @@ internal class ChartConverter
     int lastAxisGroup = -1;
     for (int index = 0; index < seriesCount; ++index)
     {
-      ChartConverter.SeriesAdapter adapter = this.series.Get(index);
+      ChartConverter.SeriesAdapter adapter = this.series.셳(index);
       // ResolveAxes also pushes the series' title-overlay value onto each matched axis, so a later
       // series sharing an axis overwrites an earlier one's value.
       adapter.ResolveAxes();
@@ -257,17 +257,17 @@ internal class ChartConverter
     int defaultAxisGroup = lastAxisGroup == 0 ? 1 : 0;
     for (int index = 0; index < seriesCount; ++index)
     {
-      ChartConverter.SeriesAdapter adapter = this.series.Get(index);
+      ChartConverter.SeriesAdapter adapter = this.series.셳(index);
       if (!adapter.HasGroupIndices())
         adapter.GetSource().SetAxisGroup(defaultAxisGroup);
     }
     // Axes are applied before series, so axis visibility, crossing and title overlay are in place
     // before bar shapes and data labels are written.
-    int axisCount = this.axes.Count();
+    int axisCount = this.axes.쓼();
     for (int index = 0; index < axisCount; ++index)
-      this.axes.Get(index).Apply();
+      this.axes.셳(index).Apply();
     for (int index = 0; index < seriesCount; ++index)
-      this.series.Get(index).Apply();
+      this.series.셳(index).Apply();
   }
 
   /// <summary>
@@ -286,10 +286,10 @@ internal class ChartConverter
   /// </summary>
   internal ChartConverter.AxisAdapter FindAxis(int id)
   {
-    int count = this.axes.Count();
+    int count = this.axes.쓼();
     for (int index = 0; index < count; ++index)
     {
-      ChartConverter.AxisAdapter axis = this.axes.Get(index);
+      ChartConverter.AxisAdapter axis = this.axes.셳(index);
       if (axis.GetId() == id)
         return axis;
     }
@@ -303,13 +303,13 @@ internal class ChartConverter
   /// </summary>
   internal void Reset()
   {
-    this.axes.Clear();
-    this.series.Clear();
+    this.axes.식();
+    this.series.식();
     this.currentAxis = null;
     if (this.standardSeries != null)
-      this.standardSeries.Clear();
+      this.standardSeries.식();
     if (this.scatterSeries != null)
-      this.scatterSeries.Clear();
+      this.scatterSeries.식();
     if (this.seriesDataByFormatIndex != null)
       this.seriesDataByFormatIndex.Clear();
     this.categoryAxisCount = 0;
@@ -323,8 +323,8 @@ internal class ChartConverter
   /// </summary>
   internal ChartConverter()
   {
-    this.series = new ItemList<ChartConverter.SeriesAdapter>();
-    this.axes = new ItemList<ChartConverter.AxisAdapter>();
+    this.series = new 咖<ChartConverter.SeriesAdapter>();
+    this.axes = new 咖<ChartConverter.AxisAdapter>();
   }
 
   internal class AxisAdapter
@@ -479,14 +479,14 @@ internal class ChartConverter
   {
     private readonly ChartConverter owner;
     private readonly ChartPlot source;
-    private readonly ItemList<ChartConverter.SeriesAdapter.DataPointAdapter> points;
-    private readonly ItemList<int> groupIndices;
-    private readonly ItemList<ChartConverter.AxisAdapter> axes;
+    private readonly 咖<ChartConverter.SeriesAdapter.DataPointAdapter> points;
+    private readonly 咖<int> groupIndices;
+    private readonly 咖<ChartConverter.AxisAdapter> axes;
     private ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.DefinedProperties labelProperties;
     private ChartConverter.SeriesAdapter.ShapeFlags flags;
     private BarShape barShape;
 
-    internal ItemList<int> GetGroupIndices() => this.groupIndices;
+    internal 咖<int> GetGroupIndices() => this.groupIndices;
 
     internal void SetBarShape(BarShape value)
     {
@@ -499,20 +499,20 @@ internal class ChartConverter
     /// <summary>
     /// Throws when ResolveAxes found no axis; check HasAxes first.
     /// </summary>
-    internal ChartConverter.AxisAdapter GetPrimaryAxis() => this.axes.Get(0);
+    internal ChartConverter.AxisAdapter GetPrimaryAxis() => this.axes.셳(0);
 
     internal int GetFirstGroupIndex()
     {
       if (!this.HasGroupIndices())
         return -1;
-      return this.groupIndices.Get(0);
+      return this.groupIndices.셳(0);
     }
 
-    internal bool HasGroupIndices() => this.groupIndices.Count() > 0;
+    internal bool HasGroupIndices() => this.groupIndices.쓼() > 0;
 
-    internal bool HasAxes() => this.axes.Count() > 0;
+    internal bool HasAxes() => this.axes.쓼() > 0;
 
-    internal void AddGroupIndex(int groupIndex) => this.groupIndices.Add(groupIndex);
+    internal void AddGroupIndex(int groupIndex) => this.groupIndices.식(groupIndex);
 
     /// <summary>
     /// Rebuilt from scratch on each call. Group indices with no axis of that id are skipped, so
@@ -520,16 +520,16 @@ internal class ChartConverter
     /// </summary>
     internal void ResolveAxes()
     {
-      this.axes.Clear();
-      int count = this.groupIndices.Count();
+      this.axes.식();
+      int count = this.groupIndices.쓼();
       for (int index = 0; index < count; ++index)
       {
-        int groupIndex = this.groupIndices.Get(index);
+        int groupIndex = this.groupIndices.셳(index);
         ChartConverter.AxisAdapter axis = this.owner.FindAxis(groupIndex);
         if (axis != null)
         {
           axis.SetTitleOverlay(this.GetSource().IsTitleOverlay());
-          this.axes.Add(axis);
+          this.axes.식(axis);
         }
       }
     }
@@ -548,22 +548,22 @@ internal class ChartConverter
     internal ChartConverter.SeriesAdapter.DataPointAdapter AddPoint(ChartSeries2 chartSeries)
     {
       ChartConverter.SeriesAdapter.DataPointAdapter point = new ChartConverter.SeriesAdapter.DataPointAdapter(this, chartSeries);
-      this.points.Add(point);
+      this.points.식(point);
       return point;
     }
 
     internal void Apply()
     {
-      int count = this.points.Count();
+      int count = this.points.쓼();
       for (int index = 0; index < count; ++index)
-        this.points.Get(index).Apply();
+        this.points.셳(index).Apply();
     }
 
     internal bool ContainsGroup(int id)
     {
-      for (int index = 0; index < this.groupIndices.Count(); ++index)
+      for (int index = 0; index < this.groupIndices.쓼(); ++index)
       {
-        if (this.groupIndices.Get(index) == id)
+        if (this.groupIndices.셳(index) == id)
           return true;
       }
       return false;
@@ -573,9 +573,9 @@ internal class ChartConverter
     {
       this.owner = owner;
       this.source = source;
-      this.groupIndices = new ItemList<int>();
-      this.axes = new ItemList<ChartConverter.AxisAdapter>();
-      this.points = new ItemList<ChartConverter.SeriesAdapter.DataPointAdapter>();
+      this.groupIndices = new 咖<int>();
+      this.axes = new 咖<ChartConverter.AxisAdapter>();
+      this.points = new 咖<ChartConverter.SeriesAdapter.DataPointAdapter>();
       this.flags = ChartConverter.SeriesAdapter.ShapeFlags.None;
     }
 
@@ -658,21 +658,21 @@ internal class ChartConverter
         {
           if (this.definedProperties.IsDeleted())
             return;
-          DataLabelFormat sourceFormat = source.GetFormat();
-          DataLabelFormat targetFormat = this.point.GetDataLabel().GetFormat();
+          DataLabelFormat sourceFormat = source.얱();
+          DataLabelFormat targetFormat = this.point.GetLabel().얱();
           if (!this.definedProperties.IsShowOptionsDefined() && groupProperties.IsShowOptionsDefined())
           {
-            targetFormat.SetShowLegendKey(sourceFormat.GetShowLegendKey());
-            targetFormat.SetShowValue(sourceFormat.GetShowValue());
-            targetFormat.SetShowCategoryName(sourceFormat.GetShowCategoryName());
+            targetFormat.ShowLegendKey = sourceFormat.ShowLegendKey;
+            targetFormat.ShowValue = sourceFormat.ShowValue;
+            targetFormat.ShowCategoryName = sourceFormat.ShowCategoryName;
             targetFormat.SetShowSeriesName(sourceFormat.GetShowSeriesName());
-            targetFormat.SetShowPercent(sourceFormat.GetShowPercent());
-            targetFormat.SetShowBubbleSize(sourceFormat.GetShowBubbleSize());
+            targetFormat.ShowPercentage = sourceFormat.ShowPercentage;
+            targetFormat.ShowBubbleSize = sourceFormat.ShowBubbleSize;
           }
           if (!this.definedProperties.IsNumberFormatDefined() && groupProperties.IsNumberFormatDefined())
-            targetFormat.GetNumberFormat().SetFormatCode(sourceFormat.GetNumberFormat().GetFormatCode());
+            targetFormat.Series.SetNumberFormat(sourceFormat.Series.GetNumberFormat());
           if (!this.definedProperties.IsTextDefined() && groupProperties.IsTextDefined())
-            this.point.GetDataLabel().SetText(source.GetText(), false);
+            this.point.GetLabel().SetText(source.GetText(), false);
           // Inverted guard: return unless the group defined geometry and this label did not,
           // matching the three checks above.
           if (this.definedProperties.IsGeometryDefined() || !groupProperties.IsGeometryDefined())
@@ -690,7 +690,7 @@ internal class ChartConverter
         internal class LabelGroupAdapter
         {
           private readonly ChartConverter.SeriesAdapter.DataPointAdapter owner;
-          private readonly ItemList<ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter> labels;
+          private readonly 咖<ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter> labels;
           private ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.DefinedProperties definedProperties;
 
           internal ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.DefinedProperties GetDefinedProperties() => this.definedProperties;
@@ -700,7 +700,7 @@ internal class ChartConverter
           internal ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter AddLabel(ChartSeries2.SeriesData.DataPoint point)
           {
             ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter label = new ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter(this, point);
-            this.labels.Add(label);
+            this.labels.식(label);
             return label;
           }
 
@@ -713,15 +713,15 @@ internal class ChartConverter
             ChartSeries2.DataLabelBase defaultLabel = this.owner.chartSeries.GetDataLabels().GetDefaultLabel();
             if (defaultLabel == null)
               return;
-            int count = this.labels.Count();
+            int count = this.labels.쓼();
             for (int index = 0; index < count; ++index)
-              this.labels.Get(index).Apply(defaultLabel, this.definedProperties);
+              this.labels.셳(index).Apply(defaultLabel, this.definedProperties);
           }
 
           internal LabelGroupAdapter(ChartConverter.SeriesAdapter.DataPointAdapter owner)
           {
             this.owner = owner;
-            this.labels = new ItemList<ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter>();
+            this.labels = new 咖<ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter>();
             this.definedProperties = new ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.DefinedProperties();
           }
         }

@@ -90,7 +90,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			{
 				GetItem(j).SetFillAutomatic(A_0);
 			}
-			NotifyChanged(똭.뽔);
+			NotifyChanged(PropertyCategory.Fill);
 		}
 
 		/// <summary>
@@ -127,7 +127,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			{
 				GetItem(j).SetLineAutomatic(A_0);
 			}
-			NotifyChanged(똭.쀉);
+			NotifyChanged(PropertyCategory.Line);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -238,7 +238,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		private void NotifyChanged(PropertyCategory A_0)
 		{
 			owner.OnChanged(A_0, context);
-			if (A_0 == 똭.뽔 || A_0 == 똭.쀉)
+			if (A_0 == PropertyCategory.Fill || A_0 == PropertyCategory.Line)
 			{
 				this.GetChart().뽔((跛)8, 着.뽔);
 			}
@@ -474,7 +474,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	{
 		MarkDirty();
 		SetFillAutomatic(A_0);
-		NotifyChanged(똭.뽔);
+		NotifyChanged(PropertyCategory.Fill);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -502,7 +502,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	{
 		MarkDirty();
 		SetLineAutomatic(A_0);
-		NotifyChanged(똭.쀉);
+		NotifyChanged(PropertyCategory.Line);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -1057,10 +1057,10 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	{
 		switch (A_0)
 		{
-		case 똭.뽔:
+		case PropertyCategory.Fill:
 			SetFillAutomatic(A_0: false);
 			break;
-		case 똭.쀉:
+		case PropertyCategory.Line:
 			SetLineAutomatic(A_0: false);
 			break;
 		}
@@ -1157,7 +1157,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	private void NotifyChanged(PropertyCategory A_0)
 	{
 		source.OnChanged(A_0);
-		if (A_0 == 똭.뽔 || A_0 == 똭.쀉)
+		if (A_0 == PropertyCategory.Fill || A_0 == PropertyCategory.Line)
 		{
 			GetChart().뽔((跛)8, 着.뽔);
 		}

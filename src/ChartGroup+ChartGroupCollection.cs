@@ -51,12 +51,12 @@ internal partial class ChartGroup
 			model = null;
 		}
 
-		internal void ApplyFontMap(坪.FontMap fontMap)
+		internal void UpdateReferences(壔.䳏 update)
 		{
 			int num = items.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				items.셳(i).ApplyFontMap(fontMap);
+				items.셳(i).UpdateReferences(update);
 			}
 		}
 

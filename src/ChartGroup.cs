@@ -1002,51 +1002,62 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// Group data labels have no auto text, number format or custom text of their own; text
 	/// properties come from the model.
 	/// </summary>
-	bool DataLabelFormat.IDataLabelOptions.GetAutoText()
+	bool DataLabelFormat.IDataLabelOptions.VerticalText
 	{
-		return false;
+		get
+		{
+			return false;
+		}
+		set
+		{
+		}
 	}
 
-	void DataLabelFormat.IDataLabelOptions.SetAutoText(bool value)
+	int DataLabelFormat.IDataLabelOptions.DefaultRotation
 	{
+		get
+		{
+			return 0;
+		}
 	}
 
-	int DataLabelFormat.IDataLabelOptions.GetNumberFormatIndex()
+	FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool create)
 	{
-		return 0;
+		return GetModel().ḥ();
 	}
 
-	TextProperties DataLabelFormat.IDataLabelOptions.GetTextProperties(bool create)
-	{
-		return GetModel().GetTextProperties();
-	}
-
-	string DataLabelFormat.IDataLabelOptions.GetNumberFormat()
+	string DataLabelFormat.IDataLabelOptions.GetAutoText()
 	{
 		return null;
 	}
 
-	bool DataLabelFormat.IDataLabelOptions.IsSourceLinked(bool value)
+	bool DataLabelFormat.IDataLabelOptions.ShouldSerialize(bool value)
 	{
 		return false;
 	}
 
-	bool DataLabelFormat.IDataLabelOptions.IsDeleted()
+	bool DataLabelFormat.IDataLabelOptions.HasManualLayout
 	{
-		return false;
+		get
+		{
+			return false;
+		}
 	}
 
-	bool DataLabelFormat.IDataLabelOptions.HasCustomText()
+	bool DataLabelFormat.IDataLabelOptions.AlwaysWriteRotation
 	{
-		return false;
+		get
+		{
+			return false;
+		}
 	}
 
-	void DataLabelFormat.IDataLabelOptions.OnFormatChanged()
+	void DataLabelFormat.IDataLabelOptions.OnTextChanged()
 	{
 		OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
 	}
 
-	void DataLabelFormat.IDataLabelOptions.SetTextProperties(TextProperties properties)
+	void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord font)
 	{
 	}
 
@@ -1073,22 +1084,22 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		groupLabels = null;
 	}
 
-	internal void ApplyFontMap(坪.FontMap fontMap)
+	internal void UpdateReferences(壔.䳏 update)
 	{
-		seriesLabels.ApplyFontMap(fontMap);
-		groupLabels.ApplyFontMap(fontMap);
+		seriesLabels.UpdateReferences(update);
+		groupLabels.UpdateReferences(update);
 	}
 
 	internal void RefreshLabels()
 	{
-		seriesLabels.Refresh();
-		groupLabels.Refresh();
+		seriesLabels.ActivateSeries();
+		groupLabels.ActivateSeries();
 	}
 
 	internal void InvalidateLabels()
 	{
-		seriesLabels.Invalidate();
-		groupLabels.Invalidate();
+		seriesLabels.DeactivateSeries();
+		groupLabels.DeactivateSeries();
 	}
 
 	internal void CheckDataKind(SeriesDataKind kind)
@@ -2806,8 +2817,8 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		gapWidth = 150;
 		firstSliceAngle = 0;
 		seriesFormat.Reset();
-		seriesLabels.Reset(true);
-		groupLabels.Reset(true);
+		seriesLabels.SetDefaults(true);
+		groupLabels.SetDefaults(true);
 		Invalidate(InvalidateScope.All);
 	}
 

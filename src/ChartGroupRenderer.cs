@@ -115,7 +115,7 @@ internal abstract class ChartGroupRenderer
 		if (args.Phase == RenderPhase.Rendering && args.ChartTheme == default(ㅁ))
 		{
 			RenderContext context = args.Renderer;
-			慕 clip = args.윛();
+			ScanContext clip = args.Target;
 			헹 bounds = this.GetFrame().GetPlotBounds();
 			TextBlock.GlyphBlock text = new TextBlock.GlyphBlock();
 			text.뽔("Calibri", 10d, FontStyleFlags.None, SpreadsheetGear.SystemColors.WindowText);

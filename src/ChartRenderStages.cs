@@ -9,6 +9,33 @@ internal enum RenderPhase
 }
 
 /// <summary>
+/// How a chart hit test matches (ChartRenderState.BeginHitTest): by the point's position or by
+/// the element kind.
+/// </summary>
+internal enum HitTestMode
+{
+	None,
+	Point,
+	Element
+}
+
+/// <summary>
+/// Space the axes ask for around the plot area, in pixels; it only grows until reset to Empty.
+/// </summary>
+internal struct PlotMargins
+{
+	internal static readonly PlotMargins Empty;
+
+	internal int Left;
+
+	internal int Top;
+
+	internal int Right;
+
+	internal int Bottom;
+}
+
+/// <summary>
 /// A phase of an axis scale's layout (AxisScaleBase.RunPhase): 쀉 loads the axis options,
 /// 삾 lays out the tick labels, 뽔 places them.
 /// </summary>

@@ -9,17 +9,14 @@ using SpreadsheetGear.Shapes;
 internal class ChartRenderState
 {
 	private readonly ChartRenderer _host;
-	private readonly LabelCache _labelCache;
+	private readonly PendingChanges _labelCache;
 	private readonly HitTester _hitTester;
 	private readonly 咖<팥> _pointList1;
 	private readonly 咖<팥> _pointList2;
 	private readonly BorderRun.BorderRunBuilder _borderRunBuilder;
 	private readonly AxisLayout.AxisLabelItem _labelItem;
 	private readonly Matrix.MatrixPool _matrixPool;
-	private readonly ResourceCache _resources;
-	private readonly ScanContext _target;
-	private readonly PendingChanges _dirty;
-	private 㤈 _layer;
+	private readonly ScanContext _resources;
 	private AxisLayout _categoryAxis;
 	private AxisLayout _valueAxis;
 	private DefaultAppearance _appearance;
@@ -30,14 +27,14 @@ internal class ChartRenderState
 	private 팥 _hitPoint;
 	private PlotMargins _margins;
 	private HitTestMode _hitTestMode;
-	private HitTestElement _hitTestElement;
+	private 铲 _hitTestElement;
 	private RenderPhase _phase;
 	private ChartPart _part;
 	private AxisStyleOptions _axisStyle;
 	private LegendStyleOptions _legendStyle;
 	private ㅁ _chartTheme;
-	private RenderPass _pass;
-	private ChartTransform _transformKind;
+	private 㤈 _pass;
+	private 룼 _transformKind;
 	private int _smallGap;
 	private int _mediumGap;
 	private int _largeGap;
@@ -48,17 +45,15 @@ internal class ChartRenderState
 	{
 		_host = host;
 		_phase = RenderPhase.None;
-		_transformKind = ChartTransform.None;
-		_labelCache = new LabelCache();
+		_transformKind = 룼.뽔;
+		_labelCache = new PendingChanges();
 		_hitTester = new HitTester();
 		_labelItem = new AxisLayout.AxisLabelItem(null);
 		_pointList1 = new 咖<팥>();
 		_pointList2 = new 咖<팥>();
 		_borderRunBuilder = new BorderRun.BorderRunBuilder();
 		_matrixPool = new Matrix.MatrixPool();
-		_resources = new ResourceCache();
-		_target = new ScanContext();
-		_dirty = new PendingChanges();
+		_resources = new ScanContext();
 	}
 
 	internal ChartPart Part
@@ -95,13 +90,13 @@ internal class ChartRenderState
 
 	internal RenderContext Renderer => _renderer;
 
-	internal ChartTransform TransformKind => _transformKind;
+	internal 룼 TransformKind => _transformKind;
 
-	internal bool IsKindA => TransformKind == ChartTransform.KindA;
+	internal bool IsKindA => TransformKind == 룼.삾;
 
-	internal bool IsKindB => TransformKind == ChartTransform.KindB;
+	internal bool IsKindB => TransformKind == 룼.Skip;
 
-	internal bool IsKindC => TransformKind == ChartTransform.KindC;
+	internal bool IsKindC => TransformKind == 룼.셳;
 
 	internal bool IsRendererPhase => this.Phase == RenderPhase.Rendering;
 
@@ -114,24 +109,24 @@ internal class ChartRenderState
 	/// <summary>
 	/// Text layout state that the pass's text elements are laid out and drawn with.
 	/// </summary>
-	internal ScanContext Target => _target;
+	internal ScanContext Target => _resources;
 
 	/// <summary>
 	/// Parts of the chart that wait to be laid out or drawn again.
 	/// </summary>
-	internal PendingChanges GetDirtyState() => _dirty;
+	internal PendingChanges GetDirtyState() => _labelCache;
 
 	/// <summary>
 	/// The layer the series elements draw in this pass.
 	/// </summary>
-	internal 㤈 Layer => _layer;
+	internal 㤈 Layer => _pass;
 
 	internal void SetLayer(㤈 layer)
 	{
-		_layer = layer;
+		_pass = layer;
 	}
 
-	internal LabelCache LabelCache => _labelCache;
+	internal PendingChanges LabelCache => _labelCache;
 
 	internal int LegendSpacing => this.ExtraLargeGap;
 
@@ -208,13 +203,13 @@ internal class ChartRenderState
 
 	internal HitTester HitTester => _hitTester;
 
-	internal RenderPass Pass
+	internal 㤈 Pass
 	{
 		get { return _pass; }
 		set { _pass = value; }
 	}
 
-	internal ResourceCache Resources => _resources;
+	internal ScanContext Resources => _resources;
 
 	internal AxisLayout.AxisLabelItem LabelItem => _labelItem;
 
@@ -261,7 +256,7 @@ internal class ChartRenderState
 		_margins.Top = Math.Max(_margins.Top, value);
 	}
 
-	internal bool HitTest(HitTestRequest request)
+	internal bool HitTest(ISelectable request)
 	{
 		switch (_hitTestMode)
 		{
@@ -310,8 +305,8 @@ internal class ChartRenderState
 		if (IsKindC)
 		{
 			_appearance = new DefaultAppearance();
-			_appearance.Capture(Renderer);
-			_appearance.Apply(Renderer, true);
+			_appearance.AddUIElement(Renderer);
+			_appearance.SetSurface(Renderer, true);
 		}
 		this.SetClip(rect);
 	}
@@ -319,7 +314,7 @@ internal class ChartRenderState
 	internal void Release()
 	{
 		_renderer = null;
-		_resources.Clear();
+		_resources.Reset();
 	}
 
 	internal void EndPlotClip()
@@ -327,7 +322,7 @@ internal class ChartRenderState
 		this.ResetClip();
 		if (IsKindC)
 		{
-			_appearance.Restore(Renderer, true);
+			_appearance.ResetSurface(Renderer, true);
 			_appearance = null;
 		}
 	}
@@ -352,7 +347,7 @@ internal class ChartRenderState
 	{
 		if (IsRendererPhase)
 		{
-			Renderer.IntersectClip(rect);
+			Renderer.ExcludeClip(rect);
 		}
 	}
 
@@ -376,16 +371,16 @@ internal class ChartRenderState
 	{
 		_renderer = null;
 		_phase = RenderPhase.None;
-		_transformKind = ChartTransform.None;
+		_transformKind = 룼.뽔;
 	}
 
 	internal bool EndHitTest()
 	{
 		bool result = this.HitTester.Finish();
 		_hitTestMode = HitTestMode.None;
-		_hitTestElement = HitTestElement.None;
+		_hitTestElement = 铲.뽔;
 		_phase = RenderPhase.None;
-		_transformKind = ChartTransform.None;
+		_transformKind = 룼.뽔;
 		return result;
 	}
 
@@ -496,7 +491,7 @@ internal class ChartRenderState
 	{
 		_renderer = renderer;
 		_phase = RenderPhase.Rendering;
-		_transformKind = _renderer.GetTransformKind(this.Host);
+		_transformKind = _renderer.GetGraphicsState(this.Host);
 		this.ForPrinting = forPrinting;
 		RenderDevice metrics = DataIsEmpty;
 		// The gaps are fixed in points (2, 3, 6 and 8) and converted to pixels for the current
@@ -507,7 +502,7 @@ internal class ChartRenderState
 		_extraLargeGap = metrics.PointsToPixelsX(8d);
 	}
 
-	internal void BeginHitTest(HitTestMode mode, HitTestElement element, int x, int y)
+	internal void BeginHitTest(HitTestMode mode, 铲 element, int x, int y)
 	{
 		_hitTestMode = mode;
 		_hitTestElement = element;
@@ -515,7 +510,7 @@ internal class ChartRenderState
 		_hitPoint.뽔(y);
 		_hitTester.Reset();
 		_phase = RenderPhase.HitTesting;
-		_transformKind = ChartTransform.None;
+		_transformKind = 룼.뽔;
 	}
 
 	internal void ResetMargins()

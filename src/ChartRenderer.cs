@@ -7,7 +7,7 @@ using SpreadsheetGear.Shapes;
 /// Lays out and draws one chart: background, plot frame, title, legend, outline and embedded
 /// shapes. It also answers selection, hit tests and shape-editing requests for the chart.
 /// </summary>
-internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelectable, IViewHost, IShapeChangeSink
+internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectable, IViewHost, IShapeChangeSink
 {
     private readonly ChartContainer _container;
     private readonly ChartRenderState _pass;
@@ -254,7 +254,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
         RenderContext context = pass.Renderer;
         坪 workbook = pass.DataIsEmpty();
         // Captured here and set back at the end of layout.
-        Calculation calculation = workbook.GetWorkbook().GetCalculation();
+        Calculation calculation = workbook.workbookSet.GetCalculation();
         PendingChanges dirty = pass.GetDirtyState();
         沥 chart = ChartInternal;
         if (pass.IsAttached())
@@ -338,7 +338,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
             int titleBottom = 0;
             if (HasTitle)
             {
-                ElementLayout titleLayout = ChartTitleInternal.GetLayout();
+                ElementLayout titleLayout = ChartTitleInternal.윛();
                 titleLayout.Update();
                 titleInLayout = titleLayout.IncludeInLayout();
                 int titleWidth = Title.GetWidth();
@@ -489,7 +489,7 @@ internal class ChartRenderer : ChartElement.Appearance.AppearanceVariant, ISelec
                 dirty.Clear(ChangeFlags.Shapes);
         }
         chart.EndLayout();
-        workbook.GetWorkbook().SetCalculation(calculation);
+        workbook.workbookSet.SetCalculation(calculation);
     }
 
     /// <summary>

@@ -85,7 +85,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             BeginRead();
             GetChartGroup().CheckDataKind(SeriesDataKind.BubbleSizes);
-            return data.GetBubbleSizesRef().GetFormula();
+            return data.GetBubbleSizesRef().GetFormulaText();
         }
         set
         {
@@ -331,7 +331,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             ChartSeries nameRef = data.GetEvaluatedNameRef();
             if (nameRef.HasTextValue() || nameRef.HasFormulaRef())
             {
-                return nameRef.GetText();
+                return nameRef.GetDisplayText();
             }
             return "Series" + (GetStyle().GetSeriesIndex() + 1).ToString();
         }
@@ -399,7 +399,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             BeginRead();
             GetChartGroup().CheckDataKind(SeriesDataKind.Values);
-            return data.GetValuesRef().GetFormula();
+            return data.GetValuesRef().GetFormulaText();
         }
         set
         {
@@ -416,7 +416,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             BeginRead();
             GetChartGroup().CheckDataKind(SeriesDataKind.Categories);
-            return data.GetCategoriesRef().GetFormula();
+            return data.GetCategoriesRef().GetFormulaText();
         }
         set
         {
@@ -541,20 +541,20 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     internal string GetBubbleSizesFormula()
     {
         BeginRead();
-        return data.GetBubbleSizesRef().GetFormula();
+        return data.GetBubbleSizesRef().GetFormulaText();
     }
 
     internal void SetBubbleSizesFormula(string formula)
     {
         BeginEdit();
-        data.GetBubbleSizesRef().SetFormula(formula, true);
+        data.GetBubbleSizesRef().SetFormulaText(formula, true);
         OnChanged(跛.SeriesData, ChangeFlags.Data);
     }
 
     internal string GetNameFormula()
     {
         BeginRead();
-        return data.GetNameRef().GetNameFormula();
+        return data.GetNameRef().GetFormulaOrText();
     }
 
     internal void SetNameFormula(string formula)
@@ -567,26 +567,26 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     internal string GetXValuesFormula()
     {
         BeginRead();
-        return data.GetCategoriesRef().GetFormula();
+        return data.GetCategoriesRef().GetFormulaText();
     }
 
     internal void SetXValuesFormula(string formula)
     {
         BeginEdit();
-        data.GetCategoriesRef().SetFormula(formula, true);
+        data.GetCategoriesRef().SetFormulaText(formula, true);
         OnChanged(跛.SeriesData, ChangeFlags.Data);
     }
 
     internal string GetValuesFormula()
     {
         BeginRead();
-        return data.GetValuesRef().GetFormula();
+        return data.GetValuesRef().GetFormulaText();
     }
 
     internal void SetValuesFormula(string formula)
     {
         BeginEdit();
-        data.GetValuesRef().SetFormula(formula, false);
+        data.GetValuesRef().SetFormulaText(formula, false);
         OnChanged(跛.SeriesData, ChangeFlags.Data);
     }
 
@@ -647,7 +647,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         trendlines.RestoreState();
     }
 
-    internal void ApplyDefaultFont(FontInfo font)
+    internal void ApplyDefaultFont(FontRecord font)
     {
         data.ApplyDefaultFont(font);
     }
@@ -1087,8 +1087,8 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             ChartSeries2 series, unused;
             AddSeries(Count, 0, out series, out unused);
             SeriesData seriesData = series.GetData();
-            seriesData.GetValuesRef().SetConstant(1d);
-            seriesData.GetCategoriesRef().SetDefaultCategories();
+            seriesData.GetValuesRef().SetNumber(1d);
+            seriesData.GetCategoriesRef().SetAutomatic();
             OnChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Names);
             return series;
         }
@@ -1109,7 +1109,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return items;
         }
 
-        internal void ApplyDefaultFont(FontInfo font)
+        internal void ApplyDefaultFont(FontRecord font)
         {
             for (int count = items.쓼(), i = 0; i < count; i++)
             {
@@ -1515,7 +1515,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         internal ChartSeries GetEvaluatedNameRef()
         {
-            nameRef.Evaluate();
+            nameRef.Refresh();
             return nameRef;
         }
 
@@ -1526,7 +1526,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         internal ChartSeries GetEvaluatedValuesRef()
         {
-            valuesRef.Evaluate();
+            valuesRef.Refresh();
             return valuesRef;
         }
 
@@ -1567,10 +1567,10 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         internal void Dispose(Worksheet context)
         {
-            nameRef.Dispose(context);
-            valuesRef.Dispose(context);
-            categoriesRef.Dispose(context);
-            bubbleSizesRef.Dispose(context);
+            nameRef.Detach(context);
+            valuesRef.Detach(context);
+            categoriesRef.Detach(context);
+            bubbleSizesRef.Detach(context);
             points.Dispose(context);
             nameRef = null;
             valuesRef = null;
@@ -1583,32 +1583,32 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         internal void UpdateReferences(壔.䳏 update)
         {
-            nameRef.UpdateReferences(update);
-            valuesRef.UpdateReferences(update);
-            categoriesRef.UpdateReferences(update);
-            bubbleSizesRef.UpdateReferences(update);
+            nameRef.Remap(update);
+            valuesRef.Remap(update);
+            categoriesRef.Remap(update);
+            bubbleSizesRef.Remap(update);
             points.UpdateReferences(update);
         }
 
         internal void SaveState()
         {
-            valuesRef.SaveState();
-            bubbleSizesRef.SaveState();
-            categoriesRef.SaveState();
-            nameRef.SaveState();
+            valuesRef.ResetCalcCount();
+            bubbleSizesRef.ResetCalcCount();
+            categoriesRef.ResetCalcCount();
+            nameRef.ResetCalcCount();
             points.SaveState();
         }
 
         internal void RestoreState()
         {
-            valuesRef.RestoreState();
-            bubbleSizesRef.RestoreState();
-            categoriesRef.RestoreState();
-            nameRef.RestoreState();
+            valuesRef.UpdateSheetReference();
+            bubbleSizesRef.UpdateSheetReference();
+            categoriesRef.UpdateSheetReference();
+            nameRef.UpdateSheetReference();
             points.RestoreState();
         }
 
-        internal void ApplyDefaultFont(FontInfo font)
+        internal void ApplyDefaultFont(FontRecord font)
         {
             points.ApplyDefaultFont(font);
         }
@@ -1688,10 +1688,10 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         internal void EvaluateReferences()
         {
-            valuesRef.Evaluate();
-            bubbleSizesRef.Evaluate();
-            categoriesRef.Evaluate();
-            nameRef.Evaluate();
+            valuesRef.Refresh();
+            bubbleSizesRef.Refresh();
+            categoriesRef.Refresh();
+            nameRef.Refresh();
         }
 
         internal void ClearCaches()
@@ -1739,7 +1739,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             bubbleSizesRef.Reset();
             if (defaultCategories)
             {
-                categoriesRef.SetDefaultCategories();
+                categoriesRef.SetAutomatic();
             }
         }
 
@@ -1767,16 +1767,16 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             stream.BeginRecord(BiffRecordStream.RecordType.Series);
             stream.WriteUInt16((int)categoriesRef.GetDataMode());
             stream.WriteUInt16((int)valuesRef.GetDataMode());
-            stream.WriteUInt16(categoriesRef.GetCount());
-            stream.WriteUInt16(valuesRef.GetCount());
+            stream.WriteUInt16(categoriesRef.TotalCount());
+            stream.WriteUInt16(valuesRef.TotalCount());
             stream.WriteUInt16((int)bubbleSizesRef.GetDataMode());
-            stream.WriteUInt16(bubbleSizesRef.GetCount());
+            stream.WriteUInt16(bubbleSizesRef.TotalCount());
             stream.EndRecord();
             stream.WriteBegin();
-            nameRef.WriteRecords(stream);
-            valuesRef.WriteRecords(stream);
-            categoriesRef.WriteRecords(stream);
-            bubbleSizesRef.WriteRecords(stream);
+            nameRef.Write(stream);
+            valuesRef.Write(stream);
+            categoriesRef.Write(stream);
+            bubbleSizesRef.Write(stream);
             points.WriteStyleRecords(stream, seriesIndex);
             owner.WriteRecords(stream);
             points.WriteLegendRecords(stream);
@@ -1993,7 +1993,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 get
                 {
-                    return GetOrCreateLabel().얱().GetFont();
+                    return GetOrCreateLabel().얱().Font;
                 }
             }
 
@@ -2272,7 +2272,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 points.GetItems().IndexOf(this);
             }
 
-            internal void ApplyFonts(FontInfo labelFont, FontInfo labelFallbackFont, FontInfo entryFont)
+            internal void ApplyFonts(FontRecord labelFont, FontRecord labelFallbackFont, FontRecord entryFont)
             {
                 if (label != null)
                 {
@@ -2459,7 +2459,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
             }
 
-            internal void ReadLabelElement(StyleElementReader reader, ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.LabelInfo info)
+            internal void ReadLabelElement(StyleElementReader reader, ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.DefinedProperties info)
             {
                 GetOrCreateLabel();
                 switch (reader.LocalName())
@@ -2469,7 +2469,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         info.SetDeleted(true);
                         return;
                     case "layout":
-                        label.윛().Read(reader);
+                        label.윛().ReadLayoutXML(reader);
                         return;
                     case "tx":
                         if (label.ReadText(reader) && reader.GetContext().HasRichText())
@@ -2492,7 +2492,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 writer.WriteIndexValElement("c", "idx", index);
                 if (label.IsVisible())
                 {
-                    label.윛().Write(writer);
+                    label.윛().WriteLayoutXML(writer);
                     if (label.WriteText(writer))
                     {
                         defaultFormat = null;
@@ -2615,8 +2615,8 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     else
                     {
-                        format.SetVisibleByDefault(false);
-                        format.SetAutoText(true);
+                        format.SetDefaults(false);
+                        format.SetDeleted(true);
                     }
                     points.ResetVersion();
                 }
@@ -2723,7 +2723,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     get
                     {
-                        return GetDefaultLabels().얱().GetFont();
+                        return GetDefaultLabels().얱().Font;
                     }
                 }
 
@@ -2803,7 +2803,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 private NumberFormat GetDefaultNumberFormat()
                 {
-                    return GetData().GetEvaluatedValuesRef().GetSeriesNumberFormat();
+                    return GetData().GetEvaluatedValuesRef().FirstFormat();
                 }
 
                 private NumberFormat GetEffectiveNumberFormat()
@@ -3040,12 +3040,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal int GetPointCount()
                 {
-                    return data.GetEvaluatedValuesRef().GetValueCount();
+                    return data.GetEvaluatedValuesRef().CachedCount();
                 }
 
                 internal int GetRecordCount()
                 {
-                    return data.GetEvaluatedValuesRef().GetCount();
+                    return data.GetEvaluatedValuesRef().TotalCount();
                 }
 
                 internal SeriesData GetData()
@@ -3543,16 +3543,16 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return true;
                 }
 
-                internal void ApplyDefaultFont(FontInfo font)
+                internal void ApplyDefaultFont(FontRecord font)
                 {
-                    FontInfo labelFont = font;
-                    FontInfo labelFallbackFont = font;
-                    FontInfo entryFont = font;
-                    if (labels != null && labels.얱().HasFont())
+                    FontRecord labelFont = font;
+                    FontRecord labelFallbackFont = font;
+                    FontRecord entryFont = font;
+                    if (labels != null && labels.얱().HasTextProperties)
                     {
                         if (ChartUtil.UsesLegacyLabelFonts(GetSettings()))
                         {
-                            labelFont = labels.얱().GetFontInfo();
+                            labelFont = labels.얱().TextRunFormat;
                         }
                         else
                         {
@@ -3924,8 +3924,8 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         DataLabelFormat format = new DataLabelFormat(GetChart());
                         labels = new SeriesData.DataPoint.DataPointCollection.CollectionDataLabels(this, format);
-                        format.SetVisibleByDefault(false);
-                        format.SetAutoText(true);
+                        format.SetDefaults(false);
+                        format.SetDeleted(true);
                         format.ShowCategoryName = true;
                     }
                     return labels;
@@ -4015,7 +4015,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     labelsReader.points = this;
                     labelsReader.groupAdapter = groupAdapter;
                     labelsReader.chartGroup = group;
-                    labelsReader.info = labelsReader.groupAdapter.GetGroupLabelInfo();
+                    labelsReader.info = labelsReader.groupAdapter.GetDefinedProperties();
                     labelsReader.reader.ReadChildren(new SimpleCallback(labelsReader.Read));
                 }
 
@@ -4162,7 +4162,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         DataSeriesFormat style = GetData().GetStyle();
                         if (style == null || style.GetFormat().IsAutomatic())
                         {
-                            int count = GetData().GetValuesRef().GetRecordCount();
+                            int count = GetData().GetValuesRef().TotalCount();
                             if (GetChartGroup().HasSplitSettings())
                             {
                                 count++;
@@ -4423,7 +4423,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     public SeriesData.DataPoint.DataPointCollection points;
                     public ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.LabelGroupAdapter groupAdapter;
                     public ChartGroup chartGroup;
-                    public ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.LabelInfo info;
+                    public ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.DefinedProperties info;
 
                     internal void Read()
                     {
@@ -4455,7 +4455,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     public StyleElementReader reader;
                     public SeriesData.DataPoint point;
                     public SeriesData.DataPoint.DataPointCollection points;
-                    public ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.LabelInfo info;
+                    public ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.DefinedProperties info;
                     public ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.LabelGroupAdapter groupAdapter;
 
                     internal void Read()
@@ -4468,7 +4468,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             }
                             int index = reader.ReadSingleValInt();
                             point = points.GetOrCreate(index);
-                            info = groupAdapter.GetAdapter(point).GetLabelInfo();
+                            info = groupAdapter.AddLabel(point).GetDefinedProperties();
                             return;
                         }
                         if (point != null)
@@ -4672,7 +4672,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         internal DataLabelPosition GetPosition(bool resolveCustom)
         {
             DataLabelPosition position = 얱().Position;
-            if (resolveCustom && !얱().Layout.IsAutomatic())
+            if (resolveCustom && !얱().Layout.IsSpecialCustom)
             {
                 position = DataLabelPosition.Custom;
             }
@@ -4725,7 +4725,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
             }
             얱().Position = position;
-            얱().Layout.SetAutomatic(true);
+            얱().Layout.IsSpecialCustom = true;
         }
 
         internal void SetContent(LabelContent content, bool value)
@@ -4794,7 +4794,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         internal ChartSeries GetEvaluatedReference()
         {
             ChartSeries reference = GetReference();
-            reference.Evaluate();
+            reference.Refresh();
             return reference;
         }
 
@@ -4886,7 +4886,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             stream.WriteDouble(amount);
             if (barType == ErrorBarType.Custom)
             {
-                stream.WriteUInt16(GetEvaluatedReference().GetCount());
+                stream.WriteUInt16(GetEvaluatedReference().TotalCount());
             }
             else
             {
@@ -4952,7 +4952,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             amount = value;
             if (barType == ErrorBarType.Custom)
             {
-                GetReference().SetFormula(customValues, false);
+                GetReference().SetFormulaText(customValues, false);
                 return;
             }
             GetReference().Clear();
@@ -5224,7 +5224,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     ErrorBar2 bar = bars.셳(i);
                     if (bar != null)
                     {
-                        bar.GetReference().Evaluate();
+                        bar.GetReference().Refresh();
                     }
                 }
             }
@@ -5296,11 +5296,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         if (hasPlus)
                         {
-                            plusValues = plusBar.GetReference().GetFormula();
+                            plusValues = plusBar.GetReference().GetFormulaText();
                         }
                         if (hasMinus)
                         {
-                            minusValues = minusBar.GetReference().GetFormula();
+                            minusValues = minusBar.GetReference().GetFormulaText();
                         }
                     }
                 }
@@ -6014,7 +6014,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             set
             {
                 BeginEdit();
-                GetNameRef().SetLiteral(value);
+                GetNameRef().SetLiteralText(value);
                 OnChanged(跛.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
             }
         }
@@ -6036,7 +6036,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     else
                     {
-                        GetNameRef().SetLiteral(null);
+                        GetNameRef().SetLiteralText(null);
                     }
                 }
                 OnChanged(跛.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
@@ -6137,7 +6137,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             get
             {
-                return GetLabel().얱().GetFont();
+                return GetLabel().얱().Font;
             }
         }
 
@@ -6603,7 +6603,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         private string GetCustomName()
         {
-            return GetEvaluatedNameRef().GetText();
+            return GetEvaluatedNameRef().GetDisplayText();
         }
 
         private void UpdateLabel()
@@ -6876,7 +6876,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     case "name":
                         string name = reader.ReadText();
-                        trendline.GetNameRef().SetLiteral(name);
+                        trendline.GetNameRef().SetLiteralText(name);
                         return;
                     case "spPr":
                         trendline.GetFormat().ReadShapeProperties(reader);

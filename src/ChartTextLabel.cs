@@ -88,17 +88,17 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
 
     internal void 뽔(壔.䳏 fixup)
     {
-        format.Remap(fixup);
+        format.UpdateReferences(fixup);
     }
 
     internal void 쓼()
     {
-        format.RestoreDefaults();
+        format.ActivateSeries();
     }
 
     internal void 쑇()
     {
-        format.ResetFormat();
+        format.DeactivateSeries();
     }
 
     internal void 숨()
@@ -128,7 +128,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
 
     internal void ClearAutoText()
     {
-        format.SetAutoText(false);
+        format.SetDeleted(false);
     }
 
     internal void ClearFormula()
@@ -143,7 +143,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
 
     internal SpreadsheetGear.Shapes.ITextFrame 쀉()
     {
-        return format.GetTextFrame();
+        return format.CreateDataLabels();
     }
 
     /// <summary>
@@ -290,7 +290,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
             }
             else
             {
-                format.WriteTextBody(writer, "rich", true, false);
+                format.WriteTextProperties(writer, "rich", true, false);
             }
             writer.WriteEndElement();
             return true;
@@ -320,11 +320,11 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
         // an override, a deleted label or formula-linked text, where no rich body is written.
         if (hasOverride || IsDeleted || HasFormulaRef)
         {
-            source.WriteTextBody(writer, "txPr", hasOverride, false);
+            source.WriteTextProperties(writer, "txPr", hasOverride, false);
         }
     }
 
-    internal void ReadDataLabel(StyleElementReader element, ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.ReadState state)
+    internal void ReadDataLabel(StyleElementReader element, ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.DefinedProperties state)
     {
         format.ReadElement(element, state);
     }

@@ -245,3 +245,15 @@ internal enum DataLabelFlags
 	ShowBubbleSize = 0x2000,
 	ShowCategoryName = 0x4000
 }
+
+/// <summary>
+/// Flags of the BIFF Tick record (axis tick labels): automatic text colour, automatic background
+/// mode and automatic rotation.
+/// </summary>
+[Flags]
+internal enum 餰
+{
+	뽔 = 0x1,
+	쀉 = 0x2,
+	셳 = 0x20
+}

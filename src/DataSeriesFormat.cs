@@ -126,12 +126,12 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
     }
 
     /// <summary>
-    /// Value 똭.쀉 re-arms the automatic marker before the host applies the format, so the marker
+    /// Value PropertyCategory.Line re-arms the automatic marker before the host applies the format, so the marker
     /// picks up new colours on its next read.
     /// </summary>
     void ChartFormat.IFormatSource.OnChanged(PropertyCategory fillFormat)
     {
-        if (fillFormat == 똭.쀉)
+        if (fillFormat == PropertyCategory.Line)
             _marker.InvalidateAutomatic();
 
         this.ApplyFillFormat(fillFormat);

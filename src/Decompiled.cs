@@ -339,7 +339,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				RowFlags rowFlagValue = (RowFlags)(ushort)(rowOptionsLow & 7);
 				if ((ushort)rowFlagValue != 0)
 				{
-					dirtyState.뽔(true);
+					dirtyState.MarkRowsChanged(true);
 				}
 				if ((rowOptionsLow & 0x10) != 0)
 				{
@@ -441,7 +441,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				calcSettings.뽔((int)calcCount);
+				calcSettings.SetMaxIterations((int)calcCount);
 				continue;
 			case 13:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.CalcMode)
@@ -457,7 +457,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				calcSettings.쀉 = calculation;
+				calcSettings.calculation = calculation;
 				ckb.UpdateBackgroundFlag();
 				continue;
 			case 15:
@@ -474,7 +474,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				calcSettings.식 = referenceStyle;
+				calcSettings.referenceStyle = referenceStyle;
 				continue;
 			case 16:
 				if (reader.CurrentRecordType != DeltaRecord)
@@ -501,7 +501,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				calcSettings.삾 = iterationEnabled;
+				calcSettings.iteration = iterationEnabled;
 				continue;
 			case 18:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Protect)
@@ -526,14 +526,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				GetPageSetup().셳(reader);
+				GetPageSetup().ReadHeaderRecord(reader);
 				continue;
 			case 21:
 				if (reader.CurrentRecordType != FooterRecord)
 				{
 					continue;
 				}
-				GetPageSetup().숨(reader);
+				GetPageSetup().ReadFooterRecord(reader);
 				continue;
 			case 26:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.VerticalPageBreaks)
@@ -684,14 +684,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				((BiffStreamBase)reader).ReadDouble(ref GetPageSetup().컢);
+				((BiffStreamBase)reader).ReadDouble(ref GetPageSetup().RightMarginInches);
 				continue;
 			case 40:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.TopMargin)
 				{
 					continue;
 				}
-				((BiffStreamBase)reader).ReadDouble(ref GetPageSetup().쾗);
+				((BiffStreamBase)reader).ReadDouble(ref GetPageSetup().TopMarginInches);
 				continue;
 			case 41:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.BottomMargin)
@@ -732,7 +732,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				else if (previousType == BiffRecordStream.RecordType.Pls)
 				{
-					GetPageSetup().쀉(reader);
+					GetPageSetup().AppendPrinterSettings(reader);
 				}
 				continue;
 			case 62:
@@ -774,7 +774,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				GetPageSetup().삾(reader);
+				GetPageSetup().ReadPrinterSettings(reader);
 				continue;
 			case 85:
 				if (reader.CurrentRecordType != DefaultColumnWidthRecord)
@@ -905,7 +905,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				ColumnFlags columnFlagValue = (ColumnFlags)(ushort)((columnOptions >> 8) & 7);
 				if ((ushort)columnFlagValue != 0)
 				{
-					dirtyState.쀉(true);
+					dirtyState.MarkColumnsChanged(true);
 				}
 				if ((columnOptions & 1) != 0)
 				{
@@ -973,7 +973,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				dirtyState.쀉(reader);
+				dirtyState.ReadRecord(reader);
 				continue;
 			case 129:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.WsBool)
@@ -1088,7 +1088,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				GetPageSetup().뽔(reader);
+				GetPageSetup().ReadSetupRecord(reader);
 				continue;
 			case 170:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.UserSViewBegin)

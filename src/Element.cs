@@ -170,7 +170,7 @@ internal abstract class Element
 				ChartSeries2.DataLabelBase label = items.셳(i).DataLabel;
 				if (label != null && label.IsVisible)
 				{
-					label.Layout.Update();
+					label.윛().Update();
 				}
 			}
 		}
@@ -1481,7 +1481,7 @@ internal abstract class Element
 		internal void Place(int x, int y, bool flipX, bool flipY)
 		{
 			ChartRenderer renderer = this.ChartRenderer;
-			ElementLayout layout = this.Source.Layout;
+			ElementLayout layout = this.Source.윛();
 			if (!layout.IsAutomatic)
 			{
 				double left = layout.Left;
@@ -1552,22 +1552,22 @@ internal abstract class Element
 				ChartSeries2.DataLabelBase source = points.GetDataLabel(index);
 				if (source != null && source.IsVisible)
 				{
-					source.Layout.Update();
-					DataLabelFormat format = source.Format;
+					source.윛().Update();
+					DataLabelFormat format = source.얱();
 					ITextFrame textFrame = null;
 					string text = null;
 					Color color = Colors.Empty;
-					if (source.ShowsValues)
+					if (source.IsDeleted)
 					{
 						text = points.GetLabelText(format, index, out color);
 					}
-					else if (source.HasRichText)
+					else if (source.HasCustomText)
 					{
-						textFrame = ((TextElement)source).TextFrame;
+						textFrame = source.쀉();
 					}
 					else
 					{
-						text = ((TextElement)source).GetText(false);
+						text = source.쀉(false);
 					}
 					if (!string.IsNullOrEmpty(text) || textFrame != null)
 					{
@@ -1575,7 +1575,7 @@ internal abstract class Element
 						dataLabel.Attach(source, index);
 						RenderContext context = par.Renderer;
 						FontCache fonts = par.Fonts;
-						int rotation = source.Rotation;
+						int rotation = source.왦();
 						int maxWidth = par.LabelMaxWidth;
 						int maxHeight = par.LabelMaxHeight;
 						if (textFrame != null)
@@ -2004,9 +2004,9 @@ internal abstract class Element
 						ChartSeries2.DataLabelBase source = trendline.DataLabel;
 						if (source != null && source.IsVisible)
 						{
-							source.Layout.Update();
+							source.윛().Update();
 							Color color;
-							DataLabelFormat format = source.Format;
+							DataLabelFormat format = source.얱();
 							string text;
 							// When the label format is marked deleted the text and its color come
 							// from the model; otherwise the label's own text is used without a
@@ -2017,7 +2017,7 @@ internal abstract class Element
 							}
 							else
 							{
-								text = ((TextElement)source).GetText(false);
+								text = source.쀉(false);
 								color = Colors.Empty;
 							}
 							if (!string.IsNullOrEmpty(text))
@@ -2034,7 +2034,7 @@ internal abstract class Element
 								int width = plotArea.쎒();
 								int height = plotArea.식();
 								int bottom = plotArea.쀉();
-								int rotation = source.Rotation;
+								int rotation = source.왦();
 								label.Prepare(context, fonts, font, text, rotation, width, height, TextFormatFlags.Wrap);
 								if (!color.IsEmpty)
 								{
@@ -2070,7 +2070,7 @@ internal abstract class Element
 								label.X = labelX;
 								label.Y = labelY;
 								renderer.AddShape(label);
-								ElementLayout manualLayout = source.Layout;
+								ElementLayout manualLayout = source.윛();
 								if (!manualLayout.IsAutomatic)
 								{
 									double offsetLeft = manualLayout.Left;

@@ -2,6 +2,12 @@ using System;
 
 internal partial struct EscapedNameBuffer
 {
+	/// <summary>A hash of the text that ignores case, as sheet names compare.</summary>
+	internal int 쎒()
+	{
+		return 繍.HashFolded(컢(), 1, 찎());
+	}
+
 	/// <summary>
 	/// A rich text run: the font that applies from a character position onward. The position is
 	/// stored as a ushort, so values above 65535 wrap around.

@@ -25,6 +25,18 @@ internal partial struct EscapedNameBuffer
 		chars = new char[capacity + 1];
 	}
 
+	/// <summary>A buffer holding a copy of source's text.</summary>
+	internal EscapedNameBuffer(ref EscapedNameBuffer source)
+	{
+		int length = source.찎();
+		chars = null;
+		if (length != 0)
+		{
+			chars = new char[length + 1];
+			Array.Copy(source.chars, chars, length + 1);
+		}
+	}
+
 	/// <summary>An empty buffer to start from; its array is made on the first write.</summary>
 	internal static EscapedNameBuffer SharedScratch
 	{
@@ -80,6 +92,12 @@ internal partial struct EscapedNameBuffer
 	internal char CharAt(int index)
 	{
 		return chars[index + 1];
+	}
+
+	/// <summary>Whether the array has been made (on the first write).</summary>
+	internal bool 쳃()
+	{
+		return chars != null;
 	}
 
 	/// <summary>Whether there is any text.</summary>
@@ -187,6 +205,27 @@ internal partial struct EscapedNameBuffer
 	{
 		쭙();
 		식(text);
+	}
+
+	/// <summary>Replaces the text with a string; null leaves the text as it is.</summary>
+	internal void 셳(string text)
+	{
+		if (text != null)
+		{
+			// The length must fit in the count slot, up to 65535.
+			if ((ushort)text.Length != text.Length)
+			{
+				throw new ArgumentException("String is too long.");
+			}
+			숨(text);
+		}
+	}
+
+	/// <summary>Replaces the text with count characters of other's text from start.</summary>
+	internal void 쀉(ref EscapedNameBuffer other, int start, int count)
+	{
+		쭙();
+		쀉(other.chars, start + 1, count);
 	}
 
 	/// <summary>Inserts c count times at index.</summary>

@@ -11,6 +11,12 @@ internal partial class 壔
 	{
 		private readonly bool date1904;
 
+		/// <summary>Nodes of books in different date systems differ.</summary>
+		public override bool 壔(Formula2 other)
+		{
+			return base.壔(other) && ((DateFunction)other).date1904 == date1904;
+		}
+
 		internal DateFunction(儍.쀉 kind, Formula2 year, Formula2 month, Formula2 day, bool date1904)
 			: base(kind, (NodeFlags)16512, new Formula2[] { year, month, day }, 65)
 		{
@@ -107,6 +113,12 @@ internal partial class 壔
 
 		private readonly bool date1904;
 
+		/// <summary>Nodes of books in different date systems differ.</summary>
+		public override bool 壔(Formula2 other)
+		{
+			return base.壔(other) && ((DatePartFunction)other).date1904 == date1904;
+		}
+
 		internal DatePartFunction(儍.쀉 kind, Formula2 serial, int functionId, bool date1904)
 			: base(kind, (NodeFlags)16512, serial)
 		{
@@ -179,6 +191,12 @@ internal partial class 壔
 	{
 		private readonly bool date1904;
 
+		/// <summary>Nodes of books in different date systems differ.</summary>
+		public override bool 壔(Formula2 other)
+		{
+			return base.壔(other) && ((WeekdayFunction)other).date1904 == date1904;
+		}
+
 		internal WeekdayFunction(儍.쀉 kind, Formula2[] arguments, bool date1904)
 			: base(kind, (NodeFlags)16512, arguments, 70)
 		{
@@ -212,6 +230,95 @@ internal partial class 壔
 				}
 			}
 			target.SetErrorFrom(ref state);
+		}
+	}
+	/// <summary>
+	/// DATEDIF(start, end, unit): whole years ("Y"), months ("M") or days ("D") from start to end,
+	/// or the days ("MD") or months ("YM") past whole months or years, or the days past whole
+	/// years ("YD"); an end before the start or another unit is #NUM!.
+	/// </summary>
+	internal sealed class DateDifFunction : 櫅
+	{
+		private readonly bool date1904;
+
+		/// <summary>Nodes of books in different date systems differ.</summary>
+		public override bool 壔(Formula2 other)
+		{
+			return base.壔(other) && ((DateDifFunction)other).date1904 == date1904;
+		}
+
+		internal DateDifFunction(儍.쀉 kind, Formula2 start, Formula2 end, Formula2 unit, bool date1904)
+			: base(kind, (NodeFlags)16512, new Formula2[] { start, end, unit }, 351)
+		{
+			this.date1904 = date1904;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double startValue = Math.Floor(dji[0].EvaluateNumber(ref state));
+			double endValue = Math.Floor(dji[1].EvaluateNumber(ref state));
+			string unit = EvaluateText(ref state, dji[2]).ToUpperInvariant();
+			if (!state.HasError)
+			{
+				if (startValue > endValue || !DateTimeUtil.IsInRange(startValue, date1904) || !DateTimeUtil.IsInRange(endValue, date1904))
+				{
+					state.Error = ValueError.Num;
+				}
+				else
+				{
+					DateTimeUtil start = default(DateTimeUtil);
+					start.SetValue(startValue, date1904);
+					DateTimeUtil end = default(DateTimeUtil);
+					end.SetValue(endValue, date1904);
+					int months = (end.Year - start.Year) * 12 + end.Month - start.Month - (end.Day < start.Day ? 1 : 0);
+					double result;
+					switch (unit)
+					{
+					case "D":
+						result = endValue - startValue;
+						break;
+					case "M":
+						result = months;
+						break;
+					case "Y":
+						result = months / 12;
+						break;
+					case "YM":
+						result = months % 12;
+						break;
+					case "MD":
+						// Days past the last whole month: counted into the month before the end's.
+						result = end.Day >= start.Day ? end.Day - start.Day : DateTimeUtil.DaysInMonth((end.Month + 10) % 12, end.Month == 1 ? end.Year - 1 : end.Year) - start.Day + end.Day;
+						break;
+					case "YD":
+						{
+							// The end's month and day in the start's year, or the year after when that falls before the start.
+							int sameYear = DateTimeUtil.GetSerialWrapped(start.Year, end.Month, end.Day, date1904);
+							if (sameYear < startValue)
+							{
+								sameYear = DateTimeUtil.GetSerialWrapped(start.Year + 1, end.Month, end.Day, date1904);
+							}
+							result = sameYear - startValue;
+							break;
+						}
+					default:
+						state.Error = ValueError.Num;
+						result = 0.0;
+						break;
+					}
+					if (!state.HasError)
+					{
+						target.SetNumber(ref state, result);
+						return;
+					}
+				}
+			}
+			target.SetErrorFrom(ref state);
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return CloneFixedArity(context);
 		}
 	}
 }

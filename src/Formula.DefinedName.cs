@@ -35,11 +35,14 @@ internal partial class 壔
 		private Worksheet drs;
 		private int drt;
 		private int dru;
+		private int builtInIndex;
+		private int sortIndex;
 
 		internal 另(CellReferenceState owner)
 			: base(owner)
 		{
 			drt = -1;
+			builtInIndex = -1;
 			drq = EscapedNameBuffer.EmptyValue;
 			dro = Flags.Visible;
 		}
@@ -217,9 +220,9 @@ internal partial class 壔
 				int column = 0;
 				if (!absolute)
 					GetOrigin(out row, out column);
-				FormulaParser.PrintState state = context.parser.GetPrintState();
+				FormulaParser.PrintState state = this.GetContext().GetPrintState();
 				state.settings.definedName = true;
-				context.parser.Print(ref state.settings, GetPrintFlags(), row, column, this.쪤(), style, ref text);
+				this.GetContext().Print(ref state.settings, GetPrintFlags(), row, column, this.쪤(), style, ref text);
 				state.settings.definedName = false;
 				return;
 			}
@@ -295,7 +298,7 @@ internal partial class 壔
 		{
 			if (drr != null)
 			{
-				FormulaParser parser = sheet.GetParser();
+				CalcEngine parser = this.GetContext();
 				int row, column;
 				GetOrigin(out row, out column);
 				Engine.RangeExpression range = drr as Engine.RangeExpression;
@@ -402,7 +405,7 @@ internal partial class 壔
 
 		private void GetOrigin(out int row, out int column)
 		{
-			this.GetWorkbook().view.ActiveCell().GetPosition(out row, out column);
+			(this.GetWorkbook().ActiveSheet as Worksheet).GetActiveCell(out row, out column);
 		}
 
 		internal void SetFormula(EscapedNameBuffer text, 霌 strings, bool absolute, SpreadsheetGear.ReferenceStyle style)
@@ -411,7 +414,7 @@ internal partial class 壔
 			try
 			{
 				TextCursor source = new TextCursor(strings, text);
-				FormulaParser parser = context.parser;
+				CalcEngine parser = this.GetContext();
 				if (absolute || source.StartsWith("="))
 				{
 					Worksheet sheet = drs;
@@ -437,7 +440,7 @@ internal partial class 壔
 			}
 			finally
 			{
-				context.parser.EndUse();
+				this.GetContext().EndUse();
 			}
 		}
 
@@ -449,7 +452,7 @@ internal partial class 壔
 				context.Unregister(this, drr);
 				Engine.ChangeKind change = Engine.ChangeKind.None;
 				bool wasVolatile = false;
-				FormulaParser parser = context.parser;
+				CalcEngine parser = this.GetContext();
 				if (drr == null)
 				{
 					expression.Activate();
@@ -527,13 +530,13 @@ internal partial class 壔
 				if (index >= 0)
 				{
 					text = new EscapedNameBuffer(1);
-					text.Add((char)index);
+					text.Append((char)index);
 				}
 			}
 			stream.WriteUInt16(options);
 			stream.WriteByte(0);
 			length = text.Length();
-			encoding = text.IsAscii() ? 0 : 1;
+			encoding = text.IsCompressible() ? 0 : 1;
 			stream.WriteByte(length);
 			tokens = default(儍.셳);
 			extra = default(儍.셳);
@@ -562,6 +565,43 @@ internal partial class 壔
 		}
 
 		#region Flag properties
+
+		internal bool IsBuiltIn()
+		{
+			return (dro & Flags.BuiltIn) != 0;
+		}
+
+		/// <summary>The index of the built-in name (Print_Area, ...) this name is; -1 for none.</summary>
+		internal int BuiltInIndex()
+		{
+			return builtInIndex;
+		}
+
+		internal void SetBuiltInIndex(int index)
+		{
+			builtInIndex = index;
+		}
+
+		/// <summary>
+		/// The order of the sorted names: names with a formula come before those without (EnsureSorted
+		/// counts names up to the first without one), then by name ignoring case, then workbook-level
+		/// names before the names of each sheet in sheet order.
+		/// </summary>
+		internal int CompareTo(另 other)
+		{
+			if ((drr == null) != (other.drr == null))
+				return drr == null ? 1 : -1;
+			int result = this.GetCulture().Compare(drq.GetChars(), 1, drq.GetLength(), other.drq.GetChars(), 1, other.drq.GetLength());
+			if (result != 0)
+				return result;
+			return (drs == null ? -1 : drs.Index) - (other.drs == null ? -1 : other.drs.Index);
+		}
+
+		/// <summary>The place of the name among the workbook's sorted names.</summary>
+		internal void SetSortIndex(int index)
+		{
+			sortIndex = index;
+		}
 
 		private bool Marked
 		{
@@ -627,7 +667,7 @@ internal partial class 壔
 
 		void IFormulaOwner.ReplaceFormula(CalcEngine engine, Formula2 expression)
 		{
-			if (base.IsAlive)
+			if (this.GetReferenceCount() != 0u)
 				SetFormula(expression, true);
 		}
 
@@ -807,7 +847,7 @@ internal partial class 壔
 					另[] names = this.ValuesUnordered;
 					sorted = names;
 					if (names.Length > 1)
-						Sorter.Sort(names, 0, names.Length, this, true);
+						SortHelper.뽔(names, 0, names.Length, this, true);
 					sortedCount = 0;
 					while (sortedCount < names.Length)
 					{
@@ -1080,11 +1120,11 @@ internal partial class 壔
 				if (scope.HasFormulas)
 				{
 					PooledList<另, CellReferenceState> names = scope.Reader.GetWorkbookReader().names.Items;
-					FormulaParser parser = this.GetParser();
+					CalcEngine parser = this.GetContext();
 					parser.resolving = true;
 					for (int index = 0; index < names.Count; index++)
 					{
-						Formula2 formula = names.Get(index).쪤();
+						Formula2 formula = names[index].쪤();
 						if (formula != null && formula.NeedsRelink())
 							formula.Relink(parser);
 					}
@@ -1151,7 +1191,7 @@ internal partial class 壔
 				}
 				key = new TextCursor(this.GetCulture(), name.drq);
 				if (key.TryParseCell(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))
-					name.drq.SetChar(0, '_');
+					name.drq.쀉(0, '_');
 				visible = (options & 1) == 0;
 				name.Set(sheet, null, visible, false, null, name.drp);
 				if ((options & 2) != 0)
@@ -1163,13 +1203,13 @@ internal partial class 壔
 				name.drp = (byte)((options & 4032) >> 6);
 				while (this[name] != null)
 				{
-					name.drq.SetChar(0, '_');
+					name.drq.쀉(0, '_');
 					name.SetBuiltInIndex(-1);
 					name.dro &= ~另.Flags.BuiltIn;
 				}
 				name.RestoreReferences(references);
 				if (formulaLength != 0)
-					name.SetFormula(this.GetWorkbook().parser.ReadFormula(formulaLength, stream, null, true, true, ParseContext.DefinedName, sheet, true, false, false, false), false);
+					name.SetFormula(this.GetContext().ParseFormula(formulaLength, stream, null, true, true, ParseContext.DefinedName, sheet, true, false, false, false), false);
 				if (descriptionLength != 0)
 					stream.ReadChars(descriptionLength, stream.ReadByte(), ref this.GetWorkbookSet().addressBuffer);
 				if (helpTopicLength != 0)
@@ -1269,7 +1309,7 @@ internal partial class 壔
 
 				internal void CheckValid()
 				{
-					sheet.CheckValid();
+					sheet.cjl();
 				}
 
 				/// <summary>The names of the sheet's workbook.</summary>

@@ -74,6 +74,19 @@ internal partial class 壔
 			Calc(ref state, result);
 		}
 
+		/// <summary>
+		/// Evaluates the node straight into a cell's value slot (V3 鱀); the default evaluates it
+		/// into a scratch slot and stores that.
+		/// </summary>
+		internal virtual void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			Calc(ref state, value);
+			value.StoreTo(ref state, ref cell);
+			state.PopSlot();
+		}
+
 		/// <summary>True for a number constant, which the compiler folds into the node it builds.</summary>
 		internal bool IsConstant()
 		{
@@ -345,6 +358,31 @@ internal partial class 壔
 			default:
 				djt = child;
 				break;
+			}
+		}
+
+		/// <summary>
+		/// The condition as a logical picks the branch that is evaluated; with no value for false a
+		/// false condition gives FALSE; an error of the condition is the result.
+		/// </summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			bool condition = djr.敛(ref state);
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+			}
+			else if (condition)
+			{
+				djs.Calc(ref state, target);
+			}
+			else if (djt != null)
+			{
+				djt.Calc(ref state, target);
+			}
+			else
+			{
+				target.SetValue(false);
 			}
 		}
 

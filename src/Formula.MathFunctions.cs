@@ -86,35 +86,35 @@ internal partial class 壔
 	{
 		internal AcosFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 99; }
-		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Acos(value); }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.SafeAcos(value); }
 	}
 
 	internal sealed class AcoshFunction : UnaryMathFunction
 	{
 		internal AcoshFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 233; }
-		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Acosh(value); }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.SafeAcosh(value); }
 	}
 
 	internal sealed class AsinFunction : UnaryMathFunction
 	{
 		internal AsinFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 98; }
-		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Asin(value); }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.SafeAsin(value); }
 	}
 
 	internal sealed class AsinhFunction : UnaryMathFunction
 	{
 		internal AsinhFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 232; }
-		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Asinh(value); }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.SafeAsinh(value); }
 	}
 
 	internal sealed class AtanFunction : UnaryMathFunction
 	{
 		internal AtanFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 18; }
-		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Atan(value); }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.SafeAtan(value); }
 	}
 
 	internal sealed class AtanhFunction : UnaryMathFunction
@@ -128,7 +128,16 @@ internal partial class 壔
 	{
 		internal CosFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 16; }
-		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Cos(value); }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value)
+		{
+			// Angles of 2^27 or more give #NUM!, as CalcContext's Sin, Tan and Sec do.
+			if (Math.Abs(value) >= 1.34217728e+08)
+			{
+				state.Error = ValueError.Num;
+				return 0.0;
+			}
+			return Math.Cos(value);
+		}
 	}
 
 	internal sealed class CoshFunction : UnaryMathFunction
@@ -171,22 +180,8 @@ internal partial class 壔
 		internal override int 蓩() { return 184; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value)
 		{
-			if (value < 0.0)
-			{
-				state.Error = ValueError.Num;
-				return 0.0;
-			}
-			double count = Math.Floor(value);
-			if (count > 170.0)
-			{
-				return double.PositiveInfinity;
-			}
-			double result = 1.0;
-			for (int i = 2; i <= (int)count; i++)
-			{
-				result *= i;
-			}
-			return result;
+			// MathUtil.Factorial gives NaN below 0 and infinity past 170, both #NUM! as results.
+			return global::MathUtil.Factorial(value > 171.0 ? 171 : (int)Math.Floor(value));
 		}
 	}
 
@@ -233,39 +228,35 @@ internal partial class 壔
 	{
 		internal OddFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 298; }
-		protected override double Compute(ref CalcEngine.CalcContext state, double value)
-		{
-			double result = Math.Ceiling((Math.Abs(value) + 1.0) / 2.0) * 2.0 - 1.0;
-			return value < 0.0 ? -result : result;
-		}
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.RoundToOdd(value); }
 	}
 
 	internal sealed class RadiansFunction : UnaryMathFunction
 	{
 		internal RadiansFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 342; }
-		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return value * (Math.PI / 180.0); }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.ToRadians(value); }
 	}
 
 	internal sealed class SignFunction : UnaryMathFunction
 	{
 		internal SignFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 26; }
-		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Sign(value); }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.Sign(value); }
 	}
 
 	internal sealed class SinFunction : UnaryMathFunction
 	{
 		internal SinFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 15; }
-		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Sin(value); }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.Sin(value); }
 	}
 
 	internal sealed class SinhFunction : UnaryMathFunction
 	{
 		internal SinhFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 229; }
-		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Sinh(value); }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.Sinh(value); }
 	}
 
 	internal sealed class SqrtFunction : UnaryMathFunction
@@ -279,14 +270,14 @@ internal partial class 壔
 	{
 		internal TanFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 17; }
-		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Tan(value); }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.Tan(value); }
 	}
 
 	internal sealed class TanhFunction : UnaryMathFunction
 	{
 		internal TanhFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 231; }
-		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Tanh(value); }
+		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.Tanh(value); }
 	}
 
 	/// <summary>ATAN2(x, y): the angle of the point (x, y); at the origin #DIV/0!.</summary>
@@ -305,39 +296,29 @@ internal partial class 壔
 		}
 	}
 
-	/// <summary>MOD(n, d): the remainder with the sign of the divisor; a zero divisor is #DIV/0!.</summary>
+	/// <summary>MOD(n, d): the remainder with the sign of the divisor (CalcContext.Mod).</summary>
 	internal sealed class ModFunction : BinaryMathFunction
 	{
 		internal ModFunction(儍.쀉 kind, Formula2 number, Formula2 divisor) : base(kind, number, divisor) { }
 		internal override int 蓩() { return 39; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double divisor)
 		{
-			if (divisor == 0.0)
-			{
-				state.Error = ValueError.Div0;
-				return 0.0;
-			}
-			return number - divisor * Math.Floor(number / divisor);
+			return state.Mod(number, divisor);
 		}
 	}
 
-	/// <summary>POWER(b, e): 0^0 is #NUM!, 0 to a negative power #DIV/0!.</summary>
+	/// <summary>POWER(b, e): CalcContext.Power (0^0 is #NUM!, 0 to a negative power #DIV/0!).</summary>
 	internal sealed class PowerFunction : BinaryMathFunction
 	{
 		internal PowerFunction(儍.쀉 kind, Formula2 number, Formula2 power) : base(kind, number, power) { }
 		internal override int 蓩() { return 337; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double power)
 		{
-			if (number == 0.0 && power <= 0.0)
-			{
-				state.Error = power == 0.0 ? ValueError.Num : ValueError.Div0;
-				return 0.0;
-			}
-			return Math.Pow(number, power);
+			return state.Power(number, power);
 		}
 	}
 
-	/// <summary>COMBIN(n, k) of the whole parts: #NUM! unless 0 &lt;= k &lt;= n.</summary>
+	/// <summary>COMBIN(n, k) of the whole parts (DiscreteDistributions.Combinations): #NUM! unless 0 &lt;= k &lt;= n.</summary>
 	internal sealed class CombinFunction : BinaryMathFunction
 	{
 		internal CombinFunction(儍.쀉 kind, Formula2 number, Formula2 chosen) : base(kind, number, chosen) { }
@@ -351,36 +332,18 @@ internal partial class 壔
 				state.Error = ValueError.Num;
 				return 0.0;
 			}
-			double count = Math.Min(chosen, number - chosen);
-			double result = 1.0;
-			for (double i = 1.0; i <= count; i++)
-			{
-				result = result * (number - count + i) / i;
-			}
-			return Math.Round(result);
+			return number >= int.MaxValue ? double.PositiveInfinity : DiscreteDistributions.Combinations((int)number, (int)chosen);
 		}
 	}
 
-	/// <summary>PERMUT(n, k) of the whole parts: #NUM! when n &lt;= 0, k &lt; 0 or n &lt; k.</summary>
+	/// <summary>PERMUT(n, k) of the whole parts (CalcContext.Permut).</summary>
 	internal sealed class PermutFunction : BinaryMathFunction
 	{
 		internal PermutFunction(儍.쀉 kind, Formula2 number, Formula2 chosen) : base(kind, number, chosen) { }
 		internal override int 蓩() { return 299; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double chosen)
 		{
-			number = Math.Floor(number);
-			chosen = Math.Floor(chosen);
-			if (number <= 0.0 || chosen < 0.0 || number < chosen)
-			{
-				state.Error = ValueError.Num;
-				return 0.0;
-			}
-			double result = 1.0;
-			for (double i = number - chosen + 1.0; i <= number; i++)
-			{
-				result *= i;
-			}
-			return result;
+			return state.Permut(number, chosen);
 		}
 	}
 
@@ -411,41 +374,18 @@ internal partial class 壔
 		internal override int 蓩() { return 10; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetError(ref state, ValueError.NA); }
 	}
-	/// <summary>
-	/// Rounds to a number of decimal places (negative: places left of the point) in the given
-	/// mode; numbers past 15 significant digits before the point keep their value.
-	/// </summary>
-	internal static double RoundToDigits(double value, double digits, MidpointRounding mode)
-	{
-		digits = Math.Truncate(digits);
-		if (digits >= 0.0)
-		{
-			if (Math.Abs(value) >= 1E15 || digits > 15.0)
-			{
-				return value;
-			}
-			return (double)Math.Round((decimal)value, (int)digits, mode);
-		}
-		if (digits < -308.0)
-		{
-			return 0.0;
-		}
-		double scale = Math.Pow(10.0, -digits);
-		return Math.Round(value / scale, mode) * scale;
-	}
-
-	/// <summary>ROUND(x, digits): half away from zero.</summary>
+	/// <summary>ROUND(x, digits) (CalcContext.Round).</summary>
 	internal sealed class RoundFunction : BinaryMathFunction
 	{
 		internal RoundFunction(儍.쀉 kind, Formula2 number, Formula2 digits) : base(kind, number, digits) { }
 		internal override int 蓩() { return 27; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double digits)
 		{
-			return RoundToDigits(number, digits, MidpointRounding.AwayFromZero);
+			return state.Round(number, digits);
 		}
 	}
 
-	/// <summary>ROUNDUP (212, away from zero) and ROUNDDOWN (213, toward zero).</summary>
+	/// <summary>ROUNDUP (212, CalcContext.RoundUp) and ROUNDDOWN (213, toward zero).</summary>
 	internal sealed class RoundDirectionFunction : BinaryMathFunction
 	{
 		private readonly int functionId;
@@ -459,8 +399,7 @@ internal partial class 壔
 
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double digits)
 		{
-			MidpointRounding mode = functionId == 213 ? MidpointRounding.ToZero : (number < 0.0 ? MidpointRounding.ToNegativeInfinity : MidpointRounding.ToPositiveInfinity);
-			return RoundToDigits(number, digits, mode);
+			return functionId == 212 ? state.RoundUp(number, digits) : state.Round(number, digits, global::MathUtil.RoundingMode.TowardZero);
 		}
 	}
 
@@ -478,7 +417,7 @@ internal partial class 壔
 				target.SetErrorFrom(ref state);
 				return;
 			}
-			target.SetNumber(ref state, RoundToDigits(number, digits, MidpointRounding.ToZero));
+			target.SetNumber(ref state, state.Round(number, digits, global::MathUtil.RoundingMode.TowardZero));
 		}
 	}
 

@@ -460,6 +460,118 @@ internal partial class 壔
 		}
 	}
 
+	/// <summary>An error constant (Err token); the engine shares one node per error (GetErrorValue).</summary>
+	internal partial class ErrorValue : Formula2
+	{
+		private readonly SpreadsheetGear.ValueError error;
+
+		internal ErrorValue(SpreadsheetGear.ValueError error)
+			: base(儍.쀉.톶, 0, 0)
+		{
+			this.error = error;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			ErrorValue value = other as ErrorValue;
+			return value != null && value.error == error;
+		}
+
+		/// <summary>The constant is the result.</summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			target.SetError(ref state, error);
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return this;
+		}
+
+		/// <summary>A constant has nothing to bind again.</summary>
+		internal override void 浕(CalcEngine owner)
+		{
+		}
+	}
+
+	/// <summary>A logical constant (Bool token); the engine shares the two nodes (GetBoolValue).</summary>
+	internal partial class BoolValue : Formula2
+	{
+		private readonly bool value;
+
+		internal BoolValue(bool value)
+			: base(儍.쀉.퉫, 0, 0)
+		{
+			this.value = value;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			BoolValue logical = other as BoolValue;
+			return logical != null && logical.value == value;
+		}
+
+		/// <summary>The constant is the result.</summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			target.SetValue(value);
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return this;
+		}
+
+		/// <summary>A constant has nothing to bind again.</summary>
+		internal override void 浕(CalcEngine owner)
+		{
+		}
+	}
+
+	/// <summary>An integer constant 0..65535 (Int token); Zero is the engine's shared 0 (GetIntValue).</summary>
+	internal partial class IntegerLiteral : Formula2
+	{
+		private readonly int value;
+
+		internal IntegerLiteral(int value)
+			: base(儍.쀉.팠, 0, 0)
+		{
+			this.value = value;
+		}
+
+		internal int Value() => value;
+
+		public override bool 壔(Formula2 other)
+		{
+			IntegerLiteral integer = other as IntegerLiteral;
+			return integer != null && integer.value == value;
+		}
+
+		/// <summary>The constant is the result.</summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			target.SetNumber(ref state, value);
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return this;
+		}
+
+		/// <summary>A constant has nothing to bind again.</summary>
+		internal override void 浕(CalcEngine owner)
+		{
+		}
+
+		internal sealed class Zero : IntegerLiteral
+		{
+			internal Zero()
+				: base(0)
+			{
+			}
+		}
+	}
+
 	/// <summary>
 	/// Spaces written around an operand (space attribute token): the count in the high byte, the
 	/// kind in the low byte. It evaluates to its operand.

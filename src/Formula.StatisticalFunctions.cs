@@ -191,21 +191,14 @@ internal partial class 壔
 		}
 	}
 
-	/// <summary>TINV(probability, degrees): the two-tailed inverse; #NUM! for a probability outside (0, 1] or degrees &lt; 1.</summary>
+	/// <summary>TINV(probability, degrees): the two-tailed inverse of whole degrees (CalcContext.TInv).</summary>
 	internal sealed class TInvFunction : NumericFunction
 	{
 		internal TInvFunction(儍.쀉 kind, Formula2 probability, Formula2 degrees) : base(kind, new Formula2[] { probability, degrees }, 332, true) { }
 		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
 		{
-			double probability = v[0];
 			double degrees = Math.Floor(v[1]);
-			if (probability <= 0.0 || probability > 1.0 || degrees < 1.0)
-			{
-				return Fail(ref state, ValueError.Num);
-			}
-			// P(|T| > t) = I(df / (df + t^2); df/2, 1/2), so t follows from the beta inverse.
-			double x = BetaDistribution.InverseCumulative(probability, degrees * 0.5, 0.5);
-			return Math.Sqrt(degrees * (1.0 - x) / x);
+			return degrees < 1.0 || degrees > int.MaxValue ? Fail(ref state, ValueError.Num) : state.TInv(v[0], (int)degrees);
 		}
 	}
 
@@ -577,6 +570,12 @@ internal partial class 壔
 	{
 		private readonly bool date1904;
 
+		/// <summary>Nodes of books in different date systems differ.</summary>
+		public override bool 壔(Formula2 other)
+		{
+			return base.壔(other) && ((Days360Function)other).date1904 == date1904;
+		}
+
 		internal Days360Function(儍.쀉 kind, Formula2[] arguments, bool date1904) : base(kind, arguments, 220, false)
 		{
 			this.date1904 = date1904;
@@ -611,6 +610,178 @@ internal partial class 壔
 				}
 			}
 			return (end.Year - start.Year) * 360.0 + (end.Month - start.Month) * 30.0 + (endDay - startDay);
+		}
+	}
+	/// <summary>
+	/// RATE(periods, payment, pv [, fv [, type [, guess]]]): the rate per period that makes the
+	/// annuity balance, by Newton's method from the guess (10% unless given); no convergence within
+	/// 20 steps is #NUM!.
+	/// </summary>
+	internal sealed class RateFunction : AnnuityFunction
+	{
+		internal RateFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 60) { }
+
+		private static double Balance(double rate, double periods, double payment, double present, double future, double type)
+		{
+			if (rate == 0.0)
+			{
+				return present + payment * periods + future;
+			}
+			double growth = Math.Pow(1.0 + rate, periods);
+			return present * growth + payment * (1.0 + rate * type) * (growth - 1.0) / rate + future;
+		}
+
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double periods = v[0];
+			double payment = v[1];
+			double present = v[2];
+			double future = Optional(v, 3);
+			double type = PaymentType(v);
+			double rate = v.Length > 5 ? v[5] : 0.1;
+			if (periods <= 0.0)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			for (int step = 0; step < 20; step++)
+			{
+				double balance = Balance(rate, periods, payment, present, future, type);
+				double delta = Math.Max(Math.Abs(rate) * 1E-6, 1E-10);
+				double slope = (Balance(rate + delta, periods, payment, present, future, type) - balance) / delta;
+				if (slope == 0.0 || double.IsNaN(slope))
+				{
+					break;
+				}
+				double next = rate - balance / slope;
+				if (Math.Abs(next - rate) < 1E-7)
+				{
+					return next;
+				}
+				rate = next;
+			}
+			return Fail(ref state, ValueError.Num);
+		}
+	}
+	/// <summary>
+	/// The regularized lower incomplete gamma function P(a, x): its series below x = a + 1, its
+	/// continued fraction above (no file holds it; GAMMADIST and GAMMAINV need it).
+	/// </summary>
+	internal static double IncompleteGamma(double a, double x)
+	{
+		if (x <= 0.0)
+		{
+			return 0.0;
+		}
+		double logFactor = -x + a * Math.Log(x) - GammaFunctions.LogGamma(a);
+		if (x < a + 1.0)
+		{
+			double term = 1.0 / a;
+			double sum = term;
+			for (double n = a + 1.0; n < a + 1000.0; n++)
+			{
+				term *= x / n;
+				sum += term;
+				if (Math.Abs(term) < Math.Abs(sum) * 1E-16)
+				{
+					break;
+				}
+			}
+			return sum * Math.Exp(logFactor);
+		}
+		double b = x + 1.0 - a;
+		double c = 1E300;
+		double d = 1.0 / b;
+		double fraction = d;
+		for (int i = 1; i < 1000; i++)
+		{
+			double an = -i * (i - a);
+			b += 2.0;
+			d = an * d + b;
+			d = Math.Abs(d) < 1E-300 ? 1E300 : 1.0 / d;
+			c = b + an / c;
+			if (Math.Abs(c) < 1E-300)
+			{
+				c = 1E-300;
+			}
+			double step = d * c;
+			fraction *= step;
+			if (Math.Abs(step - 1.0) < 1E-16)
+			{
+				break;
+			}
+		}
+		return 1.0 - Math.Exp(logFactor) * fraction;
+	}
+
+	/// <summary>GAMMADIST(x, alpha, beta, cumulative): #NUM! for x &lt; 0 or alpha or beta &lt;= 0.</summary>
+	internal sealed class GammaDistFunction : NumericFunction
+	{
+		internal GammaDistFunction(儍.쀉 kind, Formula2 x, Formula2 alpha, Formula2 beta, Formula2 cumulative) : base(kind, new Formula2[] { x, alpha, beta, cumulative }, 286, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double x = v[0];
+			double alpha = v[1];
+			double beta = v[2];
+			if (x < 0.0 || alpha <= 0.0 || beta <= 0.0)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			if (v[3] != 0.0)
+			{
+				return IncompleteGamma(alpha, x / beta);
+			}
+			if (x == 0.0)
+			{
+				return alpha < 1.0 ? Fail(ref state, ValueError.Num) : alpha == 1.0 ? 1.0 / beta : 0.0;
+			}
+			return Math.Exp((alpha - 1.0) * Math.Log(x) - x / beta - alpha * Math.Log(beta) - GammaFunctions.LogGamma(alpha));
+		}
+	}
+
+	/// <summary>
+	/// GAMMAINV(probability, alpha, beta): the x whose cumulative gamma is the probability, by
+	/// bisection; #NUM! for a probability outside [0, 1) or alpha or beta &lt;= 0.
+	/// </summary>
+	internal sealed class GammaInvFunction : NumericFunction
+	{
+		internal GammaInvFunction(儍.쀉 kind, Formula2 probability, Formula2 alpha, Formula2 beta) : base(kind, new Formula2[] { probability, alpha, beta }, 287, true) { }
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double probability = v[0];
+			double alpha = v[1];
+			double beta = v[2];
+			if (probability < 0.0 || probability >= 1.0 || alpha <= 0.0 || beta <= 0.0)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			if (probability == 0.0)
+			{
+				return 0.0;
+			}
+			double low = 0.0;
+			double high = Math.Max(alpha, 1.0);
+			while (IncompleteGamma(alpha, high) < probability)
+			{
+				low = high;
+				high *= 2.0;
+				if (high > 1E300)
+				{
+					return Fail(ref state, ValueError.Num);
+				}
+			}
+			for (int i = 0; i < 200 && high - low > high * 1E-16; i++)
+			{
+				double middle = (low + high) * 0.5;
+				if (IncompleteGamma(alpha, middle) < probability)
+				{
+					low = middle;
+				}
+				else
+				{
+					high = middle;
+				}
+			}
+			return (low + high) * 0.5 * beta;
 		}
 	}
 }

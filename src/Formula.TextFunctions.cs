@@ -148,32 +148,28 @@ internal partial class 壔
 		}
 	}
 
-	/// <summary>REPT(text, count): the text repeated; a negative count or a result past 32767 characters is #VALUE!.</summary>
+	/// <summary>REPT(text, count): the text repeated (CalcContext.RepeatText).</summary>
 	internal sealed class ReptFunction : 伄
 	{
 		internal ReptFunction(儍.쀉 kind, Formula2 text, Formula2 count) : base(kind, (NodeFlags)16512, text, count) { }
 		internal override int 蓩() { return 30; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			string text = EvaluateText(ref state, djn);
-			double count = Math.Floor(djo.EvaluateNumber(ref state));
-			if (!state.HasError && (count < 0.0 || text.Length * count > 32767.0))
+			EscapedNameBuffer text = new EscapedNameBuffer(EvaluateText(ref state, djn));
+			double count = djo.EvaluateNumber(ref state);
+			if (!state.HasError)
 			{
-				state.Error = ValueError.Value;
+				state.RepeatText(ref text, count);
 			}
 			if (state.HasError)
 			{
 				target.SetErrorFrom(ref state);
 				return;
 			}
-			StringBuilder result = new StringBuilder(text.Length * (int)count);
-			for (int i = 0; i < (int)count; i++)
-			{
-				result.Append(text);
-			}
-			target.SetValue(result.ToString());
+			target.SetValue(ref text);
 		}
 	}
+
 	/// <summary>A function of an argument array whose values it takes as text or numbers, one by one.</summary>
 	internal abstract class TextArgumentsFunction : 櫅
 	{
@@ -427,6 +423,132 @@ internal partial class 壔
 			{
 				target.SetValue(result.ToString());
 			}
+		}
+	}
+	/// <summary>
+	/// ROMAN(number [, form]): the whole part 0..3999 in Roman numerals, form 0 (classic, the
+	/// default or TRUE) to 4 (simplest, or FALSE) (CalcContext.ToRoman); others are #VALUE!.
+	/// </summary>
+	internal sealed class RomanFunction : TextArgumentsFunction
+	{
+		internal RomanFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 354, false) { }
+
+		protected override void Compute(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double number = Whole(ref state, 0, 0.0);
+			double form = 0.0;
+			if (dji.Length > 1)
+			{
+				// A logical form is TRUE = classic (0), FALSE = simplest (4).
+				state.PushSlot();
+				凇 value = state.ActiveSegment;
+				dji[1].Calc(ref state, value);
+				form = value.IsBool() ? (value.ToBool(ref state) ? 0.0 : 4.0) : Math.Floor(value.ToNumber(ref state));
+				state.PopSlot();
+			}
+			if (state.HasError)
+			{
+				return;
+			}
+			if (number < 0.0 || number > 3999.0 || form < 0.0 || form > 4.0)
+			{
+				state.Error = ValueError.Value;
+				return;
+			}
+			EscapedNameBuffer text = default(EscapedNameBuffer);
+			state.ToRoman(ref text, (int)number, (int)form);
+			target.SetValue(ref text);
+		}
+	}
+	/// <summary>
+	/// VALUE (33), DATEVALUE (140) and TIMEVALUE (141) of a text: a number (or a date or time)
+	/// through CalcContext.ParseNumber, the day serial through TryParseDateSerial, the fraction
+	/// of a day through TryParseTimeFraction; text that does not parse is #VALUE!. VALUE takes a
+	/// number or an empty value as it stands; a logical value is #VALUE!.
+	/// </summary>
+	internal abstract class ParseTextFunction : uw
+	{
+		internal ParseTextFunction(儍.쀉 kind, Formula2 argument)
+			: base(kind, (NodeFlags)16512, argument)
+		{
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			djk.Calc(ref state, value);
+			double number = 0.0;
+			if (value.짯())
+			{
+				EscapedNameBuffer text = default(EscapedNameBuffer);
+				value.ToText(ref state, ref text);
+				number = Parse(ref state, ref text);
+			}
+			else if (value.IsBool() || 蓩() != 33)
+			{
+				state.Error = ValueError.Value;
+			}
+			else
+			{
+				number = value.ToNumber(ref state);
+			}
+			state.PopSlot();
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetNumber(ref state, number);
+		}
+
+		protected abstract double Parse(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text);
+	}
+
+	internal sealed class ValueFunction : ParseTextFunction
+	{
+		internal ValueFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 33; }
+		protected override double Parse(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text) { return state.ParseNumber(ref text); }
+	}
+
+	internal sealed class DateValueFunction : ParseTextFunction
+	{
+		internal DateValueFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 140; }
+		protected override double Parse(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
+		{
+			double serial = 0.0;
+			if (!state.TryParseDateSerial(ref text, ref serial))
+			{
+				state.Error = ValueError.Value;
+			}
+			return serial;
+		}
+	}
+
+	internal sealed class TimeValueFunction : ParseTextFunction
+	{
+		internal TimeValueFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 141; }
+		protected override double Parse(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
+		{
+			double fraction = 0.0;
+			if (!state.TryParseTimeFraction(ref text, ref fraction))
+			{
+				state.Error = ValueError.Value;
+			}
+			return fraction;
+		}
+	}
+	/// <summary>HYPERLINK(link [, friendly name]): the cell shows the friendly name where given, else the link.</summary>
+	internal sealed class HyperlinkFunction : 櫅
+	{
+		internal HyperlinkFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 359) { }
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			dji[dji.Length > 1 ? 1 : 0].Calc(ref state, target);
 		}
 	}
 }

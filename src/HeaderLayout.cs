@@ -1,5 +1,69 @@
 internal partial class HeaderLayout : 阷.ObjectBase
 {
+	private 낣 qgc;
+
+	private HeaderCollection qgd;
+
+	private HeaderCollection qge;
+
+	private HeaderItem qgf;
+
+	private 䪵 qgg;
+
+	private ScanContext qgh;
+
+	private 샃 qgi;
+
+	private int qgj;
+
+	private int qgk;
+
+	private int qgl;
+
+	private int qgm;
+
+	/// <summary>
+	/// One header cell or the corner: a drawn shape (LayoutShape) or a live cell layout (䪵).
+	/// </summary>
+	internal interface HeaderItem
+	{
+		int 삾();
+
+		int 쎒();
+
+		int 쓼();
+
+		int 얱();
+
+		int 왦();
+
+		int 쵸();
+
+		헹 쑇();
+
+		LayoutShape 츭();
+
+		䪵 컢();
+
+		void 삾(헹 value);
+	}
+
+	/// <summary>
+	/// The row or column header cells, held as shapes or as cell layouts.
+	/// </summary>
+	internal interface HeaderCollection
+	{
+		int 종();
+
+		HeaderItem 종(int index);
+
+		void Reset(int count);
+
+		LayoutShape.LayoutShapeList 줺();
+
+		䪵.CellLayoutList 짯();
+	}
+
 	internal HeaderLayout(낣 A_0)
 	{
 		qgc = A_0;
@@ -128,23 +192,23 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			}
 			// This branch builds shape-based elements, with a reusable scratch layout and writer;
 			// the other branch builds live cell layouts and drops both.
-			qgg = new CellLayout();
+			qgg = new 䪵();
 			qgh = new ScanContext();
 			qgd = new LayoutShape.LayoutShapeList();
 			qge = new LayoutShape.LayoutShapeList();
 			qgf = new LayoutShape();
 			return;
 		}
-		if (qgf is CellLayout)
+		if (qgf is 䪵)
 		{
 			return;
 		}
 		qgg = null;
 		qgh = null;
-		qgd = new CellLayout.CellLayoutList();
-		qge = new CellLayout.CellLayoutList();
-		qgf = new CellLayout();
-		qgf.cta().SetLayoutMode(샃.os);
+		qgd = new 䪵.CellLayoutList();
+		qge = new 䪵.CellLayoutList();
+		qgf = new 䪵();
+		qgf.컢().SetLayoutMode(샃.os);
 	}
 
 	internal void UpdateLayout(RenderContext A_0)
@@ -158,11 +222,11 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			EnsureElements(A_0.뵳());
 			if (HasCorner())
 			{
-				qgf.bnl(HeaderBounds());
+				qgf.삾(HeaderBounds());
 			}
 			else if (!A_0.뵳())
 			{
-				qgf.cta().渼(A_0, (蘹)3);
+				qgf.컢().渼(A_0, (蘹)3);
 			}
 			LayoutColumnHeaders(A_0);
 			LayoutRowHeaders(A_0);
@@ -174,13 +238,13 @@ internal partial class HeaderLayout : 阷.ObjectBase
 	internal 헹 GetRowHeaderBounds(int A_0)
 	{
 		// Searched from the end; returns the empty rectangle when the row has no header in view.
-		int num = qge.crh();
+		int num = qge.종();
 		while (num-- > 0)
 		{
-			HeaderItem item = qge.crh(num);
-			if (item.bnl() == A_0)
+			HeaderItem item = qge.종(num);
+			if (item.삾() == A_0)
 			{
-				헹 result = item.crr();
+				헹 result = item.쑇();
 				// Stored bounds are relative to the view; the origin offset turns them into
 				// absolute coordinates.
 				result.onw(qgc.qxq(), qgc.qxr());
@@ -192,13 +256,13 @@ internal partial class HeaderLayout : 阷.ObjectBase
 
 	internal 헹 GetColumnHeaderBounds(int A_0)
 	{
-		int num = qgd.crh();
+		int num = qgd.종();
 		while (num-- > 0)
 		{
-			HeaderItem item = qgd.crh(num);
-			if (item.crq() == A_0)
+			HeaderItem item = qgd.종(num);
+			if (item.쎒() == A_0)
 			{
-				헹 result = item.crr();
+				헹 result = item.쑇();
 				result.onw(qgc.qxq(), qgc.qxr());
 				return result;
 			}
@@ -265,20 +329,20 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			}
 			if (A_0.뵳())
 			{
-				qgh.rkl((뗚)qgd.bxf());
+				qgh.rkl((뗚)qgd.줺());
 			}
 			// Headers are visited from last to first; for each one, the matching sheet-header
 			// setting decides whether it is drawn.
-			int num3 = qgd.crh();
+			int num3 = qgd.종();
 			while (num3-- > 0)
 			{
-				HeaderItem item = qgd.crh(num3);
-				bool flag2 = A_4 != null && A_4.rbw(item.crq());
+				HeaderItem item = qgd.종(num3);
+				bool flag2 = A_4 != null && A_4.rbw(item.쎒());
 				if (A_0.뵳())
 				{
 					if (flag2)
 					{
-						item.csz().DrawShape(A_0, qgh, A_2, A_3);
+						item.츭().DrawShape(A_0, qgh, A_2, A_3);
 					}
 				}
 				else
@@ -304,18 +368,18 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			}
 			if (A_0.뵳())
 			{
-				qgh.rkl((뗚)qge.bxf());
+				qgh.rkl((뗚)qge.줺());
 			}
-			int num4 = qge.crh();
+			int num4 = qge.종();
 			while (num4-- > 0)
 			{
-				HeaderItem item2 = qge.crh(num4);
-				bool flag3 = A_4 != null && A_4.rbz(item2.bnl());
+				HeaderItem item2 = qge.종(num4);
+				bool flag3 = A_4 != null && A_4.rbz(item2.삾());
 				if (A_0.뵳())
 				{
 					if (flag3)
 					{
-						item2.csz().DrawShape(A_0, qgh, A_1, A_3);
+						item2.츭().DrawShape(A_0, qgh, A_1, A_3);
 					}
 				}
 				else
@@ -340,7 +404,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			{
 				if (A_5)
 				{
-					qgf.csz().DrawShape(A_0, null, A_1, A_3);
+					qgf.츭().DrawShape(A_0, null, A_1, A_3);
 				}
 			}
 			else
@@ -357,7 +421,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 
 	private void RenderHeader(RenderContext A_0, HeaderItem A_1, 더 A_2, 퉰 A_3, bool A_4, bool A_5)
 	{
-		CellLayout layout = A_1.cta();
+		䪵 layout = A_1.컢();
 		// Computed once, before any visibility change, and reused by both branches.
 		bool flag = A_0.跟(layout) == (芿)3;
 		if (A_4)
@@ -405,7 +469,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				녕 entry = axis.rbn(i);
 				int index = entry.rba();
 				int size = entry.rbb();
-				CellLayout layout;
+				䪵 layout;
 				if (A_0.뵳())
 				{
 					// In shape mode one scratch layout is cleared and reused, because its contents
@@ -415,7 +479,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				}
 				else
 				{
-					layout = qge.Ⱞ().Add();
+					layout = qge.짯().Add();
 				}
 				layout.SetLayoutMode((샃)4);
 				layout.bys(position, qgl, size, qgm);
@@ -437,7 +501,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			{
 				// After the loop, elements left from a previous pass beyond the new count are
 				// removed.
-				qge.Ⱞ().RemoveUIElements(A_0, (蘹)1);
+				qge.짯().RemoveUIElements(A_0, (蘹)1);
 				return;
 			}
 		}
@@ -445,10 +509,10 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		{
 			if (A_0.뵳())
 			{
-				qge.bxf().Clear();
+				qge.줺().Clear();
 				return;
 			}
-			qge.Ⱞ().Clear(A_0, (蘹)3);
+			qge.짯().Clear(A_0, (蘹)3);
 		}
 	}
 
@@ -469,7 +533,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				녕 entry = axis.rbn(i);
 				int index = entry.rba();
 				int size = entry.rbb();
-				CellLayout layout;
+				䪵 layout;
 				if (A_0.뵳())
 				{
 					layout = qgg;
@@ -477,7 +541,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				}
 				else
 				{
-					layout = qgd.Ⱞ().Add();
+					layout = qgd.짯().Add();
 				}
 				layout.SetLayoutMode(샃.Ⱞ);
 				layout.bys(qgj, position, qgk, size);
@@ -497,7 +561,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			}
 			if (!A_0.뵳())
 			{
-				qgd.Ⱞ().RemoveUIElements(A_0, (蘹)1);
+				qgd.짯().RemoveUIElements(A_0, (蘹)1);
 				return;
 			}
 		}
@@ -505,16 +569,16 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		{
 			if (A_0.뵳())
 			{
-				qgd.bxf().Clear();
+				qgd.줺().Clear();
 				return;
 			}
-			qgd.Ⱞ().Clear(A_0, (蘹)3);
+			qgd.짯().Clear(A_0, (蘹)3);
 		}
 	}
 
-	private void AddStaticShape(RenderContext A_0, HeaderCollection A_1, CellLayout A_2)
+	private void AddStaticShape(RenderContext A_0, HeaderCollection A_1, 䪵 A_2)
 	{
-		LayoutShape.LayoutShapeList shapes = A_1.bxf();
+		LayoutShape.LayoutShapeList shapes = A_1.줺();
 		LayoutShape shape = new LayoutShape();
 		// The writer is pointed at this list before the layout is serialized into the shape.
 		qgh.rkl((뗚)shapes);

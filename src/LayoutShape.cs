@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 /// A text-bearing rectangle used as a header item. It holds one text run whose anchor is relative
 /// to the rectangle's top-left corner.
 /// </summary>
-internal class LayoutShape : ICellLayoutSink
+internal class LayoutShape : ICellLayoutSink, HeaderLayout.HeaderItem
 {
     private 헹 rect;
     private int offsetX;
@@ -71,25 +71,25 @@ internal class LayoutShape : ICellLayoutSink
     internal void SetAnchorY(double value) => anchorY = value;
 
     [SpecialName]
-    int HeaderLayout.HeaderItem.OffsetY() => OffsetY();
+    int HeaderLayout.HeaderItem.삾() => OffsetY();
 
     [SpecialName]
-    int HeaderLayout.HeaderItem.OffsetX() => OffsetX();
+    int HeaderLayout.HeaderItem.쎒() => OffsetX();
 
     [SpecialName]
-    int HeaderLayout.HeaderItem.Left() => Left();
+    int HeaderLayout.HeaderItem.쓼() => Left();
 
     [SpecialName]
-    int HeaderLayout.HeaderItem.Bottom() => Bottom();
+    int HeaderLayout.HeaderItem.얱() => Bottom();
 
     [SpecialName]
-    int HeaderLayout.HeaderItem.Top() => Top();
+    int HeaderLayout.HeaderItem.왦() => Top();
 
     [SpecialName]
-    int HeaderLayout.HeaderItem.Right() => Right();
+    int HeaderLayout.HeaderItem.쵸() => Right();
 
     [SpecialName]
-    헹 HeaderLayout.HeaderItem.Rect() => Rect();
+    헹 HeaderLayout.HeaderItem.쑇() => Rect();
 
     /// <summary>
     /// Draws the fill first, then the text, then the border, so the border stays on top of the
@@ -128,22 +128,22 @@ internal class LayoutShape : ICellLayoutSink
         SetAnchorY(y);
     }
 
-    void HeaderLayout.HeaderItem.SetRect(헹 value)
+    void HeaderLayout.HeaderItem.삾(헹 value)
     {
         SetRect(value);
     }
 
     [SpecialName]
-    LayoutShape HeaderLayout.HeaderItem.Shape() => this;
+    LayoutShape HeaderLayout.HeaderItem.츭() => this;
 
     [SpecialName]
-    CellLayout HeaderLayout.HeaderItem.Cell() => null;
+    䪵 HeaderLayout.HeaderItem.컢() => null;
 
     /// <summary>
     /// Shape list that also collects glyphs for text layout. Runs refer to glyphs by their index in
     /// this list.
     /// </summary>
-    internal class LayoutShapeList : ItemList<LayoutShape>, 快
+    internal class LayoutShapeList : ItemList<LayoutShape>, 快, HeaderLayout.HeaderCollection
     {
         private ValueList<CharacterInfo> glyphs;
 
@@ -174,10 +174,10 @@ internal class LayoutShape : ICellLayoutSink
         bool 快.줺() => false;
 
         [SpecialName]
-        int HeaderLayout.HeaderCollection.Count() => Count();
+        int HeaderLayout.HeaderCollection.종() => Count();
 
         [SpecialName]
-        HeaderLayout.HeaderItem HeaderLayout.HeaderCollection.ItemAt(int index) => ItemAt(index);
+        HeaderLayout.HeaderItem HeaderLayout.HeaderCollection.종(int index) => ItemAt(index);
 
         /// <summary>
         /// Mode 0 returns the new glyph's index. Any other mode returns the index that was passed
@@ -229,15 +229,15 @@ internal class LayoutShape : ICellLayoutSink
             return -1;
         }
 
-        void HeaderLayout.HeaderCollection.Reset(int index)
+        void HeaderLayout.HeaderCollection.Reset(int count)
         {
-            ClearAt(index);
+            ClearAt(count);
         }
 
         [SpecialName]
-        LayoutShapeList HeaderLayout.HeaderCollection.Shapes() => this;
+        LayoutShapeList HeaderLayout.HeaderCollection.줺() => this;
 
         [SpecialName]
-        CellLayout.CellLayoutList HeaderLayout.HeaderCollection.CellLayouts() => null;
+        䪵.CellLayoutList HeaderLayout.HeaderCollection.짯() => null;
     }
 }

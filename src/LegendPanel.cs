@@ -168,7 +168,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				ElementLayout layout = legend.GetLayout();
 				ChartRenderer renderer = panel.GetRenderer();
 				RenderContext renderContext = context.Renderer;
-				慕 measure = context.윛();
+				ScanContext measure = context.Target;
 				RenderDevice shapes = context.DataIsEmpty;
 				useLineSymbols = false;
 				int padding = context.픿();
@@ -524,7 +524,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			case RenderPhase.Rendering:
 			{
 				RenderContext renderContext = context.Renderer;
-				慕 measure = context.윛();
+				ScanContext measure = context.Target;
 				label.뽔(renderContext, measure);
 				markerPainter.Paint(context);
 				break;

@@ -801,7 +801,7 @@ internal class NumberFormat : 裨
 			if (worksheet.뽔(row, column, value, true))
 			{
 				FormatContext context = GetContext(worksheet, omitPadding);
-				result = worksheet.뽔(row, column, Worksheet.DisplayMode.쀉, ref cellFlag).FormatValue(worksheet.ckd, value, ref this, context, 11, showZeros);
+				result = worksheet.뽔(row, column, Worksheet.DisplayMode.Display, ref cellFlag).FormatValue(worksheet.ckd, value, ref this, context, 11, showZeros);
 				if (paddingCount != 0)
 				{
 					if (paddingCount > 1)

@@ -640,7 +640,7 @@ internal class OpenXmlPackage : IDisposable
 			workbookPart = zip.CreatePart(workbookUri, IsMacroEnabled ? MacroWorkbookContentType : WorkbookContentType);
 			if (workbook.HasCoreProperties(true, false))
 				AddPartWriteJob(AddRootPart("docProps/core.xml", CorePropertiesRelationshipType, CorePropertiesContentType, ref count), new Action<XmlPartWriter>(WriteCoreProperties));
-			if (workbook.GetCustomProperties().GetCount() > 0)
+			if (workbook.ㄼ().LoadedCount > 0)
 				AddPartWriteJob(AddRootPart("docProps/custom.xml", CustomPropertiesRelationshipType, CustomPropertiesContentType, ref count), new Action<XmlPartWriter>(WriteCustomProperties));
 			AddPartWriteJob(workbookPart, new Action<XmlPartWriter>(WriteWorkbook));
 

@@ -383,7 +383,7 @@ internal abstract class RenderDevice
             cached.뽙();
         }
         搩 created = new 搩(this, font);
-        font.뽔(created);
+        font.SetExtraData(created);
         return created.뽔();
     }
     

@@ -404,13 +404,16 @@ internal enum 샃
 }
 
 /// <summary>
-/// The area or state a render pass is in; Skip tells callers to draw nothing, and areas 2 and 3
-/// draw every cell.
+/// The area or state a render pass is in (RenderContext.GetGraphicsState); Skip tells callers to
+/// draw nothing, and areas 2 and 3 draw every cell. Chart render states read 1 as KindB, 2 as KindA
+/// and 3 as KindC.
 /// </summary>
 internal enum 룼
 {
 	뽔,
-	Skip
+	Skip,
+	삾,
+	셳
 }
 
 /// <summary>

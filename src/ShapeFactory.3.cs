@@ -254,7 +254,7 @@ internal partial class ShapeFactory
 								ShapeFactory.ShapeCode type = _shape._type;
 								if (type == ShapeFactory.ShapeCode.PictureFrame)
 								{
-									if (xr.ReadPercentage() == WorkbookFormat.OpenXml)
+									if (xr.GetPackage().Kind == WorkbookFormat.OpenXml)
 									{
 										_shape.ClearUnsupported();
 										_shape._obj = new ObjRecord(_shape, ObjRecord.ObjType.Picture, 0, ObjRecord.ShapeFlags.Default);

@@ -785,7 +785,7 @@ internal partial class ShapeFactory : IDrawingNode
 					string value = this.Element.GetReader().Value;
 					ShapeFactory.ShapeCode shapeType;
 					ObjRecord.ObjType objType;
-					ShapeFactory.ShapeImpl.ShapeXmlCodec.뽔(this.Shape, value, out shapeType, out objType);
+					ShapeFactory.ShapeImpl.ShapeXmlCodec.ResolvePresetGeometry(this.Shape, value, out shapeType, out objType);
 					this.Shape._type = shapeType;
 					this.Shape._obj.SetObjType(objType);
 					// Only when this check is false is the shape flagged through 쀉(true).
@@ -1083,7 +1083,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						if (name == "picLocks")
 						{
-							ShapeFactory.ShapeImpl.ShapeXmlCodec.뽔(this.Shape, this.Element, true);
+							ShapeFactory.ShapeImpl.ShapeXmlCodec.ReadLocks(this.Shape, this.Element, true);
 							return;
 						}
 						((XmlPartReader)this.Element).SkipIgnorable();

@@ -294,26 +294,26 @@ internal partial class ShapeFactory : IDrawingNode {
             double originY;
             // Coordinate origin and size are kept only for groups and only when the value parses
             // as a pair; otherwise the attribute is dropped.
-            if (!shape.IsGroup || !reader.뽔(reader.ReadElementText(), out originX, out originY))
+            if (!shape.IsGroup || !reader.TryParsePair(reader.ReadElementText(), out originX, out originY))
               break;
             registry.PeekOffset().SetOrigin(originX, originY);
             break;
           case "coordsize":
             double sizeX;
             double sizeY;
-            if (!shape.IsGroup || !reader.뽔(reader.ReadElementText(), out sizeX, out sizeY))
+            if (!shape.IsGroup || !reader.TryParsePair(reader.ReadElementText(), out sizeX, out sizeY))
               break;
             registry.PeekOffset().SetExtent(sizeX, sizeY);
             break;
           case "fillcolor":
             uint fillColor;
             // A colour that does not parse leaves the existing fill colour unchanged.
-            if (!reader.뽔(out fillColor))
+            if (!reader.TryParseColor(out fillColor))
               break;
             properties.SetUInt((ShapeProperty.PropertyId) 385, fillColor);
             break;
           case "filled":
-            properties.SetFlag(ShapeProperty.ShapeFillFlags.Filled, reader.쀉(true));
+            properties.SetFlag(ShapeProperty.ShapeFillFlags.Filled, reader.GetBooleanAttribute(true));
             break;
           case "insetmode":
             // Only the exact string "auto" sets the flag; anything else clears it.
@@ -322,12 +322,12 @@ internal partial class ShapeFactory : IDrawingNode {
             break;
           case "strokecolor":
             uint strokeColor;
-            if (!reader.뽔(out strokeColor))
+            if (!reader.TryParseColor(out strokeColor))
               break;
             properties.SetUInt((ShapeProperty.PropertyId) 448, strokeColor);
             break;
           case "stroked":
-            properties.SetFlag(ShapeProperty.찎.셳, reader.쀉(true));
+            properties.SetFlag(ShapeProperty.찎.셳, reader.GetBooleanAttribute(true));
             break;
           case "strokeweight":
             double strokeWeight;

@@ -236,7 +236,7 @@ internal partial class ShapeFactory : IDrawingNode
       /// </summary>
       private sealed class ClientDataParser
       {
-        public VmlReader Reader;
+        public ㇱ Reader;
         public ShapeFactory.AnchorMode Mode;
         public ShapeFactory.ShapeImpl.ClientAnchor Anchor;
         public ObjRecord Record;
@@ -288,7 +288,7 @@ internal partial class ShapeFactory : IDrawingNode
                   op = buffer.Length() > 0 ? 1 : 0;
                 if (op != 0)
                 {
-                  if (this.Reader.TryParseInt32(buffer, out int value))
+                  if (this.Reader.TryParseInt(buffer, out int value))
                   {
                     switch (index)
                     {
@@ -342,7 +342,7 @@ internal partial class ShapeFactory : IDrawingNode
               break;
             case "Checked":
               // A check state is limited to 0..2.
-              this.State = this.Reader.ReadInt32(0, 2);
+              this.State = this.Reader.ReadIntContent(0, 2);
               break;
             case "FirstButton":
               this.Record.SetFirstButton(this.Reader.ReadBoolean(true));
@@ -362,11 +362,11 @@ internal partial class ShapeFactory : IDrawingNode
             case "Row":
               // The row and column limits match the largest worksheet, 1048576 rows by 16384
               // columns, given as zero-based indices.
-              this.Note.Row = this.Reader.ReadInt32(0, 1048575);
+              this.Note.Row = this.Reader.ReadIntContent(0, 1048575);
               this.HasRow = true;
               break;
             case "Column":
-              this.Note.Column = this.Reader.ReadInt32(0, 16383);
+              this.Note.Column = this.Reader.ReadIntContent(0, 16383);
               this.HasColumn = true;
               break;
             case "Locked":
@@ -377,25 +377,25 @@ internal partial class ShapeFactory : IDrawingNode
               break;
             case "Dx":
               // Control values are limited to 0..65535.
-              this.Control.SetDx(this.Reader.ReadInt32(0, (int) ushort.MaxValue));
+              this.Control.SetDx(this.Reader.ReadIntContent(0, (int) ushort.MaxValue));
               break;
             case "Horiz":
               this.Control.SetHorizontal(this.Reader.ReadBoolean(true));
               break;
             case "Max":
-              this.Control.SetMax((double) this.Reader.ReadInt32(0, (int) ushort.MaxValue));
+              this.Control.SetMax((double) this.Reader.ReadIntContent(0, (int) ushort.MaxValue));
               break;
             case "Min":
-              this.Control.SetMin((double) this.Reader.ReadInt32(0, (int) ushort.MaxValue));
+              this.Control.SetMin((double) this.Reader.ReadIntContent(0, (int) ushort.MaxValue));
               break;
             case "Inc":
-              this.Control.SetIncrement((double) this.Reader.ReadInt32(0, (int) ushort.MaxValue));
+              this.Control.SetIncrement((double) this.Reader.ReadIntContent(0, (int) ushort.MaxValue));
               break;
             case "Page":
-              this.Control.SetPage((double) this.Reader.ReadInt32(0, (int) ushort.MaxValue));
+              this.Control.SetPage((double) this.Reader.ReadIntContent(0, (int) ushort.MaxValue));
               break;
             case "Val":
-              this.Control.SetValue((double) this.Reader.ReadInt32(0, (int) ushort.MaxValue));
+              this.Control.SetValue((double) this.Reader.ReadIntContent(0, (int) ushort.MaxValue));
               break;
             case "MoveWithCells":
               // Only a false value changes anything: it adds DontMove to the existing placement. A
@@ -412,7 +412,7 @@ internal partial class ShapeFactory : IDrawingNode
               break;
             case "Sel":
               // Stored one lower, so Sel 1 gives State 0.
-              this.State = this.Reader.ReadInt32(0, int.MaxValue) - 1;
+              this.State = this.Reader.ReadIntContent(0, int.MaxValue) - 1;
               break;
             case "SelType":
               this.List.SetSelectionType(ObjRecord.ControlRecord.ListRecord.ParseSelectionType(this.Reader.ReadElementText()));
@@ -424,7 +424,7 @@ internal partial class ShapeFactory : IDrawingNode
               this.List.SetNoThreeD(this.Reader.ReadBoolean(true));
               break;
             case "DropLines":
-              this.List.SetDropLines(this.Reader.ReadInt32(0, (int) ushort.MaxValue));
+              this.List.SetDropLines(this.Reader.ReadIntContent(0, (int) ushort.MaxValue));
               break;
             case "ListItem":
               this.List.AddItem(this.Reader.ReadElementText());
@@ -492,7 +492,7 @@ internal partial class ShapeFactory : IDrawingNode
       
       private sealed class ImageDataParser
       {
-        public VmlReader Reader;
+        public ㇱ Reader;
         public ShapeFactory.ShapeImpl Shape;
         public ShapeProperty.ShapePropertyList Properties;
 
@@ -505,35 +505,35 @@ internal partial class ShapeFactory : IDrawingNode
           switch (this.Reader.CurrentLocalName())
           {
             case "relid":
-              Uri uri = this.Reader.GetRelationshipUri(this.Reader.GetAttributeValue());
+              Uri uri = this.Reader.GetRelatedUri(this.Reader.GetValue());
               // The relationship id is resolved against the current part before the image is
               // loaded into the shape.
               ShapeFactory.ShapeImpl.LoadImage(this.Shape, this.Reader.GetPackage(), this.Reader.GetPart(), uri);
               break;
             case "title":
-              this.Properties.SetString(ShapeProperty.PropertyId.PictureName, this.Reader.GetAttributeValue());
+              this.Properties.SetString(ShapeProperty.PropertyId.PictureName, this.Reader.GetValue());
               break;
             case "cropbottom":
               uint cropBottom;
-              if (!this.Reader.TryParseFraction(this.Reader.GetAttributeValue(), out cropBottom))
+              if (!this.Reader.TryParseFraction(this.Reader.GetValue(), out cropBottom))
                 break;
               this.Properties.SetUInt(ShapeProperty.PropertyId.CropFromBottom, cropBottom);
               break;
             case "cropleft":
               uint cropLeft;
-              if (!this.Reader.TryParseFraction(this.Reader.GetAttributeValue(), out cropLeft))
+              if (!this.Reader.TryParseFraction(this.Reader.GetValue(), out cropLeft))
                 break;
               this.Properties.SetUInt(ShapeProperty.PropertyId.CropFromLeft, cropLeft);
               break;
             case "cropright":
               uint cropRight;
-              if (!this.Reader.TryParseFraction(this.Reader.GetAttributeValue(), out cropRight))
+              if (!this.Reader.TryParseFraction(this.Reader.GetValue(), out cropRight))
                 break;
               this.Properties.SetUInt(ShapeProperty.PropertyId.CropFromRight, cropRight);
               break;
             case "croptop":
               uint cropTop;
-              if (!this.Reader.TryParseFraction(this.Reader.GetAttributeValue(), out cropTop))
+              if (!this.Reader.TryParseFraction(this.Reader.GetValue(), out cropTop))
                 break;
               this.Properties.SetUInt(ShapeProperty.PropertyId.CropFromTop, cropTop);
               break;
@@ -553,10 +553,10 @@ internal partial class ShapeFactory : IDrawingNode
             case "pict":
             case "recolortarget":
             case "src":
-              this.Reader.IgnoreAttribute();
+              this.Reader.NoOp();
               break;
             default:
-              this.Reader.IgnoreAttribute();
+              this.Reader.NoOp();
               break;
           }
         }
@@ -564,7 +564,7 @@ internal partial class ShapeFactory : IDrawingNode
       
       private sealed class ShapeLocksParser
       {
-        public VmlReader Reader;
+        public ㇱ Reader;
         public ShapeProperty.ShapePropertyList Properties;
 
         /// <summary>
@@ -608,10 +608,10 @@ internal partial class ShapeFactory : IDrawingNode
               this.Properties.SetFlag(ShapeProperty.ProtectionFlags.Vertices, this.Reader.GetBooleanAttribute(true));
               break;
             case "ext":
-              this.Reader.IgnoreAttribute();
+              this.Reader.NoOp();
               break;
             default:
-              this.Reader.IgnoreAttribute();
+              this.Reader.NoOp();
               break;
           }
         }
@@ -619,7 +619,7 @@ internal partial class ShapeFactory : IDrawingNode
       
       private sealed class PathAllowedParser
       {
-        public VmlReader Reader;
+        public ㇱ Reader;
         public ShapeProperty.ShapePropertyList Properties;
 
         /// <summary>
@@ -660,10 +660,10 @@ internal partial class ShapeFactory : IDrawingNode
             case "limo":
             case "textboxrect":
             case "v":
-              this.Reader.IgnoreAttribute();
+              this.Reader.NoOp();
               break;
             default:
-              this.Reader.IgnoreAttribute();
+              this.Reader.NoOp();
               break;
           }
         }
@@ -671,7 +671,7 @@ internal partial class ShapeFactory : IDrawingNode
       
       private sealed class ShadowParser
       {
-        public VmlReader Reader;
+        public ㇱ Reader;
         public ShapeProperty.ShapePropertyList Properties;
 
         internal void ReadAttribute()
@@ -700,10 +700,10 @@ internal partial class ShapeFactory : IDrawingNode
             case "offset2":
             case "opacity":
             case "type":
-              this.Reader.IgnoreAttribute();
+              this.Reader.NoOp();
               break;
             default:
-              this.Reader.IgnoreAttribute();
+              this.Reader.NoOp();
               break;
           }
         }
@@ -711,7 +711,7 @@ internal partial class ShapeFactory : IDrawingNode
       
       private sealed class StrokeParser
       {
-        public VmlReader Reader;
+        public ㇱ Reader;
         public ShapeProperty.ShapePropertyList Properties;
 
         /// <summary>
@@ -722,7 +722,7 @@ internal partial class ShapeFactory : IDrawingNode
           switch (this.Reader.CurrentLocalName())
           {
             case "dashstyle":
-              this.Properties.SetUInt(ShapeProperty.PropertyId.LineDashing, (uint) ShapeFactory.ShapeImpl.ShapeAttributeMapper.ParseDashStyle(this.Reader.GetAttributeValue()));
+              this.Properties.SetUInt(ShapeProperty.PropertyId.LineDashing, (uint) ShapeFactory.ShapeImpl.ShapeAttributeMapper.ParseDashStyle(this.Reader.GetValue()));
               break;
             case "forcedash":
             case "imagesize":
@@ -751,10 +751,10 @@ internal partial class ShapeFactory : IDrawingNode
             case "startarrow":
             case "src":
             case "startarrowlength":
-              this.Reader.IgnoreAttribute();
+              this.Reader.NoOp();
               break;
             default:
-              this.Reader.IgnoreAttribute();
+              this.Reader.NoOp();
               break;
           }
         }
@@ -762,7 +762,7 @@ internal partial class ShapeFactory : IDrawingNode
       
       private sealed class TextboxParser
       {
-        public VmlReader Reader;
+        public ㇱ Reader;
         public ShapeFactory.ShapeImpl Shape2;
         public TextBody Text;
 
@@ -771,18 +771,18 @@ internal partial class ShapeFactory : IDrawingNode
           switch (this.Reader.CurrentLocalName())
           {
             case "style":
-              this.Reader.ApplyTextboxStyle(this.Reader.GetAttributeValue(), this.Shape2);
+              this.Reader.ApplyTextboxStyle(this.Reader.GetValue(), this.Shape2);
               break;
             case "inset":
-              this.Reader.ApplyTextboxInset(this.Reader.GetAttributeValue(), this.Shape2);
+              this.Reader.ApplyTextboxInset(this.Reader.GetValue(), this.Shape2);
               break;
             case "id":
             case "insetmode":
             case "singleclick":
-              this.Reader.IgnoreAttribute();
+              this.Reader.NoOp();
               break;
             default:
-              this.Reader.IgnoreAttribute();
+              this.Reader.NoOp();
               break;
           }
         }
@@ -800,7 +800,7 @@ internal partial class ShapeFactory : IDrawingNode
       
       private sealed class FillParser
       {
-        public VmlReader Reader;
+        public ㇱ Reader;
         public ShapeProperty.ShapePropertyList Properties;
 
         internal void ReadAttribute()
@@ -856,13 +856,13 @@ internal partial class ShapeFactory : IDrawingNode
               break;
             case "opacity":
               uint opacity;
-              if (!this.Reader.TryParseFraction(this.Reader.GetAttributeValue(), out opacity))
+              if (!this.Reader.TryParseFraction(this.Reader.GetValue(), out opacity))
                 break;
               this.Properties.SetUInt(ShapeProperty.PropertyId.FillOpacity, opacity);
               break;
             case "opacity2":
               uint backOpacity;
-              if (!this.Reader.TryParseFraction(this.Reader.GetAttributeValue(), out backOpacity))
+              if (!this.Reader.TryParseFraction(this.Reader.GetValue(), out backOpacity))
                 break;
               this.Properties.SetUInt(ShapeProperty.PropertyId.FillBackOpacity, backOpacity);
               break;
@@ -874,7 +874,7 @@ internal partial class ShapeFactory : IDrawingNode
               break;
             case "type":
               ShapeFactory.ErrorCode fillType;
-              switch (this.Reader.GetAttributeValue())
+              switch (this.Reader.GetValue())
               {
                 case "gradient":
                   fillType = ShapeFactory.ErrorCode.숨;
@@ -905,12 +905,12 @@ internal partial class ShapeFactory : IDrawingNode
             case "size":
             case "src":
             case "title":
-              this.Reader.IgnoreAttribute();
+              this.Reader.NoOp();
               break;
             case "method":
               break;
             default:
-              this.Reader.IgnoreAttribute();
+              this.Reader.NoOp();
               break;
           }
         }

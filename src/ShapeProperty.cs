@@ -2556,7 +2556,7 @@ internal class ShapeProperty
 		/// </summary>
 		internal void LoadHiddenFill(StyleElementReader reader, ShapeFactory.ShapeCode code)
 		{
-			reader.ReadChildren(OpenXmlPackage.DrawingMLNamespace, delegate
+			reader.ReadChildren(OpenXmlPackage.DrawingNamespace, delegate
 			{
 				if (reader.LocalName() == "solidFill")
 				{
@@ -2584,7 +2584,7 @@ internal class ShapeProperty
 					reader.SkipAttribute();
 				}
 			});
-			reader.ReadChildren(OpenXmlPackage.DrawingMLNamespace, delegate
+			reader.ReadChildren(OpenXmlPackage.DrawingNamespace, delegate
 			{
 				if (reader.LocalName() == "solidFill")
 				{
@@ -2609,12 +2609,12 @@ internal class ShapeProperty
 			bool hiddenLine = line != null && !line.GetFill().IsVisible();
 			if (hiddenFill | hiddenLine)
 			{
-				writer.WriteStartElement("a", "extLst", OpenXmlPackage.DrawingMLNamespace);
+				writer.WriteStartElement("a", "extLst", OpenXmlPackage.DrawingNamespace);
 				if (hiddenFill)
 				{
 					writer.WriteStartElement("a", "ext");
 					writer.WriteAttribute("uri", "{909E8E84-426E-40DD-AFC4-6F175D3DCCD1}");
-					writer.WriteStartElement("a14", "hiddenFill", OpenXmlPackage.Drawing2010Namespace);
+					writer.WriteStartElement("a14", "hiddenFill", OpenXmlPackage.A14Namespace);
 					writer.WriteStartElement("a", "solidFill");
 					ThemeColor.ColorSerializer.Write(fill.GetColor(), writer);
 					writer.WriteEndElement();
@@ -2625,7 +2625,7 @@ internal class ShapeProperty
 				{
 					writer.WriteStartElement("a", "ext");
 					writer.WriteAttribute("uri", "{91240B29-F687-4F45-9708-019B960494DF}");
-					writer.WriteStartElement("a14", "hiddenLine", OpenXmlPackage.Drawing2010Namespace);
+					writer.WriteStartElement("a14", "hiddenLine", OpenXmlPackage.A14Namespace);
 					writer.WriteNumberAttribute("w", line.GetWidth());
 					writer.WriteStartElement("a", "solidFill");
 					ThemeColor.ColorSerializer.Write(line.GetFill().GetColor(), writer);

@@ -70,7 +70,7 @@ internal class ShapeStyle
         dispatcher.Style = this;
         dispatcher.Reader.ReadStartElement();
         dispatcher.Theme = dispatcher.Reader.GetContext().GetWorkbook().GetThemeInternal();
-        dispatcher.Reader.ReadChildren(OpenXmlPackage.DrawingMainNamespace, new ElementHandler(dispatcher.Read));
+        dispatcher.Reader.ReadChildren(OpenXmlPackage.DrawingNamespace, new ElementHandler(dispatcher.Read));
     }
 
     /// <summary>
@@ -248,7 +248,7 @@ internal class ShapeStyle
 
         internal void Save(Archive archive, string name, bool isFont)
         {
-            archive.StartElement("a", name, OpenXmlPackage.DrawingMainNamespace);
+            archive.StartElement("a", name, OpenXmlPackage.DrawingNamespace);
             if (!isFont)
                 archive.WriteAttribute("idx", index);
             else

@@ -375,14 +375,18 @@ internal class SharedStringTable
     }
 
     /// <summary>
-    /// Update the provided formula value to include references to all the formula's dependency strings.
+    /// Replaces value's text with the text of string index.
     /// </summary>
-    /// <param name="index">The string index of the formula.</param>
-    /// <param name="value">Contains a reference to the formula.</param>
     internal void AddDependencies(int index, ref EscapedNameBuffer value)
     {
         var t = this[index];
         t.Records[GetLocalIndex(index)].CopyTo(t, ref value);
+    }
+
+    /// <summary>Appends the text of string index to value.</summary>
+    internal void AppendTo(int index, ref EscapedNameBuffer value)
+    {
+        value.Append(this.GetString(index));
     }
 
     /// <summary>

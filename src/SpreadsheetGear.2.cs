@@ -223,7 +223,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// so each rule is read from its own record.
 						if (reader.CurrentRecordType != BiffRecordStream.RecordType.Cf)
 						{
-							reader.筹();
+							reader.OnCorruptData();
 						}
 
 						this.formats[i] = new Worksheet.RuleComparer.ConditionalFormat(this);

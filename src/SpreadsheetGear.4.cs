@@ -721,7 +721,7 @@ internal sealed partial class CalcEngine : 鲴 {
             TextCursor reader = new TextCursor(DefaultContext, text);
             reader.쟐();
             // A successful parse keeps only the whole-day part of the serial.
-            if (reader.뽔(ref value, ref format, this.㐐(), DateDayCount(), false)) {
+            if (reader.TryParseDateTime(ref value, ref format, this.IsDate1904, DateDayCount(), false)) {
                 value = System.Math.Floor(value);
                 return true;
             }
@@ -734,11 +734,11 @@ internal sealed partial class CalcEngine : 鲴 {
             // first, then a date or time.
             end = true;
             reader.쟐();
-            if (reader.뽔(ref Accumulator, false, false) != TextCursor.NumberFlags.쟐) {
+            if (reader.ParseNumber(ref Accumulator, false, false) != TextCursor.NumberFlags.Invalid) {
                 return Accumulator;
             }
             int format = 0;
-            if (reader.뽔(ref Accumulator, ref format, this.㐐(), DateDayCount(), false)) {
+            if (reader.TryParseDateTime(ref Accumulator, ref format, this.IsDate1904, DateDayCount(), false)) {
                 return Accumulator;
             }
             end = false;
@@ -750,7 +750,7 @@ internal sealed partial class CalcEngine : 鲴 {
             int format = 0;
             TextCursor reader = new TextCursor(DefaultContext, text);
             reader.쟐();
-            if (reader.뽔(ref value, ref format, this.㐐(), DateDayCount(), false)) {
+            if (reader.TryParseDateTime(ref value, ref format, this.IsDate1904, DateDayCount(), false)) {
                 // Keeps only the fractional day. Example: 45000.75 gives 0.75.
                 value = value - System.Math.Floor(value);
                 return true;

@@ -94,7 +94,7 @@ internal interface IViewHost {
     void Detach(object target);
     LockableShapeTool CreateTool(ShapeBase.ShapeCollection shapes, IShape shape);
     LockableShapeTool CreateLockedTool(ShapeBase.ShapeCollection shapes, IShape shape);
-    ScreenRect Transform(ScreenRect rect, PointMapping mapping);
+    헹 Transform(헹 rect, 뛝 mapping);
     ViewMetrics GetMetrics();
     bool IsVisible(IShape shape);
     ShapeSelection2 GetSelection();
@@ -138,7 +138,7 @@ internal interface PrintContext {
     int GetPageNumber();
     [SpecialName]
     int GetPageCount();
-    void GetPageArea(out ScreenRect area, out int columns, out int rows);
+    void GetPageArea(out 헹 area, out int columns, out int rows);
     void NextPage();
 }
 internal enum ChartPart : int {
@@ -186,13 +186,13 @@ internal enum InvalidateFlags : int {
 [Flags]
 internal enum TextFormatFlags : int {
     None = 0,
-    Value1 = 1,
-    Value2 = 2,
-    Value4 = 4,
-    Value8 = 8,
-    Value16 = 16,
-    Value32 = 32,
-    Value64 = 64,
+    쀉 = 1,
+    삾 = 2,
+    셳 = 4,
+    숨 = 8,
+    식 = 16,
+    쎒 = 32,
+    쑇 = 64,
 }
 internal enum LayoutMode : int {
     Value0 = 0,
@@ -277,8 +277,8 @@ internal interface IChartHost {
     void Detach(object target);
     LockableShapeTool CreateTool(ShapeBase.ShapeCollection shapes, IShape shape);
     LockableShapeTool CreateLockedTool(ShapeBase.ShapeCollection shapes, IShape shape);
-    ScreenRect GetBounds();
-    ScreenRect Transform(ScreenRect rect, PointMapping mapping);
+    헹 GetBounds();
+    헹 Transform(헹 rect, 뛝 mapping);
     ShapeSelection2 GetSelection();
     ViewMetrics GetMetrics();
     void Refresh();
@@ -307,7 +307,7 @@ internal interface ILayoutRow {
     bool IsEmpty();
     [SpecialName]
     bool IsDirty();
-    ScreenRect GetBounds(int first, int last);
+    헹 GetBounds(int first, int last);
     bool Measure(LayoutContext context, int index, int first, int last);
     void Move(int from, int to);
     void Paint(RenderContext context, PaintState state, int first, int last);
@@ -353,7 +353,7 @@ internal interface ILayoutBlock : ILayoutRow {
     EntryGroup GetEntries();
     [SpecialName]
     SegmentGroup GetSegments();
-    ScreenRect GetOuterBounds();
+    헹 GetOuterBounds();
     bool Measure(LayoutContext context);
     void Paint(RenderContext context, PaintState state);
 }
@@ -519,7 +519,7 @@ internal interface IWorksheetView {
     void Detach(object target);
     LockableShapeTool CreateTool(ShapeBase.ShapeCollection shapes, IShape shape);
     LockableShapeTool CreateLockedTool(ShapeBase.ShapeCollection shapes, IShape shape);
-    ScreenRect Transform(ScreenRect rect, PointMapping mapping);
+    헹 Transform(헹 rect, 뛝 mapping);
     bool IsVisible(IShape shape);
     ViewMetrics GetMetrics();
     void AdjustRect(ref GridRect rect, HeaderLayout.Axis axis);

@@ -45,7 +45,7 @@ internal sealed partial class CalcEngine : 鲴
       // begins. The state is then changed again per link as each one is processed.
       do
       {
-        links[mark].뽔(玲.뽔);
+        links[mark].SetState(玲.뽔);
         mark = links[mark].헴();
       } while (mark != 0);
       壔.叡 mode = (壔.叡)(trackDepth ? 0 : 1);
@@ -66,8 +66,8 @@ internal sealed partial class CalcEngine : 鲴
           // always evaluated.
           if ((formula.왦() ? CheckChain(this.ㇱ().Shadowed) & formula.枭(ref this, count, mode, false) : formula.枭(ref this, count, mode, false)) == (壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾))
           {
-            links[link].뽔(玲.셳);
-            links[link].쀉(links[link].GetLevel() + 1);
+            links[link].SetState(玲.셳);
+            links[link].SetLevel(links[link].GetLevel() + 1);
             int next = links[link].헴();
             if (pendingIndex != 0)
             {
@@ -101,7 +101,7 @@ internal sealed partial class CalcEngine : 鲴
           if (activeChain != null)
           {
             activeChain.쓼();
-            links[link].쀉(0);
+            links[link].SetLevel(0);
             this.㘯().뽔(link);
             lock (activeChain)
             {
@@ -128,7 +128,7 @@ internal sealed partial class CalcEngine : 鲴
             int pending = link;
             while (links[pending].GetState() == 玲.삾)
             {
-              links[pending].뽔(玲.쀉);
+              links[pending].SetState(玲.쀉);
               pending = links[pending].헴();
               if (pending == 0)
                 break;
@@ -139,21 +139,21 @@ internal sealed partial class CalcEngine : 鲴
           if (hasDeferred)
           {
             hasDeferred = false;
-            links[link].쀉(links[link].GetLevel() + 1);
+            links[link].SetLevel(links[link].GetLevel() + 1);
             link = matchIndex != 0 ? links[matchIndex].헴() : root.Ớ();
             int pending = link;
             while (links[pending].GetState() == 玲.삾)
             {
-              links[pending].뽔(玲.쀉);
+              links[pending].SetState(玲.쀉);
               pending = links[pending].헴();
               if (pending == 0)
                 break;
             }
             continue;
           }
-          links[link].쀉(links[link].GetLevel() + 1);
+          links[link].SetLevel(links[link].GetLevel() + 1);
         }
-        links[link].뽔(玲.셳);
+        links[link].SetState(玲.셳);
         if ((link = links[link].헴()) == 0)
           break;
       }

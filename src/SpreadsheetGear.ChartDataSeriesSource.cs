@@ -1,12 +1,12 @@
 using System;
-using Formulas;
+using static 壔;
 
-internal class ChartSeries : Formulas.IFormulaOwner
+internal class ChartSeries : 壔.IFormulaOwner
 {
 	internal interface IChartHost
 	{
 		[System.Runtime.CompilerServices.SpecialName]
-		ChartModel GetChart();
+		沥 GetChart();
 
 		[System.Runtime.CompilerServices.SpecialName]
 		string GetSeriesText();
@@ -21,6 +21,42 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		bool HasDefaultValues(SeriesDataKind kind);
 
 		bool StoresSeriesText(SeriesDataKind kind);
+	}
+
+	/// <summary>Where the data comes from; the values are the BIFF BRAI rt field (Read/Write).</summary>
+	internal enum SourceMode
+	{
+		Auto,
+		Literal,
+		Reference
+	}
+
+	/// <summary>The kind of values the cache holds.</summary>
+	internal enum SeriesValueType
+	{
+		General,
+		Number,
+		String
+	}
+
+	/// <summary>The data elements a series element may hold (numRef, numLit, strRef, strLit, multiLvlStrRef, v).</summary>
+	[Flags]
+	internal enum AllowedContent
+	{
+		None = 0,
+		NumberRef = 1,
+		NumberLiteral = 2,
+		StringRef = 4,
+		StringLiteral = 8,
+		MultiLevelStringRef = 16,
+		Value = 32
+	}
+
+	/// <summary>The kinds of values found in a cache.</summary>
+	[Flags]
+	internal enum ValueKinds
+	{
+		Number = 1
 	}
 
 	private readonly SeriesDataKind kind;
@@ -41,7 +77,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 
 	private Formula2 formula;
 
-	private Formulas.CachedValue extraValue;
+	private 壔.匬 extraValue;
 
 	private ChartCache cache;
 
@@ -68,7 +104,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal ChartModel GetWorkbookCalc()
+	internal 沥 GetWorkbookCalc()
 	{
 		return host.GetChart();
 	}
@@ -206,19 +242,19 @@ internal class ChartSeries : Formulas.IFormulaOwner
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal WorkbookModel GetWorkbookModel()
+	internal 坪 GetWorkbookModel()
 	{
 		return GetWorkbookCalc().GetWorkbookModel();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal WorkbookState GetWorkbookState()
+	internal 꼖 GetWorkbookState()
 	{
 		return GetWorkbookCalc().GetWorkbookState();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal Sheet GetSheet()
+	internal Worksheet GetSheet()
 	{
 		return GetWorkbookCalc().GetSheet();
 	}
@@ -231,7 +267,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 
 	internal void Refresh()
 	{
-		WorkbookState state = GetWorkbookState();
+		꼖 state = GetWorkbookState();
 		CalcEngine engine = state.calcEngine;
 		int calcCount = engine.CalcCount();
 		long uniqueId = state.NextUniqueId();
@@ -266,13 +302,13 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		return GetWorkbookCalc().DefaultNumberFormat();
 	}
 
-	internal void Detach(Sheet sheet)
+	internal void Detach(Worksheet sheet)
 	{
 		ReleaseFormula();
 		ClearCache();
 	}
 
-	internal void Remap(Formulas.FormulaRemapper remapper)
+	internal void Remap(壔.䳏 remapper)
 	{
 		if (formula != null)
 		{
@@ -310,7 +346,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		{
 			// The change is reported while the old formula is still attached, so listeners can see
 			// what is being replaced.
-			GetWorkbookState().OnFormulaChanged((Formulas.IFormulaOwner)this, formula);
+			GetWorkbookState().OnFormulaChanged((壔.IFormulaOwner)this, formula);
 			if (newFormula != null)
 			{
 				// The new formula takes its reference before the old one is released. This order
@@ -322,12 +358,12 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		}
 	}
 
-	void Formulas.IFormulaOwner.ReplaceFormula(CalcEngine engine, Formula2 newFormula)
+	void 壔.IFormulaOwner.ReplaceFormula(CalcEngine engine, Formula2 newFormula)
 	{
 		ChangeFormula(newFormula);
 	}
 
-	internal void CopyFrom(ChartSeries source, Formulas.FormulaCopier copier)
+	internal void CopyFrom(ChartSeries source, 壔.䶄 copier)
 	{
 		sourceMode = source.sourceMode;
 		dataMode = source.dataMode;
@@ -343,13 +379,13 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		}
 		if (source.numberFormat != null)
 		{
-			WorkbookModel model = GetWorkbookModel();
-			WorkbookModel sourceModel = source.GetWorkbookModel();
+			坪 model = GetWorkbookModel();
+			坪 sourceModel = source.GetWorkbookModel();
 			if ((object)model != (object)sourceModel)
 			{
 				// A number format coming from another workbook is imported into this one. Within
 				// the same workbook the instance is shared.
-				numberFormat = model.NumberFormats().Import(source.numberFormat);
+				numberFormat = model.Ớ().Intern(source.numberFormat);
 			}
 			else
 			{
@@ -409,7 +445,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		handler.Reader = reader;
 		handler.formatCode = "";
 		handler.sourceLinked = true;
-		handler.Reader.ReadAttributes(new ElementHandler(handler.Handle));
+		handler.Reader.ForEachAttribute(new SimpleCallback(handler.Handle));
 		// sourceLinked defaults to true, so a numFmt element without that attribute leaves no
 		// stored format. A format code that fails to parse is reported and stored as null.
 		if (handler.sourceLinked)
@@ -420,12 +456,12 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		NumberFormat format = GetWorkbookCalc().ParseNumberFormat(handler.formatCode, true);
 		if (format == null)
 		{
-			handler.Reader.ReportInvalid();
+			handler.Reader.ThrowCorrupt();
 		}
 		numberFormat = format;
 	}
 
-	internal void WriteNumberFormat(ChartXmlWriter writer, bool always, bool extended = false)
+	internal void WriteNumberFormat(XmlPartWriter writer, bool always, bool extended = false)
 	{
 		// When there is no own format and the element is still required, the chart default is
 		// written marked as source-linked.
@@ -435,7 +471,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 			return;
 		}
 		writer.WriteStartElement(extended ? "cx" : "c", "numFmt");
-		ChartModel chart = GetWorkbookCalc();
+		沥 chart = GetWorkbookCalc();
 		NumberFormat format;
 		bool sourceLinked;
 		if (hasFormat)
@@ -449,8 +485,8 @@ internal class ChartSeries : Formulas.IFormulaOwner
 			sourceLinked = true;
 		}
 		EscapedNameBuffer formatCode = chart.GetFormatCode(format, true);
-		writer.WriteAttribute("formatCode", ref formatCode);
-		writer.WriteAttribute("sourceLinked", sourceLinked);
+		writer.WriteTextAttribute("formatCode", ref formatCode);
+		writer.WriteBoolAttribute("sourceLinked", sourceLinked);
 		writer.WriteEndElement();
 	}
 
@@ -460,10 +496,10 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		handler.Reader = reader;
 		handler.owner = this;
 		handler.allowed = GetAllowedContent(element);
-		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+		handler.Reader.ReadChildren(new SimpleCallback(handler.Handle));
 	}
 
-	internal void WriteData(ChartXmlWriter writer, SeriesElement element, string elementName)
+	internal void WriteData(XmlPartWriter writer, SeriesElement element, string elementName)
 	{
 		// Categories may be numeric, string or multi-level references. Values are written only as
 		// numeric references, and text as a string reference or a literal value.
@@ -512,7 +548,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 				}
 				else
 				{
-					writer.WriteElementString("c", "v", literalText);
+					writer.WriteTextElement("c", "v", literalText);
 				}
 				writer.WriteEndElement();
 			}
@@ -526,10 +562,10 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		handler.Reader = reader;
 		handler.owner = this;
 		dataMode = SeriesValueType.Number;
-		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+		handler.Reader.ReadChildren(new SimpleCallback(handler.Handle));
 	}
 
-	private void WriteNumRef(ChartXmlWriter writer)
+	private void WriteNumRef(XmlPartWriter writer)
 	{
 		writer.WriteStartElement("c", "numRef");
 		WriteFormula(writer, false);
@@ -543,10 +579,10 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		handler.Reader = reader;
 		handler.owner = this;
 		dataMode = SeriesValueType.Number;
-		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+		handler.Reader.ReadChildren(new SimpleCallback(handler.Handle));
 	}
 
-	private void WriteNumCache(ChartXmlWriter writer, string elementName)
+	private void WriteNumCache(XmlPartWriter writer, string elementName)
 	{
 		writer.WriteStartElement("c", elementName);
 		writer.WriteEndElement();
@@ -559,11 +595,11 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		handler.owner = this;
 		if (ReadPointIndex(handler.Reader, out handler.index))
 		{
-			handler.Reader.ReadContent(new ElementHandler(handler.Handle));
+			handler.Reader.ReadChildren(new SimpleCallback(handler.Handle));
 		}
 		else
 		{
-			handler.Reader.Skip();
+			handler.Reader.SkipElement();
 		}
 	}
 
@@ -577,10 +613,10 @@ internal class ChartSeries : Formulas.IFormulaOwner
 				switch (reader.CurrentLocalName())
 				{
 				case "idx":
-					index = ((XmlElementReader)reader).IntValue();
+					index = ((XmlPartReader)reader).ReadInt();
 					break;
 				default:
-					((XmlElementReader)reader).SkipAttribute();
+					((XmlPartReader)reader).CheckAttribute();
 					break;
 				case "formatCode":
 					break;
@@ -604,10 +640,10 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		handler.Reader = reader;
 		handler.owner = this;
 		dataMode = SeriesValueType.String;
-		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+		handler.Reader.ReadChildren(new SimpleCallback(handler.Handle));
 	}
 
-	internal void WriteStrRef(ChartXmlWriter writer)
+	internal void WriteStrRef(XmlPartWriter writer)
 	{
 		writer.WriteStartElement("c", "strRef");
 		WriteFormula(writer, false);
@@ -621,10 +657,10 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		handler.Reader = reader;
 		handler.owner = this;
 		dataMode = SeriesValueType.String;
-		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+		handler.Reader.ReadChildren(new SimpleCallback(handler.Handle));
 	}
 
-	private void WriteStrCache(ChartXmlWriter writer, string elementName)
+	private void WriteStrCache(XmlPartWriter writer, string elementName)
 	{
 		writer.WriteStartElement("c", elementName);
 		writer.WriteEndElement();
@@ -637,11 +673,11 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		handler.owner = this;
 		if (ReadPointIndex(handler.Reader, out handler.index))
 		{
-			handler.Reader.ReadContent(new ElementHandler(handler.Handle));
+			handler.Reader.ReadChildren(new SimpleCallback(handler.Handle));
 		}
 		else
 		{
-			handler.Reader.Skip();
+			handler.Reader.SkipElement();
 		}
 	}
 
@@ -651,10 +687,10 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		handler.Reader = reader;
 		handler.owner = this;
 		dataMode = SeriesValueType.String;
-		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+		handler.Reader.ReadChildren(new SimpleCallback(handler.Handle));
 	}
 
-	private void WriteMultiLevelRef(ChartXmlWriter writer)
+	private void WriteMultiLevelRef(XmlPartWriter writer)
 	{
 		writer.WriteStartElement("c", "multiLvlStrRef");
 		WriteFormula(writer, false);
@@ -668,10 +704,10 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		handler.Reader = reader;
 		handler.owner = this;
 		dataMode = SeriesValueType.String;
-		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+		handler.Reader.ReadChildren(new SimpleCallback(handler.Handle));
 	}
 
-	private void WriteMultiLevelCache(ChartXmlWriter writer, string elementName)
+	private void WriteMultiLevelCache(XmlPartWriter writer, string elementName)
 	{
 		writer.WriteStartElement("c", elementName);
 		writer.WriteEndElement();
@@ -682,7 +718,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		ChartSeries.LevelPointReader handler = new ChartSeries.LevelPointReader();
 		handler.Reader = reader;
 		handler.owner = this;
-		handler.Reader.ReadChildren(new ElementHandler(handler.Handle));
+		handler.Reader.ReadChildren(new SimpleCallback(handler.Handle));
 	}
 
 	private void ReadFormula(StyleElementReader reader, bool attributesRead = false)
@@ -691,9 +727,9 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		// them. Otherwise the content read would start in the wrong place.
 		if (!attributesRead)
 		{
-			((XmlElementReader)reader).SkipAttributes();
+			reader.ForEachAttribute(new SimpleCallback(reader.NoOp));
 		}
-		string formulaText = ((XmlElementReader)reader).ReadContentText();
+		string formulaText = reader.ReadElementText();
 		bool parsed = false;
 		Formula2 newFormula = null;
 		CalcEngine engine = GetFormulaContext();
@@ -746,16 +782,16 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		// that fails to parse is flagged as invalid.
 		if (!parsed && formulaText != null && formulaText.Length != 0)
 		{
-			reader.ReportInvalid();
+			reader.ThrowCorrupt();
 		}
 	}
 
-	private void WriteFormula(ChartXmlWriter writer, bool extended = false)
+	private void WriteFormula(XmlPartWriter writer, bool extended = false)
 	{
 		// Formulas are always stored in R1C1 style, whatever reference style the workbook
 		// displays.
 		string formulaText = FormatFormula(GetFormulaContext(), formula, SpreadsheetGear.ReferenceStyle.R1C1);
-		writer.WriteElementString(extended ? "cx" : "c", "f", formulaText);
+		writer.WriteTextElement(extended ? "cx" : "c", "f", formulaText);
 	}
 
 	private AllowedContent GetAllowedContent(SeriesElement element)
@@ -776,14 +812,14 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		return result;
 	}
 
-	internal void Read(RecordStream stream, SeriesDataKind dataKind)
+	internal void Read(BiffRecordStream stream, SeriesDataKind dataKind)
 	{
-		sourceMode = (SourceMode)((RecordIO)stream).ReadByte();
+		sourceMode = (SourceMode)((BiffStreamBase)stream).ReadByte();
 		// Bit 0 of the flags says a number format id follows. When it is clear, the two-byte
 		// placeholder id is skipped.
-		if ((((RecordIO)stream).ReadShort() & 1) != 0)
+		if ((((BiffStreamBase)stream).ReadUInt16() & 1) != 0)
 		{
-			numberFormat = stream.GetWorkbookModel().NumberFormats().Read(stream);
+			numberFormat = stream.Workbook.Ớ().GetFromRecord(stream);
 		}
 		else
 		{
@@ -791,10 +827,10 @@ internal class ChartSeries : Formulas.IFormulaOwner
 			numberFormat = null;
 		}
 		// A zero length means no formula was stored.
-		int length = ((RecordIO)stream).ReadShort();
+		int length = ((BiffStreamBase)stream).ReadUInt16();
 		if (length != 0)
 		{
-			formula = stream.GetWorkbookState().calcEngine.ReadFormula(length, stream, (Formulas.FormulaScope)null, false, false, FormulaUsage.Chart, stream.CurrentSheet(), true, false, false, false);
+			formula = stream.Document.calcEngine.ReadFormula(length, stream, (Formulas.FormulaScope)null, false, false, FormulaUsage.Chart, stream.CurrentContext, true, false, false, false);
 			formula.AddRef();
 		}
 		else
@@ -803,12 +839,12 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		}
 	}
 
-	internal void Write(RecordStream stream)
+	internal void Write(BiffRecordStream stream)
 	{
 		// Record layout: kind byte, source-mode byte, flags short (bit 0 means a number format
 		// follows), format id short (0 when absent), formula length short, formula bytes, then any
 		// extra formula bytes.
-		stream.BeginRecord(RecordStream.RecordType.SeriesSource);
+		stream.BeginRecord(BiffRecordStream.RecordType.Ai);
 		stream.WriteByte((int)kind);
 		stream.WriteByte((int)sourceMode);
 		ushort flags = 0;
@@ -816,23 +852,23 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		{
 			flags += 1;
 		}
-		((RecordIO)stream).WriteShort(flags);
-		((RecordIO)stream).WriteShort((numberFormat != null) ? numberFormat.Id() : 0);
+		((BiffStreamBase)stream).WriteUInt16(flags);
+		((BiffStreamBase)stream).WriteUInt16((numberFormat != null) ? numberFormat.GetFormatId() : 0);
 		if (formula != null)
 		{
 			Formulas.FormulaEncoder.Chunk main = default(Formulas.FormulaEncoder.Chunk);
 			Formulas.FormulaEncoder.Chunk extra = default(Formulas.FormulaEncoder.Chunk);
-			stream.GetWorkbookState().calcEngine.WriteFormula(formula, false, false, out main, out extra);
-			((RecordIO)stream).WriteShort(main.Length());
-			stream.WriteBytes(main.Data(), 0, main.Length());
+			stream.Document.calcEngine.WriteFormula(formula, false, false, out main, out extra);
+			((BiffStreamBase)stream).WriteUInt16(main.Length());
+			stream.Write(main.Data(), 0, main.Length());
 			if (extra.Length() != 0)
 			{
-				stream.WriteBytes(extra.Data(), 0, extra.Length());
+				stream.Write(extra.Data(), 0, extra.Length());
 			}
 		}
 		else
 		{
-			((RecordIO)stream).WriteShort(0);
+			((BiffStreamBase)stream).WriteUInt16(0);
 		}
 		stream.EndRecord();
 		if (!IsRefKind())
@@ -853,34 +889,34 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		}
 		if (seriesText != null && seriesText.Length > 0)
 		{
-			stream.BeginRecord(RecordStream.RecordType.SeriesText);
-			((RecordIO)stream).WriteShort(0);
-			stream.TextBuilder.Assign(seriesText);
+			stream.BeginRecord(BiffRecordStream.RecordType.SeriesText);
+			((BiffStreamBase)stream).WriteUInt16(0);
+			stream.TextBuilder.숨(seriesText);
 			GetWorkbookCalc().WriteSeriesText(stream, ref stream.TextBuilder);
 			stream.EndRecord();
 		}
 	}
 
-	internal void ReadBlankPoint(RecordStream stream, int index)
+	internal void ReadBlankPoint(BiffRecordStream stream, int index)
 	{
-		((RecordIO)stream).ReadShort();
+		((BiffStreamBase)stream).ReadUInt16();
 		// The point index comes from the caller. Values that ValueAt returns as null are skipped
 		// rather than set.
-		Formulas.CachedValue value = cache.ValueAt(index);
+		壔.匬 value = cache.ValueAt(index);
 		if (value != null)
 		{
 			value.SetBlank();
 		}
 	}
 
-	internal void ReadBoolOrErrorPoint(RecordStream stream, int index)
+	internal void ReadBoolOrErrorPoint(BiffRecordStream stream, int index)
 	{
-		((RecordIO)stream).ReadShort();
+		((BiffStreamBase)stream).ReadUInt16();
 		// The first byte is a bool value or an error code, depending on the following byte. A zero
 		// flag means bool, where 1 is true.
-		byte code = ((RecordIO)stream).ReadByte();
-		byte isError = ((RecordIO)stream).ReadByte();
-		Formulas.CachedValue value = cache.ValueAt(index);
+		byte code = ((BiffStreamBase)stream).ReadByte();
+		byte isError = ((BiffStreamBase)stream).ReadByte();
+		壔.匬 value = cache.ValueAt(index);
 		if (value != null)
 		{
 			if (isError == 0)
@@ -894,38 +930,38 @@ internal class ChartSeries : Formulas.IFormulaOwner
 		}
 	}
 
-	internal void ReadStringPoint(RecordStream stream, int index)
+	internal void ReadStringPoint(BiffRecordStream stream, int index)
 	{
-		((RecordIO)stream).ReadShort();
-		stream.ReadText(ref stream.TextBuilder);
-		Formulas.CachedValue value = cache.ValueAt(index);
+		((BiffStreamBase)stream).ReadUInt16();
+		stream.ReadString(ref stream.TextBuilder);
+		壔.匬 value = cache.ValueAt(index);
 		if (value != null)
 		{
 			value.SetText(ref stream.TextBuilder);
 		}
 	}
 
-	internal void ReadNumberPoint(RecordStream stream, int index)
+	internal void ReadNumberPoint(BiffRecordStream stream, int index)
 	{
-		((RecordIO)stream).ReadShort();
-		Formulas.CachedValue value = cache.ValueAt(index);
+		((BiffStreamBase)stream).ReadUInt16();
+		壔.匬 value = cache.ValueAt(index);
 		if (value != null)
 		{
 			value.ReadNumber(stream, 0);
 		}
 	}
 
-	internal void ReadFormatRecord(RecordStream stream)
+	internal void ReadFormatRecord(BiffRecordStream stream)
 	{
-		numberFormat = stream.GetWorkbookModel().NumberFormats().Read(stream);
+		numberFormat = stream.Workbook.Ớ().GetFromRecord(stream);
 	}
 
-	internal void WriteFormatRecord(RecordStream stream)
+	internal void WriteFormatRecord(BiffRecordStream stream)
 	{
 		if (numberFormat != null)
 		{
-			stream.BeginRecord(RecordStream.RecordType.SeriesNumberFormat);
-			((RecordIO)stream).WriteShort(numberFormat.Id());
+			stream.BeginRecord(BiffRecordStream.RecordType.IFmtRecord);
+			((BiffStreamBase)stream).WriteUInt16(numberFormat.GetFormatId());
 			stream.EndRecord();
 		}
 	}
@@ -984,7 +1020,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 	{
 		if (formula != null)
 		{
-			ChartModel chart = GetWorkbookCalc();
+			沥 chart = GetWorkbookCalc();
 			EscapedNameBuffer buffer = chart.GetWorkbookState().addressBuffer;
 			buffer.SetLength(0);
 			// Cached values are joined with single spaces. For example, three cells "Q1", "Q2" and
@@ -992,7 +1028,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 			int count = cache.Count();
 			for (int i = 0; i < count; i++)
 			{
-				Formulas.CachedValue value = cache.ValueAt(i);
+				壔.匬 value = cache.ValueAt(i);
 				NumberFormat format = cache.FormatAt(i);
 				chart.AppendValue(value, format, ref buffer);
 				if (i < count - 1)
@@ -1134,7 +1170,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 			CalcEngine engine = GetFormulaContext();
 			try
 			{
-				WorkbookState hostState = engine.Host;
+				꼖 hostState = engine.Host;
 				newFormula = ParseFormula(engine, hostState.GetParseContext(), value, hostState.GetReferenceStyle());
 				if (newFormula != null)
 				{
@@ -1405,8 +1441,8 @@ internal class ChartSeries : Formulas.IFormulaOwner
 	{
 		if (formulaText != null && formulaText.Length != 0)
 		{
-			Sheet sheet = GetSheet();
-			WorkbookState state = GetWorkbookState();
+			Worksheet sheet = GetSheet();
+			꼖 state = GetWorkbookState();
 			// The workbook dirty flag is forced on for the duration of the parse and then
 			// restored. Parsing therefore leaves the workbook's dirty state exactly as it found
 			// it, even on an exception.
@@ -1433,7 +1469,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 
 	private string FormatFormula(CalcEngine engine, Formula2 source, SpreadsheetGear.ReferenceStyle referenceStyle)
 	{
-		WorkbookState state = GetWorkbookState();
+		꼖 state = GetWorkbookState();
 		// The shared address buffer is reset first, so text from an earlier call never leaks into
 		// this result.
 		state.addressBuffer.SetLength(0);
@@ -1467,7 +1503,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 	{
 		if (extraValue == null)
 		{
-			extraValue = new Formulas.CachedValue(false);
+			extraValue = new 壔.匬(false);
 		}
 	}
 
@@ -1505,7 +1541,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 			}
 			// The sheet set on the shared compiler state is cleared afterwards, so no sheet
 			// lingers into other users of that state.
-			compilerState.state.SetSheet((Sheet)null);
+			compilerState.state.SetSheet((Worksheet)null);
 		}
 	}
 
@@ -1559,13 +1595,13 @@ internal class ChartSeries : Formulas.IFormulaOwner
 			switch (Reader.CurrentLocalName())
 			{
 			case "formatCode":
-				formatCode = Reader.AttributeValue();
+				formatCode = Reader.GetValue();
 				return;
 			case "sourceLinked":
-				sourceLinked = ((XmlElementReader)Reader).BoolValue();
+				sourceLinked = ((XmlPartReader)Reader).ReadBoolean();
 				return;
 			default:
-				((XmlElementReader)Reader).SkipAttribute();
+				((XmlPartReader)Reader).CheckAttribute();
 				return;
 			}
 		}
@@ -1630,10 +1666,10 @@ internal class ChartSeries : Formulas.IFormulaOwner
 				}
 				break;
 			default:
-				((XmlElementReader)Reader).SkipElement();
+				((XmlPartReader)Reader).SkipElement();
 				return;
 			}
-			Reader.ReportInvalid();
+			Reader.ThrowCorrupt();
 		}
 	}
 
@@ -1654,10 +1690,10 @@ internal class ChartSeries : Formulas.IFormulaOwner
 				owner.ReadNumCache(Reader);
 				return;
 			case "extLst":
-				Reader.Skip();
+				Reader.SkipElement();
 				return;
 			default:
-				((XmlElementReader)Reader).SkipElement();
+				((XmlPartReader)Reader).SkipElement();
 				return;
 			}
 		}
@@ -1674,7 +1710,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 			switch (Reader.LocalName())
 			{
 			case "formatCode":
-				Reader.Skip();
+				Reader.SkipElement();
 				return;
 			case "ptCount":
 				break;
@@ -1682,18 +1718,18 @@ internal class ChartSeries : Formulas.IFormulaOwner
 				owner.ReadNumPoint(Reader);
 				return;
 			case "extLst":
-				Reader.Skip();
+				Reader.SkipElement();
 				return;
 			default:
-				((XmlElementReader)Reader).SkipElement();
+				((XmlPartReader)Reader).SkipElement();
 				return;
 			}
 			// ptCount sizes the cache before any pt arrives. A count of 0 or less clears the
 			// cache, so the points that follow are skipped.
-			int count = Reader.ReadCountValue();
+			int count = ((XmlPartReader)Reader).ReadIntVal();
 			if (count < 0)
 			{
-				Reader.ReportInvalid();
+				Reader.ThrowCorrupt();
 			}
 			// The data mode is already set by the element that opened this cache, and it is kept
 			// here.
@@ -1716,7 +1752,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 				owner.cache.ValueAt(index).ReadFrom(Reader);
 				return;
 			}
-			((XmlElementReader)Reader).SkipElement();
+			((XmlPartReader)Reader).SkipElement();
 		}
 	}
 
@@ -1737,10 +1773,10 @@ internal class ChartSeries : Formulas.IFormulaOwner
 				owner.ReadStrCache(Reader);
 				return;
 			case "extLst":
-				Reader.Skip();
+				Reader.SkipElement();
 				return;
 			default:
-				((XmlElementReader)Reader).SkipElement();
+				((XmlPartReader)Reader).SkipElement();
 				return;
 			}
 		}
@@ -1762,16 +1798,16 @@ internal class ChartSeries : Formulas.IFormulaOwner
 				owner.ReadStrPoint(Reader);
 				return;
 			case "extLst":
-				Reader.Skip();
+				Reader.SkipElement();
 				return;
 			default:
-				((XmlElementReader)Reader).SkipElement();
+				((XmlPartReader)Reader).SkipElement();
 				return;
 			}
-			int count = Reader.ReadCountValue();
+			int count = ((XmlPartReader)Reader).ReadIntVal();
 			if (count < 0)
 			{
-				Reader.ReportInvalid();
+				Reader.ThrowCorrupt();
 			}
 			owner.InitCache(owner.dataMode, count);
 		}
@@ -1793,7 +1829,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 				owner.cache.ValueAt(index).SetText(value);
 				return;
 			}
-			((XmlElementReader)Reader).SkipElement();
+			((XmlPartReader)Reader).SkipElement();
 		}
 	}
 
@@ -1814,10 +1850,10 @@ internal class ChartSeries : Formulas.IFormulaOwner
 				owner.ReadMultiLevelCache(Reader);
 				return;
 			case "extLst":
-				Reader.Skip();
+				Reader.SkipElement();
 				return;
 			default:
-				((XmlElementReader)Reader).SkipElement();
+				((XmlPartReader)Reader).SkipElement();
 				return;
 			}
 		}
@@ -1839,16 +1875,16 @@ internal class ChartSeries : Formulas.IFormulaOwner
 				owner.ReadLevel(Reader);
 				return;
 			case "extLst":
-				Reader.Skip();
+				Reader.SkipElement();
 				return;
 			default:
-				((XmlElementReader)Reader).SkipElement();
+				((XmlPartReader)Reader).SkipElement();
 				return;
 			}
-			int count = Reader.ReadCountValue();
+			int count = ((XmlPartReader)Reader).ReadIntVal();
 			if (count < 0)
 			{
-				Reader.ReportInvalid();
+				Reader.ThrowCorrupt();
 			}
 			owner.InitCache(owner.dataMode, count);
 		}
@@ -1867,7 +1903,7 @@ internal class ChartSeries : Formulas.IFormulaOwner
 				owner.ReadStrPoint(Reader);
 				return;
 			}
-			((XmlElementReader)Reader).SkipElement();
+			((XmlPartReader)Reader).SkipElement();
 		}
 	}
 }

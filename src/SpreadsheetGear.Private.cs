@@ -534,7 +534,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
   private bool isVertical;
   private bool extraFlag;
 
-  public SpreadsheetGear.IFont Font => this.text.뽌();
+  public SpreadsheetGear.IFont Font => this.text.Font;
 
   public SpreadsheetGear.Charts.IChartFormat Format => (SpreadsheetGear.Charts.IChartFormat) this.쟐();
 
@@ -628,9 +628,9 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   internal DataLabelFormat 식() => this.text;
 
-  internal void 뽔(FontRecord A_0) => this.text.븹(A_0);
+  internal void 뽔(FontRecord A_0) => this.text.ApplyRunFormat(A_0);
 
-  internal void 숨() => this.text.빥();
+  internal void 숨() => this.text.ResetText();
 
   internal void 뽔(Worksheet A_0)
   {
@@ -642,11 +642,11 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.layout = (ElementLayout) null;
   }
 
-  internal void 뽔(壔.䳏 A_0) => this.text.븹(A_0);
+  internal void 뽔(壔.䳏 A_0) => this.text.UpdateReferences(A_0);
 
-  internal void 셳() => this.text.뺧();
+  internal void 셳() => this.text.ActivateSeries();
 
-  internal void 삾() => this.text.뺜();
+  internal void 삾() => this.text.DeactivateSeries();
 
   internal void 뽔(ChartLegend A_0, 壔.䶄 A_1)
   {
@@ -665,7 +665,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.extraFlag = this.area.쎒() == 蠸.삾;
     this.area.삾();
     this.layout.뻓();
-    this.text.비(true);
+    this.text.SetDefaults(true);
   }
 
   internal void 뽔(StyleElementReader A_0)
@@ -683,7 +683,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
           this.쟐().ReadShapeProperties(A_0);
           break;
         case "txPr":
-          this.text.븹(A_0);
+          this.text.ReadTextProperties(A_0);
           break;
         case "legendPos":
           string code = ((XmlPartReader) A_0).ReadOptionalStringVal("r");
@@ -817,7 +817,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     A_0.EndRecord();
     A_0.WriteBegin();
     this.GetLayout().빚(A_0, this.extraFlag);
-    this.text.비(A_0);
+    this.text.WriteBiff(A_0);
     this.area.뽔(this.GetLayout().뽗());
     this.area.뽔(A_0);
     A_0.WriteEnd();
@@ -913,21 +913,21 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     {
       if (this.text == null)
         return;
-      this.text.븹(A_0);
+      this.text.UpdateReferences(A_0);
     }
 
     internal void 삾()
     {
       if (this.text == null)
         return;
-      this.text.뺧();
+      this.text.ActivateSeries();
     }
 
     internal void 쀉()
     {
       if (this.text == null)
         return;
-      this.text.뺜();
+      this.text.DeactivateSeries();
     }
 
     /// <summary>
@@ -980,7 +980,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
       if (this.숨())
       {
         A_0.WriteBegin();
-        this.text.비(A_0);
+        this.text.WriteBiff(A_0);
         A_0.WriteEnd();
       }
     }
@@ -1002,7 +1002,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
       {
         this.text = new DataLabelFormat(this.chart, (DataLabelFormat.IDataLabelOptions) this);
         if (A_0)
-          this.text.비(true);
+          this.text.SetDefaults(true);
       }
       return this.text;
     }

@@ -436,12 +436,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					uint rk = ((BiffStreamBase)reader).ReadUInt32();
 					reader.Skip(4);
 					criterion = new 壔.匬(false);
-					criterion.쀉(BiffStreamBase.RkNumber.뽔(rk));
+					criterion.쀉(BiffStreamBase.RkNumber.Decode(rk));
 					break;
 				}
 				case CriteriaType.삾:
 					criterion = new 壔.匬(false);
-					if (((BiffStreamBase)reader).윛())
+					if (((BiffStreamBase)reader).TryReadDouble())
 					{
 						criterion.쀉(reader.DoubleValue);
 					}
@@ -498,7 +498,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					reader.Skip(8);
 					break;
 				default:
-					reader.筹();
+					reader.OnCorruptData();
 					break;
 				}
 				if (criterion != null)
@@ -555,7 +555,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// At most 252 characters are declared, and the final return reports whether
 					// the text needed the wide encoding.
 					writer.WriteByte(Math.Min(criterion.dnp.찎(), 252));
-					bool flag2 = writer.쳃().턁().삾(ref criterion.dnp);
+					bool flag2 = writer.Document.GetLocale().삾(ref criterion.dnp);
 					writer.WriteByte(!flag2 ? 1 : 0);
 					((BiffStreamBase)writer).WriteZeros(2);
 					if (extended)
@@ -601,7 +601,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.ReadRecordHeader();
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ContinueFrt12)
 				{
-					reader.筹();
+					reader.OnCorruptData();
 				}
 				ushort recordType = ((BiffStreamBase)reader).ReadUInt16();
 				int flags = ((BiffStreamBase)reader).ReadUInt16();
@@ -610,7 +610,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// rejected.
 				if (recordType != 2175 || flags != 1)
 				{
-					reader.筹();
+					reader.OnCorruptData();
 				}
 				int stringLength;
 				壔.匬 criterion = ReadCriterion(reader, true, out stringLength, ref hasBlanks, out side, blankAsCriterion);
@@ -623,14 +623,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.ReadRecordHeader();
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ContinueFrt12)
 				{
-					reader.筹();
+					reader.OnCorruptData();
 				}
 				ushort recordType = ((BiffStreamBase)reader).ReadUInt16();
 				int flags = ((BiffStreamBase)reader).ReadUInt16();
 				reader.Skip(8);
 				if (recordType != 2175 || flags != 1)
 				{
-					reader.筹();
+					reader.OnCorruptData();
 				}
 				int year = ((BiffStreamBase)reader).ReadUInt16();
 				int month = ((BiffStreamBase)reader).ReadUInt16();
@@ -643,7 +643,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// Grouping codes run from 0 to 5; any other value is rejected.
 				if ((int)grouping < 0 || (int)grouping > 5)
 				{
-					reader.筹();
+					reader.OnCorruptData();
 				}
 				return new DateTimeGroupFilter.DateGroupItemWriter(grouping, year, month, day, hour, minute, second);
 			}
@@ -1001,7 +1001,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			int num = ((BiffStreamBase)reader).ReadUInt16();
 			if (num >= columns.Count)
 			{
-				reader.筹();
+				reader.OnCorruptData();
 			}
 			AutoFilterColumn column = columns[num];
 			int num2 = ((BiffStreamBase)reader).ReadUInt16();
@@ -1021,7 +1021,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				byte b2 = ((BiffStreamBase)reader).ReadByte();
 				// The trailing double is kept as the sort key only when its type bytes agree with
 				// the kind chosen by bit 0x20; otherwise NaN is passed on.
-				if (((BiffStreamBase)reader).윛() && b == 4 && ((b2 == 6 && flag4) || (b2 == 3 && !flag4)))
+				if (((BiffStreamBase)reader).TryReadDouble() && b == 4 && ((b2 == 6 && flag4) || (b2 == 3 && !flag4)))
 				{
 					sortKey = reader.DoubleValue;
 				}
@@ -1039,7 +1039,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			switch (code)
 			{
 			default:
-				reader.筹();
+				reader.OnCorruptData();
 				return DynamicFilterCriteria.AboveAverage;
 			case 1:
 				return DynamicFilterCriteria.AboveAverage;

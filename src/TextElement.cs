@@ -40,39 +40,39 @@ internal abstract class TextElement : LayoutElement {
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal float TopValue() => top.쀉();
+	internal float TopValue() => top.X;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetTopValue(float value)
 	{
-		top.뽔(value);
+		top.X = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal float TopSpread() => top.삾();
+	internal float TopSpread() => top.Y;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetTopSpread(float value)
 	{
-		top.쀉(value);
+		top.Y = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal float SideValue() => side.쀉();
+	internal float SideValue() => side.X;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetSideValue(float value)
 	{
-		side.뽔(value);
+		side.X = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal float SideSpread() => side.삾();
+	internal float SideSpread() => side.Y;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetSideSpread(float value)
 	{
-		side.쀉(value);
+		side.Y = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -147,10 +147,10 @@ internal abstract class TextElement : LayoutElement {
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 랒 FontStyle() => TextRun().식();
+	internal FontStyleFlags FontStyle() => TextRun().식();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetFontStyle(랒 value)
+	internal void SetFontStyle(FontStyleFlags value)
 	{
 		TextRun().뽔(value);
 	}
@@ -508,39 +508,39 @@ internal abstract class TextElement : LayoutElement {
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal float OffsetValue() => offset.쀉();
+	internal float OffsetValue() => offset.X;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOffsetValue(float value)
 	{
-		offset.뽔(value);
+		offset.X = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal float OffsetSpread() => offset.삾();
+	internal float OffsetSpread() => offset.Y;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetOffsetSpread(float value)
 	{
-		offset.쀉(value);
+		offset.Y = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal double TextHeight() => textSize.쀉();
+	internal double TextHeight() => textSize.X;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetTextHeight(double value)
 	{
-		textSize.뽔(value);
+		textSize.X = value;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal double TextWidth() => textSize.삾();
+	internal double TextWidth() => textSize.Y;
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal void SetTextWidth(double value)
 	{
-		textSize.쀉(value);
+		textSize.Y = value;
 	}
 
 	internal virtual void GetMargins(룼 context, out int left, out int top, out int right, out int bottom)
@@ -556,9 +556,9 @@ internal abstract class TextElement : LayoutElement {
 	/// yield null and the first dereference throw. Paragraphs and line layout are copied through
 	/// their own methods rather than by sharing references.
 	/// </summary>
-	internal override void 蒪(UIElement source)
+	internal override void CopyFrom(UIElement source)
 	{
-		base.蒪(source);
+		base.CopyFrom(source);
 		TextElement other = source as TextElement;
 		paragraphs.쀉(other.paragraphs);
 		lineLayout.쀉(ref other.lineLayout);
@@ -581,15 +581,15 @@ internal abstract class TextElement : LayoutElement {
 		return lineLayout.뽔(line);
 	}
 
-	internal override void 믐()
+	internal override void Initialize()
 	{
-		base.믐();
+		base.Initialize();
 		this.ResetDefaults();
 	}
 
-	internal override void 蕟()
+	internal override void Reset()
 	{
-		base.蕟();
+		base.Reset();
 		this.ResetLayout();
 	}
 
@@ -632,16 +632,16 @@ internal abstract class TextElement : LayoutElement {
 	/// <summary>
 	/// Shifts the anchor by delta only when one is set, so the int.MinValue sentinel never moves.
 	/// </summary>
-	internal override void 랒(int delta, int count)
+	internal override void Offset(int delta, int count)
 	{
-		base.랒(delta, count);
+		base.Offset(delta, count);
 		if (this.HasAnchorX())
 		{
 			anchorX += delta;
 		}
 	}
 
-	internal void SetFont(string fontName, double size, 랒 style, SpreadsheetGear.Color color)
+	internal void SetFont(string fontName, double size, FontStyleFlags style, SpreadsheetGear.Color color)
 	{
 		TextRun().뽔(fontName, size, style, color);
 	}
@@ -725,4 +725,26 @@ internal abstract class TextElement : LayoutElement {
 	protected TextElement()
 	{
 	}
+}
+
+/// <summary>
+/// TextElement's option and state bits (its flags field); 삾, 셳, 얱, 왦 and 종 are set by ResetDefaults.
+/// </summary>
+[System.Flags]
+internal enum 봺
+{
+	쀉 = 1,
+	삾 = 2,
+	셳 = 4,
+	숨 = 8,
+	식 = 0x10,
+	쎒 = 0x20,
+	쑇 = 0x40,
+	쓼 = 0x80,
+	얱 = 0x100,
+	왦 = 0x200,
+	윛 = 0x400,
+	쟐 = 0x800,
+	종 = 0x1000,
+	줺 = 0x2000
 }

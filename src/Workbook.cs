@@ -72,6 +72,10 @@ internal partial class 坪 : 鲴, IWorkbook
 
 	private CellStyleRecord normalStyle;
 
+	private FontRecord commentFont;
+
+	private FontRecord controlFont;
+
 	private ColorSchemeMapper theme;
 
 	private 壔.另.CellReferenceState definedNames;
@@ -138,6 +142,177 @@ internal partial class 坪 : 鲴, IWorkbook
 		windowInfos.Add(windowInfo);
 		drawings = new ShapeFactory.DocumentContext(this);
 		rowFormats.뽔(cellFormats, (CellFormat)null, 1048575);
+	}
+
+	/// <summary>
+	/// A workbook read from a package (OpenXmlPackage.ReadWorkbook); any part but the workbook
+	/// part may be missing (null). The styles come first, then the shared strings and the document
+	/// properties, then the sheets the workbook part lists, each read from its own part. The theme
+	/// part and the workbook's defined names are not read here.
+	/// </summary>
+	internal 坪(꼖 workbookSet, string fileName, bool readMacros, StyleElementReader workbook, StyleElementReader theme, StyleElementReader styles, StyleElementReader sharedStrings, StyleElementReader core, StyleElementReader custom, System.IO.Stream vbaProject, bool isMacroEnabled)
+		: this(workbookSet, fileName, false)
+	{
+		OpenXmlPackage package = workbook.GetPackage();
+		package.폕 = new WorkbookPools(this);
+		if (styles != null)
+		{
+			ReadStyles(styles);
+			쀉(package.폕);
+		}
+		if (sharedStrings != null)
+		{
+			package.SetSheetIndexMap(this.sharedStrings.Load(sharedStrings));
+		}
+		if (core != null)
+		{
+			ㇱ().Read(core);
+		}
+		if (custom != null)
+		{
+			ㄼ().Read(custom);
+		}
+		if (vbaProject != null)
+		{
+			using (vbaProject)
+			{
+				if (readMacros && isMacroEnabled)
+				{
+					System.IO.MemoryStream buffer = new System.IO.MemoryStream();
+					vbaProject.CopyTo(buffer);
+					this.vbaProject = buffer.ToArray();
+				}
+			}
+		}
+		ReadWorkbookPart(workbook, package);
+		if (sharedStrings != null)
+		{
+			this.sharedStrings.Load(package);
+		}
+		package.폕.ReleaseAll();
+	}
+
+	/// <summary>The styleSheet element: each list goes to its pool and to the package's read tables.</summary>
+	private void ReadStyles(StyleElementReader reader)
+	{
+		reader.ReadDescendants("styleSheet", OpenXmlPackage.WorksheetNamespace, delegate
+		{
+			switch (reader.LocalName())
+			{
+			case "numFmts":
+				numberFormats.LoadNumFmts(reader);
+				break;
+			case "fonts":
+				fonts.ReadFontTable(reader);
+				break;
+			case "fills":
+				fills.Read(reader);
+				break;
+			case "borders":
+				borders.뽔(reader);
+				break;
+			case "cellStyleXfs":
+				styleFormats.ReadAll(reader);
+				break;
+			case "cellXfs":
+				cellFormats.ReadAll(reader);
+				break;
+			case "dxfs":
+				differentialFormats.뽔(reader);
+				break;
+			default:
+				reader.SkipIgnorable();
+				break;
+			}
+		});
+	}
+
+	/// <summary>
+	/// The workbook element: the 1904 date system, the active tab and the sheets. Every sheet is
+	/// made first, in tab order, so formulas can name any of them; then each is read from the part
+	/// its relationship id names (a chartsheet part gives a chart sheet).
+	/// </summary>
+	private void ReadWorkbookPart(StyleElementReader reader, OpenXmlPackage package)
+	{
+		System.Collections.Generic.List<string> relationshipIds = new System.Collections.Generic.List<string>();
+		int activeTab = 0;
+		reader.ReadDescendants("workbook", OpenXmlPackage.WorksheetNamespace, delegate
+		{
+			switch (reader.LocalName())
+			{
+			case "workbookPr":
+				reader.ForEachAttribute(delegate
+				{
+					if (reader.CurrentLocalName() == "date1904")
+					{
+						Date1904 = reader.ReadBoolean();
+					}
+				});
+				reader.SkipElement();
+				break;
+			case "bookViews":
+				reader.ReadChildren(delegate
+				{
+					reader.ForEachAttribute(delegate
+					{
+						if (reader.CurrentLocalName() == "activeTab")
+						{
+							activeTab = reader.ReadInt();
+						}
+					});
+					reader.SkipElement();
+				});
+				break;
+			case "sheets":
+				reader.ReadChildren(delegate
+				{
+					string sheetName = null;
+					string relationshipId = null;
+					SpreadsheetGear.SheetVisibility visibility = SpreadsheetGear.SheetVisibility.Visible;
+					reader.ForEachAttribute(delegate
+					{
+						switch (reader.CurrentLocalName())
+						{
+						case "name":
+							sheetName = reader.GetValue();
+							break;
+						case "id":
+							relationshipId = reader.GetValue();
+							break;
+						case "state":
+							visibility = reader.GetValue() == "veryHidden" ? SpreadsheetGear.SheetVisibility.VeryHidden : reader.GetValue() == "hidden" ? SpreadsheetGear.SheetVisibility.Hidden : SpreadsheetGear.SheetVisibility.Visible;
+							break;
+						}
+					});
+					reader.SkipElement();
+					SheetType type = package.WorkbookPart.GetRelationship(relationshipId).RelationshipType == OpenXmlPackage.ChartsheetRelationshipType ? SheetType.Chart : SheetType.Worksheet;
+					InsertSheet(sheetCount, sheetName, visibility, type);
+					relationshipIds.Add(relationshipId);
+				});
+				break;
+			default:
+				reader.SkipIgnorable();
+				break;
+			}
+		});
+		for (int i = 0; i < sheetCount; i++)
+		{
+			using (StyleElementReader sheetReader = package.OpenRequiredRelatedReader(package.WorkbookPart, relationshipIds[i], out SpreadsheetGear.IO.Packaging.IPackagePart part))
+			{
+				if (((ISheet)sheets[i]).Type == SheetType.Chart)
+				{
+					sheets[i].readChartsheet(sheetReader);
+				}
+				else
+				{
+					sheets[i].readWorksheet(sheetReader, false, (AppVersionFlags)0);
+				}
+			}
+		}
+		if (activeTab < sheetCount)
+		{
+			windowInfo.ActiveSheet = sheets[activeTab];
+		}
 	}
 
 	/// <summary>
@@ -291,6 +466,32 @@ internal partial class 坪 : 鲴, IWorkbook
 	}
 
 	/// <summary>
+	/// The default font of comment text: the set's primary font (Tahoma 9 unless the locale gives
+	/// another face).
+	/// </summary>
+	internal FontRecord cds()
+	{
+		return commentFont ?? (commentFont = CreateFont(workbookSet.GetPrimaryFontName(), workbookSet.GetPrimaryFontSize()));
+	}
+
+	/// <summary>
+	/// The default font of form controls other than buttons: the set's secondary font (Segoe UI 8
+	/// unless the locale gives another face).
+	/// </summary>
+	internal FontRecord cdt()
+	{
+		return controlFont ?? (controlFont = CreateFont(workbookSet.GetSecondaryFontName(), workbookSet.GetSecondaryFontSize()));
+	}
+
+	/// <summary>A plain font of the given face and size (in twips), pooled.</summary>
+	private FontRecord CreateFont(string fontName, int size)
+	{
+		FontRecord font = fonts.TakeSpare();
+		font.Initialize(size, FontRecord.FontFlags.None, FontRecord.DefaultTextColor, UnderlineStyle.None, SpreadsheetGear.Themes.ThemeFont.None, 0, 0, fontName);
+		return fonts.Intern(font);
+	}
+
+	/// <summary>
 	/// The workbook's default cell format: the Normal style's font, number format, borders and
 	/// fill, with the Normal style's format as its parent (CellFormat.InitializeDefault).
 	/// </summary>
@@ -312,6 +513,24 @@ internal partial class 坪 : 鲴, IWorkbook
 	internal void 뽔(CellFormat format)
 	{
 		defaultFormat = format;
+	}
+
+	/// <summary>
+	/// A package's cell format names no style format read so far (CellFormat.Read): unless the
+	/// workbook already has its Normal style, the first style format the package gave (which files
+	/// keep for Normal) becomes it; with none read, 쀉() makes the default one.
+	/// </summary>
+	internal void 쀉(WorkbookPools tables)
+	{
+		if (normalStyle == null && tables.StyleFormatList.Count != 0)
+		{
+			CellFormat xf = tables.StyleFormatList[0];
+			if (xf.CellStyle() == null)
+			{
+				cellStyles.뽔(xf);
+			}
+			normalStyle = xf.CellStyle();
+		}
 	}
 
 	/// <summary>
@@ -432,8 +651,13 @@ internal partial class 坪 : 鲴, IWorkbook
 	/// </summary>
 	internal Worksheet 뽔(int index, SheetType type)
 	{
+		return InsertSheet(index, GetUniqueSheetName(), SpreadsheetGear.SheetVisibility.Visible, type);
+	}
+
+	private Worksheet InsertSheet(int index, string sheetName, SpreadsheetGear.SheetVisibility visibility, SheetType type)
+	{
 		Worksheet sheet = new Worksheet(this, index);
-		sheet.Initialize(GetUniqueSheetName(), SpreadsheetGear.SheetVisibility.Visible);
+		sheet.Initialize(sheetName, visibility);
 		sheet.ChangeSheetType(type);
 		if (sheetCount == sheets.Length)
 		{
@@ -530,6 +754,144 @@ internal partial class 坪 : 鲴, IWorkbook
 	internal void WriteCustomProperties(XmlPartWriter writer)
 	{
 		ㄼ().Write(writer);
+	}
+
+	/// <summary>
+	/// The theme part: the workbook theme's twelve colours and its major and minor fonts. The
+	/// format scheme, which the part must hold and the theme does not keep, is the plainest one
+	/// (three fills, lines and effects of the placeholder colour).
+	/// </summary>
+	internal void WriteTheme(XmlPartWriter writer)
+	{
+		string ns = OpenXmlPackage.DrawingNamespace;
+		ColorSchemeMapper theme = GetThemeInternal();
+		System.Xml.XmlWriter xmlWriter = writer.GetXmlWriter();
+		xmlWriter.WriteStartElement("a", "theme", ns);
+		xmlWriter.WriteAttributeString("name", "Office Theme");
+		xmlWriter.WriteStartElement("a", "themeElements", ns);
+		xmlWriter.WriteStartElement("a", "clrScheme", ns);
+		xmlWriter.WriteAttributeString("name", "Office");
+		string[] colorNames = { "dk1", "lt1", "dk2", "lt2", "accent1", "accent2", "accent3", "accent4", "accent5", "accent6", "hlink", "folHlink" };
+		for (int i = 0; i < colorNames.Length; i++)
+		{
+			Color rgb = theme.뽔((SpreadsheetGear.Themes.ColorSchemeIndex)i).RGB;
+			xmlWriter.WriteStartElement("a", colorNames[i], ns);
+			xmlWriter.WriteStartElement("a", "srgbClr", ns);
+			xmlWriter.WriteAttributeString("val", rgb.R.ToString("X2") + rgb.G.ToString("X2") + rgb.B.ToString("X2"));
+			xmlWriter.WriteEndElement();
+			xmlWriter.WriteEndElement();
+		}
+		xmlWriter.WriteEndElement();
+		xmlWriter.WriteStartElement("a", "fontScheme", ns);
+		xmlWriter.WriteAttributeString("name", "Office");
+		foreach (SpreadsheetGear.Themes.ThemeFont font in new[] { SpreadsheetGear.Themes.ThemeFont.Major, SpreadsheetGear.Themes.ThemeFont.Minor })
+		{
+			xmlWriter.WriteStartElement("a", font == SpreadsheetGear.Themes.ThemeFont.Major ? "majorFont" : "minorFont", ns);
+			foreach (string script in new[] { "latin", "ea", "cs" })
+			{
+				xmlWriter.WriteStartElement("a", script, ns);
+				xmlWriter.WriteAttributeString("typeface", script == "latin" ? theme.GetFontName(font) : "");
+				xmlWriter.WriteEndElement();
+			}
+			xmlWriter.WriteEndElement();
+		}
+		xmlWriter.WriteEndElement();
+		xmlWriter.WriteStartElement("a", "fmtScheme", ns);
+		xmlWriter.WriteAttributeString("name", "Office");
+		foreach (string list in new[] { "fillStyleLst", "lnStyleLst", "effectStyleLst", "bgFillStyleLst" })
+		{
+			xmlWriter.WriteStartElement("a", list, ns);
+			for (int i = 0; i < 3; i++)
+			{
+				if (list == "effectStyleLst")
+				{
+					xmlWriter.WriteStartElement("a", "effectStyle", ns);
+					xmlWriter.WriteStartElement("a", "effectLst", ns);
+					xmlWriter.WriteEndElement();
+					xmlWriter.WriteEndElement();
+					continue;
+				}
+				if (list == "lnStyleLst")
+				{
+					xmlWriter.WriteStartElement("a", "ln", ns);
+					xmlWriter.WriteAttributeString("w", "9525");
+				}
+				xmlWriter.WriteStartElement("a", "solidFill", ns);
+				xmlWriter.WriteStartElement("a", "schemeClr", ns);
+				xmlWriter.WriteAttributeString("val", "phClr");
+				xmlWriter.WriteEndElement();
+				xmlWriter.WriteEndElement();
+				if (list == "lnStyleLst")
+				{
+					xmlWriter.WriteEndElement();
+				}
+			}
+			xmlWriter.WriteEndElement();
+		}
+		xmlWriter.WriteEndElement();
+		xmlWriter.WriteEndElement();
+		xmlWriter.WriteEndElement();
+	}
+
+	/// <summary>
+	/// The styleSheet part. Every pool numbers its items anew in the order written: the Normal
+	/// style's format and the default cell format first, fill 0 none and fill 1 gray125 (the two
+	/// fills a package reserves), then the fonts, fills and borders as the formats use them; the
+	/// sheets' parts, written later, take these numbers.
+	/// </summary>
+	internal void WriteStyles(XmlPartWriter writer)
+	{
+		fonts.ResetIndexes();
+		fills.ResetIndexes();
+		borders.ResetIndexes();
+		styleFormats.ResetIndexes();
+		cellFormats.ResetIndexes();
+		differentialFormats.ResetIndexes();
+		System.Collections.Generic.List<CellFormat> styleList = new System.Collections.Generic.List<CellFormat>();
+		System.Collections.Generic.List<CellFormat> cellList = new System.Collections.Generic.List<CellFormat>();
+		((SharedItem<CellFormat, CellFormat.CellFormatCollection>)쀉().쑇()).CollectUnindexed(styleList);
+		styleFormats.ForEachUnordered(delegate (CellFormat xf)
+		{
+			((SharedItem<CellFormat, CellFormat.CellFormatCollection>)xf).CollectUnindexed(styleList);
+		});
+		((SharedItem<CellFormat, CellFormat.CellFormatCollection>)뽔()).CollectUnindexed(cellList);
+		cellFormats.ForEachUnordered(delegate (CellFormat xf)
+		{
+			((SharedItem<CellFormat, CellFormat.CellFormatCollection>)xf).CollectUnindexed(cellList);
+		});
+		foreach (CellFormat xf in cellList)
+		{
+			((SharedItem<CellFormat, CellFormat.CellFormatCollection>)xf.CellStyleXf()).CollectUnindexed(styleList);
+		}
+		System.Collections.Generic.List<FontRecord> fontList = new System.Collections.Generic.List<FontRecord>();
+		System.Collections.Generic.List<Fill> fillList = new System.Collections.Generic.List<Fill>();
+		System.Collections.Generic.List<忦> borderList = new System.Collections.Generic.List<忦>();
+		((SharedItem<Fill, Fill.FillCollection>)fills.CreateEmpty()).CollectUnindexed(fillList);
+		((SharedItem<Fill, Fill.FillCollection>)fills.Create(Pattern.Gray16, default(毫), default(毫))).CollectUnindexed(fillList);
+		foreach (System.Collections.Generic.List<CellFormat> list in new[] { styleList, cellList })
+		{
+			foreach (CellFormat xf in list)
+			{
+				((SharedItem<FontRecord, FontRecord.FontTable>)xf.Font()).CollectUnindexed(fontList);
+				((SharedItem<Fill, Fill.FillCollection>)xf.Fill()).CollectUnindexed(fillList);
+				((SharedItem<忦, 忦.BorderCollection>)xf.Borders()).CollectUnindexed(borderList);
+			}
+		}
+		System.Collections.Generic.List<潴> differentialList = new System.Collections.Generic.List<潴>();
+		differentialFormats.ForEachUnordered(delegate (潴 format)
+		{
+			((SharedItem<潴, 潴.DifferentialFormatCollection>)format).CollectUnindexed(differentialList);
+		});
+		System.Xml.XmlWriter xmlWriter = writer.GetXmlWriter();
+		xmlWriter.WriteStartElement("styleSheet", OpenXmlPackage.WorksheetNamespace);
+		numberFormats.WriteXml(writer);
+		fonts.WriteFontTable(writer, fontList);
+		fills.Write(writer, fillList);
+		borders.뽔(writer, borderList);
+		styleFormats.Write(writer, styleList);
+		cellFormats.Write(writer, cellList);
+		differentialFormats.뽔(writer, differentialList);
+		xmlWriter.WriteEndElement();
 	}
 
 	/// <summary>

@@ -575,7 +575,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				bool hasMerges = worksheet.HasMergedCells(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 				if (this.IsColumnRange())
 				{
-					worksheet.AdjustArea(ref rect, RuleComparer.AreaOperation.AutoFitColumns);
+					worksheet.ApplyAreaOperation(ref rect, RuleComparer.AreaOperation.AutoFitColumns);
 					// keepMask -105 clears flag bits 8, 32 and 64, and setMask 96 then sets bits
 					// 32 and 64. This records the column width as auto-fitted.
 					int keepMask = -105;
@@ -603,7 +603,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								}
 								break;
 							}
-							CellFormat format = worksheet.GetCellFormat(row, i);
+							CellFormat format = worksheet.GetFormat(row, i);
 							// Merged cells and center-across-selection cells span more than one
 							// column, so they add nothing to this column's width.
 							if (!hasMerges || !worksheet.IsMerged(row, i))
@@ -611,7 +611,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								if (format.HorizontalAlignment() != SpreadsheetGear.HAlign.CenterAcrossSelection)
 								{
 									cursor.MoveTo(cells, row);
-									if (format.WrapText() && cursor.Kind != CellColumn.CellKind.Empty && cells.GetAlignmentKind(ref cursor) == CellAlignmentKind.Text)
+									if (format.WrapText() && cursor.Kind != CellColumn.CellKind.Empty && cells.GetAlignment(ref cursor) == CellAlignmentKind.Text)
 									{
 										int orientation = format.Orientation();
 										bool vertical = TextRotation.GetAngle(orientation) == 90;

@@ -473,10 +473,10 @@ internal partial class Worksheet
             DataTable table = new DataTable();
             GridRect rect = 삾(areaIndex);
             int row = rect.MinRow;
-            worksheet.AdjustArea(ref rect, RuleComparer.AreaOperation.ClampToUsed);
+            worksheet.ApplyAreaOperation(ref rect, RuleComparer.AreaOperation.ClampToUsed);
             if ((flags & GetDataFlags.NoColumnHeaders) == 0) {
                 for (int col = rect.MinColumn; col <= rect.MaxColumn; col++) {
-                    String name = worksheet.GetText(row, col, DisplayMode.Formatted);
+                    String name = worksheet.GetDisplayText(row, col, DisplayMode.Formatted);
                     table.Columns.Add(name);
                 }
                 row++;
@@ -507,7 +507,7 @@ internal partial class Worksheet
                 String[] values = new String[rect.ColumnCount];
                 for (; row <= rect.MaxRow; row++) {
                     for (int col = rect.MinColumn; col <= rect.MaxColumn; col++)
-                        values[col - rect.MinColumn] = worksheet.GetText(row, col, DisplayMode.Formatted);
+                        values[col - rect.MinColumn] = worksheet.GetDisplayText(row, col, DisplayMode.Formatted);
                     table.Rows.Add(values);
                 }
             }
@@ -563,9 +563,9 @@ internal partial class Worksheet
             int index = 0;
             do {
                 GridRect rect = 삾(index);
-                worksheet.RemoveMerges(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+                worksheet.ClearMergedCells(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
                 if (merge) {
-                    worksheet.cellStore.AddMergedArea(rect);
+                    worksheet.MergeCells(rect);
                     if (rect.RowCount > 1 || rect.ColumnCount > 1) {
                         if (rect.RowCount > 1) {
                             worksheet.ClearRuleArea(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn);

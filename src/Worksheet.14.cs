@@ -13,12 +13,12 @@ internal partial class Worksheet
 			/// </summary>
 			internal override GridRect[] GetAreas()
 			{
-				return 뽔;
+				return areas;
 			}
 
 			internal override int GetAreaCount()
 			{
-				return 뽔.Length;
+				return areas.Length;
 			}
 		}
 
@@ -138,7 +138,7 @@ internal partial class Worksheet
 				get
 				{
 					Refresh();
-					return color.ToColor(range.worksheet.ckd, true);
+					return color.숨(range.worksheet.ckd, true);
 				}
 				// Every collection-level setter checks editability first, then selects the four
 				// outer and two inside edges. Diagonals are left unchanged.
@@ -166,7 +166,7 @@ internal partial class Worksheet
 				get
 				{
 					Refresh();
-					return color.ToColorIndex(range.worksheet.ckd, true);
+					return color.셳(range.worksheet.ckd, true);
 				}
 				set
 				{
@@ -209,7 +209,7 @@ internal partial class Worksheet
 				get
 				{
 					Refresh();
-					return color.GetThemeColor();
+					return color.식();
 				}
 				set
 				{
@@ -226,14 +226,14 @@ internal partial class Worksheet
 				get
 				{
 					Refresh();
-					return color.GetTintAndShade();
+					return color.짯();
 				}
 				set
 				{
 					BeginEdit();
 					var format = default(BorderFormat);
 					format.SelectAll();
-					format.Set(ColorValue.FromTintAndShade(value));
+					format.Set(毫.뽔(value));
 					format.Apply(range);
 				}
 			}
@@ -287,21 +287,21 @@ internal partial class Worksheet
 			{
 				if (isLoaded)
 				{
-					if (毫.뽔(color, line.GetColor()))
+					if (毫.뽔(color, line.LineColor))
 					{
 						colorDefined = false;
 					}
-					if (lineStyle != line.GetLineStyle() || weight != line.GetWeight())
+					if (lineStyle != line.LineStyle || weight != line.Weight)
 					{
 						lineStyleDefined = (weightDefined = false);
 					}
 					return;
 				}
-				color = line.GetColor();
+				color = line.LineColor;
 				colorDefined = true;
-				lineStyle = line.GetLineStyle();
+				lineStyle = line.LineStyle;
 				lineStyleDefined = true;
-				weight = line.GetWeight();
+				weight = line.Weight;
 				weightDefined = true;
 				isLoaded = true;
 			}
@@ -473,7 +473,7 @@ internal partial class Worksheet
 				}
 			}
 
-			private sealed class Border : FormatObjectBase, IBorder
+			private sealed class Border : 聬, IBorder
 			{
 				internal bool hasValue;
 
@@ -505,7 +505,7 @@ internal partial class Worksheet
 					get
 					{
 						Refresh();
-						return color.ToColor(borders.range.worksheet.ckd, true);
+						return color.숨(borders.range.worksheet.ckd, true);
 					}
 					set
 					{
@@ -531,7 +531,7 @@ internal partial class Worksheet
 					get
 					{
 						Refresh();
-						return color.ToColorIndex(borders.range.worksheet.ckd, true);
+						return color.셳(borders.range.worksheet.ckd, true);
 					}
 					set
 					{
@@ -574,7 +574,7 @@ internal partial class Worksheet
 					get
 					{
 						Refresh();
-						return color.GetThemeColor();
+						return color.식();
 					}
 					set
 					{
@@ -591,14 +591,14 @@ internal partial class Worksheet
 					get
 					{
 						Refresh();
-						return color.GetTintAndShade();
+						return color.짯();
 					}
 					set
 					{
 						BeginEdit();
 						var format = default(BorderFormat);
 						format.Select(index);
-						format.Set(ColorValue.FromTintAndShade(value));
+						format.Set(毫.뽔(value));
 						format.Apply(borders.range);
 					}
 				}
@@ -639,21 +639,21 @@ internal partial class Worksheet
 				{
 					if (hasValue)
 					{
-						if (毫.뽔(color, line.GetColor()))
+						if (毫.뽔(color, line.LineColor))
 						{
 							colorDefined = false;
 						}
-						if (lineStyle != line.GetLineStyle() || weight != line.GetWeight())
+						if (lineStyle != line.LineStyle || weight != line.Weight)
 						{
 							lineStyleDefined = (weightDefined = false);
 						}
 						return;
 					}
-					color = line.GetColor();
+					color = line.LineColor;
 					colorDefined = true;
-					lineStyle = line.GetLineStyle();
+					lineStyle = line.LineStyle;
 					lineStyleDefined = true;
-					weight = line.GetWeight();
+					weight = line.Weight;
 					weightDefined = true;
 					hasValue = true;
 				}
@@ -668,13 +668,13 @@ internal partial class Worksheet
 					borders.BeginEdit();
 				}
 
-				public 毫 GetColorValue()
+				毫 聬.bdt()
 				{
 					Refresh();
 					return color;
 				}
 
-				public void SetColorValue(毫 value)
+				void 聬.ょ(毫 value)
 				{
 					BeginEdit();
 					var format = default(BorderFormat);
@@ -889,22 +889,22 @@ internal partial class Worksheet
 					// existing theme colour.
 					if (themeColorSet)
 					{
-						color = 毫.뽔(themeColor, edge.GetColor().GetTint());
+						color = 毫.뽔(themeColor, edge.LineColor.줺());
 					}
 					else if (tintSet)
 					{
-						color = 毫.뽔(edge.GetColor().GetThemeColor(), tint);
+						color = 毫.뽔(edge.LineColor.식(), tint);
 					}
-					edge.SetColor(color);
+					edge.LineColor = color;
 					// An empty colour turns the line off. A colour on an edge with no line gives
 					// it a Thin line, so the colour shows.
-					if (color.IsEmpty())
+					if (color.쓼())
 					{
-						edge.SetKind(LineKind.None);
+						edge.Style = 幼.뽔;
 					}
-					else if (edge.GetKind() == 0)
+					else if (edge.Style == 幼.뽔)
 					{
-						edge.SetKind(LineKind.Thin);
+						edge.Style = 幼.쀉;
 					}
 				}
 				else
@@ -914,15 +914,15 @@ internal partial class Worksheet
 					// and no line clears the edge entirely.
 					if (lineStyleSet)
 					{
-						edge.SetKind(BorderLine.ToKind(lineStyle, edge.GetWeight()));
+						edge.Style = BorderLine.FromLineStyle(lineStyle, edge.Weight);
 					}
 					else
 					{
-						edge.SetKind(BorderLine.ToKind(weight, edge.GetLineStyle()));
+						edge.Style = BorderLine.FromBorderWeight(weight, edge.LineStyle);
 					}
-					if (edge.GetKind() != 0)
+					if (edge.Style != 幼.뽔)
 					{
-						if (edge.GetColor().IsEmpty())
+						if (edge.LineColor.쓼())
 						{
 							edge.ResetColor();
 						}
@@ -932,7 +932,7 @@ internal partial class Worksheet
 						edge.Clear();
 					}
 				}
-				return !previous.SameAs(ref edge);
+				return !previous.IsSameAs(ref edge);
 			}
 
 			private void ApplyEdge(ref CellCursor cursor, BordersIndex index)
@@ -942,7 +942,7 @@ internal partial class Worksheet
 				{
 					CellFormat cell = cursor.GetEditableCell();
 					cell.SetBorder(index, edge);
-					cell.SetModified(true);
+					cell.SetApplyBorder(true);
 				}
 			}
 		}
@@ -1120,19 +1120,19 @@ internal partial class Worksheet
 			/// </summary>
 			internal bool TryLoadTextCell()
 			{
-				ItemRef item = default(ItemRef);
+				CellColumn.ItemRef item = default(CellColumn.ItemRef);
 				Worksheet sheet = source.ㄼ().worksheet;
-				if (!((戅)sheet).TryGetItem(column, row, ref item))
+				if (!((戅)sheet).븹(column, row, ref item))
 				{
 					return false;
 				}
-				int index = item.GetIndex();
-				if (!item.GetEntries()[index].IsText())
+				int index = item.식();
+				if (!item.쎒()[index].HasFormulas)
 				{
 					return false;
 				}
 				CellRange cell = new CellRange(sheet, column, row);
-				CellFormatAccess.CharacterRange characters = (CellFormatAccess.CharacterRange)cell.GetCharacters(0, item.GetLength());
+				CellFormatAccess.CharacterRange characters = (CellFormatAccess.CharacterRange)cell.GetCharacters(0, item.삾());
 				textRunReader = new CellFormatAccess.CharacterRange.FontRunEditor(characters);
 				return true;
 			}

@@ -558,13 +558,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     if (orientation == SortOrientation.Rows)
                     {
                         columnA = columnB = ((戅)ws).삾(range.MinColumn + keyIndex);
-                        cursorA.쀉(columnA, range.MinRow + first);
-                        cursorB.뽔(columnA, ref cursorA, range.MinRow + second);
+                        cursorA.Seek(columnA, range.MinRow + first);
+                        cursorB.SeekFrom(columnA, ref cursorA, range.MinRow + second);
                     }
                     else
                     {
-                        cursorA.쀉(columnA = ((戅)ws).삾(range.MinColumn + first), range.MinRow + keyIndex);
-                        cursorB.쀉(columnB = ((戅)ws).삾(range.MinColumn + second), range.MinRow + keyIndex);
+                        cursorA.Seek(columnA = ((戅)ws).삾(range.MinColumn + first), range.MinRow + keyIndex);
+                        cursorB.Seek(columnB = ((戅)ws).삾(range.MinColumn + second), range.MinRow + keyIndex);
                     }
                     // An empty cell sorts after a non-empty one whatever the key's direction,
                     // because the 1 and -1 returned here ignore KeySign. Two empty cells tie on

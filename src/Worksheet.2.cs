@@ -49,7 +49,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		// Keeps current when the two borders agree. A differing empty candidate marks the side
 		// empty; a differing non-empty one replaces current only on the first cell or when current
 		// is still empty, and otherwise the side is mixed and treated as empty.
-		if (!current.뽔(ref candidate))
+		if (!current.IsSameAs(ref candidate))
 		{
 			if (candidate.쎒())
 			{
@@ -70,10 +70,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		BorderLine[] borders = null;
 		CellFormat cell = GetFormat(top, left);
-		BorderLine leftBorder = cell.퉫().뽔(0);
-		BorderLine rightBorder = cell.퉫().뽔(1);
-		BorderLine topBorder = cell.퉫().뽔(2);
-		BorderLine bottomBorder = cell.퉫().뽔(3);
+		BorderLine leftBorder = cell.Borders().뽔(0);
+		BorderLine rightBorder = cell.Borders().뽔(1);
+		BorderLine topBorder = cell.Borders().뽔(2);
+		BorderLine bottomBorder = cell.Borders().뽔(3);
 		bool leftEmpty = leftBorder.쎒();
 		bool topEmpty = topBorder.쎒();
 		bool rightEmpty = false;
@@ -82,19 +82,19 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		for (int col = left; col <= right; col++)
 		{
 			cell = GetFormat(top, col);
-			MergeBorder(ref topBorder, cell.퉫().뽔(2), ref topEmpty, col == left);
+			MergeBorder(ref topBorder, cell.Borders().뽔(2), ref topEmpty, col == left);
 			if (top != bottom)
 			{
 				cell = GetFormat(bottom, col);
 			}
-			MergeBorder(ref bottomBorder, cell.퉫().뽔(3), ref bottomEmpty, col == left);
+			MergeBorder(ref bottomBorder, cell.Borders().뽔(3), ref bottomEmpty, col == left);
 		}
 		int row = top;
 		while (row <= bottom)
 		{
 			int blockEnd;
 			CellFormat edge = 뽔(row, bottom, left, out blockEnd);
-			MergeBorder(ref leftBorder, edge.퉫().뽔(0), ref leftEmpty, row == top);
+			MergeBorder(ref leftBorder, edge.Borders().뽔(0), ref leftEmpty, row == top);
 			if (left != right)
 			{
 				int rightEnd;
@@ -106,7 +106,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					blockEnd = rightEnd;
 				}
 			}
-			MergeBorder(ref rightBorder, edge.퉫().뽔(1), ref rightEmpty, row == top);
+			MergeBorder(ref rightBorder, edge.Borders().뽔(1), ref rightEmpty, row == top);
 			// The first row is always handled alone, and when a run reaches the bottom the row
 			// just before the bottom is stepped one at a time, so the bottom row gets its own pass
 			// and its bottom edge is checked separately.
@@ -160,7 +160,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			do
 			{
 				cell = GetFormat(top, left);
-				cell.퉫().얱();
+				cell.Borders().얱();
 				int runEnd;
 				CellFormat existing = 뽔(current, bottom, col, out runEnd);
 				// Mirrors the row stepping of the edge scan: the top row is written alone and the
@@ -176,7 +176,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				CellFormat updated = cell;
 				// When every outline side is empty and the cell has no borders to clear, the write
 				// is skipped.
-				if (!allEmpty || existing.퉫().얱() != 0)
+				if (!allEmpty || existing.Borders().얱() != 0)
 				{
 					if (borders == null)
 					{
@@ -554,8 +554,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			CellFormat cell = GetFormat(row, column);
 			Pattern pattern = cell.톶().종();
-			topBorder = cell.퉫().뽔(BordersIndex.EdgeTop);
-			leftBorder = cell.퉫().뽔(BordersIndex.EdgeLeft);
+			topBorder = cell.Borders().뽔(BordersIndex.EdgeTop);
+			leftBorder = cell.Borders().뽔(BordersIndex.EdgeLeft);
 			borderResolver.뽔(row, column, ref topBorder, ref topFlag, ref leftBorder, ref leftFlag, ref pattern, ref resolved);
 			if (hideUnderFill && pattern != 0)
 			{
@@ -566,12 +566,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			CellFormat above = GetFormat(rowAbove, column);
 			Pattern abovePattern = above.톶().종();
-			BorderLine bottomBorder = above.퉫().뽔(BordersIndex.EdgeBottom);
+			BorderLine bottomBorder = above.Borders().뽔(BordersIndex.EdgeBottom);
 			bool bottomFlag = false;
 			borderResolver.쀉(rowAbove, column, ref bottomBorder, ref bottomFlag, ref abovePattern, ref resolved);
 			// Where two cells share an edge, the neighbour's border wins only when the comparison
 			// ranks it above this cell's own border.
-			if (bottomBorder.뽔(bottomFlag, topBorder, topFlag, ckd) > 0)
+			if (bottomBorder.Compare(bottomFlag, topBorder, topFlag, ckd) > 0)
 			{
 				topBorder = bottomBorder;
 			}
@@ -584,10 +584,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			CellFormat beside = GetFormat(row, columnLeft);
 			Pattern besidePattern = beside.톶().종();
-			BorderLine rightBorder = beside.퉫().뽔(BordersIndex.EdgeRight);
+			BorderLine rightBorder = beside.Borders().뽔(BordersIndex.EdgeRight);
 			bool rightFlag = false;
 			borderResolver.뽔(row, columnLeft, ref rightBorder, ref rightFlag, ref besidePattern, ref resolved);
-			if (rightBorder.뽔(rightFlag, leftBorder, leftFlag, ckd) > 0)
+			if (rightBorder.Compare(rightFlag, leftBorder, leftFlag, ckd) > 0)
 			{
 				leftBorder = rightBorder;
 			}
@@ -596,8 +596,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				leftGrid = false;
 			}
 		}
-		topColor = ((!topBorder.셳()) ? topBorder.삾(ckd) : automaticColor);
-		leftColor = ((!leftBorder.셳()) ? leftBorder.삾(ckd) : automaticColor);
+		topColor = ((!topBorder.셳()) ? topBorder.GetColor(ckd) : automaticColor);
+		leftColor = ((!leftBorder.셳()) ? leftBorder.GetColor(ckd) : automaticColor);
 		topStyle = topBorder.쓼();
 		// With gridlines on, a side with no border draws a gridline, or a hidden style where fill
 		// hides the grid.
@@ -1111,7 +1111,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal int GetRowHeightRaw(int row)
 	{
 		// Pending row heights are refreshed for this row before they are read.
-		cjw(row, row);
+		ClearRowHeightFlags(row, row);
 		if (!this.IsRowHidden(row))
 		{
 			return columnHeights.쭙(row);
@@ -1123,7 +1123,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if (row != 1048576)
 		{
-			cjw(row, row);
+			ClearRowHeightFlags(row, row);
 			if (!this.IsRowHidden(row))
 			{
 				return metrics.TwipsToPixelsY(columnHeights.쭙(row));
@@ -1134,7 +1134,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal int GetRowsHeightPixels(RenderDevice metrics, int first, int last)
 	{
-		cjw(first, last);
+		ClearRowHeightFlags(first, last);
 		int total = 0;
 		while (true)
 		{
@@ -1166,7 +1166,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if (row != 1048576)
 		{
-			cjw(row, row);
+			ClearRowHeightFlags(row, row);
 			if (!this.IsRowHidden(row))
 			{
 				// Raw heights are stored in twentieths of a point, so 300 becomes 15 points.
@@ -1180,7 +1180,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if (row != 1048576)
 		{
-			cjw(row, row);
+			ClearRowHeightFlags(row, row);
 			return (double)columnHeights.쭙(row) / 20.0;
 		}
 		return 0.0;

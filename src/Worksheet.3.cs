@@ -194,7 +194,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		return result;
 	}
 
-	internal FontInfo GetFont(int row, int column)
+	internal FontRecord GetFont(int row, int column)
 	{
 		return GetFormat(row, column).Font();
 	}
@@ -1000,7 +1000,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	internal void Initialize(EscapedNameBuffer name, SpreadsheetGear.SheetType sheetType, SpreadsheetGear.SheetVisibility sheetVisibility, bool recalculate)
 	{
 		formatKey = new EscapedNameBuffer(ref name);
-		SetSheetType(sheetType);
+		SetSheetKind(sheetType);
 		visibility = sheetVisibility;
 		autoRecalc = recalculate;
 	}
@@ -1013,7 +1013,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void ChangeSheetType(SpreadsheetGear.SheetType sheetType)
 	{
-		SetSheetType(sheetType);
+		SetSheetKind(sheetType);
 	}
 
 	internal void AdjustShapes(int firstRow, int firstColumn, int lastRow, int lastColumn, bool shiftDown, bool shiftRight, bool notify)

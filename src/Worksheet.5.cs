@@ -281,7 +281,7 @@ internal partial class Worksheet
                     reader.ThrowCorrupt();
                   EscapedNameBuffer.NameEntry[] runs;
                   this.ckd.ᾏ().쀉(reader, ref value.dnp, out runs);
-                  int stringIndex = this.ckd.GetExternalLinksInternal().뽔(ref value.dnp, runs);
+                  int stringIndex = this.ckd.GetExternalLinksInternal().Add(ref value.dnp, runs);
                   base.뽔(row, column, stringIndex);
                 }
                 else
@@ -392,7 +392,7 @@ internal partial class Worksheet
                           columnCells.SetError(row, value.큌(), true);
                           break;
                         case CellState.String:
-                          int textIndex = this.ckd.GetExternalLinksInternal().뽔(ref value.dnp);
+                          int textIndex = this.ckd.GetExternalLinksInternal().Add(ref value.dnp);
                           base.뽔(row, column, textIndex);
                           break;
                         default:
@@ -457,7 +457,7 @@ internal partial class Worksheet
         runs = trimmed;
       }
     }
-    int stringIndex = this.ckd.GetExternalLinksInternal().뽔(ref text, runs);
+    int stringIndex = this.ckd.GetExternalLinksInternal().Add(ref text, runs);
     base.뽔(row, column, stringIndex);
   }
 
@@ -623,7 +623,7 @@ internal partial class Worksheet
       {
         if (quoted)
           text.쎒(0);
-        base.뽔(row, column, this.ckd.GetExternalLinksInternal().뽔(ref text));
+        base.뽔(row, column, this.ckd.GetExternalLinksInternal().Add(ref text));
         setTextFlag = markAsText;
       }
       else if (cursor.Remaining > 1 && cursor.Skip('='))
@@ -680,7 +680,7 @@ internal partial class Worksheet
         }
         if (!handled)
         {
-          base.뽔(row, column, this.ckd.GetExternalLinksInternal().뽔(ref text));
+          base.뽔(row, column, this.ckd.GetExternalLinksInternal().Add(ref text));
           setTextFlag = markAsText;
         }
       }
@@ -783,7 +783,7 @@ internal partial class Worksheet
 
   internal void ResetCells(int firstRow, int firstColumn, int lastRow, int lastColumn)
   {
-    this.cjq();
+    this.getSuspended();
     CellColumn[] columns = this.ckf;
     if (lastColumn > columns.Length - 1)
       lastColumn = columns.Length - 1;
@@ -902,7 +902,7 @@ internal partial class Worksheet
   internal void SetString(int row, int column, string text)
   {
     this.ckb.formulaBuffer.숨(text);
-    base.뽔(row, column, this.ckd.GetExternalLinksInternal().뽔(ref this.ckb.formulaBuffer));
+    base.뽔(row, column, this.ckd.GetExternalLinksInternal().Add(ref this.ckb.formulaBuffer));
     this.MarkColumnChanged(column, false);
   }
 

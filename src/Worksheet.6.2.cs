@@ -168,14 +168,14 @@ partial class Worksheet
             this.cellIndex = index;
             // Flag bit 2 comes from the sheet setting that is current when the slot is
             // initialised.
-            this.flags = (byte)(sheet.cjq() ? 2 : 0);
+            this.flags = (byte)(sheet.getSuspended() ? 2 : 0);
             this.complexFlag = 0;
         }
 
         internal void CopyFrom(Worksheet sheet, int index, ref double value, Worksheet source, ref Worksheet.ArrayGuard other, ref double otherValue)
         {
             this.cellIndex = index;
-            this.flags = (byte)(sheet.cjq() ? 2 : 0);
+            this.flags = (byte)(sheet.getSuspended() ? 2 : 0);
             switch (other.식())
             {
             case CellAlignmentKind.None:
@@ -209,7 +209,7 @@ partial class Worksheet
             this.cellIndex = engine.sheetRegistry.Allocate();
             engine.GetChains()[this.cellIndex].뽔(owner, row, row, row - 1, formula);
             value = 0.0;
-            this.flags = (byte)(owner.Context.cjq() ? 2 : 0);
+            this.flags = (byte)(owner.Context.getSuspended() ? 2 : 0);
             this.complexFlag = 0;
         }
 

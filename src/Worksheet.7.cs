@@ -281,7 +281,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								if (cursor.Kind != CellColumn.CellKind.Formula)
 								{
 									output.뽔("<v>");
-									writer.WriteToStream((uint)writer.GetPackageWriter().쀉(cells.IntValues.btl[cursor.Column]));
+									writer.WriteToStream((uint)writer.GetPackageWriter().쀉(cells.IntValues.Items[cursor.Column]));
 									output.뽔("</v>");
 								}
 								else if (value.dnp.찎() != 0)
@@ -709,7 +709,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		if (chartDrawing != null)
 		{
 			drawingBusy = true;
-			bool visible = ckd.get_DisplayDrawingObjects() != SpreadsheetGear.DisplayDrawingObjects.Hide;
+			bool visible = ckd.DisplayDrawingObjects != SpreadsheetGear.DisplayDrawingObjects.Hide;
 			chartDrawing.뽔(renderer, options, visible, ref visibleRange, ref clipRange);
 			drawingBusy = false;
 		}

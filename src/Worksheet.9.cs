@@ -93,7 +93,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal void 뽔()
 		{
-			this.areas.뽔(this);
+			this.areas.Sort(this);
 			GridRect[] cells = this.areas.Storage;
 			int count = this.areas.Count;
 			int previous = 0;
@@ -530,10 +530,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// when both the operation and 왦 carry one of these bits.
 			if (((ushort)A_4 & (ushort)this.왦 & 385) != 0)
 			{
-				A_0 = this.sheet.쟐(A_0);
-				A_1 = this.sheet.윛(A_1);
-				A_2 = this.sheet.왦(A_2);
-				A_3 = this.sheet.얱(A_3);
+				A_0 = this.sheet.VisibleRowBefore(A_0);
+				A_1 = this.sheet.VisibleColumnBefore(A_1);
+				A_2 = this.sheet.VisibleRowAfter(A_2);
+				A_3 = this.sheet.VisibleColumnAfter(A_3);
 			}
 			this.state.entries = this.뽔(A_0, A_1, A_2, A_3, A_4, out this.state.숨);
 			if (this.state.entries != null)

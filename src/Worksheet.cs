@@ -1418,13 +1418,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	private void SetTextCell(int row, int column, ref EscapedNameBuffer text)
 	{
-		base.뽔(row, column, ckd.GetExternalLinksInternal().뽔(ref text));
+		base.뽔(row, column, ckd.GetExternalLinksInternal().Add(ref text));
 	}
 
 	void IValues.SetText(int row, int column, StringBuilder text)
 	{
 		ckb.formulaBuffer.삾(text);
-		base.뽔(row, column, ckd.GetExternalLinksInternal().뽔(ref ckb.formulaBuffer));
+		base.뽔(row, column, ckd.GetExternalLinksInternal().Add(ref ckb.formulaBuffer));
 		MarkColumnChanged(column, false);
 		OnCellChanged(row, column, false);
 	}

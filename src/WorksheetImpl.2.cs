@@ -39,7 +39,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         ChartSheetContext context = new ChartSheetContext();
         context.element = reader;
         context.sheet = this;
-        뽔(SpreadsheetGear.SheetType.Chart);
+        SetSheetKind(SpreadsheetGear.SheetType.Chart);
         context.element.ReadDescendants("chartsheet", OpenXmlPackage.WorksheetNamespace, new SimpleCallback(context.ReadElement));
         context.element.GetPackage().PopShapeRegistry((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
     }
@@ -58,8 +58,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         this.writeChartSheetViews(writer);
         this.writeChartProtection(writer);
         this.writePageMargins(writer);
-        this.objectsHost().뽔(writer, null, true);
-        this.objectsHost().뽔(writer, null);
+        this.objectsHost().WritePageSetup(writer, null, true);
+        this.objectsHost().WriteHeaderFooter(writer, null);
         this.writeDrawing(writer);
         this.쪤().뽔(writer);
         xmlWriter.WriteEndElement();
@@ -147,15 +147,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         this.writeProtection(writer);
         this.writeAutoFilter(writer);
         this.writeMergeCells(writer);
-        this.borderResolver.뽔(writer);
+        this.borderResolver.Write(writer);
         this.comments.뽔(writer);
         this.cellRules.뽔(writer);
-        this.objectsHost().뽔(writer);
+        this.objectsHost().WritePrintOptions(writer);
         this.writePageMargins(writer);
-        this.objectsHost().뽔(writer, null, false);
-        this.objectsHost().뽔(writer, null);
-        this.horizontalBreaks.뽔(writer, true);
-        this.dataValidations.뽔(writer, false);
+        this.objectsHost().WritePageSetup(writer, null, false);
+        this.objectsHost().WriteHeaderFooter(writer, null);
+        this.horizontalBreaks.WriteXml(writer, true);
+        this.dataValidations.WriteXml(writer, false);
         this.writeDrawing(writer);
         this.writeLegacyDrawing(writer);
         this.writeLegacyDrawingHF(writer);
@@ -220,7 +220,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         bool hasTabColor = !(this.tabColor.쓼() || this.tabColor.윛());
         // Outline properties are written when Expanded is set, or when any of the other three
         // flags is false.
-        bool writeOutline = this.dirtyState.Expanded || !(this.dirtyState.SummaryBelow && this.dirtyState.ApplyStyles && this.activeSelection.찎());
+        bool writeOutline = this.dirtyState.Expanded || !(this.dirtyState.SummaryBelow && this.dirtyState.ApplyStyles && this.activeSelection.GetDisplayOutline());
         bool writePageSetUp = !this.autoCalc || this.objectsHost().FitToPagesEnabled;
         // sheetPr is emitted only when at least one child or attribute is needed. The codeName
         // test repeats the inner one, so a code name alone still opens the element.
@@ -286,7 +286,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         writer.WriteTrueAttribute("applyStyles", this.dirtyState.Expanded);
         writer.WriteFalseAttribute("summaryBelow", this.dirtyState.SummaryBelow);
         writer.WriteFalseAttribute("summaryRight", this.dirtyState.ApplyStyles);
-        writer.WriteFalseAttribute("showOutlineSymbols", this.activeSelection.찎());
+        writer.WriteFalseAttribute("showOutlineSymbols", this.activeSelection.GetDisplayOutline());
         writer.WriteEndElement();
     }
 
@@ -310,11 +310,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         {
             if (context.selectUnlockedCells)
             {
-                뽔(SpreadsheetGear.EnableSelection.UnlockedCells);
+                setEnableSelection(SpreadsheetGear.EnableSelection.UnlockedCells);
             }
             else
             {
-                뽔(SpreadsheetGear.EnableSelection.NoSelection);
+                setEnableSelection(SpreadsheetGear.EnableSelection.NoSelection);
             }
         }
         this.autoFilter2 = ProtectionPassword.Create(this.ckb, context.algorithmName, context.hashValue, context.saltValue, context.spinCount, context.passwordHash);
@@ -334,16 +334,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             this.autoFilter2.뽔(writer, false);
         }
         // Chart sheets use "content" where worksheets use "sheet", and never write "scenarios".
-        bool isChart = this.식() == SpreadsheetGear.SheetType.Chart;
+        bool isChart = this.GetSheetKind() == SpreadsheetGear.SheetType.Chart;
         if (this.㞙())
         {
             writer.WriteBoolAttribute(isChart ? "content" : "sheet", true);
         }
-        if (this.㘯())
+        if (this.GetProtectDrawingObjects())
         {
             writer.WriteBoolAttribute("objects", true);
         }
-        if (!isChart && this.㕺())
+        if (!isChart && this.GetProtectScenarios())
         {
             writer.WriteBoolAttribute("scenarios", true);
         }
@@ -420,7 +420,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         if (this.autoFilter != null)
         {
-            this.autoFilter.뽔(writer);
+            this.autoFilter.WriteXml(writer);
         }
     }
 
@@ -455,15 +455,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
         writer.WriteStartElement("pageMargins");
         writer.WriteNumberAttribute("left", this.objectsHost().LeftMarginInches);
-        writer.WriteNumberAttribute("right", this.objectsHost().컢);
-        writer.WriteNumberAttribute("top", this.objectsHost().쾗);
+        writer.WriteNumberAttribute("right", this.objectsHost().RightMarginInches);
+        writer.WriteNumberAttribute("top", this.objectsHost().TopMarginInches);
         writer.WriteNumberAttribute("bottom", this.objectsHost().BottomMarginInches);
         writer.WriteNumberAttribute("header", this.objectsHost().HeaderMarginInches);
         writer.WriteNumberAttribute("footer", this.objectsHost().FooterMarginInches);
         writer.WriteEndElement();
     }
 
-    private void readCols(StyleElementReader reader)
+    private void readDrawing(StyleElementReader reader)
     {
         ColsContext context = new ColsContext();
         context.element = reader;
@@ -486,7 +486,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         }
     }
 
-    private void readDrawing(StyleElementReader reader)
+    private void readLegacyDrawing(StyleElementReader reader)
     {
         DrawingContext context = new DrawingContext();
         context.element = reader;
@@ -521,7 +521,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         }
     }
 
-    private void readControls(StyleElementReader reader)
+    private void readLegacyDrawingHF(StyleElementReader reader)
     {
         ControlReader context = new ControlReader();
         context.element = reader;
@@ -586,7 +586,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         writer.WriteStartElement("sheetViews");
         for (int i = 0; i < this.listeners.얱(); i++)
         {
-            this.listeners.식(i).쀉(writer, this);
+            this.listeners.식(i).WriteSheetView(writer, this);
         }
         writer.WriteEndElement();
     }
@@ -631,11 +631,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         int level;
         // Stored levels are one above the written value. A stored 3 writes outlineLevelRow 2, and
         // 0 writes nothing.
-        if ((level = this.dirtyState.숨()) != 0)
+        if ((level = this.dirtyState.RowLevels) != 0)
         {
             writer.WriteIntAttribute("outlineLevelRow", level - 1);
         }
-        if ((level = this.dirtyState.식()) != 0)
+        if ((level = this.dirtyState.ColumnLevels) != 0)
         {
             writer.WriteIntAttribute("outlineLevelCol", level - 1);
         }

@@ -184,7 +184,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			private System.Collections.Generic.List<int> indices;
 			private System.Collections.Generic.List<double> values;
 			private NumberFormat format;
-			private DateParts startDate;
+			private 浕 startDate;
 			private double timeFraction;
 			private int week;
 			private int weekday;
@@ -540,7 +540,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							double value = this.NextValue();
 							if (!MathUtil.IsNormalOrZero(ref value))
 							{
-								((戅) this.Worksheet).SetError(row, column, SpreadsheetGear.ValueError.Num);
+								((戅) this.Worksheet).뽔(row, column, SpreadsheetGear.ValueError.Num);
 								break;
 							}
 
@@ -551,7 +551,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								return false;
 							}
 
-							((戅) this.Worksheet).SetNumber(row, column, value, true);
+							((戅) this.Worksheet).쀉(row, column, value, true);
 							break;
 						}
 						case SeriesState.TextList:
@@ -597,7 +597,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								}
 							}
 
-							this.Worksheet.SetText(row, column, ref buffers.formulaBuffer);
+							this.Worksheet.SetTextCell(row, column, ref buffers.formulaBuffer);
 							break;
 						}
 						default:
@@ -634,8 +634,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							}
 
 							buffers.formulaBuffer.Append(ref this.template, this.numberPosition, this.template.Length() - this.numberPosition);
-							this.Worksheet.SetText(row, column, ref buffers.formulaBuffer);
-							if (this.Worksheet.GetFormat(sourceRow, sourceColumn).HasQuotePrefix())
+							this.Worksheet.SetTextCell(row, column, ref buffers.formulaBuffer);
+							if (this.Worksheet.GetFormat(sourceRow, sourceColumn).QuotePrefix())
 							{
 								this.Worksheet.SetQuotePrefix(row, column, true);
 							}
@@ -648,11 +648,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// first source style through the segment format.
 					if (executor.type == 0)
 					{
-						this.Worksheet.SetStyle(row, column, this.Worksheet.GetFormat(sourceRow, sourceColumn));
+						this.Worksheet.SetCellFormat(row, column, this.Worksheet.GetFormat(sourceRow, sourceColumn));
 					}
 					else
 					{
-						this.Worksheet.ApplyStyle(row, column, this.Worksheet.GetFormat(formatRow, formatColumn), this.format);
+						this.Worksheet.SetCellNumberFormat(row, column, this.Worksheet.GetFormat(formatRow, formatColumn), this.format);
 					}
 
 					// The style source cycles through the segment in the fill direction.
@@ -712,7 +712,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							case SpreadsheetGear.DataSeriesType.AutoFill:
 							{
-								if (this.format.IsDateTime())
+								if (this.format.IsDateOrTime())
 								{
 									if (this.format.IsTime())
 									{
@@ -739,7 +739,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 							case SpreadsheetGear.DataSeriesType.Chronological:
 							{
-								this.startDate.Set(this.intercept, this.Worksheet.ckd.Date1904);
+								this.startDate.숨(this.intercept, this.Worksheet.ckd.Date1904);
 								switch (executor.dateUnit)
 								{
 									case SpreadsheetGear.DataSeriesDate.Day:
@@ -765,7 +765,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 									case SpreadsheetGear.DataSeriesDate.Weekday:
 									{
-										if ((0 <= this.intercept && 1 > this.intercept) || DateParts.IsValidDate(this.intercept
+										if ((0 <= this.intercept && 1 > this.intercept) || 浕.삾(this.intercept
 												, this.Worksheet.ckd.Date1904))
 										{
 											// The offset is added before dividing by 7 and taken
@@ -828,14 +828,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					else
 					{
-						if (!executor.trend && this.format.IsDateTime())
+						if (!executor.trend && this.format.IsDateOrTime())
 						{
 							bool date1904 = this.Worksheet.ckd.Date1904;
-							this.startDate.Set(this.values[0], date1904);
-							DateParts next = default(DateParts);
-							next.Set(this.values[1], date1904);
+							this.startDate.숨(this.values[0], date1904);
+							浕 next = default(浕);
+							next.숨(this.values[1], date1904);
 							int monthStep = 0;
-							int dayDifference = next.Day() - this.startDate.Day();
+							int dayDifference = next.쵸() - this.startDate.쵸();
 							// The end-of-month rule applies only when both of the first two dates
 							// are last days. The day difference is then treated as zero, so a
 							// month step is detected.
@@ -854,15 +854,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							for (int i = 2; i < this.values.Count; i++)
 							{
 								int previousMonth = MonthIndex(ref next);
-								int previousDay = next.Day();
+								int previousDay = next.쵸();
 								double previousTime = next.TimeOfDay();
-								next.Set(this.values[i], date1904);
+								next.숨(this.values[i], date1904);
 								if (0 != monthStep)
 								{
 									// The month step survives only if each later date keeps the
 									// same day, or the end-of-month rule, and the same month gap.
 									// Otherwise it falls back to plain numeric stepping.
-									if ((next.Day() == previousDay || (this.endOfMonth && next.IsLastDay()))
+									if ((next.쵸() == previousDay || (this.endOfMonth && next.IsLastDay()))
 										&& MonthIndex(ref next) - previousMonth == monthStep)
 									{
 										continue;
@@ -887,7 +887,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								// the linear fit below runs in months.
 								for (int i = 0; i < this.values.Count; i++)
 								{
-									next.Set(this.values[i], date1904);
+									next.숨(this.values[i], date1904);
 									this.values[i] = MonthIndex(ref next);
 								}
 
@@ -1018,10 +1018,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 
-			internal static int MonthIndex(ref DateParts A_0)
+			internal static int MonthIndex(ref 浕 A_0)
 			{
 				// Example: year 2020, month 3 gives 2020 * 12 + 3 - 1 = 24242.
-				return ((A_0.Year() * 12) + A_0.Month()) - 1;
+				return ((A_0.식() * 12) + A_0.쟐()) - 1;
 			}
 
 			internal void AddValue(double A_0)
@@ -1220,11 +1220,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				if (SeriesState.Monthly == this.state)
 				{
-					if (DateParts.IsValidDate(value, date1904))
+					if (浕.삾(value, date1904))
 					{
 						// Months are a zero-based MonthIndex, so months % 12 is a 0..11 month and
 						// ToSerial gets month + 1.
-						int day = System.Math.Max(this.startDate.Day(), 1);
+						int day = System.Math.Max(this.startDate.쵸(), 1);
 						int months = (int) System.Math.Round(value);
 						int month = months % 12;
 						int year = months / 12;
@@ -1232,17 +1232,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// date also lands on the last day.
 						if (this.endOfMonth)
 						{
-							day = DateParts.DaysInMonth(month, year);
+							day = 浕.뽔(month, year);
 						}
 
-						int serial = DateParts.ToSerial(year, month + 1, day, date1904, true);
+						int serial = 浕.뽔(year, month + 1, day, date1904, true);
 						// A day past 28 that has no valid serial in the target month is lowered
 						// until it fits. Example: the 31st plus one month steps down to 30, 29 and
 						// then 28 or 29.
 						while (serial < 0 && day > 28)
 						{
 							day--;
-							serial = DateParts.ToSerial(year, month + 1, day, date1904, true);
+							serial = 浕.뽔(year, month + 1, day, date1904, true);
 						}
 
 						if (0 <= serial)
@@ -1254,7 +1254,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return System.Double.NaN;
 				}
 
-				if (!this.format.IsDateTime())
+				if (!this.format.IsDateOrTime())
 				{
 					return MathUtil.Normalize(value);
 				}

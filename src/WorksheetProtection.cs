@@ -10,7 +10,7 @@ using SpreadsheetGear;
 internal class WorksheetProtection : IProtection
 {
   private readonly Worksheet worksheet;
-  private ProtectionFlags flags;
+  private 鸞 flags;
   internal bool IsEnabled = true;
   internal bool IsVisible = true;
 
@@ -23,21 +23,21 @@ internal class WorksheetProtection : IProtection
   /// <summary>
   /// True when at least one bit of mask is set. An empty mask gives false.
   /// </summary>
-  internal bool HasAny(ProtectionFlags mask) => ((uint) this.flags & (uint) mask) > 0U;
+  internal bool HasAny(鸞 mask) => ((uint) this.flags & (uint) mask) > 0U;
 
   /// <summary>
   /// The top bit is added to the mask, so a set top bit makes the match fail even when every bit in
   /// mask is present.
   /// </summary>
-  internal bool Matches(ProtectionFlags mask) => ((uint) this.flags & ((uint) mask | 2147483648U /*0x80000000*/)) == (uint) mask;
+  internal bool Matches(鸞 mask) => ((uint) this.flags & ((uint) mask | 2147483648U /*0x80000000*/)) == (uint) mask;
 
   /// <summary>
   /// Only the given flag's bits change. With notify true the sheet must be editable and a change
   /// event is raised.
   /// </summary>
-  internal void SetFlag(bool value, ProtectionFlags flag, bool notify)
+  internal void SetFlag(bool value, 鸞 flag, bool notify)
   {
-    this.Update((string) null, flag, value ? flag : default(ProtectionFlags), false, notify);
+    this.Update((string) null, flag, value ? flag : default(鸞), false, notify);
   }
 
   /// <summary>
@@ -64,8 +64,8 @@ internal class WorksheetProtection : IProtection
 
   internal void Update(
     string password,
-    ProtectionFlags mask,
-    ProtectionFlags value,
+    鸞 mask,
+    鸞 value,
     bool protect,
     bool notify)
   {
@@ -77,10 +77,10 @@ internal class WorksheetProtection : IProtection
       return;
     // Clears the masked bits, then ORs in value. Bits of value outside mask are kept too, so
     // callers pass value as a subset of mask.
-    this.flags = (ProtectionFlags) ((int) ((uint) this.flags & ~(uint) mask) | (int) value);
+    this.flags = (鸞) ((int) ((uint) this.flags & ~(uint) mask) | (int) value);
     // The refresh test runs on the new flags, so it also fires when NeedsRefresh was already set
     // before this call.
-    if ((this.flags & ProtectionFlags.NeedsRefresh) != 0)
+    if ((this.flags & 鸞.NeedsRefresh) != 0)
       this.worksheet.RefreshProtection();
     if (!notify)
       return;
@@ -90,9 +90,9 @@ internal class WorksheetProtection : IProtection
   /// <summary>
   /// Clears only bit 0x40000000 and keeps all others.
   /// </summary>
-  internal void ClearPending() => this.flags &= (ProtectionFlags) 3221225471U /*0xBFFFFFFF*/;
+  internal void ClearPending() => this.flags &= (鸞) 3221225471U /*0xBFFFFFFF*/;
 
-  internal void SetPending() => this.flags |= ProtectionFlags.Pending;
+  internal void SetPending() => this.flags |= 鸞.찎;
 
   /// <summary>
   /// Only ORs bits in and never clears any. A flag already set before reading stays set even if the
@@ -102,27 +102,27 @@ internal class WorksheetProtection : IProtection
   {
     uint num = stream.ReadUInt32();
     if (((int) num & 4) != 0)
-      this.flags |= ProtectionFlags.AllowFormattingCells;
+      this.flags |= 鸞.쀉;
     if (((int) num & 8) != 0)
-      this.flags |= ProtectionFlags.AllowFormattingColumns;
+      this.flags |= 鸞.삾;
     if (((int) num & 16 /*0x10*/) != 0)
-      this.flags |= ProtectionFlags.AllowFormattingRows;
+      this.flags |= 鸞.셳;
     if (((int) num & 32 /*0x20*/) != 0)
-      this.flags |= ProtectionFlags.AllowInsertingColumns;
+      this.flags |= 鸞.숨;
     if (((int) num & 64 /*0x40*/) != 0)
-      this.flags |= ProtectionFlags.AllowInsertingRows;
+      this.flags |= 鸞.식;
     if (((int) num & 128 /*0x80*/) != 0)
-      this.flags |= ProtectionFlags.AllowInsertingHyperlinks;
+      this.flags |= 鸞.쎒;
     if (((int) num & 256 /*0x0100*/) != 0)
-      this.flags |= ProtectionFlags.AllowDeletingColumns;
+      this.flags |= 鸞.쑇;
     if (((int) num & 512 /*0x0200*/) != 0)
-      this.flags |= ProtectionFlags.AllowDeletingRows;
+      this.flags |= 鸞.쓼;
     if (((int) num & 2048 /*0x0800*/) != 0)
-      this.flags |= ProtectionFlags.AllowSorting;
+      this.flags |= 鸞.얱;
     if (((int) num & 4096 /*0x1000*/) != 0)
-      this.flags |= ProtectionFlags.AllowFiltering;
+      this.flags |= 鸞.왦;
     if (((int) num & 8192 /*0x2000*/) != 0)
-      this.flags |= ProtectionFlags.AllowUsingPivotTables;
+      this.flags |= 鸞.윛;
     // Bits 0x4000 and 0x0400 together encode the selection mode: neither means no selection, and
     // 0x4000 alone means unlocked cells only. Any other combination leaves the sheet's current
     // mode as it is.
@@ -198,13 +198,13 @@ internal class WorksheetProtection : IProtection
   /// <summary>
   /// True only when every bit of mask is set. An empty mask always gives true.
   /// </summary>
-  internal bool HasAll(ProtectionFlags mask) => (this.flags & mask) == mask;
+  internal bool HasAll(鸞 mask) => (this.flags & mask) == mask;
 
   /// <summary>
   /// The workbook set's overrides widen the mask, so any override bit set on this sheet also makes
   /// this true.
   /// </summary>
-  internal bool HasAnyIncludingOverrides(ProtectionFlags mask) => ((uint) this.flags & ((uint) mask | (uint) this.worksheet.GetWorkbookSet().GetProtectionOverrides())) > 0U;
+  internal bool HasAnyIncludingOverrides(鸞 mask) => ((uint) this.flags & ((uint) mask | (uint) this.worksheet.GetWorkbookSet().GetProtectionOverrides())) > 0U;
 
   /// <summary>
   /// Interface setters pass notify true, which checks editability and raises a change event. The
@@ -212,133 +212,133 @@ internal class WorksheetProtection : IProtection
   /// </summary>
   bool IProtection.AllowDeletingRows
   {
-    get => this.HasAny(ProtectionFlags.AllowDeletingRows);
-    set => this.SetFlag(value, ProtectionFlags.AllowDeletingRows, true);
+    get => this.HasAny(鸞.쓼);
+    set => this.SetFlag(value, 鸞.쓼, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowDeletingRows() => this.HasAny(ProtectionFlags.AllowDeletingRows);
+  internal bool GetAllowDeletingRows() => this.HasAny(鸞.쓼);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowDeletingRows(bool value) => this.SetFlag(value, ProtectionFlags.AllowDeletingRows, false);
+  internal void SetAllowDeletingRows(bool value) => this.SetFlag(value, 鸞.쓼, false);
 
   bool IProtection.AllowDeletingColumns
   {
-    get => this.HasAny(ProtectionFlags.AllowDeletingColumns);
-    set => this.SetFlag(value, ProtectionFlags.AllowDeletingColumns, true);
+    get => this.HasAny(鸞.쑇);
+    set => this.SetFlag(value, 鸞.쑇, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowDeletingColumns() => this.HasAny(ProtectionFlags.AllowDeletingColumns);
+  internal bool GetAllowDeletingColumns() => this.HasAny(鸞.쑇);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowDeletingColumns(bool value) => this.SetFlag(value, ProtectionFlags.AllowDeletingColumns, false);
+  internal void SetAllowDeletingColumns(bool value) => this.SetFlag(value, 鸞.쑇, false);
 
   bool IProtection.AllowFiltering
   {
-    get => this.HasAny(ProtectionFlags.AllowFiltering);
-    set => this.SetFlag(value, ProtectionFlags.AllowFiltering, true);
+    get => this.HasAny(鸞.왦);
+    set => this.SetFlag(value, 鸞.왦, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowFiltering() => this.HasAny(ProtectionFlags.AllowFiltering);
+  internal bool GetAllowFiltering() => this.HasAny(鸞.왦);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowFiltering(bool value) => this.SetFlag(value, ProtectionFlags.AllowFiltering, false);
+  internal void SetAllowFiltering(bool value) => this.SetFlag(value, 鸞.왦, false);
 
   bool IProtection.AllowFormattingCells
   {
-    get => this.HasAny(ProtectionFlags.AllowFormattingCells);
-    set => this.SetFlag(value, ProtectionFlags.AllowFormattingCells, true);
+    get => this.HasAny(鸞.쀉);
+    set => this.SetFlag(value, 鸞.쀉, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowFormattingCells() => this.HasAny(ProtectionFlags.AllowFormattingCells);
+  internal bool GetAllowFormattingCells() => this.HasAny(鸞.쀉);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowFormattingCells(bool value) => this.SetFlag(value, ProtectionFlags.AllowFormattingCells, false);
+  internal void SetAllowFormattingCells(bool value) => this.SetFlag(value, 鸞.쀉, false);
 
   bool IProtection.AllowFormattingColumns
   {
-    get => this.HasAny(ProtectionFlags.AllowFormattingColumns);
-    set => this.SetFlag(value, ProtectionFlags.AllowFormattingColumns, true);
+    get => this.HasAny(鸞.삾);
+    set => this.SetFlag(value, 鸞.삾, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowFormattingColumns() => this.HasAny(ProtectionFlags.AllowFormattingColumns);
+  internal bool GetAllowFormattingColumns() => this.HasAny(鸞.삾);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowFormattingColumns(bool value) => this.SetFlag(value, ProtectionFlags.AllowFormattingColumns, false);
+  internal void SetAllowFormattingColumns(bool value) => this.SetFlag(value, 鸞.삾, false);
 
   bool IProtection.AllowFormattingRows
   {
-    get => this.HasAny(ProtectionFlags.AllowFormattingRows);
-    set => this.SetFlag(value, ProtectionFlags.AllowFormattingRows, true);
+    get => this.HasAny(鸞.셳);
+    set => this.SetFlag(value, 鸞.셳, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowFormattingRows() => this.HasAny(ProtectionFlags.AllowFormattingRows);
+  internal bool GetAllowFormattingRows() => this.HasAny(鸞.셳);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowFormattingRows(bool value) => this.SetFlag(value, ProtectionFlags.AllowFormattingRows, false);
+  internal void SetAllowFormattingRows(bool value) => this.SetFlag(value, 鸞.셳, false);
 
   bool IProtection.AllowInsertingColumns
   {
-    get => this.HasAny(ProtectionFlags.AllowInsertingColumns);
-    set => this.SetFlag(value, ProtectionFlags.AllowInsertingColumns, true);
+    get => this.HasAny(鸞.숨);
+    set => this.SetFlag(value, 鸞.숨, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowInsertingColumns() => this.HasAny(ProtectionFlags.AllowInsertingColumns);
+  internal bool GetAllowInsertingColumns() => this.HasAny(鸞.숨);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowInsertingColumns(bool value) => this.SetFlag(value, ProtectionFlags.AllowInsertingColumns, false);
+  internal void SetAllowInsertingColumns(bool value) => this.SetFlag(value, 鸞.숨, false);
 
   bool IProtection.AllowInsertingHyperlinks
   {
-    get => this.HasAny(ProtectionFlags.AllowInsertingHyperlinks);
-    set => this.SetFlag(value, ProtectionFlags.AllowInsertingHyperlinks, true);
+    get => this.HasAny(鸞.쎒);
+    set => this.SetFlag(value, 鸞.쎒, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowInsertingHyperlinks() => this.HasAny(ProtectionFlags.AllowInsertingHyperlinks);
+  internal bool GetAllowInsertingHyperlinks() => this.HasAny(鸞.쎒);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowInsertingHyperlinks(bool value) => this.SetFlag(value, ProtectionFlags.AllowInsertingHyperlinks, false);
+  internal void SetAllowInsertingHyperlinks(bool value) => this.SetFlag(value, 鸞.쎒, false);
 
   bool IProtection.AllowInsertingRows
   {
-    get => this.HasAny(ProtectionFlags.AllowInsertingRows);
-    set => this.SetFlag(value, ProtectionFlags.AllowInsertingRows, true);
+    get => this.HasAny(鸞.식);
+    set => this.SetFlag(value, 鸞.식, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowInsertingRows() => this.HasAny(ProtectionFlags.AllowInsertingRows);
+  internal bool GetAllowInsertingRows() => this.HasAny(鸞.식);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowInsertingRows(bool value) => this.SetFlag(value, ProtectionFlags.AllowInsertingRows, false);
+  internal void SetAllowInsertingRows(bool value) => this.SetFlag(value, 鸞.식, false);
 
   bool IProtection.AllowSorting
   {
-    get => this.HasAny(ProtectionFlags.AllowSorting);
-    set => this.SetFlag(value, ProtectionFlags.AllowSorting, true);
+    get => this.HasAny(鸞.얱);
+    set => this.SetFlag(value, 鸞.얱, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowSorting() => this.HasAny(ProtectionFlags.AllowSorting);
+  internal bool GetAllowSorting() => this.HasAny(鸞.얱);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowSorting(bool value) => this.SetFlag(value, ProtectionFlags.AllowSorting, false);
+  internal void SetAllowSorting(bool value) => this.SetFlag(value, 鸞.얱, false);
 
   bool IProtection.AllowUsingPivotTables
   {
-    get => this.HasAny(ProtectionFlags.AllowUsingPivotTables);
-    set => this.SetFlag(value, ProtectionFlags.AllowUsingPivotTables, true);
+    get => this.HasAny(鸞.윛);
+    set => this.SetFlag(value, 鸞.윛, true);
   }
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool GetAllowUsingPivotTables() => this.HasAny(ProtectionFlags.AllowUsingPivotTables);
+  internal bool GetAllowUsingPivotTables() => this.HasAny(鸞.윛);
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal void SetAllowUsingPivotTables(bool value) => this.SetFlag(value, ProtectionFlags.AllowUsingPivotTables, false);
+  internal void SetAllowUsingPivotTables(bool value) => this.SetFlag(value, 鸞.윛, false);
 }

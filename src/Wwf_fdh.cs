@@ -837,9 +837,9 @@ internal partial class 壔
             {
                 壔.䰚.QuoteEntry.uk _uk = new 壔.䰚.QuoteEntry.uk();
                 _uk.div = A_0;
-                if (this.킢() != 0)
+                if (this.Count != 0)
                 {
-                    this.쓹(_uk.쐲);
+                    this.ForEachUnordered(_uk.쐲);
                 }
             }
 
@@ -855,7 +855,7 @@ internal partial class 壔
                 _ul.diw = A_0;
                 _ul.쓹 = A_1;
                 _ul.엀 = A_2;
-                this.쓹(_ul.쐲);
+                this.ForEachUnordered(_ul.쐲);
             }
 
             internal 壔.䰚 뽔(壔.AreaReferencePtg A_0, 壔.AreaReferencePtg.AreaEndPtg A_1, 壔.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
@@ -933,7 +933,7 @@ internal partial class 壔
 
             internal void 쐲()
             {
-                this.쓹(壔.䰚.QuoteEntry.um.diy ?? (壔.䰚.QuoteEntry.um.diy = new System.Action<壔.䰚>(壔.䰚.QuoteEntry.um.dix.쐲)));
+                this.ForEachUnordered(壔.䰚.QuoteEntry.um.diy ?? (壔.䰚.QuoteEntry.um.diy = new System.Action<壔.䰚>(壔.䰚.QuoteEntry.um.dix.쐲)));
             }
 
             /// <summary>
@@ -945,14 +945,14 @@ internal partial class 壔
             {
                 壔.䰚.QuoteEntry.un _un = new 壔.䰚.QuoteEntry.un();
                 _un.쐲 = A_0;
-                if (this.킢() != 0)
+                if (this.Count != 0)
                 {
                     壔.䰚.QuoteEntry.uo _uo = new 壔.䰚.QuoteEntry.uo();
                     _uo.쓹 = _un;
                     _uo.쓹.쐲.BeginRecord((BiffRecordStream.RecordType)23);
-                    _uo.쓹.쐲.ᝨ(this.킢());
+                    _uo.쓹.쐲.ᝨ(this.Count);
                     _uo.diz = 0;
-                    this.쐲(new System.Action<壔.䰚>(_uo.쐲));
+                    this.ForEachOrdered(new System.Action<壔.䰚>(_uo.쐲));
                     _uo.쓹.쐲.쯸();
                 }
             }

@@ -30,7 +30,7 @@ internal class 沥 :
 
         public IFont Font
         {
-            get { return labelFormat.폕(); }
+            get { return labelFormat.Font; }
         }
 
         public IChartFormat Format
@@ -111,9 +111,9 @@ internal class 沥 :
         {
             // The label format's own font wins. Otherwise a fresh default font is built on every
             // call, so callers should not rely on getting the same instance back.
-            if (labelFormat.퉫())
+            if (labelFormat.HasTextProperties)
             {
-                return labelFormat.풊();
+                return labelFormat.TextRunFormat;
             }
             return CreateDefaultFont();
         }
@@ -168,11 +168,11 @@ internal class 沥 :
         /// </summary>
         internal void 식()
         {
-            if (!labelFormat.퉫())
+            if (!labelFormat.HasTextProperties)
             {
                 FontRecord font = CreateDefaultFont();
                 ((SharedItem<FontRecord, FontRecord.FontTable>)font).AddReference();
-                labelFormat.식().뽔(font);
+                labelFormat.GetOrCreateTextBody().SetFont(font);
             }
         }
 
@@ -190,17 +190,17 @@ internal class 沥 :
 
         internal void 뽔(壔.䳏 context)
         {
-            labelFormat.뽔(context);
+            labelFormat.UpdateReferences(context);
         }
 
         internal void 숨()
         {
-            labelFormat.왦();
+            labelFormat.ActivateSeries();
         }
 
         internal void 셳()
         {
-            labelFormat.얱();
+            labelFormat.DeactivateSeries();
         }
 
         internal void 뽔(ChartAreaImpl source, 壔.䶄 context)
@@ -220,7 +220,7 @@ internal class 沥 :
             width = 684.0;
             height = 468.0;
             formatHolder.삾();
-            labelFormat.쀉(true);
+            labelFormat.SetDefaults(true);
             if (createFont)
             {
                 식();
@@ -469,7 +469,7 @@ internal class 沥 :
                     {
                         direction = 魏.셳;
                     }
-                    else if (group.팠())
+                    else if (group.IsStacked100())
                     {
                         direction = 魏.쀉;
                     }
@@ -514,7 +514,7 @@ internal class 沥 :
                         hasValueAxis = true;
                         // The series axis is kept only when the group reports the condition tested
                         // here; the other kinds in this branch never add one.
-                        if (group.hju())
+                        if (group.IsDepthLayout())
                         {
                             hasSeriesAxis = true;
                         }
@@ -526,7 +526,7 @@ internal class 沥 :
                         hasHighLowLines = true;
                         hasGridlines = true;
                         hasValueAxis = true;
-                        if (group.hju())
+                        if (group.IsDepthLayout())
                         {
                             hasSeriesAxis = true;
                         }
@@ -615,8 +615,8 @@ internal class 沥 :
             secondaryAxes = new AxisUsage();
             for (int i = 0; i < count; i++)
             {
-                ChartGroup group = groups.왦().셳(i);
-                ChartType type = group.ᾏ();
+                ChartGroup group = groups.GetList().셳(i);
+                ChartType type = group.GetChartType();
                 ChartTypeInternal kind = group.GetChartFamily();
                 // Each group feeds either the primary or the secondary axis usage, chosen by its
                 // axis index. Any index other than 0 counts as secondary.
@@ -807,7 +807,7 @@ internal class 沥 :
                         legendHolder.쟐().뽔(reader);
                         break;
                     case "txPr":
-                        legendHolder.식().뽔(reader);
+                        legendHolder.식().ReadTextProperties(reader);
                         break;
                     case "extLst":
                         reader.SkipElement();
@@ -1519,7 +1519,7 @@ internal class 沥 :
             // rotation.
             if (group.GetPlotKind() == ChartGroupType.Pie)
             {
-                rotY = group.ᰆ();
+                rotY = group.GetFirstSliceAngle();
             }
             else
             {
@@ -1572,7 +1572,7 @@ internal class 沥 :
                     }
                     쀉(true);
                     perspective = 0;
-                    group.셳((int)rotation);
+                    group.SetFirstSliceAngle((int)rotation);
                     break;
                 default:
                     셳(false);
@@ -1631,7 +1631,7 @@ internal class 沥 :
                     }
                     break;
                 case ChartGroupType.Pie:
-                    rotationValue = (short)group.ᰆ();
+                    rotationValue = (short)group.GetFirstSliceAngle();
                     // For this plot kind all three flags are cleared together and the rotation
                     // comes from the group.
                     flag3 = (usePerspective = (autoScaling = false));
@@ -2052,14 +2052,14 @@ internal class 沥 :
                 ChartGroup stockGroup = chartGroups.GetList().셳(1);
                 咖<ChartSeries2> series = seriesCollection.GetItems();
                 int count = series.쓼();
-                series.셳(0).쀉(0);
+                series.셳(0).SetGroupIndex(0);
                 for (int i = 1; i < count; i++)
                 {
-                    series.셳(i).쀉(1);
+                    series.셳(i).SetGroupIndex(1);
                 }
-                chartGroups.뽔(皋.삾);
-                volumeGroup.뽔(volumeType, 0);
-                stockGroup.뽔(stockType, 1);
+                chartGroups.Invalidate(InvalidateScope.Series);
+                volumeGroup.SetChartType(volumeType, 0);
+                stockGroup.SetChartType(stockType, 1);
             }
             else
             {
@@ -2070,10 +2070,10 @@ internal class 沥 :
                 int count = series.쓼();
                 for (int j = 0; j < count; j++)
                 {
-                    series.셳(j).쀉(0);
+                    series.셳(j).SetGroupIndex(0);
                 }
-                chartGroups.뽔(皋.삾);
-                group.뽔(value, 0);
+                chartGroups.Invalidate(InvalidateScope.Series);
+                group.SetChartType(value, 0);
             }
             뽔((跛)13, 着.식);
         }
@@ -2159,7 +2159,7 @@ internal class 沥 :
             view3D.숨((short)value);
             if (resetGroup)
             {
-                ᵰ().뽔(皋.쀉);
+                ᵰ().Invalidate(InvalidateScope.Flags);
             }
             뽔((跛)14, 着.쀉 | 着.삾);
         }
@@ -2533,7 +2533,7 @@ internal class 沥 :
                 view3D.뽔((short)value);
                 if (resetGroup)
                 {
-                    ᵰ().뽔(皋.쀉);
+                    ᵰ().Invalidate(InvalidateScope.Flags);
                 }
                 뽔((跛)14, 着.쀉 | 着.삾);
             }
@@ -2639,7 +2639,7 @@ internal class 沥 :
         bool usesPairs = ᵰ().IsBubble();
         // New series go on axis set 0 when the group collection reports the state tested, and
         // otherwise on the last axis set.
-        int axisGroupIndex = GetChartGroups().얱() ? 0 : GetChartGroups().왦().쓼() - 1;
+        int axisGroupIndex = GetChartGroups().얱() ? 0 : GetChartGroups().GetList().쓼() - 1;
         if (plotBy == RowCol.Columns)
         {
             if (columnCount > 1 && (topLeftEmpty | bottomLeftIsLabel | groupNeedsCategories))
@@ -2696,7 +2696,7 @@ internal class 沥 :
                     }
                 }
                 seriesCollection.AddSeries(seriesIndex++, axisGroupIndex, out ChartSeries2 created, out ChartSeries2 extra);
-                created.뽔(name, seriesCategories, seriesValues, pairedValues);
+                created.SetRanges(name, seriesCategories, seriesValues, pairedValues);
                 // When the collection adds an extra series, the index moves past it so later
                 // series do not overwrite it.
                 if (extra != null)
@@ -2759,7 +2759,7 @@ internal class 沥 :
                     }
                 }
                 seriesCollection.AddSeries(seriesIndex++, axisGroupIndex, out ChartSeries2 created, out ChartSeries2 extra);
-                created.뽔(name, seriesCategories, seriesValues, pairedValues);
+                created.SetRanges(name, seriesCategories, seriesValues, pairedValues);
                 if (extra != null)
                 {
                     seriesIndex++;
@@ -3112,7 +3112,7 @@ internal class 沥 :
 
     internal void 뽔(FontRecord font)
     {
-        axes.뽔(font);
+        axes.ApplyDefaults(font);
         seriesCollection.ApplyDefaultFont(font);
         if (dataTable != null)
         {
@@ -3130,7 +3130,7 @@ internal class 沥 :
 
     internal void 쳃()
     {
-        axes.숨();
+        axes.Resume();
         seriesCollection.ReleaseLayouts();
         if (dataTable != null)
         {
@@ -3255,7 +3255,7 @@ internal class 沥 :
         context.삾();
         axes.Relocate(context);
         seriesCollection.UpdateReferences(context);
-        chartGroups.뽔(context);
+        chartGroups.UpdateReferences(context);
         chartArea.뽔(context);
         if (chartTitle != null)
         {
@@ -3275,9 +3275,9 @@ internal class 沥 :
     internal void 종()
     {
         lastCalcVersion = 0;
-        axes.셳();
+        axes.Invalidate();
         seriesCollection.쑇();
-        chartGroups.쑇();
+        chartGroups.RefreshLabels();
         chartArea.숨();
         if (chartTitle != null)
         {
@@ -3295,9 +3295,9 @@ internal class 沥 :
 
     internal void 쟐()
     {
-        axes.삾();
+        axes.Update();
         seriesCollection.쎒();
-        chartGroups.쎒();
+        chartGroups.InvalidateLabels();
         chartArea.셳();
         if (chartTitle != null)
         {
@@ -3393,9 +3393,9 @@ internal class 沥 :
         {
             ChartAxis categoryAxis = axes.GetAxis(AxisType.Category, 0);
             ChartAxis valueAxis = axes.GetAxis(AxisType.Value, 0);
-            categoryAxis.GetTickLabels().쀉(TickMark.Outside);
-            valueAxis.GetTickLabels().쀉(TickMark.Outside);
-            valueAxis.뽔(瀮.쀉, true);
+            categoryAxis.GetTickLabels().SetMajorTickMark(TickMark.Outside);
+            valueAxis.GetTickLabels().SetMajorTickMark(TickMark.Outside);
+            valueAxis.GetLines(瀮.쀉, true);
         }
         view3D.뽔();
         chartArea.뽔(withDefaults);
@@ -3644,7 +3644,7 @@ internal class 沥 :
                     chartArea.종().ReadShapeProperties(reader);
                     break;
                 case "txPr":
-                    chartArea.윛().뽔(reader);
+                    chartArea.윛().ReadTextProperties(reader);
                     break;
                 case "externalData":
                     reader.ThrowCorrupt();
@@ -3667,7 +3667,7 @@ internal class 沥 :
         // taken off the area. A default area font is then created if none is left.
         seriesCollection.윛();
         DataLabelFormat areaText = chartArea.윛();
-        FontRecord font = areaText.퉫() ? areaText.풊() : null;
+        FontRecord font = areaText.HasTextProperties ? areaText.TextRunFormat : null;
         뽔(font);
         if (font != null)
         {
@@ -3678,7 +3678,7 @@ internal class 沥 :
         {
             chartTitle.삾();
         }
-        axes.식();
+        axes.Suspend();
     }
 
     internal void 식(XmlPartWriter writer)
@@ -4032,8 +4032,8 @@ internal class 沥 :
         ChartLegend legendObject = null;
         ChartGroup chartGroup = null;
         ChartSeries2.SeriesData series = null;
-        鲹 target = null;
-        鲹 groupTarget = null;
+        DataSeriesFormat target = null;
+        DataSeriesFormat groupTarget = null;
         ChartSeries2 seriesObject = null;
         ElementLayout layout = null;
         ChartSeries textTarget = null;
@@ -4052,7 +4052,7 @@ internal class 沥 :
         int seriesDepth = 0;
         int targetDepth = 0;
         int substreamDepth = 0;
-        跠 dataKind = 跠.뽔;
+        SeriesDataKind dataKind = SeriesDataKind.Name;
         while (true)
         {
             // Continuation records do not replace the previous type, so a continuation is still
@@ -4160,7 +4160,7 @@ internal class 沥 :
                     {
                         if (chartGroup != null)
                         {
-                            chartGroup.뽔(groupTarget);
+                            chartGroup.ApplyFormat(groupTarget);
                             chartGroup = null;
                         }
                         if (wall != null)
@@ -4280,7 +4280,7 @@ internal class 沥 :
                         // ignored.
                         if (seriesIndex >= 0 && seriesIndex < seriesList.Count)
                         {
-                            seriesList[seriesIndex].뽔(dataKind).셳(reader, pointIndex);
+                            seriesList[seriesIndex].GetReference(dataKind).ReadBlankPoint(reader, pointIndex);
                         }
                     }
                     break;
@@ -4361,11 +4361,11 @@ internal class 沥 :
                         // point.
                         if (pointIndex == 65535)
                         {
-                            entry = series.얱().뽔(true);
+                            entry = series.GetPoints().EnsureLegendEntry(true);
                         }
                         else
                         {
-                            entry = series.얱().삾((int)pointIndex).뽔(true);
+                            entry = series.GetPoints().GetOrCreate((int)pointIndex).EnsureLegendEntry(true);
                         }
                         label = entry.뽔(reader);
                     }
@@ -4379,7 +4379,7 @@ internal class 沥 :
                         {
                             if (label != null)
                             {
-                                textFormat = label.팠();
+                                textFormat = label.Format;
                             }
                             else if (legendObject != null)
                             {
@@ -4409,7 +4409,7 @@ internal class 沥 :
                         series.뽔(false);
                         seriesList.Add(series);
                         seriesDepth = depth;
-                        series.뽔(reader);
+                        series.ReadSeriesRecord(reader);
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.Number)
                     {
@@ -4417,21 +4417,21 @@ internal class 沥 :
                         int seriesIndex = ((BiffStreamBase)reader).ReadUInt16();
                         if (seriesIndex >= 0 && seriesIndex < seriesList.Count)
                         {
-                            seriesList[seriesIndex].뽔(dataKind).뽔(reader, pointIndex);
+                            seriesList[seriesIndex].GetReference(dataKind).ReadNumberPoint(reader, pointIndex);
                         }
                     }
                     break;
                 case 81:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Ai)
                     {
-                        跠 linkKind = (跠)((BiffStreamBase)reader).ReadByte();
+                        SeriesDataKind linkKind = (SeriesDataKind)((BiffStreamBase)reader).ReadByte();
                         if (label != null)
                         {
-                            textTarget = label.픿();
+                            textTarget = label.Series;
                         }
                         else if (series != null)
                         {
-                            textTarget = series.뽔(linkKind);
+                            textTarget = series.GetReference(linkKind);
                         }
                         if (textTarget != null)
                         {
@@ -4459,13 +4459,13 @@ internal class 沥 :
                         {
                             if (pointNumber != 65534 && chartGroup != null)
                             {
-                                target = chartGroup.hjs();
+                                target = chartGroup.GetSeriesFormat();
                                 groupTarget = target;
                             }
                         }
                         else if (series != null)
                         {
-                            target = series.뽔((int)seriesNumber, (int)pointNumber, true);
+                            target = series.EnsureStyle((int)seriesNumber, (int)pointNumber, true);
                         }
                         if (target != null)
                         {
@@ -4510,7 +4510,7 @@ internal class 沥 :
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.PieFormat && target != null)
                     {
                         target.윛().쀉(reader);
-                        if (series != null && (object)target == (object)series.짯())
+                        if (series != null && (object)target == (object)series.GetStyle())
                         {
                             series.쀉(false);
                         }
@@ -4551,21 +4551,21 @@ internal class 沥 :
                         int parentIndex = ((BiffStreamBase)reader).ReadUInt16() - 1;
                         if (parentIndex >= 0 && parentIndex < seriesList.Count)
                         {
-                            seriesObject = (ChartSeries2)(object)seriesList[parentIndex].왦();
+                            seriesObject = (ChartSeries2)(object)seriesList[parentIndex].GetSeries();
                         }
                     }
                     break;
                 case 91:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.SerAuxErrBar && seriesObject != null)
                     {
-                        蘙 barKind = (蘙)((BiffStreamBase)reader).ReadByte();
-                        seriesObject.뽔(barKind, series).뽔(reader);
+                        ErrorBarSide barKind = (ErrorBarSide)((BiffStreamBase)reader).ReadByte();
+                        seriesObject.AddErrorBar(barKind, series).ReadRecord(reader);
                     }
                     break;
                 case 75:
                     if (reader.CurrentRecordType == (BiffRecordStream.RecordType)4171 && seriesObject != null)
                     {
-                        seriesObject.쟐().뽔(series, TrendlineType.Linear, false).뽔(reader);
+                        seriesObject.GetTrendlines().Add(series, TrendlineType.Linear, false).ReadRecord(reader);
                     }
                     break;
                 case 20:
@@ -4578,7 +4578,7 @@ internal class 沥 :
                         chartGroupDepth = depth;
                         // The axis group must already be open, because a chart group record
                         // dereferences it without checking.
-                        chartGroup.뽔(groupOrder, axisGroup.GetIndex());
+                        chartGroup.ReadChartFormat(groupOrder, axisGroup.GetIndex());
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.Header)
                     {
@@ -4588,43 +4588,43 @@ internal class 沥 :
                 case 26:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Area)
                     {
-                        chartGroup.윛(reader);
+                        chartGroup.ReadAreaRecord(reader);
                     }
                     break;
                 case 23:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Bar)
                     {
-                        chartGroup.왦(reader);
+                        chartGroup.ReadBarRecord(reader);
                     }
                     break;
                 case 97:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.BopPop)
                     {
-                        chartGroup.얱(reader);
+                        chartGroup.ReadBopPopRecord(reader);
                     }
                     break;
                 case 103:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.BopPopCustom)
                     {
-                        chartGroup.쓼(reader);
+                        chartGroup.ReadBopPopCustomRecord(reader);
                     }
                     break;
                 case 24:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Line)
                     {
-                        chartGroup.쑇(reader);
+                        chartGroup.ReadLineRecord(reader);
                     }
                     break;
                 case 25:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Pie)
                     {
-                        chartGroup.쎒(reader);
+                        chartGroup.ReadPieRecord(reader);
                     }
                     break;
                 case 62:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Radar)
                     {
-                        chartGroup.식(reader);
+                        chartGroup.ReadRadarRecord(reader);
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.Window2 && isChartSheet)
                     {
@@ -4640,19 +4640,19 @@ internal class 沥 :
                 case 64:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.RadarArea)
                     {
-                        chartGroup.숨(reader);
+                        chartGroup.ReadRadarAreaRecord(reader);
                     }
                     break;
                 case 27:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Scatter)
                     {
-                        chartGroup.셳(reader);
+                        chartGroup.ReadScatterRecord(reader);
                     }
                     break;
                 case 63:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Surface)
                     {
-                        chartGroup.삾(reader);
+                        chartGroup.ReadSurfaceRecord(reader);
                     }
                     break;
                 case 58:
@@ -4668,16 +4668,16 @@ internal class 沥 :
                         switch (lineKind)
                         {
                             case 矵.뽔:
-                                format = chartGroup.쎒(false).삾();
+                                format = chartGroup.EnsureDropLines(false).GetFormat();
                                 break;
                             case 矵.쀉:
-                                format = chartGroup.식(false).삾();
+                                format = chartGroup.EnsureHiLoLines(false).GetFormat();
                                 break;
                             case 矵.삾:
-                                format = chartGroup.셳(false).삾();
+                                format = chartGroup.EnsureSeriesLines(false).GetFormat();
                                 break;
                             case 矵.셳:
-                                format = chartGroup.숨(false).삾();
+                                format = chartGroup.EnsureLeaderLines(false).GetFormat();
                                 break;
                         }
                     }
@@ -4686,15 +4686,15 @@ internal class 沥 :
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.DropBar)
                     {
                         bool hasUpDownBars = chartGroup.HasUpDownBars;
-                        ChartGroup.UpDownBarSet.UpDownBarPair bars = chartGroup.삾(false);
-                        bars.쀉(reader);
+                        ChartGroup.UpDownBarSet.UpDownBarPair bars = chartGroup.EnsureUpDownBars(false);
+                        bars.ReadBiff(reader);
                         if (hasUpDownBars)
                         {
-                            format = bars.셳().식();
+                            format = bars.GetDownBars().GetFormat();
                         }
                         else
                         {
-                            format = bars.삾().식();
+                            format = bars.GetUpBars().GetFormat();
                         }
                     }
                     break;
@@ -4708,7 +4708,7 @@ internal class 沥 :
                             case 蕤.쀉:
                                 if (chartGroup != null)
                                 {
-                                    label = chartGroup.뽔(textKind);
+                                    label = chartGroup.GetLabels((DataLabelScope)textKind);
                                 }
                                 break;
                             case 蕤.삾:
@@ -4732,14 +4732,14 @@ internal class 沥 :
                                 // A link record with no open label and no legend creates a
                                 // standalone format, which is not counted as linked.
                                 label = new DataLabelFormat(this);
-                                label.쀉(true);
-                                label.팠().쀉();
+                                label.SetDefaults(true);
+                                label.Format.쀉();
                                 labelLinked = false;
                             }
                         }
                         labelDepth = depth;
-                        label.삾(reader);
-                        layout = label.쾗();
+                        label.ReadBiff(reader);
+                        layout = label.Layout;
                     }
                     break;
                 case 38:
@@ -4751,7 +4751,7 @@ internal class 沥 :
                         }
                         else if (axis != null)
                         {
-                            axis.GetTickLabels().쑇().뽔(reader, true);
+                            axis.GetTickLabels().GetFormat().뽔(reader, true);
                         }
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.LeftMargin)
@@ -4768,7 +4768,7 @@ internal class 沥 :
                 case 78:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.IFmtRecord && axis != null)
                     {
-                        axis.GetTickLabels().쟐().쀉(reader);
+                        axis.GetTickLabels().GetSeries().ReadFormatRecord(reader);
                     }
                     break;
                 case 39:
@@ -4790,10 +4790,10 @@ internal class 沥 :
                                 labelLinked = !chartTitle.삾();
                                 break;
                             case 邴.삾:
-                                labelLinked = !axisGroup.GetAxis(AxisType.Value).뽔(label).셳();
+                                labelLinked = !axisGroup.GetAxis(AxisType.Value).CreateTitle(label).EnsureFont();
                                 break;
                             case 邴.셳:
-                                labelLinked = !axisGroup.GetAxis(AxisType.Category).뽔(label).셳();
+                                labelLinked = !axisGroup.GetAxis(AxisType.Category).CreateTitle(label).EnsureFont();
                                 break;
                             case 邴.숨:
                                 // A series index past the list read so far leaves the label
@@ -4805,16 +4805,16 @@ internal class 沥 :
                                 ChartSeries2.SeriesData linked = seriesList[(int)linkSeries];
                                 if (linkPoint == 65535)
                                 {
-                                    linked.얱().뽔(label);
+                                    linked.GetPoints().SetLabelFormat(label);
                                 }
                                 else
                                 {
-                                    linked.얱().삾((int)linkPoint).쀉(label);
+                                    linked.GetPoints().GetOrCreate((int)linkPoint).EnsureLabel(label);
                                 }
                                 labelLinked = true;
                                 break;
                             case 邴.식:
-                                labelLinked = !axisGroup.GetAxis(AxisType.Series).뽔(label).셳();
+                                labelLinked = !axisGroup.GetAxis(AxisType.Series).CreateTitle(label).EnsureFont();
                                 break;
                         }
                     }
@@ -4833,7 +4833,7 @@ internal class 沥 :
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.AxisParent)
                     {
                         int groupIndex = ((BiffStreamBase)reader).ReadUInt16();
-                        axisGroup = axes.삾(groupIndex);
+                        axisGroup = axes.GetOrCreate(groupIndex);
                         axisGroupDepth = depth;
                         switch (groupIndex)
                         {
@@ -4865,7 +4865,7 @@ internal class 沥 :
                         // the side wall when the group block closes.
                         if ((uint)lineKind <= 2u)
                         {
-                            format = axis.뽔(lineKind, false).삾();
+                            format = axis.GetLines(lineKind, false).GetFormat();
                         }
                         else if (lineKind == 瀮.셳)
                         {
@@ -4906,7 +4906,7 @@ internal class 沥 :
                 case 30:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Tick)
                     {
-                        axis.GetTickLabels().쀉(reader);
+                        axis.GetTickLabels().Load(reader);
                     }
                     break;
                 case 99:
@@ -4945,7 +4945,7 @@ internal class 沥 :
                 case 101:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.SiIndex)
                     {
-                        dataKind = (跠)((BiffStreamBase)reader).ReadUInt16();
+                        dataKind = (SeriesDataKind)((BiffStreamBase)reader).ReadUInt16();
                     }
                     break;
                 case 4:
@@ -4955,7 +4955,7 @@ internal class 沥 :
                         int seriesIndex = ((BiffStreamBase)reader).ReadUInt16();
                         if (seriesIndex >= 0 && seriesIndex < seriesList.Count)
                         {
-                            seriesList[seriesIndex].뽔(dataKind).쀉(reader, pointIndex);
+                            seriesList[seriesIndex].GetReference(dataKind).ReadStringPoint(reader, pointIndex);
                         }
                     }
                     break;
@@ -4966,7 +4966,7 @@ internal class 沥 :
                         int seriesIndex = ((BiffStreamBase)reader).ReadUInt16();
                         if (seriesIndex >= 0 && seriesIndex < seriesList.Count)
                         {
-                            seriesList[seriesIndex].뽔(dataKind).삾(reader, pointIndex);
+                            seriesList[seriesIndex].GetReference(dataKind).ReadBoolOrErrorPoint(reader, pointIndex);
                         }
                     }
                     break;
@@ -5136,11 +5136,11 @@ internal class 沥 :
         writer.BeginRecord(BiffRecordStream.RecordType.DefaultText);
         ((BiffStreamBase)writer).WriteUInt16(2);
         writer.EndRecord();
-        chartArea.윛().쀉(writer);
+        chartArea.윛().WriteBiff(writer);
         writer.BeginRecord(BiffRecordStream.RecordType.DefaultText);
         ((BiffStreamBase)writer).WriteUInt16(3);
         writer.EndRecord();
-        chartArea.윛().쀉(writer);
+        chartArea.윛().WriteBiff(writer);
         writer.BeginRecord(BiffRecordStream.RecordType.AxesUsed);
         咖<ChartAxisGroup> axisGroups = axes.GetGroups();
         ((BiffStreamBase)writer).WriteUInt16(axisGroups.쓼());
@@ -5155,7 +5155,7 @@ internal class 沥 :
             writer.EndRecord();
             writer.WriteBegin();
             plotArea.뽔(writer, primary);
-            group.뽔(writer);
+            group.WriteRecords(writer);
             if (primary && plotArea.숨().뽔())
             {
                 writer.BeginRecord(BiffRecordStream.RecordType.PlotArea);
@@ -5172,7 +5172,7 @@ internal class 沥 :
         if (chartTitle != null)
         {
             // The title is written as a linked label using link type 0,0.
-            chartTitle.얱().뽔(writer, 邴.쀉, 0, 0);
+            chartTitle.얱().WriteBiff(writer, 邴.쀉, 0, 0);
         }
         seriesCollection.WriteLabelRecords(writer);
         writer.WriteEnd();
@@ -5289,8 +5289,8 @@ internal class 沥 :
             chartTitle = CreateTitle(format);
             if (initialize)
             {
-                format.쀉(false);
-                format.얱(true);
+                format.SetDefaults(false);
+                format.SetDeleted(true);
             }
             if (createFont)
             {

@@ -713,7 +713,7 @@ internal partial class Worksheet
     /// </summary>
     internal void 쀉(꼖 workbookSet, int cell, ref double value)
     {
-      int index = this.쭙();
+      int index = this.CellIndex;
       CellColumn.ChainLink[] links = workbookSet.GetChains();
       if (this.셳())
       {
@@ -788,7 +788,7 @@ internal partial class Worksheet
 
     internal void 쀉(꼖 workbookSet, int cell)
     {
-      workbookSet.GetChains()[this.쭙()].쎒(cell);
+      workbookSet.GetChains()[this.CellIndex].쎒(cell);
       this.얱();
     }
 
@@ -799,7 +799,7 @@ internal partial class Worksheet
 
     internal void 셳(꼖 workbookSet)
     {
-      workbookSet.GetChains()[this.쭙()].횩();
+      workbookSet.GetChains()[this.CellIndex].횩();
     }
 
     [Conditional("DEBUG")]
@@ -964,10 +964,10 @@ internal partial class Worksheet
         return;
       }
       CellColumn.ChainLink[] links = workbookSet.GetChains();
-      links[this.쭙()].줺();
+      links[this.CellIndex].줺();
       if (this.식() == Worksheet.CellAlignmentKind.Text)
       {
-        this.뽔(links[this.쭙()].쭙(), ref value);
+        this.뽔(links[this.CellIndex].쭙(), ref value);
       }
       complexFlag = (byte)kind;
     }
@@ -1037,7 +1037,7 @@ internal partial class Worksheet
         slot = buffers.Add(buffer);
         complexFlag = 2;
         value = slot;
-        ((戅)sheet).쀉()[this.쭙()].줺();
+        ((戅)sheet).쀉()[this.CellIndex].줺();
       }
       return slot;
     }
@@ -1173,7 +1173,7 @@ internal partial class Worksheet
       if ((ushort)workbookSet.GetCalculation() != 0 && !workbookSet.NeverRecalc)
       {
         CalcEngine engine = workbookSet.calcEngine;
-        if (engine.쭙().eko.ChainHead.흞())
+        if (engine.GetFrame().state.ChainHead.흞())
         {
           var suspended = engine.식();
           if (suspended == false)
@@ -1181,9 +1181,9 @@ internal partial class Worksheet
             engine.픿();
           }
           var links = workbookSet.GetChains();
-          if (links[this.쭙()].쳃(cell) || this.셳())
+          if (links[this.CellIndex].쳃(cell) || this.셳())
           {
-            engine.뽔(new CellColumn.Navigator(links[this.쭙()].Owner, cell), suspended);
+            engine.뽔(new CellColumn.Navigator(links[this.CellIndex].Owner, cell), suspended);
           }
         }
       }
@@ -1204,7 +1204,7 @@ internal partial class Worksheet
       {
         return;
       }
-      if (context.㡎()[this.쭙()].뽔(ref context))
+      if (context.㡎()[this.CellIndex].뽔(ref context))
       {
         this.삾(ref context);
       }
@@ -1333,7 +1333,7 @@ internal partial class Worksheet
 
     internal bool 뽔(ref CalcEngine.CalcContext context)
     {
-      return context.㡎()[this.쭙()].뽔(ref context);
+      return context.㡎()[this.CellIndex].뽔(ref context);
     }
 
     internal CellColumn 삾(꼖 workbookSet)

@@ -274,7 +274,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             {
                 if (present)
                 {
-                    BorderLine border = borders.뽔(index);
+                    BorderLine border = borders[index];
                     lineStyles = lineStyles | (int)border.Style << styleShift;
                     int color = border.LineColor.뽔(owner.뽔().ckd, true);
                     colors = colors | color << colorShift;
@@ -317,7 +317,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 忦 borders = this.GetBorders();
                 if (borders != null && (borders.쑇() & flag) != 0)
                 {
-                    return borders.뽔(index).쑇();
+                    return borders[index].LineColor;
                 }
                 return 毫.eeg;
             }
@@ -333,13 +333,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 忦.BorderFlags present = borders.쑇();
                 if ((present & flag) != 0)
                 {
-                    style = borders.뽔(index).쓼();
+                    style = borders[index].Style;
                     if (style == 0)
                     {
                         style = 幼.쀉;
                     }
                 }
-                borders.뽔(index, new BorderLine(style, color));
+                borders[index] = new BorderLine(style, color);
                 borders.뽔(present | flag);
             }
 
@@ -348,7 +348,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 忦 borders = this.GetBorders();
                 if (borders != null && (borders.쑇() & flag) != 0)
                 {
-                    return borders.뽔(index).쓼();
+                    return borders[index].Style;
                 }
                 return 幼.뽔;
             }
@@ -364,9 +364,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 忦.BorderFlags present = borders.쑇();
                 if ((present & flag) != 0)
                 {
-                    color = borders.뽔(index).쑇();
+                    color = borders[index].LineColor;
                 }
-                borders.뽔(index, new BorderLine(style, color));
+                borders[index] = new BorderLine(style, color);
                 borders.뽔(present | flag);
             }
 
@@ -1254,16 +1254,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         GridRect area;
                         cursor.뽔(out area);
-                        for (int col = area.쵸(); col <= area.쳃(); col++)
+                        for (int col = area.MinColumn; col <= area.MaxColumn; col++)
                         {
-                            int row = area.쟐();
-                            while (row <= area.윛())
+                            int row = area.MinRow;
+                            while (row <= area.MaxRow)
                             {
                                 ConditionRule copy = null;
                                 // The adjuster may shrink dld to the length of the run it can
                                 // treat uniformly. Rows advance by that amount, so each run is
                                 // visited once.
-                                adjuster.dld = area.윛() - row + 1;
+                                adjuster.dld = area.MaxRow - row + 1;
                                 for (int i = 0; i < count; i++)
                                 {
                                     ConditionalFormat format = formats[i];

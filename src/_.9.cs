@@ -96,7 +96,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// Numeric constants in Date or Time rules are shown in the display form as
 						// formatted dates or times. XML and every other rule type write the plain
 						// number.
-						double num = A_1.悛(ref lu.calcEngine.쭙().state);
+						double num = A_1.悛(ref lu.calcEngine.GetFrame().state);
 						bool flag7 = !A_4;
 						if (flag7)
 						{
@@ -133,7 +133,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (A_1 != null)
 					{
 						SpreadsheetGear.ReferenceStyle style = A_4 ? SpreadsheetGear.ReferenceStyle.A1 : lu.GetReferenceStyle();
-						lu.calcEngine.뽔(ref lu.calcEngine.쭙().state, this.Owner, A_2, A_3, A_1, style, ref lu.formulaBuffer);
+						lu.calcEngine.뽔(ref lu.calcEngine.GetFrame().state, this.Owner, A_2, A_3, A_1, style, ref lu.formulaBuffer);
 					}
 					if (lu.formulaBuffer.찎() != 0)
 					{
@@ -213,23 +213,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// formula length, then the second length past the first formula, then two more
 				// values further on. The cursor is moved to these values before the formula bytes
 				// are read back.
-				int num = A_0.쟐(0);
-				int num2 = A_0.쟐(2 + num + 2);
-				int num3 = A_0.쟐(4 + num + 4 + num2 + 2);
-				int num4 = A_0.쟐(4 + num + 4 + num2 + 2 + 2 + 2);
+				int num = A_0.PeekUInt16(0);
+				int num2 = A_0.PeekUInt16(2 + num + 2);
+				int num3 = A_0.PeekUInt16(4 + num + 4 + num2 + 2);
+				int num4 = A_0.PeekUInt16(4 + num + 4 + num2 + 2 + 2 + 2);
 				A_0.SetMark(num3, num4);
 				A_0.Skip(4);
-				CalcEngine fju = A_0.쳃().calcEngine;
+				CalcEngine fju = A_0.Document.calcEngine;
 				bool flag = num != 0;
 				if (flag)
 				{
-					this.Formula12.뽔(fju, fju.뽔(num, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.츭(), false, true, false, false));
+					this.Formula12.뽔(fju, fju.뽔(num, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
 				}
 				A_0.Skip(4);
 				bool flag2 = num2 != 0;
 				if (flag2)
 				{
-					this.Formula22.뽔(fju, fju.뽔(num2, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.츭(), false, true, false, false));
+					this.Formula22.뽔(fju, fju.뽔(num2, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
 				}
 				int num5 = ((BiffStreamBase)A_0).ReadUInt16();
 				for (int i = 0; i < num5; i++)
@@ -676,7 +676,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				double number;
 				CalcEngine fju = ((戅)this.Owner).뽔();
-				CalcEngine.CompilerState vm = fju.쭙();
+				CalcEngine.CompilerState vm = fju.GetFrame();
 				int epoch = A_0.Epoch;
 				switch (this.왦())
 				{
@@ -729,7 +729,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							return false;
 						}
 						number = value.dno;
-						bool flag8 = !浕.삾(number, this.Owner.ckd.get_Date1904());
+						bool flag8 = !浕.삾(number, this.Owner.ckd.Date1904);
 						if (flag8)
 						{
 							return false;
@@ -812,7 +812,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal string[] GetListItems(int A_0, int A_1, out bool A_2)
 			{
 				CalcEngine fju = ((戅)this.Owner).뽔();
-				CalcEngine.CompilerState vm = fju.쭙();
+				CalcEngine.CompilerState vm = fju.GetFrame();
 				A_2 = false;
 				壔.Formula2 qu = this.Formula12.뽔();
 				bool flag = qu == null;
@@ -1068,7 +1068,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal bool IsInList(int A_0, int A_1)
 			{
 				CalcEngine fju = ((戅)this.Owner).뽔();
-				CalcEngine.CompilerState vm = fju.쭙();
+				CalcEngine.CompilerState vm = fju.GetFrame();
 				bool flag;
 				string[] array = this.GetListItems(A_0, A_1, out flag);
 				// With allowBlank set, any list that has blank items accepts every value.
@@ -1171,7 +1171,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				else
 				{
 					CalcEngine fju = ((戅)this.Owner).뽔();
-					CalcEngine.CompilerState vm = fju.쭙();
+					CalcEngine.CompilerState vm = fju.GetFrame();
 					double result2 = fju.뽔(this.Owner, A_0, A_1, A_2, true).줺(ref vm.state);
 					bool flag2 = vm.state.eoe();
 					if (flag2)
@@ -1265,7 +1265,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							壔.儍.셳 first = default(壔.儍.셳);
 							壔.儍.셳 second = default(壔.儍.셳);
 							// Formulas are encoded relative to the first area of each record.
-							A_0.쳃().calcEngine.뽔(rect.MinRow, rect.MinColumn, qu, false, true, out first, out second);
+							A_0.Document.calcEngine.뽔(rect.MinRow, rect.MinColumn, qu, false, true, out first, out second);
 							((BiffStreamBase)A_0).WriteUInt16(first.뽔());
 							((BiffStreamBase)A_0).WriteUInt16(0);
 							A_0.Write(first.쀉(), 0, first.뽔());

@@ -174,7 +174,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         {
                             base.삾();
                             GridRect range = base.숨().Range2();
-                            return base.숨().삾(range.쟐(), range.쵸());
+                            return base.숨().삾(range.MinRow, range.MinColumn);
                         }
                         set
                         {
@@ -795,7 +795,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         {
                             base.삾();
                             GridRect range = base.숨().Range2();
-                            return base.숨().삾(range.쟐(), range.쵸());
+                            return base.숨().삾(range.MinRow, range.MinColumn);
                         }
                         set
                         {

@@ -489,7 +489,7 @@ internal class SelectionState
 		{
 			if (index < this.GetAreaCount())
 			{
-				if (!this.areas.셳(index).셳(this.candidate))
+				if (!this.areas.셳(index).IsSameAs(this.candidate))
 				{
 					index++;
 					continue;
@@ -578,7 +578,7 @@ internal class SelectionState
 		bool changed;
 		if (this.GetAreaCount() == 1)
 		{
-			changed = !this.areas.셳().셳(row1, column1, row2, column2);
+			changed = !this.areas.셳().IsSameAs(row1, column1, row2, column2);
 		}
 		else
 		{
@@ -614,7 +614,7 @@ internal class SelectionState
 
 	internal bool SetArea(int index, int row1, int column1, int row2, int column2)
 	{
-		bool changed = !this.areas.셳(index).셳(row1, column1, row2, column2);
+		bool changed = !this.areas.셳(index).IsSameAs(row1, column1, row2, column2);
 		if (changed)
 		{
 			this.previousAreas.뽔(this.areas);

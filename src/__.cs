@@ -478,7 +478,7 @@ internal partial class CellColumn : 㡎
 		int ready = 0;
 		do
 		{
-			ref ChainLink link = ref links[guards[column + ready].쭙()];
+			ref ChainLink link = ref links[guards[column + ready].CellIndex];
 			if (link.짯())
 			{
 				return ready;
@@ -502,7 +502,7 @@ internal partial class CellColumn : 㡎
 		int processed = 0;
 		while (true)
 		{
-			ref ChainLink link = ref ChainLinks()[Cells.Items[context.ParseCursor.Column].쭙()];
+			ref ChainLink link = ref ChainLinks()[Cells.Items[context.ParseCursor.Column].CellIndex];
 			if (!link.뽔(ref context))
 			{
 				if (link.짯() && processed < firstPending)
@@ -546,7 +546,7 @@ internal partial class CellColumn : 㡎
 		int flushed = 0;
 		while (true)
 		{
-			int linkIndex = Cells.Items[context.ParseCursor.Column].쭙();
+			int linkIndex = Cells.Items[context.ParseCursor.Column].CellIndex;
 			ChainLink[] links = ChainLinks();
 			if ((context.Values.츭 && links[linkIndex].퉫().헴()) || (context.Values.컢 && links[linkIndex].퉫().픿()))
 			{
@@ -861,7 +861,7 @@ internal partial class CellColumn : 㡎
 			int end = context.ParseCursor.Row + count;
 			do
 			{
-				int linkIndex = Cells.Items[context.ParseCursor.Column].쭙();
+				int linkIndex = Cells.Items[context.ParseCursor.Column].CellIndex;
 				ref ChainLink link = ref links[linkIndex];
 				CalcChain chain = link.폕();
 				int linkEnd = link.End;
@@ -1021,7 +1021,7 @@ internal partial class CellColumn : 㡎
 					int i = 0;
 					while (i < count)
 					{
-						int linkIndex = Cells.Items[cursor.Column + i].쭙();
+						int linkIndex = Cells.Items[cursor.Column + i].CellIndex;
 						int limit = Math.Min(lastRow, links[linkIndex].End);
 						if (limit > links[linkIndex].Cursor)
 						{
@@ -1044,7 +1044,7 @@ internal partial class CellColumn : 㡎
 					int j = 0;
 					while (j < count)
 					{
-						int linkIndex = Cells.Items[cursor.Column + j].쭙();
+						int linkIndex = Cells.Items[cursor.Column + j].CellIndex;
 						int limit = Math.Min(lastRow, links[linkIndex].End);
 						if (links[linkIndex].퉫().줺())
 						{
@@ -1265,7 +1265,7 @@ internal partial class CellColumn : 㡎
 					{
 						Cells.Items[context.ParseCursor.Column].식(ref context);
 					}
-					int linkIndex = Cells.Items[context.ParseCursor.Column].쭙();
+					int linkIndex = Cells.Items[context.ParseCursor.Column].CellIndex;
 					// The step is at least 1 so the loop always moves forward, and at most what is
 					// left of the run.
 					int step = Math.Max(Math.Min(context.㡎()[linkIndex].Cursor - context.ParseCursor.Row + 1, count - done), 1);

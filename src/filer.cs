@@ -46,10 +46,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.sheet.readPageMargins(this.element);
 					break;
 				case "pageSetup":
-					this.sheet.GetPageSetup().LoadPageSetup(this.element);
+					this.sheet.GetPageSetup().ReadPageSetup(this.element);
 					break;
 				case "headerFooter":
-					this.sheet.GetPageSetup().LoadHeaderFooter(this.element);
+					this.sheet.GetPageSetup().ReadHeaderFooter(this.element);
 					break;
 				case "drawing":
 					this.sheet.readDrawing(this.element);
@@ -119,7 +119,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				element.SkipElement();
 			else if (element.LocalName() == "autoFilter")
 			{
-				if (FeatureSwitch.isEnabled)
+				if (꼖.isEnabled)
 					sheet.readAutoFilter(element);
 				else
 					element.SkipElement();
@@ -135,23 +135,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			else if (element.LocalName() == "phoneticPr")
 				element.SkipElement();
 			else if (element.LocalName() == "conditionalFormatting")
-				sheet.borderResolver.Load(element, (options & 坪.AppVersionFlags.Excel2010) != 0);
+				sheet.borderResolver.ReadRule(element, (options & 坪.AppVersionFlags.Excel2010) != 0);
 			else if (element.LocalName() == "dataValidations")
-				sheet.comments.Load(element, (options & 坪.AppVersionFlags.Excel2010) != 0);
+				sheet.comments.뽔(element, (options & 坪.AppVersionFlags.Excel2010) != 0);
 			else if (element.LocalName() == "hyperlinks")
 				sheet.cellRules.Load(element);
 			else if (element.LocalName() == "printOptions")
-				sheet.GetPageSetup().LoadPrintOptions(element);
+				sheet.GetPageSetup().ReadPrintOptions(element);
 			else if (element.LocalName() == "pageMargins")
 				sheet.readPageMargins(element);
 			else if (element.LocalName() == "pageSetup")
-				sheet.GetPageSetup().LoadPageSetup(element);
+				sheet.GetPageSetup().ReadPageSetup(element);
 			else if (element.LocalName() == "headerFooter")
-				sheet.GetPageSetup().LoadHeaderFooter(element);
+				sheet.GetPageSetup().ReadHeaderFooter(element);
 			else if (element.LocalName() == "rowBreaks")
-				sheet.horizontalBreaks.Load(element, true);
+				sheet.horizontalBreaks.ReadXml(element, true);
 			else if (element.LocalName() == "colBreaks")
-				sheet.dataValidations.Load(element, false);
+				sheet.dataValidations.ReadXml(element, false);
 			else if (element.LocalName() == "customProperties")
 				element.SkipElement();
 			else if (element.LocalName() == "cellWatches")
@@ -163,9 +163,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			else if (element.LocalName() == "drawing")
 				sheet.readDrawing(element);
 			else if (element.LocalName() == "legacyDrawing")
-				sheet.LoadLegacyDrawing(element);
+				sheet.readLegacyDrawing(element);
 			else if (element.LocalName() == "legacyDrawingHF")
-				sheet.LoadLegacyDrawingHeaderFooter(element);
+				sheet.readLegacyDrawingHF(element);
 			else if (element.LocalName() == "picture")
 				element.SkipElement();
 			else if (element.LocalName() == "oleObjects")
@@ -174,7 +174,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				// Controls are read only when objects are enabled; otherwise the element is left
 				// as it is.
-				if (sheet.loadOptions.ReadObjects)
+				if (sheet.ckb.ReadObjects)
 				{
 					element.GetPackage().PushShapeRegistry(sheet);
 					ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.ReadControls(element);
@@ -194,7 +194,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							if (element.LocalName() == "controls")
 							{
-								if (sheet.loadOptions.ReadObjects)
+								if (sheet.ckb.ReadObjects)
 								{
 									element.GetPackage().PushShapeRegistry(sheet);
 									ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.ReadControls(element);
@@ -229,7 +229,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					element.ReadChildren(OpenXmlPackage.X14Namespace, delegate
 					{
 						if (element.LocalName() == "conditionalFormattings")
-							sheet.borderResolver.Load(element);
+							sheet.borderResolver.ReadConditionalFormatting(element);
 						else
 							((XmlPartReader)element).SkipIgnorable();
 					});
@@ -273,7 +273,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				if (a == "codeName")
 				{
-					if (sheet.loadOptions.ReadVBA)
+					if (sheet.ckb.ReadVBA)
 						sheet.codeName.숨((element as XmlPartReader).GetValue());
 				}
 				else
@@ -304,7 +304,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					sheet.showFormulas = (element as XmlPartReader).ReadBoolean();
 					break;
 				case "codeName":
-					if (sheet.loadOptions.ReadVBA)
+					if (sheet.ckb.ReadVBA)
 						sheet.codeName.숨((element as XmlPartReader).GetValue());
 					break;
 				case "syncHorizontal":
@@ -466,7 +466,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.selectUnlockedCells = !(this.element as XmlPartReader).ReadBoolean();
 					break;
 				case "objects":
-					this.sheet.SetProtectObjects((this.element as XmlPartReader).ReadBoolean());
+					this.sheet.SetProtectDrawingObjects((this.element as XmlPartReader).ReadBoolean());
 					break;
 				case "scenarios":
 					this.sheet.SetProtectScenarios((this.element as XmlPartReader).ReadBoolean());
@@ -541,7 +541,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (element.CurrentLocalName() == "id")
 			{
 				string relationshipId = (this.element as XmlPartReader).GetValue();
-				if (this.sheet.loadOptions.ReadObjects)
+				if (this.sheet.ckb.ReadObjects)
 				{
 					// The related part is disposed once the drawing has been read from it.
 					StyleElementReader part = this.element.OpenRelatedReader(relationshipId);
@@ -566,7 +566,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (element.CurrentLocalName() == "id")
 			{
 				string a = (this.element as XmlPartReader).GetValue();
-				if (this.sheet.loadOptions.ReadObjects)
+				if (this.sheet.ckb.ReadObjects)
 				{
 					ㇱ part = this.element.OpenRelatedPart(a);
 					using (part)
@@ -574,9 +574,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						part.GetPackage().PushShapeRegistry(this.sheet);
 						ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Read(this.sheet.GetShapes(), part);
 					}
-					// The drawing is registered only when objects are read, after its shapes have
-					// loaded.
-					this.sheet.RegisterDrawing(element);
+					// The comments part is read only when objects are read, after the VML shapes
+					// have given the comment count.
+					this.sheet.readComments(element);
 				}
 			}
 			else
@@ -621,9 +621,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				// sheetView elements beyond the number of listeners are ignored, and no reader
 				// call skips them.
-				if (this.viewIndex < this.sheet.listeners.Count())
+				if (this.viewIndex < this.sheet.listeners.얱())
 				{
-					this.sheet.listeners.GetAt(this.viewIndex++).Load(element);
+					this.sheet.listeners.식(this.viewIndex++).ReadSheetView(element);
 				}
 			}
 			else if (a == "extLst")
@@ -694,11 +694,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					break;
 				case "outlineLevelRow":
 					((XmlPartReader)this.element).ReadInt(0, 7);
-					this.sheet.dirtyState.SetRowOutlines(true);
+					this.sheet.dirtyState.MarkRowsChanged(true);
 					break;
 				case "outlineLevelCol":
 					((XmlPartReader)this.element).ReadInt(0, 7);
-					this.sheet.dirtyState.SetColumnOutlines(true);
+					this.sheet.dirtyState.MarkColumnsChanged(true);
 					break;
 				default:
 					(element as XmlPartReader).CheckAttribute();
@@ -724,7 +724,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				column.flags = (ColumnFlags)0;
 				column.styleIndex = 0;
 				element.ForEachAttribute(column.ReadAttribute);
-				SheetLimits.ValidateColumns(column.minIndex, column.maxIndex);
+				関.梃(column.minIndex, column.maxIndex);
 				// A zero width means hidden; width goes back to -1 so the width store is not
 				// touched below.
 				if (column.width == 0)
@@ -741,14 +741,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// A range ending at the last column (16383, zero-based) sets the trailing style
 				// for every column to the end, not a bounded range.
 				if (column.maxIndex == 16383)
-					this.sheet.columnStyles.SetTrailing(style);
+					this.sheet.columnStyles.쎒(style);
 				else
 					this.sheet.columnStyles.SetRange(column.minIndex, column.maxIndex, style);
 				// Only widths that differ from the default are stored, which keeps the range store
 				// sparse.
 				if ((column.width > 0) && (column.width != this.sheet.columnWidths.GetDefault()))
 					this.sheet.columnWidths.SetRange(column.minIndex, column.maxIndex, column.width);
-				if (column.flags != this.sheet.GetDefaultColumnFlags())
+				if ((int)column.flags != this.sheet.columnFlags.GetDefault())
 					this.sheet.columnFlags.SetRange(column.minIndex, column.maxIndex, (int)column.flags);
 				// nextColumn tracks the first column after the previous col element, for the gap
 				// fill above.
@@ -811,7 +811,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// Outline level 0..7 is ORed into the low three bits, which is the
 					// OutlineLevelMask of ColumnFlags.
 					this.flags = (ColumnFlags)((ushort)this.flags | (ushort)((XmlPartReader)this.owner.element).ReadInt(0, 7));
-					this.owner.sheet.dirtyState.SetColumnOutlines(true);
+					this.owner.sheet.dirtyState.MarkColumnsChanged(true);
 					break;
 				case "collapsed":
 					if (!((XmlPartReader)this.owner.element).ReadBoolean())
@@ -841,11 +841,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				GridRect range;
 				element.ReadRange(out range);
 				element.GetReader().MoveToElement();
-				// Only the previous range is compared, so an overlap is found only between
-				// neighbouring mergeCell elements.
-				if ((this.sheet.cellStore.Count() != 0) && (this.lastRange.OverlapCount(ref range) > 0))
+				// Ranges are appended unsorted; a range that sorts before the previous one marks the
+				// store for one sort after the last mergeCell (readMergeCells).
+				if ((this.sheet.cellStore.쀉() != 0) && (this.lastRange.CompareTo(ref range) > 0))
 					this.overlapFound = true;
-				this.sheet.cellStore.Add(range);
+				this.sheet.cellStore.삾(range);
 				this.lastRange = range;
 				(element as XmlPartReader).ReadToEndElement();
 			}

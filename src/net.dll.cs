@@ -150,21 +150,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					switch (cellKind) {
 						default:
 							return;
-						case CellColumn.CellKind.뽔:
+						case CellColumn.CellKind.Number:
 							this.numericValue = probe.Number;
 							return;
-						case CellColumn.CellKind.쀉:
+						case CellColumn.CellKind.Formula:
 							this.valueTarget = probe.뽔(((戅)sheet).쀉());
 							// The formula and the string index take a reference here that Release
 							// gives back, so Restore and Dispose must each lead to exactly one
 							// Release.
 							this.valueTarget.啋();
 							return;
-						case CellColumn.CellKind.삾:
+						case CellColumn.CellKind.Text:
 							this.StringIndex = probe.Index;
 							cells.StringTable().쑇(probe.Index);
 							return;
-						case CellColumn.CellKind.셳:
+						case CellColumn.CellKind.LogicalOrError:
 							this.CodeValue = probe.식();
 							return;
 					}
@@ -173,17 +173,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				internal void Release()
 				{
 					switch (this.kind) {
-						case CellColumn.CellKind.쀉:
+						case CellColumn.CellKind.Formula:
 							this.valueTarget.堟(((戅)this.sheet).뽔());
 							break;
-						case CellColumn.CellKind.삾:
+						case CellColumn.CellKind.Text:
 							((戅)this.sheet).삾(this.area.쑇()).StringTable().셳(this.StringIndex);
 							break;
 					}
 
 					// Resetting the kind makes a later Release do nothing, so the reference is
 					// never given back twice.
-					this.kind = CellColumn.CellKind.숨;
+					this.kind = CellColumn.CellKind.Empty;
 				}
 
 				internal void Restore()
@@ -191,18 +191,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					int row = this.area.삾();
 					int column = this.area.쑇();
 					switch (this.kind) {
-						case CellColumn.CellKind.뽔:
+						case CellColumn.CellKind.Number:
 							((戅)this.sheet).쀉(row, column, this.numericValue, false);
 							break;
-						case CellColumn.CellKind.쀉:
+						case CellColumn.CellKind.Formula:
 							this.sheet.뽔(row, column, this.valueTarget);
 							break;
-						case CellColumn.CellKind.삾:
+						case CellColumn.CellKind.Text:
 							int stringIndex = this.StringIndex;
 							((戅)this.sheet).삾(row, column, stringIndex);
 							this.sheet.ckc.AddReference(stringIndex, ((戅)this.sheet).삾(column), row);
 							break;
-						case CellColumn.CellKind.셳:
+						case CellColumn.CellKind.LogicalOrError:
 							((戅)this.sheet).쀉(row, column, this.CodeValue);
 							break;
 						// Any other kind, including one already released, writes a default value
@@ -245,7 +245,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// </summary>
 			public void Dispose()
 			{
-				if (this.쪤 != null) {
+				if (this.range != null) {
 					this.셳();
 					if (cellBlocks != null) {
 						for (int i = 0; i < cellBlocks.Length; i++) {
@@ -267,72 +267,72 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 
 					columnState.윛();
-					this.쵸.윛();
-					this.쑇 = null;
-					this.얱 = null;
-					if (this.쓼 != null) {
-						for (int i3 = 0; i3 < this.쓼.Count; i3++) {
-							this.쓼[i3].Release();
+					this.rowState.윛();
+					this.cellStoreCopy = null;
+					this.rules = null;
+					if (this.conditionalFormats != null) {
+						for (int i3 = 0; i3 < this.conditionalFormats.Count; i3++) {
+							this.conditionalFormats[i3].Release();
 						}
 
-						this.쓼 = null;
+						this.conditionalFormats = null;
 					}
 
-					if (this.왦 != null) {
-						for (int i4 = 0; i4 < this.왦.Count; i4++) {
-							this.왦[i4].Release();
+					if (this.validations != null) {
+						for (int i4 = 0; i4 < this.validations.Count; i4++) {
+							this.validations[i4].Release();
 						}
 
-						this.왦 = null;
+						this.validations = null;
 					}
 
-					if (this.윛 != null) {
-						for (int i5 = 0; i5 < this.윛.Count; i5++) {
-							this.윛[i5].Release();
+					if (this.hyperlinks != null) {
+						for (int i5 = 0; i5 < this.hyperlinks.Count; i5++) {
+							this.hyperlinks[i5].Release();
 						}
 
-						this.윛 = null;
+						this.hyperlinks = null;
 					}
 
-					if (this.쟐 != null) {
-						for (int i6 = 0; i6 < this.쟐.Count; i6++) {
-							this.쟐[i6].쀉();
+					if (this.shapes != null) {
+						for (int i6 = 0; i6 < this.shapes.Count; i6++) {
+							this.shapes[i6].쀉();
 						}
 
-						this.쟐 = null;
+						this.shapes = null;
 					}
 
-					if (this.종 != null) {
-						this.종.뽔();
-						this.종 = null;
+					if (this.autoFilter != null) {
+						this.autoFilter.뽔();
+						this.autoFilter = null;
 					}
 
-					if (this.줺 != null) {
-						for (int i7 = 0; i7 < this.줺.Count; i7++) {
-							this.줺[i7].쎒();
+					if (this.conditionRules != null) {
+						for (int i7 = 0; i7 < this.conditionRules.Count; i7++) {
+							this.conditionRules[i7].쎒();
 						}
 
-						this.줺 = null;
+						this.conditionRules = null;
 					}
 
-					if (this.짯 != null) {
-						for (int i8 = 0; i8 < this.짯.Count; i8++) {
-							this.짯[i8].셳();
+					if (this.commentEntries != null) {
+						for (int i8 = 0; i8 < this.commentEntries.Count; i8++) {
+							this.commentEntries[i8].셳();
 						}
 
-						this.짯 = null;
+						this.commentEntries = null;
 					}
 
 					// Must run before the range reference is cleared, since the worksheet is
 					// reached through it.
-					this.쪤.worksheet.disposables.Remove(this);
-					this.쪤 = null;
+					this.range.worksheet.disposables.Remove(this);
+					this.range = null;
 				}
 			}
 
 			internal void 뽔(bool useShift, SpreadsheetGear.DeleteShiftDirection direction)
 			{
-				if (this.쪤.팠()) {
+				if (this.range.팠()) {
 					if (useShift) {
 						// When the range can be inserted into, undoing a delete means inserting
 						// again: a left shift is undone with a downward insert, any other with a
@@ -342,7 +342,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						this.뽔().Insert();
 					}
 				} else {
-					this.쪤.뽔(ref this.찎, useShift, direction);
+					this.range.뽔(ref this.rowFlagBlock, useShift, direction);
 				}
 			}
 
@@ -351,18 +351,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// 삾 restores everything selected by the options across each area of the range,
 				// then releases the saved state.
 				this.셳();
-				Worksheet sheet = this.쪤.worksheet;
+				Worksheet sheet = this.range.worksheet;
 				int areaIndex = 0;
 				GridRect area;
 				if ((options & RestoreOptions.Values) != 0) {
 					// Values in every area are cleared first, in a separate pass, so that restored
 					// cells in one area are not wiped by clearing a later overlapping area.
 					do {
-						area = this.쪤.삾(areaIndex);
-						sheet.셳(area.쟐(), area.쵸(), area.윛(), area.쳃(), false);
+						area = this.range.삾(areaIndex);
+						sheet.셳(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, false);
 						areaIndex++;
 					}
-					while (areaIndex < this.쪤.GetAreaCount());
+					while (areaIndex < this.range.GetAreaCount());
 					areaIndex = 0;
 				}
 
@@ -371,16 +371,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// any other combination falls to the widest kind.
 				躐 change = ((options == RestoreOptions.Formats) ? 躐.삾 : (((options == RestoreOptions.Values) || options == (RestoreOptions.Formats | RestoreOptions.Values)) ? 躐.쀉 : 躐.얱));
 				do {
-					area = this.쪤.삾(areaIndex);
-					int firstRow = area.쟐() - this.쭙;
-					int lastRow = area.윛() - this.쭙;
+					area = this.range.삾(areaIndex);
+					int firstRow = area.MinRow - this.baseRow;
+					int lastRow = area.MaxRow - this.baseRow;
 					if ((options & RestoreOptions.Formats) != 0) {
-						sheet.뽔(area.쟐(), area.쵸(), area.윛(), area.쳃(), false, false, false, false, false);
+						sheet.뽔(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, false, false, false, false, false);
 						if (cellBlocks != null) {
 							// Walks columns from right to left, starting at the smaller of the
 							// area's last column and the last saved column block, so areas wider
 							// than the saved blocks never index past them.
-							for (int column = Math.Min(area.쳃(), cellBlocks.Length + baseIndex - 1); column >= area.쵸(); column--) {
+							for (int column = Math.Min(area.MaxColumn, cellBlocks.Length + baseIndex - 1); column >= area.MinColumn; column--) {
 								if (!cellBlocks[column - baseIndex].삾(firstRow, lastRow)) {
 									// The sheet's column block array is grown on demand before a
 									// saved block is copied into a column it does not yet cover.
@@ -388,15 +388,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										sheet.뽔(column);
 									}
 
-									sheet.cellBlocks[column].뽔(ref cellBlocks[column - baseIndex], firstRow, lastRow, area.쟐(), area.윛());
+									sheet.cellBlocks[column].뽔(ref cellBlocks[column - baseIndex], firstRow, lastRow, area.MinRow, area.MaxRow);
 								}
 							}
 						}
 
 						// Row limit 1048575 and column limit 16383 are the last zero-based row and
 						// column indexes of the grid, passed as the upper bound of each block set.
-						this.MergeCellBlocks(this.쪤.츭(), area.종(), ref this.쵸, ref sheet.cellFormats, area.쟐(), area.윛(), 1048575);
-						this.MergeCellBlocks(this.쪤.쾗(), area.줺(), ref columnState, ref sheet.columnStyles, area.쵸(), area.쳃(), 16383);
+						this.MergeCellBlocks(this.range.IsRowRange(), area.SpansAllColumns, ref this.rowState, ref sheet.cellFormats, area.MinRow, area.MaxRow, 1048575);
+						this.MergeCellBlocks(this.range.IsColumnRange(), area.SpansAllRows, ref columnState, ref sheet.columnStyles, area.MinColumn, area.MaxColumn, 16383);
 					}
 
 					if ((options & RestoreOptions.Values) != 0 && cellSlots != null) {
@@ -406,11 +406,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							int count = sourceRow.식();
 							if (count != 0) {
 								CellColumn target = ((戅)sheet).쀉(column)[column];
-								target.뽔(sourceRow, 0, this.쭙, count, count, false, true, null, true, false, false);
+								target.뽔(sourceRow, 0, this.baseRow, count, count, false, true, null, true, false, false);
 								// After the saved cells are copied back, only the links still
 								// owned by the saved row are rebound to the target row and
 								// re-registered; links already owned elsewhere are left alone.
-								target.뽔(this.쭙, this.쭙 + count - 1, (ref CellColumn.Navigator navigator) => {
+								target.뽔(this.baseRow, this.baseRow + count - 1, (ref CellColumn.Navigator navigator) => {
 									ArrayGuard[] guards = navigator.폕();
 									int position = navigator.퉫();
 									int link = guards[position].쭙();
@@ -428,91 +428,91 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 
 					if ((options & RestoreOptions.Rows) != 0) {
-						sheet.뽔(area.쟐(), 0, area.윛(), 16383, true, false, false);
+						sheet.뽔(area.MinRow, 0, area.MaxRow, 16383, true, false, false);
 						// Row flags are merged before the dirty state is set and heights are
 						// merged after it; the same order is kept for columns below.
-						this.MergeBlocks(ref this.찎, ref sheet.rowFlags, area.쟐(), area.윛(), 1048575);
+						this.MergeBlocks(ref this.rowFlagBlock, ref sheet.rowFlags, area.MinRow, area.MaxRow, 1048575);
 						sheet.dirtyState.뽔(true);
-						this.MergeBlocks(ref this.쳃, ref sheet.columnHeights, area.쟐(), area.윛(), 1048575);
+						this.MergeBlocks(ref this.rowHeightBlock, ref sheet.columnHeights, area.MinRow, area.MaxRow, 1048575);
 					}
 
 					if ((options & RestoreOptions.Columns) != 0) {
-						sheet.뽔(0, area.쵸(), 1048575, area.쳃(), false, true, false);
-						this.MergeBlocks(ref leftFormatBlock, ref sheet.columnFlags, area.쵸(), area.쳃(), 16383);
+						sheet.뽔(0, area.MinColumn, 1048575, area.MaxColumn, false, true, false);
+						this.MergeBlocks(ref leftFormatBlock, ref sheet.columnFlags, area.MinColumn, area.MaxColumn, 16383);
 						sheet.dirtyState.쀉(true);
-						this.MergeBlocks(ref rightFormatBlock, ref sheet.columnWidths, area.쵸(), area.쳃(), 16383);
+						this.MergeBlocks(ref rightFormatBlock, ref sheet.columnWidths, area.MinColumn, area.MaxColumn, 16383);
 					}
 
 					if ((options & RestoreOptions.Merges) != 0) {
-						sheet.쓼(area.쟐(), area.쵸(), area.윛(), area.쳃());
+						sheet.쓼(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 					}
 
 					if ((options & RestoreOptions.Rules) != 0) {
-						sheet.cellRules.뽔(area.쟐(), area.쵸(), area.윛(), area.쳃());
+						sheet.cellRules.뽔(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 					}
 
 					if ((options & RestoreOptions.Hyperlinks) != 0) {
-						sheet.윛(area.쟐(), area.쵸(), area.윛(), area.쳃());
+						sheet.윛(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 					}
 
 					if ((options & RestoreOptions.ConditionalFormats) != 0) {
-						sheet.borderResolver.뽔(area.쟐(), area.쵸(), area.윛(), area.쳃());
+						sheet.borderResolver.뽔(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 					}
 
 					if ((options & RestoreOptions.Comments) != 0) {
-						sheet.얱(area.쟐(), area.쵸(), area.윛(), area.쳃());
+						sheet.얱(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 					}
 
 					areaIndex++;
 				}
-				while (areaIndex < this.쪤.GetAreaCount());
-				if (this.쑇 != null) {
-					for (int i4 = 0; i4 < this.쑇.쀉(); i4++) {
-						sheet.쀉(this.쑇.삾(i4));
+				while (areaIndex < this.range.GetAreaCount());
+				if (this.cellStoreCopy != null) {
+					for (int i4 = 0; i4 < this.cellStoreCopy.쀉(); i4++) {
+						sheet.쀉(this.cellStoreCopy.삾(i4));
 					}
 
-					this.쑇 = null;
+					this.cellStoreCopy = null;
 				}
 
-				if (this.얱 != null) {
-					for (int i5 = 0; i5 < this.얱.Count; i5++) {
-						sheet.cellRules.삾(this.얱[i5]);
+				if (this.rules != null) {
+					for (int i5 = 0; i5 < this.rules.Count; i5++) {
+						sheet.cellRules.삾(this.rules[i5]);
 					}
 
-					this.얱 = null;
+					this.rules = null;
 				}
 
-				if (this.쓼 != null) {
-					for (int i6 = 0; i6 < this.쓼.Count; i6++) {
-						this.쓼[i6].Restore();
-					}
-				}
-
-				if (this.왦 != null) {
-					for (int i7 = 0; i7 < this.왦.Count; i7++) {
-						this.왦[i7].Restore();
+				if (this.conditionalFormats != null) {
+					for (int i6 = 0; i6 < this.conditionalFormats.Count; i6++) {
+						this.conditionalFormats[i6].Restore();
 					}
 				}
 
-				if (this.윛 != null) {
-					for (int i8 = 0; i8 < this.윛.Count; i8++) {
-						this.윛[i8].Restore();
+				if (this.validations != null) {
+					for (int i7 = 0; i7 < this.validations.Count; i7++) {
+						this.validations[i7].Restore();
 					}
 				}
 
-				if (this.쟐 != null) {
-					for (int i9 = 0; i9 < this.쟐.Count; i9++) {
-						this.쟐[i9].뽔();
+				if (this.hyperlinks != null) {
+					for (int i8 = 0; i8 < this.hyperlinks.Count; i8++) {
+						this.hyperlinks[i8].Restore();
+					}
+				}
+
+				if (this.shapes != null) {
+					for (int i9 = 0; i9 < this.shapes.Count; i9++) {
+						this.shapes[i9].뽔();
 					}
 
-					this.쟐 = null;
+					this.shapes = null;
 				}
 
 				if ((options & RestoreOptions.AutoFilter) != 0) {
-					if (this.종 != null) {
+					if (this.autoFilter != null) {
 						// Restoring a saved filter also puts back the row flags over the filter's
 						// rows, since filtering hides rows through those flags.
-						this.MergeBlocks(ref this.찎, ref sheet.rowFlags, this.종.줺(), this.종.종(), 1048575);
+						this.MergeBlocks(ref this.rowFlagBlock, ref sheet.rowFlags, this.autoFilter.줺(), this.autoFilter.종(), 1048575);
 						// Any filter currently on the sheet is torn down before the saved one
 						// replaces it.
 						if (sheet.autoFilter != null) {
@@ -520,53 +520,53 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							sheet.autoFilter.뽔();
 						}
 
-						sheet.autoFilter = this.종;
-						this.종.쟐();
+						sheet.autoFilter = this.autoFilter;
+						this.autoFilter.쟐();
 						sheet.㵁();
-						this.종.왦();
-						this.종 = null;
+						this.autoFilter.왦();
+						this.autoFilter = null;
 					} else if (sheet.autoFilter != null) {
 						sheet.얱(true);
 					}
 				}
 
-				if (this.줺 != null) {
-					sheet.borderResolver.뽔(this.줺);
-					this.줺 = null;
+				if (this.conditionRules != null) {
+					sheet.borderResolver.뽔(this.conditionRules);
+					this.conditionRules = null;
 				}
 
-				if (this.짯 != null) {
-					sheet.comments.뽔(this.짯);
-					this.짯 = null;
+				if (this.commentEntries != null) {
+					sheet.comments.뽔(this.commentEntries);
+					this.commentEntries = null;
 				}
 
 				// Active cell styles and borders are put back last, and only for states the sheet
 				// still recognises.
-				for (int k = 0; k < this.츭.Length; k++) {
-					Worksheet.ActiveCellState state = this.츭[k].activeCell;
+				for (int k = 0; k < this.listenerStates.Length; k++) {
+					Worksheet.ActiveCellState state = this.listenerStates[k].activeCell;
 					if (sheet.뽔(state)) {
-						state.뽔(this.츭[k].style, this.츭[k].borders);
+						state.뽔(this.listenerStates[k].style, this.listenerStates[k].borders);
 					}
 				}
 
-				this.쪤.뽔(change);
+				this.range.뽔(change);
 				// Restoring ends by disposing this node, so a node can be restored at most once.
 				this.Dispose();
 			}
 
 			internal bool 쀉()
 			{
-				return this.컢 && this.뽔() != null;
+				return this.registered && this.뽔() != null;
 			}
 
 			internal void 뽔(bool value)
 			{
-				this.컢 = value;
+				this.registered = value;
 			}
 
 			internal Worksheet.CellRange 뽔()
 			{
-				return this.쪤;
+				return this.range;
 			}
 
 			/// <summary>
@@ -577,18 +577,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal void 뽔(Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule)
 			{
 				if ((options & RestoreOptions.ConditionalFormats) != 0) {
-					rule.찎().쀉(this.쪤);
+					rule.찎().쀉(this.range);
 					if (!rule.짯()) {
 						rule.식();
 						return;
 					}
 				}
 
-				if (this.줺 == null) {
-					this.줺 = new List<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>();
+				if (this.conditionRules == null) {
+					this.conditionRules = new List<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>();
 				}
 
-				this.줺.Add(rule);
+				this.conditionRules.Add(rule);
 			}
 
 			/// <summary>
@@ -598,40 +598,40 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal void 뽔(Worksheet.CommentCollection.ChartEntry entry)
 			{
 				if ((options & RestoreOptions.Comments) != 0) {
-					entry.줺().쀉(this.쪤);
+					entry.줺().쀉(this.range);
 					if (!entry.얱()) {
 						entry.삾();
 						return;
 					}
 				}
 
-				if (this.짯 == null) {
-					this.짯 = new List<Worksheet.CommentCollection.ChartEntry>();
+				if (this.commentEntries == null) {
+					this.commentEntries = new List<Worksheet.CommentCollection.ChartEntry>();
 				}
 
-				this.짯.Add(entry);
+				this.commentEntries.Add(entry);
 			}
 
 			internal void 뽔(Worksheet sheet, int row, int column, int count, 壔.Formula2 formula)
 			{
-				if (this.쓼 == null) {
-					this.쓼 = new List<ConditionalFormat>();
+				if (this.conditionalFormats == null) {
+					this.conditionalFormats = new List<ConditionalFormat>();
 				}
 
 				ConditionalFormat item = new ConditionalFormat(sheet, row, column, count, formula);
-				this.쓼.Add(item);
+				this.conditionalFormats.Add(item);
 				// The formula takes a reference that ConditionalFormat.Release gives back.
 				formula.啋();
 			}
 
 			internal void 뽔(꼖 source, 壔.剷 valueApplier, 壔.Formula2 formula)
 			{
-				if (this.왦 == null) {
-					this.왦 = new List<DataValidationRule>();
+				if (this.validations == null) {
+					this.validations = new List<DataValidationRule>();
 				}
 
 				DataValidationRule item = new DataValidationRule(source, valueApplier, formula);
-				this.왦.Add(item);
+				this.validations.Add(item);
 				if (formula != null) {
 					formula.啋();
 				}
@@ -639,12 +639,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			internal void 뽔(Worksheet sheet, int row, int column, ref CellColumn.Probe probe)
 			{
-				if (this.윛 == null) {
-					this.윛 = new List<HyperlinkRef>();
+				if (this.hyperlinks == null) {
+					this.hyperlinks = new List<HyperlinkRef>();
 				}
 
 				HyperlinkRef item = new HyperlinkRef(sheet, row, column, ref probe);
-				this.윛.Add(item);
+				this.hyperlinks.Add(item);
 			}
 
 			/// <summary>
@@ -667,7 +667,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				if (rangeFlag || areaFlag) {
 					if (current.짯() == 0) {
-						current.뽔(this.쪤.worksheet.ckd.헴(), saved.줺(), maxIndex);
+						current.뽔(this.range.worksheet.ckd.헴(), saved.줺(), maxIndex);
 					}
 
 					current.뽔(ref saved, first, last, first, last);

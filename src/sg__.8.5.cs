@@ -109,7 +109,7 @@ internal partial class 壔
 			result.SetValue(鳮(ref state, state.SegmentArray[index].ToInt(ref state), state.SegmentArray[(index + 1)].ToInt(ref state), state.SegmentArray[(index + 2)].ToNumber(ref state), state.SegmentArray[(index + 3)].ToBool(ref state)));
 		}
 		
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
 			cell.鳮(ref state, 鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.EvaluateNumber(ref state), this.龻.敛(ref state)));
 		}
@@ -277,7 +277,7 @@ internal partial class 壔
 			result.SetValue(state.黌(left.ToNumber(ref state), right.ToNumber(ref state)));
 		}
 		
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
 			cell.鳮(ref state, state.黌(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state)));
 		}
@@ -380,7 +380,7 @@ internal partial class 壔
 			state.턶();
 		}
 		
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
 			state.PushSlot();
 			凇 infoType = state.ActiveSegment;
@@ -690,7 +690,7 @@ internal partial class 壔
 			result.SetValue(state.鳮(left.ToNumber(ref state), state.곍(right.ToNumber(ref state))));
 		}
 		
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
 			cell.鳮(ref state, state.鳮(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state))));
 		}
@@ -727,7 +727,7 @@ internal partial class 壔
 			result.SetValue(state.龻(left.ToNumber(ref state), state.곍(right.ToNumber(ref state))));
 		}
 		
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
 			cell.鳮(ref state, state.龻(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state))));
 		}
@@ -780,7 +780,7 @@ internal partial class 壔
 			if (this.黌(ref state, false))
 			{
 				actual = state.SegmentArray[state.SegmentIndex - 1];
-				((匬)actual).鷝(鳮(ref state, actual, state.SegmentArray[state.SegmentIndex]));
+				((匬)actual).SetValue(鳮(ref state, actual, state.SegmentArray[state.SegmentIndex]));
 				state.PopSlot();
 			}
 		}
@@ -940,12 +940,12 @@ internal partial class 壔
 			}
 		}
 		
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
 			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
 			if (!state.HasError)
 			{
-				dji[choice].鱀(ref state, ref cell);
+				dji[choice].CalcCell(ref state, ref cell);
 			}
 			else
 			{
@@ -1024,7 +1024,7 @@ internal partial class 壔
 			// They are patched once the end of the code is known, then released at the end of this
 			// method.
 			state.ecz.ꆙ((offsetStart + count));
-			dji[0].粂(ref state);
+			dji[0].Emit(ref state);
 			state.emitter.WriteToken(儍.쀉.턁);
 			state.emitter.WriteByte((int)儍.뽔.쀉);
 			state.emitter.WriteUInt16((count - 1));
@@ -1035,7 +1035,7 @@ internal partial class 壔
 			for (int i = 1; i < count; i++)
 			{
 				state.emitter.WriteUInt16At((state.emitter.뽔() - tableStart), (tableStart + ((i - 1) * 2)));
-				dji[i].粂(ref state);
+				dji[i].Emit(ref state);
 				if (((i + 1) == count) && (callback != null))
 				{
 					callback.鳮(ref state);

@@ -19,12 +19,12 @@ internal partial class 壔 {
 		}
 
 		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail) {
-			djr.粂(ref state);
+			djr.Emit(ref state);
 			state.emitter.WriteToken(儍.쀉.턁);
 			state.emitter.WriteByte((int)儍.뽔.뽔);
 			state.emitter.WriteUInt16(2);
 			int conditionJump = state.emitter.뽔();
-			djs.粂(ref state);
+			djs.Emit(ref state);
 			if (this.djt != null) {
 				state.emitter.WriteToken(儍.쀉.턁);
 				state.emitter.WriteByte((int)儍.뽔.삾);
@@ -32,7 +32,7 @@ internal partial class 壔 {
 			}
 			int elseJump = state.emitter.뽔();
 			if (this.djt != null) {
-				this.djt.粂(ref state);
+				this.djt.Emit(ref state);
 			}
 			if (tail != null) {
 				tail.鳮(ref state);
@@ -357,7 +357,7 @@ internal partial class 壔 {
 			state.PopSlot();
 		}
 
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
 			state.PushSlot();
 			凇 key = state.ActiveSegment;
 			key.SetValue("");
@@ -398,7 +398,7 @@ internal partial class 壔 {
 					while (count-- > 0) {
 						sheets += workbooks.get_Workbooks()[count].Sheets.Count;
 					}
-					target.鷝(state.ꑦ((double)sheets));
+					target.SetValue(state.ꑦ((double)sheets));
 					return;
 				}
 				case 2:
@@ -406,21 +406,21 @@ internal partial class 壔 {
 					return;
 				case 3:
 					if (sg_龻.黌 != null) {
-						target.鷝(sg_龻.黌);
+						target.SetValue(sg_龻.黌);
 					}
 					else {
 						target.SetError(ref state, SpreadsheetGear.ValueError.Value);
 					}
 					return;
 				case 4:
-					target.鷝((short)state.Engine.첋().鷝 == 0 ? "Manual" : "Automatic");
+					target.SetValue((short)state.Engine.첋().鷝 == 0 ? "Manual" : "Automatic");
 					return;
 				case 5:
 					target.SetError(ref state, SpreadsheetGear.ValueError.Value);
 					return;
 				case 6:
 					if (sg_龻.龻 != null) {
-						target.鷝(sg_龻.龻);
+						target.SetValue(sg_龻.龻);
 					}
 					else {
 						target.SetError(ref state, SpreadsheetGear.ValueError.Value);
@@ -432,10 +432,10 @@ internal partial class 壔 {
 					target.SetError(ref state, SpreadsheetGear.ValueError.NA);
 					return;
 				case 10:
-					target.鷝(1.0);
+					target.SetValue(1.0);
 					return;
 				case 11:
-					target.鷝(0.0);
+					target.SetValue(0.0);
 					return;
 				default:
 					target.SetError(ref state, SpreadsheetGear.ValueError.Value);
@@ -475,10 +475,10 @@ internal partial class 壔 {
 		}
 
 		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 target) {
-			target.鷝(state.딴(value.ToNumber(ref state)));
+			target.SetValue(state.딴(value.ToNumber(ref state)));
 		}
 
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
 			result.鳮(ref state, state.딴(djk.EvaluateNumber(ref state)));
 		}
 
@@ -500,10 +500,10 @@ internal partial class 壔 {
 		}
 
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
-			((匬)target).鷝(this.ComputePaymentPart(ref state, state.SegmentArray[index].ToNumber(ref state), state.SegmentArray[index + 1].ToNumber(ref state), state.SegmentArray[index + 2].ToNumber(ref state), state.SegmentArray[index + 3].ToNumber(ref state), (this.ChildCount() > 4) ? state.SegmentArray[index + 4].ToNumber(ref state) : 0.0, (this.ChildCount() > 5) ? state.SegmentArray[index + 5].ToNumber(ref state) : 0.0));
+			((匬)target).SetValue(this.ComputePaymentPart(ref state, state.SegmentArray[index].ToNumber(ref state), state.SegmentArray[index + 1].ToNumber(ref state), state.SegmentArray[index + 2].ToNumber(ref state), state.SegmentArray[index + 3].ToNumber(ref state), (this.ChildCount() > 4) ? state.SegmentArray[index + 4].ToNumber(ref state) : 0.0, (this.ChildCount() > 5) ? state.SegmentArray[index + 5].ToNumber(ref state) : 0.0));
 		}
 
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
 			result.鳮(ref state, this.ComputePaymentPart(ref state, this.dji[0].EvaluateNumber(ref state), this.dji[1].EvaluateNumber(ref state), this.dji[2].EvaluateNumber(ref state), this.dji[3].EvaluateNumber(ref state), (this.ChildCount() > 4) ? this.dji[4].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].EvaluateNumber(ref state) : 0.0));
 		}
 
@@ -574,10 +574,10 @@ internal partial class 壔 {
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
 			凇 values = state.SegmentArray[index];
 			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? state.SegmentArray[index + 1].ToNumber(ref state) : 0.1);
-			target.鷝(state.ecu);
+			target.SetValue(state.ecu);
 		}
 
-		internal override void 鱀(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
 			this.EvaluateRate(ref state);
 			result.SetDefaultNumber(ref state);
 		}

@@ -177,4 +177,26 @@ public class FormatsTests
 		empty.ResolveAutomaticAsBackground();
 		Assert.True(empty.쓼());
 	}
+
+	[Fact]
+	public void ColumnLettersAndNameCharactersFollowReferenceSyntax()
+	{
+		Assert.Equal((0, 25, 2, -1), (霌.ColumnLetterIndex('A'), 霌.ColumnLetterIndex('z'), 霌.ColumnLetterIndex('c'), 霌.ColumnLetterIndex('1')));
+		Assert.True(霌.IsNameStart('_') && 霌.IsNameStart('\\') && !霌.IsNameStart('1'));
+		Assert.True(霌.IsNameChar('1') && 霌.IsNameChar('.') && 霌.IsNameChar('?') && !霌.IsNameChar('!'));
+	}
+
+	[Fact]
+	public void TextBufferAssignsAPartButAppendsAnother()
+	{
+		EscapedNameBuffer source = new EscapedNameBuffer("abcdef");
+		EscapedNameBuffer target = new EscapedNameBuffer("xyz");
+		target.쀉(ref source, 1, 3);
+		Assert.Equal("bcd", target.ToString());
+		target.삾(ref source, 4, 2);
+		Assert.Equal("bcdef", target.ToString());
+		target.셳(null);
+		Assert.Equal("bcdef", target.ToString());
+		Assert.Throws<ArgumentException>(() => target.셳(new string('a', 70000)));
+	}
 }

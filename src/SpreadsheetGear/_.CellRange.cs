@@ -335,7 +335,7 @@ using SpreadsheetGear;
                     // number until no sheet already has that name.
                     do
                     {
-                        sheetName = sheet.ckd.caq.addressBuffer;
+                        sheetName = sheet.ckd.workbookSet.addressBuffer;
                         sheetName.쀉(ref worksheet.formatKey);
                         sheetName.식(" (");
                         sheetName.왦(sheetNumber++);
@@ -493,12 +493,12 @@ using SpreadsheetGear;
                 int firstCol = area.MinColumn;
                 int lastRow = area.MaxRow;
                 int lastCol = area.MaxColumn;
-                bool hasAutoFilter = (worksheet.autoFilter != null && worksheet.autoFilter.쀉(this));
+                bool hasAutoFilter = (worksheet.autoFilter != null && worksheet.autoFilter.Intersects(this));
 
                 if (IsSimpleDelete())
                 {
                     if (hasAutoFilter)
-                        worksheet.얱(true);
+                        worksheet.RemoveAutoFilter(true);
                     PrepareDelete(firstRow, firstCol, lastRow, lastCol, direction);
                     worksheet.DeleteCells(firstRow, firstCol, lastRow, lastCol, direction);
                 }
@@ -513,7 +513,7 @@ using SpreadsheetGear;
                         PrepareDelete(range_list[i].MinRow, range_list[i].MinColumn, range_list[i].MaxRow, range_list[i].MaxColumn, direction);
 
                     if (hasAutoFilter)
-                        worksheet.얱(true);
+                        worksheet.RemoveAutoFilter(true);
 
                     for (int j = 0; j < count; j++)
                         worksheet.DeleteCells(range_list[j].MinRow, range_list[j].MinColumn, range_list[j].MaxRow, range_list[j].MaxColumn, direction);
@@ -567,7 +567,7 @@ using SpreadsheetGear;
                 {
                     if (prepared)
                     {
-                        worksheet.cjh();
+                        worksheet.resetFormatting();
                         prepared = false;
                     }
                     preparedArea = current;
@@ -795,7 +795,7 @@ using SpreadsheetGear;
                                     // skipped rather than raising an error.
                                     if (worksheet.㞙())
                                     {
-                                        if (isArray ? worksheet.쟐(arrayArea.MinRow, arrayArea.MinColumn, arrayArea.MaxRow, arrayArea.MaxColumn) : worksheet.GetFormat(row, col).풊())
+                                        if (isArray ? worksheet.HasLockedCells(arrayArea.MinRow, arrayArea.MinColumn, arrayArea.MaxRow, arrayArea.MaxColumn) : worksheet.GetFormat(row, col).Locked())
                                             break;
                                     }
                                 }
@@ -865,7 +865,7 @@ using SpreadsheetGear;
                 finally
                 {
                     if (prepared)
-                        worksheet.cjh();
+                        worksheet.resetFormatting();
                     compiler.state.횩();
                 }
             }

@@ -25,24 +25,24 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	protected static CellColumn[] emptyColumns;
 	#endregion
-	#region 뺆()
+	#region FinishCellLoad()
 	///<exclude/>
-	internal void 뺆()
+	internal void FinishCellLoad()
 	{
-		// Drops trailing columns whose 빥() is 0. Count can reach 0, and resizing to zero leaves an
+		// Drops trailing columns whose GetRowLimit() is 0. Count can reach 0, and resizing to zero leaves an
 		// empty array rather than null.
 		int count = ckf.Length;
 		while (count != 0 && ckf[count - 1].GetRowLimit() == 0) count--;
 		if (count < ckf.Length) Array.Resize(ref ckf, count);
 		for (int i = 0; i < ckf.Length; i++)
-			ckf[i].Clear();
+			ckf[i].TrimExcess();
 	}
-	#endregion//戅.뺆()
+	#endregion//戅.FinishCellLoad()
 	#region 변수
 	///<exclude/>
-	protected int bvl = 256 * 256;
+	protected int ckg = 256 * 256;
 	///<exclude/>
-	protected int bvm = 256;
+	protected int ckh = 256;
 	#endregion
 	#region Constructors
 	///<exclude/>
@@ -775,7 +775,7 @@ internal partial class 戅 : ChannelCollection
 	protected CellColumn[] 븹(CellColumn[] current, int required)
 	{
 		関.비(required, 関.dwa);
-		return new CellColumn[븹(required, current.Length, bvm, 関.dwa)];
+		return new CellColumn[븹(required, current.Length, ckh, 関.dwa)];
 	}//慐[] 븹(慐[],int)
 	///<exclude/>
 	internal CellColumn[] 쀉(int column)

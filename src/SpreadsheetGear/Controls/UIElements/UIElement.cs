@@ -100,7 +100,7 @@ using System.Threading.Tasks;
       this.flags = UIElementFlags.None;
     }
 
-    internal virtual void CopyUIElements(UIElement sourceUIElements) => this.CopyDirtyState(sourceUIElements);
+    internal virtual void CopyFrom(UIElement sourceUIElements) => this.CopyDirtyState(sourceUIElements);
 
     internal void CopyDirtyState(UIElement sourceUIElements)
     {
@@ -115,7 +115,7 @@ using System.Threading.Tasks;
     {
     }
 
-    internal virtual void OnItemsRemoved(int index, int count)
+    internal virtual void Offset(int dx, int dy)
     {
     }
 
@@ -124,14 +124,14 @@ using System.Threading.Tasks;
     internal virtual Task PaintAsync(CancelToken token, RenderContext g)
     {
       this.Paint(g);
-      return TaskHelper.CompletedTask;
+      return TaskHelpers.CompletedTask;
     }
 
     internal virtual void Paint(RenderContext g, 더 brush, 퉰 pen) => g.Prepare(this, brush, pen);
 
     internal virtual void RemoveUIElements(RenderContext g, UIElementsMode mode)
     {
-      g.RemoveUIElement(this);
+      g.BeginItem(this);
     }
 
     internal virtual void Reset()
@@ -142,21 +142,21 @@ using System.Threading.Tasks;
     {
       internal override 샃 숨() => 샃.Surface;
 
-      internal virtual void AddUIElement(RenderContext g) => g.AddUIElement(this);
+      internal virtual void AddUIElement(RenderContext g) => g.BeginRender(this);
 
-      internal void InsertUIElement(RenderContext g, int index) => g.InsertUIElement(index, this);
+      internal void InsertUIElement(RenderContext g, int index) => g.RestoreState(index, this);
 
       internal void ResetSurface(RenderContext g, bool addToDirty)
       {
         // The add-to-dirty flag is set before the graphics call, so that call can read it.
         this.SetAddToDirty(addToDirty);
-        g.ResetUIElementSurface(this);
+        g.BeginSeries(this);
       }
 
       internal void SetSurface(RenderContext g, bool addToDirty)
       {
         this.SetAddToDirty(addToDirty);
-        g.SetUIElementSurface(this);
+        g.EndSeries(this);
       }
 
       internal abstract class AppearanceVariant : UIElement.Appearance
@@ -200,7 +200,7 @@ using System.Threading.Tasks;
         // Grows to at least the requested size, else by about five thirds, with a floor of three.
         // From empty, a request for 1 gives 3 slots; from 6 slots, a request for 7 gives 10.
         TElement[] newItems = new TElement[Math.Max(value, Math.Max(3, this.items.Length * 5 / 3))];
-        ArrayHelper.Copy(this.items, newItems, this.items.Length);
+        ArrayHelper<TElement>.Copy(this.items, newItems, this.items.Length);
         this.items = newItems;
       }
 
@@ -220,7 +220,7 @@ using System.Threading.Tasks;
       internal TElement Last() => this.Count() <= 0 ? default (TElement) : this.items[this.Count() - 1];
 
       [SpecialName]
-      internal int RecycledCount() => this.recycled.Count();
+      internal int RecycledCount() => this.recycled.Count;
 
       internal TElement Acquire() => this.AcquireAt(this.count++);
 
@@ -266,7 +266,7 @@ using System.Threading.Tasks;
       {
         // Every live element is told of the removal, but the array and count stay as they are.
         for (int index1 = 0; index1 < this.Count(); ++index1)
-          this.items[index1].OnItemsRemoved(index, count);
+          this.items[index1].Offset(index, count);
       }
 
       internal virtual void Paint(RenderContext g)
@@ -438,7 +438,7 @@ using System.Threading.Tasks;
         TElement element = default (TElement);
         if (this.HasRecycled())
         {
-          int index = this.recycled.Count() - 1;
+          int index = this.recycled.Count - 1;
           element = this.recycled[index];
           this.recycled.Truncate(index);
         }

@@ -1,0 +1,104 @@
+using System;
+
+/// <summary>
+/// An ordered list of areas: the areas a window has selected (SelectionState), a region to redraw.
+/// </summary>
+internal class 坯
+{
+	private GridRect[] items;
+
+	private int count;
+
+	internal 坯(int capacity)
+	{
+		items = new GridRect[capacity];
+	}
+
+	/// <summary>The number of areas.</summary>
+	internal int 쀉()
+	{
+		return count;
+	}
+
+	/// <summary>Whether the list holds no area.</summary>
+	internal bool 숨()
+	{
+		return count == 0;
+	}
+
+	/// <summary>Empties the list, with room for the areas about to be added.</summary>
+	internal void 숨(int capacity)
+	{
+		count = 0;
+		if (items.Length < capacity)
+		{
+			items = new GridRect[capacity];
+		}
+	}
+
+	internal GridRect 셳(int index)
+	{
+		return items[index];
+	}
+
+	/// <summary>The first area.</summary>
+	internal GridRect 셳()
+	{
+		return items[0];
+	}
+
+	/// <summary>Adds an area at the end.</summary>
+	internal void 쀉(GridRect area)
+	{
+		if (count == items.Length)
+		{
+			Array.Resize(ref items, Math.Max(4, count * 2));
+		}
+		items[count++] = area;
+	}
+
+	internal void 쀉(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		쀉(new GridRect(firstRow, firstColumn, lastRow, lastColumn));
+	}
+
+	/// <summary>Replaces the area at index.</summary>
+	internal void 뽔(int index, int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		items[index] = new GridRect(firstRow, firstColumn, lastRow, lastColumn);
+	}
+
+	/// <summary>Becomes a copy of other's areas.</summary>
+	internal void 뽔(坯 other)
+	{
+		숨(other.count);
+		Array.Copy(other.items, items, other.count);
+		count = other.count;
+	}
+
+	/// <summary>Whether any area overlaps the given one.</summary>
+	internal bool 뽔(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			if (items[i].Intersects(firstRow, firstColumn, lastRow, lastColumn))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>Whether any area holds the cell.</summary>
+	internal bool 뽔(int row, int column)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			if (items[i].Contains(row, column))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+}

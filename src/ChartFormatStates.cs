@@ -1,0 +1,41 @@
+/// <summary>
+/// A chart element's fill default still to be applied (ChartFormat.EnsureFill): 뽔 none pending,
+/// 쀉 the source's theme fill defaults, 삾 the source's colour defaults.
+/// </summary>
+internal enum 瑬
+{
+	뽔,
+	쀉,
+	삾
+}
+
+/// <summary>
+/// A chart element's line default still to be applied (ChartFormat.EnsureLine), as 瑬 for the
+/// fill.
+/// </summary>
+internal enum 甡
+{
+	뽔,
+	쀉,
+	삾
+}
+
+/// <summary>
+/// An automatic marker's pending work (DataSeriesFormat.MarkerState): 뽔 nothing, 쀉 style and
+/// size to derive again, 삾 an automatic marker made explicit.
+/// </summary>
+internal enum 迿
+{
+	뽔,
+	쀉,
+	삾
+}
+
+/// <summary>The flags word of the BIFF SERFMT record: smoothed line, 3-D bubbles.</summary>
+[System.Flags]
+internal enum 陜 : ushort
+{
+	뽔 = 0,
+	쀉 = 0x1,
+	삾 = 0x2
+}

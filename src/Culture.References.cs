@@ -1,0 +1,72 @@
+/// <summary>
+/// The characters of cell reference syntax and the character classes of defined names that the
+/// formula text cursor reads with.
+/// </summary>
+internal partial class 霌
+{
+	/// <summary>Marks an absolute row or column: $A$1.</summary>
+	internal char AbsoluteMarker
+	{
+		get { return '$'; }
+	}
+
+	/// <summary>Separates the two ends of a range: A1:B2.</summary>
+	internal char RangeSeparator
+	{
+		get { return ':'; }
+	}
+
+	/// <summary>Starts the row part of an R1C1 reference.</summary>
+	internal char RowPrefix
+	{
+		get { return 'R'; }
+	}
+
+	/// <summary>Starts the column part of an R1C1 reference.</summary>
+	internal char ColumnPrefix
+	{
+		get { return 'C'; }
+	}
+
+	/// <summary>Follows the sheet name in a reference: Sheet1!A1.</summary>
+	internal char eyz
+	{
+		get { return '!'; }
+	}
+
+	internal static bool IsDigit(char c)
+	{
+		return c >= '0' && c <= '9';
+	}
+
+	internal static bool IsBlank(char c)
+	{
+		return c == ' ';
+	}
+
+	/// <summary>A defined name starts with a letter, '_' or '\'.</summary>
+	internal static bool IsNameStart(char c)
+	{
+		return char.IsLetter(c) || c == '_' || c == '\\';
+	}
+
+	/// <summary>After its first character a defined name may also hold digits, '.' and '?'.</summary>
+	internal static bool IsNameChar(char c)
+	{
+		return IsNameStart(c) || char.IsDigit(c) || c == '.' || c == '?';
+	}
+
+	/// <summary>The 0-25 index of a column letter in either case, or -1.</summary>
+	internal static int ColumnLetterIndex(char c)
+	{
+		if (c >= 'A' && c <= 'Z')
+		{
+			return c - 'A';
+		}
+		if (c >= 'a' && c <= 'z')
+		{
+			return c - 'a';
+		}
+		return -1;
+	}
+}

@@ -1,0 +1,595 @@
+using System;
+using System.Runtime.CompilerServices;
+
+// The rest of the copy context 䶄 (Wwf_fdh.cs), moved whole out of the V4 file sg__.6.6.cs (class 嬉 : 䳏 there):
+// the rewriting of the other reference nodes, defined names and external sheet entries.
+internal partial class 壔
+{
+	internal partial class 䶄
+	{
+		internal override Formula2 漿(㬧 A_0)
+		{
+			// When source and destination sheets are the same object, a defined-name token needs
+			// no rewriting.
+			if (targetSheet == sourceSheet)
+			{
+				return A_0;
+			}
+			坪 ckl = targetSheet.ckl;
+			另 name = A_0.엀();
+			䰚 area = A_0.읎();
+			䭥 entry = A_0.욇();
+			if (name != null)
+			{
+				name = 쐲(name, true);
+				Worksheet owner = name.힡();
+				int index = ((owner != null) ? owner.Index : -1);
+				area = ckl.cel().쐲(name.千(), null, null, false, area.죜());
+				엀().eek.쐲(area);
+				// A name resolved in another workbook cannot be referenced directly, so it becomes
+				// an external-name entry and the local name is cleared.
+				if (name.千() != targetSheet.ckl)
+				{
+					sg_굯 key = new sg_굯(ckl.cby.ⱥ(), name.훚());
+					entry = area.즣().펾().쐲(index, key, null, null, (name.千() == targetSheet.ᭋ()) ? name : null, default(䭥.uf));
+					엀().eek.쐲(entry);
+					name = null;
+				}
+			}
+			else
+			{
+				area = 牛(area);
+				쮈 source = area.즣();
+				if (source.쿛() != targetSheet.ckl)
+				{
+					if (area == A_0.읎())
+					{
+						return A_0;
+					}
+					entry = 쐲(source, entry);
+				}
+				else if (source.죜())
+				{
+					if (area == A_0.읎())
+					{
+						return A_0;
+					}
+					entry = 쐲(source, entry);
+				}
+				else
+				{
+					Worksheet sheet = area.쯸();
+					// The sheet index is checked against the entry count before lookup, so a stale
+					// or out-of-range index leaves the sheet unresolved rather than throwing.
+					if (sheet == null && entry.쩪() >= 0 && entry.쩪() < A_0.읎().즣().켔())
+					{
+						sheet = A_0.읎().즣().쐲(entry.쩪()).쬱();
+						if (sheet == null)
+						{
+							sheet = ckl.쐲(A_0.읎().즣().쐲(entry.쩪()).즣());
+						}
+						else if (sheet.ckl != targetSheet.ckl)
+						{
+							sheet = null;
+						}
+						if (sheet != null)
+						{
+							area = ckl.cel().쐲(ckl, sheet, sheet, false, false);
+							엀().eek.쐲(area);
+						}
+					}
+					name = ckl.ᠯ().쐲(entry.즣(), sheet, false);
+					// When no matching name exists in the destination, one is created so the
+					// formula still has something to reference.
+					if (name == null)
+					{
+						name = ckl.ᠯ().쓹(entry.즣(), sheet, true);
+						엀().eek.쐲(name);
+					}
+					entry = null;
+				}
+			}
+			// A new token is built only when something changed; otherwise the original instance is
+			// returned so callers can test for change by reference equality.
+			if (area != A_0.읎() || name != A_0.엀() || entry != A_0.욇())
+			{
+				return 쓹(new 㬧(A_0.ᠯ(), area, entry, name));
+			}
+			return A_0;
+		}
+
+		internal override Formula2 瀆(抗 A_0)
+		{
+			int num = A_0.즣();
+			int num2 = A_0.읎();
+			if (쐲(ref num, ref num2, A_0.dpz, A_0.엀))
+			{
+				// Even unchanged coordinates need a new token when the sheet changes or 읎()
+				// requests a copy.
+				if (읎() || targetSheet != sourceSheet || num != A_0.즣() || num2 != A_0.읎())
+				{
+					return 쓹(엀().쐲(A_0.ᠯ(), targetSheet, num, A_0.dpz, num2, A_0.엀, djc));
+				}
+				return A_0;
+			}
+			return 쓹(new 棏(Formula2.쐲(徳.쓹.乑, A_0.dnn())));
+		}
+
+		internal override Formula2 烍(杁 A_0)
+		{
+			䰚 area = 牛(A_0.엀());
+			int num = A_0.즣();
+			int num2 = A_0.읎();
+			if (쐲(ref num, ref num2, A_0.dpz, ((抗)A_0).엀))
+			{
+				if (읎() || area != A_0.엀() || num != A_0.즣() || num2 != A_0.읎())
+				{
+					return 쓹(엀().쐲(A_0.ᠯ(), area, num, A_0.dpz, num2, ((抗)A_0).엀, djc));
+				}
+				return A_0;
+			}
+			return 쓹(new 榖(Formula2.쐲(徳.쓹.RefErr3d, A_0.dnn()), area));
+		}
+
+		internal override Formula2 熔(湀 A_0)
+		{
+			sg_ꣅ range = A_0.즣();
+			// The row and column deltas between destination and source origins move a reference
+			// that lies outside the copied block.
+			int rowOffset = djl - 즣;
+			int columnOffset = 쓹 - 쩪;
+			if (range.cow.쐲(즣, 쩪))
+			{
+				range.엀(rowOffset, columnOffset);
+				return new 湀(targetSheet, range.첿(), range.욇(), range.춆(), range.읎(), A_0.엀(), A_0.욇(), A_0.정(), A_0.읎(), A_0.dqi, A_0.dqj);
+			}
+			return targetSheet.ckr(range.첿() + rowOffset, range.욇() + columnOffset);
+		}
+
+		internal 另 쐲(另 A_0, bool A_1)
+		{
+			坪 ckl = sourceSheet.ckl;
+			坪 ckl2 = targetSheet.ckl;
+			// A name already mapped during this operation is reused, so each source name is copied
+			// at most once.
+			另 result = A_0.况();
+			if (result != null)
+			{
+				return result;
+			}
+			bool 핌 = A_0.핌();
+			bool resolved = false;
+			if (!핌)
+			{
+				Worksheet owner = A_0.힡();
+				if (owner != null)
+				{
+					resolved = true;
+					// A sheet-scoped name owned by the source sheet is recreated on the
+					// destination sheet.
+					if (엀 && owner == sourceSheet)
+					{
+						result = 쐲(A_0, targetSheet);
+					}
+					else
+					{
+						result = A_0;
+						if (sourceSheet != targetSheet)
+						{
+							Worksheet target = targetSheet;
+							bool skip = false;
+							if (A_1)
+							{
+								// Within one workbook a workbook-level request keeps the
+								// sheet-scoped name as is.
+								if (ckl == ckl2)
+								{
+									skip = true;
+								}
+								else
+								{
+									// Across workbooks the owner sheet is matched by name; if no
+									// such sheet exists the name is left unchanged.
+									target = ckl2.쐲(owner.cjw());
+									if (target == null)
+									{
+										skip = true;
+									}
+								}
+							}
+							if (!skip)
+							{
+								result = ckl2.ᠯ().쐲(A_0.훚(), target, false);
+								if (result == null)
+								{
+									result = 쐲(A_0, target);
+								}
+							}
+						}
+					}
+				}
+			}
+			if (!resolved)
+			{
+				if (!엀 && ckl2 == ckl)
+				{
+					result = A_0;
+				}
+				else
+				{
+					if (!핌)
+					{
+						result = ckl2.ᠯ().쐲(A_0.훚(), targetSheet, false);
+						if (result == null && 엀 && A_0.ᝨ() != null && (ckl2 != ckl || A_0.ᝨ().쐲(sourceSheet)))
+						{
+							result = 쐲(A_0, targetSheet);
+						}
+					}
+					if (result == null)
+					{
+						result = ckl2.ᠯ().쐲(A_0.훚(), null, false);
+						if (result == null)
+						{
+							result = 쐲(A_0, null);
+						}
+					}
+				}
+			}
+			((sg_錁<另, 另.wk>)A_0).쐲(result);
+			if (result != A_0)
+			{
+				Formula2 formula = 쐲(A_0.ᝨ());
+				// The rewritten formula is attached only to a new name with no formula yet;
+				// otherwise the rewritten copy is released.
+				if (result.ᝨ() != formula && result.ᝨ() == null)
+				{
+					result.쐲(formula, true);
+					formula = null;
+				}
+				if (formula != null)
+				{
+					formula.绋();
+					formula.臧(엀());
+				}
+			}
+			return result;
+		}
+
+		internal 另 쐲(另 A_0, Worksheet A_1)
+		{
+			另 created = targetSheet.ckl.ᠯ().쿛();
+			created.쐲(A_0.훚(), A_1, null, A_0.Visible, A_0.쿛());
+			엀().eek.쐲(created);
+			return created;
+		}
+
+		internal Formula2 쐲(Formula2 A_0)
+		{
+			if (A_0 != null)
+			{
+				// dji is set only while the nested formula is rewritten and is then restored, so
+				// recursive calls do not leave it set.
+				bool previous = this.dji;
+				this.dji = true;
+				A_0 = A_0.顲(this);
+				this.dji = previous;
+			}
+			return A_0;
+		}
+
+		[SpecialName]
+		internal void 쐲(bool A_0)
+		{
+			정 = A_0;
+		}
+
+		internal 䭥 쐲(쮈 A_0, 䭥 A_1)
+		{
+			// 정 makes 牛 use the alternate area factory while the external entry's formula is
+			// rewritten, and is cleared afterward.
+			정 = true;
+			sg_굯 key = new sg_굯(엀().eec.ⱥ(), A_1.즣());
+			Formula2 formula = A_1.쯸();
+			if (formula != null)
+			{
+				formula = formula.顲(this);
+			}
+			A_1 = A_0.펾().쐲(A_1.쩪(), key, null, formula, (죜() != 엀()) ? null : A_1.정(), A_1.쿛());
+			엀().eek.쐲(A_1);
+			정 = false;
+			return A_1;
+		}
+
+		internal override 䰚 牛(䰚 A_0)
+		{
+			坪 ckl = targetSheet.ckl;
+			䰚.uj uj = (정 ? ckl.ᦽ() : ckl.cel());
+			sg_뛃 cby = ckl.cby;
+			쮈 source = A_0.즣();
+			쮈.xq first = A_0.쩪();
+			쮈.xq last = A_0.쬱();
+			bool unrestricted = A_0.죜();
+			Worksheet firstSheet = null;
+			Worksheet lastSheet = null;
+			䰚 result = A_0;
+			bool done = false;
+			if (엀 || dji)
+			{
+				if (first != null)
+				{
+					firstSheet = first.쬱();
+					lastSheet = last.쬱();
+					// A reference whose first and last sheet are both the source sheet is
+					// redirected to the destination sheet.
+					if (firstSheet == sourceSheet && lastSheet == sourceSheet)
+					{
+						result = uj.쐲(ckl, targetSheet, targetSheet, source.죜(), result.죜());
+						done = true;
+					}
+				}
+				else if (source.춆() && source.쿛() == sourceSheet.ckl && !unrestricted)
+				{
+					result = uj.쐲(source.죜());
+					done = true;
+				}
+			}
+			if (!done)
+			{
+				if (source.죜())
+				{
+					result = uj.쐲(true);
+				}
+				else
+				{
+					if (sourceSheet.ckl == ckl)
+					{
+						return A_0;
+					}
+					쮈 mapped = null;
+					if (first != null)
+					{
+						if (firstSheet != null && 엀() == 죜())
+						{
+							if (dji && !엀)
+							{
+								Worksheet mappedFirst = ckl.쐲(firstSheet.cjw());
+								if (mappedFirst != null)
+								{
+									// A single-sheet reference maps both ends to the same matched
+									// sheet.
+									if (firstSheet == lastSheet)
+									{
+										lastSheet = (firstSheet = mappedFirst);
+									}
+									else
+									{
+										Worksheet mappedLast = ckl.쐲(lastSheet.cjw());
+										if (mappedLast != null)
+										{
+											// Sheet order in the destination may differ, so the
+											// ends are swapped to keep the first sheet at the
+											// lower index.
+											if (mappedFirst.Index <= mappedLast.Index)
+											{
+												firstSheet = mappedFirst;
+												lastSheet = mappedLast;
+											}
+											else
+											{
+												firstSheet = mappedLast;
+												lastSheet = mappedFirst;
+											}
+										}
+									}
+								}
+							}
+							result = uj.쐲(firstSheet.ckl, firstSheet, lastSheet, source.죜(), A_0.죜());
+							done = true;
+						}
+						else
+						{
+							mapped = ckl.cep().쐲(source);
+							sg_굯 key = new sg_굯(cby.ⱥ(), first.즣());
+							first = mapped.쐲(key);
+							if (first != null)
+							{
+								key = new sg_굯(cby.ⱥ(), last.즣());
+								last = mapped.쐲(key);
+								if (last != null)
+								{
+									// External sheet entries are ordered the same way, lower one
+									// first.
+									if (first.죜() <= last.죜())
+									{
+										result = uj.쐲(mapped, first, last, false);
+									}
+									else
+									{
+										result = uj.쐲(mapped, last, first, false);
+									}
+									done = true;
+								}
+							}
+							if (!done)
+							{
+								// If either end sheet cannot be found in the external book, the
+								// reference falls back to an unrestricted book reference.
+								unrestricted = true;
+							}
+						}
+					}
+					if (!done)
+					{
+						if (mapped == null && source.쿛() != null && source.吊() == ckl.cby)
+						{
+							result = uj.쐲(source.쿛(), null, null, source.죜(), unrestricted);
+						}
+						else
+						{
+							if (mapped == null)
+							{
+								mapped = ckl.cep().쐲(source);
+							}
+							result = uj.쐲(mapped, null, null, unrestricted);
+						}
+					}
+				}
+			}
+			엀().eek.쐲(result);
+			return result;
+		}
+
+		private bool 쐲(ref int A_0, ref int A_1, bool A_2, bool A_3)
+		{
+			int num = A_0;
+			int num2 = A_1;
+			if (A_2)
+			{
+				// Relative row offsets are stored modulo 2^20, so adding the origin and masking
+				// with 0xFFFFF turns an offset into an absolute row that wraps instead of going
+				// negative; for example offset 0xFFFFF (-1) at origin row 10 gives row 9.
+				num = num + 즣 & 0xFFFFF;
+			}
+			if (A_3)
+			{
+				// Columns use the same scheme modulo 2^14 (0x3FFF), so offset 0x3FFF from column 5
+				// gives column 4.
+				num2 = num2 + 쩪 & 0x3FFF;
+			}
+			if (!쬱)
+			{
+				if (A_2)
+				{
+					num += djl - 즣;
+				}
+				if (A_3)
+				{
+					num2 += 쓹 - 쩪;
+				}
+			}
+			else
+			{
+				쐲(ref num, A_2, ref num2, A_3);
+			}
+			// Tracks the smallest room left below any referenced row; for example a reference that
+			// lands on row 1048570 leaves 6 rows.
+			if (1048576 - num < 종)
+			{
+				종 = 1048576 - num;
+			}
+			// The row is converted back to an offset relative to the destination origin and masked
+			// again, so a relative reference keeps wrapped encoding while an absolute one keeps
+			// the computed row.
+			A_0 = (A_2 ? (num - djl & 0xFFFFF) : num);
+			A_1 = (A_3 ? (num2 - 쓹 & 0x3FFF) : num2);
+			// The result is true when the moved reference is still inside sheet bounds, or when 죜
+			// forces acceptance; a false result makes the caller emit a reference error token.
+			return 죜 | sg_齱.욇(num, num2);
+		}
+
+		private bool 쐲(ref int A_0, ref int A_1, ref int A_2, ref int A_3, ref bool A_4, ref bool A_5, ref bool A_6, ref bool A_7)
+		{
+			int num = A_0;
+			int num2 = A_2;
+			int num3 = A_1;
+			int num4 = A_3;
+			if (A_4)
+			{
+				num = num + 즣 & 0xFFFFF;
+			}
+			if (A_6)
+			{
+				num2 = num2 + 즣 & 0xFFFFF;
+			}
+			if (A_5)
+			{
+				num3 = num3 + 쩪 & 0x3FFF;
+			}
+			if (A_7)
+			{
+				num4 = num4 + 쩪 & 0x3FFF;
+			}
+			if (!쬱)
+			{
+				// A reference covering every row (0 through 1048575) stays a whole-column
+				// reference and is not shifted, otherwise it would wrap into a partial range.
+				if (num != 0 || num2 != 1048575)
+				{
+					if (A_4)
+					{
+						num += djl - 즣;
+					}
+					if (A_6)
+					{
+						num2 += djl - 즣;
+					}
+				}
+				// Likewise a reference covering all 16384 columns stays a whole-row reference.
+				if (num3 != 0 || num4 != 16383)
+				{
+					if (A_5)
+					{
+						num3 += 쓹 - 쩪;
+					}
+					if (A_7)
+					{
+						num4 += 쓹 - 쩪;
+					}
+				}
+			}
+			else
+			{
+				쐲(ref num, A_4, ref num3, A_5);
+				쐲(ref num2, A_6, ref num4, A_7);
+			}
+			// Rotation or shifting can invert an area's corners, so they are put back in order and
+			// the relative/absolute flags are swapped with them to stay paired with their
+			// coordinate.
+			if (num > num2)
+			{
+				sg_麪.쐲(ref num, ref num2);
+				sg_麪.쐲(ref A_4, ref A_6);
+			}
+			if (1048576 - num2 < 종)
+			{
+				종 = 1048576 - num2;
+			}
+			if (num3 > num4)
+			{
+				sg_麪.쐲(ref num3, ref num4);
+				sg_麪.쐲(ref A_5, ref A_7);
+			}
+			A_0 = (A_4 ? (num - djl & 0xFFFFF) : num);
+			A_2 = (A_6 ? (num2 - djl & 0xFFFFF) : num2);
+			A_1 = (A_5 ? (num3 - 쓹 & 0x3FFF) : num3);
+			A_3 = (A_7 ? (num4 - 쓹 & 0x3FFF) : num4);
+			return 죜 | sg_齱.쐲(num, num3, num2, num4);
+		}
+
+		private void 쐲(ref int A_0, bool A_1, ref int A_2, bool A_3)
+		{
+			int num;
+			// A cell inside the rotated source block is transposed: its row offset inside the
+			// block becomes the column offset at the target, and the reverse.
+			if (첿.욇(A_0, A_2))
+			{
+				num = 쯸.첿() + (A_2 - 첿.욇());
+				A_2 = 쯸.욇() + (A_0 - 첿.첿());
+				A_0 = num;
+				return;
+			}
+			// Outside the block only the relative parts are transposed; absolute row or column
+			// stay where they are.
+			num = A_0;
+			if (A_1)
+			{
+				num = 쯸.첿() + (A_2 - 첿.욇());
+			}
+			if (A_3)
+			{
+				A_2 = 쯸.욇() + (A_0 - 첿.첿());
+			}
+			A_0 = num;
+		}
+	}
+}

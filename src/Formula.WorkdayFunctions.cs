@@ -1,0 +1,814 @@
+using System;
+using SpreadsheetGear;
+using double_ = System.Double;
+
+// The working-day and precise rounding functions of the V3 file sg__.10.5.cs (WORKDAY, NETWORKDAYS,
+// FLOOR.PRECISE, CEILING.PRECISE), moved here whole: add-in functions made by name, which V1's
+// function factory (Calculation.cs) does not name.
+internal partial class 壔 {
+/// <summary>
+/// This is the shared base for working-day functions. It holds the weekend pattern tables and the
+/// per-value filter used while collecting holidays.
+/// </summary>
+internal class WorkdayBase : 壔.똣 {
+internal WorkdayBase(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, (NodeFlags)16512, arguments, parent, option){
+}
+/// <summary>
+/// This is called once for each holiday value that is pushed during collection. Serials outside
+/// 0..2958465 raise #NUM!. When the restricted flag is set, only dates between ddn and ddo are
+/// kept. Holidays that fall on a weekend day are dropped, so they are never subtracted twice.
+/// </summary>
+internal override void PostProcess(ref CalcEngine.CalcContext state, double_ value) {
+int serial = (int)value;
+if (!state.HasError) {
+if (serial < 0 || serial > 2958465) {
+state.Error = ValueError.Num;
+return;
+}
+if (!state.Stats.HasDateWindow || (serial >= state.Stats.WindowStart && serial <= state.Stats.WindowEnd)) {
+浕 date = default(浕);
+date.龻((double)serial, this.黌());
+// DayIndexMap turns the day-of-week number (1..7) into a mask position (0..6). For example, day 1
+// maps to position 6 and day 2 maps to position 0.
+if (state.Stats.WeekendMask.ꂪ((int)DayIndexMap[date.꾚()]) == '0') {
+state.Stats.NextStatistical(value);
+}
+}
+}
+}
+internal override void PostProcess(ref CalcEngine.CalcContext state) {
+state.Error = ValueError.Value;
+}
+internal override void 傡(ref CalcEngine.CalcContext state, bool value) {
+state.Error = ValueError.Value;
+}
+/// <summary>
+/// Returns the number of working days per week and rewrites the argument as a 7-character mask in
+/// which '0' marks a working day. On an error it returns 0 and stores the error in the argument.
+/// </summary>
+internal int ReadWeekend(ref CalcEngine.CalcContext state, 凇 argument) {
+argument.곍(ref state);
+觕 valueKind = argument.ꨀ();
+switch (valueKind) {
+case 觕.龻:
+// An omitted or empty weekend argument falls back to pattern 1, "0000011", which gives 5 working
+// days.
+if (argument.뽹()) {
+argument.SetValue(WeekendMasks[1]);
+return (int)WorkdaysPerWeek[1];
+}
+((匬)argument).SetError(ref state, ValueError.Num);
+return 0;
+case 觕.黌: {
+EscapedNameBuffer mask = argument.셗();
+// A string mask must be exactly 7 characters, each '0' or '1'. Any other character yields #VALUE!.
+if (mask.ꍷ() != 7) {
+((匬)argument).SetError(ref state, ValueError.Value);
+return 0;
+}
+int workdays = 0;
+for (int i = 0; i < 7; i++) {
+if (mask.ꂪ(i) == '0') {
+workdays++;
+}
+else {
+if (mask.ꂪ(i) != '1') {
+((匬)argument).SetError(ref state, ValueError.Value);
+return 0;
+}
+}
+}
+return workdays;
+}
+case 觕.ꂪ:
+((匬)argument).SetError(ref state, ValueError.Num);
+return 0;
+case 觕.鷝: {
+int code = state.eed(argument.쁨());
+if (code > 0 && code < 18 && !string.IsNullOrEmpty(WeekendMasks[code])) {
+argument.SetValue(WeekendMasks[code]);
+return (int)WorkdaysPerWeek[code];
+}
+((匬)argument).SetError(ref state, ValueError.Num);
+return 0;
+}
+}
+((匬)argument).SetError(ref state, ValueError.Num);
+return 0;
+}
+/// <summary>
+/// The index is the weekend code. Each mask holds one character per position from DayIndexMap, and
+/// '1' marks a weekend day. Entries must stay aligned with WorkdaysPerWeek.
+/// </summary>
+private static readonly string[] WeekendMasks = new string[]{
+"",
+"0000011",
+"1000001",
+"1100000",
+"0110000",
+"0011000",
+"0001100",
+"0000110",
+"",
+"",
+"",
+"0000001",
+"1000000",
+"0100000",
+"0010000",
+"0001000",
+"0000100",
+"0000010"
+};
+/// <summary>
+/// This table counts the '0' characters in WeekendMasks at the same index. Both tables must be
+/// edited together.
+/// </summary>
+internal static byte[] WorkdaysPerWeek = new byte[]{
+0,
+5,
+5,
+5,
+5,
+5,
+5,
+5,
+0,
+0,
+0,
+6,
+6,
+6,
+6,
+6,
+6,
+6
+};
+internal static byte[] DayIndexMap = new byte[]{
+0,
+6,
+0,
+1,
+2,
+3,
+4,
+5
+};
+internal static EscapedNameBuffer DefaultWeekend = new EscapedNameBuffer("0000011");
+}
+internal class WorkdayFunction : 壔.WorkdayBase {
+internal WorkdayFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
+}
+internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+int workdaysPerWeek = 5;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
+if (this.ChildCount() > 2) {
+state.PushSlot();
+凇 weekendArgument = state.ActiveSegment;
+if (this.dji[2].뜒()) {
+this.dji[2].CalcArray(ref state, weekendArgument);
+}
+else {
+this.dji[2].Calc(ref state, weekendArgument);
+}
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.IsSuccess()) {
+weekend = weekendArgument.셗();
+}
+if (this.ChildCount() == 4) {
+if (this.dji[3].뜒()) {
+this.dji[3].CalcArray(ref state, result);
+}
+else {
+this.dji[3].Calc(ref state, result);
+}
+}
+}
+// When four arguments are given, the holidays argument is evaluated into result itself, which is
+// then used as the output.
+this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (匬)result);
+if (this.ChildCount() > 2) {
+state.PopSlot();
+}
+}
+internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+if (this.궼() || state.노()) {
+bool savedFlag = state.ឮ();
+int stackBase = state.SegmentIndex;
+bool hasArray = false;
+for (int i = 0; i < this.ChildCount(); i++) {
+state.PushSlot();
+凇 value = state.ActiveSegment;
+Formula2 argument = this.dji[i];
+if (argument.뜒()) {
+argument.CalcArray(ref state, value);
+}
+else {
+argument.Calc(ref state, value);
+}
+if (this.赐(i) && ꂪ(ref state, argument, value)) {
+hasArray = true;
+}
+}
+if (state.IsSuccess()) {
+if (hasArray) {
+this.鷝(ref state, stackBase + 1, false);
+result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
+}
+else {
+this.Calc(ref state, result);
+}
+}
+else {
+result.SetValue(state.Error);
+}
+state.ꊈ(state.SegmentIndex - stackBase);
+state.鳮(savedFlag);
+}else {
+this.Calc(ref state, result);
+}
+}
+internal override bool 赐(int index) {
+return index == 2;
+}
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
+int workdaysPerWeek = 5;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
+if (this.ChildCount() >= 3) {
+凇 weekendArgument = state.SegmentArray[index + 2];
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.IsSuccess()) {
+weekend = weekendArgument.셗();
+}
+}
+this.SetResult(ref state, ꂪ(ref state, state.SegmentArray[index]), ꂪ(ref state, state.SegmentArray[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.SegmentArray[index + 3] : null, result);
+}
+internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+凇 holidays = null;
+int workdaysPerWeek = 5;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
+if (this.ChildCount() > 2) {
+state.PushSlot();
+凇 weekendArgument = state.ActiveSegment;
+if (this.dji[2].뜒()) {
+this.dji[2].CalcArray(ref state, weekendArgument);
+}
+else {
+this.dji[2].Calc(ref state, weekendArgument);
+}
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.IsSuccess()) {
+weekend = weekendArgument.셗();
+}
+if (this.ChildCount() == 4) {
+state.PushSlot();
+holidays = state.ActiveSegment;
+if (this.dji[3].뜒()) {
+this.dji[3].CalcArray(ref state, holidays);
+}
+else {
+this.dji[3].Calc(ref state, holidays);
+}
+}
+}
+result.鳮(ref state, this.AddWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
+state.ꊈ(this.ChildCount() - 2);
+}
+internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
+凇 holidays = null;
+int workdaysPerWeek = 5;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
+if (this.ChildCount() > 2) {
+state.PushSlot();
+凇 weekendArgument = state.ActiveSegment;
+if (this.dji[2].뜒()) {
+this.dji[2].CalcArray(ref state, weekendArgument);
+}
+else {
+this.dji[2].Calc(ref state, weekendArgument);
+}
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.IsSuccess()) {
+weekend = weekendArgument.셗();
+}
+if (this.ChildCount() == 4) {
+state.PushSlot();
+holidays = state.ActiveSegment;
+if (this.dji[3].뜒()) {
+this.dji[3].CalcArray(ref state, holidays);
+}
+else {
+this.dji[3].Calc(ref state, holidays);
+}
+}
+}
+double_ value = this.AddWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays);
+state.ꊈ(this.ChildCount() - 2);
+return value;
+}
+private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays, 匬 result) {
+result.SetValue(this.AddWorkdays(ref state, startDate, days, weekend, workdaysPerWeek, holidays));
+}
+/// <summary>
+/// Moves from startDate by days working days, skipping weekend days and any holidays in the sorted
+/// list. The result is the serial date that is reached.
+/// </summary>
+private double_ AddWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays) {
+bool use1904 = this.黌();
+int current = (int)startDate;
+int remaining = (int)days;
+// A mask of all '1' characters gives zero working days per week, which would otherwise loop
+// forever or divide by zero.
+if (workdaysPerWeek < 1) {
+state.Error = ValueError.Value;
+return 0.0;
+}
+if (!sg_溁.鷝(startDate, use1904) || days > 2958465.0 || days < -2958465.0 || state.HasError) {
+state.Error = ValueError.Num;
+return 0.0;
+}
+// Zero days returns the truncated start date, even when that date is a weekend day or a holiday.
+if (remaining == 0) {
+return (double)current;
+}
+int target = 0;
+int holidayEnd = -1;
+int holidayIndex = -1;
+state.Stats.BeginScope();
+Formula2 savedNode = state.Stats.CurrentFunction;
+StatsContext.EvalMode savedMode = state.Stats.Mode;
+int stackBase = state.Stats.Evaluations();
+EscapedNameBuffer savedWeekend = state.Stats.WeekendMask;
+bool savedRestricted = state.Stats.HasDateWindow;
+// Holidays are collected unrestricted (궼 = false) but filtered against the weekend, and then
+// sorted. holidayIndex is set to the first holiday that lies after the start when moving forward,
+// or to the last one before the start when moving backward.
+if (holidays != null && !holidays.맟()) {
+state.Stats.WeekendMask = weekend;
+state.Stats.Mode = StatsContext.EvalMode.鳮;
+state.Stats.CurrentFunction = this;
+state.Stats.HasDateWindow = false;
+this.鷝(ref state, holidays);
+if (!state.HasError && state.Stats.Evaluations() > stackBase) {
+sg_ꚅ.龻(state.Stats.EvaluationStack(), stackBase, state.Stats.Evaluations() - stackBase);
+holidayEnd = state.Stats.Evaluations();
+for (int i = stackBase; i < holidayEnd; i++) {
+if ((int)state.Stats.EvaluationStack()[i] >= current) {
+if (remaining < 0) {
+holidayIndex = i - 1;
+break;
+}
+holidayIndex = i;
+if ((int)state.Stats.EvaluationStack()[i] != current) {
+break;
+}
+holidayIndex++;
+break;
+}
+else {
+if (remaining < 0) {
+holidayIndex++;
+}
+}
+}
+if (holidayIndex == -1) {
+holidayEnd = -1;
+}
+}
+}
+int dayOfWeek;
+浕 date = default(浕);
+date.龻((double)current, use1904);
+dayOfWeek = date.꾚();
+if (remaining > 0) {
+// Whole weeks are skipped arithmetically. When the count divides evenly, one week is kept for the
+// loop so that the final working day is found day by day. For example, 10 days at 5 per week gives
+// weeks=1 and left=5.
+int weeks = remaining / workdaysPerWeek;
+int left = remaining - weeks * workdaysPerWeek;
+if (left == 0) {
+weeks--;
+left += workdaysPerWeek;
+}
+current++;
+int previous = dayOfWeek;
+dayOfWeek = previous + 1;
+if (dayOfWeek >= 8) {
+dayOfWeek = 1;
+}
+target = current + weeks * 7;
+// Each holiday inside the skipped span adds one more working day that still has to be walked.
+while (holidayIndex < holidayEnd && (int)state.Stats.EvaluationStack()[holidayIndex] <= target) {
+holidayIndex++;
+left++;
+}
+if (target <= 2958465) {
+while (left > 0) {
+// The value 48 is the character '0', meaning a working day in the mask.
+if (weekend.ꂪ((int)WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
+if (holidayIndex < holidayEnd && (int)state.Stats.EvaluationStack()[holidayIndex] <= target) {
+holidayIndex++;
+}else {
+previous = left;
+left = previous - 1;
+if (previous <= 1) {
+break;
+}
+}
+}
+int nextDay = dayOfWeek;
+dayOfWeek = nextDay + 1;
+if (dayOfWeek >= 8) {
+dayOfWeek = 1;
+}
+target++;
+}
+}
+}else {
+remaining = -remaining;
+int weeks = remaining / workdaysPerWeek;
+int left = remaining - weeks * workdaysPerWeek;
+if (left == 0) {
+weeks--;
+left += workdaysPerWeek;
+}
+current--;
+int previous = dayOfWeek;
+dayOfWeek = previous - 1;
+if (dayOfWeek <= 0) {
+dayOfWeek = 7;
+}
+// This mirrors the forward case: the week skip goes backward, and the holiday index walks down
+// from holidayIndex.
+target = current - weeks * 7;
+if (holidayIndex > -1) {
+while (holidayIndex >= stackBase && (int)state.Stats.EvaluationStack()[holidayIndex] > target) {
+holidayIndex--;
+left++;
+}
+}
+if (target >= 0) {
+while (left > 0) {
+if (weekend.ꂪ((int)WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
+if (holidayIndex >= 0 && (int)state.Stats.EvaluationStack()[holidayIndex] >= target) {
+holidayIndex--;
+}else {
+previous = left;
+left = previous - 1;
+if (previous <= 1) {
+break;
+}
+}
+}
+int nextDay = dayOfWeek;
+dayOfWeek = nextDay - 1;
+if (dayOfWeek <= 0) {
+dayOfWeek = 7;
+}
+target--;
+}
+}
+}
+// The context is restored before the range check, so that the error path leaves the stack and the
+// flags intact.
+state.Stats.HasDateWindow = savedRestricted;
+state.Stats.WeekendMask = savedWeekend;
+state.Stats.SetEvaluations(stackBase);
+state.Stats.Mode = savedMode;
+state.Stats.CurrentFunction = savedNode;
+state.Stats.EndScope();
+if (sg_溁.鳮(target, use1904)) {
+return target;
+}
+state.Error = ValueError.Num;
+return 0.0;
+}
+}
+internal class NetworkDaysFunction : 壔.WorkdayBase {
+internal NetworkDaysFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
+}
+internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+int workdaysPerWeek = 5;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
+if (this.ChildCount() > 2) {
+state.PushSlot();
+凇 weekendArgument = state.ActiveSegment;
+if (this.dji[2].뜒()) {
+this.dji[2].CalcArray(ref state, weekendArgument);
+}
+else {
+this.dji[2].Calc(ref state, weekendArgument);
+}
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.IsSuccess()) {
+weekend = weekendArgument.셗();
+}
+if (this.ChildCount() == 4) {
+if (this.dji[3].뜒()) {
+this.dji[3].CalcArray(ref state, result);
+}
+else {
+this.dji[3].Calc(ref state, result);
+}
+}
+}
+this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (匬)result);
+if (this.ChildCount() > 2) {
+state.PopSlot();
+}
+}
+internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+if (this.궼() || state.노()) {
+bool savedFlag = state.ឮ();
+int stackBase = state.SegmentIndex;
+bool hasArray = false;
+for (int i = 0; i < this.ChildCount(); i++) {
+state.PushSlot();
+凇 value = state.ActiveSegment;
+Formula2 argument = this.dji[i];
+if (argument.뜒()) {
+argument.CalcArray(ref state, value);
+}
+else {
+argument.Calc(ref state, value);
+}
+if (this.赐(i) && ꂪ(ref state, argument, value)) {
+hasArray = true;
+}
+}
+if (state.IsSuccess()) {
+if (hasArray) {
+this.鷝(ref state, stackBase + 1, false);
+result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
+}
+else {
+this.Calc(ref state, result);
+}
+}
+else {
+result.SetValue(state.Error);
+}
+state.ꊈ(state.SegmentIndex - stackBase);
+state.鳮(savedFlag);
+}else {
+this.Calc(ref state, result);
+}
+}
+internal override bool 赐(int index) {
+return index == 2;
+}
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
+int workdaysPerWeek = 5;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
+if (this.ChildCount() >= 3) {
+凇 weekendArgument = state.SegmentArray[index + 2];
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.IsSuccess()) {
+weekend = weekendArgument.셗();
+}
+}
+this.SetResult(ref state, ꂪ(ref state, state.SegmentArray[index]), ꂪ(ref state, state.SegmentArray[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.SegmentArray[index + 3] : null, result);
+}
+internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+凇 holidays = null;
+int workdaysPerWeek = 5;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
+if (this.ChildCount() > 2) {
+state.PushSlot();
+凇 weekendArgument = state.ActiveSegment;
+if (this.dji[2].뜒()) {
+this.dji[2].CalcArray(ref state, weekendArgument);
+}
+else {
+this.dji[2].Calc(ref state, weekendArgument);
+}
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.IsSuccess()) {
+weekend = weekendArgument.셗();
+}
+if (this.ChildCount() == 4) {
+state.PushSlot();
+holidays = state.ActiveSegment;
+if (this.dji[3].뜒()) {
+this.dji[3].CalcArray(ref state, holidays);
+}
+else {
+this.dji[3].Calc(ref state, holidays);
+}
+}
+}
+result.鳮(ref state, this.CountWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
+state.ꊈ(this.ChildCount() - 2);
+}
+internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
+凇 holidays = null;
+int workdaysPerWeek = 5;
+EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
+if (this.ChildCount() > 2) {
+state.PushSlot();
+凇 weekendArgument = state.ActiveSegment;
+if (this.dji[2].뜒()) {
+this.dji[2].CalcArray(ref state, weekendArgument);
+}
+else {
+this.dji[2].Calc(ref state, weekendArgument);
+}
+workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
+if (state.IsSuccess()) {
+weekend = weekendArgument.셗();
+}
+if (this.ChildCount() == 4) {
+state.PushSlot();
+holidays = state.ActiveSegment;
+if (this.dji[3].뜒()) {
+this.dji[3].CalcArray(ref state, holidays);
+}
+else {
+this.dji[3].Calc(ref state, holidays);
+}
+}
+}
+double_ value = this.CountWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays);
+state.ꊈ(this.ChildCount() - 2);
+return value;
+}
+private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays, 匬 result) {
+result.SetValue(this.CountWorkdays(ref state, startDate, endDate, weekend, workdaysPerWeek, holidays));
+}
+/// <summary>
+/// Counts working days from startDate to endDate, including both ends. Reversed dates give a
+/// negative count of the same magnitude.
+/// </summary>
+private double_ CountWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays) {
+bool use1904 = this.黌();
+int startSerial = (int)startDate;
+int endSerial = (int)endDate;
+if (!sg_溁.鷝(startDate, use1904) || !sg_溁.鷝(endDate, use1904) || state.HasError) {
+state.Error = ValueError.Num;
+return 0.0;
+}
+int reversed = 0;
+if (endSerial < startSerial) {
+int swap = endSerial;
+endSerial = startSerial;
+startSerial = swap;
+reversed = 1;
+}
+浕 date = default(浕);
+date.龻((double)startSerial, use1904);
+// Each full week contributes workdaysPerWeek. The start day and the remaining tail days are then
+// tested one at a time. For example, Monday to the next Monday gives 5 + 1 = 6 under the default
+// mask.
+int weeks = (endSerial - startSerial) / 7;
+int count = weeks * workdaysPerWeek;
+if (weekend.ꂪ((int)WorkdayBase.DayIndexMap[date.꾚()]) == 48) {
+count++;
+}
+int current = startSerial + weeks * 7;
+while (endSerial > current) {
+current++;
+date.龻((double)current, use1904);
+if (weekend.ꂪ((int)WorkdayBase.DayIndexMap[date.꾚()]) == 48) {
+count++;
+}
+}
+if (holidays != null && !holidays.맟()) {
+state.Stats.BeginScope();
+Formula2 savedNode = state.Stats.CurrentFunction;
+StatsContext.EvalMode savedMode = state.Stats.Mode;
+int stackBase = state.Stats.Evaluations();
+int savedStart = state.Stats.WindowStart;
+int savedEnd = state.Stats.WindowEnd;
+EscapedNameBuffer savedWeekend = state.Stats.WeekendMask;
+bool savedRestricted = state.Stats.HasDateWindow;
+// Holidays are restricted to the start..end range and to weekdays, so only holidays that were
+// counted get removed.
+state.Stats.WindowStart = startSerial;
+state.Stats.WindowEnd = endSerial;
+state.Stats.HasDateWindow = true;
+state.Stats.WeekendMask = weekend;
+state.Stats.Mode = StatsContext.EvalMode.鳮;
+state.Stats.CurrentFunction = this;
+this.鷝(ref state, holidays);
+if (!state.HasError && state.Stats.Evaluations() > stackBase) {
+sg_ꚅ.龻(state.Stats.EvaluationStack(), stackBase, state.Stats.Evaluations() - stackBase);
+int holidayEnd = state.Stats.Evaluations();
+int distinctHolidays = 0;
+// After sorting, duplicate holiday serials are subtracted only once.
+for (int i = stackBase; i < holidayEnd; i++) {
+if (i == stackBase || state.Stats.EvaluationStack()[i] != state.Stats.EvaluationStack()[i - 1]) {
+distinctHolidays++;
+}
+}
+count -= distinctHolidays;
+}
+state.Stats.WindowStart = savedStart;
+state.Stats.WindowEnd = savedEnd;
+state.Stats.HasDateWindow = savedRestricted;
+state.Stats.WeekendMask = savedWeekend;
+state.Stats.SetEvaluations(stackBase);
+state.Stats.Mode = savedMode;
+state.Stats.CurrentFunction = savedNode;
+state.Stats.EndScope();
+}
+if (reversed != 0) {
+count = -count;
+}
+return state.ꑦ((double)count);
+}
+}
+internal class FloorPreciseFunction : 壔.DayCountBase {
+internal FloorPreciseFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, (NodeFlags)16512, arguments, parent){
+}
+internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+((匬)result).SetValue(this.EvaluateNumber(ref state));
+}
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
+result.SetValue(this.RoundDown(ref state, 鷝(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? 鳮(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
+}
+internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+if (this.궼() || state.노()) {
+bool savedFlag = state.ឮ();
+int stackBase = state.SegmentIndex;
+bool hasArray = false;
+for (int i = 0; i < this.ChildCount(); i++) {
+state.PushSlot();
+凇 value = state.ActiveSegment;
+Formula2 argument = this.dji[i];
+if (argument.뜒()) {
+argument.CalcArray(ref state, value);
+}
+else {
+argument.Calc(ref state, value);
+}
+if (this.赐(i) && ꂪ(ref state, argument, value)) {
+hasArray = true;
+}
+}
+if (state.IsSuccess()) {
+if (hasArray) {
+this.鷝(ref state, stackBase + 1, false);
+result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
+}
+else {
+this.Calc(ref state, result);
+}
+}
+else {
+result.SetValue(state.Error);
+}
+state.ꊈ(state.SegmentIndex - stackBase);
+state.鳮(savedFlag);
+}else {
+this.Calc(ref state, result);
+}
+}
+internal override bool 赐(int index) {
+return true;
+}
+internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+result.鳮(ref state, this.RoundDown(ref state, 鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 鳮(ref state, this.dji[1], 1.0) : 1.0));
+}
+internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
+return this.RoundDown(ref state, 鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 鳮(ref state, this.dji[1], 1.0) : 1.0);
+}
+/// <summary>
+/// Rounds number toward a multiple of |significance|. A result whose magnitude is outside the
+/// normal double range, or that is zero, returns 0.
+/// </summary>
+private double_ RoundDown(ref CalcEngine.CalcContext state, double_ number, double_ significance) {
+if (!state.HasError) {
+significance = System.Math.Abs(significance);
+double rounded = MathFunctions.MathUtil.鷝(number / significance);
+if (rounded != 0.0) {
+rounded *= significance;
+double magnitude = System.Math.Abs(rounded);
+// This rejects infinities, which come from a zero significance, as well as subnormal products.
+if (magnitude <= 1.7976931348623157E+308 && magnitude >= 2.2250738585072014E-308) {
+return rounded;
+}
+}
+return 0.0;
+}
+return 0.0;
+}
+}
+internal partial class CeilingPreciseFunction : 壔.DayCountBase {
+internal CeilingPreciseFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, (NodeFlags)16512, arguments, parent){
+}
+internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
+((匬)result).SetValue(this.EvaluateNumber(ref state));
+}
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
+if (!state.HasError) {
+result.SetValue(this.鳮(ref state, 鷝(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? 鳮(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
+}
+}
+internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+result.鳮(ref state, this.鳮(ref state, 鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 鳮(ref state, this.dji[1], 1.0) : 1.0));
+}
+internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
+return this.鳮(ref state, 鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 鳮(ref state, this.dji[1], 1.0) : 1.0);
+}
+}
+}
