@@ -219,7 +219,7 @@ internal abstract partial class AxisLayout
                         {
                             A_3 = GetOwner().GetPlotWidth();
                         }
-                        A_3 = 셸.쀉(셸.뽔((double)labelRotation, (double)A_3, (double)A_4));
+                        A_3 = ChartUtil.ToFloat(ChartUtil.GetRotatedDiagonal((double)labelRotation, (double)A_3, (double)A_4));
                         A_3 = A_3 - GetLabelMetrics().GetSlantIndent();
                         A_4 = 0f;
                     }
@@ -236,7 +236,7 @@ internal abstract partial class AxisLayout
                                 A_2 |= TextFormatFlags.쎒;
                             }
                         }
-                        셸.뽔((double)labelRotation, ref A_3, ref A_4);
+                        ChartUtil.FitRotatedSize((double)labelRotation, ref A_3, ref A_4);
                     }
                 }
                 else if (GetLabelMetrics().IsStacked())

@@ -750,6 +750,33 @@ internal sealed partial class CalcEngine : 鲴 {
       currentCol = colBase = chain.Epoch;
     }
 
+    /// <summary>The sheet whose references are calculated (Reset takes it from the chain's column).</summary>
+    internal void SetSheet(Worksheet sheet) {
+      activeRefs = sheet;
+    }
+
+    /// <summary>The chain being calculated (read back with 㘯()).</summary>
+    internal void SetUnit(CalcChain unit) {
+      cursor = unit;
+    }
+
+    /// <summary>The row being calculated (Reset sets it with its base, columnIndex).</summary>
+    internal void SetRow(int row) {
+      currentRow = row;
+    }
+
+    internal void SetBaseRow(int row) {
+      columnIndex = row;
+    }
+
+    internal void SetColumn(int column) {
+      currentCol = column;
+    }
+
+    internal void SetBaseColumn(int column) {
+      colBase = column;
+    }
+
     internal void Advance() {
       ChainHead.MoveNext();
       currentRow = columnIndex = ChainHead.턁();
@@ -764,9 +791,9 @@ internal sealed partial class CalcEngine : 鲴 {
       currentCol = colBase = navigator.쾗();
     }
 
-    internal CalcChain Cursor {
-      get { return cursor; }
-      set { cursor = value; }
+    /// <summary>The chain being calculated (readable Cursor).</summary>
+    internal CalcChain 㘯() {
+      return cursor;
     }
 
     internal int ColumnIndex {

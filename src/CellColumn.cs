@@ -343,9 +343,9 @@ internal partial class CellColumn : 㡎
     {
         CellCursor cursor;
         Worksheet context = Context;
-        // The recalc-pending flag is read once before the loop and passed to every Reset, so all
+        // The sheet's recalculation flag (getSuspended) is read once before the loop and passed to every Reset, so all
         // cells in the range see the same value.
-        bool pending = context.IsRecalcPending();
+        bool pending = context.getSuspended();
         int column = Epoch;
         int count = FirstRun(out cursor, firstRow, lastRow);
         while (count != 0)

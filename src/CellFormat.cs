@@ -1869,7 +1869,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		{
 			// Attributes are recorded only when the workbook option fmg is set. Consecutive
 			// attributes for the same record and index go into one group.
-			if (((SharedItem<CellFormat, CellFormatCollection>)xf).GetWorkbookSet().fmg)
+			if (((SharedItem<CellFormat, CellFormatCollection>)xf).GetWorkbookSet().isOptionEnabled)
 			{
 				if (groups == null)
 					groups = new System.Collections.Generic.List<CellFormatAttribute.AttributeGroup>();

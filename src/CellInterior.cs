@@ -283,7 +283,7 @@ partial class Worksheet
                                         return filterFill.GetPatternColor().삾(workbook, false) == cellColor.ToArgb();
                                     case SpreadsheetGear.Pattern.LinearGradient:
                                     case SpreadsheetGear.Pattern.RectangularGradient:
-                                        return filterFill.Gradient().뽔(gradient);
+                                        return filterFill.Gradient().IsEquivalent(gradient);
                                     default:
                                         return (filterFill.GetColor().삾(workbook, false) == cellColor.ToArgb()) && (filterFill.GetPatternColor().삾(workbook, true) == patternColor.ToArgb());
                                 }

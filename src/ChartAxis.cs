@@ -558,17 +558,17 @@ internal abstract class ChartAxis : IAxis
 
     internal bool IsVisible()
     {
-        return format.GetFormat().츭();
+        return format.GetFormat().GetAxisOn();
     }
 
     internal void SetVisible(bool visible)
     {
         ChartFormat source = format.GetFormat();
-        source.숨(visible);
+        source.SetAxisOn(visible);
         if (visible)
-            source.뽔(true);
+            source.SetLineAutomatic(true);
         else
-            source.왦();
+            source.SetNoLine();
     }
 
     internal void ApplyFont(FontRecord font)
@@ -730,7 +730,7 @@ internal abstract class ChartAxis : IAxis
     internal virtual void SetDefaults()
     {
         format.Reset();
-        format.GetFormat().숨(true);
+        format.GetFormat().SetAxisOn(true);
         tickLabels.SetDefaults();
         majorGridlines = null;
         minorGridlines = null;
@@ -775,7 +775,7 @@ internal abstract class ChartAxis : IAxis
         childReader.Element = reader;
         childReader.Axis = this;
         ChartConverter converter = childReader.Element.GetChartConverter();
-        childReader.Adapter = converter.뽔(this);
+        childReader.Adapter = converter.AddAxis(this);
         // Return value unused; the call's side effects are kept.
         this.GetElementFlags(kind);
         try

@@ -53,23 +53,28 @@ internal enum 痖
 
 /// <summary>
 /// Line pattern of a chart format, as the binary line-format record stores it (ChartFormat.
-/// WriteLineFormat): 뽔 solid, 식 none.
+/// WriteLineFormat): 뽔 solid, 쀉 dash, 삾 dot, 셳 dash-dot, 숨 dash-dot-dot, 식 none.
 /// </summary>
 internal enum 謌
 {
 	뽔 = 0,
+	쀉 = 1,
+	삾 = 2,
+	셳 = 3,
+	숨 = 4,
 	식 = 5
 }
 
 /// <summary>
 /// Line weight of a chart format, as the binary line-format record stores it (a signed value):
-/// 뽔 hairline, 쀉 narrow, 삾 medium.
+/// 뽔 hairline, 쀉 narrow, 삾 medium, 셳 wide.
 /// </summary>
 internal enum 证
 {
 	뽔 = -1,
 	쀉 = 0,
-	삾 = 1
+	삾 = 1,
+	셳 = 2
 }
 
 /// <summary>
@@ -318,4 +323,15 @@ internal enum 魏
 	삾,
 	셳,
 	숨
+}
+
+/// <summary>
+/// The side an axis is drawn on (c:axPos): 뽔 left, 쀉 top, 삾 right, 셳 bottom.
+/// </summary>
+internal enum 烣
+{
+	뽔,
+	쀉,
+	삾,
+	셳
 }

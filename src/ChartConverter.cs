@@ -341,7 +341,7 @@ internal class ChartConverter
 
     internal ChartAxis GetAxis() => this.axis;
 
-    internal int GetAxisGroup() => this.axis.GetGroup();
+    internal int GetAxisGroup() => this.axis.GetAxisGroupIndex();
 
     internal int GetId() => this.id;
 
@@ -386,9 +386,9 @@ internal class ChartConverter
       AxisType axisType = this.GetAxisType();
       if (axisType == AxisType.Category || axisType == AxisType.Value)
       {
-        ChartAxis.AxisOptions options = this.axis.GetFormat().GetOptions();
+        ChartAxis.AxisOptions options = this.axis.GetOptions();
         if ((this.flags & ChartConverter.AxisAdapter.AxisFlags.Visible) != ChartConverter.AxisAdapter.AxisFlags.None)
-          options.SetVisible(this.visible);
+          this.axis.SetVisible(this.visible);
         // CrossesAt is applied before Crosses, so when both are present the crossing mode is
         // written last.
         if ((this.flags & ChartConverter.AxisAdapter.AxisFlags.CrossesAt) != ChartConverter.AxisAdapter.AxisFlags.None)
@@ -618,7 +618,7 @@ internal class ChartConverter
         // The series-level bar shape is copied to a point only when the point set none of its own,
         // so a point's own shape always wins over the series shape.
         if (seriesFlags != ChartConverter.SeriesAdapter.ShapeFlags.None && (this.flags & ChartConverter.SeriesAdapter.ShapeFlags.BarShape) == ChartConverter.SeriesAdapter.ShapeFlags.None && (seriesFlags & ChartConverter.SeriesAdapter.ShapeFlags.BarShape) != ChartConverter.SeriesAdapter.ShapeFlags.None)
-          this.chartSeries.GetFormat().GetOptions().SetBarShape(this.series.barShape);
+          this.chartSeries.GetStyle().GetBarShape().SetShape(this.series.barShape);
         if (this.labelGroup != null)
         {
           this.labelGroup.Apply();
@@ -710,7 +710,7 @@ internal class ChartConverter
             // default label also leaves every label untouched.
             if (!this.definedProperties.IsAnyDefined() || this.definedProperties.IsDeleted())
               return;
-            ChartSeries2.DataLabelBase defaultLabel = this.owner.chartSeries.GetDataLabels().GetDefaultLabel();
+            ChartSeries2.DataLabelBase defaultLabel = this.owner.chartSeries.GetPoints().GetDefaultLabels();
             if (defaultLabel == null)
               return;
             int count = this.labels.쓼();

@@ -119,14 +119,14 @@ internal partial class ChartGroup
 			case "gapDepth":
 				if (Allowed(ChartXmlParts.GapDepth))
 				{
-					// Out-of-range values fall back to 150.
-					model.톶().셳((short)node.ReadIntVal(0, 500, 150));
+					// A missing value falls back to 150.
+					model.톶().셳((short)node.ReadOptionalIntVal(0, 500, 150));
 				}
 				break;
 			case "overlap":
 				if (Allowed(ChartXmlParts.Overlap))
 				{
-					group.overlap = (short)node.ReadIntVal(-100, 100, 0);
+					group.overlap = (short)node.ReadOptionalIntVal(-100, 100, 0);
 				}
 				break;
 			case "shape":
@@ -145,7 +145,7 @@ internal partial class ChartGroup
 			case "bubbleScale":
 				if (Allowed(hasBubbleProps))
 				{
-					group.bubbleScale = (ushort)node.ReadIntVal(0, 300, 100);
+					group.bubbleScale = (ushort)node.ReadOptionalIntVal(0, 300, 100);
 				}
 				break;
 			case "showNegBubbles":
@@ -163,14 +163,14 @@ internal partial class ChartGroup
 			case "firstSliceAng":
 				if (Allowed(ChartXmlParts.FirstSliceAngle))
 				{
-					group.firstSliceAngle = (ushort)node.ReadIntVal(0, 360, 0);
+					group.firstSliceAngle = (ushort)node.ReadOptionalIntVal(0, 360, 0);
 				}
 				break;
 			case "holeSize":
 				if (Allowed(ChartXmlParts.HoleSize))
 				{
-					// Out-of-range values fall back to 10, so a doughnut read here keeps a hole.
-					group.holeSize = (ushort)node.ReadIntVal(10, 90, 10);
+					// A missing value falls back to 10, so a doughnut read here keeps a hole.
+					group.holeSize = (ushort)node.ReadOptionalIntVal(10, 90, 10);
 				}
 				break;
 			case "ofPieType":
@@ -221,7 +221,7 @@ internal partial class ChartGroup
 			case "axId":
 				if (Allowed(ChartXmlParts.AxisIds))
 				{
-					int axisId = node.ReadUIntVal();
+					int axisId = (int)node.ReadUIntVal();
 					adapter.AddGroupIndex(axisId);
 				}
 				break;

@@ -72,7 +72,7 @@ internal partial class ChartGroup
 			int num = list.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				list.셳(i).ApplyFormat(format);
+				list.셳(i).FinishLoading(format);
 			}
 		}
 
@@ -82,7 +82,7 @@ internal partial class ChartGroup
 			int num = list.쓼();
 			for (int i = 0; i < num; i++)
 			{
-				list.셳(i).Refresh();
+				list.셳(i).EvaluateReferences();
 			}
 		}
 

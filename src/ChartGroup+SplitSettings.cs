@@ -259,7 +259,7 @@ internal partial class ChartGroup
 
 		internal void ReadSecondPieSize(StyleElementReader reader)
 		{
-			SetSecondPlotSize(reader.ReadIntVal(5, 200, 75));
+			SetSecondPlotSize(reader.ReadOptionalIntVal(5, 200, 75));
 		}
 
 		internal void WriteSecondPieSize(XmlPartWriter writer)

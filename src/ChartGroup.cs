@@ -1802,7 +1802,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	{
 		axisGroup = group;
 		// Makes sure the axis set holds the target group before any axis lookup.
-		GetAxisGroups().EnsureGroup(group);
+		GetAxisGroups().GetOrCreate(group);
 	}
 
 	internal void SetBarShape(BarShape shape)
@@ -2112,7 +2112,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		if ((parts & ChartXmlParts.Overlap) != 0 && overlap != 0)
 		{
 			// Zero overlap is the default and is left out.
-			writer.WriteSignedPercentVal("c", "overlap", overlap);
+			writer.WriteIntValElement("c", "overlap", overlap);
 		}
 		if ((parts & ChartXmlParts.Shape) != 0)
 		{
@@ -2128,7 +2128,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		}
 		if ((parts & ChartXmlParts.BubbleProps) != 0)
 		{
-			writer.WriteScaleVal("c", "bubbleScale", bubbleScale);
+			writer.WriteIntValElement("c", "bubbleScale", bubbleScale);
 			writer.WriteExplicitBoolElement("c", "showNegBubbles", showNegativeBubbles);
 			if (sizeRepresents != SizeRepresents.Area)
 			{
@@ -2146,7 +2146,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		}
 		if ((parts & ChartXmlParts.HoleSize) != 0)
 		{
-			writer.WriteHoleSizeVal("c", "holeSize", holeSize);
+			writer.WriteIntValElement("c", "holeSize", holeSize);
 		}
 		if ((parts & ChartXmlParts.SeriesLines) != 0 && seriesLines != null)
 		{
@@ -2223,7 +2223,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	private void ReadGapWidth(StyleElementReader reader)
 	{
 		// Out-of-range or missing values fall back to 150, per the reader's range arguments.
-		gapWidth = (ushort)reader.ReadIntVal(0, 500, 150);
+		gapWidth = (ushort)reader.ReadOptionalIntVal(0, 500, 150);
 	}
 
 	/// <summary>
@@ -2511,7 +2511,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	internal void WriteBiff(BiffRecordStream stream)
 	{
 		stream.BeginRecord(BiffRecordStream.RecordType.ChartFormat);
-		((BiffStreamBase)stream).WriteReserved(16);
+		((BiffStreamBase)stream).WriteZeros(16);
 		ushort num = 0;
 		if (varyByCategories)
 		{
@@ -2679,7 +2679,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		GetModel().톶().뽔(stream, this);
 		if (index == 0 && GetModel().HasLegend)
 		{
-			GetModel().픿().WriteBiff(stream);
+			GetModel().픿().뽔(stream);
 		}
 		if (upDownBars != null)
 		{

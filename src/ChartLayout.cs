@@ -549,7 +549,7 @@ internal class ChartLayout
 
         internal bool ScaleToPercent(int pointIndex, ref double value)
         {
-            double total = stackTotals.식(pointIndex, 0);
+            double total = stackTotals[pointIndex, 0];
             if (total > 0.0)
             {
                 value = value / total;
@@ -562,7 +562,7 @@ internal class ChartLayout
         {
             if (key != null && key.쟐())
             {
-                double total = stackTotals.식(pointIndex, 0);
+                double total = stackTotals[pointIndex, 0];
                 if (total > 0.0)
                 {
                     key.삾(key.셳() / total);
@@ -581,7 +581,7 @@ internal class ChartLayout
         internal void ComputeRanges(LayoutContext context)
         {
             context.BeginSeriesLayout(this);
-            context.GetMatrixPool().뽔();
+            context.GetMatrixPool().Push();
             try
             {
                 seriesList.ComputeRanges(context);
@@ -610,7 +610,7 @@ internal class ChartLayout
                         {
                             context.ResetValueRange();
                             if (percentStacked)
-                                stackTotals = context.GetMatrixPool().뽔(pointCount, 1);
+                                stackTotals = context.GetMatrixPool().AllocMatrix(pointCount, 1);
                         }
                         if (needsHiLo)
                         {
@@ -674,12 +674,12 @@ internal class ChartLayout
                                         if (isFirst)
                                         {
                                             if (percentStacked)
-                                                stackTotals.쀉(p, 0, Math.Abs(value));
+                                                stackTotals[p, 0] = Math.Abs(value);
                                         }
                                         else
                                         {
                                             if (percentStacked)
-                                                stackTotals.쀉(p, 0, stackTotals.식(p, 0) + Math.Abs(value));
+                                                stackTotals[p, 0] = stackTotals[p, 0] + Math.Abs(value);
                                             int prior = s;
                                             while (prior-- > 0)
                                             {
@@ -798,7 +798,7 @@ internal class ChartLayout
             finally
             {
                 stackTotals = null;
-                context.GetMatrixPool().쀉();
+                context.GetMatrixPool().Pop();
             }
         }
 
@@ -892,7 +892,7 @@ internal class ChartLayout
                 this.index = index;
             }
 
-            internal 鲹 GetHost() => source.GetHost(index);
+            internal DataSeriesFormat GetHost() => source.GetHost(index);
 
             internal bool IsRemoved()
             {
@@ -1073,7 +1073,7 @@ internal class ChartLayout
 
             internal interface ILegendEntrySource
             {
-                鲹 GetHost(int index);
+                DataSeriesFormat GetHost(int index);
 
                 string GetText(int index);
 
@@ -1177,8 +1177,8 @@ internal class ChartLayout
 
         internal void GetPoint(int pointIndex, out double x, out double y, out 鈞 state)
         {
-            x = ValueMatrix().식(pointIndex, 0);
-            y = GetYMatrix().식(pointIndex, 0);
+            x = ValueMatrix()[pointIndex, 0];
+            y = GetYMatrix()[pointIndex, 0];
             if (double.IsNaN(x) || double.IsNaN(y))
             {
                 state = 鈞.쀉;
@@ -1190,7 +1190,7 @@ internal class ChartLayout
         internal void GetPoint(int pointIndex, out double x, out double y, out double stacked, out 鈞 state)
         {
             GetPoint(pointIndex, out x, out y, out state);
-            stacked = GetStackedMatrix().식(pointIndex, 0);
+            stacked = GetStackedMatrix()[pointIndex, 0];
         }
 
         internal bool BuildRegressionInput(LayoutContext context, out Matrix xValues, out Matrix yValues, double intercept, bool fitIntercept, bool addConstant, bool logX, bool logY, int order)
@@ -1223,8 +1223,8 @@ internal class ChartLayout
                 {
                     intercept = 0.0;
                 }
-                xValues = context.GetSecondaryMatrixPool().뽔(valid, columns);
-                yValues = context.GetMatrixPool().뽔(valid, yColumns);
+                xValues = context.GetSecondaryMatrixPool().AllocMatrix(valid, columns);
+                yValues = context.GetMatrixPool().AllocMatrix(valid, yColumns);
                 for (int power = 0; power < order; power++)
                 {
                     int row = 0;
@@ -1257,9 +1257,9 @@ internal class ChartLayout
                             }
                             if (fixedIntercept)
                                 y -= intercept;
-                            yValues.쀉(row, power, y);
+                            yValues[row, power] = y;
                         }
-                        xValues.쀉(row, power, x);
+                        xValues[row, power] = x;
                         row++;
                     }
                 }
@@ -1371,7 +1371,7 @@ internal class ChartLayout
             bool needsMatrices = hasErrorBars | hasTrendlines;
             if (!(needsMatrices | smooth))
                 return;
-            context.GetMatrixPool().뽔();
+            context.GetMatrixPool().Push();
             try
             {
                 DisplayBlanksAs blanks = group.GetEffectiveDisplayBlanksAs();
@@ -1380,10 +1380,10 @@ internal class ChartLayout
                 double sumY = 0.0;
                 if (needsMatrices)
                 {
-                    xMatrix = context.GetMatrixPool().뽔(count, 1);
-                    yMatrix = context.GetMatrixPool().뽔(count, 1);
+                    xMatrix = context.GetMatrixPool().AllocMatrix(count, 1);
+                    yMatrix = context.GetMatrixPool().AllocMatrix(count, 1);
                     if (isStacked)
-                        stackedMatrix = context.GetMatrixPool().뽔(count, 1);
+                        stackedMatrix = context.GetMatrixPool().AllocMatrix(count, 1);
                 }
                 double x0 = 0.0;
                 double y0 = 0.0;
@@ -1441,10 +1441,10 @@ internal class ChartLayout
                                 matrixStacked = double.NaN;
                             }
                         }
-                        xMatrix.쀉(i, 0, matrixX);
-                        yMatrix.쀉(i, 0, matrixY);
+                        xMatrix[i, 0] = matrixX;
+                        yMatrix[i, 0] = matrixY;
                         if (isStacked)
-                            stackedMatrix.쀉(i, 0, matrixStacked);
+                            stackedMatrix[i, 0] = matrixStacked;
                     }
                     if (smooth)
                     {
@@ -1498,7 +1498,7 @@ internal class ChartLayout
             {
                 stackedMatrix = null;
                 xMatrix = yMatrix = null;
-                context.GetMatrixPool().쀉();
+                context.GetMatrixPool().Pop();
             }
         }
 
@@ -1617,14 +1617,14 @@ internal class ChartLayout
 
             internal void GetPoint(int pointIndex, out double start, out double end, out 鈞 state)
             {
-                start = points.식(pointIndex, 0);
+                start = points[pointIndex, 0];
                 if (double.IsNaN(start))
                 {
                     start = end = 0.0;
                     state = 鈞.쀉;
                     return;
                 }
-                end = points.식(pointIndex, 1);
+                end = points[pointIndex, 1];
                 state = 鈞.뽔;
             }
 
@@ -1753,8 +1753,8 @@ internal class ChartLayout
                                 context.ExtendCategory(end, true, false);
                         }
                     }
-                    points.쀉(i, 0, start);
-                    points.쀉(i, 1, end);
+                    points[i, 0] = start;
+                    points[i, 1] = end;
                 }
             }
 
@@ -1925,7 +1925,7 @@ internal class ChartLayout
             {
                 if (GetTrendlineType() == TrendlineType.MovingAvg)
                     return movingAverage;
-                Matrix curve = pool.뽔(count, 2);
+                Matrix curve = pool.AllocMatrix(count, 2);
                 EvaluateCurve(null, curve, count, curveStart, curveEnd);
                 return curve;
             }
@@ -2008,7 +2008,7 @@ internal class ChartLayout
                             while (term-- > 0)
                             {
                                 double power = term + 1;
-                                double coefficient = coefficients.쀉(term);
+                                double coefficient = coefficients[term];
                                 if (coefficient != 0.0)
                                 {
                                     if (coefficient != 1.0)
@@ -2118,8 +2118,8 @@ internal class ChartLayout
                             }
                             else
                                 averageX = averageY = double.NaN;
-                            movingAverage.쀉(target, 0, averageX);
-                            movingAverage.쀉(target, 1, averageY);
+                            movingAverage[target, 0] = averageX;
+                            movingAverage[target, 1] = averageY;
                             series.GetPoint(target, out x, out y, out _);
                             if (!double.IsNaN(y))
                                 sum -= y;
@@ -2179,8 +2179,8 @@ internal class ChartLayout
                         logX = true;
                         break;
                 }
-                context.GetMatrixPool().뽔();
-                context.GetSecondaryMatrixPool().뽔();
+                context.GetMatrixPool().Push();
+                context.GetSecondaryMatrixPool().Push();
                 try
                 {
                     bool linearFit = order < 2;
@@ -2188,8 +2188,8 @@ internal class ChartLayout
                     bool addConstant = fitIntercept && !linearFit | needsStatistics;
                     if (!series.BuildRegressionInput(context, out Matrix xValues, out Matrix yValues, fixedIntercept, fitIntercept, addConstant, logX, logY, order))
                         return;
-                    int rows = xValues.윛();
-                    int columns = xValues.쳃();
+                    int rows = xValues.Rows;
+                    int columns = xValues.Cols;
                     int termCount = addConstant ? columns - 1 : columns;
                     Matrix design = xValues;
                     Matrix observed = null;
@@ -2197,13 +2197,13 @@ internal class ChartLayout
                     double constant = 0.0;
                     if (!linearFit | needsStatistics)
                     {
-                        design = context.GetMatrixPool().뽔(rows, columns);
-                        design.삾(xValues);
+                        design = context.GetMatrixPool().AllocMatrix(rows, columns);
+                        design.Copy(xValues);
                     }
                     if (needsStatistics)
                     {
-                        observed = context.GetMatrixPool().뽔(rows, 1);
-                        observed.삾(yValues);
+                        observed = context.GetMatrixPool().AllocMatrix(rows, 1);
+                        observed.Copy(yValues);
                     }
                     bool[] dropped = null;
                     if (linearFit)
@@ -2211,9 +2211,9 @@ internal class ChartLayout
                         if (fitIntercept)
                         {
                             韁.뽔(xValues, yValues, out slope, out intercept);
-                            solution = context.GetMatrixPool().삾(2);
-                            solution.뽔(0, slope);
-                            solution.뽔(1, intercept);
+                            solution = context.GetMatrixPool().AllocVector(2);
+                            solution[0] = slope;
+                            solution[1] = intercept;
                             constant = intercept;
                             if (expIntercept)
                                 intercept = Math.Exp(intercept);
@@ -2221,32 +2221,32 @@ internal class ChartLayout
                         else
                         {
                             韁.뽔(xValues, yValues, out slope);
-                            solution = context.GetMatrixPool().삾(1);
-                            solution.뽔(0, slope);
+                            solution = context.GetMatrixPool().AllocVector(1);
+                            solution[0] = slope;
                             intercept = fixedIntercept;
                         }
                     }
                     else
                     {
-                        solution = context.GetMatrixPool().삾(columns);
+                        solution = context.GetMatrixPool().AllocVector(columns);
                         韁.LeastAngleSolver.뽔(design, xValues, yValues, ref solution, out dropped, fitIntercept, context.GetMatrixPool());
-                        int constantIndex = design.쳃() - (columns - termCount);
-                        constant = fitIntercept ? solution.쀉(constantIndex) : 0.0;
-                        intercept = fitIntercept ? solution.쀉(constantIndex) : fixedIntercept;
+                        int constantIndex = design.Cols - (columns - termCount);
+                        constant = fitIntercept ? solution[constantIndex] : 0.0;
+                        intercept = fitIntercept ? solution[constantIndex] : fixedIntercept;
                         coefficients = new Matrix.Vector(termCount);
                         int source = 0;
                         for (int k = 0; k < termCount; k++)
                         {
                             if (dropped != null && dropped[k])
                             {
-                                coefficients.뽔(k, 0.0);
+                                coefficients[k] = 0.0;
                             }
                             else
                             {
-                                double coefficient = solution.쀉(source++);
+                                double coefficient = solution[source++];
                                 if (!global::MathUtil.삾(ref coefficient))
                                     coefficient = 0.0;
-                                coefficients.뽔(k, coefficient);
+                                coefficients[k] = coefficient;
                             }
                         }
                     }
@@ -2254,16 +2254,16 @@ internal class ChartLayout
                         slope = 0.0;
                     if (!global::MathUtil.삾(ref intercept))
                         intercept = 0.0;
-                    int designColumns = design.쳃();
+                    int designColumns = design.Cols;
                     int predictorCount = designColumns - (columns - termCount);
                     int steps = isSmooth ? 36 : 2;
                     EvaluateCurve(context, null, steps, start, end);
                     if (needsStatistics)
                     {
-                        Matrix.Vector residuals = context.GetMatrixPool().삾(designColumns);
+                        Matrix.Vector residuals = context.GetMatrixPool().AllocVector(designColumns);
                         Matrix.Vector fitted = yValues.셳(0);
                         for (int row = 0; row < rows; row++)
-                            fitted.뽔(row, 巇.쀉(predictorCount, design.종(), design.숨(row, 0), design.찎(), solution.data, solution.offset, 1) + constant);
+                            fitted[row] = 巇.쀉(predictorCount, design.종(), design.숨(row, 0), design.찎(), solution.data, solution.offset, 1) + constant;
                         Matrix.LeastAngleSolver.FitStatistics statistics = new Matrix.LeastAngleSolver.FitStatistics(rows, designColumns, design, observed.셳(0), ref solution, ref fitted, ref residuals, context.GetMatrixPool(), fitIntercept);
                         rSquared = statistics.뽔;
                     }
@@ -2271,8 +2271,8 @@ internal class ChartLayout
                 }
                 finally
                 {
-                    context.GetMatrixPool().쀉();
-                    context.GetSecondaryMatrixPool().쀉();
+                    context.GetMatrixPool().Pop();
+                    context.GetSecondaryMatrixPool().Pop();
                 }
                 scaledStart = start;
                 scaledEnd = end;
@@ -2285,13 +2285,13 @@ internal class ChartLayout
                 鸣 scale = context.GetCategoryScale();
                 if (GetTrendlineType() == TrendlineType.MovingAvg)
                 {
-                    int rows = movingAverage.윛();
+                    int rows = movingAverage.Rows;
                     for (int index = 0; index < rows; index++)
                     {
-                        double x = movingAverage.식(index, 0);
-                        double y = movingAverage.식(index, 1);
+                        double x = movingAverage[index, 0];
+                        double y = movingAverage[index, 1];
                         if (!double.IsNaN(x) && !double.IsNaN(y))
-                            movingAverage.쀉(index, 0, scale.쀉(x));
+                            movingAverage[index, 0] = scale.쀉(x);
                     }
                     return;
                 }
@@ -2332,7 +2332,7 @@ internal class ChartLayout
                             for (int term = 0, termCount = coefficients.length; term < termCount; term++)
                             {
                                 double power = term + 1;
-                                double coefficient = coefficients.쀉(term);
+                                double coefficient = coefficients[term];
                                 y += coefficient * global::MathUtil.Power(x, power);
                             }
                             break;
@@ -2352,8 +2352,8 @@ internal class ChartLayout
                             else
                                 x--;
                         }
-                        curve.쀉(i, 0, x);
-                        curve.쀉(i, 1, y);
+                        curve[i, 0] = x;
+                        curve[i, 1] = y;
                     }
                     else
                         context.ExtendPoint(x, y, true, false);

@@ -66,6 +66,17 @@ internal enum れ
 }
 
 /// <summary>
+/// A step of laying out the legend (LegendPanel.Update): 삾 resets its bounds and picks the
+/// arrangement, 뽔 measures the entries, 쀉 arranges them.
+/// </summary>
+internal enum 㐕
+{
+	뽔,
+	쀉,
+	삾
+}
+
+/// <summary>
 /// A layer chart groups are painted in (ChartFrame paints 삾, 숨, 셳, 쀉, 뽔 and 식 in that
 /// order); a group's series go to the back layer 삾 or the front layer 쀉.
 /// </summary>

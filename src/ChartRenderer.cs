@@ -9,16 +9,16 @@ using SpreadsheetGear.Shapes;
 /// </summary>
 internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectable, IViewHost, IShapeChangeSink
 {
-    private readonly ChartContainer _container;
+    private readonly IChartHost _container;
     private readonly ChartRenderState _pass;
     private ChartFrame _frame;
-    private LegendRenderer _legend;
+    private LegendPanel _legend;
     private TitleRenderer _title;
     private ShapeBase.ShapeCollection _shapes;
     private LayoutElement _layout;
     private bool _checkFormatState;
 
-    internal ChartRenderer(ChartContainer container)
+    internal ChartRenderer(IChartHost container)
     {
         _container = container;
         _pass = new ChartRenderState(this);
@@ -39,7 +39,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal 沥 ChartInternal => (沥)Chart;
 
-    internal ChartContainer Container => _container;
+    internal IChartHost Container => _container;
 
     internal IChartTitle ChartTitle => Chart.ChartTitle;
 
@@ -67,7 +67,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal ChartLegend LegendInternal => (ChartLegend)Legend;
 
-    internal LegendRenderer LegendView => _legend;
+    internal LegendPanel LegendView => _legend;
 
     internal ChartRenderState Pass => _pass;
 
@@ -298,7 +298,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         {
             EnsureLegend(pass);
             if (HasLegend)
-                LegendView.Layout(pass, LegendLayoutStage.Initial);
+                LegendView.Update(pass, 㐕.삾);
             dirty.Add(ㇶ.쓼);
             dirty.Clear(ㇶ.LegendLayout);
         }
@@ -375,7 +375,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 ElementLayout legendLayout = legend.GetLayout();
                 legendLayout.Update();
                 legendInLayout = legendLayout.IncludeInLayout();
-                LegendView.Layout(pass, LegendLayoutStage.Measure);
+                LegendView.Update(pass, 㐕.뽔);
                 int legendWidth = LegendView.GetWidth();
                 int legendHeight = LegendView.GetHeight();
                 int legendLeft, legendTop;
@@ -444,7 +444,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 StoreLayout(legendLayout, legendRect);
                 ClampToBounds(ref legendRect);
                 LegendView.SetBounds(legendRect);
-                LegendView.Layout(pass, LegendLayoutStage.Arrange);
+                LegendView.Update(pass, 㐕.쀉);
             }
             횮 plotRect = 횮.뽔(plotLeft, plotTop, plotRight, plotBottom);
             pass.SetPlotBounds(plotRect);
@@ -535,7 +535,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         {
             if (!HasLegend)
             {
-                _legend = new LegendRenderer(this);
+                _legend = new LegendPanel(this);
                 if (pass.IsAttached())
                     _legend.Attach(pass.Renderer, 1);
             }
@@ -635,9 +635,9 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         }
     }
 
-    SelectableKind ISelectable.Kind => SelectableKind.Chart;
+    铲 ISelectable.쀉() => 铲.셳;
 
-    void ISelectable.DrawHandles(RenderContext context, SelectionHandles handles)
+    void ISelectable.쀉(RenderContext context, SelectionHandles handles)
     {
         HandleOptions options = HandleOptions.Default;
         // Locked handles are drawn when the chart's formatting is protected.
@@ -646,21 +646,21 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         handles.Draw(context, Bounds, options);
     }
 
-    bool ISelectable.HitTest(int x, int y) => Contains(x, y);
+    bool ISelectable.쀉(int x, int y) => Contains(x, y);
 
     void IViewHost.Validate(ㇶ parts) => Dirty.Clear(parts);
 
-    void IViewHost.Validate(ChangeFlags changes) => Dirty.Clear(changes);
+    void IViewHost.Invalidate(ChangeFlags changes) => Dirty.Clear(changes);
 
-    void IViewHost.AddListener(object listener) => Container.AddListener(listener);
+    void IViewHost.Attach(object listener) => Container.Attach(listener);
 
-    void IViewHost.RemoveListener(object listener) => Container.RemoveListener(listener);
+    void IViewHost.Detach(object listener) => Container.Detach(listener);
 
-    LockableShapeTool IViewHost.CreateMoveTool(ShapeBase.ShapeCollection shapes, IShape shape) => Container.CreateMoveTool(shapes, shape);
+    LockableShapeTool IViewHost.CreateTool(ShapeBase.ShapeCollection shapes, IShape shape) => Container.CreateTool(shapes, shape);
 
-    LockableShapeTool IViewHost.CreateResizeTool(ShapeBase.ShapeCollection shapes, IShape shape) => Container.CreateResizeTool(shapes, shape);
+    LockableShapeTool IViewHost.CreateLockedTool(ShapeBase.ShapeCollection shapes, IShape shape) => Container.CreateLockedTool(shapes, shape);
 
-    헹 IViewHost.SnapBounds(헹 bounds, SnapMode mode) => Container.SnapBounds(bounds, mode);
+    헹 IViewHost.Transform(헹 bounds, 뛝 mode) => Container.Transform(bounds, mode);
 
     坪 IViewHost.GetWorkbookContext() => Container.GetWorkbookContext();
 
@@ -673,9 +673,9 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     ㇶ IViewHost.GetDirtyParts() => Dirty.GetState();
 
-    ChartContainer IViewHost.GetContainer() => _container;
+    IChartHost IViewHost.GetChartHost() => _container;
 
-    Task<ChangeFlags> IViewHost.GetChangesAsync(LockedObject locked) => TaskHelpers.FromResult<ChangeFlags>(Dirty.GetChangeFlags());
+    Task<ChangeFlags> IViewHost.ProcessAsync(LockedObject locked) => TaskHelpers.FromResult<ChangeFlags>(Dirty.GetChangeFlags());
 
     ChangeFlags IViewHost.GetChanges() => Dirty.GetChangeFlags();
 

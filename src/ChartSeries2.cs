@@ -339,7 +339,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             BeginEdit();
             GetChartGroup().CheckDataKind(SeriesDataKind.Name);
-            data.GetNameRef().SetText(value, true);
+            data.GetNameRef().SetTextOrFormula(value, true);
             OnChanged(跛.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
         }
     }
@@ -477,7 +477,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         if (chartGroup == null)
         {
-            chartGroup = GetGroups().GetItems().Get(groupIndex);
+            chartGroup = GetGroups().GetList().셳(groupIndex);
         }
         return chartGroup;
     }
@@ -560,7 +560,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     internal void SetNameFormula(string formula)
     {
         BeginEdit();
-        data.GetNameRef().SetText(formula, true);
+        data.GetNameRef().SetTextOrFormula(formula, true);
         OnChanged(跛.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
     }
 
@@ -1449,16 +1449,16 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return chart;
         }
 
-        string ChartSeries.IChartHost.GetNameOverride()
+        string ChartSeries.IChartHost.GetSeriesText()
         {
             return null;
         }
 
-        void ChartSeries.IChartHost.SetNameOverride(string name)
+        void ChartSeries.IChartHost.SetSeriesText(string name)
         {
         }
 
-        ChartSeries ChartSeries.IChartHost.GetReference(SeriesDataKind kind)
+        ChartSeries ChartSeries.IChartHost.GetSeries(SeriesDataKind kind)
         {
             return GetReference(kind);
         }
@@ -1468,12 +1468,12 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             owner.GetDataSourceInfo(kind, out sourceKind, out valueKind);
         }
 
-        bool ChartSeries.IChartHost.SupportsData(SeriesDataKind kind)
+        bool ChartSeries.IChartHost.HasDefaultValues(SeriesDataKind kind)
         {
             return owner.SupportsData(kind);
         }
 
-        bool ChartSeries.IChartHost.IsFixed(SeriesDataKind kind)
+        bool ChartSeries.IChartHost.StoresSeriesText(SeriesDataKind kind)
         {
             return false;
         }
@@ -2048,7 +2048,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
             private NumberFormat GetDefaultNumberFormat()
             {
-                return points.GetData().GetEvaluatedValuesRef().GetNumberFormat(index);
+                return points.GetData().GetEvaluatedValuesRef().FormatAt(index);
             }
 
             private NumberFormat GetEffectiveNumberFormat()
@@ -4221,7 +4221,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     seriesStyle.Write(stream, seriesIndex, writeAll);
                     if (data.owner.IsSeries())
                     {
-                        if (group.GetFlags().HidesPointFormats())
+                        if (group.GetFlags().IsSurface())
                         {
                             return;
                         }
@@ -4279,7 +4279,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 internal void WriteLegendRecords(BiffRecordStream stream)
                 {
                     int count = Math.Min(GetStoredCount(), GetRecordCount());
-                    if (GetChartGroup().GetFlags().HidesPointFormats())
+                    if (GetChartGroup().GetFlags().IsSurface())
                     {
                         count = 0;
                     }
@@ -5577,7 +5577,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     writer.WriteDoubleValElement("c", "val", first.GetAmount());
                 }
-                first.GetFormat().Write(writer, false);
+                first.GetFormat().WriteShapeProperties(writer, false);
                 writer.WriteEndElement();
             }
 
@@ -5811,7 +5811,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                     if (format == null)
                                     {
                                         format = bar.GetFormat();
-                                        format.Read(reader);
+                                        format.ReadShapeProperties(reader);
                                     }
                                     else
                                     {
@@ -6456,7 +6456,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 writer.WriteTextElement("c", "name", GetCustomName());
             }
-            GetFormat().Write(writer, false);
+            GetFormat().WriteShapeProperties(writer, false);
             string typeText;
             TrendlineType type = Type;
             switch (type)
@@ -6910,10 +6910,10 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         trendline.ApplyType(type, true);
                         return;
                     case "order":
-                        trendline.orderOrPeriod = (byte)reader.ReadIntValue(2, 6, 2);
+                        trendline.orderOrPeriod = (byte)reader.ReadOptionalIntVal(2, 6, 2);
                         return;
                     case "period":
-                        trendline.orderOrPeriod = (byte)reader.ReadIntValue(2, 255, 2);
+                        trendline.orderOrPeriod = (byte)reader.ReadOptionalIntVal(2, 255, 2);
                         return;
                     case "forward":
                         double forwardValue = reader.ReadSingleValDouble();

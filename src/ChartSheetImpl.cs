@@ -28,7 +28,7 @@ internal class ChartSheetImpl : 戅, IChartSheet, ISheet, IPrintable, IFactoryCh
 		{
 			get
 			{
-				return this.GetState().get_Index();
+				return this.GetState().Index;
 			}
 		}
 
@@ -36,11 +36,11 @@ internal class ChartSheetImpl : 戅, IChartSheet, ISheet, IPrintable, IFactoryCh
 		{
 			get
 			{
-				return this.GetState().get_ShapeSelection();
+				return this.GetState().ShapeSelection;
 			}
 			set
 			{
-				this.GetState().set_ShapeSelection(value);
+				this.GetState().ShapeSelection = value;
 			}
 		}
 
@@ -48,11 +48,11 @@ internal class ChartSheetImpl : 戅, IChartSheet, ISheet, IPrintable, IFactoryCh
 		{
 			get
 			{
-				return this.GetState().get_Zoom();
+				return this.GetState().Zoom;
 			}
 			set
 			{
-				this.GetState().set_Zoom(value);
+				this.GetState().Zoom = value;
 			}
 		}
 
@@ -60,11 +60,11 @@ internal class ChartSheetImpl : 戅, IChartSheet, ISheet, IPrintable, IFactoryCh
 		{
 			get
 			{
-				return this.GetState().얱();
+				return this.GetState().FitZoom;
 			}
 			set
 			{
-				this.GetState().뽔(value);
+				this.GetState().FitZoom = value;
 			}
 		}
 
@@ -81,7 +81,7 @@ internal class ChartSheetImpl : 戅, IChartSheet, ISheet, IPrintable, IFactoryCh
 
 		internal Worksheet GetSheet()
 		{
-			return this.GetState().턁();
+			return this.GetState().GetOwnerSheet();
 		}
 
 		internal Worksheet.ActiveCellState GetState()

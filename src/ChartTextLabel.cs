@@ -21,7 +21,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
         Attach(format);
     }
 
-    internal ChartFormat 쵸() => format.Format;
+    internal ChartFormat 쵸() => format.Format.쓼();
 
     internal 沥 쳃() => format.Model;
 

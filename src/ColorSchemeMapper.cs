@@ -80,6 +80,20 @@ internal class ColorSchemeMapper
 		}
 	}
 
+	/// <summary>The scheme name of a theme font as a font reference writes it: "major", "minor" or "none".</summary>
+	internal static string FontSchemeName(SpreadsheetGear.Themes.ThemeFont themeFont)
+	{
+		switch (themeFont)
+		{
+		case SpreadsheetGear.Themes.ThemeFont.Major:
+			return "major";
+		case SpreadsheetGear.Themes.ThemeFont.Minor:
+			return "minor";
+		default:
+			return "none";
+		}
+	}
+
 	/// <summary>A font's scheme attribute: "major", "minor", anything else None.</summary>
 	internal static SpreadsheetGear.Themes.ThemeFont ParseFontScheme(string value)
 	{

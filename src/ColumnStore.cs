@@ -481,7 +481,7 @@ internal partial class CellColumn : 㡎
 					return result;
 				}
 				case CellColumn.CellKind.Text:
-					store.StringTable().쀉(store.IntValues.Items[this.DataOffset + offset], ref buffer);
+					store.StringTable().AddDependencies(store.IntValues.Items[this.DataOffset + offset], ref buffer);
 					result = buffer;
 					return result;
 				}

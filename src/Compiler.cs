@@ -596,7 +596,7 @@ internal sealed partial class CalcEngine : 鲴
           definedName = names.뽔(ref this.cursor.Name, (Worksheet) null, false);
           if (definedName == null)
           {
-            if (!this.cursor.Name.뽔(this.Host))
+            if (!this.cursor.Name.LooksLikeName(this.Host))
               return false;
             壔.FunctionEntry result = (壔.FunctionEntry) null;
             if (allowFunctions && !this.cursor.IsResolved() && (result = this.Compiler.ParseResult(ref this.cursor.Name, false)) != null)
@@ -711,7 +711,7 @@ internal sealed partial class CalcEngine : 鲴
         }
         else
         {
-          if (!this.cursor.Name.뽔(this.Host))
+          if (!this.cursor.Name.LooksLikeName(this.Host))
             return false;
           range = (壔.䰚) this.workbook.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
           addedName = (壔.䭥) area.셳().뽔(areaEnd != null ? areaEnd.쎒() : -1, this.cursor.Name, (string) null, (壔.Formula2) null, (壔.另) null, default(壔.䭥.NameFlags));
@@ -771,7 +771,7 @@ internal sealed partial class CalcEngine : 鲴
           return false;
         }
         int slot = ++this.kernelIndex;
-        call = this.compiler.뽔(op, function.Index, slot, 0, this.workbook);
+        call = this.compiler.CreateFunction(op, function.Index, slot, 0, this.workbook);
       }
       else
       {
@@ -791,13 +791,13 @@ internal sealed partial class CalcEngine : 鲴
             this.kernelIndex -= argumentCount - 1;
             if ((op & 壔.儍.쀉.쀉) != 0)
             {
-              call = this.compiler.뽔(op, function.Index, this.kernelIndex, argumentCount, this.workbook);
+              call = this.compiler.CreateFunction(op, function.Index, this.kernelIndex, argumentCount, this.workbook);
             }
             else
             {
               if (function.Index == 1 || function.Index == 100 || (object) function == (object) CalcEngine.DefaultFormat)
                 op = 壔.儍.쀉.헴;
-              call = this.compiler.뽔(op, function.Index, this.kernelIndex, argumentCount, this.contextKind, this.workbook);
+              call = this.compiler.CreateFunction(op, function.Index, this.kernelIndex, argumentCount, this.contextKind, this.workbook);
               if (function.Index == 255)
                 --this.kernelIndex;
             }
@@ -1000,11 +1000,11 @@ internal sealed partial class CalcEngine : 鲴
           column = (column - this.columnOffset) & 16383;
         if (this.currentOp == 壔.儍.쀉.흞)
         {
-          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(壔.儍.쀉.흞, this.sheet, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), this.allowsExternal);
+          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.CreateReference(壔.儍.쀉.흞, this.sheet, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), this.allowsExternal);
         }
         else if (this.currentOp == 壔.儍.쀉.ᾏ)
         {
-          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, range, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), this.allowsExternal);
+          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.CreateReference(this.currentOp, range, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), this.allowsExternal);
         }
         else
         {
@@ -1016,9 +1016,9 @@ internal sealed partial class CalcEngine : 鲴
             lastColumn = (lastColumn - this.columnOffset) & 16383;
           ++this.kernelIndex;
           if (this.currentOp == (壔.儍.쀉) 37)
-            this.formulas[this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, this.sheet, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), lastRow, this.cursor.Range.Max.셳(), lastColumn, this.cursor.Range.Max.쎒(), this.contextKind);
+            this.formulas[this.kernelIndex] = (壔.Formula2) this.compiler.CreateAreaReference(this.currentOp, this.sheet, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), lastRow, this.cursor.Range.Max.셳(), lastColumn, this.cursor.Range.Max.쎒(), this.contextKind);
           else
-            this.formulas[this.kernelIndex] = (壔.Formula2) this.compiler.뽔(this.currentOp, range, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), lastRow, this.cursor.Range.Max.셳(), lastColumn, this.cursor.Range.Max.쎒(), this.contextKind);
+            this.formulas[this.kernelIndex] = (壔.Formula2) this.compiler.CreateExternalAreaReference(this.currentOp, range, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), lastRow, this.cursor.Range.Max.셳(), lastColumn, this.cursor.Range.Max.쎒(), this.contextKind);
         }
         return true;
       }

@@ -14,16 +14,16 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
 
     internal void Init(ITextFrame textFrame, int xm, TextFormatFlags alignments)
     {
-        base.Init();
-        Init(textFrame);
+        base.Initialize();
+        LoadTextFrame(textFrame);
         Init(xm, alignments);
     }
 
     internal void Init(IFont font, string txt, int xm, TextFormatFlags alignments)
     {
-        base.Init();
+        base.Initialize();
         Init(font);
-        Init(txt);
+        SetText(txt);
         Init(xm, alignments);
     }
 
@@ -33,9 +33,9 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
     /// </summary>
     void Init(int xm, TextFormatFlags alignments)
     {
-        Halign = HAlign.Center;
-        Valign = VAlign.Top;
-        Xm = xm;
+        SetHorizontalAlignment(HAlign.Center);
+        SetVerticalAlignment(VAlign.Top);
+        SetRotation(xm);
 
         bool smallRotation = HasSmallRotation(), autoRotation = IsAutoRotation();
 
@@ -48,7 +48,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
             wordWrap = true;
         else if ((alignments & TextFormatFlags.ShrinkToFit) != 0)
         {
-            string s = GetText();
+            string s = Text();
             for (int i = 0; !wordWrap && i < s.Length; i++)
             {
                 char c = s[i];

@@ -13,15 +13,19 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	#region ChartSeries.IChartHost Members
 
-	沥 ChartSeries.IChartHost.Model
+	沥 ChartSeries.IChartHost.GetChart()
 	{
-		get { return this.Model; }
+		return this.Model;
 	}
 
-	string ChartSeries.IChartHost.Text
+	string ChartSeries.IChartHost.GetSeriesText()
 	{
-		get { return this.Text; }
-		set { this.GetOrCreateTextBody().Text = value; }
+		return this.Text;
+	}
+
+	void ChartSeries.IChartHost.SetSeriesText(string value)
+	{
+		this.GetOrCreateTextBody().Text = value;
 	}
 
 	ChartSeries ChartSeries.IChartHost.GetSeries(SeriesDataKind kind)
@@ -29,18 +33,18 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		return null;
 	}
 
-	void ChartSeries.IChartHost.GetDefaults(SeriesElementKind kind, out FillDefault fill, out LineDefault line)
+	void ChartSeries.IChartHost.GetCacheOptions(SeriesDataKind kind, out CacheOptions options, out CategoryType categoryType)
 	{
-		fill = FillDefault.None;
-		line = LineDefault.None;
+		options = default(CacheOptions);
+		categoryType = default(CategoryType);
 	}
 
-	bool ChartSeries.IChartHost.IsSupported(SeriesElementKind kind)
+	bool ChartSeries.IChartHost.HasDefaultValues(SeriesDataKind kind)
 	{
-		return kind == SeriesElementKind.DataLabel;
+		return kind == SeriesDataKind.Name;
 	}
 
-	bool ChartSeries.IChartHost.ShowsElement(SeriesElementKind kind)
+	bool ChartSeries.IChartHost.StoresSeriesText(SeriesDataKind kind)
 	{
 		return true;
 	}
@@ -942,7 +946,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	internal void WriteBiff(BiffStreamBase stream)
 	{
-		this.WriteBiff(stream, ObjectLinkType.Default, 0, 0);
+		this.WriteBiff(stream, (邴)0, 0, 0);
 	}
 
 	/// <summary>
@@ -953,7 +957,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	internal void WriteBiff(BiffStreamBase stream, 邴 linkType, int linkIndex, int linkSubIndex)
 	{
 		BiffRecordStream record = (BiffRecordStream)stream;
-		stream.BeginRecord(BiffStream.RecordType.Text);
+		record.BeginRecord(BiffRecordStream.RecordType.Text);
 		int alignment;
 		switch (this.HorizontalAlignment)
 		{
@@ -1001,26 +1005,26 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		int positionBits = (int)writtenPosition & 15;
 		record.WriteUInt16(positionBits);
 		record.WriteUInt16(rawRotation);
-		stream.EndRecord();
-		stream.BeginBlock();
+		record.EndRecord();
+		record.WriteBegin();
 		layout.WriteBiffPosition(stream, manualLayout);
 		this.WriteTextRecords(stream);
 		// The series is updated before its records are written, so the output reflects the current
 		// source.
 		this.UpdateSeries();
-		series.WriteBiff(stream);
+		series.Write(record);
 		// Shape format and the object link are written only for a linked label. The default link
 		// type writes neither.
 		if ((int)linkType != 0)
 		{
 			shapeFormat.뽔((BiffRecordStream)stream);
-			stream.BeginRecord(BiffStream.RecordType.ObjectLink);
+			record.BeginRecord(BiffRecordStream.RecordType.ObjectLink);
 			record.WriteUInt16((int)linkType);
 			record.WriteUInt16(linkIndex);
 			record.WriteUInt16(linkSubIndex);
-			stream.EndRecord();
+			record.EndRecord();
 		}
-		stream.EndBlock();
+		record.WriteEnd();
 	}
 
 	internal void WriteTextRecords(BiffStreamBase stream)
@@ -1068,7 +1072,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// </summary>
 	internal DataLabelFormat(沥 model, DataLabelFormat.IDataLabelOptions options)
 	{
-		series = new ChartSeries(this, SeriesElementKind.DataLabel);
+		series = new ChartSeries(this, SeriesDataKind.Name);
 		shapeFormat = new 默(model, ShapeFormatKind.DataLabel);
 		layout = new ElementLayout(this);
 		this.options = options;

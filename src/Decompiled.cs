@@ -376,7 +376,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					continue;
 				}
 				int xfIndex = rowOptionsHigh & 0xFFF;
-				CellFormat rowFormat = reader.Cache.얱.뽔(xfIndex);
+				CellFormat rowFormat = reader.Cache.CellFormatList[xfIndex];
 				if (rowFormat.헴())
 				{
 					continue;
@@ -398,7 +398,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if (((BiffStreamBase)reader).ReadUInt16() == 32)
 				{
-					if (ckb.ReadObjects && this.턁().셳(reader))
+					if (ckb.ReadObjects && this.GetChartDrawing().셳(reader))
 					{
 						continue;
 					}
@@ -540,14 +540,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				dataValidations.쀉(reader);
+				dataValidations.ReadRecord(reader);
 				continue;
 			case 27:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.HorizontalPageBreaks)
 				{
 					continue;
 				}
-				horizontalBreaks.쀉(reader);
+				horizontalBreaks.ReadRecord(reader);
 				continue;
 			case 28:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Note)
@@ -558,7 +558,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				this.턁().삾(reader);
+				this.GetChartDrawing().삾(reader);
 				continue;
 			case 29:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Selection)
@@ -573,7 +573,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				ushort areaCount = ((BiffStreamBase)reader).ReadUInt16();
 				// A pane kind out of range, an invalid active cell, or an active area index not
 				// below the area count fails the load.
-				if (!ActiveCellState.삾(pane) || !関.셳(activeRow, activeColumn) || activeIndex >= areaCount)
+				if (!ActiveCellState.IsValidPane(pane) || !関.셳(activeRow, activeColumn) || activeIndex >= areaCount)
 				{
 					reader.OnCorruptData();
 				}
@@ -629,7 +629,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					activeCell = new CellRange(this, activeRow, activeColumn);
 				}
-				selection.셳(pane).뽔(activeCell, (int)activeIndex, selectedRange, false);
+				selection.GetPane(pane).뽔(activeCell, (int)activeIndex, selectedRange, false);
 				continue;
 			case 33:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Array)
@@ -728,7 +728,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						continue;
 					}
-					ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(this.턁(), reader.GetSheetDrawing());
+					ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(this.GetChartDrawing(), reader.GetSheetDrawing());
 				}
 				else if (previousType == BiffRecordStream.RecordType.Pls)
 				{
@@ -745,9 +745,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// Mask 0xF9FF clears bits 0x200 and 0x400 of the stored view flags; the page-break
 				// view is instead taken from sheet options bits 0x600 in case 129.
 				windowState.ViewFlags = viewOptions & (ActiveCellState.FormatStyle)0xF9FF;
-				windowState.쑇((int)((BiffStreamBase)reader).ReadUInt16());
-				windowState.쓼((int)((BiffStreamBase)reader).ReadUInt16());
-				windowState.쎒((int)((BiffStreamBase)reader).ReadInt16());
+				windowState.SetScrollRowValue((int)((BiffStreamBase)reader).ReadUInt16());
+				windowState.SetScrollColumnValue((int)((BiffStreamBase)reader).ReadUInt16());
+				windowState.SetColorIndex((int)((BiffStreamBase)reader).ReadInt16());
 				reader.Skip(2);
 				windowState.ColorIndex2 = ((BiffStreamBase)reader).ReadUInt16();
 				windowState.ZoomPercent = ((BiffStreamBase)reader).ReadUInt16();
@@ -763,11 +763,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				activeSelection.Split.쀉((int)((BiffStreamBase)reader).ReadByte());
 				reader.Skip(1);
 				ActiveCellState.PaneKind activePane = (ActiveCellState.PaneKind)((BiffStreamBase)reader).ReadUInt16();
-				if (!ActiveCellState.삾(activePane))
+				if (!ActiveCellState.IsValidPane(activePane))
 				{
 					reader.OnCorruptData();
 				}
-				activeSelection.쀉(activePane);
+				activeSelection.SetActivePane(activePane);
 				continue;
 			case 77:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Pls)
@@ -804,7 +804,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if (ckb.ReadObjects)
 				{
-					this.턁().쀉(reader);
+					this.GetChartDrawing().쀉(reader);
 				}
 				continue;
 			case 95:
@@ -966,7 +966,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				autoFilter.뽔(reader);
+				autoFilter.ReadAutoFilter12(reader);
 				continue;
 			case 128:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Guts)
@@ -989,7 +989,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				dirtyState.ApplyStyles = (sheetOptions & 0x80) != 0;
 				GetPageSetup().FitToPagesEnabled = (sheetOptions & 0x100) != 0;
 				// Page-break view is on only when bits 0x600 equal 0x400.
-				activeSelection.식((sheetOptions & 0x600) == 1024);
+				activeSelection.ViewMode = (sheetOptions & 0x600) == 1024 ? SpreadsheetGear.WindowView.PageBreakPreview : SpreadsheetGear.WindowView.Normal;
 				continue;
 			case 130:
 				if (reader.CurrentRecordType != GridSetRecord)
@@ -1065,7 +1065,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if (autoFilter != null)
 				{
-					autoFilter.쀉(reader);
+					autoFilter.ReadAutoFilterRecord(reader);
 				}
 				continue;
 			case 160:
@@ -1107,7 +1107,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				borderResolver.쀉(reader);
+				borderResolver.AddRule(reader);
 				continue;
 			case 178:
 				if (reader.CurrentRecordType != DataValidationHeaderRecord)
@@ -1125,7 +1125,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				this.턁().뽔(reader);
+				this.GetChartDrawing().뽔(reader);
 				continue;
 			case 184:
 				if (reader.CurrentRecordType != HyperlinkRecord)
@@ -1271,7 +1271,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(this.턁(), reader.GetSheetDrawing());
+				ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(this.GetChartDrawing(), reader.GetSheetDrawing());
 				continue;
 			case 237:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.MsoDrawingSelection)
@@ -1285,7 +1285,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.Skip(8);
 				int shapeCount = ((BiffStreamBase)reader).ReadInt32();
 				reader.Skip(8);
-				ShapeFactory.ShapeImpl.ShapeCollection shapes = this.턁();
+				ShapeFactory.ShapeImpl.ShapeCollection shapes = this.GetChartDrawing();
 				for (int shapeIndex = 0; shapeIndex < shapeCount; shapeIndex++)
 				{
 					int shapeId = ((BiffStreamBase)reader).ReadInt32();

@@ -239,7 +239,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             }
 
                             top++;
-                            node = this.뽔(token, record.CurrentContext, row, rowRelative, column, columnRelative, refFlag);
+                            node = this.CreateReference(token, record.CurrentContext, row, rowRelative, column, columnRelative, refFlag);
                             break;
                         }
                     case global::壔.儍.쀉.Area:
@@ -365,7 +365,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             }
 
                             top++;
-                            node = this.뽔(token - 8, record.CurrentContext, row, rowRelative, column, columnRelative, refFlag);
+                            node = this.CreateReference(token - 8, record.CurrentContext, row, rowRelative, column, columnRelative, refFlag);
                             break;
                         }
                     case global::壔.儍.쀉.AreaN:
@@ -485,7 +485,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             }
 
                             top++;
-                            node = externalSheet != null ? this.뽔(token, externalSheet, row, rowRelative, column, columnRelative, refFlag) : this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
+                            node = externalSheet != null ? this.CreateReference(token, externalSheet, row, rowRelative, column, columnRelative, refFlag) : this.GetErrorValue(global::SpreadsheetGear.ValueError.NA);
                             break;
                         }
                     case global::壔.儍.쀉.Area3d:
@@ -646,7 +646,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             // result: top moves down to the first argument, which the built node
                             // then replaces.
                             top = top - argumentCount + 1;
-                            node = this.뽔(token, functionIndex, top, argumentCount, record.Workbook);
+                            node = this.CreateFunction(token, functionIndex, top, argumentCount, record.Workbook);
                             break;
                         }
                     case global::壔.儍.쀉.헴:
@@ -667,7 +667,7 @@ internal sealed partial class CalcEngine : 鲴 {
                                 record.OnCorruptData();
                             }
 
-                            node = this.뽔(token, functionIndex, top, argumentCount, referenceMode, record.Workbook);
+                            node = this.CreateFunction(token, functionIndex, top, argumentCount, referenceMode, record.Workbook);
                             if (functionIndex == 255) {
                                 top--;
                             }
@@ -861,7 +861,7 @@ internal sealed partial class CalcEngine : 鲴 {
         // slots afterwards, so they must not be called while a parse is still using the stack.
         Formula2[] arguments = cells;
         arguments[0] = argument1;
-        Formula2 call = this.뽔(token, functionIndex, 0, 1, workbook);
+        Formula2 call = this.CreateFunction(token, functionIndex, 0, 1, workbook);
         arguments[0] = null;
         return call;
     }
@@ -870,7 +870,7 @@ internal sealed partial class CalcEngine : 鲴 {
         Formula2[] arguments = cells;
         arguments[0] = argument1;
         arguments[1] = argument2;
-        Formula2 call = this.뽔(token, functionIndex, 0, 2, workbook);
+        Formula2 call = this.CreateFunction(token, functionIndex, 0, 2, workbook);
         arguments[0] = arguments[1] = null;
         return call;
     }
@@ -880,7 +880,7 @@ internal sealed partial class CalcEngine : 鲴 {
         arguments[0] = argument1;
         arguments[1] = argument2;
         arguments[2] = argument3;
-        Formula2 call = this.뽔(token, functionIndex, 0, 3, workbook);
+        Formula2 call = this.CreateFunction(token, functionIndex, 0, 3, workbook);
         arguments[2] = null;
         arguments[0] = arguments[1] = null;
         return call;
@@ -892,7 +892,7 @@ internal sealed partial class CalcEngine : 鲴 {
         arguments[1] = argument2;
         arguments[2] = argument3;
         arguments[3] = argument4;
-        Formula2 call = this.뽔(token, functionIndex, 0, 4, workbook);
+        Formula2 call = this.CreateFunction(token, functionIndex, 0, 4, workbook);
         arguments[3] = null;
         arguments[0] = arguments[1] = arguments[2] = null;
         return call;

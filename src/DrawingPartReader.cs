@@ -89,4 +89,51 @@ internal class ㇱ : StyleElementReader
 		}
 		return false;
 	}
+
+	/// <summary>
+	/// The current value as two numbers separated by a comma ("0.5,0.5"); both stay 0 unless both
+	/// are read.
+	/// </summary>
+	internal bool TryParsePair(out double first, out double second)
+	{
+		valueParser.ReadValue(GetReader(), false);
+		double firstValue = 0;
+		if (valueParser.TryParseNumber(ref firstValue))
+		{
+			valueParser.Skip(',');
+			valueParser.SkipSpaces();
+			double secondValue = 0;
+			if (valueParser.TryParseNumber(ref secondValue))
+			{
+				first = firstValue;
+				second = secondValue;
+				return true;
+			}
+		}
+		first = second = 0;
+		return false;
+	}
+
+	/// <summary>
+	/// A VML fraction: a number with an "f" suffix is already 16.16 fixed and is kept; a plain
+	/// number is converted to fixed.
+	/// </summary>
+	internal bool TryParseFraction(string text, out uint value)
+	{
+		valueParser.SetText(text);
+		if (valueParser.TryReadUnsigned(out value))
+		{
+			if (!valueParser.Skip('f'))
+				value = ShapeProperty.FloatToFixed((float)value);
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>The current value as an unsigned number; true only when a '%' follows it.</summary>
+	internal bool TryParsePercent(out uint value)
+	{
+		valueParser.ReadValue(GetReader(), false);
+		return valueParser.TryReadUnsigned(out value) && valueParser.Current == '%';
+	}
 }

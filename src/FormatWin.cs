@@ -5,7 +5,7 @@ internal class FormatWin : IDocumentProperties
 {
     private const int FirstPropertyId = 2;
     private 坪 workbook;
-    private GapList<CustomDocumentProperty> properties;
+    private GapBuffer<CustomDocumentProperty> properties;
     private 綘<CustomDocumentProperty>.뽔 propertyTable;
     private CustomDocumentProperty probe;
 
@@ -22,7 +22,7 @@ internal class FormatWin : IDocumentProperties
 
     internal int LoadedCount {
         get {
-            return properties.Count();
+            return properties.Count;
         }
     }
 
@@ -41,7 +41,7 @@ internal class FormatWin : IDocumentProperties
     int IDocumentProperties.Count {
         get {
             EnsureLoaded();
-            return properties.Count();
+            return properties.Count;
         }
     }
 
@@ -53,11 +53,11 @@ internal class FormatWin : IDocumentProperties
 
     // Takes over the given properties and removes those whose names are invalid
     // or already taken by an earlier property.
-    internal void Load(CustomDocumentProperty[] items, ref GapList<int> ids) {
+    internal void Load(CustomDocumentProperty[] items, ref GapBuffer<int> ids) {
         propertyTable = new 綘<CustomDocumentProperty>.뽔(items.Length);
-        properties.Attach(items);
+        properties.Assign(items);
 
-        for (int i = 0; i < properties.Count(); ++i) {
+        for (int i = 0; i < properties.Count; ++i) {
             CustomDocumentProperty p = properties[i];
             // A property stays only when its name is valid and the table returns that same
             // instance, so a later duplicate name is dropped and the earlier one keeps its place;
@@ -78,7 +78,7 @@ internal class FormatWin : IDocumentProperties
         get {
             EnsureLoaded();
 
-            if (index < 0 || index >= properties.Count())
+            if (index < 0 || index >= properties.Count)
                 throw new IndexOutOfRangeException();
 
             return properties[index];
@@ -188,7 +188,7 @@ internal class FormatWin : IDocumentProperties
 
     void IDocumentProperties.Clear() {
         EnsureLoaded();
-        int n = properties.Count();
+        int n = properties.Count;
         if (n != 0) {
             for (int i = 0; i < n; ++i)
                 properties[i].Detach();
@@ -221,7 +221,7 @@ internal class FormatWin : IDocumentProperties
         writer.WriteStartElement("Properties", OpenXmlPackage.CustomPropertiesNamespace);
         writer.WriteAttribute("xmlns", "vt", (string)null, OpenXmlPackage.DocPropsVTypesNamespace);
 
-        int count = properties.Count();
+        int count = properties.Count;
         for (int i = 0; i < count; ++i)
             properties[i].Write(writer, i + 2);
         writer.WriteEndElement();

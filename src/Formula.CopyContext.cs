@@ -15,7 +15,7 @@ internal partial class 壔
 			{
 				return A_0;
 			}
-			坪 ckl = targetSheet.ckl;
+			坪 ckl = targetSheet.ckd;
 			另 name = A_0.엀();
 			䰚 area = A_0.읎();
 			䭥 entry = A_0.욇();
@@ -25,14 +25,14 @@ internal partial class 壔
 				Worksheet owner = name.힡();
 				int index = ((owner != null) ? owner.Index : -1);
 				area = ckl.cel().쐲(name.千(), null, null, false, area.죜());
-				엀().eek.쐲(area);
+				얱().eek.쐲(area);
 				// A name resolved in another workbook cannot be referenced directly, so it becomes
 				// an external-name entry and the local name is cleared.
-				if (name.千() != targetSheet.ckl)
+				if (name.千() != targetSheet.ckd)
 				{
-					sg_굯 key = new sg_굯(ckl.cby.ⱥ(), name.훚());
+					TextCursor key = new TextCursor(ckl.GetWorkbookSetCulture(), name.훚());
 					entry = area.즣().펾().쐲(index, key, null, null, (name.千() == targetSheet.ᭋ()) ? name : null, default(䭥.uf));
-					엀().eek.쐲(entry);
+					얱().eek.쐲(entry);
 					name = null;
 				}
 			}
@@ -40,7 +40,7 @@ internal partial class 壔
 			{
 				area = 牛(area);
 				쮈 source = area.즣();
-				if (source.쿛() != targetSheet.ckl)
+				if (source.쿛() != targetSheet.ckd)
 				{
 					if (area == A_0.읎())
 					{
@@ -68,23 +68,23 @@ internal partial class 壔
 						{
 							sheet = ckl.쐲(A_0.읎().즣().쐲(entry.쩪()).즣());
 						}
-						else if (sheet.ckl != targetSheet.ckl)
+						else if (sheet.ckd != targetSheet.ckd)
 						{
 							sheet = null;
 						}
 						if (sheet != null)
 						{
 							area = ckl.cel().쐲(ckl, sheet, sheet, false, false);
-							엀().eek.쐲(area);
+							얱().eek.쐲(area);
 						}
 					}
-					name = ckl.ᠯ().쐲(entry.즣(), sheet, false);
+					name = ckl.GetDefinedNamesInternal().쐲(entry.즣(), sheet, false);
 					// When no matching name exists in the destination, one is created so the
 					// formula still has something to reference.
 					if (name == null)
 					{
-						name = ckl.ᠯ().쓹(entry.즣(), sheet, true);
-						엀().eek.쐲(name);
+						name = ckl.GetDefinedNamesInternal().쓹(entry.즣(), sheet, true);
+						얱().eek.쐲(name);
 					}
 					entry = null;
 				}
@@ -93,7 +93,7 @@ internal partial class 壔
 			// returned so callers can test for change by reference equality.
 			if (area != A_0.읎() || name != A_0.엀() || entry != A_0.욇())
 			{
-				return 쓹(new 㬧(A_0.ᠯ(), area, entry, name));
+				return 쓹(new 㬧(A_0.턁(), area, entry, name));
 			}
 			return A_0;
 		}
@@ -108,7 +108,7 @@ internal partial class 壔
 				// requests a copy.
 				if (읎() || targetSheet != sourceSheet || num != A_0.즣() || num2 != A_0.읎())
 				{
-					return 쓹(엀().쐲(A_0.ᠯ(), targetSheet, num, A_0.dpz, num2, A_0.엀, djc));
+					return 쓹(얱().쐲(A_0.턁(), targetSheet, num, A_0.dpz, num2, A_0.엀, djc));
 				}
 				return A_0;
 			}
@@ -124,7 +124,7 @@ internal partial class 壔
 			{
 				if (읎() || area != A_0.엀() || num != A_0.즣() || num2 != A_0.읎())
 				{
-					return 쓹(엀().쐲(A_0.ᠯ(), area, num, A_0.dpz, num2, ((抗)A_0).엀, djc));
+					return 쓹(얱().쐲(A_0.턁(), area, num, A_0.dpz, num2, ((抗)A_0).엀, djc));
 				}
 				return A_0;
 			}
@@ -136,9 +136,9 @@ internal partial class 壔
 			sg_ꣅ range = A_0.즣();
 			// The row and column deltas between destination and source origins move a reference
 			// that lies outside the copied block.
-			int rowOffset = djl - 즣;
-			int columnOffset = 쓹 - 쩪;
-			if (range.cow.쐲(즣, 쩪))
+			int rowOffset = djl - sourceRow;
+			int columnOffset = targetColumn - sourceColumn;
+			if (range.cow.쐲(sourceRow, sourceColumn))
 			{
 				range.엀(rowOffset, columnOffset);
 				return new 湀(targetSheet, range.첿(), range.욇(), range.춆(), range.읎(), A_0.엀(), A_0.욇(), A_0.정(), A_0.읎(), A_0.dqi, A_0.dqj);
@@ -148,8 +148,8 @@ internal partial class 壔
 
 		internal 另 쐲(另 A_0, bool A_1)
 		{
-			坪 ckl = sourceSheet.ckl;
-			坪 ckl2 = targetSheet.ckl;
+			坪 ckl = sourceSheet.ckd;
+			坪 ckl2 = targetSheet.ckd;
 			// A name already mapped during this operation is reused, so each source name is copied
 			// at most once.
 			另 result = A_0.况();
@@ -167,7 +167,7 @@ internal partial class 壔
 					resolved = true;
 					// A sheet-scoped name owned by the source sheet is recreated on the
 					// destination sheet.
-					if (엀 && owner == sourceSheet)
+					if (firstOption && owner == sourceSheet)
 					{
 						result = 쐲(A_0, targetSheet);
 					}
@@ -199,7 +199,7 @@ internal partial class 壔
 							}
 							if (!skip)
 							{
-								result = ckl2.ᠯ().쐲(A_0.훚(), target, false);
+								result = ckl2.GetDefinedNamesInternal().쐲(A_0.훚(), target, false);
 								if (result == null)
 								{
 									result = 쐲(A_0, target);
@@ -211,7 +211,7 @@ internal partial class 壔
 			}
 			if (!resolved)
 			{
-				if (!엀 && ckl2 == ckl)
+				if (!firstOption && ckl2 == ckl)
 				{
 					result = A_0;
 				}
@@ -219,15 +219,15 @@ internal partial class 壔
 				{
 					if (!핌)
 					{
-						result = ckl2.ᠯ().쐲(A_0.훚(), targetSheet, false);
-						if (result == null && 엀 && A_0.ᝨ() != null && (ckl2 != ckl || A_0.ᝨ().쐲(sourceSheet)))
+						result = ckl2.GetDefinedNamesInternal().쐲(A_0.훚(), targetSheet, false);
+						if (result == null && firstOption && A_0.ᝨ() != null && (ckl2 != ckl || A_0.ᝨ().쐲(sourceSheet)))
 						{
 							result = 쐲(A_0, targetSheet);
 						}
 					}
 					if (result == null)
 					{
-						result = ckl2.ᠯ().쐲(A_0.훚(), null, false);
+						result = ckl2.GetDefinedNamesInternal().쐲(A_0.훚(), null, false);
 						if (result == null)
 						{
 							result = 쐲(A_0, null);
@@ -249,7 +249,7 @@ internal partial class 壔
 				if (formula != null)
 				{
 					formula.绋();
-					formula.臧(엀());
+					formula.堟(얱());
 				}
 			}
 			return result;
@@ -257,9 +257,9 @@ internal partial class 壔
 
 		internal 另 쐲(另 A_0, Worksheet A_1)
 		{
-			另 created = targetSheet.ckl.ᠯ().쿛();
+			另 created = targetSheet.ckd.GetDefinedNamesInternal().쿛();
 			created.쐲(A_0.훚(), A_1, null, A_0.Visible, A_0.쿛());
-			엀().eek.쐲(created);
+			얱().eek.쐲(created);
 			return created;
 		}
 
@@ -271,7 +271,7 @@ internal partial class 壔
 				// recursive calls do not leave it set.
 				bool previous = this.dji;
 				this.dji = true;
-				A_0 = A_0.顲(this);
+				A_0 = A_0.Clone(this);
 				this.dji = previous;
 			}
 			return A_0;
@@ -280,30 +280,30 @@ internal partial class 壔
 		[SpecialName]
 		internal void 쐲(bool A_0)
 		{
-			정 = A_0;
+			extraOption = A_0;
 		}
 
 		internal 䭥 쐲(쮈 A_0, 䭥 A_1)
 		{
-			// 정 makes 牛 use the alternate area factory while the external entry's formula is
+			// extraOption makes 牛 use the alternate area factory while the external entry's formula is
 			// rewritten, and is cleared afterward.
-			정 = true;
-			sg_굯 key = new sg_굯(엀().eec.ⱥ(), A_1.즣());
+			extraOption = true;
+			TextCursor key = new TextCursor(얱().Host.GetLocale(), A_1.즣());
 			Formula2 formula = A_1.쯸();
 			if (formula != null)
 			{
-				formula = formula.顲(this);
+				formula = formula.Clone(this);
 			}
-			A_1 = A_0.펾().쐲(A_1.쩪(), key, null, formula, (죜() != 엀()) ? null : A_1.정(), A_1.쿛());
-			엀().eek.쐲(A_1);
-			정 = false;
+			A_1 = A_0.펾().쐲(A_1.쩪(), key, null, formula, (죜() != 얱()) ? null : A_1.정(), A_1.쿛());
+			얱().eek.쐲(A_1);
+			extraOption = false;
 			return A_1;
 		}
 
 		internal override 䰚 牛(䰚 A_0)
 		{
-			坪 ckl = targetSheet.ckl;
-			䰚.uj uj = (정 ? ckl.ᦽ() : ckl.cel());
+			坪 ckl = targetSheet.ckd;
+			䰚.uj uj = (extraOption ? ckl.ᦽ() : ckl.cel());
 			sg_뛃 cby = ckl.cby;
 			쮈 source = A_0.즣();
 			쮈.xq first = A_0.쩪();
@@ -313,7 +313,7 @@ internal partial class 壔
 			Worksheet lastSheet = null;
 			䰚 result = A_0;
 			bool done = false;
-			if (엀 || dji)
+			if (firstOption || dji)
 			{
 				if (first != null)
 				{
@@ -327,7 +327,7 @@ internal partial class 壔
 						done = true;
 					}
 				}
-				else if (source.춆() && source.쿛() == sourceSheet.ckl && !unrestricted)
+				else if (source.춆() && source.쿛() == sourceSheet.ckd && !unrestricted)
 				{
 					result = uj.쐲(source.죜());
 					done = true;
@@ -341,16 +341,16 @@ internal partial class 壔
 				}
 				else
 				{
-					if (sourceSheet.ckl == ckl)
+					if (sourceSheet.ckd == ckl)
 					{
 						return A_0;
 					}
 					쮈 mapped = null;
 					if (first != null)
 					{
-						if (firstSheet != null && 엀() == 죜())
+						if (firstSheet != null && 얱() == 죜())
 						{
-							if (dji && !엀)
+							if (dji && !firstOption)
 							{
 								Worksheet mappedFirst = ckl.쐲(firstSheet.cjw());
 								if (mappedFirst != null)
@@ -383,17 +383,17 @@ internal partial class 壔
 									}
 								}
 							}
-							result = uj.쐲(firstSheet.ckl, firstSheet, lastSheet, source.죜(), A_0.죜());
+							result = uj.쐲(firstSheet.ckd, firstSheet, lastSheet, source.죜(), A_0.죜());
 							done = true;
 						}
 						else
 						{
 							mapped = ckl.cep().쐲(source);
-							sg_굯 key = new sg_굯(cby.ⱥ(), first.즣());
+							TextCursor key = new TextCursor(cby.ⱥ(), first.즣());
 							first = mapped.쐲(key);
 							if (first != null)
 							{
-								key = new sg_굯(cby.ⱥ(), last.즣());
+								key = new TextCursor(cby.ⱥ(), last.즣());
 								last = mapped.쐲(key);
 								if (last != null)
 								{
@@ -435,7 +435,7 @@ internal partial class 壔
 					}
 				}
 			}
-			엀().eek.쐲(result);
+			얱().eek.쐲(result);
 			return result;
 		}
 
@@ -448,23 +448,23 @@ internal partial class 壔
 				// Relative row offsets are stored modulo 2^20, so adding the origin and masking
 				// with 0xFFFFF turns an offset into an absolute row that wraps instead of going
 				// negative; for example offset 0xFFFFF (-1) at origin row 10 gives row 9.
-				num = num + 즣 & 0xFFFFF;
+				num = num + sourceRow & 0xFFFFF;
 			}
 			if (A_3)
 			{
 				// Columns use the same scheme modulo 2^14 (0x3FFF), so offset 0x3FFF from column 5
 				// gives column 4.
-				num2 = num2 + 쩪 & 0x3FFF;
+				num2 = num2 + sourceColumn & 0x3FFF;
 			}
 			if (!쬱)
 			{
 				if (A_2)
 				{
-					num += djl - 즣;
+					num += djl - sourceRow;
 				}
 				if (A_3)
 				{
-					num2 += 쓹 - 쩪;
+					num2 += targetColumn - sourceColumn;
 				}
 			}
 			else
@@ -481,7 +481,7 @@ internal partial class 壔
 			// again, so a relative reference keeps wrapped encoding while an absolute one keeps
 			// the computed row.
 			A_0 = (A_2 ? (num - djl & 0xFFFFF) : num);
-			A_1 = (A_3 ? (num2 - 쓹 & 0x3FFF) : num2);
+			A_1 = (A_3 ? (num2 - targetColumn & 0x3FFF) : num2);
 			// The result is true when the moved reference is still inside sheet bounds, or when 죜
 			// forces acceptance; a false result makes the caller emit a reference error token.
 			return 죜 | sg_齱.욇(num, num2);
@@ -495,19 +495,19 @@ internal partial class 壔
 			int num4 = A_3;
 			if (A_4)
 			{
-				num = num + 즣 & 0xFFFFF;
+				num = num + sourceRow & 0xFFFFF;
 			}
 			if (A_6)
 			{
-				num2 = num2 + 즣 & 0xFFFFF;
+				num2 = num2 + sourceRow & 0xFFFFF;
 			}
 			if (A_5)
 			{
-				num3 = num3 + 쩪 & 0x3FFF;
+				num3 = num3 + sourceColumn & 0x3FFF;
 			}
 			if (A_7)
 			{
-				num4 = num4 + 쩪 & 0x3FFF;
+				num4 = num4 + sourceColumn & 0x3FFF;
 			}
 			if (!쬱)
 			{
@@ -517,11 +517,11 @@ internal partial class 壔
 				{
 					if (A_4)
 					{
-						num += djl - 즣;
+						num += djl - sourceRow;
 					}
 					if (A_6)
 					{
-						num2 += djl - 즣;
+						num2 += djl - sourceRow;
 					}
 				}
 				// Likewise a reference covering all 16384 columns stays a whole-row reference.
@@ -529,11 +529,11 @@ internal partial class 壔
 				{
 					if (A_5)
 					{
-						num3 += 쓹 - 쩪;
+						num3 += targetColumn - sourceColumn;
 					}
 					if (A_7)
 					{
-						num4 += 쓹 - 쩪;
+						num4 += targetColumn - sourceColumn;
 					}
 				}
 			}
@@ -561,8 +561,8 @@ internal partial class 壔
 			}
 			A_0 = (A_4 ? (num - djl & 0xFFFFF) : num);
 			A_2 = (A_6 ? (num2 - djl & 0xFFFFF) : num2);
-			A_1 = (A_5 ? (num3 - 쓹 & 0x3FFF) : num3);
-			A_3 = (A_7 ? (num4 - 쓹 & 0x3FFF) : num4);
+			A_1 = (A_5 ? (num3 - targetColumn & 0x3FFF) : num3);
+			A_3 = (A_7 ? (num4 - targetColumn & 0x3FFF) : num4);
 			return 죜 | sg_齱.쐲(num, num3, num2, num4);
 		}
 
@@ -571,10 +571,10 @@ internal partial class 壔
 			int num;
 			// A cell inside the rotated source block is transposed: its row offset inside the
 			// block becomes the column offset at the target, and the reverse.
-			if (첿.욇(A_0, A_2))
+			if (firstRange.Contains(A_0, A_2))
 			{
-				num = 쯸.첿() + (A_2 - 첿.욇());
-				A_2 = 쯸.욇() + (A_0 - 첿.첿());
+				num = secondRange.MinRow + (A_2 - firstRange.MinColumn);
+				A_2 = secondRange.MinColumn + (A_0 - firstRange.MinRow);
 				A_0 = num;
 				return;
 			}
@@ -583,11 +583,11 @@ internal partial class 壔
 			num = A_0;
 			if (A_1)
 			{
-				num = 쯸.첿() + (A_2 - 첿.욇());
+				num = secondRange.MinRow + (A_2 - firstRange.MinColumn);
 			}
 			if (A_3)
 			{
-				A_2 = 쯸.욇() + (A_0 - 첿.첿());
+				A_2 = secondRange.MinColumn + (A_0 - firstRange.MinRow);
 			}
 			A_0 = num;
 		}

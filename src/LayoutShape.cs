@@ -143,13 +143,13 @@ internal class LayoutShape : ICellLayoutSink, HeaderLayout.HeaderItem
     /// Shape list that also collects glyphs for text layout. Runs refer to glyphs by their index in
     /// this list.
     /// </summary>
-    internal class LayoutShapeList : ItemList<LayoutShape>, 快, HeaderLayout.HeaderCollection
+    internal class LayoutShapeList : 咖<LayoutShape>, 快, HeaderLayout.HeaderCollection
     {
         private ValueList<CharacterInfo> glyphs;
 
         internal LayoutShapeList()
         {
-            glyphs.Initialize();
+            glyphs.SetEmpty();
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ internal class LayoutShape : ICellLayoutSink, HeaderLayout.HeaderItem
         /// </summary>
         internal void Clear()
         {
-            RemoveAll();
+            식();
             glyphs.Clear();
         }
 
@@ -174,10 +174,10 @@ internal class LayoutShape : ICellLayoutSink, HeaderLayout.HeaderItem
         bool 快.줺() => false;
 
         [SpecialName]
-        int HeaderLayout.HeaderCollection.종() => Count();
+        int HeaderLayout.HeaderCollection.종() => 쓼();
 
         [SpecialName]
-        HeaderLayout.HeaderItem HeaderLayout.HeaderCollection.종(int index) => ItemAt(index);
+        HeaderLayout.HeaderItem HeaderLayout.HeaderCollection.종(int index) => 셳(index);
 
         /// <summary>
         /// Mode 0 returns the new glyph's index. Any other mode returns the index that was passed
@@ -185,34 +185,34 @@ internal class LayoutShape : ICellLayoutSink, HeaderLayout.HeaderItem
         /// </summary>
         int 快.줺(ref CharacterInfo glyph, int index, int mode)
         {
-            glyphs.Add(glyph);
+            glyphs.Push(glyph);
             if (mode != 0)
                 return index;
-            return glyphs.Count() - 1;
+            return glyphs.Count - 1;
         }
 
         void 快.줺(int index, out CharacterInfo glyph)
         {
-            glyph = glyphs.Get(index);
+            glyph = glyphs[index];
         }
 
         void 快.줺(int index, out int charIndex, out double advance)
         {
-            CharacterInfo[] buffer = glyphs.Items();
+            CharacterInfo[] buffer = glyphs.AllItems;
             charIndex = buffer[index].CodePoint;
             advance = buffer[index].NumericValue;
         }
 
         void 快.줺(int index, out ushort glyphId, out double advance)
         {
-            CharacterInfo[] buffer = glyphs.Items();
+            CharacterInfo[] buffer = glyphs.AllItems;
             glyphId = buffer[index].CharValue;
             advance = buffer[index].NumericValue;
         }
 
         void 快.줺(int index, out double advance, out bool isSpace)
         {
-            CharacterInfo[] buffer = glyphs.Items();
+            CharacterInfo[] buffer = glyphs.AllItems;
             advance = buffer[index].NumericValue;
             isSpace = buffer[index].IsWhitespace();
         }

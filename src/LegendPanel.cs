@@ -38,7 +38,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					return;
 				}
 				RenderContext renderContext = context.Renderer;
-				鲹 marker = GetEntry().식();
+				DataSeriesFormat marker = GetEntry().식();
 				SpreadsheetGear.Charts.IChartFormat format = marker.종();
 				潹 kind = item.GetKind();
 				if (kind == 潹.셳 || kind == 潹.식)
@@ -50,7 +50,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					renderContext.DrawLine(linePen, left, middle, right, middle);
 					if (kind == 潹.셳)
 					{
-						鲹.MarkerState markerState = marker.쟐();
+						DataSeriesFormat.MarkerState markerState = marker.쟐();
 						SpreadsheetGear.Charts.MarkerStyle markerStyle = markerState.짯();
 						if (markerStyle != 0)
 						{
@@ -517,7 +517,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			// The label and marker keep item-relative positions; they are shifted to the item's
 			// location only while painting and shifted back afterward, so the two offsets must
 			// stay paired.
-			label.랒(GetLeft(), GetTop());
+			label.Offset(GetLeft(), GetTop());
 			markerPainter.Offset(GetLeft(), GetTop());
 			switch (context.Phase)
 			{
@@ -530,7 +530,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				break;
 			}
 			}
-			label.랒(-GetLeft(), -GetTop());
+			label.Offset(-GetLeft(), -GetTop());
 			markerPainter.Offset(-GetLeft(), -GetTop());
 		}
 

@@ -394,7 +394,7 @@ internal class NumberFormat : 裨
 
 		internal void WriteXml(XmlPartWriter writer)
 		{
-			writer.WriteStartElement("");
+			writer.WriteStartElement("numFmts");
 			int next = 164;
 			int written = 0;
 			EnsureBuiltInsResolved();

@@ -1487,7 +1487,7 @@ internal class ObjRecord
 		workbookSet.formulaBuffer.숨(formula);
 		// A leading '=' is accepted and skipped; fileFormat picks the file's formula syntax
 		// instead of the user's.
-		TextCursor cursor = new TextCursor(fileFormat ? workbookSet.㕺().팠() : workbookSet.GetLocale(), workbookSet.formulaBuffer);
+		TextCursor cursor = new TextCursor(fileFormat ? 霌.屝 : workbookSet.GetLocale(), workbookSet.formulaBuffer);
 		cursor.쑇('=');
 		壔.Formula2 result = workbookSet.calcEngine.뽔(ref cursor, this.worksheet, 0, 0, 矰.쀉, workbookSet.GetReferenceStyle(), this.worksheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
 		if (result != null)

@@ -529,14 +529,14 @@ internal abstract partial class AxisLayout
                 int rotation = A_1.GetRotation();
                 if (A_1.IsSlanted())
                 {
-                    A_3 = 셸.쀉(셸.뽔((double)rotation, (double)A_3, (double)A_4));
+                    A_3 = ChartUtil.ToFloat(ChartUtil.GetRotatedDiagonal((double)rotation, (double)A_3, (double)A_4));
                     A_3 = A_3 - A_1.GetSlantIndent();
                     A_4 = 0f;
                 }
                 else
                 {
                     A_2 |= TextFormatFlags.쎒;
-                    셸.뽔((double)rotation, ref A_3, ref A_4);
+                    ChartUtil.FitRotatedSize((double)rotation, ref A_3, ref A_4);
                 }
             }
             else if (A_1.IsStacked())

@@ -3,7 +3,7 @@ using SpreadsheetGear;
 /// <summary>
 /// Colours and sizes that drawing code shares.
 /// </summary>
-internal static partial class 셸
+internal partial class 셸
 {
 	/// <summary>
 	/// The colour of gridlines drawn with no colour of their own (a sheet's default gridline colour).

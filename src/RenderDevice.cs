@@ -276,8 +276,8 @@ internal abstract class RenderDevice
         }
         // These font attributes are kept only so Matches can tell whether this device fits another
         // font.
-        this.fontBold = font.ḥ();
-        this.fontUnderline = font.ᵰ();
+        this.fontBold = font.IsBold();
+        this.fontUnderline = (int)font.GetUnderline();
         this.fontSize = font.GetSize();
         this.fontItalic = font.IsItalic();
         this.fontName = font.GetName();
@@ -334,7 +334,7 @@ internal abstract class RenderDevice
     /// </summary>
     internal bool Matches(bool wideDigits, int zoom, FontRecord font)
     {
-        return this.wideDigits == wideDigits && this.zoom == zoom && this.fontSize == font.GetSize() && this.fontName.Equals(font.GetName()) && this.fontBold == font.ḥ() && this.fontUnderline == font.ᵰ() && this.fontItalic == font.IsItalic() && this.fontStrikethrough == font.IsStrikethrough();
+        return this.wideDigits == wideDigits && this.zoom == zoom && this.fontSize == font.GetSize() && this.fontName.Equals(font.GetName()) && this.fontBold == font.IsBold() && this.fontUnderline == (int)font.GetUnderline() && this.fontItalic == font.IsItalic() && this.fontStrikethrough == font.IsStrikethrough();
     }
     
     /// <summary>
@@ -453,16 +453,16 @@ internal abstract class RenderDevice
             flags = 0;
             if (workbook.Date1904)
             {
-                flags |= 眻.FormatContext.뽔;
+                flags |= NumberFormat.FormatContext.Date1904;
             }
             // Orientation 255 marks stacked text; every other value is treated as an angle.
             if (orientation != 255)
             {
-                flags |= 眻.FormatContext.쀉;
+                flags |= NumberFormat.FormatContext.TrackPadding;
             }
             else
             {
-                flags |= 眻.FormatContext.삾;
+                flags |= NumberFormat.FormatContext.OmitPadding;
             }
             formatter.뽔(workbook, value, ref workbookSet.formatOutput, flags, 11, sheet.ㄼ().DisplayZeros);
             // Rich-text runs are used only when the buffer check 뽔 accepts them. Otherwise they

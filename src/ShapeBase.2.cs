@@ -4,7 +4,7 @@ using System;
 /// Rectangle or ellipse shape. It keeps an outer rect (margin, border, shadow) and an inner rect,
 /// both rounded to integers.
 /// </summary>
-internal abstract class ShapeBase : ChartObject
+internal abstract class ChartFrame : ChartObject
 {
 	private readonly ChartHost host;
 
@@ -18,7 +18,7 @@ internal abstract class ShapeBase : ChartObject
 
 	internal abstract bool IsEllipse();
 
-	internal ShapeBase(ChartHost host)
+	internal ChartFrame(ChartHost host)
 	{
 		this.host = host;
 		this.geometry = new ShapeGeometry(this);
@@ -153,9 +153,9 @@ internal abstract class ShapeBase : ChartObject
 		}
 	}
 
-	internal class RectangleShape : ShapeBase
+	internal class PlotAreaFrame : ChartFrame
 	{
-		internal RectangleShape(ChartHost host)
+		internal PlotAreaFrame(ChartHost host)
 			: base(host)
 		{
 		}
@@ -166,9 +166,9 @@ internal abstract class ShapeBase : ChartObject
 		}
 	}
 
-	internal class EllipseShape : ShapeBase
+	internal class ChartAreaFrame : ChartFrame
 	{
-		internal EllipseShape(ChartHost host)
+		internal ChartAreaFrame(ChartHost host)
 			: base(host)
 		{
 		}

@@ -315,7 +315,7 @@ internal abstract class ShapeBase : Appearance {
 			return null;
 		}
 
-		internal 헹 GetAreaBounds( AreaKind kind ) {
+		internal 헹 GetAreaBounds( 뛝 kind ) {
 			return this.GetViewHost().Transform( this.bounds, kind );
 		}
 
@@ -371,7 +371,7 @@ internal abstract class ShapeBase : Appearance {
 			base.EnterRender( context, true );
 			int count = this.GetCount();
 			if ( count > 0 ) {
-				context.SetClip( this.GetAreaBounds( AreaKind.Main ) );
+				context.SetClip( this.GetAreaBounds( 뛝.삾 ) );
 				bool printing = context.IsPrinting();
 
 				// A popped up shape is drawn last so that it stays on top.
@@ -860,10 +860,10 @@ internal class ChartShape : ShapeBase, IChartHost {
 	헹 IChartHost.GetBounds() {
 		return this.GetBounds();
 	}
-	헹 IChartHost.Transform( 헹 frame, AreaKind kind ) {
-		// Main, split and full areas come from the outer collection, converted into this chart's
+	헹 IChartHost.Transform( 헹 frame, 뛝 kind ) {
+		// Areas 뽔, 쀉 and 셳 come from the outer collection, converted into this chart's
 		// local coordinates. Other kinds are passed on to the view host unchanged.
-		if ( kind == AreaKind.Main || kind == AreaKind.Split || kind == AreaKind.Full )
+		if ( kind == 뛝.뽔 || kind == 뛝.쀉 || kind == 뛝.셳 )
 		{
 			헹 result = base.GetContainer().GetAreaBounds( kind );
 			result.식( result.쓼() - this.GetX() );

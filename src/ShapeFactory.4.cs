@@ -82,7 +82,7 @@ internal partial class ShapeFactory
 				ExtensionReader state = new ExtensionReader();
 				state.Element = reader;
 				state.Shape = shape;
-				state.Element.ReadChildren(state.ReadChild);
+				state.Element.ReadChildren(state.ReadExtension);
 			}
 
 			internal static void WriteCNvPr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
@@ -189,7 +189,7 @@ internal partial class ShapeFactory
 			internal static void WriteSpPr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
 				writer.WriteStartElement(prefix, "spPr");
-				ShapePropertyList properties = shape._properties;
+				ShapeProperty.ShapePropertyList properties = shape._properties;
 				bool isFormControl = shapeType == ShapeType.FormControl;
 				// For form controls, only check boxes and option buttons keep their own fill, line
 				// and effects. Every other control is written with no fill and no line.
@@ -268,7 +268,7 @@ internal partial class ShapeFactory
 				state.Element = reader;
 				state.Shape = shape;
 				state.Element.ForEachAttribute(state.ReadAttribute);
-				state.Context = state.Element.GetContext();
+				state.Registry = state.Element.GetShapeRegistry();
 				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 			}
 
@@ -501,7 +501,7 @@ internal partial class ShapeFactory
 
 			internal static void WritePicture(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
-				ShapePropertyList properties = shape._properties;
+				ShapeProperty.ShapePropertyList properties = shape._properties;
 				writer.WriteStartElement(prefix, "pic");
 				// Shape attributes are written before the non-visual properties, so their order
 				// inside the element follows the call order here.
@@ -594,19 +594,19 @@ internal partial class ShapeFactory
 				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
 			}
 
-			private static void ReadLocks(ShapeImpl shape, StyleElementReader reader, bool isGroupLocks)
+			private static void ReadLocks(ShapeImpl shape, StyleElementReader reader, bool isPicture)
 			{
 				LockFlagsApplier state = new LockFlagsApplier();
 				state.Element = reader;
-				state.IsGroupLocks = isGroupLocks;
+				state.IsPicture = isPicture;
 				// Locks start from a fixed base value, and the attributes then adjust it. The
 				// boolean group flags start from the shape's current value, so bits not touched by
 				// the attributes survive.
-				state.Locks = 8388608u;
-				state.BooleanFlags = shape._properties.GetUInt(ShapeProperty.PropertyId.GroupShapeFlags, 0u);
+				state.LockFlags = 8388608u;
+				state.ObjectFlags = shape._properties.GetUInt(ShapeProperty.PropertyId.GroupShapeFlags, 0u);
 				state.Element.ForEachAttribute(state.ReadAttribute);
-				shape._properties.SetUInt(ShapeProperty.PropertyId.ProtectionFlags, state.Locks);
-				shape._properties.SetUInt(ShapeProperty.PropertyId.GroupShapeFlags, state.BooleanFlags);
+				shape._properties.SetUInt(ShapeProperty.PropertyId.ProtectionFlags, state.LockFlags);
+				shape._properties.SetUInt(ShapeProperty.PropertyId.GroupShapeFlags, state.ObjectFlags);
 			}
 
 			private static void WriteLockAttributes(ShapeImpl shape, XmlPartWriter writer)

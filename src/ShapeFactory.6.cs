@@ -747,8 +747,8 @@ internal partial class ShapeFactory : IDrawingNode {
         FillParser parser = new FillParser();
         parser.Reader = reader;
         parser.Properties = shape._properties;
-        parser.Reader.삾(new SimpleCallback(parser.ReadAttribute));
-        parser.Reader.헴();
+        parser.Reader.ForEachAttribute(new SimpleCallback(parser.ReadAttribute));
+        parser.Reader.SkipElement();
       }
 
       private static void WriteFill(ShapeImpl shape, VmlShapeWriter writer)
@@ -845,9 +845,9 @@ internal partial class ShapeFactory : IDrawingNode {
         ImageDataParser parser = new ImageDataParser();
         parser.Reader = reader;
         parser.Shape = shape;
-        // Image data is read only in the mode this check tests; otherwise the element is left
-        // unread by this method.
-        if (parser.Reader.삾() != WorkbookFormat.OpenXml)
+        // Image data is read only from an Open XML package, where its relationship ids resolve;
+        // otherwise the element is left unread by this method.
+        if (parser.Reader.GetPackage().Kind != WorkbookFormat.OpenXml)
           return;
         parser.Properties = parser.Shape._properties;
         parser.Reader.ForEachAttribute(new SimpleCallback(parser.ReadAttribute));
@@ -893,7 +893,7 @@ internal partial class ShapeFactory : IDrawingNode {
         ShapeLocksParser parser = new ShapeLocksParser();
         parser.Reader = reader;
         parser.Properties = shape._properties;
-        parser.Reader.삾(new SimpleCallback(parser.ReadAttribute));
+        parser.Reader.ForEachAttribute(new SimpleCallback(parser.ReadAttribute));
       }
 
       private static void WriteLock(ShapeImpl shape, ShapeTemplate shapeType, VmlShapeWriter writer)
@@ -957,7 +957,7 @@ internal partial class ShapeFactory : IDrawingNode {
         PathAllowedParser parser = new PathAllowedParser();
         parser.Reader = reader;
         parser.Properties = shape._properties;
-        parser.Reader.삾(new SimpleCallback(parser.ReadAttribute));
+        parser.Reader.ForEachAttribute(new SimpleCallback(parser.ReadAttribute));
       }
 
       private static void WritePath(ShapeImpl shape, ShapeTemplate shapeType, VmlShapeWriter writer, string connectType)
@@ -1001,7 +1001,7 @@ internal partial class ShapeFactory : IDrawingNode {
         ShadowParser parser = new ShadowParser();
         parser.Reader = reader;
         parser.Properties = shape._properties;
-        parser.Reader.삾(new SimpleCallback(parser.ReadAttribute));
+        parser.Reader.ForEachAttribute(new SimpleCallback(parser.ReadAttribute));
       }
 
       private static void WriteShadow(ShapeImpl shape, VmlShapeWriter writer)
@@ -1019,7 +1019,7 @@ internal partial class ShapeFactory : IDrawingNode {
         StrokeParser parser = new StrokeParser();
         parser.Reader = reader;
         parser.Properties = shape._properties;
-        parser.Reader.삾(new SimpleCallback(parser.ReadAttribute));
+        parser.Reader.ForEachAttribute(new SimpleCallback(parser.ReadAttribute));
       }
 
       private static void WriteStroke(ShapeImpl shape, VmlShapeWriter writer)
@@ -1048,8 +1048,8 @@ internal partial class ShapeFactory : IDrawingNode {
         // box can override them.
         properties.SetUInt((ShapeProperty.PropertyId) 139, 2U);
         properties.SetUInt((ShapeProperty.PropertyId) 133, 1U);
-        parser.Reader.삾(new SimpleCallback(parser.ReadAttribute));
-        parser.Reader.쀉((string) null, new SimpleCallback(parser.ReadElement));
+        parser.Reader.ForEachAttribute(new SimpleCallback(parser.ReadAttribute));
+        parser.Reader.ReadChildren((string) null, new SimpleCallback(parser.ReadElement));
       }
 
       private static void WriteTextbox(ShapeImpl shape, VmlShapeWriter writer)

@@ -395,7 +395,8 @@ internal partial class ShapeFactory : IDrawingNode
               this.Control.SetPage((double) this.Reader.ReadIntContent(0, (int) ushort.MaxValue));
               break;
             case "Val":
-              this.Control.SetValue((double) this.Reader.ReadIntContent(0, (int) ushort.MaxValue));
+              // Written raw: Val comes before Min and Max, so SetCurrent's range check could reject it.
+              this.Control.WriteCurrent((double) this.Reader.ReadIntContent(0, (int) ushort.MaxValue));
               break;
             case "MoveWithCells":
               // Only a false value changes anything: it adds DontMove to the existing placement. A
@@ -415,7 +416,7 @@ internal partial class ShapeFactory : IDrawingNode
               this.State = this.Reader.ReadIntContent(0, int.MaxValue) - 1;
               break;
             case "SelType":
-              this.List.SetSelectionType(ObjRecord.ControlRecord.ListRecord.ParseSelectionType(this.Reader.ReadElementText()));
+              this.List.SetSelectionMode(ObjRecord.ControlRecord.ListRecord.ParseVmlSelectionMode(this.Reader.ReadElementText()));
               break;
             case "NoThreeD":
               this.Record.SetNoThreeD(this.Reader.ReadBoolean(true));

@@ -2665,7 +2665,7 @@ internal class ShapeProperty
 			fillState = ListState.Modified;
 		}
 
-		internal void GetLegacyLine(ref SpreadsheetGear.Color color, ref int colorIndex, ref LegacyLineStyle style, ref LegacyLineWeight weight)
+		internal void GetLegacyLine(ref SpreadsheetGear.Color color, ref int colorIndex, ref 謌 style, ref 证 weight)
 		{
 			LineFormatImpl lineFormat = GetLine();
 			// The weight is bucketed in quarter points. For example, 0.75 pt gives 3 (Narrow), 2
@@ -2674,22 +2674,22 @@ internal class ShapeProperty
 			{
 			case 0:
 			case 1:
-				weight = LegacyLineWeight.Hairline;
+				weight = 证.뽔;
 				break;
 			case 2:
 			case 3:
 			case 4:
 			case 5:
-				weight = LegacyLineWeight.Narrow;
+				weight = 证.쀉;
 				break;
 			case 6:
 			case 7:
 			case 8:
 			case 9:
-				weight = LegacyLineWeight.Medium;
+				weight = 证.삾;
 				break;
 			default:
-				weight = LegacyLineWeight.Wide;
+				weight = 证.셳;
 				break;
 			}
 			if (lineFormat.GetFill().IsVisible())
@@ -2702,40 +2702,40 @@ internal class ShapeProperty
 				{
 				case LineDashStyle.Dash:
 				case LineDashStyle.LongDash:
-					style = LegacyLineStyle.Dash;
+					style = 謌.쀉;
 					break;
 				case LineDashStyle.DashDot:
 				case LineDashStyle.LongDashDot:
 				case LineDashStyle.SysDashDot:
-					style = LegacyLineStyle.DashDot;
+					style = 謌.셳;
 					break;
 				case LineDashStyle.DashDotDot:
 				case LineDashStyle.LongDashDotDot:
-					style = LegacyLineStyle.DashDotDot;
+					style = 謌.숨;
 					break;
 				case LineDashStyle.SquareDot:
 				case LineDashStyle.RoundDot:
 				case LineDashStyle.SysDash:
 				case LineDashStyle.SysDot:
-					style = LegacyLineStyle.Dot;
+					style = 謌.삾;
 					break;
 				default:
-					style = LegacyLineStyle.Solid;
+					style = 謌.뽔;
 					break;
 				}
 			}
 			else
 			{
-				style = LegacyLineStyle.None;
+				style = 謌.식;
 			}
 		}
 
-		internal void SetLegacyLine(SpreadsheetGear.Color color, LegacyLineStyle style, LegacyLineWeight weight)
+		internal void SetLegacyLine(SpreadsheetGear.Color color, 謌 style, 证 weight)
 		{
 			LineFormatImpl lineFormat = new LineFormatImpl();
 			line = lineFormat;
 			double width = LineWeights.ToPoints(weight);
-			if (style == LegacyLineStyle.None)
+			if (style == 謌.식)
 			{
 				// A "None" line still keeps its width. Only its fill is hidden.
 				lineFormat.SetWidth(width);
@@ -2746,16 +2746,16 @@ internal class ShapeProperty
 				LineDashStyle dashStyle = LineDashStyle.Solid;
 				switch (style)
 				{
-				case LegacyLineStyle.Dash:
+				case 謌.쀉:
 					dashStyle = LineDashStyle.LongDash;
 					break;
-				case LegacyLineStyle.Dot:
+				case 謌.삾:
 					dashStyle = LineDashStyle.SysDash;
 					break;
-				case LegacyLineStyle.DashDot:
+				case 謌.셳:
 					dashStyle = LineDashStyle.LongDashDot;
 					break;
-				case LegacyLineStyle.DashDotDot:
+				case 謌.숨:
 					dashStyle = LineDashStyle.LongDashDotDot;
 					break;
 				}

@@ -70,21 +70,21 @@ internal class ShapeStyle
         dispatcher.Style = this;
         dispatcher.Reader.ReadStartElement();
         dispatcher.Theme = dispatcher.Reader.GetContext().GetWorkbook().GetThemeInternal();
-        dispatcher.Reader.ReadChildren(OpenXmlPackage.DrawingNamespace, new ElementHandler(dispatcher.Read));
+        dispatcher.Reader.ReadChildren(OpenXmlPackage.DrawingNamespace, new SimpleCallback(dispatcher.Read));
     }
 
     /// <summary>
     /// Children are written in the order lnRef, fillRef, effectRef, fontRef; only fontRef writes
     /// its idx as a theme font name.
     /// </summary>
-    internal void Save(Archive archive, string prefix)
+    internal void Save(XmlPartWriter archive, string prefix)
     {
-        archive.StartElement(prefix, "style");
+        archive.WriteStartElement(prefix, "style");
         this.lnRef.Save(archive, "lnRef", false);
         this.fillRef.Save(archive, "fillRef", false);
         this.effectRef.Save(archive, "effectRef", false);
         this.fontRef.Save(archive, "fontRef", true);
-        archive.EndElement();
+        archive.WriteEndElement();
     }
 
     /// <summary>
@@ -231,31 +231,31 @@ internal class ShapeStyle
             indexReader.IsFont = isFont;
             // Starts at -1 so a missing idx attribute fails the range check.
             indexReader.Index = -1;
-            indexReader.Reader.ReadAttributes(new ElementHandler(indexReader.Read));
+            indexReader.Reader.ForEachAttribute(new SimpleCallback(indexReader.Read));
             if (hasBackgroundRange)
             {
                 if (indexReader.Index < 0 || (indexReader.Index < 1000 && indexReader.Index > maxIndex || indexReader.Index > 1000 && indexReader.Index - 1000 > maxBackgroundIndex))
-                    indexReader.Reader.MarkInvalid();
+                    indexReader.Reader.ThrowCorrupt();
             }
             else if (indexReader.Index < 0 || indexReader.Index > maxIndex)
-                indexReader.Reader.MarkInvalid();
+                indexReader.Reader.ThrowCorrupt();
             index = indexReader.Index;
             ThemeColor col = null;
             if (!indexReader.Reader.GetReader().IsEmptyElement)
-                col = ThemeColor.ColorSerializer.Read(indexReader.Reader, allowNoColor, false);
+                col = ThemeColor.ColorSerializer.ReadColor(indexReader.Reader, allowNoColor, false);
             color = col;
         }
 
-        internal void Save(Archive archive, string name, bool isFont)
+        internal void Save(XmlPartWriter archive, string name, bool isFont)
         {
-            archive.StartElement("a", name, OpenXmlPackage.DrawingNamespace);
+            archive.WriteStartElement("a", name, OpenXmlPackage.DrawingNamespace);
             if (!isFont)
-                archive.WriteAttribute("idx", index);
+                archive.WriteIntAttribute("idx", index);
             else
-                archive.WriteAttribute("idx", ColorSchemeMapper.GetThemeFontName((ThemeFont) index));
+                archive.WriteAttribute("idx", ColorSchemeMapper.FontSchemeName((ThemeFont) index));
             if (color != null)
                 ThemeColor.ColorSerializer.Write(color, archive);
-            archive.EndElement();
+            archive.WriteEndElement();
         }
 
         private sealed class IndexReader
@@ -273,10 +273,10 @@ internal class ShapeStyle
                         Index = Reader.ReadInt();
                         return;
                     }
-                    Index = (int) ColorSchemeMapper.ParseThemeFont(Reader.ReadString());
+                    Index = (int) ColorSchemeMapper.ParseFontScheme(Reader.GetValue());
                     return;
                 }
-                Reader.SkipAttribute();
+                Reader.CheckAttribute();
             }
         }
     }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Resources;
 using System.Runtime.Versioning;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ꨨ.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 
 	internal partial class RuleComparer : IComparer<Worksheet.RuleComparer.ConditionalFormat>

@@ -1134,7 +1134,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     AreaGrid area = new AreaGrid(16383, 1048575);
                     area.쎒(format.ょ());
                     area.쎒(otherFormat.ょ());
-                    Worksheet.CellRange.뽔(format.GetWorksheet(), area).OnChanged(躐.Format);
+                    Worksheet.CellRange.Create(format.GetWorksheet(), area).OnChanged(躐.Format);
                 }
             }
 

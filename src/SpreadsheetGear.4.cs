@@ -324,7 +324,7 @@ internal sealed partial class CalcEngine : 鲴 {
         }
 
         internal void PopToken() {
-            this.㽠--;
+            this.nodeCount--;
         }
 
         internal void PopSlot() {
@@ -427,15 +427,15 @@ internal sealed partial class CalcEngine : 鲴 {
         /// copied before the array is swapped.
         /// </summary>
         internal void PushToken(壔.Formula2 token) {
-            if (this.㽠 == this.䀕) {
-                壔.Formula2[] grown = new 壔.Formula2[System.Math.Max(this.䀕 * 2, 256)];
-                if (this.㽠 > 0) {
-                    global::ArrayUtil.Copy(this.㺫, grown, this.㽠);
+            if (this.nodeCount == this.nodeStart) {
+                壔.Formula2[] grown = new 壔.Formula2[System.Math.Max(this.nodeStart * 2, 256)];
+                if (this.nodeCount > 0) {
+                    global::ArrayUtil.Copy(this.nodes, grown, this.nodeCount);
                 }
-                this.㺫 = grown;
-                this.䀕 = grown.Length;
+                this.nodes = grown;
+                this.nodeStart = grown.Length;
             }
-            this.㺫[this.㽠++] = token;
+            this.nodes[this.nodeCount++] = token;
         }
 
         /// <summary>
@@ -443,8 +443,8 @@ internal sealed partial class CalcEngine : 鲴 {
         /// throws.
         /// </summary>
         internal void ConvertTopToken() {
-            壔.書 top = (壔.書)this.㺫[this.㽠 - 1];
-            this.㺫[this.㽠 - 1] = top.뽔();
+            壔.書 top = (壔.書)this.nodes[this.nodeCount - 1];
+            this.nodes[this.nodeCount - 1] = top.뽔();
         }
 
         /// <summary>
@@ -1091,7 +1091,7 @@ internal sealed partial class CalcEngine : 鲴 {
         /// place, and any other cell switches ChainHead and resets the column and reference state.
         /// </summary>
         private bool ContinueChain() {
-            CellColumn.ChainLink[] links = this.㡎();
+            CellColumn.ChainLink[] links = this.Chains;
             int linkIndex = ChainHead.GetNodeLink();
             while (true) {
                 if (this.HasExternalLinks()) {
@@ -1103,7 +1103,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 links[linkIndex].퉫().矰(ref this);
                 guards[slot].얱();
                 linkIndex = guards[slot].쭙();
-                links = this.㡎();
+                links = this.Chains;
                 links[linkIndex].짯(this.㕺());
                 if (!SnapshotCell.흞()) {
                     SnapshotCell.큌();
@@ -1138,7 +1138,7 @@ internal sealed partial class CalcEngine : 鲴 {
         /// row slower than the previous interval, or a third pass, stops calibration.
         /// </summary>
         internal void CalibrateBatch(int linkIndex, ref int row, ref int remaining) {
-            CellColumn.ChainLink[] links = this.㡎();
+            CellColumn.ChainLink[] links = this.Chains;
             int batchSize = links[linkIndex].쎒();
             int passes = links[linkIndex].셳();
             long interval = batchSize != 0 ? StartMilliseconds / batchSize : long.MaxValue;

@@ -95,7 +95,7 @@ internal interface IViewHost {
     LockableShapeTool CreateTool(ShapeBase.ShapeCollection shapes, IShape shape);
     LockableShapeTool CreateLockedTool(ShapeBase.ShapeCollection shapes, IShape shape);
     헹 Transform(헹 rect, 뛝 mapping);
-    ViewMetrics GetMetrics();
+    RenderDevice GetMetrics();
     bool IsVisible(IShape shape);
     ShapeSelection2 GetSelection();
     InvalidateFlags GetPendingInvalidation();

@@ -20,7 +20,7 @@ internal sealed partial class CalcEngine : 鲴
     /// </summary>
     internal bool CalculateChain(int link)
     {
-      CellColumn.ChainLink[] links = this.㡎();
+      CellColumn.ChainLink[] links = this.Chains;
       CalcChain root = this.㘯();
       if (this.HasExternalLinks())
         return true;
@@ -166,7 +166,7 @@ internal sealed partial class CalcEngine : 鲴
     /// </summary>
     internal bool EvaluateFirstPending(int link)
     {
-      CellColumn.ChainLink[] links = this.㡎();
+      CellColumn.ChainLink[] links = this.Chains;
       this.식(links[link].폕());
       do
       {
@@ -245,7 +245,7 @@ internal sealed partial class CalcEngine : 鲴
     internal bool CalculateLinks(CalcChain tree, int link)
     {
       ParallelChunkRunner runner = null;
-      CellColumn.ChainLink[] links = this.㡎();
+      CellColumn.ChainLink[] links = this.Chains;
       ref CellColumn.ChainLink current = ref links[link];
       this.식(current.폕());
       while (true)
@@ -326,7 +326,7 @@ internal sealed partial class CalcEngine : 鲴
         if (!(node.IsEnd() | this.㯗))
           return false;
         SnapshotCell = node.Next();
-        this.뽔(in node);
+        this.SetNavigator(in node);
         node.쭙();
         node.삾().矰(ref this);
         node.짯();
@@ -359,7 +359,7 @@ internal sealed partial class CalcEngine : 鲴
         if (node.얱().HasBitSeven())
           return EvaluateRemaining(node);
         double before = node.GetValueKind() == Worksheet.CellAlignmentKind.Number ? node.GetNumber() : 0d;
-        this.뽔(in node);
+        this.SetNavigator(in node);
         node.쭙();
         node.삾().矰(ref this);
         node.짯();
@@ -433,7 +433,7 @@ internal sealed partial class CalcEngine : 鲴
       if (!node.흞())
       {
         chain.왦();
-        CalcChain.뽔(this.㡎(), chain.Ớ());
+        CalcChain.뽔(this.Chains, chain.Ớ());
         while (!node.흞())
         {
           node.쑇();
@@ -488,14 +488,14 @@ internal sealed partial class CalcEngine : 鲴
 
     private void UnwindAll()
     {
-      while (this.㽠 > 0)
-        this.㺫[this.㽠 - 1].㬢(ref this);
+      while (this.nodeCount > 0)
+        this.nodes[this.nodeCount - 1].㬢(ref this);
     }
 
     internal void UnwindTo(int level)
     {
-      while (this.㽠 > level)
-        this.㺫[this.㽠 - 1].㬢(ref this);
+      while (this.nodeCount > level)
+        this.nodes[this.nodeCount - 1].㬢(ref this);
     }
 
     private void AttachChain(CalcChain chain)
@@ -617,7 +617,7 @@ internal sealed partial class CalcEngine : 鲴
       CurrentCell.Collapse();
       this.큌();
       this.ᵰ();
-      this.뽔(in CurrentCell);
+      this.SetNavigator(in CurrentCell);
       CurrentCell.쭙();
     }
 
@@ -709,7 +709,7 @@ internal sealed partial class CalcEngine : 鲴
           }
           finally
           {
-            compiler.state.뽔(in head);
+            compiler.state.SetNavigator(in head);
           }
         }
       }
@@ -1022,8 +1022,8 @@ internal sealed partial class CalcEngine : 鲴
         context.colBase = colBase;
         context.RowCount = rowCount;
         context.ColCount = colCount;
-        context.쑇(currentRow);
-        context.쓼(currentCol);
+        context.SetRow(currentRow);
+        context.SetColumn(currentCol);
         context.Results = results;
         context.frame = frame;
         context.activeRefs = activeRefs;
@@ -1033,7 +1033,7 @@ internal sealed partial class CalcEngine : 鲴
         context.StartCol = startCol;
         context.EndRow = endRow;
         context.EndCol = endCol;
-        context.쀉(lastError);
+        context.lastError = lastError;
         context.HasResult = hasResult;
         context.inRange = isNumeric;
         context.forceRecalc = isText;

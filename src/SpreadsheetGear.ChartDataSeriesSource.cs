@@ -31,12 +31,14 @@ internal class ChartSeries : 壔.IFormulaOwner
 		Reference
 	}
 
-	/// <summary>The kind of values the cache holds.</summary>
+	/// <summary>
+	/// The kind of values the cache holds; Number and String are the BIFF SERIES sdt values 1 and 3.
+	/// </summary>
 	internal enum SeriesValueType
 	{
-		General,
-		Number,
-		String
+		General = 0,
+		Number = 1,
+		String = 3
 	}
 
 	/// <summary>The data elements a series element may hold (numRef, numLit, strRef, strLit, multiLvlStrRef, v).</summary>
@@ -226,7 +228,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int ScaledCount()
 	{
-		return ChartUtil.ScaledCount(TotalCount());
+		return ChartHelper.ClampToChartLimit(TotalCount());
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -244,19 +246,19 @@ internal class ChartSeries : 壔.IFormulaOwner
 	[System.Runtime.CompilerServices.SpecialName]
 	internal 坪 GetWorkbookModel()
 	{
-		return GetWorkbookCalc().GetWorkbookModel();
+		return GetWorkbookCalc().턁();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal 꼖 GetWorkbookState()
 	{
-		return GetWorkbookCalc().GetWorkbookState();
+		return GetWorkbookCalc().큌();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal Worksheet GetSheet()
 	{
-		return GetWorkbookCalc().GetSheet();
+		return GetWorkbookCalc().쾗();
 	}
 
 	[System.Diagnostics.Conditional("DEBUG")]
@@ -299,7 +301,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		{
 			return cache.FormatAt(index);
 		}
-		return GetWorkbookCalc().DefaultNumberFormat();
+		return GetWorkbookCalc().왦();
 	}
 
 	internal void Detach(Worksheet sheet)
@@ -416,7 +418,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	{
 		if (!IsRefKind())
 		{
-			GetWorkbookCalc().Invalidate(ChangeFlags.Data | ChangeFlags.Layout | ChangeFlags.Render);
+			GetWorkbookCalc().뽔(着.셳 | 着.쀉 | 着.숨);
 		}
 	}
 
@@ -453,7 +455,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			numberFormat = null;
 			return;
 		}
-		NumberFormat format = GetWorkbookCalc().ParseNumberFormat(handler.formatCode, true);
+		NumberFormat format = GetWorkbookCalc().뽔(handler.formatCode, true);
 		if (format == null)
 		{
 			handler.Reader.ThrowCorrupt();
@@ -481,10 +483,10 @@ internal class ChartSeries : 壔.IFormulaOwner
 		}
 		else
 		{
-			format = chart.DefaultNumberFormat();
+			format = chart.왦();
 			sourceLinked = true;
 		}
-		EscapedNameBuffer formatCode = chart.GetFormatCode(format, true);
+		EscapedNameBuffer formatCode = chart.뽔(format, true);
 		writer.WriteTextAttribute("formatCode", ref formatCode);
 		writer.WriteBoolAttribute("sourceLinked", sourceLinked);
 		writer.WriteEndElement();
@@ -746,7 +748,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			{
 				referenceStyle = SpreadsheetGear.ReferenceStyle.A1;
 			}
-			newFormula = ParseFormula(engine, reader.ParseContext(), formulaText, referenceStyle);
+			newFormula = ParseFormula(engine, reader.GetDefaultMode(), formulaText, referenceStyle);
 			if (newFormula != null)
 			{
 				newFormula.AddRef();
@@ -892,7 +894,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			stream.BeginRecord(BiffRecordStream.RecordType.SeriesText);
 			((BiffStreamBase)stream).WriteUInt16(0);
 			stream.TextBuilder.숨(seriesText);
-			GetWorkbookCalc().WriteSeriesText(stream, ref stream.TextBuilder);
+			GetWorkbookCalc().뽔(stream, ref stream.TextBuilder);
 			stream.EndRecord();
 		}
 	}
@@ -1021,7 +1023,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		if (formula != null)
 		{
 			沥 chart = GetWorkbookCalc();
-			EscapedNameBuffer buffer = chart.GetWorkbookState().addressBuffer;
+			EscapedNameBuffer buffer = chart.큌().addressBuffer;
 			buffer.SetLength(0);
 			// Cached values are joined with single spaces. For example, three cells "Q1", "Q2" and
 			// "Q3" give "Q1 Q2 Q3". With a formula this expects a cache to exist.
@@ -1152,7 +1154,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			SetNumber((double)(byte)value);
 			return;
 		}
-		ChartUtil.ThrowInvalid("Invalid data value type.");
+		ChartHelper.ThrowInvalidOperation("Invalid data value type.");
 	}
 
 	internal void SetFormulaText(string value, bool allowEmpty)
@@ -1171,7 +1173,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			try
 			{
 				꼖 hostState = engine.Host;
-				newFormula = ParseFormula(engine, hostState.GetParseContext(), value, hostState.GetReferenceStyle());
+				newFormula = ParseFormula(engine, hostState.GetLocale(), value, hostState.GetReferenceStyle());
 				if (newFormula != null)
 				{
 					newFormula.AddRef();
@@ -1229,7 +1231,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			}
 			if (!valid)
 			{
-				ChartUtil.ThrowInvalid("Invalid formula.");
+				ChartHelper.ThrowInvalidOperation("Invalid formula.");
 			}
 		}
 		// This runs after both clearing and a successful set. A failed set never reaches it,
@@ -1243,7 +1245,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		{
 			ClearData();
 		}
-		else if (ChartUtil.IsFormula(value))
+		else if (ChartHelper.IsFormula(value))
 		{
 			SetFormulaText(value, allowEmpty);
 		}
@@ -1437,7 +1439,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		}
 	}
 
-	private Formula2 ParseFormula(CalcEngine engine, ParseContext context, string formulaText, SpreadsheetGear.ReferenceStyle referenceStyle)
+	private Formula2 ParseFormula(CalcEngine engine, 霌 context, string formulaText, SpreadsheetGear.ReferenceStyle referenceStyle)
 	{
 		if (formulaText != null && formulaText.Length != 0)
 		{
@@ -1559,7 +1561,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		extraValue = null;
 	}
 
-	private void ClearCache()
+	internal void ClearCache()
 	{
 		cache = null;
 		ClearExtraValue();

@@ -608,11 +608,11 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
   {
   }
 
-  沥 ElementLayout.ILayoutHost.뽔() => this.윛();
+  沥 ElementLayout.ILayoutHost.Chart => this.윛();
 
-  bool ElementLayout.ILayoutHost.쀉() => true;
+  bool ElementLayout.ILayoutHost.IsXlsLayoutNeeded => true;
 
-  bool ElementLayout.ILayoutHost.삾() => true;
+  bool ElementLayout.ILayoutHost.IsSizeKnown => true;
 
   internal ChartFormat 쟐() => this.area.쓼();
 
@@ -864,13 +864,9 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
     bool DataLabelFormat.IDataLabelOptions.VerticalText { get => false; set { } }
 
-    void DataLabelFormat.IDataLabelOptions.뽗(bool A_0)
-    {
-    }
-
     int DataLabelFormat.IDataLabelOptions.DefaultRotation { get => 0; }
 
-    FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.chart.뽭().text.뽗();
+    FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.chart.뽭().text.TextRunFormat;
 
     string DataLabelFormat.IDataLabelOptions.GetAutoText() => (string) null;
 

@@ -497,7 +497,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
       internal void Refresh()
       {
-        꼖 workbook = this.GetSettings().caq;
+        꼖 workbook = this.GetSettings().workbookSet;
         this.formula1.뽔(workbook);
         this.formula2.뽔(workbook);
       }
@@ -818,7 +818,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         FontRecord font = this.턁();
         if (font == null)
           return;
-        if (font.쪤() && (mask & FontRecord.FontFlags.BoldSet) != 0)
+        if (font.IsBoldSet() && (mask & FontRecord.FontFlags.BoldSet) != 0)
         {
           if (font.IsBold())
             style = style | FontRecord.FontFlags.Bold;
@@ -826,7 +826,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             style = style & ~FontRecord.FontFlags.Bold;
           mask = mask & (FontRecord.FontFlags.CoreMask | FontRecord.FontFlags.Frozen | FontRecord.FontFlags.MetricsResolved | FontRecord.FontFlags.NameSet | FontRecord.FontFlags.CharsetSet | FontRecord.FontFlags.FamilySet | FontRecord.FontFlags.ItalicSet | FontRecord.FontFlags.StrikethroughSet | FontRecord.FontFlags.ShadowSet | FontRecord.FontFlags.CondenseSet | FontRecord.FontFlags.ExtendSet | FontRecord.FontFlags.ColorSet | FontRecord.FontFlags.SizeSet | FontRecord.FontFlags.UnderlineSet | FontRecord.FontFlags.VerticalAlignSet | FontRecord.FontFlags.SchemeSet | FontRecord.FontFlags.OutlineSet | FontRecord.FontFlags.Differential);
         }
-        if (font.줺() && (mask & FontRecord.FontFlags.ItalicSet) != 0)
+        if (font.IsItalicSet() && (mask & FontRecord.FontFlags.ItalicSet) != 0)
         {
           if (font.IsItalic())
             style = style | FontRecord.FontFlags.Italic;
@@ -834,7 +834,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             style = style & ~FontRecord.FontFlags.Italic;
           mask = mask & (FontRecord.FontFlags.CoreMask | FontRecord.FontFlags.Frozen | FontRecord.FontFlags.MetricsResolved | FontRecord.FontFlags.NameSet | FontRecord.FontFlags.CharsetSet | FontRecord.FontFlags.FamilySet | FontRecord.FontFlags.BoldSet | FontRecord.FontFlags.StrikethroughSet | FontRecord.FontFlags.ShadowSet | FontRecord.FontFlags.CondenseSet | FontRecord.FontFlags.ExtendSet | FontRecord.FontFlags.ColorSet | FontRecord.FontFlags.SizeSet | FontRecord.FontFlags.UnderlineSet | FontRecord.FontFlags.VerticalAlignSet | FontRecord.FontFlags.SchemeSet | FontRecord.FontFlags.OutlineSet | FontRecord.FontFlags.Differential);
         }
-        if (font.왦() && (mask & FontRecord.FontFlags.StrikethroughSet) != 0)
+        if (font.IsStrikethroughSet() && (mask & FontRecord.FontFlags.StrikethroughSet) != 0)
         {
           if (font.IsStrikethrough())
             style = style | FontRecord.FontFlags.Strikethrough;
@@ -842,12 +842,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             style = style & ~FontRecord.FontFlags.Strikethrough;
           mask = mask & (FontRecord.FontFlags.CoreMask | FontRecord.FontFlags.Frozen | FontRecord.FontFlags.MetricsResolved | FontRecord.FontFlags.NameSet | FontRecord.FontFlags.CharsetSet | FontRecord.FontFlags.FamilySet | FontRecord.FontFlags.BoldSet | FontRecord.FontFlags.ItalicSet | FontRecord.FontFlags.ShadowSet | FontRecord.FontFlags.CondenseSet | FontRecord.FontFlags.ExtendSet | FontRecord.FontFlags.ColorSet | FontRecord.FontFlags.SizeSet | FontRecord.FontFlags.UnderlineSet | FontRecord.FontFlags.VerticalAlignSet | FontRecord.FontFlags.SchemeSet | FontRecord.FontFlags.OutlineSet | FontRecord.FontFlags.Differential);
         }
-        if (font.얱() && (mask & FontRecord.FontFlags.UnderlineSet) != 0)
+        if (font.IsUnderlineSet() && (mask & FontRecord.FontFlags.UnderlineSet) != 0)
         {
           underline = font.GetUnderline();
           mask = mask & (FontRecord.FontFlags.CoreMask | FontRecord.FontFlags.Frozen | FontRecord.FontFlags.MetricsResolved | FontRecord.FontFlags.NameSet | FontRecord.FontFlags.CharsetSet | FontRecord.FontFlags.FamilySet | FontRecord.FontFlags.BoldSet | FontRecord.FontFlags.ItalicSet | FontRecord.FontFlags.StrikethroughSet | FontRecord.FontFlags.ShadowSet | FontRecord.FontFlags.CondenseSet | FontRecord.FontFlags.ExtendSet | FontRecord.FontFlags.ColorSet | FontRecord.FontFlags.SizeSet | FontRecord.FontFlags.VerticalAlignSet | FontRecord.FontFlags.SchemeSet | FontRecord.FontFlags.OutlineSet | FontRecord.FontFlags.Differential);
         }
-        if (!font.종() || (mask & FontRecord.FontFlags.ColorSet) == 0)
+        if (!font.IsColorSet() || (mask & FontRecord.FontFlags.ColorSet) == 0)
           return;
         color = font.GetColor().숨(this.GetSettings(), true);
         hasColor = true;

@@ -65,6 +65,11 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		return package;
 	}
 
+	internal SpreadsheetGear.IO.Packaging.IPackagePart GetPart()
+	{
+		return part;
+	}
+
 	[SpecialName]
 	internal ㄼ GetPackageData()
 	{
@@ -93,7 +98,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 	internal ㇱ OpenRelatedPart(string relationshipId)
 	{
 		SpreadsheetGear.IO.Packaging.IPackagePart relatedPart;
-		ㇱ relatedReader = package.뽔(part, relationshipId, out relatedPart);
+		ㇱ relatedReader = package.OpenRelatedDrawingReader(part, relationshipId, out relatedPart);
 		relatedReader.ReopenStream();
 		return relatedReader;
 	}

@@ -632,7 +632,7 @@ internal class TextBlock : TextElement
 
 		internal GlyphBlock()
 		{
-			glyphs.Initialize();
+			glyphs.SetEmpty();
 		}
 
 		internal override void PerformLayout(RenderContext context, ScanContext state)
@@ -706,7 +706,7 @@ internal class TextBlock : TextElement
 		/// </summary>
 		int 快.줺(ref CharacterInfo glyph, int startIndex, int count)
 		{
-			glyphs.Add(glyph);
+			glyphs.Push(glyph);
 			if (count != 0)
 				return startIndex;
 			return glyphs.Count - 1;
@@ -714,26 +714,26 @@ internal class TextBlock : TextElement
 
 		void 快.줺(int index, out CharacterInfo glyph)
 		{
-			glyph = glyphs.GetAt(index);
+			glyph = glyphs[index];
 		}
 
 		void 快.줺(int index, out int codePoint, out double width)
 		{
-			CharacterInfo[] items = glyphs.Items;
+			CharacterInfo[] items = glyphs.AllItems;
 			codePoint = items[index].CodePoint;
 			width = items[index].NumericValue;
 		}
 
 		void 快.줺(int index, out ushort character, out double width)
 		{
-			CharacterInfo[] items = glyphs.Items;
+			CharacterInfo[] items = glyphs.AllItems;
 			character = items[index].CharValue;
 			width = items[index].NumericValue;
 		}
 
 		void 快.줺(int index, out double width, out bool isWhitespace)
 		{
-			CharacterInfo[] items = glyphs.Items;
+			CharacterInfo[] items = glyphs.AllItems;
 			width = items[index].NumericValue;
 			isWhitespace = items[index].IsWhitespace();
 		}
@@ -863,7 +863,7 @@ internal class TextBlock : TextElement
 
 		internal LineLayout()
 		{
-			segments.Initialize();
+			segments.SetEmpty();
 		}
 
 		internal int SegmentCount
@@ -878,7 +878,7 @@ internal class TextBlock : TextElement
 
 		internal TextSegment[] Segments
 		{
-			get { return segments.Items; }
+			get { return segments.AllItems; }
 		}
 
 		internal double Height
@@ -923,7 +923,7 @@ internal class TextBlock : TextElement
 			if (justify && !glyph.IsWhitespace() && SegmentCount > 0 && Segments[SegmentCount - 1].InTrailingSpace)
 			{
 				CommitSegment(state);
-				segments.Add(TextSegment.EndOfLine);
+				segments.Push(TextSegment.EndOfLine);
 			}
 			int index;
 			bool isBreak;
@@ -934,7 +934,7 @@ internal class TextBlock : TextElement
 				state.SetCurrentIndex(SegmentCount);
 				TextSegment segment = TextSegment.Empty;
 				segment.SetFormat(font, color);
-				segments.Add(segment);
+				segments.Push(segment);
 			}
 			index = state.GetCurrentIndex();
 			Segments[index].AddGlyph(state, ref glyph, out isBreak);
@@ -1091,7 +1091,7 @@ internal class TextBlock : TextElement
 		{
 			SetFormat(state, segment.Font, segment.Color);
 			state.SetCurrentIndex(SegmentCount);
-			segments.Add(segment);
+			segments.Push(segment);
 		}
 
 		private void CommitSegment(ScanContext state)
@@ -1528,7 +1528,7 @@ internal class TextBlock : TextElement
 		}
 	}
 
-	internal class ParagraphLayout : ItemList<TextBlock.LineLayout>
+	internal class ParagraphLayout : 咖<TextBlock.LineLayout>
 	{
 		private LineLayout currentLine;
 		private 捴 currentFont;
@@ -1587,7 +1587,7 @@ internal class TextBlock : TextElement
 
 		internal TextSegment FirstSegment
 		{
-			get { return GetItem(0).FirstSegment; }
+			get { return 셳(0).FirstSegment; }
 		}
 
 		internal bool IsTruncated
@@ -1604,15 +1604,15 @@ internal class TextBlock : TextElement
 		{
 			get
 			{
-				if (!HasLines || base.Count <= 0)
+				if (!HasLines || base.쓼() <= 0)
 					return 0;
-				return GetItem(0).SegmentCount;
+				return 셳(0).SegmentCount;
 			}
 		}
 
 		internal void ResetLayout()
 		{
-			base.Clear();
+			base.식();
 			lineCount = 0;
 			width = height = maxLineHeight = 0d;
 			finished = false;
@@ -1755,7 +1755,7 @@ internal class TextBlock : TextElement
 				// when more than one line is shown.
 				if (Ellipsis != EllipsisMode.None && IsTruncated)
 				{
-					LineLayout lastLine = GetItem(lineCount - 1);
+					LineLayout lastLine = 셳(lineCount - 1);
 					EllipsisMode mode = Ellipsis;
 					if (mode == EllipsisMode.Forced && lineCount > 1)
 						mode = EllipsisMode.Fitted;
@@ -1772,7 +1772,7 @@ internal class TextBlock : TextElement
 				lineY = y;
 				for (int i = 0; i < lineCount; i++)
 				{
-					LineLayout line = GetItem(i);
+					LineLayout line = 셳(i);
 					double slack = Math.Max(boxWidth - line.Width, 0d);
 					double breakSpacing = 0d;
 					double lineX = x;
@@ -1814,15 +1814,15 @@ internal class TextBlock : TextElement
 
 		internal int CopyGlyphs(快 sink, CharacterInfo[] target, int offset, int length, ref int cursor, int from, int to)
 		{
-			for (int i = 0; i < base.Count; i++)
-				offset = GetItem(i).CopyGlyphs(sink, target, offset, length, ref cursor, from, to);
+			for (int i = 0; i < base.쓼(); i++)
+				offset = 셳(i).CopyGlyphs(sink, target, offset, length, ref cursor, from, to);
 			return offset;
 		}
 
 		internal void ReleaseGlyphs(快 sink)
 		{
-			for (int i = 0; i < base.Count; i++)
-				GetItem(i).ReleaseGlyphs(sink);
+			for (int i = 0; i < base.쓼(); i++)
+				셳(i).ReleaseGlyphs(sink);
 		}
 
 		private bool HasCurrentLine
@@ -1865,7 +1865,7 @@ internal class TextBlock : TextElement
 			{
 				// Trailing spaces are kept in the measured width only for a single-segment,
 				// single-line plain layout.
-				state.SetKeepsTrailingSpace(isLast && base.Count == 1 && currentLine.SegmentCount == 1 && !wrapText && !stackCharacters && Ellipsis == EllipsisMode.None && HorizontalAnchor != TextAnchor.Justify);
+				state.SetKeepsTrailingSpace(isLast && base.쓼() == 1 && currentLine.SegmentCount == 1 && !wrapText && !stackCharacters && Ellipsis == EllipsisMode.None && HorizontalAnchor != TextAnchor.Justify);
 				currentLine.Finish(state);
 				CommitLine();
 				currentLine = null;
@@ -1884,7 +1884,7 @@ internal class TextBlock : TextElement
 				CommitLine();
 				currentLine = nextLine;
 				if (currentLine != null)
-					Add(currentLine);
+					식(currentLine);
 			}
 		}
 
@@ -1897,7 +1897,7 @@ internal class TextBlock : TextElement
 				// from a previous line.
 				state.ResetPositions();
 				currentLine.SetFormat(state, currentFont, currentColor);
-				Add(currentLine);
+				식(currentLine);
 			}
 			return currentLine;
 		}

@@ -221,7 +221,8 @@ internal partial class 坪 : 鲴, IWorkbook
 				differentialFormats.뽔(reader);
 				break;
 			default:
-				reader.SkipIgnorable();
+				// cellStyles, colors, tableStyles, extLst: not read here.
+				reader.SkipElement();
 				break;
 			}
 		});
@@ -291,7 +292,8 @@ internal partial class 坪 : 鲴, IWorkbook
 				});
 				break;
 			default:
-				reader.SkipIgnorable();
+				// fileVersion, definedNames, calcPr, extLst and the rest: not read here.
+				reader.SkipElement();
 				break;
 			}
 		});
@@ -950,6 +952,12 @@ internal partial class 坪 : 鲴, IWorkbook
 	internal void WriteVbaProject(System.IO.Stream stream)
 	{
 		stream.Write(vbaProject, 0, vbaProject.Length);
+	}
+
+	/// <summary>The sheet named name (case is ignored, as Sheets[name]); null when the workbook has none.</summary>
+	internal Worksheet 뽔(EscapedNameBuffer name)
+	{
+		return (Worksheet)sheetCollection[name.ToString()];
 	}
 
 	/// <summary>Selects sheet (Worksheet.Select): it becomes the active sheet of the workbook's window.</summary>

@@ -50,7 +50,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		public SpreadsheetGear.ValueType ValueType => ((Worksheet)worksheet).GetColumnCells(Column).GetValueType(Row);
+		public SpreadsheetGear.ValueType ValueType => ((戅)worksheet).삾(Column).GetValueType(Row);
 
 		public SpreadsheetGear.VAlign VerticalAlignment
 		{
@@ -158,7 +158,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.CheckAccess();
 			this.PrepareActivate();
 			ActiveCellState state = worksheet.activeSelection;
-			CellRange activeCell = state.ActiveCell();
+			CellRange activeCell = state.GetActiveCell();
 			int num = Row;
 			int num2 = Column;
 			// The selection changes only when the active cell moves or shapes are selected. The
@@ -167,14 +167,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				// The active cell is always a single cell: the top-left cell of this range.
 				activeCell = ((!this.IsSingleCell) ? new CellRange(worksheet, num, num2) : this);
-				CellRange selection = state.Selection();
-				int index = state.ActiveAreaIndex();
+				CellRange selection = state.GetRangeSelection();
+				int index = state.GetActiveCellAreaIndex();
 				if (!selection.ContainsCell(num, num2, ref index))
 				{
 					selection = activeCell;
 					index = 0;
 				}
-				state.ActivePane2.SetSelection(activeCell, index, selection);
+				state.ActivePane2.Select(selection, index, activeCell, true);
 			}
 			worksheet.ApplyActiveState(state);
 		}
@@ -199,7 +199,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.CheckAccess();
 			this.EnsureSingleArea();
 			this.ValidateDestination(destination);
-			CellRange target = ArgumentHelper.GetRange(destination, "destination");
+			CellRange target = 関.뽔(destination, "destination");
 			target.EnsureSingleArea();
 			GridRect rect = target.area;
 			bool flag = false;
@@ -919,7 +919,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			this.CheckAccess();
 			this.EnsureSingleArea();
-			CellRange target = ArgumentHelper.GetRange(destination, "destination");
+			CellRange target = 関.뽔(destination, "destination");
 			CopyFlags copyFlags = target.뽔(true, false, true, true, 鸞.뽔);
 			// Source values are recalculated first, so the copy does not carry stale results.
 			if (worksheet.fullRecalcPending)

@@ -26,11 +26,11 @@ internal partial class Worksheet
                         return new CellRange(worksheet, rect);
                     }
                 } else {
-                    AreaGrid grid = new AreaGrid(1048575, 16383);
+                    AreaGrid grid = new AreaGrid(16383, 1048575);
                     grid.Add(this);
-                    AreaGrid otherGrid = new AreaGrid(1048575, 16383);
+                    AreaGrid otherGrid = new AreaGrid(16383, 1048575);
                     otherGrid.Add(other);
-                    grid.Intersect(otherGrid);
+                    grid.삾(otherGrid);
                     if (grid.Count() != 0) {
                         return Create(worksheet, grid);
                     }
@@ -133,10 +133,10 @@ internal partial class Worksheet
         /// </summary>
         public IRange Subtract(IRange range2) {
             if (worksheet == range2.Worksheet) {
-                AreaGrid grid = new AreaGrid(1048575, 16383);
+                AreaGrid grid = new AreaGrid(16383, 1048575);
                 grid.Add(this);
                 grid.Remove(関.뽔(range2, "range2"));
-                return grid.IsEmpty() ? null : Create(worksheet, grid);
+                return grid.숨() ? null : Create(worksheet, grid);
             }
             return this;
         }
@@ -199,7 +199,7 @@ internal partial class Worksheet
         public IRange Union(IRange range2)
         {
             EnsureSameSheet(range2);
-            AreaGrid grid = new AreaGrid(1048575, 16383);
+            AreaGrid grid = new AreaGrid(16383, 1048575);
             grid.Add(this);
             grid.Add(関.뽔(range2, "range2"));
             return Create(worksheet, grid);
@@ -224,10 +224,10 @@ internal partial class Worksheet
 
         internal CellRange(Worksheet worksheet, int row, int column)
         {
-            this.area.Min.SetRow(row);
-            this.area.Max.SetRow(row);
-            this.area.Min.SetColumn(column);
-            this.area.Max.SetColumn(column);
+            this.area.Min.뽔(row);
+            this.area.Max.뽔(row);
+            this.area.Min.쀉(column);
+            this.area.Max.쀉(column);
             this.worksheet = worksheet;
         }
 
@@ -268,15 +268,15 @@ internal partial class Worksheet
         {
             AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(grid);
             int count = grid.Count();
-            cursor.MoveNext();
+            cursor.삾();
             GridRect first;
-            cursor.GetCurrent(out first);
+            cursor.뽔(out first);
             if (count == 1)
                 return new CellRange(worksheet, first);
             GridRect[] rects = new GridRect[count];
             rects[0] = first;
-            for (int i = 1; cursor.MoveNext(); i++)
-                cursor.GetCurrent(out rects[i]);
+            for (int i = 1; cursor.삾(); i++)
+                cursor.뽔(out rects[i]);
             return new MultiAreaRange(worksheet, rects);
         }
 
@@ -983,8 +983,8 @@ internal partial class Worksheet
             while (true) {
                 for (int i = 0; i < worksheet.listeners.얱(); i++) {
                     ActiveCellState state = worksheet.listeners.식(i);
-                    state.FrozenColumnCache = worksheet.AdjustForHidden(ref worksheet.rowFlags, row, lastRow, units == 0, state.GetScrollRow());
-                    state.FrozenRowCache = worksheet.AdjustForHidden(ref worksheet.rowFlags, row, lastRow, units == 0, state.GetSplitRow());
+                    state.FrozenColumnCache = worksheet.AdjustForHidden(ref worksheet.rowFlags, row, lastRow, units == 0, state.GetScrollRowOrNone());
+                    state.FrozenRowCache = worksheet.AdjustForHidden(ref worksheet.rowFlags, row, lastRow, units == 0, state.GetBottomPaneScrollRow());
                 }
                 if (row != 0 || lastRow != 1048575) {
                     if (units != 0)
@@ -1000,8 +1000,8 @@ internal partial class Worksheet
                 worksheet.rowFlags.SetBits(row, lastRow, mask, bits);
                 for (int i = 0; i < worksheet.listeners.얱(); i++) {
                     ActiveCellState state = worksheet.listeners.식(i);
-                    state.SetScrollRow(state.FrozenColumnCache);
-                    state.SetSplitRow(state.FrozenRowCache);
+                    state.SetScrollRowValue(state.FrozenColumnCache);
+                    state.SetBottomPaneScrollRow(state.FrozenRowCache);
                 }
                 GridRect[] areas = GetAreas();
                 if (areas == null)

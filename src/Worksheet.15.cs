@@ -821,7 +821,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     if (beyond) break;
                                 }
                                 if (needsShapeMove)
-                                    ws.헴(top + i, range.MaxRow);
+                                    ws.ClearRowHeightFlags(top + i, range.MaxRow);
                                 cleared = true;
                             }
 

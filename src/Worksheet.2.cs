@@ -51,11 +51,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		// is still empty, and otherwise the side is mixed and treated as empty.
 		if (!current.IsSameAs(ref candidate))
 		{
-			if (candidate.쎒())
+			if (candidate.Style == 幼.뽔)
 			{
 				empty = true;
 			}
-			else if (current.쎒() || first)
+			else if (current.Style == 幼.뽔 || first)
 			{
 				current = candidate;
 			}
@@ -70,31 +70,31 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		BorderLine[] borders = null;
 		CellFormat cell = GetFormat(top, left);
-		BorderLine leftBorder = cell.Borders().뽔(0);
-		BorderLine rightBorder = cell.Borders().뽔(1);
-		BorderLine topBorder = cell.Borders().뽔(2);
-		BorderLine bottomBorder = cell.Borders().뽔(3);
-		bool leftEmpty = leftBorder.쎒();
-		bool topEmpty = topBorder.쎒();
+		BorderLine leftBorder = cell.Borders()[0];
+		BorderLine rightBorder = cell.Borders()[1];
+		BorderLine topBorder = cell.Borders()[2];
+		BorderLine bottomBorder = cell.Borders()[3];
+		bool leftEmpty = leftBorder.Style == 幼.뽔;
+		bool topEmpty = topBorder.Style == 幼.뽔;
 		bool rightEmpty = false;
 		bool bottomEmpty = false;
 		BorderLine border = default(BorderLine);
 		for (int col = left; col <= right; col++)
 		{
 			cell = GetFormat(top, col);
-			MergeBorder(ref topBorder, cell.Borders().뽔(2), ref topEmpty, col == left);
+			MergeBorder(ref topBorder, cell.Borders()[2], ref topEmpty, col == left);
 			if (top != bottom)
 			{
 				cell = GetFormat(bottom, col);
 			}
-			MergeBorder(ref bottomBorder, cell.Borders().뽔(3), ref bottomEmpty, col == left);
+			MergeBorder(ref bottomBorder, cell.Borders()[3], ref bottomEmpty, col == left);
 		}
 		int row = top;
 		while (row <= bottom)
 		{
 			int blockEnd;
 			CellFormat edge = 뽔(row, bottom, left, out blockEnd);
-			MergeBorder(ref leftBorder, edge.Borders().뽔(0), ref leftEmpty, row == top);
+			MergeBorder(ref leftBorder, edge.Borders()[0], ref leftEmpty, row == top);
 			if (left != right)
 			{
 				int rightEnd;
@@ -106,7 +106,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					blockEnd = rightEnd;
 				}
 			}
-			MergeBorder(ref rightBorder, edge.Borders().뽔(1), ref rightEmpty, row == top);
+			MergeBorder(ref rightBorder, edge.Borders()[1], ref rightEmpty, row == top);
 			// The first row is always handled alone, and when a run reaches the bottom the row
 			// just before the bottom is stepped one at a time, so the bottom row gets its own pass
 			// and its bottom edge is checked separately.
@@ -125,7 +125,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			leftBorder = 弱.Empty2;
 		}
-		else if (leftBorder.쎒())
+		else if (leftBorder.Style == 幼.뽔)
 		{
 			leftEmpty = true;
 		}
@@ -133,7 +133,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			rightBorder = 弱.Empty2;
 		}
-		else if (rightBorder.쎒())
+		else if (rightBorder.Style == 幼.뽔)
 		{
 			rightEmpty = true;
 		}
@@ -141,7 +141,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			topBorder = 弱.Empty2;
 		}
-		else if (topBorder.쎒())
+		else if (topBorder.Style == 幼.뽔)
 		{
 			topEmpty = true;
 		}
@@ -149,7 +149,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			bottomBorder = 弱.Empty2;
 		}
-		else if (bottomBorder.쎒())
+		else if (bottomBorder.Style == 幼.뽔)
 		{
 			bottomEmpty = true;
 		}
@@ -464,8 +464,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			autoFilter.쀉(top, left, top + rowCount - 1, left + columnCount - 1, rowOffset, columnOffset);
 		}
 		new 壔.丹(this, top, left, bottom, right, rowOffset, columnOffset).쀉();
-		this.헴(top, bottom);
-		쀉(left, right, true);
+		this.ClearRowHeightFlags(top, bottom);
+		MarkColumnsChanged(left, right, true);
 	}
 
 	internal bool LookupFormatKey(ref EscapedNameBuffer key)
@@ -554,8 +554,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			CellFormat cell = GetFormat(row, column);
 			Pattern pattern = cell.톶().종();
-			topBorder = cell.Borders().뽔(BordersIndex.EdgeTop);
-			leftBorder = cell.Borders().뽔(BordersIndex.EdgeLeft);
+			topBorder = cell.Borders()[BordersIndex.EdgeTop];
+			leftBorder = cell.Borders()[BordersIndex.EdgeLeft];
 			borderResolver.뽔(row, column, ref topBorder, ref topFlag, ref leftBorder, ref leftFlag, ref pattern, ref resolved);
 			if (hideUnderFill && pattern != 0)
 			{
@@ -566,7 +566,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			CellFormat above = GetFormat(rowAbove, column);
 			Pattern abovePattern = above.톶().종();
-			BorderLine bottomBorder = above.Borders().뽔(BordersIndex.EdgeBottom);
+			BorderLine bottomBorder = above.Borders()[BordersIndex.EdgeBottom];
 			bool bottomFlag = false;
 			borderResolver.쀉(rowAbove, column, ref bottomBorder, ref bottomFlag, ref abovePattern, ref resolved);
 			// Where two cells share an edge, the neighbour's border wins only when the comparison
@@ -584,7 +584,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			CellFormat beside = GetFormat(row, columnLeft);
 			Pattern besidePattern = beside.톶().종();
-			BorderLine rightBorder = beside.Borders().뽔(BordersIndex.EdgeRight);
+			BorderLine rightBorder = beside.Borders()[BordersIndex.EdgeRight];
 			bool rightFlag = false;
 			borderResolver.뽔(row, columnLeft, ref rightBorder, ref rightFlag, ref besidePattern, ref resolved);
 			if (rightBorder.Compare(rightFlag, leftBorder, leftFlag, ckd) > 0)
@@ -596,9 +596,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				leftGrid = false;
 			}
 		}
-		topColor = ((!topBorder.셳()) ? topBorder.GetColor(ckd) : automaticColor);
-		leftColor = ((!leftBorder.셳()) ? leftBorder.GetColor(ckd) : automaticColor);
-		topStyle = topBorder.쓼();
+		topColor = ((!topBorder.HasColorFlag) ? topBorder.GetColor(ckd) : automaticColor);
+		leftColor = ((!leftBorder.HasColorFlag) ? leftBorder.GetColor(ckd) : automaticColor);
+		topStyle = topBorder.Style;
 		// With gridlines on, a side with no border draws a gridline, or a hidden style where fill
 		// hides the grid.
 		if (topStyle == 幼.뽔 & showGridlines)
@@ -606,7 +606,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			topStyle = ((!topGrid) ? 幼.熷 : 幼.熶);
 			topColor = gridlineColor;
 		}
-		leftStyle = leftBorder.쓼();
+		leftStyle = leftBorder.Style;
 		if (leftStyle == 幼.뽔 & showGridlines)
 		{
 			leftStyle = ((!leftGrid) ? 幼.熷 : 幼.熶);
@@ -1111,7 +1111,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal int GetRowHeightRaw(int row)
 	{
 		// Pending row heights are refreshed for this row before they are read.
-		ClearRowHeightFlags(row, row);
+		AutoFitRows(row, row);
 		if (!this.IsRowHidden(row))
 		{
 			return columnHeights.쭙(row);
@@ -1123,7 +1123,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if (row != 1048576)
 		{
-			ClearRowHeightFlags(row, row);
+			AutoFitRows(row, row);
 			if (!this.IsRowHidden(row))
 			{
 				return metrics.TwipsToPixelsY(columnHeights.쭙(row));
@@ -1134,7 +1134,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal int GetRowsHeightPixels(RenderDevice metrics, int first, int last)
 	{
-		ClearRowHeightFlags(first, last);
+		AutoFitRows(first, last);
 		int total = 0;
 		while (true)
 		{
@@ -1166,7 +1166,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if (row != 1048576)
 		{
-			ClearRowHeightFlags(row, row);
+			AutoFitRows(row, row);
 			if (!this.IsRowHidden(row))
 			{
 				// Raw heights are stored in twentieths of a point, so 300 becomes 15 points.
@@ -1180,7 +1180,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if (row != 1048576)
 		{
-			ClearRowHeightFlags(row, row);
+			AutoFitRows(row, row);
 			return (double)columnHeights.쭙(row) / 20.0;
 		}
 		return 0.0;

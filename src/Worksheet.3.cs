@@ -1438,8 +1438,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// The autofilter gets the inserted block's bounds, not the widened affected area.
 			autoFilter.Shift(firstRow, firstColumn, firstRow + rowCount - 1, firstColumn + columnCount - 1, rowOffset, columnOffset);
 		}
-		OnRowsChanged(firstRow, lastRow);
-		OnColumnsChanged(firstColumn, lastColumn, true);
+		ClearRowHeightFlags(firstRow, lastRow);
+		MarkColumnsChanged(firstColumn, lastColumn, true);
 	}
 
 	internal bool IsRangeEmpty(int firstRow, int firstColumn, int lastRow, int lastColumn)

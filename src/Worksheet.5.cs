@@ -466,10 +466,10 @@ internal partial class Worksheet
     for (int index = 0; index < this.listeners.얱(); ++index)
     {
       ActiveCellState state = this.listeners.식(index);
-      int start = this.AdjustForHidden(ref this.columnFlags, firstColumn, lastColumn, hidden, state.횩());
-      int end = this.AdjustForHidden(ref this.columnFlags, firstColumn, lastColumn, hidden, state.헴());
-      if (end >= 0 && end < state.풊())
-        end = state.풊();
+      int start = this.AdjustForHidden(ref this.columnFlags, firstColumn, lastColumn, hidden, state.GetScrollColumnOrNone());
+      int end = this.AdjustForHidden(ref this.columnFlags, firstColumn, lastColumn, hidden, state.GetRightPaneScrollColumn());
+      if (end >= 0 && end < state.GetFirstUnfrozenColumn())
+        end = state.GetFirstUnfrozenColumn();
       state.FrozenColumnCache = start;
       state.FrozenRowCache = end;
     }
@@ -488,8 +488,8 @@ internal partial class Worksheet
     for (int index = 0; index < this.listeners.얱(); ++index)
     {
       ActiveCellState state = this.listeners.식(index);
-      state.짯(state.FrozenColumnCache);
-      state.줺(state.FrozenRowCache);
+      state.SetScrollColumnValue(state.FrozenColumnCache);
+      state.SetRightPaneScrollColumn(state.FrozenRowCache);
     }
     this.dirtyState.MarkColumnsChanged(false);
     this.RefreshIfPending();
@@ -788,7 +788,7 @@ internal partial class Worksheet
     if (lastColumn > columns.Length - 1)
       lastColumn = columns.Length - 1;
     for (int index = firstColumn; index <= lastColumn; ++index)
-      columns[index].식(firstRow, lastRow);
+      columns[index].FlushRange(firstRow, lastRow);
     this.MarkColumnsChanged(firstColumn, lastColumn, false);
   }
 
@@ -821,10 +821,10 @@ internal partial class Worksheet
     for (int index = 0; index < this.listeners.얱(); ++index)
     {
       ActiveCellState state = this.listeners.식(index);
-      int start = this.AdjustForHidden(ref this.rowFlags, firstRow, lastRow, hidden, state.픿());
-      int end = this.AdjustForHidden(ref this.rowFlags, firstRow, lastRow, hidden, state.팠());
-      if (end >= 0 && end < state.폕())
-        end = state.폕();
+      int start = this.AdjustForHidden(ref this.rowFlags, firstRow, lastRow, hidden, state.GetScrollRowOrNone());
+      int end = this.AdjustForHidden(ref this.rowFlags, firstRow, lastRow, hidden, state.GetBottomPaneScrollRow());
+      if (end >= 0 && end < state.GetFirstUnfrozenRow())
+        end = state.GetFirstUnfrozenRow();
       state.FrozenColumnCache = start;
       state.FrozenRowCache = end;
     }
@@ -841,8 +841,8 @@ internal partial class Worksheet
     for (int index = 0; index < this.listeners.얱(); ++index)
     {
       ActiveCellState state = this.listeners.식(index);
-      state.종(state.FrozenColumnCache);
-      state.쟐(state.FrozenRowCache);
+      state.SetScrollRowValue(state.FrozenColumnCache);
+      state.SetBottomPaneScrollRow(state.FrozenRowCache);
     }
     this.dirtyState.MarkRowsChanged(false);
     this.RefreshFiltersIfNeeded();
@@ -918,7 +918,7 @@ internal partial class Worksheet
     else if (value is string)
     {
       string text = (string) value;
-      if (text.Length != 0 || this.GetFormat(row, column).흞().식())
+      if (text.Length != 0 || this.GetFormat(row, column).NumberFormat().식())
       {
         this.EnterText(row, column, text, this.ckb.GetReferenceStyle(), out formatChanged, false);
         return;
@@ -938,7 +938,7 @@ internal partial class Worksheet
     {
       double serial = 浕.뽔(((DateTime) value).Ticks, this.ckd.Date1904);
       base.쀉(row, column, serial, true);
-      if (浕.삾(serial, this.ckd.Date1904) && !this.GetFormat(row, column).흞().왦())
+      if (浕.삾(serial, this.ckd.Date1904) && !this.GetFormat(row, column).NumberFormat().왦())
       {
         bool hasDate = serial >= 1.0;
         bool hasTime = Math.Floor(serial) != serial;

@@ -559,6 +559,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		cellBlocks = blocks;
 	}
 
+	private void EnsureCellBlocks(int column)
+	{
+		if (column >= cellBlocks.Length)
+		{
+			GrowCellBlocks(column);
+		}
+	}
+
 	internal 沥 GetChart()
 	{
 		ShapeFactory.ShapeImpl.ShapeCollection shapes = this.GetChartDrawing();

@@ -679,7 +679,7 @@ internal partial class Worksheet
 					// Each font attribute is taken from the first rule that defines it while its
 					// Defined bit is still set in dirtyFlag. Clearing the bit stops any later call
 					// from overriding it.
-					if (font.IsBoldDefined() && (dirtyFlag & FontFormat.FontFlags.BoldDefined) != 0)
+					if (font.IsBoldSet() && (dirtyFlag & FontFormat.FontFlags.BoldDefined) != 0)
 					{
 						if (font.IsBold())
 							values |= FontFormat.FontFlags.Bold;
@@ -687,7 +687,7 @@ internal partial class Worksheet
 							values &= ~FontFormat.FontFlags.Bold;
 						dirtyFlag &= ~FontFormat.FontFlags.BoldDefined;
 					}
-					if (font.IsItalicDefined() && (dirtyFlag & FontFormat.FontFlags.ItalicDefined) != 0)
+					if (font.IsItalicSet() && (dirtyFlag & FontFormat.FontFlags.ItalicDefined) != 0)
 					{
 						if (font.IsItalic())
 							values |= FontFormat.FontFlags.Italic;
@@ -695,7 +695,7 @@ internal partial class Worksheet
 							values &= ~FontFormat.FontFlags.Italic;
 						dirtyFlag &= ~FontFormat.FontFlags.ItalicDefined;
 					}
-					if (font.IsStrikethroughDefined() && (dirtyFlag & FontFormat.FontFlags.StrikethroughDefined) != 0)
+					if (font.IsStrikethroughSet() && (dirtyFlag & FontFormat.FontFlags.StrikethroughDefined) != 0)
 					{
 						if (font.IsStrikethrough())
 							values |= FontFormat.FontFlags.Strikethrough;
@@ -703,12 +703,12 @@ internal partial class Worksheet
 							values &= ~FontFormat.FontFlags.Strikethrough;
 						dirtyFlag &= ~FontFormat.FontFlags.StrikethroughDefined;
 					}
-					if (font.IsUnderlineDefined() && (dirtyFlag & FontFormat.FontFlags.UnderlineDefined) != 0)
+					if (font.IsUnderlineSet() && (dirtyFlag & FontFormat.FontFlags.UnderlineDefined) != 0)
 					{
 						underline = font.GetUnderline();
 						dirtyFlag &= ~FontFormat.FontFlags.UnderlineDefined;
 					}
-					if (font.IsColorDefined() && (dirtyFlag & FontFormat.FontFlags.ColorDefined) != 0)
+					if (font.IsColorSet() && (dirtyFlag & FontFormat.FontFlags.ColorDefined) != 0)
 					{
 						color = font.GetColor().Resolve(GetBookContext(), true);
 						colorSet = true;

@@ -957,6 +957,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	public IRange Range => Cells;
 	public IShapes Shapes => GetChartDrawing();
 
+	/// <summary>The flags of columns that have none of their own.</summary>
+	internal ColumnFlags cjk() => (ColumnFlags)(ushort)columnFlags.줺();
+
 	/// <summary>
 	/// Returns 0 when the columns-hidden flag is set. The setter always runs once to mark the width
 	/// as custom, even when the value is the same.
@@ -966,7 +969,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		get
 		{
 			cjl();
-			if ((cjk() & ColumnFlags.쀉) != 0)
+			if ((cjk() & ColumnFlags.Hidden) != 0)
 			{
 				return 0.0;
 			}
@@ -1334,6 +1337,23 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				cells.ClearRows(row, 1, true);
 				MarkColumnChanged(column, false);
 				OnCellChanged(row, column, false);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Clears an occupied cell and marks its column changed, as an empty text value does; an
+	/// empty cell is left as it is.
+	/// </summary>
+	internal void 흞(int row, int column)
+	{
+		if (column < ckf.Length)
+		{
+			CellColumn cells = ckf[column];
+			if (cells.IsOccupied(row))
+			{
+				cells.ClearRows(row, 1, true);
+				MarkColumnChanged(column, false);
 			}
 		}
 	}

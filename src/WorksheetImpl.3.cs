@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Text;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
-using SpreadsheetGear.Advanced.Drawing;
 
 internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
@@ -122,7 +121,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         // only, and 삾 is not touched.
                         case DynamicFilterCriteria.AboveAverage:
                         case DynamicFilterCriteria.BelowAverage:
-                            this.fromValue=b.식(a.filterRange.MinColumn+this.cmy.columnIndex,a.filterRange.MinRow+1,a.filterRange.MaxRow);
+                            this.fromValue=b.ComputeAverage(a.filterRange.MinColumn+this.cmy.columnIndex,a.filterRange.MinRow+1,a.filterRange.MaxRow);
                             break;
                         case DynamicFilterCriteria.Tomorrow:
                             this.SetPeriod(DynamicPeriod.Day,1);

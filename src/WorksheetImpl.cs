@@ -143,7 +143,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	internal double RowsHeightInPoints(int firstRow, int lastRow)
 	{
-		cjw(firstRow, lastRow);
+		ClearRowHeightFlags(firstRow, lastRow);
 		double total = 0.0;
 		int next;
 		do
@@ -172,8 +172,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal int GetRowHeight(int row)
 	{
-		cjw(row, row);
-		if (!식(row))
+		ClearRowHeightFlags(row, row);
+		if (!IsRowHidden(row))
 		{
 			return columnHeights.쭙(row);
 		}
@@ -186,7 +186,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	internal int RowsHeightInTwips(int firstRow, int lastRow)
 	{
-		cjw(firstRow, lastRow);
+		ClearRowHeightFlags(firstRow, lastRow);
 		int total = 0;
 		int next;
 		do

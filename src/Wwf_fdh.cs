@@ -1440,17 +1440,17 @@ internal partial class 壔
         {
             A_0.dof = this.djh;
             GridRect sgꣅ = A_0.蔃();
-            sgꣅ.욇(this.firstRange);
+            sgꣅ.Intersect(this.firstRange);
             bool flag = sgꣅ.cow.쐲(this.sourceRow, this.sourceColumn);
             sgꣅ.Offset(this.djl - this.sourceRow, this.targetColumn - this.sourceColumn);
-            sgꣅ.욇(this.secondRange);
-            this.종 = sgꣅ.춆() - this.djl + 1;
+            sgꣅ.Intersect(this.secondRange);
+            this.종 = sgꣅ.MaxRow - this.djl + 1;
             if (flag)
             {
                 壔.Formula2 ur = A_0.荵(0).Clone(this);
                 return new 壔.漿(this.targetSheet, sgꣅ, ur);
             }
-            return this.targetSheet.ckr(sgꣅ.첿(), sgꣅ.욇()) as 壔.漿;
+            return this.targetSheet.ckr(sgꣅ.MinRow, sgꣅ.MinColumn) as 壔.漿;
         }
 
         internal override 壔.Formula2 湸(壔.㩲 A_0)

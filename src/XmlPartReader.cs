@@ -2264,6 +2264,22 @@ ReadIntAttribute
 )
 ;
 }
+/// <summary>The unsigned val attribute, the element's only attribute.</summary>
+internal uint ReadUIntVal()
+{
+if (GetReader().AttributeCount == 1)
+{
+GetReader().MoveToFirstAttribute();
+if (GetReader().LocalName == "val")
+{
+uint value = ReadUInt();
+GetReader().MoveToElement();
+return value;
+}
+}
+ThrowCorrupt();
+return 0;
+}
 internal string ReadStringAttribute
 (
 string name

@@ -164,7 +164,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           get => this.GetColor(false).셳(this.GetWorkbook(), false);
           set => this.ModifyFormat(fill =>
           {
-            int fc = 駠.왦(value);
+            int fc = SpreadsheetGear.ColorIndexConverter.ToBackgroundIndex(value);
             Color color = this.GetWorkbook().삾(fc);
             this.SetColor(fill, 毫.뽔(color), false);
           });
@@ -216,7 +216,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           get => this.GetColor(true).셳(this.GetWorkbook(), true);
           set => this.ModifyFormat(fill =>
           {
-            int fc = 駠.얱(value);
+            int fc = SpreadsheetGear.ColorIndexConverter.ToForegroundIndex(value);
             Color color = this.GetWorkbook().삾(fc);
             this.SetColor(fill, 毫.뽔(color), true);
           });
@@ -644,10 +644,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             record.BeginRecord(BiffRecordStream.RecordType.ContinueFrt12);
             ((BiffStreamBase) record).WriteUInt16(2175);
             ((BiffStreamBase) record).WriteUInt16(1);
-            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.쟐());
-            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.윛());
-            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.쵸());
-            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.쳃());
+            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.MinRow);
+            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.MaxRow);
+            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.MinColumn);
+            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.MaxColumn);
             // The first condition written carries fromValue with the primary operator, and the
             // second carries toValue with the operator for the range's upper end.
             double num3 = index == 0 ? this.fromValue : this.toValue;

@@ -282,7 +282,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // characters use the cell's own font, which becomes the base for merging.
                     if (runs == null || dby < runs[0].뽔())
                     {
-                        dbx.Load(sheet.짯(dbw.Row, dbw.Column));
+                        dbx.Load(sheet.GetFont(dbw.Row, dbw.Column));
                         loaded = true;
                     }
                     if (runs != null)

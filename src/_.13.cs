@@ -194,7 +194,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 			buffer.formulaBuffer.셳(res);
 			// An empty format code is routed through a separate step before the pool lookup.
 			if (buffer.formulaBuffer.찎() == 0)
-				buffer.턁().식(ref buffer.formulaBuffer);
+				buffer.GetLocale().식(ref buffer.formulaBuffer);
 			this.numberFormat = base.GetWorkbook().Ớ().AddFormat(buffer.formulaBuffer, true);
 		}
 		else

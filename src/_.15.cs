@@ -2475,7 +2475,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return calcGeneration;
 	}
 
-	private void ResetGenerations()
+	internal void ResetGenerations()
 	{
 		CellColumn.ChainLink[] chains = GetChains();
 		for (int i = 1; i < chains.Length; i++)

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using SpreadsheetGear;
 
-internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, 侨.IEntry
+internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 {
 	private int row;
 
@@ -72,55 +72,55 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, 侨.IEntry
 	}
 
 	[SpecialName]
-	int 侨.IEntry.삾()
+	int HeaderLayout.HeaderItem.삾()
 	{
 		return 픿();
 	}
 
 	[SpecialName]
-	int 侨.IEntry.쎒()
+	int HeaderLayout.HeaderItem.쎒()
 	{
 		return 쟐();
 	}
 
 	[SpecialName]
-	int 侨.IEntry.쓼()
+	int HeaderLayout.HeaderItem.쓼()
 	{
 		return ((LayoutElement)this).쀉();
 	}
 
 	[SpecialName]
-	int 侨.IEntry.얱()
+	int HeaderLayout.HeaderItem.얱()
 	{
 		return ((LayoutElement)this).식();
 	}
 
 	[SpecialName]
-	int 侨.IEntry.왦()
+	int HeaderLayout.HeaderItem.왦()
 	{
 		return ((LayoutElement)this).뽔();
 	}
 
 	[SpecialName]
-	int 侨.IEntry.쵸()
+	int HeaderLayout.HeaderItem.쵸()
 	{
 		return ((LayoutElement)this).쪤();
 	}
 
 	[SpecialName]
-	헹 侨.IEntry.쑇()
+	헹 HeaderLayout.HeaderItem.쑇()
 	{
 		return ((LayoutElement)this).윛();
 	}
 
 	[SpecialName]
-	䎣 侨.IEntry.츭()
+	LayoutShape HeaderLayout.HeaderItem.츭()
 	{
 		return null;
 	}
 
 	[SpecialName]
-	䪵 侨.IEntry.컢()
+	䪵 HeaderLayout.HeaderItem.컢()
 	{
 		return this;
 	}
@@ -1183,12 +1183,12 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, 侨.IEntry
 		삾(context.GetSelection(), context.쪤());
 	}
 
-	void 侨.IEntry.삾(헹 value)
+	void HeaderLayout.HeaderItem.삾(헹 value)
 	{
 		((LayoutElement)this).뽔(value);
 	}
 
-	internal class CellLayoutList : UIElement.UIList<䪵>, 侨.IEntryCollection, 䔍
+	internal class CellLayoutList : UIElement.UIList<䪵>, HeaderLayout.HeaderCollection, 䔍
 	{
 		[SpecialName]
 		internal int 삾()
@@ -1211,13 +1211,13 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, 侨.IEntry
 		}
 
 		[SpecialName]
-		int 侨.IEntryCollection.종()
+		int HeaderLayout.HeaderCollection.종()
 		{
 			return Count;
 		}
 
 		[SpecialName]
-		侨.IEntry 侨.IEntryCollection.종(int index)
+		HeaderLayout.HeaderItem HeaderLayout.HeaderCollection.종(int index)
 		{
 			return this[index];
 		}
@@ -1376,19 +1376,19 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, 侨.IEntry
 			}
 		}
 
-		void 侨.IEntryCollection.Reset(int count)
+		void HeaderLayout.HeaderCollection.Reset(int count)
 		{
 			Reset(count);
 		}
 
 		[SpecialName]
-		䎣.SimpleCellBlockList 侨.IEntryCollection.줺()
+		LayoutShape.LayoutShapeList HeaderLayout.HeaderCollection.줺()
 		{
 			return null;
 		}
 
 		[SpecialName]
-		CellLayoutList 侨.IEntryCollection.짯()
+		CellLayoutList HeaderLayout.HeaderCollection.짯()
 		{
 			return this;
 		}

@@ -913,13 +913,13 @@ internal class 沥 :
         {
             get
             {
-                return layout.Height();
+                return layout.Height;
             }
             // Setting any explicit dimension clears the layout's auto flag, so the value sticks
             // instead of being recomputed.
             set
             {
-                layout.쑇(value);
+                layout.Height = value;
                 layout.삾(false);
             }
         }
@@ -928,11 +928,11 @@ internal class 沥 :
         {
             get
             {
-                return layout.OffsetX();
+                return layout.OffsetX;
             }
             set
             {
-                layout.쎒(value);
+                layout.OffsetX = value;
                 layout.삾(false);
             }
         }
@@ -941,11 +941,11 @@ internal class 沥 :
         {
             get
             {
-                return layout.Position();
+                return layout.Position;
             }
             set
             {
-                layout.뽔(value);
+                layout.Position = value;
             }
         }
 
@@ -953,11 +953,11 @@ internal class 沥 :
         {
             get
             {
-                return layout.OffsetY();
+                return layout.OffsetY;
             }
             set
             {
-                layout.식(value);
+                layout.OffsetY = value;
                 layout.삾(false);
             }
         }
@@ -966,28 +966,37 @@ internal class 沥 :
         {
             get
             {
-                return layout.Width();
+                return layout.Width;
             }
             set
             {
-                layout.숨(value);
+                layout.Width = value;
                 layout.삾(false);
             }
         }
 
-        沥 ElementLayout.ILayoutHost.뽔()
+        沥 ElementLayout.ILayoutHost.Chart
         {
-            return GetChart();
+            get
+            {
+                return GetChart();
+            }
         }
 
-        bool ElementLayout.ILayoutHost.쀉()
+        bool ElementLayout.ILayoutHost.IsXlsLayoutNeeded
         {
-            return true;
+            get
+            {
+                return true;
+            }
         }
 
-        bool ElementLayout.ILayoutHost.삾()
+        bool ElementLayout.ILayoutHost.IsSizeKnown
         {
-            return true;
+            get
+            {
+                return true;
+            }
         }
 
         internal ChartFormat 식()
@@ -1007,13 +1016,13 @@ internal class 沥 :
 
         internal ElementLayout 삾()
         {
-            return layout.큌();
+            return layout.CreateChartElementEx();
         }
 
         internal void 뽔(PlotAreaImpl source, 壔.䶄 context)
         {
             formatHolder.쀉(source.formatHolder);
-            layout.뽔(source.layout);
+            layout.CopyFrom(source.layout);
         }
 
         /// <summary>
@@ -1033,8 +1042,8 @@ internal class 沥 :
         internal void 쀉()
         {
             formatHolder.삾();
-            layout.짯();
-            layout.줺().짯();
+            layout.Reset();
+            layout.ChartElementManualLayout.Reset();
         }
 
         internal void 쀉(BiffRecordStream reader)
@@ -3276,7 +3285,7 @@ internal class 沥 :
     {
         lastCalcVersion = 0;
         axes.Invalidate();
-        seriesCollection.쑇();
+        seriesCollection.SaveState();
         chartGroups.RefreshLabels();
         chartArea.숨();
         if (chartTitle != null)
@@ -3296,7 +3305,7 @@ internal class 沥 :
     internal void 쟐()
     {
         axes.Update();
-        seriesCollection.쎒();
+        seriesCollection.RestoreState();
         chartGroups.InvalidateLabels();
         chartArea.셳();
         if (chartTitle != null)
@@ -3382,13 +3391,13 @@ internal class 沥 :
         bool withDefaults = (options & 裭.뽔) != 0;
         bool withFormats = (options & 裭.쀉) != 0;
         bool hideVisibleOnly = (options & 裭.삾) != 0;
-        chartGroups.식();
+        chartGroups.Clear();
         if (withDefaults | withFormats)
         {
             chartGroups.Add();
         }
-        seriesCollection.숨();
-        axes.쀉();
+        seriesCollection.Clear();
+        axes.Reset();
         if (withDefaults)
         {
             ChartAxis categoryAxis = axes.GetAxis(AxisType.Category, 0);
@@ -3618,7 +3627,7 @@ internal class 沥 :
         // XML reading starts from a reset that keeps visible-only plotting off until plotVisOnly
         // is read.
         뽔(裭.삾);
-        reader.GetChartConverter().뽔();
+        reader.GetChartConverter().Reset();
         reader.ReadDescendants("chartSpace", OpenXmlPackage.풊, new SimpleCallback(() =>
         {
             switch (reader.LocalName())
@@ -3824,7 +3833,7 @@ internal class 沥 :
             switch (reader.LocalName())
             {
                 case "layout":
-                    plotArea.셳().셳(reader);
+                    plotArea.셳().ReadLayoutXML(reader);
                     break;
                 case "areaChart":
                 case "lineChart":
@@ -3864,13 +3873,13 @@ internal class 沥 :
                     break;
             }
         }));
-        reader.GetChartConverter().뽔(reader);
+        reader.GetChartConverter().Complete(reader);
     }
 
     private void WritePlotArea(XmlPartWriter writer)
     {
         writer.WriteStartElement("c", "plotArea");
-        plotArea.셳().삾(writer);
+        plotArea.셳().WriteLayoutXML(writer);
         chartGroups.WriteXml(writer);
         axes.뽔(writer);
         if (dataTable != null)
@@ -4398,7 +4407,7 @@ internal class 沥 :
                 case 79:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Pos && layout != null)
                     {
-                        layout.식(reader);
+                        layout.ReadLayoutXLS(reader);
                         layout = null;
                     }
                     break;
@@ -4406,7 +4415,7 @@ internal class 沥 :
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Series)
                     {
                         series = new ChartSeries2.SeriesData(this);
-                        series.뽔(false);
+                        series.ResetReferences(false);
                         seriesList.Add(series);
                         seriesDepth = depth;
                         series.ReadSeriesRecord(reader);
@@ -4512,7 +4521,7 @@ internal class 沥 :
                         target.윛().쀉(reader);
                         if (series != null && (object)target == (object)series.GetStyle())
                         {
-                            series.쀉(false);
+                            series.SetStyleNew(false);
                         }
                     }
                     break;
@@ -4884,13 +4893,13 @@ internal class 沥 :
                 case 32:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.CatSerRange)
                     {
-                        axis.GetOptions().䙷(reader);
+                        axis.GetOptions().ReadCategoryRange(reader);
                     }
                     break;
                 case 98:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.AxcExt)
                     {
-                        axis.GetOptions().宭(reader);
+                        axis.GetOptions().ReadDateRange(reader);
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.SheetExt && isChartSheet)
                     {
@@ -4900,7 +4909,7 @@ internal class 沥 :
                 case 31:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.ValueRange)
                     {
-                        axis.㵆(false).斓(reader);
+                        axis.EnsureValueOptions(false).ReadValueRange(reader);
                     }
                     break;
                 case 30:
@@ -4930,7 +4939,7 @@ internal class 沥 :
                 case 22:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.SeriesList && chartGroup != null)
                     {
-                        chartGroup.쀉(reader);
+                        chartGroup.ReadUnusedRecord(reader);
                     }
                     break;
                 case 0:

@@ -1190,7 +1190,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.뽔(source.짯());
 			RegisterSheet();
 			EscapedNameBuffer name = ckb.addressBuffer;
-			name.쀉(source.formatKey);
+			name.쀉(ref source.formatKey);
 			// Copying within the same workbook always decorates the name. Copying into another
 			// workbook decorates it only when the source name is already taken there.
 			if (ckd == source.ckd || ckd.뽔(name) != null)
@@ -1237,7 +1237,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					// Each retry restarts from the source name and the next suffix, so suffixes
 					// never stack.
-					name.쀉(source.formatKey);
+					name.쀉(ref source.formatKey);
 					suffix++;
 				}
 			}

@@ -313,13 +313,13 @@ internal partial class Worksheet
             {
                 CfRuleBodyReader body = new CfRuleBodyReader();
                 body.element = reader;
-                body.삾 = this;
-                body.숨 = row;
-                body.식 = column;
+                body.rule = this;
+                body.anchorRow = row;
+                body.anchorColumn = column;
                 body.isRuleValid = true;
-                body.element.삾(new SimpleCallback(body.쀉));
-                body.셳 = 0;
-                body.element.뽔(new SimpleCallback(body.뽔));
+                body.element.ForEachAttribute(new SimpleCallback(body.ReadAttribute));
+                body.formulaIndex = 0;
+                body.element.ReadChildren(new SimpleCallback(body.ReadElement));
                 // Child-element handlers can clear isRuleValid, which rejects the rule.
                 return body.isRuleValid;
             }
@@ -328,35 +328,35 @@ internal partial class Worksheet
             {
                 CfRuleAttributesReader attributes = new CfRuleAttributesReader();
                 attributes.element = reader;
-                attributes.삾 = this;
+                attributes.rule = this;
                 hasIdentifier = false;
-                attributes.쀉 = true;
-                attributes.셳 = false;
-                attributes.element.삾(new SimpleCallback(attributes.뽔));
+                attributes.isTypeValid = true;
+                attributes.hasPriority = false;
+                attributes.element.ForEachAttribute(new SimpleCallback(attributes.ReadAttribute));
                 // When the attribute pass leaves 셳 unset, the rule is kept only if it carries an
                 // identifier. hasIdentifier reports that case.
-                if (!attributes.셳)
+                if (!attributes.hasPriority)
                 {
                     if (null != this.identifier)
                         hasIdentifier = true;
                     else
-                        attributes.쀉 = false;
+                        attributes.isTypeValid = false;
                 }
-                return attributes.쀉;
+                return attributes.isTypeValid;
             }
 
             internal bool ReadExtension(StyleElementReader reader, out string first, out string second)
             {
                 CfRuleState state = new CfRuleState();
-                state.쀉 = reader;
-                state.식 = this;
+                state.element = reader;
+                state.rule = this;
                 state.isExtended = true;
-                state.삾 = 0;
-                state.셳 = null;
-                state.숨 = null;
-                state.쀉.뽔(OpenXmlPackage.bqt, new SimpleCallback(state.뽔));
-                first = state.셳;
-                second = state.숨;
+                state.position = 0;
+                state.name = null;
+                state.value = null;
+                state.element.ReadChildren(OpenXmlPackage.bqt, new SimpleCallback(state.뽔));
+                first = state.name;
+                second = state.value;
                 return state.isExtended;
             }
 

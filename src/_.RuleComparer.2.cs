@@ -18,56 +18,56 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 					// element is skipped.
 					if (isExtended)
 					{
-						switch (쀉.LocalName())
+						switch (element.LocalName())
 						{
 							case "f":
-								// The first two f elements fill 셳 and 숨; the third clears
+								// The first two f elements fill name and value; the third clears
 								// isExtended and skips itself, and any after that are skipped as
 								// well.
-								switch (삾++)
+								switch (position++)
 								{
-									case 0: 셳 = 쀉.쓼(); break;
-									case 1: 숨 = 쀉.쓼(); break;
-									case 2: isExtended = false; 쀉.헴(); break;
-									default: 쀉.쭙(); break;
+									case 0: name = element.ReadElementText(); break;
+									case 1: value = element.ReadElementText(); break;
+									case 2: isExtended = false; element.SkipElement(); break;
+									default: element.ThrowCorrupt(); break;
 								}
 								break;
 
 							case "dxf":
-								潴 style = 식.GetSettings().횩().삾();
-								style.쀉(쀉);
+								潴 style = rule.GetSettings().횩().삾();
+								style.쀉(element);
 								// The parsed style is passed through 삾 again and the result is
 								// kept, so the rule holds the returned instance, not the one first
 								// parsed.
-								style = 식.GetSettings().횩().삾(style);
+								style = rule.GetSettings().횩().삾(style);
 								((SharedItem<潴, 潴.DifferentialFormatCollection>)style).AddReference();
-								식.dxfStyle = style;
-								식.쳃();
+								rule.dxfStyle = style;
+								rule.쳃();
 								break;
 
 							case "colorScale":
-								식.ColorScaleSettings().뽔(쀉);
+								rule.ColorScaleSettings().뽔(element);
 								break;
 
 							case "dataBar":
-								식.DataBarSettings().쀉(쀉);
+								rule.DataBarSettings().쀉(element);
 								break;
 
 							case "iconSet":
-								식.IconSetSettings().쀉(쀉);
+								rule.IconSetSettings().쀉(element);
 								break;
 
 							case "extLst":
-								쀉.헴();
+								element.SkipElement();
 								break;
 
 							default:
-								((global::XmlPartReader)쀉).SkipIgnorable();
+								((global::XmlPartReader)element).SkipIgnorable();
 								break;
 						}
 						return;
 					}
-					쀉.헴();
+					element.SkipElement();
 				}
 			}
 

@@ -55,7 +55,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.sheet.readDrawing(this.element);
 					break;
 				case "legacyDrawing":
-					this.sheet.GetDrawingHost().LoadLegacyDrawing(this.element);
+					this.sheet.readLegacyDrawing(this.element);
 					break;
 				case "legacyDrawingHF":
 					this.element.SkipElement();
@@ -498,7 +498,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal void ReadElement()
 		{
 			if (element.LocalName() == "filterColumn")
-				sheet.autoFilter.LoadFilterColumn(element);
+				sheet.autoFilter.ReadFilterColumn(element);
 			else if (element.LocalName() == "sortState")
 				element.SkipElement();
 			else if (element.LocalName() == "extLst")
@@ -548,7 +548,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					using (part)
 					{
 						part.GetPackage().PushShapeRegistry(this.sheet);
-						ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.ReadDrawing(this.sheet.GetShapes(), part);
+						ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.ReadDrawing(this.sheet.GetChartDrawing(), part);
 					}
 				}
 			}
@@ -572,7 +572,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					using (part)
 					{
 						part.GetPackage().PushShapeRegistry(this.sheet);
-						ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Read(this.sheet.GetShapes(), part);
+						ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Read(this.sheet.GetChartDrawing(), part);
 					}
 					// The comments part is read only when objects are read, after the VML shapes
 					// have given the comment count.
@@ -596,7 +596,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				ㇱ part = this.element.OpenRelatedPart(relationshipId);
 				using (part)
 				{
-					ShapeFactory.ShapeImpl.ShapeCollection shapes = this.sheet.GetControlShapes();
+					ShapeFactory.ShapeImpl.ShapeCollection shapes = this.sheet.GetChartManager();
 					// The client is set on the shared context only for the duration of the load
 					// and is cleared afterwards.
 					part.GetPackage().PushShapeRegistry(shapes.GetOwner());
@@ -865,22 +865,25 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		Formats
 	}
 
+		/// <summary>
+		/// The options of a range copy, one bit per CopyRange flag parameter, in its order.
+		/// </summary>
 		[Flags]
 		internal enum ItemFlags
 	{
-		Values = 1,
-		Formulas = 2,
-		Formats = 4,
-		Comments = 8,
-		Validation = 16,
-		ConditionalFormats = 32,
-		Hyperlinks = 64,
-		Names = 128,
-		Shapes = 256,
-		RowHeights = 512,
-		ColumnWidths = 1024,
-		Outlines = 2048,
-		Protection = 4096
+		Formats = 1,
+		PasteFormats = 2,
+		MergeFormats = 4,
+		AdjustFormulas = 8,
+		Values = 16,
+		SkipBlanks = 32,
+		Transpose = 64,
+		MoveCells = 128,
+		ContextOption = 256,
+		CopyComments = 512,
+		CopyShapes = 1024,
+		SkipCellStore = 2048,
+		SkipConditionalFormats = 4096
 	}
 
 		/// <summary>

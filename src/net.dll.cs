@@ -942,7 +942,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					꼖 buffer = this.collection.뽔().ckb;
 					buffer.formulaBuffer.셳(value);
 					if (buffer.formulaBuffer.찎() == 0) {
-						buffer.턁().식(ref buffer.formulaBuffer);
+						buffer.GetLocale().식(ref buffer.formulaBuffer);
 					}
 
 					NumberFormat numberFormat = this.GetWorkbook().Ớ().뽔(buffer.formulaBuffer, false);
@@ -1071,7 +1071,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					grid = new AreaGrid(16383, 1048575);
 					grid.쎒(oldRange);
 					grid.쎒(newRange);
-					Worksheet.CellRange.뽔(sheet, grid).OnChanged(躐.삾);
+					Worksheet.CellRange.Create(sheet, grid).OnChanged(躐.삾);
 				}
 			}
 		}

@@ -27,7 +27,7 @@ internal partial class 壔
     internal static bool TryParseCode(霌 charInfo, ref EscapedNameBuffer text, ref 儍.쀉 code)
     {
         TextCursor lexer = new TextCursor(charInfo, text);
-        if (lexer.鳮(ref code))
+        if (lexer.TryParseComparison(ref code))
         {
             // On success, text is cut to the part the parser did not consume. The new length is
             // the old length minus the parser's remaining count.
@@ -137,16 +137,16 @@ internal partial class 壔
         if (length > 0)
         {
             char c = text.CharAt(start);
-            // A leading character that fails the first test is allowed only when allowLeadingDigit
-            // is set and it passes the ꆙ check. Otherwise quoting is required.
-            if (!霌.黌(c))
+            // A leading character that is no name start is allowed only when allowLeadingDigit
+            // is set and it is a digit. Otherwise quoting is required.
+            if (!霌.IsNameStart(c))
             {
-                if (!allowLeadingDigit || !霌.ꆙ(c))
+                if (!allowLeadingDigit || !霌.IsDigit(c))
                 {
                     return true;
                 }
             }
-            char c2 = charInfo.ꨀ(c);
+            char c2 = charInfo.ToUpper(c);
             // A lone C or R after mapping, or C or R followed by a number the checks below accept,
             // needs quoting. Otherwise it could be read as a reference in R1C1 style.
             if (c2 == 'C' || c2 == 'R')
@@ -155,11 +155,11 @@ internal partial class 壔
                 {
                     return true;
                 }
-                if (霌.ꆙ(text.CharAt(start + 1)))
+                if (霌.IsDigit(text.CharAt(start + 1)))
                 {
                     TextCursor lexer = new TextCursor(charInfo, text, start + 1, start + length);
                     int number;
-                    if (lexer.鳮(out number))
+                    if (lexer.TryReadInteger(out number))
                     {
                         // The parsed number is 1-based, and the check below takes a 0-based index.
                         // So R5 is tested as row index 4.
@@ -171,25 +171,25 @@ internal partial class 壔
                     }
                 }
             }
-            bool mayBeCellReference = TextCursor.龻(c);
-            // Every later character must pass the 鷝 test. mayBeCellReference tracks, character by
+            bool mayBeCellReference = TextCursor.IsAsciiLetter(c);
+            // Every later character must be a name character. mayBeCellReference tracks, character by
             // character, whether the text can still match an A1 reference shape.
             for (int j = 1; j < length; j++)
             {
                 char previous = c;
                 c = text.CharAt(start + j);
-                if (!霌.鷝(c))
+                if (!霌.IsNameChar(c))
                 {
                     return true;
                 }
-                mayBeCellReference = TextCursor.鳮(c, previous, mayBeCellReference);
+                mayBeCellReference = TextCursor.IsSameKind(c, previous, mayBeCellReference);
             }
             if (mayBeCellReference)
             {
                 TextCursor lexer2 = new TextCursor(charInfo, text, start, start + length);
                 // The A1 parse is tried only when the shape tracking still allows a reference.
                 // This avoids running a full parse for names that cannot match.
-                if (lexer2.鳮(0, 0, out CellReference _, ReferenceStyle.A1))
+                if (lexer2.TryParseCell(0, 0, out 龈 _, ReferenceStyle.A1))
                 {
                     return true;
                 }
@@ -283,31 +283,31 @@ internal partial class 壔
         {
             TextCursor lexer = new TextCursor(霌.툥, result.dnp);
             lexer.꾚();
-            // The parses are tried in order: plain number, then the forms that use state.eed(),
+            // The parses are tried in order: plain number, then the forms that use state.IsDate1904,
             // then a boolean. The first one that succeeds wins, so text that reads as a number is
             // never taken as a boolean.
-            if (lexer.鳮(ref result.dno, false, false) != TextCursor.MatchResult.ꠢ)
+            if (lexer.ParseNumber(ref result.dno, false, false) != TextCursor.NumberFlags.Invalid)
             {
                 result.MarkNumber();
                 return;
             }
             int num = 0;
-            if (lexer.鳮(ref result.dno, ref num, state.eed(), -1, false))
+            if (lexer.TryParseDateTime(ref result.dno, ref num, state.IsDate1904, -1, false))
             {
                 result.MarkNumber();
                 return;
             }
-            if (lexer.鳮(ref result.dno, state.eed()))
+            if (lexer.TryParseIsoDateTime(ref result.dno, state.IsDate1904))
             {
                 result.MarkNumber();
                 return;
             }
-            if (lexer.鳮(out bool flag))
+            if (lexer.TryParseBoolean(out bool flag))
             {
-                // A boolean is accepted only when nothing follows it apart from what 덖 skips.
+                // A boolean is accepted only when nothing follows it apart from spaces.
                 // Otherwise the value falls through to MarkText.
-                lexer.덖();
-                if (lexer.ꍷ())
+                lexer.SkipSpaces();
+                if (lexer.AtEnd)
                 {
                     result.SetValue(flag);
                     return;

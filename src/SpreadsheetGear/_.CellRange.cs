@@ -157,7 +157,7 @@ using SpreadsheetGear;
                             {
                                 // Finds the next run of visible rows at or after blockLast + 1 up
                                 // to dstLastRow; the loop ends when there are none left.
-                                if (!worksheet.쀉(blockLast + 1, dstLastRow, ref blockFirst, ref blockLast, false))
+                                if (!worksheet.NextVisibleRows(blockLast + 1, dstLastRow, ref blockFirst, ref blockLast, false))
                                     break;
                                 // Unless keepSourceRows is set, each visible block copies from the
                                 // same rows of the source, so the source row span moves with the
@@ -315,7 +315,7 @@ using SpreadsheetGear;
                         {
                             object value = dataRow[c];
                             if (!allText)
-                                sheet.뽔(firstRow + r, firstCol + c, value, out bool _, this);
+                                sheet.SetValue(firstRow + r, firstCol + c, value, out bool _, this);
                             else if (value != null)
                                 sheet.뽔(firstRow + r, firstCol + c, value.ToString());
                             else
@@ -399,7 +399,7 @@ using SpreadsheetGear;
             {
                 CheckAccess();
                 EnsureSingleArea();
-                worksheet.뽔(prepareKind);
+                worksheet.CheckProtection(prepareKind);
                 DeleteCells(direction);
                 OnChanged(躐.삾);
             }
@@ -475,7 +475,7 @@ using SpreadsheetGear;
                 List<GridRect> rangeList = new List<GridRect>();
                 int lastRow = area.MaxRow;
                 int firstRow = 0;
-                while (worksheet.쀉(ref blocks, lastRow, area.MinRow, ref firstRow, ref lastRow, false))
+                while (worksheet.PreviousVisibleRange(ref blocks, lastRow, area.MinRow, ref firstRow, ref lastRow, false))
                 {
                     rangeList.Add(new GridRect(firstRow, 0, lastRow, 16383));
                     // Working from the bottom up means that deleting the lower blocks first does
@@ -1075,7 +1075,7 @@ using SpreadsheetGear;
             {
                 CheckAccess();
                 EnsureSingleArea();
-                worksheet.뽔(prepareKind);
+                worksheet.CheckProtection(prepareKind);
                 bool fits;
                 GridRect range = area;
                 try
@@ -1092,7 +1092,7 @@ using SpreadsheetGear;
                             area.MaxColumn = range.MaxColumn;
                             // For example, inserting 3 columns checks that columns 16381..16383 of
                             // those rows are free.
-                            fits = worksheet.삾(area.MinRow, 16384 - area.ColumnCount, area.MaxRow, 16383);
+                            fits = worksheet.IsRangeEmpty(area.MinRow, 16384 - area.ColumnCount, area.MaxRow, 16383);
                             break;
                         case InsertShiftDirection.Down:
                             if (worksheet.autoFilterApplied)
@@ -1111,7 +1111,7 @@ using SpreadsheetGear;
                             area.MaxRow = lastRow;
                             // For example, inserting 5 rows checks that rows 1048571..1048575 of
                             // those columns are free.
-                            fits = worksheet.삾(1048576 - area.RowCount, area.MinColumn, 1048575, area.MaxColumn);
+                            fits = worksheet.IsRangeEmpty(1048576 - area.RowCount, area.MinColumn, 1048575, area.MaxColumn);
                             break;
                     }
                     if (!fits)

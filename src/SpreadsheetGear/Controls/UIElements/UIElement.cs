@@ -180,7 +180,7 @@ using System.Threading.Tasks;
       {
         this.items = UIList<TElement>.Empty;
         this.spareLists = new PooledStack<PooledList<TElement>>(null);
-        this.recycled.Init();
+        this.recycled.SetEmpty();
       }
 
       internal TElement this[int index]
@@ -230,7 +230,7 @@ using System.Threading.Tasks;
       /// </summary>
       internal void AcquireWithoutReset(TElement value) => ++this.count;
 
-      internal void RecycleWithoutReset(TElement value) => this.recycled.Add(value);
+      internal void RecycleWithoutReset(TElement value) => this.recycled.Push(value);
 
       internal void Recycle(RenderContext g, UIElementsMode mode)
       {
@@ -440,7 +440,7 @@ using System.Threading.Tasks;
         {
           int index = this.recycled.Count - 1;
           element = this.recycled[index];
-          this.recycled.Truncate(index);
+          this.recycled.Count = index;
         }
         else
         {
