@@ -1061,7 +1061,7 @@ internal abstract partial class AxisLayout
             /// </summary>
             private void EnsureValidScale(ref double A_0, ref double A_1, ref double A_2, ref double A_3, bool A_4)
             {
-                if (!global::MathUtil.얱(A_0) || !global::MathUtil.얱(A_1) || !global::MathUtil.얱(A_1 - A_0) || !global::MathUtil.얱(A_2) || !global::MathUtil.얱(A_3))
+                if (!global::MathUtil.IsNumber(A_0) || !global::MathUtil.IsNumber(A_1) || !global::MathUtil.IsNumber(A_1 - A_0) || !global::MathUtil.IsNumber(A_2) || !global::MathUtil.IsNumber(A_3))
                 {
                     A_0 = 0.0;
                     A_1 = 1.0;
@@ -1087,9 +1087,9 @@ internal abstract partial class AxisLayout
             private double NextMajor(double A_0)
             {
                 double next = A_0 + scaleMajor;
-                if (global::MathUtil.얱(next))
+                if (global::MathUtil.IsNumber(next))
                 {
-                    return global::MathUtil.뽔(next);
+                    return global::MathUtil.Normalize(next);
                 }
                 return A_0;
             }
@@ -1097,9 +1097,9 @@ internal abstract partial class AxisLayout
             private double NextMinor(double A_0)
             {
                 double next = A_0 + scaleMinor;
-                if (global::MathUtil.얱(next))
+                if (global::MathUtil.IsNumber(next))
                 {
-                    return global::MathUtil.뽔(next);
+                    return global::MathUtil.Normalize(next);
                 }
                 return A_0;
             }
@@ -1109,7 +1109,7 @@ internal abstract partial class AxisLayout
             /// </summary>
             private bool IsWithinScale(double A_0, bool A_1, bool A_2)
             {
-                A_0 = global::MathUtil.뽔(A_0);
+                A_0 = global::MathUtil.Normalize(A_0);
                 if (!A_1 || A_0 >= scaleMin)
                 {
                     if (A_2)
@@ -1345,10 +1345,10 @@ internal abstract partial class AxisLayout
                     {
                         max = maximumScale;
                     }
-                    scaleMin = global::MathUtil.뽔(min);
-                    scaleMax = global::MathUtil.뽔(max);
-                    scaleMajor = global::MathUtil.뽔(major);
-                    scaleMinor = global::MathUtil.뽔(minor);
+                    scaleMin = global::MathUtil.Normalize(min);
+                    scaleMax = global::MathUtil.Normalize(max);
+                    scaleMajor = global::MathUtil.Normalize(major);
+                    scaleMinor = global::MathUtil.Normalize(minor);
                     // When one bound is fixed, the automatic bound is measured back from it in
                     // whole major steps, plus one extra step if the data would otherwise be cut
                     // off.
@@ -1356,10 +1356,10 @@ internal abstract partial class AxisLayout
                     {
                         int count = (int)((scaleMax - scaleMin) / scaleMajor + 0.5);
                         count = System.Math.Max(count, 1);
-                        double adjustedMin = global::MathUtil.뽔(scaleMax - count * scaleMajor);
+                        double adjustedMin = global::MathUtil.Normalize(scaleMax - count * scaleMajor);
                         if (adjustedMin > dataMinimum)
                         {
-                            adjustedMin = global::MathUtil.뽔(scaleMax - (count + 1) * scaleMajor);
+                            adjustedMin = global::MathUtil.Normalize(scaleMax - (count + 1) * scaleMajor);
                         }
                         scaleMin = adjustedMin;
                     }
@@ -1367,10 +1367,10 @@ internal abstract partial class AxisLayout
                     {
                         int count = (int)((scaleMax - scaleMin) / scaleMajor + 0.5);
                         count = System.Math.Max(count, 1);
-                        double adjustedMax = global::MathUtil.뽔(scaleMin + count * scaleMajor);
+                        double adjustedMax = global::MathUtil.Normalize(scaleMin + count * scaleMajor);
                         if (adjustedMax < dataMaximum)
                         {
-                            adjustedMax = global::MathUtil.뽔(scaleMin + (count + 1) * scaleMajor);
+                            adjustedMax = global::MathUtil.Normalize(scaleMin + (count + 1) * scaleMajor);
                         }
                         scaleMax = adjustedMax;
                     }
@@ -1383,9 +1383,9 @@ internal abstract partial class AxisLayout
                         double margin = System.Math.Abs(scaleMax * 0.0017);
                         double lower = scaleMin - margin;
                         double upper = scaleMax + margin;
-                        scaleMajor = global::MathUtil.뽔(System.Math.Abs(upper - lower));
+                        scaleMajor = global::MathUtil.Normalize(System.Math.Abs(upper - lower));
                         scaleMinor = scaleMajor;
-                        scaleMin = global::MathUtil.뽔(scaleMin - scaleMajor / 2.0);
+                        scaleMin = global::MathUtil.Normalize(scaleMin - scaleMajor / 2.0);
                         scaleMax = NextMajor(scaleMin);
                     }
                     EnsureValidScale(ref scaleMin, ref scaleMax, ref scaleMajor, ref scaleMinor, false);
@@ -1449,7 +1449,7 @@ internal abstract partial class AxisLayout
                     double span = scaleMax - scaleMin;
                     if (span / A_0 + 0.5 > 500.0)
                     {
-                        A_0 = global::MathUtil.뽔(span / 500.0);
+                        A_0 = global::MathUtil.Normalize(span / 500.0);
                     }
                 }
             }
@@ -1560,9 +1560,9 @@ internal abstract partial class AxisLayout
                         double padded = (dataMaximum - max + span * paddingRatio) * factor;
                         max = ToScaleValue(padded);
                     }
-                    scaleMin = global::MathUtil.뽔(min);
-                    scaleMax = global::MathUtil.뽔(max);
-                    scaleMajor = global::MathUtil.뽔(major);
+                    scaleMin = global::MathUtil.Normalize(min);
+                    scaleMax = global::MathUtil.Normalize(max);
+                    scaleMajor = global::MathUtil.Normalize(major);
                     // An empty or inverted range resets to exponents 0 to 1.
                     if (scaleMin >= scaleMax)
                     {
@@ -1580,7 +1580,7 @@ internal abstract partial class AxisLayout
                         minor = System.Math.Max(minorUnit, logBase);
                         minor = ToScaleValue(minor);
                     }
-                    scaleMinor = global::MathUtil.뽔(minor);
+                    scaleMinor = global::MathUtil.Normalize(minor);
                     EnsureValidScale(ref scaleMin, ref scaleMax, ref scaleMajor, ref scaleMinor, true);
                     BuildTickValues();
                     BuildMinorValues();
@@ -1617,7 +1617,7 @@ internal abstract partial class AxisLayout
                         int lastIndex = tickValues.쓼() - 1;
                         double minorSize = FromScaleValue(scaleMinor);
                         double majorSize = FromScaleValue(scaleMajor);
-                        double step = global::MathUtil.뽔(minorSize / majorSize);
+                        double step = global::MathUtil.Normalize(minorSize / majorSize);
                         for (int i = 0; i < lastIndex; i++)
                         {
                             double tick = tickValues.셳(i).종();
@@ -1626,7 +1626,7 @@ internal abstract partial class AxisLayout
                             int steps = (int)logBase;
                             for (int j = 1; j <= steps; j++)
                             {
-                                double value = global::MathUtil.뽔(start + ToScaleValue(step * j));
+                                double value = global::MathUtil.Normalize(start + ToScaleValue(step * j));
                                 if (value >= tick && value <= scaleMax)
                                 {
                                     AddMinorValue(value);

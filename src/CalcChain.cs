@@ -1349,7 +1349,7 @@ internal class CalcChain
 				{
 					if ((oldState & 壔.NodeFlags.종) == 0)
 					{
-						formula = engine.셳((壔.Formula2)new 壔.弱(formula));
+						formula = engine.InternAlways((壔.Formula2)new 壔.弱(formula));
 					}
 					else
 					{

@@ -880,7 +880,7 @@ internal sealed partial class CalcEngine : 鲴 {
     }
 
     internal bool HasExternalLinks() {
-      return Engine.HasLinks();
+      return Engine.IsCancelRequested();
     }
 
     internal bool IsDate() {
@@ -893,6 +893,16 @@ internal sealed partial class CalcEngine : 鲴 {
 
     internal bool IsSuccess() {
       return lastError == SpreadsheetGear.ValueError.None;
+    }
+
+    /// <summary>Clears the error, so that a later evaluation starts with none.</summary>
+    internal void ResetStatus() {
+      lastError = SpreadsheetGear.ValueError.None;
+    }
+
+    /// <summary>Reports an error (匬.SetError); as with Error, only the first is kept.</summary>
+    internal void 삾(SpreadsheetGear.ValueError error) {
+      Error = error;
     }
 
     internal 霌 ReferenceContext {
@@ -910,7 +920,7 @@ internal sealed partial class CalcEngine : 鲴 {
     }
 
     internal double TodaySerial() {
-      return Engine.GetToday();
+      return Engine.GetMaxChange();
     }
 
     /// <summary>

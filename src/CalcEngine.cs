@@ -123,7 +123,7 @@ internal sealed partial class CalcEngine : 鲴
 	[SpecialName]
 	internal bool IsCancelled()
 	{
-		return Host.IsCancelled();
+		return Host.IsCancelRequested();
 	}
 	internal bool CalculateRoot(ref CalcContext context)
 	{
@@ -590,7 +590,7 @@ internal sealed partial class CalcEngine : 鲴
 			{
 				recalcDepth = 1;
 				ResetCounters();
-				Host.ResetVersions();
+				Host.ResetGenerations();
 			}
 		}
 	}

@@ -49,6 +49,12 @@ internal struct 龈
 		this.column = column;
 	}
 
+	/// <summary>Whether this is the cell at row, column.</summary>
+	internal bool 삾(int row, int column)
+	{
+		return this.row == row && this.column == column;
+	}
+
 	/// <summary>Moves the reference by rowOffset rows and columnOffset columns.</summary>
 	internal void 쀉(int rowOffset, int columnOffset)
 	{

@@ -295,7 +295,7 @@ internal partial class CellColumn {
 		}
 
 		internal 壔.Formula2 GetFormula(ChainLink[] links) {
-			return links[Cell.CellIndex].GetFormula();
+			return links[Cell.CellIndex].퉫();
 		}
 
 		internal 壔.Formula2 ToFormula(CellColumn store, 坪 workbook) {
@@ -558,7 +558,7 @@ internal partial class CellColumn {
 					int link = cells[DataOffset + i].CellIndex;
 					ChainLink[] links = store.ChainLinks();
 					i += links[link].End - links[link].Start;
-					links[link].ShiftForward(delta);
+					links[link].쪤(delta);
 				}
 			}
 		}
@@ -796,7 +796,7 @@ internal partial class CellColumn {
 						int link = cells[DataOffset + i].CellIndex;
 						// Each chain is shifted once, then the loop skips over its remaining
 						// cells.
-						store.ChainLinks()[link].ShiftBackward(count);
+						store.ChainLinks()[link].쭙(count);
 						i += store.ChainLinks()[link].End - store.ChainLinks()[link].Start;
 					}
 				}

@@ -342,7 +342,7 @@ internal class ChartAxisGroup
                     // the maximum.
                     if (visible && index == AxisType.Category && group == SpreadsheetGear.Charts.AxisGroup.Secondary)
                     {
-                        axis.GetCrossingAxis().GetScale().SetCrosses(AxisCrosses.Maximum);
+                        axis.GetCrossingAxis().GetOptions().SetCrosses(AxisCrosses.Maximum);
                     }
 
                     OnChanged(ChangeFlags.Axes, ChangeScope.All);
@@ -502,7 +502,7 @@ internal class ChartAxisGroup
 
             for (int j = 0; j < _groups.쓼(); ++j)
             {
-                _groups.셳(j).GetAxis(AxisType.Category).GetScale().SetBetweenCategories(betweenCategories);
+                _groups.셳(j).GetAxis(AxisType.Category).GetOptions().SetAxisBetweenCategories(betweenCategories);
             }
 
             GetGroup(groupIndex).ApplyChartType(chartType);
@@ -629,11 +629,11 @@ internal class ChartAxisGroup
             switch (scaleKind)
             {
                 case AxisScaleKind.Category:
-                    axis.GetScale().SetCategoryType(CategoryType.CategoryScale);
+                    axis.GetOptions().SetCategoryType(CategoryType.CategoryScale);
                     break;
 
                 case AxisScaleKind.Time:
-                    axis.GetScale().SetCategoryType(CategoryType.TimeScale);
+                    axis.GetOptions().SetCategoryType(CategoryType.TimeScale);
                     break;
 
                 case AxisScaleKind.Value:

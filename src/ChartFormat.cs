@@ -1182,7 +1182,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 				if (a == 瑬.삾)
 				{
 					source.GetFillColorDefaults(out SpreadsheetGear.Color A_, out 酩 A_2);
-					base.뽔(A_, A_2);
+					base.SetLegacyFill(A_, A_2);
 					fillAutomatic = false;
 				}
 			}
@@ -1222,7 +1222,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 				if (a == 甡.삾)
 				{
 					source.GetLineColorDefaults(out SpreadsheetGear.Color A_, out 謌 A_2, out 证 A_3);
-					base.뽔(A_, A_2, A_3);
+					base.SetLegacyLine(A_, A_2, A_3);
 					lineAutomatic = false;
 				}
 			}

@@ -837,7 +837,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 
 	internal bool HasValueCategoryAxis()
 	{
-		return GetCategoryAxis().GetOptions().IsValueAxis();
+		return GetCategoryAxis().GetOptions().IsValueScale();
 	}
 
 	internal bool AreBlanksZero()
@@ -1524,7 +1524,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			}
 			ChartAxis.AxisOptions options = GetCategoryAxis().GetOptions();
 			// Categories follow a log scale only when the category axis is a value axis.
-			if (options.IsValueAxis() && options.GetScaleType() == ScaleType.Logarithmic)
+			if (options.IsValueScale() && options.GetScaleType() == ScaleType.Logarithmic)
 			{
 				readFlags |= DataReadFlags.Logarithmic;
 			}

@@ -254,7 +254,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         RenderContext context = pass.Renderer;
         坪 workbook = pass.DataIsEmpty();
         // Captured here and set back at the end of layout.
-        Calculation calculation = workbook.workbookSet.GetCalculation();
+        Calculation calculation = workbook.workbookSet.SuspendCalculation();
         PendingChanges dirty = pass.GetDirtyState();
         沥 chart = ChartInternal;
         if (pass.IsAttached())
@@ -489,7 +489,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 dirty.Clear(ChangeFlags.Shapes);
         }
         chart.EndLayout();
-        workbook.workbookSet.SetCalculation(calculation);
+        workbook.workbookSet.RestoreCalculation(calculation);
     }
 
     /// <summary>
@@ -667,7 +667,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// <summary>
     /// No shape is ever hidden in a chart.
     /// </summary>
-    bool IViewHost.IsHidden(IShape shape) => false;
+    bool IViewHost.IsVisible(IShape shape) => false;
 
     ShapeSelection2 IViewHost.GetSelection() => Container.GetSelection();
 
@@ -679,7 +679,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     ChangeFlags IViewHost.GetChanges() => Dirty.GetChangeFlags();
 
-    void IViewHost.Commit(bool value)
+    void IViewHost.SetSuspended(bool value)
     {
         坪 workbook = Container.GetWorkbookContext();
         // EndEdit runs even if committing the shapes throws.
@@ -693,9 +693,9 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         }
     }
 
-    bool IViewHost.IsPrintable(IShape shape) => shape.PrintObject;
+    bool IViewHost.IsSelected(IShape shape) => shape.PrintObject;
 
-    void IViewHost.EndEdit() => Container.EndEdit();
+    void IViewHost.Refresh() => Container.EndEdit();
 
     void IShapeChangeSink.OnShapeChanged(坪 workbook, IShape shape, GridRect range)
     {

@@ -1279,7 +1279,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             if (seriesData == null)
             {
                 seriesData = new SeriesData(chart);
-                ChartGroup group = groups.GetGroup(groupIndex);
+                ChartGroup group = groups.GetList().셳(groupIndex);
                 ChartGroupType plotKind = group.GetPlotKind();
                 if (plotKind == ChartGroupType.BopPop || plotKind == ChartGroupType.Pie)
                 {
@@ -3120,7 +3120,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     Worksheet context = GetChart().쾗();
                     if (value)
                     {
-                        EnsureLabels(LabelDefaultKind.Basic).SetVisible(true);
+                        EnsureLabels(DataLabelScope.Series).SetVisible(true);
                     }
                     else
                     {
@@ -3293,7 +3293,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             format = cache.GetNumberFormat(index);
                         }
                     }
-                    return GetChart().FormatValue(value, format).ToString();
+                    return GetChart().뽔(value, format).ToString();
                 }
 
                 ChartLegend.akv ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetEntryOptions(int index)
@@ -3801,7 +3801,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 internal string BuildLabelText(DataLabelFormat format, int index, out SpreadsheetGear.Color color)
                 {
                     沥 chart = GetChart();
-                    EscapedNameBuffer buffer = chart.GetWorkbookState().NameBuffer;
+                    EscapedNameBuffer buffer = chart.큌().addressBuffer;
                     buffer.SetLength(0);
                     NumberFormat numberFormat = format.Series.GetNumberFormat();
                     color = SpreadsheetGear.Colors.Empty;
@@ -3892,15 +3892,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return point;
                 }
 
-                internal SeriesData.DataPoint.DataPointCollection.CollectionDataLabels EnsureLabels(LabelDefaultKind kind)
+                internal SeriesData.DataPoint.DataPointCollection.CollectionDataLabels EnsureLabels(DataLabelScope kind)
                 {
                     if (labels == null)
                     {
                         DataLabelFormat format = new DataLabelFormat(GetChart());
                         labels = new SeriesData.DataPoint.DataPointCollection.CollectionDataLabels(this, format);
-                        DataLabelFormat defaults = GetChartGroup().GetDefaultLabelFormat(kind);
+                        DataLabelFormat defaults = GetChartGroup().GetLabels(kind);
                         format.CopyFrom(defaults, null);
-                        format.SetLinkedToGroup(false);
+                        format.SetSourceLinked(false);
                     }
                     return labels;
                 }
@@ -4184,14 +4184,14 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         bool showValue = (flags & PendingLabelFlags.Value) != 0;
                         if (showBubbleSize | showPercentage | showValue | showCategory)
                         {
-                            LabelDefaultKind kind;
+                            DataLabelScope kind;
                             if (showCategory)
                             {
-                                kind = LabelDefaultKind.Full;
+                                kind = DataLabelScope.Group;
                             }
                             else
                             {
-                                kind = LabelDefaultKind.Basic;
+                                kind = DataLabelScope.Series;
                             }
                             DataLabelFormat format = EnsureLabels(kind).얱();
                             format.ShowBubbleSize = showBubbleSize;
@@ -4443,7 +4443,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 reader.SkipElement();
                                 return;
                             default:
-                                LabelDefaultKind kind = LabelDefaultKind.Basic;
+                                DataLabelScope kind = DataLabelScope.Series;
                                 points.EnsureLabels(kind).ReadDataLabel(reader, info);
                                 return;
                         }

@@ -4,7 +4,7 @@ using SpreadsheetGear.Advanced.Cells;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
 
-internal class ChartSheetImpl : 戅, IChartSheet, ISheet, IPrintable, IFactoryChild, IChartSheetWindowInfos
+internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFactoryChild, IChartSheetWindowInfos
 {
 	/// <summary>
 	/// View of one window's settings for a chart sheet; every member forwards to the window state
@@ -168,7 +168,7 @@ internal class ChartSheetImpl : 戅, IChartSheet, ISheet, IPrintable, IFactoryCh
 	{
 		get
 		{
-			return base.뽔().get_WindowInfos().Count;
+			return base.뽔().WindowInfos.Count;
 		}
 	}
 
@@ -186,7 +186,7 @@ internal class ChartSheetImpl : 戅, IChartSheet, ISheet, IPrintable, IFactoryCh
 		{
 			base.뽔().cjl();
 			// The index is checked against the current window count, after the call just above.
-			bool flag = index < 0 || index >= base.뽔().get_WindowInfos().Count;
+			bool flag = index < 0 || index >= base.뽔().WindowInfos.Count;
 			if (flag)
 			{
 				throw new IndexOutOfRangeException("Invalid IChartSheetWindowInfo index.");

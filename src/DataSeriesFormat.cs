@@ -349,11 +349,11 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
     internal void ApplyLineAndMarkers(bool markers, bool smooth, MarkerStyle markerStyle)
     {
         if (markers)
-            _format.뽔(true);
+            _format.SetLineAutomatic(true);
         else
         {
             _format.SetLineWeight(2.25);
-            _format.왦();
+            _format.SetNoLine();
         }
         _smooth.SetSmooth(smooth);
         _marker.ApplyDefault(markerStyle);
@@ -854,8 +854,8 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         /// </summary>
         internal void ApplyDefault(MarkerStyle value)
         {
-            _shapeProperties.쀉(true);
-            _shapeProperties.뽔(true);
+            _shapeProperties.SetFillAutomatic(true);
+            _shapeProperties.SetLineAutomatic(true);
             this.SetStyle(value, false);
             _size = (value == MarkerStyle.Dot) ? (short)60 : (short)140;
         }
@@ -921,7 +921,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             this.Prepare();
 
             bool writeSymbol = (writeSize || !_isAutoMarker);
-            bool writeSpPr = _shapeProperties.삾(false);
+            bool writeSpPr = _shapeProperties.HasExplicitFormat(false);
 
             if (writeSymbol || writeSpPr)
             {
@@ -998,8 +998,8 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             else
             {
                 _automatic = 迿.뽔;
-                _shapeProperties.쀉(false);
-                _shapeProperties.뽔(false);
+                _shapeProperties.SetFillAutomatic(false);
+                _shapeProperties.SetLineAutomatic(false);
 
                 Color foreground = ((BiffStreamBase)reader).ReadColor();
                 Color background = ((BiffStreamBase)reader).ReadColor();
@@ -1007,8 +1007,8 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
                 謌 pattern = autoData ? 謌.식 : 謌.뽔;
                 酩 availability = invertIfNegative ? 酩.뽔 : 酩.쀉;
 
-                ((ShapeProperty.ShapePropertyList)_shapeProperties).뽔(foreground, pattern, 证.뽔);
-                _shapeProperties.뽔(background, availability);
+                ((ShapeProperty.ShapePropertyList)_shapeProperties).SetLegacyLine(foreground, pattern, 证.뽔);
+                _shapeProperties.SetLegacyFill(background, availability);
             }
             _size = (short)((BiffStreamBase)reader).ReadUInt32();
         }
@@ -1027,9 +1027,9 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             int backIndex = 77;
             謌 pattern = 謌.뽔;
             证 compound = 证.뽔;
-            _shapeProperties.뽔(ref foreground, ref foreIndex, ref pattern, ref compound);
+            _shapeProperties.GetLegacyLine(ref foreground, ref foreIndex, ref pattern, ref compound);
             bool invertIfNegative, autoData;
-            _shapeProperties.뽔(ref background, ref backIndex, out invertIfNegative);
+            _shapeProperties.GetLegacyFill(ref background, ref backIndex, out invertIfNegative);
             autoData = (pattern == 謌.식);
 
             int foreColor = foreground.ToArgb();
@@ -1071,11 +1071,11 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         {
             short result;
             ChartFormat proposedMarkerSize = this.GetSeriesFormat();
-            if (proposedMarkerSize.쾗())
+            if (proposedMarkerSize.IsLineAutomatic())
                 result = 140;
             else
             {
-                int points = (int)(proposedMarkerSize.쭙() * 2D) + 3;
+                int points = (int)(proposedMarkerSize.GetLineWeight() * 2D) + 3;
                 result = (short)(points * 20);
             }
             return result;
@@ -1199,7 +1199,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
                         _markerStyle = this.GetAutomaticStyle();
                         // In the loaded case the size falls back to 100 (5 points) instead of the
                         // derived size when the series format reports 컢().
-                        if (this.GetSeriesFormat().컢())
+                        if (this.GetSeriesFormat().IsNoLine())
                             _size = 100;
                         else
                             _size = this.GetAutomaticSize();
@@ -1212,7 +1212,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         private void Prepare()
         {
             this.Update();
-            _shapeProperties.얱();
+            _shapeProperties.EnsureFormats();
         }
 
         internal MarkerState(DataSeriesFormat dataSeries)

@@ -851,7 +851,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(this.큌(), reader.GetWorkbookDrawing());
+				ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(this.GetChartManager(), reader.GetWorkbookDrawing());
 				continue;
 			case 103:
 				if (reader.CurrentRecordType != FeatureHeaderRecord)
@@ -1318,7 +1318,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			cellStore.뽔();
 		}
-		this.㵁();
+		this.UpdateAutoFilterApplied();
 		if (calcSettings != null)
 		{
 			ckb.SetCalcSettings(calcSettings);

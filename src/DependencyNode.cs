@@ -806,7 +806,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 return new 壔.堟(left, right, constant);
             }
 
-            return new 壔.坪(left, right, constant);
+            return new 壔.ConstantPlusNode(left, right, constant);
         }
 
         return new 壔.嘀(left, right);

@@ -16,7 +16,7 @@ internal abstract class Element
 	private readonly DataLabel.DataLabelCollection dataLabels;
 	private ErrorBars.ErrorBarCollection errorBars;
 	private SeriesLine.SeriesLineCollection seriesLines;
-	private 沥.SeriesModel model;
+	private ChartLayout.DataSeries model;
 
 	/// <summary>
 	/// Renders calculated values.
@@ -42,7 +42,7 @@ internal abstract class Element
 
 	internal ChartRenderer ChartRenderer { get { return this.Layout.ChartRenderer; } }
 
-	internal 沥.SeriesLayout SeriesLayout { get { return collection.SeriesLayout; } }
+	internal ChartLayout.SeriesLayout SeriesLayout { get { return collection.SeriesLayout; } }
 
 	internal ChartSeries2.SeriesData SeriesData { get { return this.Series.Data; } }
 
@@ -64,7 +64,7 @@ internal abstract class Element
 
 	internal ChartSeries2 Series { get { return this.Model.Series; } }
 
-	internal 沥.SeriesModel Model { get { return model; } }
+	internal ChartLayout.DataSeries Model { get { return model; } }
 
 	internal SeriesLine.SeriesLineCollection SeriesLines { get { return seriesLines; } }
 
@@ -81,7 +81,7 @@ internal abstract class Element
 		return category;
 	}
 
-	private void Initialize(沥.SeriesModel model)
+	private void Initialize(ChartLayout.DataSeries model)
 	{
 		this.model = model;
 		if (model.HasErrorBars)
@@ -663,7 +663,7 @@ internal abstract class Element
 			{
 				ChartGroup group = this.ChartGroup;
 				RenderDevice converter = par.DataIsEmpty;
-				沥.SeriesLayout layout = this.SeriesLayout;
+				ChartLayout.SeriesLayout layout = this.SeriesLayout;
 				AxisLayout categoryAxis = par.GetAxis(AxisType.Category);
 				AxisLayout valueAxis = par.GetAxis(AxisType.Value);
 				ChartSeries2 series = this.Series;
@@ -1377,7 +1377,7 @@ internal abstract class Element
 
 		internal ChartGroupType GroupType { get { return this.GroupData.GroupType; } }
 
-		internal 沥.SeriesLayout SeriesLayout { get { return this.GroupData.SeriesLayout; } }
+		internal ChartLayout.SeriesLayout SeriesLayout { get { return this.GroupData.SeriesLayout; } }
 
 		internal int Count { get { return items.쓼(); } }
 
@@ -1403,11 +1403,11 @@ internal abstract class Element
 			{
 				firstSeriesOnly = true;
 			}
-			沥.SeriesModel.DataSeriesList seriesList = this.SeriesLayout.Series;
-			int count = seriesList.Count;
+			ChartLayout.DataSeries.DataSeriesList seriesList = this.SeriesLayout.GetSeriesList();
+			int count = seriesList.GetCount();
 			for (int i = 0; i < count; i++)
 			{
-				沥.SeriesModel seriesModel = seriesList.Get(i);
+				ChartLayout.DataSeries seriesModel = seriesList[i];
 				Element element = this.GroupData.CreateRenderer();
 				element.Initialize(seriesModel);
 				// The group-wide flags are true if any series has error bars on that layer.
@@ -1655,7 +1655,7 @@ internal abstract class Element
 	{
 		private readonly ErrorBarCollection owner;
 		private readonly IntBounds.BoundsList bounds;
-		private 沥.SeriesModel.ErrorBarSet errorBarSet;
+		private ChartLayout.DataSeries.ErrorBarSet errorBarSet;
 		private 㤈 layer;
 		private bool vertical;
 		private bool horizontalChart;
@@ -1674,14 +1674,14 @@ internal abstract class Element
 
 		internal 㤈 Layer { get { return layer; } }
 
-		private ChartSeries2.ErrorBar2 ErrorBar { get { return errorBarSet.ErrorBar; } }
+		private ChartSeries2.ErrorBar2 ErrorBar { get { return errorBarSet.GetErrorBar(); } }
 
 		private Element Owner { get { return owner.Owner; } }
 
-		private void Initialize(沥.SeriesModel.ErrorBarSet errorBarSet)
+		private void Initialize(ChartLayout.DataSeries.ErrorBarSet errorBarSet)
 		{
 			this.errorBarSet = errorBarSet;
-			ErrorBarKind kind = errorBarSet.ErrorBar.Kind;
+			ErrorBarKind kind = errorBarSet.GetErrorBar().Kind;
 			// Other kinds leave vertical at false.
 			if (kind == ErrorBarKind.Horizontal || kind == ErrorBarKind.HorizontalBoth)
 			{
@@ -1795,7 +1795,7 @@ internal abstract class Element
 
 			internal 咖<ErrorBars> Items { get { return items; } }
 
-			internal 沥.SeriesModel Model { get { return owner.Model; } }
+			internal ChartLayout.DataSeries Model { get { return owner.Model; } }
 
 			internal Element Owner { get { return owner; } }
 
@@ -1806,11 +1806,11 @@ internal abstract class Element
 			internal void Build()
 			{
 				hasErrorBarLayer = hasVerticalErrorBarLayer = false;
-				沥.SeriesModel.ErrorBarSet.ErrorBarList list = this.Model.ErrorBars;
+				ChartLayout.DataSeries.ErrorBarSet.ErrorBarList list = this.Model.ErrorBars;
 				int count = list.쓼();
 				for (int i = 0; i < count; i++)
 				{
-					沥.SeriesModel.ErrorBarSet errorBarSet = list.셳(i);
+					ChartLayout.DataSeries.ErrorBarSet errorBarSet = list.셳(i);
 					ErrorBars errorBars = new ErrorBars(this);
 					errorBars.Initialize(errorBarSet);
 					switch (errorBars.Layer)
@@ -1858,7 +1858,7 @@ internal abstract class Element
 	internal class SeriesLine
 	{
 		private readonly SeriesLineCollection owner;
-		private 沥.SeriesModel.TrendlineModel model;
+		private ChartLayout.DataSeries.TrendlineModel model;
 		private SeriesLineLabel label;
 		private AxisLayout categoryAxis;
 		private AxisLayout valueAxis;
@@ -1883,7 +1883,7 @@ internal abstract class Element
 
 		private ChartSeries2.Trendline Trendline { get { return this.Model.Trendline; } }
 
-		private 沥.SeriesModel.TrendlineModel Model { get { return model; } }
+		private ChartLayout.DataSeries.TrendlineModel Model { get { return model; } }
 
 		/// <summary>
 		/// Curve x and y must be numbers and valid on their axes; otherwise this returns false with
@@ -1917,7 +1917,7 @@ internal abstract class Element
 			return false;
 		}
 
-		private void Initialize(沥.SeriesModel.TrendlineModel model)
+		private void Initialize(ChartLayout.DataSeries.TrendlineModel model)
 		{
 			this.model = model;
 		}
@@ -2137,16 +2137,16 @@ internal abstract class Element
 
 			internal int Count { get { return items.쓼(); } }
 
-			internal 沥.SeriesModel Model { get { return owner.Model; } }
+			internal ChartLayout.DataSeries Model { get { return owner.Model; } }
 
 			internal Element Owner { get { return owner; } }
 
 			internal void Build()
 			{
-				沥.SeriesModel.TrendlineModel.TrendlineList list = this.Model.Trendlines;
+				ChartLayout.DataSeries.TrendlineModel.TrendlineList list = this.Model.Trendlines;
 				for (int count = list.쓼(), i = 0; i < count; i++)
 				{
-					沥.SeriesModel.TrendlineModel trendlineModel = list.셳(i);
+					ChartLayout.DataSeries.TrendlineModel trendlineModel = list.셳(i);
 					// Only visible trend lines get a SeriesLine.
 					if (trendlineModel.IsVisible)
 					{

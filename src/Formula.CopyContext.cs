@@ -24,7 +24,7 @@ internal partial class 壔
 				name = 쐲(name, true);
 				Worksheet owner = name.힡();
 				int index = ((owner != null) ? owner.Index : -1);
-				area = ckl.cel().쐲(name.千(), null, null, false, area.죜());
+				area = ckl.GetPivotCachesInternal().쐲(name.千(), null, null, false, area.죜());
 				얱().eek.쐲(area);
 				// A name resolved in another workbook cannot be referenced directly, so it becomes
 				// an external-name entry and the local name is cleared.
@@ -74,7 +74,7 @@ internal partial class 壔
 						}
 						if (sheet != null)
 						{
-							area = ckl.cel().쐲(ckl, sheet, sheet, false, false);
+							area = ckl.GetPivotCachesInternal().쐲(ckl, sheet, sheet, false, false);
 							얱().eek.쐲(area);
 						}
 					}
@@ -303,7 +303,7 @@ internal partial class 壔
 		internal override 䰚 牛(䰚 A_0)
 		{
 			坪 ckl = targetSheet.ckd;
-			䰚.uj uj = (extraOption ? ckl.ᦽ() : ckl.cel());
+			䰚.uj uj = (extraOption ? ckl.ᦽ() : ckl.GetPivotCachesInternal());
 			sg_뛃 cby = ckl.cby;
 			쮈 source = A_0.즣();
 			쮈.xq first = A_0.쩪();

@@ -321,4 +321,47 @@ internal partial class 壔
 			return CloneFixedArity(context);
 		}
 	}
+
+	/// <summary>
+	/// A function of no arguments whose value changes from one calculation to the next (NOW, TODAY,
+	/// RAND): its node is marked volatile (NodeFlags.삾, one of the bits Formula2.IsVolatile tests).
+	/// </summary>
+	internal abstract class VolatileFunction : 窤
+	{
+		internal VolatileFunction(儍.쀉 kind)
+			: base(kind, (NodeFlags)16512 | NodeFlags.삾, 0, 0)
+		{
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return this;
+		}
+	}
+
+	/// <summary>NOW (74): the date and time serial of the calculation's clock.</summary>
+	internal sealed class NowFunction : VolatileFunction
+	{
+		internal NowFunction(儍.쀉 kind) : base(kind) { }
+		internal override int 蓩() { return 74; }
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, state.DateSerial); }
+	}
+
+	/// <summary>TODAY (221): the date serial of the calculation's clock, without the time.</summary>
+	internal sealed class TodayFunction : VolatileFunction
+	{
+		internal TodayFunction(儍.쀉 kind) : base(kind) { }
+		internal override int 蓩() { return 221; }
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, Math.Floor(state.DateSerial)); }
+	}
+
+	/// <summary>RAND (63): a number at least 0 and less than 1.</summary>
+	internal sealed class RandFunction : VolatileFunction
+	{
+		private static readonly Random random = new Random();
+
+		internal RandFunction(儍.쀉 kind) : base(kind) { }
+		internal override int 蓩() { return 63; }
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, random.NextDouble()); }
+	}
 }

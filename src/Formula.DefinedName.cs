@@ -276,7 +276,7 @@ internal partial class 壔
 			if (index >= 0)
 			{
 				dro |= Flags.BuiltIn;
-				drq.Assign(ref this.GetWorkbook().GetStrings().BuiltInNames[index]);
+				drq.Assign(ref this.GetWorkbook().GetWorkbookSetCulture().BuiltInNames[index]);
 				return;
 			}
 			dro &= ~Flags.BuiltIn;
@@ -1175,7 +1175,7 @@ internal partial class 壔
 				bool visible;
 				if (length == 1)
 				{
-					int index = this.GetWorkbook().GetStrings().IndexOfBuiltIn(ref name.drq);
+					int index = this.GetWorkbook().GetWorkbookSetCulture().IndexOfBuiltIn(ref name.drq);
 					if (index >= 0)
 					{
 						name.SetBuiltInIndex(index);

@@ -87,6 +87,37 @@ internal partial class 壔
 			state.PopSlot();
 		}
 
+		/// <summary>
+		/// Hands the node's value to the function that collects values (state.Stats.CurrentFunction):
+		/// a number to PostProcess, a logical to AddBool, other non-empty values to PostProcess(state);
+		/// an error becomes the state's error. A reference gives its cells' values instead.
+		/// </summary>
+		internal virtual void CollectValues(ref CalcEngine.CalcContext state)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			Calc(ref state, value);
+			Formula2 function = state.Stats.CurrentFunction;
+			switch (value.GetKind())
+			{
+			case 匱.쀉:
+				function.PostProcess(ref state, value.GetNumber());
+				break;
+			case 匱.셳:
+				function.AddBool(ref state, value.줺());
+				break;
+			case 匱.숨:
+				state.Error = value.큌();
+				break;
+			case 匱.뽔:
+				break;
+			default:
+				function.PostProcess(ref state);
+				break;
+			}
+			state.PopSlot();
+		}
+
 		/// <summary>True for a number constant, which the compiler folds into the node it builds.</summary>
 		internal bool IsConstant()
 		{

@@ -35,7 +35,7 @@ internal partial class 壔
 			internal 壔.䭥 뽔(int A_0, TextCursor A_1)
 			{
 				壔.䭥 A_2 = this.TakeSpare();
-				A_1.엀(ref A_2.dht);
+				A_1.CopyTo(ref A_2.dht);
 				A_2.dhu = A_0;
 				// First try the name scoped to the given sheet, then fall back to the unscoped
 				// (-1) entry. The probe item is released afterwards in either case.
@@ -108,10 +108,10 @@ internal partial class 壔
 				if (!this.dhz.쬱())
 				{
 					TextCursor parser = new TextCursor(this.GetWorkbookSet().ⱥ(), item.dht);
-					sg_ꟾ reference;
+					龈 reference;
 					// A name that reads as an A1 reference would be confused with a cell address.
 					// A '_' is put at index 0 to prevent this.
-					if (parser.쐲(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))
+					if (parser.TryParseCell(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))
 					{
 						item.dht.쀉(0, '_');
 					}
@@ -251,7 +251,7 @@ internal partial class 壔
 				}
 				else
 				{
-					A_1.엀(ref item.dht);
+					A_1.CopyTo(ref item.dht);
 				}
 				item.쐲(A_0, A_3, A_5, null);
 				item = this.Intern(item);
@@ -721,8 +721,8 @@ internal partial class 壔
 			{
 				TextCursor parser = new TextCursor(ui.dio.즣(), ui.욇.fag);
 				CalcEngine fab = ui.욇.calcEngine;
-				parser.읎('=');
-				ur = fab.쐲(ref parser, this.GetWorkbook().읎(0), 0, 0, 矰.쓹, SpreadsheetGear.ReferenceStyle.A1, null, (CalcEngine.zb.zc) 2, false, true, false, false);
+				parser.Skip('=');
+				ur = fab.Parse(ref parser, this.GetWorkbook().식(0), 0, 0, 矰.쓹, SpreadsheetGear.ReferenceStyle.A1, null, (CalcEngine.FormulaParser.ExecState) 2, false, true, false, false);
 			}
 			this.쐲(ui.엀, ur, (壔.䭥.NameFlags) 0, null);
 		}

@@ -76,6 +76,16 @@ internal partial class 壔
 			sheet.쀉(ref state, target);
 		}
 
+		/// <summary>The area, placed as in Calc, hands its cells' values to the collecting function.</summary>
+		internal override void CollectValues(ref CalcEngine.CalcContext state)
+		{
+			state.StartRow = firstRowRelative ? (firstRow + state.currentRow) & 1048575 : firstRow;
+			state.StartCol = firstColumnRelative ? (firstColumn + state.currentCol) & 16383 : firstColumn;
+			state.EndRow = lastRowRelative ? (lastRow + state.currentRow) & 1048575 : lastRow;
+			state.EndCol = lastColumnRelative ? (lastColumn + state.currentCol) & 16383 : lastColumn;
+			sheet.CollectValues(ref state);
+		}
+
 		internal override Formula2 Clone(䳏 context)
 		{
 			return context.氣(this);

@@ -36,8 +36,8 @@ internal class LineFormatImpl
 	/// </summary>
 	internal LineFormatImpl()
 	{
-		ColorSpec.ColorBuilder builder = new ColorSpec.ColorBuilder(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1);
-		builder.AddTransform(new ColorSpec.ColorTransform(ColorSpec.ColorTransform.TransformKind.Shade, 0.5f));
+		ThemeColor.ColorBuilder builder = new ThemeColor.ColorBuilder(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1);
+		builder.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.Shade, 0.5f));
 		fill = new FillFormatImpl(builder.Build());
 		SetRawDashStyle(LineDashStyle.Solid);
 		SetBeginArrowheadStyle(ArrowheadStyle.None);
@@ -439,7 +439,7 @@ internal class LineFormatImpl
 	/// over. The fill is copied into the existing FillFormat instead of sharing the other object's
 	/// instance. colors is passed through to that fill copy.
 	/// </summary>
-	internal void CopyFrom(LineFormatImpl other, ColorSpec colors)
+	internal void CopyFrom(LineFormatImpl other, ThemeColor colors)
 	{
 		cap = other.cap;
 		compoundStyle = other.compoundStyle;
@@ -847,7 +847,7 @@ internal class LineFormatImpl
 	/// Starts from Reset, so every setting not given here (cap, arrowheads, compound style,
 	/// alignment) goes back to its default. The style is stored raw, with no cap change.
 	/// </summary>
-	internal void Set(LineDashStyle style, double weight, ColorSpec color)
+	internal void Set(LineDashStyle style, double weight, ThemeColor color)
 	{
 		// Must run first, because Reset clears the width and dash that are set below.
 		Reset();

@@ -714,12 +714,12 @@ internal abstract class RenderDevice
         if (num != 0)
         {
             関.쓼(num - 1);
-            num2 = sheet.뽔(this, 0, num - 1);
+            num2 = sheet.GetColumnsWidthPixels(this, 0, num - 1);
         }
         if (column != 0.0)
         {
             関.쓼(num);
-            num2 += Math.Round(sheet.뽔(this, num) * column);
+            num2 += Math.Round(sheet.GetColumnWidthPixels(this, num) * column);
         }
         return num2;
     }
@@ -733,7 +733,7 @@ internal abstract class RenderDevice
         {
             return 0.0;
         }
-        return sheet.뽔(this, 0, column - 1);
+        return sheet.GetColumnsWidthPixels(this, 0, column - 1);
     }
     
     internal double RowPosition(Worksheet sheet, double row)
@@ -744,12 +744,12 @@ internal abstract class RenderDevice
         if (num != 0)
         {
             関.윛(num - 1);
-            num2 = sheet.삾(this, 0, num - 1);
+            num2 = sheet.GetRowsHeightPixels(this, 0, num - 1);
         }
         if (row != 0.0)
         {
             関.윛(num);
-            num2 += Math.Round(sheet.숨(this, num) * row);
+            num2 += Math.Round(sheet.GetRowHeightPixels(this, num) * row);
         }
         return num2;
     }
@@ -760,12 +760,12 @@ internal abstract class RenderDevice
         {
             return 0.0;
         }
-        return sheet.삾(this, 0, row - 1);
+        return sheet.GetRowsHeightPixels(this, 0, row - 1);
     }
     
     internal double PixelToRow(Worksheet sheet, double pixel)
     {
-        return sheet.삾(this, pixel);
+        return sheet.HeightToRow(this, pixel);
     }
     
     internal double PixelToRow(Worksheet sheet, int firstRow, double offset)
@@ -775,7 +775,7 @@ internal abstract class RenderDevice
     
     internal double PixelToColumn(Worksheet sheet, double pixel)
     {
-        return sheet.뽔(this, pixel);
+        return sheet.GetColumnFromPixels(this, pixel);
     }
     
     internal double PixelToColumn(Worksheet sheet, int firstColumn, double offset)

@@ -4,7 +4,7 @@ using System;
 /// Rectangle or ellipse shape. It keeps an outer rect (margin, border, shadow) and an inner rect,
 /// both rounded to integers.
 /// </summary>
-internal abstract class ChartFrame : ChartObject
+internal abstract class ChartShapeFrame : ChartObject
 {
 	private readonly ChartHost host;
 
@@ -18,7 +18,7 @@ internal abstract class ChartFrame : ChartObject
 
 	internal abstract bool IsEllipse();
 
-	internal ChartFrame(ChartHost host)
+	internal ChartShapeFrame(ChartHost host)
 	{
 		this.host = host;
 		this.geometry = new ShapeGeometry(this);
@@ -153,9 +153,9 @@ internal abstract class ChartFrame : ChartObject
 		}
 	}
 
-	internal class PlotAreaFrame : ChartFrame
+	internal class RectangleShape : ChartShapeFrame
 	{
-		internal PlotAreaFrame(ChartHost host)
+		internal RectangleShape(ChartHost host)
 			: base(host)
 		{
 		}
@@ -166,9 +166,9 @@ internal abstract class ChartFrame : ChartObject
 		}
 	}
 
-	internal class ChartAreaFrame : ChartFrame
+	internal class EllipseShape : ChartShapeFrame
 	{
-		internal ChartAreaFrame(ChartHost host)
+		internal EllipseShape(ChartHost host)
 			: base(host)
 		{
 		}

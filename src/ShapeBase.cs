@@ -7,10 +7,10 @@ using System.Threading.Tasks;
 
 using IShape = SpreadsheetGear.Shapes.IShape;
 
-internal abstract class ShapeBase : Appearance {
+internal abstract class ShapeBase : UIElement.Appearance {
 
 	#region ShapeCollection
-	internal class ShapeCollection : Appearance {
+	internal class ShapeCollection : UIElement.Appearance {
 		readonly List<ShapeBase> shapes;
 		readonly IViewHost viewHost;
 		readonly ShapeDrawer drawer;

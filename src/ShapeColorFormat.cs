@@ -4,11 +4,11 @@
 /// whole color back.
 /// </summary>
 internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.IColorFormat {
-    private readonly ShapeContext context;
+    private readonly IShapePropertySource context;
     private readonly IColorTarget target;
     [System.Runtime.CompilerServices.SpecialName]
-    private ColorContext GetColorContext() {
-      return this.context.GetColorContext();
+    private 坪 GetColorContext() {
+      return this.context.GetWorkbook();
     }
     SpreadsheetGear.Color SpreadsheetGear.Shapes.IColorFormat.RGB {
       get {
@@ -89,7 +89,7 @@ internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.I
         }
       }
     }
-    internal ShapeColorFormat(ShapeContext context, IColorTarget target) {
+    internal ShapeColorFormat(IShapePropertySource context, IColorTarget target) {
       this.target = target;
       this.context = context;
     }

@@ -137,7 +137,7 @@ internal class ShapeDrawer : UIElement.Appearance {
 	/// The pass list is cleared on every render, so hit tests answer only for what the last render
 	/// drew.
 	/// </summary>
-	internal override void 식(RenderContext context) {
+	internal override void Paint(RenderContext context) {
 		뽔(context, true);
 		context.BeginGroup();
 		passes.Clear();

@@ -39,7 +39,7 @@ internal partial class ShapeFactory : IDrawingNode
 						this.Top2 = value;
 						this.TopResolved = true;
 						if (updateVersion)
-							this.Version = this.Worksheet.GetVersion();
+							this.Version = this.Worksheet.cachedHash();
 					}
 				}
 			}
@@ -161,7 +161,7 @@ internal partial class ShapeFactory : IDrawingNode
 						// fraction.
 						this.RowOffset = Math.Round(this.Worksheet.GetRowHeightPoints(this.RowIndex) * (num - this.RowIndex) * 12700.0);
 						if (updateVersion)
-							this.Version = this.Worksheet.GetVersion();
+							this.Version = this.Worksheet.cachedHash();
 					}
 
 					this.RowAnchorResolved = true;
@@ -256,7 +256,7 @@ internal partial class ShapeFactory : IDrawingNode
 						this.BottomRowIndex = (int)num;
 						this.BottomRowOffset = Math.Round(this.Worksheet.GetRowHeightPoints(this.BottomRowIndex) * (num - this.BottomRowIndex) * 12700.0);
 						if (updateVersion)
-							this.Version = this.Worksheet.GetVersion();
+							this.Version = this.Worksheet.cachedHash();
 					}
 
 					this.BottomResolved = true;

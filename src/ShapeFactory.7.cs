@@ -245,7 +245,7 @@ internal partial class ShapeFactory : IDrawingNode
 							// The cached values are stale once the sheet's version differs from
 							// the one stored by ResolveHeight. Version is then reset to 0 and the
 							// flags cleared, so the next read recomputes them.
-							bool stale = !(Version == worksheet.GetVersion());
+							bool stale = !(Version == worksheet.cachedHash());
 							ResolveBottomAnchor(false);
 							ResolveRowAnchor(false);
 							if (stale)
@@ -260,7 +260,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						if (TopResolved | BottomResolved)
 						{
-							bool stale = !(Version == worksheet.GetVersion());
+							bool stale = !(Version == worksheet.cachedHash());
 							ResolveHeight(false);
 							ResolveRowAnchor(false);
 							if (stale)
@@ -275,7 +275,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						if (RowAnchorResolved | BottomResolved)
 						{
-							bool stale = !(Version == worksheet.GetVersion());
+							bool stale = !(Version == worksheet.cachedHash());
 							ResolveHeight(false);
 							ResolveTop(false);
 							if (stale)
@@ -490,7 +490,7 @@ internal partial class ShapeFactory : IDrawingNode
 						ObjRecord obj = shape.Obj;
 						// Objects of this source kind are treated as moving and sizing with cells,
 						// whatever their flags say.
-						if (obj != null && obj.GetValueSource() == ObjRecord.ValueSourceKind.삾)
+						if (obj != null && obj.GetValueSource() == ObjRecord.ValueSourceKind.AutoFilter)
 						{
 							placement = ShapeFactory.ShapeImpl.AnchorPlacement.MoveAndSize;
 						}
@@ -1314,7 +1314,7 @@ internal partial class ShapeFactory : IDrawingNode
 						var placement = flags;
 						// An internal control of this source kind is written with the alternate
 						// placement value, whatever flags holds.
-						if (shape.IsInternalControl && shape._obj.GetValueSource() == ObjRecord.ValueSourceKind.삾)
+						if (shape.IsInternalControl && shape._obj.GetValueSource() == ObjRecord.ValueSourceKind.AutoFilter)
 						{
 							placement = ShapeFactory.ShapeImpl.AnchorPlacement.DontMove;
 						}
@@ -1386,7 +1386,7 @@ internal partial class ShapeFactory : IDrawingNode
 								// The sheet version is recorded only on request, so that
 								// EnsureCurrent can later tell whether the cached height has gone
 								// stale.
-								Version = Worksheet.GetVersion();
+								Version = Worksheet.cachedHash();
 							}
 						}
 					}

@@ -506,9 +506,9 @@ internal partial class ShapeFactory : IDrawingNode
             {
                 this.CheckSheetValid();
                 double result = this.Left;
-                // For the default client the control's x offset is taken off on read and added
+                // For a chart's shapes (종.뽔) the control's x offset is taken off on read and added
                 // back on write, so a value read and written back does not move the shape.
-                if (this.ClientType == ClientKind.Default)
+                if (this.ClientType == ShapeFactory.종.뽔)
                 {
                     float dummy, yOffset;
                     ShapeFactory.GetMargins(Obj, out dummy, out yOffset);
@@ -519,7 +519,7 @@ internal partial class ShapeFactory : IDrawingNode
             set 
             {
                 this.BeginChange(true);
-                if (this.ClientType == ClientKind.Default)
+                if (this.ClientType == ShapeFactory.종.뽔)
                 {
                     float dummy, yOffset;
                     ShapeFactory.GetMargins(Obj, out dummy, out yOffset);
@@ -804,11 +804,11 @@ internal partial class ShapeFactory : IDrawingNode
 
                     // The sheet's shared address buffer is reused, so the name is copied out with
                     // ToString before anything else uses the buffer.
-                    WorksheetBuffers builder = this.Worksheet.Buffers;
-                    builder.addressBuffer.Clear();
+                    꼖 builder = this.Worksheet.GetWorkbookSet();
+                    builder.addressBuffer.쭙();
                     if (spaceBeforeCaps)
                     {
-                        CharClassifier type = builder.GetCharClassifier();
+                        霌 type = builder.GetLocale();
                         for (int i = 0; i < name_.Length; i++)
                         {
                             char ch = name_[i];
@@ -818,19 +818,19 @@ internal partial class ShapeFactory : IDrawingNode
                             if (0 < i && type.IsUpper(ch) &&
                                 type.IsLower(builder.addressBuffer.CharAt(builder.addressBuffer.GetLength() - 1)))
                             {
-                                builder.addressBuffer.Append(separater);
+                                builder.addressBuffer.식(separater);
                                 // After the first split every later split uses a plain space.
                                 separater = " ";
                             }
-                            builder.addressBuffer.Append(ch);
+                            builder.addressBuffer.삾(ch);
                         }
                     }
                     else
                     {
-                        builder.addressBuffer.Append(name_);
+                        builder.addressBuffer.식(name_);
                     }
-                    builder.addressBuffer.Append(' ');
-                    builder.addressBuffer.Append(this.NameID);
+                    builder.addressBuffer.삾(' ');
+                    builder.addressBuffer.왦(this.NameID);
                     name = builder.addressBuffer.ToString();
                 }
                 return name;
@@ -866,11 +866,11 @@ internal partial class ShapeFactory : IDrawingNode
                     String type = ShapeFactory.GetDisplayName(_type);
                     if (type != null)
                     {
-                        WorksheetBuffers builder = this.Worksheet.Buffers;
-                        builder.addressBuffer.Clear();
-                        builder.addressBuffer.Append(type);
-                        builder.addressBuffer.Append(' ');
-                        builder.addressBuffer.Append(this.NameID);
+                        꼖 builder = this.Worksheet.GetWorkbookSet();
+                        builder.addressBuffer.쭙();
+                        builder.addressBuffer.식(type);
+                        builder.addressBuffer.삾(' ');
+                        builder.addressBuffer.왦(this.NameID);
                         result = builder.addressBuffer.ToString();
                     }
                     else result = Name;
@@ -1034,7 +1034,7 @@ internal partial class ShapeFactory : IDrawingNode
             {
                 this.CheckSheetValid();
                 double result = this.Top;
-                if (this.ClientType == ClientKind.Default)
+                if (this.ClientType == ShapeFactory.종.뽔)
                 {
                     float xOffset, dummy;
                     ShapeFactory.GetMargins(Obj, out xOffset, out dummy);
@@ -1045,7 +1045,7 @@ internal partial class ShapeFactory : IDrawingNode
             set 
             {
                 this.BeginChange(true);
-                if (this.ClientType == ClientKind.Default)
+                if (this.ClientType == ShapeFactory.종.뽔)
                 {
                     float xOffset, dummy;
                     ShapeFactory.GetMargins(Obj, out xOffset, out dummy);
@@ -1433,7 +1433,7 @@ internal partial class ShapeFactory : IDrawingNode
                     this._childShapes.RefreshBounds();
                     // Child bounds are adjusted for the default client only for nested groups, not
                     // for top-level groups.
-                    if (oldParentGroup != null && this.Client.ClientType == ClientKind.Default)
+                    if (oldParentGroup != null && this.Client.ClientType == ShapeFactory.종.뽔)
                     {
                         this._childShapes.AdjustForClient();
                     }

@@ -3,9 +3,9 @@
 /// fill. Reads use the first shape, writes go to every shape.
 /// </summary>
 internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFillFormat {
-    private readonly ShapeContext context;
+    private readonly IShapePropertySource context;
     private readonly bool isLine;
-    internal ShapeFillFormat(ShapeContext context, bool isLine) {
+    internal ShapeFillFormat(IShapePropertySource context, bool isLine) {
       this.context = context;
       this.isLine = isLine;
     }
@@ -245,7 +245,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
     public SpreadsheetGear.Shapes.FillType Type {
       get {
         this.CheckRead();
-        return this.GetFillType(this.context.GetProperties(0));
+        return this.GetFillType(this.context[0]);
       }
     }
     public bool TypeDefined {
@@ -253,7 +253,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
         ShapeFillFormat.FillTypeMatcher local = new ShapeFillFormat.FillTypeMatcher();
         local.owner = this;
         this.CheckRead();
-        local.fillType = this.GetFillType(this.context.GetProperties(0));
+        local.fillType = this.GetFillType(this.context[0]);
         return this.AllPropertiesMatch(new System.Predicate<ShapeProperty.ShapePropertyList>(local.Matches));
       }
     }
@@ -361,7 +361,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       }
     }
     private FillProperties GetFill() {
-      return this.context.GetProperties(0).GetFill(this.isLine);
+      return this.context[0].GetFill(this.isLine);
     }
     private bool AllPropertiesMatch(System.Predicate<ShapeProperty.ShapePropertyList> predicate) {
       return ShapeProperty.ShapePropertyList.AllMatch(this.context, predicate);

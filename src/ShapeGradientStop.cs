@@ -3,10 +3,10 @@
 /// index in every selected fill.
 /// </summary>
 internal class ShapeGradientStop : SpreadsheetGear.Shapes.IGradientStop, IColorTarget {
-    private readonly ShapeContext context;
+    private readonly IShapePropertySource context;
     private readonly bool isLine;
     private readonly int index;
-    internal ShapeGradientStop(ShapeContext context, bool isLine, int index) {
+    internal ShapeGradientStop(IShapePropertySource context, bool isLine, int index) {
       this.context = context;
       this.isLine = isLine;
       this.index = index;
@@ -33,7 +33,7 @@ internal class ShapeGradientStop : SpreadsheetGear.Shapes.IGradientStop, IColorT
     [System.Runtime.CompilerServices.SpecialName]
     private FillProperties.GradientStop GetStop() {
       // Reads from the first shape only; an index past its stop count throws.
-      return this.context.GetProperties(0).GetFill(this.isLine).GetStops()[this.index];
+      return this.context[0].GetFill(this.isLine).GetStops()[this.index];
     }
     [System.Runtime.CompilerServices.SpecialName]
     private void SetStop(FillProperties.GradientStop stop) {

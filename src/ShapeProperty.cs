@@ -2658,10 +2658,10 @@ internal class ShapeProperty
 			return false;
 		}
 
-		internal void SetLegacyFill(SpreadsheetGear.Color color, LegacyFillMode mode)
+		internal void SetLegacyFill(SpreadsheetGear.Color color, 酩 mode)
 		{
-			bool isDefault = mode == LegacyFillMode.Default;
-			fill = FillFormatImpl.FromLegacyColor(color, isDefault);
+			bool isDefault = mode == 酩.뽔;
+			fill = ShapeFill.Create(color, isDefault);
 			fillState = ListState.Modified;
 		}
 

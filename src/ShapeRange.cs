@@ -67,9 +67,9 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     public override int GetHashCode()
     {
         int count = Count;
-        int c = HashHelper.Combine(count);
+        int c = 繍.뽔(count);
         for (int i = 0; i < count; i++)
-            c = HashHelper.Combine(c, this[i].ID);
+            c = 繍.뽔(c, this[i].ID);
         return c;
     }
 
@@ -392,7 +392,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
 
     public ISheet Sheet
     {
-        get { return GetHost().GetSheet(); }
+        get { return GetHost(); }
     }
 
     public SpreadsheetGear.Shapes.ITextFrame TextFrame
@@ -457,9 +457,9 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         return shapes[0].Style;
     }
 
-    public ShapeHost GetHost()
+    public Worksheet GetHost()
     {
-        return GetClient().GetHost();
+        return GetClient().Worksheet;
     }
 
     /// <summary>
@@ -472,7 +472,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
 
     public 坪 GetWorkbook()
     {
-        return GetHost().Workbook2;
+        return GetHost().GetWorkbook();
     }
     #endregion
 
@@ -628,7 +628,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
 
     public void Select(bool replace)
     {
-        GetHost().GetWindow().SetSelection(this, replace);
+        GetHost().GetWindowInfo().SetSelection(this, replace);
     }
 
     /// <summary>
@@ -741,7 +741,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     /// </summary>
     private void Check()
     {
-        GetHost().CheckAccess();
+        GetHost().cjl();
         if (!IsValid)
             throw new InvalidOperationException(GetWorkbook().GetWorkbookSetCulture().ShapeRangeNoLongerValid);
     }
@@ -749,7 +749,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     private void CheckEdit()
     {
         Check();
-        GetHost().BeginChange(this);
+        GetHost().CheckShapeEditable(this);
     }
 
     /// <summary>
@@ -760,14 +760,14 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     {
         沥 chartClient = GetChartClient();
         if (chartClient != null && chartClient.IsSelectionProtected())
-            throw new InvalidOperationException(GetHost().GetMessages().ShapeSelectionProtected);
+            throw new InvalidOperationException(GetHost().cjn().ShapeSelectionProtected);
         for (int i = 0; i < shapes.Count; i++)
         {
             ShapeImpl shape = shapes[i];
             if (shape.HasChart && shape.Chart.ProtectSelection)
-                throw new InvalidOperationException(GetHost().GetMessages().ShapeSelectionProtected);
+                throw new InvalidOperationException(GetHost().cjn().ShapeSelectionProtected);
         }
-        GetHost().BeginChange(this);
+        GetHost().CheckShapeEditable(this);
     }
 
     /// <summary>
@@ -779,20 +779,20 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         int count = Count;
         沥 chartClient = GetChartClient();
         if (chartClient != null && chartClient.IsFormattingProtected())
-            throw new InvalidOperationException(GetHost().GetMessages().ShapeFormattingProtected);
+            throw new InvalidOperationException(GetHost().cjn().ShapeFormattingProtected);
         for (int i = 0; i < count; i++)
         {
             ShapeImpl shape = shapes[i];
             if (shape.HasChart && shape.Chart.ProtectFormatting)
-                throw new InvalidOperationException(GetHost().GetMessages().ShapeFormattingProtected);
+                throw new InvalidOperationException(GetHost().cjn().ShapeFormattingProtected);
         }
-        GetHost().BeginChange(this);
+        GetHost().CheckShapeEditable(this);
     }
 
     private void CheckText()
     {
-        GetHost().CheckAccess();
-        GetHost().BeginTextChange(this);
+        GetHost().cjl();
+        GetHost().CheckTextEditable(this);
     }
 
     void IShapePropertySource.CheckRead()
@@ -835,12 +835,12 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         Check();
         GetHost().CheckThread();
         if (GetCountNoCheck() < 2)
-            throw new InvalidOperationException(GetHost().GetMessages().ShapeRangeCannotGroupWithOneShape);
+            throw new InvalidOperationException(GetHost().cjn().ShapeRangeCannotGroupWithOneShape);
         bool hasChartControl = shapes[0].HasChartControl;
 
         foreach (ShapeImpl shape in shapes)
             if (shape.IsChild || shape.IsComment || shape.IsInternalControl || hasChartControl != shape.HasChartControl)
-                throw new InvalidOperationException(GetHost().GetMessages().ShapeRangeCannotGroupInvalidShape);
+                throw new InvalidOperationException(GetHost().cjn().ShapeRangeCannotGroupInvalidShape);
 
         ShapeImpl[] array = GetArray();
         RangeRectangle bounds = GetBounds();

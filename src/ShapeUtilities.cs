@@ -7,7 +7,7 @@ using SpreadsheetGear.Shapes;
 /// Static helpers the drawing layer shares for shape capabilities, protection locks, colour
 /// blending, outline points and text orientation.
 /// </summary>
-internal class ShapeUtilities : HelperBase
+internal class ShapeUtilities : 셸
 {
 	internal static bool Contains(IShapes shapes, IShape shape)
 	{
@@ -49,7 +49,7 @@ internal class ShapeUtilities : HelperBase
 	internal static ObjRecord.ValueSourceKind GetValueSourceKind(IShape shape)
 	{
 		ObjRecord obj = ((ShapeFactory.ShapeImpl)shape).Obj;
-		return obj == null ? ObjRecord.ValueSourceKind.None : obj.GetValueSourceKind();
+		return obj == null ? ObjRecord.ValueSourceKind.None : obj.GetValueSource();
 	}
 
 	internal static Color GetColor(ILineFormat lineFormat, bool useStandardOutlineIfNone)
@@ -604,16 +604,16 @@ internal class ShapeUtilities : HelperBase
 	internal static bool IsPartOfChart(IShape shape)
 	{
 		ObjRecord obj = ((ShapeFactory.ShapeImpl)shape).Obj;
-		return obj != null && obj.IsPartOfXYPlot();
+		return obj != null && obj.IsInternal();
 	}
 
 	/// <summary>
-	/// Only a cell or formula value source counts; None and any other kind return false.
+	/// Only the AutoFilter and DataValidation drop-downs count (V0 ane 빏, 빥); any other kind returns false.
 	/// </summary>
 	internal static bool HasValueSource(IShape shape)
 	{
 		ObjRecord.ValueSourceKind kind = GetValueSourceKind(shape);
-		return kind == ObjRecord.ValueSourceKind.Cell || kind == ObjRecord.ValueSourceKind.Formula;
+		return kind == ObjRecord.ValueSourceKind.AutoFilter || kind == ObjRecord.ValueSourceKind.DataValidation;
 	}
 
 	internal static bool IsSupported(IShape shape)
@@ -683,7 +683,7 @@ internal class ShapeUtilities : HelperBase
 	internal static bool IsShowingComment(IComment comment)
 	{
 		Comment commentImpl = comment as Comment;
-		return commentImpl != null && ((TextBody)commentImpl).GetWorksheet() != null && IsShowing(comment.Shape);
+		return commentImpl != null && ((TextBody)commentImpl).Sheet != null && IsShowing(comment.Shape);
 	}
 
 	/// <summary>

@@ -30,7 +30,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 // ignored and the current height is used.
                 if (relativeToOriginalSize && Type == SpreadsheetGear.Shapes.ShapeType.Picture) {
                     double pixelWidth, pixelHeight, dpiX, dpiY;
-                    Worksheet.GetWorkbookSet().GetImageCache().GetImageSize(PictureFormat, out pixelWidth, out pixelHeight, out dpiX, out dpiY);
+                    Worksheet.getZoomState().GetImageHandler().GetPictureSize(PictureFormat, out pixelWidth, out pixelHeight, out dpiX, out dpiY);
                     // Image pixels are converted to points at 72 per inch. For example, 192 px at
                     // 96 dpi is 144 pt, and a factor of 0.5 gives 72 pt.
                     newHeight = System.Math.Max(pixelHeight * 72d / dpiY * factor, 0.5);
@@ -90,7 +90,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 double newHeight = 0d;
                 if (relativeToOriginalSize && Type == SpreadsheetGear.Shapes.ShapeType.Picture) {
                     double pixelWidth, pixelHeight, dpiX, dpiY;
-                    Worksheet.GetWorkbookSet().GetImageCache().GetImageSize(PictureFormat, out pixelWidth, out pixelHeight, out dpiX, out dpiY);
+                    Worksheet.getZoomState().GetImageHandler().GetPictureSize(PictureFormat, out pixelWidth, out pixelHeight, out dpiX, out dpiY);
                     // For example, 300 px at 150 dpi is 144 pt, and a factor of 2 gives 288 pt.
                     newWidth = System.Math.Max(pixelWidth * 72d / dpiX * factor, 0.5);
                     if (IsLockAspectRatio) {
@@ -128,7 +128,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 // Select checks only that the sheet is valid. It does not check formatting
                 // protection, because selecting is not an edit.
                 this.CheckSheetValid();
-                Worksheet.NotifyShapeChanging(this);
+                Worksheet.CheckShapeEditable(this);
                 沥 clientChart = ClientChart;
                 // Selection throws when the shape's own chart protects selection or when the chart
                 // hosting this shape protects selection.
@@ -308,18 +308,18 @@ internal partial class ShapeFactory : IDrawingNode {
                 }
             }
         private void CheckSheetValid() {
-                Worksheet.CheckValid();
+                Worksheet.cjl();
             }
         /// <summary>
         /// The order is: sheet validity, then optional protection, then the change notice. A
         /// throwing check therefore never fires the notice.
         /// </summary>
         private void BeginChange(bool checkProtection = false) {
-                Worksheet.CheckValid();
+                Worksheet.cjl();
                 if (checkProtection) {
                     this.CheckNotProtected();
                 }
-                Worksheet.NotifyShapeChanging(this);
+                Worksheet.CheckShapeEditable(this);
             }
         /// <summary>
         /// The &amp; operator evaluates both the formatting flag and the embedded test, so the
@@ -333,7 +333,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     throw new System.InvalidOperationException(embedded ? Worksheet.cjn().CannotEditEmbeddedChart : Worksheet.cjn().ChartFormattingProtected);
                 }
                 // The change notice fires only after all checks pass.
-                Worksheet.NotifyShapeChanging(this);
+                Worksheet.CheckShapeEditable(this);
             }
         /// <summary>
         /// This is a lighter check than CheckCanEdit. It ignores the shape's own chart formatting
@@ -348,8 +348,8 @@ internal partial class ShapeFactory : IDrawingNode {
                 }
             }
         private void BeginFormatChange() {
-                Worksheet.CheckValid();
-                Worksheet.NotifyShapeFormatChanging(this);
+                Worksheet.cjl();
+                Worksheet.CheckTextEditable(this);
             }
         /// <summary>
         /// Recomputes the group's box as the union of its children's child anchors. There must be
@@ -432,7 +432,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 }
             }
         void IShapePropertySource.CheckRead() {
-                Worksheet.CheckValid();
+                Worksheet.cjl();
             }
         void IShapePropertySource.CheckWrite() {
                 // Formatting and embedded-chart protection are checked first. Then built-in form
@@ -459,7 +459,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 this.BeginChange(false);
             }
         void ITextBodySource.CheckRead() {
-                Worksheet.CheckValid();
+                Worksheet.cjl();
             }
         void ITextBodySource.CheckWrite() {
                 this.BeginChange(false);

@@ -278,7 +278,7 @@ internal partial class ShapeFactory : IDrawingNode
 		{
 			// Only a top-level group can be ungrouped; a group nested in another group raises
 			// CannotUngroupChild.
-			Validate(false);
+			BeginChange(false);
 			if (!IsGroup)
 				throw new InvalidOperationException(Worksheet.cjn().NotAGroup);
 			if (IsChild)
@@ -644,11 +644,11 @@ internal partial class ShapeFactory : IDrawingNode
 				}
 				else
 				{
-					shapeImpl._properties.GetFill().SetColor(new ColorSpec(ColorSchemeIndex.Background1));
+					shapeImpl._properties.GetFill().SetColor(new ThemeColor(ColorSchemeIndex.Background1));
 					LineFormatImpl line = shapeImpl._properties.GetLine();
-					ColorSpec.ColorBuilder builder = new ColorSpec.ColorBuilder(ColorSchemeIndex.Background1);
-					builder.AddTransform(new ColorSpec.ColorTransform(ColorSpec.ColorTransform.TransformKind.Shade, 0.5f));
-					line.GetColor().SetColor(builder.Build());
+					ThemeColor.ColorBuilder builder = new ThemeColor.ColorBuilder(ColorSchemeIndex.Background1);
+					builder.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.Shade, 0.5f));
+					line.GetFill().SetColor(builder.Build());
 					line.SetWeight(0.75);
 				}
 				Place(shapeImpl, ShapeChange.Added);
@@ -658,7 +658,7 @@ internal partial class ShapeFactory : IDrawingNode
 			private ShapeImpl CreateShape(ShapeFactory.ShapeCode kind, ObjRecord.ObjType objType, ObjRecord.ValueSourceKind valueSource, ObjRecord.ShapeFlags flags, double left, double top, double width, double height, bool ensureRows)
 			{
 				ShapeImpl shapeImpl = NewShape(kind, objType, valueSource, flags, left, top, width, height, ensureRows, true, false);
-				RegisterObjType(objType);
+				InvalidateGroupsFor(objType);
 				GetChildShapes().Add(shapeImpl);
 				return shapeImpl;
 			}
@@ -715,7 +715,7 @@ internal partial class ShapeFactory : IDrawingNode
 				if (adjustAnchor && GetVersion() == WorkbookFormat.Biff)
 				{
 					float offsetX; float offsetY;
-					ShapeFactory.GetControlOffset(objType, out offsetX, out offsetY);
+					ShapeFactory.GetMargins(objType, out offsetX, out offsetY);
 					left += offsetX;
 					top += offsetY;
 				}
@@ -734,14 +734,14 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal void VerifySheet()
 			{
-				GetWorkbook().CheckAccess();
+				GetWorkbook().cjl();
 			}
 
 			internal void VerifyEditable()
 			{
-				戅 sheet = GetWorkbook();
-				sheet.CheckAccess();
-				sheet.CheckProtection();
+				Worksheet sheet = GetWorkbook();
+				sheet.cjl();
+				sheet.CheckObjectsEditable();
 			}
 
 			internal void ShiftComments(int row1, int column1, int row2, int column2)

@@ -7,13 +7,13 @@ internal class TextBlock : TextElement
 
 	internal void EnsureLayout(RenderContext context, ScanContext state)
 	{
-		if (IsLayoutDirty)
+		if (IsLayoutPending())
 			PerformLayout(context, state);
 	}
 
 	internal void FitToElement(RenderContext context, ScanContext state)
 	{
-		base.ResetSize();
+		base.ResetLayout();
 		SetTopSpread(ElementWidth);
 		SetTopValue(ElementHeight);
 		EnsureLayout(context, state);
@@ -212,15 +212,15 @@ internal class TextBlock : TextElement
 			}
 		}
 
-		base.SetOuterWidth(ChartUtil.ToFloat(boxWidth));
-		SetOuterHeight(ChartUtil.ToFloat(boxHeight));
+		base.SetOffsetSpread(ChartUtil.ToFloat(boxWidth));
+		SetOffsetValue(ChartUtil.ToFloat(boxHeight));
 		SetTopSpread(ChartUtil.ToFloat(rotatedBoxWidth));
 		SetTopValue(ChartUtil.ToFloat(rotatedBoxHeight));
-		base.SetContentWidth(contentWidth);
-		SetContentHeight(contentHeight);
+		base.SetTextWidth(contentWidth);
+		SetTextHeight(contentHeight);
 		SetSideSpread(ChartUtil.ToFloat(rotatedContentWidth));
 		SetSideValue(ChartUtil.ToFloat(rotatedContentHeight));
-		base.SetMargins(margins);
+		base.SetExtent(margins);
 		if (optionA)
 		{
 			// Option A rounds the rotated box up to whole units for the element size.
@@ -233,7 +233,7 @@ internal class TextBlock : TextElement
 			SetLineCount(lineCount);
 		else
 			SetLineCount(0);
-		SetLayoutDirty(false);
+		SetLayoutPending(false);
 	}
 
 	internal virtual void Draw(RenderContext context, ScanContext state)
@@ -259,10 +259,10 @@ internal class TextBlock : TextElement
 				bool autoRotation = IsAutoRotation();
 				bool multipleLines = HasMultipleLines();
 				bool centerOnAnchor = base.IsCenteredOnAnchor;
-				TextMargins margins = Margins;
+				TextMargins margins = Extent();
 				int anchorX = AnchorX();
-				double contentWidth = ContentWidth;
-				double contentHeight = ContentHeight;
+				double contentWidth = TextWidth();
+				double contentHeight = TextHeight();
 				float rotatedWidth = SideSpread();
 				float rotatedHeight = SideValue();
 				int rotation = Rotation();
@@ -334,9 +334,9 @@ internal class TextBlock : TextElement
 		ParagraphLayout paragraph = GetParagraphLayout();
 		if (paragraph.HasLines)
 		{
-			TextMargins margins = Margins;
-			double contentWidth = ContentWidth;
-			double contentHeight = ContentHeight;
+			TextMargins margins = Extent();
+			double contentWidth = TextWidth();
+			double contentHeight = TextHeight();
 			double textX, textY;
 			GetTextOrigin(ref margins, HorizontalAnchor, VerticalAnchor, x, y, width, height, contentWidth, contentHeight, AnchorX, base.IsCenteredOnAnchor, out textX, out textY);
 			bool clipped = NeedsClip(x, y, width, height, textX, textY) || paragraph.Height > contentHeight;
@@ -1945,4 +1945,21 @@ internal enum EllipsisMode
 	None,
 	Fitted,
 	Forced
+}
+
+/// <summary>
+/// Space around a text block's content on each side (a font's GetMargins, TextElement.Extent);
+/// fvd has every side zero.
+/// </summary>
+internal struct TextMargins
+{
+	internal static readonly TextMargins fvd;
+
+	internal float Left;
+
+	internal float Top;
+
+	internal float Right;
+
+	internal float Bottom;
 }

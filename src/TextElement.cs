@@ -9,7 +9,7 @@ internal abstract class TextElement : LayoutElement {
 
 	private FloatPoint side;
 
-	private 큑 extent;
+	private TextMargins extent;
 
 	private SpreadsheetGear.HAlign horizontalAlignment;
 
@@ -456,10 +456,10 @@ internal abstract class TextElement : LayoutElement {
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 큑 Extent() => extent;
+	internal TextMargins Extent() => extent;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal void SetExtent(큑 value)
+	internal void SetExtent(TextMargins value)
 	{
 		extent = value;
 	}
@@ -604,7 +604,7 @@ internal abstract class TextElement : LayoutElement {
 		top = FloatPoint.Empty;
 		textSize = DoublePoint.Empty;
 		side = FloatPoint.Empty;
-		extent = 큑.fvd;
+		extent = TextMargins.fvd;
 	}
 
 	/// <summary>

@@ -658,7 +658,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 // The plain path sorts every row or column. The other path only applies to row
                 // sorts when the sheet check succeeds.
-                if (!sheet.㷶() || orientation != SortOrientation.Rows)
+                if (!sheet.IsAutoFilterApplied() || orientation != SortOrientation.Rows)
                 {
                     for (int i = 0; i < indexes.Length; i++)
                         indexes[i].index = i;

@@ -764,13 +764,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		ckb.formulaBuffer.윛(0);
 		// A date-like format on a value in the date range is shown as date, time or both; other
 		// values fall through to general number text.
-		if (format.왦() && 浕.삾(value, ckd.Date1904))
+		if (format.IsDateOrTime() && 浕.삾(value, ckd.Date1904))
 		{
-			if (format.숨() || 浕.쀉(value))
+			if (format.IsTime() || 浕.쀉(value))
 			{
 				timeFormat = ckd.Ớ().식(19);
 			}
-			if (timeFormat == null || format.윛() || 浕.셳(value, ckd.Date1904))
+			if (timeFormat == null || format.IsDate() || 浕.셳(value, ckd.Date1904))
 			{
 				format = ckd.Ớ().식(14);
 			}
@@ -784,7 +784,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			// A percent format shows the value times 100 with a trailing '%' when the scaled value
 			// passes the check, e.g. 0.25 shows as 25%.
-			if (format.쎒() && global::MathUtil.얱(value * 100.0))
+			if (format.IsPercent() && global::MathUtil.얱(value * 100.0))
 			{
 				value *= 100.0;
 				ckb.formulaBuffer.삾(value, cjn());

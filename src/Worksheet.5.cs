@@ -608,7 +608,7 @@ internal partial class Worksheet
   {
     formatChanged = false;
     CellFormat cellFormat = this.GetFormat(row, column);
-    int formatIndex = cellFormat.NumberFormat().종();
+    int formatIndex = cellFormat.NumberFormat().GetFormatId();
     bool setTextFlag = false;
     bool isFormula = false;
     TextCursor cursor = new TextCursor(this.cjn(), text);
@@ -645,7 +645,7 @@ internal partial class Worksheet
         if (mayBeNumber)
         {
           double number = 0.0;
-          if (cursor.TryParseFormattedNumber(ref number, ref formatIndex, !numberFormat.왦() && sectionFlags != NumberFormat.SectionFlags.Number, false))
+          if (cursor.TryParseFormattedNumber(ref number, ref formatIndex, !numberFormat.IsDateOrTime() && sectionFlags != NumberFormat.SectionFlags.Number, false))
           {
             base.쀉(row, column, number, true);
             handled = true;
@@ -692,7 +692,7 @@ internal partial class Worksheet
         if (setTextFlag)
           newFormat.쀉(true);
       }
-      if (formatIndex != numberFormat.종())
+      if (formatIndex != numberFormat.GetFormatId())
       {
         NumberFormat parsedFormat = this.ckd.Ớ().식(formatIndex);
         NumberFormat.SectionFlags parsedFlags = parsedFormat.GetFlags();
@@ -918,7 +918,7 @@ internal partial class Worksheet
     else if (value is string)
     {
       string text = (string) value;
-      if (text.Length != 0 || this.GetFormat(row, column).NumberFormat().식())
+      if (text.Length != 0 || this.GetFormat(row, column).NumberFormat().IsText())
       {
         this.EnterText(row, column, text, this.ckb.GetReferenceStyle(), out formatChanged, false);
         return;
@@ -938,7 +938,7 @@ internal partial class Worksheet
     {
       double serial = 浕.뽔(((DateTime) value).Ticks, this.ckd.Date1904);
       base.쀉(row, column, serial, true);
-      if (浕.삾(serial, this.ckd.Date1904) && !this.GetFormat(row, column).NumberFormat().왦())
+      if (浕.삾(serial, this.ckd.Date1904) && !this.GetFormat(row, column).NumberFormat().IsDateOrTime())
       {
         bool hasDate = serial >= 1.0;
         bool hasTime = Math.Floor(serial) != serial;

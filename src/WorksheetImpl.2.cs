@@ -413,7 +413,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         context.sheet = this;
         context.element.ForEachAttribute(new SimpleCallback(context.ReadAttribute));
         context.element.ReadChildren(new SimpleCallback(context.ReadElement));
-        this.㵁();
+        this.UpdateAutoFilterApplied();
     }
 
     private void writeAutoFilter(XmlPartWriter writer)

@@ -143,7 +143,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	internal double RowsHeightInPoints(int firstRow, int lastRow)
 	{
-		ClearRowHeightFlags(firstRow, lastRow);
+		AutoFitRows(firstRow, lastRow);
 		double total = 0.0;
 		int next;
 		do
@@ -172,7 +172,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal int GetRowHeight(int row)
 	{
-		ClearRowHeightFlags(row, row);
+		AutoFitRows(row, row);
 		if (!IsRowHidden(row))
 		{
 			return columnHeights.쭙(row);
@@ -186,7 +186,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	internal int RowsHeightInTwips(int firstRow, int lastRow)
 	{
-		ClearRowHeightFlags(firstRow, lastRow);
+		AutoFitRows(firstRow, lastRow);
 		int total = 0;
 		int next;
 		do
@@ -374,7 +374,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(bool value)
 	{
-		셳(value);
+		Invalidate(value);
 	}
 
 	ShapeFactory ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.GetFactory(bool create)
@@ -384,12 +384,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(IShapeList shape, bool value, ObjRecord.ValueSourceKind source)
 	{
-		뽔(shape, value, source);
+		OnShapeListChanged(shape, value, source);
 	}
 
 	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(IShapeList shape, ShapeChange value)
 	{
-		뽔(shape, value);
+		OnShapeChanged(shape, value);
 	}
 
 	void ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Update(double points)
@@ -704,7 +704,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal bool CheckRangeEditable(int top, int left, int bottom, int right, bool throwIfLocked = false)
 	{
-		if (㞙() && 쟐(top, left, bottom, right))
+		if (㞙() && HasLockedCells(top, left, bottom, right))
 		{
 			if (throwIfLocked)
 			{
@@ -754,7 +754,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal void CheckTextEditable(ShapeFactory.ShapeImpl shape)
 	{
-		if (AreObjectsProtected() && (!shape.HasText || shape.쎒().윛()))
+		if (AreObjectsProtected() && (!shape.HasText || shape.EnsureText().LockText))
 		{
 			throw new InvalidOperationException(cjn().ezd);
 		}
@@ -780,7 +780,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				return true;
 			}
-			return getEnableSelection() == SpreadsheetGear.EnableSelection.UnlockedCells && !쟐(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
+			return getEnableSelection() == SpreadsheetGear.EnableSelection.UnlockedCells && !HasLockedCells(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 		}
 		return true;
 	}
@@ -870,7 +870,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			int left = area.MinColumn;
 			int bottom = area.MaxRow;
 			int right = area.MaxColumn;
-			while ((top > 0 || left > 0) && 왦(Math.Max(0, top - 1), Math.Max(left - 1, 0)))
+			while ((top > 0 || left > 0) && HasCell(Math.Max(0, top - 1), Math.Max(left - 1, 0)))
 			{
 				if (top > 0)
 				{
@@ -881,7 +881,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					left--;
 				}
 			}
-			while ((bottom < 1048575 || right < lastColumn) && 왦(Math.Min(bottom + 1, 1048575), Math.Min(right + 1, lastColumn)))
+			while ((bottom < 1048575 || right < lastColumn) && HasCell(Math.Min(bottom + 1, 1048575), Math.Min(right + 1, lastColumn)))
 			{
 				if (bottom < 1048575)
 				{
@@ -892,7 +892,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					right++;
 				}
 			}
-			while ((top > 0 || right < lastColumn) && 왦(Math.Max(top - 1, 0), Math.Min(right + 1, lastColumn)))
+			while ((top > 0 || right < lastColumn) && HasCell(Math.Max(top - 1, 0), Math.Min(right + 1, lastColumn)))
 			{
 				if (top > 0)
 				{
@@ -903,7 +903,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					right++;
 				}
 			}
-			while ((bottom < 1048575 || left > 0) && 왦(Math.Min(bottom + 1, 1048575), Math.Max(left - 1, 0)))
+			while ((bottom < 1048575 || left > 0) && HasCell(Math.Min(bottom + 1, 1048575), Math.Max(left - 1, 0)))
 			{
 				if (bottom < 1048575)
 				{
@@ -914,19 +914,19 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					left--;
 				}
 			}
-			if (top > 0 && 셳(top - 1, left, top - 1, right))
+			if (top > 0 && HasCellsIn(top - 1, left, top - 1, right))
 			{
 				top--;
 			}
-			if (bottom < 1048575 && 셳(bottom + 1, left, bottom + 1, right))
+			if (bottom < 1048575 && HasCellsIn(bottom + 1, left, bottom + 1, right))
 			{
 				bottom++;
 			}
-			if (left > 0 && 셳(top, left - 1, bottom, left - 1))
+			if (left > 0 && HasCellsIn(top, left - 1, bottom, left - 1))
 			{
 				left--;
 			}
-			if (right < lastColumn && 셳(top, right + 1, bottom, right + 1))
+			if (right < lastColumn && HasCellsIn(top, right + 1, bottom, right + 1))
 			{
 				right++;
 			}
@@ -935,7 +935,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				break;
 			}
-			area.삾(top, left, bottom, right);
+			area.Set(top, left, bottom, right);
 		}
 		GridRect previous;
 		do
@@ -943,7 +943,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			previous = area;
 			cellStore.뽔(ref area);
 		}
-		while (!area.셳(previous));
+		while (!area.IsSameAs(previous));
 	}
 
 	internal bool ExpandMerged(ref GridRect area)

@@ -4130,7 +4130,7 @@ internal class 沥 :
                     {
                         if (axisGroup != null)
                         {
-                            axisGroup.뽔();
+                            axisGroup.AttachChartGroup();
                             axisGroup = null;
                         }
                         axisGroupDepth = 0;

@@ -1,4 +1,4 @@
-internal class 顶 : 戅, SpreadsheetGear.IModule, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild
+internal class 顶 : SheetBase, SpreadsheetGear.IModule, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild
 {
 	/// <summary>
 	/// The module sheet adds nothing beyond the common sheet base.

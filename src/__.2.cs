@@ -11,7 +11,7 @@ internal partial class CellColumn : 㡎 {
             return this.셳 == CellColumn.CellKind.쀉;
         }
         internal void 뽔(CellColumn block) {
-            block.Cells.btl[Column].뽔(block.Dependencies(), Row);
+            block.Cells.Items[Column].뽔(block.Dependencies(), Row);
         }
     }
     /// <summary>
@@ -112,7 +112,7 @@ internal partial class CellColumn : 㡎 {
             }
             string name = "???";
             if (this.쎒() != null) {
-                name = this.쎒().get_Name().ToString();
+                name = this.쎒().Name.ToString();
             }
 
             EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
@@ -475,11 +475,11 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal Worksheet.ArrayGuard[] 폕() {
-            return owner.Cells.btl;
+            return owner.Cells.Items;
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal double[] 팠() {
-            return owner.CellSlots.btl;
+            return owner.CellSlots.Items;
         }
         internal void 뽔(int offset) {
             start += offset;
@@ -662,9 +662,9 @@ internal partial class CellColumn : 㡎 {
                 EscapedNameBuffer buffer = default(EscapedNameBuffer);
 
                 buffer.삾('[');
-                buffer.식(Owner.Workbook().get_Name().ToString());
+                buffer.식(Owner.Workbook().Name.ToString());
                 buffer.삾(']');
-                buffer.식(Owner.Context.get_Name().ToString());
+                buffer.식(Owner.Context.Name.ToString());
                 buffer.삾('!');
                 this.찎().뽔(new GridRect(Start, this.큌(), End, this.큌()), 0, 0, false, false, false, false, false, SpreadsheetGear.ReferenceStyle.A1, ref buffer);
                 return buffer.ToString();
@@ -1154,7 +1154,7 @@ internal partial class CellColumn : 㡎 {
             CellColumn.Segment segment = Owner.Segments.btz[segmentIndex];
             int position = first - segment.FirstIndex;
             int end = last - segment.FirstIndex;
-            Worksheet.ArrayGuard[] cells = Owner.Cells.btl;
+            Worksheet.ArrayGuard[] cells = Owner.Cells.Items;
             while (position <= end) {
                 action.Invoke(this.찎(), ref cells[segment.DataOffset + position++]);
             }

@@ -522,7 +522,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 						sheet.autoFilter = this.autoFilter;
 						this.autoFilter.쟐();
-						sheet.㵁();
+						sheet.UpdateAutoFilterApplied();
 						this.autoFilter.왦();
 						this.autoFilter = null;
 					} else if (sheet.autoFilter != null) {

@@ -460,12 +460,12 @@ internal class 鲴
             int j = 0;
             while (j < itemCount)
             {
-                leafPools[j].삾();
+                leafPools[j].Clear();
                 j++;
             }
         }
-        Primary.삾();
-        Shadowed.삾();
-        삾.삾();
+        Primary.Clear();
+        Shadowed.Clear();
+        삾.Clear();
     }
 }

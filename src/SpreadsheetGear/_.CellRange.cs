@@ -463,7 +463,7 @@ using SpreadsheetGear;
             {
                 // A delete is simple when the sheet check returns false or the area covers whole
                 // columns; otherwise the delete is done separately for each row block.
-                return worksheet.㷶() == false || area.SpansAllRows;
+                return worksheet.IsAutoFilterApplied() == false || area.SpansAllRows;
             }
 
             /// <summary>

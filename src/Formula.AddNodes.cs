@@ -1,0 +1,143 @@
+internal partial class 壔
+{
+	/// <summary>
+	/// Addition (CalcEngine.BuildAddition): the sum of the operands djn and djo taken as numbers;
+	/// an error of either becomes the result.
+	/// </summary>
+	internal partial class 嘀 : Formula2
+	{
+		protected Formula2 djn;
+
+		protected Formula2 djo;
+
+		internal 嘀(Formula2 left, Formula2 right)
+			: base(儍.쀉.셳, (NodeFlags)16512, left.GetFlags() | right.GetFlags(), 2)
+		{
+			djn = left;
+			djo = right;
+		}
+
+		protected virtual double Add(double left, double right)
+		{
+			return left + right;
+		}
+
+		internal override Formula2 妉(int index)
+		{
+			return index == 0 ? djn : djo;
+		}
+
+		internal override void SetChild(int index, Formula2 child)
+		{
+			if (index == 0)
+			{
+				djn = child;
+			}
+			else
+			{
+				djo = child;
+			}
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			嘀 node = other as 嘀;
+			return node != null && node.GetType() == GetType() && node.djn == djn && node.djo == djo;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double left = djn.EvaluateNumber(ref state);
+			double right = djo.EvaluateNumber(ref state);
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetNumber(ref state, Add(left, right));
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			Formula2 left = djn;
+			Formula2 right = djo;
+			if (!context.쐲(ref left, ref right))
+			{
+				return this;
+			}
+			return context.쓹(Create(left, right));
+		}
+
+		protected virtual Formula2 Create(Formula2 left, Formula2 right)
+		{
+			return new 嘀(left, right);
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+			djn.浕(owner);
+			djo.浕(owner);
+		}
+	}
+
+	/// <summary>Addition whose right operand is a number constant, folded into constant when the formula was compiled.</summary>
+	internal partial class 堟 : 嘀
+	{
+		protected readonly double constant;
+
+		internal 堟(Formula2 left, Formula2 right, double constant)
+			: base(left, right)
+		{
+			this.constant = constant;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			return base.壔(other) && ((堟)other).constant == constant;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double value = Operand().EvaluateNumber(ref state);
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetNumber(ref state, value + constant);
+		}
+
+		/// <summary>The operand that is not the constant.</summary>
+		protected virtual Formula2 Operand()
+		{
+			return djn;
+		}
+
+		protected override Formula2 Create(Formula2 left, Formula2 right)
+		{
+			return new 堟(left, right, constant);
+		}
+	}
+
+	/// <summary>
+	/// Addition whose left operand is a number constant (V1 壔.坪, renamed: a nested 坪 would hide
+	/// the workbook class 坪 inside 壔).
+	/// </summary>
+	internal sealed class ConstantPlusNode : 堟
+	{
+		internal ConstantPlusNode(Formula2 left, Formula2 right, double constant)
+			: base(left, right, constant)
+		{
+		}
+
+		protected override Formula2 Operand()
+		{
+			return djo;
+		}
+
+		protected override Formula2 Create(Formula2 left, Formula2 right)
+		{
+			return new ConstantPlusNode(left, right, constant);
+		}
+	}
+}
