@@ -700,7 +700,7 @@ internal sealed partial class CalcEngine : 鲴 {
           return formulaResult;
         }
         formulaResult = new NumberFormat();
-        DefaultContext.GetFormat(ref formulaText, 7);
+        DefaultContext.쀉(ref formulaText, 7);
         int index = formulaText.IndexOf('_', 0);
         if (index >= 0 && index + 1 < formulaText.GetLength() && formulaText.CharAt(index + 1) == ')') {
           formulaText.Remove(index, 2);
@@ -870,7 +870,7 @@ internal sealed partial class CalcEngine : 鲴 {
           return alternateFormat;
         }
         alternateFormat = new NumberFormat();
-        DefaultContext.GetFormat(ref formulaText, 4);
+        DefaultContext.쀉(ref formulaText, 4);
         TextCursor source = new TextCursor(DefaultContext, formulaText);
         this.PushSlot();
         alternateFormat.Parse(Engine, ref source, ref this.ActiveSegment.dnp, false);

@@ -920,7 +920,7 @@ internal sealed partial class CalcEngine : 鲴
 		internal bool IsTerminal;
 		internal bool IsEligible;
 		private bool isStrict;
-		private ArgRules.ArgFlags flags;
+		private 霌.ArgFlags flags;
 		private byte comparison;
 		private byte mask;
 		private const byte LessBit = 1;
@@ -939,7 +939,7 @@ internal sealed partial class CalcEngine : 鲴
 				}
 			}
 		}
-		internal void Init(ref CalcContext context, 壔.Operand operand, bool strict, ArgRules.ArgFlags argumentFlags)
+		internal void Init(ref CalcContext context, 壔.Operand operand, bool strict, 霌.ArgFlags argumentFlags)
 		{
 			Cell = operand;
 			isStrict = strict;
@@ -960,9 +960,9 @@ internal sealed partial class CalcEngine : 鲴
 					// text is empty or has no operator marker.
 					if (strict && GetComparison() == 壔.儍.쀉.윛 && (Cell.Text.Length() == 0 || !IsZero))
 					{
-						flags |= ArgRules.ArgFlags.ExactMatch;
+						flags |= 霌.ArgFlags.ExactMatch;
 					}
-					ArgRules.Normalize(ref operand.Text, ref flags);
+					霌.뽔(ref operand.Text, ref flags);
 					// An empty text left after the operator marker makes the criterion terminal,
 					// which Accepts and the Equal tests use to reject a match.
 					if (IsZero && operand.Text.Length() == 0)
@@ -1032,7 +1032,7 @@ internal sealed partial class CalcEngine : 鲴
 							return false;
 						}
 					}
-					return context.DefaultContext.MatchText(bucket, ref Cell.Text, ref record, flags);
+					return record.MatchesPattern(ref context, bucket, ref Cell.Text, flags);
 				}
 				if (GetComparison() == 壔.儍.쀉.줺)
 				{
@@ -1040,10 +1040,10 @@ internal sealed partial class CalcEngine : 鲴
 					{
 						return IsZero;
 					}
-					return !context.DefaultContext.MatchText(bucket, ref Cell.Text, ref record, flags);
+					return !record.MatchesPattern(ref context, bucket, ref Cell.Text, flags);
 				}
 				record.CopyTo(bucket, ref context.formulaText);
-				int order = context.DefaultContext.CompareText(ref context.formulaText, ref Cell.Text);
+				int order = context.DefaultContext.삾(ref context.formulaText, ref Cell.Text);
 				if (!this.TestSign(order))
 				{
 					return false;
@@ -1107,7 +1107,7 @@ internal sealed partial class CalcEngine : 鲴
 							return false;
 						}
 					}
-					return context.DefaultContext.MatchText(ref Cell.Text, ref text, flags);
+					return context.DefaultContext.뽔(ref Cell.Text, ref text, flags);
 				}
 				if (GetComparison() == 壔.儍.쀉.줺)
 				{
@@ -1115,9 +1115,9 @@ internal sealed partial class CalcEngine : 鲴
 					{
 						return IsZero;
 					}
-					return !context.DefaultContext.MatchText(ref Cell.Text, ref text, flags);
+					return !context.DefaultContext.뽔(ref Cell.Text, ref text, flags);
 				}
-				int order = context.DefaultContext.CompareText(ref text, ref Cell.Text);
+				int order = context.DefaultContext.삾(ref text, ref Cell.Text);
 				if (!this.TestSign(order))
 				{
 					return false;

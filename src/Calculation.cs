@@ -467,7 +467,7 @@ internal sealed partial class CalcEngine : 鲴
 		return result;
 	}
 
-	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, int start, int count, TemplateFunction templateFunction, 坪 book)
+	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, int start, int count, 矰 templateFunction, 坪 book)
 	{
 		if (count > 1)
 			OptimizeCells(start, count);
@@ -511,7 +511,7 @@ internal sealed partial class CalcEngine : 鲴
 		return node;
 	}
 
-	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, 壔.Formula2[] arguments, TemplateFunction templateFunction, 坪 book)
+	internal 壔.Formula2 CreateFunction(壔.儍.쀉 kind, int functionId, 壔.Formula2[] arguments, 矰 templateFunction, 坪 book)
 	{
 		壔.Formula2 node;
 		switch (functionId)
@@ -865,13 +865,16 @@ internal sealed partial class CalcEngine : 鲴
 		return new 壔.SheetReferenceValue(sheet, row, rowRelative, column, columnRelative, option);
 	}
 
-	internal 壔.Formula2 CreateReference(壔.儍.쀉 kind, 壔.ExternalSheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+	internal 壔.Formula2 CreateReference(壔.儍.쀉 kind, 壔.䰚 sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 	{
 		// For external sheets, Ref3dValue is the kind that selects the value variant.
 		if (kind != 壔.儍.쀉.Ref3dV)
 			return new 壔.ExternalReference(kind, sheet, row, rowRelative, column, columnRelative, option);
 		return new 壔.ExternalReferenceValue(sheet, row, rowRelative, column, columnRelative, option);
 	}
+
+	/// <summary>The one node of empty text, which CreateText gives for every empty text.</summary>
+	private readonly 壔.Formula2 emptyValue = new 壔.TextConstant(default(EscapedNameBuffer));
 
 	internal 壔.Formula2 CreateText(ref EscapedNameBuffer buffer, 坪 book)
 	{
@@ -959,7 +962,7 @@ internal sealed partial class CalcEngine : 鲴
 		base.Recalc(formula);
 	}
 
-	internal 壔.Formula2 Parse(ParseContext _context, string name, Worksheet cell, int idelta, int jdelta, TemplateFunction templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
+	internal 壔.Formula2 Parse(ParseContext _context, string name, Worksheet cell, int idelta, int jdelta, 矰 templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
 	{
 		// The text is placed in the host's shared formula buffer, so this overwrites whatever text
 		// that buffer held.
@@ -969,21 +972,21 @@ internal sealed partial class CalcEngine : 鲴
 		return Parse(ref p, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _suppressUnknownNameError, _mayReplaceDefinedNames);
 	}
 
-	internal 壔.Formula2 Parse(ref TextCursor name, Worksheet cell, int idelta, int jdelta, TemplateFunction templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
+	internal 壔.Formula2 Parse(ref TextCursor name, Worksheet cell, int idelta, int jdelta, 矰 templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
 	{
 		// isSuspended stays true only while the scope parses. It is cleared before Bind, on both
 		// the normal path and the exception path.
 		BeginParse();
 		isSuspended = true;
 		CompilerState pState = GetFrame();
-		pState.state.Attach(cell.Workbook);
+		pState.state.WorkbookOptions = cell.ckd;
 
 		try
 		{
 			壔.Formula2 rv = Scope.Parse(this, ref name, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _mayReplaceDefinedNames);
 			// The book is detached and the flag cleared before binding, so Bind and the second
 			// Parse run without the workbook attached.
-			pState.state.Attach((坪)null);
+			pState.state.WorkbookOptions = null;
 			isSuspended = false;
 			if (rv != null)
 				return Parse(rv.Bind(this), templateFunction, _suppressUnknownNameError);
@@ -995,7 +998,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 		catch (System.Exception)
 		{
-			pState.state.Attach((坪)null);
+			pState.state.WorkbookOptions = null;
 			isSuspended = false;
 			ResetPosition();
 			throw;
@@ -1016,6 +1019,15 @@ internal sealed partial class CalcEngine : 鲴
 	internal void EnterSuppressingStaleRepairNow(bool v)
 	{
 		isSuspended = v;
+	}
+
+	/// <summary>
+	/// Ends a parse that succeeded, after the caller has stored the formula: the items Position
+	/// held for it are let go, as a failed parse lets them go at once.
+	/// </summary>
+	internal void EndParse()
+	{
+		ResetPosition();
 	}
 
 	internal void ResetPosition()
@@ -1130,7 +1142,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal void WriteFormula(ref CalcContext context, CellColumn.Navigator navigator, 壔.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
 	{
-		context.Attach(in navigator);
+		context.SetNavigator(in navigator);
 		context.referenceMode = referenceStyle;
 		formula.AppendText(ref context, null, ref buffer);
 		// The context keeps the navigator only while text is appended and is reset afterwards.
@@ -1139,21 +1151,21 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal void WriteFormula(ref CalcContext context, Worksheet sheet, int row, int column, 壔.Formula2 formula, ReferenceStyle referenceStyle, ref EscapedNameBuffer buffer)
 	{
-		context.Attach(sheet);
-		context.SetOriginRow(row);
+		context.SetSheet(sheet);
+		context.SetBaseRow(row);
 		context.SetRow(row);
-		context.SetOriginColumn(column);
+		context.SetBaseColumn(column);
 		context.SetColumn(column);
 		context.referenceMode = referenceStyle;
 		formula.AppendText(ref context, null, ref buffer);
 		// The sheet is detached once the text has been written.
-		context.Attach((Worksheet)null);
+		context.SetSheet(null);
 	}
 
 	internal void Compile(CellColumn.Navigator navigator, bool separated, out 壔.儍.셳 tokens, out 壔.儍.셳 operands)
 	{
 		CompilerState compiler = GetFrame();
-		compiler.state.Attach(in navigator);
+		compiler.state.SetNavigator(in navigator);
 		// Compiling from a navigator uses the full sheet limits.
 		Compile(navigator.GetFormula(), false, separated, false, out tokens, out operands);
 		compiler.state.ResetCellState();

@@ -151,7 +151,7 @@ internal sealed partial class CalcEngine : 鲴
 		: base(workbook, (鲴)null, 鵩.쓼)
 	{
 		Host = workbook;
-		Context = new CalcEngine.FormulaParser.OperatorInfo(workbook.GetLocale().GetListSeparator(), CalcEngine.FormulaParser.OperatorInfo.OperatorCategory.Standard, 壔.OperatorTable.Associativity.Left);
+		Context = new CalcEngine.FormulaParser.OperatorInfo(workbook.GetLocale().ListSeparator(), CalcEngine.FormulaParser.OperatorInfo.OperatorCategory.Standard, 壔.OperatorTable.Associativity.Left);
 		functionsByName = new System.Collections.Generic.Dictionary<string, SpreadsheetGear.CustomFunctions.Function>();
 		frameStack = new StackList<CalcEngine.CompilerState>(null);
 		// The recalculation depth starts at 1.

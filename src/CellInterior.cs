@@ -139,7 +139,7 @@ partial class Worksheet
                 /// </summary>
                 internal void ReadBinary(BiffRecordStream reader, bool isCellColor)
                 {
-                    var formats = reader.쵸().횩();
+                    var formats = reader.Workbook.횩();
                     var format = formats.TakeSpare();
                     format.삾(reader);
                     cellFormat = formats.Intern(format);
@@ -184,6 +184,9 @@ partial class Worksheet
 
                 [System.Runtime.CompilerServices.SpecialName]
                 internal override SpreadsheetGear.AutoFilterOperator bmc() { return colorOperator; }
+
+                /// <summary>Colour filters live in the AutoFilter12 record only (bmi writes its body).</summary>
+                internal override bool 횩() { return true; }
 
                 [System.Runtime.CompilerServices.SpecialName]
                 private bool IsFontColorFilter()

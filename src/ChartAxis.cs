@@ -3022,7 +3022,7 @@ internal abstract class ChartAxis : IAxis
             reader.Skip(16);
             flags = (餰)((BiffStreamBase)reader).ReadUInt16();
             format.SetVisible((flags & 餰.뽔) != 0);
-            format.윛((flags & 餰.쀉) != 0);
+            format.SetOverlay((flags & 餰.쀉) != 0);
             format.TextColor = ((BiffStreamBase)reader).ReadColor().ToArgb();
             format.RawRotation = ((BiffStreamBase)reader).ReadUInt16();
             if (format.IsVisible())
@@ -3207,12 +3207,12 @@ internal abstract class ChartAxis : IAxis
         {
             沥 chart = this.쳃();
             FontRecord.FontTable fonts = chart.턁().ᾏ();
-            FontRecord font = fonts.삾();
-            font.䅿(chart.ḥ());
+            FontRecord font = fonts.TakeSpare();
+            font.CopyFrom(chart.ḥ());
             font.뽔();
             font.쀉();
             font.SetBold(true);
-            return fonts.삾(font);
+            return fonts.Intern(font);
         }
 
         private int GetRotation(bool vertical)

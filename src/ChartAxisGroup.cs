@@ -644,6 +644,14 @@ internal class ChartAxisGroup
             axis.Read(reader, elementKind);
         }
 
+        internal void WriteXml(XmlPartWriter writer)
+        {
+            for (int count = _groups.쓼(), i = 0; i < count; ++i)
+            {
+                _groups.셳(i).WriteXml(writer);
+            }
+        }
+
         internal void WriteRecords(BiffRecordStream writer)
         {
             for (int count = _groups.쓼(), i = 0; i < count; ++i)

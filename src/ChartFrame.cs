@@ -77,7 +77,7 @@ internal abstract class ChartFrame : ISelectable
 			沥.PlotAreaImpl plotArea = this.GetPlotAreaImpl();
 			ElementLayout activeLayout = plotArea.셳();
 			ElementLayout selectedLayout = plotArea.삾();
-			bool useActive = activeLayout.턁();
+			bool useActive = activeLayout.IsInnerTarget;
 			횮 outer = chartRenderer.ToRect(activeLayout);
 			횮 inner = outer;
 			args.SetBounds(inner, outer);

@@ -339,8 +339,8 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             if (HasTitle)
             {
                 ElementLayout titleLayout = ChartTitleInternal.윛();
-                titleLayout.Update();
-                titleInLayout = titleLayout.IncludeInLayout();
+                titleLayout.CheckLayout();
+                titleInLayout = !titleLayout.IsOverlay;
                 int titleWidth = Title.GetWidth();
                 int titleHeight = Title.GetHeight();
                 // The title is centred horizontally. Example: width 400 and title width 100 give
@@ -352,7 +352,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 // An automatic title stores its computed rect back as fractions. A manual title
                 // takes its position from the stored fractions but its size from the measured
                 // text.
-                if (titleLayout.IsAutomatic())
+                if (titleLayout.Position == ChartElementPosition.Automatic)
                 {
                     titleRect = 횮.뽔(titleLeft, titleTop, titleRight, titleBottom);
                     StoreLayout(titleLayout, titleRect);
@@ -373,8 +373,8 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             {
                 ChartLegend legend = LegendInternal;
                 ElementLayout legendLayout = legend.GetLayout();
-                legendLayout.Update();
-                legendInLayout = legendLayout.IncludeInLayout();
+                legendLayout.CheckLayout();
+                legendInLayout = !legendLayout.IsOverlay;
                 LegendView.Update(pass, 㐕.뽔);
                 int legendWidth = LegendView.GetWidth();
                 int legendHeight = LegendView.GetHeight();
@@ -428,7 +428,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 int legendRight = legendLeft + legendWidth;
                 int legendBottom = legendTop + legendHeight;
                 횮 legendRect;
-                if (legendLayout.IsAutomatic())
+                if (legendLayout.Position == ChartElementPosition.Automatic)
                     legendRect = 횮.뽔(legendLeft, legendTop, legendRight, legendBottom);
                 else
                 {
@@ -449,8 +449,8 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             횮 plotRect = 횮.뽔(plotLeft, plotTop, plotRight, plotBottom);
             pass.SetPlotBounds(plotRect);
             ElementLayout plotLayout = PlotAreaInternal.GetInsideLayout();
-            plotLayout.Update();
-            bool automatic = plotLayout.IsAutomatic();
+            plotLayout.CheckLayout();
+            bool automatic = plotLayout.Position == ChartElementPosition.Automatic;
             bool useDefault = plotLayout.UsesDefaultBounds();
             횮 innerRect;
             if (automatic)
@@ -497,13 +497,13 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// </summary>
     internal 횮 ToRect(ElementLayout layout)
     {
-        layout.Update();
+        layout.CheckLayout();
         double width = Width;
         double height = Height;
-        float x = (float)(layout.GetX() * width);
-        float y = (float)(layout.GetY() * height);
-        float w = (float)(layout.GetWidth() * width);
-        float h = (float)(layout.GetHeight() * height);
+        float x = (float)(layout.XFactor * width);
+        float y = (float)(layout.YFactor * height);
+        float w = (float)(layout.WidthFactor * width);
+        float h = (float)(layout.HeightFactor * height);
         return new 횮(x, y, w, h);
     }
 
@@ -517,10 +517,10 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         double height = Height;
         if (width > 0d && height > 0d)
         {
-            layout.SetX(rect.쑇() / width);
-            layout.SetWidth(rect.식() / width);
-            layout.SetY(rect.쎒() / height);
-            layout.SetHeight(rect.숨() / height);
+            layout.XFactor = rect.쑇() / width;
+            layout.WidthFactor = rect.식() / width;
+            layout.YFactor = rect.쎒() / height;
+            layout.HeightFactor = rect.숨() / height;
             layout.Commit();
         }
     }
@@ -598,12 +598,12 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     {
         RenderContext context = null;
         IChartFormat format = null;
-        bool rendering = pass.IsRendererPhase();
+        bool rendering = pass.IsRendererPhase;
         if (rendering)
         {
             context = pass.Renderer;
             // Read before PerformLayout runs.
-            bool drawBackground = pass.IsKindB() || Dirty.IsBackgroundDirty();
+            bool drawBackground = pass.IsKindB || Dirty.IsBackgroundDirty();
             PerformLayout(pass);
             if (!drawBackground)
                 return;

@@ -1151,7 +1151,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             }
             items.뽔(index, removeCount);
             groups.Invalidate(InvalidateScope.All);
-            groups.SetDirty(false);
+            groups.Reorder(false);
         }
 
         internal void UpdateReferences(壔.䳏 update)

@@ -462,7 +462,7 @@ internal sealed partial class CalcEngine : 鲴
       this.allowsFullReference = allowsFullReference;
       this.execState = execState;
       this.isComplete = extraOption;
-      owningState.state.뽔(sheet);
+      owningState.state.SetSheet(sheet);
       this.inArgumentList = false;
       this.operatorState = (OperandClass) contextKind;
       this.hasError = this.hasRangeContext = this.isBusy = false;
@@ -495,7 +495,7 @@ internal sealed partial class CalcEngine : 鲴
         owner.쾗();
       else
         text = this.lexer;
-      owningState.state.뽔((Worksheet) null);
+      owningState.state.SetSheet(null);
       this.compilerState = (CalcEngine.CompilerState) null;
       return formula;
     }

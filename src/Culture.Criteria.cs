@@ -12,7 +12,10 @@ internal partial class 霌
 	[Flags]
 	internal enum ArgFlags
 	{
-		/// <summary>The text must equal the criterion whole, as a strict "=" test asks.</summary>
+		/// <summary>
+		/// The text must equal the criterion whole, character by character, as a strict "=" test asks:
+		/// '*' and '?' are plain characters.
+		/// </summary>
 		ExactMatch = 1,
 	}
 }

@@ -69,4 +69,16 @@ internal partial class 霌
 		}
 		return -1;
 	}
+
+	/// <summary>Whether c is an upper-case letter.</summary>
+	internal bool IsUpper(char c)
+	{
+		return char.IsUpper(c);
+	}
+
+	/// <summary>Whether c is a lower-case letter.</summary>
+	internal bool IsLower(char c)
+	{
+		return char.IsLower(c);
+	}
 }

@@ -941,7 +941,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	{
 		// Reading the label's own text clears Visible as well.
 		this.SetVisible(false);
-		this.GetOrCreateTextBody().ReadBiff(stream, textColor, readRuns);
+		this.GetOrCreateTextBody().ReadFontWithColor((BiffRecordStream)stream, textColor, readRuns);
 	}
 
 	internal void WriteBiff(BiffStreamBase stream)

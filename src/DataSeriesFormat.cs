@@ -870,7 +870,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
         internal void Read(StyleElementReader element)
         {
-            element.쀉(
+            element.ReadElement(
                 delegate()
                 {
                     MarkerStyle markerStyle;

@@ -14,7 +14,7 @@ internal sealed partial class CalcEngine : 鲴 {
         CalcEngine.CompilerState compilerState = this.GetFrame();
         // The compiler state is bound to the workbook for the length of the parse and is set back
         // to null on both the success path and the failure path.
-        compilerState.state.뽔(record.Workbook);
+        compilerState.state.WorkbookOptions = record.Workbook;
         try {
             if (resetPosition) {
                 ((BiffStreamBase)record).ClearMark();
@@ -718,7 +718,7 @@ internal sealed partial class CalcEngine : 鲴 {
             this.뽔(0, 1);
             result = stack[0];
             result = this.WrapResult(result, referenceMode, wrapImplicit);
-            compilerState.state.뽔(null);
+            compilerState.state.WorkbookOptions = null;
             return result;
         } catch {
             // On failure, every node still on the stack is released before the exception is passed
@@ -729,7 +729,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 pending.堟(this);
             }
 
-            compilerState.state.뽔(null);
+            compilerState.state.WorkbookOptions = null;
             throw;
         }
     }

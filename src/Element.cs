@@ -170,7 +170,7 @@ internal abstract class Element
 				ChartSeries2.DataLabelBase label = items.셳(i).DataLabel;
 				if (label != null && label.IsVisible)
 				{
-					label.윛().Update();
+					label.윛().CheckLayout();
 				}
 			}
 		}
@@ -1482,10 +1482,10 @@ internal abstract class Element
 		{
 			ChartRenderer renderer = this.ChartRenderer;
 			ElementLayout layout = this.Source.윛();
-			if (!layout.IsAutomatic)
+			if (layout.Position != ChartElementPosition.Automatic)
 			{
-				double left = layout.Left;
-				double top = layout.Top;
+				double left = layout.XFactor;
+				double top = layout.YFactor;
 				if (flipX)
 				{
 					left = -left;
@@ -1552,7 +1552,7 @@ internal abstract class Element
 				ChartSeries2.DataLabelBase source = points.GetDataLabel(index);
 				if (source != null && source.IsVisible)
 				{
-					source.윛().Update();
+					source.윛().CheckLayout();
 					DataLabelFormat format = source.얱();
 					ITextFrame textFrame = null;
 					string text = null;
@@ -2004,7 +2004,7 @@ internal abstract class Element
 						ChartSeries2.DataLabelBase source = trendline.DataLabel;
 						if (source != null && source.IsVisible)
 						{
-							source.윛().Update();
+							source.윛().CheckLayout();
 							Color color;
 							DataLabelFormat format = source.얱();
 							string text;
@@ -2071,10 +2071,10 @@ internal abstract class Element
 								label.Y = labelY;
 								renderer.AddShape(label);
 								ElementLayout manualLayout = source.윛();
-								if (!manualLayout.IsAutomatic)
+								if (manualLayout.Position != ChartElementPosition.Automatic)
 								{
-									double offsetLeft = manualLayout.Left;
-									double offsetTop = manualLayout.Top;
+									double offsetLeft = manualLayout.XFactor;
+									double offsetTop = manualLayout.YFactor;
 									label.X = label.X + (int)(offsetLeft * renderer.Width);
 									label.Y = label.Y + (int)(offsetTop * renderer.Height);
 									renderer.AddShape(label);

@@ -148,6 +148,15 @@ internal partial struct EscapedNameBuffer
 		쀉(other.chars, start + 1, count);
 	}
 
+	/// <summary>Appends count characters of a string from start.</summary>
+	internal void 삾(string text, int start, int count)
+	{
+		Reserve(count);
+		int length = chars[0];
+		text.CopyTo(start, chars, length + 1, count);
+		chars[0] = (char)(length + count);
+	}
+
 	/// <summary>
 	/// Appends a number in the fewest digits that read back as the same value, with the
 	/// culture's decimal separator.

@@ -5,8 +5,8 @@ internal partial class 壔
 	/// <summary>
 	/// A function over the values of its arguments (SUM, AVERAGE, COUNT, MIN, MAX): each argument
 	/// hands its values to this node (Formula2.CollectValues: PostProcess, AddBool), which keeps
-	/// them in the state's StatsContext (EvaluateSum, EvaluateSum2, EvaluateCount); the caller's
-	/// counters are restored afterwards, so the functions nest. Compute gives the result.
+	/// them in the state's StatsContext (EvaluateSum, EvaluateSum2, EvaluateCount, the evaluation
+	/// stack); the caller's counters are restored afterwards, so the functions nest. Compute gives the result.
 	/// </summary>
 	internal abstract class AggregateFunction : 櫅
 	{
@@ -16,6 +16,12 @@ internal partial class 壔
 		}
 
 		protected abstract double Compute(ref CalcEngine.CalcContext state);
+
+		/// <summary>The first argument whose values are collected; NPV reads its rate before.</summary>
+		protected virtual int FirstCollected(ref CalcEngine.CalcContext state)
+		{
+			return 0;
+		}
 
 		/// <summary>True where an error value is counted rather than returned (COUNT, COUNTA).</summary>
 		protected virtual bool CountsErrors()
@@ -41,11 +47,12 @@ internal partial class 壔
 			double sum = stats.EvaluateSum;
 			double sum2 = stats.EvaluateSum2;
 			int count = stats.EvaluateCount;
+			int evaluations = stats.Evaluations();
 			stats.CurrentFunction = this;
 			stats.EvaluateSum = 0.0;
 			stats.EvaluateSum2 = 0.0;
 			stats.EvaluateCount = 0;
-			for (int i = 0; i < dji.Length; i++)
+			for (int i = FirstCollected(ref state); i < dji.Length; i++)
 			{
 				dji[i].CollectValues(ref state);
 				if (state.HasError && CountsErrors())
@@ -59,6 +66,7 @@ internal partial class 壔
 			stats.EvaluateSum = sum;
 			stats.EvaluateSum2 = sum2;
 			stats.EvaluateCount = count;
+			stats.SetEvaluations(evaluations);
 			if (state.HasError)
 			{
 				target.SetErrorFrom(ref state);
@@ -214,6 +222,41 @@ internal partial class 壔
 		internal MinFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
 			: base(kind, arguments, functionId, false)
 		{
+		}
+	}
+
+	/// <summary>
+	/// MEDIAN (227): the values are pushed on the state's evaluation stack (the last EvaluateCount
+	/// entries are this call's), sorted there, and the middle one (or the mean of the middle two)
+	/// taken; no values give #NUM!.
+	/// </summary>
+	internal sealed class MedianFunction : AggregateFunction
+	{
+		internal MedianFunction(儍.쀉 kind, Formula2[] arguments)
+			: base(kind, arguments, 227)
+		{
+		}
+
+		internal override void PostProcess(ref CalcEngine.CalcContext state, double value)
+		{
+			state.Stats.NextStatistical(value);
+			state.Stats.EvaluateCount++;
+		}
+
+		protected override double Compute(ref CalcEngine.CalcContext state)
+		{
+			StatsContext stats = state.Stats;
+			int count = stats.EvaluateCount;
+			if (count == 0)
+			{
+				state.Error = ValueError.Num;
+				return 0.0;
+			}
+			double[] values = stats.EvaluationStack();
+			int start = stats.Evaluations() - count;
+			System.Array.Sort(values, start, count);
+			int middle = start + count / 2;
+			return count % 2 == 1 ? values[middle] : (values[middle - 1] + values[middle]) / 2.0;
 		}
 	}
 
@@ -373,6 +416,181 @@ internal partial class 壔
 		protected override void Store(ref CalcEngine.CalcContext state, 凇 target, double result)
 		{
 			target.SetValue(result != 0.0);
+		}
+	}
+
+	/// <summary>
+	/// A function over the values themselves (AVEDEV, STDEV, VAR, DEVSQ, KURT, SKEW): they are pushed
+	/// on the state's evaluation stack, this call's being the last EvaluateCount entries, and their
+	/// mean is in EvaluateSum / EvaluateCount. In the A forms text counts as 0.
+	/// </summary>
+	internal abstract class CollectingAggregateFunction : AggregateFunction
+	{
+		private readonly bool countsText;
+
+		internal CollectingAggregateFunction(儍.쀉 kind, Formula2[] arguments, int functionId, bool countsText)
+			: base(kind, arguments, functionId)
+		{
+			this.countsText = countsText;
+		}
+
+		internal override void PostProcess(ref CalcEngine.CalcContext state, double value)
+		{
+			state.Stats.NextStatistical(value);
+			base.PostProcess(ref state, value);
+		}
+
+		internal override void PostProcess(ref CalcEngine.CalcContext state)
+		{
+			if (countsText)
+			{
+				PostProcess(ref state, 0.0);
+			}
+		}
+
+		/// <summary>The sum of (value - mean) to the given power over this call's values.</summary>
+		protected static double SumOfPowers(StatsContext stats, int power)
+		{
+			int count = stats.EvaluateCount;
+			double mean = stats.EvaluateSum / count;
+			double[] values = stats.EvaluationStack();
+			double sum = 0.0;
+			for (int i = stats.Evaluations() - count; i < stats.Evaluations(); i++)
+			{
+				double deviation = power == 0 ? System.Math.Abs(values[i] - mean) : values[i] - mean;
+				sum += power == 0 ? deviation : System.Math.Pow(deviation, power);
+			}
+			return sum;
+		}
+	}
+
+	/// <summary>AVEDEV (269): the mean of the absolute deviations from the mean; no values give #NUM!.</summary>
+	internal sealed class AveDevFunction : CollectingAggregateFunction
+	{
+		internal AveDevFunction(儍.쀉 kind, Formula2[] arguments)
+			: base(kind, arguments, 269, false)
+		{
+		}
+
+		protected override double Compute(ref CalcEngine.CalcContext state)
+		{
+			if (state.Stats.EvaluateCount == 0)
+			{
+				state.Error = ValueError.Num;
+				return 0.0;
+			}
+			return SumOfPowers(state.Stats, 0) / state.Stats.EvaluateCount;
+		}
+	}
+
+	/// <summary>
+	/// STDEV (12), VAR (46), STDEVP (193), VARP (194), DEVSQ (318) and the A forms STDEVPA (364),
+	/// VARPA (365), STDEVA (366), VARA (367): from the sum of squared deviations; the sample forms
+	/// need two values, the others one (else #DIV/0!; DEVSQ #NUM!).
+	/// </summary>
+	internal sealed class DeviationFunction : CollectingAggregateFunction
+	{
+		internal DeviationFunction(儍.쀉 kind, Formula2[] arguments, int functionId, bool countsText)
+			: base(kind, arguments, functionId, countsText)
+		{
+		}
+
+		protected override double Compute(ref CalcEngine.CalcContext state)
+		{
+			int count = state.Stats.EvaluateCount;
+			bool sample = djj == 12 || djj == 46 || djj == 366 || djj == 367;
+			if (count == 0 || (sample && count == 1))
+			{
+				state.Error = djj == 318 ? ValueError.Num : ValueError.Div0;
+				return 0.0;
+			}
+			double squares = SumOfPowers(state.Stats, 2);
+			switch (djj)
+			{
+			case 318:
+				return squares;
+			case 12:
+			case 366:
+				return System.Math.Sqrt(squares / (count - 1));
+			case 46:
+			case 367:
+				return squares / (count - 1);
+			case 193:
+			case 364:
+				return System.Math.Sqrt(squares / count);
+			default:
+				return squares / count;
+			}
+		}
+	}
+
+	/// <summary>
+	/// KURT (322) and SKEW (323), from the sums of the 2nd, 3rd and 4th powers of the deviations (the
+	/// sample formulas); KURT needs four values, SKEW three, and both a deviation, else #DIV/0!.
+	/// </summary>
+	internal sealed class MomentFunction : CollectingAggregateFunction
+	{
+		internal MomentFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+			: base(kind, arguments, functionId, false)
+		{
+		}
+
+		protected override double Compute(ref CalcEngine.CalcContext state)
+		{
+			double n = state.Stats.EvaluateCount;
+			bool kurtosis = djj == 322;
+			if (n < (kurtosis ? 4 : 3))
+			{
+				state.Error = ValueError.Div0;
+				return 0.0;
+			}
+			double s = System.Math.Sqrt(SumOfPowers(state.Stats, 2) / (n - 1.0));
+			if (s == 0.0)
+			{
+				state.Error = ValueError.Div0;
+				return 0.0;
+			}
+			if (kurtosis)
+			{
+				double sum4 = SumOfPowers(state.Stats, 4) / (s * s * s * s);
+				return n * (n + 1.0) / ((n - 1.0) * (n - 2.0) * (n - 3.0)) * sum4 - 3.0 * (n - 1.0) * (n - 1.0) / ((n - 2.0) * (n - 3.0));
+			}
+			return n / ((n - 1.0) * (n - 2.0)) * (SumOfPowers(state.Stats, 3) / (s * s * s));
+		}
+	}
+
+	/// <summary>
+	/// NPV (11): the rate is the first argument (kept in EvaluateSum2); the i-th value collected from
+	/// the others counts value / (1 + rate)^i.
+	/// </summary>
+	internal sealed class NpvFunction : AggregateFunction
+	{
+		internal NpvFunction(儍.쀉 kind, Formula2[] arguments)
+			: base(kind, arguments, 11)
+		{
+		}
+
+		protected override int FirstCollected(ref CalcEngine.CalcContext state)
+		{
+			state.Stats.EvaluateSum2 = dji[0].EvaluateNumber(ref state);
+			return 1;
+		}
+
+		internal override void PostProcess(ref CalcEngine.CalcContext state, double value)
+		{
+			StatsContext stats = state.Stats;
+			stats.EvaluateCount++;
+			stats.EvaluateSum += value / System.Math.Pow(1.0 + stats.EvaluateSum2, stats.EvaluateCount);
+		}
+
+		protected override double Compute(ref CalcEngine.CalcContext state)
+		{
+			if (state.Stats.EvaluateSum2 == -1.0)
+			{
+				state.Error = ValueError.Div0;
+				return 0.0;
+			}
+			return state.Stats.EvaluateSum;
 		}
 	}
 }

@@ -1175,7 +1175,9 @@ internal partial class 壔
 				bool visible;
 				if (length == 1)
 				{
-					int index = this.GetWorkbook().GetWorkbookSetCulture().IndexOfBuiltIn(ref name.drq);
+					霌 culture = this.GetWorkbook().GetWorkbookSetCulture();
+					culture.읎(ref name.drq);
+					int index = culture.정(ref name.drq);
 					if (index >= 0)
 					{
 						name.SetBuiltInIndex(index);

@@ -183,7 +183,7 @@ internal partial class 壔
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), arguments, null, context.욇()));
+			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), arguments, 矰.뽔, context.욇()));
 		}
 
 		internal override void 浕(CalcEngine owner)

@@ -56,6 +56,43 @@ internal partial class 壔
 		}
 	}
 
+	/// <summary>CODE (121): the code of the first character; empty text gives #VALUE!.</summary>
+	internal sealed class CodeFunction : UnaryTextFunction
+	{
+		internal CodeFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+		internal override int 蓩() { return 121; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, 凇 target)
+		{
+			if (text.Length == 0)
+			{
+				target.SetError(ref state, ValueError.Value);
+				return;
+			}
+			target.SetNumber(ref state, text[0]);
+		}
+	}
+
+	/// <summary>CHAR (111): the character of a code from 1 to 255 (a fraction is cut off); other codes give #VALUE!.</summary>
+	internal sealed class CharFunction : uw
+	{
+		internal CharFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
+		internal override int 蓩() { return 111; }
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double value = djk.EvaluateNumber(ref state);
+			if (!state.HasError && (value < 1.0 || value >= 256.0))
+			{
+				state.Error = ValueError.Value;
+			}
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetValue(((char)(int)value).ToString());
+		}
+	}
+
 	internal sealed class LowerFunction : UnaryTextFunction
 	{
 		internal LowerFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }

@@ -37,7 +37,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		}
 
 		[SpecialName] internal ShapeBase GetActiveShape() {
-			return ! IsLayoutPending() ? GetDrawer().GetActiveShape() : null;
+			return ! IsLayoutPending() ? GetDrawer().FirstShape() : null;
 		}
 
 		[SpecialName] internal RenderDevice GetDrawingContext() {
@@ -114,8 +114,8 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			if ( !ShapeUtilities.IsSupported( shape ) )
 				return null;
 
-			// Skip hidden OLE objects.
-			if ( ShapeUtilities.IsOleObject( shape ) && ! GetViewHost().IsOleObjectVisible( shape ) )
+			// Skip the autofilter and validation drop-downs the host does not show.
+			if ( ShapeUtilities.HasValueSource( shape ) && ! GetViewHost().IsVisible( shape ) )
 				return null;
 
 			SGS.ShapeType type = shape.Type;
@@ -155,7 +155,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			if ( result == null )
 				return null;
 
-			ObjRecord.ObjType objType = impl.Obj != null ? (ObjRecord.ObjType)impl.Obj.GetObjType() : ObjRecord.ObjType.Unknown;
+			ObjRecord.ObjType objType = impl.Obj != null ? (ObjRecord.ObjType)impl.Obj.GetObjType() : ObjRecord.ObjType.MSODrawing;
 			if ( isNew ) {
 
 				// To enable proper sort (rendering) order we don't always add at the end.
@@ -206,14 +206,14 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			SpreadsheetGear.Calculation calculation = state.GetCalculation();
 
 			this.Prepare( context );
-			base.EnterRender( context, false );
+			base.SetSurface( context, false );
 
 			ChangeFlags changes = await TaskHelpers.RunLocked( context, lockedObject, this.GetViewHost().ProcessAsync( lockedObject ) );
 
 			if ( changes != 0 ) {
 				if ( ( changes & ChangeFlags.Rebuild ) != 0 ) {
 
-					// Clear runs without rendering here because EnterRender has already been
+					// Clear runs without rendering here because SetSurface has already been
 					// called above.
 					this.Clear( context, false );
 					this.Reload( context, lockedObject != null );
@@ -265,8 +265,8 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			// the active shape are suppressed by IsLayoutPending.
 			this.GetViewHost().SetChangeFlags( ChangeFlags.Update );
 			this.GetViewHost().SetFormatChanges( FormatChanges.Handled );
-			base.ExitRender( context, false );
-			// Restored last, after ExitRender, so nothing done during the update can leave its own
+			base.ResetSurface( context, false );
+			// Restored last, after ResetSurface, so nothing done during the update can leave its own
 			// setting in place.
 			state.SetCalculation( calculation );
 		}
@@ -274,13 +274,13 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		internal void Clear( RenderContext context, bool render ) {
 			if ( context != null ) {
 				if ( render )
-					base.EnterRender( context, false );
+					base.SetSurface( context, false );
 				// When a context is given, an empty group is opened to drop what was drawn for the
-				// old shapes. EnterRender brackets it only when the caller is not already
+				// old shapes. SetSurface brackets it only when the caller is not already
 				// rendering.
 				context.BeginGroup();
 				if ( render )
-					base.ExitRender( context, false );
+					base.ResetSurface( context, false );
 			}
 			int v = this.GetCount();
 			// Disposes from the end before clearing the list. SetActive runs after Dispose, so it
@@ -368,7 +368,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			// the workbook.
 			await TaskHelpers.RunLocked( context, lockedObject, this.UpdateShapesAsync( lockedObject, context ) );
 
-			base.EnterRender( context, true );
+			base.SetSurface( context, true );
 			int count = this.GetCount();
 			if ( count > 0 ) {
 				context.SetClip( this.GetAreaBounds( 뛝.삾 ) );
@@ -382,7 +382,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 					if ( printing ) {
 						if ( this.GetViewHost().IsPrintable( userShape ) )
 							await TaskHelpers.RunLocked( context, lockedObject, shape.RenderAsync( lockedObject, context ) );
-					} else if ( ( (ShapeFactory.ShapeImpl)userShape ).PoppedUp != 0 && !ShapeUtilities.IsOleObject( userShape ) ) {
+					} else if ( ( (ShapeFactory.ShapeImpl)userShape ).PoppedUp != 0 && !ShapeUtilities.HasValueSource( userShape ) ) {
 						poppedUp = shape;
 					} else {
 						await TaskHelpers.RunLocked( context, lockedObject, shape.RenderAsync( lockedObject, context ) );
@@ -394,7 +394,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 
 				context.ResetClip();
 			}
-			base.ExitRender( context, true );
+			base.ResetSurface( context, true );
 		}
 
 		internal void QueueShapes( RenderContext context, ShapeDrawer shapeDrawer ) {
@@ -702,7 +702,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 
 	internal override void Draw( RenderContext context ) {
 		this.Prepare( context );
-		base.EnterRender( context, true );
+		base.SetSurface( context, true );
 		this.DrawBackground( context );
 		// The clip is only narrowed when the clip bounds differ from the shape bounds, for example
 		// when the shape extends past a pane edge.
@@ -716,7 +716,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		context.SetOffset( -this.GetX(), -this.GetY() );
 		if ( clip )
 			context.ResetClip();
-		this.ExitRender( context, true );
+		this.ResetSurface( context, true );
 	}
 
 	protected virtual void DrawBackground( RenderContext context ) {

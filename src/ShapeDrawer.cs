@@ -138,7 +138,7 @@ internal class ShapeDrawer : UIElement.Appearance {
 	/// drew.
 	/// </summary>
 	internal override void Paint(RenderContext context) {
-		뽔(context, true);
+		SetSurface(context, true);
 		context.BeginGroup();
 		passes.Clear();
 		// The clip is set and reset only when the collection is non-empty.
@@ -147,7 +147,7 @@ internal class ShapeDrawer : UIElement.Appearance {
 			Shapes().QueueShapes(context, this);
 			context.ResetClip();
 		}
-		쀉(context, true);
+		ResetSurface(context, true);
 	}
 
 	internal ShapeBase FirstShape() {

@@ -556,7 +556,7 @@ internal partial class ShapeFactory : IDrawingNode
 						ShapeProperty property = this.Shape._properties.Find(ShapeProperty.PropertyId.BlipId);
 						if (property != null)
 						{
-							return property.GetBlip();
+							return property.Blip;
 						}
 					}
 					return null;
@@ -743,7 +743,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				ObjRecord first = null;
 				壔.Formula2 formula = null;
-				ObjRecord.ObjectLinkRecord previousLink = null;
+				ObjRecord.ControlRecord.ObjectLinkRecord previousLink = null;
 				for (int i = 0; i < this.쓼(); i++)
 				{
 					ShapeImpl shape = this.셳(i);
@@ -751,7 +751,7 @@ internal partial class ShapeFactory : IDrawingNode
 					if (i == 0)
 					{
 						first = shape.Obj;
-						ObjRecord.FormulaRecord record = first.GetFormulaRecord();
+						ObjRecord.ControlRecord.FormulaRecord record = first.GetFormulaRecord();
 						if (record != null)
 						{
 							formula = record.GetFormula();
@@ -760,7 +760,7 @@ internal partial class ShapeFactory : IDrawingNode
 					else
 					{
 						previousLink.SetNextId(obj.GetObjectId());
-						ObjRecord.FormulaRecord record = obj.GetFormulaRecord();
+						ObjRecord.ControlRecord.FormulaRecord record = obj.GetFormulaRecord();
 						if (record != null)
 						{
 							// If the first member has no formula, the first formula found on a

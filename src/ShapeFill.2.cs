@@ -1208,7 +1208,7 @@ internal class ShapeFill
 
 		internal void ReadStopList(StyleElementReader reader)
 		{
-			reader.쀉(() =>
+			reader.ReadElement(() =>
 			{
 				if (reader.LocalName() == "gs")
 					this.stops.Add(new ShapeFill.GradientStop(reader));

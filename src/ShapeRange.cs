@@ -882,7 +882,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
             ShapeImpl shape = oldShapes[i];
             if (shape.Type == ShapeType.Group)
             {
-                IShapeRange childShapeRange = shape.Ungroup(false);
+                IShapeRange childShapeRange = shape.UngroupCore(false);
                 for (int j = childShapeRange.Count - 1; j >= 0; j--)
                     shapes.Add((ShapeImpl)childShapeRange[j]);
             }

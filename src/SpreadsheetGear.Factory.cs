@@ -921,12 +921,12 @@ internal partial class ShapeFactory : IDrawingNode {
                 return _text = Type != SpreadsheetGear.Shapes.ShapeType.Comment ? new TextBody(this, (string)null) : new Comment(this, (string)null);
             }
         private void RemoveChild(ShapeFactory.ShapeImpl child, bool notify) {
-                // Removing the last child clears the collection and turns the group back into an
-                // ungrouped shape.
+                // Removing the last child clears the collection and deletes the group, which is then
+                // empty.
                 _childShapes.Remove(child);
                 if (_childShapes.Count == 0) {
                     _childShapes = null;
-                    this.OnUngrouped(notify);
+                    this.Delete(notify);
                 }
             }
         public void ClearUnsupported() {

@@ -540,27 +540,27 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   public double Height
   {
-    get => this.GetLayout().뿛();
-    set => this.GetLayout().뺆(value);
+    get => this.GetLayout().Height;
+    set => this.GetLayout().Height = value;
   }
 
   public bool IncludeInLayout
   {
-    get => this.GetLayout().뿐();
-    set => this.GetLayout().빥(value);
+    get => this.GetLayout().IsOverlay;
+    set => this.GetLayout().IsOverlay = value;
   }
 
   public double Left
   {
-    get => this.GetLayout().뿅();
-    set => this.GetLayout().빻(value);
+    get => this.GetLayout().OffsetX;
+    set => this.GetLayout().OffsetX = value;
   }
 
   public SpreadsheetGear.Charts.LegendPosition Position
   {
     // A legend without an automatic layout position reports Custom rather than its stored
     // position.
-    get => !this.GetLayout().뽭() ? SpreadsheetGear.Charts.LegendPosition.Custom : this.GetPosition();
+    get => !this.GetLayout().IsSpecialCustom ? SpreadsheetGear.Charts.LegendPosition.Custom : this.GetPosition();
     set
     {
       // The chart is prepared before validating the value, and the change is then reported for
@@ -574,14 +574,14 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   public double Top
   {
-    get => this.GetLayout().뾺();
-    set => this.GetLayout().빰(value);
+    get => this.GetLayout().OffsetY;
+    set => this.GetLayout().OffsetY = value;
   }
 
   public double Width
   {
-    get => this.GetLayout().뾯();
-    set => this.GetLayout().빥(value);
+    get => this.GetLayout().Width;
+    set => this.GetLayout().Width = value;
   }
 
   bool DataLabelFormat.IDataLabelOptions.VerticalText { get => false; set { } }
@@ -635,7 +635,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
   internal void 뽔(Worksheet A_0)
   {
     this.area.셳();
-    this.layout.뻞();
+    this.layout.Reset();
     this.text.Dispose(A_0);
     this.area = (默) null;
     this.text = (DataLabelFormat) null;
@@ -654,7 +654,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.extraFlag = A_0.extraFlag;
     this.isVertical = A_0.isVertical;
     this.area.쀉(A_0.area);
-    this.layout.븹(A_0.layout);
+    this.layout.CopyFrom(A_0.layout);
     this.text.CopyFrom(A_0.text, A_1);
   }
 
@@ -664,7 +664,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.isVertical = true;
     this.extraFlag = this.area.쎒() == 蠸.삾;
     this.area.삾();
-    this.layout.뻓();
+    this.layout.ClearPositionValues();
     this.text.SetDefaults(true);
   }
 
@@ -691,7 +691,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
           this.SetPosition(newPosition);
           break;
         case "layout":
-          this.GetLayout().빚(A_0);
+          this.GetLayout().ReadLayoutXML(A_0);
           break;
         case "legendEntry":
           ((XmlPartReader) A_0).CheckAttributes();
@@ -699,7 +699,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
           break;
         case "overlay":
           // The XML overlay flag is the inverse of IncludeInLayout.
-          this.GetLayout().빚(!A_0.ReadFlag());
+          this.GetLayout().IsOverlay = !A_0.ReadFlag();
           break;
         default:
           ((XmlPartReader) A_0).SkipIgnorable();
@@ -777,8 +777,8 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     // XML always writes Corner as "tr", since false is passed here.
     this.GetPositionCodes(out string code, out string _, false);
     A_0.WriteValElement("c", "legendPos", code);
-    this.GetLayout().빏(A_0);
-    this.GetLayout().비(A_0);
+    this.GetLayout().WriteLayoutXML(A_0);
+    this.GetLayout().SaveOverlayXML(A_0);
     this.쟐().WriteShapeProperties(A_0, false);
     this.text.WriteTextProperties(A_0, "txPr", false, false);
     A_0.WriteEndElement();

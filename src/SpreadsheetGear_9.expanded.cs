@@ -281,7 +281,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       ConditionalFormatReader formatReader = new ConditionalFormatReader();
       formatReader.reader = element;
       formatReader.쀉 = this;
-      formatReader.reader.쀉(OpenXmlPackage.bqa, new SimpleCallback(formatReader.뽔));
+      formatReader.reader.ReadChildren(OpenXmlPackage.X14Namespace, new SimpleCallback(formatReader.뽔));
     }
 
     internal void Write(XmlPartWriter writer)

@@ -629,7 +629,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 	internal void ReadCellReference(ref int row, ref int column)
 	{
 		this.LoadParser(false);
-		if (!valueParser.뽔(ref row, ref column))
+		if (!valueParser.TryParseA1Cell(ref row, ref column))
 		{
 			this.ThrowCorrupt();
 		}
@@ -647,7 +647,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 	internal void ReadReference(out 龈 reference)
 	{
 		valueParser.SetText(GetReader().Value);
-		if (!valueParser.뽔(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))
+		if (!valueParser.TryParseCell(0, 0, out reference, SpreadsheetGear.ReferenceStyle.A1))
 		{
 			this.ThrowCorrupt();
 		}

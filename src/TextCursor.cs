@@ -3063,7 +3063,7 @@ internal struct TextCursor
 		}
 		if (decimalSeparator == groupSeparator)
 		{
-			context.RaiseError(ValueError.Value);
+			context.삾(ValueError.Value);
 			return true;
 		}
 		while (true)
@@ -3218,7 +3218,7 @@ internal struct TextCursor
 		// date parse.
 		if (c == decimalSeparator)
 		{
-			context.RaiseError(ValueError.Value);
+			context.삾(ValueError.Value);
 			return true;
 		}
 		if (TextCursor.IsExponentMarker(c))
@@ -3227,7 +3227,7 @@ internal struct TextCursor
 			c = this.AdvanceSkippingWhitespace();
 			if (c == decimalSeparator)
 			{
-				context.RaiseError(ValueError.Value);
+				context.삾(ValueError.Value);
 				return true;
 			}
 			bool negativeExponent = false;
@@ -3254,7 +3254,7 @@ internal struct TextCursor
 					c = this.AdvanceSkippingWhitespace();
 					if (c == decimalSeparator)
 					{
-						context.RaiseError(ValueError.Value);
+						context.삾(ValueError.Value);
 						return true;
 					}
 				}
@@ -3324,7 +3324,7 @@ internal struct TextCursor
 			}
 			else
 			{
-				context.RaiseError(ValueError.Value);
+				context.삾(ValueError.Value);
 				return true;
 			}
 		}

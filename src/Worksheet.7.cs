@@ -688,7 +688,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			return default(ushort);
 		}
-		return autoFilter2.숨();
+		return autoFilter2.GetLegacyHash();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -698,7 +698,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			return null;
 		}
-		return autoFilter2.셳();
+		return autoFilter2.GetHashValue();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

@@ -14,8 +14,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	private AutoFilterImpl				autoFilter;
 	private bool						autoFilterApplied;
 	private CellKey.BucketMap			bucketMap;
-	private readonly 黓					evalContext;
-	private ꥮ							autoFilter2;
+	private readonly WorksheetProtection				evalContext;
+	private ProtectionPassword						autoFilter2;
 	private EnableSelection				enableSelection;
 	internal bool						Recalculating;
 	private bool						fullRecalcPending;
@@ -110,7 +110,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			context.EndRow = lastRow;
 			if (ckf[column].HasPendingCells(false, firstRow, lastRow, false))
 			{
-				ckb.calcEngine.셳(false);
+				ckb.calcEngine.CalculatePending(false);
 			}
 			ckf[column].CollectValues(ref context);
 			context.Values.삾(count);
@@ -914,45 +914,45 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		get
 		{
-			return getProtection().셳(鸞.쪤);
+			return getProtection().HasAny(鸞.쪤);
 		}
 		set
 		{
-			getProtection().뽔(value, 鸞.쪤, true);
+			getProtection().SetFlag(value, 鸞.쪤, true);
 		}
 	}
-	internal bool 㞙() => getProtection().셳(鸞.쪤);
-	internal void SetProtectContents(bool value) => getProtection().뽔(value, 鸞.쪤, false);
-	internal bool GetProtectContentsEffective() => getProtection().삾(鸞.쪤);
+	internal bool 㞙() => getProtection().HasAny(鸞.쪤);
+	internal void SetProtectContents(bool value) => getProtection().SetFlag(value, 鸞.쪤, false);
+	internal bool GetProtectContentsEffective() => getProtection().HasAnyIncludingOverrides(鸞.쪤);
 
 	bool SpreadsheetGear.IWorksheet.ProtectDrawingObjects
 	{
 		get
 		{
-			return getProtection().셳(鸞.쭙);
+			return getProtection().HasAny(鸞.쭙);
 		}
 		set
 		{
-			getProtection().뽔(value, 鸞.쭙, true);
+			getProtection().SetFlag(value, 鸞.쭙, true);
 		}
 	}
-	internal bool GetProtectDrawingObjects() => getProtection().셳(鸞.쭙);
-	internal void SetProtectDrawingObjects(bool value) => getProtection().뽔(value, 鸞.쭙, false);
+	internal bool GetProtectDrawingObjects() => getProtection().HasAny(鸞.쭙);
+	internal void SetProtectDrawingObjects(bool value) => getProtection().SetFlag(value, 鸞.쭙, false);
 
 	bool SpreadsheetGear.IWorksheet.ProtectScenarios
 	{
 		get
 		{
-			return getProtection().셳(鸞.찎);
+			return getProtection().HasAny(鸞.찎);
 		}
 		set
 		{
-			getProtection().뽔(value, 鸞.찎, true);
+			getProtection().SetFlag(value, 鸞.찎, true);
 		}
 	}
-	internal bool GetProtectScenarios() => getProtection().셳(鸞.찎);
-	internal void SetProtectScenarios(bool value) => getProtection().뽔(value, 鸞.찎, false);
-	internal bool GetProtectionOption() => getProtection().셳(鸞.쳃);
+	internal bool GetProtectScenarios() => getProtection().HasAny(鸞.찎);
+	internal void SetProtectScenarios(bool value) => getProtection().SetFlag(value, 鸞.찎, false);
+	internal bool GetProtectionOption() => getProtection().HasAny(鸞.쳃);
 
 	public IRange Range => Cells;
 	public IShapes Shapes => GetChartDrawing();
@@ -1228,7 +1228,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		get
 		{
 			cjl();
-			return 駠.쀉(tabColor.뽔(ckd, false));
+			return ColorIndexConverter.FromFileIndex(tabColor.뽔(ckd, false));
 		}
 		set
 		{
@@ -1375,7 +1375,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	}
 	private bool TryParseFormula(ref TextCursor cursor, int row, int column, ReferenceStyle referenceStyle)
 	{
-		壔.Formula2 formula = base.뽔().뽔(ref cursor, this, row, column, 矰.뽔, referenceStyle, this, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
+		壔.Formula2 formula = base.뽔().Parse(ref cursor, this, row, column, 矰.뽔, referenceStyle, this, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
 		if (formula == null)
 		{
 			return false;

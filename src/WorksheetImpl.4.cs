@@ -139,7 +139,7 @@ partial class Worksheet {
 		public int GridlineColorIndex {
 			get {
 				EnsureValid();
-				return IsDefaultGridColor() ? -1 : 駠.쀉(DefaultColumnWidth);
+				return IsDefaultGridColor() ? -1 : ColorIndexConverter.FromFileIndex(DefaultColumnWidth);
 			}
 			set {
 				EnsureValid();
@@ -150,7 +150,7 @@ partial class Worksheet {
 					}
 				}
 				else {
-					var colorIndex = 駠.얱(value);
+					var colorIndex = ColorIndexConverter.ToForegroundIndex(value);
 					if(IsDefaultGridColor() || colorIndex != DefaultColumnWidth) {
 						SetDefaultGridColor(false);
 						DefaultColumnWidth = colorIndex;
@@ -559,7 +559,7 @@ partial class Worksheet {
 
 		public void SetSelection(SpreadsheetGear.Shapes.IShapeRange selection, bool replace) {
 			EnsureValid();
-			var shapes = (selection != null) ? 関.뽔(selection, "selection") : null;
+			var shapes = (selection != null) ? Validation.ToImpl(selection, "selection") : null;
 			ShapeRange newSelection;
 
 			// Adding to an existing shape selection needs both selections on the same sheet. A
@@ -718,7 +718,7 @@ partial class Worksheet {
 				if(GetDisplayRightToLeft()) writer.WriteBoolAttribute("rightToLeft", true);
 			}
 
-			if(sheet.ckd.뽔(Index).종() == sheet.Index)
+			if(sheet.ckd.WindowInfos[Index].종() == sheet.Index)
 				writer.WriteBoolAttribute("tabSelected", true);
 
 			if(!isChart) {

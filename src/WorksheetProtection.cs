@@ -18,7 +18,7 @@ internal class WorksheetProtection : IProtection
 
   internal void CopyFrom(WorksheetProtection other) => this.flags = other.flags;
 
-  private void CheckEditable() => this.worksheet.CheckEditable();
+  private void CheckEditable() => this.worksheet.cjl();
 
   /// <summary>
   /// True when at least one bit of mask is set. An empty mask gives false.
@@ -84,7 +84,7 @@ internal class WorksheetProtection : IProtection
       this.worksheet.RefreshProtection();
     if (!notify)
       return;
-    this.worksheet.RaiseChanged(default(ChangeKind));
+    this.worksheet.뽔(default(迺));
   }
 
   /// <summary>
@@ -98,7 +98,7 @@ internal class WorksheetProtection : IProtection
   /// Only ORs bits in and never clears any. A flag already set before reading stays set even if the
   /// stored word lacks it.
   /// </summary>
-  internal void Read(BiffStream stream)
+  internal void Read(BiffRecordStream stream)
   {
     uint num = stream.ReadUInt32();
     if (((int) num & 4) != 0)
@@ -129,10 +129,10 @@ internal class WorksheetProtection : IProtection
     switch (num & 17408U)
     {
       case 0:
-        this.worksheet.SetEnableSelection(EnableSelection.NoSelection);
+        this.worksheet.setEnableSelection(EnableSelection.NoSelection);
         break;
       case 16384 /*0x4000*/:
-        this.worksheet.SetEnableSelection(EnableSelection.UnlockedCells);
+        this.worksheet.setEnableSelection(EnableSelection.UnlockedCells);
         break;
     }
   }
@@ -141,9 +141,9 @@ internal class WorksheetProtection : IProtection
   /// Writes one feature header record: a fixed header, then the allow bits in the same layout that
   /// Read decodes.
   /// </summary>
-  internal void Write(BiffStream stream)
+  internal void Write(BiffRecordStream stream)
   {
-    stream.BeginRecord(RecordType.FeatureHeader);
+    stream.BeginRecord(BiffRecordStream.RecordType.FeatHeadr);
     stream.WriteUInt16(2151);
     stream.WriteZeros(10);
     stream.WriteUInt16(2);
@@ -174,7 +174,7 @@ internal class WorksheetProtection : IProtection
       num |= 8192U /*0x2000*/;
     // Mirrors Read: no selection writes neither bit, and every mode other than the two named
     // writes both 0x4000 and 0x0400.
-    switch (this.worksheet.GetEnableSelection())
+    switch (this.worksheet.getEnableSelection())
     {
       case EnableSelection.UnlockedCells:
         num |= 16384U /*0x4000*/;

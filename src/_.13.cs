@@ -132,7 +132,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 	/// <param name="reader">The document stream.</param>
 	internal void 쀉(StyleElementReader reader)
 	{
-		reader.ReadElement(OpenXmlPackage.bqj, new SimpleCallback(() =>
+		reader.ReadElement(OpenXmlPackage.MainNamespace, new SimpleCallback(() =>
 		{
 			switch (reader.LocalName())
 			{

@@ -316,10 +316,10 @@ internal class 沥 :
             // 200, and is then interned through the font table. The returned instance can be
             // shared.
             FontRecord.FontTable fonts = GetChart().턁().ᾏ();
-            FontRecord result = fonts.삾();
+            FontRecord result = fonts.TakeSpare();
             result.폕();
             result.뽔(200);
-            return fonts.삾(result);
+            return fonts.Intern(result);
         }
 
         private void Notify(跛 change, 着 flags)
@@ -1081,17 +1081,17 @@ internal class 沥 :
 
         internal bool 숨()
         {
-            return target.삾();
+            return target.HasTarget();
         }
 
         internal 铲 셳()
         {
-            return target.쀉();
+            return target.GetKind();
         }
 
         internal void 삾()
         {
-            target.뽔();
+            target.Reset();
         }
 
         internal void 쀉()
@@ -1106,7 +1106,7 @@ internal class 沥 :
 
         internal void 뽔(铲 value)
         {
-            target.뽔(value);
+            target.Init(value);
         }
 
         internal ChartFormatState(沥 chart)
@@ -1484,7 +1484,7 @@ internal class 沥 :
                         break;
                     case "rotY":
                         rotation = (short)reader.ReadOptionalIntVal(0, 360, 0);
-                        reader.GetChartConverter().뽔(rotation);
+                        reader.GetChartConverter().SetChartIndex(rotation);
                         break;
                     case "depthPercent":
                         depthPercent = (short)reader.ReadOptionalIntVal(1, 2000, 100);
@@ -1887,11 +1887,11 @@ internal class 沥 :
         {
             沥 chart = 쳃();
             FontRecord.FontTable fonts = chart.턁().ᾏ();
-            FontRecord result = fonts.삾();
-            result.䅿(chart.ḥ());
+            FontRecord result = fonts.TakeSpare();
+            result.CopyFrom(chart.ḥ());
             result.SetBold(true);
             result.SetSize(360);
-            return fonts.삾(result);
+            return fonts.Intern(result);
         }
 
         internal ChartTitleImpl(DataLabelFormat format)
@@ -2648,7 +2648,7 @@ internal class 沥 :
         bool usesPairs = ᵰ().IsBubble();
         // New series go on axis set 0 when the group collection reports the state tested, and
         // otherwise on the last axis set.
-        int axisGroupIndex = GetChartGroups().얱() ? 0 : GetChartGroups().GetList().쓼() - 1;
+        int axisGroupIndex = GetChartGroups().IsExtended() ? 0 : GetChartGroups().GetList().쓼() - 1;
         if (plotBy == RowCol.Columns)
         {
             if (columnCount > 1 && (topLeftEmpty | bottomLeftIsLabel | groupNeedsCategories))
@@ -3674,7 +3674,7 @@ internal class 沥 :
         }));
         // After reading, a font stored on the chart-area text is spread to every part and then
         // taken off the area. A default area font is then created if none is left.
-        seriesCollection.윛();
+        seriesCollection.RemoveEmpty();
         DataLabelFormat areaText = chartArea.윛();
         FontRecord font = areaText.HasTextProperties ? areaText.TextRunFormat : null;
         뽔(font);
@@ -3881,7 +3881,7 @@ internal class 沥 :
         writer.WriteStartElement("c", "plotArea");
         plotArea.셳().WriteLayoutXML(writer);
         chartGroups.WriteXml(writer);
-        axes.뽔(writer);
+        axes.WriteXml(writer);
         if (dataTable != null)
         {
             dataTable.뽔(writer);
@@ -4122,8 +4122,8 @@ internal class 沥 :
                     seriesObject = null;
                     if (depth == chartDepth)
                     {
-                        chartGroups.숨();
-                        axes.뽔();
+                        chartGroups.Normalize();
+                        axes.ApplyRadarLayout();
                         chartDepth = 0;
                     }
                     if (depth == axisGroupDepth)
@@ -4145,7 +4145,7 @@ internal class 沥 :
                         // A linked label is finished only when its block closes.
                         if (labelLinked & label != null)
                         {
-                            label.윛();
+                            label.UpdateSeries();
                         }
                         label = null;
                         labelLinked = false;
@@ -4444,7 +4444,7 @@ internal class 沥 :
                         }
                         if (textTarget != null)
                         {
-                            textTarget.뽔(reader, linkKind);
+                            textTarget.Read(reader, linkKind);
                         }
                     }
                     break;
@@ -4453,7 +4453,7 @@ internal class 沥 :
                     {
                         ((BiffStreamBase)reader).ReadUInt16();
                         string text = ReadTitleText(reader);
-                        textTarget.삾(text);
+                        textTarget.SetText(text);
                     }
                     break;
                 case 6:
@@ -4478,10 +4478,10 @@ internal class 沥 :
                         }
                         if (target != null)
                         {
-                            target.식();
-                            target.쀉(reader);
+                            target.Reset();
+                            target.ReadFlags(reader);
                             targetDepth = depth;
-                            format = target.종();
+                            format = target.GetFormat();
                         }
                     }
                     break;
@@ -4500,7 +4500,7 @@ internal class 沥 :
                 case 95:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Chart3dBarShape && target != null)
                     {
-                        target.줺().뽔(reader);
+                        target.GetBarShape().ReadRecord(reader);
                     }
                     break;
                 case 7:
@@ -4512,13 +4512,13 @@ internal class 沥 :
                 case 9:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.MarkerFormat && target != null)
                     {
-                        target.쟐().쀉(reader);
+                        target.GetMarker().ReadRecord(reader);
                     }
                     break;
                 case 11:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.PieFormat && target != null)
                     {
-                        target.윛().쀉(reader);
+                        target.GetExplosion().ReadRecord(reader);
                         if (series != null && (object)target == (object)series.GetStyle())
                         {
                             series.SetStyleNew(false);
@@ -4528,7 +4528,7 @@ internal class 沥 :
                 case 12:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.AttachedLabel && target != null)
                     {
-                        target.뽔(reader);
+                        target.ReadKind(reader);
                     }
                     break;
                 case 93:
@@ -4536,7 +4536,7 @@ internal class 沥 :
                     {
                         if (target != null)
                         {
-                            target.쓼().쀉(reader);
+                            target.GetSmooth().ReadRecord(reader);
                         }
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.Obj)
@@ -4756,11 +4756,11 @@ internal class 沥 :
                     {
                         if (label != null)
                         {
-                            label.뽔(reader, false);
+                            label.ReadBiffText(reader, false);
                         }
                         else if (axis != null)
                         {
-                            axis.GetTickLabels().GetFormat().뽔(reader, true);
+                            axis.GetTickLabels().GetFormat().ReadBiffText(reader, true);
                         }
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.LeftMargin)
@@ -4771,7 +4771,7 @@ internal class 沥 :
                 case 80:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.AlRuns && label != null)
                     {
-                        label.식().삾(reader);
+                        label.GetOrCreateTextBody().ReadRuns(reader);
                     }
                     break;
                 case 78:

@@ -779,7 +779,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		if (handler != null)
 		{
 			CellFormat style = this.GetFormat(row, column);
-			if (style.GetWorkbookSet() || style.GetWorkbook())
+			if (style.쎒() || style.쑇())
 			{
 				// With a handler, the flag is cleared only when the cell style needs it, and the
 				// single row is reported. Without a handler, the flag is always cleared.

@@ -24,7 +24,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     [SpecialName]
     internal GridRect 삾(int index)
     {
-      return areas.숨(index);
+      return areas[index];
     }
 
     [SpecialName]
@@ -36,12 +36,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     [SpecialName]
     internal int 쀉()
     {
-      return areas.숨();
+      return areas.Count;
     }
 
     internal void 쀉(int value)
     {
-      areas.쀉(value);
+      areas.Reserve(value);
     }
 
     /// <summary>
@@ -63,7 +63,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         var j = other.areas.ToPhysical(0);
         while (true)
         {
-          if (mine[i].쀉(ref theirs[j]) == false)
+          if (mine[i].IsSameAs(ref theirs[j]) == false)
           {
             return false;
           }
@@ -81,7 +81,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     internal CellStore(Worksheet sheet)
     {
       worksheet = sheet;
-      areas.셳();
+      areas.Clear();
     }
 
     /// <summary>
@@ -95,12 +95,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       {
         maxWidth = area.RowCount;
       }
-      areas.뽔(area);
+      areas.Add(area);
     }
 
     internal Worksheet.CopyFlags 셳(int row1, int col1, int row2, int col2)
     {
-      var result = Worksheet.CopyFlags.뽔;
+      var result = Worksheet.CopyFlags.None;
       
       if (this.쀉() != 0)
       {
@@ -108,23 +108,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         // Start early enough to catch areas that begin above row1 but extend into it. For example,
         // with maxWidth 3 and row1 10, the scan starts at areas beginning on row 8.
         var i=this.뽔(row1 - maxWidth + 1);
-        for (; i < cells.Length && cells[i].쟐()<=row2; i=areas.NextPhysical(i))
+        for (; i < cells.Length && cells[i].MinRow<=row2; i=areas.NextPhysical(i))
         {
-          if (cells[i].쀉(row1, col1, row2, col2))
+          if (cells[i].Intersects(row1, col1, row2, col2))
           {
-            if (cells[i].쎒(row1, col1, row2, col2) == false)
+            if (cells[i].IsWithin(row1, col1, row2, col2) == false)
             {
               // An area that only partly overlaps the requested block cannot be handled here. The
               // whole operation fails instead of splitting the merge.
               throw new System.InvalidOperationException("Operation is not valid for a partial merged cell.");
             }
-            if (cells[i].셳(row1, col1, row2, col2))
+            if (cells[i].IsSameAs(row1, col1, row2, col2))
             {
               // One area matched the stronger 셳 test, so the combined flags are final and the scan
               // ends early.
-              return Worksheet.CopyFlags.쀉 | Worksheet.CopyFlags.삾;
+              return Worksheet.CopyFlags.Values | Worksheet.CopyFlags.Formats;
             }
-            result = Worksheet.CopyFlags.삾;
+            result = Worksheet.CopyFlags.Formats;
           }
         }
       }
@@ -137,12 +137,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       var i = 0;
       for (; i < areas.GapStart; i++)
       {
-        cells[i].뽔(ref row1, ref col1, ref row2, ref col2);
+        cells[i].ExtendBounds(ref row1, ref col1, ref row2, ref col2);
       }
       i+=areas.GapLength;
       for (; i < cells.Length; i++)
       {
-        cells[i].뽔(ref row1, ref col1, ref row2, ref col2);
+        cells[i].ExtendBounds(ref row1, ref col1, ref row2, ref col2);
       }
     }
 
@@ -151,8 +151,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       int index = this.뽔(row, column);
       if (index >= 0)
       {
-        row = areas.Storage[index].쟐();
-        column = areas.Storage[index].쵸();
+        row = areas.Storage[index].MinRow;
+        column = areas.Storage[index].MinColumn;
       }
     }
 
@@ -167,7 +167,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         GridRect[] cells = areas.Storage;
         for (int i = this.뽔(range.MinRow - maxWidth + 1); i < cells.Length && cells[i].MinRow <= range.MaxRow; i = areas.NextPhysical(i))
         {
-          if (cells[i].쀉(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn))
+          if (cells[i].Intersects(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn))
           {
             if (result == null)
             {
@@ -200,14 +200,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         int col2 = range.MaxColumn;
         for (; i < cells.Length && cells[i].MinRow <= row2; i = areas.NextPhysical(i))
         {
-          if (cells[i].쀉(range))
+          if (cells[i].Intersects(range))
           {
-            cells[i].뽔(ref row1, ref col1, ref row2, ref col2);
+            cells[i].ExtendBounds(ref row1, ref col1, ref row2, ref col2);
           }
         }
-        if (range.셳(row1, col1, row2, col2) == false)
+        if (range.IsSameAs(row1, col1, row2, col2) == false)
         {
-          range.삾(row1, col1, row2, col2);
+          range.Set(row1, col1, row2, col2);
           changed = true;
         }
       }
@@ -228,7 +228,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         {
           if (cells[i].MaxRow+1 >= row1 && cells[i].MinColumn-1 <= col2 && cells[i].MaxColumn + 1 >= col1 && worksheet.왦(cells[i].MinRow, cells[i].MinColumn))
           {
-            cells[i].뽔(ref row1, ref col1, ref row2, ref col2);
+            cells[i].ExtendBounds(ref row1, ref col1, ref row2, ref col2);
           }
         }
       }
@@ -241,9 +241,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         GridRect[] cells = areas.Storage;
         for (int i = this.뽔(range.MinRow - 1); i < cells.Length && cells[i].MinRow <= range.MaxRow; i = areas.NextPhysical(i))
         {
-          if (cells[i].쀉(range))
+          if (cells[i].Intersects(range))
           {
-            return cells[i].숨(range);
+            return range.Contains(cells[i]);
           }
         }
       }
@@ -258,7 +258,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     internal bool 삾(int row, int column)
     {
       int index = this.뽔(row, column);
-      return index >= 0 && areas.Storage[index].찎() != 1;
+      return index >= 0 && areas.Storage[index].CellCount != 1;
     }
 
     internal bool 삾(int row1, int col1, int row2, int col2)
@@ -268,7 +268,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         GridRect[] cells = areas.Storage;
         for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.NextPhysical(i))
         {
-          if (cells[i].쀉(row1, col1, row2, col2) && cells[i].ColumnCount != 1)
+          if (cells[i].Intersects(row1, col1, row2, col2) && cells[i].CellCount != 1)
           {
             return true;
           }
@@ -283,7 +283,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (index >= 0)
       {
         merged = true;
-        return areas.Storage[index].왦() != 1;
+        return areas.Storage[index].RowCount != 1;
       }
       merged = false;
       return false;
@@ -293,7 +293,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     {
       int index = this.뽔(row, column);
       // True only for a covered cell that is not the area's top-left corner.
-      return index >= 0 && (areas.Storage[index].쟐() != row || areas.Storage[index].쵸() != column);
+      return index >= 0 && (areas.Storage[index].MinRow != row || areas.Storage[index].MinColumn != column);
     }
 
     internal bool 쀉(int row1, int col1, int row2, int col2)
@@ -303,7 +303,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         GridRect[] cells = areas.Storage;
         for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.NextPhysical(i))
         {
-          if (cells[i].쀉(row1, col1, row2, col2))
+          if (cells[i].Intersects(row1, col1, row2, col2))
           {
             return true;
           }
@@ -371,7 +371,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         GridRect[] cells = areas.Storage;
         for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.NextPhysical(i))
         {
-          if (cells[i].쀉(row1, col1, row2, col2) && !cells[i].쎒(row1, col1, row2, col2))
+          if (cells[i].Intersects(row1, col1, row2, col2) && !cells[i].IsWithin(row1, col1, row2, col2))
           {
             if (grid == null)
             {
@@ -409,7 +409,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       var high = areas.GapStart - 1;
       // The run before the gap is searched only when its last area starts at or after row.
       // Otherwise the answer lies after the gap.
-      if (high < 0 || cells[high].쟐() < row)
+      if (high < 0 || cells[high].MinRow < row)
       {
         low = areas.GapStart + areas.GapLength;
         high = cells.Length - 1;
@@ -423,7 +423,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       do
       {
         mid = low + high >> 1;
-        if (cells[mid].쟐() > row)
+        if (cells[mid].MinRow > row)
         {
           high = mid - 1;
           if (high >= low)
@@ -432,7 +432,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
           }
           return mid;
         }
-        if (cells[mid].쟐() < row)
+        if (cells[mid].MinRow < row)
         {
           low = mid + 1;
           if (low <= high)
@@ -445,7 +445,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         }
         // The rows are equal. Keep moving left until the previous slot starts on a different row,
         // so the first of several areas on this row is returned.
-        if (mid <= low || cells[mid - 1].쟐() != row)
+        if (mid <= low || cells[mid - 1].MinRow != row)
         {
           break;
         }
@@ -470,7 +470,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       while (low <= high)
       {
         int mid = low + high >> 1;
-        if (area.식(areas.숨(mid)) < 0)
+        if (area.CompareTo(areas[mid]) < 0)
         {
           high = mid - 1;
         }
@@ -479,7 +479,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
           low = mid + 1;
         }
       }
-      areas.뽔(low, ref area);
+      areas.Insert(low, ref area);
     }
 
     internal void 뽔(int row1, int col1, int row2, int col2)
@@ -490,7 +490,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         int i = this.뽔(row1);
         while (i < cells.Length && cells[i].MinRow <= row2)
         {
-          if (cells[i].쀉(row1, col1, row2, col2))
+          if (cells[i].Intersects(row1, col1, row2, col2))
           {
             // Removing shifts the gap. The storage index is turned into a logical position first,
             // and then mapped back, so the scan resumes at the element that followed the removed
@@ -527,7 +527,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
           found.쎒();
           while (cells[i].MinRow <= row2)
           {
-            if (cells[i].쎒(row1, col1, row2, col2))
+            if (cells[i].IsWithin(row1, col1, row2, col2))
             {
               found.식(cells[i]);
             }
@@ -623,15 +623,15 @@ internal partial class Worksheet
         case Worksheet.CellAlignmentKind.Text:
         case Worksheet.CellAlignmentKind.EmptyText:
           SharedStringTable strings = target.StringTable();
-          int id = strings.뽔(kind == Worksheet.CellAlignmentKind.Text ? this.쀉(source.Context)[this.숨(ref value)] : EscapedNameBuffer.SharedScratch);
+          int id = strings.뽔(kind == Worksheet.CellAlignmentKind.Text ? this.쀉(source.Context)[this.GetStringIndex(ref value)] : EscapedNameBuffer.SharedScratch);
           strings.AddReference(id, target, index);
           target.SetText(index, id, flag);
           break;
         case Worksheet.CellAlignmentKind.Logical:
-          target.뽔(index, this.삾(ref value), flag);
+          target.SetLogical(index, this.삾(ref value), flag);
           break;
         default:
-          target.SetNumber(index, this.셳(ref value), flag);
+          target.SetError(index, this.GetErrorValue(ref value), flag);
           break;
       }
     }
@@ -651,7 +651,7 @@ internal partial class Worksheet
           writer.쀉(0d);
           return;
         case Worksheet.CellAlignmentKind.Text:
-          writer.dnp.쀉(ref this.쟐(workbookSet)[this.숨(ref value)]);
+          writer.dnp.쀉(ref this.GetEngineFormulas(workbookSet)[this.GetStringIndex(ref value)]);
           writer.숨();
           return;
         case Worksheet.CellAlignmentKind.EmptyText:
@@ -661,7 +661,7 @@ internal partial class Worksheet
           writer.뽔(this.삾(ref value));
           return;
         default:
-          writer.쀉(this.셳(ref value));
+          writer.쀉(this.GetErrorValue(ref value));
           return;
       }
     }
@@ -703,7 +703,7 @@ internal partial class Worksheet
         case Worksheet.CellAlignmentKind.Logical:
           return engine.삾(this.삾(ref value));
         default:
-          return engine.뽔(this.셳(ref value));
+          return engine.뽔(this.GetErrorValue(ref value));
       }
     }
 
@@ -719,7 +719,7 @@ internal partial class Worksheet
       {
         workbookSet.calcEngine.뽔(new CellColumn.Navigator(links[index].Owner, cell));
       }
-      int slot = this.숨(ref value);
+      int slot = this.GetStringIndex(ref value);
       if (slot != 0)
       {
         links[index].쭙().formulaQueue.Remove(slot);
@@ -762,7 +762,7 @@ internal partial class Worksheet
           target.뽔(context.Engine, ref targetValue);
           break;
         case Worksheet.CellAlignmentKind.Text:
-          target.뽔(target.쀉(context.Engine), ref this.쟐(context.Engine)[this.숨(ref value)], ref targetValue);
+          target.뽔(target.쀉(context.Engine), ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)], ref targetValue);
           break;
         case Worksheet.CellAlignmentKind.EmptyText:
           target.셳(context.Engine, ref targetValue);
@@ -771,7 +771,7 @@ internal partial class Worksheet
           target.뽔(context.Engine, ref targetValue, this.삾(ref value));
           break;
         case Worksheet.CellAlignmentKind.Error:
-          target.뽔(context.Engine, ref targetValue, this.셳(ref value));
+          target.SetError(context.Engine, ref targetValue, this.GetErrorValue(ref value));
           break;
       }
     }
@@ -838,7 +838,7 @@ internal partial class Worksheet
         return;
       }
       this.뽔(context.Engine, Worksheet.CellAlignmentKind.Error, ref value);
-      this.뽔(ref value, context.Error());
+      this.SetErrorValue(ref value, context.Error);
       context.ᵰ();
     }
 
@@ -896,12 +896,12 @@ internal partial class Worksheet
         else
         {
           this.뽔(context.Engine, Worksheet.CellAlignmentKind.Error, ref value);
-          this.뽔(ref value, SpreadsheetGear.ValueError.Num);
+          this.SetErrorValue(ref value, SpreadsheetGear.ValueError.Num);
         }
         return;
       }
       this.뽔(context.Engine, Worksheet.CellAlignmentKind.Error, ref value);
-      this.뽔(ref value, context.Error());
+      this.SetErrorValue(ref value, context.Error);
       context.ᵰ();
     }
 
@@ -974,7 +974,7 @@ internal partial class Worksheet
 
     private void 뽔(Worksheet sheet, ref double value)
     {
-      sheet.formulaQueue.Remove(this.숨(ref value));
+      sheet.formulaQueue.Remove(this.GetStringIndex(ref value));
     }
 
     internal void 삾(꼖 workbookSet, ref double value)
@@ -1008,7 +1008,7 @@ internal partial class Worksheet
       }
       Worksheet sheet = this.쀉(workbookSet);
       int slot = this.뽔(sheet, length, ref value);
-      this.쀉(sheet)[slot].숨(text);
+      this.GetFormulas(sheet)[slot].숨(text);
     }
 
     /// <summary>
@@ -1022,7 +1022,7 @@ internal partial class Worksheet
       int slot;
       if (this.식() == Worksheet.CellAlignmentKind.Text)
       {
-        slot = this.숨(ref value);
+        slot = this.GetStringIndex(ref value);
         EscapedNameBuffer buffer = buffers[slot];
         if (buffer.쟐() < length)
         {
@@ -1056,7 +1056,7 @@ internal partial class Worksheet
         return;
       }
       int slot = this.뽔(sheet, length, ref value);
-      this.쀉(sheet)[slot].쀉(ref text);
+      this.GetFormulas(sheet)[slot].쀉(ref text);
     }
 
     internal void 뽔(꼖 workbookSet, ref double value)
@@ -1087,7 +1087,7 @@ internal partial class Worksheet
           context.Values.셳(1);
           break;
         default:
-          context.Values.뽔(ref context, this.셳(ref value));
+          context.Values.뽔(ref context, this.GetErrorValue(ref value));
           break;
       }
     }
@@ -1101,14 +1101,14 @@ internal partial class Worksheet
         {
           if (this.식() == Worksheet.CellAlignmentKind.Error)
           {
-            context.삾(this.셳(ref value));
+            context.삾(this.GetErrorValue(ref value));
           }
           return;
         }
-        context.Results.뽔();
+        context.Results.ResetLast();
         return;
       }
-      context.Results.뽔(value);
+      context.Results.Add(value);
     }
 
     internal bool 쀉(ref CalcEngine.CalcContext context, ref double value)
@@ -1120,14 +1120,14 @@ internal partial class Worksheet
         {
           if (this.식() == Worksheet.CellAlignmentKind.Error)
           {
-            context.삾(this.셳(ref value));
+            context.삾(this.GetErrorValue(ref value));
           }
           return false;
         }
-        context.Results.뽔();
+        context.Results.ResetLast();
         return true;
       }
-      context.Results.뽔(value);
+      context.Results.Add(value);
       return true;
     }
 
@@ -1139,14 +1139,14 @@ internal partial class Worksheet
         {
           if (this.식() == Worksheet.CellAlignmentKind.Error)
           {
-            context.삾(this.셳(ref value));
+            context.삾(this.GetErrorValue(ref value));
           }
           return;
         }
-        context.Results.뽔();
+        context.Results.ResetLast();
         return;
       }
-      context.Results.뽔(value);
+      context.Results.Add(value);
     }
 
     internal void 뽔(꼖 workbookSet, int cell, System.Action<double> callback, ref double value)
@@ -1216,18 +1216,18 @@ internal partial class Worksheet
       switch (this.식())
       {
         case Worksheet.CellAlignmentKind.Number:
-          return rule.뽔(ref context, value);
+          return rule.MatchNumber(ref context, value);
         case Worksheet.CellAlignmentKind.None:
-          return rule.뽔(ref context);
+          return rule.MatchEmpty(ref context);
         case Worksheet.CellAlignmentKind.Text:
-          return rule.뽔(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
+          return rule.MatchText(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
         case Worksheet.CellAlignmentKind.EmptyText:
           EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
-          return rule.뽔(ref context, ref empty);
+          return rule.MatchText(ref context, ref empty);
         case Worksheet.CellAlignmentKind.Logical:
-          return rule.뽔(ref context, this.삾(ref value));
+          return rule.MatchBoolean(ref context, this.삾(ref value));
         default:
-          return rule.뽔(ref context, this.셳(ref value));
+          return rule.MatchError(ref context, this.GetErrorValue(ref value));
       }
     }
 
@@ -1240,12 +1240,12 @@ internal partial class Worksheet
       switch (this.식())
       {
         case Worksheet.CellAlignmentKind.Text:
-          return includeText && rule.뽔(ref context, ref this.쀉(sheet)[this.숨(ref value)]);
+          return includeText && rule.MatchText(ref context, ref this.GetFormulas(sheet)[this.GetStringIndex(ref value)]);
         case Worksheet.CellAlignmentKind.EmptyText:
           EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
-          return includeText && rule.뽔(ref context, ref empty);
+          return includeText && rule.MatchText(ref context, ref empty);
         case Worksheet.CellAlignmentKind.Error:
-          return rule.뽔(ref context, this.셳(ref value));
+          return rule.MatchError(ref context, this.GetErrorValue(ref value));
         default:
           return false;
       }
@@ -1256,17 +1256,18 @@ internal partial class Worksheet
       switch (this.식())
       {
         case Worksheet.CellAlignmentKind.Number:
-          return rule.뽔(ref context, value);
+          return rule.MatchNumber(ref context, value);
         case Worksheet.CellAlignmentKind.None:
-          return rule.뽔(ref context);
+          return rule.MatchEmpty(ref context);
         case Worksheet.CellAlignmentKind.Text:
-          return includeText && rule.뽔(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
+          return includeText && rule.MatchText(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
         case Worksheet.CellAlignmentKind.EmptyText:
-          return includeText && rule.뽔(ref context, ref EscapedNameBuffer.SharedScratch);
+          EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
+          return includeText && rule.MatchText(ref context, ref empty);
         case Worksheet.CellAlignmentKind.Logical:
-          return rule.뽔(ref context, this.삾(ref value));
+          return rule.MatchBoolean(ref context, this.삾(ref value));
         default:
-          return rule.뽔(ref context, this.셳(ref value));
+          return rule.MatchError(ref context, this.GetErrorValue(ref value));
       }
     }
 
@@ -1282,14 +1283,14 @@ internal partial class Worksheet
         {
           if (this.식() == Worksheet.CellAlignmentKind.Error)
           {
-            context.삾(this.셳(ref value));
+            context.삾(this.GetErrorValue(ref value));
           }
           return;
         }
         cursor.삾 += 1;
         return;
       }
-      context.Results.뽔(value);
+      context.Results.Add(value);
       cursor.삾 += 1;
     }
 

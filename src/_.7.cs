@@ -561,7 +561,7 @@ internal partial class Worksheet
                 // dxfId is written only when a style exists. stopIfTrue is written only when it is
                 // true.
                 if (null != this.dxfStyle)
-                    writer.삾("dxfId", this.dxfStyle.GetIndex());
+                    writer.WriteIntAttribute("dxfId", this.dxfStyle.GetIndex());
                 writer.WriteIntAttribute("priority", this.priority);
                 if (this.stopIfTrue)
                     writer.WriteBoolAttribute("stopIfTrue", this.stopIfTrue);
@@ -604,7 +604,7 @@ internal partial class Worksheet
                 {
                     writer.WriteStartElement("extLst");
                     writer.WriteStartElement("ext");
-                    writer.GetXmlWriter().WriteAttributeString("xmlns", "x14", (string)null, OpenXmlPackage.bqa);
+                    writer.GetXmlWriter().WriteAttributeString("xmlns", "x14", (string)null, OpenXmlPackage.X14Namespace);
                     writer.WriteAttribute("uri", "{B025F937-C7B1-47D3-B67F-A62EFF666E3E}");
                     writer.WriteTextElement("x14", "id", this.GetOrCreateId());
                     writer.WriteEndElement();
@@ -957,22 +957,22 @@ internal partial class Worksheet
                     // and style shifts 0, 4, 8 and 12.
                     if ((options & 1024u) == 0)
                     {
-                        borders.뽔(0, CreateBorder(lineColors, 0, lineStyles, 0));
+                        borders[0] = CreateBorder(lineColors, 0, lineStyles, 0);
                         borders.삾(true);
                     }
                     if ((options & 2048u) == 0)
                     {
-                        borders.뽔(1, CreateBorder(lineColors, 7, lineStyles, 4));
+                        borders[1] = CreateBorder(lineColors, 7, lineStyles, 4);
                         borders.뽔(true);
                     }
                     if ((options & 4096u) == 0)
                     {
-                        borders.뽔(2, CreateBorder(lineColors, 16, lineStyles, 8));
+                        borders[2] = CreateBorder(lineColors, 16, lineStyles, 8);
                         borders.셳(true);
                     }
                     if ((options & 8192u) == 0)
                     {
-                        borders.뽔(3, CreateBorder(lineColors, 23, lineStyles, 12));
+                        borders[3] = CreateBorder(lineColors, 23, lineStyles, 12);
                         borders.쀉(true);
                     }
                 }
@@ -1012,12 +1012,12 @@ internal partial class Worksheet
                 }
                 if (null != this.dxfStyle)
                     this.InternStyle();
-                CalcEngine engine = record.쳃().calcEngine;
+                CalcEngine engine = record.Workbook.ḥ();
                 if (firstSize != 0)
-                    this.formula1.뽔(engine, engine.뽔(firstSize, record, (壔.䭥)null, false, false, 矰.쀉, record.츭(), false, true, false, false));
+                    this.formula1.뽔(engine, engine.ParseFormula(firstSize, record, (壔.䭥)null, false, false, 矰.쀉, record.CurrentContext, false, true, false, false));
                 if (secondSize == 0)
                     return;
-                this.formula2.뽔(engine, engine.뽔(secondSize, record, (壔.䭥)null, false, false, 矰.쀉, record.츭(), false, true, false, false));
+                this.formula2.뽔(engine, engine.ParseFormula(secondSize, record, (壔.䭥)null, false, false, 矰.쀉, record.CurrentContext, false, true, false, false));
             }
         }
     }

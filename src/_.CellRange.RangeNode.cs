@@ -77,7 +77,7 @@ internal partial class Worksheet
 				{
 					ActiveCellState listener = worksheet.listeners.식(i);
 					this.listenerStates[i].activeCell = listener;
-					listener.뽔(out this.listenerStates[i].style, out this.listenerStates[i].borders);
+					listener.GetSplit(out this.listenerStates[i].style, out this.listenerStates[i].borders);
 				}
 				if (areas != null)
 				{
@@ -104,7 +104,7 @@ internal partial class Worksheet
 				}
 				if ((options & RestoreOptions.ConditionalFormats) != 0)
 				{
-					worksheet.borderResolver.뽔(this.range, ref this.conditionRules);
+					worksheet.borderResolver.CollectRules(this.range, ref this.conditionRules);
 				}
 				if ((options & RestoreOptions.Comments) != 0)
 				{
@@ -148,7 +148,7 @@ internal partial class Worksheet
 					}
 					if ((options & RestoreOptions.Hyperlinks) != 0 && worksheet.chartDrawing != null)
 					{
-						worksheet.chartDrawing.뽔(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, ref this.shapes);
+						worksheet.chartDrawing.CollectGroupMovers(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, ref this.shapes);
 					}
 					if ((options & RestoreOptions.Values) != 0)
 					{

@@ -51,7 +51,7 @@ internal partial class CellColumn : 㡎
 	[SpecialName]
 	internal int SegmentCount()
 	{
-		return Segments.숨();
+		return Segments.Count;
 	}
 
 	internal CellKind GetKind(int index, int segment)
@@ -70,8 +70,8 @@ internal partial class CellColumn : 㡎
 		// Data slot is DataOffset + (index - FirstIndex); for a segment with FirstIndex 10 and
 		// DataOffset 3, row 12 reads item 5.
 		int stringId = IntValues.Items[Segments.Storage[segment].DataOffset + index - Segments.Storage[segment].FirstIndex];
-		SharedStringTable.StringBucket bucket = StringTable().쓼(stringId);
-		return bucket.식()[SharedStringTable.윛(stringId)].뽔(bucket);
+		SharedStringTable.StringBucket bucket = StringTable()[stringId];
+		return bucket.Records[SharedStringTable.GetLocalIndex(stringId)].GetString(bucket);
 	}
 
 	internal Worksheet.CellAlignmentKind GetAlignment(ref CellCursor cursor)
@@ -83,20 +83,20 @@ internal partial class CellColumn : 㡎
 		case CellKind.Text:
 			return Worksheet.CellAlignmentKind.Text;
 		case CellKind.LogicalOrError:
-			if (IsBooleanCode(IntValues.쀉(cursor.Column)))
+			if (IsBooleanCode(IntValues[cursor.Column]))
 			{
 				return Worksheet.CellAlignmentKind.Logical;
 			}
 			return Worksheet.CellAlignmentKind.Error;
 		default:
-			return Cells.쀉(cursor.Column).윛();
+			return Cells[cursor.Column].윛();
 		}
 	}
 
 	internal SpreadsheetGear.ValueType GetValueType(int index)
 	{
 		int segment = FindSegmentIndex(index);
-		return Segments.Storage[segment].뽔(this, index);
+		return Segments.Storage[segment].GetValueType(this, index);
 	}
 
 	/// <summary>
@@ -106,13 +106,13 @@ internal partial class CellColumn : 㡎
 	private void Initialize(int epoch)
 	{
 		Epoch = epoch;
-		DoubleValues.삾();
-		Cells.삾();
-		CellSlots.삾();
+		DoubleValues.Clear();
+		Cells.Clear();
+		CellSlots.Clear();
 		// CellSlots gets a second call that the other lists do not.
 		CellSlots.숨();
-		IntValues.삾();
-		Segments.뽔(DefaultBlocks);
+		IntValues.Clear();
+		Segments.Assign(DefaultBlocks);
 	}
 
 	static CellColumn()
@@ -180,17 +180,17 @@ internal partial class CellColumn : 㡎
 	/// </summary>
 	private void InsertSegment(int position, Segment segment)
 	{
-		if (position < Segments.숨())
+		if (position < Segments.Count)
 		{
-			Segments.쀉(position, 1);
+			Segments.OpenRange(position, 1);
 		}
 		else
 		{
-			Segments.뽔(position + 1);
+			Segments.ExtendTo(position + 1);
 		}
 		// The new segment is written only after room is made; writing first would overwrite the
 		// entry at that position.
-		Segments.쀉(position, segment);
+		Segments.SetExtending(position, segment);
 	}
 
 	private int AddSegment<TItem, TBlock>(ref FreeListArray<TItem, TBlock> values, int position, CellKind kind, int start, int size) where TBlock : struct, 㤃
@@ -241,7 +241,7 @@ internal partial class CellColumn : 㡎
 					case CellKind.Text:
 						// The text is expanded into the sheet's shared addressBuffer, so this call
 						// must finish before another user of that buffer runs.
-						StringTable().쀉(IntValues.Items[cursor.Column], ref sheet.ckb.addressBuffer);
+						StringTable().AddDependencies(IntValues.Items[cursor.Column], ref sheet.ckb.addressBuffer);
 						matches = criteria.ᵰ(cursor.Row, epoch, sheet.ckb.addressBuffer);
 						break;
 					case CellKind.LogicalOrError:
@@ -289,7 +289,7 @@ internal partial class CellColumn : 㡎
 	internal int CountEntries(ref CalcEngine.CalcContext context)
 	{
 		int total = 0;
-		for (int count = 짯(ref context); count != 0; count = 줺(ref context))
+		for (int count = FirstSpan(ref context); count != 0; count = NextSpan(ref context))
 		{
 			switch (context.ParseCursor.Kind)
 			{
@@ -328,7 +328,7 @@ internal partial class CellColumn : 㡎
 
 	internal void PushValue(ref CalcEngine.CalcContext context)
 	{
-		switch (쀉(ref context.ParseCursor))
+		switch (Locate(ref context.ParseCursor))
 		{
 		default:
 			return;
@@ -401,7 +401,7 @@ internal partial class CellColumn : 㡎
 		{
 			while (Segments.Storage[segment].FirstIndex <= upperBound)
 			{
-				if (Segments.Storage[segment].뽔(ref context, this, index, upperBound, matcher, ref position, 1))
+				if (Segments.Storage[segment].FindMatch(ref context, this, index, upperBound, matcher, ref position, 1))
 				{
 					return true;
 				}
@@ -426,19 +426,19 @@ internal partial class CellColumn : 㡎
 				{
 					while (Segments.Storage[segment].GetLastIndex() >= lowerBound)
 					{
-						if (Segments.Storage[segment].뽔(ref context, this, index, lowerBound, matcher, ref position, -1))
+						if (Segments.Storage[segment].FindMatch(ref context, this, index, lowerBound, matcher, ref position, -1))
 						{
 							upperBound = position;
 							return true;
 						}
-						if ((segment = Segments.쎒(segment)) <= 0)
+						if ((segment = Segments.PreviousPhysical(segment)) <= 0)
 						{
 							break;
 						}
 					}
 					break;
 				}
-				segment = Segments.쎒(segment);
+				segment = Segments.PreviousPhysical(segment);
 			}
 		}
 		return false;
@@ -446,7 +446,7 @@ internal partial class CellColumn : 㡎
 
 	internal int GetEntryCount(ref CalcEngine.CalcContext context)
 	{
-		switch (쀉(ref context.ParseCursor))
+		switch (Locate(ref context.ParseCursor))
 		{
 		case CellKind.Formula:
 			return Cells.Items[context.ParseCursor.Column].얱(ref context);
@@ -511,7 +511,7 @@ internal partial class CellColumn : 㡎
 				}
 				// A link that 뽔 rejects is skipped up to its Cursor row in one step.
 				int step = link.Cursor - context.ParseCursor.Row + 1;
-				context.ParseCursor.쀉(step);
+				context.ParseCursor.Advance(step);
 				processed += step;
 				if (processed >= count)
 				{
@@ -524,14 +524,14 @@ internal partial class CellColumn : 㡎
 			{
 				firstPending = processed;
 			}
-			context.ParseCursor.쀉();
+			context.ParseCursor.Advance();
 			processed++;
 			if (processed >= count)
 			{
 				break;
 			}
 		}
-		context.ParseCursor.뽔(processed);
+		context.ParseCursor.Retreat(processed);
 		return firstPending;
 	}
 
@@ -557,7 +557,7 @@ internal partial class CellColumn : 㡎
 					context.Values.뽔(CellSlots.Items, context.ParseCursor.Column - (processed - flushed), processed - flushed);
 				}
 				int skipped = links[linkIndex].End - context.ParseCursor.Row + 1;
-				context.ParseCursor.쀉(skipped);
+				context.ParseCursor.Advance(skipped);
 				processed += skipped;
 				// Skipped rows count as flushed so they are never pushed.
 				flushed = processed;
@@ -572,7 +572,7 @@ internal partial class CellColumn : 㡎
 				if (!links[linkIndex].짯())
 				{
 					int passed = links[linkIndex].End - context.ParseCursor.Row + 1;
-					context.ParseCursor.쀉(passed);
+					context.ParseCursor.Advance(passed);
 					processed += passed;
 					if (processed >= count)
 					{
@@ -584,7 +584,7 @@ internal partial class CellColumn : 㡎
 			else if (!links[linkIndex].뽔(ref context) && !links[linkIndex].짯())
 			{
 				int passed = links[linkIndex].Cursor - context.ParseCursor.Row + 1;
-				context.ParseCursor.쀉(passed);
+				context.ParseCursor.Advance(passed);
 				processed += passed;
 				if (processed >= count)
 				{
@@ -597,7 +597,7 @@ internal partial class CellColumn : 㡎
 				context.Values.뽔(CellSlots.Items, context.ParseCursor.Column - (processed - flushed), processed - flushed);
 			}
 			Cells.Items[context.ParseCursor.Column].셳(ref context, ref CellSlots.Items[context.ParseCursor.Column]);
-			context.ParseCursor.쀉();
+			context.ParseCursor.Advance();
 			processed++;
 			flushed = processed;
 			if (processed >= count)
@@ -609,7 +609,7 @@ internal partial class CellColumn : 㡎
 		// rows past where it began.
 		if (processed > count)
 		{
-			context.ParseCursor.쀉(count - processed);
+			context.ParseCursor.Advance(count - processed);
 		}
 		// Whatever is still buffered at the end is pushed here.
 		if (count > flushed)
@@ -705,8 +705,8 @@ internal partial class CellColumn : 㡎
 				for (int i = 0; i < count; i++)
 				{
 					int stringId = IntValues.Items[context.ParseCursor.Column + i];
-					SharedStringTable.StringBucket bucket = StringTable().쓼(stringId);
-					bucket.식()[SharedStringTable.윛(stringId)].뽔(bucket, (壔.匬)(object)evaluator);
+					SharedStringTable.StringBucket bucket = StringTable()[stringId];
+					bucket.Records[SharedStringTable.GetLocalIndex(stringId)].LoadInto(bucket, (壔.匬)(object)evaluator);
 					writer.㡎(ref context, writer.식(ref context, evaluator));
 				}
 				break;
@@ -761,8 +761,8 @@ internal partial class CellColumn : 㡎
 				for (int i = 0; i < count; i++)
 				{
 					int stringId = IntValues.Items[context.ParseCursor.Column + i];
-					SharedStringTable.StringBucket bucket = StringTable().쓼(stringId);
-					bucket.식()[SharedStringTable.윛(stringId)].뽔(bucket, (壔.匬)(object)evaluator);
+					SharedStringTable.StringBucket bucket = StringTable()[stringId];
+					bucket.Records[SharedStringTable.GetLocalIndex(stringId)].LoadInto(bucket, (壔.匬)(object)evaluator);
 					writer.뽔(ref context, ((壔.匬)(object)evaluator).쟐());
 				}
 				break;
@@ -794,7 +794,7 @@ internal partial class CellColumn : 㡎
 
 	internal void PushSingle(ref CalcEngine.CalcContext context)
 	{
-		switch (쀉(ref context.ParseCursor))
+		switch (Locate(ref context.ParseCursor))
 		{
 		default:
 			return;
@@ -856,7 +856,7 @@ internal partial class CellColumn : 㡎
 	{
 		bool found = false;
 		ChainLink[] links = ChainLinks();
-		for (int count = 찎(ref context); count != 0; count = 쭙(ref context))
+		for (int count = FirstFormulaRun(ref context); count != 0; count = NextFormulaRun(ref context))
 		{
 			int end = context.ParseCursor.Row + count;
 			do
@@ -868,7 +868,7 @@ internal partial class CellColumn : 㡎
 				int row = context.ParseCursor.Row;
 				// The cursor jumps to the last row the link covers, capped at EndRow; the 쀉() call
 				// at the end of the loop then moves past it.
-				context.ParseCursor.쀉(Math.Min(linkEnd, context.EndRow) - row);
+				context.ParseCursor.Advance(Math.Min(linkEnd, context.EndRow) - row);
 				if (chain != null)
 				{
 					// A chain that is lower on the first measure but higher on the second is
@@ -989,7 +989,7 @@ internal partial class CellColumn : 㡎
 						found = true;
 					}
 				}
-				context.ParseCursor.쀉();
+				context.ParseCursor.Advance();
 			}
 			while (context.ParseCursor.Row < end);
 			// Once the run reaches past EndRow nothing is left to scan.
@@ -997,7 +997,7 @@ internal partial class CellColumn : 㡎
 			{
 				break;
 			}
-			context.ParseCursor.쀉(end - context.ParseCursor.Row);
+			context.ParseCursor.Advance(end - context.ParseCursor.Row);
 		}
 		return found;
 	}
@@ -1081,7 +1081,7 @@ internal partial class CellColumn : 㡎
 
 	internal void CopyValues(ref CalcEngine.CalcContext context, double[] target, int offset)
 	{
-		for (int count = 짯(ref context); count != 0; count = 줺(ref context))
+		for (int count = FirstSpan(ref context); count != 0; count = NextSpan(ref context))
 		{
 			switch (context.ParseCursor.Kind)
 			{
@@ -1146,7 +1146,7 @@ internal partial class CellColumn : 㡎
 
 	internal void CopyValue(ref CalcEngine.CalcContext context, double[] target, int offset)
 	{
-		switch (쀉(ref context.ParseCursor))
+		switch (Locate(ref context.ParseCursor))
 		{
 		case CellKind.Number:
 			target[offset] = DoubleValues.Items[context.ParseCursor.Column];
@@ -1166,7 +1166,7 @@ internal partial class CellColumn : 㡎
 
 	internal void WriteValues(ref CalcEngine.CalcContext context, 壔.剼 target, int row, int column)
 	{
-		for (int count = 짯(ref context); count != 0; count = 줺(ref context))
+		for (int count = FirstSpan(ref context); count != 0; count = NextSpan(ref context))
 		{
 			int baseIndex = target.삾(row, column);
 			switch (context.ParseCursor.Kind)
@@ -1196,7 +1196,7 @@ internal partial class CellColumn : 㡎
 			{
 				for (int i = 0; i < count; i++)
 				{
-					StringTable().뽔(IntValues.Items[context.ParseCursor.Column + i], target.뽔(baseIndex + i));
+					StringTable().SetComputedValue(IntValues.Items[context.ParseCursor.Column + i], target.뽔(baseIndex + i));
 				}
 				break;
 			}
@@ -1226,7 +1226,7 @@ internal partial class CellColumn : 㡎
 	internal int Compare(ref CalcEngine.CalcContext context, 壔.凇 evaluator, out bool hasValue)
 	{
 		hasValue = true;
-		switch (쀉(ref context.ParseCursor))
+		switch (Locate(ref context.ParseCursor))
 		{
 		case CellKind.Number:
 			// The result is negated, so its sign is the reverse of the evaluator's own comparison.
@@ -1234,7 +1234,7 @@ internal partial class CellColumn : 㡎
 		case CellKind.Formula:
 			return Cells.Items[context.ParseCursor.Column].삾(ref context, evaluator, ref CellSlots.Items[context.ParseCursor.Column]);
 		case CellKind.Text:
-			return StringTable().뽔(IntValues.Items[context.ParseCursor.Column], ref context, evaluator);
+			return StringTable().Evaluate(IntValues.Items[context.ParseCursor.Column], ref context, evaluator);
 		case CellKind.LogicalOrError:
 			return -evaluator.쀉(ref context, IntValues.Items[context.ParseCursor.Column]);
 		default:
@@ -1279,7 +1279,7 @@ internal partial class CellColumn : 㡎
 							}
 						}
 					}
-					context.ParseCursor.쀉(step);
+					context.ParseCursor.Advance(step);
 					done += step;
 				}
 				// The cursor has already moved across the run, so count is set to 0 to keep the
@@ -1297,8 +1297,8 @@ internal partial class CellColumn : 㡎
 					for (int i = 0; i < count; i++)
 					{
 						int stringId = IntValues.Items[context.ParseCursor.Column + i];
-						SharedStringTable.StringBucket bucket = table.쓼(stringId);
-						if (bucket.식()[SharedStringTable.윛(stringId)].뽔(ref context, bucket, ref pattern))
+						SharedStringTable.StringBucket bucket = table[stringId];
+						if (bucket.Records[SharedStringTable.GetLocalIndex(stringId)].EqualsText(ref context, bucket, ref pattern))
 						{
 							return context.ParseCursor.Row + i;
 						}
@@ -1309,8 +1309,8 @@ internal partial class CellColumn : 㡎
 					for (int i = 0; i < count; i++)
 					{
 						int stringId = IntValues.Items[context.ParseCursor.Column + i];
-						SharedStringTable.StringBucket bucket = table.쓼(stringId);
-						if (bucket.식()[SharedStringTable.윛(stringId)].뽔(ref context, bucket, ref pattern, flags))
+						SharedStringTable.StringBucket bucket = table[stringId];
+						if (bucket.Records[SharedStringTable.GetLocalIndex(stringId)].MatchesPattern(ref context, bucket, ref pattern, flags))
 						{
 							return context.ParseCursor.Row + i;
 						}

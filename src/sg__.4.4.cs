@@ -5,21 +5,21 @@ using SpreadsheetGear.Advanced.Cells;
 /// <summary>
 /// Keeps track of the presenter that was found by the current and the previous search.
 /// </summary>
-internal class sg_촢
+internal class HitTester
 {
-	private sg_쳊 current;
-	private sg_쳊 previous;
-	private sg_쫐 transformer;
+	private ISelectable current;
+	private ISelectable previous;
+	private SelectionHandles transformer;
 
-	internal sg_촢()
+	internal HitTester()
 	{
-		this.transformer = new sg_쫐();
+		this.transformer = new SelectionHandles();
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 빰()
 	{
-		return this.빚() == sg_퇲.빚;
+		return this.빚() == 铲.셳;
 	}
 
 	/// <summary>
@@ -33,18 +33,18 @@ internal class sg_촢
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal sg_퇲 빚()
+	internal 铲 빚()
 	{
 		// With no presenter found the type is the default none value.
 		if (this.current == null)
-			return sg_퇲.븹;
+			return 铲.뽔;
 
-		return this.current.비();
+		return this.current.쀉();
 	}
 
-	internal bool 븹(sg_쳊 presenter, int index1, int index2)
+	internal bool HitTest(ISelectable presenter, int index1, int index2)
 	{
-		if (presenter.비(index1, index2))
+		if (presenter.쀉(index1, index2))
 		{
 			this.븹(presenter);
 			return true;
@@ -52,9 +52,9 @@ internal class sg_촢
 		return false;
 	}
 
-	internal bool 븹(sg_쳊 presenter, sg_퇲 type)
+	internal bool HitTest(ISelectable presenter, 铲 type)
 	{
-		if (presenter.비() == type)
+		if (presenter.쀉() == type)
 		{
 			this.븹(presenter);
 			return true;
@@ -62,7 +62,7 @@ internal class sg_촢
 		return false;
 	}
 
-	internal bool 빏()
+	internal bool Finish()
 	{
 		// Moves the current result to previous before clearing it, so the return value reports
 		// whether the last search found something different.
@@ -76,13 +76,13 @@ internal class sg_촢
 		return this.빥();
 	}
 
-	internal void 븹()
+	internal void Reset()
 	{
 		this.previous = this.current;
 		this.current = null;
 	}
 
-	private void 븹(sg_쳊 presenter)
+	private void 븹(ISelectable presenter)
 	{
 		this.current = presenter;
 	}

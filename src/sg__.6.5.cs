@@ -356,7 +356,7 @@ internal partial class 壔
 
     internal static double EvaluateDouble(ref CalcEngine.CalcContext state, Formula2 argument)
     {
-        return argument.罏(ref state);
+        return argument.EvaluateNumber(ref state);
     }
 
     internal static double EvaluateDouble(ref CalcEngine.CalcContext state, Formula2 argument, double defaultValue)
@@ -366,17 +366,17 @@ internal partial class 壔
 
     internal static bool EvaluateBool(ref CalcEngine.CalcContext state, Formula2 argument)
     {
-        return argument.__n0e2b64342bceb48c16008896(ref state);
+        return argument.敛(ref state);
     }
 
     internal static int EvaluateInt(ref CalcEngine.CalcContext state, 凇 argument)
     {
-        return argument.맟(ref state);
+        return argument.ToInt(ref state);
     }
 
     internal static double EvaluateDouble(ref CalcEngine.CalcContext state, 凇 argument)
     {
-        return argument.dmc(ref state);
+        return argument.ToNumber(ref state);
     }
 
     /// <summary>
@@ -384,12 +384,12 @@ internal partial class 壔
     /// </summary>
     internal static double EvaluateDouble(ref CalcEngine.CalcContext state, 凇 argument, double defaultValue)
     {
-        return argument.dmc(ref state);
+        return argument.ToNumber(ref state);
     }
 
     internal static bool EvaluateBool(ref CalcEngine.CalcContext state, 凇 argument)
     {
-        return argument.ꠢ(ref state);
+        return argument.ToBool(ref state);
     }
 
     /// <summary>

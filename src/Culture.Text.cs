@@ -1,0 +1,316 @@
+using System;
+
+/// <summary>
+/// The members of the culture that compare and match text held in buffers: case-blind equality
+/// and order, the TRUE and FALSE words, criterion patterns with the wildcards '*' and '?' ('~'
+/// makes the next wildcard or '~' plain), and the built-in defined names of the binary files.
+/// </summary>
+internal partial class 霌
+{
+	/// <summary>
+	/// The built-in defined names by their index in a binary file's NAME record (a built-in name
+	/// is stored there as one character holding the index).
+	/// </summary>
+	private static readonly string[] BuiltInNameTexts = new string[14]
+	{
+		"Consolidate_Area", "Auto_Open", "Auto_Close", "Extract", "Database", "Criteria", "Print_Area",
+		"Print_Titles", "Recorder", "Data_Form", "Auto_Activate", "Auto_Deactivate", "Sheet_Title", "_FilterDatabase"
+	};
+
+	private EscapedNameBuffer[] builtInNames;
+
+	/// <summary>The built-in defined names by index, as buffers.</summary>
+	internal EscapedNameBuffer[] BuiltInNames
+	{
+		get
+		{
+			if (builtInNames == null)
+			{
+				EscapedNameBuffer[] names = new EscapedNameBuffer[BuiltInNameTexts.Length];
+				for (int i = 0; i < names.Length; i++)
+				{
+					names[i] = new EscapedNameBuffer(BuiltInNameTexts[i]);
+				}
+				builtInNames = names;
+			}
+			return builtInNames;
+		}
+	}
+
+	/// <summary>The index of the built-in defined name that name spells (case ignored), or -1.</summary>
+	internal int 정(ref EscapedNameBuffer name)
+	{
+		for (int i = 0; i < BuiltInNameTexts.Length; i++)
+		{
+			if (뽔(ref name, BuiltInNameTexts[i]))
+			{
+				return i;
+			}
+		}
+		return -1;
+	}
+
+	/// <summary>
+	/// Turns a name read from a binary file that is one character holding a built-in index into
+	/// the built-in name's text; other names are left as they are.
+	/// </summary>
+	internal void 읎(ref EscapedNameBuffer name)
+	{
+		if (name.찎() == 1 && name.짯(0) < BuiltInNameTexts.Length)
+		{
+			name.숨(BuiltInNameTexts[name.짯(0)]);
+		}
+	}
+
+	private static string TextOf(ref EscapedNameBuffer text)
+	{
+		return text.찎() == 0 ? string.Empty : new string(text.컢(), 1, text.찎());
+	}
+
+	private bool SameChar(char first, char second)
+	{
+		return first == second || ToUpper(first) == ToUpper(second);
+	}
+
+	/// <summary>Compares two texts ignoring case, in this culture: below, at or above 0.</summary>
+	internal int 삾(ref EscapedNameBuffer first, ref EscapedNameBuffer second)
+	{
+		return 삾(TextOf(ref first), TextOf(ref second));
+	}
+
+	/// <summary>Whether two texts are equal ignoring case.</summary>
+	internal bool 쀉(ref EscapedNameBuffer first, ref EscapedNameBuffer second)
+	{
+		int length = first.찎();
+		if (length != second.찎())
+		{
+			return false;
+		}
+		for (int i = 0; i < length; i++)
+		{
+			if (!SameChar(first.짯(i), second.짯(i)))
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>Whether two names are equal ignoring case.</summary>
+	internal bool 욇(ref EscapedNameBuffer first, ref EscapedNameBuffer second)
+	{
+		return 쀉(ref first, ref second);
+	}
+
+	/// <summary>Whether a text equals a string ignoring case.</summary>
+	internal bool 뽔(ref EscapedNameBuffer text, string value)
+	{
+		int length = text.찎();
+		if (length != value.Length)
+		{
+			return false;
+		}
+		for (int i = 0; i < length; i++)
+		{
+			if (!SameChar(text.짯(i), value[i]))
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>Whether a text is the word for TRUE, ignoring case.</summary>
+	internal bool 숨(ref EscapedNameBuffer text)
+	{
+		return 뽔(ref text, TrueText);
+	}
+
+	/// <summary>Whether a text is the word for FALSE, ignoring case.</summary>
+	internal bool 셳(ref EscapedNameBuffer text)
+	{
+		return 뽔(ref text, FalseText);
+	}
+
+	/// <summary>Whether a text can be stored one byte a character (no character above 255).</summary>
+	internal bool 삾(ref EscapedNameBuffer text)
+	{
+		return text.IsCompressible();
+	}
+
+	/// <summary>
+	/// Whether a text equals, ignoring case, as many UTF-16 characters (two bytes each, low byte
+	/// first) stored from offset; the caller has checked that the lengths agree.
+	/// </summary>
+	internal bool 뽔(ref EscapedNameBuffer text, byte[] data, int offset)
+	{
+		int length = text.찎();
+		for (int i = 0; i < length; i++)
+		{
+			if (!SameChar(text.짯(i), (char)(data[offset + i * 2] | data[offset + i * 2 + 1] << 8)))
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Whether a text equals, ignoring case, as many one-byte characters stored from offset; the
+	/// caller has checked that the lengths agree.
+	/// </summary>
+	internal bool 쀉(ref EscapedNameBuffer text, byte[] data, int offset)
+	{
+		int length = text.찎();
+		for (int i = 0; i < length; i++)
+		{
+			if (!SameChar(text.짯(i), (char)data[offset + i]))
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Works out the options of a criterion text once: a text with no wildcard is made plain (its
+	/// '~' escapes removed) and marked ExactMatch, so it can be compared for equality alone.
+	/// </summary>
+	internal static void 뽔(ref EscapedNameBuffer pattern, ref ArgFlags flags)
+	{
+		if ((flags & ArgFlags.ExactMatch) != 0)
+		{
+			return;
+		}
+		int length = pattern.찎();
+		bool escaped = false;
+		for (int i = 0; i < length; i++)
+		{
+			char c = pattern.짯(i);
+			if (c == '*' || c == '?')
+			{
+				return;
+			}
+			if (c == '~' && i + 1 < length && IsEscapable(pattern.짯(i + 1)))
+			{
+				escaped = true;
+				i++;
+			}
+		}
+		if (escaped)
+		{
+			for (int i = 0; i < pattern.찎() - 1; i++)
+			{
+				if (pattern.짯(i) == '~' && IsEscapable(pattern.짯(i + 1)))
+				{
+					pattern.쎒(i);
+				}
+			}
+		}
+		flags |= ArgFlags.ExactMatch;
+	}
+
+	/// <summary>Whether texts can be matched to the criterion by equality alone.</summary>
+	internal static bool 뽔(ArgFlags flags)
+	{
+		return (flags & ArgFlags.ExactMatch) != 0;
+	}
+
+	private static bool IsEscapable(char c)
+	{
+		return c == '*' || c == '?' || c == '~';
+	}
+
+	/// <summary>Whether a text matches a criterion pattern, ignoring case.</summary>
+	internal bool 뽔(ref EscapedNameBuffer pattern, ref EscapedNameBuffer text, ArgFlags flags)
+	{
+		return Match(pattern.컢(), 1, pattern.찎() + 1, text.컢(), 1, text.찎() + 1, flags);
+	}
+
+	/// <summary>
+	/// Whether count characters stored from offset (one byte each when compressed, else two, low
+	/// byte first), from the character start on, match the pattern held in pattern[from..to),
+	/// ignoring case.
+	/// </summary>
+	internal bool 뽔(char[] pattern, int from, int to, byte[] data, int offset, int start, int count, ArgFlags flags, bool compressed)
+	{
+		char[] text = new char[count];
+		for (int i = 0; i < count; i++)
+		{
+			int index = start + i;
+			text[i] = compressed ? (char)data[offset + index] : (char)(data[offset + index * 2] | data[offset + index * 2 + 1] << 8);
+		}
+		return Match(pattern, from, to, text, 0, count, flags);
+	}
+
+	/// <summary>
+	/// Matches text[textFrom..textTo) against pattern[from..to): with ExactMatch character by
+	/// character, else '*' standing for any run, '?' for any one character, '~' making the next
+	/// wildcard or '~' plain. A '*' backtracks to the last star only, which is enough for such
+	/// patterns.
+	/// </summary>
+	private bool Match(char[] pattern, int from, int to, char[] text, int textFrom, int textTo, ArgFlags flags)
+	{
+		if ((flags & ArgFlags.ExactMatch) != 0)
+		{
+			if (to - from != textTo - textFrom)
+			{
+				return false;
+			}
+			for (int i = 0; i < to - from; i++)
+			{
+				if (!SameChar(pattern[from + i], text[textFrom + i]))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+		int p = from;
+		int t = textFrom;
+		int starPattern = -1;
+		int starText = -1;
+		while (t < textTo)
+		{
+			if (p < to && pattern[p] == '*')
+			{
+				starPattern = ++p;
+				starText = t;
+				continue;
+			}
+			if (p < to)
+			{
+				char c = pattern[p];
+				int step = 1;
+				if (c == '~' && p + 1 < to && IsEscapable(pattern[p + 1]))
+				{
+					c = pattern[p + 1];
+					step = 2;
+				}
+				else if (c == '?')
+				{
+					p++;
+					t++;
+					continue;
+				}
+				if (SameChar(c, text[t]))
+				{
+					p += step;
+					t++;
+					continue;
+				}
+			}
+			if (starPattern < 0)
+			{
+				return false;
+			}
+			p = starPattern;
+			t = ++starText;
+		}
+		while (p < to && pattern[p] == '*')
+		{
+			p++;
+		}
+		return p == to;
+	}
+}

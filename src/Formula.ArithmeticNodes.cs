@@ -1,0 +1,238 @@
+using SpreadsheetGear;
+
+internal partial class 壔
+{
+	/// <summary>
+	/// Subtraction, multiplication and division (CalcEngine.CreateOrderedOperation,
+	/// CreateScaledOperation, BuildDivision): both operands taken as numbers, or one of them folded
+	/// into constant when the formula was compiled (constantLeft tells which); an error of either
+	/// becomes the result.
+	/// </summary>
+	internal abstract class ArithmeticNode : Formula2
+	{
+		protected Formula2 left;
+
+		protected Formula2 right;
+
+		protected readonly bool folded;
+
+		protected readonly bool constantLeft;
+
+		protected readonly double constant;
+
+		internal ArithmeticNode(儍.쀉 code, Formula2 left, Formula2 right, bool folded, bool constantLeft, double constant)
+			: base(code, (NodeFlags)16512, left.GetFlags() | right.GetFlags(), 2)
+		{
+			this.left = left;
+			this.right = right;
+			this.folded = folded;
+			this.constantLeft = constantLeft;
+			this.constant = constant;
+		}
+
+		protected abstract double Apply(ref CalcEngine.CalcContext state, double left, double right);
+
+		protected abstract ArithmeticNode Create(Formula2 left, Formula2 right);
+
+		internal override Formula2 妉(int index)
+		{
+			return index == 0 ? left : right;
+		}
+
+		internal override void SetChild(int index, Formula2 child)
+		{
+			if (index == 0)
+			{
+				left = child;
+			}
+			else
+			{
+				right = child;
+			}
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			ArithmeticNode node = other as ArithmeticNode;
+			return node != null && node.GetType() == GetType() && node.left == left && node.right == right && node.constant == constant;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double a = folded && constantLeft ? constant : left.EvaluateNumber(ref state);
+			double b = folded && !constantLeft ? constant : right.EvaluateNumber(ref state);
+			double value = 0.0;
+			if (!state.HasError)
+			{
+				value = Apply(ref state, a, b);
+			}
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetNumber(ref state, value);
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			Formula2 mappedLeft = left;
+			Formula2 mappedRight = right;
+			if (!context.쐲(ref mappedLeft, ref mappedRight))
+			{
+				return this;
+			}
+			return context.쓹(Create(mappedLeft, mappedRight));
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+			left.浕(owner);
+			right.浕(owner);
+		}
+
+		protected static double Subtract(double a, double b)
+		{
+			return a - b;
+		}
+
+		protected static double Divide(ref CalcEngine.CalcContext state, double a, double b)
+		{
+			if (b == 0.0)
+			{
+				state.Error = ValueError.Div0;
+				return 0.0;
+			}
+			return a / b;
+		}
+
+		/// <summary>a to the power b: 0 to the power 0 and a root of a negative number give #NUM!, 0 to a negative power #DIV/0!.</summary>
+		protected static double Power(ref CalcEngine.CalcContext state, double a, double b)
+		{
+			if (a == 0.0 && b <= 0.0)
+			{
+				state.Error = b == 0.0 ? ValueError.Num : ValueError.Div0;
+				return 0.0;
+			}
+			double value = System.Math.Pow(a, b);
+			if (double.IsNaN(value) || double.IsInfinity(value))
+			{
+				state.Error = ValueError.Num;
+				return 0.0;
+			}
+			return value;
+		}
+	}
+
+	/// <summary>Subtraction.</summary>
+	internal sealed class OrderedOperation : ArithmeticNode
+	{
+		internal OrderedOperation(Formula2 left, Formula2 right) : base(儍.쀉.숨, left, right, false, false, 0.0) { }
+		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Subtract(a, b); }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new OrderedOperation(l, r); }
+	}
+
+	/// <summary>Subtraction of a constant right operand.</summary>
+	internal sealed class OrderedConstantOperation : ArithmeticNode
+	{
+		internal OrderedConstantOperation(Formula2 left, Formula2 right, double constant) : base(儍.쀉.숨, left, right, true, false, constant) { }
+		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Subtract(a, b); }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new OrderedConstantOperation(l, r, constant); }
+	}
+
+	/// <summary>Subtraction from a constant left operand.</summary>
+	internal sealed class OrderedReversedOperation : ArithmeticNode
+	{
+		internal OrderedReversedOperation(Formula2 left, Formula2 right, double constant) : base(儍.쀉.숨, left, right, true, true, constant) { }
+		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Subtract(a, b); }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new OrderedReversedOperation(l, r, constant); }
+	}
+
+	/// <summary>Multiplication.</summary>
+	internal sealed class ScaledOperation : ArithmeticNode
+	{
+		internal ScaledOperation(Formula2 left, Formula2 right) : base(儍.쀉.식, left, right, false, false, 0.0) { }
+		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return a * b; }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new ScaledOperation(l, r); }
+	}
+
+	/// <summary>Multiplication by a constant right operand.</summary>
+	internal sealed class ScaledConstantOperation : ArithmeticNode
+	{
+		internal ScaledConstantOperation(Formula2 left, Formula2 right, double constant) : base(儍.쀉.식, left, right, true, false, constant) { }
+		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return a * b; }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new ScaledConstantOperation(l, r, constant); }
+	}
+
+	/// <summary>Multiplication of a constant left operand.</summary>
+	internal sealed class ScaledReversedOperation : ArithmeticNode
+	{
+		internal ScaledReversedOperation(Formula2 left, Formula2 right, double constant) : base(儍.쀉.식, left, right, true, true, constant) { }
+		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return a * b; }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new ScaledReversedOperation(l, r, constant); }
+	}
+
+	/// <summary>Division; a divisor of 0 gives #DIV/0!.</summary>
+	internal sealed class 搤 : ArithmeticNode
+	{
+		internal 搤(Formula2 left, Formula2 right) : base(儍.쀉.쎒, left, right, false, false, 0.0) { }
+		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Divide(ref state, a, b); }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new 搤(l, r); }
+	}
+
+	/// <summary>Division by a constant right operand other than 0.</summary>
+	internal sealed class 斎 : ArithmeticNode
+	{
+		internal 斎(Formula2 left, Formula2 right, double constant) : base(儍.쀉.쎒, left, right, true, false, constant) { }
+		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Divide(ref state, a, b); }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new 斎(l, r, constant); }
+	}
+
+	/// <summary>Division of a constant left operand.</summary>
+	internal sealed class 擙 : ArithmeticNode
+	{
+		internal 擙(Formula2 left, Formula2 right, double constant) : base(儍.쀉.쎒, left, right, true, true, constant) { }
+		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Divide(ref state, a, b); }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new 擙(l, r, constant); }
+	}
+
+	/// <summary>^ (CalcEngine.CreatePower).</summary>
+	internal sealed class PowerNode : ArithmeticNode
+	{
+		internal PowerNode(Formula2 left, Formula2 right) : base(儍.쀉.쑇, left, right, false, false, 0.0) { }
+		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Power(ref state, a, b); }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new PowerNode(l, r); }
+	}
+
+	/// <summary>^ with a constant exponent, evaluated when the formula was compiled.</summary>
+	internal sealed class ConstantPowerNode : ArithmeticNode
+	{
+		internal ConstantPowerNode(Formula2 left, Formula2 right, double exponent) : base(儍.쀉.쑇, left, right, true, false, exponent) { }
+		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Power(ref state, a, b); }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new ConstantPowerNode(l, r, constant); }
+	}
+
+	/// <summary>^2.</summary>
+	internal sealed class SquareNode : ArithmeticNode
+	{
+		internal SquareNode(Formula2 left, Formula2 right) : base(儍.쀉.쑇, left, right, true, false, 2.0) { }
+		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return a * a; }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new SquareNode(l, r); }
+	}
+
+	/// <summary>^3.</summary>
+	internal sealed class CubeNode : ArithmeticNode
+	{
+		internal CubeNode(Formula2 left, Formula2 right) : base(儍.쀉.쑇, left, right, true, false, 3.0) { }
+		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return a * a * a; }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new CubeNode(l, r); }
+	}
+
+	/// <summary>^0.5: the square root; of a negative number #NUM!.</summary>
+	internal sealed class SquareRootNode : ArithmeticNode
+	{
+		internal SquareRootNode(Formula2 left, Formula2 right) : base(儍.쀉.쑇, left, right, true, false, 0.5) { }
+		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Power(ref state, a, b); }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new SquareRootNode(l, r); }
+	}
+}

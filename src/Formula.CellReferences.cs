@@ -1,0 +1,121 @@
+internal partial class 壔
+{
+	/// <summary>
+	/// A reference to one cell of a sheet of this workbook (CalcEngine.CreateReference): a relative
+	/// row or column is held as an offset from the cell that holds the formula, as in 娾. The value
+	/// is the cell's value (CellColumn.CopyValueTo); a cell past the sheet's columns is empty.
+	/// </summary>
+	internal abstract class SheetCellReference : Formula2
+	{
+		private readonly Worksheet sheet;
+
+		private readonly int row;
+
+		private readonly int column;
+
+		private readonly bool rowRelative;
+
+		private readonly bool columnRelative;
+
+		private readonly bool option;
+
+		internal SheetCellReference(儍.쀉 kind, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+			: base(kind, 0, 0)
+		{
+			this.sheet = sheet;
+			this.row = row;
+			this.rowRelative = rowRelative;
+			this.column = column;
+			this.columnRelative = columnRelative;
+			this.option = option;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			SheetCellReference cell = other as SheetCellReference;
+			return cell != null && cell.GetType() == GetType() && cell.턁() == 턁() && cell.sheet == sheet && cell.row == row && cell.column == column && cell.rowRelative == rowRelative && cell.columnRelative == columnRelative && cell.option == option;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			int r = rowRelative ? (row + state.currentRow) & 1048575 : row;
+			int c = columnRelative ? (column + state.currentCol) & 16383 : column;
+			if (c >= sheet.ckf.Length)
+			{
+				target.SetEmpty();
+				return;
+			}
+			state.ParseCursor.Row = r;
+			sheet.ckf[c].CopyValueTo(ref state, target);
+		}
+
+		/// <summary>A referenced logical counts as a value that is not a number, as text does.</summary>
+		internal override void CollectValues(ref CalcEngine.CalcContext state)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			Calc(ref state, value);
+			Formula2 function = state.Stats.CurrentFunction;
+			switch (value.GetKind())
+			{
+			case 匱.쀉:
+				function.PostProcess(ref state, value.GetNumber());
+				break;
+			case 匱.숨:
+				state.Error = value.큌();
+				break;
+			case 匱.뽔:
+				break;
+			default:
+				function.PostProcess(ref state);
+				break;
+			}
+			state.PopSlot();
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return this;
+		}
+
+		/// <summary>A reference holds its sheet and cell itself: there is nothing to bind again.</summary>
+		internal override void 浕(CalcEngine owner)
+		{
+		}
+	}
+
+	internal sealed class SheetReference : SheetCellReference
+	{
+		internal SheetReference(儍.쀉 kind, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+			: base(kind, sheet, row, rowRelative, column, columnRelative, option)
+		{
+		}
+	}
+
+	/// <summary>The value form (RefV) of SheetReference.</summary>
+	internal sealed class SheetReferenceValue : SheetCellReference
+	{
+		internal SheetReferenceValue(Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+			: base(儍.쀉.RefV, sheet, row, rowRelative, column, columnRelative, option)
+		{
+		}
+	}
+
+	/// <summary>A reference whose row and column are both relative.</summary>
+	internal sealed class SheetRelativeReference : SheetCellReference
+	{
+		internal SheetRelativeReference(儍.쀉 kind, Worksheet sheet, int row, int column, bool option)
+			: base(kind, sheet, row, true, column, true, option)
+		{
+		}
+	}
+
+	/// <summary>The value form (RefV) of SheetRelativeReference.</summary>
+	internal sealed class SheetRelativeReferenceValue : SheetCellReference
+	{
+		internal SheetRelativeReferenceValue(Worksheet sheet, int row, int column, bool option)
+			: base(儍.쀉.RefV, sheet, row, true, column, true, option)
+		{
+		}
+	}
+}

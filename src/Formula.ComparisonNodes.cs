@@ -1,0 +1,231 @@
+using System;
+
+internal partial class 壔
+{
+	/// <summary>
+	/// What a comparison operator makes of the order of its operands (CalcEngine.CreateOperation's
+	/// TOperator): Test gets -1, 0 or 1 (left below, equal to, above right).
+	/// </summary>
+	internal interface OperatorStrategy
+	{
+		static abstract bool Test(int order);
+	}
+
+	/// <summary>&lt;</summary>
+	internal sealed class ArrayNode : OperatorStrategy
+	{
+		public static bool Test(int order) { return order < 0; }
+	}
+
+	/// <summary>&lt;=</summary>
+	internal sealed class ArrayNode2 : OperatorStrategy
+	{
+		public static bool Test(int order) { return order <= 0; }
+	}
+
+	/// <summary>=</summary>
+	internal sealed class ArrayNode3 : OperatorStrategy
+	{
+		public static bool Test(int order) { return order == 0; }
+	}
+
+	/// <summary>&gt;=</summary>
+	internal sealed class ArrayNode4 : OperatorStrategy
+	{
+		public static bool Test(int order) { return order >= 0; }
+	}
+
+	/// <summary>&gt;</summary>
+	internal sealed class ArrayNode5 : OperatorStrategy
+	{
+		public static bool Test(int order) { return order > 0; }
+	}
+
+	/// <summary>&lt;&gt;</summary>
+	internal sealed class ArrayNode6 : OperatorStrategy
+	{
+		public static bool Test(int order) { return order != 0; }
+	}
+
+	/// <summary>
+	/// A comparison of two values, the result a logical: numbers by value, text ignoring case, and
+	/// across kinds number &lt; text &lt; logical; an empty operand is taken as the other's kind's
+	/// empty value (0, "", FALSE); an error of either becomes the result. One operand may be a number
+	/// folded in when the formula was compiled (constantLeft tells which).
+	/// </summary>
+	internal class Operation<TOperator> : Formula2 where TOperator : OperatorStrategy
+	{
+		protected Formula2 left;
+
+		protected Formula2 right;
+
+		protected readonly bool folded;
+
+		protected readonly bool constantLeft;
+
+		protected readonly double constant;
+
+		internal Operation(儍.쀉 kind, Formula2 left, Formula2 right)
+			: this(kind, left, right, false, false, 0.0)
+		{
+		}
+
+		protected Operation(儍.쀉 kind, Formula2 left, Formula2 right, bool folded, bool constantLeft, double constant)
+			: base(kind, 0, left.GetFlags() | right.GetFlags(), 2)
+		{
+			this.left = left;
+			this.right = right;
+			this.folded = folded;
+			this.constantLeft = constantLeft;
+			this.constant = constant;
+		}
+
+		internal override Formula2 妉(int index)
+		{
+			return index == 0 ? left : right;
+		}
+
+		internal override void SetChild(int index, Formula2 child)
+		{
+			if (index == 0)
+			{
+				left = child;
+			}
+			else
+			{
+				right = child;
+			}
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			Operation<TOperator> node = other as Operation<TOperator>;
+			return node != null && node.GetType() == GetType() && node.턁() == 턁() && node.left == left && node.right == right && node.constant == constant;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			state.PushSlot();
+			凇 a = state.ActiveSegment;
+			Evaluate(ref state, left, folded && constantLeft, a);
+			state.PushSlot();
+			凇 b = state.ActiveSegment;
+			Evaluate(ref state, right, folded && !constantLeft, b);
+			if (!state.HasError)
+			{
+				int order = Order(ref state, a, b);
+				state.PopSlot();
+				state.PopSlot();
+				target.SetValue(TOperator.Test(order));
+				return;
+			}
+			state.PopSlot();
+			state.PopSlot();
+			target.SetErrorFrom(ref state);
+		}
+
+		private void Evaluate(ref CalcEngine.CalcContext state, Formula2 operand, bool isConstant, 凇 value)
+		{
+			if (isConstant)
+			{
+				value.SetNumber(ref state, constant);
+				return;
+			}
+			operand.Calc(ref state, value);
+			if (value.IsError())
+			{
+				state.Error = value.큌();
+			}
+		}
+
+		private static int Order(ref CalcEngine.CalcContext state, 凇 a, 凇 b)
+		{
+			匱 kindA = a.GetKind();
+			匱 kindB = b.GetKind();
+			if (kindA == 匱.뽔 && kindB == 匱.뽔)
+			{
+				return 0;
+			}
+			if (kindA == 匱.뽔)
+			{
+				kindA = kindB;
+			}
+			else if (kindB == 匱.뽔)
+			{
+				kindB = kindA;
+			}
+			if (kindA != kindB)
+			{
+				return Rank(kindA) < Rank(kindB) ? -1 : 1;
+			}
+			switch (kindA)
+			{
+			case 匱.쀉:
+				return a.IsEmpty() ? 0.0.CompareTo(b.GetNumber()) : b.IsEmpty() ? a.GetNumber().CompareTo(0.0) : a.GetNumber().CompareTo(b.GetNumber());
+			case 匱.셳:
+				return (a.IsEmpty() ? false : a.줺()).CompareTo(b.IsEmpty() ? false : b.줺());
+			default:
+				{
+					string textA = a.IsEmpty() ? string.Empty : a.GetText().ToString();
+					string textB = b.IsEmpty() ? string.Empty : b.GetText().ToString();
+					return Math.Sign(string.Compare(textA, textB, StringComparison.OrdinalIgnoreCase));
+				}
+			}
+		}
+
+		private static int Rank(匱 kind)
+		{
+			return kind == 匱.쀉 ? 0 : kind == 匱.셳 ? 2 : 1;
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			Formula2 mappedLeft = left;
+			Formula2 mappedRight = right;
+			if (!context.쐲(ref mappedLeft, ref mappedRight))
+			{
+				return this;
+			}
+			return context.쓹(Create(mappedLeft, mappedRight));
+		}
+
+		protected virtual Formula2 Create(Formula2 l, Formula2 r)
+		{
+			return new Operation<TOperator>(턁(), l, r);
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+			left.浕(owner);
+			right.浕(owner);
+		}
+	}
+
+	/// <summary>A comparison with 0 as the right operand, folded in.</summary>
+	internal sealed class FoldedOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
+	{
+		internal FoldedOperation(儍.쀉 kind, Formula2 left, Formula2 right) : base(kind, left, right, true, false, 0.0) { }
+		protected override Formula2 Create(Formula2 l, Formula2 r) { return new FoldedOperation<TOperator>(턁(), l, r); }
+	}
+
+	/// <summary>A comparison with a number other than 0 as the right operand, folded in.</summary>
+	internal sealed class ConstantOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
+	{
+		internal ConstantOperation(儍.쀉 kind, Formula2 left, Formula2 right, double constant) : base(kind, left, right, true, false, constant) { }
+		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ConstantOperation<TOperator>(턁(), l, r, constant); }
+	}
+
+	/// <summary>A comparison with 0 as the left operand, folded in.</summary>
+	internal sealed class ReversedOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
+	{
+		internal ReversedOperation(儍.쀉 kind, Formula2 left, Formula2 right) : base(kind, left, right, true, true, 0.0) { }
+		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ReversedOperation<TOperator>(턁(), l, r); }
+	}
+
+	/// <summary>A comparison with a number other than 0 as the left operand, folded in.</summary>
+	internal sealed class ReversedConstantOperation<TOperator> : Operation<TOperator> where TOperator : OperatorStrategy
+	{
+		internal ReversedConstantOperation(儍.쀉 kind, Formula2 left, Formula2 right, double constant) : base(kind, left, right, true, true, constant) { }
+		protected override Formula2 Create(Formula2 l, Formula2 r) { return new ReversedConstantOperation<TOperator>(턁(), l, r, constant); }
+	}
+}

@@ -1,0 +1,268 @@
+using SpreadsheetGear;
+
+internal partial class 壔
+{
+	/// <summary>
+	/// A function that tells what its argument's value is (IS*, TYPE, ERROR.TYPE, N, T): the
+	/// argument is evaluated into a scratch slot and its error, being the value looked at, is not
+	/// kept in the state; Inspect puts the answer in the target.
+	/// </summary>
+	internal abstract class InfoTypeFunction : uw
+	{
+		internal InfoTypeFunction(儍.쀉 kind, Formula2 argument)
+			: base(kind, (NodeFlags)16512, argument)
+		{
+		}
+
+		protected abstract void Inspect(ref CalcEngine.CalcContext state, 凇 value, 凇 target);
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			djk.Calc(ref state, value);
+			state.ResetStatus();
+			Inspect(ref state, value, target);
+			state.PopSlot();
+		}
+	}
+
+	/// <summary>ISNA (2), ISERROR (3), ISERR (126), ISTEXT (127), ISNUMBER (128), ISBLANK (129), ISNONTEXT (190), ISLOGICAL (198).</summary>
+	internal sealed class IsTypeFunction : InfoTypeFunction
+	{
+		private readonly int functionId;
+
+		internal IsTypeFunction(儍.쀉 kind, Formula2 argument, int functionId)
+			: base(kind, argument)
+		{
+			this.functionId = functionId;
+		}
+
+		internal override int 蓩()
+		{
+			return functionId;
+		}
+
+		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 凇 target)
+		{
+			匱 kind = value.GetKind();
+			bool result;
+			switch (functionId)
+			{
+			case 2:
+				result = kind == 匱.숨 && value.큌() == ValueError.NA;
+				break;
+			case 3:
+				result = kind == 匱.숨;
+				break;
+			case 126:
+				result = kind == 匱.숨 && value.큌() != ValueError.NA;
+				break;
+			case 127:
+				result = kind == 匱.삾;
+				break;
+			case 128:
+				result = kind == 匱.쀉;
+				break;
+			case 129:
+				result = kind == 匱.뽔;
+				break;
+			case 190:
+				result = kind != 匱.삾;
+				break;
+			default:
+				result = kind == 匱.셳;
+				break;
+			}
+			target.SetValue(result);
+		}
+	}
+
+	/// <summary>TYPE (86): 1 number (and blank), 2 text, 4 logical, 16 error, 64 array.</summary>
+	internal sealed class TypeFunction : InfoTypeFunction
+	{
+		internal TypeFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+
+		internal override int 蓩() { return 86; }
+
+		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 凇 target)
+		{
+			double type;
+			switch (value.GetKind())
+			{
+			case 匱.뽔:
+			case 匱.쀉:
+				type = 1.0;
+				break;
+			case 匱.삾:
+				type = 2.0;
+				break;
+			case 匱.셳:
+				type = 4.0;
+				break;
+			case 匱.숨:
+				type = 16.0;
+				break;
+			default:
+				type = 64.0;
+				break;
+			}
+			target.SetNumber(ref state, type);
+		}
+	}
+
+	/// <summary>ERROR.TYPE (261): 1 #NULL! ... 7 #N/A (the order of ValueError); #N/A for a value that is no error.</summary>
+	internal sealed class ErrorTypeFunction : InfoTypeFunction
+	{
+		internal ErrorTypeFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+
+		internal override int 蓩() { return 261; }
+
+		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 凇 target)
+		{
+			if (!value.IsError())
+			{
+				target.SetError(ref state, ValueError.NA);
+				return;
+			}
+			switch (value.큌())
+			{
+			case ValueError.Null:
+				target.SetNumber(ref state, 1.0);
+				break;
+			case ValueError.Div0:
+				target.SetNumber(ref state, 2.0);
+				break;
+			case ValueError.Value:
+				target.SetNumber(ref state, 3.0);
+				break;
+			case ValueError.Ref:
+				target.SetNumber(ref state, 4.0);
+				break;
+			case ValueError.Name:
+				target.SetNumber(ref state, 5.0);
+				break;
+			case ValueError.Num:
+				target.SetNumber(ref state, 6.0);
+				break;
+			default:
+				target.SetNumber(ref state, 7.0);
+				break;
+			}
+		}
+	}
+
+	/// <summary>N (131): a number as it is, TRUE 1, an error stays; anything else 0.</summary>
+	internal sealed class NFunction : InfoTypeFunction
+	{
+		internal NFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+
+		internal override int 蓩() { return 131; }
+
+		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 凇 target)
+		{
+			switch (value.GetKind())
+			{
+			case 匱.쀉:
+				target.SetNumber(ref state, value.GetNumber());
+				break;
+			case 匱.셳:
+				target.SetNumber(ref state, value.줺() ? 1.0 : 0.0);
+				break;
+			case 匱.숨:
+				target.SetError(ref state, value.큌());
+				break;
+			default:
+				target.SetNumber(ref state, 0.0);
+				break;
+			}
+		}
+	}
+
+	/// <summary>T (130): text as it is, an error stays; anything else empty text.</summary>
+	internal sealed class TFunction : InfoTypeFunction
+	{
+		internal TFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
+
+		internal override int 蓩() { return 130; }
+
+		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 凇 target)
+		{
+			switch (value.GetKind())
+			{
+			case 匱.삾:
+				target.CopyFrom(value);
+				break;
+			case 匱.숨:
+				target.SetError(ref state, value.큌());
+				break;
+			default:
+				target.SetEmptyText();
+				break;
+			}
+		}
+	}
+
+	/// <summary>
+	/// ROWS (76) and COLUMNS (77): the size of an area reference, placed from the cell being
+	/// calculated as the area's Calc places it; any other argument counts as one cell.
+	/// </summary>
+	internal abstract class AreaSizeFunction : uw
+	{
+		private readonly bool columns;
+
+		internal AreaSizeFunction(儍.쀉 kind, Formula2 argument, bool columns)
+			: base(kind, (NodeFlags)16512, argument)
+		{
+			this.columns = columns;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double size = 1.0;
+			娾 area = djk as 娾;
+			宨 external = djk as 宨;
+			if (area != null)
+			{
+				size = columns ? Span(area.욇(), area.읎(), area.정(), area.죜(), state.currentCol, 16383) : Span(area.쬱(), area.첿(), area.춆(), area.칍(), state.currentRow, 1048575);
+			}
+			else if (external != null)
+			{
+				size = columns ? Span(external.욇(), external.읎(), external.정(), external.죜(), state.currentCol, 16383) : Span(external.쬱(), external.첿(), external.춆(), external.칍(), state.currentRow, 1048575);
+			}
+			target.SetNumber(ref state, size);
+		}
+
+		private static double Span(int first, bool firstRelative, int last, bool lastRelative, int current, int mask)
+		{
+			int a = firstRelative ? (first + current) & mask : first;
+			int b = lastRelative ? (last + current) & mask : last;
+			return System.Math.Abs(b - a) + 1;
+		}
+	}
+
+	internal sealed class RowsFunction : AreaSizeFunction
+	{
+		internal RowsFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument, false) { }
+		internal override int 蓩() { return 76; }
+	}
+
+	internal sealed class ColumnsFunction : AreaSizeFunction
+	{
+		internal ColumnsFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument, true) { }
+		internal override int 蓩() { return 77; }
+	}
+
+	/// <summary>ISREF (105): TRUE when the argument is a reference to cells (an area or a cell of a sheet).</summary>
+	internal sealed class IsRefFunction : uw
+	{
+		internal IsRefFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
+
+		internal override int 蓩() { return 105; }
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			target.SetValue(djk is 娾 || djk is 宨 || djk is SheetCellReference);
+		}
+	}
+}

@@ -1,0 +1,223 @@
+internal partial class 壔
+{
+	/// <summary>
+	/// An operator of one operand (unary plus and minus, percent): Formula2 looks through it to its
+	/// operand (IsVolatile, IsSimpleChain); Apply gives the result from the operand as a number.
+	/// </summary>
+	internal abstract class UnaryNode : Formula2
+	{
+		protected Formula2 operand;
+
+		internal UnaryNode(儍.쀉 code, Formula2 operand)
+			: base(code, (NodeFlags)16512, operand.GetFlags(), 1)
+		{
+			this.operand = operand;
+		}
+
+		protected abstract double Apply(double value);
+
+		protected abstract UnaryNode Create(Formula2 operand);
+
+		internal Formula2 GetOperand(int index)
+		{
+			return operand;
+		}
+
+		internal override Formula2 妉(int index)
+		{
+			return operand;
+		}
+
+		internal override void SetChild(int index, Formula2 child)
+		{
+			operand = child;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			UnaryNode node = other as UnaryNode;
+			return node != null && node.GetType() == GetType() && node.operand == operand;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double value = operand.EvaluateNumber(ref state);
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetNumber(ref state, Apply(value));
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			Formula2 mapped = operand.Clone(context);
+			if (mapped == operand)
+			{
+				return this;
+			}
+			return context.쓹(Create(mapped));
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+			operand.浕(owner);
+		}
+	}
+
+	/// <summary>Unary minus.</summary>
+	internal sealed class NegationNode : UnaryNode
+	{
+		internal NegationNode(Formula2 operand) : base(儍.쀉.쳃, operand) { }
+		protected override double Apply(double value) { return -value; }
+		protected override UnaryNode Create(Formula2 operand) { return new NegationNode(operand); }
+	}
+
+	/// <summary>-(-x), collapsed by the parser into one node over x: x taken as a number.</summary>
+	internal sealed class DoubleNegationNode : UnaryNode
+	{
+		internal DoubleNegationNode(Formula2 operand) : base(儍.쀉.쳃, operand) { }
+		protected override double Apply(double value) { return value; }
+		protected override UnaryNode Create(Formula2 operand) { return new DoubleNegationNode(operand); }
+	}
+
+	/// <summary>Unary plus: x taken as a number.</summary>
+	internal sealed class UnaryPlusNode : UnaryNode
+	{
+		internal UnaryPlusNode(Formula2 operand) : base(儍.쀉.찎, operand) { }
+		protected override double Apply(double value) { return value; }
+		protected override UnaryNode Create(Formula2 operand) { return new UnaryPlusNode(operand); }
+	}
+
+	/// <summary>Percent: x / 100.</summary>
+	internal sealed class PercentNode : UnaryNode
+	{
+		internal PercentNode(Formula2 operand) : base(儍.쀉.쵸, operand) { }
+		protected override double Apply(double value) { return value / 100.0; }
+		protected override UnaryNode Create(Formula2 operand) { return new PercentNode(operand); }
+	}
+
+	/// <summary>The &amp; operator: both operands as text, joined.</summary>
+	internal sealed class ConcatNode : Formula2
+	{
+		private Formula2 left;
+
+		private Formula2 right;
+
+		internal ConcatNode(Formula2 left, Formula2 right)
+			: base(儍.쀉.쓼, 0, left.GetFlags() | right.GetFlags(), 2)
+		{
+			this.left = left;
+			this.right = right;
+		}
+
+		internal override Formula2 妉(int index)
+		{
+			return index == 0 ? left : right;
+		}
+
+		internal override void SetChild(int index, Formula2 child)
+		{
+			if (index == 0)
+			{
+				left = child;
+			}
+			else
+			{
+				right = child;
+			}
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			ConcatNode node = other as ConcatNode;
+			return node != null && node.left == left && node.right == right;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			string text = EvaluateText(ref state, left) + EvaluateText(ref state, right);
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetValue(text);
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			Formula2 mappedLeft = left;
+			Formula2 mappedRight = right;
+			if (!context.쐲(ref mappedLeft, ref mappedRight))
+			{
+				return this;
+			}
+			return context.쓹(new ConcatNode(mappedLeft, mappedRight));
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+			left.浕(owner);
+			right.浕(owner);
+		}
+	}
+
+	/// <summary>A text constant (CalcEngine.CreateText): the text is the result.</summary>
+	internal class TextConstant : Formula2
+	{
+		private readonly string text;
+
+		internal TextConstant(EscapedNameBuffer text)
+			: base(儍.쀉.쾗, 0, 0)
+		{
+			this.text = text.ToString();
+		}
+
+		internal TextConstant(ref TextCursor cursor)
+			: base(儍.쀉.쾗, 0, 0)
+		{
+			EscapedNameBuffer buffer = default(EscapedNameBuffer);
+			cursor.CopyTo(ref buffer);
+			text = buffer.ToString();
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			TextConstant constant = other as TextConstant;
+			return constant != null && constant.GetType() == GetType() && constant.text == text;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			target.SetValue(text);
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return this;
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+		}
+
+		/// <summary>
+		/// The text constant of a workbook in the 1904 date system: a text read as a date gives
+		/// another number there, so it is not the same node as the equal text of a 1900 workbook.
+		/// </summary>
+		internal sealed class Date1904Variant : TextConstant
+		{
+			internal Date1904Variant(EscapedNameBuffer text)
+				: base(text)
+			{
+			}
+
+			internal Date1904Variant(ref TextCursor cursor)
+				: base(ref cursor)
+			{
+			}
+		}
+	}
+}
