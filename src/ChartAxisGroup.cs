@@ -610,7 +610,7 @@ internal class ChartAxisGroup
                     // than two value axes, is stored as the category axis.
                     if (axisCount == 0)
                     {
-                        if (converter.HasScatterGroup())
+                        if (converter.HasSeparateScatterGroup())
                         {
                             axisType = AxisType.Category;
                         }

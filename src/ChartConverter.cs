@@ -78,7 +78,7 @@ internal class ChartConverter
   /// <summary>
   /// Matched by reference, so only the exact plot instance passed to AddSeries is found.
   /// </summary>
-  internal ChartConverter.SeriesAdapter FindSeries(ChartPlot plot)
+  internal ChartConverter.SeriesAdapter FindSeries(ChartGroup plot)
   {
     int count = this.series.쓼();
     for (int index = 0; index < count; ++index)
@@ -200,7 +200,7 @@ internal class ChartConverter
   /// Every series goes into the main list. Area, bar and line series also go into the standard list
   /// and scatter series into the scatter list; other kinds appear only in the main list.
   /// </summary>
-  internal ChartConverter.SeriesAdapter AddSeries(ChartPlot plot)
+  internal ChartConverter.SeriesAdapter AddSeries(ChartGroup plot)
   {
     ChartConverter.SeriesAdapter adapter = new ChartConverter.SeriesAdapter(this, plot);
     switch (plot.GetPlotKind())
@@ -478,7 +478,7 @@ internal class ChartConverter
   internal class SeriesAdapter
   {
     private readonly ChartConverter owner;
-    private readonly ChartPlot source;
+    private readonly ChartGroup source;
     private readonly 咖<ChartConverter.SeriesAdapter.DataPointAdapter> points;
     private readonly 咖<int> groupIndices;
     private readonly 咖<ChartConverter.AxisAdapter> axes;
@@ -494,7 +494,7 @@ internal class ChartConverter
       this.flags |= ChartConverter.SeriesAdapter.ShapeFlags.BarShape;
     }
 
-    internal ChartPlot GetSource() => this.source;
+    internal ChartGroup GetSource() => this.source;
 
     /// <summary>
     /// Throws when ResolveAxes found no axis; check HasAxes first.
@@ -569,7 +569,7 @@ internal class ChartConverter
       return false;
     }
 
-    internal SeriesAdapter(ChartConverter owner, ChartPlot source)
+    internal SeriesAdapter(ChartConverter owner, ChartGroup source)
     {
       this.owner = owner;
       this.source = source;

@@ -1966,7 +1966,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		// Plot kind is set before children are read so the readers below see the right kind.
 		SetPlotKind(kindOfPlot);
 		ChartConverter converter = elementReader.node.GetChartConverter();
-		elementReader.adapter = converter.GetSeriesAdapter(this);
+		elementReader.adapter = converter.AddSeries(this);
 		switch (kind)
 		{
 		case ChartXmlKind.Bubble:
@@ -1978,9 +1978,9 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			EnsureSplit(true);
 			break;
 		case ChartXmlKind.Pie3D:
-			if (converter.HasRotation())
+			if (converter.HasChartIndex())
 			{
-				firstSliceAngle = (ushort)converter.GetRotation();
+				firstSliceAngle = (ushort)converter.GetChartIndex();
 			}
 			break;
 		case ChartXmlKind.Surface:
@@ -2693,7 +2693,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		{
 			// The shape flag is inverted as the last argument, so smoothing or explosion is
 			// written without a shape.
-			seriesFormat.WriteBiff(stream, 0, !writeShape);
+			seriesFormat.Write(stream, 0, !writeShape);
 		}
 		stream.WriteEnd();
 	}

@@ -1750,15 +1750,15 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         internal void ReadSeriesRecord(BiffRecordStream stream)
         {
-            ReferenceKind categoriesKind = (ReferenceKind)stream.ReadUInt16();
-            ReferenceKind valuesKind = (ReferenceKind)stream.ReadUInt16();
+            ChartSeries.SeriesValueType categoriesKind = (ChartSeries.SeriesValueType)stream.ReadUInt16();
+            ChartSeries.SeriesValueType valuesKind = (ChartSeries.SeriesValueType)stream.ReadUInt16();
             int categoriesCount = stream.ReadUInt16();
             int valuesCount = stream.ReadUInt16();
-            ReferenceKind bubbleSizesKind = (ReferenceKind)stream.ReadUInt16();
+            ChartSeries.SeriesValueType bubbleSizesKind = (ChartSeries.SeriesValueType)stream.ReadUInt16();
             int bubbleSizesCount = stream.ReadUInt16();
-            categoriesRef.SetReference(categoriesKind, categoriesCount);
-            valuesRef.SetReference(valuesKind, valuesCount);
-            bubbleSizesRef.SetReference(bubbleSizesKind, bubbleSizesCount);
+            categoriesRef.InitCache(categoriesKind, categoriesCount);
+            valuesRef.InitCache(valuesKind, valuesCount);
+            bubbleSizesRef.InitCache(bubbleSizesKind, bubbleSizesCount);
         }
 
         internal void WriteRecords(BiffRecordStream stream, int seriesIndex)
@@ -3817,7 +3817,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         ChartSeries categories = data.GetCategoriesRef();
                         ChartSource.ChartCache categoryCache = categories.GetCache();
                         壔.匬 categoryValue = categoryCache.GetValue(index);
-                        bool isText = categories.GetValueKind() == DataValueKind.Text;
+                        bool isText = categories.GetDataMode() == ChartSeries.SeriesValueType.String;
                         if (useSourceFormat && categoryValue != null)
                         {
                             numberFormat = categoryCache.GetNumberFormat(index);
@@ -4869,7 +4869,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             int count = stream.ReadUInt16();
             if (barType == ErrorBarType.Custom)
             {
-                GetReference().SetReference(ReferenceKind.Formula, count);
+                GetReference().InitCache(ChartSeries.SeriesValueType.Number, count);
             }
         }
 

@@ -540,7 +540,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	internal void Dispose(Worksheet context)
 	{
 		this.DeleteTextBody();
-		series.Dispose(context);
+		series.Detach(context);
 		shapeFormat.셳();
 		layout.Dispose();
 		series = null;

@@ -84,12 +84,12 @@ internal abstract class Element
 	private void Initialize(ChartLayout.DataSeries model)
 	{
 		this.model = model;
-		if (model.HasErrorBars)
+		if (model.HasErrorBars())
 		{
 			errorBars = new ErrorBars.ErrorBarCollection(this);
 			errorBars.Build();
 		}
-		if (model.HasTrendlines)
+		if (model.HasTrendlines())
 		{
 			seriesLines = new SeriesLine.SeriesLineCollection(this);
 			seriesLines.Build();
@@ -168,7 +168,7 @@ internal abstract class Element
 			if (items.셳(i) != null)
 			{
 				ChartSeries2.DataLabelBase label = items.셳(i).DataLabel;
-				if (label != null && label.IsVisible)
+				if (label != null && label.IsVisible())
 				{
 					label.윛().CheckLayout();
 				}
@@ -217,7 +217,7 @@ internal abstract class Element
 				bool renderZeros = this.RenderZeros;
 				bool stacked = group.HasStackedValues;
 				bool errorBarsOn = this.HasErrorBars;
-				bool dateAxis = categoryAxis.IsDateAxis;
+				bool dateAxis = categoryAxis.IsDateAxis();
 				double horizontalIntercept = valueAxis.GetCrossingValue(stacked);
 				int seriesCount = keys.Count;
 				seriesCount = categoryAxis.ClampPointCount(seriesCount);
@@ -373,7 +373,7 @@ internal abstract class Element
 				SortKey2.KeyCollection2 keys = this.PointKeys;
 				bool renderZeros = this.RenderZeros;
 				bool stacked = group.HasStackedValues;
-				bool horizontal = group.IsHorizontal;
+				bool horizontal = group.IsHorizontal();
 				bool categoryReversed = categoryAxis.GetIsReversed();
 				bool valueReversed = valueAxis.GetIsReversed();
 				bool errorBarsOn = this.HasErrorBars;
@@ -670,8 +670,8 @@ internal abstract class Element
 				SortKey2.KeyCollection2 keys = this.PointKeys;
 				ChartSeries2.SeriesData.DataPoint.DataPointCollection points = this.DataPoints;
 				bool renderBlanks = this.RenderZeros;
-				bool scatter = group.IsScatter;
-				bool bubble = group.IsBubble;
+				bool scatter = group.IsScatter();
+				bool bubble = group.IsBubble();
 				bool smooth = series.Smooth;
 				bool errorBarsOn = this.HasErrorBars;
 				int count = keys.Count;
@@ -1550,7 +1550,7 @@ internal abstract class Element
 				DataLabel dataLabel = null;
 				ChartSeries2.SeriesData.DataPoint.DataPointCollection points = this.Owner.DataPoints;
 				ChartSeries2.DataLabelBase source = points.GetDataLabel(index);
-				if (source != null && source.IsVisible)
+				if (source != null && source.IsVisible())
 				{
 					source.윛().CheckLayout();
 					DataLabelFormat format = source.얱();
@@ -1691,7 +1691,7 @@ internal abstract class Element
 			{
 				this.vertical = true;
 			}
-			this.horizontalChart = this.Owner.ChartGroup.IsHorizontal;
+			this.horizontalChart = this.Owner.ChartGroup.IsHorizontal();
 			// Vertical bars of a non-horizontal chart get their own layer; every other set draws
 			// on the shared error bar layer.
 			if (this.vertical && !this.horizontalChart)
@@ -1939,7 +1939,7 @@ internal abstract class Element
 				categoryAxis = par.GetAxis(AxisType.Category);
 				valueAxis = par.GetAxis(AxisType.Value);
 				this.useCategoryCenter = model.UsesCategoryCenter;
-				this.swapAxes = this.Owner.ChartGroup.IsHorizontal;
+				this.swapAxes = this.Owner.ChartGroup.IsHorizontal();
 				int pointCount = 2;
 				double minX = this.Model.MinX;
 				double maxX = this.Model.MaxX;
@@ -1956,7 +1956,7 @@ internal abstract class Element
 				{
 					double start = this.Model.VisibleMinX;
 					double end = this.Model.VisibleMaxX;
-					if (categoryAxis.IsLogAxis)
+					if (categoryAxis.IsLogAxis())
 					{
 						categoryAxis.Clip(ref fromX, ref toX);
 						start = fromX;
@@ -2002,7 +2002,7 @@ internal abstract class Element
 					if (this.Model.HasLabel)
 					{
 						ChartSeries2.DataLabelBase source = trendline.DataLabel;
-						if (source != null && source.IsVisible)
+						if (source != null && source.IsVisible())
 						{
 							source.윛().CheckLayout();
 							Color color;
@@ -2011,7 +2011,7 @@ internal abstract class Element
 							// When the label format is marked deleted the text and its color come
 							// from the model; otherwise the label's own text is used without a
 							// color.
-							if (format.IsDeleted)
+							if (format.IsDeleted())
 							{
 								text = this.Model.GetLabelText(format, out color);
 							}

@@ -322,10 +322,10 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			{
 				// Columns shift only horizontally: the strip stays fixed vertically while its
 				// contents follow the horizontal scroll.
-				A_0.鯇(-num, 0.0);
+				A_0.SetOffset(-num, 0.0);
 				// The clip grows upward by the vertical offset so the strip is not cut off after
 				// the shift.
-				A_0.醲(new 헹(0, WindowInfo().㦽() - num2, WindowInfo().㞧(), WindowInfo().㢲() + num2));
+				A_0.SetClip(new 헹(0, WindowInfo().㦽() - num2, WindowInfo().㞧(), WindowInfo().㢲() + num2));
 			}
 			if (A_0.뵳())
 			{
@@ -354,8 +354,8 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			// an unshifted origin.
 			if (flag)
 			{
-				A_0.飿();
-				A_0.鯇(num, 0.0);
+				A_0.ResetClip();
+				A_0.SetOffset(num, 0.0);
 			}
 		}
 		if (HasRowHeaders())
@@ -363,8 +363,8 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			if (flag)
 			{
 				// Rows shift only vertically, mirroring the column strip.
-				A_0.鯇(0.0, -num2);
-				A_0.醲(new 헹(WindowInfo().㨖() - num, 0, WindowInfo().㥤() + num, WindowInfo().㠀()));
+				A_0.SetOffset(0.0, -num2);
+				A_0.SetClip(new 헹(WindowInfo().㨖() - num, 0, WindowInfo().㥤() + num, WindowInfo().㠀()));
 			}
 			if (A_0.뵳())
 			{
@@ -389,8 +389,8 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			}
 			if (flag)
 			{
-				A_0.飿();
-				A_0.鯇(0.0, num2);
+				A_0.ResetClip();
+				A_0.SetOffset(0.0, num2);
 			}
 		}
 		if (HasCorner())
@@ -398,7 +398,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			if (flag)
 			{
 				// The corner moves by both offsets because it sits where the two strips meet.
-				A_0.鯇(-num, -num2);
+				A_0.SetOffset(-num, -num2);
 			}
 			if (A_0.뵳())
 			{
@@ -413,7 +413,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			}
 			if (flag)
 			{
-				A_0.鯇(num, num2);
+				A_0.SetOffset(num, num2);
 			}
 		}
 		bwm(A_0, true);

@@ -634,7 +634,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // Any exception from querying the printer is swallowed. The reset defaults
                     // stay in place and the flag is already cleared.
                     try {
-                        this.worksheet.getZoomState().ftj(this);
+                        this.worksheet.getZoomState().ApplyPageSetup(this);
                     } catch (System.Exception) {
                     }
                 }

@@ -54,18 +54,25 @@ internal class SheetProxy : SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable
 			this.inner.Visible = value;
 		}
 	}
+	public SpreadsheetGear.IFactory Factory
+	{
+		get
+		{
+			return ((SpreadsheetGear.IFactoryChild)this.inner).Factory;
+		}
+	}
 	public SpreadsheetGear.IWorkbook Workbook
 	{
 		get
 		{
-			return this.inner.齗();
+			return ((SpreadsheetGear.ISheet)this.inner).Workbook;
 		}
 	}
 	public SpreadsheetGear.IWorkbookSet WorkbookSet
 	{
 		get
 		{
-			return this.inner.ꂽ();
+			return ((SpreadsheetGear.ISheet)this.inner).WorkbookSet;
 		}
 	}
 	public SpreadsheetGear.ISheet CopyAfter(SpreadsheetGear.ISheet sheet)

@@ -23,7 +23,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// Collects the rules, when asked to, and raises maxPriority to the highest
 					// priority seen, so the caller can number the next rule above all existing
 					// ones.
-					int count = this.쳃();
+					int count = this.GetCount();
 
 					for (int i = 0; i < count; i++)
 					{
@@ -45,7 +45,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				internal void 쀉(int minPriority)
 				{
-					int count = this.쳃();
+					int count = this.GetCount();
 
 					for (int i = 0; i < count; i++)
 					{
@@ -67,7 +67,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				internal int 뽔(Worksheet.RuleComparer.ConditionalFormat format)
 				{
-					int count = this.쳃();
+					int count = this.GetCount();
 
 					for (int i = 0; i < count; i++)
 					{
@@ -94,7 +94,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				internal void 뽔(bool sort = false)
 				{
-					int count = this.쳃();
+					int count = this.GetCount();
 
 					if (sort)
 					{
@@ -249,7 +249,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					// A "pivot" attribute or a rule that fails to read makes the whole block
 					// invalid, and a block with no rules also reports failure.
-					return ruleReader.IsValid && this.쳃() > 0;
+					return ruleReader.IsValid && this.GetCount() > 0;
 				}
 
 				internal bool 뽔(StyleElementReader reader)
@@ -273,19 +273,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						ruleLoader.reader.GetContext().뽔(ruleLoader.reader, ruleLoader.refRow, ruleLoader.refColumn);
 					}
 
-					return ruleLoader.isValid && this.쳃() > 0;
+					return ruleLoader.isValid && this.GetCount() > 0;
 				}
 
 				internal void 뽔(XmlPartWriter writer)
 				{
-					if (this.쳃() > 0)
+					if (this.GetCount() > 0)
 					{
 						PartContext.cp extWriter = null;
 						bool first = true;
 						int refRow = 0;
 						int refColumn = 0;
 
-						for (int i = 0; i < this.쳃(); i++)
+						for (int i = 0; i < this.GetCount(); i++)
 						{
 							Worksheet.RuleComparer.ConditionalFormat format = this.숨(i);
 							Worksheet.RuleComparer.ConditionalFormat.ConditionFlags kind = format.GetKind();

@@ -436,14 +436,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					uint rk = ((BiffStreamBase)reader).ReadUInt32();
 					reader.Skip(4);
 					criterion = new 壔.匬(false);
-					criterion.쀉(BiffStreamBase.RkNumber.Decode(rk));
+					criterion.SetValue(BiffStreamBase.RkNumber.Decode(rk));
 					break;
 				}
 				case CriteriaType.삾:
 					criterion = new 壔.匬(false);
 					if (((BiffStreamBase)reader).TryReadDouble())
 					{
-						criterion.쀉(reader.DoubleValue);
+						criterion.SetValue(reader.DoubleValue);
 					}
 					break;
 				case CriteriaType.셳:
@@ -470,11 +470,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					reader.Skip(6);
 					if (flag)
 					{
-						criterion.쀉(Worksheet.뽔((瑧)num));
+						criterion.SetValue(Worksheet.뽔((瑧)num));
 					}
 					else
 					{
-						criterion.뽔(num != 0);
+						criterion.SetValue(num != 0);
 					}
 					break;
 				}

@@ -619,9 +619,9 @@ internal class TextBlock : TextElement
 		{
 			// Justify is only resolved for unrotated text. Rotated justified text keeps its plain
 			// anchor.
-			if (HorizontalAlignment == SpreadsheetGear.HAlign.Justify)
+			if (HorizontalAlignment() == SpreadsheetGear.HAlign.Justify)
 				resolvedHorizontal = TextAnchor.Justify;
-			if (base.VerticalAlignment == SpreadsheetGear.VAlign.Justify)
+			if (base.VerticalAlignment() == SpreadsheetGear.VAlign.Justify)
 				resolvedVertical = TextAnchor.Justify;
 		}
 	}

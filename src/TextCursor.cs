@@ -2959,14 +2959,14 @@ internal struct TextCursor
 			return value;
 		}
 		int format = 0;
-		if (this.TryParseLocaleDateTime(ref context, ref value, decimalSeparator, groupSeparator, ref format, context.Use1904(), context.DateDayCount()))
+		if (this.TryParseLocaleDateTime(ref context, ref value, decimalSeparator, groupSeparator, ref format, context.IsDate1904, context.DateDayCount()))
 		{
 			if (this.Current == '\0' || this.IsAtEndAfterSpaces())
 			{
 				return value;
 			}
 		}
-		context.SetError(ValueError.Value);
+		context.삾(ValueError.Value);
 		return value;
 	}
 

@@ -123,7 +123,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		// written uniformly below.
 		if (leftEmpty)
 		{
-			leftBorder = 弱.Empty2;
+			leftBorder = BorderLine.Empty;
 		}
 		else if (leftBorder.Style == 幼.뽔)
 		{
@@ -131,7 +131,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		if (rightEmpty)
 		{
-			rightBorder = 弱.Empty2;
+			rightBorder = BorderLine.Empty;
 		}
 		else if (rightBorder.Style == 幼.뽔)
 		{
@@ -139,7 +139,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		if (topEmpty)
 		{
-			topBorder = 弱.Empty2;
+			topBorder = BorderLine.Empty;
 		}
 		else if (topBorder.Style == 幼.뽔)
 		{
@@ -147,7 +147,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		if (bottomEmpty)
 		{
-			bottomBorder = 弱.Empty2;
+			bottomBorder = BorderLine.Empty;
 		}
 		else if (bottomBorder.Style == 幼.뽔)
 		{
@@ -216,7 +216,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 							}
 							break;
 						}
-						borders[side] = (clear ? 弱.Empty2 : border);
+						borders[side] = (clear ? BorderLine.Empty : border);
 					}
 					updated = cell.뽔(borders);
 				}
@@ -347,7 +347,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					{
 						// Columns beyond the last grid column have no neighbour to shift from and
 						// take the default format instead.
-						CellFormat format = ((col > 16383) ? cje() : GetFormat(row, col + columnCount));
+						CellFormat format = ((col > 16383) ? defaultRange() : GetFormat(row, col + columnCount));
 						if (!object.ReferenceEquals(GetFormat(row, col), format))
 						{
 							쀉(col);
@@ -461,7 +461,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		comments.쀉(top, left, bottom, right, rowOffset, columnOffset);
 		if (autoFilter != null)
 		{
-			autoFilter.쀉(top, left, top + rowCount - 1, left + columnCount - 1, rowOffset, columnOffset);
+			autoFilter.DeleteCells(top, left, top + rowCount - 1, left + columnCount - 1, rowOffset, columnOffset);
 		}
 		new 壔.丹(this, top, left, bottom, right, rowOffset, columnOffset).쀉();
 		this.ClearRowHeightFlags(top, bottom);

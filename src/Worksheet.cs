@@ -371,11 +371,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// <summary>
 	/// Grows the area to the contiguous block of non-empty cells around it, then trims empty edge
 	/// rows and columns. Returns false and leaves the area unchanged when the result has no data.
-	/// Only the bottom edge grows when area.짯() is false; top, left and right stay fixed then.
+	/// Only the bottom edge grows when the area is not a single cell; top, left and right stay fixed then.
 	/// </summary>
 	internal bool ExpandToCurrentRegion(ref GridRect area)
 	{
-		bool expand = area.짯();
+		bool expand = area.IsSingleCell;
 		bool extendTop = expand;
 		bool extendBottom = true;
 		bool extendLeft = expand;

@@ -340,7 +340,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								// Number series continue only while the surrounding text and the
 								// number position match exactly.
-								if (!buffers.formulaBuffer.SameText(ref this.template) || position != this.numberPosition)
+								if (!buffers.formulaBuffer.ContentEquals(ref this.template) || position != this.numberPosition)
 									break;
 
 								this.count++;
@@ -375,7 +375,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 						// Blanks inside a numeric run stay in the segment and are skipped by the
 						// fit through their indices.
-						if (this.state == SeriesState.Numeric && A_3.IsEmpty())
+						if (this.state == SeriesState.Numeric && A_3.IsBlank())
 						{
 							this.count++;
 							return this;
@@ -564,7 +564,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							while (this.listIndex < 0)
 								this.listIndex += this.list.Count;
 							string item = this.list[this.listIndex];
-							buffers.formulaBuffer.SetString(item);
+							buffers.formulaBuffer.숨(item);
 							char first = buffers.formulaBuffer.CharAt(0);
 							CaseMapper mapper = buffers.GetCaseMapper();
 							bool upper = mapper.IsUpper(first);
@@ -574,7 +574,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								{
 									if (upper)
 									{
-										buffers.formulaBuffer.SetChar(0, mapper.ToLower(first));
+										buffers.formulaBuffer.쀉(0, mapper.ToLower(first));
 									}
 
 									break;
@@ -584,7 +584,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								{
 									if (!upper)
 									{
-										buffers.formulaBuffer.SetChar(0, mapper.ToUpper(first));
+										buffers.formulaBuffer.쀉(0, mapper.ToUpper(first));
 									}
 
 									break;
@@ -602,7 +602,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 						default:
 						{
-							buffers.formulaBuffer.CopyFrom(ref this.template, 0, this.numberPosition);
+							buffers.formulaBuffer.쀉(ref this.template, 0, this.numberPosition);
 							if (0 < this.increment)
 							{
 								// Growth stops at long.MaxValue instead of overflowing.
@@ -630,10 +630,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							int padding = this.digitWidth - (buffers.formulaBuffer.Length() - this.numberPosition);
 							if (0 < padding)
 							{
-								buffers.formulaBuffer.Insert(this.numberPosition, '0', padding);
+								buffers.formulaBuffer.뽔(this.numberPosition, '0', padding);
 							}
 
-							buffers.formulaBuffer.Append(ref this.template, this.numberPosition, this.template.Length() - this.numberPosition);
+							buffers.formulaBuffer.삾(ref this.template, this.numberPosition, this.template.Length() - this.numberPosition);
 							this.Worksheet.SetTextCell(row, column, ref buffers.formulaBuffer);
 							if (this.Worksheet.GetFormat(sourceRow, sourceColumn).QuotePrefix())
 							{
@@ -1052,7 +1052,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				A_6 = 0;
 				A_7 = null;
 				A_8 = 0;
-				if (!A_2.IsEmpty())
+				if (!A_2.IsBlank())
 				{
 					if (A_1.HasFormula())
 					{
@@ -1067,7 +1067,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						A_0.RunProbe(A_1.Row, ref A_1, ref A_2);
 					}
 
-					switch (A_2.GetKind())
+					switch (A_2.GetValueKind())
 					{
 						case CellAlignmentKind.Number:
 						case CellAlignmentKind.Logical:
@@ -1103,7 +1103,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										reader.Position = numberEnd;
 									}
 
-									A_3.CopyFrom(ref text, 0, A_4 = numberStart);
+									A_3.쀉(ref text, 0, A_4 = numberStart);
 									reader.AppendRest(ref A_3);
 									return SeriesState.TextNumber;
 								}
@@ -1126,7 +1126,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									if (reader.TryReadInteger(out A_6))
 									{
 										A_5 = reader.Position - A_4;
-										A_3.CopyFrom(ref text, 0, A_4);
+										A_3.쀉(ref text, 0, A_4);
 										return SeriesState.TextNumber;
 									}
 								}

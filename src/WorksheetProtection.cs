@@ -58,8 +58,8 @@ internal class WorksheetProtection : IProtection
   private bool ApplyPassword(string password, bool protect)
   {
     bool changed = false;
-    PasswordProtector protector = this.worksheet.GetPasswordProtector(password);
-    return protector == null || protector.TryChange(ref password, out changed, protect) ? changed : throw new InvalidOperationException(protect ? this.worksheet.GetResources().PasswordMismatch : this.worksheet.GetResources().PasswordRequired);
+    ProtectionPassword protector = this.worksheet.GetAutoFilter2(password);
+    return protector == null || protector.TryChangeProtection(ref password, out changed, protect) ? changed : throw new InvalidOperationException(protect ? this.worksheet.GetResources().PasswordMismatch : this.worksheet.GetResources().PasswordRequired);
   }
 
   internal void Update(

@@ -645,10 +645,10 @@ internal partial class Worksheet
       switch (this.식())
       {
         case Worksheet.CellAlignmentKind.Number:
-          writer.쀉(value);
+          writer.SetValue(value);
           return;
         case Worksheet.CellAlignmentKind.None:
-          writer.쀉(0d);
+          writer.SetValue(0d);
           return;
         case Worksheet.CellAlignmentKind.Text:
           writer.dnp.쀉(ref this.GetEngineFormulas(workbookSet)[this.GetStringIndex(ref value)]);
@@ -658,10 +658,10 @@ internal partial class Worksheet
           writer.쎒();
           return;
         case Worksheet.CellAlignmentKind.Logical:
-          writer.뽔(this.삾(ref value));
+          writer.SetValue(this.삾(ref value));
           return;
         default:
-          writer.쀉(this.GetErrorValue(ref value));
+          writer.SetValue(this.GetErrorValue(ref value));
           return;
       }
     }

@@ -15,7 +15,7 @@ internal partial class Worksheet
             /// </summary>
             internal void ApplyInterior(CellContext context, ref Fill.FillFlags flags, ref Pattern pattern, ref SpreadsheetGear.Color color, ref SpreadsheetGear.Color patternColor, ref Fill.GradientFill gradient)
             {
-                ColorScaleRule colorScale = this.ColorScaleSettings();
+                ConditionRule2.ColorScaleRule colorScale = this.ColorScaleSettings();
                 if (null != colorScale)
                 {
                     colorScale.뽔(context, ref flags, ref pattern, ref color);
@@ -388,11 +388,11 @@ internal partial class Worksheet
                         // UniqueSettings is set after SetConditionType, because that call creates
                         // the handler that receives the value. Both unique and duplicate values
                         // map to the same condition type.
-                        this.UniqueSettings().뽔(DupeUnique.Unique);
+                        this.UniqueSettings().SetDupeUnique(DupeUnique.Unique);
                         break;
                     case "duplicateValues":
                         this.SetConditionType(FormatConditionType.UniqueValues);
-                        this.UniqueSettings().뽔(DupeUnique.Duplicate);
+                        this.UniqueSettings().SetDupeUnique(DupeUnique.Duplicate);
                         break;
                     // All four text types map to TextString. Which comparison applies comes from
                     // the separate operator attribute.
@@ -549,9 +549,9 @@ internal partial class Worksheet
             private void ReadExtensionList(StyleElementReader reader)
             {
                 ExtensionReader extension = new ExtensionReader();
-                extension.cwg = reader;
-                extension.cwh = this;
-                extension.cwg.뽔(new SimpleCallback(extension.쀉));
+                extension.reader = reader;
+                extension.rule = this;
+                extension.reader.ReadChildren(new SimpleCallback(extension.쀉));
             }
 
             internal void WriteRule(XmlPartWriter writer, ConditionFlags flags, int row, int column)
@@ -718,7 +718,7 @@ internal partial class Worksheet
                         // UniqueValues is written as duplicateValues only when the setting is
                         // Duplicate. The default case writes cellIs for CellValue and any type not
                         // listed.
-                        str = this.UniqueSettings().뽔() != DupeUnique.Duplicate ? "uniqueValues" : "duplicateValues";
+                        str = this.UniqueSettings().GetDupeUnique() != DupeUnique.Duplicate ? "uniqueValues" : "duplicateValues";
                         break;
                     default:
                         str = "cellIs";

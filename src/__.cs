@@ -715,7 +715,7 @@ internal partial class CellColumn : 㡎
 			{
 				for (int i = 0; i < count; i++)
 				{
-					((壔.匬)(object)evaluator).뽔(IntValues.Items[context.ParseCursor.Column + i]);
+					((壔.匬)(object)evaluator).SetFromCode(IntValues.Items[context.ParseCursor.Column + i]);
 					writer.㡎(ref context, writer.식(ref context, evaluator));
 				}
 				break;
@@ -771,7 +771,7 @@ internal partial class CellColumn : 㡎
 			{
 				for (int i = 0; i < count; i++)
 				{
-					((壔.匬)(object)evaluator).뽔(IntValues.Items[context.ParseCursor.Column + i]);
+					((壔.匬)(object)evaluator).SetFromCode(IntValues.Items[context.ParseCursor.Column + i]);
 					if (((壔.匬)(object)evaluator).찎())
 					{
 						writer.뽔(SpreadsheetGear.ValueError.Value);

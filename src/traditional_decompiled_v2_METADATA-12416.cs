@@ -410,7 +410,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Number:
 				return -1;
 			case Worksheet.CellAlignmentKind.Text:
-				return context.DefaultContext().삾(ref this.쟐(context.Engine)[this.숨(ref value)], ref text);
+				return context.DefaultContext.삾(ref this.쟐(context.Engine)[this.숨(ref value)], ref text);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return EscapedNameBuffer.SharedScratch.삾(ref text);
 			case Worksheet.CellAlignmentKind.Logical:
@@ -893,13 +893,13 @@ internal partial class Worksheet
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				text.윛(0);
-				text.뽔(value, context.DefaultContext());
+				text.뽔(value, context.DefaultContext);
 				return;
 			case Worksheet.CellAlignmentKind.None:
 				text.쀉('0');
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
-				text.숨(context.DefaultContext().뽔(this.삾(ref value)));
+				text.숨(context.DefaultContext.뽔(this.삾(ref value)));
 				return;
 			case Worksheet.CellAlignmentKind.Text:
 				text.쀉(ref this.쟐(context.Engine)[this.숨(ref value)]);
@@ -1115,9 +1115,10 @@ internal partial class Worksheet
 		{
 			if (this.식() == Worksheet.CellAlignmentKind.Text)
 			{
-				return context.DefaultContext().뽔(ref text, ref this.쟐(context.Engine)[this.숨(ref value)], flags);
+				return context.DefaultContext.뽔(ref text, ref this.쟐(context.Engine)[this.숨(ref value)], flags);
 			}
-			return this.식() == Worksheet.CellAlignmentKind.EmptyText && context.DefaultContext().뽔(ref text, ref EscapedNameBuffer.SharedScratch, flags);
+			EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
+			return this.식() == Worksheet.CellAlignmentKind.EmptyText && context.DefaultContext.뽔(ref text, ref empty, flags);
 		}
 
 		internal EscapedNameBuffer 식(꼖 book, ref double value)
