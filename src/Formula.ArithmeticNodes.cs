@@ -8,12 +8,8 @@ internal partial class 壔
 	/// into constant when the formula was compiled (constantLeft tells which); an error of either
 	/// becomes the result.
 	/// </summary>
-	internal abstract class ArithmeticNode : Formula2
+	internal abstract class ArithmeticNode : BinaryNode
 	{
-		protected Formula2 left;
-
-		protected Formula2 right;
-
 		protected readonly bool folded;
 
 		protected readonly bool constantLeft;
@@ -21,10 +17,8 @@ internal partial class 壔
 		protected readonly double constant;
 
 		internal ArithmeticNode(儍.쀉 code, Formula2 left, Formula2 right, bool folded, bool constantLeft, double constant)
-			: base(code, (NodeFlags)16512, left.GetFlags() | right.GetFlags(), 2)
+			: base(code, (NodeFlags)16512, left, right)
 		{
-			this.left = left;
-			this.right = right;
 			this.folded = folded;
 			this.constantLeft = constantLeft;
 			this.constant = constant;
@@ -33,23 +27,6 @@ internal partial class 壔
 		protected abstract double Apply(ref CalcEngine.CalcContext state, double left, double right);
 
 		protected abstract ArithmeticNode Create(Formula2 left, Formula2 right);
-
-		internal override Formula2 妉(int index)
-		{
-			return index == 0 ? left : right;
-		}
-
-		internal override void SetChild(int index, Formula2 child)
-		{
-			if (index == 0)
-			{
-				left = child;
-			}
-			else
-			{
-				right = child;
-			}
-		}
 
 		public override bool 壔(Formula2 other)
 		{

@@ -53,12 +53,8 @@ internal partial class 壔
 	/// empty value (0, "", FALSE); an error of either becomes the result. One operand may be a number
 	/// folded in when the formula was compiled (constantLeft tells which).
 	/// </summary>
-	internal class Operation<TOperator> : Formula2 where TOperator : OperatorStrategy
+	internal class Operation<TOperator> : BinaryNode where TOperator : OperatorStrategy
 	{
-		protected Formula2 left;
-
-		protected Formula2 right;
-
 		protected readonly bool folded;
 
 		protected readonly bool constantLeft;
@@ -71,30 +67,11 @@ internal partial class 壔
 		}
 
 		protected Operation(儍.쀉 kind, Formula2 left, Formula2 right, bool folded, bool constantLeft, double constant)
-			: base(kind, 0, left.GetFlags() | right.GetFlags(), 2)
+			: base(kind, 0, left, right)
 		{
-			this.left = left;
-			this.right = right;
 			this.folded = folded;
 			this.constantLeft = constantLeft;
 			this.constant = constant;
-		}
-
-		internal override Formula2 妉(int index)
-		{
-			return index == 0 ? left : right;
-		}
-
-		internal override void SetChild(int index, Formula2 child)
-		{
-			if (index == 0)
-			{
-				left = child;
-			}
-			else
-			{
-				right = child;
-			}
 		}
 
 		public override bool 壔(Formula2 other)

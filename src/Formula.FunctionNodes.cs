@@ -296,6 +296,41 @@ internal partial class 壔
 	}
 
 	/// <summary>A function of two operands, djn and djo.</summary>
+	/// <summary>
+	/// An operator of two operands (arithmetic, comparison, &amp;): holds them and hands them out as
+	/// children 0 and 1.
+	/// </summary>
+	internal abstract class BinaryNode : Formula2
+	{
+		protected Formula2 left;
+
+		protected Formula2 right;
+
+		internal BinaryNode(儍.쀉 code, NodeFlags flags, Formula2 left, Formula2 right)
+			: base(code, flags, left.GetFlags() | right.GetFlags(), 2)
+		{
+			this.left = left;
+			this.right = right;
+		}
+
+		internal override Formula2 妉(int index)
+		{
+			return index == 0 ? left : right;
+		}
+
+		internal override void SetChild(int index, Formula2 child)
+		{
+			if (index == 0)
+			{
+				left = child;
+			}
+			else
+			{
+				right = child;
+			}
+		}
+	}
+
 	internal abstract partial class 伄 : 窤
 	{
 		protected Formula2 djn;

@@ -99,34 +99,11 @@ internal partial class 壔
 	}
 
 	/// <summary>The &amp; operator: both operands as text, joined.</summary>
-	internal sealed class ConcatNode : Formula2
+	internal sealed class ConcatNode : BinaryNode
 	{
-		private Formula2 left;
-
-		private Formula2 right;
-
 		internal ConcatNode(Formula2 left, Formula2 right)
-			: base(儍.쀉.쓼, 0, left.GetFlags() | right.GetFlags(), 2)
+			: base(儍.쀉.쓼, 0, left, right)
 		{
-			this.left = left;
-			this.right = right;
-		}
-
-		internal override Formula2 妉(int index)
-		{
-			return index == 0 ? left : right;
-		}
-
-		internal override void SetChild(int index, Formula2 child)
-		{
-			if (index == 0)
-			{
-				left = child;
-			}
-			else
-			{
-				right = child;
-			}
 		}
 
 		public override bool 壔(Formula2 other)
