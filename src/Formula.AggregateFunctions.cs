@@ -360,14 +360,17 @@ internal partial class 壔
 
 	/// <summary>
 	/// AND (36) and OR (37): numbers and logicals count, a number other than 0 as TRUE; EvaluateSum
-	/// counts the TRUE values. No values give #VALUE!.
+	/// counts the TRUE values. No values give #VALUE!; else Decide gives the result from the count of
+	/// TRUE values and of all values.
 	/// </summary>
-	internal sealed class AndFunction : AggregateFunction
+	internal abstract class LogicalFunction : AggregateFunction
 	{
-		internal AndFunction(儍.쀉 kind, Formula2[] arguments)
-			: base(kind, arguments, 36)
+		internal LogicalFunction(儍.쀉 kind, Formula2[] arguments, int id)
+			: base(kind, arguments, id)
 		{
 		}
+
+		protected abstract bool Decide(double trueCount, double count);
 
 		internal override void PostProcess(ref CalcEngine.CalcContext state, double value)
 		{
@@ -381,7 +384,7 @@ internal partial class 壔
 				state.Error = ValueError.Value;
 				return 0.0;
 			}
-			return state.Stats.EvaluateSum == state.Stats.EvaluateCount ? 1.0 : 0.0;
+			return Decide(state.Stats.EvaluateSum, state.Stats.EvaluateCount) ? 1.0 : 0.0;
 		}
 
 		protected override void Store(ref CalcEngine.CalcContext state, 凇 target, double result)
@@ -390,32 +393,31 @@ internal partial class 壔
 		}
 	}
 
-	/// <summary>OR (37), as AND: TRUE when any value is TRUE.</summary>
-	internal sealed class OrFunction : AggregateFunction
+	/// <summary>AND (36): TRUE when every value is TRUE.</summary>
+	internal sealed class AndFunction : LogicalFunction
+	{
+		internal AndFunction(儍.쀉 kind, Formula2[] arguments)
+			: base(kind, arguments, 36)
+		{
+		}
+
+		protected override bool Decide(double trueCount, double count)
+		{
+			return trueCount == count;
+		}
+	}
+
+	/// <summary>OR (37): TRUE when any value is TRUE.</summary>
+	internal sealed class OrFunction : LogicalFunction
 	{
 		internal OrFunction(儍.쀉 kind, Formula2[] arguments)
 			: base(kind, arguments, 37)
 		{
 		}
 
-		internal override void PostProcess(ref CalcEngine.CalcContext state, double value)
+		protected override bool Decide(double trueCount, double count)
 		{
-			base.PostProcess(ref state, value != 0.0 ? 1.0 : 0.0);
-		}
-
-		protected override double Compute(ref CalcEngine.CalcContext state)
-		{
-			if (state.Stats.EvaluateCount == 0)
-			{
-				state.Error = ValueError.Value;
-				return 0.0;
-			}
-			return state.Stats.EvaluateSum > 0.0 ? 1.0 : 0.0;
-		}
-
-		protected override void Store(ref CalcEngine.CalcContext state, 凇 target, double result)
-		{
-			target.SetValue(result != 0.0);
+			return trueCount > 0.0;
 		}
 	}
 
