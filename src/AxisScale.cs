@@ -152,7 +152,7 @@ internal abstract partial class AxisLayout
                     return;
                 }
                 bool vertical = IsVertical();
-                bool fitToPlot = GetChartContext().셳().셳().턁();
+                bool fitToPlot = GetChartContext().GetPlotAreaImpl().셳().IsInnerTarget;
                 if (vertical)
                 {
                     // Each label gets an equal share of the band along the axis. Across the axis
@@ -161,7 +161,7 @@ internal abstract partial class AxisLayout
                     A_4 = GetOwner().GetTickHeight() / itemCount;
                     if (fitToPlot)
                     {
-                        헹 rendererBounds = GetOwner().GetRenderer().찎().쪤();
+                        헹 rendererBounds = GetOwner().GetRenderer().Bounds;
                         int fontPixels = GetLabelMetrics().GetFontSizePixels(A_0.GetDevice());
                         if (LabelsOnFarSide())
                         {
@@ -185,7 +185,7 @@ internal abstract partial class AxisLayout
                     A_3 = GetOwner().GetTickWidth() / itemCount;
                     if (fitToPlot)
                     {
-                        헹 rendererBounds = GetOwner().GetRenderer().찎().쪤();
+                        헹 rendererBounds = GetOwner().GetRenderer().Bounds;
                         int fontPixels = GetLabelMetrics().GetFontSizePixels(A_0.GetDevice());
                         if (LabelsOnFarSide())
                         {
@@ -267,10 +267,10 @@ internal abstract partial class AxisLayout
             /// </summary>
             internal override double GetCrossesAt()
             {
-                switch (options.举())
+                switch (options.GetCrosses())
                 {
                 case SpreadsheetGear.Charts.AxisCrosses.Custom:
-                    crossesAt = options.侨();
+                    crossesAt = options.GetCrossesAt();
                     crossesAt = System.Math.Max(crossesAt, 1.0);
                     crossesAt = System.Math.Min(crossesAt, (double)(GetLastIndex() + 1));
                     break;
@@ -309,9 +309,9 @@ internal abstract partial class AxisLayout
 
             protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
             {
-                intervalSpacing = options.䃏();
-                autoLabelStep = options.㽥();
-                labelStep = (autoLabelStep ? 1 : options.㷻());
+                intervalSpacing = options.GetTickMarkSpacing();
+                autoLabelStep = options.GetTickLabelSpacingIsAuto();
+                labelStep = (autoLabelStep ? 1 : options.GetTickLabelSpacing());
                 betweenCategories = true;
             }
 
@@ -370,14 +370,14 @@ internal abstract partial class AxisLayout
                 protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
                 {
                     A_2 = new 壔.匬(false);
-                    A_2.쀉((double)(A_1 + 1));
+                    A_2.SetValue((double)(A_1 + 1));
                     A_3 = labelFormat;
                 }
 
                 protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
                 {
                     base.LoadOptions(A_0, A_1);
-                    labelFormat = GetTickLabels().짯();
+                    labelFormat = GetTickLabels().GetNumberFormat();
                 }
 
                 protected override void SaveScaleData()
@@ -509,16 +509,16 @@ internal abstract partial class AxisLayout
                     }
                     // Between-category placement can be turned off only under these usage and
                     // group conditions. Otherwise the base default of true remains.
-                    if (A_0.식() && A_1.쀉())
+                    if (A_0.식() && A_1.IsCategoryDataClean())
                     {
-                        betweenCategories = options.䳔();
+                        betweenCategories = options.GetAxisBetweenCategories();
                     }
-                    categoryCount = A_1.종();
+                    categoryCount = A_1.GetMaxCategoryIndex();
                 }
 
                 protected override void SaveScaleData()
                 {
-                    ((ChartAxis.AxisOptions.CategoryAxisOptions.TimeCategoryOptions)options).뽔(labelStep, GetLabelMetrics().GetRotation(), crossesAt);
+                    ((ChartAxis.AxisOptions.CategoryAxisOptions.TimeCategoryOptions)options).ApplyAutoValues(labelStep, GetLabelMetrics().GetRotation(), crossesAt);
                 }
 
                 private int GetLabelCount()
@@ -642,11 +642,11 @@ internal abstract partial class AxisLayout
 
                 internal override double GetCrossesAt()
                 {
-                    SpreadsheetGear.Charts.AxisCrosses crosses = options.举();
+                    SpreadsheetGear.Charts.AxisCrosses crosses = options.GetCrosses();
                     switch (crosses)
                     {
                     case SpreadsheetGear.Charts.AxisCrosses.Custom:
-                        crossesAt = options.侨();
+                        crossesAt = options.GetCrossesAt();
                         break;
                     case SpreadsheetGear.Charts.AxisCrosses.Maximum:
                         crossesAt = GetMaxDate();
@@ -674,7 +674,7 @@ internal abstract partial class AxisLayout
 
                 internal override double GetItemValue(int A_0)
                 {
-                    return ToDateIndex(dateValues.셳(A_0).종());
+                    return ToDateIndex(dateValues.셳(A_0).GetNumber());
                 }
 
                 protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
@@ -686,23 +686,23 @@ internal abstract partial class AxisLayout
                 protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
                 {
                     base.LoadOptions(A_0, A_1);
-                    labelFormat = GetTickLabels().짯();
-                    dateRange = A_1.얱();
-                    autoMajorUnit = options.儒();
-                    majorUnit = (int)options.偝();
-                    majorUnitScale = options.剼();
+                    labelFormat = GetTickLabels().GetNumberFormat();
+                    dateRange = A_1.GetCategoryScale();
+                    autoMajorUnit = options.GetMajorUnitIsAuto();
+                    majorUnit = (int)options.GetMajorUnit();
+                    majorUnitScale = options.GetMajorUnitScale();
                     labelStep = 1;
                     intervalSpacing = 1;
                     autoLabelStep = autoMajorUnit;
-                    if (A_0.식() && A_1.쀉())
+                    if (A_0.식() && A_1.IsCategoryDataClean())
                     {
-                        betweenCategories = options.䳔();
+                        betweenCategories = options.GetAxisBetweenCategories();
                     }
                 }
 
                 protected override void SaveScaleData()
                 {
-                    ((ChartAxis.AxisOptions.CategoryAxisOptions.TimeCategoryOptions)options).뽔(GetMinDate(), GetMaxDate(), (double)step, crossesAt, stepUnit, GetBaseUnit());
+                    ((ChartAxis.AxisOptions.CategoryAxisOptions.TimeCategoryOptions)options).ApplyAutoValues(GetMinDate(), GetMaxDate(), (double)step, crossesAt, stepUnit, GetBaseUnit());
                 }
 
                 private SpreadsheetGear.Charts.TimeUnit GetBaseUnit()
@@ -885,10 +885,10 @@ internal abstract partial class AxisLayout
 
             internal override double GetCrossesAt()
             {
-                switch (options.举())
+                switch (options.GetCrosses())
                 {
                 case SpreadsheetGear.Charts.AxisCrosses.Custom:
-                    crossesAt = ToScaleValue(options.侨());
+                    crossesAt = ToScaleValue(options.GetCrossesAt());
                     break;
                 case SpreadsheetGear.Charts.AxisCrosses.Maximum:
                     crossesAt = scaleMax;
@@ -934,7 +934,7 @@ internal abstract partial class AxisLayout
 
             internal override double GetItemValue(int A_0)
             {
-                return tickValues.셳(A_0).종();
+                return tickValues.셳(A_0).GetNumber();
             }
 
             internal override void ClampScaleRange(ref double A_0, ref double A_1)
@@ -974,32 +974,32 @@ internal abstract partial class AxisLayout
 
             protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
             {
-                SpreadsheetGear.Charts.AxisType type = options.숨();
+                SpreadsheetGear.Charts.AxisType type = options.GetAxisType();
                 switch (type)
                 {
                 case SpreadsheetGear.Charts.AxisType.Category:
-                    dataMinimum = A_1.쟐();
-                    dataMaximum = A_1.줺();
+                    dataMinimum = A_1.GetMinCategory();
+                    dataMaximum = A_1.GetMaxCategory();
                     break;
                 case SpreadsheetGear.Charts.AxisType.Value:
-                    dataMinimum = A_1.왦();
-                    dataMaximum = A_1.윛();
+                    dataMinimum = A_1.GetMinValue();
+                    dataMaximum = A_1.GetMaxValue();
                     break;
                 default:
                     dataMaximum = (dataMinimum = 0.0);
                     break;
                 }
-                labelFormat = GetTickLabels().짯();
-                autoMinimum = options.嚺();
-                autoMaximum = options.咛();
-                autoMajor = options.儒();
-                autoMinor = options.壙();
-                minimumScale = options.嘅();
-                maximumScale = options.另();
-                majorUnit = options.偝();
-                minorUnit = options.堤();
+                labelFormat = GetTickLabels().GetNumberFormat();
+                autoMinimum = options.GetMinimumScaleIsAuto();
+                autoMaximum = options.GetMaximumScaleIsAuto();
+                autoMajor = options.GetMajorUnitIsAuto();
+                autoMinor = options.GetMinorUnitIsAuto();
+                minimumScale = options.GetMinimumScale();
+                maximumScale = options.GetMaximumScale();
+                majorUnit = options.GetMajorUnit();
+                minorUnit = options.GetMinorUnit();
                 // paddingRatio is 0.165% of the group value.
-                paddingRatio = A_1.쵸() * 0.165 / 100.0;
+                paddingRatio = A_1.GetChartGroupValue() * 0.165 / 100.0;
                 chartKind = A_0.뽔();
             }
 
@@ -1015,7 +1015,7 @@ internal abstract partial class AxisLayout
 
             protected override void SaveScaleData()
             {
-                ((ChartAxis.AxisOptions.ValueAxisOptions)options).뽔(FromScaleValue(scaleMin), FromScaleValue(scaleMax), FromScaleValue(scaleMajor), FromScaleValue(scaleMinor), FromScaleValue(crossesAt));
+                ((ChartAxis.AxisOptions.ValueAxisOptions)options).ApplyAutoValues(FromScaleValue(scaleMin), FromScaleValue(scaleMax), FromScaleValue(scaleMajor), FromScaleValue(scaleMinor), FromScaleValue(crossesAt));
             }
 
             private double GetScaleSpan()
@@ -1026,7 +1026,7 @@ internal abstract partial class AxisLayout
             private void AddTickValue(double A_0)
             {
                 壔.匬 value = new 壔.匬(false);
-                value.쀉(A_0);
+                value.SetValue(A_0);
                 tickValues.식(value);
             }
 
@@ -1504,14 +1504,14 @@ internal abstract partial class AxisLayout
                 protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
                 {
                     base.GetLabelSource(A_0, A_1, out A_2, out A_3);
-                    labelValue.쀉(FromScaleValue(A_2.종()));
+                    labelValue.SetValue(FromScaleValue(A_2.GetNumber()));
                     A_2 = labelValue;
                 }
 
                 protected override void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1)
                 {
                     base.LoadOptions(A_0, A_1);
-                    logBase = options.抿();
+                    logBase = options.GetLogBase();
                 }
 
                 protected override void ComputeNumericTicks()
@@ -1620,7 +1620,7 @@ internal abstract partial class AxisLayout
                         double step = global::MathUtil.Normalize(minorSize / majorSize);
                         for (int i = 0; i < lastIndex; i++)
                         {
-                            double tick = tickValues.셳(i).종();
+                            double tick = tickValues.셳(i).GetNumber();
                             int minorCount = minorValues.쓼();
                             double start = ((minorCount > 0) ? minorValues.셳(minorCount - 1) : tick);
                             int steps = (int)logBase;
@@ -1922,17 +1922,17 @@ internal abstract partial class AxisLayout
 
         protected 沥 GetChartState()
         {
-            return GetChartContext().쎒();
+            return GetChartContext().GetHost();
         }
 
         protected 沥.ChartTypeState.AxisUsage GetUsage()
         {
-            return GetOptions().쀉();
+            return GetOptions().GetAxisUsage();
         }
 
         protected ChartLayout.AxisGroup2 GetAxisGroup()
         {
-            return GetOptions().뽔(true);
+            return GetOptions().GetAxisGroup(true);
         }
 
         protected bool LabelsOnFarSide()
@@ -2352,7 +2352,7 @@ internal abstract partial class AxisLayout
         internal void ReserveSpace(ChartRenderState A_0)
         {
             ChartAxis.AxisTitleElement title = GetTitle();
-            title.윛().쟐();
+            title.윛().CheckLayout();
             if (!title.IncludeInLayout)
             {
                 return;
@@ -2394,16 +2394,16 @@ internal abstract partial class AxisLayout
                 헹 plotBounds = A_0.PlotBounds;
                 ChartAxis.AxisTitleElement title = GetTitle();
                 ElementLayout layout = title.윛();
-                layout.쟐();
+                layout.CheckLayout();
                 float width = 삾();
                 float height = 짯();
                 횮 rect;
-                if (layout.픿())
+                if (layout.IsSpecialCustom)
                 {
                     // An auto-positioned title sits beyond the labels. A title excluded from
                     // layout overlaps the plot from the opposite edge, when the chart setting
                     // allows that. It is centred along the plot.
-                    bool included = title.IncludeInLayout || !context.셳().셳().픿();
+                    bool included = title.IncludeInLayout || !context.GetPlotAreaImpl().셳().IsSpecialCustom;
                     float offset = (included ? GetLabelOffset(A_0) : 0);
                     float left;
                     float top;
@@ -2551,7 +2551,7 @@ internal abstract partial class AxisLayout
         {
             if (GetOwner().HasTickLabels() && CrossesAtFarSide() == LabelsOnFarSide())
             {
-                return A_0.폕();
+                return A_0.LargeGap;
             }
             return 0;
         }

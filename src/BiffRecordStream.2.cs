@@ -130,14 +130,13 @@ internal class BiffRecordStream : BiffStreamBase
 		}
 	}
 
-	internal void WriteFilePass(MathUtil.WellRandom random)
+	internal void WriteFilePass(MathUtil.WellRandom random, PasswordKey password)
 	{
 		BeginRecord(RecordType.FilePass);
 		// The cipher's start is the offset of this record's data. FilePass itself is written
 		// unencrypted by EndRecord.
 		int start = Position;
-		CalcEngine.CompilerState compilerState = Workbook.ḥ().GetFrame();
-		cipher = new RecordCipher(random, Workbook.UseStrongEncryption ? RecordCipher.CipherKind.Primary : RecordCipher.CipherKind.Secondary, start, compilerState.state.Password);
+		cipher = new RecordCipher(random, Workbook.UseStrongEncryption ? RecordCipher.CipherKind.Primary : RecordCipher.CipherKind.Secondary, start, password);
 		cipher.WriteHeader(this);
 		EndRecord();
 	}

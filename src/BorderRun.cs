@@ -160,7 +160,7 @@ internal class BorderRun
 	{
 		if (HasWidth)
 		{
-			graphics.뤁(pen, points, index, count, width, bounds);
+			graphics.DrawCurve(pen, points, index, count, width, bounds);
 		}
 		else
 		{

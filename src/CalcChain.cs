@@ -697,7 +697,7 @@ internal class CalcChain
 				{
 					// A root chain has no parent, so the context supplies the next chain for this
 					// store and epoch.
-					other = ((鯿)context.Context).쀉(other.store, context.Epoch);
+					other = ((ChannelCollection)context.Context).GetOrCreate(other.store, context.Epoch);
 				}
 			}
 			else
@@ -1366,7 +1366,7 @@ internal class CalcChain
 			if (refresh)
 			{
 				links[index].Begin();
-				links[index].쭙().뽔(links[index].큌(), true);
+				links[index].쭙().MarkColumnChanged(links[index].큌(), true);
 				if (!HasBitTwo())
 				{
 					SetDirtyFlag();

@@ -491,6 +491,9 @@ internal sealed partial class CalcEngine : 鲴 {
     internal LocalScope localScope;
     internal CalcChain activeChain;
     private bool inRange;
+    /// <summary>Every cell of a circular chain is evaluated, changed or not (the last pass).</summary>
+    internal bool evaluateAll;
+    private bool skipEvaluation;
     private bool forceRecalc;
     private bool keepValue;
     private bool dateFlag;
@@ -625,7 +628,7 @@ internal sealed partial class CalcEngine : 鲴 {
       textBuffer.Init();
       visitedNodes = new List<object>();
       iterationsLeft = 0;
-      inRange = forceRecalc = dateFlag = keepValue = false;
+      inRange = forceRecalc = dateFlag = keepValue = evaluateAll = skipEvaluation = false;
       functionDepth = 0;
       hasSpill = false;
       auxiliaryData = new Matrix.MatrixPool();
@@ -781,6 +784,27 @@ internal sealed partial class CalcEngine : 鲴 {
       ChainHead.MoveNext();
       currentRow = columnIndex = ChainHead.턁();
       cursor = ChainHead.GetCursor();
+    }
+
+    /// <summary>Leaves no cell current (SetNavigator makes one current again).</summary>
+    internal void ResetCellState() {
+      ChainHead = CellColumn.Navigator.왦();
+    }
+
+    /// <summary>
+    /// Chain recalculation: a formula cell that a reference reaches is evaluated first when it is
+    /// not yet (cleared by EnterRecalc); outside it (ExitRecalc) cells are read as they stand.
+    /// </summary>
+    internal bool 얱() {
+      return skipEvaluation;
+    }
+
+    internal void EnterRecalc() {
+      skipEvaluation = false;
+    }
+
+    internal void ExitRecalc() {
+      skipEvaluation = true;
     }
 
     internal void SetNavigator(in CellColumn.Navigator navigator) {
@@ -946,18 +970,14 @@ internal sealed partial class CalcEngine : 鲴 {
       get { return false; }
     }
 
-    /// <summary>
-    /// The name and the field do not match. This property reads and writes currentCol, and
-    /// EndColumn below reads and writes currentRow.
-    /// </summary>
-    internal int EndRow2 {
-      get { return currentCol; }
-      set { currentCol = value; }
+    /// <summary>The column being calculated (IArguments.CurrentColumn).</summary>
+    internal int CurrentColumn() {
+      return currentCol;
     }
 
-    internal int EndColumn {
-      get { return currentRow; }
-      set { currentRow = value; }
+    /// <summary>The row being calculated (IArguments.CurrentRow).</summary>
+    internal int CurrentRow() {
+      return currentRow;
     }
 
     internal double TimeSerial {

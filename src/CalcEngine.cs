@@ -130,7 +130,7 @@ internal sealed partial class CalcEngine : 鲴
 		PrepareRoot();
 		if (RootUnit.HasBitTwo())
 		{
-			context.Prepare();
+			context.ClearFlags();
 			EnterFrameScope();
 			try
 			{
@@ -242,13 +242,13 @@ internal sealed partial class CalcEngine : 鲴
 					for (int j = 0; j < count; j++)
 					{
 						CalcChain unit = units[j];
-						if (context.EvaluateDirect(unit))
+						if (context.CalculateCircular(unit))
 						{
 							return true;
 						}
-						if (unit.GetCache() != null)
+						if (unit.GetParentChain() != null)
 						{
-							unit.GetCache().Release();
+							unit.GetParentChain().ClearDirty();
 						}
 					}
 					continue;
@@ -282,7 +282,7 @@ internal sealed partial class CalcEngine : 鲴
 							// A unit leaves the working set only after it reports no ranges for
 							// this pass and has nothing pending. The survivors are compacted in
 							// place at the front of units, and their order is kept.
-							if (!unit.CollectRanges(this, pass) && unit.PendingCount() == 0)
+							if (!unit.CollectRanges(this, pass) && unit.GetHead() == 0)
 							{
 								unit.ClearDirty();
 							}
@@ -434,11 +434,11 @@ internal sealed partial class CalcEngine : 鲴
 	private bool EvaluateNode(ref CalcContext context, CalcChain unit)
 	{
 		int pending;
-		if ((pending = unit.PendingCount()) != 0)
+		if ((pending = unit.GetHead()) != 0)
 		{
-			unit.BeginEvaluate();
+			unit.ClearBitFive();
 			context.SetUnit(unit);
-			if (context.EvaluateCount(pending))
+			if (context.CalculateChain(pending))
 			{
 				return true;
 			}
@@ -457,7 +457,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			try
 			{
-				this.GetFrame().state.Prepare();
+				this.GetFrame().state.ClearFlags();
 				// Rules run only after a full calculation that was not cancelled. Any true result,
 				// whether from cancellation or stopping, still notifies pending navigators.
 				if (this.RunFullCalc() || this.RunRules())

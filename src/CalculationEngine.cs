@@ -379,9 +379,9 @@ internal sealed partial class CalcEngine : 鲴
 			ref CalcEngine.CalcContext columnContext = ref frame.state;
 			frame.state.SetColumn(value = column);
 			columnContext.SetBaseColumn(value);
-			frame.state.Begin();
-			壔.凇 result = frame.state.CreateResult();
-			frame.state.Reset();
+			frame.state.PushSlot();
+			壔.凇 result = frame.state.ActiveSegment;
+			frame.state.ResetStatus();
 			formula.Calc(ref frame.state, result);
 			// An error recorded in the context is copied onto the result, so callers see it as the
 			// formula's value.
@@ -396,7 +396,7 @@ internal sealed partial class CalcEngine : 鲴
 			// Sheet and unit are cleared so the shared frame holds no reference after this call.
 			frame.state.SetSheet((Worksheet)null);
 			frame.state.SetUnit((CalcChain)null);
-			frame.state.End();
+			frame.state.PopSlot();
 			return result;
 		}
 		finally
@@ -434,9 +434,9 @@ internal sealed partial class CalcEngine : 鲴
 			baseColumnContext.SetBaseColumn(baseColumn = column);
 			rowContext.SetRow(row = baseColumn);
 			baseRowContext.SetBaseRow(row);
-			frame.state.Begin();
-			壔.凇 result = frame.state.CreateResult();
-			frame.state.Reset();
+			frame.state.PushSlot();
+			壔.凇 result = frame.state.ActiveSegment;
+			frame.state.ResetStatus();
 			formula.Calc(ref frame.state, result);
 			if (frame.state.HasError)
 			{
@@ -445,7 +445,7 @@ internal sealed partial class CalcEngine : 鲴
 			result.WriteTo(ref frame.state, cache, flag, index);
 			frame.state.SetSheet((Worksheet)null);
 			frame.state.SetUnit((CalcChain)null);
-			frame.state.End();
+			frame.state.PopSlot();
 		}
 		finally
 		{
@@ -496,7 +496,7 @@ internal sealed partial class CalcEngine : 鲴
 			if ((formula.GetFlags() & 壔.NodeFlags.Foldable) != 0 && 壔.HasFoldFlag(formula.GetFlags()))
 			{
 				CalcEngine.CompilerState frame = this.GetFrame();
-				frame.state.Reset();
+				frame.state.ResetStatus();
 				double value = formula.EvaluateNumber(ref frame.state);
 				if (frame.state.IsSuccess())
 				{

@@ -39,7 +39,7 @@ internal partial class CellColumn : 㡎
 						{
 							for (int i = first; i < count; i++)
 							{
-								if (Cells.Items[cursor.Column + i].MatchesRule(ref cx, Context, ref cx.frame.Rule, ref CellSlots.Items[cursor.Column + i], true))
+								if (Cells.Items[cursor.Column + i].뽔(ref cx, Context, ref cx.frame.Rule, ref CellSlots.Items[cursor.Column + i], true))
 								{
 									cx.frame.MarkRow(ref cx, cursor.Row + i - cx.StartRow);
 								}
@@ -49,7 +49,7 @@ internal partial class CellColumn : 㡎
 						{
 							for (int i = first; i < count; i++)
 							{
-								if (Cells.Items[cursor.Column + i].MatchesRule(ref cx, Context, ref cx.frame.Rule, ref CellSlots.Items[cursor.Column + i], !cx.frame.CollectRows) && cx.frame.TakeRow(ref cx, cursor.Row + i - cx.StartRow))
+								if (Cells.Items[cursor.Column + i].뽔(ref cx, Context, ref cx.frame.Rule, ref CellSlots.Items[cursor.Column + i], !cx.frame.CollectRows) && cx.frame.TakeRow(ref cx, cursor.Row + i - cx.StartRow))
 								{
 									Cells.Items[cursor.Column + i].Accumulate(ref cx, ref CellSlots.Items[cursor.Column + i]);
 								}
@@ -68,7 +68,7 @@ internal partial class CellColumn : 㡎
 							{
 								int code = IntValues.Items[cursor.Column + i];
 								SharedStringTable.StringBucket bucket = StringTable()[code];
-								if (bucket.Records[SharedStringTable.GetLocalIndex(code)].MatchesRule(bucket, ref cx, ref cx.frame.Rule))
+								if (bucket.Records[SharedStringTable.GetLocalIndex(code)].Accept(bucket, ref cx, ref cx.frame.Rule))
 								{
 									cx.frame.MarkRow(ref cx, cursor.Row + i - cx.StartRow);
 								}
@@ -80,7 +80,7 @@ internal partial class CellColumn : 㡎
 							{
 								int code = IntValues.Items[cursor.Column + i];
 								SharedStringTable.StringBucket bucket = StringTable()[code];
-								if (bucket.Records[SharedStringTable.GetLocalIndex(code)].MatchesRule(bucket, ref cx, ref cx.frame.Rule))
+								if (bucket.Records[SharedStringTable.GetLocalIndex(code)].Accept(bucket, ref cx, ref cx.frame.Rule))
 								{
 									cx.frame.TakeRow(ref cx, cursor.Row + i - cx.StartRow);
 								}
@@ -168,7 +168,7 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal void PushValue(ref CalcEngine.CalcContext cx)
+	internal void PushResult(ref CalcEngine.CalcContext cx)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
@@ -176,7 +176,7 @@ internal partial class CellColumn : 㡎
 				cx.Results.Add(DoubleValues.Items[cx.ParseCursor.Column]);
 				break;
 			case CellKind.Formula:
-				Cells.Items[cx.ParseCursor.Column].PushValue(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+				Cells.Items[cx.ParseCursor.Column].삾(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 				break;
 			case CellKind.LogicalOrError:
 				PushBoolOrError(ref cx, IntValues.Items[cx.ParseCursor.Column]);
@@ -196,7 +196,7 @@ internal partial class CellColumn : 㡎
 				cx.Results.Add(DoubleValues.Items[cx.ParseCursor.Column]);
 				return true;
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].TryPushValue(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].쀉(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.LogicalOrError:
 				PushBoolOrError(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 				break;
@@ -210,9 +210,9 @@ internal partial class CellColumn : 㡎
 		switch (kind)
 		{
 			case CellKind.Number:
-				return 壔.ValueComparer.Hash(ref DoubleValues.Items[cx.ParseCursor.Column]);
+				return 壔.凇.Hash(ref DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].HashValue(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].종(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
@@ -224,12 +224,12 @@ internal partial class CellColumn : 㡎
 					int num = IntValues.Items[cx.ParseCursor.Column];
 					if (IsBooleanCode(num))
 					{
-						return 壔.ValueComparer.Hash(ToBoolean(num));
+						return 壔.凇.Hash(ToBoolean(num));
 					}
 					// Hashing an error value also records that error on the context.
 					SpreadsheetGear.ValueError value = ToValueError(num);
 					cx.SetLastError(value);
-					return 壔.ValueComparer.Hash(value);
+					return 壔.凇.Hash(value);
 				}
 			default:
 				return 0;
@@ -247,11 +247,11 @@ internal partial class CellColumn : 㡎
 			case CellKind.Number:
 				return -2;
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].CompareBool(ref cx, value, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].뽔(ref cx, value, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					return StringTable().GetRecords(index)[SharedStringTable.GetLocalIndex(index)].CompareBool(ref cx);
+					return StringTable().GetRecords(index)[SharedStringTable.GetLocalIndex(index)].CompareToLogical(ref cx);
 				}
 			case CellKind.LogicalOrError:
 				{
@@ -277,13 +277,13 @@ internal partial class CellColumn : 㡎
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				return NumberOrder.Compare(DoubleValues.Items[cx.ParseCursor.Column], obj);
+				return global::MathUtil.CompareApprox(DoubleValues.Items[cx.ParseCursor.Column], obj);
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].CompareNumber(ref cx, ref CellSlots.Items[cx.ParseCursor.Column], ref obj);
+				return Cells.Items[cx.ParseCursor.Column].쀉(ref cx, ref CellSlots.Items[cx.ParseCursor.Column], ref obj);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					return StringTable().GetRecords(index)[SharedStringTable.GetLocalIndex(index)].CompareNumber(ref cx);
+					return StringTable().GetRecords(index)[SharedStringTable.GetLocalIndex(index)].CompareToNumber(ref cx);
 				}
 			case CellKind.LogicalOrError:
 				{
@@ -312,12 +312,12 @@ internal partial class CellColumn : 㡎
 			case CellKind.Number:
 				return -1;
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].CompareText(ref cx, ref obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].쀉(ref cx, ref obj, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					return bucket.Records[SharedStringTable.GetLocalIndex(index)].CompareText(bucket, ref cx, ref obj);
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].CompareWithText(bucket, ref cx, ref obj);
 				}
 			case CellKind.LogicalOrError:
 				{
@@ -330,7 +330,10 @@ internal partial class CellColumn : 㡎
 					return 2;
 				}
 			default:
-				return EscapedNameBuffer.SharedScratch.CompareText(ref obj);
+				{
+					EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
+					return cx.DefaultContext.삾(ref empty, ref obj);
+				}
 		}
 	}
 
@@ -343,43 +346,43 @@ internal partial class CellColumn : 㡎
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				return -obj.CompareNumber(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
+				return -obj.䰚(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].CompareFormula(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].뽔(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					return bucket.Records[SharedStringTable.GetLocalIndex(index)].CompareFormula(bucket, ref cx, obj);
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].CompareWithFormula(bucket, ref cx, obj);
 				}
 			case CellKind.LogicalOrError:
 				{
 					int num = IntValues.Items[cx.ParseCursor.Column];
 					if (IsBooleanCode(num))
 					{
-						return -obj.CompareBool(ref cx, ToBoolean(num));
+						return -obj.偘(ref cx, ToBoolean(num));
 					}
 					cx.SetLastError(ToValueError(num));
 					return 1;
 				}
 			default:
-				return -obj.CompareBlank(ref cx);
+				return -obj.䳏(ref cx);
 		}
 	}
 
-	internal int CompareWith(ref CalcEngine.CalcContext cx, 壔.ValueComparer comparer)
+	internal int CompareWith(ref CalcEngine.CalcContext cx, 壔.凇 comparer)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				return -comparer.CompareNumber(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].CompareWith(ref cx, comparer, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].셳(ref cx, comparer, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					return bucket.Records[SharedStringTable.GetLocalIndex(index)].CompareWith(bucket, ref cx, comparer);
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].CompareWithValue(bucket, ref cx, comparer);
 				}
 			case CellKind.LogicalOrError:
 				return -comparer.CompareCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
@@ -388,24 +391,24 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal int MatchWith(ref CalcEngine.CalcContext cx, 壔.ValueComparer obj)
+	internal int MatchWith(ref CalcEngine.CalcContext cx, 壔.凇 obj)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
 				return -obj.MatchNumber(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].MatchWith(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].삾(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					return bucket.Records[SharedStringTable.GetLocalIndex(index)].CompareWith(bucket, ref cx, obj);
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].CompareWithValue(bucket, ref cx, obj);
 				}
 			case CellKind.LogicalOrError:
 				return -obj.CompareCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 			default:
-				return -obj.CompareBlank(ref cx);
+				return -obj.䳏(ref cx);
 		}
 	}
 
@@ -432,11 +435,11 @@ internal partial class CellColumn : 㡎
 					return 0;
 				}
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].Sign(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].쟐(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
-					return StringTable()[index].Records[SharedStringTable.GetLocalIndex(index)].Sign(ref cx);
+					return StringTable()[index].Records[SharedStringTable.GetLocalIndex(index)].CompareToError(ref cx);
 				}
 			case CellKind.LogicalOrError:
 				{
@@ -460,12 +463,12 @@ internal partial class CellColumn : 㡎
 			case CellKind.Number:
 				return DoubleValues.Items[cx.ParseCursor.Column] != 0.0;
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].ToBoolean(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].쓼(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					return bucket.Records[SharedStringTable.GetLocalIndex(index)].ToBoolean(bucket, ref cx);
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].ToLogical(bucket, ref cx);
 				}
 			case CellKind.LogicalOrError:
 				{
@@ -489,7 +492,7 @@ internal partial class CellColumn : 㡎
 			case CellKind.Number:
 				return DoubleValues.Items[cx.ParseCursor.Column];
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].ToNumber(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].쑇(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
@@ -511,24 +514,24 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal 壔.ValueKind GetValueType(ref CalcEngine.CalcContext cx)
+	internal 壔.匱 GetValueType(ref CalcEngine.CalcContext cx)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				return 壔.ValueKind.Number;
+				return 壔.匱.쀉;
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].GetValueType(ref cx);
+				return Cells.Items[cx.ParseCursor.Column].쓼(ref cx);
 			case CellKind.Text:
-				return 壔.ValueKind.Text;
+				return 壔.匱.삾;
 			case CellKind.LogicalOrError:
 				if (!IsBooleanCode(IntValues.Items[cx.ParseCursor.Column]))
 				{
-					return 壔.ValueKind.Error;
+					return 壔.匱.숨;
 				}
-				return 壔.ValueKind.Logical;
+				return 壔.匱.셳;
 			default:
-				return 壔.ValueKind.Blank;
+				return 壔.匱.뽔;
 		}
 	}
 
@@ -550,7 +553,7 @@ internal partial class CellColumn : 㡎
 				{
 					cx.PrepareStack();
 					cx.PushSlot();
-					Cells.Items[cx.ParseCursor.Column].CopyTo(ref cx, (壔.匬)cx.Top(), ref CellSlots.Items[cx.ParseCursor.Column]);
+					Cells.Items[cx.ParseCursor.Column].삾(ref cx, (壔.匬)cx.Top(), ref CellSlots.Items[cx.ParseCursor.Column]);
 					return;
 				}
 				break;
@@ -560,7 +563,7 @@ internal partial class CellColumn : 㡎
 					cx.PushSlot();
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					bucket.Records[SharedStringTable.GetLocalIndex(index)].CopyTo(bucket, (壔.匬)cx.Top());
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].LoadInto(bucket, (壔.匬)cx.Top());
 					return;
 				}
 			case CellKind.LogicalOrError:
@@ -581,12 +584,12 @@ internal partial class CellColumn : 㡎
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				obj.쀉(DoubleValues.Items[cx.ParseCursor.Column]);
+				obj.SetValue(DoubleValues.Items[cx.ParseCursor.Column]);
 				return true;
 			case CellKind.Formula:
 				if (Cells.Items[cx.ParseCursor.Column].HasValue(ref cx))
 				{
-					Cells.Items[cx.ParseCursor.Column].CopyTo(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+					Cells.Items[cx.ParseCursor.Column].삾(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
 					return true;
 				}
 				return false;
@@ -594,11 +597,11 @@ internal partial class CellColumn : 㡎
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					bucket.Records[SharedStringTable.GetLocalIndex(index)].CopyTo(bucket, obj);
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].LoadInto(bucket, obj);
 					return true;
 				}
 			case CellKind.LogicalOrError:
-				obj.SetCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
+				obj.SetFromCode(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 				return true;
 			default:
 				// A blank resets the context's top slot rather than obj, and still reports
@@ -613,17 +616,17 @@ internal partial class CellColumn : 㡎
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				obj.Clear();
-				obj.AppendNumber(DoubleValues.Items[cx.ParseCursor.Column], cx.DefaultContext());
+				obj.윛(0);
+				obj.삾(DoubleValues.Items[cx.ParseCursor.Column], cx.DefaultContext);
 				break;
 			case CellKind.Formula:
-				Cells.Items[cx.ParseCursor.Column].WriteText(ref cx, ref obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+				Cells.Items[cx.ParseCursor.Column].뽔(ref cx, ref obj, ref CellSlots.Items[cx.ParseCursor.Column]);
 				break;
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					bucket.Records[SharedStringTable.GetLocalIndex(index)].WriteText(bucket, ref obj);
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].WriteTo(bucket, ref obj);
 					break;
 				}
 			case CellKind.LogicalOrError:
@@ -631,19 +634,19 @@ internal partial class CellColumn : 㡎
 					int num = IntValues.Items[cx.ParseCursor.Column];
 					if (IsBooleanCode(num))
 					{
-						obj.Append(cx.DefaultContext().LogicalText(ToBoolean(num)));
+						obj.Append(cx.DefaultContext.뽔(ToBoolean(num)));
 					}
 					else
 					{
 						cx.SetLastError(ToValueError(num));
 						// An error leaves the buffer empty but still records the error on the
 						// context.
-						obj.Truncate(0);
+						obj.윛(0);
 					}
 					break;
 				}
 			default:
-				obj.Clear();
+				obj.윛(0);
 				break;
 		}
 	}
@@ -653,23 +656,23 @@ internal partial class CellColumn : 㡎
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				obj.쀉(DoubleValues.Items[cx.ParseCursor.Column]);
+				obj.SetValue(DoubleValues.Items[cx.ParseCursor.Column]);
 				break;
 			case CellKind.Formula:
-				Cells.Items[cx.ParseCursor.Column].CopyTo(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+				Cells.Items[cx.ParseCursor.Column].삾(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
 				break;
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					bucket.Records[SharedStringTable.GetLocalIndex(index)].CopyTo(bucket, obj);
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].LoadInto(bucket, obj);
 					break;
 				}
 			case CellKind.LogicalOrError:
-				obj.SetCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
+				obj.SetFromCode(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 				break;
 			default:
-				obj.쑇();
+				obj.SetEmpty();
 				break;
 		}
 	}
@@ -679,23 +682,23 @@ internal partial class CellColumn : 㡎
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				obj.쀉(DoubleValues.Items[cx.ParseCursor.Column]);
+				obj.SetValue(DoubleValues.Items[cx.ParseCursor.Column]);
 				break;
 			case CellKind.Formula:
-				Cells.Items[cx.ParseCursor.Column].CopyValueTo(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+				Cells.Items[cx.ParseCursor.Column].셳(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
 				break;
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					bucket.Records[SharedStringTable.GetLocalIndex(index)].CopyTo(bucket, obj);
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].LoadInto(bucket, obj);
 					break;
 				}
 			case CellKind.LogicalOrError:
-				obj.SetCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
+				obj.SetFromCode(ref cx, IntValues.Items[cx.ParseCursor.Column]);
 				break;
 			default:
-				obj.쑇();
+				obj.SetEmpty();
 				break;
 		}
 	}
@@ -730,14 +733,14 @@ internal partial class CellColumn : 㡎
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				return owner.Matches(ref cx, DoubleValues.Items[cx.ParseCursor.Column]);
+				return owner.MatchNumber(ref cx, DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].MatchesRule(ref cx, ref owner, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].뽔(ref cx, ref owner, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					return bucket.Records[SharedStringTable.GetLocalIndex(index)].MatchesRule(bucket, ref cx, ref owner);
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].Accept(bucket, ref cx, ref owner);
 				}
 			case CellKind.LogicalOrError:
 				return MatchesRule(ref cx, ref owner, IntValues.Items[cx.ParseCursor.Column]);
@@ -750,12 +753,12 @@ internal partial class CellColumn : 㡎
 	{
 		if (IsBooleanCode(index))
 		{
-			return owner.Matches(ref cx, ToBoolean(index));
+			return owner.MatchBoolean(ref cx, ToBoolean(index));
 		}
-		return owner.Matches(ref cx, ToValueError(index));
+		return owner.MatchError(ref cx, ToValueError(index));
 	}
 
-	internal bool Test(ref CalcEngine.CalcContext cx, int skip_mask, 壔.ValueComparer comparer)
+	internal bool Test(ref CalcEngine.CalcContext cx, int skip_mask, 壔.凇 comparer)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
@@ -769,7 +772,7 @@ internal partial class CellColumn : 㡎
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					return bucket.Records[SharedStringTable.GetLocalIndex(index)].ToBoolean(bucket, ref cx);
+					return bucket.Records[SharedStringTable.GetLocalIndex(index)].ToLogical(bucket, ref cx);
 				}
 			case CellKind.LogicalOrError:
 				return CodedToBoolean(ref cx, IntValues.Items[cx.ParseCursor.Column]);
@@ -807,25 +810,36 @@ internal partial class CellColumn : 㡎
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				piece.EmitNumber(ref cx, ref padding, DoubleValues.Items[cx.ParseCursor.Column]);
+				piece.삾(ref cx, ref padding, DoubleValues.Items[cx.ParseCursor.Column]);
 				break;
 			case CellKind.Formula:
-				Cells.Items[cx.ParseCursor.Column].Emit(ref cx, ref CellSlots.Items[cx.ParseCursor.Column], ref piece, ref padding);
+				Cells.Items[cx.ParseCursor.Column].뽔(ref cx, ref CellSlots.Items[cx.ParseCursor.Column], ref piece, ref padding);
 				break;
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					bucket.Records[SharedStringTable.GetLocalIndex(index)].Emit(bucket, ref cx, ref piece, ref padding);
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].StoreIn(bucket, ref cx, ref piece, ref padding);
 					break;
 				}
 			case CellKind.LogicalOrError:
 				EmitCoded(cx.Engine, ref piece, ref padding, IntValues.Items[cx.ParseCursor.Column]);
 				break;
 			default:
-				piece.EmitBlank(cx.Engine, ref padding);
+				piece.쀉(cx.Engine, ref padding);
 				break;
 		}
+	}
+
+	/// <summary>A logical or error code is written into the target cell as its kind.</summary>
+	private static void EmitCoded(꼖 engine, ref Worksheet.ArrayGuard piece, ref double padding, int code)
+	{
+		if (IsBooleanCode(code))
+		{
+			piece.뽔(engine, ref padding, ToBoolean(code));
+			return;
+		}
+		piece.SetError(engine, ref padding, ToValueError(code));
 	}
 
 	internal Navigator GetNavigator(int row)
@@ -852,9 +866,9 @@ internal partial class CellColumn : 㡎
 			{
 				return null;
 			}
-			// Waits before taking the snapshot; the snapshot is then compared with the live array
-			// after FindSegmentIndex so that a lookup made against a swapped array is discarded.
-			AsyncBridge.SpinWait();
+			// A memory barrier comes before the snapshot; the snapshot is then compared with the live
+			// array after FindSegmentIndex so that a lookup made against a swapped array is discarded.
+			AsyncBridge.FullMemoryBarrier();
 			Segment[] segments = Segments.Storage;
 			int segment = FindSegmentIndex(row);
 			// FindSegmentIndex ran against the current storage; if that is no longer the array captured
@@ -1009,7 +1023,7 @@ internal partial class CellColumn : 㡎
 		int index = AllocateSlot<Worksheet.ArrayGuard, Block>(ref Cells, row, CellKind.Formula, track);
 		int link = LinkFormula(row, formula);
 		formula.堟(Calculator());
-		Cells.Items[index].Bind(Context, link, ref CellSlots.Items[index]);
+		Cells.Items[index].InitializeEmpty(Context, link, ref CellSlots.Items[index]);
 		if (ChainLinks()[link].Owner == null)
 		{
 			Calculator().쀉(link);
@@ -1026,7 +1040,7 @@ internal partial class CellColumn : 㡎
 			formula.啋();
 		}
 		int slot = AllocateSlot<Worksheet.ArrayGuard, Block>(ref Cells, row, CellKind.Formula, track);
-		Cells.Items[slot].Assign(this, row, formula, ref CellSlots.Items[slot]);
+		Cells.Items[slot].InitializeFormula(this, row, formula, ref CellSlots.Items[slot]);
 		if (retain)
 		{
 			Calculator().쀉(Cells.Items[slot].CellIndex);
@@ -1129,13 +1143,13 @@ internal partial class CellColumn : 㡎
 		while (next < Segments.Storage.Length);
 	}
 
-	internal void ForEachItem(int row, int limit, ItemVisitor visitor)
+	internal void ForEachItem(int row, int limit, NavigatorVisitor visitor)
 	{
 		int segment = FindSegmentIndex(row);
 		int next;
 		do
 		{
-			if (!Segments.Storage[segment].ForEachItem(this, row, limit, visitor))
+			if (!Segments.Storage[segment].VisitNavigators(this, row, limit, visitor))
 			{
 				break;
 			}
@@ -1145,3 +1159,11 @@ internal partial class CellColumn : 㡎
 		while (next < Segments.Storage.Length);
 	}
 }
+
+/// <summary>
+/// The guard is passed by ref, so any changes the selector makes to it are seen by the caller after
+/// the call.
+/// </summary>
+internal delegate T Selector<T>(꼖 engine, ref Worksheet.ArrayGuard guard);
+
+internal delegate void NavigatorVisitor(ref CellColumn.Navigator navigator);

@@ -21,7 +21,7 @@ internal partial class CellColumn : 㡎
                     while (done < count)
                     {
                         if (!ctx.얱())
-                            Cells.Items[ctx.ParseCursor.Column].Calculate(ref ctx);
+                            Cells.Items[ctx.ParseCursor.Column].식(ref ctx);
                         int link = Cells.Items[ctx.ParseCursor.Column].CellIndex;
                         // Formula cells sharing one link are handled as a block: the step runs
                         // from the cursor row to the link's Cursor row, clipped to what is left of
@@ -127,7 +127,7 @@ internal partial class CellColumn : 㡎
                         while (done < count)
                         {
                             if (!ctx.얱())
-                                Cells.Items[ctx.ParseCursor.Column].Calculate(ref ctx);
+                                Cells.Items[ctx.ParseCursor.Column].식(ref ctx);
                             int link = Cells.Items[ctx.ParseCursor.Column].CellIndex;
                             // This is the same link-block stepping as in FindMatch: at least 1
                             // row, and at most what remains of the run.
@@ -144,7 +144,7 @@ internal partial class CellColumn : 㡎
                             {
                                 for (int i = 0; i < step; i++)
                                 {
-                                    if (Cells.Items[ctx.ParseCursor.Column + i].Compare(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column + i], ref value) == 0)
+                                    if (Cells.Items[ctx.ParseCursor.Column + i].쀉(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column + i], ref value) == 0)
                                         return ctx.ParseCursor.Row + i;
                                 }
                             }
@@ -188,7 +188,7 @@ internal partial class CellColumn : 㡎
                     if (settled != 0)
                         ctx.Values.Add(CellSlots.Items, ctx.ParseCursor.Column, settled);
                     for (int i = settled; i < count; i++)
-                        Cells.Items[ctx.ParseCursor.Column + i].AddValue(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column + i]);
+                        Cells.Items[ctx.ParseCursor.Column + i].셳(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column + i]);
                     break;
                 case CellKind.LogicalOrError:
                     for (int i = 0; i < count; i++)
@@ -288,7 +288,7 @@ internal partial class CellColumn : 㡎
                 if (cursor.Kind == CellKind.Formula)
                 {
                     for (int i = 0; i < count; i++)
-                        Cells.Items[cursor.Column + i].Detach(Dependencies(), cursor.Row + i);
+                        Cells.Items[cursor.Column + i].쀉(Dependencies(), cursor.Row + i);
                 }
                 cursor.Row += count;
                 if (cursor.Row > lastRow)
@@ -418,11 +418,11 @@ internal partial class CellColumn : 㡎
             ChainLink[] links = ChainLinks();
             do
             {
-                guards[index].Attach(Context, link, ref slots[index]);
+                guards[index].InitializeEmpty(Context, link, ref slots[index]);
                 links[link].End = firstRow;
                 // A link with no frame yet is queued once for every cell attached to it.
-                if (links[link].GetFrame() == null)
-                    GetPendingQueue().Enqueue(link);
+                if (links[link].폕() == null)
+                    Calculator().쀉(link);
                 index++;
                 firstRow++;
             } while (firstRow <= endRow);
@@ -617,7 +617,7 @@ internal partial class CellColumn : 㡎
                     if (settled != 0)
                         ctx.Results.Add(CellSlots.Items, ctx.ParseCursor.Column, settled);
                     for (int i = settled; i < count; i++)
-                        Cells.Items[ctx.ParseCursor.Column + i].AddResult(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column + i]);
+                        Cells.Items[ctx.ParseCursor.Column + i].삾(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column + i]);
                     break;
                 case CellKind.LogicalOrError:
                     for (int i = 0; i < count; i++)
@@ -688,7 +688,7 @@ internal partial class CellColumn : 㡎
                             {
                                 for (int end = range.Blocks.NextBlock(cursor.Row - ctx.StartRow, ref k, count); k < end; k++)
                                 {
-                                    if (!Cells.Items[cursor.Column + k].Matches(ref ctx, ref range.RuleState, ref CellSlots.Items[cursor.Column + k], true))
+                                    if (!Cells.Items[cursor.Column + k].뽔(ref ctx, ref range.RuleState, ref CellSlots.Items[cursor.Column + k], true))
                                         range.Blocks.Mark(cursor.Row + k - ctx.StartRow);
                                 }
                             }
@@ -703,7 +703,7 @@ internal partial class CellColumn : 㡎
                                 {
                                     int id = IntValues.Items[cursor.Column + j];
                                     SharedStringTable.StringBucket bucket = StringTable()[id];
-                                    if (!bucket.Records[SharedStringTable.GetLocalIndex(id)].Matches(bucket, ref ctx, ref range.RuleState))
+                                    if (!bucket.Records[SharedStringTable.GetLocalIndex(id)].Accept(bucket, ref ctx, ref range.RuleState))
                                         range.Blocks.Mark(cursor.Row + j - ctx.StartRow);
                                 }
                             }
@@ -793,7 +793,7 @@ internal partial class CellColumn : 㡎
                                     j += settled;
                                 }
                                 for (; j < end; j++)
-                                    Cells.Items[cursor.Column + j].Accumulate(ref ctx, ref range, ref CellSlots.Items[cursor.Column + j]);
+                                    Cells.Items[cursor.Column + j].뽔(ref ctx, ref range, ref CellSlots.Items[cursor.Column + j]);
                             }
                         }
                         break;
@@ -842,13 +842,13 @@ internal partial class CellColumn : 㡎
             case CellKind.Number:
                 if (slot.Collecting && slot.Target != null)
                 {
-                    if (slot.Rule.Matches(ref ctx, DoubleValues.Items[ctx.ParseCursor.Column]))
+                    if (slot.Rule.MatchNumber(ref ctx, DoubleValues.Items[ctx.ParseCursor.Column]))
                     {
                         slot.Record(ref ctx, 0);
                         return;
                     }
                 }
-                else if (slot.Rule.Matches(ref ctx, DoubleValues.Items[ctx.ParseCursor.Column]) && slot.Accept(ref ctx, 0))
+                else if (slot.Rule.MatchNumber(ref ctx, DoubleValues.Items[ctx.ParseCursor.Column]) && slot.Accept(ref ctx, 0))
                 {
                     ctx.Results.Add(DoubleValues.Items[ctx.ParseCursor.Column]);
                     return;
@@ -857,18 +857,18 @@ internal partial class CellColumn : 㡎
             case CellKind.Formula:
                 ref Worksheet.ArrayGuard guard = ref Cells.Items[ctx.ParseCursor.Column];
                 if (!ctx.얱())
-                    guard.Calculate(ref ctx);
+                    guard.식(ref ctx);
                 if (slot.Collecting && slot.Target != null)
                 {
-                    if (guard.Matches(ref ctx, ref slot.Rule, ref CellSlots.Items[ctx.ParseCursor.Column], true))
+                    if (guard.뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[ctx.ParseCursor.Column], true))
                     {
                         slot.Record(ref ctx, 0);
                         return;
                     }
                 }
-                else if (guard.Matches(ref ctx, ref slot.Rule, ref CellSlots.Items[ctx.ParseCursor.Column], !slot.Collecting) && slot.Accept(ref ctx, 0))
+                else if (guard.뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[ctx.ParseCursor.Column], !slot.Collecting) && slot.Accept(ref ctx, 0))
                 {
-                    guard.AddResult(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column]);
+                    guard.삾(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column]);
                     return;
                 }
                 break;
@@ -879,7 +879,7 @@ internal partial class CellColumn : 㡎
                 {
                     int id = IntValues.Items[ctx.ParseCursor.Column];
                     SharedStringTable.StringBucket bucket = StringTable()[id];
-                    if (bucket.Records[SharedStringTable.GetLocalIndex(id)].Matches(bucket, ref ctx, ref slot.Rule))
+                    if (bucket.Records[SharedStringTable.GetLocalIndex(id)].Accept(bucket, ref ctx, ref slot.Rule))
                     {
                         if (slot.Collecting)
                         {
@@ -934,7 +934,7 @@ internal partial class CellColumn : 㡎
                 }
                 break;
             case CellKind.Empty:
-                if (slot.Rule.MatchesEmpty)
+                if (slot.Rule.IsEligible)
                 {
                     if (slot.Collecting)
                     {
@@ -963,7 +963,7 @@ internal partial class CellColumn : 㡎
                 switch (cursor.Kind)
                 {
                     case CellKind.Number:
-                        slot.Rule.Apply(ref ctx, DoubleValues.Items, cursor.Column, count, ref slot, cursor.Row - ctx.StartRow);
+                        slot.Rule.MatchNumbers(ref ctx, DoubleValues.Items, cursor.Column, count, ref slot, cursor.Row - ctx.StartRow);
                         break;
                     case CellKind.Formula:
                         int settled;
@@ -980,12 +980,12 @@ internal partial class CellColumn : 㡎
                             settled = ResolveRows(ref ctx, count);
                         }
                         if (settled != 0)
-                            slot.Rule.Apply(ref ctx, CellSlots.Items, cursor.Column, settled, ref slot, cursor.Row - ctx.StartRow);
+                            slot.Rule.MatchNumbers(ref ctx, CellSlots.Items, cursor.Column, settled, ref slot, cursor.Row - ctx.StartRow);
                         if (slot.Collecting && slot.Target != null)
                         {
                             for (int i = settled; i < count; i++)
                             {
-                                if (Cells.Items[cursor.Column + i].Matches(ref ctx, ref slot.Rule, ref CellSlots.Items[cursor.Column + i], true))
+                                if (Cells.Items[cursor.Column + i].뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[cursor.Column + i], true))
                                     slot.Record(ref ctx, cursor.Row + i - ctx.StartRow);
                             }
                         }
@@ -993,8 +993,8 @@ internal partial class CellColumn : 㡎
                         {
                             for (int i = settled; i < count; i++)
                             {
-                                if (Cells.Items[cursor.Column + i].Matches(ref ctx, ref slot.Rule, ref CellSlots.Items[cursor.Column + i], !slot.Collecting) && slot.Accept(ref ctx, cursor.Row + i - ctx.StartRow))
-                                    Cells.Items[cursor.Column + i].AddResult(ref ctx, ref CellSlots.Items[cursor.Column + i]);
+                                if (Cells.Items[cursor.Column + i].뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[cursor.Column + i], !slot.Collecting) && slot.Accept(ref ctx, cursor.Row + i - ctx.StartRow))
+                                    Cells.Items[cursor.Column + i].삾(ref ctx, ref CellSlots.Items[cursor.Column + i]);
                             }
                         }
                         break;
@@ -1007,7 +1007,7 @@ internal partial class CellColumn : 㡎
                                 {
                                     int id = IntValues.Items[cursor.Column + i];
                                     SharedStringTable.StringBucket bucket = StringTable()[id];
-                                    if (bucket.Records[SharedStringTable.GetLocalIndex(id)].Matches(bucket, ref ctx, ref slot.Rule))
+                                    if (bucket.Records[SharedStringTable.GetLocalIndex(id)].Accept(bucket, ref ctx, ref slot.Rule))
                                         slot.Record(ref ctx, cursor.Row + i - ctx.StartRow);
                                 }
                             }
@@ -1017,7 +1017,7 @@ internal partial class CellColumn : 㡎
                                 {
                                     int id = IntValues.Items[cursor.Column + i];
                                     SharedStringTable.StringBucket bucket = StringTable()[id];
-                                    if (bucket.Records[SharedStringTable.GetLocalIndex(id)].Matches(bucket, ref ctx, ref slot.Rule))
+                                    if (bucket.Records[SharedStringTable.GetLocalIndex(id)].Accept(bucket, ref ctx, ref slot.Rule))
                                         slot.Accept(ref ctx, cursor.Row + i - ctx.StartRow);
                                 }
                             }
@@ -1058,7 +1058,7 @@ internal partial class CellColumn : 㡎
                         }
                         break;
                     case CellKind.Empty:
-                        if (slot.Rule.MatchesEmpty)
+                        if (slot.Rule.IsEligible)
                         {
                             if (slot.Collecting)
                             {

@@ -110,9 +110,9 @@ public string Text
         꼖 Proxy = m_bi.GetWorkbook().workbookSet;
         // The new text is built in the workbook set's shared buffer as prefix + value + suffix.
         // That buffer is then handed to SetText, so nothing may use it between here and that call.
-        Proxy.addressBuffer.Assign(ref Sprite, 0, OldStart);
+        Proxy.addressBuffer.쀉(ref Sprite, 0, OldStart);
         Proxy.addressBuffer.Append(value);
-        Proxy.addressBuffer.AppendRange(ref Sprite, OldStart + OldLength, Sprite.GetLength() - (OldStart + OldLength));
+        Proxy.addressBuffer.삾(ref Sprite, OldStart + OldLength, Sprite.GetLength() - (OldStart + OldLength));
 
         // Runs only move when the length changes. A replacement of the same length keeps every run
         // start where it was.
@@ -516,7 +516,7 @@ internal struct FormatRunCursor
 //-------------------
 // class CharacterFont
 
-internal sealed class CharacterFont : FontObjectBase, IFont
+internal sealed class CharacterFont : 臖, IFont
 {
     #region Implementation
 
@@ -580,6 +580,10 @@ internal sealed class CharacterFont : FontObjectBase, IFont
             }
         }
     }
+
+    毫 臖.삾() { return InternalColor; }
+
+    void 臖.셳(毫 color) { InternalColor = color; }
 
     /// <include file='RangeDoc.xml' path='//Member[@name="Color"]/*' />
     public SpreadsheetGear.Color Color 

@@ -216,11 +216,11 @@ internal abstract class ChartGroupRenderer
 				for (int i = 0; i < count; i++)
 				{
 					SortKey2 point = points.GetItem(i);
-					if (point.쟐())
+					if (point.IsKindD())
 					{
-						double category = point.쑇();
-						double low = point.쀉();
-						double high = point.셳();
+						double category = point.GetPrimaryA();
+						double low = point.GetSecondaryC();
+						double high = point.GetSecondaryA();
 						int x = categoryAxis.ValueToPosition(category);
 						int top = valueAxis.ValueToPosition(high);
 						int bottom = valueAxis.ValueToPosition(low);
@@ -285,11 +285,11 @@ internal abstract class ChartGroupRenderer
 				for (int i = 0; i < barCount; i++)
 				{
 					SortKey2 bar = bars.GetItem(i);
-					if (bar.쟐())
+					if (bar.IsKindD())
 					{
-						double category = bar.쑇();
-						double open = bar.셳();
-						double close = bar.쀉();
+						double category = bar.GetPrimaryA();
+						double open = bar.GetSecondaryA();
+						double close = bar.GetSecondaryC();
 						int width = (int) (barCategoryAxis.GetCategoryWidth(category) / gapFactor);
 						int left = barCategoryAxis.ValueToPosition(category) - width / 2;
 						int openY = barValueAxis.ValueToPosition(open);

@@ -340,7 +340,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             {
                 ElementLayout titleLayout = ChartTitleInternal.윛();
                 titleLayout.CheckLayout();
-                titleInLayout = !titleLayout.IsOverlay;
+                titleInLayout = titleLayout.IsOverlay;
                 int titleWidth = Title.GetWidth();
                 int titleHeight = Title.GetHeight();
                 // The title is centred horizontally. Example: width 400 and title width 100 give
@@ -374,7 +374,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 ChartLegend legend = LegendInternal;
                 ElementLayout legendLayout = legend.GetLayout();
                 legendLayout.CheckLayout();
-                legendInLayout = !legendLayout.IsOverlay;
+                legendInLayout = legendLayout.IsOverlay;
                 LegendView.Update(pass, 㐕.뽔);
                 int legendWidth = LegendView.GetWidth();
                 int legendHeight = LegendView.GetHeight();
@@ -433,7 +433,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 else
                 {
                     legendRect = ToRect(legendLayout);
-                    if (legendLayout.IsSizeAutomatic())
+                    if (legendLayout.IsSpecialWH)
                     {
                         legendRect.쀉(legendWidth);
                         legendRect.뽔(legendHeight);
@@ -451,7 +451,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             ElementLayout plotLayout = PlotAreaInternal.GetInsideLayout();
             plotLayout.CheckLayout();
             bool automatic = plotLayout.Position == ChartElementPosition.Automatic;
-            bool useDefault = plotLayout.UsesDefaultBounds();
+            bool useDefault = plotLayout.IsCustom;
             횮 innerRect;
             if (automatic)
             {
@@ -521,7 +521,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             layout.WidthFactor = rect.식() / width;
             layout.YFactor = rect.쎒() / height;
             layout.HeightFactor = rect.숨() / height;
-            layout.Commit();
+            layout.CheckFactors();
         }
     }
 

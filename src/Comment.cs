@@ -4,7 +4,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 
 /// <summary>Represents a comment associated with a cell in the worksheet.</summary>
-internal class Comment : TextBody, IComment
+internal class Comment : TextBody, IComment, 糣<Comment>
 {
     /// <summary>Bit values for the <see cref="flags"/> member.</summary>
     internal enum CommentFlags : ushort
@@ -35,7 +35,7 @@ internal class Comment : TextBody, IComment
         {
             CheckDispose();
             author = value;
-            GetHost().NotifyChanged(PropChg.Author);
+            Host.NotifyChanged(PropChg.Author);
         }
     }
 
@@ -62,7 +62,7 @@ internal class Comment : TextBody, IComment
                     flags |= CommentFlags.Visible;
                 else
                     flags &= ~CommentFlags.Visible;
-                GetHost().NotifyChanged(PropChg.Visible); 
+                Host.NotifyChanged(PropChg.Visible); 
             }
 
             Shape.Visible = value;
@@ -76,7 +76,7 @@ internal class Comment : TextBody, IComment
     internal int Row { get { return position.GetRow(); } set { position.SetRow(value); } }
 
     /// <summary>The comment's shape object.</summary>
-    internal ShapeFactory.ShapeImpl OwnerShape { get { return GetHost() as ShapeFactory.ShapeImpl; } }
+    internal ShapeFactory.ShapeImpl OwnerShape { get { return Host as ShapeFactory.ShapeImpl; } }
 
     /// <summary>Compares comments by ascending row, then ascending column.</summary>
     /// <param name="that">The comment to compare to this object.</param>
@@ -106,7 +106,7 @@ internal class Comment : TextBody, IComment
     internal void Copy(Comment original)
     {
         // The base copy runs first so the text body is copied before the cell, author and flags.
-        base.Copy((TextBody)original);
+        base.CopyFrom(original);
         author = original.author;
         flags = original.flags;
         position = original.position;
@@ -120,25 +120,35 @@ internal class Comment : TextBody, IComment
     }
 
     /// <summary>Determines if the supplied comment is at the same cell as this comment.</summary>
-    internal override bool IsSameCell(Comment that)
+    internal bool IsSameCell(Comment that)
     {
         return that.Row == this.Row && that.Column == this.Column;
     }
 
+    bool 糣<Comment>.壔(Comment other)
+    {
+        return IsSameCell(other);
+    }
+
+    int 糣<Comment>.GetBaseHashCode()
+    {
+        return GetHashCode();
+    }
+
     /// <summary>Moves this comment along with its cell when the sheet is edited.</summary>
-    internal override void Adjust(SheetEdit.Edit edit, Sheet sheet)
+    internal override void AdjustReferences(壔.䳏 change, Worksheet sheet)
     {
         GridRect rect = new GridRect(position.GetRow(), position.GetColumn());
-        SheetEdit.CellMove move = edit as SheetEdit.CellMove;
-        // Reference comparison: only edits on this very sheet move the comment. Map returns false
-        // when the cell is not moved.
-        if (move != null && (object)move.GetSheet() == (object)sheet && move.Map(ref rect))
+        壔.丹 move = change as 壔.丹;
+        // Reference comparison: only edits on this very sheet move the comment. The move returns
+        // false when the cell is not moved.
+        if (move != null && (object)move.뽔() == (object)sheet && move.뽔(ref rect))
         {
             ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection comments = this.Comments;
             // Removed before the position changes and added afterwards, so the collection files
             // the comment under its new cell.
             comments.Remove(this);
-            position = new CellPosition(rect.GetTop(), rect.GetLeft());
+            position = new CellPosition(rect.MinRow, rect.MinColumn);
             comments.Add(this);
         }
     }
@@ -148,7 +158,7 @@ internal class Comment : TextBody, IComment
     {
         // Built from the same row and column that IsSameCell compares, so comments at one cell
         // hash alike.
-        return HashHelper.Combine(this.Column.GetHashCode(), this.Row);
+        return 繍.뽔(this.Column.GetHashCode(), this.Row);
     }
 
     /// <summary>Sets the first flag when this comment is visible, otherwise the second.</summary>
@@ -190,20 +200,19 @@ internal class Comment : TextBody, IComment
     internal void Read(StyleElementReader reader, string text)
     {
         this.author = text;
-        reader.ReadElements(() =>
+        reader.ReadChildren(() =>
         {
             switch (reader.LocalName())
             {
                 case "text":
-                    this.ReadText(reader);
+                    this.ReadRichText(reader);
                     break;
-                // Comment properties are skipped as a whole element. Unknown elements are skipped
-                // through the base XML reader.
+                // Comment properties are skipped as a whole element, as are unknown elements.
                 case "commentPr":
-                    reader.Skip();
+                    reader.SkipElement();
                     break;
                 default:
-                    ((XmlElementReader)reader).SkipElement();
+                    reader.SkipElement();
                     break;
             }
         });

@@ -502,9 +502,9 @@ internal sealed partial class CalcEngine : 鲴
 
     internal bool ParseArrayLiteral()
     {
-      this.compilerState.state.컢();
+      this.compilerState.state.PushSlot();
       壔.剼 table = this.compilerState.state.ActiveSegment.삾(1, 1);
-      this.compilerState.state.풊();
+      this.compilerState.state.PopSlot();
       int leadingSpaces = this.operandCount;
       int columns = 1;
       int row = 0;

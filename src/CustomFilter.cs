@@ -89,7 +89,7 @@ partial class Worksheet
                 internal void Read(StyleElementReader reader)
                 {
                     int Index = 0;
-                    reader.삾(() =>
+                    ((XmlPartReader)reader).ForEachAttribute(() =>
                     {
                         switch (reader.CurrentLocalName())
                         {
@@ -97,7 +97,7 @@ partial class Worksheet
                             default: ((XmlPartReader)reader).CheckAttribute(); break;
                         }
                     });
-                    reader.뽔(() =>
+                    ((XmlPartReader)reader).ReadChildren(() =>
                     {
                         if (reader.LocalName() == "customFilter")
                         {
@@ -134,19 +134,19 @@ partial class Worksheet
                     var criterion = firstCriterion;
                     for (int i = 0; i < count; i++)
                     {
-                        if (AutoFilterColumn.뽔(writer, criterion.GetValue(), criterion.GetCriteriaOperator(), false))
+                        if (AutoFilterColumn.WriteCriterion(writer, criterion.GetValue(), criterion.GetCriteriaOperator(), false))
                             flags |= 4 << i;
                         criterion = secondCriterion;
                     }
-                    ((BiffStreamBase)writer).뽔(position, (byte)(flags));
-                    ((BiffStreamBase)writer).뽔(position + 1, (byte)(flags >> 8));
+                    ((BiffStreamBase)writer)[position] = (byte)(flags);
+                    ((BiffStreamBase)writer)[position + 1] = (byte)(flags >> 8);
                     // Pads the unused second slot so the record always holds two 10-byte slots.
                     for (int i = count; i < 2; i++)
                         ((BiffStreamBase)writer).WriteZeros(10);
                     criterion = firstCriterion;
                     for (int i = 0; i < count; i++)
                     {
-                        AutoFilterColumn.뽔(writer, criterion.GetValue());
+                        AutoFilterColumn.WriteCriterionString(writer, criterion.GetValue());
                         criterion = secondCriterion;
                     }
                 }

@@ -24,7 +24,7 @@ internal class DefaultHandler : 쎗
 	{
 		return item != null
 			&& item.GetType() == typeof(曽)
-			&& item.뽔(flag, index, context);
+			&& item.Matches(flag, index, context);
 	}
 }
 

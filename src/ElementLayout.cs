@@ -16,7 +16,7 @@ internal class ElementLayout
         // current value does nothing.
         if (this.Position != value)
         {
-            EnumValidator.Check(value);
+            ChartHelper.Validate(value);
             if (value == SpreadsheetGear.Charts.ChartElementPosition.Automatic)
             {
                 // Going automatic also clears the manual layout of the extended record, so stale
@@ -26,7 +26,7 @@ internal class ElementLayout
             }
             else
                 this.IsSpecialCustom = false;
-            this.SetStatus(ChartStatusBit.LayoutPosition, ChartChangeFlags.Layout | ChartChangeFlags.Position);
+            this.SetStatus((跛)9, 着.쀉 | 着.숨);
         }
     } }
 
@@ -55,12 +55,13 @@ internal class ElementLayout
             // The new fraction is clamped. A height larger than the area therefore reads back as
             // the full area height, not the value assigned.
             this.CheckFactors();
-            this.SetStatus(ChartStatusBit.LayoutSize, ChartChangeFlags.Layout);
+            this.SetStatus((跛)10, 着.쀉);
         }
     }
 
     /// <summary>
-    /// Overlay the element over the plot area instead of sizing the plot area to fit the element.
+    /// Size the plot area to fit the element (include it in the layout); false overlays the element
+    /// on the plot area. The XML overlay flag is the inverse.
     /// </summary>
     internal bool IsOverlay
     {
@@ -72,9 +73,9 @@ internal class ElementLayout
         {
             // The chart layout is marked clean before the flag changes, so the status change below
             // does the re-layout.
-            this.RealArea.Clean();
+            this.RealArea.짯();
             this.OverlayFlag = value;
-            this.SetStatus(ChartStatusBit.LayoutPosition, ChartChangeFlags.Layout | ChartChangeFlags.Position);
+            this.SetStatus((跛)9, 着.쀉 | 着.숨);
         }
     }
 
@@ -88,13 +89,13 @@ internal class ElementLayout
             this.CheckFactorsIfNot();
             // The fraction is measured from the chart's own origin, so the area's left edge is
             // subtracted to give an offset inside the area.
-            return this.XFactor * this.RealElementWidth - this.ChartElementReal.Left;
+            return this.XFactor * this.RealElementWidth - this.ChartElementReal.쑇();
         }
         set
         {
             this.CheckFactorsIf();
             double ceWidth = this.ChartElementWidth;
-            double delta = this.ChartElementReal.Left;
+            double delta = this.ChartElementReal.쑇();
             // Example: area width 400 and left edge 10. Setting 90 gives (90 + 10) / 400 = 0.25,
             // and the getter returns 0.25 * 400 - 10 = 90.
             this.XFactor = value / ceWidth;
@@ -103,7 +104,7 @@ internal class ElementLayout
             this.IsSpecialXY = false;
             this.ClearManual();
             this.CheckFactors();
-            this.SetStatus(ChartStatusBit.LayoutSize, ChartChangeFlags.Layout);
+            this.SetStatus((跛)10, 着.쀉);
         }
     }
 
@@ -115,13 +116,13 @@ internal class ElementLayout
         get
         {
             this.CheckFactorsIfNot();
-            return this.YFactor * this.RealElementHeight - this.ChartElementReal.Top;
+            return this.YFactor * this.RealElementHeight - this.ChartElementReal.쎒();
         }
         set
         {
             this.CheckFactorsIf();
             double ceHeight = this.ChartElementHeight;
-            double delta = this.ChartElementReal.Top;
+            double delta = this.ChartElementReal.쎒();
             // Same as OffsetX on the vertical axis. The area's top edge is added so the getter's
             // subtraction returns the value assigned.
             this.YFactor = value / ceHeight;
@@ -129,7 +130,7 @@ internal class ElementLayout
             this.IsSpecialXY = false;
             this.ClearManual();
             this.CheckFactors();
-            this.SetStatus(ChartStatusBit.LayoutSize, ChartChangeFlags.Layout);
+            this.SetStatus((跛)10, 着.쀉);
         }
     }
 
@@ -151,7 +152,7 @@ internal class ElementLayout
             this.IsSpecialWH = false;
             this.ClearManual();
             this.CheckFactors();
-            this.SetStatus(ChartStatusBit.LayoutSize, ChartChangeFlags.Layout);
+            this.SetStatus((跛)10, 着.쀉);
         }
     }
 
@@ -384,16 +385,6 @@ internal class ElementLayout
         }
     }
 
-    [System.Diagnostics.Conditional("DEBUG")]
-    internal void CheckValues()
-    {
-        if (this.Parent is 沥.PlotAreaImpl)
-        {
-            沥.PlotAreaImpl plot = (沥.PlotAreaImpl)this.Parent;
-            plot.CheckValues();
-        }
-    }
-
     /// <summary>
     /// Limit width and height factors to be in the range of 0 to 1 and also limit the x and y factors to be greater than zero and 
     /// the sum of each with the matching size factor to be 1 or less.
@@ -406,14 +397,14 @@ internal class ElementLayout
         this.WidthFactor = System.Math.Max(this.WidthFactor, 0.0);
         this.HeightFactor = System.Math.Min(this.HeightFactor, 1.0);
         this.HeightFactor = System.Math.Max(this.HeightFactor, 0.0);
-        // Positions in edge mode are left unclamped. Only factor-mode positions must keep the
-        // element inside the area.
-        if (this.xMode == LayoutMode.Factor)
+        // Positions in factor mode are offsets and are left unclamped. Only edge-mode positions must
+        // keep the element inside the area.
+        if (this.xMode == ManualLayoutMode.Edge)
         {
             this.XFactor = System.Math.Min(this.XFactor, 1.0 - this.WidthFactor);
             this.XFactor = System.Math.Max(this.XFactor, 0.0);
         }
-        if (this.yMode == LayoutMode.Factor)
+        if (this.yMode == ManualLayoutMode.Edge)
         {
             this.YFactor = System.Math.Min(this.YFactor, 1.0 - this.HeightFactor);
             this.YFactor = System.Math.Max(this.YFactor, 0.0);
@@ -467,11 +458,11 @@ internal class ElementLayout
     internal void ClearPositionValues()
     {
         this.ClearResizeInfo();
-        // These are the defaults: automatic position and size, zero fractions, factor mode and
+        // These are the defaults: automatic position and size, zero fractions, edge mode and
         // outer target.
         this.OverlayFlag = this.IsSpecialXY = this.IsSpecialWH = true;
         this.HeightFactor = this.WidthFactor = this.XFactor = this.YFactor = 0.0; 
-        this.xMode = this.yMode = LayoutMode.Factor; // This is the default mode.
+        this.xMode = this.yMode = ManualLayoutMode.Edge; // This is the default mode.
         this.layoutTarget = LayoutTargetType.Outer;
     }
 
@@ -708,7 +699,7 @@ internal class ElementLayout
 
                 if (writeXY)
                 {
-                    if (xyUnits != LayoutUnits.Points)
+                    if (xyUnits != LayoutUnits.Edge)
                     {
                         // This undoes the conversion in CheckLayout. Example: X fraction 0.26 with
                         // minWidth 0.01 gives (0.26 - 0.01) * 4000 = 1000. Negative results become
@@ -718,7 +709,7 @@ internal class ElementLayout
                     }
                     else
                     {
-                        // In points units the X and Y fractions are written multiplied by 1000.
+                        // In edge units the X and Y fractions are written multiplied by 1000.
                         newXPos = (int)(this.XFactor * 1000.0);
                         newYPos = (int)(this.YFactor * 1000.0);
                     }
@@ -752,8 +743,8 @@ internal class ElementLayout
         ElementLayout.ManualLayoutReader xySetter = new ElementLayout.ManualLayoutReader();
         xySetter.Reader = src;
         xySetter.element = this;
-        var handlerXY = new ChildElementHandler(xySetter.Set);
-        xySetter.Reader.ReadChildren(handlerXY);
+        var handlerXY = new SimpleCallback(xySetter.Set);
+        xySetter.Reader.ReadElement(handlerXY);
     }
 
     internal void WriteLayoutXML(XmlPartWriter writer)
@@ -771,7 +762,7 @@ internal class ElementLayout
     internal void SaveOverlayXML(XmlPartWriter writer)
     {
         // The value written is the inverse of OverlayFlag.
-        writer.WriteValElement("c", "overlay", !this.OverlayFlag);
+        writer.WriteExplicitBoolElement("c", "overlay", !this.OverlayFlag);
     }
 
     private void ReadManualLayoutXML(StyleElementReader src)
@@ -780,15 +771,15 @@ internal class ElementLayout
         xySetter.Reader = src;
         xySetter.element = this;
         xySetter.target = this;
-        xySetter.yMode = LayoutMode.Factor;
-        xySetter.xMode = LayoutMode.Factor;
+        xySetter.yMode = ManualLayoutMode.Factor;
+        xySetter.xMode = ManualLayoutMode.Factor;
         xySetter.x = 0.0;
         xySetter.y = 0.0;
         xySetter.w = 0.0;
         xySetter.h = 0.0;
 
-        var handlerXY = new ChildElementHandler(xySetter.Set);
-        xySetter.Reader.ReadChildren(handlerXY);
+        var handlerXY = new SimpleCallback(xySetter.Set);
+        xySetter.Reader.ReadElement(handlerXY);
 
         // Fractions are stored only after all children are read, so their order does not matter. A
         // layoutTarget child may have moved the target to the extended record.
@@ -807,9 +798,9 @@ internal class ElementLayout
     private void WriteManualLayoutXML(XmlPartWriter writer)
     {
         ElementLayout ele;
-        // With an outer target, the fractions written come from the extended record. The automatic
+        // With an inner target, the fractions written come from the extended record. The automatic
         // flags always come from this object.
-        if (this.layoutTarget == LayoutTargetType.Outer)
+        if (this.layoutTarget == LayoutTargetType.Inner)
             ele = this.recEx;
         else
             ele = this;
@@ -821,48 +812,48 @@ internal class ElementLayout
         {
             this.WriteLayoutModeXML(writer, ele.xMode, "xMode");
             this.WriteLayoutModeXML(writer, ele.yMode, "yMode");
-            writer.WriteValElement("c", "x", ele.XFactor);
-            writer.WriteValElement("c", "y", ele.YFactor);
+            writer.WriteDoubleValElement("c", "x", ele.XFactor);
+            writer.WriteDoubleValElement("c", "y", ele.YFactor);
         }
 
         if (!this.IsSpecialWH)
         {
-            writer.WriteValElement("c", "w", ele.WidthFactor);
-            writer.WriteValElement("c", "h", ele.HeightFactor);
+            writer.WriteDoubleValElement("c", "w", ele.WidthFactor);
+            writer.WriteDoubleValElement("c", "h", ele.HeightFactor);
         }
         writer.WriteEndElement();
     }
 
-    private LayoutMode ReadLayoutModeXML(StyleElementReader src)
+    private ManualLayoutMode ReadLayoutModeXML(StyleElementReader src)
     {
-        LayoutMode result = LayoutMode.Factor;
+        ManualLayoutMode result = ManualLayoutMode.Factor;
         // A missing attribute counts as factor. Unknown text is reported and also falls back to
         // factor.
-        switch (src.ReadValAttribute("factor"))
+        switch (((XmlPartReader)src).ReadOptionalStringVal("factor"))
         {
-            case "edge": result = LayoutMode.Edge; break;
-            case "factor": result = LayoutMode.Factor; break;
-            default: src.ReportInvalidValue(); break;
+            case "edge": result = ManualLayoutMode.Edge; break;
+            case "factor": result = ManualLayoutMode.Factor; break;
+            default: src.ThrowCorrupt(); break;
         }
 
         return result;
     }
 
-    private void WriteLayoutModeXML(XmlPartWriter writer, LayoutMode mode, string xy)
+    private void WriteLayoutModeXML(XmlPartWriter writer, ManualLayoutMode mode, string xy)
     {
         // Factor is the default, so only edge mode is written.
-        if (mode != LayoutMode.Factor)
+        if (mode != ManualLayoutMode.Factor)
             writer.WriteValElement("c", xy, "edge");
     }
 
     private LayoutTargetType ReadLayoutTargetXML(StyleElementReader src)
     {
         LayoutTargetType result = LayoutTargetType.Outer;
-        switch (src.ReadValAttribute("outer"))
+        switch (((XmlPartReader)src).ReadOptionalStringVal("outer"))
         {
             case "inner": result = LayoutTargetType.Inner; break;
             case "outer": result = LayoutTargetType.Outer; break;
-            default: src.ReportInvalidValue(); break;
+            default: src.ThrowCorrupt(); break;
         }
 
         return result;
@@ -887,7 +878,7 @@ internal class ElementLayout
     {
         get
         {
-            return this.ChartElementReal.Width;
+            return this.ChartElementReal.쓼();
         }
     }
 
@@ -903,7 +894,7 @@ internal class ElementLayout
     {
         get
         {
-            return this.ChartElementReal.Height;
+            return this.ChartElementReal.얱();
         }
     }
 
@@ -926,14 +917,14 @@ internal class ElementLayout
     private void CheckFactorsIfNot()
     {
         // Reads mark the chart dirty and then update, so the getters see a freshly laid-out area.
-        this.RealArea.Dirty();
-        this.RealArea.Update(ChartUpdateKind.Layout);
+        this.RealArea.쪤();
+        this.RealArea.뽔(竉.쀉);
     }
 
     private void CheckFactorsIf()
     {
-        this.RealArea.Clean();
-        this.RealArea.Update(ChartUpdateKind.Layout);
+        this.RealArea.짯();
+        this.RealArea.뽔(竉.쀉);
     }
 
     /// <summary>
@@ -976,9 +967,9 @@ internal class ElementLayout
     /// Set a status flag on the chart.
     /// </summary>
     /// <param name="bit"></param>
-    private void SetStatus(ChartStatusBit bit, ChartChangeFlags grbit)
+    private void SetStatus(跛 bit, 着 grbit)
     {
-        this.RealArea.EnsureStatus(bit, grbit);
+        this.RealArea.뽔(bit, grbit);
     }
     
     /// <summary>
@@ -1122,11 +1113,11 @@ internal class ElementLayout
     {
         internal void Set()
         {
-            switch (this.Reader.LocalName)
+            switch (this.Reader.LocalName())
             {
                 case "manualLayout": this.element.ReadManualLayoutXML(this.Reader); break;
-                case "extLst": this.Reader.SkipSubTree(); break;
-                default: this.Reader.ReportUnknownElement(); break;
+                case "extLst": this.Reader.SkipElement(); break;
+                default: ((XmlPartReader)this.Reader).SkipIgnorable(); break;
             }
         }
 
@@ -1138,33 +1129,33 @@ internal class ElementLayout
     {
         internal void Set()
         {
-            switch (this.Reader.LocalName)
+            switch (this.Reader.LocalName())
             {
                 case "layoutTarget": this.element.layoutTarget = this.element.ReadLayoutTargetXML(this.Reader);
-                    if (this.element.layoutTarget != LayoutTargetType.Outer)
+                    if (this.element.layoutTarget != LayoutTargetType.Inner)
                         break;
-                    // An outer target sends all later x, y, w and h values to the extended record.
+                    // An inner target sends all later x, y, w and h values to the extended record.
                     // The automatic flags are still cleared on this element.
                     this.target = this.element.CreateChartElementEx();
                     break;
                 case "xMode": this.xMode = this.element.ReadLayoutModeXML(this.Reader); break;
                 case "yMode": this.yMode = this.element.ReadLayoutModeXML(this.Reader); break;
-                case "wMode":case "hMode": this.Reader.SkipSubTree(); break;
+                case "wMode":case "hMode": this.Reader.SkipElement(); break;
                 // Reading any position value makes the position custom.
-                case "x": this.x = this.Reader.ReadRequiredDouble(); this.element.IsSpecialXY = false; break;
-                case "y": this.y = this.Reader.ReadRequiredDouble(); this.element.IsSpecialXY = false; break;
-                case "w": this.w = this.Reader.ReadRequiredDouble(); this.element.IsSpecialWH = false; break;
-                case "h": this.h = this.Reader.ReadRequiredDouble(); this.element.IsSpecialWH = false; break;
-                case "extLst": this.Reader.SkipSubTree(); break;
-                default: this.Reader.ReportUnknownElement(); break;
+                case "x": this.x = this.Reader.ReadSingleValDouble(); this.element.IsSpecialXY = false; break;
+                case "y": this.y = this.Reader.ReadSingleValDouble(); this.element.IsSpecialXY = false; break;
+                case "w": this.w = this.Reader.ReadSingleValDouble(); this.element.IsSpecialWH = false; break;
+                case "h": this.h = this.Reader.ReadSingleValDouble(); this.element.IsSpecialWH = false; break;
+                case "extLst": this.Reader.SkipElement(); break;
+                default: ((XmlPartReader)this.Reader).SkipIgnorable(); break;
             }
         }
 
         public StyleElementReader Reader;
         public ElementLayout element;
         public ElementLayout target;
-        public LayoutMode xMode;
-        public LayoutMode yMode;
+        public ManualLayoutMode xMode;
+        public ManualLayoutMode yMode;
         public double x;
         public double y;
         public double w;
@@ -1183,8 +1174,8 @@ internal class ElementLayout
     private LayoutCache PosXY;
     private LayoutCache PosWH;
     private ElementLayout recEx;
-    private LayoutMode xMode;
-    private LayoutMode yMode;
+    private ManualLayoutMode xMode;
+    private ManualLayoutMode yMode;
     private LayoutTargetType layoutTarget;
     private double xFactor;
     private double yFactor;
@@ -1214,4 +1205,27 @@ internal enum LayoutUnits
     Relative,
     Points,
     Edge
+}
+
+/// <summary>
+/// How x and y of a manual layout are read (c:xMode, c:yMode): edge places the element's edge at
+/// the fraction, factor offsets it from its automatic place.
+/// </summary>
+internal enum ManualLayoutMode
+{
+    Edge,
+    Factor
+}
+
+/// <summary>
+/// The position mode of a corner of a binary layout record (MS-XLS PositionMode): Points absolute
+/// size in points, Auto left to the record's owner, Inner an offset from the automatic place,
+/// Relative a position in 1/4000 of the chart.
+/// </summary>
+internal enum LayoutRecordMode
+{
+    Points = 1,
+    Auto = 2,
+    Inner = 3,
+    Relative = 5
 }

@@ -230,6 +230,26 @@ internal partial struct EscapedNameBuffer
 		}
 	}
 
+	/// <summary>Replaces the text with a builder's characters.</summary>
+	internal void 삾(System.Text.StringBuilder builder)
+	{
+		int length = builder.Length;
+		쭙();
+		Reserve(length);
+		builder.CopyTo(0, chars, 1, length);
+		chars[0] = (char)length;
+	}
+
+	/// <summary>Appends the text to a builder.</summary>
+	internal void 쀉(System.Text.StringBuilder builder)
+	{
+		int length = 찎();
+		if (length != 0)
+		{
+			builder.Append(chars, 1, length);
+		}
+	}
+
 	/// <summary>Replaces the text with count characters of other's text from start.</summary>
 	internal void 쀉(ref EscapedNameBuffer other, int start, int count)
 	{

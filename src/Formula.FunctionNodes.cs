@@ -38,6 +38,39 @@ internal partial class 壔
 			return flag;
 		}
 
+		/// <summary>The node's value as text, into the buffer (V3 冐).</summary>
+		internal virtual void 冐(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			Calc(ref state, value);
+			value.ToText(ref state, ref text);
+			state.PopSlot();
+		}
+
+		/// <summary>
+		/// The node's value as a whole number from minimum to maximum; outside them #VALUE! (V3
+		/// 舜, as 匬.ToIntInRange).
+		/// </summary>
+		internal int 舜(ref CalcEngine.CalcContext state, int minimum, int maximum)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			Calc(ref state, value);
+			int number = value.ToIntInRange(ref state, minimum, maximum);
+			state.PopSlot();
+			return number;
+		}
+
+		/// <summary>
+		/// Whether the node is evaluated for an array result (V3 뜒): its token is of the array
+		/// class (NodeFlags.종, set from the code in the constructor).
+		/// </summary>
+		internal bool NeedsArrayCalc()
+		{
+			return (options & NodeFlags.종) != 0;
+		}
+
 		/// <summary>
 		/// The node's value as a number, where an empty value (an omitted argument) gives the
 		/// default (V3 菺).
@@ -118,6 +151,53 @@ internal partial class 壔
 			state.PopSlot();
 		}
 
+		/// <summary>
+		/// Evaluates the node into the cell being calculated (the chain's current cell, as
+		/// CalcContext.Write* address it; V3 象): the value goes to the writer of its kind.
+		/// </summary>
+		internal virtual void 矰(ref CalcEngine.CalcContext state)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			Calc(ref state, value);
+			switch (value.GetKind())
+			{
+			case 匱.쀉:
+				state.WriteNumber(value.GetNumber());
+				break;
+			case 匱.셳:
+				state.WriteBoolean(value.줺());
+				break;
+			case 匱.삾:
+				state.WriteText(ref value.dnp);
+				break;
+			case 匱.숨:
+				state.WriteErrorValue(value.큌());
+				break;
+			default:
+				state.WriteBlank();
+				break;
+			}
+			state.PopSlot();
+		}
+
+		/// <summary>
+		/// Evaluates the node from its arguments' values already on the state's slot stack, the
+		/// result into the first argument's slot (V3 剿; the readable copy Functions.2 names it).
+		/// </summary>
+		internal virtual void OnJump(ref CalcEngine.CalcContext state)
+		{
+		}
+
+		/// <summary>
+		/// Whether argument index takes its value as it is, an array or a range not being spread
+		/// over the function (V3 赐; readable SupportsOperator).
+		/// </summary>
+		internal virtual bool SupportsOperator(int index)
+		{
+			return false;
+		}
+
 		/// <summary>True for a number constant, which the compiler folds into the node it builds.</summary>
 		internal bool IsConstant()
 		{
@@ -183,7 +263,7 @@ internal partial class 壔
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), arguments, 矰.뽔, context.욇()));
+			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), arguments, global::矰.뽔, context.욇()));
 		}
 
 		internal override void 浕(CalcEngine owner)
@@ -293,6 +373,21 @@ internal partial class 壔
 			}
 			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), operand, context.욇()));
 		}
+
+		/// <summary>Evaluates the function from its operand's slot (index) on the state's stack, through 柸.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			柸(ref state, state.SegmentArray[index], result);
+		}
+
+		/// <summary>
+		/// The function of an operand value already evaluated (V3 柸); a function with no such form
+		/// evaluates itself.
+		/// </summary>
+		internal virtual void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 result)
+		{
+			base.CalcFromStack(ref state, 0, result);
+		}
 	}
 
 	/// <summary>A function of two operands, djn and djo.</summary>
@@ -370,6 +465,21 @@ internal partial class 壔
 				return this;
 			}
 			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), left, right, context.욇()));
+		}
+
+		/// <summary>Evaluates the function from its operands' slots (index, index + 1) on the state's stack, through 搼.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			搼(ref state, state.SegmentArray[index], state.SegmentArray[index + 1], result);
+		}
+
+		/// <summary>
+		/// The function of two operand values already evaluated (V3 搼); a function with no such
+		/// form evaluates itself.
+		/// </summary>
+		internal virtual void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
+		{
+			base.CalcFromStack(ref state, 0, result);
 		}
 	}
 

@@ -25,11 +25,11 @@ internal partial class 壔
 			{
 				// An out-of-range index goes through A_0.ꜷ() before the lookup. The collection's
 				// items start at offset dhy in the shared list.
-				if (A_1 < 0 || dhy + A_1 >= A_0.duw.읎.Count)
+				if (A_1 < 0 || dhy + A_1 >= A_0.Cache.읎.Count)
 				{
 					A_0.ꜷ();
 				}
-				return A_0.duw.읎.쐲(dhy + A_1);
+				return A_0.Cache.읎.쐲(dhy + A_1);
 			}
 
 			internal 壔.䭥 뽔(int A_0, TextCursor A_1)
@@ -78,14 +78,14 @@ internal partial class 壔
 				{
 					// A formula that is not kept is still skipped by its length. Otherwise the
 					// reader would be misaligned for the next record.
-					if (this.dhz.즣())
+					if (this.dhz.뽔())
 					{
 						int formulaLength = A_0.ReadUInt16();
 						if (formulaLength > 0)
 						{
 							if (A_0.틷().SaveLinkValues || this.dhz.죜())
 							{
-								ur = A_0.Document.calcEngine.쐲(formulaLength, A_0, item, false, true, 矰.쓹, null, true, false, false, false);
+								ur = A_0.Document.calcEngine.뽔(formulaLength, A_0, item, false, true, 矰.쀉, null, true, false, false, false);
 							}
 							else
 							{
@@ -103,7 +103,7 @@ internal partial class 壔
 				item.쐲(sheetIndex, ur, uf, bytes);
 				if ((uf & 壔.䭥.NameFlags.정) != 0)
 				{
-					this.dhz.욇().dun = true;
+					this.dhz.셳().dun = true;
 				}
 				if (!this.dhz.쬱())
 				{
@@ -194,7 +194,7 @@ internal partial class 壔
 			{
 				// The owning link is set only for the duration of the read, so items can resolve
 				// against it. It is then cleared again.
-				this.GetWorkbookSet().쐲(dhz);
+				this.GetWorkbookSet().쀉(dhz);
 				A_0.쓹(new sg_䧯(delegate
 				{
 					if (A_0.apn() == "definedName")
@@ -208,21 +208,21 @@ internal partial class 壔
 					}
 					A_0.apv();
 				}));
-				this.GetWorkbookSet().쐲((壔.AreaReferencePtg) null);
+				this.GetWorkbookSet().쀉((壔.AreaReferencePtg) null);
 			}
 
 			internal void 엀(㐐 A_0)
 			{
 				if (this.Count != 0)
 				{
-					this.GetWorkbookSet().쐲(dhz);
+					this.GetWorkbookSet().쀉(dhz);
 					A_0.쓹("definedNames");
 					this.ForEachOrdered(delegate(壔.䭥 xk)
 					{
 						xk.엀(A_0);
 					});
 					A_0.즣();
-					this.GetWorkbookSet().쐲((壔.AreaReferencePtg) null);
+					this.GetWorkbookSet().쀉((壔.AreaReferencePtg) null);
 				}
 			}
 
@@ -295,7 +295,7 @@ internal partial class 壔
 
 		internal SpreadsheetGear.CustomFunctions.Function 욇()
 		{
-			return this.GetWorkbookSet().calcEngine.쐲(쐲(true));
+			return this.GetWorkbookSet().calcEngine.뽔(쐲(true));
 		}
 
 		internal bool 읎()
@@ -307,7 +307,7 @@ internal partial class 壔
 		{
 			// The argument picks between the full text and the text from offset 6. The offset form
 			// is only used when dht.쬱() holds.
-			return dht.춆((A_0 || !dht.쬱()) ? 0 : 6);
+			return dht.윛((A_0 || !dht.숨()) ? 0 : 6);
 		}
 
 		internal 壔.另 정()
@@ -364,7 +364,7 @@ internal partial class 壔
 
 		internal void 쐲(ref EscapedNameBuffer A_0, bool A_1)
 		{
-			if (A_1 || !dht.쬱())
+			if (A_1 || !dht.숨())
 			{
 				A_0.쀉(ref dht);
 			}
@@ -385,10 +385,10 @@ internal partial class 壔
 			{
 				return dhr.쐲(ref A_0, A_1, A_2, A_3);
 			}
-			if (dhv != null && A_0.쐲((object) dhv))
+			if (dhv != null && A_0.삾((object) dhv))
 			{
 				壔.Formula2.qw result = dhv.枭(ref A_0, A_1, A_2, A_3);
-				A_0.쓹((object) dhv);
+				A_0.삾((object) dhv);
 				return result;
 			}
 			return 壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾;
@@ -438,10 +438,10 @@ internal partial class 壔
 			壔.AreaReferencePtg.AreaEndPtg last = null;
 			if (A_1 >= 0 && A_2 >= 0)
 			{
-				first = owner.쐲(A_1);
-				last = owner.쐲(A_2);
+				first = owner.뽔(A_1);
+				last = owner.뽔(A_2);
 			}
-			return A_0.ᦽ().쐲(owner, first, last, false);
+			return A_0.픿().쐲(owner, first, last, false);
 		}
 
 		internal override void OnLastRelease()
@@ -449,7 +449,7 @@ internal partial class 壔
 			dht = EscapedNameBuffer.EmptyValue;
 			if (dhv != null)
 			{
-				dhv.堟(this.쬱().亙());
+				dhv.堟(this.쬱().CopyFrom());
 			}
 			this.쬱().圦();
 		}
@@ -516,16 +516,16 @@ internal partial class 壔
 							// The source name's formula is copied into this workbook's context.
 							// When no copy results, a #REF! formula is used instead.
 							壔.䶄 copier = new 壔.䶄(source.삾(0), collection.dhz.千().엀(0), false, default(GridRect), default(GridRect), false, false);
-							recalculate = calc.eek.쐲() == 0 && state != 0u;
+							recalculate = calc.Position.쐲() == 0 && state != 0u;
 							copier.쐲(true);
-							formula = copier.뽔(sourceFormula, 0, 0, 0, 0, 矰.쓹, (Worksheet) null, false);
+							formula = copier.뽔(sourceFormula, 0, 0, 0, 0, 矰.쀉, (Worksheet) null, false);
 						}
 						if (formula == null)
 						{
-							formula = calc.쓹((壔.Formula2) calc.쐲(SpreadsheetGear.ValueError.Ref));
+							formula = calc.뽔((壔.Formula2) calc.뽔(SpreadsheetGear.ValueError.Ref));
 						}
 						// This restores the calc flag that was saved before the copy.
-						calc.욇(savedFlag);
+						calc.쎒(savedFlag);
 					}
 					dhr = target;
 				}
@@ -567,7 +567,7 @@ internal partial class 壔
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return 繍.쐲(dht.텩(), dhu);
+			return 繍.뽔(dht.짯(), dhu);
 		}
 
 		internal bool 쐲(壔.䭥 A_0)
@@ -586,10 +586,10 @@ internal partial class 壔
 			int num2;
 			// dhs guards against re-entry through a circular name. When the guard refuses, the
 			// error value is returned.
-			if (dhv != null && A_0.쐲((object) this, ref dhs, out flag, out num2))
+			if (dhv != null && A_0.삾((object) this, ref dhs, out flag, out num2))
 			{
 				dhv.ꊍ(ref A_0, A_1);
-				A_0.쐲((object) this, ref dhs, flag, num2);
+				A_0.삾((object) this, ref dhs, flag, num2);
 				return;
 			}
 			((壔.匬) A_1).삾(ref A_0, this.엀());
@@ -616,10 +616,10 @@ internal partial class 壔
 			}
 			bool flag;
 			int num2;
-			if (dhv != null && A_0.쐲((object) this, ref dhs, out flag, out num2))
+			if (dhv != null && A_0.삾((object) this, ref dhs, out flag, out num2))
 			{
 				dhv.镖(ref A_0, A_1);
-				A_0.쐲((object) this, ref dhs, flag, num2);
+				A_0.삾((object) this, ref dhs, flag, num2);
 				return;
 			}
 			((壔.匬) A_1).삾(ref A_0, this.엀());
@@ -722,7 +722,7 @@ internal partial class 壔
 				TextCursor parser = new TextCursor(ui.dio.즣(), ui.욇.fag);
 				CalcEngine fab = ui.욇.calcEngine;
 				parser.Skip('=');
-				ur = fab.Parse(ref parser, this.GetWorkbook().식(0), 0, 0, 矰.쓹, SpreadsheetGear.ReferenceStyle.A1, null, (CalcEngine.FormulaParser.ExecState) 2, false, true, false, false);
+				ur = fab.Parse(ref parser, this.GetWorkbook().식(0), 0, 0, 矰.쀉, SpreadsheetGear.ReferenceStyle.A1, null, (CalcEngine.FormulaParser.ExecState) 2, false, true, false, false);
 			}
 			this.쐲(ui.엀, ur, (壔.䭥.NameFlags) 0, null);
 		}
@@ -776,7 +776,7 @@ internal partial class 壔
 					꼖 book = this.GetWorkbookSet();
 					book.fag.정(0);
 					book.fag.욇('=');
-					book.calcEngine.쐲(ref book.calcEngine.efx().ehj, this.GetWorkbook().엀(0), 0, 0, dhv, SpreadsheetGear.ReferenceStyle.A1, ref book.fag);
+					book.calcEngine.뽔(ref book.calcEngine.efx().ehj, this.GetWorkbook().삾(0), 0, 0, dhv, SpreadsheetGear.ReferenceStyle.A1, ref book.fag);
 					A_0.쓹("refersTo", ref book.fag);
 				}
 			}
@@ -796,17 +796,17 @@ internal partial class 壔
 			// the read above.
 			A_0.ᝨ((dhu >= 0 && dhu < this.쬱().켔()) ? (dhu + 1) : 0);
 			A_0.ᠯ(2);
-			A_0.TextBuilder.정(ref dht);
+			A_0.TextBuilder.식(ref dht);
 			int builtInIndex = this.GetCulture().정(ref A_0.TextBuilder);
 			// A built-in name is written as a single character holding its index instead of its
 			// text.
 			if (builtInIndex >= 0)
 			{
-				A_0.TextBuilder.정(1);
-				A_0.TextBuilder.쐲(0, (char) builtInIndex);
+				A_0.TextBuilder.식(1);
+				A_0.TextBuilder.뽔(0, (char) builtInIndex);
 			}
-			int length = A_0.TextBuilder.즣();
-			int wide = A_0.TextBuilder.읎() ? 0 : 1;
+			int length = A_0.TextBuilder.찎();
+			int wide = A_0.TextBuilder.쳃() ? 0 : 1;
 			A_0.핌(length);
 			A_0.핌(wide);
 			A_0.ReadString(ref A_0.TextBuilder, length, wide);
@@ -817,7 +817,7 @@ internal partial class 壔
 					CalcEngine fab = A_0.Document.calcEngine;
 					壔.儍.욇 head;
 					壔.儍.욇 tail;
-					A_0.Document.calcEngine.쐲(dhv, true, false, out head, out tail);
+					A_0.Document.calcEngine.뽔(dhv, true, false, out head, out tail);
 					A_0.ᝨ(head.쓹());
 					A_0.쓹(head.쐲(), 0, head.쓹());
 					if (tail.쓹() != 0)

@@ -56,10 +56,10 @@ internal partial class 壔
 		{
 			int num = 1;
 			int num2 = 1;
-			A_1.GetDisposition(ref num, ref num2);
+			A_1.뽔(ref num, ref num2);
 			int num3 = 1;
 			int num4 = 1;
-			A_2.GetDisposition(ref num3, ref num4);
+			A_2.뽔(ref num3, ref num4);
 			int num6;
 			if (num > 1 || num2 > 1)
 			{
@@ -84,10 +84,10 @@ internal partial class 壔
 				{
 					for (int j = 0; j < num; j++)
 					{
-						A_1.CalcValue(ref A_0, j, i, (壔.匬)a_);
+						A_1.쀉(ref A_0, j, i, (壔.匬)a_);
 						if (num5)
 						{
-							A_2.CalcValue(ref A_0, j, i, (壔.匬)a_2);
+							A_2.쀉(ref A_0, j, i, (壔.匬)a_2);
 						}
 						else
 						{
@@ -97,7 +97,7 @@ internal partial class 壔
 							// second of 3 by 2, j=1 and i=2 give k=5. That reads row 2, column 1
 							// of the second range.
 							int num15 = j * num2 + i;
-							A_2.CalcValue(ref A_0, num15 / num4, num15 % num4, (壔.匬)a_2);
+							A_2.쀉(ref A_0, num15 / num4, num15 % num4, (壔.匬)a_2);
 						}
 						// A pair is dropped unless both sides are numbers. Only kept pairs count
 						// toward n.
@@ -240,22 +240,22 @@ internal partial class 壔
 		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			this.Process(ref A_0, false);
-			((壔.匬)A_1).SetValue(A_0.ResultValue);
+			((壔.匬)A_1).SetValue(A_0.Accumulator);
 		}
 		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			this.Process(ref A_0, true);
-			((壔.匬)A_1).SetValue(A_0.ResultValue);
+			((壔.匬)A_1).SetValue(A_0.Accumulator);
 		}
 		internal override void CalcCell(ref CalcEngine.CalcContext A_0, ref Worksheet.ArrayGuard A_1)
 		{
 			this.Process(ref A_0, false);
 			A_1.SetDefaultNumber(ref A_0);
 		}
-		internal override double CalcDouble(ref CalcEngine.CalcContext A_0)
+		internal override double EvaluateNumber(ref CalcEngine.CalcContext A_0)
 		{
 			this.Process(ref A_0, false);
-			return A_0.ResultValue;
+			return A_0.Accumulator;
 		}
 		internal override void OnJump(ref CalcEngine.CalcContext A_0)
 		{
@@ -304,7 +304,7 @@ internal partial class 壔
 			}
 			// FindMode must run before the counters are restored, because it reads the window this
 			// call just pushed.
-			A_0.ResultValue = this.FindMode(ref A_0, evaluations);
+			A_0.Accumulator = this.FindMode(ref A_0, evaluations);
 			A_0.Stats.EvaluateCount = evaluateCount;
 			A_0.Stats.SetFrequencyCount(frequencyCount);
 			A_0.Stats.SetEvaluations(evaluations);
@@ -383,10 +383,10 @@ internal partial class 壔
 				A_0.PushSlot();
 				壔.凇 a_ = A_0.ActiveSegment;
 				dji[0].Calc(ref A_0, a_);
-				if (A_0.HasValue())
+				if (A_0.HasError)
 				{
-					A_0.PopArrayArg();
-					A_1.SetRef(A_0.GetRefResult());
+					A_0.PopSlot();
+					A_1.SetValue(A_0.Error);
 					A_0.RestoreIsJumping(wasJumping);
 					return;
 				}
@@ -421,7 +421,7 @@ internal partial class 壔
 						flag = true;
 					}
 				}
-				if (A_0.CalcHelpIntact())
+				if (A_0.IsSuccess())
 				{
 					if (flag)
 					{
@@ -435,7 +435,7 @@ internal partial class 壔
 				}
 				else
 				{
-					A_1.SetRef(A_0.GetRefResult());
+					A_1.SetValue(A_0.Error);
 				}
 				A_0.PopSlots(A_0.SegmentIndex - calcStackIndex);
 				A_0.RestoreIsJumping(wasJumping);
@@ -476,9 +476,9 @@ internal partial class 壔
 		}
 		private void Process(ref CalcEngine.CalcContext A_0, 壔.匬 A_1, 壔.凇 A_2, 壔.凇 A_3, 壔.凇 A_4)
 		{
-			if (A_0.HasValue())
+			if (A_0.HasError)
 			{
-				A_2.SetRef(A_0.GetRefResult());
+				A_2.SetValue(A_0.Error);
 				return;
 			}
 			壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
@@ -488,9 +488,9 @@ internal partial class 壔
 			A_0.Stats.CurrentFunction = this;
 			A_2.CalcArrayValue(ref A_0);
 			int num = A_0.Stats.Evaluations() - evaluations;
-			double num2 = A_3.CalcDoubleOnly(ref A_0);
-			int num3 = (A_4 != null) ? A_4.CalcInt(ref A_0) : 3;
-			if (A_0.CalcHelpIntact() && num != 0 && num3 > 0)
+			double num2 = A_3.ToNumber(ref A_0);
+			int num3 = (A_4 != null) ? A_4.ToInt(ref A_0) : 3;
+			if (A_0.IsSuccess() && num != 0 && num3 > 0)
 			{
 				double[] evaluationStack = A_0.Stats.EvaluationStack();
 				int num4 = A_0.Stats.Evaluations() - 1;

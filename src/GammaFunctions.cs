@@ -44,6 +44,34 @@ internal static class GammaFunctions
 internal static class NormalDistribution
 {
   /// <summary>
+  /// Standard normal cumulative distribution (Hart's rational approximation as given by West,
+  /// about double precision); 0 below -37 and 1 above 37.
+  /// </summary>
+  internal static double Cumulative(double x)
+  {
+    double z = Math.Abs(x);
+    double tail = 0.0;
+    if (z <= 37.0)
+    {
+      double e = Math.Exp(-z * z / 2.0);
+      if (z < 7.07106781186547)
+      {
+        double n = (((((0.0352624965998911 * z + 0.700383064443688) * z + 6.37396220353165) * z + 33.912866078383) * z
+          + 112.079291497871) * z + 221.213596169931) * z + 220.206867912376;
+        double d = ((((((0.0883883476483184 * z + 1.75566716318264) * z + 16.064177579207) * z + 86.7807322029461) * z
+          + 296.564248779674) * z + 637.333633378831) * z + 793.826512519948) * z + 440.413735824752;
+        tail = e * n / d;
+      }
+      else
+      {
+        double b = z + 1.0 / (z + 2.0 / (z + 3.0 / (z + 4.0 / (z + 0.65))));
+        tail = e / b / 2.506628274631;
+      }
+    }
+    return x > 0.0 ? 1.0 - tail : tail;
+  }
+
+  /// <summary>
   /// Inverse of the standard normal cumulative distribution (Wichura, AS241); NaN outside (0, 1).
   /// </summary>
   internal static double InverseCumulative(double probability)

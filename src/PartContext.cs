@@ -2,11 +2,100 @@ using System.Collections.Generic;
 
 /// <summary>
 /// What the parts of one package share while it is read or saved. On save: the conditional format
-/// blocks of the sheet being written whose rules go to the sheet's x14 extension list.
+/// blocks of the sheet being written whose rules go to the sheet's x14 extension list. On read:
+/// the rules found by their x14 ids and the formula texts waiting for their block's reference cell.
+/// (V0 ConditionalFormatExtList.)
 /// </summary>
 internal partial class PartContext
 {
 	private readonly List<PartContext.cp> extensionBlocks = new List<PartContext.cp>();
+
+	private readonly List<PendingFormulas> pendingFormulas = new List<PendingFormulas>();
+
+	private readonly Dictionary<string, Worksheet.RuleComparer.ConditionalFormat> rulesById = new Dictionary<string, Worksheet.RuleComparer.ConditionalFormat>();
+
+	/// <summary>
+	/// A part starts being read: what the part read before left is dropped.
+	/// </summary>
+	internal void 셳()
+	{
+		Clear();
+	}
+
+	/// <summary>
+	/// A part has been read.
+	/// </summary>
+	internal void 쀉()
+	{
+		Clear();
+	}
+
+	private void Clear()
+	{
+		extensionBlocks.Clear();
+		pendingFormulas.Clear();
+		rulesById.Clear();
+	}
+
+	/// <summary>
+	/// Registers a rule under its x14 id. An id may be added once between resets.
+	/// </summary>
+	internal void 뽔(Worksheet.RuleComparer.ConditionalFormat rule)
+	{
+		rulesById.Add(rule.GetOrCreateId(), rule);
+	}
+
+	/// <summary>
+	/// The rule registered under id, or null.
+	/// </summary>
+	internal Worksheet.RuleComparer.ConditionalFormat 뽔(string id)
+	{
+		Worksheet.RuleComparer.ConditionalFormat rule;
+		if (rulesById.TryGetValue(id, out rule))
+		{
+			return rule;
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Keeps a rule's formula texts (either may be null) until its block's reference cell is known.
+	/// </summary>
+	internal void 뽔(Worksheet.RuleComparer.ConditionalFormat rule, string firstFormula, string secondFormula)
+	{
+		pendingFormulas.Add(new PendingFormulas(rule, firstFormula, secondFormula));
+	}
+
+	/// <summary>
+	/// Parses the waiting formula texts relative to the block's reference cell; they stay kept
+	/// (V0 WriteEntries).
+	/// </summary>
+	internal void 뽔(StyleElementReader reader, int row, int column)
+	{
+		for (int i = 0; i < pendingFormulas.Count; i++)
+		{
+			PendingFormulas entry = pendingFormulas[i];
+			if (entry.firstFormula != null)
+			{
+				entry.rule.ReadFormula(reader, 1, row, column, entry.firstFormula);
+			}
+			if (entry.secondFormula != null)
+			{
+				entry.rule.ReadFormula(reader, 2, row, column, entry.secondFormula);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Writes the queued blocks as x14:conditionalFormatting elements.
+	/// </summary>
+	internal void 뽔(XmlPartWriter writer)
+	{
+		for (int i = 0; i < extensionBlocks.Count; i++)
+		{
+			extensionBlocks[i].뽔(writer);
+		}
+	}
 
 	/// <summary>
 	/// Starts the conditional formats of another sheet: the blocks queued for the sheet before are
@@ -53,6 +142,41 @@ internal partial class PartContext
 		{
 			rules.Add(format);
 			kinds.Add(kind);
+		}
+
+		/// <summary>
+		/// The rules are written relative to the top-left corner of the block's areas, the sqref
+		/// after them.
+		/// </summary>
+		internal void 뽔(XmlPartWriter writer)
+		{
+			writer.WriteStartElement("x14", "conditionalFormatting");
+			writer.GetXmlWriter().WriteAttributeString("xmlns", "xm", null, OpenXmlPackage.XmNamespace);
+			AreaGrid areas = block.GetAreas();
+			GridRect bounds = default(GridRect);
+			areas.쀉(ref bounds);
+			for (int i = 0; i < rules.Count; i++)
+			{
+				rules[i].WriteExtensionRule(writer, kinds[i], bounds.MinRow, bounds.MinColumn);
+			}
+			writer.GetXmlWriter().WriteStartElement("xm", "sqref", null);
+			areas.뽔(writer, out int row, out int column);
+			writer.WriteEndElement();
+			writer.WriteEndElement();
+		}
+	}
+
+	private sealed class PendingFormulas
+	{
+		internal readonly Worksheet.RuleComparer.ConditionalFormat rule;
+		internal readonly string firstFormula;
+		internal readonly string secondFormula;
+
+		internal PendingFormulas(Worksheet.RuleComparer.ConditionalFormat rule, string firstFormula, string secondFormula)
+		{
+			this.rule = rule;
+			this.firstFormula = firstFormula;
+			this.secondFormula = secondFormula;
 		}
 	}
 }

@@ -4,21 +4,21 @@
 /// password exists.
 /// </summary>
 internal class ProtectionPassword {
-    private 坪 workbook;
+    private 꼖 workbook;
     private string algorithmName;
     private byte[] saltValue;
     private uint spinCount;
     private byte[] hashValue;
-    private PasswordText password;
+    private PasswordKey password;
     private ushort legacyHash;
     private bool isProtected;
-    internal ProtectionPassword(坪 workbook) {
+    internal ProtectionPassword(꼖 workbook) {
         this.workbook = workbook;
     }
     /// <summary>
     /// The hash and salt arrays are shared with source, not duplicated.
     /// </summary>
-    internal ProtectionPassword(坪 workbook, ProtectionPassword source) {
+    internal ProtectionPassword(꼖 workbook, ProtectionPassword source) {
         this.workbook = workbook;
         legacyHash = source.legacyHash;
         algorithmName = source.algorithmName;
@@ -47,7 +47,7 @@ internal class ProtectionPassword {
     /// Returns null unless the full salted set or a nonzero legacy hash is given. When both are
     /// given, the salted set wins and legacyHash is dropped.
     /// </summary>
-    internal static ProtectionPassword Create(坪 workbook, string algorithmName, byte[] hashValue, byte[] saltValue, uint spinCount, ushort legacyHash) {
+    internal static ProtectionPassword Create(꼖 workbook, string algorithmName, byte[] hashValue, byte[] saltValue, uint spinCount, ushort legacyHash) {
         ProtectionPassword result = null;
         if (algorithmName != null && hashValue != null && saltValue != null && spinCount > 0u) {
             (result = new ProtectionPassword(workbook)).SetHash(algorithmName, hashValue, saltValue, spinCount);
@@ -99,8 +99,8 @@ internal class ProtectionPassword {
             if (passwordText != null && passwordText.Length != 0) {
                 // Set before verification, so this can be true even when the call returns false.
                 stateChanged = isProtected != protect;
-                PasswordText candidate = new PasswordText(passwordText);
-                if (candidate.Matches(password)) {
+                PasswordKey candidate = new PasswordKey(passwordText);
+                if (candidate.裷(password)) {
                     isProtected = protect;
                     return true;
                 }
@@ -152,14 +152,14 @@ internal class ProtectionPassword {
         // Salted attributes are written in preference to the legacy one. Workbook-level names get
         // the "workbook" prefix.
         if (hashValue != null) {
-            writer.WriteOptionalAttribute(forWorkbook ? "workbookAlgorithmName" : "algorithmName", algorithmName);
+            writer.WriteEncodedAttribute(forWorkbook ? "workbookAlgorithmName" : "algorithmName", algorithmName);
             writer.WriteAttribute(forWorkbook ? "workbookHashValue" : "hashValue", System.Convert.ToBase64String(hashValue));
             writer.WriteAttribute(forWorkbook ? "workbookSaltValue" : "saltValue", System.Convert.ToBase64String(saltValue));
             writer.WriteAttribute(forWorkbook ? "workbookSpinCount" : "spinCount", spinCount.ToString());
             return;
         }
         if (legacyHash != 0) {
-            writer.WriteAttribute(forWorkbook ? "workbookPassword" : "password", XmlPartWriter.FormatHex((int)legacyHash));
+            writer.WriteAttribute(forWorkbook ? "workbookPassword" : "password", XmlPartWriter.ToHex((int)legacyHash));
         }
     }
     internal void Unprotect() {
@@ -172,7 +172,7 @@ internal class ProtectionPassword {
     /// Tries the standard legacy hash first. The code-page variant is accepted only when it equals
     /// a stored nonzero hash.
     /// </summary>
-    internal ushort ComputeLegacyHash(PasswordText value, string plainText = null) {
+    internal ushort ComputeLegacyHash(PasswordKey value, string plainText = null) {
         ushort hash = (ushort)LegacyPasswordHash.Compute(value, false);
         if (hash != legacyHash && legacyHash != 0) {
             ushort alternateHash = (ushort)CodePagePasswordHash.Compute(plainText);
@@ -182,15 +182,55 @@ internal class ProtectionPassword {
         }
         return hash;
     }
-    internal byte[] ComputeHash(PasswordText value) {
+    internal byte[] ComputeHash(PasswordKey value) {
         // The first hash made without a salt fixes a 16-byte random salt, SHA-512 and 100000
         // spins. These stay in the fields, so later hashes reuse them and stay comparable.
         if (saltValue == null) {
-            CompilerState compilerState = workbook.calcEngine.GetCompilerState();
+            CalcEngine.CompilerState compilerState = workbook.calcEngine.GetFrame();
             saltValue = compilerState.state.random.NextBytes(16, true);
             algorithmName = "SHA-512";
             spinCount = 100000u;
         }
         return PasswordHasher.Hash(value, algorithmName, saltValue, spinCount);
+    }
+}
+/// <summary>
+/// The legacy 16-bit sheet-protection hash of a password's single-byte characters (the XOR
+/// verifier).
+/// </summary>
+internal static class LegacyPasswordHash {
+    internal static int Compute(PasswordKey value, bool verifier) {
+        int hash = 0;
+        value.GetSingleByteKeyData(bytes => hash = XorPassword.GetVerifier(bytes, verifier));
+        return hash;
+    }
+}
+/// <summary>
+/// The legacy hash of the plain text's bytes in the system's ANSI code page, for hashes written
+/// from non-Latin passwords.
+/// </summary>
+internal static class CodePagePasswordHash {
+    internal static int Compute(string plainText) {
+        System.Text.Encoding encoding;
+        try {
+            encoding = System.Text.Encoding.GetEncoding(System.Globalization.CultureInfo.CurrentCulture.TextInfo.ANSICodePage);
+        } catch {
+            encoding = System.Text.Encoding.ASCII;
+        }
+        return XorPassword.GetVerifier(encoding.GetBytes(plainText), false);
+    }
+}
+/// <summary>
+/// The salted sheet-protection hash: H(salt + password), then rehashed spinCount times with the
+/// round number after the hash.
+/// </summary>
+internal static class PasswordHasher {
+    internal static byte[] Hash(PasswordKey value, string algorithmName, byte[] saltValue, uint spinCount) {
+        byte[] hash = null;
+        using (HashDigest digest = HashDigest.Create(algorithmName)) {
+            value.GetKeyData(bytes => hash = digest.ComputeHash(ArrayUtil.Concat(saltValue, bytes)));
+            digest.Iterate(spinCount, hash, false);
+        }
+        return hash;
     }
 }

@@ -137,9 +137,9 @@ internal class ShapeGeometry : System.IDisposable
 				// Secondary points win over the primary points when both are present.
 				if (this.secondaryPoints != null)
 				{
-					return 셸.븹(this.secondaryPoints);
+					return Data.GetBounds(this.secondaryPoints);
 				}
-				return 셸.븹(this.points);
+				return Data.GetBounds(this.points);
 			case GeometryKind.Rectangle:
 				if (this.atOrigin)
 				{
@@ -154,6 +154,21 @@ internal class ShapeGeometry : System.IDisposable
 				}
 				return this.path.GetSize();
 			}
+		}
+		/// <summary>
+		/// The smallest rectangle holding every point.
+		/// </summary>
+		private static 횮 GetBounds(팥[] points)
+		{
+			int left = int.MaxValue, top = int.MaxValue, right = int.MinValue, bottom = int.MinValue;
+			foreach (팥 point in points)
+			{
+				left = Math.Min(left, point.삾());
+				top = Math.Min(top, point.쀉());
+				right = Math.Max(right, point.삾());
+				bottom = Math.Max(bottom, point.쀉());
+			}
+			return new 횮(left, top, right - left, bottom - top);
 		}
 		internal void Release()
 		{

@@ -35,7 +35,7 @@ internal partial class ShapeFactory
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
-                    shape.숨();
+                    shape.PrepareForSave();
                 }
             }
 
@@ -439,7 +439,7 @@ internal partial class ShapeFactory
             internal void 식()
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
-                    shape.줺();
+                    shape.Attach();
             }
 
             internal void Refresh()
@@ -923,7 +923,7 @@ internal partial class ShapeFactory
                         for (; col <= lastColDest; col += colStep)
                         {
                             ShapeImpl newParentShape = copyShape.Clone(shapes.GetWorkbook(), shapes, sheetShape);
-                            newParentShape.숨(false);
+                            newParentShape.SetVisible(false);
 
                             Comment newNote = newParentShape.Note;
                             newNote.Row = newNote.Row + noteDeltaRow;
@@ -940,7 +940,7 @@ internal partial class ShapeFactory
                                 width = copyShape._clientAnchor.Width();
                                 height = copyShape._clientAnchor.Height();
                             }
-                            newParentShape._clientAnchor.쀉(left, top, width, height);
+                            newParentShape._clientAnchor.SetBoundsAndGrow(left, top, width, height);
 
                             sheetShapes.Add(newParentShape);
                             newParentShape.NotifyChanged(ShapeChange.Added);
@@ -1555,7 +1555,7 @@ internal partial class ShapeFactory
                 {
                     this.CheckRead();
                     坪 palette = shape.Workbook;
-                    return shape._properties.GetColor(palette, (global::ShapeProperty.PropertyId)263).비(palette);
+                    return shape._properties.GetColor(palette, (global::ShapeProperty.PropertyId)263).GetColor(palette);
                 }
                 set
                 {

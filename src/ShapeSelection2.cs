@@ -169,8 +169,8 @@ internal class ShapeSelection2 {
         return IsSingle() && First() == shape;
     }
 
-    internal bool IsMatchedBy(톶 matcher) {
-        return matcher.숨(shapes);
+    internal bool IsMatchedBy(IShapeSelectionHandler matcher) {
+        return matcher.Select(shapes);
     }
 
     internal bool Select(IShape shape, bool resetGroupState) {
@@ -189,4 +189,11 @@ internal class ShapeSelection2 {
             Chart().풊().삾();
         }
     }
+}
+
+/// <summary>
+/// Answers for a list of selected shapes (declared in the Out SpreadsheetGear/SpreadsheetGear.cs).
+/// </summary>
+internal interface IShapeSelectionHandler {
+    bool Select(List<IShape> shapes);
 }

@@ -351,7 +351,7 @@ internal class Validation
 		// reference identity is compared, not type.
 		if (sheet == null || (object)sheet.Factory != (object)꼖.GetFactory())
 		{
-			ThrowUnsupported<SpreadsheetGear.ISheet, 戅>(sheet, name);
+			ThrowUnsupported<SpreadsheetGear.ISheet, SpreadsheetGear.ISheet>(sheet, name);
 		}
 	}
 
@@ -524,7 +524,7 @@ internal class Validation
 
 	internal static bool IsValidCode(int code)
 	{
-		return 駠.뽔(code);
+		return SpreadsheetGear.ColorIndexConverter.IsPaletteOrAutomatic(code);
 	}
 
 	internal static bool IsValidCell(int row, int column)

@@ -58,13 +58,13 @@ internal sealed partial class CalcEngine : 鲴
           int first = links[link].Start;
           int count = links[link].End - first + 1;
           matchIndex = links[link].픿();
-          this.뽔(links[link].Owner, first);
+          this.ResetPosition(links[link].Owner, first);
           壔.Formula2 formula = links[link].퉫();
           // Only the combined flag value means the whole range was evaluated. Any other result
           // means evaluation was diverted to another chain or deferred. When the formula requires
           // it, the sheet chain is checked first, using a non-short-circuit &, so the formula is
           // always evaluated.
-          if ((formula.왦() ? CheckChain(this.ㇱ().Shadowed) & formula.枭(ref this, count, mode, false) : formula.枭(ref this, count, mode, false)) == (壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾))
+          if ((formula.왦() ? CheckChain(this.ActiveReferences.Shadowed) & formula.枭(ref this, count, mode, false) : formula.枭(ref this, count, mode, false)) == (壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾))
           {
             links[link].SetState(玲.셳);
             links[link].SetLevel(links[link].GetLevel() + 1);
@@ -74,7 +74,7 @@ internal sealed partial class CalcEngine : 鲴
               // The depth is kept below 255 before it is recorded in the root.
               if (trackDepth && depth < 255)
               {
-                root.뽔(depth, link, pendingIndex);
+                root.InsertInSlot(depth, link, pendingIndex);
                 if (isVolatileResult || !RuntimeConfig.ParallelEnabled)
                   links[link].얱();
               }
@@ -82,7 +82,7 @@ internal sealed partial class CalcEngine : 鲴
             }
             else if (trackDepth && depth + 1 < 255)
             {
-              root.쀉(depth + 1, link);
+              root.AddToSlot(depth + 1, link);
               if (isVolatileResult || !RuntimeConfig.ParallelEnabled)
                 links[link].얱();
             }
@@ -100,29 +100,29 @@ internal sealed partial class CalcEngine : 鲴
           depth = -1;
           if (activeChain != null)
           {
-            activeChain.쓼();
+            activeChain.MarkDirty();
             links[link].SetLevel(0);
-            this.㘯().뽔(link);
+            this.㘯().Remove(link);
             lock (activeChain)
             {
               if (pendingIndex != 0)
               {
-                activeChain.쀉(link, pendingIndex, true, true);
+                activeChain.InsertAfter(link, pendingIndex, true, true);
                 pendingIndex = 0;
               }
               else
               {
-                activeChain.뽔(link, false);
+                activeChain.Append(link, false);
               }
             }
             if (!cursor.IsRoot())
-              this.㘯().뽔(activeChain, true);
+              this.㘯().MergeUpTo(activeChain, true);
             activeChain = null;
             hasDeferred = false;
             // Resumes after the matched link, or from the first link of the root when there is no
             // match. Any following links that are still in the deferred state are reset so that
             // they run again.
-            link = matchIndex != 0 ? links[matchIndex].헴() : root.Ớ();
+            link = matchIndex != 0 ? links[matchIndex].헴() : root.GetHead();
             if (link == 0)
               return this.HasExternalLinks();
             int pending = link;
@@ -140,7 +140,7 @@ internal sealed partial class CalcEngine : 鲴
           {
             hasDeferred = false;
             links[link].SetLevel(links[link].GetLevel() + 1);
-            link = matchIndex != 0 ? links[matchIndex].헴() : root.Ớ();
+            link = matchIndex != 0 ? links[matchIndex].헴() : root.GetHead();
             int pending = link;
             while (links[pending].GetState() == 玲.삾)
             {
@@ -167,16 +167,16 @@ internal sealed partial class CalcEngine : 鲴
     internal bool EvaluateFirstPending(int link)
     {
       CellColumn.ChainLink[] links = this.Chains;
-      this.식(links[link].폕());
+      this.SetUnit(links[link].폕());
       do
       {
-        int row = links[link].쑇();
+        int row = links[link].GetNextCursor();
         if (row <= links[link].End)
         {
-          this.뽔(links[link].Owner, row);
+          this.ResetPosition(links[link].Owner, row);
           SnapshotCell = ChainHead;
           SnapshotCell.셳(link);
-          return this.식();
+          return this.ContinueChain();
         }
         link = links[link].헴();
       } while (link != 0);
@@ -189,11 +189,11 @@ internal sealed partial class CalcEngine : 鲴
     /// </summary>
     internal bool CalculateTree(CalcChain tree)
     {
-      this.식(tree);
-      int first = tree.Ớ();
+      this.SetUnit(tree);
+      int first = tree.GetHead();
       if (first != 0)
       {
-        tree.찎();
+        tree.ClearBitFive();
         if (CalculateChain(first))
           return true;
       }
@@ -201,11 +201,11 @@ internal sealed partial class CalcEngine : 鲴
       {
         for (int i = 0; i < tree.slots.Length; i++)
         {
-          int count = tree.slots[i].셳();
-          CalcChain.Slot[] entries = tree.slots[i].삾();
+          int count = tree.slots[i].GetCount();
+          CalcChain.Slot[] entries = tree.slots[i].GetItems();
           if (count == 0)
             break;
-          tree.찎();
+          tree.ClearBitFive();
           for (int j = 1; j < count; j++)
           {
             if (CalculateLinks(tree, entries[j].first))
@@ -247,7 +247,7 @@ internal sealed partial class CalcEngine : 鲴
       ParallelChunkRunner runner = null;
       CellColumn.ChainLink[] links = this.Chains;
       ref CellColumn.ChainLink current = ref links[link];
-      this.식(current.폕());
+      this.SetUnit(current.폕());
       while (true)
       {
         if (this.HasExternalLinks())
@@ -260,10 +260,10 @@ internal sealed partial class CalcEngine : 鲴
           bool evaluate = true;
           if (RuntimeConfig.ParallelEnabled)
           {
-            if (current.쓼())
+            if (current.IsLive())
             {
-              this.뽔(current.Owner, row);
-              this.뽔(link, ref row, ref count);
+              this.ResetPosition(current.Owner, row);
+              this.CalibrateBatch(link, ref row, ref count);
               evaluate = count != 0;
             }
             if (evaluate)
@@ -294,14 +294,14 @@ internal sealed partial class CalcEngine : 鲴
           }
           if (evaluate)
           {
-            this.뽔(current.Owner, row);
+            this.ResetPosition(current.Owner, row);
             if (current.퉫().뽔(ref this, count))
               return true;
           }
         }
         else if (count == 1)
         {
-          this.뽔(current.Owner, row);
+          this.ResetPosition(current.Owner, row);
           current.퉫().矰(ref this);
         }
         current.ResetCursor();
@@ -315,7 +315,7 @@ internal sealed partial class CalcEngine : 鲴
     private bool EvaluateRemaining(CellColumn.Navigator node)
     {
       if (node.HasPrevious())
-        this.㯗 = true;
+        this.evaluateAll = true;
       while (true)
       {
         if (!node.큌())
@@ -323,7 +323,7 @@ internal sealed partial class CalcEngine : 鲴
           SnapshotCell.헴();
           return false;
         }
-        if (!(node.IsEnd() | this.㯗))
+        if (!(node.IsEnd() | this.evaluateAll))
           return false;
         SnapshotCell = node.Next();
         this.SetNavigator(in node);
@@ -368,11 +368,11 @@ internal sealed partial class CalcEngine : 鲴
         if (kind == default)
         {
           if (Math.Abs(before) >= TodaySerial())
-            node.얱().종();
+            node.얱().SetBitSeven();
         }
         else if (kind == Worksheet.CellAlignmentKind.Number && Math.Abs(node.GetNumber() - before) >= TodaySerial())
         {
-          node.얱().종();
+          node.얱().SetBitSeven();
         }
         node = SnapshotCell;
         if (node.흞())
@@ -389,7 +389,7 @@ internal sealed partial class CalcEngine : 鲴
     /// </summary>
     internal void SetActiveChain(CalcChain chain, int index)
     {
-      CalcChain resolved = chain.뽔(activeChain == null ? this.㘯() : activeChain, ChainHead.톶());
+      CalcChain resolved = chain.FindCommon(activeChain == null ? this.㘯() : activeChain, ChainHead.톶());
       if (ReferenceEquals(activeChain, resolved))
       {
         pendingIndex = 0;
@@ -406,9 +406,9 @@ internal sealed partial class CalcEngine : 鲴
     /// </summary>
     internal 壔.Formula2.qw CheckChain(CalcChain chain)
     {
-      if (chain.퉫() < this.㘯().퉫())
+      if (chain.GetKind() < this.㘯().GetKind())
       {
-        if (chain.톶() > this.㘯().톶())
+        if (chain.GetKindClass() > this.㘯().GetKindClass())
         {
           SetActiveChain(chain, 0);
           return 壔.Formula2.qw.뽔;
@@ -429,11 +429,11 @@ internal sealed partial class CalcEngine : 鲴
     /// </summary>
     internal bool CalculateCircular(CalcChain chain)
     {
-      CellColumn.Navigator node = chain.ᵰ();
+      CellColumn.Navigator node = chain.GetFirstCursor();
       if (!node.흞())
       {
-        chain.왦();
-        CalcChain.뽔(this.Chains, chain.Ớ());
+        chain.SetBitFive();
+        CalcChain.MarkList(this.Chains, chain.GetHead());
         while (!node.흞())
         {
           node.쑇();
@@ -443,18 +443,18 @@ internal sealed partial class CalcEngine : 鲴
         CellColumn.Navigator remaining;
         do
         {
-          this.㯗 = iterationsLeft == 1 || chain.HasBitFive();
-          chain.찎();
-          if (EvaluateIteration(chain.ᵰ()))
+          this.evaluateAll = iterationsLeft == 1 || chain.HasBitFive();
+          chain.ClearBitFive();
+          if (EvaluateIteration(chain.GetFirstCursor()))
             return true;
           if (!chain.HasBitSeven())
             break;
-          chain.쳃();
+          chain.ClearFlag8();
           if (--iterationsLeft == 0)
             break;
           if (chain.HasBitFive())
           {
-            CellColumn.Navigator scan = chain.ᵰ();
+            CellColumn.Navigator scan = chain.GetFirstCursor();
             while (!scan.흞())
             {
               if (!scan.IsEnd())
@@ -462,27 +462,27 @@ internal sealed partial class CalcEngine : 鲴
                 CellColumn.Navigator next = scan.Next();
                 if (next.흞())
                   break;
-                chain.쀉(scan);
+                chain.RelinkItem(scan);
                 while (!next.삾(in scan))
                 {
                   CellColumn.Navigator previous = next;
                   next = previous.Next();
                   if (!previous.IsEnd())
-                    chain.쀉(previous);
+                    chain.RelinkItem(previous);
                 }
                 break;
               }
               scan.MoveNext();
             }
-            chain.쭙();
+            chain.ClearFlag64();
           }
-          chain.찎();
-          chain.뽔(false);
+          chain.ClearBitFive();
+          chain.InvalidateAll(false);
           Owner.쀉();
-          remaining = chain.ᵰ();
+          remaining = chain.GetFirstCursor();
         } while (!remaining.흞());
       }
-      chain.줺();
+      chain.ClearDirty();
       return false;
     }
 
@@ -500,7 +500,7 @@ internal sealed partial class CalcEngine : 鲴
 
     private void AttachChain(CalcChain chain)
     {
-      this.㘯().뽔(chain, false);
+      this.㘯().MergeUpTo(chain, false);
       CellColumn.Navigator start;
       if (!ReferenceEquals(chain, CurrentCell.얱()))
       {
@@ -508,8 +508,8 @@ internal sealed partial class CalcEngine : 鲴
         if (!CurrentCell.Ớ())
         {
           SnapshotCell.쀉(in CurrentCell);
-          chain.삾(CurrentCell);
-          chain.왦();
+          chain.TakeItem(CurrentCell);
+          chain.SetBitFive();
         }
       }
       else
@@ -524,15 +524,15 @@ internal sealed partial class CalcEngine : 鲴
         ref Worksheet.ArrayGuard guard = ref position.폕()[position.퉫()];
         SnapshotCell.쀉(in position);
         CalcChain owner = guard.숨(Engine);
-        if (chain.퉫() < owner.퉫())
+        if (chain.GetKind() < owner.GetKind())
           break;
-        chain.삾(in start, in position);
+        chain.MoveItem(in start, in position);
         if (next < 0)
           break;
         position = ref operandStack[next--].Head;
       } while (!position.흞());
       cursor = chain;
-      chain.왦();
+      chain.SetBitFive();
     }
 
     private void SplitChains(鵩 level)
@@ -544,19 +544,19 @@ internal sealed partial class CalcEngine : 鲴
       do
       {
         SnapshotCell.쀉(in position);
-        CalcChain split = owner.폕().뽔(level);
-        owner.뽔(split, false);
+        CalcChain split = owner.GetOwner()[level];
+        owner.MergeUpTo(split, false);
         if (start.흞() || !ReferenceEquals(start.얱(), split))
-          start = split.ᵰ();
-        split.쀉(in start, in position);
-        split.왦();
+          start = split.GetFirstCursor();
+        split.TransferItem(in start, in position);
+        split.SetBitFive();
         if (next < 0)
           break;
         position = ref operandStack[next--].Head;
         if (position.흞())
           break;
         owner = position.폕()[position.퉫()].숨(Engine);
-      } while ((int)owner.톶() < (int)level);
+      } while ((int)owner.GetKindClass() < (int)level);
       cursor = ChainHead.얱();
     }
 
@@ -564,10 +564,10 @@ internal sealed partial class CalcEngine : 鲴
     {
       PrepareCurrent();
       int count = NodeCount();
-      this.뽔((壔.Formula2)壔.書.삾);
+      this.PushToken((壔.Formula2)壔.書.삾);
       CurrentCell.삾().溿(ref this);
       if (CurrentCell.얱().HasBitEight())
-        CurrentCell.얱().종();
+        CurrentCell.얱().SetBitSeven();
       if (count == 0)
         UnwindAll();
     }
@@ -575,7 +575,7 @@ internal sealed partial class CalcEngine : 鲴
     private CalcChain ResolveChain(CalcChain chain)
     {
       CalcChain owner = this.㘯();
-      chain = chain.뽔(owner, ChainHead.톶());
+      chain = chain.FindCommon(owner, ChainHead.톶());
       int next = iterationCount - 1;
       while (next >= 0)
       {
@@ -586,7 +586,7 @@ internal sealed partial class CalcEngine : 鲴
         if (!ReferenceEquals(owner, candidate))
         {
           owner = candidate;
-          chain = chain.뽔(owner, ChainHead.톶());
+          chain = chain.FindCommon(owner, ChainHead.톶());
         }
       }
       return chain;
@@ -615,8 +615,8 @@ internal sealed partial class CalcEngine : 鲴
     private void PrepareCurrent()
     {
       CurrentCell.Collapse();
-      this.큌();
-      this.ᵰ();
+      this.PushState();
+      this.ResetStatus();
       this.SetNavigator(in CurrentCell);
       CurrentCell.쭙();
     }
@@ -686,7 +686,7 @@ internal sealed partial class CalcEngine : 鲴
 
       int IArguments.CurrentColumn
       {
-        get { return compiler.state.㤃(); }
+        get { return compiler.state.CurrentColumn(); }
       }
 
       /// <summary>
@@ -716,7 +716,7 @@ internal sealed partial class CalcEngine : 鲴
 
       int IArguments.CurrentRow
       {
-        get { return compiler.state.㕺(); }
+        get { return compiler.state.CurrentRow(); }
       }
 
       string IArguments.CurrentFunctionName
@@ -726,12 +726,12 @@ internal sealed partial class CalcEngine : 鲴
 
       IWorksheet IArguments.CurrentWorksheet
       {
-        get { return compiler.state.ㇱ(); }
+        get { return compiler.state.ActiveReferences; }
       }
 
       void IArguments.ClearError()
       {
-        compiler.state.ᵰ();
+        compiler.state.ResetStatus();
       }
 
       void IArguments.GetArrayDimensions(int index, out int rowCount, out int columnCount)
@@ -773,10 +773,10 @@ internal sealed partial class CalcEngine : 鲴
           value.뽔(ref rows, ref columns);
           if (row >= 0 && row < rows && column >= 0 && column < columns)
           {
-            compiler.state.컢();
+            compiler.state.PushSlot();
             壔.凇 result = compiler.state.ActiveSegment;
             value.쀉(ref compiler.state, row, column, (壔.匬)result);
-            compiler.state.풊();
+            compiler.state.PopSlot();
             return result;
           }
         }
@@ -911,16 +911,16 @@ internal sealed partial class CalcEngine : 鲴
               int lastExponent = global::MathUtil.GetBinaryExponent(ref last);
               if (global::MathUtil.GetBinaryExponent(ref sum) - lastExponent >= -49 || last == 0d || last == -sum)
               {
-                evaluationContext.식(sum);
+                evaluationContext.WriteNumber(sum);
                 return;
               }
             }
-            evaluationContext.쟐();
+            evaluationContext.WriteNumber(0d);
             return;
           }
           evaluationContext.lastError = ValueError.Num;
         }
-        evaluationContext.쪤();
+        evaluationContext.WriteError();
       }
     }
 
@@ -944,7 +944,7 @@ internal sealed partial class CalcEngine : 鲴
         // chunk is cut short at End.
         int row = startRow + i * chunkSize;
         int count = Math.Min(links[linkIndex].End - row + 1, chunkSize);
-        threadName.state.쀉(links[linkIndex].Owner, row);
+        threadName.state.Reset(links[linkIndex].Owner, row);
         if (threadName.state.ChainHead.삾().뽔(ref threadName.state, count))
           state.Break();
         return threadName;

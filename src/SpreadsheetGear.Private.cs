@@ -73,11 +73,11 @@ internal class 鸣
 
   internal void 뽔(SortKey2 A_0)
   {
-    if (!this.IsValidPoint(A_0.뺜()))
+    if (!this.IsValidPoint(A_0.GetPrimaryKind()))
       return;
-    double a = A_0.빻();
+    double a = A_0.GetPrimaryB();
     int b = this.쀉(a);
-    A_0.빏((double) b);
+    A_0.SetPrimaryA((double) b);
   }
 
   internal int 쀉(double A_0) => this.CountUnits(this.minimum, A_0);
@@ -122,7 +122,7 @@ internal class 鸣
     while (value <= this.maximum)
     {
       壔.匬 tick = new 壔.匬(false);
-      tick.비(value);
+      tick.SetValue(value);
       A_0.식(tick);
       double next = this.뽔();
       if (!(next > value))
@@ -234,7 +234,7 @@ internal class 鸣
     this.axis = A_0;
     this.categoryData = A_1.뽌();
     this.pointCount = A_2;
-    this.date1904 = this.axis.GetChart().뼶().Date1904;
+    this.date1904 = this.axis.GetChart().턁().Date1904;
     double minValue = this.식().빻();
     double maxValue = this.식().빥();
     if (this.pointCount < this.숨())
@@ -360,7 +360,7 @@ internal class 默 : ChartFormat.IFormatSource
   {
     if ((A_0 & 痖.쀉) == 0 || this.쎒() != 蠸.쀉)
       return;
-    this.쑇().쀒();
+    this.쑇().ᾏ();
   }
 
   void ChartFormat.IFormatSource.GetFillColorDefaults(out SpreadsheetGear.Color A_0, out 酩 A_1)
@@ -387,7 +387,7 @@ internal class 默 : ChartFormat.IFormatSource
         A_1 = 酩.뽔;
         break;
       case 蠸.쀉:
-        A_1 = !this.쑇().쀳().븹() ? 酩.뽔 : 酩.쀉;
+        A_1 = !this.쑇().GetTypeState().뽔() ? 酩.뽔 : 酩.쀉;
         break;
       default:
         A_1 = 酩.쀉;
@@ -588,7 +588,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   int DataLabelFormat.IDataLabelOptions.DefaultRotation { get => 0; }
 
-  FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.윛().뿼();
+  FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.윛().ḥ();
 
   string DataLabelFormat.IDataLabelOptions.GetAutoText() => (string) null;
 
@@ -600,7 +600,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   void DataLabelFormat.IDataLabelOptions.OnTextChanged()
   {
-    this.윛().뻩();
+    this.윛().찎();
     this.NotifyChanged(sg_왍.풀, 着.쀉 | 着.숨);
   }
 
@@ -790,42 +790,42 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
   /// </summary>
   internal void 쀉(BiffRecordStream A_0)
   {
-    this.GetLayout().빏(A_0);
+    this.GetLayout().ReadInnerAutoXLS(A_0);
     this.position = (SpreadsheetGear.Charts.LegendPosition) ((BiffStreamBase) A_0).ReadByte();
     ((BiffStreamBase) A_0).ReadByte();
     LegendFlags flags = (LegendFlags) ((BiffStreamBase) A_0).ReadUInt16();
     this.isVertical = (flags & LegendFlags.Vertical) != 0;
     this.extraFlag = (flags & LegendFlags.WasDataTable) != 0;
-    this.GetLayout().비((flags & (LegendFlags.AutoPosition | LegendFlags.AutoPositionX | LegendFlags.AutoPositionY)) != 0);
+    this.GetLayout().IsSpecialXY = (flags & (LegendFlags.AutoPosition | LegendFlags.AutoPositionX | LegendFlags.AutoPositionY)) != 0;
   }
 
   internal void 뽔(BiffRecordStream A_0)
   {
     A_0.BeginRecord(BiffRecordStream.RecordType.Legend);
-    this.GetLayout().빥(A_0, this.extraFlag);
+    this.GetLayout().WriteInnerValuesXLS(A_0, this.extraFlag);
     A_0.WriteByte((int) this.position);
     A_0.WriteByte(1);
     LegendFlags flags = LegendFlags.Reserved;
     // The vertical bit is written only while the layout also reports its automatic state.
-    if (this.isVertical && this.GetLayout().뽗())
+    if (this.isVertical && this.GetLayout().IsSpecialWH)
       flags |= LegendFlags.Vertical;
     if (this.extraFlag)
       flags |= LegendFlags.WasDataTable;
-    if (this.GetLayout().뽢())
+    if (this.GetLayout().IsSpecialXY)
       flags |= LegendFlags.AutoPosition | LegendFlags.AutoPositionX | LegendFlags.AutoPositionY;
     ((BiffStreamBase) A_0).WriteUInt16((int) flags);
     A_0.EndRecord();
     A_0.WriteBegin();
-    this.GetLayout().빚(A_0, this.extraFlag);
+    this.GetLayout().WriteXLS(A_0, this.extraFlag);
     this.text.WriteBiff(A_0);
-    this.area.뽔(this.GetLayout().뽗());
+    this.area.뽔(this.GetLayout().IsSpecialWH);
     this.area.뽔(A_0);
     A_0.WriteEnd();
   }
 
-  internal void 뽔() => this.윛().뻓();
+  internal void 뽔() => this.윛().쪤();
 
-  private void NotifyChanged(跛 A_0, 着 A_1) => this.윛().븹(A_0, A_1);
+  private void NotifyChanged(跛 A_0, 着 A_1) => this.윛().뽔(A_0, A_1);
 
   /// <summary>
   /// Left, Right and Corner stack entries vertically; Top and Bottom lay them out horizontally.
@@ -846,7 +846,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
         this.isVertical = false;
         break;
     }
-    this.GetLayout().빏(true);
+    this.GetLayout().IsSpecialCustom = true;
   }
 
   internal ChartLegend(沥 A_0, 蠸 A_1)
@@ -866,7 +866,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
     int DataLabelFormat.IDataLabelOptions.DefaultRotation { get => 0; }
 
-    FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.chart.뽭().text.TextRunFormat;
+    FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.chart.픿().text.TextRunFormat;
 
     string DataLabelFormat.IDataLabelOptions.GetAutoText() => (string) null;
 
@@ -935,7 +935,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
       if (source != null)
         this.EnsureText(false).CopyFrom(source, A_1);
       else
-        this.ReleaseText(this.chart.뼠());
+        this.ReleaseText(this.chart.쾗());
       this.marked = A_0.marked;
     }
 

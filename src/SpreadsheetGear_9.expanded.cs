@@ -40,7 +40,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           // the fallback on the next step applies.
           this.sheet.ckb.formulaBuffer.윛(0);
           if (formula2Result != null)
-            this.sheet.ckb.calcEngine.뽔(ref this.sheet.ckb.calcEngine.쭙().state, this.sheet, row, column, formula2Result, this.sheet.ckb.㓅(), ref this.sheet.ckb.formulaBuffer);
+            this.sheet.ckb.calcEngine.WriteFormula(ref this.sheet.ckb.calcEngine.GetFrame().state, this.sheet, row, column, formula2Result, this.sheet.ckb.GetReferenceStyle(), ref this.sheet.ckb.formulaBuffer);
           // An empty rendered text becomes a pair of double quotes, so the generated formula still
           // has a valid string literal, e.g. =ISERROR(SEARCH("",A1)).
           string str = this.sheet.ckb.formulaBuffer.찎() != 0 ? this.sheet.ckb.formulaBuffer.ToString() : "\"\"";
@@ -191,41 +191,41 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           else if (isFormula && !sheet.ckd.셳())
             style = ReferenceStyle.A1;
           else
-            style = workbook.㓅();
-          壔.Formula2 formula = engine.뽔(context, formulaText, sheet, row, column, 矰.뽔, style, sheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
+            style = workbook.GetReferenceStyle();
+          壔.Formula2 formula = engine.Parse(context, formulaText, sheet, row, column, 矰.뽔, style, sheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
           if (formula == null)
             throw new ArgumentException("Invalid conditional format formula.");
           formula.啋();
-          engine.쾗();
+          engine.EndParse();
           return formula;
         }
         workbook.addressBuffer.숨(formulaText);
         壔.Formula2 result = (壔.Formula2) null;
         TextCursor cursor = new TextCursor(context, workbook.addressBuffer);
-        cursor.쟐();
+        cursor.TrimEnd();
         bool parsed = false;
         // Only these types try numbers, dates and logicals before falling back to a string
         // constant; text rules always keep the text as a string.
         if (type == FormatConditionType.CellValue || type == FormatConditionType.Expression || type == FormatConditionType.ColorScale || type == FormatConditionType.Databar || type == FormatConditionType.IconSets)
         {
           double number = 0.0;
-          if (cursor.뽔(ref number, false, false) != TextCursor.NumberFlags.쟐)
+          if (cursor.ParseNumber(ref number, false, false) != TextCursor.NumberFlags.Invalid)
           {
-            result = engine.셳(engine.뽔(number));
+            result = engine.InternAlways(engine.GetNumberValue(number));
             parsed = true;
           }
           else
           {
             bool logical;
             int position = 0;
-            if (cursor.뽔(ref number, ref position, sheet.ckd.Date1904, -1, false))
+            if (cursor.TryParseDateTime(ref number, ref position, sheet.ckd.Date1904, -1, false))
             {
-              result = engine.셳(engine.뽔(number));
+              result = engine.InternAlways(engine.GetNumberValue(number));
               parsed = true;
             }
-            else if (cursor.뽔(out logical) && cursor.쎒())
+            else if (cursor.TryParseBoolean(out logical) && cursor.AtEnd)
             {
-              result = engine.삾(logical);
+              result = engine.GetBoolValue(logical);
               parsed = true;
             }
           }
@@ -234,7 +234,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         {
           // String constants are limited to 255 characters, matching byte.MaxValue in the message.
           if (sheet.ckb.addressBuffer.찎() <= 255)
-            result = engine.셳(engine.뽔(ref sheet.ckb.addressBuffer, sheet.ckd));
+            result = engine.InternAlways(engine.CreateText(ref sheet.ckb.addressBuffer, sheet.ckd));
           else
             throw new InvalidOperationException(string.Format("Conditional format text limited to {0} characters.", (object) byte.MaxValue));
         }
@@ -379,7 +379,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       internal ConditionalFormat Clone(ConditionRule newOwner, 壔.䶄 adjuster, bool shareFormat)
       {
         ConditionalFormat copy = new ConditionalFormat(newOwner);
-        copy.뽔(this.conditionType);
+        copy.SetConditionType(this.conditionType);
         copy.formatOperator = this.formatOperator;
         copy.containsOperator = this.containsOperator;
         copy.timePeriod = this.timePeriod;
@@ -395,15 +395,15 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           {
             copy.dxfStyle = this.dxfStyle;
             ((SharedItem<潴, 潴.DifferentialFormatCollection>) this.dxfStyle).AddReference();
-            copy.쳃();
+            copy.UpdateFlags();
           }
           else
           {
             copy.dxfStyle = newOwner.뽔().ckd.횩().CreateCopy(this.dxfStyle);
             if (shareFormat)
-              copy.찎();
+              copy.DetachStyle();
             else
-              copy.쳃();
+              copy.UpdateFlags();
           }
         }
         CalcEngine engine = ((戅) newOwner.뽔()).뽔();
@@ -417,16 +417,16 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           壔.Formula2 formula = this.formula1.뽔();
           if (formula != null)
           {
-            copy.formula1.뽔(engine, adjuster.뽔(formula, 0, 0, 0, 0, 矰.쀉, copy.ᵰ(), false));
+            copy.formula1.뽔(engine, adjuster.뽔(formula, 0, 0, 0, 0, 矰.쀉, copy.GetWorksheet(), false));
             // Reset after each adjust call, since the adjuster's engine state is reused for the
             // second formula.
-            adjuster.얱().쾗();
+            adjuster.얱().EndParse();
           }
           formula = this.formula2.뽔();
           if (formula != null)
           {
-            copy.formula2.뽔(engine, adjuster.뽔(formula, 0, 0, 0, 0, 矰.쀉, copy.ᵰ(), false));
-            adjuster.얱().쾗();
+            copy.formula2.뽔(engine, adjuster.뽔(formula, 0, 0, 0, 0, 矰.쀉, copy.GetWorksheet(), false));
+            adjuster.얱().EndParse();
           }
         }
         return copy;
@@ -449,7 +449,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         壔.Formula2 formula2)
         : this(owner)
       {
-        this.뽔(type);
+        this.SetConditionType(type);
         this.formatOperator = conditionOperator;
         this.containsOperator = containsOperator;
         this.timePeriod = timePeriod;
@@ -459,10 +459,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       }
 
       [SpecialName]
-      internal CellRange Range() => this.owner.큌();
+      internal CellRange Range() => this.owner.GetRange();
 
       [SpecialName]
-      internal GridRect Range2() => this.owner.쾗();
+      internal GridRect Range2() => this.owner.GetBounds();
 
       [SpecialName]
       internal TimePeriods TimePeriod() => this.timePeriod;
@@ -484,7 +484,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
               return false;
             break;
           case FormatConditionType.AboveAverageCondition:
-            if (version > 1 && this.AboveAverageSettings().쀉())
+            if (version > 1 && this.AboveAverageSettings().UsesStdDev())
               return false;
             break;
           case FormatConditionType.ColorScale:
@@ -545,7 +545,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       }
 
       [SpecialName]
-      internal bool HasVolatileFormula() => this.formula1.뽔() != null && this.formula1.뽔().퉫() || this.formula2.뽔() != null && this.formula2.뽔().퉫();
+      internal bool HasVolatileFormula() => this.formula1.뽔() != null && this.formula1.뽔().IsVolatile() || this.formula2.뽔() != null && this.formula2.뽔().IsVolatile();
 
       [SpecialName]
       internal FormatConditionOperator FormatOperator() => this.formatOperator;
@@ -616,7 +616,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         int row = context.쀉();
         Worksheet worksheet = this.owner.뽔();
         CalcEngine engine = ((戅) worksheet).뽔();
-        CalcEngine.CompilerState compiler = engine.쭙();
+        CalcEngine.CompilerState compiler = engine.GetFrame();
         bool flag = false;
         switch (this.ConditionType())
         {
@@ -629,9 +629,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           case FormatConditionType.NoErrorsCondition:
             if (this.formula1.뽔() != null)
             {
-              壔.匬 condition = (壔.匬) engine.뽔(worksheet, this.formula1.뽔(), column, row, true);
-              bool passed = condition.뽔(ref compiler.state, false);
-              flag = !condition.츭() & passed;
+              壔.匬 condition = (壔.匬) engine.Evaluate(worksheet, this.formula1.뽔(), column, row, true);
+              bool passed = condition.ToBoolOr(ref compiler.state, false);
+              flag = !condition.IsError() & passed;
             }
             break;
           case FormatConditionType.ColorScale:
@@ -639,11 +639,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           case FormatConditionType.IconSets:
             if (this.formula1.뽔() != null)
             {
-              壔.匬 test = (壔.匬) engine.뽔(worksheet, this.formula1.뽔(), column, row, true);
-              bool met = test.뽔(ref compiler.state, false);
+              壔.匬 test = (壔.匬) engine.Evaluate(worksheet, this.formula1.뽔(), column, row, true);
+              bool met = test.ToBoolOr(ref compiler.state, false);
               // A guard formula that errors or is false stops the check, and the result stays
               // false.
-              if (test.츭() || !met)
+              if (test.IsError() || !met)
                 break;
             }
             flag = this.ruleHandler.AppliesTo2(context);
@@ -656,11 +656,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           // Value-comparison rules: the cell value is read into a scratch slot that must be
           // released at the end.
           default:
-            compiler.state.컢();
+            compiler.state.PushSlot();
             壔.凇 cellValue = compiler.state.㓅();
             ((戅) worksheet).삾(row).뽔(column, (壔.匬) cellValue, false);
             // An error in the cell never matches.
-            if (!((壔.匬) cellValue).츭())
+            if (!((壔.匬) cellValue).IsError())
             {
               bool hasError = false;
               壔.凇 limit = this.EvaluateFormula(this.formula1.뽔(), column, row, ref hasError);
@@ -702,7 +702,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 }
               }
             }
-            compiler.state.풊();
+            compiler.state.PopSlot();
             break;
         }
         return flag;
@@ -716,19 +716,19 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         壔.凇 value;
         Worksheet sheet = this.owner.뽔();
         CalcEngine engine = ((戅) sheet).뽔();
-        CalcEngine.CompilerState compiler = engine.쭙();
+        CalcEngine.CompilerState compiler = engine.GetFrame();
         if (formula != null)
         {
-          value = engine.뽔(sheet, formula, column, row, true);
+          value = engine.Evaluate(sheet, formula, column, row, true);
           if (compiler.state.eoe())
             hasError = true;
         }
         else
         {
-          compiler.state.컢();
+          compiler.state.PushSlot();
           value = compiler.state.㓅();
-          value.쀉();
-          compiler.state.풊();
+          value.SetEmpty();
+          compiler.state.PopSlot();
         }
         return value;
       }
@@ -779,7 +779,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           if (!a1Style)
             workbook.formulaBuffer.삾('=');
           if (formula != null)
-            workbook.calcEngine.뽔(ref workbook.calcEngine.쭙().state, worksheet, row, column, formula, a1Style ? ReferenceStyle.A1 : workbook.㓅(), ref workbook.formulaBuffer);
+            workbook.calcEngine.WriteFormula(ref workbook.calcEngine.GetFrame().state, worksheet, row, column, formula, a1Style ? ReferenceStyle.A1 : workbook.GetReferenceStyle(), ref workbook.formulaBuffer);
           if (workbook.formulaBuffer.찎() != 0)
             return workbook.formulaBuffer;
         }
@@ -792,7 +792,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         {
           壔.Formula2 formula = this.formula2.뽔();
           if (formula != null && formula.턁() == 壔.儍.쀉.쾗)
-            return ((壔.䨀) (object) formula).뽔();
+            return ((壔.TextConstant) (object) formula).뽔();
         }
         return EscapedNameBuffer.SharedScratch;
       }
@@ -815,7 +815,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       /// </summary>
       internal void ApplyFont(ref FontRecord.FontFlags mask, ref FontRecord.FontFlags style, ref UnderlineStyle underline, ref Color color, ref bool hasColor)
       {
-        FontRecord font = this.턁();
+        FontRecord font = this.GetFont();
         if (font == null)
           return;
         if (font.IsBoldSet() && (mask & FontRecord.FontFlags.BoldSet) != 0)
@@ -862,7 +862,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       {
         if (!pending)
           return;
-        NumberFormat value = this.큌();
+        NumberFormat value = this.GetNumberFormat();
         if (value == null)
           return;
         gradient = value;

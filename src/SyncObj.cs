@@ -20,7 +20,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				GridRect rect ;
 				// The separator comes from the workbook's settings, not a fixed comma, so the
 				// count below matches what the parser will split on.
-				char separator =this .GetLocale ().쟐 () ;
+				char separator =this .GetLocale ().ListSeparator () ;
 				int separatorCount = 0 ;
 				int pos = 0 ;
 				// Counts separators up front so the area array can be sized once: "A1,B2,C3" gives

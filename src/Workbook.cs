@@ -22,6 +22,9 @@ internal partial class 坪 : 鲴, IWorkbook
 
 	private string fullName;
 
+	/// <summary>Whether the workbook was made new (Workbooks.Add) rather than read from a file.</summary>
+	private bool newlyCreated = true;
+
 	private readonly bool displayWaitScreen;
 
 	private Worksheet[] sheets = emptySheets;
@@ -153,6 +156,7 @@ internal partial class 坪 : 鲴, IWorkbook
 	internal 坪(꼖 workbookSet, string fileName, bool readMacros, StyleElementReader workbook, StyleElementReader theme, StyleElementReader styles, StyleElementReader sharedStrings, StyleElementReader core, StyleElementReader custom, System.IO.Stream vbaProject, bool isMacroEnabled)
 		: this(workbookSet, fileName, false)
 	{
+		newlyCreated = false;
 		OpenXmlPackage package = workbook.GetPackage();
 		package.폕 = new WorkbookPools(this);
 		if (styles != null)
@@ -978,6 +982,53 @@ internal partial class 坪 : 鲴, IWorkbook
 	}
 
 	/// <summary>
+	/// Called first by every edit of the sheet structure (copy, move, rename, hide, delete a sheet):
+	/// the place where a protected structure refuses it. The workbook holds no structure
+	/// protection (IWorkbook has no ProtectStructure), so no edit is refused.
+	/// </summary>
+	internal void 팠()
+	{
+	}
+
+	/// <summary>
+	/// Opens a copy of cells or sheets out of this workbook (paired with 짯() in a finally): while
+	/// it lasts, the set lets formats and other pooled items remember their translated copies
+	/// (SharedItem.SetShared).
+	/// </summary>
+	internal void 쪤()
+	{
+		workbookSet.SetFlag();
+	}
+
+	/// <summary>Closes the copy that 쪤() opened: the remembered translations are dropped.</summary>
+	internal void 짯()
+	{
+		workbookSet.ProcessPendingItems();
+	}
+
+	/// <summary>
+	/// Called before a sheet of the workbook takes a new name (a rename or a copy); 셳 follows once
+	/// it has it. The workbook finds its sheets by name on each lookup, so it keeps no index to
+	/// update.
+	/// </summary>
+	internal void 삾(Worksheet sheet)
+	{
+	}
+
+	/// <summary>Called once sheet has its new name (see 삾(Worksheet)).</summary>
+	internal void 셳(Worksheet sheet)
+	{
+	}
+
+	/// <summary>
+	/// A sheet was hidden, before 톶(): the windows hold only their active sheet, which 톶() moves,
+	/// and no selection of several sheets, so nothing more is dropped here.
+	/// </summary>
+	internal void 퉫()
+	{
+	}
+
+	/// <summary>
 	/// The workbook is about to change (its sheets copied, deleted or moved): the set's command
 	/// manager, if one is attached, is told.
 	/// </summary>
@@ -1178,6 +1229,11 @@ internal partial class 坪 : 鲴, IWorkbook
 	IFactory IFactoryChild.Factory => 꼖.GetFactory();
 
 	public string FullName => fullName;
+
+	internal bool IsNewlyCreatedInternal()
+	{
+		return newlyCreated;
+	}
 
 	internal SheetCollection Sheets => sheetCollection;
 

@@ -6,7 +6,7 @@ internal class WorkbookPools
   internal PooledList<Fill, Fill.FillCollection> FillList;
   internal PooledList<壔.另, 壔.另.CellReferenceState> CellReferenceList;
   internal PooledList<壔.䭥, 壔.䭥.NameTable2> NameList;
-  internal PooledList<壔.AreaReferencePtg, 壔.AreaReferencePtg.TaxEntry> AreaReferenceList;
+  internal PooledList<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa> AreaReferenceList;
   internal PooledList<FontRecord, FontRecord.FontTable> FontList;
   internal PooledList<CellStyleRecord, CellStyleRecord.CellStyleCollection> CellStyleList;
   internal PooledList<CellFormat, CellFormat.CellFormatCollection> CellFormatList;
@@ -25,7 +25,7 @@ internal class WorkbookPools
     FillList = new PooledList<Fill, Fill.FillCollection>(thrower);
     CellReferenceList = new PooledList<壔.另, 壔.另.CellReferenceState>(thrower);
     NameList = new PooledList<壔.䭥, 壔.䭥.NameTable2>(thrower);
-    AreaReferenceList = new PooledList<壔.AreaReferencePtg, 壔.AreaReferencePtg.TaxEntry>(thrower);
+    AreaReferenceList = new PooledList<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa>(thrower);
     FontList = new PooledList<FontRecord, FontRecord.FontTable>(thrower);
     CellStyleList = new PooledList<CellStyleRecord, CellStyleRecord.CellStyleCollection>(thrower);
     CellFormatList = new PooledList<CellFormat, CellFormat.CellFormatCollection>(thrower);

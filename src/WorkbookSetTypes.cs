@@ -246,4 +246,11 @@ internal class 꿋
 /// </summary>
 internal class KeyDataProvider
 {
+	/// <summary>
+	/// Called before the set hands the provider to the workbook it opened; the provider keeps no
+	/// read position or key state of its own, so nothing is reset.
+	/// </summary>
+	internal void Reset()
+	{
+	}
 }

@@ -1087,7 +1087,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             isRuleValid &= rule.ReadType(element);
                             return;
                         case "dxfId":
-                            rule.dxfStyle = element.GetPackage().폕.윛.뽔(((XmlPartReader)element).ReadInt());
+                            rule.dxfStyle = element.GetPackage().폕.DifferentialFormatList[((XmlPartReader)element).ReadInt()];
                             ((SharedItem<潴, 潴.DifferentialFormatCollection>)rule.dxfStyle).AddReference();
                             rule.쳃();
                             return;

@@ -373,7 +373,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             {
                                 context.addressBuffer.쀉(listText.뽔());
                                 formula.堟(engine);
-                                context.addressBuffer.뽔(locale.쟐(), '\0');
+                                context.addressBuffer.뽔(locale.ListSeparator(), '\0');
                                 formula = engine.셳(engine.뽔(ref sheet.ckb.addressBuffer, sheet.ckd));
                                 formula.啋();
                             }
@@ -403,7 +403,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         // A literal list longer than 255 characters is rejected.
                         if (context.addressBuffer.찎() > 255)
                             throw new System.InvalidOperationException(string.Format("Data Validation lists are limited to {0} characters.", 255));
-                        context.addressBuffer.뽔(locale.쟐(), '\0');
+                        context.addressBuffer.뽔(locale.ListSeparator(), '\0');
                         formula = engine.셳(engine.뽔(ref sheet.ckb.addressBuffer, sheet.ckd));
                     }
                     formula.啋();

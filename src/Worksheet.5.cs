@@ -85,8 +85,8 @@ internal partial class Worksheet
             reader.ThrowCorrupt();
           if (height != 0)
             this.columnHeights.삾(row, height);
-          if (customFormat && styleIndex < reader.GetPackage().폕.얱.Count)
-            this.cellFormats.뽔(row, rowFormat = reader.GetPackage().폕.얱.뽔(styleIndex));
+          if (customFormat && styleIndex < reader.GetPackage().폕.CellFormatList.Count)
+            this.cellFormats.SetValue(row, rowFormat = reader.GetPackage().폕.CellFormatList[styleIndex]);
         }
         if (row < 0 || row > 1048575)
           reader.ThrowCorrupt();
@@ -106,7 +106,7 @@ internal partial class Worksheet
               CellState cellState = CellState.Number;
               FormulaFlags formulaFlags = FormulaFlags.None;
               bool hasRef = false;
-              value.쑇();
+              value.SetEmpty();
               if (xmlReader.MoveToFirstAttribute())
               {
                 do
@@ -117,7 +117,7 @@ internal partial class Worksheet
                       reader.ReadCellReference(ref row, ref column);
                       break;
                     case "t":
-                      cellState = this.readCellType(reader, value);
+                      cellState = readCellType(reader, value);
                       break;
                     case "s":
                       cellStyleIndex = ((XmlPartReader) reader).ReadInt(0, 65534);
@@ -131,7 +131,7 @@ internal partial class Worksheet
               CellFormat defaultFormat = rowFormat;
               if (defaultFormat == null)
                 defaultFormat = this.columnStyles.왦(column);
-              CellFormat cellFormat = reader.GetPackage().폕.얱.뽔(cellStyleIndex);
+              CellFormat cellFormat = reader.GetPackage().폕.CellFormatList[cellStyleIndex];
               if ((object) cellFormat != (object) defaultFormat)
                 this.SetCellFormat(row, column, cellFormat);
               if (!isEmpty)
@@ -235,17 +235,17 @@ internal partial class Worksheet
                         {
                           if (magnitude >= 2.2250738585072014E-308)
                           {
-                            value.쀉(number);
+                            value.SetValue(number);
                           }
                           else
                           {
-                            value.쀉();
+                            value.SetEmpty();
                             cellState = CellState.Zero;
                           }
                         }
                         else
                         {
-                          value.쀉(SpreadsheetGear.ValueError.Num);
+                          value.SetValue(SpreadsheetGear.ValueError.Num);
                           cellState = CellState.Error;
                         }
                         break;
@@ -253,19 +253,19 @@ internal partial class Worksheet
                         sharedStringIndex = xmlReader.ReadContentAsInt();
                         break;
                       case CellState.Boolean:
-                        value.뽔(xmlReader.ReadContentAsBoolean());
+                        value.SetValue(xmlReader.ReadContentAsBoolean());
                         break;
                       case CellState.Error:
                         reader.LoadParser(false);
                         SpreadsheetGear.ValueError error;
                         if (!reader.valueParser.TryParseError(out error))
                           error = SpreadsheetGear.ValueError.NA;
-                        value.쀉(error);
+                        value.SetValue(error);
                         ((XmlPartReader) reader).ReadToEndElement();
                         break;
                       case CellState.String:
                         reader.CopyValue(ref value.dnp);
-                        value.숨();
+                        value.MarkText();
                         ((XmlPartReader) reader).ReadToEndElement();
                         break;
                       default:
@@ -295,18 +295,18 @@ internal partial class Worksheet
                       switch (formulaKind)
                       {
                         case FormulaKind.Normal:
-                          Formula2 formula = base.뽔().뽔(ref formulaText, this, row, column, SpreadsheetGear.ReferenceStyle.A1);
+                          Formula2 formula = base.뽔().ParseFormula(ref formulaText, this, row, column, SpreadsheetGear.ReferenceStyle.A1);
                           if (formula == null)
                             reader.ThrowCorrupt();
                           this.SetFormulaCell(row, column, formula);
-                          base.뽔().쾗();
+                          base.뽔().EndParse();
                           break;
                         case FormulaKind.Shared:
                           if ((formulaFlags & FormulaFlags.SharedIndex) == 0 || sharedIndex < 0)
                             reader.ThrowCorrupt();
                           if (hasRef)
                           {
-                            Formula2 sharedFormula = base.뽔().뽔(ref formulaText, this, row, column, SpreadsheetGear.ReferenceStyle.A1);
+                            Formula2 sharedFormula = base.뽔().ParseFormula(ref formulaText, this, row, column, SpreadsheetGear.ReferenceStyle.A1);
                             if (sharedFormula == null)
                               reader.ThrowCorrupt();
                             if (sharedAsRange)
@@ -325,7 +325,7 @@ internal partial class Worksheet
                               else
                                 sharedFormulas[sharedIndex] = sharedFormula;
                             }
-                            base.뽔().쾗();
+                            base.뽔().EndParse();
                           }
                           else if (!sharedAsRange && (formulaFlags & FormulaFlags.SharedIndex) != 0)
                           {
@@ -338,11 +338,11 @@ internal partial class Worksheet
                         case FormulaKind.Array:
                           if (hasRef)
                           {
-                            Formula2 arrayFormula = base.뽔().뽔(ref formulaText, this, refRange, SpreadsheetGear.ReferenceStyle.A1);
+                            Formula2 arrayFormula = base.뽔().ParseSharedFormula(ref formulaText, this, refRange, SpreadsheetGear.ReferenceStyle.A1);
                             if (arrayFormula == null)
                               reader.ThrowCorrupt();
                             this.SetFormulaRange(arrayFormula, refRange.MinRow, refRange.MinColumn, refRange.MinRow, refRange.MinColumn, refRange.MaxRow, refRange.MaxColumn, true);
-                            base.뽔().쾗();
+                            base.뽔().EndParse();
                           }
                           break;
                         default:
@@ -364,7 +364,7 @@ internal partial class Worksheet
                       Formula2 masterFormula = sharedFormulas[sharedIndex];
                       this.SetFormulaCell(row, column, masterFormula);
                     }
-                    if (!value.컢())
+                    if (!value.IsEmpty())
                       this.뽔(row, column, value);
                   }
                   else
@@ -401,7 +401,7 @@ internal partial class Worksheet
                       }
                     }
                     else
-                      columnCells.뽔(row, value);
+                      columnCells.CopyAt(row, value);
                   }
                 }
               }
@@ -535,7 +535,7 @@ internal partial class Worksheet
       else
       {
         this.ckb.formulaBuffer.쀉(ch);
-        this.쀉(row, column, ref this.ckb.formulaBuffer);
+        this.SetTextCell(row, column, ref this.ckb.formulaBuffer);
       }
     }
   }
@@ -554,20 +554,20 @@ internal partial class Worksheet
     while (firstRow <= lastRow)
     {
       int runEnd;
-      CellFormat current = this.뽔(firstRow, lastRow, column, out runEnd);
+      CellFormat current = this.GetFormatRun(firstRow, lastRow, column, out runEnd);
       if ((object) current.NumberFormat() != (object) format)
       {
-        CellFormat defaultFormat = this.종(firstRow, column);
+        CellFormat defaultFormat = this.GetRowOrColumnFormat(firstRow, column);
         CellFormat newFormat = null;
         if ((object) defaultFormat.NumberFormat() != (object) format)
         {
-          CellFormat builder = this.ckd.헴().숨(current);
-          builder.뽔(format);
+          CellFormat builder = this.ckd.헴().CreateCopy(current);
+          builder.SetNumberFormat(format);
           newFormat = this.ckd.헴().Intern(builder);
           if ((object) newFormat == (object) defaultFormat)
             newFormat = null;
         }
-        this.뽔(firstRow, column, lastRow, newFormat);
+        this.SetCellFormatRange(firstRow, column, lastRow, newFormat);
       }
       firstRow = runEnd + 1;
     }
@@ -577,23 +577,23 @@ internal partial class Worksheet
   {
     if ((object) cellFormat.NumberFormat() != (object) format)
     {
-      CellFormat builder = this.ckd.헴().숨(cellFormat);
-      builder.뽔(format);
+      CellFormat builder = this.ckd.헴().CreateCopy(cellFormat);
+      builder.SetNumberFormat(format);
       cellFormat = this.ckd.헴().Intern(builder);
     }
-    if ((object) cellFormat == (object) this.종(row, column))
+    if ((object) cellFormat == (object) this.GetRowOrColumnFormat(row, column))
       cellFormat = null;
-    this.쀉(row, column, cellFormat);
+    this.SetCellFormat(row, column, cellFormat);
   }
 
   internal void SetQuotePrefix(int row, int column, bool quotePrefix)
   {
     CellFormat cellFormat = this.GetFormat(row, column);
-    if (cellFormat.큌() == quotePrefix)
+    if (cellFormat.QuotePrefix() == quotePrefix)
       return;
-    CellFormat builder = this.ckd.헴().숨(cellFormat);
-    builder.짯(quotePrefix);
-    this.쀉(row, column, this.ckd.헴().Intern(builder));
+    CellFormat builder = this.ckd.헴().CreateCopy(cellFormat);
+    builder.SetQuotePrefix(quotePrefix);
+    this.SetCellFormat(row, column, this.ckd.헴().Intern(builder));
   }
 
   internal bool EnterValue(
@@ -612,11 +612,11 @@ internal partial class Worksheet
     bool setTextFlag = false;
     bool isFormula = false;
     TextCursor cursor = new TextCursor(this.cjn(), text);
-    if (checkCell && this.쀉(row, column))
+    if (checkCell && this.IsCellFlagged(row, column))
       return true;
     try
     {
-      bool quoted = cursor.쑇('\'');
+      bool quoted = cursor.Skip('\'');
       NumberFormat numberFormat = cellFormat.NumberFormat();
       NumberFormat.SectionFlags sectionFlags = numberFormat.GetFlags();
       if (quoted || sectionFlags == NumberFormat.SectionFlags.Text)
@@ -628,7 +628,7 @@ internal partial class Worksheet
       }
       else if (cursor.Remaining > 1 && cursor.Skip('='))
       {
-        Formula2 formula = base.뽔().뽔(ref cursor, this, row, column, referenceStyle);
+        Formula2 formula = base.뽔().ParseFormula(ref cursor, this, row, column, referenceStyle);
         if (formula == null)
           return false;
         this.SetFormulaCell(row, column, formula);
@@ -685,16 +685,16 @@ internal partial class Worksheet
         }
       }
       CellFormat newFormat = null;
-      if (quoted != cellFormat.큌() || setTextFlag && !cellFormat.GetWorkbookSet())
+      if (quoted != cellFormat.QuotePrefix() || setTextFlag && !cellFormat.WrapText())
       {
-        newFormat = this.ckd.헴().숨(cellFormat);
-        newFormat.짯(quoted);
+        newFormat = this.ckd.헴().CreateCopy(cellFormat);
+        newFormat.SetQuotePrefix(quoted);
         if (setTextFlag)
-          newFormat.쀉(true);
+          newFormat.SetWrapText(true);
       }
       if (formatIndex != numberFormat.GetFormatId())
       {
-        NumberFormat parsedFormat = this.ckd.Ớ().식(formatIndex);
+        NumberFormat parsedFormat = this.ckd.Ớ().GetItem(formatIndex);
         NumberFormat.SectionFlags parsedFlags = parsedFormat.GetFlags();
         switch (parsedFlags)
         {
@@ -707,26 +707,26 @@ internal partial class Worksheet
               sectionFlags = parsedFlags;
             break;
         }
-        if (cellFormat.NumberFormat().쟐() && ((ushort) parsedFlags & 507) != ((ushort) sectionFlags & 507) && sectionFlags != NumberFormat.SectionFlags.Custom)
+        if (cellFormat.NumberFormat().IsGeneral() && ((ushort) parsedFlags & 507) != ((ushort) sectionFlags & 507) && sectionFlags != NumberFormat.SectionFlags.Custom)
         {
           if ((ushort) sectionFlags != 0 || !numberFormat.줺())
           {
             if (newFormat == null)
-              newFormat = this.ckd.헴().숨(cellFormat);
-            newFormat.뽔(parsedFormat);
+              newFormat = this.ckd.헴().CreateCopy(cellFormat);
+            newFormat.SetNumberFormat(parsedFormat);
           }
         }
       }
       if (newFormat != null)
       {
-        this.쀉(row, column, this.ckd.헴().Intern(newFormat));
+        this.SetCellFormat(row, column, this.ckd.헴().Intern(newFormat));
         formatChanged = true;
       }
       this.MarkColumnChanged(column, isFormula);
     }
     finally
     {
-      base.뽔().쾗();
+      base.뽔().EndParse();
     }
     return true;
   }
@@ -741,7 +741,7 @@ internal partial class Worksheet
       cursor.Skip('=');
       try
       {
-        Formula2 formula = base.뽔().뽔(ref cursor, this, new GridRect(firstRow, firstColumn, lastRow, lastColumn), this.ckb.GetReferenceStyle());
+        Formula2 formula = base.뽔().ParseSharedFormula(ref cursor, this, new GridRect(firstRow, firstColumn, lastRow, lastColumn), this.ckb.GetReferenceStyle());
         if (formula == null)
           return false;
         base.쀉(firstColumn)[firstColumn].SetFormula(firstRow, formula, true);
@@ -751,7 +751,7 @@ internal partial class Worksheet
       }
       finally
       {
-        base.뽔().쾗();
+        base.뽔().EndParse();
       }
     }
     else
@@ -795,14 +795,14 @@ internal partial class Worksheet
   internal void ResetColumnState(int column)
   {
     if (column < base.짯())
-      base.종()[column].삾(false);
+      base.종()[column].MergeSlots(false);
     ((鲴) this).식();
   }
 
   internal void MarkColumnChanged(int column, bool value)
   {
     if (column < base.짯())
-      base.종()[column].뽔(value);
+      base.종()[column].InvalidateAll(value);
     ((鲴) this).뽔(value);
   }
 
@@ -810,9 +810,9 @@ internal partial class Worksheet
   {
     if (lastColumn >= base.짯())
       lastColumn = base.짯() - 1;
-    骕[] columns = base.종();
+    CalcChain[] columns = base.종();
     for (int index = firstColumn; index <= lastColumn; ++index)
-      columns[index].뽔(value);
+      columns[index].InvalidateAll(value);
     ((鲴) this).뽔(value);
   }
 
@@ -909,7 +909,7 @@ internal partial class Worksheet
   internal void SetValue(int row, int column, object value, out bool formatChanged, CellRange range)
   {
     formatChanged = false;
-    if (this.쀉(row, column))
+    if (this.IsCellFlagged(row, column))
       return;
     if (value is double)
     {
@@ -994,15 +994,15 @@ internal partial class Worksheet
     else if (value is 匬)
     {
       匬 cellValue = (匬) value;
-      switch (cellValue.왦())
+      switch (cellValue.Kind())
       {
-        case 匱.Number:
+        case 匱.쀉:
           base.쀉(row, column, cellValue.dno, true);
           break;
-        case 匱.Text:
-          this.쀉(row, column, ref cellValue.dnp);
+        case 匱.삾:
+          this.SetTextCell(row, column, ref cellValue.dnp);
           break;
-        case 匱.Boolean:
+        case 匱.셳:
           base.뽔(row, column, cellValue.줺());
           break;
         default:
@@ -1057,7 +1057,7 @@ internal partial class Worksheet
           if (!changed)
           {
             changed = true;
-            if (this.IsRowSet(ref flags))
+            if (Worksheet.IsRowSet(ref flags))
             {
               this.RefreshFiltersIfNeeded();
               this.AdjustShapes(start, 0, 1048575, 16383, true, false, false);

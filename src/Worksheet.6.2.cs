@@ -384,17 +384,17 @@ partial class Worksheet
 
         private void NotifyMoved(CellColumn.ChainLink[] links, int newIndex, int oldIndex, bool first, bool second)
         {
-            骕 listener = links[oldIndex].폕();
+            CalcChain listener = links[oldIndex].폕();
             if (listener != null)
             {
                 // The listener is told whether the new block lies entirely before the old one or
                 // not, using separate callbacks.
                 if (links[newIndex].End < links[oldIndex].Start)
                 {
-                    listener.뽔(newIndex, oldIndex, first, second);
+                    listener.InsertBefore(newIndex, oldIndex, first, second);
                     return;
                 }
-                listener.쀉(newIndex, oldIndex, first, second);
+                listener.InsertAfter(newIndex, oldIndex, first, second);
             }
         }
 

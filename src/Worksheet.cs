@@ -805,7 +805,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			RegisterSheet();
 			formatKey.셳(value);
 			NotifySheetRenamed();
-			base.뽔().Primary.쀉(true);
+			base.뽔().Primary.Invalidate(true);
 			뽔((迺)1);
 		}
 	}
@@ -846,7 +846,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			RegisterSheet();
 			formatKey.쀉(ref ckb.addressBuffer);
 			NotifySheetRenamed();
-			base.뽔().Primary.쀉(true);
+			base.뽔().Primary.Invalidate(true);
 			뽔((迺)1);
 		}
 	}
@@ -1381,7 +1381,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			return false;
 		}
 		SetFormulaCell(row, column, formula);
-		base.뽔().쾗();
+		base.뽔().EndParse();
 		return true;
 	}
 	/// <summary>

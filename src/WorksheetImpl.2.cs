@@ -322,16 +322,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
     private void writeProtection(XmlPartWriter writer)
     {
-        // Nothing is written when the protection object reports 윛() and selection is unrestricted
-        // (value 0).
-        if (getProtection().윛() && getEnableSelection() == 0)
+        // Nothing is written when no protection or permission flag is set and selection is
+        // unrestricted (value 0).
+        if (getProtection().IsEmpty() && getEnableSelection() == 0)
         {
             return;
         }
         writer.WriteStartElement("sheetProtection");
-        if (this.autoFilter2 != null && this.autoFilter2.삾())
+        if (this.autoFilter2 != null && this.autoFilter2.IsProtected())
         {
-            this.autoFilter2.뽔(writer, false);
+            this.autoFilter2.WriteAttributes(writer, false);
         }
         // Chart sheets use "content" where worksheets use "sheet", and never write "scenarios".
         bool isChart = this.GetSheetKind() == SpreadsheetGear.SheetType.Chart;
@@ -349,35 +349,35 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         }
         // Each permission attribute is written, as false, only when its getter returns true.
         // Omitted attributes keep the schema default.
-        if (getProtection().쑇())
+        if (getProtection().GetAllowFormattingCells())
         {
             writer.WriteBoolAttribute("formatCells", false);
         }
-        if (getProtection().쎒())
+        if (getProtection().GetAllowFormattingColumns())
         {
             writer.WriteBoolAttribute("formatColumns", false);
         }
-        if (getProtection().식())
+        if (getProtection().GetAllowFormattingRows())
         {
             writer.WriteBoolAttribute("formatRows", false);
         }
-        if (getProtection().숨())
+        if (getProtection().GetAllowInsertingColumns())
         {
             writer.WriteBoolAttribute("insertColumns", false);
         }
-        if (getProtection().삾())
+        if (getProtection().GetAllowInsertingRows())
         {
             writer.WriteBoolAttribute("insertRows", false);
         }
-        if (getProtection().셳())
+        if (getProtection().GetAllowInsertingHyperlinks())
         {
             writer.WriteBoolAttribute("insertHyperlinks", false);
         }
-        if (getProtection().얱())
+        if (getProtection().GetAllowDeletingColumns())
         {
             writer.WriteBoolAttribute("deleteColumns", false);
         }
-        if (getProtection().왦())
+        if (getProtection().GetAllowDeletingRows())
         {
             writer.WriteBoolAttribute("deleteRows", false);
         }
@@ -387,15 +387,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         {
             writer.WriteBoolAttribute("selectLockedCells", true);
         }
-        if (getProtection().쀉())
+        if (getProtection().GetAllowSorting())
         {
             writer.WriteBoolAttribute("sort", false);
         }
-        if (getProtection().쓼())
+        if (getProtection().GetAllowFiltering())
         {
             writer.WriteBoolAttribute("autoFilter", false);
         }
-        if (getProtection().뽔())
+        if (getProtection().GetAllowUsingPivotTables())
         {
             writer.WriteBoolAttribute("pivotTables", false);
         }
@@ -833,7 +833,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
     /// <summary>
     /// This maps the cell type attribute. Single-letter codes are accepted only when the value is
-    /// one character long. "str" and "inlineStr" call target.쎒() before returning.
+    /// one character long. "str" and "inlineStr" make target empty text before returning.
     /// </summary>
     private static CellState readCellType(StyleElementReader reader, 壔.匬 target)
     {
@@ -853,7 +853,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 }
                 if (reader.valueParser.TextEquals("str"))
                 {
-                    target.쎒();
+                    target.SetEmptyText();
                     return CellState.String;
                 }
                 break;
@@ -872,7 +872,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             case 'i':
                 if (reader.valueParser.TextEquals("inlineStr"))
                 {
-                    target.쎒();
+                    target.SetEmptyText();
                     return CellState.InlineString;
                 }
                 break;

@@ -34,16 +34,16 @@ internal partial class 壔
 
             internal void 쐲()
             {
-                switch (dil.ᠯ())
+                switch (dil.CurrentLocalName())
                 {
                     case "name":
                     {
-                        dil.쓹(ref dim.dht);
+                        dil.CopyValue(ref dim.dht);
                         break;
                     }
                     case "ole":
                     {
-                        if (!dil.apy())
+                        if (!dil.ReadBoolean())
                         {
                             break;
                         }
@@ -52,7 +52,7 @@ internal partial class 壔
                     }
                     case "advise":
                     {
-                        if (!dil.apy())
+                        if (!dil.ReadBoolean())
                         {
                             break;
                         }
@@ -61,7 +61,7 @@ internal partial class 壔
                     }
                     case "preferPic":
                     {
-                        if (!dil.apy())
+                        if (!dil.ReadBoolean())
                         {
                             break;
                         }
@@ -70,7 +70,7 @@ internal partial class 壔
                     }
                     default:
                     {
-                        dil.Ↄ();
+                        dil.CheckAttribute();
                         break;
                     }
                 }
@@ -78,12 +78,12 @@ internal partial class 壔
 
             internal void 쓹()
             {
-                if (dil.apn() == "values")
+                if (dil.LocalName() == "values")
                 {
                     dil.app();
                     return;
                 }
-                dil.apv();
+                ((XmlPartReader)dil).SkipIgnorable();
             }
         }
 
@@ -99,21 +99,21 @@ internal partial class 壔
 
             internal void 쐲()
             {
-                switch (din.ᠯ())
+                switch (din.CurrentLocalName())
                 {
                     case "name":
                     {
-                        din.쓹(ref 쓹.dht);
+                        din.CopyValue(ref 쓹.dht);
                         break;
                     }
                     case "icon":
                     {
-                        쓹.dhq = din.apy();
+                        쓹.dhq = din.ReadBoolean();
                         break;
                     }
                     case "advise":
                     {
-                        if (!din.apy())
+                        if (!din.ReadBoolean())
                         {
                             break;
                         }
@@ -122,7 +122,7 @@ internal partial class 壔
                     }
                     case "preferPic":
                     {
-                        if (!din.apy())
+                        if (!din.ReadBoolean())
                         {
                             break;
                         }
@@ -131,7 +131,7 @@ internal partial class 壔
                     }
                     default:
                     {
-                        din.Ↄ();
+                        din.CheckAttribute();
                         break;
                     }
                 }
@@ -154,16 +154,16 @@ internal partial class 壔
 
             internal void 쐲()
             {
-                switch (dio.ᠯ())
+                switch (dio.CurrentLocalName())
                 {
                     case "name":
                     {
-                        dio.쓹(ref 쓹.dht);
+                        dio.CopyValue(ref 쓹.dht);
                         break;
                     }
                     case "sheetId":
                     {
-                        엀 = dio.쓹(0, 쓹.쬱().켔() - 1);
+                        엀 = dio.ReadInt(0, 쓹.쬱().켔() - 1);
                         break;
                     }
                     case "refersTo":
@@ -173,7 +173,7 @@ internal partial class 壔
                     }
                     default:
                     {
-                        dio.Ↄ();
+                        dio.CheckAttribute();
                         break;
                     }
                 }
@@ -377,7 +377,7 @@ internal partial class 壔
                 this.읎().쐲(ref A_0);
                 return;
             }
-            A_0.쐲(SpreadsheetGear.ValueError.Ref);
+            A_0.삾(SpreadsheetGear.ValueError.Ref);
         }
 
         internal void 쓹(ref CalcEngine.CalcContext A_0)
@@ -392,7 +392,7 @@ internal partial class 壔
                 this.읎().쓹(ref A_0);
                 return;
             }
-            A_0.쐲(SpreadsheetGear.ValueError.Ref);
+            A_0.삾(SpreadsheetGear.ValueError.Ref);
         }
 
         /// <summary>
@@ -457,13 +457,13 @@ internal partial class 壔
             {
                 if (this.읎() != this.욇())
                 {
-                    A_0.쐲(SpreadsheetGear.ValueError.Value);
+                    A_0.삾(SpreadsheetGear.ValueError.Value);
                     return;
                 }
                 this.읎().쐲(ref A_0, A_1);
                 return;
             }
-            A_0.쐲(SpreadsheetGear.ValueError.Ref);
+            A_0.삾(SpreadsheetGear.ValueError.Ref);
         }
 
         /// <summary>
@@ -537,7 +537,7 @@ internal partial class 壔
                 this.읎().쐲(ref A_0, A_1);
                 return;
             }
-            A_0.쐲(SpreadsheetGear.ValueError.Ref);
+            A_0.삾(SpreadsheetGear.ValueError.Ref);
             ((壔.匬)A_1).SetError(ref A_0, SpreadsheetGear.ValueError.Ref);
         }
 
@@ -630,7 +630,7 @@ internal partial class 壔
                 this.읎().욇(ref A_0);
                 return;
             }
-            A_0.쐲(SpreadsheetGear.ValueError.Ref);
+            A_0.삾(SpreadsheetGear.ValueError.Ref);
         }
 
         internal bool 쐲(ref CalcEngine.CalcContext A_0, ref EscapedNameBuffer A_1)
@@ -1397,7 +1397,7 @@ internal partial class 壔
             // class (GetCategory), not a failure.
             if (!this.쐲(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
             {
-                return this.쓹(new 壔.崒(壔.Formula2.쐲((壔.儍.쀉)43, A_0.GetCategory())));
+                return this.쓹(new 壔.崒(壔.Formula2.GetBaseHashCode((壔.儍.쀉)43, A_0.GetCategory())));
             }
             // A new reference is built whenever anything changed, including a book or sheet
             // change. Otherwise the original is reused.
@@ -1421,7 +1421,7 @@ internal partial class 壔
             bool flag3 = A_0.죜();
             if (!this.쐲(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
             {
-                return this.쓹(new 壔.NumericLiteralNode(壔.Formula2.쐲((壔.儍.쀉)61, A_0.GetCategory()), nullable));
+                return this.쓹(new 壔.NumericLiteralNode(壔.Formula2.GetBaseHashCode((壔.儍.쀉)61, A_0.GetCategory()), nullable));
             }
             if (this.읎() || nullable != A_0.엀() || num != A_0.쬱() || num2 != A_0.춆() || num1 != A_0.욇() || num3 != A_0.정() || flag != A_0.첿() || flag2 != A_0.칍() || flag1 != A_0.읎() || flag3 != A_0.죜())
             {

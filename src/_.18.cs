@@ -268,7 +268,7 @@ internal class 沥 :
             // Unless the plot-area layout reports the state tested here, the written size comes
             // from the hosting shape when one exists, so the record follows the shape rather than
             // stale stored fields.
-            if (!GetChart().plotArea.셳().흞())
+            if (!GetChart().plotArea.셳().IsPositionValid)
             {
                 w = 쓼();
                 h = 얱();
@@ -920,7 +920,7 @@ internal class 沥 :
             set
             {
                 layout.Height = value;
-                layout.삾(false);
+                layout.IsSpecialCustom = false;
             }
         }
 
@@ -933,7 +933,7 @@ internal class 沥 :
             set
             {
                 layout.OffsetX = value;
-                layout.삾(false);
+                layout.IsSpecialCustom = false;
             }
         }
 
@@ -958,7 +958,7 @@ internal class 沥 :
             set
             {
                 layout.OffsetY = value;
-                layout.삾(false);
+                layout.IsSpecialCustom = false;
             }
         }
 
@@ -971,7 +971,7 @@ internal class 沥 :
             set
             {
                 layout.Width = value;
-                layout.삾(false);
+                layout.IsSpecialCustom = false;
             }
         }
 
@@ -1031,7 +1031,7 @@ internal class 沥 :
         internal void 뽔(Worksheet sheet)
         {
             formatHolder.셳();
-            layout.쪤();
+            layout.Reset();
             formatHolder = null;
             layout = null;
         }
@@ -1048,17 +1048,17 @@ internal class 沥 :
 
         internal void 쀉(BiffRecordStream reader)
         {
-            삾().숨(reader);
+            삾().ReadAutoLayoutXLS(reader);
         }
 
         internal void 뽔(BiffRecordStream writer)
         {
-            삾().셳(writer);
+            삾().WriteLayoutValuesXLS(writer);
         }
 
         internal void 뽔(BiffRecordStream writer, bool primary)
         {
-            layout.삾(writer, primary);
+            layout.WriteAutomaticXLS(writer, primary);
         }
 
         private 沥 GetChart()
@@ -2642,8 +2642,8 @@ internal class 沥 :
         // A heading row or column is inferred from the corners. An empty top-left cell, or text or
         // a label-like format in the top-right or bottom-left corner, marks a heading.
         bool topLeftEmpty = topLeft == null;
-        bool topRightIsLabel = topRight != null && (topRight.Type == SpreadsheetGear.Advanced.Cells.ValueType.Text || topRightFormat.왦());
-        bool bottomLeftIsLabel = bottomLeft != null && (bottomLeft.Type == SpreadsheetGear.Advanced.Cells.ValueType.Text || bottomLeftFormat.왦());
+        bool topRightIsLabel = topRight != null && (topRight.Type == SpreadsheetGear.Advanced.Cells.ValueType.Text || topRightFormat.IsDateOrTime());
+        bool bottomLeftIsLabel = bottomLeft != null && (bottomLeft.Type == SpreadsheetGear.Advanced.Cells.ValueType.Text || bottomLeftFormat.IsDateOrTime());
         bool groupNeedsCategories = ᵰ().HasValueCategoryAxis();
         bool usesPairs = ᵰ().IsBubble();
         // New series go on axis set 0 when the group collection reports the state tested, and
@@ -2954,7 +2954,7 @@ internal class 沥 :
 
     internal bool HasVisibleContent()
     {
-        return !plotArea.셳().픿() || legend != null && !legend.GetLayout().픿();
+        return !plotArea.셳().IsSpecialCustom || legend != null && !legend.GetLayout().IsSpecialCustom;
     }
 
     internal bool 흞()
@@ -3075,7 +3075,7 @@ internal class 沥 :
                 // requested only when the layout is not in the state tested.
                 ElementLayout layout = plotArea.셳();
                 plotArea.삾();
-                if (!layout.흞())
+                if (!layout.IsPositionValid)
                 {
                     if (쀉())
                     {
@@ -3083,7 +3083,7 @@ internal class 沥 :
                     }
                     else if (HasVisibleContent())
                     {
-                        refresh = layout.톶();
+                        refresh = layout.IsCustom;
                     }
                 }
                 break;
@@ -3354,7 +3354,7 @@ internal class 沥 :
         {
             copy.RemoveLegend();
         }
-        copy.pageSetup.뽔(pageSetup);
+        copy.pageSetup.CopyFrom(pageSetup);
         copy.plotArea.뽔(plotArea, context);
         copy.sideWall.뽔(sideWall);
         copy.view3D.뽔(view3D);
@@ -3473,8 +3473,8 @@ internal class 沥 :
         if (value != null && !value.컢())
         {
             꼖 workbook = 큌();
-            numberFormat.뽔(턁(), value, ref workbook.formatOutput, 11, true);
-            return workbook.formatOutput.삾();
+            numberFormat.FormatValue(턁(), value, ref workbook.formatOutput, 11, true);
+            return workbook.formatOutput.GetText();
         }
         return EscapedNameBuffer.SharedScratch;
     }
@@ -3484,8 +3484,8 @@ internal class 沥 :
         if (value != null && !value.컢())
         {
             꼖 workbook = 큌();
-            numberFormat.뽔(턁(), value, ref workbook.formatOutput, 11, true);
-            result.식(ref workbook.formatOutput.윛);
+            numberFormat.FormatValue(턁(), value, ref workbook.formatOutput, 11, true);
+            result.식(ref workbook.formatOutput.text);
         }
     }
 
@@ -3498,11 +3498,11 @@ internal class 沥 :
         if (includeEmpty || !value.컢())
         {
             꼖 workbook = 큌();
-            numberFormat.뽔(턁(), value, ref workbook.formatOutput, 11, true);
-            result.식(ref workbook.formatOutput.윛);
-            if (workbook.formatOutput.식())
+            numberFormat.FormatValue(턁(), value, ref workbook.formatOutput, 11, true);
+            result.식(ref workbook.formatOutput.text);
+            if (workbook.formatOutput.HasColor())
             {
-                color = workbook.formatOutput.쓼();
+                color = workbook.formatOutput.GetColor();
             }
         }
     }
@@ -3519,24 +3519,24 @@ internal class 沥 :
         compilerState.state.컢();
         壔.匬 number = compilerState.state.㓅();
         number.쀉(value);
-        numberFormat.뽔(턁(), number, ref workbook.formatOutput, width, true);
+        numberFormat.FormatValue(턁(), number, ref workbook.formatOutput, width, true);
         compilerState.state.풊();
-        result.식(ref workbook.formatOutput.윛);
+        result.식(ref workbook.formatOutput.text);
     }
 
     internal NumberFormat 왦()
     {
-        return 턁().Ớ().식(0);
+        return 턁().Ớ().GetItem(0);
     }
 
     internal NumberFormat 얱()
     {
-        return 턁().Ớ().식(9);
+        return 턁().Ớ().GetItem(9);
     }
 
     internal NumberFormat 뽔(NumberFormat numberFormat)
     {
-        return 턁().Ớ().뽔(numberFormat);
+        return 턁().Ớ().Intern(numberFormat);
     }
 
     /// <summary>
@@ -3550,7 +3550,7 @@ internal class 沥 :
         {
             workbook.턁().식(ref workbook.formulaBuffer);
         }
-        return 턁().Ớ().뽔(workbook.formulaBuffer, create);
+        return 턁().Ớ().AddFormat(workbook.formulaBuffer, create);
     }
 
     internal NumberFormat 뽔(string format)
@@ -3571,7 +3571,7 @@ internal class 沥 :
     {
         꼖 workbook = 큌();
         workbook.addressBuffer.윛(0);
-        numberFormat.뽔(ref workbook.addressBuffer, local);
+        numberFormat.AppendFormatString(ref workbook.addressBuffer, local);
         return workbook.addressBuffer;
     }
 
@@ -3628,7 +3628,7 @@ internal class 沥 :
         // is read.
         뽔(裭.삾);
         reader.GetChartConverter().Reset();
-        reader.ReadDescendants("chartSpace", OpenXmlPackage.풊, new SimpleCallback(() =>
+        reader.ReadDescendants("chartSpace", OpenXmlPackage.ChartNamespace, new SimpleCallback(() =>
         {
             switch (reader.LocalName())
             {
@@ -3692,10 +3692,10 @@ internal class 沥 :
 
     internal void 식(XmlPartWriter writer)
     {
-        writer.삾("c", "chartSpace", OpenXmlPackage.풊);
-        writer.GetXmlWriter().WriteAttributeString("xmlns", "c", (string)null, OpenXmlPackage.풊);
-        writer.GetXmlWriter().WriteAttributeString("xmlns", "a", (string)null, OpenXmlPackage.bpy);
-        writer.GetXmlWriter().WriteAttributeString("xmlns", "r", (string)null, OpenXmlPackage.Ớ);
+        writer.WriteStartElement("c", "chartSpace", OpenXmlPackage.ChartNamespace);
+        writer.GetXmlWriter().WriteAttributeString("xmlns", "c", (string)null, OpenXmlPackage.ChartNamespace);
+        writer.GetXmlWriter().WriteAttributeString("xmlns", "a", (string)null, OpenXmlPackage.DrawingNamespace);
+        writer.GetXmlWriter().WriteAttributeString("xmlns", "r", (string)null, OpenXmlPackage.RelationshipsNamespace);
         writer.WriteExplicitBoolElement("c", "date1904", false);
         // The chart space header always writes date1904 false, lang en-US and roundedCorners
         // false, whatever was read.
@@ -3900,13 +3900,13 @@ internal class 沥 :
                     reader.SkipElement();
                     break;
                 case "headerFooter":
-                    pageSetup.뽔(reader);
+                    pageSetup.ReadHeaderFooter(reader);
                     break;
                 case "pageMargins":
                     ReadPageMargins(reader);
                     break;
                 case "pageSetup":
-                    pageSetup.쀉(reader);
+                    pageSetup.ReadPageSetup(reader);
                     break;
                 default:
                     ((XmlPartReader)reader).SkipIgnorable();
@@ -3923,13 +3923,13 @@ internal class 沥 :
         {
             return;
         }
-        if (!chartEx || pageSetup.뽔())
+        if (!chartEx || pageSetup.HasCustomSettings())
         {
             string prefix = chartEx ? "cx" : "c";
             writer.WriteStartElement(prefix, "printSettings");
-            pageSetup.뽔(writer, prefix);
+            pageSetup.WriteHeaderFooter(writer, prefix);
             WritePageMargins(writer, prefix);
-            pageSetup.뽔(writer, prefix, true);
+            pageSetup.WritePageSetup(writer, prefix, true);
             writer.WriteEndElement();
         }
     }
@@ -3944,10 +3944,10 @@ internal class 沥 :
                     pageSetup.LeftMarginInches = ((XmlPartReader)reader).ReadDouble();
                     break;
                 case "r":
-                    pageSetup.컢 = ((XmlPartReader)reader).ReadDouble();
+                    pageSetup.RightMarginInches = ((XmlPartReader)reader).ReadDouble();
                     break;
                 case "t":
-                    pageSetup.쾗 = ((XmlPartReader)reader).ReadDouble();
+                    pageSetup.TopMarginInches = ((XmlPartReader)reader).ReadDouble();
                     break;
                 case "b":
                     pageSetup.BottomMarginInches = ((XmlPartReader)reader).ReadDouble();
@@ -3969,8 +3969,8 @@ internal class 沥 :
     {
         writer.WriteStartElement(prefix, "pageMargins");
         writer.WriteNumberAttribute("l", pageSetup.LeftMarginInches);
-        writer.쀉("r", pageSetup.컢);
-        writer.쀉("t", pageSetup.쾗);
+        writer.WriteNumberAttribute("r", pageSetup.RightMarginInches);
+        writer.WriteNumberAttribute("t", pageSetup.TopMarginInches);
         writer.WriteNumberAttribute("b", pageSetup.BottomMarginInches);
         writer.WriteNumberAttribute("header", pageSetup.HeaderMarginInches);
         writer.WriteNumberAttribute("footer", pageSetup.FooterMarginInches);
@@ -4031,7 +4031,7 @@ internal class 沥 :
     {
         reader.SetHandler(this);
         뽔(裭.쀉);
-        pageSetup.짯();
+        pageSetup.ApplyLegacyMargins();
         BiffRecordStream.RecordType previousType = reader.CurrentRecordType;
         List<ChartSeries2.SeriesData> seriesList = ((BiffStreamBase)reader).GetSeriesDataList();
         ChartAxisGroup axisGroup = null;
@@ -4107,7 +4107,7 @@ internal class 沥 :
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.PrintSize)
                     {
-                        pageSetup.식(reader);
+                        pageSetup.ReadArrangeCount(reader);
                     }
                     break;
                 case 52:
@@ -4160,7 +4160,7 @@ internal class 沥 :
                     {
                         if (legendObject != null)
                         {
-                            legendObject.GetLayout().뽔(legendObject.왦().숨());
+                            legendObject.GetLayout().IsSpecialWH = legendObject.왦().숨();
                         }
                         legendObject = null;
                         legendDepth = 0;
@@ -4206,7 +4206,7 @@ internal class 沥 :
                 case 40:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.TopMargin)
                     {
-                        ((BiffStreamBase)reader).ReadDouble(ref pageSetup.쾗);
+                        ((BiffStreamBase)reader).ReadDouble(ref pageSetup.TopMarginInches);
                     }
                     break;
                 case 41:
@@ -4218,13 +4218,13 @@ internal class 沥 :
                 case 161:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Setup)
                     {
-                        pageSetup.뽔(reader);
+                        pageSetup.ReadSetupRecord(reader);
                     }
                     break;
                 case 77:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Pls)
                     {
-                        pageSetup.삾(reader);
+                        pageSetup.ReadPrinterSettings(reader);
                     }
                     break;
                 case 60:
@@ -4232,7 +4232,7 @@ internal class 沥 :
                     {
                         if (previousType == BiffRecordStream.RecordType.Pls)
                         {
-                            pageSetup.쀉(reader);
+                            pageSetup.AppendPrinterSettings(reader);
                             break;
                         }
                         if (previousType == BiffRecordStream.RecordType.GelFrame)
@@ -4306,7 +4306,7 @@ internal class 沥 :
                         閧 flags = (閧)((BiffStreamBase)reader).ReadUInt16();
                         plotVisibleOnly = (flags & 閧.삾) != 0;
                         useRecordedSize = (flags & 閧.셳) != 0;
-                        plotArea.셳().삾((flags & 閧.식) == 0);
+                        plotArea.셳().IsSpecialCustom = (flags & 閧.식) == 0;
                         // The blanks setting is read with a width that depends on the record
                         // length.
                         if (reader.RemainingLength() == 2)
@@ -4358,7 +4358,7 @@ internal class 沥 :
                     }
                     else if (reader.CurrentRecordType == (BiffRecordStream.RecordType)21)
                     {
-                        pageSetup.숨(reader);
+                        pageSetup.ReadFooterRecord(reader);
                     }
                     break;
                 case 67:
@@ -4591,7 +4591,7 @@ internal class 沥 :
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.Header)
                     {
-                        pageSetup.셳(reader);
+                        pageSetup.ReadHeaderRecord(reader);
                     }
                     break;
                 case 26:
@@ -4829,7 +4829,7 @@ internal class 沥 :
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.RightMargin)
                     {
-                        ((BiffStreamBase)reader).ReadDouble(ref pageSetup.컢);
+                        ((BiffStreamBase)reader).ReadDouble(ref pageSetup.RightMarginInches);
                     }
                     break;
                 case 70:
@@ -5030,14 +5030,14 @@ internal class 沥 :
         {
             sheet.뽔(writer);
         }
-        pageSetup.삾(ref writer.TextBuilder);
+        pageSetup.WriteHeader(ref writer.TextBuilder);
         writer.BeginRecord(BiffRecordStream.RecordType.Header);
         if (writer.TextBuilder.찎() != 0)
         {
             writer.WriteString(ref writer.TextBuilder);
         }
         writer.EndRecord();
-        pageSetup.셳(ref writer.TextBuilder);
+        pageSetup.WriteFooter(ref writer.TextBuilder);
         writer.BeginRecord((BiffRecordStream.RecordType)21);
         if (writer.TextBuilder.찎() != 0)
         {
@@ -5054,10 +5054,10 @@ internal class 沥 :
         ((BiffStreamBase)writer).WriteDouble(pageSetup.LeftMarginInches);
         writer.EndRecord();
         writer.BeginRecord(BiffRecordStream.RecordType.RightMargin);
-        ((BiffStreamBase)writer).WriteDouble(pageSetup.컢);
+        ((BiffStreamBase)writer).WriteDouble(pageSetup.RightMarginInches);
         writer.EndRecord();
         writer.BeginRecord(BiffRecordStream.RecordType.TopMargin);
-        ((BiffStreamBase)writer).WriteDouble(pageSetup.쾗);
+        ((BiffStreamBase)writer).WriteDouble(pageSetup.TopMarginInches);
         writer.EndRecord();
         writer.BeginRecord(BiffRecordStream.RecordType.BottomMargin);
         ((BiffStreamBase)writer).WriteDouble(pageSetup.BottomMarginInches);
@@ -5070,13 +5070,13 @@ internal class 沥 :
         }
         writer.BeginRecord(BiffRecordStream.RecordType.Setup);
         ((BiffStreamBase)writer).WriteUInt16((int)(ushort)(int)pageSetup.PaperSizeValue);
-        ((BiffStreamBase)writer).WriteUInt16(pageSetup.큌);
+        ((BiffStreamBase)writer).WriteUInt16(pageSetup.ZoomValue);
         ((BiffStreamBase)writer).WriteUInt16(Math.Min(pageSetup.FirstPage, 65535));
         ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.WidePages);
         ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.TallPages);
         ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.PrintFlags);
         ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.PrintQualityValue);
-        ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.츭);
+        ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.PrintQualityVerticalValue);
         ((BiffStreamBase)writer).WriteDouble(pageSetup.HeaderMarginInches);
         ((BiffStreamBase)writer).WriteDouble(pageSetup.FooterMarginInches);
         ((BiffStreamBase)writer).WriteUInt16((int)pageSetup.OptionsMask);
@@ -5439,9 +5439,9 @@ internal class 沥 :
                 {
                     using (StyleElementReader partReader = reader.OpenRelatedReader(id))
                     {
-                        partReader.GetPackage().쀉((ClientHandle)this);
+                        partReader.GetPackage().PushShapeRegistry((ClientHandle)this);
                         ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.ReadDrawing(GetOrCreateShapes(), partReader);
-                        partReader.GetPackage().뽔((ClientHandle)this);
+                        partReader.GetPackage().PopShapeRegistry((ClientHandle)this);
                     }
                 }
             }
@@ -5461,11 +5461,11 @@ internal class 沥 :
             writer.WriteStartElement("c", "userShapes");
             string id = writer.NextRelationshipId();
             writer.GetXmlWriter().WriteAttributeString("r", "id", (string)null, id);
-            writer.뽔(writer.GetPackageWriter().뽔(shapes.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chartUserShapes", "application/vnd.openxmlformats-officedocument.drawingml.chartshapes+xml", id, new Action<XmlPartWriter>(partWriter =>
+            writer.WritePart(writer.GetPackageWriter().NewDrawingPartUri(shapes.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chartUserShapes", "application/vnd.openxmlformats-officedocument.drawingml.chartshapes+xml", id, new Action<XmlPartWriter>(partWriter =>
             {
-                writer.GetPackageWriter().쀉((ClientHandle)this);
+                writer.GetPackageWriter().PushShapeRegistry((ClientHandle)this);
                 ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.WriteDrawing(shapes, partWriter);
-                writer.GetPackageWriter().뽔((ClientHandle)this);
+                writer.GetPackageWriter().PopShapeRegistry((ClientHandle)this);
             }));
             writer.WriteEndElement();
         }
@@ -5503,7 +5503,7 @@ internal class 沥 :
             writer.WriteStartElement("legacyDrawing");
             string id = writer.NextRelationshipId();
             writer.WriteAttribute("r", "id", (string)null, id);
-            writer.뽔(writer.GetPackageWriter().쎒(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", id, new Action<VmlShapeWriter>(WriteLegacyDrawing));
+            writer.WritePart(writer.GetPackageWriter().NewVmlDrawingPartUri(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/vmlDrawing", "application/vnd.openxmlformats-officedocument.vmlDrawing", id, new Action<VmlShapeWriter>(WriteLegacyDrawing));
             writer.WriteEndElement();
         }
     }
@@ -5515,7 +5515,7 @@ internal class 沥 :
         // A chart embedded in its own sheet's shapes shares the sheet page setup. Any other chart
         // gets its own page setup.
         pageSetup = IsEmbeddedInShapes() ? sheet.㡎() : new Worksheet.PageSetup2(sheet);
-        pageSetup.뽔(this);
+        pageSetup.SetChartHost(this);
         chartGroups = new ChartGroup.ChartGroupCollection(this);
         seriesCollection = new ChartSeries2.SeriesCollection2(this);
         axes = new ChartAxisGroup.AxisGroups(this);
@@ -5530,8 +5530,8 @@ internal class 沥 :
 
     private void WriteLegacyDrawing(VmlShapeWriter writer)
     {
-        ((XmlPartWriter)writer).GetPackageWriter().쀉((ClientHandle)this);
+        ((XmlPartWriter)writer).GetPackageWriter().PushShapeRegistry((ClientHandle)this);
         ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Write(shapes, writer);
-        ((XmlPartWriter)writer).GetPackageWriter().뽔((ClientHandle)this);
+        ((XmlPartWriter)writer).GetPackageWriter().PopShapeRegistry((ClientHandle)this);
     }
 }

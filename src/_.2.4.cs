@@ -96,17 +96,17 @@ internal class 仳 : 셸
 
 	internal static string 뽔(SpreadsheetGear.IWorksheet A_0, int A_1, int A_2, bool A_3)
 	{
-		return ((Worksheet)A_0).식(A_1, A_2, A_3);
+		return ((Worksheet)A_0).GetCellText(A_1, A_2, A_3);
 	}
 
 	internal static NumberFormat 쑇(SpreadsheetGear.IRange A_0)
 	{
-		return 쎒(A_0).흞();
+		return 쎒(A_0).NumberFormat();
 	}
 
 	internal static CellFormat 쎒(SpreadsheetGear.IRange A_0)
 	{
-		return ((Worksheet)A_0.Worksheet).쟐(A_0.Row, A_0.Column);
+		return ((Worksheet)A_0.Worksheet).GetFormat(A_0.Row, A_0.Column);
 	}
 
 	internal static SpreadsheetGear.IPageSetup 뽔(SpreadsheetGear.IWorksheet A_0)
@@ -120,7 +120,7 @@ internal class 仳 : 셸
 	/// </summary>
 	internal static SpreadsheetGear.IPageSetup 뽔(SpreadsheetGear.IPageSetup A_0)
 	{
-		((Worksheet.PageSetup2)A_0).뽔(true);
+		((Worksheet.PageSetup2)A_0).InitializePrinterDefaults(true);
 		return A_0;
 	}
 
@@ -198,7 +198,7 @@ internal class 仳 : 셸
 
 	internal static bool 뽔(SpreadsheetGear.IName A_0)
 	{
-		return ((壔.另)A_0).쵸();
+		return ((壔.另)A_0).IsBuiltIn();
 	}
 
 	internal static bool 뽔(SpreadsheetGear.IName A_0, SpreadsheetGear.IWorksheet A_1)
@@ -243,7 +243,7 @@ internal class 仳 : 셸
 	{
 		GridRect first = 쀉(A_0);
 		GridRect second = 쀉(A_1);
-		return first.숨(second);
+		return second.Contains(first);
 	}
 
 	/// <summary>
@@ -266,7 +266,7 @@ internal class 仳 : 셸
 		{
 			if (i != 0)
 			{
-				text += 関.뽔(A_0).GetLocale().쟐().ToString();
+				text += 関.뽔(A_0).GetLocale().ListSeparator().ToString();
 			}
 			text += 뽔(A_0, A_1, A_2.셳(i), A_3, A_4, A_5);
 		}
@@ -284,7 +284,7 @@ internal class 仳 : 셸
 	internal static string 뽔(SpreadsheetGear.IWorkbookSet A_0, SpreadsheetGear.IWorksheet A_1, GridRect A_2, bool A_3, bool A_4, bool A_5)
 	{
 		// The first flag applies to both rows and the second to both columns.
-		string text = A_0.GetAddress(A_2.MinRow, A_2.MinColumn, A_2.MaxRow, A_2.MaxColumn, 0, 0, A_4, A_5, A_4, A_5, false);
+		string text = A_0.GetAddress(A_2.MinRow, A_2.MinColumn, A_2.MaxRow, A_2.MaxColumn, 0, 0, A_4, A_5, A_4, A_5, false, SpreadsheetGear.ReferenceStyle.A1);
 		if (A_1 != null)
 		{
 			text = 関.뽔(A_0).GetSheetName(関.뽔(A_1), A_3) + text;

@@ -66,7 +66,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal 黓 getProtection()
+	internal WorksheetProtection getProtection()
 	{
 		return evalContext;
 	}
@@ -89,22 +89,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		get
 		{
-			return getProtection().셳(鸞.짯);
+			return getProtection().HasAny(鸞.짯);
 		}
 		set
 		{
-			getProtection().뽔(value, 鸞.짯, true);
+			getProtection().SetFlag(value, 鸞.짯, true);
 		}
 	}
 
 	internal bool IsProtected(鸞 flags)
 	{
-		return evalContext.뽔(flags);
+		return evalContext.HasAnyIncludingOverrides(flags);
 	}
 
 	internal bool IsAllowed(鸞 flags)
 	{
-		return evalContext.쀉(flags);
+		return evalContext.HasAll(flags);
 	}
 
 	internal bool IsProtected(鸞 flags, bool entireRows, bool entireColumns)
@@ -119,7 +119,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			flags &= (鸞)4294967221u;
 		}
-		return evalContext.뽔(flags);
+		return evalContext.HasAnyIncludingOverrides(flags);
 	}
 
 	public void Protect(string password, bool protectDrawingObjects, bool protectContents, bool protectScenarios, bool userInterfaceOnly, bool allowFormattingCells, bool allowFormattingColumns, bool allowFormattingRows, bool allowInsertingColumns, bool allowInsertingRows, bool allowInsertingHyperlinks, bool allowDeletingColumns, bool allowDeletingRows, bool allowSorting, bool allowFiltering, bool allowUsingPivotTables)
@@ -143,7 +143,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		AddFlag(鸞.얱, allowSorting, ref options);
 		AddFlag(鸞.왦, allowFiltering, ref options);
 		AddFlag(鸞.윛, allowUsingPivotTables, ref options);
-		getProtection().뽔(password, protectMask, options, true, true);
+		getProtection().Update(password, protectMask, options, true, true);
 	}
 
 	private static void AddFlag(鸞 flag, bool enabled, ref 鸞 options)
@@ -158,7 +158,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		// The enabled and visible state is synced before the protection is removed.
 		UpdateProtectionFlags();
-		getProtection().뽔(password, 鸞.쳃, 鸞.뽔, false, true);
+		getProtection().Update(password, 鸞.쳃, 鸞.뽔, false, true);
 	}
 
 	internal void UpdateProtectionFlags()
@@ -223,7 +223,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		codeName = EscapedNameBuffer.SharedScratch;
 		dataValidations = new PageBreakCollection(this, true);
 		꼖.EnsureLicensed(typeof(Worksheet), default(ProductKind));
-		evalContext = new 黓(this);
+		evalContext = new WorksheetProtection(this);
 		cellStore = new CellStore(this);
 		listeners.쎒();
 		// The window list is cleared and the first state is made active. EnsureWindowStates then
@@ -1256,7 +1256,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			autoRecalc = source.autoRecalc;
 			autoFilter2 = ((source.autoFilter2 != null) ? new ProtectionPassword(ckb, source.autoFilter2) : null);
-			evalContext.뽔(source.getProtection());
+			evalContext.CopyFrom(source.getProtection());
 			setEnableSelection(source.getEnableSelection());
 			if (source.chartDrawing != null && source.chartDrawing.쪤() != 0)
 			{

@@ -1,6 +1,6 @@
 using System;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ꨨ.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// Scans forward along the row, wrapping to the next row after column 16383 and to row 0 after
@@ -528,16 +528,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			int segmentTop = 0;
 			int segmentBottom = sourceTop - 1;
-			if ((flags & ItemFlags.쎒) == 0)
+			if ((flags & ItemFlags.Transpose) == 0)
 			{
 				while (targetTop <= targetBottom)
 				{
 					// This moves to the next run after the previous segment. At the end of the
 					// source, it wraps back to the source top, so the target is filled by
 					// repeating the source.
-					if (!source.쀉(segmentBottom + 1, sourceBottom, ref segmentTop, ref segmentBottom, false))
+					if (!source.NextVisibleRows(segmentBottom + 1, sourceBottom, ref segmentTop, ref segmentBottom, false))
 					{
-						source.쀉(sourceTop, sourceBottom, ref segmentTop, ref segmentBottom, false);
+						source.NextVisibleRows(sourceTop, sourceBottom, ref segmentTop, ref segmentBottom, false);
 					}
 					int segmentEnd = targetTop + (segmentBottom - segmentTop);
 					// The last segment is trimmed so it does not pass the target bottom. The
@@ -556,9 +556,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// the target's columns.
 			while (targetLeft <= targetRight)
 			{
-				if (!source.쀉(segmentBottom + 1, sourceBottom, ref segmentTop, ref segmentBottom, false))
+				if (!source.NextVisibleRows(segmentBottom + 1, sourceBottom, ref segmentTop, ref segmentBottom, false))
 				{
-					source.쀉(sourceTop, sourceBottom, ref segmentTop, ref segmentBottom, false);
+					source.NextVisibleRows(sourceTop, sourceBottom, ref segmentTop, ref segmentBottom, false);
 				}
 				int segmentEnd = targetLeft + (segmentBottom - segmentTop);
 				if (segmentEnd > targetRight)
@@ -584,55 +584,55 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		ItemFlags flags = default(ItemFlags);
 		if (formats)
 		{
-			flags |= ItemFlags.뽔;
+			flags |= ItemFlags.Formats;
 		}
 		if (pasteFormats)
 		{
-			flags |= ItemFlags.쀉;
+			flags |= ItemFlags.PasteFormats;
 		}
 		if (mergeFormats)
 		{
-			flags |= ItemFlags.삾;
+			flags |= ItemFlags.MergeFormats;
 		}
 		if (adjustFormulas)
 		{
-			flags |= ItemFlags.셳;
+			flags |= ItemFlags.AdjustFormulas;
 		}
 		if (values)
 		{
-			flags |= ItemFlags.숨;
+			flags |= ItemFlags.Values;
 		}
 		if (skipBlanks)
 		{
-			flags |= ItemFlags.식;
+			flags |= ItemFlags.SkipBlanks;
 		}
 		if (transpose)
 		{
-			flags |= ItemFlags.쎒;
+			flags |= ItemFlags.Transpose;
 		}
 		if (moveCells)
 		{
-			flags |= ItemFlags.쑇;
+			flags |= ItemFlags.MoveCells;
 		}
 		if (contextOption)
 		{
-			flags |= ItemFlags.쓼;
+			flags |= ItemFlags.ContextOption;
 		}
 		if (copyComments)
 		{
-			flags |= ItemFlags.얱;
+			flags |= ItemFlags.CopyComments;
 		}
 		if (copyShapes)
 		{
-			flags |= ItemFlags.왦;
+			flags |= ItemFlags.CopyShapes;
 		}
 		if (skipCellStore)
 		{
-			flags |= ItemFlags.윛;
+			flags |= ItemFlags.SkipCellStore;
 		}
 		if (skipConditionalFormats)
 		{
-			flags |= ItemFlags.쟐;
+			flags |= ItemFlags.SkipConditionalFormats;
 		}
 		CopyRange(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, flags, operation, ref result);
 	}
@@ -669,14 +669,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		while (targetLeft <= targetRight)
 		{
 			CellColumn sourceCells = ((戅)source).삾(sourceColumn);
-			if (sourceCells.얱(sourceTop, sourceBottom))
+			if (sourceCells.HasAny(sourceTop, sourceBottom))
 			{
 				CellColumn targetCells = base.쀉(targetLeft)[targetLeft];
-				changed |= targetCells.뽔(sourceCells, sourceTop, targetTop, targetBottom - targetTop + 1, sourceBottom - sourceTop + 1, true, adjustFormulas, context, true, true, true);
+				changed |= targetCells.CopyRange(sourceCells, sourceTop, targetTop, targetBottom - targetTop + 1, sourceBottom - sourceTop + 1, true, adjustFormulas, context, true, true, true);
 			}
 			else if (targetLeft < ckf.Length)
 			{
-				ckf[targetLeft].뽔(targetTop, targetBottom - targetTop + 1, true);
+				ckf[targetLeft].ClearRows(targetTop, targetBottom - targetTop + 1, true);
 			}
 			targetLeft++;
 			// The source columns repeat cyclically when the target is wider than the source.
@@ -712,7 +712,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (blockEnd == targetRow)
 				{
 					blockStart = blockEnd;
-					this.뽔(ref blockEnd, targetColumn);
+					this.NextFormatChange(ref blockEnd, targetColumn);
 					if (blockEnd > targetBottom + 1)
 					{
 						blockEnd = targetBottom + 1;
@@ -756,12 +756,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 						else
 						{
-							format = formats.쀉(sourceFormat);
+							format = formats.Share(sourceFormat);
 						}
 					}
 					else
 					{
-						format = ckd.헴().뽔(sourceFormat);
+						format = ckd.헴().Unlocked(sourceFormat);
 					}
 					((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
 					if (currentFormat != null)
@@ -789,7 +789,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (runLength != 1)
 					{
 						int sourceBlockEnd = sourceRow;
-						source.뽔(ref sourceBlockEnd, sourceColumn);
+						source.NextFormatChange(ref sourceBlockEnd, sourceColumn);
 						if (sourceBlockEnd - sourceRow < runLength)
 						{
 							runLength = sourceBlockEnd - sourceRow;
@@ -800,7 +800,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 					}
 				}
-				this.뽔(targetRow, targetColumn, targetRow + runLength - 1, formatToApply);
+				this.SetCellFormatRange(targetRow, targetColumn, targetRow + runLength - 1, formatToApply);
 				rowIndex += runLength - 1;
 				sourceRow += runLength - 1;
 			}
@@ -826,17 +826,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		// When the source has filtered rows (and this is not a move), the copy is split into
 		// segments so that only the visible runs are repeated. A source with no filtered rows, or
 		// one where every row is filtered, is copied in one piece.
-		if (source.autoFilterApplied && (flags & ItemFlags.쑇) == 0)
+		if (source.autoFilterApplied && (flags & ItemFlags.MoveCells) == 0)
 		{
-			int filteredRows = source.뽔(ref source.rowFlags, sourceTop, sourceBottom);
-			if (filteredRows != 0 && filteredRows != sourceRowCount)
+			int visibleRows = source.CountVisible(ref source.rowFlags, sourceTop, sourceBottom);
+			if (visibleRows != 0 && visibleRows != sourceRowCount)
 			{
 				CopyRangeInSegments(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, flags, operation, ref result);
 				return;
 			}
 		}
-		壔.䶄 context = (flags & ItemFlags.셳) != 0 ? new 壔.䶄(source, this, (flags & ItemFlags.쎒) != 0, new GridRect(sourceTop, sourceLeft, sourceBottom, sourceRight), new GridRect(targetTop, targetLeft, targetBottom, targetRight), (flags & ItemFlags.쑇) != 0, (flags & ItemFlags.쓼) != 0) : null;
-		if ((flags & ItemFlags.쑇) != 0)
+		壔.䶄 context = (flags & ItemFlags.AdjustFormulas) != 0 ? new 壔.䶄(source, this, (flags & ItemFlags.Transpose) != 0, new GridRect(sourceTop, sourceLeft, sourceBottom, sourceRight), new GridRect(targetTop, targetLeft, targetBottom, targetRight), (flags & ItemFlags.MoveCells) != 0, (flags & ItemFlags.ContextOption) != 0) : null;
+		if ((flags & ItemFlags.MoveCells) != 0)
 		{
 			ckd.GetDefinedNamesInternal().뽔(source, this, context);
 		}
@@ -857,38 +857,38 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		CellFormat.CellFormatCollection targetFormats = null;
 		// Arithmetic paste replaces the plain value copy, so the values flag is cleared. From here
 		// on, pasteOperation is the only signal for it.
-		bool pasteOperation = (flags & ItemFlags.숨) != 0 && operation != default(SpreadsheetGear.PasteOperation);
+		bool pasteOperation = (flags & ItemFlags.Values) != 0 && operation != default(SpreadsheetGear.PasteOperation);
 		if (pasteOperation)
 		{
-			flags &= ~ItemFlags.숨;
+			flags &= ~ItemFlags.Values;
 		}
-		if ((flags & ItemFlags.뽔) != 0)
+		if ((flags & ItemFlags.Formats) != 0)
 		{
-			if ((flags & ItemFlags.쟐) == 0)
+			if ((flags & ItemFlags.SkipConditionalFormats) == 0)
 			{
-				this.왦(targetTop, targetLeft, targetBottom, targetRight);
+				this.UpdateRulesRange(targetTop, targetLeft, targetBottom, targetRight);
 				CopyConditionalFormats(context, source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
 			}
-			if ((flags & ItemFlags.윛) == 0)
+			if ((flags & ItemFlags.SkipCellStore) == 0)
 			{
-				this.쓼(targetTop, targetLeft, targetBottom, targetRight);
+				this.ClearMergedCells(targetTop, targetLeft, targetBottom, targetRight);
 				cellStore.뽔(source.cellStore, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
 			}
 		}
-		if ((flags & ItemFlags.숨) != 0)
+		if ((flags & ItemFlags.Values) != 0)
 		{
-			this.쑇(targetTop, targetLeft, targetBottom, targetRight);
-			this.뽔(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
+			this.ClearRuleArea(targetTop, targetLeft, targetBottom, targetRight);
+			this.CopyConditionalRules(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
 		}
-		if ((flags & ItemFlags.얱) != 0)
+		if ((flags & ItemFlags.CopyComments) != 0)
 		{
-			this.얱(targetTop, targetLeft, targetBottom, targetRight);
+			this.ClearCommentsRange(targetTop, targetLeft, targetBottom, targetRight);
 			CopyComments(context, source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
 		}
-		if ((flags & ItemFlags.왦) != 0)
+		if ((flags & ItemFlags.CopyShapes) != 0)
 		{
-			this.윛(targetTop, targetLeft, targetBottom, targetRight);
-			CopyShapes(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, (flags & ItemFlags.쎒) != 0);
+			this.NotifyShapesOfRange(targetTop, targetLeft, targetBottom, targetRight);
+			CopyShapes(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, (flags & ItemFlags.Transpose) != 0);
 		}
 		// The full width is 16384 columns (0 to 16383) and the full height is 1048576 rows (0 to
 		// 1048575). Whole-row copies carry row heights and row flags, and whole-column copies
@@ -897,70 +897,70 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		bool entireColumns = sourceBottom - sourceTop == 1048575;
 		if (entireRows)
 		{
-			if ((flags & ItemFlags.뽔) != 0)
+			if ((flags & ItemFlags.Formats) != 0)
 			{
 				columnHeights.뽔(ref source.columnHeights, sourceTop, sourceBottom, targetTop, targetBottom);
 				rowFlags.뽔(ref source.rowFlags, sourceTop, sourceBottom, targetTop, targetBottom);
-				dirtyState.뽔(source.dirtyState.RowLevelsChanged);
+				dirtyState.MarkRowsChanged(source.dirtyState.RowLevelsChanged);
 				result = 躐.얱;
 			}
-			if ((flags & (ItemFlags.뽔 | ItemFlags.쀉)) != 0)
+			if ((flags & (ItemFlags.Formats | ItemFlags.PasteFormats)) != 0)
 			{
 				if (entireColumns)
 				{
-					CellFormat defaultFormat = ckd.헴().쀉(source.columnStyles.줺());
+					CellFormat defaultFormat = ckd.헴().Share(source.columnStyles.줺());
 					columnStyles.쎒(defaultFormat);
 				}
 				cellFormats.뽔(ref source.cellFormats, sourceTop, sourceBottom, targetTop, targetBottom);
 				if (!entireColumns && cellFormats.숨(targetTop, targetBottom))
 				{
-					CellFormat defaultFormat = ckd.헴().쀉(source.columnStyles.줺());
+					CellFormat defaultFormat = ckd.헴().Share(source.columnStyles.줺());
 					cellFormats.쀉(targetTop, targetBottom, defaultFormat);
 				}
 			}
 		}
 		if (entireColumns)
 		{
-			if ((flags & ItemFlags.뽔) != 0)
+			if ((flags & ItemFlags.Formats) != 0)
 			{
 				columnWidths.뽔(ref source.columnWidths, sourceLeft, sourceRight, targetLeft, targetRight);
 				columnFlags.뽔(ref source.columnFlags, sourceLeft, sourceRight, targetLeft, targetRight);
-				dirtyState.쀉(source.dirtyState.AutoStyle);
+				dirtyState.MarkColumnsChanged(source.dirtyState.AutoStyle);
 				result = 躐.얱;
 			}
-			if ((flags & (ItemFlags.뽔 | ItemFlags.쀉)) != 0)
+			if ((flags & (ItemFlags.Formats | ItemFlags.PasteFormats)) != 0)
 			{
 				columnStyles.뽔(ref source.columnStyles, sourceLeft, sourceRight, targetLeft, targetRight);
 			}
 		}
 		bool copyFormats = false;
-		if ((flags & ItemFlags.뽔) != 0)
+		if ((flags & ItemFlags.Formats) != 0)
 		{
 			copyFormats = true;
-			this.헴(targetTop, targetBottom);
+			this.ClearRowHeightFlags(targetTop, targetBottom);
 		}
 		// Paste-formats implies the formats flag for the per-cell loop. This is set only after the
 		// sheet-wide format steps above, which run just for the original formats flag.
-		if ((flags & ItemFlags.쀉) != 0)
+		if ((flags & ItemFlags.PasteFormats) != 0)
 		{
-			flags |= ItemFlags.뽔;
+			flags |= ItemFlags.Formats;
 		}
 		// Formats must be translated into this workbook's format collection only when the source
 		// belongs to a different owner (ckd).
-		if ((flags & ItemFlags.뽔) != 0 && !object.ReferenceEquals(source.ckd, ckd))
+		if ((flags & ItemFlags.Formats) != 0 && !object.ReferenceEquals(source.ckd, ckd))
 		{
 			targetFormats = ckd.헴();
 		}
 		bool changed = false;
 		// The fast column-wise path can be used only for a plain copy. Paste-formats, merge,
 		// skip-blanks, transpose and arithmetic all need the cell-by-cell loop.
-		if ((flags & (ItemFlags.쀉 | ItemFlags.삾 | ItemFlags.식 | ItemFlags.쎒)) == 0 && !pasteOperation)
+		if ((flags & (ItemFlags.PasteFormats | ItemFlags.MergeFormats | ItemFlags.SkipBlanks | ItemFlags.Transpose)) == 0 && !pasteOperation)
 		{
-			if ((flags & ItemFlags.숨) != 0)
+			if ((flags & ItemFlags.Values) != 0)
 			{
-				changed = CopyCellValues(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, (flags & ItemFlags.셳) != 0, context);
+				changed = CopyCellValues(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, (flags & ItemFlags.AdjustFormulas) != 0, context);
 			}
-			if ((flags & ItemFlags.뽔) != 0)
+			if ((flags & ItemFlags.Formats) != 0)
 			{
 				CopyCellFormats(source, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
 			}
@@ -970,7 +970,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			for (int columnIndex = 0; columnIndex < targetColumnCount; columnIndex++)
 			{
 				int targetColumn = targetLeft + columnIndex;
-				if ((flags & ItemFlags.쎒) == 0)
+				if ((flags & ItemFlags.Transpose) == 0)
 				{
 					sourceColumn = sourceLeft + columnIndex % sourceColumnCount;
 				}
@@ -982,7 +982,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					int targetRow = targetTop + rowIndex;
 					bool skipped = false;
-					if ((flags & ItemFlags.쎒) == 0)
+					if ((flags & ItemFlags.Transpose) == 0)
 					{
 						sourceRow = sourceTop + rowIndex % sourceRowCount;
 					}
@@ -991,14 +991,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						sourceColumn = sourceLeft + rowIndex % sourceColumnCount;
 					}
 					CellColumn sourceCells = ((戅)source).삾(sourceColumn);
-					hasSource = sourceCells.뽔(sourceRow, ref sourceCursor, ref sourceProbe);
-					if (!hasSource && (flags & ItemFlags.식) != 0)
+					hasSource = sourceCells.RunProbe(sourceRow, ref sourceCursor, ref sourceProbe);
+					if (!hasSource && (flags & ItemFlags.SkipBlanks) != 0)
 					{
 						skipped = true;
 					}
 					else
 					{
-						if ((flags & ItemFlags.뽔) != 0)
+						if ((flags & ItemFlags.Formats) != 0)
 						{
 							CellFormat sourceFormat = source.GetFormat(sourceRow, sourceColumn);
 							if (!object.ReferenceEquals(lastSourceFormat, sourceFormat))
@@ -1019,22 +1019,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 											// cell. Clearing the cache forces the format to be
 											// rebuilt for every cell.
 											lastSourceFormat = null;
-											format = ckd.헴().뽔(this.GetFormat(targetRow, targetColumn), sourceFormat.NumberFormat());
+											format = ckd.헴().WithNumberFormat(this.GetFormat(targetRow, targetColumn), sourceFormat.NumberFormat());
 										}
 									}
 									else if (copyFormats)
 									{
-										format = targetFormats.쀉(sourceFormat);
+										format = targetFormats.Share(sourceFormat);
 									}
 									else
 									{
 										lastSourceFormat = null;
-										format = targetFormats.뽔(this.GetFormat(targetRow, targetColumn), ckd.Ớ().뽔(sourceFormat.NumberFormat()));
+										format = targetFormats.WithNumberFormat(this.GetFormat(targetRow, targetColumn), ckd.Ớ().Intern(sourceFormat.NumberFormat()));
 									}
 								}
 								else
 								{
-									format = ckd.헴().뽔(sourceFormat);
+									format = ckd.헴().Unlocked(sourceFormat);
 								}
 								((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
 								if (currentFormat != null)
@@ -1042,17 +1042,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									((SharedItem<CellFormat, CellFormat.CellFormatCollection>)currentFormat).Release();
 								}
 								currentFormat = format;
-								if ((flags & ItemFlags.삾) != 0)
+								if ((flags & ItemFlags.MergeFormats) != 0)
 								{
 									// Merging depends on each target cell's own format, so the
 									// cached source format cannot be reused.
 									lastSourceFormat = null;
 									CellFormat targetFormat = this.GetFormat(targetRow, targetColumn);
-									if (!targetFormat.쎒(currentFormat))
+									if (!targetFormat.SharesBorders(currentFormat))
 									{
-										CellFormat mergedFormat = ckd.헴().숨(currentFormat);
-										mergedFormat.식(targetFormat);
-										format = ckd.헴().삾(mergedFormat);
+										CellFormat mergedFormat = ckd.헴().CreateCopy(currentFormat);
+										mergedFormat.CopyBordersFrom(targetFormat);
+										format = ckd.헴().Intern(mergedFormat);
 										((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
 										((SharedItem<CellFormat, CellFormat.CellFormatCollection>)currentFormat).Release();
 										currentFormat = format;
@@ -1072,12 +1072,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								formatToApply = null;
 							}
 						}
-						if ((flags & ItemFlags.숨) != 0)
+						if ((flags & ItemFlags.Values) != 0)
 						{
 							if (hasSource)
 							{
 								CellColumn targetCells = base.쀉(targetColumn)[targetColumn];
-								changed |= sourceProbe.뽔(sourceCells, sourceRow, targetCells, targetRow, (flags & ItemFlags.셳) != 0, context, true, copyFormats);
+								changed |= sourceProbe.CopyTo(sourceCells, sourceRow, targetCells, targetRow, (flags & ItemFlags.AdjustFormulas) != 0, context, true, copyFormats);
 							}
 							else
 							{
@@ -1087,18 +1087,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						else if (pasteOperation)
 						{
 							CellColumn targetCells = base.삾(targetColumn);
-							bool hasTarget = targetCells.뽔(targetRow, ref targetCursor, ref targetProbe);
+							bool hasTarget = targetCells.RunProbe(targetRow, ref targetCursor, ref targetProbe);
 							壔.Formula2 sourceFormula = null;
 							壔.Formula2 targetFormula = null;
-							if ((flags & ItemFlags.셳) != 0)
+							if ((flags & ItemFlags.AdjustFormulas) != 0)
 							{
-								if (hasSource && sourceProbe.숨())
+								if (hasSource && sourceProbe.IsFormula())
 								{
-									sourceFormula = sourceProbe.뽔(((戅)source).쀉()).얱();
+									sourceFormula = sourceProbe.GetFormula(((戅)source).GetChainLinks()).GetOperand();
 								}
-								if (hasTarget && targetProbe.숨())
+								if (hasTarget && targetProbe.IsFormula())
 								{
-									targetFormula = targetProbe.뽔(base.쀉()).얱();
+									targetFormula = targetProbe.GetFormula(base.GetChainLinks()).GetOperand();
 								}
 							}
 							// Arithmetic is done on plain values only when neither side holds a
@@ -1110,13 +1110,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								bool numeric;
 								if (hasSource)
 								{
-									CellAlignmentKind sourceKind = sourceProbe.쀉();
+									CellAlignmentKind sourceKind = sourceProbe.GetValueKind();
 									// A missing kind (default) counts as numeric with value 0,
 									// alongside real numbers.
 									numeric = sourceKind == CellAlignmentKind.Number || sourceKind == default(CellAlignmentKind);
 									if (sourceKind == CellAlignmentKind.Number)
 									{
-										sourceValue = sourceProbe.뽔();
+										sourceValue = sourceProbe.GetNumber();
 									}
 								}
 								else
@@ -1130,10 +1130,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								double targetValue = 0d;
 								if (numeric && hasTarget)
 								{
-									CellAlignmentKind targetKind = targetProbe.쀉();
+									CellAlignmentKind targetKind = targetProbe.GetValueKind();
 									if (targetKind == CellAlignmentKind.Number)
 									{
-										targetValue = targetProbe.뽔();
+										targetValue = targetProbe.GetNumber();
 									}
 									else if (targetKind != default(CellAlignmentKind))
 									{
@@ -1164,7 +1164,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										}
 										else
 										{
-											resultProbe.뽔(SpreadsheetGear.ValueError.Div0);
+											resultProbe.SetError(SpreadsheetGear.ValueError.Div0);
 											divideByZero = true;
 										}
 										break;
@@ -1182,21 +1182,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										{
 											if (magnitude >= 2.2250738585072014E-308)
 											{
-												resultProbe.뽔(targetValue);
+												resultProbe.SetNumber(targetValue);
 											}
 											else
 											{
-												resultProbe.뽔(0d);
+												resultProbe.SetNumber(0d);
 											}
 										}
 										else
 										{
-											resultProbe.뽔(SpreadsheetGear.ValueError.Num);
+											resultProbe.SetError(SpreadsheetGear.ValueError.Num);
 										}
 									}
 									// Row -1 is passed together with the computed result, rather
 									// than a real source row.
-									resultProbe.뽔(sourceCells, -1, base.쀉(targetColumn)[targetColumn], targetRow, true, context, true, copyFormats);
+									resultProbe.CopyTo(sourceCells, -1, base.쀉(targetColumn)[targetColumn], targetRow, true, context, true, copyFormats);
 								}
 							}
 							else
@@ -1204,56 +1204,56 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								if (sourceFormula != null)
 								{
 									bool isShared;
-									矰 sourceFormulaInfo = sourceCells.Cells.btl[sourceCursor.Column].뽔(GetWorkbookSet(), out isShared);
+									矰 sourceFormulaInfo = sourceCells.Cells.Items[sourceCursor.Column].GetDependencyKind(GetWorkbookSet(), out isShared);
 									sourceFormula = new 壔.㵆(context.뽔(sourceFormula, sourceRow, sourceColumn, targetRow, targetColumn, sourceFormulaInfo, this, isShared));
 								}
 								else if (hasSource)
 								{
-									sourceFormula = sourceProbe.뽔(sourceCells, ckd);
+									sourceFormula = sourceProbe.ToFormula(sourceCells, ckd);
 								}
 								else
 								{
-									sourceFormula = base.뽔().ehv;
+									sourceFormula = base.뽔().emptyValue;
 								}
-								sourceFormula = base.뽔().셳(sourceFormula);
+								sourceFormula = base.뽔().Intern(sourceFormula);
 								if (targetFormula != null)
 								{
 									targetFormula = new 壔.㵆(targetFormula);
 								}
 								else if (hasTarget)
 								{
-									targetFormula = targetProbe.뽔(targetCells, ckd);
+									targetFormula = targetProbe.ToFormula(targetCells, ckd);
 								}
 								else
 								{
-									targetFormula = base.뽔().ehv;
+									targetFormula = base.뽔().emptyValue;
 								}
-								targetFormula = base.뽔().셳(targetFormula);
+								targetFormula = base.뽔().Intern(targetFormula);
 								// The shared operands array holds both formulas while the combined
 								// formula is built. It is cleared afterwards so it keeps no
 								// reference to them.
-								壔.Formula2[] operands = base.뽔().ehq;
+								壔.Formula2[] operands = base.뽔().cells;
 								operands[0] = targetFormula;
 								operands[1] = sourceFormula;
 								switch (operation)
 								{
 								case SpreadsheetGear.PasteOperation.Add:
-									targetFormula = base.뽔().숨(targetFormula, sourceFormula, 0);
+									targetFormula = base.뽔().BuildAddition(targetFormula, sourceFormula, 0);
 									break;
 								case SpreadsheetGear.PasteOperation.Multiply:
-									targetFormula = base.뽔().삾(targetFormula, sourceFormula, 0);
+									targetFormula = base.뽔().CreateScaledOperation(targetFormula, sourceFormula, 0);
 									break;
 								case SpreadsheetGear.PasteOperation.Subtract:
-									targetFormula = base.뽔().뽔(targetFormula, sourceFormula, 0);
+									targetFormula = base.뽔().CreateOrderedOperation(targetFormula, sourceFormula, 0);
 									break;
 								default:
-									targetFormula = base.뽔().셳(targetFormula, sourceFormula, 0);
+									targetFormula = base.뽔().BuildDivision(targetFormula, sourceFormula, 0);
 									break;
 								}
-								targetFormula = base.뽔().셳(targetFormula);
+								targetFormula = base.뽔().Intern(targetFormula);
 								operands[0] = operands[1] = null;
-								targetFormula = base.뽔().뽔(targetFormula, 矰.뽔, true);
-								this.뽔(targetRow, targetColumn, targetFormula);
+								targetFormula = base.뽔().WrapResult(targetFormula, 矰.뽔, true);
+								this.SetFormulaCell(targetRow, targetColumn, targetFormula);
 								changed = true;
 							}
 						}
@@ -1263,34 +1263,34 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// left in the source, the format block spans on both sheets, and the empty
 					// spans on both sheets. For example, with 10 source rows at rowIndex 2 and an
 					// empty span of 4, rows 2 to 5 are handled together.
-					if (!hasSource && (flags & ItemFlags.쎒) == 0 && sourceRowCount - rowIndex > 1)
+					if (!hasSource && (flags & ItemFlags.Transpose) == 0 && sourceRowCount - rowIndex > 1)
 					{
 						int runLength = sourceRowCount - rowIndex;
-						if ((flags & ItemFlags.뽔) != 0 && !skipped)
+						if ((flags & ItemFlags.Formats) != 0 && !skipped)
 						{
 							int sourceBlockEnd = sourceRow;
-							source.뽔(ref sourceBlockEnd, sourceColumn);
+							source.NextFormatChange(ref sourceBlockEnd, sourceColumn);
 							int targetBlockEnd = targetRow;
-							this.뽔(ref targetBlockEnd, targetColumn);
+							this.NextFormatChange(ref targetBlockEnd, targetColumn);
 							int span = Math.Min(sourceBlockEnd - sourceRow, targetBlockEnd - targetRow);
 							if (span < runLength)
 							{
 								runLength = span;
 							}
 						}
-						if ((flags & ItemFlags.숨) != 0 || pasteOperation || skipped)
+						if ((flags & ItemFlags.Values) != 0 || pasteOperation || skipped)
 						{
 							// An empty span is measured on both sheets, so the run never crosses a
 							// cell that has content on either side.
-							int emptySpan = Math.Min(base.삾(targetColumn).쎒(targetRow) - targetRow, ((戅)source).삾(sourceColumn).쎒(sourceRow) - sourceRow);
+							int emptySpan = Math.Min(base.삾(targetColumn).NextOccupiedRow(targetRow) - targetRow, ((戅)source).삾(sourceColumn).NextOccupiedRow(sourceRow) - sourceRow);
 							if (emptySpan < runLength)
 							{
 								runLength = emptySpan;
 							}
 						}
-						if ((flags & ItemFlags.뽔) != 0 && !skipped)
+						if ((flags & ItemFlags.Formats) != 0 && !skipped)
 						{
-							this.뽔(targetRow, targetColumn, targetRow + runLength - 1, formatToApply);
+							this.SetCellFormatRange(targetRow, targetColumn, targetRow + runLength - 1, formatToApply);
 						}
 						rowIndex += runLength - 1;
 						// When a single run covered the whole column and both columns lie beyond
@@ -1305,9 +1305,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							columnIndex += Math.Min(span, sourceColumnCount - (sourceColumn - sourceLeft)) - 1;
 						}
 					}
-					else if ((flags & ItemFlags.뽔) != 0 && !skipped)
+					else if ((flags & ItemFlags.Formats) != 0 && !skipped)
 					{
-						this.쀉(targetRow, targetColumn, formatToApply);
+						this.SetCellFormat(targetRow, targetColumn, formatToApply);
 					}
 				}
 			}
@@ -1316,9 +1316,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				((SharedItem<CellFormat, CellFormat.CellFormatCollection>)currentFormat).Release();
 			}
 		}
-		if ((flags & ItemFlags.숨) != 0 || pasteOperation)
+		if ((flags & ItemFlags.Values) != 0 || pasteOperation)
 		{
-			this.쀉(targetLeft, targetRight, changed);
+			this.MarkColumnsChanged(targetLeft, targetRight, changed);
 		}
 	}
 
@@ -1332,11 +1332,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void CopyShapes(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight, bool transpose)
 	{
-		ꨨ.ShapeImpl.ShapeCollection shapes = source.chartDrawing;
+		ShapeFactory.ShapeImpl.ShapeCollection shapes = source.chartDrawing;
 		// A source without a drawing layer has no shapes to copy.
 		if (shapes != null)
 		{
-			this.턁().뽔(shapes, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, transpose);
+			this.GetChartDrawing().CopyComments(shapes, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight, transpose);
 		}
 	}
 

@@ -18,7 +18,7 @@ internal partial class Worksheet
                 ConditionRule2.ColorScaleRule colorScale = this.ColorScaleSettings();
                 if (null != colorScale)
                 {
-                    colorScale.뽔(context, ref flags, ref pattern, ref color);
+                    colorScale.ApplyFill(context, ref flags, ref pattern, ref color);
                     return;
                 }
                 Fill fill = this.GetFill();
@@ -264,7 +264,7 @@ internal partial class Worksheet
                 if (null != this.ruleHandler)
                     this.ruleHandler.Detach();
                 this.ruleHandler = handler;
-                this.뽔(operation, (AreaOperation)15);
+                this.SetFlags(operation, (AreaOperation)15);
             }
 
             internal void SetFormulas(string firstText, string secondText, CellRange range)
@@ -274,7 +274,7 @@ internal partial class Worksheet
                 壔.Formula2 second = null;
                 try
                 {
-                    sheet.borderResolver.뽔(this.conditionType, this.formatOperator, this.containsOperator, this.timePeriod, firstText, secondText, (string)null, range, out first, out second);
+                    sheet.borderResolver.ParseFormulas(this.conditionType, this.formatOperator, this.containsOperator, this.timePeriod, firstText, secondText, (string)null, range, out first, out second);
                     this.SetFormulas(first, second);
                 }
                 finally
@@ -306,7 +306,7 @@ internal partial class Worksheet
 
             internal void RaiseChange()
             {
-                this.ょ().뽔((躐)2);
+                this.Range().OnChanged((躐)2);
             }
 
             internal bool ReadBody(StyleElementReader reader, int row, int column)
@@ -354,7 +354,7 @@ internal partial class Worksheet
                 state.position = 0;
                 state.name = null;
                 state.value = null;
-                state.element.ReadChildren(OpenXmlPackage.bqt, new SimpleCallback(state.뽔));
+                state.element.ReadChildren(OpenXmlPackage.ExtensionNamespaces, new SimpleCallback(state.뽔));
                 first = state.name;
                 second = state.value;
                 return state.isExtended;
@@ -527,7 +527,7 @@ internal partial class Worksheet
                 CalcEngine book = ((戅)sheet).뽔();
                 // An index of 1 selects the first formula, and any other value selects the second.
                 壔.凂 target = index == 1 ? this.formula1 : this.formula2;
-                target.뽔(book, sheet.borderResolver.뽔(this.conditionType, this.formatOperator, text, index, row, column, true, false, reader.CheckAttribute()));
+                target.뽔(book, sheet.borderResolver.ParseFormula(this.conditionType, this.formatOperator, text, index, row, column, true, false, reader.GetDefaultMode()));
                 target.뽔().堟(book);
             }
 
@@ -542,7 +542,7 @@ internal partial class Worksheet
                 꼖 engine = sheet.ckb;
                 CalcEngine book = ((戅)sheet).뽔();
                 engine.addressBuffer.숨(text);
-                壔.Formula2 formula = book.셳(book.뽔(ref engine.addressBuffer, sheet.ckd));
+                壔.Formula2 formula = book.InternAlways(book.CreateText(ref engine.addressBuffer, sheet.ckd));
                 this.formula2.뽔(book, formula);
             }
 
@@ -837,7 +837,7 @@ internal partial class Worksheet
                 // A null formula writes nothing.
                 if (null == formula)
                     return;
-                EscapedNameBuffer Str = this.뽔(formula, row, column, true);
+                EscapedNameBuffer Str = this.FormatFormula(formula, row, column, true);
                 writer.WriteBufferElement(prefix, localName, ref Str);
             }
 
@@ -868,7 +868,7 @@ internal partial class Worksheet
                 if (null != formula)
                 {
                     壔.儍.셳 unused;
-                    ((戅)this.owner.뽔()).뽔().뽔(formula, false, true, out tokens, out unused);
+                    ((戅)this.owner.뽔()).뽔().Compile(formula, false, true, out tokens, out unused);
                 }
                 else
                     tokens = new 壔.儍.셳();

@@ -73,7 +73,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								char c = lu.formulaBuffer.짯(i);
 								if (c == '\0')
 								{
-									lu.formulaBuffer.쀉(i, A_4 ? ',' : A_0.쟐());
+									lu.formulaBuffer.쀉(i, A_4 ? ',' : A_0.ListSeparator());
 								}
 								else if (c == '"')
 								{

@@ -103,13 +103,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     {
                         // Reading always unshares the slot, so a color from the file replaces any
                         // inherited one.
-                        color = reader.ReadChildren(false, false);
+                        color = reader.ReadColor(false, false);
                         parentRule = null;
                     }
 
                     internal void Write(XmlPartWriter writer, string ns, string name)
                     {
-                        writer.뽔(ns, name, color, false);
+                        writer.WriteColorElement(ns, name, color, false);
                     }
 
                     [System.Runtime.CompilerServices.SpecialName]
@@ -133,10 +133,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     private 坪 GetSettings() { return GetFormat().GetSettings(); }
 
                     [System.Runtime.CompilerServices.SpecialName]
-                    private Worksheet GetWorksheet() { return GetFormat().ᵰ(); }
+                    private Worksheet GetWorksheet() { return GetFormat().GetWorksheet(); }
 
                     private void CheckWorksheet() { GetWorksheet().cjl(); }
-                    private void NotifyChanged() { GetFormat().Ớ(); }
+                    private void NotifyChanged() { GetFormat().RaiseChange(); }
 
                     private void SetColor(毫 value)
                     {
@@ -174,13 +174,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         {
                             base.삾();
                             GridRect range = base.숨().Range2();
-                            return base.숨().삾(range.MinRow, range.MinColumn);
+                            return base.숨().GetScaleFormulaText(range.MinRow, range.MinColumn);
                         }
                         set
                         {
                             base.삾();
-                            CellRange target = base.숨().ょ();
-                            base.숨().뽔(value, (string)null, target);
+                            CellRange target = base.숨().Range();
+                            base.숨().SetFormulas(value, (string)null, target);
                             base.쀉();
                         }
                     }
@@ -795,13 +795,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         {
                             base.삾();
                             GridRect range = base.숨().Range2();
-                            return base.숨().삾(range.MinRow, range.MinColumn);
+                            return base.숨().GetScaleFormulaText(range.MinRow, range.MinColumn);
                         }
                         set
                         {
                             base.삾();
-                            CellRange target = base.숨().ょ();
-                            base.숨().뽔(value, (string)null, target);
+                            CellRange target = base.숨().Range();
+                            base.숨().SetFormulas(value, (string)null, target);
                             base.쀉();
                         }
                     }

@@ -245,19 +245,19 @@ internal partial class CellColumn : 㡎 {
                     // the same generation's list. When that slot is past the list's length, the
                     // walk moves to slot 1 of the following generation.
                     int slotIndex = -next + 1;
-                    if (slotIndex < lists[generation].셳()) {
-                        next = lists[generation].삾()[slotIndex].first;
+                    if (slotIndex < lists[generation].GetCount()) {
+                        next = lists[generation].GetItems()[slotIndex].first;
                     } else {
                         int following = generation + 1;
                         generation = following;
 
-                        if (following < lists.Length && lists[generation].셳() != 0) {
-                            next = lists[generation].삾()[1].first;
+                        if (following < lists.Length && lists[generation].GetCount() != 0) {
+                            next = lists[generation].GetItems()[1].first;
                         } else {
                             // When there is no further slot or generation, the tree itself
                             // supplies the next run. If it gives zero, the navigator is cleared so
                             // that 흞 reports the end.
-                            next = tree.Ớ();
+                            next = tree.GetHead();
 
                             if (next == 0) {
                                 this.헴();
@@ -285,7 +285,7 @@ internal partial class CellColumn : 㡎 {
             CellColumn.ChainLink[] links = GetNodes();
             if (this.턁() >= links[link].End) {
                 while ((link = links[link].헴()) != 0) {
-                    start = links[link].쑇();
+                    start = links[link].GetNextCursor();
 
                     if (start <= links[link].End) {
                         owner = links[link].Owner;
@@ -327,22 +327,22 @@ internal partial class CellColumn : 㡎 {
                     // generation, and at generation 0 the walk ends.
                     int slotIndex = -previous - 1;
                     if (slotIndex > 0) {
-                        previous = lists[generation].삾()[slotIndex].last;
+                        previous = lists[generation].GetItems()[slotIndex].last;
                     } else if ((generation = generation - 1) >= 0) {
-                        previous = lists[generation].삾()[lists[generation].셳() - 1].last;
+                        previous = lists[generation].GetItems()[lists[generation].GetCount() - 1].last;
                     } else {
                         this.헴();
                         return;
                     }
-                } else if (!links[link].종()) {
+                } else if (!links[link].IsActive()) {
                     CalcChain tree = links[link].폕();
 
-                    int lastList = tree.츭();
+                    int lastList = tree.GetLastUsedSlot();
 
                     CalcChain.Slot.SlotList[] lists = tree.slots;
 
                     if (lastList >= 0) {
-                        previous = lists[lastList].삾()[lists[lastList].셳() - 1].last;
+                        previous = lists[lastList].GetItems()[lists[lastList].GetCount() - 1].last;
                     } else {
                         this.헴();
                         return;
@@ -682,9 +682,9 @@ internal partial class CellColumn : 㡎 {
         }
         internal void 뽔(ref CellColumn.ChainLink other, int link, int first, int last) {
             Owner = other.Owner;
-            this.삾(other.GetTag());
-            this.뽔(other.GetMode());
-            this.뽔(other.GetState());
+            this.SetTag(other.GetTag());
+            this.SetMode(other.GetMode());
+            this.SetState(other.GetState());
             style = other.style;
             Start = first;
             End = last;
@@ -697,7 +697,7 @@ internal partial class CellColumn : 㡎 {
             this = default(CellColumn.ChainLink);
         }
         internal bool IsEmpty() {
-            return Owner == null && style == null && source == null && this.GetMode() == 0 && this.GetTag() == 0 && this.짯() == false && this.GetLevel() == 0 && this.GetState() == 玲.뽔;
+            return Owner == null && style == null && source == null && this.GetMode() == 0 && this.GetTag() == 0 && this.NeedsUpdate() == false && this.GetLevel() == 0 && this.GetState() == 玲.뽔;
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal CellColumn.Navigator ToCursor() {
@@ -708,7 +708,7 @@ internal partial class CellColumn : 㡎 {
             // This packs three signed differences into one OR. The result is negative when any of
             // them is negative, which means the cursor lags the parse row or the context is ahead
             // in either coordinate.
-            return (Cursor - context.ParseCursor.Row | (int)context.㘯().퉫() - (int)this.폕().퉫() | (int)context.㘯().톶() - (int)this.폕().톶()) < 0;
+            return (Cursor - context.ParseCursor.Row | (int)context.㘯().GetKind() - (int)this.폕().GetKind() | (int)context.㘯().GetKindClass() - (int)this.폕().GetKindClass()) < 0;
         }
         internal bool 쳃(int row) {
             return Cursor < row;
@@ -718,7 +718,7 @@ internal partial class CellColumn : 㡎 {
             return new CellColumn.Navigator(Owner, End);
         }
         internal void Flush() {
-            this.쀉(5);
+            this.SetLevel(5);
         }
         internal bool 찎(int row) {
             return row >= Start && row <= End;
@@ -741,7 +741,7 @@ internal partial class CellColumn : 㡎 {
             if (first <= Start) {
                 if (last >= End) {
                     if (this.폕() != null) {
-                        this.폕().뽔(link);
+                        this.폕().Remove(link);
                     }
                     꼖 engine = this.찎();
                     // The formula is released before Reset wipes the reference to it. Reversing
@@ -785,7 +785,7 @@ internal partial class CellColumn : 㡎 {
             links[link].SetEnd(keepEnd);
             links[created].뽔(created, segment);
             if (this.폕() != null) {
-                this.폕().쀉(created, link, false, false);
+                this.폕().InsertAfter(created, link, false, false);
             }
         }
         internal void 뽔(int link, int splitEnd, int keepStart, int segment) {
@@ -798,7 +798,7 @@ internal partial class CellColumn : 㡎 {
             links[link].SetStart(keepStart);
             links[created].뽔(created, segment);
             if (this.폕() != null) {
-                this.폕().뽔(created, link, false, false);
+                this.폕().InsertBefore(created, link, false, false);
             }
         }
         internal void 쭙(int offset) {
@@ -836,7 +836,7 @@ internal partial class CellColumn : 㡎 {
         }
         internal void Begin() {
             if (this.퉫().횩()) {
-                this.쀉(0);
+                this.SetLevel(0);
                 Cursor = Start - 1;
             }
         }
@@ -846,7 +846,7 @@ internal partial class CellColumn : 㡎 {
         }
         internal void Clean() {
             Rewind();
-            this.폕().쓼();
+            this.폕().MarkDirty();
         }
         internal int 흞() {
             int next = childLink;
@@ -878,7 +878,7 @@ internal partial class CellColumn : 㡎 {
         /// be the link passed in.
         /// </summary>
         internal int 쀉(CalcChain tree, int link) {
-            this.쀉(0);
+            this.SetLevel(0);
             source = tree;
             Generation = 255;
             this.퉫().潴();
@@ -897,7 +897,7 @@ internal partial class CellColumn : 㡎 {
         }
         internal void 뽔(CalcChain tree, int link, bool resetFlags) {
             if (resetFlags) {
-                this.쀉(0);
+                this.SetLevel(0);
             }
             Cursor = Start - 1;
             source = tree;
@@ -908,6 +908,17 @@ internal partial class CellColumn : 㡎 {
         internal void 뽔(CalcChain tree) {
             source = tree;
             Generation = 255;
+        }
+        /// <summary>
+        /// Takes the link out of its slot generation as its run joins the chain's main list
+        /// (CalcChain.Slot.Splice), where links carry Generation 255.
+        /// </summary>
+        internal void 쟐() {
+            Generation = 255;
+        }
+        /// <summary>Clears the dirty bit once the run has been recorded in its chain's slots.</summary>
+        internal void 얱() {
+            this.SetDirty(false);
         }
         internal void 뽔(CalcChain tree, bool rewind, int generation) {
             if (rewind) {
@@ -958,12 +969,12 @@ internal partial class CellColumn : 㡎 {
             if (Cursor >= limit) {
                 Cursor = limit - 1;
             }
-            if ((int)this.폕().퉫() <= 4) {
-                if (this.폕().퉫() == 鵩.짯) {
-                    this.뽔(((鯿)block.Context).쀉(block.Dependencies(), block.Epoch));
+            if ((int)this.폕().GetKind() <= 4) {
+                if (this.폕().GetKind() == 鵩.짯) {
+                    this.뽔(((ChannelCollection)block.Context).GetOrCreate(block.Dependencies(), block.Epoch));
                     return;
                 }
-                this.폕().쑇();
+                this.폕().SetBitSixAndNotify();
             }
         }
         /// <summary>
@@ -976,7 +987,7 @@ internal partial class CellColumn : 㡎 {
                 End = row;
                 Cursor = row - 1;
                 if (this.폕().IsRoot()) {
-                    this.폕().쑇();
+                    this.폕().SetBitSixAndNotify();
                 }
             }
         }
@@ -986,7 +997,7 @@ internal partial class CellColumn : 㡎 {
                 Cursor = Start - 1;
                 childLink = (parentLink = 0);
                 Generation = 0;
-                this.뽔(玲.뽔);
+                this.SetState(玲.뽔);
             }
         }
         internal void 왦(int link) {
@@ -1041,36 +1052,36 @@ internal partial class CellColumn : 㡎 {
             if (End - Start >= other.End - other.Start) {
                 // Whether this run was fully evaluated is captured before End grows. Only then may
                 // the other run's Cursor be adopted.
-                bool atEnd = this.쀉();
+                bool atEnd = this.IsAtEnd();
                 End = other.End;
                 if (atEnd) {
                     Cursor = other.Cursor;
                 }
                 if (this.GetLevel() < other.GetLevel()) {
-                    this.쀉(other.GetLevel());
+                    this.SetLevel(other.GetLevel());
                 }
                 other.쑇(link);
                 this.줺(other.헴());
                 if (this.헴() > 0) {
                     links[this.헴()].종(link);
                 } else if (this.헴() == 0) {
-                    this.폕().셳(link);
+                    this.폕().SetTail(link);
                 } else {
                     // A negative child link points into a slot list. That slot's last entry must
                     // be redirected to the surviving link, or the walk in 셳 would reach a freed
                     // link.
-                    this.폕().slots[(int)Generation].삾()[-this.헴()].last = link;
+                    this.폕().slots[(int)Generation].GetItems()[-this.헴()].last = link;
                 }
                 other.Reset();
                 engine.sheetRegistry.Free(otherLink);
                 return link;
             }
             other.Start = Start;
-            if (!this.쀉()) {
+            if (!this.IsAtEnd()) {
                 other.Cursor = Cursor;
             }
             if (other.GetLevel() < this.GetLevel()) {
-                other.쀉(this.GetLevel());
+                other.SetLevel(this.GetLevel());
             }
             this.쑇(otherLink);
             int parent = this.픿();
@@ -1078,11 +1089,11 @@ internal partial class CellColumn : 㡎 {
             if (parent > 0) {
                 links[parent].줺(otherLink);
             } else if (parent == 0) {
-                this.폕().숨(otherLink);
+                this.폕().SetHead(otherLink);
             } else {
                 // In the same way, the parent's slot entry or tree head must name the surviving
                 // link.
-                this.폕().slots[(int)Generation].삾()[-parent].first = otherLink;
+                this.폕().slots[(int)Generation].GetItems()[-parent].first = otherLink;
             }
             Reset();
             engine.sheetRegistry.Free(link);
@@ -1128,7 +1139,7 @@ internal partial class CellColumn : 㡎 {
         /// run.
         /// </summary>
         internal bool 뽔(int row, 壔.Formula2 formula) {
-            if ((object)style == (object)formula && this.종() == false) {
+            if ((object)style == (object)formula && this.IsActive() == false) {
                 if (row == Start - 1) {
                     Start = row;
                     return true;

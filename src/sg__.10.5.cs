@@ -9,13 +9,13 @@ private readonly int rankMode;
 internal RankFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 216){
 }
 internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
-if (this.궼() || state.노()) {
-bool savedFlag = state.ឮ();
+if (this.HasArrayArguments() || state.InJumpMode()) {
+bool savedFlag = state.IsJumping();
 int stackBase = state.SegmentIndex;
 state.PushSlot();
 凇 lookupValue = state.ActiveSegment;
 Formula2 argument = this.dji[0];
-if (argument.뜒()) {
+if (argument.NeedsArrayCalc()) {
 argument.CalcArray(ref state, lookupValue);
 }
 else {
@@ -24,9 +24,9 @@ argument.Calc(ref state, lookupValue);
 if (state.HasError) {
 state.PopSlot();
 result.SetValue(state.Error);
-state.鳮(savedFlag);
+state.RestoreIsJumping(savedFlag);
 }else {
-bool isArray = ꂪ(ref state, argument, lookupValue);
+bool isArray = IsArrayResult(ref state, argument, lookupValue);
 state.PushSlot();
 凇 values = state.ActiveSegment;
 this.dji[1].Calc(ref state, values);
@@ -35,20 +35,20 @@ if (this.ChildCount() == 3) {
 state.PushSlot();
 order = state.ActiveSegment;
 argument = this.dji[2];
-if (argument.뜒()) {
+if (argument.NeedsArrayCalc()) {
 argument.CalcArray(ref state, order);
 }
 else {
 argument.Calc(ref state, order);
 }
-if (ꂪ(ref state, argument, order)) {
+if (IsArrayResult(ref state, argument, order)) {
 isArray = true;
 }
 }
 if (state.IsSuccess()) {
 if (isArray) {
-this.鷝(ref state, stackBase + 1, false);
-result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
+this.UpdateJumpOperators(ref state, stackBase + 1, false);
+result.SetOperator(ref state, state.SegmentArray[stackBase + 1], false);
 }
 else {
 this.Calc(ref state, result);
@@ -57,8 +57,8 @@ this.Calc(ref state, result);
 else {
 result.SetValue(state.Error);
 }
-state.ꊈ(state.SegmentIndex - stackBase);
-state.鳮(savedFlag);
+state.PopSlots(state.SegmentIndex - stackBase);
+state.RestoreIsJumping(savedFlag);
 }
 }
 else {
@@ -68,12 +68,12 @@ this.Calc(ref state, result);
 internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
 this.FindPosition(ref state, result, state.SegmentArray[index], state.SegmentArray[index + 1], ((this.ChildCount() == 3) ? state.SegmentArray[index + 2] : null));
 }
-internal override void 剿(ref CalcEngine.CalcContext state) {
-if (this.黌(ref state, true)) {
+internal override void OnJump(ref CalcEngine.CalcContext state) {
+if (this.IsJumpAble(ref state, true)) {
 this.FindPosition(ref state, (匬)state.ActiveSegment, state.ActiveSegment, state.SegmentArray[state.SegmentIndex + 1], ((this.ChildCount() == 3) ? state.SegmentArray[state.SegmentIndex + 2] : null));
 }
 }
-internal override bool 赐(int index) {
+internal override bool SupportsOperator(int index) {
 return index > 0;
 }
 internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
@@ -88,7 +88,7 @@ order = state.ActiveSegment;
 this.dji[2].Calc(ref state, order);
 }
 this.FindPosition(ref state, (匬)result, result, values, order);
-state.ꊈ(this.ChildCount() - 1);
+state.PopSlots(this.ChildCount() - 1);
 }
 /// <summary>
 /// Computes the 1-based position of lookupValue within values after the collected numbers are
@@ -109,7 +109,7 @@ double_ target = lookupValue.ToNumber(ref state);
 // and the not-found paths.
 state.Stats.Mode = StatsContext.EvalMode.鳮;
 state.Stats.CurrentFunction = this;
-values.ꆙ(ref state);
+values.CalcArrayValue(ref state);
 int count = state.Stats.Evaluations() - start;
 bool ascending = order != null && order.ToNumber(ref state) != 0;
 if (state.IsSuccess()) {

@@ -6,9 +6,9 @@ internal partial class 壔
 {
     private static int GetDaysInMonth(int year, int month)
     {
-        // The two helpers differ only in which leap-year test on 浕 picks the table. month must
+        // The two helpers differ only in which leap-year test of DateTimeUtil picks the table. month must
         // be from 1 to 12.
-        if (!浕.黌(year))
+        if (!DateTimeUtil.IsLeapYear(year))
         {
             return DaysInMonthCommon[month];
         }
@@ -17,7 +17,7 @@ internal partial class 壔
 
     private static int GetDaysInMonthAlternate(int year, int month)
     {
-        if (!浕.鷝(year))
+        if (!DateTimeUtil.IsExcelLeapYear(year))
         {
             return DaysInMonthCommon[month];
         }
@@ -164,7 +164,7 @@ internal partial class 壔
                         // The parsed number is 1-based, and the check below takes a 0-based index.
                         // So R5 is tested as row index 4.
                         number--;
-                        if (((c2 == 'R') ? sg_鞕.黌(number) : sg_鞕.ꂪ(number)))
+                        if (((c2 == 'R') ? 関.삾(number) : 関.식(number)))
                         {
                             return true;
                         }
@@ -225,12 +225,12 @@ internal partial class 壔
 
     internal static double StandardNormalDistribution(double x)
     {
-        return sg_禵.ꍷ(x);
+        return global::NormalDistribution.Cumulative(x);
     }
 
     internal static double StandardNormalInverse(double probability)
     {
-        return sg_禵.ꊈ(probability);
+        return global::NormalDistribution.InverseCumulative(probability);
     }
 
     internal static 叡 MaxOf(叡 first, 叡 second)
@@ -260,14 +260,14 @@ internal partial class 壔
         {
             navigator = null;
         }
-        result.dnp.ꑦ();
+        result.dnp.쭙();
         if (navigator != null)
         {
-            result.dnp.ꆙ(navigator.Value);
+            result.dnp.식(navigator.Value);
             // Whitespace is trimmed only when no enclosing xml:space="preserve" applies.
-            if (result.dnp.鳮() && !IsSpacePreserved(navigator))
+            if (result.dnp.HasOuterWhiteSpace() && !IsSpacePreserved(navigator))
             {
-                result.dnp.노();
+                result.dnp.TrimWhiteSpace();
             }
         }
         if (result.dnp.GetLength() == 0)
@@ -281,8 +281,8 @@ internal partial class 壔
         }
         else
         {
-            TextCursor lexer = new TextCursor(霌.툥, result.dnp);
-            lexer.꾚();
+            TextCursor lexer = new TextCursor(霌.屝, result.dnp);
+            lexer.TrimEnd();
             // The parses are tried in order: plain number, then the forms that use state.IsDate1904,
             // then a boolean. The first one that succeeds wins, so text that reads as a number is
             // never taken as a boolean.

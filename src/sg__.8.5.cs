@@ -74,17 +74,17 @@ internal partial class 壔
 			return 0.0;
 		}
 
-		/// <summary>The value as 象 computes it, into the result.</summary>
+		/// <summary>The value as 矰 computes it, into the result.</summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
 			((匬)result).SetValue(this.鳮(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref DefaultScale) : 1.0));
 		}
 		
-		internal override void 象(ref CalcEngine.CalcContext state)
+		internal override void 矰(ref CalcEngine.CalcContext state)
 		{
 			// A missing fourth argument defaults the lower bound to 0, and a missing fifth
 			// argument defaults the upper bound to 1.
-			state.eax.鳮(this.鳮(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref DefaultScale) : 1.0));
+			state.WriteNumber(this.鳮(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref DefaultScale) : 1.0));
 		}
 	}
 
@@ -119,9 +119,9 @@ internal partial class 壔
 			return 鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.EvaluateNumber(ref state), this.龻.敛(ref state));
 		}
 		
-		internal override void 象(ref CalcEngine.CalcContext state)
+		internal override void 矰(ref CalcEngine.CalcContext state)
 		{
-			state.eax.鳮(鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.EvaluateNumber(ref state), this.龻.敛(ref state)));
+			state.WriteNumber(鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.EvaluateNumber(ref state), this.龻.敛(ref state)));
 		}
 
 		
@@ -269,27 +269,27 @@ internal partial class 壔
 		
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(state.黌(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state)));
+			((匬)result).SetValue(state.Ceiling(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state)));
 		}
 		
 		internal override void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
 		{
-			result.SetValue(state.黌(left.ToNumber(ref state), right.ToNumber(ref state)));
+			result.SetValue(state.Ceiling(left.ToNumber(ref state), right.ToNumber(ref state)));
 		}
 		
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
-			cell.鳮(ref state, state.黌(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state)));
+			cell.鳮(ref state, state.Ceiling(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state)));
 		}
 		
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			return state.黌(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state));
+			return state.Ceiling(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state));
 		}
 		
-		internal override void 象(ref CalcEngine.CalcContext state)
+		internal override void 矰(ref CalcEngine.CalcContext state)
 		{
-			state.eax.鳮(state.黌(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state)));
+			state.WriteNumber(state.Ceiling(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state)));
 		}
 	}
 
@@ -332,14 +332,14 @@ internal partial class 壔
 			// before evaluation. They are released again by the call at the end of this method.
 			state.PushSlot();
 			凇 infoType = state.ActiveSegment;
-			infoType.죏();
+			infoType.MarkText();
 			state.PushSlot();
 			凇 reference = state.ActiveSegment;
 			dji[0].冐(ref state, ref infoType.dnp);
 			// With only one argument there is no reference, and EvaluateInfo then reports #N/A.
 			if (this.ChildCount() == 2)
 			{
-				if (dji[1].뜒())
+				if (dji[1].NeedsArrayCalc())
 				{
 					dji[1].CalcArray(ref state, reference);
 				}
@@ -356,15 +356,15 @@ internal partial class 壔
 			{
 				reference = null;
 			}
-			this.EvaluateInfo(ref state, infoType.셗(), reference, (匬)result);
-			state.턶();
+			this.EvaluateInfo(ref state, infoType.GetText(), reference, (匬)result);
+			state.PopPair();
 		}
 		
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
 			state.PushSlot();
 			凇 infoType = state.ActiveSegment;
-			infoType.죏();
+			infoType.MarkText();
 			state.SegmentArray[index].鷝(ref state, ref infoType.dnp);
 			state.PushSlot();
 			凇 reference = null;
@@ -376,15 +376,15 @@ internal partial class 壔
 					result.SetError(ref state, SpreadsheetGear.ValueError.Value);
 				}
 			}
-			this.EvaluateInfo(ref state, infoType.셗(), reference, result);
-			state.턶();
+			this.EvaluateInfo(ref state, infoType.GetText(), reference, result);
+			state.PopPair();
 		}
 		
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
 			state.PushSlot();
 			凇 infoType = state.ActiveSegment;
-			infoType.죏();
+			infoType.MarkText();
 			state.PushSlot();
 			凇 reference = state.ActiveSegment;
 			state.PushSlot();
@@ -392,7 +392,7 @@ internal partial class 壔
 			dji[0].冐(ref state, ref infoType.dnp);
 			if (this.ChildCount() == 2)
 			{
-				if (dji[1].뜒())
+				if (dji[1].NeedsArrayCalc())
 				{
 					dji[1].CalcArray(ref state, reference);
 				}
@@ -409,16 +409,16 @@ internal partial class 壔
 			{
 				reference = null;
 			}
-			this.EvaluateInfo(ref state, infoType.셗(), reference, (匬)result);
+			this.EvaluateInfo(ref state, infoType.GetText(), reference, (匬)result);
 			if (state.HasError)
 			{
 				state.龻(ref cell);
 			}
 			else
 			{
-				if (result.뮽())
+				if (result.쵸())
 				{
-					cell.鳮(ref state, result.쁨());
+					cell.鳮(ref state, result.GetNumber());
 				}
 				else
 				{
@@ -427,7 +427,7 @@ internal partial class 壔
 			}
 			// Three slots were taken in this method (info type, reference and result), so three
 			// are released.
-			state.ꊈ(3);
+			state.PopSlots(3);
 		}
 		
 		private void EvaluateInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer infoType, 凇 reference, 匬 result)
@@ -444,7 +444,7 @@ internal partial class 壔
 				result.SetError(ref state, SpreadsheetGear.ValueError.NA);
 				return;
 			}
-			if (reference.ꨀ() == 觕.ꊈ || reference.ꨀ() == 觕.ꑦ)
+			if (reference.GetKind() == 觕.ꊈ || reference.GetKind() == 觕.ꑦ)
 			{
 				result.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 				return;
@@ -461,7 +461,7 @@ internal partial class 壔
 			int index = infoTypeNames.Length;
 			while (index-- > 0)
 			{
-				if (sg_ꝴ.鳮(ref infoType, ref infoTypeNames[index], state.맟()) == 0)
+				if (sg_ꝴ.鳮(ref infoType, ref infoTypeNames[index], state.DefaultContext) == 0)
 				{
 					break;
 				}
@@ -482,7 +482,7 @@ internal partial class 壔
 						EscapedNameBuffer sheetName = owner.즾();
 						// The prefix is quoted when either the workbook name or the sheet name
 						// needs quoting.
-						bool quote = 鳮(state.맟(), ref prefix, true) || 鳮(state.맟(), ref sheetName, false);
+						bool quote = 鳮(state.DefaultContext, ref prefix, true) || 鳮(state.DefaultContext, ref sheetName, false);
 						prefix.鷝(0, '[');
 						prefix.龻(']');
 						prefix.鷝(ref sheetName);
@@ -510,7 +510,7 @@ internal partial class 壔
 				}
 				case 3:
 				{
-					觕 kind = reference.ꨀ();
+					觕 kind = reference.GetKind();
 					if ((kind == 觕.ꆙ) || (kind == 觕.ꍷ))
 					{
 						reference.鷝(ref state, result);
@@ -548,7 +548,7 @@ internal partial class 壔
 						result.dnp.鷝(position + 1, '[');
 					}
 					result.dnp.ꂪ(sheet.Name);
-					result.죏();
+					result.MarkText();
 					return;
 				}
 				case 6:
@@ -617,11 +617,11 @@ internal partial class 壔
 				}
 				case 12:
 				{
-					觕 kind = reference.ꨀ();
+					觕 kind = reference.GetKind();
 					if ((kind == 觕.ꆙ) || (kind == 觕.ꍷ))
 					{
 						reference.鷝(ref state, result);
-						kind = result.쌵();
+						kind = result.GetKind();
 						// Blank cells give "b" and text cells give "l". Every other kind gives
 						// "v". For the kind ꂪ, nothing more is written unless a calculation is
 						// running.
@@ -639,7 +639,7 @@ internal partial class 壔
 							{
 								return;
 							}
-							state.죏();
+							state.ResetStatus();
 							result.SetValue("v");
 						}
 						else
@@ -682,27 +682,27 @@ internal partial class 壔
 		
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(state.鳮(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state))));
+			((匬)result).SetValue(state.ChiDist(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
 		}
 		
 		internal override void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
 		{
-			result.SetValue(state.鳮(left.ToNumber(ref state), state.곍(right.ToNumber(ref state))));
+			result.SetValue(state.ChiDist(left.ToNumber(ref state), state.DegreesOfFreedom(right.ToNumber(ref state))));
 		}
 		
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
-			cell.鳮(ref state, state.鳮(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state))));
+			cell.鳮(ref state, state.ChiDist(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
 		}
 		
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			return state.鳮(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state)));
+			return state.ChiDist(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state)));
 		}
 		
-		internal override void 象(ref CalcEngine.CalcContext state)
+		internal override void 矰(ref CalcEngine.CalcContext state)
 		{
-			state.eax.鳮(state.鳮(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state))));
+			state.WriteNumber(state.ChiDist(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
 		}
 	}
 
@@ -719,27 +719,27 @@ internal partial class 壔
 		
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(state.龻(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state))));
+			((匬)result).SetValue(state.ChiInv(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
 		}
 		
 		internal override void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
 		{
-			result.SetValue(state.龻(left.ToNumber(ref state), state.곍(right.ToNumber(ref state))));
+			result.SetValue(state.ChiInv(left.ToNumber(ref state), state.DegreesOfFreedom(right.ToNumber(ref state))));
 		}
 		
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
 		{
-			cell.鳮(ref state, state.龻(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state))));
+			cell.鳮(ref state, state.ChiInv(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
 		}
 		
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			return state.龻(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state)));
+			return state.ChiInv(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state)));
 		}
 		
-		internal override void 象(ref CalcEngine.CalcContext state)
+		internal override void 矰(ref CalcEngine.CalcContext state)
 		{
-			state.eax.鳮(state.龻(this.djn.EvaluateNumber(ref state), state.곍(this.djo.EvaluateNumber(ref state))));
+			state.WriteNumber(state.ChiInv(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
 		}
 	}
 
@@ -774,10 +774,10 @@ internal partial class 壔
 			state.PopSlot();
 		}
 		
-		internal override void 剿(ref CalcEngine.CalcContext state)
+		internal override void OnJump(ref CalcEngine.CalcContext state)
 		{
 			凇 actual;
-			if (this.黌(ref state, false))
+			if (this.IsJumpAble(ref state, false))
 			{
 				actual = state.SegmentArray[state.SegmentIndex - 1];
 				((匬)actual).SetValue(鳮(ref state, actual, state.SegmentArray[state.SegmentIndex]));
@@ -789,17 +789,17 @@ internal partial class 壔
 		{
 			int actualRows = 1;
 			int actualColumns = 1;
-			actualRange.鳮(ref actualRows, ref actualColumns);
+			actualRange.뽔(ref actualRows, ref actualColumns);
 			int expectedRows = 1;
 			int expectedColumns = 1;
-			expectedRange.鳮(ref expectedRows, ref expectedColumns);
+			expectedRange.뽔(ref expectedRows, ref expectedColumns);
 			// A single-cell actual range, or a range whose cell count differs from the expected
 			// range, gives #N/A.
 			if ((actualRows > 1) || (actualColumns > 1))
 			{
 				if ((actualRows * actualColumns) == (expectedRows * expectedColumns))
 				{
-					state.퓲();
+					state.PushPair();
 					凇 actualValue = state.SegmentArray[state.SegmentIndex - 1];
 					凇 expectedValue = state.ActiveSegment;
 					double sum = 0.0;
@@ -809,10 +809,10 @@ internal partial class 壔
 					{
 						for (int row = 0; row < actualRows; row++)
 						{
-							actualRange.鳮(ref state, row, column, (匬)actualValue);
+							actualRange.쀉(ref state, row, column, (匬)actualValue);
 							if (sameShape)
 							{
-								expectedRange.鳮(ref state, row, column, (匬)expectedValue);
+								expectedRange.쀉(ref state, row, column, (匬)expectedValue);
 							}
 							else
 							{
@@ -821,16 +821,16 @@ internal partial class 壔
 								// against a 3x2 expected range maps row 1, column 0 to position 3,
 								// which is expected row 1, column 1.
 								int position = (row * actualColumns) + column;
-								expectedRange.鳮(ref state, position / expectedColumns, position % expectedColumns, (匬)expectedValue);
+								expectedRange.쀉(ref state, position / expectedColumns, position % expectedColumns, (匬)expectedValue);
 							}
-							if (actualValue.뮽() && expectedValue.뮽())
+							if (actualValue.쵸() && expectedValue.쵸())
 							{
-								double expected = expectedValue.쁨();
+								double expected = expectedValue.GetNumber();
 								// An expected value of zero raises #DIV/0! and is left out of the
 								// sum. Non-numeric pairs are skipped silently.
 								if (expected != 0.0)
 								{
-									double difference = actualValue.쁨() - expected;
+									double difference = actualValue.GetNumber() - expected;
 									 sum += ((difference * difference) / expected);
 									 count++;
 								}
@@ -841,12 +841,12 @@ internal partial class 壔
 							}
 						}
 					}
-					state.턶();
+					state.PopPair();
 					if (count != 0)
 					{
 						// http://en.wikipedia.org/wiki/Chi-square_test
 						long degreesOfFreedom = (Math.Max(actualRows - 1, 1) * Math.Max(actualColumns - 1, 1));
-						return state.鳮(sum, degreesOfFreedom);
+						return state.ChiDist(sum, degreesOfFreedom);
 					}
 					((匬)actualRange).SetError(ref state, SpreadsheetGear.ValueError.Div0);
 					return 0.0;
@@ -877,14 +877,14 @@ internal partial class 壔
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
 			凇 selector = state.SegmentArray[index];
-			int choice = selector.龻(ref state, 1, this.ChildCount() - 1);
+			int choice = selector.ToIntInRange(ref state, 1, this.ChildCount() - 1);
 			if (!state.HasError)
 			{
 				// When result and selector share a slot, the chosen value is moved into it from
 				// its own slot rather than copied out.
 				if (((object) result) == ((object) selector))
 				{
-					selector.鳮(ref state, state.SegmentArray[index + choice], false);
+					selector.SetOperator(ref state, state.SegmentArray[index + choice], false);
 				}
 				else
 				{
@@ -919,19 +919,19 @@ internal partial class 壔
 						凇 value = state.ActiveSegment;
 						Formula2 argument = dji[i];
 						argument.CalcArray(ref state, value);
-						ꂪ(ref state, argument, value);
+						IsArrayResult(ref state, argument, value);
 						if (state.HasError)
 						{
-							state.ActiveSegment.붛(ref state);
-							state.죏();
+							state.ActiveSegment.SetErrorFrom(ref state);
+							state.ResetStatus();
 						}
 					}
-					this.鷝(ref state, start, false);
-					state.ꊈ((this.ChildCount() - 1));
+					this.UpdateJumpOperators(ref state, start, false);
+					state.PopSlots((this.ChildCount() - 1));
 				}
 				else
 				{
-					choice = result.龻(ref state, 1, this.ChildCount() - 1);
+					choice = result.ToIntInRange(ref state, 1, this.ChildCount() - 1);
 					if (!state.HasError)
 					{
 						dji[choice].CalcArray(ref state, result);
@@ -981,13 +981,13 @@ internal partial class 壔
 			return 0.0;
 		}
 		
-		internal override void 剿(ref CalcEngine.CalcContext state)
+		internal override void OnJump(ref CalcEngine.CalcContext state)
 		{
 			凇 selector = state.ActiveSegment;
 			if (this.ꜳ(ref state, selector))
 			{
 				state.팔();
-				int choice = selector.龻(ref state, 1, this.ChildCount() - 1);
+				int choice = selector.ToIntInRange(ref state, 1, this.ChildCount() - 1);
 				if (!state.HasError)
 				{
 					state.PopSlot();
@@ -996,12 +996,12 @@ internal partial class 壔
 			}
 		}
 		
-		internal override void 象(ref CalcEngine.CalcContext state)
+		internal override void 矰(ref CalcEngine.CalcContext state)
 		{
 			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
 			if (!state.HasError)
 			{
-				dji[choice].象(ref state);
+				dji[choice].矰(ref state);
 			}
 		}
 		
@@ -1091,7 +1091,7 @@ internal partial class 壔
 			// Otherwise the result is the single one-based column of the current cell.
 			if (this.ChildCount() == 0)
 			{
-				if (this.뜒())
+				if (this.NeedsArrayCalc())
 				{
 					GridRect range;
 					嶳 source = !state.eap.맟() ? state.eap.헡() as 嶳 : null;
@@ -1116,7 +1116,7 @@ internal partial class 壔
 			else
 			{
 				dji[0].CalcArray(ref state, result);
-				result.鳮(ref state, false, this.뜒());
+				result.鳮(ref state, false, this.NeedsArrayCalc());
 			}
 		}
 	}

@@ -81,7 +81,7 @@ internal partial class 壔 {
 			this.EvaluateArguments(ref state, result, true);
 		}
 
-		internal override void 剿(ref CalcEngine.CalcContext state) {
+		internal override void OnJump(ref CalcEngine.CalcContext state) {
 			int first = state.SegmentIndex - (this.ChildCount() - 1);
 			for (int i = 1; i < this.ChildCount(); i++) {
 				if (!this.鷝(ref state, state.SegmentArray[first + i], i)) {
@@ -90,7 +90,7 @@ internal partial class 壔 {
 			}
 			this.CalcFromStack(ref state, first, state.SegmentArray[first]);
 			state.팔();
-			state.ꊈ(this.ChildCount() - 1);
+			state.PopSlots(this.ChildCount() - 1);
 		}
 
 		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool isArray = false) {
@@ -101,7 +101,7 @@ internal partial class 壔 {
 			this.鳮(compiler, (NodeFlags)16384, this.dji);
 		}
 
-		internal override bool 赐(int argumentIndex) {
+		internal override bool SupportsOperator(int argumentIndex) {
 			return false;
 		}
 
@@ -147,7 +147,7 @@ internal partial class 壔 {
 			}
 			result.鳮(ref state, row, column, area, this.ChildCount());
 			if (state.HasError) {
-				result.붛(ref state);
+				result.SetErrorFrom(ref state);
 			}
 		}
 	}
@@ -168,7 +168,7 @@ internal partial class 壔 {
 			}
 		}
 
-		internal override bool 赐(int argumentIndex) {
+		internal override bool SupportsOperator(int argumentIndex) {
 			return false;
 		}
 
@@ -186,7 +186,7 @@ internal partial class 壔 {
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
 			凇 text = state.SegmentArray[index];
 			text.딴(ref state);
-			bool a1Style = (this.ChildCount() > 1) ? state.SegmentArray[index + 1].ꂪ(ref state, true) : true;
+			bool a1Style = (this.ChildCount() > 1) ? state.SegmentArray[index + 1].ToBoolOr(ref state, true) : true;
 			if (!state.IsSuccess()) {
 				return;
 			}
@@ -342,18 +342,18 @@ internal partial class 壔 {
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 			state.PushSlot();
 			凇 key = state.ActiveSegment;
-			key.죏();
+			key.MarkText();
 			djk.冐(ref state, ref key.dnp);
-			this.ReturnInfo(ref state, key.셗(), result);
+			this.ReturnInfo(ref state, key.GetText(), result);
 			state.PopSlot();
 		}
 
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
 			state.PushSlot();
 			凇 key = state.ActiveSegment;
-			key.죏();
+			key.MarkText();
 			state.SegmentArray[index].鷝(ref state, ref key.dnp);
-			this.ReturnInfo(ref state, state.SegmentArray[index].셗(), target);
+			this.ReturnInfo(ref state, state.SegmentArray[index].GetText(), target);
 			state.PopSlot();
 		}
 
@@ -364,10 +364,10 @@ internal partial class 壔 {
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
 			djk.冐(ref state, ref key.dnp);
-			this.ReturnInfo(ref state, key.셗(), value);
+			this.ReturnInfo(ref state, key.GetText(), value);
 			if (!state.HasError) {
-				if (value.뮽()) {
-					result.鳮(ref state, value.쁨());
+				if (value.쵸()) {
+					result.鳮(ref state, value.GetNumber());
 				}
 				else {
 					state.鳮(ref result, ref value.dnp);
@@ -376,14 +376,14 @@ internal partial class 壔 {
 			else {
 				state.龻(ref result);
 			}
-			state.턶();
+			state.PopPair();
 		}
 
 		internal void ReturnInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer key, 匬 target) {
 			while (!state.HasError) {
 				int index = 12;
 				while (index-- > 0) {
-					if (sg_ꝴ.鳮(ref key, ref InfoFunction.InfoKeys[index], state.맟()) == 0) {
+					if (sg_ꝴ.鳮(ref key, ref InfoFunction.InfoKeys[index], state.DefaultContext) == 0) {
 						break;
 					}
 				}
@@ -471,23 +471,23 @@ internal partial class 壔 {
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
-			((匬)result).SetValue(state.딴(djk.EvaluateNumber(ref state)));
+			((匬)result).SetValue(state.Int(djk.EvaluateNumber(ref state)));
 		}
 
 		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 target) {
-			target.SetValue(state.딴(value.ToNumber(ref state)));
+			target.SetValue(state.Int(value.ToNumber(ref state)));
 		}
 
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
-			result.鳮(ref state, state.딴(djk.EvaluateNumber(ref state)));
+			result.鳮(ref state, state.Int(djk.EvaluateNumber(ref state)));
 		}
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state) {
-			return state.딴(djk.EvaluateNumber(ref state));
+			return state.Int(djk.EvaluateNumber(ref state));
 		}
 
-		internal override void 象(ref CalcEngine.CalcContext state) {
-			state.eax.鳮(state.딴(djk.EvaluateNumber(ref state)));
+		internal override void 矰(ref CalcEngine.CalcContext state) {
+			state.WriteNumber(state.Int(djk.EvaluateNumber(ref state)));
 		}
 	}
 
@@ -511,8 +511,8 @@ internal partial class 壔 {
 			return this.ComputePaymentPart(ref state, this.dji[0].EvaluateNumber(ref state), this.dji[1].EvaluateNumber(ref state), this.dji[2].EvaluateNumber(ref state), this.dji[3].EvaluateNumber(ref state), (this.ChildCount() > 4) ? this.dji[4].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].EvaluateNumber(ref state) : 0.0);
 		}
 
-		internal override void 象(ref CalcEngine.CalcContext state) {
-			state.eax.鳮(this.ComputePaymentPart(ref state, this.dji[0].EvaluateNumber(ref state), this.dji[1].EvaluateNumber(ref state), this.dji[2].EvaluateNumber(ref state), this.dji[3].EvaluateNumber(ref state), (this.ChildCount() > 4) ? this.dji[4].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].EvaluateNumber(ref state) : 0.0));
+		internal override void 矰(ref CalcEngine.CalcContext state) {
+			state.WriteNumber(this.ComputePaymentPart(ref state, this.dji[0].EvaluateNumber(ref state), this.dji[1].EvaluateNumber(ref state), this.dji[2].EvaluateNumber(ref state), this.dji[3].EvaluateNumber(ref state), (this.ChildCount() > 4) ? this.dji[4].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].EvaluateNumber(ref state) : 0.0));
 		}
 
 		internal double ComputePaymentPart(ref CalcEngine.CalcContext state, double rate, double period, double periods, double presentValue, double futureValue, double type) {
@@ -568,13 +568,13 @@ internal partial class 壔 {
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 			this.dji[0].Calc(ref state, result);
 			this.ComputeRate(ref state, result, (this.ChildCount() == 2) ? this.dji[1].EvaluateNumber(ref state) : 0.1);
-			((匬)result).SetValue(state.ecu);
+			((匬)result).SetValue(state.Accumulator);
 		}
 
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
 			凇 values = state.SegmentArray[index];
 			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? state.SegmentArray[index + 1].ToNumber(ref state) : 0.1);
-			target.SetValue(state.ecu);
+			target.SetValue(state.Accumulator);
 		}
 
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
@@ -584,10 +584,10 @@ internal partial class 壔 {
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state) {
 			this.EvaluateRate(ref state);
-			return state.ecu;
+			return state.Accumulator;
 		}
 
-		internal override bool 赐(int argumentIndex) {
+		internal override bool SupportsOperator(int argumentIndex) {
 			return argumentIndex != 0;
 		}
 
@@ -604,7 +604,7 @@ internal partial class 壔 {
 				state.Error = SpreadsheetGear.ValueError.Value;
 			}
 			if (state.HasError) {
-				state.ecu = 0.0;
+				state.Accumulator = 0.0;
 				return;
 			}
 			state.Stats.BeginScope();
@@ -615,7 +615,7 @@ internal partial class 壔 {
 			int start = state.Stats.Evaluations();
 			int rows = 1;
 			int columns = 1;
-			values.鳮(ref rows, ref columns);
+			values.뽔(ref rows, ref columns);
 			if (rows == 1 || columns == 1) {
 				values.ꊈ(ref state);
 			}
@@ -624,8 +624,8 @@ internal partial class 壔 {
 				凇 cell = state.ActiveSegment;
 				for (int row = 0; row < rows; row++) {
 					for (int column = 0; column < columns; column++) {
-						values.鳮(ref state, row, column, (匬)cell);
-						if (cell.뮽()) {
+						values.쀉(ref state, row, column, (匬)cell);
+						if (cell.쵸()) {
 							state.Stats.NextStatistical(cell.dno);
 						}
 					}
@@ -637,7 +637,7 @@ internal partial class 壔 {
 			int index = start;
 			while (true) {
 				if (index == state.Stats.Evaluations()) {
-					state.鳮((SpreadsheetGear.ValueError)((!values.붛() || values.뮽()) ? 6 : 3));
+					state.鳮((SpreadsheetGear.ValueError)((!values.붛() || values.쵸()) ? 6 : 3));
 					break;
 				}
 				double value = state.Stats.EvaluationStack()[index];
@@ -664,7 +664,7 @@ internal partial class 壔 {
 
 		internal partial struct RateSolverState {
 			internal static void 鳮(ref CalcEngine.CalcContext state, double guess, int start, bool isDated, int baseDate, int endDate) {
-				state.ecu = 0.0;
+				state.Accumulator = 0.0;
 				while (!state.HasError) {
 					double factor = guess + 1.0;
 					RateSolverState solver = default(RateSolverState);
@@ -676,11 +676,11 @@ internal partial class 壔 {
 						solver.鷝(ref state, factor, start, ref outcome);
 					}
 					if (outcome.黌) {
-						state.ecu = outcome.dkd - 1.0;
-						if (!(Math.Abs(state.ecu) < 2.2250738585072014E-308)) {
+						state.Accumulator = outcome.dkd - 1.0;
+						if (!(Math.Abs(state.Accumulator) < 2.2250738585072014E-308)) {
 							break;
 						}
-						state.ecu = 0.0;
+						state.Accumulator = 0.0;
 						return;
 					}
 					else {

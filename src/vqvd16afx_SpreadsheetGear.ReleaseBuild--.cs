@@ -2272,8 +2272,8 @@ internal static class MathUtil
     internal static ulong StripTrailingZeros(ulong value, ref int exponent)
     {
         // Only a value that is a multiple of 10 is reduced, and it is always even, so the parity
-        // test skips odd values without a division unless 쑇.쀉() is true.
-        while ((쑇.쀉() || (value & 1) == 0) && value >= 10)
+        // test skips odd values without a division unless RuntimeInfo.Is64Bit() is true.
+        while ((RuntimeInfo.Is64Bit() || (value & 1) == 0) && value >= 10)
         {
             ulong quotient = DecimalDivider.DivideBy10(value);
             // The quotient from DivideBy10 is multiplied back, so a value whose last digit is not zero

@@ -388,7 +388,7 @@ internal partial class 戅 : ChannelCollection
 		}
 	}//void 빥(ref 狽.CalcContext)
 	///<exclude/>
-	internal void 빚(ref CalcEngine.CalcContext range)
+	internal void CollectValues(ref CalcEngine.CalcContext range)
 	{
 		if (range.EndCol >= ckf.Length)
 		{
@@ -398,7 +398,7 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				range.ParseCursor.SetRow(ckf[range.StartCol], range.StartRow).뽁(ref range);
+				range.ParseCursor.SetRow(ckf[range.StartCol], range.StartRow).PushValue(ref range);
 				range.StartCol++;
 			}
 		}
@@ -410,7 +410,7 @@ internal partial class 戅 : ChannelCollection
 				range.StartCol++;
 			}
 		}
-	}//void 빚(ref 狽.CalcContext)
+	}//void CollectValues(ref 狽.CalcContext)
 	///<exclude/>
 	internal void 빏(ref CalcEngine.CalcContext range) { 븹(ref range, ckf); }
 	///<exclude/>
@@ -749,7 +749,7 @@ internal partial class 戅 : ChannelCollection
 	#region 븶
 	///<exclude/>
 	[SpecialName]
-	internal CellColumn.ChainLink[] 빏() { return ckb.GetChains(); }
+	internal CellColumn.ChainLink[] GetChainLinks() { return ckb.GetChains(); }
 	///<exclude/>
 	[SpecialName]
 	internal CalcEngine 뽔() { return ckb.calcEngine; }
