@@ -200,10 +200,87 @@ internal partial class AreaGrid
 		count = 0;
 	}
 
+	/// <summary>Whether the set holds a cell of area.</summary>
+	internal bool 셳(GridRect area)
+	{
+		return 삾(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
+	}
+
+	/// <summary>
+	/// Copies the cells of source that lie in the source block onto the target block, as a paste
+	/// does: the source block repeats over the target block, and what falls outside the target block
+	/// or the grid (lastColumnLimit, lastRowLimit) is cut off.
+	/// </summary>
+	internal void 뽔(AreaGrid source, int sourceColumn1, int sourceRow1, int sourceColumn2, int sourceRow2, int targetColumn1, int targetRow1, int targetColumn2, int targetRow2, int lastColumnLimit, int lastRowLimit)
+	{
+		int height = sourceRow2 - sourceRow1 + 1;
+		int width = sourceColumn2 - sourceColumn1 + 1;
+		for (int i = 0; i < source.count; i++)
+		{
+			GridRect area = source.areas[i];
+			int firstRow = System.Math.Max(area.MinRow, sourceRow1);
+			int lastRow = System.Math.Min(area.MaxRow, sourceRow2);
+			int firstColumn = System.Math.Max(area.MinColumn, sourceColumn1);
+			int lastColumn = System.Math.Min(area.MaxColumn, sourceColumn2);
+			if (firstRow > lastRow || firstColumn > lastColumn)
+			{
+				continue;
+			}
+			for (int row = targetRow1; row <= targetRow2; row += height)
+			{
+				for (int column = targetColumn1; column <= targetColumn2; column += width)
+				{
+					식(firstColumn - sourceColumn1 + column, firstRow - sourceRow1 + row, System.Math.Min(System.Math.Min(lastColumn - sourceColumn1 + column, targetColumn2), lastColumnLimit), System.Math.Min(System.Math.Min(lastRow - sourceRow1 + row, targetRow2), lastRowLimit));
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// The set after the cells of the block column1..column2 by row1..row2 move by columnOffset and
+	/// rowOffset, as cells move when rows or columns are inserted or deleted or a block is moved:
+	/// the moved block replaces what lay where it lands, cells moved past the grid are dropped, and
+	/// the other cells stay.
+	/// </summary>
+	internal AreaGrid 쀉(int column1, int row1, int column2, int row2, int columnOffset, int rowOffset)
+	{
+		AreaGrid result = new AreaGrid(maxColumn, maxRow);
+		for (int i = 0; i < count; i++)
+		{
+			GridRect area = areas[i];
+			AreaGrid outside = new AreaGrid(maxColumn, maxRow);
+			outside.Append(area);
+			outside.Remove(column1, row1, column2, row2);
+			outside.Remove(column1 + columnOffset, row1 + rowOffset, column2 + columnOffset, row2 + rowOffset);
+			result.쑇(outside);
+			int firstRow = System.Math.Max(area.MinRow, row1);
+			int lastRow = System.Math.Min(area.MaxRow, row2);
+			int firstColumn = System.Math.Max(area.MinColumn, column1);
+			int lastColumn = System.Math.Min(area.MaxColumn, column2);
+			if (firstRow <= lastRow && firstColumn <= lastColumn)
+			{
+				result.식(firstColumn + columnOffset, firstRow + rowOffset, lastColumn + columnOffset, lastRow + rowOffset);
+			}
+		}
+		return result;
+	}
+
+	/// <summary>The set after a block of cells moves, as 쀉(int, int, int, int, int, int) gives it.</summary>
+	internal AreaGrid 뽔(int column1, int row1, int column2, int row2, int columnOffset, int rowOffset)
+	{
+		return 쀉(column1, row1, column2, row2, columnOffset, rowOffset);
+	}
+
 	/// <summary>Whether the set holds no cell.</summary>
 	internal bool 숨()
 	{
 		return count == 0;
+	}
+
+	/// <summary>The number of areas the set is kept as.</summary>
+	internal int Count()
+	{
+		return count;
 	}
 
 	/// <summary>

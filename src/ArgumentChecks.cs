@@ -101,6 +101,16 @@ internal static class 関
 		return Enum.IsDefined(typeof(ReferenceStyle), referenceStyle);
 	}
 
+	internal static bool 뽔(HAlign alignment)
+	{
+		return Enum.IsDefined(typeof(HAlign), alignment);
+	}
+
+	internal static bool 뽔(VAlign alignment)
+	{
+		return Enum.IsDefined(typeof(VAlign), alignment);
+	}
+
 	/// <summary>Throws unless the row index is inside the sheet.</summary>
 	internal static void 쓼(int row)
 	{

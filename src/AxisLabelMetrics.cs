@@ -124,17 +124,17 @@ internal abstract partial class AxisLayout
         {
             RenderContext renderer = A_0.Renderer;
             ScanContext style = A_0.Target;
-            ChartAxis.TickLabelSet tickLabels = A_1.쟐();
+            ChartAxis.TickLabelSet tickLabels = A_1.GetTickLabels();
             AxisLabelItem sample = A_0.LabelItem;
             font = tickLabels.Font;
             sample.Initialize();
-            sample.쀉(font);
-            sample.뽔("000000");
-            sample.쀉(false);
+            sample.LoadFont(font);
+            sample.SetText("000000");
+            sample.SetOptionM(false);
             sample.삾(renderer, style);
             sampleWidth = sample.줺();
             sampleHeight = sample.짯();
-            int textRotation = tickLabels.쭙();
+            int textRotation = tickLabels.GetOrientation();
             // int.MinValue marks automatic rotation. It is treated as 0 degrees so the fitting
             // loop can later rotate in 45 degree steps.
             autoRotated = textRotation == int.MinValue;
@@ -142,7 +142,7 @@ internal abstract partial class AxisLayout
             {
                 textRotation = 0;
             }
-            classicChart = !A_1.쳃().IsChartEx();
+            classicChart = !A_1.GetChart().IsChartEx();
             SetRotation(textRotation, A_2, A_3);
         }
 

@@ -24,7 +24,7 @@ internal abstract partial class AxisLayout
         {
             defaultValue = new 壔.匬(false);
             // The default value is returned for missing or empty cells.
-            defaultValue.쎒();
+            defaultValue.SetEmpty();
         }
 
         internal bool IsMultiLevel()
@@ -36,8 +36,8 @@ internal abstract partial class AxisLayout
         {
             ChartAxis.TickLabelSet tickLabels = A_0.GetTickLabels();
             ChartLayout.AxisGroup2 group = A_0.GetAxisGroup(true);
-            ChartSeries series = group.쭙();
-            陗.ChartCache groupCache = group.쪤();
+            ChartSeries series = group.GetCategoryData();
+            陗.ChartCache groupCache = group.GetCategoryCache();
             cache = null;
             indexValue = null;
             useSourceFormat = true;
@@ -47,14 +47,14 @@ internal abstract partial class AxisLayout
             }
             else if (series != null)
             {
-                cache = series.톶();
+                cache = series.GetCache();
                 // In one data mode, the source number format is used only when the tick labels do
                 // not set their own.
-                if (series.GetDataMode() == 贫.쀉)
+                if (series.GetDataMode() == ChartSeries.SeriesValueType.Number)
                 {
                     useSourceFormat = !tickLabels.쟐().huq();
                 }
-                if (series.풊() == 투.뽔)
+                if (series.GetSourceMode() == ChartSeries.SourceMode.Auto)
                 {
                     // Series of this kind label categories by index, giving 1, 2, 3 and so on, in
                     // place of cached values.
@@ -62,7 +62,7 @@ internal abstract partial class AxisLayout
                 }
             }
             format = tickLabels.GetNumberFormat();
-            multiLevel = group.식();
+            multiLevel = group.AreCategoriesDirty();
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ internal abstract partial class AxisLayout
                 A_2 = indexValue;
                 // The shared index value is reused and changed in place. Callers must consume it
                 // before the next call.
-                indexValue.쀉((double)(A_1 + 1));
+                indexValue.SetValue((double)(A_1 + 1));
                 return;
             }
             壔.匬 value = (multiLevel ? cache.뽔(A_0, A_1) : cache.뽔(A_1));

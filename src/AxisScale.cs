@@ -1305,7 +1305,7 @@ internal abstract partial class AxisLayout
                         {
                             major = 10.0;
                         }
-                        major *= global::MathUtil.쀉(10.0, (int)exponent);
+                        major *= global::MathUtil.Power(10.0, (int)exponent);
                     }
                     else
                     {
@@ -1775,12 +1775,12 @@ internal abstract partial class AxisLayout
                     {
                         AxisLabelItem label = line.GetItem(i);
                         GetLabelSource(lineIndex, i * step, out var value, out var format);
-                        format.뽔(state, value, ref label.lineLayout, 11, true);
-                        string text = label.lineLayout.삾().ToString();
-                        label.뽔(renderer, style, font, text, rotation, width, height, flags);
-                        if (label.lineLayout.식())
+                        format.FormatValue(state, value, ref label.lineLayout, 11, true);
+                        string text = label.lineLayout.GetText().ToString();
+                        label.Init(renderer, style, font, text, rotation, width, height, flags);
+                        if (label.lineLayout.HasColor())
                         {
-                            label.뽔(label.lineLayout.쓼());
+                            label.SetFillColor(label.lineLayout.GetColor());
                         }
                         maxWidth = System.Math.Max(label.삾(), maxWidth);
                         maxHeight = System.Math.Max(label.짯(), maxHeight);

@@ -7,7 +7,7 @@ using System.Numerics;
 /// powers of ten and rounding to decimal places are exact. TDigit names the digit store of the
 /// callers; the mantissa is held whole.
 /// </summary>
-internal struct BigDecimal<TDigit> where TDigit : struct
+internal partial struct BigDecimal<TDigit> where TDigit : struct
 {
 	private BigInteger mantissa;
 

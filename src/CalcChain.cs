@@ -1339,7 +1339,7 @@ internal class CalcChain
 		{
 			壔.Formula2 formula = links[index].퉫();
 			bool refresh = false;
-			if (formula.흞())
+			if (formula.DependsOnContext())
 			{
 				壔.NodeFlags oldState = formula.GetFlags();
 				formula.浕(engine);
@@ -1359,7 +1359,7 @@ internal class CalcChain
 				}
 				refresh = true;
 			}
-			else if ((int)GetKind() < 17 && formula.셳())
+			else if ((int)GetKind() < 17 && formula.IsDynamic())
 			{
 				refresh = true;
 			}

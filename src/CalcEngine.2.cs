@@ -924,6 +924,46 @@ internal sealed partial class CalcEngine : 鲴 {
       lastError = SpreadsheetGear.ValueError.None;
     }
 
+    /// <summary>
+    /// Undoes TryMarkVisited once the item's evaluation is over: in single-cell mode the item
+    /// leaves the visit list; keepValue and the depth get back the values it returned.
+    /// </summary>
+    internal void UnmarkVisited(object item, ref int depth, bool wasKeeping, int previousDepth) {
+      if (InSingleCell && argumentIndex > 0) {
+        argumentValues[--argumentIndex] = null;
+      }
+      keepValue = wasKeeping;
+      depth = previousDepth;
+    }
+
+    /// <summary>Hands a number of a reference to the function collecting values (Stats.CurrentFunction).</summary>
+    internal void 큌(double value) {
+      Stats.CurrentFunction.PostProcess(ref this, value);
+    }
+
+    /// <summary>
+    /// Hands an entry that is no number (text, FALSE or an error in the numeric mode of
+    /// Values.쭙) to the collecting function.
+    /// </summary>
+    internal void FlushState() {
+      Stats.CurrentFunction.PostProcess(ref this);
+    }
+
+    /// <summary>Hands a logical value of a reference to the collecting function.</summary>
+    internal void 삾(bool value) {
+      Stats.CurrentFunction.AddBool(ref this, value);
+    }
+
+    /// <summary>Hands a run of numbers (values[start..start+count)) to the collecting function.</summary>
+    internal void 삾(double[] values, int start, int count) {
+      Stats.CurrentFunction.ArrayValue(ref this, values, start, count);
+    }
+
+    /// <summary>Hands a run of formula cells' values to the collecting function.</summary>
+    internal void 삾(Worksheet.ArrayGuard[] values, int start, int count) {
+      Stats.CurrentFunction.ArrayValue(ref this, values, start, count);
+    }
+
     /// <summary>Reports an error (匬.SetError); as with Error, only the first is kept.</summary>
     internal void 삾(SpreadsheetGear.ValueError error) {
       Error = error;

@@ -446,7 +446,7 @@ internal sealed partial class CalcEngine : 鲴
 		unit.ClearDirty();
 		return false;
 	}
-	private bool Recalculate(bool nested)
+	internal bool Recalculate(bool nested)
 	{
 		if (base.줺())
 		{
@@ -478,13 +478,13 @@ internal sealed partial class CalcEngine : 鲴
 	}
 	private void NotifyNavigators()
 	{
-		LinkedListNode<Navigation.Navigator> node;
+		LinkedListNode<CellColumn.Navigator> node;
 		// Drains the whole queue. A navigator is reset and its owner notified only when it is
 		// still alive and has changed.
 		while ((node = navigators.First) != null)
 		{
 			navigators.RemoveFirst();
-			Navigation.Navigator navigator;
+			CellColumn.Navigator navigator;
 			if ((navigator = node.Value).IsAlive() && navigator.IsChanged())
 			{
 				navigator.Reset();
@@ -494,7 +494,7 @@ internal sealed partial class CalcEngine : 鲴
 	}
 	private bool RunRules()
 	{
-		LinkedListNode<Navigation.Navigator> node = navigators.First;
+		LinkedListNode<CellColumn.Navigator> node = navigators.First;
 		if (node == null)
 		{
 			return false;
@@ -505,7 +505,7 @@ internal sealed partial class CalcEngine : 鲴
 			CompilerState frame = this.GetFrame();
 			do
 			{
-				Navigation.Navigator navigator = node.Value;
+				CellColumn.Navigator navigator = node.Value;
 				壔.Rule rule = (壔.Rule)(object)navigator.GetRule();
 				frame.state.SetNavigator(in navigator);
 				// A true result stops with the current navigator still first in the queue. A
@@ -561,7 +561,7 @@ internal sealed partial class CalcEngine : 鲴
 	{
 		return phase;
 	}
-	internal bool HasRule(SheetStore sheet, int row, int column)
+	internal bool HasRule(Worksheet sheet, int row, int column)
 	{
 		if (LocalRules.Contains(sheet, row, column))
 		{
@@ -1012,7 +1012,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			return false;
 		}
-		internal bool MatchCell(SharedStringTable.StringBucket bucket, ref CalcContext context, ref SheetStore.CellRecord record)
+		internal bool MatchCell(SharedStringTable.StringBucket bucket, ref CalcContext context, ref Worksheet.CellRecord record)
 		{
 			if (this.IsTextOperand())
 			{
@@ -1495,7 +1495,7 @@ internal sealed partial class CalcEngine : 鲴
 		private int rowOffset;
 		private TextCursor lexer;
 		private int operandCount;
-		private ushort flags;
+		private ushort parenDepth;
 		private byte mode;
 		private ExecState execState;
 		private bool isComplete;

@@ -874,7 +874,7 @@ internal sealed partial class CalcEngine : 鲴
 	}
 
 	/// <summary>The one node of empty text, which CreateText gives for every empty text.</summary>
-	private readonly 壔.Formula2 emptyValue = new 壔.TextConstant(default(EscapedNameBuffer));
+	internal readonly 壔.Formula2 emptyValue = new 壔.TextConstant(default(EscapedNameBuffer));
 
 	internal 壔.Formula2 CreateText(ref EscapedNameBuffer buffer, 坪 book)
 	{
@@ -891,7 +891,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal 壔.Formula2 CreateText(ref TextCursor cursor, 坪 book)
 	{
-		if (!cursor.IsEmpty())
+		if (!cursor.AtEnd)
 		{
 			if (!book.Date1904)
 				return new 壔.TextConstant(ref cursor);
@@ -962,13 +962,13 @@ internal sealed partial class CalcEngine : 鲴
 		base.Recalc(formula);
 	}
 
-	internal 壔.Formula2 Parse(ParseContext _context, string name, Worksheet cell, int idelta, int jdelta, 矰 templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
+	internal 壔.Formula2 Parse(霌 _context, string name, Worksheet cell, int idelta, int jdelta, 矰 templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
 	{
 		// The text is placed in the host's shared formula buffer, so this overwrites whatever text
 		// that buffer held.
-		Host.formulaBuffer.SetText(name);
+		Host.formulaBuffer.숨(name);
 		TextCursor p = new TextCursor(_context, Host.formulaBuffer);
-		p.SkipChar('=');
+		p.Skip('=');
 		return Parse(ref p, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _suppressUnknownNameError, _mayReplaceDefinedNames);
 	}
 

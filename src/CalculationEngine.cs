@@ -51,7 +51,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal readonly CalcEngine.FormulaParser.OperatorInfo Context;
 
-	internal CellPosition Position;
+	internal PendingWork Position;
 
 	internal CalcEngine.FormulaParser Scope;
 
@@ -101,7 +101,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal bool isRebinding;
 
-	private System.Collections.Generic.LinkedList<Navigation.Navigator> navigators;
+	private System.Collections.Generic.LinkedList<CellColumn.Navigator> navigators;
 
 	private double todaySerial;
 
@@ -142,7 +142,7 @@ internal sealed partial class CalcEngine : 鲴
 		if (!Host.NeverRecalc)
 		{
 			this.EnsureUpToDate();
-			return base.Run();
+			return base.줺();
 		}
 		return false;
 	}
@@ -162,9 +162,9 @@ internal sealed partial class CalcEngine : 鲴
 		definedNameCache = new 綘<壔.NameNode>.뽔(7);
 		ColumnRange = new CalcChain(workbook, this, 鵩.짯, 魊.쀉, 0);
 		RootUnit = new CalcChain(workbook, this, 鵩.뽔, 魊.쀉, 0);
-		Position = default(CellPosition);
+		Position = default(PendingWork);
 		Scope = default(CalcEngine.FormulaParser);
-		this.navigators = new System.Collections.Generic.LinkedList<Navigation.Navigator>();
+		this.navigators = new System.Collections.Generic.LinkedList<CellColumn.Navigator>();
 		this.Initialize();
 	}
 
@@ -186,7 +186,7 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			this.ClearCompiled();
 			this.MarkAllDirty();
-			base.ScheduleFull();
+			base.InvalidateAll();
 		}
 	}
 
@@ -206,7 +206,7 @@ internal sealed partial class CalcEngine : 鲴
 		return this.navigators;
 	}
 
-	internal void AttachNavigator(Navigation.Navigator navigator)
+	internal void AttachNavigator(CellColumn.Navigator navigator)
 	{
 		// Detaching first keeps a navigator from appearing twice in the list.
 		if (navigator.IsAttached())
@@ -217,7 +217,7 @@ internal sealed partial class CalcEngine : 鲴
 		navigator.Attach();
 	}
 
-	internal void DetachNavigator(Navigation.Navigator navigator)
+	internal void DetachNavigator(CellColumn.Navigator navigator)
 	{
 		this.navigators.Remove(navigator);
 		navigator.Detach();
@@ -233,11 +233,11 @@ internal sealed partial class CalcEngine : 鲴
 		if (!Host.NeverRecalc)
 		{
 			Host.isRecalcRequested = true;
-			base.ScheduleDirty();
+			base.InvalidateVolatile();
 			if (!silent)
 			{
-				this.CompleteCalculation(force);
-				Host.RaiseChange(ChangeKind.Calculated);
+				this.Recalculate(force);
+				Host.RaiseEndCalculate(账.숨);
 			}
 		}
 		else
@@ -255,11 +255,11 @@ internal sealed partial class CalcEngine : 鲴
 				Tracker.Reset();
 			}
 			Host.isRecalcRequested = true;
-			base.ScheduleFull();
+			base.InvalidateAll();
 			if (!silent)
 			{
-				this.CompleteCalculation(force);
-				Host.RaiseChange(ChangeKind.Calculated);
+				this.Recalculate(force);
+				Host.RaiseEndCalculate(账.숨);
 			}
 		}
 		else
@@ -290,9 +290,9 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			// The Calculated event is raised only when there was work to do and
 			// CompleteCalculation returned false.
-			if (base.Run() && !this.CompleteCalculation(force))
+			if (base.줺() && !this.Recalculate(force))
 			{
-				Host.RaiseChange(ChangeKind.Calculated);
+				Host.RaiseEndCalculate(账.숨);
 			}
 		}
 		else
@@ -301,7 +301,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 	}
 
-	internal void CalculateNavigator(Navigation.Navigator navigator, bool nested)
+	internal void CalculateNavigator(CellColumn.Navigator navigator, bool nested)
 	{
 		if (!Host.NeverRecalc)
 		{
@@ -310,14 +310,14 @@ internal sealed partial class CalcEngine : 鲴
 			if (!nested)
 			{
 				this.EnsureUpToDate();
-				this.EnterEvaluation();
+				this.BeginCalc();
 			}
 			try
 			{
 				this.GetFrame().state.Track(navigator);
 				if (!this.HasPendingRecalc())
 				{
-					Host.RaiseChange(ChangeKind.Calculated);
+					Host.RaiseEndCalculate(账.숨);
 				}
 				return;
 			}
@@ -325,7 +325,7 @@ internal sealed partial class CalcEngine : 鲴
 			{
 				if (!nested)
 				{
-					this.ExitEvaluation();
+					this.EndCalc();
 				}
 			}
 		}
@@ -366,12 +366,12 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			this.Refresh();
 		}
-		this.EnterEvaluation();
+		this.BeginCalc();
 		try
 		{
 			frame.state.ExitRecalc();
 			frame.state.SetSheet(sheet);
-			frame.state.SetUnit(base.Unit);
+			frame.state.SetUnit(base.Primary);
 			ref CalcEngine.CalcContext rowContext = ref frame.state;
 			int value;
 			frame.state.SetRow(value = row);
@@ -401,7 +401,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 		finally
 		{
-			this.ExitEvaluation();
+			this.EndCalc();
 		}
 	}
 
@@ -416,12 +416,12 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			this.Refresh();
 		}
-		this.EnterEvaluation();
+		this.BeginCalc();
 		try
 		{
 			frame.state.ExitRecalc();
 			frame.state.SetSheet(sheet);
-			frame.state.SetUnit(base.Unit);
+			frame.state.SetUnit(base.Primary);
 			ref CalcEngine.CalcContext baseRowContext = ref frame.state;
 			ref CalcEngine.CalcContext rowContext = ref frame.state;
 			ref CalcEngine.CalcContext baseColumnContext = ref frame.state;
@@ -449,7 +449,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 		finally
 		{
-			this.ExitEvaluation();
+			this.EndCalc();
 		}
 	}
 
@@ -536,7 +536,7 @@ internal sealed partial class CalcEngine : 鲴
 			int sheetCount = Host.GetWorksheetCount();
 			for (int sheetIndex = 0; sheetIndex < sheetCount; sheetIndex++)
 			{
-				WorksheetCore sheet = Host.GetWorksheetCore(sheetIndex);
+				坪 sheet = Host.GetWorkbook(sheetIndex);
 				// isRebinding is true only while defined names are rebuilt, and it is reset before
 				// the per-sheet ResetCalc loop runs.
 				this.isRebinding = true;
@@ -550,13 +550,13 @@ internal sealed partial class CalcEngine : 鲴
 				}
 			}
 			RootUnit.Clear();
-			base.Reset();
+			base.ResetAll();
 			Primary.Invalidate(true);
 		}
 		else if (needsRefresh)
 		{
 			RootUnit.Clear();
-			base.Reset();
+			base.ResetAll();
 		}
 		needsRefresh = false;
 		needsFullRecalc = false;
@@ -574,7 +574,7 @@ internal sealed partial class CalcEngine : 鲴
 			int sheetCount = Host.GetWorksheetCount();
 			for (int sheetIndex = 0; sheetIndex < sheetCount; sheetIndex++)
 			{
-				Host.GetWorksheetCore(sheetIndex).GetExternalReferencesInternal().Rebuild();
+				Host.GetWorkbook(sheetIndex).GetExternalReferencesInternal().Rebuild();
 			}
 			this.externalRefsDirty = false;
 		}

@@ -544,37 +544,32 @@ internal partial class CellColumn : 㡎
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				cx.PrepareStack();
 				cx.PushSlot();
-				((壔.匬)cx.Top()).쀉(DoubleValues.Items[cx.ParseCursor.Column]);
+				((壔.匬)cx.ActiveSegment).SetValue(DoubleValues.Items[cx.ParseCursor.Column]);
 				return;
 			case CellKind.Formula:
-				if (Cells.Items[cx.ParseCursor.Column].HasValue(ref cx))
+				if (Cells.Items[cx.ParseCursor.Column].쑇(ref cx))
 				{
-					cx.PrepareStack();
-					cx.PushSlot();
-					Cells.Items[cx.ParseCursor.Column].삾(ref cx, (壔.匬)cx.Top(), ref CellSlots.Items[cx.ParseCursor.Column]);
+						cx.PushSlot();
+					Cells.Items[cx.ParseCursor.Column].삾(ref cx, (壔.匬)cx.ActiveSegment, ref CellSlots.Items[cx.ParseCursor.Column]);
 					return;
 				}
 				break;
 			case CellKind.Text:
 				{
-					cx.PrepareStack();
-					cx.PushSlot();
+						cx.PushSlot();
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					bucket.Records[SharedStringTable.GetLocalIndex(index)].LoadInto(bucket, (壔.匬)cx.Top());
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].LoadInto(bucket, (壔.匬)cx.ActiveSegment);
 					return;
 				}
 			case CellKind.LogicalOrError:
-				cx.PrepareStack();
 				cx.PushSlot();
-				((壔.匬)cx.Top()).뽔(IntValues.Items[cx.ParseCursor.Column]);
+				((壔.匬)cx.ActiveSegment).SetFromCode(IntValues.Items[cx.ParseCursor.Column]);
 				return;
 			default:
-				cx.PrepareStack();
 				cx.PushSlot();
-				cx.Top().Reset();
+				cx.ActiveSegment.SetEmpty();
 				break;
 		}
 	}
@@ -587,7 +582,7 @@ internal partial class CellColumn : 㡎
 				obj.SetValue(DoubleValues.Items[cx.ParseCursor.Column]);
 				return true;
 			case CellKind.Formula:
-				if (Cells.Items[cx.ParseCursor.Column].HasValue(ref cx))
+				if (Cells.Items[cx.ParseCursor.Column].쑇(ref cx))
 				{
 					Cells.Items[cx.ParseCursor.Column].삾(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
 					return true;
@@ -606,7 +601,7 @@ internal partial class CellColumn : 㡎
 			default:
 				// A blank resets the context's top slot rather than obj, and still reports
 				// success.
-				cx.Top().Reset();
+				cx.ActiveSegment.SetEmpty();
 				return true;
 		}
 	}
@@ -711,6 +706,12 @@ internal partial class CellColumn : 㡎
 	internal void CopyAt(int row, 壔.匬 sink)
 	{
 		Segments.Storage[FindSegmentIndex(row)].WriteFormula(this, row, sink);
+	}
+
+	/// <summary>The cell's value as an object (null for a blank), from its segment.</summary>
+	internal object GetObject(int row)
+	{
+		return Segments.Storage[FindSegmentIndex(row)].GetObject(this, row);
 	}
 
 	internal bool HasValueAt(int row)

@@ -252,7 +252,7 @@ partial class Worksheet
                         var color = fontColor.숨(workbook, true);
                         bool strike = false;
                         bool outline = false;
-                        worksheet.뽔(row, column, ref fontFlags, ref underline, ref color, ref strike, ref outline);
+                        worksheet.borderResolver.뽔(row, column, ref fontFlags, ref underline, ref color, ref strike, ref outline);
                         if (this.colorOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
                             return GetFill().GetPatternColor().삾(workbook, true) == color.ToArgb();
                         // Automatic font colour matches only when the font has no explicit colour
@@ -272,7 +272,7 @@ partial class Worksheet
                         var gradient = fill.Gradient();
                         var conditional = false;
 
-                        worksheet.뽔(row, column, ref pattern, ref cellColor, ref patternColor, ref gradient, ref conditional);
+                        worksheet.borderResolver.뽔(row, column, ref pattern, ref cellColor, ref patternColor, ref gradient, ref conditional);
                         var filterFill = this.GetFill();
                         // The patterns must agree first. For NoFill, a match therefore means the
                         // cell also has no pattern.

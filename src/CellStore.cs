@@ -16,7 +16,7 @@ internal partial class CellColumn {
 			int last = End - segment.FirstIndex;
 			this.SetDirty(false);
 			while (index <= last) {
-				cells[segment.DataOffset + index++].Detach(links, linkIndex);
+				cells[segment.DataOffset + index++].Attach(links, linkIndex);
 			}
 		}
 
@@ -271,7 +271,7 @@ internal partial class CellColumn {
 		/// Writes this value into the target row. Returns true only for a formula copied with
 		/// copyFormulas set.
 		/// </summary>
-		internal bool CopyTo(CellColumn source, int sourceRow, CellColumn target, int targetRow, bool copyFormulas, 壔.CopyMode mode, bool notify, bool reserved) {
+		internal bool CopyTo(CellColumn source, int sourceRow, CellColumn target, int targetRow, bool copyFormulas, 壔.䶄 mode, bool notify, bool reserved) {
 			switch (Kind) {
 				case CellKind.Number:
 					target.SetNumber(targetRow, Number, notify);
@@ -285,7 +285,7 @@ internal partial class CellColumn {
 					target.SetText(targetRow, index, notify);
 					return false;
 				case CellKind.Formula:
-					target.CopyFormula(source, sourceRow, targetRow, 1, 1, true, copyFormulas, mode, notify, true, true);
+					target.CopyRange(source, sourceRow, targetRow, 1, 1, true, copyFormulas, mode, notify, true, true);
 					return copyFormulas;
 				// Every other kind is stored as an error code, boolean codes included.
 				default:
@@ -302,17 +302,17 @@ internal partial class CellColumn {
 			CalcEngine engine = workbook.ḥ();
 			switch (Kind) {
 				case CellKind.Number:
-					return engine.CreateNumber(Number);
+					return engine.GetNumberValue(Number);
 				case CellKind.Text:
-					store.StringTable().CopyTo(Index, ref workbook.workbookSet.addressBuffer);
+					store.StringTable().AddDependencies(Index, ref workbook.workbookSet.addressBuffer);
 					return engine.CreateText(ref store.Dependencies().addressBuffer, workbook);
 				case CellKind.Formula:
-					return Cell.BuildFormula(workbook.workbookSet, ref Number);
+					return Cell.숨(workbook.workbookSet, ref Number);
 				case CellKind.LogicalOrError:
 					// Error cells also hold booleans; IsBooleanCode tells the two apart.
 					if (!CellColumn.IsBooleanCode(this.GetIndex()))
-						return engine.CreateError(CellColumn.ToValueError(this.GetIndex()));
-					return engine.CreateBoolean(CellColumn.ToBoolean(this.GetIndex()));
+						return engine.GetErrorValue(CellColumn.ToValueError(this.GetIndex()));
+					return engine.GetBoolValue(CellColumn.ToBoolean(this.GetIndex()));
 				default:
 					return null;
 			}
@@ -480,10 +480,10 @@ internal partial class CellColumn {
 							text = workbookSet.addressBuffer;
 							return;
 						case CellKind.Formula:
-							store.Cells.Items[DataOffset + offset].GetDisplayText(sheet.ckb, row, flag, out text);
+							store.Cells.Items[DataOffset + offset].뽔(sheet.ckb, row, flag, out text);
 							return;
 						default:
-							sheet.ckb.addressBuffer.AssignText(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.cjn()));
+							sheet.ckb.addressBuffer.숨(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.cjn()));
 							text = sheet.ckb.addressBuffer;
 							return;
 					}
@@ -499,16 +499,16 @@ internal partial class CellColumn {
 			if (offset < Length) {
 				switch (Kind) {
 					case CellKind.Number:
-						buffer.AppendNumber(store.DoubleValues.Items[DataOffset + offset], workbookSet.GetLocale());
+						buffer.삾(store.DoubleValues.Items[DataOffset + offset], workbookSet.GetLocale());
 						return;
 					case CellKind.Text:
 						store.StringTable().AppendTo(store.IntValues.Items[DataOffset + offset], ref buffer);
 						return;
 					case CellKind.Formula:
-						store.Cells.Items[DataOffset + offset].AppendFormula(workbookSet, ref context, row, ref buffer, style, flag);
+						store.Cells.Items[DataOffset + offset].뽔(workbookSet, ref context, row, ref buffer, style, flag);
 						return;
 					default:
-						buffer.AppendText(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.cjn()));
+						buffer.Append(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.cjn()));
 						return;
 				}
 			}
@@ -606,7 +606,7 @@ internal partial class CellColumn {
 						int slot = SharedStringTable.GetLocalIndex(stringIndex);
 						Worksheet.CellRecord[] records = bucket.Records;
 						int length = records[slot].GetLength(bucket);
-						uint references = records[slot].GetRefCount(bucket);
+						uint references = records[slot].GetReferenceCount(bucket);
 						textLength += length;
 						textShare += 1d / references;
 						textShareLength += 1d / references * length;
@@ -679,7 +679,7 @@ internal partial class CellColumn {
 				Worksheet.ArrayGuard[] cells = store.Cells.Items;
 				double[] slots = store.CellSlots.Items;
 				for (int i = 0; i < length; i++) {
-					cells[DataOffset + i].Release(store.Dependencies(), FirstIndex + i, ref slots[DataOffset + i]);
+					cells[DataOffset + i].쀉(store.Dependencies(), FirstIndex + i, ref slots[DataOffset + i]);
 				}
 			}
 		}
@@ -692,7 +692,7 @@ internal partial class CellColumn {
 					Worksheet.ArrayGuard[] cells = store.Cells.Items;
 					double[] slots = store.CellSlots.Items;
 					for (; first <= last; first++) {
-						cells[DataOffset + first].Release(store.Dependencies(), FirstIndex + first, ref slots[DataOffset + first]);
+						cells[DataOffset + first].쀉(store.Dependencies(), FirstIndex + first, ref slots[DataOffset + first]);
 					}
 					return;
 				case CellKind.Text:
@@ -707,7 +707,7 @@ internal partial class CellColumn {
 		internal EscapedNameBuffer.NameEntry[] GetNameEntries(CellColumn store, int row) {
 			if (Kind == CellKind.Text && row <= this.GetLastIndex()) {
 				int stringIndex = store.IntValues.Items[DataOffset + (row - FirstIndex)];
-				return store.StringTable()[stringIndex].Records[SharedStringTable.GetLocalIndex(stringIndex)].GetNameEntries(store.StringTable(), stringIndex);
+				return store.StringTable()[stringIndex].Records[SharedStringTable.GetLocalIndex(stringIndex)].GetEntries(store.StringTable(), stringIndex);
 			}
 			return null;
 		}
@@ -715,12 +715,12 @@ internal partial class CellColumn {
 		internal void Evaluate(ref CalcEngine.CalcContext context, CellColumn store) {
 			if (Kind == CellKind.Formula) {
 				Navigator navigator = new Navigator(store, FirstIndex, DataOffset);
-				context.Begin(in navigator);
+				context.SetNavigator(in navigator);
 				while (true) {
-					context.ChainHead.GetCell().Evaluate(ref context);
+					context.ChainHead.폕()[context.ChainHead.퉫()].Evaluate(ref context);
 					if (context.ChainHead.턁() == this.GetLastIndex())
 						break;
-					context.MoveNext();
+					context.Advance();
 				}
 				context.ResetCellState();
 			}
@@ -752,7 +752,7 @@ internal partial class CellColumn {
 							Worksheet.ArrayGuard[] cells = store.Cells.Items;
 							double[] slots = store.CellSlots.Items;
 							for (int i = 0; i < count; i++) {
-								cells[DataOffset + first + i].Release(store.Dependencies(), FirstIndex + first + i, ref slots[DataOffset + first + i]);
+								cells[DataOffset + first + i].쀉(store.Dependencies(), FirstIndex + first + i, ref slots[DataOffset + first + i]);
 							}
 						}
 						this.RemoveItems<Worksheet.ArrayGuard, Block>(store, ref store.Cells, first, count, ref segmentIndex);
@@ -834,7 +834,7 @@ internal partial class CellColumn {
 						Worksheet.ArrayGuard[] cells = store.Cells.Items;
 						double[] slots = store.CellSlots.Items;
 						for (; first <= last; first++) {
-							cells[first].AddToSum(store.Dependencies(), FirstIndex + first - DataOffset, ref slots[first], ref sum, ref count);
+							cells[first].뽔(store.Dependencies(), FirstIndex + first - DataOffset, ref slots[first], ref sum, ref count);
 						}
 						break;
 				}
@@ -871,7 +871,7 @@ internal partial class CellColumn {
 							first += plain;
 						}
 						while (first <= last) {
-							cells[first].Accumulate(accumulator, ref slots[first]);
+							cells[first].뽔(accumulator, ref slots[first]);
 							first++;
 						}
 						break;
@@ -967,7 +967,7 @@ internal partial class CellColumn {
 						Worksheet.ArrayGuard[] cells = store.Cells.Items;
 						double[] slots = store.CellSlots.Items;
 						for (; first <= last; first++) {
-							cells[first].ForEachNumber(store.Dependencies(), FirstIndex + first - DataOffset, action, ref slots[first]);
+							cells[first].뽔(store.Dependencies(), FirstIndex + first - DataOffset, action, ref slots[first]);
 						}
 						break;
 				}

@@ -93,7 +93,7 @@ internal abstract class ChartAxis : IAxis
             ChartHelper.Validate(value);
             if (!this.GetAxisUsage().쎒())
                 ChartHelper.ThrowInvalidForChartType();
-            if (!this.GetAxisGroup(false).삾())
+            if (!this.GetAxisGroup(false).AreCategoriesClean())
                 ChartHelper.ThrowInvalidForAxisType();
             if (this.GetOptions().GetCategoryType() != value)
             {
@@ -549,7 +549,7 @@ internal abstract class ChartAxis : IAxis
     internal 鐽 GetAxisKind()
     {
         鐽 kind = this.GetOptions().GetKind();
-        if (kind == 鐽.삾 && !this.GetAxisGroup(false).쑇())
+        if (kind == 鐽.삾 && !this.GetAxisGroup(false).HasCategoryScale())
             kind = 鐽.뽔;
         return kind;
     }
@@ -1589,7 +1589,7 @@ internal abstract class ChartAxis : IAxis
 
         internal virtual NumberFormat GetDefaultNumberFormat()
         {
-            return this.GetAxisGroup(false).뽔(this.GetAxisType());
+            return this.GetAxisGroup(false).GetNumberFormat(this.GetAxisType());
         }
 
         internal virtual double GetLogBase() { ChartHelper.ThrowInvalidForAxisType(); return 0; }
@@ -1906,7 +1906,7 @@ internal abstract class ChartAxis : IAxis
                 /// </summary>
                 internal override void SetAxisBetweenCategories(bool value)
                 {
-                    if (this.GetAxisGroup(false).쀉())
+                    if (this.GetAxisGroup(false).IsCategoryDataClean())
                         this.SetCrossBetween(value);
                 }
 
@@ -2294,7 +2294,7 @@ internal abstract class ChartAxis : IAxis
                 private bool IsTimeScale()
                 {
                     if (autoCategoryType)
-                        timeScale = this.GetAxisGroup(false).쑇();
+                        timeScale = this.GetAxisGroup(false).HasCategoryScale();
                     return timeScale;
                 }
 

@@ -345,7 +345,7 @@ internal class ChartAxisGroup
                         axis.GetCrossingAxis().GetOptions().SetCrosses(AxisCrosses.Maximum);
                     }
 
-                    OnChanged(ChangeFlags.Axes, ChangeScope.All);
+                    OnChanged(着.쀉);
                 }
             }
         }
@@ -712,9 +712,9 @@ internal class ChartAxisGroup
             _groups.Remove(group);
         }
 
-        private void OnChanged(ChangeFlags flags, ChangeScope scope)
+        private void OnChanged(着 flags)
         {
-            _chart.OnChanged(flags, scope);
+            _chart.뽔(flags);
         }
 
         internal AxisGroups(沥 chart)

@@ -335,3 +335,27 @@ internal enum 烣
 	삾,
 	셳
 }
+
+/// <summary>
+/// How a series' data is read into its cache (ChartSeries.IChartHost.GetCacheOptions): blank cells
+/// as zero, one extra value past the last (split charts), values for a logarithmic axis.
+/// </summary>
+[Flags]
+internal enum CacheOptions
+{
+	None = 0,
+	BlanksAsZero = 1,
+	ExtraValue = 2,
+	Logarithmic = 4
+}
+
+/// <summary>
+/// How a series' categories are read: Auto takes numbers when the data holds any and text
+/// otherwise, Value numbers only (scatter X values), Time dates.
+/// </summary>
+internal enum CategoryKind
+{
+	Auto,
+	Value,
+	Time
+}

@@ -334,7 +334,7 @@ internal partial class ChartGroup
 				group.index = i;
 				group.GetSeries().SetChartGroupIndex(i);
 			}
-			GetModel().NotifyChanged(ChangeFlags.Plot | ChangeFlags.Legend);
+			GetModel().뽔(着.쀉);
 		}
 
 		internal void SetCount(int count)

@@ -191,18 +191,18 @@ internal partial class ChartGroup
 		{
 			if (GetKind() == UpDownBarKind.Down)
 			{
-				color = new ThemeColor(걇.SystemColorKind.WindowText);
+				color = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
 			}
 			else
 			{
-				color = new ThemeColor(걇.SystemColorKind.Window);
+				color = new ThemeColor(ThemeColor.SystemColorKind.Window);
 			}
 			fill = 酩.쀉;
 		}
 
 		void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor color, out 謌 dash, out float width)
 		{
-			color = new ThemeColor(걇.SystemColorKind.WindowText);
+			color = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
 			dash = 謌.뽔;
 			// 0.75 pt matches the hairline weight of the legacy default.
 			width = 0.75f;

@@ -81,7 +81,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			// cast never wraps.
 			ChartHelper.CheckRange(value, 0.0, 300.0, "BubbleScale");
 			bubbleScale = (ushort)value;
-			OnChanged(跛.Format, ChangeFlags.Layout | ChangeFlags.Legend, InvalidateScope.None);
+			OnChanged(跛.Format, 着.쀉, InvalidateScope.None);
 		}
 	}
 
@@ -102,7 +102,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			holeSize = (ushort)value;
 			// Hole size decides between the Pie and Doughnut families, so the cached flags are
 			// dropped.
-			OnChanged(跛.Format, ChangeFlags.Plot, InvalidateScope.Flags);
+			OnChanged(跛.Format, 着.쀉, InvalidateScope.Flags);
 		}
 	}
 
@@ -133,7 +133,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			// Rounded rather than truncated, so 359.6 becomes 360, which the range check allows.
 			int a = (int)Math.Round(value);
 			SetFirstSliceAngle(a);
-			OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
+			OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
 		}
 	}
 
@@ -152,7 +152,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			ChartHelper.CheckRange(value, 0.0, 500.0, "GapWidth");
 			// Truncating cast: 99.9 is stored as 99.
 			gapWidth = (ushort)value;
-			OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
+			OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
 		}
 	}
 
@@ -169,7 +169,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			if (shading != value)
 			{
 				shading = value;
-				OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
+				OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
 			}
 		}
 	}
@@ -195,7 +195,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				{
 					RemoveDropLines();
 				}
-				OnChanged(跛.Elements, ChangeFlags.Legend, InvalidateScope.None);
+				OnChanged(跛.Elements, 着.쀉, InvalidateScope.None);
 			}
 		}
 	}
@@ -221,7 +221,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				}
 				// Hi-lo lines feed IsStockHlc, which changes the chart type, so flags are
 				// invalidated.
-				OnChanged(跛.Elements, ChangeFlags.Plot | ChangeFlags.Legend, InvalidateScope.Flags);
+				OnChanged(跛.Elements, 着.쀉, InvalidateScope.Flags);
 			}
 		}
 	}
@@ -244,7 +244,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			CheckWrite();
 			// No support check here; this writes straight to the category axis labels.
 			SetRadarLabels(value);
-			OnChanged(跛.Elements, ChangeFlags.Layout, InvalidateScope.None);
+			OnChanged(跛.Elements, 着.쀉, InvalidateScope.None);
 		}
 	}
 
@@ -267,7 +267,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				{
 					RemoveSeriesLines();
 				}
-				OnChanged(跛.Elements, ChangeFlags.None, InvalidateScope.None);
+				OnChanged(跛.Elements, 着.뽔, InvalidateScope.None);
 			}
 		}
 	}
@@ -292,7 +292,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 					RemoveUpDownBars();
 				}
 				// Up-down bars feed IsStockOhlc, so the derived chart type must be recomputed.
-				OnChanged(跛.Elements, ChangeFlags.Plot | ChangeFlags.Legend, InvalidateScope.Flags);
+				OnChanged(跛.Elements, 着.쀉, InvalidateScope.Flags);
 			}
 		}
 	}
@@ -313,7 +313,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			ChartHelper.CheckRange(value, -100.0, 100.0, "Overlap");
 			// Truncating cast to short: -50.9 is stored as -50.
 			overlap = (short)value;
-			OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
+			OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
 		}
 	}
 
@@ -351,7 +351,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				// Rounded: 74.5 becomes 74 under banker's rounding, 74.6 becomes 75.
 				int a = (int)Math.Round(value);
 				split.SetSecondPlotSize(a);
-				OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
+				OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
 			}
 		}
 	}
@@ -370,7 +370,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		{
 			CheckWrite();
 			showNegativeBubbles = value;
-			OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
+			OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
 		}
 	}
 
@@ -385,7 +385,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			CheckWrite();
 			ChartHelper.Validate(value);
 			sizeRepresents = value;
-			OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
+			OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
 		}
 	}
 
@@ -407,7 +407,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			if (HasSplitSettings())
 			{
 				split.SetSplitType(value);
-				OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
+				OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
 			}
 		}
 	}
@@ -429,7 +429,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			if (HasSplitSettings())
 			{
 				split.SetSplitValue(value);
-				OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
+				OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
 			}
 		}
 	}
@@ -460,7 +460,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				varyByCategories = value;
 				// Vary-colors changes legend entries and colors, and the flags cache depends on
 				// it.
-				OnChanged(跛.Colors, ChangeFlags.Layout | ChangeFlags.Legend | ChangeFlags.Colors, InvalidateScope.Flags);
+				OnChanged(跛.Colors, 着.쀉 | 着.숨, InvalidateScope.Flags);
 			}
 		}
 	}
@@ -483,7 +483,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			{
 				RemoveLeaderLines();
 			}
-			OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
+			OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
 		}
 	}
 
@@ -943,9 +943,9 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	{
 		if (!IsScatter())
 		{
-			return CategoryKind.Text;
+			return CategoryKind.Auto;
 		}
-		return CategoryKind.Numeric;
+		return CategoryKind.Value;
 	}
 
 	internal SeriesCollection2 GetSeries()
@@ -1054,7 +1054,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 
 	void DataLabelFormat.IDataLabelOptions.OnTextChanged()
 	{
-		OnChanged(跛.Format, ChangeFlags.None, InvalidateScope.None);
+		OnChanged(跛.Format, 着.뽔, InvalidateScope.None);
 	}
 
 	void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord font)
@@ -1172,7 +1172,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		bool bubble3D = false;
 		if (format != null)
 		{
-			hasLines = format.GetLines().IsVisible();
+			hasLines = !format.GetFormat().IsNoLine();
 			hasMarkers = format.GetMarker().HasMarker();
 			exploded = format.GetExplosion().IsExploded();
 			bubble3D = format.GetSmooth().IsBubble3D();
@@ -1192,7 +1192,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		bool exploded = GetSeries().GetFirst().GetStyle()
 			.GetExplosion()
 			.IsExploded();
-		bool hasLines = format.GetLines().IsVisible();
+		bool hasLines = !format.GetFormat().IsNoLine();
 		bool hasMarkers = format.GetMarker().HasMarker();
 		bool bubble3D = format.GetSmooth().IsBubble3D();
 		return GetChartType(GetChartFamily(), shape, hasLines, hasMarkers, exploded, bubble3D, smooth);
@@ -1496,37 +1496,37 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// Chooses read flags for series data: values and categories may treat blanks as zero and
 	/// follow a logarithmic axis scale.
 	/// </summary>
-	internal void GetDataReadOptions(SeriesDataKind kind, out DataReadFlags readFlags, out CategoryKind categoryKind)
+	internal void GetDataReadOptions(SeriesDataKind kind, out CacheOptions readFlags, out CategoryKind categoryKind)
 	{
-		readFlags = DataReadFlags.None;
-		categoryKind = CategoryKind.None;
+		readFlags = CacheOptions.None;
+		categoryKind = CategoryKind.Auto;
 		switch (kind)
 		{
 		case SeriesDataKind.Values:
 			if (AreBlanksZero())
 			{
-				readFlags |= DataReadFlags.BlanksAsZero;
+				readFlags |= CacheOptions.BlanksAsZero;
 			}
 			if (HasSplitSettings())
 			{
-				readFlags |= DataReadFlags.Split;
+				readFlags |= CacheOptions.ExtraValue;
 			}
 			if (GetValueAxis().GetOptions().GetScaleType() == ScaleType.Logarithmic)
 			{
-				readFlags |= DataReadFlags.Logarithmic;
+				readFlags |= CacheOptions.Logarithmic;
 			}
 			break;
 		case SeriesDataKind.Categories:
 		{
 			if (AreBlanksZero())
 			{
-				readFlags |= DataReadFlags.BlanksAsZero;
+				readFlags |= CacheOptions.BlanksAsZero;
 			}
 			ChartAxis.AxisOptions options = GetCategoryAxis().GetOptions();
 			// Categories follow a log scale only when the category axis is a value axis.
 			if (options.IsValueScale() && options.GetScaleType() == ScaleType.Logarithmic)
 			{
-				readFlags |= DataReadFlags.Logarithmic;
+				readFlags |= CacheOptions.Logarithmic;
 			}
 			categoryKind = GetCategoryKind();
 			break;
@@ -1946,10 +1946,10 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 	/// <summary>
 	/// Caches are cleared before the model is notified so listeners see fresh state.
 	/// </summary>
-	internal void OnChanged(跛 kind, ChangeFlags changeFlags, InvalidateScope invalidate)
+	internal void OnChanged(跛 kind, 着 changeFlags, InvalidateScope invalidate)
 	{
 		Invalidate(invalidate);
-		GetModel().OnChanged(kind, changeFlags);
+		GetModel().뽔(kind, changeFlags);
 	}
 
 	internal void ReadXml(StyleElementReader reader)
@@ -2875,12 +2875,12 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 
 	private bool GetRadarLabels()
 	{
-		return GetCategoryAxis().GetShowLabels();
+		return GetCategoryAxis().IsVisible();
 	}
 
 	private void SetRadarLabels(bool value)
 	{
-		GetCategoryAxis().SetShowLabels(value);
+		GetCategoryAxis().SetVisible(value);
 	}
 
 	internal ChartGroup(ChartGroupCollection owner)

@@ -163,7 +163,7 @@ internal abstract class ChartGroupRenderer
 		internal override void Prepare(ChartRenderState args)
 		{
 			args.SelectAxisSet(this.GetChartGroup().GetAxisGroup());
-			seriesData.뽔(args);
+			seriesData.Calculate(args);
 			ChartLayout.SeriesLayout layout = this.GetSeriesLayout();
 			bool showDropLines = layout.HasDropLines();
 			bool showHighLow = layout.HasHiLoLines();
@@ -327,7 +327,7 @@ internal abstract class ChartGroupRenderer
 				return;
 			}
 			RenderContext context = args.Renderer;
-			bool interactive = seriesData.식();
+			bool interactive = seriesData.HasItems;
 			switch (layer)
 			{
 			case ㅁ.쀉:
@@ -354,7 +354,7 @@ internal abstract class ChartGroupRenderer
 					{
 						context.BeginGroup();
 					}
-					seriesData.뽔(args, 㤈.셳);
+					seriesData.Render(args, 㤈.셳);
 					if (save)
 					{
 						context.EndGroup();
@@ -382,7 +382,7 @@ internal abstract class ChartGroupRenderer
 					{
 						context.BeginGroup();
 					}
-					seriesData.뽔(args, 㤈.숨);
+					seriesData.Render(args, 㤈.숨);
 					if (save)
 					{
 						context.EndGroup();
@@ -400,37 +400,37 @@ internal abstract class ChartGroupRenderer
 				// Each of these layers serves the series whose base layer is the opposite pair; X
 				// and Y passes are offset along one axis each.
 				bool matches = interactive && (layer == ㅁ.숨 ? this.GetBaseLayer() == ㅁ.삾 : this.GetBaseLayer() == ㅁ.쀉);
-				bool paintX = matches && seriesData.셳();
-				bool paintY = matches && seriesData.삾();
+				bool paintX = matches && seriesData.HasErrorBars;
+				bool paintY = matches && seriesData.HasVerticalErrorBars;
 				if (paintX)
 				{
 					args.BeginPlotClip(0, args.팠());
-					seriesData.뽔(args, 㤈.쀉);
+					seriesData.Render(args, 㤈.쀉);
 					args.EndPlotClip();
 				}
 				if (paintY)
 				{
 					args.BeginPlotClip(args.팠(), 0);
-					seriesData.뽔(args, 㤈.삾);
+					seriesData.Render(args, 㤈.삾);
 					args.EndPlotClip();
 				}
 				return;
 			}
 			case ㅁ.식:
-				if (interactive && seriesData.쀉())
+				if (interactive && seriesData.HasSeriesLines)
 				{
 					context.BeginGroup();
 					args.BeginPlotClip(0, 0);
-					seriesData.뽔(args, 㤈.식);
+					seriesData.Render(args, 㤈.식);
 					args.EndPlotClip();
 					context.EndGroup();
-					seriesData.뽔(args, 㤈.쎒);
+					seriesData.Render(args, 㤈.쎒);
 				}
 				return;
 			case ㅁ.뽔:
 				if (interactive)
 				{
-					seriesData.뽔(args, 㤈.뽔);
+					seriesData.Render(args, 㤈.뽔);
 				}
 				return;
 			default:
@@ -973,7 +973,7 @@ internal abstract class ChartGroupRenderer
 		{
 			for (int count = renderers.쓼(), i = 0; i < count; i++)
 			{
-				renderers.셳(i).GetSeriesData().뽔();
+				renderers.셳(i).GetSeriesData().Build();
 			}
 		}
 		internal void Prepare(ChartRenderState args)

@@ -106,7 +106,7 @@ internal class ChartLayout
         {
             if (GetCategoryData() == null)
                 return 0;
-            return GetCategoryData().폕();
+            return GetCategoryData().TotalCount();
         }
 
         internal double GetMaxCategory() => maxCategory;
@@ -174,7 +174,7 @@ internal class ChartLayout
 
         internal void FormatCategoryLabel(int pointIndex, int level, ref EscapedNameBuffer text)
         {
-            陗.ChartCache cache = GetCategoryData().톶();
+            陗.ChartCache cache = GetCategoryData().GetCache();
             壔.匬 value = cache.뽔(pointIndex, level);
             NumberFormat format = cache.쀉(level);
             text.윛(0);
@@ -245,9 +245,9 @@ internal class ChartLayout
                 int seriesCount = seriesList.GetCount();
                 for (int j = 0; j < seriesCount; j++)
                 {
-                    ChartSeries2.SeriesData data = seriesList[j].GetChartSeries().쵸();
-                    ChartSeries values = data.쟐();
-                    ChartSeries categories = data.쪤();
+                    ChartSeries2.SeriesData data = seriesList[j].GetChartSeries().GetData();
+                    ChartSeries values = data.GetValuesRef();
+                    ChartSeries categories = data.GetCategoriesRef();
                     if (valueData == null)
                         valueData = values;
                     if (isScatter)
@@ -261,19 +261,19 @@ internal class ChartLayout
                         categoryData = categories;
                         axis = group.GetCategoryAxis();
                         ChartAxis.AxisOptions options = axis.GetOptions();
-                        if (options.慕() || !options.쀉().쎒() || options.䭪() == CategoryType.CategoryScale || categories.풊() != 躕.삾 || categories.GetDataMode() != 贫.쀉 || (categories.ᵰ() & 蒯.쀉) == 0 || categories.HasDirtyCache())
+                        if (options.IsValueScale() || !options.GetAxisUsage().쎒() || options.GetCategoryType() == CategoryType.CategoryScale || categories.GetSourceMode() != ChartSeries.SourceMode.Reference || categories.GetDataMode() != ChartSeries.SeriesValueType.Number || (categories.GetValueKinds() & ChartSeries.ValueKinds.Number) == 0 || categories.HasDirtyCache())
                             continue;
-                        switch (options.䭪())
+                        switch (options.GetCategoryType())
                         {
                             case CategoryType.AutomaticScale:
-                                useScale = categories.픿().윛();
+                                useScale = categories.FirstFormat().IsDate();
                                 break;
                             case CategoryType.TimeScale:
                                 useScale = true;
                                 break;
                         }
                     }
-                    else if (!useScale && categories.풊() == 躕.삾 && categoryData.풊() != 躕.삾)
+                    else if (!useScale && categories.GetSourceMode() == ChartSeries.SourceMode.Reference && categoryData.GetSourceMode() != ChartSeries.SourceMode.Reference)
                     {
                         categoryData = categories;
                     }
@@ -281,11 +281,11 @@ internal class ChartLayout
             }
             maxPointCount = maxPoints;
             if (valueData != null)
-                valueFormat = valueData.픿();
+                valueFormat = valueData.FirstFormat();
             if (scatterXData != null)
-                categoryFormat = scatterXData.픿();
+                categoryFormat = scatterXData.FirstFormat();
             else if (categoryData != null)
-                categoryFormat = categoryData.픿();
+                categoryFormat = categoryData.FirstFormat();
             if (categoryData != null)
             {
                 dirtyCategories = categoryData.HasDirtyCache();
@@ -294,14 +294,14 @@ internal class ChartLayout
                     bool flag = true;
                     if (valueData != null)
                     {
-                        陗.ChartCache valueCache = valueData.톶();
+                        陗.ChartCache valueCache = valueData.GetCache();
                         if (valueCache != null)
                             flag = valueCache.줺();
                     }
-                    陗.ChartCache categoriesCache = categoryData.톶();
+                    陗.ChartCache categoriesCache = categoryData.GetCache();
                     if (categoriesCache != null)
                         categoriesCache.쀉(flag);
-                    categoryLevels = categoryData.흞();
+                    categoryLevels = categoryData.LevelCount();
                 }
             }
             if (useScale)
@@ -397,27 +397,27 @@ internal class ChartLayout
 
             private void LinkSharedAxis(int index, AxisType axisType)
             {
-                ChartAxis axis = GetChart().GetAxes().뽔(axisType, index);
+                ChartAxis axis = GetChart().GetAxes().GetAxis(axisType, index);
                 if (axis == null || axis.IsVisible())
                     return;
                 AxisGroup2 other = null;
                 ChartAxis otherAxis;
                 if (index == 0)
                 {
-                    otherAxis = GetChart().GetAxes().뽔(axisType, 1);
+                    otherAxis = GetChart().GetAxes().GetAxis(axisType, 1);
                     if (otherAxis != null && otherAxis.IsVisible())
                         other = groups.셳(1);
                 }
                 else
                 {
-                    otherAxis = GetChart().GetAxes().뽔(axisType, 0);
+                    otherAxis = GetChart().GetAxes().GetAxis(axisType, 0);
                     if (otherAxis != null)
                         other = groups.셳(0);
                 }
                 if (other == null)
                     return;
-                沥.ChartTypeState.AxisUsage usage = axis.쪤();
-                沥.ChartTypeState.AxisUsage otherUsage = otherAxis.쪤();
+                沥.ChartTypeState.AxisUsage usage = axis.GetAxisUsage();
+                沥.ChartTypeState.AxisUsage otherUsage = otherAxis.GetAxisUsage();
                 if (!usage.뽔(axisType, false) || !otherUsage.뽔(axisType, false) || usage.쓼() != otherUsage.쓼() || usage.얱() != otherUsage.얱())
                     return;
                 AxisGroup2 group = groups.셳(index);
@@ -560,21 +560,21 @@ internal class ChartLayout
 
         internal bool ScaleKeyToPercent(int pointIndex, SortKey2 key)
         {
-            if (key != null && key.쟐())
+            if (key != null && key.IsKindD())
             {
                 double total = stackTotals[pointIndex, 0];
                 if (total > 0.0)
                 {
-                    key.삾(key.셳() / total);
-                    if (key.윛())
-                        key.뽔(key.쀉() / total);
+                    key.SetSecondaryA(key.GetSecondaryA() / total);
+                    if (key.HasSecondaryC())
+                        key.SetSecondaryC(key.GetSecondaryC() / total);
                     return true;
                 }
             }
             return false;
         }
 
-        internal SortKey2 GetKey(int seriesIndex, int pointIndex) => seriesList[seriesIndex].GetKeys().쀉(pointIndex);
+        internal SortKey2 GetKey(int seriesIndex, int pointIndex) => seriesList[seriesIndex].GetKeys().TryGetItem(pointIndex);
 
         internal void Initialize() => seriesList.Initialize();
 
@@ -598,7 +598,7 @@ internal class ChartLayout
                     hasDropLines = hasSeries && chartGroup.HasDropLines && flags.SupportsDropLines();
                     hasHiLoLines = hasSeveralSeries && chartGroup.HasHiLoLines && flags.SupportsHiLoLines();
                     hasUpDownBars = hasSeveralSeries && chartGroup.HasUpDownBars && flags.SupportsUpDownBars();
-                    bool separateSigns = flags.셳();
+                    bool separateSigns = flags.SupportsBarShape();
                     bool valueLog = context.HasValueLogScale();
                     bool percentStacked = chartGroup.IsStacked100();
                     bool stacked = chartGroup.IsAnyStacked();
@@ -615,12 +615,12 @@ internal class ChartLayout
                         if (needsHiLo)
                         {
                             hiLoKeys = new SortKey2.KeyCollection2();
-                            hiLoKeys.뽔(pointCount);
+                            hiLoKeys.RemoveAt(pointCount);
                         }
                         if (needsUpDown)
                         {
                             upDownKeys = new SortKey2.KeyCollection2();
-                            upDownKeys.뽔(pointCount);
+                            upDownKeys.RemoveAt(pointCount);
                         }
                         for (int s = 0; s < seriesCount; s++)
                         {
@@ -629,13 +629,13 @@ internal class ChartLayout
                             bool isLast = s == seriesCount - 1;
                             for (int p = 0; p < pointCount; p++)
                             {
-                                SortKey2 key = keys.쀉(p);
+                                SortKey2 key = keys.TryGetItem(p);
                                 鈞 state;
                                 double value;
                                 if (key != null)
                                 {
-                                    state = key.왦();
-                                    value = key.셳();
+                                    state = key.GetEffectiveKind();
+                                    value = key.GetSecondaryA();
                                 }
                                 else
                                 {
@@ -667,8 +667,8 @@ internal class ChartLayout
                                 }
                                 if (stacked)
                                 {
-                                    if (key != null && !key.쟐())
-                                        key.뽔();
+                                    if (key != null && !key.IsKindD())
+                                        key.ResetSecondary();
                                     if (plotted)
                                     {
                                         if (isFirst)
@@ -686,18 +686,18 @@ internal class ChartLayout
                                                 SortKey2 priorKey = GetKey(prior, p);
                                                 if (priorKey == null)
                                                     continue;
-                                                bool priorStacked = priorKey.쟐();
+                                                bool priorStacked = priorKey.IsKindD();
                                                 bool baseFromZero = prior == 0 && !priorStacked && !valueLog;
                                                 if (!(priorStacked | baseFromZero))
                                                     continue;
-                                                double baseValue = priorStacked ? priorKey.셳() : 0.0;
+                                                double baseValue = priorStacked ? priorKey.GetSecondaryA() : 0.0;
                                                 if (!separateSigns | baseFromZero || (value >= 0.0 && baseValue >= 0.0 || value < 0.0 && baseValue < 0.0))
                                                 {
                                                     value += baseValue;
                                                     if (key != null)
                                                     {
-                                                        key.삾(value);
-                                                        key.뽔(baseValue);
+                                                        key.SetSecondaryA(value);
+                                                        key.SetSecondaryC(baseValue);
                                                         if (baseFromZero)
                                                             context.AddValueRange(baseValue, baseValue);
                                                     }
@@ -710,49 +710,49 @@ internal class ChartLayout
                                 }
                                 if (needsHiLo)
                                 {
-                                    SortKey2 hiLoKey = hiLoKeys.삾(p);
+                                    SortKey2 hiLoKey = hiLoKeys.GetOrAdd(p);
                                     if (plotted)
                                     {
                                         if (key != null)
-                                            hiLoKey.쀉(key);
-                                        if (hiLoKey.쓼() == 鈞.뽔)
+                                            hiLoKey.CopyPrimaryFrom(key);
+                                        if (hiLoKey.GetSecondaryKind() == 鈞.뽔)
                                         {
-                                            if (value < hiLoKey.쀉())
-                                                hiLoKey.뽔(value);
-                                            if (value > hiLoKey.셳())
-                                                hiLoKey.삾(value);
+                                            if (value < hiLoKey.GetSecondaryC())
+                                                hiLoKey.SetSecondaryC(value);
+                                            if (value > hiLoKey.GetSecondaryA())
+                                                hiLoKey.SetSecondaryA(value);
                                         }
                                         else
                                         {
-                                            hiLoKey.뽔(value);
-                                            hiLoKey.삾(value);
-                                            hiLoKey.뽔(鈞.뽔);
+                                            hiLoKey.SetSecondaryC(value);
+                                            hiLoKey.SetSecondaryA(value);
+                                            hiLoKey.SetSecondaryKind(鈞.뽔);
                                         }
                                     }
                                 }
                                 if (needsUpDown)
                                 {
-                                    SortKey2 upDownKey = upDownKeys.삾(p);
+                                    SortKey2 upDownKey = upDownKeys.GetOrAdd(p);
                                     if (state == 鈞.셳)
                                         plotted = false;
                                     if (isFirst && plotted)
                                     {
                                         if (key != null)
-                                            upDownKey.쀉(key);
-                                        upDownKey.삾(value);
-                                        upDownKey.뽔(鈞.뽔);
+                                            upDownKey.CopyPrimaryFrom(key);
+                                        upDownKey.SetSecondaryA(value);
+                                        upDownKey.SetSecondaryKind(鈞.뽔);
                                     }
-                                    if (isLast && upDownKey.쓼() == 鈞.뽔)
+                                    if (isLast && upDownKey.GetSecondaryKind() == 鈞.뽔)
                                     {
                                         if (plotted)
                                         {
                                             if (key != null)
-                                                upDownKey.쀉(key);
-                                            upDownKey.뽔(value);
+                                                upDownKey.CopyPrimaryFrom(key);
+                                            upDownKey.SetSecondaryC(value);
                                         }
                                         else
                                         {
-                                            upDownKey.뽔();
+                                            upDownKey.ResetSecondary();
                                         }
                                     }
                                 }
@@ -768,11 +768,11 @@ internal class ChartLayout
                                     SortKey2 key = GetKey(s, p);
                                     if (ScaleKeyToPercent(p, key))
                                     {
-                                        double top = key.셳();
+                                        double top = key.GetSecondaryA();
                                         context.AddValueRange(top, top);
-                                        if (key.윛())
+                                        if (key.HasSecondaryC())
                                         {
-                                            double bottom = key.쀉();
+                                            double bottom = key.GetSecondaryC();
                                             context.AddValueRange(bottom, bottom);
                                         }
                                     }
@@ -809,18 +809,18 @@ internal class ChartLayout
             if (hiLoKeys != null)
             {
                 鸣 scale = context.GetCategoryScale();
-                for (int i = 0; i < hiLoKeys.쀉(); i++)
+                for (int i = 0; i < hiLoKeys.GetCount(); i++)
                 {
-                    SortKey2 key = hiLoKeys.숨(i);
+                    SortKey2 key = hiLoKeys.GetItem(i);
                     scale.뽔(key);
                 }
             }
             if (upDownKeys != null)
             {
                 鸣 scale = context.GetCategoryScale();
-                for (int i = 0; i < upDownKeys.쀉(); i++)
+                for (int i = 0; i < upDownKeys.GetCount(); i++)
                 {
-                    SortKey2 key = upDownKeys.숨(i);
+                    SortKey2 key = upDownKeys.GetItem(i);
                     scale.뽔(key);
                 }
             }
@@ -828,9 +828,9 @@ internal class ChartLayout
 
         internal void ScaleKeysToPercent(SortKey2.KeyCollection2 keys)
         {
-            for (int i = 0; i < keys.쀉(); i++)
+            for (int i = 0; i < keys.GetCount(); i++)
             {
-                SortKey2 key = keys.숨(i);
+                SortKey2 key = keys.GetItem(i);
                 ScaleKeyToPercent(i, key);
             }
         }
@@ -862,7 +862,7 @@ internal class ChartLayout
                 int count = groups.Count;
                 for (int index = 0; index < count; index++)
                 {
-                    ChartGroup chartGroup = groups.왦().셳(index);
+                    ChartGroup chartGroup = groups.GetList().셳(index);
                     SeriesLayout seriesLayout = new SeriesLayout(this, chartGroup);
                     seriesLayout.Initialize();
                     items.식(seriesLayout);
@@ -970,7 +970,7 @@ internal class ChartLayout
                                 if (group.VaryByCategories)
                                     entryPerPoint = !onlySeries.HasTrendlines();
                                 else
-                                    entryPerPoint = !onlySeries.GetChartSeries().종().쪤();
+                                    entryPerPoint = !onlySeries.GetChartSeries().GetPoints().쪤();
                                 break;
                             }
                             case ChartGroupType.Pie:
@@ -986,7 +986,7 @@ internal class ChartLayout
                             DataSeries series = first.GetSeriesList().GetFirst();
                             if (series != null)
                             {
-                                ChartSeries2.SeriesData.DataPoint.DataPointCollection points = series.GetChartSeries().쵸().얱();
+                                ChartSeries2.SeriesData.DataPoint.DataPointCollection points = series.GetChartSeries().GetData().GetPoints();
                                 int pointCount = series.GetPointCount();
                                 for (int i = 0; i < pointCount; i++)
                                     AddEntry(points);
@@ -1027,7 +1027,7 @@ internal class ChartLayout
                                 while (k-- > 0)
                                 {
                                     ChartSeries2 chartSeries = seriesList[k].GetChartSeries();
-                                    AddEntry(chartSeries.쵸());
+                                    AddEntry(chartSeries.GetData());
                                 }
                             }
                             else
@@ -1035,7 +1035,7 @@ internal class ChartLayout
                                 for (int k = 0; k < seriesCount; k++)
                                 {
                                     ChartSeries2 chartSeries = seriesList[k].GetChartSeries();
-                                    AddEntry(chartSeries.쵸());
+                                    AddEntry(chartSeries.GetData());
                                 }
                             }
                         }
@@ -1264,7 +1264,7 @@ internal class ChartLayout
                     }
                 }
                 if (addConstant)
-                    xValues.뽔(order, 0, valid - 1, 1.0);
+                    xValues.FillCol(order, 0, valid - 1, 1.0);
             }
             return true;
         }
@@ -1272,10 +1272,10 @@ internal class ChartLayout
         internal void Initialize()
         {
             ChartGroup group = GetSeriesLayout().GetChartGroup();
-            ChartSeries2.SeriesData data = chartSeries.쵸();
-            valuesCache = data.쟐().톶();
-            categoriesCache = data.쪤().톶();
-            sizesCache = data.쭙().톶();
+            ChartSeries2.SeriesData data = chartSeries.GetData();
+            valuesCache = data.GetValuesRef().GetCache();
+            categoriesCache = data.GetCategoriesRef().GetCache();
+            sizesCache = data.GetBubbleSizesRef().GetCache();
             preserveX = group.HasValueCategoryAxis();
             isCategoryBased = !group.IsScatter();
             isStacked = group.IsAnyStacked();
@@ -1308,10 +1308,10 @@ internal class ChartLayout
                 context.AddValueRange(minY, maxY);
                 context.AddCategoryRange(minX, maxX);
                 context.AddSizeRange(sizeLow, sizeHigh);
-                keys.뽔(pointCount);
+                keys.RemoveAt(pointCount);
                 for (int i = 0; i < pointCount; i++)
                 {
-                    SortKey2 key = keys.뽔();
+                    SortKey2 key = keys.Add();
                     鈞 xState;
                     鈞 yState;
                     double x;
@@ -1337,10 +1337,10 @@ internal class ChartLayout
                         if (hasSizes)
                             size = sizesCache.뽔(i, out _);
                     }
-                    key.뽔(x, xEnd, position, xStart, stacked, y, size, xState, yState);
+                    key.Set(x, xEnd, position, xStart, stacked, y, size, xState, yState);
                 }
                 if (isCategoryBased && axisGroup.HasActiveCategoryScale())
-                    keys.뽔(SortKey2.SortMode.뽔);
+                    keys.Sort(SortKey2.SortMode.Default);
             }
             errorBars.CreateErrorBars(context);
             trendlines.CreateTrendlines(context);
@@ -1353,7 +1353,7 @@ internal class ChartLayout
             鸣 scale = context.GetCategoryScale();
             for (int i = 0; i < pointCount; i++)
             {
-                SortKey2 key = keys.숨(i);
+                SortKey2 key = keys.GetItem(i);
                 scale.뽔(key);
             }
             trendlines.ApplyCategoryScale(context);
@@ -1367,7 +1367,7 @@ internal class ChartLayout
             ChartGroup.ChartGroupFlags flags = group.GetFlags();
             bool hasErrorBars = HasErrorBars();
             bool hasTrendlines = HasTrendlines();
-            bool smooth = chartSeries.Smooth && flags.숨();
+            bool smooth = chartSeries.Smooth && flags.SupportsMarkers();
             bool needsMatrices = hasErrorBars | hasTrendlines;
             if (!(needsMatrices | smooth))
                 return;
@@ -1396,13 +1396,13 @@ internal class ChartLayout
                 int run = 0;
                 for (int i = 0; i < count; i++)
                 {
-                    SortKey2 key = GetKeys().숨(i);
-                    double x = key.쎒();
-                    double y = key.삾();
-                    double stacked = key.셳();
+                    SortKey2 key = GetKeys().GetItem(i);
+                    double x = key.GetPrimaryB();
+                    double y = key.GetSecondaryB();
+                    double stacked = key.GetSecondaryA();
                     bool plotted;
                     bool breaksLine;
-                    switch (key.왦())
+                    switch (key.GetEffectiveKind())
                     {
                         case 鈞.쀉:
                             plotted = blanks == DisplayBlanksAs.Zero;
@@ -1433,9 +1433,9 @@ internal class ChartLayout
                         }
                         else
                         {
-                            if (key.얱() != 鈞.뽔)
+                            if (key.GetPrimaryKind() != 鈞.뽔)
                                 matrixX = double.NaN;
-                            if (key.쓼() != 鈞.뽔)
+                            if (key.GetSecondaryKind() != 鈞.뽔)
                             {
                                 matrixY = double.NaN;
                                 matrixStacked = double.NaN;
@@ -1566,14 +1566,14 @@ internal class ChartLayout
 
             internal void Initialize()
             {
-                咖<ChartSeries2> list = GetChartGroup().컢().얱();
+                咖<ChartSeries2> list = GetChartGroup().GetSeries().GetList();
                 bool visibleOnly = GetChart().GetPlotVisibleOnly();
                 int maxPoints = 0;
                 int count = list.쓼();
                 for (int index = 0; index < count; index++)
                 {
                     ChartSeries2 chartSeries = list.셳(index);
-                    if (!visibleOnly || chartSeries.쵸().쟐().턁())
+                    if (!visibleOnly || chartSeries.GetData().GetValuesRef().HasValues())
                     {
                         DataSeries series = new DataSeries(this, chartSeries, GetCount());
                         series.Initialize();
@@ -1635,7 +1635,7 @@ internal class ChartLayout
                 DataSeries series = GetSeries();
                 ChartGroup group = context.GetChartGroup();
                 SeriesLayout seriesLayout = context.GetSeriesLayout();
-                陗.ChartCache customValues = errorBar.쓼().톶();
+                陗.ChartCache customValues = errorBar.GetReference().GetCache();
                 int count = series.GetPointCount();
                 bool hasStatistics = series.HasMultipleValidPoints();
                 double meanX = series.GetMeanX();
@@ -1646,20 +1646,20 @@ internal class ChartLayout
                 double stdErrY = list.GetStdErrY();
                 points = new Matrix(count, 2);
                 bool percentStacked = group.IsStacked100();
-                蘙 direction = errorBar.숨();
-                ErrorBarType type = errorBar.셳();
-                double amount = errorBar.삾();
+                ErrorBarSide direction = errorBar.GetSide();
+                ErrorBarType type = errorBar.GetBarType();
+                double amount = errorBar.GetAmount();
                 bool alongY = true;
                 bool positive = true;
                 switch (direction)
                 {
-                    case 蘙.셳:
+                    case ErrorBarSide.YMinus:
                         positive = false;
                         break;
-                    case 蘙.뽔:
+                    case ErrorBarSide.XPlus:
                         alongY = false;
                         break;
-                    case 蘙.쀉:
+                    case ErrorBarSide.XMinus:
                         alongY = positive = false;
                         break;
                 }
@@ -1802,7 +1802,7 @@ internal class ChartLayout
                     ChartSeries2 chartSeries = GetChartSeries();
                     if (!chartSeries.풊() || !GetSeries().HasPoints())
                         return;
-                    咖<ChartSeries2.ErrorBar2> list = chartSeries.쳃().얱();
+                    咖<ChartSeries2.ErrorBar2> list = chartSeries.GetErrorBars().GetItems();
                     int count = list.쓼();
                     for (int index = 0; index < count; index++)
                     {
@@ -1812,7 +1812,7 @@ internal class ChartLayout
                         ErrorBarSet set = new ErrorBarSet(this);
                         set.SetErrorBar(errorBar);
                         errorBars.식(set);
-                        switch (errorBar.셳())
+                        switch (errorBar.GetBarType())
                         {
                             case ErrorBarType.StDev:
                                 hasStdDev = true;
@@ -1880,7 +1880,7 @@ internal class ChartLayout
 
             internal TrendlineModel(TrendlineList list) => this.list = list;
 
-            internal 沥 GetChart() => GetTrendline().짯();
+            internal 沥 GetChart() => GetTrendline().GetChart();
 
             internal double GetEnd() => end;
 
@@ -1890,11 +1890,11 @@ internal class ChartLayout
 
             internal double GetScaledStart() => scaledStart;
 
-            internal bool ShowsEquation() => GetTrendline().DisplayEquation && GetTrendline().왦();
+            internal bool ShowsEquation() => GetTrendline().DisplayEquation && GetTrendline().HasLabel();
 
-            internal bool ShowsRSquared() => GetTrendline().DisplayRSquared && GetTrendline().왦();
+            internal bool ShowsRSquared() => GetTrendline().DisplayRSquared && GetTrendline().HasLabel();
 
-            internal bool RequiresFitStatistics() => ShowsRSquared() && GetTrendline().종().얱().IsDeleted();
+            internal bool RequiresFitStatistics() => ShowsRSquared() && GetTrendline().GetLabel().얱().IsDeleted();
 
             internal bool HasFit() => hasFit;
 
@@ -1936,7 +1936,7 @@ internal class ChartLayout
                 沥 chart = GetChart();
                 EscapedNameBuffer richText = chart.큌().addressBuffer;
                 richText.윛(0);
-                NumberFormat format = labelFormat.픿().헴() ?? chart.왦();
+                NumberFormat format = labelFormat.Series.GetNumberFormat() ?? chart.왦();
                 color = SpreadsheetGear.Colors.Empty;
                 bool flag = false;
                 if (ShowsEquation())
@@ -2210,7 +2210,7 @@ internal class ChartLayout
                     {
                         if (fitIntercept)
                         {
-                            韁.뽔(xValues, yValues, out slope, out intercept);
+                            Matrix.LinearFit(xValues, yValues, out slope, out intercept);
                             solution = context.GetMatrixPool().AllocVector(2);
                             solution[0] = slope;
                             solution[1] = intercept;
@@ -2220,7 +2220,7 @@ internal class ChartLayout
                         }
                         else
                         {
-                            韁.뽔(xValues, yValues, out slope);
+                            Matrix.ProportionalFit(xValues, yValues, out slope);
                             solution = context.GetMatrixPool().AllocVector(1);
                             solution[0] = slope;
                             intercept = fixedIntercept;
@@ -2229,7 +2229,7 @@ internal class ChartLayout
                     else
                     {
                         solution = context.GetMatrixPool().AllocVector(columns);
-                        韁.LeastAngleSolver.뽔(design, xValues, yValues, ref solution, out dropped, fitIntercept, context.GetMatrixPool());
+                        Matrix.LeastAngleSolver.Solve(design, xValues, yValues, ref solution, out dropped, fitIntercept, context.GetMatrixPool());
                         int constantIndex = design.Cols - (columns - termCount);
                         constant = fitIntercept ? solution[constantIndex] : 0.0;
                         intercept = fitIntercept ? solution[constantIndex] : fixedIntercept;
@@ -2244,15 +2244,15 @@ internal class ChartLayout
                             else
                             {
                                 double coefficient = solution[source++];
-                                if (!global::MathUtil.삾(ref coefficient))
+                                if (!global::MathUtil.IsNormalOrZero(ref coefficient))
                                     coefficient = 0.0;
                                 coefficients[k] = coefficient;
                             }
                         }
                     }
-                    if (!global::MathUtil.삾(ref slope))
+                    if (!global::MathUtil.IsNormalOrZero(ref slope))
                         slope = 0.0;
-                    if (!global::MathUtil.삾(ref intercept))
+                    if (!global::MathUtil.IsNormalOrZero(ref intercept))
                         intercept = 0.0;
                     int designColumns = design.Cols;
                     int predictorCount = designColumns - (columns - termCount);
@@ -2261,11 +2261,11 @@ internal class ChartLayout
                     if (needsStatistics)
                     {
                         Matrix.Vector residuals = context.GetMatrixPool().AllocVector(designColumns);
-                        Matrix.Vector fitted = yValues.셳(0);
+                        Matrix.Vector fitted = yValues.Col(0);
                         for (int row = 0; row < rows; row++)
-                            fitted[row] = 巇.쀉(predictorCount, design.종(), design.숨(row, 0), design.찎(), solution.data, solution.offset, 1) + constant;
-                        Matrix.LeastAngleSolver.FitStatistics statistics = new Matrix.LeastAngleSolver.FitStatistics(rows, designColumns, design, observed.셳(0), ref solution, ref fitted, ref residuals, context.GetMatrixPool(), fitIntercept);
-                        rSquared = statistics.뽔;
+                            fitted[row] = 巇.쀉(predictorCount, design.Values, design.UnsafeRefAt(row, 0), design.Stride, solution.data, solution.offset, 1) + constant;
+                        Matrix.LeastAngleSolver.FitStatistics statistics = new Matrix.LeastAngleSolver.FitStatistics(rows, designColumns, design, observed.Col(0), ref solution, ref fitted, ref residuals, context.GetMatrixPool(), fitIntercept);
+                        rSquared = statistics.RSquared;
                     }
                     hasFit = true;
                 }
@@ -2383,7 +2383,7 @@ internal class ChartLayout
                     }
 
                     numDigits = Math.Max(numDigits, 1);
-                    global::MathUtil.뽔(ref value, numDigits);
+                    global::MathUtil.RoundSignificant(ref value, numDigits);
                 }
                 GetChart().뽔(value, format, digits, ref text);
             }
@@ -2425,7 +2425,7 @@ internal class ChartLayout
                 {
                     if (!context.GetChartGroup().GetFlags().SupportsTrendlines())
                         return;
-                    咖<ChartSeries2.Trendline> list = GetChartSeries().쟐().쑇();
+                    咖<ChartSeries2.Trendline> list = GetChartSeries().GetTrendlines().GetItems();
                     int count = list.쓼();
                     if (count <= 0)
                         return;
@@ -2702,8 +2702,8 @@ internal class ChartLayout
 
         private double GetLogBase(ChartAxis.AxisOptions options)
         {
-            if (options.慕() && options.搩() == ScaleType.Logarithmic)
-                return options.抿();
+            if (options.IsValueScale() && options.GetScaleType() == ScaleType.Logarithmic)
+                return options.GetLogBase();
             return 0.0;
         }
 

@@ -448,7 +448,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             }
             횮 plotRect = 횮.뽔(plotLeft, plotTop, plotRight, plotBottom);
             pass.SetPlotBounds(plotRect);
-            ElementLayout plotLayout = PlotAreaInternal.GetInsideLayout();
+            ElementLayout plotLayout = PlotAreaInternal.삾();
             plotLayout.CheckLayout();
             bool automatic = plotLayout.Position == ChartElementPosition.Automatic;
             bool useDefault = plotLayout.IsCustom;

@@ -15,7 +15,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         string GetName(int index);
 
-        void GetDataSourceInfo(SeriesDataKind kind, out SourceKind sourceKind, out DataValueKind valueKind);
+        void GetCacheOptions(SeriesDataKind kind, out CacheOptions options, out CategoryKind categoryKind);
 
         bool IsSeries();
 
@@ -47,7 +47,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 if (AxisGroup != value)
                 {
                     GetGroups().SetSeriesChartType(this, group.GetChartType(), (int)value, false);
-                    OnChanged(跛.SeriesList, ChangeFlags.Groups);
+                    OnChanged(跛.SeriesList, 着.삾);
                 }
             }
             else
@@ -75,7 +75,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 ApplyBarShape(value);
             }
-            GetChartGroup().OnChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesFormat, 着.쀉, InvalidateScope.Series);
         }
     }
 
@@ -92,7 +92,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetChartGroup().CheckDataKind(SeriesDataKind.BubbleSizes);
             data.GetBubbleSizesRef().SetValue(value, true);
-            OnChanged(跛.SeriesData, ChangeFlags.Data);
+            OnChanged(跛.SeriesData, 着.셳);
         }
     }
 
@@ -141,7 +141,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             int explosion = (int)Math.Round(value);
             GetStyle().GetExplosion().SetValue(explosion);
             GetPoints().SetExplosion(explosion);
-            GetChartGroup().OnChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesFormat, 着.쀉, InvalidateScope.Series);
         }
     }
 
@@ -164,7 +164,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetSmooth().SetBubble3D(value);
             GetPoints().SetHas3DEffect(value);
-            GetChartGroup().OnChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesFormat, 着.쀉, InvalidateScope.Series);
         }
     }
 
@@ -180,7 +180,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetChartGroup().SupportsLabels();
             BeginEdit();
             GetPoints().SetHasDataLabels(value);
-            OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+            OnChanged(跛.SeriesFormat, 着.숨);
         }
     }
 
@@ -214,7 +214,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             else
             {
                 DisposeErrorBars();
-                OnChanged(跛.ErrorBars, ChangeFlags.Data | ChangeFlags.Legend);
+                OnChanged(跛.ErrorBars, 着.셳 | 着.쀉);
             }
         }
     }
@@ -247,7 +247,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetFormat().SetInvertIfNegative(value);
             GetPoints().SetInvertIfNegative(value);
-            OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+            OnChanged(跛.SeriesFormat, 着.숨);
         }
     }
 
@@ -270,7 +270,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetMarker().SetBackColor(value);
             GetPoints().SetMarkerBackgroundColor(value);
-            OnChanged(跛.Marker, ChangeFlags.Redraw);
+            OnChanged(跛.Marker, 着.숨);
         }
     }
 
@@ -285,7 +285,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetMarker().SetForeColor(value);
             GetPoints().SetMarkerForegroundColor(value);
-            OnChanged(跛.Marker, ChangeFlags.Redraw);
+            OnChanged(跛.Marker, 着.숨);
         }
     }
 
@@ -302,7 +302,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             int size = (int)Math.Round(value);
             GetStyle().GetMarker().SetSize(size);
             GetPoints().SetMarkerSize(size);
-            OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+            OnChanged(跛.SeriesFormat, 着.숨);
         }
     }
 
@@ -318,7 +318,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             ChartHelper.Validate(value);
             GetStyle().GetMarker().SetStyle(value);
             GetPoints().SetMarkerStyle(value);
-            GetChartGroup().OnChanged(跛.SeriesFormat, ChangeFlags.Layout, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesFormat, 着.쀉, InvalidateScope.Series);
         }
     }
 
@@ -340,7 +340,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetChartGroup().CheckDataKind(SeriesDataKind.Name);
             data.GetNameRef().SetTextOrFormula(value, true);
-            OnChanged(跛.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
+            OnChanged(跛.SeriesData, 着.셳);
         }
     }
 
@@ -354,7 +354,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         set
         {
             BeginEdit();
-            GetChartGroup().OnChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Layout | ChangeFlags.Names, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesList, 着.셳 | 着.쀉, InvalidateScope.Series);
         }
     }
 
@@ -381,7 +381,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetSmooth().SetSmooth(value);
             GetPoints().SetSmooth(value);
-            GetChartGroup().OnChanged(跛.SeriesFormat, ChangeFlags.Data | ChangeFlags.Layout | ChangeFlags.Legend, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesFormat, 着.셳 | 着.쀉, InvalidateScope.Series);
         }
     }
 
@@ -406,7 +406,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetChart().셳(false);
             GetChartGroup().CheckDataKind(SeriesDataKind.Values);
             data.GetValuesRef().SetValue(value, false);
-            OnChanged(跛.SeriesData, ChangeFlags.Data);
+            OnChanged(跛.SeriesData, 着.셳);
         }
     }
 
@@ -423,7 +423,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetChart().셳(false);
             GetChartGroup().CheckDataKind(SeriesDataKind.Categories);
             data.GetCategoriesRef().SetValue(value, true);
-            OnChanged(跛.SeriesData, ChangeFlags.Data);
+            OnChanged(跛.SeriesData, 着.셳);
         }
     }
 
@@ -432,7 +432,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         沥 chart = GetChart();
         chart.짯();
         collection.Remove(this);
-        chart.OnChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Names);
+        chart.뽔(跛.SeriesList, 着.셳);
     }
 
     public IErrorBars ErrorBar(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, double amount)
@@ -445,7 +445,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             errorBars = null;
         }
-        OnChanged(跛.ErrorBars, ChangeFlags.Data | ChangeFlags.Legend);
+        OnChanged(跛.ErrorBars, 着.셳 | 着.쀉);
         return errorBars;
     }
 
@@ -459,7 +459,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             errorBars = null;
         }
-        OnChanged(跛.ErrorBars, ChangeFlags.Data | ChangeFlags.Legend);
+        OnChanged(跛.ErrorBars, 着.셳 | 着.쀉);
         return errorBars;
     }
 
@@ -515,7 +515,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
     internal SortKey2.KeyCollection2 GetSortKeys()
     {
-        return GetPlotLayout(true)?.GetSortKeys();
+        return GetPlotLayout(true)?.GetKeys();
     }
 
     internal DataSeriesFormat GetStyle()
@@ -548,7 +548,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetBubbleSizesRef().SetFormulaText(formula, true);
-        OnChanged(跛.SeriesData, ChangeFlags.Data);
+        OnChanged(跛.SeriesData, 着.셳);
     }
 
     internal string GetNameFormula()
@@ -561,7 +561,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetNameRef().SetTextOrFormula(formula, true);
-        OnChanged(跛.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
+        OnChanged(跛.SeriesData, 着.셳);
     }
 
     internal string GetXValuesFormula()
@@ -574,7 +574,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetCategoriesRef().SetFormulaText(formula, true);
-        OnChanged(跛.SeriesData, ChangeFlags.Data);
+        OnChanged(跛.SeriesData, 着.셳);
     }
 
     internal string GetValuesFormula()
@@ -587,7 +587,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetValuesRef().SetFormulaText(formula, false);
-        OnChanged(跛.SeriesData, ChangeFlags.Data);
+        OnChanged(跛.SeriesData, 着.셳);
     }
 
     internal SeriesData.DataPoint.DataPointCollection GetPoints()
@@ -974,7 +974,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         if (ChartHelper.Is2DNonScatterLayout(ChartHelper.GetAxisLayout(chartType)))
         {
             GetGroups().SetSeriesChartType(this, chartType, GetAxisGroupIndex(), true);
-            OnChanged(跛.SeriesList, ChangeFlags.Groups);
+            OnChanged(跛.SeriesList, 着.삾);
             return;
         }
         if (applyToChart)
@@ -1009,9 +1009,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         GetChart().짯();
     }
 
-    private void OnChanged(跛 kind, ChangeFlags flags)
+    private void OnChanged(跛 kind, 着 flags)
     {
-        GetChart().OnChanged(kind, flags);
+        GetChart().뽔(kind, flags);
     }
 
     潹 IStyleSet.GetFormatStyle()
@@ -1029,9 +1029,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         return Name;
     }
 
-    void IStyleSet.GetDataSourceInfo(SeriesDataKind kind, out SourceKind sourceKind, out DataValueKind valueKind)
+    void IStyleSet.GetCacheOptions(SeriesDataKind kind, out CacheOptions options, out CategoryKind categoryKind)
     {
-        GetChartGroup().GetDataSourceInfo(kind, out sourceKind, out valueKind);
+        GetChartGroup().GetDataReadOptions(kind, out options, out categoryKind);
     }
 
     bool IStyleSet.IsSeries()
@@ -1089,7 +1089,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             SeriesData seriesData = series.GetData();
             seriesData.GetValuesRef().SetNumber(1d);
             seriesData.GetCategoriesRef().SetAutomatic();
-            OnChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Names);
+            OnChanged(跛.SeriesList, 着.셳);
             return series;
         }
 
@@ -1298,7 +1298,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             if (created)
             {
                 groups.Invalidate(InvalidateScope.All);
-                chart.OnChanged(ChangeFlags.Layout | ChangeFlags.Legend);
+                chart.뽔(着.쀉);
             }
             return series;
         }
@@ -1375,9 +1375,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return new ChartSeries2(this, seriesData);
         }
 
-        private void OnChanged(跛 kind, ChangeFlags flags)
+        private void OnChanged(跛 kind, 着 flags)
         {
-            chart.OnChanged(kind, flags);
+            chart.뽔(kind, flags);
         }
 
         private void DisposeAll(Worksheet context)
@@ -1463,9 +1463,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return GetReference(kind);
         }
 
-        void ChartSeries.IChartHost.GetDataSourceInfo(SeriesDataKind kind, out SourceKind sourceKind, out DataValueKind valueKind)
+        void ChartSeries.IChartHost.GetCacheOptions(SeriesDataKind kind, out CacheOptions options, out CategoryKind categoryKind)
         {
-            owner.GetDataSourceInfo(kind, out sourceKind, out valueKind);
+            owner.GetCacheOptions(kind, out options, out categoryKind);
         }
 
         bool ChartSeries.IChartHost.HasDefaultValues(SeriesDataKind kind)
@@ -1828,7 +1828,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (Explosion != explosion)
                     {
                         GetOrCreateStyle().GetExplosion().SetValue(explosion);
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
             }
@@ -1864,7 +1864,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         label = GetOrCreateLabel();
                         label.SetVisible(value);
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
             }
@@ -1881,7 +1881,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (InvertIfNegative != value)
                     {
                         GetOrCreateStyle().GetFormat().SetInvertIfNegative(value);
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
             }
@@ -1898,7 +1898,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerBackgroundColor != value)
                     {
                         GetOrCreateStyle().GetMarker().SetBackColor(value);
-                        OnChanged(跛.Marker, ChangeFlags.Redraw);
+                        OnChanged(跛.Marker, 着.숨);
                     }
                 }
             }
@@ -1915,7 +1915,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerForegroundColor != value)
                     {
                         GetOrCreateStyle().GetMarker().SetForeColor(value);
-                        OnChanged(跛.Marker, ChangeFlags.Redraw);
+                        OnChanged(跛.Marker, 着.숨);
                     }
                 }
             }
@@ -1934,7 +1934,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerSize != size)
                     {
                         GetOrCreateStyle().GetMarker().SetSize(size);
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
             }
@@ -1952,7 +1952,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerStyle != value)
                     {
                         GetOrCreateStyle().GetMarker().SetStyle(value);
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
             }
@@ -1969,7 +1969,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetChartGroup().SplitType == ChartSplitType.Custom)
                     {
                         inSecondaryPlot = value;
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
             }
@@ -2016,7 +2016,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     BeginEdit();
                     GetOrCreateLabel().Series.SetNumberFormat(GetChart().뽔(value));
-                    OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                    OnChanged(跛.SeriesFormat, 着.숨);
                 }
             }
 
@@ -2041,7 +2041,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         {
                             pointLabel.Series.SetNumberFormat(GetChart().뽔(GetDefaultNumberFormat()));
                         }
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
             }
@@ -2071,7 +2071,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     BeginEdit();
                     GetOrCreateLabel().SetOrientation(value, true);
-                    OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                    OnChanged(跛.SeriesFormat, 着.숨);
                 }
             }
 
@@ -2086,7 +2086,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     BeginEdit();
                     GetOrCreateLabel().SetPosition(value, true);
-                    OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                    OnChanged(跛.SeriesFormat, 着.숨);
                 }
             }
 
@@ -2102,7 +2102,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().얱().ShowBubbleSize != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.BubbleSize, value);
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
             }
@@ -2119,7 +2119,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().얱().ShowCategoryName != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.CategoryName, value);
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
             }
@@ -2136,7 +2136,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().얱().ShowLegendKey != value)
                     {
                         GetOrCreateLabel().얱().ShowLegendKey = value;
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
             }
@@ -2153,7 +2153,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().얱().ShowPercentage != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Percentage, value);
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
             }
@@ -2170,7 +2170,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().얱().ShowValue != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Value, value);
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
             }
@@ -2516,9 +2516,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 GetChart().짯();
             }
 
-            private void OnChanged(跛 kind, ChangeFlags flags)
+            private void OnChanged(跛 kind, 着 flags)
             {
-                GetChart().OnChanged(kind, flags);
+                GetChart().뽔(kind, flags);
             }
 
             private void DisposeLabel(Worksheet context)
@@ -2715,7 +2715,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
 
@@ -2759,7 +2759,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
 
@@ -2797,7 +2797,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
 
@@ -2838,7 +2838,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
 
@@ -2865,7 +2865,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
 
@@ -2894,7 +2894,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
 
@@ -2923,7 +2923,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
 
@@ -2949,7 +2949,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
 
@@ -2978,7 +2978,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
 
@@ -3007,7 +3007,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        OnChanged(跛.SeriesFormat, 着.숨);
                     }
                 }
 
@@ -4323,9 +4323,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     GetChart().짯();
                 }
 
-                private void OnChanged(跛 kind, ChangeFlags flags)
+                private void OnChanged(跛 kind, 着 flags)
                 {
-                    GetChart().OnChanged(kind, flags);
+                    GetChart().뽔(kind, flags);
                 }
 
                 private void DisposeLabels(Worksheet context)
@@ -4387,7 +4387,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     internal override void 檆()
                     {
                         points.ReleaseLabelLayouts();
-                        NotifyChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                        NotifyChanged(跛.SeriesFormat, 着.숨);
                     }
 
                     internal override void 欻(FontRecord font)
@@ -4518,7 +4518,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal override void 檆()
                 {
-                    NotifyChanged(跛.SeriesFormat, ChangeFlags.Redraw);
+                    NotifyChanged(跛.SeriesFormat, 着.숨);
                 }
 
                 internal override void 欻(FontRecord font)
@@ -4900,10 +4900,10 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return null;
         }
 
-        void IStyleSet.GetDataSourceInfo(SeriesDataKind kind, out SourceKind sourceKind, out DataValueKind valueKind)
+        void IStyleSet.GetCacheOptions(SeriesDataKind kind, out CacheOptions options, out CategoryKind categoryKind)
         {
-            sourceKind = SourceKind.Literal;
-            valueKind = DataValueKind.Numeric;
+            options = CacheOptions.None;
+            categoryKind = CategoryKind.Value;
         }
 
         bool IStyleSet.IsSeries()
@@ -4990,7 +4990,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             bar.SetEndStyle(value);
                         }
                     }
-                    OnChanged(跛.ErrorBars, ChangeFlags.Redraw);
+                    OnChanged(跛.ErrorBars, 着.숨);
                 }
             }
 
@@ -5613,9 +5613,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return new ErrorBar2(this, barData);
             }
 
-            private void OnChanged(跛 kind, ChangeFlags flags)
+            private void OnChanged(跛 kind, 着 flags)
             {
-                GetChart().OnChanged(kind, flags);
+                GetChart().뽔(kind, flags);
             }
 
             private ErrorBar2 Create(ErrorBarSide barSide, ErrorBarType type)
@@ -5857,7 +5857,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 BeginEdit();
                 ChartHelper.CheckRange(value, 0d, GetMaximumBackward(), "Backward");
                 backward = value;
-                OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
+                OnChanged(跛.Trendline, 着.셳 | 着.쀉);
             }
         }
 
@@ -5883,7 +5883,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 SetDisplayEquation(value);
-                OnChanged(跛.Trendline, ChangeFlags.Redraw);
+                OnChanged(跛.Trendline, 着.숨);
             }
         }
 
@@ -5897,7 +5897,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 SetDisplayRSquared(value);
-                OnChanged(跛.Trendline, ChangeFlags.Legend);
+                OnChanged(跛.Trendline, 着.쀉);
             }
         }
 
@@ -5920,7 +5920,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 BeginEdit();
                 ChartHelper.CheckMinimum(value, 0d, "Forward");
                 forward = value;
-                OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
+                OnChanged(跛.Trendline, 着.셳 | 着.쀉);
             }
         }
 
@@ -5950,7 +5950,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     intercept = value;
                     interceptIsAuto = false;
-                    OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
+                    OnChanged(跛.Trendline, 着.셳 | 着.쀉);
                 }
             }
         }
@@ -5972,7 +5972,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         intercept = 0d;
                     }
-                    OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
+                    OnChanged(跛.Trendline, 着.셳 | 着.쀉);
                 }
             }
         }
@@ -6015,7 +6015,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 GetNameRef().SetLiteralText(value);
-                OnChanged(跛.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
+                OnChanged(跛.SeriesData, 着.셳);
             }
         }
 
@@ -6039,7 +6039,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         GetNameRef().SetLiteralText(null);
                     }
                 }
-                OnChanged(跛.SeriesData, ChangeFlags.Data | ChangeFlags.Names);
+                OnChanged(跛.SeriesData, 着.셳);
             }
         }
 
@@ -6061,7 +6061,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     case TrendlineType.Polynomial:
                         ChartHelper.CheckRange(value, 2, 6, "Order");
                         orderOrPeriod = (byte)value;
-                        OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
+                        OnChanged(跛.Trendline, 着.셳 | 着.쀉);
                         return;
                     case TrendlineType.MovingAvg:
                         ChartHelper.ThrowInvalidForTrendlineType();
@@ -6087,7 +6087,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     ChartHelper.CheckRange(value, 2, GetMaximumPeriod(), "Period");
                     orderOrPeriod = (byte)value;
-                    OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend);
+                    OnChanged(跛.Trendline, 着.셳 | 着.쀉);
                     return;
                 }
                 ChartHelper.ThrowInvalidForTrendlineType();
@@ -6115,7 +6115,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             沥 chart = GetChart();
             chart.짯();
             collection.Remove(this);
-            chart.OnChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Legend | ChangeFlags.Names);
+            chart.뽔(跛.SeriesList, 着.셳 | 着.쀉);
         }
 
         bool IDataLabel.AutoText
@@ -6160,7 +6160,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 GetLabel().Series.SetNumberFormat(GetChart().뽔(value));
-                OnChanged(跛.Trendline, ChangeFlags.Redraw);
+                OnChanged(跛.Trendline, 着.숨);
             }
         }
 
@@ -6184,7 +6184,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         GetLabel().Series.SetNumberFormat(GetChart().뽔(GetDefaultNumberFormat()));
                     }
-                    OnChanged(跛.Trendline, ChangeFlags.Redraw);
+                    OnChanged(跛.Trendline, 着.숨);
                 }
             }
         }
@@ -6214,7 +6214,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 GetLabel().SetOrientation(value, true);
-                OnChanged(跛.Trendline, ChangeFlags.Redraw);
+                OnChanged(跛.Trendline, 着.숨);
             }
         }
 
@@ -6438,7 +6438,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             ChartHelper.Validate(type);
             ApplyType(type, reset);
-            OnChanged(跛.Trendline, ChangeFlags.Data | ChangeFlags.Legend | ChangeFlags.Names);
+            OnChanged(跛.Trendline, 着.셳 | 着.쀉);
         }
 
         internal void ReadXml(StyleElementReader reader)
@@ -6559,10 +6559,10 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             return Name;
         }
 
-        void IStyleSet.GetDataSourceInfo(SeriesDataKind kind, out SourceKind sourceKind, out DataValueKind valueKind)
+        void IStyleSet.GetCacheOptions(SeriesDataKind kind, out CacheOptions options, out CategoryKind categoryKind)
         {
-            sourceKind = SourceKind.Literal;
-            valueKind = DataValueKind.Label;
+            options = CacheOptions.None;
+            categoryKind = CategoryKind.Auto;
         }
 
         bool IStyleSet.IsSeries()
@@ -6621,9 +6621,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetChart().짯();
         }
 
-        private void OnChanged(跛 kind, ChangeFlags flags)
+        private void OnChanged(跛 kind, 着 flags)
         {
-            GetChart().OnChanged(kind, flags);
+            GetChart().뽔(kind, flags);
         }
 
         private void CopyFrom(Trendline source, 壔.䶄 context)
@@ -6707,7 +6707,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 ChartHelper.Validate(type);
                 ChartHelper.CheckTrendlineCount(Count);
                 Trendline trendline = Add(null, type, true);
-                OnChanged(跛.SeriesList, ChangeFlags.Data | ChangeFlags.Legend | ChangeFlags.Names);
+                OnChanged(跛.SeriesList, 着.셳 | 着.쀉);
                 return trendline;
             }
 
@@ -6853,9 +6853,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return new Trendline(this, trendlineData);
             }
 
-            private void OnChanged(跛 kind, ChangeFlags flags)
+            private void OnChanged(跛 kind, 着 flags)
             {
-                GetChart().OnChanged(kind, flags);
+                GetChart().뽔(kind, flags);
             }
 
             internal TrendlineCollection(ChartSeries2 owner)

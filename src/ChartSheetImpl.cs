@@ -116,11 +116,11 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			return base.뽔().cjd().셳(鸞.쪤);
+			return base.뽔().getProtection().HasAny(鸞.쪤);
 		}
 		set
 		{
-			base.뽔().cjd().뽔(value, 鸞.쪤, true);
+			base.뽔().getProtection().SetFlag(value, 鸞.쪤, true);
 		}
 	}
 
@@ -128,11 +128,11 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			return base.뽔().cjd().셳(鸞.쭙);
+			return base.뽔().getProtection().HasAny(鸞.쭙);
 		}
 		set
 		{
-			base.뽔().cjd().뽔(value, 鸞.쭙, true);
+			base.뽔().getProtection().SetFlag(value, 鸞.쭙, true);
 		}
 	}
 
@@ -140,11 +140,11 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			return base.뽔().cjd().셳(鸞.짯);
+			return base.뽔().getProtection().HasAny(鸞.짯);
 		}
 		set
 		{
-			base.뽔().cjd().뽔(value, 鸞.짯, true);
+			base.뽔().getProtection().SetFlag(value, 鸞.짯, true);
 		}
 	}
 
@@ -202,22 +202,22 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 
 	internal bool GetProtectContents()
 	{
-		return base.뽔().cjd().셳(鸞.쪤);
+		return base.뽔().getProtection().HasAny(鸞.쪤);
 	}
 
 	internal void SetProtectContents(bool value)
 	{
-		base.뽔().cjd().뽔(value, 鸞.쪤, false);
+		base.뽔().getProtection().SetFlag(value, 鸞.쪤, false);
 	}
 
 	internal bool GetProtectDrawingObjects()
 	{
-		return base.뽔().cjd().셳(鸞.쭙);
+		return base.뽔().getProtection().HasAny(鸞.쭙);
 	}
 
 	internal void SetProtectDrawingObjects(bool value)
 	{
-		base.뽔().cjd().뽔(value, 鸞.쭙, false);
+		base.뽔().getProtection().SetFlag(value, 鸞.쭙, false);
 	}
 
 	public void Protect(string password, bool protectDrawingObjects, bool protectContents, bool userInterfaceOnly)
@@ -229,7 +229,7 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 		ChartSheetImpl.AddFlag(鸞.쭙, protectDrawingObjects, ref flags);
 		ChartSheetImpl.AddFlag(鸞.쪤, protectContents, ref flags);
 		ChartSheetImpl.AddFlag(鸞.짯, userInterfaceOnly, ref flags);
-		base.뽔().cjd().뽔(password, allFlags, flags, true, true);
+		base.뽔().getProtection().Update(password, allFlags, flags, true, true);
 	}
 
 	private static void AddFlag(鸞 flag, bool enabled, ref 鸞 flags)
@@ -246,8 +246,8 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	/// </summary>
 	public void Unprotect(string password)
 	{
-		base.뽔().ⱉ();
-		base.뽔().cjd().뽔(password, 鸞.쳃, 鸞.뽔, false, true);
+		base.뽔().UpdateProtectionFlags();
+		base.뽔().getProtection().Update(password, 鸞.쳃, 鸞.뽔, false, true);
 	}
 
 	/// <summary>
@@ -256,11 +256,11 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	/// </summary>
 	internal ChartSheetImpl.WindowInfo2 GetActiveWindowInfo()
 	{
-		return new ChartSheetImpl.WindowInfo2(this, base.뽔().ㄼ());
+		return new ChartSheetImpl.WindowInfo2(this, base.뽔().GetWindowInfo());
 	}
 
 	internal ChartSheetImpl.WindowInfo2 GetWindowInfo(int index)
 	{
-		return new ChartSheetImpl.WindowInfo2(this, base.뽔().쾗(index));
+		return new ChartSheetImpl.WindowInfo2(this, base.뽔().GetWindowState(index));
 	}
 }

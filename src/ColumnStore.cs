@@ -340,24 +340,24 @@ internal partial class CellColumn : 㡎
 				switch (this.Kind)
 				{
 				case CellColumn.CellKind.Number:
-					writer.쀉(store.DoubleValues.Items[this.DataOffset + offset]);
+					writer.SetValue(store.DoubleValues.Items[this.DataOffset + offset]);
 					break;
 				case CellColumn.CellKind.Formula:
 					// Formula cells pass their cached slot by ref so evaluation can refresh it.
 					store.Cells.Items[this.DataOffset + offset].뽔(store.Dependencies(), index, writer, evaluate, ref store.CellSlots.Items[this.DataOffset + offset]);
 					break;
 				case CellColumn.CellKind.Text:
-					store.StringTable().쀉(store.IntValues.Items[this.DataOffset + offset], writer);
+					store.StringTable().SetComputedValue(store.IntValues.Items[this.DataOffset + offset], writer);
 					break;
 				default:
-					writer.뽔(store.IntValues.Items[this.DataOffset + offset]);
+					writer.SetFromCode(store.IntValues.Items[this.DataOffset + offset]);
 					break;
 				}
 				result = true;
 			}
 			else
 			{
-				writer.쑇();
+				writer.SetEmpty();
 				result = false;
 			}
 			return result;

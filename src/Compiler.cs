@@ -492,7 +492,7 @@ internal sealed partial class CalcEngine : 鲴
         this.formulas[index] = (壔.Formula2) null;
       this.formulas = (壔.Formula2[]) null;
       if (formula == null)
-        owner.쾗();
+        owner.EndParse();
       else
         text = this.lexer;
       owningState.state.SetSheet(null);
@@ -944,7 +944,7 @@ internal sealed partial class CalcEngine : 鲴
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.쾗:
-          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.뽔(ref this.savedLexer, this.workbook);
+          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.CreateText(ref this.savedLexer, this.workbook);
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.䀕:
@@ -953,11 +953,11 @@ internal sealed partial class CalcEngine : 鲴
           int leadingSpaces = this.operandCount;
           this.inArgumentList = false;
           this.execState = ExecState.Suspended;
-          if (this.큌 < (ushort) 256)
+          if (this.parenDepth < (ushort) 256)
           {
-            ++this.큌;
+            ++this.parenDepth;
             bool closed = this.ParseOperand() && this.ParseLevel(9) && this.currentOp == 壔.儍.쀉.䃊;
-            --this.큌;
+            --this.parenDepth;
             this.inArgumentList = outerInArgumentList;
             this.execState = outerExecState;
             if (closed)
@@ -1026,6 +1026,6 @@ internal sealed partial class CalcEngine : 鲴
       return true;
     }
 
-    internal bool AreTopOperandsConstant() => this.formulas[this.kernelIndex].윛() & this.formulas[this.kernelIndex + 1].윛();
+    internal bool AreTopOperandsConstant() => this.formulas[this.kernelIndex].IsConstant() & this.formulas[this.kernelIndex + 1].IsConstant();
   }
 }

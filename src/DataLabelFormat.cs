@@ -33,10 +33,10 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		return null;
 	}
 
-	void ChartSeries.IChartHost.GetCacheOptions(SeriesDataKind kind, out CacheOptions options, out CategoryType categoryType)
+	void ChartSeries.IChartHost.GetCacheOptions(SeriesDataKind kind, out CacheOptions options, out CategoryKind categoryType)
 	{
 		options = default(CacheOptions);
-		categoryType = default(CategoryType);
+		categoryType = default(CategoryKind);
 	}
 
 	bool ChartSeries.IChartHost.HasDefaultValues(SeriesDataKind kind)

@@ -148,7 +148,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					base.뽔(reader.Mark, reader.Limit, boolOrError != 0);
 					continue;
 				}
-				base.뽔(reader.Mark, reader.Limit, 뽔((瑧)boolOrError));
+				base.뽔(reader.Mark, reader.Limit, ToValueError((瑧)boolOrError));
 				continue;
 			case 6:
 				if (reader.CurrentRecordType != FormulaRecord && reader.CurrentRecordType != Formula4Record)
@@ -170,13 +170,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 					case 0:
 					case 3:
-						cellValue.쎒();
+						cellValue.SetEmptyText();
 						break;
 					case 1:
-						cellValue.뽔(reader.PeekByte(8) != 0);
+						cellValue.SetValue(reader.PeekByte(8) != 0);
 						break;
 					case 2:
-						cellValue.쀉(뽔((瑧)reader.PeekByte(8)));
+						cellValue.SetValue(ToValueError((瑧)reader.PeekByte(8)));
 						break;
 					default:
 						reader.OnCorruptData();
@@ -316,7 +316,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					continue;
 				}
 				reader.ReadString(ref cellValue.dnp);
-				cellValue.숨();
+				cellValue.MarkText();
 				this.뽔(reader.Mark, reader.Limit, cellValue);
 				continue;
 			case 8:
@@ -398,7 +398,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if (((BiffStreamBase)reader).ReadUInt16() == 32)
 				{
-					if (ckb.ReadObjects && this.GetChartDrawing().셳(reader))
+					if (ckb.ReadObjects && this.GetChartDrawing().TryAttachChart(reader))
 					{
 						continue;
 					}
@@ -558,7 +558,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				this.GetChartDrawing().삾(reader);
+				this.GetChartDrawing().NotifyChildrenOfChart(reader);
 				continue;
 			case 29:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Selection)
@@ -804,7 +804,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if (ckb.ReadObjects)
 				{
-					this.GetChartDrawing().쀉(reader);
+					this.GetChartDrawing().AttachChartObject(reader);
 				}
 				continue;
 			case 95:
@@ -1125,7 +1125,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				this.GetChartDrawing().뽔(reader);
+				this.GetChartDrawing().AttachChartText(reader);
 				continue;
 			case 184:
 				if (reader.CurrentRecordType != HyperlinkRecord)

@@ -136,4 +136,104 @@ internal class ㇱ : StyleElementReader
 		valueParser.ReadValue(GetReader(), false);
 		return valueParser.TryReadUnsigned(out value) && valueParser.Current == '%';
 	}
+
+	/// <summary>
+	/// The current value as a VML colour: "name [n]" gives palette index n with the indexed bit,
+	/// "#RRGGBB" and the HTML and system colour names give the colour with red in the low byte,
+	/// "fill" with an optional darken(n) or lighten(n) refers to the shape's fill colour, and
+	/// "none" gives uint.MaxValue. False for anything else.
+	/// </summary>
+	internal bool TryParseColor(out uint value)
+	{
+		valueParser.ReadValue(GetReader(), false);
+		if (valueParser[valueParser.Remaining - 1] == ']')
+		{
+			int start = valueParser.IndexOf('[');
+			if (start != -1)
+			{
+				valueParser.Advance(start + 1);
+				uint index;
+				if (valueParser.TryReadUnsigned(out index))
+				{
+					value = index | ShapeProperty.DefaultFlagValue;
+					return true;
+				}
+			}
+		}
+		else if (valueParser.Skip('#'))
+		{
+			int rgb;
+			if (valueParser.TryReadHex(out rgb))
+			{
+				// "#RRGGBB" is reordered so red lands in the low byte: #102030 gives 0x302010.
+				value = (uint)((rgb >> 16) & 0xFF) | (uint)((rgb >> 8) & 0xFF) << 8 | (uint)(rgb & 0xFF) << 16;
+				return true;
+			}
+		}
+		else if (SkipText("fill"))
+		{
+			ShapeProperty.SystemColorRef color = (ShapeProperty.SystemColorRef)new ShapeProperty.ColorRef(0x10000000u);
+			color.Kind = ShapeProperty.SystemColorRef.FillKind.FillColor;
+			valueParser.SkipSpaces();
+			if (SkipText("darken"))
+				color.Modification = ShapeProperty.SystemColorRef.FillStyle.Darken;
+			else if (SkipText("lighten"))
+				color.Modification = ShapeProperty.SystemColorRef.FillStyle.Lighten;
+			valueParser.SkipSpaces();
+			int amount;
+			if (valueParser.Skip('(') && valueParser.TryReadInteger(out amount))
+				color.Amount = amount;
+			value = (uint)color;
+			return true;
+		}
+		else if (SkipText("none"))
+		{
+			value = uint.MaxValue;
+			return true;
+		}
+		else
+		{
+			SpreadsheetGear.Color color;
+			switch (valueParser.ToString())
+			{
+				case "black": color = SpreadsheetGear.Colors.Black; break;
+				case "silver": color = SpreadsheetGear.Colors.Silver; break;
+				case "gray": color = SpreadsheetGear.Colors.Gray; break;
+				case "white": color = SpreadsheetGear.Colors.White; break;
+				case "maroon": color = SpreadsheetGear.Colors.Maroon; break;
+				case "red": color = SpreadsheetGear.Colors.Red; break;
+				case "purple": color = SpreadsheetGear.Colors.Purple; break;
+				case "fuchsia": color = SpreadsheetGear.Colors.Fuchsia; break;
+				case "green": color = SpreadsheetGear.Colors.Green; break;
+				case "lime": color = SpreadsheetGear.Colors.Lime; break;
+				case "olive": color = SpreadsheetGear.Colors.Olive; break;
+				case "yellow": color = SpreadsheetGear.Colors.Yellow; break;
+				case "navy": color = SpreadsheetGear.Colors.Navy; break;
+				case "blue": color = SpreadsheetGear.Colors.Blue; break;
+				case "teal": color = SpreadsheetGear.Colors.Teal; break;
+				case "aqua": color = SpreadsheetGear.Colors.Aqua; break;
+				case "buttonFace": color = SpreadsheetGear.Color.FromKnownColor(SpreadsheetGear.Color.KnownColor.ButtonFace); break;
+				case "infoBackground": color = SpreadsheetGear.Color.FromKnownColor(SpreadsheetGear.Color.KnownColor.Info); break;
+				case "window": color = SpreadsheetGear.SystemColors.Window; break;
+				case "windowText": color = SpreadsheetGear.SystemColors.WindowText; break;
+				default: color = SpreadsheetGear.Colors.Empty; break;
+			}
+			if (!color.IsEmpty)
+			{
+				value = color.R | (uint)color.G << 8 | (uint)color.B << 16;
+				return true;
+			}
+		}
+		value = 0;
+		return false;
+	}
+
+	/// <summary>Skips text when the value continues with it exactly.</summary>
+	private bool SkipText(string text)
+	{
+		if (!valueParser.StartsWith(text))
+			return false;
+		valueParser.Advance(text.Length);
+		return true;
+	}
 }

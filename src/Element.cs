@@ -44,25 +44,25 @@ internal abstract class Element
 
 	internal ChartLayout.SeriesLayout SeriesLayout { get { return collection.SeriesLayout; } }
 
-	internal ChartSeries2.SeriesData SeriesData { get { return this.Series.Data; } }
+	internal ChartSeries2.SeriesData SeriesData { get { return this.Series.GetData(); } }
 
 	internal DataLabel.DataLabelCollection DataLabels { get { return dataLabels; } }
 
-	internal bool BlanksNotPlotted { get { return this.ChartGroup.DisplayBlanksAs == DisplayBlanksAs.NotPlotted; } }
+	internal bool BlanksNotPlotted { get { return this.ChartGroup.GetEffectiveDisplayBlanksAs() == DisplayBlanksAs.NotPlotted; } }
 
-	internal bool RenderZeros { get { return this.ChartGroup.DisplayBlanksAs == DisplayBlanksAs.Zero; } }
+	internal bool RenderZeros { get { return this.ChartGroup.GetEffectiveDisplayBlanksAs() == DisplayBlanksAs.Zero; } }
 
 	internal ErrorBars.ErrorBarCollection ErrorBarGroup { get { return errorBars; } }
 
 	internal ChartLayout Layout { get { return collection.Layout; } }
 
-	internal SortKey2.KeyCollection2 PointKeys { get { return this.Model.Keys; } }
+	internal SortKey2.KeyCollection2 PointKeys { get { return this.Model.GetKeys(); } }
 
-	internal ChartSeries2.SeriesData.DataPoint.DataPointCollection DataPoints { get { return this.SeriesData.Points; } }
+	internal ChartSeries2.SeriesData.DataPoint.DataPointCollection DataPoints { get { return this.SeriesData.GetPoints(); } }
 
 	internal int SeriesCount { get { return collection.Count; } }
 
-	internal ChartSeries2 Series { get { return this.Model.Series; } }
+	internal ChartSeries2 Series { get { return this.Model.GetChartSeries(); } }
 
 	internal ChartLayout.DataSeries Model { get { return model; } }
 
@@ -162,12 +162,12 @@ internal abstract class Element
 	/// </summary>
 	private void ResetDataLabelLayouts()
 	{
-		咖<ChartSeries2.SeriesData.DataPoint> items = this.DataPoints.Items;
+		咖<ChartSeries2.SeriesData.DataPoint> items = this.DataPoints.GetItems();
 		for (int count = items.쓼(), i = 0; i < count; i++)
 		{
 			if (items.셳(i) != null)
 			{
-				ChartSeries2.DataLabelBase label = items.셳(i).DataLabel;
+				ChartSeries2.DataLabelBase label = items.셳(i).GetLabel();
 				if (label != null && label.IsVisible())
 				{
 					label.윛().CheckLayout();
@@ -215,12 +215,12 @@ internal abstract class Element
 				AxisLayout valueAxis = par.GetAxis(AxisType.Value);
 				SortKey2.KeyCollection2 keys = this.PointKeys;
 				bool renderZeros = this.RenderZeros;
-				bool stacked = group.HasStackedValues;
+				bool stacked = group.IsAnyStacked();
 				bool errorBarsOn = this.HasErrorBars;
 				bool dateAxis = categoryAxis.IsDateAxis();
-				double horizontalIntercept = valueAxis.GetCrossingValue(stacked);
-				int seriesCount = keys.Count;
-				seriesCount = categoryAxis.ClampPointCount(seriesCount);
+				double horizontalIntercept = valueAxis.GetScaleBound(stacked);
+				int seriesCount = keys.GetCount();
+				seriesCount = categoryAxis.ClampScaleIndex(seriesCount);
 				咖<팥> topPoints = par.GetPointList(0, seriesCount);
 				咖<팥> basePoints = par.GetPointList(1, seriesCount);
 
@@ -236,17 +236,17 @@ internal abstract class Element
 				int lastOppositePtStartY = int.MinValue;
 				for (int index = 0; index < seriesCount; index++)
 				{
-					SortKey2 key = keys.Get(index);
+					SortKey2 key = keys.GetItem(index);
 
 					// On a date axis only number keys are plotted. A key that is not plotted
 					// closes the current run, so the area splits into separate polygons around it.
-					if ((!dateAxis || key.Kind == KeyKind.Number) && (key.HasValue || renderZeros))
+					if ((!dateAxis || key.GetPrimaryKind() == 鈞.뽔) && (key.IsKindD() || renderZeros))
 					{
-						double x = key.Category;
-						double value = key.Value;
+						double x = key.GetPrimaryA();
+						double value = key.GetSecondaryA();
 						// Without a base value the area reaches down to where the value axis is
 						// crossed.
-						double startY = key.HasBase ? key.BaseValue : horizontalIntercept;
+						double startY = key.HasSecondaryC() ? key.GetSecondaryC() : horizontalIntercept;
 						int ptX = categoryAxis.ValueToPosition(x);
 						int ptY = valueAxis.ValueToPosition(value);
 						int ptStartY = valueAxis.ValueToPosition(startY);
@@ -273,7 +273,7 @@ internal abstract class Element
 
 						// Reached only when blanks render as zero. Such a key still shapes the
 						// area but gets no label.
-						if (!key.HasValue && !key.IsBlank)
+						if (!key.IsKindD() && !key.IsDefaultKind())
 						{
 							// No data point!
 							continue;
@@ -297,13 +297,13 @@ internal abstract class Element
 					}
 					else
 					{
-						pointSets.AddRun(topPoints, basePoints);
+						pointSets.AddBand(topPoints, basePoints);
 						topPoints.식();
 						basePoints.식();
 					}
 				}
 				// Flushes the run still open after the last key.
-				pointSets.AddRun(topPoints, basePoints);
+				pointSets.AddBand(topPoints, basePoints);
 			}
 
 			/// <summary>
@@ -319,7 +319,7 @@ internal abstract class Element
 				if (par.Phase != RenderPhase.Rendering)
 					return;
 
-				pointSets.Render(par);
+				pointSets.Draw(par);
 			}
 		}
 
@@ -372,15 +372,15 @@ internal abstract class Element
 				AxisLayout valueAxis = par.GetAxis(AxisType.Value);
 				SortKey2.KeyCollection2 keys = this.PointKeys;
 				bool renderZeros = this.RenderZeros;
-				bool stacked = group.HasStackedValues;
+				bool stacked = group.IsAnyStacked();
 				bool horizontal = group.IsHorizontal();
 				bool categoryReversed = categoryAxis.GetIsReversed();
 				bool valueReversed = valueAxis.GetIsReversed();
 				bool errorBarsOn = this.HasErrorBars;
-				double horizontalIntercept = valueAxis.GetCrossingValue(stacked);
+				double horizontalIntercept = valueAxis.GetScaleBound(stacked);
 
 				seriesCount = this.SeriesCount;
-				seriesIndex = this.Model.GroupIndex;
+				seriesIndex = this.Model.GetIndex();
 				// Worked example: three series, gap width 150 and overlap 0 give total = 3 + 1.5 +
 				// 0 = 4.5, so barWidth = 0.2222 and halfGap = 0.1667 of one category. The two half
 				// gaps, the bars and the overlaps always add up to exactly one category width.
@@ -397,8 +397,8 @@ internal abstract class Element
 				halfGap = gapWidthReal * barWidth / 2d;
 				overlapWidth = overlapReal * barWidth;
 
-				int pointCount = keys.Count;
-				pointCount = categoryAxis.ClampPointCount(pointCount);
+				int pointCount = keys.GetCount();
+				pointCount = categoryAxis.ClampScaleIndex(pointCount);
 				this.bars.Reset(pointCount);
 				if (errorBarsOn)
 				{
@@ -409,12 +409,12 @@ internal abstract class Element
 				int markerBarOffset = par.LabelOffset;
 				for (int index = 0; index < pointCount; index++)
 				{
-					SortKey2 key = keys.Get(index);
-					if (key.HasValue || key.IsBlank && renderZeros)
+					SortKey2 key = keys.GetItem(index);
+					if (key.IsKindD() || key.IsDefaultKind() && renderZeros)
 					{
-						double x = key.Category;
-						double value = key.Value;
-						double startValue = key.HasBase ? key.BaseValue : horizontalIntercept;
+						double x = key.GetPrimaryA();
+						double value = key.GetSecondaryA();
+						double startValue = key.HasSecondaryC() ? key.GetSecondaryC() : horizontalIntercept;
 						double barStart, barEnd;
 						this.GetBarBounds(x, out barStart, out barEnd);
 						int ptStart = categoryAxis.ValueToPosition(barStart);
@@ -674,17 +674,17 @@ internal abstract class Element
 				bool bubble = group.IsBubble();
 				bool smooth = series.Smooth;
 				bool errorBarsOn = this.HasErrorBars;
-				int count = keys.Count;
+				int count = keys.GetCount();
 				// Scatter points are not limited by the category axis point count.
 				if (!scatter)
 				{
-					count = categoryAxis.ClampPointCount(count);
+					count = categoryAxis.ClampScaleIndex(count);
 				}
 				bool sizeIsArea = group.SizeRepresents == SizeRepresents.Area;
 				bool showNegative = group.ShowNegativeBubbles;
 				double bubbleScale = group.BubbleScale;
 				double maxSize = showNegative ? layout.MaxAbsoluteBubbleSize : layout.MaxBubbleSize;
-				double maxDiameter = par.MaxBubbleDiameter;
+				double maxDiameter = par.QuarterPlotSize;
 				int lastX = int.MinValue;
 				int lastY = int.MinValue;
 				int labelOffset = par.LabelOffset;
@@ -719,16 +719,16 @@ internal abstract class Element
 
 				for (int i = 0; i < count; i++)
 				{
-					SortKey2 key = keys.Get(i);
-					if (key.IsHidden)
+					SortKey2 key = keys.GetItem(i);
+					if (key.IsKindB())
 					{
 						flags = hiddenFlags;
 					}
-					else if (key.IsEmpty)
+					else if (key.IsKindC())
 					{
 						flags = gapFlags;
 					}
-					else if (key.IsBlank && !renderBlanks)
+					else if (key.IsDefaultKind() && !renderBlanks)
 					{
 						flags = gapFlags;
 					}
@@ -736,8 +736,8 @@ internal abstract class Element
 					{
 						bool addPoint = false;
 						bool visible = false;
-						double xval = key.Category;
-						double yvalue = key.Value;
+						double xval = key.GetPrimaryA();
+						double yvalue = key.GetSecondaryA();
 						int x = categoryAxis.ValueToPosition(xval);
 						int y = valueAxis.ValueToPosition(yvalue);
 						int markerWidth = 0;
@@ -750,7 +750,7 @@ internal abstract class Element
 							// points are still added below.
 							if (maxSize > 0d)
 							{
-								double size = key.BaseValue;
+								double size = key.GetSecondaryC();
 								// A negative size is drawn only when negative bubbles are shown,
 								// using its absolute value and carrying the Negative flag.
 								// Otherwise sizes of zero or less draw nothing.
@@ -941,7 +941,7 @@ internal abstract class Element
 
 				int doublePieSize = pieSize * 2;
 
-				int count = keys.Count;
+				int count = keys.GetCount();
 				double totalAbsValues = 0d;
 
 				// With a total of zero or less nothing is laid out, which also keeps the sweep
@@ -962,13 +962,13 @@ internal abstract class Element
 
 				for (int index = 0; index < count; index++)
 				{
-					SortKey2 key = keys.Get(index);
+					SortKey2 key = keys.GetItem(index);
 
-					if (key.HasValue || key.IsBlank && renderBlanks)
+					if (key.IsKindD() || key.IsDefaultKind() && renderBlanks)
 					{
 						// Each slice takes its share of the absolute total: values 1, -1 and 2
 						// sweep 90, 90 and 180 degrees.
-						float sweep = (float)(Math.Abs(key.Value) / totalAbsValues * 360d);
+						float sweep = (float)(Math.Abs(key.GetSecondaryA()) / totalAbsValues * 360d);
 
 						int sliceX, sliceY;
 						int pieSizePercentage = points.Get(index).Options.Explosion;
@@ -1092,25 +1092,25 @@ internal abstract class Element
 					AxisLayout.RadarAxisLayout axis = par.GetRadarAxis();
 					SortKey2.KeyCollection2 keys = this.PointKeys;
 					bool renderZeros = this.RenderZeros;
-					int count = keys.Count;
+					int count = keys.GetCount();
 					咖<팥> points = par.GetPointList(0, count);
 					pointSets.Reset(1);
 					dataLabels.Reset(count);
 					for (int i = 0; i < count; i++)
 					{
-						SortKey2 key = keys.Get(i);
+						SortKey2 key = keys.GetItem(i);
 						// Keys without a value are left out unless blanks render as zero. They do
 						// not split the run, so all plotted points form one shape.
-						if (key.HasValue || renderZeros)
+						if (key.IsKindD() || renderZeros)
 						{
 							int x, y, labelX, labelY;
-							double value = key.Value;
+							double value = key.GetSecondaryA();
 							axis.GetPoint(context, i, value, out x, out y, out labelX, out labelY);
 							points.식(new 팥(x, y));
 							this.AddDataLabel(par, key, labelX, labelY);
 						}
 					}
-					pointSets.AddRun(points);
+					pointSets.Add(points);
 				}
 
 				internal override void OnRenderShapes(ChartRenderState par)
@@ -1121,7 +1121,7 @@ internal abstract class Element
 					if (par.Phase != RenderPhase.Rendering)
 						return;
 
-					pointSets.Render(par);
+					pointSets.Draw(par);
 				}
 			}
 
@@ -1147,7 +1147,7 @@ internal abstract class Element
 					ChartSeries2.SeriesData.DataPoint.DataPointCollection points = this.DataPoints;
 					bool renderZeros = this.RenderZeros;
 					bool smooth = series.Smooth;
-					int count = keys.Count;
+					int count = keys.GetCount();
 					// When every category has a key, one extra step repeats the first key to close
 					// the loop. Five categories give six steps, and the last uses index 0.
 					bool closeLoop = count == axis.CategoryCount;
@@ -1166,23 +1166,23 @@ internal abstract class Element
 					{
 						bool closing = closeLoop && i == count - 1;
 						int index = closing ? 0 : i;
-						SortKey2 key = keys.Get(index);
-						if (key.IsHidden)
+						SortKey2 key = keys.GetItem(index);
+						if (key.IsKindB())
 						{
 							flags = hiddenFlags;
 						}
-						else if (key.IsEmpty)
+						else if (key.IsKindC())
 						{
 							flags = gapFlags;
 						}
-						else if (key.IsBlank && !renderZeros)
+						else if (key.IsDefaultKind() && !renderZeros)
 						{
 							flags = gapFlags;
 						}
 						else
 						{
 							int x, y, labelX, labelY;
-							double value = key.Value;
+							double value = key.GetSecondaryA();
 							axis.GetPoint(context, index, value, out x, out y, out labelX, out labelY);
 							int markerWidth;
 							MarkerStyle markerType;
@@ -1457,7 +1457,7 @@ internal abstract class Element
 	/// <summary>
 	/// A data label of a single data point.
 	/// </summary>
-	internal class DataLabel : TextShape
+	internal class DataLabel : DataLabelDrawObject
 	{
 		private readonly DataLabelCollection owner;
 		private ChartSeries2.DataLabelBase source;
@@ -1471,8 +1471,6 @@ internal abstract class Element
 		internal ChartSeries2.DataLabelBase Source { get { return source; } }
 
 		internal DataLabelPosition Position { get { return this.Source.GetPosition(false); } }
-
-		internal override ShapeKind Kind { get { return ShapeKind.Text; } }
 
 		/// <summary>
 		/// A manual layout shifts the label by fractions of the chart size. Left 0.05 on an 800
@@ -1508,7 +1506,7 @@ internal abstract class Element
 			this.index = index;
 		}
 
-		protected override ChartElementKind ElementKind { get { return ChartElementKind.DataLabel; } }
+		protected override 铲 SelectionKind { get { return (铲)5; } }
 
 		private ChartRenderer ChartRenderer { get { return owner.ChartRenderer; } }
 
@@ -1537,7 +1535,7 @@ internal abstract class Element
 
 			internal DataLabel Create(ChartRenderState par, SortKey2 key)
 			{
-				return this.Create(par, (int)key.Index);
+				return this.Create(par, (int)key.GetPrimaryC());
 			}
 
 			/// <summary>
@@ -1549,7 +1547,7 @@ internal abstract class Element
 			{
 				DataLabel dataLabel = null;
 				ChartSeries2.SeriesData.DataPoint.DataPointCollection points = this.Owner.DataPoints;
-				ChartSeries2.DataLabelBase source = points.GetDataLabel(index);
+				ChartSeries2.DataLabelBase source = points.GetEffectiveLabel(index);
 				if (source != null && source.IsVisible())
 				{
 					source.윛().CheckLayout();
@@ -1559,7 +1557,7 @@ internal abstract class Element
 					Color color = Colors.Empty;
 					if (source.IsDeleted)
 					{
-						text = points.GetLabelText(format, index, out color);
+						text = points.BuildLabelText(format, index, out color);
 					}
 					else if (source.HasCustomText)
 					{
@@ -1574,21 +1572,21 @@ internal abstract class Element
 						dataLabel = new DataLabel(this);
 						dataLabel.Attach(source, index);
 						RenderContext context = par.Renderer;
-						FontCache fonts = par.Fonts;
+						ScanContext fonts = par.Resources;
 						int rotation = source.왦();
 						int maxWidth = par.LabelMaxWidth;
 						int maxHeight = par.LabelMaxHeight;
 						if (textFrame != null)
 						{
-							dataLabel.Prepare(context, fonts, textFrame, rotation, maxWidth, maxHeight, TextFormatFlags.Wrap);
+							dataLabel.Init(context, fonts, textFrame, rotation, maxWidth, maxHeight, TextFormatFlags.쎒);
 						}
 						else
 						{
 							IFont font = format.Font;
-							dataLabel.Prepare(context, fonts, font, text, rotation, maxWidth, maxHeight, TextFormatFlags.Wrap);
+							dataLabel.Init(context, fonts, font, text, rotation, maxWidth, maxHeight, TextFormatFlags.쎒);
 							if (!color.IsEmpty)
 							{
-								dataLabel.SetColor(color);
+								dataLabel.SetFillColor(color);
 							}
 						}
 					}
@@ -1613,7 +1611,7 @@ internal abstract class Element
 				if (count > 0)
 				{
 					ChartSeries2.SeriesData.DataPoint.DataPointCollection points = owner.DataPoints;
-					IChartFormat defaultFormat = points.DataLabelsFormat;
+					IChartFormat defaultFormat = points.GetLabelsChartFormat();
 					IFillFormat defaultFill = defaultFormat != null ? defaultFormat.Fill : null;
 					ILineFormat defaultLine = defaultFormat != null ? defaultFormat.Line : null;
 					for (int i = 0; i < count; i++)
@@ -1623,7 +1621,7 @@ internal abstract class Element
 						ILineFormat line;
 						// A point's own label format wins; otherwise the series default is used,
 						// which may give no fill or line.
-						IChartFormat format = points.GetDataLabelFormat(dataLabel.Index);
+						IChartFormat format = points.GetPointLabelFormat(dataLabel.Index);
 						if (format != null)
 						{
 							fill = format.Fill;
@@ -1634,7 +1632,7 @@ internal abstract class Element
 							fill = defaultFill;
 							line = defaultLine;
 						}
-						dataLabel.Draw(par, fill, line);
+						dataLabel.Paint(par, fill, line);
 					}
 				}
 			}
@@ -1681,13 +1679,13 @@ internal abstract class Element
 		private void Initialize(ChartLayout.DataSeries.ErrorBarSet errorBarSet)
 		{
 			this.errorBarSet = errorBarSet;
-			ErrorBarKind kind = errorBarSet.GetErrorBar().Kind;
+			ErrorBarSide kind = errorBarSet.GetErrorBar().GetSide();
 			// Other kinds leave vertical at false.
-			if (kind == ErrorBarKind.Horizontal || kind == ErrorBarKind.HorizontalBoth)
+			if (kind == ErrorBarSide.XPlus || kind == ErrorBarSide.XMinus)
 			{
 				this.vertical = false;
 			}
-			else if (kind == ErrorBarKind.Vertical || kind == ErrorBarKind.VerticalBoth)
+			else if (kind == ErrorBarSide.YPlus || kind == ErrorBarSide.YMinus)
 			{
 				this.vertical = true;
 			}
@@ -1709,11 +1707,11 @@ internal abstract class Element
 		private void AddPoint(ChartRenderState par, int index, int x, int y)
 		{
 			double low, high;
-			ErrorValueStatus status;
+			鈞 status;
 			// Points whose error value is not valid add no segment and do not update the duplicate
 			// check.
-			errorBarSet.GetRange(index, out low, out high, out status);
-			if (status == ErrorValueStatus.Valid)
+			errorBarSet.GetPoint(index, out low, out high, out status);
+			if (status == 鈞.뽔)
 			{
 				int x2 = x;
 				int y2 = y;
@@ -1756,10 +1754,10 @@ internal abstract class Element
 			{
 				RenderContext context = par.Renderer;
 				ChartSeries2.ErrorBar2 errorBar = this.ErrorBar;
-				PenInfo pen = par.CreatePen((IChartFormat)errorBar.Format);
-				if (errorBar.EndStyle == EndStyleCap.Cap)
+				퉰 pen = par.CreatePen((IChartFormat)errorBar.GetFormat());
+				if (errorBar.GetEndStyle() == EndStyleCap.Cap)
 				{
-					bounds.Draw(context, pen, par.ErrorBarCapWidth);
+					bounds.DrawExtended(context, pen, par.LargeGap);
 					return;
 				}
 				bounds.Draw(context, pen);
@@ -1771,7 +1769,7 @@ internal abstract class Element
 		/// </summary>
 		private void Reset(int capacity)
 		{
-			bounds.Reset(capacity);
+			bounds.SetCapacity(capacity);
 			this.lastX1 = int.MinValue;
 			this.lastY1 = int.MinValue;
 			this.lastX2 = int.MinValue;
@@ -1806,11 +1804,11 @@ internal abstract class Element
 			internal void Build()
 			{
 				hasErrorBarLayer = hasVerticalErrorBarLayer = false;
-				ChartLayout.DataSeries.ErrorBarSet.ErrorBarList list = this.Model.ErrorBars;
-				int count = list.쓼();
+				ChartLayout.DataSeries.ErrorBarSet.ErrorBarList list = this.Model.GetErrorBars();
+				int count = list.GetCount();
 				for (int i = 0; i < count; i++)
 				{
-					ChartLayout.DataSeries.ErrorBarSet errorBarSet = list.셳(i);
+					ChartLayout.DataSeries.ErrorBarSet errorBarSet = list[i];
 					ErrorBars errorBars = new ErrorBars(this);
 					errorBars.Initialize(errorBarSet);
 					switch (errorBars.Layer)
@@ -1862,7 +1860,7 @@ internal abstract class Element
 		private SeriesLineLabel label;
 		private AxisLayout categoryAxis;
 		private AxisLayout valueAxis;
-		private TrendlinePoints curve;
+		private Matrix curve;
 		private IntPoint[] points;
 		private double lastX;
 		private bool swapAxes;
@@ -1881,7 +1879,7 @@ internal abstract class Element
 
 		private Element Owner { get { return owner.Owner; } }
 
-		private ChartSeries2.Trendline Trendline { get { return this.Model.Trendline; } }
+		private ChartSeries2.Trendline Trendline { get { return this.Model.GetTrendline(); } }
 
 		private ChartLayout.DataSeries.TrendlineModel Model { get { return model; } }
 
@@ -1891,15 +1889,15 @@ internal abstract class Element
 		/// </summary>
 		private bool TryGetPoint(int index, out int x, out int y)
 		{
-			double xValue = curve.Get(index, 0);
-			double yValue = curve.Get(index, 1);
+			double xValue = curve[index, 0];
+			double yValue = curve[index, 1];
 			if (!double.IsNaN(xValue) && !double.IsNaN(yValue))
 			{
 				if (this.useCategoryCenter)
 				{
 					xValue = this.Owner.GetCategoryCenter(xValue);
 				}
-				if (categoryAxis.IsValid(xValue) && valueAxis.IsValid(yValue))
+				if (categoryAxis.IsValidValue(xValue) && valueAxis.IsValidValue(yValue))
 				{
 					this.lastX = xValue;
 					x = categoryAxis.ValueToPosition(xValue);
@@ -1926,7 +1924,7 @@ internal abstract class Element
 		{
 			// Begin and End bracket the calculator's use. The finally block ends it and drops the
 			// per-pass axes and curve on every exit, including the early return.
-			par.TrendCalculator.Begin();
+			par.MatrixPool.Push();
 			try
 			{
 				ChartSeries2.Trendline trendline = this.Trendline;
@@ -1935,14 +1933,14 @@ internal abstract class Element
 				Element element = this.Owner;
 				RenderContext context = par.Renderer;
 				RenderDevice converter = par.DataIsEmpty;
-				FontCache fonts = par.Fonts;
+				ScanContext fonts = par.Resources;
 				categoryAxis = par.GetAxis(AxisType.Category);
 				valueAxis = par.GetAxis(AxisType.Value);
 				this.useCategoryCenter = model.UsesCategoryCenter;
 				this.swapAxes = this.Owner.ChartGroup.IsHorizontal();
 				int pointCount = 2;
-				double minX = this.Model.MinX;
-				double maxX = this.Model.MaxX;
+				double minX = this.Model.GetStart();
+				double maxX = this.Model.GetEnd();
 				double fromX = minX;
 				double toX = maxX;
 				int count;
@@ -1952,13 +1950,13 @@ internal abstract class Element
 				// per pixel across its visible span, or that span converted to logical units above
 				// 144 dpi, and never fewer than two. On a log axis the span is clipped to the axis
 				// first.
-				if (this.Model.IsCurved)
+				if (this.Model.IsSmooth())
 				{
-					double start = this.Model.VisibleMinX;
-					double end = this.Model.VisibleMaxX;
+					double start = this.Model.GetScaledStart();
+					double end = this.Model.GetScaledEnd();
 					if (categoryAxis.IsLogAxis())
 					{
-						categoryAxis.Clip(ref fromX, ref toX);
+						categoryAxis.ClampScaleRange(ref fromX, ref toX);
 						start = fromX;
 						end = toX;
 					}
@@ -1975,8 +1973,8 @@ internal abstract class Element
 					}
 					pointCount = Math.Max(pointCount, 2);
 				}
-				curve = this.Model.ComputePoints(par.TrendCalculator, pointCount, fromX, toX);
-				count = curve.Count;
+				curve = this.Model.GetCurve(par.MatrixPool, pointCount, fromX, toX);
+				count = curve.Rows;
 				list = par.GetPointList(0, count);
 				lastPixelX = int.MinValue;
 				lastPixelY = int.MinValue;
@@ -1999,9 +1997,9 @@ internal abstract class Element
 				{
 					this.points = list.ToArray();
 					bool hasLabel = false;
-					if (this.Model.HasLabel)
+					if (this.Model.ShowsLabel())
 					{
-						ChartSeries2.DataLabelBase source = trendline.DataLabel;
+						ChartSeries2.DataLabelBase source = trendline.GetLabel();
 						if (source != null && source.IsVisible())
 						{
 							source.윛().CheckLayout();
@@ -2035,22 +2033,22 @@ internal abstract class Element
 								int height = plotArea.식();
 								int bottom = plotArea.쀉();
 								int rotation = source.왦();
-								label.Prepare(context, fonts, font, text, rotation, width, height, TextFormatFlags.Wrap);
+								label.Init(context, fonts, font, text, rotation, width, height, TextFormatFlags.쎒);
 								if (!color.IsEmpty)
 								{
-									label.SetColor(color);
+									label.SetFillColor(color);
 								}
 								// The label is anchored to the curve's end at the category centre
 								// of maxX. If that end does not map to a valid point, the end is
 								// taken at the last x that did.
 								double fromValue = minX;
 								double toValue = element.GetCategoryCenter(maxX);
-								curve = this.Model.ComputePoints(par.TrendCalculator, 2, fromValue, toValue);
+								curve = this.Model.GetCurve(par.MatrixPool, 2, fromValue, toValue);
 								int endX, endY;
 								if (!this.TryGetPoint(1, out endX, out endY))
 								{
 									toValue = element.GetCategoryCenter(this.lastX);
-									curve = this.Model.ComputePoints(par.TrendCalculator, 2, fromValue, toValue);
+									curve = this.Model.GetCurve(par.MatrixPool, 2, fromValue, toValue);
 									this.TryGetPoint(1, out endX, out endY);
 								}
 								int gap = par.TrendlineLabelGap;
@@ -2099,7 +2097,7 @@ internal abstract class Element
 				categoryAxis = null;
 				valueAxis = null;
 				curve = null;
-				par.TrendCalculator.End();
+				par.MatrixPool.Pop();
 			}
 		}
 
@@ -2108,7 +2106,7 @@ internal abstract class Element
 			if (this.HasPoints)
 			{
 				RenderContext context = par.Renderer;
-				PenInfo pen = par.CreatePen(this.Trendline.Format.Line, 1584f, PenCap.Flat, PenJoin.Round);
+				퉰 pen = par.CreatePen(this.Trendline.Format.Line, 1584f, 꼛.뽔, 꿐.삾);
 				context.DrawPointRange(pen, this.points, 0, this.points.Length);
 			}
 		}
@@ -2118,7 +2116,7 @@ internal abstract class Element
 			if (this.HasLabel)
 			{
 				IChartFormat format = this.Trendline.DataLabel.ChartFormat;
-				label.Draw(par, format.Fill, format.Line);
+				label.Paint(par, format.Fill, format.Line);
 			}
 		}
 
@@ -2143,12 +2141,12 @@ internal abstract class Element
 
 			internal void Build()
 			{
-				ChartLayout.DataSeries.TrendlineModel.TrendlineList list = this.Model.Trendlines;
-				for (int count = list.쓼(), i = 0; i < count; i++)
+				ChartLayout.DataSeries.TrendlineModel.TrendlineList list = this.Model.GetTrendlines();
+				for (int count = list.GetCount(), i = 0; i < count; i++)
 				{
-					ChartLayout.DataSeries.TrendlineModel trendlineModel = list.셳(i);
+					ChartLayout.DataSeries.TrendlineModel trendlineModel = list[i];
 					// Only visible trend lines get a SeriesLine.
-					if (trendlineModel.IsVisible)
+					if (trendlineModel.HasFit())
 					{
 						SeriesLine line = new SeriesLine(this);
 						line.Initialize(trendlineModel);
@@ -2182,7 +2180,7 @@ internal abstract class Element
 			}
 		}
 
-		private class SeriesLineLabel : TextShape
+		private class SeriesLineLabel : DataLabelDrawObject
 		{
 			private readonly SeriesLine owner;
 			private ChartSeries2.DataLabelBase source;
@@ -2192,14 +2190,12 @@ internal abstract class Element
 				this.owner = owner;
 			}
 
-			internal override ShapeKind Kind { get { return ShapeKind.Text; } }
-
 			internal void Attach(ChartSeries2.DataLabelBase source)
 			{
 				this.source = source;
 			}
 
-			protected override ChartElementKind ElementKind { get { return ChartElementKind.TrendlineLabel; } }
+			protected override 铲 SelectionKind { get { return (铲)25; } }
 
 			private ChartRenderer ChartRenderer { get { return owner.ChartRenderer; } }
 

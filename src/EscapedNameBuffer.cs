@@ -250,6 +250,88 @@ internal partial struct EscapedNameBuffer
 		}
 	}
 
+	/// <summary>Notes whether a character is a digit or a line feed; the flags are only ever set.</summary>
+	internal static void 뽔(char c, ref bool hasNewLine, ref bool hasDigit)
+	{
+		if (c <= '9')
+		{
+			if (c >= '0')
+			{
+				hasDigit = true;
+				return;
+			}
+			if (c == '\n')
+			{
+				hasNewLine = true;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Replaces the text with a string, up to its first NUL character, and notes whether it holds
+	/// a line feed or a digit. The flags are only ever set, so callers reset them first.
+	/// </summary>
+	internal void 뽔(string text, ref bool hasNewLine, ref bool hasDigit)
+	{
+		int length = text.Length;
+		쭙();
+		Reserve(length);
+		int index = 0;
+		while (index < length)
+		{
+			char c = text[index];
+			if (c != '\0')
+			{
+				chars[++index] = c;
+				뽔(c, ref hasNewLine, ref hasDigit);
+			}
+			else
+			{
+				length = index;
+				break;
+			}
+		}
+		chars[0] = (char)length;
+	}
+
+	/// <summary>True when the text starts or ends with white space; an empty buffer gives false.</summary>
+	internal bool HasOuterWhiteSpace()
+	{
+		int length = 찎();
+		if (length != 0)
+		{
+			if (char.IsWhiteSpace(chars[1]) || char.IsWhiteSpace(chars[length]))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>Drops the white space (char.IsWhiteSpace) at both ends; inner runs stay.</summary>
+	internal void TrimWhiteSpace()
+	{
+		int last = 찎();
+		while (last > 0 && char.IsWhiteSpace(chars[last]))
+		{
+			last--;
+		}
+		int first = 1;
+		while (first <= last && char.IsWhiteSpace(chars[first]))
+		{
+			first++;
+		}
+		int length = 0;
+		while (first <= last)
+		{
+			chars[++length] = chars[first++];
+		}
+		if (chars != null)
+		{
+			chars[0] = (char)length;
+		}
+	}
+
 	/// <summary>Replaces the text with count characters of other's text from start.</summary>
 	internal void 쀉(ref EscapedNameBuffer other, int start, int count)
 	{

@@ -595,4 +595,261 @@ internal partial class 壔
 			return state.Stats.EvaluateSum;
 		}
 	}
+
+	/// <summary>
+	/// A function over the numbers of some of its arguments, each kept in order on the state's
+	/// evaluation stack (Collect pushes one argument's numbers and gives their count; text,
+	/// logicals and empty cells of references are left out); Calc takes them off again.
+	/// </summary>
+	internal abstract class SampleFunction : 櫅
+	{
+		internal SampleFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+			: base(kind, (NodeFlags)16512, arguments, functionId)
+		{
+		}
+
+		internal override void PostProcess(ref CalcEngine.CalcContext state, double value)
+		{
+			state.Stats.NextStatistical(value);
+			state.Stats.EvaluateCount++;
+		}
+
+		/// <summary>Pushes the argument's numbers and gives their count; the caller's counters stay as they were.</summary>
+		protected int Collect(ref CalcEngine.CalcContext state, Formula2 argument)
+		{
+			StatsContext stats = state.Stats;
+			Formula2 previousFunction = stats.CurrentFunction;
+			int previousCount = stats.EvaluateCount;
+			stats.CurrentFunction = this;
+			stats.EvaluateCount = 0;
+			argument.CollectValues(ref state);
+			int count = stats.EvaluateCount;
+			stats.CurrentFunction = previousFunction;
+			stats.EvaluateCount = previousCount;
+			return count;
+		}
+
+		/// <summary>The result from the numbers pushed since start (the evaluation stack); an error goes to the state.</summary>
+		protected abstract double Compute(ref CalcEngine.CalcContext state, double[] values, int start);
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			int start = state.Stats.Evaluations();
+			double result = Compute(ref state, state.Stats.EvaluationStack(), start);
+			state.Stats.SetEvaluations(start);
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetNumber(ref state, result);
+		}
+
+		/// <summary>The mean and the sum of squared deviations of count numbers from start.</summary>
+		protected static double SumOfSquares(double[] values, int start, int count, out double mean)
+		{
+			double sum = 0.0;
+			for (int i = start; i < start + count; i++)
+			{
+				sum += values[i];
+			}
+			mean = sum / count;
+			double squares = 0.0;
+			for (int i = start; i < start + count; i++)
+			{
+				squares += (values[i] - mean) * (values[i] - mean);
+			}
+			return squares;
+		}
+	}
+
+	/// <summary>
+	/// LARGE (325), SMALL (326), QUARTILE (327), PERCENTILE (328) and TRIMMEAN (331) over the
+	/// numbers of the first argument; the second picks the k-th largest or smallest (k rounded up),
+	/// the quartile or percentile by linear interpolation (MathUtil.Percentile), or the mean with
+	/// the given fraction of the values left out, half at each end. No values, or a pick outside
+	/// the values, give #NUM!.
+	/// </summary>
+	internal sealed class RankedStatisticFunction : SampleFunction
+	{
+		internal RankedStatisticFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+			: base(kind, arguments, functionId)
+		{
+		}
+
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] values, int start)
+		{
+			int count = Collect(ref state, dji[0]);
+			double pick = dji[1].EvaluateNumber(ref state);
+			values = state.Stats.EvaluationStack();
+			if (state.HasError)
+			{
+				return 0.0;
+			}
+			switch (djj)
+			{
+			case 325:
+			case 326:
+			{
+				double k = System.Math.Ceiling(pick);
+				if (k < 1.0 || k > count)
+				{
+					break;
+				}
+				int offset = djj == 325 ? count - (int)k : (int)k - 1;
+				return global::MathUtil.SelectNth(values, start, offset, start + count - 1);
+			}
+			case 327:
+			case 328:
+			{
+				double fraction = djj == 327 ? System.Math.Floor(pick) / 4.0 : pick;
+				if (count == 0 || !(fraction >= 0.0 && fraction <= 1.0))
+				{
+					break;
+				}
+				return global::MathUtil.Percentile(values, start, count, fraction);
+			}
+			default:
+			{
+				if (count == 0 || !(pick >= 0.0 && pick < 1.0))
+				{
+					break;
+				}
+				int trimmed = (int)(count * pick) / 2;
+				System.Array.Sort(values, start, count);
+				double sum = 0.0;
+				for (int i = start + trimmed; i < start + count - trimmed; i++)
+				{
+					sum += values[i];
+				}
+				return sum / (count - 2 * trimmed);
+			}
+			}
+			state.Error = ValueError.Num;
+			return 0.0;
+		}
+	}
+
+	/// <summary>
+	/// MIRR (61): the numbers of the first argument, in order, are cash flows; the negative ones are
+	/// discounted at the finance rate, the positive ones compounded at the reinvestment rate.
+	/// Without both a negative and a positive flow, #DIV/0!.
+	/// </summary>
+	internal sealed class MirrFunction : SampleFunction
+	{
+		internal MirrFunction(儍.쀉 kind, Formula2[] arguments)
+			: base(kind, arguments, 61)
+		{
+		}
+
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] values, int start)
+		{
+			int count = Collect(ref state, dji[0]);
+			double financeRate = dji[1].EvaluateNumber(ref state);
+			double reinvestRate = dji[2].EvaluateNumber(ref state);
+			values = state.Stats.EvaluationStack();
+			if (state.HasError)
+			{
+				return 0.0;
+			}
+			double negative = 0.0;
+			double positive = 0.0;
+			for (int i = 0; i < count; i++)
+			{
+				double value = values[start + i];
+				if (value < 0.0)
+				{
+					negative += value / System.Math.Pow(1.0 + financeRate, i);
+				}
+				else
+				{
+					positive += value * System.Math.Pow(1.0 + reinvestRate, count - 1 - i);
+				}
+			}
+			if (negative == 0.0 || positive == 0.0)
+			{
+				state.Error = ValueError.Div0;
+				return 0.0;
+			}
+			return System.Math.Pow(-positive / negative, 1.0 / (count - 1)) - 1.0;
+		}
+	}
+
+	/// <summary>
+	/// ZTEST (324): the one-tailed probability of the mean of the first argument's numbers
+	/// against x, with the given sigma or else the sample standard deviation. No numbers give
+	/// #N/A, a zero deviation #DIV/0!.
+	/// </summary>
+	internal sealed class ZTestFunction : SampleFunction
+	{
+		internal ZTestFunction(儍.쀉 kind, Formula2[] arguments)
+			: base(kind, arguments, 324)
+		{
+		}
+
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] values, int start)
+		{
+			int count = Collect(ref state, dji[0]);
+			double x = dji[1].EvaluateNumber(ref state);
+			double sigma = dji.Length > 2 ? dji[2].EvaluateNumber(ref state) : 0.0;
+			values = state.Stats.EvaluationStack();
+			if (state.HasError)
+			{
+				return 0.0;
+			}
+			if (count == 0)
+			{
+				state.Error = ValueError.NA;
+				return 0.0;
+			}
+			double squares = SumOfSquares(values, start, count, out double mean);
+			if (dji.Length <= 2)
+			{
+				sigma = count > 1 ? System.Math.Sqrt(squares / (count - 1)) : 0.0;
+			}
+			if (sigma == 0.0)
+			{
+				state.Error = ValueError.Div0;
+				return 0.0;
+			}
+			return 1.0 - global::NormalDistribution.Cumulative((mean - x) / (sigma / System.Math.Sqrt(count)));
+		}
+	}
+
+	/// <summary>
+	/// FTEST (310): the two-tailed probability that the variances of the two arguments' numbers
+	/// do not differ; fewer than two numbers in either, or a zero variance, give #DIV/0!.
+	/// </summary>
+	internal sealed class FTestFunction : SampleFunction
+	{
+		internal FTestFunction(儍.쀉 kind, Formula2[] arguments)
+			: base(kind, arguments, 310)
+		{
+		}
+
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] values, int start)
+		{
+			int count1 = Collect(ref state, dji[0]);
+			int count2 = Collect(ref state, dji[1]);
+			values = state.Stats.EvaluationStack();
+			if (state.HasError)
+			{
+				return 0.0;
+			}
+			if (count1 < 2 || count2 < 2)
+			{
+				state.Error = ValueError.Div0;
+				return 0.0;
+			}
+			double variance1 = SumOfSquares(values, start, count1, out double mean1) / (count1 - 1);
+			double variance2 = SumOfSquares(values, start + count1, count2, out double mean2) / (count2 - 1);
+			if (variance1 == 0.0 || variance2 == 0.0)
+			{
+				state.Error = ValueError.Div0;
+				return 0.0;
+			}
+			double tail = BetaDistribution.FDistributionRightTail(variance1 / variance2, count1 - 1, count2 - 1);
+			return 2.0 * System.Math.Min(tail, 1.0 - tail);
+		}
+	}
 }

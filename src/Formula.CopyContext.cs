@@ -16,23 +16,23 @@ internal partial class 壔
 				return A_0;
 			}
 			坪 ckl = targetSheet.ckd;
-			另 name = A_0.엀();
-			䰚 area = A_0.읎();
-			䭥 entry = A_0.욇();
+			另 name = A_0.GetDefinedName();
+			䰚 area = A_0.GetExternalSheet();
+			䭥 entry = A_0.GetExternalName();
 			if (name != null)
 			{
 				name = 쐲(name, true);
 				Worksheet owner = name.힡();
 				int index = ((owner != null) ? owner.Index : -1);
 				area = ckl.GetPivotCachesInternal().쐲(name.千(), null, null, false, area.죜());
-				얱().eek.쐲(area);
+				얱().Position.뽔((覝)area);
 				// A name resolved in another workbook cannot be referenced directly, so it becomes
 				// an external-name entry and the local name is cleared.
 				if (name.千() != targetSheet.ckd)
 				{
 					TextCursor key = new TextCursor(ckl.GetWorkbookSetCulture(), name.훚());
 					entry = area.즣().펾().쐲(index, key, null, null, (name.千() == targetSheet.ᭋ()) ? name : null, default(䭥.uf));
-					얱().eek.쐲(entry);
+					얱().Position.뽔((覝)entry);
 					name = null;
 				}
 			}
@@ -42,7 +42,7 @@ internal partial class 壔
 				쮈 source = area.즣();
 				if (source.쿛() != targetSheet.ckd)
 				{
-					if (area == A_0.읎())
+					if (area == A_0.GetExternalSheet())
 					{
 						return A_0;
 					}
@@ -50,7 +50,7 @@ internal partial class 壔
 				}
 				else if (source.죜())
 				{
-					if (area == A_0.읎())
+					if (area == A_0.GetExternalSheet())
 					{
 						return A_0;
 					}
@@ -61,12 +61,12 @@ internal partial class 壔
 					Worksheet sheet = area.쯸();
 					// The sheet index is checked against the entry count before lookup, so a stale
 					// or out-of-range index leaves the sheet unresolved rather than throwing.
-					if (sheet == null && entry.쩪() >= 0 && entry.쩪() < A_0.읎().즣().켔())
+					if (sheet == null && entry.쩪() >= 0 && entry.쩪() < A_0.GetExternalSheet().즣().켔())
 					{
-						sheet = A_0.읎().즣().쐲(entry.쩪()).쬱();
+						sheet = A_0.GetExternalSheet().즣().쐲(entry.쩪()).쬱();
 						if (sheet == null)
 						{
-							sheet = ckl.쐲(A_0.읎().즣().쐲(entry.쩪()).즣());
+							sheet = ckl.쐲(A_0.GetExternalSheet().즣().쐲(entry.쩪()).즣());
 						}
 						else if (sheet.ckd != targetSheet.ckd)
 						{
@@ -75,7 +75,7 @@ internal partial class 壔
 						if (sheet != null)
 						{
 							area = ckl.GetPivotCachesInternal().쐲(ckl, sheet, sheet, false, false);
-							얱().eek.쐲(area);
+							얱().Position.뽔((覝)area);
 						}
 					}
 					name = ckl.GetDefinedNamesInternal().쐲(entry.즣(), sheet, false);
@@ -84,14 +84,14 @@ internal partial class 壔
 					if (name == null)
 					{
 						name = ckl.GetDefinedNamesInternal().쓹(entry.즣(), sheet, true);
-						얱().eek.쐲(name);
+						얱().Position.뽔((覝)name);
 					}
 					entry = null;
 				}
 			}
 			// A new token is built only when something changed; otherwise the original instance is
 			// returned so callers can test for change by reference equality.
-			if (area != A_0.읎() || name != A_0.엀() || entry != A_0.욇())
+			if (area != A_0.GetExternalSheet() || name != A_0.GetDefinedName() || entry != A_0.GetExternalName())
 			{
 				return 쓹(new 㬧(A_0.턁(), area, entry, name));
 			}
@@ -259,7 +259,7 @@ internal partial class 壔
 		{
 			另 created = targetSheet.ckd.GetDefinedNamesInternal().쿛();
 			created.쐲(A_0.훚(), A_1, null, A_0.Visible, A_0.쿛());
-			얱().eek.쐲(created);
+			얱().Position.뽔((覝)created);
 			return created;
 		}
 
@@ -295,7 +295,7 @@ internal partial class 壔
 				formula = formula.Clone(this);
 			}
 			A_1 = A_0.펾().쐲(A_1.쩪(), key, null, formula, (죜() != 얱()) ? null : A_1.정(), A_1.쿛());
-			얱().eek.쐲(A_1);
+			얱().Position.뽔((覝)A_1);
 			extraOption = false;
 			return A_1;
 		}
@@ -435,7 +435,7 @@ internal partial class 壔
 					}
 				}
 			}
-			얱().eek.쐲(result);
+			얱().Position.뽔((覝)result);
 			return result;
 		}
 
@@ -590,6 +590,26 @@ internal partial class 壔
 				A_2 = secondRange.MinColumn + (A_0 - firstRange.MinRow);
 			}
 			A_0 = num;
+		}
+	}
+	internal partial class 㬧
+	{
+		/// <summary>The external sheet entry the name is reached through.</summary>
+		internal 䰚 GetExternalSheet()
+		{
+			return externalSheet;
+		}
+
+		/// <summary>The other workbook's name, or null.</summary>
+		internal 䭥 GetExternalName()
+		{
+			return externalName;
+		}
+
+		/// <summary>This workbook's defined name of the other sheet, or null.</summary>
+		internal 另 GetDefinedName()
+		{
+			return definedName;
 		}
 	}
 }

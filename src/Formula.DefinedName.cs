@@ -163,20 +163,20 @@ internal partial class 壔
 		{
 			if (drr != null && this.BeginEvaluation())
 			{
-				dru = stack.eko();
-				drr.餹(ref stack);
+				dru = stack.NodeCount();
+				drr.溿(ref stack);
 				return;
 			}
-			if (this.IsEvaluating() && dru > 0 && dru == stack.eko())
+			if (this.IsEvaluating() && dru > 0 && dru == stack.NodeCount())
 			{
 				dru = 0;
 				EndEvaluation();
-				stack.え();
+				stack.PopToken();
 				return;
 			}
-			stack.え();
-			stack.㐫();
-			((匬)stack.켔()).삾(ref stack, SpreadsheetGear.ValueError.Name);
+			stack.PopToken();
+			stack.PushSlot();
+			((匬)stack.ActiveSegment).SetError(ref stack, SpreadsheetGear.ValueError.Name);
 		}
 
 		internal void Adjust(䳏 adjuster)

@@ -46,7 +46,7 @@ internal partial class 壔
 							int i = 0;
 							// flag starts from 정() and is also set by any encoding done below.
 							// When set, one marker unit precedes the text.
-							flag = link.정();
+							flag = link.셳();
 							char c = (length == 0) ? '\0' : this.엀.즣().켔(text.CharAt(0));
 							if (length >= 3 && c >= 'A' && c <= 'Z' && text.CharAt(1) == ':' && text.CharAt(2) == '\\')
 							{
@@ -113,14 +113,14 @@ internal partial class 壔
 						// One sheet name per sheet, in index order, directly after the path.
 						for (int j = 0; j < sheetCount; j++)
 						{
-							text = link.쐲(j).즣();
+							text = link.뽔(j).즣();
 							writer.WriteString(ref text);
 						}
 					}
 					// This ends the link record. Defined names and cached values follow as
 					// separate records.
 					writer.EndRecord();
-					壔.䭥.tw names = link.읎();
+					壔.䭥.tw names = link.삾();
 					if (names != null)
 					{
 						// Names are numbered from zero in the order 쐲 enumerates them.
@@ -135,7 +135,7 @@ internal partial class 壔
 						// sheet index.
 						for (int k = 0; k < sheetCount; k++)
 						{
-							戅 values = link.쐲(k).정();
+							戅 values = link.뽔(k).정();
 							if (values != null)
 							{
 								writer.BeginRecord(BiffRecordStream.RecordType.Xct);
@@ -146,7 +146,7 @@ internal partial class 壔
 								writer.WriteUInt16(0);
 								writer.WriteUInt16(k);
 								writer.EndRecord();
-								writer.PatchUInt16(position, values.정(writer));
+								writer.PatchUInt16(position, values.식(writer));
 							}
 						}
 					}
@@ -234,9 +234,9 @@ internal partial class 壔
 			{
 				if (this.Values() != null)
 				{
-					return context.ehl.쐲(this.Values().텩(row), column);
+					return context.ehl.쐲(this.Values().짯(row), column);
 				}
-				return 戅.쐲(ref context, ValueError.Ref);
+				return 戅.뽔(ref context, ValueError.Ref);
 			}
 
 			internal 戅 읎()
@@ -301,20 +301,20 @@ internal partial class 壔
 			{
 				if (this.Values() != null)
 				{
-					this.Values().엀(ref context);
+					this.Values().삾(ref context);
 					return;
 				}
-				context.쐲(ValueError.Ref);
+				context.삾(ValueError.Ref);
 			}
 
 			internal void 쓹(ref CalcEngine.CalcContext context)
 			{
 				if (this.Values() != null)
 				{
-					this.Values().쓹(ref context);
+					this.Values().쀉(ref context);
 					return;
 				}
-				context.쐲(ValueError.Ref);
+				context.삾(ValueError.Ref);
 			}
 
 			internal void 엀(ref CalcEngine.CalcContext context)
@@ -324,10 +324,10 @@ internal partial class 壔
 				int last = Math.Min(context.ehz, this.Values().䂛() - 1);
 				for (int i = context.ehx; i <= last; i++)
 				{
-					慐 row = this.Values().텩(i);
+					慐 row = this.Values().짯(i);
 					if (row.엀(context.ehw, context.ehy))
 					{
-						this.LinkValues().툰(i)[i].쐲(row, context.ehw, context.ehw, context.ehy - context.ehw + 1, false);
+						this.LinkValues().줺(i)[i].쐲(row, context.ehw, context.ehw, context.ehy - context.ehw + 1, false);
 					}
 				}
 			}
@@ -336,20 +336,20 @@ internal partial class 壔
 			{
 				if (this.Values() != null)
 				{
-					this.Values().쐲(ref context, target);
+					this.Values().뽔(ref context, target);
 					return;
 				}
-				context.쐲(ValueError.Ref);
+				context.삾(ValueError.Ref);
 			}
 
 			internal void 쐲(ref CalcEngine.CalcContext context, 壔.凇 target)
 			{
 				if (this.Values() != null)
 				{
-					this.Values().쓹(ref context, target);
+					this.Values().쀉(ref context, target);
 					return;
 				}
-				((壔.匬)target).쓹(ref context, ValueError.Ref);
+				((壔.匬)target).삾(ref context, ValueError.Ref);
 			}
 
 			internal void 쐲(Worksheet sheet)
@@ -365,7 +365,7 @@ internal partial class 壔
 				// snapshot, possibly null, becomes the cache.
 				if (this.sheet != null)
 				{
-					this.name.정(this.sheet.get_Name());
+					this.name.식(this.sheet.get_Name());
 					this.sheet = null;
 					this.SetValues(this.linkValues);
 					this.linkValues = null;
@@ -410,11 +410,11 @@ internal partial class 壔
 						reader.EnsureAvailable(8);
 						if (reader.TryPeekDouble(0))
 						{
-							this.Values().쐲(row, column, reader.DoubleValue, false);
+							this.Values().뽔(row, column, reader.DoubleValue, false);
 						}
 						else
 						{
-							this.Values().쓹(row, column, ValueError.Num);
+							this.Values().쀉(row, column, ValueError.Num);
 						}
 						reader.Advance(8);
 						break;
@@ -422,17 +422,17 @@ internal partial class 壔
 					{
 						int offset = reader.ReadUInt16();
 						int length = reader.ReadByte();
-						reader.쐲(offset, length, ref reader.TextBuilder);
+						reader.ReadString(offset, length, ref reader.TextBuilder);
 						int stringIndex = this.Values().ckk.쐲(ref reader.TextBuilder);
-						this.Values().죜(row, column, stringIndex);
+						this.Values().쎒(row, column, stringIndex);
 						break;
 					}
 					case 4:
-						this.Values().즣(row, column, reader.PeekByte(0) != 0);
+						this.Values().뽔(row, column, reader.PeekByte(0) != 0);
 						reader.Skip(8);
 						break;
 					case 16:
-						this.Values().쓹(row, column, Worksheet.ToValueError((瑧)(int)reader.PeekByte(0)));
+						this.Values().쀉(row, column, Worksheet.ToValueError((瑧)(int)reader.PeekByte(0)));
 						reader.Skip(8);
 						break;
 					default:
@@ -461,17 +461,17 @@ internal partial class 壔
 
 			internal bool 쓹(ref CalcEngine.CalcContext context, 壔.凇 target)
 			{
-				return this.sheet == null || this.sheet.엀(ref context, target);
+				return this.sheet == null || this.sheet.삾(ref context, target);
 			}
 
 			internal void 욇(ref CalcEngine.CalcContext context)
 			{
 				if (this.Values() != null)
 				{
-					this.Values().정(ref context);
+					this.Values().식(ref context);
 					return;
 				}
-				context.쐲(ValueError.Ref);
+				context.삾(ValueError.Ref);
 			}
 
 			private 戅 LinkValues()
@@ -611,29 +611,29 @@ internal partial class 壔
 							case "n":
 							{
 								double number = reader.apz();
-								this.parent.owner.Values().쓹(this.row, this.column, number, false);
+								this.parent.owner.Values().쀉(this.row, this.column, number, false);
 								return;
 							}
 							case "str":
 							{
 								this.parent.owner.Values().ckj.fah.정(value);
 								int stringIndex = this.parent.owner.Values().ckk.쐲(this.parent.owner.Values().ckj.fah);
-								this.parent.owner.Values().죜(this.row, this.column, stringIndex);
+								this.parent.owner.Values().쎒(this.row, this.column, stringIndex);
 								return;
 							}
 							case "b":
 								// Only "1" and "0" are booleans. Any other text becomes #N/A.
 								if (value == "1")
 								{
-									this.parent.owner.Values().즣(this.row, this.column, true);
+									this.parent.owner.Values().뽔(this.row, this.column, true);
 								}
 								else if (value == "0")
 								{
-									this.parent.owner.Values().즣(this.row, this.column, false);
+									this.parent.owner.Values().뽔(this.row, this.column, false);
 								}
 								else
 								{
-									this.parent.owner.Values().쓹(this.row, this.column, ValueError.NA);
+									this.parent.owner.Values().쀉(this.row, this.column, ValueError.NA);
 								}
 								return;
 							case "e":
@@ -645,7 +645,7 @@ internal partial class 壔
 								{
 									error = ValueError.NA;
 								}
-								this.parent.owner.Values().쓹(this.row, this.column, error);
+								this.parent.owner.Values().쀉(this.row, this.column, error);
 								return;
 							}
 							default:
@@ -700,7 +700,7 @@ internal partial class 壔
 					{
 						this.dum.읎();
 					}
-					this.쓹.쐲(index).쐲(this.dum);
+					this.쓹.뽔(index).쐲(this.dum);
 					return;
 				}
 				this.dum.apv();

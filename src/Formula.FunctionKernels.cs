@@ -22,6 +22,18 @@ internal sealed partial class CalcEngine {
       return Math.Ceiling(quotient) * significance;
     }
 
+    /// <summary>
+    /// A number of places or the like as a whole number, its fraction dropped (V0 TruncateToInt);
+    /// beyond the int range the nearest end of it.
+    /// </summary>
+    internal int TruncateToInt(double value) {
+      if (value >= int.MaxValue)
+        return int.MaxValue;
+      if (!(value > int.MinValue))
+        return int.MinValue;
+      return (int)value;
+    }
+
     /// <summary>INT(number) (V3 딴): down to the whole number below.</summary>
     internal double Int(double number) {
       return Math.Floor(number);

@@ -38,6 +38,20 @@ internal partial class 壔
 			return flag;
 		}
 
+		/// <summary>
+		/// The node's value as a logical, where an empty value (an omitted argument) gives the
+		/// default (V3 铈, as 匬.ToBoolOr).
+		/// </summary>
+		internal bool 铈(ref CalcEngine.CalcContext state, bool defaultValue)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			Calc(ref state, value);
+			bool flag = value.ToBoolOr(ref state, defaultValue);
+			state.PopSlot();
+			return flag;
+		}
+
 		/// <summary>The node's value as text, into the buffer (V3 冐).</summary>
 		internal virtual void 冐(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{

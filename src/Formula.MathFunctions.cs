@@ -385,7 +385,7 @@ internal partial class 壔
 		}
 	}
 
-	/// <summary>ROUNDUP (212, CalcContext.RoundUp) and ROUNDDOWN (213, toward zero).</summary>
+	/// <summary>ROUNDUP (212, away from zero) and ROUNDDOWN (213, toward zero).</summary>
 	internal sealed class RoundDirectionFunction : BinaryMathFunction
 	{
 		private readonly int functionId;
@@ -399,7 +399,7 @@ internal partial class 壔
 
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double digits)
 		{
-			return functionId == 212 ? state.RoundUp(number, digits) : state.Round(number, digits, global::MathUtil.RoundingMode.TowardZero);
+			return functionId == 212 ? state.Round(number, digits, global::MathUtil.RoundingMode.AwayFromZero) : state.RoundDown(number, digits);
 		}
 	}
 

@@ -385,10 +385,10 @@ internal partial class 壔
 			{
 				return dhr.쐲(ref A_0, A_1, A_2, A_3);
 			}
-			if (dhv != null && A_0.삾((object) dhv))
+			if (dhv != null && A_0.EnterVisit((object) dhv))
 			{
 				壔.Formula2.qw result = dhv.枭(ref A_0, A_1, A_2, A_3);
-				A_0.삾((object) dhv);
+				A_0.ExitVisit((object) dhv);
 				return result;
 			}
 			return 壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾;
@@ -516,7 +516,7 @@ internal partial class 壔
 							// The source name's formula is copied into this workbook's context.
 							// When no copy results, a #REF! formula is used instead.
 							壔.䶄 copier = new 壔.䶄(source.삾(0), collection.dhz.千().엀(0), false, default(GridRect), default(GridRect), false, false);
-							recalculate = calc.Position.쐲() == 0 && state != 0u;
+							recalculate = calc.Position.Count() == 0 && state != 0u;
 							copier.쐲(true);
 							formula = copier.뽔(sourceFormula, 0, 0, 0, 0, 矰.쀉, (Worksheet) null, false);
 						}
@@ -586,10 +586,10 @@ internal partial class 壔
 			int num2;
 			// dhs guards against re-entry through a circular name. When the guard refuses, the
 			// error value is returned.
-			if (dhv != null && A_0.삾((object) this, ref dhs, out flag, out num2))
+			if (dhv != null && A_0.TryMarkVisited((object) this, ref dhs, out flag, out num2))
 			{
 				dhv.ꊍ(ref A_0, A_1);
-				A_0.삾((object) this, ref dhs, flag, num2);
+				A_0.UnmarkVisited((object) this, ref dhs, flag, num2);
 				return;
 			}
 			((壔.匬) A_1).삾(ref A_0, this.엀());
@@ -616,10 +616,10 @@ internal partial class 壔
 			}
 			bool flag;
 			int num2;
-			if (dhv != null && A_0.삾((object) this, ref dhs, out flag, out num2))
+			if (dhv != null && A_0.TryMarkVisited((object) this, ref dhs, out flag, out num2))
 			{
 				dhv.镖(ref A_0, A_1);
-				A_0.삾((object) this, ref dhs, flag, num2);
+				A_0.UnmarkVisited((object) this, ref dhs, flag, num2);
 				return;
 			}
 			((壔.匬) A_1).삾(ref A_0, this.엀());
@@ -634,21 +634,21 @@ internal partial class 壔
 			}
 			if (dhv != null && this.켔())
 			{
-				dhw = A_0.eko();
-				dhv.餹(ref A_0);
+				dhw = A_0.NodeCount();
+				dhv.溿(ref A_0);
 				return;
 			}
-			if (this.읎() && dhw > 0 && dhw == A_0.eko())
+			if (this.읎() && dhw > 0 && dhw == A_0.NodeCount())
 			{
 				dhw = 0;
 				this.칍();
-				A_0.え();
+				A_0.PopToken();
 			}
 			else
 			{
-				A_0.え();
-				A_0.㐫();
-				((壔.匬) A_0.켔()).삾(ref A_0, this.엀());
+				A_0.PopToken();
+				A_0.PushSlot();
+				((壔.匬) A_0.ActiveSegment).SetError(ref A_0, this.엀());
 			}
 		}
 
@@ -713,13 +713,13 @@ internal partial class 壔
 			ui.dio = A_0;
 			ui.쓹 = this;
 			ui.욇 = this.GetWorkbookSet();
-			ui.욇.fag.정(0);
+			ui.욇.formulaBuffer.SetLength(0);
 			ui.엀 = -1;
 			ui.dio.쐲(new sg_䧯(ui.쐲));
 			壔.Formula2 ur = null;
-			if (ui.욇.fag.즣() != 0)
+			if (ui.욇.formulaBuffer.Length() != 0)
 			{
-				TextCursor parser = new TextCursor(ui.dio.즣(), ui.욇.fag);
+				TextCursor parser = new TextCursor(ui.dio.즣(), ui.욇.formulaBuffer);
 				CalcEngine fab = ui.욇.calcEngine;
 				parser.Skip('=');
 				ur = fab.Parse(ref parser, this.GetWorkbook().식(0), 0, 0, 矰.쀉, SpreadsheetGear.ReferenceStyle.A1, null, (CalcEngine.FormulaParser.ExecState) 2, false, true, false, false);
@@ -774,10 +774,10 @@ internal partial class 壔
 				if (this.GetWorkbook().SaveLinkValues)
 				{
 					꼖 book = this.GetWorkbookSet();
-					book.fag.정(0);
-					book.fag.욇('=');
-					book.calcEngine.뽔(ref book.calcEngine.efx().ehj, this.GetWorkbook().삾(0), 0, 0, dhv, SpreadsheetGear.ReferenceStyle.A1, ref book.fag);
-					A_0.쓹("refersTo", ref book.fag);
+					book.formulaBuffer.SetLength(0);
+					book.formulaBuffer.Append('=');
+					book.calcEngine.WriteFormula(ref book.calcEngine.GetFrame().state, this.GetWorkbook().식(0), 0, 0, dhv, SpreadsheetGear.ReferenceStyle.A1, ref book.formulaBuffer);
+					A_0.쓹("refersTo", ref book.formulaBuffer);
 				}
 			}
 			if (dhu >= 0 && dhu < this.쬱().켔())

@@ -395,6 +395,39 @@ internal partial class 壔
 		}
 	}
 
+	/// <summary>
+	/// The payment per period of an annuity, as PMT (V3 Ṹ.鳮, which IPMT and PPMT call): no
+	/// periods is #NUM!; a nonzero type means payments at the start of each period.
+	/// </summary>
+	internal static double AnnuityPayment(ref CalcEngine.CalcContext state, double rate, double periods, double present, double future, double type)
+	{
+		if (periods == 0.0)
+		{
+			state.Error = ValueError.Num;
+			return 0.0;
+		}
+		if (rate == 0.0)
+		{
+			return -(present + future) / periods;
+		}
+		double growth = Math.Pow(1.0 + rate, periods);
+		return -rate * (future + present * growth) / ((1.0 + rate * (type != 0.0 ? 1.0 : 0.0)) * (growth - 1.0));
+	}
+
+	/// <summary>
+	/// The value of an annuity after a number of periods, as FV (V3 InstallmentHelper.鳮, which
+	/// IPMT and PPMT call for the balance before a period).
+	/// </summary>
+	internal static double AnnuityFutureValue(ref CalcEngine.CalcContext state, double rate, double periods, double payment, double present, double type)
+	{
+		if (rate == 0.0)
+		{
+			return -(present + payment * periods);
+		}
+		double growth = Math.Pow(1.0 + rate, periods);
+		return -(present * growth + payment * (1.0 + rate * (type != 0.0 ? 1.0 : 0.0)) * (growth - 1.0) / rate);
+	}
+
 	/// <summary>PV(rate, periods, payment [, fv [, type]]).</summary>
 	internal sealed class PvFunction : AnnuityFunction
 	{
@@ -523,6 +556,123 @@ internal partial class 壔
 			double newValue = cost * Math.Pow(1.0 - rate, period);
 			double depreciation = newValue < salvage ? oldValue - salvage : oldValue - newValue;
 			return depreciation < 0.0 ? 0.0 : depreciation;
+		}
+	}
+
+	/// <summary>
+	/// VDB(cost, salvage, life, start, end [, factor [, no_switch]]): declining balance (factor 2
+	/// unless given) from start to end, fractional periods in proportion; unless no_switch, straight
+	/// line from the period where it gives more. #NUM! for start &lt; 0, end &lt; start, end &gt;
+	/// life, cost &lt; 0, salvage &gt; cost or factor &lt;= 0.
+	/// </summary>
+	internal sealed class VdbFunction : NumericFunction
+	{
+		internal VdbFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 222, false) { }
+
+		/// <summary>The declining balance depreciation of one period, as DDB.</summary>
+		private static double Period(double cost, double salvage, double life, double period, double factor)
+		{
+			double rate = factor / life;
+			double oldValue;
+			if (rate >= 1.0)
+			{
+				rate = 1.0;
+				oldValue = period == 1.0 ? cost : 0.0;
+			}
+			else
+			{
+				oldValue = cost * Math.Pow(1.0 - rate, period - 1.0);
+			}
+			double newValue = cost * Math.Pow(1.0 - rate, period);
+			double depreciation = newValue < salvage ? oldValue - salvage : oldValue - newValue;
+			return depreciation < 0.0 ? 0.0 : depreciation;
+		}
+
+		/// <summary>The depreciation of the first periods (a fraction of the last counts in part), switching to straight line.</summary>
+		private static double Switching(double cost, double salvage, double life, double life1, double periods, double factor)
+		{
+			double end = Math.Ceiling(periods);
+			double remaining = cost - salvage;
+			double straight = 0.0;
+			bool isStraight = false;
+			double total = 0.0;
+			for (int i = 1; i <= (int)end; i++)
+			{
+				double term;
+				if (!isStraight)
+				{
+					double declining = Period(cost, salvage, life, i, factor);
+					straight = remaining / (life1 - (i - 1));
+					if (straight > declining)
+					{
+						term = straight;
+						isStraight = true;
+					}
+					else
+					{
+						term = declining;
+						remaining -= declining;
+					}
+				}
+				else
+				{
+					term = straight;
+				}
+				if (i == (int)end)
+				{
+					term *= periods + 1.0 - end;
+				}
+				total += term;
+			}
+			return total;
+		}
+
+		protected override double Compute(ref CalcEngine.CalcContext state, double[] v)
+		{
+			double cost = v[0];
+			double salvage = v[1];
+			double life = v[2];
+			double start = v[3];
+			double end = v[4];
+			double factor = v.Length > 5 ? v[5] : 2.0;
+			bool noSwitch = v.Length > 6 && v[6] != 0.0;
+			if (start < 0.0 || end < start || end > life || cost < 0.0 || salvage > cost || factor <= 0.0)
+			{
+				return Fail(ref state, ValueError.Num);
+			}
+			double intStart = Math.Floor(start);
+			double intEnd = Math.Ceiling(end);
+			double result = 0.0;
+			if (noSwitch)
+			{
+				for (int i = (int)intStart + 1; i <= (int)intEnd; i++)
+				{
+					double term = Period(cost, salvage, life, i, factor);
+					if (i == (int)intStart + 1)
+					{
+						term *= Math.Min(end, intStart + 1.0) - start;
+					}
+					else if (i == (int)intEnd)
+					{
+						term *= end + 1.0 - intEnd;
+					}
+					result += term;
+				}
+				return result;
+			}
+			double part = 0.0;
+			if (start != intStart)
+			{
+				double value = cost - Switching(cost, salvage, life, life, intStart, factor);
+				part += (start - intStart) * Switching(value, salvage, life, life - intStart, 1.0, factor);
+			}
+			if (end != intEnd)
+			{
+				double value = cost - Switching(cost, salvage, life, life, intEnd - 1.0, factor);
+				part += (intEnd - end) * Switching(value, salvage, life, life - (intEnd - 1.0), 1.0, factor);
+			}
+			cost -= Switching(cost, salvage, life, life, intStart, factor);
+			return Switching(cost, salvage, life, life - intStart, intEnd - intStart, factor) - part;
 		}
 	}
 

@@ -588,4 +588,47 @@ internal partial class 壔
 			dji[dji.Length > 1 ? 1 : 0].Calc(ref state, target);
 		}
 	}
+
+	/// <summary>
+	/// TEXT (48): the value formatted with the format text, which is parsed into the state's spare
+	/// number format (CalcContext.SpareText) and applied as a cell's format would be (General with
+	/// up to 11 digits); a format text that does not parse gives #VALUE!.
+	/// </summary>
+	internal sealed class TextFunction : 伄
+	{
+		internal TextFunction(儍.쀉 kind, Formula2 value, Formula2 format) : base(kind, (NodeFlags)16512, value, format) { }
+
+		internal override int 蓩() { return 48; }
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			djn.Calc(ref state, value);
+			value.CopyTo(ref state, target);
+			state.PopSlot();
+			state.PushSlot();
+			凇 format = state.ActiveSegment;
+			djo.冐(ref state, ref format.dnp);
+			if (state.HasError)
+			{
+				state.PopSlot();
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			NumberFormat numberFormat = state.SpareText;
+			TextCursor cursor = new TextCursor(state.DefaultContext, format.dnp);
+			state.PushSlot();
+			bool parsed = numberFormat.Parse(state.Engine, ref cursor, ref state.ActiveSegment.dnp, false);
+			state.PopSlot();
+			state.PopSlot();
+			if (!parsed)
+			{
+				target.SetError(ref state, ValueError.Value);
+				return;
+			}
+			numberFormat.FormatValue(state.ActiveOptions, target, ref state.textBuffer, 11, true);
+			target.SetValue(ref state.textBuffer.text);
+		}
+	}
 }

@@ -16,13 +16,19 @@ internal partial class 壔
 		셳 = 3,
 		/// <summary>Error.</summary>
 		숨 = 4,
+		/// <summary>A one-cell reference (V3 code reads its row and column for kinds 5 and 6).</summary>
 		식 = 5,
+		/// <summary>An area reference (V3: kinds 7 and 8, first row and column, rows and columns; MATCH searches its column cache).</summary>
 		쑇 = 7,
 		얱 = 9,
 		왦 = 10,
+		/// <summary>Area (V0 OperandKind.Area, by the order of V0's MATCH switch; unchecked).</summary>
 		윛 = 11,
+		/// <summary>Union (V0 OperandKind.Union, by the same order; unchecked).</summary>
 		쟐 = 12,
+		/// <summary>External area (V0 OperandKind.ExternalArea, by the same order; unchecked).</summary>
 		종 = 13,
+		/// <summary>Name (V0 OperandKind.Name, by the same order; unchecked).</summary>
 		줺 = 14
 	}
 }

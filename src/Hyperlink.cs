@@ -121,6 +121,50 @@ internal class 羷 : IHyperlink
 			return link;
 		}
 
+		/// <summary>
+		/// Reads a worksheet's &lt;hyperlinks&gt;: each &lt;hyperlink&gt; gives the cells it covers (ref),
+		/// an outside target through its relationship (r:id), a place in the workbook (location), the
+		/// screen tip (tooltip) and the text shown (display).
+		/// </summary>
+		internal void Load(StyleElementReader element)
+		{
+			element.ReadChildren(delegate
+			{
+				if (element.LocalName() == "hyperlink")
+				{
+					GridRect area = default(GridRect);
+					string address = null, subAddress = null, screenTip = null, textToDisplay = null;
+					element.ForEachAttribute(delegate
+					{
+						switch (element.CurrentLocalName())
+						{
+						case "ref":
+							element.ReadRange(out area);
+							break;
+						case "id":
+							address = element.GetRelationshipTarget(((XmlPartReader)element).GetValue());
+							break;
+						case "location":
+							subAddress = element.ReadValue();
+							break;
+						case "tooltip":
+							screenTip = element.ReadValue();
+							break;
+						case "display":
+							textToDisplay = element.ReadValue();
+							break;
+						default:
+							((XmlPartReader)element).CheckAttribute();
+							break;
+						}
+					});
+					Append(new 羷(this, area, screenTip, false, textToDisplay, subAddress, address, null));
+				}
+				else
+					((XmlPartReader)element).SkipIgnorable();
+			});
+		}
+
 		int IHyperlinks.Count => count;
 
 		IHyperlink IHyperlinks.this[int index]

@@ -20,7 +20,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal ChartLayout.삾.뽔 GetEntry()
+			internal ChartLayout.LegendLayout.LegendEntry GetEntry()
 			{
 				return item.GetEntry();
 			}
@@ -38,8 +38,8 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					return;
 				}
 				RenderContext renderContext = context.Renderer;
-				DataSeriesFormat marker = GetEntry().식();
-				SpreadsheetGear.Charts.IChartFormat format = marker.종();
+				DataSeriesFormat marker = GetEntry().GetHost();
+				SpreadsheetGear.Charts.IChartFormat format = marker.GetFormat();
 				潹 kind = item.GetKind();
 				if (kind == 潹.셳 || kind == 潹.식)
 				{
@@ -50,15 +50,15 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					renderContext.DrawLine(linePen, left, middle, right, middle);
 					if (kind == 潹.셳)
 					{
-						DataSeriesFormat.MarkerState markerState = marker.쟐();
-						SpreadsheetGear.Charts.MarkerStyle markerStyle = markerState.짯();
+						DataSeriesFormat.MarkerState markerState = marker.GetMarker();
+						SpreadsheetGear.Charts.MarkerStyle markerStyle = markerState.GetActualStyle();
 						if (markerStyle != 0)
 						{
 							int center = (symbolBounds.쓼() + symbolBounds.셳()) / 2;
 							int size = Math.Min(symbolBounds.식(), context.팠());
 							㷻 shape = 㷻.Empty;
 							shape.뽔(center, middle, size, markerStyle, 0, 㓊.뽔);
-							SpreadsheetGear.Charts.IChartFormat markerFormat = markerState.츭();
+							SpreadsheetGear.Charts.IChartFormat markerFormat = markerState.GetFormat();
 							더 markerFill = context.CreateBrush(markerFormat.Fill, shape.쑇(), false, false, false, true);
 							퉰 markerPen = context.CreatePen(markerFormat.Line, 2f);
 							shape.뽔(renderContext, markerFill, markerPen);
@@ -145,15 +145,15 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				return useLineSymbols;
 			}
 
-			internal void Load(ChartLayout.삾.뽔.LegendEntryList entries)
+			internal void Load(ChartLayout.LegendLayout.LegendEntry.LegendEntryList entries)
 			{
 				items.식();
-				咖<ChartLayout.삾.뽔> list = entries.쀉();
+				咖<ChartLayout.LegendLayout.LegendEntry> list = entries.GetEntries();
 				int count = list.쓼();
 				for (int i = 0; i < count; i++)
 				{
-					ChartLayout.삾.뽔 entry = list.셳(i);
-					if (!entry.숨())
+					ChartLayout.LegendLayout.LegendEntry entry = list.셳(i);
+					if (!entry.IsRemoved())
 					{
 						SeriesItem item = new SeriesItem(this);
 						item.SetEntry(entry);
@@ -180,9 +180,9 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				for (int i = 0; i < count; i++)
 				{
 					SeriesItem item = items.셳(i);
-					ChartLayout.삾.뽔 entry = item.GetEntry();
+					ChartLayout.LegendLayout.LegendEntry entry = item.GetEntry();
 					SpreadsheetGear.IFont font = entry.FontSource().폕();
-					string text = entry.쀉();
+					string text = entry.GetText();
 					SeriesLabelLayout label = item.label;
 					label.뽔(font, text, 0, TextFormatFlags.삾 | TextFormatFlags.쎒);
 					((Ḫ)label).뽔(SpreadsheetGear.HAlign.Left);
@@ -191,7 +191,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					潹 kind = item.GetKind();
 					if (kind == 潹.셳 || kind == 潹.식)
 					{
-						useLineSymbols |= !entry.식().종().컢();
+						useLineSymbols |= !entry.GetHost().종().컢();
 					}
 				}
 				int symbolWidth;
@@ -209,7 +209,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				}
 				int availableWidth;
 				int availableHeight;
-				if (layout.폕())
+				if (layout.IsSpecialWH)
 				{
 					int contextWidth = context.컢();
 					int contextHeight = context.쾗();
@@ -451,7 +451,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 
 		private readonly SeriesMarkerPainter markerPainter;
 
-		private ChartLayout.삾.뽔 entry;
+		private ChartLayout.LegendLayout.LegendEntry entry;
 
 		private 潹 kind;
 
@@ -465,7 +465,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal ChartLayout.삾.뽔 GetEntry()
+		internal ChartLayout.LegendLayout.LegendEntry GetEntry()
 		{
 			return entry;
 		}
@@ -506,10 +506,10 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			return bounds.쑇();
 		}
 
-		internal void SetEntry(ChartLayout.삾.뽔 legendEntry)
+		internal void SetEntry(ChartLayout.LegendLayout.LegendEntry legendEntry)
 		{
 			entry = legendEntry;
-			kind = entry.식().짯();
+			kind = entry.GetHost().짯();
 		}
 
 		internal void Render(ChartRenderState context)
@@ -648,7 +648,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			group.Measure(context);
 			break;
 		case 㐕.쀉:
-			if (!GetChartLegend().GetLayout().폕())
+			if (!GetChartLegend().GetLayout().IsSpecialWH)
 			{
 				// Any legend layout that is not automatic switches to the grid arrangement,
 				// replacing the mode the size phase chose.

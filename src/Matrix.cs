@@ -1159,7 +1159,7 @@ internal class Matrix
                     {
                         Vector column = qr.Col(j);
                         double mean = column.Sum() / rows;
-                        means[j] = MathUtil.IsFinite(mean) ? mean : 0d;
+                        means[j] = MathUtil.IsNumber(mean) ? mean : 0d;
                     }
                 }
                 Permutation pivots = pool.AllocPermutation(cols);
@@ -1315,14 +1315,14 @@ internal class Matrix
                     if (rank == minDim)
                     {
                         double score = ErrorRatio(numVariables, hasConstant ? cols - 1 : cols, x, ySaved, coefficients, hasConstant);
-                        switch (MathUtil.Classify(score))
+                        switch (MathUtil.ClassifyDetailed(score))
                         {
-                            case NumberClass.Negative:
-                            case NumberClass.Zero:
-                            case NumberClass.Positive:
+                            case FloatClass.NegativeNormal:
+                            case FloatClass.Zero:
+                            case FloatClass.Normal:
+                            case FloatClass.NegativeZero:
                                 break;
-                            case NumberClass.PositiveSubnormal:
-                            case NumberClass.NegativeSubnormal:
+                            case FloatClass.Subnormal:
                                 score = 0d;
                                 break;
                             default:

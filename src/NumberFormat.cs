@@ -466,7 +466,7 @@ internal class NumberFormat : 裨
 			EnsureCapacity(id + 1);
 			if (formats[id] != null)
 			{
-				record.筹();
+				record.OnCorruptData();
 			}
 			NumberFormat format = new NumberFormat(this, id);
 			TextCursor cursor = new TextCursor(owner.GetLocale(), record.TextBuilder);
@@ -794,14 +794,14 @@ internal class NumberFormat : 裨
 			generalDigits = 0;
 			hasColor = false;
 			text.윛(0);
-			CalcEngine.CompilerState compiler = ((戅)worksheet).뽔().쭙();
-			compiler.state.컢();
-			壔.匬 value = compiler.state.㓅();
+			CalcEngine.CompilerState compiler = ((戅)worksheet).뽔().GetFrame();
+			compiler.state.PushSlot();
+			壔.匬 value = compiler.state.ActiveSegment;
 			bool result = true;
 			if (worksheet.뽔(row, column, value, true))
 			{
 				FormatContext context = GetContext(worksheet, omitPadding);
-				result = worksheet.뽔(row, column, Worksheet.DisplayMode.Display, ref cellFlag).FormatValue(worksheet.ckd, value, ref this, context, 11, showZeros);
+				result = worksheet.GetNumberFormat(row, column, Worksheet.DisplayMode.Display, ref cellFlag).FormatValue(worksheet.ckd, value, ref this, context, 11, showZeros);
 				if (paddingCount != 0)
 				{
 					if (paddingCount > 1)
@@ -820,7 +820,7 @@ internal class NumberFormat : 裨
 					}
 				}
 			}
-			compiler.state.풊();
+			compiler.state.PopSlot();
 			return result;
 		}
 
@@ -3855,9 +3855,9 @@ internal class NumberFormat : 裨
 	{
 		꼖 workbookSet = workbook.workbookSet;
 		output.text.윛(0);
-		if (value.컢())
+		if (value.IsEmpty())
 		{
-			value.쀉();
+			value.SetZero();
 		}
 		if (value.쵸())
 		{
@@ -3881,7 +3881,7 @@ internal class NumberFormat : 裨
 				}
 				if (sections[index].Matches(ref value.dno, index, numericSectionCount, out var showSign, ref first))
 				{
-					return sections[index].FormatNumber(workbook, value.종(), ref output, context, showSign, index, showZeros, generalDigits);
+					return sections[index].FormatNumber(workbook, value.GetNumber(), ref output, context, showSign, index, showZeros, generalDigits);
 				}
 				index++;
 			}
@@ -3897,7 +3897,7 @@ internal class NumberFormat : 裨
 				output.text.쀉(ref value.dnp);
 			}
 		}
-		else if (value.찎())
+		else if (value.IsBool())
 		{
 			if ((sectionCount != 0 && sections[sectionCount - 1].IsText()) || (sectionCount == 4 && (sections[3].IsEmpty() || sections[3].IsGeneral())))
 			{
@@ -3909,7 +3909,7 @@ internal class NumberFormat : 裨
 				output.text.숨(workbookSet.GetLocale().뽔(value.줺()));
 			}
 		}
-		else if (value.츭())
+		else if (value.IsError())
 		{
 			output.text.숨(workbookSet.GetLocale().ErrorText(value.큌()));
 		}

@@ -468,7 +468,7 @@ internal class ObjRecord
 	internal void Refresh(bool listItems, bool value, bool forWrite = false)
 	{
 		CalcEngine recalc = ((戅)this.worksheet).뽔();
-		if (recalc.셳() != this.refreshStamp)
+		if (recalc.GetRecalcDepth() != this.refreshStamp)
 		{
 			if (!recalc.HasPendingRecalc() || (short)recalc.Host.GetCalculation() == 0 || this.refreshStamp != -1 || !recalc.Host.쑇())
 			{
@@ -476,7 +476,7 @@ internal class ObjRecord
 				this.refreshStamp = -1;
 				if (!recalc.HasPendingRecalc() || (short)recalc.Host.GetCalculation() == 0)
 				{
-					this.refreshStamp = recalc.뽔();
+					this.refreshStamp = recalc.CommitVersion();
 				}
 			}
 		}
@@ -626,7 +626,7 @@ internal class ObjRecord
 		{
 			return;
 		}
-		CalcEngine.CompilerState compiler = ((戅)this.worksheet).뽔().쭙();
+		CalcEngine.CompilerState compiler = ((戅)this.worksheet).뽔().GetFrame();
 		壔.凇 reference = this.GetLinkReference(forWrite);
 		if (reference != null)
 		{
@@ -666,17 +666,17 @@ internal class ObjRecord
 			}
 			else
 			{
-				compiler.state.뽔(this.worksheet);
+				compiler.state.SetSheet(this.worksheet);
 				switch (this.objType)
 				{
 				case ObjType.CheckBox:
 				{
 					bool isChecked = reference.쭙(ref compiler.state);
-					if (!compiler.state.eoe())
+					if (!compiler.state.HasError)
 					{
 						newValue = (isChecked ? 1.0 : 0.0);
 					}
-					else if (compiler.state.enz() == SpreadsheetGear.ValueError.NA)
+					else if (compiler.state.Error == SpreadsheetGear.ValueError.NA)
 					{
 						// A #N/A in the linked cell shows as the mixed state; other errors leave
 						// the state unchanged.
@@ -687,7 +687,7 @@ internal class ObjRecord
 				case ObjType.OptionButton:
 				{
 					double selected = reference.줺(ref compiler.state);
-					if (!compiler.state.eoe())
+					if (!compiler.state.HasError)
 					{
 						this.GetObjectLinkRecord(!forWrite).SelectIndex((int)selected);
 					}
@@ -697,7 +697,7 @@ internal class ObjRecord
 				case ObjType.ComboBox:
 				{
 					double position = reference.줺(ref compiler.state);
-					if (!compiler.state.eoe())
+					if (!compiler.state.HasError)
 					{
 						// The cell holds a 1-based position, so it is turned into the 0-based
 						// index.
@@ -709,7 +709,7 @@ internal class ObjRecord
 				case ObjType.ScrollBar:
 				{
 					double current = reference.줺(ref compiler.state);
-					if (!compiler.state.eoe())
+					if (!compiler.state.HasError)
 					{
 						newValue = current;
 					}
@@ -718,7 +718,7 @@ internal class ObjRecord
 				}
 				// Clears the sheet set on the evaluation state above so it does not leak into
 				// later evaluations.
-				compiler.state.뽔((Worksheet)null);
+				compiler.state.SetSheet((Worksheet)null);
 			}
 			if (newValue != -2147483648.0)
 			{
@@ -868,7 +868,7 @@ internal class ObjRecord
 			parsed.啋();
 			ControlRecord.FormulaRecord record = new ControlRecord.FormulaRecord(kind, parsed, this.worksheet);
 			this.ReplaceRecord(record, kind);
-			workbookSet.calcEngine.쾗();
+			workbookSet.calcEngine.EndParse();
 			if (updateCell)
 			{
 				this.WriteLinkedCell();
@@ -919,7 +919,7 @@ internal class ObjRecord
 			break;
 		}
 		// Builds an absolute reference to the cell on this sheet.
-		formula = this.worksheet.GetWorkbookSet().calcEngine.셳((壔.Formula2)new 壔.䑘(壔.儍.쀉.흞, this.worksheet, row, true, column, true, false));
+		formula = this.worksheet.GetWorkbookSet().calcEngine.Intern((壔.Formula2)new 壔.䑘(壔.儍.쀉.흞, this.worksheet, row, true, column, true, false));
 		formula.啋();
 		record = new ControlRecord.FormulaRecord(kind, formula, this.worksheet);
 		this.ReplaceRecord(record, kind);
@@ -988,7 +988,7 @@ internal class ObjRecord
 		ControlRecord.ListRecord list = this.GetListRecord();
 		壔.Formula2 parsed = this.ParseFormula(formula, fileFormat);
 		list.SetFormula(parsed);
-		this.worksheet.ckb.calcEngine.쾗();
+		this.worksheet.ckb.calcEngine.EndParse();
 	}
 	internal string GetMacro()
 	{
@@ -1488,8 +1488,8 @@ internal class ObjRecord
 		// A leading '=' is accepted and skipped; fileFormat picks the file's formula syntax
 		// instead of the user's.
 		TextCursor cursor = new TextCursor(fileFormat ? 霌.屝 : workbookSet.GetLocale(), workbookSet.formulaBuffer);
-		cursor.쑇('=');
-		壔.Formula2 result = workbookSet.calcEngine.뽔(ref cursor, this.worksheet, 0, 0, 矰.쀉, workbookSet.GetReferenceStyle(), this.worksheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
+		cursor.Skip('=');
+		壔.Formula2 result = workbookSet.calcEngine.Parse(ref cursor, this.worksheet, 0, 0, 矰.쀉, workbookSet.GetReferenceStyle(), this.worksheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
 		if (result != null)
 		{
 			return result;
@@ -1505,7 +1505,7 @@ internal class ObjRecord
 			壔.Formula2 formula = record.GetFormula();
 			if (formula != null)
 			{
-				workbookSet.calcEngine.뽔(ref workbookSet.calcEngine.쭙().state, this.worksheet, 0, 0, formula, workbookSet.GetReferenceStyle(), ref workbookSet.addressBuffer);
+				workbookSet.calcEngine.WriteFormula(ref workbookSet.calcEngine.GetFrame().state, this.worksheet, 0, 0, formula, workbookSet.GetReferenceStyle(), ref workbookSet.addressBuffer);
 			}
 		}
 		if (workbookSet.addressBuffer.찎() == 0)
@@ -1711,7 +1711,7 @@ internal class ObjRecord
 	{
 		if (this.shape.HasText)
 		{
-			writer.WriteTrueAttribute("lockText", this.shape.EnsureText().윛());
+			writer.WriteTrueAttribute("lockText", this.shape.EnsureText().LockText);
 		}
 	}
 	internal void WriteVmlClientData(VmlShapeWriter writer)
@@ -2091,7 +2091,7 @@ internal class ObjRecord
 			reader.Skip(4);
 			if (size != 0)
 			{
-				formula = reader.Document.calcEngine.뽔(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
+				formula = reader.Document.calcEngine.ParseFormula(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
 				formula.啋();
 			}
 			else
@@ -2121,7 +2121,7 @@ internal class ObjRecord
 				{
 					壔.儍.셳 encoded;
 					壔.儍.셳 extra;
-					writer.Document.calcEngine.뽔(formula, false, false, out encoded, out extra);
+					writer.Document.calcEngine.Compile(formula, false, false, out encoded, out extra);
 					this.info = new System.Nullable<壔.儍.셳>(encoded);
 					return;
 				}
@@ -2174,7 +2174,7 @@ internal class ObjRecord
 				{
 					copy = copier.뽔(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
 					copy.啋();
-					copier.얱().쾗();
+					copier.얱().EndParse();
 				}
 				return new ObjRecord.ControlRecord.FormulaHolder(copy);
 			}
@@ -2257,7 +2257,7 @@ internal class ObjRecord
 				{
 					int size = ((BiffStreamBase)reader).ReadUInt16();
 					reader.Skip(4);
-					this.formula = reader.Document.calcEngine.뽔(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
+					this.formula = reader.Document.calcEngine.ParseFormula(size, reader, (壔.䭥)null, false, false, 矰.쀉, reader.CurrentContext, true, false, false, false);
 					this.formula.啋();
 					reader.Skip(1);
 				}
@@ -2285,7 +2285,7 @@ internal class ObjRecord
 				{
 					copy = copier.뽔(this.formula, 0, 0, 0, 0, 矰.쀉, targetSheet, false);
 					copy.啋();
-					copier.얱().쾗();
+					copier.얱().EndParse();
 				}
 				return new ObjRecord.ControlRecord.FormulaRecord(this.GetKind(), copy, targetSheet);
 			}
@@ -2307,7 +2307,7 @@ internal class ObjRecord
 			{
 				if (this.formula != null)
 				{
-					return ((戅)this.worksheet).뽔().뽔(this.worksheet, this.formula, 0, 0, false);
+					return ((戅)this.worksheet).뽔().Evaluate(this.worksheet, this.formula, 0, 0, false);
 				}
 				return null;
 			}
@@ -2335,7 +2335,7 @@ internal class ObjRecord
 					((BiffStreamBase)writer).WriteUInt16((int)this.GetKind());
 					壔.儍.셳 encoded;
 					壔.儍.셳 extra;
-					writer.Document.calcEngine.뽔(this.formula, false, false, out encoded, out extra);
+					writer.Document.calcEngine.Compile(this.formula, false, false, out encoded, out extra);
 					((BiffStreamBase)writer).WriteUInt16(encoded.뽔() + 7);
 					((BiffStreamBase)writer).WriteUInt16(encoded.뽔());
 					((BiffStreamBase)writer).WriteZeros(4);
@@ -2381,14 +2381,14 @@ internal class ObjRecord
 					int itemCount = ((BiffStreamBase)reader).ReadUInt16();
 					this.items = new string[itemCount];
 					this.selection = ((BiffStreamBase)reader).ReadUInt16();
-					㕺 bits = 㕺.뽔(((BiffStreamBase)reader).ReadUInt16());
-					bits.삾();
-					bool hasItems = bits.삾();
-					bits.삾();
-					this.noThreeD = bits.삾();
-					this.selectionMode = (ObjRecord.ControlRecord.ListRecord.SelectionMode)(int)bits.쑇(2);
-					bits.쀉(2);
-					this.valueSource = (ObjRecord.ValueSourceKind)bits.셳(8);
+					BitPacker bits = BitPacker.Create(((BiffStreamBase)reader).ReadUInt16());
+					bits.ReadBit();
+					bool hasItems = bits.ReadBit();
+					bits.ReadBit();
+					this.noThreeD = bits.ReadBit();
+					this.selectionMode = (ObjRecord.ControlRecord.ListRecord.SelectionMode)(int)bits.ReadBits(2);
+					bits.SkipRead(2);
+					this.valueSource = (ObjRecord.ValueSourceKind)bits.ReadBits(8);
 					((BiffStreamBase)reader).ReadUInt16();
 					if (owner.GetObjType() == ObjType.ComboBox)
 					{
@@ -2423,13 +2423,13 @@ internal class ObjRecord
 					// Auto-filter and validation drop-downs are kept only if the worksheet accepts
 					// them; other internal sources are dropped.
 					case ValueSourceKind.AutoFilter:
-						if (!this.worksheet.식(ownerShape))
+						if (!this.worksheet.IsFilterShape(ownerShape))
 						{
 							ownerShape.MarkUnsupported();
 						}
 						break;
 					case ValueSourceKind.DataValidation:
-						if (!this.worksheet.뽔(ownerShape))
+						if (!this.worksheet.ContainsShape(ownerShape))
 						{
 							ownerShape.MarkUnsupported();
 						}
@@ -2674,7 +2674,7 @@ internal class ObjRecord
 			{
 				if (this.holder.formula != null)
 				{
-					return ((戅)this.worksheet).뽔().뽔(this.worksheet, this.holder.formula, 0, 0, false);
+					return ((戅)this.worksheet).뽔().Evaluate(this.worksheet, this.holder.formula, 0, 0, false);
 				}
 				return null;
 			}
@@ -2699,10 +2699,10 @@ internal class ObjRecord
 				壔.匬 cellValue = null;
 				꼖 workbookSet = this.worksheet.ckb;
 				CalcEngine engine = workbookSet.calcEngine;
-				CalcEngine.CompilerState compiler = engine.쭙();
+				CalcEngine.CompilerState compiler = engine.GetFrame();
 				if (this.holder.formula != null)
 				{
-					reference = engine.뽔(this.worksheet, this.holder.formula, 0, 0, false);
+					reference = engine.Evaluate(this.worksheet, this.holder.formula, 0, 0, false);
 					int referenceKind = (int)reference.쎒();
 					if (referenceKind == 5 || referenceKind == 6)
 					{
@@ -2728,14 +2728,14 @@ internal class ObjRecord
 					}
 					else
 					{
-						cellValue.뽔(ref compiler.state, ref workbookSet.addressBuffer);
-						if (!cellValue.츭())
+						cellValue.ToText(ref compiler.state, ref workbookSet.addressBuffer);
+						if (!cellValue.IsError())
 						{
 							text = workbookSet.addressBuffer.ToString();
 						}
 						else
 						{
-							text = workbookSet.GetLocale().뽔(cellValue.큌());
+							text = workbookSet.GetLocale().ErrorText(cellValue.큌());
 						}
 					}
 					this.items[i] = text;
@@ -2777,15 +2777,15 @@ internal class ObjRecord
 					((BiffStreamBase)writer).WriteUInt16((this.selectionMode == ObjRecord.ControlRecord.ListRecord.SelectionMode.Single) ? Math.Min((int)this.selection, this.count) : 0);
 					// Items are written inline only when there is no fill range.
 					bool writeItems = this.holder.formula == null && this.count != 0;
-					㕺 bits = default(㕺);
-					bits.뽔(false);
-					bits.뽔(writeItems);
-					bits.뽔(false);
-					bits.뽔(this.noThreeD);
-					bits.뽔((uint)this.selectionMode, 2);
-					bits.뽔(2);
-					bits.뽔(0, 8);
-					((BiffStreamBase)writer).WriteUInt16((int)㕺.쀉(bits));
+					BitPacker bits = default(BitPacker);
+					bits.WriteBit(false);
+					bits.WriteBit(writeItems);
+					bits.WriteBit(false);
+					bits.WriteBit(this.noThreeD);
+					bits.Write((uint)this.selectionMode, 2);
+					bits.SkipWrite(2);
+					bits.Write(0, 8);
+					((BiffStreamBase)writer).WriteUInt16((int)BitPacker.ToUInt16(bits));
 					((BiffStreamBase)writer).WriteUInt16(0);
 					if (owner.GetObjType() == ObjType.ComboBox)
 					{
@@ -2833,8 +2833,8 @@ internal class ObjRecord
 					int optionFlags;
 					if (this.valueSource == ObjRecord.ValueSourceKind.AutoFilter)
 					{
-						int columnIndex = owner.shape.GetClientAnchor().iex();
-						Worksheet.AutoFilterImpl.AutoFilterColumn filterColumn = this.worksheet.톶(columnIndex);
+						int columnIndex = owner.shape.GetClientAnchor().Column();
+						Worksheet.AutoFilterImpl.AutoFilterColumn filterColumn = this.worksheet.GetFilterColumn(columnIndex);
 						selectedIndex = 4;
 						dropStyle = 2;
 						if (filterColumn.On)

@@ -272,7 +272,7 @@ internal abstract partial class AxisLayout
                 ChartLayout.AxisGroup2 group = GetAxisGroup();
                 // One spoke per category, with angleStep = 360 / count. Example: 5 categories give
                 // 72 degrees. With no categories the step is 0 and nothing is laid out later.
-                spokeCount = group.종();
+                spokeCount = group.GetMaxCategoryIndex();
                 if (spokeCount > 0)
                 {
                     angleStep = (float)(360.0 / spokeCount);
@@ -281,12 +281,12 @@ internal abstract partial class AxisLayout
                 {
                     angleStep = 0f;
                 }
-                ChartGroup chartType = GetAxis().찎();
+                ChartGroup chartType = GetAxis().GetChartGroup();
                 // Category labels around the rim exist only when the chart type asks for them.
                 // They are measured as vertical, near-side labels.
                 if (chartType != null && chartType.HasRadarAxisLabels)
                 {
-                    ChartAxis labelAxis = chartType.줺();
+                    ChartAxis labelAxis = chartType.GetCategoryAxis();
                     radarLabelMetrics = new AxisLabelMetrics();
                     radarLabelSource = new AxisLabelSource();
                     radarLabelSource.Load(labelAxis);
@@ -335,13 +335,13 @@ internal abstract partial class AxisLayout
                     {
                         RadarLabel label = radarLabels.Add();
                         radarLabelSource.GetLabel(0, i, out var value, out var format);
-                        format.뽔(state, value, ref label.lineLayout, 11, true);
-                        EscapedNameBuffer buffer = label.lineLayout.삾();
+                        format.FormatValue(state, value, ref label.lineLayout, 11, true);
+                        EscapedNameBuffer buffer = label.lineLayout.GetText();
                         string text = buffer.ToString();
                         label.Init(renderer, style, font, text, rotation, width, height, flags);
-                        if (label.lineLayout.식())
+                        if (label.lineLayout.HasColor())
                         {
-                            label.뽔(label.lineLayout.쓼());
+                            label.SetFillColor(label.lineLayout.GetColor());
                         }
                         int labelWidth = label.삾();
                         int labelHeight = label.짯();

@@ -323,7 +323,8 @@ internal struct 횮
 /// </summary>
 internal enum 꼛
 {
-	삾
+	뽔 = 0,
+	삾 = 2
 }
 
 /// <summary>
@@ -331,7 +332,8 @@ internal enum 꼛
 /// </summary>
 internal enum 꿐
 {
-	쀉
+	쀉 = 1,
+	삾 = 2
 }
 
 /// <summary>

@@ -692,7 +692,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						return 0;
 					}
-					return this.Active.Obj.GetLinkRecord(false).GetIndex();
+					return this.Active.Obj.GetObjectLinkRecord(false).GetIndex();
 				}
 			}
 
@@ -731,7 +731,7 @@ internal partial class ShapeFactory : IDrawingNode
 				ObjRecord obj = shape.Obj;
 				// The first member added is marked as the group head, and members are numbered
 				// from 1 in the order they were added.
-				obj.JoinGroup(this, count == 0, obj.GetObjectId(), count + 1);
+				obj.SetOptionGroup(this, count == 0, obj.GetObjectId(), count + 1);
 				this.식(shape);
 			}
 
@@ -751,7 +751,7 @@ internal partial class ShapeFactory : IDrawingNode
 					if (i == 0)
 					{
 						first = shape.Obj;
-						ObjRecord.ControlRecord.FormulaRecord record = first.GetFormulaRecord();
+						ObjRecord.ControlRecord.FormulaRecord record = first.GetCellLinkRecord();
 						if (record != null)
 						{
 							formula = record.GetFormula();
@@ -759,8 +759,8 @@ internal partial class ShapeFactory : IDrawingNode
 					}
 					else
 					{
-						previousLink.SetNextId(obj.GetObjectId());
-						ObjRecord.ControlRecord.FormulaRecord record = obj.GetFormulaRecord();
+						previousLink.WriteUInt16(0, (double)obj.GetObjectId());
+						ObjRecord.ControlRecord.FormulaRecord record = obj.GetCellLinkRecord();
 						if (record != null)
 						{
 							// If the first member has no formula, the first formula found on a
@@ -768,13 +768,13 @@ internal partial class ShapeFactory : IDrawingNode
 							// released.
 							if (formula == null && record.GetFormula() != null)
 							{
-								first.ShareRecord(record, record.GetOptions());
+								first.ReplaceRecord(record, record.GetKind());
 								obj.DetachRecord(record);
 								formula = record.GetFormula();
 							}
 							else
 							{
-								obj.ReleaseRecord(record);
+								obj.RemoveRecord(record);
 							}
 						}
 					}
@@ -791,25 +791,25 @@ internal partial class ShapeFactory : IDrawingNode
 							this.SetChecked(shape, false, true);
 						}
 					}
-					previousLink = obj.GetLinkRecord(false);
+					previousLink = obj.GetObjectLinkRecord(false);
 				}
 				// This closes the ring. It assumes the group is not empty, which is always true
 				// because groups are created only when a member is added.
-				previousLink.SetNextId(first.GetObjectId());
+				previousLink.WriteUInt16(0, (double)first.GetObjectId());
 				try
 				{
 					if (this.HasActive)
 					{
-						first.UpdateLinkedCell();
+						first.WriteLinkedCell();
 					}
 					else
 					{
 						// With no checked button, the selection is read from the linked cell. If
 						// that still checks nothing, the cell is written from the empty selection.
-						first.ReadLinkedCell(false, true, false);
+						first.UpdateFromSources(false, true, false);
 						if (!this.HasActive)
 						{
-							first.UpdateLinkedCell();
+							first.WriteLinkedCell();
 						}
 					}
 				}
@@ -997,7 +997,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					this.EnsureValid();
 					ObjRecord obj = this.Controls[0]._obj;
-					this.CheckEditable(obj);
+					this.RefreshControl(obj);
 					return obj.DropLineCount();
 				}
 				set
@@ -1006,7 +1006,7 @@ internal partial class ShapeFactory : IDrawingNode
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
 						ObjRecord obj = this.Controls[j]._obj;
-						this.CheckEditable(obj);
+						this.RefreshControl(obj);
 						obj.SetDropLineCount(value);
 					}
 					this.Controls.NotifyChanged(ShapeChange.Format);
@@ -1019,8 +1019,8 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					this.EnsureValid();
 					ObjRecord obj = this.Controls[0]._obj;
-					this.CheckEditable(obj);
-					return obj.GetLinkedCell(false);
+					this.RefreshControl(obj);
+					return obj.GetLinkedCellFormula(false);
 				}
 				set
 				{
@@ -1028,8 +1028,8 @@ internal partial class ShapeFactory : IDrawingNode
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
 						ObjRecord obj = this.Controls[j]._obj;
-						this.CheckEditable(obj);
-						obj.SetLinkedCell(value, true, false);
+						this.RefreshControl(obj);
+						obj.SetLinkedCellFormula(value, true, false);
 					}
 					this.Controls.NotifyChanged(ShapeChange.Format);
 				}
@@ -1041,7 +1041,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					this.EnsureValid();
 					ObjRecord obj = this.Controls[0]._obj;
-					this.CheckEditable(obj);
+					this.RefreshControl(obj);
 					return obj.GetListFillRange();
 				}
 				set
@@ -1050,7 +1050,7 @@ internal partial class ShapeFactory : IDrawingNode
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
 						ObjRecord obj = this.Controls[j]._obj;
-						this.CheckEditable(obj);
+						this.RefreshControl(obj);
 						obj.SetListFillRange(value, false);
 					}
 					this.Controls.NotifyChanged(ShapeChange.Format);
@@ -1080,7 +1080,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					this.EnsureValid();
 					ObjRecord obj = this.Controls[0]._obj;
-					this.CheckEditable(obj);
+					this.RefreshControl(obj);
 					return obj.GetListIndex();
 				}
 				set
@@ -1089,7 +1089,7 @@ internal partial class ShapeFactory : IDrawingNode
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
 						ObjRecord obj = this.Controls[j]._obj;
-						this.CheckEditable(obj);
+						this.RefreshControl(obj);
 						obj.SetListIndex(value);
 					}
 					this.Controls.NotifyChanged(ShapeChange.Format);
@@ -1102,7 +1102,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					this.EnsureValid();
 					ObjRecord obj = this.Controls[0]._obj;
-					this.CheckEditable(obj);
+					this.RefreshControl(obj);
 					return obj.GetMinValue();
 				}
 				set
@@ -1111,7 +1111,7 @@ internal partial class ShapeFactory : IDrawingNode
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
 						ObjRecord obj = this.Controls[j]._obj;
-						this.CheckEditable(obj);
+						this.RefreshControl(obj);
 						obj.SetMinValue(value);
 					}
 					this.Controls.NotifyChanged(ShapeChange.Format);
@@ -1124,7 +1124,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					this.EnsureValid();
 					ObjRecord obj = this.Controls[0]._obj;
-					this.CheckEditable(obj);
+					this.RefreshControl(obj);
 					return obj.GetMaxValue();
 				}
 				set
@@ -1133,7 +1133,7 @@ internal partial class ShapeFactory : IDrawingNode
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
 						ObjRecord obj = this.Controls[j]._obj;
-						this.CheckEditable(obj);
+						this.RefreshControl(obj);
 						obj.SetMaxValue(value);
 					}
 					this.Controls.NotifyChanged(ShapeChange.Format);
@@ -1146,7 +1146,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					this.EnsureValid();
 					ObjRecord obj = this.Controls[0]._obj;
-					this.CheckEditable(obj);
+					this.RefreshControl(obj);
 					return obj.GetPageChange();
 				}
 				set
@@ -1155,7 +1155,7 @@ internal partial class ShapeFactory : IDrawingNode
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
 						ObjRecord obj = this.Controls[j]._obj;
-						this.CheckEditable(obj);
+						this.RefreshControl(obj);
 						obj.SetPageChange(value);
 					}
 					this.Controls.NotifyChanged(ShapeChange.Format);
@@ -1168,7 +1168,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					this.EnsureValid();
 					ObjRecord obj = this.Controls[0]._obj;
-					this.CheckEditable(obj);
+					this.RefreshControl(obj);
 					return obj.GetSmallChange();
 				}
 				set
@@ -1177,7 +1177,7 @@ internal partial class ShapeFactory : IDrawingNode
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
 						ObjRecord obj = this.Controls[j]._obj;
-						this.CheckEditable(obj);
+						this.RefreshControl(obj);
 						obj.SetSmallChange(value);
 					}
 					this.Controls.NotifyChanged(ShapeChange.Format);
@@ -1190,7 +1190,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					this.EnsureValid();
 					ObjRecord obj = this.Controls[0]._obj;
-					this.CheckEditable(obj);
+					this.RefreshControl(obj);
 					return obj.GetValue(true);
 				}
 				set
@@ -1199,7 +1199,7 @@ internal partial class ShapeFactory : IDrawingNode
 					for (int i = this.Controls.Count, j = 0; j < i; j++)
 					{
 						ObjRecord obj = this.Controls[j]._obj;
-						this.CheckEditable(obj);
+						this.RefreshControl(obj);
 						obj.SetValue(value, true);
 					}
 					this.Controls.NotifyChanged(ShapeChange.Format);
@@ -1212,8 +1212,8 @@ internal partial class ShapeFactory : IDrawingNode
 				for (int i = this.Controls.Count, j = 0; j < i; j++)
 				{
 					ObjRecord obj = this.Controls[j]._obj;
-					this.CheckEditable(obj);
-					obj.AddListItem(text);
+					this.RefreshControl(obj);
+					obj.AddItem(text);
 				}
 				this.Controls.NotifyChanged(ShapeChange.Format);
 			}
@@ -1224,8 +1224,8 @@ internal partial class ShapeFactory : IDrawingNode
 				for (int i = this.Controls.Count, j = 0; j < i; j++)
 				{
 					ObjRecord obj = this.Controls[j]._obj;
-					this.CheckEditable(obj);
-					obj.InsertListItem(text, index);
+					this.RefreshControl(obj);
+					obj.InsertItem(text, index);
 				}
 				this.Controls.NotifyChanged(ShapeChange.Format);
 			}
@@ -1236,8 +1236,8 @@ internal partial class ShapeFactory : IDrawingNode
 				for (int i = this.Controls.Count, j = 0; j < i; j++)
 				{
 					ObjRecord obj = this.Controls[j]._obj;
-					this.CheckEditable(obj);
-					obj.ClearListItems();
+					this.RefreshControl(obj);
+					obj.ClearItems();
 				}
 				this.Controls.NotifyChanged(ShapeChange.Format);
 			}
@@ -1248,8 +1248,8 @@ internal partial class ShapeFactory : IDrawingNode
 				for (int i = this.Controls.Count, j = 0; j < i; j++)
 				{
 					ObjRecord obj = this.Controls[j]._obj;
-					this.CheckEditable(obj);
-					obj.RemoveListItems(index, count);
+					this.RefreshControl(obj);
+					obj.RemoveItems(index, count);
 				}
 				this.Controls.NotifyChanged(ShapeChange.Format);
 			}
@@ -1281,13 +1281,14 @@ internal partial class ShapeFactory : IDrawingNode
 			}
 
 			/// <summary>
-			/// When SkipRefresh is set, the editability check is skipped for each control.
+			/// Brings the control's items and value up to date from its sources, unless SkipRefresh
+			/// is set.
 			/// </summary>
-			private void CheckEditable(ObjRecord control)
+			private void RefreshControl(ObjRecord control)
 			{
 				if (!this.SkipRefresh)
 				{
-					control.CheckEditable();
+					control.Refresh(true, true);
 				}
 			}
 		}

@@ -50,12 +50,12 @@ internal partial class ShapeFactory : IDrawingNode
 			/// </summary>
 			internal static void ReadControlProperties(ShapeFactory.ShapeImpl shape, StyleElementReader element)
 			{
-				팠 reader = new 팠();
+				ObjectPrReader reader = new ObjectPrReader();
 				reader.Element = element;
-				reader.삾 = shape;
-				reader.Target = reader.삾._obj;
-				reader.Element.삾(new SimpleCallback(reader.쀉));
-				reader.Element.뽔(new SimpleCallback(reader.뽔));
+				reader.Shape = shape;
+				reader.Target = reader.Shape._obj;
+				reader.Element.ForEachAttribute(new SimpleCallback(reader.ReadAttribute));
+				reader.Element.ReadChildren(new SimpleCallback(reader.ReadChild));
 			}
 
 			internal static void WriteControlProperties(ShapeFactory.ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer)
@@ -172,7 +172,7 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "txBody":
 						{
-							this.Shape.EnsureText().셳(this.Element);
+							this.Shape.EnsureText().ReadTextBody(this.Element);
 							return;
 						}
 						default:
@@ -253,7 +253,7 @@ internal partial class ShapeFactory : IDrawingNode
 							{
 								return;
 							}
-							this.Shape.숨(false);
+							this.Shape.SetVisible(false);
 							return;
 						}
 						case "id":
@@ -788,12 +788,12 @@ internal partial class ShapeFactory : IDrawingNode
 					ShapeFactory.ShapeImpl.ShapeXmlCodec.ResolvePresetGeometry(this.Shape, value, out shapeType, out objType);
 					this.Shape._type = shapeType;
 					this.Shape._obj.SetObjType(objType);
-					// Only when this check is false is the shape flagged through 쀉(true).
-					if (this.Element.GetShapeRegistry().쑇())
+					// The type's default properties are applied only when no shape name is being read.
+					if (this.Element.GetShapeRegistry().HasCurrentName())
 					{
 						return;
 					}
-					this.Shape.쀉(true);
+					this.Shape.ApplyDefaultProperties(true);
 				}
 
 				internal void ReadChild()
@@ -990,7 +990,7 @@ internal partial class ShapeFactory : IDrawingNode
 							// The embed relationship id is resolved to a part address, and the
 							// image data is attached to the shape from there.
 							Uri path = this.Element.GetRelatedUri(((XmlPartReader)this.Element).GetValue());
-							ShapeFactory.ShapeImpl.뽔(this.Shape, this.Element.GetPackage(), 0, path);
+							ShapeFactory.ShapeImpl.LoadPicture(this.Shape, this.Element.GetPackage(), 0, path);
 							return;
 						}
 						case "link":
@@ -1326,7 +1326,7 @@ internal partial class ShapeFactory : IDrawingNode
 						// is read, because the chart is built from this shape and its worksheet.
 						this.Parent.Shape._obj.SetObjType(ObjRecord.ObjType.Chart);
 						this.Parent.Shape._chart = new 沥(this.Parent.Shape.Worksheet, this.Parent.Shape);
-						this.Parent.Shape.쀉(true);
+						this.Parent.Shape.ApplyDefaultProperties(true);
 						if (this.IsChartUri)
 						{
 							this.Parent.Shape._chart.쑇(chartElement);
@@ -1446,7 +1446,7 @@ internal partial class ShapeFactory : IDrawingNode
 						{
 							// lockText and the text alignments go to the shape's text body, not
 							// the control record.
-							this.Shape.EnsureText().셳(((XmlPartReader)this.Element).ReadBoolean());
+							this.Shape.EnsureText().LockText = ((XmlPartReader)this.Element).ReadBoolean();
 							return;
 						}
 						case "max":
@@ -1499,12 +1499,12 @@ internal partial class ShapeFactory : IDrawingNode
 						}
 						case "textHAlign":
 						{
-							this.Shape.EnsureText().뽔(ShapeFactory.ShapeImpl.ShapeXmlCodec.ParseHorizontalAlignment(((XmlPartReader)this.Element).GetValue()));
+							this.Shape.EnsureText().HorizontalAlignment = ShapeFactory.ShapeImpl.ShapeXmlCodec.ParseHorizontalAlignment(((XmlPartReader)this.Element).GetValue());
 							return;
 						}
 						case "textVAlign":
 						{
-							this.Shape.EnsureText().뽔(ShapeFactory.ShapeImpl.ShapeXmlCodec.ParseVAlign(((XmlPartReader)this.Element).GetValue()));
+							this.Shape.EnsureText().VerticalAlignment = ShapeFactory.ShapeImpl.ShapeXmlCodec.ParseVAlign(((XmlPartReader)this.Element).GetValue());
 							return;
 						}
 						case "val":

@@ -200,7 +200,7 @@ internal partial class ShapeFactory : IDrawingNode {
         parser.Shape = shape;
         parser.Record = parser.Shape._obj;
         parser.Text = parser.Shape._text;
-        parser.Note = parser.Text?.쭙();
+        parser.Note = parser.Text as Comment;
         parser.Anchor = parser.Shape._clientAnchor;
         parser.Mode = parser.Shape.ClientType;
         // These flags are cleared before parsing so that only values present in the client data
@@ -216,17 +216,17 @@ internal partial class ShapeFactory : IDrawingNode {
         parser.HasColumn = false;
         parser.State = -1;
         parser.Reader.ReadChildren(ㇱ.ExcelNamespaceUri, new SimpleCallback(parser.ReadElement));
-        // If a text body is present but either flag was not set while parsing the client data, the
-        // shape is told to fix up its text; the two flags start false just above.
+        // A note whose row or column was not set while parsing the client data marks the shape
+        // unsupported; the two flags start false just above.
         if (parser.Note != null && (!parser.HasRow || !parser.HasColumn))
-          parser.Shape.烣();
+          parser.Shape.MarkUnsupported();
         if (parser.Anchor != null)
         {
           // An anchor read with this placement is changed to placement 3 before the anchor is
           // finalised.
-          if (parser.Anchor.츭() == ShapeImpl.AnchorPlacement.DontMove)
-            parser.Anchor.뽔((ShapeImpl.AnchorPlacement) 3);
-          parser.Anchor.숨();
+          if (parser.Anchor.GetPlacementFlags() == ShapeImpl.AnchorPlacement.DontMove)
+            parser.Anchor.SetPlacementFlags((ShapeImpl.AnchorPlacement) 3);
+          parser.Anchor.Normalize();
         }
         // The value starts at -1 as a sentinel; it is applied to the object only when the parser
         // set a real value.
@@ -327,7 +327,7 @@ internal partial class ShapeFactory : IDrawingNode {
             properties.SetUInt((ShapeProperty.PropertyId) 448, strokeColor);
             break;
           case "stroked":
-            properties.SetFlag(ShapeProperty.찎.셳, reader.GetBooleanAttribute(true));
+            properties.SetFlag(ShapeProperty.LineFlags.Flag8, reader.GetBooleanAttribute(true));
             break;
           case "strokeweight":
             double strokeWeight;
@@ -579,7 +579,7 @@ internal partial class ShapeFactory : IDrawingNode {
           return;
         writer.WriteVmlBool("filled", properties.HasFlag(ShapeProperty.ShapeFillFlags.Filled));
         writer.WriteColorAttribute("fillcolor", properties.Find((ShapeProperty.PropertyId) 385));
-        writer.WriteVmlBool("stroked", properties.HasFlag(ShapeProperty.찎.셳));
+        writer.WriteVmlBool("stroked", properties.HasFlag(ShapeProperty.LineFlags.Flag8));
         writer.WriteColorAttribute("strokecolor", properties.Find((ShapeProperty.PropertyId) 448));
         writer.WritePointsAttribute("strokeweight", properties.Find((ShapeProperty.PropertyId) 459));
         // Inset mode is written only when it is "auto"; reading treats any other value as not
@@ -1197,10 +1197,10 @@ internal partial class ShapeFactory : IDrawingNode {
             {
               case ShapeFactory.ShapeCode.HostControl:
                 writer.WriteAttribute("path", "m,l,21600r21600,l21600,xe");
-                properties.SetFlag(ShapeProperty.종.식, false);
-                properties.SetFlag(ShapeProperty.종.숨, false);
-                properties.SetFlag(ShapeProperty.종.셳, false);
-                properties.SetFlag(ShapeProperty.종.뽔, false);
+                properties.SetFlag(ShapeProperty.GeometryOptionFlags.ShadowOk, false);
+                properties.SetFlag(ShapeProperty.GeometryOptionFlags.ExtrusionOk, false);
+                properties.SetFlag(ShapeProperty.GeometryOptionFlags.StrokeOk, false);
+                properties.SetFlag(ShapeProperty.GeometryOptionFlags.FillOk, false);
                 properties.SetFlag(ShapeProperty.ShapeTextFlags.PreferRelativeResize, true);
                 break;
               // This branch marks the template as preferrelative, unfilled and unstroked, with a
@@ -1210,15 +1210,15 @@ internal partial class ShapeFactory : IDrawingNode {
                 writer.WriteAttribute("path", "m@4@5l@4@11@9@11@9@5xe");
                 writer.WriteVmlFalse("filled", false);
                 writer.WriteVmlFalse("stroked", false);
-                properties.SetFlag(ShapeProperty.종.숨, false);
-                properties.SetFlag(ShapeProperty.종.쀉, true);
-                properties.SetFlag(ShapeProperty.헴.쑇, true);
+                properties.SetFlag(ShapeProperty.GeometryOptionFlags.ExtrusionOk, false);
+                properties.SetFlag(ShapeProperty.GeometryOptionFlags.GradientShapeOk, true);
+                properties.SetFlag(ShapeProperty.ProtectionFlags.AspectRatio, true);
                 break;
               default:
                 if (type == ShapeFactory.ShapeCode.TextBox)
                 {
                   writer.WriteAttribute("path", "m,l,21600r21600,l21600,xe");
-                  properties.SetFlag(ShapeProperty.종.쀉, true);
+                  properties.SetFlag(ShapeProperty.GeometryOptionFlags.GradientShapeOk, true);
                 }
                 break;
             }

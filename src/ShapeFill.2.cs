@@ -233,7 +233,7 @@ internal class ShapeFill
 		return fill.GetColorType();
 	}
 
-	internal ꥳ GetGradientStyle()
+	internal GradientStyleFlags GetGradientStyle()
 	{
 		return fill.GetGradientStyle();
 	}
@@ -602,9 +602,9 @@ internal class ShapeFill
 			return SpreadsheetGear.Shapes.GradientColorType.Mixed;
 		}
 
-		internal virtual ꥳ GetGradientStyle()
+		internal virtual GradientStyleFlags GetGradientStyle()
 		{
-			return ꥳ.종;
+			return GradientStyleFlags.Mixed;
 		}
 
 		internal virtual ShapeFill.FlipMode GetFlip()
@@ -881,7 +881,7 @@ internal class ShapeFill
 			return this.GetPresetType() == SpreadsheetGear.Shapes.PresetGradientType.Mixed ? SpreadsheetGear.Shapes.GradientColorType.MultiColor : SpreadsheetGear.Shapes.GradientColorType.PresetColors;
 		}
 
-		internal override ꥳ GetGradientStyle()
+		internal override GradientStyleFlags GetGradientStyle()
 		{
 			switch (this.pathKind)
 			{
@@ -889,9 +889,9 @@ internal class ShapeFill
 					{
 						ShapeFill.RectAlignment alignment = this.GetRectAlignment();
 						if (alignment != ShapeFill.RectAlignment.CTR)
-							return (ꥳ)(4 | (int)alignment);
+							return (GradientStyleFlags)(4 | (int)alignment);
 						else
-							return ꥳ.얱;
+							return GradientStyleFlags.FromCenter;
 					}
 				case (ShapeFill.GradientPathKind.LINEAR):
 					{
@@ -901,24 +901,24 @@ internal class ShapeFill
 						int val = (int)this.angle;
 						if (val == this.angle)
 						{
-							ꥳ result = (ꥳ)0;
+							GradientStyleFlags result = (GradientStyleFlags)0;
 							if (val >= 180)
 							{
 								val -= 180;
-								result |= ꥳ.찎;
+								result |= GradientStyleFlags.Reversed;
 							}
 							switch (val)
 							{
-								case 0: return result | ꥳ.쟐;
-								case 45: return result | ꥳ.쓼;
-								case 90: return result | ꥳ.숨;
-								case 135: return result | ꥳ.쑇;
+								case 0: return result | GradientStyleFlags.Vertical;
+								case 45: return result | GradientStyleFlags.DiagonalUp;
+								case 90: return result | GradientStyleFlags.Horizontal;
+								case 135: return result | GradientStyleFlags.DiagonalDown;
 							}
 						}
 					}
 					break;
 			}
-			return ꥳ.종;
+			return GradientStyleFlags.Mixed;
 		}
 
 		internal override ShapeFill.FlipMode GetFlip()
@@ -1302,7 +1302,7 @@ internal class ShapeFill
 
 		internal override void WriteXml(XmlPartWriter writer)
 		{
-			writer.삾("a", "gradFill", OpenXmlPackage.bpy);
+			writer.WriteStartElement("a", "gradFill", OpenXmlPackage.DrawingNamespace);
 			this.WriteContent(writer);
 			writer.WriteEndElement();
 		}
@@ -1415,7 +1415,7 @@ internal class ShapeFill
 
 		internal override void WriteXml(XmlPartWriter writer)
 		{
-			writer.삾("a", "grpFill", OpenXmlPackage.bpy);
+			writer.WriteStartElement("a", "grpFill", OpenXmlPackage.DrawingNamespace);
 			writer.WriteEndElement();
 		}
 
@@ -1459,7 +1459,7 @@ internal class ShapeFill
 
 		internal override void WriteXml(XmlPartWriter writer)
 		{
-			writer.삾("a", "noFill", OpenXmlPackage.bpy);
+			writer.WriteStartElement("a", "noFill", OpenXmlPackage.DrawingNamespace);
 			writer.WriteEndElement();
 		}
 
@@ -1553,7 +1553,7 @@ internal class ShapeFill
 
 		internal override void WriteXml(XmlPartWriter writer)
 		{
-			writer.삾("a", "pattFill", OpenXmlPackage.bpy);
+			writer.WriteStartElement("a", "pattFill", OpenXmlPackage.DrawingNamespace);
 			writer.WriteAttribute("prst", PatternToString(this.pattern));
 			writer.WriteStartElement("a", "fgClr");
 			ThemeColor.ColorSerializer.Write(this.GetForeColor(), writer);
@@ -1750,7 +1750,7 @@ internal class ShapeFill
 
 		internal override void WriteXml(XmlPartWriter writer)
 		{
-			writer.삾("a", "solidFill", OpenXmlPackage.bpy);
+			writer.WriteStartElement("a", "solidFill", OpenXmlPackage.DrawingNamespace);
 			ThemeColor.ColorSerializer.Write(this.GetForeColor(), writer);
 			writer.WriteEndElement();
 		}
@@ -1815,6 +1815,27 @@ internal struct 뷴
 /// horz, vert and the other line, grid, check, brick and diamond patterns up to zigZag (53).
 /// Values without a name here are used by number.
 /// </summary>
+/// <summary>
+/// The gradient style of a fill, in the values of SpreadsheetGear.Shapes.GradientStyle: the
+/// direction in the low bits, a corner's alignment in bits 5 to 7 (as ShapeFill.RectAlignment),
+/// then the variant bits; Mixed when no style names the gradient.
+/// </summary>
+[Flags]
+internal enum GradientStyleFlags
+{
+	Mixed = -2,
+	DiagonalDown = 1,
+	DiagonalUp = 2,
+	FromCenter = 3,
+	FromCorner = 4,
+	Horizontal = 5,
+	Vertical = 6,
+	DirectionMask = 0x1F,
+	Reversed = 0x100,
+	Mirrored = 0x200,
+	Extended = 0x10000000
+}
+
 internal enum 깦
 {
 	뽔 = 0,

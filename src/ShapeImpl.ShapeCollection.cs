@@ -114,7 +114,7 @@ internal partial class ShapeFactory
       /// </summary>
       internal ShapeImpl CreatePicture(string fileName, double left, double top, double width, double height)
       {
-        Stream stream = 䜧.뽔(fileName);
+        Stream stream = File.OpenRead(fileName);
         byte[] data;
         using (stream)
         {
@@ -156,7 +156,7 @@ internal partial class ShapeFactory
             properties.AddOrMerge(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 191, 524296U));
             break;
           case ShapeFactory.종.쀉:
-            properties.셳();
+            properties.Clear();
             properties.AddOrMerge(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 127, 25166208U));
             shape._clientAnchor.SetPlacementFlags((ShapeImpl.AnchorPlacement) (short) 3);
             break;
@@ -207,8 +207,8 @@ internal partial class ShapeFactory
         if (this.GetVersion() != WorkbookFormat.OpenXml)
         {
           properties.AddOrMerge(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 262, 2U));
-          properties.GetFill().뽔((ShapeFactory.ShapeCode) (byte) 75);
-          properties.GetLine().뽔((ShapeFactory.ShapeCode) (byte) 75, (int) global::ShapeProperty.PointsToEmu(1.0));
+          properties.GetFill().ResetNoFill((ShapeFactory.ShapeCode) (byte) 75);
+          properties.GetLine().SetDefault((ShapeFactory.ShapeCode) (byte) 75, (int) global::ShapeProperty.PointsToEmu(1.0));
         }
         return shape;
       }
@@ -368,7 +368,7 @@ internal partial class ShapeFactory
       {
         if (!this.LayoutState.NeedsIds)
           return;
-        this.RootShape.숨();
+        this.RootShape.PrepareForSave();
         this.LayoutState.NeedsIds = false;
       }
 
@@ -999,7 +999,7 @@ internal partial class ShapeFactory
           }
           else
           {
-            state.Shape.숨(true);
+            state.Shape.SetVisible(true);
             state.Shape._type = ShapeFactory.ShapeCode.HostControl;
             state.Reader.ReadChildren(new SimpleCallback(state.ReadElement));
             ShapeImpl.ShapeXmlCodec.ReadControlProperties(state.Shape, state.RelationshipId, state.Reader);

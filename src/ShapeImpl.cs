@@ -237,7 +237,7 @@ internal partial class ShapeFactory : IDrawingNode
       private sealed class ClientDataParser
       {
         public ㇱ Reader;
-        public ShapeFactory.AnchorMode Mode;
+        public ShapeFactory.종 Mode;
         public ShapeFactory.ShapeImpl.ClientAnchor Anchor;
         public ObjRecord Record;
         public int State;
@@ -329,8 +329,8 @@ internal partial class ShapeFactory : IDrawingNode
               // read and discarded.
               switch (this.Mode)
               {
-                case ShapeFactory.AnchorMode.Vml:
-                  this.Anchor.SetCellAnchor(leftColumn, leftOffset, topRow, topOffset, rightColumn, rightOffset, bottomRow, bottomOffset);
+                case ShapeFactory.종.삾:
+                  this.Anchor.SetAnchor(leftColumn, leftOffset, topRow, topOffset, rightColumn, rightOffset, bottomRow, bottomOffset);
                   break;
               }
               break;
@@ -403,13 +403,13 @@ internal partial class ShapeFactory : IDrawingNode
               // true value, or no anchor, keeps the placement.
               if (this.Anchor == null || this.Reader.ReadBoolean(false))
                 break;
-              this.Anchor.SetPlacement(this.Anchor.GetPlacement() | ShapeFactory.ShapeImpl.AnchorPlacement.DontMove);
+              this.Anchor.SetPlacementFlags(this.Anchor.GetPlacementFlags() | ShapeFactory.ShapeImpl.AnchorPlacement.DontMove);
               break;
             case "SizeWithCells":
               // Same rule as MoveWithCells, adding DontSize.
               if (this.Anchor == null || this.Reader.ReadBoolean(false))
                 break;
-              this.Anchor.SetPlacement(this.Anchor.GetPlacement() | ShapeFactory.ShapeImpl.AnchorPlacement.DontSize);
+              this.Anchor.SetPlacementFlags(this.Anchor.GetPlacementFlags() | ShapeFactory.ShapeImpl.AnchorPlacement.DontSize);
               break;
             case "Sel":
               // Stored one lower, so Sel 1 gives State 0.
@@ -1127,7 +1127,7 @@ internal partial class ShapeFactory : IDrawingNode
       /// </summary>
       internal void ComputeBounds()
       {
-        if (this.GetMode() != ShapeFactory.AnchorMode.Native)
+        if (this.ClientType != ShapeFactory.종.뽔)
           return;
         this.ResolveRows();
         this.SetRowsChanged(false);
@@ -1136,7 +1136,7 @@ internal partial class ShapeFactory : IDrawingNode
         double num1 = this.ScaleX();
         double num2 = this.ScaleY();
         // Left and Top are raised to the object's minimum offset before the size is limited.
-        ShapeFactory.GetMinimumOffset(this.shape.Obj, out float minLeft, out float minTop);
+        ShapeFactory.GetMargins(this.shape.Obj, out float minLeft, out float minTop);
         this.Left2 = System.Math.Max(this.Left2, (double) minLeft);
         this.Top2 = System.Math.Max(this.Top2, (double) minTop);
         // Width and height can never exceed the scale on their axis.
@@ -1159,9 +1159,9 @@ internal partial class ShapeFactory : IDrawingNode
       /// </summary>
       internal void ComputeRatios()
       {
-        if (this.GetMode() != ShapeFactory.AnchorMode.Native || (int) this.ColumnIndex == 0 && this.RowIndex == 0 && (int) this.RightColumnIndex == 0 && this.BottomRowIndex == 0)
+        if (this.ClientType != ShapeFactory.종.뽔 || (int) this.ColumnIndex == 0 && this.RowIndex == 0 && (int) this.RightColumnIndex == 0 && this.BottomRowIndex == 0)
           return;
-        this.GetMargins(out float marginX, out float marginY);
+        this.GetOffsetAdjustment(out float marginX, out float marginY);
         // The margin is turned into the same units as the indices. Example: a margin of 0 gives
         // num1 0 and num3 4000, so a ColumnIndex of 1000 gives a ColumnOffset of 0.25. A margin of
         // 5 with ScaleX 100 gives num1 200 and num3 4400. A zero scale counts as no margin.

@@ -60,7 +60,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							Worksheet.RuleComparer.ConditionalFormat shifted = format;
 
-							shifted.쀉(shifted.Priority() + 1);
+							shifted.SetPriority(shifted.Priority() + 1);
 						}
 					}
 				}
@@ -115,9 +115,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					if (node != null)
 					{
-						Worksheet.RuleComparer.ConditionalFormat.ConditionRule copy = this.쀉(true);
+						Worksheet.RuleComparer.ConditionalFormat.ConditionRule copy = this.Clone(true);
 
-						copy.뽔(this);
+						copy.AddAreas(this);
 
 						node.뽔(copy);
 					}
@@ -147,7 +147,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					// The range is moved first; the later steps depend on the moved range.
 					range = range.뽔(row1, column1, row2, column2, rowShift, columnShift);
-					this.쟐();
+					this.OnAreasChanged();
 					this.쵸();
 				}
 
@@ -227,7 +227,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 
 						this.formats[i] = new Worksheet.RuleComparer.ConditionalFormat(this);
-						this.formats[i].쀉(reader);
+						this.formats[i].ReadBinary(reader);
 					}
 
 					((BiffStreamBase)reader).ClearMark();
@@ -264,7 +264,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					ruleLoader.refRow = 0;
 					ruleLoader.refColumn = 0;
 					ruleLoader.reader.ForEachAttribute(new SimpleCallback(ruleLoader.OnAttribute));
-					ruleLoader.reader.뽔(OpenXmlPackage.bqs, new SimpleCallback(ruleLoader.OnElement));
+					ruleLoader.reader.ReadChildren(OpenXmlPackage.ExtensionNamespaces, new SimpleCallback(ruleLoader.OnElement));
 
 					if (ruleLoader.isValid)
 					{
@@ -287,7 +287,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 						for (int i = 0; i < this.GetCount(); i++)
 						{
-							Worksheet.RuleComparer.ConditionalFormat format = this.숨(i);
+							Worksheet.RuleComparer.ConditionalFormat format = this.GetFormat(i);
 							Worksheet.RuleComparer.ConditionalFormat.ConditionFlags kind = format.GetKind();
 
 							// A rule may belong to both outputs. Extension rules go to a lazily
@@ -316,7 +316,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									first = false;
 								}
 
-								format.쀉(writer, kind, refRow, refColumn);
+								format.WriteRule(writer, kind, refRow, refColumn);
 							}
 						}
 
@@ -332,7 +332,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					if (this.삾(cellRange))
 					{
-						Worksheet.RuleComparer.ConditionalFormat.ConditionRule copy = this.쀉(true);
+						Worksheet.RuleComparer.ConditionalFormat.ConditionRule copy = this.Clone(true);
 
 						// The copy keeps only the part of this range that lies inside the given
 						// range. Nothing is added when the two ranges do not overlap.
@@ -381,11 +381,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 						// Empty areas are skipped. The bounds grow to cover every kept area in the
 						// batch.
-						if (area.쎒())
+						if (area.IsValid())
 						{
 							if (areas.Count != 0)
 							{
-								bounds.뽔(area);
+								bounds.Union(area);
 							}
 							else
 							{
@@ -419,7 +419,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					while (i < length)
 					{
-						if (formats[i].삾(areaCount))
+						if (formats[i].IsSupported(areaCount))
 						{
 							ruleCount++;
 						}
@@ -463,9 +463,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							Worksheet.RuleComparer.ConditionalFormat format = formats[i];
 
-							if (format.삾(areaCount))
+							if (format.IsSupported(areaCount))
 							{
-								format.뽔(writer);
+								format.WriteRecord(writer);
 							}
 
 							i++;
@@ -518,7 +518,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				bool 糣<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>.壔(Worksheet.RuleComparer.ConditionalFormat.ConditionRule other)
 				{
-					return this.뽔(other, true);
+					return this.IsEquivalent(other, true);
 				}
 
 				[SpecialName]
@@ -586,10 +586,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						else
 						{
 							Worksheet.RuleComparer.ConditionalFormat format = new Worksheet.RuleComparer.ConditionalFormat(this.Owner);
-							this.Owner.쀉(format);
+							this.Owner.AppendFormat(format);
 							// The rule is added before it is read, so a rule that fails still sits
 							// in the list while the block is marked invalid.
-							this.IsValid &= format.뽔(this.Reader, this.RefRow, this.RefColumn);
+							this.IsValid &= format.ReadBody(this.Reader, this.RefRow, this.RefColumn);
 						}
 					}
 				}
@@ -655,7 +655,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							else
 							{
 								format = new Worksheet.RuleComparer.ConditionalFormat(this.owner);
-								this.isValid &= format.뽔(this.reader, out isExtension);
+								this.isValid &= format.ReadAttributes(this.reader, out isExtension);
 
 								if (this.isValid)
 								{
@@ -669,12 +669,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									}
 									else
 									{
-										this.owner.쀉(format);
+										this.owner.AppendFormat(format);
 									}
 
 									if (this.isValid)
 									{
-										this.isValid &= format.뽔(this.reader, out string firstValue, out string secondValue);
+										this.isValid &= format.ReadExtension(this.reader, out string firstValue, out string secondValue);
 
 										if (this.isValid)
 										{
@@ -713,7 +713,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				internal abstract bool AppliesTo2(Worksheet.RuleComparer.CellContext context);
 
 				[SpecialName]
-				private 椗 왦()
+				private StatisticsCache 왦()
 				{
 					return owner.Owner().changeTracker;
 				}
@@ -721,13 +721,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				[SpecialName]
 				private double 얱()
 				{
-					return this.왦().쎒();
+					return this.왦().GetMinimum();
 				}
 
 				[SpecialName]
 				private double 쓼()
 				{
-					return this.왦().식();
+					return this.왦().GetMaximum();
 				}
 
 				[SpecialName]
@@ -755,7 +755,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				private 咖<double> 뽔(bool sorted)
 				{
-					return this.왦().뽔(sorted);
+					return this.왦().GetValues(sorted);
 				}
 
 				[SpecialName]
@@ -767,7 +767,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				[SpecialName]
 				internal Worksheet 셳()
 				{
-					return this.숨().ᵰ();
+					return this.숨().GetWorksheet();
 				}
 
 				internal void 삾()
@@ -777,7 +777,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				internal void 쀉()
 				{
-					this.숨().Ớ();
+					this.숨().RaiseChange();
 				}
 
 				[SpecialName]
@@ -809,15 +809,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				internal 壔.Formula2 뽔()
 				{
-					Worksheet sheet = this.owner.ᵰ();
-					Worksheet.CellRange cellRange = this.owner.ょ();
+					Worksheet sheet = this.owner.GetWorksheet();
+					Worksheet.CellRange cellRange = this.owner.Range();
 					EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
 					this.ComputeValue(cellRange, ref buffer);
 					string text = buffer.ToString();
 
 					// The formula text is parsed relative to the top left cell of the rule's
 					// range.
-					return sheet.borderResolver.뽔(this.owner.ConditionType(), SpreadsheetGear.FormatConditionOperator.None, text, 1, cellRange.get_Row(), cellRange.get_Column(), false, true, sheet.cjn());
+					return sheet.borderResolver.ParseFormula(this.owner.ConditionType(), SpreadsheetGear.FormatConditionOperator.None, text, 1, cellRange.Row, cellRange.Column, false, true, sheet.cjn());
 				}
 
 				internal ConditionRule2(Worksheet.RuleComparer.ConditionalFormat owner)
@@ -989,7 +989,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 								// The percentile is passed as a fraction of one, so a percentile
 								// of 90 becomes 0.9 over the sorted values.
-								result = global::MathUtil.쀉(values.쑇(), 0, values.쓼(), percentile / 100d);
+								result = global::MathUtil.Percentile(values.쑇(), 0, values.쓼(), percentile / 100d);
 								break;
 							}
 
@@ -1015,15 +1015,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							Worksheet sheet = this.GetSheet();
 							CalcEngine calculator = ((戅)sheet).뽔();
-							CalcEngine.CompilerState compilerState = calculator.쭙();
-							壔.凇 evaluated = calculator.뽔(sheet, this.formula.뽔(), row, column, true);
-							壔.匱 kind = evaluated.쎒();
+							CalcEngine.CompilerState compilerState = calculator.GetFrame();
+							壔.凇 evaluated = calculator.Evaluate(sheet, this.formula.뽔(), row, column, true);
+							壔.匱 kind = evaluated.GetKind();
 
 							// Only the first two result kinds are read as numbers; any other kind
 							// fails the resolution and leaves the result at the stored threshold.
 							if ((uint)kind <= 1u)
 							{
-								result = evaluated.줺(ref compilerState.state);
+								result = evaluated.ToNumber(ref compilerState.state);
 
 								return true;
 							}
@@ -1055,7 +1055,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						valueReader.reader = reader;
 						valueReader.owner = this;
 						valueReader.reader.ForEachAttribute(new SimpleCallback(valueReader.OnAttribute));
-						valueReader.reader.ReadChildren(OpenXmlPackage.bqc, new SimpleCallback(valueReader.OnElement));
+						valueReader.reader.ReadChildren(OpenXmlPackage.XmNamespace, new SimpleCallback(valueReader.OnElement));
 					}
 
 					private void ReadType(StyleElementReader reader)
@@ -1375,7 +1375,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					[SpecialName]
 					private Worksheet GetSheet()
 					{
-						return this.GetRuleOwner().ᵰ();
+						return this.GetRuleOwner().GetWorksheet();
 					}
 
 					private void CheckSheet()
@@ -1385,12 +1385,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					private void NotifyChanged()
 					{
-						this.GetRuleOwner().Ớ();
+						this.GetRuleOwner().RaiseChange();
 					}
 
 					private EscapedNameBuffer FormatFormula(bool forFile)
 					{
-						return this.GetRuleOwner().뽔(this.formula.뽔(), 0, 0, forFile);
+						return this.GetRuleOwner().FormatFormula(this.formula.뽔(), 0, 0, forFile);
 					}
 
 					private void SetFormulaText(string text, bool fromFile, 霌 context)
@@ -1411,7 +1411,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								context = sheet.cjn();
 							}
 
-							parsed = sheet.borderResolver.뽔(SpreadsheetGear.FormatConditionType.IconSets, SpreadsheetGear.FormatConditionOperator.None, text, 1, 0, 0, fromFile, false, context);
+							parsed = sheet.borderResolver.ParseFormula(SpreadsheetGear.FormatConditionType.IconSets, SpreadsheetGear.FormatConditionOperator.None, text, 1, 0, 0, fromFile, false, context);
 							this.SetFormula(parsed);
 						}
 						finally
@@ -1550,14 +1550,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						get
 						{
-							this.쀉();
+							this.CheckWorksheet();
 
-							return this.쑇();
+							return this.GetColor();
 						}
 						set
 						{
-							this.쀉();
-							this.뽔(毫.뽔(value, false));
+							this.CheckWorksheet();
+							this.SetColor(毫.뽔(value, false));
 						}
 					}
 
@@ -1565,14 +1565,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						get
 						{
-							this.쀉();
+							this.CheckWorksheet();
 
-							return global::駠.쀉(this.쎒().뽔(this.셳(), false));
+							return SpreadsheetGear.ColorIndexConverter.FromFileIndex(this.EffectiveColor().뽔(this.GetSettings(), false));
 						}
 						set
 						{
-							this.쀉();
-							this.뽔(毫.뽔(value));
+							this.CheckWorksheet();
+							this.SetColor(毫.뽔(value));
 						}
 					}
 				}

@@ -507,10 +507,10 @@ internal class 筹
         // The workbook-set version is recorded so that TryStep can stop if the workbook set
         // changes between steps.
         this.workbookSetVersion = this.GetWorkbookSet().NextUniqueId();
-        this.changingCell.裷(true, false, true, true);
-        this.changingCell.ꅰ();
-        this.resultCell.ꅰ();
-        this.resultCell.裷(changingRange);
+        this.changingCell.뽔(true, false, true, true, 鸞.뽔);
+        this.changingCell.EnsureSingleCell();
+        this.resultCell.EnsureSingleCell();
+        this.resultCell.EnsureSameSheet(changingRange);
     }
 
     internal void ReleaseChangingCell()
@@ -544,9 +544,9 @@ internal class 筹
     private void SetInput(double value)
     {
         int column = this.changingCell.Column;
-        ((ke)this.GetWorksheet()).裷(this.changingCell.Row, column, value, true);
+        ((戅)this.GetWorksheet()).뽔(this.changingCell.Row, column, value, true);
         this.currentInput = value;
-        this.GetWorksheet().裷(column, false);
+        this.GetWorksheet().MarkColumnChanged(column, false);
     }
 
     internal virtual bool Step()

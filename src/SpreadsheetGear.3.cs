@@ -58,7 +58,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         if (!workingEntry.Owner().쀉(formatCondition.GetTargetRange()))
                         {
                             formatCondition.collection.셳();
-                            workingEntry = workingEntry.Owner().쀉(false).숨(formatCondition.conditionIndex);
+                            workingEntry = workingEntry.Owner().Clone(false).GetFormat(formatCondition.conditionIndex);
                         }
                         else
                         {
@@ -104,7 +104,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                             rule.윛();
                             rule.뽔(false);
                             range.worksheet.borderResolver.삾(rule);
-                            rule.식(range);
+                            rule.AddRange(range);
                             // From here on, GetFormat, GetRuleRange and any later editor of this
                             // object read the new rule.
                             formatCondition.condition = rule;
@@ -112,7 +112,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
                         // Runs on both paths, so the target range is refreshed once per committed
                         // setter call, using the change kind the caller passed.
-                        range.뽔(change);
+                        range.OnChanged(change);
                     }
                 }
             }
@@ -695,7 +695,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     }
                 }
 
-                internal partial class RectangularGradient2 : GradientBase, IRectangularGradient, IGradient
+                internal partial class RectangularGradient : GradientBase, IRectangularGradient, IGradient
                 {
                     double IRectangularGradient.RectangleBottom
                     {
@@ -759,7 +759,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         }
                     }
 
-                    internal RectangularGradient2(Worksheet.CellRange.FormatCondition owner)
+                    internal RectangularGradient(Worksheet.CellRange.FormatCondition owner)
                         : base(owner)
                     {
                     }
@@ -906,7 +906,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     return GetFormat().GetPattern() switch
                     {
                         Pattern.LinearGradient => new GradientBase.LinearGradient2(this),
-                        Pattern.RectangularGradient => new GradientBase.RectangularGradient2(this),
+                        Pattern.RectangularGradient => new GradientBase.RectangularGradient(this),
                         _ => null,
                     };
                 }
@@ -1132,8 +1132,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     // The ranges of both rules are gathered into one grid, so the cells of both
                     // are refreshed by a single call.
                     AreaGrid area = new AreaGrid(16383, 1048575);
-                    area.쎒(format.ょ());
-                    area.쎒(otherFormat.ょ());
+                    area.쎒(format.Range());
+                    area.쎒(otherFormat.Range());
                     Worksheet.CellRange.Create(format.GetWorksheet(), area).OnChanged(躐.Format);
                 }
             }
@@ -1152,7 +1152,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
             public void Delete()
             {
-                GetFormat().Owner().삾(conditionIndex);
+                GetFormat().Owner().RemoveAt(conditionIndex);
                 // The refresh must run before condition is cleared, because GetRuleRange reads
                 // condition. After Delete, every member that goes through GetFormat throws
                 // InvalidOperationException from EnsureValid.
@@ -1173,19 +1173,19 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     throw new InvalidOperationException("Invalid conditional format.");
                 }
 
-                condition.줺();
-                condition.셳(conditionIndex);
+                condition.EnsureHasRange();
+                condition.ValidateIndex(conditionIndex);
             }
 
             internal Worksheet.RuleComparer.ConditionalFormat GetFormat()
             {
                 EnsureValid();
-                return condition.숨(conditionIndex);
+                return condition.GetFormat(conditionIndex);
             }
 
             internal Worksheet.CellRange GetRuleRange()
             {
-                return condition.큌();
+                return condition.GetRange();
             }
 
             internal int GetIndex()
@@ -1221,7 +1221,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
             private 坪 GetWorkbook()
             {
-                return GetWorksheet().ょ();
+                return GetWorksheet().GetWorkbook();
             }
 
             internal bool IsModifying()

@@ -125,7 +125,7 @@ internal sealed partial class CalcEngine : 鲴 {
                     }
                     // General comparison for the other kinds; a candidate that reports 컢 is never
                     // treated as a match, even when it compares equal.
-                    if (candidate.숨(ref this, lookupValue) == 0 && !((壔.匬)candidate).컢()) {
+                    if (candidate.숨(ref this, lookupValue) == 0 && !((壔.匬)candidate).IsEmpty()) {
                         lastError = SpreadsheetGear.ValueError.None;
                         this.PopSlot();
                         return row;
@@ -134,7 +134,7 @@ internal sealed partial class CalcEngine : 鲴 {
             } else {
                 // For this array kind the reported column count is reduced by 삾(0) - 1 when that
                 // is positive. Example: 10 columns and 삾(0) of 3 leaves 8 columns to scan.
-                if (((壔.匬)lookupArray).윛() == 壔.匱.쑇) {
+                if (((壔.匬)lookupArray).GetKind() == 壔.匱.쑇) {
                     int excess = lookupArray.삾(0) - 1;
                     if (excess > 0) {
                         columns -= excess;
@@ -150,7 +150,7 @@ internal sealed partial class CalcEngine : 鲴 {
                         }
                         continue;
                     }
-                    if (candidate.숨(ref this, lookupValue) == 0 && !((壔.匬)candidate).컢()) {
+                    if (candidate.숨(ref this, lookupValue) == 0 && !((壔.匬)candidate).IsEmpty()) {
                         lastError = SpreadsheetGear.ValueError.None;
                         this.PopSlot();
                         return column;
@@ -184,7 +184,7 @@ internal sealed partial class CalcEngine : 鲴 {
             lookupValue.쟐(ref this);
             // When the lookup value is itself an error, that error is propagated instead of
             // searching.
-            if (((壔.匬)lookupValue).츭()) {
+            if (((壔.匬)lookupValue).IsError()) {
                 this.Error = ((壔.匬)lookupValue).큌();
                 return -1;
             }
@@ -193,8 +193,8 @@ internal sealed partial class CalcEngine : 鲴 {
             }
             // A lookup value reporting 컢 is converted before comparing, so it can match like an
             // ordinary value.
-            if (((壔.匬)lookupValue).컢()) {
-                ((壔.匬)lookupValue).쀉();
+            if (((壔.匬)lookupValue).IsEmpty()) {
+                ((壔.匬)lookupValue).SetZero();
             }
             壔.匱 kind = lookupArray.쎒();
             // Vertical lookups on this array kind go through a per-column cache. EndRow is clamped
@@ -320,7 +320,7 @@ internal sealed partial class CalcEngine : 鲴 {
             StatementNode[] states = operandStack;
             int index = iterationCount - 1;
             iterationCount = index;
-            states[index].뽔(ref this);
+            states[index].Restore(ref this);
         }
 
         internal void PopToken() {
@@ -384,7 +384,7 @@ internal sealed partial class CalcEngine : 鲴 {
         /// </summary>
         internal void SaveResults() {
             referenceSet.숨(Results);
-            Results.쀉();
+            Results = default(ResultSlot);
         }
 
         internal void RestoreResults() {
@@ -412,7 +412,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 operandStack = grown;
                 operatorIndex = grown.Length;
             }
-            operandStack[iterationCount++].쀉(ref this);
+            operandStack[iterationCount++].Save(ref this);
             RowCount = 0;
             ColCount = 0;
             HasResult = false;
@@ -496,7 +496,7 @@ internal sealed partial class CalcEngine : 鲴 {
                                 text.쀉(text.짯(0), count - 1);
                                 return;
                             }
-                            text.뽔(length * count, true);
+                            text.EnsureCapacity(length * count);
                             while ((count = count - 1) > 0) {
                                 text.삾(ref text, 0, length);
                             }
@@ -576,25 +576,25 @@ internal sealed partial class CalcEngine : 鲴 {
         }
 
         /// <summary>
-        /// digits at or below -309 give 0. At or above 325 the number is only passed through 짯.쀉
+        /// ROUND: digits at or below -309 give 0. At or above 325 the number is only normalized
         /// without places, since no double has that many significant decimals.
         /// </summary>
-        internal double RoundUp(double number, double digits) {
+        internal double Round(double number, double digits) {
             if (digits > -309d) {
                 if (digits < 325d) {
-                    int places = this.톶(digits);
-                    global::MathUtil.쀉(ref number, places);
+                    int places = this.TruncateToInt(digits);
+                    global::MathUtil.RoundToDecimalPlaces(ref number, places);
                     return number;
                 }
-                global::MathUtil.쀉(ref number);
+                global::MathUtil.NormalizeInPlace(ref number);
                 return number;
             }
             return 0d;
         }
 
         /// <summary>
-        /// The same bounds as RoundUp apply. For rounding mode 식 only, a nonzero number with very
-        /// negative digits gives #NUM!.
+        /// The same bounds as Round apply. For rounding mode AwayFromZero only, a nonzero number with
+        /// very negative digits gives #NUM!.
         /// </summary>
         internal double Round(double number, double digits, global::MathUtil.RoundingMode mode) {
             if (digits > -309d) {
@@ -604,7 +604,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 }
                 return number;
             }
-            if (mode == global::MathUtil.RoundingMode.식 && number != 0d) {
+            if (mode == global::MathUtil.RoundingMode.AwayFromZero && number != 0d) {
                 this.Error = SpreadsheetGear.ValueError.Num;
             }
             return 0d;
@@ -685,7 +685,7 @@ internal sealed partial class CalcEngine : 鲴 {
             }
             this.PopToken();
             this.PushSlot();
-            ((壔.匬)this.ActiveSegment).뽔(ref this, error);
+            ((壔.匬)this.ActiveSegment).SetError(ref this, error);
         }
 
         internal bool ExchangeDateFlag() {
@@ -719,7 +719,7 @@ internal sealed partial class CalcEngine : 鲴 {
         internal bool TryParseDateSerial(ref EscapedNameBuffer text, ref double value) {
             int format = 0;
             TextCursor reader = new TextCursor(DefaultContext, text);
-            reader.쟐();
+            reader.TrimEnd();
             // A successful parse keeps only the whole-day part of the serial.
             if (reader.TryParseDateTime(ref value, ref format, this.IsDate1904, DateDayCount(), false)) {
                 value = System.Math.Floor(value);
@@ -733,7 +733,7 @@ internal sealed partial class CalcEngine : 鲴 {
             // end is set before parsing and cleared only on failure. A plain number is tried
             // first, then a date or time.
             end = true;
-            reader.쟐();
+            reader.TrimEnd();
             if (reader.ParseNumber(ref Accumulator, false, false) != TextCursor.NumberFlags.Invalid) {
                 return Accumulator;
             }
@@ -749,7 +749,7 @@ internal sealed partial class CalcEngine : 鲴 {
         internal bool TryParseTimeFraction(ref EscapedNameBuffer text, ref double value) {
             int format = 0;
             TextCursor reader = new TextCursor(DefaultContext, text);
-            reader.쟐();
+            reader.TrimEnd();
             if (reader.TryParseDateTime(ref value, ref format, this.IsDate1904, DateDayCount(), false)) {
                 // Keeps only the fractional day. Example: 45000.75 gives 0.75.
                 value = value - System.Math.Floor(value);
@@ -785,7 +785,7 @@ internal sealed partial class CalcEngine : 鲴 {
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteError() {
-            ChainHead.폕()[ChainHead.퉫()].뽔(Engine, ref ChainHead.팠()[ChainHead.퉫()], lastError);
+            ChainHead.폕()[ChainHead.퉫()].SetError(Engine, ref ChainHead.팠()[ChainHead.퉫()], lastError);
             lastError = SpreadsheetGear.ValueError.None;
         }
 
@@ -805,7 +805,7 @@ internal sealed partial class CalcEngine : 鲴 {
             꼖 engine = Engine;
             ref double value = ref ChainHead.팠()[ChainHead.퉫()];
             // An earlier failure takes priority over the error passed in.
-            slot.뽔(engine, ref value, IsSuccess() ? error : lastError);
+            slot.SetError(engine, ref value, IsSuccess() ? error : lastError);
             lastError = SpreadsheetGear.ValueError.None;
         }
 
@@ -985,11 +985,11 @@ internal sealed partial class CalcEngine : 鲴 {
         }
 
         internal void AddResults(double[] values, int count) {
-            Results.뽔(values, 0, count);
+            Results.Add(values, 0, count);
         }
 
         internal void AddResults(double[] values, int start, int count) {
-            Results.뽔(values, start, count);
+            Results.Add(values, start, count);
         }
 
         internal double Tan(double angle) {
@@ -1024,7 +1024,7 @@ internal sealed partial class CalcEngine : 鲴 {
         /// </summary>
         internal double TInv(double probability, int degrees) {
             if (probability >= 0d && probability <= 1d && degrees > 0) {
-                double result = 妉.삾(probability, degrees * 0.5, 0.5);
+                double result = BetaDistribution.InverseCumulative(probability, degrees * 0.5, 0.5);
                 result = System.Math.Sqrt(degrees - degrees * result) / System.Math.Sqrt(result);
                 if (result <= double.MaxValue) {
                     if (result >= 2.2250738585072014e-308) {
@@ -1040,10 +1040,11 @@ internal sealed partial class CalcEngine : 鲴 {
             return 0d;
         }
 
-        internal double Round(double number, double digits) {
+        /// <summary>ROUNDDOWN: toward zero, with the bounds of Round.</summary>
+        internal double RoundDown(double number, double digits) {
             if (digits > -309d) {
                 if (digits < 325d) {
-                    global::MathUtil.뽔(ref number, (int)digits, global::MathUtil.RoundingMode.삾);
+                    global::MathUtil.RoundWithMode(ref number, (int)digits, global::MathUtil.RoundingMode.TowardZero);
                     return number;
                 }
                 return number;

@@ -64,7 +64,7 @@ internal sealed partial class CalcEngine : 鲴
           // means evaluation was diverted to another chain or deferred. When the formula requires
           // it, the sheet chain is checked first, using a non-short-circuit &, so the formula is
           // always evaluated.
-          if ((formula.왦() ? CheckChain(this.ActiveReferences.Shadowed) & formula.枭(ref this, count, mode, false) : formula.枭(ref this, count, mode, false)) == (壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾))
+          if ((formula.IsVolatile() ? CheckChain(this.ActiveReferences.Shadowed) & formula.枭(ref this, count, mode, false) : formula.枭(ref this, count, mode, false)) == (壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾))
           {
             links[link].SetState(玲.셳);
             links[link].SetLevel(links[link].GetLevel() + 1);
@@ -218,8 +218,8 @@ internal sealed partial class CalcEngine : 鲴
 
     private void InitFrameDelegates()
     {
-      frameFactory = FunctionContext.뽔;
-      frameAction = FunctionContext.뽔;
+      frameFactory = FunctionContext.ForCurrentThread;
+      frameAction = FunctionContext.Release;
     }
 
     /// <summary>
@@ -229,7 +229,7 @@ internal sealed partial class CalcEngine : 鲴
     internal bool RunParallel(int count, Func<int, ParallelLoopState, CompilerState, CompilerState> asyncBody)
     {
       int prevSequence = ownerId;
-      ownerId = AsyncBridge.뽔();
+      ownerId = AsyncBridge.GetCurrentThreadId();
       if (frameAction == null)
         InitFrameDelegates();
       Parallel.For(0, count, frameFactory, asyncBody, frameAction);
@@ -478,7 +478,7 @@ internal sealed partial class CalcEngine : 鲴
           }
           chain.ClearBitFive();
           chain.InvalidateAll(false);
-          Owner.쀉();
+          Owner.MarkDirty();
           remaining = chain.GetFirstCursor();
         } while (!remaining.흞());
       }
@@ -753,10 +753,10 @@ internal sealed partial class CalcEngine : 鲴
           if (arrayFormula != null)
           {
             GridRect range = arrayFormula.嫳();
-            formulaRowIndex = range.쟐();
-            formulaColumnIndex = range.쵸();
-            rowIndex = range.윛();
-            columnIndex = range.쳃();
+            formulaRowIndex = range.MinRow;
+            formulaColumnIndex = range.MinColumn;
+            rowIndex = range.MaxRow;
+            columnIndex = range.MaxColumn;
             return true;
           }
         }
@@ -786,14 +786,14 @@ internal sealed partial class CalcEngine : 鲴
       bool IArguments.GetLogical(int index)
       {
         if (index >= 0 && index < count)
-          return GetValues()[offset + index].쭙(ref compiler.state);
+          return GetValues()[offset + index].ToBool(ref compiler.state);
         throw new IndexOutOfRangeException();
       }
 
       double IArguments.GetNumber(int index)
       {
         if (index >= 0 && index < count)
-          return GetValues()[offset + index].줺(ref compiler.state);
+          return GetValues()[offset + index].ToNumber(ref compiler.state);
         throw new IndexOutOfRangeException();
       }
 
@@ -991,7 +991,7 @@ internal sealed partial class CalcEngine : 鲴
       internal void Save(ref CalcContext context)
       {
         Head.셳(ref context.ChainHead);
-        parseCursor.뽔(ref context.ParseCursor);
+        parseCursor.CopyFrom(ref context.ParseCursor);
         columnIndex = context.columnIndex;
         colBase = (short)context.colBase;
         rowCount = context.RowCount;
@@ -1017,7 +1017,7 @@ internal sealed partial class CalcEngine : 鲴
       internal void Restore(ref CalcContext context)
       {
         context.ChainHead.셳(ref Head);
-        context.ParseCursor.뽔(ref parseCursor);
+        context.ParseCursor.CopyFrom(ref parseCursor);
         context.columnIndex = columnIndex;
         context.colBase = colBase;
         context.RowCount = rowCount;

@@ -16,7 +16,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 
 		ChartSeries GetSeries(SeriesDataKind kind);
 
-		void GetCacheOptions(SeriesDataKind kind, out CacheOptions options, out CategoryType categoryType);
+		void GetCacheOptions(SeriesDataKind kind, out CacheOptions options, out CategoryKind categoryType);
 
 		bool HasDefaultValues(SeriesDataKind kind);
 
@@ -69,7 +69,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 
 	private SeriesValueType dataMode;
 
-	private CategoryType categoryType;
+	private CategoryKind categoryType;
 
 	private CacheOptions cacheOptions;
 
@@ -94,7 +94,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	private bool formulaChanged;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal CategoryType GetCategoryType()
+	internal CategoryKind GetCategoryType()
 	{
 		return categoryType;
 	}
@@ -1351,7 +1351,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			case SeriesDataKind.Categories:
 				switch (GetCategoryType())
 				{
-				case CategoryType.Auto:
+				case CategoryKind.Auto:
 				{
 					valueKinds = cache.GetValueKinds();
 					bool numeric = (valueKinds & ValueKinds.Number) != 0;
@@ -1362,11 +1362,11 @@ internal class ChartSeries : 壔.IFormulaOwner
 					}
 					break;
 				}
-				case CategoryType.Value:
+				case CategoryKind.Value:
 					FillCache(true);
 					dataMode = SeriesValueType.Number;
 					break;
-				case CategoryType.Time:
+				case CategoryKind.Time:
 				{
 					valueKinds = cache.GetValueKinds();
 					bool numeric = (valueKinds & ValueKinds.Number) != 0;

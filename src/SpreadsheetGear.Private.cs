@@ -146,7 +146,7 @@ internal class 鸣
     {
       case SpreadsheetGear.Charts.TimeUnit.Days:
       default:
-        this.stepOrigin = (double) this.startDate.뼠() - this.stepScale;
+        this.stepOrigin = (double) this.startDate.츭() - this.stepScale;
         break;
       case SpreadsheetGear.Charts.TimeUnit.Months:
         this.stepOrigin = (double) 뽔(ref this.startDate) - this.stepScale;
@@ -208,7 +208,7 @@ internal class 鸣
     switch (A_0)
     {
       case SpreadsheetGear.Charts.TimeUnit.Days:
-        num = (double) this.endDate.뼠();
+        num = (double) this.endDate.츭();
         break;
       case SpreadsheetGear.Charts.TimeUnit.Months:
         num = 浕.뽔(this.endDate.식(), this.endDate.쟐(), 1, this.date1904, true);
@@ -217,7 +217,7 @@ internal class 鸣
         num = 浕.뽔(this.endDate.식(), 1, 1, this.date1904, true);
         break;
       default:
-        num = (double) this.endDate.뼠();
+        num = (double) this.endDate.츭();
         break;
     }
     return num;
@@ -232,7 +232,7 @@ internal class 鸣
   internal bool 뽔(ChartAxis A_0, ChartSeries A_1, int A_2)
   {
     this.axis = A_0;
-    this.categoryData = A_1.뽌();
+    this.categoryData = A_1.GetCache();
     this.pointCount = A_2;
     this.date1904 = this.axis.GetChart().턁().Date1904;
     double minValue = this.식().빻();
@@ -309,7 +309,7 @@ internal class 鸣
     {
       case SpreadsheetGear.Charts.TimeUnit.Days:
       default:
-        return this.endDate.뼠() - this.startDate.뼠();
+        return this.endDate.츭() - this.startDate.츭();
       case SpreadsheetGear.Charts.TimeUnit.Months:
         return 뽔(ref this.endDate) - 뽔(ref this.startDate);
       case SpreadsheetGear.Charts.TimeUnit.Years:
@@ -378,7 +378,7 @@ internal class 默 : ChartFormat.IFormatSource
 
   void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor A_0, out 酩 A_1)
   {
-    A_0 = new ThemeColor(걇.ama.빰);
+    A_0 = new ThemeColor(ThemeColor.SystemColorKind.Window);
     switch (this.쎒())
     {
       case 蠸.삾:
@@ -397,7 +397,7 @@ internal class 默 : ChartFormat.IFormatSource
 
   void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor A_0, out 謌 A_1, out float A_2)
   {
-    A_0 = new ThemeColor(걇.ama.둀);
+    A_0 = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
     switch (this.쎒())
     {
       case 蠸.쀉:
@@ -463,12 +463,12 @@ internal class 默 : ChartFormat.IFormatSource
       case 蠸.뽔:
       case 蠸.쀉:
       case 蠸.숨:
-        this.format.뺽();
-        this.format.뺧();
+        this.format.ClearFillAutomatic();
+        this.format.SetNoLine();
         break;
       case 蠸.삾:
       case 蠸.셳:
-        this.format.뻈();
+        this.format.SetAutomaticDefaults();
         break;
     }
   }
@@ -736,7 +736,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
         legendPosition = SpreadsheetGear.Charts.LegendPosition.Corner;
         break;
       default:
-        A_0.뻴();
+        ((XmlPartReader) A_0).CheckAttribute();
         break;
     }
     return legendPosition;
@@ -1043,7 +1043,7 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
 
   void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor A_0, out 謌 A_1, out float A_2)
   {
-    A_0 = new ThemeColor(걇.ama.둀);
+    A_0 = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
     A_1 = 謌.뽔;
     A_2 = 0.75f;
   }

@@ -163,7 +163,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				EnsureShape();
 				// The button sits on the header row at the column's absolute sheet position.
-				shape.뽔(owner.filterRange.MinRow, owner.filterRange.MinColumn + columnIndex);
+				shape.ShiftAnchor(owner.filterRange.MinRow, owner.filterRange.MinColumn + columnIndex);
 				ObjRecord obj = shape.Obj;
 				if (obj != null)
 				{
@@ -232,7 +232,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					int firstRow = autoFilter.filterRange.MinRow + 1;
 					if (firstRow <= lastRow)
 					{
-						sheet.뽔(firstRow, col, lastRow, current);
+						sheet.ApplyFilterCriteria(firstRow, col, lastRow, current);
 					}
 				}
 			}
@@ -293,10 +293,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					戅 sheet = owner.owner;
 					// A shared scratch value from the sheet is filled with the cell value. It is
 					// dispatched by kind; when no value is read, the blank-cell rule applies.
-					壔.凇 value = sheet.뽔().쭙().eko.ene;
+					壔.凇 value = sheet.뽔().GetFrame().state.ActiveSegment;
 					if (sheet.뽔(row, column, (壔.匬)value, true))
 					{
-						switch (value.쎒())
+						switch (value.GetKind())
 						{
 						case 壔.匱.쀉:
 							return criteria.bme(row, column, value.dno);
@@ -305,7 +305,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						case 壔.匱.셳:
 							return criteria.ḥ(row, column, value.dnn);
 						default:
-							return criteria.Ớ(row, column, ((壔.匬)value).뽔());
+							return criteria.Ớ(row, column, ((壔.匬)value).큌());
 						}
 					}
 					return criteria.bmj(row, column);
@@ -335,7 +335,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal void ReadCustomFilters(StyleElementReader node)
 			{
 				CustomFilter customFilter = new CustomFilter(this);
-				customFilter.뽔(node);
+				customFilter.Read(node);
 				criteria = customFilter;
 			}
 
@@ -349,14 +349,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal void ReadColorFilter(StyleElementReader node)
 			{
 				CellInterior colorFilter = new CellInterior(this);
-				colorFilter.뽔(node);
+				colorFilter.Read(node);
 				criteria = colorFilter;
 			}
 
 			internal void ReadIconFilter(StyleElementReader node)
 			{
 				IconFilter iconFilter = new IconFilter(this);
-				iconFilter.뽔(node);
+				iconFilter.ReadXml(node);
 				criteria = iconFilter;
 			}
 
@@ -402,7 +402,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				// Only non-empty strings are written, each preceded by a flag byte that is 1 when
 				// 츭() is false.
-				if (criterion.왦() == 壔.匱.삾 && criterion.dnp.찎() > 0)
+				if (criterion.GetKind() == 壔.匱.삾 && criterion.dnp.찎() > 0)
 				{
 					int num = (!criterion.dnp.츭() ? 1 : 0);
 					writer.WriteByte(num);
@@ -415,7 +415,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (length > 0)
 				{
 					reader.ReadStringChars(length, (int)((BiffStreamBase)reader).ReadByte(), ref criterion.dnp);
-					criterion.숨();
+					criterion.MarkText();
 				}
 			}
 
@@ -470,7 +470,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					reader.Skip(6);
 					if (flag)
 					{
-						criterion.SetValue(Worksheet.뽔((瑧)num));
+						criterion.SetValue(Worksheet.ToValueError((瑧)num));
 					}
 					else
 					{
@@ -488,13 +488,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						break;
 					}
 					criterion = new 壔.匬(false);
-					criterion.쎒();
+					criterion.SetEmptyText();
 					reader.Skip(8);
 					break;
 				case CriteriaType.식:
 				case CriteriaType.쑇:
 					criterion = new 壔.匬(false);
-					criterion.쎒();
+					criterion.SetEmptyText();
 					reader.Skip(8);
 					break;
 				default:
@@ -527,7 +527,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			private static bool WriteCriterion(BiffRecordStream writer, 壔.匬 criterion, CriteriaOperator comparison, bool extended)
 			{
-				switch (criterion.윛())
+				switch (criterion.Kind())
 				{
 				case 壔.匱.쀉:
 					writer.WriteByte(4);
@@ -576,7 +576,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				case 壔.匱.숨:
 					writer.WriteByte(8);
 					writer.WriteByte((int)comparison);
-					writer.WriteByte((int)Worksheet.뽔(criterion.뽔()));
+					writer.WriteByte((int)Worksheet.ToErrorCode(criterion.큌()));
 					writer.WriteByte(1);
 					((BiffStreamBase)writer).WriteZeros(6);
 					break;
@@ -592,7 +592,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				hiddenButton = hidden;
 				CellInterior colorFilter = new CellInterior(this);
 				criteria = colorFilter;
-				colorFilter.뽔(reader, fontColor);
+				colorFilter.ReadBinary(reader, fontColor);
 				CompleteCriteria();
 			}
 
@@ -687,7 +687,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			owner.쑇();
 			owner.흞();
-			owner.dirtyState.뽔(false);
+			owner.dirtyState.MarkRowsChanged(false);
 			GetRange().OnChanged(躐.AutoFilter);
 		}
 
@@ -738,7 +738,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		private bool ExpandRange(ref GridRect range)
 		{
 			int lastRow = range.MaxRow;
-			if (Worksheet.뽔(owner.ckf, ref lastRow, range.MinColumn, range.MaxColumn))
+			if (Worksheet.ExtendDown(owner.ckf, ref lastRow, range.MinColumn, range.MaxColumn))
 			{
 				range.MaxRow = lastRow;
 				return true;
@@ -782,7 +782,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			if (filterRange.MinRow <= filterRange.MaxRow)
 			{
-				owner.뽔(filterRange.MinRow, 0, filterRange.MaxRow, 16383, true, false, false);
+				owner.AdjustShapes(filterRange.MinRow, 0, filterRange.MaxRow, 16383, true, false, false);
 			}
 		}
 
@@ -802,7 +802,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal bool IsRange(GridRect range)
 		{
-			return filterRange.쀉(range);
+			return filterRange.IsSameAs(range);
 		}
 
 		internal void ShowButtons()
@@ -863,7 +863,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (operation != Worksheet.RuleComparer.AreaOperation.뽔)
 			{
-				owner.뽔(ref filterRange, operation);
+				owner.ApplyAreaOperation(ref filterRange, operation);
 			}
 			int j = 0;
 			while (j < count)
@@ -910,7 +910,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				GridRect area = range.삾(i);
 				// Only areas that cover some filtered column and include the header row count as
 				// intersecting.
-				if (area.식(filterRange.MinColumn, filterRange.MaxColumn) && area.뽔(filterRange.MinRow))
+				if (area.IntersectColumns(filterRange.MinColumn, filterRange.MaxColumn) && area.ContainsRow(filterRange.MinRow))
 				{
 					return true;
 				}
@@ -1112,7 +1112,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		private static int DynamicCriteriaToCode(DynamicFilterCriteria criteria)
+		internal static int DynamicCriteriaToCode(DynamicFilterCriteria criteria)
 		{
 			switch (criteria)
 			{

@@ -299,15 +299,15 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
     {
       int count = rules.Count;
       for (int index = 0; index < count; ++index)
-        this.뽔(rules[index].찎());
+        this.뽔(rules[index].GetAreas());
       for (int index = 0; index < count; ++index)
       {
         ConditionalFormat.ConditionRule rule = rules[index];
         ConditionalFormat.ConditionRule existing = this.뽔(rule);
         // When the lookup returns the rule itself, it is not copied onto itself.
         if (!object.ReferenceEquals(existing, rule))
-          existing.뽔(rule);
-        existing.쟐();
+          existing.AddAreas(rule);
+        existing.OnAreasChanged();
       }
     }
 
@@ -331,7 +331,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
     [SpecialName]
     internal int GetCount() => this.itemCount;
 
-    private void SetFlag(AreaOperation flag) => this.왦 |= flag;
+    internal void SetFlag(AreaOperation flag) => this.왦 |= flag;
 
     internal bool HasFlag(AreaOperation flag) => (this.왦 & flag) != 0;
 
@@ -657,7 +657,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           // released at the end.
           default:
             compiler.state.PushSlot();
-            壔.凇 cellValue = compiler.state.㓅();
+            壔.凇 cellValue = compiler.state.ActiveSegment;
             ((戅) worksheet).삾(row).뽔(column, (壔.匬) cellValue, false);
             // An error in the cell never matches.
             if (!((壔.匬) cellValue).IsError())
@@ -720,13 +720,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         if (formula != null)
         {
           value = engine.Evaluate(sheet, formula, column, row, true);
-          if (compiler.state.eoe())
+          if (compiler.state.HasError)
             hasError = true;
         }
         else
         {
           compiler.state.PushSlot();
-          value = compiler.state.㓅();
+          value = compiler.state.ActiveSegment;
           value.SetEmpty();
           compiler.state.PopSlot();
         }

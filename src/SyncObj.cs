@@ -38,7 +38,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// With no separator the whole string is one part. Otherwise each part ends at
 					// the next separator, or at the string's end for the last part.
 					int end = separatorCount == 0 ? reference .Length : FindUnquoted (reference ,start ,separator );
-					scratch .addressBuffer .뽔 (reference, start, end - start);
+					scratch .addressBuffer .쭙 (); scratch .addressBuffer .삾 (reference, start, end - start);
 					start = end;
 					TextCursor cursor = new TextCursor (this .GetLocale (), scratch .addressBuffer );
 					// A reference that is not an entire row or entire column must have its row
@@ -233,7 +233,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				식();
 				ShapeFactory .ShapeImpl .ShapeCollection drawing = worksheet .chartDrawing ;
 				if (drawing !=null ) {
-					return drawing .뽔 (Row ,Column );
+					return drawing .GetComment (Row ,Column );
 				}
 				return null ;
 			}
@@ -368,7 +368,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public string Entry {
 			get {
 				CheckAccess ();
-				return worksheet .식 (area .MinRow ,area .MinColumn ,false );
+				return worksheet .GetCellText (area .MinRow ,area .MinColumn ,false );
 			}
 		}
 		public SpreadsheetGear.IFont Font {
@@ -390,7 +390,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public string Formula {
 			get {
 				CheckAccess ();
-				return worksheet .뽔 (area .MinRow ,area .MinColumn ,worksheet .ckb .GetReferenceStyle ());
+				return worksheet .GetFormulaText (area .MinRow ,area .MinColumn ,worksheet .ckb .GetReferenceStyle ());
 			}
 			// The formula is parsed into the top-left cell. When the range is more than one cell,
 			// it is then copied to every area so relative references shift per cell.
@@ -454,7 +454,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public string FormulaR1C1 {
 			get {
 				CheckAccess ();
-				return worksheet .뽔 (area .MinRow ,area .MinColumn ,SpreadsheetGear.ReferenceStyle.R1C1 );
+				return worksheet .GetFormulaText (area .MinRow ,area .MinColumn ,SpreadsheetGear.ReferenceStyle.R1C1 );
 			}
 			set {
 				CheckAccess ();
@@ -488,7 +488,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int i =0 ;
 				do {
 					GridRect rect =삾 (i );
-					if (drawing .뽔 (rect.MinRow ,rect.MinColumn ,rect.MaxRow ,rect.MaxColumn))
+					if (drawing .HasComments (rect.MinRow ,rect.MinColumn ,rect.MaxRow ,rect.MaxColumn))
 						return true ;
 				}while (++i <GetAreaCount ());
 			}
@@ -750,7 +750,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public SpreadsheetGear.IRange FindUnlockedAndVisible(bool vertical ,bool previous ) {
 			CheckAccess ();
 			식 ();
-			龈 cell =worksheet .뽔 (area .MinRow ,area .MinColumn ,vertical ,previous );
+			龈 cell =worksheet .FindNextCell (area .MinRow ,area .MinColumn ,vertical ,previous );
 			if (cell .삾 () !=area .MinRow ||cell .쑇 () !=area .MinColumn )
 				return new CellRange (worksheet ,cell );
 			if ((worksheet .㞙 () &&worksheet .GetFormat (cell .삾 () ,cell .쑇 () ).Locked ())||worksheet .IsRowHidden (cell .삾 () )||worksheet .IsColumnHidden (cell .쑇 () ))
@@ -772,7 +772,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				scratch .formulaBuffer .셳 (value );
 				if (scratch .formulaBuffer .찎 () ==0 )
 					scratch .GetLocale () .식 (ref scratch .formulaBuffer );
-				NumberFormat format =worksheet .ckd .Ớ() .뽔 (scratch .formulaBuffer ,false );
+				NumberFormat format =worksheet .ckd .Ớ() .AddFormat (scratch .formulaBuffer ,false );
 				if (format ==null )
 					throw new ArgumentException("Invalid number format.");
 				bool changed =false;
@@ -798,7 +798,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CheckAccess ();
 				// Only the top-left cell's format is classified. The two masked flags refine a
 				// plain section into Time or Number, and otherwise it is None.
-				global::NumberFormat.SectionFlags flags =worksheet .GetFormat (Row ,Column ).NumberFormat ().셳 ();
+				global::NumberFormat.SectionFlags flags =worksheet .GetFormat (Row ,Column ).NumberFormat ().GetFlags ();
 				switch (flags &~(global::NumberFormat.SectionFlags.AmPm |global::NumberFormat.SectionFlags.Number )) {
 					case global::NumberFormat.SectionFlags.None :
 						if ((flags &global::NumberFormat.SectionFlags.AmPm )!=0 )
@@ -1121,7 +1121,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CheckAccess ();
 				if (IsSingleCell ) {
 					worksheet .뽔 (ref area ,ix.AreaOperation .x01 );
-					string value =worksheet .뽔 (area .MinRow ,area .MinColumn ,DisplayMode .Display );
+					string value =worksheet .GetDisplayText (area .MinRow ,area .MinColumn ,DisplayMode .Display );
 					worksheet .cjh () ;
 					return value ;
 				}
@@ -1189,7 +1189,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			object[,] loReturn =new object[area .RowCount ,area .ColumnCount ];
 			for (int row =0 ;row <area .RowCount ;row ++ ) {
 				for (int col =0 ;col <area .ColumnCount ;col ++ )
-					loReturn [row ,col ] =((戅 )worksheet ).쀉 (area .MinRow +row ,area .MinColumn +col );
+					loReturn [row ,col ] =((戅 )worksheet ).GetObject (area .MinRow +row ,area .MinColumn +col );
 			}
 			return loReturn ;
 		}

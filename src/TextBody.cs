@@ -451,7 +451,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		return false;
 	}
 
-	internal virtual void UpdateReferences(DrawingUpdate.Context context, WorksheetCore sheet)
+	internal virtual void AdjustReferences(壔.䳏 change, Worksheet sheet)
 	{
 	}
 

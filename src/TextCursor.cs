@@ -62,7 +62,7 @@ internal struct TextCursor
 		this.buffer = EscapedNameBuffer.SharedScratch;
 		this.start = 0;
 		this.end = 0;
-		this.buffer.Reserve(capacity);
+		this.buffer.EnsureCapacity(capacity);
 	}
 
 	internal TextCursor(霌 locale, string text)
@@ -95,7 +95,7 @@ internal struct TextCursor
 	/// </summary>
 	internal void ReadValue(XmlReader reader, bool normalize)
 	{
-		this.buffer.Clear();
+		this.buffer.쭙();
 		char[] array = this.buffer.GetChars();
 		int num = 1;
 		while (true)
@@ -118,7 +118,7 @@ internal struct TextCursor
 			}
 			// The buffer grows by half each round, clamped to 65535. For example, 100 becomes 150,
 			// then 225, and so on.
-			this.buffer.Resize(Math.Min(array.Length * 3 / 2, 65535));
+			this.buffer.EnsureCapacity(Math.Min(array.Length * 3 / 2, 65535));
 			array = this.buffer.GetChars();
 		}
 		this.start = 0;
@@ -140,14 +140,15 @@ internal struct TextCursor
 
 	internal void SetText(string text)
 	{
-		this.buffer.Set(text);
+		this.buffer.숨(text);
 		this.end = (ushort)text.Length;
 		this.start = 0;
 	}
 
 	internal void SetText(string text, int offset, int length)
 	{
-		this.buffer.Set(text, offset, length);
+		this.buffer.쭙();
+		this.buffer.삾(text, offset, length);
 		this.start = 0;
 		this.end = (ushort)length;
 	}
@@ -275,7 +276,7 @@ internal struct TextCursor
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	internal void ShareInto(ref EscapedNameBuffer target)
 	{
-		target.ShareFrom(ref this.buffer, this.Position, this.End - this.Position);
+		target.쀉(ref this.buffer, this.Position, this.End - this.Position);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -2543,13 +2544,13 @@ internal struct TextCursor
 			if (escaped)
 			{
 				name.buffer = EscapedNameBuffer.SharedScratch;
-				name.buffer.CopyFrom(ref this.buffer, name.start, name.end - name.start);
+				name.buffer.쀉(ref this.buffer, name.start, name.end - name.start);
 				int length = name.End - name.Position;
 				int written = 0;
 				for (int i = 0; i < length; i++)
 				{
 					c = name.buffer.CharAt(i);
-					name.buffer.SetChar(written++, c);
+					name.buffer.쀉(written++, c);
 					if (c == '\'')
 					{
 						i++;
@@ -2646,13 +2647,13 @@ internal struct TextCursor
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	internal void CopyTo(ref EscapedNameBuffer target)
 	{
-		target.CopyFrom(ref this.buffer, this.Position, this.End - this.Position);
+		target.쀉(ref this.buffer, this.Position, this.End - this.Position);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	internal void CopyTo(ref EscapedNameBuffer target, int offset, int length)
 	{
-		target.CopyFrom(ref this.buffer, this.Position + offset, length);
+		target.쀉(ref this.buffer, this.Position + offset, length);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]

@@ -493,7 +493,7 @@ internal abstract class TextElement : LayoutElement {
 	internal int NegatedRotation() => -rotation;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal int LineCount() => lineLayout.셳();
+	internal int LineCount() => lineLayout.GetPaddingCount();
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal string Text() => TextState().셳();
@@ -561,7 +561,7 @@ internal abstract class TextElement : LayoutElement {
 		base.CopyFrom(source);
 		TextElement other = source as TextElement;
 		paragraphs.쀉(other.paragraphs);
-		lineLayout.쀉(ref other.lineLayout);
+		lineLayout.CopyFrom(ref other.lineLayout);
 		flags = other.flags;
 		offset = other.offset;
 		top = other.top;
@@ -578,7 +578,7 @@ internal abstract class TextElement : LayoutElement {
 
 	internal int LineStart(int line)
 	{
-		return lineLayout.뽔(line);
+		return lineLayout.GetPaddingPosition(line);
 	}
 
 	internal override void Initialize()
@@ -620,7 +620,7 @@ internal abstract class TextElement : LayoutElement {
 			paragraphs = new 얶.ParagraphList(this);
 		}
 		paragraphs.쀉(1);
-		lineLayout.쀉();
+		lineLayout.Reset();
 		horizontalAlignment = SpreadsheetGear.HAlign.Center;
 		verticalAlignment = SpreadsheetGear.VAlign.Center;
 		rotation = 0;

@@ -1020,6 +1020,12 @@ internal partial class 坪 : 鲴, IWorkbook
 	{
 	}
 
+	/// <summary>Whether the workbook's formulas are written in R1C1 style (the set's reference style).</summary>
+	internal bool 셳()
+	{
+		return workbookSet.GetReferenceStyle() == ReferenceStyle.R1C1;
+	}
+
 	/// <summary>
 	/// A sheet was hidden, before 톶(): the windows hold only their active sheet, which 톶() moves,
 	/// and no selection of several sheets, so nothing more is dropped here.

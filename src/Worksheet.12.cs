@@ -11,7 +11,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				this.CheckAccess();
 				if (area.IsSingleCell)
 				{
-					return ((戅)worksheet).GetValue(area.MinRow, area.MinColumn);
+					return ((戅)worksheet).GetObject(area.MinRow, area.MinColumn);
 				}
 				return GetValues();
 			}
@@ -41,10 +41,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				else
 				{
-					// A non-array value for a multi-cell range is written only to the top-left
-					// cell.
+					// A non-array value for a multi-cell range is written into the top-left cell
+					// and then copied to the rest of the range.
 					worksheet.SetValue(row, column, value, out changed, this);
-					this.UpdateChanges(changed, ref changes);
+					this.뽔(changed, ref changes);
 				}
 				this.OnChanged(changes);
 			}
@@ -56,23 +56,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				return this.GetStyleInfo().VerticalAlignment();
+				return FormatAccess.VerticalAlignment();
 			}
 			set
 			{
 				this.CheckAccess();
 				this.뽔(false, false, false, true, 鸞.쀉);
-				if (ArgumentHelper.IsDefined(value))
+				if (関.뽔(value))
 				{
 					bool flag = false;
 					CellCursor cursor = new CellCursor(this, false);
 					while (cursor.GetCurrentCell() != null)
 					{
-						if (cursor.GetCurrentCell().VerticalAlignment() != value || !cursor.GetCurrentCell().IsAlignmentDefined())
+						if (cursor.GetCurrentCell().VerticalAlignment() != value || !cursor.GetCurrentCell().ApplyAlignment())
 						{
 							CellFormat format = cursor.GetEditableCell();
 							format.SetVerticalAlignment(value);
-							format.SetAlignmentDefined(true);
+							format.SetApplyAlignment(true);
 							flag = true;
 						}
 						cursor.MoveNext();
@@ -89,14 +89,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		public bool VerticalAlignmentDefined => this.GetStyleInfo().IsVerticalAlignmentDefined();
+		public bool VerticalAlignmentDefined => FormatAccess.IsVerticalAlignmentDefined();
 
 		public double Width
 		{
 			get
 			{
 				this.CheckAccess();
-				return worksheet.GetColumnsWidth(this.GetMetrics(), area.MinColumn, area.MaxColumn);
+				return worksheet.GetColumnsWidthPoints(worksheet.getZoomState(), area.MinColumn, area.MaxColumn);
 			}
 		}
 
@@ -120,7 +120,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			get
 			{
-				return this.GetStyleInfo().WrapText();
+				return FormatAccess.WrapText();
 			}
 			set
 			{
@@ -132,11 +132,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					// Cells whose alignment is not yet explicitly defined are written even if the
 					// value already matches, so the alignment becomes explicit.
-					if (cursor.GetCurrentCell().WrapText() != value || !cursor.GetCurrentCell().IsAlignmentDefined())
+					if (cursor.GetCurrentCell().WrapText() != value || !cursor.GetCurrentCell().ApplyAlignment())
 					{
 						CellFormat format = cursor.GetEditableCell();
 						format.SetWrapText(value);
-						format.SetAlignmentDefined(true);
+						format.SetApplyAlignment(true);
 						flag = true;
 					}
 					cursor.MoveNext();
@@ -145,13 +145,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					// Wrapping changes row heights, so auto row heights are recomputed before
 					// change notification.
-					this.UpdateAutoHeights();
+					this.쪤();
 					this.OnChanged(躐.셳);
 				}
 			}
 		}
 
-		public bool WrapTextDefined => this.GetStyleInfo().IsWrapTextDefined();
+		public bool WrapTextDefined => FormatAccess.IsWrapTextDefined();
 
 		public void Activate()
 		{

@@ -27,9 +27,9 @@ internal partial class Worksheet
                     }
                 } else {
                     AreaGrid grid = new AreaGrid(16383, 1048575);
-                    grid.Add(this);
+                    grid.쎒(this);
                     AreaGrid otherGrid = new AreaGrid(16383, 1048575);
-                    otherGrid.Add(other);
+                    otherGrid.쎒(other);
                     grid.삾(otherGrid);
                     if (grid.Count() != 0) {
                         return Create(worksheet, grid);
@@ -134,7 +134,7 @@ internal partial class Worksheet
         public IRange Subtract(IRange range2) {
             if (worksheet == range2.Worksheet) {
                 AreaGrid grid = new AreaGrid(16383, 1048575);
-                grid.Add(this);
+                grid.쎒(this);
                 grid.Remove(関.뽔(range2, "range2"));
                 return grid.숨() ? null : Create(worksheet, grid);
             }
@@ -200,7 +200,7 @@ internal partial class Worksheet
         {
             EnsureSameSheet(range2);
             AreaGrid grid = new AreaGrid(16383, 1048575);
-            grid.Add(this);
+            grid.쎒(this);
             grid.Add(関.뽔(range2, "range2"));
             return Create(worksheet, grid);
         }
@@ -441,7 +441,7 @@ internal partial class Worksheet
             {
                 if (cursor.GetCurrentCell().IsPending())
                 {
-                    CellEntry entry = cursor.GetEntry();
+                    CellFormat entry = cursor.GetEditableCell();
                     entry.SetPending(false);
                     entry.SetDirty(true);
                 }
@@ -635,13 +635,13 @@ internal partial class Worksheet
             }
         }
         internal CopyFlags 뽔(bool checkCells, bool checkArrays, bool checkTables, bool checkLocked, 鸞 action) {
-            Utilities.CheckCell(area.MaxRow, area.MaxColumn);
+            関.쑇(area.MaxRow, area.MaxColumn);
             CopyFlags flags = worksheet.PrepareRangeChange(checkCells, checkArrays, checkTables, checkLocked, action, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
             // Any extra area means the edit no longer covers a single block, so the Single flag is
             // cleared even if each area would set it.
             for (int i = 1; i < GetAreaCount(); i++) {
                 GridRect rect = 삾(i);
-                Utilities.CheckCell(rect.MaxRow, rect.MaxColumn);
+                関.쑇(rect.MaxRow, rect.MaxColumn);
                 flags |= worksheet.PrepareRangeChange(checkCells, checkArrays, checkTables, checkLocked, action, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
                 flags &= ~CopyFlags.Single;
             }
@@ -706,7 +706,7 @@ internal partial class Worksheet
             if (target.RowCount % rows != 0 || target.ColumnCount % columns != 0) {
                 int lastRow = target.MinRow + rows - 1;
                 int lastColumn = target.MinColumn + columns - 1;
-                Utilities.CheckAddress(lastRow, lastColumn);
+                関.쑇(lastRow, lastColumn);
                 target.MaxRow = lastRow;
                 target.MaxColumn = lastColumn;
                 return true;
@@ -892,7 +892,7 @@ internal partial class Worksheet
         /// per-column run. Width 0 sets the extra bit that marks the columns as hidden.
         /// </summary>
         private void SetColumnWidth(double width) {
-            Utilities.CheckColumnWidth(width);
+            関.삾(width);
             worksheet.CheckProtection(鸞.삾);
             worksheet.InvalidateColumnWidths();
             BeginChange(false, true, false);

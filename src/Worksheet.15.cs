@@ -12,22 +12,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     double SpreadsheetGear.IRectangularGradient.RectangleTop
                     {
-                        get { return base.쀉().쎒(); }
+                        get { return GetFill().GetTop(); }
                         set
                         {
                             // The new value is checked before any edit starts. It is written only
                             // when it differs from the current one, and the edit is then closed
                             // either way.
-                            痑.GradientFill.삾(value);
-                            mb editor = base.뽔();
-                            if (editor.삾().쾗().쎒() != value)
-                                editor.쀉().쾗().셳(value);
-                            editor.뽔();
+                            Fill.GradientFill.CheckEdge(value);
+                            FormatEditor editor = BeginEdit();
+                            if (editor.Original().GetGradient().GetTop() != value)
+                                editor.Edit().GetGradient().SetTop(value);
+                            editor.Commit();
                         }
                     }
 
                     [System.Runtime.CompilerServices.SpecialName]
-                    protected override SpreadsheetGear.Pattern 㘯() { return SpreadsheetGear.Pattern.RectangularGradient; }
+                    protected override SpreadsheetGear.Pattern GradientPattern() { return SpreadsheetGear.Pattern.RectangularGradient; }
                 }
             }
         }
@@ -363,7 +363,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             throw new System.ArgumentException("Invalid data validation formula.");
                         }
                         formula.啋();
-                        engine.쾗();
+                        engine.EndParse();
                         // A list formula that parses to plain text is rebuilt as a list of items.
                         // The locale's list separator is replaced by '\0' between items.
                         if (isList)
@@ -374,7 +374,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 context.addressBuffer.쀉(listText.뽔());
                                 formula.堟(engine);
                                 context.addressBuffer.뽔(locale.ListSeparator(), '\0');
-                                formula = engine.셳(engine.뽔(ref sheet.ckb.addressBuffer, sheet.ckd));
+                                formula = engine.셳(engine.CreateText(ref sheet.ckb.addressBuffer, sheet.ckd));
                                 formula.啋();
                             }
                         }
@@ -384,19 +384,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     if (!isList)
                     {
                         TextCursor cursor = new TextCursor(locale, context.addressBuffer);
-                        cursor.쟐();
-                        cursor.컢();
+                        cursor.TrimEnd();
+                        cursor.SkipSpaces();
                         double number = 0d;
                         int dateFlags = 0;
                         bool flag;
-                        if (cursor.뽔(ref number, false, false) != TextCursor.NumberFlags.쟐)
-                            formula = engine.셳(engine.뽔(number));
+                        if (cursor.ParseNumber(ref number, false, false) != TextCursor.NumberFlags.Invalid)
+                            formula = engine.셳(engine.GetNumberValue(number));
                         else if (cursor.TryParseDateTime(ref number, ref dateFlags, sheet.ckd.Date1904, -1, false))
-                            formula = engine.셳(engine.뽔(number));
-                        else if (cursor.TryParseBoolean(out flag) && cursor.쎒())
-                            formula = engine.삾(flag);
+                            formula = engine.셳(engine.GetNumberValue(number));
+                        else if (cursor.TryParseBoolean(out flag) && cursor.IsAtEndAfterSpaces())
+                            formula = engine.GetBoolValue(flag);
                         else
-                            formula = engine.셳(engine.뽔(ref sheet.ckb.addressBuffer, sheet.ckd));
+                            formula = engine.셳(engine.CreateText(ref sheet.ckb.addressBuffer, sheet.ckd));
                     }
                     else
                     {
@@ -404,7 +404,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         if (context.addressBuffer.찎() > 255)
                             throw new System.InvalidOperationException(string.Format("Data Validation lists are limited to {0} characters.", 255));
                         context.addressBuffer.뽔(locale.ListSeparator(), '\0');
-                        formula = engine.셳(engine.뽔(ref sheet.ckb.addressBuffer, sheet.ckd));
+                        formula = engine.셳(engine.CreateText(ref sheet.ckb.addressBuffer, sheet.ckd));
                     }
                     formula.啋();
                     return formula;
@@ -791,8 +791,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             for (int r = top + i; r <= range.MaxRow; r++)
                                             {
                                                 format = ws.GetFormat(top + indexes[r - top].Index, column);
-                                                CellFormat current = ws.GetFormat(r, column);
-                                                CellFormat created = MergeFormat(ref format, current);
+                                                CellFormat existing = ws.GetFormat(r, column);
+                                                CellFormat created = MergeFormat(ref format, existing);
                                                 CellFormat defaultFormat = ws.cellFormats.왦(r);
                                                 if (defaultFormat == null)
                                                     defaultFormat = ws.columnStyles.왦(column);
@@ -810,7 +810,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             needsShapeMove = true;
                                             block.윛();
                                         }
-                                        else if (format != null && format.GetWorkbookSet())
+                                        else if (format != null && format.WrapText())
                                             needsShapeMove = true;
                                     }
                                     if (column < ((戅)ws).식())
@@ -871,7 +871,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                         if (shapes.TryGetValue(new 龈(source, left + c), out shape))
                                         {
                                             if (shape.Visible)
-                                                shape.쀉().쀉().쀉(target - shape.셳());
+                                                shape.쀉().쀉().쀉(target - shape.Row);
                                             // The first shape that has to move detaches every
                                             // anchored shape at once. They are reattached after
                                             // the whole sort.
@@ -881,7 +881,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                                 foreach (Comment other in shapes.Values)
                                                     collection.뽔(other);
                                             }
-                                            shape.뽔(target);
+                                            shape.Row = target;
                                             shapesDetached = true;
                                         }
                                     }
@@ -927,11 +927,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // cells into probes, its formats into savedFormats. Each saved format
                             // gets a reference taken on it.
                             if (startColumn < ws.ckf.Length)
-                                ws.ckf[startColumn].쎒(top, range.MaxRow);
+                                ws.ckf[startColumn].DetachRange(top, range.MaxRow);
 
                             for (int r = 0; r < rowCount; r++)
                             {
-                                ((戅)ws).뽔(ref probes[r], top + r, startColumn);
+                                ((戅)ws).븹(ref probes[r], top + r, startColumn);
                                 CellFormat format = ws.GetFormat(top + r, startColumn);
                                 ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
                                 savedFormats[r] = format;
@@ -971,14 +971,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                         if (shapes.TryGetValue(new 龈(top + r, source), out shape))
                                         {
                                             if (shape.Visible)
-                                                shape.쀉().쀉().뽔(target - shape.숨());
+                                                shape.쀉().쀉().뽔(target - shape.Column);
                                             if (!shapesDetached)
                                             {
                                                 ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.쾗();
                                                 foreach (Comment other in shapes.Values)
                                                     collection.뽔(other);
                                             }
-                                            shape.쀉(target);
+                                            shape.Column = target;
                                             shapesDetached = true;
                                         }
                                     }
@@ -988,7 +988,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     break;
 
                                 if (source < ws.ckf.Length)
-                                    ws.ckf[source].쎒(top, range.MaxRow);
+                                    ws.ckf[source].DetachRange(top, range.MaxRow);
 
                                 // The source column's cells over the range rows are copied into
                                 // the target column. moved records whether anything was copied.
@@ -1005,7 +1005,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     CellFormat format = ws.GetFormat(top + r, source);
                                     CellFormat existing = ws.GetFormat(top + r, target);
                                     CellFormat created = MergeFormat(ref format, existing);
-                                    ws.뽔(top + r, target, format);
+                                    ws.SetCellFormat(top + r, target, format);
                                     if (created != null)
                                         ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)created).Release();
                                 }
@@ -1017,14 +1017,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                             for (int r = 0; r < rowCount; r++)
                             {
-                                ws.뽔(ref probes[r], top + r, target, false, false, true);
+                                ((戅)ws).븹(ref probes[r], top + r, target, false, false, true);
                                 CellFormat saved = savedFormats[r];
                                 CellFormat existing = ws.GetFormat(top + r, target);
                                 // The saved formats of the first column land on the final target.
                                 // The reference taken on each when it was saved is released here.
                                 // A format MergeFormat created is released as well.
                                 CellFormat created = MergeFormat(ref saved, existing);
-                                ws.뽔(top + r, target, saved);
+                                ws.SetCellFormat(top + r, target, saved);
                                 ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)saved).Release();
                                 if (created != null)
                                     ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)savedFormats[r]).Release();
@@ -1059,7 +1059,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 if (format.쎒(existing))
                     return null;
                 坪 owner = ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).GetWorkbook();
-                CellFormat copy = owner.헴().숨(format);
+                CellFormat copy = owner.헴().CreateCopy(format);
                 copy.식(existing);
                 CellFormat result = owner.헴().Intern(copy);
                 ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)result).AddReference();

@@ -93,12 +93,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		while (row <= bottom)
 		{
 			int blockEnd;
-			CellFormat edge = 뽔(row, bottom, left, out blockEnd);
+			CellFormat edge = GetFormatRun(row, bottom, left, out blockEnd);
 			MergeBorder(ref leftBorder, edge.Borders()[0], ref leftEmpty, row == top);
 			if (left != right)
 			{
 				int rightEnd;
-				edge = 뽔(row, bottom, right, out rightEnd);
+				edge = GetFormatRun(row, bottom, right, out rightEnd);
 				// The left and right edge runs may end at different rows; the shorter run bounds
 				// the block so neither edge is read past a format change.
 				if (rightEnd < blockEnd)
@@ -162,7 +162,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				cell = GetFormat(top, left);
 				cell.Borders().얱();
 				int runEnd;
-				CellFormat existing = 뽔(current, bottom, col, out runEnd);
+				CellFormat existing = GetFormatRun(current, bottom, col, out runEnd);
 				// Mirrors the row stepping of the edge scan: the top row is written alone and the
 				// bottom row is kept apart, so top and bottom borders land only on their own rows.
 				if (current == top)
@@ -224,7 +224,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				// rewritten.
 				if (!object.ReferenceEquals(existing, updated))
 				{
-					뽔(current, col, runEnd, col, updated);
+					SetAreaFormat(current, col, runEnd, col, updated);
 				}
 				current = runEnd + 1;
 			}
@@ -784,7 +784,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			// A percent format shows the value times 100 with a trailing '%' when the scaled value
 			// passes the check, e.g. 0.25 shows as 25%.
-			if (format.IsPercent() && global::MathUtil.얱(value * 100.0))
+			if (format.IsPercent() && global::MathUtil.IsNumber(value * 100.0))
 			{
 				value *= 100.0;
 				ckb.formulaBuffer.삾(value, cjn());
@@ -797,9 +797,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			return;
 		}
 		CalcEngine.CompilerState compiler = base.뽔().쭙();
-		compiler.state.컢();
-		壔.匬 operand = compiler.state.㓅();
-		operand.쀉(value);
+		compiler.state.PushSlot();
+		壔.匬 operand = compiler.state.ActiveSegment;
+		operand.SetValue(value);
 		format.뽔(ckd, operand, ref ckb.formatOutput, 11, true);
 		// For date and time together, the date text is saved, two spaces are appended, then the
 		// time text is formatted after it.
@@ -810,7 +810,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			timeFormat.뽔(ckd, operand, ref ckb.formatOutput, 11, true);
 			ckb.formatOutput.윛.뽔(0, ref operand.dnp);
 		}
-		compiler.state.풊();
+		compiler.state.PopSlot();
 		result = ckb.formatOutput.삾();
 	}
 

@@ -297,11 +297,11 @@ partial class Worksheet
 		{
 			// The temporary value is pushed and popped around the comparison; the push and pop
 			// must stay paired.
-			context.컢();
-			壔.凇 value = context.㓅();
+			context.PushSlot();
+			壔.凇 value = context.ActiveSegment;
 			this.CopyTo(bucket, ref value.dnp);
 			int result = -formula.儍(ref context, ref value.dnp);
-			context.풊();
+			context.PopSlot();
 			return result;
 		}
 
@@ -323,11 +323,11 @@ partial class Worksheet
 
 		internal int CompareWithValue(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, 壔.凇 other)
 		{
-			context.컢();
-			壔.凇 value = context.㓅();
+			context.PushSlot();
+			壔.凇 value = context.ActiveSegment;
 			this.CopyTo(bucket, ref value.dnp);
 			int result = -other.셳(ref context, ref value.dnp);
-			context.풊();
+			context.PopSlot();
 			return result;
 		}
 
@@ -348,13 +348,13 @@ partial class Worksheet
 		internal bool ToLogical(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context)
 		{
 			this.CopyTo(bucket, ref context.formulaText);
-			return context.삾(ref context.formulaText);
+			return context.ParseLogical(ref context.formulaText);
 		}
 
 		internal double ToNumber(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context)
 		{
 			this.CopyTo(bucket, ref context.formulaText);
-			return context.쀉(ref context.formulaText);
+			return context.ParseNumber(ref context.formulaText);
 		}
 
 		internal void WriteTo(SharedStringTable.StringBucket bucket, ref EscapedNameBuffer buffer)
@@ -365,12 +365,12 @@ partial class Worksheet
 		internal void StoreIn(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, ref Worksheet.ArrayGuard guard, ref double value)
 		{
 			this.CopyTo(bucket, ref context.formulaText);
-			guard.뽔(context.ㇱ(), ref context.formulaText, ref value);
+			guard.뽔(context.Engine, ref context.formulaText, ref value);
 		}
 
 		internal void LoadInto(SharedStringTable.StringBucket bucket, 壔.匬 target)
 		{
-			target.숨();
+			target.MarkText();
 			this.CopyTo(bucket, ref target.dnp);
 		}
 
@@ -518,7 +518,7 @@ partial class Worksheet
 
 		internal void CopyInto(SharedStringTable.StringBucket bucket, 壔.匬 target)
 		{
-			target.숨();
+			target.MarkText();
 			this.CopyTo(bucket, ref target.dnp);
 		}
 

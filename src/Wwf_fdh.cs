@@ -418,8 +418,8 @@ internal partial class 壔
 
         internal void 쐲(ref CalcEngine.CalcContext A_0, int A_1, int A_2)
         {
-            A_0.ehw = A_0.ehy = A_1;
-            A_0.ehx = A_0.ehz = A_2;
+            A_0.StartRow = A_0.EndRow = A_1;
+            A_0.StartCol = A_0.EndCol = A_2;
             this.엀(ref A_0);
         }
 
@@ -431,7 +431,7 @@ internal partial class 壔
         {
             if (this.diq.쿛() != null && !this.diq.춆())
             {
-                坪 暲 = A_0.ekq();
+                坪 暲 = A_0.WorkbookOptions;
                 if (暲 == null || this.diq.쿛() == 暲)
                 {
                     if (this.읎() != null)
@@ -727,7 +727,7 @@ internal partial class 壔
                 // context, so it may not be ':'.
                 if (xq1 != xq)
                 {
-                    A_2.삾(sgꃿ.ers);
+                    A_2.삾(sgꃿ.RangeSeparator);
                     sgꡏ = xq1.즣();
                     A_2.식(ref sgꡏ);
                     flag3 |= 壔.뽔(sgꃿ, ref sgꡏ, false);
@@ -805,15 +805,15 @@ internal partial class 壔
             {
                 TextCursor sg굯 = new TextCursor(sgꃿ, A_2, i, A_2.찎());
                 GridRect sgꣅ = default;
-                flag3 = sg굯.쐲(0, 0, out sgꣅ, A_0.ejt, false, false);
+                flag3 = sg굯.TryParseRange(0, 0, out sgꣅ, A_0.referenceMode, false, false);
             }
             // The whole reference from i to the end is wrapped in single quotes as one unit. Then
-            // the sheet/cell separator char (eru) is appended.
+            // the sheet/cell separator char (霌.eyz) is appended.
             if (flag3)
             {
                 A_2.뽔(i, A_2.찎() - i, '\u0027');
             }
-            A_2.삾(sgꃿ.eru);
+            A_2.삾(sgꃿ.eyz);
             return true;
         }
 
@@ -907,19 +907,19 @@ internal partial class 壔
             internal void 쐲(BiffRecordStream A_0, 壔.AreaReferencePtg.xa A_1)
             {
                 int num = A_0.ReadUInt16();
-                A_0.Cache.첿.Capacity = num;
+                A_0.Cache.QuoteList.Capacity = num;
                 for (int i = 0; i < num; i++)
                 {
                     int num1 = A_0.ReadUInt16();
-                    if (num1 >= A_0.Cache.정.Count)
+                    if (num1 >= A_0.Cache.AreaReferenceList.Count)
                     {
-                        A_0.ꜷ();
+                        A_0.OnCorruptData();
                     }
-                    壔.AreaReferencePtg a0 = A_0.Cache.정.쐲(num1);
+                    壔.AreaReferencePtg a0 = A_0.Cache.AreaReferenceList[num1];
                     壔.AreaReferencePtg.AreaEndPtg xq = null;
                     壔.AreaReferencePtg.AreaEndPtg xq1 = null;
-                    int i1 = A_0.즣();
-                    int i2 = A_0.즣();
+                    int i1 = A_0.ReadInt16();
+                    int i2 = A_0.ReadInt16();
                     bool flag = (i1 == -1 ? true : i2 == -1);
                     if (i1 >= 0 && i2 >= 0)
                     {
@@ -927,7 +927,7 @@ internal partial class 壔
                         xq1 = a0.쐲(i2);
                     }
                     壔.䰚 墴 = this.뽔(a0, xq, xq1, flag);
-                    A_0.Cache.첿.쐲(墴);
+                    A_0.Cache.QuoteList.AddAndReference(墴);
                 }
             }
 
@@ -950,10 +950,10 @@ internal partial class 壔
                     壔.䰚.QuoteEntry.uo _uo = new 壔.䰚.QuoteEntry.uo();
                     _uo.쓹 = _un;
                     _uo.쓹.쐲.BeginRecord((BiffRecordStream.RecordType)23);
-                    _uo.쓹.쐲.ᝨ(this.Count);
+                    _uo.쓹.쐲.WriteInt16(this.Count);
                     _uo.diz = 0;
                     this.ForEachOrdered(new System.Action<壔.䰚>(_uo.쐲));
-                    _uo.쓹.쐲.쯸();
+                    _uo.쓹.쐲.EndRecord();
                 }
             }
 
@@ -1079,12 +1079,12 @@ internal partial class 壔
                     int num = this.diz;
                     this.diz = num + 1;
                     墴.쩪(num);
-                    this.쓹.쐲.ᝨ(A_0.얱().你());
+                    this.쓹.쐲.WriteInt16(A_0.얱().你());
                     ushort num1 = 0;
                     ushort num2 = 0;
                     A_0.쐲(out num1, out num2);
-                    this.쓹.쐲.ᝨ((int)num1);
-                    this.쓹.쐲.ᝨ((int)num2);
+                    this.쓹.쐲.WriteInt16((int)num1);
+                    this.쓹.쐲.WriteInt16((int)num2);
                 }
             }
         }
@@ -1208,7 +1208,7 @@ internal partial class 壔
                         {
                             int length = (int)A_0.Length;
                             array = new 壔.Formula2[length];
-                            sg_㣕.쐲(A_0, array, length);
+                            global::ArrayUtil.Copy(A_0, array, length);
                         }
                         array[num] = ur1;
                     }
@@ -1349,7 +1349,7 @@ internal partial class 壔
 
         internal int 종;
 
-        internal 䶄(Worksheet A_0, Worksheet A_1, bool A_2, GridRect A_3, GridRect A_4, bool A_5, bool A_6) : base(A_0.䋰(), A_1.ckd)
+        internal 䶄(Worksheet A_0, Worksheet A_1, bool A_2, GridRect A_3, GridRect A_4, bool A_5, bool A_6) : base(A_0.ckd.ḥ(), A_1.ckd)
         {
             this.sourceSheet = A_0;
             this.targetSheet = A_1;

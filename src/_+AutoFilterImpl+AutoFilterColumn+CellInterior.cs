@@ -16,7 +16,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         {
           // The condition count written here is 2 or 1 depending on this check, and the cell
           // format record comes after the fixed header.
-          int num1 = this.숨() ? 2 : 1;
+          int num1 = this.IsFontColorFilter() ? 2 : 1;
           pic.WriteInt32(num1);
           pic.WriteInt32(0);
           pic.WriteInt32(0);
@@ -31,7 +31,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         internal override void bmh(XmlPartWriter picXml)
         {
           picXml.WriteStartElement("colorFilter");
-          picXml.삾("dxfId", this.cellFormat.GetIndex());
+          picXml.WriteIntAttribute("dxfId", this.cellFormat.GetIndex());
           // The cellColor attribute is true for both the cell-colour and the no-fill operators.
           picXml.WriteFalseAttribute("cellColor", this.colorOperator == AutoFilterOperator.CellColor || this.colorOperator == AutoFilterOperator.NoFill);
           picXml.WriteEndElement();
@@ -67,8 +67,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             ((SharedItem<潴, 潴.DifferentialFormatCollection>) current).Release();
             ((SharedItem<潴, 潴.DifferentialFormatCollection>) result).AddReference();
             this.cellFormat = result;
-            this.cmy.owner.쑇();
-            this.cmy.owner.왦();
+            this.cmy.owner.ApplyColumnFilters();
+            this.cmy.owner.NotifyChanged();
           }
         }
 
@@ -513,7 +513,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             switch (this.reader.CurrentLocalName())
             {
               case "dxfId":
-                this.쀉.cellFormat = this.reader.GetPackage().폕.윛.뽔(((XmlPartReader) this.reader).ReadInt());
+                this.쀉.cellFormat = this.reader.GetPackage().폕.DifferentialFormatList[((XmlPartReader) this.reader).ReadInt()];
                 break;
               case "cellColor":
                 // The cellColor attribute read back from the file chooses between operator value 5
@@ -553,10 +553,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           // A bound is taken only when the value is present and passes its check; otherwise it
           // stays NaN as set by the chained constructor.
           if (from != null && from.쵸())
-            this.fromValue = from.종();
+            this.fromValue = from.GetNumber();
           if (to == null || !to.쵸())
             return;
-          this.toValue = to.종();
+          this.toValue = to.GetNumber();
         }
 
         /// <summary>
@@ -574,8 +574,37 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           DynamicFilterReader reader = new DynamicFilterReader();
           reader.Node = node;
           reader.쀉 = this;
-          reader.Node.삾(new SimpleCallback(reader.뽔));
+          reader.Node.ForEachAttribute(new SimpleCallback(reader.뽔));
           ((XmlPartReader) reader.Node).ReadEmptyContent();
+        }
+
+        /// <summary>
+        /// Reads the attributes of a dynamicFilter element: the criterion (type) and the two bounds
+        /// (val, maxVal), which are kept as read.
+        /// </summary>
+        sealed class DynamicFilterReader
+        {
+          public StyleElementReader Node;
+          public AutoFilterColumn.DynamicFilter 쀉;
+
+          internal void 뽔()
+          {
+            switch (this.Node.CurrentLocalName())
+            {
+              case "type":
+                this.쀉.criteria = DynamicFilter.ParseCriteria(this.Node, ((XmlPartReader) this.Node).GetValue());
+                break;
+              case "val":
+                this.쀉.fromValue = ((XmlPartReader) this.Node).ReadDouble();
+                break;
+              case "maxVal":
+                this.쀉.toValue = ((XmlPartReader) this.Node).ReadDouble();
+                break;
+              default:
+                ((XmlPartReader) this.Node).CheckAttribute();
+                break;
+            }
+          }
         }
 
         [SpecialName]

@@ -124,7 +124,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				calculationOnDemand = value;
 				if (value)
 				{
-					((鲴)calcEngine).쀉();
+					((鲴)calcEngine).MarkDirty();
 				}
 				NotifyChange(鈙.Settings);
 			}
@@ -2384,7 +2384,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 						CellColumn.Navigator navigator = pendingUpdates.셳(i);
 						if (calcEngine.Iteration > 1)
 						{
-							navigator.쎒().뽔(navigator.톶().Epoch, false);
+							navigator.쎒().MarkColumnChanged(navigator.톶().Epoch, false);
 						}
 						else
 						{

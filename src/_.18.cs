@@ -804,7 +804,7 @@ internal class 沥 :
                         SetOption(菺.숨, reader.ReadFlag());
                         break;
                     case "spPr":
-                        legendHolder.쟐().뽔(reader);
+                        legendHolder.쟐().ReadShapeProperties(reader);
                         break;
                     case "txPr":
                         legendHolder.식().ReadTextProperties(reader);
@@ -830,7 +830,7 @@ internal class 沥 :
             writer.WriteExplicitBoolElement("c", "showVertBorder", HasBorderVertical);
             writer.WriteExplicitBoolElement("c", "showOutline", HasBorderOutline);
             writer.WriteExplicitBoolElement("c", "showKeys", ShowLegendKey);
-            legendHolder.쟐().뽔(writer, false);
+            legendHolder.쟐().WriteShapeProperties(writer, false);
             legendHolder.식().WriteTextProperties(writer, "txPr", false, false);
             writer.WriteEndElement();
         }
@@ -1016,7 +1016,7 @@ internal class 沥 :
 
         internal ElementLayout 삾()
         {
-            return layout.CreateChartElementEx();
+            return layout.ChartElementManualLayout;
         }
 
         internal void 뽔(PlotAreaImpl source, 壔.䶄 context)
@@ -1042,8 +1042,8 @@ internal class 沥 :
         internal void 쀉()
         {
             formatHolder.삾();
-            layout.Reset();
-            layout.ChartElementManualLayout.Reset();
+            layout.ClearPositionValues();
+            layout.CreateChartElementEx().ClearPositionValues();
         }
 
         internal void 쀉(BiffRecordStream reader)
@@ -2389,7 +2389,7 @@ internal class 沥 :
     {
         // Data protection also applies when the chart sits on its own sheet's shape collection and
         // that sheet is protected, and it is inherited from a client chart when there is one.
-        if (protectData || IsEmbeddedInShapes() && 쾗().㛤())
+        if (protectData || IsEmbeddedInShapes() && 쾗().isSheetProtected())
         {
             return true;
         }
@@ -2837,7 +2837,7 @@ internal class 沥 :
     {
         if (shapes != null)
         {
-            shapes.뽔(ref rect);
+            shapes.ResetLayout(ref rect);
         }
     }
 
@@ -2848,7 +2848,7 @@ internal class 沥 :
             shapes.윛();
             if (IsEmbeddedInShapes())
             {
-                shapes.뽔(false).쑇();
+                shapes.EnsureRootShape(false).쑇();
             }
         }
     }
@@ -2857,7 +2857,7 @@ internal class 沥 :
     {
         if (shapes != null)
         {
-            shapes.뽔(first, second);
+            shapes.UpdateAll(first, second);
         }
     }
 
@@ -2871,17 +2871,17 @@ internal class 沥 :
 
     internal ChartLayout.AxisGroup2 쀉(int index, bool value)
     {
-        return Ớ().쀉(index, value);
+        return Ớ().GetAxisGroup(index, value);
     }
 
     internal ChartLayout.SeriesLayout 뽔(int index, bool value)
     {
-        return Ớ().뽔(index, value);
+        return Ớ().GetSeriesLayout(index, value);
     }
 
-    internal ChartLayout.삾.뽔.LegendEntryList 쎒(bool value)
+    internal ChartLayout.LegendLayout.LegendEntry.LegendEntryList 쎒(bool value)
     {
-        return Ớ().쀉(value);
+        return Ớ().GetLegendEntries(value);
     }
 
     /// <summary>
@@ -3019,7 +3019,7 @@ internal class 沥 :
 
     internal Worksheet.ActiveCellState 컢()
     {
-        return 쾗().ㄼ();
+        return 쾗().GetWindowInfo();
     }
 
     internal void 숨(bool refresh)
@@ -3193,9 +3193,9 @@ internal class 沥 :
     internal void 짯()
     {
         쾗().cjl();
-        if (쾗().㛤())
+        if (쾗().isSheetProtected())
         {
-            throw new InvalidOperationException(쾗().cjn().츭);
+            throw new InvalidOperationException(쾗().getWorkbookHost().츭);
         }
     }
 
@@ -3206,9 +3206,9 @@ internal class 沥 :
     internal void 셳(bool formatting)
     {
         쾗().cjl();
-        if (쾗().㛤() || (formatting ? IsFormattingProtected() : IsDataProtected()))
+        if (쾗().isSheetProtected() || (formatting ? IsFormattingProtected() : IsDataProtected()))
         {
-            throw new InvalidOperationException(쾗().cjn().츭);
+            throw new InvalidOperationException(쾗().getWorkbookHost().츭);
         }
     }
 
@@ -3366,9 +3366,9 @@ internal class 沥 :
         {
             copy.RemoveTitle();
         }
-        if (shapes != null && shapes.쪤() != 0)
+        if (shapes != null && shapes.GetShapeCount() != 0)
         {
-            copy.GetOrCreateShapes().뽔(shapes);
+            copy.GetOrCreateShapes().CopyFrom(shapes);
         }
         copy.displayBlanksAs = displayBlanksAs;
         copy.scaleX = scaleX;
@@ -3518,7 +3518,7 @@ internal class 沥 :
         CalcEngine.CompilerState compilerState = workbook.calcEngine.쭙();
         compilerState.state.컢();
         壔.匬 number = compilerState.state.㓅();
-        number.쀉(value);
+        number.SetValue(value);
         numberFormat.FormatValue(턁(), number, ref workbook.formatOutput, width, true);
         compilerState.state.풊();
         result.식(ref workbook.formatOutput.text);
@@ -3587,7 +3587,7 @@ internal class 沥 :
     internal void 뽔(跛 change, 着 flags)
     {
         뽔(flags);
-        쾗().뽔((IChart)this, change);
+        쾗().OnChartChanged((IChart)this, change);
     }
 
     internal void 쑇()
@@ -4640,9 +4640,9 @@ internal class 沥 :
                         Worksheet.ActiveCellState view = 컢();
                         // The mask drops flag bits before the view flags are stored.
                         view.ViewFlags = (Worksheet.ActiveCellState.FormatStyle)(ushort)(((BiffStreamBase)reader).ReadUInt16() & 63999);
-                        view.쑇((int)((BiffStreamBase)reader).ReadUInt16());
-                        view.쓼((int)((BiffStreamBase)reader).ReadUInt16());
-                        view.쎒((int)((BiffStreamBase)reader).ReadInt16());
+                        view.SetScrollRowValue((int)((BiffStreamBase)reader).ReadUInt16());
+                        view.SetScrollColumnValue((int)((BiffStreamBase)reader).ReadUInt16());
+                        view.SetColorIndex((int)((BiffStreamBase)reader).ReadInt16());
                         reader.Skip(2);
                     }
                     break;
@@ -5024,7 +5024,7 @@ internal class 沥 :
         bool chartSheet = IsChartSheet();
         if (writeBof)
         {
-            writer.WriteBof(BiffStreamBase.BiffSheetType.셳);
+            writer.WriteBof(BiffStreamBase.BiffSheetType.Chart);
         }
         if (chartSheet)
         {
@@ -5222,7 +5222,7 @@ internal class 沥 :
             // added.
             if (workbook.windowInfo.종() == worksheet.Index)
             {
-                flags |= Worksheet.ActiveCellState.FormatStyle.얱 | Worksheet.ActiveCellState.FormatStyle.왦;
+                flags |= Worksheet.ActiveCellState.FormatStyle.TabSelected | Worksheet.ActiveCellState.FormatStyle.Paged;
             }
             ((BiffStreamBase)writer).WriteUInt16((int)(ushort)flags);
             ((BiffStreamBase)writer).WriteZeros(8);
@@ -5388,12 +5388,12 @@ internal class 沥 :
 
     void ClientHandle.Update(IShapeList range, bool value, ObjRecord.ValueSourceKind kind)
     {
-        쾗().뽔(range, value, kind);
+        쾗().OnShapeListChanged(range, value, kind);
     }
 
     void ClientHandle.Update(IShapeList range, ShapeChange value)
     {
-        쾗().뽔(range, value);
+        쾗().OnShapeChanged(range, value);
     }
 
     void ClientHandle.Update(double value)
@@ -5410,13 +5410,13 @@ internal class 沥 :
         if (shapes != null)
         {
             bool visible = !(턁().DisplayDrawingObjects == DisplayDrawingObjects.Hide);
-            shapes.뽔(context, options, visible);
+            shapes.ApplyRangeChange(context, options, visible);
         }
     }
 
     internal bool 쀉()
     {
-        return shapes != null && shapes.쪤() != 0;
+        return shapes != null && shapes.GetShapeCount() != 0;
     }
 
     private ShapeFactory.ShapeImpl.ShapeCollection GetOrCreateShapes()
@@ -5482,9 +5482,9 @@ internal class 沥 :
                 {
                     using (ㇱ partReader = reader.OpenRelatedPart(id))
                     {
-                        partReader.숨().쀉((ClientHandle)this);
+                        partReader.GetPackage().PushShapeRegistry((ClientHandle)this);
                         ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Read(GetOrCreateShapes(), partReader);
-                        partReader.숨().뽔((ClientHandle)this);
+                        partReader.GetPackage().PopShapeRegistry((ClientHandle)this);
                     }
                 }
             }
@@ -5514,7 +5514,7 @@ internal class 沥 :
         this.shape = shape;
         // A chart embedded in its own sheet's shapes shares the sheet page setup. Any other chart
         // gets its own page setup.
-        pageSetup = IsEmbeddedInShapes() ? sheet.㡎() : new Worksheet.PageSetup2(sheet);
+        pageSetup = IsEmbeddedInShapes() ? sheet.GetPageSetup() : new Worksheet.PageSetup2(sheet);
         pageSetup.SetChartHost(this);
         chartGroups = new ChartGroup.ChartGroupCollection(this);
         seriesCollection = new ChartSeries2.SeriesCollection2(this);

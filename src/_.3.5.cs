@@ -1044,6 +1044,12 @@ internal partial class 壔
 				formula = value;
 			}
 		}
+
+		/// <summary>Lets go of the held formula (its use is released), as holding null does.</summary>
+		internal void 뽔(꼖 workbookSet)
+		{
+			뽔(workbookSet.calcEngine, null);
+		}
 	}
 
 	internal abstract partial class Formula2 : 簮, 糣<Formula2>

@@ -165,8 +165,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		if (this.㞙())
 		{
-			getProtection().IsEnabled = this.㘯();
-			getProtection().IsVisible = this.㕺();
+			getProtection().IsEnabled = this.GetProtectDrawingObjects();
+			getProtection().IsVisible = this.GetProtectScenarios();
 		}
 	}
 
@@ -300,7 +300,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal bool HasAreaOperation(RuleComparer.AreaOperation operation)
 	{
-		return borderResolver.뽔(operation);
+		return borderResolver.HasFlag(operation);
 	}
 
 	internal void CommitChange(ref RuleComparer.CellChange change)
@@ -532,7 +532,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// run's unclamped end.
 			if (((ushort)flags & 0x128) == 0)
 			{
-				this.숨(row, Math.Min(lastRow, end), end);
+				this.AutoFitRows(row, Math.Min(lastRow, end), end);
 			}
 			row = end + 1;
 		}
@@ -576,7 +576,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					return true;
 				}
-				this.뽔(ref row, column);
+				this.NextFormatChange(ref row, column);
 			}
 			while (row <= lastRow);
 		}
@@ -679,10 +679,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		if (column < ckf.Length)
 		{
 			CellColumn cells = ckf[column];
-			if (cells.쭙(row))
+			if (cells.IsOccupied(row))
 			{
-				cells.뽔(row, 1, true);
-				this.뽔(column, false);
+				cells.ClearRows(row, 1, true);
+				this.MarkColumnChanged(column, false);
 			}
 		}
 	}
@@ -702,7 +702,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		DisposeRangeNodes();
 		if (chartDrawing != null)
 		{
-			chartDrawing.셳(false);
+			chartDrawing.ReleaseAll(false);
 			chartDrawing = null;
 		}
 	}
@@ -779,7 +779,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		if (handler != null)
 		{
 			CellFormat style = this.GetFormat(row, column);
-			if (style.쎒() || style.쑇())
+			if (style.WrapText() || style.HasTextRotation())
 			{
 				// With a handler, the flag is cleared only when the cell style needs it, and the
 				// single row is reported. Without a handler, the flag is always cleared.
@@ -846,7 +846,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			cellRules.뽔(firstRow, firstColumn, lastRow, lastColumn);
 		}
-		this.쀉(firstColumn, lastColumn, false);
+		this.MarkColumnsChanged(firstColumn, lastColumn, false);
 		CellColumn[] columns = ckf;
 		if (lastColumn >= columns.Length)
 		{
@@ -855,7 +855,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		for (int i = firstColumn; i <= lastColumn; i++)
 		{
 			// The count is inclusive: rows 5 to 9 give 5 cells.
-			columns[i].뽔(firstRow, lastRow - firstRow + 1, true);
+			columns[i].ClearRows(firstRow, lastRow - firstRow + 1, true);
 		}
 	}
 
@@ -1032,12 +1032,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		DisposeRangeNodes();
 		if (chartDrawing != null)
 		{
-			chartDrawing.셳(false);
+			chartDrawing.ReleaseAll(false);
 			chartDrawing = null;
 		}
 		if (chartManager != null)
 		{
-			chartManager.셳(false);
+			chartManager.ReleaseAll(false);
 			chartManager = null;
 		}
 		borderResolver.쑇();
@@ -1061,7 +1061,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		// & binds tighter than |, so this reads as filterDirty | (pending recalc & IsRecalcAllowed()).
 		if (filterDirty | workbookSet.calcEngine.HasPendingRecalc() & workbookSet.IsRecalcAllowed())
 		{
-			this.쀉(0, 16383, false);
+			this.MarkColumnsChanged(0, 16383, false);
 		}
 	}
 
@@ -1069,7 +1069,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		if (refreshPending)
 		{
-			this.쀉(0, 16383, false);
+			this.MarkColumnsChanged(0, 16383, false);
 		}
 	}
 
@@ -1078,9 +1078,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		CalcChain nodes;
 		if (context.ChainHead.톶() == column)
 		{
-			nodes = ((鯿)context.ㇱ()).쀉(context.Engine, context.㤃());
+			nodes = ((鯿)context.ActiveReferences).쀉(context.Engine, context.CurrentColumn());
 		}
-		else if (context.ㇱ() == this)
+		else if (context.ActiveReferences == this)
 		{
 			nodes = Primary;
 		}
@@ -1096,16 +1096,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		// at pendingIndex 0.
 		if (context.activeChain == null)
 		{
-			if ((int)nodes.퉫() > (int)context.㘯().퉫())
+			if ((int)nodes.GetKind() > (int)context.㘯().GetKind())
 			{
-				context.activeChain = nodes.뽔(context.㘯(), context.ChainHead.톶());
+				context.activeChain = nodes.FindCommon(context.㘯(), context.ChainHead.톶());
 				context.pendingIndex = 0;
 				return true;
 			}
 		}
-		else if ((int)nodes.퉫() > (int)context.activeChain.퉫())
+		else if ((int)nodes.GetKind() > (int)context.activeChain.GetKind())
 		{
-			context.activeChain = nodes.뽔(context.activeChain, (CellColumn)null);
+			context.activeChain = nodes.FindCommon(context.activeChain, (CellColumn)null);
 			context.pendingIndex = 0;
 			return true;
 		}
@@ -1115,11 +1115,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	internal bool AdvanceChains(ref CalcEngine.CalcContext context, 壔.Formula2 formula, 壔.叡 mode)
 	{
 		int endColumn = context.EndCol;
-		if (context.ㇱ() == this && context.㤃() >= context.StartCol && context.㤃() <= endColumn)
+		if (context.ActiveReferences == this && context.CurrentColumn() >= context.StartCol && context.CurrentColumn() <= endColumn)
 		{
 			// The active column's own chain is tried after the sheet-wide one, and only when that
 			// column lies in the context's range.
-			if ((endColumn > context.StartCol && AdvanceChain(ref context, null)) || AdvanceChain(ref context, ckf[context.㤃()]))
+			if ((endColumn > context.StartCol && AdvanceChain(ref context, null)) || AdvanceChain(ref context, ckf[context.CurrentColumn()]))
 			{
 				return true;
 			}
@@ -1139,7 +1139,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		for (int i = context.StartCol; i <= endColumn; i++)
 		{
-			if (ckf[i].뽔(ref context, formula, mode))
+			if (ckf[i].CheckDependencies(ref context, formula, mode))
 			{
 				return true;
 			}
@@ -1165,7 +1165,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		// notified once.
 		for (int i = firstColumn; i <= lastColumn; i++)
 		{
-			if (ckf[i].뽔(flag, row, lastRow, false))
+			if (ckf[i].HasPendingCells(flag, row, lastRow, false))
 			{
 				return true;
 			}
@@ -1182,7 +1182,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			躐 pasteMode = 躐.뽔;
 			hasCustomColumnWidth = source.hasCustomColumnWidth;
-			this.뽔(source, 0, 0, 1048575, 16383, 0, 0, 1048575, 16383, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, true, ref pasteMode, false, false, false, false, true);
+			this.CopyRange(source, 0, 0, 1048575, 16383, 0, 0, 1048575, 16383, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, true, ref pasteMode, false, false, false, false, true);
 			borderResolver.뽔(source.borderResolver);
 			comments.뽔(source.comments);
 			autoCalc = source.autoCalc;
@@ -1252,7 +1252,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			dirtyState.CopyFrom(source.dirtyState);
 			if (source.pageSetupData != null)
 			{
-				objectsHost().뽔(source.pageSetupData);
+				objectsHost().CopyFrom(source.pageSetupData);
 			}
 			autoRecalc = source.autoRecalc;
 			autoFilter2 = ((source.autoFilter2 != null) ? new ProtectionPassword(ckb, source.autoFilter2) : null);
@@ -1261,12 +1261,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (source.chartDrawing != null && source.chartDrawing.쪤() != 0)
 			{
 				chartDrawing = new ShapeFactory.ShapeImpl.ShapeCollection(this);
-				chartDrawing.뽔(source.chartDrawing);
+				chartDrawing.CopyFrom(source.chartDrawing);
 			}
 			if (source.chartManager != null && source.chartManager.쪤() != 0)
 			{
 				chartManager = new ShapeFactory.ShapeImpl.ShapeCollection(objectsHost());
-				chartManager.뽔(source.chartManager);
+				chartManager.CopyFrom(source.chartManager);
 			}
 			isRightToLeft = source.isRightToLeft;
 			showFormulas = source.showFormulas;
@@ -1275,7 +1275,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// Only as many window states are copied as both sheets have.
 			for (int i = 0; i < Math.Min(listeners.얱(), source.listeners.얱()); i++)
 			{
-				listeners.식(i).뽔(source.listeners.식(i));
+				listeners.식(i).CopyFrom(source.listeners.식(i));
 			}
 			tabColor = source.tabColor;
 		}
@@ -1314,7 +1314,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				return;
 			}
-			ShapeFactory.ShapeImpl.ChildShapeCollection shapes = chartDrawing.쭙();
+			ShapeFactory.ShapeImpl.ChildShapeCollection shapes = chartDrawing.GetChildShapes();
 			if (shapes == null)
 			{
 				return;

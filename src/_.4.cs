@@ -1213,7 +1213,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								}
 								else
 								{
-									sourceFormula = base.뽔().emptyValue;
+									sourceFormula = base.뽔().blankValue;
 								}
 								sourceFormula = base.뽔().Intern(sourceFormula);
 								if (targetFormula != null)
@@ -1226,7 +1226,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								}
 								else
 								{
-									targetFormula = base.뽔().emptyValue;
+									targetFormula = base.뽔().blankValue;
 								}
 								targetFormula = base.뽔().Intern(targetFormula);
 								// The shared operands array holds both formulas while the combined

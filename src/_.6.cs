@@ -652,10 +652,10 @@ internal partial class Worksheet
           return;
         case Worksheet.CellAlignmentKind.Text:
           writer.dnp.쀉(ref this.GetEngineFormulas(workbookSet)[this.GetStringIndex(ref value)]);
-          writer.숨();
+          writer.MarkText();
           return;
         case Worksheet.CellAlignmentKind.EmptyText:
-          writer.쎒();
+          writer.SetEmptyText();
           return;
         case Worksheet.CellAlignmentKind.Logical:
           writer.SetValue(this.삾(ref value));
@@ -691,19 +691,19 @@ internal partial class Worksheet
       switch (this.식())
       {
         case Worksheet.CellAlignmentKind.Number:
-          return engine.뽔(value);
+          return engine.GetNumberValue(value);
         case Worksheet.CellAlignmentKind.None:
-          return engine.ehv;
+          return engine.blankValue;
         case Worksheet.CellAlignmentKind.Text:
           EscapedNameBuffer text;
           this.뽔(workbookSet, ref value, out text);
-          return engine.뽔(ref text, this.뽔(workbookSet));
+          return engine.CreateText(ref text, this.뽔(workbookSet));
         case Worksheet.CellAlignmentKind.EmptyText:
-          return engine.ehr;
+          return engine.emptyValue;
         case Worksheet.CellAlignmentKind.Logical:
-          return engine.삾(this.삾(ref value));
+          return engine.GetBoolValue(this.삾(ref value));
         default:
-          return engine.뽔(this.GetErrorValue(ref value));
+          return engine.GetErrorValue(this.GetErrorValue(ref value));
       }
     }
 
@@ -827,7 +827,7 @@ internal partial class Worksheet
           value = number;
           if ((this.숨() & Worksheet.ArrayGuard.CellFlags.삾) != 0)
           {
-            this.뽔(context.Engine, context.㕺(), ref value);
+            this.뽔(context.Engine, context.CurrentRow(), ref value);
           }
         }
         else if (this.식() != Worksheet.CellAlignmentKind.None)
@@ -839,7 +839,7 @@ internal partial class Worksheet
       }
       this.뽔(context.Engine, Worksheet.CellAlignmentKind.Error, ref value);
       this.SetErrorValue(ref value, context.Error);
-      context.ᵰ();
+      context.ResetStatus();
     }
 
     internal void 삾(ref CalcEngine.CalcContext context, ref double value, double number)
@@ -853,7 +853,7 @@ internal partial class Worksheet
         value = number;
         if ((this.숨() & Worksheet.ArrayGuard.CellFlags.삾) != 0)
         {
-          this.뽔(context.Engine, context.㕺(), ref value);
+          this.뽔(context.Engine, context.CurrentRow(), ref value);
         }
       }
       else if (this.식() != Worksheet.CellAlignmentKind.None)
@@ -884,7 +884,7 @@ internal partial class Worksheet
             value = number;
             if ((this.숨() & Worksheet.ArrayGuard.CellFlags.삾) != 0)
             {
-              this.뽔(context.Engine, context.㕺(), ref value);
+              this.뽔(context.Engine, context.CurrentRow(), ref value);
             }
           }
           else if (this.식() != Worksheet.CellAlignmentKind.None)
@@ -902,7 +902,7 @@ internal partial class Worksheet
       }
       this.뽔(context.Engine, Worksheet.CellAlignmentKind.Error, ref value);
       this.SetErrorValue(ref value, context.Error);
-      context.ᵰ();
+      context.ResetStatus();
     }
 
     internal bool 쎒(ref CalcEngine.CalcContext context)
@@ -937,7 +937,7 @@ internal partial class Worksheet
       value = number;
       if ((this.숨() & Worksheet.ArrayGuard.CellFlags.삾) != 0)
       {
-        this.뽔(context.Engine, context.㕺(), ref value);
+        this.뽔(context.Engine, context.CurrentRow(), ref value);
       }
     }
 
@@ -1018,7 +1018,7 @@ internal partial class Worksheet
     /// </summary>
     internal int 뽔(Worksheet sheet, int length, ref double value)
     {
-      SlotTable<EscapedNameBuffer> buffers = this.뽔(sheet);
+      SlotTable<EscapedNameBuffer> buffers = this.GetFormulaQueue(sheet);
       int slot;
       if (this.식() == Worksheet.CellAlignmentKind.Text)
       {

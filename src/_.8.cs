@@ -50,7 +50,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 writer.WriteByte((int)type);
                 writer.WriteByte((int)formatOperator);
                 壔.儍.셳 buffer;
-                this.뽔(out buffer, first);
+                this.GetFormulaTokens(out buffer, first);
                 if (ownsFirst)
                 {
                     // The handler-built formula is released once its bytes are in the buffer. It
@@ -67,7 +67,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 }
                 // A null second formula, as for the text-like types, is expected to give an empty
                 // buffer, so its length field is written as zero.
-                this.뽔(out buffer, second);
+                this.GetFormulaTokens(out buffer, second);
                 ((BiffStreamBase)writer).WriteUInt16(firstBytes.Length);
                 ((BiffStreamBase)writer).WriteUInt16(buffer.뽔());
                 // The option mask starts with every "not modified" bit set. Each property that is
@@ -574,7 +574,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             internal bool SupportsFormat()
             {
                 SpreadsheetGear.FormatConditionType type = conditionType;
-                if (type == SpreadsheetGear.FormatConditionType.ColorScale || type == SpreadsheetGear.FormatConditionType.DataBar || type == SpreadsheetGear.FormatConditionType.IconSets)
+                if (type == SpreadsheetGear.FormatConditionType.ColorScale || type == SpreadsheetGear.FormatConditionType.Databar || type == SpreadsheetGear.FormatConditionType.IconSets)
                 {
                     return false;
                 }
@@ -638,7 +638,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             private void SetFlags(AreaOperation value, AreaOperation mask)
             {
                 flags = flags & ~mask | value;
-                this.GetWorksheet().borderResolver.쀉(value);
+                this.GetWorksheet().borderResolver.SetFlag(value);
             }
 
             internal bool HasAnyFlag(AreaOperation value)
@@ -675,7 +675,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             {
                 if (dxfStyle == null)
                 {
-                    dxfStyle = owner.뽔().ckd.횩().삾();
+                    dxfStyle = owner.뽔().ckd.횩().TakeSpare();
                     dxfStyle.쓼();
                 }
                 return dxfStyle;
@@ -866,7 +866,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 private AreaGrid range;
                 internal bool isModified;
                 private Worksheet owner;
-                internal readonly 椗 changeTracker = new 椗();
+                internal readonly StatisticsCache changeTracker = new StatisticsCache();
 
                 internal ConditionRule(Worksheet sheet)
                 {
@@ -896,7 +896,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 internal void TrackChanges()
                 {
-                    changeTracker.뽔(this.뽔(), this.GetAreas());
+                    changeTracker.Initialize(this.뽔(), this.GetAreas());
                 }
 
                 /// <summary>
@@ -907,7 +907,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     if (cachedRange == null)
                     {
-                        cachedRange = CellRange.뽔(this.뽔(), range);
+                        cachedRange = CellRange.Create(this.뽔(), range);
                         range.쀉(ref cachedBounds);
                     }
                 }
@@ -965,7 +965,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     壔.Formula2 second = null;
                     try
                     {
-                        sheet.borderResolver.뽔(type, op, containsOperator, timePeriod, formula1Text, formula2Text, text, cellRange, out first, out second);
+                        sheet.borderResolver.ParseFormulas(type, op, containsOperator, timePeriod, formula1Text, formula2Text, text, cellRange, out first, out second);
                         ConditionalFormat format = new ConditionalFormat(this, type, op, containsOperator, timePeriod, first, second);
                         this.쑇();
                         this.AppendFormat(format);
@@ -1097,7 +1097,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     formats = new ConditionalFormat[count];
                     for (int i = 0; i < count; i++)
                     {
-                        formats[i] = source.formats[i].뽔(this, translator, true);
+                        formats[i] = source.formats[i].Clone(this, translator, true);
                     }
                     if (copyAreas)
                     {
@@ -1117,7 +1117,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     copy.formats = new ConditionalFormat[count];
                     for (int i = 0; i < count; i++)
                     {
-                        copy.formats[i] = formats[i].뽔(copy, (壔.䶄)null, deep);
+                        copy.formats[i] = formats[i].Clone(copy, (壔.䶄)null, deep);
                     }
                     copy.hasBorders = hasBorders;
                     copy.dirty = dirty;
@@ -1177,7 +1177,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         for (int i = 0; i < count; i++)
                         {
-                            if (!formats[i].뽔(other.formats[i], compareFormulas))
+                            if (!formats[i].Matches(other.formats[i], compareFormulas))
                             {
                                 return false;
                             }

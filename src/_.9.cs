@@ -1,4 +1,4 @@
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ꨨ.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CommentCollection
 	{
@@ -96,7 +96,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// Numeric constants in Date or Time rules are shown in the display form as
 						// formatted dates or times. XML and every other rule type write the plain
 						// number.
-						double num = A_1.悛(ref lu.calcEngine.GetFrame().state);
+						double num = A_1.EvaluateNumber(ref lu.calcEngine.GetFrame().state);
 						bool flag7 = !A_4;
 						if (flag7)
 						{
@@ -106,14 +106,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								if (validationType2 == SpreadsheetGear.ValidationType.Time)
 								{
 									EscapedNameBuffer timeText;
-									this.Owner.뽔(this.Owner.ckd.Ớ().식(19), num, out timeText);
+									this.Owner.FormatNumber(this.Owner.ckd.Ớ().GetItem(19), num, out timeText);
 									return timeText.ToString();
 								}
 							}
 							else
 							{
 								EscapedNameBuffer dateText;
-								this.Owner.뽔(this.Owner.ckd.Ớ().식(14), num, out dateText);
+								this.Owner.FormatNumber(this.Owner.ckd.Ớ().GetItem(14), num, out dateText);
 								return dateText.ToString();
 							}
 						}
@@ -133,7 +133,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (A_1 != null)
 					{
 						SpreadsheetGear.ReferenceStyle style = A_4 ? SpreadsheetGear.ReferenceStyle.A1 : lu.GetReferenceStyle();
-						lu.calcEngine.뽔(ref lu.calcEngine.GetFrame().state, this.Owner, A_2, A_3, A_1, style, ref lu.formulaBuffer);
+						lu.calcEngine.WriteFormula(ref lu.calcEngine.GetFrame().state, this.Owner, A_2, A_3, A_1, style, ref lu.formulaBuffer);
 					}
 					if (lu.formulaBuffer.찎() != 0)
 					{
@@ -223,13 +223,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				bool flag = num != 0;
 				if (flag)
 				{
-					this.Formula12.뽔(fju, fju.뽔(num, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
+					this.Formula12.뽔(fju, fju.ParseFormula(num, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
 				}
 				A_0.Skip(4);
 				bool flag2 = num2 != 0;
 				if (flag2)
 				{
-					this.Formula22.뽔(fju, fju.뽔(num2, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
+					this.Formula22.뽔(fju, fju.ParseFormula(num2, A_0, (壔.䭥)null, false, false, 矰.쀉, A_0.CurrentContext, false, true, false, false));
 				}
 				int num5 = ((BiffStreamBase)A_0).ReadUInt16();
 				for (int i = 0; i < num5; i++)
@@ -655,7 +655,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				// With allowBlank set, a blank cell passes every rule type before any value is
 				// read.
-				bool flag = this.찎() && !A_0.쭙(A_1);
+				bool flag = this.찎() && !A_0.IsOccupied(A_1);
 				if (flag)
 				{
 					return true;
@@ -672,7 +672,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						this.ValueCache = (value = new 壔.匬(false));
 					}
-					A_0.뽔(A_1, value, true);
+					A_0.TryCopyAt(A_1, value, true);
 				}
 				double number;
 				CalcEngine fju = ((戅)this.Owner).뽔();
@@ -687,8 +687,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							return false;
 						}
-						value = fju.뽔(this.Owner, this.Formula12.뽔(), A_1, epoch, true);
-						bool flag11 = value.뽔(ref vm.state, false);
+						value = fju.Evaluate(this.Owner, this.Formula12.뽔(), A_1, epoch, true);
+						bool flag11 = value.ToBoolOr(ref vm.state, false);
 						// A Custom rule passes only when its formula gives a true result that is
 						// not an error; a missing formula always fails.
 						return !value.츭() & flag11;
@@ -740,9 +740,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return true;
 				case SpreadsheetGear.ValidationType.TextLength:
 					{
-						vm.state.ᵰ();
-						value.뽔(ref vm.state, ref this.Owner.ckb.addressBuffer);
-						bool flag9 = vm.state.eoe();
+						vm.state.ResetStatus();
+						value.ToText(ref vm.state, ref this.Owner.ckb.addressBuffer);
+						bool flag9 = vm.state.HasError;
 						if (flag9)
 						{
 							return false;
@@ -900,8 +900,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					bool flag13 = this.CachedSheetVersion != fju.셳() || this.CachedRow != A_0 || this.CachedColumn != A_1;
 					if (flag13)
 					{
-						壔.凇 reference = fju.뽔(this.Owner, qu, A_0, A_1, false);
-						vm.state.컢();
+						壔.凇 reference = fju.Evaluate(this.Owner, qu, A_0, A_1, false);
+						vm.state.PushSlot();
 						try
 						{
 							this.CachedSheetVersion = fju.뽔();
@@ -915,10 +915,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							int num7 = 0;
 							戅 source = null;
 							Worksheet worksheet = null;
-							bool flag14 = !vm.state.eoe();
+							bool flag14 = !vm.state.HasError;
 							if (flag14)
 							{
-								int kind = (int)reference.쎒();
+								int kind = (int)reference.GetKind();
 								if (kind == 5 || kind == 6)
 								{
 									num4 = (num5 = 1);
@@ -981,7 +981,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										bool flag19 = source == null || source.셳(A_0 + num6, A_1 + num7);
 										if (flag19)
 										{
-											vm.state.ᵰ();
+											vm.state.ResetStatus();
 											reference.뽔(ref vm.state, A_0, A_1, cell);
 											bool flag20 = worksheet != null;
 											if (flag20)
@@ -1000,7 +1000,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 												// IsInList can compare numbers exactly rather than
 												// parsing the displayed text.
 												壔.匬 idx = this.ItemCells[num8] = new 壔.匬(false);
-												cell.뽔(ref vm.state, idx);
+												cell.CopyTo(ref vm.state, idx);
 												bool flag22 = idx.짯();
 												if (flag22)
 												{
@@ -1013,13 +1013,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 												}
 												else
 												{
-													this.ErrorMessages[num8] = worksheet.줺(A_0 + num6, A_1 + num7);
+													this.ErrorMessages[num8] = worksheet.GetDisplayText(A_0 + num6, A_1 + num7);
 												}
 												num8++;
 											}
 											else
 											{
-												bool flag24 = !vm.state.eoe();
+												bool flag24 = !vm.state.HasError;
 												if (flag24)
 												{
 													while (num8 < num9)
@@ -1030,7 +1030,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 													bool flag25 = !cell.짯();
 													if (flag25)
 													{
-														cell.뽔(ref vm.state, ref cell.dnp);
+														cell.ToText(ref vm.state, ref cell.dnp);
 													}
 													bool flag26 = cell.dnp.찎() == 0;
 													if (flag26)
@@ -1058,7 +1058,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							// The evaluation state is restored even if evaluation throws, because
 							// the state is shared.
-							vm.state.풊();
+							vm.state.PopSlot();
 						}
 					}
 				}
@@ -1077,7 +1077,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					return true;
 				}
-				壔.匱 kind = this.ValueCache.윛();
+				壔.匱 kind = this.ValueCache.Kind();
 				if (kind == 壔.匱.삾 || kind == 壔.匱.셳)
 				{
 					if (kind == 壔.匱.셳)
@@ -1112,7 +1112,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (kind == 壔.匱.쀉)
 				{
 					壔.凇 under = vm.state.ene;
-					vm.state.뽔(this.Owner);
+					vm.state.SetSheet(this.Owner);
 					try
 					{
 						壔.匬[] cells = this.ItemCells;
@@ -1135,11 +1135,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							// that give an error are skipped.
 							for (int k = 0; k < array.Length; k++)
 							{
-								vm.state.ᵰ();
+								vm.state.ResetStatus();
 								string text = array[k];
-								under.뽔(text);
-								double num = under.줺(ref vm.state);
-								bool flag8 = !vm.state.eoe() && global::MathUtil.CompareApprox(num, this.ValueCache.dno) == 0;
+								under.SetValue(text);
+								double num = under.ToNumber(ref vm.state);
+								bool flag8 = !vm.state.HasError && global::MathUtil.CompareApprox(num, this.ValueCache.dno) == 0;
 								if (flag8)
 								{
 									return true;
@@ -1150,7 +1150,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					finally
 					{
 						// The owner set on the shared state above is cleared even on exceptions.
-						vm.state.뽔((Worksheet)null);
+						vm.state.SetSheet((Worksheet)null);
 					}
 				}
 				return false;
@@ -1172,8 +1172,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					CalcEngine fju = ((戅)this.Owner).뽔();
 					CalcEngine.CompilerState vm = fju.GetFrame();
-					double result2 = fju.뽔(this.Owner, A_0, A_1, A_2, true).줺(ref vm.state);
-					bool flag2 = vm.state.eoe();
+					double result2 = fju.Evaluate(this.Owner, A_0, A_1, A_2, true).줺(ref vm.state);
+					bool flag2 = vm.state.HasError;
 					if (flag2)
 					{
 						A_4 = true;
@@ -1265,7 +1265,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							壔.儍.셳 first = default(壔.儍.셳);
 							壔.儍.셳 second = default(壔.儍.셳);
 							// Formulas are encoded relative to the first area of each record.
-							A_0.Document.calcEngine.뽔(rect.MinRow, rect.MinColumn, qu, false, true, out first, out second);
+							A_0.Document.calcEngine.Compile(rect.MinRow, rect.MinColumn, qu, false, true, out first, out second);
 							((BiffStreamBase)A_0).WriteUInt16(first.뽔());
 							((BiffStreamBase)A_0).WriteUInt16(0);
 							A_0.Write(first.쀉(), 0, first.뽔());
@@ -1425,7 +1425,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					bool flag = text3.Length != 0;
 					if (flag)
 					{
-						壔.Formula2 qu = Worksheet.CellRange.ValidationImpl.뽔(this.Validation2.Owner, this.Row, this.Column, this.Validation2.왦(), this.Validation2.짯(), text3, this.FormulaIndex, true, this.Reader.GetDefaultMode());
+						壔.Formula2 qu = Worksheet.CellRange.ValidationImpl.CreateFormula(this.Validation2.Owner, this.Row, this.Column, this.Validation2.왦(), this.Validation2.짯(), text3, this.FormulaIndex, true, this.Reader.GetDefaultMode());
 						CalcEngine fju = ((戅)this.Validation2.Owner).뽔();
 						this.Target.뽔(fju, qu);
 						qu.堟(fju);

@@ -870,7 +870,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 					if (translator != null)
 					{
 						this.Formula12.뽔(formatNumberProvider, translator.뽔(formula, 0, 0, 0, 0, 矰.쀉, this.Owner, false));
-						translator.얱().쾗();
+						translator.얱().EndParse();
 					}
 					else
 						this.Formula12.뽔(formatNumberProvider, formula);
@@ -881,7 +881,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 					if (translator != null)
 					{
 						Formula22.뽔(formatNumberProvider, translator.뽔(formula, 0, 0, 0, 0, 矰.쀉, Owner, false));
-						translator.얱().쾗();
+						translator.얱().EndParse();
 					}
 					else
 						Formula22.뽔(formatNumberProvider, formula);
@@ -973,12 +973,12 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 					{
 						GridRect area;
 						cursor.뽔(out area);
-						for (int column = area.쵸(); column <= area.쳃(); ++column)
+						for (int column = area.MinColumn; column <= area.MaxColumn; ++column)
 						{
-							for (int row = area.쟐(); row <= area.윛(); row += context.dld)
+							for (int row = area.MinRow; row <= area.MaxRow; row += context.dld)
 							{
 								壔.Formula2
-									newFirst = 뽔(first, row, column, area.윛() - row + 1, context),
+									newFirst = 뽔(first, row, column, area.MaxRow - row + 1, context),
 									newSecond = 뽔(second, row, column, context.dld, context);
 								if (newFirst != first || newSecond != second)
 								{

@@ -34,27 +34,27 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 								break;
 
 							case "dxf":
-								潴 style = rule.GetSettings().횩().삾();
+								潴 style = rule.GetSettings().횩().TakeSpare();
 								style.쀉(element);
-								// The parsed style is passed through 삾 again and the result is
+								// The parsed style is passed through Intern and the result is
 								// kept, so the rule holds the returned instance, not the one first
 								// parsed.
-								style = rule.GetSettings().횩().삾(style);
+								style = rule.GetSettings().횩().Intern(style);
 								((SharedItem<潴, 潴.DifferentialFormatCollection>)style).AddReference();
 								rule.dxfStyle = style;
-								rule.쳃();
+								rule.UpdateFlags();
 								break;
 
 							case "colorScale":
-								rule.ColorScaleSettings().뽔(element);
+								rule.ColorScaleSettings().Read(element);
 								break;
 
 							case "dataBar":
-								rule.DataBarSettings().쀉(element);
+								rule.DataBarSettings().ReadXml(element);
 								break;
 
 							case "iconSet":
-								rule.IconSetSettings().쀉(element);
+								rule.IconSetSettings().ReadXml(element);
 								break;
 
 							case "extLst":
@@ -82,13 +82,13 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 					uriReader.owner = this;
 					if (reader.LocalName() == "ext")
 					{
-						uriReader.state = ExtensionState.뽔;
+						uriReader.state = ExtensionState.None;
 						reader.ForEachAttribute(new SimpleCallback(uriReader.뽔));
 						// The id element is read only when the extension URI matched the expected
 						// value.
-						if (uriReader.state == ExtensionState.삾)
+						if (uriReader.state == ExtensionState.Other)
 						{
-							reader.ReadChildren(OpenXmlPackage.bqa, new SimpleCallback(this.뽔));
+							reader.ReadChildren(OpenXmlPackage.X14Namespace, new SimpleCallback(this.뽔));
 							return;
 						}
 						reader.SkipElement();
@@ -120,7 +120,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 					{
 						// Only this exact URI marks the extension that carries the rule id.
 						if (((global::XmlPartReader)owner.reader).GetValue() == "{B025F937-C7B1-47D3-B67F-A62EFF666E3E}")
-							state = ExtensionState.삾;
+							state = ExtensionState.Other;
 					}
 					else
 						((global::XmlPartReader)owner.reader).CheckAttribute();

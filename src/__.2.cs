@@ -174,7 +174,7 @@ internal partial class CellColumn : 㡎 {
             return false;
         }
         internal void Remove() {
-            this.폕()[this.퉫()].윛(this.찎());
+            this.폕()[this.퉫()].Release(this.찎());
         }
         public override int GetHashCode() {
             return 繍.뽔(this.톶().GetHashCode(), this.턁());
@@ -189,16 +189,16 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal int GetNodeLink() {
-            return this.폕()[this.퉫()].쭙();
+            return this.폕()[this.퉫()].CellIndex;
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal CellColumn.ChainLink[] GetNodes() {
-            return this.찎().톶();
+            return this.찎().GetChains();
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal 矰 GetState() {
             bool found;
-            return this.폕()[this.퉫()].뽔(this.찎(), out found);
+            return this.폕()[this.퉫()].GetDependencyKind(this.찎(), out found);
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal double GetNumber() {
@@ -206,7 +206,7 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal Worksheet.CellAlignmentKind GetValueKind() {
-            return this.폕()[this.퉫()].줺();
+            return this.폕()[this.퉫()].식();
         }
         internal void MoveNext() {
             this.셳(GetNodeLink());
@@ -407,7 +407,7 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal void 뽔(SpreadsheetGear.ValueError error) {
-            this.폕()[this.퉫()].뽔(this.찎(), ref this.팠()[this.퉫()], error);
+            this.폕()[this.퉫()].SetError(this.찎(), ref this.팠()[this.퉫()], error);
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool ᵰ() {
@@ -430,7 +430,7 @@ internal partial class CellColumn : 㡎 {
             return this.폕()[this.퉫()].쟐();
         }
         internal void 삾(ref CalcEngine.CalcContext context) {
-            context.ParseCursor.쀉(this.톶(), this.턁());
+            context.ParseCursor.SetRow(this.톶(), this.턁());
             this.폕()[this.퉫()].식(ref context);
         }
         internal void Reset() {
@@ -621,17 +621,17 @@ internal partial class CellColumn : 㡎 {
             if (!owner.쟐()) {
                 return false;
             }
-            return owner.Segments.btz[this.톶().FindSegmentIndex(start)].쀉(start, current);
+            return owner.Segments.Storage[this.톶().FindSegmentIndex(start)].쀉(start, current);
         }
         internal void 뽔(ref CalcEngine.CalcContext context) {
-            this.폕()[this.퉫()].왦(ref context);
+            this.폕()[this.퉫()].Evaluate(ref context);
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal 壔.Formula2 삾() {
-            return this.폕()[this.퉫()].얱(this.찎());
+            return this.폕()[this.퉫()].GetFormula(this.찎());
         }
         internal void 뽔(壔.Formula2 formula) {
-            this.폕()[this.퉫()].뽔(this.찎(), this.턁(), formula);
+            this.폕()[this.퉫()].SetFormula(this.찎(), this.턁(), formula);
         }
         internal void 쀉() {
             this.폕()[this.퉫()].뽔(this.찎(), ref this.팠()[this.퉫()]);
@@ -779,24 +779,24 @@ internal partial class CellColumn : 㡎 {
         /// </summary>
         internal void 쀉(int link, int splitStart, int keepEnd, int segment) {
             int created = this.찎().sheetRegistry.Allocate();
-            CellColumn.ChainLink[] links = this.찎().톶();
+            CellColumn.ChainLink[] links = this.찎().GetChains();
             links[created].뽔(Owner, splitStart, End, Cursor, this.퉫());
             this.퉫().啋();
             links[link].SetEnd(keepEnd);
-            links[created].뽔(created, segment);
+            links[created].DetachCells(created, segment);
             if (this.폕() != null) {
                 this.폕().InsertAfter(created, link, false, false);
             }
         }
         internal void 뽔(int link, int splitEnd, int keepStart, int segment) {
             int created = this.찎().sheetRegistry.Allocate();
-            CellColumn.ChainLink[] links = this.찎().톶();
+            CellColumn.ChainLink[] links = this.찎().GetChains();
             // The front piece ends at splitEnd, so its Cursor is capped there. This keeps Cursor
             // from pointing past the piece's End.
             links[created].뽔(Owner, Start, splitEnd, System.Math.Min(Cursor, splitEnd), this.퉫());
             this.퉫().啋();
             links[link].SetStart(keepStart);
-            links[created].뽔(created, segment);
+            links[created].DetachCells(created, segment);
             if (this.폕() != null) {
                 this.폕().InsertBefore(created, link, false, false);
             }
@@ -1015,7 +1015,7 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal CellColumn.ChainLink[] 쾗() {
-            return Owner.Dependencies().톶();
+            return Owner.Dependencies().GetChains();
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool 컢() {
@@ -1032,7 +1032,7 @@ internal partial class CellColumn : 㡎 {
             if (other.Start - 1 == End && (object)other.Owner == (object)Owner && (object)other.퉫() == (object)this.퉫() && (object)other.폕() == (object)this.폕() && other.Generation == Generation) {
                 if (other.Cursor <= End || this.컢()) {
                     int segment = Owner.FindSegmentIndex(Start);
-                    int segmentEnd = Owner.Segments.btz[segment].뽔();
+                    int segmentEnd = Owner.Segments.Storage[segment].뽔();
                     return other.End <= segmentEnd;
                 }
             }
@@ -1047,7 +1047,7 @@ internal partial class CellColumn : 㡎 {
             꼖 engine = this.찎();
             CalcEngine calc = engine.calcEngine;
             this.퉫().堟(calc);
-            CellColumn.ChainLink[] links = engine.톶();
+            CellColumn.ChainLink[] links = engine.GetChains();
             ref CellColumn.ChainLink other = ref links[otherLink];
             if (End - Start >= other.End - other.Start) {
                 // Whether this run was fully evaluated is captured before End grows. Only then may
@@ -1162,7 +1162,7 @@ internal partial class CellColumn : 㡎 {
         /// offsets within one segment, so the range must not cross a segment boundary.
         /// </summary>
         internal void 뽔(int first, int last, int segmentIndex, 걂 action) {
-            CellColumn.Segment segment = Owner.Segments.btz[segmentIndex];
+            CellColumn.Segment segment = Owner.Segments.Storage[segmentIndex];
             int position = first - segment.FirstIndex;
             int end = last - segment.FirstIndex;
             Worksheet.ArrayGuard[] cells = Owner.Cells.Items;
@@ -1171,7 +1171,7 @@ internal partial class CellColumn : 㡎 {
             }
         }
         internal void 쑇(int link) {
-            this.뽔(link, Owner.FindSegmentIndex(Start));
+            this.DetachCells(link, Owner.FindSegmentIndex(Start));
         }
     }
 }

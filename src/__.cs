@@ -221,13 +221,13 @@ internal partial class CellColumn : 㡎
 		Worksheet sheet = Context;
 		// Epoch is read once so every criteria call in this pass sees the same value.
 		int epoch = Epoch;
-		int count = 뽔(out cursor, firstRow, lastRow);
+		int count = FirstSpan(out cursor, firstRow, lastRow);
 		while (count != 0)
 		{
 			for (int i = 0; i < count; i++)
 			{
-				Worksheet.RowFlags flags = sheet.턁(cursor.Row);
-				if (includeFiltered || (flags & Worksheet.RowFlags.쀉) == 0)
+				Worksheet.RowFlags flags = sheet.GetRowFlags(cursor.Row);
+				if (includeFiltered || (flags & Worksheet.RowFlags.Hidden) == 0)
 				{
 					bool matches;
 					switch (cursor.Kind)
@@ -260,21 +260,21 @@ internal partial class CellColumn : 㡎
 					// the sheet's update path.
 					if (matches)
 					{
-						if ((flags & Worksheet.RowFlags.쀉) != 0)
+						if ((flags & Worksheet.RowFlags.Hidden) != 0)
 						{
-							flags &= ~Worksheet.RowFlags.쀉;
-							sheet.뽔(cursor.Row, flags);
+							flags &= ~Worksheet.RowFlags.Hidden;
+							sheet.SetRowFlags(cursor.Row, flags);
 						}
 					}
-					else if ((flags & Worksheet.RowFlags.쀉) == 0)
+					else if ((flags & Worksheet.RowFlags.Hidden) == 0)
 					{
-						flags |= Worksheet.RowFlags.쀉;
-						sheet.뽔(cursor.Row, flags);
+						flags |= Worksheet.RowFlags.Hidden;
+						sheet.SetRowFlags(cursor.Row, flags);
 					}
 				}
 				// The cursor moves on for every row, including skipped ones, so it stays lined up
 				// with the data slots.
-				cursor.쀉();
+				cursor.Advance();
 			}
 			// A run can reach past lastRow; stopping here keeps rows outside the range from being
 			// read.
@@ -282,7 +282,7 @@ internal partial class CellColumn : 㡎
 			{
 				break;
 			}
-			count = 뽔(ref cursor, lastRow);
+			count = NextSpan(ref cursor, lastRow);
 		}
 	}
 
@@ -625,14 +625,14 @@ internal partial class CellColumn : 㡎
 			switch (context.ParseCursor.Kind)
 			{
 			case CellKind.Number:
-				context.삾(DoubleValues.Items, context.ParseCursor.Column, count);
+				context.AddResults(DoubleValues.Items, context.ParseCursor.Column, count);
 				break;
 			case CellKind.Formula:
 			{
 				int ready = CountReady(ref context, count);
 				if (ready != 0)
 				{
-					context.삾(CellSlots.Items, context.ParseCursor.Column, ready);
+					context.AddResults(CellSlots.Items, context.ParseCursor.Column, ready);
 				}
 				// Rows from ready onward are evaluated one at a time, after the bulk copy of the
 				// earlier ones.
@@ -670,12 +670,12 @@ internal partial class CellColumn : 㡎
 
 	internal void FormatCell(int index, bool quote, out EscapedNameBuffer buffer)
 	{
-		Segments.Storage[FindSegmentIndex(index)].뽔(this, index, quote, out buffer);
+		Segments.Storage[FindSegmentIndex(index)].GetDisplayText(this, index, quote, out buffer);
 	}
 
 	internal void FormatCell(ref CalcEngine.CalcContext context, int index, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle style, bool quote)
 	{
-		Segments.Storage[FindSegmentIndex(index)].뽔(ref context, this, index, ref buffer, style, quote);
+		Segments.Storage[FindSegmentIndex(index)].AppendText(ref context, this, index, ref buffer, style, quote);
 	}
 
 	internal void WriteArray(ref CalcEngine.CalcContext context, 壔.凇 evaluator, 壔.ArrayWriter writer)
@@ -873,11 +873,11 @@ internal partial class CellColumn : 㡎
 				{
 					// A chain that is lower on the first measure but higher on the second is
 					// reported as a dependency.
-					if ((int)chain.퉫() < (int)context.㘯().퉫())
+					if ((int)chain.GetKind() < (int)context.㘯().GetKind())
 					{
-						if ((int)chain.톶() > (int)context.㘯().톶())
+						if ((int)chain.GetKindClass() > (int)context.㘯().GetKindClass())
 						{
-							context.뽔(chain, linkIndex);
+							context.SetActiveChain(chain, linkIndex);
 							if (mode != 0)
 							{
 								return true;
@@ -925,7 +925,7 @@ internal partial class CellColumn : 㡎
 									{
 										context.hasDeferred = true;
 										context.㘯().뽔(head, linkIndex);
-										link.뽔(玲.삾);
+										link.SetState(玲.삾);
 									}
 									if (mode != 0)
 									{
@@ -981,7 +981,7 @@ internal partial class CellColumn : 㡎
 					}
 					else
 					{
-						context.뽔(chain, linkIndex);
+						context.SetActiveChain(chain, linkIndex);
 						if (mode != 0)
 						{
 							return true;
@@ -1010,7 +1010,7 @@ internal partial class CellColumn : 㡎
 	internal bool HasPendingCells(bool checkChains, int firstRow, int lastRow, bool skipFlagged)
 	{
 		CellCursor cursor;
-		int count = 쀉(out cursor, firstRow, lastRow);
+		int count = FirstRun(out cursor, firstRow, lastRow);
 		while (count != 0)
 		{
 			if (cursor.Kind == CellKind.Formula)
@@ -1074,7 +1074,7 @@ internal partial class CellColumn : 㡎
 			{
 				break;
 			}
-			count = 쀉(ref cursor, lastRow);
+			count = NextRun(ref cursor, lastRow);
 		}
 		return false;
 	}

@@ -80,7 +80,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							// The run written is capped at the cells still left, count minus
 							// offset.
 							int length = guards[position].뽔(this.sheet.ckb, guards, position, navigator.턁(), count - offset, this.formula);
-							navigator.얱().뽔(navigator.GetNodeLink());
+							navigator.얱().Remove(navigator.GetNodeLink());
 
 							for (int k = 0; k < length; k++) {
 								guards[position + k].쑇();
@@ -516,14 +516,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// Any filter currently on the sheet is torn down before the saved one
 						// replaces it.
 						if (sheet.autoFilter != null) {
-							sheet.autoFilter.왦();
+							sheet.autoFilter.NotifyChanged();
 							sheet.autoFilter.뽔();
 						}
 
 						sheet.autoFilter = this.autoFilter;
 						this.autoFilter.쟐();
 						sheet.UpdateAutoFilterApplied();
-						this.autoFilter.왦();
+						this.autoFilter.NotifyChanged();
 						this.autoFilter = null;
 					} else if (sheet.autoFilter != null) {
 						sheet.얱(true);
@@ -531,7 +531,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 
 				if (this.conditionRules != null) {
-					sheet.borderResolver.뽔(this.conditionRules);
+					sheet.borderResolver.AddRules(this.conditionRules);
 					this.conditionRules = null;
 				}
 
@@ -577,8 +577,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal void 뽔(Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule)
 			{
 				if ((options & RestoreOptions.ConditionalFormats) != 0) {
-					rule.찎().쀉(this.range);
-					if (!rule.짯()) {
+					rule.GetAreas().쀉(this.range);
+					if (!rule.HasRange()) {
 						rule.식();
 						return;
 					}
@@ -791,19 +791,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				} else {
 					rule = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule(sheet);
 					sheet.borderResolver.삾(rule);
-					rule.식(this.range);
+					rule.AddRange(this.range);
 				}
 
-				Worksheet.RuleComparer.ConditionalFormat format = rule.뽔(type, op, textOperator, periodOperator, formula1, formula2, comparisonText, this.쀉());
+				Worksheet.RuleComparer.ConditionalFormat format = rule.AddFormat(type, op, textOperator, periodOperator, formula1, formula2, comparisonText, this.쀉());
 				if (type == SpreadsheetGear.FormatConditionType.ColorScale) {
-					format.ColorScaleSettings().쀉(colorScaleType);
+					format.ColorScaleSettings().ResetColorCount(colorScaleType);
 				}
 
-				format.ᾏ();
-				format.셳(true);
+				format.AssignPriority();
+				format.SetStopIfTrue(true);
 				this.range.OnChanged(躐.삾);
 				// The new condition's index in the rule is the last one, rule count minus 1.
-				return new FormatCondition(this, rule, rule.쳃() - 1, formatConditions.쓼());
+				return new FormatCondition(this, rule, rule.GetCount() - 1, formatConditions.쓼());
 			}
 
 			public void Delete()
@@ -859,7 +859,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			internal Worksheet 뽔()
 			{
-				return this.쀉().흞();
+				return this.쀉().Sheet;
 			}
 		}
 
@@ -877,14 +877,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			public IAboveAverage AboveAverage => this.GetFormat().AboveAverageSettings();
 
-			public IRange AppliesTo => this.GetFormat().ょ();
+			public IRange AppliesTo => this.GetFormat().Range();
 
 			public IBorders Borders {
 				get {
-					if (!this.GetFormat().츭()) {
+					if (!this.GetFormat().SupportsFormat()) {
 						return null;
 					}
-					return new mc(this, mc.md.숨);
+					return new ConditionalBorder(this, ConditionalBorder.BorderEdges.All);
 				}
 			}
 
@@ -896,22 +896,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			public IFont Font {
 				get {
-					if (!this.GetFormat().츭()) {
+					if (!this.GetFormat().SupportsFormat()) {
 						return null;
 					}
 					return this;
 				}
 			}
 
-			public string Formula1 => this.GetFormat().쀉(this.쑇().Row, this.쑇().Column);
+			public string Formula1 => this.GetFormat().GetFormula1Text(this.GetCollectionRange().Row, this.GetCollectionRange().Column);
 
-			public string Formula2 => this.GetFormat().뽔(this.쑇().Row, this.쑇().Column);
+			public string Formula2 => this.GetFormat().GetFormula2Text(this.GetCollectionRange().Row, this.GetCollectionRange().Column);
 
 			public IIconSetCondition IconSetCondition => this.GetFormat().IconSetSettings();
 
 			public IInterior Interior {
 				get {
-					if (!this.GetFormat().츭()) {
+					if (!this.GetFormat().SupportsFormat()) {
 						return null;
 					}
 					return this;
@@ -921,17 +921,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			public string NumberFormat {
 				get {
 					Worksheet.RuleComparer.ConditionalFormat format = this.GetFormat();
-					if (format.츭()) {
-						NumberFormat numberFormat = format.큌();
+					if (format.SupportsFormat()) {
+						NumberFormat numberFormat = format.GetNumberFormat();
 						if (numberFormat != null) {
-							return numberFormat.뽔(false);
+							return numberFormat.ToFormatString(false);
 						}
 					}
 
 					return null;
 				}
 				set {
-					if (!this.GetFormat().츭()) {
+					if (!this.GetFormat().SupportsFormat()) {
 						throw new NotSupportedException();
 					}
 
@@ -945,14 +945,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						buffer.GetLocale().식(ref buffer.formulaBuffer);
 					}
 
-					NumberFormat numberFormat = this.GetWorkbook().Ớ().뽔(buffer.formulaBuffer, false);
+					NumberFormat numberFormat = this.GetWorkbook().Ớ().AddFormat(buffer.formulaBuffer, false);
 					if (numberFormat == null) {
 						throw new ArgumentException("Invalid number format.");
 					}
 
 					FormatEditor edit = new FormatEditor(this);
-					if ((object)edit.Original().큌() != numberFormat) {
-						edit.Edit().뽔(numberFormat);
+					if ((object)edit.Original().GetNumberFormat() != numberFormat) {
+						edit.Edit().SetNumberFormat(numberFormat);
 					}
 
 					edit.Commit();
@@ -968,7 +968,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				set {
 					Worksheet.RuleComparer.ConditionalFormat format = this.GetFormat();
 					if (format.StopIfTrue2() != value) {
-						format.셳(value);
+						format.SetStopIfTrue(value);
 						this.NotifyChanged();
 					}
 				}
@@ -1018,12 +1018,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					FormatEditor edit = new FormatEditor(this);
 					// Both parsed formulas are released in the finally block whether the edit
 					// succeeds or throws.
-					sheet.borderResolver.뽔(type, op, textOperator, periodOperator, formula1, formula2, comparisonText, this.쓼(), out first, out second);
+					sheet.borderResolver.ParseFormulas(type, op, textOperator, periodOperator, formula1, formula2, comparisonText, this.GetTargetRange(), out first, out second);
 					// The format is only rewritten when the new settings differ from the current
 					// ones.
-					if (!edit.Original().쀉(type, op, textOperator, periodOperator, first, second)) {
+					if (!edit.Original().Matches(type, op, textOperator, periodOperator, first, second)) {
 						Worksheet.RuleComparer.ConditionalFormat format = edit.Edit();
-						format.뽔(type, op, textOperator, periodOperator, first, second);
+						format.SetCondition(type, op, textOperator, periodOperator, first, second);
 						if (this.IsModifying()) {
 							format.ClearHandler();
 						}
@@ -1044,25 +1044,25 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = format.Owner();
 				Worksheet.CellRange newRange = range as Worksheet.CellRange;
 				if (!rule.쀉(newRange)) {
-					Worksheet.CellRange oldRange = rule.큌();
+					Worksheet.CellRange oldRange = rule.GetRange();
 					Worksheet sheet = rule.뽔();
 					AreaGrid grid;
 					// A rule holding a single condition is just moved to the new range; otherwise
 					// the condition is copied to a rule for the new range, created if none exists,
 					// and removed from the old rule.
-					if (rule.쳃() == 1) {
+					if (rule.GetCount() == 1) {
 						rule.뽔(newRange);
 					} else {
 						Worksheet.RuleComparer.ConditionalFormat.ConditionRule target = sheet.borderResolver.쀉(newRange);
 						if (target == null) {
 							target = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule(sheet);
 							sheet.borderResolver.삾(target);
-							target.식(newRange);
+							target.AddRange(newRange);
 						}
 
-						Worksheet.RuleComparer.ConditionalFormat copy = format.뽔(target, null, true);
-						target.쀉(copy);
-						rule.삾(conditionIndex);
+						Worksheet.RuleComparer.ConditionalFormat copy = format.Clone(target, null, true);
+						target.AppendFormat(copy);
+						rule.RemoveAt(conditionIndex);
 						condition = null;
 					}
 

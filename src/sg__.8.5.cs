@@ -365,7 +365,7 @@ internal partial class 壔
 			state.PushSlot();
 			凇 infoType = state.ActiveSegment;
 			infoType.MarkText();
-			state.SegmentArray[index].鷝(ref state, ref infoType.dnp);
+			state.SegmentArray[index].ToText(ref state, ref infoType.dnp);
 			state.PushSlot();
 			凇 reference = null;
 			if (this.ChildCount() == 2)
@@ -436,7 +436,7 @@ internal partial class 壔
 			{
 				return;
 			}
-			sg_呝 sheet;
+			Worksheet sheet;
 			// A missing reference, missing reference target or missing worksheet gives #N/A before
 			// any other check is made.
 			if (reference == null || reference.鳮() == null || (sheet = reference.鳮().Worksheet) == null)
@@ -444,7 +444,7 @@ internal partial class 壔
 				result.SetError(ref state, SpreadsheetGear.ValueError.NA);
 				return;
 			}
-			if (reference.GetKind() == 觕.ꊈ || reference.GetKind() == 觕.ꑦ)
+			if (reference.GetKind() == (匱)6 || reference.GetKind() == (匱)8)
 			{
 				result.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 				return;
@@ -461,7 +461,7 @@ internal partial class 壔
 			int index = infoTypeNames.Length;
 			while (index-- > 0)
 			{
-				if (sg_ꝴ.鳮(ref infoType, ref infoTypeNames[index], state.DefaultContext) == 0)
+				if (state.DefaultContext.삾(ref infoType, ref infoTypeNames[index]) == 0)
 				{
 					break;
 				}
@@ -472,28 +472,29 @@ internal partial class 壔
 				case 0:
 				{
 					result.SetValue("");
-					sg_呝 owner = reference.鳮().Worksheet;
+					Worksheet owner = reference.鳮().Worksheet;
 					// The workbook and sheet prefix is added only when the referenced sheet
-					// differs from the sheet returned by state.궼().
-					if ((owner != null) && (owner != state.궼()))
+					// differs from the sheet returned by state.ActiveReferences.
+					if ((owner != null) && (owner != state.ActiveReferences))
 					{
-						EscapedNameBuffer prefix = sg_ꝴ.emq;
-						prefix.ꂪ(owner.맟().Name);
-						EscapedNameBuffer sheetName = owner.즾();
+						EscapedNameBuffer prefix = EscapedNameBuffer.SharedScratch;
+						prefix.식(owner.ckd.Name);
+						EscapedNameBuffer sheetName = default(EscapedNameBuffer);
+						owner.ShareName(ref sheetName);
 						// The prefix is quoted when either the workbook name or the sheet name
 						// needs quoting.
 						bool quote = 鳮(state.DefaultContext, ref prefix, true) || 鳮(state.DefaultContext, ref sheetName, false);
-						prefix.鷝(0, '[');
-						prefix.龻(']');
-						prefix.鷝(ref sheetName);
+						prefix.뽔(0, '[');
+						prefix.삾(']');
+						prefix.식(ref sheetName);
 						if (quote)
 						{
 							prefix.ꆙ('\'');
 						}
-						prefix.龻('!');
-						result.黌(ref prefix);
+						prefix.삾('!');
+						result.SetValue(ref prefix);
 					}
-					state.Engine.鳮(row, column, 0, 0, true, true, false, false, state.ecy, ref result.dnp);
+					state.Engine.AppendCellReference(row, column, 0, 0, true, true, false, false, state.referenceMode, ref result.dnp);
 					return;
 				}
 				case 1:
@@ -505,15 +506,15 @@ internal partial class 壔
 				}
 				case 2:
 				{
-					result.SetValue((double)(sheet.노(row, column).ꆙ().鳮(ref state.ecn, sheet.맟())));
+					result.SetValue((double)(sheet.GetFormat(row, column).NumberFormat().NegativeSectionHasColor(ref state.textBuffer, sheet.ckd)));
 					return;
 				}
 				case 3:
 				{
-					觕 kind = reference.GetKind();
-					if ((kind == 觕.ꆙ) || (kind == 觕.ꍷ))
+					匱 kind = reference.GetKind();
+					if ((kind == 匱.식) || (kind == 匱.쑇))
 					{
-						reference.鷝(ref state, result);
+						reference.CopyTo(ref state, result);
 					}
 					else
 					{
@@ -524,37 +525,37 @@ internal partial class 壔
 				case 4:
 				{
 					result.SetValue("$A:");
-					state.Engine.鳮(row, column, 0, 0, true, true, false, false, state.ecy, ref result.dnp);
+					state.Engine.AppendCellReference(row, column, 0, 0, true, true, false, false, state.referenceMode, ref result.dnp);
 					return;
 				}
 				case 5:
 				{
-					result.dnp.鳮(sheet.맟().뮽());
+					result.dnp.숨(sheet.ckd.FullName);
 					// A trailing ']' is added, and a '[' is inserted just after the last '/', ':'
 					// or '\' separator. If no separator exists, the '[' goes at position 0. This
 					// step is skipped when the text is empty or already ends in ']'.
-					if ((result.dnp.ꍷ() > 0) && (result.dnp.ꂪ((result.dnp.ꍷ() - 1)) != ']'))
+					if ((result.dnp.찎() > 0) && (result.dnp.짯((result.dnp.찎() - 1)) != ']'))
 					{
-						result.dnp.龻(']');
+						result.dnp.삾(']');
 						int position;
-						for (position = result.dnp.ꍷ(); (--position) >= 0;)
+						for (position = result.dnp.찎(); (--position) >= 0;)
 						{
-							char character = result.dnp.ꂪ(position);
+							char character = result.dnp.짯(position);
 							if ((((character == '/') || (character == ':')) || (character == '\\')))
 							{
 								break;
 							}
 						}
-						result.dnp.鷝(position + 1, '[');
+						result.dnp.뽔(position + 1, '[');
 					}
-					result.dnp.ꂪ(sheet.Name);
+					result.dnp.식(sheet.Name);
 					result.MarkText();
 					return;
 				}
 				case 6:
 				{
 					result.SetValue("");
-					if (!sheet.노(row, column).ꆙ().鳮(ref result.dnp, ref state.ecn, sheet.맟()))
+					if (!sheet.GetFormat(row, column).NumberFormat().AppendCellFormatCode(ref result.dnp, ref state.textBuffer, sheet.ckd))
 					{
 						result.SetError(ref state, SpreadsheetGear.ValueError.Value);
 					}
@@ -562,36 +563,36 @@ internal partial class 壔
 				}
 				case 7:
 				{
-					result.SetValue((double)sheet.노(row, column).ꆙ().ꨀ());
+					result.SetValue((double)sheet.GetFormat(row, column).NumberFormat().GetParenthesesFlag());
 					return;
 				}
 				case 8:
 				{
 					result.SetValue("");
-					switch (sheet.노(row, column).Ꙅ())
+					switch (sheet.GetFormat(row, column).HorizontalAlignment())
 					{
 						case SpreadsheetGear.HAlign.General:
 						case SpreadsheetGear.HAlign.Left:
 						case SpreadsheetGear.HAlign.Justify:
 						case SpreadsheetGear.HAlign.Distributed:
 						{
-							result.dnp.龻('\'');
+							result.dnp.삾('\'');
 							return;
 						}
 						case SpreadsheetGear.HAlign.Center:
 						case SpreadsheetGear.HAlign.CenterAcrossSelection:
 						{
-							result.dnp.龻('^');
+							result.dnp.삾('^');
 							return;
 						}
 						case SpreadsheetGear.HAlign.Right:
 						{
-							result.dnp.龻('"');
+							result.dnp.삾('"');
 							return;
 						}
 						case SpreadsheetGear.HAlign.Fill:
 						{
-							result.dnp.龻('\\');
+							result.dnp.삾('\\');
 							return;
 						}
 						default:
@@ -602,7 +603,7 @@ internal partial class 壔
 				}
 				case 9:
 				{
-					result.SetValue((double)(sheet.노(row, column).ꕕ() ? 1 : 0));
+					result.SetValue((double)(sheet.GetFormat(row, column).Locked() ? 1 : 0));
 					return;
 				}
 				case 10:
@@ -617,23 +618,23 @@ internal partial class 壔
 				}
 				case 12:
 				{
-					觕 kind = reference.GetKind();
-					if ((kind == 觕.ꆙ) || (kind == 觕.ꍷ))
+					匱 kind = reference.GetKind();
+					if ((kind == 匱.식) || (kind == 匱.쑇))
 					{
-						reference.鷝(ref state, result);
+						reference.CopyTo(ref state, result);
 						kind = result.GetKind();
 						// Blank cells give "b" and text cells give "l". Every other kind gives
-						// "v". For the kind ꂪ, nothing more is written unless a calculation is
+						// "v". For an error, nothing more is written unless a calculation is
 						// running.
-						if (kind == 觕.鳮)
+						if (kind == 匱.뽔)
 						{
 							result.SetValue("b");
 						}
-						else if (kind == 觕.黌)
+						else if (kind == 匱.삾)
 						{
 							result.SetValue("l");
 						}
-						else if (kind == 觕.ꂪ)
+						else if (kind == 匱.숨)
 						{
 							if (!isCalculating)
 							{
@@ -1101,17 +1102,17 @@ internal partial class 壔
 					}
 					else
 					{
-						range = new GridRect(0, state.ꑦ());
+						range = new GridRect(0, state.currentCol);
 					}
-					int rowCount = range.ꆙ();
+					int rowCount = range.ColumnCount;
 					sg_驢 values = result.SetValue(1, rowCount);
 					for (int i = 0; i < rowCount; i++)
 					{
-						values.鳮(0, i, (double) (range.龻() + i + 1));
+						values.鳮(0, i, (double) (range.MinColumn + i + 1));
 					}
 					return;
 				}
-				((匬) result).SetValue((double) (state.ꑦ() + 1));
+				((匬) result).SetValue((double) (state.currentCol + 1));
 			}
 			else
 			{

@@ -196,10 +196,10 @@ internal partial class 壔 {
 			}
 			state.PushSlot();
 			凇 reference = state.ActiveSegment;
-			((匬)reference).黌(ref text.dnp);
+			((匬)reference).SetValue(ref text.dnp);
 			if (state.IsSuccess()) {
 				EvaluateReference(ref state, reference, a1Style, true);
-				reference.鷝(ref state, target);
+				reference.CopyTo(ref state, target);
 			}
 			state.PopSlot();
 		}
@@ -217,29 +217,29 @@ internal partial class 壔 {
 
 		private static void EvaluateReference(ref CalcEngine.CalcContext state, 凇 result, bool a1Style, bool asArray) {
 			꼖 workbooks = state.Engine;
-			sg_呝 currentSheet = state.궼();
-			坪 currentBook = currentSheet.Owner;
-			霌 settings = workbooks.칩();
-			TextCursor empty = new TextCursor(settings, sg_ꝴ.emq);
+			Worksheet currentSheet = state.ActiveReferences;
+			坪 currentBook = currentSheet.ckd;
+			霌 settings = workbooks.GetLocale();
+			TextCursor empty = new TextCursor(settings, EscapedNameBuffer.SharedScratch);
 			TextCursor text = new TextCursor(settings, result.dnp);
 			TextCursor sheetName = empty;
 			bool valid = true;
-			if (text.ꂪ('\'')) {
+			if (text.Skip('\'')) {
 				bool closed = false;
 				char c;
 				do {
-					text.둅();
-					if (text.ꍷ()) {
+					text.Advance();
+					if (text.AtEnd) {
 						break;
 					}
-					c = text.ꑦ();
+					c = text.Current;
 					if (c == '\'') {
-						text.둅();
-						if (text.ꑦ() != '!') {
+						text.Advance();
+						if (text.Current != '!') {
 							break;
 						}
-						text.둅();
-						sheetName = new TextCursor(ref text, 1, text.Ꙅ() - 2);
+						text.Advance();
+						sheetName = new TextCursor(ref text, 1, text.Position - 2);
 						closed = true;
 						break;
 					}
@@ -248,31 +248,31 @@ internal partial class 壔 {
 				valid = closed;
 			}
 			else {
-				int separator = text.ꍷ('!');
+				int separator = text.IndexOf('!');
 				if (separator >= 0) {
 					sheetName = new TextCursor(ref text, 0, separator);
-					text.龻(separator + 1);
+					text.Advance(separator + 1);
 				}
 			}
 			坪 book = null;
-			sg_呝 sheet = null;
+			Worksheet sheet = null;
 			if (valid) {
-				if (!sheetName.ꍷ()) {
+				if (!sheetName.AtEnd) {
 					valid = false;
-					if (sheetName.ꂪ('[')) {
-						int start = sheetName.Ꙅ();
+					if (sheetName.Skip('[')) {
+						int start = sheetName.Position;
 						do {
-							sheetName.둅();
-							if (sheetName.ꍷ()) {
+							sheetName.Advance();
+							if (sheetName.AtEnd) {
 								break;
 							}
 						}
-						while (sheetName.ꑦ() != ']');
-						if (!sheetName.ꍷ()) {
-							TextCursor bookName = new TextCursor(ref sheetName, start, sheetName.Ꙅ());
-							book = workbooks.鳮(bookName);
+						while (sheetName.Current != ']');
+						if (!sheetName.AtEnd) {
+							TextCursor bookName = new TextCursor(ref sheetName, start, sheetName.Position);
+							book = workbooks.FindWorkbook(bookName);
 							if (book != null) {
-								sheetName.둅();
+								sheetName.Advance();
 								sheet = book.鳮(sheetName);
 								if (sheet != null) {
 									valid = true;
@@ -283,8 +283,8 @@ internal partial class 壔 {
 					else if ((sheet = currentBook.鳮(sheetName)) != null) {
 						valid = true;
 					}
-					else if ((book = workbooks.鳮(sheetName)) != null) {
-						sheet = book.黌(0);
+					else if ((book = workbooks.FindWorkbook(sheetName)) != null) {
+						sheet = book.식(0);
 						valid = true;
 					}
 				}
@@ -293,14 +293,14 @@ internal partial class 壔 {
 				}
 			}
 			if (valid) {
-				book = sheet.Owner;
-				text.덖();
+				book = sheet.ckd;
+				text.SkipSpaces();
 				GridRect range;
-				if (text.鳮(state.ꤑ(), state.ꑦ(), out range, a1Style ? SpreadsheetGear.ReferenceStyle.A1 : SpreadsheetGear.ReferenceStyle.R1C1, false, false)) {
-					text.덖();
-					if (text.ꍷ()) {
-						if (!range.ꍷ()) {
-							result.鳮((戅)sheet, range.ꜳ(), range.龻());
+				if (text.TryParseRange(state.currentRow, state.currentCol, out range, a1Style ? SpreadsheetGear.ReferenceStyle.A1 : SpreadsheetGear.ReferenceStyle.R1C1, false, false)) {
+					text.SkipSpaces();
+					if (text.AtEnd) {
+						if (!range.IsRange) {
+							result.鳮((戅)sheet, range.MinRow, range.MinColumn);
 							return;
 						}
 						result.鳮((戅)sheet, ref range);
@@ -311,7 +311,7 @@ internal partial class 壔 {
 					text.꺫();
 					諄 definedName = book.똣().鳮(ref text, sheet, true);
 					if (definedName == null) {
-						definedName = book.똣().鳮(ref text, (sg_呝)null, true);
+						definedName = book.똣().鳮(ref text, (Worksheet)null, true);
 					}
 					if (definedName != null) {
 						Formula2 formula = definedName.딴();
@@ -352,7 +352,7 @@ internal partial class 壔 {
 			state.PushSlot();
 			凇 key = state.ActiveSegment;
 			key.MarkText();
-			state.SegmentArray[index].鷝(ref state, ref key.dnp);
+			state.SegmentArray[index].ToText(ref state, ref key.dnp);
 			this.ReturnInfo(ref state, state.SegmentArray[index].GetText(), target);
 			state.PopSlot();
 		}
@@ -383,7 +383,7 @@ internal partial class 壔 {
 			while (!state.HasError) {
 				int index = 12;
 				while (index-- > 0) {
-					if (sg_ꝴ.鳮(ref key, ref InfoFunction.InfoKeys[index], state.DefaultContext) == 0) {
+					if (state.DefaultContext.삾(ref key, ref InfoFunction.InfoKeys[index]) == 0) {
 						break;
 					}
 				}
@@ -519,13 +519,13 @@ internal partial class 壔 {
 			if (state.IsSuccess()) {
 				if (period >= 1.0 && period <= periods) {
 					double interest = 0.0;
-					double payment = Ṹ.鳮(ref state, rate, periods, presentValue, futureValue, type);
+					double payment = AnnuityPayment(ref state, rate, periods, presentValue, futureValue, type);
 					if (rate != 0.0) {
 						if (type == 0.0) {
-							interest = ((period == 1.0) ? (-presentValue) : InstallmentHelper.鳮(ref state, rate, period - 1.0, payment, presentValue, type)) * rate;
+							interest = ((period == 1.0) ? (-presentValue) : AnnuityFutureValue(ref state, rate, period - 1.0, payment, presentValue, type)) * rate;
 						}
 						else if (period > 1.0) {
-							interest = payment - (InstallmentHelper.鳮(ref state, rate, period - 2.0, payment, presentValue, type) - InstallmentHelper.鳮(ref state, rate, period - 1.0, payment, presentValue, type));
+							interest = payment - (AnnuityFutureValue(ref state, rate, period - 2.0, payment, presentValue, type) - AnnuityFutureValue(ref state, rate, period - 1.0, payment, presentValue, type));
 						}
 					}
 					if (state.IsSuccess()) {
@@ -539,7 +539,7 @@ internal partial class 壔 {
 						}
 					}
 				}
-				state.鷝(SpreadsheetGear.ValueError.Num);
+				state.Error = SpreadsheetGear.ValueError.Num;
 			}
 			return 0.0;
 		}

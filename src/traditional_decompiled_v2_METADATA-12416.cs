@@ -11,23 +11,23 @@ internal partial class Worksheet
 		/// </summary>
 		internal int 쑇(꼖 book, int position)
 		{
-			int current = this.쭙();
-			CellColumn.ChainLink[] links = book.톶();
+			int current = this.CellIndex;
+			CellColumn.ChainLink[] links = book.GetChains();
 			if (!links[current].턁())
 			{
 				// Allocating a link can grow the link array, so the array must be fetched again
 				// before any index is used; holding the old reference would write into a stale
 				// copy.
 				int created = book.sheetRegistry.Allocate();
-				links = book.톶();
+				links = book.GetChains();
 				links[created].뽔(ref links[current], created, position, position);
 				// The old link gives up the row now owned by the new one, so the two links never
 				// cover the same row.
 				links[current].삾(current, position);
-				links = book.톶();
-				this.뽔(links, created, current, false, false);
+				links = book.GetChains();
+				this.NotifyMoved(links, created, current, false, false);
 			}
-			return this.쭙();
+			return this.CellIndex;
 		}
 
 		/// <summary>
@@ -37,15 +37,15 @@ internal partial class Worksheet
 		/// </summary>
 		internal int 쎒(꼖 book, int position)
 		{
-			int current = this.쭙();
-			CellColumn.ChainLink[] links = book.톶();
+			int current = this.CellIndex;
+			CellColumn.ChainLink[] links = book.GetChains();
 			// When the link already starts at position, nothing is split.
 			if (links[current].Start == position)
 			{
-				return this.쭙();
+				return this.CellIndex;
 			}
 			int created = book.sheetRegistry.Allocate();
-			links = book.톶();
+			links = book.GetChains();
 			// Example: Start 10, End 20, position 16 gives 6 >= 4, so the tail 16..20 goes to the
 			// new link and the current link keeps 10..15.
 			if (position - links[current].Start >= links[current].End - position)
@@ -54,7 +54,7 @@ internal partial class Worksheet
 				links[current].SetEnd(position - 1);
 				if (links[current].폕() != null)
 				{
-					links[current].폕().쀉(created, current, false, false);
+					links[current].폕().InsertAfter(created, current, false, false);
 				}
 				return created;
 			}
@@ -64,7 +64,7 @@ internal partial class Worksheet
 			links[current].SetStart(position);
 			if (links[current].폕() != null)
 			{
-				links[current].폕().뽔(created, current, false, false);
+				links[current].폕().InsertBefore(created, current, false, false);
 			}
 			return current;
 		}
@@ -76,40 +76,40 @@ internal partial class Worksheet
 		/// </summary>
 		internal int 식(꼖 book, int position)
 		{
-			int current = this.쭙();
-			CellColumn.ChainLink[] links = book.톶();
+			int current = this.CellIndex;
+			CellColumn.ChainLink[] links = book.GetChains();
 			if (links[current].End == position)
 			{
-				return this.쭙();
+				return this.CellIndex;
 			}
 			// Example: Start 10, End 20, position 12 gives 3 >= 8, which is false, so the head
 			// 10..12 moves to a new link and the current link keeps 13..20.
 			if (position + 1 - links[current].Start >= links[current].End - (position + 1))
 			{
 				int created = book.sheetRegistry.Allocate();
-				links = book.톶();
+				links = book.GetChains();
 				links[created].뽔(ref links[current], created, position + 1, links[current].End);
 				links[current].SetEnd(position);
 				if (links[current].폕() != null)
 				{
-					links[current].폕().쀉(created, current, false, false);
+					links[current].폕().InsertAfter(created, current, false, false);
 				}
 				return current;
 			}
 			int split = book.sheetRegistry.Allocate();
-			links = book.톶();
+			links = book.GetChains();
 			links[split].뽔(ref links[current], split, links[current].Start, position);
 			links[current].SetStart(position + 1);
 			if (links[current].폕() != null)
 			{
-				links[current].폕().뽔(split, current, false, false);
+				links[current].폕().InsertBefore(split, current, false, false);
 			}
 			return split;
 		}
 
 		internal bool 쎒(꼖 book)
 		{
-			return book.톶()[this.쭙()].턁();
+			return book.GetChains()[this.CellIndex].턁();
 		}
 
 		internal bool 종()
@@ -153,12 +153,12 @@ internal partial class Worksheet
 
 		internal bool 숨(꼖 book, int position)
 		{
-			return book.톶()[this.쭙()].쳃(position);
+			return book.GetChains()[this.CellIndex].쳃(position);
 		}
 
 		internal bool 셳(꼖 book, int position)
 		{
-			return book.톶()[this.쭙()].쳃(position) || this.셳();
+			return book.GetChains()[this.CellIndex].쳃(position) || this.셳();
 		}
 
 		/// <summary>
@@ -225,7 +225,7 @@ internal partial class Worksheet
 
 		internal 骕 숨(꼖 book)
 		{
-			return book.톶()[this.cellIndex].폕();
+			return book.GetChains()[this.cellIndex].폕();
 		}
 
 		internal Worksheet.CellAlignmentKind 윛()
@@ -274,14 +274,14 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.None:
 				return 0;
 			case Worksheet.CellAlignmentKind.Text:
-				return 壔.凇.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
+				return 壔.凇.뽔(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return 0;
 			case Worksheet.CellAlignmentKind.Logical:
 				return 壔.凇.뽔(this.삾(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
-				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
 				return 壔.凇.뽔(valueError);
 			}
@@ -310,7 +310,7 @@ internal partial class Worksheet
 				return (int)value - (offset ? 1 : 0);
 			case Worksheet.CellAlignmentKind.Error:
 			{
-				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
 				return 1;
 			}
@@ -347,7 +347,7 @@ internal partial class Worksheet
 				return 2;
 			case Worksheet.CellAlignmentKind.Error:
 			{
-				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
 				return 3;
 			}
@@ -387,7 +387,7 @@ internal partial class Worksheet
 
 			case Worksheet.CellAlignmentKind.Error:
 			{
-				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
 				return 3;
 			}
@@ -410,14 +410,14 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Number:
 				return -1;
 			case Worksheet.CellAlignmentKind.Text:
-				return context.DefaultContext.삾(ref this.쟐(context.Engine)[this.숨(ref value)], ref text);
+				return context.DefaultContext.삾(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)], ref text);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return EscapedNameBuffer.SharedScratch.삾(ref text);
 			case Worksheet.CellAlignmentKind.Logical:
 				return 1;
 			case Worksheet.CellAlignmentKind.Error:
 			{
-				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
 				return 2;
 			}
@@ -440,13 +440,13 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.None:
 				return -formula.䳏(ref context);
 			case Worksheet.CellAlignmentKind.Text:
-				return -formula.儍(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
+				return -formula.儍(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return -formula.뽔(ref context, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
 				return -formula.偘(ref context, this.삾(ref value));
 			case Worksheet.CellAlignmentKind.Error:
-				context.삾(this.셳(ref value));
+				context.삾(this.GetErrorValue(ref value));
 				return -1;
 			default:
 				return 0;
@@ -463,14 +463,14 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.None:
 				return -operand.톶(ref context);
 			case Worksheet.CellAlignmentKind.Text:
-				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
+				return -operand.셳(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
 				return -operand.셳(ref context, this.삾(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
-				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
 				return -operand.뽔(ref context, valueError);
 			}
@@ -489,14 +489,14 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.None:
 				return -operand.톶(ref context);
 			case Worksheet.CellAlignmentKind.Text:
-				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
+				return -operand.셳(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
 				return -operand.셳(ref context, this.삾(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
-				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
 				return -operand.뽔(ref context, valueError);
 			}
@@ -518,14 +518,14 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.None:
 				return -operand.톶(ref context);
 			case Worksheet.CellAlignmentKind.Text:
-				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
+				return -operand.셳(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
 				return -operand.셳(ref context, this.삾(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
-				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
 				return -operand.뽔(ref context, valueError);
 			}
@@ -543,14 +543,14 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.None:
 				return -operand.톶(ref context);
 			case Worksheet.CellAlignmentKind.Text:
-				return -operand.셳(ref context, ref this.쟐(context.Engine)[this.숨(ref value)]);
+				return -operand.셳(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
 				return -operand.셳(ref context, this.삾(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
-				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
 				return -operand.뽔(ref context, valueError);
 			}
@@ -587,7 +587,7 @@ internal partial class Worksheet
 				return 2;
 			case Worksheet.CellAlignmentKind.Error:
 			{
-				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
 				return 3;
 			}
@@ -609,7 +609,7 @@ internal partial class Worksheet
 
 		/// <summary>
 		/// Feeds the value into an aggregation. Text and errors flush the pending state only when
-		/// context.Values.쭙() is true. A logical counts as 1.0 or flushes in that mode, and
+		/// context.Values.CellIndex is true. A logical counts as 1.0 or flushes in that mode, and
 		/// otherwise is passed on as a flag.
 		/// </summary>
 		internal void 윛(ref CalcEngine.CalcContext context, ref double value)
@@ -625,9 +625,9 @@ internal partial class Worksheet
 				return;
 			case Worksheet.CellAlignmentKind.Error:
 			{
-				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
-				if (context.Values.쭙())
+				if (context.Values.CellIndex)
 				{
 					context.FlushState();
 				}
@@ -635,7 +635,7 @@ internal partial class Worksheet
 			}
 			case Worksheet.CellAlignmentKind.Text:
 			case Worksheet.CellAlignmentKind.EmptyText:
-				if (context.Values.쭙())
+				if (context.Values.CellIndex)
 				{
 					context.FlushState();
 				}
@@ -643,7 +643,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Logical:
 			{
 				bool flag = this.삾(ref value);
-				if (context.Values.쭙())
+				if (context.Values.CellIndex)
 				{
 					if (flag)
 					{
@@ -676,9 +676,9 @@ internal partial class Worksheet
 				return;
 			case Worksheet.CellAlignmentKind.Error:
 			{
-				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
-				if (context.Values.쭙())
+				if (context.Values.CellIndex)
 				{
 					context.FlushState();
 				}
@@ -740,9 +740,9 @@ internal partial class Worksheet
 				return;
 			case Worksheet.CellAlignmentKind.Error:
 			{
-				SpreadsheetGear.ValueError valueError = this.셳(ref value);
+				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
-				if (context.Values.쭙())
+				if (context.Values.CellIndex)
 				{
 					context.FlushState();
 				}
@@ -750,7 +750,7 @@ internal partial class Worksheet
 			}
 			case Worksheet.CellAlignmentKind.Text:
 			case Worksheet.CellAlignmentKind.EmptyText:
-				if (context.Values.쭙())
+				if (context.Values.CellIndex)
 				{
 					context.FlushState();
 				}
@@ -758,7 +758,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Logical:
 			{
 				bool flag = this.삾(ref value);
-				if (context.Values.쭙())
+				if (context.Values.CellIndex)
 				{
 					if (flag)
 					{
@@ -801,13 +801,13 @@ internal partial class Worksheet
 			{
 				return SpreadsheetGear.ValueError.None;
 			}
-			return this.셳(ref value);
+			return this.GetErrorValue(ref value);
 		}
 
 		internal void 뽔(꼖 book, int row, bool asArray, out EscapedNameBuffer text)
 		{
 			book.addressBuffer.윛(0);
-			this.뽔(book, ref book.calcEngine.쭙().eko, row, ref book.addressBuffer, book.㓅(), asArray);
+			this.뽔(book, ref book.calcEngine.GetFrame().state, row, ref book.addressBuffer, book.GetReferenceStyle(), asArray);
 			text = book.addressBuffer;
 		}
 
@@ -822,13 +822,13 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.None:
 				return criteria.bme(row, detail, 0.0);
 			case Worksheet.CellAlignmentKind.Text:
-				return criteria.ᵰ(row, detail, this.쟐(book)[this.숨(ref value)]);
+				return criteria.ᵰ(row, detail, this.GetEngineFormulas(book)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return criteria.ᵰ(row, detail, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
 				return criteria.ḥ(row, detail, this.삾(ref value));
 			case Worksheet.CellAlignmentKind.Error:
-				return criteria.Ớ(row, detail, this.셳(ref value));
+				return criteria.Ớ(row, detail, this.GetErrorValue(ref value));
 			default:
 				return false;
 			}
@@ -850,12 +850,12 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.None:
 				return false;
 			case Worksheet.CellAlignmentKind.Text:
-				return context.삾(ref this.쟐(context.Engine)[this.숨(ref value)]);
+				return context.삾(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				context.삾(SpreadsheetGear.ValueError.Value);
 				return false;
 			case Worksheet.CellAlignmentKind.Error:
-				context.삾(this.셳(ref value));
+				context.삾(this.GetErrorValue(ref value));
 				return false;
 			default:
 				return false;
@@ -872,14 +872,14 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.None:
 				return 0.0;
 			case Worksheet.CellAlignmentKind.Text:
-				return context.쀉(ref this.쟐(context.Engine)[this.숨(ref value)]);
+				return context.쀉(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				context.삾(SpreadsheetGear.ValueError.Value);
 				return 0.0;
 			case Worksheet.CellAlignmentKind.Logical:
 				return value;
 			case Worksheet.CellAlignmentKind.Error:
-				context.삾(this.셳(ref value));
+				context.삾(this.GetErrorValue(ref value));
 				return 0.0;
 			default:
 				return 0.0;
@@ -902,14 +902,14 @@ internal partial class Worksheet
 				text.숨(context.DefaultContext.뽔(this.삾(ref value)));
 				return;
 			case Worksheet.CellAlignmentKind.Text:
-				text.쀉(ref this.쟐(context.Engine)[this.숨(ref value)]);
+				text.쀉(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 				return;
 			case Worksheet.CellAlignmentKind.EmptyText:
 				text.윛(0);
 				return;
 			case Worksheet.CellAlignmentKind.Error:
 				text.윛(0);
-				context.삾(this.셳(ref value));
+				context.삾(this.GetErrorValue(ref value));
 				return;
 			default:
 				return;
@@ -922,22 +922,22 @@ internal partial class Worksheet
 			switch (this.식())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				result.쀉(value);
+				result.SetValue(value);
 				return;
 			case Worksheet.CellAlignmentKind.None:
-				result.쀉();
+				result.SetEmpty();
 				return;
 			case Worksheet.CellAlignmentKind.Text:
-				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
+				result.SetValue(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 				return;
 			case Worksheet.CellAlignmentKind.EmptyText:
-				result.쎒();
+				result.SetEmptyText();
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
-				result.뽔(this.삾(ref value));
+				result.SetValue(this.삾(ref value));
 				return;
 			case Worksheet.CellAlignmentKind.Error:
-				result.뽔(ref context, this.셳(ref value));
+				result.SetError(ref context, this.GetErrorValue(ref value));
 				return;
 			default:
 				return;
@@ -949,22 +949,22 @@ internal partial class Worksheet
 			switch (this.식())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				result.쀉(value);
+				result.SetValue(value);
 				return;
 			case Worksheet.CellAlignmentKind.None:
-				result.쀉();
+				result.SetEmpty();
 				return;
 			case Worksheet.CellAlignmentKind.Text:
-				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
+				result.SetValue(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 				return;
 			case Worksheet.CellAlignmentKind.EmptyText:
-				result.쎒();
+				result.SetEmptyText();
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
-				result.뽔(this.삾(ref value));
+				result.SetValue(this.삾(ref value));
 				return;
 			case Worksheet.CellAlignmentKind.Error:
-				result.뽔(ref context, this.셳(ref value));
+				result.SetError(ref context, this.GetErrorValue(ref value));
 				return;
 			default:
 				return;
@@ -976,22 +976,22 @@ internal partial class Worksheet
 			switch (this.식())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				result.쀉(value);
+				result.SetValue(value);
 				return;
 			case Worksheet.CellAlignmentKind.None:
-				result.쀉();
+				result.SetEmpty();
 				return;
 			case Worksheet.CellAlignmentKind.Text:
-				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
+				result.SetValue(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 				return;
 			case Worksheet.CellAlignmentKind.EmptyText:
-				result.쎒();
+				result.SetEmptyText();
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
-				result.뽔(this.삾(ref value));
+				result.SetValue(this.삾(ref value));
 				return;
 			case Worksheet.CellAlignmentKind.Error:
-				result.뽔(ref context, this.셳(ref value));
+				result.SetError(ref context, this.GetErrorValue(ref value));
 				return;
 			default:
 				return;
@@ -1016,22 +1016,22 @@ internal partial class Worksheet
 			switch (this.식())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				result.쀉(value);
+				result.SetValue(value);
 				return true;
 			case Worksheet.CellAlignmentKind.None:
-				result.쀉();
+				result.SetEmpty();
 				return true;
 			case Worksheet.CellAlignmentKind.Text:
-				result.뽔(ref this.쟐(context.Engine)[this.숨(ref value)]);
+				result.SetValue(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 				return true;
 			case Worksheet.CellAlignmentKind.EmptyText:
-				result.쎒();
+				result.SetEmptyText();
 				return true;
 			case Worksheet.CellAlignmentKind.Logical:
-				result.뽔(this.삾(ref value));
+				result.SetValue(this.삾(ref value));
 				return true;
 			case Worksheet.CellAlignmentKind.Error:
-				result.뽔(ref context, this.셳(ref value));
+				result.SetError(ref context, this.GetErrorValue(ref value));
 				return true;
 			default:
 				return true;
@@ -1080,7 +1080,7 @@ internal partial class Worksheet
 				}
 				return 0.0;
 			case Worksheet.CellAlignmentKind.Error:
-				context.삾(this.셳(ref value));
+				context.삾(this.GetErrorValue(ref value));
 				return 0.0;
 			default:
 				return 0.0;
@@ -1104,7 +1104,7 @@ internal partial class Worksheet
 				}
 				return 0.0;
 			case Worksheet.CellAlignmentKind.Error:
-				context.삾(this.셳(ref value));
+				context.삾(this.GetErrorValue(ref value));
 				return 0.0;
 			default:
 				return 0.0;
@@ -1115,7 +1115,7 @@ internal partial class Worksheet
 		{
 			if (this.식() == Worksheet.CellAlignmentKind.Text)
 			{
-				return context.DefaultContext.뽔(ref text, ref this.쟐(context.Engine)[this.숨(ref value)], flags);
+				return context.DefaultContext.뽔(ref text, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)], flags);
 			}
 			EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
 			return this.식() == Worksheet.CellAlignmentKind.EmptyText && context.DefaultContext.뽔(ref text, ref empty, flags);
@@ -1125,14 +1125,14 @@ internal partial class Worksheet
 		{
 			if (this.식() == Worksheet.CellAlignmentKind.Text)
 			{
-				return this.쟐(book)[this.숨(ref value)];
+				return this.GetEngineFormulas(book)[this.GetStringIndex(ref value)];
 			}
 			return EscapedNameBuffer.SharedScratch;
 		}
 
 		internal void 뽔(꼖 book, ref double value, out EscapedNameBuffer text)
 		{
-			text = this.쟐(book)[this.숨(ref value)];
+			text = this.GetEngineFormulas(book)[this.GetStringIndex(ref value)];
 		}
 
 		/// <summary>
@@ -1142,16 +1142,16 @@ internal partial class Worksheet
 		internal void 쀉(CellColumn cells, int offset)
 		{
 			꼖 book = cells.Dependencies();
-			CellColumn.ChainLink[] links = book.톶();
-			links[this.쭙()].Start += offset;
-			links[this.쭙()].End += offset;
-			links[this.쭙()].Owner = cells;
+			CellColumn.ChainLink[] links = book.GetChains();
+			links[this.CellIndex].Start += offset;
+			links[this.CellIndex].End += offset;
+			links[this.CellIndex].Owner = cells;
 			this.셳(book);
 		}
 
 		internal void 뽔(CellColumn cells, int offset)
 		{
-			cells.Dependencies().톶()[this.쭙()].윛(offset);
+			cells.Dependencies().GetChains()[this.CellIndex].윛(offset);
 		}
 
 		/// <summary>
@@ -1161,16 +1161,16 @@ internal partial class Worksheet
 		/// </summary>
 		internal int 뽔(CellColumn cells, int first, int last, Worksheet.ArrayGuard[] guards, int guardIndex)
 		{
-			int current = this.쭙();
+			int current = this.CellIndex;
 			꼖 book = cells.Dependencies();
-			CellColumn.ChainLink[] links = book.톶();
+			CellColumn.ChainLink[] links = book.GetChains();
 			int start = links[current].Start;
 			int end = links[current].End;
 			if (links[current].Owner != cells)
 			{
 				if (start >= first && end <= last)
 				{
-					links[this.쭙()].Owner = cells;
+					links[this.CellIndex].Owner = cells;
 				}
 				else
 				{
@@ -1185,7 +1185,7 @@ internal partial class Worksheet
 						last = end;
 					}
 					int created = book.sheetRegistry.Allocate();
-					links = book.톶();
+					links = book.GetChains();
 					links[created].뽔(cells, first, last, first - 1, links[current].퉫());
 					// guardIndex must move forward once for each row so that the guards stay
 					// aligned with the rows first..last.
@@ -1200,8 +1200,8 @@ internal partial class Worksheet
 					}
 					links[created].퉫().啋();
 					links[current].쀉(current, first, last);
-					links = book.톶();
-					this.뽔(links, created, current, false, true);
+					links = book.GetChains();
+					this.NotifyMoved(links, created, current, false, true);
 				}
 			}
 			return end + 1;
@@ -1212,7 +1212,7 @@ internal partial class Worksheet
 			꼖 targetBook = target.Dependencies();
 			// A destination that already holds a link detaches it before the new formula is
 			// written.
-			if (destination.쭙() != 0)
+			if (destination.CellIndex != 0)
 			{
 				destination.쀉(targetBook, targetRow, ref target.CellSlots.btl[slot]);
 			}
@@ -1238,8 +1238,8 @@ internal partial class Worksheet
 			}
 			if (keepLinks)
 			{
-				int linkIndex = destination.쭙();
-				if (targetBook.톶()[linkIndex].폕() == null)
+				int linkIndex = destination.CellIndex;
+				if (targetBook.GetChains()[linkIndex].폕() == null)
 				{
 					target.Calculator().쀉(linkIndex);
 				}
@@ -1247,14 +1247,14 @@ internal partial class Worksheet
 			else
 			{
 				// Without keepLinks the destination link's Generation is set to 255.
-				targetBook.톶()[destination.쭙()].Generation = 255;
+				targetBook.GetChains()[destination.CellIndex].Generation = 255;
 			}
-			return destination.쭙();
+			return destination.CellIndex;
 		}
 
 		internal void 뽔(CellColumn source, int sourceRow, ref double value, CellColumn target, int targetRow, ref Worksheet.ArrayGuard destination, ref double slotValue, int slot)
 		{
-			if (destination.쭙() != 0)
+			if (destination.CellIndex != 0)
 			{
 				destination.쀉(target.Dependencies(), targetRow, ref slotValue);
 			}
@@ -1306,13 +1306,13 @@ internal partial class Worksheet
 			switch (this.윛())
 			{
 			case Worksheet.CellAlignmentKind.Text:
-				sink.聬(ref this.쟐(book)[this.숨(ref value)]);
+				sink.聬(ref this.GetEngineFormulas(book)[this.GetStringIndex(ref value)]);
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
 				sink.缂(CellColumn.뽔(this.삾(ref value)));
 				return;
 			case Worksheet.CellAlignmentKind.Error:
-				sink.缂(CellColumn.뽔(this.셳(ref value)));
+				sink.缂(CellColumn.뽔(this.GetErrorValue(ref value)));
 				return;
 			default:
 				return;
@@ -1339,13 +1339,13 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.None:
 				return ꝏ.삾;
 			case Worksheet.CellAlignmentKind.Text:
-				return this.쟐(book)[this.숨(ref value)].ToString();
+				return this.GetEngineFormulas(book)[this.GetStringIndex(ref value)].ToString();
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return string.Empty;
 			case Worksheet.CellAlignmentKind.Logical:
 				return ꝏ.뽔(this.삾(ref value));
 			default:
-				return ꝏ.뽔(this.셳(ref value));
+				return ꝏ.뽔(this.GetErrorValue(ref value));
 			}
 		}
 	}

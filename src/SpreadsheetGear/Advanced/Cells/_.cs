@@ -88,8 +88,8 @@ internal partial class 戅 : ChannelCollection
 	{
 		CellColumn[] columns = ckf;
 		if (column < columns.Length)
-			return columns[column].뻈(row);
-		return CellColumn.Navigator.뺧();
+			return columns[column].GetNavigator(row);
+		return CellColumn.Navigator.왦();
 	}//빰
 	///<exclude/>
 	internal bool 븹(int row, int column, ref CellColumn.ItemRef result)
@@ -107,7 +107,7 @@ internal partial class 戅 : ChannelCollection
 		壔.Formula2 r;
 		CellColumn[] columns = ckf;
 		if (column < columns.Length)
-			r = columns[column].뺲(row);
+			r = columns[column].GetFormula(row);
 		else
 			r = null;
 		return r;
@@ -119,7 +119,7 @@ internal partial class 戅 : ChannelCollection
 	{
 		if (column < this.ckf.Length)
 			return this.ckf[column].TryCopyAt(row, value, option);
-		value.뺆();
+		value.SetEmpty();
 		return false;
 	}//戅.븹(壔.匬)
 	///<exclude/>
@@ -280,19 +280,19 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 빏(int row, int column, int value)
 	{
-		쀉(column)[column].비(row, value, true);
+		쀉(column)[column].SetText(row, value, true);
 	}//빏
 	///<exclude/>
 	internal void 쀉(int row, int column, int value)
 	{
-		쀉(column)[column].빏(row, value, true);
+		쀉(column)[column].SetCoded(row, value, true);
 	}//쀉
 	///<exclude/>
 	internal void 뽔(int row,int column,int value)
 	{
 		CellColumn cells = 쀉(column)[column];
-		ckc.비(value, cells, row);
-		cells.비(row, value, true);
+		ckc.AddReference(value, cells, row);
+		cells.SetText(row, value, true);
 		return;
 	}//void 븹(int,int,int)
 	///<exclude/>
@@ -321,7 +321,7 @@ internal partial class 戅 : ChannelCollection
 		{
 			while (range.StartCol <= range.EndCol)
 			{
-				r += range.ParseCursor.SetRow(ckf[range.StartCol], range.StartRow).뼶(ref range);
+				r += range.ParseCursor.SetRow(ckf[range.StartCol], range.StartRow).GetEntryCount(ref range);
 				range.StartCol++;
 			}
 		}
@@ -357,7 +357,7 @@ internal partial class 戅 : ChannelCollection
 			{
 				while (range.StartCol <= range.EndCol)
 				{
-					range.ParseCursor.SetRow(ckf[range.StartCol], range.StartRow).뼠(ref range);
+					range.ParseCursor.SetRow(ckf[range.StartCol], range.StartRow).PushSingle(ref range);
 					range.StartCol++;
 				}
 			}
@@ -418,7 +418,7 @@ internal partial class 戅 : ChannelCollection
 	{
 		int lastColumn = Math.Min(range.EndCol,ckf.Length - 1);
 		range.뼫();
-		壔.켑 value = range.솈();
+		壔.凇 value = range.솈();
 		for (int column = range.StartCol; column <= lastColumn; column++)
 			ckf[column].WriteArray(ref range, value, ref result);
 		range.뾃();
@@ -428,7 +428,7 @@ internal partial class 戅 : ChannelCollection
 	{
 		int lastColumn = Math.Min(range.EndCol, columns.Length - 1);
 		range.뼫();
-		壔.켑 value = range.솈();
+		壔.凇 value = range.솈();
 		壔.mu target = (壔.mu)range.Values.csg;
 		for (int column = range.StartCol; column <= lastColumn; column++)
 			columns[column].WriteArray(ref range, value, target);
@@ -462,7 +462,7 @@ internal partial class 戅 : ChannelCollection
 				{
 					// Columns past the table still take the source values. The single-row case
 					// consumes all remaining columns at once.
-					range.비(source.뺲(), index, range.EndCol - range.StartCol + 1);
+					range.AddResults(source.뺲(), index, range.EndCol - range.StartCol + 1);
 					break;
 				}
 				index += source.뻩();
@@ -479,7 +479,7 @@ internal partial class 戅 : ChannelCollection
 				}
 				else
 				{
-					range.비(source.뺲(), index, range.EndRow - range.StartRow + 1);
+					range.AddResults(source.뺲(), index, range.EndRow - range.StartRow + 1);
 				}
 				index += source.뻩();
 				range.StartCol++;
@@ -487,13 +487,13 @@ internal partial class 戅 : ChannelCollection
 		}
 	}//void 븹(ref 狽.CalcContext,韁)
 	///<exclude/>
-	internal void 쀉(ref CalcEngine.CalcContext range, 壔.켑 value)
+	internal void 쀉(ref CalcEngine.CalcContext range, 壔.凇 value)
 	{
 		value.빏(range.EndRow - range.StartRow + 1, range.EndCol - range.StartCol + 1);
 		this.뽔(ref range, value.뺑(), 0, 0);
-	}//void 쀉(ref 狽.CalcContext,壔.켑)
+	}//void 쀉(ref 狽.CalcContext,壔.凇)
 	///<exclude/>
-	internal void 븹(ref CalcEngine.CalcContext range, 壔.켑 value, 陗 tracker, bool useWorksheet)
+	internal void 븹(ref CalcEngine.CalcContext range, 壔.凇 value, 陗 tracker, bool useWorksheet)
 	{
 		Worksheet worksheet = cke;
 		if (worksheet != null)
@@ -506,7 +506,7 @@ internal partial class 戅 : ChannelCollection
 			}
 		}
 		쀉(ref range, value);
-	}//void 븹(ref 狽.CalcContext,壔.켑,陗,bool)
+	}//void 븹(ref 狽.CalcContext,壔.凇,陗,bool)
 	#region 븹
 	///<exclude/>
 	internal void 뽔(ref CalcEngine.CalcContext range, 壔.켜 target, int targetRow, int targetColumn)
@@ -519,15 +519,15 @@ internal partial class 戅 : ChannelCollection
 			range.EndCol--;
 		}
 		for (int column = range.StartCol; column <= range.EndCol; column++)
-			ckf[column].븹(ref range, target, targetRow, targetColumn + (column - range.StartCol));
+			ckf[column].WriteValues(ref range, target, targetRow, targetColumn + (column - range.StartCol));
 	}
 	#endregion//븹
 	///<exclude/>
-	internal object 븹(int row, int column) { return (column < ckf.Length)?ckf[column].GetNavigator(row):null; }
+	internal object GetObject(int row, int column) { return (column < ckf.Length)?ckf[column].GetObject(row):null; }
 	///<exclude/>
-	internal bool 븹(ref CalcEngine.CalcContext range, 壔.켑 cursor) { return 븹(ref range, ckf, cursor); }
+	internal bool 븹(ref CalcEngine.CalcContext range, 壔.凇 cursor) { return 븹(ref range, ckf, cursor); }
 	///<exclude/>
-	internal static bool 븹(ref CalcEngine.CalcContext range, CellColumn[] columns, 壔.켑 cursor)
+	internal static bool 븹(ref CalcEngine.CalcContext range, CellColumn[] columns, 壔.凇 cursor)
 	{
 		range.StartRow = cursor.cys;
 		range.EndRow = cursor.cyu;
@@ -543,7 +543,7 @@ internal partial class 戅 : ChannelCollection
 			range.StartRow = cursor.cyt;
 		}
 		return true;
-	}//bool 븹(ref 狽.CalcContext,慐[],壔.켑)
+	}//bool 븹(ref 狽.CalcContext,慐[],壔.凇)
 	#region 비
 	///<exclude/>
 	internal void 빚()
@@ -622,9 +622,9 @@ internal partial class 戅 : ChannelCollection
 				end--;
 			for (int column = start; column < end; column++)
 			{
-				壔.켑 value = writer.dcz;
+				壔.凇 value = writer.dcz;
 				CellColumn cells = columns[column];
-				if (cells.븹(row, value, false))
+				if (cells.TryCopyAt(row, value, false))
 				{
 					lastRun = column;
 					// Neighbouring columns that hold values in this row are merged into one record
@@ -636,7 +636,7 @@ internal partial class 戅 : ChannelCollection
 						lastRun++;
 					}
 					r++;
-					writer.비(BiffRecordStream.RecordType.Crn);
+					writer.BeginRecord(BiffRecordStream.RecordType.Crn);
 					writer.뺆(lastRun);
 					writer.뺆(column);
 					writer.빚(row);
@@ -665,7 +665,7 @@ internal partial class 戅 : ChannelCollection
 						}
 						if (++column > lastRun)
 							break;
-						壔.켑 next = value;
+						壔.凇 next = value;
 						columns[column].븹(row, next, false);
 					}
 					writer.빏();
@@ -688,7 +688,7 @@ internal partial class 戅 : ChannelCollection
 	internal void 삾(XmlPartWriter writer)
 	{
 		int maxRows = 0, i, end, length;
-		壔.켑 value = new 壔.켑();
+		壔.凇 value = new 壔.凇();
 		GridRect reference;
 		CellColumn[] columns = ckf;
 		end = columns.Length;
@@ -704,7 +704,7 @@ internal partial class 戅 : ChannelCollection
 			bool rowStarted = false;
 			for (int column = start; column < end; column++)
 			{
-				if (columns[column].븹(row, value, false))
+				if (columns[column].TryCopyAt(row, value, false))
 				{
 					if (!rowStarted)
 					{
@@ -793,7 +793,7 @@ internal partial class 戅 : ChannelCollection
 		// Existing columns are carried over and every new slot gets its own 慐 holding its
 		// index, so no entry in ckf is ever null after this.
 		if (columns.Length != 0)
-			ArrayUtil.븹(columns, r, columns.Length);
+			ArrayUtil.Copy(columns, r, columns.Length);
 		for (int i = columns.Length; i < r.Length; i++)
 			r[i] = new CellColumn(this,i);
 		ckf = r;

@@ -1,0 +1,19 @@
+using System.Diagnostics;
+
+/// <summary>
+/// The high-resolution timer that sizes calculation batches (CalcContext.CalibrateBatch).
+/// </summary>
+internal static class 㵁
+{
+	/// <summary>Timer ticks per second.</summary>
+	internal static long 숨()
+	{
+		return Stopwatch.Frequency;
+	}
+
+	/// <summary>The timer's current tick count.</summary>
+	internal static long 식()
+	{
+		return Stopwatch.GetTimestamp();
+	}
+}

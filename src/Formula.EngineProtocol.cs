@@ -1,0 +1,40 @@
+using System;
+
+internal partial class 壔
+{
+	internal abstract partial class Formula2
+	{
+		/// <summary>
+		/// What the formula of a cell is: an array formula or a data table; a plain formula is
+		/// neither (the array formula node gives its own).
+		/// </summary>
+		internal virtual ArrayFormulaFlags 屝()
+		{
+			return 0;
+		}
+
+		/// <summary>True for an array formula or a data table (flags of 屝).</summary>
+		internal static bool 뽔(ArrayFormulaFlags flags)
+		{
+			return flags != 0;
+		}
+
+		/// <summary>
+		/// Evaluates the formula for count rows of a chain run, from the context's current cell on
+		/// (CalcContext.ResetPosition puts it on the first); true when calculation is to stop.
+		/// </summary>
+		internal virtual bool 뽔(ref CalcEngine.CalcContext state, int count)
+		{
+			while (true)
+			{
+				矰(ref state);
+				if (--count == 0 || state.HasExternalLinks())
+				{
+					break;
+				}
+				state.Advance();
+			}
+			return state.HasExternalLinks();
+		}
+	}
+}
