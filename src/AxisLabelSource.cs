@@ -12,7 +12,7 @@ internal abstract partial class AxisLayout
 
         private 壔.匬 indexValue;
 
-        private 陗.ChartCache cache;
+        private ChartSeries.ChartCache cache;
 
         private NumberFormat format;
 
@@ -37,7 +37,7 @@ internal abstract partial class AxisLayout
             ChartAxis.TickLabelSet tickLabels = A_0.GetTickLabels();
             ChartLayout.AxisGroup2 group = A_0.GetAxisGroup(true);
             ChartSeries series = group.GetCategoryData();
-            陗.ChartCache groupCache = group.GetCategoryCache();
+            ChartSeries.ChartCache groupCache = group.GetCategoryCache();
             cache = null;
             indexValue = null;
             useSourceFormat = true;

@@ -2104,7 +2104,7 @@ internal abstract partial class AxisLayout
             }
             double fontSize = GetLabelMetrics().GetFontSize();
             double length = lengthPercent * fontSize / 100.0;
-            int tickLength = A_0.DataIsEmpty.쀉(length);
+            int tickLength = A_0.DataIsEmpty.PointsToPixelsX(length);
             bool drawInside = tickMark != SpreadsheetGear.Charts.TickMark.Outside;
             bool drawOutside = tickMark != SpreadsheetGear.Charts.TickMark.Inside;
             // On the far side the inside and outside directions swap, so inside still points into

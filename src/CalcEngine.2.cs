@@ -538,7 +538,7 @@ internal sealed partial class CalcEngine : 鲴 {
     private Action<CompilerState> frameAction;
     private Func<CompilerState> frameFactory;
     internal int ownerId;
-    private RangeTask cachedWorker;
+    private ParallelChunkRunner cachedWorker;
     internal const double LargeIntegerLimit = 134217728d;
     private NumberFormat formulaResult;
     private StatementNode[] operandStack;
@@ -550,7 +550,7 @@ internal sealed partial class CalcEngine : 鲴 {
     private bool hasPendingResult;
     private NumberFormat alternateFormat;
     private 坪 linkedWorkbook;
-    internal DoubleBits.WellRandom random;
+    internal global::MathUtil.WellRandom random;
     private 壔.Formula2[] nodes;
     private int nodeCount;
     private int nodeStart;
@@ -639,7 +639,7 @@ internal sealed partial class CalcEngine : 鲴 {
       functionResult = null;
       Stats = new 壔.StatsContext();
       localScope = default(LocalScope);
-      random = DoubleBits.WellRandom.Create();
+      random = global::MathUtil.WellRandom.Create();
       cellValues = null;
       referenceMode = SpreadsheetGear.ReferenceStyle.A1;
       currentCol = currentRow = 0;
@@ -741,7 +741,7 @@ internal sealed partial class CalcEngine : 鲴 {
     internal void Reset(CellColumn chain, int row) {
       ChainHead.뽔(chain, row);
       activeRefs = chain.Context;
-      cursor = ChainHead.GetCursor();
+      cursor = ChainHead.얱();
       currentRow = columnIndex = row;
       currentCol = colBase = chain.Epoch;
     }
@@ -783,7 +783,7 @@ internal sealed partial class CalcEngine : 鲴 {
     internal void Advance() {
       ChainHead.MoveNext();
       currentRow = columnIndex = ChainHead.턁();
-      cursor = ChainHead.GetCursor();
+      cursor = ChainHead.얱();
     }
 
     /// <summary>Leaves no cell current (SetNavigator makes one current again).</summary>
@@ -809,8 +809,8 @@ internal sealed partial class CalcEngine : 鲴 {
 
     internal void SetNavigator(in CellColumn.Navigator navigator) {
       ChainHead = navigator;
-      activeRefs = navigator.Sheet();
-      cursor = navigator.GetCursor();
+      activeRefs = navigator.쎒();
+      cursor = navigator.얱();
       currentRow = columnIndex = navigator.턁();
       currentCol = colBase = navigator.쾗();
     }
@@ -1024,9 +1024,9 @@ internal sealed partial class CalcEngine : 鲴 {
       get {
         Owner.EnsureToday();
         if (!this.IsDate1904) {
-          return Owner.nowSerial;
+          return Owner.ticksBase;
         }
-        return Owner.nowSerial - 1462d;
+        return Owner.ticksBase - 1462d;
       }
     }
 

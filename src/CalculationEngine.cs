@@ -55,9 +55,9 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal CalcEngine.FormulaParser Scope;
 
-	private StackList<CalcEngine.CompilerState> frameStack;
+	private ThreadSlot<CalcEngine.CompilerState> frameStack;
 
-	private StackList<CalcEngine.CompilerState> frameQueue;
+	private ThreadSlot<CalcEngine.CompilerState> frameQueue;
 
 	private CalcEngine.CompilerState currentFrame;
 
@@ -153,7 +153,7 @@ internal sealed partial class CalcEngine : 鲴
 		Host = workbook;
 		Context = new CalcEngine.FormulaParser.OperatorInfo(workbook.GetLocale().ListSeparator(), CalcEngine.FormulaParser.OperatorInfo.OperatorCategory.Standard, 壔.OperatorTable.Associativity.Left);
 		functionsByName = new System.Collections.Generic.Dictionary<string, SpreadsheetGear.CustomFunctions.Function>();
-		frameStack = new StackList<CalcEngine.CompilerState>(null);
+		frameStack = new ThreadSlot<CalcEngine.CompilerState>(null);
 		// The recalculation depth starts at 1.
 		recalcDepth = 1;
 		autoRecalc = true;
@@ -633,7 +633,7 @@ internal sealed partial class CalcEngine : 鲴
 		CalcEngine.CompilerState frame = this.GetFrame();
 		ref CalcEngine.CalcContext context = ref frame.state;
 		壔.Formula2 formula = (leftConstant ? left : right);
-		context.Reset();
+		context.ResetStatus();
 		value = formula.EvaluateNumber(ref context);
 		return frame.state.IsSuccess();
 	}
@@ -813,7 +813,7 @@ internal sealed partial class CalcEngine : 鲴
 			if (!this.hasPending)
 			{
 				System.DateTime dateTime = CalcEngine.GetNow();
-				ticksBase = DateSerial.FromTicks(dateTime.Ticks, false);
+				ticksBase = DateTimeUtil.FromTicks(dateTime.Ticks, false);
 				baseYear = dateTime.Year;
 				// The whole-day part of the serial is today's date. For example, a serial of
 				// 45000.75 gives 45000.

@@ -3348,10 +3348,10 @@ internal abstract class ChartAxis : IAxis
                     switch (((XmlPartReader)Element).ReadStringVal())
                     {
                         case "between":
-                            Adapter.쀉(true);
+                            Adapter.SetCrossBetween(true);
                             break;
                         case "midCat":
-                            Adapter.쀉(false);
+                            Adapter.SetCrossBetween(false);
                             break;
                         default:
                             Element.ThrowCorrupt();

@@ -359,3 +359,19 @@ internal enum CategoryKind
 	Value,
 	Time
 }
+
+/// <summary>
+/// The data label flags of a BIFF AttachedLabel record (fShowValue, fShowPercent,
+/// fShowLabelAndPerc, fShowLabel, fShowBubbleSizes), kept by a series format until the series'
+/// labels are made (ChartSeries2 ApplyPendingLabelFlags); 뽔 is none.
+/// </summary>
+[Flags]
+internal enum 滄 : ushort
+{
+	뽔 = 0,
+	Value = 0x1,
+	Percentage = 0x2,
+	CategoryAndPercentage = 0x4,
+	CategoryName = 0x10,
+	BubbleSize = 0x20
+}

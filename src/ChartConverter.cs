@@ -338,6 +338,7 @@ internal class ChartConverter
     private double crossesAt;
     private bool visible;
     private bool titleOverlay;
+    private bool crossBetween;
 
     internal ChartAxis GetAxis() => this.axis;
 
@@ -363,6 +364,15 @@ internal class ChartConverter
     {
       this.crossesAt = position;
       this.flags |= ChartConverter.AxisAdapter.AxisFlags.CrossesAt;
+    }
+
+    /// <summary>
+    /// c:crossBetween of this axis; the crossing axis's options hold it (as the writer reads it).
+    /// </summary>
+    internal void SetCrossBetween(bool between)
+    {
+      this.crossBetween = between;
+      this.flags |= ChartConverter.AxisAdapter.AxisFlags.CrossBetween;
     }
 
     internal bool GetTitleOverlay() => this.titleOverlay;
@@ -395,6 +405,8 @@ internal class ChartConverter
           options.SetCrossesAt(this.crossesAt, false);
         if ((this.flags & ChartConverter.AxisAdapter.AxisFlags.Crosses) != ChartConverter.AxisAdapter.AxisFlags.None)
           options.SetCrosses(this.crosses);
+        if ((this.flags & ChartConverter.AxisAdapter.AxisFlags.CrossBetween) != ChartConverter.AxisAdapter.AxisFlags.None)
+          this.axis.GetCrossingAxis().GetOptions().SetCrossBetween(this.crossBetween);
       }
       if (this.title == null)
         return;
@@ -472,6 +484,7 @@ internal class ChartConverter
       Crosses = 1,
       CrossesAt = 2,
       Visible = 4,
+      CrossBetween = 8,
     }
   }
 

@@ -156,7 +156,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			get
 			{
 				EnsureFill();
-				return new 넺(this, false);
+				return new ShapeFillFormat(this, false);
 			}
 		}
 
@@ -165,36 +165,35 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			get
 			{
 				EnsureLine();
-				return new 릶(this);
+				return new ShapeLineFormat(this);
 			}
 		}
 
-		[System.Runtime.CompilerServices.SpecialName]
-		ShapeProperty.ShapePropertyList IShapePropertySource.쎒(int A_0)
+				ShapeProperty.ShapePropertyList IShapePropertySource.this[int A_0]
 		{
-			return GetItem(A_0);
+			get { return GetItem(A_0); }
 		}
 
 		int IShapePropertySource.Count => GetCount();
 
 		[System.Runtime.CompilerServices.SpecialName]
-		ShapeStyle IShapePropertySource.浚()
+		ShapeStyle IShapePropertySource.GetStyle()
 		{
 			return null;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		坪 IShapePropertySource.瀮()
+		坪 IShapePropertySource.GetWorkbook()
 		{
 			return GetColorContext();
 		}
 
-		void IShapePropertySource.쎒()
+		void IShapePropertySource.CheckRead()
 		{
 			Validate();
 		}
 
-		void IShapePropertySource.쑇()
+		void IShapePropertySource.CheckWrite()
 		{
 			MarkDirty();
 		}
@@ -329,7 +328,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 				if (hasFill)
 				{
 					this.owner.SetFillAutomatic(A_0: false);
-					this.owner.삾(reader, (ShapeFactory.쪤)201);
+					this.owner.LoadFill(reader, (ShapeFactory.ShapeCode)201);
 				}
 				else
 				{
@@ -343,8 +342,8 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 					// The default weight is converted to the unit the line parser takes. When the
 					// parser reports no width was applied, EnsureLine later applies the default
 					// style.
-					int num = (int)ShapeProperty.쀉(this.defaultLineWeight);
-					if (!this.owner.뽔(reader, (ShapeFactory.쪤)201, num))
+					int num = (int)ShapeProperty.PointsToEmu(this.defaultLineWeight);
+					if (!this.owner.LoadLine(reader, (ShapeFactory.ShapeCode)201, num))
 					{
 						this.owner.lineWidthPending = true;
 					}
@@ -405,7 +404,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 				ChartHelper.ThrowInvalidForChartObject();
 			}
 			EnsureFill();
-			return new 넺(this, false);
+			return new ShapeFillFormat(this, false);
 		}
 	}
 
@@ -418,7 +417,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 				ChartHelper.ThrowInvalidForChartObject();
 			}
 			EnsureLine();
-			return new 릶(this);
+			return new ShapeLineFormat(this);
 		}
 	}
 
@@ -429,7 +428,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal Color GetFillColor()
 	{
 		EnsureFill();
-		SpreadsheetGear.Color color = base.GetFill().쀉(GetColorContext());
+		SpreadsheetGear.Color color = base.GetFill().ResolveForeColor(GetColorContext());
 		return Color.FromArgb((int)color.R, (int)color.G, (int)color.B);
 	}
 
@@ -437,14 +436,14 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void SetFillColor(Color A_0)
 	{
 		SetFillAutomatic(A_0: false);
-		base.GetFill().삾(A_0);
+		base.GetFill().SetForeColor(A_0);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal Color GetLineColor()
 	{
 		EnsureLine();
-		SpreadsheetGear.Color color = base.GetLine().셳().쀉(GetColorContext());
+		SpreadsheetGear.Color color = base.GetLine().GetFill().ResolveForeColor(GetColorContext());
 		return Color.FromArgb((int)color.R, (int)color.G, (int)color.B);
 	}
 
@@ -452,7 +451,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void SetLineColor(Color A_0)
 	{
 		SetLineAutomatic(A_0: false);
-		base.GetLine().셳().삾(A_0);
+		base.GetLine().GetFill().SetForeColor(A_0);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -592,7 +591,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		}
 		if (flag)
 		{
-			base.삾(A_0);
+			base.CopyFrom(A_0);
 		}
 	}
 
@@ -650,7 +649,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	internal double GetLineWeight()
 	{
-		return base.GetLine().삾();
+		return base.GetLine().GetWeight();
 	}
 
 	internal void ResetToAutomatic()
@@ -779,7 +778,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	{
 		A_0.BeginRecord(BiffRecordStream.RecordType.GelFrame);
 		DrawingRecords.뽔 item = A_0.윛();
-		base.뽔(true);
+		base.SaveFormats(true);
 		ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(this, item);
 		if (A_0.CurrentRecordLength() == 0)
 		{
@@ -870,7 +869,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		A_2.hasFill = SupportsFill();
 		A_2.hasLine = SupportsLine();
 		A_2.reader.ForEachAttribute(new SimpleCallback(A_2.HandleAttribute));
-		A_2.reader.ReadChildren(OpenXmlPackage.bpy, new SimpleCallback(A_2.HandleElement));
+		A_2.reader.ReadChildren(OpenXmlPackage.DrawingNamespace, new SimpleCallback(A_2.HandleElement));
 	}
 
 	internal void ReadShapeProperties(StyleElementReader A_0)
@@ -890,12 +889,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			A_0.WriteStartElement(A_4 ? "cx" : "c", "spPr");
 			if (A_1 && !fillAutomatic)
 			{
-				base.뽔(A_0, (ShapeFactory.쪤)201);
+				base.뽔(A_0, (ShapeFactory.ShapeCode)201);
 			}
 			if (A_2 && !lineAutomatic)
 			{
-				int a_ = (int)ShapeProperty.쀉(A_3);
-				base.뽔(A_0, (ShapeFactory.쪤)201, a_);
+				int a_ = (int)ShapeProperty.PointsToEmu(A_3);
+				base.뽔(A_0, (ShapeFactory.ShapeCode)201, a_);
 			}
 			A_0.WriteEndElement();
 		}
@@ -1007,7 +1006,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void SetNoLine()
 	{
 		SetLineAutomatic(A_0: false);
-		base.GetLine().셳().줺();
+		base.GetLine().GetFill().줺();
 	}
 
 	internal void SetLineWeight(double A_0)
@@ -1038,13 +1037,13 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	ShapeStyle IDrawingNode.浚()
+	ShapeStyle IDrawingNode.GetStyle()
 	{
 		return null;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	坪 IDrawingNode.瀮()
+	坪 IDrawingNode.GetWorkbook()
 	{
 		return GetColorContext();
 	}
@@ -1053,7 +1052,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	/// Editing fill or line through the shape interfaces makes that part explicit before observers
 	/// are told.
 	/// </summary>
-	void IDrawingNode.熘(PropertyCategory A_0)
+	void IDrawingNode.OnPropertyChanged(PropertyCategory A_0)
 	{
 		switch (A_0)
 		{
@@ -1067,37 +1066,36 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		NotifyChanged(A_0);
 	}
 
-	void IDrawingNode.烣()
+	void IDrawingNode.MarkUnsupported()
 	{
 		GetChart().쑇();
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
-	ShapeProperty.ShapePropertyList IShapePropertySource.쎒(int A_0)
+		ShapeProperty.ShapePropertyList IShapePropertySource.this[int A_0]
 	{
-		return this;
+		get { return this; }
 	}
 
 	int IShapePropertySource.Count => 1;
 
 	[System.Runtime.CompilerServices.SpecialName]
-	ShapeStyle IShapePropertySource.浚()
+	ShapeStyle IShapePropertySource.GetStyle()
 	{
 		return null;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	坪 IShapePropertySource.瀮()
+	坪 IShapePropertySource.GetWorkbook()
 	{
 		return GetColorContext();
 	}
 
-	void IShapePropertySource.쎒()
+	void IShapePropertySource.CheckRead()
 	{
 		GetChart().쪤();
 	}
 
-	void IShapePropertySource.쑇()
+	void IShapePropertySource.CheckWrite()
 	{
 		MarkDirty();
 	}
@@ -1126,7 +1124,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		{
 			return !base.HasFlag(ShapeProperty.ShapeFillFlags.Filled);
 		}
-		return base.GetFill().쭙() == ShapeFill.FillKind.None;
+		return base.GetFill().GetKind() == ShapeFill.FillKind.None;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -1140,9 +1138,9 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	{
 		if (base.쎒())
 		{
-			return !base.HasFlag(ShapeProperty.찎.셳);
+			return !base.HasFlag(ShapeProperty.LineFlags.Flag8);
 		}
-		return base.GetLine().셳().쭙() == ShapeFill.FillKind.None;
+		return base.GetLine().GetFill().GetKind() == ShapeFill.FillKind.None;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -1232,7 +1230,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 				謌 A_5;
 				float A_6;
 				source.GetLineDefaults(out A_4, out A_5, out A_6);
-				멫 A_7 = base.GetLine();
+				LineFormatImpl A_7 = base.GetLine();
 				// A zero line style from the defaults gives a solid line at the default weight;
 				// any other style clears the line fill.
 				if (A_5 == 0)
@@ -1252,7 +1250,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			謌 A_9;
 			float A_10;
 			source.GetLineDefaults(out A_8, out A_9, out A_10);
-			멫 A_11 = base.GetLine();
+			LineFormatImpl A_11 = base.GetLine();
 			A_11.뽔(SpreadsheetGear.Shapes.LineDashStyle.Solid, A_11.삾(), A_8);
 			lineWidthPending = false;
 		}

@@ -252,7 +252,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     private void PerformLayout(ChartRenderState pass)
     {
         RenderContext context = pass.Renderer;
-        坪 workbook = pass.DataIsEmpty();
+        坪 workbook = ChartInternal.턁();
         // Captured here and set back at the end of layout.
         Calculation calculation = workbook.workbookSet.SuspendCalculation();
         PendingChanges dirty = pass.GetDirtyState();
@@ -274,12 +274,12 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         }
         if (dirty.IsAxesDirty())
         {
-            _frame.GetAxes().Update(chart.Axes);
+            _frame.GetAxes().Rebuild(chart.Axes);
             dirty.Clear(ㇶ.Axes);
         }
         if (dirty.IsChartGroupsDirty())
         {
-            _frame.GetGroupRenderers().Update(chart.ChartGroups);
+            _frame.GetGroupRenderers().Build(chart.ChartGroups);
             dirty.Clear(ㇶ.ChartGroups);
         }
         if (dirty.IsGroupDataDirty())
@@ -324,10 +324,10 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         {
             int width = Width;
             int height = Height;
-            ChartAreaInternal.SetSize(workbook.ToPointsX(width), workbook.ToPointsY(height));
+            ChartAreaInternal.뽔(pass.DataIsEmpty.PixelsToPointsX(width), pass.DataIsEmpty.PixelsToPointsY(height));
             bool titleInLayout = false;
             bool legendInLayout = false;
-            int margin = pass.GetMargin();
+            int margin = pass.LargeGap;
             int padding = pass.GetPadding();
             // The title is placed from the padding, while the plot uses the margin.
             int titleTop = pass.GetPadding();
@@ -648,7 +648,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     bool ISelectable.쀉(int x, int y) => Contains(x, y);
 
-    void IViewHost.Validate(ㇶ parts) => Dirty.Clear(parts);
+    void IViewHost.Invalidate(InvalidateFlags parts) => Dirty.Clear((ㇶ)parts);
 
     void IViewHost.Invalidate(ChangeFlags changes) => Dirty.Clear(changes);
 
@@ -662,7 +662,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     헹 IViewHost.Transform(헹 bounds, 뛝 mode) => Container.Transform(bounds, mode);
 
-    坪 IViewHost.GetWorkbookContext() => Container.GetWorkbookContext();
+    RenderDevice IViewHost.GetMetrics() => _pass.DataIsEmpty;
 
     /// <summary>
     /// No shape is ever hidden in a chart.
@@ -671,7 +671,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     ShapeSelection2 IViewHost.GetSelection() => Container.GetSelection();
 
-    ㇶ IViewHost.GetDirtyParts() => Dirty.GetState();
+    InvalidateFlags IViewHost.GetPendingInvalidation() => (InvalidateFlags)Dirty.GetState();
 
     IChartHost IViewHost.GetChartHost() => _container;
 
@@ -689,13 +689,13 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         }
         finally
         {
-            Container.EndEdit();
+            Container.Refresh();
         }
     }
 
     bool IViewHost.IsSelected(IShape shape) => shape.PrintObject;
 
-    void IViewHost.Refresh() => Container.EndEdit();
+    void IViewHost.Refresh() => Container.Refresh();
 
     void IShapeChangeSink.OnShapeChanged(坪 workbook, IShape shape, GridRect range)
     {

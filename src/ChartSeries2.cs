@@ -683,7 +683,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
     internal void ResetStyleCaches()
     {
-        GetStyle().ResetCache();
+        GetStyle().ResetAutomatic();
         GetPoints().ResetStyleCaches();
     }
 
@@ -1653,7 +1653,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 style = new DataSeriesFormat(this, index, 65535);
                 if (applyDefaults)
                 {
-                    style.ApplyDefaults();
+                    style.MakeAutomatic();
                 }
                 styleIsNew = true;
             }
@@ -2357,7 +2357,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     style = new DataSeriesFormat(this, seriesIndex, pointIndex);
                     if (applyDefaults)
                     {
-                        style.ApplyDefaults();
+                        style.MakeAutomatic();
                     }
                 }
                 return style;
@@ -2421,10 +2421,10 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         writeExplosion = !(style.GetExplosion().GetValue() == seriesStyle.GetExplosion().GetValue());
                     }
-                    writeShape = !format.HasSameFill(seriesFormat);
+                    writeShape = !format.FillEquals(seriesFormat);
                     if (isThinLine && !writeShape)
                     {
-                        writeShape = !format.HasSameLine(seriesFormat);
+                        writeShape = !format.LineEquals(seriesFormat);
                     }
                     if ((elements & SeriesElements.PictureOptions) != 0)
                     {
@@ -3282,7 +3282,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 string ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetText(int index)
                 {
-                    ChartSource.ChartCache cache = data.GetCategoriesRef().GetCache();
+                    ChartSeries.ChartCache cache = data.GetCategoriesRef().GetCache();
                     壔.匬 value = null;
                     NumberFormat format = null;
                     if (cache != null)
@@ -3637,7 +3637,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             DataSeriesFormat pointStyle = point.style;
                             if (pointStyle != null)
                             {
-                                pointStyle.ResetCache();
+                                pointStyle.ResetAutomatic();
                             }
                         }
                     }
@@ -3815,7 +3815,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (showCategory)
                     {
                         ChartSeries categories = data.GetCategoriesRef();
-                        ChartSource.ChartCache categoryCache = categories.GetCache();
+                        ChartSeries.ChartCache categoryCache = categories.GetCache();
                         壔.匬 categoryValue = categoryCache.GetValue(index);
                         bool isText = categories.GetDataMode() == ChartSeries.SeriesValueType.String;
                         if (useSourceFormat && categoryValue != null)
@@ -3831,7 +3831,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         {
                             buffer.Append(separator);
                         }
-                        ChartSource.ChartCache valueCache = data.GetValuesRef().GetCache();
+                        ChartSeries.ChartCache valueCache = data.GetValuesRef().GetCache();
                         壔.匬 value = valueCache.GetValue(index);
                         bool isText = true;
                         if (useSourceFormat && value != null)
@@ -3847,7 +3847,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         {
                             buffer.Append(separator);
                         }
-                        ChartSource.ChartCache bubbleCache = data.GetBubbleSizesRef().GetCache();
+                        ChartSeries.ChartCache bubbleCache = data.GetBubbleSizesRef().GetCache();
                         壔.匬 bubbleSize = bubbleCache.GetValue(index);
                         if (useSourceFormat && bubbleSize != null)
                         {
@@ -3862,7 +3862,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         {
                             buffer.Append(separator);
                         }
-                        ChartSource.ChartCache valueCache = data.GetValuesRef().GetCache();
+                        ChartSeries.ChartCache valueCache = data.GetValuesRef().GetCache();
                         double total = valueCache.GetSum();
                         if (total > 0d)
                         {
@@ -4156,11 +4156,11 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 internal void ApplyPendingLabelFlags()
                 {
                     DataSeriesFormat seriesStyle;
-                    PendingLabelFlags flags;
+                    滄 flags;
                     if (data.owner.IsSeries() && VaryColors())
                     {
                         DataSeriesFormat style = GetData().GetStyle();
-                        if (style == null || style.GetFormat().IsAutomatic())
+                        if (style == null || style.GetFormat().IsFillAutomatic())
                         {
                             int count = GetData().GetValuesRef().TotalCount();
                             if (GetChartGroup().HasSplitSettings())
@@ -4174,14 +4174,14 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         }
                     }
                     seriesStyle = data.style;
-                    flags = seriesStyle.GetPendingLabelFlags();
-                    if (flags != PendingLabelFlags.None)
+                    flags = seriesStyle.GetKind();
+                    if (flags != 滄.뽔)
                     {
-                        bool categoryAndPercentage = (flags & PendingLabelFlags.CategoryAndPercentage) != 0;
-                        bool showBubbleSize = (flags & PendingLabelFlags.BubbleSize) != 0;
-                        bool showCategory = categoryAndPercentage || (flags & PendingLabelFlags.CategoryName) != 0;
-                        bool showPercentage = categoryAndPercentage || (flags & PendingLabelFlags.Percentage) != 0;
-                        bool showValue = (flags & PendingLabelFlags.Value) != 0;
+                        bool categoryAndPercentage = (flags & 滄.CategoryAndPercentage) != 0;
+                        bool showBubbleSize = (flags & 滄.BubbleSize) != 0;
+                        bool showCategory = categoryAndPercentage || (flags & 滄.CategoryName) != 0;
+                        bool showPercentage = categoryAndPercentage || (flags & 滄.Percentage) != 0;
+                        bool showValue = (flags & 滄.Value) != 0;
                         if (showBubbleSize | showPercentage | showValue | showCategory)
                         {
                             DataLabelScope kind;
@@ -4199,7 +4199,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             format.ShowPercentage = showPercentage;
                             format.ShowValue = showValue;
                         }
-                        seriesStyle.SetPendingLabelFlags(PendingLabelFlags.None);
+                        seriesStyle.SetKind(滄.뽔);
                     }
                 }
 

@@ -138,7 +138,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
 
     internal void ClearRichText()
     {
-        format.ClearRichText();
+        format.ResetText();
     }
 
     internal SpreadsheetGear.Shapes.ITextFrame 쀉()

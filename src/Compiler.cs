@@ -484,7 +484,7 @@ internal sealed partial class CalcEngine : 鲴
             壔.Formula2.뽔(ref this, ref this.formulas[0]);
             break;
         }
-        owner.뽔(0, 1);
+        owner.OptimizeCells(0, 1);
         formula = this.formulas[0];
       }
       this.compiler = (CalcEngine) null;

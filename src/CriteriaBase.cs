@@ -62,17 +62,17 @@ partial class Worksheet
                 /// <summary>Whether the row of a number cell stays visible.</summary>
                 internal abstract bool bme(int row, int column, double number);
 
-                /// <summary>Whether the row of a text cell stays visible.</summary>
-                internal abstract bool ᵰ(int row, int column, EscapedNameBuffer text);
+                /// <summary>Whether the row of a text cell stays visible; criteria over numbers only (date, average) keep none.</summary>
+                internal virtual bool ᵰ(int row, int column, EscapedNameBuffer text) { return false; }
 
-                /// <summary>Whether the row of a logical cell stays visible.</summary>
-                internal abstract bool ḥ(int row, int column, bool logical);
+                /// <summary>Whether the row of a logical cell stays visible; criteria over numbers only keep none.</summary>
+                internal virtual bool ḥ(int row, int column, bool logical) { return false; }
 
-                /// <summary>Whether the row of an error cell stays visible.</summary>
-                internal abstract bool Ớ(int row, int column, SpreadsheetGear.ValueError error);
+                /// <summary>Whether the row of an error cell stays visible; criteria over numbers only keep none.</summary>
+                internal virtual bool Ớ(int row, int column, SpreadsheetGear.ValueError error) { return false; }
 
-                /// <summary>Whether the row of an empty cell stays visible.</summary>
-                internal abstract bool bmj(int row, int column);
+                /// <summary>Whether the row of an empty cell stays visible; criteria over numbers only keep none.</summary>
+                internal virtual bool bmj(int row, int column) { return false; }
 
                 /// <summary>
                 /// Reads the comparison that starts a criteria text ("&lt;", "&lt;=", "&lt;&gt;",

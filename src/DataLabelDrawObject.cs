@@ -22,7 +22,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
     internal void Init(IFont font, string txt, int xm, TextFormatFlags alignments)
     {
         base.Initialize();
-        Init(font);
+        LoadFont(font);
         SetText(txt);
         Init(xm, alignments);
     }
@@ -78,21 +78,21 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
     {
         if (IsOptionA())
         {
-            Width = width1000;
-            Height = height1000;
+            SetTopSpread(width1000);
+            SetTopValue(height1000);
         }
         // The width and height still need setting when there is no pre-measure, or when both
         // limits are zero.
         NeedToSetWidthHeight = (!NeedToPreMeasure() || (width1000 == 0 && height1000 == 0));
 
-        Measure(obj, matrix);
+        EnsureLayout(obj, matrix);
 
         // Outside option A, the size comes from the measured text. It is rounded up so fractional
         // extents are not cut off.
         if (!IsOptionA())
         {
-            SetWidth((int)Math.Ceiling(TopSpread()));
-            SetHeight((int)Math.Ceiling(TopValue()));
+            SetElementWidth((int)Math.Ceiling(TopSpread()));
+            SetElementHeight((int)Math.Ceiling(TopValue()));
         }
     }
 

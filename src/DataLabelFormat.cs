@@ -25,7 +25,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	void ChartSeries.IChartHost.SetSeriesText(string value)
 	{
-		this.GetOrCreateTextBody().Text = value;
+		this.GetOrCreateTextBody().SetText(value);
 	}
 
 	ChartSeries ChartSeries.IChartHost.GetSeries(SeriesDataKind kind)
@@ -316,7 +316,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 			{
 				return null;
 			}
-			return textBody.Text;
+			return textBody.GetText();
 		}
 	}
 
@@ -337,7 +337,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		{
 			if (this.HasTextProperties)
 			{
-				return textBody.RunFormat;
+				return textBody.FirstRunFont;
 			}
 			return options.GetDefaultRunFormat(false);
 		}
@@ -530,7 +530,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	{
 		if (textBody != null)
 		{
-			textBody.Reset();
+			textBody.ClearText();
 		}
 	}
 
@@ -542,7 +542,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		this.DeleteTextBody();
 		series.Detach(context);
 		shapeFormat.셳();
-		layout.Dispose();
+		layout.Reset();
 		series = null;
 		shapeFormat = null;
 		layout = null;
@@ -586,7 +586,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		rawRotation = 0;
 		series.Reset();
 		shapeFormat.삾();
-		layout.Reset();
+		layout.ClearPositionValues();
 	}
 
 	/// <summary>
@@ -645,7 +645,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	{
 		if (textBody != null)
 		{
-			textBody.ApplyRunFormat(format, previous);
+			textBody.ApplyFonts(format, previous);
 		}
 	}
 
@@ -689,7 +689,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	{
 		if (textBody != null)
 		{
-			textBody.Dispose();
+			textBody.Detach();
 			textBody = null;
 		}
 	}
@@ -704,7 +704,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	internal void ReadTextProperties(StyleElementReader reader)
 	{
-		this.GetOrCreateTextBody().ReadTextProperties(reader);
+		this.GetOrCreateTextBody().ReadTextBody(reader);
 	}
 
 	/// <summary>
@@ -737,9 +737,9 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 				|| textBody.HorizontalAlignment != SpreadsheetGear.HAlign.Center
 				|| textBody.HasCustomText()
 				|| textBody.HasBodyProperties()
-				|| textBody.HasTextProperties() && (options.ShouldSerialize(false) || !object.ReferenceEquals(textBody.RunFormat, options.GetDefaultRunFormat(true))))
+				|| textBody.HasTextProperties() && (options.ShouldSerialize(false) || !object.ReferenceEquals(textBody.FirstRunFont, options.GetDefaultRunFormat(true))))
 			{
-				textBody.Write(writer, chartEx ? "cx" : "c", elementName);
+				textBody.WriteTextBody(writer, chartEx ? "cx" : "c", elementName);
 			}
 		}
 	}
@@ -915,7 +915,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		record.ReadByte();
 		styleIndex = record.ReadUInt16();
 		stream.Skip(4);
-		layout.ReadBiff(stream);
+		layout.ReadPlotAutoXLS(stream);
 		flags = (DataLabelFlags)record.ReadUInt16();
 		textColor = record.ReadColor().ToArgb();
 		int positionBits = record.ReadUInt16();
@@ -987,7 +987,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		this.GetBiffTextColor(stream, out argb, out colorIndex);
 		record.WriteInt32(argb);
 		bool manualLayout = options.HasManualLayout;
-		layout.WriteBiff(stream, manualLayout);
+		layout.WriteInnerXLS(record, manualLayout);
 		DataLabelFlags writtenFlags = flags;
 		writtenFlags &= ~DataLabelFlags.Visible;
 		writtenFlags &= ~DataLabelFlags.SourceLinked;
@@ -1007,7 +1007,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		record.WriteUInt16(rawRotation);
 		record.EndRecord();
 		record.WriteBegin();
-		layout.WriteBiffPosition(stream, manualLayout);
+		layout.WriteEdgeXLS(record, manualLayout);
 		this.WriteTextRecords(stream);
 		// The series is updated before its records are written, so the output reflects the current
 		// source.
@@ -1031,8 +1031,8 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	{
 		if (textBody != null)
 		{
-			textBody.WriteBiffText(stream);
-			textBody.WriteBiffRuns(stream);
+			textBody.WriteFontRecord((BiffRecordStream)stream);
+			textBody.WriteRuns((BiffRecordStream)stream);
 		}
 	}
 
@@ -1054,12 +1054,12 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	private void NotifyChanged()
 	{
-		this.Model.NotifyChanged();
+		this.Model.뽔(着.숨);
 	}
 
 	private void NotifyLayoutChanged()
 	{
-		this.Model.NotifyChanged(true);
+		this.Model.뽔(着.쀉 | 着.숨);
 	}
 
 	internal DataLabelFormat(沥 model) : this(model, null)

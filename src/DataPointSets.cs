@@ -35,14 +35,14 @@ internal class DataPointSets {
                 RenderContext context = painter.Renderer;
                 // One fill and line format from the renderer is used for every set; only the fill
                 // style is rebuilt per set, from that set's points.
-                ChartFormat format = categoryRenderer.줺().얱().얱();
+                ChartFormat format = categoryRenderer.Series.GetStyle().GetFormat();
                 IFillFormat fill = ((IChartFormat)format).Fill;
                 ILineFormat line = ((IChartFormat)format).Line;
                 퉰 lineStyle = painter.CreatePen(line);
                 for (int i = 0; i < count; i++) {
                     팥[] points = sets.셳(i).Points();
                     더 fillStyle = painter.CreateBrush(fill, points, false, true);
-                    context.Ḫ(fillStyle, lineStyle, points, 0, points.Length);
+                    context.FillAndDrawPolygon(fillStyle, lineStyle, points, 0, points.Length);
                 }
             }
         }

@@ -98,14 +98,14 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         }
         else
         {
-            fillMode = new ThemeColor(걇.SystemColorKind.Window);
+            fillMode = new ThemeColor(ThemeColor.SystemColorKind.Window);
             availability = 酩.뽔;
         }
     }
 
     void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor fillMode, out 謌 pattern, out float transparency)
     {
-        fillMode = new ThemeColor(걇.SystemColorKind.WindowText);
+        fillMode = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
         pattern = 謌.뽔;
         transparency = .75f;
         switch (this.GetGroupType())
@@ -436,7 +436,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         else
         {
             index = _seriesIndex;
-            count = this.GetPalette().폕().삾();
+            count = this.GetPalette().폕().Count;
         }
 
         int support = index % 6;
@@ -445,8 +445,8 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         double osieIndex = (index / 6) + 1;
         double osieCount = (count / 6) + 2;
         double adjust = (-70 + 140 * (osieIndex / osieCount)) / 100;
-        bandedColors.뽔(adjust);
-        return bandedColors.쪤();
+        bandedColors.AddLuminanceTint((float)adjust);
+        return bandedColors.Build();
     }
     [System.Runtime.CompilerServices.SpecialName]
     private 沥 GetPalette()
@@ -765,7 +765,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             }
             else
             {
-                fillMode = new ThemeColor(걇.SystemColorKind.Window);
+                fillMode = new ThemeColor(ThemeColor.SystemColorKind.Window);
             }
         }
 
@@ -779,7 +779,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             }
             else
             {
-                fillMode = new ThemeColor(걇.SystemColorKind.WindowText);
+                fillMode = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
                 pattern = 謌.식;
             }
         }
@@ -902,7 +902,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
                         case "size":
                             this.SetSize(element.ReadOptionalIntVal(2, 72, 5), false); break;
                         case "spPr":
-                            _shapeProperties.뽔(element); break;
+                            _shapeProperties.ReadShapeProperties(element); break;
                         case "extLst":
                             element.SkipElement();
                             break;

@@ -1,10 +1,30 @@
 using static 壔;
-using CellColumn;
+using static CellColumn;
 using 塮;
 using 爄;
 using 쏾;
 
 internal sealed partial class CalcEngine : 鲴 {
+    /// <summary>
+    /// The row of a relative reference token as an offset from the cell the formula belongs to
+    /// (record.컢()), wrapped into the 1048576 rows of the grid. A shared formula (isRelative)
+    /// stores the offset itself in 16 bits, as tRefN does; a cell formula stores the row.
+    /// </summary>
+    private static int 쀉(bool isRelative, int row, BiffRecordStream record) {
+        if (isRelative) {
+            row = (row + record.컢()) & 65535;
+        }
+        return (row - record.컢()) & 1048575;
+    }
+
+    /// <summary>The column counterpart of 쀉: 8 stored bits, 16384 columns.</summary>
+    private static int 뽔(bool isRelative, int column, BiffRecordStream record) {
+        if (isRelative) {
+            column = (column + record.쾗()) & 255;
+        }
+        return (column - record.쾗()) & 16383;
+    }
+
     internal Formula2 ParseFormula(int length, BiffRecordStream record, 䭥 arrayData, bool localNames, bool isRelative, 矰 referenceMode, Worksheet sheet, bool resetPosition, bool skipMemData, bool wrapImplicit, bool refFlag) {
         if (record.IsStreaming) {
             this.뽔(record);
@@ -36,8 +56,8 @@ internal sealed partial class CalcEngine : 鲴 {
                             global::壔.NegationNode negation = stack[top] as global::壔.NegationNode;
                             if (negation != null) {
                                 node = new global::壔.DoubleNegationNode(negation.妉(0));
-                                if (negation.쓼() == 0) {
-                                    this.쀉(negation);
+                                if (negation.VisitCount() == 0) {
+                                    this.RemoveDirtyCell(negation);
                                 }
                             } else {
                                 node = new global::壔.NegationNode(stack[top]);

@@ -12,9 +12,68 @@ internal class ㇱ : StyleElementReader
 	/// <summary>The three VML namespaces whose elements a VML part's readers take.</summary>
 	internal static readonly string[] Namespaces = new string[] { VmlNamespaceUri, OfficeNamespaceUri, ExcelNamespaceUri };
 
+	/// <summary>The metrics of the sheet being read, which turn VML pixel offsets into points.</summary>
+	private RenderDevice metrics;
+
 	internal ㇱ(OpenXmlPackage sourcePackage, SpreadsheetGear.IO.Packaging.IPackagePart sourcePart, Stream stream)
 		: base(sourcePackage, sourcePart, stream)
 	{
+	}
+
+	/// <summary>
+	/// Starts reading a VML part into drawing: its sheet's metrics are taken and the registry's id
+	/// flag is cleared.
+	/// </summary>
+	internal void 뽔(ShapeFactory.ShapeImpl.ShapeCollection drawing)
+	{
+		metrics = drawing.GetWorkbook().getZoomState();
+		GetShapeRegistry().SetIdFlag(false);
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal RenderDevice GetOffsetConverter()
+	{
+		return metrics;
+	}
+
+	/// <summary>
+	/// Reads an o:idmap data list ("1, 3"): each number n claims id block n - 1 of the drawing and
+	/// is registered; a block already taken is replaced by a newly reserved one.
+	/// </summary>
+	internal void 뽔(string text, ShapeFactory.ShapeImpl.ShapeCollection drawing)
+	{
+		int position = 0;
+		int length = text.Length;
+		EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
+		buffer.윛(0);
+		while (position < length)
+		{
+			char c = text[position++];
+			bool done = false;
+			switch (c)
+			{
+				case ' ': break;
+				case ',': done = true; break;
+				default: buffer.Append(c); break;
+			}
+			if (position == length)
+				done = true;
+			if (done && buffer.Length() > 0)
+			{
+				int block;
+				if (TryParseInt(buffer, out block))
+				{
+					int index = block - 1;
+					if (drawing.GetOwnerSheet().GetIdBlock(index) != null)
+						block = drawing.ReserveIdBlock();
+					else
+						drawing.ReserveIds(index);
+					GetShapeRegistry().AddId(block, true);
+				}
+				buffer.윛(0);
+			}
+		}
+		buffer.윛(0);
 	}
 
 	/// <summary>

@@ -38,9 +38,9 @@ internal abstract class Element
 
 	internal ChartGroup ChartGroup { get { return collection.ChartGroup; } }
 
-	internal ChartGroupData GroupData { get { return collection.GroupData; } }
+	internal ChartGroupRenderer GroupData { get { return collection.GroupData; } }
 
-	internal ChartRenderer ChartRenderer { get { return this.Layout.ChartRenderer; } }
+	internal ChartRenderer ChartRenderer { get { return this.GroupData.GetFrame().GetChartRenderer(); } }
 
 	internal ChartLayout.SeriesLayout SeriesLayout { get { return collection.SeriesLayout; } }
 
@@ -447,8 +447,8 @@ internal abstract class Element
 
 						int left = Math.Min(x1, x2);
 						int top = Math.Min(y1, y2);
-						int width = IntMath.Abs(x2 - x1);
-						int height = IntMath.Abs(y2 - y1);
+						int width = global::MathUtil.Abs(x2 - x1);
+						int height = global::MathUtil.Abs(y2 - y1);
 						this.bars.Add(left, top, width, height, index);
 
 						if (errorBarsOn)
@@ -541,7 +541,7 @@ internal abstract class Element
 				if (par.Phase != RenderPhase.Rendering)
 					return;
 
-				bars.Render(par);
+				bars.Draw(par);
 			}
 
 			private void GetBarBounds(double category, out double barStart, out double barEnd)
@@ -645,15 +645,15 @@ internal abstract class Element
 		/// </summary>
 		internal class LineRenderer : CategoryRenderer
 		{
-			private readonly PointMarkers.DataPointMarkerCollection markers;
+			private readonly MarkerRenderStateS.DataPointMarkerCollection markers;
 
 			internal LineRenderer(SeriesCollection2 collection) :
 				base(collection)
 			{
-				markers = new PointMarkers.DataPointMarkerCollection(this);
+				markers = new MarkerRenderStateS.DataPointMarkerCollection(this);
 			}
 
-			internal PointMarkers.DataPointMarkerCollection Markers { get { return markers; } }
+			internal MarkerRenderStateS.DataPointMarkerCollection Markers { get { return markers; } }
 
 			/// <summary>
 			/// Renders calculated values.
@@ -683,13 +683,13 @@ internal abstract class Element
 				bool sizeIsArea = group.SizeRepresents == SizeRepresents.Area;
 				bool showNegative = group.ShowNegativeBubbles;
 				double bubbleScale = group.BubbleScale;
-				double maxSize = showNegative ? layout.MaxAbsoluteBubbleSize : layout.MaxBubbleSize;
+				double maxSize = showNegative ? layout.GetSizeHigh() : layout.GetSizeLow();
 				double maxDiameter = par.QuarterPlotSize;
 				int lastX = int.MinValue;
 				int lastY = int.MinValue;
 				int labelOffset = par.LabelOffset;
-				Marker lastMarker = null;
-				Marker.MarkerState defaultState = points.DefaultMarker.State;
+				DataSeriesFormat lastMarker = null;
+				DataSeriesFormat.MarkerState defaultState = points.GetSeriesStyle().GetMarker();
 				SegmentFlags normalFlags, gapFlags, hiddenFlags;
 				// Bubbles are never joined by a line. For lines, hidden keys are bridged, while
 				// empty or unplotted blank keys break the line only when blanks are set to not
@@ -784,25 +784,25 @@ internal abstract class Element
 						}
 						else
 						{
-							Marker marker = points.GetMarker(i, false, true, true);
+							DataSeriesFormat marker = points.GetVariedStyle(i, false, true, true);
 							// A point on the same pixel with the same marker object as the
 							// previous one is not added again, though its error bar point still
 							// is.
 							if (lastX != x || lastY != y || !ReferenceEquals(lastMarker, marker))
 							{
 								addPoint = true;
-								Marker.MarkerState state;
+								DataSeriesFormat.MarkerState state;
 								if (marker != null)
 								{
-									state = marker.State;
+									state = marker.GetMarker();
 								}
 								else
 								{
 									state = defaultState;
 								}
-								int size = state.Size;
+								int size = state.GetSize();
 								markerWidth = converter.PointsToPixelsX(size);
-								markerType = state.Style;
+								markerType = state.GetActualStyle();
 								// Points outside either axis range stay in the marker list with no
 								// marker style, so the line still passes through them, but they
 								// get no label.
@@ -888,7 +888,7 @@ internal abstract class Element
 				{
 					diameter = (int)diameter;
 					double radius = diameter / 2d;
-					diameter = Math.Sqrt(Math.PI * FastMath.Pow(radius, 2d) * percent / 100d / Math.PI) * 2d;
+					diameter = Math.Sqrt(Math.PI * global::MathUtil.Power(radius, 2d) * percent / 100d / Math.PI) * 2d;
 				}
 				return diameter;
 			}
@@ -899,7 +899,7 @@ internal abstract class Element
 		/// </summary>
 		internal class PieRenderer : CategoryRenderer
 		{
-			private readonly PieSlices.PointLabelLayoutCollection slices;
+			private readonly PointLabelLayout.PointLabelLayoutCollection slices;
 
 			/// <summary>
 			/// Initializes a new instance of the PieRenderer class.
@@ -908,10 +908,10 @@ internal abstract class Element
 			internal PieRenderer(SeriesCollection2 collection) :
 				base(collection)
 			{
-				slices = new PieSlices.PointLabelLayoutCollection(this);
+				slices = new PointLabelLayout.PointLabelLayoutCollection(this);
 			}
 
-			internal PieSlices.PointLabelLayoutCollection Slices { get { return slices; } }
+			internal PointLabelLayout.PointLabelLayoutCollection Slices { get { return slices; } }
 
 			/// <summary>
 			/// Renders calculated values.
@@ -924,11 +924,11 @@ internal abstract class Element
 				SortKey2.KeyCollection2 keys = this.PointKeys;
 				ChartSeries2.SeriesData.DataPoint.DataPointCollection points = this.DataPoints;
 				bool renderBlanks = this.RenderZeros;
-				헹 plotArea = this.Layout.PlotBounds;
+				헹 plotArea = par.PlotBounds;
 				int centerX = (plotArea.숨() + plotArea.셳()) / 2;
 				int centerY = (plotArea.삾() + plotArea.쀉()) / 2;
 				// The radius comes from the plot area's half width only.
-				int maxRadius = IntMath.Abs(centerX - plotArea.숨());
+				int maxRadius = global::MathUtil.Abs(centerX - plotArea.숨());
 
 				double explosion = series.Explosion;
 				double scaleFactor = 1d;
@@ -948,7 +948,7 @@ internal abstract class Element
 				// below from dividing by zero.
 				if (count > 0)
 				{
-					totalAbsValues = this.Model.Statistics.AbsoluteTotal;
+					totalAbsValues = this.Model.GetValuesCache().삾();
 					if (totalAbsValues <= 0d)
 						count = 0;
 				}
@@ -1105,7 +1105,7 @@ internal abstract class Element
 						{
 							int x, y, labelX, labelY;
 							double value = key.GetSecondaryA();
-							axis.GetPoint(context, i, value, out x, out y, out labelX, out labelY);
+							axis.GetSpokeSegment(context, i, value, out x, out y, out labelX, out labelY);
 							points.식(new 팥(x, y));
 							this.AddDataLabel(par, key, labelX, labelY);
 						}
@@ -1127,15 +1127,15 @@ internal abstract class Element
 
 			internal class RadarLineRenderer : LabelledRenderer
 			{
-				private readonly PointMarkers.DataPointMarkerCollection markers;
+				private readonly MarkerRenderStateS.DataPointMarkerCollection markers;
 
 				internal RadarLineRenderer(SeriesCollection2 collection) :
 					base(collection)
 				{
-					markers = new PointMarkers.DataPointMarkerCollection(this);
+					markers = new MarkerRenderStateS.DataPointMarkerCollection(this);
 				}
 
-				internal PointMarkers.DataPointMarkerCollection Markers { get { return markers; } }
+				internal MarkerRenderStateS.DataPointMarkerCollection Markers { get { return markers; } }
 
 				internal override void OnRenderValues(ChartRenderState par)
 				{
@@ -1150,12 +1150,12 @@ internal abstract class Element
 					int count = keys.GetCount();
 					// When every category has a key, one extra step repeats the first key to close
 					// the loop. Five categories give six steps, and the last uses index 0.
-					bool closeLoop = count == axis.CategoryCount;
+					bool closeLoop = count == axis.GetSpokeCount();
 					if (closeLoop)
 					{
 						count++;
 					}
-					Marker.MarkerState defaultState = points.DefaultMarker.State;
+					DataSeriesFormat.MarkerState defaultState = points.GetSeriesStyle().GetMarker();
 					SegmentFlags normalFlags = SegmentFlags.Connected;
 					SegmentFlags gapFlags = this.BlanksNotPlotted ? SegmentFlags.Gap : SegmentFlags.Connected;
 					SegmentFlags hiddenFlags = SegmentFlags.Connected;
@@ -1183,7 +1183,7 @@ internal abstract class Element
 						{
 							int x, y, labelX, labelY;
 							double value = key.GetSecondaryA();
-							axis.GetPoint(context, index, value, out x, out y, out labelX, out labelY);
+							axis.GetSpokeSegment(context, index, value, out x, out y, out labelX, out labelY);
 							int markerWidth;
 							MarkerStyle markerType;
 							// The closing step only joins the path; it draws no marker and no
@@ -1195,19 +1195,19 @@ internal abstract class Element
 							}
 							else
 							{
-								Marker marker = points.GetMarker(index, false, true, true);
-								Marker.MarkerState state;
+								DataSeriesFormat marker = points.GetVariedStyle(index, false, true, true);
+								DataSeriesFormat.MarkerState state;
 								if (marker != null)
 								{
-									state = marker.State;
+									state = marker.GetMarker();
 								}
 								else
 								{
 									state = defaultState;
 								}
-								int size = state.Size;
+								int size = state.GetSize();
 								markerWidth = converter.PointsToPixelsX(size);
-								markerType = state.Style;
+								markerType = state.GetActualStyle();
 								// A value outside the radar axis range still takes part in the
 								// path but gets no marker and no label.
 								if (axis.IsInRange(value, false, true))
@@ -1357,13 +1357,13 @@ internal abstract class Element
 	/// </summary>
 	internal class SeriesCollection2
 	{
-		private readonly ChartGroupData groupData;
+		private readonly ChartGroupRenderer groupData;
 		private readonly 咖<Element> items;
 		private bool hasErrorBars;
 		private bool hasVerticalErrorBars;
 		private bool hasSeriesLines;
 
-		internal SeriesCollection2(ChartGroupData groupData)
+		internal SeriesCollection2(ChartGroupRenderer groupData)
 		{
 			this.groupData = groupData;
 			this.items = new 咖<Element>();
@@ -1371,19 +1371,19 @@ internal abstract class Element
 
 		internal Element this[int index] { get { return items.셳(index); } }
 
-		internal ChartGroup ChartGroup { get { return this.GroupData.ChartGroup; } }
+		internal ChartGroup ChartGroup { get { return this.GroupData.GetChartGroup(); } }
 
-		internal ChartGroupData GroupData { get { return groupData; } }
+		internal ChartGroupRenderer GroupData { get { return groupData; } }
 
-		internal ChartGroupType GroupType { get { return this.GroupData.GroupType; } }
+		internal ChartGroupType GroupType { get { return this.GroupData.GetPlotType(); } }
 
-		internal ChartLayout.SeriesLayout SeriesLayout { get { return this.GroupData.SeriesLayout; } }
+		internal ChartLayout.SeriesLayout SeriesLayout { get { return this.GroupData.GetSeriesLayout(); } }
 
 		internal int Count { get { return items.쓼(); } }
 
 		internal bool HasItems { get { return this.Count > 0; } }
 
-		internal ChartLayout Layout { get { return this.GroupData.Layout; } }
+		internal ChartLayout Layout { get { return this.GroupData.GetSeriesLayout().GetLayout(); } }
 
 		internal bool HasErrorBars { get { return hasErrorBars; } }
 
@@ -1408,7 +1408,7 @@ internal abstract class Element
 			for (int i = 0; i < count; i++)
 			{
 				ChartLayout.DataSeries seriesModel = seriesList[i];
-				Element element = this.GroupData.CreateRenderer();
+				Element element = this.GroupData.CreateSeriesRenderer();
 				element.Initialize(seriesModel);
 				// The group-wide flags are true if any series has error bars on that layer.
 				if (element.HasErrorBars)
@@ -1861,7 +1861,7 @@ internal abstract class Element
 		private AxisLayout categoryAxis;
 		private AxisLayout valueAxis;
 		private Matrix curve;
-		private IntPoint[] points;
+		private 팥[] points;
 		private double lastX;
 		private bool swapAxes;
 		private bool useCategoryCenter;
@@ -1929,7 +1929,7 @@ internal abstract class Element
 			{
 				ChartSeries2.Trendline trendline = this.Trendline;
 				ChartRenderer renderer = this.ChartRenderer;
-				ChartLayout layout = renderer.Layout;
+				ChartLayout layout = this.Owner.Layout;
 				Element element = this.Owner;
 				RenderContext context = par.Renderer;
 				RenderDevice converter = par.DataIsEmpty;
@@ -1961,7 +1961,7 @@ internal abstract class Element
 						end = toX;
 					}
 					int startPixel = categoryAxis.ValueToPosition(start);
-					int span = FastMath.Abs(categoryAxis.ValueToPosition(end) - startPixel);
+					int span = global::MathUtil.Abs(categoryAxis.ValueToPosition(end) - startPixel);
 					int pixels = Math.Max(0, span);
 					if (context.GetDpiX() <= 144d)
 					{
@@ -1995,7 +1995,7 @@ internal abstract class Element
 				// A line needs at least two distinct pixels; otherwise nothing is drawn.
 				if (list.쓼() > 1)
 				{
-					this.points = list.ToArray();
+					this.points = list.쀉();
 					bool hasLabel = false;
 					if (this.Model.ShowsLabel())
 					{
@@ -2027,7 +2027,7 @@ internal abstract class Element
 								}
 								label.Attach(source);
 								IFont font = format.Font;
-								헹 plotArea = layout.PlotBounds;
+								헹 plotArea = par.PlotBounds;
 								int top = plotArea.삾();
 								int width = plotArea.쎒();
 								int height = plotArea.식();

@@ -62,7 +62,7 @@ partial class Worksheet
                 {
                     criterionOperator = CriteriaSide.쀉;
                     valueSet = new 壔.凇();
-                    valueSet.숨();
+                    valueSet.MarkText();
                     valueSet.dnp = EscapedNameBuffer.SharedScratch;
                 }
 
@@ -201,7 +201,7 @@ partial class Worksheet
                 {
                     if (criterionOperator == CriteriaSide.쀉)
                         return MatchesDisplayText(worksheet, row, column);
-                    if (!valueSet.찎())
+                    if (!valueSet.IsBool())
                         return criterionOperator == CriteriaSide.숨;
                     return MatchesComparison(Utilities.Compare(logical, valueSet.줺()));
                 }
@@ -210,7 +210,7 @@ partial class Worksheet
                 {
                     if (criterionOperator == CriteriaSide.쀉)
                         return MatchesDisplayText(worksheet, row, column);
-                    if (!valueSet.츭())
+                    if (!valueSet.IsError())
                         return criterionOperator == CriteriaSide.숨;
                     return MatchesComparison((int)error - (int)valueSet.큌());
                 }
@@ -249,7 +249,7 @@ partial class Worksheet
                         writer.WriteAttribute("operator", FormatOperator(criterionOperator));
                     var workbookSet = writer.GetPackageWriter().큌();
                     workbookSet.formulaBuffer.쭙();
-                    valueSet.뽔(writer.GetSettings(), ref workbookSet.formulaBuffer, false);
+                    valueSet.FormatTo(writer.GetSettings(), ref workbookSet.formulaBuffer, false);
                     if (workbookSet.formulaBuffer.찎() == 0)
                     {
                         if (criterionOperator == CriteriaSide.쀉 || criterionOperator == CriteriaSide.숨)
@@ -275,7 +275,7 @@ partial class Worksheet
                         case CriteriaSide.뽔: prefix = "<"; break;
                         default: prefix = "<>"; break;
                     }
-                    valueSet.뽔(ref workbookSet.calcEngine.쭙().eko, ref workbookSet.formulaBuffer);
+                    valueSet.ToText(ref workbookSet.calcEngine.GetFrame().state, ref workbookSet.formulaBuffer);
                     workbookSet.formulaBuffer.뽔(0, prefix);
                     return workbookSet.formulaBuffer.ToString();
                 }

@@ -40,13 +40,29 @@ internal partial class 壔
 		{
 			int r = rowRelative ? (row + state.currentRow) & 1048575 : row;
 			int c = columnRelative ? (column + state.currentCol) & 16383 : column;
-			if (c >= sheet.ckf.Length)
+			Worksheet cells = GetSheet(ref state);
+			if (cells == null)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			if (c >= cells.ckf.Length)
 			{
 				target.SetEmpty();
 				return;
 			}
 			state.ParseCursor.Row = r;
-			sheet.ckf[c].CopyValueTo(ref state, target);
+			cells.ckf[c].CopyValueTo(ref state, target);
+		}
+
+		/// <summary>
+		/// The sheet whose cell is referenced: the node's own, or for a reference made without a
+		/// sheet (CellReference) the sheet being calculated; null, with the error in the state, when
+		/// there is none.
+		/// </summary>
+		protected virtual Worksheet GetSheet(ref CalcEngine.CalcContext state)
+		{
+			return sheet ?? state.ActiveReferences;
 		}
 
 		/// <summary>A referenced logical counts as a value that is not a number, as text does.</summary>
@@ -115,6 +131,72 @@ internal partial class 壔
 	{
 		internal SheetRelativeReferenceValue(Worksheet sheet, int row, int column, bool option)
 			: base(儍.쀉.RefV, sheet, row, true, column, true, option)
+		{
+		}
+	}
+
+	/// <summary>
+	/// A reference to one cell made without a sheet (CalcEngine.CreateReference with no sheet): it
+	/// is to the sheet being calculated.
+	/// </summary>
+	internal sealed class CellReference : SheetCellReference
+	{
+		internal CellReference(儍.쀉 kind, int row, bool rowRelative, int column, bool columnRelative)
+			: base(kind, null, row, rowRelative, column, columnRelative, false)
+		{
+		}
+	}
+
+	/// <summary>The value form (RefV) of CellReference.</summary>
+	internal sealed class CellReferenceValue : SheetCellReference
+	{
+		internal CellReferenceValue(int row, bool rowRelative, int column, bool columnRelative)
+			: base(儍.쀉.RefV, null, row, rowRelative, column, columnRelative, false)
+		{
+		}
+	}
+
+	/// <summary>
+	/// A reference to one cell through an external sheet entry (CalcEngine.CreateReference with a
+	/// 䰚): one sheet gives its cell, a span of sheets #VALUE!, no sheet #REF!, as 宨 does.
+	/// </summary>
+	internal class ExternalReference : SheetCellReference
+	{
+		private readonly 䰚 externalSheet;
+
+		internal ExternalReference(儍.쀉 kind, 䰚 externalSheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+			: base(kind, null, row, rowRelative, column, columnRelative, option)
+		{
+			this.externalSheet = externalSheet;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			return base.壔(other) && ((ExternalReference)other).externalSheet == externalSheet;
+		}
+
+		protected override Worksheet GetSheet(ref CalcEngine.CalcContext state)
+		{
+			Worksheet first = externalSheet.쯸();
+			if (first == null)
+			{
+				state.Error = SpreadsheetGear.ValueError.Ref;
+				return null;
+			}
+			if (first != externalSheet.첿())
+			{
+				state.Error = SpreadsheetGear.ValueError.Value;
+				return null;
+			}
+			return first;
+		}
+	}
+
+	/// <summary>The value form (Ref3dV) of ExternalReference.</summary>
+	internal sealed class ExternalReferenceValue : ExternalReference
+	{
+		internal ExternalReferenceValue(䰚 externalSheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
+			: base(儍.쀉.Ref3dV, externalSheet, row, rowRelative, column, columnRelative, option)
 		{
 		}
 	}

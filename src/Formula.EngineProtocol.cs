@@ -13,6 +13,16 @@ internal partial class 壔
 			return 0;
 		}
 
+		/// <summary>
+		/// Takes the node's token off the context's node stack when an evaluation is abandoned
+		/// (CalcContext.UnwindAll/UnwindTo call it until the stack is down to their level, so each
+		/// call pops one token); a node that saved state with its token restores it first.
+		/// </summary>
+		internal virtual void 㬢(ref CalcEngine.CalcContext state)
+		{
+			state.PopToken();
+		}
+
 		/// <summary>True for an array formula or a data table (flags of 屝).</summary>
 		internal static bool 뽔(ArrayFormulaFlags flags)
 		{

@@ -321,13 +321,13 @@ internal partial class 壔
 			{
 				// The rows are clamped to the existing row count. This assumes Values() is
 				// non-null, and LinkValues() needs a bound sheet.
-				int last = Math.Min(context.ehz, this.Values().䂛() - 1);
-				for (int i = context.ehx; i <= last; i++)
+				int last = Math.Min(context.EndCol, this.Values().䂛() - 1);
+				for (int i = context.StartCol; i <= last; i++)
 				{
 					慐 row = this.Values().짯(i);
-					if (row.엀(context.ehw, context.ehy))
+					if (row.엀(context.StartRow, context.EndRow))
 					{
-						this.LinkValues().줺(i)[i].쐲(row, context.ehw, context.ehw, context.ehy - context.ehw + 1, false);
+						this.LinkValues().줺(i)[i].쐲(row, context.StartRow, context.StartRow, context.EndRow - context.StartRow + 1, false);
 					}
 				}
 			}
@@ -414,7 +414,7 @@ internal partial class 壔
 						}
 						else
 						{
-							this.Values().쀉(row, column, ValueError.Num);
+							this.Values().뽔(row, column, ValueError.Num);
 						}
 						reader.Advance(8);
 						break;
@@ -424,7 +424,7 @@ internal partial class 壔
 						int length = reader.ReadByte();
 						reader.ReadString(offset, length, ref reader.TextBuilder);
 						int stringIndex = this.Values().ckk.쐲(ref reader.TextBuilder);
-						this.Values().쎒(row, column, stringIndex);
+						this.Values().뽔(row, column, stringIndex);
 						break;
 					}
 					case 4:
@@ -432,7 +432,7 @@ internal partial class 壔
 						reader.Skip(8);
 						break;
 					case 16:
-						this.Values().쀉(row, column, Worksheet.ToValueError((瑧)(int)reader.PeekByte(0)));
+						this.Values().뽔(row, column, Worksheet.ToValueError((瑧)(int)reader.PeekByte(0)));
 						reader.Skip(8);
 						break;
 					default:
@@ -520,7 +520,7 @@ internal partial class 壔
 
 				internal void ReadAttribute()
 				{
-					switch (this.reader.ᠯ())
+					switch (this.reader.LocalName())
 					{
 					// sheetId and refreshError are consumed and ignored here. The index is
 					// chosen by the caller.
@@ -540,13 +540,13 @@ internal partial class 壔
 				{
 					// Only a row element whose single attribute is "r" is accepted. Anything
 					// else goes to 읎().
-					if (this.reader.apn() == "row" && this.reader.apo().AttributeCount == 1 && this.reader.apo().MoveToFirstAttribute() && this.reader.ᠯ() == "r")
+					if (this.reader.ElementLocalName() == "row" && this.reader.GetReader().AttributeCount == 1 && this.reader.GetReader().MoveToFirstAttribute() && this.reader.LocalName() == "r")
 					{
 						RowReader rowReader = new RowReader();
 						rowReader.parent = this;
 						rowReader.row = this.reader.ᝨ();
 						rowReader.column = 0;
-						this.reader.apo().MoveToElement();
+						this.reader.GetReader().MoveToElement();
 						this.reader.엀(new sg_䧯(rowReader.ReadCell));
 						return;
 					}
@@ -565,17 +565,17 @@ internal partial class 壔
 				internal void ReadCell()
 				{
 					StyleElementReader reader = this.parent.reader;
-					if (reader.apn() == "cell")
+					if (reader.ElementLocalName() == "cell")
 					{
 						// Empty cell elements add nothing.
-						if (!reader.apo().IsEmptyElement)
+						if (!reader.GetReader().IsEmptyElement)
 						{
 							string type = "n";
-							if (reader.apo().MoveToFirstAttribute())
+							if (reader.GetReader().MoveToFirstAttribute())
 							{
 								do
 								{
-									string attributeName = reader.ᠯ();
+									string attributeName = reader.LocalName();
 									if (attributeName == "r")
 									{
 										reader.쐲(out this.parent.cellReference);
@@ -589,36 +589,36 @@ internal partial class 壔
 									}
 									else if (attributeName == "t")
 									{
-										type = reader.apo().Value;
+										type = reader.GetReader().Value;
 									}
 								}
-								while (reader.apo().MoveToNextAttribute());
-								reader.apo().MoveToElement();
+								while (reader.GetReader().MoveToNextAttribute());
+								reader.GetReader().MoveToElement();
 							}
 							// A cell without a "v" child goes to 읎(). An empty "v" leaves
 							// value as "".
-							if (!reader.apo().ReadToDescendant("v"))
+							if (!reader.GetReader().ReadToDescendant("v"))
 							{
 								reader.읎();
 							}
 							string value = "";
-							if (!reader.apo().IsEmptyElement && reader.apr())
+							if (!reader.GetReader().IsEmptyElement && reader.apr())
 							{
-								value = reader.apo().Value;
+								value = reader.GetReader().Value;
 							}
 							switch (type)
 							{
 							case "n":
 							{
 								double number = reader.apz();
-								this.parent.owner.Values().쀉(this.row, this.column, number, false);
+								this.parent.owner.Values().뽔(this.row, this.column, number, false);
 								return;
 							}
 							case "str":
 							{
 								this.parent.owner.Values().ckj.fah.정(value);
 								int stringIndex = this.parent.owner.Values().ckk.쐲(this.parent.owner.Values().ckj.fah);
-								this.parent.owner.Values().쎒(this.row, this.column, stringIndex);
+								this.parent.owner.Values().뽔(this.row, this.column, stringIndex);
 								return;
 							}
 							case "b":
@@ -633,7 +633,7 @@ internal partial class 壔
 								}
 								else
 								{
-									this.parent.owner.Values().쀉(this.row, this.column, ValueError.NA);
+									this.parent.owner.Values().뽔(this.row, this.column, ValueError.NA);
 								}
 								return;
 							case "e":
@@ -645,7 +645,7 @@ internal partial class 壔
 								{
 									error = ValueError.NA;
 								}
-								this.parent.owner.Values().쀉(this.row, this.column, error);
+								this.parent.owner.Values().뽔(this.row, this.column, error);
 								return;
 							}
 							default:

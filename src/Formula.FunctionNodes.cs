@@ -196,6 +196,18 @@ internal partial class 壔
 		}
 
 		/// <summary>
+		/// Schedules the node on the state's evaluation stack (V0 Evaluate, V3 逝, V4 餹; the
+		/// context's EvaluateNested calls it): a node that evaluates from its arguments' slots
+		/// (OnJump) pushes itself and then its arguments; the default evaluates the node at once
+		/// into a new slot.
+		/// </summary>
+		internal virtual void 溿(ref CalcEngine.CalcContext state)
+		{
+			state.PushSlot();
+			Calc(ref state, state.ActiveSegment);
+		}
+
+		/// <summary>
 		/// Evaluates the node from its arguments' values already on the state's slot stack, the
 		/// result into the first argument's slot (V3 剿; the readable copy Functions.2 names it).
 		/// </summary>

@@ -107,7 +107,7 @@ internal partial class 壔
 				}
 				if (!this.dhz.쬱())
 				{
-					TextCursor parser = new TextCursor(this.GetWorkbookSet().ⱥ(), item.dht);
+					TextCursor parser = new TextCursor(this.GetWorkbookSet().GetLocale(), item.dht);
 					龈 reference;
 					// A name that reads as an A1 reference would be confused with a cell address.
 					// A '_' is put at index 0 to prevent this.
@@ -194,7 +194,7 @@ internal partial class 壔
 			{
 				// The owning link is set only for the duration of the read, so items can resolve
 				// against it. It is then cleared again.
-				this.GetWorkbookSet().쀉(dhz);
+				this.GetWorkbookSet().SetCurrentAreaReference(dhz);
 				A_0.쓹(new sg_䧯(delegate
 				{
 					if (A_0.apn() == "definedName")
@@ -208,21 +208,21 @@ internal partial class 壔
 					}
 					A_0.apv();
 				}));
-				this.GetWorkbookSet().쀉((壔.AreaReferencePtg) null);
+				this.GetWorkbookSet().SetCurrentAreaReference((壔.AreaReferencePtg) null);
 			}
 
 			internal void 엀(㐐 A_0)
 			{
 				if (this.Count != 0)
 				{
-					this.GetWorkbookSet().쀉(dhz);
+					this.GetWorkbookSet().SetCurrentAreaReference(dhz);
 					A_0.쓹("definedNames");
 					this.ForEachOrdered(delegate(壔.䭥 xk)
 					{
 						xk.엀(A_0);
 					});
 					A_0.즣();
-					this.GetWorkbookSet().쀉((壔.AreaReferencePtg) null);
+					this.GetWorkbookSet().SetCurrentAreaReference((壔.AreaReferencePtg) null);
 				}
 			}
 
@@ -682,7 +682,7 @@ internal partial class 壔
 
 		internal void 쐲(out TextCursor A_0)
 		{
-			A_0 = new TextCursor(this.GetWorkbookSet().ⱥ(), dht);
+			A_0 = new TextCursor(this.GetWorkbookSet().GetLocale(), dht);
 		}
 
 		internal void 쐲(StyleElementReader A_0)

@@ -631,4 +631,68 @@ internal partial class 壔
 			target.SetValue(ref state.textBuffer.text);
 		}
 	}
+
+	/// <summary>
+	/// ADDRESS (219): row and column (whole numbers from 1) as a reference's text, absolute as
+	/// abs_num says (1 both, 2 row, 3 column, 4 neither), in A1 style unless a1 is FALSE (then the
+	/// relative parts are offsets R[row]C[column]), after the sheet text and '!' when given
+	/// (quoted where the name needs it); anything out of range is #VALUE!.
+	/// </summary>
+	internal sealed class AddressFunction : 櫅
+	{
+		internal AddressFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 219) { }
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double row = Math.Truncate(dji[0].EvaluateNumber(ref state));
+			double column = Math.Truncate(dji[1].EvaluateNumber(ref state));
+			double mode = dji.Length > 2 ? Math.Truncate(dji[2].菺(ref state, ref DefaultAbsolute)) : 1.0;
+			bool a1 = dji.Length <= 3 || dji[3].铈(ref state, true);
+			state.PushSlot();
+			凇 sheet = state.ActiveSegment;
+			if (dji.Length > 4)
+			{
+				dji[4].冐(ref state, ref sheet.dnp);
+			}
+			else
+			{
+				sheet.dnp.윛(0);
+			}
+			if (!state.HasError && !(row >= 1.0 && row <= 1048576.0 && column >= 1.0 && column <= 16384.0 && mode >= 1.0 && mode <= 4.0))
+			{
+				state.Error = ValueError.Value;
+			}
+			if (state.HasError)
+			{
+				state.PopSlot();
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			bool rowAbsolute = mode == 1.0 || mode == 2.0;
+			bool columnAbsolute = mode == 1.0 || mode == 3.0;
+			target.SetValue("");
+			if (sheet.dnp.찎() != 0)
+			{
+				bool quote = global::壔.뽔(state.DefaultContext, ref sheet.dnp, false);
+				if (quote)
+				{
+					target.dnp.삾('\'');
+				}
+				target.dnp.식(ref sheet.dnp);
+				if (quote)
+				{
+					target.dnp.삾('\'');
+				}
+				target.dnp.삾(state.DefaultContext.eyz);
+			}
+			state.PopSlot();
+			// A1 and absolute parts are written one-based from a zero-based index; relative R1C1
+			// parts are written as the offset from base 0, so the numbers themselves.
+			int rowIndex = a1 || rowAbsolute ? (int)row - 1 : (int)row;
+			int columnIndex = a1 || columnAbsolute ? (int)column - 1 : (int)column;
+			state.Engine.AppendCellReference(rowIndex, columnIndex, 0, 0, rowAbsolute, columnAbsolute, false, false, a1 ? ReferenceStyle.A1 : ReferenceStyle.R1C1, ref target.dnp);
+		}
+
+		private static double DefaultAbsolute = 1.0;
+	}
 }

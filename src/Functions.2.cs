@@ -556,13 +556,13 @@ internal partial class 壔
 				// significance, or no values, gives #N/A.
 				if (num3 <= 20)
 				{
-					MathFunctions.ExcelRound(ref num2, num3);
+					global::MathUtil.ScaleByPow10InPlace(ref num2, num3);
 					if (this.rankMode == 178)
 					{
 						num2 = System.Math.Round(num2, 1);
 					}
 					num2 = System.Math.Floor(num2);
-					MathFunctions.ExcelRound(ref num2, -num3);
+					global::MathUtil.ScaleByPow10InPlace(ref num2, -num3);
 				}
 				A_1.SetValue(num2);
 			}

@@ -165,6 +165,46 @@ internal class 羷 : IHyperlink
 			});
 		}
 
+		/// <summary>
+		/// Writes the worksheet's &lt;hyperlinks&gt; (nothing when there are none), the pair of Load:
+		/// each hyperlink's cells, its outside address through an external relationship, its place in
+		/// the workbook, screen tip and text shown.
+		/// </summary>
+		internal void 뽔(XmlPartWriter writer)
+		{
+			if (count == 0)
+			{
+				return;
+			}
+			writer.WriteStartElement("hyperlinks");
+			for (int i = 0; i < count; i++)
+			{
+				羷 link = items[i];
+				writer.WriteStartElement("hyperlink");
+				writer.WriteRangeAttribute("ref", ref link.area);
+				if (!string.IsNullOrEmpty(link.address))
+				{
+					string relationshipId = writer.NextRelationshipId();
+					writer.CreateExternalRelationship(link.address, "http://schemas.openxmlformats.org/officeDocument/2006/relationships/hyperlink", relationshipId);
+					writer.WriteAttribute("r", "id", null, relationshipId);
+				}
+				if (!string.IsNullOrEmpty(link.subAddress))
+				{
+					writer.WriteAttribute("location", link.subAddress);
+				}
+				if (!string.IsNullOrEmpty(link.screenTip))
+				{
+					writer.WriteAttribute("tooltip", link.screenTip);
+				}
+				if (!string.IsNullOrEmpty(link.textToDisplay))
+				{
+					writer.WriteAttribute("display", link.textToDisplay);
+				}
+				writer.WriteEndElement();
+			}
+			writer.WriteEndElement();
+		}
+
 		int IHyperlinks.Count => count;
 
 		IHyperlink IHyperlinks.this[int index]

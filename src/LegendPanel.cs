@@ -1,6 +1,6 @@
 using System;
-using 잓.韔;
-using 잓.钆;
+using SpreadsheetGear.Charts;
+using SpreadsheetGear.Shapes;
 
 internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 {
@@ -181,7 +181,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				{
 					SeriesItem item = items.셳(i);
 					ChartLayout.LegendLayout.LegendEntry entry = item.GetEntry();
-					SpreadsheetGear.IFont font = entry.FontSource().폕();
+					SpreadsheetGear.IFont font = entry.FontSource().Font;
 					string text = entry.GetText();
 					SeriesLabelLayout label = item.label;
 					label.뽔(font, text, 0, TextFormatFlags.삾 | TextFormatFlags.쎒);
@@ -191,7 +191,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					潹 kind = item.GetKind();
 					if (kind == 潹.셳 || kind == 潹.식)
 					{
-						useLineSymbols |= !entry.GetHost().종().컢();
+						useLineSymbols |= !entry.GetHost().GetFormat().IsNoLine();
 					}
 				}
 				int symbolWidth;
@@ -199,7 +199,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				{
 					// When any line entry draws a visible line, the symbol gets a fixed scaled
 					// width instead of one tied to the text height.
-					symbolWidth = shapes.쀉(20.0);
+					symbolWidth = shapes.PointsToPixelsX(20.0);
 				}
 				else
 				{
@@ -229,8 +229,8 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				}
 				else
 				{
-					횮 plotArea = renderer.뽔(layout);
-					renderer.뽔(ref plotArea);
+					횮 plotArea = renderer.ToRect(layout);
+					renderer.ClampToBounds(ref plotArea);
 					availableWidth = (int)plotArea.식() - symbolWidth - doublePadding;
 					availableHeight = (int)plotArea.숨() - doublePadding;
 				}
@@ -363,7 +363,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				int y = originY;
 				switch (mode)
 				{
-				case LayoutMode.뽔:
+				case LayoutMode.Value0:
 				{
 					for (int k = 0; k < count; k++)
 					{
@@ -373,7 +373,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					}
 					break;
 				}
-				case LayoutMode.쀉:
+				case LayoutMode.Value1:
 				{
 					for (int j = 0; j < count; j++)
 					{
@@ -383,7 +383,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					}
 					break;
 				}
-				case LayoutMode.삾:
+				case LayoutMode.Value2:
 				{
 					int limit = originX + panel.GetWidth();
 					for (int l = 0; l < count; l++)
@@ -400,7 +400,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					}
 					break;
 				}
-				case LayoutMode.셳:
+				case LayoutMode.Value3:
 				{
 					int width = panel.GetWidth();
 					int height = panel.GetHeight();
@@ -509,7 +509,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		internal void SetEntry(ChartLayout.LegendLayout.LegendEntry legendEntry)
 		{
 			entry = legendEntry;
-			kind = entry.GetHost().짯();
+			kind = entry.GetHost().GetGroupType();
 		}
 
 		internal void Render(ChartRenderState context)
@@ -557,13 +557,13 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 	[System.Runtime.CompilerServices.SpecialName]
 	internal SpreadsheetGear.Charts.IChart GetChart()
 	{
-		return renderer.Chart();
+		return renderer.Chart;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal 沥 GetSource()
 	{
-		return renderer.헴();
+		return renderer.ChartInternal;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -587,13 +587,13 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 	[System.Runtime.CompilerServices.SpecialName]
 	internal SpreadsheetGear.Charts.ILegend GetLegend()
 	{
-		return renderer.츭();
+		return renderer.Legend;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal ChartLegend GetChartLegend()
 	{
-		return renderer.쵸();
+		return renderer.LegendInternal;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -640,7 +640,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 	internal void Update(ChartRenderState context, 㐕 phase)
 	{
 		RenderContext renderContext = context.Renderer;
-		뽔(renderContext, false);
+		SetSurface(renderContext, false);
 		switch (phase)
 		{
 		case 㐕.뽔:
@@ -652,14 +652,14 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			{
 				// Any legend layout that is not automatic switches to the grid arrangement,
 				// replacing the mode the size phase chose.
-				layoutMode = LayoutMode.셳;
+				layoutMode = LayoutMode.Value3;
 			}
 			group.Arrange(layoutMode);
 			break;
 		case 㐕.삾:
 		{
 			bounds = 헹.fvz;
-			layoutMode = LayoutMode.뽔;
+			layoutMode = LayoutMode.Value0;
 			int count = group.GetCount();
 			int itemWidth = group.GetItemWidth();
 			int itemHeight = group.GetItemHeight();
@@ -675,7 +675,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					int rows = Math.Min(count, fitRows);
 					bounds.셳(itemWidth);
 					bounds.삾(itemHeight * rows);
-					layoutMode = LayoutMode.쀉;
+					layoutMode = LayoutMode.Value1;
 				}
 				else
 				{
@@ -704,7 +704,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 						}
 						bounds.셳(itemWidth * columns);
 						bounds.삾(itemHeight * rows);
-						layoutMode = LayoutMode.삾;
+						layoutMode = LayoutMode.Value2;
 					}
 					else
 					{
@@ -716,7 +716,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			break;
 		}
 		}
-		쀉(renderContext, false);
+		ResetSurface(renderContext, false);
 	}
 
 	internal void Render(ChartRenderState context)
@@ -735,7 +735,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			format = GetLegend().Format;
 			더 fill = context.CreateBrush(format, bounds, false);
 			renderContext.ᾔ(fill, bounds);
-			뽔(renderContext, true);
+			SetSurface(renderContext, true);
 			// The fill is painted before the group and clip are opened, and the outline is drawn
 			// after they close, so the border sits on top of the entries.
 			renderContext.BeginGroup();
@@ -749,7 +749,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		if (isRendering)
 		{
 			context.식();
-			쀉(renderContext, true);
+			ResetSurface(renderContext, true);
 			퉰 outline = context.CreatePen(format);
 			renderContext.DrawOutline(outline, bounds);
 		}
@@ -774,7 +774,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			// Protected formatting adds an extra flag to the selection handles.
 			handleFlags |= 묛.왦;
 		}
-		handles.뽔(renderContext, bounds, handleFlags);
+		handles.Add(renderContext, bounds, handleFlags);
 	}
 
 	bool ISelectable.쀉(int x, int y)

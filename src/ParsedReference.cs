@@ -16,26 +16,26 @@ internal struct ParsedReference
   internal GridRect Range;
   internal TextCursor FirstSheet;
   internal TextCursor LastSheet;
-  internal AreaReferencePtg Book;
-  internal AreaEndPtg FirstSheetRef;
-  internal AreaEndPtg LastSheetRef;
+  internal 壔.AreaReferencePtg Book;
+  internal 壔.AreaReferencePtg.AreaEndPtg FirstSheetRef;
+  internal 壔.AreaReferencePtg.AreaEndPtg LastSheetRef;
 
   [System.Runtime.CompilerServices.SpecialName]
   internal bool IsResolved() => this.Resolved;
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool HasName() => !this.Name.IsEmpty();
+  internal bool HasName() => !this.Name.AtEnd;
 
   [System.Runtime.CompilerServices.SpecialName]
-  internal bool IsNameEmpty() => this.Name.IsEmpty();
+  internal bool IsNameEmpty() => this.Name.AtEnd;
 
   /// <summary>
   /// Makes the reference point at a single sheet, which marks it as a 3D reference.
   /// </summary>
   internal void SetSheet(Worksheet worksheet)
   {
-    worksheet.GetName(out this.FirstSheet);
-    this.LastSheet.Clear();
+    worksheet.CreateCursor(out this.FirstSheet);
+    this.LastSheet.Reset();
     this.Resolved = true;
   }
 
@@ -43,19 +43,19 @@ internal struct ParsedReference
   /// On every false return the cursor goes back to where it started, so a caller can try another
   /// form of reference. Some fields may already have been cleared.
   /// </summary>
-  internal bool TryParsePrefix(Workbook workbook, ref TextCursor text, ReferenceStyle style)
+  internal bool TryParsePrefix(坪 workbook, ref TextCursor text, ReferenceStyle style)
   {
-    int start = text.GetPosition();
-    this.Path.Clear();
-    this.ObjectName.Clear();
-    this.FirstSheet.Clear();
-    this.LastSheet.Clear();
+    int start = text.Position;
+    this.Path.Reset();
+    this.ObjectName.Reset();
+    this.FirstSheet.Reset();
+    this.LastSheet.Reset();
     TextCursor part;
-    if (text.Peek() == '\'')
+    if (text.Current == '\'')
     {
-      if (!text.TryReadQuoted(out part))
+      if (!text.TryReadQuotedName(out part))
       {
-        text.SetPosition(start);
+        text.Position = start;
         return false;
       }
       // A quoted part followed by a topic makes an external reference, and the quoted text becomes
@@ -65,9 +65,9 @@ internal struct ParsedReference
         this.Path = part;
         return true;
       }
-      if (!text.TryConsume('!'))
+      if (!text.Skip('!'))
       {
-        text.SetPosition(start);
+        text.Position = start;
         return false;
       }
       // In a quoted part, a bracket form splits into path, then the book inside the brackets, then
@@ -80,11 +80,11 @@ internal struct ParsedReference
           part.Slice(out this.Path, 0, open);
           part.Advance(open);
         }
-        part.SkipChar();
+        part.Advance();
         int close = part.IndexOf(']');
         if (close <= 0)
         {
-          text.SetPosition(start);
+          text.Position = start;
           return false;
         }
         part.Slice(out this.ObjectName, 0, close);
@@ -95,10 +95,10 @@ internal struct ParsedReference
         // With no brackets, the scan runs back to the last slash or backslash. Text up to and
         // including that slash is the path, and the rest becomes the object name. When there is no
         // slash the whole part stays as the sheet text.
-        int index = part.RemainingLength();
+        int index = part.Remaining;
         while (index > 0)
         {
-          char ch = part.CharAt(index - 1);
+          char ch = part[index - 1];
           if (ch != '\\' && ch != '/')
           {
             --index;
@@ -106,8 +106,8 @@ internal struct ParsedReference
           else
           {
             part.Slice(out this.Path, 0, index);
-            part.Slice(out this.ObjectName, index, part.RemainingLength() - index);
-            part.Advance(part.RemainingLength());
+            part.Slice(out this.ObjectName, index, part.Remaining - index);
+            part.Advance(part.Remaining);
             break;
           }
         }
@@ -117,26 +117,26 @@ internal struct ParsedReference
       int colon = part.IndexOf(':');
       if (colon < 0)
       {
-        part.TakeRest(out this.FirstSheet);
+        part.Clone(out this.FirstSheet);
         return true;
       }
       if (colon > 0)
       {
         part.Slice(out this.FirstSheet, 0, colon);
-        part.Slice(out this.LastSheet, colon + 1, part.RemainingLength() - (colon + 1));
-        if (!this.LastSheet.IsEmpty())
+        part.Slice(out this.LastSheet, colon + 1, part.Remaining - (colon + 1));
+        if (!this.LastSheet.AtEnd)
           return true;
       }
-      this.FirstSheet.Clear();
-      text.SetPosition(start);
+      this.FirstSheet.Reset();
+      text.Position = start;
       return false;
     }
-    if (text.TryConsume('['))
+    if (text.Skip('['))
     {
-      int close = text.FindClosing('[', ']');
+      int close = text.IndexOfClosing('[', ']');
       if (close <= 0)
       {
-        text.SetPosition(start);
+        text.Position = start;
         return false;
       }
       text.Slice(out this.ObjectName, 0, close);
@@ -144,12 +144,12 @@ internal struct ParsedReference
       OpenXmlPackage package = workbook.workbookSet.GetOpenXmlPackage();
       if (!this.Resolved && package != null)
       {
-        int position = this.ObjectName.GetPosition();
+        int position = this.ObjectName.Position;
         int index;
         // A book written only as a number is read as a 1-based index into the package's external
         // links. For example, "[2]" selects entry 1.
-        bool isIndex = this.ObjectName.TryReadInt32(out index) && this.ObjectName.IsEmpty();
-        this.ObjectName.SetPosition(position);
+        bool isIndex = this.ObjectName.TryReadInteger(out index) && this.ObjectName.AtEnd;
+        this.ObjectName.Position = position;
         if (isIndex)
         {
           --index;
@@ -158,98 +158,98 @@ internal struct ParsedReference
         }
       }
     }
-    if (text.TryReadIdentifier(out part))
+    if (text.TryReadName(out part))
     {
-      part.TakeRest(out this.FirstSheet);
-      if (text.TryConsume(':'))
+      part.Clone(out this.FirstSheet);
+      if (text.Skip(':'))
       {
-        CellPosition cell;
+        龈 cell;
         // A first part that parses as a cell means the colon belongs to a range such as A1:B2 and
         // not a sheet span, so the prefix is dropped.
-        if (this.FirstSheet.TryReadCell(0, 0, out cell, style) || !text.TryReadIdentifier(out part))
+        if (this.FirstSheet.TryParseCell(0, 0, out cell, style) || !text.TryReadName(out part))
         {
-          this.FirstSheet.Clear();
-          text.SetPosition(start);
+          this.FirstSheet.Reset();
+          text.Position = start;
           return false;
         }
-        part.TakeRest(out this.LastSheet);
+        part.Clone(out this.LastSheet);
       }
     }
-    else if (this.ObjectName.TotalLength() == 0)
+    else if (this.ObjectName.Remaining == 0)
     {
-      text.SetPosition(start);
+      text.Position = start;
       return false;
     }
     // A book with no sheet, such as "[x]!", succeeds without resolving. When a sheet is named, its
     // book must resolve.
-    if (text.TryConsume('!') && (this.FirstSheet.IsEmpty() || this.TryResolveBook(workbook)))
+    if (text.Skip('!') && (this.FirstSheet.AtEnd || this.TryResolveBook(workbook)))
       return true;
-    this.FirstSheet.Clear();
-    this.LastSheet.Clear();
-    text.SetPosition(start);
+    this.FirstSheet.Reset();
+    this.LastSheet.Reset();
+    text.Position = start;
     return false;
   }
 
   internal bool TryParseTopic(ref TextCursor text)
   {
-    int start = text.GetPosition();
-    if (text.TryConsume('|') && text.TryReadQuoted(out this.ObjectName) && this.ObjectName.RemainingLength() != 0 && this.TryParseItem(ref text))
+    int start = text.Position;
+    if (text.Skip('|') && text.TryReadQuotedName(out this.ObjectName) && this.ObjectName.Remaining != 0 && this.TryParseItem(ref text))
       return true;
-    text.SetPosition(start);
+    text.Position = start;
     return false;
   }
 
   internal bool TryParseItem(ref TextCursor text)
   {
-    int start = text.GetPosition();
-    if (text.TryConsume('!') && text.TryReadQuoted(out this.Name) && this.Name.RemainingLength() != 0)
+    int start = text.Position;
+    if (text.Skip('!') && text.TryReadQuotedName(out this.Name) && this.Name.Remaining != 0)
     {
       this.IsExternal = true;
       return true;
     }
-    text.SetPosition(start);
+    text.Position = start;
     return false;
   }
 
-  internal PtgKind Parse(
-    Workbook workbook,
+  internal 壔.儍.쀉 Parse(
+    坪 workbook,
     ref TextCursor text,
     int row,
     int column,
     ReferenceStyle style,
     bool relaxed)
   {
-    int start = text.GetPosition();
+    int start = text.Position;
     if (this.TryParsePrefix(workbook, ref text, style))
     {
       // External references return at once, and the name read by TryParseItem is kept.
       if (this.IsExternal)
-        return PtgKind.External;
+        return 壔.儍.쀉.Ớ;
       this.Resolved = true;
     }
-    this.Name.Clear();
-    if (text.TryReadRange(row, column, out this.Range, style, false, relaxed))
+    this.Name.Reset();
+    if (text.TryParseRange(row, column, out this.Range, style, false, relaxed))
     {
       if (workbook.workbookSet.clampRanges)
         this.Range.Clamp();
-      return this.Range.IsRange() ? (this.Resolved ? PtgKind.Area3d : PtgKind.Area) : (this.Resolved ? PtgKind.Ref3d : PtgKind.Ref);
+      return this.Range.IsRange ? (this.Resolved ? 壔.儍.쀉.Area3d : 壔.儍.쀉.Area) : (this.Resolved ? 壔.儍.쀉.ᾏ : 壔.儍.쀉.흞);
     }
     if (text.TryReadName(out this.Name))
     {
-      if (text.Peek() == '|')
+      if (text.Current == '|')
       {
         this.Path = this.Name;
-        return !this.TryParseTopic(ref text) ? PtgKind.None : PtgKind.External;
+        return !this.TryParseTopic(ref text) ? 壔.儍.쀉.뽔 : 壔.儍.쀉.Ớ;
       }
       // A name with a sheet span is invalid, since a span of sheets cannot qualify a name.
-      return !this.LastSheet.IsEmpty() ? PtgKind.None : (this.Resolved ? PtgKind.NameX : PtgKind.Name);
+      return !this.LastSheet.AtEnd ? 壔.儍.쀉.뽔 : (this.Resolved ? 壔.儍.쀉.Ớ : 壔.儍.쀉.횩);
     }
     ValueError error;
     // A #REF! error counts only after a prefix, which gives a 3D error reference.
-    if (this.Resolved && text.TryReadError(out error) && error == ValueError.Ref)
-      return PtgKind.RefErr3d;
-    text.SetPosition(start);
-    return PtgKind.None;
+    if (this.Resolved && text.TryParseError(out error) && error == ValueError.Ref)
+      return 壔.儍.쀉.RefErr3d;
+    text.Position = start;
+    return 壔.儍.쀉.뽔;
   }
 
   internal void AppendName(ref EscapedNameBuffer buffer) => this.Name.AppendTo(ref buffer);
@@ -257,50 +257,50 @@ internal struct ParsedReference
   /// <summary>
   /// Returns null for any reference to another book, to no sheet, or to a span of sheets.
   /// </summary>
-  internal Worksheet FindWorksheet(Workbook workbook)
+  internal Worksheet FindWorksheet(坪 workbook)
   {
-    return !this.ObjectName.IsEmpty() || this.FirstSheet.IsEmpty() || !this.LastSheet.IsEmpty() ? (Worksheet) null : workbook.FindWorksheet(this.FirstSheet);
+    return !this.ObjectName.AtEnd || this.FirstSheet.AtEnd || !this.LastSheet.AtEnd ? (Worksheet) null : workbook.FindWorksheet(this.FirstSheet);
   }
 
   /// <summary>
   /// A failed lookup resets Book so that a later call tries again. Each book found is added to the
   /// workbook set's link list.
   /// </summary>
-  internal bool TryResolveBook(Workbook workbook)
+  internal bool TryResolveBook(坪 workbook)
   {
     if (this.Book == null)
     {
-      if (!this.ObjectName.IsEmpty())
+      if (!this.ObjectName.AtEnd)
       {
-        if (!this.Path.IsEmpty())
+        if (!this.Path.AtEnd)
         {
           // Path and book name are joined into one name before the lookup, and Path is then
           // cleared.
-          EscapedNameBuffer buffer = new EscapedNameBuffer(this.Path.RemainingLength() + this.ObjectName.RemainingLength());
+          EscapedNameBuffer buffer = new EscapedNameBuffer(this.Path.Remaining + this.ObjectName.Remaining);
           this.Path.AppendTo(ref buffer);
-          this.Path.Clear();
+          this.Path.Reset();
           this.ObjectName.AppendNameTo(ref buffer);
-          this.ObjectName = new TextCursor(this.ObjectName.Origin(), buffer);
+          this.ObjectName = new TextCursor(this.ObjectName.Locale, buffer);
         }
         this.Book = workbook.FindBook(this.ObjectName, false);
         if (this.Book == null)
           return false;
         workbook.workbookSet.links.books.Add((LinkTarget) this.Book);
-        if (!this.FirstSheet.IsEmpty())
+        if (!this.FirstSheet.AtEnd)
         {
           this.FirstSheetRef = this.Book.FindSheet(this.FirstSheet);
           if (this.FirstSheetRef == null)
           {
-            this.Book = (AreaReferencePtg) null;
+            this.Book = (壔.AreaReferencePtg) null;
             return false;
           }
-          if (!this.LastSheet.IsEmpty())
+          if (!this.LastSheet.AtEnd)
           {
             this.LastSheetRef = this.Book.FindSheet(this.LastSheet);
             if (this.LastSheetRef == null)
             {
-              this.Book = (AreaReferencePtg) null;
-              this.FirstSheetRef = (AreaEndPtg) null;
+              this.Book = (壔.AreaReferencePtg) null;
+              this.FirstSheetRef = (壔.AreaReferencePtg.AreaEndPtg) null;
               return false;
             }
           }
@@ -319,19 +319,19 @@ internal struct ParsedReference
         this.FirstSheetRef = this.Book.FindSheet(this.FirstSheet);
         if (this.FirstSheetRef != null)
         {
-          this.LastSheetRef = this.LastSheet.TotalLength() != 0 ? this.Book.FindSheet(this.LastSheet) : this.FirstSheetRef;
+          this.LastSheetRef = this.LastSheet.Remaining != 0 ? this.Book.FindSheet(this.LastSheet) : this.FirstSheetRef;
           if (this.LastSheetRef == null)
           {
-            this.Book = (AreaReferencePtg) null;
-            this.FirstSheetRef = (AreaEndPtg) null;
+            this.Book = (壔.AreaReferencePtg) null;
+            this.FirstSheetRef = (壔.AreaReferencePtg.AreaEndPtg) null;
             return false;
           }
         }
         else
         {
-          if (this.LastSheet.TotalLength() != 0)
+          if (this.LastSheet.Remaining != 0)
           {
-            this.Book = (AreaReferencePtg) null;
+            this.Book = (壔.AreaReferencePtg) null;
             return false;
           }
           // When a sheet name matches no sheet in the current book, it is tried as a book name

@@ -1,5 +1,3 @@
-using 㝺;
-
 /// <summary>
 /// Holds two independent sets of pending bit flags, the state set and the change-flag set.
 /// </summary>

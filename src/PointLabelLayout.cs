@@ -41,10 +41,10 @@ internal struct PointLabelLayout
 
 	internal class PointLabelLayoutCollection
 	{
-		private readonly ChartGroupRenderer.CategoryRenderer _owner;
+		private readonly Element.CategoryRenderer _owner;
 		private readonly ValueList<PointLabelLayout> _layouts;
 
-		internal PointLabelLayoutCollection(ChartGroupRenderer.CategoryRenderer owner)
+		internal PointLabelLayoutCollection(Element.CategoryRenderer owner)
 		{
 			_owner = owner;
 			_layouts = new ValueList<PointLabelLayout>();

@@ -236,7 +236,7 @@ internal partial class ShapeFactory
 								}));
 
 								if (shapeTypeInfo.IsDefined())
-									xr.GetShapeRegistry().뽔(shapeTypeInfo);
+									xr.GetShapeRegistry().AddTemplate(shapeTypeInfo);
 							}
 							break;
 						case "shape":

@@ -390,7 +390,7 @@ internal partial class ShapeFactory
 								// Only a two-cell placement maps to a relative-size anchor;
 								// absolute and one-cell placements both become an absolute-size
 								// anchor.
-								writer.WriteStartElement("cdr", (anchor.GetPlacement() != AnchorPlacement.TwoCell) ? "absSizeAnchor" : "relSizeAnchor", OpenXmlPackage.ChartDrawingNamespace);
+								writer.WriteStartElement("cdr", (anchor.GetPlacementFlags() != AnchorPlacement.TwoCell) ? "absSizeAnchor" : "relSizeAnchor", OpenXmlPackage.ChartDrawingNamespace);
 								anchor.WriteRelativeAnchor(writer);
 								WriteShapeElement(shape, shapeType, writer, "cdr");
 								writer.WriteEndElement();
@@ -416,7 +416,7 @@ internal partial class ShapeFactory
 								writer.WriteStartElement("xdr", "twoCellAnchor");
 								// A two-cell placement writes no editAs attribute and leaves the
 								// default.
-								switch (anchor.GetPlacement())
+								switch (anchor.GetPlacementFlags())
 								{
 								case AnchorPlacement.Absolute:
 									writer.WriteAttribute("editAs", "absolute");
@@ -530,22 +530,22 @@ internal partial class ShapeFactory
 				writer.WriteAttribute("r", "embed", null, relationshipId);
 				writer.WriteEndElement();
 				writer.WriteStartElement("a", "srcRect", OpenXmlPackage.DrawingNamespace);
-				double crop = properties.GetFraction(ShapeProperty.PropertyId.CropFromBottom);
+				double crop = properties.GetDouble(ShapeProperty.PropertyId.CropFromBottom);
 				if (crop != 0.0)
 				{
 					writer.WritePercentageAttribute("b", crop);
 				}
-				crop = properties.GetFraction(ShapeProperty.PropertyId.CropFromLeft);
+				crop = properties.GetDouble(ShapeProperty.PropertyId.CropFromLeft);
 				if (crop != 0.0)
 				{
 					writer.WritePercentageAttribute("l", crop);
 				}
-				crop = properties.GetFraction(ShapeProperty.PropertyId.CropFromRight);
+				crop = properties.GetDouble(ShapeProperty.PropertyId.CropFromRight);
 				if (crop != 0.0)
 				{
 					writer.WritePercentageAttribute("r", crop);
 				}
-				crop = properties.GetFraction(ShapeProperty.PropertyId.CropFromTop);
+				crop = properties.GetDouble(ShapeProperty.PropertyId.CropFromTop);
 				if (crop != 0.0)
 				{
 					writer.WritePercentageAttribute("t", crop);
@@ -603,7 +603,7 @@ internal partial class ShapeFactory
 				// boolean group flags start from the shape's current value, so bits not touched by
 				// the attributes survive.
 				state.LockFlags = 8388608u;
-				state.ObjectFlags = shape._properties.GetUInt(ShapeProperty.PropertyId.GroupShapeFlags, 0u);
+				state.ObjectFlags = shape._properties.GetFlags(ShapeProperty.PropertyId.GroupShapeFlags, 0u);
 				state.Element.ForEachAttribute(state.ReadAttribute);
 				shape._properties.SetUInt(ShapeProperty.PropertyId.ProtectionFlags, state.LockFlags);
 				shape._properties.SetUInt(ShapeProperty.PropertyId.GroupShapeFlags, state.ObjectFlags);
@@ -614,7 +614,7 @@ internal partial class ShapeFactory
 				// Each lock bit maps to one attribute: 1 noGrp, 2 noAdjustHandles, 8 noEditPoints,
 				// 0x10 noCrop, 0x20 noSelect, 0x40 noMove, 0x80 noChangeAspect, 0x100 noRot. When
 				// the property is absent, the shape's LockDefault is used.
-				uint locks = shape._properties.GetUInt(ShapeProperty.PropertyId.ProtectionFlags, shape.LockDefault);
+				uint locks = shape._properties.GetFlags(ShapeProperty.PropertyId.ProtectionFlags, shape.LockDefault);
 				if ((locks & 1) != 0)
 				{
 					writer.WriteBoolAttribute("noGrp", true);
@@ -645,7 +645,7 @@ internal partial class ShapeFactory
 				}
 				// noChangeShapeType comes from bit 8 of the group shape flags, not from the
 				// protection flags.
-				if ((shape._properties.GetUInt(ShapeProperty.PropertyId.GroupShapeFlags, 0u) & 8) != 0)
+				if ((shape._properties.GetFlags(ShapeProperty.PropertyId.GroupShapeFlags, 0u) & 8) != 0)
 				{
 					writer.WriteBoolAttribute("noChangeShapeType", true);
 				}
@@ -721,7 +721,7 @@ internal partial class ShapeFactory
 				// empty.
 				if (state.Shape._chart == null)
 				{
-					state.Shape.MarkForRemoval();
+					state.Shape.MarkUnsupported();
 				}
 			}
 
@@ -822,7 +822,7 @@ internal partial class ShapeFactory
 						switch (state.ObjectType)
 						{
 						case ObjRecord.ObjType.MSODrawing:
-							state.Shape.MarkForRemoval();
+							state.Shape.MarkUnsupported();
 							state.Element.SkipElement();
 							break;
 						default:
@@ -831,7 +831,7 @@ internal partial class ShapeFactory
 							// The record set must be rebuilt for the new type before the value and
 							// list records are looked up.
 							state.Obj.BuildRecords();
-							state.Shape.ApplyObjType(state.ObjectType, true);
+							state.Shape.ApplyControlProperties(state.ObjectType, true);
 							state.Obj.SetLocked(false);
 							if (state.Shape.HasText)
 							{
@@ -859,7 +859,7 @@ internal partial class ShapeFactory
 					}
 					else
 					{
-						state.Shape.MarkForRemoval();
+						state.Shape.MarkUnsupported();
 					}
 				}
 			}

@@ -171,7 +171,7 @@ internal partial class ShapeFactory : IDrawingNode
                 this.CheckSheetValid();
                 // The internal and public views differ only in the flag passed in; both need a
                 // control record that has a control format.
-                if (_obj != null && _obj.HasControlFormat())
+                if (_obj != null && _obj.IsFormControl())
                     return new ShapeImpl.ControlFormat2(this, false);
                 return null;
             }
@@ -190,7 +190,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             get
             {
-                if (_obj != null && _obj.HasControlFormat())
+                if (_obj != null && _obj.IsFormControl())
                     return new ShapeImpl.ControlFormat2(this, true);
                 return null;
             }
@@ -367,7 +367,7 @@ internal partial class ShapeFactory : IDrawingNode
             // Form controls are told of any size change, whether anchored to cells or inside a
             // group.
             if (modified && _obj != null)
-                _obj.OnSizeChanged();
+                _obj.UpdateScrollOrientation();
 
             return modified;
         }
@@ -1264,7 +1264,7 @@ internal partial class ShapeFactory : IDrawingNode
             }
 
             if (modified && _obj != null)
-                _obj.OnSizeChanged();
+                _obj.UpdateScrollOrientation();
 
             return modified;
         }
@@ -1360,7 +1360,7 @@ internal partial class ShapeFactory : IDrawingNode
 
             if (_obj != null)
             {
-                _obj.Delete(notify);
+                _obj.Release(notify);
             }
 
             if (_properties != null)

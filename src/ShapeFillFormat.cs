@@ -41,7 +41,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       ShapeFillFormat.GradientDegreeSetter local = new ShapeFillFormat.GradientDegreeSetter();
       local.angle = angle;
       this.CheckWrite();
-      this.ApplyToFills(new System.Action<FillProperties>(local.Apply));
+      this.ApplyToFills(new System.Action<ShapeFill>(local.Apply));
     }
     [System.Runtime.CompilerServices.SpecialName]
     public bool GetIsGradient() {
@@ -53,9 +53,9 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       return this.GetFill().RotatesWithShape();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal TileInfo GetTileInfo() {
+    internal 뷴 GetTileInfo() {
       this.CheckRead();
-      return this.GetFill().GetTileInfo();
+      return this.GetFill().GetTileRect();
     }
 
     private void EnsureGradient() {
@@ -65,20 +65,20 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
     public SpreadsheetGear.Shapes.GradientColorType GradientColorType {
       get {
         this.CheckRead();
-        FillProperties local = this.GetFill();
+        ShapeFill local = this.GetFill();
         // Mixed if the first fill is already mixed or any other selected fill differs from it.
-        if ((local.GetGradientColorType() == SpreadsheetGear.Shapes.GradientColorType.Mixed) || !this.AllFillsMatch(new System.Predicate<FillProperties>(local.Equals))) {
+        if ((local.GetColorType() == SpreadsheetGear.Shapes.GradientColorType.Mixed) || !this.AllFillsMatch(new System.Predicate<ShapeFill>(local.Equals))) {
           return SpreadsheetGear.Shapes.GradientColorType.Mixed;
         }
-        return local.GetGradientColorType();
+        return local.GetColorType();
       }
     }
 
     public double GradientDegree {
       get {
         this.CheckRead();
-        FillProperties local = this.GetFill();
-        if (local.GetGradientColorType() != SpreadsheetGear.Shapes.GradientColorType.OneColor) {
+        ShapeFill local = this.GetFill();
+        if (local.GetColorType() != SpreadsheetGear.Shapes.GradientColorType.OneColor) {
           throw new System.InvalidOperationException();
         }
         // Maps tint -1..1 onto 0..1, e.g. tint -0.5 gives degree 0.25 and tint 1 gives 1.
@@ -106,8 +106,8 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
     public SpreadsheetGear.Shapes.GradientStyle GradientStyle {
       get {
         this.CheckRead();
-        FillProperties local = this.GetFill();
-        if ((local.GetStyleFlags() != GradientStyleFlags.Mixed) && this.AllFillsMatch(new System.Predicate<FillProperties>(local.Equals))) {
+        ShapeFill local = this.GetFill();
+        if ((local.GetStyleFlags() != GradientStyleFlags.Mixed) && this.AllFillsMatch(new System.Predicate<ShapeFill>(local.Equals))) {
           GradientStyleFlags local2 = local.GetStyleFlags();
           // The Extended flag is bit 28 and is stripped before the value is returned as a public
           // style.
@@ -120,21 +120,21 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       }
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal FillProperties.FlipMode GetFlipMode() {
+    internal ShapeFill.FlipMode GetFlipMode() {
       this.CheckRead();
-      return this.GetFill().GetFlipMode();
+      return this.GetFill().GetFlip();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public FillProperties.GradientPathKind GetGradientPath() {
+    public ShapeFill.GradientPathKind GetGradientPath() {
       this.CheckRead();
       return this.GetFill().GetPathKind();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetGradientPath(FillProperties.GradientPathKind pathKind) {
+    public void SetGradientPath(ShapeFill.GradientPathKind pathKind) {
       ShapeFillFormat.GradientStyleSetter local = new ShapeFillFormat.GradientStyleSetter();
       local.pathKind = pathKind;
       this.CheckWrite();
-      this.ApplyToFills(new System.Action<FillProperties>(local.Apply));
+      this.ApplyToFills(new System.Action<ShapeFill>(local.Apply));
     }
     [System.Runtime.CompilerServices.SpecialName]
     public bool GetGradientLayoutDefined() {
@@ -143,22 +143,22 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       local.reference = this.GetFill();
       // True only when the first fill is a gradient and every fill shares its path kind, alignment
       // and angle.
-      if (this.GetIsGradient() && (local.reference.GetFillKind() == FillProperties.FillKind.Gradient)) {
-        return this.AllFillsMatch(new System.Predicate<FillProperties>(local.Matches));
+      if (this.GetIsGradient() && (local.reference.GetKind() == ShapeFill.FillKind.Gradient)) {
+        return this.AllFillsMatch(new System.Predicate<ShapeFill>(local.Matches));
       }
       return false;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public FillProperties.RectAlignment GetGradientAlignment() {
+    public ShapeFill.RectAlignment GetGradientAlignment() {
       this.CheckRead();
-      return this.GetFill().GetAlignment();
+      return this.GetFill().GetRectAlignment();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetGradientAlignment(FillProperties.RectAlignment alignment) {
+    public void SetGradientAlignment(ShapeFill.RectAlignment alignment) {
       ShapeFillFormat.GradientVariantSetter local = new ShapeFillFormat.GradientVariantSetter();
       local.alignment = alignment;
       this.CheckWrite();
-      this.ApplyToFills(new System.Action<FillProperties>(local.Apply));
+      this.ApplyToFills(new System.Action<ShapeFill>(local.Apply));
     }
 
     public double Transparency {
@@ -172,7 +172,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
         this.CheckWrite();
         // Inclusive 0..1; out of range or NaN throws and no fill is touched.
         if (local.transparency >= 0.0 && local.transparency <= 1.0) {
-          this.ApplyToFills(new System.Action<FillProperties>(local.Apply));
+          this.ApplyToFills(new System.Action<ShapeFill>(local.Apply));
           return;
         }
         else {
@@ -186,7 +186,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
         ShapeFillFormat.TransparencyMatcher local = new ShapeFillFormat.TransparencyMatcher();
         this.CheckRead();
         local.transparency = this.GetFill().GetTransparency();
-        return this.AllFillsMatch(new System.Predicate<FillProperties>(local.Matches));
+        return this.AllFillsMatch(new System.Predicate<ShapeFill>(local.Matches));
       }
     }
 
@@ -220,20 +220,20 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
           }
         }
       }
-      switch (properties.GetFill(this.isLine).GetFillKind()) {
-        case FillProperties.FillKind.Solid: {
+      switch (properties.GetFill(this.isLine).GetKind()) {
+        case ShapeFill.FillKind.Solid: {
           return SpreadsheetGear.Shapes.FillType.Solid;
         }
-        case FillProperties.FillKind.Picture: {
+        case ShapeFill.FillKind.Picture: {
           return SpreadsheetGear.Shapes.FillType.Picture;
         }
-        case FillProperties.FillKind.Gradient: {
+        case ShapeFill.FillKind.Gradient: {
           return SpreadsheetGear.Shapes.FillType.Gradient;
         }
-        case FillProperties.FillKind.Pattern: {
+        case ShapeFill.FillKind.Pattern: {
           return SpreadsheetGear.Shapes.FillType.Patterned;
         }
-        case FillProperties.FillKind.Group: {
+        case ShapeFill.FillKind.Group: {
           return SpreadsheetGear.Shapes.FillType.Solid;
         }
         default: {
@@ -261,7 +261,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
     /// Splits a public style value into path kind, alignment, angle and the reversed and mirrored
     /// flags.
     /// </summary>
-    private static void DecodeGradientStyle(SpreadsheetGear.Shapes.GradientStyle gradientStyle, out FillProperties.GradientPathKind pathKind, out FillProperties.RectAlignment alignment, out float angle, out bool reversed, out bool mirrored) {
+    private static void DecodeGradientStyle(SpreadsheetGear.Shapes.GradientStyle gradientStyle, out ShapeFill.GradientPathKind pathKind, out ShapeFill.RectAlignment alignment, out float angle, out bool reversed, out bool mirrored) {
       GradientStyleFlags local = (GradientStyleFlags)gradientStyle;
       bool flag = false;
       switch (local & GradientStyleFlags.DirectionMask) {
@@ -269,11 +269,11 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
         case GradientStyleFlags.FromCorner: {
           // Center and corner styles become path gradients, which use no angle; every other
           // direction is linear.
-          pathKind = FillProperties.GradientPathKind.Path;
+          pathKind = ShapeFill.GradientPathKind.Path;
           break;
         }
         default: {
-          pathKind = FillProperties.GradientPathKind.Linear;
+          pathKind = ShapeFill.GradientPathKind.Linear;
           flag = true;
           break;
         }
@@ -281,13 +281,13 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       // A negative value (the sign bit set, as with Mixed) resets alignment, angle and the flags
       // to defaults.
       if ((int)local < 0) {
-        alignment = FillProperties.RectAlignment.None;
+        alignment = ShapeFill.RectAlignment.None;
         angle = 0;
         mirrored = reversed = false;
         return;
       }
       // Bits 5 to 7 (mask 224) carry the alignment.
-      alignment = (FillProperties.RectAlignment)((int)local & 224);
+      alignment = (ShapeFill.RectAlignment)((int)local & 224);
       mirrored = (local & GradientStyleFlags.Mirrored) != ((GradientStyleFlags)0);
       reversed = (local & GradientStyleFlags.Reversed) != ((GradientStyleFlags)0);
       if (flag) {
@@ -318,7 +318,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       }
       angle = 0;
     }
-    private void ApplyGradient(SpreadsheetGear.Shapes.GradientStyle gradientStyle, Selector<FillProperties, ShapeColor> firstColorSelector, Selector<FillProperties, ShapeColor> secondColorSelector) {
+    private void ApplyGradient(SpreadsheetGear.Shapes.GradientStyle gradientStyle, Selector<ShapeFill, ShapeColor> firstColorSelector, Selector<ShapeFill, ShapeColor> secondColorSelector) {
       ShapeFillFormat.GradientApplier local = new ShapeFillFormat.GradientApplier();
       local.firstColorSelector = firstColorSelector;
       local.secondColorSelector = secondColorSelector;
@@ -326,29 +326,29 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       ShapeFillFormat.DecodeGradientStyle(gradientStyle, out local.pathKind, out local.alignment, out local.angle, out local.reversed, out flag);
       // Mirrored styles get three symmetric stops; the others get two.
       if (flag) {
-        this.ApplyToFills(new System.Action<FillProperties>(local.ApplyThreeStops));
+        this.ApplyToFills(new System.Action<ShapeFill>(local.ApplyThreeStops));
         return;
       }
-      this.ApplyToFills(new System.Action<FillProperties>(local.ApplyTwoStops));
+      this.ApplyToFills(new System.Action<ShapeFill>(local.ApplyTwoStops));
     }
 
     public void TwoColorGradient(SpreadsheetGear.Shapes.GradientStyle gradientStyle) {
       this.CheckWrite();
       // The selectors are built once and cached in static fields; if two threads race, each builds
       // an identical delegate.
-      this.ApplyGradient(gradientStyle, ShapeFillFormat.GradientFactory.backColorSelector ?? (ShapeFillFormat.GradientFactory.backColorSelector = new Selector<FillProperties, ShapeColor>(ShapeFillFormat.GradientFactory.instance.SelectBackColor)), ShapeFillFormat.GradientFactory.foreColorSelector ?? (ShapeFillFormat.GradientFactory.foreColorSelector = new Selector<FillProperties, ShapeColor>(ShapeFillFormat.GradientFactory.instance.SelectForeColor)));
+      this.ApplyGradient(gradientStyle, ShapeFillFormat.GradientFactory.backColorSelector ?? (ShapeFillFormat.GradientFactory.backColorSelector = new Selector<ShapeFill, ShapeColor>(ShapeFillFormat.GradientFactory.instance.SelectBackColor)), ShapeFillFormat.GradientFactory.foreColorSelector ?? (ShapeFillFormat.GradientFactory.foreColorSelector = new Selector<ShapeFill, ShapeColor>(ShapeFillFormat.GradientFactory.instance.SelectForeColor)));
     }
 
     public bool Visible {
       get {
         this.CheckRead();
-        return this.GetFill().IsVisible();
+        return this.GetFill().GetVisible();
       }
       set {
         ShapeFillFormat.VisibleSetter local = new ShapeFillFormat.VisibleSetter();
         local.visible = value;
         this.CheckWrite();
-        this.ApplyToFills(new System.Action<FillProperties>(local.Apply));
+        this.ApplyToFills(new System.Action<ShapeFill>(local.Apply));
       }
     }
 
@@ -356,20 +356,20 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       get {
         ShapeFillFormat.VisibleMatcher local = new ShapeFillFormat.VisibleMatcher();
         this.CheckRead();
-        local.visible = this.GetFill().IsVisible();
-        return this.AllFillsMatch(new System.Predicate<FillProperties>(local.Matches));
+        local.visible = this.GetFill().GetVisible();
+        return this.AllFillsMatch(new System.Predicate<ShapeFill>(local.Matches));
       }
     }
-    private FillProperties GetFill() {
+    private ShapeFill GetFill() {
       return this.context[0].GetFill(this.isLine);
     }
     private bool AllPropertiesMatch(System.Predicate<ShapeProperty.ShapePropertyList> predicate) {
       return ShapeProperty.ShapePropertyList.AllMatch(this.context, predicate);
     }
-    private bool AllFillsMatch(System.Predicate<FillProperties> predicate) {
+    private bool AllFillsMatch(System.Predicate<ShapeFill> predicate) {
       return ShapeProperty.ShapePropertyList.AllFillsMatch(this.context, this.isLine, predicate);
     }
-    private void ApplyToFills(System.Action<FillProperties> action) {
+    private void ApplyToFills(System.Action<ShapeFill> action) {
       ShapeProperty.ShapePropertyList.ForEachFill(this.context, this.isLine, action);
     }
 
@@ -380,7 +380,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       ShapeFillFormat.DegreeColorSelector local = new ShapeFillFormat.DegreeColorSelector();
       local.degree = degree;
       this.CheckWrite();
-      this.ApplyGradient(gradientStyle, ShapeFillFormat.GradientFactory.oneColorSelector ?? (ShapeFillFormat.GradientFactory.oneColorSelector = new Selector<FillProperties, ShapeColor>(ShapeFillFormat.GradientFactory.instance.SelectOneColor)), new Selector<FillProperties, ShapeColor>(local.Select));
+      this.ApplyGradient(gradientStyle, ShapeFillFormat.GradientFactory.oneColorSelector ?? (ShapeFillFormat.GradientFactory.oneColorSelector = new Selector<ShapeFill, ShapeColor>(ShapeFillFormat.GradientFactory.instance.SelectOneColor)), new Selector<ShapeFill, ShapeColor>(local.Select));
     }
 
     public void PresetGradient(SpreadsheetGear.Shapes.GradientStyle gradientStyle, SpreadsheetGear.Shapes.PresetGradientType presetGradientType) {
@@ -392,7 +392,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       // order.
       ShapeFillFormat.DecodeGradientStyle(gradientStyle, out local.pathKind, out local.alignment, out local.angle, out flag2, out flag);
       local.stops = PresetGradientTable.GetStops(presetGradientType, flag2, flag);
-      this.ApplyToFills(new System.Action<FillProperties>(local.Apply));
+      this.ApplyToFills(new System.Action<ShapeFill>(local.Apply));
     }
 
     public SpreadsheetGear.Shapes.PresetGradientType PresetGradientType {
@@ -401,7 +401,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
         this.CheckRead();
         local.presetType = this.GetFill().GetPresetType();
         // Mixed when the first fill is mixed or the selection disagrees.
-        if ((local.presetType != SpreadsheetGear.Shapes.PresetGradientType.Mixed) && this.AllFillsMatch(new System.Predicate<FillProperties>(local.Matches))) {
+        if ((local.presetType != SpreadsheetGear.Shapes.PresetGradientType.Mixed) && this.AllFillsMatch(new System.Predicate<ShapeFill>(local.Matches))) {
           return local.presetType;
         }
         return SpreadsheetGear.Shapes.PresetGradientType.Mixed;
@@ -410,26 +410,26 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
 
     public void Solid() {
       this.CheckWrite();
-      this.ApplyToFills(ShapeFillFormat.GradientFactory.solidAction ?? (ShapeFillFormat.GradientFactory.solidAction = new System.Action<FillProperties>(ShapeFillFormat.GradientFactory.instance.ApplySolid)));
+      this.ApplyToFills(ShapeFillFormat.GradientFactory.solidAction ?? (ShapeFillFormat.GradientFactory.solidAction = new System.Action<ShapeFill>(ShapeFillFormat.GradientFactory.instance.ApplySolid)));
     }
-    public void SetCustomGradient(FillProperties.GradientPathKind pathKind, FillProperties.RectAlignment alignment, double angle, System.Collections.Generic.IEnumerable<FillProperties.GradientStop> stops) {
+    public void SetCustomGradient(ShapeFill.GradientPathKind pathKind, ShapeFill.RectAlignment alignment, double angle, System.Collections.Generic.IEnumerable<ShapeFill.GradientStop> stops) {
       ShapeFillFormat.CustomGradientSetter local = new ShapeFillFormat.CustomGradientSetter();
       local.pathKind = pathKind;
       local.alignment = alignment;
       local.angle = angle;
       local.stops = stops;
       this.CheckWrite();
-      this.ApplyToFills(new System.Action<FillProperties>(local.Apply));
+      this.ApplyToFills(new System.Action<ShapeFill>(local.Apply));
     }
     public void ClearFill() {
       this.CheckWrite();
-      this.ApplyToFills(ShapeFillFormat.GradientFactory.clearAction ?? (ShapeFillFormat.GradientFactory.clearAction = new System.Action<FillProperties>(ShapeFillFormat.GradientFactory.instance.ApplyClear)));
+      this.ApplyToFills(ShapeFillFormat.GradientFactory.clearAction ?? (ShapeFillFormat.GradientFactory.clearAction = new System.Action<ShapeFill>(ShapeFillFormat.GradientFactory.instance.ApplyClear)));
     }
     public void SetPresetStops(SpreadsheetGear.Shapes.PresetGradientType presetGradientType) {
       ShapeFillFormat.PresetStopsSetter local = new ShapeFillFormat.PresetStopsSetter();
       this.CheckWrite();
       local.stops = PresetGradientTable.GetStops(presetGradientType);
-      this.ApplyToFills(new System.Action<FillProperties>(local.Apply));
+      this.ApplyToFills(new System.Action<ShapeFill>(local.Apply));
     }
 
     /// <summary>
@@ -438,11 +438,11 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
     [System.Serializable]
     private sealed class GradientFactory {
       public static readonly ShapeFillFormat.GradientFactory instance;
-      public static Selector<FillProperties, ShapeColor> backColorSelector;
-      public static Selector<FillProperties, ShapeColor> foreColorSelector;
-      public static Selector<FillProperties, ShapeColor> oneColorSelector;
-      public static System.Action<FillProperties> solidAction;
-      public static System.Action<FillProperties> clearAction;
+      public static Selector<ShapeFill, ShapeColor> backColorSelector;
+      public static Selector<ShapeFill, ShapeColor> foreColorSelector;
+      public static Selector<ShapeFill, ShapeColor> oneColorSelector;
+      public static System.Action<ShapeFill> solidAction;
+      public static System.Action<ShapeFill> clearAction;
 
       static GradientFactory() {
         ShapeFillFormat.GradientFactory.instance = new ShapeFillFormat.GradientFactory();
@@ -451,23 +451,23 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       public GradientFactory() {
       }
 
-      internal ShapeColor SelectBackColor(FillProperties fill) {
+      internal ShapeColor SelectBackColor(ShapeFill fill) {
         return fill.GetStartColor();
       }
 
-      internal ShapeColor SelectForeColor(FillProperties fill) {
+      internal ShapeColor SelectForeColor(ShapeFill fill) {
         return fill.GetEndColor();
       }
 
-      internal ShapeColor SelectOneColor(FillProperties fill) {
+      internal ShapeColor SelectOneColor(ShapeFill fill) {
         return fill.GetStartColor();
       }
 
-      internal void ApplySolid(FillProperties fill) {
+      internal void ApplySolid(ShapeFill fill) {
         fill.SetSolid();
       }
 
-      internal void ApplyClear(FillProperties fill) {
+      internal void ApplyClear(ShapeFill fill) {
         fill.ClearFill();
       }
     }
@@ -477,38 +477,38 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       public GradientDegreeSetter() {
       }
 
-      internal void Apply(FillProperties fill) {
+      internal void Apply(ShapeFill fill) {
         fill.SetAngle((float)(this.angle));
       }
     }
     private sealed class GradientStyleSetter {
-      public FillProperties.GradientPathKind pathKind;
+      public ShapeFill.GradientPathKind pathKind;
 
       public GradientStyleSetter() {
       }
 
-      internal void Apply(FillProperties fill) {
+      internal void Apply(ShapeFill fill) {
         fill.SetPathKind(this.pathKind);
       }
     }
     private sealed class SameStopMatcher {
-      public FillProperties reference;
+      public ShapeFill reference;
 
       public SameStopMatcher() {
       }
 
-      internal bool Matches(FillProperties fill) {
-        return ((fill.GetFillKind() == FillProperties.FillKind.Gradient) && (fill.GetPathKind() == this.reference.GetPathKind())) && ((fill.GetAlignment() == this.reference.GetAlignment()) && (fill.GetAngle() == this.reference.GetAngle()));
+      internal bool Matches(ShapeFill fill) {
+        return ((fill.GetKind() == ShapeFill.FillKind.Gradient) && (fill.GetPathKind() == this.reference.GetPathKind())) && ((fill.GetRectAlignment() == this.reference.GetRectAlignment()) && (fill.GetAngle() == this.reference.GetAngle()));
       }
     }
     private sealed class GradientVariantSetter {
-      public FillProperties.RectAlignment alignment;
+      public ShapeFill.RectAlignment alignment;
 
       public GradientVariantSetter() {
       }
 
-      internal void Apply(FillProperties fill) {
-        fill.SetAlignment(this.alignment);
+      internal void Apply(ShapeFill fill) {
+        fill.SetRectAlignment(this.alignment);
       }
     }
     private sealed class TransparencySetter {
@@ -517,7 +517,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       public TransparencySetter() {
       }
 
-      internal void Apply(FillProperties fill) {
+      internal void Apply(ShapeFill fill) {
         fill.SetTransparency(this.transparency);
       }
     }
@@ -527,7 +527,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       public TransparencyMatcher() {
       }
 
-      internal bool Matches(FillProperties fill) {
+      internal bool Matches(ShapeFill fill) {
         return fill.GetTransparency() == this.transparency;
       }
     }
@@ -543,29 +543,29 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       }
     }
     private sealed class GradientApplier {
-      public Selector<FillProperties, ShapeColor> firstColorSelector;
-      public Selector<FillProperties, ShapeColor> secondColorSelector;
-      public FillProperties.GradientPathKind pathKind;
-      public FillProperties.RectAlignment alignment;
+      public Selector<ShapeFill, ShapeColor> firstColorSelector;
+      public Selector<ShapeFill, ShapeColor> secondColorSelector;
+      public ShapeFill.GradientPathKind pathKind;
+      public ShapeFill.RectAlignment alignment;
       public float angle;
       public bool reversed;
 
       public GradientApplier() {
       }
 
-      internal void ApplyThreeStops(FillProperties fill) {
+      internal void ApplyThreeStops(ShapeFill fill) {
         ShapeColor local = this.firstColorSelector(fill);
         ShapeColor local2 = this.secondColorSelector(fill);
-        fill.SetGradient(this.pathKind, this.alignment, this.angle, new FillProperties.GradientStop[] {
-            new FillProperties.GradientStop(0, this.reversed ? local2 : local),
-            new FillProperties.GradientStop(0.5f, this.reversed ? local : local2),
-            new FillProperties.GradientStop(1, this.reversed ? local2 : local)});
+        fill.SetGradient(this.pathKind, this.alignment, this.angle, new ShapeFill.GradientStop[] {
+            new ShapeFill.GradientStop(0, this.reversed ? local2 : local),
+            new ShapeFill.GradientStop(0.5f, this.reversed ? local : local2),
+            new ShapeFill.GradientStop(1, this.reversed ? local2 : local)});
       }
 
-      internal void ApplyTwoStops(FillProperties fill) {
-        fill.SetGradient(this.pathKind, this.alignment, this.angle, new FillProperties.GradientStop[] {
-            new FillProperties.GradientStop(0, this.firstColorSelector(fill)),
-            new FillProperties.GradientStop(1, this.secondColorSelector(fill))});
+      internal void ApplyTwoStops(ShapeFill fill) {
+        fill.SetGradient(this.pathKind, this.alignment, this.angle, new ShapeFill.GradientStop[] {
+            new ShapeFill.GradientStop(0, this.firstColorSelector(fill)),
+            new ShapeFill.GradientStop(1, this.secondColorSelector(fill))});
       }
     }
     private sealed class VisibleSetter {
@@ -574,7 +574,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       public VisibleSetter() {
       }
 
-      internal void Apply(FillProperties fill) {
+      internal void Apply(ShapeFill fill) {
         fill.SetVisible(this.visible);
       }
     }
@@ -584,8 +584,8 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       public VisibleMatcher() {
       }
 
-      internal bool Matches(FillProperties fill) {
-        return fill.IsVisible() == this.visible;
+      internal bool Matches(ShapeFill fill) {
+        return fill.GetVisible() == this.visible;
       }
     }
     private sealed class DegreeColorSelector {
@@ -594,22 +594,22 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       public DegreeColorSelector() {
       }
 
-      internal ShapeColor Select(FillProperties fill) {
+      internal ShapeColor Select(ShapeFill fill) {
         ShapeColor.ColorBuilder local = ShapeColor.ColorBuilder.From(fill.GetStartColor());
         local.SetTintAndShade(this.degree * 2 - 1);
         return local.Build();
       }
     }
     private sealed class PresetGradientSetter {
-      public FillProperties.GradientPathKind pathKind;
-      public FillProperties.RectAlignment alignment;
+      public ShapeFill.GradientPathKind pathKind;
+      public ShapeFill.RectAlignment alignment;
       public float angle;
-      public FillProperties.GradientStop[] stops;
+      public ShapeFill.GradientStop[] stops;
 
       public PresetGradientSetter() {
       }
 
-      internal void Apply(FillProperties fill) {
+      internal void Apply(ShapeFill fill) {
         fill.SetGradient(this.pathKind, this.alignment, this.angle, this.stops);
       }
     }
@@ -619,32 +619,32 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       public PresetTypeMatcher() {
       }
 
-      internal bool Matches(FillProperties fill) {
+      internal bool Matches(ShapeFill fill) {
         return fill.GetPresetType() == this.presetType;
       }
     }
     private sealed class CustomGradientSetter {
-      public FillProperties.GradientPathKind pathKind;
-      public FillProperties.RectAlignment alignment;
+      public ShapeFill.GradientPathKind pathKind;
+      public ShapeFill.RectAlignment alignment;
       public double angle;
-      public System.Collections.Generic.IEnumerable<FillProperties.GradientStop> stops;
+      public System.Collections.Generic.IEnumerable<ShapeFill.GradientStop> stops;
 
       public CustomGradientSetter() {
       }
 
-      internal void Apply(FillProperties fill) {
+      internal void Apply(ShapeFill fill) {
         // The stops are copied into a new list, so later changes to the caller's sequence do not
         // reach the fill.
-        fill.SetGradient(this.pathKind, this.alignment, (float)(this.angle), new System.Collections.Generic.List<FillProperties.GradientStop>(this.stops));
+        fill.SetGradient(this.pathKind, this.alignment, (float)(this.angle), new System.Collections.Generic.List<ShapeFill.GradientStop>(this.stops));
       }
     }
     private sealed class PresetStopsSetter {
-      public FillProperties.GradientStop[] stops;
+      public ShapeFill.GradientStop[] stops;
 
       public PresetStopsSetter() {
       }
 
-      internal void Apply(FillProperties fill) {
+      internal void Apply(ShapeFill fill) {
         fill.SetStops(this.stops);
       }
     }

@@ -11,10 +11,10 @@ internal class ShapeGradientStop : SpreadsheetGear.Shapes.IGradientStop, IColorT
       this.isLine = isLine;
       this.index = index;
     }
-    private bool AllFillsMatch(System.Predicate<FillProperties> predicate) {
+    private bool AllFillsMatch(System.Predicate<ShapeFill> predicate) {
       return ShapeProperty.ShapePropertyList.AllFillsMatch(this.context, this.isLine, predicate);
     }
-    private void ApplyToFills(System.Action<FillProperties> action) {
+    private void ApplyToFills(System.Action<ShapeFill> action) {
       ShapeProperty.ShapePropertyList.ForEachFill(this.context, this.isLine, action);
     }
     [System.Runtime.CompilerServices.SpecialName]
@@ -31,16 +31,16 @@ internal class ShapeGradientStop : SpreadsheetGear.Shapes.IGradientStop, IColorT
       this.context.CheckWrite();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    private FillProperties.GradientStop GetStop() {
+    private ShapeFill.GradientStop GetStop() {
       // Reads from the first shape only; an index past its stop count throws.
       return this.context[0].GetFill(this.isLine).GetStops()[this.index];
     }
     [System.Runtime.CompilerServices.SpecialName]
-    private void SetStop(FillProperties.GradientStop stop) {
+    private void SetStop(ShapeFill.GradientStop stop) {
       ShapeGradientStop.StopWriter local = new ShapeGradientStop.StopWriter();
       local.owner = this;
       local.stop = stop;
-      this.ApplyToFills(new System.Action<FillProperties>(local.Apply));
+      this.ApplyToFills(new System.Action<ShapeFill>(local.Apply));
     }
 
     public SpreadsheetGear.Shapes.IColorFormat Color {
@@ -61,7 +61,7 @@ internal class ShapeGradientStop : SpreadsheetGear.Shapes.IGradientStop, IColorT
         this.CheckWrite();
         this.EnsureGradient();
         // Keeps the stop's color and replaces only its position.
-        this.SetStop(new FillProperties.GradientStop(value, this.GetStop().GetColor()));
+        this.SetStop(new ShapeFill.GradientStop(value, this.GetStop().GetColor()));
       }
     }
 
@@ -74,9 +74,9 @@ internal class ShapeGradientStop : SpreadsheetGear.Shapes.IGradientStop, IColorT
       set {
         this.CheckWrite();
         this.EnsureGradient();
-        FillProperties.GradientStop local = this.GetStop();
+        ShapeFill.GradientStop local = this.GetStop();
         // Keeps the position and base color and replaces only the stop's transparency.
-        this.SetStop(new FillProperties.GradientStop(this.GetStop().GetPosition(), local.GetColor().WithTransparency(value)));
+        this.SetStop(new ShapeFill.GradientStop(this.GetStop().GetPosition(), local.GetColor().WithTransparency(value)));
       }
     }
     [System.Runtime.CompilerServices.SpecialName]
@@ -91,8 +91,8 @@ internal class ShapeGradientStop : SpreadsheetGear.Shapes.IGradientStop, IColorT
     void IColorTarget.SetColor(ShapeColor color) {
       this.CheckWrite();
       this.EnsureGradient();
-      FillProperties.GradientStop local = this.GetStop();
-      this.SetStop(new FillProperties.GradientStop(this.GetStop().GetPosition(), local.GetColor().WithBaseColor(color)));
+      ShapeFill.GradientStop local = this.GetStop();
+      this.SetStop(new ShapeFill.GradientStop(this.GetStop().GetPosition(), local.GetColor().WithBaseColor(color)));
     }
     [System.Runtime.CompilerServices.SpecialName]
     bool IColorTarget.IsColorDefined() {
@@ -103,17 +103,17 @@ internal class ShapeGradientStop : SpreadsheetGear.Shapes.IGradientStop, IColorT
         return false;
       }
       local.color = this.GetStop().GetColor();
-      return this.AllFillsMatch(new System.Predicate<FillProperties>(local.Matches));
+      return this.AllFillsMatch(new System.Predicate<ShapeFill>(local.Matches));
     }
 
     private sealed class StopWriter {
       public ShapeGradientStop owner;
-      public FillProperties.GradientStop stop;
+      public ShapeFill.GradientStop stop;
 
       public StopWriter() {
       }
 
-      internal void Apply(FillProperties fill) {
+      internal void Apply(ShapeFill fill) {
         // Writes into each fill's own stop list at this index, with no bounds check beyond the
         // list's own.
         fill.GetStops()[this.owner.index] = this.stop;
@@ -126,7 +126,7 @@ internal class ShapeGradientStop : SpreadsheetGear.Shapes.IGradientStop, IColorT
       public StopColorMatcher() {
       }
 
-      internal bool Matches(FillProperties fill) {
+      internal bool Matches(ShapeFill fill) {
         return this.color.Equals(fill.GetStops()[this.owner.index].GetColor());
       }
     }

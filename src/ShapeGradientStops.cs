@@ -10,10 +10,10 @@ using SpreadsheetGear.Shapes;
 /// </summary>
 internal class ShapeGradientStops : IGradientStops, IEnumerable<IGradientStop>, System.Collections.IEnumerable
 {
-    private readonly ShapeSelection shapes;
+    private readonly IShapePropertySource shapes;
     private readonly bool forLine;
 
-    internal ShapeGradientStops(ShapeSelection shapes, bool forLine)
+    internal ShapeGradientStops(IShapePropertySource shapes, bool forLine)
     {
         this.shapes = shapes;
         this.forLine = forLine;
@@ -51,7 +51,7 @@ internal class ShapeGradientStops : IGradientStops, IEnumerable<IGradientStop>, 
         return this.GetEnumerator();
     }
 
-    internal static bool HasCommonGradient(ShapeSelection shapes, bool forLine)
+    internal static bool HasCommonGradient(IShapePropertySource shapes, bool forLine)
     {
         // The reference is the shape fill of the first shape, while the other shapes are read
         // through the forLine selector, so a line gradient is compared against the first shape's
@@ -62,7 +62,7 @@ internal class ShapeGradientStops : IGradientStops, IEnumerable<IGradientStop>, 
         return referenceFill.GetKind() == FillData.FillKind.Gradient && ShapeProperty.ShapePropertyList.All(shapes, forLine, fill => fill.GetKind() == FillData.FillKind.Gradient && ListHelper.AreEqual(referenceFill.GetStops(), fill.GetStops()));
     }
 
-    internal static void EnsureCommonGradient(ShapeSelection shapes, bool forLine)
+    internal static void EnsureCommonGradient(IShapePropertySource shapes, bool forLine)
     {
         if (!HasCommonGradient(shapes, forLine))
         {

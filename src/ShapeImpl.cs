@@ -259,7 +259,7 @@ internal partial class ShapeFactory : IDrawingNode
               // top row, its offset, right column, its offset, bottom row and its offset. Example:
               // "1, 15, 0, 2, 3, 15, 4, 10" sets leftColumn 1 and topRow 0. The offsets pass
               // through the converter.
-              OffsetConverter converter = this.Reader.GetOffsetConverter();
+              RenderDevice converter = this.Reader.GetOffsetConverter();
               string text = this.Reader.ReadElementText();
               int length = text.Length;
               int position = 0;
@@ -296,25 +296,25 @@ internal partial class ShapeFactory : IDrawingNode
                         leftColumn = (short) value;
                         break;
                       case 1:
-                        leftOffset = converter.ConvertHorizontalOffset(value);
+                        leftOffset = converter.PixelsToPointsX(value);
                         break;
                       case 2:
                         topRow = value;
                         break;
                       case 3:
-                        topOffset = converter.ConvertVerticalOffset(value);
+                        topOffset = converter.PixelsToPointsY(value);
                         break;
                       case 4:
                         rightColumn = (short) value;
                         break;
                       case 5:
-                        rightOffset = converter.ConvertHorizontalOffset(value);
+                        rightOffset = converter.PixelsToPointsX(value);
                         break;
                       case 6:
                         bottomRow = value;
                         break;
                       case 7:
-                        bottomOffset = converter.ConvertVerticalOffset(value);
+                        bottomOffset = converter.PixelsToPointsY(value);
                         break;
                     }
                   }

@@ -276,7 +276,7 @@ internal class ShapeLineFormat : ILineFormat
         get
         {
             this.CheckRead();
-            return this.FirstLine().GetFill().IsVisible();
+            return this.FirstLine().GetFill().GetVisible();
         }
         set
         {

@@ -704,7 +704,7 @@ internal sealed partial class CalcEngine : 鲴
           try
           {
             꼖 engine = compiler.state.Engine;
-            head.폕()[head.퉫()].뽔(engine, ref compiler.state, head.턁(), ref compiler.state.formulaText, engine.㓅(), true);
+            head.폕()[head.퉫()].뽔(engine, ref compiler.state, head.턁(), ref compiler.state.formulaText, engine.GetReferenceStyle(), true);
             return compiler.state.formulaText.ToString();
           }
           finally

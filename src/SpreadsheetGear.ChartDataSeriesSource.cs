@@ -271,7 +271,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	{
 		꼖 state = GetWorkbookState();
 		CalcEngine engine = state.calcEngine;
-		int calcCount = engine.CalcCount();
+		int calcCount = engine.GetRecalcDepth();
 		long uniqueId = state.NextUniqueId();
 		// Recompute when a calculation or unique-id change has happened and no recalc is pending.
 		// NeedsRefresh forces a rebuild even while a recalc is pending, for example after a
@@ -284,7 +284,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			// pending, the next Refresh sees a different count and rebuilds again.
 			if (!engine.HasPendingRecalc())
 			{
-				lastCalcCount = engine.SettledCalcCount();
+				lastCalcCount = engine.CommitVersion();
 			}
 			// This re-reads the id after Recalculate, because recalculating can itself advance it.
 			// Storing the earlier value would make every later Refresh look stale.
@@ -757,7 +757,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		}
 		finally
 		{
-			engine.FinishParse();
+			engine.EndParse();
 			if (newFormula != null)
 			{
 				if (parsed)
@@ -858,14 +858,14 @@ internal class ChartSeries : 壔.IFormulaOwner
 		((BiffStreamBase)stream).WriteUInt16((numberFormat != null) ? numberFormat.GetFormatId() : 0);
 		if (formula != null)
 		{
-			Formulas.FormulaEncoder.Chunk main = default(Formulas.FormulaEncoder.Chunk);
-			Formulas.FormulaEncoder.Chunk extra = default(Formulas.FormulaEncoder.Chunk);
-			stream.Document.calcEngine.WriteFormula(formula, false, false, out main, out extra);
-			((BiffStreamBase)stream).WriteUInt16(main.Length());
-			stream.Write(main.Data(), 0, main.Length());
-			if (extra.Length() != 0)
+			壔.儍.셳 main = default(壔.儍.셳);
+			壔.儍.셳 extra = default(壔.儍.셳);
+			stream.Document.calcEngine.Compile(formula, false, false, out main, out extra);
+			((BiffStreamBase)stream).WriteUInt16(main.뽔());
+			stream.Write(main.쀉(), 0, main.뽔());
+			if (extra.뽔() != 0)
 			{
-				stream.Write(extra.Data(), 0, extra.Length());
+				stream.Write(extra.쀉(), 0, extra.뽔());
 			}
 		}
 		else
@@ -907,7 +907,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		壔.匬 value = cache.ValueAt(index);
 		if (value != null)
 		{
-			value.SetBlank();
+			value.SetEmpty();
 		}
 	}
 
@@ -923,7 +923,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		{
 			if (isError == 0)
 			{
-				value.SetBool(code == 1);
+				value.SetValue(code == 1);
 			}
 			else
 			{
@@ -939,7 +939,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		壔.匬 value = cache.ValueAt(index);
 		if (value != null)
 		{
-			value.SetText(ref stream.TextBuilder);
+			value.SetValue(ref stream.TextBuilder);
 		}
 	}
 
@@ -1177,11 +1177,11 @@ internal class ChartSeries : 壔.IFormulaOwner
 				if (newFormula != null)
 				{
 					newFormula.AddRef();
-					CalcEngine.CompilerState compilerState = engine.GetCompilerState();
+					CalcEngine.CompilerState compilerState = engine.GetFrame();
 					// The formula is bound on the chart's sheet to learn whether it spans several
 					// areas or yields text. Those flags decide whether this part of the series
 					// accepts it.
-					engine.Bind(GetSheet(), newFormula, 0, 0, false).Classify(ref compilerState.state, out var isMultiArea, out var hasText);
+					engine.Evaluate(GetSheet(), newFormula, 0, 0, false).Classify(ref compilerState.state, out var isMultiArea, out var hasText);
 					switch (kind)
 					{
 					// A series name must be a single area with no text result.
@@ -1202,7 +1202,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			}
 			finally
 			{
-				engine.FinishParse();
+				engine.EndParse();
 				if (newFormula != null)
 				{
 					// Only a valid formula replaces the current one, and it also clears any
@@ -1477,7 +1477,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		state.addressBuffer.SetLength(0);
 		if (source != null)
 		{
-			engine.FormatFormula(ref state.calcEngine.GetCompilerState().state, GetSheet(), 0, 0, source, referenceStyle, ref state.addressBuffer);
+			engine.WriteFormula(ref state.calcEngine.GetFrame().state, GetSheet(), 0, 0, source, referenceStyle, ref state.addressBuffer);
 		}
 		// An empty buffer returns a literal empty string rather than a new string built from the
 		// buffer.
@@ -1528,7 +1528,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		if (HasChartCache())
 		{
 			CacheOptions options = GetCacheOptions();
-			CalcEngine.CompilerState compilerState = GetFormulaContext().GetCompilerState();
+			CalcEngine.CompilerState compilerState = GetFormulaContext().GetFrame();
 			compilerState.state.SetSheet(GetSheet());
 			cache.Fill(ref compilerState.state, options, fromFormula);
 			// The extra slot exists only while the cache options ask for it. TotalCount counts it

@@ -6,7 +6,7 @@ internal class 鸣
 
   private 浕 startDate;
 
-  private 陗.ChartCache categoryData;
+  private ChartSeries.ChartCache categoryData;
 
   private SpreadsheetGear.Charts.TimeUnit baseUnit;
 
@@ -61,7 +61,7 @@ internal class 鸣
     this.stepSize = A_0.stepSize;
   }
 
-  internal 陗.ChartCache 식() => this.categoryData;
+  internal ChartSeries.ChartCache 식() => this.categoryData;
 
   internal int 숨() => this.식().비();
 

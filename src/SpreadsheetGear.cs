@@ -401,10 +401,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			private static void WriteCriterionString(BiffRecordStream writer, 壔.匬 criterion)
 			{
 				// Only non-empty strings are written, each preceded by a flag byte that is 1 when
-				// 츭() is false.
+				// the text cannot be stored compressed (one byte a character).
 				if (criterion.GetKind() == 壔.匱.삾 && criterion.dnp.찎() > 0)
 				{
-					int num = (!criterion.dnp.츭() ? 1 : 0);
+					int num = (!criterion.dnp.IsCompressible() ? 1 : 0);
 					writer.WriteByte(num);
 					writer.WriteStringChars(ref criterion.dnp, criterion.dnp.찎(), num);
 				}

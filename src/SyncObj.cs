@@ -1101,9 +1101,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CellFormat loCurrentStyle =loData .GetCurrentCell ();
 				if (loCurrentStyle ==null )
 					break ;
-				if (!loCurrentStyle .셳 (loStyle )) {
+				if (!loCurrentStyle .IsBasedOn (loStyle )) {
 					loCurrentStyle =loData .GetEditableCell ();
-					loCurrentStyle .SetShared (loStyle );
+					loCurrentStyle .SetCellStyleXf (loStyle );
 					loCurrentStyle .뽔 (false );
 					loAnyChanges =true ;
 				}

@@ -700,7 +700,7 @@ internal abstract class TextElement : LayoutElement {
 				int runLength = end - start;
 				얶 run = TextState().셳(i);
 				run.뽔(entries[i].쀉());
-				string text = buffer.뽔(start, runLength);
+				string text = buffer.Substring(start, runLength);
 				if (decode)
 				{
 					text = Utilities.ConvertToCrLf(text);

@@ -964,6 +964,12 @@ internal partial class 坪 : 鲴, IWorkbook
 		return (Worksheet)sheetCollection[name.ToString()];
 	}
 
+	/// <summary>The sheet named by the text of name (ParsedReference.FindWorksheet), as 뽔(EscapedNameBuffer).</summary>
+	internal Worksheet FindWorksheet(TextCursor name)
+	{
+		return (Worksheet)sheetCollection[name.ToString()];
+	}
+
 	/// <summary>Selects sheet (Worksheet.Select): it becomes the active sheet of the workbook's window.</summary>
 	internal void 뽔(Worksheet sheet)
 	{

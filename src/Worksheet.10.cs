@@ -374,7 +374,7 @@ internal partial class Worksheet {
 						}
 						minPoint.쀉(writer);
 						maxPoint.쀉(writer);
-						barColor.뽔(writer, null, "color");
+						barColor.Write(writer, null, "color");
 						writer.WriteEndElement();
 					}
 
@@ -400,17 +400,17 @@ internal partial class Worksheet {
 						minPoint.삾(writer);
 						maxPoint.삾(writer);
 						if (border) {
-							borderColor.뽔(writer, "x14", "borderColor");
+							borderColor.Write(writer, "x14", "borderColor");
 						}
 						if (!negativeBarColorSameAsPositive) {
-							negativeColor.뽔(writer, "x14", "negativeFillColor");
+							negativeColor.Write(writer, "x14", "negativeFillColor");
 						}
 						if (border && !negativeBorderColorSameAsPositive) {
-							negativeBorderColor.뽔(writer, "x14", "negativeBorderColor");
+							negativeBorderColor.Write(writer, "x14", "negativeBorderColor");
 						}
 						// No axis colour is written when the axis is hidden.
 						if (axisPosition != DataBarAxisPosition.None) {
-							axisColor.뽔(writer, "x14", "axisColor");
+							axisColor.Write(writer, "x14", "axisColor");
 						}
 						writer.WriteEndElement();
 					}
@@ -555,7 +555,7 @@ internal partial class Worksheet {
 								Count++;
 								return;
 							case "color":
-								Owner.barColor.뽔(Reader);
+								Owner.barColor.Read(Reader);
 								return;
 							default:
 								Reader.ThrowCorrupt();
@@ -616,19 +616,19 @@ internal partial class Worksheet {
 								Count++;
 								return;
 							case "fillColor":
-								Owner.barColor.뽔(Reader);
+								Owner.barColor.Read(Reader);
 								return;
 							case "borderColor":
-								Owner.borderColor.뽔(Reader);
+								Owner.borderColor.Read(Reader);
 								return;
 							case "negativeFillColor":
-								Owner.negativeColor.뽔(Reader);
+								Owner.negativeColor.Read(Reader);
 								return;
 							case "negativeBorderColor":
-								Owner.negativeBorderColor.뽔(Reader);
+								Owner.negativeBorderColor.Read(Reader);
 								return;
 							case "axisColor":
-								Owner.axisColor.뽔(Reader);
+								Owner.axisColor.Read(Reader);
 								return;
 							default:
 								Reader.ThrowCorrupt();

@@ -572,7 +572,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			bool flagsCleared = false;
 			while (true)
 			{
-				bool hasMerges = worksheet.HasMergedCells(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+				bool hasMerges = worksheet.IsAreaMarked(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 				if (this.IsColumnRange())
 				{
 					worksheet.ApplyAreaOperation(ref rect, RuleComparer.AreaOperation.AutoFitColumns);
@@ -597,7 +597,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							if (worksheet.IsRowHidden(row))
 							{
 								int skipped = 0;
-								if (worksheet.SkipHiddenRows(row + 1, lastRow, ref row, ref skipped, true))
+								if (worksheet.NextVisibleRows(row + 1, lastRow, ref row, ref skipped, true))
 								{
 									continue;
 								}
@@ -606,7 +606,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							CellFormat format = worksheet.GetFormat(row, i);
 							// Merged cells and center-across-selection cells span more than one
 							// column, so they add nothing to this column's width.
-							if (!hasMerges || !worksheet.IsMerged(row, i))
+							if (!hasMerges || !worksheet.IsCellSet(row, i))
 							{
 								if (format.HorizontalAlignment() != SpreadsheetGear.HAlign.CenterAcrossSelection)
 								{
@@ -938,7 +938,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// A single source cell copied where CopyFlags allow a single-cell fill is done
 					// in two passes. The first copies format data to the top-left cell only, and
 					// the second fills values across the whole area.
-					if ((copyFlags & CopyFlags.SingleCellFill) != 0 && this.IsSingleCell)
+					if ((copyFlags & CopyFlags.Single) != 0 && this.IsSingleCell)
 					{
 						target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MinRow, rect.MinColumn, false, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, false, true, false, false);
 						target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, false, false, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, false, false, true, false);

@@ -338,7 +338,7 @@ internal partial class Worksheet
             get { return area.IsSingleCell && GetAreas() == null; }
         }
         internal 坪 Context {
-            get { return worksheet.GetContext(); }
+            get { return worksheet.ckd; }
         }
         internal virtual int GetAreaCount() { return 1; }
         internal Worksheet Sheet {
@@ -488,8 +488,8 @@ internal partial class Worksheet
             if ((flags & GetDataFlags.NoColumnTypes) == 0 && row <= rect.MaxRow) {
                 for (int col = rect.MinColumn; col <= rect.MaxColumn; col++) {
                     DataColumn column = table.Columns[col - rect.MinColumn];
-                    ColumnData data = ((戅)worksheet).GetColumn(col);
-                    if (data.HasValue(row)) {
+                    CellColumn data = ((戅)worksheet).삾(col);
+                    if (data.HasValueAt(row)) {
                         if ((flags & GetDataFlags.FormattedText) != 0)
                             column.DataType = typeof(string);
                         else {
@@ -515,7 +515,7 @@ internal partial class Worksheet
                 Object[] values = new Object[rect.ColumnCount];
                 for (; row <= rect.MaxRow; row++) {
                     for (int col = rect.MinColumn; col <= rect.MaxColumn; col++)
-                        values[col - rect.MinColumn] = ((戅)worksheet).GetValue(row, col);
+                        values[col - rect.MinColumn] = ((戅)worksheet).GetObject(row, col);
                     table.Rows.Add(values);
                 }
             }
@@ -580,9 +580,9 @@ internal partial class Worksheet
                         // 1048576 is one past the last row index and marks "no cell found". The
                         // column loop is capped by the number of stored columns, since no cells
                         // exist beyond them.
-                        int firstRow = 1048576, firstColumn = -1, lastColumn = Math.Min(rect.MaxColumn, worksheet.columnCells.Length - 1);
+                        int firstRow = 1048576, firstColumn = -1, lastColumn = Math.Min(rect.MaxColumn, worksheet.ckf.Length - 1);
                         for (int col = rect.MinColumn; col <= lastColumn; col++) {
-                            int next = worksheet.columnCells[col].NextRow(rect.MinRow - 1);
+                            int next = worksheet.ckf[col].NextOccupied(rect.MinRow);
                             if (next < firstRow) {
                                 firstRow = next;
                                 firstColumn = col;
@@ -1014,14 +1014,15 @@ internal partial class Worksheet
             OnChanged(躐.쎒);
         }
         private RangeKind Kind {
-            get { return (RangeKind)area.Min.OutlineLevel; }
+            get { return (RangeKind)((area.Min.셳() ? 1 : 0) | (area.Min.쎒() ? 2 : 0)); }
         }
         /// <summary>
-        /// Keep this in step with Kind: the byte cast keeps only the low eight bits of the kind
-        /// flags.
+        /// Keep this in step with Kind: the kind is kept in the top-left reference's two relative
+        /// flags, whose bits (1 row, 2 column) are those of RangeKind.
         /// </summary>
         private void SetKind(RangeKind kind) {
-            area.Min.OutlineLevel = (byte)kind;
+            area.Min.뽔((kind & RangeKind.Rows) != 0);
+            area.Min.셳((kind & RangeKind.Columns) != 0);
         }
         internal sealed partial class MultiAreaRange : CellRange {
             private readonly GridRect[] areas;

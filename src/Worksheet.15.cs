@@ -637,7 +637,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // set and both values pass that check. Every other pair uses the
                             // general value comparison.
                             if (!matchCase || !((壔.匬)state.LeftKey).짯() || !((壔.匬)state.RightKey).짯())
-                                result = state.LeftKey.식(ref engine.쭙().eko, state.RightKey);
+                                result = state.LeftKey.식(ref engine.GetFrame().state, state.RightKey);
                             else
                                 result = ws.cjn().셳(ref state.LeftKey.dnp, ref state.RightKey.dnp);
                             if (result != 0) return result * sortKey.KeySign;

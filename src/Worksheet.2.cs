@@ -768,11 +768,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			if (format.IsTime() || 浕.쀉(value))
 			{
-				timeFormat = ckd.Ớ().식(19);
+				timeFormat = ckd.Ớ().GetItem(19);
 			}
 			if (timeFormat == null || format.IsDate() || 浕.셳(value, ckd.Date1904))
 			{
-				format = ckd.Ớ().식(14);
+				format = ckd.Ớ().GetItem(14);
 			}
 			else
 			{
@@ -796,22 +796,22 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			result = ckb.formulaBuffer;
 			return;
 		}
-		CalcEngine.CompilerState compiler = base.뽔().쭙();
+		CalcEngine.CompilerState compiler = base.뽔().GetFrame();
 		compiler.state.PushSlot();
 		壔.匬 operand = compiler.state.ActiveSegment;
 		operand.SetValue(value);
-		format.뽔(ckd, operand, ref ckb.formatOutput, 11, true);
+		format.FormatValue(ckd, operand, ref ckb.formatOutput, 11, true);
 		// For date and time together, the date text is saved, two spaces are appended, then the
 		// time text is formatted after it.
 		if (timeFormat != null)
 		{
-			operand.dnp.쀉(ref ckb.formatOutput.윛);
+			operand.dnp.쀉(ref ckb.formatOutput.text);
 			operand.dnp.식("  ");
-			timeFormat.뽔(ckd, operand, ref ckb.formatOutput, 11, true);
-			ckb.formatOutput.윛.뽔(0, ref operand.dnp);
+			timeFormat.FormatValue(ckd, operand, ref ckb.formatOutput, 11, true);
+			ckb.formatOutput.text.뽔(0, ref operand.dnp);
 		}
 		compiler.state.PopSlot();
-		result = ckb.formatOutput.삾();
+		result = ckb.formatOutput.GetText();
 	}
 
 	private void AccumulateColumns(int top, int left, int bottom, int right, ref double total, ref int count)

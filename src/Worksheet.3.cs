@@ -125,7 +125,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						firstSkipped = column;
 						lastSkipped = next + direction;
 					}
-					width += this.GetColumnsWidth(metrics, firstSkipped, lastSkipped);
+					width += this.GetColumnsWidthPoints(metrics, firstSkipped, lastSkipped);
 				}
 				if (width > maxWidth)
 				{
@@ -222,20 +222,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// </summary>
 	internal bool TryGetDisplayText(int row, int column, DisplayMode mode, out EscapedNameBuffer text)
 	{
-		FormulaEngine.CompilerState compiler = base.GetEngine().GetCompilerState();
-		compiler.state.Enter();
-		Calc.Value value = compiler.state.RentValue();
-		bool found = TryLoadValue(row, column, value, true);
+		CalcEngine.CompilerState compiler = base.뽔().GetFrame();
+		compiler.state.PushSlot();
+		壔.凇 value = compiler.state.ActiveSegment;
+		bool found = base.뽔(row, column, value, true);
 		if (found)
 		{
-			GetNumberFormat(row, column, mode).Format(ckd, value, ref scratch.textBuilder, 11, activeSelection.DisplayZeros);
-			text = scratch.textBuilder.ToBuffer();
+			GetNumberFormat(row, column, mode).FormatValue(ckd, value, ref ckb.formatOutput, 11, activeSelection.DisplayZeros);
+			text = ckb.formatOutput.GetText();
 		}
 		else
 		{
 			text = EscapedNameBuffer.SharedScratch;
 		}
-		compiler.state.Exit();
+		compiler.state.PopSlot();
 		return found;
 	}
 
@@ -246,23 +246,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	internal string GetRangeText(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-		FormulaEngine.CompilerState compiler = base.GetEngine().GetCompilerState();
-		compiler.state.Enter();
-		BeginAreaOperation(firstRow, firstColumn, lastRow, lastColumn, RuleComparer.AreaOperation.ReadText);
+		CalcEngine.CompilerState compiler = base.뽔().GetFrame();
+		compiler.state.PushSlot();
+		ApplyAreaOperation(firstRow, firstColumn, lastRow, lastColumn, RuleComparer.AreaOperation.ReadText);
 		try
 		{
-			Calc.Value value = compiler.state.RentValue();
+			壔.凇 value = compiler.state.ActiveSegment;
 			int row = firstRow;
 			while (true)
 			{
 				int column = firstColumn;
 				while (true)
 				{
-					base.삾(column).LoadValue(row, value, true);
+					base.삾(column).TryCopyAt(row, value, true);
 					if (!value.IsEmpty())
 					{
-						GetNumberFormat(row, column, DisplayMode.Clipboard).Format(ckd, value, ref scratch.textBuilder, 11, activeSelection.DisplayZeros);
-						scratch.textBuilder.ToBuffer().AppendTo(stringBuilder);
+						GetNumberFormat(row, column, DisplayMode.Clipboard).FormatValue(ckd, value, ref ckb.formatOutput, 11, activeSelection.DisplayZeros);
+						ckb.formatOutput.GetText().쀉(stringBuilder);
 					}
 					if (++column > lastColumn)
 					{
@@ -280,20 +280,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		finally
 		{
-			EndAreaOperation();
-			compiler.state.Exit();
+			resetFormatting();
+			compiler.state.PopSlot();
 		}
 	}
 
 	internal string GetFormulaText(int row, int column, SpreadsheetGear.ReferenceStyle referenceStyle)
 	{
-		scratch.formulaText.SetLength(0);
-		base.삾(column).WriteFormula(ref scratch.engine.GetCompilerState().state, row, ref scratch.formulaText, referenceStyle, false);
-		if (scratch.formulaText.Length() == 0)
+		ckb.formulaBuffer.윛(0);
+		base.삾(column).FormatCell(ref ckb.calcEngine.GetFrame().state, row, ref ckb.formulaBuffer, referenceStyle, false);
+		if (ckb.formulaBuffer.찎() == 0)
 		{
 			return "";
 		}
-		return scratch.formulaText.ToString();
+		return ckb.formulaBuffer.ToString();
 	}
 
 	internal void ShareName(ref EscapedNameBuffer buffer)
@@ -426,7 +426,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).AddReference();
 			block.ReplaceDefault(this, column, format);
 			columnStyles.SetValue(column, format);
-			((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).ReleaseReference();
+			((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).Release();
 		}
 	}
 
@@ -488,7 +488,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				lastRange = default(GridRect);
 			}
-			cellStore.ExtendBounds(ref firstRow, ref firstColumn, ref lastRow, ref lastColumn);
+			cellStore.쀉(ref firstRow, ref firstColumn, ref lastRow, ref lastColumn);
 			int savedFirstRow = firstRow;
 			int savedFirstColumn = firstColumn;
 			int savedLastRow = lastRow;
@@ -567,21 +567,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (chartDrawing != null)
 			{
 				chartDrawing.ExtendBounds(ref storedRange);
-				if (chartDrawing.LayoutState.FirstRow < firstRow)
+				if (chartDrawing.LayoutState.MinRow < firstRow)
 				{
-					firstRow = chartDrawing.LayoutState.FirstRow;
+					firstRow = chartDrawing.LayoutState.MinRow;
 				}
-				if (chartDrawing.LayoutState.FirstColumn < firstColumn)
+				if (chartDrawing.LayoutState.MinColumn < firstColumn)
 				{
-					firstColumn = chartDrawing.LayoutState.FirstColumn;
+					firstColumn = chartDrawing.LayoutState.MinColumn;
 				}
-				if (chartDrawing.LayoutState.LastRow > lastRow)
+				if (chartDrawing.LayoutState.MaxRow > lastRow)
 				{
-					lastRow = chartDrawing.LayoutState.LastRow;
+					lastRow = chartDrawing.LayoutState.MaxRow;
 				}
-				if (chartDrawing.LayoutState.LastColumn > lastColumn)
+				if (chartDrawing.LayoutState.MaxColumn > lastColumn)
 				{
-					lastColumn = chartDrawing.LayoutState.LastColumn;
+					lastColumn = chartDrawing.LayoutState.MaxColumn;
 				}
 			}
 			// If only one axis has any content, the other axis becomes 0..0 so the dimension stays
@@ -682,7 +682,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					runEnd = ckf.Length - 1;
 				}
 				CellColumn.CellCursor cursor = default(CellColumn.CellCursor);
-				while (current < runEnd && !ckf[current + 1].HasCellAt(ref cursor, row))
+				while (current < runEnd && !ckf[current + 1].TrySeek(ref cursor, row))
 				{
 					current++;
 				}
@@ -1452,7 +1452,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return false;
 			}
 		}
-		if (cellStore.Intersects(firstRow, firstColumn, lastRow, lastColumn))
+		if (cellStore.쀉(firstRow, firstColumn, lastRow, lastColumn))
 		{
 			return false;
 		}
@@ -1487,11 +1487,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal bool AnyColumnVisible(int firstColumn, int lastColumn)
 	{
-		return AnyVisible(ref columnFlags, ref columnWidths, firstColumn, lastColumn);
+		return HasFlagsInVisibleRows(ref columnFlags, ref columnWidths, firstColumn, lastColumn);
 	}
 
 	internal bool AnyRowVisible(int firstRow, int lastRow)
 	{
-		return AnyVisible(ref rowFlags, ref columnHeights, firstRow, lastRow);
+		return HasFlagsInVisibleRows(ref rowFlags, ref columnHeights, firstRow, lastRow);
 	}
 }

@@ -950,7 +950,7 @@ internal partial class Worksheet
         }
         else
           builtInFormat = 21;
-        this.SetNumberFormat(row, row, column, this.ckd.Ớ().식(builtInFormat));
+        this.SetNumberFormat(row, row, column, this.ckd.Ớ().GetItem(builtInFormat));
       }
     }
     else if (value == null || value == DBNull.Value)

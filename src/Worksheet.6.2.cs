@@ -42,7 +42,7 @@ partial class Worksheet
         {
             꼖 engine = navigator.쎒().ckb;
             engine.addressBuffer.윛(0);
-            this.뽔(engine, ref engine.calcEngine.쭙().eko, navigator.턁(), ref engine.addressBuffer, engine.GetReferenceStyle(), false);
+            this.뽔(engine, ref engine.calcEngine.GetFrame().state, navigator.턁(), ref engine.addressBuffer, engine.GetReferenceStyle(), false);
             return engine.addressBuffer.ToString();
         }
 
@@ -148,7 +148,7 @@ partial class Worksheet
         {
             꼖 engine = navigator.쎒().ckb;
             engine.addressBuffer.윛(0);
-            this.뽔(navigator.찎(), ref engine.calcEngine.쭙().eko, navigator.턁(), ref engine.addressBuffer, engine.GetReferenceStyle(), false);
+            this.뽔(navigator.찎(), ref engine.calcEngine.GetFrame().state, navigator.턁(), ref engine.addressBuffer, engine.GetReferenceStyle(), false);
             engine.addressBuffer.쀉(builder);
         }
 

@@ -21,7 +21,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		䋩 output = writer.FlushStream();
 		output.뽔("<sheetData>");
 		壔.凇 value = new 壔.凇();
-		CalcEngine.CompilerState compilerState = ckb.calcEngine.쭙();
+		CalcEngine.CompilerState compilerState = ckb.calcEngine.GetFrame();
 		RowFlags defaultRowFlags = (RowFlags)(ushort)((ushort)rowFlags.줺() & 65279);
 		int lastWrittenRow = -1;
 		int firstColumn = dataRange.MinColumn;
@@ -270,7 +270,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									}
 								}
 							}
-							switch (((壔.匬)value).윛())
+							switch (((壔.匬)value).Kind())
 							{
 							case 壔.匱.쀉:
 								output.뽔("<v>");
@@ -983,7 +983,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				lastRow = sheet.lastRange.Max.삾();
 				lastColumn = sheet.lastRange.Max.쑇();
 			}
-			CalcEngine.CompilerState compilerState = sheet.GetWorkbook().ḥ().쭙();
+			CalcEngine.CompilerState compilerState = sheet.GetWorkbook().ḥ().GetFrame();
 			byte[] buffer = null;
 			Encoder encoder = (encoding != null) ? encoding.GetEncoder() : null;
 			if (unicode)
@@ -992,10 +992,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				stream.WriteByte(187);
 				stream.WriteByte(191);
 			}
-			compilerState.state.컢();
+			compilerState.state.PushSlot();
 			try
 			{
-				壔.匬 scratch = compilerState.state.㓅();
+				壔.匬 scratch = compilerState.state.ActiveSegment;
 				do
 				{
 					int column = firstColumn;
@@ -1003,8 +1003,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						if (sheet.뽔(row, column, scratch, true))
 						{
-							sheet.GetFormat(row, column).NumberFormat().뽔(sheet.GetWorkbook(), scratch, ref sheet.GetWorkbookSet().formatOutput, 11, sheet.GetWindowInfo().DisplayZeros);
-							EscapedNameBuffer text = sheet.ckb.formatOutput.삾();
+							sheet.GetFormat(row, column).NumberFormat().FormatValue(sheet.GetWorkbook(), scratch, ref sheet.GetWorkbookSet().formatOutput, 11, sheet.GetWindowInfo().DisplayZeros);
+							EscapedNameBuffer text = sheet.ckb.formatOutput.GetText();
 							char[] chars = text.컢();
 							int length = text.찎();
 							bool quoted = false;
@@ -1060,14 +1060,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									}
 									else
 									{
-										int quoteIndex = text.뽔('"', index);
+										int quoteIndex = text.IndexOf('"', index);
 										int count = (quoteIndex < 0 ? length : quoteIndex) - index + 1;
 										int byteCount = encoder.GetByteCount(chars, index, count, true);
 										if (buffer == null || byteCount > buffer.Length)
 										{
 											buffer = new byte[byteCount];
 										}
-										쎜.삾(byteCount == encoder.GetBytes(chars, index, count, buffer, 0, true));
+										DebugHelper.Assert(byteCount == encoder.GetBytes(chars, index, count, buffer, 0, true));
 										stream.Write(buffer, 0, byteCount);
 										index += count - 1;
 									}
@@ -1092,7 +1092,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			finally
 			{
-				compilerState.state.풊();
+				compilerState.state.PopSlot();
 			}
 		}
 	}
@@ -1139,7 +1139,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal void ReleaseShape(ShapeFactory.ShapeImpl shape)
 		{
-			AutoFilterColumn column = this.GetColumnAt(shape.쀉().iex());
+			AutoFilterColumn column = this.GetColumnAt(shape.GetClientAnchor().Column());
 			if (column != null)
 			{
 				column.DetachShape(shape);
@@ -1148,7 +1148,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal bool OwnsShape(ShapeFactory.ShapeImpl shape)
 		{
-			AutoFilterColumn column = this.GetColumnAt(shape.쀉().iex());
+			AutoFilterColumn column = this.GetColumnAt(shape.GetClientAnchor().Column());
 			return column != null && column.AttachShape(shape);
 		}
 

@@ -680,7 +680,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	[SpecialName]
 	private bool AreObjectsProtected()
 	{
-		return getProtection().삾(鸞.쭙);
+		return getProtection().Matches(鸞.쭙);
 	}
 
 	/// <summary>
@@ -821,7 +821,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		finally
 		{
-			parser.쾗();
+			parser.EndParse();
 			if (formula != null)
 			{
 				formula.堟(parser);
@@ -834,7 +834,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		壔.Formula2 formula = null;
 		CalcEngine parser = base.뽔();
-		CalcEngine.CompilerState compilerState = parser.쭙();
+		CalcEngine.CompilerState compilerState = parser.GetFrame();
 		try
 		{
 			쀉(out var row, out var column);
@@ -842,12 +842,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (formula != null)
 			{
 				formula.啋();
-				return parser.뽔(this, formula, row, column, false).쓼(ref compilerState.state);
+				return parser.Evaluate(this, formula, row, column, false).쓼(ref compilerState.state);
 			}
 		}
 		finally
 		{
-			parser.쾗();
+			parser.EndParse();
 			if (formula != null)
 			{
 				formula.堟(parser);

@@ -1305,7 +1305,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			this.쵸();
 		}
-		SpreadsheetGear.SheetType type = this.식();
+		SpreadsheetGear.SheetType type = this.GetSheetKind();
 		// Type 0 refreshes the whole drawing collection. Chart sheets refresh only the first child
 		// shape's chart, and other types do nothing.
 		if (type != 0)
@@ -1333,11 +1333,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			return;
 		}
-		if (this.쟐())
+		if (this.IsPrimaryLayoutPending())
 		{
 			ResetComments(redraw);
 		}
-		if (this.쓼())
+		if (this.IsSecondaryLayoutPending())
 		{
 			RefreshAutoFilter();
 		}

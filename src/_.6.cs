@@ -1204,7 +1204,7 @@ internal partial class Worksheet
       {
         return;
       }
-      if (context.㡎()[this.CellIndex].뽔(ref context))
+      if (context.Engine.GetChains()[this.CellIndex].뽔(ref context))
       {
         this.삾(ref context);
       }
@@ -1334,7 +1334,7 @@ internal partial class Worksheet
 
     internal bool 뽔(ref CalcEngine.CalcContext context)
     {
-      return context.㡎()[this.CellIndex].뽔(ref context);
+      return context.Engine.GetChains()[this.CellIndex].뽔(ref context);
     }
 
     internal CellColumn 삾(꼖 workbookSet)

@@ -691,7 +691,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						bool flag11 = value.ToBoolOr(ref vm.state, false);
 						// A Custom rule passes only when its formula gives a true result that is
 						// not an error; a missing formula always fails.
-						return !value.츭() & flag11;
+						return !value.IsError() & flag11;
 					}
 				case SpreadsheetGear.ValidationType.WholeNumber:
 					{
@@ -1004,7 +1004,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 												bool flag22 = idx.짯();
 												if (flag22)
 												{
-													bool flag23 = idx.dnp.쵸();
+													bool flag23 = idx.dnp.IsEmpty();
 													if (flag23)
 													{
 														this.HasBlankItems = true;
@@ -1225,7 +1225,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				while (A_0.삾())
 				{
 					A_0.뽔(out A_1);
-					bool flag = A_1.쎒();
+					bool flag = A_1.IsValid();
 					if (flag)
 					{
 						return true;

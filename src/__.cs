@@ -307,7 +307,7 @@ internal partial class CellColumn : 㡎
 			{
 				for (int i = 0; i < count; i++)
 				{
-					total += StringTable().숨(IntValues.Items[context.ParseCursor.Column + i]);
+					total += StringTable().GetUnusedFlag(IntValues.Items[context.ParseCursor.Column + i]);
 				}
 				break;
 			}
@@ -451,7 +451,7 @@ internal partial class CellColumn : 㡎
 		case CellKind.Formula:
 			return Cells.Items[context.ParseCursor.Column].얱(ref context);
 		case CellKind.Text:
-			return StringTable().숨(IntValues.Items[context.ParseCursor.Column]);
+			return StringTable().GetUnusedFlag(IntValues.Items[context.ParseCursor.Column]);
 		case CellKind.Empty:
 			return 1;
 		default:
@@ -1268,8 +1268,8 @@ internal partial class CellColumn : 㡎
 					int linkIndex = Cells.Items[context.ParseCursor.Column].CellIndex;
 					// The step is at least 1 so the loop always moves forward, and at most what is
 					// left of the run.
-					int step = Math.Max(Math.Min(context.㡎()[linkIndex].Cursor - context.ParseCursor.Row + 1, count - done), 1);
-					if (context.㡎()[linkIndex].짯())
+					int step = Math.Max(Math.Min(context.Engine.GetChains()[linkIndex].Cursor - context.ParseCursor.Row + 1, count - done), 1);
+					if (context.Engine.GetChains()[linkIndex].짯())
 					{
 						for (int i = 0; i < step; i++)
 						{

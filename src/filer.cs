@@ -861,8 +861,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal enum CopyFlags
 	{
 		None,
-		Values,
-		Formats
+		Single,
+		Merged
 	}
 
 		/// <summary>

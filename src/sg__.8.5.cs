@@ -236,15 +236,15 @@ internal partial class 壔
 		}
 		
 		/// <summary>
-		/// Operands are visited in reverse order after the node itself, from fourth to first.
+		/// The node is pushed, then its operands in reverse order, from fourth to first.
 		/// </summary>
-		internal override void 逝(ref CalcEngine.CalcContext state)
+		internal override void 溿(ref CalcEngine.CalcContext state)
 		{
-			state.鳮((Formula2)this);
-			this.龻.逝(ref state);
-			this.黌.逝(ref state);
-			this.鷝.逝(ref state);
-			this.firstOperand.逝(ref state);
+			state.PushToken(this);
+			this.龻.溿(ref state);
+			this.黌.溿(ref state);
+			this.鷝.溿(ref state);
+			this.firstOperand.溿(ref state);
 		}
 		
 		internal override void 鄌()
@@ -483,7 +483,7 @@ internal partial class 壔
 						owner.ShareName(ref sheetName);
 						// The prefix is quoted when either the workbook name or the sheet name
 						// needs quoting.
-						bool quote = 鳮(state.DefaultContext, ref prefix, true) || 鳮(state.DefaultContext, ref sheetName, false);
+						bool quote = global::壔.뽔(state.DefaultContext, ref prefix, true) || global::壔.뽔(state.DefaultContext, ref sheetName, false);
 						prefix.뽔(0, '[');
 						prefix.삾(']');
 						prefix.식(ref sheetName);
@@ -657,7 +657,7 @@ internal partial class 壔
 				case 13:
 				{
 					// The stored column width is divided by 262.6 and rounded to a whole number.
-					double width = (double)sheet.ColumnFormats.ꆙ(column) / 262.6;
+					double width = (double)sheet.columnWidths.GetValue(column) / 262.6;
 					result.SetValue(Math.Round(width));
 					return;
 				}
@@ -889,7 +889,7 @@ internal partial class 壔
 				}
 				else
 				{
-					state.SegmentArray[index + choice].鷝(ref state, result);
+					state.SegmentArray[index + choice].CopyTo(ref state, result);
 				}
 				if (result.맟())
 				{
@@ -954,21 +954,18 @@ internal partial class 壔
 			}
 		}
 		
-		internal override void 繠(ref CalcEngine.CalcContext state)
+		internal override void CollectValues(ref CalcEngine.CalcContext state)
 		{
 			int choice = dji[0].脭(ref state);
-			// Selectors outside 1..ChildCount-1 raise #VALUE!.
+			// Selectors outside 1..ChildCount-1 raise #VALUE!. (V3 also counted the error here for
+			// the functions that count errors; in V1 they do that themselves, AggregateFunction.CountsErrors.)
 			if ((choice >= 1) && (choice < this.ChildCount()))
 			{
-				dji[choice].繠(ref state);
+				dji[choice].CollectValues(ref state);
 			}
 			else
 			{
 				state.Error = SpreadsheetGear.ValueError.Value;
-				if (state.ecl.ꂪ())
-				{
-					state.쪭();
-				}
 			}
 		}
 		
@@ -987,12 +984,12 @@ internal partial class 壔
 			凇 selector = state.ActiveSegment;
 			if (this.ꜳ(ref state, selector))
 			{
-				state.팔();
+				state.PopToken();
 				int choice = selector.ToIntInRange(ref state, 1, this.ChildCount() - 1);
 				if (!state.HasError)
 				{
 					state.PopSlot();
-					dji[choice].逝(ref state);
+					dji[choice].溿(ref state);
 				}
 			}
 		}
@@ -1011,10 +1008,10 @@ internal partial class 壔
 			this.鳮(writer, NodeFlags.鳮 | CombineOptions(dji) | (NodeFlags)16384, dji);
 		}
 		
-		internal override void 逝(ref CalcEngine.CalcContext state)
+		internal override void 溿(ref CalcEngine.CalcContext state)
 		{
-			state.鳮((Formula2)this);
-			dji[0].逝(ref state);
+			state.PushToken(this);
+			dji[0].溿(ref state);
 		}
 		
 		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 callback)

@@ -89,7 +89,7 @@ internal partial class 壔 {
 				}
 			}
 			this.CalcFromStack(ref state, first, state.SegmentArray[first]);
-			state.팔();
+			state.PopToken();
 			state.PopSlots(this.ChildCount() - 1);
 		}
 
@@ -215,6 +215,13 @@ internal partial class 壔 {
 			this.鳮(compiler, (NodeFlags)57367, this.dji);
 		}
 
+		/// <summary>The book's sheet named by the cursor's remaining text (V3 坪.鳮(TextCursor)); null when none.</summary>
+		private static Worksheet FindSheet(坪 book, TextCursor name) {
+			EscapedNameBuffer text = default(EscapedNameBuffer);
+			name.CopyTo(ref text);
+			return book.뽔(text);
+		}
+
 		private static void EvaluateReference(ref CalcEngine.CalcContext state, 凇 result, bool a1Style, bool asArray) {
 			꼖 workbooks = state.Engine;
 			Worksheet currentSheet = state.ActiveReferences;
@@ -273,14 +280,14 @@ internal partial class 壔 {
 							book = workbooks.FindWorkbook(bookName);
 							if (book != null) {
 								sheetName.Advance();
-								sheet = book.鳮(sheetName);
+								sheet = FindSheet(book, sheetName);
 								if (sheet != null) {
 									valid = true;
 								}
 							}
 						}
 					}
-					else if ((sheet = currentBook.鳮(sheetName)) != null) {
+					else if ((sheet = FindSheet(currentBook, sheetName)) != null) {
 						valid = true;
 					}
 					else if ((book = workbooks.FindWorkbook(sheetName)) != null) {
@@ -309,13 +316,13 @@ internal partial class 壔 {
 				}
 				else {
 					text.꺫();
-					諄 definedName = book.똣().鳮(ref text, sheet, true);
+					另 definedName = book.GetDefinedNamesInternal().뽔(ref text, sheet, true);
 					if (definedName == null) {
-						definedName = book.똣().鳮(ref text, (Worksheet)null, true);
+						definedName = book.GetDefinedNamesInternal().뽔(ref text, (Worksheet)null, true);
 					}
 					if (definedName != null) {
-						Formula2 formula = definedName.딴();
-						if (formula is 畋 || formula is 呝) {
+						Formula2 formula = definedName.쪤();
+						if (formula is 娾 || formula is SheetCellReference) {
 							if (asArray) {
 								formula.CalcArray(ref state, result);
 								return;
@@ -393,10 +400,10 @@ internal partial class 壔 {
 					return;
 				case 1: {
 					꼖 workbooks = state.Engine;
-					int count = workbooks.죏();
+					int count = workbooks.GetWorksheetCount();
 					int sheets = 0;
 					while (count-- > 0) {
-						sheets += workbooks.get_Workbooks()[count].Sheets.Count;
+						sheets += workbooks.GetWorkbook(count).GetSheetCountInternal();
 					}
 					target.SetValue(state.ꑦ((double)sheets));
 					return;
@@ -413,7 +420,7 @@ internal partial class 壔 {
 					}
 					return;
 				case 4:
-					target.SetValue((short)state.Engine.첋().鷝 == 0 ? "Manual" : "Automatic");
+					target.SetValue(state.Engine.GetCalcSettings().calculation == SpreadsheetGear.Calculation.Manual ? "Manual" : "Automatic");
 					return;
 				case 5:
 					target.SetError(ref state, SpreadsheetGear.ValueError.Value);
@@ -708,7 +715,7 @@ internal partial class 壔 {
 						this.鳮(ref state, start, rate, ref value, ref derivative);
 						double step = value / derivative;
 						double next = rate - step;
-						if (!MathFunctions.ꊈ(value)) {
+						if (!global::MathUtil.IsNumber(value)) {
 							break;
 						}
 						double magnitude = Math.Abs(value);
@@ -720,16 +727,16 @@ internal partial class 壔 {
 						else {
 							stop = settled;
 						}
-						if (stop || !MathFunctions.ꊈ(derivative) || !MathFunctions.鳮(ref step)) {
+						if (stop || !global::MathUtil.IsNumber(derivative) || !global::MathUtil.IsNormalOrZero(ref step)) {
 							break;
 						}
-						if (!MathFunctions.黌(rate, step)) {
+						if (!global::MathUtil.IsWithinPrecision(rate, step)) {
 							converged = (settled = true);
 						}
 						else if (Math.Abs(step / rate) <= 1E-07) {
 							converged = true;
 						}
-						if (!MathFunctions.ꍷ(next) || !(next <= 1.0E+07) || next == rate || iterations >= 150) {
+						if (!global::MathUtil.IsNumber(next) || !(next <= 1.0E+07) || next == rate || iterations >= 150) {
 							break;
 						}
 						if (next < 0.0 && rate > 1E-07) {
@@ -766,7 +773,7 @@ internal partial class 壔 {
 					double discount = Math.Pow(rate, years);
 					value += amount / discount;
 					discount *= rate;
-					if (!MathFunctions.ꍷ(discount)) {
+					if (!global::MathUtil.IsNumber(discount)) {
 						derivative = double.PositiveInfinity;
 						break;
 					}
@@ -784,7 +791,7 @@ internal partial class 壔 {
 					value += amount / discount;
 					derivative -= (double)i * amount / (discount *= rate);
 				}
-				if (!MathFunctions.鳮(ref discount)) {
+				if (!global::MathUtil.IsNormalOrZero(ref discount)) {
 					derivative = double.PositiveInfinity;
 				}
 				return new Tuple<double, double>(value, derivative);
@@ -798,7 +805,7 @@ internal partial class 壔 {
 				double span = this.isDated ? ((double)Math.Max(1, this.endDate - this.baseDate) / 365.0) : ((double)(state.Stats.Evaluations() - start));
 				this.discountFactor = 鳮(span);
 				double value = this.鷝(ref state, rate, start);
-				if (MathFunctions.鳮(ref value)) {
+				if (global::MathUtil.IsNormalOrZero(ref value)) {
 					this.initialSign = Math.Sign(value);
 					if (this.initialSign == 0.0) {
 						outcome.黌 = true;
@@ -817,7 +824,7 @@ internal partial class 壔 {
 							total += state.Stats.EvaluationStack()[i];
 							i += step;
 						}
-						if (MathFunctions.鳮(ref total)) {
+						if (global::MathUtil.IsNormalOrZero(ref total)) {
 							if (total == 0.0) {
 								outcome.黌 = true;
 								outcome.dkd = 1.0;

@@ -123,8 +123,8 @@ internal partial class Worksheet
 		/// </summary>
 		internal bool 식(꼖 book)
 		{
-			骕 link = this.숨(book);
-			return link.흞() || link.HasBitEight() || this.얱(book).왦();
+			CalcChain link = this.숨(book);
+			return link.흞() || link.HasBitEight() || this.GetFormula(book).왦();
 		}
 
 		/// <summary>
@@ -169,7 +169,7 @@ internal partial class Worksheet
 		{
 			if (this.숨(book, position))
 			{
-				switch (result.왦())
+				switch (result.GetKind())
 				{
 				case 壔.匱.쀉:
 					// A zero numeric result does not overwrite the stored value and does not set
@@ -187,15 +187,15 @@ internal partial class Worksheet
 					this.뽔(this.쀉(book), ref result.dnp, ref value);
 					break;
 				case 壔.匱.숨:
-					this.뽔(book, ref value, result.큌());
+					this.SetError(book, ref value, result.큌());
 					break;
 				}
-				骕 link = this.숨(book);
+				CalcChain link = this.숨(book);
 				// The root link is never marked by this step; only non-root links are flagged
 				// after a store.
 				if (!link.IsRoot())
 				{
-					link.쀉(true);
+					link.Invalidate(true);
 				}
 			}
 			result.쑇();
@@ -223,7 +223,7 @@ internal partial class Worksheet
 			this.뽔(this.숨() & (CellFlags)(-3));
 		}
 
-		internal 骕 숨(꼖 book)
+		internal CalcChain 숨(꼖 book)
 		{
 			return book.GetChains()[this.cellIndex].폕();
 		}
@@ -243,7 +243,7 @@ internal partial class Worksheet
 			buffer.윛(0);
 			if (asArray)
 			{
-				if (this.얱(book).쵸())
+				if (this.GetFormula(book).쵸())
 				{
 					buffer.쀉('{');
 				}
@@ -253,7 +253,7 @@ internal partial class Worksheet
 				}
 			}
 			buffer.삾('=');
-			book.calcEngine.뽔(ref context, new CellColumn.Navigator(this.삾(book), row), this.얱(book), referenceStyle, ref buffer);
+			book.calcEngine.WriteFormula(ref context, new CellColumn.Navigator(this.삾(book), row), this.GetFormula(book), referenceStyle, ref buffer);
 			if (asArray)
 			{
 				buffer.삾('}');
@@ -814,7 +814,7 @@ internal partial class Worksheet
 		internal bool 뽔(꼖 book, int row, Worksheet.AutoFilterImpl.AutoFilterColumn.CriteriaBase criteria, ref double value)
 		{
 			this.뽔(book, row);
-			int detail = this.왦(book);
+			int detail = this.GetSpan(book);
 			switch (this.식())
 			{
 			case Worksheet.CellAlignmentKind.Number:
@@ -1216,12 +1216,12 @@ internal partial class Worksheet
 			{
 				destination.쀉(targetBook, targetRow, ref target.CellSlots.btl[slot]);
 			}
-			壔.Formula2 formula = this.얱(source.Dependencies());
+			壔.Formula2 formula = this.GetFormula(source.Dependencies());
 			if (copier != null)
 			{
 				Worksheet sheet = target.Context;
 				bool shared;
-				矰 table = this.뽔(source.Dependencies(), out shared);
+				矰 table = this.GetDependencyKind(source.Dependencies(), out shared);
 				壔.Formula2 adjusted = copier.뽔(formula, sourceRow, source.Epoch, targetRow, target.Epoch, table, sheet, shared);
 				if (adjusted == null)
 				{
@@ -1234,7 +1234,7 @@ internal partial class Worksheet
 			destination.뽔(target.Context, target.뽔(targetRow, formula), ref target.CellSlots.btl[slot], source.Context, ref this, ref value);
 			if (copier != null)
 			{
-				copier.얱().쾗();
+				copier.얱().EndParse();
 			}
 			if (keepLinks)
 			{

@@ -586,11 +586,11 @@ using SpreadsheetGear;
 
                 꼖 workbook = worksheet.ckb;
 
-                CalcEngine.CompilerState compiler = workbook.calcEngine.쭙();
-                compiler.state.컢();
-                壔.凇 pattern = compiler.state.㓅();
-                compiler.state.컢();
-                壔.凇 output = compiler.state.㓅();
+                CalcEngine.CompilerState compiler = workbook.calcEngine.GetFrame();
+                compiler.state.PushSlot();
+                壔.凇 pattern = compiler.state.ActiveSegment;
+                compiler.state.PushSlot();
+                壔.凇 output = compiler.state.ActiveSegment;
                 CellRange.AreaEnumerator areas = new CellRange.AreaEnumerator(this);
                 areas.쓼 = true;
 
@@ -756,7 +756,7 @@ using SpreadsheetGear;
                                             prepared = true;
                                         }
 
-                                        worksheet.뽔(row, col, Worksheet.DisplayMode.쀉, out text);
+                                        worksheet.뽔(row, col, Worksheet.DisplayMode.Display, out text);
                                     }
                                 }
 

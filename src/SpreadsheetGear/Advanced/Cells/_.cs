@@ -622,7 +622,7 @@ internal partial class 戅 : ChannelCollection
 				end--;
 			for (int column = start; column < end; column++)
 			{
-				壔.凇 value = writer.dcz;
+				壔.凇 value = writer.RecordBuffer;
 				CellColumn cells = columns[column];
 				if (cells.TryCopyAt(row, value, false))
 				{
@@ -637,38 +637,38 @@ internal partial class 戅 : ChannelCollection
 					}
 					r++;
 					writer.BeginRecord(BiffRecordStream.RecordType.Crn);
-					writer.뺆(lastRun);
-					writer.뺆(column);
-					writer.빚(row);
+					writer.WriteByte(lastRun);
+					writer.WriteByte(column);
+					writer.WriteUInt16(row);
 					while (true)
 					{
-						switch (value.빚())
+						switch (value.GetKind())
 						{
-							case 壔.켧.비:
-								writer.뺆(1);
-								writer.비(value.뻈());
+							case 壔.匱.쀉:
+								writer.WriteByte(1);
+								writer.WriteDouble(value.GetNumber());
 								break;
-							case 壔.켧.빏:
-								writer.뺆(2);
-								writer.비(ref value.cvh);
+							case 壔.匱.삾:
+								writer.WriteByte(2);
+								writer.WriteString(ref value.dnp);
 								break;
-							case 壔.켧.빥:
-								writer.뺆(16);
-								writer.뺆((int)Worksheet.븹(value.뼶()));
-								writer.빏(7);
+							case 壔.匱.숨:
+								writer.WriteByte(16);
+								writer.WriteByte((int)Worksheet.ToErrorCode(value.큌()));
+								((BiffStreamBase)writer).WriteZeros(7);
 								break;
 							default:
-								writer.뺆(4);
-								writer.뺆(value.뻓() ? 1 : 0);
-								writer.빏(7);
+								writer.WriteByte(4);
+								writer.WriteByte(value.dnn ? 1 : 0);
+								((BiffStreamBase)writer).WriteZeros(7);
 								break;
 						}
 						if (++column > lastRun)
 							break;
 						壔.凇 next = value;
-						columns[column].븹(row, next, false);
+						columns[column].TryCopyAt(row, next, false);
 					}
-					writer.빏();
+					writer.EndRecord();
 				}
 				else
 				{
@@ -716,22 +716,22 @@ internal partial class 戅 : ChannelCollection
 					writer.WriteStartElement("cell");
 					reference = new GridRect(row, column);
 					writer.WriteRangeAttribute("r", ref reference);
-					switch (value.빚())
+					switch (value.GetKind())
 					{
-						case 壔.켧.비:
-							writer.븹("v", value.cvg, false);
+						case 壔.匱.쀉:
+							writer.WriteDoubleElement("v", value.dno, false);
 							break;
-						case 壔.켧.빏:
+						case 壔.匱.삾:
 							writer.WriteAttribute("t", "str");
-							writer.븹("v", ref value.cvh);
+							writer.WriteBufferElement("v", ref value.dnp);
 							break;
-						case 壔.켧.빥:
+						case 壔.匱.숨:
 							writer.WriteAttribute("t", "e");
-							writer.비("v", ckb.뼕().븹(value.븹()));
+							writer.WriteTextElement("v", ckb.GetLocale().ErrorText(value.큌()));
 							break;
 						default:
 							writer.WriteAttribute("t", "b");
-							writer.WriteTextElement("v", value.cvf ? "1" : "0");
+							writer.WriteTextElement("v", value.dnn ? "1" : "0");
 							break;
 					}
 					writer.WriteEndElement();

@@ -1,0 +1,47 @@
+internal partial class 壔
+{
+	/// <summary>
+	/// + as the last operation of a formula (the parser's top-level sum, the reader's last token):
+	/// a sum that is only rounding residue of its operands becomes 0 (CalcContext.CleanSum), so
+	/// =0.1+0.2-0.3 style results show 0.
+	/// </summary>
+	internal sealed class 嚵 : ArithmeticNode
+	{
+		internal 嚵(Formula2 left, Formula2 right)
+			: base(儍.쀉.셳, left, right, false, false, 0.0)
+		{
+		}
+
+		protected override double Apply(ref CalcEngine.CalcContext state, double left, double right)
+		{
+			return state.CleanSum(left + right, right);
+		}
+
+		protected override ArithmeticNode Create(Formula2 left, Formula2 right)
+		{
+			return new 嚵(left, right);
+		}
+	}
+
+	/// <summary>
+	/// - as the last operation of a formula: a difference far smaller than its operands becomes 0
+	/// and an infinite one #NUM! (CalcContext.Subtract).
+	/// </summary>
+	internal sealed class 䭪 : ArithmeticNode
+	{
+		internal 䭪(Formula2 left, Formula2 right)
+			: base(儍.쀉.숨, left, right, false, false, 0.0)
+		{
+		}
+
+		protected override double Apply(ref CalcEngine.CalcContext state, double left, double right)
+		{
+			return state.Subtract(left, right);
+		}
+
+		protected override ArithmeticNode Create(Formula2 left, Formula2 right)
+		{
+			return new 䭪(left, right);
+		}
+	}
+}
