@@ -603,7 +603,7 @@ internal class CalcChain
 	internal void ResetLinkGuards()
 	{
 		CellColumn.ChainLink[] nodes = GetLinks();
-		ForEach(index => nodes[index].뽔((꼖 engine, ref Worksheet.ArrayGuard guard) => guard.쪤()));
+		ForEach(index => nodes[index].뽔((꼖 engine, ref Worksheet.ArrayGuard guard) => guard.얱()));
 	}
 
 	internal void ForEachLink(걂 callback)

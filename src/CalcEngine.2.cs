@@ -625,7 +625,7 @@ internal sealed partial class CalcEngine : 鲴 {
       opState = default(壔.儍.셳);
       alternateFormat = null;
       textBuffer = default(NumberFormat.FormatOutput);
-      textBuffer.Init();
+      textBuffer.Reset();
       visitedNodes = new List<object>();
       iterationsLeft = 0;
       inRange = forceRecalc = dateFlag = keepValue = evaluateAll = skipEvaluation = false;

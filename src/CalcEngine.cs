@@ -1199,7 +1199,7 @@ internal sealed partial class CalcEngine : 鲴
 					return;
 				}
 				Walker walker = slot.Target.GetWalker(ref context, index, slot.Column);
-				int origin = context.ParseCursor.Position;
+				int origin = context.ParseCursor.Row;
 				if (slot.CollectValues)
 				{
 					for (int i = 0; i < values.Length; i++)
@@ -1210,7 +1210,7 @@ internal sealed partial class CalcEngine : 鲴
 							// index and where the cursor already sits, so the walker emits the row
 							// paired with values[i]. The cursor only ever moves forward, so
 							// indices must rise.
-							context.ParseCursor.Advance(i - (context.ParseCursor.Position - origin));
+							context.ParseCursor.Advance(i - (context.ParseCursor.Row - origin));
 							walker.Emit(ref context);
 						}
 					}
@@ -1220,7 +1220,7 @@ internal sealed partial class CalcEngine : 鲴
 				{
 					if (this.TestOrder(MathUtil.CompareApprox(values[j], target)) != 0)
 					{
-						context.ParseCursor.Advance(j - (context.ParseCursor.Position - origin));
+						context.ParseCursor.Advance(j - (context.ParseCursor.Row - origin));
 						if (walker.Test(ref context))
 						{
 							slot.Count++;

@@ -195,6 +195,15 @@ internal sealed partial class CalcEngine : 鲴
 		ColumnRange.MarkColumn(column, true);
 	}
 
+	/// <summary>
+	/// Queues a chain link that belongs to no chain yet on the chain of new formulas (ColumnRange,
+	/// kind 짯); ChainLink.뽔(CellColumn, int, int) later hands such links to their column's chain.
+	/// </summary>
+	internal void 쀉(int link)
+	{
+		ColumnRange.Append(link, true);
+	}
+
 	internal void AddDirtyCell(壔.Formula2 formula)
 	{
 		dirtyCells.Add(formula);

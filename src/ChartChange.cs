@@ -16,6 +16,8 @@ internal enum 跛
 	Format = 5,
 	Elements = 6,
 	Marker = 8,
+	/// <summary>The legend (V0 names it; 11 is the one value no caller passes by number).</summary>
+	Legend = 11,
 	SeriesData = 12,
 	CategoryType = 13,
 	SeriesList = 13,

@@ -334,7 +334,7 @@ internal partial class ChartGroup
 				group.index = i;
 				group.GetSeries().SetChartGroupIndex(i);
 			}
-			GetModel().뽔(着.쀉);
+			GetModel().뽔(着.삾 | 着.셳);
 		}
 
 		internal void SetCount(int count)

@@ -81,7 +81,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			// cast never wraps.
 			ChartHelper.CheckRange(value, 0.0, 300.0, "BubbleScale");
 			bubbleScale = (ushort)value;
-			OnChanged(跛.Format, 着.쀉, InvalidateScope.None);
+			OnChanged(跛.Format, 着.쀉 | 着.셳, InvalidateScope.None);
 		}
 	}
 
@@ -102,7 +102,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 			holeSize = (ushort)value;
 			// Hole size decides between the Pie and Doughnut families, so the cached flags are
 			// dropped.
-			OnChanged(跛.Format, 着.쀉, InvalidateScope.Flags);
+			OnChanged(跛.Format, 着.삾, InvalidateScope.Flags);
 		}
 	}
 
@@ -195,7 +195,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				{
 					RemoveDropLines();
 				}
-				OnChanged(跛.Elements, 着.쀉, InvalidateScope.None);
+				OnChanged(跛.Elements, 着.셳, InvalidateScope.None);
 			}
 		}
 	}
@@ -221,7 +221,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				}
 				// Hi-lo lines feed IsStockHlc, which changes the chart type, so flags are
 				// invalidated.
-				OnChanged(跛.Elements, 着.쀉, InvalidateScope.Flags);
+				OnChanged(跛.Elements, 着.삾 | 着.셳, InvalidateScope.Flags);
 			}
 		}
 	}
@@ -292,7 +292,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 					RemoveUpDownBars();
 				}
 				// Up-down bars feed IsStockOhlc, so the derived chart type must be recomputed.
-				OnChanged(跛.Elements, 着.쀉, InvalidateScope.Flags);
+				OnChanged(跛.Elements, 着.삾 | 着.셳, InvalidateScope.Flags);
 			}
 		}
 	}
@@ -460,7 +460,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 				varyByCategories = value;
 				// Vary-colors changes legend entries and colors, and the flags cache depends on
 				// it.
-				OnChanged(跛.Colors, 着.쀉 | 着.숨, InvalidateScope.Flags);
+				OnChanged(跛.Colors, 着.쀉 | 着.셳 | 着.숨, InvalidateScope.Flags);
 			}
 		}
 	}

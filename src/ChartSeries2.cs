@@ -47,7 +47,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 if (AxisGroup != value)
                 {
                     GetGroups().SetSeriesChartType(this, group.GetChartType(), (int)value, false);
-                    OnChanged(跛.SeriesList, 着.삾);
+                    OnChanged(跛.SeriesList, 着.식);
                 }
             }
             else
@@ -75,7 +75,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 ApplyBarShape(value);
             }
-            GetChartGroup().OnChanged(跛.SeriesFormat, 着.쀉, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesFormat, 着.삾, InvalidateScope.Series);
         }
     }
 
@@ -92,7 +92,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetChartGroup().CheckDataKind(SeriesDataKind.BubbleSizes);
             data.GetBubbleSizesRef().SetValue(value, true);
-            OnChanged(跛.SeriesData, 着.셳);
+            OnChanged(跛.SeriesData, 着.쀉);
         }
     }
 
@@ -141,7 +141,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             int explosion = (int)Math.Round(value);
             GetStyle().GetExplosion().SetValue(explosion);
             GetPoints().SetExplosion(explosion);
-            GetChartGroup().OnChanged(跛.SeriesFormat, 着.쀉, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesFormat, 着.삾, InvalidateScope.Series);
         }
     }
 
@@ -164,7 +164,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetSmooth().SetBubble3D(value);
             GetPoints().SetHas3DEffect(value);
-            GetChartGroup().OnChanged(跛.SeriesFormat, 着.쀉, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesFormat, 着.삾, InvalidateScope.Series);
         }
     }
 
@@ -180,7 +180,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetChartGroup().SupportsLabels();
             BeginEdit();
             GetPoints().SetHasDataLabels(value);
-            OnChanged(跛.SeriesFormat, 着.숨);
+            OnChanged(跛.SeriesFormat, 着.뽔);
         }
     }
 
@@ -214,7 +214,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             else
             {
                 DisposeErrorBars();
-                OnChanged(跛.ErrorBars, 着.셳 | 着.쀉);
+                OnChanged(跛.ErrorBars, 着.쀉 | 着.셳);
             }
         }
     }
@@ -247,7 +247,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetFormat().SetInvertIfNegative(value);
             GetPoints().SetInvertIfNegative(value);
-            OnChanged(跛.SeriesFormat, 着.숨);
+            OnChanged(跛.SeriesFormat, 着.뽔);
         }
     }
 
@@ -270,7 +270,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetMarker().SetBackColor(value);
             GetPoints().SetMarkerBackgroundColor(value);
-            OnChanged(跛.Marker, 着.숨);
+            OnChanged(跛.Marker, 着.뽔);
         }
     }
 
@@ -285,7 +285,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetMarker().SetForeColor(value);
             GetPoints().SetMarkerForegroundColor(value);
-            OnChanged(跛.Marker, 着.숨);
+            OnChanged(跛.Marker, 着.뽔);
         }
     }
 
@@ -302,7 +302,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             int size = (int)Math.Round(value);
             GetStyle().GetMarker().SetSize(size);
             GetPoints().SetMarkerSize(size);
-            OnChanged(跛.SeriesFormat, 着.숨);
+            OnChanged(跛.SeriesFormat, 着.뽔);
         }
     }
 
@@ -318,7 +318,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             ChartHelper.Validate(value);
             GetStyle().GetMarker().SetStyle(value);
             GetPoints().SetMarkerStyle(value);
-            GetChartGroup().OnChanged(跛.SeriesFormat, 着.쀉, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesFormat, 着.삾, InvalidateScope.Series);
         }
     }
 
@@ -340,7 +340,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetChartGroup().CheckDataKind(SeriesDataKind.Name);
             data.GetNameRef().SetTextOrFormula(value, true);
-            OnChanged(跛.SeriesData, 着.셳);
+            OnChanged(跛.SeriesData, 着.쀉 | 着.숨);
         }
     }
 
@@ -354,7 +354,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         set
         {
             BeginEdit();
-            GetChartGroup().OnChanged(跛.SeriesList, 着.셳 | 着.쀉, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesList, 着.쀉 | 着.삾 | 着.숨, InvalidateScope.Series);
         }
     }
 
@@ -381,7 +381,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             GetStyle().GetSmooth().SetSmooth(value);
             GetPoints().SetSmooth(value);
-            GetChartGroup().OnChanged(跛.SeriesFormat, 着.셳 | 着.쀉, InvalidateScope.Series);
+            GetChartGroup().OnChanged(跛.SeriesFormat, 着.쀉 | 着.삾 | 着.셳, InvalidateScope.Series);
         }
     }
 
@@ -406,7 +406,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetChart().셳(false);
             GetChartGroup().CheckDataKind(SeriesDataKind.Values);
             data.GetValuesRef().SetValue(value, false);
-            OnChanged(跛.SeriesData, 着.셳);
+            OnChanged(跛.SeriesData, 着.쀉);
         }
     }
 
@@ -423,7 +423,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             GetChart().셳(false);
             GetChartGroup().CheckDataKind(SeriesDataKind.Categories);
             data.GetCategoriesRef().SetValue(value, true);
-            OnChanged(跛.SeriesData, 着.셳);
+            OnChanged(跛.SeriesData, 着.쀉);
         }
     }
 
@@ -432,7 +432,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         沥 chart = GetChart();
         chart.짯();
         collection.Remove(this);
-        chart.뽔(跛.SeriesList, 着.셳);
+        chart.뽔(跛.SeriesList, 着.쀉 | 着.숨);
     }
 
     public IErrorBars ErrorBar(ErrorBarDirection direction, ErrorBarInclude include, ErrorBarType type, double amount)
@@ -445,7 +445,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             errorBars = null;
         }
-        OnChanged(跛.ErrorBars, 着.셳 | 着.쀉);
+        OnChanged(跛.ErrorBars, 着.쀉 | 着.셳);
         return errorBars;
     }
 
@@ -459,7 +459,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         {
             errorBars = null;
         }
-        OnChanged(跛.ErrorBars, 着.셳 | 着.쀉);
+        OnChanged(跛.ErrorBars, 着.쀉 | 着.셳);
         return errorBars;
     }
 
@@ -548,7 +548,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetBubbleSizesRef().SetFormulaText(formula, true);
-        OnChanged(跛.SeriesData, 着.셳);
+        OnChanged(跛.SeriesData, 着.쀉);
     }
 
     internal string GetNameFormula()
@@ -561,7 +561,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetNameRef().SetTextOrFormula(formula, true);
-        OnChanged(跛.SeriesData, 着.셳);
+        OnChanged(跛.SeriesData, 着.쀉 | 着.숨);
     }
 
     internal string GetXValuesFormula()
@@ -574,7 +574,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetCategoriesRef().SetFormulaText(formula, true);
-        OnChanged(跛.SeriesData, 着.셳);
+        OnChanged(跛.SeriesData, 着.쀉);
     }
 
     internal string GetValuesFormula()
@@ -587,7 +587,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         data.GetValuesRef().SetFormulaText(formula, false);
-        OnChanged(跛.SeriesData, 着.셳);
+        OnChanged(跛.SeriesData, 着.쀉);
     }
 
     internal SeriesData.DataPoint.DataPointCollection GetPoints()
@@ -974,7 +974,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
         if (ChartHelper.Is2DNonScatterLayout(ChartHelper.GetAxisLayout(chartType)))
         {
             GetGroups().SetSeriesChartType(this, chartType, GetAxisGroupIndex(), true);
-            OnChanged(跛.SeriesList, 着.삾);
+            OnChanged(跛.SeriesList, 着.식);
             return;
         }
         if (applyToChart)
@@ -1089,7 +1089,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             SeriesData seriesData = series.GetData();
             seriesData.GetValuesRef().SetNumber(1d);
             seriesData.GetCategoriesRef().SetAutomatic();
-            OnChanged(跛.SeriesList, 着.셳);
+            OnChanged(跛.SeriesList, 着.쀉 | 着.숨);
             return series;
         }
 
@@ -1298,7 +1298,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             if (created)
             {
                 groups.Invalidate(InvalidateScope.All);
-                chart.뽔(着.쀉);
+                chart.뽔(着.삾 | 着.셳);
             }
             return series;
         }
@@ -1828,7 +1828,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (Explosion != explosion)
                     {
                         GetOrCreateStyle().GetExplosion().SetValue(explosion);
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -1864,7 +1864,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         label = GetOrCreateLabel();
                         label.SetVisible(value);
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -1881,7 +1881,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (InvertIfNegative != value)
                     {
                         GetOrCreateStyle().GetFormat().SetInvertIfNegative(value);
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -1898,7 +1898,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerBackgroundColor != value)
                     {
                         GetOrCreateStyle().GetMarker().SetBackColor(value);
-                        OnChanged(跛.Marker, 着.숨);
+                        OnChanged(跛.Marker, 着.뽔);
                     }
                 }
             }
@@ -1915,7 +1915,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerForegroundColor != value)
                     {
                         GetOrCreateStyle().GetMarker().SetForeColor(value);
-                        OnChanged(跛.Marker, 着.숨);
+                        OnChanged(跛.Marker, 着.뽔);
                     }
                 }
             }
@@ -1934,7 +1934,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerSize != size)
                     {
                         GetOrCreateStyle().GetMarker().SetSize(size);
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -1952,7 +1952,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (MarkerStyle != value)
                     {
                         GetOrCreateStyle().GetMarker().SetStyle(value);
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -1969,7 +1969,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetChartGroup().SplitType == ChartSplitType.Custom)
                     {
                         inSecondaryPlot = value;
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -2016,7 +2016,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     BeginEdit();
                     GetOrCreateLabel().Series.SetNumberFormat(GetChart().뽔(value));
-                    OnChanged(跛.SeriesFormat, 着.숨);
+                    OnChanged(跛.SeriesFormat, 着.뽔);
                 }
             }
 
@@ -2041,7 +2041,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         {
                             pointLabel.Series.SetNumberFormat(GetChart().뽔(GetDefaultNumberFormat()));
                         }
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -2071,7 +2071,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     BeginEdit();
                     GetOrCreateLabel().SetOrientation(value, true);
-                    OnChanged(跛.SeriesFormat, 着.숨);
+                    OnChanged(跛.SeriesFormat, 着.뽔);
                 }
             }
 
@@ -2086,7 +2086,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     BeginEdit();
                     GetOrCreateLabel().SetPosition(value, true);
-                    OnChanged(跛.SeriesFormat, 着.숨);
+                    OnChanged(跛.SeriesFormat, 着.뽔);
                 }
             }
 
@@ -2102,7 +2102,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().얱().ShowBubbleSize != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.BubbleSize, value);
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -2119,7 +2119,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().얱().ShowCategoryName != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.CategoryName, value);
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -2136,7 +2136,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().얱().ShowLegendKey != value)
                     {
                         GetOrCreateLabel().얱().ShowLegendKey = value;
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -2153,7 +2153,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().얱().ShowPercentage != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Percentage, value);
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -2170,7 +2170,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     if (GetEffectiveLabel().얱().ShowValue != value)
                     {
                         GetOrCreateLabel().SetContent(LabelContent.Value, value);
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
             }
@@ -2715,7 +2715,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2759,7 +2759,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2797,7 +2797,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2838,7 +2838,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2865,7 +2865,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2894,7 +2894,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2923,7 +2923,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2949,7 +2949,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -2978,7 +2978,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -3007,7 +3007,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                                 }
                             }
                         }
-                        OnChanged(跛.SeriesFormat, 着.숨);
+                        OnChanged(跛.SeriesFormat, 着.뽔);
                     }
                 }
 
@@ -4387,7 +4387,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     internal override void 檆()
                     {
                         points.ReleaseLabelLayouts();
-                        NotifyChanged(跛.SeriesFormat, 着.숨);
+                        뽔(跛.SeriesFormat, 着.뽔);
                     }
 
                     internal override void 欻(FontRecord font)
@@ -4518,7 +4518,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
                 internal override void 檆()
                 {
-                    NotifyChanged(跛.SeriesFormat, 着.숨);
+                    뽔(跛.SeriesFormat, 着.뽔);
                 }
 
                 internal override void 欻(FontRecord font)
@@ -4990,7 +4990,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             bar.SetEndStyle(value);
                         }
                     }
-                    OnChanged(跛.ErrorBars, 着.숨);
+                    OnChanged(跛.ErrorBars, 着.뽔);
                 }
             }
 
@@ -5857,7 +5857,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 BeginEdit();
                 ChartHelper.CheckRange(value, 0d, GetMaximumBackward(), "Backward");
                 backward = value;
-                OnChanged(跛.Trendline, 着.셳 | 着.쀉);
+                OnChanged(跛.Trendline, 着.쀉 | 着.셳);
             }
         }
 
@@ -5883,7 +5883,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 SetDisplayEquation(value);
-                OnChanged(跛.Trendline, 着.숨);
+                OnChanged(跛.Trendline, 着.뽔);
             }
         }
 
@@ -5897,7 +5897,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 SetDisplayRSquared(value);
-                OnChanged(跛.Trendline, 着.쀉);
+                OnChanged(跛.Trendline, 着.셳);
             }
         }
 
@@ -5920,7 +5920,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 BeginEdit();
                 ChartHelper.CheckMinimum(value, 0d, "Forward");
                 forward = value;
-                OnChanged(跛.Trendline, 着.셳 | 着.쀉);
+                OnChanged(跛.Trendline, 着.쀉 | 着.셳);
             }
         }
 
@@ -5950,7 +5950,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     intercept = value;
                     interceptIsAuto = false;
-                    OnChanged(跛.Trendline, 着.셳 | 着.쀉);
+                    OnChanged(跛.Trendline, 着.쀉 | 着.셳);
                 }
             }
         }
@@ -5972,7 +5972,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         intercept = 0d;
                     }
-                    OnChanged(跛.Trendline, 着.셳 | 着.쀉);
+                    OnChanged(跛.Trendline, 着.쀉 | 着.셳);
                 }
             }
         }
@@ -6015,7 +6015,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 GetNameRef().SetLiteralText(value);
-                OnChanged(跛.SeriesData, 着.셳);
+                OnChanged(跛.SeriesData, 着.쀉 | 着.숨);
             }
         }
 
@@ -6039,7 +6039,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         GetNameRef().SetLiteralText(null);
                     }
                 }
-                OnChanged(跛.SeriesData, 着.셳);
+                OnChanged(跛.SeriesData, 着.쀉 | 着.숨);
             }
         }
 
@@ -6061,7 +6061,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     case TrendlineType.Polynomial:
                         ChartHelper.CheckRange(value, 2, 6, "Order");
                         orderOrPeriod = (byte)value;
-                        OnChanged(跛.Trendline, 着.셳 | 着.쀉);
+                        OnChanged(跛.Trendline, 着.쀉 | 着.셳);
                         return;
                     case TrendlineType.MovingAvg:
                         ChartHelper.ThrowInvalidForTrendlineType();
@@ -6087,7 +6087,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     ChartHelper.CheckRange(value, 2, GetMaximumPeriod(), "Period");
                     orderOrPeriod = (byte)value;
-                    OnChanged(跛.Trendline, 着.셳 | 着.쀉);
+                    OnChanged(跛.Trendline, 着.쀉 | 着.셳);
                     return;
                 }
                 ChartHelper.ThrowInvalidForTrendlineType();
@@ -6115,7 +6115,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             沥 chart = GetChart();
             chart.짯();
             collection.Remove(this);
-            chart.뽔(跛.SeriesList, 着.셳 | 着.쀉);
+            chart.뽔(跛.SeriesList, 着.쀉 | 着.셳 | 着.숨);
         }
 
         bool IDataLabel.AutoText
@@ -6160,7 +6160,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 GetLabel().Series.SetNumberFormat(GetChart().뽔(value));
-                OnChanged(跛.Trendline, 着.숨);
+                OnChanged(跛.Trendline, 着.뽔);
             }
         }
 
@@ -6184,7 +6184,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         GetLabel().Series.SetNumberFormat(GetChart().뽔(GetDefaultNumberFormat()));
                     }
-                    OnChanged(跛.Trendline, 着.숨);
+                    OnChanged(跛.Trendline, 着.뽔);
                 }
             }
         }
@@ -6214,7 +6214,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 BeginEdit();
                 GetLabel().SetOrientation(value, true);
-                OnChanged(跛.Trendline, 着.숨);
+                OnChanged(跛.Trendline, 着.뽔);
             }
         }
 
@@ -6438,7 +6438,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             BeginEdit();
             ChartHelper.Validate(type);
             ApplyType(type, reset);
-            OnChanged(跛.Trendline, 着.셳 | 着.쀉);
+            OnChanged(跛.Trendline, 着.쀉 | 着.셳 | 着.숨);
         }
 
         internal void ReadXml(StyleElementReader reader)
@@ -6707,7 +6707,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 ChartHelper.Validate(type);
                 ChartHelper.CheckTrendlineCount(Count);
                 Trendline trendline = Add(null, type, true);
-                OnChanged(跛.SeriesList, 着.셳 | 着.쀉);
+                OnChanged(跛.SeriesList, 着.쀉 | 着.셳 | 着.숨);
                 return trendline;
             }
 

@@ -96,7 +96,7 @@ internal class ChartSheetImpl : SheetBase, IChartSheet, ISheet, IPrintable, IFac
 	{
 		get
 		{
-			return 꼖.㞙();
+			return 꼖.GetFactory();
 		}
 	}
 

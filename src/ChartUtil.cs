@@ -591,7 +591,7 @@ internal class ChartUtil
   /// </summary>
   internal static SpreadsheetGear.Color GetFontColor(IFont font) => font.ColorIndex == (short) -1 ? ChartUtil.DefaultFontColor : font.Color;
 
-  internal static SpreadsheetGear.Color GetFontColor(FontRecord font) => font.GetColor().GetColorIndex(((PooledObject<FontRecord, FontRecord.FontTable>) font).GetIndex(), true) == (short) -1 ? ChartUtil.DefaultFontColor : font.GetColor().GetResolvedColor(((PooledObject<FontRecord, FontRecord.FontTable>) font).GetIndex(), true);
+  internal static SpreadsheetGear.Color GetFontColor(FontRecord font) => font.GetColor().셳(font.GetWorkbook(), true) == (short) -1 ? ChartUtil.DefaultFontColor : font.GetColor().숨(font.GetWorkbook(), true);
 
   internal static FontStyleFlags GetFontStyle(IFont font)
   {

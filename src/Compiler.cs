@@ -26,7 +26,7 @@ internal sealed partial class CalcEngine : 鲴
 
     internal Worksheet Sheet => this.sheet;
 
-    internal bool HasExternalHost => this.Host.㕺() != null;
+    internal bool HasExternalHost => this.Host.GetOpenXmlPackage() != null;
 
     internal void AddTrailingSpace() => this.AddTrailingSpace(this.operandCount);
 
@@ -584,7 +584,7 @@ internal sealed partial class CalcEngine : 鲴
       壔.䰚 range = (壔.䰚) null;
       壔.另 definedName = (壔.另) null;
       壔.䭥 addedName = (壔.䭥) null;
-      bool isExternal = this.Host.㕺() != null;
+      bool isExternal = this.Host.GetOpenXmlPackage() != null;
       if (this.currentOp == 壔.儍.쀉.횩)
       {
         Worksheet sheet = this.sheet;

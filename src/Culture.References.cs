@@ -34,6 +34,31 @@ internal partial class 霌
 		get { return '!'; }
 	}
 
+	/// <summary>
+	/// Separates the columns of an array constant: {1,2}. It is the list separator where that is
+	/// a comma, else a period, or a backslash when the period is the decimal separator.
+	/// </summary>
+	internal char 줺()
+	{
+		if (ListSeparator() == ',')
+		{
+			return ',';
+		}
+		return DecimalSeparator() == '.' ? '\\' : '.';
+	}
+
+	/// <summary>Separates the rows of an array constant: {1,2;3,4}.</summary>
+	internal char 종()
+	{
+		return ';';
+	}
+
+	/// <summary>The row separator as the formula lexer reads it outside a list.</summary>
+	internal char 쎒()
+	{
+		return 종();
+	}
+
 	internal static bool IsDigit(char c)
 	{
 		return c >= '0' && c <= '9';

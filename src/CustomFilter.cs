@@ -77,7 +77,7 @@ partial class Worksheet
                     {
                         var values = firstCriterion.GetEqualValues();
                         if (values != null)
-                            return new DateTimeGroupFilter(cmy, false, values, (System.Collections.Generic.List<SpreadsheetGear.AutoFilterDateTimeGroupItem>)null);
+                            return new DateTimeGroupFilter(cmy, false, new System.Collections.Generic.List<壔.匬> { firstCriterion.GetValue() }, (System.Collections.Generic.List<DateTimeGroupFilter.DateGroupItemWriter>)null);
                     }
                     return this;
                 }

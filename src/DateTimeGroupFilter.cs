@@ -6,6 +6,218 @@ partial class Worksheet
         {
             internal partial class DateTimeGroupFilter : CriteriaBase
             {
+                /// <summary>Whether blank cells pass (the blank attribute of filters).</summary>
+                internal bool cnc;
+
+                /// <summary>The listed values, or null.</summary>
+                private System.Collections.Generic.List<壔.匬> values;
+
+                /// <summary>The date groups, or null.</summary>
+                private System.Collections.Generic.List<DateGroupItemWriter> dates;
+
+                internal DateTimeGroupFilter(AutoFilterColumn column) : base(column)
+                {
+                }
+
+                internal DateTimeGroupFilter(AutoFilterColumn column, bool hasBlanks, System.Collections.Generic.List<壔.匬> values, System.Collections.Generic.List<DateGroupItemWriter> dates) : base(column)
+                {
+                    cnc = hasBlanks;
+                    this.values = values;
+                    this.dates = dates;
+                }
+
+                /// <summary>Reads a filters element: its attributes, then its filter and dateGroupItem children.</summary>
+                internal CriteriaBase 삾(StyleElementReader node)
+                {
+                    숨 reader = new 숨();
+                    reader.Reader = node;
+                    reader.Group2 = this;
+                    node.ForEachAttribute(new SimpleCallback(reader.쀉));
+                    node.ReadChildren(new SimpleCallback(reader.뽔));
+                    return this;
+                }
+
+                /// <summary>Reads one filter element; a val that parses is added to the values.</summary>
+                internal void 쀉(StyleElementReader reader)
+                {
+                    ValueLoader loader = new ValueLoader();
+                    loader.Reader = reader;
+                    loader.삾 = this;
+                    reader.ForEachAttribute(new SimpleCallback(loader.뽔));
+                    ((XmlPartReader)reader).ReadEmptyContent();
+                    if (loader.쀉 != null)
+                    {
+                        if (values == null)
+                            values = new System.Collections.Generic.List<壔.匬>();
+                        values.Add(loader.쀉);
+                    }
+                }
+
+                /// <summary>Reads one dateGroupItem element into the date groups.</summary>
+                internal void 뽔(StyleElementReader reader)
+                {
+                    셳 item = new 셳();
+                    item.Reader = reader;
+                    reader.ForEachAttribute(new SimpleCallback(item.뽔));
+                    ((XmlPartReader)reader).ReadEmptyContent();
+                    if (dates == null)
+                        dates = new System.Collections.Generic.List<DateGroupItemWriter>();
+                    dates.Add(new DateGroupItemWriter(item.쑇, item.쀉, item.삾, item.Day, item.숨, item.식, item.쎒));
+                }
+
+                /// <summary>The number of criteria entries: the values and the blank entry.</summary>
+                private int Count()
+                {
+                    return (values != null ? values.Count : 0) + (cnc ? 1 : 0);
+                }
+
+                internal override CriteriaBase 흞(AutoFilterColumn column)
+                {
+                    return new DateTimeGroupFilter(column, cnc, values, dates);
+                }
+
+                [System.Runtime.CompilerServices.SpecialName]
+                internal override SpreadsheetGear.AutoFilterOperator bmc()
+                {
+                    return SpreadsheetGear.AutoFilterOperator.Values;
+                }
+
+                /// <summary>
+                /// With one or two entries, a blank entry is given as "=" ahead of any value, the
+                /// other entry being Criteria2. Three or more entries give an array. Zero gives null.
+                /// </summary>
+                internal override object bmd()
+                {
+                    int count = Count();
+                    if (count == 0)
+                        return null;
+                    if (count < 3)
+                    {
+                        if (cnc)
+                            return "=";
+                        return ToCriteria(values[0]);
+                    }
+                    object[] result = new object[count];
+                    for (int i = 0; i < count; i++)
+                    {
+                        result[i] = values != null && i < values.Count ? ToCriteria(values[i]) : "=";
+                    }
+                    return result;
+                }
+
+                /// <summary>With two entries, Criteria2 is the value the blank entry did not take.</summary>
+                internal override object ᰆ()
+                {
+                    if (Count() == 2)
+                        return ToCriteria(values[cnc ? 0 : 1]);
+                    return null;
+                }
+
+                /// <summary>"=value", the value in the workbook set's locale.</summary>
+                private string ToCriteria(壔.匬 value)
+                {
+                    EscapedNameBuffer text = new EscapedNameBuffer(0);
+                    value.FormatTo(cmy.owner.owner.ckb.GetLocale(), ref text, false);
+                    return "=" + text.ToString();
+                }
+
+                /// <summary>The binary AutoFilter record holds two values at most and no date groups.</summary>
+                [System.Runtime.CompilerServices.SpecialName]
+                internal override bool 횩()
+                {
+                    return Count() > 2 || dates != null && dates.Count != 0;
+                }
+
+                internal override void bmh(XmlPartWriter writer)
+                {
+                    writer.WriteStartElement("filters");
+                    writer.WriteTrueAttribute("blank", cnc);
+                    if (values != null)
+                    {
+                        for (int i = 0; i < values.Count; i++)
+                        {
+                            EscapedNameBuffer text = new EscapedNameBuffer(0);
+                            values[i].FormatTo(霌.屝, ref text, false);
+                            writer.WriteStartElement("filter");
+                            writer.WriteAttribute("val", text.ToString());
+                            writer.WriteEndElement();
+                        }
+                    }
+                    if (dates != null)
+                    {
+                        for (int i = 0; i < dates.Count; i++)
+                        {
+                            dates[i].WriteXml(writer);
+                        }
+                    }
+                    writer.WriteEndElement();
+                }
+
+                /// <summary>
+                /// A number passes when its displayed text is one of the values, or when it is a
+                /// date of the workbook's date system that falls in a date group.
+                /// </summary>
+                internal override bool bme(int row, int column, double number)
+                {
+                    if (MatchesText(row, column))
+                        return true;
+                    if (dates != null && dates.Count != 0)
+                    {
+                        bool date1904 = cmy.owner.owner.GetWorkbook().Date1904;
+                        if (浕.삾(number, date1904))
+                        {
+                            浕 date = default(浕);
+                            date.쀉(number, date1904);
+                            for (int i = 0; i < dates.Count; i++)
+                            {
+                                if (dates[i].Matches(ref date))
+                                    return true;
+                            }
+                        }
+                    }
+                    return false;
+                }
+
+                internal override bool ᵰ(int row, int column, EscapedNameBuffer text)
+                {
+                    return MatchesText(row, column);
+                }
+
+                internal override bool ḥ(int row, int column, bool logical)
+                {
+                    return MatchesText(row, column);
+                }
+
+                internal override bool Ớ(int row, int column, SpreadsheetGear.ValueError error)
+                {
+                    return MatchesText(row, column);
+                }
+
+                internal override bool bmj(int row, int column)
+                {
+                    return cnc;
+                }
+
+                /// <summary>Whether the cell's displayed text equals one of the values; an empty text passes when blanks do.</summary>
+                private bool MatchesText(int row, int column)
+                {
+                    int count = values != null ? values.Count : 0;
+                    if (count != 0 || cnc)
+                    {
+                        Worksheet sheet = cmy.owner.owner;
+                        霌 comparer = sheet.GetWorkbookSet().GetLocale();
+                        EscapedNameBuffer text;
+                        sheet.TryGetDisplayText(row, column, out text);
+                        if (text.찎() == 0 && cnc)
+                            return true;
+                        for (int i = 0; i < count; i++)
+                        {
+                            if (comparer.쀉(ref values[i].dnp, ref text))
+                                return true;
+                        }
+                    }
+                    return false;
+                }
                 internal partial struct DateGroupItemWriter
                 {
                     private readonly byte grouping;
@@ -70,6 +282,29 @@ partial class Worksheet
                         this.hour = (byte)hour;
                         this.minute = (byte)minute;
                         this.second = (byte)second;
+                    }
+
+                    /// <summary>
+                    /// Whether the date matches every part down to this item's grouping; a grouping
+                    /// past second compares down to second.
+                    /// </summary>
+                    internal bool Matches(ref 浕 date)
+                    {
+                        switch (this.쎒())
+                        {
+                            case DateTimeGrouping.Year:
+                                return this.셳() == date.식();
+                            case DateTimeGrouping.Month:
+                                return this.셳() == date.식() && this.식() == date.쟐();
+                            case DateTimeGrouping.Day:
+                                return this.셳() == date.식() && this.식() == date.쟐() && this.숨() == date.쵸();
+                            case DateTimeGrouping.Hour:
+                                return this.셳() == date.식() && this.식() == date.쟐() && this.숨() == date.쵸() && this.삾() == date.쭙();
+                            case DateTimeGrouping.Minute:
+                                return this.셳() == date.식() && this.식() == date.쟐() && this.숨() == date.쵸() && this.삾() == date.쭙() && this.쀉() == date.줺();
+                            default:
+                                return this.셳() == date.식() && this.식() == date.쟐() && this.숨() == date.쵸() && this.삾() == date.쭙() && this.쀉() == date.줺() && this.뽔() == date.왦();
+                        }
                     }
 
                     /// <summary>

@@ -7,22 +7,22 @@ using 쏾;
 internal sealed partial class CalcEngine : 鲴 {
     /// <summary>
     /// The row of a relative reference token as an offset from the cell the formula belongs to
-    /// (record.컢()), wrapped into the 1048576 rows of the grid. A shared formula (isRelative)
+    /// (record.Mark), wrapped into the 1048576 rows of the grid. A shared formula (isRelative)
     /// stores the offset itself in 16 bits, as tRefN does; a cell formula stores the row.
     /// </summary>
     private static int 쀉(bool isRelative, int row, BiffRecordStream record) {
         if (isRelative) {
-            row = (row + record.컢()) & 65535;
+            row = (row + record.Mark) & 65535;
         }
-        return (row - record.컢()) & 1048575;
+        return (row - record.Mark) & 1048575;
     }
 
     /// <summary>The column counterpart of 쀉: 8 stored bits, 16384 columns.</summary>
     private static int 뽔(bool isRelative, int column, BiffRecordStream record) {
         if (isRelative) {
-            column = (column + record.쾗()) & 255;
+            column = (column + record.Limit) & 255;
         }
-        return (column - record.쾗()) & 16383;
+        return (column - record.Limit) & 16383;
     }
 
     internal Formula2 ParseFormula(int length, BiffRecordStream record, 䭥 arrayData, bool localNames, bool isRelative, 矰 referenceMode, Worksheet sheet, bool resetPosition, bool skipMemData, bool wrapImplicit, bool refFlag) {
@@ -156,7 +156,7 @@ internal sealed partial class CalcEngine : 鲴 {
                     case global::壔.儍.쀉.쾗: {
                             reader.뽔(Host, ref Host.addressBuffer);
                             top++;
-                            node = this.뽔(ref Host.addressBuffer, record.Workbook);
+                            node = this.CreateText(ref Host.addressBuffer, record.Workbook);
                             break;
                         }
                     case global::壔.儍.쀉.큌: {
@@ -190,18 +190,18 @@ internal sealed partial class CalcEngine : 鲴 {
                         }
                     case global::壔.儍.쀉.톶: {
                             top++;
-                            node = this.뽔(Worksheet.뽔((瑧)(int)reader.숨()));
+                            node = this.GetErrorValue(Worksheet.ToValueError((瑧)(int)reader.숨()));
                             break;
                         }
                     case global::壔.儍.쀉.퉫: {
                             top++;
-                            node = this.삾(reader.숨() != 0);
+                            node = this.GetBoolValue(reader.숨() != 0);
                             break;
                         }
                     case global::壔.儍.쀉.팠: {
                             top++;
                             int intValue = reader.뽔();
-                            node = this.뽔(intValue);
+                            node = this.GetIntValue(intValue);
                             break;
                         }
                     case global::壔.儍.쀉.폕: {
@@ -373,15 +373,15 @@ internal sealed partial class CalcEngine : 鲴 {
                                 // the larger grid. For example, with an anchor at row 10 and a
                                 // stored offset of 65534 (minus two), 65534 + 10 masked to 65535
                                 // gives 8, and 8 - 10 masked to 1048575 gives 1048574.
-                                row = (row + record.컢()) & 65535;
-                                row = (row - record.컢()) & 1048575;
+                                row = (row + record.Mark) & 65535;
+                                row = (row - record.Mark) & 1048575;
                             }
 
                             if (columnRelative) {
                                 // Columns go through the same round trip, wrapped at 255 for the
                                 // stored width and re-masked at 16383 for the wider column range.
-                                column = (column + record.쾗()) & 255;
-                                column = (column - record.쾗()) & 16383;
+                                column = (column + record.Limit) & 255;
+                                column = (column - record.Limit) & 16383;
                             }
 
                             top++;
@@ -405,19 +405,19 @@ internal sealed partial class CalcEngine : 鲴 {
                             // whole-column checks, so those checks see absolute positions. The
                             // anchor is subtracted again only after the limits have been widened.
                             if (firstRowRelative) {
-                                firstRow = (firstRow + record.컢()) & 65535;
+                                firstRow = (firstRow + record.Mark) & 65535;
                             }
 
                             if (lastRowRelative) {
-                                lastRow = (lastRow + record.컢()) & 65535;
+                                lastRow = (lastRow + record.Mark) & 65535;
                             }
 
                             if (firstColumnRelative) {
-                                firstColumn = (firstColumn + record.쾗()) & 255;
+                                firstColumn = (firstColumn + record.Limit) & 255;
                             }
 
                             if (lastColumnRelative) {
-                                lastColumn = (lastColumn + record.쾗()) & 255;
+                                lastColumn = (lastColumn + record.Limit) & 255;
                             }
 
                             // A stored span from row 0 to 65535 covers every row in the older
@@ -433,22 +433,22 @@ internal sealed partial class CalcEngine : 鲴 {
 
                             if (firstRowRelative)
                             {
-                                firstRow = (firstRow - record.컢()) & 1048575;
+                                firstRow = (firstRow - record.Mark) & 1048575;
                             }
 
                             if (lastRowRelative)
                             {
-                                lastRow = (lastRow - record.컢()) & 1048575;
+                                lastRow = (lastRow - record.Mark) & 1048575;
                             }
 
                             if (firstColumnRelative)
                             {
-                                firstColumn = (firstColumn - record.쾗()) & 16383;
+                                firstColumn = (firstColumn - record.Limit) & 16383;
                             }
 
                             if (lastColumnRelative)
                             {
-                                lastColumn = (lastColumn - record.쾗()) & 16383;
+                                lastColumn = (lastColumn - record.Limit) & 16383;
                             }
 
                             top++;
@@ -735,7 +735,7 @@ internal sealed partial class CalcEngine : 鲴 {
 
             // The working stack is an array shared with other calls, so the result is read out of
             // slot 0 before it is returned.
-            this.뽔(0, 1);
+            this.OptimizeCells(0, 1);
             result = stack[0];
             result = this.WrapResult(result, referenceMode, wrapImplicit);
             compilerState.state.WorkbookOptions = null;

@@ -295,4 +295,240 @@ internal class ㇱ : StyleElementReader
 		valueParser.Advance(text.Length);
 		return true;
 	}
+
+	/// <summary>
+	/// A VML length ("12pt", "2.54cm", "1in", "3px") in points; a length without units is in EMUs.
+	/// Pixels are taken at the sheet's horizontal resolution.
+	/// </summary>
+	internal bool TryParseLength(string text, out double value)
+	{
+		int unitsLength = 0;
+		int length = text.Length;
+		// Scans back from the end over unit letters and stops at the first other character.
+		for (int i = length; i-- > 0; )
+		{
+			switch (text[i])
+			{
+				case 'c':
+				case 'e':
+				case 'i':
+				case 'm':
+				case 'n':
+				case 'p':
+				case 't':
+				case 'u':
+				case 'x': unitsLength++; break;
+				default: i = 0; break;
+			}
+		}
+		int numberLength = length - unitsLength;
+		valueParser.SetText(text, 0, numberLength);
+		value = 0;
+		if (valueParser.TryParseNumber(ref value))
+		{
+			if (unitsLength > 0)
+			{
+				switch (text.Substring(numberLength, unitsLength))
+				{
+					case "pt": break;
+					// 2.54cm gives 1 inch, that is 72 points; 1pc gives 12 points.
+					case "cm": value = value / 2.54 * 72.0; break;
+					case "mm": value = value / 10.0 / 2.54 * 72.0; break;
+					case "in": value = value * 72.0; break;
+					case "pc": value = value * 12.0; break;
+					case "px": value = metrics.PixelsToPointsX((int)value); break;
+					case "emu": value = ShapeProperty.EmuToPoints((uint)value); break;
+					default: return false;
+				}
+			}
+			else
+				value = ShapeProperty.EmuToPoints((uint)value);
+			return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Applies the position part of a VML style ("margin-left:12pt;width:96pt;..."): a child of a
+	/// group takes left, top, width and height in its group's coordinates; any other shape takes
+	/// margin-left, margin-top, width and height in points, and visibility.
+	/// </summary>
+	internal void 삾(string styleText, ShapeFactory.ShapeImpl shape)
+	{
+		int position = 0;
+		int length = styleText.Length;
+		string name = string.Empty;
+		string value = string.Empty;
+		double left = 0;
+		double top = 0;
+		double width = 0;
+		double height = 0;
+		EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
+		buffer.윛(0);
+		while (position < length)
+		{
+			char c = styleText[position++];
+			switch (c)
+			{
+				case ':':
+					name = buffer.ToString();
+					buffer.윛(0);
+					break;
+				case ';':
+					value = buffer.ToString();
+					break;
+				case ' ':
+					break;
+				default:
+					buffer.Append(c);
+					break;
+			}
+			if (position == length)
+				value = buffer.ToString();
+			// A property is applied once both its name and value are known.
+			if (value.Length > 0 && name.Length > 0)
+			{
+				if (shape.IsChild)
+				{
+					switch (name)
+					{
+						case "left": TryParseDouble(value, out left); break;
+						case "top": TryParseDouble(value, out top); break;
+						case "width": TryParseDouble(value, out width); break;
+						case "height": TryParseDouble(value, out height); break;
+					}
+				}
+				else
+				{
+					switch (name)
+					{
+						case "margin-left": TryParseLength(value, out left); break;
+						case "margin-top": TryParseLength(value, out top); break;
+						case "width": TryParseLength(value, out width); break;
+						case "height": TryParseLength(value, out height); break;
+						case "visibility": shape.SetVisible(value == "visible"); break;
+					}
+				}
+				buffer.윛(0);
+				name = value = string.Empty;
+			}
+		}
+		if (shape.IsChild)
+		{
+			ShapeRegistry registry = GetShapeRegistry();
+			// A group's own frame is popped so that its position is measured in the parent's
+			// frame, then pushed back.
+			ShapeRegistry.ShapeOffset own = shape.IsGroup ? registry.PopOffset() : null;
+			ShapeRegistry.ShapeOffset frame = registry.PeekOffset();
+			frame.SetStart(shape, left, top);
+			frame.SetEnd(shape, width, height);
+			if (shape.IsGroup)
+				registry.PushOffset(own);
+		}
+		else
+			shape.GetClientAnchor().SetBounds(left, top, width, height);
+	}
+
+	/// <summary>
+	/// Applies the text box part of a VML style: layout-flow and mso-layout-flow-alt give the text
+	/// orientation, mso-fit-shape-to-text the shape's fit-to-text flag.
+	/// </summary>
+	internal void ApplyTextboxStyle(string styleText, ShapeFactory.ShapeImpl shape)
+	{
+		TextBody text = shape.EnsureText();
+		int position = 0;
+		int length = styleText.Length;
+		string name = string.Empty;
+		string value = string.Empty;
+		EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
+		buffer.윛(0);
+		while (position < length)
+		{
+			char c = styleText[position++];
+			switch (c)
+			{
+				case ':':
+					name = buffer.ToString();
+					buffer.윛(0);
+					break;
+				case ';':
+					value = buffer.ToString();
+					break;
+				case ' ':
+					break;
+				default:
+					buffer.Append(c);
+					break;
+			}
+			if (position == length)
+				value = buffer.ToString();
+			if (value.Length > 0 && name.Length > 0)
+			{
+				switch (name)
+				{
+					case "layout-flow":
+						if (value == "vertical")
+							text.Orientation = SpreadsheetGear.Shapes.TextOrientation.Downward;
+						break;
+					case "mso-layout-flow-alt":
+						switch (value)
+						{
+							case "bottom-to-top": text.Orientation = SpreadsheetGear.Shapes.TextOrientation.Upward; break;
+							case "top-to-bottom": text.Orientation = SpreadsheetGear.Shapes.TextOrientation.Vertical; break;
+						}
+						break;
+					case "mso-fit-shape-to-text":
+						shape.Properties.FitShapeToText = value == "t";
+						break;
+				}
+				buffer.윛(0);
+				name = value = string.Empty;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Applies a VML text inset list ("0.1in,0.05in,0.1in,0.05in"): left, top, right, then bottom;
+	/// a length that does not parse keeps that inset.
+	/// </summary>
+	internal void ApplyTextboxInset(string insetText, ShapeFactory.ShapeImpl shape)
+	{
+		int position = 0;
+		int index = -1;
+		int length = insetText.Length;
+		EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
+		buffer.윛(0);
+		while (position < length)
+		{
+			char c = insetText[position++];
+			bool done = false;
+			switch (c)
+			{
+				case ' ': break;
+				case ',': done = true; break;
+				default: buffer.Append(c); break;
+			}
+			if (position == length)
+				done = true;
+			if (done)
+			{
+				index++;
+				string inset = buffer.ToString();
+				buffer.윛(0);
+				double points;
+				if (inset.Length > 0 && TryParseLength(inset, out points))
+				{
+					ShapeProperty.PropertyId id;
+					switch (index)
+					{
+						case 0: id = ShapeProperty.PropertyId.TextLeft; break;
+						case 1: id = ShapeProperty.PropertyId.TextTop; break;
+						case 2: id = ShapeProperty.PropertyId.TextRight; break;
+						default: id = ShapeProperty.PropertyId.TextBottom; break;
+					}
+					shape.Properties.SetUInt(id, ShapeProperty.PointsToEmu(points));
+				}
+			}
+		}
+	}
 }

@@ -97,10 +97,10 @@ internal partial class 壔
 				base.Arguments[0].Calc(ref A_0, a_);
 				// An error or early result from the first argument short-circuits before any other
 				// argument is evaluated.
-				if (A_0.HasValue())
+				if (A_0.HasError)
 				{
-					A_0.PopArrayArg();
-					A_1.SetRef(A_0.GetRefResult());
+					A_0.PopSlot();
+					A_1.SetValue(A_0.Error);
 					A_0.RestoreIsJumping(wasJumping);
 					return;
 				}
@@ -136,7 +136,7 @@ internal partial class 壔
 				}
 				// If any argument produced an array, the function is re-expressed as an operator
 				// over the stack, so it is applied element by element.
-				if (A_0.CalcHelpIntact())
+				if (A_0.IsSuccess())
 				{
 					if (flag)
 					{
@@ -150,7 +150,7 @@ internal partial class 壔
 				}
 				else
 				{
-					A_1.SetRef(A_0.GetRefResult());
+					A_1.SetValue(A_0.Error);
 				}
 				// Drops everything pushed since entry, however many arguments were evaluated.
 				A_0.PopSlots(A_0.SegmentIndex - calcStackIndex);
@@ -184,7 +184,7 @@ internal partial class 壔
 			if (num5 >= 2)
 			{
 				A_0.Stats.EvaluateSum /= num5;
-				double num6 = A_2.CalcDoubleOnly(ref A_0);
+				double num6 = A_2.ToNumber(ref A_0);
 				if (A_3 == null)
 				{
 					A_0.Stats.Flags = 1;
@@ -199,7 +199,7 @@ internal partial class 壔
 				}
 				else
 				{
-					A_4.SetNumber(ref A_0, Functions.ProcessResult(System.Math.Sqrt(num5) * (num6 - A_0.Stats.EvaluateSum) / A_3.CalcDoubleOnly(ref A_0)));
+					A_4.SetNumber(ref A_0, Functions.ProcessResult(System.Math.Sqrt(num5) * (num6 - A_0.Stats.EvaluateSum) / A_3.ToNumber(ref A_0)));
 					done = true;
 				}
 			}
@@ -372,7 +372,7 @@ internal partial class 壔
 			壔.凇 value = A_0.ActiveSegment;
 			base.Arguments[1].Calc(ref A_0, value);
 			this.Process(ref A_0, A_1, value, A_1);
-			A_0.PopArrayArg();
+			A_0.PopSlot();
 		}
 		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 壔.匬 A_2)
 		{
@@ -400,9 +400,9 @@ internal partial class 壔
 		/// </summary>
 		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, 壔.匬 A_3)
 		{
-			if (A_0.HasValue())
+			if (A_0.HasError)
 			{
-				A_3.SetRef(A_0.GetRefResult());
+				A_3.SetValue(A_0.Error);
 				return;
 			}
 			壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
@@ -412,9 +412,9 @@ internal partial class 壔
 			A_0.Stats.CurrentFunction = this;
 			A_1.CalcArrayValue(ref A_0);
 			int num = A_0.Stats.Evaluations() - evaluations;
-			double num2 = A_2.CalcDoubleOnly(ref A_0);
+			double num2 = A_2.ToNumber(ref A_0);
 			// No values, or a broken calculation context, gives #NUM!.
-			if (num != 0 && A_0.CalcHelpIntact())
+			if (num != 0 && A_0.IsSuccess())
 			{
 				double[] evaluationStack = A_0.Stats.EvaluationStack();
 				if (this.variantCode == 187 || this.variantCode == 186)

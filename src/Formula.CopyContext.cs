@@ -22,7 +22,7 @@ internal partial class 壔
 			if (name != null)
 			{
 				name = 쐲(name, true);
-				Worksheet owner = name.힡();
+				Worksheet owner = name.쭙();
 				int index = ((owner != null) ? owner.Index : -1);
 				area = ckl.GetPivotCachesInternal().쐲(name.千(), null, null, false, area.죜());
 				얱().Position.뽔((覝)area);
@@ -30,8 +30,8 @@ internal partial class 壔
 				// an external-name entry and the local name is cleared.
 				if (name.千() != targetSheet.ckd)
 				{
-					TextCursor key = new TextCursor(ckl.GetWorkbookSetCulture(), name.훚());
-					entry = area.즣().펾().쐲(index, key, null, null, (name.千() == targetSheet.ᭋ()) ? name : null, default(䭥.uf));
+					TextCursor key = new TextCursor(ckl.GetWorkbookSetCulture(), name.찎());
+					entry = area.얱().펾().쐲(index, key, null, null, (name.千() == targetSheet.ᭋ()) ? name : null, default(䭥.uf));
 					얱().Position.뽔((覝)entry);
 					name = null;
 				}
@@ -39,7 +39,7 @@ internal partial class 壔
 			else
 			{
 				area = 牛(area);
-				쮈 source = area.즣();
+				쮈 source = area.얱();
 				if (source.쿛() != targetSheet.ckd)
 				{
 					if (area == A_0.GetExternalSheet())
@@ -61,12 +61,12 @@ internal partial class 壔
 					Worksheet sheet = area.쯸();
 					// The sheet index is checked against the entry count before lookup, so a stale
 					// or out-of-range index leaves the sheet unresolved rather than throwing.
-					if (sheet == null && entry.쩪() >= 0 && entry.쩪() < A_0.GetExternalSheet().즣().켔())
+					if (sheet == null && entry.쩪() >= 0 && entry.쩪() < A_0.GetExternalSheet().얱().켔())
 					{
-						sheet = A_0.GetExternalSheet().즣().쐲(entry.쩪()).쬱();
+						sheet = A_0.GetExternalSheet().얱().쐲(entry.쩪()).쬱();
 						if (sheet == null)
 						{
-							sheet = ckl.쐲(A_0.GetExternalSheet().즣().쐲(entry.쩪()).즣());
+							sheet = ckl.쐲(A_0.GetExternalSheet().얱().쐲(entry.쩪()).즣());
 						}
 						else if (sheet.ckd != targetSheet.ckd)
 						{
@@ -161,7 +161,7 @@ internal partial class 壔
 			bool resolved = false;
 			if (!핌)
 			{
-				Worksheet owner = A_0.힡();
+				Worksheet owner = A_0.쭙();
 				if (owner != null)
 				{
 					resolved = true;
@@ -190,7 +190,7 @@ internal partial class 壔
 								{
 									// Across workbooks the owner sheet is matched by name; if no
 									// such sheet exists the name is left unchanged.
-									target = ckl2.쐲(owner.cjw());
+									target = ckl2.뽔(owner.getDefaultStyle());
 									if (target == null)
 									{
 										skip = true;
@@ -199,7 +199,7 @@ internal partial class 壔
 							}
 							if (!skip)
 							{
-								result = ckl2.GetDefinedNamesInternal().쐲(A_0.훚(), target, false);
+								result = ckl2.GetDefinedNamesInternal().쐲(A_0.찎(), target, false);
 								if (result == null)
 								{
 									result = 쐲(A_0, target);
@@ -219,7 +219,7 @@ internal partial class 壔
 				{
 					if (!핌)
 					{
-						result = ckl2.GetDefinedNamesInternal().쐲(A_0.훚(), targetSheet, false);
+						result = ckl2.GetDefinedNamesInternal().쐲(A_0.찎(), targetSheet, false);
 						if (result == null && firstOption && A_0.ᝨ() != null && (ckl2 != ckl || A_0.ᝨ().쐲(sourceSheet)))
 						{
 							result = 쐲(A_0, targetSheet);
@@ -227,7 +227,7 @@ internal partial class 壔
 					}
 					if (result == null)
 					{
-						result = ckl2.GetDefinedNamesInternal().쐲(A_0.훚(), null, false);
+						result = ckl2.GetDefinedNamesInternal().쐲(A_0.찎(), null, false);
 						if (result == null)
 						{
 							result = 쐲(A_0, null);
@@ -258,7 +258,7 @@ internal partial class 壔
 		internal 另 쐲(另 A_0, Worksheet A_1)
 		{
 			另 created = targetSheet.ckd.GetDefinedNamesInternal().쿛();
-			created.쐲(A_0.훚(), A_1, null, A_0.Visible, A_0.쿛());
+			created.쐲(A_0.찎(), A_1, null, A_0.Visible, A_0.쿛());
 			얱().Position.뽔((覝)created);
 			return created;
 		}
@@ -305,7 +305,7 @@ internal partial class 壔
 			坪 ckl = targetSheet.ckd;
 			䰚.uj uj = (extraOption ? ckl.ᦽ() : ckl.GetPivotCachesInternal());
 			sg_뛃 cby = ckl.cby;
-			쮈 source = A_0.즣();
+			쮈 source = A_0.얱();
 			쮈.xq first = A_0.쩪();
 			쮈.xq last = A_0.쬱();
 			bool unrestricted = A_0.죜();
@@ -352,7 +352,7 @@ internal partial class 壔
 						{
 							if (dji && !firstOption)
 							{
-								Worksheet mappedFirst = ckl.쐲(firstSheet.cjw());
+								Worksheet mappedFirst = ckl.뽔(firstSheet.getDefaultStyle());
 								if (mappedFirst != null)
 								{
 									// A single-sheet reference maps both ends to the same matched
@@ -363,7 +363,7 @@ internal partial class 壔
 									}
 									else
 									{
-										Worksheet mappedLast = ckl.쐲(lastSheet.cjw());
+										Worksheet mappedLast = ckl.뽔(lastSheet.getDefaultStyle());
 										if (mappedLast != null)
 										{
 											// Sheet order in the destination may differ, so the

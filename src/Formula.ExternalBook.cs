@@ -324,7 +324,7 @@ internal partial class 壔
 				int last = Math.Min(context.EndCol, this.Values().䂛() - 1);
 				for (int i = context.StartCol; i <= last; i++)
 				{
-					慐 row = this.Values().짯(i);
+					CellColumn row = this.Values().짯(i);
 					if (row.엀(context.StartRow, context.EndRow))
 					{
 						this.LinkValues().줺(i)[i].쐲(row, context.StartRow, context.StartRow, context.EndRow - context.StartRow + 1, false);

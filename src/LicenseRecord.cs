@@ -277,7 +277,7 @@ internal class LicenseRecord : License
       if (IsDisabled)
       {
         CurrentStatus = LicenseStatus.Valid;
-        EvaluationLimits.SetEnabled(false);
+        関.뽔(false);
         return;
       }
       if (licenseRecord == null)

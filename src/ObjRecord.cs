@@ -2187,7 +2187,7 @@ internal class ObjRecord
 			}
 			internal void Revalidate(Worksheet sheet)
 			{
-				if (this.formula != null && this.formula.흞())
+				if (this.formula != null && this.formula.DependsOnContext())
 				{
 					this.formula.浕(((戅)sheet).뽔());
 				}
@@ -2298,7 +2298,7 @@ internal class ObjRecord
 			}
 			internal override void Revalidate()
 			{
-				if (this.formula != null && this.formula.흞())
+				if (this.formula != null && this.formula.DependsOnContext())
 				{
 					this.formula.浕(((戅)this.worksheet).뽔());
 				}

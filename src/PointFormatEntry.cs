@@ -12,40 +12,37 @@ internal struct PointFormatEntry
     /// </summary>
     internal static readonly PointFormatEntry Empty;
 
-    private IntRect _bounds;
+    private 헹 _bounds;
     private int _pointIndex;
 
-    internal IntRect Bounds => _bounds;
+    internal 헹 Bounds => _bounds;
 
     internal int PointIndex => _pointIndex;
 
     internal void Set(int x, int y, int width, int height, int pointIndex)
     {
-        _bounds.SetX(x);
-        _bounds.SetY(y);
-        _bounds.SetWidth(width);
-        _bounds.SetHeight(height);
+        _bounds = new 헹(x, y, width, height);
         _pointIndex = pointIndex;
     }
 
     internal class PointFormatList
     {
-        private readonly GroupRenderer.CategoryRenderer _category;
-        private readonly ValueList<PointFormatEntry> _entries;
+        private readonly Element.CategoryRenderer _category;
+        private readonly 咖<PointFormatEntry> _entries;
 
-        internal PointFormatList(GroupRenderer.CategoryRenderer category)
+        internal PointFormatList(Element.CategoryRenderer category)
         {
             _category = category;
-            _entries = new ValueList<PointFormatEntry>();
+            _entries = new 咖<PointFormatEntry>();
         }
 
-        internal PointFormatEntry this[int index] => _entries.Get(index);
+        internal PointFormatEntry this[int index] => _entries.셳(index);
 
-        internal int Count => _entries.GetCount();
+        internal int Count => _entries.쓼();
 
         internal void Clear()
         {
-            _entries.Clear();
+            _entries.식();
         }
 
         /// <summary>
@@ -54,26 +51,26 @@ internal struct PointFormatEntry
         internal void Reset(int capacity)
         {
             Clear();
-            _entries.EnsureCapacity(capacity);
+            _entries.쀉(capacity);
         }
 
         /// <summary>
         /// Does nothing when the list is empty. Otherwise each entry looks up its point's format by
         /// index and falls back to the series default fill and line when there is none.
         /// </summary>
-        internal void Draw(RenderPass pass)
+        internal void Draw(ChartRenderState pass)
         {
             int count = Count;
             if (count > 0)
             {
-                RenderContext context = pass.Renderer();
+                RenderContext context = pass.Renderer;
                 ChartSeries2.SeriesData.DataPoint.DataPointCollection points = _category.GetSeries().GetPoints();
                 IChartFormat defaultFormat = points.GetDefaultFormat();
                 IFillFormat defaultFill = defaultFormat.Fill;
                 ILineFormat defaultLine = defaultFormat.Line;
                 for (int i = 0; i < count; i++)
                 {
-                    PointFormatEntry entry = _entries.Get(i);
+                    PointFormatEntry entry = _entries.셳(i);
                     IFillFormat fill;
                     ILineFormat line;
                     IChartFormat format = points.GetPointFormat(entry.PointIndex, true, false, false);
@@ -87,9 +84,9 @@ internal struct PointFormatEntry
                         fill = defaultFill;
                         line = defaultLine;
                     }
-                    IntRect bounds = entry.Bounds;
-                    IFill drawFill = pass.GetDrawFill(fill, bounds, true);
-                    ILine drawLine = pass.GetDrawLine(line);
+                    헹 bounds = entry.Bounds;
+                    더 drawFill = pass.GetDrawFill(fill, bounds, true);
+                    퉰 drawLine = pass.CreatePen(line);
                     context.FillShape(drawFill, drawLine, bounds);
                 }
             }
@@ -99,7 +96,7 @@ internal struct PointFormatEntry
         {
             PointFormatEntry entry = PointFormatEntry.Empty;
             entry.Set(x, y, width, height, pointIndex);
-            _entries.Add(entry);
+            _entries.식(entry);
         }
     }
 }

@@ -128,10 +128,11 @@ internal partial class ShapeFactory : IDrawingNode {
 
         internal void ReadChild()
         {
-          // Only the anchor child is read; every other child is skipped.
+          // The anchor is skipped as well (V0 too): the shape's position comes from its legacy
+          // drawing.
           if (this.Element.LocalName() == "anchor")
           {
-            ShapeImpl.ShapeXmlCodec.뽔(this.Shape, this.Element);
+            ShapeImpl.ShapeXmlCodec.SkipElement(this.Shape, this.Element);
           }
           else
           {
@@ -266,7 +267,7 @@ internal partial class ShapeFactory : IDrawingNode {
           if ((int) text.VerticalAlignment != 0)
             writer.WriteTextElement("x", "TextVAlign", ShapeImpl.ShapeAttributeMapper.FormatVerticalAlignment(text.VerticalAlignment));
           writer.WriteFalseElement("x", "LockText", text.LockText, true);
-          Comment note = text.쭙();
+          Comment note = text as Comment;
           // Row, column and visibility are written only when the text body carries a note.
           if (note != null)
           {
@@ -1102,7 +1103,7 @@ internal partial class ShapeFactory : IDrawingNode {
           case ObjRecord.ObjType.OptionButton:
           case ObjRecord.ObjType.Label:
           case ObjRecord.ObjType.GroupBox:
-            text.뽔(writer);
+            text.WriteRichText(writer);
             break;
         }
         ((XmlPartWriter) writer).WriteEndElement();

@@ -594,7 +594,7 @@ internal class ShapeFill
 
 		internal virtual List<ShapeFill.GradientStop> GetStops()
 		{
-			throw 낅.뽔();
+			throw GradientStopErrors.NotGradientFill();
 		}
 
 		internal virtual SpreadsheetGear.Shapes.GradientColorType GetColorType()
@@ -822,7 +822,7 @@ internal class ShapeFill
 
 		internal override SpreadsheetGear.Shapes.PresetGradientType GetPresetType()
 		{
-			return 믕.뽔((IList<ShapeFill.GradientStop>)this.stops);
+			return PresetGradients.FindPresetType((IList<ShapeFill.GradientStop>)this.stops);
 		}
 
 		internal override ThemeColor GetForeColor()

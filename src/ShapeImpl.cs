@@ -795,7 +795,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
           if (!(this.Reader.LocalName() == "div"))
             return;
-          this.Text.Read(this.Reader);
+          this.Text.ReadRichText(this.Reader);
         }
       }
       

@@ -1437,7 +1437,7 @@ internal class ShapeProperty
 			/// payloads in the same order. The list is kept sorted by id, and boolean groups are
 			/// merged into any group already present.
 			/// </summary>
-			internal static void Read(ShapePropertyList list, DrawingIO.RecordStream stream, IDrawingNode owner, bool keepLine)
+			internal static void Read(ShapePropertyList list, DrawingRecords.DrawingStream stream, IDrawingNode owner, bool keepLine)
 			{
 				// Cached fill and line formats are dropped so they are rebuilt from the newly read
 				// properties. The line is kept when keepLine is set.
@@ -1543,7 +1543,7 @@ internal class ShapeProperty
 			/// PropertySetDefaults.Classify decides which record each property goes into. A record
 			/// is written only if it has members.
 			/// </summary>
-			internal static void Write(ShapePropertyList list, DrawingIO.RecordStream stream)
+			internal static void Write(ShapePropertyList list, DrawingRecords.DrawingStream stream)
 			{
 				int count = list.Count;
 				if (count != 0)
@@ -1752,12 +1752,12 @@ internal class ShapeProperty
 			}
 		}
 
-		internal static bool All(ShapeFormatCollection targets, Predicate<ShapePropertyList> predicate)
+		internal static bool All(IShapePropertySource targets, Predicate<ShapePropertyList> predicate)
 		{
 			int count = targets.Count;
 			for (int i = 0; i < count; i++)
 			{
-				if (!predicate(targets.GetList(i)))
+				if (!predicate(targets[i]))
 				{
 					return false;
 				}
@@ -1765,17 +1765,17 @@ internal class ShapeProperty
 			return true;
 		}
 
-		internal static bool AllFills(ShapeFormatCollection targets, bool fromLine, Predicate<ShapeFill> predicate)
+		internal static bool AllFills(IShapePropertySource targets, bool fromLine, Predicate<ShapeFill> predicate)
 		{
 			return All(targets, list => predicate(fromLine ? list.GetLine().GetFill() : list.GetFill()));
 		}
 
-		internal static void ForEachFill(ShapeFormatCollection targets, bool fromLine, Action<ShapeFill> action)
+		internal static void ForEachFill(IShapePropertySource targets, bool fromLine, Action<ShapeFill> action)
 		{
 			int count = targets.Count;
 			for (int i = 0; i < count; i++)
 			{
-				ShapePropertyList list = targets.GetList(i);
+				ShapePropertyList list = targets[i];
 				ShapeFill fillFormat = fromLine ? list.GetLine().GetFill() : list.GetFill();
 				action(fillFormat);
 				// Each list is notified after its own change, which also marks the cached format
@@ -1784,12 +1784,12 @@ internal class ShapeProperty
 			}
 		}
 
-		internal static void ForEachLine(ShapeFormatCollection targets, Action<LineFormatImpl> action)
+		internal static void ForEachLine(IShapePropertySource targets, Action<LineFormatImpl> action)
 		{
 			int count = targets.Count;
 			for (int i = 0; i < count; i++)
 			{
-				ShapePropertyList list = targets.GetList(i);
+				ShapePropertyList list = targets[i];
 				LineFormatImpl lineFormat = list.GetLine();
 				action(lineFormat);
 				list.NotifyChanged(PropertyCategory.Line);
@@ -2783,7 +2783,7 @@ internal class ShapeProperty
 	/// </summary>
 	internal class ComplexDataLoader
 	{
-		internal static void Load(ShapeProperty property, DrawingIO.RecordStream stream, ref int extra)
+		internal static void Load(ShapeProperty property, DrawingRecords.DrawingStream stream, ref int extra)
 		{
 			if (!property.IsComplex)
 			{

@@ -69,7 +69,7 @@ internal class ShapeStyle
         dispatcher.Reader = reader;
         dispatcher.Style = this;
         dispatcher.Reader.ReadStartElement();
-        dispatcher.Theme = dispatcher.Reader.GetContext().GetWorkbook().GetThemeInternal();
+        dispatcher.Theme = dispatcher.Reader.GetPackage().Workbook.GetThemeInternal();
         dispatcher.Reader.ReadChildren(OpenXmlPackage.DrawingNamespace, new SimpleCallback(dispatcher.Read));
     }
 
@@ -102,7 +102,7 @@ internal class ShapeStyle
         {
             ThemeColor.ColorBuilder builder = new ThemeColor.ColorBuilder(ColorSchemeIndex.Accent1);
             builder.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.Shade, 0.15f));
-            this.lnRef.Set(2, builder.ToColor());
+            this.lnRef.Set(2, builder.Build());
             this.fillRef.Set(1, new ThemeColor(ColorSchemeIndex.Accent1));
         }
         this.effectRef.Set(0, new ThemeColor(ColorSchemeIndex.Accent1));

@@ -578,7 +578,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 int index;
                 property = _properties.Find(global::ShapeProperty.PropertyId.ShapeName, out index);
                 // Unlike NameEquals, this match is ordinal and case-sensitive.
-                if (property != null && string.Equals(name, property.GetString())) {
+                if (property != null && string.Equals(name, property.StringValue)) {
                     return this;
                 }
                 if (_childShapes != null) {
@@ -591,7 +591,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     _childShapes.AdjustReferences(request);
                 }
                 if (_obj != null) {
-                    _obj.AdjustReferences(request);
+                    _obj.UpdateReferences(request);
                 }
                 if (_chart != null) {
                     _chart.AdjustReferences(request);
@@ -955,7 +955,7 @@ internal partial class ShapeFactory : IDrawingNode {
         internal void PrepareForSave() {
                 this.EnsureId();
                 if (_obj != null) {
-                    _obj.PrepareForSave(this);
+                    _obj.EnsureObjectId(this);
                 }
                 if (_childShapes != null) {
                     _childShapes.PrepareForSave();
@@ -983,8 +983,8 @@ internal partial class ShapeFactory : IDrawingNode {
                 switch (type) {
                 case SpreadsheetGear.Shapes.ShapeType.Comment:
                 case SpreadsheetGear.Shapes.ShapeType.Line:
-                    // Comments and lines use their type defaults and get no ShapeStyle.
-                    this.ApplyShapeTypeDefaults(type);
+                    // Comments and lines use their type defaults.
+                    this.ApplyDefaultProperties(type);
                     return;
                 case SpreadsheetGear.Shapes.ShapeType.AutoShape:
                     this.ApplyAutoShapeDefaults(AutoShapeType);

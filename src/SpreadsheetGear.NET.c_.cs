@@ -644,7 +644,7 @@ internal partial class ShapeFactory : IDrawingNode
 				}
 				else
 				{
-					shapeImpl._properties.GetFill().SetColor(new ThemeColor(ColorSchemeIndex.Background1));
+					shapeImpl._properties.GetFill().SetSolid(new ThemeColor(ColorSchemeIndex.Background1));
 					LineFormatImpl line = shapeImpl._properties.GetLine();
 					ThemeColor.ColorBuilder builder = new ThemeColor.ColorBuilder(ColorSchemeIndex.Background1);
 					builder.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.Shade, 0.5f));

@@ -568,7 +568,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
       this.뽔();
       ChartHelper.Validate(value);
       this.SetPosition(value);
-      this.NotifyChanged(sg_왍.풀, 着.쀉 | 着.숨);
+      this.NotifyChanged(跛.Legend, 着.쀉 | 着.숨);
     }
   }
 
@@ -601,7 +601,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
   void DataLabelFormat.IDataLabelOptions.OnTextChanged()
   {
     this.윛().찎();
-    this.NotifyChanged(sg_왍.풀, 着.쀉 | 着.숨);
+    this.NotifyChanged(跛.Legend, 着.쀉 | 着.숨);
   }
 
   void DataLabelFormat.IDataLabelOptions.SetDefaultRunFormat(FontRecord A_0)

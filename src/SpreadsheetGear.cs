@@ -797,7 +797,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal void ResetColumns()
 		{
-			columns.뽔();
+			columns.ClearAll();
 		}
 
 		internal bool IsRange(GridRect range)
@@ -834,7 +834,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				owner.뽔(firstRow + 1, lastRow, false);
 			}
 			owner.autoFilterApplied = false;
-			columns.뽔();
+			columns.ClearAll();
 			// After Remove the object is detached from its sheet and column list, so it must not
 			// be used again.
 			owner = null;
@@ -923,7 +923,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			if (Intersects(range))
 			{
-				owner.얱(true);
+				owner.RemoveAutoFilter(true);
 			}
 		}
 

@@ -401,7 +401,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           {
             copy.dxfStyle = newOwner.뽔().ckd.횩().CreateCopy(this.dxfStyle);
             if (shareFormat)
-              copy.DetachStyle();
+              copy.InternStyle();
             else
               copy.UpdateFlags();
           }
@@ -658,7 +658,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           default:
             compiler.state.PushSlot();
             壔.凇 cellValue = compiler.state.ActiveSegment;
-            ((戅) worksheet).삾(row).뽔(column, (壔.匬) cellValue, false);
+            ((戅) worksheet).삾(row).TryCopyAt(column, (壔.匬) cellValue, false);
             // An error in the cell never matches.
             if (!((壔.匬) cellValue).IsError())
             {

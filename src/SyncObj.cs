@@ -56,7 +56,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							// ends the loop and throws.
 							壔.另 name =worksheet .ckd .GetDefinedNamesInternal ().뽔 (ref cursor, worksheet ,true ) ;
 							if (name ==null )
-								name =worksheet .ckd .GetDefinedNamesInternal ().뽔 (scratch .addressBuffer, (Worksheet )null ) ;
+								name =worksheet .ckd .GetDefinedNamesInternal ().쐲 (scratch .addressBuffer, (Worksheet )null, true ) ;
 							if (name ==null ||name .쪤 () ==null )
 								break ;
 							return name .뽔 (worksheet );
@@ -230,7 +230,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public IComment Comment {
 			get {
 				CheckAccess ();
-				식();
+				EnsureSingleArea();
 				ShapeFactory .ShapeImpl .ShapeCollection drawing = worksheet .chartDrawing ;
 				if (drawing !=null ) {
 					return drawing .GetComment (Row ,Column );
@@ -695,7 +695,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public SpreadsheetGear.IRange MergeArea {
 			get {
 				CheckAccess ();
-				식 ();
+				EnsureSingleArea ();
 				return worksheet .cellStore .뽔 (this );
 			}
 		}
@@ -706,7 +706,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set {
 				CheckAccess ();
-				뽔 (value );
+				SetMergeCells (value );
 			}
 		}
 		public bool MergeCellsDefined {
@@ -731,7 +731,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get {
 				CheckAccess ();
 				if (GetAreaCount () ==1 ) {
-					foreach (壔.另 name in worksheet .ckd .GetDefinedNamesInternal ().숨 ()) {
+					foreach (壔.另 name in worksheet .ckd .GetDefinedNamesInternal ().GetSorted ()) {
 						if (name .뽔 (worksheet ,ref area ))
 							return name ;
 					}
@@ -749,7 +749,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// </summary>
 		public SpreadsheetGear.IRange FindUnlockedAndVisible(bool vertical ,bool previous ) {
 			CheckAccess ();
-			식 ();
+			EnsureSingleArea ();
 			龈 cell =worksheet .FindNextCell (area .MinRow ,area .MinColumn ,vertical ,previous );
 			if (cell .삾 () !=area .MinRow ||cell .쑇 () !=area .MinColumn )
 				return new CellRange (worksheet ,cell );

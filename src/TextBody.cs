@@ -1513,12 +1513,12 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 
 	internal class TextBodySerializer
 	{
-		internal static void Read(TextBody body, ObjectRecords.Context context)
+		internal static void Read(TextBody body, DrawingRecords.DrawingStream context)
 		{
 			body.objectData = new ObjectRecords.ObjectData(context);
 		}
 
-		internal static void Write(TextBody body, ObjectRecords.Context context)
+		internal static void Write(TextBody body, DrawingRecords.DrawingStream context)
 		{
 			body.objectData.Write(context);
 			BiffRecordStream stream = context.GetStream();

@@ -23,13 +23,13 @@ internal struct TextCursor
 
 	internal int GetTextHash()
 	{
-		return this.buffer.ComputeHash(this.start, this.end - this.start);
+		return 繍.HashChars(this.buffer.GetChars(), this.start + 1, this.end - this.start);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	internal int GetUpperTextHash()
 	{
-		return this.buffer.ComputeUpperHash(this.start, this.end - this.start);
+		return 繍.HashFolded(this.buffer.GetChars(), this.start + 1, this.end - this.start);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]

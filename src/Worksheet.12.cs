@@ -169,14 +169,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				activeCell = ((!this.IsSingleCell) ? new CellRange(worksheet, num, num2) : this);
 				CellRange selection = state.GetRangeSelection();
 				int index = state.GetActiveCellAreaIndex();
-				if (!selection.ContainsCell(num, num2, ref index))
+				if (!selection.FindArea(num, num2, ref index))
 				{
 					selection = activeCell;
 					index = 0;
 				}
 				state.ActivePane2.Select(selection, index, activeCell, true);
 			}
-			worksheet.ApplyActiveState(state);
+			worksheet.OnActiveCellChanged(state, 鎃.Selection);
 		}
 
 		public SpreadsheetGear.IComment AddComment(string text)
@@ -389,7 +389,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						break;
 					}
 				}
-				filler.Fill(worksheet, area, rect, direction, type, date, trend);
+				filler.Init(worksheet, area, rect, direction, type, date, trend);
 			}
 			worksheet.MarkColumnsChanged(target.area.MinColumn, target.area.MaxColumn, false);
 			target.OnChanged(躐.쀉);
@@ -411,7 +411,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.뽔(true, false, false, true, 鸞.뽔);
 			worksheet.CheckArrays(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 			DataSeriesFiller filler = default(DataSeriesFiller);
-			filler.Fill(worksheet, area, fillDown ? DataSeriesFiller.FillDirection.Down : DataSeriesFiller.FillDirection.Right, type, date, step, stop, trend);
+			filler.InitSeries(worksheet, area, fillDown ? DataSeriesFiller.FillDirection.Down : DataSeriesFiller.FillDirection.Right, type, date, step, stop, trend);
 			worksheet.MarkColumnsChanged(area.MinColumn, area.MaxColumn, false);
 			this.OnChanged(躐.쀉);
 		}
@@ -430,7 +430,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (num < num2)
 			{
-				this.FillRange(num, area.MinColumn, num, area.MaxColumn, num + 1, area.MinColumn, num2, area.MaxColumn, true);
+				this.CopyArea(num, area.MinColumn, num, area.MaxColumn, num + 1, area.MinColumn, num2, area.MaxColumn, true);
 			}
 		}
 
@@ -448,7 +448,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (num < num2)
 			{
-				this.FillRange(area.MinRow, num2, area.MaxRow, num2, area.MinRow, num, area.MaxRow, num2 - 1, false);
+				this.CopyArea(area.MinRow, num2, area.MaxRow, num2, area.MinRow, num, area.MaxRow, num2 - 1, false);
 			}
 		}
 
@@ -466,7 +466,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (num < num2)
 			{
-				this.FillRange(area.MinRow, num, area.MaxRow, num, area.MinRow, num + 1, area.MaxRow, num2, false);
+				this.CopyArea(area.MinRow, num, area.MaxRow, num, area.MinRow, num + 1, area.MaxRow, num2, false);
 			}
 		}
 
@@ -484,7 +484,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (num < num2)
 			{
-				this.FillRange(num2, area.MinColumn, num2, area.MaxColumn, num, area.MinColumn, num2 - 1, area.MaxColumn, true);
+				this.CopyArea(num2, area.MinColumn, num2, area.MaxColumn, num, area.MinColumn, num2 - 1, area.MaxColumn, true);
 			}
 		}
 
@@ -928,7 +928,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			躐 changes = 躐.뽔;
 			// The batch scope is always ended, even when a copy throws.
-			worksheet.batchScope.Begin();
+			worksheet.ckd.쪤();
 			try
 			{
 				int count = target.GetAreaCount();
@@ -960,7 +960,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			finally
 			{
-				worksheet.batchScope.End();
+				worksheet.ckd.짯();
 			}
 			target.OnChanged(changes);
 		}

@@ -135,7 +135,7 @@ internal partial class Worksheet
             if (worksheet == range2.Worksheet) {
                 AreaGrid grid = new AreaGrid(16383, 1048575);
                 grid.쎒(this);
-                grid.Remove(関.뽔(range2, "range2"));
+                grid.쀉(関.뽔(range2, "range2"));
                 return grid.숨() ? null : Create(worksheet, grid);
             }
             return this;
@@ -201,7 +201,7 @@ internal partial class Worksheet
             EnsureSameSheet(range2);
             AreaGrid grid = new AreaGrid(16383, 1048575);
             grid.쎒(this);
-            grid.Add(関.뽔(range2, "range2"));
+            grid.쎒(関.뽔(range2, "range2"));
             return Create(worksheet, grid);
         }
 
@@ -415,14 +415,14 @@ internal partial class Worksheet
             GridRect[] areas = GetAreas();
             if (areas == null) {
                 GridRect rect = area;
-                rect.Collapse();
+                rect.ClearRangeIfSingleCell();
                 return new CellRange(worksheet, rect, Kind);
             }
             GridRect[] collapsed = new GridRect[areas.Length];
             for (int i = 0; i < areas.Length; i++)
             {
                 GridRect rect = areas[i];
-                rect.Collapse();
+                rect.ClearRangeIfSingleCell();
                 collapsed[i] = rect;
             }
             return new MultiAreaRange(worksheet, collapsed, Kind);
@@ -461,7 +461,7 @@ internal partial class Worksheet
                 if ((rect.MaxColumn == 16383))
                     rect.MaxColumn = worksheet.dimension.MaxColumn;
             }
-            return worksheet.FormatAddress(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+            return worksheet.ckb.GetRangeAddress(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn).ToString();
         }
         /// <summary>
         /// The header row is read from the first row of the area before it is clamped to the used
@@ -723,7 +723,7 @@ internal partial class Worksheet
                     first = false;
                 else
                     writer.GetXmlWriter().WriteString(" ");
-                writer.WriteText(workbookSet.GetRangeAddress(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn).ToString());
+                writer.GetXmlWriter().WriteString(workbookSet.GetRangeAddress(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn).ToString());
             }
         }
         /// <summary>

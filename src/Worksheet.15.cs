@@ -672,7 +672,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                     // Only the runs of rows this call reports are collected and sorted. The count
                     // of sorted entries is kept in count.
-                    while (sheet.쀉(last + 1, range.MaxRow, ref first, ref last, false))
+                    while (sheet.NextVisibleRows(last + 1, range.MaxRow, ref first, ref last, false))
                     {
                         while (first <= last)
                             indexes[count++].index = first++ - range.MinRow;

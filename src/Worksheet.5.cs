@@ -707,9 +707,9 @@ internal partial class Worksheet
               sectionFlags = parsedFlags;
             break;
         }
-        if (cellFormat.NumberFormat().IsGeneral() && ((ushort) parsedFlags & 507) != ((ushort) sectionFlags & 507) && sectionFlags != NumberFormat.SectionFlags.Custom)
+        if (cellFormat.NumberFormat().IsGeneral() && ((ushort) parsedFlags & 507) != ((ushort) sectionFlags & 507) && sectionFlags != NumberFormat.SectionFlags.Number)
         {
-          if ((ushort) sectionFlags != 0 || !numberFormat.줺())
+          if ((ushort) sectionFlags != 0 || !numberFormat.IsBuiltInResolved())
           {
             if (newFormat == null)
               newFormat = this.ckd.헴().CreateCopy(cellFormat);

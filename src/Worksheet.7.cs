@@ -18,7 +18,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			positions[index].LastSharedRow = -1;
 		}
 		int sharedIndex = 0;
-		䋩 output = writer.FlushStream();
+		PartStream output = writer.FlushStream();
 		output.뽔("<sheetData>");
 		壔.凇 value = new 壔.凇();
 		CalcEngine.CompilerState compilerState = ckb.calcEngine.GetFrame();
@@ -131,7 +131,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							if (lastWrittenColumn + cellRefStep != column)
 							{
 								output.뽔(" r=\"");
-								output.뽔(GetWorkbookSet().뽔(new 龈(row, column)));
+								output.뽔(GetWorkbookSet().GetCellAddress(new 龈(row, column)));
 								output.뽔('"');
 							}
 							lastWrittenColumn = column;
@@ -143,7 +143,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								output.뽔('"');
 							}
 							cells.Segments.Storage[cursor.SegmentIndex].WriteValue(cells, row, (壔.匬)value, false);
-							switch (value.쎒())
+							switch (value.Kind())
 							{
 							case 壔.匱.삾:
 								output.뽔((cursor.Kind == CellColumn.CellKind.Formula) ? " t=\"str\"" : " t=\"s\"");
@@ -174,7 +174,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 											output.뽔(" aca=\"1\"");
 										}
 										output.뽔(" ref=\"");
-										output.뽔(ckb.뽔(arrayRange.MinRow, arrayRange.MinColumn, arrayRange.MaxRow, arrayRange.MaxColumn));
+										output.뽔(ckb.GetRangeAddress(arrayRange.MinRow, arrayRange.MinColumn, arrayRange.MaxRow, arrayRange.MaxColumn));
 										output.뽔('"');
 										if (volatileFormula)
 										{
@@ -206,7 +206,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 											output.뽔(" aca=\"1\"");
 										}
 										output.뽔(" ref=\"");
-										output.뽔(ckb.뽔(tableRow, tableColumn, tableRange.MaxRow, tableRange.MaxColumn));
+										output.뽔(ckb.GetRangeAddress(tableRow, tableColumn, tableRange.MaxRow, tableRange.MaxColumn));
 										output.뽔('"');
 										bool twoDimensional = dataTable.셳() & dataTable.숨();
 										output.뽔(twoDimensional ? " dt2D=\"1\"" : " dt2D=\"0\"");
@@ -220,12 +220,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 											output.뽔(" del2=\"1\"");
 										}
 										output.뽔(" r1=\"");
-										output.뽔(ckb.뽔(dataTable.쎒()));
+										output.뽔(ckb.GetCellAddress(dataTable.쎒()));
 										output.뽔('"');
 										if (twoDimensional)
 										{
 											output.뽔(" r2=\"");
-											output.뽔(ckb.뽔(dataTable.식()));
+											output.뽔(ckb.GetCellAddress(dataTable.식()));
 											output.뽔('"');
 										}
 										if (volatileFormula)
@@ -251,7 +251,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 											output.뽔(" t=\"shared\" si=\"");
 											writer.WriteToStream((uint)sharedIndex);
 											output.뽔("\" ref=\"");
-											output.뽔(ckb.뽔(row, column, sharedLastRow, sharedLastColumn));
+											output.뽔(ckb.GetRangeAddress(row, column, sharedLastRow, sharedLastColumn));
 											output.뽔('"');
 											sharedIndex++;
 										}
@@ -281,7 +281,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								if (cursor.Kind != CellColumn.CellKind.Formula)
 								{
 									output.뽔("<v>");
-									writer.WriteToStream((uint)writer.GetPackageWriter().쀉(cells.IntValues.Items[cursor.Column]));
+									writer.WriteToStream((uint)writer.GetPackageWriter().GetSharedStringIndex(cells.IntValues.Items[cursor.Column]));
 									output.뽔("</v>");
 								}
 								else if (value.dnp.찎() != 0)
@@ -570,11 +570,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	internal 沥 GetChart()
 	{
 		ShapeFactory.ShapeImpl.ShapeCollection shapes = this.GetChartDrawing();
-		if (shapes.쪤() == 0)
+		if (shapes.GetShapeCount() == 0)
 		{
-			shapes.뽔(0d, 0d, 682d, 494d);
+			shapes.CreateChart(0d, 0d, 682d, 494d);
 		}
-		return (沥)(object)shapes.쭙().쪤().Chart;
+		return (沥)(object)shapes.GetChildShapes().쪤().Chart;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -718,7 +718,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			drawingBusy = true;
 			bool visible = ckd.DisplayDrawingObjects != SpreadsheetGear.DisplayDrawingObjects.Hide;
-			chartDrawing.뽔(renderer, options, visible, ref visibleRange, ref clipRange);
+			chartDrawing.ApplyRangeChange(renderer, options, visible, ref visibleRange, ref clipRange);
 			drawingBusy = false;
 		}
 	}

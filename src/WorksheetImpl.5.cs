@@ -403,7 +403,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				bool firstUpper = false;
 				int upperCount = 0;
 				int length = A_0.Length();
-				CaseMapper mapper = this.Worksheet.ckb.GetCaseMapper();
+				霌 mapper = this.Worksheet.ckb.GetLocale();
 				for (int i = 0; i < length; i++)
 				{
 					if (mapper.IsUpper(A_0.CharAt(i)))
@@ -566,7 +566,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							string item = this.list[this.listIndex];
 							buffers.formulaBuffer.숨(item);
 							char first = buffers.formulaBuffer.CharAt(0);
-							CaseMapper mapper = buffers.GetCaseMapper();
+							霌 mapper = buffers.GetLocale();
 							bool upper = mapper.IsUpper(first);
 							switch (this.caseMode)
 							{
@@ -624,7 +624,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								}
 							}
 
-							buffers.formulaBuffer.AppendNumber(this.number);
+							buffers.formulaBuffer.삾(this.number, buffers.GetLocale());
 							// Leading zeros restore the source width. Example: width 3 and number
 							// 7 give "007".
 							int padding = this.digitWidth - (buffers.formulaBuffer.Length() - this.numberPosition);
@@ -1114,10 +1114,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							for (int end = text.Length(); 0 <= --end;)
 							{
 								char c = text.CharAt(end);
-								if (CaseMapper.IsDigit(c))
+								if (霌.IsDigit(c))
 								{
 									A_4 = end;
-									while (0 < A_4 && CaseMapper.IsDigit(text.CharAt(A_4 - 1)))
+									while (0 < A_4 && 霌.IsDigit(text.CharAt(A_4 - 1)))
 									{
 										--A_4;
 									}
@@ -1281,12 +1281,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal void Verify(꼖 A_0, ref ArrayGuard A_1)
 		{
-			FormulaEngine.Formula2 formula = A_1.GetFormula(A_0);
-			FormulaEngine.Formula2.ArrayFormulaFlags flags = formula.GetArrayFlags();
-			if (FormulaEngine.Formula2.IsArray(flags))
+			壔.Formula2 formula = A_1.GetFormula(A_0);
+			壔.Formula2.ArrayFormulaFlags flags = formula.屝();
+			if (壔.Formula2.뽔(flags))
 			{
-				GridRect range = formula.GetRange();
-				if ((flags & FormulaEngine.Formula2.ArrayFormulaFlags.DataTable) != 0)
+				GridRect range = formula.嫳();
+				if ((flags & 壔.Formula2.ArrayFormulaFlags.쀉) != 0)
 				{
 					// The row and column holding a data table's inputs are excluded from its range
 					// before the containment check.

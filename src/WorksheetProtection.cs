@@ -59,7 +59,7 @@ internal class WorksheetProtection : IProtection
   {
     bool changed = false;
     ProtectionPassword protector = this.worksheet.GetAutoFilter2(password);
-    return protector == null || protector.TryChangeProtection(ref password, out changed, protect) ? changed : throw new InvalidOperationException(protect ? this.worksheet.GetResources().PasswordMismatch : this.worksheet.GetResources().PasswordRequired);
+    return protector == null || protector.TryChangeProtection(ref password, out changed, protect) ? changed : throw new InvalidOperationException(protect ? this.worksheet.cjn().PasswordMismatch : this.worksheet.cjn().PasswordRequired);
   }
 
   internal void Update(
@@ -204,7 +204,7 @@ internal class WorksheetProtection : IProtection
   /// The workbook set's overrides widen the mask, so any override bit set on this sheet also makes
   /// this true.
   /// </summary>
-  internal bool HasAnyIncludingOverrides(鸞 mask) => ((uint) this.flags & ((uint) mask | (uint) this.worksheet.GetWorkbookSet().GetProtectionOverrides())) > 0U;
+  internal bool HasAnyIncludingOverrides(鸞 mask) => ((uint) this.flags & ((uint) mask | (uint) this.worksheet.GetWorkbookSet().GetSuspendMode())) > 0U;
 
   /// <summary>
   /// Interface setters pass notify true, which checks editability and raises a change event. The

@@ -9,7 +9,7 @@ internal partial class 壔
                 /// <summary>
                 /// Captured state for a per-item callback.
                 /// </summary>
-                public 㐐 dik;
+                public XmlPartWriter dik;
 
                 public ue()
                 {
@@ -168,7 +168,7 @@ internal partial class 壔
                     }
                     case "refersTo":
                     {
-                        욇.fag.정(dio.힡());
+                        욇.formulaBuffer.숨(dio.GetValue());
                         break;
                     }
                     default:
@@ -1441,7 +1441,7 @@ internal partial class 壔
             A_0.dof = this.djh;
             GridRect sgꣅ = A_0.蔃();
             sgꣅ.Intersect(this.firstRange);
-            bool flag = sgꣅ.cow.쐲(this.sourceRow, this.sourceColumn);
+            bool flag = sgꣅ.Min.삾(this.sourceRow, this.sourceColumn);
             sgꣅ.Offset(this.djl - this.sourceRow, this.targetColumn - this.sourceColumn);
             sgꣅ.Intersect(this.secondRange);
             this.종 = sgꣅ.MaxRow - this.djl + 1;
@@ -1450,7 +1450,7 @@ internal partial class 壔
                 壔.Formula2 ur = A_0.荵(0).Clone(this);
                 return new 壔.漿(this.targetSheet, sgꣅ, ur);
             }
-            return this.targetSheet.ckr(sgꣅ.MinRow, sgꣅ.MinColumn) as 壔.漿;
+            return this.targetSheet.쎒(sgꣅ.MinRow, sgꣅ.MinColumn) as 壔.漿;
         }
 
         internal override 壔.Formula2 湸(壔.㩲 A_0)
@@ -1466,7 +1466,7 @@ internal partial class 壔
             {
                 return this.쓹(new 壔.㩲(A_0.턁(), nullable, this.춆));
             }
-            return this.얱().뽔(SpreadsheetGear.ValueError.NA);
+            return this.얱().GetErrorValue(SpreadsheetGear.ValueError.NA);
         }
     }
 }

@@ -660,7 +660,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
               break;
           }
           record.WriteInt32(0);
-          record.WriteInt32(AutoFilterImpl.뽔(this.criteria));
+          record.WriteInt32(AutoFilterImpl.DynamicCriteriaToCode(this.criteria));
           record.WriteInt32(num1);
           record.WriteInt32(0);
           record.WriteInt16(8);

@@ -1574,7 +1574,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		sheetsInNewWorkbook = 1;
 		addressBuffer = new EscapedNameBuffer(127);
 		formatOutput = default(NumberFormat.FormatOutput);
-		formatOutput.쀉();
+		formatOutput.Reset();
 		readObjects = defaultReadObjects;
 		readVba = defaultReadVba;
 		SetCalcSettings(defaultSettings);

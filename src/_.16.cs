@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using SpreadsheetGear;
 
-internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
+internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 {
 	private int row;
 
@@ -560,54 +560,54 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 
 	void 䑘.랒(int rowOffset, int columnOffset)
 	{
-		랒(rowOffset, columnOffset);
+		Offset(rowOffset, columnOffset);
 	}
 
-	internal override void 랒(int rowOffset, int columnOffset)
+	internal override void Offset(int rowOffset, int columnOffset)
 	{
-		base.랒(rowOffset, columnOffset);
+		base.Offset(rowOffset, columnOffset);
 		if (톶())
 		{
 			alignment.랒(rowOffset, columnOffset);
 		}
 	}
 
-	void 䑘.쪤(RenderContext renderContext, 慕 target, int first, int last)
+	void 䑘.쪤(RenderContext renderContext, ScanContext target, int first, int last)
 	{
-		뽔(renderContext, target);
+		Draw(renderContext, target);
 	}
 
-	internal override void 뽔(RenderContext renderContext, 慕 target)
+	internal override void Draw(RenderContext renderContext, ScanContext target)
 	{
 		if (톶())
 		{
 			alignment.식(renderContext);
 		}
-		base.뽔(renderContext, target);
+		base.Draw(renderContext, target);
 	}
 
 	void 䑘.쪤(快 writer)
 	{
-		base.뽔(writer);
+		base.ReleaseGlyphs(writer);
 	}
 
-	int 䑘.쪤(快 writer, 崗[] items, int first, int last, ref int position, int start, int count)
+	int 䑘.쪤(快 writer, CharacterInfo[] items, int first, int last, ref int position, int start, int count)
 	{
-		return base.뽔(writer, items, first, last, ref position, start, count);
+		return base.CopyGlyphs(writer, items, first, last, ref position, start, count);
 	}
 
-	internal override void 멦()
+	internal override void Initialize()
 	{
-		base.멦();
+		base.Initialize();
 		if (톶())
 		{
 			alignment.멦();
 		}
 	}
 
-	internal override void 믐()
+	internal override void Reset()
 	{
-		base.믐();
+		base.Reset();
 		// Resets position and flags so a recycled instance carries nothing from its previous cell.
 		row = (column = 0);
 		flags = 䭪.뽔;
@@ -617,18 +617,18 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		}
 	}
 
-	internal override void 轅(RenderContext renderContext, 쀎 state)
+	internal override void RemoveUIElements(RenderContext renderContext, UIElementsMode state)
 	{
-		base.轅(renderContext, state);
+		base.RemoveUIElements(renderContext, state);
 		if (톶())
 		{
 			alignment.轅(renderContext, state);
 		}
 	}
 
-	internal override void 묛(룼 area, out int left, out int top, out int width, out int height)
+	internal override void GetMargins(룼 area, out int left, out int top, out int width, out int height)
 	{
-		base.묛(area, out left, out top, out width, out height);
+		base.GetMargins(area, out left, out top, out width, out height);
 		if (톶())
 		{
 			int indent = 퉫().짯();
@@ -643,9 +643,9 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		}
 	}
 
-	internal override void 蒪(UIElement source)
+	internal override void CopyFrom(UIElement source)
 	{
-		base.蒪(source);
+		base.CopyFrom(source);
 		// The source must be the same type. Any other type leaves other null and fails on the next
 		// line.
 		䪵 other = source as 䪵;
@@ -1278,7 +1278,7 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 							this[target] = item;
 							this[i] = null;
 						}
-						item.랒(offset, 0);
+						item.Offset(offset, 0);
 					}
 					else
 					{
@@ -1296,7 +1296,7 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				䪵 item = this[i];
 				if (item.픿() <= last)
 				{
-					item.랒(offset, 0);
+					item.Offset(offset, 0);
 				}
 				else
 				{
@@ -1343,7 +1343,7 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		internal void 뽔(另 context, int first, int last)
 		{
 			RenderContext selection = context.GetSelection();
-			慕 target = context.쪤();
+			ScanContext target = context.쪤();
 			䢖 overflow = context.큌().풊();
 			坯 region = context.폕();
 			bool render = context.풊();
@@ -1440,4 +1440,25 @@ internal class 䪵 : 庁, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			뽔(context, first, last);
 		}
 	}
+}
+
+/// <summary>
+/// The cell layout's state bits (its flags field); 뽔 is none, set when the layout is cleared.
+/// </summary>
+[Flags]
+internal enum 䭪
+{
+	뽔 = 0,
+	쀉 = 1,
+	삾 = 2,
+	셳 = 4,
+	숨 = 8,
+	식 = 0x10,
+	쎒 = 0x20,
+	쑇 = 0x40,
+	쓼 = 0x80,
+	얱 = 0x100,
+	왦 = 0x200,
+	윛 = 0x400,
+	쟐 = 0x800
 }

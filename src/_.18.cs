@@ -252,7 +252,7 @@ internal class 沥 :
                     shapeWidth = width;
                     shapeHeight = height;
                 }
-                GetChart().퉫().쀉().쀉(x, y, shapeWidth, shapeHeight);
+                GetChart().퉫().GetClientAnchor().SetBoundsAndGrow(x, y, shapeWidth, shapeHeight);
             }
             // The stored bounds always take the recorded values, even when the shape was given the
             // old size above.
@@ -1972,7 +1972,7 @@ internal class 沥 :
     {
         get
         {
-            return 꼖.㞙();
+            return 꼖.GetFactory();
         }
     }
 
@@ -2366,7 +2366,7 @@ internal class 沥 :
         }
         set
         {
-            쾗().cjd().줺();
+            쾗().cjl();
             if (protectData != value)
             {
                 protectData = value;
@@ -2404,7 +2404,7 @@ internal class 沥 :
         }
         set
         {
-            쾗().cjd().줺();
+            쾗().cjl();
             if (protectFormatting != value)
             {
                 protectFormatting = value;
@@ -2440,7 +2440,7 @@ internal class 沥 :
         }
         set
         {
-            쾗().cjd().줺();
+            쾗().cjl();
             if (protectSelection != value)
             {
                 protectSelection = value;
@@ -2569,7 +2569,7 @@ internal class 沥 :
     {
         get
         {
-            return 쾗().cju();
+            return 쾗().getSheetImpl();
         }
     }
 
@@ -2637,8 +2637,8 @@ internal class 沥 :
         IValue topLeft = ((IValues)worksheet)[row, column];
         IValue topRight = ((IValues)worksheet)[row, lastColumn];
         IValue bottomLeft = ((IValues)worksheet)[lastRow, column];
-        NumberFormat topRightFormat = worksheet.큌(row, lastColumn);
-        NumberFormat bottomLeftFormat = worksheet.큌(lastRow, column);
+        NumberFormat topRightFormat = worksheet.GetNumberFormat(row, lastColumn);
+        NumberFormat bottomLeftFormat = worksheet.GetNumberFormat(lastRow, column);
         // A heading row or column is inferred from the corners. An empty top-left cell, or text or
         // a label-like format in the top-right or bottom-left corner, marks a heading.
         bool topLeftEmpty = topLeft == null;
@@ -2939,12 +2939,12 @@ internal class 沥 :
     {
         // A chart is embedded in shapes when it is on a chart sheet and its shape belongs to that
         // sheet's own shape collection. Otherwise a chart-sheet chart is hosted.
-        return IsChartSheet() && (object)sheet.cjs() == (object)shape.ParentShapes;
+        return IsChartSheet() && (object)sheet.getChartShapes() == (object)shape.ParentShapes;
     }
 
     internal bool IsChartSheetHosted()
     {
-        return IsChartSheet() && !((object)sheet.cjs() == (object)shape.ParentShapes);
+        return IsChartSheet() && !((object)sheet.getChartShapes() == (object)shape.ParentShapes);
     }
 
     internal bool HasPendingFlag()
@@ -3025,9 +3025,9 @@ internal class 沥 :
     internal void 숨(bool refresh)
     {
         꼖 workbook = 큌();
-        if ((short)workbook.㬢() != 0)
+        if ((short)workbook.GetCalculation() != 0)
         {
-            workbook.ㄼ();
+            workbook.RunCalculation();
         }
         if (refresh)
         {
@@ -3108,12 +3108,12 @@ internal class 沥 :
         // Series are refreshed when the calculation version or the unique id has changed and no
         // recalculation is pending, or when no layout exists yet. The version is recorded only
         // when nothing is pending, so a pending recalculation triggers another pass later.
-        if ((engine.셳() != lastCalcVersion || workbook.NextUniqueId() != lastUniqueId) && !engine.HasPendingRecalc() || layoutCache == null)
+        if ((engine.GetRecalcDepth() != lastCalcVersion || workbook.NextUniqueId() != lastUniqueId) && !engine.HasPendingRecalc() || layoutCache == null)
         {
             seriesCollection.EvaluateReferences();
             if (!engine.HasPendingRecalc())
             {
-                lastCalcVersion = engine.뽔();
+                lastCalcVersion = engine.CommitVersion();
             }
             lastUniqueId = workbook.NextUniqueId();
         }
@@ -3195,7 +3195,7 @@ internal class 沥 :
         쾗().cjl();
         if (쾗().isSheetProtected())
         {
-            throw new InvalidOperationException(쾗().getWorkbookHost().츭);
+            throw new InvalidOperationException(쾗().getWorkbookHost().ezc);
         }
     }
 
@@ -3208,7 +3208,7 @@ internal class 沥 :
         쾗().cjl();
         if (쾗().isSheetProtected() || (formatting ? IsFormattingProtected() : IsDataProtected()))
         {
-            throw new InvalidOperationException(쾗().getWorkbookHost().츭);
+            throw new InvalidOperationException(쾗().getWorkbookHost().ezc);
         }
     }
 
@@ -3515,12 +3515,12 @@ internal class 沥 :
     internal void 뽔(double value, NumberFormat numberFormat, int width, ref EscapedNameBuffer result)
     {
         꼖 workbook = 큌();
-        CalcEngine.CompilerState compilerState = workbook.calcEngine.쭙();
-        compilerState.state.컢();
-        壔.匬 number = compilerState.state.㓅();
+        CalcEngine.CompilerState compilerState = workbook.calcEngine.GetFrame();
+        compilerState.state.PushSlot();
+        壔.匬 number = (壔.匬)compilerState.state.ActiveSegment;
         number.SetValue(value);
         numberFormat.FormatValue(턁(), number, ref workbook.formatOutput, width, true);
-        compilerState.state.풊();
+        compilerState.state.PopSlot();
         result.식(ref workbook.formatOutput.text);
     }
 
@@ -3548,7 +3548,7 @@ internal class 沥 :
         workbook.formulaBuffer.셳(format);
         if (workbook.formulaBuffer.찎() == 0)
         {
-            workbook.턁().식(ref workbook.formulaBuffer);
+            workbook.GetLocale().식(ref workbook.formulaBuffer);
         }
         return 턁().Ớ().AddFormat(workbook.formulaBuffer, create);
     }
@@ -3594,7 +3594,7 @@ internal class 沥 :
     {
         if (퉫() != null)
         {
-            퉫().烣();
+            퉫().MarkUnsupported();
         }
     }
 
@@ -4010,7 +4010,7 @@ internal class 沥 :
         bool chartSheet = IsChartSheet();
         // Protection is written when any flag is set, or when a chart sheet has sheet-level
         // protection. The chartObject and userInterface values are always 0.
-        if (GetProtectData() | GetProtectFormatting() | GetProtectSelection() || chartSheet && (sheet.㞙() || sheet.㘯()))
+        if (GetProtectData() | GetProtectFormatting() | GetProtectSelection() || chartSheet && (sheet.㞙() || sheet.getProtection().HasAny(鸞.쭙)))
         {
             writer.WriteStartElement("c", "protection");
             writer.WriteIndexValElement("c", "chartObject", 0);
@@ -4074,10 +4074,10 @@ internal class 沥 :
             if (reader.CurrentRecordType == BiffRecordStream.RecordType.Bof)
             {
                 substreamDepth++;
-                ShapeFactory.ShapeImpl embedded = reader.쟐().bzx;
+                ShapeFactory.ShapeImpl embedded = reader.GetChartDrawing().bzx;
                 if (embedded != null && embedded.Type == ShapeType.Chart)
                 {
-                    embedded.烣();
+                    embedded.MarkUnsupported();
                 }
                 continue;
             }
@@ -4245,7 +4245,7 @@ internal class 沥 :
                         }
                         if (큌().ReadObjects)
                         {
-                            ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(GetOrCreateShapes(), reader.쟐());
+                            ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(GetOrCreateShapes(), reader.GetChartDrawing());
                         }
                         break;
                     }
@@ -4263,7 +4263,7 @@ internal class 沥 :
                 case 18:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Protect && isChartSheet)
                     {
-                        sheet.쓼(((BiffStreamBase)reader).ReadBoolean());
+                        sheet.getProtection().SetFlag(((BiffStreamBase)reader).ReadBoolean(), 鸞.쪤, false);
                     }
                     break;
                 case 19:
@@ -4543,7 +4543,7 @@ internal class 沥 :
                     {
                         if (큌().ReadObjects)
                         {
-                            GetOrCreateShapes().쀉(reader);
+                            GetOrCreateShapes().AttachChartObject(reader);
                         }
                     }
                     break;
@@ -4927,7 +4927,7 @@ internal class 沥 :
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.ObjProtect)
                     {
-                        sheet.쑇(((BiffStreamBase)reader).ReadBoolean());
+                        sheet.getProtection().SetFlag(((BiffStreamBase)reader).ReadBoolean(), 鸞.쭙, false);
                     }
                     break;
                 case 72:
@@ -4982,7 +4982,7 @@ internal class 沥 :
                 case 182:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.Txo && 큌().ReadObjects)
                     {
-                        GetOrCreateShapes().뽔(reader);
+                        GetOrCreateShapes().AttachChartText(reader);
                     }
                     break;
                 case 88:
@@ -5003,13 +5003,13 @@ internal class 沥 :
                 case 221:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.ScenProtect)
                     {
-                        sheet.쎒(((BiffStreamBase)reader).ReadBoolean());
+                        sheet.getProtection().SetFlag(((BiffStreamBase)reader).ReadBoolean(), 鸞.찎, false);
                     }
                     break;
                 case 236:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.MsoDrawing && 큌().ReadObjects)
                     {
-                        ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(GetOrCreateShapes(), reader.쟐());
+                        ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Read(GetOrCreateShapes(), reader.GetChartDrawing());
                     }
                     break;
             }
@@ -5092,13 +5092,13 @@ internal class 沥 :
                 ((BiffStreamBase)writer).WriteBoolean(true);
                 writer.EndRecord();
             }
-            if (sheet.㘯())
+            if (sheet.getProtection().HasAny(鸞.쭙))
             {
                 writer.BeginRecord(BiffRecordStream.RecordType.ObjProtect);
                 ((BiffStreamBase)writer).WriteBoolean(true);
                 writer.EndRecord();
             }
-            if (sheet.㕺())
+            if (sheet.getProtection().HasAny(鸞.찎))
             {
                 writer.BeginRecord(BiffRecordStream.RecordType.ScenProtect);
                 ((BiffStreamBase)writer).WriteBoolean(true);
@@ -5108,7 +5108,7 @@ internal class 沥 :
         if (쀉())
         {
             writer.BeginRecord(BiffRecordStream.RecordType.MsoDrawing);
-            ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Write(shapes, writer.쟐());
+            ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Write(shapes, writer.GetChartDrawing());
         }
         writer.BeginRecord(BiffRecordStream.RecordType.Units);
         ((BiffStreamBase)writer).WriteUInt16((int)unitsValue);
@@ -5400,8 +5400,8 @@ internal class 沥 :
     {
         if (!IsChartSheet())
         {
-            ShapeFactory.ShapeImpl.ClientAnchor anchor = 퉫().쀉();
-            쾗().뽔(anchor.쭙() + anchor.짯());
+            ShapeFactory.ShapeImpl.ClientAnchor anchor = 퉫().GetClientAnchor();
+            쾗().뽔(anchor.Top() + anchor.Height());
         }
     }
 
@@ -5456,12 +5456,12 @@ internal class 沥 :
     private void WriteUserShapes(XmlPartWriter writer)
     {
         // User shapes are written only when the layout state's second count exceeds its first.
-        if (쀉() && shapes.LayoutState.삾 > shapes.LayoutState.뽔)
+        if (쀉() && shapes.LayoutState.ShapeCount > shapes.LayoutState.ControlCount)
         {
             writer.WriteStartElement("c", "userShapes");
             string id = writer.NextRelationshipId();
             writer.GetXmlWriter().WriteAttributeString("r", "id", (string)null, id);
-            writer.WritePart(writer.GetPackageWriter().NewDrawingPartUri(shapes.컢()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chartUserShapes", "application/vnd.openxmlformats-officedocument.drawingml.chartshapes+xml", id, new Action<XmlPartWriter>(partWriter =>
+            writer.WritePart(writer.GetPackageWriter().NewDrawingPartUri(shapes.GetObjectIdBase()), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/chartUserShapes", "application/vnd.openxmlformats-officedocument.drawingml.chartshapes+xml", id, new Action<XmlPartWriter>(partWriter =>
             {
                 writer.GetPackageWriter().PushShapeRegistry((ClientHandle)this);
                 ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.WriteDrawing(shapes, partWriter);
@@ -5498,7 +5498,7 @@ internal class 沥 :
 
     internal void 뽔(XmlPartWriter writer)
     {
-        if (쀉() && shapes.LayoutState.뽔 > 0)
+        if (쀉() && shapes.LayoutState.ControlCount > 0)
         {
             writer.WriteStartElement("legacyDrawing");
             string id = writer.NextRelationshipId();

@@ -259,34 +259,34 @@ internal partial class 壔
 		{
 			if (Kind() == 匱.쀉)
 			{
-				state.궼(dno);
+				state.큌(dno);
 				return;
 			}
 			if (Kind() == 匱.숨)
 			{
 				state.삾(큌());
 			}
-			if (state.ecl.ꂪ())
+			if (state.Values.쭙())
 			{
 				if (Kind() == 匱.셳)
 				{
 					if (줺())
 					{
-						state.궼(1.0);
+						state.큌(1.0);
 					}
 					else
 					{
-						state.쪭();
+						state.FlushState();
 					}
 				}
 				else if (Kind() != 匱.뽔)
 				{
-					state.쪭();
+					state.FlushState();
 				}
 			}
 			else if (Kind() == 匱.셳)
 			{
-				state.鷝(줺());
+				state.삾(줺());
 			}
 		}
 
@@ -295,10 +295,10 @@ internal partial class 壔
 			switch (Kind())
 			{
 			case 匱.쀉:
-				state.ecl.龻(dno);
+				state.Values.뽔(dno);
 				break;
 			case 匱.삾:
-				state.ecl.ꊈ(1);
+				state.Values.셳(1);
 				break;
 			case 匱.셳:
 				state.ecl.Ꙅ();
@@ -373,7 +373,7 @@ internal partial class 壔
 				}
 				break;
 			case 匱.삾:
-				if (!dnp.ꊈ(ref other.dnp))
+				if (!dnp.ContentEquals(ref other.dnp))
 				{
 					return false;
 				}
@@ -407,7 +407,7 @@ internal partial class 壔
 
 		internal int ToInt(ref CalcEngine.CalcContext state)
 		{
-			return state.eed(ToNumber(ref state));
+			return state.TruncateToInt(ToNumber(ref state));
 		}
 
 		internal int ToIntInRange(ref CalcEngine.CalcContext state, int minimum, int maximum)
@@ -447,7 +447,7 @@ internal partial class 壔
 				case 匱.쀉:
 					return dno != 0.0;
 				case 匱.삾:
-					return state.鷝(ref dnp);
+					return state.ParseLogical(ref dnp);
 				case 匱.숨:
 					state.삾(큌());
 					return false;
@@ -508,7 +508,7 @@ internal partial class 壔
 				case 匱.쀉:
 					return dno;
 				case 匱.삾:
-					return state.黌(ref dnp);
+					return state.ParseNumber(ref dnp);
 				case 匱.숨:
 					state.삾(큌());
 					return 0.0;
@@ -586,8 +586,8 @@ internal partial class 壔
 				// Text parsing may report an error into the state; the saved error is restored
 				// afterwards so converting in place leaves the state's error as it was.
 				ValueError savedError = state.Error;
-				SetValue(state.黌(ref dnp));
-				state.鷝(savedError);
+				SetValue(state.ParseNumber(ref dnp));
+				state.삾(savedError);
 				break;
 			}
 			case 匱.셳:
@@ -616,18 +616,18 @@ internal partial class 壔
 			sg_뎗 data = reader.ꑦ().ꑦ();
 			reader.鳮(ref data.esa);
 			TextCursor parser = new TextCursor(reader.ꍷ(), data.esa);
-			if (parser.鳮(ref dno))
+			if (parser.TryParseNumber(ref dno))
 			{
 				SetKind(匱.쀉);
 				return;
 			}
 			ValueError error;
-			if (parser.鳮(out error))
+			if (parser.TryParseError(out error))
 			{
 				SetValue(error);
 				return;
 			}
-			if (parser.鳮(out dnn))
+			if (parser.TryParseBoolean(out dnn))
 			{
 				SetKind(匱.셳);
 				return;
@@ -664,7 +664,7 @@ internal partial class 壔
 				break;
 			}
 			case 16:
-				SetValue(Worksheet.鳮((瑧)reader.둅()));
+				SetValue(Worksheet.ToValueError((瑧)reader.둅()));
 				reader.꾚(7);
 				break;
 			case 4:
@@ -893,7 +893,7 @@ internal partial class 壔
 
 		internal void Parse(ref CalcEngine.CalcContext state, ConvertFlags flags)
 		{
-			Parse(state.맟(), state.eed(), flags, state.벬());
+			Parse(state.DefaultContext, state.IsDate1904, flags, state.벬());
 		}
 
 		internal void Parse(霌 format, bool option, ConvertFlags flags, int position = -1)
@@ -908,16 +908,16 @@ internal partial class 壔
 				return;
 			}
 			int consumed = 0;
-			parser.黌(0);
+			parser.Position = 0;
 			if ((flags & ConvertFlags.SkipLeading) != 0)
 			{
 				parser.꾚();
 			}
-			if ((flags & ConvertFlags.Number) != 0 && parser.鳮(ref dno, ref consumed, option, position, false))
+			if ((flags & ConvertFlags.Number) != 0 && parser.TryParseDateTime(ref dno, ref consumed, option, position, false))
 			{
 				SetKind(匱.쀉);
 			}
-			else if ((flags & ConvertFlags.Bool) != 0 && parser.鳮(out dnn))
+			else if ((flags & ConvertFlags.Bool) != 0 && parser.TryParseBoolean(out dnn))
 			{
 				// A boolean or error match only changes the kind when the parser reports that
 				// nothing remains; otherwise the value stays text, though the error code is
@@ -930,7 +930,7 @@ internal partial class 壔
 			else
 			{
 				ValueError error;
-				if ((flags & ConvertFlags.Error) != 0 && parser.鳮(out error))
+				if ((flags & ConvertFlags.Error) != 0 && parser.TryParseError(out error))
 				{
 					SetErrorCode(error);
 					if (parser.딴())
@@ -943,7 +943,7 @@ internal partial class 壔
 
 		internal void FormatTo(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text, bool shareText)
 		{
-			FormatTo(state.룰(), ref text, shareText);
+			FormatTo(state.DefaultContext, ref text, shareText);
 		}
 
 		internal void FormatTo(霌 format, ref EscapedNameBuffer text, bool shareText)
@@ -955,7 +955,7 @@ internal partial class 壔
 				text.鳮(dno, 15, format);
 				break;
 			case 匱.셳:
-				text.ꂪ(format.鳮(줺()));
+				text.ꂪ(format.뽔(줺()));
 				break;
 			case 匱.삾:
 				// With shareText the existing text is reused; otherwise it is copied.
@@ -969,7 +969,7 @@ internal partial class 壔
 				}
 				break;
 			case 匱.숨:
-				text.ꂪ(format.鳮(큌()));
+				text.ꂪ(format.ErrorText(큌()));
 				break;
 			}
 		}
@@ -979,24 +979,24 @@ internal partial class 壔
 			switch (Kind())
 			{
 			case 匱.쀉:
-				writer.鷝(1);
+				writer.WriteByte(1);
 				writer.鳮(ref dno);
 				break;
 			case 匱.셳:
-				writer.鷝(4);
-				writer.鷝(줺() ? 1 : 0);
-				writer.ꂪ(7);
+				writer.WriteByte(4);
+				writer.WriteByte(줺() ? 1 : 0);
+				writer.쀉(7);
 				break;
 			case 匱.삾:
-				writer.鷝(2);
+				writer.WriteByte(2);
 				writer.鳮(ref dnp, false);
 				break;
 			// Every kind not listed, including empty, is written as an error record using the
 			// stored error code.
 			default:
-				writer.鷝(16);
-				writer.鷝((int)Worksheet.鳮(큌()));
-				writer.ꂪ(7);
+				writer.WriteByte(16);
+				writer.WriteByte((int)Worksheet.ToErrorCode(큌()));
+				writer.쀉(7);
 				break;
 			}
 		}
@@ -1557,7 +1557,7 @@ internal partial class 壔
 			else
 			{
 				CalcFromStack(ref state, state.SegmentIndex, value);
-				value.鷝(ref state, result);
+				value.CopyTo(ref state, result);
 			}
 			state.PopSlot();
 		}

@@ -469,7 +469,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		// IsWindowState relies on.
 		for (int i = index; i < listeners.얱(); i++)
 		{
-			listeners.식(i).식(i);
+			listeners.식(i).SetOutlineLevel(i);
 		}
 		activeSelection = listeners.식(activeIndex);
 	}
@@ -488,7 +488,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		int index = listeners.얱();
 		ActiveCellState state = new ActiveCellState(this);
-		state.식(index);
+		state.SetOutlineLevel(index);
 		listeners.식(state);
 		return state;
 	}
@@ -697,7 +697,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		comments.뽔(this);
 		if (autoFilter != null)
 		{
-			this.얱(false);
+			this.RemoveAutoFilter(false);
 		}
 		DisposeRangeNodes();
 		if (chartDrawing != null)
@@ -1028,7 +1028,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		// The columns are swapped for the shared empty array, so later clamps against ckf.Length
 		// skip every column.
-		ckf = 戅.얱;
+		ckf = 戅.emptyColumns;
 		DisposeRangeNodes();
 		if (chartDrawing != null)
 		{
@@ -1078,7 +1078,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		CalcChain nodes;
 		if (context.ChainHead.톶() == column)
 		{
-			nodes = ((鯿)context.ActiveReferences).쀉(context.Engine, context.CurrentColumn());
+			nodes = ((ChannelCollection)context.ActiveReferences).GetOrCreate(context.Engine, context.CurrentColumn());
 		}
 		else if (context.ActiveReferences == this)
 		{
@@ -1258,12 +1258,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			autoFilter2 = ((source.autoFilter2 != null) ? new ProtectionPassword(ckb, source.autoFilter2) : null);
 			evalContext.CopyFrom(source.getProtection());
 			setEnableSelection(source.getEnableSelection());
-			if (source.chartDrawing != null && source.chartDrawing.쪤() != 0)
+			if (source.chartDrawing != null && source.chartDrawing.GetShapeCount() != 0)
 			{
 				chartDrawing = new ShapeFactory.ShapeImpl.ShapeCollection(this);
 				chartDrawing.CopyFrom(source.chartDrawing);
 			}
-			if (source.chartManager != null && source.chartManager.쪤() != 0)
+			if (source.chartManager != null && source.chartManager.GetShapeCount() != 0)
 			{
 				chartManager = new ShapeFactory.ShapeImpl.ShapeCollection(objectsHost());
 				chartManager.CopyFrom(source.chartManager);

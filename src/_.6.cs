@@ -122,9 +122,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             {
               // One area matched the stronger 셳 test, so the combined flags are final and the scan
               // ends early.
-              return Worksheet.CopyFlags.Values | Worksheet.CopyFlags.Formats;
+              return Worksheet.CopyFlags.Single | Worksheet.CopyFlags.Merged;
             }
-            result = Worksheet.CopyFlags.Formats;
+            result = Worksheet.CopyFlags.Merged;
           }
         }
       }
@@ -623,7 +623,7 @@ internal partial class Worksheet
         case Worksheet.CellAlignmentKind.Text:
         case Worksheet.CellAlignmentKind.EmptyText:
           SharedStringTable strings = target.StringTable();
-          int id = strings.뽔(kind == Worksheet.CellAlignmentKind.Text ? this.쀉(source.Context)[this.GetStringIndex(ref value)] : EscapedNameBuffer.SharedScratch);
+          int id = strings.Add(kind == Worksheet.CellAlignmentKind.Text ? this.GetFormulas(source.Context)[this.GetStringIndex(ref value)] : EscapedNameBuffer.SharedScratch);
           strings.AddReference(id, target, index);
           target.SetText(index, id, flag);
           break;
@@ -1037,7 +1037,7 @@ internal partial class Worksheet
         slot = buffers.Add(buffer);
         complexFlag = 2;
         value = slot;
-        ((戅)sheet).쀉()[this.CellIndex].줺();
+        ((戅)sheet).GetChainLinks()[this.CellIndex].줺();
       }
       return slot;
     }

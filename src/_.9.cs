@@ -156,7 +156,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					GridRect rect;
 					cursor.뽔(out rect);
-					bool flag = rect.삾(A_0);
+					bool flag = rect.Intersects(A_0);
 					if (flag)
 					{
 						bool flag2 = !this.Owner.뽔(rect, this);
@@ -966,7 +966,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									}
 								}
 								this.ErrorMessages = new string[System.Math.Max(num4, num5)];
-								壔.匬 cell = vm.state.ene;
+								壔.匬 cell = vm.state.ActiveSegment;
 								int num8 = 0;
 								int num9 = 0;
 								for (A_0 = 0; A_0 < num4; A_0++)
@@ -1111,7 +1111,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if (kind == 壔.匱.쀉)
 				{
-					壔.凇 under = vm.state.ene;
+					壔.凇 under = vm.state.ActiveSegment;
 					vm.state.SetSheet(this.Owner);
 					try
 					{
@@ -1172,7 +1172,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					CalcEngine fju = ((戅)this.Owner).뽔();
 					CalcEngine.CompilerState vm = fju.GetFrame();
-					double result2 = fju.Evaluate(this.Owner, A_0, A_1, A_2, true).줺(ref vm.state);
+					double result2 = fju.Evaluate(this.Owner, A_0, A_1, A_2, true).ToNumber(ref vm.state);
 					bool flag2 = vm.state.HasError;
 					if (flag2)
 					{

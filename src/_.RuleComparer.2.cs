@@ -253,7 +253,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			internal void 뽔()
 			{
 				if (reader.LocalName() == "conditionalFormatting")
-					쀉.쀉(reader);
+					쀉.ReadExtRule(reader);
 				else
 					((global::XmlPartReader)reader).SkipIgnorable();
 			}
@@ -278,5 +278,30 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			종   = 쀉 | 삾 | 셳 | 숨,
 			줺   = ushort.MaxValue,
 		}
+	}
+}
+
+/// <summary>
+/// Lends one object: 쀉() gives the object held (null when none), 뽔(item) puts one back and
+/// 쀉(item) replaces what is held (null empties it). A struct, so a field of it holds nothing until
+/// something is put in.
+/// </summary>
+internal struct 䈴<T> where T : class
+{
+	private T item;
+
+	internal T 쀉()
+	{
+		return item;
+	}
+
+	internal void 뽔(T value)
+	{
+		item = value;
+	}
+
+	internal void 쀉(T value)
+	{
+		item = value;
 	}
 }

@@ -7,8 +7,8 @@ internal partial class CellColumn : 㡎 {
 
         [System.Runtime.CompilerServices.SpecialName]
         internal bool 뽔() {
-            // A cell counts as this kind only when the kind field equals 쀉 exactly.
-            return this.셳 == CellColumn.CellKind.쀉;
+            // A cell counts as a formula only when the kind field is Formula exactly.
+            return this.Kind == CellColumn.CellKind.Formula;
         }
         internal void 뽔(CellColumn block) {
             block.Cells.Items[Column].뽔(block.Dependencies(), Row);
@@ -23,7 +23,7 @@ internal partial class CellColumn : 㡎 {
         private int index;
         public override string ToString() {
             SharedStringTable.StringBucket bucket = this.쑇();
-            return bucket.식()[this.식()].뽔(bucket);
+            return bucket.Records[this.식()].GetString(bucket);
         }
         internal ItemRef(SharedStringTable table) {
             owner = table;
@@ -31,7 +31,7 @@ internal partial class CellColumn : 㡎 {
         }
         internal bool 뽔(ref EscapedNameBuffer buffer) {
             SharedStringTable.StringBucket bucket = this.쑇();
-            return bucket.식()[this.식()].뽔(bucket, this.숨(), ref buffer);
+            return bucket.Records[this.식()].뽔(bucket, this.숨(), ref buffer);
         }
         internal ItemRef(SharedStringTable table, int itemIndex) {
             owner = table;
@@ -55,15 +55,15 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal SharedStringTable.StringBucket 쑇() {
-            return owner.쓼(index);
+            return owner[index];
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal Worksheet.CellRecord[] 쎒() {
-            return owner.쓼(index).식();
+            return owner.GetRecords(index);
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal int 식() {
-            return SharedStringTable.윛(index);
+            return SharedStringTable.GetLocalIndex(index);
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal int 숨() {
@@ -71,12 +71,12 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal EscapedNameBuffer.NameEntry[] 셳() {
-            return this.쑇().식()[this.식()].뽔(owner, this.숨());
+            return this.쑇().Records[this.식()].뽔(owner, this.숨());
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal int 삾() {
             SharedStringTable.StringBucket bucket = this.쑇();
-            return bucket.식()[this.식()].삾(bucket);
+            return bucket.Records[this.식()].GetLength(bucket);
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool 쀉() {
@@ -621,7 +621,7 @@ internal partial class CellColumn : 㡎 {
             if (!owner.쟐()) {
                 return false;
             }
-            return owner.Segments.Storage[this.톶().FindSegmentIndex(start)].쀉(start, current);
+            return owner.Segments.Storage[this.톶().FindSegmentIndex(start)].IsFormulaAt(start, current);
         }
         internal void 뽔(ref CalcEngine.CalcContext context) {
             this.폕()[this.퉫()].Evaluate(ref context);
@@ -1032,7 +1032,7 @@ internal partial class CellColumn : 㡎 {
             if (other.Start - 1 == End && (object)other.Owner == (object)Owner && (object)other.퉫() == (object)this.퉫() && (object)other.폕() == (object)this.폕() && other.Generation == Generation) {
                 if (other.Cursor <= End || this.컢()) {
                     int segment = Owner.FindSegmentIndex(Start);
-                    int segmentEnd = Owner.Segments.Storage[segment].뽔();
+                    int segmentEnd = Owner.Segments.Storage[segment].GetLastIndex();
                     return other.End <= segmentEnd;
                 }
             }

@@ -549,7 +549,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 				}
 
-				this.range.뽔(change);
+				this.range.OnChanged(change);
 				// Restoring ends by disposing this node, so a node can be restored at most once.
 				this.Dispose();
 			}

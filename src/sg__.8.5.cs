@@ -860,7 +860,7 @@ internal partial class 壔
 
 	internal sealed class ChooseFunction : 櫅
 	{
-		internal ChooseFunction(儍.쀉 functionId, Formula2[] arguments) : base(functionId, NodeFlags.鳮 | CombineOptions(arguments) | (NodeFlags)16384, arguments, 100)
+		internal ChooseFunction(儍.쀉 functionId, Formula2[] arguments) : base(functionId, (NodeFlags)0 | CombineOptions(arguments) | (NodeFlags)16384, arguments, 100)
 		{
 		}
 		
@@ -1005,7 +1005,7 @@ internal partial class 壔
 		
 		internal override void 踿(CalcEngine writer)
 		{
-			this.鳮(writer, NodeFlags.鳮 | CombineOptions(dji) | (NodeFlags)16384, dji);
+			this.鳮(writer, (NodeFlags)0 | CombineOptions(dji) | (NodeFlags)16384, dji);
 		}
 		
 		internal override void 溿(ref CalcEngine.CalcContext state)
@@ -1067,13 +1067,13 @@ internal partial class 壔
 			{
 				options &= arguments[i].GetFlags();
 			}
-			return options & NodeFlags.궼;
+			return options & (NodeFlags)16384;
 		}
 	}
 
 	internal sealed partial class ColumnFunction : 櫅
 	{
-		internal ColumnFunction(儍.쀉 functionId, Formula2[] arguments) : base(functionId, (NodeFlags)16 | (arguments.Length == 0 ? NodeFlags.ꑦ : NodeFlags.鳮) | (NodeFlags)16384, arguments, 9)
+		internal ColumnFunction(儍.쀉 functionId, Formula2[] arguments) : base(functionId, (NodeFlags)16 | (arguments.Length == 0 ? NodeFlags.쓼 : (NodeFlags)0) | (NodeFlags)16384, arguments, 9)
 		{
 		}
 		

@@ -94,7 +94,7 @@ internal partial class 壔 {
 		}
 
 		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool isArray = false) {
-			return this.鳮(ref state, index, mode, 0, 鳮(叡.鷝, mode));
+			return this.鳮(ref state, index, mode, 0, MaxOf(叡.쀉, mode));
 		}
 
 		internal override void 踿(CalcEngine compiler) {

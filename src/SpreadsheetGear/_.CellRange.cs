@@ -744,7 +744,7 @@ using SpreadsheetGear;
                                 if (firstPass)
                                 {
                                     if (lookIn == FindLookIn.Formulas)
-                                        worksheet.뽔(row, col, false, out text);
+                                        worksheet.FormatCellText(row, col, false, out text);
                                     else
                                     {
                                         // Display text needs the area to be prepared once before
@@ -752,11 +752,11 @@ using SpreadsheetGear;
                                         // finally.
                                         if (!prepared)
                                         {
-                                            worksheet.뽔(ref current, Worksheet.RuleComparer.AreaOperation.Selected);
+                                            worksheet.ApplyAreaOperation(ref current, Worksheet.RuleComparer.AreaOperation.Selected);
                                             prepared = true;
                                         }
 
-                                        worksheet.뽔(row, col, Worksheet.DisplayMode.Display, out text);
+                                        worksheet.TryGetDisplayText(row, col, Worksheet.DisplayMode.Display, out text);
                                     }
                                 }
 
@@ -1003,14 +1003,14 @@ using SpreadsheetGear;
                 CheckAccess();
                 DataSet DataSet = new DataSet();
                 for (int i = 0; i < GetAreaCount(); i++)
-                    DataSet.Tables.Add(뽔(i, flags));
+                    DataSet.Tables.Add(GetDataTable(i, flags));
                 return DataSet;
             }
 
             public DataTable GetDataTable(SpreadsheetGear.Data.GetDataFlags flags)
             {
                 CheckAccess();
-                return 뽔(0, flags);
+                return GetDataTable(0, flags);
             }
 
             public System.Collections.IEnumerator GetEnumerator()
@@ -1026,7 +1026,7 @@ using SpreadsheetGear;
             public void Group()
             {
                 CheckAccess();
-                쀉(1);
+                ChangeOutlineLevel(1);
             }
 
             public void Insert()

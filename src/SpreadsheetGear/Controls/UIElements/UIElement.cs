@@ -121,7 +121,7 @@ using System.Threading.Tasks;
 
     internal virtual void Paint(RenderContext g) => this.Paint(g, null, null);
 
-    internal virtual Task PaintAsync(CancelToken token, RenderContext g)
+    internal virtual Task PaintAsync(LockedObject token, RenderContext g)
     {
       this.Paint(g);
       return TaskHelpers.CompletedTask;
