@@ -249,7 +249,7 @@ internal sealed partial class CalcEngine : 鲴 {
       }
       sheetRef = this.workbook.GetPivotCachesInternal().GetOrAdd(book, (壔.AreaReferencePtg.AreaEndPtg)null, (壔.AreaReferencePtg.AreaEndPtg)null, false);
       compiler.Position.뽔((覝)sheetRef);
-      names = book.GetNames();
+      names = book.셳();
       name = names.Find(0, cursor.Name);
       if (name == null) {
         name = names.Add(0, cursor.Name, (string)null, (壔.Formula2)null, (壔.另)null, 壔.䭥.NameFlags.ExternalDefault);

@@ -1,4 +1,4 @@
-internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHost, TextBody.ITextBodyHost, ITextBodyList
+internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHost, TextBody.ITextBodyHost, ITextBodySource
 {
 	private DataLabelFormat.IDataLabelOptions options;
 	private TextBody textBody;
@@ -170,19 +170,19 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	#endregion
 
-	#region ITextBodyList Members
+	#region ITextBodySource Members
 
-	void ITextBodyList.Invalidate()
+	void ITextBodySource.CheckRead()
 	{
-		this.Model.Invalidate();
+		this.Model.쪤();
 	}
 
-	void ITextBodyList.NotifyChanged()
+	void ITextBodySource.CheckWrite()
 	{
 		this.NotifyChanged();
 	}
 
-	void ITextBodyList.NotifyChanged(bool layoutChanged)
+	void ITextBodySource.CheckTextWrite(bool layoutChanged)
 	{
 		if (layoutChanged)
 		{
@@ -195,18 +195,18 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// <summary>
 	/// There is only one body, so the index is ignored and the body is created on demand.
 	/// </summary>
-	TextBody ITextBodyList.GetTextBody(int index)
+	TextBody ITextBodySource.GetTextBody(int index)
 	{
 		return this.GetOrCreateTextBody();
 	}
 
-	void ITextBodyList.OnTextChanged(TextChange change)
+	void ITextBodySource.NotifyChanged(ShapeChange change)
 	{
 		// Text changes come through the host's OnTextChanged, never through this list.
 		throw new System.NotSupportedException();
 	}
 
-	int ITextBodyList.Count
+	int ITextBodySource.Count
 	{
 		get { return 1; }
 	}
@@ -671,9 +671,9 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		}
 	}
 
-	internal DataLabelsApi CreateDataLabels()
+	internal 새 CreateDataLabels()
 	{
-		return new DataLabelsApi(this);
+		return new 새(this);
 	}
 
 	internal TextBody GetOrCreateTextBody()
@@ -774,7 +774,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 				}
 				return;
 			case "dLblPos":
-				string value = ((ElementReader)reader).GetValue();
+				string value = reader.ReadValAttribute();
 				this.Position = ParsePosition(reader, value);
 				state.SetShowOptionsDefined(true);
 				return;
@@ -1038,18 +1038,18 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	internal void GetBiffTextColor(BiffStreamBase stream, out int argb, out int colorIndex)
 	{
-		ColorPalette palette = stream.Palette;
+		坪 palette = stream.Workbook;
 		SpreadsheetGear.Color color;
 		if (this.HasTextProperties)
 		{
-			color = this.TextRunFormat.GetColor().Resolve(palette, true);
+			color = this.TextRunFormat.GetColor().숨(palette, true);
 		}
 		else
 		{
 			color = SpreadsheetGear.SystemColors.WindowText;
 		}
-		colorIndex = palette.GetClosestIndex(color);
-		argb = palette.GetColor(colorIndex).ToArgb();
+		colorIndex = palette.뽔(color);
+		argb = palette.삾(colorIndex).ToArgb();
 	}
 
 	private void NotifyChanged()
@@ -1073,7 +1073,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	internal DataLabelFormat(沥 model, DataLabelFormat.IDataLabelOptions options)
 	{
 		series = new ChartSeries(this, SeriesDataKind.Name);
-		shapeFormat = new 默(model, ShapeFormatKind.DataLabel);
+		shapeFormat = new 默(model, 蠸.숨);
 		layout = new ElementLayout(this);
 		this.options = options;
 	}

@@ -53,3 +53,14 @@ internal interface 蒪
 {
     void 뽔(Fill.GradientFill gradient);
 }
+
+/// <summary>
+/// A conditional format seen through IFormatCondition: the rule it stands for, and the swap of
+/// its priority with another condition's.
+/// </summary>
+internal interface 荀
+{
+    Worksheet.RuleComparer.ConditionalFormat 쀉();
+
+    void 쀉(SpreadsheetGear.IFormatCondition other);
+}

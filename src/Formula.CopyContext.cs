@@ -31,7 +31,7 @@ internal partial class 壔
 				if (name.千() != targetSheet.ckd)
 				{
 					TextCursor key = new TextCursor(ckl.GetWorkbookSetCulture(), name.찎());
-					entry = area.얱().펾().쐲(index, key, null, null, (name.千() == targetSheet.ᭋ()) ? name : null, default(䭥.uf));
+					entry = area.얱().셳().뽔(index, key, null, null, (name.千() == targetSheet.ᭋ()) ? name : null, default(䭥.uf));
 					얱().Position.뽔((覝)entry);
 					name = null;
 				}

@@ -6,10 +6,152 @@ internal partial class 壔
 {
 	internal sealed partial class AreaReferencePtg : SharedItem<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa>, 糣<壔.AreaReferencePtg>
 	{
+		private 坪 book;
+
+		private AreaEndPtg[] sheets = new AreaEndPtg[0];
+
+		private 壔.䭥.NameTable2 names;
+
+		private EscapedNameBuffer path;
+
+		private bool isInternal;
+
+		private bool isAddIn;
+
+		private int linkIndex;
+
+		internal AreaReferencePtg(壔.AreaReferencePtg.xa pool)
+			: base(pool)
+		{
+			path = EscapedNameBuffer.EmptyValue;
+		}
+
+		internal override 壔.AreaReferencePtg GetSelf()
+		{
+			return this;
+		}
+
+		/// <summary>The open workbook the link points at, or null while that book is closed.</summary>
+		internal 坪 쑇()
+		{
+			return book;
+		}
+
+		/// <summary>True for a link without a path: the own workbook or the add-in functions.</summary>
+		internal bool 왦()
+		{
+			return isInternal;
+		}
+
+		/// <summary>True for the add-in functions' link (its names are functions).</summary>
+		internal bool 쪤()
+		{
+			return isAddIn;
+		}
+
+		internal int GetSheetCount()
+		{
+			return sheets.Length;
+		}
+
+		/// <summary>The link's sheet at index.</summary>
+		internal new AreaEndPtg 뽔(int index)
+		{
+			return sheets[index];
+		}
+
+		/// <summary>The sheet whose name matches name, or null.</summary>
+		internal AreaEndPtg FindSheet(TextCursor name)
+		{
+			EscapedNameBuffer text = EscapedNameBuffer.EmptyValue;
+			name.CopyTo(ref text);
+			for (int i = 0; i < sheets.Length; i++)
+			{
+				EscapedNameBuffer sheetName = sheets[i].즣();
+				if (this.GetCulture().욇(ref text, ref sheetName))
+				{
+					return sheets[i];
+				}
+			}
+			return null;
+		}
+
+		/// <summary>The link's external names, made on first use.</summary>
+		internal 壔.䭥.NameTable2 셳()
+		{
+			if (names == null)
+			{
+				names = new 壔.䭥.NameTable2(this);
+			}
+			return names;
+		}
+
+		/// <summary>The link's external names, or null while it has none.</summary>
+		internal 壔.䭥.NameTable2 찎()
+		{
+			return names;
+		}
+
+		/// <summary>The link's number in a written file ("[n]Sheet!A1"), set as links are written.</summary>
+		internal int GetLinkIndex()
+		{
+			return linkIndex;
+		}
+
+		internal void SetLinkIndex(int index)
+		{
+			linkIndex = index;
+		}
+
+		internal override void CopyFrom(壔.AreaReferencePtg other)
+		{
+			book = other.book;
+			isInternal = other.isInternal;
+			isAddIn = other.isAddIn;
+			path = new EscapedNameBuffer(ref other.path);
+			sheets = new AreaEndPtg[other.sheets.Length];
+			for (int i = 0; i < sheets.Length; i++)
+			{
+				Worksheet sheet = other.sheets[i].셳();
+				sheets[i] = (sheet != null) ? new AreaEndPtg(this, sheet, i) : new AreaEndPtg(this, other.sheets[i].즣(), i);
+			}
+		}
+
+		bool 糣<壔.AreaReferencePtg>.壔(壔.AreaReferencePtg other)
+		{
+			return isInternal == other.isInternal && isAddIn == other.isAddIn && (object)book == (object)other.book && this.GetCulture().욇(ref path, ref other.path);
+		}
+
+		public override int GetHashCode()
+		{
+			return (isInternal ? 1 : 0) + (isAddIn ? 2 : 0) + path.Length() * 4;
+		}
+
+		public override bool Equals(object obj)
+		{
+			return base.Equals(obj);
+		}
+
 		internal sealed partial class xa : SharedItem<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa>.Pool
 		{
+			internal xa(坪 workbook)
+				: base(workbook, 0)
+			{
+			}
+
+			internal override 壔.AreaReferencePtg CreateItem()
+			{
+				return new 壔.AreaReferencePtg(this);
+			}
+
 			private sealed partial class xo
 			{
+				/// <summary>The stream the links are written to.</summary>
+				internal BiffRecordStream 쓹;
+
+				/// <summary>The index the next written link takes.</summary>
+				internal int dua;
+
 				internal void 쐲(壔.AreaReferencePtg link)
 				{
 					BiffRecordStream writer = this.쓹;
@@ -17,15 +159,15 @@ internal partial class 壔
 					// write order.
 					int sheetIndex = this.dua;
 					this.dua = sheetIndex + 1;
-					link.쩪(sheetIndex);
-					int sheetCount = link.dtd.Length;
+					link.SetLinkIndex(sheetIndex);
+					int sheetCount = link.GetSheetCount();
 					writer.BeginRecord(BiffRecordStream.RecordType.SupBook);
 					writer.WriteUInt16(sheetCount);
 					// Links for which 춆() holds get one marker value instead of a path and
 					// sheet names. They also never get cached values below.
-					if (link.춆())
+					if (link.왦())
 					{
-						writer.WriteUInt16(link.죜() ? 14849 : 1025);
+						writer.WriteUInt16(link.쪤() ? 14849 : 1025);
 					}
 					else
 					{
@@ -120,16 +262,16 @@ internal partial class 壔
 					// This ends the link record. Defined names and cached values follow as
 					// separate records.
 					writer.EndRecord();
-					壔.䭥.tw names = link.삾();
+					壔.䭥.NameTable2 names = link.찎();
 					if (names != null)
 					{
-						// Names are numbered from zero in the order 쐲 enumerates them.
+						// Names are numbered from zero in index order.
 						NameWriter nameWriter = new NameWriter();
 						nameWriter.parent = this;
 						nameWriter.index = 0;
-						names.쐲(new Action<壔.䭥>(nameWriter.Write));
+						names.ForEachOrdered(new Action<壔.䭥>(nameWriter.Write));
 					}
-					if (!link.춆() && this.엀.쩪().get_SaveLinkValues())
+					if (!link.왦() && this.엀.쩪().get_SaveLinkValues())
 					{
 						// Sheets without values are skipped, but k still writes the original
 						// sheet index.
@@ -199,7 +341,7 @@ internal partial class 壔
 				this.linkValues = null;
 				this.sheet = null;
 				this.owner = null;
-				this.name = EscapedNameBuffer.eux;
+				this.name = EscapedNameBuffer.EmptyValue;
 			}
 
 			internal int 욇()
@@ -226,7 +368,7 @@ internal partial class 壔
 				this.owner = owner;
 				this.sheet = sheet;
 				this.index = index;
-				this.name = EscapedNameBuffer.eux;
+				this.name = EscapedNameBuffer.EmptyValue;
 				this.SetValues(sheet);
 			}
 
@@ -357,7 +499,7 @@ internal partial class 壔
 				if (sheet != null)
 				{
 					this.sheet = sheet;
-					this.name = EscapedNameBuffer.eux;
+					this.name = EscapedNameBuffer.EmptyValue;
 					this.SetValues(sheet);
 					return;
 				}
@@ -454,7 +596,7 @@ internal partial class 壔
 				{
 					sheetDataReader.reader.읎();
 				}
-				this.SetValues(new 戅(this.owner.千(), (ka)null));
+				this.SetValues(new 戅(this.owner.GetWorkbook(), (ka)null));
 				sheetDataReader.reader.쐲(new sg_䧯(sheetDataReader.ReadAttribute));
 				sheetDataReader.reader.엀(new sg_䧯(sheetDataReader.ReadRow));
 			}
@@ -696,7 +838,7 @@ internal partial class 壔
 				{
 					int index;
 					// sheetId must lie in 0..켔()-1, or 읎() is called on the reader.
-					if (!this.dum.쓹("sheetId", out index) || index < 0 || index >= this.쓹.켔())
+					if (!this.dum.쓹("sheetId", out index) || index < 0 || index >= this.쓹.GetSheetCount())
 					{
 						this.dum.읎();
 					}

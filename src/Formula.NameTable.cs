@@ -15,7 +15,7 @@ internal partial class 壔
 			internal readonly 壔.AreaReferencePtg dhz;
 
 			internal NameTable2(壔.AreaReferencePtg A_0)
-				: base(A_0.千(), 0)
+				: base(A_0.GetWorkbook(), 0)
 			{
 				dhz = A_0;
 				this.AllowDuplicates = true;
@@ -83,7 +83,7 @@ internal partial class 壔
 						int formulaLength = A_0.ReadUInt16();
 						if (formulaLength > 0)
 						{
-							if (A_0.틷().SaveLinkValues || this.dhz.죜())
+							if (A_0.틷().SaveLinkValues || this.dhz.쪤())
 							{
 								ur = A_0.Document.calcEngine.뽔(formulaLength, A_0, item, false, true, 矰.쀉, null, true, false, false, false);
 							}
@@ -350,7 +350,7 @@ internal partial class 壔
 
 		internal override void OnFirstReference()
 		{
-			this.쬱().哑();
+			this.쬱().AddReference();
 			if (dhv != null)
 			{
 				dhv.啋();
@@ -449,9 +449,9 @@ internal partial class 壔
 			dht = EscapedNameBuffer.EmptyValue;
 			if (dhv != null)
 			{
-				dhv.堟(this.쬱().CopyFrom());
+				dhv.堟(this.쬱().GetContext());
 			}
-			this.쬱().圦();
+			this.쬱().Release();
 		}
 
 		internal void 쐲(坪 A_0)
@@ -467,13 +467,13 @@ internal partial class 壔
 			壔.䭥.NameTable2 collection = this.GetPool();
 			CalcEngine calc = collection.GetWorkbookSet().calcEngine;
 			壔.AreaReferencePtg link = collection.dhz;
-			坪 source = link.쿛();
+			坪 source = link.쑇();
 			壔.另 target = null;
 			int sheet = dhu;
 			壔.Formula2 formula = dhv;
 			// Rebinding first tries a name on the recorded sheet, then a workbook-level name. On
 			// the fallback the sheet becomes -1.
-			if (source != null && !link.죜())
+			if (source != null && !link.쪤())
 			{
 				if (sheet >= 0 && sheet < source.Ↄ())
 				{
@@ -515,7 +515,7 @@ internal partial class 壔
 						{
 							// The source name's formula is copied into this workbook's context.
 							// When no copy results, a #REF! formula is used instead.
-							壔.䶄 copier = new 壔.䶄(source.삾(0), collection.dhz.千().엀(0), false, default(GridRect), default(GridRect), false, false);
+							壔.䶄 copier = new 壔.䶄(source.삾(0), collection.dhz.GetWorkbook().엀(0), false, default(GridRect), default(GridRect), false, false);
 							recalculate = calc.Position.Count() == 0 && state != 0u;
 							copier.쐲(true);
 							formula = copier.뽔(sourceFormula, 0, 0, 0, 0, 矰.쀉, (Worksheet) null, false);
@@ -780,7 +780,7 @@ internal partial class 壔
 					A_0.쓹("refersTo", ref book.formulaBuffer);
 				}
 			}
-			if (dhu >= 0 && dhu < this.쬱().켔())
+			if (dhu >= 0 && dhu < this.쬱().GetSheetCount())
 			{
 				A_0.쐲("sheetId", dhu);
 			}
@@ -794,7 +794,7 @@ internal partial class 壔
 			A_0.ᝨ((int) dhp);
 			// This writes the sheet 1-based, with 0 meaning no sheet or out of range, mirroring
 			// the read above.
-			A_0.ᝨ((dhu >= 0 && dhu < this.쬱().켔()) ? (dhu + 1) : 0);
+			A_0.ᝨ((dhu >= 0 && dhu < this.쬱().GetSheetCount()) ? (dhu + 1) : 0);
 			A_0.ᠯ(2);
 			A_0.TextBuilder.식(ref dht);
 			int builtInIndex = this.GetCulture().정(ref A_0.TextBuilder);

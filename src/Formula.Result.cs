@@ -2,12 +2,415 @@ internal partial class 壔
 {
 	/// <summary>
 	/// The value a formula node is evaluated into (Formula2.Calc): a 匬 whose kinds past error
-	/// (arrays, references) it handles itself.
+	/// it handles itself: a one-cell reference (匱.식: row dre, column dra), an area reference
+	/// (匱.쑇: first row drf, first column drb, 쑇() rows, 톶() columns), both on the cells 퉫(),
+	/// as V1's _.9.cs reads them; and an array of values (匱.윛, 뺑()).
 	/// </summary>
 	internal partial class 凇 : 匬
 	{
+		/// <summary>Column of a one-cell reference.</summary>
+		internal int dra;
+
+		/// <summary>First column of an area reference.</summary>
+		internal int drb;
+
+		/// <summary>Row of a one-cell reference.</summary>
+		internal int dre;
+
+		/// <summary>First row of an area reference.</summary>
+		internal int drf;
+
+		private int rowCount;
+
+		private int columnCount;
+
+		private 戅 source;
+
+		private 剼 array;
+
 		internal 凇() : base(false)
 		{
+		}
+
+		/// <summary>The cells a reference stands on.</summary>
+		internal 戅 퉫()
+		{
+			return source;
+		}
+
+		/// <summary>Rows of an area reference.</summary>
+		internal int 쑇()
+		{
+			return rowCount;
+		}
+
+		/// <summary>Columns of an area reference.</summary>
+		internal int 톶()
+		{
+			return columnCount;
+		}
+
+		internal 匱 쎒()
+		{
+			return GetKind();
+		}
+
+		/// <summary>Makes the value a reference to one cell.</summary>
+		internal void SetReference(戅 cells, int row, int column)
+		{
+			source = cells;
+			dre = drf = row;
+			dra = drb = column;
+			rowCount = columnCount = 1;
+			SetKind(匱.식);
+		}
+
+		/// <summary>Makes the value a reference to an area.</summary>
+		internal void SetReference(戅 cells, ref GridRect range)
+		{
+			source = cells;
+			dre = drf = range.MinRow;
+			dra = drb = range.MinColumn;
+			rowCount = range.MaxRow - range.MinRow + 1;
+			columnCount = range.MaxColumn - range.MinColumn + 1;
+			SetKind(匱.쑇);
+		}
+
+		/// <summary>Makes the value an array of rows by columns (its items empty) and gives it.</summary>
+		internal 剼 삾(int rows, int columns)
+		{
+			빏(rows, columns);
+			return array;
+		}
+
+		/// <summary>Makes the value an array of rows by columns, its items empty.</summary>
+		internal void 빏(int rows, int columns)
+		{
+			array = new 剼(rows, columns);
+			rowCount = rows;
+			columnCount = columns;
+			SetKind(匱.윛);
+		}
+
+		/// <summary>The array the value holds.</summary>
+		internal 剼 뺑()
+		{
+			return array;
+		}
+
+		/// <summary>The number of areas a reference holds (one).</summary>
+		internal int 삾(int index)
+		{
+			return 1;
+		}
+
+		/// <summary>The cells of a reference.</summary>
+		internal void 뽔(ref CalcEngine.CalcContext state, out 戅 cells)
+		{
+			cells = source;
+		}
+
+		/// <summary>Rows and columns of an array or a reference; a simple value leaves them as they are (1 by 1).</summary>
+		internal void 뽔(ref int rows, ref int columns)
+		{
+			switch (GetKind())
+			{
+			case 匱.식:
+			case 匱.쑇:
+			case 匱.윛:
+				rows = rowCount;
+				columns = columnCount;
+				break;
+			}
+		}
+
+		/// <summary>The value at (row, column) of an array or a reference into item; a simple value is its own only item.</summary>
+		internal void 쀉(ref CalcEngine.CalcContext state, int row, int column, 匬 item)
+		{
+			switch (GetKind())
+			{
+			case 匱.식:
+			case 匱.쑇:
+				ReadCell(ref state, drf + row, drb + column, item);
+				break;
+			case 匱.윛:
+				item.CopyFrom(array.뽔(array.삾(row, column)));
+				break;
+			default:
+				item.CopyFrom(this);
+				break;
+			}
+		}
+
+		private void ReadCell(ref CalcEngine.CalcContext state, int row, int column, 匬 item)
+		{
+			if (source == null || column >= source.ckf.Length)
+			{
+				item.SetEmpty();
+				return;
+			}
+			state.ParseCursor.Row = row;
+			source.ckf[column].CopyValueTo(ref state, item);
+		}
+
+		/// <summary>
+		/// Turns a reference or an array into a simple value in place: an array gives its first item,
+		/// a reference its one cell, or the cell in the calculated cell's row (a one-column area) or
+		/// column (a one-row area); any other area gives #VALUE!.
+		/// </summary>
+		internal void 쟐(ref CalcEngine.CalcContext state)
+		{
+			switch (GetKind())
+			{
+			case 匱.식:
+			case 匱.쑇:
+				int row = drf;
+				int column = drb;
+				if (rowCount > 1)
+				{
+					if (columnCount > 1 || state.currentRow < drf || state.currentRow >= drf + rowCount)
+					{
+						SetError(ref state, SpreadsheetGear.ValueError.Value);
+						return;
+					}
+					row = state.currentRow;
+				}
+				else if (columnCount > 1)
+				{
+					if (state.currentCol < drb || state.currentCol >= drb + columnCount)
+					{
+						SetError(ref state, SpreadsheetGear.ValueError.Value);
+						return;
+					}
+					column = state.currentCol;
+				}
+				ReadCell(ref state, row, column, this);
+				break;
+			case 匱.윛:
+				CopyFrom(array.뽔(0));
+				break;
+			}
+		}
+
+		/// <summary>Takes the value of another slot; with resolve, a reference or array then becomes a simple value (쟐).</summary>
+		internal void SetOperator(ref CalcEngine.CalcContext state, 凇 other, bool resolve)
+		{
+			switch (other.GetKind())
+			{
+			case 匱.식:
+			case 匱.쑇:
+			case 匱.윛:
+				source = other.source;
+				array = other.array;
+				dra = other.dra;
+				drb = other.drb;
+				dre = other.dre;
+				drf = other.drf;
+				rowCount = other.rowCount;
+				columnCount = other.columnCount;
+				SetKind(other.GetKind());
+				if (resolve)
+				{
+					쟐(ref state);
+				}
+				break;
+			default:
+				CopyFrom(other);
+				break;
+			}
+		}
+
+		/// <summary>Compares the value with another (simple) value: numbers before text before logicals before errors; text ignores case. 0 when equal.</summary>
+		internal int 숨(ref CalcEngine.CalcContext state, 凇 other)
+		{
+			return Compare(this, other);
+		}
+
+		/// <summary>Compares the value with the first value of other (an array's or a reference's first item).</summary>
+		internal int 식(ref CalcEngine.CalcContext state, 凇 other)
+		{
+			匬 first = new 匬(false);
+			other.쀉(ref state, 0, 0, first);
+			return Compare(this, first);
+		}
+
+		private static int Compare(匬 value, 匬 other)
+		{
+			if (value.GetKind() != other.GetKind())
+			{
+				return value.GetKind() < other.GetKind() ? -1 : 1;
+			}
+			switch (value.GetKind())
+			{
+			case 匱.쀉:
+				return value.dno.CompareTo(other.dno);
+			case 匱.삾:
+				return System.Math.Sign(string.Compare(value.dnp.ToString(), other.dnp.ToString(), System.StringComparison.CurrentCultureIgnoreCase));
+			case 匱.셳:
+				return value.dnn.CompareTo(other.dnn);
+			case 匱.숨:
+				return ((int)value.큌()).CompareTo((int)other.큌());
+			default:
+				return 0;
+			}
+		}
+
+		/// <summary>
+		/// Hands every value to the function that collects values (state.Stats.CurrentFunction): a
+		/// reference through its cells (戅.CollectValues), an array item by item, a simple value itself.
+		/// </summary>
+		internal void CalcArrayValue(ref CalcEngine.CalcContext state)
+		{
+			switch (GetKind())
+			{
+			case 匱.식:
+			case 匱.쑇:
+				if (source == null)
+				{
+					return;
+				}
+				state.StartRow = drf;
+				state.EndRow = drf + rowCount - 1;
+				state.StartCol = drb;
+				state.EndCol = drb + columnCount - 1;
+				source.CollectValues(ref state);
+				break;
+			case 匱.윛:
+				for (int i = 0; i < rowCount * columnCount; i++)
+				{
+					Hand(ref state, array.뽔(i));
+				}
+				break;
+			default:
+				Hand(ref state, this);
+				break;
+			}
+		}
+
+		/// <summary>Whether the value is a reference (kinds 5 to 8; 6 and 8 have no V1 member).</summary>
+		internal bool IsReference()
+		{
+			匱 kind = GetKind();
+			return kind >= 匱.식 && kind <= (匱)8;
+		}
+
+		/// <summary>
+		/// INDEX (V3 鳮(ref, row, column, area, count)): narrows an array or a reference in place to
+		/// the item at the one-based row and column, or to a whole column (row 0) or row (column 0);
+		/// with only a row given, a one-row value is indexed by column. Past the size, or an area
+		/// other than 1: #REF!.
+		/// </summary>
+		internal void Index(ref CalcEngine.CalcContext state, double row, double column, double area, int argumentCount)
+		{
+			if (state.HasError)
+			{
+				return;
+			}
+			int rows = 1;
+			int columns = 1;
+			뽔(ref rows, ref columns);
+			int r = (int)row;
+			int c = (int)column;
+			if (argumentCount == 2 && rows == 1)
+			{
+				c = r;
+				r = rows == 1 && columns == 1 ? 0 : 1;
+			}
+			if ((int)area != 1 || r < 0 || c < 0 || r > rows || c > columns)
+			{
+				SetError(ref state, SpreadsheetGear.ValueError.Ref);
+				return;
+			}
+			int firstRow = r == 0 ? 0 : r - 1;
+			int firstColumn = c == 0 ? 0 : c - 1;
+			int height = r == 0 ? rows : 1;
+			int width = c == 0 ? columns : 1;
+			switch (GetKind())
+			{
+			case 匱.식:
+			case 匱.쑇:
+				drf += firstRow;
+				drb += firstColumn;
+				dre = drf;
+				dra = drb;
+				rowCount = height;
+				columnCount = width;
+				SetKind(height == 1 && width == 1 ? 匱.식 : 匱.쑇);
+				break;
+			case 匱.윛:
+				剼 whole = array;
+				if (height == 1 && width == 1)
+				{
+					CopyFrom(whole.뽔(whole.삾(firstRow, firstColumn)));
+					break;
+				}
+				빏(height, width);
+				for (int i = 0; i < height; i++)
+				{
+					for (int j = 0; j < width; j++)
+					{
+						array.뽔(array.삾(i, j)).CopyFrom(whole.뽔(whole.삾(firstRow + i, firstColumn + j)));
+					}
+				}
+				break;
+			}
+		}
+
+		/// <summary>
+		/// ROW / COLUMN of a reference (V3 鳮(ref, bool, bool)): its one-based first row (rows) or
+		/// first column, or as an array every row or column number of it; not a reference: #VALUE!.
+		/// </summary>
+		internal void ToRowColumnNumbers(ref CalcEngine.CalcContext state, bool rows, bool asArray)
+		{
+			if (state.HasError)
+			{
+				return;
+			}
+			if (!IsReference())
+			{
+				SetError(ref state, SpreadsheetGear.ValueError.Value);
+				return;
+			}
+			int first = rows ? drf : drb;
+			int count = rows ? rowCount : columnCount;
+			if (!asArray || count == 1)
+			{
+				SetValue((double)(first + 1));
+				return;
+			}
+			빏(rows ? count : 1, rows ? 1 : count);
+			for (int i = 0; i < count; i++)
+			{
+				array.뽔(i).SetValue((double)(first + i + 1));
+			}
+		}
+
+		/// <summary>The same as CalcArrayValue (the readable functions' name for it).</summary>
+		internal void Collect(ref CalcEngine.CalcContext state)
+		{
+			CalcArrayValue(ref state);
+		}
+
+		private static void Hand(ref CalcEngine.CalcContext state, 匬 value)
+		{
+			Formula2 function = state.Stats.CurrentFunction;
+			switch (value.GetKind())
+			{
+			case 匱.쀉:
+				function.PostProcess(ref state, value.GetNumber());
+				break;
+			case 匱.셳:
+				function.AddBool(ref state, value.줺());
+				break;
+			case 匱.숨:
+				state.Error = value.큌();
+				break;
+			case 匱.뽔:
+				break;
+			default:
+				function.PostProcess(ref state);
+				break;
+			}
 		}
 	}
 }

@@ -208,7 +208,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		qgd = new 䪵.CellLayoutList();
 		qge = new 䪵.CellLayoutList();
 		qgf = new 䪵();
-		qgf.컢().SetLayoutMode(샃.os);
+		qgf.컢().뽔(샃.os);
 	}
 
 	internal void UpdateLayout(RenderContext A_0)
@@ -226,7 +226,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			}
 			else if (!A_0.뵳())
 			{
-				qgf.컢().渼(A_0, (蘹)3);
+				qgf.컢().RemoveUIElements(A_0, (UIElementsMode)3);
 			}
 			LayoutColumnHeaders(A_0);
 			LayoutRowHeaders(A_0);
@@ -428,23 +428,23 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		{
 			if (A_5)
 			{
-				layout.bwj(true);
+				layout.SetVisible(true);
 			}
 			else if (!flag)
 			{
-				layout.bwj(false);
+				layout.SetVisible(false);
 			}
-			layout.梬(A_0, A_2, A_3);
+			layout.Paint(A_0, A_2, A_3);
 			return;
 		}
 		// A hidden header while printing is marked invisible, yet still drawn if the context's
 		// check says so.
 		if (A_5)
 		{
-			layout.bwj(false);
+			layout.SetVisible(false);
 			if (flag)
 			{
-				layout.梬(A_0, A_2, A_3);
+				layout.Paint(A_0, A_2, A_3);
 			}
 		}
 	}
@@ -475,22 +475,22 @@ internal partial class HeaderLayout : 阷.ObjectBase
 					// In shape mode one scratch layout is cleared and reused, because its contents
 					// are copied into a new shape at once.
 					layout = qgg;
-					layout.萣();
+					layout.Reset();
 				}
 				else
 				{
 					layout = qge.짯().Add();
 				}
-				layout.SetLayoutMode((샃)4);
+				layout.뽔((샃)4);
 				layout.bys(position, qgl, size, qgm);
 				// -1 marks "no column" so the layout refers to a whole row.
-				layout.SetPosition(-1, index);
-				layout.osd(셸.odf(workbookSet, index));
-				layout.ose(fontName);
-				layout.osc((double)fontSize);
-				layout.osd(color);
-				layout.osj(false);
-				layout.ose(false);
+				layout.뽔(-1, index);
+				layout.SetText(셸.odf(workbookSet, index));
+				layout.SetFontName(fontName);
+				layout.SetFontSize((double)fontSize);
+				layout.SetFillColor(color);
+				layout.SetOptionB(false);
+				layout.SetOptionM(false);
 				if (A_0.뵳())
 				{
 					AddStaticShape(A_0, qge, layout);
@@ -501,7 +501,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			{
 				// After the loop, elements left from a previous pass beyond the new count are
 				// removed.
-				qge.짯().RemoveUIElements(A_0, (蘹)1);
+				qge.짯().RemoveUIElements(A_0, (UIElementsMode)1);
 				return;
 			}
 		}
@@ -512,7 +512,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				qge.줺().Clear();
 				return;
 			}
-			qge.짯().Clear(A_0, (蘹)3);
+			qge.짯().Clear(A_0, (UIElementsMode)3);
 		}
 	}
 
@@ -537,22 +537,22 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				if (A_0.뵳())
 				{
 					layout = qgg;
-					layout.萣();
+					layout.Reset();
 				}
 				else
 				{
 					layout = qgd.짯().Add();
 				}
-				layout.SetLayoutMode(샃.Ⱞ);
+				layout.뽔(샃.Ⱞ);
 				layout.bys(qgj, position, qgk, size);
-				layout.SetPosition(index, -1);
-				layout.osd(GetHeaderText(index));
-				layout.ose(fontName);
-				layout.osc((double)fontSize);
-				layout.osd(color);
-				layout.osj(false);
-				layout.ose(false);
-				layout.osd(SpreadsheetGear.VAlign.Bottom);
+				layout.뽔(index, -1);
+				layout.SetText(GetHeaderText(index));
+				layout.SetFontName(fontName);
+				layout.SetFontSize((double)fontSize);
+				layout.SetFillColor(color);
+				layout.SetOptionB(false);
+				layout.SetOptionM(false);
+				layout.SetVerticalAlignment(SpreadsheetGear.VAlign.Bottom);
 				if (A_0.뵳())
 				{
 					AddStaticShape(A_0, qgd, layout);
@@ -561,7 +561,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			}
 			if (!A_0.뵳())
 			{
-				qgd.짯().RemoveUIElements(A_0, (蘹)1);
+				qgd.짯().RemoveUIElements(A_0, (UIElementsMode)1);
 				return;
 			}
 		}
@@ -572,7 +572,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				qgd.줺().Clear();
 				return;
 			}
-			qgd.짯().Clear(A_0, (蘹)3);
+			qgd.짯().Clear(A_0, (UIElementsMode)3);
 		}
 	}
 
@@ -582,8 +582,8 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		LayoutShape shape = new LayoutShape();
 		// The writer is pointed at this list before the layout is serialized into the shape.
 		qgh.rkl((뗚)shapes);
-		shape.SetOffset(A_2.Row(), A_2.IsTextFrame());
-		shape.SetRect(A_2.byp());
+		shape.SetOffset(A_2.쟐(), A_2.픿());
+		shape.SetRect(((LayoutElement)A_2).윛());
 		A_2.WriteCellLayout(A_0, qgh, (购)shape);
 		shapes.ecr(shape);
 	}

@@ -101,7 +101,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                             range.뽔(false, false, true, true, 鸞.쀉);
                             range.worksheet.뽔(range);
                             Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = workingEntry.Owner();
-                            rule.윛();
+                            rule.InternStyles();
                             rule.뽔(false);
                             range.worksheet.borderResolver.삾(rule);
                             rule.AddRange(range);

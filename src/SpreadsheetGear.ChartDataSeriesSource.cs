@@ -299,7 +299,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	{
 		if (HasChartCache() && cache.Count() > index)
 		{
-			return cache.FormatAt(index);
+			return cache.GetNumberFormat(index);
 		}
 		return GetWorkbookCalc().왦();
 	}
@@ -314,7 +314,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	{
 		if (formula != null)
 		{
-			ChangeFormula(remapper.Remap(GetSheet(), 0, 0, 1, false, FormulaUsage.Chart, formula));
+			ChangeFormula(formula.Clone(remapper));
 		}
 	}
 
@@ -335,7 +335,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	{
 		if (formula != null)
 		{
-			formula.Release(GetFormulaContext());
+			formula.堟(GetFormulaContext());
 			formula = null;
 		}
 	}
@@ -353,7 +353,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			{
 				// The new formula takes its reference before the old one is released. This order
 				// keeps a formula that both sides share alive through the swap.
-				newFormula.AddRef();
+				newFormula.啋();
 			}
 			ReleaseFormula();
 			formula = newFormula;
@@ -376,7 +376,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			// The copied formula gets its own reference, and the copier's collector is cleared so
 			// nothing from this copy carries into the next one.
 			formula = copier.Copy(source.formula, 0, 0, 0, 0, FormulaUsage.Chart, GetSheet(), false);
-			formula.AddRef();
+			formula.啋();
 			copier.Collector().Clear();
 		}
 		if (source.numberFormat != null)
@@ -751,7 +751,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			newFormula = ParseFormula(engine, reader.GetDefaultMode(), formulaText, referenceStyle);
 			if (newFormula != null)
 			{
-				newFormula.AddRef();
+				newFormula.啋();
 				parsed = true;
 			}
 		}
@@ -776,7 +776,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 				}
 				else
 				{
-					newFormula.Release(engine);
+					newFormula.堟(engine);
 				}
 			}
 		}
@@ -833,7 +833,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		if (length != 0)
 		{
 			formula = stream.Document.calcEngine.ReadFormula(length, stream, (Formulas.FormulaScope)null, false, false, FormulaUsage.Chart, stream.CurrentContext, true, false, false, false);
-			formula.AddRef();
+			formula.啋();
 		}
 		else
 		{
@@ -902,9 +902,9 @@ internal class ChartSeries : 壔.IFormulaOwner
 	internal void ReadBlankPoint(BiffRecordStream stream, int index)
 	{
 		((BiffStreamBase)stream).ReadUInt16();
-		// The point index comes from the caller. Values that ValueAt returns as null are skipped
+		// The point index comes from the caller. Values that GetValue returns as null are skipped
 		// rather than set.
-		壔.匬 value = cache.ValueAt(index);
+		壔.匬 value = cache.GetValue(index);
 		if (value != null)
 		{
 			value.SetEmpty();
@@ -918,7 +918,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		// flag means bool, where 1 is true.
 		byte code = ((BiffStreamBase)stream).ReadByte();
 		byte isError = ((BiffStreamBase)stream).ReadByte();
-		壔.匬 value = cache.ValueAt(index);
+		壔.匬 value = cache.GetValue(index);
 		if (value != null)
 		{
 			if (isError == 0)
@@ -927,7 +927,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			}
 			else
 			{
-				value.SetError(Sheet.ErrorValue((ErrorCode)code));
+				value.SetValue(Worksheet.ToValueError((瑧)code));
 			}
 		}
 	}
@@ -936,7 +936,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	{
 		((BiffStreamBase)stream).ReadUInt16();
 		stream.ReadString(ref stream.TextBuilder);
-		壔.匬 value = cache.ValueAt(index);
+		壔.匬 value = cache.GetValue(index);
 		if (value != null)
 		{
 			value.SetValue(ref stream.TextBuilder);
@@ -946,10 +946,10 @@ internal class ChartSeries : 壔.IFormulaOwner
 	internal void ReadNumberPoint(BiffRecordStream stream, int index)
 	{
 		((BiffStreamBase)stream).ReadUInt16();
-		壔.匬 value = cache.ValueAt(index);
+		壔.匬 value = cache.GetValue(index);
 		if (value != null)
 		{
-			value.ReadNumber(stream, 0);
+			value.ReadNumberFrom(stream, 0);
 		}
 	}
 
@@ -979,7 +979,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			{
 				ResizeCache(1, 1, 1);
 			}
-			cache.ValueAt(0).SetText(value);
+			cache.GetValue(0).SetValue(value);
 		}
 		else if (host.StoresSeriesText(kind))
 		{
@@ -1030,9 +1030,9 @@ internal class ChartSeries : 壔.IFormulaOwner
 			int count = cache.Count();
 			for (int i = 0; i < count; i++)
 			{
-				壔.匬 value = cache.ValueAt(i);
-				NumberFormat format = cache.FormatAt(i);
-				chart.AppendValue(value, format, ref buffer);
+				壔.匬 value = cache.GetValue(i);
+				NumberFormat format = cache.GetNumberFormat(i);
+				chart.뽔(value, format, ref buffer);
 				if (i < count - 1)
 				{
 					buffer.Append(' ');
@@ -1176,7 +1176,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 				newFormula = ParseFormula(engine, hostState.GetLocale(), value, hostState.GetReferenceStyle());
 				if (newFormula != null)
 				{
-					newFormula.AddRef();
+					newFormula.啋();
 					CalcEngine.CompilerState compilerState = engine.GetFrame();
 					// The formula is bound on the chart's sheet to learn whether it spans several
 					// areas or yields text. Those flags decide whether this part of the series
@@ -1225,7 +1225,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 					}
 					else
 					{
-						newFormula.Release(engine);
+						newFormula.堟(engine);
 					}
 				}
 			}
@@ -1338,7 +1338,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			// Hidden cells are dropped only for non-name parts, and only when the chart plots
 			// visible cells only.
 			bool visibleOnly = !IsRefKind() && GetWorkbookCalc().GetPlotVisibleOnly();
-			GetFormulaContext().FillCache(GetSheet(), source, cache, visibleOnly, int.MaxValue);
+			GetFormulaContext().EvaluateForChart(GetSheet(), source, cache, visibleOnly, int.MaxValue);
 			bool multiLevel = cache.IsMultiLevel();
 			// A non-reference formula, such as an array constant, counts as having values even
 			// when its cache is empty.
@@ -1751,7 +1751,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		{
 			if (Reader.LocalName() == "v")
 			{
-				owner.cache.ValueAt(index).ReadFrom(Reader);
+				owner.cache.GetValue(index).ReadFrom(Reader);
 				return;
 			}
 			((XmlPartReader)Reader).SkipElement();
@@ -1828,7 +1828,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			if (Reader.LocalName() == "v")
 			{
 				string value = Reader.ReadElementText();
-				owner.cache.ValueAt(index).SetText(value);
+				owner.cache.GetValue(index).SetValue(value);
 				return;
 			}
 			((XmlPartReader)Reader).SkipElement();
@@ -1906,6 +1906,301 @@ internal class ChartSeries : 壔.IFormulaOwner
 				return;
 			}
 			((XmlPartReader)Reader).SkipElement();
+		}
+	}
+
+	/// <summary>
+	/// The values of one series part as the chart last read them: a grid of levels by points of
+	/// value slots, each point with its number format, and the numbers and plot states that Fill
+	/// derives from level 0.
+	/// </summary>
+	internal sealed class ChartCache
+	{
+		private readonly 坪 workbook;
+
+		private int levels;
+
+		private int count;
+
+		private 壔.匬[] values = new 壔.匬[0];
+
+		private NumberFormat[] formats = new NumberFormat[0];
+
+		private double[] numbers = new double[0];
+
+		private 鈞[] states = new 鈞[0];
+
+		private bool sequence;
+
+		private bool current;
+
+		internal ChartCache(坪 workbook)
+		{
+			this.workbook = workbook;
+		}
+
+		internal int Count()
+		{
+			return count;
+		}
+
+		internal int LevelCount()
+		{
+			return levels;
+		}
+
+		internal bool IsMultiLevel()
+		{
+			return levels > 1;
+		}
+
+		/// <summary>True once filled from its formula since the last Resize or CopyFrom; a cache read from a file is not.</summary>
+		internal bool IsCurrent()
+		{
+			return current;
+		}
+
+		/// <summary>True when FillDefaults made it: the sequence 1, 2, 3, ...</summary>
+		internal bool IsSequence()
+		{
+			return sequence;
+		}
+
+		/// <summary>
+		/// Makes the cache levels by count empty slots (width: the columns of the source block for each
+		/// point, 1 for a list). The numbers are derived again by Fill or FillDefaults.
+		/// </summary>
+		internal void Resize(int levels, int count, int width)
+		{
+			this.levels = levels;
+			this.count = count;
+			values = new 壔.匬[levels * count];
+			for (int i = 0; i < values.Length; i++)
+			{
+				values[i] = new 壔.匬(false);
+			}
+			formats = new NumberFormat[count];
+			numbers = new double[count];
+			states = new 鈞[count];
+			sequence = false;
+			current = false;
+		}
+
+		/// <summary>The slot of point index on level 0, or null outside the cache.</summary>
+		internal 壔.匬 GetValue(int index)
+		{
+			return GetValue(0, index);
+		}
+
+		internal 壔.匬 GetValue(int level, int index)
+		{
+			if (level < 0 || level >= levels || index < 0 || index >= count)
+			{
+				return null;
+			}
+			return values[level * count + index];
+		}
+
+		internal NumberFormat GetNumberFormat(int index)
+		{
+			if (index < 0 || index >= count)
+			{
+				return null;
+			}
+			return formats[index];
+		}
+
+		/// <summary>The number format of the source cell of a point (set by the formula's writer).</summary>
+		internal void SetNumberFormat(int index, NumberFormat format)
+		{
+			formats[index] = format;
+		}
+
+		/// <summary>The number of a point and how it plots (鈞.뽔: a plotted value); 0 for points outside the cache.</summary>
+		internal double GetNumber(int index, out 鈞 state)
+		{
+			if (index < 0 || index >= count)
+			{
+				state = 鈞.쀉;
+				return 0.0;
+			}
+			state = states[index];
+			return numbers[index];
+		}
+
+		internal ValueKinds GetValueKinds()
+		{
+			ValueKinds kinds = (ValueKinds)0;
+			for (int i = 0; i < count; i++)
+			{
+				if (values[i].GetKind() == 匱.쀉)
+				{
+					kinds |= ValueKinds.Number;
+				}
+			}
+			return kinds;
+		}
+
+		/// <summary>
+		/// Derives the numbers of level 0. Text read from a file (not fromFormula) is parsed as a
+		/// number first. Blanks are plotted as 0 with BlanksAsZero, errors never, and with
+		/// Logarithmic neither are numbers of 0 or less.
+		/// </summary>
+		internal void Fill(ref CalcEngine.CalcContext state, CacheOptions options, bool fromFormula)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				壔.匬 value = values[i];
+				if (!fromFormula && value.GetKind() == 匱.삾)
+				{
+					value.Parse(ref state, 壔.匬.ConvertFlags.Number);
+				}
+				numbers[i] = 0.0;
+				switch (value.GetKind())
+				{
+				case 匱.쀉:
+					numbers[i] = value.GetNumber();
+					states[i] = (options & CacheOptions.Logarithmic) != 0 && numbers[i] <= 0.0 ? 鈞.삾 : 鈞.뽔;
+					break;
+				case 匱.뽔:
+					states[i] = (options & CacheOptions.BlanksAsZero) != 0 ? 鈞.뽔 : 鈞.쀉;
+					break;
+				case 匱.숨:
+					states[i] = 鈞.삾;
+					break;
+				default:
+					states[i] = 鈞.셳;
+					break;
+				}
+			}
+			sequence = false;
+			current = fromFormula;
+		}
+
+		/// <summary>Fills level 0 with the sequence 1, 2, 3, ... (auto categories, default bubble sizes).</summary>
+		internal void FillDefaults(bool fromFormula)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				values[i].SetValue((double)(i + 1));
+				formats[i] = null;
+				numbers[i] = i + 1;
+				states[i] = 鈞.뽔;
+			}
+			sequence = true;
+			current = fromFormula;
+		}
+
+		/// <summary>Copies another cache; number formats of another workbook are imported into this one.</summary>
+		internal void CopyFrom(ChartCache other)
+		{
+			Resize(other.levels, other.count, 1);
+			for (int i = 0; i < values.Length; i++)
+			{
+				values[i].CopyFrom(other.values[i]);
+			}
+			for (int i = 0; i < count; i++)
+			{
+				NumberFormat format = other.formats[i];
+				if (format != null && (object)workbook != (object)other.workbook)
+				{
+					format = workbook.Ớ().Intern(format);
+				}
+				formats[i] = format;
+				numbers[i] = other.numbers[i];
+				states[i] = other.states[i];
+			}
+			sequence = other.sequence;
+		}
+
+		/// <summary>The smallest plotted number (0 when none is plotted).</summary>
+		internal double GetMinimum()
+		{
+			GetRange(out double minimum, out _);
+			return minimum;
+		}
+
+		/// <summary>The largest plotted number (0 when none is plotted).</summary>
+		internal double GetMaximum()
+		{
+			GetRange(out _, out double maximum);
+			return maximum;
+		}
+
+		/// <summary>The largest absolute plotted number (bubble sizes shown as negative ones).</summary>
+		internal double GetMaxAbs()
+		{
+			double result = 0.0;
+			for (int i = 0; i < count; i++)
+			{
+				if (states[i] == 鈞.뽔)
+				{
+					result = Math.Max(result, Math.Abs(numbers[i]));
+				}
+			}
+			return result;
+		}
+
+		/// <summary>The sum of the absolute plotted numbers (a pie's total, percentages).</summary>
+		internal double GetSum()
+		{
+			double sum = 0.0;
+			for (int i = 0; i < count; i++)
+			{
+				if (states[i] == 鈞.뽔)
+				{
+					sum += Math.Abs(numbers[i]);
+				}
+			}
+			return sum;
+		}
+
+		/// <summary>The smallest positive gap between two plotted numbers (a date axis's base unit); 0 with none.</summary>
+		internal double GetMinInterval()
+		{
+			double[] sorted = new double[count];
+			int n = 0;
+			for (int i = 0; i < count; i++)
+			{
+				if (states[i] == 鈞.뽔)
+				{
+					sorted[n++] = numbers[i];
+				}
+			}
+			Array.Sort(sorted, 0, n);
+			double result = 0.0;
+			for (int i = 1; i < n; i++)
+			{
+				double gap = sorted[i] - sorted[i - 1];
+				if (gap > 0.0 && (result == 0.0 || gap < result))
+				{
+					result = gap;
+				}
+			}
+			return result;
+		}
+
+		private void GetRange(out double minimum, out double maximum)
+		{
+			minimum = 0.0;
+			maximum = 0.0;
+			bool found = false;
+			for (int i = 0; i < count; i++)
+			{
+				if (states[i] == 鈞.뽔)
+				{
+					double number = numbers[i];
+					if (!found || number < minimum)
+					{
+						minimum = number;
+					}
+					if (!found || number > maximum)
+					{
+						maximum = number;
+					}
+					found = true;
+				}
+			}
 		}
 	}
 }

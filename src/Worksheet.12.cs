@@ -191,7 +191,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			int row = Row;
 			int column = Column;
 			worksheet.GetCommentPosition(row, column, out var left, out var top, out var width, out var height);
-			return worksheet.GetComments().Add(text, row, column, left, top, width, height);
+			return worksheet.GetChartDrawing().AddComment(text, row, column, left, top, width, height);
 		}
 
 		public void AutoFill(SpreadsheetGear.IRange destination, SpreadsheetGear.AutoFillType autoFillType)
@@ -785,7 +785,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			if (removeHyperlinks)
 			{
-				this.RemoveHyperlinks();
+				((SpreadsheetGear.IHyperlinks)this).Delete();
 			}
 			this.OnChanged(躐.쀉);
 			this.UpdateAutoFilter();

@@ -182,8 +182,8 @@ internal partial class Worksheet
             // remain inside the result block.
             worksheet.ClearArea(firstRow, firstColumn, lastRow, lastColumn);
             worksheet.MarkColumnsChanged(firstColumn, lastColumn, true);
-            Formulas.Formula2 formula = ((戅)worksheet).GetFormulaFactory().CreateTableFormula(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
-            worksheet.SetTableFormula(formula, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, true);
+            壔.Formula2 formula = ((戅)worksheet).뽔().뽔(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
+            worksheet.SetFormulaRange(formula, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, true);
             OnChanged(躐.쀉);
         }
 

@@ -710,7 +710,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // tracked only when its area lies in the range and is one row tall for a row
                     // sort, or one column wide for a column sort. It is filed under its offset
                     // from the range's top or left edge.
-                    while (range.숨(ruleArea))
+                    while (range.Contains(ruleArea))
                     {
                         int offset;
                         if (orientation == SortOrientation.Rows)

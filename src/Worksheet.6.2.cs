@@ -276,7 +276,7 @@ partial class Worksheet
 
         internal void Evaluate(ref CalcEngine.CalcContext context)
         {
-            context.㡎()[this.cellIndex].퉫().矰(ref context);
+            context.Engine.GetChains()[this.cellIndex].퉫().矰(ref context);
         }
 
         internal 壔.Formula2 GetFormula(꼖 engine)

@@ -60,7 +60,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		// Cells that are not editable keep their own horizontal alignment. The others report Left.
 		if (!IsEditable())
 		{
-			return base.ḥ();
+			return base.HorizontalAlignment();
 		}
 		return HAlign.Left;
 	}
@@ -68,7 +68,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 	[SpecialName]
 	VAlign 䥋.ICellAlignment.쓼()
 	{
-		return ((Ḫ)this).셳();
+		return ((TextElement)this).VerticalAlignment();
 	}
 
 	[SpecialName]
@@ -148,28 +148,28 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 	/// </summary>
 	private void FillWithText(另 context, string text, bool vertical, bool rotated)
 	{
-		lineLayout.쀉();
+		lineLayout.Reset();
 		double lastWidth = 0.0;
 		double lastHeight = 0.0;
 		int repeats = 0;
 		// Each pass appends one more copy, capped so the buffer never exceeds 65535 characters.
-		while (lineLayout.윛.찎() + text.Length <= 65535)
+		while (lineLayout.text.찎() + text.Length <= 65535)
 		{
 			repeats++;
-			lineLayout.윛.식(text);
-			SetText(lineLayout.윛.ToString(), false);
+			lineLayout.text.식(text);
+			SetText(lineLayout.text.ToString(), false);
 			뽔(context);
 			// The copy that pushed the text past the available extent is removed again, so the
 			// final text always fits.
 			if (vertical ? (TopValue() > AvailableHeight()) : (TopSpread() > AvailableWidth()))
 			{
-				lineLayout.윛.윛(lineLayout.윛.찎() - text.Length);
-				SetText(lineLayout.윛.ToString(), false);
+				lineLayout.text.윛(lineLayout.text.찎() - text.Length);
+				SetText(lineLayout.text.ToString(), false);
 				return;
 			}
 			// If one more copy did not grow the measured extent, further copies cannot change the
 			// result, so the loop stops instead of running to the cap.
-			if (rotated ? (base.짯() <= lastHeight) : (base.줺() <= lastWidth))
+			if (rotated ? (base.TextHeight() <= lastHeight) : (base.TextWidth() <= lastWidth))
 			{
 				break;
 			}
@@ -179,16 +179,16 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			// overshoot.
 			if (repeats == 2)
 			{
-				double estimate = (rotated ? (AvailableHeight() - TopValue()) / (base.짯() - lastHeight) : (AvailableWidth() - TopSpread()) / (base.줺() - lastWidth));
+				double estimate = (rotated ? (AvailableHeight() - TopValue()) / (base.TextHeight() - lastHeight) : (AvailableWidth() - TopSpread()) / (base.TextWidth() - lastWidth));
 				int remaining = (int)estimate;
-				while (remaining > 0 && lineLayout.윛.찎() + text.Length <= 65535)
+				while (remaining > 0 && lineLayout.text.찎() + text.Length <= 65535)
 				{
-					lineLayout.윛.식(text);
+					lineLayout.text.식(text);
 					remaining--;
 				}
 			}
-			lastWidth = base.줺();
-			lastHeight = base.짯();
+			lastWidth = base.TextWidth();
+			lastHeight = base.TextHeight();
 		}
 	}
 
@@ -198,7 +198,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		{
 			text = text.Replace("\n", "");
 		}
-		((Ḫ)this).뽔(text);
+		((TextElement)this).SetText(text);
 	}
 
 	[SpecialName]
@@ -488,7 +488,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 	{
 		// True when the cell needs the more elaborate layout: spans over one, small rotation, an
 		// indent/border block, or justify in either direction.
-		return base.컢() > 1 || base.삾() > 1 || HasSmallRotation() || 톶() || base.ḥ() == HAlign.Justify || ((Ḫ)this).셳() == VAlign.Justify;
+		return base.컢() > 1 || base.삾() > 1 || HasSmallRotation() || 톶() || base.HorizontalAlignment() == HAlign.Justify || ((TextElement)this).VerticalAlignment() == VAlign.Justify;
 	}
 
 	[SpecialName]
@@ -541,14 +541,14 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				other.뽔(context, range);
 				// When both layouts hold plain text, a string compare is enough. Otherwise the
 				// full line layouts are compared.
-				if (lineLayout.삾().쵸() && other.lineLayout.삾().쵸())
+				if (lineLayout.GetText().쵸() && other.lineLayout.GetText().쵸())
 				{
-					if (!string.Equals(base.쪤(), ((Ḫ)other).쪤()))
+					if (!string.Equals(base.Text(), ((TextElement)other).Text()))
 					{
 						return true;
 					}
 				}
-				else if (!lineLayout.뽔(ref other.lineLayout))
+				else if (!lineLayout.ContentEquals(ref other.lineLayout))
 				{
 					return true;
 				}
@@ -812,11 +812,11 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				flag7 = (flag8 = false);
 			}
 		}
-		((Ḫ)this).뽔(hAlign);
-		((Ḫ)this).뽔(vAlign);
-		base.쀉(num);
+		((TextElement)this).SetHorizontalAlignment(hAlign);
+		((TextElement)this).SetVerticalAlignment(vAlign);
+		base.SetRotation(num);
 		얱(hasFormula);
-		base.숨(false);
+		base.SetOptionI(false);
 		식(flag7);
 		this.숨(flag8);
 		쓼(flag4);
@@ -826,10 +826,10 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 
 	internal void 뽔(bool wrap, bool enabled)
 	{
-		base.쀉(wrap);
-		base.윛(wrap);
-		base.셳(wrap);
-		((Ḫ)this).뽔(enabled);
+		base.SetOptionM(wrap);
+		base.SetOptionB(wrap);
+		base.SetOptionJ(wrap);
+		((TextElement)this).SetOptionN(enabled);
 	}
 
 	internal void 뽔(另 context, IRange range)
@@ -858,7 +858,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		}
 		bool numeric = 쭙();
 		bool rowDirty = false;
-		bool formatted = lineLayout.뽔(styles, 쟐(), 픿(), context.헴(), autoRotation, ref rowDirty);
+		bool formatted = lineLayout.FormatCell(styles, 쟐(), 픿(), context.헴(), autoRotation, ref rowDirty);
 		if (rowDirty)
 		{
 			MarkRowDirty(context);
@@ -871,7 +871,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				셸.뽔(styles, 쟐(), 픿(), out entries);
 				if (entries != null && entries.Length != 0)
 				{
-					뽔(ref lineLayout.윛, entries, false);
+					뽔(ref lineLayout.text, entries, false);
 					if (TextLength() > 1)
 					{
 						뽔(context);
@@ -880,32 +880,32 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				}
 			}
 			ApplyFont(context, true);
-			string text = lineLayout.삾().ToString();
+			string text = lineLayout.GetText().ToString();
 			// Line breaks are stripped only from non-numeric text that does not wrap.
 			bool removeLineBreaks = !numeric && !base.큌() && text.Contains("\n");
 			SetText(text, removeLineBreaks);
-			if (lineLayout.숨() > 0)
+			if (lineLayout.GetFillCount() > 0)
 			{
-				((Ḫ)this).뽔(false);
+				((TextElement)this).SetOptionN(false);
 			}
 			뽔(context);
 			int steps = 0;
-			bool fill = base.ḥ() == HAlign.Fill;
-			if (lineLayout.숨() > 0)
+			bool fill = base.HorizontalAlignment() == HAlign.Fill;
+			if (lineLayout.GetFillCount() > 0)
 			{
 				// When even the shortest step is too wide, the text becomes a single "#" so the
 				// stepping below starts from something that fits.
 				if (TopSpread() > AvailableWidth())
 				{
-					base.숨(0f);
-					lineLayout.쀉();
+					base.SetTopSpread(0f);
+					lineLayout.Reset();
 					text = "#";
-					lineLayout.뽔(new EscapedNameBuffer(text));
-					lineLayout.뽔(1, lineLayout.삾().짯(0));
+					lineLayout.SetText(new EscapedNameBuffer(text));
+					lineLayout.AddFill(1, lineLayout.GetText().짯(0));
 					SetText(text, removeLineBreaks);
 					뽔(context);
 				}
-				int stepCount = lineLayout.숨();
+				int stepCount = lineLayout.GetFillCount();
 				int position = 0;
 				int maxWidth = AvailableWidth();
 				// Fill-aligned cells are also limited by the column width that the context
@@ -914,15 +914,15 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				{
 					maxWidth = Math.Min(maxWidth, context.뽔(픿()));
 				}
-				double lastWidth = base.줺();
-				double lastHeight = base.짯();
+				double lastWidth = base.TextWidth();
+				double lastHeight = base.TextHeight();
 				double[] growth = null;
 				int growthCount = 0;
 				// Grows the number format one step at a time while it still fits. A step that does
 				// not widen the text ends the loop.
 				while (vertical ? (TopValue() <= AvailableHeight()) : (TopSpread() <= maxWidth))
 				{
-					lineLayout.뽔(ref position, 1);
+					lineLayout.ExpandFill(ref position, 1);
 					if (steps == 0 && !vertical)
 					{
 						// Growth per step is recorded for one full cycle of steps, horizontal
@@ -930,16 +930,16 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 						growth = new double[stepCount];
 					}
 					steps++;
-					text = lineLayout.삾().ToString();
+					text = lineLayout.GetText().ToString();
 					SetText(text, removeLineBreaks);
 					뽔(context);
-					if (autoRotation ? (base.짯() <= lastHeight) : (base.줺() <= lastWidth))
+					if (autoRotation ? (base.TextHeight() <= lastHeight) : (base.TextWidth() <= lastWidth))
 					{
 						break;
 					}
 					if (growth != null)
 					{
-						growth[growthCount] = base.줺() - lastWidth;
+						growth[growthCount] = base.TextWidth() - lastWidth;
 						if (++growthCount == growth.Length)
 						{
 							// Uses the recorded cycle of deltas to count how many more steps still
@@ -973,28 +973,28 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 									count++;
 									remainder--;
 								}
-								lineLayout.뽔(ref position, count);
+								lineLayout.ExpandFill(ref position, count);
 								applied += count;
 							}
 							growth = null;
 							if (applied != steps)
 							{
-								text = lineLayout.삾().ToString();
+								text = lineLayout.GetText().ToString();
 								SetText(text, removeLineBreaks);
 								뽔(context);
 							}
 						}
 					}
-					lastWidth = base.줺();
-					lastHeight = base.짯();
+					lastWidth = base.TextWidth();
+					lastHeight = base.TextHeight();
 				}
 				// Backs off steps until the text fits again, since the last step or the prediction
 				// may have overshot.
 				while (steps != 0 && (vertical ? (TopValue() >= AvailableHeight()) : (TopSpread() > maxWidth)))
 				{
-					lineLayout.뽔(ref position);
+					lineLayout.ShrinkFill(ref position);
 					steps--;
-					text = lineLayout.삾().ToString();
+					text = lineLayout.GetText().ToString();
 					SetText(text, removeLineBreaks);
 					뽔(context);
 				}
@@ -1005,12 +1005,12 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				// format remains.
 				while (vertical ? (TopValue() > AvailableHeight()) : (TopSpread() > AvailableWidth()))
 				{
-					formatted = lineLayout.뽔(styles, autoRotation);
+					formatted = lineLayout.ReduceGeneralDigits(styles, autoRotation);
 					if (!formatted)
 					{
 						break;
 					}
-					text = lineLayout.삾().ToString();
+					text = lineLayout.GetText().ToString();
 					SetText(text, removeLineBreaks);
 					뽔(context);
 				}
@@ -1021,11 +1021,11 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				{
 					if (base.쭙() != 0)
 					{
-						lineLayout.뽔();
-						text = lineLayout.삾().ToString();
+						lineLayout.ApplyPadding();
+						text = lineLayout.GetText().ToString();
 						SetText(text, removeLineBreaks);
 					}
-					FillWithText(context, base.쪤(), vertical, autoRotation);
+					FillWithText(context, base.Text(), vertical, autoRotation);
 				}
 				else if (removeLineBreaks && base.쾗() && range.WrapText)
 				{
@@ -1038,10 +1038,10 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		// instead.
 		if (!formatted && !numeric)
 		{
-			((Ḫ)this).뽔(HAlign.Center);
+			((TextElement)this).SetHorizontalAlignment(HAlign.Center);
 			if (autoRotation)
 			{
-				((Ḫ)this).뽔(VAlign.Center);
+				((TextElement)this).SetVerticalAlignment(VAlign.Center);
 			}
 			FillWithText(context, "#", vertical, autoRotation);
 		}
@@ -1095,16 +1095,16 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 	private void ApplyFont(另 context, bool useFormatColor)
 	{
 		SpreadsheetGear.Color color = FillColor();
-		if (useFormatColor && lineLayout.식())
+		if (useFormatColor && lineLayout.HasColor())
 		{
-			color = lineLayout.쓼();
+			color = lineLayout.GetColor();
 		}
 		Worksheet styles = context.윛();
-		랒 style = base.Ớ();
+		FontStyleFlags style = base.FontStyle();
 		// Mask 11 selects the font flag bits that round-trip through the style lookup. The other
 		// bits of the style are preserved.
-		FontRecord.FontFlags fontFlags = (FontRecord.FontFlags)(style & (랒)11);
-		UnderlineStyle underlineStyle = (((style & global::랒.셳) == 0) ? UnderlineStyle.None : UnderlineStyle.Single);
+		FontRecord.FontFlags fontFlags = (FontRecord.FontFlags)(style & (FontStyleFlags)11);
+		UnderlineStyle underlineStyle = (((style & global::FontStyleFlags.Underline) == 0) ? UnderlineStyle.None : UnderlineStyle.Single);
 		bool overridden = false;
 		bool rowDirty = false;
 		styles.뽔(쟐(), 픿(), ref fontFlags, ref underlineStyle, ref color, ref overridden, ref rowDirty);
@@ -1112,17 +1112,17 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		{
 			MarkRowDirty(context);
 		}
-		style = (style & ~(랒)11) | ((랒)fontFlags & (랒)11);
+		style = (style & ~(FontStyleFlags)11) | ((FontStyleFlags)fontFlags & (FontStyleFlags)11);
 		if (underlineStyle == UnderlineStyle.Single)
 		{
-			style |= global::랒.셳;
+			style |= global::FontStyleFlags.Underline;
 		}
 		else
 		{
-			style &= ~global::랒.셳;
+			style &= ~global::FontStyleFlags.Underline;
 		}
-		((Ḫ)this).뽔(style);
-		((Ḫ)this).뽔(color);
+		((TextElement)this).SetFontStyle(style);
+		((TextElement)this).SetFillColor(color);
 	}
 
 	internal void 뽔(另 context)
@@ -1154,8 +1154,8 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				a = AvailableWidth();
 				a2 = AvailableHeight();
 			}
-			base.숨(셸.쀉(a));
-			base.식(셸.쀉(a2));
+			base.SetTopSpread(셸.쀉(a));
+			base.SetTopValue(셸.쀉(a2));
 		}
 		else
 		{
@@ -1178,7 +1178,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			{
 				num = context.톶();
 			}
-			base.숨(셸.쀉(num));
+			base.SetTopSpread(셸.쀉(num));
 		}
 		삾(context.GetSelection(), context.쪤());
 	}
@@ -1461,4 +1461,29 @@ internal enum 䭪
 	왦 = 0x200,
 	윛 = 0x400,
 	쟐 = 0x800
+}
+
+/// <summary>
+/// An item of a row's cell list as the list, the scan and the glyph writers reach it: its column
+/// (쪤()), its box, the check that its text is still current, moving, drawing and its glyphs.
+/// </summary>
+internal interface 䑘
+{
+	bool 쭙();
+
+	bool 찎();
+
+	int 쪤();
+
+	헹 쪤(int rowIndex, int columnIndex);
+
+	bool 쪤(另 context, int first, int last, int count);
+
+	void 랒(int rowOffset, int columnOffset);
+
+	void 쪤(RenderContext renderContext, ScanContext target, int first, int last);
+
+	void 쪤(快 writer);
+
+	int 쪤(快 writer, CharacterInfo[] items, int first, int last, ref int position, int start, int count);
 }

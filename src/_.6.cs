@@ -226,7 +226,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         GridRect[] cells = areas.Storage;
         for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow-1 <= row2; i = areas.NextPhysical(i))
         {
-          if (cells[i].MaxRow+1 >= row1 && cells[i].MinColumn-1 <= col2 && cells[i].MaxColumn + 1 >= col1 && worksheet.왦(cells[i].MinRow, cells[i].MinColumn))
+          if (cells[i].MaxRow+1 >= row1 && cells[i].MinColumn-1 <= col2 && cells[i].MaxColumn + 1 >= col1 && worksheet.HasCellValue(cells[i].MinRow, cells[i].MinColumn))
           {
             cells[i].ExtendBounds(ref row1, ref col1, ref row2, ref col2);
           }

@@ -582,16 +582,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             }
 
             /// <summary>
-            /// Swaps the private style for the workbook's shared equal instance and drops this
-            /// rule's own reference. Shared styles must not be changed in place afterwards.
+            /// Gives this rule its own copy of the shared style so it can be edited, and drops the
+            /// rule's reference on the shared one.
             /// </summary>
-            internal void InternStyle()
+            internal void DetachStyle()
             {
                 if (dxfStyle != null)
                 {
-                    潴 shared = owner.뽔().ckd.횩().CreateCopy(dxfStyle);
+                    潴 copy = owner.뽔().ckd.횩().CreateCopy(dxfStyle);
                     ((SharedItem<潴, 潴.DifferentialFormatCollection>)dxfStyle).Release();
-                    dxfStyle = shared;
+                    dxfStyle = copy;
                 }
             }
 
@@ -647,10 +647,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             }
 
             /// <summary>
-            /// Gives this rule its own copy of the shared style so it can be edited. Color scales,
+            /// Swaps the private style for the workbook's shared equal instance and takes a
+            /// reference on it. Shared styles must not be changed in place afterwards. Color scales,
             /// data bars and icon sets take no differential style, so theirs is dropped.
             /// </summary>
-            internal void DetachStyle()
+            internal void InternStyle()
             {
                 if (dxfStyle != null)
                 {
@@ -1131,11 +1132,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     this.InvalidateRange();
                 }
 
-                internal void DetachStyles()
+                internal void InternStyles()
                 {
                     for (int count = this.GetCount(), i = 0; i < count; i++)
                     {
-                        formats[i].DetachStyle();
+                        formats[i].InternStyle();
                     }
                 }
 

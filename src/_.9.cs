@@ -1539,7 +1539,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		[System.Runtime.CompilerServices.SpecialName]
 		internal Worksheet Lookup(TextCursor A_0)
 		{
-			A_0.뽔(ref this.Sheet.formatKey);
+			A_0.CopyTo(ref this.Sheet.formatKey);
 			return this[this.Sheet];
 		}
 

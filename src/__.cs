@@ -110,7 +110,7 @@ internal partial class CellColumn : 㡎
 		Cells.Clear();
 		CellSlots.Clear();
 		// CellSlots gets a second call that the other lists do not.
-		CellSlots.숨();
+		CellSlots.Detach();
 		IntValues.Clear();
 		Segments.Assign(DefaultBlocks);
 	}
@@ -1175,7 +1175,7 @@ internal partial class CellColumn : 㡎
 			{
 				for (int i = 0; i < count; i++)
 				{
-					target.뽔(baseIndex + i).쀉(DoubleValues.Items[context.ParseCursor.Column + i]);
+					target.뽔(baseIndex + i).SetValue(DoubleValues.Items[context.ParseCursor.Column + i]);
 				}
 				break;
 			}
@@ -1184,7 +1184,7 @@ internal partial class CellColumn : 㡎
 				int ready = CountReady(ref context, count);
 				for (int i = 0; i < ready; i++)
 				{
-					target.뽔(baseIndex + i).쀉(CellSlots.Items[context.ParseCursor.Column + i]);
+					target.뽔(baseIndex + i).SetValue(CellSlots.Items[context.ParseCursor.Column + i]);
 				}
 				for (int i = ready; i < count; i++)
 				{
@@ -1204,7 +1204,7 @@ internal partial class CellColumn : 㡎
 			{
 				for (int i = 0; i < count; i++)
 				{
-					target.뽔(baseIndex + i).뽔(ref context, IntValues.Items[context.ParseCursor.Column + i]);
+					target.뽔(baseIndex + i).SetFromCode(ref context, IntValues.Items[context.ParseCursor.Column + i]);
 				}
 				break;
 			}

@@ -347,7 +347,7 @@ internal partial class 壔
 				{
 					dji[1].Calc(ref state, reference);
 				}
-				if (!reference.ꍷ())
+				if (!reference.IsReference())
 				{
 					((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Value);
 				}
@@ -371,7 +371,7 @@ internal partial class 壔
 			if (this.ChildCount() == 2)
 			{
 				reference = state.SegmentArray[(index + 1)];
-				if (!reference.ꍷ())
+				if (!reference.IsReference())
 				{
 					result.SetError(ref state, SpreadsheetGear.ValueError.Value);
 				}
@@ -400,7 +400,7 @@ internal partial class 壔
 				{
 					dji[1].Calc(ref state, reference);
 				}
-				if (!reference.ꍷ())
+				if (!reference.IsReference())
 				{
 					((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Value);
 				}
@@ -439,7 +439,7 @@ internal partial class 壔
 			Worksheet sheet;
 			// A missing reference, missing reference target or missing worksheet gives #N/A before
 			// any other check is made.
-			if (reference == null || reference.鳮() == null || (sheet = reference.鳮().Worksheet) == null)
+			if (reference == null || reference.퉫() == null || (sheet = reference.퉫().cke) == null)
 			{
 				result.SetError(ref state, SpreadsheetGear.ValueError.NA);
 				return;
@@ -449,13 +449,13 @@ internal partial class 壔
 				result.SetError(ref state, SpreadsheetGear.ValueError.Ref);
 				return;
 			}
-			if (!reference.ꍷ())
+			if (!reference.IsReference())
 			{
 				result.SetError(ref state, SpreadsheetGear.ValueError.Value);
 				return;
 			}
-			int row = reference.dlo;
-			int column = reference.dlk;
+			int row = reference.dre;
+			int column = reference.dra;
 			// The scan runs backwards through the table. If nothing matches, index ends at -1 and
 			// falls to the default #VALUE! case.
 			int index = infoTypeNames.Length;
@@ -472,7 +472,7 @@ internal partial class 壔
 				case 0:
 				{
 					result.SetValue("");
-					Worksheet owner = reference.鳮().Worksheet;
+					Worksheet owner = reference.퉫().cke;
 					// The workbook and sheet prefix is added only when the referenced sheet
 					// differs from the sheet returned by state.ActiveReferences.
 					if ((owner != null) && (owner != state.ActiveReferences))
@@ -1102,10 +1102,10 @@ internal partial class 壔
 						range = new GridRect(0, state.currentCol);
 					}
 					int rowCount = range.ColumnCount;
-					sg_驢 values = result.SetValue(1, rowCount);
+					剼 values = result.삾(1, rowCount);
 					for (int i = 0; i < rowCount; i++)
 					{
-						values.鳮(0, i, (double) (range.MinColumn + i + 1));
+						values.뽔(values.삾(0, i)).SetValue((double) (range.MinColumn + i + 1));
 					}
 					return;
 				}
@@ -1114,7 +1114,7 @@ internal partial class 壔
 			else
 			{
 				dji[0].CalcArray(ref state, result);
-				result.鳮(ref state, false, this.NeedsArrayCalc());
+				result.ToRowColumnNumbers(ref state, false, this.NeedsArrayCalc());
 			}
 		}
 	}

@@ -74,7 +74,7 @@ internal partial class 壔 {
 					}
 				}
 			}
-			state.SegmentArray[index].鳮(ref state, row, column, area, this.ChildCount());
+			state.SegmentArray[index].Index(ref state, row, column, area, this.ChildCount());
 		}
 
 		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
@@ -145,7 +145,7 @@ internal partial class 壔 {
 				}
 				state.PopSlot();
 			}
-			result.鳮(ref state, row, column, area, this.ChildCount());
+			result.Index(ref state, row, column, area, this.ChildCount());
 			if (state.HasError) {
 				result.SetErrorFrom(ref state);
 			}
@@ -159,7 +159,7 @@ internal partial class 壔 {
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 			bool a1Style = true;
 			this.dji[0].Calc(ref state, result);
-			result.딴(ref state);
+			result.쟐(ref state);
 			if (this.ChildCount() > 1) {
 				a1Style = this.dji[1].铈(ref state, true);
 			}
@@ -185,7 +185,7 @@ internal partial class 壔 {
 
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
 			凇 text = state.SegmentArray[index];
-			text.딴(ref state);
+			text.쟐(ref state);
 			bool a1Style = (this.ChildCount() > 1) ? state.SegmentArray[index + 1].ToBoolOr(ref state, true) : true;
 			if (!state.IsSuccess()) {
 				return;
@@ -307,10 +307,10 @@ internal partial class 壔 {
 					text.SkipSpaces();
 					if (text.AtEnd) {
 						if (!range.IsRange) {
-							result.鳮((戅)sheet, range.MinRow, range.MinColumn);
+							result.SetReference((戅)sheet, range.MinRow, range.MinColumn);
 							return;
 						}
-						result.鳮((戅)sheet, ref range);
+						result.SetReference((戅)sheet, ref range);
 						return;
 					}
 				}
@@ -624,7 +624,7 @@ internal partial class 壔 {
 			int columns = 1;
 			values.뽔(ref rows, ref columns);
 			if (rows == 1 || columns == 1) {
-				values.ꊈ(ref state);
+				values.CalcArrayValue(ref state);
 			}
 			else {
 				state.PushSlot();
