@@ -52,7 +52,7 @@ internal abstract partial class AxisLayout
                 // not set their own.
                 if (series.GetDataMode() == ChartSeries.SeriesValueType.Number)
                 {
-                    useSourceFormat = !tickLabels.쟐().huq();
+                    useSourceFormat = !tickLabels.GetSeries().HasCachedValue();
                 }
                 if (series.GetSourceMode() == ChartSeries.SourceMode.Auto)
                 {
@@ -85,13 +85,13 @@ internal abstract partial class AxisLayout
                 indexValue.SetValue((double)(A_1 + 1));
                 return;
             }
-            壔.匬 value = (multiLevel ? cache.뽔(A_0, A_1) : cache.뽔(A_1));
-            if (value != null && !value.컢())
+            壔.匬 value = (multiLevel ? cache.GetValue(A_0, A_1) : cache.GetValue(A_1));
+            if (value != null && !value.IsEmpty())
             {
                 A_2 = value;
                 if (useSourceFormat)
                 {
-                    A_3 = cache.쀉(A_1);
+                    A_3 = cache.GetNumberFormat(A_1);
                 }
             }
         }

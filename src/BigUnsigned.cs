@@ -84,24 +84,24 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         // The three branches below pick the smallest table that covers the low exponent: single
         // words, then DualWord powers, then the multi-word largePow5 entries.
         int low = exponent & 63;
-        if (low < UlongMath.Pow5Ulongs.Length)
+        if (low < MathUtil.Pow5Ulongs.Length)
         {
             if (low != 0)
             {
-                this.Multiply(UlongMath.Pow5Ulongs[low], copy);
+                this.Multiply(MathUtil.Pow5Ulongs[low], copy);
                 copy = false;
             }
         }
-        else if (low < UlongMath.Pow5Ulongs.Length + DualWord.LargePowers.Length)
+        else if (low < MathUtil.Pow5Ulongs.Length + UInt128.LargePowers.Length)
         {
             // Taken by ref so the table entry is not copied.
-            ref DualWord power = ref DualWord.LargePowers[low - UlongMath.Pow5Ulongs.Length];
+            ref UInt128 power = ref UInt128.LargePowers[low - MathUtil.Pow5Ulongs.Length];
             this.Multiply(power.High, power.Low, copy);
             copy = false;
         }
         else
         {
-            ref BigUnsigned power = ref largePow5[low - UlongMath.Pow5Ulongs.Length - DualWord.LargePowers.Length];
+            ref BigUnsigned power = ref largePow5[low - MathUtil.Pow5Ulongs.Length - UInt128.LargePowers.Length];
             this.Multiply(power, copy);
             copy = false;
         }
@@ -112,7 +112,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             // The number of cached squares needed for the top bit of the remaining exponent. For
             // exponent 1000, 1000 >> 6 is 15, so four squares are needed.
-            int needed = UlongMath.IntLog2(exponent) + 1;
+            int needed = MathUtil.HighestBit((uint)exponent) + 1;
             BigUnsigned[] squares;
             int index;
             // The list is shared by all threads, so growth and snapshotting happen under the lock.
@@ -126,7 +126,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
                     {
                         // Extends from the last cached entry by squaring a copy of it, so the
                         // stored entry is left untouched.
-                        next = pow5Squares.Get(pow5Squares.Count - 1);
+                        next = pow5Squares[pow5Squares.Count - 1];
                         next.Multiply(next, true);
                     }
                     else
@@ -290,7 +290,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             // zeros would be lost: chunk 5 with width 18 becomes seventeen zeros followed by 5.
             if (builder.Length != 0 && chunk < 100000000000000000uL)
             {
-                int chunkDigits = UlongMath.Log10(chunk) + 1;
+                int chunkDigits = MathUtil.Log10Floor(chunk) + 1;
                 int width = Math.Min(digits, 18);
                 if (width > chunkDigits)
                 {
@@ -328,7 +328,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
     {
         get
         {
-            return NumberFormatter<BigUnsigned>.Format(this, 0, false);
+            return this.ToString();
         }
     }
 
@@ -413,7 +413,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
     /// Requires an existing buffer of at least two words.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal void AssignDualWord(DualWord value)
+    internal void AssignDualWord(UInt128 value)
     {
         ulong[] buffer = words;
         buffer[0] = value.Low;
@@ -477,7 +477,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         return 1;
     }
 
-    internal int CompareTo(DualWord value)
+    internal int CompareTo(UInt128 value)
     {
         if (words == null)
         {
@@ -495,7 +495,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             }
             return 0;
         }
-        // Relies on a normalised count. Three or more words always exceed a DualWord.
+        // Relies on a normalised count. Three or more words always exceed a UInt128.
         switch (this.Count)
         {
         case 1:
@@ -549,7 +549,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
     {
     }
 
-    internal BigUnsigned(DualWord value)
+    internal BigUnsigned(UInt128 value)
     {
         if (value.High == 0uL)
         {
@@ -570,7 +570,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
     /// A carry of 1 makes a third word of 1. Any other non-zero carry stores all ones in the third
     /// word.
     /// </summary>
-    internal BigUnsigned(DualWord value, int carry)
+    internal BigUnsigned(UInt128 value, int carry)
     {
         if (carry != 0)
         {
@@ -621,12 +621,12 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         return new BigUnsigned(value);
     }
 
-    public static implicit operator BigUnsigned(DualWord value)
+    public static implicit operator BigUnsigned(UInt128 value)
     {
         return new BigUnsigned(value);
     }
 
-    public static explicit operator DualWord(BigUnsigned value)
+    public static explicit operator UInt128(BigUnsigned value)
     {
         return value.ToDualWord();
     }
@@ -661,15 +661,15 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal DualWord ToDualWord()
+    internal UInt128 ToDualWord()
     {
-        DualWord result;
+        UInt128 result;
         this.ToDualWord(out result);
         return result;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    internal void ToDualWord(out DualWord result)
+    internal void ToDualWord(out UInt128 result)
     {
         ulong[] buffer = words;
         if (buffer == null)
@@ -690,7 +690,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         return this.LowWord;
     }
 
-    internal BigUnsigned(DualWord high, DualWord low)
+    internal BigUnsigned(UInt128 high, UInt128 low)
     {
         // Counts significant words from the top so the result is normalised. A zero high pair with
         // a zero low high word stays inline.
@@ -896,13 +896,13 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         return bytes;
     }
 
-    public static BigUnsigned operator |(BigUnsigned left, DualWord right)
+    public static BigUnsigned operator |(BigUnsigned left, UInt128 right)
     {
         left.OrWith(right, true);
         return left;
     }
 
-    public static BigUnsigned operator |(DualWord left, BigUnsigned right)
+    public static BigUnsigned operator |(UInt128 left, BigUnsigned right)
     {
         right.OrWith(left, true);
         return right;
@@ -914,13 +914,13 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         return left;
     }
 
-    public static BigUnsigned operator &(BigUnsigned left, DualWord right)
+    public static BigUnsigned operator &(BigUnsigned left, UInt128 right)
     {
         left.AndWith(right, true);
         return left;
     }
 
-    public static BigUnsigned operator &(DualWord left, BigUnsigned right)
+    public static BigUnsigned operator &(UInt128 left, BigUnsigned right)
     {
         right.AndWith(left, true);
         return right;
@@ -966,13 +966,13 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         return right;
     }
 
-    public static BigUnsigned operator +(BigUnsigned left, DualWord right)
+    public static BigUnsigned operator +(BigUnsigned left, UInt128 right)
     {
         left.Add(right, true);
         return left;
     }
 
-    public static BigUnsigned operator +(DualWord left, BigUnsigned right)
+    public static BigUnsigned operator +(UInt128 left, BigUnsigned right)
     {
         right.Add(left, true);
         return right;
@@ -990,7 +990,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         return left;
     }
 
-    public static BigUnsigned operator -(BigUnsigned left, DualWord right)
+    public static BigUnsigned operator -(BigUnsigned left, UInt128 right)
     {
         left.Subtract(right, true);
         return left;
@@ -1014,13 +1014,13 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         return right;
     }
 
-    public static BigUnsigned operator *(BigUnsigned left, DualWord right)
+    public static BigUnsigned operator *(BigUnsigned left, UInt128 right)
     {
         left.Multiply(right, true);
         return left;
     }
 
-    public static BigUnsigned operator *(DualWord left, BigUnsigned right)
+    public static BigUnsigned operator *(UInt128 left, BigUnsigned right)
     {
         right.Multiply(left, true);
         return right;
@@ -1039,9 +1039,9 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         return remainder;
     }
 
-    public static DualWord operator %(BigUnsigned left, DualWord right)
+    public static UInt128 operator %(BigUnsigned left, UInt128 right)
     {
-        DualWord remainder;
+        UInt128 remainder;
         left.Divide(right, out remainder, true);
         return remainder;
     }
@@ -1060,9 +1060,9 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         return left;
     }
 
-    public static BigUnsigned operator /(BigUnsigned left, DualWord right)
+    public static BigUnsigned operator /(BigUnsigned left, UInt128 right)
     {
-        DualWord remainder;
+        UInt128 remainder;
         left.Divide(right, out remainder, true);
         return left;
     }
@@ -1146,62 +1146,62 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         return right.CompareTo(left) <= 0;
     }
 
-    public static bool operator <(BigUnsigned left, DualWord right)
+    public static bool operator <(BigUnsigned left, UInt128 right)
     {
         return left.CompareTo(right) < 0;
     }
 
-    public static bool operator <=(BigUnsigned left, DualWord right)
+    public static bool operator <=(BigUnsigned left, UInt128 right)
     {
         return left.CompareTo(right) <= 0;
     }
 
-    public static bool operator ==(BigUnsigned left, DualWord right)
+    public static bool operator ==(BigUnsigned left, UInt128 right)
     {
         return left.CompareTo(right) == 0;
     }
 
-    public static bool operator !=(BigUnsigned left, DualWord right)
+    public static bool operator !=(BigUnsigned left, UInt128 right)
     {
         return left.CompareTo(right) != 0;
     }
 
-    public static bool operator >(BigUnsigned left, DualWord right)
+    public static bool operator >(BigUnsigned left, UInt128 right)
     {
         return left.CompareTo(right) > 0;
     }
 
-    public static bool operator >=(BigUnsigned left, DualWord right)
+    public static bool operator >=(BigUnsigned left, UInt128 right)
     {
         return left.CompareTo(right) >= 0;
     }
 
-    public static bool operator <(DualWord left, BigUnsigned right)
+    public static bool operator <(UInt128 left, BigUnsigned right)
     {
         return right.CompareTo(left) > 0;
     }
 
-    public static bool operator <=(DualWord left, BigUnsigned right)
+    public static bool operator <=(UInt128 left, BigUnsigned right)
     {
         return right.CompareTo(left) >= 0;
     }
 
-    public static bool operator ==(DualWord left, BigUnsigned right)
+    public static bool operator ==(UInt128 left, BigUnsigned right)
     {
         return right.CompareTo(left) == 0;
     }
 
-    public static bool operator !=(DualWord left, BigUnsigned right)
+    public static bool operator !=(UInt128 left, BigUnsigned right)
     {
         return right.CompareTo(left) != 0;
     }
 
-    public static bool operator >(DualWord left, BigUnsigned right)
+    public static bool operator >(UInt128 left, BigUnsigned right)
     {
         return right.CompareTo(left) < 0;
     }
 
-    public static bool operator >=(DualWord left, BigUnsigned right)
+    public static bool operator >=(UInt128 left, BigUnsigned right)
     {
         return right.CompareTo(left) <= 0;
     }
@@ -1247,7 +1247,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             for (int i = 0; i < this.Count; i++)
             {
-                hash = HashHelper.Combine(hash, words[i].GetHashCode());
+                hash = 繍.뽔(hash, words[i].GetHashCode());
             }
         }
         return hash;
@@ -1360,7 +1360,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         words[0] |= value;
     }
 
-    internal void OrWith(DualWord value, bool copy = true)
+    internal void OrWith(UInt128 value, bool copy = true)
     {
         // Only the low word is affected, so the size is unchanged.
         if (value.High == 0uL)
@@ -1387,7 +1387,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         }
     }
 
-    internal void AndWith(DualWord value, bool copy = true)
+    internal void AndWith(UInt128 value, bool copy = true)
     {
         if (words == null)
         {
@@ -1559,17 +1559,17 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         while (word == 0uL);
     }
 
-    internal void Add(DualWord value, bool copy)
+    internal void Add(UInt128 value, bool copy)
     {
         if (value.High == 0uL)
         {
             this.Add(value.Low, copy);
             return;
         }
-        // In inline form the sum is computed in a DualWord. Any carry becomes a third word.
+        // In inline form the sum is computed in a UInt128. Any carry becomes a third word.
         if (words == null)
         {
-            int carry = value.Add(DualWord.FromUInt64(small)) ? 1 : 0;
+            int carry = value.AddOverflow(new UInt128(small)) ? 1 : 0;
             this = new BigUnsigned(value, carry);
             return;
         }
@@ -1748,7 +1748,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         return false;
     }
 
-    internal bool Subtract(DualWord value, bool copy)
+    internal bool Subtract(UInt128 value, bool copy)
     {
         if (value.High == 0uL)
         {
@@ -1890,7 +1890,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         }
     }
 
-    internal void Assign(DualWord value, bool copy)
+    internal void Assign(UInt128 value, bool copy)
     {
         if (value.High == 0uL)
         {
@@ -1948,7 +1948,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         if (buffer == null)
         {
             ulong high;
-            small = UlongMath.BigMul(small, factor, out high);
+            small = MathUtil.MultiplyFull(small, factor, out high);
             if (high != 0uL)
             {
                 words = new ulong[] { small, high };
@@ -1963,7 +1963,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         case 1u:
         {
             ulong high;
-            ulong low = UlongMath.BigMul(buffer[0], factor, out high);
+            ulong low = MathUtil.MultiplyFull(buffer[0], factor, out high);
             if (high != 0uL)
             {
                 this.Resize(2u, copy);
@@ -1986,7 +1986,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             ulong top;
             ulong middle;
-            ulong low = DualWord.Multiply(buffer[1], buffer[0], factor, out top, out middle);
+            ulong low = UInt128.BigMul(buffer[1], buffer[0], factor, out top, out middle);
             if (top != 0uL)
             {
                 this.Resize(3u, copy);
@@ -2005,7 +2005,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             ulong top;
             ulong upper;
             ulong middle;
-            ulong low = DualWord.Multiply(buffer[2], buffer[1], buffer[0], factor, out top, out upper, out middle);
+            ulong low = UInt128.Multiply192By64(buffer[2], buffer[1], buffer[0], factor, out top, out upper, out middle);
             if (top != 0uL)
             {
                 this.Resize(4u, copy);
@@ -2024,7 +2024,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             // The result bit length is at most the sum of the operand bit lengths. For a 300-bit
             // value times a 10-bit factor, (299 + 9 + 2 + 63) >> 6 gives 5 words.
-            uint length = (uint)(this.Log2 + UlongMath.Log2(factor) + 2 + 63 >> 6);
+            uint length = (uint)(this.Log2 + MathUtil.HighestBit(factor) + 2 + 63 >> 6);
             this.Resize(length, copy);
             buffer = words;
             ulong carry = 0uL;
@@ -2035,18 +2035,18 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             // pass is always in bounds.
             do
             {
-                low0 = UlongMath.BigMul(buffer[(int)index], factor, out high0);
+                low0 = MathUtil.MultiplyFull(buffer[(int)index], factor, out high0);
                 // Each partial product's high half is carried into the next word's low half.
-                UlongMath.AddWithCarry(ref low0, carry, ref high0);
+                MathUtil.AddWithCarry(ref low0, carry, ref high0);
                 ulong high1;
-                ulong low1 = UlongMath.BigMul(buffer[(int)index + 1], factor, out high1);
-                UlongMath.AddWithCarry(ref high0, low1, ref high1);
+                ulong low1 = MathUtil.MultiplyFull(buffer[(int)index + 1], factor, out high1);
+                MathUtil.AddWithCarry(ref high0, low1, ref high1);
                 ulong high2;
-                ulong low2 = UlongMath.BigMul(buffer[(int)index + 2], factor, out high2);
-                UlongMath.AddWithCarry(ref high1, low2, ref high2);
+                ulong low2 = MathUtil.MultiplyFull(buffer[(int)index + 2], factor, out high2);
+                MathUtil.AddWithCarry(ref high1, low2, ref high2);
                 ulong high3;
-                ulong low3 = UlongMath.BigMul(buffer[(int)index + 3], factor, out high3);
-                UlongMath.AddWithCarry(ref high2, low3, ref high3);
+                ulong low3 = MathUtil.MultiplyFull(buffer[(int)index + 3], factor, out high3);
+                MathUtil.AddWithCarry(ref high2, low3, ref high3);
                 buffer[(int)index] = low0;
                 buffer[(int)index + 1] = high0;
                 buffer[(int)index + 2] = high1;
@@ -2057,8 +2057,8 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             while (index + 4u <= count);
             for (; index < count; index++)
             {
-                low0 = UlongMath.BigMul(buffer[(int)index], factor, out high0);
-                UlongMath.AddWithCarry(ref low0, carry, ref high0);
+                low0 = MathUtil.MultiplyFull(buffer[(int)index], factor, out high0);
+                MathUtil.AddWithCarry(ref low0, carry, ref high0);
                 buffer[(int)index] = low0;
                 carry = high0;
             }
@@ -2085,7 +2085,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             ulong top;
             ulong middle;
-            ulong first = DualWord.Multiply(high, low, small, out top, out middle);
+            ulong first = UInt128.BigMul(high, low, small, out top, out middle);
             if (top != 0uL)
             {
                 words = new ulong[] { first, middle, top };
@@ -2103,7 +2103,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             ulong top;
             ulong middle;
-            ulong first = DualWord.Multiply(high, low, buffer[0], out top, out middle);
+            ulong first = UInt128.BigMul(high, low, buffer[0], out top, out middle);
             if (top != 0uL)
             {
                 this.Resize(3u, copy);
@@ -2122,7 +2122,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             ulong word3;
             ulong word2;
             ulong word1;
-            ulong word0 = DualWord.MultiplyDual(buffer[1], buffer[0], high, low, out word3, out word2, out word1);
+            ulong word0 = UInt128.BigMul(buffer[1], buffer[0], high, low, out word3, out word2, out word1);
             if (word3 != 0uL)
             {
                 this.Resize(4u, copy);
@@ -2139,7 +2139,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         }
         // The general path needs at least three words. The loop is unrolled by three, so its first
         // pass stays in bounds. The buffer is always copied here, whatever the caller's flag.
-        uint length = (uint)(this.Log2 + (UlongMath.Log2(high) + 64) + 2 + 63 >> 6);
+        uint length = (uint)(this.Log2 + (MathUtil.HighestBit(high) + 64) + 2 + 63 >> 6);
         this.Resize(length, true);
         buffer = words;
         uint index = 0u;
@@ -2152,25 +2152,25 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         // carry, held as carryLow and carryHigh.
         do
         {
-            p0 = UlongMath.BigMul(buffer[(int)index], low, out p1);
-            UlongMath.AddWithCarry(ref p0, carryLow, ref p1);
-            ulong x0 = UlongMath.BigMul(buffer[(int)index], high, out p2);
-            UlongMath.AddWithCarry(ref p1, carryHigh, ref p2);
-            UlongMath.AddWithCarry(ref p1, x0, ref p2);
+            p0 = MathUtil.MultiplyFull(buffer[(int)index], low, out p1);
+            MathUtil.AddWithCarry(ref p0, carryLow, ref p1);
+            ulong x0 = MathUtil.MultiplyFull(buffer[(int)index], high, out p2);
+            MathUtil.AddWithCarry(ref p1, carryHigh, ref p2);
+            MathUtil.AddWithCarry(ref p1, x0, ref p2);
             ulong y1High;
-            ulong y1 = UlongMath.BigMul(buffer[(int)index + 1], low, out y1High);
-            UlongMath.AddWithCarry(ref p1, y1, ref p2);
+            ulong y1 = MathUtil.MultiplyFull(buffer[(int)index + 1], low, out y1High);
+            MathUtil.AddWithCarry(ref p1, y1, ref p2);
             ulong p3;
-            ulong x1 = UlongMath.BigMul(buffer[(int)index + 1], high, out p3);
-            UlongMath.AddWithCarry(ref p2, y1High, ref p3);
-            UlongMath.AddWithCarry(ref p2, x1, ref p3);
+            ulong x1 = MathUtil.MultiplyFull(buffer[(int)index + 1], high, out p3);
+            MathUtil.AddWithCarry(ref p2, y1High, ref p3);
+            MathUtil.AddWithCarry(ref p2, x1, ref p3);
             ulong y2High;
-            ulong y2 = UlongMath.BigMul(buffer[(int)index + 2], low, out y2High);
-            UlongMath.AddWithCarry(ref p2, y2, ref p3);
+            ulong y2 = MathUtil.MultiplyFull(buffer[(int)index + 2], low, out y2High);
+            MathUtil.AddWithCarry(ref p2, y2, ref p3);
             ulong p4;
-            ulong x2 = UlongMath.BigMul(buffer[(int)index + 2], high, out p4);
-            UlongMath.AddWithCarry(ref p3, y2High, ref p4);
-            UlongMath.AddWithCarry(ref p3, x2, ref p4);
+            ulong x2 = MathUtil.MultiplyFull(buffer[(int)index + 2], high, out p4);
+            MathUtil.AddWithCarry(ref p3, y2High, ref p4);
+            MathUtil.AddWithCarry(ref p3, x2, ref p4);
             buffer[(int)index] = p0;
             buffer[(int)index + 1] = p1;
             buffer[(int)index + 2] = p2;
@@ -2181,8 +2181,8 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         while (index + 3u <= count);
         while (index < count)
         {
-            p0 = UlongMath.BigMul(buffer[(int)index], low, out p1);
-            ulong x0 = UlongMath.BigMul(buffer[(int)index], high, out p2);
+            p0 = MathUtil.MultiplyFull(buffer[(int)index], low, out p1);
+            ulong x0 = MathUtil.MultiplyFull(buffer[(int)index], high, out p2);
             if ((p0 = p0 + carryLow) < carryLow)
             {
                 p1++;
@@ -2228,7 +2228,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         }
     }
 
-    internal void Multiply(DualWord value, bool copy)
+    internal void Multiply(UInt128 value, bool copy)
     {
         if (value.High == 0uL)
         {
@@ -2308,9 +2308,9 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
                 {
                     ulong single = product[(int)index];
                     ulong singleHigh;
-                    ulong singleLow = UlongMath.BigMul(mine[j], factor, out singleHigh);
-                    UlongMath.AddWithCarry(ref single, carry, ref singleHigh);
-                    UlongMath.AddWithCarry(ref single, singleLow, ref singleHigh);
+                    ulong singleLow = MathUtil.MultiplyFull(mine[j], factor, out singleHigh);
+                    MathUtil.AddWithCarry(ref single, carry, ref singleHigh);
+                    MathUtil.AddWithCarry(ref single, singleLow, ref singleHigh);
                     product[(int)index++] = single;
                     carry = singleHigh;
                     break;
@@ -2318,17 +2318,17 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
                 else if (remaining == 2L)
                 {
                     ulong first = product[(int)index];
-                    carry = UlongMath.AddReturnCarry(ref first, carry);
+                    carry = MathUtil.AddWithCarry(ref first, carry);
                     ulong second = product[(int)index + 1];
                     ulong firstHigh;
-                    ulong firstLow = UlongMath.BigMul(mine[j], factor, out firstHigh);
-                    UlongMath.AddWithCarry(ref first, firstLow, ref carry);
+                    ulong firstLow = MathUtil.MultiplyFull(mine[j], factor, out firstHigh);
+                    MathUtil.AddWithCarry(ref first, firstLow, ref carry);
                     product[(int)index] = first;
-                    carry = UlongMath.AddReturnCarry(ref second, carry);
+                    carry = MathUtil.AddWithCarry(ref second, carry);
                     ulong secondHigh;
-                    ulong secondLow = UlongMath.BigMul(mine[j + 1], factor, out secondHigh);
-                    UlongMath.AddWithCarry(ref second, firstHigh, ref carry);
-                    UlongMath.AddWithCarry(ref second, secondLow, ref carry);
+                    ulong secondLow = MathUtil.MultiplyFull(mine[j + 1], factor, out secondHigh);
+                    MathUtil.AddWithCarry(ref second, firstHigh, ref carry);
+                    MathUtil.AddWithCarry(ref second, secondLow, ref carry);
                     product[(int)index + 1] = second;
                     // The carry out of this step fits in one word. The product of two words plus
                     // the sums added here cannot overflow 128 bits.
@@ -2340,23 +2340,23 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
                 {
                     ulong sum0 = product[(int)index];
                     ulong sum1 = product[(int)index + 1];
-                    ulong carry0 = UlongMath.AddReturnCarry(ref sum0, carry);
+                    ulong carry0 = MathUtil.AddWithCarry(ref sum0, carry);
                     ulong sum2 = product[(int)index + 2];
                     ulong high0;
-                    ulong low0 = UlongMath.BigMul(mine[j], factor, out high0);
-                    UlongMath.AddWithCarry(ref sum0, low0, ref carry0);
+                    ulong low0 = MathUtil.MultiplyFull(mine[j], factor, out high0);
+                    MathUtil.AddWithCarry(ref sum0, low0, ref carry0);
                     product[(int)index] = sum0;
                     ulong carry1 = 0uL;
-                    UlongMath.AddWithCarry(ref sum1, high0, ref carry1);
+                    MathUtil.AddWithCarry(ref sum1, high0, ref carry1);
                     ulong high1;
-                    ulong low1 = UlongMath.BigMul(mine[j + 1], factor, out high1);
-                    UlongMath.AddWithCarry(ref sum1, low1, ref carry1);
-                    UlongMath.AddWithCarry(ref sum1, carry0, ref carry1);
+                    ulong low1 = MathUtil.MultiplyFull(mine[j + 1], factor, out high1);
+                    MathUtil.AddWithCarry(ref sum1, low1, ref carry1);
+                    MathUtil.AddWithCarry(ref sum1, carry0, ref carry1);
                     product[(int)index + 1] = sum1;
-                    ulong low2 = UlongMath.BigMul(mine[j + 2], factor, out carry);
-                    UlongMath.AddWithCarry(ref sum2, carry1, ref carry);
-                    UlongMath.AddWithCarry(ref sum2, high1, ref carry);
-                    UlongMath.AddWithCarry(ref sum2, low2, ref carry);
+                    ulong low2 = MathUtil.MultiplyFull(mine[j + 2], factor, out carry);
+                    MathUtil.AddWithCarry(ref sum2, carry1, ref carry);
+                    MathUtil.AddWithCarry(ref sum2, high1, ref carry);
+                    MathUtil.AddWithCarry(ref sum2, low2, ref carry);
                     product[(int)index + 2] = sum2;
                     index += 3u;
                 }
@@ -2383,9 +2383,9 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             if (words != null)
             {
-                return (int)(small - 1uL << 6) + UlongMath.Log2(words[small - 1uL]);
+                return (int)(small - 1uL << 6) + MathUtil.HighestBit(words[small - 1uL]);
             }
-            return UlongMath.Log2(small);
+            return MathUtil.HighestBit(small);
         }
     }
 
@@ -2393,7 +2393,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
     {
         get
         {
-            return UlongMath.LeadingZeroCount(this.HighWord);
+            return MathUtil.LeadingZeroCount(this.HighWord);
         }
     }
 
@@ -2404,7 +2404,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             ulong[] buffer = words;
             if (buffer == null)
             {
-                return UlongMath.TrailingZeroCount(small);
+                return MathUtil.TrailingZeroCount(small);
             }
             int zeros = 0;
             uint index = 0u;
@@ -2414,7 +2414,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
                 ulong word = buffer[(int)index];
                 if (word != 0uL)
                 {
-                    return zeros + UlongMath.TrailingZeroCount(word);
+                    return zeros + MathUtil.TrailingZeroCount(word);
                 }
                 zeros += 64;
                 index++;
@@ -2430,7 +2430,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         return value;
     }
 
-    internal static BigUnsigned DivRem(BigUnsigned value, DualWord divisor, out DualWord remainder)
+    internal static BigUnsigned DivRem(BigUnsigned value, UInt128 divisor, out UInt128 remainder)
     {
         value.Divide(divisor, out remainder, true);
         return value;
@@ -2449,7 +2449,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
     internal double ToDouble()
     {
         int exponent;
-        double result = this.ToDouble(out exponent) * UlongMath.Pow2(exponent);
+        double result = this.ToDouble(out exponent) * MathUtil.Pow2(exponent);
         if (!(result <= double.MaxValue))
         {
             return double.PositiveInfinity;
@@ -2475,7 +2475,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         }
         uint count = this.Count;
         exponent = ((int)count - 2) * 64;
-        return words[(int)count - 1] * UlongMath.Pow2(64) + words[(int)count - 2];
+        return words[(int)count - 1] * MathUtil.Pow2(64) + words[(int)count - 2];
     }
 
     /// <summary>
@@ -2485,7 +2485,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
     {
         if (value >= 1)
         {
-            ulong bits = UlongMath.DoubleToBits(value);
+            ulong bits = MathUtil.DoubleToUInt64Bits(value);
             // Removes the IEEE 754 exponent bias of 1023 and the 52 fraction bits. For 2^60 the
             // shift is 8, so the 53-bit mantissa 2^52 is shifted left by 8.
             int shift = (int)(bits >> 52) - 1023 - 52;
@@ -2536,7 +2536,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         ulong high = buffer[(int)count - 1];
         ulong low = buffer[(int)count - 2];
         // Aligns so the highest set bit lands at bit 105 of the 128-bit pair.
-        int shift = 106 - (128 - UlongMath.LeadingZeroCount(high));
+        int shift = 106 - (128 - MathUtil.LeadingZeroCount(high));
         exponent = ((int)count - 2 << 6) - shift;
         if (shift > 0)
         {
@@ -2583,16 +2583,16 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         ulong[] buffer = words;
         if (buffer == null)
         {
-            small = UlongMath.DivRem(small, divisor, out remainder);
+            small = MathUtil.QuotientWithRemainder(small, divisor, out remainder);
             return;
         }
         switch (this.Count)
         {
         case 1u:
-            this.Assign(UlongMath.DivRem(buffer[0], divisor, out remainder), copy);
+            this.Assign(MathUtil.QuotientWithRemainder(buffer[0], divisor, out remainder), copy);
             break;
         case 2u:
-            this.Assign(DualWord.DivRem(new DualWord(buffer[1], buffer[0]), divisor, out remainder), copy);
+            this.Assign(UInt128.DivRem(new UInt128(buffer[1], buffer[0]), divisor, out remainder), copy);
             break;
         default:
         {
@@ -2612,16 +2612,16 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
     /// </summary>
     private static void EstimateQuotient(DoubleDouble estimate, int exponent, ref BigUnsigned quotient, bool copy, ref BigUnsigned remainder, ref BigUnsigned divisor)
     {
-        ulong bits = UlongMath.DoubleToBits(estimate.High);
+        ulong bits = MathUtil.DoubleToUInt64Bits(estimate.GetHigh());
         // Only the high 32 bits are used to read the exponent field, which is the same 11 bits.
         int shift = ((int)(bits >> 32) >> 20) - 1023 - 52;
         ulong mantissa = (bits | 4503599627370496UL) & 9007199254740991UL;
-        DualWord scaled;
+        UInt128 scaled;
         // The mantissa is placed at the top of a 106-bit field, leaving room to merge the low
         // component's bits.
         scaled.Low = mantissa << 53;
         scaled.High = mantissa >> 11;
-        double lowPart = estimate.Low;
+        double lowPart = estimate.GetLow();
         if (lowPart != 0)
         {
             bool negative = false;
@@ -2630,7 +2630,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
                 negative = true;
                 lowPart = -lowPart;
             }
-            ulong lowBits = UlongMath.DoubleToBits(lowPart);
+            ulong lowBits = MathUtil.DoubleToUInt64Bits(lowPart);
             int lowShift = ((int)(lowBits >> 32) >> 20) - 1023 - 52;
             ulong lowMantissa = (lowBits | 4503599627370496UL) & 9007199254740991UL;
             int gap = shift - lowShift - 53;
@@ -2644,7 +2644,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
                 }
                 else
                 {
-                    scaled.Subtract(lowMantissa);
+                    scaled.Sub(lowMantissa);
                 }
             }
         }
@@ -2681,14 +2681,14 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         }
         // The downward correction above guarantees the product is at most the remainder, so this
         // subtraction cannot borrow.
-        Check.Assert(!remainder.Subtract(product, false));
+        DebugCheck.Assert(!remainder.Subtract(product, false));
     }
 
-    internal void Divide(DualWord divisor, out DualWord remainder, bool copy = true)
+    internal void Divide(UInt128 divisor, out UInt128 remainder, bool copy = true)
     {
         BigUnsigned remainderValue;
         this.Divide((BigUnsigned)divisor, out remainderValue, copy);
-        remainder = (DualWord)remainderValue;
+        remainder = (UInt128)remainderValue;
     }
 
     /// <summary>
@@ -2708,13 +2708,13 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
                 case 1uL:
                 {
                     ulong rem;
-                    this.Assign(UlongMath.DivRem(this.LowWord, divisor.LowWord, out rem), copy);
+                    this.Assign(MathUtil.QuotientWithRemainder(this.LowWord, divisor.LowWord, out rem), copy);
                     remainder = new BigUnsigned(rem);
                     break;
                 }
                 case 2uL:
                 {
-                    DualWord value = new DualWord(buffer[1], buffer[0]);
+                    UInt128 value = new UInt128(buffer[1], buffer[0]);
                     if (divisor.WordCount == 1u)
                     {
                         ulong rem;
@@ -2723,8 +2723,8 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
                     }
                     else
                     {
-                        DualWord rem;
-                        value.DivRem((DualWord)divisor, out rem);
+                        UInt128 rem;
+                        value.DivRem((UInt128)divisor, out rem);
                         remainder = new BigUnsigned(rem);
                     }
                     this.Assign(value, copy);
@@ -2743,7 +2743,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
                     divisor.ToDoubleDouble(out divisorEstimate, out divisorExponent, true);
                     // The divisor estimate is scaled by 2^-128 and its exponent raised by 128 to
                     // match, so the represented value is unchanged.
-                    divisorEstimate.Scale(-128);
+                    divisorEstimate.MultiplyByPowerOfTwo(-128);
                     divisorExponent += 128;
                     DoubleDouble dividendEstimate;
                     int dividendExponent;
@@ -2804,7 +2804,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             ulong[] buffer = words;
             if (buffer == null)
             {
-                small = UlongMath.RemoveTrailingZeros(small, ref exponent);
+                small = MathUtil.StripTrailingZeros(small, ref exponent);
                 return;
             }
             ulong low = buffer[0];
@@ -2815,7 +2815,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             }
             if (this.Count == 1u)
             {
-                low = UlongMath.RemoveTrailingZeros(low, ref exponent);
+                low = MathUtil.StripTrailingZeros(low, ref exponent);
                 if (low == buffer[0])
                 {
                     return;
@@ -2826,8 +2826,8 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             }
             // 10^k needs k factors of 2, so k is capped by the binary trailing zeros and by the
             // size of the powers table.
-            zeros = Math.Min(UlongMath.TrailingZeroCount(low), UlongMath.PowersOfTen.Length - 1);
-            ulong power = UlongMath.PowersOfTen[zeros];
+            zeros = Math.Min(MathUtil.TrailingZeroCount(low), MathUtil.Pow10Ulongs.Length - 1);
+            ulong power = MathUtil.Pow10Ulongs[zeros];
             quotient.Divide(power, out remainder, copyQuotient);
             copyQuotient = false;
             if (remainder != 0uL)
@@ -2845,11 +2845,11 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         // exactly. The value is rebuilt as quotient * 10^(zeros - removed) + remainder /
         // 10^removed, which divides the original exactly by 10^removed.
         int removed = 0;
-        remainder = UlongMath.RemoveTrailingZeros(remainder, ref removed);
+        remainder = MathUtil.StripTrailingZeros(remainder, ref removed);
         if (removed != 0)
         {
             this = quotient;
-            this.Multiply(UlongMath.PowersOfTen[zeros - removed], false);
+            this.Multiply(MathUtil.Pow10Ulongs[zeros - removed], false);
             this.Add(remainder, copy);
             exponent += removed;
         }
@@ -2873,7 +2873,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             {
                 return;
             }
-            leadingZeros = UlongMath.LeadingZeroCount(word);
+            leadingZeros = MathUtil.LeadingZeroCount(word);
             if (shift <= leadingZeros)
             {
                 small = word << shift;
@@ -2889,7 +2889,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             {
                 return;
             }
-            leadingZeros = UlongMath.LeadingZeroCount(word);
+            leadingZeros = MathUtil.LeadingZeroCount(word);
             if (shift <= leadingZeros)
             {
                 if (copy)
@@ -2994,7 +2994,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         ulong top = source[(int)count - 1];
         if (top != 0uL)
         {
-            int leadingZeros = UlongMath.LeadingZeroCount(top);
+            int leadingZeros = MathUtil.LeadingZeroCount(top);
             long remainingBits = ((long)count << 6) - leadingZeros - shift;
             if (remainingBits <= 0L)
             {
@@ -3134,7 +3134,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             {
                 return -1;
             }
-            int estimate = UlongMath.Log10FromLog2(log2);
+            int estimate = MathUtil.Log10FromLog2(log2);
             BigUnsigned next = PowerOfTen(estimate + 1);
             if (!(this < next))
             {
@@ -3227,9 +3227,9 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
 
     internal static readonly BigUnsigned TenthOfUlongMax = 1844674407370955161UL;
 
-    internal static readonly BigUnsigned SeedFirst = DualWord.Max;
+    internal static readonly BigUnsigned SeedFirst = UInt128.Max;
 
-    internal static readonly BigUnsigned SeedSecond = DualWord.MaxDiv10;
+    internal static readonly BigUnsigned SeedSecond = UInt128.MaxDiv10;
 
     private static BigUnsigned[] powersOfTen = new BigUnsigned[0];
 
@@ -3247,7 +3247,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         new BigUnsigned(new ulong[] { 12656518236192088013UL, 7050834247623056994UL, 318618UL })
     };
 
-    private static ValueList<BigUnsigned> pow5Squares = new ValueList<BigUnsigned>();
+    private static List<BigUnsigned> pow5Squares = new List<BigUnsigned>();
 
     /// <summary>
     /// A per-thread stack of precision settings. Power is 10^Digits - 1, the largest Digits-digit
@@ -3297,7 +3297,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
             bool needed = threshold + 1 < bits;
             if (needed)
             {
-                int digits = UlongMath.Log10FromLog2(bits);
+                int digits = MathUtil.Log10FromLog2(bits);
                 Push(digits);
             }
             return needed;
@@ -3306,7 +3306,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         internal static void Push(int digits)
         {
             ThreadCacheSlot current = GetSlot();
-            current.Previous.Push(current.Current);
+            current.Previous.숨(current.Current);
             PowerCache value;
             // Instances are shared across threads and created once per digit count under the lock.
             lock (cache)
@@ -3324,7 +3324,7 @@ internal struct BigUnsigned : IComparable<BigUnsigned> {
         {
             ThreadCacheSlot current = GetSlot();
             // Restores the setting that was active before the matching Push.
-            current.Current = current.Previous.Pop();
+            current.Current = current.Previous.셳();
         }
 
         private PowerCache() : this(100)

@@ -3209,8 +3209,8 @@ internal abstract class ChartAxis : IAxis
             FontRecord.FontTable fonts = chart.턁().ᾏ();
             FontRecord font = fonts.TakeSpare();
             font.CopyFrom(chart.ḥ());
-            font.뽔();
-            font.쀉();
+            font.ClearExplicitFlags();
+            font.ClearDifferential();
             font.SetBold(true);
             return fonts.Intern(font);
         }

@@ -157,9 +157,9 @@ internal class ChartAxisGroup
 
         if (chartGroup != null)
         {
-            _categoryAxis.GetScale().SetChartGroup(chartGroup);
-            _valueAxis.GetScale().SetChartGroup(chartGroup);
-            _seriesAxis.GetScale().SetChartGroup(chartGroup);
+            _categoryAxis.GetOptions().AdjustLoaded(chartGroup);
+            _valueAxis.GetOptions().AdjustLoaded(chartGroup);
+            _seriesAxis.GetOptions().AdjustLoaded(chartGroup);
 
             // Bar plots swap orientation, so the category axis is laid out rotated.
             if (chartGroup.GetPlotKind() == ChartGroupType.Bar)
@@ -554,7 +554,7 @@ internal class ChartAxisGroup
             沥 chart = GetChart();
             AxisType axisType;
             AxisScaleKind scaleKind;
-            AxisElementKind elementKind = AxisBase.GetElementKind(reader.LocalName());
+            AxisElementKind elementKind = ChartAxis.ParseElementKind(reader.LocalName());
 
             switch (elementKind)
             {

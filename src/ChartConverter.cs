@@ -141,8 +141,8 @@ internal class ChartConverter
         this.InitializePlaceholder(this.chartPlaceholderShape);
         this.chartPlaceholderShape.GetAnchor().SetBounds(0.0, 0.0, 1.0, 1.0);
         GridRect bounds = default(GridRect);
-        chartModel.Layout(ref bounds);
-        this.chartShape = chartModel.GetChartShape();
+        chartModel.뽔(ref bounds);
+        this.chartShape = chartModel.퉫();
       }
       return this.chartShape;
     }
@@ -169,7 +169,7 @@ internal class ChartConverter
     shapeImpl.ResetFormat();
     shapeImpl.TextFrame.Characters.Text = "This chart isn't available in your version of Excel.\n\nEditing this shape or saving this workbook into a different file format will permanently break the chart.";
     ShapeProperty.ShapePropertyList properties = shapeImpl.Properties;
-    ShapeLine line = properties.GetLine();
+    LineFormatImpl line = properties.GetLine();
     ShapeFill fill = properties.GetFill();
     line.SetColor(ColorModel.PresetColor.Black);
     fill.GetForeColor().SetColor(ColorModel.PresetColor.White);
@@ -232,7 +232,7 @@ internal class ChartConverter
   {
     int seriesCount = this.series.쓼();
     if (seriesCount < 1)
-      reader.ReportInvalidContent();
+      reader.MarkUnsupported();
     // Axis groups must be set on every series before any axis or series Apply runs, so the
     // deferred settings see the final grouping.
     int lastAxisGroup = -1;
@@ -445,7 +445,7 @@ internal class ChartConverter
         // the overlay value derived from the series.
         if ((this.flags & ChartConverter.AxisAdapter.AxisTitleAdapter.TitleFlags.Explicit) != ChartConverter.AxisAdapter.AxisTitleAdapter.TitleFlags.None)
           return;
-        this.titleElement.SetOverlay(this.owner.GetTitleOverlay());
+        this.titleElement.얱().SetOverlay(this.owner.GetTitleOverlay());
       }
 
       /// <summary>
@@ -643,7 +643,7 @@ internal class ChartConverter
           ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.DefinedProperties seriesLabelProperties = this.series.labelProperties;
           if (seriesLabelProperties == null || !seriesLabelProperties.IsShowOptionsDefined())
             return;
-          this.chartSeries.GetDataLabels().SetState(DataLabelState.Shown);
+          this.chartSeries.GetPoints().EnsureLabels(DataLabelScope.Series).SetVisible(true);
         }
       }
 
@@ -685,7 +685,7 @@ internal class ChartConverter
           if (!this.definedProperties.IsNumberFormatDefined() && groupProperties.IsNumberFormatDefined())
             targetFormat.Series.SetNumberFormat(sourceFormat.Series.GetNumberFormat());
           if (!this.definedProperties.IsTextDefined() && groupProperties.IsTextDefined())
-            this.point.GetLabel().SetText(source.GetText(), false);
+            this.point.GetLabel().SetTextCore(source.쀉(true));
           // Inverted guard: return unless the group defined geometry and this label did not,
           // matching the three checks above.
           if (this.definedProperties.IsGeometryDefined() || !groupProperties.IsGeometryDefined())

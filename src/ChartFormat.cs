@@ -624,7 +624,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		bool flag = fillAutomatic == A_0.fillAutomatic;
 		if (flag && !fillAutomatic && (!FillIsNone() || !A_0.FillIsNone()))
 		{
-			flag = base.쀉(A_0);
+			flag = base.IsEquivalentTo(A_0);
 		}
 		return flag;
 	}
@@ -636,7 +636,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		bool flag = lineAutomatic == A_0.lineAutomatic;
 		if (flag && !lineAutomatic && (!LineIsNone() || !A_0.LineIsNone()))
 		{
-			flag = base.뽔(A_0);
+			flag = base.IsCompatibleWith(A_0);
 		}
 		return flag;
 	}
@@ -697,14 +697,14 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void ReadShapePropertiesRecord(BiffRecordStream A_0)
 	{
 		SetFillAutomatic(A_0: false);
-		DrawingRecords.뽔 item = A_0.윛();
-		while (item.쭙())
+		DrawingRecords.DrawingStream item = A_0.GetChartDrawing();
+		while (item.HasError)
 		{
-			item.식();
-			DrawingRecords.셳 id = item.줺();
-			if (id == 嚵.셳.윛 || id == (DrawingRecords.셳)0xF121 || id == (DrawingRecords.셳)0xF122)
+			item.ReadHeader();
+			DrawingRecords.RecordType id = item.RecordType;
+			if (id == DrawingRecords.RecordType.Opt || id == (DrawingRecords.RecordType)0xF121 || id == (DrawingRecords.RecordType)0xF122)
 			{
-				ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(this, item, this, true);
+				ShapeProperty.ShapePropertyList.PropertyListSerializer.Read(this, item, this, true);
 			}
 		}
 	}
@@ -777,12 +777,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void WriteShapePropertiesRecord(BiffRecordStream A_0)
 	{
 		A_0.BeginRecord(BiffRecordStream.RecordType.GelFrame);
-		DrawingRecords.뽔 item = A_0.윛();
+		DrawingRecords.DrawingStream item = A_0.GetChartDrawing();
 		base.SaveFormats(true);
-		ShapeProperty.ShapePropertyList.PropertyListSerializer.뽔(this, item);
+		ShapeProperty.ShapePropertyList.PropertyListSerializer.Write(this, item);
 		if (A_0.CurrentRecordLength() == 0)
 		{
-			A_0.쭙();
+			A_0.RewindHeader();
 		}
 		else
 		{
@@ -889,12 +889,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			A_0.WriteStartElement(A_4 ? "cx" : "c", "spPr");
 			if (A_1 && !fillAutomatic)
 			{
-				base.뽔(A_0, (ShapeFactory.ShapeCode)201);
+				base.WriteFill(A_0, (ShapeFactory.ShapeCode)201);
 			}
 			if (A_2 && !lineAutomatic)
 			{
 				int a_ = (int)ShapeProperty.PointsToEmu(A_3);
-				base.뽔(A_0, (ShapeFactory.ShapeCode)201, a_);
+				base.WriteLine(A_0, (ShapeFactory.ShapeCode)201, a_);
 			}
 			A_0.WriteEndElement();
 		}
@@ -1006,12 +1006,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void SetNoLine()
 	{
 		SetLineAutomatic(A_0: false);
-		base.GetLine().GetFill().줺();
+		base.GetLine().GetFill().ConvertToNoFill();
 	}
 
 	internal void SetLineWeight(double A_0)
 	{
-		base.GetLine().뽔(A_0);
+		base.GetLine().SetWeight(A_0);
 	}
 
 	internal void EnsureFormats()
@@ -1120,7 +1120,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	[System.Runtime.CompilerServices.SpecialName]
 	private bool FillIsNone()
 	{
-		if (base.쑇())
+		if (base.IsFillFromProperties)
 		{
 			return !base.HasFlag(ShapeProperty.ShapeFillFlags.Filled);
 		}
@@ -1136,7 +1136,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	[System.Runtime.CompilerServices.SpecialName]
 	private bool LineIsNone()
 	{
-		if (base.쎒())
+		if (base.IsLineFromProperties)
 		{
 			return !base.HasFlag(ShapeProperty.LineFlags.Flag8);
 		}
@@ -1235,11 +1235,11 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 				// any other style clears the line fill.
 				if (A_5 == 0)
 				{
-					A_7.뽔(SpreadsheetGear.Shapes.LineDashStyle.Solid, A_6, A_4);
+					A_7.Set(SpreadsheetGear.Shapes.LineDashStyle.Solid, A_6, A_4);
 				}
 				else
 				{
-					A_7.셳().줺();
+					A_7.GetFill().ConvertToNoFill();
 				}
 			}
 			lineState = 甡.뽔;
@@ -1251,7 +1251,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			float A_10;
 			source.GetLineDefaults(out A_8, out A_9, out A_10);
 			LineFormatImpl A_11 = base.GetLine();
-			A_11.뽔(SpreadsheetGear.Shapes.LineDashStyle.Solid, A_11.삾(), A_8);
+			A_11.Set(SpreadsheetGear.Shapes.LineDashStyle.Solid, A_11.GetWeight(), A_8);
 			lineWidthPending = false;
 		}
 	}

@@ -404,13 +404,13 @@ internal abstract class ChartGroupRenderer
 				bool paintY = matches && seriesData.HasVerticalErrorBars;
 				if (paintX)
 				{
-					args.BeginPlotClip(0, args.팠());
+					args.BeginPlotClip(0, args.ExtraLargeGap);
 					seriesData.Render(args, 㤈.쀉);
 					args.EndPlotClip();
 				}
 				if (paintY)
 				{
-					args.BeginPlotClip(args.팠(), 0);
+					args.BeginPlotClip(args.ExtraLargeGap, 0);
 					seriesData.Render(args, 㤈.삾);
 					args.EndPlotClip();
 				}

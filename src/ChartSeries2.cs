@@ -3866,7 +3866,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         double total = valueCache.GetSum();
                         if (total > 0d)
                         {
-                            NumberKind kind;
+                            鈞 kind;
                             double percentage = Math.Abs(valueCache.GetNumber(index, out kind)) / total;
                             if (useSourceFormat)
                             {
@@ -4688,7 +4688,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             IsDeleted = true;
             SetShowsContent(true);
             ClearRichText();
-            Invalidate();
+            檆();
         }
 
         internal void SetAutoText(bool value)

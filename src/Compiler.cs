@@ -623,7 +623,7 @@ internal sealed partial class CalcEngine : 鲴
                 }
               }
             }
-            else if (this.cursor.Name.식(""))
+            else if (this.cursor.Name.SkipFutureFunctionPrefix())
             {
               this.CreateUnresolvedName(ref range, ref addedName, this.cursor.Name, (string) null);
             }

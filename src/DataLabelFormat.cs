@@ -108,7 +108,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		return options.GetAutoText();
 	}
 
-	void TextBody.ITextBodyHost.NotifyChanged()
+	void TextBody.ITextBodyHost.Delete()
 	{
 		this.NotifyChanged();
 	}
@@ -516,9 +516,9 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		set { options = value; }
 	}
 
-	internal ColorPalette Palette
+	internal 坪 Palette
 	{
-		get { return this.Model.Palette; }
+		get { return this.Model.턁(); }
 	}
 
 	internal DrawingContext DrawingContext
@@ -620,7 +620,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 			&& flags == other.flags
 			&& position == other.position
 			&& rawRotation == other.rawRotation
-			&& layout.GetLayoutValue() == other.layout.GetLayoutValue()
+			&& ChartHelper.AreEqual(layout, other.layout)
 			&& this.IsSeriesEqual(other)
 			&& this.IsTextBodyEqual(other)
 			&& shapeFormat.뽔(other.shapeFormat);
@@ -628,7 +628,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	internal bool IsTextBodyEqual(DataLabelFormat other)
 	{
-		return ObjectUtil.AreEqual(textBody, other.textBody);
+		return ChartHelper.AreEqual(textBody, other.textBody);
 	}
 
 	internal bool IsSeriesEqual(DataLabelFormat other)

@@ -205,6 +205,11 @@ internal class ㇱ : StyleElementReader
 	internal bool TryParseColor(out uint value)
 	{
 		valueParser.ReadValue(GetReader(), false);
+		return ParseColor(out value);
+	}
+
+	private bool ParseColor(out uint value)
+	{
 		if (valueParser[valueParser.Remaining - 1] == ']')
 		{
 			int start = valueParser.IndexOf('[');
@@ -285,6 +290,65 @@ internal class ㇱ : StyleElementReader
 		}
 		value = 0;
 		return false;
+	}
+
+	/// <summary>
+	/// The colors attribute of a VML gradient fill ("0 red;.5 #00ff00;1f blue"): a position, then a
+	/// color up to the next ';', for each stop (V0 sg_섰 joined). Fails when no stop had a
+	/// parseable color.
+	/// </summary>
+	internal bool TryParseColors(out ShapeProperty gradient)
+	{
+		valueParser.ReadValue(GetReader(), false);
+		int length = valueParser.End;
+		System.Collections.Generic.List<ShapeProperty.ColorOpacityRecord> stops = new System.Collections.Generic.List<ShapeProperty.ColorOpacityRecord>(3);
+		while (true)
+		{
+			uint offset;
+			if (!valueParser.TryReadUnsigned(out offset))
+				break;
+			// A stop position ending in "f" is a 16.16 fixed-point fraction; otherwise the integer
+			// is used as read.
+			float position = SkipText("f") ? ShapeProperty.FixedToFloat(offset) : offset;
+			valueParser.SkipSpaces();
+			int end = valueParser.IndexOf(';');
+			// The colour text of each stop ends at the next ';' or at the end of the string.
+			int endPos = (end != -1) ? valueParser.Position + end : length;
+			valueParser.End = endPos;
+			uint argb;
+			if (ParseColor(out argb))
+			{
+				stops.Add(new ShapeProperty.ColorOpacityRecord().Set(new ShapeProperty.ColorRef(argb), position));
+			}
+			if (valueParser.End >= length)
+				break;
+			// The limit is restored to the full string before moving past the ';'.
+			valueParser.End = length;
+			valueParser.Position = endPos + 1;
+			valueParser.SkipSpaces();
+		}
+		if (stops.Count > 0)
+		{
+			ShapeProperty.BinaryTableWriter table = new ShapeProperty.BinaryTableWriter(stops.Count);
+			for (int i = 0; i < stops.Count; i++)
+				table.Add(stops[i]);
+			gradient = new ShapeProperty(ShapeProperty.PropertyId.Prop407, table.Data);
+			return true;
+		}
+		gradient = null;
+		return false;
+	}
+
+	/// <summary>
+	/// The current attribute as a VML angle in degrees, as the 16.16 fixed-point value of the fill
+	/// angle property (the writer reads it back as DoubleValue); 0 when it does not parse.
+	/// </summary>
+	internal uint GetAngleAttribute()
+	{
+		valueParser.ReadValue(GetReader(), false);
+		double degrees = 0.0;
+		valueParser.TryParseNumber(ref degrees);
+		return ShapeProperty.DoubleToFixed(degrees);
 	}
 
 	/// <summary>Skips text when the value continues with it exactly.</summary>

@@ -31,7 +31,7 @@ internal partial class 壔
 				if (name.千() != targetSheet.ckd)
 				{
 					TextCursor key = new TextCursor(ckl.GetWorkbookSetCulture(), name.찎());
-					entry = area.얱().셳().뽔(index, key, null, null, (name.千() == targetSheet.ᭋ()) ? name : null, default(䭥.uf));
+					entry = area.얱().셳().뽔(index, key, null, null, (name.千() == targetSheet.ᭋ()) ? name : null, default(䭥.NameFlags));
 					얱().Position.뽔((覝)entry);
 					name = null;
 				}
@@ -39,8 +39,8 @@ internal partial class 壔
 			else
 			{
 				area = 牛(area);
-				쮈 source = area.얱();
-				if (source.쿛() != targetSheet.ckd)
+				AreaReferencePtg source = area.얱();
+				if (source.쑇() != targetSheet.ckd)
 				{
 					if (area == A_0.GetExternalSheet())
 					{
@@ -48,7 +48,7 @@ internal partial class 壔
 					}
 					entry = 쐲(source, entry);
 				}
-				else if (source.죜())
+				else if (source.쪤())
 				{
 					if (area == A_0.GetExternalSheet())
 					{
@@ -61,12 +61,12 @@ internal partial class 壔
 					Worksheet sheet = area.쯸();
 					// The sheet index is checked against the entry count before lookup, so a stale
 					// or out-of-range index leaves the sheet unresolved rather than throwing.
-					if (sheet == null && entry.쩪() >= 0 && entry.쩪() < A_0.GetExternalSheet().얱().켔())
+					if (sheet == null && entry.쩪() >= 0 && entry.쩪() < A_0.GetExternalSheet().얱().GetSheetCount())
 					{
-						sheet = A_0.GetExternalSheet().얱().쐲(entry.쩪()).쬱();
+						sheet = A_0.GetExternalSheet().얱().뽔(entry.쩪()).셳();
 						if (sheet == null)
 						{
-							sheet = ckl.쐲(A_0.GetExternalSheet().얱().쐲(entry.쩪()).즣());
+							sheet = ckl.쐲(A_0.GetExternalSheet().얱().뽔(entry.쩪()).즣());
 						}
 						else if (sheet.ckd != targetSheet.ckd)
 						{
@@ -283,7 +283,7 @@ internal partial class 壔
 			extraOption = A_0;
 		}
 
-		internal 䭥 쐲(쮈 A_0, 䭥 A_1)
+		internal 䭥 쐲(AreaReferencePtg A_0, 䭥 A_1)
 		{
 			// extraOption makes 牛 use the alternate area factory while the external entry's formula is
 			// rewritten, and is cleared afterward.
@@ -294,7 +294,7 @@ internal partial class 壔
 			{
 				formula = formula.Clone(this);
 			}
-			A_1 = A_0.펾().쐲(A_1.쩪(), key, null, formula, (죜() != 얱()) ? null : A_1.정(), A_1.쿛());
+			A_1 = A_0.셳().뽔(A_1.쩪(), key, null, formula, (죜() != 얱()) ? null : A_1.정(), A_1.쿛());
 			얱().Position.뽔((覝)A_1);
 			extraOption = false;
 			return A_1;
@@ -303,11 +303,11 @@ internal partial class 壔
 		internal override 䰚 牛(䰚 A_0)
 		{
 			坪 ckl = targetSheet.ckd;
-			䰚.uj uj = (extraOption ? ckl.ᦽ() : ckl.GetPivotCachesInternal());
+			䰚.QuoteEntry uj = (extraOption ? ckl.ᦽ() : ckl.GetPivotCachesInternal());
 			sg_뛃 cby = ckl.cby;
-			쮈 source = A_0.얱();
-			쮈.xq first = A_0.쩪();
-			쮈.xq last = A_0.쬱();
+			AreaReferencePtg source = A_0.얱();
+			AreaReferencePtg.AreaEndPtg first = A_0.쩪();
+			AreaReferencePtg.AreaEndPtg last = A_0.쬱();
 			bool unrestricted = A_0.죜();
 			Worksheet firstSheet = null;
 			Worksheet lastSheet = null;
@@ -317,27 +317,27 @@ internal partial class 壔
 			{
 				if (first != null)
 				{
-					firstSheet = first.쬱();
-					lastSheet = last.쬱();
+					firstSheet = first.셳();
+					lastSheet = last.셳();
 					// A reference whose first and last sheet are both the source sheet is
 					// redirected to the destination sheet.
 					if (firstSheet == sourceSheet && lastSheet == sourceSheet)
 					{
-						result = uj.쐲(ckl, targetSheet, targetSheet, source.죜(), result.죜());
+						result = uj.쐲(ckl, targetSheet, targetSheet, source.쪤(), result.죜());
 						done = true;
 					}
 				}
-				else if (source.춆() && source.쿛() == sourceSheet.ckd && !unrestricted)
+				else if (source.왦() && source.쑇() == sourceSheet.ckd && !unrestricted)
 				{
-					result = uj.쐲(source.죜());
+					result = uj.뽔(source.쪤());
 					done = true;
 				}
 			}
 			if (!done)
 			{
-				if (source.죜())
+				if (source.쪤())
 				{
-					result = uj.쐲(true);
+					result = uj.뽔(true);
 				}
 				else
 				{
@@ -345,7 +345,7 @@ internal partial class 壔
 					{
 						return A_0;
 					}
-					쮈 mapped = null;
+					AreaReferencePtg mapped = null;
 					if (first != null)
 					{
 						if (firstSheet != null && 얱() == 죜())
@@ -383,29 +383,29 @@ internal partial class 壔
 									}
 								}
 							}
-							result = uj.쐲(firstSheet.ckd, firstSheet, lastSheet, source.죜(), A_0.죜());
+							result = uj.쐲(firstSheet.ckd, firstSheet, lastSheet, source.쪤(), A_0.죜());
 							done = true;
 						}
 						else
 						{
-							mapped = ckl.cep().쐲(source);
+							mapped = ckl.cep().Share(source);
 							TextCursor key = new TextCursor(cby.ⱥ(), first.즣());
-							first = mapped.쐲(key);
+							first = mapped.FindSheet(key);
 							if (first != null)
 							{
 								key = new TextCursor(cby.ⱥ(), last.즣());
-								last = mapped.쐲(key);
+								last = mapped.FindSheet(key);
 								if (last != null)
 								{
 									// External sheet entries are ordered the same way, lower one
 									// first.
-									if (first.죜() <= last.죜())
+									if (first.쎒() <= last.쎒())
 									{
-										result = uj.쐲(mapped, first, last, false);
+										result = uj.뽔(mapped, first, last, false);
 									}
 									else
 									{
-										result = uj.쐲(mapped, last, first, false);
+										result = uj.뽔(mapped, last, first, false);
 									}
 									done = true;
 								}
@@ -420,15 +420,15 @@ internal partial class 壔
 					}
 					if (!done)
 					{
-						if (mapped == null && source.쿛() != null && source.吊() == ckl.cby)
+						if (mapped == null && source.쑇() != null && source.吊() == ckl.cby)
 						{
-							result = uj.쐲(source.쿛(), null, null, source.죜(), unrestricted);
+							result = uj.쐲(source.쑇(), null, null, source.쪤(), unrestricted);
 						}
 						else
 						{
 							if (mapped == null)
 							{
-								mapped = ckl.cep().쐲(source);
+								mapped = ckl.cep().Share(source);
 							}
 							result = uj.쐲(mapped, null, null, unrestricted);
 						}

@@ -103,6 +103,18 @@ internal partial class 壔
 			linkIndex = index;
 		}
 
+		internal override void Reset()
+		{
+			base.Reset();
+			book = null;
+			sheets = new AreaEndPtg[0];
+			names = null;
+			path = EscapedNameBuffer.EmptyValue;
+			isInternal = false;
+			isAddIn = false;
+			linkIndex = 0;
+		}
+
 		internal override void CopyFrom(壔.AreaReferencePtg other)
 		{
 			book = other.book;
@@ -232,9 +244,9 @@ internal partial class 壔
 						}
 						text = writer.TextBuilder;
 						length = text.Length();
-						// Encoding is 0 when 읎() reports true, else 1. The optional marker
+						// Encoding is 0 when the text is compressible, else 1. The optional marker
 						// below is written with 핌 or ᝨ to match it.
-						int encoding = text.CharAt() ? 0 : 1;
+						int encoding = text.IsCompressible() ? 0 : 1;
 						// The count includes the extra leading marker when flag is set. It
 						// must agree with the characters actually written, or readers misplace
 						// the sheet names that follow.
@@ -335,7 +347,7 @@ internal partial class 壔
 				// wipe that sheet. Only unbound caches are cleared.
 				if (this.Values() != null && this.sheet == null)
 				{
-					this.Values().䅢();
+					this.Values().숨();
 				}
 				this.SetValues(null);
 				this.linkValues = null;
@@ -421,7 +433,7 @@ internal partial class 壔
 				{
 					return this.name;
 				}
-				return this.sheet.cjw();
+				return this.sheet.getDefaultStyle();
 			}
 
 			internal 壔.AreaReferencePtg 쩪()
@@ -463,10 +475,10 @@ internal partial class 壔
 			{
 				// The rows are clamped to the existing row count. This assumes Values() is
 				// non-null, and LinkValues() needs a bound sheet.
-				int last = Math.Min(context.EndCol, this.Values().䂛() - 1);
+				int last = Math.Min(context.EndCol, this.Values().식() - 1);
 				for (int i = context.StartCol; i <= last; i++)
 				{
-					CellColumn row = this.Values().짯(i);
+					CellColumn row = this.Values().삾(i);
 					if (row.엀(context.StartRow, context.EndRow))
 					{
 						this.LinkValues().줺(i)[i].쐲(row, context.StartRow, context.StartRow, context.EndRow - context.StartRow + 1, false);
@@ -491,7 +503,7 @@ internal partial class 壔
 					this.Values().쀉(ref context, target);
 					return;
 				}
-				((壔.匬)target).삾(ref context, ValueError.Ref);
+				((壔.匬)target).SetError(ref context, ValueError.Ref);
 			}
 
 			internal void 쐲(Worksheet sheet)
@@ -507,7 +519,7 @@ internal partial class 壔
 				// snapshot, possibly null, becomes the cache.
 				if (this.sheet != null)
 				{
-					this.name.식(this.sheet.get_Name());
+					this.name.식(this.sheet.Name);
 					this.sheet = null;
 					this.SetValues(this.linkValues);
 					this.linkValues = null;
@@ -522,7 +534,7 @@ internal partial class 壔
 				{
 					return false;
 				}
-				this.SetValues(new 戅(reader.틷(), (ka)null));
+				this.SetValues(new 戅(reader.Workbook, (鲴)null));
 				return true;
 			}
 
@@ -590,15 +602,15 @@ internal partial class 壔
 				sheetDataReader.reader = reader;
 				sheetDataReader.owner = this;
 				sheetDataReader.cellReference = default(GridRect);
-				// Values already present cause 읎() on the reader. After that call, a fresh
+				// Values already present make the file corrupt (ThrowCorrupt). After that call, a fresh
 				// cache replaces them.
 				if (this.Values() != null)
 				{
-					sheetDataReader.reader.읎();
+					sheetDataReader.reader.ThrowCorrupt();
 				}
-				this.SetValues(new 戅(this.owner.GetWorkbook(), (ka)null));
-				sheetDataReader.reader.쐲(new sg_䧯(sheetDataReader.ReadAttribute));
-				sheetDataReader.reader.엀(new sg_䧯(sheetDataReader.ReadRow));
+				this.SetValues(new 戅(this.owner.GetWorkbook(), (鲴)null));
+				sheetDataReader.reader.ForEachAttribute(new SimpleCallback(sheetDataReader.ReadAttribute));
+				sheetDataReader.reader.ReadChildren(new SimpleCallback(sheetDataReader.ReadRow));
 			}
 
 			internal bool 쓹(ref CalcEngine.CalcContext context, 壔.凇 target)
@@ -622,7 +634,7 @@ internal partial class 壔
 				{
 					return this.linkValues;
 				}
-				return this.linkValues = new 戅(this.sheet.ckl, (ka)null);
+				return this.linkValues = new 戅(this.sheet.ckd, (鲴)null);
 			}
 
 			/// <summary>
@@ -667,13 +679,11 @@ internal partial class 壔
 					// sheetId and refreshError are consumed and ignored here. The index is
 					// chosen by the caller.
 					case "sheetId":
-						this.reader.ᰒ();
 						return;
 					case "refreshError":
-						this.reader.ᰒ();
 						return;
 					default:
-						this.reader.Ↄ();
+						this.reader.CheckAttribute();
 						return;
 					}
 				}
@@ -681,18 +691,18 @@ internal partial class 壔
 				internal void ReadRow()
 				{
 					// Only a row element whose single attribute is "r" is accepted. Anything
-					// else goes to 읎().
+					// else is corrupt (ThrowCorrupt).
 					if (this.reader.ElementLocalName() == "row" && this.reader.GetReader().AttributeCount == 1 && this.reader.GetReader().MoveToFirstAttribute() && this.reader.LocalName() == "r")
 					{
 						RowReader rowReader = new RowReader();
 						rowReader.parent = this;
-						rowReader.row = this.reader.ᝨ();
+						rowReader.row = this.reader.ReadRowIndex();
 						rowReader.column = 0;
 						this.reader.GetReader().MoveToElement();
-						this.reader.엀(new sg_䧯(rowReader.ReadCell));
+						this.reader.ReadChildren(new SimpleCallback(rowReader.ReadCell));
 						return;
 					}
-					this.reader.읎();
+					this.reader.ThrowCorrupt();
 				}
 			}
 
@@ -720,14 +730,14 @@ internal partial class 壔
 									string attributeName = reader.LocalName();
 									if (attributeName == "r")
 									{
-										reader.쐲(out this.parent.cellReference);
+										reader.ReadRange(out this.parent.cellReference);
 										// A reference outside the current row, or one rejected
-										// by 쩪(), goes to 읎().
-										if (this.parent.cellReference.첿() != this.row || !this.parent.cellReference.쩪())
+										// as more than one cell, is corrupt (ThrowCorrupt).
+										if (this.parent.cellReference.MinRow != this.row || !this.parent.cellReference.IsSingleCell)
 										{
-											reader.읎();
+											reader.ThrowCorrupt();
 										}
-										this.column = this.parent.cellReference.욇();
+										this.column = this.parent.cellReference.MinColumn;
 									}
 									else if (attributeName == "t")
 									{
@@ -737,14 +747,14 @@ internal partial class 壔
 								while (reader.GetReader().MoveToNextAttribute());
 								reader.GetReader().MoveToElement();
 							}
-							// A cell without a "v" child goes to 읎(). An empty "v" leaves
+							// A cell without a "v" child is corrupt (ThrowCorrupt). An empty "v" leaves
 							// value as "".
 							if (!reader.GetReader().ReadToDescendant("v"))
 							{
-								reader.읎();
+								reader.ThrowCorrupt();
 							}
 							string value = "";
-							if (!reader.GetReader().IsEmptyElement && reader.apr())
+							if (!reader.GetReader().IsEmptyElement && reader.ReadToText())
 							{
 								value = reader.GetReader().Value;
 							}
@@ -752,7 +762,7 @@ internal partial class 壔
 							{
 							case "n":
 							{
-								double number = reader.apz();
+								double number = reader.ReadDouble();
 								this.parent.owner.Values().뽔(this.row, this.column, number, false);
 								return;
 							}
@@ -791,14 +801,14 @@ internal partial class 壔
 								return;
 							}
 							default:
-								reader.읎();
+								reader.ThrowCorrupt();
 								return;
 							}
 						}
 					}
 					else
 					{
-						reader.apv();
+						((XmlPartReader)reader).SkipIgnorable();
 					}
 				}
 			}
@@ -814,15 +824,15 @@ internal partial class 壔
 
 			internal void 쐲()
 			{
-				if (this.dul.apn() == "sheetName")
+				if (this.dul.LocalName() == "sheetName")
 				{
 					// The index is the list count, so it always matches the position in the
 					// list.
-					壔.AreaReferencePtg.AreaEndPtg item = new 壔.AreaReferencePtg.AreaEndPtg(this.쓹, this.dul.쯸("val"), this.엀.Count);
+					壔.AreaReferencePtg.AreaEndPtg item = new 壔.AreaReferencePtg.AreaEndPtg(this.쓹, this.dul.ReadAttribute("val"), this.엀.Count);
 					this.엀.Add(item);
 					return;
 				}
-				this.dul.apv();
+				((XmlPartReader)this.dul).SkipIgnorable();
 			}
 		}
 
@@ -834,18 +844,18 @@ internal partial class 壔
 
 			internal void 쐲()
 			{
-				if (this.dum.apn() == "sheetData")
+				if (this.dum.LocalName() == "sheetData")
 				{
 					int index;
-					// sheetId must lie in 0..켔()-1, or 읎() is called on the reader.
-					if (!this.dum.쓹("sheetId", out index) || index < 0 || index >= this.쓹.GetSheetCount())
+					// sheetId must lie in 0..GetSheetCount()-1, or the file is corrupt.
+					if (!this.dum.TryGetIntAttribute("sheetId", out index) || index < 0 || index >= this.쓹.GetSheetCount())
 					{
-						this.dum.읎();
+						this.dum.ThrowCorrupt();
 					}
 					this.쓹.뽔(index).쐲(this.dum);
 					return;
 				}
-				this.dum.apv();
+				((XmlPartReader)this.dum).SkipIgnorable();
 			}
 		}
 	}

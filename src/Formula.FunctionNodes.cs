@@ -224,6 +224,37 @@ internal partial class 壔
 			return false;
 		}
 
+		/// <summary>
+		/// Called by OnJump when the arguments' values stand in the slots (the last on top): an
+		/// error in an argument that the function spreads over becomes the result in the first
+		/// argument's slot, and false. The node's token is popped; with toFirst the slot index also
+		/// goes back to the first argument (the arguments' values stay above it).
+		/// </summary>
+		internal bool IsJumpAble(ref CalcEngine.CalcContext state, bool toFirst)
+		{
+			int count = ChildCount();
+			int first = state.SegmentIndex - (count - 1);
+			state.PopToken();
+			for (int i = 0; i < count; i++)
+			{
+				凇 value = state.SegmentArray[first + i];
+				if (!SupportsOperator(i) && value.IsError())
+				{
+					if (i > 0)
+					{
+						state.SegmentArray[first].CopyFrom(value);
+					}
+					state.PopSlots(count - 1);
+					return false;
+				}
+			}
+			if (toFirst)
+			{
+				state.PopSlots(count - 1);
+			}
+			return true;
+		}
+
 		/// <summary>True for a number constant, which the compiler folds into the node it builds.</summary>
 		internal bool IsConstant()
 		{
@@ -317,6 +348,156 @@ internal partial class 壔
 			Formula2 node = engine.CreateFunction(턁(), 蓩(), 0, arguments.Length, context.욇());
 			ArrayHelper<Formula2>.Clear(engine.cells, 0, arguments.Length);
 			return context.쓹(node);
+		}
+
+		/// <summary>Whether an argument that the function spreads over (not SupportsOperator) is evaluated for an array.</summary>
+		internal bool HasArrayArguments()
+		{
+			for (int i = 0; i < dji.Length; i++)
+			{
+				if (!SupportsOperator(i) && dji[i].NeedsArrayCalc())
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Whether an argument's value is an array the function must be spread over: an array, or
+		/// a reference to more than one cell of an argument evaluated for an array; any other
+		/// reference gives its one value (凇.쟐).
+		/// </summary>
+		internal static bool IsArrayResult(ref CalcEngine.CalcContext state, Formula2 argument, 凇 value)
+		{
+			if (value.GetKind() == 匱.윛)
+			{
+				return true;
+			}
+			if (!value.IsReference())
+			{
+				return false;
+			}
+			int rows = 1;
+			int columns = 1;
+			value.뽔(ref rows, ref columns);
+			if (argument.NeedsArrayCalc() && rows * columns > 1)
+			{
+				return true;
+			}
+			value.쟐(ref state);
+			return false;
+		}
+
+		/// <summary>
+		/// The array path of a collecting function: every stride-th argument (the callers pass 1) is
+		/// evaluated (CalcArray when asArray, else Calc) into a new slot, and its values go to the
+		/// collecting function (凇.CalcArrayValue). The callers pass flag false; no caller shows true.
+		/// </summary>
+		internal void EvaluateArguments(ref CalcEngine.CalcContext state, bool asArray, int stride, bool flag)
+		{
+			for (int i = 0; i < dji.Length; i += stride)
+			{
+				state.PushSlot();
+				凇 value = state.ActiveSegment;
+				if (asArray)
+				{
+					dji[i].CalcArray(ref state, value);
+				}
+				else
+				{
+					dji[i].Calc(ref state, value);
+				}
+				value.CalcArrayValue(ref state);
+				state.PopSlot();
+			}
+		}
+
+		/// <summary>
+		/// After IsJumpAble(ref state, true): hands the values of the argument slots (from the
+		/// first, every stride-th; the callers pass 1) to the collecting function (凇.CalcArrayValue).
+		/// </summary>
+		internal void EvaluateJumpArguments(ref CalcEngine.CalcContext state, int stride)
+		{
+			int first = state.SegmentIndex;
+			for (int i = 0; i < ChildCount(); i += stride)
+			{
+				state.SegmentArray[first + i].CalcArrayValue(ref state);
+			}
+		}
+
+		/// <summary>
+		/// Spreads the function over its array arguments: the arguments' values stand in the slots
+		/// from first on; for each place of the largest array the function is evaluated
+		/// (CalcFromStack) on that place's items (an argument it does not spread over, or of one
+		/// row or column, is taken whole or along that row or column; a place past an argument's
+		/// size gives #N/A), in jump mode; the results, an array, replace the first argument's
+		/// value. The callers pass flag false; what true would change no caller shows.
+		/// </summary>
+		internal void UpdateJumpOperators(ref CalcEngine.CalcContext state, int first, bool flag)
+		{
+			int count = ChildCount();
+			int rows = 1;
+			int columns = 1;
+			for (int i = 0; i < count; i++)
+			{
+				if (!SupportsOperator(i))
+				{
+					int r = 1;
+					int c = 1;
+					state.SegmentArray[first + i].뽔(ref r, ref c);
+					rows = System.Math.Max(rows, r);
+					columns = System.Math.Max(columns, c);
+				}
+			}
+			剼 results = new 剼(rows, columns);
+			bool wasJumping = state.IsJumping();
+			state.RestoreIsJumping(true);
+			for (int row = 0; row < rows; row++)
+			{
+				for (int column = 0; column < columns; column++)
+				{
+					匬 item = results.뽔(results.삾(row, column));
+					int stackBase = state.SegmentIndex + 1;
+					bool outside = false;
+					for (int i = 0; i < count; i++)
+					{
+						凇 argument = state.SegmentArray[first + i];
+						state.PushSlot();
+						凇 slot = state.ActiveSegment;
+						if (SupportsOperator(i))
+						{
+							slot.SetOperator(ref state, argument, false);
+							continue;
+						}
+						int r = 1;
+						int c = 1;
+						argument.뽔(ref r, ref c);
+						if ((r > 1 && row >= r) || (c > 1 && column >= c))
+						{
+							outside = true;
+							continue;
+						}
+						argument.쀉(ref state, r == 1 ? 0 : row, c == 1 ? 0 : column, slot);
+					}
+					if (outside)
+					{
+						item.SetValue(SpreadsheetGear.ValueError.NA);
+					}
+					else
+					{
+						CalcFromStack(ref state, stackBase, item);
+						if (state.HasError)
+						{
+							item.SetErrorFrom(ref state);
+							state.ResetStatus();
+						}
+					}
+					state.PopSlots(count);
+				}
+			}
+			state.RestoreIsJumping(wasJumping);
+			state.SegmentArray[first].SetTable(results);
 		}
 	}
 

@@ -21,7 +21,7 @@ internal partial class 壔
 				this.AllowDuplicates = true;
 			}
 
-			internal 壔.䭥 쐲(BiffStreamBase A_0, int A_1)
+			internal 壔.䭥 뽔(BiffStreamBase A_0, int A_1)
 			{
 				// An out-of-range index goes through A_0.ꜷ() before the lookup. The collection's
 				// items start at offset dhy in the shared list.
@@ -65,16 +65,16 @@ internal partial class 壔
 				壔.䭥.NameFlags uf = (壔.䭥.NameFlags) A_0.ReadUInt16();
 				// The file stores the sheet 1-based, with 0 for none. Subtracting 1 gives the -1
 				// "no sheet" value.
-				int sheetIndex = A_0.dvw() - 1;
+				int sheetIndex = A_0.ReadUInt16() - 1;
 				A_0.Skip(2);
-				int nameLength = A_0.힡();
-				int nameOptions = A_0.힡();
+				int nameLength = A_0.ReadByte();
+				int nameOptions = A_0.ReadByte();
 				壔.Formula2 ur = null;
 				壔.䭥 item = this.TakeSpare();
-				A_0.ReadString(nameLength, nameOptions, ref item.dht);
+				A_0.ReadStringChars(nameLength, nameOptions, ref item.dht);
 				this.GetCulture().읎(ref item.dht);
 				byte[] bytes = null;
-				if (A_0.칍() > 0)
+				if (A_0.RemainingLength() > 0)
 				{
 					// A formula that is not kept is still skipped by its length. Otherwise the
 					// reader would be misaligned for the next record.
@@ -83,9 +83,9 @@ internal partial class 壔
 						int formulaLength = A_0.ReadUInt16();
 						if (formulaLength > 0)
 						{
-							if (A_0.틷().SaveLinkValues || this.dhz.쪤())
+							if (A_0.Workbook.SaveLinkValues || this.dhz.쪤())
 							{
-								ur = A_0.Document.calcEngine.뽔(formulaLength, A_0, item, false, true, 矰.쀉, null, true, false, false, false);
+								ur = A_0.Document.calcEngine.ParseFormula(formulaLength, A_0, item, false, true, 矰.쀉, null, true, false, false, false);
 							}
 							else
 							{
@@ -97,7 +97,7 @@ internal partial class 壔
 					{
 						// When the link is not of this kind, the rest of the record is kept as raw
 						// bytes so it can be written back unchanged.
-						bytes = A_0.쩪(A_0.칍());
+						bytes = A_0.ReadBytes(A_0.RemainingLength());
 					}
 				}
 				item.쐲(sheetIndex, ur, uf, bytes);
@@ -122,13 +122,13 @@ internal partial class 壔
 
 			internal void 쐲(StyleElementReader A_0)
 			{
-				A_0.엀(new sg_䧯(delegate
+				A_0.ReadChildren(new SimpleCallback(delegate
 				{
-					if (A_0.apn() == "ddeItems")
+					if (A_0.LocalName() == "ddeItems")
 					{
-						A_0.쓹(new sg_䧯(delegate
+						A_0.ReadElement(new SimpleCallback(delegate
 						{
-							if (A_0.apn() == "ddeItem")
+							if (A_0.LocalName() == "ddeItem")
 							{
 								壔.䭥 item = this.TakeSpare();
 								item.쐲(A_0);
@@ -137,33 +137,33 @@ internal partial class 壔
 								this.GetContext().핌();
 								return;
 							}
-							A_0.apv();
+							((XmlPartReader)A_0).SkipIgnorable();
 						}));
 						return;
 					}
-					A_0.apv();
+					((XmlPartReader)A_0).SkipIgnorable();
 				}));
 			}
 
-			internal void 쐲(㐐 A_0)
+			internal void 쐲(XmlPartWriter A_0)
 			{
-				A_0.쓹("ddeItems");
+				A_0.WriteStartElement("ddeItems");
 				this.ForEachOrdered(delegate(壔.䭥 xk)
 				{
 					xk.쐲(A_0);
 				});
-				A_0.즣();
+				A_0.WriteEndElement();
 			}
 
 			internal void 쓹(StyleElementReader A_0)
 			{
-				A_0.엀(new sg_䧯(delegate
+				A_0.ReadChildren(new SimpleCallback(delegate
 				{
-					if (A_0.apn() == "oleItems")
+					if (A_0.LocalName() == "oleItems")
 					{
-						A_0.쓹(new sg_䧯(delegate
+						A_0.ReadElement(new SimpleCallback(delegate
 						{
-							if (A_0.apn() == "oleItem")
+							if (A_0.LocalName() == "oleItem")
 							{
 								壔.䭥 item = this.TakeSpare();
 								item.쓹(A_0);
@@ -172,22 +172,22 @@ internal partial class 壔
 								this.GetContext().핌();
 								return;
 							}
-							A_0.apv();
+							((XmlPartReader)A_0).SkipIgnorable();
 						}));
 						return;
 					}
-					A_0.apv();
+					((XmlPartReader)A_0).SkipIgnorable();
 				}));
 			}
 
-			internal void 쓹(㐐 A_0)
+			internal void 쓹(XmlPartWriter A_0)
 			{
-				A_0.쓹("oleItems");
+				A_0.WriteStartElement("oleItems");
 				this.ForEachOrdered(delegate(壔.䭥 xk)
 				{
 					xk.쓹(A_0);
 				});
-				A_0.즣();
+				A_0.WriteEndElement();
 			}
 
 			internal void 엀(StyleElementReader A_0)
@@ -195,9 +195,9 @@ internal partial class 壔
 				// The owning link is set only for the duration of the read, so items can resolve
 				// against it. It is then cleared again.
 				this.GetWorkbookSet().SetCurrentAreaReference(dhz);
-				A_0.쓹(new sg_䧯(delegate
+				A_0.ReadElement(new SimpleCallback(delegate
 				{
-					if (A_0.apn() == "definedName")
+					if (A_0.LocalName() == "definedName")
 					{
 						壔.䭥 item = this.TakeSpare();
 						item.엀(A_0);
@@ -206,22 +206,22 @@ internal partial class 壔
 						this.GetContext().핌();
 						return;
 					}
-					A_0.apv();
+					((XmlPartReader)A_0).SkipIgnorable();
 				}));
 				this.GetWorkbookSet().SetCurrentAreaReference((壔.AreaReferencePtg) null);
 			}
 
-			internal void 엀(㐐 A_0)
+			internal void 엀(XmlPartWriter A_0)
 			{
 				if (this.Count != 0)
 				{
 					this.GetWorkbookSet().SetCurrentAreaReference(dhz);
-					A_0.쓹("definedNames");
+					A_0.WriteStartElement("definedNames");
 					this.ForEachOrdered(delegate(壔.䭥 xk)
 					{
 						xk.엀(A_0);
 					});
-					A_0.즣();
+					A_0.WriteEndElement();
 					this.GetWorkbookSet().SetCurrentAreaReference((壔.AreaReferencePtg) null);
 				}
 			}
@@ -691,8 +691,8 @@ internal partial class 壔
 			ug.dil = A_0;
 			ug.dim = this;
 			dhp = 壔.䭥.NameFlags.죜;
-			ug.dil.쐲(new sg_䧯(ug.쐲));
-			ug.dil.엀(new sg_䧯(ug.쓹));
+			ug.dil.ForEachAttribute(new SimpleCallback(ug.쐲));
+			ug.dil.ReadChildren(new SimpleCallback(ug.쓹));
 			this.MarkModified();
 		}
 
@@ -702,8 +702,8 @@ internal partial class 壔
 			uh.din = A_0;
 			uh.쓹 = this;
 			dhp = 壔.䭥.NameFlags.정;
-			uh.din.쐲(new sg_䧯(uh.쐲));
-			uh.din.apw();
+			uh.din.ForEachAttribute(new SimpleCallback(uh.쐲));
+			uh.din.ReadNoChildren();
 			this.MarkModified();
 		}
 
@@ -715,11 +715,11 @@ internal partial class 壔
 			ui.욇 = this.GetWorkbookSet();
 			ui.욇.formulaBuffer.SetLength(0);
 			ui.엀 = -1;
-			ui.dio.쐲(new sg_䧯(ui.쐲));
+			ui.dio.ForEachAttribute(new SimpleCallback(ui.쐲));
 			壔.Formula2 ur = null;
 			if (ui.욇.formulaBuffer.Length() != 0)
 			{
-				TextCursor parser = new TextCursor(ui.dio.즣(), ui.욇.formulaBuffer);
+				TextCursor parser = new TextCursor(ui.dio.GetDefaultMode(), ui.욇.formulaBuffer);
 				CalcEngine fab = ui.욇.calcEngine;
 				parser.Skip('=');
 				ur = fab.Parse(ref parser, this.GetWorkbook().식(0), 0, 0, 矰.쀉, SpreadsheetGear.ReferenceStyle.A1, null, (CalcEngine.FormulaParser.ExecState) 2, false, true, false, false);
@@ -727,48 +727,48 @@ internal partial class 壔
 			this.쐲(ui.엀, ur, (壔.䭥.NameFlags) 0, null);
 		}
 
-		internal void 쐲(㐐 A_0)
+		internal void 쐲(XmlPartWriter A_0)
 		{
-			A_0.쓹("ddeItem");
-			A_0.쓹("name", ref dht);
+			A_0.WriteStartElement("ddeItem");
+			A_0.WriteTextAttribute("name", ref dht);
 			if ((dhp & 壔.䭥.NameFlags.읎) != 0)
 			{
-				A_0.쐲("ole", true);
+				A_0.WriteBoolAttribute("ole", true);
 			}
 			if ((dhp & 壔.䭥.NameFlags.엀) != 0)
 			{
-				A_0.쐲("advise", true);
+				A_0.WriteBoolAttribute("advise", true);
 			}
 			if ((dhp & 壔.䭥.NameFlags.욇) != 0)
 			{
-				A_0.쐲("preferPic", true);
+				A_0.WriteBoolAttribute("preferPic", true);
 			}
-			A_0.즣();
+			A_0.WriteEndElement();
 		}
 
-		internal void 쓹(㐐 A_0)
+		internal void 쓹(XmlPartWriter A_0)
 		{
-			A_0.쓹("oleItem");
-			A_0.쓹("name", ref dht);
+			A_0.WriteStartElement("oleItem");
+			A_0.WriteTextAttribute("name", ref dht);
 			if (dhq)
 			{
-				A_0.쐲("icon", true);
+				A_0.WriteBoolAttribute("icon", true);
 			}
 			if ((dhp & 壔.䭥.NameFlags.엀) != 0)
 			{
-				A_0.쐲("advise", true);
+				A_0.WriteBoolAttribute("advise", true);
 			}
 			if ((dhp & 壔.䭥.NameFlags.욇) != 0)
 			{
-				A_0.쐲("preferPic", true);
+				A_0.WriteBoolAttribute("preferPic", true);
 			}
-			A_0.즣();
+			A_0.WriteEndElement();
 		}
 
-		internal void 엀(㐐 A_0)
+		internal void 엀(XmlPartWriter A_0)
 		{
-			A_0.쓹("definedName");
-			A_0.쓹("name", ref dht);
+			A_0.WriteStartElement("definedName");
+			A_0.WriteTextAttribute("name", ref dht);
 			if (dhv is 壔.杁 || dhv is 壔.檕)
 			{
 				if (this.GetWorkbook().SaveLinkValues)
@@ -777,39 +777,39 @@ internal partial class 壔
 					book.formulaBuffer.SetLength(0);
 					book.formulaBuffer.Append('=');
 					book.calcEngine.WriteFormula(ref book.calcEngine.GetFrame().state, this.GetWorkbook().식(0), 0, 0, dhv, SpreadsheetGear.ReferenceStyle.A1, ref book.formulaBuffer);
-					A_0.쓹("refersTo", ref book.formulaBuffer);
+					A_0.WriteTextAttribute("refersTo", ref book.formulaBuffer);
 				}
 			}
 			if (dhu >= 0 && dhu < this.쬱().GetSheetCount())
 			{
-				A_0.쐲("sheetId", dhu);
+				A_0.WriteIntAttribute("sheetId", dhu);
 			}
-			A_0.즣();
+			A_0.WriteEndElement();
 		}
 
 		internal void 쐲(BiffRecordStream A_0, int A_1)
 		{
 			this.쩪(A_1);
-			A_0.ReadString((BiffRecordStream.xy) 35);
-			A_0.ᝨ((int) dhp);
+			A_0.BeginRecord(BiffRecordStream.RecordType.ExternName);
+			A_0.WriteUInt16((int) dhp);
 			// This writes the sheet 1-based, with 0 meaning no sheet or out of range, mirroring
 			// the read above.
-			A_0.ᝨ((dhu >= 0 && dhu < this.쬱().GetSheetCount()) ? (dhu + 1) : 0);
-			A_0.ᠯ(2);
+			A_0.WriteUInt16((dhu >= 0 && dhu < this.쬱().GetSheetCount()) ? (dhu + 1) : 0);
+			A_0.WriteZeros(2);
 			A_0.TextBuilder.식(ref dht);
 			int builtInIndex = this.GetCulture().정(ref A_0.TextBuilder);
 			// A built-in name is written as a single character holding its index instead of its
 			// text.
 			if (builtInIndex >= 0)
 			{
-				A_0.TextBuilder.식(1);
-				A_0.TextBuilder.뽔(0, (char) builtInIndex);
+				A_0.TextBuilder.SetLength(1);
+				A_0.TextBuilder.쀉(0, (char) builtInIndex);
 			}
 			int length = A_0.TextBuilder.찎();
 			int wide = A_0.TextBuilder.쳃() ? 0 : 1;
-			A_0.핌(length);
-			A_0.핌(wide);
-			A_0.ReadString(ref A_0.TextBuilder, length, wide);
+			A_0.WriteByte(length);
+			A_0.WriteByte(wide);
+			A_0.WriteStringChars(ref A_0.TextBuilder, length, wide);
 			if (dhv is 壔.杁 || dhv is 壔.檕)
 			{
 				if (this.GetWorkbook().SaveLinkValues)
@@ -818,23 +818,23 @@ internal partial class 壔
 					壔.儍.욇 head;
 					壔.儍.욇 tail;
 					A_0.Document.calcEngine.뽔(dhv, true, false, out head, out tail);
-					A_0.ᝨ(head.쓹());
-					A_0.쓹(head.쐲(), 0, head.쓹());
+					A_0.WriteUInt16(head.쓹());
+					A_0.Write(head.쐲(), 0, head.쓹());
 					if (tail.쓹() != 0)
 					{
-						A_0.쓹(tail.쐲(), 0, tail.쓹());
+						A_0.Write(tail.쐲(), 0, tail.쓹());
 					}
 				}
 			}
 			else if (!this.죜())
 			{
-				A_0.ᝨ(0);
+				A_0.WriteUInt16(0);
 			}
 			else if (dhx != null)
 			{
-				A_0.ReadString(dhx);
+				A_0.Write(dhx);
 			}
-			A_0.쯸();
+			A_0.EndRecord();
 		}
 
 		[SpecialName]

@@ -92,6 +92,15 @@ internal partial class 壔
 			SetKind(匱.윛);
 		}
 
+		/// <summary>Makes the value the array values (results of a function spread over an array, 櫅.UpdateJumpOperators).</summary>
+		internal void SetTable(剼 values)
+		{
+			array = values;
+			rowCount = values.Rows;
+			columnCount = values.Columns;
+			SetKind(匱.윛);
+		}
+
 		/// <summary>The array the value holds.</summary>
 		internal 剼 뺑()
 		{
@@ -124,7 +133,7 @@ internal partial class 壔
 			}
 		}
 
-		/// <summary>The value at (row, column) of an array or a reference into item; a simple value is its own only item.</summary>
+		/// <summary>The value at (row, column) of an array (past its size #N/A) or a reference into item; a simple value is its own only item.</summary>
 		internal void 쀉(ref CalcEngine.CalcContext state, int row, int column, 匬 item)
 		{
 			switch (GetKind())
@@ -134,6 +143,11 @@ internal partial class 壔
 				ReadCell(ref state, drf + row, drb + column, item);
 				break;
 			case 匱.윛:
+				if (row >= rowCount || column >= columnCount)
+				{
+					item.SetValue(SpreadsheetGear.ValueError.NA);
+					break;
+				}
 				item.CopyFrom(array.뽔(array.삾(row, column)));
 				break;
 			default:
@@ -234,6 +248,76 @@ internal partial class 壔
 			return Compare(this, first);
 		}
 
+		/// <summary>The hash of a number, as 匬.ComputeHash gives it for a number value.</summary>
+		internal static int 뽔(ref double value)
+		{
+			return 繍.뽔((int)匱.쀉, ref value);
+		}
+
+		/// <summary>The hash of a text, as 匬.ComputeHash gives it.</summary>
+		internal static int 뽔(ref EscapedNameBuffer text)
+		{
+			return 繍.뽔((int)匱.삾, text.GetHashCode());
+		}
+
+		/// <summary>The hash of a logical, as 匬.ComputeHash gives it.</summary>
+		internal static int 뽔(bool value)
+		{
+			return 繍.뽔((int)匱.셳, value ? 1 : 0);
+		}
+
+		/// <summary>The hash of an error, as 匬.ComputeHash gives it.</summary>
+		internal static int 뽔(SpreadsheetGear.ValueError error)
+		{
+			return 繍.뽔((int)匱.숨, (int)error);
+		}
+
+		/// <summary>Compares the value with a number (a cell's, for sorting and lookups): as 숨 does.</summary>
+		internal int 쀉(ref CalcEngine.CalcContext state, ref double value)
+		{
+			return GetKind() != 匱.쀉 ? (GetKind() < 匱.쀉 ? -1 : 1) : dno.CompareTo(value);
+		}
+
+		/// <summary>Compares the value with a number for MATCH (the cell walk's match form): as 쀉.</summary>
+		internal int 뽔(ref CalcEngine.CalcContext state, ref double value)
+		{
+			return 쀉(ref state, ref value);
+		}
+
+		/// <summary>Compares the value with an empty cell: 0 when the value is empty too.</summary>
+		internal int 톶(ref CalcEngine.CalcContext state)
+		{
+			return GetKind() == 匱.뽔 ? 0 : 1;
+		}
+
+		/// <summary>Compares the value with a text, ignoring case.</summary>
+		internal int 셳(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
+		{
+			if (GetKind() != 匱.삾)
+			{
+				return GetKind() < 匱.삾 ? -1 : 1;
+			}
+			return System.Math.Sign(string.Compare(dnp.ToString(), text.ToString(), System.StringComparison.CurrentCultureIgnoreCase));
+		}
+
+		/// <summary>Compares the value with an empty text.</summary>
+		internal int 뽔(ref CalcEngine.CalcContext state, EscapedNameBuffer text)
+		{
+			return 셳(ref state, ref text);
+		}
+
+		/// <summary>Compares the value with a logical.</summary>
+		internal int 셳(ref CalcEngine.CalcContext state, bool value)
+		{
+			return GetKind() != 匱.셳 ? (GetKind() < 匱.셳 ? -1 : 1) : dnn.CompareTo(value);
+		}
+
+		/// <summary>Compares the value with an error.</summary>
+		internal int 뽔(ref CalcEngine.CalcContext state, SpreadsheetGear.ValueError error)
+		{
+			return GetKind() != 匱.숨 ? (GetKind() < 匱.숨 ? -1 : 1) : ((int)큌()).CompareTo((int)error);
+		}
+
 		private static int Compare(匬 value, 匬 other)
 		{
 			if (value.GetKind() != other.GetKind())
@@ -285,6 +369,26 @@ internal partial class 壔
 				Hand(ref state, this);
 				break;
 			}
+		}
+
+		/// <summary>Turns the value into text in place (IArguments.GetText): a reference or array first gives its one value (쟐).</summary>
+		internal void 셳(ref CalcEngine.CalcContext state)
+		{
+			쟐(ref state);
+			if (GetKind() != 匱.삾 && GetKind() != 匱.숨)
+			{
+				ToText(ref state, ref dnp);
+				MarkText();
+			}
+		}
+
+		/// <summary>The sheet, row and column of a reference to one cell (a linked cell); false for any other value.</summary>
+		internal bool 뽔(out Worksheet sheet, out int row, out int column)
+		{
+			sheet = source?.cke;
+			row = drf;
+			column = drb;
+			return IsReference() && rowCount == 1 && columnCount == 1 && sheet != null;
 		}
 
 		/// <summary>Whether the value is a reference (kinds 5 to 8; 6 and 8 have no V1 member).</summary>

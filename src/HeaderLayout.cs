@@ -247,11 +247,11 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				헹 result = item.쑇();
 				// Stored bounds are relative to the view; the origin offset turns them into
 				// absolute coordinates.
-				result.onw(qgc.qxq(), qgc.qxr());
+				result.뽔(qgc.qxq(), qgc.qxr());
 				return result;
 			}
 		}
-		return 헹.onn;
+		return 헹.fvz;
 	}
 
 	internal 헹 GetColumnHeaderBounds(int A_0)
@@ -263,11 +263,11 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			if (item.쎒() == A_0)
 			{
 				헹 result = item.쑇();
-				result.onw(qgc.qxq(), qgc.qxr());
+				result.뽔(qgc.qxq(), qgc.qxr());
 				return result;
 			}
 		}
-		return 헹.onn;
+		return 헹.fvz;
 	}
 
 	internal override void qgx(RenderContext A_0)
@@ -329,7 +329,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			}
 			if (A_0.뵳())
 			{
-				qgh.rkl((뗚)qgd.줺());
+				qgh.SetPrimaryCollector((快)qgd.줺());
 			}
 			// Headers are visited from last to first; for each one, the matching sheet-header
 			// setting decides whether it is drawn.
@@ -368,7 +368,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			}
 			if (A_0.뵳())
 			{
-				qgh.rkl((뗚)qge.줺());
+				qgh.SetPrimaryCollector((快)qge.줺());
 			}
 			int num4 = qge.종();
 			while (num4-- > 0)
@@ -479,13 +479,13 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				}
 				else
 				{
-					layout = qge.짯().Add();
+					layout = qge.짯().Acquire();
 				}
 				layout.뽔((샃)4);
 				layout.bys(position, qgl, size, qgm);
 				// -1 marks "no column" so the layout refers to a whole row.
 				layout.뽔(-1, index);
-				layout.SetText(셸.odf(workbookSet, index));
+				layout.SetText(ChartUtil.GetText(workbookSet, index));
 				layout.SetFontName(fontName);
 				layout.SetFontSize((double)fontSize);
 				layout.SetFillColor(color);
@@ -501,7 +501,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			{
 				// After the loop, elements left from a previous pass beyond the new count are
 				// removed.
-				qge.짯().RemoveUIElements(A_0, (UIElementsMode)1);
+				qge.짯().Release(A_0, (UIElementsMode)1);
 				return;
 			}
 		}
@@ -512,7 +512,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				qge.줺().Clear();
 				return;
 			}
-			qge.짯().Clear(A_0, (UIElementsMode)3);
+			qge.짯().Recycle(A_0, (UIElementsMode)3);
 		}
 	}
 
@@ -541,7 +541,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				}
 				else
 				{
-					layout = qgd.짯().Add();
+					layout = qgd.짯().Acquire();
 				}
 				layout.뽔(샃.Ⱞ);
 				layout.bys(qgj, position, qgk, size);
@@ -561,7 +561,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			}
 			if (!A_0.뵳())
 			{
-				qgd.짯().RemoveUIElements(A_0, (UIElementsMode)1);
+				qgd.짯().Release(A_0, (UIElementsMode)1);
 				return;
 			}
 		}
@@ -572,7 +572,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				qgd.줺().Clear();
 				return;
 			}
-			qgd.짯().Clear(A_0, (UIElementsMode)3);
+			qgd.짯().Recycle(A_0, (UIElementsMode)3);
 		}
 	}
 
@@ -581,7 +581,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		LayoutShape.LayoutShapeList shapes = A_1.줺();
 		LayoutShape shape = new LayoutShape();
 		// The writer is pointed at this list before the layout is serialized into the shape.
-		qgh.rkl((뗚)shapes);
+		qgh.SetPrimaryCollector((快)shapes);
 		shape.SetOffset(A_2.쟐(), A_2.픿());
 		shape.SetRect(((LayoutElement)A_2).윛());
 		A_2.WriteCellLayout(A_0, qgh, (购)shape);
@@ -591,8 +591,8 @@ internal partial class HeaderLayout : 阷.ObjectBase
 	private void GetHeaderFont(RenderContext A_0, out string A_1, out float A_2, out SpreadsheetGear.Color A_3)
 	{
 		SpreadsheetGear.IWorkbook workbook = qgc.qyi().Workbook;
-		A_1 = 셸.odg(workbook);
-		A_2 = 셸.odf(workbook);
+		A_1 = ChartUtil.GetDefaultFontName(workbook);
+		A_2 = ChartUtil.GetDefaultFontSize(workbook);
 		A_3 = 셸.oco;
 	}
 

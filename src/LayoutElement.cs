@@ -138,6 +138,51 @@ internal class LayoutElement : UIElement
 		bounds = CellRect.Create(A_0);
 	}
 
+	/// <summary>
+	/// The V1 pixel box over the same bounds: X is the column, Y the row, width the column count and
+	/// height the row count.
+	/// </summary>
+	internal int 쀉() => bounds.GetColumn();
+
+	internal void 쀉(int value)
+	{
+		bounds.SetColumn(value);
+	}
+
+	internal int 뽔() => bounds.GetRow();
+
+	internal void 뽔(int value)
+	{
+		bounds.SetRow(value);
+	}
+
+	/// <summary>
+	/// Width.
+	/// </summary>
+	internal int 삾() => bounds.GetColumnCount();
+
+	/// <summary>
+	/// Height.
+	/// </summary>
+	internal int 짯() => bounds.GetRowCount();
+
+	/// <summary>
+	/// Right: X plus width.
+	/// </summary>
+	internal int 식() => bounds.GetColumn() + bounds.GetColumnCount();
+
+	/// <summary>
+	/// Bottom: Y plus height.
+	/// </summary>
+	internal int 쪤() => bounds.GetRow() + bounds.GetRowCount();
+
+	internal 헹 윛() => new 헹(bounds.GetColumn(), bounds.GetRow(), bounds.GetColumnCount(), bounds.GetRowCount());
+
+	internal void 뽔(헹 value)
+	{
+		SetBounds(value.쑇(), value.쓼(), value.식(), value.쎒());
+	}
+
 	internal class GridCellList : UIElement.UIList<LayoutElement>
 	{
 		internal override UIElement CreateUIElement()
@@ -152,5 +197,71 @@ internal class LayoutElement : UIElement
 			element.SetBounds(A_2, A_3, A_4, A_5);
 			element.Initialize(A_0, A_1, null);
 		}
+	}
+}
+
+/// <summary>
+/// A block of cells: first row and column, row and column counts; the last row and column are
+/// inside the block.
+/// </summary>
+internal struct CellRect
+{
+	private int row;
+
+	private int column;
+
+	private int rowCount;
+
+	private int columnCount;
+
+	internal static readonly CellRect Empty;
+
+	internal int GetRow() => row;
+
+	internal void SetRow(int value)
+	{
+		row = value;
+	}
+
+	internal int GetColumn() => column;
+
+	internal void SetColumn(int value)
+	{
+		column = value;
+	}
+
+	internal int GetRowCount() => rowCount;
+
+	internal void SetRowCount(int value)
+	{
+		rowCount = value;
+	}
+
+	internal int GetColumnCount() => columnCount;
+
+	internal void SetColumnCount(int value)
+	{
+		columnCount = value;
+	}
+
+	internal int GetTop() => row;
+
+	internal int GetLeft() => column;
+
+	internal int GetLastRow() => row + rowCount - 1;
+
+	internal int GetLastColumn() => column + columnCount - 1;
+
+	internal bool IsEmpty() => rowCount <= 0 || columnCount <= 0;
+
+	internal bool Contains(int row, int column) => this.row <= row && row <= GetLastRow() && this.column <= column && column <= GetLastColumn();
+
+	/// <summary>
+	/// Moves the block by dx columns and dy rows (UIElement.Offset order).
+	/// </summary>
+	internal void Offset(int dx, int dy)
+	{
+		column += dx;
+		row += dy;
 	}
 }

@@ -55,13 +55,13 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 						if (markerStyle != 0)
 						{
 							int center = (symbolBounds.쓼() + symbolBounds.셳()) / 2;
-							int size = Math.Min(symbolBounds.식(), context.팠());
-							㷻 shape = 㷻.Empty;
-							shape.뽔(center, middle, size, markerStyle, 0, 㓊.뽔);
+							int size = Math.Min(symbolBounds.식(), context.ExtraLargeGap);
+							MarkerRenderStateS shape = MarkerRenderStateS.Empty;
+							shape.Set(center, middle, size, markerStyle, 0, MetadataFlags.None);
 							SpreadsheetGear.Charts.IChartFormat markerFormat = markerState.GetFormat();
-							더 markerFill = context.CreateBrush(markerFormat.Fill, shape.쑇(), false, false, false, true);
+							더 markerFill = context.CreateBrush(markerFormat.Fill, shape.Rect, false, false, false, true);
 							퉰 markerPen = context.CreatePen(markerFormat.Line, 2f);
-							shape.뽔(renderContext, markerFill, markerPen);
+							shape.Draw(renderContext, markerFill, markerPen);
 						}
 					}
 				}
@@ -171,7 +171,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				ScanContext measure = context.Target;
 				RenderDevice shapes = context.DataIsEmpty;
 				useLineSymbols = false;
-				int padding = context.픿();
+				int padding = context.SmallGap;
 				// Padding is applied on both sides, so a padding of 3 removes 6 pixels from each
 				// available dimension.
 				int doublePadding = padding * 2;
@@ -211,8 +211,8 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				int availableHeight;
 				if (layout.IsSpecialWH)
 				{
-					int contextWidth = context.컢();
-					int contextHeight = context.쾗();
+					int contextWidth = context.InnerWidth;
+					int contextHeight = context.InnerHeight;
 					if (legend.쓼())
 					{
 						// A side legend may use at most 36% of the context width, e.g. 500 pixels
@@ -663,8 +663,8 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			int count = group.GetCount();
 			int itemWidth = group.GetItemWidth();
 			int itemHeight = group.GetItemHeight();
-			int availableWidth = context.컢();
-			int availableHeight = context.쾗();
+			int availableWidth = context.InnerWidth;
+			int availableHeight = context.InnerHeight;
 			if (availableWidth > 0 && availableHeight > 0)
 			{
 				if (GetChartLegend().쓼())
@@ -739,7 +739,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			// The fill is painted before the group and clip are opened, and the outline is drawn
 			// after they close, so the border sits on top of the entries.
 			renderContext.BeginGroup();
-			context.쓼();
+			context.ClipToPlotArea();
 		}
 		// Items are positioned relative to the legend, so the context is shifted by the legend
 		// origin for the group and then shifted back.
@@ -748,7 +748,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		context.Offset(-GetLeft(), -GetTop());
 		if (isRendering)
 		{
-			context.식();
+			context.ResetClip();
 			ResetSurface(renderContext, true);
 			퉰 outline = context.CreatePen(format);
 			renderContext.DrawOutline(outline, bounds);

@@ -23,7 +23,7 @@ internal class LineFormatImpl
 
 	private byte endArrowheadLength;
 
-	private FillFormatImpl fill;
+	private ShapeFill fill;
 
 	private int width;
 
@@ -38,7 +38,7 @@ internal class LineFormatImpl
 	{
 		ThemeColor.ColorBuilder builder = new ThemeColor.ColorBuilder(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1);
 		builder.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.Shade, 0.5f));
-		fill = new FillFormatImpl(builder.Build());
+		fill = new ShapeFill(builder.Build());
 		SetRawDashStyle(LineDashStyle.Solid);
 		SetBeginArrowheadStyle(ArrowheadStyle.None);
 		SetEndArrowheadStyle(ArrowheadStyle.None);
@@ -167,7 +167,7 @@ internal class LineFormatImpl
 		endArrowheadLength = (byte)value;
 	}
 
-	internal FillFormatImpl GetFill()
+	internal ShapeFill GetFill()
 	{
 		return fill;
 	}
@@ -212,7 +212,7 @@ internal class LineFormatImpl
 		SetEndArrowheadWidth(ArrowheadWidth.Medium);
 		SetBeginArrowheadLength(ArrowheadLength.Medium);
 		SetEndArrowheadLength(ArrowheadLength.Medium);
-		fill.Reset();
+		fill.Clear();
 		alignment = PenAlignment.Center;
 		width = 0;
 	}
@@ -240,7 +240,7 @@ internal class LineFormatImpl
 		// keep the fill already set.
 		if (!context.HasFill && !keepDefaultFill)
 		{
-			fill.ApplyDefaults(context.SchemeColor);
+			fill.ResetNoFill(context.SchemeColor);
 		}
 		return context.HasFill;
 	}
@@ -259,7 +259,7 @@ internal class LineFormatImpl
 		{
 			width = defaultWidth;
 		}
-		fill.ApplyDefaults(shapeType);
+		fill.ResetNoFill(shapeType);
 	}
 
 	/// <summary>
@@ -285,7 +285,7 @@ internal class LineFormatImpl
 		{
 			writer.WriteAttribute("algn", FormatAlignment(alignment));
 		}
-		fill.Write(writer, shapeType);
+		fill.WriteXml(writer, shapeType);
 		if (writeAll || GetRawDashStyle() != LineDashStyle.Solid)
 		{
 			writer.WriteStartElement("a", "prstDash");
@@ -329,7 +329,7 @@ internal class LineFormatImpl
 
 	internal SpreadsheetGear.Color GetColor(坪 context)
 	{
-		return fill.GetFill().ResolveColor(context);
+		return fill.ResolveForeColor(context);
 	}
 
 	/// <summary>
@@ -340,8 +340,8 @@ internal class LineFormatImpl
 	internal void SaveTo(ShapeProperty.ShapePropertyList properties)
 	{
 		properties.SetSection(ShapeProperty.Section.Line);
-		properties.SetFlag(ShapeProperty.FlagId.Line, fill.IsVisible(), properties.FlagDefault(true));
-		if (fill.IsVisible())
+		properties.SetFlag(ShapeProperty.FlagId.Line, fill.GetVisible(), properties.FlagDefault(true));
+		if (fill.GetVisible())
 		{
 			// Reading the stored value first avoids adding an entry that equals what is already
 			// there.
@@ -395,7 +395,7 @@ internal class LineFormatImpl
 				properties.SetUInt(ShapeProperty.PropertyId.LineEndCapStyle, (uint)cap);
 			}
 			properties.SetUInt(ShapeProperty.PropertyId.LineWidth, (uint)width);
-			properties.WriteFill(properties.GetContext(), ShapeProperty.PropertyGroup.Line, fill.GetFill(), null, true);
+			properties.WriteFill(properties.GetContext(), ShapeProperty.PropertyGroup.Line, fill, null, true);
 		}
 	}
 
@@ -408,7 +408,7 @@ internal class LineFormatImpl
 		if (!properties.GetFlag(ShapeProperty.FlagId.Line, properties.FlagDefault(true)))
 		{
 			width = (int)properties.Get(ShapeProperty.PropertyId.LineWidth).NumericValue();
-			fill.SetFill(properties.ReadFill(properties.GetContext(), ShapeProperty.PropertyGroup.Line));
+			fill.CopyFrom(properties.ReadFill(properties.GetContext(), ShapeProperty.PropertyGroup.Line));
 			fill.SetVisible(false);
 			return;
 		}
@@ -419,8 +419,8 @@ internal class LineFormatImpl
 		width = (int)properties.Get(ShapeProperty.PropertyId.LineWidth).NumericValue();
 		// The fill is shown before its content is replaced, so a line hidden earlier becomes
 		// visible again.
-		fill.Show();
-		fill.SetFill(properties.ReadFill(properties.GetContext(), ShapeProperty.PropertyGroup.Line));
+		fill.SetVisible(true);
+		fill.CopyFrom(properties.ReadFill(properties.GetContext(), ShapeProperty.PropertyGroup.Line));
 		SetBeginArrowheadStyle(ToArrowheadStyle((ShapeFactory.SortOrder2)properties[ShapeProperty.PropertyId.LineStartArrowhead].RawValue));
 		SetBeginArrowheadWidth(ToArrowheadWidth((ShapeFactory.FillStyle)properties[ShapeProperty.PropertyId.LineStartArrowWidth].RawValue));
 		SetBeginArrowheadLength(ToArrowheadLength((ShapeFactory.ScaleMode)properties[ShapeProperty.PropertyId.LineStartArrowLength].RawValue));
@@ -852,7 +852,7 @@ internal class LineFormatImpl
 		// Must run first, because Reset clears the width and dash that are set below.
 		Reset();
 		SetRawDashStyle(style);
-		fill.SetColor(color);
+		fill.SetSolid(color);
 		SetWeight(weight);
 	}
 

@@ -252,7 +252,7 @@ internal struct ParsedReference
     return 壔.儍.쀉.뽔;
   }
 
-  internal void AppendName(ref EscapedNameBuffer buffer) => this.Name.AppendTo(ref buffer);
+  internal void AppendName(ref EscapedNameBuffer buffer) => this.Name.CopyTo(ref buffer);
 
   /// <summary>
   /// Returns null for any reference to another book, to no sheet, or to a span of sheets.
@@ -277,7 +277,7 @@ internal struct ParsedReference
           // Path and book name are joined into one name before the lookup, and Path is then
           // cleared.
           EscapedNameBuffer buffer = new EscapedNameBuffer(this.Path.Remaining + this.ObjectName.Remaining);
-          this.Path.AppendTo(ref buffer);
+          this.Path.CopyTo(ref buffer);
           this.Path.Reset();
           this.ObjectName.AppendNameTo(ref buffer);
           this.ObjectName = new TextCursor(this.ObjectName.Locale, buffer);

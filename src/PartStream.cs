@@ -86,6 +86,12 @@ internal class PartStream : Stream
 		WriteChars(text.ToCharArray(), 0, text.Length);
 	}
 
+	/// <summary>Writes the whole buffer as text that is already XML (a cell or range address).</summary>
+	internal void 뽔(EscapedNameBuffer buffer)
+	{
+		WriteChars(buffer.컢(), 1, buffer.Length());
+	}
+
 	/// <summary>Writes one character that is already XML.</summary>
 	internal void 뽔(char ch)
 	{

@@ -441,7 +441,7 @@ internal abstract class RenderDevice
         Worksheet sheet = area.Context;
         坪 workbook = sheet.ょ();
         꼖 workbookSet = workbook.workbookSet;
-        workbookSet.formatOutput.윛.윛(0);
+        workbookSet.formatOutput.text.윛(0);
         EscapedNameBuffer.NameEntry[] runs = null;
         int orientation = format.턁();
         area.Segments.btz[cursor.eab].뽔(area, cursor.Row, value, forDisplay);
@@ -470,7 +470,7 @@ internal abstract class RenderDevice
             if (value.짯())
             {
                 runs = area.Segments.btz[cursor.eab].쓼(area, cursor.Row);
-                if (runs != null && !workbookSet.formatOutput.윛.뽔(ref value.dnp))
+                if (runs != null && !workbookSet.formatOutput.text.뽔(ref value.dnp))
                 {
                     runs = null;
                 }
@@ -479,10 +479,10 @@ internal abstract class RenderDevice
         // An empty run array is measured as plain text, just like null.
         if (runs != null && runs.Length != 0)
         {
-            this.MeasureRichText(샃.쾗, runs, ref workbookSet.formatOutput.윛, font, orientation, wrapWidth, out width, out height);
+            this.MeasureRichText(샃.쾗, runs, ref workbookSet.formatOutput.text, font, orientation, wrapWidth, out width, out height);
             return;
         }
-        string text = workbookSet.formatOutput.윛.ToString();
+        string text = workbookSet.formatOutput.text.ToString();
         if (orientation == 255)
         {
             this.MeasureStackedString(샃.쾗, text, font, out width, out height);

@@ -13,7 +13,7 @@ internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.I
     SpreadsheetGear.Color SpreadsheetGear.Shapes.IColorFormat.RGB {
       get {
         this.CheckRead();
-        return this.target.GetColor().ToRgb(this.GetColorContext());
+        return this.target.GetColor().GetColor(this.GetColorContext());
       }
       set {
         ShapeColorFormat.RgbSetter local = new ShapeColorFormat.RgbSetter();
@@ -21,7 +21,7 @@ internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.I
         this.CheckWrite();
         // The value is captured before CheckWrite, so a locked context still throws before any
         // change.
-        this.ModifyColor(new RefAction<ShapeColor.ColorBuilder>(local.Apply));
+        this.ModifyColor(new RefAction<ThemeColor.ColorBuilder>(local.Apply));
       }
     }
     bool SpreadsheetGear.Shapes.IColorFormat.RGBDefined {
@@ -35,13 +35,13 @@ internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.I
     int SpreadsheetGear.Shapes.IColorFormat.SchemeColor {
       get {
         this.CheckRead();
-        return this.target.GetColor().ToSchemeColor(this.GetColorContext());
+        return this.target.GetColor().GetColorIndex(this.GetColorContext());
       }
       set {
         ShapeColorFormat.SchemeColorSetter local = new ShapeColorFormat.SchemeColorSetter();
         local.schemeColorIndex = value;
         this.CheckWrite();
-        this.ModifyColor(new RefAction<ShapeColor.ColorBuilder>(local.Apply));
+        this.ModifyColor(new RefAction<ThemeColor.ColorBuilder>(local.Apply));
       }
     }
     bool SpreadsheetGear.Shapes.IColorFormat.SchemeColorDefined {
@@ -53,11 +53,11 @@ internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.I
     SpreadsheetGear.Themes.ColorSchemeIndex SpreadsheetGear.Shapes.IColorFormat.ThemeColor {
       get {
         this.CheckRead();
-        ShapeColor local = this.target.GetColor();
+        ThemeColor local = this.target.GetColor();
         // Only a color stored as a theme color reports a theme index; RGB and scheme colors read
         // as None.
-        if (local.GetKind() == ShapeColor.ColorKind.Theme) {
-          return local.GetThemeColor();
+        if (local.Kind == ThemeColor.ColorKind.Scheme) {
+          return local.ColorSchemeIndex;
         }
         return SpreadsheetGear.Themes.ColorSchemeIndex.None;
       }
@@ -65,14 +65,14 @@ internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.I
         ShapeColorFormat.ThemeColorSetter local = new ShapeColorFormat.ThemeColorSetter();
         local.themeColorIndex = value;
         this.CheckWrite();
-        this.ModifyColor(new RefAction<ShapeColor.ColorBuilder>(local.Apply));
+        this.ModifyColor(new RefAction<ThemeColor.ColorBuilder>(local.Apply));
       }
     }
 
     public double TintAndShade {
       get {
         this.CheckRead();
-        return this.target.GetColor().GetTintAndShade();
+        return this.target.GetColor().Tint;
       }
       set {
         ShapeColorFormat.TintAndShadeSetter local = new ShapeColorFormat.TintAndShadeSetter();
@@ -81,7 +81,7 @@ internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.I
         // Range is inclusive at both ends, so -1.0 and 1.0 are accepted; NaN fails both
         // comparisons and throws.
         if (local.tintAndShade >= -1.0 && local.tintAndShade <= 1.0) {
-          this.ModifyColor(new RefAction<ShapeColor.ColorBuilder>(local.Apply));
+          this.ModifyColor(new RefAction<ThemeColor.ColorBuilder>(local.Apply));
           return;
         }
         else {
@@ -97,8 +97,8 @@ internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.I
     /// Starting from the current color keeps the parts the action does not touch, such as tint when
     /// only RGB changes.
     /// </summary>
-    private void ModifyColor(RefAction<ShapeColor.ColorBuilder> action) {
-      ShapeColor.ColorBuilder local = ShapeColor.ColorBuilder.From(this.target.GetColor());
+    private void ModifyColor(RefAction<ThemeColor.ColorBuilder> action) {
+      ThemeColor.ColorBuilder local = ThemeColor.ColorBuilder.From(this.target.GetColor());
       action.Invoke(ref local);
       this.target.SetColor(local.Build());
     }
@@ -110,15 +110,15 @@ internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.I
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public ShapeColor GetColorValue() {
+    public ThemeColor GetColorValue() {
       return this.target.GetColor();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public void SetColorValue(ShapeColor colorValue) {
+    public void SetColorValue(ThemeColor colorValue) {
       ShapeColorFormat.ColorValueSetter local = new ShapeColorFormat.ColorValueSetter();
       local.colorValue = colorValue;
       this.CheckWrite();
-      this.ModifyColor(new RefAction<ShapeColor.ColorBuilder>(local.Apply));
+      this.ModifyColor(new RefAction<ThemeColor.ColorBuilder>(local.Apply));
     }
 
     private sealed class SchemeColorSetter {
@@ -127,13 +127,13 @@ internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.I
       public SchemeColorSetter() {
       }
 
-      internal void Apply(ref ShapeColor.ColorBuilder builder) {
+      internal void Apply(ref ThemeColor.ColorBuilder builder) {
         // Accepts 0 through 65 inclusive; anything else throws before the builder is changed, so
         // the target keeps its old color.
         if (this.schemeColorIndex < 0 || this.schemeColorIndex > 65) {
           throw new System.IndexOutOfRangeException("Invalid SchemeColor.");
         }
-        builder.SetSchemeColor(this.schemeColorIndex);
+        builder.SetLegacyIndex(this.schemeColorIndex);
       }
     }
 
@@ -143,8 +143,8 @@ internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.I
       public ThemeColorSetter() {
       }
 
-      internal void Apply(ref ShapeColor.ColorBuilder builder) {
-        builder.SetThemeColor(this.themeColorIndex);
+      internal void Apply(ref ThemeColor.ColorBuilder builder) {
+        builder.SetSchemeColor(this.themeColorIndex);
       }
     }
 
@@ -154,20 +154,20 @@ internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.I
       public TintAndShadeSetter() {
       }
 
-      internal void Apply(ref ShapeColor.ColorBuilder builder) {
+      internal void Apply(ref ThemeColor.ColorBuilder builder) {
         builder.SetTintAndShade(this.tintAndShade);
       }
     }
 
     private sealed class ColorValueSetter {
-      public ShapeColor colorValue;
+      public ThemeColor colorValue;
 
       public ColorValueSetter() {
       }
 
-      internal void Apply(ref ShapeColor.ColorBuilder builder) {
+      internal void Apply(ref ThemeColor.ColorBuilder builder) {
         // Replaces the builder outright, so nothing from the previous color survives.
-        builder = ShapeColor.ColorBuilder.From(this.colorValue);
+        builder = ThemeColor.ColorBuilder.From(this.colorValue);
       }
     }
 
@@ -177,8 +177,60 @@ internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.I
       public RgbSetter() {
       }
 
-      internal void Apply(ref ShapeColor.ColorBuilder builder) {
-        builder.SetRgb(this.rgbValue);
+      internal void Apply(ref ThemeColor.ColorBuilder builder) {
+        builder.SetColor(this.rgbValue);
       }
+    }
+  }
+
+/// <summary>
+/// The color that a ShapeColorFormat reads and writes: a fill's fore or back color or a gradient
+/// stop; IsColorDefined tells whether it is the same on every selected shape.
+/// </summary>
+internal interface IColorTarget {
+    ThemeColor GetColor();
+    void SetColor(ThemeColor color);
+    bool IsColorDefined();
+  }
+
+/// <summary>The whole color behind a color format, for copying it from one format to another.</summary>
+internal interface IColorFormatInternal {
+    ThemeColor GetColorValue();
+    void SetColorValue(ThemeColor colorValue);
+  }
+
+/// <summary>
+/// The fore or back color (isBack) of the fill, or of the line fill (isLine), of the shapes in the
+/// context: read from the first shape, written to all (joined from the V2 copy's
+/// ShapeRangeColorFormat in SpreadsheetGear.decompiled.2.cs).
+/// </summary>
+internal sealed class FillColorTarget : IColorTarget {
+    private readonly IShapePropertySource context;
+    private readonly bool isLine;
+    private readonly bool isBack;
+    internal FillColorTarget(IShapePropertySource context, bool isLine, bool isBack) {
+      this.context = context;
+      this.isLine = isLine;
+      this.isBack = isBack;
+    }
+    private ThemeColor GetColor(ShapeFill fill) {
+      return this.isBack ? fill.GetBackColor() : fill.GetForeColor();
+    }
+    public ThemeColor GetColor() {
+      return this.GetColor(this.context[0].GetFill(this.isLine));
+    }
+    public void SetColor(ThemeColor color) {
+      ShapeProperty.ShapePropertyList.ForEachFill(this.context, this.isLine, fill => {
+        if (this.isBack) {
+          fill.SetBackColor(color);
+        }
+        else {
+          fill.SetForeColor(color);
+        }
+      });
+    }
+    public bool IsColorDefined() {
+      ThemeColor color = this.GetColor();
+      return ShapeProperty.ShapePropertyList.AllFills(this.context, this.isLine, fill => object.Equals(color, this.GetColor(fill)));
     }
   }

@@ -176,12 +176,12 @@ internal partial class ShapeFactory
 				{
 					if (!state.HasFill)
 					{
-						state.Shape._properties.ApplyDefaultFill(state.Shape._type);
+						state.Shape._properties.GetFill().ResetNoFill(state.Shape._type);
 					}
 					if (!state.HasLine)
 					{
 						// The 12700 passed here and on writing is one point expressed in EMUs.
-						state.Shape._properties.ApplyDefaultLine(state.Shape._type, 12700);
+						state.Shape._properties.GetLine().SetDefault(state.Shape._type, 12700);
 					}
 				}
 			}
@@ -340,7 +340,7 @@ internal partial class ShapeFactory
 
 			private static void ResolvePresetGeometry(ShapeImpl shape, string presetName, out ShapeFactory.ShapeCode kind, out ObjRecord.ObjType objType)
 			{
-				kind = ShapeFactory.ParsePresetName(shape, presetName);
+				kind = ShapeFactory.LookupPreset(shape, presetName);
 				switch (kind)
 				{
 				default:
@@ -373,11 +373,11 @@ internal partial class ShapeFactory
 				}
 				else
 				{
-					ShapeType shapeType = ShapeImpl.GetShapeType(shape);
+					ShapeType shapeType = ShapeImpl.GetEffectiveShapeType(shape);
 					ClientAnchor anchor = shape._clientAnchor;
 					// Shapes that are not writable, or that have no client anchor, write nothing
 					// themselves, but their children are still visited below.
-					if (ShapeImpl.IsWritable(shape, shapeType) && anchor != null)
+					if (ShapeImpl.CanPublish(shape, shapeType) && anchor != null)
 					{
 						switch (shape.ClientType)
 						{
@@ -391,7 +391,7 @@ internal partial class ShapeFactory
 								// absolute and one-cell placements both become an absolute-size
 								// anchor.
 								writer.WriteStartElement("cdr", (anchor.GetPlacementFlags() != AnchorPlacement.TwoCell) ? "absSizeAnchor" : "relSizeAnchor", OpenXmlPackage.ChartDrawingNamespace);
-								anchor.WriteRelativeAnchor(writer);
+								anchor.WriteChildAnchor(writer);
 								WriteShapeElement(shape, shapeType, writer, "cdr");
 								writer.WriteEndElement();
 							}
@@ -512,7 +512,7 @@ internal partial class ShapeFactory
 				writer.WriteAttribute("xmlns", "r", null, OpenXmlPackage.RelationshipsNamespace);
 				// Assumes every picture carries a PictureBlip property; a picture without one
 				// fails here before anything is written for its blip.
-				Blip blip = properties.Find(ShapeProperty.PropertyId.PictureBlip).GetBlip();
+				Blip blip = properties.Find(ShapeProperty.PropertyId.PictureBlip).Blip;
 				string relationshipId = blip.쀉();
 				// A new image relationship is made when the blip has none yet or when it was last
 				// related from another client. Its id and client are stored back on the blip, so
@@ -779,8 +779,8 @@ internal partial class ShapeFactory
 				}
 				else
 				{
-					ShapeType shapeType = ShapeImpl.GetShapeType(control.Shape);
-					if (shapeType == ShapeType.FormControl && ShapeImpl.HasControlPart(control.Shape))
+					ShapeType shapeType = ShapeImpl.GetEffectiveShapeType(control.Shape);
+					if (shapeType == ShapeType.FormControl && ShapeImpl.IsPublishableControl(control.Shape))
 					{
 						writer.WriteStartElement("mc", "AlternateContent", OpenXmlPackage.MarkupCompatibilityNamespace);
 						writer.WriteAttribute("xmlns", "mc", null, OpenXmlPackage.MarkupCompatibilityNamespace);

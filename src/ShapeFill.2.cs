@@ -336,10 +336,10 @@ internal class ShapeFill
 
 	internal void WriteProperties(ShapeProperty.ShapePropertyList properties, ThemeColor baseColor)
 	{
-		// The fill flags group is selected before the flag is written; the filled flag records
-		// whether this is anything other than no fill.
-		properties.뽔((ShapeProperty.폕)6);
-		properties.SetFlag(ShapeProperty.ShapeFillFlags.Filled, this.GetKind() != ShapeFill.FillKind.None, properties.셳(true));
+		// The old fill properties are removed before the fill is written again; the filled flag
+		// records whether this is anything other than no fill.
+		properties.RemoveSet(ShapeProperty.PropertySet.Fill);
+		properties.SetFlag(ShapeProperty.ShapeFillFlags.Filled, this.GetKind() != ShapeFill.FillKind.None, properties.IsLineApplicable(true));
 		if (this.GetKind() != ShapeFill.FillKind.None)
 			fill.WriteProperties(properties, baseColor);
 	}
@@ -348,7 +348,7 @@ internal class ShapeFill
 	{
 		// When the filled flag is off, colors are still read so that they survive a later switch
 		// back to a visible fill.
-		if (!properties.HasFlag(ShapeProperty.ShapeFillFlags.Filled, properties.셳(true)))
+		if (!properties.HasFlag(ShapeProperty.ShapeFillFlags.Filled, properties.IsLineApplicable(true)))
 		{
 			fill = new ShapeFill.NoFillStrategy(this);
 			fill.ReadProperties(ShapeFactory.ErrorCode.뽔, properties);

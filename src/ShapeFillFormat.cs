@@ -45,7 +45,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
     }
     [System.Runtime.CompilerServices.SpecialName]
     public bool GetIsGradient() {
-      return ShapeGradientStops.IsGradient(this.context, this.isLine);
+      return ShapeGradientStops.HasCommonGradient(this.context, this.isLine);
     }
     [System.Runtime.CompilerServices.SpecialName]
     internal bool GetRotateWithShape() {
@@ -59,7 +59,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
     }
 
     private void EnsureGradient() {
-      ShapeGradientStops.EnsureGradient(this.context, this.isLine);
+      ShapeGradientStops.EnsureCommonGradient(this.context, this.isLine);
     }
 
     public SpreadsheetGear.Shapes.GradientColorType GradientColorType {
@@ -82,7 +82,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
           throw new System.InvalidOperationException();
         }
         // Maps tint -1..1 onto 0..1, e.g. tint -0.5 gives degree 0.25 and tint 1 gives 1.
-        return (local.GetEndColor().GetTintAndShade() + 1.0) * 0.5;
+        return (local.GetBackColor().Tint + 1.0) * 0.5;
       }
     }
 
@@ -107,12 +107,12 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       get {
         this.CheckRead();
         ShapeFill local = this.GetFill();
-        if ((local.GetStyleFlags() != GradientStyleFlags.Mixed) && this.AllFillsMatch(new System.Predicate<ShapeFill>(local.Equals))) {
-          GradientStyleFlags local2 = local.GetStyleFlags();
+        if ((local.GetGradientStyle() != GradientStyleFlags.Mixed) && this.AllFillsMatch(new System.Predicate<ShapeFill>(local.Equals))) {
+          GradientStyleFlags local2 = local.GetGradientStyle();
           // The Extended flag is bit 28 and is stripped before the value is returned as a public
           // style.
           if ((local2 & GradientStyleFlags.Extended) != ((GradientStyleFlags)0)) {
-            return (SpreadsheetGear.Shapes.GradientStyle)BitUtil.ClearBit((int)local2, 28);
+            return (SpreadsheetGear.Shapes.GradientStyle)((int)local2 & ~(1 << 28));
           }
           return (SpreadsheetGear.Shapes.GradientStyle)local2;
         }
@@ -194,24 +194,24 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       // Legacy fills keep their type in a stored property, so it is mapped from there instead of
       // from the fill kind.
       if (properties.HasLegacyFill()) {
-        switch ((ShapeFactory.ErrorCode)properties.GetProperty(ShapeProperty.PropertyId.FillType).GetValue()) {
-          case ShapeFactory.ErrorCode.Solid: {
+        switch ((ShapeFactory.ErrorCode)properties[ShapeProperty.PropertyId.FillType].IntValue) {
+          case ShapeFactory.ErrorCode.뽔: {
             return SpreadsheetGear.Shapes.FillType.Solid;
           }
-          case ShapeFactory.ErrorCode.Pattern: {
+          case ShapeFactory.ErrorCode.쀉: {
             return SpreadsheetGear.Shapes.FillType.Patterned;
           }
-          case ShapeFactory.ErrorCode.Shade:
-          case ShapeFactory.ErrorCode.ShadeCenter:
-          case ShapeFactory.ErrorCode.ShadeShape:
-          case ShapeFactory.ErrorCode.ShadeScale:
-          case ShapeFactory.ErrorCode.ShadeTitle: {
+          case ShapeFactory.ErrorCode.숨:
+          case ShapeFactory.ErrorCode.식:
+          case ShapeFactory.ErrorCode.쎒:
+          case ShapeFactory.ErrorCode.쑇:
+          case ShapeFactory.ErrorCode.쓼: {
             return SpreadsheetGear.Shapes.FillType.Gradient;
           }
-          case ShapeFactory.ErrorCode.Picture: {
+          case ShapeFactory.ErrorCode.셳: {
             return SpreadsheetGear.Shapes.FillType.Picture;
           }
-          case ShapeFactory.ErrorCode.Texture: {
+          case ShapeFactory.ErrorCode.삾: {
             return SpreadsheetGear.Shapes.FillType.Textured;
           }
           // Unknown legacy codes and group fills fall back to Solid.
@@ -269,11 +269,11 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
         case GradientStyleFlags.FromCorner: {
           // Center and corner styles become path gradients, which use no angle; every other
           // direction is linear.
-          pathKind = ShapeFill.GradientPathKind.Path;
+          pathKind = ShapeFill.GradientPathKind.RECT;
           break;
         }
         default: {
-          pathKind = ShapeFill.GradientPathKind.Linear;
+          pathKind = ShapeFill.GradientPathKind.LINEAR;
           flag = true;
           break;
         }
@@ -281,7 +281,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       // A negative value (the sign bit set, as with Mixed) resets alignment, angle and the flags
       // to defaults.
       if ((int)local < 0) {
-        alignment = ShapeFill.RectAlignment.None;
+        alignment = ShapeFill.RectAlignment.CTR;
         angle = 0;
         mirrored = reversed = false;
         return;
@@ -318,7 +318,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       }
       angle = 0;
     }
-    private void ApplyGradient(SpreadsheetGear.Shapes.GradientStyle gradientStyle, Selector<ShapeFill, ShapeColor> firstColorSelector, Selector<ShapeFill, ShapeColor> secondColorSelector) {
+    private void ApplyGradient(SpreadsheetGear.Shapes.GradientStyle gradientStyle, Selector<ShapeFill, ThemeColor> firstColorSelector, Selector<ShapeFill, ThemeColor> secondColorSelector) {
       ShapeFillFormat.GradientApplier local = new ShapeFillFormat.GradientApplier();
       local.firstColorSelector = firstColorSelector;
       local.secondColorSelector = secondColorSelector;
@@ -336,7 +336,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       this.CheckWrite();
       // The selectors are built once and cached in static fields; if two threads race, each builds
       // an identical delegate.
-      this.ApplyGradient(gradientStyle, ShapeFillFormat.GradientFactory.backColorSelector ?? (ShapeFillFormat.GradientFactory.backColorSelector = new Selector<ShapeFill, ShapeColor>(ShapeFillFormat.GradientFactory.instance.SelectBackColor)), ShapeFillFormat.GradientFactory.foreColorSelector ?? (ShapeFillFormat.GradientFactory.foreColorSelector = new Selector<ShapeFill, ShapeColor>(ShapeFillFormat.GradientFactory.instance.SelectForeColor)));
+      this.ApplyGradient(gradientStyle, ShapeFillFormat.GradientFactory.backColorSelector ?? (ShapeFillFormat.GradientFactory.backColorSelector = new Selector<ShapeFill, ThemeColor>(ShapeFillFormat.GradientFactory.instance.SelectBackColor)), ShapeFillFormat.GradientFactory.foreColorSelector ?? (ShapeFillFormat.GradientFactory.foreColorSelector = new Selector<ShapeFill, ThemeColor>(ShapeFillFormat.GradientFactory.instance.SelectForeColor)));
     }
 
     public bool Visible {
@@ -364,10 +364,10 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       return this.context[0].GetFill(this.isLine);
     }
     private bool AllPropertiesMatch(System.Predicate<ShapeProperty.ShapePropertyList> predicate) {
-      return ShapeProperty.ShapePropertyList.AllMatch(this.context, predicate);
+      return ShapeProperty.ShapePropertyList.All(this.context, predicate);
     }
     private bool AllFillsMatch(System.Predicate<ShapeFill> predicate) {
-      return ShapeProperty.ShapePropertyList.AllFillsMatch(this.context, this.isLine, predicate);
+      return ShapeProperty.ShapePropertyList.AllFills(this.context, this.isLine, predicate);
     }
     private void ApplyToFills(System.Action<ShapeFill> action) {
       ShapeProperty.ShapePropertyList.ForEachFill(this.context, this.isLine, action);
@@ -380,7 +380,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       ShapeFillFormat.DegreeColorSelector local = new ShapeFillFormat.DegreeColorSelector();
       local.degree = degree;
       this.CheckWrite();
-      this.ApplyGradient(gradientStyle, ShapeFillFormat.GradientFactory.oneColorSelector ?? (ShapeFillFormat.GradientFactory.oneColorSelector = new Selector<ShapeFill, ShapeColor>(ShapeFillFormat.GradientFactory.instance.SelectOneColor)), new Selector<ShapeFill, ShapeColor>(local.Select));
+      this.ApplyGradient(gradientStyle, ShapeFillFormat.GradientFactory.oneColorSelector ?? (ShapeFillFormat.GradientFactory.oneColorSelector = new Selector<ShapeFill, ThemeColor>(ShapeFillFormat.GradientFactory.instance.SelectOneColor)), new Selector<ShapeFill, ThemeColor>(local.Select));
     }
 
     public void PresetGradient(SpreadsheetGear.Shapes.GradientStyle gradientStyle, SpreadsheetGear.Shapes.PresetGradientType presetGradientType) {
@@ -391,7 +391,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       // The reversed and mirrored flags go to the preset table so the stops themselves come out in
       // order.
       ShapeFillFormat.DecodeGradientStyle(gradientStyle, out local.pathKind, out local.alignment, out local.angle, out flag2, out flag);
-      local.stops = PresetGradientTable.GetStops(presetGradientType, flag2, flag);
+      local.stops = PresetGradients.GetStops(presetGradientType, flag2, flag);
       this.ApplyToFills(new System.Action<ShapeFill>(local.Apply));
     }
 
@@ -428,7 +428,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
     public void SetPresetStops(SpreadsheetGear.Shapes.PresetGradientType presetGradientType) {
       ShapeFillFormat.PresetStopsSetter local = new ShapeFillFormat.PresetStopsSetter();
       this.CheckWrite();
-      local.stops = PresetGradientTable.GetStops(presetGradientType);
+      local.stops = PresetGradients.GetStops(presetGradientType);
       this.ApplyToFills(new System.Action<ShapeFill>(local.Apply));
     }
 
@@ -438,9 +438,9 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
     [System.Serializable]
     private sealed class GradientFactory {
       public static readonly ShapeFillFormat.GradientFactory instance;
-      public static Selector<ShapeFill, ShapeColor> backColorSelector;
-      public static Selector<ShapeFill, ShapeColor> foreColorSelector;
-      public static Selector<ShapeFill, ShapeColor> oneColorSelector;
+      public static Selector<ShapeFill, ThemeColor> backColorSelector;
+      public static Selector<ShapeFill, ThemeColor> foreColorSelector;
+      public static Selector<ShapeFill, ThemeColor> oneColorSelector;
       public static System.Action<ShapeFill> solidAction;
       public static System.Action<ShapeFill> clearAction;
 
@@ -451,24 +451,24 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       public GradientFactory() {
       }
 
-      internal ShapeColor SelectBackColor(ShapeFill fill) {
-        return fill.GetStartColor();
+      internal ThemeColor SelectBackColor(ShapeFill fill) {
+        return fill.GetForeColor();
       }
 
-      internal ShapeColor SelectForeColor(ShapeFill fill) {
-        return fill.GetEndColor();
+      internal ThemeColor SelectForeColor(ShapeFill fill) {
+        return fill.GetBackColor();
       }
 
-      internal ShapeColor SelectOneColor(ShapeFill fill) {
-        return fill.GetStartColor();
+      internal ThemeColor SelectOneColor(ShapeFill fill) {
+        return fill.GetForeColor();
       }
 
       internal void ApplySolid(ShapeFill fill) {
-        fill.SetSolid();
+        fill.ConvertToSolid();
       }
 
       internal void ApplyClear(ShapeFill fill) {
-        fill.ClearFill();
+        fill.ConvertToNoFill();
       }
     }
     private sealed class GradientDegreeSetter {
@@ -543,8 +543,8 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       }
     }
     private sealed class GradientApplier {
-      public Selector<ShapeFill, ShapeColor> firstColorSelector;
-      public Selector<ShapeFill, ShapeColor> secondColorSelector;
+      public Selector<ShapeFill, ThemeColor> firstColorSelector;
+      public Selector<ShapeFill, ThemeColor> secondColorSelector;
       public ShapeFill.GradientPathKind pathKind;
       public ShapeFill.RectAlignment alignment;
       public float angle;
@@ -554,8 +554,8 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       }
 
       internal void ApplyThreeStops(ShapeFill fill) {
-        ShapeColor local = this.firstColorSelector(fill);
-        ShapeColor local2 = this.secondColorSelector(fill);
+        ThemeColor local = this.firstColorSelector(fill);
+        ThemeColor local2 = this.secondColorSelector(fill);
         fill.SetGradient(this.pathKind, this.alignment, this.angle, new ShapeFill.GradientStop[] {
             new ShapeFill.GradientStop(0, this.reversed ? local2 : local),
             new ShapeFill.GradientStop(0.5f, this.reversed ? local : local2),
@@ -594,8 +594,8 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       public DegreeColorSelector() {
       }
 
-      internal ShapeColor Select(ShapeFill fill) {
-        ShapeColor.ColorBuilder local = ShapeColor.ColorBuilder.From(fill.GetStartColor());
+      internal ThemeColor Select(ShapeFill fill) {
+        ThemeColor.ColorBuilder local = ThemeColor.ColorBuilder.From(fill.GetForeColor());
         local.SetTintAndShade(this.degree * 2 - 1);
         return local.Build();
       }
@@ -645,7 +645,22 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       }
 
       internal void Apply(ShapeFill fill) {
-        fill.SetStops(this.stops);
+        fill.SetGradientStops(this.stops);
       }
     }
+  }
+
+/// <summary>The gradient layout and fills that a fill format offers beyond IFillFormat.</summary>
+internal interface IFillFormatInternal {
+    double GetGradientAngle();
+    void SetGradientAngle(double angle);
+    bool GetIsGradient();
+    ShapeFill.GradientPathKind GetGradientPath();
+    void SetGradientPath(ShapeFill.GradientPathKind pathKind);
+    bool GetGradientLayoutDefined();
+    ShapeFill.RectAlignment GetGradientAlignment();
+    void SetGradientAlignment(ShapeFill.RectAlignment alignment);
+    void SetCustomGradient(ShapeFill.GradientPathKind pathKind, ShapeFill.RectAlignment alignment, double angle, System.Collections.Generic.IEnumerable<ShapeFill.GradientStop> stops);
+    void ClearFill();
+    void SetPresetStops(SpreadsheetGear.Shapes.PresetGradientType presetGradientType);
   }

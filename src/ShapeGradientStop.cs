@@ -12,17 +12,17 @@ internal class ShapeGradientStop : SpreadsheetGear.Shapes.IGradientStop, IColorT
       this.index = index;
     }
     private bool AllFillsMatch(System.Predicate<ShapeFill> predicate) {
-      return ShapeProperty.ShapePropertyList.AllFillsMatch(this.context, this.isLine, predicate);
+      return ShapeProperty.ShapePropertyList.AllFills(this.context, this.isLine, predicate);
     }
     private void ApplyToFills(System.Action<ShapeFill> action) {
       ShapeProperty.ShapePropertyList.ForEachFill(this.context, this.isLine, action);
     }
     [System.Runtime.CompilerServices.SpecialName]
     private bool IsGradient() {
-      return ShapeGradientStops.IsGradient(this.context, this.isLine);
+      return ShapeGradientStops.HasCommonGradient(this.context, this.isLine);
     }
     private void EnsureGradient() {
-      ShapeGradientStops.EnsureGradient(this.context, this.isLine);
+      ShapeGradientStops.EnsureCommonGradient(this.context, this.isLine);
     }
     private void CheckRead() {
       this.context.CheckRead();
@@ -69,7 +69,7 @@ internal class ShapeGradientStop : SpreadsheetGear.Shapes.IGradientStop, IColorT
       get {
         this.CheckRead();
         this.EnsureGradient();
-        return (float)(this.GetStop().GetColor().GetTransparency());
+        return (float)(this.GetStop().GetColor().Transparency);
       }
       set {
         this.CheckWrite();
@@ -80,19 +80,19 @@ internal class ShapeGradientStop : SpreadsheetGear.Shapes.IGradientStop, IColorT
       }
     }
     [System.Runtime.CompilerServices.SpecialName]
-    ShapeColor IColorTarget.GetColor() {
+    ThemeColor IColorTarget.GetColor() {
       this.CheckRead();
       this.EnsureGradient();
       // Returns the base color without transparency, so color edits through the color view leave
       // transparency alone.
-      return this.GetStop().GetColor().GetBaseColor();
+      return this.GetStop().GetColor().WithoutTransparency();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    void IColorTarget.SetColor(ShapeColor color) {
+    void IColorTarget.SetColor(ThemeColor color) {
       this.CheckWrite();
       this.EnsureGradient();
       ShapeFill.GradientStop local = this.GetStop();
-      this.SetStop(new ShapeFill.GradientStop(this.GetStop().GetPosition(), local.GetColor().WithBaseColor(color)));
+      this.SetStop(new ShapeFill.GradientStop(this.GetStop().GetPosition(), local.GetColor().ApplyTransparency(color)));
     }
     [System.Runtime.CompilerServices.SpecialName]
     bool IColorTarget.IsColorDefined() {
@@ -120,7 +120,7 @@ internal class ShapeGradientStop : SpreadsheetGear.Shapes.IGradientStop, IColorT
       }
     }
     private sealed class StopColorMatcher {
-      public ShapeColor color;
+      public ThemeColor color;
       public ShapeGradientStop owner;
 
       public StopColorMatcher() {

@@ -19,24 +19,24 @@ internal class ShapeGradientStops : IGradientStops, IEnumerable<IGradientStop>, 
         this.forLine = forLine;
     }
 
-    private FillData CurrentFill()
+    private ShapeFill CurrentFill()
     {
-        return this.shapes.GetShape(0).GetFill(this.forLine);
+        return this.shapes[0].GetFill(this.forLine);
     }
 
-    private void UpdateFills(Action<FillData> update)
+    private void UpdateFills(Action<ShapeFill> update)
     {
-        ShapeProperty.ShapePropertyList.Update(this.shapes, this.forLine, update);
+        ShapeProperty.ShapePropertyList.ForEachFill(this.shapes, this.forLine, update);
     }
 
     private void CheckRead()
     {
-        this.shapes.VerifyReadable();
+        this.shapes.CheckRead();
     }
 
     private void CheckWrite()
     {
-        this.shapes.VerifyWritable();
+        this.shapes.CheckWrite();
     }
 
     public IEnumerator<IGradientStop> GetEnumerator()
@@ -56,10 +56,10 @@ internal class ShapeGradientStops : IGradientStops, IEnumerable<IGradientStop>, 
         // The reference is the shape fill of the first shape, while the other shapes are read
         // through the forLine selector, so a line gradient is compared against the first shape's
         // shape fill.
-        FillData referenceFill = shapes.GetShape(0).GetShapeFill();
+        ShapeFill referenceFill = shapes[0].GetFill();
         // True only when the first fill is a gradient and every selected fill is a gradient with a
         // stop list equal to it.
-        return referenceFill.GetKind() == FillData.FillKind.Gradient && ShapeProperty.ShapePropertyList.All(shapes, forLine, fill => fill.GetKind() == FillData.FillKind.Gradient && ListHelper.AreEqual(referenceFill.GetStops(), fill.GetStops()));
+        return referenceFill.GetKind() == ShapeFill.FillKind.Gradient && ShapeProperty.ShapePropertyList.AllFills(shapes, forLine, fill => fill.GetKind() == ShapeFill.FillKind.Gradient && System.Linq.Enumerable.SequenceEqual(referenceFill.GetStops(), fill.GetStops()));
     }
 
     internal static void EnsureCommonGradient(IShapePropertySource shapes, bool forLine)
@@ -68,7 +68,7 @@ internal class ShapeGradientStops : IGradientStops, IEnumerable<IGradientStop>, 
         {
             // Thrown whenever the selection does not share one gradient, so every read and write
             // below fails instead of showing stops from the first shape only.
-            throw ShapeErrors.InvalidOperation();
+            throw GradientStopErrors.NotGradientFill();
         }
     }
 
@@ -83,7 +83,7 @@ internal class ShapeGradientStops : IGradientStops, IEnumerable<IGradientStop>, 
         {
             this.CheckRead();
             this.EnsureGradient();
-            List<FillData.GradientStop> stops = this.CurrentFill().GetStops();
+            List<ShapeFill.GradientStop> stops = this.CurrentFill().GetStops();
             if (index < 0 || index >= stops.Count)
             {
                 throw new IndexOutOfRangeException();
@@ -132,17 +132,17 @@ internal class ShapeGradientStops : IGradientStops, IEnumerable<IGradientStop>, 
 
     public void InsertAt(int index, Color rgb, double position)
     {
-        this.InsertStop(index, new ColorValue(rgb), position);
+        this.InsertStop(index, new ThemeColor(rgb), position);
     }
 
     public void InsertAt(int index, Color rgb, double position, double transparency)
     {
-        ColorValue.ColorBuilder builder = new ColorValue.ColorBuilder(rgb);
-        builder.SetTransparency(transparency);
+        ThemeColor.ColorBuilder builder = new ThemeColor.ColorBuilder(rgb);
+        builder.Transparency = transparency;
         this.InsertStop(index, builder.Build(), position);
     }
 
-    private void InsertStop(int index, ColorValue color, double position)
+    private void InsertStop(int index, ThemeColor color, double position)
     {
         int insertIndex = index;
         this.CheckWrite();
@@ -158,7 +158,7 @@ internal class ShapeGradientStops : IGradientStops, IEnumerable<IGradientStop>, 
         if (insertIndex < 10)
         {
             // The position is narrowed to float, so it keeps only single precision.
-            FillData.GradientStop stop = new FillData.GradientStop((float)position, color);
+            ShapeFill.GradientStop stop = new ShapeFill.GradientStop((float)position, color);
             this.UpdateFills(fill => fill.GetStops().Insert(insertIndex, stop));
         }
     }

@@ -20,7 +20,7 @@ internal class ShapeLineFormat : ILineFormat
         get
         {
             // The third argument tells this colour source apart from the one ForeColor uses.
-            return new ShapeColorFormat(this.shapes, new ShapeColorSource(this.shapes, true, true));
+            return new ShapeColorFormat(this.shapes, new FillColorTarget(this.shapes, true, true));
         }
     }
 
@@ -202,7 +202,7 @@ internal class ShapeLineFormat : ILineFormat
     {
         get
         {
-            return new ShapeColorFormat(this.shapes, new ShapeColorSource(this.shapes, true, false));
+            return new ShapeColorFormat(this.shapes, new FillColorTarget(this.shapes, true, false));
         }
     }
 

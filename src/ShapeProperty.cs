@@ -279,6 +279,28 @@ internal class ShapeProperty
 		return value / 12700d;
 	}
 
+	/// <summary>
+	/// Chart line weights in points: hairline 0.25, narrow 0.75, medium 2.25, wide 3, each inside
+	/// the quarter-point bucket that GetLegacyLine reads back as the same weight.
+	/// </summary>
+	internal static class LineWeights
+	{
+		internal static double ToPoints(证 weight)
+		{
+			switch (weight)
+			{
+			case 证.뽔:
+				return 0.25;
+			case 证.쀉:
+				return 0.75;
+			case 证.삾:
+				return 2.25;
+			default:
+				return 3.0;
+			}
+		}
+	}
+
 	internal static uint PointsToEmu(double value)
 	{
 		// This rounds to whole EMUs. For example, 1.5 pt gives 19050.
@@ -423,10 +445,10 @@ internal class ShapeProperty
 		{
 			if ((object)target != (object)source)
 			{
-				blip = target.GetDrawingGroup(blip.GetOwner(), true).GetBlips().Import(blip);
+				blip = target.뽔(blip.GetPool().쀉(), true).GetBlipStore().Share(blip);
 				clonedData = blip;
 			}
-			((RefCountedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>)blip).AddRef();
+			((SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>)blip).AddReference();
 		}
 		return new ShapeProperty(header, rawValue, clonedData);
 	}
@@ -437,7 +459,7 @@ internal class ShapeProperty
 		// release.
 		if (header.IsBlip)
 		{
-			((RefCountedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>)(ShapeFactory.Blip)data).Release();
+			((SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>)(ShapeFactory.Blip)data).Release();
 		}
 	}
 
@@ -1447,7 +1469,7 @@ internal class ShapeProperty
 					list.line = null;
 				}
 				list.loadedFromProperties = true;
-				int count = stream.GetInstance();
+				int count = stream.RecordInstance;
 				list.Capacity = list.Count + count;
 				ShapeProperty[] read = new ShapeProperty[count];
 				int complexLength = 0;
@@ -1472,7 +1494,7 @@ internal class ShapeProperty
 						// Blip values are 1-based indexes into the drawing's blip store. Zero
 						// means no blip.
 						ShapeFactory.Blip blip = ((DrawingGroupData)stream.GetOwner()).GetBlips(stream.GetDrawingId()).GetBlip((int)value - 1);
-						((RefCountedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>)blip).AddRef();
+						((SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>)blip).AddReference();
 						data = blip;
 						if (blip.IsLinked())
 						{
@@ -1486,7 +1508,7 @@ internal class ShapeProperty
 						// reported, but the value is still merged.
 						if (header.IsComplex || header.IsBlip)
 						{
-							stream.ReportInvalidData();
+							stream.MarkError();
 						}
 						property = list.Find(header.Id);
 						if (property != null)
@@ -1521,7 +1543,7 @@ internal class ShapeProperty
 				{
 					// Any bytes left beyond the declared complex lengths are handed to Prop326 in
 					// ComplexDataLoader, and only once.
-					int extra = stream.GetRemaining() - complexLength;
+					int extra = stream.RecordLength - complexLength;
 					for (int i = 0; i < count; i++)
 					{
 						ShapeProperty property = read[i];
@@ -1532,9 +1554,9 @@ internal class ShapeProperty
 					}
 				}
 				// Trailing bytes are skipped so the stream stays aligned on the next record.
-				if (stream.GetRemaining() != 0)
+				if (stream.RecordLength != 0)
 				{
-					stream.SkipBytes(stream.GetRemaining());
+					stream.SkipBytes(stream.RecordLength);
 				}
 			}
 
@@ -1567,13 +1589,13 @@ internal class ShapeProperty
 						switch (group)
 						{
 						case 0:
-							stream.BeginRecord(DrawingIO.RecordType.ShapeOptions, 3, groupCounts[group]);
+							stream.BeginRecord(DrawingRecords.RecordType.Opt, 3, groupCounts[group]);
 							break;
 						case 1:
-							stream.BeginRecord(DrawingIO.RecordType.SecondaryOptions, 3, groupCounts[group]);
+							stream.BeginRecord(DrawingRecords.RecordType.SecondaryOpt, 3, groupCounts[group]);
 							break;
 						case 2:
-							stream.BeginRecord(DrawingIO.RecordType.TertiaryOptions, 3, groupCounts[group]);
+							stream.BeginRecord(DrawingRecords.RecordType.TertiaryOpt, 3, groupCounts[group]);
 							break;
 						}
 						bool hasComplex = false;
@@ -1586,7 +1608,7 @@ internal class ShapeProperty
 							}
 							// All headers and fixed values come first. The complex payloads follow
 							// in the same order, which is what Read expects.
-							stream.WriteUInt16((ushort)property.header);
+							stream.WriteInt16((ushort)property.header);
 							PropertyId id = property.Id;
 							if (IsBoolGroup(id))
 							{
@@ -1856,7 +1878,7 @@ internal class ShapeProperty
 			SetColor(workbook, group.ColorId, color, fallback);
 			if (withOpacity && group.OpacityId != PropertyId.None)
 			{
-				double transparency = color.GetTransparency();
+				double transparency = color.Transparency;
 				// Opacity is stored only for a non-zero transparency, as 1 - transparency. For
 				// example, 0.25 gives 0.75, stored as 49152.
 				if (transparency != 0.0)
@@ -1869,11 +1891,11 @@ internal class ShapeProperty
 		internal void SetColor(坪 workbook, PropertyId id, ThemeColor color, ThemeColor fallback)
 		{
 			uint raw;
-			if (color.GetKind() == ColorKind.Indexed)
+			if (color.Kind == ThemeColor.ColorKind.Indexed)
 			{
 				// Indexed colours keep their palette index with the indexed bit set, rather than
 				// being resolved to RGB.
-				raw = (uint)new RgbColorValue(color.GetIndex());
+				raw = (uint)new RgbColorValue(color.IndexValue);
 			}
 			else
 			{
@@ -2464,7 +2486,7 @@ internal class ShapeProperty
 				// With theme defaults in use the list must not already come from binary
 				// properties. The style index is discarded and the line is marked Modified so it
 				// is saved.
-				Guard.Assert(!loadedFromProperties);
+				System.Diagnostics.Debug.Assert(!loadedFromProperties);
 				styleIndex = -1;
 				GetLine();
 				lineState = ListState.Modified;
@@ -2490,10 +2512,10 @@ internal class ShapeProperty
 			{
 				line.Reset();
 			}
-			line.Init(code, styleIndex);
+			line.SetDefault(code, styleIndex);
 		}
 
-		internal void WriteLine(DrawingXmlWriter writer, ShapeFactory.ShapeCode code, int styleIndex)
+		internal void WriteLine(XmlPartWriter writer, ShapeFactory.ShapeCode code, int styleIndex)
 		{
 			if (loadedFromProperties)
 			{
@@ -2510,7 +2532,7 @@ internal class ShapeProperty
 		{
 			if (owner.GetStyle() != null)
 			{
-				Guard.Assert(!loadedFromProperties);
+				System.Diagnostics.Debug.Assert(!loadedFromProperties);
 				GetFill();
 				fillState = ListState.Modified;
 			}
@@ -2538,7 +2560,7 @@ internal class ShapeProperty
 			fill.ResetNoFill(code);
 		}
 
-		internal void WriteFill(DrawingXmlWriter writer, ShapeFactory.ShapeCode code)
+		internal void WriteFill(XmlPartWriter writer, ShapeFactory.ShapeCode code)
 		{
 			if (loadedFromProperties)
 			{
@@ -2547,7 +2569,7 @@ internal class ShapeProperty
 			// Fills that only carry theme defaults are not written out.
 			if (fill != null && fillState != ListState.FromDefaults)
 			{
-				fill.Write(writer, code);
+				fill.WriteXml(writer, code);
 			}
 		}
 
@@ -2560,28 +2582,27 @@ internal class ShapeProperty
 			{
 				if (reader.LocalName() == "solidFill")
 				{
-					GetFill().Load(reader, code);
-					fill.MarkHidden();
+					GetFill().ReadXml(reader, code);
+					fill.SetVisible(false);
 				}
 				else
 				{
-					reader.Skip();
+					reader.SkipElement();
 				}
 			});
 		}
 
 		internal void LoadHiddenLine(StyleElementReader reader, ShapeFactory.ShapeCode code)
 		{
-			reader.ReadAttributes(delegate
+			reader.ForEachAttribute(delegate
 			{
 				if (reader.CurrentLocalName() == "w")
 				{
-					XmlElementReader elementReader = (XmlElementReader)reader;
-					GetLine().SetWidth(elementReader.ReadInt32());
+					GetLine().SetWidth(reader.ReadInt());
 				}
 				else
 				{
-					reader.SkipAttribute();
+					reader.CheckAttribute();
 				}
 			});
 			reader.ReadChildren(OpenXmlPackage.DrawingNamespace, delegate
@@ -2589,12 +2610,12 @@ internal class ShapeProperty
 				if (reader.LocalName() == "solidFill")
 				{
 					LineFormatImpl lineFormat = GetLine();
-					lineFormat.GetFill().Load(reader, code);
-					lineFormat.GetFill().MarkHidden();
+					lineFormat.GetFill().ReadXml(reader, code);
+					lineFormat.GetFill().SetVisible(false);
 				}
 				else
 				{
-					reader.Skip();
+					reader.SkipElement();
 				}
 			});
 		}
@@ -2603,10 +2624,10 @@ internal class ShapeProperty
 		/// Extensions are written only for a fill or line that exists but is not visible, so its
 		/// colour and width survive.
 		/// </summary>
-		internal void WriteHiddenExtensions(DrawingXmlWriter writer)
+		internal void WriteHiddenExtensions(XmlPartWriter writer)
 		{
-			bool hiddenFill = fill != null && !fill.IsVisible();
-			bool hiddenLine = line != null && !line.GetFill().IsVisible();
+			bool hiddenFill = fill != null && !fill.GetVisible();
+			bool hiddenLine = line != null && !line.GetFill().GetVisible();
 			if (hiddenFill | hiddenLine)
 			{
 				writer.WriteStartElement("a", "extLst", OpenXmlPackage.DrawingNamespace);
@@ -2642,7 +2663,7 @@ internal class ShapeProperty
 			坪 workbook = owner.GetWorkbook();
 			if (fill != null)
 			{
-				return fill.GetLegacyColor(workbook, ref color, ref colorIndex, out isNone);
+				return fill.TryGetPaletteColor(workbook, ref color, ref colorIndex, out isNone);
 			}
 			// Fill flag 16 is read against default bits 28, which include 16, so a shape with no
 			// fill flags counts as filled.
@@ -2692,11 +2713,11 @@ internal class ShapeProperty
 				weight = 证.셳;
 				break;
 			}
-			if (lineFormat.GetFill().IsVisible())
+			if (lineFormat.GetFill().GetVisible())
 			{
 				坪 workbook = Workbook;
 				color = lineFormat.GetColor(workbook);
-				colorIndex = workbook.GetColorIndex(color);
+				colorIndex = workbook.뽔(color);
 				// Any dash style not listed maps to Solid.
 				switch (lineFormat.GetDashStyle())
 				{
@@ -2738,8 +2759,8 @@ internal class ShapeProperty
 			if (style == 謌.식)
 			{
 				// A "None" line still keeps its width. Only its fill is hidden.
-				lineFormat.SetWidth(width);
-				lineFormat.GetFill().MarkHidden();
+				lineFormat.SetWeight(width);
+				lineFormat.GetFill().SetVisible(false);
 			}
 			else
 			{
@@ -3098,7 +3119,7 @@ internal class ShapeProperty
 
 		internal RgbColorValue(坪 workbook, ThemeColor color, ThemeColor fallback)
 		{
-			SpreadsheetGear.Color resolved = color.Resolve(workbook, fallback);
+			SpreadsheetGear.Color resolved = color.GetColor(workbook, fallback);
 			Red = resolved.R;
 			Green = resolved.G;
 			Blue = resolved.B;

@@ -50,9 +50,9 @@ internal class ShapeRenderer : ShapeBase {
 		// The bounding box grows by at least half the line width, so a click on the outer half of
 		// a thick outline still passes this first, cheap test.
 		int margin = Math.Max(tolerance, lineWidth / 2);
-		BoundsRect bounds = GetBounds();
-		bounds.Inflate(margin, margin);
-		bool hit = bounds.Contains(x, y);
+		헹 bounds = GetBounds();
+		bounds.쀉(margin, margin);
+		bool hit = bounds.삾(x, y);
 		if (hit) {
 			using (ShapeGeometry geometry = HasSeparateOutline ? CreateAutoShapeGeometry(device, IsFilled(), false) : CreateGeometry(device, false)) {
 				if (!geometry.IsEmpty()) {
@@ -126,7 +126,7 @@ internal class ShapeRenderer : ShapeBase {
 							// The width is at least one pixel, so a zero-width line still gets
 							// visible arrowheads and line bounds.
 							int width = Math.Max(GetLineWidth(), 1);
-							BoundsRect lineBounds = arrowheads.GetLineBounds((double)width);
+							헹 lineBounds = arrowheads.GetLineBounds((double)width);
 							context.GetDevice().DrawCanvas(canvas, lineBounds, 0d, IsFlippedHorizontally(), IsFlippedVertically());
 							context.FillPathWithPen(brush, pen, canvas);
 							Color color = ShapeUtilities.GetLineColor(lineFormat, false);
@@ -195,7 +195,7 @@ internal class ShapeRenderer : ShapeBase {
 		}
 	}
 
-	internal override void SetBounds(BoundsRect bounds) {
+	internal override void SetBounds(헹 bounds) {
 		base.SetBounds(bounds);
 		if (pictureRenderer != null) {
 			pictureRenderer.SetBounds(GetLocalBounds());
@@ -207,7 +207,7 @@ internal class ShapeRenderer : ShapeBase {
 		}
 	}
 
-	internal override void UpdateExtent(BoundsRect bounds) {
+	internal override void UpdateExtent(헹 bounds) {
 		ILineFormat lineFormat;
 		if (GetShapeType() == ShapeType.Line
 			&& TryGetArrowLine(out lineFormat)) {
@@ -275,7 +275,7 @@ internal class ShapeRenderer : ShapeBase {
 
 	private ShapeGeometry CreateAutoShapeGeometry(RenderDevice device, bool forFill, bool local) {
 		ShapeCanvas path = device.CreateAutoShapeCanvas(GetShape().AutoShapeType, forFill);
-		BoundsRect bounds = local ? GetLocalBounds() : GetBounds();
+		헹 bounds = local ? GetLocalBounds() : GetBounds();
 		device.DrawCanvas(path, bounds, GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
 		return device.CreateOutline(path, true, true);
 	}
@@ -304,7 +304,7 @@ internal class ShapeRenderer : ShapeBase {
 			fillPath = device.CreateShapeCanvas(GetShapeType());
 			break;
 		}
-		BoundsRect bounds = local ? GetLocalBounds() : GetBounds();
+		헹 bounds = local ? GetLocalBounds() : GetBounds();
 		if (fillPath != null) {
 			device.DrawCanvas(fillPath, bounds, GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
 		}
@@ -362,12 +362,12 @@ internal class ShapeRenderer : ShapeBase {
 		/// </summary>
 		internal void Layout(RenderContext context) {
 			ResetLayout();
-			BoundsRect bounds = owner.GetLocalBounds();
+			헹 bounds = owner.GetLocalBounds();
 			frame.SetBounds(bounds);
 			double lineWeight = owner.GetModel().Properties.GetLine().GetWeight();
 			int insetX = context.GetDevice().PointsToPixelsX(lineWeight) / 2;
 			int insetY = context.GetDevice().PointsToPixelsY(lineWeight) / 2;
-			bounds.Inflate(-insetX, -insetY);
+			bounds.쀉(-insetX, -insetY);
 			SetBounds(bounds);
 			if (HasRotation()) {
 				float width;
@@ -376,14 +376,14 @@ internal class ShapeRenderer : ShapeBase {
 					// A quarter turn swaps width and height; other small rotations use a square
 					// sized by the smaller side so the text fits at any such angle.
 					if (IsQuarterTurn()) {
-						width = bounds.GetHeight();
-						height = bounds.GetWidth();
+						width = bounds.식();
+						height = bounds.쎒();
 					} else {
 						width = height = Math.Min(GetWidth(), GetHeight());
 					}
 				} else {
-					width = bounds.GetWidth();
-					height = bounds.GetHeight();
+					width = bounds.쎒();
+					height = bounds.식();
 				}
 				SetLayoutWidth(width);
 				SetLayoutHeight(height);

@@ -8,7 +8,7 @@ using SpreadsheetGear.Themes;
 internal class ShapeStyle
 {
     static ShapeFill defaultFill;
-    static LineStyle defaultLine;
+    static LineFormatImpl defaultLine;
     private StyleRef effectRef;
     private StyleRef fillRef;
     private StyleRef fontRef;
@@ -35,19 +35,19 @@ internal class ShapeStyle
     }
 
     /// <summary>
-    /// Only the fill and line references supply colors; any other group returns false with a None
-    /// system color.
+    /// Only the fill and line references supply colors (the group's colour id names its property
+    /// set); any other group returns false with an empty color.
     /// </summary>
     internal bool TryGetColor(ShapeProperty.PropertyGroup group, out ThemeColor color, ColorSchemeMapper theme)
     {
-        switch (group.Kind)
+        switch (ShapeProperty.GetSet(group.ColorId))
         {
-            case ShapeProperty.PropertyKind.Fill:
+            case ShapeProperty.PropertySet.Fill:
                 return fillRef.TryGetColor(out color, theme);
-            case ShapeProperty.PropertyKind.Line:
+            case ShapeProperty.PropertySet.Line:
                 return lnRef.TryGetColor(out color, theme);
             default:
-                color = new ThemeColor(ThemeColor.SystemColorKind.None);
+                color = new ThemeColor();
                 return false;
         }
     }
@@ -128,8 +128,8 @@ internal class ShapeStyle
     static ShapeStyle()
     {
         defaultFill = new ShapeFill();
-        defaultLine = new LineStyle();
-        defaultFill.SetColor(Colors.Transparent);
+        defaultLine = new LineFormatImpl();
+        defaultFill.SetSolid(Colors.Transparent);
         defaultFill.SetTransparency(1d);
     }
 
@@ -159,16 +159,16 @@ internal class ShapeStyle
     /// Index 0 means no theme line and gives the default; any other index is 1-based into the
     /// theme's line styles.
     /// </summary>
-    internal LineStyle GetLineStyle(ColorSchemeMapper theme)
+    internal LineFormatImpl GetLineStyle(ColorSchemeMapper theme)
     {
         if (this.lnRef.Index != 0)
             return theme.GetLineStyles()[this.lnRef.Index - 1];
         return defaultLine;
     }
 
-    internal void ApplyLineStyle(ColorSchemeMapper theme, LineStyle lineStyle)
+    internal void ApplyLineStyle(ColorSchemeMapper theme, LineFormatImpl lineStyle)
     {
-        lineStyle.Set(this.GetLineStyle(theme), this.lnRef.Color);
+        lineStyle.CopyFrom(this.GetLineStyle(theme), this.lnRef.Color);
     }
 
     private struct StyleRef

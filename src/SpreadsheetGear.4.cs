@@ -163,6 +163,34 @@ internal sealed partial class CalcEngine : 鲴 {
         }
 
         /// <summary>
+        /// Approximate match along one row or one column of lookupArray: with matchType 1 the last
+        /// item not above the lookup value (ascending data), with -1 the last item not below it
+        /// (descending data); items of another kind are passed over. -1 with NA when none.
+        /// </summary>
+        private int 뽔(壔.凇 lookupValue, 壔.凇 lookupArray, bool vertical, int matchType) {
+            int rows = 1;
+            int columns = 1;
+            lookupArray.뽔(ref rows, ref columns);
+            int count = vertical ? rows : columns;
+            this.PushSlot();
+            壔.凇 candidate = this.ActiveSegment;
+            int found = -1;
+            for (int i = 0; i < count; i++) {
+                lookupArray.쀉(ref this, vertical ? i : 0, vertical ? 0 : i, (壔.匬)candidate);
+                if (((壔.匬)candidate).GetKind() != ((壔.匬)lookupValue).GetKind()) {
+                    continue;
+                }
+                if (candidate.숨(ref this, lookupValue) * matchType > 0) {
+                    break;
+                }
+                found = i;
+            }
+            this.PopSlot();
+            lastError = found < 0 ? SpreadsheetGear.ValueError.NA : SpreadsheetGear.ValueError.None;
+            return found;
+        }
+
+        /// <summary>
         /// Exact lookup through the column cache, choosing the index by value kind. A negative
         /// index from the cache means no match; otherwise the result is relative to StartRow.
         /// </summary>
@@ -333,6 +361,24 @@ internal sealed partial class CalcEngine : 鲴 {
 
         internal void PopSlots(int count) {
             this.segmentIndex -= count;
+        }
+
+        /// <summary>
+        /// Set while a function is evaluated item by item over an array argument (the "jump" mode
+        /// of 櫅.UpdateJumpOperators), so that a function inside it takes its array path too.
+        /// </summary>
+        private bool jumping;
+
+        internal bool InJumpMode() {
+            return jumping;
+        }
+
+        internal bool IsJumping() {
+            return jumping;
+        }
+
+        internal void RestoreIsJumping(bool value) {
+            jumping = value;
         }
 
         /// <summary>

@@ -314,7 +314,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	{
 		if (formula != null)
 		{
-			ChangeFormula(formula.Clone(remapper));
+			ChangeFormula(remapper.䪰(GetSheet(), 0, 0, 1, false, 矰.쀉, formula));
 		}
 	}
 
@@ -375,7 +375,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		{
 			// The copied formula gets its own reference, and the copier's collector is cleared so
 			// nothing from this copy carries into the next one.
-			formula = copier.Copy(source.formula, 0, 0, 0, 0, FormulaUsage.Chart, GetSheet(), false);
+			formula = copier.뽔(source.formula, 0, 0, 0, 0, 矰.쀉, GetSheet(), false);
 			formula.啋();
 			copier.Collector().Clear();
 		}
@@ -832,7 +832,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		int length = ((BiffStreamBase)stream).ReadUInt16();
 		if (length != 0)
 		{
-			formula = stream.Document.calcEngine.ReadFormula(length, stream, (Formulas.FormulaScope)null, false, false, FormulaUsage.Chart, stream.CurrentContext, true, false, false, false);
+			formula = stream.Document.calcEngine.ParseFormula(length, stream, (壔.䭥)null, false, false, 矰.쀉, stream.CurrentContext, true, false, false, false);
 			formula.啋();
 		}
 		else
@@ -1452,7 +1452,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			state.isDirty = true;
 			try
 			{
-				Formula2 parsed = engine.Parse(context, formulaText, sheet, 0, 0, FormulaUsage.Chart, referenceStyle, sheet, CalcEngine.FormulaParser.ExecState.Chart, false, false, false, false);
+				Formula2 parsed = engine.Parse(context, formulaText, sheet, 0, 0, 矰.쀉, referenceStyle, sheet, CalcEngine.FormulaParser.ExecState.Chart, false, false, false, false);
 				if (parsed != null)
 				{
 					// The parsed formula is made invariant before it is returned, so callers only

@@ -118,12 +118,13 @@ internal partial class ShapeFactory : IDrawingNode
 		}
 
 		/// <summary>
-		/// Needs a client anchor, so this applies only to top-level shapes; group members hold a
-		/// null _clientAnchor after MakeChildOf.
+		/// Places the shape on one cell (V1 뽔(int, int); the filter button's caller). Needs a client
+		/// anchor, so this applies only to top-level shapes; group members hold a null _clientAnchor
+		/// after MakeChildOf.
 		/// </summary>
-		internal void ShiftAnchor(int rows, int columns)
+		internal void SetCell(int row, int column)
 		{
-			_clientAnchor.Shift(rows, columns);
+			_clientAnchor.SetCell(row, column);
 		}
 
 		/// <summary>
@@ -639,7 +640,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// Background1 shaded by 0.5.
 				if (GetVersion() == WorkbookFormat.Biff)
 				{
-					shapeImpl._properties.GetFill().SetDefault(ShapeFactory.ShapeCode.TextBox);
+					shapeImpl._properties.GetFill().ResetNoFill(ShapeFactory.ShapeCode.TextBox);
 					shapeImpl._properties.GetLine().SetDefault(ShapeFactory.ShapeCode.TextBox, (int)ShapeProperty.PointsToEmu(1.0));
 				}
 				else
@@ -648,7 +649,7 @@ internal partial class ShapeFactory : IDrawingNode
 					LineFormatImpl line = shapeImpl._properties.GetLine();
 					ThemeColor.ColorBuilder builder = new ThemeColor.ColorBuilder(ColorSchemeIndex.Background1);
 					builder.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.Shade, 0.5f));
-					line.GetFill().SetColor(builder.Build());
+					line.GetFill().SetSolid(builder.Build());
 					line.SetWeight(0.75);
 				}
 				Place(shapeImpl, ShapeChange.Added);

@@ -63,9 +63,9 @@ internal class 鸣
 
   internal ChartSeries.ChartCache 식() => this.categoryData;
 
-  internal int 숨() => this.식().비();
+  internal int 숨() => this.식().Count();
 
-  internal bool 셳() => this.식().뺜();
+  internal bool 셳() => this.식().IsSequence();
 
   internal double 삾() => this.maximum;
 
@@ -92,7 +92,7 @@ internal class 鸣
     return num * (double) this.unitCount;
   }
 
-  internal double 뽔(int A_0, out 鈞 A_1) => this.categoryData.븹(A_0, out A_1);
+  internal double 뽔(int A_0, out 鈞 A_1) => this.categoryData.GetNumber(A_0, out A_1);
 
   internal void 뽔(int A_0, out double A_1, out double A_2)
   {
@@ -235,8 +235,8 @@ internal class 鸣
     this.categoryData = A_1.GetCache();
     this.pointCount = A_2;
     this.date1904 = this.axis.GetChart().턁().Date1904;
-    double minValue = this.식().빻();
-    double maxValue = this.식().빥();
+    double minValue = this.식().GetMinimum();
+    double maxValue = this.식().GetMaximum();
     if (this.pointCount < this.숨())
     {
       minValue = 0.0;
@@ -266,7 +266,7 @@ internal class 鸣
     {
       // An automatic base unit picks from the data interval in days: below 28 gives days, 28 up to
       // 365 gives months, and 365 or more gives years.
-      double interval = this.categoryData.빰();
+      double interval = this.categoryData.GetMinInterval();
       this.baseUnit = interval >= 28.0 ? (interval >= 365.0 ? SpreadsheetGear.Charts.TimeUnit.Years : SpreadsheetGear.Charts.TimeUnit.Months) : SpreadsheetGear.Charts.TimeUnit.Days;
     }
     else

@@ -21,12 +21,12 @@ internal class TextBlock : TextElement
 
 	internal double GetLineHeight(RenderDevice context)
 	{
-		return FindTallestFont(context, TextState).LineHeight;
+		return FindTallestFont(context, TextState()).LineHeight;
 	}
 
 	internal double GetCharWidth(RenderDevice context)
 	{
-		return FindWidestFont(context, TextState).CharWidth;
+		return FindWidestFont(context, TextState()).CharWidth;
 	}
 
 	internal virtual void PerformLayout(RenderContext context, ScanContext state)
@@ -1260,7 +1260,7 @@ internal class TextBlock : TextElement
 			{
 				// A dash allows a break after itself. The dash stays on the current line and
 				// counts toward its trimmed width.
-				if (glyph.Category == UnicodeCategory.DashPunctuation)
+				if (glyph.GetCategory() == UnicodeCategory.DashPunctuation)
 				{
 					state.SetStartValue(trimmedWidth = newWidth);
 					state.SetStartIndex(Count + 1);

@@ -42,62 +42,62 @@ internal class ChangeFlags
 
   internal bool IsOptionA()
   {
-    return (this.optionFlags & OptionFlags.숨) != 0;
+    return (this.optionFlags & OptionFlags.Value16) != 0;
   }
 
   internal bool IsOptionB()
   {
-    return (this.optionFlags & OptionFlags.쑇) != 0;
+    return (this.optionFlags & OptionFlags.Value128) != 0;
   }
 
   internal bool IsOptionC()
   {
-    return (this.optionFlags & OptionFlags.쓼) != 0;
+    return (this.optionFlags & OptionFlags.Value256) != 0;
   }
 
   internal bool IsOptionD()
   {
-    return (this.optionFlags & OptionFlags.쟐) != 0;
+    return (this.optionFlags & OptionFlags.Value4096) != 0;
   }
 
   internal bool IsOptionE()
   {
-    return (this.optionFlags & OptionFlags.얱) != 0;
+    return (this.optionFlags & OptionFlags.Value512) != 0;
   }
 
   internal bool IsOptionF()
   {
-    return (this.optionFlags & OptionFlags.왦) != 0;
+    return (this.optionFlags & OptionFlags.Value1024) != 0;
   }
 
   internal bool IsOptionG()
   {
-    return (this.optionFlags & OptionFlags.윛) != 0;
+    return (this.optionFlags & OptionFlags.Value2048) != 0;
   }
 
   internal bool IsOptionH()
   {
-    return (this.optionFlags & OptionFlags.삾) != 0;
+    return (this.optionFlags & OptionFlags.Value4) != 0;
   }
 
   internal bool IsOptionI()
   {
-    return (this.optionFlags & OptionFlags.식) != 0;
+    return (this.optionFlags & OptionFlags.Value32) != 0;
   }
 
   internal bool IsOptionJ()
   {
-    return (this.optionFlags & OptionFlags.셳) != 0;
+    return (this.optionFlags & OptionFlags.Value8) != 0;
   }
 
   internal bool IsOptionK()
   {
-    return (this.optionFlags & OptionFlags.쎒) != 0;
+    return (this.optionFlags & OptionFlags.Value64) != 0;
   }
 
   internal bool IsOptionL()
   {
-    return (this.optionFlags & OptionFlags.쀉) != 0;
+    return (this.optionFlags & OptionFlags.Value2) != 0;
   }
 
   internal bool IsRefreshA()
@@ -213,6 +213,56 @@ internal class ChangeFlags
   {
     this.stateFlags |= A_0;
   }
+}
+
+/// <summary>
+/// The state bits of ChangeFlags (hidden names in declaration order, one bit each).
+/// </summary>
+[System.Flags]
+internal enum StateFlags
+{
+  뽔 = 1,
+  쀉 = 2,
+  삾 = 4,
+  셳 = 8
+}
+
+/// <summary>
+/// The mode bits of ChangeFlags.
+/// </summary>
+[System.Flags]
+internal enum ModeFlags
+{
+  뽔 = 1,
+  쀉 = 2,
+  삾 = 4
+}
+
+/// <summary>
+/// The refresh bits of ChangeFlags.
+/// </summary>
+[System.Flags]
+internal enum RefreshReason
+{
+  뽔 = 1,
+  쀉 = 2,
+  삾 = 4
+}
+
+/// <summary>
+/// The command a SheetContext reports (values in hidden-name order).
+/// </summary>
+internal enum CommandId
+{
+  셳 = 3,
+  숨 = 4,
+  왦 = 10,
+  윛 = 11,
+  짯 = 13,
+  쭙 = 15,
+  쳃 = 16,
+  톶 = 22,
+  팠 = 24
 }
 
 /// <summary>

@@ -16,7 +16,7 @@ internal struct UInt128 : IComparable<UInt128>
 	internal static readonly UInt128 Max = new UInt128(ulong.MaxValue, ulong.MaxValue);
 	internal static readonly UInt128 MaxDiv10 = new UInt128(1844674407370955161, 11068046444225730969);
 	internal static readonly UInt128[] PowersOfTen;
-	internal static readonly Utils.ReciprocalDivisor[] PowerEntries;
+	internal static readonly DecimalDivider.ReciprocalDivisor[] PowerEntries;
 
 	internal static readonly UInt128[] LargePowers = 
 	{
@@ -60,15 +60,15 @@ internal struct UInt128 : IComparable<UInt128>
 
 	internal static void GetPowerOfFive(int exponent, out ulong high, out ulong low)
 	{
-		if (exponent < IntegerUtils.Pow5Ulongs.Length)
+		if (exponent < MathUtil.Pow5Ulongs.Length)
 		{
 			high = 0;
-			low = IntegerUtils.Pow5Ulongs[exponent];
+			low = MathUtil.Pow5Ulongs[exponent];
 			return;
 		}
 		// Exponents past the 64-bit table index LargePowers. Its first entry must be 5 raised to
 		// the length of Pow5Ulongs.
-		exponent -= IntegerUtils.Pow5Ulongs.Length;
+		exponent -= MathUtil.Pow5Ulongs.Length;
 		ref UInt128 power = ref LargePowers[exponent];
 		high = power.High;
 		low = power.Low;
@@ -78,19 +78,19 @@ internal struct UInt128 : IComparable<UInt128>
 	{
 		if (High == 0)
 			return Low.ToString();
-		return ((LargeInteger)this).ToString();
+		return ((BigInteger)this).ToString();
 	}
 
 	static UInt128()
 	{
 		UInt128[] powers = new UInt128[TableSize];
-		Utils.ReciprocalDivisor[] divisors = new Utils.ReciprocalDivisor[TableSize];
+		DecimalDivider.ReciprocalDivisor[] divisors = new DecimalDivider.ReciprocalDivisor[TableSize];
 		int i = 0;
-		for (; i < IntegerUtils.Pow10Ulongs.Length; ++i)
+		for (; i < MathUtil.Pow10Ulongs.Length; ++i)
 		{
-			powers[i].Low = IntegerUtils.Pow10Ulongs[i];
+			powers[i].Low = MathUtil.Pow10Ulongs[i];
 			if (i != 0)
-				divisors[i].Set(powers[i]);
+				divisors[i].Initialize(powers[i]);
 		}
 		// Powers beyond the 64-bit table are built by repeated multiplication by 10 up to 10^38,
 		// the largest power of ten below 2^128. The entry for 10^0 gets no reciprocal divisor.
@@ -99,7 +99,7 @@ internal struct UInt128 : IComparable<UInt128>
 		{
 			powOf10.Mul(10u);
 			powers[i] = powOf10;
-			divisors[i].Set(powOf10);
+			divisors[i].Initialize(powOf10);
 		}
 		PowersOfTen = powers;
 		PowerEntries = divisors;
@@ -168,7 +168,7 @@ internal struct UInt128 : IComparable<UInt128>
 	{
 		BigInteger result = new BigInteger(source.Low);
 		if (source.High != 0)
-			return (BigInteger)(new LargeInteger(source.High) << 64) + result;
+			return (BigInteger)(new BigInteger(source.High) << 64) + result;
 		return result;
 	}
 
@@ -424,7 +424,7 @@ internal struct UInt128 : IComparable<UInt128>
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	public override int GetHashCode()
 	{
-		return HashUtils.Combine(High.GetHashCode(), Low.GetHashCode());
+		return 繍.뽔(High.GetHashCode(), Low.GetHashCode());
 	}
 
 	public override bool Equals(object? obj)
@@ -613,7 +613,7 @@ internal struct UInt128 : IComparable<UInt128>
 	internal void Mul(ulong other)
 	{
 		ulong high;
-		Low = IntegerUtils.BigMul(Low, other, out high);
+		Low = MathUtil.MultiplyFull(Low, other, out high);
 		// The product wraps modulo 2^128, and High * other overflow is discarded.
 		High = High * other + high;
 	}
@@ -630,7 +630,7 @@ internal struct UInt128 : IComparable<UInt128>
 	internal static ulong Mul(ulong high1, ulong low1, ulong high2, ulong low2, out ulong resultHigh)
 	{
 		ulong high;
-		ulong result = IntegerUtils.BigMul(low1, low2, out high);
+		ulong result = MathUtil.MultiplyFull(low1, low2, out high);
 		ulong cross1 = low1 * high2;
 		ulong cross2 = high1 * low2;
 		resultHigh = cross1 + cross2 + high;
@@ -651,11 +651,11 @@ internal struct UInt128 : IComparable<UInt128>
 	internal static int GetLog10(ulong high, ulong low)
 	{
 		if (high == 0)
-			return IntegerUtils.Log10(low);
+			return MathUtil.Log10Floor(low);
 
 		// Estimates the digit count from the bit length. The estimate may be one short, so it is
 		// checked against the next power of ten.
-		int digits = IntegerUtils.Log10FromLog2(IntegerUtils.Log2(high) + 64);
+		int digits = MathUtil.Log10FromLog2(MathUtil.HighestBit(high) + 64);
 		// The guard stops the lookup past 10^38, the largest entry in the table.
 		if (digits + 1 < PowersOfTen.Length && high >= PowersOfTen[digits + 1].High)
 		{
@@ -676,8 +676,8 @@ internal struct UInt128 : IComparable<UInt128>
 		get
 		{
 			if (High == 0)
-				return IntegerUtils.LeadingZeroCount(Low) + 64;
-			return IntegerUtils.LeadingZeroCount(High);
+				return MathUtil.LeadingZeroCount(Low) + 64;
+			return MathUtil.LeadingZeroCount(High);
 		}
 	}
 
@@ -687,8 +687,8 @@ internal struct UInt128 : IComparable<UInt128>
 		get
 		{
 			if (Low == 0)
-				return IntegerUtils.TrailingZeroCount(High) + 64;
-			return IntegerUtils.TrailingZeroCount(Low);
+				return MathUtil.TrailingZeroCount(High) + 64;
+			return MathUtil.TrailingZeroCount(Low);
 		}
 	}
 
@@ -716,9 +716,9 @@ internal struct UInt128 : IComparable<UInt128>
 		// rather than rounds. For example, 2^53+1 becomes 2^53.
 		if (value > (1UL << 53) - 1)
 		{
-			int bit = IntegerUtils.Log2(value);
+			int bit = MathUtil.HighestBit(value);
 			value >>= bit - 52;
-			return value * IntegerUtils.Pow2(bit - 52);
+			return value * MathUtil.Pow2(bit - 52);
 		}
 		return value;
 	}
@@ -729,8 +729,8 @@ internal struct UInt128 : IComparable<UInt128>
 			return GetDouble(Low);
 		// Keeps the top 53 bits below the leading one and scales back by a power of two, so the
 		// result never exceeds the true value.
-		int leftMostBit = IntegerUtils.Log2(High) + 64;
-		return ShrLow(leftMostBit - 52) * IntegerUtils.Pow2(leftMostBit - 52);
+		int leftMostBit = MathUtil.HighestBit(High) + 64;
+		return ShrLow(leftMostBit - 52) * MathUtil.Pow2(leftMostBit - 52);
 	}
 
 	/// <summary>
@@ -740,7 +740,7 @@ internal struct UInt128 : IComparable<UInt128>
 	/// </summary>
 	private static void DivideToZeroResult(double divResult, out UInt128 quotient, ref UInt128 a, ref UInt128 divisor)
 	{
-		ulong dividendBits = IntegerUtils.DoubleToBits(divResult);
+		ulong dividendBits = MathUtil.DoubleToUInt64Bits(divResult);
 		// Reads the unbiased exponent from the top word: shifting the signed upper 32 bits right
 		// by 20 drops the 20 high mantissa bits, leaving sign and exponent. Subtracting 52 makes
 		// it the shift that turns the 53-bit significand into the integer value of the estimate.
@@ -789,7 +789,7 @@ internal struct UInt128 : IComparable<UInt128>
 	{
 		if (number >= 1.0)
 		{
-			ulong bits = IntegerUtils.DoubleToBits(number);
+			ulong bits = MathUtil.DoubleToUInt64Bits(number);
 			// Shift needed to place the 53-bit significand: a positive value means shift left, and
 			// a negative value means drop fractional bits.
 			int rightShift = ((int)(bits >> 52)) - 1023 - 52;
@@ -826,7 +826,7 @@ internal struct UInt128 : IComparable<UInt128>
 			// updates decimalExponent.
 			if (High == 0)
 			{
-				Low = IntegerUtils.RemoveTrailingZeros(Low, ref decimalExponent);
+				Low = MathUtil.StripTrailingZeros(Low, ref decimalExponent);
 				return;
 			}
 			// An odd value cannot be a multiple of 10, so the costly 128-bit division is skipped.
@@ -852,12 +852,12 @@ internal struct UInt128 : IComparable<UInt128>
 	internal static ulong BigMul(ulong high, ulong low, ulong multiplier, out ulong top, out ulong middle)
 	{
 		ulong lowProductHigh;
-		ulong result = IntegerUtils.BigMul(low, multiplier, out lowProductHigh);
+		ulong result = MathUtil.MultiplyFull(low, multiplier, out lowProductHigh);
 		ulong highProductLow, highProductHigh;
-		highProductLow = IntegerUtils.BigMul(high, multiplier, out highProductHigh);
-		ulong carry = IntegerUtils.AddCarry(ref lowProductHigh, highProductLow);
+		highProductLow = MathUtil.MultiplyFull(high, multiplier, out highProductHigh);
+		ulong carry = MathUtil.AddWithCarry(ref lowProductHigh, highProductLow);
 		middle = lowProductHigh;
-		carry = IntegerUtils.AddCarry(ref highProductHigh, carry);
+		carry = MathUtil.AddWithCarry(ref highProductHigh, carry);
 		top = highProductHigh + carry;
 		return result;
 	}
@@ -873,18 +873,18 @@ internal struct UInt128 : IComparable<UInt128>
 	{
 		// Only the carry from the low-by-low product is kept, because its low word falls below bit
 		// 128.
-		ulong word1 = IntegerUtils.MulHigh(low1, low2);
+		ulong word1 = MathUtil.MultiplyHigh(low1, low2);
 		ulong crossLow1, word2;
-		crossLow1 = IntegerUtils.BigMul(low1, high2, out word2);
-		ulong carry = IntegerUtils.AddCarry(ref word1, crossLow1);
+		crossLow1 = MathUtil.MultiplyFull(low1, high2, out word2);
+		ulong carry = MathUtil.AddWithCarry(ref word1, crossLow1);
 		ulong crossLow2, crossHigh2;
-		crossLow2 = IntegerUtils.BigMul(high1, low2, out crossHigh2);
-		IntegerUtils.AddCarry(ref word1, crossLow2, ref carry);
-		carry = IntegerUtils.AddCarry(ref word2, carry);
-		IntegerUtils.AddCarry(ref word2, crossHigh2, ref carry);
+		crossLow2 = MathUtil.MultiplyFull(high1, low2, out crossHigh2);
+		MathUtil.AddWithCarry(ref word1, crossLow2, ref carry);
+		carry = MathUtil.AddWithCarry(ref word2, carry);
+		MathUtil.AddWithCarry(ref word2, crossHigh2, ref carry);
 		ulong highLow, highHigh;
-		highLow = IntegerUtils.BigMul(high1, high2, out highHigh);
-		IntegerUtils.AddCarry(ref word2, highLow, ref carry);
+		highLow = MathUtil.MultiplyFull(high1, high2, out highHigh);
+		MathUtil.AddWithCarry(ref word2, highLow, ref carry);
 		top = highHigh + carry;
 		// Returns bits 128 through 191, with top holding bits 192 through 255 of the 256-bit
 		// product.
@@ -901,19 +901,19 @@ internal struct UInt128 : IComparable<UInt128>
 	internal static ulong BigMul(ulong high1, ulong low1, ulong high2, ulong low2, out ulong word3, out ulong word2, out ulong word1)
 	{
 		ulong mid1;
-		ulong result = IntegerUtils.BigMul(low1, low2, out mid1);
+		ulong result = MathUtil.MultiplyFull(low1, low2, out mid1);
 		ulong crossLow1, mid2;
-		crossLow1 = IntegerUtils.BigMul(low1, high2, out mid2);
-		ulong carry = IntegerUtils.AddCarry(ref mid1, crossLow1);
+		crossLow1 = MathUtil.MultiplyFull(low1, high2, out mid2);
+		ulong carry = MathUtil.AddWithCarry(ref mid1, crossLow1);
 		ulong crossLow2, crossHigh2;
-		crossLow2 = IntegerUtils.BigMul(high1, low2, out crossHigh2);
-		IntegerUtils.AddCarry(ref mid1, crossLow2, ref carry);
+		crossLow2 = MathUtil.MultiplyFull(high1, low2, out crossHigh2);
+		MathUtil.AddWithCarry(ref mid1, crossLow2, ref carry);
 		word1 = mid1;
-		carry = IntegerUtils.AddCarry(ref mid2, carry);
-		IntegerUtils.AddCarry(ref mid2, crossHigh2, ref carry);
+		carry = MathUtil.AddWithCarry(ref mid2, carry);
+		MathUtil.AddWithCarry(ref mid2, crossHigh2, ref carry);
 		ulong highLow, highHigh;
-		highLow = IntegerUtils.BigMul(high1, high2, out highHigh);
-		IntegerUtils.AddCarry(ref mid2, highLow, ref carry);
+		highLow = MathUtil.MultiplyFull(high1, high2, out highHigh);
+		MathUtil.AddWithCarry(ref mid2, highLow, ref carry);
 		word2 = mid2;
 		word3 = highHigh + carry;
 		return result;
@@ -927,13 +927,13 @@ internal struct UInt128 : IComparable<UInt128>
 	internal static ulong Multiply192By64(ulong top, ulong middle, ulong bottom, ulong multiplier, out ulong word3, out ulong word2, out ulong word1)
 	{
 		ulong mid1;
-		ulong result = IntegerUtils.BigMul(bottom, multiplier, out mid1);
+		ulong result = MathUtil.MultiplyFull(bottom, multiplier, out mid1);
 		ulong middleLow, mid2;
-		middleLow = IntegerUtils.BigMul(middle, multiplier, out mid2);
-		IntegerUtils.AddCarry(ref mid1, middleLow, ref mid2);
+		middleLow = MathUtil.MultiplyFull(middle, multiplier, out mid2);
+		MathUtil.AddWithCarry(ref mid1, middleLow, ref mid2);
 		ulong topLow, mid3;
-		topLow = IntegerUtils.BigMul(top, multiplier, out mid3);
-		IntegerUtils.AddCarry(ref mid2, topLow, ref mid3);
+		topLow = MathUtil.MultiplyFull(top, multiplier, out mid3);
+		MathUtil.AddWithCarry(ref mid2, topLow, ref mid3);
 		word1 = mid1;
 		word2 = mid2;
 		word3 = mid3;
@@ -953,7 +953,7 @@ internal struct UInt128 : IComparable<UInt128>
 		
 		if (High == 0)
 		{
-			Low = IntegerUtils.DivRem(Low, divisor, out rem);
+			Low = MathUtil.QuotientWithRemainder(Low, divisor, out rem);
 			return;
 		}
 
@@ -977,7 +977,7 @@ internal struct UInt128 : IComparable<UInt128>
 		// division finishes the quotient.
 		if (rem >= divisor)
 		{
-			Add(IntegerUtils.DivRem(rem, divisor, out rem));
+			Add(MathUtil.QuotientWithRemainder(rem, divisor, out rem));
 		}
 	}
 
@@ -1100,4 +1100,13 @@ internal struct UInt128 : IComparable<UInt128>
 		low = low >> 1 | high << 63;
 		high = high >> 1;
 	}
+}
+
+/// <summary>
+/// The sign of an unsigned value (UInt128.Sign, BigUnsigned.Sign): zero or positive.
+/// </summary>
+internal enum NumberSign
+{
+	Zero = 0,
+	Positive = 1
 }

@@ -1,6 +1,6 @@
 using System;
 
-internal class 䢖 : Appearance.AppearanceVariant
+internal class 䢖 : UIElement.Appearance.AppearanceVariant
 {
 	private 啐 owner;
 
@@ -73,10 +73,10 @@ internal class 䢖 : Appearance.AppearanceVariant
 			{
 				// The final slot has no interval, so its height comes from the sheet row after the
 				// previous slot's row, looked up within the 1048575 limit.
-				int nextRow = sheet.쵸(rows.셳(row - 1).쀉(), 1048575);
+				int nextRow = sheet.NextVisibleRow(rows.셳(row - 1).쀉(), 1048575);
 				if (nextRow <= 1048575)
 				{
-					y += sheet.뽔(valueSet, nextRow);
+					y += sheet.GetRowHeightPixels(valueSet, nextRow);
 				}
 			}
 			if (y >= bounds.쀉())
@@ -147,19 +147,19 @@ internal class 䢖 : Appearance.AppearanceVariant
 				firstColumnLimit = settings.쑇();
 				lastColumnLimit = columns.셳(columnCount - 2).쀉();
 			}
-			int previousRow = sheet.쳃(rows.셳(0).쀉(), firstRowLimit);
+			int previousRow = sheet.PreviousVisibleRow(rows.셳(0).쀉(), firstRowLimit);
 			// A neighbour found before the first limit is treated as absent (-1).
 			if (previousRow < firstRowLimit)
 			{
 				previousRow = -1;
 			}
-			int firstPreviousColumn = sheet.쭙(columns.셳(0).쀉(), firstColumnLimit);
+			int firstPreviousColumn = sheet.PreviousVisibleColumn(columns.셳(0).쀉(), firstColumnLimit);
 			if (firstPreviousColumn < firstColumnLimit)
 			{
 				firstPreviousColumn = -1;
 			}
 			int index = 0;
-			int finalColumn = sheet.찎(columns.셳(columnCount - 2).쀉(), lastColumnLimit);
+			int finalColumn = sheet.NextVisibleColumn(columns.셳(columnCount - 2).쀉(), lastColumnLimit);
 			// Past the limit, the final column is set to 16384 and the final row to 1048576, which
 			// lie beyond any valid index.
 			if (finalColumn > lastColumnLimit)
@@ -175,7 +175,7 @@ internal class 䢖 : Appearance.AppearanceVariant
 				}
 				else
 				{
-					row = sheet.쵸(rows.셳(i - 1).쀉(), lastRowLimit);
+					row = sheet.NextVisibleRow(rows.셳(i - 1).쀉(), lastRowLimit);
 					if (row > lastRowLimit)
 					{
 						row = 1048576;
@@ -202,7 +202,7 @@ internal class 䢖 : Appearance.AppearanceVariant
 
 	internal override void 식(RenderContext context)
 	{
-		base.뽔(context, true);
+		base.SetSurface(context, true);
 		rectangles.Reset(0);
 		嘅 view = owner.종();
 		IntervalList rows = view.픿();
@@ -529,8 +529,8 @@ internal class 䢖 : Appearance.AppearanceVariant
 			top += rows.셳(row).뽔();
 		}
 		// Elements left over from the previous draw and not reused in this pass are removed.
-		rectangles.RemoveUIElements(context, 쀎.쀉);
-		this.쀉(context, true);
+		rectangles.RemoveUIElements(context, UIElementsMode.Paint);
+		this.ResetSurface(context, true);
 	}
 
 	private 더 GetEdgeFill(RenderContext context, BorderEdge edge)

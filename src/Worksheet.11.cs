@@ -615,7 +615,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                     internal override void ComputeValue(Worksheet.CellRange A_0, ref EscapedNameBuffer A_1)
                     {
-                        string cellAddress = owner.ᵰ().ckb.GetAddress(A_0.Row, A_0.Column);
+                        string cellAddress = owner.GetWorksheet().ckb.GetAddress(A_0.Row, A_0.Column);
                         if (UsesStdDev())
                         {
                             string text = A_0.GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
@@ -871,7 +871,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                     internal override void ComputeValue(Worksheet.CellRange A_0, ref EscapedNameBuffer A_1)
                     {
-                        string cellAddress = owner.ᵰ().ckb.GetAddress(A_0.Row, A_0.Column);
+                        string cellAddress = owner.GetWorksheet().ckb.GetAddress(A_0.Row, A_0.Column);
                         string text = A_0.GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, false, null);
                         if (topBottom == SpreadsheetGear.TopBottom.Bottom)
                         {
@@ -1004,7 +1004,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                     internal override void ComputeValue(Worksheet.CellRange A_0, ref EscapedNameBuffer A_1)
                     {
-                        string cellAddress = owner.ᵰ().ckb.GetAddress(A_0.Row, A_0.Column);
+                        string cellAddress = owner.GetWorksheet().ckb.GetAddress(A_0.Row, A_0.Column);
                         A_1.식("=AND(");
                         int areaCount = A_0.AreaCount;
                         for (int i = 0; i < areaCount; i++)
@@ -1051,7 +1051,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         {
                             return false;
                         }
-                        this.셳().VisitAreas(je.찎(), (捯)uniqueSet);
+                        this.셳().VisitAreas(je.GetAreas(), (捯)uniqueSet);
                         // The XOR picks the test. For Duplicate the result is true when the count
                         // is not 1. For Unique it is true when the count is exactly 1.
                         return (dupeUnique == SpreadsheetGear.DupeUnique.Duplicate) ^ (uniqueSet.뽔() == 1);

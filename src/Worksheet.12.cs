@@ -145,7 +145,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					// Wrapping changes row heights, so auto row heights are recomputed before
 					// change notification.
-					this.쪤();
+					this.InvalidateRows();
 					this.OnChanged(躐.셳);
 				}
 			}
@@ -182,7 +182,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public SpreadsheetGear.IComment AddComment(string text)
 		{
 			this.CheckAccess();
-			this.ValidateForComment();
+			this.EnsureSingleArea();
 			// A cell holds at most one comment.
 			if (Comment != null)
 			{
@@ -198,7 +198,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			this.CheckAccess();
 			this.EnsureSingleArea();
-			this.ValidateDestination(destination);
+			this.EnsureSameSheet(destination);
 			CellRange target = 関.뽔(destination, "destination");
 			target.EnsureSingleArea();
 			GridRect rect = target.area;
@@ -254,12 +254,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (autoFillType == SpreadsheetGear.AutoFillType.LinearTrend || autoFillType == SpreadsheetGear.AutoFillType.GrowthTrend)
 			{
 				this.뽔(true, false, false, true, 鸞.뽔);
-				worksheet.CheckArrays(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
+				worksheet.CheckNotMerged(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 			}
 			else
 			{
 				worksheet.PrepareRangeChange(true, false, false, true, 鸞.뽔, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
-				worksheet.CheckArrays(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
+				worksheet.CheckNotMerged(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 			}
 			SpreadsheetGear.DataSeriesType type = SpreadsheetGear.DataSeriesType.AutoFill;
 			SpreadsheetGear.DataSeriesDate date = SpreadsheetGear.DataSeriesDate.Day;
@@ -409,7 +409,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.EnsureSingleArea();
 			this.CheckNoAutoFilter();
 			this.뽔(true, false, false, true, 鸞.뽔);
-			worksheet.CheckArrays(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
+			worksheet.CheckNotMerged(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 			DataSeriesFiller filler = default(DataSeriesFiller);
 			filler.InitSeries(worksheet, area, fillDown ? DataSeriesFiller.FillDirection.Down : DataSeriesFiller.FillDirection.Right, type, date, step, stop, trend);
 			worksheet.MarkColumnsChanged(area.MinColumn, area.MaxColumn, false);
@@ -502,14 +502,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			this.EnsureSingleArea();
 			this.뽔(false, false, false, true, 鸞.뽔);
-			worksheet.ApplyAutoFilter(area);
-			// ApplyAutoFilter can leave autoFilter null when the range cannot be filtered, so the
-			// result is checked before Refresh is called.
+			worksheet.CreateAutoFilter(area);
+			// CreateAutoFilter can leave autoFilter null when the range cannot be filtered, so the
+			// result is checked before NotifyChanged is called.
 			if (worksheet.autoFilter == null)
 			{
 				throw new System.InvalidOperationException("Unable to apply an autofilter to the specified range.");
 			}
-			worksheet.autoFilter.Refresh();
+			worksheet.autoFilter.NotifyChanged();
 		}
 
 		public void AutoFilter(int field, object criteria1, SpreadsheetGear.AutoFilterOperator op, object criteria2, bool visibleDropDown)
@@ -520,18 +520,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				if (!worksheet.IsAllowed(鸞.왦))
 				{
-					throw new System.InvalidOperationException(this.GetMessages().SheetProtectedMessage);
+					throw new System.InvalidOperationException(worksheet.getWorkbookHost().ezc);
 				}
 				// On a protected sheet, filtering may only change an autofilter that already
 				// exists and covers this range. It may not create a new one.
-				if (!worksheet.AutoFilterMode || !worksheet.autoFilter.Contains(area))
+				if (!worksheet.AutoFilterMode || !worksheet.autoFilter.IsRange(area))
 				{
-					throw new System.InvalidOperationException(this.GetMessages().AutoFilterRangeMessage);
+					throw new System.InvalidOperationException(worksheet.getWorkbookHost().ezc);
 				}
 			}
 			this.뽔(false, false, false, true, 鸞.왦);
-			worksheet.SetAutoFilter(area, field, criteria1, op, criteria2, visibleDropDown);
-			worksheet.autoFilter.Refresh();
+			worksheet.ApplyAutoFilter(area, field, criteria1, op, criteria2, visibleDropDown);
+			worksheet.autoFilter.NotifyChanged();
 		}
 
 		private int FindBlockEnd(int firstRow, int lastRow, int column)
@@ -828,14 +828,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				if (flag)
 				{
-					worksheet.CheckAllowed(ProtectionKind.Outlining);
+					worksheet.CheckProtection(鸞.삾);
 				}
 				num2 = area.MinColumn;
 				num3 = area.MaxColumn;
 			}
 			else if (!flag)
 			{
-				worksheet.CheckAllowed(ProtectionKind.Outlining);
+				worksheet.CheckProtection(鸞.삾);
 			}
 			if (flag || !flag2)
 			{
@@ -860,7 +860,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				while (i < GetAreaCount())
 				{
 					GridRect rect = this.삾(i);
-					shapes.GetFlags(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, ref first, ref second);
+					shapes.GetComments().Check(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, ref first, ref second);
 					int num = i + 1;
 					i = num;
 				}
@@ -876,7 +876,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				while (i < GetAreaCount())
 				{
 					GridRect rect = this.삾(i);
-					shapes.SetFlag(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, value);
+					shapes.GetComments().SetVisible(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, value);
 					int num = i + 1;
 					i = num;
 				}

@@ -41,7 +41,7 @@ internal partial class Worksheet
 
         public void Merge() {
             CheckAccess();
-            MergeCells(true);
+            SetMergeCells(true);
         }
 
         /// <summary>
@@ -99,10 +99,10 @@ internal partial class Worksheet
             CheckAccess();
             EnsureSingleArea();
             if (worksheet.㞙() && !worksheet.IsAllowed(鸞.얱))
-                throw new InvalidOperationException(Context.SortProtectedMessage);
+                throw new InvalidOperationException(worksheet.getWorkbookHost().ezc);
 
             뽔(false, true, false, true, 鸞.뽔);
-            worksheet.PrepareSortArea(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
+            worksheet.CheckNotMerged(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
             int maxKey = (orientation == SortOrientation.Rows ? ColumnCount : RowCount) - 1;
             for (int i = 0; i < keys.Length; i++) {
                 SortKey key = keys[i];
@@ -207,7 +207,7 @@ internal partial class Worksheet
 
         public void UnMerge() {
             CheckAccess();
-            MergeCells(false);
+            SetMergeCells(false);
         }
 
         internal CellRange(Worksheet worksheet, 龈 cell) {
@@ -353,11 +353,11 @@ internal partial class Worksheet
                 throw new InvalidOperationException("Unable to perform operation on separate sheets.");
         }
         internal void InvalidateRows() {
-            worksheet.InvalidateRows(area.MinRow, area.MaxRow);
+            worksheet.AutoFitRows(area.MinRow, area.MaxRow);
             // Area 0 is the main area handled above, so the loop starts at 1.
             for (int i = 1; i < GetAreaCount(); i++) {
                 GridRect rect = 삾(i);
-                worksheet.InvalidateRows(rect.MinRow, rect.MaxRow);
+                worksheet.AutoFitRows(rect.MinRow, rect.MaxRow);
             }
         }
         internal bool Contains(int row, int column) {
@@ -557,7 +557,7 @@ internal partial class Worksheet
         /// and when merging, hyperlinks, comments and validation are cleared from all cells but the
         /// top-left one.
         /// </summary>
-        internal void MergeCells(bool merge) {
+        internal void SetMergeCells(bool merge) {
             EnsureNotSingleCell();
             뽔(true, true, true, true, 鸞.뽔);
             int index = 0;
@@ -617,7 +617,7 @@ internal partial class Worksheet
             worksheet.OnRangeChanged((IRange)this, change);
         }
         internal void NotifyUsed() {
-            worksheet.OnRangeUsed((IRange)this);
+            worksheet.OnRangeChanged((IRange)this);
         }
         private CellFormatAccess FormatAccess {
             get {

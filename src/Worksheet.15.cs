@@ -273,7 +273,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     second = CreateFormula(sheet, row, column, type, op, formula2, 2, false, locale);
                     validation = new CommentCollection.ChartEntry(range.worksheet, type, alertStyle, op, first, second);
                     range.worksheet.comments.쀉(validation, range);
-                    range.윛();
+                    range.NotifyUsed();
                 }
                 finally
                 {
@@ -422,7 +422,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     GridRect area = range.삾(i);
                     range.worksheet.ClearCommentsRange(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
                 }
-                range.윛();
+                range.NotifyUsed();
             }
 
             /// <summary>
@@ -471,7 +471,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             validation.Delete();
                             target.worksheet.comments.쀉(working, validation.range);
                         }
-                        target.윛();
+                        target.NotifyUsed();
                     }
                 }
             }

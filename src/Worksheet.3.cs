@@ -181,13 +181,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					startOnValue = false;
 				}
-				next = this.SkipUnusedRows(next, direction, runStart, runEnd, cells);
+				next = this.ClampToCell(next, direction, runStart, runEnd, cells);
 				result = next;
 				firstStep = false;
 			}
 			else
 			{
-				next = this.SkipUnusedRows(next, direction, runStart, runEnd, cells);
+				next = this.ClampToCell(next, direction, runStart, runEnd, cells);
 			}
 			row = next;
 		}
@@ -298,7 +298,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void ShareName(ref EscapedNameBuffer buffer)
 	{
-		buffer.Share(ref formatKey);
+		buffer = formatKey;
 	}
 
 	/// <summary>
@@ -864,6 +864,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		row = System.Math.Min(next, cellFormats.NextChange(row));
 	}
 
+	/// <summary>
+	/// Sets firstRow and lastRow to the column's own row bounds; false (bounds untouched) when the
+	/// column holds no cell.
+	/// </summary>
+	private static bool TryGetRowBounds(CellColumn cells, ref int firstRow, ref int lastRow)
+	{
+		int last = cells.GetRowLimit() - 1;
+		if (last < 0)
+		{
+			return false;
+		}
+		firstRow = cells.GetFirstRow();
+		lastRow = last;
+		return true;
+	}
+
 	private static void ExtendRowBounds(CellColumn cells, ref int firstRow, ref int lastRow)
 	{
 		int last = cells.GetRowLimit() - 1;
@@ -1021,12 +1037,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		if (chartDrawing != null)
 		{
 			IsDirty = true;
-			chartDrawing.AdjustForRange(firstRow, firstColumn, lastRow, lastColumn, shiftDown, shiftRight, notify);
+			chartDrawing.UpdatePositions(firstRow, firstColumn, lastRow, lastColumn, shiftDown, shiftRight, notify);
 			IsDirty = false;
 		}
 		if (!drawingBusy)
 		{
-			Invalidate();
+			Invalidate(false);
 		}
 	}
 
@@ -1190,7 +1206,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (lastMoved >= firstColumn)
 				{
 					EnsureCellBlocks(lastColumn + 1 + (lastMoved - firstColumn));
-					ArrayHelper.Copy(cellBlocks, firstColumn, cellBlocks, lastColumn + 1, lastMoved - firstColumn + 1);
+					ArrayUtil.Copy(cellBlocks, firstColumn, cellBlocks, lastColumn + 1, lastMoved - firstColumn + 1);
 				}
 				int lastCleared = System.Math.Min(cellBlocks.Length - 1, lastColumn);
 				for (int column = firstColumn; column <= lastCleared; column++)
@@ -1319,15 +1335,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// Borders, comments and formula references are shifted over the whole band out to the
 			// last column. This runs before the new cells copy borders and comments from the
 			// column to their left.
-			borderResolver.Shift(firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset);
-			comments.Shift(firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset);
-			new Calc.ReferenceShifter(this, firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset).Run();
+			borderResolver.쀉(firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset);
+			comments.쀉(firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset);
+			new 壔.丹(this, firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset).쀉();
 			if (firstColumn > 0)
 			{
-				borderResolver.Clear(firstRow, firstColumn, lastRow, lastColumn);
-				borderResolver.CopyFrom((Calc.RangeSource)null, borderResolver, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
-				comments.Clear(firstRow, firstColumn, lastRow, lastColumn);
-				comments.CopyFrom((Calc.RangeSource)null, comments, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
+				borderResolver.뽔(firstRow, firstColumn, lastRow, lastColumn);
+				borderResolver.뽔((壔.䶄)null, borderResolver, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
+				comments.쀉(firstRow, firstColumn, lastRow, lastColumn);
+				comments.뽔((壔.䶄)null, comments, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
 			}
 			// From here on lastColumn marks the end of the affected area, no longer the inserted
 			// block.
@@ -1343,7 +1359,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				rowFlags.InsertRange(firstRow, rowCount);
 				rowFlags.SetBits(firstRow, lastRow, 8, false);
 				dirtyState.MarkRowsChanged(false);
-				CellFormat fill = cellFormats.GetValue(firstRow) ?? DefaultFormat();
+				CellFormat fill = cellFormats.GetValue(firstRow) ?? columnStyles.DefaultValue();
 				cellFormats.Insert(firstRow, rowCount, ckd.헴(), fill);
 				for (int i = 0; i < listeners.얱(); i++)
 				{
@@ -1419,24 +1435,24 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					ckf[column].ShiftRowsFrom(firstRow, rowOffset);
 				}
 			}
-			borderResolver.Shift(firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset);
-			comments.Shift(firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset);
-			new Calc.ReferenceShifter(this, firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset).Run();
+			borderResolver.쀉(firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset);
+			comments.쀉(firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset);
+			new 壔.丹(this, firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset).쀉();
 			if (firstRow > 0)
 			{
-				borderResolver.Clear(firstRow, firstColumn, lastRow, lastColumn);
-				borderResolver.CopyFrom((Calc.RangeSource)null, borderResolver, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
-				comments.Clear(firstRow, firstColumn, lastRow, lastColumn);
-				comments.CopyFrom((Calc.RangeSource)null, comments, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
+				borderResolver.뽔(firstRow, firstColumn, lastRow, lastColumn);
+				borderResolver.뽔((壔.䶄)null, borderResolver, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
+				comments.쀉(firstRow, firstColumn, lastRow, lastColumn);
+				comments.뽔((壔.䶄)null, comments, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
 			}
 			lastRow = 1048575;
 		}
-		cellStore.Shift(firstRow, firstColumn, lastRow, lastColumn, rowOffset, columnOffset);
+		cellStore.쀉(firstRow, firstColumn, lastRow, lastColumn, rowOffset, columnOffset);
 		cellRules.Shift(firstRow, firstColumn, lastRow, lastColumn, rowOffset, columnOffset);
 		if (autoFilter != null)
 		{
 			// The autofilter gets the inserted block's bounds, not the widened affected area.
-			autoFilter.Shift(firstRow, firstColumn, firstRow + rowCount - 1, firstColumn + columnCount - 1, rowOffset, columnOffset);
+			autoFilter.InsertCells(firstRow, firstColumn, firstRow + rowCount - 1, firstColumn + columnCount - 1, rowOffset, columnOffset);
 		}
 		ClearRowHeightFlags(firstRow, lastRow);
 		MarkColumnsChanged(firstColumn, lastColumn, true);

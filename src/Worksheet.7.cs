@@ -5,7 +5,7 @@ using System.Text;
 
 internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
-	private static 걂 defaultCallback = new 걂(뽔);
+	private static 걂 defaultCallback = new 걂(CheckArrayFormula);
 
 	private static CellBlock[] emptyRowStyles = new CellBlock[0];
 

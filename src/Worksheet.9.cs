@@ -356,8 +356,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			for (int i = 0; i < this.itemCount; i++)
 			{
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
-				rule.쀉(A_0, A_1, A_2, A_3);
-				if (!rule.짯())
+				rule.RemoveArea(A_0, A_1, A_2, A_3);
+				if (!rule.HasRange())
 				{
 					this.셳(i);
 					i--;
@@ -379,8 +379,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			for (int i = 0; i < this.itemCount; i++)
 			{
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
-				rule.뽔(A_0);
-				if (!rule.짯())
+				rule.RemoveAreas(A_0);
+				if (!rule.HasRange())
 				{
 					this.셳(i);
 					i--;
@@ -409,7 +409,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				for (int i = 0; i < count; i++)
 				{
 					this.items[i] = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule(this.sheet);
-					this.items[i].뽔(eFormat, A_0.items[i], true);
+					this.items[i].CopyFrom(eFormat, A_0.items[i], true);
 					this.itemCount++;
 				}
 			}
@@ -436,15 +436,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						if ((object)A_1 != (object)this)
 						{
 							target = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule(this.sheet);
-							target.뽔(A_0, source, false);
+							target.CopyFrom(A_0, source, false);
 							if (added == null)
 							{
 								added = new 咖<Worksheet.RuleComparer.ConditionalFormat>();
 							}
-							target.뽔(added);
+							target.CopyFormatsTo(added);
 							this.삾(target);
 						}
-						target.뽔(source, A_2, A_3, A_4, A_5, A_6, A_7, A_8, A_9);
+						target.CopyAreas(source, A_2, A_3, A_4, A_5, A_6, A_7, A_8, A_9);
 					}
 				}
 				if (added != null)
@@ -489,8 +489,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			for (int i = 0; i < this.itemCount; i++)
 			{
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
-				rule.쀉(A_0, A_1, A_2, A_3, A_4, A_5);
-				if (!rule.짯())
+				rule.OffsetAreas(A_0, A_1, A_2, A_3, A_4, A_5);
+				if (!rule.HasRange())
 				{
 					this.셳(i);
 					i--;
@@ -549,7 +549,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.쎒();
 					for (int i = 0; i < this.itemCount; i++)
 					{
-						this.items[i].컢();
+						this.items[i].RefreshAll();
 					}
 					if (!calc.HasPendingRecalc())
 					{
@@ -668,7 +668,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					// Each format's grid can change the bound. The loop stops early once the
 					// result equals A_0.
-					result = this.state.entries.셳(i).Owner().찎().뽔(A_0, result - 1, A_2);
+					result = this.state.entries.셳(i).Owner().GetAreas().뽔(A_0, result - 1, A_2);
 					if (result == A_0)
 					{
 						break;
@@ -903,8 +903,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[j];
 				if (!rule.isModified)
 				{
-					rule.뽔(A_0);
-					if (!rule.짯())
+					rule.AdjustFormulas(A_0);
+					if (!rule.HasRange())
 					{
 						this.셳(j);
 						j--;
@@ -924,7 +924,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				for (int i = 0; i < this.itemCount; i++)
 				{
-					this.items[i].뽔(A_0, A_1, A_2, A_3, ref formats, A_4, ref A_5);
+					this.items[i].CollectFormats(A_0, A_1, A_2, A_3, ref formats, A_4, ref A_5);
 				}
 				if (formats != null)
 				{
@@ -1000,7 +1000,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					duplicates.쀉();
 					for (int i = 0; i < this.itemCount; i++)
 					{
-						AreaGrid grid = this.items[i].찎();
+						AreaGrid grid = this.items[i].GetAreas();
 						// Grids that hit one already seen are recorded in duplicates. Rules whose
 						// grid touches a duplicate are left unmerged.
 						if (seen.쀉(grid))
@@ -1018,7 +1018,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[index];
 						if (rule.왦())
 						{
-							AreaGrid grid = rule.찎();
+							AreaGrid grid = rule.GetAreas();
 							if (!duplicates.쀉(grid))
 							{
 								Worksheet.RuleComparer.ConditionalFormat.ConditionRule existing = unique.AddIfNeeded(rule);
@@ -1026,7 +1026,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								{
 									// The rule being visited is folded into the equal rule found
 									// earlier and then removed.
-									existing.뽔(rule);
+									existing.AddAreas(rule);
 									this.쀉(rule);
 								}
 							}
@@ -1051,7 +1051,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
 				rule.뽔(A_0, A_1, A_2, A_3, A_4, A_5);
-				if (!rule.짯())
+				if (!rule.HasRange())
 				{
 					this.셳(i);
 					i--;
@@ -1092,7 +1092,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.뽔(A_0);
 			// The area is one column wide, with rows A_1 to A_1 + A_3 - 1. For example A_1 = 4 and
 			// A_3 = 3 give rows 4 to 6.
-			rule.삾(A_1, A_2, A_1 + A_3 - 1, A_2);
+			rule.AddArea(A_1, A_2, A_1 + A_3 - 1, A_2);
 			return rule;
 		}
 
@@ -1109,7 +1109,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				else
 				{
 					Worksheet.RuleComparer.ConditionalFormat.ConditionRule existing = this.items[index];
-					if (existing.뽔(A_0, false))
+					if (existing.IsEquivalent(A_0, false))
 					{
 						// When an equal rule already exists, the incoming one is released and the
 						// existing one is returned in its place.

@@ -78,10 +78,10 @@ internal class WorksheetProtection : IProtection
     // Clears the masked bits, then ORs in value. Bits of value outside mask are kept too, so
     // callers pass value as a subset of mask.
     this.flags = (鸞) ((int) ((uint) this.flags & ~(uint) mask) | (int) value);
-    // The refresh test runs on the new flags, so it also fires when NeedsRefresh was already set
-    // before this call.
-    if ((this.flags & 鸞.NeedsRefresh) != 0)
-      this.worksheet.RefreshProtection();
+    // The refresh test runs on the new flags, so it also fires when the protected bit was already
+    // set before this call.
+    if ((this.flags & 鸞.쳃) != 0)
+      this.worksheet.NotifyListeners();
     if (!notify)
       return;
     this.worksheet.뽔(default(迺));

@@ -163,7 +163,7 @@ internal partial class 壔
                     }
                     case "sheetId":
                     {
-                        엀 = dio.ReadInt(0, 쓹.쬱().켔() - 1);
+                        엀 = dio.ReadInt(0, 쓹.쬱().GetSheetCount() - 1);
                         break;
                     }
                     case "refersTo":
@@ -211,7 +211,7 @@ internal partial class 壔
         public override int GetHashCode()
         {
             int num = (this.엀() ? 3 : 5);
-            int num1 = this.diq.쐲();
+            int num1 = this.diq.뽔();
             壔.AreaReferencePtg.AreaEndPtg xqVar = this.읎();
             int num2 = (xqVar != null ? xqVar.욇() : 7);
             壔.AreaReferencePtg.AreaEndPtg xqVar1 = this.욇();
@@ -309,9 +309,9 @@ internal partial class 壔
         {
             if (this.diq != null)
             {
-                if (this.diq.춆() && this.정())
+                if (this.diq.왦() && this.정())
                 {
-                    if (this.diq.죜())
+                    if (this.diq.쪤())
                     {
                         this.GetPool().dit = this;
                     }
@@ -320,7 +320,7 @@ internal partial class 壔
                         this.GetPool().diu = this;
                     }
                 }
-                this.diq.哑();
+                this.diq.AddReference();
             }
         }
 
@@ -429,10 +429,10 @@ internal partial class 壔
         /// </summary>
         internal void 엀(ref CalcEngine.CalcContext A_0)
         {
-            if (this.diq.쿛() != null && !this.diq.춆())
+            if (this.diq.쑇() != null && !this.diq.왦())
             {
                 坪 暲 = A_0.WorkbookOptions;
-                if (暲 == null || this.diq.쿛() == 暲)
+                if (暲 == null || this.diq.쑇() == 暲)
                 {
                     if (this.읎() != null)
                     {
@@ -475,7 +475,7 @@ internal partial class 壔
         {
             if (this.얱() != null)
             {
-                if (!this.얱().춆())
+                if (!this.얱().왦())
                 {
                     return false;
                 }
@@ -570,9 +570,9 @@ internal partial class 壔
         {
             if (this.diq != null)
             {
-                if (this.diq.춆() && this.정())
+                if (this.diq.왦() && this.정())
                 {
-                    if (this.diq.죜())
+                    if (this.diq.쪤())
                     {
                         this.GetPool().dit = null;
                     }
@@ -581,7 +581,7 @@ internal partial class 壔
                         this.GetPool().diu = null;
                     }
                 }
-                this.diq.圦();
+                this.diq.Release();
             }
             this.diq = null;
             this.쓹((壔.AreaReferencePtg.AreaEndPtg)null);
@@ -645,7 +645,7 @@ internal partial class 壔
                 return this.diq.욇().쐲(this.僮(), ref A_1);
             }
             A_1.삾('\u005B');
-            A_1.식(this.diq.你());
+            A_1.식(this.diq.GetLinkIndex());
             A_1.식("]!");
             return true;
         }
@@ -661,7 +661,7 @@ internal partial class 壔
         {
             int num;
             int num1;
-            bool flag1 = (this.diq.쿛() == null ? false : true);
+            bool flag1 = (this.diq.쑇() == null ? false : true);
             霌 sgꃿ = A_0.eki();
             // An invalid reference prints only the #REF! text. The result is true only when no
             // workbook context is attached (eiy.혓() is null), so callers in that context are told
@@ -678,7 +678,7 @@ internal partial class 壔
             壔.AreaReferencePtg.AreaEndPtg xq1 = this.욇();
             if (A_1 >= 0)
             {
-                xq = (xq1 = this.diq.쐲(A_1));
+                xq = (xq1 = this.diq.뽔(A_1));
             }
             bool flag3 = false;
             EscapedNameBuffer sgꡏ;
@@ -689,7 +689,7 @@ internal partial class 壔
                 if (A_0.eiy.혓() != null)
                 {
                     flag2 = true;
-                    A_2.식(this.diq.你());
+                    A_2.식(this.diq.GetLinkIndex());
                 }
                 else
                 {
@@ -703,7 +703,7 @@ internal partial class 壔
             {
                 // The book part is written only for a non-local book that differs from the one
                 // being formatted. References into the current book print just the sheet.
-                if (!this.diq.춆() && this.diq != A_0.eiy.핌())
+                if (!this.diq.왦() && this.diq != A_0.eiy.핌())
                 {
                     flag2 = true;
                     if (A_0.eiy.혓() == null)
@@ -714,7 +714,7 @@ internal partial class 壔
                     }
                     else
                     {
-                        A_2.식(this.diq.你());
+                        A_2.식(this.diq.GetLinkIndex());
                     }
                 }
                 num1 = A_2.찎();
@@ -736,7 +736,7 @@ internal partial class 壔
             // For external books written as a path, the code scans back from num1 for the last
             // '\\', ':' or '/'. num2 becomes the start of the file name, so the '[' goes there and
             // not before the directory. Any path separator also forces quoting.
-            if (!this.diq.춆() && A_0.eiy.혓() == null)
+            if (!this.diq.왦() && A_0.eiy.혓() == null)
             {
                 bool flag4 = false;
                 int i1 = num1;
@@ -877,7 +877,7 @@ internal partial class 壔
                 {
                     return this.뽔(a0, null, null, A_4);
                 }
-                return this.뽔(a0, a0.쐲(A_1), a0.쐲(A_2), A_4);
+                return this.뽔(a0, a0.뽔(A_1), a0.뽔(A_2), A_4);
             }
 
             /// <summary>
@@ -923,8 +923,8 @@ internal partial class 壔
                     bool flag = (i1 == -1 ? true : i2 == -1);
                     if (i1 >= 0 && i2 >= 0)
                     {
-                        xq = a0.쐲(i1);
-                        xq1 = a0.쐲(i2);
+                        xq = a0.뽔(i1);
+                        xq1 = a0.뽔(i2);
                     }
                     壔.䰚 墴 = this.뽔(a0, xq, xq1, flag);
                     A_0.Cache.QuoteList.AddAndReference(墴);
@@ -968,7 +968,7 @@ internal partial class 壔
                 internal void 쐲(壔.䰚 A_0)
                 {
                     壔.AreaReferencePtg.AreaEndPtg xq = A_0.읎();
-                    if (xq != null && xq.쩪().쿛() == this.div)
+                    if (xq != null && xq.쩪().쑇() == this.div)
                     {
                         壔.AreaReferencePtg.AreaEndPtg xq1 = A_0.욇();
                         if (xq.쎒() > xq1.쎒())
@@ -994,7 +994,7 @@ internal partial class 壔
                 internal void 쐲(壔.䰚 A_0)
                 {
                     壔.AreaReferencePtg.AreaEndPtg xq = A_0.읎();
-                    if (xq != null && xq.쩪().쿛() == this.diw)
+                    if (xq != null && xq.쩪().쑇() == this.diw)
                     {
                         壔.AreaReferencePtg.AreaEndPtg xq1 = A_0.욇();
                         int i = xq.쎒();
@@ -1007,10 +1007,10 @@ internal partial class 壔
                         {
                             i1 = this.쓹 - 1;
                         }
-                        if (i >= 0 && i <= i1 && i1 < A_0.diq.켔())
+                        if (i >= 0 && i <= i1 && i1 < A_0.diq.GetSheetCount())
                         {
-                            壔.AreaReferencePtg.AreaEndPtg xq2 = A_0.diq.쐲(i);
-                            壔.AreaReferencePtg.AreaEndPtg xq3 = A_0.diq.쐲(i1);
+                            壔.AreaReferencePtg.AreaEndPtg xq2 = A_0.diq.뽔(i);
+                            壔.AreaReferencePtg.AreaEndPtg xq3 = A_0.diq.뽔(i1);
                             if (xq != xq2 || xq1 != xq3)
                             {
                                 A_0.쐲(false, xq2, xq3);
@@ -1078,8 +1078,8 @@ internal partial class 壔
                     壔.䰚 墴 = A_0;
                     int num = this.diz;
                     this.diz = num + 1;
-                    墴.쩪(num);
-                    this.쓹.쐲.WriteInt16(A_0.얱().你());
+                    墴.얱().SetLinkIndex(num);
+                    this.쓹.쐲.WriteInt16(A_0.얱().GetLinkIndex());
                     ushort num1 = 0;
                     ushort num2 = 0;
                     A_0.쐲(out num1, out num2);

@@ -836,7 +836,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 	{
 		context.GetSelection().왦();
 		Worksheet styles = context.윛();
-		this.뽔(range.Font);
+		this.ApplyFont(range.Font);
 		if (context.횩())
 		{
 			ApplyCellStyle(context, false, out _);
@@ -868,10 +868,10 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			if (큌())
 			{
 				EscapedNameBuffer.NameEntry[] entries;
-				셸.뽔(styles, 쟐(), 픿(), out entries);
+				ChartUtil.GetCellTextRuns(styles, 쟐(), 픿(), out entries);
 				if (entries != null && entries.Length != 0)
 				{
-					뽔(ref lineLayout.text, entries, false);
+					LoadRuns(ref lineLayout.text, entries, false);
 					if (TextLength() > 1)
 					{
 						뽔(context);
@@ -1154,8 +1154,8 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				a = AvailableWidth();
 				a2 = AvailableHeight();
 			}
-			base.SetTopSpread(셸.쀉(a));
-			base.SetTopValue(셸.쀉(a2));
+			base.SetTopSpread(ChartUtil.ToFloat(a));
+			base.SetTopValue(ChartUtil.ToFloat(a2));
 		}
 		else
 		{
@@ -1178,7 +1178,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			{
 				num = context.톶();
 			}
-			base.SetTopSpread(셸.쀉(num));
+			base.SetTopSpread(ChartUtil.ToFloat(num));
 		}
 		삾(context.GetSelection(), context.쪤());
 	}
@@ -1193,27 +1193,27 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		[SpecialName]
 		internal int 삾()
 		{
-			if (Count <= 0)
+			if (Count() <= 0)
 			{
 				return -1;
 			}
-			return First.픿();
+			return First().픿();
 		}
 
 		[SpecialName]
 		internal int 쀉()
 		{
-			if (Count <= 0)
+			if (Count() <= 0)
 			{
 				return -1;
 			}
-			return Last.픿();
+			return Last().픿();
 		}
 
 		[SpecialName]
 		int HeaderLayout.HeaderCollection.종()
 		{
-			return Count;
+			return Count();
 		}
 
 		[SpecialName]
@@ -1237,13 +1237,13 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		[SpecialName]
 		䑘 䔍.쪤()
 		{
-			return Last;
+			return Last();
 		}
 
 		[SpecialName]
 		int 䔍.쭙()
 		{
-			return Count;
+			return Count();
 		}
 
 		[SpecialName]
@@ -1267,7 +1267,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			if (offset < 0)
 			{
 				int kept = 0;
-				for (int i = 0; i < Count; i++)
+				for (int i = 0; i < Count(); i++)
 				{
 					䪵 item = this[i];
 					if (item.픿() >= first)
@@ -1282,16 +1282,16 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 					}
 					else
 					{
-						AddRecyclable(item);
+						RecycleWithoutReset(item);
 						this[i] = null;
 					}
 				}
-				SetCount(kept);
+				Truncate(kept);
 				return;
 			}
 			// Otherwise it walks from the end, recycling items past the last visible column.
 			// Walking backwards lets the count shrink safely.
-			for (int i = Count - 1; i >= 0; i--)
+			for (int i = Count() - 1; i >= 0; i--)
 			{
 				䪵 item = this[i];
 				if (item.픿() <= last)
@@ -1300,9 +1300,9 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				}
 				else
 				{
-					AddRecyclable(item);
+					RecycleWithoutReset(item);
 					this[i] = null;
-					SetCount(Count - 1);
+					Truncate(Count() - 1);
 				}
 			}
 		}
@@ -1325,12 +1325,12 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				int index = context.쳃();
 				return Insert(index);
 			}
-			return Add();
+			return Acquire();
 		}
 
 		internal bool 뽔(另 context, int first, int last, int count)
 		{
-			for (int i = 0; i < Count; i++)
+			for (int i = 0; i < Count(); i++)
 			{
 				if (this[i].삾(context))
 				{
@@ -1353,7 +1353,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			{
 				renderAll = true;
 			}
-			for (int i = 0; i < Count; i++)
+			for (int i = 0; i < Count(); i++)
 			{
 				䪵 item = this[i];
 				// Overflowing cells are always drawn and registered for overflow. Other cells are
@@ -1362,7 +1362,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				{
 					if (render)
 					{
-						item.뽔(selection, target);
+						item.Draw(selection, target);
 					}
 					overflow.뽔(context, ((LayoutElement)item).윛());
 				}
@@ -1370,7 +1370,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				{
 					if (renderAll || region.뽔(item.쟐(), item.픿()))
 					{
-						item.뽔(selection, target);
+						item.Draw(selection, target);
 					}
 				}
 			}
@@ -1486,4 +1486,39 @@ internal interface 䑘
 	void 쪤(快 writer);
 
 	int 쪤(快 writer, CharacterInfo[] items, int first, int last, ref int position, int start, int count);
+}
+
+/// <summary>
+/// A row's list of cell items as the sheet's cell blocks reach it: its columns and count, its
+/// items, resetting, moving, refreshing and drawing (䪵.CellLayoutList's explicit members).
+/// </summary>
+internal interface 䔍
+{
+	int 줺();
+
+	int 짯();
+
+	䑘 쪤();
+
+	int 쭙();
+
+	䑘 줺(int index);
+
+	void Reset(int count);
+
+	void 줺(另 context);
+
+	void 찎();
+
+	䪵 줺(另 context, int columnIndex);
+
+	䪵.CellLayoutList 쳃();
+
+	䋮.CellBlockList 쵸();
+
+	void 줺(int rowOffset, int columnOffset);
+
+	bool 줺(另 context, int first, int last, int count);
+
+	void 줺(另 context, int first, int last);
 }

@@ -317,8 +317,8 @@ internal class 沥 :
             // shared.
             FontRecord.FontTable fonts = GetChart().턁().ᾏ();
             FontRecord result = fonts.TakeSpare();
-            result.폕();
-            result.뽔(200);
+            result.ResetToDefault();
+            result.SetSize(200);
             return fonts.Intern(result);
         }
 
@@ -3092,7 +3092,7 @@ internal class 沥 :
         {
             try
             {
-                쾗().getZoomState().㓊(this);
+                쾗().getZoomState().PrepareChart(this);
             }
             catch
             {
@@ -3470,7 +3470,7 @@ internal class 沥 :
 
     internal EscapedNameBuffer 뽔(壔.匬 value, NumberFormat numberFormat)
     {
-        if (value != null && !value.컢())
+        if (value != null && !value.IsEmpty())
         {
             꼖 workbook = 큌();
             numberFormat.FormatValue(턁(), value, ref workbook.formatOutput, 11, true);
@@ -3481,7 +3481,7 @@ internal class 沥 :
 
     internal void 뽔(壔.匬 value, NumberFormat numberFormat, ref EscapedNameBuffer result)
     {
-        if (value != null && !value.컢())
+        if (value != null && !value.IsEmpty())
         {
             꼖 workbook = 큌();
             numberFormat.FormatValue(턁(), value, ref workbook.formatOutput, 11, true);
@@ -3495,7 +3495,7 @@ internal class 沥 :
         {
             return;
         }
-        if (includeEmpty || !value.컢())
+        if (includeEmpty || !value.IsEmpty())
         {
             꼖 workbook = 큌();
             numberFormat.FormatValue(턁(), value, ref workbook.formatOutput, 11, true);
@@ -4074,7 +4074,7 @@ internal class 沥 :
             if (reader.CurrentRecordType == BiffRecordStream.RecordType.Bof)
             {
                 substreamDepth++;
-                ShapeFactory.ShapeImpl embedded = reader.GetChartDrawing().bzx;
+                ShapeFactory.ShapeImpl embedded = reader.GetChartDrawing().currentShape;
                 if (embedded != null && embedded.Type == ShapeType.Chart)
                 {
                     embedded.MarkUnsupported();

@@ -169,25 +169,25 @@ internal partial class 壔
 
 		internal void SetFromCode(int code)
 		{
-			if (慐.鷝(code))
+			if (CellColumn.IsBooleanCode(code))
 			{
-				SetValue(慐.龻(code));
+				SetValue(CellColumn.ToBoolean(code));
 			}
 			else
 			{
-				SetValue(慐.黌(code));
+				SetValue(CellColumn.ToValueError(code));
 			}
 		}
 
 		internal void SetFromCode(ref CalcEngine.CalcContext state, int code)
 		{
-			if (慐.鷝(code))
+			if (CellColumn.IsBooleanCode(code))
 			{
-				SetValue(慐.龻(code));
+				SetValue(CellColumn.ToBoolean(code));
 			}
 			else
 			{
-				SetError(ref state, 慐.黌(code));
+				SetError(ref state, CellColumn.ToValueError(code));
 			}
 		}
 

@@ -1084,7 +1084,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			nodes = Primary;
 		}
-		else if (this.ょ() == context.ActiveOptions())
+		else if (this.ょ() == context.ActiveOptions)
 		{
 			nodes = this.ょ().Primary;
 		}

@@ -1287,11 +1287,11 @@ internal partial class Worksheet
           }
           return;
         }
-        cursor.삾 += 1;
+        cursor.Index += 1;
         return;
       }
       context.Results.Add(value);
-      cursor.삾 += 1;
+      cursor.Index += 1;
     }
 
     [SpecialName]

@@ -214,7 +214,7 @@ internal class
     {
         #region Constants
 
-        internal 쪤
+        internal UInt128
             Divisor;
 
         #endregion
@@ -222,7 +222,7 @@ internal class
 
         #region Variables
 
-        internal 쪤
+        internal UInt128
             Reciprocal;
 
         internal int
@@ -253,27 +253,27 @@ internal class
         /// </summary>
         internal void
             Initialize(
-                쪤 A_0)
+                UInt128 A_0)
         {
             Divisor = A_0;
 
-            int k = A_0.쓼();
+            int k = A_0.Log2;
 
 
-            쭙 base_pow_k = 쭙.쀉(1u);
+            BigUnsigned base_pow_k = new BigUnsigned(1u);
 
             // The exponent adds 128 to the divisor's bit count plus one, so the reciprocal keeps
             // 128 bits of precision above the divisor's own width.
-            base_pow_k.쀉(k + 1 + 128, false);
+            base_pow_k.ShiftLeft(k + 1 + 128, false);
 
-            쪤 q;
-            base_pow_k.뽔(A_0, out q, false);
+            UInt128 q;
+            base_pow_k.Divide(A_0, out q, false);
 
             // The reciprocal is taken as one less than the raw quotient.
-            base_pow_k.셳(1ul, false);
+            base_pow_k.Subtract(1ul, false);
 
             // Stored as a 128-bit value, so the truncated reciprocal has to fit in 128 bits.
-            Reciprocal = 쭙.쓼(base_pow_k);
+            Reciprocal = base_pow_k.ToDualWord();
 
             // The same bit count is reused as the final right shift in Divide and DivideRem.
             Shift = k;
@@ -287,20 +287,20 @@ internal class
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void
             Divide(
-                ref 쪤 A_0)
+                ref UInt128 A_0)
         {
-            쪤 tmp;
-            쪤.뽔(A_0, Reciprocal, out tmp);
+            UInt128 tmp;
+            UInt128.MultiplyHigh(A_0, Reciprocal, out tmp);
 
             // Subtracting and then halving before adding back keeps the intermediate sum within
             // 128 bits. Adding the input and the product directly could overflow.
-            A_0.삾(tmp);
+            A_0.Sub(tmp);
 
-            A_0.뽔();
+            A_0.Shr1();
 
-            A_0.숨(tmp);
+            A_0.Add(tmp);
 
-            A_0.뽔(Shift);
+            A_0.Shr(Shift);
         }
 
         /// <summary>
@@ -310,12 +310,12 @@ internal class
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void
             DivideRem(
-                ref 쪤 A_0,
-                out 쪤 A_1)
+                ref UInt128 A_0,
+                out UInt128 A_1)
         {
             A_0.Low =
 
-                DivideRem(A_0.bar, A_0.Low, out A_1.bar, out A_1.Low, out A_0.bar);
+                DivideRem(A_0.High, A_0.Low, out A_1.High, out A_1.Low, out A_0.High);
         }
 
 
@@ -338,33 +338,33 @@ internal class
                 tmp1;
 
             tmp0 =
-                쪤.뽔(A_0, A_1, Reciprocal.bar, Reciprocal.Low, out tmp1);
+                UInt128.MultiplyHigh(A_0, A_1, Reciprocal.High, Reciprocal.Low, out tmp1);
 
             ulong
                 tmp2,
                 tmp3;
 
             tmp2 =
-                쪤.삾(A_0, A_1, tmp1, tmp0, out tmp3);
+                UInt128.Sub(A_0, A_1, tmp1, tmp0, out tmp3);
 
-            쪤.뽔(ref tmp3, ref tmp2);
+            UInt128.Shr1(ref tmp3, ref tmp2);
 
             tmp2 =
-                쪤.셳(tmp3, tmp2
+                UInt128.Add(tmp3, tmp2
                 , tmp1, tmp0
                 , out tmp3);
 
-            쪤.뽔(ref tmp3, ref tmp2, Shift);
+            UInt128.Shr(ref tmp3, ref tmp2, Shift);
 
             // The remainder is the dividend minus the quotient times the full divisor, recomputed
             // at full width so it is correct when the divisor is wider than 64 bits.
             tmp0 =
-                쪤.쀉(tmp3, tmp2, Divisor.bar, Divisor.Low,
+                UInt128.Mul(tmp3, tmp2, Divisor.High, Divisor.Low,
                     out tmp1);
 
             A_3 =
 
-                쪤.삾(A_0, A_1
+                UInt128.Sub(A_0, A_1
                 , tmp1, tmp0
                 , out A_2);
 
@@ -391,23 +391,23 @@ internal class
                 tmp1;
 
             tmp0 =
-                쪤.뽔(A_0, A_1, Reciprocal.bar, Reciprocal.Low, out tmp1);
+                UInt128.MultiplyHigh(A_0, A_1, Reciprocal.High, Reciprocal.Low, out tmp1);
 
             ulong
                 tmp2,
                 tmp3;
 
             tmp2 =
-                쪤.삾(A_0, A_1, tmp1, tmp0, out tmp3);
+                UInt128.Sub(A_0, A_1, tmp1, tmp0, out tmp3);
 
-            쪤.뽔(ref tmp3, ref tmp2);
+            UInt128.Shr1(ref tmp3, ref tmp2);
 
             tmp2 =
-                쪤.셳(tmp3, tmp2
+                UInt128.Add(tmp3, tmp2
                 , tmp1, tmp0
                 , out tmp3);
 
-            쪤.뽔(ref tmp3, ref tmp2, Shift);
+            UInt128.Shr(ref tmp3, ref tmp2, Shift);
 
             A_3 = tmp3;
 

@@ -412,7 +412,8 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Text:
 				return context.DefaultContext.삾(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)], ref text);
 			case Worksheet.CellAlignmentKind.EmptyText:
-				return EscapedNameBuffer.SharedScratch.삾(ref text);
+				// Empty text against text: equal to empty text, below any other.
+				return (text.찎() != 0) ? -1 : 0;
 			case Worksheet.CellAlignmentKind.Logical:
 				return 1;
 			case Worksheet.CellAlignmentKind.Error:
@@ -713,7 +714,7 @@ internal partial class Worksheet
 				return;
 			case Worksheet.CellAlignmentKind.Error:
 				context.삾(((壔.匬)operand).큌());
-				writer.뽔(context.Error());
+				writer.뽔(context.Error);
 				break;
 			case Worksheet.CellAlignmentKind.Text:
 			case Worksheet.CellAlignmentKind.EmptyText:
@@ -850,7 +851,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.None:
 				return false;
 			case Worksheet.CellAlignmentKind.Text:
-				return context.삾(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
+				return context.ParseLogical(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				context.삾(SpreadsheetGear.ValueError.Value);
 				return false;
@@ -872,7 +873,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.None:
 				return 0.0;
 			case Worksheet.CellAlignmentKind.Text:
-				return context.쀉(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
+				return context.ParseNumber(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
 				context.삾(SpreadsheetGear.ValueError.Value);
 				return 0.0;
@@ -893,7 +894,7 @@ internal partial class Worksheet
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				text.윛(0);
-				text.뽔(value, context.DefaultContext);
+				text.삾(value, context.DefaultContext);
 				return;
 			case Worksheet.CellAlignmentKind.None:
 				text.쀉('0');
