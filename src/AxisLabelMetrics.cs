@@ -131,8 +131,8 @@ internal abstract partial class AxisLayout
             sample.LoadFont(font);
             sample.SetText("000000");
             sample.SetOptionM(false);
-            sample.삾(renderer, style);
-            sampleWidth = sample.줺();
+            sample.FitToElement(renderer, style);
+            sampleWidth = sample.삾();
             sampleHeight = sample.짯();
             int textRotation = tickLabels.GetOrientation();
             // int.MinValue marks automatic rotation. It is treated as 0 degrees so the fitting

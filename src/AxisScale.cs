@@ -2467,7 +2467,7 @@ internal abstract partial class AxisLayout
                     rect.뽔(height);
                 }
                 renderer.ClampToBounds(ref rect);
-                뽔(rect);
+                뽔(헹.뽔(rect));
                 break;
             }
             case れ.쀉:

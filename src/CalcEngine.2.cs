@@ -706,7 +706,7 @@ internal sealed partial class CalcEngine : 鲴 {
         DefaultContext.쀉(ref formulaText, 7);
         int index = formulaText.IndexOf('_', 0);
         if (index >= 0 && index + 1 < formulaText.GetLength() && formulaText.CharAt(index + 1) == ')') {
-          formulaText.Remove(index, 2);
+          formulaText.쎒(index); formulaText.쎒(index);
         }
         TextCursor source = new TextCursor(DefaultContext, formulaText);
         // Parsing needs a segment buffer of its own, so a segment is pushed for the duration of
@@ -973,7 +973,7 @@ internal sealed partial class CalcEngine : 鲴 {
       get {
         OpenXmlPackage package = Engine.GetOpenXmlPackage();
         if (package != null) {
-          return package.GetContext();
+          return 霌.屝;
         }
         return Engine.GetLocale();
       }

@@ -31,7 +31,7 @@ internal partial class CellColumn {
 		/// stores the position as given.
 		/// </summary>
 		internal void MoveTo(int position) {
-			this.GetCursorState().Check();
+			this.Validate();
 			Cursor = position;
 		}
 		/// <summary>

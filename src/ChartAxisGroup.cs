@@ -113,14 +113,12 @@ internal class ChartAxisGroup
     }
 
     /// <summary>
-    /// Axes are told about the change because they take the group index from this group.
+    /// The axes need no notice: ChartAxis.GetAxisGroupIndex() reads the index from this group on
+    /// every call (the readable copy told each axis through an OnIndexChanged that no build holds).
     /// </summary>
     internal void SetIndex(int index)
     {
         _index = index;
-        _categoryAxis.OnIndexChanged();
-        _valueAxis.OnIndexChanged();
-        _seriesAxis.OnIndexChanged();
     }
 
     internal void ApplyChartType(ChartType chartType)
@@ -553,30 +551,30 @@ internal class ChartAxisGroup
             ((ElementReader)reader).Enter();
             沥 chart = GetChart();
             AxisType axisType;
-            AxisScaleKind scaleKind;
+            鐽 scaleKind;
             AxisElementKind elementKind = ChartAxis.ParseElementKind(reader.LocalName());
 
             switch (elementKind)
             {
                 case AxisElementKind.CatAx:
                     axisType = AxisType.Category;
-                    scaleKind = AxisScaleKind.Category;
+                    scaleKind = 鐽.뽔;
                     break;
 
                 case AxisElementKind.DateAx:
                     axisType = AxisType.Category;
-                    scaleKind = AxisScaleKind.Time;
+                    scaleKind = 鐽.삾;
                     break;
 
                 case AxisElementKind.SerAx:
                     axisType = AxisType.Series;
-                    scaleKind = AxisScaleKind.Category;
+                    scaleKind = 鐽.뽔;
                     break;
 
                 case AxisElementKind.ValAx:
                 default:
                     axisType = AxisType.Value;
-                    scaleKind = AxisScaleKind.Value;
+                    scaleKind = 鐽.쀉;
                     break;
             }
 
@@ -628,16 +626,16 @@ internal class ChartAxisGroup
 
             switch (scaleKind)
             {
-                case AxisScaleKind.Category:
+                case 鐽.뽔:
                     axis.GetOptions().SetCategoryType(CategoryType.CategoryScale);
                     break;
 
-                case AxisScaleKind.Time:
+                case 鐽.삾:
                     axis.GetOptions().SetCategoryType(CategoryType.TimeScale);
                     break;
 
-                case AxisScaleKind.Value:
-                    axis.SetValueScale(true);
+                case 鐽.쀉:
+                    axis.EnsureValueOptions(true);
                     break;
             }
 

@@ -171,9 +171,9 @@ internal class ChartConverter
     ShapeProperty.ShapePropertyList properties = shapeImpl.Properties;
     LineFormatImpl line = properties.GetLine();
     ShapeFill fill = properties.GetFill();
-    line.SetColor(ColorModel.PresetColor.Black);
-    fill.GetForeColor().SetColor(ColorModel.PresetColor.White);
-    fill.SetFillMode(1);
+    // A solid black outline and a solid white fill (fill mode 1 = solid).
+    line.GetFill().SetSolid(ThemeColor.PresetColor.Black);
+    fill.SetSolid(ThemeColor.PresetColor.White);
   }
 
   /// <summary>
@@ -678,7 +678,7 @@ internal class ChartConverter
             targetFormat.ShowLegendKey = sourceFormat.ShowLegendKey;
             targetFormat.ShowValue = sourceFormat.ShowValue;
             targetFormat.ShowCategoryName = sourceFormat.ShowCategoryName;
-            targetFormat.SetShowSeriesName(sourceFormat.GetShowSeriesName());
+            // No series-name flag: DataLabelFormat skips showSerName when it reads (V1 keeps none).
             targetFormat.ShowPercentage = sourceFormat.ShowPercentage;
             targetFormat.ShowBubbleSize = sourceFormat.ShowBubbleSize;
           }

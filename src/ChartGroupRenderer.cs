@@ -118,11 +118,11 @@ internal abstract class ChartGroupRenderer
 			ScanContext clip = args.Target;
 			헹 bounds = this.GetFrame().GetPlotBounds();
 			TextBlock.GlyphBlock text = new TextBlock.GlyphBlock();
-			text.뽔("Calibri", 10d, FontStyleFlags.None, SpreadsheetGear.SystemColors.WindowText);
-			((Ḫ)text).뽔(message);
+			text.SetFont("Calibri", 10d, FontStyleFlags.None, SpreadsheetGear.SystemColors.WindowText);
+			((TextElement)text).SetText(message);
 			((LayoutElement)text).뽔(bounds);
-			text.쀉(context, clip);
-			text.뽔(context, clip);
+			text.PerformLayout(context, clip);
+			text.Draw(context, clip);
 		}
 	}
 

@@ -471,8 +471,8 @@ internal class ChartHelper {
 	internal static bool AreEqual(TextBody first, TextBody second) {
 		return ReferenceEquals(first, second) || (first != null && second != null && first.IsSameAs(second));
 	}
-	internal static bool AreEqual(ElementFormat first, ElementFormat second) {
-		return ReferenceEquals(first, second) || (first != null && second != null && first.IsSameAs(second));
+	internal static bool AreEqual(默 first, 默 second) {
+		return ReferenceEquals(first, second) || (first != null && second != null && first.뽔(second));
 	}
 	/// <summary>
 	/// The double overload caps at 31999, while the int overload caps at 32000. The cast truncates
@@ -496,8 +496,8 @@ internal class ChartHelper {
 	/// <summary>
 	/// True if either the NewerVersion or the NewestVersion flag is set on the item.
 	/// </summary>
-	internal static bool UsesNewerVersionFeatures(SavedObject item) {
-		return (item.GetVersionFlags() & (SavedObject.AppVersionFlags.NewerVersion | SavedObject.AppVersionFlags.NewestVersion)) != 0;
+	internal static bool UsesNewerVersionFeatures(坪 item) {
+		return (item.GetVersionFlags() & (坪.AppVersionFlags.Excel2007 | 坪.AppVersionFlags.Excel2010)) != 0;
 	}
 	/// <summary>
 	/// Removes floating-point noise from a division. If the quotient rounds to an integer n and
@@ -506,10 +506,12 @@ internal class ChartHelper {
 	/// returned.
 	/// </summary>
 	internal static double SnapQuotient(double value, double divisor) {
-		double quotient = DoubleMath.Divide(value, divisor);
+		// DoubleMath (Divide/Multiply/Normalize) is in no build: the check product is taken to 15
+		// significant digits by MathUtil.Normalize, which the 0.3 / 0.1 example needs.
+		double quotient = value / divisor;
 		int rounded = (int)Math.Round(quotient);
-		double check = DoubleMath.Multiply(divisor, rounded);
-		if (DoubleMath.Normalize(value) == check) {
+		double check = MathUtil.Normalize(divisor * rounded);
+		if (MathUtil.Normalize(value) == check) {
 			quotient = rounded;
 		}
 		return quotient;
@@ -519,10 +521,10 @@ internal class ChartHelper {
 	/// with the normalized factor. On a match, the whole number n replaces the product.
 	/// </summary>
 	internal static double SnapProduct(double value, double factor) {
-		double product = DoubleMath.Multiply(value, factor);
+		double product = value * factor;
 		int rounded = (int)Math.Round(product);
-		double check = DoubleMath.Divide(rounded, value);
-		if (DoubleMath.Normalize(factor) == check) {
+		double check = MathUtil.Normalize(rounded / value);
+		if (MathUtil.Normalize(factor) == check) {
 			product = rounded;
 		}
 		return product;

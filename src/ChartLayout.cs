@@ -65,7 +65,7 @@ internal class ChartLayout
         private ChartSeries scatterXData;
         private ChartSeries valueData;
         private ChartSeries categoryData;
-        private 陗.ChartCache categoryCache;
+        private ChartSeries.ChartCache categoryCache;
         private NumberFormat categoryFormat;
         private NumberFormat valueFormat;
         private NumberFormat seriesFormat;
@@ -98,9 +98,9 @@ internal class ChartLayout
 
         internal ChartSeries GetCategoryData() => categoryData;
 
-        internal 陗.ChartCache GetCategoryCache() => categoryCache;
+        internal ChartSeries.ChartCache GetCategoryCache() => categoryCache;
 
-        internal void SetCategoryCache(陗.ChartCache cache) => categoryCache = cache;
+        internal void SetCategoryCache(ChartSeries.ChartCache cache) => categoryCache = cache;
 
         internal int GetCategoryCount()
         {
@@ -172,11 +172,11 @@ internal class ChartLayout
             return sharedIndex != -1;
         }
 
-        internal void FormatCategoryLabel(int pointIndex, int level, ref EscapedNameBuffer text)
+        internal void FormatCategoryLabel(int level, int pointIndex, ref EscapedNameBuffer text)
         {
-            陗.ChartCache cache = GetCategoryData().GetCache();
-            壔.匬 value = cache.뽔(pointIndex, level);
-            NumberFormat format = cache.쀉(level);
+            ChartSeries.ChartCache cache = GetCategoryData().GetCache();
+            壔.匬 value = cache.GetValue(level, pointIndex);
+            NumberFormat format = cache.GetNumberFormat(pointIndex);
             text.윛(0);
             GetChart().뽔(value, format, ref text);
         }
@@ -294,11 +294,11 @@ internal class ChartLayout
                     bool flag = true;
                     if (valueData != null)
                     {
-                        陗.ChartCache valueCache = valueData.GetCache();
+                        ChartSeries.ChartCache valueCache = valueData.GetCache();
                         if (valueCache != null)
                             flag = valueCache.줺();
                     }
-                    陗.ChartCache categoriesCache = categoryData.GetCache();
+                    ChartSeries.ChartCache categoriesCache = categoryData.GetCache();
                     if (categoriesCache != null)
                         categoriesCache.쀉(flag);
                     categoryLevels = categoryData.LevelCount();
@@ -1090,9 +1090,9 @@ internal class ChartLayout
         private readonly ErrorBarSet.ErrorBarList errorBars;
         private readonly TrendlineModel.TrendlineList trendlines;
         private readonly int index;
-        private 陗.ChartCache valuesCache;
-        private 陗.ChartCache categoriesCache;
-        private 陗.ChartCache sizesCache;
+        private ChartSeries.ChartCache valuesCache;
+        private ChartSeries.ChartCache categoriesCache;
+        private ChartSeries.ChartCache sizesCache;
         private Matrix xMatrix;
         private Matrix yMatrix;
         private Matrix stackedMatrix;
@@ -1151,7 +1151,7 @@ internal class ChartLayout
 
         internal bool HasPoints() => GetPointCount() > 0;
 
-        internal 陗.ChartCache GetValuesCache() => valuesCache;
+        internal ChartSeries.ChartCache GetValuesCache() => valuesCache;
 
         internal SortKey2.KeyCollection2 GetKeys() => keys;
 
@@ -1280,7 +1280,7 @@ internal class ChartLayout
             isCategoryBased = !group.IsScatter();
             isStacked = group.IsAnyStacked();
             hasSizes = group.IsBubble();
-            pointCount = valuesCache != null ? valuesCache.쀉() : 0;
+            pointCount = valuesCache != null ? valuesCache.Count() : 0;
         }
 
         internal void ComputeRanges(LayoutContext context)
@@ -1289,21 +1289,21 @@ internal class ChartLayout
             if (valuesCache != null)
             {
                 AxisGroup2 axisGroup = context.GetAxisGroup();
-                minY = valuesCache.쑇();
-                maxY = valuesCache.식();
+                minY = valuesCache.GetMinimum();
+                maxY = valuesCache.GetMaximum();
                 if (isCategoryBased)
                 {
                     axisGroup.GetCategoryRange(pointCount, out minX, out maxX);
                 }
                 else if (categoriesCache != null)
                 {
-                    minX = categoriesCache.쑇();
-                    maxX = categoriesCache.식();
+                    minX = categoriesCache.GetMinimum();
+                    maxX = categoriesCache.GetMaximum();
                 }
                 if (sizesCache != null)
                 {
-                    sizeLow = sizesCache.식();
-                    sizeHigh = sizesCache.숨();
+                    sizeLow = sizesCache.GetMaximum();
+                    sizeHigh = sizesCache.GetMaxAbs();
                 }
                 context.AddValueRange(minY, maxY);
                 context.AddCategoryRange(minX, maxX);
@@ -1318,7 +1318,7 @@ internal class ChartLayout
                     double xEnd;
                     double position = i;
                     double xStart;
-                    double y = valuesCache.뽔(i, out yState);
+                    double y = valuesCache.GetNumber(i, out yState);
                     double stacked = y;
                     double size = double.NaN;
                     if (isCategoryBased)
@@ -1328,14 +1328,14 @@ internal class ChartLayout
                     }
                     else
                     {
-                        double xValue = categoriesCache.뽔(i, out xState);
+                        double xValue = categoriesCache.GetNumber(i, out xState);
                         xStart = xValue;
                         xEnd = xValue;
                         x = xValue;
                         if (!preserveX)
                             x--;
                         if (hasSizes)
-                            size = sizesCache.뽔(i, out _);
+                            size = sizesCache.GetNumber(i, out _);
                     }
                     key.Set(x, xEnd, position, xStart, stacked, y, size, xState, yState);
                 }
@@ -1635,7 +1635,7 @@ internal class ChartLayout
                 DataSeries series = GetSeries();
                 ChartGroup group = context.GetChartGroup();
                 SeriesLayout seriesLayout = context.GetSeriesLayout();
-                陗.ChartCache customValues = errorBar.GetReference().GetCache();
+                ChartSeries.ChartCache customValues = errorBar.GetReference().GetCache();
                 int count = series.GetPointCount();
                 bool hasStatistics = series.HasMultipleValidPoints();
                 double meanX = series.GetMeanX();
@@ -1725,7 +1725,7 @@ internal class ChartLayout
                             case ErrorBarType.Custom:
                                 if (customValues != null)
                                 {
-                                    double customValue = customValues.뽔(i, out valid);
+                                    double customValue = customValues.GetNumber(i, out valid);
                                     if (valid == 鈞.뽔)
                                     {
                                         origin = alongY ? stacked : x;
@@ -1800,7 +1800,7 @@ internal class ChartLayout
                 internal void CreateErrorBars(LayoutContext context)
                 {
                     ChartSeries2 chartSeries = GetChartSeries();
-                    if (!chartSeries.풊() || !GetSeries().HasPoints())
+                    if (!chartSeries.HasErrorBarCollection() || !GetSeries().HasPoints())
                         return;
                     咖<ChartSeries2.ErrorBar2> list = chartSeries.GetErrorBars().GetItems();
                     int count = list.쓼();

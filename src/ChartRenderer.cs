@@ -29,7 +29,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// <summary>
     /// Returns the bottom edge of the layout. The clamp methods use it as the lower limit.
     /// </summary>
-    internal int GetModelWidth() => _layout.GetBottom();
+    internal int GetModelWidth() => _layout.쪤();
 
     internal IChart Chart => Container.GetChart();
 
@@ -57,7 +57,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal bool HasTitle => Title != null;
 
-    internal int Height => _layout.GetHeight();
+    internal int Height => _layout.짯();
 
     internal PendingChanges Dirty => _pass.GetDirtyState();
 
@@ -77,9 +77,9 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal ChartFrame Frame => _frame;
 
-    internal 헹 Bounds => _layout.GetBounds();
+    internal 헹 Bounds => _layout.윛();
 
-    internal int Right => _layout.GetRight();
+    internal int Right => _layout.식();
 
     internal SelectionState Selection => _pass.GetSelection();
 
@@ -91,13 +91,13 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal override ElementType Type => ElementType.Chart;
 
-    internal int Width => _layout.GetWidth();
+    internal int Width => _layout.삾();
 
     internal void ClampToBounds(DataLabelDrawObject element)
     {
-        헹 bounds = element.GetBounds();
+        헹 bounds = element.윛();
         ClampToBounds(ref bounds);
-        element.SetBounds(bounds);
+        element.뽔(bounds);
     }
 
     /// <summary>
@@ -239,7 +239,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         헹 bounds = new 헹(0, 0, width, height);
         if (!Bounds.Equals(bounds))
         {
-            _layout.SetBounds(bounds);
+            _layout.뽔(bounds);
             Dirty.Add(ㇶ.AxisLayout | ㇶ.쓼 | ㇶ.Title | ㇶ.LegendLayout, ChangeFlags.Size);
         }
     }
@@ -364,7 +364,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                     titleRect.뽔(titleHeight);
                 }
                 ClampToBounds(ref titleRect);
-                Title.SetBounds(titleRect);
+                Title.뽔(헹.뽔(titleRect));
                 // A title left out of layout does not push the plot down, so the two may overlap.
                 if (titleInLayout)
                     plotTop = titleBottom + margin;

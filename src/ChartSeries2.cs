@@ -362,7 +362,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         get
         {
-            if (!GetChartGroup().SupportsPoints())
+            if (!GetChartGroup().SupportsTrendlineLabels())
             {
                 return null;
             }
@@ -966,7 +966,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
     {
         BeginEdit();
         ChartHelper.Validate(chartType, true);
-        if (GetChart().IsSingleGroup() && GetChart().IsUniformType())
+        if (GetChart().횩() && GetChart().헴())
         {
             GetChart().ChartType = chartType;
             return;
@@ -2242,9 +2242,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 return legendEntry;
             }
 
-            internal ChartSettings GetSettings()
+            internal 坪 GetSettings()
             {
-                return GetChart().GetSettings();
+                return GetChart().턁();
             }
 
             潹 DataSeriesFormat.ISeriesHost.GetGroupType()
@@ -2294,7 +2294,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (label != null)
                 {
-                    label.ReleaseLayout();
+                    label.숨();
                 }
             }
 
@@ -2474,7 +2474,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     case "tx":
                         if (label.ReadText(reader) && reader.GetContext().HasRichText())
                         {
-                            info.SetRichText(true);
+                            info.SetTextDefined(true);
                         }
                         return;
                     case "extLst":
@@ -3265,9 +3265,9 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return varies;
                 }
 
-                internal ChartSettings GetSettings()
+                internal 坪 GetSettings()
                 {
-                    return GetChart().GetSettings();
+                    return GetChart().턁();
                 }
 
                 DataSeriesFormat ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetHost(int index)
@@ -3550,7 +3550,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     FontRecord entryFont = font;
                     if (labels != null && labels.얱().HasTextProperties)
                     {
-                        if (ChartUtil.UsesLegacyLabelFonts(GetSettings()))
+                        if (ChartHelper.UsesNewerVersionFeatures(GetSettings()))
                         {
                             labelFont = labels.얱().TextRunFormat;
                         }
@@ -3582,7 +3582,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     Worksheet context = GetChart().쾗();
                     if (labels != null)
                     {
-                        labels.ReleaseLayout();
+                        labels.숨();
                     }
                     if (legendEntry != null)
                     {
@@ -6393,7 +6393,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
 
         internal double GetMaximumBackward()
         {
-            return GetSeries().GetAxis(AxisType.Category).GetScaling().GetMaximum();
+            return GetSeries().GetAxis(AxisType.Category).GetOptions().GetCategoryOffset();
         }
 
         internal int GetMaximumPeriod()
@@ -7019,7 +7019,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 case "dLbls":
                     if ((elements & SeriesElements.DataLabels) != 0)
                     {
-                        ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.LabelGroupAdapter labelGroup = pointAdapter.GetLabelGroup();
+                        ChartConverter.SeriesAdapter.DataPointAdapter.DataLabelAdapter.LabelGroupAdapter labelGroup = pointAdapter.CreateLabelGroup();
                         series.GetPoints().ReadDataLabels(reader, labelGroup, chartGroup);
                         return;
                     }

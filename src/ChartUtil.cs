@@ -225,9 +225,9 @@ internal class ChartUtil
     {
       int first = start;
       int last = start;
-      if (!sheet.GetNextRowRange(start, end, ref first, ref last, true))
+      if (!sheet.NextVisibleRows(start, end, ref first, ref last, true))
         break;
-      height = sheet.GetRowHeight(device, first);
+      height = sheet.GetRowHeightPixels(device, first);
       if (height > 0)
       {
         row = first;
@@ -254,9 +254,9 @@ internal class ChartUtil
     {
       int first = start;
       int last = start;
-      if (!sheet.GetPreviousRowRange(start, end, ref first, ref last, true))
+      if (!sheet.PreviousVisibleRows(start, end, ref first, ref last, true))
         break;
-      height = sheet.GetRowHeight(device, last);
+      height = sheet.GetRowHeightPixels(device, last);
       if (height > 0)
       {
         row = last;
@@ -280,9 +280,9 @@ internal class ChartUtil
     {
       int first = start;
       int last = start;
-      if (!sheet.GetNextColumnRange(start, end, ref first, ref last, true))
+      if (!sheet.NextVisibleColumns(start, end, ref first, ref last, true))
         break;
-      width = sheet.GetColumnWidth(device, first);
+      width = sheet.GetColumnWidthPixels(device, first);
       if (width > 0)
       {
         column = first;
@@ -306,9 +306,9 @@ internal class ChartUtil
     {
       int first = start;
       int last = start;
-      if (!sheet.GetPreviousColumnRange(start, end, ref first, ref last, true))
+      if (!sheet.PreviousVisibleColumns(start, end, ref first, ref last, true))
         break;
-      width = sheet.GetColumnWidth(device, last);
+      width = sheet.GetColumnWidthPixels(device, last);
       if (width > 0)
       {
         column = last;
@@ -797,9 +797,9 @@ internal class ChartUtil
         int length = runs.Length;
         // If the first run starts after position 0, the leading characters have no run. A run at 0
         // with the cell's font is therefore inserted, so runs at 3 and 7 become 0, 3 and 7.
-        if (length > 0 && runs[0].GetPosition() > 0)
+        if (length > 0 && runs[0].뽔() > 0)
         {
-          FontRecord font = sheet.GetCellFont(row, column);
+          FontRecord font = sheet.GetFont(row, column);
           EscapedNameBuffer.NameEntry[] expanded = new EscapedNameBuffer.NameEntry[++length];
           Array.Copy((Array) runs, 0, (Array) expanded, 1, length - 1);
           expanded[0] = new EscapedNameBuffer.NameEntry(0, font);
@@ -820,7 +820,7 @@ internal class ChartUtil
     if (runs == null)
       return;
     int length = runs.Length;
-    if (length <= 0 || runs[0].GetPosition() <= 0)
+    if (length <= 0 || runs[0].뽔() <= 0)
       return;
     EscapedNameBuffer.NameEntry[] expanded = new EscapedNameBuffer.NameEntry[++length];
     Array.Copy((Array) runs, 0, (Array) expanded, 1, length - 1);

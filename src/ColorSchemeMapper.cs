@@ -5,7 +5,7 @@ using System.Globalization;
 /// A workbook's theme: its colour scheme, by ColorSchemeIndex, and its theme fonts. A new theme
 /// holds the default Office colours and fonts.
 /// </summary>
-internal class ColorSchemeMapper
+internal partial class ColorSchemeMapper
 {
 	/// <summary>One colour of the colour scheme.</summary>
 	internal class ThemeColor2

@@ -553,11 +553,6 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		series.Remap(update);
 	}
 
-	internal void SetSource(SeriesLink.Source source)
-	{
-		series.SetSource(source);
-	}
-
 	internal void ActivateSeries()
 	{
 		series.ResetCalcCount();
@@ -631,9 +626,24 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		return ChartHelper.AreEqual(textBody, other.textBody);
 	}
 
+	/// <summary>
+	/// No build holds the readable copy's source-link comparison (ObjectUtil.AreEqual over
+	/// GetSourceLink()): two label text series match when both or neither are linked by formula and
+	/// their formula text, or literal text, is the same. Two missing series match.
+	/// </summary>
 	internal bool IsSeriesEqual(DataLabelFormat other)
 	{
-		return ObjectUtil.AreEqual(series.GetSourceLink(), other.series.GetSourceLink());
+		ChartSeries first = series;
+		ChartSeries second = other.series;
+		if (ReferenceEquals(first, second))
+		{
+			return true;
+		}
+		if (first == null || second == null)
+		{
+			return false;
+		}
+		return first.HasFormulaRef() == second.HasFormulaRef() && first.GetFormulaOrText() == second.GetFormulaOrText();
 	}
 
 	internal void ApplyRunFormat(FontRecord format)

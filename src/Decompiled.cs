@@ -508,7 +508,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				this.쓼(((BiffStreamBase)reader).ReadBoolean());
+				this.SetProtectContents(((BiffStreamBase)reader).ReadBoolean());
 				continue;
 			case 19:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Password)
@@ -831,7 +831,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				this.쑇(((BiffStreamBase)reader).ReadBoolean());
+				this.SetProtectDrawingObjects(((BiffStreamBase)reader).ReadBoolean());
 				continue;
 			case 102:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.HfPicture)

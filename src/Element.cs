@@ -285,8 +285,8 @@ internal abstract class Element
 							continue;
 						}
 
-						int dataLabelWidth = dataLabel.Width;
-						int dataLabelHeight = dataLabel.Height;
+						int dataLabelWidth = dataLabel.삾();
+						int dataLabelHeight = dataLabel.짯();
 						int markX = ptX;
 						// The label is centred halfway between the area's top edge and its base; a
 						// top at y 40 and a base at y 200 put the mark at y 120.
@@ -406,7 +406,7 @@ internal abstract class Element
 				}
 				dataLabels.Reset(pointCount);
 
-				int markerBarOffset = par.LabelOffset;
+				int markerBarOffset = par.MediumGap;
 				for (int index = 0; index < pointCount; index++)
 				{
 					SortKey2 key = keys.GetItem(index);
@@ -460,8 +460,8 @@ internal abstract class Element
 						if (dataLabel != null)
 						{
 							DataLabelPosition position = dataLabel.Position;
-							int dataLabelWidth = dataLabel.Width;
-							int dataLabelHeight = dataLabel.Height;
+							int dataLabelWidth = dataLabel.삾();
+							int dataLabelHeight = dataLabel.짯();
 
 							int markX = left + width / 2;
 							int markY = top + height / 2;
@@ -687,7 +687,7 @@ internal abstract class Element
 				double maxDiameter = par.QuarterPlotSize;
 				int lastX = int.MinValue;
 				int lastY = int.MinValue;
-				int labelOffset = par.LabelOffset;
+				int labelOffset = par.MediumGap;
 				DataSeriesFormat lastMarker = null;
 				DataSeriesFormat.MarkerState defaultState = points.GetSeriesStyle().GetMarker();
 				SegmentFlags normalFlags, gapFlags, hiddenFlags;
@@ -710,7 +710,7 @@ internal abstract class Element
 				// changes it, and each plotted point restores normalFlags.
 				SegmentFlags flags = normalFlags;
 
-				markers.Reset(count, bubble, smooth);
+				markers.GetMarkerRenderState(count, bubble, smooth);
 				dataLabels.Reset(count);
 				if (errorBarsOn)
 				{
@@ -826,8 +826,8 @@ internal abstract class Element
 								if (dataLabel != null)
 								{
 									DataLabelPosition position = dataLabel.Position;
-									int dataLabelWidth = dataLabel.Width;
-									int dataLabelHeight = dataLabel.Height;
+									int dataLabelWidth = dataLabel.삾();
+									int dataLabelHeight = dataLabel.짯();
 									int dataLabelX = x - dataLabelWidth / 2;
 									int dataLabelY = y - dataLabelHeight / 2;
 									// Labels beside the marker clear half its width plus the label
@@ -874,7 +874,7 @@ internal abstract class Element
 				if (par.Phase != RenderPhase.Rendering)
 					return;
 
-				markers.Render(par);
+				markers.Draw(par);
 			}
 
 			/// <summary>
@@ -948,7 +948,7 @@ internal abstract class Element
 				// below from dividing by zero.
 				if (count > 0)
 				{
-					totalAbsValues = this.Model.GetValuesCache().삾();
+					totalAbsValues = this.Model.GetValuesCache().GetSum();
 					if (totalAbsValues <= 0d)
 						count = 0;
 				}
@@ -971,7 +971,7 @@ internal abstract class Element
 						float sweep = (float)(Math.Abs(key.GetSecondaryA()) / totalAbsValues * 360d);
 
 						int sliceX, sliceY;
-						int pieSizePercentage = points.Get(index).Options.Explosion;
+						int pieSizePercentage = points.GetPointStyle(index).GetExplosion().GetValue();
 
 						// The point's own explosion moves the slice centre outward along its
 						// middle angle, scaled by factor as well. With point explosion 25 and
@@ -1000,8 +1000,8 @@ internal abstract class Element
 						DataLabel dataLabel = dataLabels.Create(par, key);
 						if (dataLabel != null)
 						{
-							int dataLabelWidth = dataLabel.Width;
-							int dataLabelHeight = dataLabel.Height;
+							int dataLabelWidth = dataLabel.삾();
+							int dataLabelHeight = dataLabel.짯();
 							// The label sits half the pie radius out from the slice's own centre
 							// along its middle angle, so it moves with an exploded slice.
 							double labelDistance = 0.5 * factor;
@@ -1030,7 +1030,7 @@ internal abstract class Element
 				if (par.Phase != RenderPhase.Rendering)
 					return;
 
-				slices.Render(par);
+				slices.Draw(par);
 			}
 
 			/// <summary>
@@ -1066,8 +1066,8 @@ internal abstract class Element
 				DataLabel dataLabel = dataLabels.Create(par, key);
 				if (dataLabel != null)
 				{
-					int dataLabelWidth = dataLabel.Width;
-					int dataLabelHeight = dataLabel.Height;
+					int dataLabelWidth = dataLabel.삾();
+					int dataLabelHeight = dataLabel.짯();
 					int dataLabelX = x - dataLabelWidth / 2;
 					int dataLabelY = y - dataLabelHeight / 2;
 					dataLabels.Add(dataLabel, dataLabelX, dataLabelY);
@@ -1160,7 +1160,7 @@ internal abstract class Element
 					SegmentFlags gapFlags = this.BlanksNotPlotted ? SegmentFlags.Gap : SegmentFlags.Connected;
 					SegmentFlags hiddenFlags = SegmentFlags.Connected;
 					SegmentFlags flags = normalFlags;
-					markers.Reset(count, false, smooth);
+					markers.GetMarkerRenderState(count, false, smooth);
 					dataLabels.Reset(count);
 					for (int i = 0; i < count; i++)
 					{
@@ -1233,7 +1233,7 @@ internal abstract class Element
 					if (par.Phase != RenderPhase.Rendering)
 						return;
 
-					markers.Render(par);
+					markers.Draw(par);
 				}
 			}
 		}
@@ -1495,9 +1495,9 @@ internal abstract class Element
 				x += (int)(left * renderer.Width);
 				y += (int)(top * renderer.Height);
 			}
-			this.X = x;
-			this.Y = y;
-			renderer.AddShape(this);
+			this.쀉(x);
+			this.뽔(y);
+			renderer.ClampToBounds(this);
 		}
 
 		internal void Attach(ChartSeries2.DataLabelBase source, int index)
@@ -1574,8 +1574,10 @@ internal abstract class Element
 						RenderContext context = par.Renderer;
 						ScanContext fonts = par.Resources;
 						int rotation = source.왦();
-						int maxWidth = par.LabelMaxWidth;
-						int maxHeight = par.LabelMaxHeight;
+						// As the V0 copy has it: the width limit is 18% of the chart height (MaxTitleHeight)
+						// and the height limit half the chart width (MaxTitleWidth).
+						int maxWidth = par.MaxTitleHeight;
+						int maxHeight = par.MaxTitleWidth;
 						if (textFrame != null)
 						{
 							dataLabel.Init(context, fonts, textFrame, rotation, maxWidth, maxHeight, TextFormatFlags.쎒);
@@ -1969,7 +1971,7 @@ internal abstract class Element
 					}
 					else
 					{
-						pointCount = (int)converter.ToLogical(pixels);
+						pointCount = (int)converter.PixelsToPointsX(pixels);
 					}
 					pointCount = Math.Max(pointCount, 2);
 				}
@@ -2051,9 +2053,9 @@ internal abstract class Element
 									curve = this.Model.GetCurve(par.MatrixPool, 2, fromValue, toValue);
 									this.TryGetPoint(1, out endX, out endY);
 								}
-								int gap = par.TrendlineLabelGap;
-								int labelWidth = label.Width;
-								int labelHeight = label.Height;
+								int gap = par.LargeGap;
+								int labelWidth = label.삾();
+								int labelHeight = label.짯();
 								// The label goes left of the end point by the gap, vertically
 								// centred on it, then kept inside the plot area. endY 100 with
 								// height 20 gives y 90, which is held no higher than top + gap and
@@ -2065,17 +2067,17 @@ internal abstract class Element
 								{
 									labelY = bottom - labelHeight;
 								}
-								label.X = labelX;
-								label.Y = labelY;
-								renderer.AddShape(label);
+								label.쀉(labelX);
+								label.뽔(labelY);
+								renderer.ClampToBounds(label);
 								ElementLayout manualLayout = source.윛();
 								if (manualLayout.Position != ChartElementPosition.Automatic)
 								{
 									double offsetLeft = manualLayout.XFactor;
 									double offsetTop = manualLayout.YFactor;
-									label.X = label.X + (int)(offsetLeft * renderer.Width);
-									label.Y = label.Y + (int)(offsetTop * renderer.Height);
-									renderer.AddShape(label);
+									label.쀉(label.쀉() + (int)(offsetLeft * renderer.Width));
+									label.뽔(label.뽔() + (int)(offsetTop * renderer.Height));
+									renderer.ClampToBounds(label);
 								}
 							}
 						}
@@ -2115,7 +2117,7 @@ internal abstract class Element
 		{
 			if (this.HasLabel)
 			{
-				IChartFormat format = this.Trendline.DataLabel.ChartFormat;
+				IChartFormat format = this.Trendline.DataLabel.Format;
 				label.Paint(par, format.Fill, format.Line);
 			}
 		}

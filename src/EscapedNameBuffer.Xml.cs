@@ -38,6 +38,42 @@ internal partial struct EscapedNameBuffer
 		return text[index] == '_' && index + 7 <= end && text[index + 1] == 'x' && text[index + 6] == '_' && IsHexDigit(text[index + 2]) && IsHexDigit(text[index + 3]) && IsHexDigit(text[index + 4]) && IsHexDigit(text[index + 5]);
 	}
 
+	/// <summary>
+	/// Decodes the _xHHHH_ escapes of the text in place, _x005f_ giving back '_' (joined from V0's
+	/// sg_잗): the reverse of Escape. The text never grows; a sequence with a bad hex digit is
+	/// kept as it is.
+	/// </summary>
+	internal void Unescape()
+	{
+		char[] text = chars;
+		int length = text[0];
+		int target = 1;
+		int index = 1;
+		while (index <= length)
+		{
+			int code = -1;
+			if (IsEscapeAt(text, index, length + 1))
+			{
+				code = 0;
+				for (int digit = 2; digit < 6; digit++)
+				{
+					char ch = text[index + digit];
+					code = code << 4 | (ch <= '9' ? ch - '0' : (ch <= 'F' ? ch - 'A' + 10 : ch - 'a' + 10));
+				}
+			}
+			if (code >= 0)
+			{
+				text[target++] = (char)code;
+				index += 7;
+			}
+			else
+			{
+				text[target++] = text[index++];
+			}
+		}
+		text[0] = (char)(target - 1);
+	}
+
 	/// <summary>The text with its escapes made; the same string when none is needed.</summary>
 	internal static string EscapeText(string text)
 	{

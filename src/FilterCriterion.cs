@@ -130,7 +130,7 @@ partial class Worksheet
                 /// </summary>
                 internal bool MatchesBlank()
                 {
-                    if (valueSet.짯() && valueSet.dnp.쵸())
+                    if (valueSet.짯() && valueSet.dnp.IsEmpty())
                         return criterionOperator == CriteriaSide.쀉;
                     return criterionOperator == CriteriaSide.숨;
                 }
@@ -148,7 +148,7 @@ partial class Worksheet
                     bool isBlankCriterion = false;
                     if (valueSet.짯())
                     {
-                        if (valueSet.dnp.쵸())
+                        if (valueSet.dnp.IsEmpty())
                             isBlankCriterion = true;
                         else
                             hasWildcards = comparer.삾(ref valueSet.dnp);
@@ -169,7 +169,7 @@ partial class Worksheet
                         // reuses that buffer may run before text is last read.
                         text = workbookSet.formulaBuffer;
                     }
-                    bool isBlank = text.쵸();
+                    bool isBlank = text.IsEmpty();
                     if (isBlankCriterion)
                         return criterionOperator == (isBlank ? CriteriaSide.쀉 : CriteriaSide.숨);
                     if (criterionOperator == CriteriaSide.쀉 && !(hasWildcards || isBlank))
@@ -235,7 +235,7 @@ partial class Worksheet
                 [System.Runtime.CompilerServices.SpecialName]
                 internal bool IsEqualBlank()
                 {
-                    return criterionOperator == CriteriaSide.쀉 && valueSet.dnp.쵸();
+                    return criterionOperator == CriteriaSide.쀉 && valueSet.dnp.IsEmpty();
                 }
 
                 /// <summary>
@@ -247,7 +247,7 @@ partial class Worksheet
                     writer.WriteStartElement("customFilter");
                     if (criterionOperator != CriteriaSide.쀉)
                         writer.WriteAttribute("operator", FormatOperator(criterionOperator));
-                    var workbookSet = writer.GetPackageWriter().큌();
+                    var workbookSet = writer.GetPackageWriter().WorkbookSet;
                     workbookSet.formulaBuffer.쭙();
                     valueSet.FormatTo(writer.GetSettings(), ref workbookSet.formulaBuffer, false);
                     if (workbookSet.formulaBuffer.찎() == 0)

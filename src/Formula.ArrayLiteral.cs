@@ -16,11 +16,6 @@ internal partial class 壔
 			this.array = array;
 		}
 
-		internal 剼 GetArray()
-		{
-			return array;
-		}
-
 		public override bool 壔(Formula2 other)
 		{
 			ArrayLiteral literal = other as ArrayLiteral;

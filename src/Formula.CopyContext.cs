@@ -66,7 +66,7 @@ internal partial class 壔
 						sheet = A_0.GetExternalSheet().얱().뽔(entry.쩪()).셳();
 						if (sheet == null)
 						{
-							sheet = ckl.쐲(A_0.GetExternalSheet().얱().뽔(entry.쩪()).즣());
+							sheet = ckl.뽔(A_0.GetExternalSheet().얱().뽔(entry.쩪()).즣());
 						}
 						else if (sheet.ckd != targetSheet.ckd)
 						{
@@ -235,7 +235,7 @@ internal partial class 壔
 					}
 				}
 			}
-			((sg_錁<另, 另.wk>)A_0).쐲(result);
+			((SharedItem<另, 另.CellReferenceState>)A_0).SetShared(result);
 			if (result != A_0)
 			{
 				Formula2 formula = 쐲(A_0.ᝨ());

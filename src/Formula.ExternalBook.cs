@@ -164,6 +164,9 @@ internal partial class 壔
 				/// <summary>The index the next written link takes.</summary>
 				internal int dua;
 
+				/// <summary>The pool whose links are written.</summary>
+				internal 壔.AreaReferencePtg.xa 엀;
+
 				internal void 쐲(壔.AreaReferencePtg link)
 				{
 					BiffRecordStream writer = this.쓹;
@@ -201,7 +204,7 @@ internal partial class 壔
 							// flag starts from 정() and is also set by any encoding done below.
 							// When set, one marker unit precedes the text.
 							flag = link.셳();
-							char c = (length == 0) ? '\0' : this.엀.즣().켔(text.CharAt(0));
+							char c = (length == 0) ? '\0' : this.엀.GetCulture().ToUpper(text.CharAt(0));
 							if (length >= 3 && c >= 'A' && c <= 'Z' && text.CharAt(1) == ':' && text.CharAt(2) == '\\')
 							{
 								writer.TextBuilder.Append('\u0001');
@@ -283,7 +286,7 @@ internal partial class 壔
 						nameWriter.index = 0;
 						names.ForEachOrdered(new Action<壔.䭥>(nameWriter.Write));
 					}
-					if (!link.왦() && this.엀.쩪().get_SaveLinkValues())
+					if (!link.왦() && this.엀.GetWorkbook().SaveLinkValues)
 					{
 						// Sheets without values are skipped, but k still writes the original
 						// sheet index.
@@ -549,9 +552,9 @@ internal partial class 壔
 				int lastColumn = reader.ReadByte();
 				int column = reader.ReadByte();
 				int row = reader.ReadUInt16();
-				// Each cell is a type tag plus an 8-byte payload. Tag 0 is empty, 1 a number,
-				// 2 a string by offset and length, 4 a boolean in the first byte, and 16 an
-				// error code.
+				// Each cell is a type tag and its value: 8 bytes for tag 0 (empty), 1 (a number),
+				// 4 (a boolean in the first byte) and 16 (an error code); tag 2 is a string
+				// (character count, option byte, characters).
 				for (; column <= lastColumn; column++)
 				{
 					int type = reader.ReadByte();
@@ -574,10 +577,10 @@ internal partial class 壔
 						break;
 					case 2:
 					{
-						int offset = reader.ReadUInt16();
-						int length = reader.ReadByte();
-						reader.ReadString(offset, length, ref reader.TextBuilder);
-						int stringIndex = this.Values().ckk.쐲(ref reader.TextBuilder);
+						int count = reader.ReadUInt16();
+						int flags = reader.ReadByte();
+						reader.ReadStringChars(count, flags, ref reader.TextBuilder);
+						int stringIndex = this.Values().ckc.Add(ref reader.TextBuilder);
 						this.Values().뽔(row, column, stringIndex);
 						break;
 					}
@@ -768,8 +771,7 @@ internal partial class 壔
 							}
 							case "str":
 							{
-								this.parent.owner.Values().ckj.fah.정(value);
-								int stringIndex = this.parent.owner.Values().ckk.쐲(this.parent.owner.Values().ckj.fah);
+								int stringIndex = this.parent.owner.Values().ckc.Add(new EscapedNameBuffer(value));
 								this.parent.owner.Values().뽔(this.row, this.column, stringIndex);
 								return;
 							}

@@ -225,6 +225,38 @@ internal partial class 壔
 		}
 
 		/// <summary>
+		/// OnJump's check of the one slot a node evaluates from (CHOOSE's selector; V3 ꜳ): an error
+		/// stays in the slot as the result, the node's token is popped, and false.
+		/// </summary>
+		internal bool IsSlotJumpAble(ref CalcEngine.CalcContext state, 凇 slot)
+		{
+			if (slot.IsError())
+			{
+				state.PopToken();
+				return false;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// OnJump's check of argument index's slot (V3 鷝): an error in an argument the function
+		/// spreads over becomes the result in the first argument's slot; the node's token and the
+		/// other arguments' slots are popped, and false.
+		/// </summary>
+		internal bool IsArgumentJumpAble(ref CalcEngine.CalcContext state, 凇 slot, int index)
+		{
+			if (SupportsOperator(index) || !slot.IsError())
+			{
+				return true;
+			}
+			int count = ChildCount();
+			state.SegmentArray[state.SegmentIndex - (count - 1)].CopyFrom(slot);
+			state.PopToken();
+			state.PopSlots(count - 1);
+			return false;
+		}
+
+		/// <summary>
 		/// Called by OnJump when the arguments' values stand in the slots (the last on top): an
 		/// error in an argument that the function spreads over becomes the result in the first
 		/// argument's slot, and false. The node's token is popped; with toFirst the slot index also

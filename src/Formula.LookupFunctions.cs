@@ -160,6 +160,11 @@ internal partial class 壔
 		{
 		}
 
+		internal override Formula2 Clone(䳏 context)
+		{
+			return CloneFixedArity(context);
+		}
+
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
 			state.PushSlot();
@@ -177,6 +182,200 @@ internal partial class 壔
 				}
 			}
 			state.PopSlot();
+		}
+	}
+
+	/// <summary>AREAS(reference) (75): 1 for a reference to cells (as ISREF tells them), else #VALUE!.</summary>
+	internal sealed class AreasFunction : uw
+	{
+		internal AreasFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
+
+		internal override int 蓩() { return 75; }
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			if (djk is 娾 || djk is 宨 || djk is SheetCellReference)
+			{
+				target.SetValue(1.0);
+				return;
+			}
+			target.SetError(ref state, SpreadsheetGear.ValueError.Value);
+		}
+	}
+
+	/// <summary>COUNTBLANK(range) (347): the number of empty items of the range, empty texts included.</summary>
+	internal sealed class CountBlankFunction : 櫅
+	{
+		internal CountBlankFunction(儍.쀉 kind, Formula2[] arguments)
+			: base(kind, (NodeFlags)16512, arguments, 347)
+		{
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			state.PushSlot();
+			凇 range = state.ActiveSegment;
+			dji[0].CalcArray(ref state, range);
+			int rows = 1;
+			int columns = 1;
+			range.뽔(ref rows, ref columns);
+			state.PushSlot();
+			凇 item = state.ActiveSegment;
+			int count = 0;
+			for (int row = 0; row < rows; row++)
+			{
+				for (int column = 0; column < columns; column++)
+				{
+					range.쀉(ref state, row, column, item);
+					if (item.IsEmpty() || (item.짯() && item.GetText().ToString().Length == 0))
+					{
+						count++;
+					}
+				}
+			}
+			state.PopSlots(2);
+			result.SetValue((double)count);
+		}
+	}
+
+	/// <summary>
+	/// SUMPRODUCT(array, ...) (228): the sum of the products of the arrays' items place by place;
+	/// arrays of different sizes give #VALUE!, an error item its error, an item that is no number 0.
+	/// </summary>
+	internal sealed class SumProductFunction : 櫅
+	{
+		internal SumProductFunction(儍.쀉 kind, Formula2[] arguments)
+			: base(kind, (NodeFlags)16512, arguments, 228)
+		{
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			int first = state.SegmentIndex + 1;
+			int rows = 0;
+			int columns = 0;
+			for (int i = 0; i < dji.Length; i++)
+			{
+				state.PushSlot();
+				dji[i].CalcArray(ref state, state.ActiveSegment);
+				int r = 1;
+				int c = 1;
+				state.ActiveSegment.뽔(ref r, ref c);
+				if (i > 0 && (r != rows || c != columns))
+				{
+					state.Error = SpreadsheetGear.ValueError.Value;
+				}
+				rows = r;
+				columns = c;
+			}
+			state.PushSlot();
+			凇 item = state.ActiveSegment;
+			double sum = 0.0;
+			for (int row = 0; row < rows && state.IsSuccess(); row++)
+			{
+				for (int column = 0; column < columns && state.IsSuccess(); column++)
+				{
+					double product = 1.0;
+					for (int i = 0; i < dji.Length; i++)
+					{
+						state.SegmentArray[first + i].쀉(ref state, row, column, item);
+						if (item.IsError())
+						{
+							state.Error = item.큌();
+							break;
+						}
+						product *= item.쵸() ? item.GetNumber() : 0.0;
+					}
+					sum += product;
+				}
+			}
+			state.PopSlots(dji.Length + 1);
+			if (!state.IsSuccess())
+			{
+				result.SetErrorFrom(ref state);
+				return;
+			}
+			result.SetValue(sum);
+		}
+	}
+
+	/// <summary>
+	/// MMULT(a, b) (165): the matrix product; a's columns must be b's rows, and every item a
+	/// number, else #VALUE!.
+	/// </summary>
+	internal sealed class MMultFunction : 櫅
+	{
+		internal MMultFunction(儍.쀉 kind, Formula2 left, Formula2 right)
+			: base(kind, (NodeFlags)16384, new Formula2[] { left, right }, 165)
+		{
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return CloneFixedArity(context);
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			double[,] a = ReadNumbers(ref state, dji[0]);
+			double[,] b = ReadNumbers(ref state, dji[1]);
+			if (state.IsSuccess() && a.GetLength(1) != b.GetLength(0))
+			{
+				state.Error = SpreadsheetGear.ValueError.Value;
+			}
+			if (!state.IsSuccess())
+			{
+				result.SetErrorFrom(ref state);
+				return;
+			}
+			剼 values = result.삾(a.GetLength(0), b.GetLength(1));
+			for (int row = 0; row < a.GetLength(0); row++)
+			{
+				for (int column = 0; column < b.GetLength(1); column++)
+				{
+					double sum = 0.0;
+					for (int k = 0; k < a.GetLength(1); k++)
+					{
+						sum += a[row, k] * b[k, column];
+					}
+					values.뽔(values.삾(row, column)).SetValue(sum);
+				}
+			}
+		}
+
+		/// <summary>The argument's items as numbers; an item that is no number gives #VALUE! (an error its error).</summary>
+		private static double[,] ReadNumbers(ref CalcEngine.CalcContext state, Formula2 argument)
+		{
+			state.PushSlot();
+			凇 source = state.ActiveSegment;
+			argument.CalcArray(ref state, source);
+			state.PushSlot();
+			凇 item = state.ActiveSegment;
+			int rows = 1;
+			int columns = 1;
+			source.뽔(ref rows, ref columns);
+			double[,] numbers = new double[rows, columns];
+			for (int row = 0; row < rows && state.IsSuccess(); row++)
+			{
+				for (int column = 0; column < columns && state.IsSuccess(); column++)
+				{
+					source.쀉(ref state, row, column, item);
+					if (item.IsError())
+					{
+						state.Error = item.큌();
+					}
+					else if (!item.쵸())
+					{
+						state.Error = SpreadsheetGear.ValueError.Value;
+					}
+					else
+					{
+						numbers[row, column] = item.GetNumber();
+					}
+				}
+			}
+			state.PopSlots(2);
+			return numbers;
 		}
 	}
 

@@ -23,13 +23,13 @@ internal partial class 壔
 
 			internal 壔.䭥 뽔(BiffStreamBase A_0, int A_1)
 			{
-				// An out-of-range index goes through A_0.ꜷ() before the lookup. The collection's
+				// An out-of-range index goes through A_0.OnCorruptData() before the lookup. The collection's
 				// items start at offset dhy in the shared list.
-				if (A_1 < 0 || dhy + A_1 >= A_0.Cache.읎.Count)
+				if (A_1 < 0 || dhy + A_1 >= A_0.Cache.NameList.Count)
 				{
-					A_0.ꜷ();
+					A_0.OnCorruptData();
 				}
-				return A_0.Cache.읎.쐲(dhy + A_1);
+				return A_0.Cache.NameList[dhy + A_1];
 			}
 
 			internal 壔.䭥 뽔(int A_0, TextCursor A_1)
@@ -60,7 +60,7 @@ internal partial class 壔
 				// collection's items begin in the shared list.
 				if (this.Count == 0)
 				{
-					dhy = A_0.Cache.읎.Count;
+					dhy = A_0.Cache.NameList.Count;
 				}
 				壔.䭥.NameFlags uf = (壔.䭥.NameFlags) A_0.ReadUInt16();
 				// The file stores the sheet 1-based, with 0 for none. Subtracting 1 gives the -1
@@ -117,7 +117,7 @@ internal partial class 壔
 					}
 				}
 				item = this.Intern(item);
-				A_0.Cache.읎.쐲(item);
+				A_0.Cache.NameList.AddAndReference(item);
 			}
 
 			internal void 쐲(StyleElementReader A_0)
@@ -133,7 +133,7 @@ internal partial class 壔
 								壔.䭥 item = this.TakeSpare();
 								item.쐲(A_0);
 								item = this.Intern(item);
-								A_0.쩪().bbh.읎.쐲(item);
+								A_0.GetPackage().폕.NameList.AddAndReference(item);
 								this.GetContext().핌();
 								return;
 							}
@@ -168,7 +168,7 @@ internal partial class 壔
 								壔.䭥 item = this.TakeSpare();
 								item.쓹(A_0);
 								item = this.Intern(item);
-								A_0.쩪().bbh.읎.쐲(item);
+								A_0.GetPackage().폕.NameList.AddAndReference(item);
 								this.GetContext().핌();
 								return;
 							}
@@ -202,7 +202,7 @@ internal partial class 壔
 						壔.䭥 item = this.TakeSpare();
 						item.엀(A_0);
 						item = this.Intern(item);
-						A_0.쩪().bbh.읎.쐲(item);
+						A_0.GetPackage().폕.NameList.AddAndReference(item);
 						this.GetContext().핌();
 						return;
 					}
@@ -441,7 +441,7 @@ internal partial class 壔
 				first = owner.뽔(A_1);
 				last = owner.뽔(A_2);
 			}
-			return A_0.픿().쐲(owner, first, last, false);
+			return A_0.GetPivotCachesInternal().뽔(owner, first, last, false);
 		}
 
 		internal override void OnLastRelease()
@@ -475,9 +475,9 @@ internal partial class 壔
 			// the fallback the sheet becomes -1.
 			if (source != null && !link.쪤())
 			{
-				if (sheet >= 0 && sheet < source.Ↄ())
+				if (sheet >= 0 && sheet < source.GetSheetCountInternal())
 				{
-					target = source.GetDefinedNamesInternal().쐲(dht, source.삾(sheet), true);
+					target = source.GetDefinedNamesInternal().쐲(dht, source.식(sheet), true);
 				}
 				else
 				{
@@ -515,14 +515,14 @@ internal partial class 壔
 						{
 							// The source name's formula is copied into this workbook's context.
 							// When no copy results, a #REF! formula is used instead.
-							壔.䶄 copier = new 壔.䶄(source.삾(0), collection.dhz.GetWorkbook().엀(0), false, default(GridRect), default(GridRect), false, false);
+							壔.䶄 copier = new 壔.䶄(source.식(0), collection.dhz.GetWorkbook().식(0), false, default(GridRect), default(GridRect), false, false);
 							recalculate = calc.Position.Count() == 0 && state != 0u;
 							copier.쐲(true);
 							formula = copier.뽔(sourceFormula, 0, 0, 0, 0, 矰.쀉, (Worksheet) null, false);
 						}
 						if (formula == null)
 						{
-							formula = calc.뽔((壔.Formula2) calc.뽔(SpreadsheetGear.ValueError.Ref));
+							formula = calc.Intern((壔.Formula2) calc.GetErrorValue(SpreadsheetGear.ValueError.Ref));
 						}
 						// This restores the calc flag that was saved before the copy.
 						calc.쎒(savedFlag);
@@ -592,7 +592,7 @@ internal partial class 壔
 				A_0.UnmarkVisited((object) this, ref dhs, flag, num2);
 				return;
 			}
-			((壔.匬) A_1).삾(ref A_0, this.엀());
+			((壔.匬) A_1).SetError(ref A_0, this.엀());
 		}
 
 		/// <summary>
@@ -622,7 +622,7 @@ internal partial class 壔
 				A_0.UnmarkVisited((object) this, ref dhs, flag, num2);
 				return;
 			}
-			((壔.匬) A_1).삾(ref A_0, this.엀());
+			((壔.匬) A_1).SetError(ref A_0, this.엀());
 		}
 
 		internal void 쐲(ref CalcEngine.CalcContext A_0)

@@ -160,6 +160,12 @@ internal partial class 壔
 			text = buffer.ToString();
 		}
 
+		/// <summary>The constant's text.</summary>
+		internal EscapedNameBuffer 뽔()
+		{
+			return new EscapedNameBuffer(text);
+		}
+
 		public override bool 壔(Formula2 other)
 		{
 			TextConstant constant = other as TextConstant;

@@ -62,4 +62,57 @@ internal partial class 壔
 			inner.浕(owner);
 		}
 	}
+
+	/// <summary>
+	/// A formula of array class (flag 종) where one value is taken: DependencyNode.WrapResult wraps
+	/// a cell's formula in it, and CalcChain wraps or unwraps a formula when a rebind changes that
+	/// flag. The inner value, when an array or a reference, becomes its single value (凇.쟐).
+	/// </summary>
+	internal sealed class 弱 : Formula2
+	{
+		private Formula2 inner;
+
+		internal 弱(Formula2 inner)
+			: base(inner.턁(), NodeFlags.쀉, inner.GetFlags(), 1)
+		{
+			this.inner = inner;
+		}
+
+		internal override Formula2 妉(int index)
+		{
+			return inner;
+		}
+
+		internal override void SetChild(int index, Formula2 child)
+		{
+			inner = child;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			弱 node = other as 弱;
+			return node != null && node.inner == inner;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			inner.Calc(ref state, target);
+			target.쟐(ref state);
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			Formula2 mapped = inner.Clone(context);
+			if (mapped == inner)
+			{
+				return this;
+			}
+			return context.쓹(new 弱(mapped));
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+			inner.浕(owner);
+		}
+	}
 }

@@ -934,4 +934,396 @@ internal partial class 壔
 			return (low + high) * 0.5 * beta;
 		}
 	}
+	/// <summary>
+	/// The sums of a paired sample (two arrays of the same number of items; a pair where either item
+	/// is no number is passed over): n, the means and the centred sums Sxx, Syy, Sxy. Different
+	/// counts give #N/A, an error item its error.
+	/// </summary>
+	internal struct PairedSums
+	{
+		internal int Count;
+
+		internal double Sxx;
+
+		internal double Syy;
+
+		internal double Sxy;
+
+		internal double MeanX;
+
+		internal double MeanY;
+
+		/// <summary>Evaluates y and x (y first, as SLOPE(known_y, known_x) takes them) and sums their pairs.</summary>
+		internal static PairedSums Collect(ref CalcEngine.CalcContext state, Formula2 yArgument, Formula2 xArgument)
+		{
+			PairedSums sums = default(PairedSums);
+			state.PushSlot();
+			凇 ys = state.ActiveSegment;
+			yArgument.CalcArray(ref state, ys);
+			state.PushSlot();
+			凇 xs = state.ActiveSegment;
+			xArgument.CalcArray(ref state, xs);
+			state.PushSlot();
+			凇 y = state.ActiveSegment;
+			state.PushSlot();
+			凇 x = state.ActiveSegment;
+			int yRows = 1, yColumns = 1, xRows = 1, xColumns = 1;
+			ys.뽔(ref yRows, ref yColumns);
+			xs.뽔(ref xRows, ref xColumns);
+			if (yRows * yColumns != xRows * xColumns)
+			{
+				state.Error = SpreadsheetGear.ValueError.NA;
+			}
+			double[] xValues = new double[xRows * xColumns];
+			double[] yValues = new double[xValues.Length];
+			for (int i = 0; i < xValues.Length && state.IsSuccess(); i++)
+			{
+				ys.쀉(ref state, i / yColumns, i % yColumns, y);
+				xs.쀉(ref state, i / xColumns, i % xColumns, x);
+				if (y.IsError() || x.IsError())
+				{
+					state.Error = y.IsError() ? y.큌() : x.큌();
+					break;
+				}
+				if (y.쵸() && x.쵸())
+				{
+					xValues[sums.Count] = x.GetNumber();
+					yValues[sums.Count] = y.GetNumber();
+					sums.MeanX += x.GetNumber();
+					sums.MeanY += y.GetNumber();
+					sums.Count++;
+				}
+			}
+			state.PopSlots(4);
+			if (sums.Count > 0)
+			{
+				sums.MeanX /= sums.Count;
+				sums.MeanY /= sums.Count;
+			}
+			for (int i = 0; i < sums.Count; i++)
+			{
+				double dx = xValues[i] - sums.MeanX;
+				double dy = yValues[i] - sums.MeanY;
+				sums.Sxx += dx * dx;
+				sums.Syy += dy * dy;
+				sums.Sxy += dx * dy;
+			}
+			return sums;
+		}
+	}
+
+	/// <summary>
+	/// CORREL (307), COVAR (308), INTERCEPT (311), PEARSON (312), RSQ (313), STEYX (314), SLOPE
+	/// (315) of two arrays (the first the y values where the function has any); a zero divisor
+	/// gives #DIV/0!.
+	/// </summary>
+	internal sealed class PairedStatisticFunction : 伄
+	{
+		private readonly int functionId;
+
+		internal PairedStatisticFunction(儍.쀉 kind, Formula2 left, Formula2 right, int functionId)
+			: base(kind, (NodeFlags)16512, left, right)
+		{
+			this.functionId = functionId;
+		}
+
+		internal override int 蓩() { return functionId; }
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			PairedSums sums = PairedSums.Collect(ref state, djn, djo);
+			double divisor;
+			switch (functionId)
+			{
+			case 308:
+				divisor = sums.Count;
+				break;
+			case 311:
+			case 315:
+				divisor = sums.Sxx;
+				break;
+			case 314:
+				divisor = sums.Count > 2 ? sums.Sxx : 0.0;
+				break;
+			default:
+				divisor = Math.Sqrt(sums.Sxx * sums.Syy);
+				break;
+			}
+			if (state.IsSuccess() && divisor == 0.0)
+			{
+				state.Error = ValueError.Div0;
+			}
+			if (!state.IsSuccess())
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			switch (functionId)
+			{
+			case 308:
+				target.SetValue(sums.Sxy / divisor);
+				break;
+			case 311:
+				target.SetValue(sums.MeanY - sums.Sxy / divisor * sums.MeanX);
+				break;
+			case 313:
+				target.SetValue(sums.Sxy / divisor * (sums.Sxy / divisor));
+				break;
+			case 314:
+				target.SetValue(Math.Sqrt(Math.Max(0.0, sums.Syy - sums.Sxy * sums.Sxy / divisor) / (sums.Count - 2)));
+				break;
+			case 315:
+				target.SetValue(sums.Sxy / divisor);
+				break;
+			default:
+				target.SetValue(sums.Sxy / divisor);
+				break;
+			}
+		}
+	}
+
+	/// <summary>FORECAST(x, known_y, known_x) (309): the value at x of the least-squares line through the pairs.</summary>
+	internal sealed class ForecastFunction : 櫅
+	{
+		internal ForecastFunction(儍.쀉 kind, Formula2 x, Formula2 knownY, Formula2 knownX)
+			: base(kind, (NodeFlags)16512, new Formula2[] { x, knownY, knownX }, 309)
+		{
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return CloneFixedArity(context);
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			double x = dji[0].EvaluateNumber(ref state);
+			PairedSums sums = PairedSums.Collect(ref state, dji[1], dji[2]);
+			if (state.IsSuccess() && sums.Sxx == 0.0)
+			{
+				state.Error = ValueError.Div0;
+			}
+			if (!state.IsSuccess())
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			double slope = sums.Sxy / sums.Sxx;
+			target.SetValue(sums.MeanY + slope * (x - sums.MeanX));
+		}
+	}
+	/// <summary>
+	/// SUMXMY2 (303), SUMX2MY2 (304), SUMX2PY2 (305) of two arrays of the same number of items
+	/// (else #N/A): the sum over the pairs of numbers of (x-y)^2, x^2-y^2 or x^2+y^2; an error item
+	/// gives its error.
+	/// </summary>
+	internal sealed class SumOfSquaresFunction : 伄
+	{
+		private readonly int functionId;
+
+		internal SumOfSquaresFunction(儍.쀉 kind, Formula2 left, Formula2 right, int functionId)
+			: base(kind, (NodeFlags)16512, left, right)
+		{
+			this.functionId = functionId;
+		}
+
+		internal override int 蓩() { return functionId; }
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			state.PushSlot();
+			凇 xs = state.ActiveSegment;
+			djn.CalcArray(ref state, xs);
+			state.PushSlot();
+			凇 ys = state.ActiveSegment;
+			djo.CalcArray(ref state, ys);
+			state.PushSlot();
+			凇 x = state.ActiveSegment;
+			state.PushSlot();
+			凇 y = state.ActiveSegment;
+			int xRows = 1, xColumns = 1, yRows = 1, yColumns = 1;
+			xs.뽔(ref xRows, ref xColumns);
+			ys.뽔(ref yRows, ref yColumns);
+			if (xRows * xColumns != yRows * yColumns)
+			{
+				state.Error = ValueError.NA;
+			}
+			double sum = 0.0;
+			for (int i = 0; i < xRows * xColumns && state.IsSuccess(); i++)
+			{
+				xs.쀉(ref state, i / xColumns, i % xColumns, x);
+				ys.쀉(ref state, i / yColumns, i % yColumns, y);
+				if (x.IsError() || y.IsError())
+				{
+					state.Error = x.IsError() ? x.큌() : y.큌();
+					break;
+				}
+				if (x.쵸() && y.쵸())
+				{
+					double a = x.GetNumber();
+					double b = y.GetNumber();
+					sum += functionId == 303 ? (a - b) * (a - b) : functionId == 304 ? a * a - b * b : a * a + b * b;
+				}
+			}
+			state.PopSlots(4);
+			if (!state.IsSuccess())
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetValue(sum);
+		}
+	}
+	/// <summary>
+	/// PROB(x_range, prob_range, lower[, upper]) (317): the sum of the probabilities of the x in
+	/// lower..upper (upper defaults to lower). Ranges of different counts give #N/A; a probability
+	/// outside 0..1, or probabilities whose sum is not 1, #NUM!.
+	/// </summary>
+	internal sealed class ProbFunction : 櫅
+	{
+		internal ProbFunction(儍.쀉 kind, Formula2[] arguments)
+			: base(kind, (NodeFlags)16512, arguments, 317)
+		{
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			state.PushSlot();
+			凇 xs = state.ActiveSegment;
+			dji[0].CalcArray(ref state, xs);
+			state.PushSlot();
+			凇 ps = state.ActiveSegment;
+			dji[1].CalcArray(ref state, ps);
+			double lower = dji[2].EvaluateNumber(ref state);
+			double upper = ChildCount() > 3 ? dji[3].EvaluateNumber(ref state) : lower;
+			state.PushSlot();
+			凇 x = state.ActiveSegment;
+			state.PushSlot();
+			凇 p = state.ActiveSegment;
+			int xRows = 1, xColumns = 1, pRows = 1, pColumns = 1;
+			xs.뽔(ref xRows, ref xColumns);
+			ps.뽔(ref pRows, ref pColumns);
+			if (state.IsSuccess() && xRows * xColumns != pRows * pColumns)
+			{
+				state.Error = ValueError.NA;
+			}
+			double total = 0.0;
+			double sum = 0.0;
+			for (int i = 0; i < xRows * xColumns && state.IsSuccess(); i++)
+			{
+				xs.쀉(ref state, i / xColumns, i % xColumns, x);
+				ps.쀉(ref state, i / pColumns, i % pColumns, p);
+				if (x.IsError() || p.IsError())
+				{
+					state.Error = x.IsError() ? x.큌() : p.큌();
+					break;
+				}
+				if (!x.쵸() || !p.쵸())
+				{
+					continue;
+				}
+				double probability = p.GetNumber();
+				if (probability < 0.0 || probability > 1.0)
+				{
+					state.Error = ValueError.Num;
+					break;
+				}
+				total += probability;
+				if (x.GetNumber() >= lower && x.GetNumber() <= upper)
+				{
+					sum += probability;
+				}
+			}
+			state.PopSlots(4);
+			if (state.IsSuccess() && Math.Abs(total - 1.0) > 1E-07)
+			{
+				state.Error = ValueError.Num;
+			}
+			if (!state.IsSuccess())
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			target.SetValue(sum);
+		}
+	}
+	/// <summary>
+	/// FREQUENCY(data, bins) (252): a one-column array of the count of the data numbers in each bin
+	/// (above the next lower bin, up to this one), in the bins' order, and last the count above the
+	/// highest bin. An error item gives its error.
+	/// </summary>
+	internal sealed class FrequencyFunction : 櫅
+	{
+		internal FrequencyFunction(儍.쀉 kind, Formula2[] arguments)
+			: base(kind, (NodeFlags)16384, arguments, 252)
+		{
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			state.PushSlot();
+			凇 data = state.ActiveSegment;
+			dji[0].CalcArray(ref state, data);
+			state.PushSlot();
+			凇 bins = state.ActiveSegment;
+			dji[1].CalcArray(ref state, bins);
+			state.PushSlot();
+			凇 item = state.ActiveSegment;
+			System.Collections.Generic.List<double> binValues = new System.Collections.Generic.List<double>();
+			int rows = 1;
+			int columns = 1;
+			bins.뽔(ref rows, ref columns);
+			for (int i = 0; i < rows * columns && state.IsSuccess(); i++)
+			{
+				bins.쀉(ref state, i / columns, i % columns, item);
+				if (item.IsError())
+				{
+					state.Error = item.큌();
+				}
+				else if (item.쵸())
+				{
+					binValues.Add(item.GetNumber());
+				}
+			}
+			int[] order = new int[binValues.Count];
+			for (int i = 0; i < order.Length; i++)
+			{
+				order[i] = i;
+			}
+			double[] sorted = binValues.ToArray();
+			Array.Sort(sorted, order);
+			int[] counts = new int[order.Length + 1];
+			rows = 1;
+			columns = 1;
+			data.뽔(ref rows, ref columns);
+			for (int i = 0; i < rows * columns && state.IsSuccess(); i++)
+			{
+				data.쀉(ref state, i / columns, i % columns, item);
+				if (item.IsError())
+				{
+					state.Error = item.큌();
+				}
+				else if (item.쵸())
+				{
+					int place = 0;
+					while (place < sorted.Length && item.GetNumber() > sorted[place])
+					{
+						place++;
+					}
+					counts[place < sorted.Length ? order[place] : order.Length]++;
+				}
+			}
+			state.PopSlots(3);
+			if (!state.IsSuccess())
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			剼 values = target.삾(counts.Length, 1);
+			for (int i = 0; i < counts.Length; i++)
+			{
+				values.뽔(values.삾(i, 0)).SetValue((double)counts[i]);
+			}
+		}
+	}
 }

@@ -2,7 +2,8 @@ internal partial class 壔
 {
 	/// <summary>
 	/// A table of values, rows by columns (an array constant, or an array a formula value holds):
-	/// its items are 匬, kept row by row.
+	/// its items are 匬, kept column by column (CellColumn.WriteValues fills a run of rows of one
+	/// column from 삾(row, column) on).
 	/// </summary>
 	internal sealed class 剼
 	{
@@ -30,22 +31,22 @@ internal partial class 壔
 
 		internal int Columns => columns;
 
-		/// <summary>The item at a place counted row by row (삾(row, column) gives it).</summary>
+		/// <summary>The item at a place counted column by column (삾(row, column) gives it).</summary>
 		internal 匬 뽔(int index)
 		{
 			return items[index];
 		}
 
-		/// <summary>The place of (row, column), counted row by row.</summary>
+		/// <summary>The place of (row, column), counted column by column.</summary>
 		internal int 삾(int row, int column)
 		{
-			return row * columns + column;
+			return column * rows + row;
 		}
 
 		/// <summary>The item at (row, column); the array-constant parser grows the table as it reads (쀉).</summary>
 		internal 匬 셳(int column, int row)
 		{
-			return items[row * columns + column];
+			return items[column * rows + row];
 		}
 
 		/// <summary>Gives the table columns by rows, keeping the items that stand in both sizes.</summary>
@@ -60,12 +61,45 @@ internal partial class 壔
 			{
 				for (int column = 0; column < columns; column++)
 				{
-					resized[row * columns + column] = row < this.rows && column < this.columns ? items[row * this.columns + column] : new 匬(false);
+					resized[column * rows + row] = row < this.rows && column < this.columns ? items[column * this.rows + row] : new 匬(false);
 				}
 			}
 			items = resized;
 			this.rows = rows;
 			this.columns = columns;
+		}
+
+		/// <summary>
+		/// Reads the item at (row, column) from a BIFF8 array constant (the tArray token's data):
+		/// a type byte, then 8 bytes: empty (0), a number (1), a logical (4) or an error code (16)
+		/// in the first byte; a text (2) is a BIFF8 string instead.
+		/// </summary>
+		internal void 뽔(int row, int column, BiffRecordStream record)
+		{
+			匬 item = items[column * rows + row];
+			switch (((BiffStreamBase)record).ReadByte())
+			{
+			case 0x01:
+				((BiffStreamBase)record).ReadDouble(ref item.dno);
+				item.MarkNumber();
+				break;
+			case 0x02:
+				record.ReadString(ref item.dnp);
+				item.MarkText();
+				break;
+			case 0x04:
+				item.SetValue(((BiffStreamBase)record).ReadByte() != 0);
+				((BiffStreamBase)record).Skip(7);
+				break;
+			case 0x10:
+				item.SetValue(Worksheet.ToValueError((瑧)((BiffStreamBase)record).ReadByte()));
+				((BiffStreamBase)record).Skip(7);
+				break;
+			default:
+				item.SetEmpty();
+				((BiffStreamBase)record).Skip(8);
+				break;
+			}
 		}
 
 		/// <summary>Takes the values of the table's places from another table.</summary>
@@ -75,7 +109,7 @@ internal partial class 壔
 			{
 				for (int column = 0; column < columns && column < source.columns; column++)
 				{
-					items[row * columns + column].CopyFrom(source.items[row * source.columns + column]);
+					items[column * rows + row].CopyFrom(source.items[column * source.rows + row]);
 				}
 			}
 		}

@@ -57,7 +57,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 							int center = (symbolBounds.쓼() + symbolBounds.셳()) / 2;
 							int size = Math.Min(symbolBounds.식(), context.ExtraLargeGap);
 							MarkerRenderStateS shape = MarkerRenderStateS.Empty;
-							shape.Set(center, middle, size, markerStyle, 0, MetadataFlags.None);
+							shape.Set(center, middle, size, markerStyle, 0, SegmentFlags.Gap);
 							SpreadsheetGear.Charts.IChartFormat markerFormat = markerState.GetFormat();
 							더 markerFill = context.CreateBrush(markerFormat.Fill, shape.Rect, false, false, false, true);
 							퉰 markerPen = context.CreatePen(markerFormat.Line, 2f);
@@ -185,7 +185,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					string text = entry.GetText();
 					SeriesLabelLayout label = item.label;
 					label.뽔(font, text, 0, TextFormatFlags.삾 | TextFormatFlags.쎒);
-					((Ḫ)label).뽔(SpreadsheetGear.HAlign.Left);
+					((TextElement)label).SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
 					int textLineHeight = (int)renderContext.컧(label);
 					lineHeight = Math.Max(lineHeight, textLineHeight);
 					潹 kind = item.GetKind();

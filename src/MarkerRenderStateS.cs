@@ -13,7 +13,7 @@ internal struct MarkerRenderStateS
 	private int _markerSize;
 	private int _bitmapIndex;
 	private MarkerStyle _markerStyle;
-	private MetadataFlags _flags;
+	private SegmentFlags _flags;
 
 	internal static readonly MarkerRenderStateS Empty;
 
@@ -21,7 +21,7 @@ internal struct MarkerRenderStateS
 	{
 		// All fields zero means "no marker"; _bitmapIndex is not checked, so a zeroed marker with
 		// a nonzero index still reads as none.
-		get { return _centerX == 0 && _centerY == 0 && _markerSize == 0 && (int)_markerStyle == 0 && _flags == MetadataFlags.None; }
+		get { return _centerX == 0 && _centerY == 0 && _markerSize == 0 && (int)_markerStyle == 0 && _flags == SegmentFlags.Gap; }
 	}
 
 	internal int CenterX => _centerX;
@@ -43,16 +43,16 @@ internal struct MarkerRenderStateS
 
 	internal bool IsFilled => (int)_markerStyle != 0;
 
-	internal bool HasFill => (_flags & MetadataFlags.HasFill) != 0;
+	internal bool HasFill => (_flags & SegmentFlags.Negative) != 0;
 
-	internal bool HasLine => (_flags & MetadataFlags.HasLine) != 0;
+	internal bool HasLine => (_flags & SegmentFlags.Connected) != 0;
 
 	internal void SetHasLine(bool value)
 	{
 		if (value)
-			_flags |= MetadataFlags.HasLine;
+			_flags |= SegmentFlags.Connected;
 		else
-			_flags &= ~MetadataFlags.HasLine;
+			_flags &= ~SegmentFlags.Connected;
 	}
 
 	/// <summary>
@@ -61,7 +61,7 @@ internal struct MarkerRenderStateS
 	/// </summary>
 	internal bool HasFillOrLine => HasSize && IsFilled;
 
-	internal 팥 BitmapPoint => new BitmapPoint(CenterX, CenterY);
+	internal 팥 BitmapPoint => new 팥(CenterX, CenterY);
 
 	internal int BitmapIndex => _bitmapIndex;
 
@@ -88,14 +88,14 @@ internal struct MarkerRenderStateS
 				int top = CenterY - halfSize;
 				int right = CenterX + halfSize;
 				int bottom = CenterY + halfSize;
-				BitmapPoint[] points = new BitmapPoint[4]
+				팥[] points = new 팥[4]
 				{
-					new BitmapPoint(left, CenterY),
-					new BitmapPoint(CenterX, top),
-					new BitmapPoint(right, CenterY),
-					new BitmapPoint(CenterX, bottom)
+					new 팥(left, CenterY),
+					new 팥(CenterX, top),
+					new 팥(right, CenterY),
+					new 팥(CenterX, bottom)
 				};
-				g.FillShapePolygon(brush, pen, points, 0, points.Length);
+				g.FillAndDrawPolygon(brush, pen, points, 0, points.Length);
 				return;
 			}
 			case MarkerStyle.Triangle:
@@ -106,13 +106,13 @@ internal struct MarkerRenderStateS
 				int top = CenterY - halfSize;
 				int right = CenterX + halfSize;
 				int bottom = CenterY + halfSize;
-				BitmapPoint[] points = new BitmapPoint[3]
+				팥[] points = new 팥[3]
 				{
-					new BitmapPoint(left, bottom),
-					new BitmapPoint(CenterX, top),
-					new BitmapPoint(right, bottom)
+					new 팥(left, bottom),
+					new 팥(CenterX, top),
+					new 팥(right, bottom)
 				};
-				g.FillShapePolygon(brush, pen, points, 0, points.Length);
+				g.FillAndDrawPolygon(brush, pen, points, 0, points.Length);
 				return;
 			}
 			case MarkerStyle.X:
@@ -127,7 +127,7 @@ internal struct MarkerRenderStateS
 				// two pixels on each side behind them.
 				if (brush != null)
 				{
-					헹 bounds = IntRect.FromLTRB(left, top, right, bottom);
+					헹 bounds = 헹.뽔(left, top, right, bottom);
 					bounds.쀉(2, 2);
 					g.FillRectangle(brush, bounds);
 				}
@@ -186,7 +186,7 @@ internal struct MarkerRenderStateS
 	/// <summary>
 	/// Overwrites every field, so a reused instance keeps nothing from before.
 	/// </summary>
-	internal void Set(int centerX, int centerY, int markerSize, MarkerStyle markerStyle, int bitmapIndex, MetadataFlags flags)
+	internal void Set(int centerX, int centerY, int markerSize, MarkerStyle markerStyle, int bitmapIndex, SegmentFlags flags)
 	{
 		_centerX = centerX;
 		_centerY = centerY;
@@ -202,13 +202,26 @@ internal struct MarkerRenderStateS
 	/// </summary>
 	internal class DataPointMarkerCollection
 	{
-		private readonly ChartGroupRenderer.CategoryRenderer _owner;
+		private readonly Element.CategoryRenderer _owner;
 
 		private readonly 咖<MarkerRenderStateS> _pointsList;
 
 		private MarkerCollectionFlags _flags;
 
-		internal DataPointMarkerCollection(ChartGroupRenderer.CategoryRenderer owner)
+		/// <summary>
+		/// What the markers of the collection need: set by Add and GetMarkerRenderState.
+		/// </summary>
+		[Flags]
+		private enum MarkerCollectionFlags
+		{
+			None = 0,
+			HasFill = 1,
+			HasLine = 2,
+			HasConnectedPoints = 4,
+			HasFillOrLine = 8
+		}
+
+		internal DataPointMarkerCollection(Element.CategoryRenderer owner)
 		{
 			_owner = owner;
 			_pointsList = new 咖<MarkerRenderStateS>();
@@ -218,7 +231,7 @@ internal struct MarkerRenderStateS
 		{
 			get
 			{
-				return _pointsList[index];
+				return _pointsList.셳(index);
 			}
 		}
 
@@ -241,7 +254,7 @@ internal struct MarkerRenderStateS
 			int markerSize,
 			MarkerStyle markerStyle,
 			int bitmapIndex,
-			MetadataFlags flags)
+			SegmentFlags flags)
 		{
 			MarkerRenderStateS marker = MarkerRenderStateS.Empty;
 			marker.Set(centerX, centerY, markerSize, markerStyle, bitmapIndex, flags);
@@ -276,7 +289,7 @@ internal struct MarkerRenderStateS
 				IFillFormat fillFormat = chartFormat.Fill;
 				for (int i = 0; i < count; i++)
 				{
-					MarkerRenderStateS p = _pointsList[i];
+					MarkerRenderStateS p = _pointsList.셳(i);
 					if (p.HasFillOrLine)
 					{
 						더 fill = state.CreateBrush(fillFormat, p.Rect, false, false, false, true);
@@ -293,56 +306,56 @@ internal struct MarkerRenderStateS
 		/// </summary>
 		internal void Draw(ChartRenderState state)
 		{
-			bool isPrimaryPass = state.Pass == RenderPass.Primary;
+			bool isPrimaryPass = state.Pass == 㤈.셳;
 			RenderContext g = state.Renderer;
 			int count = Count;
-			ChartSeries2.SeriesData.DataPoint.DataPointCollection points = _owner.Series.Points;
-			SeriesNode seriesNode = points.Node;
-			IChartFormat seriesFormat = points.Format;
+			ChartSeries2.SeriesData.DataPoint.DataPointCollection points = _owner.Series.GetPoints();
+			DataSeriesFormat seriesNode = points.GetData().GetStyle();
+			IChartFormat seriesFormat = seriesNode.GetFormat();
 			ILineFormat seriesLine = seriesFormat.Line;
-			퉰 seriesPen = state.CreatePen(seriesLine, 1584f, PenLineCap.Flat, PenLineJoin.Round);
+			퉰 seriesPen = state.CreatePen(seriesLine, 1584f, 꼛.뽔, 꿐.삾);
 
 			// At least two points are needed to form a segment.
 			if (HasConnectedPoints & isPrimaryPass && count > 1)
 			{
-				咖<BitmapPoint> runPoints = state.GetPointList(0, count);
+				咖<팥> runPoints = state.GetPointList(0, count);
 				BorderRun.BorderRunBuilder builder = state.GetBorderRunBuilder();
 				// A half-pixel offset is applied to the lines only when the collection has the
 				// HasLine flag.
 				float offset = HasLine ? 0.5f : 0f;
 				for (int j = 0; j < count; j++)
 				{
-					MarkerRenderStateS ptRenderState = _pointsList[j];
+					MarkerRenderStateS ptRenderState = _pointsList.셳(j);
 					if (ptRenderState.HasLine)
 					{
 						퉰 linePen;
 						// A per-point format, if one exists, overrides the series pen for the
 						// segment that arrives at this point.
-						IChartFormat pointFormat = points.GetFormat(ptRenderState.BitmapIndex, false, true, false);
+						IChartFormat pointFormat = points.GetVariedFormat(ptRenderState.BitmapIndex, false, true, false);
 						if (pointFormat != null)
 						{
 							ILineFormat pointLine = pointFormat.Line;
-							linePen = state.CreatePen(pointLine, 1584f, PenLineCap.Flat, PenLineJoin.Round);
+							linePen = state.CreatePen(pointLine, 1584f, 꼛.뽔, 꿐.삾);
 						}
 						else
 						{
 							linePen = seriesPen;
 						}
-						builder.SetPen(linePen, offset);
+						builder.Add(linePen, offset);
 					}
 					else
 					{
 						// A point without HasLine breaks the chain: the current run is flushed and
 						// a new one begins at this point.
-						builder.AddRun(runPoints);
+						builder.Flush(runPoints);
 						runPoints.식();
 					}
 					runPoints.식(ptRenderState.BitmapPoint);
 				}
 				// Flushes the final run; the builder then draws all runs, clipped to the plot
 				// bounds.
-				builder.AddRun(runPoints);
-				builder.Render(g, state.Model.PlotBounds);
+				builder.Flush(runPoints);
+				builder.Draw(g, state.PlotBounds);
 			}
 
 			if (HasFillOrLine && count > 0)
@@ -355,12 +368,12 @@ internal struct MarkerRenderStateS
 					IFillFormat seriesFill = seriesFormat.Fill;
 					for (int j = 0; j < count; j++)
 					{
-						MarkerRenderStateS ptRenderState = _pointsList[j];
+						MarkerRenderStateS ptRenderState = _pointsList.셳(j);
 						if (ptRenderState.HasFillOrLine)
 						{
 							IFillFormat fillFormat;
 							ILineFormat lineFormat;
-							IChartFormat pointFormat = points.GetFormat(ptRenderState.BitmapIndex, true, false, false);
+							IChartFormat pointFormat = points.GetVariedFormat(ptRenderState.BitmapIndex, true, false, false);
 							if (pointFormat != null)
 							{
 								fillFormat = pointFormat.Fill;
@@ -387,20 +400,20 @@ internal struct MarkerRenderStateS
 				// Plot clipping is lifted so markers at the plot edge are not cut off; it is
 				// restored afterwards with no inflation.
 				state.EndPlotClip();
-				FormatNode markerFormat = seriesNode.Formatting.Format;
+				ChartFormat markerFormat = seriesNode.GetMarker().GetFormat();
 				IFillFormat markerFill = ((IChartFormat)markerFormat).Fill;
 				ILineFormat markerLine = ((IChartFormat)markerFormat).Line;
 				for (int j = 0; j < count; j++)
 				{
-					MarkerRenderStateS ptRenderState = _pointsList[j];
+					MarkerRenderStateS ptRenderState = _pointsList.셳(j);
 					if (ptRenderState.HasFillOrLine)
 					{
 						IFillFormat fillFormat;
 						ILineFormat lineFormat;
-						SeriesNode pointNode = points.GetNode(ptRenderState.BitmapIndex, false, true, true);
+						DataSeriesFormat pointNode = points.GetVariedStyle(ptRenderState.BitmapIndex, false, true, true);
 						if (pointNode != null)
 						{
-							FormatNode pointFormat = pointNode.Formatting.Format;
+							ChartFormat pointFormat = pointNode.GetMarker().GetFormat();
 							fillFormat = ((IChartFormat)pointFormat).Fill;
 							lineFormat = ((IChartFormat)pointFormat).Line;
 						}
@@ -438,3 +451,15 @@ internal struct MarkerRenderStateS
 		}
 	} // end class DataPointMarkerCollection
 } // end struct MarkerRenderStateS
+
+/// <summary>
+/// How a plotted point joins the one before it: Gap (none), Connected (a segment arrives at it)
+/// and Negative (its value is below zero, so an invert-if-negative fill applies).
+/// </summary>
+[Flags]
+internal enum SegmentFlags
+{
+	Gap = 0,
+	Connected = 1,
+	Negative = 2
+}

@@ -630,7 +630,7 @@ internal class ObjRecord
 		壔.凇 reference = this.GetLinkReference(forWrite);
 		if (reference != null)
 		{
-			reference.왦(ref compiler.state);
+			reference.쟐(ref compiler.state);
 			double newValue = -2147483648.0;
 			if (this.IsInternal())
 			{
@@ -647,7 +647,7 @@ internal class ObjRecord
 					else
 					{
 						cellText = new EscapedNameBuffer(0);
-						reference.뽔(ref compiler.state, ref cellText);
+						reference.ToText(ref compiler.state, ref cellText);
 					}
 					string[] items = this.GetItems();
 					if (items != null)
@@ -671,7 +671,7 @@ internal class ObjRecord
 				{
 				case ObjType.CheckBox:
 				{
-					bool isChecked = reference.쭙(ref compiler.state);
+					bool isChecked = reference.ToBoolOr(ref compiler.state, false);
 					if (!compiler.state.HasError)
 					{
 						newValue = (isChecked ? 1.0 : 0.0);
@@ -686,7 +686,7 @@ internal class ObjRecord
 				}
 				case ObjType.OptionButton:
 				{
-					double selected = reference.줺(ref compiler.state);
+					double selected = reference.ToNumber(ref compiler.state);
 					if (!compiler.state.HasError)
 					{
 						this.GetObjectLinkRecord(!forWrite).SelectIndex((int)selected);
@@ -696,7 +696,7 @@ internal class ObjRecord
 				case ObjType.ListBox:
 				case ObjType.ComboBox:
 				{
-					double position = reference.줺(ref compiler.state);
+					double position = reference.ToNumber(ref compiler.state);
 					if (!compiler.state.HasError)
 					{
 						// The cell holds a 1-based position, so it is turned into the 0-based
@@ -708,7 +708,7 @@ internal class ObjRecord
 				case ObjType.Spinner:
 				case ObjType.ScrollBar:
 				{
-					double current = reference.줺(ref compiler.state);
+					double current = reference.ToNumber(ref compiler.state);
 					if (!compiler.state.HasError)
 					{
 						newValue = current;
@@ -2720,7 +2720,7 @@ internal class ObjRecord
 				}
 				for (int i = 0; i < rows; i++)
 				{
-					reference.뽔(ref compiler.state, i, 0, cellValue);
+					reference.쀉(ref compiler.state, i, 0, cellValue);
 					string text = "";
 					if (cellValue.짯())
 					{

@@ -279,7 +279,7 @@ internal struct ParsedReference
           EscapedNameBuffer buffer = new EscapedNameBuffer(this.Path.Remaining + this.ObjectName.Remaining);
           this.Path.CopyTo(ref buffer);
           this.Path.Reset();
-          this.ObjectName.AppendNameTo(ref buffer);
+          this.ObjectName.CopyTo(ref buffer);
           this.ObjectName = new TextCursor(this.ObjectName.Locale, buffer);
         }
         this.Book = workbook.FindBook(this.ObjectName, false);

@@ -65,7 +65,7 @@ internal struct PointFormatEntry
             {
                 RenderContext context = pass.Renderer;
                 ChartSeries2.SeriesData.DataPoint.DataPointCollection points = _category.GetSeries().GetPoints();
-                IChartFormat defaultFormat = points.GetDefaultFormat();
+                IChartFormat defaultFormat = points.GetSeriesFormat();
                 IFillFormat defaultFill = defaultFormat.Fill;
                 ILineFormat defaultLine = defaultFormat.Line;
                 for (int i = 0; i < count; i++)
@@ -73,7 +73,7 @@ internal struct PointFormatEntry
                     PointFormatEntry entry = _entries.셳(i);
                     IFillFormat fill;
                     ILineFormat line;
-                    IChartFormat format = points.GetPointFormat(entry.PointIndex, true, false, false);
+                    IChartFormat format = points.GetVariedFormat(entry.PointIndex, true, false, false);
                     if (format != null)
                     {
                         fill = format.Fill;

@@ -42,12 +42,13 @@ internal struct PointLabelLayout
 	internal class PointLabelLayoutCollection
 	{
 		private readonly Element.CategoryRenderer _owner;
-		private readonly ValueList<PointLabelLayout> _layouts;
+		private ValueList<PointLabelLayout> _layouts;
 
 		internal PointLabelLayoutCollection(Element.CategoryRenderer owner)
 		{
 			_owner = owner;
 			_layouts = new ValueList<PointLabelLayout>();
+			_layouts.SetEmpty();
 		}
 
 		internal PointLabelLayout this[int index] => _layouts[index];
@@ -62,7 +63,7 @@ internal struct PointLabelLayout
 		internal void Reset(int capacity)
 		{
 			this.Clear();
-			_layouts.EnsureCapacity(capacity);
+			_layouts.ExactlyProvisionFor(capacity);
 		}
 
 		/// <summary>
@@ -75,8 +76,8 @@ internal struct PointLabelLayout
 			if (count > 0)
 			{
 				RenderContext renderer = state.Renderer;
-				ChartSeries2.SeriesData.DataPoint.DataPointCollection points = _owner.Series.Points;
-				FormatNode seriesFormat = points.Format;
+				ChartSeries2.SeriesData.DataPoint.DataPointCollection points = _owner.Series.GetPoints();
+				ChartFormat seriesFormat = points.GetData().GetStyle().GetFormat();
 				IFillFormat seriesFill = ((IChartFormat)seriesFormat).Fill;
 				ILineFormat seriesLine = ((IChartFormat)seriesFormat).Line;
 				for (int i = 0; i < count; i++)
@@ -84,7 +85,7 @@ internal struct PointLabelLayout
 					PointLabelLayout layout = _layouts[i];
 					IFillFormat fill;
 					ILineFormat line;
-					IChartFormat pointFormat = points.GetFormat(layout.PointIndex, true, false, false);
+					IChartFormat pointFormat = points.GetVariedFormat(layout.PointIndex, true, false, false);
 					if (pointFormat != null)
 					{
 						fill = pointFormat.Fill;
@@ -103,7 +104,7 @@ internal struct PointLabelLayout
 					float radiusY = layout.RadiusY;
 					// The path is released in finally, so it is freed even when creating the brush
 					// or drawing throws.
-					RenderPath path = renderer.CreatePath();
+					ShapeCanvas path = renderer.CreatePath();
 					try
 					{
 						path.DrawRectangle(x, y, width, height, radiusX, radiusY);
@@ -115,7 +116,7 @@ internal struct PointLabelLayout
 					}
 					finally
 					{
-						path.Release();
+						path.Reset();
 					}
 				}
 			}
@@ -125,7 +126,7 @@ internal struct PointLabelLayout
 		{
 			PointLabelLayout layout = PointLabelLayout.Empty;
 			layout.Set(x, y, width, height, radiusX, radiusY, pointIndex);
-			_layouts.Add(layout);
+			_layouts.Push(layout);
 		}
 	}
 }

@@ -86,7 +86,7 @@ internal partial class ShapeFactory : IDrawingNode
                 case ShapeChange.Size:
                     if (_clientAnchor != null)
                     {
-                        _clientAnchor.Invalidate();
+                        _clientAnchor.Invalidate(true, true);
                     }
                     break;
             }

@@ -509,7 +509,7 @@ internal partial class ShapeFactory : IDrawingNode
               Uri uri = this.Reader.GetRelatedUri(this.Reader.GetValue());
               // The relationship id is resolved against the current part before the image is
               // loaded into the shape.
-              ShapeFactory.ShapeImpl.LoadImage(this.Shape, this.Reader.GetPackage(), this.Reader.GetPart(), uri);
+              ShapeFactory.ShapeImpl.LoadPicture(this.Shape, this.Reader.GetPackage(), 0, uri);
               break;
             case "title":
               this.Properties.SetString(ShapeProperty.PropertyId.PictureName, this.Reader.GetValue());
@@ -1177,7 +1177,7 @@ internal partial class ShapeFactory : IDrawingNode
         // so they are derived again after Invalidate.
         this.RowAnchorResolved = this.ColumnAnchorResolved = this.BottomResolved = this.RightResolved = true;
         this.leftFixed = this.TopResolved = this.LeftResolved = this.SizeResolved = false;
-        this.Invalidate();
+        this.Invalidate(true, true);
       }
     }
   }

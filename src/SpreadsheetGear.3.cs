@@ -99,7 +99,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                             // at the end, this FormatCondition and its GetFormat still refer to
                             // the old rule.
                             range.뽔(false, false, true, true, 鸞.쀉);
-                            range.worksheet.뽔(range);
+                            range.worksheet.borderResolver.삾(range);
                             Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = workingEntry.Owner();
                             rule.InternStyles();
                             rule.뽔(false);

@@ -1151,11 +1151,11 @@ internal sealed partial class CalcEngine : 鲴 {
                 guards[slot].얱();
                 linkIndex = guards[slot].쭙();
                 links = this.Chains;
-                links[linkIndex].짯(this.㕺());
+                links[linkIndex].짯(this.CurrentRow());
                 if (!SnapshotCell.흞()) {
                     SnapshotCell.큌();
                 }
-                if (this.㕺() < links[linkIndex].End && this.㕺() + 1 == SnapshotCell.턁() && (object)ChainHead.톶() == (object)SnapshotCell.톶()) {
+                if (this.CurrentRow() < links[linkIndex].End && this.CurrentRow() + 1 == SnapshotCell.턁() && (object)ChainHead.톶() == (object)SnapshotCell.톶()) {
                     ChainHead.식();
                 } else {
                     int nextLink = links[linkIndex].헴();

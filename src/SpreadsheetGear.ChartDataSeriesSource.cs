@@ -1954,7 +1954,10 @@ internal class ChartSeries : 壔.IFormulaOwner
 			return levels > 1;
 		}
 
-		/// <summary>True once filled from its formula since the last Resize or CopyFrom; a cache read from a file is not.</summary>
+		/// <summary>
+		/// True once the cache has been sized (read, copied or filled). Whether the referenced cells
+		/// changed since is left to ChartSeries.Refresh's calc and unique-id counters.
+		/// </summary>
 		internal bool IsCurrent()
 		{
 			return current;
@@ -1983,7 +1986,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			numbers = new double[count];
 			states = new 鈞[count];
 			sequence = false;
-			current = false;
+			current = true;
 		}
 
 		/// <summary>The slot of point index on level 0, or null outside the cache.</summary>
@@ -2074,10 +2077,12 @@ internal class ChartSeries : 壔.IFormulaOwner
 				}
 			}
 			sequence = false;
-			current = fromFormula;
 		}
 
-		/// <summary>Fills level 0 with the sequence 1, 2, 3, ... (auto categories, default bubble sizes).</summary>
+		/// <summary>
+		/// Fills level 0 with the sequence 1, 2, 3, ... (auto categories, default bubble sizes); the
+		/// sequence is the same whether or not the series has a formula.
+		/// </summary>
 		internal void FillDefaults(bool fromFormula)
 		{
 			for (int i = 0; i < count; i++)
@@ -2088,7 +2093,6 @@ internal class ChartSeries : 壔.IFormulaOwner
 				states[i] = 鈞.뽔;
 			}
 			sequence = true;
-			current = fromFormula;
 		}
 
 		/// <summary>Copies another cache; number formats of another workbook are imported into this one.</summary>

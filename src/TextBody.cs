@@ -213,7 +213,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		{
 			// When the host has shape properties, their text-flow value is the orientation. The
 			// local orientation field is only the fallback.
-			ShapePropertyList properties = host.GetShapeProperties();
+			ShapeProperty.ShapePropertyList properties = host.GetShapeProperties();
 			if (properties != null)
 			{
 				return (SpreadsheetGear.Shapes.TextOrientation)properties.Get(ShapeProperty.PropertyId.TextFlow).GetNumber();
@@ -251,7 +251,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			default:
 				throw new ArgumentOutOfRangeException();
 			}
-			ShapePropertyList properties = host.GetShapeProperties();
+			ShapeProperty.ShapePropertyList properties = host.GetShapeProperties();
 			if (properties != null)
 			{
 				// The enum value is stored as-is, so variants like VerticalFarEast survive here
@@ -629,7 +629,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 					Orientation = SpreadsheetGear.Shapes.TextOrientation.Vertical;
 					return;
 				case "wordArtVertRtl":
-					reader.IgnoreAttribute();
+					reader.NoOp();
 					return;
 				default:
 					reader.FailCorrupt();
@@ -648,7 +648,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				ReadInset(reader, ShapeProperty.PropertyId.TextBottom);
 				return;
 			}
-			reader.IgnoreAttribute();
+			reader.NoOp();
 		}
 
 		void ReadChild()
@@ -664,14 +664,14 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 
 	private void ReadInset(StyleElementReader reader, ShapeProperty.PropertyId id)
 	{
-		ShapePropertyList properties = host.GetShapeProperties();
+		ShapeProperty.ShapePropertyList properties = host.GetShapeProperties();
 		if (properties != null)
 		{
 			int value = reader.ReadInt();
 			properties.Set(id, (uint)value);
 			return;
 		}
-		reader.IgnoreAttribute();
+		reader.NoOp();
 	}
 
 	internal void ReadParagraph(StyleElementReader reader)
@@ -851,7 +851,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			case "eaLnBrk":
 			case "latinLnBrk":
 			case "hangingPunct":
-				reader.IgnoreAttribute();
+				reader.NoOp();
 				return;
 			case "algn":
 				flags = flags & ~TextFlags.HorizontalMask | ParseAlignment(reader.GetValue());
@@ -902,7 +902,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			case "bmk":
 			case "dirty":
 			case "smtId":
-				reader.IgnoreAttribute();
+				reader.NoOp();
 				return;
 			case "sz":
 				// DrawingML sizes are in hundredths of a point. Multiplying by 0.2 gives the
@@ -961,13 +961,13 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			switch (reader.LocalName())
 			{
 			case "solidFill":
-				DrawingColor color = reader.GetReader().IsEmptyElement ? new DrawingColor() : DrawingColor.ColorSerializer.Read(reader, true, true);
-				font.SetColor(color.Resolve(Sheet.Workbook));
+				ThemeColor color = reader.GetReader().IsEmptyElement ? new ThemeColor() : ThemeColor.ColorSerializer.ReadColor(reader, true, true);
+				font.SetColor(color.ToColorRef(Sheet.Workbook));
 				font.SetColorSet(true);
 				return;
 			case "latin":
 				string typeface = reader.GetReader().GetAttribute("typeface");
-				if (!TextHelper.HasContent(typeface))
+				if (string.IsNullOrEmpty(typeface))
 				{
 					typeface = Sheet.Settings.DefaultFontName;
 				}
@@ -1079,12 +1079,12 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		writer.WriteEndElement();
 	}
 
-	private void WriteInset(XmlPartWriter writer, string name, ShapePropertyList properties, ShapeProperty.PropertyId id)
+	private void WriteInset(XmlPartWriter writer, string name, ShapeProperty.ShapePropertyList properties, ShapeProperty.PropertyId id)
 	{
 		ShapeProperty property = properties.Find(id);
 		if (property != null)
 		{
-			writer.WriteAttribute(name, property.GetValue().ToString());
+			writer.WriteAttribute(name, property.IntValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 	}
 
@@ -1108,7 +1108,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		}
 		else
 		{
-			ShapePropertyList properties = host.GetShapeProperties();
+			ShapeProperty.ShapePropertyList properties = host.GetShapeProperties();
 			string value = null;
 			switch (Orientation)
 			{
@@ -1159,7 +1159,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			}
 			if (properties != null && properties.IsAutoFit())
 			{
-				writer.WriteElement("a", "spAutoFit", true);
+				writer.WriteBoolElement("a", "spAutoFit", true);
 			}
 		}
 		writer.WriteEndElement();
@@ -1221,7 +1221,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 					if (runEnd > start)
 					{
 						writer.WriteStartElement("a", "t", OpenXmlPackage.DrawingNamespace);
-						writer.WriteText(ref text, start, runEnd - start);
+						writer.WriteBuffer(ref text, start, runEnd - start);
 						start = runEnd;
 						writer.WriteEndElement();
 					}
@@ -1332,19 +1332,19 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			{
 				writer.WriteIntAttribute("baseline", baseline);
 			}
-			if (writeFillAndName || FontColor.Differ(defaultFont.GetColor(), font.GetColor()))
+			if (writeFillAndName || 毫.뽔(defaultFont.GetColor(), font.GetColor()))
 			{
 				writer.WriteStartElement("a", "solidFill", OpenXmlPackage.DrawingNamespace);
-				DrawingColor color;
+				ThemeColor color;
 				if (writeFillAndName)
 				{
-					color = new DrawingColor(font.GetColor().ToColorModel(Sheet.GetWorkbook(), true));
+					color = new ThemeColor(font.GetColor().숨(Sheet.GetWorkbook(), true));
 				}
 				else
 				{
 					color = font.GetColor().ToDrawingColor(Sheet.GetWorkbook(), true);
 				}
-				DrawingColor.ColorSerializer.Write(color, writer);
+				ThemeColor.ColorSerializer.Write(color, writer);
 				writer.WriteEndElement();
 			}
 			if (writeFillAndName || defaultFont.GetName() != font.GetName())
@@ -1367,7 +1367,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		FontRecord.FontTable fonts = Sheet.GetWorkbook().GetFonts();
 		FontRecord editable = fonts.CreateCopy(font);
 		// The packed RGB value is split into bytes 0xRRGGBB, so 0x112233 gives 0x11, 0x22, 0x33.
-		editable.SetColor(FontColor.FromRgb(rgb >> 16 & 255, rgb >> 8 & 255, rgb & 255));
+		editable.SetColor(毫.뽔(rgb >> 16 & 255, rgb >> 8 & 255, rgb & 255));
 		font = fonts.Intern(editable);
 		if (addRef)
 		{
@@ -1445,7 +1445,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			if (length > 0)
 			{
 				int options = stream.ReadByte();
-				stream.ReadString(length, options, ref text);
+				stream.ReadStringBody(length, options, ref text);
 			}
 			runs = new EscapedNameBuffer.NameEntry[runCount];
 			for (int i = 0; i < runCount; i++)
@@ -1460,7 +1460,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 				}
 				else
 				{
-					font = stream.Cache.Fonts.Get(0);
+					font = stream.Cache.FontList[0];
 					stream.Skip(2);
 				}
 				runs[i] = new EscapedNameBuffer.NameEntry(position, font);
@@ -1521,7 +1521,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		internal static void Write(TextBody body, DrawingRecords.DrawingStream context)
 		{
 			body.objectData.Write(context);
-			BiffRecordStream stream = context.GetStream();
+			BiffRecordStream stream = context.Stream;
 			// The object record is closed before the Txo record. A Drawing record is reopened at
 			// the end for the caller to continue.
 			stream.EndRecord();
@@ -1555,7 +1555,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			if (length != 0)
 			{
 				stream.BeginRecord(BiffRecordStream.RecordType.Continue);
-				stream.WriteString(length, -1, ref body.text);
+				stream.WriteStringBody(length, -1, ref body.text);
 				stream.EndRecord();
 				stream.BeginRecord(BiffRecordStream.RecordType.Continue);
 				for (int i = 0; i < runCount; i++)

@@ -366,10 +366,10 @@ internal class SheetContext
       case CommandId.쳃:
       case CommandId.톶:
       case CommandId.팠: return false;
-      // Command 짯 is non-editing only when kindF is 鎃.뽔; with any other kindF it counts as
+      // Command 짯 is non-editing only when kindF is 鎃.Display; with any other kindF it counts as
       // editing.
       case CommandId.짯: {
-        if (this.GetKindF() == 鎃.뽔)
+        if (this.GetKindF() == 鎃.Display)
         {
           return false;
         }

@@ -546,7 +546,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				lastRow = worksheet.autoFilter.GetFirstRow() - 1;
 			}
-			return worksheet.borderResolver.FindLimit(firstRow, lastRow, column);
+			return worksheet.borderResolver.뽔(firstRow, lastRow, column);
 		}
 
 		public void AutoFit()
@@ -794,7 +794,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		private void UpdateAutoFilter()
 		{
 			Worksheet obj = worksheet;
-			obj.autoFilter?.OnRangeCleared(this);
+			obj.autoFilter?.RecalcIfIntersects(this);
 		}
 
 		public void ClearComments()
@@ -946,14 +946,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					bool skip;
 					// FitDestination can resize rect to match the source, or mark the area to
-					// be skipped. Merges it removed are restored after the copy.
-					bool restoreMerges = this.FitDestination(ref rect, false, out skip);
+					// be skipped. A resized rect is reported as a changed area after the copy.
+					bool resized = this.FitDestination(ref rect, false, out skip);
 					if (!skip)
 					{
 						target.worksheet.CopyRange(worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, false, ref changes, false, true, true, false, false);
-						if (restoreMerges)
+						if (resized)
 						{
-							target.worksheet.RestoreMerges(ref rect, false);
+							target.worksheet.OnAreaChanged(ref rect, false);
 						}
 					}
 				}

@@ -113,13 +113,13 @@ internal partial class Worksheet
             GetWorkbookSet().BeginUpdate();
             try {
                 CheckPartialArrays(false);
-                bool formulasMoved = false;
-                // formulasMoved is set by the comparer when cells holding formulas change place,
-                // and only then is a recalculation run.
-                bool changed = new SortItem.SortComparer(worksheet, area, orientation, caseSensitive, keys).Sort(ref formulasMoved);
+                bool shapesMoved = false;
+                // shapesMoved is set by the comparer when the comments of the sorted cells had to
+                // be detached and put back, and only then is the follow-up step run.
+                bool changed = new SortItem.SortComparer(worksheet, area, orientation, caseSensitive, keys).Reorder(ref shapesMoved);
                 worksheet.MarkColumnsChanged(area.MinColumn, area.MaxColumn, changed);
                 OnChanged(躐.쀉);
-                if (formulasMoved)
+                if (shapesMoved)
                     GetCalculation().Recalculate(CalcReason.Sort);
             }
             finally {
@@ -180,7 +180,7 @@ internal partial class Worksheet
             int lastRow = area.MaxRow, lastColumn = area.MaxColumn;
             // Old contents are cleared before the table formula is written so that no stale cells
             // remain inside the result block.
-            worksheet.ClearArea(firstRow, firstColumn, lastRow, lastColumn);
+            worksheet.ClearRangeContents(firstRow, firstColumn, lastRow, lastColumn, false);
             worksheet.MarkColumnsChanged(firstColumn, lastColumn, true);
             壔.Formula2 formula = ((戅)worksheet).뽔().뽔(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
             worksheet.SetFormulaRange(formula, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, true);
@@ -972,7 +972,7 @@ internal partial class Worksheet
         /// cached values after.
         /// </summary>
         private void SetRowHeight(double height) {
-            Utilities.CheckRowHeight(height);
+            global::Validation.ValidateRowHeight(height);
             worksheet.CheckProtection(鸞.셳);
             BeginChange(true, false, false);
             int units = (int)Math.Round(height * 20.0);

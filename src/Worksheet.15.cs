@@ -877,7 +877,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             // the whole sort.
                                             if (!shapesDetached)
                                             {
-                                                ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.쾗();
+                                                ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.GetComments();
                                                 foreach (Comment other in shapes.Values)
                                                     collection.뽔(other);
                                             }
@@ -974,7 +974,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                                 shape.쀉().쀉().뽔(target - shape.Column);
                                             if (!shapesDetached)
                                             {
-                                                ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.쾗();
+                                                ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.GetComments();
                                                 foreach (Comment other in shapes.Values)
                                                     collection.뽔(other);
                                             }
@@ -1041,7 +1041,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // Every shape was pulled out of the drawing collection before the first one
                     // was moved, so all of them are put back here. The ref flag lets the caller
                     // see that this happened.
-                    ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.쾗();
+                    ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.GetComments();
                     foreach (Comment shape in shapes.Values)
                         collection.쀉(shape);
                 }

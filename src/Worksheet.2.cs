@@ -365,7 +365,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			this.AdjustShapes(top, left, 1048575, right, true, false, true);
 			// Row heights, row flags and row formats shift only for full-row deletes, or when the
 			// active auto filter covers the deleted area.
-			if (columnCount == 16384 || (autoFilterApplied && autoFilter.뽔(top, left, bottom, right)))
+			if (columnCount == 16384 || (autoFilterApplied && autoFilter.IsShiftAllowed(top, left, bottom, right)))
 			{
 				columnHeights.얱(top, rowCount);
 				rowFlags.얱(top, rowCount);
@@ -417,12 +417,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 							rowFormat = columnStyles.왦(col);
 						}
 						int runEnd = row;
-						뽔(ref runEnd, col);
+						NextFormatChange(ref runEnd, col);
 						int runLength = runEnd - row;
 						int sourceEnd = row + rowCount;
 						if (sourceEnd < 1048576)
 						{
-							뽔(ref sourceEnd, col);
+							NextFormatChange(ref sourceEnd, col);
 							// A run is cut to the shorter of the target run and the source run
 							// below, so one replacement format never spans two source formats.
 							if (runLength > sourceEnd - (row + rowCount))
@@ -506,7 +506,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if (chartDrawing != null)
 		{
-			chartDrawing.뽔(context);
+			chartDrawing.Visit(context);
 		}
 		borderResolver.뽔(context);
 		comments.뽔(context);
@@ -514,7 +514,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal void GetActiveCell(out int row, out int column)
 	{
-		activeSelection.큌().뽔(out row, out column);
+		activeSelection.GetActiveCell().GetTopLeft(out row, out column);
 	}
 
 	internal int QueryCellCount(int top, int left, int bottom, int right, bool flag)

@@ -280,7 +280,7 @@ internal partial class Worksheet
                   if (formulaFlags != 0 || cellState != CellState.InlineString)
                     reader.ThrowCorrupt();
                   EscapedNameBuffer.NameEntry[] runs;
-                  this.ckd.ᾏ().쀉(reader, ref value.dnp, out runs);
+                  this.ckd.ᾏ().ReadRichText(reader, ref value.dnp, out runs);
                   int stringIndex = this.ckd.GetExternalLinksInternal().Add(ref value.dnp, runs);
                   base.뽔(row, column, stringIndex);
                 }
@@ -433,7 +433,7 @@ internal partial class Worksheet
   internal void RegisterObject(BiffRecordStream item)
   {
     item.SetContext(this);
-    this.GetChartDrawing().숨(item);
+    this.GetChartDrawing().AttachChartObject(item);
   }
 
   public void SaveAs(string path, SpreadsheetGear.FileFormat fileFormat) => this.ckd.뽔(this, (CellRange) null, path, fileFormat);

@@ -247,7 +247,7 @@ partial class Worksheet
             this.cellIndex = index;
             if (this.HasPayload)
             {
-                links[index].줺();
+                links[index].MarkDirty();
             }
         }
 
@@ -309,7 +309,7 @@ partial class Worksheet
             links[newIndex].뽔(links[index].Owner, row, row, row - 1, formula);
             if (this.HasPayload)
             {
-                links[newIndex].줺();
+                links[newIndex].MarkDirty();
             }
             this.cellIndex = newIndex;
             // The formula is retained once for the new link before the old one is split.
@@ -350,7 +350,7 @@ partial class Worksheet
                     items[start + i].cellIndex = newIndex;
                     if (items[start + i].HasPayload)
                     {
-                        links[newIndex].줺();
+                        links[newIndex].MarkDirty();
                     }
                 }
                 this.NotifyMoved(links, newIndex, index, true, true);
@@ -369,9 +369,9 @@ partial class Worksheet
                 int newIndex = engine.sheetRegistry.Allocate();
                 links = engine.GetChains();
                 links[newIndex].뽔(links[index].Owner, row, row + count - 1, row - 1, formula);
-                if (links[index].짯())
+                if (links[index].NeedsUpdate())
                 {
-                    links[newIndex].줺();
+                    links[newIndex].MarkDirty();
                 }
                 this.cellIndex = newIndex;
                 formula.啋();

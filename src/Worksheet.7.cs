@@ -304,7 +304,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								break;
 							case 壔.匱.숨:
 								output.뽔("<v>");
-								output.뽔(cjn().뽔(((壔.匬)value).큌()));
+								output.뽔(cjn().ErrorText(((壔.匬)value).큌()));
 								output.뽔("</v>");
 								break;
 							}
@@ -326,7 +326,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							if (lastWrittenColumn + cellRefStep != column)
 							{
 								output.뽔(" r=\"");
-								output.뽔(ckb.뽔(new 龈(row, column)));
+								output.뽔(ckb.GetCellAddress(new 龈(row, column)));
 								output.뽔('"');
 							}
 							lastWrittenColumn = column;
@@ -574,7 +574,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			shapes.CreateChart(0d, 0d, 682d, 494d);
 		}
-		return (沥)(object)shapes.GetChildShapes().쪤().Chart;
+		return (沥)(object)shapes.GetChildShapes().GetLast().Chart;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -747,7 +747,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	private void WriteShapeParts(XmlPartWriter writer)
 	{
-		chartDrawing.쾗().뽔(writer);
+		chartDrawing.GetComments().뽔(writer);
 	}
 
 	private void WriteChartVmlShapes(VmlShapeWriter writer)
@@ -775,7 +775,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				ch = reader.Read();
 				if (ch != -1 && ch != 10 && ch != 13 && ch != separator)
 				{
-					if (ch == 34 && text.쵸())
+					if (ch == 34 && text.IsEmpty())
 					{
 						do
 						{

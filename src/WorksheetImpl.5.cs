@@ -1143,7 +1143,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								this.Worksheet.GetWorkbookSet().FindCustomList(ref text, out A_7, out A_8);
 								if (null != A_7)
 								{
-									A_3.CopyFrom(ref text);
+									A_3.Assign(ref text);
 									return SeriesState.TextList;
 								}
 							}

@@ -2447,7 +2447,7 @@ internal class 沥 :
                 // Turning selection protection on also updates the sheet.
                 if (value)
                 {
-                    sheet.쳃();
+                    sheet.NotifyListeners();
                 }
                 뽔((跛)13, 着.뽔);
             }
@@ -2821,7 +2821,7 @@ internal class 沥 :
     {
         if (shapes != null)
         {
-            shapes.쟐();
+            shapes.ApplyPendingLayout();
         }
     }
 
@@ -2829,7 +2829,7 @@ internal class 沥 :
     {
         if (shapes != null)
         {
-            shapes.삾(value);
+            shapes.EnsureGroupBuilder(value);
         }
     }
 
@@ -2845,7 +2845,7 @@ internal class 沥 :
     {
         if (shapes != null)
         {
-            shapes.윛();
+            shapes.PrepareIds();
             if (IsEmbeddedInShapes())
             {
                 shapes.EnsureRootShape(false).쑇();
@@ -3241,7 +3241,7 @@ internal class 沥 :
         formatState.쀉();
         if (shapes != null)
         {
-            shapes.셳(value);
+            shapes.ReleaseAll(value);
         }
         axes = null;
         backWall = null;
@@ -4272,7 +4272,7 @@ internal class 沥 :
                         ushort password = ((BiffStreamBase)reader).ReadUInt16();
                         if (password != 0)
                         {
-                            sheet.cjc().뽔(password);
+                            sheet.EnsureAutoFilter2().SetLegacyHash(password);
                         }
                     }
                     break;
@@ -5331,14 +5331,14 @@ internal class 沥 :
     {
         string text = "";
         int length = ((BiffStreamBase)reader).ReadByte();
-        if (reader.턁())
+        if (reader.HasData)
         {
             int flags = ((BiffStreamBase)reader).ReadByte();
             reader.ReadStringChars(length, flags, ref reader.TextBuilder);
         }
         else if (length != 0)
         {
-            reader.筹();
+            reader.OnCorruptData();
         }
         // An empty result, or one made of a single NUL character, becomes an empty string.
         if (reader.TextBuilder.찎() == 0 || (reader.TextBuilder.찎() == 1 && reader.TextBuilder.짯(0) == 0))
@@ -5401,7 +5401,7 @@ internal class 沥 :
         if (!IsChartSheet())
         {
             ShapeFactory.ShapeImpl.ClientAnchor anchor = 퉫().GetClientAnchor();
-            쾗().뽔(anchor.Top() + anchor.Height());
+            쾗().EnsureRowHeights(anchor.Top() + anchor.Height());
         }
     }
 

@@ -454,7 +454,7 @@ internal partial class 壔
 				case 匱.뽔:
 					return false;
 				default:
-					((凇)(object)this).곍(ref state);
+					((凇)(object)this).쟐(ref state);
 					break;
 				}
 			}
@@ -515,7 +515,7 @@ internal partial class 壔
 				case 匱.뽔:
 					return 0.0;
 				default:
-					((凇)(object)this).곍(ref state);
+					((凇)(object)this).쟐(ref state);
 					break;
 				}
 			}
@@ -541,7 +541,7 @@ internal partial class 壔
 					FormatTo(ref state, ref text, false);
 					break;
 				default:
-					((凇)(object)this).곍(ref state);
+					((凇)(object)this).쟐(ref state);
 					continue;
 				}
 				break;
@@ -570,7 +570,7 @@ internal partial class 壔
 					target.SetEmpty();
 					break;
 				default:
-					((凇)(object)this).곍(ref state);
+					((凇)(object)this).쟐(ref state);
 					continue;
 				}
 				break;
@@ -613,9 +613,9 @@ internal partial class 壔
 		{
 			// The text is read first, then tried in turn as a number, an error and a boolean; only
 			// if none matches is it kept as text.
-			sg_뎗 data = reader.ꑦ().ꑦ();
-			reader.鳮(ref data.esa);
-			TextCursor parser = new TextCursor(reader.ꍷ(), data.esa);
+			꼖 data = reader.GetPackage().WorkbookSet;
+			reader.ReadElementTextInto(ref data.addressBuffer);
+			TextCursor parser = new TextCursor(reader.GetDefaultMode(), data.addressBuffer);
 			if (parser.TryParseNumber(ref dno))
 			{
 				SetKind(匱.쀉);
@@ -632,21 +632,21 @@ internal partial class 壔
 				SetKind(匱.셳);
 				return;
 			}
-			dnp.쀉(ref data.esa);
+			dnp.쀉(ref data.addressBuffer);
 			SetKind(匱.삾);
 		}
 
-		internal void ReadFrom(屝 reader)
+		internal void ReadFrom(BiffRecordStream reader)
 		{
-			switch (reader.둅())
+			switch (reader.ReadByte())
 			{
 			// Type tag 1 is a number, 2 text, 4 a boolean and 16 an error; booleans and errors are
 			// followed by 7 bytes that are skipped, matching the padding written by WriteTo.
 			case 1:
-				if (reader.똣())
+				if (reader.TryReadNumber())
 				{
 					SetKind(匱.쀉);
-					dno = reader.dpt;
+					dno = reader.DoubleValue;
 				}
 				else
 				{
@@ -656,35 +656,35 @@ internal partial class 壔
 				break;
 			case 2:
 			{
-				int length = reader.맟();
-				int flags = reader.둅();
+				int length = reader.ReadUInt16();
+				int flags = reader.ReadByte();
 				dnp = new EscapedNameBuffer(length);
-				reader.鳮(length, flags, ref dnp);
+				reader.ReadStringBody(length, flags, ref dnp);
 				SetKind(匱.삾);
 				break;
 			}
 			case 16:
-				SetValue(Worksheet.ToValueError((瑧)reader.둅()));
-				reader.꾚(7);
+				SetValue(Worksheet.ToValueError((瑧)reader.ReadByte()));
+				reader.Skip(7);
 				break;
 			case 4:
-				SetValue(reader.둅() != 0);
-				reader.꾚(7);
+				SetValue(reader.ReadByte() != 0);
+				reader.Skip(7);
 				break;
 			default:
-				reader.ꃫ();
+				reader.OnCorruptData();
 				break;
 			}
 		}
 
-		internal void ReadNumberFrom(屝 reader, int code)
+		internal void ReadNumberFrom(BiffRecordStream reader, int code)
 		{
 			SetKind(匱.쀉);
 			// The kind is set to number first, so it stays a number unless the read fails and
 			// SetValue replaces it with a Num error.
-			if (reader.ꠢ(code))
+			if (reader.TryPeekNumber(code))
 			{
-				dno = reader.dpt;
+				dno = reader.DoubleValue;
 			}
 			else
 			{
@@ -901,7 +901,7 @@ internal partial class 壔
 			// The whole text is tried as a number first; only when that fails is it parsed again
 			// from the start under the flags.
 			TextCursor parser = new TextCursor(format, dnp);
-			parser.꾚();
+			parser.SkipSpaces();
 			if (parser.鳮(ref dno, false, false) != NumberParser.MatchResult.ꠢ)
 			{
 				SetKind(匱.쀉);
@@ -911,7 +911,7 @@ internal partial class 壔
 			parser.Position = 0;
 			if ((flags & ConvertFlags.SkipLeading) != 0)
 			{
-				parser.꾚();
+				parser.SkipSpaces();
 			}
 			if ((flags & ConvertFlags.Number) != 0 && parser.TryParseDateTime(ref dno, ref consumed, option, position, false))
 			{
@@ -922,7 +922,7 @@ internal partial class 壔
 				// A boolean or error match only changes the kind when the parser reports that
 				// nothing remains; otherwise the value stays text, though the error code is
 				// already overwritten.
-				if (parser.딴())
+				if (parser.IsAtEndAfterSpaces())
 				{
 					SetKind(匱.셳);
 				}
@@ -933,7 +933,7 @@ internal partial class 壔
 				if ((flags & ConvertFlags.Error) != 0 && parser.TryParseError(out error))
 				{
 					SetErrorCode(error);
-					if (parser.딴())
+					if (parser.IsAtEndAfterSpaces())
 					{
 						SetKind(匱.숨);
 					}
@@ -955,7 +955,7 @@ internal partial class 壔
 				text.鳮(dno, 15, format);
 				break;
 			case 匱.셳:
-				text.ꂪ(format.뽔(줺()));
+				text.숨(format.뽔(줺()));
 				break;
 			case 匱.삾:
 				// With shareText the existing text is reused; otherwise it is copied.
@@ -965,11 +965,11 @@ internal partial class 壔
 				}
 				else
 				{
-					text.鷝(ref dnp);
+					text.쀉(ref dnp);
 				}
 				break;
 			case 匱.숨:
-				text.ꂪ(format.ErrorText(큌()));
+				text.숨(format.ErrorText(큌()));
 				break;
 			}
 		}

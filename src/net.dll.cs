@@ -154,7 +154,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							this.numericValue = probe.Number;
 							return;
 						case CellColumn.CellKind.Formula:
-							this.valueTarget = probe.뽔(((戅)sheet).쀉());
+							this.valueTarget = probe.GetFormula(cells.ChainLinks());
 							// The formula and the string index take a reference here that Release
 							// gives back, so Restore and Dispose must each lead to exactly one
 							// Release.
@@ -162,10 +162,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							return;
 						case CellColumn.CellKind.Text:
 							this.StringIndex = probe.Index;
-							cells.StringTable().쑇(probe.Index);
+							cells.StringTable().AddReference(probe.Index);
 							return;
 						case CellColumn.CellKind.LogicalOrError:
-							this.CodeValue = probe.식();
+							this.CodeValue = probe.GetIndex();
 							return;
 					}
 				}
@@ -177,7 +177,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							this.valueTarget.堟(((戅)this.sheet).뽔());
 							break;
 						case CellColumn.CellKind.Text:
-							((戅)this.sheet).삾(this.area.쑇()).StringTable().셳(this.StringIndex);
+							((戅)this.sheet).삾(this.area.쑇()).StringTable().ReleaseReference(this.StringIndex);
 							break;
 					}
 
@@ -810,7 +810,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				this.삾();
 				this.range.뽔(false, false, true, true, 鸞.쀉);
-				this.range.worksheet.뽔(this.range);
+				this.range.worksheet.borderResolver.삾(this.range);
 				this.range.OnChanged(躐.삾);
 			}
 

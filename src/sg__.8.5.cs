@@ -911,7 +911,7 @@ internal partial class 壔
 				int choice;
 				// On this path every choice is evaluated into its own slot. An error in one choice
 				// is cleared so that the other choices can still be used.
-				if (龻(ref state, selector, result))
+				if (IsArrayResult(ref state, selector, result))
 				{
 					int start = state.SegmentIndex;
 					for (int i = 1; i < this.ChildCount(); i++)
@@ -982,7 +982,7 @@ internal partial class 壔
 		internal override void OnJump(ref CalcEngine.CalcContext state)
 		{
 			凇 selector = state.ActiveSegment;
-			if (this.ꜳ(ref state, selector))
+			if (this.IsSlotJumpAble(ref state, selector))
 			{
 				state.PopToken();
 				int choice = selector.ToIntInRange(ref state, 1, this.ChildCount() - 1);

@@ -84,7 +84,7 @@ internal partial class 壔 {
 		internal override void OnJump(ref CalcEngine.CalcContext state) {
 			int first = state.SegmentIndex - (this.ChildCount() - 1);
 			for (int i = 1; i < this.ChildCount(); i++) {
-				if (!this.鷝(ref state, state.SegmentArray[first + i], i)) {
+				if (!this.IsArgumentJumpAble(ref state, state.SegmentArray[first + i], i)) {
 					return;
 				}
 			}

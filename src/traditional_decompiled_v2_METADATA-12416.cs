@@ -1193,9 +1193,9 @@ internal partial class Worksheet
 					for (int i = first; i <= last; i++)
 					{
 						guards[guardIndex].cellIndex = created;
-						if (guards[guardIndex].쪤())
+						if (guards[guardIndex].HasPayload)
 						{
-							links[created].줺();
+							links[created].MarkDirty();
 						}
 						guardIndex++;
 					}
@@ -1215,7 +1215,7 @@ internal partial class Worksheet
 			// written.
 			if (destination.CellIndex != 0)
 			{
-				destination.쀉(targetBook, targetRow, ref target.CellSlots.btl[slot]);
+				destination.쀉(targetBook, targetRow, ref target.CellSlots.Items[slot]);
 			}
 			壔.Formula2 formula = this.GetFormula(source.Dependencies());
 			if (copier != null)
@@ -1232,7 +1232,7 @@ internal partial class Worksheet
 				}
 				formula = adjusted;
 			}
-			destination.뽔(target.Context, target.뽔(targetRow, formula), ref target.CellSlots.btl[slot], source.Context, ref this, ref value);
+			destination.CopyFrom(target.Context, target.LinkFormula(targetRow, formula), ref target.CellSlots.Items[slot], source.Context, ref this, ref value);
 			if (copier != null)
 			{
 				copier.얱().EndParse();
@@ -1259,7 +1259,7 @@ internal partial class Worksheet
 			{
 				destination.쀉(target.Dependencies(), targetRow, ref slotValue);
 			}
-			destination.뽔(target.Context, slot, ref slotValue, source.Context, ref this, ref value);
+			destination.CopyFrom(target.Context, slot, ref slotValue, source.Context, ref this, ref value);
 		}
 
 		/// <summary>
@@ -1310,10 +1310,10 @@ internal partial class Worksheet
 				sink.聬(ref this.GetEngineFormulas(book)[this.GetStringIndex(ref value)]);
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
-				sink.缂(CellColumn.뽔(this.삾(ref value)));
+				sink.缂(CellColumn.EncodeBoolean(this.삾(ref value)));
 				return;
 			case Worksheet.CellAlignmentKind.Error:
-				sink.缂(CellColumn.뽔(this.GetErrorValue(ref value)));
+				sink.缂(CellColumn.EncodeError(this.GetErrorValue(ref value)));
 				return;
 			default:
 				return;
@@ -1336,17 +1336,17 @@ internal partial class Worksheet
 			switch (this.식())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				return ꝏ.뽔(value);
+				return BoxedValues.Box(value);
 			case Worksheet.CellAlignmentKind.None:
-				return ꝏ.삾;
+				return BoxedValues.Zero;
 			case Worksheet.CellAlignmentKind.Text:
 				return this.GetEngineFormulas(book)[this.GetStringIndex(ref value)].ToString();
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return string.Empty;
 			case Worksheet.CellAlignmentKind.Logical:
-				return ꝏ.뽔(this.삾(ref value));
+				return BoxedValues.Box(this.삾(ref value));
 			default:
-				return ꝏ.뽔(this.GetErrorValue(ref value));
+				return BoxedValues.Box(this.GetErrorValue(ref value));
 			}
 		}
 	}

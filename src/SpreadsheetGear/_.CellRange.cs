@@ -33,14 +33,14 @@ using SpreadsheetGear;
                     case PasteType.FormulasAndNumberFormats:
                         // For full-content pastes a pending full recalculation is run first when
                         // calculation is Automatic, so the copied values are current.
-                        if (worksheet.fullRecalcPending && GetWorkbookSet().㬢() == Calculation.Automatic)
+                        if (worksheet.fullRecalcPending && GetWorkbookSet().GetCalculation() == Calculation.Automatic)
                             Recalculate(true);
                         break;
                     case PasteType.Values:
                     case PasteType.ValuesAndNumberFormats:
                         // For values-only pastes a recalculation runs whenever the calculation
                         // mode is not the zero enum value, so the values written are up to date.
-                        if (GetWorkbookSet().㬢() != 0)
+                        if (GetWorkbookSet().GetCalculation() != 0)
                             Recalculate(false);
                         break;
                     case PasteType.ColumnWidths:
@@ -104,7 +104,7 @@ using SpreadsheetGear;
                                             break;
                                     }
                                     if (restore)
-                                        target.worksheet.뽔(ref targetArea, false);
+                                        target.worksheet.OnAreaChanged(ref targetArea, false);
                                 }
                             }
                         }
@@ -120,7 +120,7 @@ using SpreadsheetGear;
                 // A paste origin is applied only when it belongs to the same workbook set as the
                 // target.
                 if (origin != null && target.GetWorkbookSet() == origin.GetWorkbookSet())
-                    target.뽔(origin);
+                    target.CopyFrom(origin);
 
                 target.OnChanged(changeKind);
             }
@@ -266,7 +266,7 @@ using SpreadsheetGear;
                     if (headerRows != 0)
                     {
                         for (int c = 0; c < numCols; c++)
-                            sheet.뽔(firstRow, firstCol + c, columns[c].ColumnName);
+                            sheet.SetString(firstRow, firstCol + c, columns[c].ColumnName);
                         // The header takes up the first row, so data starts one row lower.
                         firstRow++;
                     }
@@ -317,7 +317,7 @@ using SpreadsheetGear;
                             if (!allText)
                                 sheet.SetValue(firstRow + r, firstCol + c, value, out bool _, this);
                             else if (value != null)
-                                sheet.뽔(firstRow + r, firstCol + c, value.ToString());
+                                sheet.SetString(firstRow + r, firstCol + c, value.ToString());
                             else
                                 sheet.흞(firstRow + r, firstCol + c);
                         }
@@ -374,7 +374,7 @@ using SpreadsheetGear;
             public void Delete()
             {
                 if (area.SpansAllColumns)
-                    DeleteCore(DeleteShiftDirection.Up, area.SpansAllRows ? 鸞.싥 : 鸞.쓼);
+                    DeleteCore(DeleteShiftDirection.Up, area.SpansAllRows ? 鸞.쑇 | 鸞.쓼 : 鸞.쓼);
                 else if (area.SpansAllRows)
                     DeleteCore(DeleteShiftDirection.Left, 鸞.쑇);
                 else
@@ -953,7 +953,7 @@ using SpreadsheetGear;
                     if (areas == null || ++i == areas.Length)
                         break;
 
-                    buffer.삾(workbook.턁().쟐());
+                    buffer.삾(workbook.GetLocale().ListSeparator());
                     if (buffer.찎() >= 65535 - reserve)
                     {
                         if (stringBuilder == null)

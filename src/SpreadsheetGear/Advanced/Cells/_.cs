@@ -226,7 +226,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal void 숨()
 	{
-		base.븹(CalcChain.dyl, 0);
+		base.뽔(CalcChain.emptyNodes, 0);
 		ckf = null;
 		ckb = null;
 		ckc = null;
