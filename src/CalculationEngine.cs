@@ -414,7 +414,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 	}
 
-	internal void EvaluateForChart(Worksheet sheet, 壔.Formula2 formula, Charts.ChartCache cache, bool flag, int index)
+	internal void EvaluateForChart(Worksheet sheet, 壔.Formula2 formula, ChartSeries.ChartCache cache, bool flag, int index)
 	{
 		CalcEngine.CompilerState frame = this.GetFrame();
 		if (!Host.NeverRecalc)
@@ -828,6 +828,59 @@ internal sealed partial class CalcEngine : 鲴
 				// 45000.75 gives 45000.
 				this.todaySerial = System.Math.Floor(ticksBase);
 				this.hasPending = true;
+			}
+		}
+	}
+}
+
+/// <summary>Hands a chain's first and last link index by reference (CellStore's link compaction rewrites them).</summary>
+internal delegate void RangeAdjuster(ref int first, ref int last);
+
+internal sealed partial class CalcEngine
+{
+	/// <summary>
+	/// Hands the first/last link index of every chain the engine holds to the adjuster (CellStore.cs
+	/// compacts the chain-link array and rewrites them). Written from its caller (no build holds it):
+	/// the new-formula chain, the root unit and the queued units, each with its slots' runs. Empty
+	/// chains (head 0 or less) are skipped.
+	/// </summary>
+	internal void RemapLinks(RangeAdjuster adjuster)
+	{
+		RemapChain(ColumnRange, adjuster);
+		RemapChain(RootUnit, adjuster);
+		for (int i = 0; i < dirtyCount; i++)
+		{
+			if (nodes[i] != ColumnRange && nodes[i] != RootUnit)
+			{
+				RemapChain(nodes[i], adjuster);
+			}
+		}
+	}
+
+	private static void RemapChain(CalcChain chain, RangeAdjuster adjuster)
+	{
+		if (chain == null)
+		{
+			return;
+		}
+		int head = chain.GetHead();
+		int tail = chain.GetTail();
+		if (head > 0)
+		{
+			adjuster(ref head, ref tail);
+			chain.SetHead(head);
+			chain.SetTail(tail);
+		}
+		for (int s = 0; s < chain.slots.Length; s++)
+		{
+			CalcChain.Slot[] items = chain.slots[s].GetItems();
+			int count = chain.slots[s].GetCount();
+			for (int i = 0; i < count; i++)
+			{
+				if (items[i].first > 0)
+				{
+					adjuster(ref items[i].first, ref items[i].last);
+				}
 			}
 		}
 	}

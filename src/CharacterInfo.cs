@@ -181,6 +181,36 @@ internal struct CharacterInfo
 		flags &= ~CharFlags.Control;
 	}
 
+	/// <summary>
+	/// Font-engine state of a cached glyph (FontManager): whether it was built, whether the font maps
+	/// the code, and whether a box stands in for a control character.
+	/// </summary>
+	[System.Flags]
+	private enum GlyphState : byte
+	{
+		None = 0,
+		Initialized = 1,
+		Mapped = 2,
+		Substituted = 4
+	}
+
+	private GlyphState glyphState;
+
+	internal bool IsInitialized() => (glyphState & GlyphState.Initialized) != 0;
+
+	internal void SetInitialized(bool value) => glyphState = value ? glyphState | GlyphState.Initialized : glyphState & ~GlyphState.Initialized;
+
+	internal bool IsMapped() => (glyphState & GlyphState.Mapped) != 0;
+
+	internal void SetMapped(bool value) => glyphState = value ? glyphState | GlyphState.Mapped : glyphState & ~GlyphState.Mapped;
+
+	/// <summary>Whether the font maps the code (TextBlock's name for IsMapped).</summary>
+	internal bool HasGlyph => IsMapped();
+
+	internal bool IsSubstituted() => (glyphState & GlyphState.Substituted) != 0;
+
+	internal void SetSubstituted(bool value) => glyphState = value ? glyphState | GlyphState.Substituted : glyphState & ~GlyphState.Substituted;
+
 	internal bool IsNumeric()
 	{
 		return (flags & CharFlags.Numeric) != 0;

@@ -3,7 +3,7 @@ using System.Diagnostics;
 /// <summary>
 /// The high-resolution timer that sizes calculation batches (CalcContext.CalibrateBatch).
 /// </summary>
-internal static class 㵁
+internal static class Clock
 {
 	/// <summary>Timer ticks per second.</summary>
 	internal static long 숨()

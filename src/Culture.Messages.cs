@@ -20,6 +20,15 @@ internal partial class 霌
 	}
 
 	/// <summary>
+	/// Message of the error thrown when a cell is given a value of no supported type (the readable
+	/// build's InvalidValueMessage).
+	/// </summary>
+	internal string ezi
+	{
+		get { return "The value is not of a supported type."; }
+	}
+
+	/// <summary>
 	/// Message of the error thrown when a protected sheet is protected again with another password.
 	/// </summary>
 	internal string PasswordMismatch

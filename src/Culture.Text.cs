@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /// <summary>
 /// The members of the culture that compare and match text held in buffers: case-blind equality
@@ -76,6 +77,12 @@ internal partial class 霌
 	internal int 삾(ref EscapedNameBuffer first, ref EscapedNameBuffer second)
 	{
 		return 삾(TextOf(ref first), TextOf(ref second));
+	}
+
+	/// <summary>Compares two texts with case, in this culture: below, at or above 0.</summary>
+	internal int 셳(ref EscapedNameBuffer first, ref EscapedNameBuffer second)
+	{
+		return string.Compare(TextOf(ref first), TextOf(ref second), culture, CompareOptions.None);
 	}
 
 	/// <summary>Whether two texts are equal ignoring case.</summary>

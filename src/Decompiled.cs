@@ -381,7 +381,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				cellFormats.뽔(rowIndex, rowFormat);
+				cellFormats.SetValue(rowIndex, rowFormat);
 				continue;
 			case 9:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Bof)
@@ -427,7 +427,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// The shapes gathered from case 237 are selected only here at end of sheet, after
 				// all drawings are loaded, so ids that refer to shapes later in the stream still
 				// resolve.
-				activeSelection.뽔(selectedShapes);
+				activeSelection.SetSelectedShapes(selectedShapes);
 				base.쎒();
 				endOfSheet = true;
 				break;
@@ -622,14 +622,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// If the stored active cell lies outside the selection it is moved to the
 					// top-left cell of the first area, so the active cell always falls inside the
 					// selection.
-					if (!selectedRange.뽔(activeRow, activeColumn))
+					if (!selectedRange.Contains(activeRow, activeColumn))
 					{
 						activeRow = selectedRange.Areas[0].Row;
 						activeColumn = selectedRange.Areas[0].Column;
 					}
 					activeCell = new CellRange(this, activeRow, activeColumn);
 				}
-				selection.GetPane(pane).뽔(activeCell, (int)activeIndex, selectedRange, false);
+				selection.GetPane(pane).Select(selectedRange, (int)activeIndex, activeCell, false);
 				continue;
 			case 33:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Array)
@@ -1047,7 +1047,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// The filter is created only when the sheet's filter database name exists and its
 				// area spans exactly the stored column count; otherwise filtering is switched off
 				// and that name is removed.
-				if (this.뽔(out filterName, out filterArea) && filterArea.ColumnCount == filterColumnCount)
+				if (this.TryGetFilterDatabase(out filterName, out filterArea) && filterArea.ColumnCount == filterColumnCount)
 				{
 					autoFilter = new AutoFilterImpl(this, filterArea);
 					continue;
@@ -1165,7 +1165,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				while (rkColumn <= rkLastColumn)
 				{
 					reader.SelectStyle(rkOffset);
-					this.쀉(rkRow, rkColumn, reader.Settings);
+					this.SetCellFormatIfDifferent(rkRow, rkColumn, reader.Settings);
 					if ((int)reader.ReadRk(rkOffset + 2) == 0)
 					{
 						base.쀉(rkRow, rkColumn, reader.DoubleValue, false);
@@ -1196,7 +1196,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					while (blankColumn <= blankLastColumn)
 					{
 						reader.SelectStyle(blankOffset);
-						this.쀉(blankRow, blankColumn, reader.Settings);
+						this.SetCellFormatIfDifferent(blankRow, blankColumn, reader.Settings);
 						blankColumn++;
 						blankOffset += 2;
 					}

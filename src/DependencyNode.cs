@@ -25,6 +25,16 @@ internal sealed partial class CalcEngine : 鲴 {
         return (column - record.Limit) & 16383;
     }
 
+    /// <summary>
+    /// The expression of a BIFF FORMULA (or SHRFMLA-referring) cell record, of length bytes, for
+    /// the cell the record stands at (record.Mark/Limit): a plain cell formula, as the readable
+    /// copy's ParseFormula(formulaIndex, block) passes (no names table, absolute tokens, normal
+    /// operand mode, the record's sheet, wrapped as a cell formula). Decompiled.cs:194/300.
+    /// </summary>
+    internal Formula2 뽔(int length, BiffRecordStream record) {
+        return ParseFormula(length, record, (䭥)null, false, false, 矰.뽔, record.CurrentContext, false, false, true, false);
+    }
+
     internal Formula2 ParseFormula(int length, BiffRecordStream record, 䭥 arrayData, bool localNames, bool isRelative, 矰 referenceMode, Worksheet sheet, bool resetPosition, bool skipMemData, bool wrapImplicit, bool refFlag) {
         if (record.IsStreaming) {
             this.뽔(record);

@@ -357,6 +357,40 @@ internal partial struct EscapedNameBuffer
 		뽔(index, c, 1);
 	}
 
+	/// <summary>Inserts text at index.</summary>
+	internal void 뽔(int index, string text)
+	{
+		Reserve(text.Length);
+		int length = chars[0];
+		Array.Copy(chars, index + 1, chars, index + text.Length + 1, length - index);
+		text.CopyTo(0, chars, index + 1, text.Length);
+		chars[0] = (char)(length + text.Length);
+	}
+
+	/// <summary>The count of spaces (' ') at the start of the text; an all-space text gives its length.</summary>
+	internal int 숨()
+	{
+		int length = 찎();
+		int count = 0;
+		while (count < length && chars[count + 1] == ' ')
+		{
+			count++;
+		}
+		return count;
+	}
+
+	/// <summary>The count of spaces (' ') at the end of the text; an all-space text gives its length.</summary>
+	internal int 식()
+	{
+		int length = 찎();
+		int count = 0;
+		while (count < length && chars[length - count] == ' ')
+		{
+			count++;
+		}
+		return count;
+	}
+
 	/// <summary>Removes the character at index.</summary>
 	internal void 쎒(int index)
 	{

@@ -2,17 +2,14 @@ using System;
 
 /// <summary>
 /// A FontManager bound to one size and device scale. Widths in font units are scaled to points
-/// through Scale.
+/// through Scale. (V1 捴; its world-to-pixel scale and CreateTransform(TextPosition), which no
+/// caller uses and whose FontScaling/TextTransform/TextPosition no build holds, are left out.)
 /// </summary>
 class FontInfo
 {
 	private FontManager fontManager;
 
 	private FontProperties fontProperties;
-
-	private readonly float worldCoordToPixelInX;
-
-	private readonly float worldCoordToPixelInY;
 
 	internal double LineSpacing => Scale((double)fontManager.lineSpacingFactor);
 
@@ -65,13 +62,13 @@ class FontInfo
 		fontProperties = null;
 	}
 
-	internal void GetDotGlyph(out Glyph glyph)
+	internal void GetDotGlyph(out CharacterInfo glyph)
 	{
 		// Code 46 is '.', used to fill segments that have more positions than glyphs.
 		GetGlyph(46, out glyph);
 	}
 
-	internal virtual void GetGlyph(int code, out Glyph glyph)
+	internal virtual void GetGlyph(int code, out CharacterInfo glyph)
 	{
 		fontManager.GetGlyphFromHash(code, out glyph);
 		// The returned glyph is a scaled copy, while the cached glyph keeps its width in font
@@ -79,13 +76,13 @@ class FontInfo
 		glyph.NumericValue = (float)Scale((double)glyph.NumericValue);
 	}
 
-	internal void GetGlyph(char ch, string text, ref int index, out Glyph glyph)
+	internal void GetGlyph(char ch, string text, ref int index, out CharacterInfo glyph)
 	{
 		int next = index + 1;
 		if (next < text.Length)
 		{
 			char nextChar = text[next];
-			if (Glyph.TryCombineSurrogates(ch, nextChar, out int code))
+			if (CharacterInfo.TryCombineSurrogates(ch, nextChar, out int code))
 			{
 				GetGlyph(code, out glyph);
 				index++;
@@ -121,12 +118,7 @@ class FontInfo
 		GetGlyph(ch, out glyph);
 	}
 
-	internal TextTransform CreateTransform(LayoutManager layoutManager, TextPosition position)
-	{
-		return FontScaling.CreateTransform(layoutManager, position, worldCoordToPixelInX, worldCoordToPixelInY);
-	}
-
-	internal bool TryMeasure(LayoutManager layoutManager, string text, out double width, out double height, double maxWidth)
+	internal bool TryMeasure(RenderDevice layoutManager, string text, out double width, out double height, double maxWidth)
 	{
 		width = 0d;
 		height = MaxHeight;
@@ -139,7 +131,7 @@ class FontInfo
 			{
 				// A valid pair consumes two chars. If the pair does not combine, code still takes
 				// a value from the out parameter.
-				if (Glyph.TryCombineSurrogates(ch, text[next], out code))
+				if (CharacterInfo.TryCombineSurrogates(ch, text[next], out code))
 					i++;
 			}
 			else
@@ -164,14 +156,14 @@ class FontInfo
 		return width <= maxWidth;
 	}
 
-	internal bool TryGetSubstitute(LayoutManager layoutManager, ref Glyph glyph, ref FontInfo fontInfo)
+	internal bool TryGetSubstitute(RenderDevice layoutManager, ref CharacterInfo glyph, ref FontInfo fontInfo)
 	{
 		int index = 0;
 		int code = glyph.CodePoint;
 		while (fontManager.TryGetSubstitution(code, ref index, out string fontName))
 		{
-			FontInfo substitute = layoutManager.GetFontInfo(fontName, Style, DeviceSize);
-			substitute.GetGlyph(code, out Glyph substituteGlyph);
+			FontInfo substitute = layoutManager.GetFont(fontName, Style, DeviceSize);
+			substitute.GetGlyph(code, out CharacterInfo substituteGlyph);
 			if (substituteGlyph.IsMapped())
 			{
 				glyph = substituteGlyph;
@@ -183,20 +175,20 @@ class FontInfo
 		return false;
 	}
 
-	protected void EnumerateGlyphs(GlyphRun run, ref TextLine.TextSegment segment, Action<int, ushort, double> callback)
+	protected void EnumerateGlyphs(快 run, ref TextBlock.TextSegment segment, Action<int, ushort, double> callback)
 	{
-		int start = segment.GetStart();
-		int glyphCount = segment.GetGlyphCount();
-		int length = segment.GetLength();
+		int start = segment.StartIndex;
+		int glyphCount = segment.Count;
+		int length = segment.DisplayCount;
 		for (int i = 0; i < glyphCount; i++)
 		{
-			run.GetGlyphAt(i + start, out ushort glyphId, out double advance);
+			run.줺(i + start, out ushort glyphId, out double advance);
 			callback(i, glyphId, advance);
 		}
 		// Positions beyond the glyph count are filled with dots at the dot's width.
 		if (length > glyphCount)
 		{
-			GetDotGlyph(out Glyph dot);
+			GetDotGlyph(out CharacterInfo dot);
 			ushort dotChar = dot.CharValue;
 			float dotWidth = dot.NumericValue;
 			for (int i = glyphCount; i < length; i++)
@@ -204,19 +196,18 @@ class FontInfo
 		}
 	}
 
-	internal virtual void Draw(RenderContext context, GlyphRun run, ref TextLine.TextSegment segment, double x, double y, double angle)
+	internal virtual void Draw(RenderContext context, 快 run, ref TextBlock.TextSegment segment, double x, double y, double angle)
 	{
 	}
 
-	internal void SetGlyph(int code, ref Glyph glyph)
+	internal void SetGlyph(int code, ref CharacterInfo glyph)
 	{
 		fontManager.SetGlyph(code, ref glyph);
 	}
 
-	internal FontInfo(LayoutManager layoutManager, FontProperties fontProperties, FontManager fontManager)
+	internal FontInfo(RenderDevice layoutManager, FontProperties fontProperties, FontManager fontManager)
 	{
 		this.fontManager = fontManager;
 		this.fontProperties = new FontProperties(fontProperties);
-		FontScaling.GetScale(layoutManager, fontProperties.deviceSize, out worldCoordToPixelInX, out worldCoordToPixelInY);
 	}
 }

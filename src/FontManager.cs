@@ -14,9 +14,9 @@ class FontManager
 {
 	private readonly FontFile fontFile;
 
-	private readonly Glyph[] glyphs;
+	private readonly CharacterInfo[] glyphs;
 
-	private readonly ConcurrentDictionary<int, Glyph> glyphMap;
+	private readonly ConcurrentDictionary<int, CharacterInfo> glyphMap;
 
 	private readonly Dictionary<int, ushort> widthMap;
 
@@ -50,16 +50,16 @@ class FontManager
 			// The resource name is the prefix plus the base name with spaces turned into
 			// underscores, for example "SG.Times_New_Roman.fm".
 			string key = prefix + sgFont.baseName.Replace(" ", "_") + ".fm";
-			stream = AssemblyOf<SpreadsheetGear.Factory>.HostAssembly.GetManifestResourceStream(key);
+			stream = AssemblyInfo<SpreadsheetGear.Factory>.HostAssembly.GetManifestResourceStream(key);
 		}
 		return stream;
 	}
 
 	internal string FileName => fontFile.baseName;
 
-	internal string FamilyName => FontNameTable.Names[familyIndex];
+	internal string FamilyName => FontNameTable.CommonFontNames[familyIndex];
 
-	internal void GetGlyphFromHash(int glyphHash, out Glyph code)
+	internal void GetGlyphFromHash(int glyphHash, out CharacterInfo code)
 	{
 		// A default array slot is uninitialized, so it falls through to CreateGlyph and is not
 		// returned as an empty glyph.
@@ -81,9 +81,9 @@ class FontManager
 	/// Builds a glyph once and caches it. Codes above 65535 cannot be held in a char, so their
 	/// category is looked up by code point.
 	/// </summary>
-	private void CreateGlyph(int code, out Glyph glyph)
+	private void CreateGlyph(int code, out CharacterInfo glyph)
 	{
-		glyph = Glyph.Empty;
+		glyph = CharacterInfo.Empty;
 		glyph.CodePoint = code;
 		glyph.SetInitialized(true);
 		if (code > 65535)
@@ -141,7 +141,7 @@ class FontManager
 			glyphMap.TryAdd(code, glyph);
 	}
 
-	internal void SetGlyph(int code, ref Glyph glyph)
+	internal void SetGlyph(int code, ref CharacterInfo glyph)
 	{
 		if (code < glyphs.Length)
 			glyphs[code] = glyph;
@@ -208,7 +208,7 @@ class FontManager
 			int map = substitutionList[index].GetEntry(glyphHash);
 			if (map != -1)
 			{
-				fontName = FontNameTable.Names[map];
+				fontName = FontNameTable.CommonFontNames[map];
 				return true;
 			}
 			index++;
@@ -217,14 +217,14 @@ class FontManager
 		return false;
 	}
 
-	internal bool TryGetSubstituteFont(LayoutManager layoutManager, int character, out FontManager sysFont)
+	internal bool TryGetSubstituteFont(RenderDevice layoutManager, int character, out FontManager sysFont)
 	{
 		int substitutionIndex = 0;
 		// Keeps trying later substitution tables until a fallback font actually maps the
 		// character.
 		while (TryGetSubstitution(character, ref substitutionIndex, out var fontName))
 		{
-			sysFont = layoutManager.GetFontManager(fontName, fontFile.style);
+			sysFont = layoutManager.GetLabel(fontName, fontFile.style);
 			sysFont.GetGlyphFromHash(character, out var code_tmp);
 			if (code_tmp.IsMapped())
 				return true;
@@ -248,7 +248,7 @@ class FontManager
 		return charMapTmp2.TryGetValue(key, out value);
 	}
 
-	internal bool TryGetCharFlags(char key, out Glyph.CharFlags value)
+	internal bool TryGetCharFlags(char key, out CharacterInfo.CharFlags value)
 	{
 		FillCharMapCache();
 		return charFlagMap.TryGetValue(key, out value);
@@ -256,7 +256,7 @@ class FontManager
 
 	private static readonly object mutex = new object();
 	private static Dictionary<string, char> charMapTmp2;
-	private static Dictionary<char, Glyph.CharFlags> charFlagMap;
+	private static Dictionary<char, CharacterInfo.CharFlags> charFlagMap;
 	private static BlockSet[] genericSubstitutionList;
 	private static int genericFamilyIndex;
 
@@ -277,10 +277,10 @@ class FontManager
 				return;
 
 			charMapTmp2 = new Dictionary<string, char>();
-			charFlagMap = new Dictionary<char, Glyph.CharFlags>();
+			charFlagMap = new Dictionary<char, CharacterInfo.CharFlags>();
 
 			string resourceName = "SG.CharMap.xlsx";
-			Stream stream = AssemblyOf<SpreadsheetGear.Factory>.HostAssembly.GetManifestResourceStream(resourceName);
+			Stream stream = AssemblyInfo<SpreadsheetGear.Factory>.HostAssembly.GetManifestResourceStream(resourceName);
 			if (stream != null)
 			{
 				using (stream)
@@ -307,8 +307,8 @@ class FontManager
 	internal FontManager(FontFile fontFile, Stream stream)
 	{
 		this.fontFile = fontFile;
-		glyphs = new Glyph[128];
-		glyphMap = new ConcurrentDictionary<int, Glyph>();
+		glyphs = new CharacterInfo[128];
+		glyphMap = new ConcurrentDictionary<int, CharacterInfo>();
 		int familyIndex = 0;
 		BlockSet[] substitutionList = null;
 		FontStyleFlags style = this.fontFile.style;
@@ -318,7 +318,7 @@ class FontManager
 		// The metrics stream is compressed XML. Widths are read in the font's own units, relative
 		// to the em size.
 		using (Stream uncompressedBaseStream = DeflateInputStream.wrap(stream, false, -1L, -1L))
-		using (XmlContentReader xmlReader = new XmlContentReader(uncompressedBaseStream, new XmlReaderSettings(), 霌.屝))
+		using (XmlPartReader xmlReader = new XmlPartReader(uncompressedBaseStream, new XmlReaderSettings(), 霌.屝))
 		{
 			xmlReader.ReopenStream();
 			string elementName = null;
@@ -334,37 +334,37 @@ class FontManager
 				int underlineThickness = -1;
 				int glyphWidth = -1;
 				int glyphCount = -1;
-				xmlReader.MoveToElement(
+				xmlReader.ForEachAttribute(
 					() =>
 					{
 						switch (xmlReader.CurrentLocalName())
 						{
 							case "em":
-								emSize = xmlReader.ReadContentAsInt32();
+								emSize = xmlReader.ReadInt();
 								break;
 							case "ls":
-								lineSpacing = xmlReader.ReadContentAsInt32();
+								lineSpacing = xmlReader.ReadInt();
 								break;
 							case "bs":
-								baseline = xmlReader.ReadContentAsInt32();
+								baseline = xmlReader.ReadInt();
 								break;
 							case "sp":
-								strikePosition = xmlReader.ReadContentAsInt32();
+								strikePosition = xmlReader.ReadInt();
 								break;
 							case "st":
-								strikeThickness = xmlReader.ReadContentAsInt32();
+								strikeThickness = xmlReader.ReadInt();
 								break;
 							case "up":
-								underlinePosition = xmlReader.ReadContentAsInt32();
+								underlinePosition = xmlReader.ReadInt();
 								break;
 							case "ut":
-								underlineThickness = xmlReader.ReadContentAsInt32();
+								underlineThickness = xmlReader.ReadInt();
 								break;
 							case "gw":
-								glyphWidth = xmlReader.ReadContentAsInt32();
+								glyphWidth = xmlReader.ReadInt();
 								break;
 							case "nc":
-								glyphCount = xmlReader.ReadContentAsInt32();
+								glyphCount = xmlReader.ReadInt();
 								break;
 							default:
 								break;
@@ -385,7 +385,7 @@ class FontManager
 				int previousWidth = 0;
 
 				// GLYPHS
-				xmlReader.MoveToElement(
+				xmlReader.ReadChildren(
 					elementName,
 					() =>
 					{
@@ -397,22 +397,22 @@ class FontManager
 							int boldWidth = 0;
 							int boldItalicWidth = 0;
 
-							xmlReader.MoveToElement(
+							xmlReader.ForEachAttribute(
 								() =>
 								{
 									switch (xmlReader.CurrentLocalName())
 									{
 										case "n":
-											rangeStart = xmlReader.ReadContentAsInt32();
+											rangeStart = xmlReader.ReadInt();
 											break;
 										case "i":
-											rangeIndex = xmlReader.ReadContentAsInt32();
+											rangeIndex = xmlReader.ReadInt();
 											break;
 										case "b":
-											boldWidth = xmlReader.ReadContentAsInt32();
+											boldWidth = xmlReader.ReadInt();
 											break;
 										case "bi":
-											boldItalicWidth = xmlReader.ReadContentAsInt32();
+											boldItalicWidth = xmlReader.ReadInt();
 											break;
 										default:
 											break;
@@ -441,7 +441,7 @@ class FontManager
 							int lastCode = 0;
 
 							// "r" specifies character range
-							xmlReader.MoveToElement(
+							xmlReader.ReadChildren(
 								elementName,
 								() =>
 								{
@@ -450,16 +450,16 @@ class FontManager
 										int codeStart = -1;
 										int codeCount = 0;
 
-										xmlReader.MoveToElement(
+										xmlReader.ForEachAttribute(
 											() =>
 											{
 												switch (xmlReader.CurrentLocalName())
 												{
 													case "c":
-														codeStart = xmlReader.ReadContentAsInt32();
+														codeStart = xmlReader.ReadInt();
 														break;
 													case "e":
-														codeCount = xmlReader.ReadContentAsInt32();
+														codeCount = xmlReader.ReadInt();
 														break;
 													default:
 														break;
@@ -510,8 +510,8 @@ class FontManager
 		this.descentFactor = (int)Math.Round(descent * width);
 		// Index 0 of glyphWidths supplies the default width for unmapped characters.
 		this.tabMaxWidth = (int)Math.Round(glyphWidths[0] * width);
-		glyphs = new Glyph[128];
-		glyphMap = new ConcurrentDictionary<int, Glyph>();
+		glyphs = new CharacterInfo[128];
+		glyphMap = new ConcurrentDictionary<int, CharacterInfo>();
 
 		this.widthMap = new Dictionary<int, ushort>(strikeoutList.Count);
 		// Each listed code is resolved to its glyph index in widthMap and then to a rounded width.
@@ -535,7 +535,7 @@ class FontManager
 					fontFileGeneric.baseName = "GenericGlyphMap";
 					using (Stream stream = FontManager.GetStream(fontFileGeneric))
 					using (Stream uncompressedBaseStream = DeflateInputStream.wrap(stream, false, -1L, -1L))
-					using (XmlContentReader xmlReader = new XmlContentReader(uncompressedBaseStream, new XmlReaderSettings(), 霌.屝))
+					using (XmlPartReader xmlReader = new XmlPartReader(uncompressedBaseStream, new XmlReaderSettings(), 霌.屝))
 					{
 						xmlReader.ReopenStream();
 						if (xmlReader.GetReader().ReadToFollowing("map"))
@@ -550,23 +550,23 @@ class FontManager
 	}
 
 	// PARSE SUBSTITUTIONS FROM XML FILE DATA
-	private static void ReadSubstitutions(XmlContentReader reader, out BlockSet[] substitutionList, out int familyIndex)
+	private static void ReadSubstitutions(XmlPartReader reader, out BlockSet[] substitutionList, out int familyIndex)
 	{
 		// The "n" count sizes the array. A file with more "sub" elements than that overflows the
 		// array, and any unused slots stay default.
 		int subTableCount = 0;
 		int nameIndex = 0;
-		reader.MoveToElement(
+		reader.ForEachAttribute(
 			() =>
 			{
 				switch (reader.CurrentLocalName())
 				{
 					// count
 					case "n":
-						subTableCount = reader.ReadContentAsInt32();
+						subTableCount = reader.ReadInt();
 						break;
 					case "a":
-						nameIndex = reader.ReadContentAsInt32();
+						nameIndex = reader.ReadInt();
 						break;
 					default:
 						break;
@@ -579,7 +579,7 @@ class FontManager
 		BlockSet[] subTables = new BlockSet[subTableCount];
 		int index = 0;
 		string subTableName = null;
-		reader.MoveToElement(
+		reader.ReadChildren(
 			subTableName,
 			() =>
 			{
@@ -588,19 +588,19 @@ class FontManager
 					// SUB element
 					int entryCount = 0;
 
-					reader.MoveToElement(
+					reader.ForEachAttribute(
 						() =>
 						{
 							if (reader.CurrentLocalName() == "n")
 								// count
-								entryCount = reader.ReadContentAsInt32();
+								entryCount = reader.ReadInt();
 						}
 					);
 
 					BlockSet.FormatBlockEntry[] entries = new BlockSet.FormatBlockEntry[entryCount];
 					int nextCode = 0;
 					int entryIndex = 0;
-					reader.MoveToElement(
+					reader.ReadChildren(
 						subTableName,
 						() =>
 						{
@@ -610,19 +610,19 @@ class FontManager
 								int length = 0;
 								int fontIndex = 0;
 
-								reader.MoveToElement(
+								reader.ForEachAttribute(
 									() =>
 									{
 										switch (reader.CurrentLocalName())
 										{
 											case "c":
-												startOffset = reader.ReadContentAsInt32();
+												startOffset = reader.ReadInt();
 												break;
 											case "e":
-												length = reader.ReadContentAsInt32();
+												length = reader.ReadInt();
 												break;
 											case "i":
-												fontIndex = reader.ReadContentAsInt32();
+												fontIndex = reader.ReadInt();
 												break;
 											default:
 												break;

@@ -340,7 +340,7 @@ internal class LineFormatImpl
 	internal void SaveTo(ShapeProperty.ShapePropertyList properties)
 	{
 		properties.SetSection(ShapeProperty.Section.Line);
-		properties.SetFlag(ShapeProperty.FlagId.Line, fill.GetVisible(), properties.FlagDefault(true));
+		properties.SetFlag(ShapeProperty.LineFlags.Flag8, fill.GetVisible(), true);
 		if (fill.GetVisible())
 		{
 			// Reading the stored value first avoids adding an entry that equals what is already
@@ -405,9 +405,9 @@ internal class LineFormatImpl
 	/// </summary>
 	internal void LoadFrom(ShapeProperty.ShapePropertyList properties)
 	{
-		if (!properties.GetFlag(ShapeProperty.FlagId.Line, properties.FlagDefault(true)))
+		if (!properties.HasFlag(ShapeProperty.LineFlags.Flag8, true))
 		{
-			width = (int)properties.Get(ShapeProperty.PropertyId.LineWidth).NumericValue();
+			width = (int)properties[ShapeProperty.PropertyId.LineWidth].RawValue;
 			fill.CopyFrom(properties.ReadFill(properties.GetContext(), ShapeProperty.PropertyGroup.Line));
 			fill.SetVisible(false);
 			return;
@@ -416,7 +416,7 @@ internal class LineFormatImpl
 		SetRawDashStyle(ToDashStyle(dashing));
 		// Cap is read as a raw number, so together with a Dot dash this restores a RoundDot line.
 		cap = (LineCap)properties[ShapeProperty.PropertyId.LineEndCapStyle].RawValue;
-		width = (int)properties.Get(ShapeProperty.PropertyId.LineWidth).NumericValue();
+		width = (int)properties[ShapeProperty.PropertyId.LineWidth].RawValue;
 		// The fill is shown before its content is replaced, so a line hidden earlier becomes
 		// visible again.
 		fill.SetVisible(true);

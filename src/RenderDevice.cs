@@ -22,7 +22,7 @@ internal abstract class RenderDevice
     
     private StringBuilder lineBuilder;
     
-    private 씁 fontDescriptor = new 씁();
+    private FontProperties fontDescriptor = new FontProperties();
     
     private int defaultRowHeight;
     
@@ -166,7 +166,7 @@ internal abstract class RenderDevice
         return this.dpiY;
     }
     
-    internal 씁 GetFontDescriptor()
+    internal FontProperties GetFontDescriptor()
     {
         return this.fontDescriptor;
     }
@@ -363,7 +363,7 @@ internal abstract class RenderDevice
     /// Reuses the font's attached extra data only when it was built for the same zoom scale and
     /// dpiY and its descriptor still matches. Anything else is released with 뽙 and replaced.
     /// </summary>
-    internal 捴 GetCachedFont(FontRecord font)
+    internal FontInfo GetCachedFont(FontRecord font)
     {
         쑌 cached = font.GetExtraData();
         if (cached != null)
@@ -373,8 +373,8 @@ internal abstract class RenderDevice
                 搩 fontCache = cached as 搩;
                 if (fontCache != null)
                 {
-                    捴 result = fontCache.뽔();
-                    if (result.삾() == this.GetFontDescriptor().식)
+                    FontInfo result = fontCache.뽔();
+                    if (result.Appearance == this.GetFontDescriptor().appearance)
                     {
                         return result;
                     }
@@ -387,7 +387,7 @@ internal abstract class RenderDevice
         return created.뽔();
     }
     
-    internal 捴 GetFont(얶 source)
+    internal FontInfo GetFont(얶 source)
     {
         return this.GetFont(source.쓼(), source.식(), source.쑇());
     }
@@ -396,17 +396,17 @@ internal abstract class RenderDevice
     /// size is in points. At 96 dpi and zoom 100, 11 pt becomes 14.67 px, and both values are
     /// passed on. The single shared descriptor is overwritten on every call.
     /// </summary>
-    internal 捴 GetFont(string family, FontStyleFlags style, double size)
+    internal FontInfo GetFont(string family, FontStyleFlags style, double size)
     {
         double num = size * this.pointToPixelY;
-        this.GetFontDescriptor().뽔(this.GetWorkbookSet().턁(), family, style, num, size);
+        this.GetFontDescriptor().Set(this.GetWorkbookSet().GetLocale(), family, style, num, size);
         return this.BuildTextShape(this.GetFontDescriptor());
     }
     
     /// <summary>
     /// The base returns null; derived devices supply the real object.
     /// </summary>
-    internal virtual 捴 BuildTextShape(씁 descriptor)
+    internal virtual FontInfo BuildTextShape(FontProperties descriptor)
     {
         return null;
     }
@@ -414,13 +414,13 @@ internal abstract class RenderDevice
     /// <summary>
     /// Fixed sizes of 1.0 are used, so the label is independent of size and zoom.
     /// </summary>
-    internal 戊 GetLabel(string family, FontStyleFlags style)
+    internal FontManager GetLabel(string family, FontStyleFlags style)
     {
-        this.GetFontDescriptor().뽔(this.GetWorkbookSet().턁(), family, style, 1.0, 1.0);
+        this.GetFontDescriptor().Set(this.GetWorkbookSet().GetLocale(), family, style, 1.0, 1.0);
         return this.BuildLabel(this.GetFontDescriptor());
     }
     
-    internal virtual 戊 BuildLabel(씁 descriptor)
+    internal virtual FontManager BuildLabel(FontProperties descriptor)
     {
         return null;
     }

@@ -13,7 +13,7 @@ internal class ScanContext
 	private int startIndex;
 	private double startValue;
 	private int currentIndex;
-	private 捴 result;
+	private FontInfo result;
 	private int endIndex;
 	private double endValue;
 	private bool active;
@@ -113,12 +113,12 @@ internal class ScanContext
 		this.currentIndex = value;
 	}
 
-	internal 捴 GetResult()
+	internal FontInfo GetResult()
 	{
 		return this.result;
 	}
 
-	internal void SetResult(捴 value)
+	internal void SetResult(FontInfo value)
 	{
 		this.result = value;
 	}

@@ -155,7 +155,7 @@ internal class ShapeColorFormat : IColorFormatInternal, SpreadsheetGear.Shapes.I
       }
 
       internal void Apply(ref ThemeColor.ColorBuilder builder) {
-        builder.SetTintAndShade(this.tintAndShade);
+        builder.Tint = this.tintAndShade;
       }
     }
 

@@ -409,12 +409,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal bool HasGraphic()
 			{
-				return this.PictureFormat.HasImage();
-			}
-
-			internal void SetDefaults()
-			{
-				this.PictureFormat.ResetDefaults();
+				return this.PictureFormat.식() != null;
 			}
 
 			void IGraphic.Add(string filename)

@@ -358,7 +358,7 @@ internal partial class ShapeFactory
 						case ObjRecord.ObjType.Comment:
 							_shape.ClearUnsupported();
 							_shape._obj = new ObjRecord(_shape, objType, 0, ObjRecord.ShapeFlags.Default);
-							_shape._text = new Comment((TextBody.ITextBodyHost)_shape, (string)null, 0, 0, TextBody.TextFlags.CommentDefault, (string)null);
+							_shape._text = new Comment((TextBody.ITextBodyHost)_shape, (string)null, 0, 0, TextBody.TextFlags.AlignLeft | TextBody.TextFlags.AnchorTop | TextBody.TextFlags.LockText, (string)null);
 							_shape._properties.SetUInt(global::ShapeProperty.PropertyId.GroupShapeBooleans, 131074u);
 							break;
 					}
@@ -828,7 +828,7 @@ internal partial class ShapeFactory
 
 				var _style = _shape._style;
 				if (_style != null)
-					_style.뽔(xw, elementName);
+					_style.Save(xw, elementName);
 
 				bool shapeSupportsText = !isFormControl || ShapeImpl.HasControlText(_shape);
 
@@ -925,7 +925,7 @@ internal partial class ShapeFactory
 				WriteSpPr(_shape, shapeType, xw, elementName);
 
 				if (_shape._style != null)
-					_shape._style.뽔(xw, elementName);
+					_shape._style.Save(xw, elementName);
 
 				xw.WriteEndElement();
 			}

@@ -73,7 +73,7 @@ internal partial class ShapeFactory
 				// reserved, so it cannot claim an id already used in the target collection.
 				if (!state.Element.GetContext().IsPasting())
 				{
-					state.Shape.ParentShapes.ReserveShapeId(state.Shape._shapeID);
+					state.Shape.ParentShapes.EnsureShapeNumber(state.Shape._shapeID);
 				}
 			}
 
@@ -258,8 +258,8 @@ internal partial class ShapeFactory
 				// The style is parsed first and then pushed into the property list, so the
 				// properties reflect the style once this returns.
 				shape._style = new ShapeStyle();
-				shape._style.Read(reader);
-				shape._style.ApplyTo(shape._properties);
+				shape._style.Load(reader);
+				shape._style.ApplyFillColor(shape._properties);
 			}
 
 			internal static void ReadTransform(ShapeImpl shape, StyleElementReader reader)

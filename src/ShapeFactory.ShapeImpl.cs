@@ -6,6 +6,13 @@ internal partial class ShapeFactory : IDrawingNode
 {
     internal partial class ShapeImpl : IShape, IFactoryChild, IShapeList, IShapePropertySource, IDrawingNode, TextBody.ITextBodyHost, ITextBodySource
     {
+        ShapeProperty.ShapePropertyList TextBody.ITextBodyHost.GetShapeProperties() { return _properties; }
+
+        Worksheet TextBody.ITextBodyHost.GetSheet() { return this.Worksheet; }
+
+        /// <summary>A change to the text is a Text change of the shape.</summary>
+        void TextBody.ITextBodyHost.NotifyChanged(TextBody.ChangeKind kind) { this.NotifyChanged(ShapeChange.Text); }
+
         /// <summary>
         /// Returns true if any field has changed.
         /// </summary>
@@ -66,7 +73,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             if (_hasMetroBlob)
             {
-                _properties.DiscardMetroBlob();
+                _properties.RemoveRelationTable();
                 _hasMetroBlob = false;
             }
         }
@@ -578,7 +585,7 @@ internal partial class ShapeFactory : IDrawingNode
 
         internal bool IsLockAspectRatio
         {
-            get { return this.Properties.GetFlag(ShapeProperty.PropertyId.ProtectionFlags, 0x80u, this.LockDefault); }
+            get { return this.Properties.HasFlag(ShapeProperty.PropertyId.ProtectionFlags, 0x80u, this.LockDefault); }
             set { this.Properties.SetFlag(ShapeProperty.PropertyId.ProtectionFlags, 0x80u, value); }
         }
 
@@ -1202,7 +1209,7 @@ internal partial class ShapeFactory : IDrawingNode
         {
             // The hidden bit falls back to its default in the given mask when the flag is not
             // stored.
-            get { return this.Properties.GetFlag(ShapeProperty.PropertyId.GroupShapeFlags, 2u, 33281u); }
+            get { return this.Properties.HasFlag(ShapeProperty.PropertyId.GroupShapeFlags, 2u, 33281u); }
         }
 
         internal void SetVisible(bool visible)

@@ -24,6 +24,16 @@ internal class ShapeFill
 		fill = new ShapeFill.GradientFillStrategy(this, stops, angle, scaled);
 	}
 
+	/// <summary>
+	/// Whether the fill turns with the shape (a gradient's rotWithShape, true by default); fills
+	/// without the setting give true.
+	/// </summary>
+	internal bool RotatesWithShape()
+	{
+		ShapeFill.GradientFillStrategy gradient = fill as ShapeFill.GradientFillStrategy;
+		return gradient == null || gradient.RotatesWithShape();
+	}
+
 	public override bool Equals(object obj)
 	{
 		if (this == obj)
@@ -680,6 +690,11 @@ internal class ShapeFill
 		private 뷴 fillToRect;
 		private 뷴 tileRect;
 		private bool rotateWithShape = true;
+
+		internal bool RotatesWithShape()
+		{
+			return rotateWithShape;
+		}
 		private readonly List<ShapeFill.GradientStop> stops = new List<ShapeFill.GradientStop>();
 
 		private static readonly 뷴 BottomRightFill = new 뷴(1f, 1f, 1f, 1f);

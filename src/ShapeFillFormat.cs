@@ -596,7 +596,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
 
       internal ThemeColor Select(ShapeFill fill) {
         ThemeColor.ColorBuilder local = ThemeColor.ColorBuilder.From(fill.GetForeColor());
-        local.SetTintAndShade(this.degree * 2 - 1);
+        local.Tint = this.degree * 2 - 1;
         return local.Build();
       }
     }

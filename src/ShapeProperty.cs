@@ -2005,6 +2005,15 @@ internal class ShapeProperty
 			return fill;
 		}
 
+		/// <summary>
+		/// Whether the fill is still held only as the stored (BIFF) properties: read from binary
+		/// and not yet built into a ShapeFill, so its type is PropertyId.FillType's.
+		/// </summary>
+		internal bool HasLegacyFill()
+		{
+			return loadedFromProperties && fill == null;
+		}
+
 		internal ShapeFill GetFill(bool fromLine)
 		{
 			if (!fromLine)

@@ -12,7 +12,7 @@ internal sealed partial class CalcEngine : 鲴
     private static readonly char[] RomanNumeralSymbols = new char[] { 'M', 'D', 'C', 'L', 'X', 'V', 'I' };
     private static readonly short[] RomanNumeralValues = new short[] { 1000, 500, 100, 50, 10, 5, 1 };
 
-    internal static long StartMilliseconds = 㵁.숨() / TimeSpan.TicksPerMillisecond;
+    internal static long StartMilliseconds = Clock.숨() / TimeSpan.TicksPerMillisecond;
 
     /// <summary>
     /// Recalculates the cells of a chain of links, starting at the given link. Returns true as soon

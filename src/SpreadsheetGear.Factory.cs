@@ -453,7 +453,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     }
                 }
             }
-        void TextBody.ITextBodyHost.BeginTextChange() {
+        internal void BeginTextChange() {
                 // Text edits do not check protection. Only sheet validity and the change notice
                 // apply.
                 this.BeginChange(false);
@@ -652,7 +652,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     return _text;
                 }
                 // Control text is created on first use with control defaults.
-                return _text = new TextBody(this, (string)null, TextBody.TextFlags.ControlDefaults);
+                return _text = new TextBody(this, (string)null, TextBody.TextFlags.LockText | TextBody.TextFlags.AnchorMiddle | TextBody.TextFlags.AlignCenter);
             }
         internal bool NeedsLayoutUpdate() {
                 // The layout needs an update if any child or this shape's own anchor reports a
@@ -1076,8 +1076,8 @@ internal partial class ShapeFactory : IDrawingNode {
                 // The style is always replaced and then written into the property list after the
                 // values above.
                 _style = new ShapeStyle();
-                _style.SetNoFill(noFill);
-                _style.Apply(properties);
+                _style.InitDefault(noFill);
+                _style.ApplyFillColor(properties);
             }
     }
 }

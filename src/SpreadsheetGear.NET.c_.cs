@@ -38,8 +38,8 @@ internal partial class ShapeFactory : IDrawingNode
 				properties.SetUInt(ShapeProperty.PropertyId.FillBooleans, 1048576u);
 				properties.SetUInt(ShapeProperty.PropertyId.LineColor, 134217792u);
 				_style = new ShapeStyle();
-				_style.SetEnabled(true);
-				_style.ApplyTo(properties);
+				_style.InitDefault(true);
+				_style.ApplyFillColor(properties);
 			}
 		}
 
@@ -53,8 +53,8 @@ internal partial class ShapeFactory : IDrawingNode
 			ShapeProperty.ShapePropertyList properties = _properties;
 			if (replace)
 			{
-				properties.RemoveGroup(ShapeProperty.PropertyGroup.Text);
-				properties.Remove(ShapeProperty.PropertyId.GroupBooleans);
+				properties.RemoveSet(ShapeProperty.PropertySet.Text);
+				properties.RemoveProperty(ShapeProperty.PropertyId.GroupBooleans);
 			}
 
 			switch (type)
@@ -317,23 +317,6 @@ internal partial class ShapeFactory : IDrawingNode
 			private int SuspendCount;
 			#endregion
 
-			#region Internal Functions
-
-			/// <summary>
-			/// The shape id is freed in the collection and also in the id table, which is keyed
-			/// together with ObjectIdBase, so a later shape can reuse the number.
-			/// </summary>
-			private static void ReleaseIds(ShapeImpl shape)
-			{
-				ShapeCollection shapes = shape._shapes;
-				int shapeId = shape._id;
-				int objectId = shape._obj.GetObjectId();
-				shapes.ReleaseShapeId(shapeId);
-				shapes.ReleaseObjectId(objectId);
-				shapes.GetIdTable().Release(shapeId, shapes.ObjectIdBase);
-			}
-
-			#endregion
 
 			#region IComments Members
 
@@ -449,7 +432,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// The workbook set's user name becomes the comment author.
 				string author = GetWorkbook().GetWorkbookSet().GetUserName();
 
-				Comment comment = new Comment(shapeImpl, text, row, column, TextBody.TextFlags.Standard, author);
+				Comment comment = new Comment(shapeImpl, text, row, column, TextBody.TextFlags.AlignLeft | TextBody.TextFlags.AnchorTop | TextBody.TextFlags.LockText, author);
 				shapeImpl._text = comment;
 
 				shapeImpl.ApplyDefaultProperties(ShapeType.Comment);
@@ -630,7 +613,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				VerifyEditable();
 				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.TextBox, ObjRecord.ObjType.Text, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
-				shapeImpl._text = new TextBody(shapeImpl, null, TextBody.TextFlags.Standard);
+				shapeImpl._text = new TextBody(shapeImpl, null, TextBody.TextFlags.AlignLeft | TextBody.TextFlags.AnchorTop | TextBody.TextFlags.LockText);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.WrapText, 1u);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextDirection, 2u);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 0xa0008u);

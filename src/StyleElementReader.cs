@@ -6,6 +6,18 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 
 	private SpreadsheetGear.IO.Packaging.IPackagePart part;
 
+	private TextReadState runState;
+
+	/// <summary>The state a DrawingML text body read carries between its elements (TextBody).</summary>
+	internal TextReadState GetRunState()
+	{
+		if (runState == null)
+		{
+			runState = new TextReadState();
+		}
+		return runState;
+	}
+
 	internal StyleElementReader(OpenXmlPackage sourcePackage, string path)
 		: base(path, OpenXmlPackage.ReadXmlSettings(), sourcePackage.WorkbookSet.GetLocale())
 	{

@@ -21,7 +21,7 @@ internal class TextBlock : TextElement
 
 	internal double GetLineHeight(RenderDevice context)
 	{
-		return FindTallestFont(context, TextState()).LineHeight;
+		return FindTallestFont(context, TextState()).LineSpacing;
 	}
 
 	internal double GetCharWidth(RenderDevice context)
@@ -47,11 +47,11 @@ internal class TextBlock : TextElement
 		ParagraphLayout paragraph = GetParagraphLayout();
 		ElementKind marginKind = MarginKind;
 		얶.ParagraphList paragraphs = TextState;
-		捴 tallestFont = FindTallestFont(context, paragraphs);
+		FontInfo tallestFont = FindTallestFont(context, paragraphs);
 		TextMargins margins = tallestFont.GetMargins(context, marginKind);
 		float horizontalMargin = margins.Left + margins.Right;
 		float verticalMargin = margins.Top + margins.Bottom;
-		double lineHeight = tallestFont.LineHeight;
+		double lineHeight = tallestFont.LineSpacing;
 		bool optionA = IsOptionA();
 		bool autoSize = IsAutoSize();
 		bool smallRotation = HasSmallRotation();
@@ -368,24 +368,24 @@ internal class TextBlock : TextElement
 	/// <summary>
 	/// Returns null when there are no runs. Callers then dereference it.
 	/// </summary>
-	private 捴 FindTallestFont(RenderDevice context, 얶.ParagraphList paragraphs)
+	private FontInfo FindTallestFont(RenderDevice context, 얶.ParagraphList paragraphs)
 	{
-		捴 tallest = null;
+		FontInfo tallest = null;
 		for (int count = paragraphs.Count, i = 0; i < count; i++)
 		{
-			捴 font = context.GetFont(paragraphs.GetRun(i));
-			if (tallest == null || font.LineHeight > tallest.LineHeight)
+			FontInfo font = context.GetFont(paragraphs.GetRun(i));
+			if (tallest == null || font.LineSpacing > tallest.LineSpacing)
 				tallest = font;
 		}
 		return tallest;
 	}
 
-	private 捴 FindWidestFont(RenderDevice context, 얶.ParagraphList paragraphs)
+	private FontInfo FindWidestFont(RenderDevice context, 얶.ParagraphList paragraphs)
 	{
-		捴 widest = null;
+		FontInfo widest = null;
 		for (int count = paragraphs.Count, i = 0; i < count; i++)
 		{
-			捴 font = context.GetFont(paragraphs.GetRun(i));
+			FontInfo font = context.GetFont(paragraphs.GetRun(i));
 			if (widest == null || font.CharWidth > widest.CharWidth)
 				widest = font;
 		}
@@ -762,10 +762,10 @@ internal class TextBlock : TextElement
 
 		internal int GetLineHeightInPixels(RenderDevice context, ElementKind elementKind, TextFormat format)
 		{
-			捴 font = context.GetFont(format);
+			FontInfo font = context.GetFont(format);
 			TextMargins margins = font.GetMargins(context, ElementKind.Cell);
 			// Line height in pixels uses cell margins whatever kind is passed.
-			double height = font.LineHeight + (margins.Top + margins.Bottom);
+			double height = font.LineSpacing + (margins.Top + margins.Bottom);
 			return context.ToPixels(height);
 		}
 
@@ -781,7 +781,7 @@ internal class TextBlock : TextElement
 			// does not fit on one line, goes through a full layout.
 			if (!vertical)
 			{
-				捴 font = context.GetFont(format);
+				FontInfo font = context.GetFont(format);
 				TextMargins margins = font.GetMargins(context, elementKind);
 				float horizontalMargin = margins.Left + margins.Right;
 				float verticalMargin = margins.Top + margins.Bottom;
@@ -805,7 +805,7 @@ internal class TextBlock : TextElement
 				{
 					availableHeight = double.PositiveInfinity;
 				}
-				if (font.TryMeasureSingleLine(context, text, out width, out height, availableWidth))
+				if (font.TryMeasure(context, text, out width, out height, availableWidth))
 				{
 					if (hasMaxWidth)
 						width = Math.Min(width, availableWidth);
@@ -856,8 +856,8 @@ internal class TextBlock : TextElement
 	internal class LineLayout
 	{
 		private ValueList<TextBlock.TextSegment> segments;
-		private 捴 font;
-		private 捴 tallestFont;
+		private FontInfo font;
+		private FontInfo tallestFont;
 		private SpreadsheetGear.Color color;
 		private double width;
 
@@ -883,7 +883,7 @@ internal class TextBlock : TextElement
 
 		internal double Height
 		{
-			get { return tallestFont.LineHeight; }
+			get { return tallestFont.LineSpacing; }
 		}
 
 		internal double Width
@@ -961,7 +961,7 @@ internal class TextBlock : TextElement
 			{
 				TextSegment segment = Segments[index];
 				CharacterInfo dot;
-				segment.Font.GetEllipsisGlyph(out dot);
+				segment.Font.GetDotGlyph(out dot);
 				double ellipsisWidth = dot.NumericValue * dotsLeft;
 				double segmentWidth = segment.TrimmedWidth;
 				// Forced mode always appends the whole ellipsis. Fitted mode does so only when
@@ -1056,14 +1056,14 @@ internal class TextBlock : TextElement
 			}
 		}
 
-		internal void SetFormat(ScanContext state, 捴 font, SpreadsheetGear.Color color)
+		internal void SetFormat(ScanContext state, FontInfo font, SpreadsheetGear.Color color)
 		{
 			if (state.HasCurrentIndex())
 			{
 				CommitSegment(state);
 				// On a format change mid-line, the tallest font only grows. On a fresh line, the
 				// first font sets the line height.
-				if (tallestFont == null || font.LineHeight > tallestFont.LineHeight)
+				if (tallestFont == null || font.LineSpacing > tallestFont.LineSpacing)
 					tallestFont = font;
 			}
 			else
@@ -1111,7 +1111,7 @@ internal class TextBlock : TextElement
 
 	internal struct TextSegment
 	{
-		private 捴 font;
+		private FontInfo font;
 		private SpreadsheetGear.Color color;
 		private double trimmedWidth;
 		private double width;
@@ -1127,7 +1127,7 @@ internal class TextBlock : TextElement
 			EndOfLine.IsLineBreak = true;
 		}
 
-		internal 捴 Font
+		internal FontInfo Font
 		{
 			get { return font; }
 		}
@@ -1211,7 +1211,7 @@ internal class TextBlock : TextElement
 
 		internal double Height
 		{
-			get { return font.LineHeight; }
+			get { return font.LineSpacing; }
 		}
 
 		internal double TrimmedWidth
@@ -1397,7 +1397,7 @@ internal class TextBlock : TextElement
 		/// mixed fonts share one baseline. The returned advance is TrimmedWidth, so trailing spaces
 		/// do not move the next segment.
 		/// </summary>
-		internal double Draw(RenderContext context, 快 sink, 捴 lineFont, double x, double y)
+		internal double Draw(RenderContext context, 快 sink, FontInfo lineFont, double x, double y)
 		{
 			double ascent = lineFont.Ascent;
 			if (Font.IsUnderline)
@@ -1418,7 +1418,7 @@ internal class TextBlock : TextElement
 				int lineY = (int)Math.Ceiling(y + ascent - lineFont.StrikeoutPosition);
 				context.DrawLine(strikeoutPen, left, lineY, right, lineY);
 			}
-			Font.DrawSegment(context, sink, ref this, x, y, ascent);
+			Font.Draw(context, sink, ref this, x, y, ascent);
 			return TrimmedWidth;
 		}
 
@@ -1427,7 +1427,7 @@ internal class TextBlock : TextElement
 			flags |= SegmentFlags.Closed;
 		}
 
-		internal void SetFormat(捴 font, SpreadsheetGear.Color color)
+		internal void SetFormat(FontInfo font, SpreadsheetGear.Color color)
 		{
 			this.font = font;
 			this.color = color;
@@ -1531,7 +1531,7 @@ internal class TextBlock : TextElement
 	internal class ParagraphLayout : 咖<TextBlock.LineLayout>
 	{
 		private LineLayout currentLine;
-		private 捴 currentFont;
+		private FontInfo currentFont;
 		private SpreadsheetGear.Color currentColor;
 		private TextAnchor horizontalAnchor;
 		private TextAnchor verticalAnchor;
@@ -1656,7 +1656,7 @@ internal class TextBlock : TextElement
 				얶 run = paragraphs.GetRun(runIndex);
 				string text = run.Text;
 				int length = text.Length;
-				捴 runFont = context.GetFont(run);
+				FontInfo runFont = context.GetFont(run);
 				SetFormat(state, runFont, run.Color);
 				for (int charIndex = 0; charIndex < length; charIndex++)
 				{
@@ -1676,7 +1676,7 @@ internal class TextBlock : TextElement
 					}
 					else
 					{
-						捴 glyphFont = runFont;
+						FontInfo glyphFont = runFont;
 						CharacterInfo glyph;
 						glyphFont.GetGlyph(ch, text, ref charIndex, out glyph);
 						// Characters with no glyph are skipped and do not advance charCount.
@@ -1685,7 +1685,7 @@ internal class TextBlock : TextElement
 						if (useFallback)
 						{
 							if (!glyph.HasGlyph)
-								runFont.ResolveFallback(context, ref glyph, ref glyphFont);
+								runFont.TryGetSubstitute(context, ref glyph, ref glyphFont);
 							if (!ReferenceEquals(currentFont, glyphFont))
 								SetFormat(state, glyphFont, run.Color);
 						}
@@ -1800,7 +1800,7 @@ internal class TextBlock : TextElement
 			}
 		}
 
-		internal void SetFormat(ScanContext state, 捴 font, SpreadsheetGear.Color color)
+		internal void SetFormat(ScanContext state, FontInfo font, SpreadsheetGear.Color color)
 		{
 			currentFont = font;
 			currentColor = color;

@@ -3,10 +3,11 @@ using System;
 /// <summary>
 /// Text content of a drawing shape: paragraphs, character runs, alignment and orientation.
 /// </summary>
-internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, Cell
+internal class TextBody : Cell
 {
 	private TextFlags flags;
-	private ObjectRecords.ObjectData objectData;
+	// The OfficeArt ClientTextbox record of the shape (BIFF drawing), kept as read.
+	private DrawingRecords.RawRecord objectData;
 	private OrientationKind orientation;
 	private EscapedNameBuffer.NameEntry[] runs;
 	private EscapedNameBuffer text;
@@ -44,7 +45,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		this.flags = flags;
 		this.host = host;
 		this.text = EscapedNameBuffer.EmptyValue;
-		objectData = new ObjectRecords.ObjectData(0, ObjectRecords.ObjectType.Text, ByteArrays.EmptyBytes, 0);
+		objectData = new DrawingRecords.RawRecord(0, DrawingRecords.RecordType.ClientTextbox, Utilities.EmptyBytes, 0);
 		if (text != null && text.Length != 0)
 		{
 			SetText(text);
@@ -64,11 +65,6 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 	#endregion
 
 	#region Internal properties
-
-	internal DrawingItem AsItem
-	{
-		get { return (object)this as DrawingItem; }
-	}
 
 	internal FontRecord FirstRunFont
 	{
@@ -216,7 +212,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			ShapeProperty.ShapePropertyList properties = host.GetShapeProperties();
 			if (properties != null)
 			{
-				return (SpreadsheetGear.Shapes.TextOrientation)properties.Get(ShapeProperty.PropertyId.TextFlow).GetNumber();
+				return (SpreadsheetGear.Shapes.TextOrientation)properties[ShapeProperty.PropertyId.TextFlow].UIntValue;
 			}
 			switch (orientation)
 			{
@@ -256,12 +252,12 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			{
 				// The enum value is stored as-is, so variants like VerticalFarEast survive here
 				// even though the local field collapses them to Stacked.
-				properties.Set(ShapeProperty.PropertyId.TextFlow, (uint)(int)value);
+				properties.SetUInt(ShapeProperty.PropertyId.TextFlow, (uint)(int)value);
 			}
 		}
 	}
 
-	internal WorksheetCore Sheet
+	internal Worksheet Sheet
 	{
 		get { return host.GetSheet(); }
 	}
@@ -398,7 +394,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		{
 			// Runs are copied into this host's workbook font table, because the source may belong
 			// to another workbook.
-			runs = host.GetSheet().Workbook.GetFonts().CopyRuns(source.runs, source.Sheet.Workbook, true);
+			runs = host.GetSheet().GetWorkbook().GetFonts().CopyRuns(source.runs, source.Sheet.GetWorkbook(), true);
 		}
 		objectData = source.objectData;
 		text.CopyFrom(source.text);
@@ -417,14 +413,56 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		host = null;
 	}
 
-	bool IEquivalence<DrawingItem>.IsEquivalent(DrawingItem other)
-	{
-		return IsEquivalent(other);
-	}
-
-	internal virtual bool IsEquivalent(DrawingItem other)
+	internal virtual bool IsEquivalent(object other)
 	{
 		return false;
+	}
+
+	/// <summary>
+	/// Whether other holds the same text, runs, alignment flags and orientation (ChartHelper.AreEqual
+	/// of two chart text bodies).
+	/// </summary>
+	internal bool IsSameAs(TextBody other)
+	{
+		return flags == other.flags && orientation == other.orientation && text.뽔(ref other.text) && RunsEqual(other);
+	}
+
+	/// <summary>Whether the body holds run formatting (fonts of its own).</summary>
+	internal bool HasTextProperties()
+	{
+		return HasRuns;
+	}
+
+	/// <summary>
+	/// Whether the body properties differ from the default: an orientation other than horizontal
+	/// (rotation itself is the host's, GetRotation).
+	/// </summary>
+	internal bool HasBodyProperties()
+	{
+		return orientation != OrientationKind.Horizontal;
+	}
+
+	/// <summary>Whether the body holds text of its own (empty chart text falls back to the host's default text).</summary>
+	internal bool HasCustomText()
+	{
+		return !text.IsEmpty();
+	}
+
+	/// <summary>Drops the run formatting and the orientation; without keepText the text goes too.</summary>
+	internal void ClearFormatting(bool keepText)
+	{
+		ReleaseRuns(false);
+		orientation = OrientationKind.Horizontal;
+		if (!keepText)
+		{
+			text = EscapedNameBuffer.EmptyValue;
+		}
+	}
+
+	/// <summary>Drops the run formatting and the orientation, keeping the text.</summary>
+	internal void ClearFormatting()
+	{
+		ClearFormatting(true);
 	}
 
 	internal bool RunsEqual(TextBody other)
@@ -485,6 +523,8 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 	internal void ReadTextBody(StyleElementReader reader)
 	{
 		TextReadState state = reader.GetRunState();
+		// The reader's state outlives one text body: start it afresh.
+		state.Reset();
 		state.SetHostMode(IsChartText);
 		reader.ReadChildren(OpenXmlPackage.DrawingNamespace, ReadChild);
 
@@ -655,7 +695,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		{
 			if (reader.LocalName() == "spAutoFit")
 			{
-				host.GetShapeProperties().SetAutoFit(reader.ReadFlag());
+				host.GetShapeProperties().FitShapeToText = reader.ReadFlag();
 				return;
 			}
 			reader.SkipElement();
@@ -668,7 +708,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		if (properties != null)
 		{
 			int value = reader.ReadInt();
-			properties.Set(id, (uint)value);
+			properties.SetUInt(id, (uint)value);
 			return;
 		}
 		reader.NoOp();
@@ -763,7 +803,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			string value;
 			// Either version flag keeps the text exactly as stored instead of the reader's normal
 			// text handling.
-			if ((Sheet.GetWorkbook().GetVersionFlags() & (WorkbookData.AppVersionFlags.PreserveWhitespace | WorkbookData.AppVersionFlags.RawText)) != 0)
+			if ((Sheet.GetWorkbook().GetVersionFlags() & (坪.AppVersionFlags.Excel2007 | 坪.AppVersionFlags.Excel2010)) != 0)
 			{
 				value = reader.ReadTextWithWhitespace();
 			}
@@ -783,7 +823,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			{
 				// In chart mode the paragraph font is kept as a pending font, which is merged into
 				// every later run font.
-				state.SetPendingFont(Sheet.GetWorkbook().GetFonts().CreateEditable(state.GetParagraphFont()));
+				state.SetPendingFont(Sheet.GetWorkbook().GetFonts().CreateCopy(state.GetParagraphFont()));
 			}
 			// Any runs created so far are dropped along with their font references once explicit
 			// run formatting appears.
@@ -962,14 +1002,14 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			{
 			case "solidFill":
 				ThemeColor color = reader.GetReader().IsEmptyElement ? new ThemeColor() : ThemeColor.ColorSerializer.ReadColor(reader, true, true);
-				font.SetColor(color.ToColorRef(Sheet.Workbook));
+				font.SetColor(color.ToColorRef(Sheet.GetWorkbook()));
 				font.SetColorSet(true);
 				return;
 			case "latin":
 				string typeface = reader.GetReader().GetAttribute("typeface");
 				if (string.IsNullOrEmpty(typeface))
 				{
-					typeface = Sheet.Settings.DefaultFontName;
+					typeface = Sheet.GetWorkbook().GetStylesInternal().GetName();
 				}
 				font.SetName(typeface);
 				font.SetNameSet(true);
@@ -1011,7 +1051,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 
 	private FontRecord CreateRunFont(TextReadState state)
 	{
-		FontRecord font = Sheet.GetWorkbook().GetFonts().CreateEditable(state.GetDefaultFont());
+		FontRecord font = Sheet.GetWorkbook().GetFonts().CreateCopy(state.GetDefaultFont());
 		if (state.IsHostMode())
 		{
 			// In chart mode a run font starts with nothing marked specified, so only attributes
@@ -1157,7 +1197,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 			{
 				writer.WriteAttribute("anchor", value);
 			}
-			if (properties != null && properties.IsAutoFit())
+			if (properties != null && properties.FitShapeToText)
 			{
 				writer.WriteBoolElement("a", "spAutoFit", true);
 			}
@@ -1478,12 +1518,12 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 
 	坪 Cell.GetWorkbook()
 	{
-		return host.GetSheet().Workbook;
+		return host.GetSheet().GetWorkbook();
 	}
 
 	long Cell.GetChangeIndex()
 	{
-		return host.GetSheet().GetChangeStamp();
+		return host.GetSheet().cachedHash();
 	}
 
 	void Cell.GetText(out EscapedNameBuffer value, out EscapedNameBuffer.NameEntry[] valueRuns)
@@ -1515,7 +1555,7 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 	{
 		internal static void Read(TextBody body, DrawingRecords.DrawingStream context)
 		{
-			body.objectData = new ObjectRecords.ObjectData(context);
+			body.objectData = new DrawingRecords.RawRecord(context);
 		}
 
 		internal static void Write(TextBody body, DrawingRecords.DrawingStream context)
@@ -1605,10 +1645,21 @@ internal class TextBody : DrawingNode<DrawingItem>, IEquivalence<DrawingItem>, C
 		LockText = 512,
 	}
 
+	/// <summary>What changed in a text body, as its host is told (NotifyChanged).</summary>
+	internal enum ChangeKind
+	{
+		/// <summary>The text or its runs.</summary>
+		Content,
+	}
+
 	internal interface ITextBodyHost
 	{
 		bool IsChartText { get; }
 		bool RequiresFullFont(bool binary, out bool writeFillAndName);
+		/// <summary>The shape properties (spPr) of the host; null when it keeps none.</summary>
+		ShapeProperty.ShapePropertyList GetShapeProperties();
+		/// <summary>The worksheet (or chart sheet) the text lives on.</summary>
+		Worksheet GetSheet();
 		void NotifyChanged(ChangeKind kind);
 		FontRecord GetDefaultFont(bool paragraphLevel);
 		string GetDefaultText();

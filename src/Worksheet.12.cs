@@ -552,30 +552,33 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public void AutoFit()
 		{
 			this.CheckAccess();
-			this.ValidateAutoFit();
-			worksheet.CheckResize(this.IsRowRange(), this.IsColumnRange(), false, false);
-			this.CheckResize(this.IsRowRange(), this.IsColumnRange(), false);
-			CompilerState compiler = worksheet.ckb.calcEngine.GetCompilerState();
-			// Measuring uses the compiler state's text measurer, so the state is entered for the
-			// whole loop and exited afterwards. An exception thrown inside the loop skips the
-			// Exit.
-			compiler.state.Enter();
-			Rendering.TextMeasurer measurer = compiler.state.GetMeasurer();
-			TextMetrics metrics = this.GetMetrics();
-			metrics.Reset();
+			this.EnsureEntireRowsOrColumns();
+			worksheet.CheckFormatPermission(this.IsRowRange(), this.IsColumnRange(), false, false);
+			this.BeginChange(this.IsRowRange(), this.IsColumnRange(), false);
+			CalcEngine.CompilerState compiler = worksheet.ckb.calcEngine.GetFrame();
+			// Measuring formats each cell's value into a value slot of the calc frame, so one slot
+			// is pushed for the whole loop and popped afterwards (the GetFrame/PushSlot pattern of
+			// Worksheet.3.cs GetCellText). An exception thrown inside the loop skips the PopSlot.
+			compiler.state.PushSlot();
+			壔.匬 value = (壔.匬)compiler.state.ActiveSegment;
+			RenderDevice metrics = worksheet.getZoomState();
+			// guess: the readable copies reset their measurer here; RenderDevice's nearest is ClearCache.
+			metrics.ClearCache();
 			GridRect rect = area;
 			int num = 0;
 			double width, height;
 			// The padding is scaled by 1/36 into the units used for the point width measured
 			// below.
-			double padding = metrics.Padding() * 0.027777777777777776;
+			// guess: 1/36 inch (2 points) in pixels; the readable copies read a font unit here.
+			double padding = metrics.GetDpiX() * 0.027777777777777776;
 			bool flagsCleared = false;
 			while (true)
 			{
 				bool hasMerges = worksheet.IsAreaMarked(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 				if (this.IsColumnRange())
 				{
-					worksheet.ApplyAreaOperation(ref rect, RuleComparer.AreaOperation.AutoFitColumns);
+					// guess: 22 (number formats, data bars, icons) as V1 AutoFitRows (WorksheetImpl.cs) uses.
+					worksheet.ApplyAreaOperation(ref rect, (RuleComparer.AreaOperation)22);
 					// keepMask -105 clears flag bits 8, 32 and 64, and setMask 96 then sets bits
 					// 32 and 64. This records the column width as auto-fitted.
 					int keepMask = -105;
@@ -613,27 +616,27 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									cursor.MoveTo(cells, row);
 									if (format.WrapText() && cursor.Kind != CellColumn.CellKind.Empty && cells.GetAlignment(ref cursor) == CellAlignmentKind.Text)
 									{
-										int orientation = format.Orientation();
-										bool vertical = TextRotation.GetAngle(orientation) == 90;
-										int rowHeight = vertical ? metrics.HeightForRow(worksheet.columnHeights.Get(row)) : 0;
-										FontInfo font = format.GetFont();
+										int orientation = format.TextRotation();
+										bool vertical = orientation == 90;
+										int rowHeight = vertical ? metrics.TwipsToPixelsY(worksheet.columnHeights.Get(row)) : 0;
+										NumberFormat numberFormat = format.NumberFormat();
 										bool fontChanged = false;
-										worksheet.ApplyConditionalFont(row, i, ref font, ref fontChanged);
-										metrics.MeasureCell(cells, ref cursor, format, font, measurer, rowHeight, out width, out height, true);
+										worksheet.ResolveFormat(row, i, ref numberFormat, ref fontChanged);
+										metrics.MeasureCell(cells, ref cursor, format, numberFormat, value, rowHeight, out width, out height, true);
 										// Horizontal wrapped text is capped at the current column
 										// width minus padding. Without the cap, wrapped text would
 										// widen the column instead of wrapping. Vertical text and
 										// orientation 255 are not capped.
 										if (!vertical && orientation != 255)
 										{
-											width = System.Math.Min(metrics.ColumnWidthToPoints((double)worksheet.columnWidths.Get(i)) - padding, width);
+											width = System.Math.Min(metrics.ColumnUnitsToPixelsExact((double)worksheet.columnWidths.Get(i)) - padding, width);
 										}
 									}
 									else if (row < blockEnd)
 									{
 										if (cursor.Kind == CellColumn.CellKind.Empty)
 										{
-											row = cells.NextNonEmpty(ref cursor);
+											row = cells.NextSegmentStart(ref cursor);
 											if (row <= blockEnd)
 											{
 												continue;
@@ -645,27 +648,28 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 											row = blockEnd;
 											continue;
 										}
-										metrics.MeasureCell(cells, ref cursor, format, format.GetFont(), measurer, 0, out width, out height, true);
+										metrics.MeasureCell(cells, ref cursor, format, format.NumberFormat(), value, 0, out width, out height, true);
 									}
 									else
 									{
-										ConditionalDisplay display = ConditionalDisplay.Default;
-										IconDisplay icon = IconDisplay.Default;
+										뒾 display = 뒾.Default;
+										땳 icon = 땳.Default;
 										bool visible = true;
 										bool fontChanged = false;
-										worksheet.GetConditionalDisplay(row, i, ref display, ref icon, ref visible, ref fontChanged);
+										worksheet.ResolveBorders(row, i, ref display, ref icon, ref visible, ref fontChanged);
 										width = 0d;
 										if (visible)
 										{
-											FontInfo font = format.GetFont();
-											worksheet.ApplyConditionalFont(row, i, ref font, ref fontChanged);
-											metrics.MeasureCell(cells, ref cursor, format, font, measurer, 0, out width, out height, true);
+											NumberFormat numberFormat = format.NumberFormat();
+											worksheet.ResolveFormat(row, i, ref numberFormat, ref fontChanged);
+											metrics.MeasureCell(cells, ref cursor, format, numberFormat, value, 0, out width, out height, true);
 											AutoFilterImpl filter = worksheet.autoFilter;
-											if (filter != null && filter.HasButton(row, i))
+											if (filter != null && filter.ShowsButtonAt(row, i))
 											{
-												width += worksheet.FilterButtonWidth(metrics, row, i, true);
+												width += worksheet.GetClippedRowHeight(metrics, row, i, true);
 											}
-											if (icon.HasIcon())
+											// 땳.쀉() = an icon is shown (_.16.cs ApplyCellStyle).
+											if (icon.쀉())
 											{
 												width += worksheet.IconWidth(metrics, format.Font().Size());
 											}
@@ -686,12 +690,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// capped at 65280.
 						if (maxWidth != 0d)
 						{
-							int columnWidth = metrics.PointsToColumnWidth(maxWidth + padding);
+							int columnWidth = metrics.PixelsToColumnUnits(maxWidth + padding);
 							worksheet.columnWidths.Set(i, System.Math.Min(columnWidth, 65280));
 							worksheet.columnFlags.Update(i, i, keepMask, setMask);
 						}
 					}
-					worksheet.OnColumnWidthsChanged();
+					// Ends the conditional-format evaluation ApplyAreaOperation started (as GetRangeText).
+					worksheet.resetFormatting();
 				}
 				if (this.IsRowRange())
 				{
@@ -736,7 +741,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				rect = GetAreas()[num];
 			}
-			compiler.state.Exit();
+			compiler.state.PopSlot();
 			if (this.IsColumnRange())
 			{
 				worksheet.RefreshIfPending();

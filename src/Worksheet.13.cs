@@ -112,7 +112,9 @@ internal partial class Worksheet
 
             GetWorkbookSet().BeginUpdate();
             try {
-                CheckPartialArrays(false);
+                // V0 Sort (sg_sg__.cs:767) calls 비(false) here: the range's one-bool private method,
+                // Recalculate(bool) (c3.cs:800 names V0's Recalculate), so the sort reads current values.
+                Recalculate(false);
                 bool shapesMoved = false;
                 // shapesMoved is set by the comparer when the comments of the sorted cells had to
                 // be detached and put back, and only then is the follow-up step run.
@@ -473,7 +475,9 @@ internal partial class Worksheet
             DataTable table = new DataTable();
             GridRect rect = 삾(areaIndex);
             int row = rect.MinRow;
-            worksheet.ApplyAreaOperation(ref rect, RuleComparer.AreaOperation.ClampToUsed);
+            // guess: 식 (16) = the conditional number formats, the bit RuleComparer.뽔(row, column,
+            // ref NumberFormat, ref bool) tests; resetFormatting() below ends it.
+            worksheet.ApplyAreaOperation(ref rect, RuleComparer.AreaOperation.식);
             if ((flags & GetDataFlags.NoColumnHeaders) == 0) {
                 for (int col = rect.MinColumn; col <= rect.MaxColumn; col++) {
                     String name = worksheet.GetDisplayText(row, col, DisplayMode.Formatted);
@@ -521,11 +525,8 @@ internal partial class Worksheet
             }
             // Cached cell data built while reading values is released once the table has been
             // filled.
-            worksheet.ReleaseCache();
+            worksheet.resetFormatting();
             return table;
-        }
-        internal WidthConverter GetWidthConverter() {
-            return worksheet.GetWidthConverter();
         }
         internal GridRect 삾(int index) {
             return (0 == index ? area : GetAreas()[index]);
@@ -732,7 +733,7 @@ internal partial class Worksheet
         /// one found.
         /// </summary>
         private double GetColumnWidth(out bool uniform) {
-            WidthConverter converter = GetWidthConverter();
+            RenderDevice converter = worksheet.getZoomState();
             int column = area.MinColumn;
             int lastColumn = area.MaxColumn;
             int width = -1;
@@ -768,7 +769,7 @@ internal partial class Worksheet
                     lastColumn = areas[areaIndex].MaxColumn;
                 }
             }
-            return converter.ToWidth(width);
+            return converter.ColumnUnitsToCharacters(width);
         }
         private IRange GetEntire(RangeKind kind) {
             GridRect[] areas = GetAreas();
@@ -896,7 +897,7 @@ internal partial class Worksheet
             worksheet.CheckProtection(鸞.삾);
             worksheet.InvalidateColumnWidths();
             BeginChange(false, true, false);
-            int units = GetWidthConverter().FromWidth(width);
+            int units = worksheet.getZoomState().CharactersToColumnUnits(width);
             int column = area.MinColumn, lastColumn = area.MaxColumn;
             int areaIndex = 0;
             int mask = -105;
@@ -955,7 +956,9 @@ internal partial class Worksheet
                     firstRow = 0;
                     lastRow = 1048575;
                 }
-                worksheet.BeginChange(firstRow, firstColumn, lastRow, lastColumn, rows, columns, cells);
+                // V1 Worksheet.뽔(4 ints, 3 bools), called before a row height/column width change
+                // (V1 AutoFitRows, net.dll.cs): the drawing layer re-anchors its shapes.
+                worksheet.AdjustShapes(firstRow, firstColumn, lastRow, lastColumn, rows, columns, cells);
                 if ((index = index + 1) == GetAreaCount())
                     break;
                 GridRect rect = 삾(index);

@@ -1064,7 +1064,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		if ((mode & DisplayMode.Display) != 0)
 		{
 			changed = false;
-			뽔(row, column, ref format, ref changed);
+			ResolveFormat(row, column, ref format, ref changed);
 		}
 		return format;
 	}

@@ -82,7 +82,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// widths on the way. It gives up once the total exceeds maxWidth, and width then holds the
 	/// summed width.
 	/// </summary>
-	internal int FindColumnWithinWidth(DisplayMetrics metrics, int row, int column, int direction, int maxWidth, out int width)
+	internal int FindColumnWithinWidth(RenderDevice metrics, int row, int column, int direction, int maxWidth, out int width)
 	{
 		width = 0;
 		int result = column;
@@ -97,7 +97,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			columnFlags.GetRun(next, out var runStart, out var runEnd, out var flags);
 			if ((flags & 8) == 0)
 			{
-				width += metrics.ToPixels(columnWidths.GetValue(next));
+				width += metrics.ColumnUnitsToPixels(columnWidths.GetValue(next));
 				if (this.HasCellValue(row, next))
 				{
 					result = next;
@@ -125,7 +125,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						firstSkipped = column;
 						lastSkipped = next + direction;
 					}
-					width += this.GetColumnsWidthPoints(metrics, firstSkipped, lastSkipped);
+					width += this.GetColumnsWidthPixels(metrics, firstSkipped, lastSkipped);
 				}
 				if (width > maxWidth)
 				{
@@ -248,7 +248,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 		CalcEngine.CompilerState compiler = base.뽔().GetFrame();
 		compiler.state.PushSlot();
-		ApplyAreaOperation(firstRow, firstColumn, lastRow, lastColumn, RuleComparer.AreaOperation.ReadText);
+		// guess: 식 (16) = the conditional number formats (RuleComparer.뽔(row, column, ref NumberFormat, ref bool)).
+		ApplyAreaOperation(firstRow, firstColumn, lastRow, lastColumn, RuleComparer.AreaOperation.식);
 		try
 		{
 			壔.凇 value = compiler.state.ActiveSegment;
@@ -566,7 +567,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			rowFlags.ExtendBounds(ref firstRow, ref lastRow, 23);
 			if (chartDrawing != null)
 			{
-				chartDrawing.ExtendBounds(ref storedRange);
+				chartDrawing.ResetLayout(ref storedRange);
 				if (chartDrawing.LayoutState.MinRow < firstRow)
 				{
 					firstRow = chartDrawing.LayoutState.MinRow;
@@ -1030,6 +1031,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	internal void ChangeSheetType(SpreadsheetGear.SheetType sheetType)
 	{
 		SetSheetKind(sheetType);
+	}
+
+	/// <summary>
+	/// V1 name of AdjustShapes, as V1 callers use it before a row height or column width change
+	/// (WorksheetImpl.cs AutoFitRows, net.dll.cs RangeNode).
+	/// </summary>
+	internal void 뽔(int firstRow, int firstColumn, int lastRow, int lastColumn, bool shiftDown, bool shiftRight, bool notify)
+	{
+		AdjustShapes(firstRow, firstColumn, lastRow, lastColumn, shiftDown, shiftRight, notify);
 	}
 
 	internal void AdjustShapes(int firstRow, int firstColumn, int lastRow, int lastColumn, bool shiftDown, bool shiftRight, bool notify)

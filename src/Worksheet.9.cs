@@ -700,7 +700,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.DataBarRule dataBar = format.DataBarSettings();
 								if (dataBar != null)
 								{
-									dataBar.뽔(context, ref A_2, ref A_4);
+									dataBar.FillBarInfo(context, ref A_2, ref A_4);
 									pending &= ~Worksheet.RuleComparer.SheetPart.쀉;
 								}
 							}
@@ -709,7 +709,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule iconSet = format.IconSetSettings();
 								if (iconSet != null)
 								{
-									iconSet.뽔(context, ref A_3, ref A_4);
+									iconSet.FillIconInfo(context, ref A_3, ref A_4);
 									pending &= ~Worksheet.RuleComparer.SheetPart.삾;
 								}
 							}
@@ -736,11 +736,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// Formats come in priority order. Each one clears the font flags it sets,
 						// so a higher-priority format wins, and the walk ends when nothing is
 						// left.
-						FontRecord.FontFlags pending = 皆.FontFlags.쭙 | 皆.FontFlags.찎 | 皆.FontFlags.쳃 | 皆.FontFlags.쾗 | 皆.FontFlags.턁;
+						// The five parts a conditional format may set: the bits ConditionalFormat.ApplyFont
+						// (SpreadsheetGear_9.expanded.cs) tests and clears (V1 皆.FontFlags 쭙 찎 쳃 쾗 턁, order assumed).
+						FontRecord.FontFlags pending = FontRecord.FontFlags.BoldSet | FontRecord.FontFlags.ItalicSet | FontRecord.FontFlags.StrikethroughSet | FontRecord.FontFlags.UnderlineSet | FontRecord.FontFlags.ColorSet;
 						int count = formats.쓼();
 						for (int i = 0; i < count; i++)
 						{
-							formats.셳(i).뽔(ref pending, ref A_2, ref A_3, ref A_4, ref A_5);
+							formats.셳(i).ApplyFont(ref pending, ref A_2, ref A_3, ref A_4, ref A_5);
 							if (pending == 0)
 							{
 								break;
@@ -765,7 +767,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						int count = formats.쓼();
 						for (int i = 0; i < count; i++)
 						{
-							formats.셳(i).뽔(ref pending, ref A_2);
+							formats.셳(i).ApplyGradient(ref pending, ref A_2);
 							if (!pending)
 							{
 								break;

@@ -4903,7 +4903,7 @@ internal class 沥 :
                     }
                     else if (reader.CurrentRecordType == BiffRecordStream.RecordType.SheetExt && isChartSheet)
                     {
-                        sheet.셳(reader);
+                        sheet.readTabColorIndex(reader);
                     }
                     break;
                 case 31:

@@ -610,7 +610,7 @@ internal partial class Worksheet
 
 		/// <summary>
 		/// Feeds the value into an aggregation. Text and errors flush the pending state only when
-		/// context.Values.CellIndex is true. A logical counts as 1.0 or flushes in that mode, and
+		/// context.Values.쭙() is true. A logical counts as 1.0 or flushes in that mode, and
 		/// otherwise is passed on as a flag.
 		/// </summary>
 		internal void 윛(ref CalcEngine.CalcContext context, ref double value)
@@ -628,7 +628,7 @@ internal partial class Worksheet
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
-				if (context.Values.CellIndex)
+				if (context.Values.쭙())
 				{
 					context.FlushState();
 				}
@@ -636,7 +636,7 @@ internal partial class Worksheet
 			}
 			case Worksheet.CellAlignmentKind.Text:
 			case Worksheet.CellAlignmentKind.EmptyText:
-				if (context.Values.CellIndex)
+				if (context.Values.쭙())
 				{
 					context.FlushState();
 				}
@@ -644,7 +644,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Logical:
 			{
 				bool flag = this.삾(ref value);
-				if (context.Values.CellIndex)
+				if (context.Values.쭙())
 				{
 					if (flag)
 					{
@@ -679,7 +679,7 @@ internal partial class Worksheet
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
-				if (context.Values.CellIndex)
+				if (context.Values.쭙())
 				{
 					context.FlushState();
 				}
@@ -743,7 +743,7 @@ internal partial class Worksheet
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
 				context.삾(valueError);
-				if (context.Values.CellIndex)
+				if (context.Values.쭙())
 				{
 					context.FlushState();
 				}
@@ -751,7 +751,7 @@ internal partial class Worksheet
 			}
 			case Worksheet.CellAlignmentKind.Text:
 			case Worksheet.CellAlignmentKind.EmptyText:
-				if (context.Values.CellIndex)
+				if (context.Values.쭙())
 				{
 					context.FlushState();
 				}
@@ -759,7 +759,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Logical:
 			{
 				bool flag = this.삾(ref value);
-				if (context.Values.CellIndex)
+				if (context.Values.쭙())
 				{
 					if (flag)
 					{

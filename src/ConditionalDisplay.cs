@@ -1,0 +1,69 @@
+// V1 뒾 and 땳 (V0 sg_좔 / sg_좟, V3 sg_띓 / sg_롂): what the conditional formats show in one cell
+// besides font/fill/border. No build declares them; written from their callers (core-sheet):
+// Worksheet.RuleComparer.뽔(row, column, ref 뒾, ref 땳, ref bool show, ref bool) (Worksheet.9.cs:681,
+// Worksheet.ResolveBorders in _.3.cs) fills them through the data bar and icon set rules
+// (Worksheet.10.cs FillBarInfo/FillIconInfo); the grid renderer (_.16.cs ApplyCellStyle), the row
+// and column auto-fit (WorksheetImpl.cs, Worksheet.12.cs) and the icon filter (WorksheetImpl.3.cs)
+// read them. Each caller starts from Default.
+
+/// <summary>
+/// The data bar of a cell (V1 뒾): min/max are the bar's start and end as the data bar rule
+/// computed them (rounded to 4 places), the flags and colours are the rule's settings.
+/// </summary>
+internal struct 뒾
+{
+	internal static readonly 뒾 Default = default(뒾);
+
+	internal double min;
+	internal double max;
+	/// <summary>The bar has an axis (Worksheet.10.cs: context.쎒 = hasAxis).</summary>
+	internal bool 셳;
+	/// <summary>The bar has a border.</summary>
+	internal bool 숨;
+	/// <summary>The bar is a gradient fill.</summary>
+	internal bool 식;
+	/// <summary>Axis colour.</summary>
+	internal SpreadsheetGear.Color 얱;
+	/// <summary>Bar colour (the negative bar colour for a negative value).</summary>
+	internal SpreadsheetGear.Color 쑇;
+	/// <summary>Border colour (the negative border colour for a negative value).</summary>
+	internal SpreadsheetGear.Color 쓼;
+
+	/// <summary>
+	/// True when a bar is shown (_.16.cs: style.쀉()). A bar with no length draws nothing, which is
+	/// also what Default holds.
+	/// </summary>
+	internal bool 쀉()
+	{
+		return 뽔(셳, min, max);
+	}
+
+	/// <summary>
+	/// Whether a bar from start to end is drawn (Worksheet.10.cs:247: the rule applies when this
+	/// accepts the geometry). Guess from the caller: a bar of some length; hasAxis is passed along
+	/// by the caller and left unused here.
+	/// </summary>
+	internal static bool 뽔(bool hasAxis, double start, double end)
+	{
+		return start != end;
+	}
+}
+
+/// <summary>
+/// The icon of a cell (V1 땳): the icon set rule sets icon (Worksheet.10.cs FillIconInfo); no icon
+/// is Icon.NoCellIcon (WorksheetImpl.3.cs icon filter). 삾 is the icon's width, filled in by the
+/// grid renderer (_.16.cs) before it lays out the cell.
+/// </summary>
+internal struct 땳
+{
+	internal static readonly 땳 Default = default(땳);
+
+	internal SpreadsheetGear.Icon icon;
+	internal double 삾;
+
+	/// <summary>True when an icon is shown (_.16.cs: overlay.쀉()).</summary>
+	internal bool 쀉()
+	{
+		return icon != SpreadsheetGear.Icon.NoCellIcon;
+	}
+}
