@@ -277,6 +277,29 @@ internal partial class AreaGrid
 		return count == 0;
 	}
 
+	/// <summary>
+	/// The first row of firstRow..lastRow at which the set holds the cell of column, or lastRow + 1
+	/// when it holds none there (RuleComparer.뽔(int, int, int): rows before it may be treated
+	/// alike, as no conditional format covers them).
+	/// </summary>
+	internal int 뽔(int firstRow, int lastRow, int column)
+	{
+		int result = lastRow + 1;
+		for (int i = 0; i < count; i++)
+		{
+			GridRect area = areas[i];
+			if (column >= area.MinColumn && column <= area.MaxColumn && area.MaxRow >= firstRow && area.MinRow < result)
+			{
+				result = area.MinRow > firstRow ? area.MinRow : firstRow;
+				if (result == firstRow)
+				{
+					break;
+				}
+			}
+		}
+		return result;
+	}
+
 	/// <summary>The number of areas the set is kept as.</summary>
 	internal int Count()
 	{

@@ -49,6 +49,12 @@ internal static class 関
 		return row >= 0 && row < 쪤;
 	}
 
+	/// <summary>Rows first to last, in order and inside the sheet (CellRange's A1 text parse).</summary>
+	internal static bool 삾(int firstRow, int lastRow)
+	{
+		return firstRow >= 0 && firstRow <= lastRow && lastRow < 쪤;
+	}
+
 	/// <summary>A column index inside the sheet.</summary>
 	internal static bool 식(int column)
 	{

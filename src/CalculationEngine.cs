@@ -351,10 +351,13 @@ internal sealed partial class CalcEngine : 鲴
 			壔.凇 result = this.Evaluate(sheet, formula, row, column, true);
 			CalcEngine.CompilerState frame = this.GetFrame();
 			ref CalcEngine.CalcContext context = ref frame.state;
-			result.Finish(ref context);
+			// The result was resolved to a single value by Evaluate (resolve: true); its text is read
+			// through the value's own conversion (凇 is a 匬).
+			EscapedNameBuffer text = default(EscapedNameBuffer);
+			result.ToText(ref context, ref text);
 			if (frame.state.IsSuccess())
 			{
-				return result.Value.ToString();
+				return text.ToString();
 			}
 			return null;
 		}
@@ -400,7 +403,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			if (resolve)
 			{
-				result.Resolve(ref frame.state);
+				result.쟐(ref frame.state);
 			}
 			// Sheet and unit are cleared so the shared frame holds no reference after this call.
 			frame.state.SetSheet((Worksheet)null);

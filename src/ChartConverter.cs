@@ -139,7 +139,7 @@ internal class ChartConverter
         沥 chartModel = workbook.ChartSheets.Add().Chart as 沥;
         this.chartPlaceholderShape = chartModel.Shapes.AddShape(AutoShapeType.Rectangle, 0.0, 0.0, 1.0, 1.0) as ShapeFactory.ShapeImpl;
         this.InitializePlaceholder(this.chartPlaceholderShape);
-        this.chartPlaceholderShape.GetAnchor().SetBounds(0.0, 0.0, 1.0, 1.0);
+        this.chartPlaceholderShape.GetClientAnchor().SetBounds(0.0, 0.0, 1.0, 1.0);
         GridRect bounds = default(GridRect);
         chartModel.뽔(ref bounds);
         this.chartShape = chartModel.퉫();
@@ -161,12 +161,12 @@ internal class ChartConverter
   }
 
   /// <summary>
-  /// ResetFormat runs first so that the notice text, black outline and white fill are applied to a
+  /// ClearStyle runs first so that the notice text, black outline and white fill are applied to a
   /// clean format rather than merged with earlier formatting.
   /// </summary>
   private void InitializePlaceholder(ShapeFactory.ShapeImpl shapeImpl)
   {
-    shapeImpl.ResetFormat();
+    shapeImpl.ClearStyle();
     shapeImpl.TextFrame.Characters.Text = "This chart isn't available in your version of Excel.\n\nEditing this shape or saving this workbook into a different file format will permanently break the chart.";
     ShapeProperty.ShapePropertyList properties = shapeImpl.Properties;
     LineFormatImpl line = properties.GetLine();

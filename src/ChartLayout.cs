@@ -1904,6 +1904,25 @@ internal class ChartLayout
 
             internal DataSeries GetSeries() => list.GetSeries();
 
+            /// <summary>
+            /// Whether the drawn curve's x values go through the element's GetCategoryCenter (the
+            /// bar centre for bar charts): true for category-based (not scatter) series. A guess from
+            /// the callers: V0 reads a model flag here whose body no build's copy shows.
+            /// </summary>
+            internal bool UsesCategoryCenter => GetSeries().IsCategoryBased();
+
+            /// <summary>
+            /// Sum of count products a[aOffset + i*aStride] * b[bOffset + i*bStride] (V1 巇.쀉, declared
+            /// nowhere): one design-matrix row times the solution vector.
+            /// </summary>
+            private static double StridedDot(int count, double[] a, int aOffset, int aStride, double[] b, int bOffset, int bStride)
+            {
+                double sum = 0.0;
+                for (int i = 0; i < count; i++)
+                    sum += a[aOffset + i * aStride] * b[bOffset + i * bStride];
+                return sum;
+            }
+
             internal ChartSeries2.Trendline GetTrendline() => trendline;
 
             internal TrendlineType GetTrendlineType()
@@ -2263,7 +2282,7 @@ internal class ChartLayout
                         Matrix.Vector residuals = context.GetMatrixPool().AllocVector(designColumns);
                         Matrix.Vector fitted = yValues.Col(0);
                         for (int row = 0; row < rows; row++)
-                            fitted[row] = 巇.쀉(predictorCount, design.Values, design.UnsafeRefAt(row, 0), design.Stride, solution.data, solution.offset, 1) + constant;
+                            fitted[row] = StridedDot(predictorCount, design.Values, design.UnsafeRefAt(row, 0), design.Stride, solution.data, solution.offset, 1) + constant;
                         Matrix.LeastAngleSolver.FitStatistics statistics = new Matrix.LeastAngleSolver.FitStatistics(rows, designColumns, design, observed.Col(0), ref solution, ref fitted, ref residuals, context.GetMatrixPool(), fitIntercept);
                         rSquared = statistics.RSquared;
                     }

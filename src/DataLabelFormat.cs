@@ -83,17 +83,17 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		return options.ShouldSerialize(keepTextFormatPr);
 	}
 
-	ShapeProperty.ShapePropertyList TextBody.ITextBodyHost.ShapeProperties
+	ShapeProperty.ShapePropertyList TextBody.ITextBodyHost.GetShapeProperties()
 	{
-		get { return null; }
+		return null;
 	}
 
-	DrawingContext TextBody.ITextBodyHost.DrawingContext
+	Worksheet TextBody.ITextBodyHost.GetSheet()
 	{
-		get { return this.DrawingContext; }
+		return this.Model.쾗();
 	}
 
-	void TextBody.ITextBodyHost.NotifyChanged(ChangeKind change)
+	void TextBody.ITextBodyHost.NotifyChanged(TextBody.ChangeKind change)
 	{
 		options.OnTextChanged();
 	}
@@ -519,11 +519,6 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	internal 坪 Palette
 	{
 		get { return this.Model.턁(); }
-	}
-
-	internal DrawingContext DrawingContext
-	{
-		get { return this.Model.DrawingContext; }
 	}
 
 	internal void ResetText()

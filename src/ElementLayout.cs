@@ -440,6 +440,28 @@ internal class ElementLayout
     }
 
     /// <summary>
+    /// Whether two layouts hold the same settings: the fields CopyFrom copies (overlay and special
+    /// flags, modes, target, the four factors) and the extended record, if any. The position caches
+    /// are render state and are not compared.
+    /// </summary>
+    internal bool IsSameAs(ElementLayout other)
+    {
+        if (ReferenceEquals(this, other))
+            return true;
+        if (other == null)
+            return false;
+        if (this.OverlayFlag != other.OverlayFlag || this.IsSpecialXY != other.IsSpecialXY
+            || this.IsSpecialWH != other.IsSpecialWH || this.xMode != other.xMode
+            || this.yMode != other.yMode || this.layoutTarget != other.layoutTarget
+            || this.xFactor != other.xFactor || this.yFactor != other.yFactor
+            || this.widthFactor != other.widthFactor || this.heightFactor != other.heightFactor)
+            return false;
+        if (this.recEx == null || other.recEx == null)
+            return this.recEx == other.recEx;
+        return this.recEx.IsSameAs(other.recEx);
+    }
+
+    /// <summary>
     /// Releases all chart data, resetting the object to its default state.
     /// </summary>
     internal void Reset()

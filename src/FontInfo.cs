@@ -49,6 +49,20 @@ class FontInfo
 
 	internal virtual bool IsAvailable => true;
 
+	// FontManager stores the XML metrics "sp", "st", "up", "ut" in strikeoutFactor, overlineFactor,
+	// underlineFactor and descentFactor (in that order): Strikeout/Overline/Underline/Descent above
+	// are strike position, strike thickness, underline position, underline thickness.
+	internal double StrikeoutPosition => Strikeout;
+
+	internal double StrikeoutThickness => Overline;
+
+	internal double UnderlinePosition => Underline;
+
+	internal double UnderlineThickness => Descent;
+
+	// The "gw" metric: the default glyph width (unmapped characters get it).
+	internal double CharWidth => Scale((double)fontManager.tabMaxWidth);
+
 	internal double Scale(double value)
 	{
 		// Converts font units to the font size. For example, 1024 units at size 11 with em 2048

@@ -98,6 +98,7 @@ internal partial class 壔
 			return A_0;
 		}
 
+#if V4_REFERENCE_NODES // V4 reference nodes 抗/杁/湀 have no V1 type (V1: SheetCellReference, ExternalReference; Clone returns this)
 		internal override Formula2 瀆(抗 A_0)
 		{
 			int num = A_0.즣();
@@ -114,7 +115,9 @@ internal partial class 壔
 			}
 			return 쓹(new 棏(Formula2.쐲(徳.쓹.乑, A_0.dnn())));
 		}
+#endif
 
+#if V4_REFERENCE_NODES // V4 reference nodes 抗/杁/湀 have no V1 type (V1: SheetCellReference, ExternalReference; Clone returns this)
 		internal override Formula2 烍(杁 A_0)
 		{
 			䰚 area = 牛(A_0.엀());
@@ -130,7 +133,9 @@ internal partial class 壔
 			}
 			return 쓹(new 榖(Formula2.쐲(徳.쓹.RefErr3d, A_0.dnn()), area));
 		}
+#endif
 
+#if V4_REFERENCE_NODES // V4 reference nodes 抗/杁/湀 have no V1 type (V1: SheetCellReference, ExternalReference; Clone returns this)
 		internal override Formula2 熔(湀 A_0)
 		{
 			sg_ꣅ range = A_0.즣();
@@ -145,6 +150,7 @@ internal partial class 壔
 			}
 			return targetSheet.ckr(range.첿() + rowOffset, range.욇() + columnOffset);
 		}
+#endif
 
 		internal 另 쐲(另 A_0, bool A_1)
 		{
@@ -456,7 +462,7 @@ internal partial class 壔
 				// gives column 4.
 				num2 = num2 + sourceColumn & 0x3FFF;
 			}
-			if (!쬱)
+			if (!thirdOption) // V4 쬱: the transpose flag (ctor A_2; else branch maps firstRange -> secondRange)
 			{
 				if (A_2)
 				{
@@ -484,7 +490,7 @@ internal partial class 壔
 			A_1 = (A_3 ? (num2 - targetColumn & 0x3FFF) : num2);
 			// The result is true when the moved reference is still inside sheet bounds, or when 죜
 			// forces acceptance; a false result makes the caller emit a reference error token.
-			return 죜 | sg_齱.욇(num, num2);
+			return secondOption | Validation.IsValidCell(num, num2); // V4 죜: ctor A_6, accept out-of-sheet results
 		}
 
 		private bool 쐲(ref int A_0, ref int A_1, ref int A_2, ref int A_3, ref bool A_4, ref bool A_5, ref bool A_6, ref bool A_7)
@@ -509,7 +515,7 @@ internal partial class 壔
 			{
 				num4 = num4 + sourceColumn & 0x3FFF;
 			}
-			if (!쬱)
+			if (!thirdOption)
 			{
 				// A reference covering every row (0 through 1048575) stays a whole-column
 				// reference and is not shifted, otherwise it would wrap into a partial range.
@@ -547,8 +553,8 @@ internal partial class 壔
 			// coordinate.
 			if (num > num2)
 			{
-				sg_麪.쐲(ref num, ref num2);
-				sg_麪.쐲(ref A_4, ref A_6);
+				Utilities.Swap(ref num, ref num2);
+				Utilities.Swap(ref A_4, ref A_6);
 			}
 			if (1048576 - num2 < 종)
 			{
@@ -556,14 +562,14 @@ internal partial class 壔
 			}
 			if (num3 > num4)
 			{
-				sg_麪.쐲(ref num3, ref num4);
-				sg_麪.쐲(ref A_5, ref A_7);
+				Utilities.Swap(ref num3, ref num4);
+				Utilities.Swap(ref A_5, ref A_7);
 			}
 			A_0 = (A_4 ? (num - djl & 0xFFFFF) : num);
 			A_2 = (A_6 ? (num2 - djl & 0xFFFFF) : num2);
 			A_1 = (A_5 ? (num3 - targetColumn & 0x3FFF) : num3);
 			A_3 = (A_7 ? (num4 - targetColumn & 0x3FFF) : num4);
-			return 죜 | sg_齱.쐲(num, num3, num2, num4);
+			return secondOption | Validation.IsValidCells(num, num3, num2, num4);
 		}
 
 		private void 쐲(ref int A_0, bool A_1, ref int A_2, bool A_3)

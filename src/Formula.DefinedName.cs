@@ -183,10 +183,10 @@ internal partial class 壔
 		{
 			if (drr != null && this.BeginEvaluation())
 			{
-				adjuster.Begin();
+				adjuster.쬱(); // V1 삾(): begin (djj on)
 				SetFormula(drr.Clone(adjuster), true);
 				EndEvaluation();
-				adjuster.End();
+				adjuster.쯸(); // V1 쀉(): end
 			}
 		}
 
@@ -301,13 +301,18 @@ internal partial class 壔
 				CalcEngine parser = this.GetContext();
 				int row, column;
 				GetOrigin(out row, out column);
-				Engine.RangeExpression range = drr as Engine.RangeExpression;
-				if (range != null)
-					return range.GetRange(sheet, row, column);
-				Engine.CellExpression cell = drr as Engine.CellExpression;
-				if (cell != null)
-					return cell.GetRange(sheet, row, column);
-				return parser.Evaluate(sheet, drr, row, column, false).ToRange();
+				// The name's formula is evaluated; only a reference gives a range (its cells' sheet,
+				// first row drf, first column drb, 쑇() rows by 톶() columns).
+				凇 value = parser.Evaluate(sheet, drr, row, column, false);
+				if (value != null && value.IsReference())
+				{
+					Worksheet target = value.퉫()?.cke;
+					if (target != null)
+					{
+						return ((SpreadsheetGear.IWorksheet)target).Cells[value.drf, value.drb, value.drf + value.쑇() - 1, value.drb + value.톶() - 1];
+					}
+				}
+				return null;
 			}
 			return null;
 		}
@@ -940,9 +945,9 @@ internal partial class 壔
 						另.Flags copied = ~(另.Flags.Marked | 另.Flags.Local);
 						copy.dro = (copy.dro & ~copied) | (name.dro & copied);
 						copy.drm = name.drm;
-						copier.Begin();
+						copier.쬱();
 						copy.SetFormula(copier.뽔(name.쪤(), 0, 0, 0, 0, ParseContext.DefinedName, target, false), false);
-						copier.End();
+						copier.쯸();
 					}
 					name.MergeInto(copy);
 					copier.GetProgress().Step();

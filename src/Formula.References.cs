@@ -64,8 +64,10 @@ internal partial class 壔
 		}
 
 		/// <summary>
-		/// The area, placed from the cell being calculated, is put in the context and evaluated by
-		/// the sheet into the target.
+		/// The area, placed from the cell being calculated, becomes a reference in the target (as
+		/// V1's readers expect: ROW/COLUMN/CELL/OFFSET, MATCH's column cache, _.9.cs kinds 5/7);
+		/// 凇 reads its cells on demand (size, items, 쟐). V0's copy of the values into an array
+		/// (戅.쀉(ref ctx, 凇)) is no longer used here.
 		/// </summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
@@ -73,7 +75,8 @@ internal partial class 壔
 			state.StartCol = firstColumnRelative ? (firstColumn + state.currentCol) & 16383 : firstColumn;
 			state.EndRow = lastRowRelative ? (lastRow + state.currentRow) & 1048575 : lastRow;
 			state.EndCol = lastColumnRelative ? (lastColumn + state.currentCol) & 16383 : lastColumn;
-			sheet.쀉(ref state, target);
+			GridRect area = new GridRect(System.Math.Min(state.StartRow, state.EndRow), System.Math.Min(state.StartCol, state.EndCol), System.Math.Max(state.StartRow, state.EndRow), System.Math.Max(state.StartCol, state.EndCol));
+			target.SetReference(sheet, ref area);
 		}
 
 		/// <summary>The area, placed as in Calc, hands its cells' values to the collecting function.</summary>

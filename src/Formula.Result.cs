@@ -392,6 +392,60 @@ internal partial class 壔
 		}
 
 		/// <summary>Whether the value is a reference (kinds 5 to 8; 6 and 8 have no V1 member).</summary>
+		/// <summary>
+		/// Puts a chart formula's result into a series cache (CalculationEngine.EvaluateForChart): the
+		/// points run down the rows of a block (across its columns when it has one row and more
+		/// columns); the other direction gives the levels of multi-level categories, level 0 being
+		/// the one nearest the data (the last column or row). Hidden rows or columns of a reference
+		/// are skipped when visibleOnly; at most max points when max is positive. Each point gets the
+		/// number format of its level-0 source cell.
+		/// </summary>
+		internal void WriteTo(ref CalcEngine.CalcContext state, ChartSeries.ChartCache cache, bool visibleOnly, int max)
+		{
+			int rows = 1;
+			int columns = 1;
+			뽔(ref rows, ref columns);
+			bool down = rows > 1 || columns == 1;
+			int length = down ? rows : columns;
+			int levels = down ? columns : rows;
+			bool reference = IsReference();
+			Worksheet sheet = reference && source != null ? source.cke : null;
+			int[] points = new int[length];
+			int count = 0;
+			for (int i = 0; i < length; i++)
+			{
+				if (visibleOnly && sheet != null && (down ? sheet.IsRowHidden(drf + i) : sheet.IsColumnHidden(drb + i)))
+				{
+					continue;
+				}
+				if (max > 0 && count >= max)
+				{
+					break;
+				}
+				points[count++] = i;
+			}
+			cache.Resize(levels, count, levels);
+			for (int p = 0; p < count; p++)
+			{
+				int point = points[p];
+				for (int level = 0; level < levels; level++)
+				{
+					int across = levels - 1 - level;
+					int row = down ? point : across;
+					int column = down ? across : point;
+					匬 slot = cache.GetValue(level, p);
+					if (slot != null)
+					{
+						쀉(ref state, row, column, slot);
+					}
+					if (level == 0 && sheet != null)
+					{
+						cache.SetNumberFormat(p, sheet.GetNumberFormat(drf + row, drb + column));
+					}
+				}
+			}
+		}
+
 		internal bool IsReference()
 		{
 			匱 kind = GetKind();

@@ -116,11 +116,16 @@ internal partial class 壔
 			}
 		}
 
+		/// <summary>
+		/// V3's run of formula cells: V1 hands a column's numbers as double[] (CellColumn.CellSlots),
+		/// never an ArrayGuard[] (an ArrayGuard holds no number of its own; request 213), so no V1
+		/// caller reaches this.
+		/// </summary>
 		internal void AddValues(Worksheet.ArrayGuard[] values, int start, int count)
 		{
-			for (int i = 0; i < count; i++)
+			if (count > 0)
 			{
-				NextStatistical(values[start + i].궼());
+				throw new System.NotSupportedException("ArrayGuard[] values carry no numbers in V1; pass the column's double[] slots.");
 			}
 		}
 

@@ -366,6 +366,48 @@ internal partial class 壔
 				length += 2;
 			}
 
+			/// <summary>Writes a number as its 8 IEEE bytes, low byte first (a tArray number value).</summary>
+			internal void 鳮(ref double value)
+			{
+				long bits = BitConverter.DoubleToInt64Bits(value);
+				Grow(8);
+				for (int i = 0; i < 8; i++)
+				{
+					buffer[length++] = (byte)(bits >> (8 * i));
+				}
+			}
+
+			/// <summary>
+			/// Writes a BIFF8 string (a tArray text value): the character count (one byte when
+			/// shortCount, else 16 bits), the option byte (1 = UTF-16 characters, 0 = one byte each)
+			/// and the characters, as BiffRecordStream writes its strings.
+			/// </summary>
+			internal void 鳮(ref EscapedNameBuffer text, bool shortCount)
+			{
+				int count = text.Length();
+				if (shortCount)
+				{
+					WriteByte(count);
+				}
+				else
+				{
+					WriteUInt16(count);
+				}
+				bool wide = !text.IsCompressible();
+				WriteByte(wide ? 1 : 0);
+				for (int i = 0; i < count; i++)
+				{
+					if (wide)
+					{
+						WriteUInt16(text.CharAt(i));
+					}
+					else
+					{
+						WriteByte(text.CharAt(i));
+					}
+				}
+			}
+
 			/// <summary>Writes a 16-bit value over two bytes already written, at position.</summary>
 			internal void WriteUInt16At(int value, int position)
 			{

@@ -247,11 +247,8 @@ internal partial class 壔
 			this.Process(ref A_0, true);
 			((壔.匬)A_1).SetValue(A_0.Accumulator);
 		}
-		internal override void CalcCell(ref CalcEngine.CalcContext A_0, ref Worksheet.ArrayGuard A_1)
-		{
-			this.Process(ref A_0, false);
-			A_1.SetDefaultNumber(ref A_0);
-		}
+		// No CalcCell override: an ArrayGuard holds no number of its own (V1 stores it in the cell's
+		// value slot), so Formula2's default (Calc into a scratch slot, then StoreTo) gives the same.
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext A_0)
 		{
 			this.Process(ref A_0, false);

@@ -80,7 +80,8 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			}
 		}
 
-		internal class SeriesLabelLayout : 㯜
+		// V1 㯜 is DataLabelDrawObject (selection kind 顶 = SelectionKind; 뽔 = Init/Draw, as below).
+		internal class SeriesLabelLayout : DataLabelDrawObject
 		{
 			[System.Runtime.CompilerServices.SpecialName]
 			internal override 샃 숨()
@@ -88,10 +89,9 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				return 샃.턁;
 			}
 
-			[System.Runtime.CompilerServices.SpecialName]
-			protected override 铲 顶()
+			protected override 铲 SelectionKind
 			{
-				return 铲.쭙;
+				get { return 铲.쭙; }
 			}
 		}
 
@@ -184,9 +184,9 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					SpreadsheetGear.IFont font = entry.FontSource().Font;
 					string text = entry.GetText();
 					SeriesLabelLayout label = item.label;
-					label.뽔(font, text, 0, TextFormatFlags.삾 | TextFormatFlags.쎒);
+					label.Init(font, text, 0, TextFormatFlags.삾 | TextFormatFlags.쎒);
 					((TextElement)label).SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
-					int textLineHeight = (int)renderContext.컧(label);
+					int textLineHeight = (int)renderContext.MeasureTextFormat(label);
 					lineHeight = Math.Max(lineHeight, textLineHeight);
 					潹 kind = item.GetKind();
 					if (kind == 潹.셳 || kind == 潹.식)
@@ -243,9 +243,9 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				for (int j = 0; j < count; j++)
 				{
 					SeriesLabelLayout label = items.셳(j).label;
-					label.뽔(renderContext, measure, availableWidth, availableHeight);
+					label.Init(renderContext, measure, availableWidth, availableHeight);
 					int textHeight = ((LayoutElement)label).짯();
-					int lineCount = label.컢();
+					int lineCount = label.LineCount();
 					// When a label wraps to no lines its per-line height counts as 0, which avoids
 					// dividing by zero.
 					int textLineHeight = ((lineCount <= 0) ? 0 : (textHeight / lineCount));
@@ -525,7 +525,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			{
 				RenderContext renderContext = context.Renderer;
 				ScanContext measure = context.Target;
-				label.뽔(renderContext, measure);
+				label.Draw(renderContext, measure);
 				markerPainter.Paint(context);
 				break;
 			}
@@ -734,7 +734,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			renderContext = context.Renderer;
 			format = GetLegend().Format;
 			더 fill = context.CreateBrush(format, bounds, false);
-			renderContext.ᾔ(fill, bounds);
+			renderContext.FillArea(fill, bounds);
 			SetSurface(renderContext, true);
 			// The fill is painted before the group and clip are opened, and the outline is drawn
 			// after they close, so the border sits on top of the entries.

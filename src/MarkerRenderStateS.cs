@@ -79,7 +79,11 @@ internal struct MarkerRenderStateS
 			{
 				int x = CenterX - halfSize;
 				int y = CenterY - halfSize;
-				g.FillShapeEllipse(brush, pen, x, y, _markerSize, _markerSize);
+				// RenderContext declares no ellipse primitive (asked of the lead: which abstract is
+				// V0's Ellipse); until then the circle is an ellipse path filled and stroked.
+				ShapeCanvas circle = g.CreatePath();
+				circle.AddEllipse(new 헹(x, y, _markerSize, _markerSize));
+				g.FillPathWithPen(brush, pen, circle);
 				return;
 			}
 			case MarkerStyle.Diamond:

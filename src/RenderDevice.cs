@@ -313,7 +313,7 @@ internal abstract class RenderDevice
     internal void Initialize(Worksheet sheet, bool wideDigits, int zoom)
     {
         this.InitializeDevice(sheet.GetWorkbookSet(), sheet.ckd.GetStylesInternal(), wideDigits, zoom);
-        sheet.뽔(this);
+        sheet.ApplyZoomState(this);
     }
     
     /// <summary>
@@ -439,12 +439,12 @@ internal abstract class RenderDevice
     {
         FontRecord font = format.Font();
         Worksheet sheet = area.Context;
-        坪 workbook = sheet.ょ();
+        坪 workbook = sheet.GetWorkbook();
         꼖 workbookSet = workbook.workbookSet;
         workbookSet.formatOutput.text.윛(0);
         EscapedNameBuffer.NameEntry[] runs = null;
-        int orientation = format.턁();
-        area.Segments.btz[cursor.eab].뽔(area, cursor.Row, value, forDisplay);
+        int orientation = format.TextRotation();
+        area.Segments.Storage[cursor.SegmentIndex].WriteValue(area, cursor.Row, value, forDisplay);
         NumberFormat.FormatContext flags;
         // Formatting is skipped when value.컢() is true, so the measured text is whatever the
         // shared buffer holds after 윛(0).
@@ -464,12 +464,12 @@ internal abstract class RenderDevice
             {
                 flags |= NumberFormat.FormatContext.OmitPadding;
             }
-            formatter.뽔(workbook, value, ref workbookSet.formatOutput, flags, 11, sheet.ㄼ().DisplayZeros);
+            formatter.FormatValue(workbook, value, ref workbookSet.formatOutput, flags, 11, sheet.GetWindowInfo().DisplayZeros);
             // Rich-text runs are used only when the buffer check 뽔 accepts them. Otherwise they
             // are dropped and the formatted plain string is measured.
             if (value.짯())
             {
-                runs = area.Segments.btz[cursor.eab].쓼(area, cursor.Row);
+                runs = area.Segments.Storage[cursor.SegmentIndex].GetNameEntries(area, cursor.Row);
                 if (runs != null && !workbookSet.formatOutput.text.뽔(ref value.dnp))
                 {
                     runs = null;
@@ -497,10 +497,10 @@ internal abstract class RenderDevice
     {
         EscapedNameBuffer buffer;
         EscapedNameBuffer.NameEntry[] runs;
-        body.뽔(out buffer, out runs);
+        body.GetRichText(out buffer, out runs);
         // The first run supplies the font, so the body must yield at least one run.
         FontRecord font = runs[0].쀉();
-        int orientation = ShapeUtilities.뽔(body.식());
+        int orientation = ShapeUtilities.ToTextRotation(body.Orientation);
         this.MeasureRichText(샃.컢, runs, ref buffer, font, orientation, wrapWidth, out width, out height);
     }
     

@@ -1189,17 +1189,17 @@ internal sealed partial class CalcEngine : 鲴 {
             int batchSize = links[linkIndex].쎒();
             int passes = links[linkIndex].셳();
             long interval = batchSize != 0 ? StartMilliseconds / batchSize : long.MaxValue;
-            long previousTime = global::㵁.식();
+            long previousTime = Clock.식();
             while (true) {
                 int current = row;
                 currentRow = current;
-                this.얱(current);
+                this.SetBaseRow(current);
                 links[linkIndex].퉫().矰(ref this);
                 row = row + 1;
                 remaining = remaining - 1;
                 passes++;
                 ChainHead.식();
-                long now = global::㵁.식();
+                long now = Clock.식();
                 long elapsed = now - previousTime;
                 if (elapsed >= interval) {
                     passes = 3;

@@ -846,7 +846,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						cursor .MoveNext ();
 					}
 					if (changed ) {
-						쪤 ();
+						InvalidateRows ();
 						OnChanged (躐 .셳 );
 					}
 				}else
@@ -1120,9 +1120,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get {
 				CheckAccess ();
 				if (IsSingleCell ) {
-					worksheet .뽔 (ref area ,ix.AreaOperation .x01 );
+					worksheet .ApplyAreaOperation (ref area ,RuleComparer.AreaOperation .쀉 );
 					string value =worksheet .GetDisplayText (area .MinRow ,area .MinColumn ,DisplayMode .Display );
-					worksheet .cjh () ;
+					worksheet .resetFormatting () ;
 					return value ;
 				}
 				return null ;

@@ -46,7 +46,7 @@ internal class TextBlock : TextElement
 		state.SetCountsGlyphs(Kind != ElementKind.Plain);
 		ParagraphLayout paragraph = GetParagraphLayout();
 		ElementKind marginKind = MarginKind;
-		얶.ParagraphList paragraphs = TextState;
+		얶.ParagraphList paragraphs = TextState();
 		FontInfo tallestFont = FindTallestFont(context, paragraphs);
 		TextMargins margins = tallestFont.GetMargins(context, marginKind);
 		float horizontalMargin = margins.Left + margins.Right;
@@ -373,7 +373,7 @@ internal class TextBlock : TextElement
 		FontInfo tallest = null;
 		for (int count = paragraphs.Count, i = 0; i < count; i++)
 		{
-			FontInfo font = context.GetFont(paragraphs.GetRun(i));
+			FontInfo font = context.GetFont(paragraphs.셳(i));
 			if (tallest == null || font.LineSpacing > tallest.LineSpacing)
 				tallest = font;
 		}
@@ -385,7 +385,7 @@ internal class TextBlock : TextElement
 		FontInfo widest = null;
 		for (int count = paragraphs.Count, i = 0; i < count; i++)
 		{
-			FontInfo font = context.GetFont(paragraphs.GetRun(i));
+			FontInfo font = context.GetFont(paragraphs.셳(i));
 			if (widest == null || font.CharWidth > widest.CharWidth)
 				widest = font;
 		}
@@ -760,16 +760,16 @@ internal class TextBlock : TextElement
 			get { return kind; }
 		}
 
-		internal int GetLineHeightInPixels(RenderDevice context, ElementKind elementKind, TextFormat format)
+		internal int GetLineHeightInPixels(RenderDevice context, ElementKind elementKind, FontRecord format)
 		{
-			FontInfo font = context.GetFont(format);
+			FontInfo font = context.GetCachedFont(format);
 			TextMargins margins = font.GetMargins(context, ElementKind.Cell);
 			// Line height in pixels uses cell margins whatever kind is passed.
 			double height = font.LineSpacing + (margins.Top + margins.Bottom);
 			return context.ToPixels(height);
 		}
 
-		internal void Measure(RenderDevice context, ScanContext state, ElementKind elementKind, TextFormat format, string text, bool vertical, bool option, double maxWidth, double maxHeight, out double width, out double height)
+		internal void Measure(RenderDevice context, ScanContext state, ElementKind elementKind, FontRecord format, string text, bool vertical, bool option, double maxWidth, double maxHeight, out double width, out double height)
 		{
 			kind = elementKind;
 			width = height = 0d;
@@ -781,7 +781,7 @@ internal class TextBlock : TextElement
 			// does not fit on one line, goes through a full layout.
 			if (!vertical)
 			{
-				FontInfo font = context.GetFont(format);
+				FontInfo font = context.GetCachedFont(format);
 				TextMargins margins = font.GetMargins(context, elementKind);
 				float horizontalMargin = margins.Left + margins.Right;
 				float verticalMargin = margins.Top + margins.Bottom;
@@ -827,7 +827,7 @@ internal class TextBlock : TextElement
 			else
 				availableHeight = 0d;
 			Reset();
-			SetFormat(format);
+			ApplyFormat(format);
 			SetText(text);
 			if (vertical)
 				SetRotation(255);
@@ -838,11 +838,11 @@ internal class TextBlock : TextElement
 			height = TopValue();
 		}
 
-		internal void Measure(RenderDevice context, ScanContext state, ElementKind elementKind, EscapedNameBuffer.NameEntry[] entries, ref EscapedNameBuffer buffer, TextFormat format, int rotation, double maxWidth, out double width, out double height)
+		internal void Measure(RenderDevice context, ScanContext state, ElementKind elementKind, EscapedNameBuffer.NameEntry[] entries, ref EscapedNameBuffer buffer, FontRecord format, int rotation, double maxWidth, out double width, out double height)
 		{
 			kind = elementKind;
 			Reset();
-			SetText(ref buffer, entries, format);
+			LoadRuns(ref buffer, entries, format);
 			SetRotation(rotation);
 			SetTopSpread(ChartUtil.ToFloat(maxWidth));
 			// A zero height limit lets the name list grow to any height, bounded only by maxWidth.
@@ -1653,11 +1653,11 @@ internal class TextBlock : TextElement
 			int charCount = 0;
 			for (int runCount = paragraphs.Count, runIndex = 0; runIndex < runCount; runIndex++)
 			{
-				얶 run = paragraphs.GetRun(runIndex);
+				얶 run = paragraphs.셳(runIndex);
 				string text = run.Text;
 				int length = text.Length;
 				FontInfo runFont = context.GetFont(run);
-				SetFormat(state, runFont, run.Color);
+				SetFormat(state, runFont, run.종());
 				for (int charIndex = 0; charIndex < length; charIndex++)
 				{
 					char ch = text[charIndex];
@@ -1687,7 +1687,7 @@ internal class TextBlock : TextElement
 							if (!glyph.HasGlyph)
 								runFont.TryGetSubstitute(context, ref glyph, ref glyphFont);
 							if (!ReferenceEquals(currentFont, glyphFont))
-								SetFormat(state, glyphFont, run.Color);
+								SetFormat(state, glyphFont, run.종());
 						}
 						// breakIndex is a character position where breaking is not allowed. It is
 						// -1 when there are multiple lines, so breaks are then never blocked.

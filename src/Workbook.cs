@@ -311,7 +311,7 @@ internal partial class 坪 : 鲴, IWorkbook
 				}
 				else
 				{
-					sheets[i].readWorksheet(sheetReader, false, (AppVersionFlags)0);
+					sheets[i].readWorksheet(sheetReader, false, versionFlags);
 				}
 			}
 		}
@@ -406,6 +406,22 @@ internal partial class 坪 : 鲴, IWorkbook
 	}
 
 	/// <summary>The workbook's shared strings: the text of its cells.</summary>
+	/// <summary>The workbook's pool of external-book references (made on first use).</summary>
+	private 壔.AreaReferencePtg.xa externalReferences;
+
+	/// <summary>
+	/// The workbook's external-link pool (V4 callers: cep()): formulas that name another book
+	/// share its entries (Formula.CopyContext Share, CalcEngine GetOrAdd, Rebuild on recalc).
+	/// </summary>
+	internal 壔.AreaReferencePtg.xa GetExternalReferencesInternal()
+	{
+		if (externalReferences == null)
+		{
+			externalReferences = new 壔.AreaReferencePtg.xa(this);
+		}
+		return externalReferences;
+	}
+
 	internal SharedStringTable GetExternalLinksInternal()
 	{
 		return sharedStrings;
@@ -1113,6 +1129,17 @@ internal partial class 坪 : 鲴, IWorkbook
 				return sheetName;
 			}
 		}
+	}
+
+	/// <summary>
+	/// The app-version flags of the file the workbook was read from (0 for a new workbook or
+	/// while the package reader has not learnt the version); the worksheet reader gets them too.
+	/// </summary>
+	internal AppVersionFlags versionFlags;
+
+	internal AppVersionFlags GetVersionFlags()
+	{
+		return versionFlags;
 	}
 
 	/// <summary>

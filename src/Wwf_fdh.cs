@@ -645,7 +645,7 @@ internal partial class 壔
                 return this.diq.욇().쐲(this.僮(), ref A_1);
             }
             A_1.삾('\u005B');
-            A_1.식(this.diq.GetLinkIndex());
+            A_1.왦(this.diq.GetLinkIndex());
             A_1.식("]!");
             return true;
         }
@@ -689,7 +689,7 @@ internal partial class 壔
                 if (A_0.eiy.혓() != null)
                 {
                     flag2 = true;
-                    A_2.식(this.diq.GetLinkIndex());
+                    A_2.왦(this.diq.GetLinkIndex());
                 }
                 else
                 {
@@ -714,7 +714,7 @@ internal partial class 壔
                     }
                     else
                     {
-                        A_2.식(this.diq.GetLinkIndex());
+                        A_2.왦(this.diq.GetLinkIndex());
                     }
                 }
                 num1 = A_2.찎();
@@ -1144,7 +1144,8 @@ internal partial class 壔
             return this.djf;
         }
 
-        internal abstract 壔.Formula2 涱(壔.漿 A_0);
+        // V4's abstract 涱(壔.漿) (the array-formula block node) is left out: 漿 is no V1 type and no
+        // V1 node's Clone calls 涱 (V1 keeps array formulas in the cell store, CellColumn/ArrayGuard).
 
         /// <summary>
         /// djg is true when the target book differs from the source. It later forces array copies
@@ -1156,7 +1157,8 @@ internal partial class 壔
             this.dje = A_1;
             this.djd = A_1.ḥ();
             this.djg = !(A_0 == this.djd);
-            this.djh = A_0.Host.fcp();
+            // djh: V4's pass stamp (Host.fcp()) for array-formula blocks, read only by the V4 涱 kept under
+            // #if V4_ARRAY_BLOCK; V1 has no such node, so it stays 0.
             this.dld = 1;
         }
 
@@ -1246,20 +1248,26 @@ internal partial class 壔
             return A_0;
         }
 
+#if V4_REFERENCE_NODES // V4 reference nodes 抗/杁/湀 have no V1 type; no V1 node Clone calls these
         internal virtual 壔.Formula2 瀆(壔.抗 A_0)
         {
             return A_0;
         }
+#endif
 
+#if V4_REFERENCE_NODES // V4 reference nodes 抗/杁/湀 have no V1 type; no V1 node Clone calls these
         internal virtual 壔.Formula2 烍(壔.杁 A_0)
         {
             return A_0;
         }
+#endif
 
+#if V4_REFERENCE_NODES // V4 reference nodes 抗/杁/湀 have no V1 type; no V1 node Clone calls these
         internal virtual 壔.Formula2 熔(壔.湀 A_0)
         {
             return A_0;
         }
+#endif
 
         internal virtual 壔.䰚 牛(壔.䰚 A_0)
         {
@@ -1430,6 +1438,7 @@ internal partial class 壔
             return A_0;
         }
 
+#if V4_ARRAY_BLOCK // V4 only: 壔.漿 (array-formula block node) has no V1 type; kept for reference
         /// <summary>
         /// Shifts the block by the move offset, clipped to firstRange before and secondRange after.
         /// 종 takes the rows left below the target row, for example 1 when the end row equals djl.
@@ -1452,6 +1461,7 @@ internal partial class 壔
             }
             return this.targetSheet.쎒(sgꣅ.MinRow, sgꣅ.MinColumn) as 壔.漿;
         }
+#endif
 
         internal override 壔.Formula2 湸(壔.㩲 A_0)
         {

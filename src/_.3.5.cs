@@ -1549,7 +1549,7 @@ internal partial class 壔
 			// whichever branch runs.
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
-			value.鳮(ref state, target, true);
+			value.SetOperator(ref state, target, true);
 			if ((object)result != (object)current)
 			{
 				CalcFromStack(ref state, state.SegmentIndex, result);

@@ -278,6 +278,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		borderResolver.뽔(row, column, ref borders, ref borderColors, ref hasBorders, ref found);
 	}
 
+	/// V1 name of ResolveFormat (the conditional number format), as V1 callers use it
+	internal void 뽔(int row, int column, ref NumberFormat format, ref bool found)
+	{
+		ResolveFormat(row, column, ref format, ref found);
+	}
+
+	/// V1 name of ResolveBorders (the cell's data bar and icon), as V1 callers use it
+	internal void 뽔(int row, int column, ref 뒾 borders, ref 땳 borderColors, ref bool hasBorders, ref bool found)
+	{
+		ResolveBorders(row, column, ref borders, ref borderColors, ref hasBorders, ref found);
+	}
+
 	internal void ApplyAreaOperation(ref GridRect area, RuleComparer.AreaOperation operation)
 	{
 		ApplyAreaOperation(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, operation);
@@ -291,6 +303,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	internal void ApplyAreaOperation(int firstRow, int firstColumn, int lastRow, int lastColumn, RuleComparer.AreaOperation operation, out RuleComparer.CellChange change)
 	{
 		borderResolver.뽔(firstRow, firstColumn, lastRow, lastColumn, operation, out change);
+	}
+
+	/// V1 name of ApplyAreaOperation with the change record, as V1 callers (WorksheetImpl AutoFitRows) use it
+	internal void 뽔(int firstRow, int firstColumn, int lastRow, int lastColumn, RuleComparer.AreaOperation operation, out RuleComparer.CellChange change)
+	{
+		ApplyAreaOperation(firstRow, firstColumn, lastRow, lastColumn, operation, out change);
 	}
 
 	internal void resetFormatting()

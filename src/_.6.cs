@@ -1024,16 +1024,18 @@ internal partial class Worksheet
       {
         slot = this.GetStringIndex(ref value);
         EscapedNameBuffer buffer = buffers[slot];
-        if (buffer.쟐() < length)
+        // The slot's buffer is grown (a fresh one with room for length characters) only when
+        // its array is too short; 숨(text) then writes the text into it.
+        char[] storage = buffer.GetChars();
+        if (storage == null || storage.Length - 1 < length)
         {
-          buffer.셳(EscapedNameBuffer.줺(length));
+          buffer = new EscapedNameBuffer(length);
           buffers.Set(slot, buffer);
         }
       }
       else
       {
-        EscapedNameBuffer buffer = default(EscapedNameBuffer);
-        buffer.셳(EscapedNameBuffer.줺(length));
+        EscapedNameBuffer buffer = new EscapedNameBuffer(length);
         slot = buffers.Add(buffer);
         complexFlag = 2;
         value = slot;
@@ -1077,7 +1079,7 @@ internal partial class Worksheet
           context.Values.뽔(value);
           return;
         case Worksheet.CellAlignmentKind.None:
-          context.Values.뽔(0);
+          context.Values.뽔(0.0);
           return;
         case Worksheet.CellAlignmentKind.Logical:
           context.Values.얱();

@@ -109,10 +109,7 @@ internal partial class 壔
 			result.SetValue(鳮(ref state, state.SegmentArray[index].ToInt(ref state), state.SegmentArray[(index + 1)].ToInt(ref state), state.SegmentArray[(index + 2)].ToNumber(ref state), state.SegmentArray[(index + 3)].ToBool(ref state)));
 		}
 		
-		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
-		{
-			cell.鳮(ref state, 鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.EvaluateNumber(ref state), this.龻.敛(ref state)));
-		}
+		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 		
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
@@ -230,10 +227,7 @@ internal partial class 壔
 			return (Formula2.GetEvalResult(this.GetFlags()) & (this.firstOperand.枭(ref state, index, context, false) & this.鷝.枭(ref state, index, context, false))) & (this.黌.枭(ref state, index, context, false) & this.龻.枭(ref state, index, context, false));
 		}
 		
-		internal override void 踿(CalcEngine writer)
-		{
-			this.鳮(writer, (NodeFlags)16512, this.firstOperand, this.鷝, this.黌, this.龻);
-		}
+		// 踿 (V3: flags from the operands at compile): V1's constructor merges them (base(kind, flags, operand flags, count)).
 		
 		/// <summary>
 		/// The node is pushed, then its operands in reverse order, from fourth to first.
@@ -247,13 +241,7 @@ internal partial class 壔
 			this.firstOperand.溿(ref state);
 		}
 		
-		internal override void 鄌()
-		{
-			this.firstOperand.鄌();
-			this.鷝.鄌();
-			this.黌.鄌();
-			this.龻.鄌();
-		}
+		// 鄌 (V3: visit the operands): V1's Formula2 walks the children itself (妉(i)).
 	}
 
 	internal sealed class CeilingFunction : 伄
@@ -277,10 +265,7 @@ internal partial class 壔
 			result.SetValue(state.Ceiling(left.ToNumber(ref state), right.ToNumber(ref state)));
 		}
 		
-		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
-		{
-			cell.鳮(ref state, state.Ceiling(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state)));
-		}
+		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 		
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
@@ -380,55 +365,7 @@ internal partial class 壔
 			state.PopPair();
 		}
 		
-		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
-		{
-			state.PushSlot();
-			凇 infoType = state.ActiveSegment;
-			infoType.MarkText();
-			state.PushSlot();
-			凇 reference = state.ActiveSegment;
-			state.PushSlot();
-			凇 result = state.ActiveSegment;
-			dji[0].冐(ref state, ref infoType.dnp);
-			if (this.ChildCount() == 2)
-			{
-				if (dji[1].NeedsArrayCalc())
-				{
-					dji[1].CalcArray(ref state, reference);
-				}
-				else
-				{
-					dji[1].Calc(ref state, reference);
-				}
-				if (!reference.IsReference())
-				{
-					((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Value);
-				}
-			}
-			else
-			{
-				reference = null;
-			}
-			this.EvaluateInfo(ref state, infoType.GetText(), reference, (匬)result);
-			if (state.HasError)
-			{
-				state.龻(ref cell);
-			}
-			else
-			{
-				if (result.쵸())
-				{
-					cell.鳮(ref state, result.GetNumber());
-				}
-				else
-				{
-					state.鳮(ref cell, ref result.dnp);
-				}
-			}
-			// Three slots were taken in this method (info type, reference and result), so three
-			// are released.
-			state.PopSlots(3);
-		}
+		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 		
 		private void EvaluateInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer infoType, 凇 reference, 匬 result)
 		{
@@ -691,10 +628,7 @@ internal partial class 壔
 			result.SetValue(state.ChiDist(left.ToNumber(ref state), state.DegreesOfFreedom(right.ToNumber(ref state))));
 		}
 		
-		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
-		{
-			cell.鳮(ref state, state.ChiDist(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
-		}
+		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 		
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
@@ -728,10 +662,7 @@ internal partial class 壔
 			result.SetValue(state.ChiInv(left.ToNumber(ref state), state.DegreesOfFreedom(right.ToNumber(ref state))));
 		}
 		
-		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
-		{
-			cell.鳮(ref state, state.ChiInv(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
-		}
+		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 		
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
@@ -1003,10 +934,7 @@ internal partial class 壔
 			}
 		}
 		
-		internal override void 踿(CalcEngine writer)
-		{
-			this.鳮(writer, (NodeFlags)0 | CombineOptions(dji) | (NodeFlags)16384, dji);
-		}
+		// 踿 (V3: flags from the operands at compile): the constructor computes the same flags.
 		
 		internal override void 溿(ref CalcEngine.CalcContext state)
 		{

@@ -97,9 +97,7 @@ internal partial class 壔 {
 			return this.鳮(ref state, index, mode, 0, MaxOf(叡.쀉, mode));
 		}
 
-		internal override void 踿(CalcEngine compiler) {
-			this.鳮(compiler, (NodeFlags)16384, this.dji);
-		}
+		// 踿 (V3: flags from the operands at compile): V1's constructor merges them (base(kind, flags, operand flags, count)).
 
 		internal override bool SupportsOperator(int argumentIndex) {
 			return false;
@@ -211,9 +209,7 @@ internal partial class 壔 {
 			return ArgumentInfo.EvalResult.鳮;
 		}
 
-		internal override void 踿(CalcEngine compiler) {
-			this.鳮(compiler, (NodeFlags)57367, this.dji);
-		}
+		// 踿 (V3: flags from the operands at compile): V1's constructor merges them (base(kind, flags, operand flags, count)).
 
 		/// <summary>The book's sheet named by the cursor's remaining text (V3 坪.鳮(TextCursor)); null when none.</summary>
 		private static Worksheet FindSheet(坪 book, TextCursor name) {
@@ -364,27 +360,7 @@ internal partial class 壔 {
 			state.PopSlot();
 		}
 
-		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
-			state.PushSlot();
-			凇 key = state.ActiveSegment;
-			key.SetValue("");
-			state.PushSlot();
-			凇 value = state.ActiveSegment;
-			djk.冐(ref state, ref key.dnp);
-			this.ReturnInfo(ref state, key.GetText(), value);
-			if (!state.HasError) {
-				if (value.쵸()) {
-					result.鳮(ref state, value.GetNumber());
-				}
-				else {
-					state.鳮(ref result, ref value.dnp);
-				}
-			}
-			else {
-				state.龻(ref result);
-			}
-			state.PopPair();
-		}
+		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 
 		internal void ReturnInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer key, 匬 target) {
 			while (!state.HasError) {
@@ -485,9 +461,7 @@ internal partial class 壔 {
 			target.SetValue(state.Int(value.ToNumber(ref state)));
 		}
 
-		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
-			result.鳮(ref state, state.Int(djk.EvaluateNumber(ref state)));
-		}
+		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state) {
 			return state.Int(djk.EvaluateNumber(ref state));
@@ -510,9 +484,7 @@ internal partial class 壔 {
 			((匬)target).SetValue(this.ComputePaymentPart(ref state, state.SegmentArray[index].ToNumber(ref state), state.SegmentArray[index + 1].ToNumber(ref state), state.SegmentArray[index + 2].ToNumber(ref state), state.SegmentArray[index + 3].ToNumber(ref state), (this.ChildCount() > 4) ? state.SegmentArray[index + 4].ToNumber(ref state) : 0.0, (this.ChildCount() > 5) ? state.SegmentArray[index + 5].ToNumber(ref state) : 0.0));
 		}
 
-		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
-			result.鳮(ref state, this.ComputePaymentPart(ref state, this.dji[0].EvaluateNumber(ref state), this.dji[1].EvaluateNumber(ref state), this.dji[2].EvaluateNumber(ref state), this.dji[3].EvaluateNumber(ref state), (this.ChildCount() > 4) ? this.dji[4].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].EvaluateNumber(ref state) : 0.0));
-		}
+		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state) {
 			return this.ComputePaymentPart(ref state, this.dji[0].EvaluateNumber(ref state), this.dji[1].EvaluateNumber(ref state), this.dji[2].EvaluateNumber(ref state), this.dji[3].EvaluateNumber(ref state), (this.ChildCount() > 4) ? this.dji[4].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].EvaluateNumber(ref state) : 0.0);
@@ -584,10 +556,7 @@ internal partial class 壔 {
 			target.SetValue(state.Accumulator);
 		}
 
-		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
-			this.EvaluateRate(ref state);
-			result.SetDefaultNumber(ref state);
-		}
+		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state) {
 			this.EvaluateRate(ref state);

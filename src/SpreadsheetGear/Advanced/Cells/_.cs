@@ -112,6 +112,12 @@ internal partial class 戅 : ChannelCollection
 			r = null;
 		return r;
 	}//쎒
+	///<exclude/>
+	/// Whether the cell holds a formula (IRange.HasFormula of one cell; V0 HasFormula(row, column)).
+	internal bool 얱(int row, int column)
+	{
+		return 쎒(row, column) != null;
+	}
 	#endregion
 	#region 비
 	///<exclude/>
@@ -509,7 +515,7 @@ internal partial class 戅 : ChannelCollection
 	}//void 븹(ref 狽.CalcContext,壔.凇,陗,bool)
 	#region 븹
 	///<exclude/>
-	internal void 뽔(ref CalcEngine.CalcContext range, 壔.켜 target, int targetRow, int targetColumn)
+	internal void 뽔(ref CalcEngine.CalcContext range, 壔.剼 target, int targetRow, int targetColumn)
 	{
 		while (range.EndCol >= ckf.Length && range.EndCol >= range.StartCol)
 		{
@@ -756,7 +762,7 @@ internal partial class 戅 : ChannelCollection
 	#endregion//븶
 	#region 븹
 	///<exclude/>
-	protected static int 븹(int required, int current, int preferred, int maximum)
+	internal static int 뽔(int required, int current, int preferred, int maximum)
 	{
 		// Growth rule. The table grows by 1.75x with the low bit forced on, so the new length is
 		// odd. The jump is capped at preferred the first time the table crosses it, then held
@@ -770,12 +776,12 @@ internal partial class 戅 : ChannelCollection
 		else if (r > maximum)
 			r = maximum;
 		return r;
-	}//static int 븹(int,int,int,int)
+	}//static int 뽔(int,int,int,int)
 	///<exclude/>
 	protected CellColumn[] 븹(CellColumn[] current, int required)
 	{
 		関.비(required, 関.dwa);
-		return new CellColumn[븹(required, current.Length, ckh, 関.dwa)];
+		return new CellColumn[뽔(required, current.Length, ckh, 関.dwa)];
 	}//慐[] 븹(慐[],int)
 	///<exclude/>
 	internal CellColumn[] 쀉(int column)

@@ -1,0 +1,15 @@
+using SpreadsheetGear.Shapes;
+
+/// <summary>
+/// The two-argument pen overload that the legend symbols call (LegendPanel: line 1.5, marker and
+/// square outline 2). Its readable twin (ChartLayoutRenderer.cs:309/329/337) passes a round cap and
+/// a miter join; 꼛/꿐 number caps and joins as GDI+ does (꼛.삾 = 2 = Round, Miter = 0, which
+/// 꿐 does not name yet).
+/// </summary>
+internal static class ChartRenderStatePens
+{
+	internal static 퉰 CreatePen(this ChartRenderState state, ILineFormat line, float width)
+	{
+		return state.CreatePen(line, width, 꼛.삾, (꿐)0);
+	}
+}

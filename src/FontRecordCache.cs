@@ -1,0 +1,30 @@
+/// <summary>
+/// V1 搩 (V0 sg_켽, called in CoreGraphics.GetFont; no build declares it): the font a RenderDevice
+/// builds for a FontRecord, kept in the record's extra data (쑌). Written from its one caller,
+/// RenderDevice.GetCachedFont: ctor(device, font), 뽔() the font; the base fields 뽔/쀉 hold the
+/// zoom scale and dpiY it was built for, and 뽙 releases the font when the entry goes stale.
+/// </summary>
+internal sealed class 搩 : 쑌
+{
+	private FontInfo font;
+
+	internal 搩(RenderDevice device, FontRecord record)
+	{
+		base.뽔 = device.GetZoomScale();
+		base.쀉 = device.GetDpiY();
+		얶 run = new 얶();
+		run.뽔(record);
+		font = device.GetFont(run);
+	}
+
+	internal FontInfo 뽔() => font;
+
+	internal override void 뽙()
+	{
+		if (font != null)
+		{
+			font.Release();
+			font = null;
+		}
+	}
+}
