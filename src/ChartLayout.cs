@@ -2387,7 +2387,8 @@ internal class ChartLayout
             private void AppendNumber(double value, NumberFormat format, bool compact, ref EscapedNameBuffer text)
             {
                 int digits = 11;
-                if (format.종() == 0)
+                // Format id 0 is the built-in General format (V1 종() read as NumberFormat.GetFormatId()).
+                if (format.GetFormatId() == 0)
                 {
                     digits = 6;
                     int numDigits = compact && value < 0.0 ? 4 : 5;
