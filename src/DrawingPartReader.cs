@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 
 /// <summary>
@@ -419,64 +420,34 @@ internal class ㇱ : StyleElementReader
 	/// </summary>
 	internal void 삾(string styleText, ShapeFactory.ShapeImpl shape)
 	{
-		int position = 0;
-		int length = styleText.Length;
-		string name = string.Empty;
-		string value = string.Empty;
 		double left = 0;
 		double top = 0;
 		double width = 0;
 		double height = 0;
-		EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
-		buffer.윛(0);
-		while (position < length)
+		ForEachStyleProperty(styleText, (name, value) =>
 		{
-			char c = styleText[position++];
-			switch (c)
+			if (shape.IsChild)
 			{
-				case ':':
-					name = buffer.ToString();
-					buffer.윛(0);
-					break;
-				case ';':
-					value = buffer.ToString();
-					break;
-				case ' ':
-					break;
-				default:
-					buffer.Append(c);
-					break;
+				switch (name)
+				{
+					case "left": TryParseDouble(value, out left); break;
+					case "top": TryParseDouble(value, out top); break;
+					case "width": TryParseDouble(value, out width); break;
+					case "height": TryParseDouble(value, out height); break;
+				}
 			}
-			if (position == length)
-				value = buffer.ToString();
-			// A property is applied once both its name and value are known.
-			if (value.Length > 0 && name.Length > 0)
+			else
 			{
-				if (shape.IsChild)
+				switch (name)
 				{
-					switch (name)
-					{
-						case "left": TryParseDouble(value, out left); break;
-						case "top": TryParseDouble(value, out top); break;
-						case "width": TryParseDouble(value, out width); break;
-						case "height": TryParseDouble(value, out height); break;
-					}
+					case "margin-left": TryParseLength(value, out left); break;
+					case "margin-top": TryParseLength(value, out top); break;
+					case "width": TryParseLength(value, out width); break;
+					case "height": TryParseLength(value, out height); break;
+					case "visibility": shape.SetVisible(value == "visible"); break;
 				}
-				else
-				{
-					switch (name)
-					{
-						case "margin-left": TryParseLength(value, out left); break;
-						case "margin-top": TryParseLength(value, out top); break;
-						case "width": TryParseLength(value, out width); break;
-						case "height": TryParseLength(value, out height); break;
-						case "visibility": shape.SetVisible(value == "visible"); break;
-					}
-				}
-				buffer.윛(0);
-				name = value = string.Empty;
 			}
-		}
+		});
 		if (shape.IsChild)
 		{
 			ShapeRegistry registry = GetShapeRegistry();
@@ -494,12 +465,11 @@ internal class ㇱ : StyleElementReader
 	}
 
 	/// <summary>
-	/// Applies the text box part of a VML style: layout-flow and mso-layout-flow-alt give the text
-	/// orientation, mso-fit-shape-to-text the shape's fit-to-text flag.
+	/// Splits a VML style ("name:value;name:value"; spaces ignored) and hands each property whose
+	/// name and value are both non-empty to apply, in order.
 	/// </summary>
-	internal void ApplyTextboxStyle(string styleText, ShapeFactory.ShapeImpl shape)
+	private static void ForEachStyleProperty(string styleText, Action<string, string> apply)
 	{
-		TextBody text = shape.EnsureText();
 		int position = 0;
 		int length = styleText.Length;
 		string name = string.Empty;
@@ -528,27 +498,40 @@ internal class ㇱ : StyleElementReader
 				value = buffer.ToString();
 			if (value.Length > 0 && name.Length > 0)
 			{
-				switch (name)
-				{
-					case "layout-flow":
-						if (value == "vertical")
-							text.Orientation = SpreadsheetGear.Shapes.TextOrientation.Downward;
-						break;
-					case "mso-layout-flow-alt":
-						switch (value)
-						{
-							case "bottom-to-top": text.Orientation = SpreadsheetGear.Shapes.TextOrientation.Upward; break;
-							case "top-to-bottom": text.Orientation = SpreadsheetGear.Shapes.TextOrientation.Vertical; break;
-						}
-						break;
-					case "mso-fit-shape-to-text":
-						shape.Properties.FitShapeToText = value == "t";
-						break;
-				}
+				apply(name, value);
 				buffer.윛(0);
 				name = value = string.Empty;
 			}
 		}
+	}
+
+	/// <summary>
+	/// Applies the text box part of a VML style: layout-flow and mso-layout-flow-alt give the text
+	/// orientation, mso-fit-shape-to-text the shape's fit-to-text flag.
+	/// </summary>
+	internal void ApplyTextboxStyle(string styleText, ShapeFactory.ShapeImpl shape)
+	{
+		TextBody text = shape.EnsureText();
+		ForEachStyleProperty(styleText, (name, value) =>
+		{
+			switch (name)
+			{
+				case "layout-flow":
+					if (value == "vertical")
+						text.Orientation = SpreadsheetGear.Shapes.TextOrientation.Downward;
+					break;
+				case "mso-layout-flow-alt":
+					switch (value)
+					{
+						case "bottom-to-top": text.Orientation = SpreadsheetGear.Shapes.TextOrientation.Upward; break;
+						case "top-to-bottom": text.Orientation = SpreadsheetGear.Shapes.TextOrientation.Vertical; break;
+					}
+					break;
+				case "mso-fit-shape-to-text":
+					shape.Properties.FitShapeToText = value == "t";
+					break;
+			}
+		});
 	}
 
 	/// <summary>
