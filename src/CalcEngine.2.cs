@@ -88,6 +88,22 @@ internal sealed partial class CalcEngine : 鲴 {
     }
 
     /// <summary>
+    /// Whether the top two nodes can be operands of a reference operator: each is of the reference
+    /// class (codes 0x20 to 0x3F: references, names, reference functions, reference operators),
+    /// looking through parentheses.
+    /// </summary>
+    private bool CanCombineReferences() {
+      return IsReferenceOperand(this.formulas[kernelIndex]) && IsReferenceOperand(this.formulas[kernelIndex + 1]);
+    }
+
+    private static bool IsReferenceOperand(壔.Formula2 node) {
+      while (node.턁() == 壔.儍.쀉.츭) {
+        node = node.妉(0);
+      }
+      return ((int)node.턁() & 96) == 32;
+    }
+
+    /// <summary>
     /// Combines the top two nodes on the node stack into one and leaves kernelIndex on the result.
     /// Returns false for an unknown operator, or for a reference operator whose operands cannot be
     /// combined.

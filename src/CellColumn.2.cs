@@ -35,13 +35,13 @@ internal partial class CellColumn : 㡎
 						}
 						// With a row sink, the rule match alone marks the row. Otherwise TakeRow
 						// decides, and only taken rows are accumulated.
-						if (cx.frame.CollectRows && cx.frame.RowSink != null)
+						if (cx.frame.CollectAndCount && cx.frame.Target != null)
 						{
 							for (int i = first; i < count; i++)
 							{
 								if (Cells.Items[cursor.Column + i].뽔(ref cx, Context, ref cx.frame.Rule, ref CellSlots.Items[cursor.Column + i], true))
 								{
-									cx.frame.MarkRow(ref cx, cursor.Row + i - cx.StartRow);
+									cx.frame.CountMatch(ref cx, cursor.Row + i - cx.StartRow);
 								}
 							}
 						}
@@ -49,9 +49,9 @@ internal partial class CellColumn : 㡎
 						{
 							for (int i = first; i < count; i++)
 							{
-								if (Cells.Items[cursor.Column + i].뽔(ref cx, Context, ref cx.frame.Rule, ref CellSlots.Items[cursor.Column + i], !cx.frame.CollectRows) && cx.frame.TakeRow(ref cx, cursor.Row + i - cx.StartRow))
+								if (Cells.Items[cursor.Column + i].뽔(ref cx, Context, ref cx.frame.Rule, ref CellSlots.Items[cursor.Column + i], !cx.frame.CollectAndCount) && cx.frame.VisitMatch(ref cx, cursor.Row + i - cx.StartRow))
 								{
-									Cells.Items[cursor.Column + i].Accumulate(ref cx, ref CellSlots.Items[cursor.Column + i]);
+									Cells.Items[cursor.Column + i].삾(ref cx, ref CellSlots.Items[cursor.Column + i]);
 								}
 							}
 						}
@@ -60,9 +60,9 @@ internal partial class CellColumn : 㡎
 				case CellKind.Text:
 					// Text runs are skipped entirely in value-only mode unless rows are being
 					// collected, and also skipped when collecting without a row sink.
-					if ((!cx.frame.ValuesOnly && !cx.frame.CollectRows) || cx.frame.RowSink != null)
+					if ((!cx.frame.CollectValues && !cx.frame.CollectAndCount) || cx.frame.Target != null)
 					{
-						if (cx.frame.CollectRows)
+						if (cx.frame.CollectAndCount)
 						{
 							for (int i = 0; i < count; i++)
 							{
@@ -70,7 +70,7 @@ internal partial class CellColumn : 㡎
 								SharedStringTable.StringBucket bucket = StringTable()[code];
 								if (bucket.Records[SharedStringTable.GetLocalIndex(code)].Accept(bucket, ref cx, ref cx.frame.Rule))
 								{
-									cx.frame.MarkRow(ref cx, cursor.Row + i - cx.StartRow);
+									cx.frame.CountMatch(ref cx, cursor.Row + i - cx.StartRow);
 								}
 							}
 						}
@@ -82,19 +82,19 @@ internal partial class CellColumn : 㡎
 								SharedStringTable.StringBucket bucket = StringTable()[code];
 								if (bucket.Records[SharedStringTable.GetLocalIndex(code)].Accept(bucket, ref cx, ref cx.frame.Rule))
 								{
-									cx.frame.TakeRow(ref cx, cursor.Row + i - cx.StartRow);
+									cx.frame.VisitMatch(ref cx, cursor.Row + i - cx.StartRow);
 								}
 							}
 						}
 					}
 					break;
 				case CellKind.LogicalOrError:
-					if (!cx.frame.CollectRows)
+					if (!cx.frame.CollectAndCount)
 					{
 						for (int i = 0; i < count; i++)
 						{
 							int code = IntValues.Items[cursor.Column + i];
-							if (MatchesRule(ref cx, ref cx.frame.Rule, code) && cx.frame.TakeRow(ref cx, cursor.Row + i - cx.StartRow))
+							if (MatchesRule(ref cx, ref cx.frame.Rule, code) && cx.frame.VisitMatch(ref cx, cursor.Row + i - cx.StartRow))
 							{
 								PushBoolOrError(ref cx, code);
 							}
@@ -112,16 +112,16 @@ internal partial class CellColumn : 㡎
 								// pushed as values.
 								if (IsBooleanCode(code))
 								{
-									if (cx.frame.LogicalSink != null)
+									if (cx.frame.Source != null)
 									{
-										cx.frame.MarkRow(ref cx, cursor.Row + i - cx.StartRow);
+										cx.frame.CountMatch(ref cx, cursor.Row + i - cx.StartRow);
 									}
 								}
-								else if (cx.frame.RowSink != null)
+								else if (cx.frame.Target != null)
 								{
-									cx.frame.MarkRow(ref cx, cursor.Row + i - cx.StartRow);
+									cx.frame.CountMatch(ref cx, cursor.Row + i - cx.StartRow);
 								}
-								else if (cx.frame.TakeRow(ref cx, cursor.Row + i - cx.StartRow))
+								else if (cx.frame.VisitMatch(ref cx, cursor.Row + i - cx.StartRow))
 								{
 									PushBoolOrError(ref cx, code);
 								}
@@ -134,18 +134,18 @@ internal partial class CellColumn : 㡎
 				case CellKind.Empty:
 					if (cx.frame.Rule.IsEligible)
 					{
-						if (cx.frame.CollectRows)
+						if (cx.frame.CollectAndCount)
 						{
 							for (int i = 0; i < count; i++)
 							{
-								cx.frame.MarkRow(ref cx, cursor.Row + i - cx.StartRow);
+								cx.frame.CountMatch(ref cx, cursor.Row + i - cx.StartRow);
 							}
 						}
 						else
 						{
 							// Outside collect mode the whole blank run is marked in a single call;
 							// collect mode marks row by row.
-							cx.frame.MarkRows(ref cx, cursor.Row - cx.StartRow, count);
+							cx.frame.VisitBlock(ref cx, cursor.Row - cx.StartRow, count);
 						}
 					}
 					else
@@ -210,26 +210,27 @@ internal partial class CellColumn : 㡎
 		switch (kind)
 		{
 			case CellKind.Number:
-				return 壔.凇.Hash(ref DoubleValues.Items[cx.ParseCursor.Column]);
+				return 壔.凇.뽔(ref DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
 				return Cells.Items[cx.ParseCursor.Column].종(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					return bucket.Records[SharedStringTable.GetLocalIndex(index)].HashValue(bucket, ref cx);
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].CopyTo(bucket, ref cx.formulaText);
+					return 壔.凇.뽔(ref cx.formulaText);
 				}
 			case CellKind.LogicalOrError:
 				{
 					int num = IntValues.Items[cx.ParseCursor.Column];
 					if (IsBooleanCode(num))
 					{
-						return 壔.凇.Hash(ToBoolean(num));
+						return 壔.凇.뽔(ToBoolean(num));
 					}
 					// Hashing an error value also records that error on the context.
 					SpreadsheetGear.ValueError value = ToValueError(num);
 					cx.SetLastError(value);
-					return 壔.凇.Hash(value);
+					return 壔.凇.뽔(value);
 				}
 			default:
 				return 0;
@@ -346,7 +347,7 @@ internal partial class CellColumn : 㡎
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				return -obj.䰚(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
+				return -obj.CompareValueWithNumber(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
 				return Cells.Items[cx.ParseCursor.Column].뽔(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
@@ -360,13 +361,13 @@ internal partial class CellColumn : 㡎
 					int num = IntValues.Items[cx.ParseCursor.Column];
 					if (IsBooleanCode(num))
 					{
-						return -obj.偘(ref cx, ToBoolean(num));
+						return -obj.CompareValueWithLogical(ref cx, ToBoolean(num));
 					}
 					cx.SetLastError(ToValueError(num));
 					return 1;
 				}
 			default:
-				return -obj.䳏(ref cx);
+				return -obj.CompareValueWithBlank(ref cx);
 		}
 	}
 
@@ -375,7 +376,7 @@ internal partial class CellColumn : 㡎
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				return -comparer.CompareNumber(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
+				return -comparer.쀉(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
 				return Cells.Items[cx.ParseCursor.Column].셳(ref cx, comparer, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
@@ -385,9 +386,9 @@ internal partial class CellColumn : 㡎
 					return bucket.Records[SharedStringTable.GetLocalIndex(index)].CompareWithValue(bucket, ref cx, comparer);
 				}
 			case CellKind.LogicalOrError:
-				return -comparer.CompareCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
+				return -CompareCoded(ref cx, comparer, IntValues.Items[cx.ParseCursor.Column]);
 			default:
-				return -comparer.CompareBlank(ref cx);
+				return -comparer.톶(ref cx);
 		}
 	}
 
@@ -396,7 +397,7 @@ internal partial class CellColumn : 㡎
 		switch (Locate(ref cx.ParseCursor))
 		{
 			case CellKind.Number:
-				return -obj.MatchNumber(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
+				return -obj.뽔(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
 				return Cells.Items[cx.ParseCursor.Column].삾(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
@@ -406,10 +407,24 @@ internal partial class CellColumn : 㡎
 					return bucket.Records[SharedStringTable.GetLocalIndex(index)].CompareWithValue(bucket, ref cx, obj);
 				}
 			case CellKind.LogicalOrError:
-				return -obj.CompareCoded(ref cx, IntValues.Items[cx.ParseCursor.Column]);
+				return -CompareCoded(ref cx, obj, IntValues.Items[cx.ParseCursor.Column]);
 			default:
-				return -obj.䳏(ref cx);
+				return -obj.톶(ref cx);
 		}
+	}
+
+	/// <summary>
+	/// A logical or error code compared by the value, as ArrayGuard does: an error is also recorded.
+	/// </summary>
+	private static int CompareCoded(ref CalcEngine.CalcContext cx, 壔.凇 comparer, int code)
+	{
+		if (IsBooleanCode(code))
+		{
+			return comparer.셳(ref cx, ToBoolean(code));
+		}
+		SpreadsheetGear.ValueError error = ToValueError(code);
+		cx.SetLastError(error);
+		return comparer.뽔(ref cx, error);
 	}
 
 	/// <summary>
@@ -768,7 +783,7 @@ internal partial class CellColumn : 㡎
 			case CellKind.Formula:
 				// A formula counts only when no result is already pending, and then by the outcome
 				// of Evaluate.
-				return !cx.HasResult && cx.Evaluate(this, skip_mask, comparer);
+				return !cx.HasResult && Cells.Items[cx.ParseCursor.Column].쓼(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];

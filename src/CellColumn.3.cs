@@ -476,8 +476,8 @@ internal partial class CellColumn : 㡎
 		return this.AddSegment<T, TBlock>(ref values, this.Segments.ToLogical(index) + 1, kind, row, count);
 	}
 	/// <summary>
-	/// Returns true, with limit set to row, when row holds a shared string whose entry passes the 쎒
-	/// check. Otherwise it may pull limit down to just before the next segment, so callers can skip
+	/// Returns true, with limit set to row, when row holds a shared string whose record carries
+	/// entries (rich text runs, HasFormulas). Otherwise it may pull limit down to just before the next segment, so callers can skip
 	/// the empty rows.
 	/// </summary>
 	internal bool SeekString(ref CellColumn.CellCursor cursor, int row, ref int limit)
@@ -489,7 +489,7 @@ internal partial class CellColumn : 㡎
 		{
 			SharedStringTable strings = this.StringTable();
 			int id = this.IntValues.Items[cursor.Column];
-			if (strings[id].Records[SharedStringTable.GetLocalIndex(id)].쎒())
+			if (strings[id].Records[SharedStringTable.GetLocalIndex(id)].HasFormulas)
 			{
 				limit = row;
 				return true;

@@ -2,7 +2,7 @@ using System;
 
 internal partial class CellColumn : 㡎
 {
-    internal int FindMatch(ref CalcEngine.CalcContext ctx, 壔.Criterion criterion)
+    internal int FindMatch(ref CalcEngine.CalcContext ctx, 壔.凇 criterion)
     {
         for (int count = FirstRun(ref ctx); count != 0; count = NextRun(ref ctx))
         {
@@ -12,7 +12,7 @@ internal partial class CellColumn : 㡎
                 case CellKind.Number:
                     for (int i = 0; i < count; i++)
                     {
-                        if (criterion.Compare(ref ctx, ref DoubleValues.Items[ctx.ParseCursor.Column + i]) == 0)
+                        if (criterion.쀉(ref ctx, ref DoubleValues.Items[ctx.ParseCursor.Column + i]) == 0)
                             return ctx.ParseCursor.Row + i;
                     }
                     break;
@@ -35,7 +35,7 @@ internal partial class CellColumn : 㡎
                         {
                             for (int i = 0; i < step; i++)
                             {
-                                if (criterion.Compare(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column + i]) == 0)
+                                if (Cells.Items[ctx.ParseCursor.Column + i].쀉(ref ctx, criterion, ref CellSlots.Items[ctx.ParseCursor.Column + i]) == 0)
                                     return ctx.ParseCursor.Row + i;
                             }
                         }
@@ -43,7 +43,7 @@ internal partial class CellColumn : 㡎
                         {
                             for (int i = 0; i < step; i++)
                             {
-                                if (Cells.Items[ctx.ParseCursor.Column + i].Compare(ref ctx, criterion, ref CellSlots.Items[ctx.ParseCursor.Column + i]) == 0)
+                                if (Cells.Items[ctx.ParseCursor.Column + i].셳(ref ctx, criterion, ref CellSlots.Items[ctx.ParseCursor.Column + i]) == 0)
                                     return ctx.ParseCursor.Row + i;
                             }
                         }
@@ -59,9 +59,8 @@ internal partial class CellColumn : 㡎
                     count = 0;
                     break;
                 case CellKind.Text:
-                    // The cast assumes that any criterion reaching a string run is a
-                    // TextCriterion. A criterion that is not exact skips string cells entirely.
-                    if (((壔.TextCriterion)criterion).IsExact())
+                    // A criterion that is not text skips string cells entirely.
+                    if (criterion.쎒() == 壔.匱.삾)
                     {
                         for (int i = 0; i < count; i++)
                         {
@@ -71,21 +70,21 @@ internal partial class CellColumn : 㡎
                             SharedStringTable.StringBucket bucket = StringTable()[id];
                             Worksheet.CellRecord[] records = bucket.Records;
                             int slot = SharedStringTable.GetLocalIndex(id);
-                            if (records[slot].Compare(bucket) == 0)
+                            if (records[slot].CompareWithValue(bucket, ref ctx, criterion) == 0)
                                 return ctx.ParseCursor.Row + i;
                         }
                     }
                     break;
                 default:
                     {
-                        壔.CriterionType type = criterion.GetCriterionType();
-                        // Coded cells are only tested against criteria of type Any, Error or
-                        // Logical. Any other criterion type never matches a coded cell.
-                        if (type == 壔.CriterionType.Any || type == 壔.CriterionType.Error || type == 壔.CriterionType.Logical)
+                        壔.匱 type = criterion.쎒();
+                        // Coded cells are only tested against logical or error criteria. Any
+                        // other criterion type never matches a coded cell.
+                        if (type == 壔.匱.숨 || type == 壔.匱.셳)
                         {
                             for (int i = 0; i < count; i++)
                             {
-                                if (criterion.CompareCoded(ref ctx, IntValues.Items[ctx.ParseCursor.Column + i]) == 0)
+                                if (CompareCoded(ref ctx, criterion, IntValues.Items[ctx.ParseCursor.Column + i]) == 0)
                                     return ctx.ParseCursor.Row + i;
                             }
                         }
@@ -343,7 +342,7 @@ internal partial class CellColumn : 㡎
     {
         CellCursor cursor;
         Worksheet context = Context;
-        // The sheet's recalculation flag (getSuspended) is read once before the loop and passed to every Reset, so all
+        // The sheet's recalculation flag (getSuspended) is read once before the loop and set on every formula cell, so all
         // cells in the range see the same value.
         bool pending = context.getSuspended();
         int column = Epoch;
@@ -355,11 +354,11 @@ internal partial class CellColumn : 㡎
             {
                 case CellKind.Number:
                     for (int i = 0; i < count; i++)
-                        context.GetCell(cursor.Row + i, column).Assign(ref DoubleValues.Items[cursor.Column + i]);
+                        context.GetNumberFormat(cursor.Row + i, column).RoundToDisplayed(ref DoubleValues.Items[cursor.Column + i]);
                     break;
                 case CellKind.Formula:
                     for (int i = 0; i < count; i++)
-                        Cells.Items[cursor.Column + i].Reset(pending);
+                        Cells.Items[cursor.Column + i].뽔(pending);
                     break;
             }
             cursor.Row += count;
@@ -840,15 +839,15 @@ internal partial class CellColumn : 㡎
             default:
                 return;
             case CellKind.Number:
-                if (slot.Collecting && slot.Target != null)
+                if (slot.CollectAndCount && slot.Target != null)
                 {
                     if (slot.Rule.MatchNumber(ref ctx, DoubleValues.Items[ctx.ParseCursor.Column]))
                     {
-                        slot.Record(ref ctx, 0);
+                        slot.CountMatch(ref ctx, 0);
                         return;
                     }
                 }
-                else if (slot.Rule.MatchNumber(ref ctx, DoubleValues.Items[ctx.ParseCursor.Column]) && slot.Accept(ref ctx, 0))
+                else if (slot.Rule.MatchNumber(ref ctx, DoubleValues.Items[ctx.ParseCursor.Column]) && slot.VisitMatch(ref ctx, 0))
                 {
                     ctx.Results.Add(DoubleValues.Items[ctx.ParseCursor.Column]);
                     return;
@@ -858,15 +857,15 @@ internal partial class CellColumn : 㡎
                 ref Worksheet.ArrayGuard guard = ref Cells.Items[ctx.ParseCursor.Column];
                 if (!ctx.얱())
                     guard.식(ref ctx);
-                if (slot.Collecting && slot.Target != null)
+                if (slot.CollectAndCount && slot.Target != null)
                 {
                     if (guard.뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[ctx.ParseCursor.Column], true))
                     {
-                        slot.Record(ref ctx, 0);
+                        slot.CountMatch(ref ctx, 0);
                         return;
                     }
                 }
-                else if (guard.뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[ctx.ParseCursor.Column], !slot.Collecting) && slot.Accept(ref ctx, 0))
+                else if (guard.뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[ctx.ParseCursor.Column], !slot.CollectAndCount) && slot.VisitMatch(ref ctx, 0))
                 {
                     guard.삾(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column]);
                     return;
@@ -875,27 +874,27 @@ internal partial class CellColumn : 㡎
             case CellKind.Text:
                 // String cells are considered when the slot is neither strict nor collecting, or
                 // whenever it has a Target.
-                if (!slot.Strict && !slot.Collecting || slot.Target != null)
+                if (!slot.CollectValues && !slot.CollectAndCount || slot.Target != null)
                 {
                     int id = IntValues.Items[ctx.ParseCursor.Column];
                     SharedStringTable.StringBucket bucket = StringTable()[id];
                     if (bucket.Records[SharedStringTable.GetLocalIndex(id)].Accept(bucket, ref ctx, ref slot.Rule))
                     {
-                        if (slot.Collecting)
+                        if (slot.CollectAndCount)
                         {
-                            slot.Record(ref ctx, 0);
+                            slot.CountMatch(ref ctx, 0);
                             return;
                         }
-                        slot.Accept(ref ctx, 0);
+                        slot.VisitMatch(ref ctx, 0);
                         return;
                     }
                 }
                 break;
             case CellKind.LogicalOrError:
-                if (!slot.Collecting)
+                if (!slot.CollectAndCount)
                 {
                     int value = IntValues.Items[ctx.ParseCursor.Column];
-                    if (MatchesRule(ref ctx, ref slot.Rule, value) && slot.Accept(ref ctx, 0))
+                    if (MatchesRule(ref ctx, ref slot.Rule, value) && slot.VisitMatch(ref ctx, 0))
                     {
                         ApplyCoded(ref ctx, value);
                         return;
@@ -913,7 +912,7 @@ internal partial class CellColumn : 㡎
                             // otherwise is accepted and applied as an error.
                             if (slot.Source != null)
                             {
-                                slot.Record(ref ctx, 0);
+                                slot.CountMatch(ref ctx, 0);
                                 return;
                             }
                         }
@@ -921,10 +920,10 @@ internal partial class CellColumn : 㡎
                         {
                             if (slot.Target != null)
                             {
-                                slot.Record(ref ctx, 0);
+                                slot.CountMatch(ref ctx, 0);
                                 return;
                             }
-                            if (slot.Accept(ref ctx, 0))
+                            if (slot.VisitMatch(ref ctx, 0))
                             {
                                 ApplyCoded(ref ctx, value);
                                 return;
@@ -936,12 +935,12 @@ internal partial class CellColumn : 㡎
             case CellKind.Empty:
                 if (slot.Rule.IsEligible)
                 {
-                    if (slot.Collecting)
+                    if (slot.CollectAndCount)
                     {
-                        slot.Record(ref ctx, 0);
+                        slot.CountMatch(ref ctx, 0);
                         return;
                     }
-                    slot.Accept(ref ctx, 0);
+                    slot.VisitMatch(ref ctx, 0);
                 }
                 break;
         }
@@ -981,34 +980,34 @@ internal partial class CellColumn : 㡎
                         }
                         if (settled != 0)
                             slot.Rule.MatchNumbers(ref ctx, CellSlots.Items, cursor.Column, settled, ref slot, cursor.Row - ctx.StartRow);
-                        if (slot.Collecting && slot.Target != null)
+                        if (slot.CollectAndCount && slot.Target != null)
                         {
                             for (int i = settled; i < count; i++)
                             {
                                 if (Cells.Items[cursor.Column + i].뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[cursor.Column + i], true))
-                                    slot.Record(ref ctx, cursor.Row + i - ctx.StartRow);
+                                    slot.CountMatch(ref ctx, cursor.Row + i - ctx.StartRow);
                             }
                         }
                         else
                         {
                             for (int i = settled; i < count; i++)
                             {
-                                if (Cells.Items[cursor.Column + i].뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[cursor.Column + i], !slot.Collecting) && slot.Accept(ref ctx, cursor.Row + i - ctx.StartRow))
+                                if (Cells.Items[cursor.Column + i].뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[cursor.Column + i], !slot.CollectAndCount) && slot.VisitMatch(ref ctx, cursor.Row + i - ctx.StartRow))
                                     Cells.Items[cursor.Column + i].삾(ref ctx, ref CellSlots.Items[cursor.Column + i]);
                             }
                         }
                         break;
                     case CellKind.Text:
-                        if (!slot.Strict && !slot.Collecting || slot.Target != null)
+                        if (!slot.CollectValues && !slot.CollectAndCount || slot.Target != null)
                         {
-                            if (slot.Collecting)
+                            if (slot.CollectAndCount)
                             {
                                 for (int i = 0; i < count; i++)
                                 {
                                     int id = IntValues.Items[cursor.Column + i];
                                     SharedStringTable.StringBucket bucket = StringTable()[id];
                                     if (bucket.Records[SharedStringTable.GetLocalIndex(id)].Accept(bucket, ref ctx, ref slot.Rule))
-                                        slot.Record(ref ctx, cursor.Row + i - ctx.StartRow);
+                                        slot.CountMatch(ref ctx, cursor.Row + i - ctx.StartRow);
                                 }
                             }
                             else
@@ -1018,18 +1017,18 @@ internal partial class CellColumn : 㡎
                                     int id = IntValues.Items[cursor.Column + i];
                                     SharedStringTable.StringBucket bucket = StringTable()[id];
                                     if (bucket.Records[SharedStringTable.GetLocalIndex(id)].Accept(bucket, ref ctx, ref slot.Rule))
-                                        slot.Accept(ref ctx, cursor.Row + i - ctx.StartRow);
+                                        slot.VisitMatch(ref ctx, cursor.Row + i - ctx.StartRow);
                                 }
                             }
                         }
                         break;
                     case CellKind.LogicalOrError:
-                        if (!slot.Collecting)
+                        if (!slot.CollectAndCount)
                         {
                             for (int i = 0; i < count; i++)
                             {
                                 int value = IntValues.Items[cursor.Column + i];
-                                if (MatchesRule(ref ctx, ref slot.Rule, value) && slot.Accept(ref ctx, cursor.Row + i - ctx.StartRow))
+                                if (MatchesRule(ref ctx, ref slot.Rule, value) && slot.VisitMatch(ref ctx, cursor.Row + i - ctx.StartRow))
                                     ApplyCoded(ref ctx, value);
                             }
                         }
@@ -1043,13 +1042,13 @@ internal partial class CellColumn : 㡎
                                     if (IsBooleanCode(value))
                                     {
                                         if (slot.Source != null)
-                                            slot.Record(ref ctx, cursor.Row + i - ctx.StartRow);
+                                            slot.CountMatch(ref ctx, cursor.Row + i - ctx.StartRow);
                                     }
                                     else if (slot.Target != null)
                                     {
-                                        slot.Record(ref ctx, cursor.Row + i - ctx.StartRow);
+                                        slot.CountMatch(ref ctx, cursor.Row + i - ctx.StartRow);
                                     }
-                                    else if (slot.Accept(ref ctx, cursor.Row + i - ctx.StartRow))
+                                    else if (slot.VisitMatch(ref ctx, cursor.Row + i - ctx.StartRow))
                                     {
                                         ApplyCoded(ref ctx, value);
                                     }
@@ -1060,16 +1059,16 @@ internal partial class CellColumn : 㡎
                     case CellKind.Empty:
                         if (slot.Rule.IsEligible)
                         {
-                            if (slot.Collecting)
+                            if (slot.CollectAndCount)
                             {
                                 for (int i = 0; i < count; i++)
-                                    slot.Record(ref ctx, cursor.Row + i - ctx.StartRow);
+                                    slot.CountMatch(ref ctx, cursor.Row + i - ctx.StartRow);
                             }
                             else
                             {
                                 // When not collecting, a matching gap is recorded as a single
                                 // offset-and-count entry instead of one record per row.
-                                slot.Record(ref ctx, cursor.Row - ctx.StartRow, count);
+                                slot.VisitBlock(ref ctx, cursor.Row - ctx.StartRow, count);
                             }
                         }
                         else

@@ -248,7 +248,7 @@ internal partial class CellDecoration : ObjectBase
             }
             if (HasBarBounds() && barBounds.Width() > 0 && barBounds.Height() > 0)
             {
-                context.FillRectangle(CreateFillBrush(context), barBounds);
+                context.FillArea(CreateFillBrush(context), barBounds);
                 if (barStyle.HasBorder)
                 {
                     PixelRect outline = barBounds;
@@ -260,7 +260,7 @@ internal partial class CellDecoration : ObjectBase
                     outline.SetHeight(length - 1);
                     if (outline.Width() > 0 && outline.Height() > 0)
                     {
-                        context.DrawRectangle(CreateBorderPen(context), outline);
+                        context.DrawOutline(CreateBorderPen(context), outline);
                     }
                 }
             }
@@ -1060,7 +1060,7 @@ internal partial class CellDecoration : ObjectBase
                     try
                     {
                         context.BeginSmoothing();
-                        context.DrawEllipse(CreateFillForRect(context, bounds), CreateStroke(context), bounds);
+                        context.FillAndDrawEllipse(CreateFillForRect(context, bounds), CreateStroke(context), bounds);
                     }
                     finally
                     {
@@ -1177,7 +1177,7 @@ internal partial class CellDecoration : ObjectBase
                 }
                 internal override void Draw(RenderContext context)
                 {
-                    context.DrawBox(CreateFillForRect(context, bounds), CreateStroke(context), bounds);
+                    context.FillShape(CreateFillForRect(context, bounds), CreateStroke(context), bounds);
                 }
             }
         }

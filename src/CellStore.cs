@@ -187,8 +187,8 @@ internal partial class CellColumn {
 				Nodes = target;
 				int nextIndex = 1;
 				// The calculation engine hands over each chain's first and last index. The chain
-				// is copied to consecutive slots, its previous/next/index links are rewritten to
-				// the new positions, and first/last are updated in place. A next index of 0 or
+				// is copied to consecutive slots, its previous/next links are rewritten to the
+				// new positions, its cells re-attached to the new index (DetachCells), and first/last are updated in place. A next index of 0 or
 				// less ends the chain.
 				Context.calcEngine.RemapLinks((ref int first, ref int last) => {
 					int sourceIndex = first;
@@ -200,7 +200,7 @@ internal partial class CellColumn {
 						link.종(previous);
 						previous = nextIndex;
 						sourceIndex = link.헴();
-						link.SetIndex(nextIndex);
+						link.DetachCells(nextIndex, link.Owner.FindSegmentIndex(link.Start));
 						nextIndex++;
 						if (sourceIndex <= 0) {
 							last = nextIndex - 1;

@@ -350,7 +350,7 @@ internal class ChartLayout
                     maxC = layoutMaxCategory;
                     hasRange = true;
                 }
-                chartGroupValue = group.hjn();
+                chartGroupValue = group.GetBubbleScale();
             }
             minValue = minV;
             maxValue = maxV;
@@ -1056,7 +1056,7 @@ internal class ChartLayout
                                 for (int t = 0; t < trendlineCount; t++)
                                 {
                                     ChartSeries2.Trendline trendline = trendlines[t].GetTrendline();
-                                    AddEntry(trendline.쑇().풊());
+                                    AddEntry(trendline.GetSeries().GetData());
                                 }
                             }
                         }

@@ -89,8 +89,6 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal int Top => _layout.GetTop();
 
-    internal override ElementType Type => ElementType.Chart;
-
     internal int Width => _layout.삾();
 
     internal void ClampToBounds(DataLabelDrawObject element)
@@ -176,8 +174,8 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     {
         if (!HasShapes)
             return null;
-        if (Dirty.IsShapesDirty())
-            await TaskHelpers.WithLock(locked, Shapes.LayoutAsync(locked, context));
+        if ((Dirty.GetChangeFlags() & ChangeFlags.Shapes) != 0)
+            await TaskHelpers.Track(locked, Shapes.UpdateShapesAsync(locked, context));
         return Shapes;
     }
 
@@ -186,14 +184,14 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// </summary>
     internal void InvalidateShapes(RenderContext context)
     {
-        _pass.Reset();
+        _pass.Release();
         if (HasShapes)
-            Shapes.Invalidate(context, true);
+            Shapes.Clear(context, true);
     }
 
     internal bool Contains(int x, int y) => _layout.Contains(x, y);
 
-    internal override void Render(RenderContext context)
+    internal void Render(RenderContext context)
     {
         _pass.BeginRender(context, true);
         Process(_pass);
@@ -212,8 +210,8 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             沥.ChartFormatState state = Container.GetFormatState();
             if (state != null)
             {
-                if (state.GetSelectedKind() != selection.GetSelectedKind())
-                    Select(SelectionAction.Select, state.GetSelectedKind(), 0, 0);
+                if (state.셳() != selection.GetSelectedKind())
+                    Select(HitTestMode.Element, state.셳(), 0, 0);
             }
             else
                 selection.Clear();
@@ -224,11 +222,11 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// Runs a full Process so the pass visits every element and can apply the selection. Returns
     /// whether the selection changed.
     /// </summary>
-    internal bool Select(SelectionAction action, SelectableKind kind, int x, int y)
+    internal bool Select(HitTestMode action, 铲 kind, int x, int y)
     {
-        _pass.Select(action, kind, x, y);
+        _pass.BeginHitTest(action, kind, x, y);
         Process(_pass);
-        return _pass.SelectionChanged();
+        return _pass.EndHitTest();
     }
 
     /// <summary>
@@ -240,7 +238,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         if (!Bounds.Equals(bounds))
         {
             _layout.뽔(bounds);
-            Dirty.Add(ㇶ.AxisLayout | ㇶ.쓼 | ㇶ.Title | ㇶ.LegendLayout, ChangeFlags.Size);
+            Dirty.Add(ㇶ.얱 | ㇶ.쓼 | ㇶ.쑇 | ㇶ.쎒, ChangeFlags.Size);
         }
     }
 
@@ -257,66 +255,66 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         Calculation calculation = workbook.workbookSet.SuspendCalculation();
         PendingChanges dirty = pass.GetDirtyState();
         沥 chart = ChartInternal;
-        if (pass.IsAttached())
-            Attach(context);
-        chart.BeginLayout();
+        if (pass.IsKindC)
+            AddUIElement(context);
+        chart.hdt();
         // The frame type depends on whether the 3D view uses right angles. A new frame needs a
         // full layout.
-        if (dirty.IsFrameDirty())
+        if (dirty.HasFlag1())
         {
             if (chart.IsView3DRightAngle())
                 _frame = new ChartFrame.ChartAreaFrame(this);
             else
                 _frame = new ChartFrame.PlotAreaFrame(this);
-            _frame.Initialize();
+            _frame.Invalidate();
             dirty.Add(ㇶ.쓼);
-            dirty.Clear(ㇶ.Frame);
+            dirty.Clear(ㇶ.쀉);
         }
-        if (dirty.IsAxesDirty())
+        if (dirty.HasFlag2())
         {
             _frame.GetAxes().Rebuild(chart.Axes);
-            dirty.Clear(ㇶ.Axes);
+            dirty.Clear(ㇶ.삾);
         }
-        if (dirty.IsChartGroupsDirty())
+        if (dirty.HasFlag3())
         {
             _frame.GetGroupRenderers().Build(chart.ChartGroups);
-            dirty.Clear(ㇶ.ChartGroups);
+            dirty.Clear(ㇶ.셳);
         }
-        if (dirty.IsGroupDataDirty())
+        if (dirty.HasFlag4())
         {
-            _frame.GetGroupRenderers().Process();
-            dirty.Clear(ㇶ.GroupData);
+            _frame.GetGroupRenderers().Reset();
+            dirty.Clear(ㇶ.숨);
         }
-        if (dirty.IsLegendDirty())
+        if (dirty.HasFlag5())
         {
             EnsureLegend(pass);
             if (HasLegend)
-                LegendView.Update(Chart.Legend);
-            dirty.Clear(ㇶ.Legend);
+                LegendView.Load(Chart.Legend);
+            dirty.Clear(ㇶ.식);
         }
-        if (dirty.IsLegendLayoutDirty())
+        if (dirty.HasFlag6())
         {
             EnsureLegend(pass);
             if (HasLegend)
                 LegendView.Update(pass, 㐕.삾);
             dirty.Add(ㇶ.쓼);
-            dirty.Clear(ㇶ.LegendLayout);
+            dirty.Clear(ㇶ.쎒);
         }
-        // Enter and Leave bracket the title, axis, positioning and frame layout steps.
-        Enter(context, false);
-        if (dirty.IsTitleDirty())
+        // SetSurface and ResetSurface bracket the title, axis, positioning and frame layout steps.
+        SetSurface(context, false);
+        if (dirty.HasFlag7())
         {
             EnsureTitle();
             if (HasTitle)
                 Title.Layout(pass);
             dirty.Add(ㇶ.쓼);
-            dirty.Clear(ㇶ.Title);
+            dirty.Clear(ㇶ.쑇);
         }
-        if (dirty.IsAxisLayoutDirty())
+        if (dirty.HasFlag9())
         {
-            _frame.GetAxes().Layout(pass, AxisStyleOptions.Default);
+            _frame.GetAxes().Draw(pass, AxisStyleOptions.삾);
             dirty.Add(ㇶ.쓼);
-            dirty.Clear(ㇶ.AxisLayout);
+            dirty.Clear(ㇶ.얱);
         }
         // The plot starts inset by the margin on every side. The title and legend then take space
         // from it only when they are included in layout.
@@ -328,9 +326,9 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             bool titleInLayout = false;
             bool legendInLayout = false;
             int margin = pass.LargeGap;
-            int padding = pass.GetPadding();
+            int padding = pass.LargeGap;
             // The title is placed from the padding, while the plot uses the margin.
-            int titleTop = pass.GetPadding();
+            int titleTop = pass.LargeGap;
             int plotTop = margin;
             int plotLeft = margin;
             int plotRight = width - margin;
@@ -341,8 +339,8 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 ElementLayout titleLayout = ChartTitleInternal.윛();
                 titleLayout.CheckLayout();
                 titleInLayout = titleLayout.IsOverlay;
-                int titleWidth = Title.GetWidth();
-                int titleHeight = Title.GetHeight();
+                int titleWidth = Title.삾();
+                int titleHeight = Title.짯();
                 // The title is centred horizontally. Example: width 400 and title width 100 give
                 // left 150.
                 int titleLeft = (width - titleWidth) / 2;
@@ -447,7 +445,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 LegendView.Update(pass, 㐕.쀉);
             }
             횮 plotRect = 횮.뽔(plotLeft, plotTop, plotRight, plotBottom);
-            pass.SetPlotBounds(plotRect);
+            pass.PlotArea = plotRect;
             ElementLayout plotLayout = PlotAreaInternal.삾();
             plotLayout.CheckLayout();
             bool automatic = plotLayout.Position == ChartElementPosition.Automatic;
@@ -458,7 +456,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 // For an automatic plot area, the axes are measured against the plot rect, and the
                 // rect is then adjusted to fit them.
                 pass.ResetMargins();
-                _frame.GetAxes().Layout(pass, ChartPart.PlotArea);
+                _frame.GetAxes().Draw(pass, ChartPart.Value2);
                 pass.ApplyMargins(ref plotRect, true);
             }
             if (automatic | useDefault)
@@ -473,22 +471,22 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         }
         // The frame is laid out on every pass, whether or not positioning ran.
         _frame.Layout(pass);
-        dirty.Clear(ㇶ.Plot);
-        Leave(context, false);
+        dirty.Clear(ㇶ.윛);
+        ResetSurface(context, false);
         // Shapes are laid out after Leave, synchronously, over the whole chart. When there are no
         // shapes, the Shapes change is validated so it does not stay pending.
-        if (dirty.IsShapesDirty())
+        if ((dirty.GetChangeFlags() & ChangeFlags.Shapes) != 0)
         {
             EnsureShapes(pass);
             if (HasShapes)
             {
                 Shapes.SetBounds(0, 0, Width, Height);
-                TaskHelpers.Wait(Shapes.LayoutAsync(null, context));
+                TaskHelpers.Wait(Shapes.UpdateShapesAsync(null, context));
             }
             else
                 dirty.Clear(ChangeFlags.Shapes);
         }
-        chart.EndLayout();
+        chart.hds();
         workbook.workbookSet.RestoreCalculation(calculation);
     }
 
@@ -536,13 +534,13 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             if (!HasLegend)
             {
                 _legend = new LegendPanel(this);
-                if (pass.IsAttached())
-                    _legend.Attach(pass.Renderer, 1);
+                if (pass.IsKindC)
+                    _legend.InsertUIElement(pass.Renderer, 1);
             }
         }
         else if (HasLegend)
         {
-            if (pass.IsAttached())
+            if (pass.IsKindC)
                 _legend.Detach(pass.Renderer, DetachMode.Dispose);
             _legend = null;
         }
@@ -550,14 +548,14 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     private void EnsureShapes(ChartRenderState pass)
     {
-        if (ChartInternal.HasDrawingObjects())
+        if (ChartInternal.쀉())
         {
             if (!HasShapes)
             {
                 _shapes = new ShapeBase.ShapeCollection(this);
-                if (pass.IsAttached())
+                if (pass.IsKindC)
                 {
-                    _shapes.Attach(pass.Renderer);
+                    _shapes.AddUIElement(pass.Renderer);
                     _shapes.GetOverlay().Attach(pass.Renderer);
                 }
             }
@@ -566,9 +564,9 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         {
             // Shapes are invalidated first, then the overlay is detached before the collection
             // itself.
-            if (pass.IsAttached())
+            if (pass.IsKindC)
             {
-                _shapes.Invalidate(pass.Renderer, true);
+                _shapes.Clear(pass.Renderer, true);
                 _shapes.GetOverlay().Detach(pass.Renderer, DetachMode.Dispose);
                 _shapes.Detach(pass.Renderer, DetachMode.Dispose);
             }
@@ -603,33 +601,33 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         {
             context = pass.Renderer;
             // Read before PerformLayout runs.
-            bool drawBackground = pass.IsKindB || Dirty.IsBackgroundDirty();
+            bool drawBackground = pass.IsKindB || Dirty.HasFlag10();
             PerformLayout(pass);
             if (!drawBackground)
                 return;
             // Draw order: background fill, frame, title, legend, then the outline over them.
-            Enter(context, true);
+            SetSurface(context, true);
             context.BeginGroup();
             format = ChartArea.Format;
             더 fill = pass.CreateBrush(format, Bounds, false);
             context.FillRectangle(fill, Bounds);
-            pass.BeginContent();
+            pass.ClipToChart();
         }
         else
-            pass.Visit(this);
+            pass.HitTest(this);
         if (rendering)
             _frame.Paint(pass);
         if (HasTitle)
             Title.Paint(pass);
         if (HasLegend)
-            LegendView.Draw(pass);
+            LegendView.Render(pass);
         if (rendering)
         {
-            pass.EndContent();
+            pass.ResetClip();
             퉰 line = pass.CreatePen(format);
             context.DrawOutline(line, Bounds);
-            Leave(context, true);
-            // Shapes are drawn last, on top of the chart, outside the Enter and Leave group.
+            ResetSurface(context, true);
+            // Shapes are drawn last, on top of the chart, outside the SetSurface and ResetSurface group.
             if (HasShapes)
                 TaskHelpers.Wait(Shapes.RenderAsync(null, context));
         }
@@ -639,11 +637,11 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     void ISelectable.쀉(RenderContext context, SelectionHandles handles)
     {
-        HandleOptions options = HandleOptions.Default;
+        묛 options = 묛.얱;
         // Locked handles are drawn when the chart's formatting is protected.
         if (Chart.ProtectFormatting)
-            options |= HandleOptions.Locked;
-        handles.Draw(context, Bounds, options);
+            options |= 묛.왦;
+        handles.Add(context, Bounds, options);
     }
 
     bool ISelectable.쀉(int x, int y) => Contains(x, y);
@@ -715,7 +713,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             _renderer = renderer;
         }
 
-        internal override ElementType Type => ElementType.ChartTitle;
+        internal override 샃 숨() => 샃.큌;
 
         /// <summary>
         /// Measures the title text with word wrap, within the pass's maximum text size and the
@@ -725,17 +723,17 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         {
             RenderContext context = pass.Renderer;
             ScanContext matrix = pass.Target;
-            ITextOwner text = (ITextOwner)TitleInternal;
-            int xm = text.GetOrientation();
+            龍 text = TitleInternal;
+            int xm = TitleInternal.Orientation;
             int maxWidth = pass.MaxTitleWidth;
             int maxHeight = pass.MaxTitleHeight;
-            ITextFrame textFrame = text.GetTextFrame();
-            Init(context, matrix, textFrame, xm, maxWidth, maxHeight, TextFormatFlags.WordWrap);
+            ITextFrame textFrame = text.쀉();
+            Init(context, matrix, textFrame, xm, maxWidth, maxHeight, TextFormatFlags.쎒);
         }
 
         protected override IChartFormat GetChartFormat() => ChartTitle.Format;
 
-        protected override SelectableKind SelectionKind => SelectableKind.ChartTitle;
+        protected override 铲 SelectionKind => 铲.숨;
 
         private IChartTitle ChartTitle => _renderer.ChartTitle;
 

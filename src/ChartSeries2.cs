@@ -2472,7 +2472,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         label.윛().ReadLayoutXML(reader);
                         return;
                     case "tx":
-                        if (label.ReadText(reader) && reader.GetContext().HasRichText())
+                        if (label.ReadText(reader))
                         {
                             info.SetTextDefined(true);
                         }

@@ -4,73 +4,6 @@ using System.IO;
 
 using IFont = SpreadsheetGear.IFont;
 
-/// <summary>
-/// Host for drawing a chart off-screen. Interaction members are inert: they return null or
-/// defaults, and refresh requests do nothing.
-/// </summary>
-internal abstract class ChartImageHost : IChartHost
-{
-  private SpreadsheetGear.Charts.IChart chart;
-
-  internal abstract RenderContext CreateRenderContext(DrawingDevice device);
-
-  internal ChartImageHost(SpreadsheetGear.Charts.IChart chart) => this.chart = chart;
-
-  /// <summary>
-  /// Renders the whole chart area at device pixel size. All change flags are set so nothing cached
-  /// is reused.
-  /// </summary>
-  internal void Draw(DrawingDevice device)
-  {
-    ChartImpl.ChartAreaImpl chartArea = GetChartImpl().GetChartArea();
-    ChartRenderer renderer = new ChartRenderer(this);
-    RenderOptions options = renderer.GetOptions();
-    options.SetMode(RenderMode.Image);
-    using (RenderContext context = CreateRenderContext(device))
-    {
-      int width = device.ToPixelsX(chartArea.GetWidth());
-      int height = device.ToPixelsY(chartArea.GetHeight());
-      renderer.SetSize(width, height);
-      options.SetChanges(ChangeFlags.All);
-      renderer.Render(context);
-    }
-  }
-
-  private ChartImpl GetChartImpl() => (ChartImpl) chart;
-
-  SpreadsheetGear.Charts.IChart IChartHost.GetChart() => chart;
-
-  ChartImpl.ChartFormatState IChartHost.GetFormatState() => null;
-
-  void IChartHost.Invalidate(object state)
-  {
-  }
-
-  void IChartHost.Update(object state)
-  {
-  }
-
-  LockableShapeTool IChartHost.GetShapeTool(ShapeBase.ShapeCollection shapes, SpreadsheetGear.Shapes.IShape shape) => null;
-
-  LockableShapeTool IChartHost.GetTextTool(ShapeBase.ShapeCollection shapes, SpreadsheetGear.Shapes.IShape shape) => null;
-
-  CursorKind IChartHost.GetCursor() => CursorKind.Default;
-
-  CursorKind IChartHost.GetCursor(CursorKind cursor, HitInfo hit) => CursorKind.Default;
-
-  ShapeSelection2 IChartHost.GetSelection() => null;
-
-  DrawingDevice IChartHost.GetDevice() => null;
-
-  void IChartHost.Refresh()
-  {
-  }
-
-  void IChartHost.GetScrollOffset(int index, ref int x, ref int y)
-  {
-  }
-}
-
 internal class ChartUtil
 {
   internal const int DefaultGap = 24;
@@ -172,32 +105,32 @@ internal class ChartUtil
   /// Returns the area a rect covers when rotated about its centre. The out parameter is the rect's
   /// centre.
   /// </summary>
-  internal static FloatRect GetRotatedBounds(FloatRect rect, double angle, out FloatPoint center)
+  internal static 횮 GetRotatedBounds(횮 rect, double angle, out UnitPoint center)
   {
     center = GetCenter(rect);
-    angle = AngleMath.Normalize(angle);
-    int quadrant = AngleMath.GetQuadrant(AngleMath.Snap(angle));
-    FloatPoint corner;
+    angle = AngleMath.ToRadians(angle);
+    int quadrant = AngleMath.Quadrant(AngleMath.Normalize(angle));
+    UnitPoint corner;
     switch (quadrant)
     {
       // Quadrants -2 and -4 are quarter turns, so width and height simply swap around the same
       // centre. Quadrants -3, -1 and 0 need no change.
       case -4:
       case -2:
-        double rotatedWidth = rect.GetHeight();
-        double rotatedHeight = rect.GetWidth();
-        return new FloatRect((float) ((double) center.GetX() - rotatedWidth * 0.5), (float) ((double) center.GetY() - rotatedHeight / 2.0), (float) rotatedWidth, (float) rotatedHeight);
+        double rotatedWidth = rect.숨();
+        double rotatedHeight = rect.식();
+        return new 횮((float) ((double) center.X() - rotatedWidth * 0.5), (float) ((double) center.Y() - rotatedHeight / 2.0), (float) rotatedWidth, (float) rotatedHeight);
       case -3:
       case -1:
       case 0:
         return rect;
       case 1:
       case 3:
-        corner = new FloatPoint((float) -rect.GetWidth() / 2f, (float) -rect.GetHeight() / 2f);
+        corner = new UnitPoint((float) -rect.식() / 2f, (float) -rect.숨() / 2f);
         break;
       case 2:
       case 4:
-        corner = new FloatPoint((float) rect.GetWidth() / 2f, (float) -rect.GetHeight() / 2f);
+        corner = new UnitPoint((float) rect.식() / 2f, (float) -rect.숨() / 2f);
         break;
       default:
         return rect;
@@ -205,10 +138,10 @@ internal class ChartUtil
     // Rotates one corner by -angle. The larger of its |x| and |y| becomes the half-side of a
     // square that covers the rotated rect.
     AngleMath.PolarVector vector = new AngleMath.PolarVector(corner);
-    vector.SetAngle(vector.GetAngle() - angle);
-    corner = vector.ToPoint();
-    float radius = Math.Max(Math.Abs(corner.GetX()), Math.Abs(corner.GetY()));
-    return new FloatRect(center.GetX() - radius, center.GetY() - radius, radius * 2f, radius * 2f);
+    vector.SetAngle(vector.Angle() - angle);
+    corner = vector.PointF();
+    float radius = Math.Max(Math.Abs(corner.X()), Math.Abs(corner.Y()));
+    return new 횮(center.X() - radius, center.Y() - radius, radius * 2f, radius * 2f);
   }
 
   internal static int Clamp(int minimum, int value, int maximum) => value < minimum ? minimum : (value > maximum ? maximum : value);
@@ -219,7 +152,7 @@ internal class ChartUtil
   /// Walks forward from start to end and skips rows of zero height. It returns the first row with a
   /// positive height. When none is found, it returns false with height 0.
   /// </summary>
-  internal static bool FindNextVisibleRow(DrawingDevice device, Worksheet sheet, int start, int end, out int row, out int height)
+  internal static bool FindNextVisibleRow(RenderDevice device, Worksheet sheet, int start, int end, out int row, out int height)
   {
     while (true)
     {
@@ -248,7 +181,7 @@ internal class ChartUtil
   /// Mirror of FindNextVisibleRow that walks backward. It tests the last index of each range and
   /// continues from first - 1.
   /// </summary>
-  internal static bool FindPreviousVisibleRow(DrawingDevice device, Worksheet sheet, int start, int end, out int row, out int height)
+  internal static bool FindPreviousVisibleRow(RenderDevice device, Worksheet sheet, int start, int end, out int row, out int height)
   {
     while (true)
     {
@@ -274,7 +207,7 @@ internal class ChartUtil
   /// <summary>
   /// Same search as FindNextVisibleRow, applied to column widths.
   /// </summary>
-  internal static bool FindNextVisibleColumn(DrawingDevice device, Worksheet sheet, int start, int end, out int column, out int width)
+  internal static bool FindNextVisibleColumn(RenderDevice device, Worksheet sheet, int start, int end, out int column, out int width)
   {
     while (true)
     {
@@ -300,7 +233,7 @@ internal class ChartUtil
   /// <summary>
   /// Backward search over columns. It continues from first - 1.
   /// </summary>
-  internal static bool FindPreviousVisibleColumn(DrawingDevice device, Worksheet sheet, int start, int end, out int column, out int width)
+  internal static bool FindPreviousVisibleColumn(RenderDevice device, Worksheet sheet, int start, int end, out int column, out int width)
   {
     while (true)
     {
@@ -355,7 +288,7 @@ internal class ChartUtil
         boxWidth = projectedX * (height / projectedY);
       }
     }
-    return Math.Sqrt(MathUtil.Pow(boxWidth, 2.0) + MathUtil.Pow(boxHeight, 2.0));
+    return Math.Sqrt(Math.Pow(boxWidth, 2.0) + Math.Pow(boxHeight, 2.0));
   }
 
   internal static void FitRotatedSize(double angle, ref float width, ref float height)
@@ -407,9 +340,9 @@ internal class ChartUtil
       state.Width = originalWidth;
       state.Height = originalHeight;
       if (isTall)
-        MathUtil.Minimize(0.0, originalHeight, 0.0001, out state.Height, new MathUtil.ScalarFunction(state.EvaluateHeight));
+        MathUtil.MinimizeBrent(0.0, originalHeight, 0.0001, out state.Height, new MathUtil.ScalarFunction(state.EvaluateHeight));
       else
-        MathUtil.Minimize(0.0, originalWidth, 0.0001, out state.Width, new MathUtil.ScalarFunction(state.EvaluateWidth));
+        MathUtil.MinimizeBrent(0.0, originalWidth, 0.0001, out state.Width, new MathUtil.ScalarFunction(state.EvaluateWidth));
     }
     // Centres the fitted box in the original one. For example, width 100 fitted to 60 moves x
     // right by 20.
@@ -423,7 +356,7 @@ internal class ChartUtil
   /// Each margin kind is a fixed size scaled to the device. Custom values are used as given,
   /// without scaling. Unknown kinds give zero margins.
   /// </summary>
-  internal static Insets GetMargins(DrawingDevice device, MarginKind kind, float customX, float customY)
+  internal static TextMargins GetMargins(RenderDevice device, 샃 kind, float customX, float customY)
   {
     float left;
     float top;
@@ -431,44 +364,44 @@ internal class ChartUtil
     float bottom;
     switch (kind)
     {
-      case MarginKind.Wide:
-        left = right = device.ScaleX(144);
-        top = bottom = device.ScaleY(72);
+      case 샃.Wide:
+        left = right = device.TwipsToPixelsX(144);
+        top = bottom = device.TwipsToPixelsY(72);
         break;
-      case MarginKind.Narrow:
-        left = right = device.ScaleX(36);
+      case 샃.컢:
+        left = right = device.TwipsToPixelsX(36);
         top = (bottom = 0.0f);
         break;
-      case MarginKind.Custom:
+      case 샃.쾗:
         left = right = customX;
         top = bottom = customY;
         break;
-      case MarginKind.Normal:
-        left = right = device.ScaleX(45);
-        top = bottom = device.ScaleY(30);
+      case 샃.큌:
+        left = right = device.TwipsToPixelsX(45);
+        top = bottom = device.TwipsToPixelsY(30);
         break;
-      case MarginKind.NormalHorizontal:
-        left = right = device.ScaleX(45);
+      case 샃.턁:
+        left = right = device.TwipsToPixelsX(45);
         top = (bottom = 0.0f);
         break;
-      case MarginKind.Compact:
-        left = right = device.ScaleX(40);
+      case 샃.Compact:
+        left = right = device.TwipsToPixelsX(40);
         top = (bottom = 0.0f);
         break;
       default:
         left = right = top = bottom = 0.0f;
         break;
     }
-    return new Insets(left, top, right, bottom);
+    return new TextMargins { Left = left, Top = top, Right = right, Bottom = bottom };
   }
 
   /// <summary>
   /// Sizes scale with DPI relative to 96. For example, at 96 DPI with size 10, length is 2.5 and
   /// thickness is 1. With zoom 100 the floor is 1, so length is raised to 3 and thickness stays 1.
   /// </summary>
-  internal static void GetDecorationSize(DrawingDevice device, double size, out float length, out float thickness)
+  internal static void GetDecorationSize(RenderDevice device, double size, out float length, out float thickness)
   {
-    double dpiScale = (double) device.GetDpi() * (1.0 / 96.0);
+    double dpiScale = (double) device.GetDpiX() * (1.0 / 96.0);
     double scaledSize = size * dpiScale;
     double scaledLength = scaledSize * 0.25;
     double scaledThickness = scaledSize * 0.1;
@@ -492,7 +425,7 @@ internal class ChartUtil
     double sin = Math.Sin(radians);
     double projectedWidth = width * cos + height * sin;
     double projectedHeight = height * cos + width * sin;
-    double factor = cos * sin / (MathUtil.Pow(cos, 2.0) - MathUtil.Pow(sin, 2.0));
+    double factor = cos * sin / (Math.Pow(cos, 2.0) - Math.Pow(sin, 2.0));
     double widthCorrection = factor * (height * cos - width * sin);
     double heightCorrection = factor * (width * cos - height * sin);
     double resultWidth = projectedWidth - widthCorrection * 2.0;
@@ -505,7 +438,7 @@ internal class ChartUtil
   /// Assumes at least one point; an empty array throws. Width and height are max - min, so a single
   /// point gives a zero-size rect.
   /// </summary>
-  internal static FloatRect GetBounds(IntPoint[] points)
+  internal static 횮 GetBounds(IntPoint[] points)
   {
     IntPoint point = points[0];
     int minX = point.GetX();
@@ -524,29 +457,29 @@ internal class ChartUtil
       else if (point.GetY() > maxY)
         maxY = point.GetY();
     }
-    return new FloatRect((float) minX, (float) minY, (float) (maxX - minX), (float) (maxY - minY));
+    return new 횮((float) minX, (float) minY, (float) (maxX - minX), (float) (maxY - minY));
   }
 
-  internal static FloatPoint GetCenter(FloatRect rect) => new FloatPoint(rect.GetLeft() + rect.GetWidth() / 2f, rect.GetTop() + rect.GetHeight() / 2f);
+  internal static UnitPoint GetCenter(횮 rect) => new UnitPoint(rect.쑇() + rect.식() / 2f, rect.쎒() + rect.숨() / 2f);
 
   /// <summary>
   /// Insets are fractions of the rect. With width 200 and left and right of 0.1, the result starts
   /// 20 in and is 160 wide.
   /// </summary>
-  internal static FloatRect ApplyInsets(FloatRect rect, RelativeInsets insets) => new FloatRect(rect.GetLeft() + rect.GetWidth() * insets.Left, rect.GetTop() + rect.GetHeight() * insets.Top, rect.GetWidth() * (1f - insets.Left - insets.Right), rect.GetHeight() * (1f - insets.Top - insets.Bottom));
+  internal static 횮 ApplyInsets(횮 rect, TextMargins insets) => new 횮(rect.쑇() + rect.식() * insets.Left, rect.쎒() + rect.숨() * insets.Top, rect.식() * (1f - insets.Left - insets.Right), rect.숨() * (1f - insets.Top - insets.Bottom));
 
-  internal static string GetText(SpreadsheetGear.IWorkbookSet workbookSet, int id) => InternalAccess.Get(workbookSet).GetText(id);
+  internal static string GetText(SpreadsheetGear.IWorkbookSet workbookSet, int id) => 関.뽔(workbookSet).GetColumnName(id);
 
-  internal static string GetDefaultFontName(SpreadsheetGear.IWorkbook workbook) => InternalAccess.Get(workbook).GetDefaultFont().GetName();
+  internal static string GetDefaultFontName(SpreadsheetGear.IWorkbook workbook) => 関.뽔(workbook).GetStylesInternal().GetName();
 
   /// <summary>
   /// The stored font size is in twentieths of a point, so 220 gives 11.
   /// </summary>
-  internal static float GetDefaultFontSize(SpreadsheetGear.IWorkbook workbook) => InternalAccess.Get(workbook).GetDefaultFont().GetSize() / 20f;
+  internal static float GetDefaultFontSize(SpreadsheetGear.IWorkbook workbook) => 関.뽔(workbook).GetStylesInternal().GetSize() / 20f;
 
-  internal static string GetDefaultFontName(SpreadsheetGear.IWorkbookSet workbookSet) => InternalAccess.Get(workbookSet).GetDefaultFontName();
+  internal static string GetDefaultFontName(SpreadsheetGear.IWorkbookSet workbookSet) => 関.뽔(workbookSet).DefaultFontName;
 
-  internal static string GetCultureName(SpreadsheetGear.IWorkbookSet workbookSet) => InternalAccess.Get(workbookSet).GetCultureName();
+  internal static string GetCultureName(SpreadsheetGear.IWorkbookSet workbookSet) => 関.뽔(workbookSet).Culture.Name;
 
   /// <summary>
   /// Drops any alpha so the colour draws fully opaque. A hidden or transparent fill returns
@@ -655,52 +588,53 @@ internal class ChartUtil
     }
   }
 
-  internal static HatchPattern GetHatchPattern(SpreadsheetGear.Pattern pattern, ref SpreadsheetGear.Color foreColor, ref SpreadsheetGear.Color backColor)
+  internal static 깦 GetHatchPattern(SpreadsheetGear.Pattern pattern, ref SpreadsheetGear.Color foreColor, ref SpreadsheetGear.Color backColor)
   {
     switch (pattern)
     {
-      // Automatic means a solid fill with no hatch.
+      // Automatic takes preset 9 (pct75), as DrawingUtil.GetHatchStyle does; the preset values
+      // follow 깦's order, so the two the enum does not name are cast.
       case SpreadsheetGear.Pattern.Automatic:
-        return HatchPattern.None;
+        return 깦.얱;
       case SpreadsheetGear.Pattern.Gray50:
-        return HatchPattern.Gray50;
+        return 깦.쎒;
       case SpreadsheetGear.Pattern.Gray25:
-        return HatchPattern.Gray25;
+        return 깦.셳;
       case SpreadsheetGear.Pattern.Gray16:
-        return HatchPattern.Gray16;
+        return 깦.삾;
       case SpreadsheetGear.Pattern.Gray8:
-        return HatchPattern.Gray8;
+        return 깦.쀉;
       case SpreadsheetGear.Pattern.Horizontal:
-        return HatchPattern.Horizontal;
+        return 깦.쪤;
       case SpreadsheetGear.Pattern.Vertical:
-        return HatchPattern.Vertical;
+        return 깦.쭙;
       case SpreadsheetGear.Pattern.Down:
-        return HatchPattern.Down;
+        return 깦.퉫;
       case SpreadsheetGear.Pattern.Up:
-        return HatchPattern.Up;
+        return 깦.팠;
       case SpreadsheetGear.Pattern.Checker:
-        return HatchPattern.Checker;
+        return 깦.흞;
       case SpreadsheetGear.Pattern.SemiGray75:
-        return HatchPattern.SemiGray75;
+        return (깦)52 /* trellis */;
       case SpreadsheetGear.Pattern.LightHorizontal:
-        return HatchPattern.LightHorizontal;
+        return 깦.줺;
       case SpreadsheetGear.Pattern.LightVertical:
-        return HatchPattern.LightVertical;
+        return 깦.짯;
       case SpreadsheetGear.Pattern.LightDown:
-        return HatchPattern.LightDown;
+        return 깦.턁;
       case SpreadsheetGear.Pattern.LightUp:
-        return HatchPattern.LightUp;
+        return 깦.톶;
       case SpreadsheetGear.Pattern.Grid:
-        return HatchPattern.Grid;
+        return (깦)36 /* smGrid */;
       case SpreadsheetGear.Pattern.CrissCross:
-        return HatchPattern.CrissCross;
+        return 깦.ᵰ;
       // Any pattern not listed swaps the fore and back colours and draws Gray25. Callers must pass
       // colours they expect to be swapped.
       default:
         SpreadsheetGear.Color swap = foreColor;
         foreColor = backColor;
         backColor = swap;
-        return HatchPattern.Gray25;
+        return 깦.셳;
     }
   }
 
@@ -714,23 +648,23 @@ internal class ChartUtil
     {
       try
       {
-        byte[] data = blip.GetData();
+        byte[] data = blip.imageBytes;
         if (data != null)
         {
           Stream stream = (Stream) new MemoryStream(data);
-          switch (blip.GetFormat())
+          switch (blip.kindPrimary)
           {
-            case ShapeFactory.ImageFormat.Emf:
-            case ShapeFactory.ImageFormat.Wmf:
+            case ShapeFactory.ImageFormat.WindowsEnhancedMetafile:
+            case ShapeFactory.ImageFormat.WindowsMetafile:
               // For EMF and WMF blips, a zero at offset 56 of the header marks data that must be
               // inflated. The first two bytes are skipped before inflating, so the inflate length
               // is the data length minus 2. Any other format, or a nonzero byte, returns the raw
               // bytes unchanged.
-              if (blip.GetHeader()[56] == (byte) 0)
+              if (blip.headerBytes[56] == (byte) 0)
               {
                 stream.ReadByte();
                 stream.ReadByte();
-                stream = CompressionUtil.OpenInflateStream(stream, false, -1L, (long) data.Length - 2L);
+                stream = DeflateInputStream.wrap(stream, false, -1L, (long) data.Length - 2L);
                 break;
               }
               break;
@@ -753,34 +687,34 @@ internal class ChartUtil
 
   internal static SpreadsheetGear.Color GetInteriorPatternColor(SpreadsheetGear.IInterior interior) => interior.PatternThemeColor == SpreadsheetGear.Themes.ColorSchemeIndex.None && interior.PatternColorIndex == (short) -1 ? ChartUtil.DefaultPatternColor : interior.PatternColor;
 
-  internal static int GetDefaultWidth(DrawingDevice device) => device.ScaleX(255);
+  internal static int GetDefaultWidth(RenderDevice device) => device.TwipsToPixelsX(255);
 
-  internal static int GetDefaultHeight(DrawingDevice device) => device.ScaleX(30);
+  internal static int GetDefaultHeight(RenderDevice device) => device.TwipsToPixelsX(30);
 
   internal static void GetDefaultSizes(
-    DrawingDevice device,
+    RenderDevice device,
     out int width,
     out int height,
     out int minWidth,
     out int minHeight)
   {
-    width = device.ScaleX(255);
-    height = device.ScaleX(30);
-    minWidth = device.ScaleX(75);
-    minHeight = device.ScaleX(30);
+    width = device.TwipsToPixelsX(255);
+    height = device.TwipsToPixelsX(30);
+    minWidth = device.TwipsToPixelsX(75);
+    minHeight = device.TwipsToPixelsX(30);
   }
 
   /// <summary>
   /// Never less than 3 pixels, even when the device scale is very small.
   /// </summary>
-  internal static int GetScaledGap(RenderContext context) => Math.Max(context.GetDevice().ScaleY(30), 3);
+  internal static int GetScaledGap(RenderContext context) => Math.Max(context.GetDevice().TwipsToPixelsY(30), 3);
 
   internal static void GetTextFrameRuns(
     SpreadsheetGear.Shapes.ITextFrame textFrame,
     out EscapedNameBuffer text,
     out EscapedNameBuffer.NameEntry[] runs)
   {
-    (textFrame as TextFrameImpl).GetParagraph(0).GetTextRuns(out text, out runs);
+    (textFrame as 새).GetTextBody(0).GetRichText(out text, out runs);
   }
 
   /// <summary>
@@ -788,10 +722,10 @@ internal class ChartUtil
   /// </summary>
   internal static void GetCellTextRuns(Worksheet sheet, int row, int column, out EscapedNameBuffer.NameEntry[] runs)
   {
-    CellTextStore.ItemRef item = default(CellTextStore.ItemRef);
-    if (((ICellTextSource) sheet).TryGetText(row, column, ref item))
+    CellColumn.ItemRef item = default(CellColumn.ItemRef);
+    if (((戅) sheet).븹(row, column, ref item))
     {
-      runs = item.GetRuns();
+      runs = item.셳();
       if (runs != null)
       {
         int length = runs.Length;
@@ -850,7 +784,7 @@ internal class ChartUtil
   /// <summary>
   /// Reference equality first, so two nulls count as equal.
   /// </summary>
-  internal static bool AreEqual(BrushInfo first, BrushInfo second) => (object) first == (object) second || first != null && second != null && first.IsEqualTo(second);
+  internal static bool AreEqual(퉰 first, 퉰 second) => (object) first == (object) second || first != null && second != null && first.EqualsReference(second);
 
   internal static float ToFloat(double value) => (float) value;
 
@@ -904,291 +838,5 @@ internal class ChartUtil
       }
       return -area;
     }
-  }
-}
-
-internal class ObjectValidator : DebugAssert
-{
-  [Conditional("DEBUG")]
-  internal static void Validate(SpreadsheetGear.Charts.IChart chart)
-  {
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Validate(SpreadsheetGear.IChartSheet chartSheet)
-  {
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Validate(SpreadsheetGear.IChartSheetWindowInfo windowInfo)
-  {
-    if (windowInfo == null)
-      return;
-    (windowInfo as ChartSheetImpl.WindowInfo2).CheckState();
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Validate(SpreadsheetGear.IRange range)
-  {
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Validate(SpreadsheetGear.Shapes.IShape shape)
-  {
-    if (shape == null)
-      return;
-    _ = ((ShapeFactory.ShapeImpl) shape).ClientType;
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Validate(SpreadsheetGear.Shapes.IShapeRange shapeRange)
-  {
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Validate(SpreadsheetGear.ISheet sheet)
-  {
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Validate(SpreadsheetGear.IWorkbook workbook)
-  {
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Validate(SpreadsheetGear.IWorkbookWindowInfo windowInfo)
-  {
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Validate(SpreadsheetGear.IWorksheet worksheet)
-  {
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Validate(SpreadsheetGear.IWorksheetWindowInfo windowInfo)
-  {
-    if (windowInfo == null)
-      return;
-    ((Worksheet.ActiveCellState) windowInfo).CheckState();
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Validate(SpreadsheetGear.IWorkbookSet workbookSet)
-  {
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Report(string message) => DebugLog.Write(message);
-}
-
-internal class DebugAssert
-{
-  internal static volatile bool IsAssertEnabled;
-
-  [Conditional("DEBUG")]
-  internal static void Trace(string message)
-  {
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Warn(string message)
-  {
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Warn(string format, params object[] args)
-  {
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Trace(string format, params object[] args)
-  {
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Indent()
-  {
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Unindent()
-  {
-  }
-
-  internal static string GetStackTrace() => new StackTrace(1, true).ToString();
-
-  internal static void Assume(bool condition)
-  {
-  }
-
-  /// <summary>
-  /// Compiled away outside DEBUG builds, so the condition must have no side effects.
-  /// </summary>
-  [Conditional("DEBUG")]
-  internal static void Assert(bool condition)
-  {
-    if (condition)
-      return;
-    Fail((string) null);
-  }
-
-  /// <summary>
-  /// Unlike Assert, this is not conditional and throws in release builds too.
-  /// </summary>
-  internal static void Check(bool condition)
-  {
-    if (condition)
-      return;
-    Fail((string) null);
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Inspect(object value)
-  {
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Inspect(object value, bool deep = false)
-  {
-  }
-
-  /// <summary>
-  /// Always throws, whether or not asserts are enabled.
-  /// </summary>
-  private static void Fail(string message)
-  {
-    bool isEnabled = DebugAssert.IsAssertEnabled;
-    if (message != null)
-      throw new DebugAssert.AssertFailedException(message);
-    throw new DebugAssert.AssertFailedException();
-  }
-
-  [Conditional("DEBUG")]
-  internal static void Assert(bool condition, string message)
-  {
-    if (condition)
-      return;
-    DebugAssert.Fail(message);
-  }
-
-  internal static void Check(bool condition, string message)
-  {
-    if (condition)
-      return;
-    DebugAssert.Fail(message);
-  }
-
-  public class AssertFailedException : Exception
-  {
-    private string stackTrace = DebugAssert.GetStackTrace();
-
-    public AssertFailedException()
-      : base("SG.Diagnostics.Debug.AssertionException")
-    {
-    }
-
-    public AssertFailedException(string message)
-      : base("SG.Diagnostics.Debug.AssertionException:" + message)
-    {
-    }
-
-    /// <summary>
-    /// The stack trace is captured when the exception is constructed, not when it is thrown.
-    /// </summary>
-    public override string ToString() => "" + Message + "\r\n" + this.stackTrace;
-  }
-}
-
-internal abstract class GraphicsProviderBase
-{
-  internal abstract DrawingDevice CreateMeasureDevice();
-
-  internal abstract bool SupportsCharacter(DrawingDevice device, bool isSymbol, int character, FontRecord font);
-
-  protected GraphicsProviderBase()
-  {
-  }
-}
-
-/// <summary>
-/// The first provider constructed becomes current. Later ones do not replace it.
-/// </summary>
-internal abstract class GraphicsProvider : GraphicsProviderBase
-{
-  private static GraphicsProvider current;
-
-  protected GraphicsProvider()
-  {
-    if (GraphicsProvider.current == null)
-      GraphicsProvider.current = this;
-  }
-
-  /// <summary>
-  /// When no provider exists yet, falls back to the default instance on first use.
-  /// </summary>
-  internal static GraphicsProvider GetCurrent()
-  {
-    if (GraphicsProvider.current == null)
-      GraphicsProvider.current = DefaultGraphicsProvider.Instance;
-    return GraphicsProvider.current;
-  }
-}
-
-internal abstract class RangeCalculator
-{
-  internal double Minimum;
-  internal double Maximum;
-
-  internal abstract void Calculate();
-
-  protected RangeCalculator()
-  {
-  }
-}
-
-internal class FontKey
-{
-  internal 霌 fontNameComparer;
-  internal string name;
-  internal FontStyleFlags style;
-  internal double size;
-  internal double zoom;
-  internal FontVariant variant;
-
-  /// <summary>
-  /// Size and zoom are truncated to int for the hash. Keys that differ only in fractions share a
-  /// bucket but still compare unequal.
-  /// </summary>
-  public override int GetHashCode() => HashUtil.Combine(this.name.GetHashCode(), (int) this.variant, (int) this.style, (int) this.zoom, (int) this.size);
-
-  public override bool Equals(object obj)
-  {
-    FontKey other = obj as FontKey;
-    // Names are compared with this key's comparer, and sizes and zoom compare exactly.
-    return other != null && fontNameComparer.NamesEqual(other.name, this.name) && other.variant == this.variant && other.style == this.style && other.size == this.size && other.zoom == this.zoom;
-  }
-
-  internal void Set(霌 comparer, string name, FontStyleFlags style, double size, double zoom)
-  {
-    this.fontNameComparer = comparer;
-    this.name = name;
-    this.style = style;
-    this.size = size;
-    this.zoom = zoom;
-  }
-
-  internal FontKey()
-  {
-    this.variant = FontVariant.Normal;
-  }
-
-  /// <summary>
-  /// Copies all fields, including the variant that Set does not touch.
-  /// </summary>
-  internal FontKey(FontKey source)
-  {
-    this.variant = source.variant;
-    this.Set(source.fontNameComparer, source.name, source.style, source.size, source.zoom);
   }
 }

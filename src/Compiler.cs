@@ -370,7 +370,7 @@ internal sealed partial class CalcEngine : 鲴
             valueClass = 祚.셳;
             break;
           }
-          if (valueClass == 祚.쀉 || !operand.dnz())
+          if (valueClass == 祚.쀉 || !operand.HasLowerCaseFlag())
           {
             valueClass = 祚.삾;
             break;

@@ -20,6 +20,8 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 
 	public override string ToString() => ((DoubleDouble)this).ToString();
 
+	public int CompareTo(ExtendedDouble other) => ((DoubleDouble)this).CompareTo((DoubleDouble)other);
+
 	internal bool IsExact
 	{
 		[MethodImpl(AggressiveInlining)]
@@ -33,7 +35,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 		{
 			if (!IsExact && GetTag(Bits) == Tag.Special)
 				return UnpackKind(Bits);
-			return MathUtil.왦(Value);
+			return MathUtil.ClassifyDetailed(Value);
 		}
 	}
 
@@ -67,13 +69,13 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 	public static implicit operator ExtendedDouble(uint number) => new ExtendedDouble(number);
 
 	[MethodImpl(AggressiveInlining)]
-	public static explicit operator long(ExtendedDouble number) => 왦.윛((DoubleDouble)number);
+	public static explicit operator long(ExtendedDouble number) => DoubleDouble.ToInt64((DoubleDouble)number);
 	[MethodImpl(AggressiveInlining)]
-	public static explicit operator ulong(ExtendedDouble number) => 왦.ToUInt64((DoubleDouble)number);
+	public static explicit operator ulong(ExtendedDouble number) => DoubleDouble.ToUInt64((DoubleDouble)number);
 	[MethodImpl(AggressiveInlining)]
-	public static explicit operator int(ExtendedDouble number) => 왦.종((DoubleDouble)number);
+	public static explicit operator int(ExtendedDouble number) => DoubleDouble.ToInt32((DoubleDouble)number);
 	[MethodImpl(AggressiveInlining)]
-	public static explicit operator uint(ExtendedDouble number) => 왦.쟐((DoubleDouble)number);
+	public static explicit operator uint(ExtendedDouble number) => DoubleDouble.ToUInt32((DoubleDouble)number);
 
 	[MethodImpl(AggressiveInlining)]
 	public static explicit operator DoubleDouble(ExtendedDouble number)
@@ -83,7 +85,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 		while (true)
 		{
 			if (number.Bits == 0)
-				return 왦.숨(number.Value);
+				return DoubleDouble.FromDouble(number.Value);
 			if (number.IsExact)
 				return new DoubleDouble(number.Value, Residual(number.Bits));
 			// A false result means the tag marked a special value, which is returned as its kind
@@ -112,7 +114,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 	}
 
 	[MethodImpl(AggressiveInlining)]
-	internal ExtendedDouble(DoubleDouble number) { Pack(number.큌(), number.쾗(), out Value, out Bits); }
+	internal ExtendedDouble(DoubleDouble number) { Pack(number.GetHigh(), number.GetLow(), out Value, out Bits); }
 	[MethodImpl(AggressiveInlining)]
 	internal ExtendedDouble(long number)
 	{
@@ -121,7 +123,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 		// Longs above 2^53 lose low bits when stored as a double. This round-trip check sends only
 		// those through the wider conversion.
 		if ((long)Value != number)
-			this = 왦.뽔(number);
+			this = DoubleDouble.FromInt64(number);
 	}
 	[MethodImpl(AggressiveInlining)]
 	internal ExtendedDouble(ulong number)
@@ -129,7 +131,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 		Value = (double)number;
 		Bits = 0ul;
 		if ((ulong)Value != number)
-			this = 왦.뽔(number);
+			this = DoubleDouble.FromUInt64(number);
 	}
 
 	internal void Rescale(int scale)
@@ -168,7 +170,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 			// If the increment carries into the sign or exponent field, the value is replaced
 			// through a separate helper instead of corrupting the exponent.
 			if ((rounded & 0xFFF0000000000000UL) != (bits & 0xFFF0000000000000UL))
-				rounded = (ulong)BitConverter.DoubleToInt64Bits(MathUtil.셳(low));
+				rounded = (ulong)BitConverter.DoubleToInt64Bits(MathUtil.NextUp(low));
 			bits = rounded;
 		}
 	}
@@ -176,7 +178,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 	[MethodImpl(AggressiveInlining)]
 	internal static void PackKind(FloatClass kind, out double value, out ulong bits)
 	{
-		value = MathUtil.뽔(kind);
+		value = MathUtil.ClassToDouble(kind);
 		// The kind sits above the 3 tag bits and is sign-extended through sbyte, so UnpackKind
 		// must undo exactly this shift and cast.
 		bits = unchecked((uint)((sbyte)kind << 3 | (int)Tag.Special));
@@ -256,14 +258,14 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 		if (TryGetResidual(value, bits, out residual))
 		{
 			DoubleDouble scaled = new DoubleDouble(value, residual);
-			scaled.뽔(ExponentOffset(bits));
-			high = scaled.큌();
-			low = scaled.쾗();
+			scaled.ScaleByPowerOfTen(ExponentOffset(bits));
+			high = scaled.GetHigh();
+			low = scaled.GetLow();
 			return true;
 		}
 		DoubleDouble special = new DoubleDouble(UnpackKind(bits));
-		high = special.큌();
-		low = special.쾗();
+		high = special.GetHigh();
+		low = special.GetLow();
 		return false;
 	}
 
@@ -334,7 +336,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 			// Any other tag is a special value. Residual is then set to that kind's double so
 			// callers still get a defined output.
 			default:
-				residual = MathUtil.뽔(UnpackKind(bits));
+				residual = MathUtil.ClassToDouble(UnpackKind(bits));
 				return false;
 		}
 	}
@@ -352,7 +354,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 			}
 			else if (IsExactBits(rightBits))
 			{
-				왦.쀉(rightValue, Residual(rightBits), leftValue, out high, out low);
+				DoubleDouble.MultiplyParts(rightValue, Residual(rightBits), leftValue, out high, out low);
 			}
 			else
 			{
@@ -362,14 +364,14 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 					PackKind(UnpackKind(rightBits), out resultValue, out resultBits);
 					return;
 				}
-				왦.쀉(rightValue, rightLow, leftValue, out high, out low);
+				DoubleDouble.MultiplyParts(rightValue, rightLow, leftValue, out high, out low);
 			}
 		}
 		else if (rightBits == 0)
 		{
 			if (IsExactBits(leftBits))
 			{
-				왦.쀉(leftValue, Residual(leftBits), rightValue, out high, out low);
+				DoubleDouble.MultiplyParts(leftValue, Residual(leftBits), rightValue, out high, out low);
 			}
 			else
 			{
@@ -379,7 +381,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 					PackKind(UnpackKind(leftBits), out resultValue, out resultBits);
 					return;
 				}
-				왦.쀉(leftValue, leftLow, rightValue, out high, out low);
+				DoubleDouble.MultiplyParts(leftValue, leftLow, rightValue, out high, out low);
 			}
 		}
 		else
@@ -401,7 +403,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 					PackKind(UnpackKind(rightBits), out resultValue, out resultBits);
 					return;
 				}
-				왦.쀉(leftValue, leftResidual, rightValue, rightResidual, out leftValue, out leftResidual);
+				DoubleDouble.MultiplyParts(leftValue, leftResidual, rightValue, rightResidual, out leftValue, out leftResidual);
 				PackScaled(leftValue, leftResidual, ExponentOffset(leftBits) + ExponentOffset(rightBits), out resultValue, out resultBits);
 				return;
 			}
@@ -431,7 +433,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 			{
 				rightPart = Residual(rightBits);
 			}
-			왦.쀉(leftValue, leftPart, rightValue, rightPart, out high, out low);
+			DoubleDouble.MultiplyParts(leftValue, leftPart, rightValue, rightPart, out high, out low);
 		}
 		Pack(high, low, out resultValue, out resultBits);
 	}
@@ -446,7 +448,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 		}
 		else if (IsExactBits(bits))
 		{
-			왦.쀉(value, Residual(bits), factor, out high, out low);
+			DoubleDouble.MultiplyParts(value, Residual(bits), factor, out high, out low);
 		}
 		else
 		{
@@ -456,7 +458,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 				PackKind(UnpackKind(bits), out resultValue, out resultBits);
 				return;
 			}
-			왦.쀉(value, lowPart, factor, out high, out low);
+			DoubleDouble.MultiplyParts(value, lowPart, factor, out high, out low);
 		}
 		Pack(high, low, out resultValue, out resultBits);
 	}

@@ -40,13 +40,13 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
         bool smallRotation = HasSmallRotation(), autoRotation = IsAutoRotation();
 
         bool wordWrap = false;
-        bool autoSize = (alignments & TextFormatFlags.AutoShrink) != 0;
+        bool autoSize = (alignments & TextFormatFlags.쀉) != 0;
         // An explicit WordWrap flag always wraps. ShrinkToFit wraps only when the text has a break
         // point, which is whitespace or a dash. Text with no break point can grow only if AutoSize
         // is also set.
-        if ((alignments & TextFormatFlags.WordWrap) != 0)
+        if ((alignments & TextFormatFlags.쎒) != 0)
             wordWrap = true;
-        else if ((alignments & TextFormatFlags.ShrinkToFit) != 0)
+        else if ((alignments & TextFormatFlags.쑇) != 0)
         {
             string s = Text();
             for (int i = 0; !wordWrap && i < s.Length; i++)
@@ -54,11 +54,11 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
                 char c = s[i];
                 if (Char.IsWhiteSpace(c))
                     wordWrap = true;
-                else if (CharInfo.GetUnicodeCategory(c) == UnicodeCategory.DashPunctuation)
+                else if (霌.GetCharCategory(c) == UnicodeCategory.DashPunctuation)
                     wordWrap = true;
             }
 
-            if (!wordWrap && (alignments & TextFormatFlags.AutoSize) != 0)
+            if (!wordWrap && (alignments & TextFormatFlags.식) != 0)
                 autoSize = true;
         }
         // A small or automatic rotation forces wrapping even when no flag asked for it. AutoText,
@@ -68,9 +68,9 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
         AllowWrap = autoText;
         // Shrinking stays on for text that does not wrap, or when auto-size was requested.
         ShrinkToFit = !autoText || autoSize;
-        WrapDrawnLines = (alignments & TextFormatFlags.NormalWrap) != 0;
-        BottomCenter = (alignments & TextFormatFlags.BottomCenter) != 0;
-        Left = (alignments & TextFormatFlags.Rtl) == 0;
+        WrapDrawnLines = (alignments & TextFormatFlags.삾) != 0;
+        BottomCenter = (alignments & TextFormatFlags.셳) != 0;
+        Left = (alignments & TextFormatFlags.숨) == 0;
         AutoText = wordWrap;
     }
 
@@ -140,7 +140,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
     {
         RenderContext surface = pass.Renderer;
         ScanContext matrix = pass.Target;
-        더 drawFill = pass.CreateBrush(fill, GetBounds(), false);
+        더 drawFill = pass.CreateBrush(fill, 윛(), false);
         퉰 drawLine = pass.CreatePen(defaultLine);
         Draw(surface, matrix, drawFill, drawLine);
     }
@@ -162,7 +162,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
 
     铲 ISelectable.쀉() => SelectionKind;
 
-    void ISelectable.쀉(RenderContext context, SelectionHandles handles) => handles.Add(context, GetBounds(), HandleOptions.Default, false);
+    void ISelectable.쀉(RenderContext context, SelectionHandles handles) => handles.Add(context, 윛(), 묛.얱, false);
 
     bool ISelectable.쀉(int x, int y) => GetBounds().Contains(x, y);
 }

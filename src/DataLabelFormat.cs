@@ -771,9 +771,9 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 				return;
 			case "txPr":
 				this.ReadTextProperties(reader);
-				// The state records text properties only when text formatting is being kept, even
-				// though they are always read into the body.
-				if (reader.Settings().KeepTextFormatting())
+				// The state records text properties only when the body read holds some (as the
+				// other copy, DataLabelSettings, asks the text just read), though it is always kept.
+				if (this.HasTextProperties)
 				{
 					state.SetTextDefined(true);
 				}

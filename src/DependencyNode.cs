@@ -1,8 +1,5 @@
 using static 壔;
 using static CellColumn;
-using 塮;
-using 爄;
-using 쏾;
 
 internal sealed partial class CalcEngine : 鲴 {
     /// <summary>
@@ -622,7 +619,7 @@ internal sealed partial class CalcEngine : 鲴 {
                             if ((attrFlags & global::壔.儍.뽔.쀉) != 0) {
                                 reader.뽔((attrData + 1) * 2);
                             } else if ((attrFlags & global::壔.儍.뽔.셳) != 0) {
-                                node = new global::壔.흣(global::壔.儍.쀉.FuncVarV, stack[top]);
+                                node = new global::壔.SingleSumFunction(global::壔.儍.쀉.FuncVarV, stack[top]);
                             } else if ((attrFlags & global::壔.儍.뽔.숨) != 0) {
                                 // Bit 4 of the spacing data decides whether the whitespace comes
                                 // before the next operand or after it.
@@ -784,7 +781,7 @@ internal sealed partial class CalcEngine : 鲴 {
 
         // The outer wrapper is added only when the formula reports this property and the reference
         // mode is not 삾.
-        if (formula.dnz() && referenceMode != 矰.삾) {
+        if (formula.HasLowerCaseFlag() && referenceMode != 矰.삾) {
             formula = this.Intern(new 壔.弱(formula));
         }
 
@@ -848,14 +845,14 @@ internal sealed partial class CalcEngine : 鲴 {
                 return new global::壔.PairArgument(token, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
             }
 
-            return new global::壔.妉(firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
+            return new global::壔.PairArgumentValue(firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
         }
 
         if (token != global::壔.儍.쀉.AreaV) {
             return new 壔.娾(token, sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
         }
 
-        return new 壔.嫳(sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+        return new 壔.AreaReferenceValue(sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
     }
 
     internal Formula2 CreateExternalAreaReference(global::壔.儍.쀉 token, 壔.䰚 externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode) {
@@ -863,7 +860,7 @@ internal sealed partial class CalcEngine : 鲴 {
             return new global::壔.宨(token, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
         }
 
-        return new 壔.屝(externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+        return new 壔.ExternalAreaReferenceValue(externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
     }
 
     internal Formula2 BuildDivision(Formula2 left, Formula2 right, int position) {

@@ -335,17 +335,17 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 		return result;
 	}
 
-	internal DoubleDouble(UInt128Value value)
+	internal DoubleDouble(UInt128 value)
 	{
 		// Corrects the double approximation with the signed residual between the 128-bit value and
 		// that approximation, so integers up to about 2^106 are held exactly.
-		double approximation = (double)UInt128Value.ToDouble(value);
-		UInt128Value rounded = UInt128Value.FromDouble(approximation);
-		if (UInt128Value.LessThan(rounded, value))
+		double approximation = (double)value;
+		UInt128 rounded = (UInt128)approximation;
+		if (rounded < value)
 		{
-			if (UInt128Value.Subtract(value, rounded).IsNonZero())
+			if (!(value - rounded).IsZero)
 			{
-				double remainder = (double)UInt128Value.ToDouble(UInt128Value.Subtract(value, rounded));
+				double remainder = (double)(value - rounded);
 				QuickTwoSum(approximation, remainder, out hi, out lo);
 			}
 			else
@@ -354,9 +354,9 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 				lo = 0.0;
 			}
 		}
-		else if (UInt128Value.Subtract(rounded, value).IsNonZero())
+		else if (!(rounded - value).IsZero)
 		{
-			double remainder = (double)UInt128Value.ToDouble(UInt128Value.Subtract(rounded, value));
+			double remainder = (double)(rounded - value);
 			QuickTwoSum(approximation, 0.0 - remainder, out hi, out lo);
 		}
 		else
@@ -367,38 +367,38 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 	}
 
 	[SpecialName]
-	public static DoubleDouble FromUInt128(UInt128Value value)
+	public static DoubleDouble FromUInt128(UInt128 value)
 	{
 		return new DoubleDouble(value);
 	}
 
 	[SpecialName]
-	public static UInt128Value ToUInt128(DoubleDouble value)
+	public static UInt128 ToUInt128(DoubleDouble value)
 	{
 		switch (value.GetClass())
 		{
 		case FloatClass.Zero:
 		case FloatClass.NegativeZero:
 		case FloatClass.Subnormal:
-			return UInt128Value.FromUInt32(0u);
+			return (UInt128)0u;
 		case FloatClass.Normal:
 		{
-			UInt128Value result;
-			if (UInt128Value.TryFromDouble(value.GetHigh(), out result))
+			UInt128 result;
+			if (UInt128.Create(value.GetHigh(), out result))
 			{
 				if (value.lo > 0.0)
 				{
-					result = UInt128Value.Add(result, UInt128Value.FromDouble(value.lo));
+					result = result + (UInt128)value.lo;
 				}
 				else if (value.lo < 0.0)
 				{
 					double negatedLow = 0.0 - value.lo;
-					UInt128Value wholeLow = UInt128Value.FromDouble(negatedLow);
-					result = UInt128Value.Subtract(result, wholeLow);
+					UInt128 wholeLow = (UInt128)negatedLow;
+					result = result - wholeLow;
 					// Same floor adjustment as ToUInt64 when the negated low part has a fraction.
-					if ((double)UInt128Value.ToDouble(wholeLow) != negatedLow)
+					if ((double)wholeLow != negatedLow)
 					{
-						result = UInt128Value.Decrement(result);
+						result--;
 					}
 				}
 			}
@@ -409,20 +409,20 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 			ulong whole = ToUInt64(value);
 			// NaN and infinity fall back to the 64-bit conversion, whose result is copied into
 			// both halves.
-			return new UInt128Value(whole, whole);
+			return new UInt128(whole, whole);
 		}
 		}
 	}
 
-	internal DoubleDouble(Int128Value value)
+	internal DoubleDouble(BigUnsigned value)
 	{
-		double approximation = (double)Int128Value.ToDouble(value);
-		Int128Value rounded = Int128Value.FromDouble(approximation);
-		if (Int128Value.LessThan(rounded, value))
+		double approximation = value.ToDouble();
+		BigUnsigned rounded = (BigUnsigned)approximation;
+		if (rounded < value)
 		{
-			if (Int128Value.Subtract(value, rounded).IsNonZero())
+			if ((value - rounded).IsNotZero)
 			{
-				double remainder = (double)Int128Value.ToDouble(Int128Value.Subtract(value, rounded));
+				double remainder = (value - rounded).ToDouble();
 				QuickTwoSum(approximation, remainder, out hi, out lo);
 			}
 			else
@@ -431,9 +431,9 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 				lo = 0.0;
 			}
 		}
-		else if (Int128Value.Subtract(rounded, value).IsNonZero())
+		else if ((rounded - value).IsNotZero)
 		{
-			double remainder = (double)Int128Value.ToDouble(Int128Value.Subtract(rounded, value));
+			double remainder = (rounded - value).ToDouble();
 			QuickTwoSum(approximation, 0.0 - remainder, out hi, out lo);
 		}
 		else
@@ -444,30 +444,30 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 	}
 
 	[SpecialName]
-	public static DoubleDouble FromInt128(Int128Value value)
+	public static DoubleDouble FromInt128(BigUnsigned value)
 	{
 		return new DoubleDouble(value);
 	}
 
 	[SpecialName]
-	public static Int128Value ToInt128(DoubleDouble value)
+	public static BigUnsigned ToInt128(DoubleDouble value)
 	{
 		switch (value.GetClass())
 		{
 		case FloatClass.Zero:
 		case FloatClass.NegativeZero:
 		case FloatClass.Subnormal:
-			return Int128Value.FromUInt32(0u);
+			return (BigUnsigned)0u;
 		case FloatClass.Normal:
 		{
-			Int128Value result = new Int128Value(value.hi);
+			BigUnsigned result = new BigUnsigned(value.hi);
 			if (value.lo >= 1.0)
 			{
-				result.Add(new Int128Value(value.lo), false);
+				result.Add(new BigUnsigned(value.lo), false);
 			}
 			else if (value.lo <= -1.0)
 			{
-				result.Subtract(new Int128Value(value.lo), false);
+				result.Subtract(new BigUnsigned(value.lo), false);
 			}
 			return result;
 		}
@@ -521,15 +521,15 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 
 	internal static bool TryParse(string text, out DoubleDouble result)
 	{
-		TextCursor cursor = new TextCursor(ParseOptions.Default, text);
+		TextCursor cursor = new TextCursor(霌.屝, text);
 		// Digit count 33 matches DigitLimit, the decimal precision kept for text input.
-		return cursor.TryParseNumber<DoubleDouble, ulong>(out result, 33);
+		return cursor.TryParseExact<DoubleDouble, ulong>(out result, 33);
 	}
 
 	internal string ToDebugString()
 	{
-		long highBits = DoubleHelper.DoubleToBits(hi);
-		long lowBits = DoubleHelper.DoubleToBits(lo);
+		long highBits = MathUtil.DoubleToBits(hi);
+		long lowBits = MathUtil.DoubleToBits(lo);
 		return string.Format("{0}={1:X8} {2}={3:X8}", "hi", highBits, "lo", lowBits);
 	}
 
@@ -723,7 +723,7 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 
 	internal void MultiplyByPowerOfTwo(int power)
 	{
-		Multiply(DoubleHelper.PowerOfTwo(power));
+		Multiply(MathUtil.Pow2(power));
 	}
 
 	[SpecialName]
@@ -1142,7 +1142,7 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 	{
 		// Hashes both parts, so equal pairs that are built differently may hash differently unless
 		// they are normalized.
-		return HashHelper.Combine(HashHelper.Hash(ref hi), ref lo);
+		return 繍.뽔(繍.뽔(ref hi), ref lo);
 	}
 
 	public override bool Equals(object obj)
@@ -1162,13 +1162,13 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 		// usual form.
 		if (GetLow() != 0.0)
 		{
-			DecimalFormatter<UInt128Value> formatter = new DecimalFormatter<UInt128Value>(this);
-			formatter.SetPrecision(33, DoubleHelper.RoundingMode.Nearest);
-			buffer.Append(formatter);
+			BigDecimal<UInt128> formatter = new BigDecimal<UInt128>(this);
+			formatter.뽔(33, MathUtil.RoundingMode.HalfEven);
+			buffer.Append(formatter.ToString());
 		}
 		else
 		{
-			buffer.Append(GetHigh());
+			buffer.쀉(GetHigh());
 		}
 		return buffer.ToString();
 	}
@@ -1432,11 +1432,11 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 
 	internal static int GetBinaryExponent(double high, double low)
 	{
-		int result = DoubleHelper.GetExponent(ref high);
+		int result = MathUtil.GetBinaryExponent(ref high);
 		// When lo is negative and hi is an exact power of two, the true value lies just below hi,
 		// so its binary exponent is one less; for example hi = 8, lo = -1e-20 gives 2 rather than
 		// 3.
-		if (low < 0.0 && DoubleHelper.IsPowerOfTwo(high))
+		if (low < 0.0 && MathUtil.HasZeroMantissa(high))
 		{
 			result--;
 		}
@@ -1454,10 +1454,10 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 		int result;
 		if (binaryExponent >= 0)
 		{
-			result = DoubleHelper.BinaryToDecimalExponent(binaryExponent);
+			result = MathUtil.Log10FromLog2(binaryExponent);
 			// The estimate from the binary exponent can be one too small, so it is checked against
 			// the next power of ten.
-			DoubleDouble power = PowerTable.PowerOfTen(result + 1);
+			DoubleDouble power = HighPrecisionHelper.PowerOfTen(result + 1);
 			if (Compare(high, low, power.hi, power.lo) >= 0)
 			{
 				result++;
@@ -1465,12 +1465,12 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 		}
 		else
 		{
-			result = -DoubleHelper.BinaryToDecimalExponent(-binaryExponent);
+			result = -MathUtil.Log10FromLog2(-binaryExponent);
 			// For negative exponents the value is compared with powers of ten going downward until
 			// the power is at or below the value.
 			while (true)
 			{
-				DoubleDouble power = PowerTable.PowerOfTen(result);
+				DoubleDouble power = HighPrecisionHelper.PowerOfTen(result);
 				if (Compare(high, low, power.hi, power.lo) >= 0)
 				{
 					break;
@@ -1497,7 +1497,7 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 		// The step is 2^(e-105), about one unit in the last place of the combined 106-bit
 		// significand; for a value in [1, 2) that is 2^-105.
 		int exponent = GetBinaryExponent(high, low) - 105;
-		QuickTwoSum(high, low + DoubleHelper.PowerOfTwo(exponent), out resultHigh, out resultLow);
+		QuickTwoSum(high, low + MathUtil.Pow2(exponent), out resultHigh, out resultLow);
 	}
 
 	internal void Floor()
@@ -1516,7 +1516,7 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 		// Moves down by one unit in the last place of the pair, 2^(e-105), not to the next
 		// integer; Floor relies on this step and does not round to a whole number.
 		int exponent = GetBinaryExponent(high, low) - 105;
-		QuickTwoSum(high, low - DoubleHelper.PowerOfTwo(exponent), out resultHigh, out resultLow);
+		QuickTwoSum(high, low - MathUtil.Pow2(exponent), out resultHigh, out resultLow);
 	}
 
 	internal void Reciprocal()
@@ -1535,7 +1535,7 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 		if (magnitude != 0.0)
 		{
 			magnitude = Math.Abs(magnitude);
-			DoubleHelper.Canonicalize(ref magnitude);
+			MathUtil.NormalizeInPlace(ref magnitude);
 			int exponent = GetDecimalExponent();
 			// Caps total significant digits at 15: with exponent 3 and 20 requested digits, digits
 			// becomes 11.
@@ -1561,11 +1561,11 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 	[SpecialName]
 	internal FloatClass GetClass()
 	{
-		FloatClass highClass = DoubleHelper.Classify(hi);
-		FloatClass lowClass = DoubleHelper.Classify(lo);
+		FloatClass highClass = MathUtil.ClassifyDetailed(hi);
+		FloatClass lowClass = MathUtil.ClassifyDetailed(lo);
 		// A finite hi paired with a NaN or infinite lo is classed by lo, which is how the special
 		// constants with a NaN low part are recognized.
-		if (!DoubleHelper.IsFinite(lowClass) && DoubleHelper.IsFinite(highClass))
+		if (!MathUtil.IsNumberClass(lowClass) && MathUtil.IsNumberClass(highClass))
 		{
 			return lowClass;
 		}
@@ -1580,13 +1580,13 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 	[SpecialName]
 	internal bool IsSpecial()
 	{
-		return DoubleHelper.IsSpecial(GetClass());
+		return MathUtil.IsNaNClass(GetClass());
 	}
 
 	[SpecialName]
 	internal bool IsFinite()
 	{
-		return DoubleHelper.IsFinite(GetClass());
+		return MathUtil.IsNumberClass(GetClass());
 	}
 
 	internal bool Sanitize()
@@ -1621,7 +1621,7 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 		FloatClass valueClass = GetClass();
 		// The default class value is skipped, as are non-finite ones, so those pass through
 		// unchanged.
-		if (valueClass != default(FloatClass) && DoubleHelper.IsFinite(valueClass))
+		if (valueClass != default(FloatClass) && MathUtil.IsNumberClass(valueClass))
 		{
 			if (power > 0)
 			{
@@ -1678,8 +1678,7 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 		int index = 0;
 		while (true)
 		{
-			PowersOfTen[index].hi = power.High();
-			PowersOfTen[index].lo = power.Low();
+			PowersOfTen[index] = (DoubleDouble)power;
 			InversePowersOfTen[index] = Divide(1.0, PowersOfTen[index]);
 			index++;
 			// The last slot, index 309, is set to infinity as a sentinel beyond 10^308.

@@ -73,7 +73,7 @@ partial class Worksheet
                 internal void Read(StyleElementReader reader)
                 {
                     criterionOperator = CriteriaSide.쀉;
-                    reader.삾(() =>
+                    reader.ForEachAttribute(() =>
                     {
                         switch (reader.CurrentLocalName())
                         {

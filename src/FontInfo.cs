@@ -63,6 +63,15 @@ class FontInfo
 	// The "gw" metric: the default glyph width (unmapped characters get it).
 	internal double CharWidth => Scale((double)fontManager.tabMaxWidth);
 
+	/// <summary>
+	/// The space around text of an element kind (ChartUtil.GetMargins); the cell kind, whose
+	/// margins are given by the caller there, gets none here.
+	/// </summary>
+	internal TextMargins GetMargins(RenderDevice device, 샃 kind)
+	{
+		return ChartUtil.GetMargins(device, kind, 0f, 0f);
+	}
+
 	internal double Scale(double value)
 	{
 		// Converts font units to the font size. For example, 1024 units at size 11 with em 2048

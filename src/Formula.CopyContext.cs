@@ -83,7 +83,7 @@ internal partial class 壔
 					// formula still has something to reference.
 					if (name == null)
 					{
-						name = ckl.GetDefinedNamesInternal().쓹(entry.즣(), sheet, true);
+						name = ckl.GetDefinedNamesInternal().Create(entry.즣(), sheet, true);
 						얱().Position.뽔((覝)name);
 					}
 					entry = null;
@@ -158,7 +158,7 @@ internal partial class 壔
 			坪 ckl2 = targetSheet.ckd;
 			// A name already mapped during this operation is reused, so each source name is copied
 			// at most once.
-			另 result = A_0.况();
+			另 result = A_0.GetShared();
 			if (result != null)
 			{
 				return result;
@@ -249,12 +249,12 @@ internal partial class 壔
 				// otherwise the rewritten copy is released.
 				if (result.ᝨ() != formula && result.ᝨ() == null)
 				{
-					result.쐲(formula, true);
+					result.SetFormula(formula, true);
 					formula = null;
 				}
 				if (formula != null)
 				{
-					formula.绋();
+					formula.啋();
 					formula.堟(얱());
 				}
 			}
@@ -263,8 +263,8 @@ internal partial class 壔
 
 		internal 另 쐲(另 A_0, Worksheet A_1)
 		{
-			另 created = targetSheet.ckd.GetDefinedNamesInternal().쿛();
-			created.쐲(A_0.찎(), A_1, null, A_0.Visible, A_0.쿛());
+			另 created = targetSheet.ckd.GetDefinedNamesInternal().TakeSpare();
+			created.뽔(A_0.찎(), A_1, null, A_0.IsShown, false, null, 0);
 			얱().Position.뽔((覝)created);
 			return created;
 		}
@@ -310,7 +310,7 @@ internal partial class 壔
 		{
 			坪 ckl = targetSheet.ckd;
 			䰚.QuoteEntry uj = (extraOption ? ckl.ᦽ() : ckl.GetPivotCachesInternal());
-			sg_뛃 cby = ckl.cby;
+			꼖 cby = ckl.workbookSet;
 			AreaReferencePtg source = A_0.얱();
 			AreaReferencePtg.AreaEndPtg first = A_0.쩪();
 			AreaReferencePtg.AreaEndPtg last = A_0.쬱();
@@ -394,12 +394,12 @@ internal partial class 壔
 						}
 						else
 						{
-							mapped = ckl.cep().Share(source);
-							TextCursor key = new TextCursor(cby.ⱥ(), first.즣());
+							mapped = ckl.GetExternalReferencesInternal().Share(source);
+							TextCursor key = new TextCursor(cby.GetLocale(), first.즣());
 							first = mapped.FindSheet(key);
 							if (first != null)
 							{
-								key = new TextCursor(cby.ⱥ(), last.즣());
+								key = new TextCursor(cby.GetLocale(), last.즣());
 								last = mapped.FindSheet(key);
 								if (last != null)
 								{
@@ -426,7 +426,7 @@ internal partial class 壔
 					}
 					if (!done)
 					{
-						if (mapped == null && source.쑇() != null && source.吊() == ckl.cby)
+						if (mapped == null && source.쑇() != null && source.쑇().workbookSet == cby)
 						{
 							result = uj.쐲(source.쑇(), null, null, source.쪤(), unrestricted);
 						}
@@ -434,9 +434,9 @@ internal partial class 壔
 						{
 							if (mapped == null)
 							{
-								mapped = ckl.cep().Share(source);
+								mapped = ckl.GetExternalReferencesInternal().Share(source);
 							}
-							result = uj.쐲(mapped, null, null, unrestricted);
+							result = uj.뽔(mapped, null, null, unrestricted);
 						}
 					}
 				}

@@ -429,7 +429,7 @@ internal partial class 壔
 					int column = 0;
 					if (!absolute)
 						GetOrigin(out row, out column);
-					Formula2 expression = parser.Parse(ref source, sheet, row, column, ParseContext.DefinedName, style, drs, FormulaParser.Options.Target.Name, false, true, false, false);
+					Formula2 expression = parser.Parse(ref source, sheet, row, column, 矰.삾, style, drs, FormulaParser.Options.Target.Name, false, true, false, false);
 					if (expression != null)
 					{
 						SetFormula(expression, !absolute);
@@ -507,7 +507,7 @@ internal partial class 壔
 
 		internal void Relink()
 		{
-			if (drr != null && drr.흞())
+			if (drr != null && drr.DependsOnContext())
 				drr.浕(this.GetContext());
 		}
 
@@ -620,7 +620,7 @@ internal partial class 壔
 			}
 		}
 
-		private bool IsShown
+		internal bool IsShown
 		{
 			get { return (dro & Flags.Visible) != 0; }
 			set
@@ -727,7 +727,7 @@ internal partial class 壔
 			{
 				this.EnsureWorkbookOpen();
 				另 defined = Define(name, formula, this.GetWorkbookSet().GetReferenceStyle(), null);
-				this.GetWorkbook().RaiseEvent(WorkbookEvent.NamesChanged);
+				this.GetWorkbook().쀉(邯.뽔);
 				return defined;
 			}
 
@@ -735,7 +735,7 @@ internal partial class 壔
 			{
 				this.EnsureWorkbookOpen();
 				另 defined = Define(name, formula, referenceStyle, null);
-				this.GetWorkbook().RaiseEvent(WorkbookEvent.NamesChanged);
+				this.GetWorkbook().쀉(邯.뽔);
 				return defined;
 			}
 
@@ -935,7 +935,7 @@ internal partial class 壔
 
 			private void CopyName(Worksheet source, 另 name, Worksheet target, 䶄 copier)
 			{
-				if (name.GetReplacement() == null)
+				if (name.GetShared() == null)
 				{
 					另 copy = 쐲(name.찎(), target, false);
 					if (copy == null)
@@ -946,10 +946,10 @@ internal partial class 壔
 						copy.dro = (copy.dro & ~copied) | (name.dro & copied);
 						copy.drm = name.drm;
 						copier.쬱();
-						copy.SetFormula(copier.뽔(name.쪤(), 0, 0, 0, 0, ParseContext.DefinedName, target, false), false);
+						copy.SetFormula(copier.뽔(name.쪤(), 0, 0, 0, 0, 矰.삾, target, false), false);
 						copier.쯸();
 					}
-					name.MergeInto(copy);
+					name.SetShared(copy);
 					copier.GetProgress().Step();
 				}
 			}
@@ -962,22 +962,16 @@ internal partial class 壔
 
 			internal void 뽔(Worksheet source, Worksheet target, 䶄 copier)
 			{
-				CopyScope scope = new CopyScope();
-				scope.Owner = this;
-				scope.Source = source;
-				scope.Target = target;
-				scope.Copier = copier;
-				if (scope.Source.ckd == scope.Target.ckd)
+				if (source.ckd == target.ckd)
 				{
-					SameWorkbookCopy local = new SameWorkbookCopy();
-					local.Scope = scope;
-					local.Pending = new List<另>();
-					local.Scope.Source.ckd.GetDefinedNamesInternal().ForEachUnordered(new Action<另>(local.Collect));
-					for (int index = 0; index < local.Pending.Count; index++)
-						CopyName(local.Scope.Source, local.Pending[index], local.Scope.Target, local.Scope.Copier);
+					// Names of the same workbook are collected first: copying adds to the pool being walked.
+					List<另> pending = new List<另>();
+					source.ckd.GetDefinedNamesInternal().ForEachUnordered(name => { if (AppliesTo(name, source)) pending.Add(name); });
+					for (int index = 0; index < pending.Count; index++)
+						CopyName(source, pending[index], target, copier);
 					return;
 				}
-				scope.Source.ckd.GetDefinedNamesInternal().ForEachUnordered(new Action<另>(scope.Copy));
+				source.ckd.GetDefinedNamesInternal().ForEachUnordered(name => { if (AppliesTo(name, source)) CopyName(source, name, target, copier); });
 			}
 
 			#endregion
@@ -1015,9 +1009,7 @@ internal partial class 壔
 
 			internal void Adjust(䳏 adjuster)
 			{
-				AdjustScope scope = new AdjustScope();
-				scope.Adjuster = adjuster;
-				ForEachUnordered(new Action<另>(scope.Apply));
+				ForEachUnordered(name => name.Adjust(adjuster));
 			}
 
 			internal NameStore 뽔(Worksheet sheet)
@@ -1130,8 +1122,8 @@ internal partial class 壔
 					for (int index = 0; index < names.Count; index++)
 					{
 						Formula2 formula = names[index].쪤();
-						if (formula != null && formula.NeedsRelink())
-							formula.Relink(parser);
+						if (formula != null && formula.DependsOnContext())
+							formula.浕(parser);
 					}
 					parser.resolving = false;
 				}
@@ -1216,7 +1208,7 @@ internal partial class 壔
 				}
 				name.RestoreReferences(references);
 				if (formulaLength != 0)
-					name.SetFormula(this.GetContext().ParseFormula(formulaLength, stream, null, true, true, ParseContext.DefinedName, sheet, true, false, false, false), false);
+					name.SetFormula(this.GetContext().ParseFormula(formulaLength, stream, null, true, true, 矰.삾, sheet, true, false, false, false), false);
 				if (descriptionLength != 0)
 					stream.ReadChars(descriptionLength, stream.ReadByte(), ref this.GetWorkbookSet().addressBuffer);
 				if (helpTopicLength != 0)
@@ -1278,7 +1270,7 @@ internal partial class 壔
 				{
 					CheckValid();
 					另 defined = Owner().Define(name, formula, Context().workbookSet.GetReferenceStyle(), sheet);
-					Owner().GetWorkbook().RaiseEvent(WorkbookEvent.NamesChanged);
+					Owner().GetWorkbook().쀉(邯.뽔);
 					return defined;
 				}
 
@@ -1286,7 +1278,7 @@ internal partial class 壔
 				{
 					CheckValid();
 					另 defined = Owner().Define(name, formula, referenceStyle, sheet);
-					Owner().GetWorkbook().RaiseEvent(WorkbookEvent.NamesChanged);
+					Owner().GetWorkbook().쀉(邯.뽔);
 					return defined;
 				}
 

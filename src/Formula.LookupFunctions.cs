@@ -344,7 +344,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The argument's items as numbers; an item that is no number gives #VALUE! (an error its error).</summary>
-		private static double[,] ReadNumbers(ref CalcEngine.CalcContext state, Formula2 argument)
+		internal static double[,] ReadNumbers(ref CalcEngine.CalcContext state, Formula2 argument)
 		{
 			state.PushSlot();
 			凇 source = state.ActiveSegment;
@@ -376,6 +376,75 @@ internal partial class 壔
 			}
 			state.PopSlots(2);
 			return numbers;
+		}
+	}
+
+	/// <summary>
+	/// OFFSET(reference, rows, columns, [height], [width]) (78): the reference moved down rows and
+	/// right columns and sized height by width (the reference's own size when left out; a negative
+	/// size reaches up or left). Not a reference: #VALUE!; a size of 0 or off the sheet: #REF!.
+	/// </summary>
+	internal sealed class OffsetFunction : 櫅
+	{
+		internal OffsetFunction(儍.쀉 kind, Formula2[] arguments, 矰 scope)
+			: base(kind, (NodeFlags)57367, arguments, 78)
+		{
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			dji[0].Calc(ref state, result);
+			if (state.IsSuccess() && !result.IsReference())
+			{
+				state.Error = SpreadsheetGear.ValueError.Value;
+			}
+			if (!state.IsSuccess())
+			{
+				result.SetErrorFrom(ref state);
+				return;
+			}
+			int[] numbers = new int[] { 0, 0, result.쑇(), result.톶() };
+			state.PushSlot();
+			凇 argument = state.ActiveSegment;
+			for (int i = 1; i < ChildCount() && state.IsSuccess(); i++)
+			{
+				dji[i].Calc(ref state, argument);
+				if (i < 3 || !argument.IsEmpty())
+				{
+					numbers[i - 1] = (int)argument.ToNumber(ref state);
+				}
+			}
+			state.PopSlot();
+			int top = result.drf + numbers[0];
+			int left = result.drb + numbers[1];
+			int height = numbers[2];
+			int width = numbers[3];
+			if (height < 0)
+			{
+				top += height + 1;
+				height = -height;
+			}
+			if (width < 0)
+			{
+				left += width + 1;
+				width = -width;
+			}
+			if (state.IsSuccess() && (height == 0 || width == 0 || top < 0 || left < 0 || top + height > 1048576 || left + width > 16384))
+			{
+				state.Error = SpreadsheetGear.ValueError.Ref;
+			}
+			if (!state.IsSuccess())
+			{
+				result.SetErrorFrom(ref state);
+				return;
+			}
+			GridRect area = new GridRect(top, left, top + height - 1, left + width - 1);
+			if (height == 1 && width == 1)
+			{
+				result.SetReference(result.퉫(), top, left);
+				return;
+			}
+			result.SetReference(result.퉫(), ref area);
 		}
 	}
 

@@ -219,12 +219,12 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		{
 			UpdateLayoutMode(A_0);
 			bwl(A_0, false);
-			EnsureElements(A_0.뵳());
+			EnsureElements(A_0.IsCompact());
 			if (HasCorner())
 			{
 				qgf.삾(HeaderBounds());
 			}
-			else if (!A_0.뵳())
+			else if (!A_0.IsCompact())
 			{
 				qgf.컢().RemoveUIElements(A_0, (UIElementsMode)3);
 			}
@@ -327,7 +327,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				// the shift.
 				A_0.SetClip(new 헹(0, WindowInfo().㦽() - num2, WindowInfo().㞧(), WindowInfo().㢲() + num2));
 			}
-			if (A_0.뵳())
+			if (A_0.IsCompact())
 			{
 				qgh.SetPrimaryCollector((快)qgd.줺());
 			}
@@ -338,7 +338,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			{
 				HeaderItem item = qgd.종(num3);
 				bool flag2 = A_4 != null && A_4.rbw(item.쎒());
-				if (A_0.뵳())
+				if (A_0.IsCompact())
 				{
 					if (flag2)
 					{
@@ -366,7 +366,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				A_0.SetOffset(0.0, -num2);
 				A_0.SetClip(new 헹(WindowInfo().㨖() - num, 0, WindowInfo().㥤() + num, WindowInfo().㠀()));
 			}
-			if (A_0.뵳())
+			if (A_0.IsCompact())
 			{
 				qgh.SetPrimaryCollector((快)qge.줺());
 			}
@@ -375,7 +375,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			{
 				HeaderItem item2 = qge.종(num4);
 				bool flag3 = A_4 != null && A_4.rbz(item2.삾());
-				if (A_0.뵳())
+				if (A_0.IsCompact())
 				{
 					if (flag3)
 					{
@@ -400,7 +400,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				// The corner moves by both offsets because it sits where the two strips meet.
 				A_0.SetOffset(-num, -num2);
 			}
-			if (A_0.뵳())
+			if (A_0.IsCompact())
 			{
 				if (A_5)
 				{
@@ -470,7 +470,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				int index = entry.rba();
 				int size = entry.rbb();
 				䪵 layout;
-				if (A_0.뵳())
+				if (A_0.IsCompact())
 				{
 					// In shape mode one scratch layout is cleared and reused, because its contents
 					// are copied into a new shape at once.
@@ -491,13 +491,13 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				layout.SetFillColor(color);
 				layout.SetOptionB(false);
 				layout.SetOptionM(false);
-				if (A_0.뵳())
+				if (A_0.IsCompact())
 				{
 					AddStaticShape(A_0, qge, layout);
 				}
 				position += size;
 			}
-			if (!A_0.뵳())
+			if (!A_0.IsCompact())
 			{
 				// After the loop, elements left from a previous pass beyond the new count are
 				// removed.
@@ -507,7 +507,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		}
 		else
 		{
-			if (A_0.뵳())
+			if (A_0.IsCompact())
 			{
 				qge.줺().Clear();
 				return;
@@ -534,7 +534,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				int index = entry.rba();
 				int size = entry.rbb();
 				䪵 layout;
-				if (A_0.뵳())
+				if (A_0.IsCompact())
 				{
 					layout = qgg;
 					layout.Reset();
@@ -553,13 +553,13 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				layout.SetOptionB(false);
 				layout.SetOptionM(false);
 				layout.SetVerticalAlignment(SpreadsheetGear.VAlign.Bottom);
-				if (A_0.뵳())
+				if (A_0.IsCompact())
 				{
 					AddStaticShape(A_0, qgd, layout);
 				}
 				position += size;
 			}
-			if (!A_0.뵳())
+			if (!A_0.IsCompact())
 			{
 				qgd.짯().Release(A_0, (UIElementsMode)1);
 				return;
@@ -567,7 +567,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		}
 		else
 		{
-			if (A_0.뵳())
+			if (A_0.IsCompact())
 			{
 				qgd.줺().Clear();
 				return;

@@ -5,59 +5,59 @@ using System.Runtime.CompilerServices;
 /// state.
 /// </summary>
 internal struct HighPrecisionHelper {
-    private WellRandom random;
-    internal static 왦 Normalize(왦 value) {
-        value.뽔();
+    private MathUtil.WellRandom random;
+    internal static DoubleDouble Normalize(DoubleDouble value) {
+        value.Sanitize();
         return value;
     }
-    internal static 왦 ApplyExponent(왦 value, int exponent) {
-        value.셳(exponent);
+    internal static DoubleDouble ApplyExponent(DoubleDouble value, int exponent) {
+        value.ScaleByPowerOfTen(exponent);
         return value;
     }
     /// <summary>
     /// No bounds check: the exponent must fit the tables. A negative exponent reads the inverse
     /// table, so -3 reads InversePowersOfTen[3].
     /// </summary>
-    internal static 왦 PowerOfTen(int exponent) {
+    internal static DoubleDouble PowerOfTen(int exponent) {
         if (exponent >= 0) {
-            return 왦.PowersOfTen[exponent];
+            return DoubleDouble.PowersOfTen[exponent];
         }
-        return 왦.InversePowersOfTen[-exponent];
+        return DoubleDouble.InversePowersOfTen[-exponent];
     }
     /// <summary>
     /// Positive exponents beyond the table give PositiveInfinity and negative ones beyond it give
     /// Zero, so large magnitudes clamp instead of throwing.
     /// </summary>
-    internal static 왦 PowerOfTenOrLimit(int exponent) {
+    internal static DoubleDouble PowerOfTenOrLimit(int exponent) {
         if (exponent >= 0) {
-            if (exponent >= 왦.PowersOfTen.Length) {
-                return 왦.PositiveInfinity;
+            if (exponent >= DoubleDouble.PowersOfTen.Length) {
+                return DoubleDouble.PositiveInfinity;
             }
-            return 왦.PowersOfTen[exponent];
+            return DoubleDouble.PowersOfTen[exponent];
         }
-        if (-exponent >= 왦.InversePowersOfTen.Length) {
-            return 왦.Zero;
+        if (-exponent >= DoubleDouble.InversePowersOfTen.Length) {
+            return DoubleDouble.Zero;
         }
-        return 왦.InversePowersOfTen[-exponent];
+        return DoubleDouble.InversePowersOfTen[-exponent];
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static double InversePowerOfTenAsDouble(int exponent) {
-        return 왦.InversePowersOfTen[exponent].큌();
+        return DoubleDouble.InversePowersOfTen[exponent].GetHigh();
     }
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static double PowerOfTenAsDouble(int exponent) {
-        return 왦.PowersOfTen[exponent].큌();
+        return DoubleDouble.PowersOfTen[exponent].GetHigh();
     }
-    internal 왦 NextRandom() {
+    internal DoubleDouble NextRandom() {
         // The generator is created on first use and stored back into the field; calling this on a
         // struct copy stores it only in that copy.
-        WellRandom generator = random;
+        MathUtil.WellRandom generator = random;
         if (generator == null) {
-            generator = WellRandom.숨();
+            generator = MathUtil.WellRandom.Create();
             random = generator;
         }
-        왦 result = new 왦(generator.뽔());
-        result.셳(generator.뽔() * 2.220446049250313E-16);
+        DoubleDouble result = new DoubleDouble(generator.NextDoubleFine());
+        result.Add(generator.NextDoubleFine() * 2.220446049250313E-16);
         return result;
     }
 }

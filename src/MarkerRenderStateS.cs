@@ -79,11 +79,7 @@ internal struct MarkerRenderStateS
 			{
 				int x = CenterX - halfSize;
 				int y = CenterY - halfSize;
-				// RenderContext declares no ellipse primitive (asked of the lead: which abstract is
-				// V0's Ellipse); until then the circle is an ellipse path filled and stroked.
-				ShapeCanvas circle = g.CreatePath();
-				circle.AddEllipse(new 헹(x, y, _markerSize, _markerSize));
-				g.FillPathWithPen(brush, pen, circle);
+				g.FillAndDrawEllipse(brush, pen, x, y, _markerSize, _markerSize);
 				return;
 			}
 			case MarkerStyle.Diamond:
@@ -133,7 +129,7 @@ internal struct MarkerRenderStateS
 				{
 					헹 bounds = 헹.뽔(left, top, right, bottom);
 					bounds.쀉(2, 2);
-					g.FillRectangle(brush, bounds);
+					g.FillArea(brush, bounds);
 				}
 				if (pen != null)
 				{

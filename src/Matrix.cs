@@ -396,8 +396,8 @@ internal class Matrix
     internal void LuSolveVecInPlace(Permutation P, ref Vector B)
     {
         P.ApplyTo(ref B);
-        TriangularSolve(Blas.TriangleKind.Lower, Blas.DiagonalType.Unit, Blas.TransposeMode.Transpose, this, ref B);
-        TriangularSolve(Blas.TriangleKind.Upper, Blas.DiagonalType.Unit, Blas.TransposeMode.NoTranspose, this, ref B);
+        TriangularSolve(Blas.TriangleKind.Lower, Blas.DiagonalType.Unit, Blas.TransposeMode.NoTranspose, this, ref B);
+        TriangularSolve(Blas.TriangleKind.Upper, Blas.DiagonalType.NonUnit, Blas.TransposeMode.NoTranspose, this, ref B);
     }
 
     internal double Max()
@@ -1261,13 +1261,13 @@ internal class Matrix
                     {
                         if (rank < cols)
                             Lapack.Tzrzf(rank, cols, qrValues, qrOffset, qrStride, work, workOffset + minDim, work, workOffset + minDim * 2);
-                        Lapack.Ormqr(Blas.SideMode.Left, Blas.DiagonalType.Unit, rows, 1, minDim, qrValues, qrOffset, qrStride, work, workOffset, yValues, yOffset, yStride, work, workOffset + minDim * 2);
-                        Blas.Trsm(Blas.SideMode.Left, Blas.TriangleKind.Lower, Blas.DiagonalType.NonUnit, Blas.TransposeMode.NoTranspose, rank, 1, 1d, qrValues, qrOffset, qrStride, yValues, yOffset, yStride);
+                        Lapack.Ormqr(Blas.SideMode.Left, Blas.TransposeMode.Transpose, rows, 1, minDim, qrValues, qrOffset, qrStride, work, workOffset, yValues, yOffset, yStride, work, workOffset + minDim * 2);
+                        Blas.Trsm(Blas.SideMode.Left, Blas.TriangleKind.Upper, Blas.DiagonalType.NonUnit, Blas.TransposeMode.NoTranspose, rank, 1, 1d, qrValues, qrOffset, qrStride, yValues, yOffset, yStride);
                         if (rank < cols)
                         {
                             for (int j = rank; j < cols; j++)
                                 yValues[yOffset + j] = 0d;
-                            Lapack.Ormrz(Blas.SideMode.Left, Blas.DiagonalType.Unit, cols, 1, rank, cols - rank, qrValues, qrOffset, qrStride, work, workOffset + minDim, yValues, yOffset, yStride, work, workOffset + minDim * 2);
+                            Lapack.Ormrz(Blas.SideMode.Left, Blas.TransposeMode.Transpose, cols, 1, rank, cols - rank, qrValues, qrOffset, qrStride, work, workOffset + minDim, yValues, yOffset, yStride, work, workOffset + minDim * 2);
                         }
                         // Writes the solution back into original column order through the pivot
                         // indices.

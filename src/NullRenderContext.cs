@@ -20,27 +20,27 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void FillRectangle(더 brush, 헹 rect)
+	internal override void FillEllipse(더 brush, 헹 rect)
 	{
 	}
 
-	internal override void FillRectangle(더 brush, int x, int y, int width, int height)
+	internal override void FillEllipse(더 brush, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void FillAndDrawRectangle(더 brush, 퉰 pen, 헹 rect)
+	internal override void FillAndDrawEllipse(더 brush, 퉰 pen, 헹 rect)
 	{
 	}
 
-	internal override void FillAndDrawRectangle(더 brush, 퉰 pen, int x, int y, int width, int height)
+	internal override void FillAndDrawEllipse(더 brush, 퉰 pen, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void DrawRectangle(퉰 pen, 헹 rect)
+	internal override void DrawEllipse(퉰 pen, 헹 rect)
 	{
 	}
 
-	internal override void DrawRectangle(퉰 pen, int x, int y, int width, int height)
+	internal override void DrawEllipse(퉰 pen, int x, int y, int width, int height)
 	{
 	}
 

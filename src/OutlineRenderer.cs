@@ -540,12 +540,12 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				context.흣(this.buttonBounds);
 				// The text renderer is bound to this axis only when the context asks for it, and
 				// released by the matching call after the buttons.
-				if (context.痠()) textRenderer.쀉((快)this);
+				if (context.IsCompact()) textRenderer.쀉((快)this);
 				for (int count = this.LevelCount(), i = 0; i < count; i++) {
 					this.levels[i].DrawButton(context, textRenderer, buttonPen, buttonBrush);
 				}
 				context.ResetClip();
-				if (context.痠()) textRenderer.셳();
+				if (context.IsCompact()) textRenderer.셳();
 			}
 		}
 		#endregion

@@ -927,13 +927,13 @@ internal partial class OutlineView : 阷.ObjectBase.ChartElementBase
         context.醲(this.qtl);
         // When the context reports the condition checked here, the cell is bound to this band for
         // the label pass and released afterwards.
-        if (context.뵳())
+        if (context.IsCompact())
           cell.rkl(this);
         int levelCount = this.LevelCount();
         for (int index = 0; index < levelCount; ++index)
           this.qti[index].RenderLabel(context, cell, labelBrush, labelPen);
         context.飿();
-        if (context.뵳())
+        if (context.IsCompact())
           cell.rkm();
       }
     }

@@ -1011,7 +1011,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
                     퉰 pen = context.CreatePen(SpreadsheetGear.Colors.Black, context.LineWidth());
                     // The outline runs from the title corner to the end of the laid-out body. The
                     // 0.5 offset snaps it to whole pixels.
-                    context.DrawRectangle(pen, (int)(headerRect.X() + 0.5f), (int)(headerRect.Y() + 0.5f), CurrentLayout().Right() - headerRect.X(), CurrentLayout().Bottom() - headerRect.Y());
+                    context.DrawBox(pen, (int)(headerRect.X() + 0.5f), (int)(headerRect.Y() + 0.5f), CurrentLayout().Right() - headerRect.X(), CurrentLayout().Bottom() - headerRect.Y());
                 }
                 if (base.HasOffset()) {
                     context.Translate(-base.OffsetX(), -base.OffsetY());

@@ -79,17 +79,17 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract 퉰 CreateLinePen(ILineFormat line, double scale, 꼛 lineStart, 꿐 lineEnd);
     
-    internal abstract void FillRectangle(더 brush, 헹 bounds);
+    internal abstract void FillEllipse(더 brush, 헹 bounds);
     
-    internal abstract void FillRectangle(더 brush, int x, int y, int width, int height);
+    internal abstract void FillEllipse(더 brush, int x, int y, int width, int height);
     
-    internal abstract void FillAndDrawRectangle(더 brush, 퉰 pen, 헹 bounds);
+    internal abstract void FillAndDrawEllipse(더 brush, 퉰 pen, 헹 bounds);
     
-    internal abstract void FillAndDrawRectangle(더 brush, 퉰 pen, int x, int y, int width, int height);
+    internal abstract void FillAndDrawEllipse(더 brush, 퉰 pen, int x, int y, int width, int height);
     
-    internal abstract void DrawRectangle(퉰 pen, 헹 bounds);
+    internal abstract void DrawEllipse(퉰 pen, 헹 bounds);
     
-    internal abstract void DrawRectangle(퉰 pen, int x, int y, int width, int height);
+    internal abstract void DrawEllipse(퉰 pen, int x, int y, int width, int height);
     
     internal abstract void DrawLine(퉰 pen, int x1, int y1, int x2, int y2);
     

@@ -427,12 +427,12 @@ internal abstract class RenderDevice
     
     internal void MeasureCell(CellColumn area, ref CellColumn.CellCursor cursor, CellFormat format, NumberFormat formatter, int wrapWidth, out double width, out double height, bool forDisplay)
     {
-        CalcEngine.CompilerState compilerState = area.얱().쭙();
-        // 컢 and 풊 bracket the measurement around the value taken from the compiler state.
-        compilerState.state.컢();
-        壔.匬 value = compilerState.state.㓅();
+        CalcEngine.CompilerState compilerState = area.Calculator().GetFrame();
+        // PushSlot and PopSlot bracket the measurement around the value taken from the compiler state.
+        compilerState.state.PushSlot();
+        壔.匬 value = (壔.匬)compilerState.state.ActiveSegment;
         this.MeasureCell(area, ref cursor, format, formatter, value, wrapWidth, out width, out height, forDisplay);
-        compilerState.state.풊();
+        compilerState.state.PopSlot();
     }
     
     internal virtual void MeasureCell(CellColumn area, ref CellColumn.CellCursor cursor, CellFormat format, NumberFormat formatter, 壔.匬 value, int wrapWidth, out double width, out double height, bool forDisplay)
@@ -446,9 +446,9 @@ internal abstract class RenderDevice
         int orientation = format.TextRotation();
         area.Segments.Storage[cursor.SegmentIndex].WriteValue(area, cursor.Row, value, forDisplay);
         NumberFormat.FormatContext flags;
-        // Formatting is skipped when value.컢() is true, so the measured text is whatever the
+        // Formatting is skipped for an empty value, so the measured text is whatever the
         // shared buffer holds after 윛(0).
-        if (!value.컢())
+        if (!value.IsEmpty())
         {
             flags = 0;
             if (workbook.Date1904)

@@ -391,7 +391,8 @@ internal enum 뷯
 }
 
 /// <summary>
-/// The kind of a UI element, also used to measure its height.
+/// The kind of a UI element, also used to measure its height and to pick its text margins
+/// (ChartUtil.GetMargins: 쾗 cell, 컢 shape text, 큌 axis title, 턁 legend and axis labels).
 /// </summary>
 internal enum 샃
 {
@@ -402,7 +403,20 @@ internal enum 샃
 	숨,
 	컢,
 	식,
-	쵸
+	쵸,
+	/// <summary>Text laid out without glyph counting (TextBlock).</summary>
+	Plain,
+	/// <summary>Kinds whose pixel bounds are not padded by one pixel (TextBlock.GetPixelBounds).</summary>
+	UnpaddedA,
+	UnpaddedB,
+	UnpaddedC,
+	UnpaddedD,
+	/// <summary>144 x 72 twips of margin.</summary>
+	Wide,
+	/// <summary>40 twips of horizontal margin.</summary>
+	Compact,
+	Surface,
+	NestedSurface
 }
 
 /// <summary>

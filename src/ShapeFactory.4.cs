@@ -69,9 +69,8 @@ internal partial class ShapeFactory
 				state.Shape = shape;
 				state.Element.ForEachAttribute(state.ReadAttribute);
 				state.Element.ReadChildren(OpenXmlPackage.DrawingNamespace, state.ReadChild);
-				// Ids are reserved only on a normal load. While pasting, the incoming id is not
-				// reserved, so it cannot claim an id already used in the target collection.
-				if (!state.Element.GetContext().IsPasting())
+				// Ids are reserved only on a normal load, not while a named shape of the registry is read.
+				if (!state.Element.GetShapeRegistry().HasCurrentName())
 				{
 					state.Shape.ParentShapes.EnsureShapeNumber(state.Shape._shapeID);
 				}
@@ -87,8 +86,8 @@ internal partial class ShapeFactory
 
 			internal static void WriteCNvPr(ShapeImpl shape, ShapeType shapeType, XmlPartWriter writer, string prefix)
 			{
-				// When identity is omitted, the id is written as 0 and the name as empty.
-				bool omitIdentity = writer.GetOptions().OmitsIdentity(shape);
+				// A placeholder shape of the chart converter is written with id 0 and an empty name.
+				bool omitIdentity = writer.GetPackageData().IsPlaceholderShape(shape);
 				writer.WriteStartElement(prefix, "cNvPr");
 				writer.WriteIntAttribute("id", omitIdentity ? 0 : shape._shapeID);
 				writer.WriteAttribute("name", omitIdentity ? "" : shape.Name);
@@ -137,8 +136,8 @@ internal partial class ShapeFactory
 			{
 				writer.WriteStartElement(prefix, "cNvSpPr");
 				writer.WriteTrueAttribute("txBox", shape._type == ShapeFactory.ShapeCode.TextBox);
-				// When identity is omitted, the shape is also written as not text-editable.
-				if (writer.GetOptions().OmitsIdentity(shape))
+				// A placeholder shape is also written as not text-editable.
+				if (writer.GetPackageData().IsPlaceholderShape(shape))
 				{
 					writer.WriteStartElement("a", "spLocks", OpenXmlPackage.DrawingNamespace);
 					writer.WriteBoolAttribute("noTextEdit", true);

@@ -160,7 +160,7 @@ internal partial class ShapeFactory : IDrawingNode
                 this.CheckSheetValid();
                 // The client anchor is made ready before the cell anchor is read, so the cells
                 // reflect the current position.
-                this.EnsureClientAnchor();
+                this.GetClientAnchor().EnsureCurrent();
                 ShapeImpl.ClientAnchor clientAnchor = this.GetClientAnchor();
                 return this.Worksheet.Cells[clientAnchor.BottomRow(), clientAnchor.RightColumn()];
             }
@@ -168,7 +168,7 @@ internal partial class ShapeFactory : IDrawingNode
 
         internal Comment Note
         {
-            get { return _text == null ? null : _text.GetNote(); }
+            get { return _text as Comment; }
         }
 
         public IControlFormat ControlFormat
@@ -323,6 +323,19 @@ internal partial class ShapeFactory : IDrawingNode
             get { return _clientAnchor == null ? this.ChildHeight : _clientAnchor.Height(); } 
         }
 
+        /// <summary>
+        /// Brings the client anchor up to date before a resize and resolves the width and the
+        /// height that the resize reads (a locked ratio reads both).
+        /// </summary>
+        private void PrepareResize(bool width, bool height)
+        {
+            _clientAnchor.EnsureCurrent();
+            if (width)
+                _clientAnchor.ResolveWidth();
+            if (height)
+                _clientAnchor.ResolveHeight(true);
+        }
+
         internal bool SetHeight(double height)
         {
             bool modified = false;
@@ -342,10 +355,10 @@ internal partial class ShapeFactory : IDrawingNode
                     else
                         modified = _clientAnchor.SetWidth(_clientAnchor.Width() * (height / _clientAnchor.Height()));
                 }
-                // Any change turns off the scaled state, so the explicit size is kept as set.
+                // Any change turns off fit-to-text, so the explicit size is kept as set.
                 modified |= _clientAnchor.SetHeight(height);
                 if (modified)
-                    _properties.SetScaled(false);
+                    _properties.FitShapeToText = false;
             }
             else 
             {
@@ -601,8 +614,8 @@ internal partial class ShapeFactory : IDrawingNode
                 this.CheckSheetValid();
                 if (_obj != null)
                 {
-                    // The control record is loaded before its lock is read or written.
-                    _obj.EnsureLoaded();
+                    // An internal control's lock is neither read nor written.
+                    _obj.ThrowIfInternal();
                     return _obj.IsLocked();
                 }
                 return false;
@@ -615,7 +628,7 @@ internal partial class ShapeFactory : IDrawingNode
                     // Changing the lock needs the sheet to allow shape edits, and only raises a
                     // notification when the value changes.
                     this.Worksheet.CheckShapeEditable(this);
-                    _obj.EnsureLoaded();
+                    _obj.ThrowIfInternal();
                     // Shapes without a control record ignore this setter and always read as
                     // unlocked.
                     if (_obj.IsLocked() != value)
@@ -946,10 +959,10 @@ internal partial class ShapeFactory : IDrawingNode
                 this.BeginChange(false);
                 if (_clientAnchor != null)
                 {
-                    // Switching to MoveAndSize turns off the scaled state before the placement is
+                    // Switching to MoveAndSize turns off fit-to-text before the placement is
                     // stored.
                     if (value == Placement.MoveAndSize)
-                        _properties.SetScaled(false);
+                        _properties.FitShapeToText = false;
                     _clientAnchor.SetPlacement(value);
                     this.NotifyChanged(ShapeChange.Layout);
                 }
@@ -1073,7 +1086,7 @@ internal partial class ShapeFactory : IDrawingNode
             get
             {
                 this.CheckSheetValid();
-                this.EnsureClientAnchor();
+                this.GetClientAnchor().EnsureCurrent();
                 ShapeImpl.ClientAnchor clientAnchor = this.GetClientAnchor();
                 return this.Worksheet.Cells[clientAnchor.Row(), clientAnchor.Column()];
             }
@@ -1100,7 +1113,7 @@ internal partial class ShapeFactory : IDrawingNode
                 // A callout type without callout properties is reported as a plain AutoShape.
                 if (type == ShapeType.Callout)
                 {
-                    if (this.Properties.HasCallout())
+                    if (this.Properties.HasGeometryAdjustments())
                         return ShapeType.Callout;
                     return ShapeType.AutoShape;
                 }
@@ -1246,7 +1259,7 @@ internal partial class ShapeFactory : IDrawingNode
                 }
                 modified |= _clientAnchor.SetWidth(width);
                 if (modified)
-                    _properties.SetScaled(false);
+                    _properties.FitShapeToText = false;
             }
             else
             {
@@ -1362,7 +1375,7 @@ internal partial class ShapeFactory : IDrawingNode
 
             if (_chart != null)
             {
-                _chart.Delete(notify);
+                _chart.삾(notify);
             }
 
             if (_obj != null)
@@ -1442,13 +1455,13 @@ internal partial class ShapeFactory : IDrawingNode
                     // for top-level groups.
                     if (oldParentGroup != null && this.Client.ClientType == ShapeFactory.종.뽔)
                     {
-                        this._childShapes.AdjustForClient();
+                        this._childShapes.쑇();
                     }
                 }
 
                 if (this._chart != null)
                 {
-                    this._chart.Refresh();
+                    this._chart.hds();
                 }
 
                 // Cell ratios are recomputed last, after child bounds and chart have been

@@ -318,7 +318,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       }
       angle = 0;
     }
-    private void ApplyGradient(SpreadsheetGear.Shapes.GradientStyle gradientStyle, Selector<ShapeFill, ThemeColor> firstColorSelector, Selector<ShapeFill, ThemeColor> secondColorSelector) {
+    private void ApplyGradient(SpreadsheetGear.Shapes.GradientStyle gradientStyle, ValueSelector<ShapeFill, ThemeColor> firstColorSelector, ValueSelector<ShapeFill, ThemeColor> secondColorSelector) {
       ShapeFillFormat.GradientApplier local = new ShapeFillFormat.GradientApplier();
       local.firstColorSelector = firstColorSelector;
       local.secondColorSelector = secondColorSelector;
@@ -336,7 +336,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       this.CheckWrite();
       // The selectors are built once and cached in static fields; if two threads race, each builds
       // an identical delegate.
-      this.ApplyGradient(gradientStyle, ShapeFillFormat.GradientFactory.backColorSelector ?? (ShapeFillFormat.GradientFactory.backColorSelector = new Selector<ShapeFill, ThemeColor>(ShapeFillFormat.GradientFactory.instance.SelectBackColor)), ShapeFillFormat.GradientFactory.foreColorSelector ?? (ShapeFillFormat.GradientFactory.foreColorSelector = new Selector<ShapeFill, ThemeColor>(ShapeFillFormat.GradientFactory.instance.SelectForeColor)));
+      this.ApplyGradient(gradientStyle, ShapeFillFormat.GradientFactory.backColorSelector ?? (ShapeFillFormat.GradientFactory.backColorSelector = new ValueSelector<ShapeFill, ThemeColor>(ShapeFillFormat.GradientFactory.instance.SelectBackColor)), ShapeFillFormat.GradientFactory.foreColorSelector ?? (ShapeFillFormat.GradientFactory.foreColorSelector = new ValueSelector<ShapeFill, ThemeColor>(ShapeFillFormat.GradientFactory.instance.SelectForeColor)));
     }
 
     public bool Visible {
@@ -380,7 +380,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       ShapeFillFormat.DegreeColorSelector local = new ShapeFillFormat.DegreeColorSelector();
       local.degree = degree;
       this.CheckWrite();
-      this.ApplyGradient(gradientStyle, ShapeFillFormat.GradientFactory.oneColorSelector ?? (ShapeFillFormat.GradientFactory.oneColorSelector = new Selector<ShapeFill, ThemeColor>(ShapeFillFormat.GradientFactory.instance.SelectOneColor)), new Selector<ShapeFill, ThemeColor>(local.Select));
+      this.ApplyGradient(gradientStyle, ShapeFillFormat.GradientFactory.oneColorSelector ?? (ShapeFillFormat.GradientFactory.oneColorSelector = new ValueSelector<ShapeFill, ThemeColor>(ShapeFillFormat.GradientFactory.instance.SelectOneColor)), new ValueSelector<ShapeFill, ThemeColor>(local.Select));
     }
 
     public void PresetGradient(SpreadsheetGear.Shapes.GradientStyle gradientStyle, SpreadsheetGear.Shapes.PresetGradientType presetGradientType) {
@@ -438,9 +438,9 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
     [System.Serializable]
     private sealed class GradientFactory {
       public static readonly ShapeFillFormat.GradientFactory instance;
-      public static Selector<ShapeFill, ThemeColor> backColorSelector;
-      public static Selector<ShapeFill, ThemeColor> foreColorSelector;
-      public static Selector<ShapeFill, ThemeColor> oneColorSelector;
+      public static ValueSelector<ShapeFill, ThemeColor> backColorSelector;
+      public static ValueSelector<ShapeFill, ThemeColor> foreColorSelector;
+      public static ValueSelector<ShapeFill, ThemeColor> oneColorSelector;
       public static System.Action<ShapeFill> solidAction;
       public static System.Action<ShapeFill> clearAction;
 
@@ -543,8 +543,8 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       }
     }
     private sealed class GradientApplier {
-      public Selector<ShapeFill, ThemeColor> firstColorSelector;
-      public Selector<ShapeFill, ThemeColor> secondColorSelector;
+      public ValueSelector<ShapeFill, ThemeColor> firstColorSelector;
+      public ValueSelector<ShapeFill, ThemeColor> secondColorSelector;
       public ShapeFill.GradientPathKind pathKind;
       public ShapeFill.RectAlignment alignment;
       public float angle;

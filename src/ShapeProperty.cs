@@ -2014,6 +2014,46 @@ internal class ShapeProperty
 			return loadedFromProperties && fill == null;
 		}
 
+		/// <summary>
+		/// Whether the shape has a style (p:style) that gives its fill and line (GetFill and GetLine
+		/// take theirs from it); spPr reading applies the default no fill and line only without one.
+		/// A style gives both together, so fromLine (false at the one caller) selects nothing.
+		/// </summary>
+		internal bool UsesStyle(bool fromLine)
+		{
+			return owner.GetStyle() != null;
+		}
+
+		/// <summary>
+		/// The fill of a colour group other than the shape fill (the line's, for LineFormatImpl):
+		/// the binary list keeps such a fill as the group's colour, so it reads back as solid.
+		/// </summary>
+		internal ShapeFill ReadFill(坪 workbook, PropertyGroup group)
+		{
+			ShapeFill result = new ShapeFill();
+			result.SetSolid(GetColor(workbook, group));
+			return result;
+		}
+
+		/// <summary>
+		/// Stores the fore colour of fill as the group's colour (ReadFill's inverse); baseColor is the
+		/// fallback a scheme colour resolves against, null for none.
+		/// </summary>
+		internal void WriteFill(坪 workbook, PropertyGroup group, ShapeFill fill, ThemeColor baseColor, bool withOpacity)
+		{
+			SetColor(workbook, group, fill.GetForeColor(), baseColor, withOpacity);
+		}
+
+		/// <summary>
+		/// Writes the effect list of spPr. No effects are read into the list (effectLst is
+		/// skipped on reading), so it is the empty list, which turns off any effects of a style.
+		/// </summary>
+		internal void WriteEffects(XmlPartWriter writer)
+		{
+			writer.WriteStartElement("a", "effectLst");
+			writer.WriteEndElement();
+		}
+
 		internal ShapeFill GetFill(bool fromLine)
 		{
 			if (!fromLine)
@@ -3646,9 +3686,8 @@ internal class ShapeProperty
 				{
 					break;
 				}
-				// Darken and Lighten become Shade and Tint of amount/255, wrapped in a group so
-				// they apply after the referenced colour's own transforms.
-				builder.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.BeginGroup));
+				// Darken and Lighten become Shade and Tint of amount/255, appended so they apply
+				// after the referenced colour's own transforms (modifiers apply in list order).
 				SystemColorRef.FillStyle style = systemColor.Modification;
 				if (style == SystemColorRef.FillStyle.Darken)
 				{
@@ -3658,7 +3697,6 @@ internal class ShapeProperty
 				{
 					builder.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.Tint, systemColor.Amount / 255f));
 				}
-				builder.AddModifier(new ThemeColor.ColorTransform(ThemeColor.ColorTransform.TransformKind.EndGroup));
 				break;
 			}
 			case ColorKind.Invalid:

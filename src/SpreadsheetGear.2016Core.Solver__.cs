@@ -517,7 +517,7 @@ internal class 筹
     {
         if (!this.worksheet.IsDisposed)
         {
-            this.changingCell.裷(sg_䶄.親);
+            this.changingCell.OnChanged(躐.쀉);
         }
     }
 

@@ -776,9 +776,9 @@ internal sealed partial class CalcEngine : 鲴 {
 
         internal double ParseNumber(ref EscapedNameBuffer text) {
             TextCursor reader = new TextCursor(DefaultContext, text);
-            // end is set before parsing and cleared only on failure. A plain number is tried
+            // hasEnded is set before parsing and cleared only on failure. A plain number is tried
             // first, then a date or time.
-            end = true;
+            hasEnded = true;
             reader.TrimEnd();
             if (reader.ParseNumber(ref Accumulator, false, false) != TextCursor.NumberFlags.Invalid) {
                 return Accumulator;
@@ -787,7 +787,7 @@ internal sealed partial class CalcEngine : 鲴 {
             if (reader.TryParseDateTime(ref Accumulator, ref format, this.IsDate1904, DateDayCount(), false)) {
                 return Accumulator;
             }
-            end = false;
+            hasEnded = false;
             this.Error = SpreadsheetGear.ValueError.Value;
             return 0d;
         }
@@ -805,7 +805,7 @@ internal sealed partial class CalcEngine : 鲴 {
         }
 
         internal double NextRandom() {
-            return this.㷶.뽔();
+            return this.random.NextDoubleFine();
         }
 
         internal void ClearFlags() {
@@ -1149,7 +1149,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 guards[slot].쎒();
                 links[linkIndex].퉫().矰(ref this);
                 guards[slot].얱();
-                linkIndex = guards[slot].쭙();
+                linkIndex = guards[slot].CellIndex;
                 links = this.Chains;
                 links[linkIndex].짯(this.CurrentRow());
                 if (!SnapshotCell.흞()) {
@@ -1186,8 +1186,8 @@ internal sealed partial class CalcEngine : 鲴 {
         /// </summary>
         internal void CalibrateBatch(int linkIndex, ref int row, ref int remaining) {
             CellColumn.ChainLink[] links = this.Chains;
-            int batchSize = links[linkIndex].쎒();
-            int passes = links[linkIndex].셳();
+            int batchSize = links[linkIndex].GetTag();
+            int passes = links[linkIndex].GetMode();
             long interval = batchSize != 0 ? StartMilliseconds / batchSize : long.MaxValue;
             long previousTime = Clock.식();
             while (true) {
@@ -1233,8 +1233,8 @@ internal sealed partial class CalcEngine : 鲴 {
                 passes = 3;
             }
             links[linkIndex].짯(row - 1);
-            links[linkIndex].삾(batchSize);
-            links[linkIndex].뽔(passes);
+            links[linkIndex].SetTag(batchSize);
+            links[linkIndex].SetMode(passes);
         }
     }
 }

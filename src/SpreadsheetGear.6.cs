@@ -81,7 +81,7 @@ internal interface Cell {
     void SetText(ref EscapedNameBuffer buffer, EscapedNameBuffer.NameEntry[] entries);
 }
 internal interface LayerInfo {
-    LayerData GetLayer();
+    팥 GetLayer();
 }
 internal interface IViewHost {
     /// <summary>
@@ -243,7 +243,7 @@ internal interface IBufferFiller {
     /// constrained calls without boxing. position is passed by ref so the caller sees how far the
     /// fill advanced.
     /// </summary>
-    void Fill<TItem, TKey>(ref KeyedBuffer<TItem, TKey> buffer, TItem[] items, int start, int count, ref int position, int first, int last) where TKey : struct, IKeyRange;
+    void Fill<TItem, TKey>(ref FreeListArray<TItem, TKey> buffer, TItem[] items, int start, int count, ref int position, int first, int last) where TKey : struct, 㤃;
 }
 internal enum PlacementKind : int {
     Value0 = 0,
@@ -272,7 +272,7 @@ internal interface IChartHost {
     [SpecialName]
     SpreadsheetGear.Charts.IChart GetChart();
     [SpecialName]
-    ChartModel.ChartFormatState GetFormatState();
+    沥.ChartFormatState GetFormatState();
     void Attach(object target);
     void Detach(object target);
     LockableShapeTool CreateTool(ShapeBase.ShapeCollection shapes, IShape shape);
@@ -280,13 +280,13 @@ internal interface IChartHost {
     헹 GetBounds();
     헹 Transform(헹 rect, 뛝 mapping);
     ShapeSelection2 GetSelection();
-    ViewMetrics GetMetrics();
+    RenderDevice GetMetrics();
     void Refresh();
     void AdjustPosition(int index, ref int x, ref int y);
 }
 internal interface IHitTarget {
     [SpecialName]
-    HitRect GetBounds();
+    铲 GetBounds();
     void Draw(RenderContext context, SelectionHandles handles);
     bool HitTest(int x, int y);
 }
@@ -308,15 +308,15 @@ internal interface ILayoutRow {
     [SpecialName]
     bool IsDirty();
     헹 GetBounds(int first, int last);
-    bool Measure(LayoutContext context, int index, int first, int last);
+    bool Measure(另 context, int index, int first, int last);
     void Move(int from, int to);
-    void Paint(RenderContext context, PaintState state, int first, int last);
+    void Paint(RenderContext context, ScanContext state, int first, int last);
     void Attach(IValueReader reader);
     /// <summary>
     /// position is passed by ref and carries the write cursor across calls. The return value and
     /// the cursor advance separately.
     /// </summary>
-    int Collect(IValueReader reader, CellItem[] items, int start, int count, ref int position, int first, int last);
+    int Collect(IValueReader reader, CharacterInfo[] items, int start, int count, ref int position, int first, int last);
 }
 [DefaultMember("Item")]
 internal interface ILayoutRowList {
@@ -331,16 +331,16 @@ internal interface ILayoutRowList {
     [SpecialName]
     int GetLast();
     void Reset(int count);
-    void Update(LayoutContext context);
+    void Update(另 context);
     void Clear();
-    CellLayout GetLayout(LayoutContext context, int index);
+    䪵 GetLayout(另 context, int index);
     [SpecialName]
-    CellLayout.CellLayoutList GetLayouts();
+    䪵.CellLayoutList GetLayouts();
     [SpecialName]
-    CellBlocks.CellBlockList GetBlocks();
+    䋮.CellBlockList GetBlocks();
     void Shift(int from, int to);
-    bool Measure(LayoutContext context, int index, int first, int last);
-    void Arrange(LayoutContext context, int first, int last);
+    bool Measure(另 context, int index, int first, int last);
+    void Arrange(另 context, int first, int last);
 }
 internal interface ILayoutBlock : ILayoutRow {
     [SpecialName]
@@ -350,26 +350,26 @@ internal interface ILayoutBlock : ILayoutRow {
     [SpecialName]
     int GetSpan();
     [SpecialName]
-    EntryGroup GetEntries();
+    CellEntry GetEntries();
     [SpecialName]
-    SegmentGroup GetSegments();
+    䟡 GetSegments();
     헹 GetOuterBounds();
-    bool Measure(LayoutContext context);
-    void Paint(RenderContext context, PaintState state);
+    bool Measure(另 context);
+    void Paint(RenderContext context, ScanContext state);
 }
 [DefaultMember("Item")]
 internal interface ILayoutBlockList {
     [SpecialName]
-    SegmentGroup.SegmentCollection GetSegments();
+    䟡.SegmentCollection GetSegments();
     [SpecialName]
-    EntryGroup.EntryList GetEntries();
+    CellEntry.EntryList GetEntries();
     [SpecialName]
     int GetCount();
     [SpecialName]
     ILayoutBlock GetBlock(int index);
     [SpecialName]
     void SetBlock(int index, ILayoutBlock block);
-    EntryGroup FindEntries(LayoutContext context);
+    CellEntry FindEntries(另 context);
     void Shift(int from, int to);
     void Reset(int capacity);
 }
@@ -521,7 +521,7 @@ internal interface IWorksheetView {
     LockableShapeTool CreateLockedTool(ShapeBase.ShapeCollection shapes, IShape shape);
     헹 Transform(헹 rect, 뛝 mapping);
     bool IsVisible(IShape shape);
-    ViewMetrics GetMetrics();
+    RenderDevice GetMetrics();
     void AdjustRect(ref GridRect rect, HeaderLayout.Axis axis);
     /// <summary>
     /// This returns all three gridline settings at once through out parameters. color and width
@@ -577,8 +577,8 @@ internal interface IResolver {
 internal interface IValueReader {
     [SpecialName]
     bool IsEmpty();
-    int Read(ref CellItem item, int start, int count);
-    void GetItem(int index, out CellItem item);
+    int Read(ref CharacterInfo item, int start, int count);
+    void GetItem(int index, out CharacterInfo item);
     /// <summary>
     /// There are two overloads that differ only in the width of the kind out parameter (int or
     /// ushort). The caller picks one by the type of the variable it passes.
@@ -595,7 +595,7 @@ internal interface IValueReader {
     /// row, column and position are all passed by ref and updated as items are read. first and last
     /// limit the range that is read.
     /// </summary>
-    int ReadBlock(ref int row, ref int column, CellItem[] items, int start, int count, ref int position, int first, int last);
+    int ReadBlock(ref int row, ref int column, CharacterInfo[] items, int start, int count, ref int position, int first, int last);
 }
 internal interface IValueSink {
     void Add(double value);
@@ -607,7 +607,7 @@ internal interface IReferenceVisitor {
     [SpecialName]
     bool IsReadOnly();
     void VisitIndex(int index);
-    void VisitItem(ref ItemTable.ItemRef item);
+    void VisitItem(ref CellColumn.ItemRef item);
     void VisitName(ref EscapedNameBuffer name);
 }
 [Flags]
@@ -912,9 +912,9 @@ internal enum ViewFlags : int {
 }
 internal interface IBorderEx : IBorder {
     [SpecialName]
-    ThemeColorValue GetColorValue();
+    毫 GetColorValue();
     [SpecialName]
-    void SetColorValue(ThemeColorValue value);
+    void SetColorValue(毫 value);
 }
 internal enum GradientKind : int {
     Value0 = 0,
@@ -945,9 +945,9 @@ internal enum DirtyFlags : int {
 }
 internal interface IFontEx : IFont {
     [SpecialName]
-    ThemeColorValue GetColorValue();
+    毫 GetColorValue();
     [SpecialName]
-    void SetColorValue(ThemeColorValue value);
+    void SetColorValue(毫 value);
 }
 internal enum LockKind : int {
     Value0 = 0,
@@ -955,16 +955,16 @@ internal enum LockKind : int {
 }
 internal interface IFormatColorEx : IFormatColor {
     [SpecialName]
-    ThemeColorValue GetColorValue();
+    毫 GetColorValue();
     [SpecialName]
-    void SetColorValue(ThemeColorValue value);
+    void SetColorValue(毫 value);
 }
 internal enum ClipKind : int {
     Value0 = 0,
     Value1 = 1,
 }
 internal interface IFormatConditionEx : IFormatCondition {
-    FormatRules.RuleComparer.ConditionalFormat GetConditionalFormat();
+    Worksheet.RuleComparer.ConditionalFormat GetConditionalFormat();
     /// <summary>
     /// This copies from any IFormatCondition source, not only one that implements this extended
     /// interface.
@@ -980,16 +980,16 @@ internal enum ShadowKind : int {
 }
 internal interface IInteriorEx : IInterior {
     [SpecialName]
-    FillData.GradientFill GetGradient();
+    Fill.GradientFill GetGradient();
     [SpecialName]
-    ThemeColorValue GetColorValue();
+    毫 GetColorValue();
     [SpecialName]
-    void SetColorValue(ThemeColorValue value);
+    void SetColorValue(毫 value);
     [SpecialName]
-    ThemeColorValue GetPatternColorValue();
+    毫 GetPatternColorValue();
     [SpecialName]
-    void SetPatternColorValue(ThemeColorValue value);
-    void Apply(InteriorData data);
+    void SetPatternColorValue(毫 value);
+    void Apply(蒪 data);
 }
 [Flags]
 internal enum RefreshFlags : int {
@@ -1162,9 +1162,9 @@ internal enum ResultKind : int {
 }
 internal interface ITabEx : ITab {
     [SpecialName]
-    ThemeColorValue GetColorValue();
+    毫 GetColorValue();
     [SpecialName]
-    void SetColorValue(ThemeColorValue value);
+    void SetColorValue(毫 value);
 }
 internal enum LegendKind : int {
     Value0 = 0,

@@ -71,7 +71,7 @@ internal void Attach(꿱 view, int row, int startColumn, int endColumn)
 RenderContext context = view.㐭();
 this.葼(context);
 bwl(context, false);
-EnsureCellStore(context.뵳());
+EnsureCellStore(context.IsCompact());
 // The row and column range are stored before the store is bound to the view, which reads them.
 rce = row;
 rcf = startColumn;
@@ -87,7 +87,7 @@ RenderContext context = view.㐭();
 rcb.ⴹ();
 // Overflow cells are laid out before UI elements are recycled.
 LayoutOverflowCells(view);
-if (!context.뵳())
+if (!context.IsCompact())
 {
 rcb.ⶒ().RemoveUIElements(context, 蘹.Recycle);
 if (rcc != null)
@@ -122,7 +122,7 @@ layout.ApplyValueFormat(view, range, value);
 ExtendAcrossSelection(view, layout);
 layout.ApplyRangeFormat(view, range);
 ApplyOverflow(view, layout);
-if (view.㐭().뵳())
+if (view.㐭().IsCompact())
 {
 rcb.csy().qfk(view, layout, true);
 }
@@ -163,7 +163,7 @@ if ((!atBoundary | repeat))
 냼 sheet = view.qvk();
 System.Int32 left = sheet.㨖();
 System.Int32 right = sheet.㛵();
-bool rich = view.㐭().뵳();
+bool rich = view.㐭().IsCompact();
 while (true)
 {
 System.Int32 next = view.qvu(rce, column, direction, atBoundary);

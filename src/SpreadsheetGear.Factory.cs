@@ -509,7 +509,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 copy._id = id;
                 copy._shapeID = shapeID;
                 if (_chart != null) {
-                    copy._chart = _chart.Clone(worksheet, copy);
+                    copy._chart = _chart.뽔(worksheet, copy);
                 }
                 if (_childShapes != null) {
                     // Children are cloned into the new group and linked to the parent group's
@@ -594,7 +594,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     _obj.UpdateReferences(request);
                 }
                 if (_chart != null) {
-                    _chart.AdjustReferences(request);
+                    _chart.뽔(request);
                 }
                 if (_clientAnchor != null) {
                     _clientAnchor.ApplyRangeChange(request);
@@ -617,10 +617,10 @@ internal partial class ShapeFactory : IDrawingNode {
                     _childShapes.Attach();
                 }
                 if (_obj != null) {
-                    _obj.Attach();
+                    _obj.Revalidate();
                 }
                 if (_chart != null) {
-                    _chart.Attach();
+                    _chart.쟐();
                 }
             }
         internal void Detach() {
@@ -628,10 +628,10 @@ internal partial class ShapeFactory : IDrawingNode {
                     _childShapes.Detach();
                 }
                 if (_obj != null) {
-                    _obj.Detach();
+                    _obj.ResetRefresh();
                 }
                 if (_chart != null) {
-                    _chart.Detach();
+                    _chart.종();
                 }
             }
         internal bool IsComment {
@@ -680,7 +680,7 @@ internal partial class ShapeFactory : IDrawingNode {
             }
         private void NotifyChart(bool first, bool second) {
             if (_chart != null) {
-                _chart.OnSheetChanged(first, second);
+                _chart.쀉(first, second);
             }
         }
         internal 沥 EnsureChart() {
@@ -901,7 +901,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     _childShapes.UpdateLayoutState(ref printArea);
                 }
                 if (_chart != null) {
-                    _chart.UpdateLayoutState(ref printArea);
+                    _chart.뽔(ref printArea);
                 }
             }
         internal int ObjID {
@@ -961,7 +961,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     _childShapes.PrepareForSave();
                 }
                 if (_chart != null) {
-                    _chart.PrepareForSave();
+                    _chart.hdt();
                 }
             }
         private void EnsureId() {

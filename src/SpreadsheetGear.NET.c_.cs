@@ -406,19 +406,19 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal ShapeImpl CreateChart(double left, double top, double width, double height)
 			{
-				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 				shapeImpl._chart = new 沥(GetWorkbook(), shapeImpl);
-				shapeImpl._chart.Initialize(ChartTemplate.Default);
-				shapeImpl.InitializeProperties(false);
+				shapeImpl._chart.뽔(裭.뽔);
+				shapeImpl.ApplyDefaultProperties(false);
 				return shapeImpl;
 			}
 
-			internal void LoadChart(ChartSource source)
+			internal void LoadChart(BiffRecordStream source)
 			{
-				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, 0.0, 0.0, 0.0, 0.0, false);
+				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, ObjRecord.ObjType.Chart, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, 0.0, 0.0, 0.0, 0.0, false);
 				shapeImpl._chart = new 沥(GetWorkbook(), shapeImpl);
-				shapeImpl._chart.Load(source);
-				shapeImpl.InitializeProperties(false);
+				shapeImpl._chart.숨(source);
+				shapeImpl.ApplyDefaultProperties(false);
 			}
 
 			internal IComment AddComment(string text, int row, int column, double left, double top, double width, double height)
@@ -426,7 +426,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// NewShape is used here in place of CreateShape, so no object type is registered
 				// and no Xls offset is applied. The shape is added to the child list only after
 				// the comment text body and default properties are attached.
-				ShapeImpl shapeImpl = NewShape(ShapeFactory.ShapeCode.TextBox, ObjRecord.ObjType.Comment, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, false, false, false);
+				ShapeImpl shapeImpl = NewShape(ShapeFactory.ShapeCode.TextBox, ObjRecord.ObjType.Comment, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, false, false, false);
 				shapeImpl._clientAnchor.SetPlacement(Placement.FreeFloating);
 
 				// The workbook set's user name becomes the comment author.
@@ -468,8 +468,8 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				VerifyEditable();
 
-				ShapeImpl shape = CreateShape(ShapeFactory.GetShapeCode(type), ShapeFactory.GetObjType(type), ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
-				shape.SetAutoShapeType(type);
+				ShapeImpl shape = CreateShape(ShapeFactory.GetShapeCode(type), ShapeFactory.GetObjType(type), ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+				shape.ApplyAutoShapeDefaults(type);
 				Place(shape, ShapeChange.Added);
 				return shape;
 			}
@@ -502,7 +502,7 @@ internal partial class ShapeFactory : IDrawingNode
 					flag |= ShapeFlags.FlipV;
 				}
 
-				ShapeImpl shape = CreateShape(ShapeFactory.ShapeCode.Line, ObjRecord.ObjType.Line, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, beginX, beginY, endX - beginX, endY - beginY, true);
+				ShapeImpl shape = CreateShape(ShapeFactory.ShapeCode.Line, ObjRecord.ObjType.Line, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, beginX, beginY, endX - beginX, endY - beginY, true);
 				// The flip bits are OR-ed in after CreateShape, because NewShape sets _flags to
 				// HaveAnchor | HaveShapeType and would overwrite any flags set earlier.
 				shape._flags |= flag;
@@ -526,43 +526,43 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					case FormControlType.CheckBox:
 					case FormControlType.OptionButton:
-						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable, left, top, width, height, true);
 						shapeImpl._clientAnchor.SetPlacement(Placement.Move);
 						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
 						shapeImpl._text.HorizontalAlignment = HAlign.Left;
 						break;
 					case FormControlType.DropDown:
 					case FormControlType.ListBox:
-						ObjRecord.ShapeFlags flags = ObjRecord.ShapeFlags.ControlDefaults;
+						ObjRecord.ShapeFlags flags = ObjRecord.ShapeFlags.LineDefault;
 						if (type == FormControlType.ListBox)
-							flags |= ObjRecord.ShapeFlags.ListBoxStyle;
-						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.Regular, flags, left, top, width, height, true);
+							flags |= ObjRecord.ShapeFlags.AutoFill;
+						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.None, flags, left, top, width, height, true);
 						shapeImpl._clientAnchor.SetPlacement(Placement.Move);
 						break;
 					case FormControlType.ButtonControl:
-						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
 						break;
 					case FormControlType.GroupBox:
-						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 						shapeImpl._clientAnchor.SetPlacement(Placement.Move);
 						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
 						shapeImpl._text.HorizontalAlignment = HAlign.Left;
 						shapeImpl._text.VerticalAlignment = VAlign.Top;
 						break;
 					case FormControlType.Label:
-						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 						shapeImpl._text = new TextBody(shapeImpl, shapeImpl.Name);
 						shapeImpl._text.HorizontalAlignment = HAlign.Left;
 						shapeImpl._text.VerticalAlignment = VAlign.Top;
 						break;
 					case FormControlType.ScrollBar:
 					case FormControlType.Spinner:
-						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+						shapeImpl = CreateShape(ShapeFactory.ShapeCode.HostControl, objType, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 						if (type == FormControlType.ScrollBar)
 						{
 							shapeImpl._clientAnchor.SetPlacement(Placement.Move);
-							shapeImpl._obj.SetScrollBarDefaults();
+							shapeImpl._obj.UpdateScrollOrientation();
 						}
 						break;
 					default:
@@ -603,16 +603,10 @@ internal partial class ShapeFactory : IDrawingNode
 				return shapeImpl;
 			}
 
-			internal void RefreshShapes()
-			{
-				// The refresh delegate is created once and cached for reuse.
-				ForEachShape(RefreshHandler.Callback ??= new Action<ShapeImpl>(RefreshHandler.Instance.Refresh));
-			}
-
 			IShape IShapes.AddTextBox(double left, double top, double width, double height)
 			{
 				VerifyEditable();
-				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.TextBox, ObjRecord.ObjType.Text, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
+				ShapeImpl shapeImpl = CreateShape(ShapeFactory.ShapeCode.TextBox, ObjRecord.ObjType.Text, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, true);
 				shapeImpl._text = new TextBody(shapeImpl, null, TextBody.TextFlags.AlignLeft | TextBody.TextFlags.AnchorTop | TextBody.TextFlags.LockText);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.WrapText, 1u);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextDirection, 2u);
@@ -654,13 +648,13 @@ internal partial class ShapeFactory : IDrawingNode
 				// control group, and this changes how NewShape allocates its ids. Only shapes[0]
 				// is examined.
 				bool flag = GetVersion() == WorkbookFormat.Biff && count > 0 && shapes[0].ObjIsControl;
-				ShapeImpl shapeImpl = NewShape(ShapeFactory.ShapeCode.NotPrimitive, ObjRecord.ObjType.Group, ObjRecord.ValueSourceKind.Regular, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, ensureRows, false, flag);
+				ShapeImpl shapeImpl = NewShape(ShapeFactory.ShapeCode.NotPrimitive, ObjRecord.ObjType.Group, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, ensureRows, false, flag);
 				shapeImpl._flags |= ShapeFlags.Group;
 				// The group is inserted next to the last shape of the input before any members are
 				// detached, so the group takes that shape's place in the stacking order. This
 				// indexes shapes[count - 1], so an empty array throws here.
 				GetChildShapes().Insert(shapeImpl, shapes[count - 1]);
-				ChildShapeCollection groupChildren = shapeImpl.CreateChildShapes(GetChildShapes());
+				ChildShapeCollection groupChildren = shapeImpl.EnsureChildShapes(GetChildShapes());
 				for (int i = 0; i < count; i++)
 				{
 					ShapeImpl shapeImpl2 = shapes[i];
@@ -683,7 +677,7 @@ internal partial class ShapeFactory : IDrawingNode
 				if (ensureRows)
 					GetOwner().Update(top + height);
 
-				SetDirty(true);
+				GetOwner().Update(true);
 
 				ShapeImpl shapeImpl = new ShapeImpl(GetWorkbook(), this, RootShape, true);
 				shapeImpl._type = kind;
@@ -706,13 +700,13 @@ internal partial class ShapeFactory : IDrawingNode
 
 				shapeImpl._clientAnchor = new ClientAnchor(shapeImpl, AnchorPlacement.MoveAndSize, left, top, width, height);
 				shapeImpl._obj = new ObjRecord(shapeImpl, objType, objId, flags);
-				// A ValueSourceKind of zero is the default, so only a non-default value source is
-				// written to the object record.
+				// Only the internal drop-downs have a value source (None = 0 is a plain shape); it
+				// makes the object internal.
 				if (valueSource != 0)
-					shapeImpl._obj.SetValueSource(valueSource);
+					shapeImpl._obj.MakeInternal(valueSource);
 				if (adjustAnchor)
 					shapeImpl._clientAnchor.ComputeBounds();
-				shapeImpl._clientData = new ClientRecords.Record(0, ClientRecords.RecordKind.ObjData, new byte[0], 0);
+				shapeImpl._clientData = new DrawingRecords.RawRecord(0, DrawingRecords.RecordType.ClientData, new byte[0], 0);
 				return shapeImpl;
 			}
 
@@ -777,7 +771,7 @@ internal partial class ShapeFactory : IDrawingNode
 				ChildShapeCollection.CommentCollection comments = source.GetComments();
 				if (comments != null)
 				{
-					SetDirty(true);
+					GetOwner().Update(true);
 					comments.CopyFrom(this, RootShape, row1, column1, row2, column2, targetRow1, targetColumn1, targetRow2, targetColumn2, flag);
 				}
 			}

@@ -321,7 +321,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.쀉 = this;
 				hiddenButton = hidden;
 				showButton = show;
-				reader.Node.뽔(new SimpleCallback(reader.뽔));
+				reader.Node.ReadChildren(new SimpleCallback(reader.뽔));
 				CompleteCriteria();
 			}
 
@@ -646,6 +646,106 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					reader.OnCorruptData();
 				}
 				return new DateTimeGroupFilter.DateGroupItemWriter(grouping, year, month, day, hour, minute, second);
+			}
+
+			/// <summary>
+			/// Reads a values and date-group filter of an AutoFilter12 record: criteriaCount values and
+			/// dateGroupCount date groups, each in its own continue record. Values that read as none
+			/// are left out.
+			/// </summary>
+			internal void 뽔(BiffRecordStream reader, bool hidden, int criteriaCount, int dateGroupCount)
+			{
+				hiddenButton = hidden;
+				System.Collections.Generic.List<壔.匬> values = null;
+				System.Collections.Generic.List<DateTimeGroupFilter.DateGroupItemWriter> dates = null;
+				bool hasBlanks = false;
+				if (criteriaCount != 0)
+				{
+					values = new System.Collections.Generic.List<壔.匬>(criteriaCount);
+					for (int i = 0; i < criteriaCount; i++)
+					{
+						CriteriaSide side;
+						壔.匬 value = ReadContinueCriterion(reader, out side, ref hasBlanks, false);
+						if (value != null)
+						{
+							values.Add(value);
+						}
+					}
+				}
+				if (dateGroupCount != 0)
+				{
+					dates = new System.Collections.Generic.List<DateTimeGroupFilter.DateGroupItemWriter>();
+					for (int i = 0; i < dateGroupCount; i++)
+					{
+						dates.Add(ReadDateGroupItem(reader));
+					}
+				}
+				criteria = new DateTimeGroupFilter(this, hasBlanks, values, dates);
+				CompleteCriteria();
+			}
+
+			/// <summary>
+			/// Reads a dynamic filter of an AutoFilter12 record: the criterion and, when given, its
+			/// one or two bounds, each in its own continue record.
+			/// </summary>
+			internal void 뽔(BiffRecordStream reader, bool hidden, int criteriaCount, DynamicFilterCriteria dynamicCriteria)
+			{
+				hiddenButton = hidden;
+				bool hasBlanks = false;
+				壔.匬 from = null;
+				壔.匬 to = null;
+				if (criteriaCount != 0)
+				{
+					CriteriaSide side;
+					from = ReadContinueCriterion(reader, out side, ref hasBlanks, true);
+					if (criteriaCount > 1)
+					{
+						to = ReadContinueCriterion(reader, out side, ref hasBlanks, true);
+					}
+				}
+				criteria = new DynamicFilter(this, dynamicCriteria, from, to);
+			}
+
+			/// <summary>
+			/// Reads the child elements of a filterColumn into the column's criterion: filters,
+			/// top10, customFilters, dynamicFilter, colorFilter or iconFilter; extLst is skipped.
+			/// </summary>
+			private sealed class FilterReader
+			{
+				public StyleElementReader Node;
+
+				public AutoFilterColumn 쀉;
+
+				internal void 뽔()
+				{
+					switch (Node.LocalName())
+					{
+					case "filters":
+						쀉.ReadGroupFilter(Node);
+						break;
+					case "top10":
+						쀉.ReadTop10(Node);
+						break;
+					case "customFilters":
+						쀉.ReadCustomFilters(Node);
+						break;
+					case "dynamicFilter":
+						쀉.ReadDynamicFilter(Node);
+						break;
+					case "colorFilter":
+						쀉.ReadColorFilter(Node);
+						break;
+					case "iconFilter":
+						쀉.ReadIconFilter(Node);
+						break;
+					case "extLst":
+						Node.SkipElement();
+						break;
+					default:
+						Node.SkipIgnorable();
+						break;
+					}
+				}
 			}
 		}
 
@@ -1258,14 +1358,48 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			reader.쀉 = -1;
 			reader.삾 = false;
 			reader.셳 = true;
-			reader.Node.삾(new SimpleCallback(reader.뽔));
+			reader.Node.ForEachAttribute(new SimpleCallback(reader.뽔));
 			// A colId outside the filter width is rejected before it is used to index the column
 			// list.
 			if (reader.쀉 < 0 || reader.쀉 >= filterRange.ColumnCount)
 			{
-				reader.Node.쭙();
+				reader.Node.FailCorrupt();
 			}
 			columns[reader.쀉].ReadFilterColumn(reader.Node, reader.삾, reader.셳);
+		}
+
+		/// <summary>
+		/// Reads the attributes of a filterColumn: colId (the column within the filter range),
+		/// hiddenButton and showButton.
+		/// </summary>
+		private sealed class FilterButtonReader
+		{
+			public StyleElementReader Node;
+
+			public int 쀉;
+
+			public bool 삾;
+
+			public bool 셳;
+
+			internal void 뽔()
+			{
+				switch (Node.CurrentLocalName())
+				{
+				case "colId":
+					쀉 = (int)Node.ReadUInt();
+					break;
+				case "hiddenButton":
+					삾 = Node.ReadBoolean();
+					break;
+				case "showButton":
+					셳 = Node.ReadBoolean();
+					break;
+				default:
+					Node.CheckAttribute();
+					break;
+				}
+			}
 		}
 	}
 }

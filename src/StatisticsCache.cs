@@ -164,7 +164,7 @@ internal class StatisticsCache
 		bool flag = this.valuesDirty;
 		if (flag)
 		{
-			this.sheet.뽔(this.area, accumulator);
+			this.sheet.VisitAreas(this.area, accumulator);
 		}
 		else
 		{

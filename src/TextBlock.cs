@@ -14,8 +14,8 @@ internal class TextBlock : TextElement
 	internal void FitToElement(RenderContext context, ScanContext state)
 	{
 		base.ResetLayout();
-		SetTopSpread(ElementWidth);
-		SetTopValue(ElementHeight);
+		SetTopSpread(GetColumnCount());
+		SetTopValue(GetRowCount());
 		EnsureLayout(context, state);
 	}
 
@@ -31,7 +31,7 @@ internal class TextBlock : TextElement
 
 	internal virtual void PerformLayout(RenderContext context, ScanContext state)
 	{
-		if (context.IsImmediate)
+		if (context.IsCompact())
 		{
 			Layout(context.GetDevice(), state);
 			return;
@@ -43,9 +43,9 @@ internal class TextBlock : TextElement
 	{
 		// Glyphs are counted for every kind except Plain. Segment counts and glyph indexes stay
 		// zero for plain text.
-		state.SetCountsGlyphs(Kind != ElementKind.Plain);
+		state.SetActive(숨() != 샃.Plain);
 		ParagraphLayout paragraph = GetParagraphLayout();
-		ElementKind marginKind = MarginKind;
+		샃 marginKind = 숨();
 		얶.ParagraphList paragraphs = TextState();
 		FontInfo tallestFont = FindTallestFont(context, paragraphs);
 		TextMargins margins = tallestFont.GetMargins(context, marginKind);
@@ -224,8 +224,8 @@ internal class TextBlock : TextElement
 		if (optionA)
 		{
 			// Option A rounds the rotated box up to whole units for the element size.
-			SetElementWidth((int)Math.Ceiling(rotatedBoxWidth));
-			SetElementHeight((int)Math.Ceiling(rotatedBoxHeight));
+			SetColumnCount((int)Math.Ceiling(rotatedBoxWidth));
+			SetRowCount((int)Math.Ceiling(rotatedBoxHeight));
 		}
 		// With zero line height there are no lines, and the count is set to 0 even though
 		// lineCount is at least 1.
@@ -243,7 +243,7 @@ internal class TextBlock : TextElement
 
 	internal virtual void Draw(RenderContext context, ScanContext state, 더 brush, 퉰 pen)
 	{
-		if (context.IsImmediate)
+		if (context.IsCompact())
 		{
 			int x, y, width, height;
 			// Pixel bounds include one more pixel each way for padded kinds. The fill covers that
@@ -467,11 +467,11 @@ internal class TextBlock : TextElement
 
 	protected void GetPixelBounds(룼 bounds, out int x, out int y, out int width, out int height)
 	{
-		GetBounds(bounds, out x, out y, out width, out height);
-		ElementKind kind = Kind;
+		GetMargins(bounds, out x, out y, out width, out height);
+		샃 kind = 숨();
 		// The unpadded kinds and option A use the exact bounds. All others gain a pixel in width
 		// and height so text can touch the right and bottom edges.
-		if (kind != ElementKind.UnpaddedA && kind != ElementKind.UnpaddedB && kind != ElementKind.UnpaddedC && kind != ElementKind.UnpaddedD && !IsOptionA())
+		if (kind != 샃.UnpaddedA && kind != 샃.UnpaddedB && kind != 샃.UnpaddedC && kind != 샃.UnpaddedD && !IsOptionA())
 		{
 			width++;
 			height++;
@@ -644,7 +644,7 @@ internal class TextBlock : TextElement
 			{
 				bool detached;
 				Detach(context, false, out detached);
-				if (context.IsImmediate)
+				if (context.IsCompact())
 				{
 					glyphs.Clear();
 					state.SetPrimaryCollector(this);
@@ -662,7 +662,7 @@ internal class TextBlock : TextElement
 			{
 				bool detached;
 				Detach(context, true, out detached);
-				if (context.IsImmediate)
+				if (context.IsCompact())
 					state.SetPrimaryCollector(this);
 				base.Draw(context, state, brush, pen);
 				Reattach(context, true, detached);
@@ -673,7 +673,7 @@ internal class TextBlock : TextElement
 
 		private void Detach(RenderContext context, bool isDrawing, out bool detached)
 		{
-			if (!context.IsImmediate)
+			if (!context.IsCompact())
 			{
 				SetDrawingPass(isDrawing);
 				context.AddElement(this);
@@ -753,23 +753,23 @@ internal class TextBlock : TextElement
 
 	internal class FittedTextBlock : TextBlock
 	{
-		private ElementKind kind = ElementKind.Default;
+		private 샃 kind = 샃.쾗;
 
-		internal override ElementKind Kind
+		internal override 샃 숨()
 		{
-			get { return kind; }
+			return kind;
 		}
 
-		internal int GetLineHeightInPixels(RenderDevice context, ElementKind elementKind, FontRecord format)
+		internal int GetLineHeightInPixels(RenderDevice context, 샃 elementKind, FontRecord format)
 		{
 			FontInfo font = context.GetCachedFont(format);
-			TextMargins margins = font.GetMargins(context, ElementKind.Cell);
+			TextMargins margins = font.GetMargins(context, 샃.쾗);
 			// Line height in pixels uses cell margins whatever kind is passed.
 			double height = font.LineSpacing + (margins.Top + margins.Bottom);
-			return context.ToPixels(height);
+			return (int)Math.Ceiling(height);
 		}
 
-		internal void Measure(RenderDevice context, ScanContext state, ElementKind elementKind, FontRecord format, string text, bool vertical, bool option, double maxWidth, double maxHeight, out double width, out double height)
+		internal void Measure(RenderDevice context, ScanContext state, 샃 elementKind, FontRecord format, string text, bool vertical, bool option, double maxWidth, double maxHeight, out double width, out double height)
 		{
 			kind = elementKind;
 			width = height = 0d;
@@ -838,7 +838,7 @@ internal class TextBlock : TextElement
 			height = TopValue();
 		}
 
-		internal void Measure(RenderDevice context, ScanContext state, ElementKind elementKind, EscapedNameBuffer.NameEntry[] entries, ref EscapedNameBuffer buffer, FontRecord format, int rotation, double maxWidth, out double width, out double height)
+		internal void Measure(RenderDevice context, ScanContext state, 샃 elementKind, EscapedNameBuffer.NameEntry[] entries, ref EscapedNameBuffer buffer, FontRecord format, int rotation, double maxWidth, out double width, out double height)
 		{
 			kind = elementKind;
 			Reset();
@@ -1100,7 +1100,7 @@ internal class TextBlock : TextElement
 			{
 				// Trailing space counts in the width only for a single unwrapped, unjustified line
 				// without ellipsis, as decided in EndLine.
-				if (state.KeepsTrailingSpace)
+				if (state.IsCompleted())
 					width += Segments[state.GetCurrentIndex()].Width;
 				else
 					width += Segments[state.GetCurrentIndex()].TrimmedWidth;
@@ -1276,7 +1276,7 @@ internal class TextBlock : TextElement
 				InTrailingSpace = false;
 			}
 			width = newWidth;
-			if (state.CountsGlyphs)
+			if (state.IsActive())
 			{
 				快 sink = state.GetPrimaryCollector();
 				if (sink != null)
@@ -1648,7 +1648,7 @@ internal class TextBlock : TextElement
 
 		internal void AddParagraphs(RenderDevice context, ScanContext state, 얶.ParagraphList paragraphs, int breakIndex)
 		{
-			bool useFallback = state.UsesFontFallback;
+			bool useFallback = state.IsEnabled();
 			bool justify = HorizontalAnchor == TextAnchor.Justify;
 			int charCount = 0;
 			for (int runCount = paragraphs.Count, runIndex = 0; runIndex < runCount; runIndex++)
@@ -1691,7 +1691,7 @@ internal class TextBlock : TextElement
 						}
 						// breakIndex is a character position where breaking is not allowed. It is
 						// -1 when there are multiple lines, so breaks are then never blocked.
-						state.SetBreakAllowed(breakIndex != charCount);
+						state.SetEnabled(breakIndex != charCount);
 						double glyphWidth = glyph.NumericValue;
 						double lineWidth = glyphWidth;
 						if (HasCurrentLine)
@@ -1865,7 +1865,7 @@ internal class TextBlock : TextElement
 			{
 				// Trailing spaces are kept in the measured width only for a single-segment,
 				// single-line plain layout.
-				state.SetKeepsTrailingSpace(isLast && base.쓼() == 1 && currentLine.SegmentCount == 1 && !wrapText && !stackCharacters && Ellipsis == EllipsisMode.None && HorizontalAnchor != TextAnchor.Justify);
+				state.SetCompleted(isLast && base.쓼() == 1 && currentLine.SegmentCount == 1 && !wrapText && !stackCharacters && Ellipsis == EllipsisMode.None && HorizontalAnchor != TextAnchor.Justify);
 				currentLine.Finish(state);
 				CommitLine();
 				currentLine = null;

@@ -307,7 +307,7 @@ internal class TextBody : Cell
 				{
 					merged.MergeFrom(second);
 				}
-				merged.Normalize();
+				merged.ClearDifferential();
 				merged.ClearExplicitFlags();
 				merged = fonts.Intern(merged);
 				merged.AddReference();
@@ -579,7 +579,6 @@ internal class TextBody : Cell
 		if (state.IsRotationSet())
 		{
 			host.SetRotation(rotation, vertical);
-			reader.GetTarget().MarkModified();
 		}
 		if (host.GetShapeProperties() != null)
 		{

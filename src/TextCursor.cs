@@ -1748,7 +1748,7 @@ internal struct TextCursor
 	/// before INFINITY, so "INFINITY" matches as "INF" and leaves "INITY" at the cursor. NAN (with
 	/// an optional "(IND)") counts only if nothing follows it.
 	/// </summary>
-	internal bool TryParseSpecial(out NumberStatus status)
+	internal bool TryParseSpecial(out FloatClass status)
 	{
 		ushort saved = this.start;
 		bool negative = this.Skip('-');
@@ -1758,7 +1758,7 @@ internal struct TextCursor
 		}
 		if (this.TrySkipUpper("INF") || this.TrySkipUpper("INFINITY") || this.Skip('∞'))
 		{
-			status = negative ? NumberStatus.NegativeInfinity : NumberStatus.PositiveInfinity;
+			status = negative ? FloatClass.NegativeInfinity : FloatClass.PositiveInfinity;
 			return true;
 		}
 		if (this.TrySkipUpper("NAN"))
@@ -1766,12 +1766,12 @@ internal struct TextCursor
 			this.TrySkipUpper("(IND)");
 			if (this.AtEnd)
 			{
-				status = NumberStatus.NaN;
+				status = FloatClass.NaN;
 				return true;
 			}
 		}
 		this.start = saved;
-		status = NumberStatus.Finite;
+		status = FloatClass.Normal;
 		return false;
 	}
 
@@ -1959,16 +1959,16 @@ internal struct TextCursor
 
 	internal bool TryParseSpecialValue<TNumber, TDigit>(out TNumber value) where TNumber : struct, IComparable<TNumber> where TDigit : struct, IComparable<TDigit>
 	{
-		NumberStatus status;
+		FloatClass status;
 		if (this.TryParseSpecial(out status))
 		{
 			if (typeof(TNumber) == typeof(BigDecimal<TDigit>))
 			{
 				value = (TNumber)(object)new BigDecimal<TDigit>(status);
 			}
-			else if (typeof(TNumber) == typeof(DecimalValue))
+			else if (typeof(TNumber) == typeof(DoubleDouble))
 			{
-				value = (TNumber)(object)new DecimalValue(status);
+				value = (TNumber)(object)new DoubleDouble(status);
 			}
 			else
 			{
@@ -1981,7 +1981,7 @@ internal struct TextCursor
 	}
 
 	/// <summary>
-	/// Exact-decimal reader for BigDecimal or DecimalValue. Digits are gathered into 19-digit ulong
+	/// Exact-decimal reader for BigDecimal or DoubleDouble. Digits are gathered into 19-digit ulong
 	/// chunks, since 19 decimal digits always fit in a ulong. Full chunks are folded into value.
 	/// Text that starts with anything other than a digit, sign, blank or separator is tried as INF
 	/// or NaN.
@@ -2067,7 +2067,7 @@ internal struct TextCursor
 						// Folding a full chunk shifts value left by the chunk's digit count and
 						// adds the chunk. It is expected to stay finite because no exponent is
 						// applied yet.
-						DebugCheck.Assert(NumberStatusInfo.IsFinite(TextCursor.Accumulate<TNumber, TDigit>(ref value, chunk, digitCount, chunkDigits, false, 0)));
+						DebugCheck.Assert(MathUtil.IsNumberClass(TextCursor.Accumulate<TNumber, TDigit>(ref value, chunk, digitCount, chunkDigits, false, 0)));
 						chunk = digit;
 						chunkDigits = 0;
 					}
@@ -2135,7 +2135,7 @@ internal struct TextCursor
 		}
 		if (chunkDigits != 0)
 		{
-			if (!NumberStatusInfo.IsFinite(TextCursor.Accumulate<TNumber, TDigit>(ref value, chunk, digitCount, chunkDigits, negative, exponent)))
+			if (!MathUtil.IsNumberClass(TextCursor.Accumulate<TNumber, TDigit>(ref value, chunk, digitCount, chunkDigits, negative, exponent)))
 			{
 				this.Position = saved;
 				return false;
@@ -2151,9 +2151,9 @@ internal struct TextCursor
 	/// <summary>
 	/// On the first chunk (digitCount == chunkDigits) the number is built fresh. Later chunks shift
 	/// the running value by chunkDigits places and then add. Sign and exponent are applied only on
-	/// the final call. Anything that is not BigDecimal&lt;TDigit&gt; is handled as DecimalValue.
+	/// the final call. Anything that is not BigDecimal&lt;TDigit&gt; is handled as DoubleDouble.
 	/// </summary>
-	private static NumberStatus Accumulate<TNumber, TDigit>(ref TNumber value, ulong chunk, int digitCount, int chunkDigits, bool negative = false, int exponent = 0) where TNumber : struct where TDigit : struct, IComparable<TDigit>
+	private static FloatClass Accumulate<TNumber, TDigit>(ref TNumber value, ulong chunk, int digitCount, int chunkDigits, bool negative = false, int exponent = 0) where TNumber : struct where TDigit : struct, IComparable<TDigit>
 	{
 		if (typeof(TNumber) == typeof(BigDecimal<TDigit>))
 		{
@@ -2179,15 +2179,15 @@ internal struct TextCursor
 			value = (TNumber)(object)big;
 			return big.GetStatus();
 		}
-		DecimalValue number;
+		DoubleDouble number;
 		if (digitCount == chunkDigits)
 		{
-			number = DecimalValue.FromUInt64(chunk);
+			number = DoubleDouble.FromUInt64(chunk);
 		}
 		else
 		{
-			number = (DecimalValue)(object)value;
-			number.ShiftScale(chunkDigits);
+			number = (DoubleDouble)(object)value;
+			number.ScaleByPowerOfTen(chunkDigits);
 			number.Add((double)chunk);
 		}
 		if (negative)
@@ -2196,10 +2196,10 @@ internal struct TextCursor
 		}
 		if (exponent != 0)
 		{
-			number.ShiftScale(exponent);
+			number.ScaleByPowerOfTen(exponent);
 		}
 		value = (TNumber)(object)number;
-		return number.GetStatus();
+		return number.GetClass();
 	}
 
 	internal int SkipWhitespaceCountingSpaces()

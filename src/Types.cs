@@ -5,7 +5,7 @@ using System.Diagnostics;
 /// call with the same bits has no further effect. Passing several bits at once sets or clears all
 /// of them together.
 /// </summary>
-internal class ChangeFlags
+internal class ChangeFlagSet
 {
   private StateFlags stateFlags;
 
@@ -216,7 +216,7 @@ internal class ChangeFlags
 }
 
 /// <summary>
-/// The state bits of ChangeFlags (hidden names in declaration order, one bit each).
+/// The state bits of ChangeFlagSet (hidden names in declaration order, one bit each).
 /// </summary>
 [System.Flags]
 internal enum StateFlags
@@ -228,7 +228,7 @@ internal enum StateFlags
 }
 
 /// <summary>
-/// The mode bits of ChangeFlags.
+/// The mode bits of ChangeFlagSet.
 /// </summary>
 [System.Flags]
 internal enum ModeFlags
@@ -239,7 +239,7 @@ internal enum ModeFlags
 }
 
 /// <summary>
-/// The refresh bits of ChangeFlags.
+/// The refresh bits of ChangeFlagSet.
 /// </summary>
 [System.Flags]
 internal enum RefreshReason

@@ -53,6 +53,22 @@ internal enum 酤
 }
 
 /// <summary>
+/// What changed in a workbook window, as a command's sheet context carries it (between the workbook
+/// change 邯 and the worksheet window change 鎃); no caller names a value yet.
+/// </summary>
+internal enum 鋎
+{
+}
+
+/// <summary>
+/// The view (a workbook view) that a command's sheet context belongs to; no caller reaches a member
+/// yet.
+/// </summary>
+internal interface 팠
+{
+}
+
+/// <summary>
 /// The command manager (a view's host) attached to a workbook set: told of changes, of the end of
 /// calculations and of the lock's release.
 /// </summary>

@@ -304,7 +304,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // The entry is only changed when the new settings differ from the current
                     // ones.
                     if (!editor.Original.쀉(type, alertStyle, op, first, second))
-                        editor.GetWorking().뽔(type, alertStyle, op, first, second);
+                        editor.GetWorking().Modify(type, alertStyle, op, first, second);
                     editor.Commit();
                 }
                 finally
@@ -356,7 +356,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         ReferenceStyle style;
                         if (loading && !sheet.ckd.셳()) style = ReferenceStyle.A1; else style = context.GetReferenceStyle();
-                        formula = engine.뽔(locale, text, sheet, row, column, (矰)(isList ? 1 : 0), style, sheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
+                        formula = engine.Parse(locale, text, sheet, row, column, (矰)(isList ? 1 : 0), style, sheet, default(CalcEngine.FormulaParser.ExecState), true, false, false, false);
                         if (formula == null)
                         {
                             if (loading) break;
@@ -368,13 +368,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         // The locale's list separator is replaced by '\0' between items.
                         if (isList)
                         {
-                            壔.䨀 listText = formula as 壔.䨀;
+                            壔.TextConstant listText = formula as 壔.TextConstant;
                             if (listText != null)
                             {
-                                context.addressBuffer.쀉(listText.뽔());
+                                context.addressBuffer.CopyFrom(listText.뽔());
                                 formula.堟(engine);
                                 context.addressBuffer.뽔(locale.ListSeparator(), '\0');
-                                formula = engine.셳(engine.CreateText(ref sheet.ckb.addressBuffer, sheet.ckd));
+                                formula = engine.Intern(engine.CreateText(ref sheet.ckb.addressBuffer, sheet.ckd));
                                 formula.啋();
                             }
                         }
@@ -390,13 +390,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         int dateFlags = 0;
                         bool flag;
                         if (cursor.ParseNumber(ref number, false, false) != TextCursor.NumberFlags.Invalid)
-                            formula = engine.셳(engine.GetNumberValue(number));
+                            formula = engine.Intern(engine.GetNumberValue(number));
                         else if (cursor.TryParseDateTime(ref number, ref dateFlags, sheet.ckd.Date1904, -1, false))
-                            formula = engine.셳(engine.GetNumberValue(number));
+                            formula = engine.Intern(engine.GetNumberValue(number));
                         else if (cursor.TryParseBoolean(out flag) && cursor.IsAtEndAfterSpaces())
                             formula = engine.GetBoolValue(flag);
                         else
-                            formula = engine.셳(engine.CreateText(ref sheet.ckb.addressBuffer, sheet.ckd));
+                            formula = engine.Intern(engine.CreateText(ref sheet.ckb.addressBuffer, sheet.ckd));
                     }
                     else
                     {
@@ -404,7 +404,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         if (context.addressBuffer.찎() > 255)
                             throw new System.InvalidOperationException(string.Format("Data Validation lists are limited to {0} characters.", 255));
                         context.addressBuffer.뽔(locale.ListSeparator(), '\0');
-                        formula = engine.셳(engine.CreateText(ref sheet.ckb.addressBuffer, sheet.ckd));
+                        formula = engine.Intern(engine.CreateText(ref sheet.ckb.addressBuffer, sheet.ckd));
                     }
                     formula.啋();
                     return formula;
@@ -451,10 +451,32 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     if (working == null)
                     {
                         working = original;
-                        if (!working.뽔(validation.range))
+                        if (!AppliesOnlyTo(working, validation.range))
                             working = working.식();
                     }
                     return working;
+                }
+
+                /// <summary>
+                /// Whether every area of the entry lies within one area of range, so that an edit
+                /// in place changes no cell outside it (a false answer only costs a copy).
+                /// </summary>
+                private static bool AppliesOnlyTo(CommentCollection.ChartEntry entry, CellRange range)
+                {
+                    AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(entry.줺());
+                    GridRect area = default(GridRect);
+                    while (entry.NextArea(ref cursor, ref area))
+                    {
+                        bool inside = false;
+                        for (int i = 0; i < range.GetAreaCount() && !inside; i++)
+                        {
+                            GridRect outer = range.삾(i);
+                            inside = outer.MinRow <= area.MinRow && area.MaxRow <= outer.MaxRow && outer.MinColumn <= area.MinColumn && area.MaxColumn <= outer.MaxColumn;
+                        }
+                        if (!inside)
+                            return false;
+                    }
+                    return true;
                 }
 
                 internal void Commit()
@@ -520,7 +542,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             internal SortComparer(Worksheet sheet, GridRect range, SortOrientation orientation, bool matchCase, SpreadsheetGear.SortKey[] keys)
             {
                 this.sheet = sheet;
-                sheet.뽔(ref range);
+                sheet.ClipToDimension(ref range);
                 this.range = range;
                 this.orientation = orientation;
                 this.matchCase = matchCase;
@@ -629,9 +651,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             if (sortKey.DataOption == SpreadsheetGear.SortDataOption.Normal)
                             {
                                 if (((壔.匬)state.LeftKey).짯())
-                                    state.LeftKey.뽔(ws.cjn(), ws.ckd.Date1904, 壔.匬.EvalMode.쀉, -1);
+                                    state.LeftKey.Parse(ws.cjn(), ws.ckd.Date1904, 壔.匬.ConvertFlags.Number, -1);
                                 if (((壔.匬)state.RightKey).짯())
-                                    state.RightKey.뽔(ws.cjn(), ws.ckd.Date1904, 壔.匬.EvalMode.쀉, -1);
+                                    state.RightKey.Parse(ws.cjn(), ws.ckd.Date1904, 壔.匬.ConvertFlags.Number, -1);
                             }
                             // The case-sensitive locale comparison is used only when matchCase is
                             // set and both values pass that check. Every other pair uses the
@@ -699,7 +721,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 shapes = null;
                 if (sheet.chartDrawing != null)
-                    sheet.chartDrawing.뽔(ref range, ref shapes, orientation == SortOrientation.Rows);
+                    sheet.chartDrawing.CollectComments(ref range, ref shapes, orientation == SortOrientation.Rows);
 
                 object[] ranges = null;
                 for (int ir = 0; ir < ((羷.RuleList<羷>)sheet.cellRules).쀉(); ir++)
@@ -871,7 +893,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                         if (shapes.TryGetValue(new 龈(source, left + c), out shape))
                                         {
                                             if (shape.Visible)
-                                                shape.쀉().쀉().쀉(target - shape.Row);
+                                                shape.OwnerShape.GetClientAnchor().OffsetRow(target - shape.Row);
                                             // The first shape that has to move detaches every
                                             // anchored shape at once. They are reattached after
                                             // the whole sort.
@@ -971,7 +993,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                         if (shapes.TryGetValue(new 龈(top + r, source), out shape))
                                         {
                                             if (shape.Visible)
-                                                shape.쀉().쀉().뽔(target - shape.Column);
+                                                shape.OwnerShape.GetClientAnchor().OffsetColumn(target - shape.Column);
                                             if (!shapesDetached)
                                             {
                                                 ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.GetComments();
@@ -1056,11 +1078,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             /// </summary>
             private CellFormat MergeFormat(ref CellFormat format, CellFormat existing)
             {
-                if (format.쎒(existing))
+                if (format.SharesBorders(existing))
                     return null;
                 坪 owner = ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)format).GetWorkbook();
                 CellFormat copy = owner.헴().CreateCopy(format);
-                copy.식(existing);
+                copy.CopyBordersFrom(existing);
                 CellFormat result = owner.헴().Intern(copy);
                 ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)result).AddReference();
                 format = result;

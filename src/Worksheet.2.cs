@@ -514,7 +514,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal void GetActiveCell(out int row, out int column)
 	{
-		activeSelection.GetActiveCell().GetTopLeft(out row, out column);
+		activeSelection.GetActiveCell().뽔(out row, out column);
 	}
 
 	internal int QueryCellCount(int top, int left, int bottom, int right, bool flag)

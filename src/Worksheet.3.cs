@@ -1238,7 +1238,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							CellFormat leftFormat = GetFormatRun(row, 1048575, column, out var runEnd);
 							CellFormat rightFormat = GetFormatRun(row, 1048575, lastColumn + 1, out var rightEnd);
 							runEnd = System.Math.Min(runEnd, rightEnd);
-							CellFormat merged = leftFormat.Merge(rightFormat);
+							CellFormat merged = leftFormat.WithBordersOf(rightFormat);
 							if ((object)merged != leftFormat)
 							{
 								cellBlocks[column].SetRange(row, runEnd, merged);
@@ -1323,7 +1323,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							format = GetFormat(row, column - 1);
 							if (column == firstColumn)
 							{
-								format = format.Merge(GetFormat(row, lastColumn + 1));
+								format = format.WithBordersOf(GetFormat(row, lastColumn + 1));
 							}
 						}
 						else
@@ -1424,7 +1424,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// directly below the block. In row 0 the column style stands in for the row
 					// above.
 					CellFormat neighbour = ((firstRow != 0) ? GetFormat(firstRow - 1, column) : columnStyles.GetValue(column));
-					neighbour = neighbour.Merge(GetFormat(lastRow + 1, column));
+					neighbour = neighbour.WithBordersOf(GetFormat(lastRow + 1, column));
 					if (column < cellBlocks.Length)
 					{
 						cellBlocks[column].ClearRange(firstRow, lastRow);

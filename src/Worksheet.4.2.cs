@@ -45,3 +45,21 @@ partial class Worksheet
 		}
 	}
 }
+
+/// <summary>
+/// A bucket's list of linked entries (a cell's dependents or precedents): a value held in the
+/// bucket's fields, empty until the first entry is added.
+/// </summary>
+internal struct 㵁
+{
+	private System.Collections.Generic.List<㵁> items;
+
+	internal void 뽔(㵁 item)
+	{
+		if (items == null)
+		{
+			items = new System.Collections.Generic.List<㵁>();
+		}
+		items.Add(item);
+	}
+}

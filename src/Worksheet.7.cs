@@ -12,7 +12,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	internal void WriteSheetData(XmlPartWriter writer)
 	{
 		CellPosition[] positions = new CellPosition[ckf.Length];
-		int cellRefStep = ckb.fjd ? 1073741823 : 1;
+		int cellRefStep = ckb.isFrozen ? 1073741823 : 1;
 		for (int index = 0; index < positions.Length; index++)
 		{
 			positions[index].LastSharedRow = -1;
@@ -161,7 +161,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							if (cursor.Kind == CellColumn.CellKind.Formula)
 							{
 								壔.Formula2 formula = navigator.삾();
-								bool volatileFormula = formula.왦() | navigator.얱().흞() | navigator.쟐();
+								bool volatileFormula = formula.IsVolatile() | navigator.얱().HasBitZero() | navigator.쟐();
 								壔.Formula2.ArrayFormulaFlags formulaFlags = formula.屝();
 								if ((formulaFlags & 壔.Formula2.ArrayFormulaFlags.뽔) != 0)
 								{
@@ -392,6 +392,95 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			startColumn++;
 			firstColumn = startColumn;
 		}
+	}
+
+	/// <summary>
+	/// Tries to grow a shared-formula block from (row, column) down and then right over cells that
+	/// use the same formula object. On success it marks every covered column in positions with the
+	/// last shared row and the anchor, so later cells become references instead of full formulas;
+	/// on failure lastRow and lastColumn equal the start cell and positions is left untouched.
+	/// (Joined from the readable copy in Worksheet.6.cs, TryFindSharedFormulaRange.)
+	/// </summary>
+	private bool 뽔(CellColumn.Navigator navigator, int row, int column, int maxRow, out int lastRow, out int lastColumn, CellPosition[] positions, int anchorRow, int minCells, int maxCells)
+	{
+		int link = navigator.GetNodeLink();
+		CellColumn.ChainLink[] links = ckb.GetChains();
+		壔.Formula2 formula = links[link].퉫();
+		int end = links[link].End;
+		if (!ckb.noSharedFormulas)
+		{
+			// Sharing is only attempted when the formula continues past this row in the chain or
+			// is referenced more than once; a single isolated formula is written alone.
+			if (row < end || formula.VisitCount() > 1u)
+			{
+				CellColumn cells = links[link].Owner;
+				int sharedLastRow = row;
+				CellColumn.Segment segment = cells.Segments.Storage[positions[column].SegmentHint];
+				// The downward scan never crosses the end of the current segment or maxRow, and is
+				// capped at maxCells rows.
+				int limit = Math.Min(maxRow, segment.GetLastIndex());
+				if (limit - row >= maxCells)
+					limit = row + maxCells - 1;
+				while (true)
+				{
+					// Each chain link covers rows up to End. The loop hops to the next link just
+					// past it and stops once the limit is reached or the next link holds a
+					// different formula object.
+					sharedLastRow = Math.Min(limit, end);
+					if (sharedLastRow == limit)
+						break;
+					link = cells.Cells.Items[segment.DataOffset + (sharedLastRow + 1 - segment.FirstIndex)].CellIndex;
+					if (!ReferenceEquals(links[link].퉫(), formula))
+						break;
+					end = links[link].End;
+				}
+				int sharedLastColumn = column;
+				CellColumn.CellCursor cursor = default(CellColumn.CellCursor);
+				// A column is added only while the grown rectangle stays under maxCells.
+				for (; sharedLastColumn + 1 < positions.Length && (sharedLastColumn - column + 2) * (sharedLastRow - row + 1) < maxCells; sharedLastColumn++)
+				{
+					// A neighbouring column that is already part of an earlier shared block at
+					// this row cannot join a second block.
+					if (positions[sharedLastColumn + 1].LastSharedRow >= row)
+						break;
+					cells = ckf[sharedLastColumn + 1];
+					cursor.SeekFrom(cells, ref positions[sharedLastColumn + 1].SegmentHint, row);
+					if (cursor.Kind != CellColumn.CellKind.Formula)
+						break;
+					segment = cells.Segments.Storage[cursor.SegmentIndex];
+					// The neighbour's formula cells must reach sharedLastRow within one segment.
+					if (segment.GetLastIndex() < sharedLastRow)
+						break;
+					int next = row;
+					do
+					{
+						link = cells.Cells.Items[segment.DataOffset + (next - segment.FirstIndex)].CellIndex;
+						if (!ReferenceEquals(links[link].퉫(), formula))
+							break;
+						next = links[link].End + 1;
+					}
+					while (next <= sharedLastRow);
+					if (next <= sharedLastRow)
+						break;
+				}
+				// Blocks smaller than minCells are not shared.
+				if ((sharedLastRow - row + 1) * (sharedLastColumn - column + 1) >= minCells)
+				{
+					lastRow = sharedLastRow;
+					lastColumn = sharedLastColumn;
+					for (int index2 = column; index2 <= sharedLastColumn; index2++)
+					{
+						positions[index2].LastSharedRow = sharedLastRow;
+						positions[index2].AnchorRow = anchorRow;
+						positions[index2].AnchorColumn = (short)column;
+					}
+					return true;
+				}
+			}
+		}
+		lastRow = row;
+		lastColumn = column;
+		return false;
 	}
 
 	private void ComputeStyledColumns(int firstColumn, int lastColumn, ref int nextRow, ref RangeBitSet columns, int row)
@@ -704,7 +793,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	[System.Runtime.CompilerServices.SpecialName]
 	internal int GetRuleCount()
 	{
-		return borderResolver.뽔();
+		return borderResolver.GetCount();
 	}
 
 	internal bool ContainsShape(ShapeFactory.ShapeImpl shape)
@@ -730,19 +819,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	bool 糣<Worksheet>.壔(Worksheet other)
 	{
-		return this.쀉(other);
+		return (object)this == (object)other;
 	}
 
 	private void WriteShapes(XmlPartWriter writer)
 	{
 		writer.GetPackageWriter().PushShapeRegistry((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
-		ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.삾(chartDrawing, writer);
+		ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.WriteDrawing(chartDrawing, writer);
 	}
 
 	private void WriteVmlShapes(VmlShapeWriter writer)
 	{
 		((XmlPartWriter)writer).GetPackageWriter().PushShapeRegistry((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
-		ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.뽔(chartDrawing, writer);
+		ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Write(chartDrawing, writer);
 	}
 
 	private void WriteShapeParts(XmlPartWriter writer)
@@ -752,9 +841,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	private void WriteChartVmlShapes(VmlShapeWriter writer)
 	{
-		((XmlPartWriter)writer).GetPackageWriter().쀉(chartManager.퉫());
-		ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.뽔(chartManager, writer);
-		((XmlPartWriter)writer).GetPackageWriter().뽔(chartManager.퉫());
+		((XmlPartWriter)writer).GetPackageWriter().PushShapeRegistry(chartManager.GetOwner());
+		ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Write(chartManager, writer);
+		((XmlPartWriter)writer).GetPackageWriter().PopShapeRegistry(chartManager.GetOwner());
 	}
 
 	internal class CsvExporter
@@ -811,14 +900,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					if (text.짯(0) == '\'')
 					{
-						sheet.쀉(row, column, ref text);
+						sheet.SetTextCell(row, column, ref text);
 					}
 					else
 					{
 						bool parsed;
 						if (!sheet.EnterValue(row, column, text, SpreadsheetGear.ReferenceStyle.A1, firstHint, secondHint, out parsed, false))
 						{
-							sheet.쀉(row, column, ref text);
+							sheet.SetTextCell(row, column, ref text);
 						}
 					}
 				}

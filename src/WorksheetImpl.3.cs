@@ -469,7 +469,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     IconSet 
                         iconSet=IconSet.ThreeArrows;
                     int num1=-1;
-                    A_0.삾(delegate ()
+                    A_0.ForEachAttribute(delegate ()
                     {
                         switch(A_0.CurrentLocalName())
                         {

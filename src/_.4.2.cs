@@ -50,7 +50,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		嘅 grid = owner.종();
 		咛 state = A_0.쾗();
 		慕 segments = null;
-		if (A_0.GetSelection().痠())
+		if (A_0.GetSelection().IsCompact())
 		{
 			segments = A_0.쪤();
 			segments.뽔((快)entries.쑇());
@@ -101,7 +101,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	{
 		RenderContext context = A_0.GetSelection();
 		this.뽔(context, false);
-		this.뽔(context.痠());
+		this.뽔(context.IsCompact());
 		䟡.SegmentCollection collection = entries.쑇();
 		快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
 		if (A_0.컢().숨().왦())
@@ -120,7 +120,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	{
 		RenderContext context = A_0.GetSelection();
 		this.뽔(context, false);
-		if (!context.痠())
+		if (!context.IsCompact())
 		{
 			entries.쓼().RemoveUIElements(context, 쀎.쀉);
 		}
@@ -222,7 +222,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			}
 			else
 			{
-				if (context.痠())
+				if (context.IsCompact())
 				{
 					((䑘)entry).쪤((快)entries.쑇());
 				}
@@ -263,7 +263,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			int num6 = entry.츭();
 			if (!result.쀉(num3, num4, num5, num6) || dirty.뽔(num3, num4, num5, num6))
 			{
-				if (context.痠())
+				if (context.IsCompact())
 				{
 					((䑘)entry).쪤((快)entries.쑇());
 				}

@@ -11,7 +11,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 		private const int MaxRowSpan = 512;
 		private const int NoObjectId = -1;
 		/// <summary>
-		/// Starts at ValidationFlags.삾 in the constructor and is copied from a loaded record or
+		/// Starts at ValidationFlags.Third (4, the value a DVAL record carries) in the constructor and is copied from a loaded record or
 		/// another collection; it is written back as a 16-bit value.
 		/// </summary>
 		private ValidationFlags sheetFlags;
@@ -26,7 +26,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 		internal CommentCollection(Worksheet worksheet)
 		{
 			this.얱 = worksheet;
-			sheetFlags = ValidationFlags.삾;
+			sheetFlags = ValidationFlags.Third;
 			// -1 means no drop-down shape object id is known; 쎒 holds the resolved shape when
 			// there is one.
 			식 = -1;
@@ -102,7 +102,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 		internal void 뽔(Worksheet worksheet)
 		{
 			while (쑇 != 0)
-				쓼[--쑇].삾();
+				쓼[--쑇].Clear();
 		}
 
 		internal void 뽔(CommentCollection source)
@@ -138,7 +138,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				for (int i = 0; i < count; ++i)
 				{
 					ChartEntry entry = source.쓼[i];
-					if (entry.뽔(srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn))
+					if (entry.Intersects(srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn))
 					{
 						ChartEntry target = entry;
 						// When copying within the same collection the entry itself is moved;
@@ -168,7 +168,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 
 		internal void 뽔(int index)
 		{
-			쓼[index].삾();
+			쓼[index].Clear();
 			if (index + 1 < 쑇)
 				global::ArrayUtil.Copy(쓼, index + 1, 쓼, index, 쑇 - (index + 1));
 			쓼[--쑇] = null;
@@ -210,7 +210,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			for (int i = 0; i < 쑇; i++)
 			{
 				ChartEntry entry = 쓼[i];
-				if (entry.쀉(range))
+				if (entry.Intersects(range))
 				{
 					contained = entry.삾(range);
 					return entry;
@@ -224,7 +224,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			for (int i = 0; i < 쑇; i++)
 			{
 				ChartEntry entry = 쓼[i];
-				entry.뽔(firstRow, firstColumn, lastRow, lastColumn, rowCount, columnCount);
+				entry.ShiftRanges(firstRow, firstColumn, lastRow, lastColumn, rowCount, columnCount);
 				if (!entry.얱())
 				{
 					뽔(i);
@@ -236,7 +236,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 		internal bool 뽔(int firstRow, int firstColumn, int lastRow, int lastColumn)
 		{
 			for (int i = 0; i < 쑇; ++i)
-				if (쓼[i].뽔(firstRow, firstColumn, lastRow, lastColumn))
+				if (쓼[i].Intersects(firstRow, firstColumn, lastRow, lastColumn))
 					return true;
 			return false;
 		}
@@ -248,7 +248,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			for (int i = 0; i < 쑇; i++)
 			{
 				ChartEntry entry = 쓼[i];
-				if (entry.쀉(range) && !entry.삾(range))
+				if (entry.Intersects(range) && !entry.삾(range))
 					flag = false;
 			}
 			return flag;
@@ -293,7 +293,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				{
 					// A duplicate is released and the existing entry is returned, so callers must
 					// use the returned entry rather than the one passed in.
-					entry.삾();
+					entry.Clear();
 					entry = other;
 					break;
 				}
@@ -323,11 +323,11 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			DataValidationsReader state = new DataValidationsReader();
 			state.Reader = reader;
 			state.Validations = this;
-			state.삾 = flag;
+			state.Option = flag;
 			if (this.얱.ckb.fne())
 			{
-				state.Reader.삾(new SimpleCallback(state.쀉));
-				state.Reader.뽔(new SimpleCallback(state.뽔));
+				state.Reader.ForEachAttribute(new SimpleCallback(state.OnAttribute));
+				state.Reader.ReadChildren(new SimpleCallback(state.OnElement));
 				// With no validations read, the element is skipped rather than kept.
 				if (this.쑇 < 1)
 				{
@@ -355,7 +355,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				writer.WriteIntAttribute("count", count);
 
 				for (int i = 0; i < count; i++)
-					this.쓼[i].뽔(writer);
+					this.쓼[i].WriteXml(writer);
 				writer.WriteEndElement();
 
 			}
@@ -366,7 +366,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			if (reader.쳃().fne())
 			{
 				ChartEntry entry = new ChartEntry(this.얱);
-				entry.쀉(reader);
+				entry.ReadRecord(reader);
 				this.쓼[this.쑇++] = entry;
 			}
 		}
@@ -387,7 +387,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 		internal void 뽔(CellRange range, ref List<ChartEntry> found)
 		{
 			for (int i = 0; i < 쑇; i++)
-				쓼[i].뽔(range, ref found);
+				쓼[i].CollectIntersection(range, ref found);
 		}
 
 		internal void 뽔(bool removeShape)
@@ -427,7 +427,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 						if (list != null)
 						{
 							bool hasBlank;
-							list.뽔(entry.뽔(row, column, out hasBlank));
+							list.뽔(entry.GetListItems(row, column, out hasBlank));
 							list.뽔(entry.ItemCells);
 							this.얱.GetWorkbookSet();
 							list.뽔(row, column);
@@ -511,7 +511,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				for (int i = 0; i < this.쑇; ++i)
 				{
 					ChartEntry entry = this.쓼[i];
-					if (entry.뽔(area))
+					if (entry.Intersects(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn))
 					{
 						// If the area lies wholly in this entry, the owner decides whether it is
 						// allowed; otherwise a partial overlap fails unless 쀉 allows it.
@@ -521,7 +521,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 								break;
 							return false;
 						}
-						if (!entry.쀉(area))
+						if (!entry.ValidateAreas(area))
 							return false;
 					}
 				}
@@ -536,7 +536,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				int
 					recordCount = 0;
 				for (int i = 0; i < this.쑇; i++)
-					recordCount += (this.쓼[i].쀉() + 512 - 1) / 512;
+					recordCount += (this.쓼[i].GetAreaCount() + 512 - 1) / 512;
 				writer.BeginRecord((BiffRecordStream.RecordType)434);
 				((BiffStreamBase)writer).WriteUInt16((int)(ushort)this.sheetFlags);
 				writer.WriteInt32(this.xWindow);
@@ -545,14 +545,14 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				writer.WriteInt32(recordCount);
 				writer.EndRecord();
 				for (int j = 0; j < this.쑇; j++)
-					this.쓼[j].뽔(writer);
+					this.쓼[j].WriteRecord(writer);
 			}
 		}
 
 		internal void 뽔()
 		{
 			for (int i = 0; i < this.쑇; ++i)
-				this.쓼[i].뽔();
+				this.쓼[i].Register();
 		}
 
 		internal partial class ChartEntry
@@ -654,12 +654,12 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 
 			internal string 셳(int row, int column)
 			{
-				return 뽔(Owner.cjn(), Formula12.뽔(), row, column, false);
+				return FormatFormula(Owner.cjn(), Formula12.뽔(), row, column, false);
 			}
 
 			internal string 삾(int row, int column)
 			{
-				return 뽔(Owner.cjn(), Formula22.뽔(), row, column, false);
+				return FormatFormula(Owner.cjn(), Formula22.뽔(), row, column, false);
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
@@ -817,9 +817,9 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 
 			internal void 쑇()
 			{
-				// The 윛 bit is set only for List validations whose first formula is of type 壔.䨀.
+				// The 윛 bit is set only for List validations whose first formula is of type 壔.TextConstant (a literal list).
 				뽔(왦() == ValidationType.List &&
-				   Formula12.뽔() is 壔.䨀);
+				   Formula12.뽔() is 壔.TextConstant);
 			}
 
 			internal void 쎒()
@@ -978,15 +978,15 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 							for (int row = area.MinRow; row <= area.MaxRow; row += context.dld)
 							{
 								壔.Formula2
-									newFirst = 뽔(first, row, column, area.MaxRow - row + 1, context),
-									newSecond = 뽔(second, row, column, context.dld, context);
+									newFirst = AdjustFormula(first, row, column, area.MaxRow - row + 1, context),
+									newSecond = AdjustFormula(second, row, column, context.dld, context);
 								if (newFirst != first || newSecond != second)
 								{
 									if (!changed)
 									{
-										// 숨 runs only once per call, before the first change is
+										// NotifyChanged runs only once per call, before the first change is
 										// made.
-										숨();
+										NotifyChanged();
 										changed = true;
 									}
 									ChartEntry copy = 식();
@@ -1002,11 +1002,11 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				}
 				else
 				{
-					first = 뽔(first, context);
-					second = 뽔(second, context);
+					first = AdjustFormula(first, context);
+					second = AdjustFormula(second, context);
 					if (!(first == Formula12.뽔() && second == Formula22.뽔()))
 					{
-						숨();
+						NotifyChanged();
 						Formula12.뽔(formatNumberProvider, first);
 						Formula22.뽔(formatNumberProvider, second);
 					}

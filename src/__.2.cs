@@ -118,7 +118,7 @@ internal partial class CellColumn : 㡎 {
             EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
             buffer.식(name);
             buffer.삾('!');
-            꼖.뽔(this.쾗(), ref buffer);
+            꼖.AppendColumnName(this.쾗(), ref buffer);
             // Rows are stored zero-based but shown one-based.
             buffer.왦(this.턁() + 1);
             return buffer.ToString();
@@ -666,7 +666,7 @@ internal partial class CellColumn : 㡎 {
                 buffer.삾(']');
                 buffer.식(Owner.Context.Name.ToString());
                 buffer.삾('!');
-                this.찎().뽔(new GridRect(Start, this.큌(), End, this.큌()), 0, 0, false, false, false, false, false, SpreadsheetGear.ReferenceStyle.A1, ref buffer);
+                this.찎().AppendAreaAddress(new GridRect(Start, this.큌(), End, this.큌()), 0, 0, false, false, false, false, false, SpreadsheetGear.ReferenceStyle.A1, ref buffer);
                 return buffer.ToString();
             }
             return "NULL";

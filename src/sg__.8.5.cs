@@ -426,7 +426,7 @@ internal partial class 壔
 						prefix.식(ref sheetName);
 						if (quote)
 						{
-							prefix.ꆙ('\'');
+							prefix.뽔(0, prefix.Length(), '\'');
 						}
 						prefix.삾('!');
 						result.SetValue(ref prefix);

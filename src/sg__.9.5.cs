@@ -613,7 +613,7 @@ internal partial class 壔 {
 			int index = start;
 			while (true) {
 				if (index == state.Stats.Evaluations()) {
-					state.鳮((SpreadsheetGear.ValueError)((!values.붛() || values.쵸()) ? 6 : 3));
+					state.Error = (SpreadsheetGear.ValueError)((!values.IsSimple() || values.쵸()) ? 6 : 3);
 					break;
 				}
 				double value = state.Stats.EvaluationStack()[index];
@@ -844,6 +844,133 @@ internal partial class 壔 {
 					}
 				}
 				outcome.龻 = true;
+			}
+
+			// Joined from V2's copy of this solver (uca.cs, 瞧.tg): the bracket search that V3's part lacks.
+
+			/// <summary>The lowest rate factor worth trying for a span of periods (V2 RateBounds' lower bound).</summary>
+			internal static double 鳮(double periods) {
+				double lower = 2.220446049250313E-16;
+				if (periods > 1.0) {
+					lower = Math.Pow(2.220446049250313E-16, 1.0 / periods) * 1.0000000000000007 - 1.0 + 1.0;
+				}
+				return lower;
+			}
+
+			/// <summary>The net present value of the collected flows at the rate factor.</summary>
+			internal double 鷝(ref CalcEngine.CalcContext state, double rate, int start) {
+				double[] data = state.Stats.EvaluationStack();
+				int end = state.Stats.Evaluations();
+				if (this.isDated) {
+					double total = 0.0;
+					double term = 0.0;
+					for (int i = start; i < end; i += 2) {
+						term = data[i] / Math.Pow(rate, (data[i + 1] - (double)this.baseDate) / 365.0);
+						total += term;
+					}
+					return state.CleanSum(total, term);
+				}
+				double factor = rate;
+				double sum = 0.0;
+				for (int i = start; i < end; i++) {
+					sum += data[i] / factor;
+					factor *= rate;
+				}
+				if (!global::MathUtil.IsNumber(factor)) {
+					return double.NaN;
+				}
+				return sum;
+			}
+
+			/// <summary>Widens the step: linearly for ten steps, then doubling.</summary>
+			internal void 鳮() {
+				if (++this.iteration > 11) {
+					this.currentRate *= 2.0;
+				}
+				else {
+					this.currentRate += this.lowerBound;
+				}
+			}
+
+			/// <summary>
+			/// Runs Newton's method from the bracket's end nearer a root, then from the other end when
+			/// that finds no root inside the bracket; true when a root is found.
+			/// </summary>
+			internal bool 鳮(ref CalcEngine.CalcContext state, int start, ref vf bracket, double guess, ref vg outcome) {
+				double rate = bracket.黌;
+				double otherRate = bracket.鳮;
+				if (Math.Abs(bracket.龻) > Math.Abs(bracket.鷝)) {
+					rate = bracket.鳮;
+					otherRate = bracket.黌;
+				}
+				this.鳮(ref state, rate, start, ref outcome);
+				if (!outcome.黌 || !global::MathUtil.IsBetween(outcome.dkd, rate, otherRate)) {
+					vg other = default(vg);
+					this.鳮(ref state, otherRate, start, ref other);
+					outcome.TakeCloser(ref other, guess);
+				}
+				return outcome.黌;
+			}
+
+			/// <summary>
+			/// Moves one end of the search a step further in direction; true when the value's sign
+			/// changed there (a root lies in the bracket). A side that leaves the valid rates is done.
+			/// </summary>
+			internal bool 鳮(ref CalcEngine.CalcContext state, int start, ref vf bracket, int direction, int step) {
+				if (bracket.ꆙ) {
+					return false;
+				}
+				bracket.鳮 = bracket.黌;
+				bracket.鷝 = bracket.龻;
+				double rate = this.guessFactor + this.currentRate * (double)direction - 1.0 + 1.0;
+				if (!global::MathUtil.IsNormalOrZero(ref rate) || rate > 1.0E+07) {
+					bracket.ꆙ = true;
+					return false;
+				}
+				if (rate < this.discountFactor) {
+					if (this.isAmbiguous) {
+						bracket.ꆙ = true;
+						return false;
+					}
+					this.isAmbiguous = true;
+					rate = this.discountFactor;
+				}
+				double value = this.鷝(ref state, rate, start);
+				if (!global::MathUtil.IsNormalOrZero(ref value)) {
+					bracket.ꆙ = true;
+					return false;
+				}
+				bracket.黌 = rate;
+				bracket.龻 = value;
+				if (this.initialSign != (double)Math.Sign(value)) {
+					bracket.ꆙ = true;
+					return true;
+				}
+				return false;
+			}
+
+			/// <summary>One end of the search: its rate and value, the previous ones, and whether it is done.</summary>
+			internal struct vf {
+				internal double 黌;
+				internal double 龻;
+				internal double 鳮;
+				internal double 鷝;
+				internal bool ꆙ;
+			}
+
+			/// <summary>A search result: found, the rate, the smallest value seen, finished.</summary>
+			internal struct vg {
+				internal bool 黌;
+				internal double dkd;
+				internal double 鷝;
+				internal bool 龻;
+
+				/// <summary>Takes other when it found a root and this did not, or its root lies nearer the guess.</summary>
+				internal void TakeCloser(ref vg other, double guess) {
+					if (other.黌 && (!this.黌 || Math.Abs(other.dkd - guess) < Math.Abs(this.dkd - guess))) {
+						this = other;
+					}
+				}
 			}
 
 			internal double discountFactor;

@@ -485,21 +485,6 @@ internal partial class Worksheet: 戅, IWorksheet, ISheet, IPrintable, Spreadshe
 			this.autoFilter = new SheetPassword(this.Book);
 		return this.autoFilter;
 	}
-	public void Protect(string password) {
-		string exMessage = "Worksheet is already protected with a password.";
-		this.CheckValid();
-		bool changed = false;
-		SheetPassword sheetPassword;
-		// With no password object, protection is set without a password. A failed Apply throws. A
-		// change is raised when protection was off or the password changed.
-		if ((sheetPassword = this.GetPassword(password)) != null && !sheetPassword.Apply(ref password, out changed, true)) {
-			throw new InvalidOperationException(exMessage);
-		}
-		if (!this.IsFrozen || changed) {
-			this.IsFrozen = true;
-			this.RaiseChanged(SheetChange.Protection);
-		}
-	}
 	/// <summary>
 	/// Takes the password out and turns protection off; RestoreProtection puts back the saved
 	/// values.

@@ -42,7 +42,7 @@ namespace SpreadsheetGear
         #region MeasureCell
         internal virtual void MeasureCell(RenderContext A_0, 뚌 A_1)
         {
-            if (A_0.뵳())
+            if (A_0.IsCompact())
             {
                 this.LayoutCell(A_0.ojn(), A_1);
             }
@@ -309,7 +309,7 @@ namespace SpreadsheetGear
         /// </summary>
         internal virtual void DrawCell(RenderContext A_0, 뚌 A_1, 翷 A_2, 퉰 A_3)
         {
-            if (A_0.뵳())
+            if (A_0.IsCompact())
             {
                 int left;
                 int top;
@@ -783,7 +783,7 @@ namespace SpreadsheetGear
                 {
                     bool A_2;
                     this.EnterMeasureMode(A_0, false, out A_2);
-                    if (A_0.뵳())
+                    if (A_0.IsCompact())
                     {
                         LayoutCache.ebu();
                         A_1.rkl(this);
@@ -805,7 +805,7 @@ namespace SpreadsheetGear
                 {
                     bool A_4;
                     this.EnterMeasureMode(A_0, true, out A_4);
-                    if (A_0.뵳())
+                    if (A_0.IsCompact())
                     {
                         A_1.rkl(this);
                     }
@@ -826,7 +826,7 @@ namespace SpreadsheetGear
             /// </summary>
             private void EnterMeasureMode(RenderContext A_0, bool A_1, out bool A_2)
             {
-                if (!A_0.뵳())
+                if (!A_0.IsCompact())
                 {
                     this.bwh(A_1);
                     A_0.褁(this);

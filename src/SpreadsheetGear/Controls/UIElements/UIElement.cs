@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
@@ -170,7 +171,7 @@ using System.Threading.Tasks;
       private static readonly TElement[] Empty = new TElement[0];
       private TElement[] items;
       private ValueList<TElement> recycled;
-      private PooledStack<PooledList<TElement>> spareLists;
+      private Stack<List<TElement>> spareLists;
       private int count;
       private int highWater;
 
@@ -179,7 +180,7 @@ using System.Threading.Tasks;
       internal UIList()
       {
         this.items = UIList<TElement>.Empty;
-        this.spareLists = new PooledStack<PooledList<TElement>>(null);
+        this.spareLists = new Stack<List<TElement>>();
         this.recycled.SetEmpty();
       }
 
@@ -240,7 +241,8 @@ using System.Threading.Tasks;
         this.items = UIList<TElement>.Empty;
         // Only the top spare list is cleared, so elements stashed by the release above are dropped
         // along with the array.
-        PooledList<TElement> list = this.spareLists.Peek();
+        List<TElement> list;
+        this.spareLists.TryPeek(out list);
         if (list != null)
           list.Clear();
         this.count = 0;
@@ -424,10 +426,11 @@ using System.Threading.Tasks;
       {
         // Spare elements collect in the list on top of the stack, which is created the first time
         // one is needed.
-        PooledList<TElement> list = this.spareLists.Peek();
+        List<TElement> list;
+        this.spareLists.TryPeek(out list);
         if (list == null)
         {
-          list = new PooledList<TElement>();
+          list = new List<TElement>();
           this.spareLists.Push(list);
         }
         list.Add(element);
@@ -444,15 +447,16 @@ using System.Threading.Tasks;
         }
         else
         {
-          PooledList<TElement> list = this.spareLists.Peek();
+          List<TElement> list;
+          this.spareLists.TryPeek(out list);
           if (list != null)
           {
-            int num = list.Count();
+            int num = list.Count;
             if (num > 0)
             {
               int index = num - 1;
               element = list[index];
-              list.Truncate(index);
+              list.RemoveAt(index);
             }
           }
         }

@@ -1,0 +1,79 @@
+internal partial class 壔
+{
+	/// <summary>
+	/// The value form (AreaV) of an area reference on a sheet (CalcEngine.CreateAreaReference; V1 壔.嫳,
+	/// a name that Formula2's range member 嫳() also has).
+	/// </summary>
+	internal sealed class AreaReferenceValue : 娾
+	{
+		internal AreaReferenceValue(Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
+			: base(儍.쀉.AreaV, sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode)
+		{
+		}
+	}
+
+	/// <summary>
+	/// The value form (Area3dV) of an area reference through an external sheet entry
+	/// (CalcEngine.CreateExternalAreaReference; V1 壔.屝, a name that Formula2's 屝() also has).
+	/// </summary>
+	internal sealed class ExternalAreaReferenceValue : 宨
+	{
+		internal ExternalAreaReferenceValue(䰚 externalSheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
+			: base(儍.쀉.Area3dV, externalSheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode)
+		{
+		}
+	}
+
+	/// <summary>
+	/// An area reference made without a sheet (CalcEngine.CreateAreaReference with no sheet): it is
+	/// to the sheet being calculated (state.ActiveReferences), as CellReference is for one cell.
+	/// </summary>
+	internal class PairArgument : 娾
+	{
+		internal PairArgument(儍.쀉 token, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative)
+			: base(token, null, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, global::矰.뽔)
+		{
+		}
+
+		/// <summary>The area, placed from the cell being calculated, in the context's row and column bounds.</summary>
+		private void PlaceArea(ref CalcEngine.CalcContext state)
+		{
+			state.StartRow = 첿() ? (쬱() + state.currentRow) & 1048575 : 쬱();
+			state.StartCol = 읎() ? (욇() + state.currentCol) & 16383 : 욇();
+			state.EndRow = 칍() ? (춆() + state.currentRow) & 1048575 : 춆();
+			state.EndCol = 죜() ? (정() + state.currentCol) & 16383 : 정();
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			Worksheet sheet = state.ActiveReferences;
+			if (sheet == null)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			PlaceArea(ref state);
+			GridRect area = new GridRect(System.Math.Min(state.StartRow, state.EndRow), System.Math.Min(state.StartCol, state.EndCol), System.Math.Max(state.StartRow, state.EndRow), System.Math.Max(state.StartCol, state.EndCol));
+			target.SetReference(sheet, ref area);
+		}
+
+		internal override void CollectValues(ref CalcEngine.CalcContext state)
+		{
+			Worksheet sheet = state.ActiveReferences;
+			if (sheet != null)
+			{
+				PlaceArea(ref state);
+				sheet.CollectValues(ref state);
+			}
+		}
+	}
+
+	/// <summary>The value form (AreaV) of PairArgument (V1 壔.妉, a name that Formula2's child member 妉(int) also has).</summary>
+	internal sealed class PairArgumentValue : PairArgument
+	{
+		internal PairArgumentValue(int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative)
+			: base(儍.쀉.AreaV, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative)
+		{
+		}
+	}
+}

@@ -1,0 +1,108 @@
+internal partial class 壔
+{
+	/// <summary>
+	/// MDETERM(array) (163): the determinant of a square array of numbers (#VALUE! for another
+	/// shape or an item that is no number), from its LU factors.
+	/// </summary>
+	internal sealed class MDetermFunction : 櫅
+	{
+		internal MDetermFunction(儍.쀉 kind, Formula2 array)
+			: base(kind, (NodeFlags)16384, new Formula2[] { array }, 163)
+		{
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return CloneFixedArity(context);
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			Matrix matrix = MatrixFunctions.ReadSquare(ref state, dji[0]);
+			if (matrix == null)
+			{
+				result.SetErrorFrom(ref state);
+				return;
+			}
+			Matrix.Permutation permutation = new Matrix.Permutation();
+			permutation.SetIdentity(matrix.Rows);
+			int parity;
+			matrix.Lu(permutation, out parity);
+			result.SetValue(matrix.DiagonalProduct(parity));
+		}
+	}
+
+	/// <summary>
+	/// MINVERSE(array) (164): the inverse of a square array of numbers: #VALUE! for another shape
+	/// or an item that is no number, #NUM! when the array is singular.
+	/// </summary>
+	internal sealed class MInverseFunction : 櫅
+	{
+		internal MInverseFunction(儍.쀉 kind, Formula2 array)
+			: base(kind, (NodeFlags)16384, new Formula2[] { array }, 164)
+		{
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return CloneFixedArity(context);
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			Matrix matrix = MatrixFunctions.ReadSquare(ref state, dji[0]);
+			if (matrix == null)
+			{
+				result.SetErrorFrom(ref state);
+				return;
+			}
+			int n = matrix.Rows;
+			Matrix.Permutation permutation = new Matrix.Permutation();
+			permutation.SetIdentity(n);
+			int parity;
+			matrix.Lu(permutation, out parity);
+			if (matrix.DiagonalProduct(parity) == 0.0)
+			{
+				state.Error = SpreadsheetGear.ValueError.Num;
+				result.SetErrorFrom(ref state);
+				return;
+			}
+			Matrix inverse = new Matrix(n, n);
+			matrix.LuInverse(permutation, inverse);
+			剼 values = result.삾(n, n);
+			for (int row = 0; row < n; row++)
+			{
+				for (int column = 0; column < n; column++)
+				{
+					values.뽔(values.삾(row, column)).SetValue(inverse[row, column]);
+				}
+			}
+		}
+	}
+
+	internal static class MatrixFunctions
+	{
+		/// <summary>The argument as a square matrix of numbers, or null with the error in the state.</summary>
+		internal static Matrix ReadSquare(ref CalcEngine.CalcContext state, Formula2 argument)
+		{
+			double[,] numbers = MMultFunction.ReadNumbers(ref state, argument);
+			if (state.IsSuccess() && numbers.GetLength(0) != numbers.GetLength(1))
+			{
+				state.Error = SpreadsheetGear.ValueError.Value;
+			}
+			if (!state.IsSuccess())
+			{
+				return null;
+			}
+			Matrix matrix = new Matrix(numbers.GetLength(0), numbers.GetLength(1));
+			for (int row = 0; row < numbers.GetLength(0); row++)
+			{
+				for (int column = 0; column < numbers.GetLength(1); column++)
+				{
+					matrix[row, column] = numbers[row, column];
+				}
+			}
+			return matrix;
+		}
+	}
+}

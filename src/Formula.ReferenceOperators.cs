@@ -1,0 +1,201 @@
+using SpreadsheetGear;
+
+internal partial class 壔
+{
+	/// <summary>
+	/// A reference operator (FormulaParser.ApplyBinary, the BIFF reader's tIsect, tUnion and tRange):
+	/// both operands are evaluated to references on one sheet and their areas are combined. The code
+	/// is the Mem token that closes the subexpression (its class: reference, value or array).
+	/// </summary>
+	internal abstract class ReferenceOperatorNode : BinaryNode
+	{
+		internal ReferenceOperatorNode(儍.쀉 code, Formula2 left, Formula2 right)
+			: base(code, 0, left, right)
+		{
+		}
+
+		/// <summary>Combines the two areas; false gives the operator's error (NoArea).</summary>
+		protected abstract bool Combine(ref GridRect first, ref GridRect second, out GridRect result);
+
+		/// <summary>The error when the areas do not combine: #NULL! (nothing in common).</summary>
+		protected virtual ValueError NoArea()
+		{
+			return ValueError.Null;
+		}
+
+		protected abstract ReferenceOperatorNode Create(Formula2 left, Formula2 right);
+
+		/// <summary>
+		/// Evaluates an operand to an area of cells: an error operand, an operand that is no
+		/// reference (#VALUE!) or one on other cells than the first operand's (#VALUE!) puts the
+		/// error in target and gives false.
+		/// </summary>
+		private static bool TryGetArea(ref CalcEngine.CalcContext state, Formula2 operand, 凇 target, ref 戅 cells, out GridRect area)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			operand.Calc(ref state, value);
+			area = default(GridRect);
+			bool found = false;
+			switch (value.GetKind())
+			{
+			case 匱.식:
+			case 匱.쑇:
+				if (cells == null || cells == value.퉫())
+				{
+					cells = value.퉫();
+					area = new GridRect(value.drf, value.drb, value.drf + value.쑇() - 1, value.drb + value.톶() - 1);
+					found = true;
+				}
+				else
+				{
+					target.SetError(ref state, ValueError.Value);
+				}
+				break;
+			case 匱.숨:
+				target.SetError(ref state, value.큌());
+				break;
+			default:
+				target.SetError(ref state, ValueError.Value);
+				break;
+			}
+			state.PopSlot();
+			return found;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			ReferenceOperatorNode node = other as ReferenceOperatorNode;
+			return node != null && node.GetType() == GetType() && node.턁() == 턁() && node.left == left && node.right == right;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			戅 cells = null;
+			if (TryGetArea(ref state, left, target, ref cells, out GridRect first) && TryGetArea(ref state, right, target, ref cells, out GridRect second))
+			{
+				if (Combine(ref first, ref second, out GridRect result))
+				{
+					target.SetReference(cells, ref result);
+				}
+				else
+				{
+					target.SetError(ref state, NoArea());
+				}
+			}
+		}
+
+		/// <summary>The combined area hands its cells' values to the collecting function, as an area reference does.</summary>
+		internal override void CollectValues(ref CalcEngine.CalcContext state)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			Calc(ref state, value);
+			if (value.GetKind() == 匱.숨)
+			{
+				state.Error = value.큌();
+			}
+			else
+			{
+				state.StartRow = value.drf;
+				state.StartCol = value.drb;
+				state.EndRow = value.drf + value.쑇() - 1;
+				state.EndCol = value.drb + value.톶() - 1;
+				value.퉫().CollectValues(ref state);
+			}
+			state.PopSlot();
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			Formula2 mappedLeft = left;
+			Formula2 mappedRight = right;
+			if (!context.쐲(ref mappedLeft, ref mappedRight))
+			{
+				return this;
+			}
+			return context.쓹(Create(mappedLeft, mappedRight));
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+			left.浕(owner);
+			right.浕(owner);
+		}
+	}
+
+	/// <summary>The intersection operator (a space): the cells both areas hold.</summary>
+	internal sealed class OffsetNode : ReferenceOperatorNode
+	{
+		internal OffsetNode(儍.쀉 code, Formula2 left, Formula2 right)
+			: base(code, left, right)
+		{
+		}
+
+		protected override bool Combine(ref GridRect first, ref GridRect second, out GridRect result)
+		{
+			result = new GridRect(System.Math.Max(first.MinRow, second.MinRow), System.Math.Max(first.MinColumn, second.MinColumn), System.Math.Min(first.MaxRow, second.MaxRow), System.Math.Min(first.MaxColumn, second.MaxColumn));
+			return result.MinRow <= result.MaxRow && result.MinColumn <= result.MaxColumn;
+		}
+
+		protected override ReferenceOperatorNode Create(Formula2 left, Formula2 right)
+		{
+			return new OffsetNode(턁(), left, right);
+		}
+	}
+
+	/// <summary>The range operator (:): the smallest area that holds both.</summary>
+	internal sealed class RangeNode : ReferenceOperatorNode
+	{
+		internal RangeNode(儍.쀉 code, Formula2 left, Formula2 right)
+			: base(code, left, right)
+		{
+		}
+
+		protected override bool Combine(ref GridRect first, ref GridRect second, out GridRect result)
+		{
+			result = new GridRect(System.Math.Min(first.MinRow, second.MinRow), System.Math.Min(first.MinColumn, second.MinColumn), System.Math.Max(first.MaxRow, second.MaxRow), System.Math.Max(first.MaxColumn, second.MaxColumn));
+			return true;
+		}
+
+		protected override ReferenceOperatorNode Create(Formula2 left, Formula2 right)
+		{
+			return new RangeNode(턁(), left, right);
+		}
+	}
+
+	/// <summary>
+	/// The union operator (,): a value holds one area, so as a value the union is its operands'
+	/// area when both are the same and #VALUE! otherwise; a collecting function (SUM((A1,B2)))
+	/// takes the values of both operands.
+	/// </summary>
+	internal sealed class UnionNode : ReferenceOperatorNode
+	{
+		internal UnionNode(儍.쀉 code, Formula2 left, Formula2 right)
+			: base(code, left, right)
+		{
+		}
+
+		protected override bool Combine(ref GridRect first, ref GridRect second, out GridRect result)
+		{
+			result = first;
+			return first.MinRow == second.MinRow && first.MinColumn == second.MinColumn && first.MaxRow == second.MaxRow && first.MaxColumn == second.MaxColumn;
+		}
+
+		protected override ValueError NoArea()
+		{
+			return ValueError.Value;
+		}
+
+		internal override void CollectValues(ref CalcEngine.CalcContext state)
+		{
+			left.CollectValues(ref state);
+			right.CollectValues(ref state);
+		}
+
+		protected override ReferenceOperatorNode Create(Formula2 left, Formula2 right)
+		{
+			return new UnionNode(턁(), left, right);
+		}
+	}
+}

@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+
+internal partial class 坪
+{
+	/// <summary>
+	/// A workbook read from the Workbook stream of a compound file (BIFF8, WorkbookCollection's
+	/// open). The workbook globals come first: fonts, number formats and cell formats go to their
+	/// pools and to the stream's read tables, each BoundSheet record makes its sheet, in tab order,
+	/// so formulas can name any of them; then each sheet's substream is read, in stream order. The
+	/// store's other streams (the summary information, the macro project) are not read: no class
+	/// reads them yet. The set adds the workbook, then calls CompleteOpen.
+	/// </summary>
+	internal 坪(꼖 workbookSet, string fileName, bool displayWaitScreen, CompoundFile store, CompoundFileStream workbookStream)
+		: this(workbookSet, fileName, displayWaitScreen)
+	{
+		newlyCreated = false;
+		BiffRecordStream reader = new BiffRecordStream();
+		reader.Initialize(workbookSet, this, workbookStream, true);
+		try
+		{
+			List<int> sheetOffsets = new List<int>();
+			int activeTab = ReadBiffGlobals(reader, sheetOffsets);
+			ReadBiffSheets(reader, sheetOffsets);
+			if (activeTab < sheetCount)
+			{
+				windowInfo.ActiveSheet = sheets[activeTab];
+			}
+		}
+		finally
+		{
+			reader.Cache.ReleaseAll();
+			reader.CloseReadAhead();
+		}
+	}
+
+	/// <summary>
+	/// The globals substream, from its BOF to its EOF. Fills sheetOffsets with each sheet's
+	/// substream offset (BoundSheet order, which is tab order) and returns Window1's active tab.
+	/// </summary>
+	private int ReadBiffGlobals(BiffRecordStream reader, List<int> sheetOffsets)
+	{
+		reader.ReadRecordHeader();
+		if (reader.CurrentRecordType != BiffRecordStream.RecordType.Bof || reader.ReadUInt16() != 1536 || reader.ReadUInt16() != (int)BiffStreamBase.BiffSheetType.WorkbookGlobals)
+		{
+			reader.OnCorruptData();
+		}
+		int activeTab = 0;
+		// The shared string table may end early on a record that is not a Continue: that record's
+		// header is then read already and is handled on the next pass.
+		bool headerRead = false;
+		while (true)
+		{
+			if (!headerRead)
+			{
+				reader.ReadRecordHeader();
+			}
+			headerRead = false;
+			switch (reader.CurrentRecordType)
+			{
+			case BiffRecordStream.RecordType.Eof:
+				CellFormat normal = reader.Cache.CellFormatList.Count != 0 ? reader.Cache.CellFormatList[0] : null;
+				// The first cell format record is the Normal style's format, as the first style
+				// format of a package is (쀉(WorkbookPools)).
+				if (normalStyle == null && normal != null && normal.IsCellStyleXf())
+				{
+					if (normal.CellStyle() == null)
+					{
+						cellStyles.뽔(normal);
+					}
+					normalStyle = normal.CellStyle();
+				}
+				return activeTab;
+			case BiffRecordStream.RecordType.FilePass:
+				reader.InitDecryption();
+				break;
+			case BiffRecordStream.RecordType.DateMode:
+				Date1904 = reader.ReadUInt16() != 0;
+				break;
+			case BiffRecordStream.RecordType.Font:
+				fonts.ReadBiff(reader);
+				break;
+			case BiffRecordStream.RecordType.Format:
+				numberFormats.ReadFormatRecord(reader);
+				break;
+			case BiffRecordStream.RecordType.Xf:
+				cellFormats.ReadRecord(reader);
+				break;
+			case BiffRecordStream.RecordType.BoundSheet:
+				ReadBoundSheet(reader, sheetOffsets);
+				break;
+			case BiffRecordStream.RecordType.Sst:
+				bool complete = true;
+				reader.ReadSharedStrings(sharedStrings, ref complete);
+				headerRead = !complete;
+				break;
+			case BiffRecordStream.RecordType.MsoDrawingGroup:
+				ReadBiffDrawingGroup(reader);
+				break;
+			case BiffRecordStream.RecordType.Window1:
+				// xWn, yWn, dxWn, dyWn and the option flags come before itabCur.
+				if (reader.RemainingLength() >= 12)
+				{
+					activeTab = reader.PeekUInt16(10);
+				}
+				break;
+			default:
+				// Not read here, as no class reads them yet: CodePage (BIFF8 text is Unicode or
+				// one byte a character), Palette (the workbook holds the default palette only),
+				// Style/StyleExt, XfExt/XfCrc, Theme, the protection records,
+				// and Name, SupBook, ExternSheet, ExternName, Xct and Crn (no reader builds the
+				// stream's external book list that ExternSheet and the name formulas index);
+				// Continue and the interface, calculation and window records have nothing to keep.
+				break;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The MsoDrawingGroup record (the drawing group container; MsoDrawingGroup records that follow
+	/// continue it): each BSE of its blip store is read into the binary shape factory's blip store
+	/// and the stream's blip list, which the sheets' picture properties index.
+	/// </summary>
+	private void ReadBiffDrawingGroup(BiffRecordStream reader)
+	{
+		DrawingRecords.DrawingStream drawing = reader.GetSheetDrawing();
+		ShapeFactory.Blip.BlipCollection blips = 뽔(WorkbookFormat.Biff, true).GetBlipStore();
+		do
+		{
+			drawing.ReadHeader();
+			switch (drawing.RecordType)
+			{
+			case DrawingRecords.RecordType.DggContainer:
+			case DrawingRecords.RecordType.BStoreContainer:
+				drawing.SaveState();
+				break;
+			case DrawingRecords.RecordType.Bse:
+				ShapeFactory.Blip.BlipCollection.SectionSerializer.쀉(blips, drawing);
+				break;
+			default:
+				drawing.SkipBytes(drawing.RecordLength);
+				break;
+			}
+			while (drawing.AtContainerEnd)
+			{
+				drawing.RestoreState();
+			}
+		}
+		while (drawing.Depth != 0);
+	}
+
+	/// <summary>
+	/// A BoundSheet record: the substream's stream offset, the visibility (low two bits), the sheet
+	/// kind and the name (a one-byte character count, then an option byte and the characters).
+	/// </summary>
+	private void ReadBoundSheet(BiffRecordStream reader, List<int> sheetOffsets)
+	{
+		int offset = reader.ReadInt32();
+		int state = reader.ReadByte() & 3;
+		int kind = reader.ReadByte();
+		int length = reader.ReadByte();
+		int options = reader.ReadByte();
+		reader.ReadStringChars(length, options, ref reader.TextBuilder);
+		string sheetName = reader.TextBuilder.ToString();
+		SpreadsheetGear.SheetVisibility visibility = state == 2 ? SpreadsheetGear.SheetVisibility.VeryHidden : state == 1 ? SpreadsheetGear.SheetVisibility.Hidden : SpreadsheetGear.SheetVisibility.Visible;
+		SpreadsheetGear.SheetType type;
+		switch (kind)
+		{
+		case 1:
+			type = SpreadsheetGear.SheetType.Excel4MacroSheet;
+			break;
+		case 2:
+			type = SpreadsheetGear.SheetType.Chart;
+			break;
+		case 6:
+			type = SpreadsheetGear.SheetType.VisualBasicModule;
+			break;
+		default:
+			type = SpreadsheetGear.SheetType.Worksheet;
+			break;
+		}
+		InsertSheet(sheetCount, sheetName, visibility, type);
+		sheetOffsets.Add(offset);
+	}
+
+	/// <summary>
+	/// The sheets' substreams follow the globals in the order of their offsets: each BOF's sheet
+	/// kind picks the reader (cells for a worksheet or macro sheet, the chart reader for a chart
+	/// sheet); another kind of substream is passed over to its EOF.
+	/// </summary>
+	private void ReadBiffSheets(BiffRecordStream reader, List<int> sheetOffsets)
+	{
+		int[] order = new int[sheetOffsets.Count];
+		int[] offsets = sheetOffsets.ToArray();
+		for (int i = 0; i < order.Length; i++)
+		{
+			order[i] = i;
+		}
+		Array.Sort(offsets, order);
+		for (int i = 0; i < order.Length; i++)
+		{
+			Worksheet sheet = sheets[order[i]];
+			do
+			{
+				reader.ReadRecordHeader();
+			}
+			while (reader.CurrentRecordType != BiffRecordStream.RecordType.Bof);
+			if (reader.ReadUInt16() != 1536)
+			{
+				reader.OnCorruptData();
+			}
+			switch ((BiffStreamBase.BiffSheetType)reader.ReadUInt16())
+			{
+			case BiffStreamBase.BiffSheetType.Worksheet:
+			case BiffStreamBase.BiffSheetType.MacroSheet:
+				sheet.숨(reader);
+				break;
+			case BiffStreamBase.BiffSheetType.Chart:
+				sheet.ReadBiffChartSheet(reader);
+				break;
+			default:
+				SkipBiffSubstream(reader);
+				break;
+			}
+		}
+	}
+
+	/// <summary>Passes over the records of a substream up to its EOF, nested substreams included.</summary>
+	private static void SkipBiffSubstream(BiffRecordStream reader)
+	{
+		int depth = 0;
+		while (true)
+		{
+			reader.ReadRecordHeader();
+			if (reader.CurrentRecordType == BiffRecordStream.RecordType.Bof)
+			{
+				depth++;
+			}
+			else if (reader.CurrentRecordType == BiffRecordStream.RecordType.Eof && depth-- == 0)
+			{
+				return;
+			}
+		}
+	}
+}
