@@ -307,6 +307,27 @@ internal partial class AreaGrid
 	}
 
 	/// <summary>
+	/// The number of areas; with validOnly, only those GridRect.IsValid accepts, as the writers
+	/// that skip the others count them (a validation's area count).
+	/// </summary>
+	internal int 뽔(bool validOnly)
+	{
+		if (!validOnly)
+		{
+			return count;
+		}
+		int result = 0;
+		for (int i = 0; i < count; i++)
+		{
+			if (areas[i].IsValid())
+			{
+				result++;
+			}
+		}
+		return result;
+	}
+
+	/// <summary>
 	/// Each area that overlaps the given one is replaced by the parts of it that lie outside: the
 	/// rows above, the rows below, and left and right of it within the shared rows.
 	/// </summary>

@@ -205,14 +205,14 @@ internal class BiffRecordStream : BiffStreamBase
 
 	internal void ReadRecordHeader()
 	{
-		base.EnsureAvailable(4);
+		EnsureReadAhead(4);
 		// The header is four little-endian bytes: a two-byte record type, then a two-byte data
 		// length. After it, Position..DataEnd spans exactly this record's data, and ReadPosition
 		// sits at the next header.
 		currentRecordType = (RecordType)ArrayUtil.ReadUInt16(Buffer, ReadPosition);
 		int length = ArrayUtil.ReadUInt16(Buffer, ReadPosition + 2);
 		ReadPosition += 4;
-		base.EnsureAvailable(length);
+		EnsureReadAhead(length);
 		Position = ReadPosition;
 		ReadPosition = DataEnd = Position + length;
 		if (cipher != null)

@@ -301,7 +301,7 @@ internal sealed partial class CalcEngine : 鲴 {
       if (currentOp != 壔.儍.쀉.뽔) {
         // In normal parse mode, an unresolved sheet-level reference is bound, and its token is
         // promoted to the sheet-qualified cell or area kind.
-        if (this.GetParseMode() == ParseMode.Normal && cursor.IsSheetLevel() && !cursor.Resolved && !this.isComplete) {
+        if (this.contextKind == 矰.뽔 && cursor.IsSheetLevel() && !cursor.Resolved && !this.isComplete) {
           cursor.SetSheet(this.sheet);
           if (currentOp == 壔.儍.쀉.흞) {
             currentOp = 壔.儍.쀉.ᾏ;

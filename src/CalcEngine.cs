@@ -127,7 +127,7 @@ internal sealed partial class CalcEngine : 鲴
 	}
 	internal bool CalculateRoot(ref CalcContext context)
 	{
-		PrepareRoot();
+		RefreshChains();
 		if (RootUnit.HasBitTwo())
 		{
 			context.ClearFlags();
@@ -426,9 +426,9 @@ internal sealed partial class CalcEngine : 鲴
 		else
 		{
 			group.삾.ClearDirty();
-			// An empty tail is cleared and detached from the group so later collections stop
-			// visiting it.
-			group.ClearTail();
+			// With its last list empty the group itself is clean (鲴.줺 is what CollectNodes asks
+			// before it visits a group), so later collections stop visiting it.
+			group.ClearDirty();
 		}
 	}
 	private bool EvaluateNode(ref CalcContext context, CalcChain unit)
@@ -534,11 +534,11 @@ internal sealed partial class CalcEngine : 鲴
 		hasPending = false;
 		phase = CalcPhase.Idle;
 		hasPendingCalc = true;
-		Host.BeginCalc();
+		Host.BeginSuspend();
 	}
 	private void EndCalc()
 	{
-		Host.EndCalc();
+		Host.EndSuspend();
 		hasPendingCalc = false;
 	}
 	private 壔.FunctionEntry ParseResult(ref TextCursor cursor, bool unused)

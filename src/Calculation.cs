@@ -1097,7 +1097,7 @@ internal sealed partial class CalcEngine : 鲴
 			while (index != 0)
 			{
 				links[index].Begin();
-				index = links[index].GetNext();
+				index = links[index].헴();
 			}
 			// RootUnit is disabled while its links are begun and is committed afterwards.
 			RootUnit.SetEnabled(false);
@@ -1105,7 +1105,7 @@ internal sealed partial class CalcEngine : 鲴
 			while (rootIndex != 0)
 			{
 				links[rootIndex].Begin();
-				rootIndex = links[rootIndex].GetNext();
+				rootIndex = links[rootIndex].헴();
 			}
 			RootUnit.Commit();
 			needsRefresh = true;

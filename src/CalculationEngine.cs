@@ -1,6 +1,6 @@
 internal sealed partial class CalcEngine : 鲴
 {
-	internal readonly 壔.ArgumentNode EmptyArgument = new 壔.ArgumentNode.Missing();
+	internal readonly 壔.Formula2 EmptyArgument = new 壔.BlankNode();
 
 	internal readonly 壔.ErrorValue[] ErrorValues = new 壔.ErrorValue[7]
 	{

@@ -541,7 +541,7 @@ internal class ChartConverter
         ChartConverter.AxisAdapter axis = this.owner.FindAxis(groupIndex);
         if (axis != null)
         {
-          axis.SetTitleOverlay(this.GetSource().IsTitleOverlay());
+          axis.SetTitleOverlay(this.GetSource().IsHorizontal());
           this.axes.식(axis);
         }
       }

@@ -12,7 +12,7 @@ internal abstract class ChartImageHost : IChartHost
 {
   private SpreadsheetGear.Charts.IChart chart;
 
-  internal abstract RenderContext CreateRenderContext(DrawingDevice device);
+  internal abstract RenderContext CreateRenderContext(RenderDevice device);
 
   internal ChartImageHost(SpreadsheetGear.Charts.IChart chart) => this.chart = chart;
 
@@ -20,7 +20,7 @@ internal abstract class ChartImageHost : IChartHost
   /// Renders the whole chart area at device pixel size. All change flags are set so nothing cached
   /// is reused.
   /// </summary>
-  internal void Draw(DrawingDevice device)
+  internal void Draw(RenderDevice device)
   {
     ChartImpl.ChartAreaImpl chartArea = GetChartImpl().GetChartArea();
     ChartRenderer renderer = new ChartRenderer(this);
@@ -28,8 +28,8 @@ internal abstract class ChartImageHost : IChartHost
     options.SetMode(RenderMode.Image);
     using (RenderContext context = CreateRenderContext(device))
     {
-      int width = device.ToPixelsX(chartArea.GetWidth());
-      int height = device.ToPixelsY(chartArea.GetHeight());
+      int width = device.PointsToPixelsX(chartArea.GetWidth());
+      int height = device.PointsToPixelsY(chartArea.GetHeight());
       renderer.SetSize(width, height);
       options.SetChanges(ChangeFlags.All);
       renderer.Render(context);
@@ -40,33 +40,33 @@ internal abstract class ChartImageHost : IChartHost
 
   SpreadsheetGear.Charts.IChart IChartHost.GetChart() => chart;
 
-  ChartImpl.ChartFormatState IChartHost.GetFormatState() => null;
+  沥.ChartFormatState IChartHost.GetFormatState() => null;
 
-  void IChartHost.Invalidate(object state)
+  void IChartHost.Attach(object state)
   {
   }
 
-  void IChartHost.Update(object state)
+  void IChartHost.Detach(object state)
   {
   }
 
-  LockableShapeTool IChartHost.GetShapeTool(ShapeBase.ShapeCollection shapes, SpreadsheetGear.Shapes.IShape shape) => null;
+  LockableShapeTool IChartHost.CreateTool(ShapeBase.ShapeCollection shapes, SpreadsheetGear.Shapes.IShape shape) => null;
 
-  LockableShapeTool IChartHost.GetTextTool(ShapeBase.ShapeCollection shapes, SpreadsheetGear.Shapes.IShape shape) => null;
+  LockableShapeTool IChartHost.CreateLockedTool(ShapeBase.ShapeCollection shapes, SpreadsheetGear.Shapes.IShape shape) => null;
 
-  CursorKind IChartHost.GetCursor() => CursorKind.Default;
+  헹 IChartHost.GetBounds() => default(헹);
 
-  CursorKind IChartHost.GetCursor(CursorKind cursor, HitInfo hit) => CursorKind.Default;
+  헹 IChartHost.Transform(헹 rect, 뛝 mapping) => default(헹);
 
   ShapeSelection2 IChartHost.GetSelection() => null;
 
-  DrawingDevice IChartHost.GetDevice() => null;
+  RenderDevice IChartHost.GetMetrics() => null;
 
   void IChartHost.Refresh()
   {
   }
 
-  void IChartHost.GetScrollOffset(int index, ref int x, ref int y)
+  void IChartHost.AdjustPosition(int index, ref int x, ref int y)
   {
   }
 }
@@ -266,9 +266,9 @@ internal class DebugAssert
 
 internal abstract class GraphicsProviderBase
 {
-  internal abstract DrawingDevice CreateMeasureDevice();
+  internal abstract RenderDevice CreateMeasureDevice();
 
-  internal abstract bool SupportsCharacter(DrawingDevice device, bool isSymbol, int character, FontRecord font);
+  internal abstract bool SupportsCharacter(RenderDevice device, bool isSymbol, int character, FontRecord font);
 
   protected GraphicsProviderBase()
   {

@@ -610,7 +610,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             context.BeginGroup();
             format = ChartArea.Format;
             더 fill = pass.CreateBrush(format, Bounds, false);
-            context.FillRectangle(fill, Bounds);
+            context.FillArea(fill, Bounds);
             pass.ClipToChart();
         }
         else

@@ -3158,6 +3158,25 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     return items.쓼();
                 }
 
+                /// <summary>
+                /// True when no point below the point count has a label of its own; labels stored on
+                /// points past the end do not count (the legend gives a single-series chart an entry
+                /// per point only when one has).
+                /// </summary>
+                internal bool 쪤()
+                {
+                    int count = System.Math.Min(GetCheckedPointCount(), items.쓼());
+                    for (int i = 0; i < count; i++)
+                    {
+                        SeriesData.DataPoint point = items.셳(i);
+                        if (point != null && point.label != null)
+                        {
+                            return false;
+                        }
+                    }
+                    return true;
+                }
+
                 internal 咖<SeriesData.DataPoint> GetItems()
                 {
                     return items;

@@ -364,7 +364,7 @@ internal class ChartUtil
     float bottom;
     switch (kind)
     {
-      case 샃.Wide:
+      case 샃.츭:
         left = right = device.TwipsToPixelsX(144);
         top = bottom = device.TwipsToPixelsY(72);
         break;
@@ -384,7 +384,7 @@ internal class ChartUtil
         left = right = device.TwipsToPixelsX(45);
         top = (bottom = 0.0f);
         break;
-      case 샃.Compact:
+      case 샃.쭙:
         left = right = device.TwipsToPixelsX(40);
         top = (bottom = 0.0f);
         break;

@@ -33,9 +33,9 @@ internal class Comment : TextBody, IComment, 糣<Comment>
         get { return author ?? ""; }
         set 
         {
-            CheckDispose();
+            OwnerShape.Worksheet.cjl();
             author = value;
-            Host.NotifyChanged(PropChg.Author);
+            OwnerShape.NotifyChanged(ShapeChange.Text);
         }
     }
 
@@ -52,7 +52,7 @@ internal class Comment : TextBody, IComment, 糣<Comment>
         
         set 
         {   
-            CheckDispose();
+            OwnerShape.Worksheet.cjl();
             
             // Notifies only on an actual change. The shape's visibility below is still set on
             // every call.
@@ -62,7 +62,7 @@ internal class Comment : TextBody, IComment, 糣<Comment>
                     flags |= CommentFlags.Visible;
                 else
                     flags &= ~CommentFlags.Visible;
-                Host.NotifyChanged(PropChg.Visible); 
+                OwnerShape.NotifyChanged(ShapeChange.Layout); 
             }
 
             Shape.Visible = value;

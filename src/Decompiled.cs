@@ -191,7 +191,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// expression is parsed as an ordinary formula.
 				if (formulaLength != 5 || reader.PeekByte(0) != 1 && reader.PeekByte(0) != 2)
 				{
-					this.뽔(reader.Mark, reader.Limit, formulaParser.뽔(formulaLength, reader));
+					this.SetFormulaCell(reader.Mark, reader.Limit, formulaParser.뽔(formulaLength, reader));
 				}
 				else
 				{
@@ -203,7 +203,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// table or array formula record.
 					if (sharedRow != reader.Mark || sharedColumn != reader.Limit)
 					{
-						this.뽔(reader.Mark, reader.Limit, base.쎒(sharedRow, sharedColumn));
+						this.SetFormulaCell(reader.Mark, reader.Limit, base.쎒(sharedRow, sharedColumn));
 					}
 					else
 					{
@@ -284,7 +284,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								secondInput = default(龈);
 								secondInputDeleted = true;
 							}
-							this.뽔(reader.Mark, reader.Limit, formulaParser.뽔(this, reader.Mark, reader.Limit, tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn, firstInput, secondInput, hasInputMode, notSingleColumnInput, firstInputDeleted, secondInputDeleted));
+							this.SetFormulaCell(reader.Mark, reader.Limit, formulaParser.뽔(this, reader.Mark, reader.Limit, tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn, firstInput, secondInput, hasInputMode, notSingleColumnInput, firstInputDeleted, secondInputDeleted));
 						}
 						else
 						{
@@ -301,7 +301,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								formula = formulaParser.뽔(formulaLength, reader);
 							}
-							this.뽔(reader.Mark, reader.Limit, formula);
+							this.SetFormulaCell(reader.Mark, reader.Limit, formula);
 						}
 					}
 				}
@@ -1308,7 +1308,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.EnsureAvailable(10);
 				reader.AddFormattingRun(0);
 				uint rkValue = reader.PeekUInt32(6);
-				base.쀉(reader.Limit)[reader.Limit].쀉(reader.Mark, reader.LookupSummary((int)rkValue), true);
+				base.쀉(reader.Limit)[reader.Limit].쀉(reader.Mark, reader.GetOffset((int)rkValue), true);
 				continue;
 			default:
 				continue;

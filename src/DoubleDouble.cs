@@ -444,13 +444,13 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 	}
 
 	[SpecialName]
-	public static DoubleDouble FromInt128(BigUnsigned value)
+	public static DoubleDouble FromLargeInteger(BigUnsigned value)
 	{
 		return new DoubleDouble(value);
 	}
 
 	[SpecialName]
-	public static BigUnsigned ToInt128(DoubleDouble value)
+	public static BigUnsigned ToLargeInteger(DoubleDouble value)
 	{
 		switch (value.GetClass())
 		{

@@ -1,6 +1,6 @@
 /// <summary>
 /// Quoting a span of the buffer (joined from V0's sg_잗): a sheet or workbook name that needs
-/// quotes in a reference.
+/// quotes in a reference; and the future-function prefix test of an external name.
 /// </summary>
 internal partial struct EscapedNameBuffer
 {
@@ -21,5 +21,14 @@ internal partial struct EscapedNameBuffer
 			}
 		}
 		뽔(start + count, quote);
+	}
+
+	/// <summary>
+	/// True when the text starts with the "_xlfn." prefix of a newer function's name (exact match,
+	/// as TextCursor.SkipFutureFunctionPrefix).
+	/// </summary>
+	internal bool HasFutureFunctionPrefix()
+	{
+		return GetLength() >= 6 && 짯(0) == '_' && 짯(1) == 'x' && 짯(2) == 'l' && 짯(3) == 'f' && 짯(4) == 'n' && 짯(5) == '.';
 	}
 }

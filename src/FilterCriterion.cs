@@ -78,7 +78,7 @@ partial class Worksheet
                         switch (reader.CurrentLocalName())
                         {
                             case "operator": criterionOperator = ParseOperator(reader, ((XmlPartReader)reader).GetValue()); break;
-                            case "val": reader.LoadParser(true); valueSet = CriteriaBase.뽔(reader.GetPackage().큌(), ref reader.valueParser, criterionOperator == CriteriaSide.쀉, false, null); break;
+                            case "val": reader.LoadParser(true); valueSet = CriteriaBase.뽔(reader.GetPackage().WorkbookSet, ref reader.valueParser, criterionOperator == CriteriaSide.쀉, false, null); break;
                             default: ((XmlPartReader)reader).CheckAttribute(); break;
                         }
                     });

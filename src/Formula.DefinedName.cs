@@ -445,7 +445,7 @@ internal partial class 壔
 			}
 			finally
 			{
-				this.GetContext().EndUse();
+				this.GetContext().EndParse();
 			}
 		}
 
@@ -490,7 +490,7 @@ internal partial class 壔
 				{
 					if (Engine.NeedsRecalc(change) | wasVolatile)
 						parser.MarkDirty();
-					parser.Recalculate();
+					parser.Recalculate(false);
 				}
 			}
 		}
@@ -1069,7 +1069,7 @@ internal partial class 壔
 						return list[index];
 					}
 				}
-				this.GetWorkbook().ReportInvalidIndex();
+				this.GetWorkbookSet().ThrowCorruptStream();
 				return null;
 			}
 

@@ -295,7 +295,7 @@ internal partial class 壔
 
 		internal SpreadsheetGear.CustomFunctions.Function 욇()
 		{
-			return this.GetWorkbookSet().calcEngine.뽔(쐲(true));
+			return this.GetWorkbookSet().calcEngine.FindFunction(쐲(true));
 		}
 
 		internal bool 읎()
@@ -306,8 +306,9 @@ internal partial class 壔
 		internal string 쐲(bool A_0)
 		{
 			// The argument picks between the full text and the text from offset 6. The offset form
-			// is only used when dht.쬱() holds.
-			return dht.윛((A_0 || !dht.숨()) ? 0 : 6);
+			// is only used when the name has the _xlfn. prefix.
+			int offset = (A_0 || !dht.HasFutureFunctionPrefix()) ? 0 : 6;
+			return dht.Substring(offset, dht.GetLength() - offset);
 		}
 
 		internal 壔.另 정()
@@ -364,13 +365,13 @@ internal partial class 壔
 
 		internal void 쐲(ref EscapedNameBuffer A_0, bool A_1)
 		{
-			if (A_1 || !dht.숨())
+			if (A_1 || !dht.HasFutureFunctionPrefix())
 			{
 				A_0.쀉(ref dht);
 			}
 			else
 			{
-				A_0.삾(ref dht);
+				A_0.숨(dht.Substring(6, dht.GetLength() - 6));
 			}
 		}
 
@@ -567,7 +568,7 @@ internal partial class 壔
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return 繍.뽔(dht.짯(), dhu);
+			return 繍.뽔(繍.HashFolded(dht.GetChars(), 1, dht.GetLength()), dhu);
 		}
 
 		internal bool 쐲(壔.䭥 A_0)
@@ -789,7 +790,7 @@ internal partial class 壔
 
 		internal void 쐲(BiffRecordStream A_0, int A_1)
 		{
-			this.쩪(A_1);
+			((詒<壔.䭥>)this).뽔(A_1);
 			A_0.BeginRecord(BiffRecordStream.RecordType.ExternName);
 			A_0.WriteUInt16((int) dhp);
 			// This writes the sheet 1-based, with 0 meaning no sheet or out of range, mirroring
@@ -815,14 +816,14 @@ internal partial class 壔
 				if (this.GetWorkbook().SaveLinkValues)
 				{
 					CalcEngine fab = A_0.Document.calcEngine;
-					壔.儍.욇 head;
-					壔.儍.욇 tail;
-					A_0.Document.calcEngine.뽔(dhv, true, false, out head, out tail);
-					A_0.WriteUInt16(head.쓹());
-					A_0.Write(head.쐲(), 0, head.쓹());
-					if (tail.쓹() != 0)
+					壔.儍.셳 head;
+					壔.儍.셳 tail;
+					A_0.Document.calcEngine.Compile(dhv, true, false, out head, out tail);
+					A_0.WriteUInt16(head.뽔());
+					A_0.Write(head.쀉(), 0, head.뽔());
+					if (tail.뽔() != 0)
 					{
-						A_0.Write(tail.쐲(), 0, tail.쓹());
+						A_0.Write(tail.쀉(), 0, tail.뽔());
 					}
 				}
 			}

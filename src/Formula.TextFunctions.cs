@@ -633,6 +633,67 @@ internal partial class 壔
 	}
 
 	/// <summary>
+	/// DOLLAR (13), FIXED (14), USDOLLAR (204): the number rounded to decimals places (2 when left
+	/// out; a negative count rounds left of the point) as text, with group separators (FIXED: unless
+	/// no_commas) and, for DOLLAR, the culture's currency symbol in front and negatives in
+	/// parentheses (USDOLLAR: "$"). Decimals above 127: #VALUE!. The text comes from a number format
+	/// made for it and applied as TEXT applies one.
+	/// </summary>
+	internal sealed class DollarFormatFunction : 櫅
+	{
+		internal DollarFormatFunction(儍.쀉 kind, Formula2[] arguments, int functionId) : base(kind, (NodeFlags)16512, arguments, functionId) { }
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			state.PushSlot();
+			凇 argument = state.ActiveSegment;
+			dji[0].Calc(ref state, argument);
+			double number = argument.ToNumber(ref state);
+			double decimals = 2.0;
+			if (ChildCount() > 1)
+			{
+				dji[1].Calc(ref state, argument);
+				if (!argument.IsEmpty())
+				{
+					decimals = Math.Truncate(argument.ToNumber(ref state));
+				}
+			}
+			state.PopSlot();
+			bool fixedFormat = 蓩() == 14;
+			bool noCommas = fixedFormat && ChildCount() > 2 && dji[2].铈(ref state, false);
+			if (!state.HasError && decimals > 127.0)
+			{
+				state.Error = ValueError.Value;
+			}
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			string body = (noCommas ? "0" : "#,##0") + (decimals > 0.0 ? "." + new string('0', (int)decimals) : "");
+			string format = body;
+			if (!fixedFormat)
+			{
+				string symbol = "\"" + (蓩() == 204 ? "$" : state.DefaultContext.CurrencySymbol()) + "\"";
+				format = symbol + body + ";(" + symbol + body + ")";
+			}
+			target.SetValue(state.Round(number, decimals));
+			NumberFormat numberFormat = state.SpareText;
+			TextCursor cursor = new TextCursor(霌.屝, format);
+			state.PushSlot();
+			bool parsed = numberFormat.Parse(state.Engine, ref cursor, ref state.ActiveSegment.dnp, false);
+			state.PopSlot();
+			if (!parsed)
+			{
+				target.SetError(ref state, ValueError.Value);
+				return;
+			}
+			numberFormat.FormatValue(state.ActiveOptions, target, ref state.textBuffer, 11, true);
+			target.SetValue(ref state.textBuffer.text);
+		}
+	}
+
+	/// <summary>
 	/// ADDRESS (219): row and column (whole numbers from 1) as a reference's text, absolute as
 	/// abs_num says (1 both, 2 row, 3 column, 4 neither), in A1 style unless a1 is FALSE (then the
 	/// relative parts are offsets R[row]C[column]), after the sheet text and '!' when given

@@ -208,7 +208,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		qgd = new 䪵.CellLayoutList();
 		qge = new 䪵.CellLayoutList();
 		qgf = new 䪵();
-		qgf.컢().뽔(샃.os);
+		qgf.컢().뽔(샃.톶);
 	}
 
 	internal void UpdateLayout(RenderContext A_0)
@@ -274,7 +274,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 	{
 		더 hs = A_0.GetBackgroundBrush((뺤)4);
 		더 hs2 = A_0.GetBackgroundBrush((뺤)13);
-		퉰 rgn = A_0.ojy((蔮)2);
+		퉰 rgn = A_0.GetBorderPen((뷯)2);
 		Render(A_0, hs, hs2, rgn, qgc.qxy().qwq(), true, false);
 	}
 
@@ -283,7 +283,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		늹 settings = Worksheet().㐭();
 		더 hs = A_0.GetBackgroundBrush((뺤)5);
 		더 hs2 = A_0.GetBackgroundBrush((뺤)14);
-		퉰 item = A_0.ojy((蔮)3);
+		퉰 item = A_0.GetBorderPen((뷯)3);
 		// Sheet headers are drawn only if printing includes them; the corner also needs the second
 		// setting.
 		bool include = settings.rff();
@@ -423,7 +423,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 	{
 		䪵 layout = A_1.컢();
 		// Computed once, before any visibility change, and reused by both branches.
-		bool flag = A_0.跟(layout) == (芿)3;
+		bool flag = A_0.GetGraphicsState(layout) == (룼)3;
 		if (A_4)
 		{
 			if (A_5)
@@ -543,7 +543,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				{
 					layout = qgd.짯().Acquire();
 				}
-				layout.뽔(샃.Ⱞ);
+				layout.뽔(샃.짯);
 				layout.bys(qgj, position, qgk, size);
 				layout.뽔(index, -1);
 				layout.SetText(GetHeaderText(index));
@@ -593,7 +593,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		SpreadsheetGear.IWorkbook workbook = qgc.qyi().Workbook;
 		A_1 = ChartUtil.GetDefaultFontName(workbook);
 		A_2 = ChartUtil.GetDefaultFontSize(workbook);
-		A_3 = 셸.oco;
+		A_3 = ChartUtil.DefaultFontColor;
 	}
 
 	private void UpdateLayoutMode(RenderContext A_0)
@@ -601,10 +601,10 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		if (A_0.ojr() && A_0.ojn().ohf)
 		{
 			// The mode depends on both context checks; all other cases use the default mode.
-			qgi = 샃.コ;
+			qgi = 샃.팠;
 			return;
 		}
-		qgi = 샃.ず;
+		qgi = 샃.퉫;
 	}
 
 	private 녕.AxisInfo RowAxis()

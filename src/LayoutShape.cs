@@ -101,10 +101,10 @@ internal class LayoutShape : ICellLayoutSink, HeaderLayout.HeaderItem
         int top = Top();
         int width = Width();
         int height = Height();
-        context.FillRectangle(fill, left, top, width, height);
+        context.FillBox(fill, left, top, width, height);
         if (!run.HasNoLength())
             run.RenderRun(context, measurer.Glyphs(), left + AnchorX(), top + AnchorY());
-        context.DrawRectangle(pen, left, top, width, height);
+        context.DrawBox(pen, left, top, width, height);
     }
 
     internal void SetOffset(int x, int y)

@@ -612,6 +612,12 @@ internal class OpenXmlPackage : IDisposable
 	}
 
 	internal void MissingPart() { throw new IOException("Corrupt OpenXML document."); }
+	/// <summary>
+	/// Notes that the reader met content it drops (a chart part with no chart, a picture with no
+	/// object); the load goes on.
+	/// </summary>
+	internal void 쳃() { hasDroppedContent = true; }
+	private bool hasDroppedContent;
 	internal void UnsupportedPart(string msg) { throw new IOException(msg); }
 	internal void UnsupportedDocumentType() { throw new IOException("Unsupported OpenXML document."); }
 

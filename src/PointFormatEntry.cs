@@ -64,7 +64,7 @@ internal struct PointFormatEntry
             if (count > 0)
             {
                 RenderContext context = pass.Renderer;
-                ChartSeries2.SeriesData.DataPoint.DataPointCollection points = _category.GetSeries().GetPoints();
+                ChartSeries2.SeriesData.DataPoint.DataPointCollection points = _category.DataPoints;
                 IChartFormat defaultFormat = points.GetSeriesFormat();
                 IFillFormat defaultFill = defaultFormat.Fill;
                 ILineFormat defaultLine = defaultFormat.Line;
@@ -85,7 +85,7 @@ internal struct PointFormatEntry
                         line = defaultLine;
                     }
                     헹 bounds = entry.Bounds;
-                    더 drawFill = pass.GetDrawFill(fill, bounds, true);
+                    더 drawFill = pass.CreateBrush(fill, bounds, true);
                     퉰 drawLine = pass.CreatePen(line);
                     context.FillShape(drawFill, drawLine, bounds);
                 }

@@ -392,31 +392,42 @@ internal enum 뷯
 
 /// <summary>
 /// The kind of a UI element, also used to measure its height and to pick its text margins
-/// (ChartUtil.GetMargins: 쾗 cell, 컢 shape text, 큌 axis title, 턁 legend and axis labels).
+/// (ChartUtil.GetMargins). Each V1 name stands at its value in V1's name order, and the V0 copies
+/// use the same values (V0 뼶 = 23 is the cell, 뼫 = 22 shape text, 뽁 = 24 axis title, 뽌 = 25
+/// legend and axis labels, 빥 = 4, 빰 = 5 outline, 뼕 = 20 chart text, 뻞 = 15 row header, 뼠 = 21
+/// and 뻴 = 17 the wide and compact margins).
 /// </summary>
 internal enum 샃
 {
-	쾗,
-	턁,
-	쓼,
-	큌,
-	숨,
-	컢,
-	식,
-	쵸,
+	숨 = 4,
+	식 = 5,
+	쓼 = 8,
+	/// <summary>A row header cell.</summary>
+	짯 = 15,
+	/// <summary>40 twips of horizontal margin.</summary>
+	쭙 = 17,
+	쵸 = 20,
+	/// <summary>144 x 72 twips of margin.</summary>
+	츭 = 21,
+	컢 = 22,
+	쾗 = 23,
+	큌 = 24,
+	턁 = 25,
+	/// <summary>The corner header cell.</summary>
+	톶 = 26,
+	퉫 = 27,
+	팠 = 28,
 	/// <summary>Text laid out without glyph counting (TextBlock).</summary>
-	Plain,
+	Plain = 100,
 	/// <summary>Kinds whose pixel bounds are not padded by one pixel (TextBlock.GetPixelBounds).</summary>
 	UnpaddedA,
 	UnpaddedB,
 	UnpaddedC,
 	UnpaddedD,
-	/// <summary>144 x 72 twips of margin.</summary>
-	Wide,
-	/// <summary>40 twips of horizontal margin.</summary>
-	Compact,
 	Surface,
-	NestedSurface
+	NestedSurface,
+	/// <summary>A comment's text box (the shape text kind is 컢).</summary>
+	Comment
 }
 
 /// <summary>

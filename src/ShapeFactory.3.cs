@@ -419,7 +419,7 @@ internal partial class ShapeFactory
 
 					internalID = _shape._id;
 
-					if (!registry.왦())
+					if (!registry.GetIdFlag())
 					{
 						// 10 bits for shapeID and the rest for groupID (10-31).
 						int reGroupID = internalID >> 10; // regroupID = 0 indicating belonging to the patriarch.
@@ -563,7 +563,7 @@ internal partial class ShapeFactory
 					if (_shape.IsUnsupported)
 					{
 						if (_shape._text != null)
-							_shape._text.쎒();
+							_shape._text.Detach();
 						if (_shape._obj != null)
 							_shape._obj.Release(false);
 						// Clear unknown/unsupported properties.
@@ -666,7 +666,7 @@ internal partial class ShapeFactory
 			{
 				if (_shape._chart != null)
 				{
-					if (_shape._chart.hdz() || _shape._chart.hdw())
+					if (_shape._chart.IsChartEx() || _shape._chart.IsChartSheetHosted())
 						return false;
 				}
 
@@ -764,7 +764,7 @@ internal partial class ShapeFactory
 							}
 
 							if (_shape._text != null)
-								TextBody.TextBodySerializer.뽔(_shape._text, xw);
+								TextBody.TextBodySerializer.Write(_shape._text, xw);
 							break;
 					} // switch (_shape.ClientType)
 
@@ -808,7 +808,7 @@ internal partial class ShapeFactory
 				bodyReader.Element.ReadChildren(new SimpleCallback(bodyReader.ReadChild));
 
 				if (bodyReader.Shape.HasText)
-					bodyReader.Shape._text.셳(bodyReader.LocksText);
+					bodyReader.Shape._text.LockText = bodyReader.LocksText;
 			}
 
 			internal static void WriteShape(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter xw, string elementName)
@@ -833,7 +833,7 @@ internal partial class ShapeFactory
 				bool shapeSupportsText = !isFormControl || ShapeImpl.HasControlText(_shape);
 
 				if (shapeSupportsText)
-					_shape.EnsureText().뽔(xw, elementName, "txBody");
+					_shape.EnsureText().WriteTextBody(xw, elementName, "txBody");
 
 				xw.WriteEndElement();
 			} // void WriteShape(...)

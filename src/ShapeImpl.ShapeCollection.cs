@@ -358,7 +358,7 @@ internal partial class ShapeFactory
       {
         if (this.RootShape != null)
         {
-          this.RootShape.셳(disposing);
+          this.RootShape.Delete(disposing);
           this.RootShape = (ShapeImpl) null;
         }
         this.ShapeLockCache = (ShapeImpl.OverlapGroup.GroupBuilder) null;
@@ -425,6 +425,17 @@ internal partial class ShapeFactory
         if (this.RootShape == null)
           return;
         this.RootShape.RefreshState();
+      }
+
+      /// <summary>
+      /// Drops the refresh stamps of every shape, so controls and charts read their sources
+      /// again (ShapeImpl.Detach).
+      /// </summary>
+      internal void 풊()
+      {
+        if (this.RootShape == null)
+          return;
+        this.RootShape.Detach();
       }
 
       internal void ForEachShape(Action<ShapeImpl> action)
@@ -763,6 +774,15 @@ internal partial class ShapeFactory
         if (shape == null)
           return;
         shape.EnsureText().ReadTextObject(chart);
+      }
+
+      /// <summary>
+      /// A control read from a file drops the cached groups of its collection, as a control made
+      /// through CreateShape does.
+      /// </summary>
+      internal static void 삾(ShapeImpl shape)
+      {
+        shape.ParentShapes.InvalidateGroupsForShape(shape);
       }
 
       private void InvalidateGroupsForShape(ShapeImpl shape)

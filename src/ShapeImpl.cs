@@ -1122,17 +1122,20 @@ internal partial class ShapeFactory : IDrawingNode
       private double Height2;
 
       /// <summary>
-      /// Only native-mode anchors are computed. Rows are resolved before columns and each change
-      /// flag is cleared right after its resolve, so later reads see settled values.
+      /// Only native-mode anchors are computed. The row positions (top, height) are resolved
+      /// before the column ones (left, width), and the cell anchors of each are dropped, so they
+      /// are derived again from the bounds kept here.
       /// </summary>
       internal void ComputeBounds()
       {
         if (this.ClientType != ShapeFactory.종.뽔)
           return;
-        this.ResolveRows();
-        this.SetRowsChanged(false);
-        this.ResolveColumns();
-        this.SetColumnsChanged(false);
+        this.ResolveTop(false);
+        this.ResolveHeight(false);
+        this.RowAnchorResolved = this.BottomResolved = false;
+        this.ResolveLeft();
+        this.ResolveWidth();
+        this.ColumnAnchorResolved = this.RightResolved = false;
         double num1 = this.ScaleX();
         double num2 = this.ScaleY();
         // Left and Top are raised to the object's minimum offset before the size is limited.

@@ -491,7 +491,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     /// </summary>
     private ShapeImpl[] GetArray()
     {
-        return client.Owner.ToArray(this);
+        return client.Owner.GetShapesIn(this);
     }
 
     /// <summary>

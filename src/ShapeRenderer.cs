@@ -11,16 +11,14 @@ internal class ShapeRenderer : ShapeBase {
 
 	internal ShapeRenderer(ShapeBase.ShapeCollection collection) : base(collection) {}
 
-	internal override SelectionHandles.HandleMode HandleMode {
-		get {
-			if (textRenderer != null) {
-				return SelectionHandles.HandleMode.Text;
-			}
-			return base.HandleMode;
+	internal override SelectionHandles.HandleMode GetHandleMode() {
+		if (textRenderer != null) {
+			return SelectionHandles.HandleMode.Framed;
 		}
+		return base.GetHandleMode();
 	}
 
-	internal override void VisitImages<T>(VisitOptions options, Action<T> visitor) {
+	internal override void Visit<T>(VisitContext options, Action<T> visitor) {
 		if (pictureRenderer != null) {
 			ImageSource image = pictureRenderer.GetImage();
 			if (image != null) {
@@ -29,13 +27,13 @@ internal class ShapeRenderer : ShapeBase {
 		}
 	}
 
-	internal override void Release() {
+	internal override void Dispose() {
 		if (pictureRenderer != null) {
 			pictureRenderer.Release();
 			pictureRenderer = null;
 		}
 		textRenderer = null;
-		base.Release();
+		base.Dispose();
 	}
 
 	internal override bool HitTest(RenderDevice device, int tolerance, int x, int y) {
@@ -86,8 +84,8 @@ internal class ShapeRenderer : ShapeBase {
 		}
 	}
 
-	internal override void OnChanged(RenderContext context, ChangeFlags flags) {
-		base.OnChanged(context, flags);
+	internal override void Update(RenderContext context, ChangeFlags flags) {
+		base.Update(context, flags);
 		if ((flags & ChangeFlags.Text) != 0) {
 			ShapeType shapeType = GetShapeType();
 			if (shapeType == ShapeType.Comment
@@ -97,7 +95,7 @@ internal class ShapeRenderer : ShapeBase {
 		}
 	}
 
-	internal override void Render(RenderContext context) {
+	internal override void DrawContent(RenderContext context) {
 		// Shapes with a separate outline build the fill and outline from separate paths in local
 		// coordinates, and the empty-geometry branch below is never reached for them.
 		if (HasSeparateOutline) {
@@ -131,7 +129,7 @@ internal class ShapeRenderer : ShapeBase {
 							context.FillPathWithPen(brush, pen, canvas);
 							Color color = ShapeUtilities.GetLineColor(lineFormat, false);
 							더 arrowBrush = context.CreateSolidBrush(color, true);
-							퉰 arrowPen = context.CreatePen(color, width, LineCapStyle.Round, LineJoinStyle.Round, LineDashStyle.Solid);
+							퉰 arrowPen = context.CreateStyledPen(color, width, 꼛.삾, 꿐.삾, LineDashStyle.Solid);
 							arrowheads.Draw(context, arrowBrush, arrowPen);
 							return;
 						} finally {
@@ -189,7 +187,7 @@ internal class ShapeRenderer : ShapeBase {
 		}
 	}
 
-	protected override void RenderOverlay(RenderContext context) {
+	protected override void DrawBackground(RenderContext context) {
 		if (GetShapeType() == ShapeType.Comment) {
 			DrawCommentArrow(context);
 		}
@@ -207,7 +205,7 @@ internal class ShapeRenderer : ShapeBase {
 		}
 	}
 
-	internal override void UpdateExtent(헹 bounds) {
+	internal override void SetClipBounds(헹 bounds) {
 		ILineFormat lineFormat;
 		if (GetShapeType() == ShapeType.Line
 			&& TryGetArrowLine(out lineFormat)) {
@@ -216,7 +214,7 @@ internal class ShapeRenderer : ShapeBase {
 			// base class records it.
 			arrowheads.ExpandBounds(context, GetPen(context), ref bounds);
 		}
-		base.UpdateExtent(bounds);
+		base.SetClipBounds(bounds);
 	}
 
 	/// <summary>
@@ -235,30 +233,29 @@ internal class ShapeRenderer : ShapeBase {
 		return false;
 	}
 
-	internal override LayerInfo Layer {
-		get {
-			return layer;
-		}
-		set {
-			layer = value;
-		}
+	internal override LayerInfo GetLayer() {
+		return layer;
+	}
+
+	internal override void SetLayer(LayerInfo value) {
+		layer = value;
 	}
 
 	private void UpdateText(RenderContext context) {
 		if (textRenderer == null) {
 			textRenderer = new CommentTextRenderer(this);
 		}
-		textRenderer.Clear();
+		textRenderer.Reset();
 		ITextFrame textFrame = GetTextFrame();
 		if (textFrame != null) {
-			textRenderer.SetTextFrame(textFrame);
-			textRenderer.SetAlignment(textFrame.HorizontalAlignment);
-			textRenderer.SetAlignment(textFrame.VerticalAlignment);
-			textRenderer.SetOrientation(ShapeUtilities.ToTextOrientation(textFrame.Orientation));
+			textRenderer.LoadTextFrame(textFrame);
+			textRenderer.SetHorizontalAlignment(textFrame.HorizontalAlignment);
+			textRenderer.SetVerticalAlignment(textFrame.VerticalAlignment);
+			textRenderer.SetRotation(ShapeUtilities.ToTextRotation(textFrame.Orientation));
 		}
 		// Every text update starts from a cleared renderer, so settings from an earlier text frame
 		// never carry over.
-		textRenderer.SetStandardBox(textRenderer.Kind == TextBoxKind.Standard);
+		textRenderer.SetStandardBox(textRenderer.숨() == 샃.컢);
 		textRenderer.SetEnabled(true);
 		// Keeping text upright and allowing rotation are both tied to the auto rotation flag.
 		bool upright = !textRenderer.IsAutoRotation();
@@ -329,7 +326,7 @@ internal class ShapeRenderer : ShapeBase {
 			commentConnector = ConnectorLine.ArrowheadPair.CreateCommentConnector(this, commentConnector, rightToLeft ? -GetHorizontalShift() : 0, rightToLeft ? -GetVerticalShift() : 0);
 			Color color = ShapeUtilities.GetLineColor(GetShape().Line, true);
 			더 brush = context.CreateSolidBrush(color, true);
-			퉰 pen = context.CreatePen(color, 1d, LineCapStyle.Round, LineJoinStyle.Round, LineDashStyle.Solid);
+			퉰 pen = context.CreateStyledPen(color, 1d, 꼛.삾, 꿐.삾, LineDashStyle.Solid);
 			commentConnector.Draw(context, brush, pen);
 		} else {
 			// The cached connector is dropped once the comment has no pointer, so a stale one is
@@ -338,7 +335,7 @@ internal class ShapeRenderer : ShapeBase {
 		}
 	}
 
-	private class CommentTextRenderer : TextRendering.GlyphBlock {
+	private class CommentTextRenderer : TextBlock {
 		private ShapeRenderer owner;
 
 		private LayoutElement frame;
@@ -348,13 +345,11 @@ internal class ShapeRenderer : ShapeBase {
 			frame = new LayoutElement();
 		}
 
-		internal override TextBoxKind Kind {
-			get {
-				if (owner.GetShapeType() == ShapeType.Comment) {
-					return TextBoxKind.Comment;
-				}
-				return TextBoxKind.Standard;
+		internal override 샃 숨() {
+			if (owner.GetShapeType() == ShapeType.Comment) {
+				return 샃.Comment;
 			}
+			return 샃.컢;
 		}
 
 		/// <summary>
@@ -363,13 +358,13 @@ internal class ShapeRenderer : ShapeBase {
 		internal void Layout(RenderContext context) {
 			ResetLayout();
 			헹 bounds = owner.GetLocalBounds();
-			frame.SetBounds(bounds);
-			double lineWeight = owner.GetModel().Properties.GetLine().GetWeight();
+			frame.뽔(bounds);
+			double lineWeight = owner.GetShape().Line.Weight;
 			int insetX = context.GetDevice().PointsToPixelsX(lineWeight) / 2;
 			int insetY = context.GetDevice().PointsToPixelsY(lineWeight) / 2;
 			bounds.쀉(-insetX, -insetY);
-			SetBounds(bounds);
-			if (HasRotation()) {
+			뽔(bounds);
+			if (Rotation() != 0) {
 				float width;
 				float height;
 				if (HasSmallRotation()) {
@@ -379,19 +374,19 @@ internal class ShapeRenderer : ShapeBase {
 						width = bounds.식();
 						height = bounds.쎒();
 					} else {
-						width = height = Math.Min(GetWidth(), GetHeight());
+						width = height = Math.Min(GetColumnCount(), GetRowCount());
 					}
 				} else {
 					width = bounds.쎒();
 					height = bounds.식();
 				}
-				SetLayoutWidth(width);
-				SetLayoutHeight(height);
+				SetTopSpread(width);
+				SetTopValue(height);
 			}
 		}
 
-		internal override void Draw(RenderContext context, TextStyle style, 더 brush, 퉰 pen) {
-			frame.Draw(context, brush, pen);
+		internal override void Draw(RenderContext context, ScanContext style, 더 brush, 퉰 pen) {
+			frame.Paint(context, brush, pen);
 			// The frame already drew the fill and border, so the text pass gets no brush or pen to
 			// avoid painting them again.
 			base.Draw(context, style, null, null);

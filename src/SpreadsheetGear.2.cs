@@ -148,7 +148,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// The range is moved first; the later steps depend on the moved range.
 					range = range.뽔(row1, column1, row2, column2, rowShift, columnShift);
 					this.OnAreasChanged();
-					this.쵸();
+					this.InvalidateRange();
 				}
 
 				internal bool 뽔(int row1, int column1, int row2, int column2)
@@ -180,7 +180,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					range.쀉();
 					range.쎒(cellRange);
-					this.쵸();
+					this.InvalidateRange();
 				}
 
 				internal void 쀉(BiffRecordStream reader)
@@ -733,19 +733,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				[SpecialName]
 				private double 쑇()
 				{
-					return this.왦().숨();
+					return this.왦().GetAverage();
 				}
 
 				[SpecialName]
 				private double 쎒()
 				{
-					return this.왦().셳();
+					return this.왦().GetCountAsDouble();
 				}
 
 				[SpecialName]
 				private double 식()
 				{
-					return this.왦().쀉();
+					return this.왦().GetSumOfSquaredDeviations();
 				}
 
 				private bool 뽔(int row, int column, ref double value)

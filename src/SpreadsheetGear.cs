@@ -980,7 +980,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// The area pass is finalised only when one was actually started above.
 			if (operation != Worksheet.RuleComparer.AreaOperation.뽔)
 			{
-				owner.cjh();
+				owner.resetFormatting();
 			}
 		}
 

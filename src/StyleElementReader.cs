@@ -83,9 +83,9 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 	}
 
 	[SpecialName]
-	internal ㄼ GetPackageData()
+	internal ChartConverter GetPackageData()
 	{
-		return this.GetPackage().얱();
+		return this.GetPackage().ChartConverter;
 	}
 
 	internal StyleElementReader OpenRelatedReader(string relationshipId)

@@ -123,17 +123,17 @@ internal struct TextCursor
 		}
 		this.start = 0;
 		this.end = (ushort)(num - 1);
-		// Normalizing and unescaping can both shorten the text, so end is re-read from the buffer
-		// afterwards.
+		// Decoding the _xHHHH_ escapes and trimming outer white space can both shorten the text,
+		// so end is re-read from the buffer afterwards.
 		if (normalize)
 		{
-			this.buffer.Normalize();
+			this.buffer.Unescape();
 			this.end = (ushort)this.buffer.GetLength();
 			return;
 		}
-		if (this.buffer.HasEscapes())
+		if (this.buffer.HasOuterWhiteSpace())
 		{
-			this.buffer.Unescape();
+			this.buffer.TrimWhiteSpace();
 			this.end = (ushort)this.buffer.GetLength();
 		}
 	}

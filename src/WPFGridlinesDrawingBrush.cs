@@ -17,9 +17,9 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 	internal void 뽔(另 state, 헹 bounds)
 	{
 		RenderDevice valueSet = state.GetValueSet();
-		嘅 view = state.컢();
-		IntervalList rows = view.픿();
-		IntervalList columns = view.헴();
+		SheetViewLayout view = state.컢();
+		嚺.IntervalList rows = view.RowIntervals();
+		嚺.IntervalList columns = view.ColumnIntervals();
 		Worksheet sheet = state.윛();
 		int rowCount = rows.쓼() + 1;
 		int columnCount = columns.쓼() + 1;
@@ -90,16 +90,16 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 	{
 		RenderContext context = state.GetSelection();
 		Worksheet sheet = state.윛();
-		嘅 view = state.컢();
-		IntervalList rows = view.픿();
-		IntervalList columns = view.헴();
+		SheetViewLayout view = state.컢();
+		嚺.IntervalList rows = view.RowIntervals();
+		嚺.IntervalList columns = view.ColumnIntervals();
 		儒 settings = owner.줺();
 		settings.식(out var gridColor, out var colorIndex, out var showGrid);
 		// A colour index of -1 means the grid colour comes from the context fill; with no fill,
 		// the grid is hidden and gets an empty colour.
 		if (showGrid && colorIndex == -1)
 		{
-			더 fill = context.랗(뺤.쓼);
+			더 fill = context.GetBackgroundBrush(뺤.쓼);
 			if (fill != null)
 			{
 				gridColor = fill.龍();
@@ -124,9 +124,9 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		// contents.
 		if (rowCount > 1 && columnCount > 1)
 		{
-			bool printing = context.쎒();
+			bool printing = context.AdjustsColors();
 			bool flag = state.픿();
-			SpreadsheetGear.Color defaultColor = 셸.왦;
+			SpreadsheetGear.Color defaultColor = ChartUtil.DefaultLineColor;
 			int firstRowLimit;
 			int firstColumnLimit;
 			int lastRowLimit;
@@ -200,29 +200,29 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		}
 	}
 
-	internal override void 식(RenderContext context)
+	internal override void Paint(RenderContext context)
 	{
 		base.SetSurface(context, true);
 		rectangles.Reset(0);
-		嘅 view = owner.종();
-		IntervalList rows = view.픿();
-		IntervalList columns = view.헴();
+		SheetViewLayout view = owner.종();
+		嚺.IntervalList rows = view.RowIntervals();
+		嚺.IntervalList columns = view.ColumnIntervals();
 		int rowCount = rows.쓼() + 1;
 		int columnCount = columns.쓼() + 1;
 		// When printing, the resolution is scaled by a percentage from the context, where 100
 		// means 1.0.
-		double scale = context.쎒() ? context.숨() * 0.01 : 1.0;
-		double dpiX = context.얱() * scale;
+		double scale = context.AdjustsColors() ? context.GetZoom() * 0.01 : 1.0;
+		double dpiX = context.GetDpiX() * scale;
 		// A thin line is 1/144 inch and a thick one 1/72 inch, each at least one pixel; for
 		// example at 96 dpi that gives thin 1 and thick 1, and at 600 dpi thin 4 and thick 8.
 		int thinX = Math.Max((int)Math.Round(dpiX * 0.006944444444444444), 1);
 		int thickX = Math.Max((int)Math.Round(dpiX * 0.013888888888888888), 1);
-		double dpiY = context.쓼() * scale;
+		double dpiY = context.GetDpiY() * scale;
 		int thinY = Math.Max((int)Math.Round(dpiY * 0.006944444444444444), 1);
 		int thickY = Math.Max((int)Math.Round(dpiY * 0.013888888888888888), 1);
 		int left = view.ViewLeft() + 1;
 		int top;
-		더 gridFill = context.필(셸.종, false);
+		더 gridFill = context.CreateSolidBrush(ChartUtil.DefaultInteriorColor, false);
 		BorderEdge current = default(BorderEdge);
 		BorderEdge before = default(BorderEdge);
 		BorderEdge startLeft = default(BorderEdge);
@@ -367,7 +367,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 						// The gap is painted first, in the grid colour, so the two strokes then
 						// drawn thickX either side of it stay visible.
 						rectangles.뽔(context, gridFill, left - thickX, gapStart, thickX, gapEnd - gapStart + 1);
-						더 lineFill = context.필(current.Color, true);
+						더 lineFill = context.CreateSolidBrush(current.Color, true);
 						rectangles.뽔(context, lineFill, left - thickX * 2, leftStart, thickX, leftEnd - leftStart + 1);
 						rectangles.뽔(context, lineFill, left, rightStart, thickX, rightEnd - rightStart + 1);
 					}
@@ -516,7 +516,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 							lowerEnd = gapEnd = upperEnd = end;
 						}
 						rectangles.뽔(context, gridFill, gapStart, top - thickY, gapEnd - gapStart + 1, thickY);
-						더 lineFill = context.필(current.Color, true);
+						더 lineFill = context.CreateSolidBrush(current.Color, true);
 						rectangles.뽔(context, lineFill, upperStart, top - thickY * 2, upperEnd - upperStart + 1, thickY);
 						rectangles.뽔(context, lineFill, lowerStart, top, lowerEnd - lowerStart + 1, thickY);
 					}
@@ -538,11 +538,11 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		SpreadsheetGear.Color color = edge.Color;
 		// Below 600 dpi on either axis this style is drawn with a pattern fill instead of a solid
 		// colour.
-		if (edge.Style == 幼.쑇 && (context.얱() < 600.0 || context.쓼() < 600.0))
+		if (edge.Style == 幼.쑇 && (context.GetDpiX() < 600.0 || context.GetDpiY() < 600.0))
 		{
-			return context.큑(깦.쎒, 셸.종, color);
+			return context.CreatePatternBrush(깦.쎒, ChartUtil.DefaultInteriorColor, color);
 		}
-		return context.필(color, true);
+		return context.CreateSolidBrush(color, true);
 	}
 
 	private static bool AllNegative(int first, int second, int third)

@@ -17,11 +17,13 @@ internal partial class 坪
 		newlyCreated = false;
 		BiffRecordStream reader = new BiffRecordStream();
 		reader.Initialize(workbookSet, this, workbookStream, true);
+		bool sharedStringsRead = false;
 		try
 		{
 			List<int> sheetOffsets = new List<int>();
-			int activeTab = ReadBiffGlobals(reader, sheetOffsets);
-			ReadBiffSheets(reader, sheetOffsets);
+			bool encrypted;
+			int activeTab = ReadBiffGlobals(reader, sheetOffsets, out encrypted, ref sharedStringsRead);
+			ReadBiffSheets(reader, sheetOffsets, !encrypted);
 			if (activeTab < sheetCount)
 			{
 				windowInfo.ActiveSheet = sheets[activeTab];
@@ -29,17 +31,28 @@ internal partial class 坪
 		}
 		finally
 		{
-			reader.Cache.ReleaseAll();
+			// The stream's string map holds a read reference on each shared string, released with
+			// the read tables once the sheets are read.
+			if (sharedStringsRead)
+			{
+				reader.FlushCache();
+			}
+			else
+			{
+				reader.Cache.ReleaseAll();
+			}
 			reader.CloseReadAhead();
 		}
 	}
 
 	/// <summary>
 	/// The globals substream, from its BOF to its EOF. Fills sheetOffsets with each sheet's
-	/// substream offset (BoundSheet order, which is tab order) and returns Window1's active tab.
+	/// substream offset (BoundSheet order, which is tab order) and returns Window1's active tab;
+	/// encrypted tells whether a FilePass record started decryption.
 	/// </summary>
-	private int ReadBiffGlobals(BiffRecordStream reader, List<int> sheetOffsets)
+	private int ReadBiffGlobals(BiffRecordStream reader, List<int> sheetOffsets, out bool encrypted, ref bool sharedStringsRead)
 	{
+		encrypted = false;
 		reader.ReadRecordHeader();
 		if (reader.CurrentRecordType != BiffRecordStream.RecordType.Bof || reader.ReadUInt16() != 1536 || reader.ReadUInt16() != (int)BiffStreamBase.BiffSheetType.WorkbookGlobals)
 		{
@@ -73,6 +86,7 @@ internal partial class 坪
 				return activeTab;
 			case BiffRecordStream.RecordType.FilePass:
 				reader.InitDecryption();
+				encrypted = true;
 				break;
 			case BiffRecordStream.RecordType.DateMode:
 				Date1904 = reader.ReadUInt16() != 0;
@@ -92,6 +106,7 @@ internal partial class 坪
 			case BiffRecordStream.RecordType.Sst:
 				bool complete = true;
 				reader.ReadSharedStrings(sharedStrings, ref complete);
+				sharedStringsRead = true;
 				headerRead = !complete;
 				break;
 			case BiffRecordStream.RecordType.MsoDrawingGroup:
@@ -184,11 +199,13 @@ internal partial class 坪
 	}
 
 	/// <summary>
-	/// The sheets' substreams follow the globals in the order of their offsets: each BOF's sheet
-	/// kind picks the reader (cells for a worksheet or macro sheet, the chart reader for a chart
-	/// sheet); another kind of substream is passed over to its EOF.
+	/// The sheets' substreams follow the globals in the order of their offsets, or in BoundSheet
+	/// order without byOffset (BoundSheet's offset is written unencrypted, so an encrypted stream
+	/// gives it garbled). Each BOF's sheet kind picks the reader: the cells for a worksheet or macro
+	/// sheet, the chart reader for a chart sheet; another kind of substream is passed over to its
+	/// EOF.
 	/// </summary>
-	private void ReadBiffSheets(BiffRecordStream reader, List<int> sheetOffsets)
+	private void ReadBiffSheets(BiffRecordStream reader, List<int> sheetOffsets, bool byOffset)
 	{
 		int[] order = new int[sheetOffsets.Count];
 		int[] offsets = sheetOffsets.ToArray();
@@ -196,7 +213,10 @@ internal partial class 坪
 		{
 			order[i] = i;
 		}
-		Array.Sort(offsets, order);
+		if (byOffset)
+		{
+			Array.Sort(offsets, order);
+		}
 		for (int i = 0; i < order.Length; i++)
 		{
 			Worksheet sheet = sheets[order[i]];

@@ -160,7 +160,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			do
 			{
 				cell = GetFormat(top, left);
-				cell.Borders().얱();
+				cell.Borders().왦();
 				int runEnd;
 				CellFormat existing = GetFormatRun(current, bottom, col, out runEnd);
 				// Mirrors the row stepping of the edge scan: the top row is written alone and the
@@ -176,7 +176,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				CellFormat updated = cell;
 				// When every outline side is empty and the cell has no borders to clear, the write
 				// is skipped.
-				if (!allEmpty || existing.Borders().얱() != 0)
+				if (!allEmpty || existing.Borders().왦() != 0)
 				{
 					if (borders == null)
 					{
@@ -218,7 +218,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 						}
 						borders[side] = (clear ? BorderLine.Empty : border);
 					}
-					updated = cell.뽔(borders);
+					updated = cell.WithBorders(borders);
 				}
 				// Writes only when the format actually changes, so unchanged runs are not
 				// rewritten.
@@ -553,7 +553,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		if (row <= 1048575 && column <= 16383)
 		{
 			CellFormat cell = GetFormat(row, column);
-			Pattern pattern = cell.톶().종();
+			Pattern pattern = cell.Fill().GetPattern();
 			topBorder = cell.Borders()[BordersIndex.EdgeTop];
 			leftBorder = cell.Borders()[BordersIndex.EdgeLeft];
 			borderResolver.뽔(row, column, ref topBorder, ref topFlag, ref leftBorder, ref leftFlag, ref pattern, ref resolved);
@@ -565,7 +565,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		if (rowAbove >= 0 && column <= 16383)
 		{
 			CellFormat above = GetFormat(rowAbove, column);
-			Pattern abovePattern = above.톶().종();
+			Pattern abovePattern = above.Fill().GetPattern();
 			BorderLine bottomBorder = above.Borders()[BordersIndex.EdgeBottom];
 			bool bottomFlag = false;
 			borderResolver.쀉(rowAbove, column, ref bottomBorder, ref bottomFlag, ref abovePattern, ref resolved);
@@ -583,7 +583,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		if (columnLeft >= 0 && row <= 1048575)
 		{
 			CellFormat beside = GetFormat(row, columnLeft);
-			Pattern besidePattern = beside.톶().종();
+			Pattern besidePattern = beside.Fill().GetPattern();
 			BorderLine rightBorder = beside.Borders()[BordersIndex.EdgeRight];
 			bool rightFlag = false;
 			borderResolver.뽔(row, columnLeft, ref rightBorder, ref rightFlag, ref besidePattern, ref resolved);
@@ -808,7 +808,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			operand.dnp.쀉(ref ckb.formatOutput.text);
 			operand.dnp.식("  ");
 			timeFormat.FormatValue(ckd, operand, ref ckb.formatOutput, 11, true);
-			ckb.formatOutput.text.뽔(0, ref operand.dnp);
+			ckb.formatOutput.text.뽔(0, operand.dnp.ToString());
 		}
 		compiler.state.PopSlot();
 		result = ckb.formatOutput.GetText();
@@ -954,7 +954,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 							context.EndRow = rowEnd;
 							context.StartCol = colStart;
 							context.EndCol = colEnd;
-							뽔(ref context, target.윛(), rowIndex, colIndex);
+							뽔(ref context, target.뺑(), rowIndex, colIndex);
 							colIndex += colEnd - colStart + 1;
 						}
 						col = colEnd + 1;
@@ -1009,7 +1009,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		壔.Formula2 formula = base.삾(column).GetFormula(row);
 		if (formula != null && formula.식())
 		{
-			string text = base.뽔().뽔(this, formula, row, column);
+			string text = base.뽔().EvaluateToText(this, formula, row, column);
 			string subAddress = null;
 			if (text != null)
 			{

@@ -300,7 +300,7 @@ partial class Worksheet
 			context.PushSlot();
 			壔.凇 value = context.ActiveSegment;
 			this.CopyTo(bucket, ref value.dnp);
-			int result = -formula.儍(ref context, ref value.dnp);
+			int result = -formula.CompareValueWithText(ref context, ref value.dnp);
 			context.PopSlot();
 			return result;
 		}
@@ -643,7 +643,7 @@ partial class Worksheet
 
 		internal bool Accept(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, ref CalcEngine.CellRule rule)
 		{
-			return rule.뽔(bucket, ref context, ref this);
+			return rule.MatchCell(bucket, ref context, ref this);
 		}
 
 		internal void SetFlags(int value)

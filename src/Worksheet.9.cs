@@ -333,7 +333,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			for (int i = 0; i < this.itemCount; i++)
 			{
-				this.items[i].쪤();
+				this.items[i].RefreshAll();
 			}
 		}
 
@@ -341,7 +341,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			for (int i = 0; i < this.itemCount; i++)
 			{
-				if (this.items[i].쭙())
+				if (this.items[i].AnyNeedsFormula())
 				{
 					// 셳 moves later items down by one, so i is stepped back to revisit this index.
 					this.셳(i);
@@ -544,7 +544,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// moved and no recalc is pending, or when the workbook id differs from the one
 				// last seen. lastRevision is stored only when nothing is pending, so a pending
 				// recalc is checked again on the next call.
-				if (calc.셳() != this.lastRevision && !calc.HasPendingRecalc() || this.lastTicks != workbook.NextUniqueId())
+				if (calc.GetRecalcDepth() != this.lastRevision && !calc.HasPendingRecalc() || this.lastTicks != workbook.NextUniqueId())
 				{
 					this.쎒();
 					for (int i = 0; i < this.itemCount; i++)
@@ -553,7 +553,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					if (!calc.HasPendingRecalc())
 					{
-						this.lastRevision = calc.뽔();
+						this.lastRevision = calc.CommitVersion();
 					}
 					this.lastTicks = workbook.NextUniqueId();
 				}
@@ -614,7 +614,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				for (int i = 0; i < count; i++)
 				{
 					Worksheet.RuleComparer.ConditionalFormat format = this.state.entries.셳(i);
-					if (format.Owner().뽔(A_0, A_1))
+					if (format.Owner().Contains(A_0, A_1))
 					{
 						if (context == null)
 						{
@@ -634,7 +634,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							context.삾 = true;
 						}
-						if (format.뽔(context))
+						if (format.Evaluate(context))
 						{
 							context.뽔(format);
 							// A matching stop-if-true rule keeps lower-priority formats from
@@ -788,7 +788,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
 					if (formats != null)
 					{
-						Fill.FillFlags pending = 痑.FillFlags.쎒;
+						Fill.FillFlags pending = Fill.FillFlags.All;
 						int count = formats.쓼();
 						for (int i = 0; i < count; i++)
 						{
@@ -922,7 +922,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.쀉(1);
 			咖<Worksheet.RuleComparer.ConditionalFormat> formats = null;
 			A_5 = Worksheet.RuleComparer.AreaOperation.뽔;
-			if (this.뽔(A_4) && 関.뽔(A_0, A_1, A_2, A_3))
+			if (this.HasFlag(A_4) && 関.뽔(A_0, A_1, A_2, A_3))
 			{
 				for (int i = 0; i < this.itemCount; i++)
 				{
@@ -959,7 +959,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					else
 					{
 						found = true;
-						if (!rule.셳(A_0))
+						if (!rule.Intersects(A_0))
 						{
 							A_3 = false;
 						}
@@ -996,8 +996,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				if (this.itemCount > 1)
 				{
-					AreaGrid seen = this.sheet.ckb.큌();
-					AreaGrid duplicates = this.sheet.ckb.쾗();
+					AreaGrid seen = this.sheet.ckb.GetPrimaryGrid();
+					AreaGrid duplicates = this.sheet.ckb.GetSecondaryGrid();
 					seen.쀉();
 					duplicates.쀉();
 					for (int i = 0; i < this.itemCount; i++)
@@ -1018,7 +1018,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					while (index-- > 0)
 					{
 						Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[index];
-						if (rule.왦())
+						if (rule.HasNoRuleHandlers())
 						{
 							AreaGrid grid = rule.GetAreas();
 							if (!duplicates.쀉(grid))
@@ -1078,7 +1078,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					else
 					{
 						found = true;
-						if (!rule.셳(A_0))
+						if (!rule.Intersects(A_0))
 						{
 							result = false;
 							break;

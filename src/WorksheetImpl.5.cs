@@ -487,7 +487,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 					}
 
-					CopyOutcome outcome = CopyOutcome.None;
+					躐 outcome = 躐.Default;
 					this.Worksheet.CopyRange(this.Worksheet, source.MinRow, source.MinColumn, source.MaxRow, source.MaxColumn,
 						target.MinRow, target.MinColumn, target.MaxRow, target.MaxColumn, true, false, false, true, true,
 						false, false, SpreadsheetGear.PasteOperation.None, false, ref outcome, false, false, false, false, false);

@@ -80,7 +80,7 @@ internal partial class 壔
             {
                 if (dil.LocalName() == "values")
                 {
-                    dil.app();
+                    dil.SkipElement();
                     return;
                 }
                 ((XmlPartReader)dil).SkipIgnorable();

@@ -767,7 +767,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           }
           // A value that passes the criterion is still rejected unless the cell check on the
           // owning worksheet also succeeds for this row and column.
-          return flag1 && this.cmy.owner.owner.큌(row, column).왦();
+          return flag1 && this.cmy.owner.owner.GetNumberFormat(row, column).IsDate();
         }
       }
     }

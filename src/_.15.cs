@@ -758,7 +758,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal void Schedule(걂 item)
 	{
-		calcEngine.GetFrame().state.뽔(calcEngine, item);
+		calcEngine.ApplyToAll(item);
 	}
 
 	internal void Schedule(곷 item)
@@ -1742,7 +1742,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 	}
 
-	internal void NotifyFormulaChanged(壔.剷 name, 壔.Formula2 formula)
+	internal void OnFormulaChanged(壔.IFormulaOwner name, 壔.Formula2 formula)
 	{
 		if (changeListener != null)
 		{

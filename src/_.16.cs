@@ -488,7 +488,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 	{
 		// True when the cell needs the more elaborate layout: spans over one, small rotation, an
 		// indent/border block, or justify in either direction.
-		return base.컢() > 1 || base.삾() > 1 || HasSmallRotation() || 톶() || base.HorizontalAlignment() == HAlign.Justify || ((TextElement)this).VerticalAlignment() == VAlign.Justify;
+		return base.Order() > 1 || base.삾() > 1 || HasSmallRotation() || 톶() || base.HorizontalAlignment() == HAlign.Justify || ((TextElement)this).VerticalAlignment() == VAlign.Justify;
 	}
 
 	[SpecialName]
@@ -536,7 +536,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				IRange range = context.GetCellRange()[쟐(), 픿()];
 				䪵 other = context.쑇();
 				other.뽔(쟐(), 픿());
-				other.쀉(((LayoutElement)this).쀉(), ((LayoutElement)this).뽔(), ((LayoutElement)this).삾(), ((LayoutElement)this).짯());
+				other.뽔(((LayoutElement)this).윛());
 				other.뽔(context, range, value);
 				other.뽔(context, range);
 				// When both layouts hold plain text, a string compare is enough. Otherwise the
@@ -882,7 +882,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			ApplyFont(context, true);
 			string text = lineLayout.GetText().ToString();
 			// Line breaks are stripped only from non-numeric text that does not wrap.
-			bool removeLineBreaks = !numeric && !base.큌() && text.Contains("\n");
+			bool removeLineBreaks = !numeric && !base.IsOptionM() && text.Contains("\n");
 			SetText(text, removeLineBreaks);
 			if (lineLayout.GetFillCount() > 0)
 			{
@@ -1019,7 +1019,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			{
 				if (fill)
 				{
-					if (base.쭙() != 0)
+					if (base.LineCount() != 0)
 					{
 						lineLayout.ApplyPadding();
 						text = lineLayout.GetText().ToString();
@@ -1027,7 +1027,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 					}
 					FillWithText(context, base.Text(), vertical, autoRotation);
 				}
-				else if (removeLineBreaks && base.쾗() && range.WrapText)
+				else if (removeLineBreaks && base.IsOptionN() && range.WrapText)
 				{
 					뽔(true, true);
 					SetText(text, false);
@@ -1053,7 +1053,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		땳 overlay = 땳.Default;
 		bool rowDirty = false;
 		RenderContext selection = context.GetSelection();
-		RenderDevice palette = selection.왦();
+		RenderDevice palette = selection.GetDevice();
 		Worksheet styles = context.윛();
 		visible = true;
 		styles.뽔(쟐(), 픿(), ref style, ref overlay, ref visible, ref rowDirty);
@@ -1068,7 +1068,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		{
 			if (overlay.쀉())
 			{
-				overlay.삾 = styles.식(palette, palette.셳(base.ᾏ()));
+				overlay.삾 = styles.식(palette, palette.셳(base.FontSize()));
 			}
 			EnsureAlignment().뽔(selection, ref style, ref overlay);
 		}
@@ -1128,11 +1128,11 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 	internal void 뽔(另 context)
 	{
 		// Measuring is skipped unless the element's own flag asks for it.
-		if (!base.풊())
+		if (!base.IsEditablePending())
 		{
 			return;
 		}
-		if (base.큌())
+		if (base.IsOptionM())
 		{
 			double a;
 			double a2;
@@ -1164,7 +1164,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			{
 				if (쭙())
 				{
-					double num2 = ở.셳(global::MathUtil.숨(base.쵸()));
+					double num2 = AngleMath.ToRadians(Math.Abs((double)base.Rotation()));
 					// Slanted numeric text may run as long as the height divided by the sine of
 					// the angle. For example, height 20 at 30 degrees gives 40.
 					num = AvailableHeight() / Math.Sin(num2);
@@ -1378,7 +1378,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 
 		void HeaderLayout.HeaderCollection.Reset(int count)
 		{
-			Reset(count);
+			Trim(count);
 		}
 
 		[SpecialName]
@@ -1395,7 +1395,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 
 		void 䔍.Reset(int count)
 		{
-			Reset(count);
+			Trim(count);
 		}
 
 		void 䔍.줺(另 context)

@@ -3261,7 +3261,7 @@ internal class 沥 :
 
     internal void 뽔(壔.䳏 context)
     {
-        context.삾();
+        context.쬱();
         axes.Relocate(context);
         seriesCollection.UpdateReferences(context);
         chartGroups.UpdateReferences(context);
@@ -3278,7 +3278,7 @@ internal class 沥 :
         {
             dataTable.뽔(context);
         }
-        context.쀉();
+        context.쯸();
     }
 
     internal void 종()
@@ -3330,7 +3330,7 @@ internal class 沥 :
     internal 沥 뽔(Worksheet targetSheet, ShapeFactory.ShapeImpl targetShape)
     {
         壔.䶄 context = new 壔.䶄(sheet, targetSheet, false, default(GridRect), default(GridRect), true, false);
-        context.삾();
+        context.쬱();
         沥 copy = new 沥(targetSheet, targetShape);
         copy.seriesCollection.CopyFrom(seriesCollection, context);
         copy.chartGroups.CopyFrom(chartGroups, context);

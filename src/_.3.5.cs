@@ -1166,7 +1166,7 @@ internal partial class 壔
 		internal bool HasMultiArgument()
 		{
 			byte count = childCount;
-			if (count > 1 && this is 㞭)
+			if (count > 1 && this is 櫅)
 			{
 				return true;
 			}
@@ -1183,7 +1183,7 @@ internal partial class 壔
 		internal bool HasCompoundArgument()
 		{
 			byte count = childCount;
-			if (count > 1 && (this is 㞭 || (count > 2 && this is 밿)))
+			if (count > 1 && (this is 櫅 || (count > 2 && this is 밿)))
 			{
 				return true;
 			}
@@ -1207,11 +1207,11 @@ internal partial class 壔
 			// followed; any other shape ends the chain as not simple.
 			if ((GetFlags() & (NodeFlags)16384) != 0)
 			{
-				if (ChildCount() == 2 && this is 奉)
+				if (ChildCount() == 2 && this is BinaryNode)
 				{
 					return 妉(0).IsSimpleChain() && 妉(1).IsSimpleChain();
 				}
-				if (ChildCount() == 1 && (this is UnaryNode || this is 棧))
+				if (ChildCount() == 1 && (this is UnaryNode || this is 㵆))
 				{
 					return 妉(0).IsSimpleChain();
 				}
@@ -1277,7 +1277,7 @@ internal partial class 壔
 		{
 			// Unary and wrapper nodes are looked through to their only child, so the answer comes
 			// from the first node that is neither.
-			if (!(this is UnaryNode) && !(this is 棧))
+			if (!(this is UnaryNode) && !(this is 㵆))
 			{
 				return IsLowerCaseCode(턁());
 			}
@@ -1286,7 +1286,7 @@ internal partial class 壔
 
 		internal bool IsLetter()
 		{
-			if (!(this is UnaryNode) && !(this is 棧))
+			if (!(this is UnaryNode) && !(this is 㵆))
 			{
 				return IsLetterCode(턁());
 			}
@@ -1368,7 +1368,7 @@ internal partial class 壔
 
 		internal bool IsOperatorNode()
 		{
-			if (!(this is UnaryNode) && !(this is 棧))
+			if (!(this is UnaryNode) && !(this is 㵆))
 			{
 				return 黌(턁());
 			}
@@ -1410,7 +1410,7 @@ internal partial class 壔
 				{
 					return true;
 				}
-				if (!(node is UnaryNode) && !(node is 棧))
+				if (!(node is UnaryNode) && !(node is 㵆))
 				{
 					break;
 				}

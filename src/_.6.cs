@@ -1343,5 +1343,11 @@ internal partial class Worksheet
     {
       return workbookSet.GetChains()[cellIndex].Owner;
     }
+
+    /// <summary>The cell's formula, held by its chain link (as CellStore.GetFormula reads it).</summary>
+    internal 壔.Formula2 얱(꼖 workbookSet)
+    {
+      return workbookSet.GetChains()[cellIndex].퉫();
+    }
   }
 }

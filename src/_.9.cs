@@ -59,7 +59,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							lu.formulaBuffer.삾('"');
 						}
-						EscapedNameBuffer text = ((壔.䨀)A_1).뽔();
+						EscapedNameBuffer text = ((壔.TextConstant)A_1).뽔();
 						lu.formulaBuffer.식(ref text);
 						bool flag4 = validationType == SpreadsheetGear.ValidationType.List;
 						if (flag4)
@@ -826,7 +826,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						this.ErrorMessages = new string[0];
 					}
 				}
-				else if (qu is 壔.䨀)
+				else if (qu is 壔.TextConstant)
 				{
 					this.HasBlankItems = false;
 					this.ItemCells = null;
@@ -835,7 +835,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (flag4)
 					{
 						꼖 lu = this.Owner.ckb;
-						EscapedNameBuffer text = ((壔.䨀)qu).뽔();
+						EscapedNameBuffer text = ((壔.TextConstant)qu).뽔();
 						int num = 0;
 						int num2 = text.찎();
 						bool flag5 = false;
@@ -897,14 +897,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				else
 				{
-					bool flag13 = this.CachedSheetVersion != fju.셳() || this.CachedRow != A_0 || this.CachedColumn != A_1;
+					bool flag13 = this.CachedSheetVersion != fju.GetRecalcDepth() || this.CachedRow != A_0 || this.CachedColumn != A_1;
 					if (flag13)
 					{
 						壔.凇 reference = fju.Evaluate(this.Owner, qu, A_0, A_1, false);
 						vm.state.PushSlot();
 						try
 						{
-							this.CachedSheetVersion = fju.뽔();
+							this.CachedSheetVersion = fju.CommitVersion();
 							this.CachedRow = A_0;
 							this.CachedColumn = A_1;
 							this.HasBlankItems = false;

@@ -822,9 +822,9 @@ internal partial class 壔
 				{
 					state.SegmentArray[index + choice].CopyTo(ref state, result);
 				}
-				if (result.맟())
+				if (result.IsEmpty())
 				{
-					result.쪭();
+					result.SetZero();
 				}
 			}
 			else
@@ -881,7 +881,12 @@ internal partial class 壔
 			}
 			else
 			{
-				state.龻(ref cell);
+				// V3 stored the state's error in the cell (state.龻(ref cell)); V1 stores a value through StoreTo.
+				state.PushSlot();
+				凇 error = state.ActiveSegment;
+				error.SetErrorFrom(ref state);
+				error.StoreTo(ref state, ref cell);
+				state.PopSlot();
 			}
 		}
 		

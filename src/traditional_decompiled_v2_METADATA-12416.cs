@@ -198,7 +198,7 @@ internal partial class Worksheet
 					link.Invalidate(true);
 				}
 			}
-			result.쑇();
+			result.SetEmpty();
 		}
 
 		internal double 쀉(ref double value)
@@ -437,15 +437,15 @@ internal partial class Worksheet
 			switch (this.식())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				return -formula.䰚(ref context, ref value);
+				return -formula.CompareValueWithNumber(ref context, ref value);
 			case Worksheet.CellAlignmentKind.None:
-				return -formula.䳏(ref context);
+				return -formula.CompareValueWithBlank(ref context);
 			case Worksheet.CellAlignmentKind.Text:
-				return -formula.儍(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
+				return -formula.CompareValueWithText(ref context, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
-				return -formula.뽔(ref context, EscapedNameBuffer.SharedScratch);
+				return -formula.CompareValueWithEmptyText(ref context, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
-				return -formula.偘(ref context, this.삾(ref value));
+				return -formula.CompareValueWithLogical(ref context, this.삾(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 				context.삾(this.GetErrorValue(ref value));
 				return -1;
@@ -665,15 +665,15 @@ internal partial class Worksheet
 			}
 		}
 
-		internal void 뽔(ref CalcEngine.CalcContext context, 壔.凇 operand, 壔.ArrayWriter writer, ref double value)
+		internal void 뽔(ref CalcEngine.CalcContext context, 壔.凇 operand, 壔.Formula2 writer, ref double value)
 		{
 			switch (this.식())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				writer.㡎(ref context, value);
+				writer.PostProcess(ref context, value);
 				return;
 			case Worksheet.CellAlignmentKind.None:
-				writer.㡎(ref context, 0.0);
+				writer.PostProcess(ref context, 0.0);
 				return;
 			case Worksheet.CellAlignmentKind.Error:
 			{
@@ -688,10 +688,10 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Text:
 			case Worksheet.CellAlignmentKind.EmptyText:
 				this.쀉(ref context, (壔.匬)operand, ref value);
-				writer.㡎(ref context, writer.식(ref context, operand));
+				writer.PostProcess(ref context, ((壔.匬)operand).ToNumber(ref context));
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
-				writer.㦸(ref context, this.삾(ref value));
+				writer.AddBool(ref context, this.삾(ref value));
 				return;
 			default:
 				return;
@@ -719,7 +719,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Text:
 			case Worksheet.CellAlignmentKind.EmptyText:
 				this.쀉(ref context, (壔.匬)operand, ref value);
-				writer.뽔(ref context, ((壔.匬)operand).쟐());
+				writer.뽔(ref context, ((壔.匬)operand).GetText());
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
 				writer.뽔(SpreadsheetGear.ValueError.Value);

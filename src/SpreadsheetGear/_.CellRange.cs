@@ -248,7 +248,7 @@ using SpreadsheetGear;
                 if (firstCol + numCols - 1 > lastCol)
                     numCols = lastCol - firstCol + 1;
 
-                GetWorkbookSet().㓅();
+                GetWorkbookSet().GetReferenceStyle();
 
                 int rowIndex = 0;
                 Worksheet sheet = worksheet;
@@ -646,7 +646,7 @@ using SpreadsheetGear;
                         col = current.MaxColumn;
                     }
 
-                    pattern.뽔(what);
+                    pattern.SetValue(what);
                     int startArea = 0;
                     int startRow = 0;
                     int startCol = 0;
@@ -752,7 +752,7 @@ using SpreadsheetGear;
                                         // finally.
                                         if (!prepared)
                                         {
-                                            worksheet.ApplyAreaOperation(ref current, Worksheet.RuleComparer.AreaOperation.Selected);
+                                            worksheet.ApplyAreaOperation(ref current, Worksheet.RuleComparer.AreaOperation.식); // guess: 식 = the conditional number formats, as GetRangeText
                                             prepared = true;
                                         }
 
@@ -836,7 +836,7 @@ using SpreadsheetGear;
                                 {
                                     // The new text is parsed as a formula or value, and text that
                                     // is not valid throws an ArgumentException naming the cell.
-                                    if (!worksheet.뽔(row, col, output.dnp.ToString(), workbook.㓅(), out bool _, false))
+                                    if (!worksheet.EnterText(row, col, output.dnp.ToString(), workbook.GetReferenceStyle(), out bool _, false))
                                     {
                                         string value = GetWorkbookSet().GetAddress(row, col);
                                         throw new ArgumentException("Invalid formula at " + value + ".");
@@ -846,7 +846,7 @@ using SpreadsheetGear;
                                 }
                                 else
                                 {
-                                    if (!worksheet.뽔(arrayArea.MinRow, arrayArea.MinColumn, arrayArea.MaxRow, arrayArea.MaxColumn, output.dnp.ToString()))
+                                    if (!worksheet.EnterRangeValue(arrayArea.MinRow, arrayArea.MinColumn, arrayArea.MaxRow, arrayArea.MaxColumn, output.dnp.ToString()))
                                     {
                                         string value2 = GetWorkbookSet().GetAddress(row, col);
                                         throw new ArgumentException("Invalid array formula at " + value2 + ".");
@@ -866,7 +866,7 @@ using SpreadsheetGear;
                 {
                     if (prepared)
                         worksheet.resetFormatting();
-                    compiler.state.횩();
+                    compiler.state.PopSlots(2); // the two slots pushed above (pattern, output)
                 }
             }
 
@@ -945,11 +945,11 @@ using SpreadsheetGear;
                     if (external)
                     {
                         int oBufferLength = buffer.찎();
-                        workbook.뽔(worksheet, true, ref buffer);
+                        workbook.AppendSheetName(worksheet, true, ref buffer);
                         reserve = buffer.찎() - oBufferLength + 30 + 1;
                     }
 
-                    workbook.뽔((i == 0) ? area : areas[i], baseRow, baseCol, rowAbsolute, colAbsolute, rowAbsolute, colAbsolute, false, referenceStyle, ref buffer);
+                    workbook.AppendAreaAddress((i == 0) ? area : areas[i], baseRow, baseCol, rowAbsolute, colAbsolute, rowAbsolute, colAbsolute, false, referenceStyle, ref buffer);
                     if (areas == null || ++i == areas.Length)
                         break;
 
@@ -958,7 +958,7 @@ using SpreadsheetGear;
                     {
                         if (stringBuilder == null)
                             stringBuilder = new StringBuilder();
-                        buffer.셳(stringBuilder);
+                        buffer.쀉(stringBuilder);
                         buffer.윛(0);
                     }
                     else
@@ -969,7 +969,7 @@ using SpreadsheetGear;
                 workbook.addressBuffer = buffer;
                 if (stringBuilder != null)
                 {
-                    buffer.셳(stringBuilder);
+                    buffer.쀉(stringBuilder);
                     return (stringBuilder.ToString());
                 }
 

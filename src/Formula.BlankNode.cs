@@ -1,0 +1,33 @@
+internal partial class 壔
+{
+	/// <summary>
+	/// A missing argument (Missing token, F(1,,2)) or an empty cell's value (CalcEngine.blankValue):
+	/// it evaluates to an empty value.
+	/// </summary>
+	internal sealed class BlankNode : Formula2
+	{
+		internal BlankNode()
+			: base(儍.쀉.컢, 0, 0)
+		{
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			return other is BlankNode;
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			target.SetEmpty();
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return this;
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+		}
+	}
+}

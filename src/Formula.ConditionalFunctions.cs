@@ -1,0 +1,578 @@
+using SpreadsheetGear;
+
+internal partial class 壔
+{
+	/// <summary>
+	/// SUMIF (345) and COUNTIF (346): the cells of range that meet the criterion, summed from the
+	/// cells at the same places of sum_range (range itself when left out; a reference is sized as
+	/// range) or counted. A criterion is a value (equal to it) or a text with an optional leading
+	/// "=", "&lt;&gt;", "&lt;", "&lt;=", "&gt;" or "&gt;=": what follows compares as a number when it
+	/// reads as one, as a logical for TRUE and FALSE, else as text (ignoring case; '*' and '?' are
+	/// wildcards for = and &lt;&gt;). An empty criterion with "=" or none matches empty cells. An error in
+	/// a summed cell is the result.
+	/// </summary>
+	internal sealed class ConditionalAggregateFunction : 櫅
+	{
+		internal ConditionalAggregateFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
+			: base(kind, (NodeFlags)16512, arguments, functionId)
+		{
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			state.PushSlot();
+			凇 range = state.ActiveSegment;
+			dji[0].CalcArray(ref state, range);
+			state.PushSlot();
+			凇 criterion = state.ActiveSegment;
+			dji[1].Calc(ref state, criterion);
+			criterion.쟐(ref state);
+			state.PushSlot();
+			凇 sumRange = state.ActiveSegment;
+			bool summing = 蓩() == 345;
+			int rows = 1;
+			int columns = 1;
+			range.뽔(ref rows, ref columns);
+			if (summing && ChildCount() > 2)
+			{
+				dji[2].CalcArray(ref state, sumRange);
+				if (sumRange.IsReference())
+				{
+					GridRect area = new GridRect(sumRange.drf, sumRange.drb, sumRange.drf + rows - 1, sumRange.drb + columns - 1);
+					sumRange.SetReference(sumRange.퉫(), ref area);
+				}
+			}
+			else
+			{
+				sumRange = range;
+			}
+			state.PushSlot();
+			凇 item = state.ActiveSegment;
+			double total = 0.0;
+			int count = 0;
+			if (state.IsSuccess())
+			{
+				Criterion test = new Criterion(ref state, criterion);
+				int sumRows = 1;
+				int sumColumns = 1;
+				sumRange.뽔(ref sumRows, ref sumColumns);
+				for (int row = 0; row < rows && state.IsSuccess(); row++)
+				{
+					for (int column = 0; column < columns && state.IsSuccess(); column++)
+					{
+						range.쀉(ref state, row, column, item);
+						if (!test.Matches(ref state, item))
+						{
+							continue;
+						}
+						count++;
+						if (summing && row < sumRows && column < sumColumns)
+						{
+							sumRange.쀉(ref state, row, column, item);
+							if (item.IsError())
+							{
+								state.Error = item.큌();
+							}
+							else if (item.쵸())
+							{
+								total += item.GetNumber();
+							}
+						}
+					}
+				}
+			}
+			state.PopSlots(4);
+			if (!state.IsSuccess())
+			{
+				result.SetErrorFrom(ref state);
+				return;
+			}
+			result.SetValue(summing ? total : (double)count);
+		}
+
+		/// <summary>A criterion worked out once: the comparison and the value compared with.</summary>
+		internal struct Criterion
+		{
+			/// <summary>0 =, 1 &lt;&gt;, 2 &lt;, 3 &lt;=, 4 &gt;, 5 &gt;=.</summary>
+			private int operation;
+
+			private 匱 kind;
+
+			private double number;
+
+			private bool logical;
+
+			private ValueError error;
+
+			private EscapedNameBuffer text;
+
+			private 霌.ArgFlags flags;
+
+			/// <summary>An empty criterion text with no operator, or with "=": empty cells match too.</summary>
+			private bool matchesEmpty;
+
+			/// <summary>The criterion "=": only cells with nothing in them match, not empty texts.</summary>
+			private bool strictEmpty;
+
+			internal Criterion(ref CalcEngine.CalcContext state, 凇 criterion)
+			{
+				this = default(Criterion);
+				kind = criterion.GetKind();
+				switch (kind)
+				{
+				case 匱.쀉:
+					number = criterion.GetNumber();
+					return;
+				case 匱.셳:
+					logical = criterion.줺();
+					return;
+				case 匱.숨:
+					error = criterion.큌();
+					return;
+				case 匱.삾:
+					break;
+				default:
+					kind = 匱.삾;
+					matchesEmpty = true;
+					return;
+				}
+				EscapedNameBuffer source = criterion.dnp;
+				int length = source.찎();
+				int skip = 0;
+				char first = length > 0 ? source.짯(0) : '\0';
+				char second = length > 1 ? source.짯(1) : '\0';
+				if (first == '<' && second == '>')
+				{
+					operation = 1;
+					skip = 2;
+				}
+				else if ((first == '<' || first == '>') && second == '=')
+				{
+					operation = first == '<' ? 3 : 5;
+					skip = 2;
+				}
+				else if (first == '<' || first == '>' || first == '=')
+				{
+					operation = first == '<' ? 2 : first == '>' ? 4 : 0;
+					skip = 1;
+				}
+				text = default(EscapedNameBuffer);
+				text.쀉(source.컢(), 1 + skip, length - skip);
+				if (text.찎() == 0)
+				{
+					matchesEmpty = operation == 0;
+					strictEmpty = skip == 1;
+					return;
+				}
+				double value = 0.0;
+				TextCursor reader = new TextCursor(state.DefaultContext, text);
+				reader.TrimEnd();
+				if (reader.ParseNumber(ref value, false, false) != TextCursor.NumberFlags.Invalid)
+				{
+					kind = 匱.쀉;
+					number = value;
+					return;
+				}
+				if (state.DefaultContext.뽔(ref text, "TRUE") || state.DefaultContext.뽔(ref text, "FALSE"))
+				{
+					kind = 匱.셳;
+					logical = state.DefaultContext.뽔(ref text, "TRUE");
+					return;
+				}
+				霌.뽔(ref text, ref flags);
+			}
+
+			internal bool Matches(ref CalcEngine.CalcContext state, 匬 item)
+			{
+				匱 itemKind = item.GetKind();
+				int comparison;
+				if (itemKind == 匱.뽔 || (itemKind == 匱.삾 && item.dnp.찎() == 0))
+				{
+					if (kind == 匱.삾 && text.찎() == 0)
+					{
+						// "" and "=" take empty cells (only "" takes empty texts too); "<>" takes the others.
+						return matchesEmpty && (!strictEmpty || itemKind == 匱.뽔);
+					}
+					return operation == 1;
+				}
+				if (itemKind != kind)
+				{
+					return operation == 1;
+				}
+				switch (kind)
+				{
+				case 匱.쀉:
+					comparison = item.GetNumber().CompareTo(number);
+					break;
+				case 匱.셳:
+					comparison = item.줺() == logical ? 0 : (item.줺() ? 1 : -1);
+					break;
+				case 匱.숨:
+					comparison = item.큌() == error ? 0 : 1;
+					break;
+				default:
+					if (operation <= 1)
+					{
+						bool equal = 霌.뽔(flags) ? state.DefaultContext.쀉(ref text, ref item.dnp) : state.DefaultContext.뽔(ref text, ref item.dnp, flags);
+						return equal == (operation == 0);
+					}
+					comparison = state.DefaultContext.삾(ref item.dnp, ref text);
+					break;
+				}
+				switch (operation)
+				{
+				case 0:
+					return comparison == 0;
+				case 1:
+					return comparison != 0;
+				case 2:
+					return comparison < 0;
+				case 3:
+					return comparison <= 0;
+				case 4:
+					return comparison > 0;
+				default:
+					return comparison >= 0;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// The database functions: DCOUNT (40), DSUM (41), DAVERAGE (42), DMIN (43), DMAX (44), DSTDEV (45),
+	/// DVAR (47), DPRODUCT (189), DSTDEVP (195), DVARP (196), DCOUNTA (199), DGET (235). database and
+	/// criteria have labels in their first row; field names a database column by label (ignoring
+	/// case) or by number from 1 (no such column: #VALUE!). A row of criteria matches when each of
+	/// its non-empty cells matches the database's cell under the same label, as a SUMIF criterion;
+	/// the rows are alternatives. The function runs over the field's values in the matching rows:
+	/// numbers only, but DCOUNTA counts the non-empty ones; DGET wants exactly one row (none:
+	/// #VALUE!, more: #NUM!).
+	/// </summary>
+	internal sealed class DatabaseFunction : 櫅
+	{
+		internal DatabaseFunction(儍.쀉 kind, Formula2 database, Formula2 field, Formula2 criteria, int functionId)
+			: base(kind, (NodeFlags)16512, new Formula2[] { database, field, criteria }, functionId)
+		{
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return CloneFixedArity(context);
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			state.PushSlot();
+			凇 database = state.ActiveSegment;
+			dji[0].CalcArray(ref state, database);
+			state.PushSlot();
+			凇 criteria = state.ActiveSegment;
+			dji[2].CalcArray(ref state, criteria);
+			state.PushSlot();
+			凇 item = state.ActiveSegment;
+			state.PushSlot();
+			凇 other = state.ActiveSegment;
+			int rows = 1;
+			int columns = 1;
+			database.뽔(ref rows, ref columns);
+			int criteriaRows = 1;
+			int criteriaColumns = 1;
+			criteria.뽔(ref criteriaRows, ref criteriaColumns);
+			int field = -1;
+			if (state.IsSuccess())
+			{
+				dji[1].Calc(ref state, item);
+				item.쟐(ref state);
+				field = FindColumn(ref state, database, columns, item, other);
+			}
+			if (state.IsSuccess() && field < 0)
+			{
+				state.Error = ValueError.Value;
+			}
+			// The criteria by row: the database column each one tests, or -1 for an empty cell.
+			int[,] tested = new int[criteriaRows, criteriaColumns];
+			ConditionalAggregateFunction.Criterion[,] tests = new ConditionalAggregateFunction.Criterion[criteriaRows, criteriaColumns];
+			for (int column = 0; column < criteriaColumns && state.IsSuccess(); column++)
+			{
+				criteria.쀉(ref state, 0, column, item);
+				int target = FindColumn(ref state, database, columns, item, other);
+				for (int row = 1; row < criteriaRows; row++)
+				{
+					criteria.쀉(ref state, row, column, item);
+					bool empty = item.IsEmpty() || (item.짯() && item.dnp.찎() == 0);
+					tested[row, column] = empty ? -1 : target;
+					if (!empty)
+					{
+						tests[row, column] = new ConditionalAggregateFunction.Criterion(ref state, item);
+					}
+				}
+			}
+			int id = 蓩();
+			int count = 0;
+			double sum = 0.0;
+			System.Collections.Generic.List<double> numbers = new System.Collections.Generic.List<double>();
+			double product = 1.0;
+			double minimum = double.MaxValue;
+			double maximum = -double.MaxValue;
+			int matches = 0;
+			for (int row = 1; row < rows && state.IsSuccess(); row++)
+			{
+				if (!Matches(ref state, database, row, criteria, criteriaRows, criteriaColumns, tested, tests, item))
+				{
+					continue;
+				}
+				matches++;
+				database.쀉(ref state, row, field, item);
+				if (id == 235)
+				{
+					item.CopyTo(ref state, result);
+					continue;
+				}
+				if (id == 199 ? !item.IsEmpty() : item.쵸())
+				{
+					double value = item.쵸() ? item.GetNumber() : 0.0;
+					count++;
+					sum += value;
+					numbers.Add(value);
+					product *= value;
+					minimum = System.Math.Min(minimum, value);
+					maximum = System.Math.Max(maximum, value);
+				}
+			}
+			state.PopSlots(4);
+			if (state.IsSuccess() && id == 235 && matches != 1)
+			{
+				state.Error = matches == 0 ? ValueError.Value : ValueError.Num;
+			}
+			if (!state.IsSuccess())
+			{
+				result.SetErrorFrom(ref state);
+				return;
+			}
+			if (id == 235)
+			{
+				return;
+			}
+			double mean = count == 0 ? 0.0 : sum / count;
+			double deviations = 0.0;
+			foreach (double value in numbers)
+			{
+				deviations += (value - mean) * (value - mean);
+			}
+			int divisor = id == 45 || id == 47 ? count - 1 : count;
+			switch (id)
+			{
+			case 40:
+			case 199:
+				result.SetValue((double)count);
+				return;
+			case 41:
+				result.SetValue(sum);
+				return;
+			case 43:
+				result.SetValue(count == 0 ? 0.0 : minimum);
+				return;
+			case 44:
+				result.SetValue(count == 0 ? 0.0 : maximum);
+				return;
+			case 189:
+				result.SetValue(count == 0 ? 0.0 : product);
+				return;
+			}
+			if (id == 42 ? count == 0 : divisor <= 0)
+			{
+				result.SetError(ref state, ValueError.Div0);
+				return;
+			}
+			if (id == 42)
+			{
+				result.SetValue(mean);
+				return;
+			}
+			double variance = deviations / divisor;
+			result.SetValue(id == 45 || id == 195 ? System.Math.Sqrt(variance) : variance);
+		}
+
+		/// <summary>The database column a field or criteria label names (a label, or a number from 1 for a field), or -1.</summary>
+		private static int FindColumn(ref CalcEngine.CalcContext state, 凇 database, int columns, 凇 label, 凇 header)
+		{
+			if (label.쵸())
+			{
+				int index = (int)label.GetNumber() - 1;
+				return index >= 0 && index < columns ? index : -1;
+			}
+			if (!label.짯())
+			{
+				return -1;
+			}
+			for (int column = 0; column < columns; column++)
+			{
+				database.쀉(ref state, 0, column, header);
+				if (header.짯() && state.DefaultContext.쀉(ref header.dnp, ref label.dnp))
+				{
+					return column;
+				}
+			}
+			return -1;
+		}
+
+		/// <summary>Whether a database row meets one of the criteria rows.</summary>
+		private static bool Matches(ref CalcEngine.CalcContext state, 凇 database, int row, 凇 criteria, int criteriaRows, int criteriaColumns, int[,] tested, ConditionalAggregateFunction.Criterion[,] tests, 凇 item)
+		{
+			for (int criteriaRow = 1; criteriaRow < criteriaRows; criteriaRow++)
+			{
+				bool all = true;
+				for (int column = 0; column < criteriaColumns && all; column++)
+				{
+					int target = tested[criteriaRow, column];
+					if (target == -1)
+					{
+						continue;
+					}
+					database.쀉(ref state, row, target, item);
+					all = tests[criteriaRow, column].Matches(ref state, item);
+				}
+				if (all)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+	}
+
+	/// <summary>
+	/// SUBTOTAL (344): function_num 1-11 (AVERAGE, COUNT, COUNTA, MAX, MIN, PRODUCT, STDEV, STDEVP,
+	/// SUM, VAR, VARP) over the values of the references, skipping cells whose formula calls SUBTOTAL
+	/// (Formula2.헴) and, for 101-111, hidden rows; another number: #VALUE!. An error among the
+	/// values is the result.
+	/// </summary>
+	internal sealed class SubtotalFunction : 櫅
+	{
+		internal SubtotalFunction(꼖 workbookSet, 儍.쀉 kind, Formula2[] arguments)
+			: base(kind, (NodeFlags)16512, arguments, 344)
+		{
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			state.PushSlot();
+			凇 values = state.ActiveSegment;
+			dji[0].Calc(ref state, values);
+			int function = (int)values.ToNumber(ref state);
+			bool skipHidden = function > 100;
+			if (skipHidden)
+			{
+				function -= 100;
+			}
+			if (state.IsSuccess() && (function < 1 || function > 11))
+			{
+				state.Error = ValueError.Value;
+			}
+			state.PushSlot();
+			凇 item = state.ActiveSegment;
+			System.Collections.Generic.List<double> numbers = new System.Collections.Generic.List<double>();
+			int nonEmpty = 0;
+			for (int i = 1; i < ChildCount() && state.IsSuccess(); i++)
+			{
+				dji[i].CalcArray(ref state, values);
+				int rows = 1;
+				int columns = 1;
+				values.뽔(ref rows, ref columns);
+				Worksheet sheet = values.IsReference() && values.퉫() != null ? values.퉫().cke : null;
+				for (int row = 0; row < rows && state.IsSuccess(); row++)
+				{
+					if (sheet != null && skipHidden && sheet.IsRowHidden(values.drf + row))
+					{
+						continue;
+					}
+					for (int column = 0; column < columns && state.IsSuccess(); column++)
+					{
+						if (sheet != null && values.drb + column < sheet.ckf.Length)
+						{
+							Formula2 formula = sheet.ckf[values.drb + column].GetFormula(values.drf + row);
+							if (formula != null && formula.헴())
+							{
+								continue;
+							}
+						}
+						values.쀉(ref state, row, column, item);
+						if (item.IsError())
+						{
+							state.Error = item.큌();
+						}
+						else if (item.쵸())
+						{
+							numbers.Add(item.GetNumber());
+						}
+						if (!item.IsEmpty())
+						{
+							nonEmpty++;
+						}
+					}
+				}
+			}
+			state.PopSlots(2);
+			if (!state.IsSuccess())
+			{
+				result.SetErrorFrom(ref state);
+				return;
+			}
+			int count = numbers.Count;
+			double sum = 0.0;
+			double product = count == 0 ? 0.0 : 1.0;
+			double minimum = count == 0 ? 0.0 : double.MaxValue;
+			double maximum = count == 0 ? 0.0 : -double.MaxValue;
+			foreach (double number in numbers)
+			{
+				sum += number;
+				product *= number;
+				minimum = System.Math.Min(minimum, number);
+				maximum = System.Math.Max(maximum, number);
+			}
+			double mean = count == 0 ? 0.0 : sum / count;
+			double deviations = 0.0;
+			foreach (double number in numbers)
+			{
+				deviations += (number - mean) * (number - mean);
+			}
+			switch (function)
+			{
+			case 1:
+				if (count == 0)
+				{
+					result.SetError(ref state, ValueError.Div0);
+					return;
+				}
+				result.SetValue(mean);
+				return;
+			case 2:
+				result.SetValue((double)count);
+				return;
+			case 3:
+				result.SetValue((double)nonEmpty);
+				return;
+			case 4:
+				result.SetValue(maximum);
+				return;
+			case 5:
+				result.SetValue(minimum);
+				return;
+			case 6:
+				result.SetValue(product);
+				return;
+			case 9:
+				result.SetValue(sum);
+				return;
+			}
+			int divisor = function == 7 || function == 10 ? count - 1 : count;
+			if (divisor <= 0)
+			{
+				result.SetError(ref state, ValueError.Div0);
+				return;
+			}
+			double variance = deviations / divisor;
+			result.SetValue(function == 7 || function == 8 ? System.Math.Sqrt(variance) : variance);
+		}
+	}
+}
