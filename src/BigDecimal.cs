@@ -16,6 +16,38 @@ internal partial struct BigDecimal<TDigit> where TDigit : struct
 	private bool negative;
 
 	/// <summary>
+	/// Set only for a value that is not a finite number (NegativeInfinity, PositiveInfinity or
+	/// NaN, read from text such as "INF" or "NaN"); the default, Zero, means finite.
+	/// </summary>
+	private FloatClass special;
+
+	/// <summary>The infinite or NaN value of the given class (any other class gives NaN), as DoubleDouble(FloatClass).</summary>
+	internal BigDecimal(FloatClass valueClass)
+	{
+		mantissa = BigInteger.Zero;
+		exponent = 0;
+		negative = valueClass == FloatClass.NegativeInfinity;
+		special = valueClass == FloatClass.NegativeInfinity || valueClass == FloatClass.PositiveInfinity ? valueClass : FloatClass.NaN;
+	}
+
+	/// <summary>
+	/// The class of the value, as DoubleDouble.GetClass(): infinite or NaN when so made, else Zero,
+	/// NegativeZero, Normal or NegativeNormal (a decimal has no subnormal values).
+	/// </summary>
+	internal FloatClass GetStatus()
+	{
+		if (special != FloatClass.Zero)
+		{
+			return special;
+		}
+		if (mantissa.IsZero)
+		{
+			return negative ? FloatClass.NegativeZero : FloatClass.Zero;
+		}
+		return negative ? FloatClass.NegativeNormal : FloatClass.Normal;
+	}
+
+	/// <summary>
 	/// The decimal of a double: rounded to 15 significant digits, as values are shown, or else
 	/// the shortest decimal that reads back as the same double.
 	/// </summary>
@@ -110,6 +142,10 @@ internal partial struct BigDecimal<TDigit> where TDigit : struct
 	internal void Negate()
 	{
 		negative = !negative;
+		if (special == FloatClass.NegativeInfinity || special == FloatClass.PositiveInfinity)
+		{
+			special = negative ? FloatClass.NegativeInfinity : FloatClass.PositiveInfinity;
+		}
 	}
 
 	/// <summary>Sets the sign: positive or negative.</summary>
@@ -160,6 +196,10 @@ internal partial struct BigDecimal<TDigit> where TDigit : struct
 
 	internal double ToDouble()
 	{
+		if (special != FloatClass.Zero)
+		{
+			return special == FloatClass.NaN ? double.NaN : (negative ? double.NegativeInfinity : double.PositiveInfinity);
+		}
 		double value = double.Parse(mantissa.ToString(CultureInfo.InvariantCulture) + "E" + exponent.ToString(CultureInfo.InvariantCulture), NumberStyles.Float, CultureInfo.InvariantCulture);
 		return negative ? -value : value;
 	}

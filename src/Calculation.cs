@@ -1058,7 +1058,7 @@ internal sealed partial class CalcEngine : 鲴
 		dirtyCells.Remove(cell);
 	}
 
-	internal void RemoveDefinedName(壔.DefinedNameNode name)
+	internal void RemoveDefinedName(壔.NameNode name)
 	{
 		definedNameCache.Remove(name);
 	}
@@ -1167,7 +1167,7 @@ internal sealed partial class CalcEngine : 鲴
 		CompilerState compiler = GetFrame();
 		compiler.state.SetNavigator(in navigator);
 		// Compiling from a navigator uses the full sheet limits.
-		Compile(navigator.GetFormula(), false, separated, false, out tokens, out operands);
+		Compile(navigator.삾(), false, separated, false, out tokens, out operands);
 		compiler.state.ResetCellState();
 	}
 

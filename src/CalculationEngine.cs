@@ -151,7 +151,7 @@ internal sealed partial class CalcEngine : 鲴
 		: base(workbook, (鲴)null, 鵩.쓼)
 	{
 		Host = workbook;
-		Context = new CalcEngine.FormulaParser.OperatorInfo(workbook.GetLocale().ListSeparator(), CalcEngine.FormulaParser.OperatorInfo.OperatorCategory.Standard, 壔.OperatorTable.Associativity.Left);
+		Context = new CalcEngine.FormulaParser.OperatorInfo(workbook.GetLocale().ListSeparator().ToString(), CalcEngine.FormulaParser.OperatorInfo.OperatorCategory.Binary, 壔.儍.쀉.쪤);
 		functionsByName = new System.Collections.Generic.Dictionary<string, SpreadsheetGear.CustomFunctions.Function>();
 		frameStack = new ThreadSlot<CalcEngine.CompilerState>(null);
 		// The recalculation depth starts at 1.
@@ -165,7 +165,7 @@ internal sealed partial class CalcEngine : 鲴
 		Position = default(PendingWork);
 		Scope = default(CalcEngine.FormulaParser);
 		this.navigators = new System.Collections.Generic.LinkedList<CellColumn.Navigator>();
-		this.Initialize();
+		this.InitParallel();
 	}
 
 	internal void RegisterFunction(SpreadsheetGear.CustomFunctions.Function function)
@@ -719,7 +719,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal 壔.Formula2 ParseFormula(ref TextCursor cursor, Worksheet sheet, int row, int column, SpreadsheetGear.ReferenceStyle style)
 	{
-		return this.ParseFormula(ref cursor, sheet, row, column, ParseMode.Normal, style, sheet, CalcEngine.FormulaParser.ExecState.Reference, false, false, true, false);
+		return this.Parse(ref cursor, sheet, row, column, 矰.뽔, style, sheet, (CalcEngine.FormulaParser.ExecState)2, false, false, true, false);
 	}
 
 	internal 壔.Formula2 ParseSharedFormula(ref TextCursor cursor, Worksheet sheet, GridRect range, SpreadsheetGear.ReferenceStyle style)

@@ -7,7 +7,7 @@ using SpreadsheetGear.Shapes;
 /// Lays out and draws one chart: background, plot frame, title, legend, outline and embedded
 /// shapes. It also answers selection, hit tests and shape-editing requests for the chart.
 /// </summary>
-internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectable, IViewHost, IShapeChangeSink
+internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectable, IViewHost
 {
     private readonly IChartHost _container;
     private readonly ChartRenderState _pass;
@@ -81,7 +81,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     internal int Right => _layout.식();
 
-    internal SelectionState Selection => _pass.GetSelection();
+    internal HitTester Selection => _pass.HitTester;
 
     internal ShapeBase.ShapeCollection Shapes => _shapes;
 
@@ -174,7 +174,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     {
         if (!HasShapes)
             return null;
-        if ((Dirty.GetChangeFlags() & ChangeFlags.Shapes) != 0)
+        if (Dirty.HasChangeFlags())
             await TaskHelpers.Track(locked, Shapes.UpdateShapesAsync(locked, context));
         return Shapes;
     }
@@ -204,7 +204,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// </summary>
     internal void SyncSelection(RenderContext context)
     {
-        SelectionState selection = Selection;
+        HitTester selection = Selection;
         if (CheckFormatState)
         {
             沥.ChartFormatState state = Container.GetFormatState();
@@ -238,7 +238,9 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         if (!Bounds.Equals(bounds))
         {
             _layout.뽔(bounds);
-            Dirty.Add(ㇶ.얱 | ㇶ.쓼 | ㇶ.쑇 | ㇶ.쎒, ChangeFlags.Size);
+            // Guess: SpreadsheetGear.6.cs names the four change bits only Value1..8; a size change raises
+            // the bit the chart's shapes (ShapeBase) read as Layout, taken to be Value2.
+            Dirty.Add(ㇶ.얱 | ㇶ.쓼 | ㇶ.쑇 | ㇶ.쎒, ChangeFlags.Value2);
         }
     }
 
@@ -474,8 +476,10 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         dirty.Clear(ㇶ.윛);
         ResetSurface(context, false);
         // Shapes are laid out after Leave, synchronously, over the whole chart. When there are no
-        // shapes, the Shapes change is validated so it does not stay pending.
-        if ((dirty.GetChangeFlags() & ChangeFlags.Shapes) != 0)
+        // shapes, the pending change bits are validated so they do not stay pending. Any change
+        // bit means the shapes are dirty (the shape layer clears the bits it handled through
+        // IViewHost.Invalidate(ChangeFlags)).
+        if (dirty.HasChangeFlags())
         {
             EnsureShapes(pass);
             if (HasShapes)
@@ -484,7 +488,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 TaskHelpers.Wait(Shapes.UpdateShapesAsync(null, context));
             }
             else
-                dirty.Clear(ChangeFlags.Shapes);
+                dirty.Clear(ChangeFlags.All);
         }
         chart.hds();
         workbook.workbookSet.RestoreCalculation(calculation);
@@ -541,7 +545,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         else if (HasLegend)
         {
             if (pass.IsKindC)
-                _legend.Detach(pass.Renderer, DetachMode.Dispose);
+                _legend.RemoveUIElements(pass.Renderer, UIElementsMode.PageBreaks);
             _legend = null;
         }
     }
@@ -556,19 +560,21 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 if (pass.IsKindC)
                 {
                     _shapes.AddUIElement(pass.Renderer);
-                    _shapes.GetOverlay().Attach(pass.Renderer);
+                    _shapes.GetDrawer().AddUIElement(pass.Renderer);
                 }
             }
         }
         else if (HasShapes)
         {
-            // Shapes are invalidated first, then the overlay is detached before the collection
-            // itself.
+            // Shapes are invalidated first, then the overlay (the shape drawer) is detached before the
+            // collection itself. Detaching for good is the release mode that resets every live slot
+            // (UIElementsMode.PageBreaks, UIList.ReleaseForPageBreaks); the mode's name at each
+            // decompiled caller differs.
             if (pass.IsKindC)
             {
                 _shapes.Clear(pass.Renderer, true);
-                _shapes.GetOverlay().Detach(pass.Renderer, DetachMode.Dispose);
-                _shapes.Detach(pass.Renderer, DetachMode.Dispose);
+                _shapes.GetDrawer().RemoveUIElements(pass.Renderer, UIElementsMode.PageBreaks);
+                _shapes.RemoveUIElements(pass.Renderer, UIElementsMode.PageBreaks);
             }
             _shapes = null;
         }
@@ -629,7 +635,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             ResetSurface(context, true);
             // Shapes are drawn last, on top of the chart, outside the SetSurface and ResetSurface group.
             if (HasShapes)
-                TaskHelpers.Wait(Shapes.RenderAsync(null, context));
+                TaskHelpers.Wait(Shapes.PaintAsync(null, context));
         }
     }
 
@@ -695,11 +701,10 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     void IViewHost.Refresh() => Container.Refresh();
 
-    void IShapeChangeSink.OnShapeChanged(坪 workbook, IShape shape, GridRect range)
-    {
-    }
-
-    void IShapeChangeSink.OnShapeMoved(坪 workbook, IShape shape, 헹 oldBounds, 헹 newBounds) => Shapes.MoveShape(shape, oldBounds, newBounds);
+    // The shape change sink of this decompile (OnShapeChanged: nothing; OnShapeMoved: the shape
+    // list moves the shape) is dropped: no build declares or calls that interface. The nearest
+    // V1 interface, IShapeRenderer (Render(context, shape, from, to) / Render(context, shape,
+    // GridRect)), has neither implementer nor caller either.
 
     /// <summary>
     /// The chart title label. Its selection kind and format come from the chart's title.

@@ -97,6 +97,25 @@ partial class Worksheet
                     cursor.Skip('=');
                     return CriteriaSide.쀉;
                 }
+
+                /// <summary>
+                /// Reads the value of a criteria text, from the cursor to its end. The text is always
+                /// kept (equality and value lists compare it with the displayed text); only a value
+                /// that is compared by order (not equal, not a list entry) also becomes a number, date,
+                /// logical or error. The worksheet, null when reading a file, gives the date system.
+                /// An empty list entry gives null.
+                /// </summary>
+                internal static 壔.匬 뽔(꼖 workbookSet, ref TextCursor cursor, bool equal, bool listEntry, Worksheet worksheet)
+                {
+                    壔.凇 value = new 壔.凇();
+                    value.MarkText();
+                    cursor.CopyTo(ref value.dnp);
+                    if (listEntry && value.dnp.IsEmpty())
+                        return null;
+                    if (!equal && !listEntry)
+                        value.Parse(cursor.Locale, worksheet != null && worksheet.ckd.Date1904, 壔.匬.ConvertFlags.AllowAny);
+                    return value;
+                }
             }
         }
     }

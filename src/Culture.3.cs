@@ -29,4 +29,31 @@ internal partial class 霌
 		abbreviated = false;
 		return false;
 	}
+	/// <summary>
+	/// The loose month-name read of a date text: as TryParseMonth(ref, out, out), but each name is
+	/// matched by TextCursor.TrySkipIgnoringSeparators, so white space and the culture's group
+	/// separator in the input are passed over ("Sep, 2020", "Mar. 5"). Full names first.
+	/// </summary>
+	internal bool TryParseMonth(ref TextCursor cursor, out int month, out bool abbreviated, char groupSeparator)
+	{
+		for (month = 1; month <= 12; month++)
+		{
+			if (cursor.TrySkipIgnoringSeparators(숨(month), groupSeparator))
+			{
+				abbreviated = false;
+				return true;
+			}
+		}
+		for (month = 1; month <= 12; month++)
+		{
+			if (cursor.TrySkipIgnoringSeparators(삾(month), groupSeparator))
+			{
+				abbreviated = true;
+				return true;
+			}
+		}
+		month = 0;
+		abbreviated = false;
+		return false;
+	}
 }

@@ -31,7 +31,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		// during the load see one state throughout; an exception thrown mid-load leaves it true.
 		IsDirty = true;
 		columnStyles.뽔(ckd.헴(), ckd.뽔(), 16383);
-		GetPageSetup().짯();
+		GetPageSetup().ApplyLegacyMargins();
 		꼖.CalcSettings calcSettings = null;
 		// Calculation records are applied only when this is the first sheet read into a workbook
 		// whose settings are still default or empty; otherwise calcSettings stays null and cases
@@ -162,7 +162,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// gives its value. Any other kind is rejected.
 				if (reader.PeekByte(12) != 255 || reader.PeekByte(13) != 255)
 				{
-					cellValue.뽔(reader, 6);
+					cellValue.ReadNumberFrom(reader, 6);
 				}
 				else
 				{
@@ -377,7 +377,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				int xfIndex = rowOptionsHigh & 0xFFF;
 				CellFormat rowFormat = reader.Cache.CellFormatList[xfIndex];
-				if (rowFormat.헴())
+				if (rowFormat.IsCellStyleXf())
 				{
 					continue;
 				}
@@ -824,7 +824,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				this.셳(reader);
+				this.readTabColorIndex(reader);
 				continue;
 			case 99:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ObjProtect)
@@ -1308,7 +1308,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.EnsureAvailable(10);
 				reader.AddFormattingRun(0);
 				uint rkValue = reader.PeekUInt32(6);
-				base.쀉(reader.Limit)[reader.Limit].쀉(reader.Mark, reader.GetOffset((int)rkValue), true);
+				base.쀉(reader.Limit)[reader.Limit].SetText(reader.Mark, reader.GetOffset((int)rkValue), true);
 				continue;
 			default:
 				continue;

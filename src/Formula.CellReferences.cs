@@ -2,8 +2,8 @@ internal partial class 壔
 {
 	/// <summary>
 	/// A reference to one cell of a sheet of this workbook (CalcEngine.CreateReference): a relative
-	/// row or column is held as an offset from the cell that holds the formula, as in 娾. The value
-	/// is the cell's value (CellColumn.CopyValueTo); a cell past the sheet's columns is empty.
+	/// row or column is held as an offset from the cell that holds the formula, as in 娾. It
+	/// evaluates to a reference to the cell (凇 kind 식), as 娾 does to an area.
 	/// </summary>
 	internal abstract class SheetCellReference : Formula2
 	{
@@ -36,22 +36,49 @@ internal partial class 壔
 			return cell != null && cell.GetType() == GetType() && cell.턁() == 턁() && cell.sheet == sheet && cell.row == row && cell.column == column && cell.rowRelative == rowRelative && cell.columnRelative == columnRelative && cell.option == option;
 		}
 
+		/// <summary>
+		/// The cell, placed from the cell being calculated, becomes a reference in the target, as an
+		/// area reference (娾.Calc) does: ROW/COLUMN/CELL/OFFSET/INDIRECT and MATCH read it as a
+		/// reference, callers that want a value turn it into its value (凇.쟐, or the To* readers of
+		/// 匬, which do so themselves). No sheet: the error in the state.
+		/// </summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			int r = rowRelative ? (row + state.currentRow) & 1048575 : row;
-			int c = columnRelative ? (column + state.currentCol) & 16383 : column;
 			Worksheet cells = GetSheet(ref state);
 			if (cells == null)
 			{
 				target.SetErrorFrom(ref state);
 				return;
 			}
+			target.SetReference(cells, PlacedRow(ref state), PlacedColumn(ref state));
+		}
+
+		private int PlacedRow(ref CalcEngine.CalcContext state)
+		{
+			return rowRelative ? (row + state.currentRow) & 1048575 : row;
+		}
+
+		private int PlacedColumn(ref CalcEngine.CalcContext state)
+		{
+			return columnRelative ? (column + state.currentCol) & 16383 : column;
+		}
+
+		/// <summary>The cell's value itself (CellColumn.CopyValueTo); a cell past the sheet's columns is empty.</summary>
+		private void ReadValue(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			Worksheet cells = GetSheet(ref state);
+			if (cells == null)
+			{
+				target.SetErrorFrom(ref state);
+				return;
+			}
+			int c = PlacedColumn(ref state);
 			if (c >= cells.ckf.Length)
 			{
 				target.SetEmpty();
 				return;
 			}
-			state.ParseCursor.Row = r;
+			state.ParseCursor.Row = PlacedRow(ref state);
 			cells.ckf[c].CopyValueTo(ref state, target);
 		}
 
@@ -70,7 +97,7 @@ internal partial class 壔
 		{
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
-			Calc(ref state, value);
+			ReadValue(ref state, value);
 			Formula2 function = state.Stats.CurrentFunction;
 			switch (value.GetKind())
 			{

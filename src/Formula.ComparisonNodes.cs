@@ -109,6 +109,8 @@ internal partial class 壔
 				return;
 			}
 			operand.Calc(ref state, value);
+			// A reference (a cell or an area) is compared through its value.
+			value.쟐(ref state);
 			if (value.IsError())
 			{
 				state.Error = value.큌();

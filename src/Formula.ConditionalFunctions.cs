@@ -56,9 +56,19 @@ internal partial class 壔
 				int sumRows = 1;
 				int sumColumns = 1;
 				sumRange.뽔(ref sumRows, ref sumColumns);
-				for (int row = 0; row < rows && state.IsSuccess(); row++)
+				for (int column = 0; column < columns && state.IsSuccess(); column++)
 				{
-					for (int column = 0; column < columns && state.IsSuccess(); column++)
+					// Rows past the last used cell of both columns are empty: they are counted at once.
+					int used = System.Math.Min(rows, System.Math.Max(UsedRows(range, column, rows), summing ? UsedRows(sumRange, column, rows) : 0));
+					if (used < rows)
+					{
+						item.SetEmpty();
+						if (test.Matches(ref state, item))
+						{
+							count += rows - used;
+						}
+					}
+					for (int row = 0; row < used && state.IsSuccess(); row++)
 					{
 						range.쀉(ref state, row, column, item);
 						if (!test.Matches(ref state, item))
@@ -88,6 +98,19 @@ internal partial class 壔
 				return;
 			}
 			result.SetValue(summing ? total : (double)count);
+		}
+
+		/// <summary>How many rows of a column of the value can hold something: a reference ends at its sheet's last used row.</summary>
+		internal static int UsedRows(凇 value, int column, int rows)
+		{
+			if (!value.IsReference() || value.퉫() == null)
+			{
+				return rows;
+			}
+			Worksheet sheet = value.퉫().cke;
+			int index = value.drb + column;
+			int limit = index < sheet.ckf.Length ? sheet.ckf[index].GetRowLimit() : 0;
+			return System.Math.Max(0, System.Math.Min(rows, limit - value.drf));
 		}
 
 		/// <summary>A criterion worked out once: the comparison and the value compared with.</summary>
@@ -315,7 +338,13 @@ internal partial class 壔
 			double minimum = double.MaxValue;
 			double maximum = -double.MaxValue;
 			int matches = 0;
-			for (int row = 1; row < rows && state.IsSuccess(); row++)
+			// Rows past the last used cell of the database are left out.
+			int used = 0;
+			for (int column = 0; column < columns; column++)
+			{
+				used = System.Math.Max(used, ConditionalAggregateFunction.UsedRows(database, column, rows));
+			}
+			for (int row = 1; row < used && state.IsSuccess(); row++)
 			{
 				if (!Matches(ref state, database, row, criteria, criteriaRows, criteriaColumns, tested, tests, item))
 				{
@@ -480,7 +509,13 @@ internal partial class 壔
 				int columns = 1;
 				values.뽔(ref rows, ref columns);
 				Worksheet sheet = values.IsReference() && values.퉫() != null ? values.퉫().cke : null;
-				for (int row = 0; row < rows && state.IsSuccess(); row++)
+				// Rows past the last used cell add nothing.
+				int used = 0;
+				for (int column = 0; column < columns; column++)
+				{
+					used = System.Math.Max(used, ConditionalAggregateFunction.UsedRows(values, column, rows));
+				}
+				for (int row = 0; row < used && state.IsSuccess(); row++)
 				{
 					if (sheet != null && skipHidden && sheet.IsRowHidden(values.drf + row))
 					{

@@ -130,6 +130,7 @@ internal partial class 壔
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
 			Calc(ref state, value);
+			value.쟐(ref state);
 			value.StoreTo(ref state, ref cell);
 			state.PopSlot();
 		}
@@ -158,6 +159,12 @@ internal partial class 壔
 				break;
 			case 匱.뽔:
 				break;
+			case 匱.식:
+			case 匱.쑇:
+			case 匱.윛:
+				// A reference (a name, OFFSET, INDEX, CHOOSE) hands its cells' values, an array its items.
+				value.CalcArrayValue(ref state);
+				break;
 			default:
 				function.PostProcess(ref state);
 				break;
@@ -174,6 +181,8 @@ internal partial class 壔
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
 			Calc(ref state, value);
+			// A reference (=A1, =A1:A3) writes its value: the cell, or the one in the calculated cell's row or column.
+			value.쟐(ref state);
 			switch (value.GetKind())
 			{
 			case 匱.쀉:

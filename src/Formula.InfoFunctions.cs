@@ -21,6 +21,8 @@ internal partial class 壔
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
 			djk.Calc(ref state, value);
+			// A reference (a cell or an area, as 娾/SheetCellReference evaluate) is looked at through its value.
+			value.쟐(ref state);
 			state.ResetStatus();
 			Inspect(ref state, value, target);
 			state.PopSlot();
@@ -230,6 +232,24 @@ internal partial class 壔
 			{
 				size = columns ? Span(external.욇(), external.읎(), external.정(), external.죜(), state.currentCol, 16383) : Span(external.쬱(), external.첿(), external.춆(), external.칍(), state.currentRow, 1048575);
 			}
+			else
+			{
+				// Any other argument (a name, OFFSET, INDEX, an array) gives the size of its value:
+				// a reference or an array its rows or columns, a simple value one.
+				state.PushSlot();
+				凇 value = state.ActiveSegment;
+				djk.CalcArray(ref state, value);
+				int rows = 1;
+				int cols = 1;
+				value.뽔(ref rows, ref cols);
+				state.PopSlot();
+				if (state.HasError)
+				{
+					target.SetErrorFrom(ref state);
+					return;
+				}
+				size = columns ? cols : rows;
+			}
 			target.SetNumber(ref state, size);
 		}
 
@@ -262,7 +282,20 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			target.SetValue(djk is 娾 || djk is 宨 || djk is SheetCellReference);
+			if (djk is 娾 || djk is 宨 || djk is SheetCellReference)
+			{
+				target.SetValue(true);
+				return;
+			}
+			// Any other argument (a name, OFFSET, INDEX, CHOOSE) is a reference when its value is one;
+			// an error of its evaluation is what is looked at, not kept.
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			djk.Calc(ref state, value);
+			bool reference = value.IsReference();
+			state.PopSlot();
+			state.ResetStatus();
+			target.SetValue(reference);
 		}
 	}
 }

@@ -480,6 +480,7 @@ internal partial class 壔
 				state.PushSlot();
 				凇 value = state.ActiveSegment;
 				dji[1].Calc(ref state, value);
+				value.쟐(ref state);
 				form = value.IsBool() ? (value.ToBool(ref state) ? 0.0 : 4.0) : Math.Floor(value.ToNumber(ref state));
 				state.PopSlot();
 			}
@@ -515,6 +516,7 @@ internal partial class 壔
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
 			djk.Calc(ref state, value);
+			value.쟐(ref state);
 			double number = 0.0;
 			if (value.짯())
 			{
@@ -586,6 +588,7 @@ internal partial class 壔
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
 			dji[dji.Length > 1 ? 1 : 0].Calc(ref state, target);
+			target.쟐(ref state);
 		}
 	}
 

@@ -1,4 +1,4 @@
-internal partial class HeaderLayout : 阷.ObjectBase
+internal partial class HeaderLayout : UIElement.Appearance
 {
 	private 낣 qgc;
 
@@ -169,15 +169,15 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		return false;
 	}
 
-	internal override 샃 bdy()
+	internal override 샃 숨()
 	{
 		return qgi;
 	}
 
-	internal override void 葼(RenderContext A_0)
+	internal override void AddUIElement(RenderContext A_0)
 	{
 		UpdateLayoutMode(A_0);
-		base.葼(A_0);
+		base.AddUIElement(A_0);
 	}
 
 	internal void EnsureElements(bool A_0)
@@ -218,7 +218,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		if (qgc.コ().qpj())
 		{
 			UpdateLayoutMode(A_0);
-			bwl(A_0, false);
+			SetSurface(A_0, false);
 			EnsureElements(A_0.IsCompact());
 			if (HasCorner())
 			{
@@ -230,7 +230,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 			}
 			LayoutColumnHeaders(A_0);
 			LayoutRowHeaders(A_0);
-			bwm(A_0, false);
+			ResetSurface(A_0, false);
 			qgc.コ().qpq((곐)4);
 		}
 	}
@@ -270,7 +270,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 		return 헹.fvz;
 	}
 
-	internal override void qgx(RenderContext A_0)
+	internal override void Paint(RenderContext A_0)
 	{
 		더 hs = A_0.GetBackgroundBrush((뺤)4);
 		더 hs2 = A_0.GetBackgroundBrush((뺤)13);
@@ -303,7 +303,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 	private void Render(RenderContext A_0, 더 A_1, 더 A_2, 퉰 A_3, 놮 A_4, bool A_5, bool A_6)
 	{
 		UpdateLayout(A_0);
-		bwl(A_0, true);
+		SetSurface(A_0, true);
 		// Scroll offsets apply only when printing; on screen they stay zero, so no translate or
 		// clip is pushed.
 		int num = 0;
@@ -416,7 +416,7 @@ internal partial class HeaderLayout : 阷.ObjectBase
 				A_0.SetOffset(num, num2);
 			}
 		}
-		bwm(A_0, true);
+		ResetSurface(A_0, true);
 	}
 
 	private void RenderHeader(RenderContext A_0, HeaderItem A_1, 더 A_2, 퉰 A_3, bool A_4, bool A_5)

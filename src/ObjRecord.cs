@@ -470,7 +470,7 @@ internal class ObjRecord
 		CalcEngine recalc = ((戅)this.worksheet).뽔();
 		if (recalc.GetRecalcDepth() != this.refreshStamp)
 		{
-			if (!recalc.HasPendingRecalc() || (short)recalc.Host.GetCalculation() == 0 || this.refreshStamp != -1 || !recalc.Host.쑇())
+			if (!recalc.HasPendingRecalc() || (short)recalc.Host.GetCalculation() == 0 || this.refreshStamp != -1 || !recalc.Host.IsRecalcAllowed())
 			{
 				this.UpdateFromSources(listItems, value, forWrite);
 				this.refreshStamp = -1;
@@ -655,7 +655,7 @@ internal class ObjRecord
 						壔.匬[] itemValues = this.GetItemValues();
 						for (int i = 0; i < items.Length; i++)
 						{
-							if ((itemValues != null && itemValues[i] != null && reference.쀉(ref compiler.state, itemValues[i]) == 0 && !((壔.匬)reference).컢() && itemValues[i].쳃()) || (items[i] != null && cellText.삾(items[i])))
+							if ((itemValues != null && itemValues[i] != null && reference.쀉(ref compiler.state, itemValues[i]) == 0 && !((壔.匬)reference).컢() && itemValues[i].쳃()) || (items[i] != null && cellText.뽔(items[i])))
 							{
 								newValue = (double)i;
 								break;

@@ -266,7 +266,7 @@ internal abstract class RenderContext : IDisposable
     internal void DrawFrame(헹 bounds, 더 verticalBrush, 더 horizontalBrush)
     {
         bounds.쀉(1, 1);
-        int thickness = 셸.뽔(this);
+        int thickness = ChartUtil.GetScaledGap(this);
         int left = bounds.쓼();
         int top = bounds.쑇();
         int right = bounds.셳();
@@ -299,7 +299,7 @@ internal abstract class RenderContext : IDisposable
             case 뺤.쳃:
                 return this.CreateSolidBrush(SystemColors.Window, false);
             case 뺤.쓼:
-                return this.CreateSolidBrush(셸.쟐, false);
+                return this.CreateSolidBrush(ChartUtil.DefaultGrayColor, false);
             default:
                 return null;
         }

@@ -41,7 +41,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		}
 
 		[SpecialName] internal RenderDevice GetDrawingContext() {
-			return GetRenderContext() == null ? null : GetRenderContext().GetDrawingContext();
+			return GetRenderContext() == null ? null : GetRenderContext().GetDevice();
 		}
 
 		[SpecialName] internal RenderContext GetRenderContext() {
@@ -202,13 +202,13 @@ internal abstract class ShapeBase : UIElement.Appearance {
 
 		internal async Task UpdateShapesAsync( LockedObject lockedObject, RenderContext context ) {
 			// Keep the calculation setting so that it can be restored when done.
-			WorkbookState state = context.GetWorkbookState();
-			SpreadsheetGear.Calculation calculation = state.GetCalculation();
+			꼖 state = context.GetWorkbookSet();
+			SpreadsheetGear.Calculation calculation = state.SuspendCalculation();
 
-			this.Prepare( context );
+			this.AddUIElement( context );
 			base.SetSurface( context, false );
 
-			ChangeFlags changes = await TaskHelpers.RunLocked( context, lockedObject, this.GetViewHost().ProcessAsync( lockedObject ) );
+			ChangeFlags changes = await TaskHelpers.Track( context, lockedObject, this.GetViewHost().ProcessAsync( lockedObject ) );
 
 			if ( changes != 0 ) {
 				if ( ( changes & ChangeFlags.Rebuild ) != 0 ) {
@@ -268,7 +268,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			base.ResetSurface( context, false );
 			// Restored last, after ResetSurface, so nothing done during the update can leave its own
 			// setting in place.
-			state.SetCalculation( calculation );
+			state.RestoreCalculation( calculation );
 		}
 
 		internal void Clear( RenderContext context, bool render ) {
@@ -363,10 +363,10 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			return ! this.IsLayoutPending() && this.bounds.뽔( shape.GetBounds() );
 		}
 
-		internal override async Task RenderAsync( LockedObject lockedObject, RenderContext context ) {
+		internal override async Task PaintAsync( LockedObject lockedObject, RenderContext context ) {
 			// Shapes are brought up to date before drawing so that the list and its bounds match
 			// the workbook.
-			await TaskHelpers.RunLocked( context, lockedObject, this.UpdateShapesAsync( lockedObject, context ) );
+			await TaskHelpers.Track( context, lockedObject, this.UpdateShapesAsync( lockedObject, context ) );
 
 			base.SetSurface( context, true );
 			int count = this.GetCount();
@@ -381,16 +381,16 @@ internal abstract class ShapeBase : UIElement.Appearance {
 					IShape userShape = shape.GetShape();
 					if ( printing ) {
 						if ( this.GetViewHost().IsPrintable( userShape ) )
-							await TaskHelpers.RunLocked( context, lockedObject, shape.RenderAsync( lockedObject, context ) );
+							await TaskHelpers.Track( context, lockedObject, shape.PaintAsync( lockedObject, context ) );
 					} else if ( ( (ShapeFactory.ShapeImpl)userShape ).PoppedUp != 0 && !ShapeUtilities.HasValueSource( userShape ) ) {
 						poppedUp = shape;
 					} else {
-						await TaskHelpers.RunLocked( context, lockedObject, shape.RenderAsync( lockedObject, context ) );
+						await TaskHelpers.Track( context, lockedObject, shape.PaintAsync( lockedObject, context ) );
 					}
 				}
 
 				if ( poppedUp != null )
-					await TaskHelpers.RunLocked( context, lockedObject, poppedUp.RenderAsync( lockedObject, context ) );
+					await TaskHelpers.Track( context, lockedObject, poppedUp.PaintAsync( lockedObject, context ) );
 
 				context.ResetClip();
 			}
@@ -524,13 +524,13 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		return disposed;
 	}
 	[SpecialName] internal bool IsForeign() {
-		return ShapeUtilities.IsForeign( this.GetShape() );
+		return ShapeUtilities.IsPartOfChart( this.GetShape() );
 	}
 	[SpecialName] internal bool IsInkShape() {
 		return ShapeUtilities.IsInkShape( this.GetShape() );
 	}
 	[SpecialName] internal bool IsEditable() {
-		return ShapeUtilities.IsEditable( this.GetShape() );
+		return ShapeUtilities.CanEditText( this.GetShape() );
 	}
 	[SpecialName] internal int GetLineWidth() {
 		return this.lineWidth;
@@ -597,8 +597,9 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		return this.GetContainer().GetCache();
 	}
 
-	[SpecialName] internal override AppearanceKind GetKind() {
-		return AppearanceKind.Shape;
+	// The shape kind is 16 (V0 sg_쥏.뻩 = 16 by the value order of 샃; V1's name for it is not declared).
+	internal override 샃 숨() {
+		return (샃)16;
 	}
 
 	[SpecialName] internal bool IsFlippedVertically() {
@@ -701,7 +702,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 	}
 
 	internal override void Draw( RenderContext context ) {
-		this.Prepare( context );
+		this.AddUIElement( context );
 		base.SetSurface( context, true );
 		this.DrawBackground( context );
 		// The clip is only narrowed when the clip bounds differ from the shape bounds, for example
@@ -818,7 +819,7 @@ internal class ChartShape : ShapeBase, IChartHost {
 		renderer.Draw( context );
 		// The border width is only known after drawing, so hit testing uses the width from the
 		// last draw.
-		base.SetLineWidth( context.GetDrawingContext().PointsToPixels( this.GetChartRenderer().GetChartArea().Format.Line.Weight ) );
+		base.SetLineWidth( context.GetDevice().PointsToPixels( this.GetChartRenderer().GetChartArea().Format.Line.Weight ) );
 	}
 
 	internal override void Schedule( RenderContext context, ShapeDrawer drawer ) {

@@ -494,6 +494,20 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         return client.Owner.GetShapesIn(this);
     }
 
+    /// <summary>A rectangle in points: left, top, width and height.</summary>
+    private struct RangeRectangle
+    {
+        internal readonly double Left, Top, Width, Height;
+
+        internal RangeRectangle(double left, double top, double width, double height)
+        {
+            Left = left;
+            Top = top;
+            Width = width;
+            Height = height;
+        }
+    }
+
     /// <summary>
     /// Union of member rectangles; for example, shapes at (0,0,10,10) and (5,20,10,10) give left 0,
     /// top 0, width 15, height 30.
@@ -598,10 +612,6 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
             self[i].ScaleWidth(factor, useOriginalSize, position);
     }
 
-    public void Select(SelectMode mode)
-    {
-        GetClient().Select(this, mode);
-    }
     #endregion
 
     #region internal methods
@@ -712,8 +722,8 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     /// </summary>
     internal ShapeRange(IShapeRange first, IShapeRange second)
     {
-        ShapeRange a = Utility.ToShapeRange(first);
-        ShapeRange b = Utility.ToShapeRange(second);
+        ShapeRange a = Validation.ToImpl(first);
+        ShapeRange b = Validation.ToImpl(second);
         client = a.client;
         if (client.ClientType == ShapeFactory.종.뽔)
         {
@@ -833,7 +843,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     public IShape Group()
     {
         Check();
-        GetHost().CheckThread();
+        GetHost().CheckShapeEditable(this);
         if (GetCountNoCheck() < 2)
             throw new InvalidOperationException(GetHost().cjn().ShapeRangeCannotGroupWithOneShape);
         bool hasChartControl = shapes[0].HasChartControl;
@@ -889,9 +899,9 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
             else
                 shapes.Add(shape);
         }
-        GetClient().Update(this, true, ValueSource.ValueSourceKind.Api);
+        GetClient().Update(this, true, ObjRecord.ValueSourceKind.None);
         // The ungrouped shapes replace the current selection.
-        Select(SelectMode.Replace);
+        Select(true);
         return this;
     }
 }

@@ -52,13 +52,13 @@ internal class ShapeRenderer : ShapeBase {
 		bounds.쀉(margin, margin);
 		bool hit = bounds.삾(x, y);
 		if (hit) {
-			using (ShapeGeometry geometry = HasSeparateOutline ? CreateAutoShapeGeometry(device, IsFilled(), false) : CreateGeometry(device, false)) {
+			using (ShapeGeometry geometry = HasSeparateOutline ? CreateAutoShapeGeometry(device, IsFillVisible(), false) : CreateGeometry(device, false)) {
 				if (!geometry.IsEmpty()) {
 					bool checkOutline;
-					if (IsFilled()) {
+					if (IsFillVisible()) {
 						// For a filled shape the interior is tried first, and the outline is
 						// tested only when the interior misses.
-						hit = geometry.GetPath().HitTestFill(x, y);
+						hit = geometry.GetPath().Contains(x, y);
 						checkOutline = !hit;
 					} else {
 						checkOutline = true;
@@ -67,7 +67,7 @@ internal class ShapeRenderer : ShapeBase {
 						// The outline tolerance is twice the mouse tolerance, or the full line
 						// width when that is larger.
 						int outlineTolerance = Math.Max(lineWidth, tolerance * 2);
-						hit = geometry.GetPath().HitTestOutline(x, y, outlineTolerance);
+						hit = geometry.GetPath().OutlineContains(x, y, outlineTolerance);
 					}
 				}
 			}
@@ -80,7 +80,7 @@ internal class ShapeRenderer : ShapeBase {
 		if (GetShapeType() == ShapeType.Picture) {
 			IPictureFormat pictureFormat = shape.PictureFormat;
 			pictureRenderer = new PictureRenderer();
-			pictureRenderer.SetSource(GetDevice().CreatePictureRenderer(pictureFormat));
+			pictureRenderer.SetSource(GetDrawingContext().CreatePictureRenderer(pictureFormat));
 		}
 	}
 
@@ -104,7 +104,7 @@ internal class ShapeRenderer : ShapeBase {
 				context.FillPath(GetBrush(context, fillGeometry), fillGeometry.GetPath());
 			}
 			using (ShapeGeometry outlineGeometry = CreateAutoShapeGeometry(context.GetDevice(), false, true)) {
-				context.DrawPath(GetPen(context), outlineGeometry.GetPath());
+				context.DrawPath(CreateLinePen(context), outlineGeometry.GetPath());
 			}
 			return;
 		}
@@ -112,7 +112,7 @@ internal class ShapeRenderer : ShapeBase {
 			if (!geometry.IsEmpty()) {
 				context.BeginGroup();
 				더 brush = GetBrush(context, geometry);
-				퉰 pen = GetPen(context);
+				퉰 pen = CreateLinePen(context);
 				if (GetShapeType() == ShapeType.Line) {
 					ILineFormat lineFormat;
 					// A line with an arrowhead at either end is drawn with its own canvas and
@@ -127,7 +127,7 @@ internal class ShapeRenderer : ShapeBase {
 							헹 lineBounds = arrowheads.GetLineBounds((double)width);
 							context.GetDevice().DrawCanvas(canvas, lineBounds, 0d, IsFlippedHorizontally(), IsFlippedVertically());
 							context.FillPathWithPen(brush, pen, canvas);
-							Color color = ShapeUtilities.GetLineColor(lineFormat, false);
+							Color color = ShapeUtilities.GetColor(lineFormat, false);
 							더 arrowBrush = context.CreateSolidBrush(color, true);
 							퉰 arrowPen = context.CreateStyledPen(color, width, 꼛.삾, 꿐.삾, LineDashStyle.Solid);
 							arrowheads.Draw(context, arrowBrush, arrowPen);
@@ -175,12 +175,12 @@ internal class ShapeRenderer : ShapeBase {
 						pictureRenderer.SetDestinationRect(0, 0, device.PointsToPixelsX(GetShape().Width), device.PointsToPixelsY(GetShape().Height));
 					}
 				}
-				pictureRenderer.Draw(context, GetBrush(context), GetPen(context));
+				pictureRenderer.Draw(context, CreateFillBrush(context), CreateLinePen(context));
 				return;
 			case ShapeType.TextBox:
 			case ShapeType.Comment:
 				if (textRenderer != null) {
-					textRenderer.Draw(context, GetTextStyle(), GetBrush(context), GetPen(context));
+					textRenderer.Draw(context, GetTextStyle(), CreateFillBrush(context), CreateLinePen(context));
 				}
 				return;
 			}
@@ -201,7 +201,7 @@ internal class ShapeRenderer : ShapeBase {
 		if (textRenderer != null) {
 			// Text is laid out again whenever the bounds change, since the layout box depends on
 			// them.
-			textRenderer.Layout(GetOwner().GetRenderContext());
+			textRenderer.Layout(GetContainer().GetRenderContext());
 		}
 	}
 
@@ -209,10 +209,10 @@ internal class ShapeRenderer : ShapeBase {
 		ILineFormat lineFormat;
 		if (GetShapeType() == ShapeType.Line
 			&& TryGetArrowLine(out lineFormat)) {
-			RenderContext context = GetOwner().GetRenderContext();
+			RenderContext context = GetContainer().GetRenderContext();
 			// Arrowheads can reach past the line's own bounds, so the extent is widened before the
 			// base class records it.
-			arrowheads.ExpandBounds(context, GetPen(context), ref bounds);
+			arrowheads.ExpandBounds(context, CreateLinePen(context), ref bounds);
 		}
 		base.SetClipBounds(bounds);
 	}
@@ -266,7 +266,7 @@ internal class ShapeRenderer : ShapeBase {
 
 	private bool HasSeparateOutline {
 		get {
-			return GetShapeType() == ShapeType.AutoShape && ShapeUtilities.HasSeparateOutline(GetShape().AutoShapeType);
+			return GetShapeType() == ShapeType.AutoShape && ShapeUtilities.IsArc(GetShape().AutoShapeType);
 		}
 	}
 
@@ -324,7 +324,7 @@ internal class ShapeRenderer : ShapeBase {
 			// In right-to-left layout the comment pointer is offset by the negated horizontal and
 			// vertical shifts; left-to-right uses no offset.
 			commentConnector = ConnectorLine.ArrowheadPair.CreateCommentConnector(this, commentConnector, rightToLeft ? -GetHorizontalShift() : 0, rightToLeft ? -GetVerticalShift() : 0);
-			Color color = ShapeUtilities.GetLineColor(GetShape().Line, true);
+			Color color = ShapeUtilities.GetColor(GetShape().Line, true);
 			더 brush = context.CreateSolidBrush(color, true);
 			퉰 pen = context.CreateStyledPen(color, 1d, 꼛.삾, 꿐.삾, LineDashStyle.Solid);
 			commentConnector.Draw(context, brush, pen);

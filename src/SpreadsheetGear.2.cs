@@ -98,14 +98,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					if (sort)
 					{
-						// Sorting is optional and runs before every rule is refreshed, so the
-						// refresh sees the new order.
+						// Sorting is optional and runs before the priorities are given out, so
+						// they follow the new order.
 						SortHelper.뽔<Worksheet.RuleComparer.ConditionalFormat>(formats, 0, count, owner.borderResolver, true);
 					}
 
 					for (int i = 0; i < count; i++)
 					{
-						formats[i].ᾏ();
+						formats[i].AssignPriority();
 					}
 				}
 

@@ -195,7 +195,7 @@ internal sealed partial class CalcEngine : 鲴 {
         /// index from the cache means no match; otherwise the result is relative to StartRow.
         /// </summary>
         private int CachedMatch(壔.凇 lookupValue, CellColumn cache) {
-            int index = ((壔.匬)lookupValue).짯() ? cache.삾(ref this, ref lookupValue.dnp) : ((壔.匬)lookupValue).쵸() ? cache.FindValue(ref this, lookupValue.dno) : cache.셳(ref this, lookupValue);
+            int index = ((壔.匬)lookupValue).짯() ? cache.FindMatch(ref this, lookupValue) : ((壔.匬)lookupValue).쵸() ? cache.FindValue(ref this, lookupValue.dno) : cache.FindMatch(ref this, lookupValue);
             if (index >= 0) {
                 lastError = SpreadsheetGear.ValueError.None;
                 return index - StartRow;
@@ -231,8 +231,8 @@ internal sealed partial class CalcEngine : 鲴 {
                 戅 source;
                 lookupArray.뽔(ref this, out source);
                 CellColumn cache = source.삾(StartCol);
-                if (EndRow >= cache.식()) {
-                    EndRow = cache.식() - 1;
+                if (EndRow >= cache.GetRowLimit()) {
+                    EndRow = cache.GetRowLimit() - 1;
                     if (EndRow < StartRow) {
                         this.Error = SpreadsheetGear.ValueError.NA;
                         return -1;

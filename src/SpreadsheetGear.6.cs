@@ -308,7 +308,7 @@ internal interface ILayoutRow {
     [SpecialName]
     bool IsDirty();
     헹 GetBounds(int first, int last);
-    bool Measure(另 context, int index, int first, int last);
+    bool Measure(UpdateImageImpl context, int index, int first, int last);
     void Move(int from, int to);
     void Paint(RenderContext context, ScanContext state, int first, int last);
     void Attach(IValueReader reader);
@@ -331,16 +331,16 @@ internal interface ILayoutRowList {
     [SpecialName]
     int GetLast();
     void Reset(int count);
-    void Update(另 context);
+    void Update(UpdateImageImpl context);
     void Clear();
-    䪵 GetLayout(另 context, int index);
+    䪵 GetLayout(UpdateImageImpl context, int index);
     [SpecialName]
     䪵.CellLayoutList GetLayouts();
     [SpecialName]
     䋮.CellBlockList GetBlocks();
     void Shift(int from, int to);
-    bool Measure(另 context, int index, int first, int last);
-    void Arrange(另 context, int first, int last);
+    bool Measure(UpdateImageImpl context, int index, int first, int last);
+    void Arrange(UpdateImageImpl context, int first, int last);
 }
 internal interface ILayoutBlock : ILayoutRow {
     [SpecialName]
@@ -354,7 +354,7 @@ internal interface ILayoutBlock : ILayoutRow {
     [SpecialName]
     䟡 GetSegments();
     헹 GetOuterBounds();
-    bool Measure(另 context);
+    bool Measure(UpdateImageImpl context);
     void Paint(RenderContext context, ScanContext state);
 }
 [DefaultMember("Item")]
@@ -369,7 +369,7 @@ internal interface ILayoutBlockList {
     ILayoutBlock GetBlock(int index);
     [SpecialName]
     void SetBlock(int index, ILayoutBlock block);
-    CellEntry FindEntries(另 context);
+    CellEntry FindEntries(UpdateImageImpl context);
     void Shift(int from, int to);
     void Reset(int capacity);
 }

@@ -373,11 +373,11 @@ internal class ChartSeries : 壔.IFormulaOwner
 		ReleaseFormula();
 		if (source.formula != null)
 		{
-			// The copied formula gets its own reference, and the copier's collector is cleared so
-			// nothing from this copy carries into the next one.
+			// The copied formula gets its own reference, and the copier's engine ends the parse so
+			// nothing from this copy carries into the next one (as ObjRecord's formula clone).
 			formula = copier.뽔(source.formula, 0, 0, 0, 0, 矰.쀉, GetSheet(), false);
 			formula.啋();
-			copier.Collector().Clear();
+			copier.얱().EndParse();
 		}
 		if (source.numberFormat != null)
 		{

@@ -1091,8 +1091,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 		/// <summary>
-		/// Sets the given style on every cell whose style differs, and clears the flag passed as
-		/// false. Returns whether anything changed, so the caller raises one notice.
+		/// Sets the given style on every cell whose style differs, and the cell takes the parts of
+		/// the style it does not set itself. Returns whether anything changed, so the caller raises
+		/// one notice.
 		/// </summary>
 		internal bool 뽔 (CellFormat loStyle ) {
 			bool loAnyChanges =false;
@@ -1104,7 +1105,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (!loCurrentStyle .IsBasedOn (loStyle )) {
 					loCurrentStyle =loData .GetEditableCell ();
 					loCurrentStyle .SetCellStyleXf (loStyle );
-					loCurrentStyle .뽔 (false );
+					loCurrentStyle .InheritFromCellStyle (false );
 					loAnyChanges =true ;
 				}
 				loData .MoveNext ();

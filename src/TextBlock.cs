@@ -58,7 +58,7 @@ internal class TextBlock : TextElement
 		bool autoRotation = IsAutoRotation();
 		bool multipleLines = HasMultipleLines();
 		// Only the first break index is looked at, and only when there are multiple lines.
-		int breakIndex = multipleLines ? base.GetBreakIndex(0) : -1;
+		int breakIndex = multipleLines ? lineLayout.GetPaddingPosition(0) : -1;
 		bool wrap = WrapText;
 		int rotation = Rotation();
 		int lineCount = 1;
@@ -230,9 +230,9 @@ internal class TextBlock : TextElement
 		// With zero line height there are no lines, and the count is set to 0 even though
 		// lineCount is at least 1.
 		if (lineHeight > 0d)
-			SetLineCount(lineCount);
+			SetOrder(lineCount);
 		else
-			SetLineCount(0);
+			SetOrder(0);
 		SetLayoutPending(false);
 	}
 
@@ -258,7 +258,7 @@ internal class TextBlock : TextElement
 				bool smallRotation = HasSmallRotation();
 				bool autoRotation = IsAutoRotation();
 				bool multipleLines = HasMultipleLines();
-				bool centerOnAnchor = base.IsCenteredOnAnchor;
+				bool centerOnAnchor = base.HasAnchorX();
 				TextMargins margins = Extent();
 				int anchorX = AnchorX();
 				double contentWidth = TextWidth();
@@ -292,12 +292,12 @@ internal class TextBlock : TextElement
 				clip = NeedsClip(x, y, width, height, textX, textY) || paragraph.Height > contentHeight;
 				if (clip)
 				{
-					ClipRect clipRect = new ClipRect(x, y, width, height);
+					헹 clipRect = new 헹(x, y, width, height);
 					context.SetClip(clipRect);
 				}
 				if (smallRotation)
 				{
-					DrawTransform transform = context.GetDevice().CreateTransform();
+					GraphicsTransform transform = context.GetDevice().CreateCache();
 					// Rotation is about the unrotated text center. The transform then moves that
 					// center onto the center of the rotated extents placed with the same anchors.
 					double centerX = textX + contentWidth / 2d;
@@ -323,7 +323,7 @@ internal class TextBlock : TextElement
 			return;
 		}
 		// Deferred contexts record the draw and do no layout here.
-		DrawDeferred(context, brush, pen);
+		context.Prepare(this, brush, pen);
 	}
 
 	internal void CollectText(RenderContext context, ScanContext state, TextCollector collector)
@@ -338,7 +338,7 @@ internal class TextBlock : TextElement
 			double contentWidth = TextWidth();
 			double contentHeight = TextHeight();
 			double textX, textY;
-			GetTextOrigin(ref margins, HorizontalAnchor, VerticalAnchor, x, y, width, height, contentWidth, contentHeight, AnchorX, base.IsCenteredOnAnchor, out textX, out textY);
+			GetTextOrigin(ref margins, HorizontalAnchor, VerticalAnchor, x, y, width, height, contentWidth, contentHeight, AnchorX(), base.HasAnchorX(), out textX, out textY);
 			bool clipped = NeedsClip(x, y, width, height, textX, textY) || paragraph.Height > contentHeight;
 			// Collected text positions are relative to the element's top-left corner.
 			textX -= x;
@@ -486,6 +486,14 @@ internal class TextBlock : TextElement
 		y = top;
 		width = pixelWidth;
 		height = pixelHeight;
+	}
+
+	/// <summary>
+	/// Whether the text origin falls outside the element's box, so drawing must be clipped to it.
+	/// </summary>
+	private static bool NeedsClip(int x, int y, int width, int height, double textX, double textY)
+	{
+		return textX < x || textY < y || textX > x + width || textY > y + height;
 	}
 
 	protected void GetTextOrigin(ref TextMargins margins, TextAnchor horizontal, TextAnchor vertical, double x, double y, double width, double height, double contentWidth, double contentHeight, double anchorX, bool centerOnAnchor, out double textX, out double textY)
@@ -676,7 +684,7 @@ internal class TextBlock : TextElement
 			if (!context.IsCompact())
 			{
 				SetDrawingPass(isDrawing);
-				context.AddElement(this);
+				context.BeginRender(this);
 				// Deferred contexts get the element as a separate item, and the series is closed
 				// so it can be added back in Reattach.
 				context.EndSeries(this);

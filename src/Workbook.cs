@@ -409,6 +409,21 @@ internal partial class 坪 : 鲴, IWorkbook
 	/// <summary>The workbook's pool of external-book references (made on first use).</summary>
 	private 壔.AreaReferencePtg.xa externalReferences;
 
+	/// <summary>The largest text rotation that a cell format in use holds (see 쎒(int)).</summary>
+	private int maxTextRotation;
+
+	/// <summary>
+	/// A cell format taking its first reference registers the absolute value of its text rotation
+	/// (CellFormat.OnFirstReference): the workbook keeps the largest one in use.
+	/// </summary>
+	internal void 쎒(int rotation)
+	{
+		if (rotation > maxTextRotation)
+		{
+			maxTextRotation = rotation;
+		}
+	}
+
 	/// <summary>
 	/// The workbook's external-link pool (V4 callers: cep()): formulas that name another book
 	/// share its entries (Formula.CopyContext Share, CalcEngine GetOrAdd, Rebuild on recalc).
@@ -1403,6 +1418,12 @@ internal partial class 坪 : 鲴, IWorkbook
 		public ISheet this[int index] => 뽔(workbook.sheets[index]);
 
 		IWorksheet IWorksheets.this[int index] => workbook.sheets[index];
+
+		/// <summary>A new worksheet right after sheet.</summary>
+		public IWorksheet AddAfter(ISheet sheet)
+		{
+			return workbook.뽔(sheet.Index + 1, SheetType.Worksheet);
+		}
 
 		internal ISheet this[string name]
 		{

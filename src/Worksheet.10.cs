@@ -427,7 +427,7 @@ internal partial class Worksheet {
 						default:
 							// Every value other than Midpoint and None is expected to be
 							// Automatic.
-							쎜.뽔(axisPosition == DataBarAxisPosition.Automatic);
+							DebugHelper.AssertDebug(axisPosition == DataBarAxisPosition.Automatic);
 							value = "automatic";
 							break;
 						}

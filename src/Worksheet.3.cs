@@ -624,7 +624,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// </summary>
 	internal CellFormat GetFormatAcross(int row, int column, out int lastColumn, ref RangeBitSet selection)
 	{
-		selection.GetRun(column, out var runStart, out var runEnd, out var selected);
+		selection.GetInterval(column, out var runStart, out var runEnd, out var selected);
 		if (selected)
 		{
 			CellFormat result = null;

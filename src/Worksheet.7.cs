@@ -33,7 +33,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		int startColumn = 1;
 		int endColumn = 0;
 		RangeBitSet styledColumns = default(RangeBitSet);
-		styledColumns.뽔(false, 16383);
+		styledColumns.Reset(false, 16383);
 		for (int row = 0; row < 1048576; row++)
 		{
 			if (row >= nextScanRow)
@@ -485,7 +485,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	private void ComputeStyledColumns(int firstColumn, int lastColumn, ref int nextRow, ref RangeBitSet columns, int row)
 	{
-		columns.쟐();
+		columns.Clear();
 		nextRow = 1048576;
 		int runStart = int.MaxValue;
 		int limit = Math.Max(cellBlocks.Length, ckf.Length);
@@ -530,7 +530,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				if (runStart < column)
 				{
-					columns.쀉(runStart, column - 1, true);
+					columns.SetRange(runStart, column - 1, true);
 					runStart = int.MaxValue;
 				}
 				if ((column = column + 1) > limit)

@@ -526,7 +526,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							// A source slot that was blank in a numeric-only segment stays blank
 							// in the output. Position-based fits still advance the counter.
-							if (this.numericOnly && !((戅) this.Worksheet).HasNumericValue(sourceRow, sourceColumn))
+							if (this.numericOnly && !(((戅) this.Worksheet).GetObject(sourceRow, sourceColumn) is double))
 							{
 								if (this.countSkipped)
 								{
@@ -592,7 +592,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 								case BlankMode.UpperCase:
 								{
-									buffers.formulaBuffer.ToUpper(mapper);
+									for (int i = 0; i < buffers.formulaBuffer.찎(); i++)
+										buffers.formulaBuffer.쀉(i, mapper.ToUpper(buffers.formulaBuffer.짯(i)));
 									break;
 								}
 							}
@@ -1054,7 +1055,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				A_8 = 0;
 				if (!A_2.IsBlank())
 				{
-					if (A_1.HasFormula())
+					if (A_1.Kind == CellColumn.CellKind.Formula)
 					{
 						if (executor.type == 0)
 						{
@@ -1063,7 +1064,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 						// The cell is recalculated and sought again, because recalculation can
 						// leave the cursor stale.
-						A_1.Recalculate(A_0);
+						if (A_0.HasPendingCells(false, A_1.Row, A_1.Row, false))
+							this.Worksheet.ckb.calcEngine.CalculatePending(false);
 						A_0.RunProbe(A_1.Row, ref A_1, ref A_2);
 					}
 
@@ -1104,7 +1106,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									}
 
 									A_3.쀉(ref text, 0, A_4 = numberStart);
-									reader.AppendRest(ref A_3);
+									A_3.삾(ref text, reader.Position, reader.End - reader.Position);
 									return SeriesState.TextNumber;
 								}
 							}

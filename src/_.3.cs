@@ -445,7 +445,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		switch (((SpreadsheetGear.ISheet)this).Type)
 		{
 		case SpreadsheetGear.SheetType.Chart:
-			sheetAdapter = new ChartSheetImpl(this, this.쪤());
+			sheetAdapter = new ChartSheetImpl(this, this.GetChart());
 			break;
 		case SpreadsheetGear.SheetType.VisualBasicModule:
 			sheetAdapter = new 顶(this);
@@ -1397,7 +1397,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		if (autoFilter != null)
 		{
-			autoFilter.셳();
+			autoFilter.ShowButtons();
 		}
 		this.쎒();
 	}

@@ -31,7 +31,7 @@ internal partial class CellColumn : 㡎 {
         }
         internal bool 뽔(ref EscapedNameBuffer buffer) {
             SharedStringTable.StringBucket bucket = this.쑇();
-            return bucket.Records[this.식()].뽔(bucket, this.숨(), ref buffer);
+            return bucket.Records[this.식()].EqualsChars(bucket, this.숨(), ref buffer);
         }
         internal ItemRef(SharedStringTable table, int itemIndex) {
             owner = table;
@@ -71,7 +71,7 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal EscapedNameBuffer.NameEntry[] 셳() {
-            return this.쑇().Records[this.식()].뽔(owner, this.숨());
+            return this.쑇().Records[this.식()].GetEntries(owner, this.숨());
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal int 삾() {
@@ -854,7 +854,7 @@ internal partial class CellColumn : 㡎 {
             return next;
         }
         internal void 횩() {
-            this.퉫().潴();
+            this.퉫().Refresh();
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal int 헴() {
@@ -881,7 +881,7 @@ internal partial class CellColumn : 㡎 {
             this.SetLevel(0);
             source = tree;
             Generation = 255;
-            this.퉫().潴();
+            this.퉫().Refresh();
             int merged = this.픿();
             int next = this.헴();
             CellColumn.ChainLink[] links = this.쾗();
@@ -902,7 +902,7 @@ internal partial class CellColumn : 㡎 {
             Cursor = Start - 1;
             source = tree;
             Generation = 255;
-            this.퉫().潴();
+            this.퉫().Refresh();
             this.쓼(link);
         }
         internal void 뽔(CalcChain tree) {

@@ -101,11 +101,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				private 꼖 source;
 
-				private 壔.剷 valueApplier;
+				private 壔.IFormulaOwner valueApplier;
 
 				private 壔.Formula2 formula;
 
-				internal DataValidationRule(꼖 source, 壔.剷 valueApplier, 壔.Formula2 formula)
+				internal DataValidationRule(꼖 source, 壔.IFormulaOwner valueApplier, 壔.Formula2 formula)
 				{
 					this.source = source;
 					this.valueApplier = valueApplier;
@@ -121,7 +121,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				internal void Restore()
 				{
-					this.valueApplier.쀉(this.source.calcEngine, this.formula);
+					this.valueApplier.ReplaceFormula(this.source.calcEngine, this.formula);
 				}
 			}
 
@@ -624,7 +624,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				formula.啋();
 			}
 
-			internal void 뽔(꼖 source, 壔.剷 valueApplier, 壔.Formula2 formula)
+			internal void 뽔(꼖 source, 壔.IFormulaOwner valueApplier, 壔.Formula2 formula)
 			{
 				if (this.validations == null) {
 					this.validations = new List<DataValidationRule>();

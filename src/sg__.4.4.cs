@@ -82,6 +82,25 @@ internal class HitTester
 		this.current = null;
 	}
 
+	/// <summary>
+	/// The kind of the element the last finished search found: after Finish (or Reset) the found
+	/// presenter is held as previous. The selected type of the V0 painter state (ChartCanvas
+	/// SyncSelection); written from ChartRenderer's caller.
+	/// </summary>
+	internal 铲 GetSelectedKind()
+	{
+		if (this.previous == null)
+			return 铲.뽔;
+		return this.previous.쀉();
+	}
+
+	/// <summary>Drops the found and the previously found presenter (the selection is cleared).</summary>
+	internal void Clear()
+	{
+		this.current = null;
+		this.previous = null;
+	}
+
 	private void 븹(ISelectable presenter)
 	{
 		this.current = presenter;

@@ -381,7 +381,7 @@ internal partial class 壔 {
 					while (count-- > 0) {
 						sheets += workbooks.GetWorkbook(count).GetSheetCountInternal();
 					}
-					target.SetValue(state.ꑦ((double)sheets));
+					target.SetValue((double)sheets);
 					return;
 				}
 				case 2:

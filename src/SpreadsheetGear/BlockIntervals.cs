@@ -1,13 +1,11 @@
 using System;
 using System.Diagnostics;
 
-namespace SpreadsheetGear
-{
 	/// <summary>
 	/// Sorted runs of set positions, kept in a block array with a gap to make
 	/// inserting and removing blocks cheap.
 	/// </summary>
-	internal struct BlockIntervals
+	internal struct RangeBitSet
 	{
 		private int currentIndex;
 		private int maxIndex;
@@ -22,18 +20,18 @@ namespace SpreadsheetGear
 		/// currentBlock is a copy of the block at currentIndex, not a reference, so every change
 		/// must be written both to it and to blocks[Map(currentIndex)].
 		/// </summary>
-		internal Block currentBlock;
-		private Block[] blocks;
+		internal RangeBit currentBlock;
+		private RangeBit[] blocks;
 		internal const bool BlockValue = true;
 
-		internal BlockIntervals(bool defaultValue, int maxIndex, int start, int end, bool value)
+		internal RangeBitSet(bool defaultValue, int maxIndex, int start, int end, bool value)
 		{
 			this.maxIndex = maxIndex;
 			// One block and no gap, so the first insert grows the array.
 			currentIndex = gapSize = 0;
 			count = gapStart = 1;
-			currentBlock = new Block(start, end, value);
-			blocks = new Block[1];
+			currentBlock = new RangeBit(start, end, value);
+			blocks = new RangeBit[1];
 			blocks[0] = currentBlock;
 		}
 
@@ -55,7 +53,7 @@ namespace SpreadsheetGear
 			}
 		}
 
-		internal bool Compare(ref BlockIntervals iCompareRef)
+		internal bool Compare(ref RangeBitSet iCompareRef)
 		{
 			if (count != iCompareRef.count)
 				return false;
@@ -75,20 +73,20 @@ namespace SpreadsheetGear
 			return true;
 		}
 
-		public static bool operator ==(BlockIntervals iLHS, BlockIntervals iRHS)
+		public static bool operator ==(RangeBitSet iLHS, RangeBitSet iRHS)
 		{
 			return iLHS.Compare(ref iRHS);
 		}
 
-		public static bool operator !=(BlockIntervals iLHS, BlockIntervals iRHS)
+		public static bool operator !=(RangeBitSet iLHS, RangeBitSet iRHS)
 		{
 			return !iLHS.Compare(ref iRHS);
 		}
 
 		public override bool Equals(object obj) 
 		{
-			// as yields null for any obj that is not a BlockIntervals.
-			return (obj as BlockIntervals? != null && this == (BlockIntervals)obj); 
+			// as yields null for any obj that is not a RangeBitSet.
+			return (obj as RangeBitSet? != null && this == (RangeBitSet)obj); 
 		}
 
 		public override int GetHashCode() 
@@ -99,7 +97,7 @@ namespace SpreadsheetGear
 		/// <summary>
 		/// Adds the blocks of iOther to this collection.
 		/// </summary>
-		internal void Union(ref BlockIntervals iOther)
+		internal void Union(ref RangeBitSet iOther)
 		{
 			// Blocks of iOther that fall wholly in a gap of this collection, touching neither
 			// side, are gathered into runs and copied with InsertFrom. The rest go through
@@ -183,7 +181,7 @@ namespace SpreadsheetGear
 		/// <summary>
 		/// Copies _count blocks of iOther, starting at _iStart, into this collection at iCollectionIndex.
 		/// </summary>
-		private void InsertFrom(ref BlockIntervals iOther, int _iStart, int iCollectionIndex, int _count)
+		private void InsertFrom(ref RangeBitSet iOther, int _iStart, int iCollectionIndex, int _count)
 		{
 			// MoveGap opens _count slots at iCollectionIndex, and they become blocks once gapStart
 			// is advanced.
@@ -195,14 +193,14 @@ namespace SpreadsheetGear
 			int _firstPart = iOther.gapStart - _index;
 			if (_firstPart > 0 && _firstPart < _count)
 			{
-				Tools.CopyArray(iOther.blocks, _index, this.blocks, this.gapStart, _firstPart);
+				ArrayUtil.Copy(iOther.blocks, _index, this.blocks, this.gapStart, _firstPart);
 				_index += iOther.gapSize;
 			}
 			else
 			{
 				_firstPart = 0;
 			}
-			Tools.CopyArray(iOther.blocks, _index + _firstPart, this.blocks, this.gapStart + _firstPart, _count - _firstPart);
+			ArrayUtil.Copy(iOther.blocks, _index + _firstPart, this.blocks, this.gapStart + _firstPart, _count - _firstPart);
 
 			this.count += _count;
 			gapStart += _count;
@@ -507,11 +505,11 @@ namespace SpreadsheetGear
 				return;
 			int _next = 0;
 			int _written = 0;
-			ArrayBuilder<Block> builder = default(ArrayBuilder<Block>);
-			builder.Initialize();
+			叡<RangeBit> builder = default(叡<RangeBit>);
+			builder.쎒();
 			for (int i = 0; i < this.count; i++)
 			{
-				Block block = this.blocks[Map(i)];
+				RangeBit block = this.blocks[Map(i)];
 				if (block.Start > _next)
 				{
 					AppendRange(context, position, _next, block.Start - 1, BitVal, newDefault, Map(i), ref _written, ref builder);
@@ -526,9 +524,9 @@ namespace SpreadsheetGear
 				// position.
 				AppendRange(context, position, _next, MaxIndex, BitVal, newDefault, this.blocks.Length - 1, ref _written, ref builder);
 			}
-			if (builder.Count != 0)
+			if (builder.얱() != 0)
 			{
-				this.blocks = builder.Items;
+				this.blocks = builder.쓼();
 			}
 			gapStart = this.count = _written;
 			gapSize = this.blocks.Length - _written;
@@ -540,20 +538,20 @@ namespace SpreadsheetGear
 			}
 		}
 
-		internal void AppendRange(SheetContext context, int position, int start, int end, bool value, bool newDefault, int readIndex, ref int written, ref ArrayBuilder<Block> builder)
+		internal void AppendRange(SheetContext context, int position, int start, int end, bool value, bool newDefault, int readIndex, ref int written, ref 叡<RangeBit> builder)
 		{
 			if (value == newDefault)
 				return;
 			// Writes go to the front of the same array while reading continues at Map(i). This
 			// only holds while the write position stays at or behind the read position.
-			Block[] target = builder.Count != 0 ? builder.Items : this.blocks;
-			if (written > readIndex && builder.Count == 0)
+			RangeBit[] target = builder.얱() != 0 ? builder.쓼() : this.blocks;
+			if (written > readIndex && builder.얱() == 0)
 			{
 				// Writing would overtake reading, so continue in a separate array.
-				builder.EnsureCapacity(written + 1);
-				builder.SetCount(written);
-				target = builder.Items;
-				Tools.CopyArray(this.blocks, target, written);
+				builder.셳(written + 1);
+				builder.숨(written);
+				target = builder.쓼();
+				ArrayUtil.Copy(this.blocks, target, written);
 			}
 			// A range that touches the previously written block with the same value extends it
 			// instead of adding a block.
@@ -563,9 +561,9 @@ namespace SpreadsheetGear
 				return;
 			}
 			Diff(value);
-			if (builder.Count != 0)
+			if (builder.얱() != 0)
 			{
-				builder.Add(new Block(start, end, value));
+				builder.식(new RangeBit(start, end, value));
 			}
 			else
 			{
@@ -605,7 +603,7 @@ namespace SpreadsheetGear
 
 		internal void Clear()
 		{
-			this.currentBlock = default(Block);
+			this.currentBlock = default(RangeBit);
 			CurrentBlockIndex = gapStart = gapSize = 0;
 			this.count = 0;
 			if (this.blocks != null)
@@ -698,14 +696,14 @@ namespace SpreadsheetGear
 			}
 		}
 
-		internal BlockIntervals DeepCopy()
+		internal RangeBitSet DeepCopy()
 		{
-			BlockIntervals _dest = new BlockIntervals();
+			RangeBitSet _dest = new RangeBitSet();
 			_dest.DeepCopySelf(ref this);
 			return _dest;
 		}
 
-		internal void DeepCopySelf(ref BlockIntervals iCompareRef)
+		internal void DeepCopySelf(ref RangeBitSet iCompareRef)
 		{
 			// The logical blocks are packed to the front, first the part before the source gap and
 			// then the part after it, so the copy's gap is at its end. The existing array is
@@ -714,12 +712,12 @@ namespace SpreadsheetGear
 			CurrentBlockIndex = 0;
 			MaxIndex = iCompareRef.MaxIndex;
 			if (this.blocks == null || this.blocks.Length < iCompareRef.count)
-				this.blocks = iCompareRef.count != 0 ? new Block[iCompareRef.Count] : EmptyBlocks;
+				this.blocks = iCompareRef.count != 0 ? new RangeBit[iCompareRef.Count] : EmptyBlocks;
 			this.count = this.gapStart = iCompareRef.count;
 			this.gapSize = this.blocks.Length - this.count;
-			Tools.CopyArray(iCompareRef.blocks, this.blocks, iCompareRef.gapStart);
+			ArrayUtil.Copy(iCompareRef.blocks, this.blocks, iCompareRef.gapStart);
 			if (this.count > iCompareRef.gapStart)
-				Tools.CopyArray(iCompareRef.blocks, iCompareRef.gapStart + iCompareRef.gapSize, this.blocks, iCompareRef.gapStart, this.count - iCompareRef.gapStart);
+				ArrayUtil.Copy(iCompareRef.blocks, iCompareRef.gapStart + iCompareRef.gapSize, this.blocks, iCompareRef.gapStart, this.count - iCompareRef.gapStart);
 			if (this.count != 0)
 				this.currentBlock = this.blocks[0];
 		}
@@ -728,7 +726,7 @@ namespace SpreadsheetGear
 		/// Copies the range _intersectionStart - _intersectionEnd of iCompareRef into
 		/// _iStart - _iEnd, repeating the source range when the target is longer.
 		/// </summary>
-		internal void DeepCopySelf(ref BlockIntervals iCompareRef, int _intersectionStart, int _intersectionEnd, int _iStart, int _iEnd)
+		internal void DeepCopySelf(ref RangeBitSet iCompareRef, int _intersectionStart, int _intersectionEnd, int _iStart, int _iEnd)
 		{
 			if (_intersectionStart == 0 && _iStart == 0 && _intersectionEnd == MaxIndex && _iEnd == MaxIndex)
 				BitVal = iCompareRef.BitVal;
@@ -783,7 +781,7 @@ namespace SpreadsheetGear
 		/// <summary>
 		/// Whether any block of this collection overlaps a block of iCompareRef.
 		/// </summary>
-		internal bool Intersects(ref BlockIntervals iCompareRef)
+		internal bool Intersects(ref RangeBitSet iCompareRef)
 		{
 			if (!MoveFirst() || !iCompareRef.MoveFirst())
 				return false;
@@ -818,7 +816,7 @@ namespace SpreadsheetGear
 		/// <summary>
 		/// Takes over the contents of iCompareRef and leaves it empty.
 		/// </summary>
-		internal void TakeFrom(ref BlockIntervals iCompareRef)
+		internal void TakeFrom(ref RangeBitSet iCompareRef)
 		{
 			this = iCompareRef;
 			// The struct copy shares the array, so the source gets the shared empty array. It
@@ -914,7 +912,7 @@ namespace SpreadsheetGear
 					this.currentBlock = this.blocks[Map(CurrentBlockIndex)];
 					return;
 				}
-				this.currentBlock = default(Block);
+				this.currentBlock = default(RangeBit);
 				CurrentBlockIndex = 0;
 			}
 		}
@@ -942,7 +940,7 @@ namespace SpreadsheetGear
 				return;
 			}
 			CurrentBlockIndex = 0;
-			this.currentBlock = default(Block);
+			this.currentBlock = default(RangeBit);
 		}
 
 		/// <summary>
@@ -1011,7 +1009,7 @@ namespace SpreadsheetGear
 		/// <summary>
 		/// Like GetInterval, but searches from blockIndex without moving the current block.
 		/// </summary>
-		internal bool GetBlock(int index, ref int blockIndex, ref Block block)
+		internal bool GetBlock(int index, ref int blockIndex, ref RangeBit block)
 		{
 			if (FindFrom(index, ref blockIndex, ref block))
 				return true;
@@ -1020,16 +1018,16 @@ namespace SpreadsheetGear
 				// Builds the unset gap around index from the block FindFrom stopped on.
 				if (index < block.Start)
 				{
-					block = new Block(blockIndex != 0 ? this.blocks[Map(blockIndex - 1)].End + 1 : 0, block.Start - 1, DefaultValue);
+					block = new RangeBit(blockIndex != 0 ? this.blocks[Map(blockIndex - 1)].End + 1 : 0, block.Start - 1, DefaultValue);
 				}
 				else
 				{
-					block = new Block(block.End + 1, blockIndex + 1 < Count ? this.blocks[Map(blockIndex + 1)].Start - 1 : MaxIndex, DefaultValue);
+					block = new RangeBit(block.End + 1, blockIndex + 1 < Count ? this.blocks[Map(blockIndex + 1)].Start - 1 : MaxIndex, DefaultValue);
 				}
 			}
 			else
 			{
-				block = new Block(0, MaxIndex, DefaultValue);
+				block = new RangeBit(0, MaxIndex, DefaultValue);
 			}
 			return false;
 		}
@@ -1093,7 +1091,7 @@ namespace SpreadsheetGear
 			return MaxIndex + 1;
 		}
 
-		internal Block[] Blocks
+		internal RangeBit[] Blocks
 		{
 			// The raw array includes the gap, so read it through Map.
 			get { return this.blocks; }
@@ -1103,7 +1101,7 @@ namespace SpreadsheetGear
 		{
 			this.blocks = EmptyBlocks;
 			this.count = 0;
-			this.currentBlock = default(Block);
+			this.currentBlock = default(RangeBit);
 			DefaultValue = defaultValue;
 			MaxIndex = maxIndex;
 			CurrentBlockIndex = gapStart = gapSize = 0;
@@ -1115,7 +1113,7 @@ namespace SpreadsheetGear
 		/// </summary>
 		internal void InsertSpace(int start, int amount)
 		{
-			Block[] items = this.blocks;
+			RangeBit[] items = this.blocks;
 			if (start > MaxIndex)
 				return;
 			if (!InRange(start))
@@ -1279,7 +1277,7 @@ namespace SpreadsheetGear
 			if (Count != 0)
 			{
 				int blockIndex = CurrentBlockIndex;
-				Block block = default(Block);
+				RangeBit block = default(RangeBit);
 				if (FindFrom(start, ref blockIndex, ref block))
 					return false;
 				// FindFrom stopped on the block before the gap, so the next block decides;
@@ -1444,7 +1442,7 @@ namespace SpreadsheetGear
 				// following MoveGap skip its own copy. Example: 5 blocks, gapStart 2, gapSize 1,
 				// iNewIndex 4, two more needed: blocks 0-3 end at positions 0-3, the gap takes 4-5
 				// and block 4 moves to 6.
-				Block[] _newBlocks = new Block[_newBlockCount];
+				RangeBit[] _newBlocks = new RangeBit[_newBlockCount];
 
 				int _addedBlockCount = _newBlockCount - this.blocks.Length;
 
@@ -1454,7 +1452,7 @@ namespace SpreadsheetGear
 				int _blocksToCopyCount = Math.Min(gapStart, iNewIndex);
 				if (_blocksToCopyCount != 0)
 				{
-					Tools.CopyArray(this.blocks, _newBlocks, _blocksToCopyCount);
+					ArrayUtil.Copy(this.blocks, _newBlocks, _blocksToCopyCount);
 				}
 
 				int _oldArrayIndex = _blocksToCopyCount;
@@ -1465,7 +1463,7 @@ namespace SpreadsheetGear
 					_oldArrayIndex += gapSize;
 					if (_blocksToCopyCount > 0)
 					{
-						Tools.CopyArray(this.blocks, _oldArrayIndex, _newBlocks, _newArrayIndex, _blocksToCopyCount);
+						ArrayUtil.Copy(this.blocks, _oldArrayIndex, _newBlocks, _newArrayIndex, _blocksToCopyCount);
 					}
 					_oldArrayIndex += _blocksToCopyCount;
 					_newArrayIndex += _blocksToCopyCount + _newGapSize;
@@ -1476,14 +1474,14 @@ namespace SpreadsheetGear
 					_newArrayIndex += _newGapSize;
 					if (_blocksToCopyCount > 0)
 					{
-						Tools.CopyArray(this.blocks, _oldArrayIndex, _newBlocks, _newArrayIndex, _blocksToCopyCount);
+						ArrayUtil.Copy(this.blocks, _oldArrayIndex, _newBlocks, _newArrayIndex, _blocksToCopyCount);
 					}
 					_newArrayIndex += _blocksToCopyCount;
 					_oldArrayIndex += _blocksToCopyCount + gapSize;
 				}
 				if (this.count > _oldArrayIndex - gapSize)
 				{
-					Tools.CopyArray(this.blocks, _oldArrayIndex, _newBlocks, _newArrayIndex, this.count - (_oldArrayIndex - gapSize));
+					ArrayUtil.Copy(this.blocks, _oldArrayIndex, _newBlocks, _newArrayIndex, this.count - (_oldArrayIndex - gapSize));
 				}
 				this.blocks = _newBlocks;
 				gapStart = iNewIndex;
@@ -1582,7 +1580,7 @@ namespace SpreadsheetGear
 			return false;
 		}
 
-		private bool FindFrom(int index, ref int blockIndex, ref Block block)
+		private bool FindFrom(int index, ref int blockIndex, ref RangeBit block)
 		{
 			// Same search as InRange, but on the caller's blockIndex and block, so the cursor is
 			// left alone.
@@ -1630,7 +1628,7 @@ namespace SpreadsheetGear
 
 		private void SetBlock(int blockIndex, int iNewStart, int iNewEnd, bool _bitVal)
 		{
-			this.blocks[Map(blockIndex)] = new Block(iNewStart, iNewEnd, _bitVal);
+			this.blocks[Map(blockIndex)] = new RangeBit(iNewStart, iNewEnd, _bitVal);
 		}
 
 		/// <summary>
@@ -1666,11 +1664,11 @@ namespace SpreadsheetGear
 				{
 					if (blockIndex < gapStart)
 					{
-						Tools.CopyArray(this.blocks, blockIndex, this.blocks, blockIndex + gapSize, gapStart - blockIndex);
+						ArrayUtil.Copy(this.blocks, blockIndex, this.blocks, blockIndex + gapSize, gapStart - blockIndex);
 					}
 					else
 					{
-						Tools.CopyArray(this.blocks, gapStart + gapSize, this.blocks, gapStart, blockIndex - gapStart);
+						ArrayUtil.Copy(this.blocks, gapStart + gapSize, this.blocks, gapStart, blockIndex - gapStart);
 					}
 				}
 				gapStart = blockIndex;
@@ -1682,7 +1680,7 @@ namespace SpreadsheetGear
 			return false;
 		}
 
-		internal void CheckBlock(ref Block block)
+		internal void CheckBlock(ref RangeBit block)
 		{
 		}
 
@@ -1725,7 +1723,7 @@ namespace SpreadsheetGear
 				this.currentBlock = this.blocks[Map(CurrentBlockIndex)];
 				return;
 			}
-			this.currentBlock = default(Block);
+			this.currentBlock = default(RangeBit);
 			CurrentBlockIndex = 0;
 		}
 
@@ -1749,7 +1747,7 @@ namespace SpreadsheetGear
 			{
 				if (Count == 0)
 				{
-					this.currentBlock = default(Block);
+					this.currentBlock = default(RangeBit);
 					CurrentBlockIndex = 0;
 					return;
 				}
@@ -1781,17 +1779,17 @@ namespace SpreadsheetGear
 			set { }
 		}
 
-		private static Block[] EmptyBlocks = new Block[0];
+		private static RangeBit[] EmptyBlocks = new RangeBit[0];
 
 		/// <summary>
 		/// Start and End are both inclusive.
 		/// </summary>
-		internal struct Block
+		internal struct RangeBit
 		{
 			private int start;
 			private int end;
 
-			internal Block(int start, int end, bool bitVal)
+			internal RangeBit(int start, int end, bool bitVal)
 			{
 				this.start = start;
 				this.end = end;
@@ -1804,12 +1802,12 @@ namespace SpreadsheetGear
 				BitVal = bitVal;
 			}
 
-			internal bool Compare(Block other)
+			internal bool Compare(RangeBit other)
 			{
 				return Start == other.Start && End == other.End && BitVal == other.BitVal;
 			}
 
-			internal bool SameRange(ref Block other)
+			internal bool SameRange(ref RangeBit other)
 			{
 				return Start == other.Start && End == other.End;
 			}
@@ -1818,7 +1816,7 @@ namespace SpreadsheetGear
 			{
 			}
 
-			internal bool SameValue(ref Block other)
+			internal bool SameValue(ref RangeBit other)
 			{
 				return BitVal == other.BitVal;
 			}
@@ -1848,4 +1846,3 @@ namespace SpreadsheetGear
 			}
 		}
 	}
-}

@@ -1315,6 +1315,7 @@ namespace SpreadsheetGear
     public interface IWorksheets
     {
         IWorksheet this[int index] { get; }
+        IWorksheet AddAfter(ISheet sheet);
     }
     /// <summary>
     /// Values 1 to 52 are declared in the order of the icon sets' table; NoCellIcon is 0.

@@ -195,6 +195,11 @@ internal partial class 戅 : ChannelCollection
 		state.Kind = CellColumn.CellKind.Empty;
 		return false;
 	}//bool 븹(ref 慐.qx,int,int)
+	/// <summary>V1 name of 븹(ref Probe, int, int), as the set's change notice (_.15.cs) calls it.</summary>
+	internal bool 뽔(ref CellColumn.Probe state, int row, int column)
+	{
+		return 븹(ref state, row, column);
+	}
 	#endregion//비
 	#region 빤
 	///<exclude/>
