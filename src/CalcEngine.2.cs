@@ -535,7 +535,11 @@ internal sealed partial class CalcEngine : 鲴 {
     internal readonly Matrix.MatrixPool auxiliaryData;
     internal bool IsReadOnly;
     internal CellColumn.Navigator SnapshotCell;
-    internal 壔.FunctionResult functionResult;
+    /// <summary>
+    /// The name entry of the add-in or custom function being calculated (V0 쇫; IArguments.CurrentFunctionName
+    /// gives its full name). Was the readable copy's functionResult, reset to null with the frame.
+    /// </summary>
+    internal 壔.䭥 㬢;
     internal 壔.StatsContext Stats;
     internal double Accumulator;
     internal double lastValue;
@@ -652,7 +656,7 @@ internal sealed partial class CalcEngine : 鲴 {
       SnapshotCell = CellColumn.Navigator.왦();
       Accumulator = lastValue = tempValue = 0d;
       Results = default(ResultSlot);
-      functionResult = null;
+      㬢 = null;
       Stats = new 壔.StatsContext();
       localScope = default(LocalScope);
       random = global::MathUtil.WellRandom.Create();

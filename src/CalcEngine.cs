@@ -682,24 +682,24 @@ internal sealed partial class CalcEngine : 鲴
 				if (blockSets != null)
 				{
 					current = blockSets[column];
-					if (current.RunCount() > 0)
+					if (current.Count > 0)
 					{
-						int run = current.RunAt(0);
+						int run = current.Map(0);
 						// Trims first and last to skip set runs that touch either end of the
 						// column. In single-row mode, a marked column is made into an empty span
 						// where first 1 is greater than last -1.
-						if (current.Runs()[run].Start() == 0)
+						if (current.Blocks[run].Start == 0)
 						{
-							first = current.Runs()[run].End() + 1;
+							first = current.Blocks[run].End + 1;
 						}
-						run = current.RunAt(current.RunCount() - 1);
-						if (current.Runs()[run].End() == last)
+						run = current.Map(current.Count - 1);
+						if (current.Blocks[run].End == last)
 						{
-							last = current.Runs()[run].Start() - 1;
+							last = current.Blocks[run].Start - 1;
 						}
 					}
 				}
-				else if (current.Contains(column))
+				else if (current.GetValue(column))
 				{
 					first = 1;
 					last = -1;
@@ -713,7 +713,7 @@ internal sealed partial class CalcEngine : 鲴
 					int runIndex;
 					int runLast;
 					bool isSet;
-					current.Locate(start, out runIndex, out runLast, out isSet);
+					current.GetInterval(start, out runIndex, out runLast, out isSet);
 					// The length is capped by the remaining span. When the run at start is set, it
 					// is skipped and the following unset run is measured. A return of 0 means the
 					// span is used up.
@@ -726,12 +726,12 @@ internal sealed partial class CalcEngine : 鲴
 							return 0;
 						}
 						start += length;
-						current.Locate(start, out runIndex, out runLast, out isSet);
+						current.GetInterval(start, out runIndex, out runLast, out isSet);
 						length = Math.Min(runLast - start + 1, end - offset);
 					}
 					return offset + length;
 				}
-				if (current.Contains(currentColumn))
+				if (current.GetValue(currentColumn))
 				{
 					offset = 1;
 					return 0;
@@ -750,13 +750,13 @@ internal sealed partial class CalcEngine : 鲴
 						RangeBitSet[] sets = new RangeBitSet[columns];
 						for (int i = 0; i < sets.Length; i++)
 						{
-							sets[i].Init(false, MaxIndex);
+							sets[i].Reset(false, MaxIndex);
 						}
 						blockSets = sets;
 					}
 					else
 					{
-						current.Init(false, MaxIndex);
+						current.Reset(false, MaxIndex);
 					}
 					rowCount = rows;
 					columnCount = columns;
@@ -776,14 +776,14 @@ internal sealed partial class CalcEngine : 鲴
 						RangeBitSet[] sets = blockSets;
 						int index = columnCount;
 						columnCount = index + 1;
-						sets[index].Init(false, MaxIndex);
+						sets[index].Reset(false, MaxIndex);
 					}
 				}
 				else
 				{
 					if (columnCount < columns)
 					{
-						current.SetSpan(columnCount, columns - 1, false);
+						current.SetRange(columnCount, columns - 1, false);
 					}
 					columnCount = columns;
 				}
@@ -794,31 +794,31 @@ internal sealed partial class CalcEngine : 鲴
 			private static int CountBits(ref RangeBitSet set)
 			{
 				int total = 0;
-				for (int i = 0; i < set.RunCount(); i++)
+				for (int i = 0; i < set.Count; i++)
 				{
-					RangeBitSet.RangeBit run = set.Runs()[set.RunAt(i)];
-					total += run.End() - run.Start() + 1;
+					RangeBitSet.RangeBit run = set.Blocks[set.Map(i)];
+					total += run.End - run.Start + 1;
 				}
 				return total;
 			}
 			internal int CountBefore(ref RangeBitSet set)
 			{
 				int total = 0;
-				for (int i = 0; i < set.RunCount(); i++)
+				for (int i = 0; i < set.Count; i++)
 				{
-					RangeBitSet.RangeBit run = set.Runs()[set.RunAt(i)];
-					if (run.Start() > columnCount)
+					RangeBitSet.RangeBit run = set.Blocks[set.Map(i)];
+					if (run.Start > columnCount)
 					{
 						break;
 					}
-					if (run.End() < columnCount)
+					if (run.End < columnCount)
 					{
-						total += run.End() - run.Start() + 1;
+						total += run.End - run.Start + 1;
 						continue;
 					}
 					// Counts only the part of the run below columnCount. For example, a run of
 					// 3..9 with columnCount 5 adds 2.
-					total += columnCount - run.Start();
+					total += columnCount - run.Start;
 					break;
 				}
 				return total;
@@ -840,7 +840,7 @@ internal sealed partial class CalcEngine : 鲴
 			{
 				if (blockSets != null)
 				{
-					blockSets[column].SetSpan(row, row + count - 1, true);
+					blockSets[column].SetRange(row, row + count - 1, true);
 				}
 				else
 				{
@@ -865,7 +865,7 @@ internal sealed partial class CalcEngine : 鲴
 					{
 						if (runEnd >= 0)
 						{
-							current.SetSpan(runStart, runEnd, true);
+							current.SetRange(runStart, runEnd, true);
 						}
 						runStart = row;
 					}
@@ -884,7 +884,7 @@ internal sealed partial class CalcEngine : 鲴
 					{
 						if (runEnd >= 0)
 						{
-							current.SetSpan(runStart, runEnd, true);
+							current.SetRange(runStart, runEnd, true);
 						}
 						runStart = row;
 					}
@@ -901,7 +901,7 @@ internal sealed partial class CalcEngine : 鲴
 				{
 					if (runEnd >= 0)
 					{
-						current.SetSpan(runStart, runEnd, true);
+						current.SetRange(runStart, runEnd, true);
 						runEnd = -2;
 					}
 					// Writes the working copy back, because current holds the column's set by

@@ -709,7 +709,7 @@ internal sealed partial class CalcEngine : 鲴
 	internal 壔.Formula2 ParseSharedFormula(int tokenIndex, CellBlock block, GridRect range)
 	{
 		壔.Formula2 formula = this.ParseFormula(tokenIndex, block, (壔.䭥)null, false, false, ParseMode.Shared, block.GetSheet(), false, false, true, !range.IsSingleCell);
-		return new 壔.RangeFormula(block.GetSheet(), range, formula);
+		return new 壔.忦(block.GetSheet(), range, formula);
 	}
 
 	internal 壔.Formula2 ParseFormula(int tokenIndex, CellBlock block)
@@ -724,12 +724,12 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal 壔.Formula2 ParseSharedFormula(ref TextCursor cursor, Worksheet sheet, GridRect range, SpreadsheetGear.ReferenceStyle style)
 	{
-		壔.Formula2 formula = this.ParseFormula(ref cursor, sheet, range.MinRow, range.MinColumn, ParseMode.Shared, style, sheet, CalcEngine.FormulaParser.ExecState.Reference, false, false, true, !range.IsSingleCell);
+		壔.Formula2 formula = this.Parse(ref cursor, sheet, range.MinRow, range.MinColumn, 矰.삾, style, sheet, CalcEngine.FormulaParser.ExecState.Suspended, false, false, true, !range.IsSingleCell);
 		if (formula == null)
 		{
 			return null;
 		}
-		return new 壔.RangeFormula(sheet, range, formula);
+		return new 壔.忦(sheet, range, formula);
 	}
 
 	private static int EncodeRow(bool absolute, int row, CellBlock block)

@@ -22,35 +22,41 @@ partial class Worksheet
                 /// A font-colour filter takes only the source's colour. A cell-colour filter copies
                 /// the full fill, which can be solid, gradient or patterned.
                 /// </summary>
-                internal CellInterior(AutoFilterColumn column, SpreadsheetGear.AutoFilterOperator filterOperator, 컢 source) : base(column)
+                internal CellInterior(AutoFilterColumn column, SpreadsheetGear.AutoFilterOperator filterOperator, IInteriorEx source) : base(column)
                 {
                     if (filterOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
-                    { Initialize(filterOperator, source.셳()); return; }
+                    { Initialize(filterOperator, source.Color); return; }
                     colorOperator = filterOperator;
                     var formats = column.owner.owner.ckd.횩();
                     var format = formats.TakeSpare();
                     format.쓼();
                     var fill = format.쎒();
                     fill.AddFlags(Fill.FillFlags.All);
-                    fill.ApplyPattern(source.쀉());
-                    switch (source.쀉())
+                    fill.ApplyPattern(source.Pattern);
+                    switch (source.Pattern)
                     {
-                        case SpreadsheetGear.Pattern.None: 뽔(fill); break;
+                        case SpreadsheetGear.Pattern.None:
+                            // No fill: the same layout Initialize writes for the NoFill operator
+                            // (the decompiled helper call is declared by no build; guess).
+                            fill.SetPattern(SpreadsheetGear.Pattern.None);
+                            fill.SetColor(毫.eeh);
+                            fill.SetPatternColor(毫.eei);
+                            break;
                         case SpreadsheetGear.Pattern.Solid:
                             // For a solid fill the match colour goes in 삾, beside white in 셳,
                             // which is the same layout Initialize uses for CellColor.
                             fill.SetColor(毫.뽔(255, 255, 255));
-                            fill.SetPatternColor(毫.뽔(source.셳()));
+                            fill.SetPatternColor(毫.뽔(source.Color));
                             break;
 
                         case SpreadsheetGear.Pattern.LinearGradient:
                         case SpreadsheetGear.Pattern.RectangularGradient:
-                            fill.Gradient().삾(source.삾());
+                            fill.Gradient().CopyFrom(source.GetGradient());
                             break;
 
                         default:
-                            fill.SetColor(毫.뽔(source.셳()));
-                            fill.SetPatternColor(毫.뽔(source.뽔()));
+                            fill.SetColor(毫.뽔(source.Color));
+                            fill.SetPatternColor(毫.뽔(source.PatternColor));
                             break;
                     }
 

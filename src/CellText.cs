@@ -1,15 +1,15 @@
 using System;
 
-class CellText : ICellElement, ITextReceiver
+class 䋮 : 䑘, TextCollector
 {
     /// <summary>
     /// Per-row list of cell elements, kept sorted by column; it also owns the glyph storage those
     /// elements' text segments point into.
     /// </summary>
-    internal class CellBlockList : ElementList<ICellElement>, IGlyphStore, IStoreVisitor, ICellBlock
+    internal class CellBlockList : 咖<䑘>, 快, 㡎, 䔍
     {
-        SharedArray<GlyphEntry, GlyphTag> glyphs;
-        GlyphCache cache;
+        FreeListArray<CharacterInfo, GlyphTag> glyphs;
+        ScanContext cache;
         internal CellBlockList()
         {
             glyphs.Reset();
@@ -20,16 +20,16 @@ class CellText : ICellElement, ITextReceiver
         /// </summary>
         internal int FirstColumn { get { return this.Count <= 0 ? -1 : this[0].Column; } }
         internal int LastColumn { get { return this.Count <= 0 ? -1 : this[this.Count - 1].Column; } }
-        internal ICellElement FirstElement { get { return this.Count <= 0 ? null : this[0]; } }
-        internal ICellElement LastElement { get { return this.Count <= 0 ? null : this[this.Count - 1]; } }
+        internal 䑘 FirstElement { get { return this.Count <= 0 ? null : this[0]; } }
+        internal 䑘 LastElement { get { return this.Count <= 0 ? null : this[this.Count - 1]; } }
 
-        GlyphCache Cache { get { return this.cache; } set { this.cache = value; } }
+        ScanContext Cache { get { return this.cache; } set { this.cache = value; } }
 
         /// <summary>
         /// Realigns the row after a horizontal scroll: elements still in view are shifted by the
         /// scroll delta, and the rest release their glyphs and are dropped.
         /// </summary>
-        internal void Update(CellRenderer renderer)
+        internal void Update(另 renderer)
         {
             // Begin runs before the shift check, so the cache is opened even when nothing moved;
             // the caller is expected to close it with End.
@@ -51,13 +51,13 @@ class CellText : ICellElement, ITextReceiver
                 kept = 0;
                 for (index = 0; index < Count; index++)
                 {
-                    ICellElement element = this[index];
+                    䑘 element = this[index];
                     if (element.Column >= first)
                     {
                         // kept never exceeds index, so the write target is always a slot that was
                         // already visited or is the current one.
                         int target = kept++;
-                        ICellElement moved = this[target];
+                        䑘 moved = this[target];
                         if (!object.ReferenceEquals(moved, element))
                         {
                             moved = element;
@@ -87,7 +87,7 @@ class CellText : ICellElement, ITextReceiver
                 int removed = 0;
                 for (; index >= 0; index--)
                 {
-                    ICellElement element = this[index];
+                    䑘 element = this[index];
                     if (element.Column <= last)
                         element.Move(delta, 0);
                     else
@@ -117,7 +117,7 @@ class CellText : ICellElement, ITextReceiver
             }
         }
 
-        internal void Begin(CellRenderer renderer)
+        internal void Begin(另 renderer)
         {
             this.Cache = renderer.GetGlyphCache();
             this.Cache.Begin(this);
@@ -134,13 +134,13 @@ class CellText : ICellElement, ITextReceiver
         /// forces a redraw; any other layout is flattened into a lightweight CellText that keeps
         /// only its column, position, flags and rendered text.
         /// </summary>
-        internal void AddLayout(CellRenderer renderer, CellLayout layout, bool insert)
+        internal void AddLayout(另 renderer, 䪵 layout, bool insert)
         {
             // The layout is registered with the open cache before Prepare, so glyphs it produces
             // are tracked by this list. This requires that Begin has already been called.
             this.Cache.Add(layout);
             layout.Prepare(renderer);
-            ICellElement element;
+            䑘 element;
             if (layout.IsSelfContained())
             {
                 renderer.Invalidate();
@@ -149,7 +149,7 @@ class CellText : ICellElement, ITextReceiver
             else
             {
                 RenderContext context = renderer.GetSelection();
-                CellText text = new CellText();
+                䋮 text = new 䋮();
                 text.Column = layout.GetColumn();
                 text.Left = ((LayoutElement)layout).GetLeft();
                 text.Width = ((LayoutElement)layout).GetWidth();
@@ -165,9 +165,9 @@ class CellText : ICellElement, ITextReceiver
                 this.Add(element);
         }
 
-        internal CellLayout CreateLayout(CellRenderer renderer, int row)
+        internal 䪵 CreateLayout(另 renderer, int row)
         {
-            CellLayout layout = renderer.CreateCellLayout();
+            䪵 layout = renderer.CreateCellLayout();
             this.Cache.Add(layout);
             return layout;
         }
@@ -176,11 +176,11 @@ class CellText : ICellElement, ITextReceiver
         /// Returns true as soon as any element reports a change. The remaining elements are skipped
         /// because the caller treats true as a reason to rebuild the row.
         /// </summary>
-        internal bool Refresh(CellRenderer renderer, int row, int top, int height)
+        internal bool Refresh(另 renderer, int row, int top, int height)
         {
             bool changed = false;
 
-            GlyphCache glyphCache = renderer.GetGlyphCache();
+            ScanContext glyphCache = renderer.GetGlyphCache();
             // This list is pushed as the active store for the whole loop, and the matching Pop
             // must run after it even when the loop exits early.
             glyphCache.Push(this);
@@ -207,7 +207,7 @@ class CellText : ICellElement, ITextReceiver
         /// Draws the row and records the bounds of spilling text in the view's clip list, so
         /// neighbouring cells do not paint over it.
         /// </summary>
-        internal void Render(CellRenderer renderer, int top, int height)
+        internal void Render(另 renderer, int top, int height)
         {
             this.Begin(renderer);
 
@@ -235,7 +235,7 @@ class CellText : ICellElement, ITextReceiver
 
             for (int i =0; i < Count; i++)
             {
-                ICellElement element = this[i];
+                䑘 element = this[i];
                 if (element.Spills)
                 {
                     if (draw)
@@ -262,56 +262,56 @@ class CellText : ICellElement, ITextReceiver
             glyphs.Reset();
         }
 
-        bool IGlyphStore.SupportsMerge { get { return true; } }
-        int ICellBlock.FirstColumn { get { return this.FirstColumn; } }
-        int ICellBlock.LastColumn { get { return this.LastColumn; } }
-        ICellElement ICellBlock.LastElement { get { return this.LastElement; } }
-        int ICellBlock.Count { get { return this.Count; } }
-        ICellElement ICellBlock.this[int index] { get { return this[index]; } }
+        bool 快.SupportsMerge { get { return true; } }
+        int 䔍.FirstColumn { get { return this.FirstColumn; } }
+        int 䔍.LastColumn { get { return this.LastColumn; } }
+        䑘 䔍.LastElement { get { return this.LastElement; } }
+        int 䔍.Count { get { return this.Count; } }
+        䑘 䔍.this[int index] { get { return this[index]; } }
 
         /// <summary>
         /// Reserves room in the shared array and returns the base slot. The entry is written at
         /// base plus offset, so a multi-glyph run shares one base index.
         /// </summary>
-        int IGlyphStore.AddGlyph(ref GlyphEntry entry, int index, int offset)
+        int 快.AddGlyph(ref CharacterInfo entry, int index, int offset)
         {
             int slot = glyphs.Reserve(index, offset, offset + 1, this);
             glyphs.Set(slot + offset, entry);
             return slot;
         }
 
-        void IGlyphStore.GetGlyph(int index, out GlyphEntry entry)
+        void 快.GetGlyph(int index, out CharacterInfo entry)
         {
             entry = glyphs.Get(index);
         }
 
-        void IGlyphStore.GetCodePoint(int index, out int codePoint, out double value)
+        void 快.GetCodePoint(int index, out int codePoint, out double value)
         {
-            GlyphEntry[] items = glyphs.Items;
+            CharacterInfo[] items = glyphs.Items;
             codePoint = items[index].CodePoint;
             value = items[index].NumericValue;
         }
 
-        void IGlyphStore.GetChar(int index, out ushort charValue, out double value)
+        void 快.GetChar(int index, out ushort charValue, out double value)
         {
-            GlyphEntry[] items = glyphs.Items;
+            CharacterInfo[] items = glyphs.Items;
             charValue = items[index].CharValue;
             value = items[index].NumericValue;
         }
 
-        void IGlyphStore.GetValue(int index, out double value, out bool hasValue)
+        void 快.GetValue(int index, out double value, out bool hasValue)
         {
-            GlyphEntry[] items = glyphs.Items;
+            CharacterInfo[] items = glyphs.Items;
             value = items[index].NumericValue;
             hasValue = items[index].HasValue();
         }
 
-        void IGlyphStore.Release(int start, int count)
+        void 快.Release(int start, int count)
         {
             glyphs.Release(start, count);
         }
 
-        int IGlyphStore.Merge(ref int start, ref int count, GlyphEntry[] items, int offset, int length, ref int position, int first, int last)
+        int 快.Merge(ref int start, ref int count, CharacterInfo[] items, int offset, int length, ref int position, int first, int last)
         {
             return glyphs.Merge(ref start, ref count, items, offset, length, ref position, first, last, true);
         }
@@ -321,24 +321,24 @@ class CellText : ICellElement, ITextReceiver
         /// glyphs into the new array. The start index is threaded through so each one continues
         /// where the previous stopped.
         /// </summary>
-        void IStoreVisitor.Visit<TItem, TTag>(ref SharedArray<TItem, TTag> table, TItem[] items, int start, int count, ref int position, int first, int last)
+        void 㡎.Visit<TItem, TTag>(ref FreeListArray<TItem, TTag> table, TItem[] items, int start, int count, ref int position, int first, int last)
         {
-            GlyphEntry[] entries = (GlyphEntry[])(object)items;
+            CharacterInfo[] entries = (CharacterInfo[])(object)items;
             for (int i = 0; i < this.Count; i++)
                 start = this[i].CollectGlyphs(this, entries, start, count, ref position, first, last);
 
             start = this.Cache.GetPending().CollectGlyphs(this, entries, start, count, ref position, first, last);
         }
 
-        void ICellBlock.Reset(int row) { this.Reset(row); }
-        void ICellBlock.Update(CellRenderer renderer) { this.Update(renderer); }
-        void ICellBlock.End() { this.End(); }
-        CellLayout ICellBlock.CreateLayout(CellRenderer renderer, int row) { return this.CreateLayout(renderer, row); }
-        CellLayout.CellLayoutList ICellBlock.Layouts { get { return null; } }
-        CellText.CellBlockList ICellBlock.Blocks { get { return this; } }
-        void ICellBlock.Move(int dx, int dy) { this.Move(dx, dy); }
-        bool ICellBlock.Refresh(CellRenderer renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
-        void ICellBlock.Render(CellRenderer renderer, int top, int height) { this.Render(renderer, top, height); }
+        void 䔍.Reset(int row) { this.Reset(row); }
+        void 䔍.Update(另 renderer) { this.Update(renderer); }
+        void 䔍.End() { this.End(); }
+        䪵 䔍.CreateLayout(另 renderer, int row) { return this.CreateLayout(renderer, row); }
+        䪵.CellLayoutList 䔍.Layouts { get { return null; } }
+        䋮.CellBlockList 䔍.Blocks { get { return this; } }
+        void 䔍.Move(int dx, int dy) { this.Move(dx, dy); }
+        bool 䔍.Refresh(另 renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
+        void 䔍.Render(另 renderer, int top, int height) { this.Render(renderer, top, height); }
     }
 
     int column;
@@ -348,7 +348,7 @@ class CellText : ICellElement, ITextReceiver
     double offsetX;
     double offsetY;
 
-    internal TextLayout.TextSegment evaluator;
+    internal TextBlock.TextSegment evaluator;
 
     internal int Column { get { return this.column; } set { this.column = value; } }
     internal int Left { get { return this.left; } set { this.left = value; } }
@@ -369,7 +369,7 @@ class CellText : ICellElement, ITextReceiver
     /// when the rebuild fails, so the whole row is redone, and otherwise returns true only if the
     /// renderer marks this row as changed.
     /// </summary>
-    internal bool Refresh(CellRenderer renderer, int row, int top, int height)
+    internal bool Refresh(另 renderer, int row, int top, int height)
     {
         if (this.IsFormula)
         {
@@ -380,7 +380,7 @@ class CellText : ICellElement, ITextReceiver
             {
                 SpreadsheetGear.IRange range = renderer.GetCellRange()[row, this.Column];
 
-                CellLayout layout = renderer.CreateCellLayout();
+                䪵 layout = renderer.CreateCellLayout();
                 layout.SetCell(row, this.Column);
                 layout.SetBounds(this.Left, top, this.Width, height);
 
@@ -388,9 +388,9 @@ class CellText : ICellElement, ITextReceiver
 
                 layout.ApplyFormat(renderer, range);
 
-                GlyphCache cache = renderer.GetGlyphCache();
-                IGlyphStore activeStore = cache.GetActiveStore(), sharedStore = cache.GetSharedStore();
-                if (!((TextLayout)layout).GetBuilder().TryBuild(activeStore, sharedStore, ref evaluator))
+                ScanContext cache = renderer.GetGlyphCache();
+                快 activeStore = cache.GetActiveStore(), sharedStore = cache.GetSharedStore();
+                if (!((TextBlock)layout).GetBuilder().TryBuild(activeStore, sharedStore, ref evaluator))
                     return true;
             }
         }
@@ -402,7 +402,7 @@ class CellText : ICellElement, ITextReceiver
         this.Left = this.Left + dx;
     }
 
-    internal void Draw(RenderContext context, GlyphCache cache, int top, int height)
+    internal void Draw(RenderContext context, ScanContext cache, int top, int height)
     {
         // An empty segment draws nothing, and the clip is set only around the actual draw so that
         // SetClip and ResetClip always come in pairs.
@@ -418,17 +418,17 @@ class CellText : ICellElement, ITextReceiver
         }
     }
 
-    int ICellElement.Column { get { return this.Column; } }
-    bool ICellElement.HasOverflow { get { return this.HasOverflow; } }
-    bool ICellElement.Spills { get { return this.Spills; } }
-    헹 ICellElement.GetBounds(int top, int height) { return this.GetBounds(top, height); }
-    bool ICellElement.Refresh(CellRenderer renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
-    void ICellElement.Move(int dx, int dy) { this.Move(dx, dy); }
-    void ICellElement.Draw(RenderContext context, GlyphCache cache, int top, int height) { this.Draw(context, cache, top, height); }
-    void ICellElement.Release(IGlyphStore store) { evaluator.Release(store); }
-    int ICellElement.CollectGlyphs(IGlyphStore store, GlyphEntry[] items, int start, int count, ref int position, int first, int last) { return evaluator.CollectGlyphs(store, items, start, count, ref position, first, last); }
+    int 䑘.쪤() { return this.Column; }
+    bool 䑘.쭙() { return this.HasOverflow; }
+    bool 䑘.찎() { return this.Spills; }
+    헹 䑘.쪤(int top, int height) { return this.GetBounds(top, height); }
+    bool 䑘.쪤(另 renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
+    void 䑘.랒(int dx, int dy) { this.Move(dx, dy); }
+    void 䑘.쪤(RenderContext context, ScanContext cache, int top, int height) { this.Draw(context, cache, top, height); }
+    void 䑘.쪤(快 store) { evaluator.Release(store); }
+    int 䑘.쪤(快 store, CharacterInfo[] items, int start, int count, ref int position, int first, int last) { return evaluator.CollectGlyphs(store, items, start, count, ref position, first, last); }
 
-    void ITextReceiver.SetText(TextLayout.TextSegment segment, double offsetX, double offsetY, bool clip)
+    void TextCollector.Add(TextBlock.TextSegment segment, double offsetX, double offsetY, bool clip)
     {
         this.evaluator = segment;
         this.OffsetX = offsetX;

@@ -1,67 +1,42 @@
 using SpreadsheetGear.Shapes;
 
 /// <summary>
-/// Tool that swaps its selection handles for a chart overlay button while the button is shown.
+/// The view of a shape group (ShapeBase.ShapeCollection.AddShape makes one for ShapeType.Group, as
+/// the other builds make their group view there). A group draws nothing itself; it is hit through
+/// its rotated and flipped frame.
 /// </summary>
 internal class ChartAwareShapeTool : ShapeBase
 {
-	private bool showButton;
-
 	internal ChartAwareShapeTool(ShapeBase.ShapeCollection collection) : base(collection)
 	{
 	}
 
-	internal override SelectionHandles.HandleMode GetHandleMode()
+	internal override bool HitTest(RenderDevice device, int tolerance, int x, int y)
 	{
-		if (this.showButton)
-			return SelectionHandles.HandleMode.Hidden;
-		return base.GetHandleMode();
-	}
-
-	internal override bool SelectHit(IRenderTarget renderTarget, int hitToleranceInPixels, int x, int y)
-	{
-		// While the overlay button is shown the shape cannot be selected by clicking.
-		if (this.GetHandleMode() == SelectionHandles.HandleMode.Hidden)
-			return false;
-
 		// The inflated bounds are a cheap first test; only points inside them pay for building the
 		// rotated and flipped path.
-		PixelRectangle obj = GetBounds();
-		obj.Inflate(hitToleranceInPixels, hitToleranceInPixels);
-		bool result = obj.Contains(x, y);
+		헹 bounds = GetBounds();
+		bounds.쀉(tolerance, tolerance);
+		bool result = bounds.삾(x, y);
 		if (result)
 		{
-			ShapePath anyShape = renderTarget.CreateShapePath(AutoShapeType.Rectangle);
+			ShapeCanvas path = device.CreateAutoShapeCanvas(AutoShapeType.Rectangle);
 			try
 			{
-				renderTarget.BuildPath(anyShape, GetBounds(), this.GetRotation(), this.IsFlippedHorizontally(), this.IsFlippedVertically());
-				result = anyShape.ContainsScreenPoint(x, y, hitToleranceInPixels * 2);
+				device.DrawCanvas(path, GetBounds(), GetRotation(), IsFlippedHorizontally(), IsFlippedVertically());
+				// The point must lie within twice the tolerance of the frame's outline.
+				result = path.OutlineContains(x, y, tolerance * 2);
 			}
 			finally
 			{
 				// The path is released even if building or testing it throws.
-				anyShape.Release();
+				path.Reset();
 			}
 		}
 		return result;
 	}
 
-	internal override void DrawHandles(RenderContext context)
+	internal override void DrawContent(RenderContext context)
 	{
-	}
-
-	internal override void Draw(RenderContext context, ShapeDrawer drawer)
-	{
-		base.Draw(context, drawer);
-		if (this.showButton)
-			drawer.GetChartRenderer().GetOverlayRenderer().Draw(context, this);
-	}
-
-	internal override void HandleCalculate()
-	{
-		base.HandleCalculate();
-		// The button shows only outside design and layout mode and only when the shape's cell
-		// range meets its range bounds, so it is recalculated here rather than at draw time.
-		this.showButton = !((ShapeElement)this).IsDesignMode() && !this.IsLayoutMode() && this.GetCellRange().Intersects(this.GetRangeBounds(), true);
 	}
 }

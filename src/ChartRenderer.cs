@@ -683,13 +683,18 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
     ChangeFlags IViewHost.GetChanges() => Dirty.GetChangeFlags();
 
+    /// <summary>
+    /// Loads the chart's shapes into the shape list (ShapeBase's Reload calls this as LoadShapes;
+    /// V0 ChartCanvas IShapeHost.ReloadShapes). The host's device is taken for the visit and given
+    /// back in finally (V0 AcquireWorkbook/ReleaseWorkbook stand where IChartHost has GetMetrics
+    /// and Refresh).
+    /// </summary>
     void IViewHost.SetSuspended(bool value)
     {
-        坪 workbook = Container.GetWorkbookContext();
-        // EndEdit runs even if committing the shapes throws.
+        RenderDevice device = Container.GetMetrics();
         try
         {
-            ChartInternal.CommitShapes(this, workbook);
+            ChartInternal.VisitShapes(this, device);
         }
         finally
         {
@@ -697,14 +702,20 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         }
     }
 
+    /// <summary>
+    /// One visited shape: added to (or refreshed in) the shape list with its frame and clip frame
+    /// (V0 IShapeVisitor.Visit(workbook, shape, oldBounds, newBounds)).
+    /// </summary>
+    internal void PlaceShape(IShape shape, 헹 frame, 헹 clipFrame) => Shapes.AddShape(shape, frame, clipFrame);
+
     bool IViewHost.IsSelected(IShape shape) => shape.PrintObject;
 
     void IViewHost.Refresh() => Container.Refresh();
 
-    // The shape change sink of this decompile (OnShapeChanged: nothing; OnShapeMoved: the shape
-    // list moves the shape) is dropped: no build declares or calls that interface. The nearest
-    // V1 interface, IShapeRenderer (Render(context, shape, from, to) / Render(context, shape,
-    // GridRect)), has neither implementer nor caller either.
+    // The shape sink interface of this decompile (OnShapeChanged(workbook, shape, GridRect): nothing;
+    // OnShapeMoved(workbook, shape, old, new): add to the shape list) is declared by no build; it is
+    // V0's IShapeVisitor (ChartCanvas.Visit x2). Its one used callback is PlaceShape below, which
+    // 沥.VisitShapes calls directly.
 
     /// <summary>
     /// The chart title label. Its selection kind and format come from the chart's title.

@@ -32,6 +32,37 @@ internal sealed partial class CalcEngine : 鲴 {
         return ParseFormula(length, record, (䭥)null, false, false, 矰.뽔, record.CurrentContext, false, false, true, false);
     }
 
+    /// <summary>
+    /// The formula of an ARRAY record over area (its first cell is the record's cell): parsed with
+    /// operands as arrays, as CalcEngine.ParseSharedFormula does for &lt;f t="array"&gt;.
+    /// </summary>
+    internal Formula2 뽔(int length, BiffRecordStream record, GridRect area) {
+        Formula2 formula = ParseFormula(length, record, (䭥)null, false, false, 矰.삾, record.CurrentContext, false, false, true, !area.IsSingleCell);
+        return new 壔.忦(record.CurrentContext, area, formula);
+    }
+
+    /// <summary>
+    /// Start of a streamed BIFF part (record.IsStreaming): the defined names read so far bind again
+    /// the formulas that depend on their context (names defined after the one that uses them), once;
+    /// the readable copy names it RebindBlock (a dirty stream is left as it is).
+    /// </summary>
+    internal void 뽔(BiffRecordStream record) {
+        if (record.IsDirty) {
+            return;
+        }
+
+        this.isRebinding = true;
+        PooledList<壔.另, 壔.另.CellReferenceState> names = record.Cache.CellReferenceList;
+        for (int index = 0; index < record.BlockLength && index < names.Count; index++) {
+            Formula2 formula = names[index].쪤();
+            if (formula != null && formula.DependsOnContext()) {
+                formula.浕(this);
+            }
+        }
+
+        record.IsStreaming = this.isRebinding = false;
+    }
+
     internal Formula2 ParseFormula(int length, BiffRecordStream record, 䭥 arrayData, bool localNames, bool isRelative, 矰 referenceMode, Worksheet sheet, bool resetPosition, bool skipMemData, bool wrapImplicit, bool refFlag) {
         if (record.IsStreaming) {
             this.뽔(record);

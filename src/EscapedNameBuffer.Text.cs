@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Text;
 
 internal partial struct EscapedNameBuffer
 {
@@ -43,5 +45,81 @@ internal partial struct EscapedNameBuffer
 		int length = 찎();
 		Array.Copy(chars, start + count + 1, chars, start + 1, length - start - count);
 		chars[0] = (char)(length - count);
+	}
+
+	/// <summary>
+	/// Appends a number rounded to digits significant digits, as a value shown in General form
+	/// (a number taken as text: 匬.FormatTo gives 15 digits): fixed notation while it has at most
+	/// 20 integer digits and fewer than 19 fraction digits, else scientific with an exponent of at
+	/// least two digits (1.5E+21); trailing fraction zeros are dropped, the culture's decimal
+	/// separator is used. Joined from the other build's copy of this buffer (StringBuffer.cs
+	/// AppendDouble); the digits come from the runtime's rounding to digits places.
+	/// </summary>
+	internal void AppendDouble(double value, int digits, 霌 culture)
+	{
+		AppendDouble(value, digits, 20, 19, culture);
+	}
+
+	internal void AppendDouble(double value, int digits, int maxIntegerDigits, int maxFractionDigits, 霌 culture)
+	{
+		if (value == 0.0 || double.IsNaN(value) || double.IsInfinity(value))
+		{
+			식(value == 0.0 ? "0" : value.ToString(CultureInfo.InvariantCulture));
+			return;
+		}
+		StringBuilder text = new StringBuilder(32);
+		if (value < 0.0)
+		{
+			text.Append('-');
+			value = -value;
+		}
+		string scientific = value.ToString("E" + (digits - 1).ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+		int marker = scientific.IndexOf('E');
+		string mantissa = scientific.Substring(0, marker).Replace(".", "");
+		int exponent = int.Parse(scientific.Substring(marker + 1), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture);
+		int integerDigits = exponent + 1;
+		int count = mantissa.Length;
+		// Trailing zeros of the fraction go; a number shown in scientific form loses them too.
+		while (count > 1 && (count > integerDigits || integerDigits >= maxIntegerDigits + 1) && mantissa[count - 1] == '0')
+		{
+			count--;
+		}
+		int fractionDigits = count - integerDigits;
+		char separator = culture.DecimalSeparator();
+		if (integerDigits <= maxIntegerDigits && fractionDigits < maxFractionDigits)
+		{
+			if (integerDigits > 0)
+			{
+				if (fractionDigits > 0)
+				{
+					text.Append(mantissa, 0, integerDigits).Append(separator).Append(mantissa, integerDigits, fractionDigits);
+				}
+				else
+				{
+					text.Append(mantissa, 0, count).Append('0', integerDigits - count);
+				}
+			}
+			else
+			{
+				// Exponent -3 with digit 5 gives 0.005.
+				text.Append('0').Append(separator).Append('0', -integerDigits).Append(mantissa, 0, count);
+			}
+		}
+		else
+		{
+			text.Append(mantissa[0]);
+			if (count > 1)
+			{
+				text.Append(separator).Append(mantissa, 1, count - 1);
+			}
+			text.Append(exponent >= 0 ? "E+" : "E-");
+			int magnitude = Math.Abs(exponent);
+			if (magnitude < 10)
+			{
+				text.Append('0');
+			}
+			text.Append(magnitude.ToString(CultureInfo.InvariantCulture));
+		}
+		식(text.ToString());
 	}
 }

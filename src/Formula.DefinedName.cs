@@ -27,6 +27,8 @@ internal partial class 壔
 			Marked = 0x80
 		}
 
+		/// <summary>Hash of the name's text, case folded (Rehash; kept when a name is copied or loaded over its pool entry).</summary>
+		private int drm;
 		private string drn;
 		private Flags dro;
 		private byte drp;
@@ -53,6 +55,12 @@ internal partial class 壔
 		public override int GetHashCode()
 		{
 			return 繍.뽔(繍.HashFolded(drq.GetChars(), 1, drq.GetLength()), drs == null ? -1 : drs.Index);
+		}
+
+		/// <summary>Computes drm again after the name's text changed.</summary>
+		private void Rehash()
+		{
+			drm = 繍.HashFolded(drq.GetChars(), 1, drq.GetLength());
 		}
 
 		internal override 另 GetSelf()
@@ -123,6 +131,13 @@ internal partial class 壔
 		void SpreadsheetGear.IName.Delete()
 		{
 			팠();
+		}
+
+		/// <summary>Whether the name is shown (no hidden="1"); IName.Visible (AutoFilter hides _FilterDatabase).</summary>
+		public bool Visible
+		{
+			get { return (dro & Flags.Visible) != 0; }
+			set { dro = value ? dro | Flags.Visible : dro & ~Flags.Visible; }
 		}
 
 		internal bool IsEvaluating()
@@ -220,10 +235,10 @@ internal partial class 壔
 				int column = 0;
 				if (!absolute)
 					GetOrigin(out row, out column);
-				FormulaParser.PrintState state = this.GetContext().GetPrintState();
-				state.settings.definedName = true;
-				this.GetContext().Print(ref state.settings, GetPrintFlags(), row, column, this.쪤(), style, ref text);
-				state.settings.definedName = false;
+				// Written as a cell's formula is (CalcEngine.WriteFormula); the readable copy also set a
+				// print flag here so that names print their references sheet-qualified.
+				CalcEngine engine = this.GetContext();
+				engine.WriteFormula(ref engine.GetFrame().state, sheet, row, column, this.쪤(), style, ref text);
 				return;
 			}
 			text.SetLength(0);
@@ -321,13 +336,60 @@ internal partial class 壔
 
 		private 另 Load(XmlPartReader reader)
 		{
-			LoadHandler handler = new LoadHandler();
-			handler.Reader = reader;
-			handler.Owner = this;
 			drq.SetLength(0);
 			drn = null;
 			dro = Flags.Visible;
-			handler.Reader.ReadAttributes(new XmlHandler(handler.Handle));
+			// The attributes that Save writes (the readable copy's LoadHandler); the other
+			// attributes of <definedName> are not kept.
+			reader.ForEachAttribute(new SimpleCallback(delegate
+			{
+				switch (reader.CurrentLocalName())
+				{
+				case "name":
+					drq = new EscapedNameBuffer(reader.GetValue());
+					break;
+				case "comment":
+					drn = reader.GetValue();
+					break;
+				case "localSheetId":
+					drs = this.GetWorkbook().식(reader.ReadInt());
+					IsLocal = drs != null;
+					break;
+				case "hidden":
+					if (reader.ReadBoolean())
+						dro &= ~Flags.Visible;
+					break;
+				case "function":
+					if (reader.ReadBoolean())
+						dro |= Flags.Function;
+					break;
+				case "vbProcedure":
+					if (reader.ReadBoolean())
+						dro |= Flags.Procedure;
+					break;
+				case "publishToServer":
+					if (reader.ReadBoolean())
+						dro |= Flags.PublishToServer;
+					break;
+				case "workbookParameter":
+					if (reader.ReadBoolean())
+						dro |= Flags.WorkbookParameter;
+					break;
+				case "functionGroupId":
+					drp = (byte)reader.ReadInt();
+					break;
+				case "customMenu":
+				case "description":
+				case "help":
+				case "statusBar":
+				case "shortcutKey":
+				case "xlm":
+					break;
+				default:
+					reader.CheckAttribute();
+					break;
+				}
+			}));
 			this.Rehash();
 			另 result = this.GetPool()[this];
 			if (result == null)
@@ -344,7 +406,7 @@ internal partial class 壔
 				result.RestoreReferences(references);
 			}
 			坪 context = this.GetWorkbook();
-			handler.Reader.ReadText(ref context.workbookSet.formulaBuffer);
+			context.workbookSet.formulaBuffer.숨(reader.ReadText());
 			if (context.workbookSet.formulaBuffer.Length() != 0)
 			{
 				result.AddReference();
@@ -1118,14 +1180,14 @@ internal partial class 壔
 				{
 					PooledList<另, CellReferenceState> names = scope.Reader.GetWorkbookReader().names.Items;
 					CalcEngine parser = this.GetContext();
-					parser.resolving = true;
+					parser.isRebinding = true;
 					for (int index = 0; index < names.Count; index++)
 					{
 						Formula2 formula = names[index].쪤();
 						if (formula != null && formula.DependsOnContext())
 							formula.浕(parser);
 					}
-					parser.resolving = false;
+					parser.isRebinding = false;
 				}
 			}
 

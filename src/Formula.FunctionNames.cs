@@ -51,7 +51,7 @@ internal partial class 壔
 		};
 
 		/// <summary>The name of the built-in function of a code, or null (the add-in code 255 has none).</summary>
-		private static string BuiltInName(int id)
+		internal static string BuiltInName(int id)
 		{
 			return id >= 0 && id < BuiltInNames.Length ? BuiltInNames[id] : null;
 		}

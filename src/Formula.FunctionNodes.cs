@@ -301,6 +301,80 @@ internal partial class 壔
 		{
 			return this is NumberLiteral;
 		}
+
+		/// <summary>
+		/// Spreads the function over its array arguments: the arguments' values stand in the slots
+		/// from first on; for each place of the largest array the function is evaluated
+		/// (CalcFromStack) on that place's items (an argument it does not spread over, or of one
+		/// row or column, is taken whole or along that row or column; a place past an argument's
+		/// size gives #N/A), in jump mode; the results, an array, replace the first argument's
+		/// value. The callers pass flag false; what true would change no caller shows.
+		/// </summary>
+		internal void UpdateJumpOperators(ref CalcEngine.CalcContext state, int first, bool flag)
+		{
+			int count = ChildCount();
+			int rows = 1;
+			int columns = 1;
+			for (int i = 0; i < count; i++)
+			{
+				if (!SupportsOperator(i))
+				{
+					int r = 1;
+					int c = 1;
+					state.SegmentArray[first + i].뽔(ref r, ref c);
+					rows = System.Math.Max(rows, r);
+					columns = System.Math.Max(columns, c);
+				}
+			}
+			剼 results = new 剼(rows, columns);
+			bool wasJumping = state.IsJumping();
+			state.RestoreIsJumping(true);
+			for (int row = 0; row < rows; row++)
+			{
+				for (int column = 0; column < columns; column++)
+				{
+					匬 item = results.뽔(results.삾(row, column));
+					int stackBase = state.SegmentIndex + 1;
+					bool outside = false;
+					for (int i = 0; i < count; i++)
+					{
+						凇 argument = state.SegmentArray[first + i];
+						state.PushSlot();
+						凇 slot = state.ActiveSegment;
+						if (SupportsOperator(i))
+						{
+							slot.SetOperator(ref state, argument, false);
+							continue;
+						}
+						int r = 1;
+						int c = 1;
+						argument.뽔(ref r, ref c);
+						if ((r > 1 && row >= r) || (c > 1 && column >= c))
+						{
+							outside = true;
+							continue;
+						}
+						argument.쀉(ref state, r == 1 ? 0 : row, c == 1 ? 0 : column, slot);
+					}
+					if (outside)
+					{
+						item.SetValue(SpreadsheetGear.ValueError.NA);
+					}
+					else
+					{
+						CalcFromStack(ref state, stackBase, item);
+						if (state.HasError)
+						{
+							item.SetErrorFrom(ref state);
+							state.ResetStatus();
+						}
+					}
+					state.PopSlots(count);
+				}
+			}
+			state.RestoreIsJumping(wasJumping);
+			state.SegmentArray[first].SetTable(results);
+		}
 	}
 
 	/// <summary>
@@ -465,80 +539,6 @@ internal partial class 壔
 			{
 				state.SegmentArray[first + i].CalcArrayValue(ref state);
 			}
-		}
-
-		/// <summary>
-		/// Spreads the function over its array arguments: the arguments' values stand in the slots
-		/// from first on; for each place of the largest array the function is evaluated
-		/// (CalcFromStack) on that place's items (an argument it does not spread over, or of one
-		/// row or column, is taken whole or along that row or column; a place past an argument's
-		/// size gives #N/A), in jump mode; the results, an array, replace the first argument's
-		/// value. The callers pass flag false; what true would change no caller shows.
-		/// </summary>
-		internal void UpdateJumpOperators(ref CalcEngine.CalcContext state, int first, bool flag)
-		{
-			int count = ChildCount();
-			int rows = 1;
-			int columns = 1;
-			for (int i = 0; i < count; i++)
-			{
-				if (!SupportsOperator(i))
-				{
-					int r = 1;
-					int c = 1;
-					state.SegmentArray[first + i].뽔(ref r, ref c);
-					rows = System.Math.Max(rows, r);
-					columns = System.Math.Max(columns, c);
-				}
-			}
-			剼 results = new 剼(rows, columns);
-			bool wasJumping = state.IsJumping();
-			state.RestoreIsJumping(true);
-			for (int row = 0; row < rows; row++)
-			{
-				for (int column = 0; column < columns; column++)
-				{
-					匬 item = results.뽔(results.삾(row, column));
-					int stackBase = state.SegmentIndex + 1;
-					bool outside = false;
-					for (int i = 0; i < count; i++)
-					{
-						凇 argument = state.SegmentArray[first + i];
-						state.PushSlot();
-						凇 slot = state.ActiveSegment;
-						if (SupportsOperator(i))
-						{
-							slot.SetOperator(ref state, argument, false);
-							continue;
-						}
-						int r = 1;
-						int c = 1;
-						argument.뽔(ref r, ref c);
-						if ((r > 1 && row >= r) || (c > 1 && column >= c))
-						{
-							outside = true;
-							continue;
-						}
-						argument.쀉(ref state, r == 1 ? 0 : row, c == 1 ? 0 : column, slot);
-					}
-					if (outside)
-					{
-						item.SetValue(SpreadsheetGear.ValueError.NA);
-					}
-					else
-					{
-						CalcFromStack(ref state, stackBase, item);
-						if (state.HasError)
-						{
-							item.SetErrorFrom(ref state);
-							state.ResetStatus();
-						}
-					}
-					state.PopSlots(count);
-				}
-			}
-			state.RestoreIsJumping(wasJumping);
-			state.SegmentArray[first].SetTable(results);
 		}
 	}
 

@@ -15,6 +15,10 @@ internal partial class 壔
 			while (operand.code == 儍.쀉.츭 || operand.code == 儍.쀉.턁)
 			{
 				operand = operand.妉(0);
+				if (operand == null)
+				{
+					return;
+				}
 			}
 			int code = (int)operand.code;
 			if (code < 32 || code >= 128)

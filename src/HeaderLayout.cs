@@ -1,6 +1,6 @@
 internal partial class HeaderLayout : UIElement.Appearance
 {
-	private 낣 qgc;
+	private 啐 qgc;
 
 	private HeaderCollection qgd;
 
@@ -64,7 +64,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		䪵.CellLayoutList 짯();
 	}
 
-	internal HeaderLayout(낣 A_0)
+	internal HeaderLayout(啐 A_0)
 	{
 		qgc = A_0;
 	}
@@ -96,7 +96,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal int RowHeaderExtent()
 	{
-		return qgc.qxq() + WindowInfo().㛵();
+		return qgc.식() + WindowInfo().㛵();
 	}
 
 	internal bool HasRowHeaders()
@@ -111,7 +111,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal int RowHeaderScreenLeft()
 	{
-		return qgc.qxr() + qgl;
+		return qgc.숨() + qgl;
 	}
 
 	internal int SheetHeight()
@@ -121,7 +121,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal int SheetBottom()
 	{
-		return qgc.qxr() + WindowInfo().㝎();
+		return qgc.숨() + WindowInfo().㝎();
 	}
 
 	internal 헹 ViewBounds()
@@ -152,7 +152,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal int ColumnHeaderScreenLeft()
 	{
-		return qgc.qxq() + qgj;
+		return qgc.식() + qgj;
 	}
 
 	internal 헹 HeaderBounds()
@@ -215,7 +215,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 	{
 		// Layout is redone only when the flag checked here is set; it is then reset with the call
 		// at the end.
-		if (qgc.コ().qpj())
+		if (qgc.팠().츭())
 		{
 			UpdateLayoutMode(A_0);
 			SetSurface(A_0, false);
@@ -231,7 +231,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			LayoutColumnHeaders(A_0);
 			LayoutRowHeaders(A_0);
 			ResetSurface(A_0, false);
-			qgc.コ().qpq((곐)4);
+			qgc.팠().쀉(䶉.셳);
 		}
 	}
 
@@ -247,7 +247,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 				헹 result = item.쑇();
 				// Stored bounds are relative to the view; the origin offset turns them into
 				// absolute coordinates.
-				result.뽔(qgc.qxq(), qgc.qxr());
+				result.뽔(qgc.식(), qgc.숨());
 				return result;
 			}
 		}
@@ -263,7 +263,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			if (item.쎒() == A_0)
 			{
 				헹 result = item.쑇();
-				result.뽔(qgc.qxq(), qgc.qxr());
+				result.뽔(qgc.식(), qgc.숨());
 				return result;
 			}
 		}
@@ -453,7 +453,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 	{
 		if (HasRowHeaders())
 		{
-			SpreadsheetGear.IWorkbookSet workbookSet = qgc.qyh();
+			SpreadsheetGear.IWorkbookSet workbookSet = qgc.쓼().Workbook.WorkbookSet;
 			녕.AxisInfo axis = RowAxis();
 			// Row headers stack downward from the first visible row's top; each advances the
 			// position by its height.
@@ -590,7 +590,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	private void GetHeaderFont(RenderContext A_0, out string A_1, out float A_2, out SpreadsheetGear.Color A_3)
 	{
-		SpreadsheetGear.IWorkbook workbook = qgc.qyi().Workbook;
+		SpreadsheetGear.IWorkbook workbook = qgc.줺().bmj().Workbook;
 		A_1 = ChartUtil.GetDefaultFontName(workbook);
 		A_2 = ChartUtil.GetDefaultFontSize(workbook);
 		A_3 = ChartUtil.DefaultFontColor;

@@ -6,21 +6,38 @@ using SpreadsheetGear;
 /// Collects changed cell areas until Resolve turns them into ranges and BuildRects into pixel
 /// rectangles. While suspended, added areas are ignored.
 /// </summary>
-internal class InvalidationTracker
+internal class 咛
 {
-	private sg_쁵 pendingCells;
+	private AreaGrid pendingCells;
 
-	private sg_쁵 pendingSecondary;
+	private AreaGrid pendingSecondary;
 
-	private sg_칷 invalidRanges;
+	private 坯 invalidRanges;
 
-	private sg_칷 secondaryRanges;
+	private 坯 secondaryRanges;
 
-	private List<sg_쪃> invalidRects;
+	private List<헹> invalidRects;
 
-	private sg_췒 kind;
+	private PendingKind kind;
 
-	private sg_췇 flags;
+	private RedrawFlags flags;
+
+	/// <summary>What is pending: nothing, nothing while suspended, the whole sheet, or the added areas.</summary>
+	private enum PendingKind
+	{
+		None,
+		Suspended,
+		All,
+		Partial
+	}
+
+	[System.Flags]
+	private enum RedrawFlags
+	{
+		None = 0,
+		Flagged = 1,
+		Full = 2
+	}
 
 	private bool hasPendingSecondary;
 
@@ -48,31 +65,31 @@ internal class InvalidationTracker
 	[SpecialName]
 	internal bool IsFullyFlagged()
 	{
-		return (flags & sg_췇.빏) != 0;
+		return (flags & RedrawFlags.Full) != 0;
 	}
 
 	[SpecialName]
 	internal bool IsFlagged()
 	{
-		return (flags & sg_췇.비) != 0;
+		return (flags & RedrawFlags.Flagged) != 0;
 	}
 
 	[SpecialName]
 	internal bool HasPending()
 	{
-		return kind != sg_췒.븹;
+		return kind != PendingKind.None;
 	}
 
 	[SpecialName]
 	internal bool IsSuspended()
 	{
-		return kind == sg_췒.비;
+		return kind == PendingKind.Suspended;
 	}
 
 	[SpecialName]
 	internal bool IsAllInvalid()
 	{
-		return kind == sg_췒.빏;
+		return kind == PendingKind.All;
 	}
 
 	[SpecialName]
@@ -84,43 +101,43 @@ internal class InvalidationTracker
 	[SpecialName]
 	internal bool IsPartial()
 	{
-		return kind == sg_췒.빚;
+		return kind == PendingKind.Partial;
 	}
 
 	[SpecialName]
-	internal sg_칷 InvalidRanges()
+	internal 坯 InvalidRanges()
 	{
 		return invalidRanges;
 	}
 
 	[SpecialName]
-	internal sg_칷 SecondaryRanges()
+	internal 坯 SecondaryRanges()
 	{
 		return secondaryRanges;
 	}
 
 	[SpecialName]
-	internal List<sg_쪃> InvalidRects()
+	internal List<헹> InvalidRects()
 	{
 		return invalidRects;
 	}
 
-	internal InvalidationTracker()
+	internal 咛()
 	{
 		// Capacity covers the full grid, 16384 columns by 1048576 rows; note the pending sets take
 		// column before row.
-		pendingCells = new sg_쁵(16383, 1048575);
-		pendingSecondary = new sg_쁵(16383, 1048575);
-		invalidRanges = new sg_칷(1);
-		secondaryRanges = new sg_칷(1);
-		invalidRects = new List<sg_쪃>(1);
-		kind = sg_췒.븹;
-		flags = sg_췇.븹;
+		pendingCells = new AreaGrid(16383, 1048575);
+		pendingSecondary = new AreaGrid(16383, 1048575);
+		invalidRanges = new 坯(1);
+		secondaryRanges = new 坯(1);
+		invalidRects = new List<헹>(1);
+		kind = PendingKind.None;
+		flags = RedrawFlags.None;
 	}
 
-	internal void AddArea(sg_읠 range)
+	internal void AddArea(GridRect range)
 	{
-		AddArea(range.뺽(), range.뼕(), range.뺲(), range.뼊());
+		AddArea(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn);
 	}
 
 	internal void AddArea(int row1, int column1, int row2, int column2)
@@ -128,8 +145,8 @@ internal class InvalidationTracker
 		if (!IsSuspended())
 		{
 			// Arguments are passed column first, the reverse of this method's parameters.
-			pendingCells.빚(column1, row1, column2, row2);
-			kind = sg_췒.빚;
+			pendingCells.식(column1, row1, column2, row2);
+			kind = PendingKind.Partial;
 		}
 	}
 
@@ -137,14 +154,14 @@ internal class InvalidationTracker
 	{
 		if (!IsSuspended())
 		{
-			pendingSecondary.빚(column1, row1, column2, row2);
+			pendingSecondary.식(column1, row1, column2, row2);
 			hasPendingSecondary = true;
 		}
 	}
 
-	internal void Resolve(CellRenderContext context)
+	internal void Resolve(另 context)
 	{
-		Resolve(context, context.Worksheet());
+		Resolve(context, context.윛());
 	}
 
 	internal void Resolve(IWorksheet worksheet)
@@ -152,7 +169,7 @@ internal class InvalidationTracker
 		Resolve(null, worksheet);
 	}
 
-	private void Resolve(CellRenderContext context, IWorksheet worksheet)
+	private void Resolve(另 context, IWorksheet worksheet)
 	{
 		if (!HasPending())
 		{
@@ -163,11 +180,11 @@ internal class InvalidationTracker
 			// Mapping is skipped when a context exists but its rows have no content; without a
 			// context the worksheet always maps.
 			bool map = context == null || context.RowsHaveContent();
-			invalidRanges.빥(1);
-			sg_쁵.bd cursor = new sg_쁵.bd(pendingCells);
-			while (cursor.빏())
+			invalidRanges.숨(1);
+			AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(pendingCells);
+			while (cursor.삾())
 			{
-				cursor.븹(out var range);
+				cursor.뽔(out var range);
 				if (map)
 				{
 					if (context == null)
@@ -179,18 +196,18 @@ internal class InvalidationTracker
 						context.MapRange(ref range);
 					}
 				}
-				invalidRanges.비(range);
+				invalidRanges.쀉(range);
 			}
 		}
 		else
 		{
 			// Any pending state that is not partial resolves to the whole sheet.
-			invalidRanges.빥(1);
-			invalidRanges.비(0, 0, 1048575, 16383);
+			invalidRanges.숨(1);
+			invalidRanges.쀉(0, 0, 1048575, 16383);
 		}
 		// Pending work is consumed, so a second Resolve without new areas keeps the previous
 		// ranges.
-		kind = sg_췒.븹;
+		kind = PendingKind.None;
 	}
 
 	internal void ResolveSecondary()
@@ -199,36 +216,37 @@ internal class InvalidationTracker
 		{
 			return;
 		}
-		secondaryRanges.빥(1);
-		sg_쁵.bd cursor = new sg_쁵.bd(pendingSecondary);
-		while (cursor.빏())
+		secondaryRanges.숨(1);
+		AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(pendingSecondary);
+		while (cursor.삾())
 		{
-			cursor.븹(out var range);
-			secondaryRanges.비(range);
+			cursor.뽔(out var range);
+			secondaryRanges.쀉(range);
 		}
 		hasPendingSecondary = false;
 	}
 
-	internal void BuildRects(sg_칡 layout)
+	internal void BuildRects(SheetViewLayout layout)
 	{
 		if (!IsAllInvalid())
 		{
 			invalidRects.Clear();
-			int count = invalidRanges.비();
+			int count = invalidRanges.쀉();
 			for (int i = 0; i < count; i++)
 			{
-				sg_읠 range = invalidRanges[i];
-				sg_쪃 rect = layout.븹(range, A_1: false, sg_칡.abv.븹);
+				GridRect range = invalidRanges.셳(i);
+				헹 rect = layout.GetBounds(range, false, SheetViewLayout.Axis.View);
 				// Ranges that map to an empty rectangle are dropped.
-				if (!rect.븹())
+				if (!rect.뽔())
 				{
 					// Each rectangle is widened by one unit to the right and bottom so its edge
 					// pixels are included.
-					rect.비(layout.삋());
-					int edge = rect.빻();
-					rect.빚(edge + 1);
-					edge = rect.빰();
-					rect.빏(edge + 1);
+					헹 view = layout.VisibleBounds();
+					rect = 헹.뽔(System.Math.Max(rect.쓼(), view.쓼()), System.Math.Max(rect.쑇(), view.쑇()), System.Math.Min(rect.셳(), view.셳()), System.Math.Min(rect.쀉(), view.쀉()));
+					int edge = rect.쎒();
+					rect.셳(edge + 1);
+					edge = rect.식();
+					rect.삾(edge + 1);
 					invalidRects.Add(rect);
 				}
 			}
@@ -237,23 +255,23 @@ internal class InvalidationTracker
 		{
 			invalidRects.Clear();
 			// Everything invalid is represented by a single unbounded rectangle.
-			invalidRects.Add(new sg_쪃(0, 0, int.MaxValue, int.MaxValue));
+			invalidRects.Add(new 헹(0, 0, int.MaxValue, int.MaxValue));
 		}
 	}
 
 	internal void ClearPrimary()
 	{
-		kind = sg_췒.븹;
-		flags = sg_췇.븹;
-		pendingCells.비();
-		invalidRanges.빥(1);
+		kind = PendingKind.None;
+		flags = RedrawFlags.None;
+		pendingCells.쀉();
+		invalidRanges.숨(1);
 		invalidRects.Clear();
 	}
 
 	internal void ClearSecondary()
 	{
-		pendingSecondary.비();
-		secondaryRanges.빥(1);
+		pendingSecondary.쀉();
+		secondaryRanges.숨(1);
 		hasPendingSecondary = false;
 	}
 
@@ -265,28 +283,28 @@ internal class InvalidationTracker
 
 	internal void Suspend()
 	{
-		kind = sg_췒.비;
+		kind = PendingKind.Suspended;
 		// A new invalidation mode discards any current band.
 		ResetBand();
 	}
 
 	internal void InvalidateAll()
 	{
-		kind = sg_췒.빏;
+		kind = PendingKind.All;
 		ResetBand();
 	}
 
-	internal void AddCells(sg_읠 range)
+	internal void AddCells(GridRect range)
 	{
-		AddCells(range.뺽(), range.뼕(), range.뺲(), range.뼊());
+		AddCells(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn);
 	}
 
 	internal void AddCells(int row1, int column1, int row2, int column2)
 	{
 		if (!IsSuspended())
 		{
-			pendingCells.븹(column1, row1, column2, row2);
-			kind = sg_췒.빚;
+			pendingCells.식(column1, row1, column2, row2);
+			kind = PendingKind.Partial;
 		}
 	}
 

@@ -4,14 +4,14 @@ using System.Runtime.CompilerServices;
 /// A text-bearing rectangle used as a header item. It holds one text run whose anchor is relative
 /// to the rectangle's top-left corner.
 /// </summary>
-internal class LayoutShape : ICellLayoutSink, HeaderLayout.HeaderItem
+internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
 {
     private 헹 rect;
     private int offsetX;
     private int offsetY;
     private double anchorX;
     private double anchorY;
-    private CellTextLayout.TextRun run;
+    private TextBlock.TextSegment run;
 
     [SpecialName]
     internal int Left() => rect.숨();
@@ -102,8 +102,10 @@ internal class LayoutShape : ICellLayoutSink, HeaderLayout.HeaderItem
         int width = Width();
         int height = Height();
         context.FillBox(fill, left, top, width, height);
-        if (!run.HasNoLength())
-            run.RenderRun(context, measurer.Glyphs(), left + AnchorX(), top + AnchorY());
+        // The glyphs of the run were collected into the scan's primary collector (the shape list,
+        // HeaderLayout.AddStaticShape), where the segment's glyph indexes point.
+        if (!run.IsEmpty)
+            run.Draw(context, measurer.GetPrimaryCollector(), left + AnchorX(), top + AnchorY());
         context.DrawBox(pen, left, top, width, height);
     }
 
@@ -121,9 +123,9 @@ internal class LayoutShape : ICellLayoutSink, HeaderLayout.HeaderItem
     /// <summary>
     /// Only the latest run is kept; an earlier run is replaced.
     /// </summary>
-    void ICellLayoutSink.AttachRun(CellTextLayout.TextRun textRun, double x, double y, bool isFinal)
+    void TextCollector.Add(TextBlock.TextSegment segment, double x, double y, bool clipped)
     {
-        run = textRun;
+        run = segment;
         SetAnchorX(x);
         SetAnchorY(y);
     }
@@ -240,4 +242,16 @@ internal class LayoutShape : ICellLayoutSink, HeaderLayout.HeaderItem
         [SpecialName]
         䪵.CellLayoutList HeaderLayout.HeaderCollection.짯() => null;
     }
+}
+
+/// <summary>
+/// Receives the laid-out text of a text element (TextBlock.CollectText): its first segment and the
+/// text origin relative to the element's top-left corner, and whether the text needs clipping.
+/// Declared by no build under a readable name; written from its two sides (TextBlock.CollectText
+/// calls Add, LayoutShape keeps the segment; the readable copies CellText/SimpleCellText name the
+/// same callback ITextReceiver.SetText(segment, offsetX, offsetY, clip)).
+/// </summary>
+internal interface TextCollector
+{
+    void Add(TextBlock.TextSegment segment, double x, double y, bool clipped);
 }

@@ -612,7 +612,11 @@ internal class ObjRecord
 					if (!this.loadingInternalItems)
 					{
 						this.loadingInternalItems = true;
-						this.GetWorksheet().숨(this.shape);
+						// This copy asked the sheet to refill the list here (Worksheet.숨(shape));
+						// no build holds that sheet member (core-sheet, request 277). The owners
+						// push an internal list's items themselves (the autofilter button empties
+						// it in PositionButton, the validation drop-down sets them), so the items
+						// are kept as they stand.
 						this.loadingInternalItems = false;
 					}
 				}
@@ -655,7 +659,9 @@ internal class ObjRecord
 						壔.匬[] itemValues = this.GetItemValues();
 						for (int i = 0; i < items.Length; i++)
 						{
-							if ((itemValues != null && itemValues[i] != null && reference.쀉(ref compiler.state, itemValues[i]) == 0 && !((壔.匬)reference).컢() && itemValues[i].쳃()) || (items[i] != null && cellText.뽔(items[i])))
+							// (Guess: the hidden compare/tests here (쀉 of a 凇 with an item, 컢(), 쳃()) have no
+							// twin; taken as: a non-empty cell value equal to the item's value.)
+							if ((itemValues != null && itemValues[i] != null && !((壔.匬)reference).IsEmpty() && reference.ValueEquals(itemValues[i])) || (items[i] != null && cellText.뽔(items[i])))
 							{
 								newValue = (double)i;
 								break;
@@ -918,8 +924,12 @@ internal class ObjRecord
 			this.ThrowInvalidOperation();
 			break;
 		}
-		// Builds an absolute reference to the cell on this sheet.
-		formula = this.worksheet.GetWorkbookSet().calcEngine.Intern((壔.Formula2)new 壔.䑘(壔.儍.쀉.흞, this.worksheet, row, true, column, true, false));
+		// Builds an absolute reference to the cell on this sheet. (The hidden node 壔.䑘 taken with
+		// (kind, sheet, row, true, column, true, false) is declared nowhere; the engine's
+		// CreateReference builds the same cell node, its bools meaning "relative", so false/false
+		// gives the absolute link the comment asks for.)
+		CalcEngine engine = this.worksheet.GetWorkbookSet().calcEngine;
+		formula = engine.Intern(engine.CreateReference(壔.儍.쀉.흞, this.worksheet, row, false, column, false, false));
 		formula.啋();
 		record = new ControlRecord.FormulaRecord(kind, formula, this.worksheet);
 		this.ReplaceRecord(record, kind);

@@ -14,7 +14,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		readonly List<ShapeBase> shapes;
 		readonly IViewHost viewHost;
 		readonly ShapeDrawer drawer;
-		ShapeCache cache;
+		ScanContext cache;
 		헹 bounds;
 		RenderContext renderContext;
 		bool mayHaveCharts;
@@ -100,9 +100,10 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			return viewHost;
 		}
 
-		[SpecialName] internal ShapeCache GetCache() {
+		// The collection's text layout state (V0 sg_켑 = V1 慕 = ScanContext), made on first use.
+		[SpecialName] internal ScanContext GetCache() {
 			if ( cache == null )
-				cache = new ShapeCache();
+				cache = new ScanContext();
 			return cache;
 		}
 
@@ -119,7 +120,9 @@ internal abstract class ShapeBase : UIElement.Appearance {
 				return null;
 
 			SGS.ShapeType type = shape.Type;
-			bool rebuild = ( flags & ChangeFlags.Rebuild ) != 0;
+			// Change bits (V0 twin sg__.25.cs, sg_쭔 in member order): Value8 = rebuild (fresh
+			// views), Value4 = layout (partial), All = the value the host is cleared with.
+			bool rebuild = ( flags & ChangeFlags.Value8 ) != 0;
 			// On rebuild the existing renderers have already been discarded, so a lookup is
 			// skipped and every shape gets a new renderer.
 			ShapeBase result = rebuild ? null : Find( shape );
@@ -168,9 +171,9 @@ internal abstract class ShapeBase : UIElement.Appearance {
 
 				result.Initialize( shape );
 
-				// A newly created renderer has only just been initialized, so it gets a plain
-				// Update here even when the pending flags ask for Layout or Rebuild.
-				flags = ChangeFlags.Update;
+				// A newly created renderer has no earlier layout, so it gets every change bit (All,
+				// V0 sg_쭔.빰; ChartShapeHost's GetChanges answers the same 6th member, 식).
+				flags = ChangeFlags.All;
 			}
 
 			result.Update( GetRenderContext(), flags );
@@ -211,14 +214,14 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			ChangeFlags changes = await TaskHelpers.Track( context, lockedObject, this.GetViewHost().ProcessAsync( lockedObject ) );
 
 			if ( changes != 0 ) {
-				if ( ( changes & ChangeFlags.Rebuild ) != 0 ) {
+				if ( ( changes & ChangeFlags.Value8 ) != 0 ) {
 
 					// Clear runs without rendering here because SetSurface has already been
 					// called above.
 					this.Clear( context, false );
 					this.Reload( context, lockedObject != null );
 
-				} else if ( ( changes & ChangeFlags.Layout ) != 0 ) {
+				} else if ( ( changes & ChangeFlags.Value4 ) != 0 ) {
 
 					// Mark all shapes as unused, reloading flags the ones still present.
 					for ( int i = 0, c_i = this.GetCount( ); i < c_i; i++ )
@@ -237,7 +240,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 								// Dispose nulls the container and the user shape, and Detach is
 								// called after it while the renderer is still in the list.
 								shape.Dispose();
-								shape.Detach( context, DetachMode.Discard );
+								shape.RemoveUIElements( context, (UIElementsMode)3 );
 								shapes.RemoveAt( v );
 							}
 						}
@@ -251,7 +254,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			}
 
 			{
-				FormatChanges formatChanges = this.GetViewHost().GetFormatChanges();
+				InvalidateFlags formatChanges = this.GetViewHost().GetPendingInvalidation();
 				// Charts need format changes applied even when only format state changed, so the
 				// flag check takes either kind of change.
 				if ( formatChanges != 0 || changes != 0 ) {
@@ -261,10 +264,11 @@ internal abstract class ShapeBase : UIElement.Appearance {
 				}
 			}
 
-			// Resetting to Update clears the Layout and Rebuild flags. Until then, hit testing and
-			// the active shape are suppressed by IsLayoutPending.
-			this.GetViewHost().SetChangeFlags( ChangeFlags.Update );
-			this.GetViewHost().SetFormatChanges( FormatChanges.Handled );
+			// The host's Invalidate clears the bits it is given (ChartRenderer: Dirty.Clear), so All
+			// clears the layout and rebuild bits. Until then, hit testing and the active shape are
+			// suppressed by IsLayoutPending.
+			this.GetViewHost().Invalidate( ChangeFlags.All );
+			this.GetViewHost().Invalidate( InvalidateFlags.All );
 			base.ResetSurface( context, false );
 			// Restored last, after ResetSurface, so nothing done during the update can leave its own
 			// setting in place.
@@ -288,11 +292,11 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			while ( v-- > 0 ) {
 				ShapeBase shape = shapes[ v ];
 				shape.Dispose( );
-				shape.SetActive( false );
+				shape.SetFocused( false );
 			}
 			shapes.Clear();
 			if ( cache != null )
-				cache.Clear();
+				cache.Reset();
 		}
 
 		internal ShapeBase Find( IShape userShape ) {
@@ -328,7 +332,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 				if ( this.bounds.삾( x, y ) ) {
 					// The drawing context is acquired per call and released in finally, even when
 					// a shape is found and returned early.
-					RenderDevice drawingContext = this.GetViewHost().AcquireDrawingContext();
+					RenderDevice drawingContext = this.GetViewHost().GetMetrics();
 					try {
 						int c_i = this.GetCount();
 						while ( c_i-- > 0 ) {
@@ -337,7 +341,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 								return shape;
 						}
 					} finally {
-						this.GetViewHost().ReleaseDrawingContext();
+						this.GetViewHost().Refresh();
 					}
 				}
 			}
@@ -372,7 +376,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			int count = this.GetCount();
 			if ( count > 0 ) {
 				context.SetClip( this.GetAreaBounds( 뛝.삾 ) );
-				bool printing = context.IsPrinting();
+				bool printing = context.AdjustsColors();
 
 				// A popped up shape is drawn last so that it stays on top.
 				ShapeBase poppedUp = null;
@@ -380,7 +384,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 					ShapeBase shape = shapes[ i ];
 					IShape userShape = shape.GetShape();
 					if ( printing ) {
-						if ( this.GetViewHost().IsPrintable( userShape ) )
+						if ( this.GetViewHost().IsSelected( userShape ) )
 							await TaskHelpers.Track( context, lockedObject, shape.PaintAsync( lockedObject, context ) );
 					} else if ( ( (ShapeFactory.ShapeImpl)userShape ).PoppedUp != 0 && !ShapeUtilities.HasValueSource( userShape ) ) {
 						poppedUp = shape;
@@ -425,7 +429,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		/// </summary>
 		[SpecialName] bool IsLayoutPending() {
 			ChangeFlags flags = this.GetViewHost().GetChanges();
-			return ( flags & ChangeFlags.Layout ) != 0 || ( flags & ChangeFlags.Rebuild ) != 0;
+			return ( flags & ChangeFlags.Value4 ) != 0 || ( flags & ChangeFlags.Value8 ) != 0;
 		}
 
 		void Reload( RenderContext context, bool locked ) {
@@ -441,7 +445,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 				mayHaveCharts = false;
 				mayHaveFormControls = false;
 
-				this.GetViewHost().LoadShapes( locked );
+				this.GetViewHost().SetSuspended( locked );
 			} finally {
 				renderContext = null;
 			}
@@ -526,9 +530,6 @@ internal abstract class ShapeBase : UIElement.Appearance {
 	[SpecialName] internal bool IsForeign() {
 		return ShapeUtilities.IsPartOfChart( this.GetShape() );
 	}
-	[SpecialName] internal bool IsInkShape() {
-		return ShapeUtilities.IsInkShape( this.GetShape() );
-	}
 	[SpecialName] internal bool IsEditable() {
 		return ShapeUtilities.CanEditText( this.GetShape() );
 	}
@@ -593,7 +594,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		return this.HasText() ? this.GetShape().TextFrame : null;
 	}
 
-	[SpecialName] internal ShapeCache GetCache() {
+	[SpecialName] internal ScanContext GetCache() {
 		return this.GetContainer().GetCache();
 	}
 
@@ -619,13 +620,15 @@ internal abstract class ShapeBase : UIElement.Appearance {
 
 	#region Rendering
 
-	internal virtual void Visit<T>( VisitContext context, Action<T> action ) {
+	// V0 ForEachComObject<T>(GraphicsInfo, ..): V0 GraphicsInfo is V1 RenderAction.
+	internal virtual void Visit<T>( RenderAction context, Action<T> action ) {
 	}
 
 	internal virtual void PrepareFrame() {
-		// A shape is drawn only while it still has a user shape, is not foreign, and the selection
-		// says it is shown. Disposed renderers are therefore never scheduled.
-		base.SetVisible( this.GetShape() != null && !this.IsForeign() && this.GetShapeSelection().IsShapeShown( this.GetShape() ) );
+		// A shape gets its selection handles (Schedule queues it on the drawer) only while it still
+		// has a user shape, is not foreign, and the selection holds it (V0 twin: selection.비(shape)).
+		// Disposed renderers are therefore never scheduled.
+		base.SetVisible( this.GetShape() != null && !this.IsForeign() && this.GetShapeSelection().Contains( this.GetShape() ) );
 	}
 
 	internal virtual void Dispose() {
@@ -641,75 +644,65 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		return drawingContext != null ? drawingContext : this.GetShapeImpl().Worksheet.getZoomState();
 	}
 
-	protected FillBrush CreateFillBrush( RenderContext context ) {
+	protected 더 CreateFillBrush( RenderContext context ) {
 		SpreadsheetGear.Shapes.IFillFormat fill = this.GetShape().Fill;
 		this.fillVisible = fill.Visible;
-		return context.CreateFillBrush( fill, this.GetLocalBounds(), true, true, false, false );
+		return context.CreateRectangleFill( fill, this.GetLocalBounds(), true, true, false, false );
 	}
 
-	protected FillBrush CreateFillBrush( RenderContext context, GradientStopList stops ) {
-		SpreadsheetGear.Shapes.IFillFormat fill = this.GetShape().Fill;
-		this.fillVisible = fill.Visible;
-		return context.CreateFillBrush( fill, stops, false );
-	}
-
-	protected LinePen CreateLinePen( RenderContext context ) {
+	protected 퉰 CreateLinePen( RenderContext context ) {
 		SpreadsheetGear.Shapes.ILineFormat line = this.GetShape().Line;
-		LinePen pen = context.CreatePen( line );
+		퉰 pen = context.CreateLinePen( line );
 		// The last pen's width is cached for hit-test tolerance, and is zero when no pen is
 		// created.
-		this.lineWidth = pen != null ? (int)pen.Width() : 0;
+		this.lineWidth = pen != null ? (int)pen.셽() : 0; // 셽(): the pen width (퉰's one float)
 		return pen;
 	}
 
-	protected LinePen CreateLinePen( RenderContext context, LineEndStyle style ) {
-		SpreadsheetGear.Shapes.ILineFormat line = this.GetShape().Line;
-		LinePen pen = context.CreatePen( line, 1584, style, PenUsage.Default );
-		this.lineWidth = pen != null ? (int)pen.Width() : 0;
-		return pen;
-	}
-
+	// Handle points (묛, SelectionHandles.cs; V0 sg_죷 in member order): 얱 = all eight (the frame),
+	// 쀉/쓼 = top left/bottom right, 셳/쎒 = top right/bottom left, 왦 = locked (not hit-tested).
 	internal virtual void DrawSelectionHandles( RenderContext context, SelectionHandles handles ) {
-		handles.SetMode( this.GetHandleMode() );
+		handles.ResetPoints( this.GetHandleMode() );
 
-		HandleFlags flags = HandleFlags.Frame;
+		묛 flags = 묛.얱;
 
 		if ( this.shapeType == SpreadsheetGear.Shapes.ShapeType.Line ) {
 			// A line's handles go on its two end points. When both axes are flipped or neither is,
 			// the line runs top-left to bottom-right; otherwise it runs top-right to bottom-left.
 			if ( this.IsFlippedVertically() == this.IsFlippedHorizontally() )
-				flags = HandleFlags.TopLeft | HandleFlags.BottomRight;
+				flags = 묛.쀉 | 묛.쓼;
 			else
-				flags = HandleFlags.TopRight | HandleFlags.BottomLeft;
+				flags = 묛.셳 | 묛.쎒;
 		} else {
 			// Either chart-level or client-chart formatting protection marks the handles as
 			// locked.
 			bool locked = this.userShape.HasChart && this.userShape.Chart.ProtectFormatting;
 			if ( !locked ) {
-				ChartModel chart = this.GetShapeImpl().ClientChart;
+				沥 chart = this.GetShapeImpl().ClientChart;
 				locked = chart != null && chart.IsFormattingProtected();
 			}
 
 			if ( locked )
-				flags |= HandleFlags.Locked;
+				flags |= 묛.왦;
 		}
-		handles.Draw( context, this.GetAbsoluteBounds(), flags );
+		handles.Add( context, this.GetAbsoluteBounds(), flags );
 	}
 
 	internal virtual void DrawSelectionFrame( RenderContext context, SelectionHandles handles ) {
-		handles.SetMode( this.GetHandleMode() );
-		handles.Draw( context, this.GetAbsoluteBounds() );
+		handles.ResetPoints( this.GetHandleMode() );
+		handles.Resize( context, this.GetAbsoluteBounds() );
 	}
 
-	internal override void Draw( RenderContext context ) {
+	internal override void Paint( RenderContext context ) {
 		this.AddUIElement( context );
 		base.SetSurface( context, true );
 		this.DrawBackground( context );
 		// The clip is only narrowed when the clip bounds differ from the shape bounds, for example
-		// when the shape extends past a pane edge.
-		bool clip = IntRect.Differ( this.bounds, this.clipBounds );
+		// when the shape extends past a pane edge. (RenderContext.ExcludeClip stands where V0's
+		// surface declares IntersectClip(rect), between IsVisible(rect) and the list overload.)
+		bool clip = !this.bounds.Equals( this.clipBounds );
 		if ( clip )
-			context.IntersectClip( this.clipBounds );
+			context.ExcludeClip( this.clipBounds );
 		// Content is drawn in local coordinates, with the origin at the shape's top-left. The
 		// offset is undone afterwards so later shapes are not shifted.
 		context.SetOffset( this.GetX(), this.GetY() );
@@ -723,10 +716,11 @@ internal abstract class ShapeBase : UIElement.Appearance {
 	protected virtual void DrawBackground( RenderContext context ) {
 	}
 
+	// Queues the shape's selection handles on the drawer: one draw pass per selected shape.
 	internal virtual void Schedule( RenderContext context, ShapeDrawer drawer ) {
 		this.PrepareFrame();
 		if ( base.IsVisible() )
-			drawer.GetView().GetRenderQueue().Enqueue( context, this );
+			drawer.Passes().Add().Draw( context, this );
 	}
 
 	internal virtual bool NeedsRedraw() {
@@ -740,7 +734,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		this.shapeType = shape.Type;
 	}
 
-	internal virtual void ApplyFormatChanges( FormatChanges formatChanges, ChangeFlags changes ) {
+	internal virtual void ApplyFormatChanges( InvalidateFlags formatChanges, ChangeFlags changes ) {
 	}
 
 	internal virtual void Update( RenderContext context, ChangeFlags changes ) {
@@ -784,14 +778,15 @@ internal class ChartShape : ShapeBase, IChartHost {
 		return renderer;
 	}
 
-	[SpecialName] internal ChartModel.ChartFormatState GetChartFormatState() {
+	[SpecialName] internal 沥.ChartFormatState GetChartFormatState() {
 		ShapeSelection2 selection = this.GetShapeSelection();
-		return selection != null && selection.IsChartSelected( this.GetChart() ) ? selection.GetChartSelection().GetFormatState() : null;
+		return selection != null && selection.IsSelectedChart( this.GetChart() ) ? selection.Chart().풊() : null;
 	}
 
 	internal override void Dispose() {
 		if ( renderer != null ) {
-			renderer.Release( null );
+			// Releases the chart's pass and shapes (V0 chartView.비(null)).
+			renderer.InvalidateShapes( null );
 			renderer = null;
 		}
 		base.Dispose();
@@ -808,25 +803,25 @@ internal class ChartShape : ShapeBase, IChartHost {
 
 	internal override void Initialize( IShape shape ) {
 		base.Initialize( shape );
-		this.GetChartUpdater().ApplyChanges( FormatChanges.Handled, ChangeFlags.Update );
+		this.GetChartUpdater().Add( (ㇶ)InvalidateFlags.All, ChangeFlags.All );
 	}
 
-	internal override void ApplyFormatChanges( FormatChanges formatChanges, ChangeFlags changes ) {
-		this.GetChartUpdater().ApplyChanges( formatChanges, changes );
+	internal override void ApplyFormatChanges( InvalidateFlags formatChanges, ChangeFlags changes ) {
+		this.GetChartUpdater().Add( (ㇶ)formatChanges, changes );
 	}
 
 	internal override void DrawContent( RenderContext context ) {
-		renderer.Draw( context );
+		renderer.Render( context );
 		// The border width is only known after drawing, so hit testing uses the width from the
 		// last draw.
-		base.SetLineWidth( context.GetDevice().PointsToPixels( this.GetChartRenderer().GetChartArea().Format.Line.Weight ) );
+		base.SetLineWidth( context.GetDevice().PointsToPixelsX( this.GetChartRenderer().ChartArea.Format.Line.Weight ) );
 	}
 
 	internal override void Schedule( RenderContext context, ShapeDrawer drawer ) {
 		base.Schedule( context, drawer );
 		// Shapes embedded in the chart are queued right after the chart, so they draw above it.
-		if ( renderer.HasShapes() )
-			renderer.GetShapes().QueueShapes( context, drawer );
+		if ( renderer.HasShapes )
+			renderer.Shapes.QueueShapes( context, drawer );
 	}
 
 	internal override void SetBounds( 헹 value ) {
@@ -835,15 +830,16 @@ internal class ChartShape : ShapeBase, IChartHost {
 		renderer.SetSize( value.쎒(), value.식() );
 	}
 
-	[SpecialName] ChartUpdater GetChartUpdater() {
-		return renderer.GetUpdater();
+	// The chart's pending changes (V0 chartView.뼫(): the layout state given (changes, flags)).
+	[SpecialName] PendingChanges GetChartUpdater() {
+		return renderer.Dirty;
 	}
 
 	#region IChartHost Members
 	[SpecialName] SGC.IChart IChartHost.GetChart() {
 		return this.GetChart();
 	}
-	[SpecialName] ChartModel.ChartFormatState IChartHost.GetFormatState() {
+	[SpecialName] 沥.ChartFormatState IChartHost.GetFormatState() {
 		return this.GetChartFormatState();
 	}
 	void IChartHost.Attach( object value ) {
@@ -877,11 +873,11 @@ internal class ChartShape : ShapeBase, IChartHost {
 	ShapeSelection2 IChartHost.GetSelection() {
 		return base.GetViewHost().GetSelection();
 	}
-	RenderDevice IChartHost.AcquireDrawingContext() {
-		return base.GetViewHost().AcquireDrawingContext();
+	RenderDevice IChartHost.GetMetrics() {
+		return base.GetViewHost().GetMetrics();
 	}
-	void IChartHost.ReleaseDrawingContext() {
-		base.GetViewHost().ReleaseDrawingContext();
+	void IChartHost.Refresh() {
+		base.GetViewHost().Refresh();
 	}
 	void IChartHost.AdjustPosition( int index, ref int x, ref int y ) {
 		// Converts a point from chart-local coordinates to the coordinates of the enclosing

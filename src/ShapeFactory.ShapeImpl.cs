@@ -1410,17 +1410,11 @@ internal partial class ShapeFactory : IDrawingNode
             {
                 // Only a childless shape is detached from its parent group here; the parent may
                 // then drop itself once its own child list empties.
+                // (This copy also cleared a selected index on the shape list here; V1's
+                // ShapeCollection keeps no selection (the views' ShapeSelection2 does) and no
+                // build's twin has that step, so it is left out.)
                 if (oldParentGroup != null)
-                {
-                    // Selection is cleared before removal from the parent so no selected index is
-                    // left pointing at a shape that is gone.
-                    this._shapes.SetSelectedIndex(-1);
                     oldParentGroup.RemoveChild(this, notify);
-                } 
-                else if (_shapes != null && _shapes.GetSelected() == this)
-                {
-                    _shapes.SetSelectedIndex(-1);
-                }
             }
 
             // All references are cleared and the shape is marked disposed; any later CheckDisposed

@@ -18,7 +18,7 @@ internal class ShapeRenderer : ShapeBase {
 		return base.GetHandleMode();
 	}
 
-	internal override void Visit<T>(VisitContext options, Action<T> visitor) {
+	internal override void Visit<T>(RenderAction options, Action<T> visitor) {
 		if (pictureRenderer != null) {
 			ImageSource image = pictureRenderer.GetImage();
 			if (image != null) {
@@ -86,7 +86,7 @@ internal class ShapeRenderer : ShapeBase {
 
 	internal override void Update(RenderContext context, ChangeFlags flags) {
 		base.Update(context, flags);
-		if ((flags & ChangeFlags.Text) != 0) {
+		if ((flags & ChangeFlags.Value1) != 0) { // Value1 = text changed (guess: Value2 is raised on resize, 4 = layout, 8 = rebuild)
 			ShapeType shapeType = GetShapeType();
 			if (shapeType == ShapeType.Comment
 			    || shapeType == ShapeType.TextBox) {

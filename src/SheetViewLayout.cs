@@ -8,7 +8,7 @@ internal class SheetViewLayout
 	private int columnScrollOffset;
 	private 嚺.IntervalList rowIntervals;
 	private 嚺.IntervalList columnIntervals;
-	private 壙 tracker;
+	private ViewTracker tracker;
 	internal readonly 啐 SheetHost;
 	private 헹 visibleBounds = 헹.fvz;
 
@@ -18,7 +18,7 @@ internal class SheetViewLayout
 		SheetHost = host;
 		rowIntervals = new 嚺.IntervalList(this, 0, true);
 		columnIntervals = new 嚺.IntervalList(this, 0, false);
-		tracker = new 壙(this);
+		tracker = new ViewTracker(this);
 	}
 	#endregion Constructor
 
@@ -431,7 +431,7 @@ internal class SheetViewLayout
 		return SheetHost.팠();
 	}
 
-	internal 壙 Tracker()
+	internal ViewTracker Tracker()
 	{
 		return tracker;
 	}
@@ -525,13 +525,13 @@ internal class SheetViewLayout
 					// exact. Otherwise each side gets the fixed estimate, so an off-screen edge
 					// still lands outside the view.
 					if (exact)
-						top -= this.WorksheetImpl().뽔(access, firstRowIndex, firstRow - 1);
+						top -= this.WorksheetImpl().GetRowsHeightPixels(access, firstRowIndex, firstRow - 1);
 					else
 						top -= OffscreenExtent;
 				}
 				if (lastRowIndex < firstRow && exact)
 				{
-					bottom = top + this.WorksheetImpl().뽔(access, firstRowIndex, lastRowIndex);
+					bottom = top + this.WorksheetImpl().GetRowsHeightPixels(access, firstRowIndex, lastRowIndex);
 				}
 				else
 				{
@@ -565,13 +565,13 @@ internal class SheetViewLayout
 					// not reach that far.
 					if (firstRowIndex > lastRow + 1 && exact)
 					{
-						top = rowEdge + this.WorksheetImpl().뽔(access, lastRow + 1, firstRowIndex - 1);
-						bottom = top + this.WorksheetImpl().뽔(access, firstRowIndex, lastRowIndex);
+						top = rowEdge + this.WorksheetImpl().GetRowsHeightPixels(access, lastRow + 1, firstRowIndex - 1);
+						bottom = top + this.WorksheetImpl().GetRowsHeightPixels(access, firstRowIndex, lastRowIndex);
 					}
 					else if (lastRowIndex > lastRow)
 					{
 						if (exact)
-							bottom = rowEdge + this.WorksheetImpl().뽔(access, lastRow + 1, lastRowIndex);
+							bottom = rowEdge + this.WorksheetImpl().GetRowsHeightPixels(access, lastRow + 1, lastRowIndex);
 						else
 							bottom = rowEdge + OffscreenExtent;
 					}
@@ -582,13 +582,13 @@ internal class SheetViewLayout
 				if (firstColumnIndex < firstColumn)
 				{
 					if (exact)
-						left -= this.WorksheetImpl().삾(access, firstColumnIndex, firstColumn - 1);
+						left -= this.WorksheetImpl().GetColumnsWidthPixels(access, firstColumnIndex, firstColumn - 1);
 					else
 						left -= OffscreenExtent;
 				}
 				if (lastColumnIndex < firstColumn && exact)
 				{
-					right = left + this.WorksheetImpl().삾(access, firstColumnIndex, lastColumnIndex);
+					right = left + this.WorksheetImpl().GetColumnsWidthPixels(access, firstColumnIndex, lastColumnIndex);
 				}
 				else
 				{
@@ -617,13 +617,13 @@ internal class SheetViewLayout
 					}
 					if (firstColumnIndex > lastColumn + 1 && exact)
 					{
-						left = columnEdge + this.WorksheetImpl().삾(access, lastColumn + 1, firstColumnIndex - 1);
-						right = left + this.WorksheetImpl().삾(access, firstColumnIndex, lastColumnIndex);
+						left = columnEdge + this.WorksheetImpl().GetColumnsWidthPixels(access, lastColumn + 1, firstColumnIndex - 1);
+						right = left + this.WorksheetImpl().GetColumnsWidthPixels(access, firstColumnIndex, lastColumnIndex);
 					}
 					else if (lastColumnIndex > lastColumn)
 					{
 						if (exact)
-							right = columnEdge + this.WorksheetImpl().삾(access, lastColumn + 1, lastColumnIndex);
+							right = columnEdge + this.WorksheetImpl().GetColumnsWidthPixels(access, lastColumn + 1, lastColumnIndex);
 						else
 							right = columnEdge + OffscreenExtent;
 					}
@@ -685,7 +685,7 @@ internal class SheetViewLayout
 			lastRow = Math.Min(lastRow, this.LastRow());
 			firstColumn = this.FirstColumn();
 			lastColumn = this.LastColumn();
-			target.삾(firstRow, firstColumn, lastRow, lastColumn);
+			target.AddArea(firstRow, firstColumn, lastRow, lastColumn);
 			return true;
 		}
 		return false;
@@ -699,7 +699,7 @@ internal class SheetViewLayout
 			lastRow = Math.Min(lastRow, this.LastRow());
 			// The column span is fixed at 0 to the sheet's last column index, so whole rows are
 			// targeted whatever is scrolled into view.
-			target.쀉(firstRow, 0, lastRow, 16383);
+			target.AddCells(firstRow, 0, lastRow, 16383);
 		}
 	}
 
@@ -711,7 +711,7 @@ internal class SheetViewLayout
 			嚺 interval = rowIntervals.셳(i);
 			// This returns true on the first laid-out row whose size no longer matches the
 			// worksheet, signalling that a relayout is needed.
-			if (worksheet.뽔(access, interval.쀉()) != interval.뽔())
+			if (worksheet.GetRowHeightPixels(access, interval.쀉()) != interval.뽔())
 				return true;
 		}
 		return false;
@@ -807,7 +807,7 @@ internal class SheetViewLayout
 	#region Scrolling
 	internal void Scroll(bool vertical, 폕 kind, bool byPage, int amount, bool fullLines)
 	{
-		tracker.쭙();
+		tracker.Save();
 		if (vertical)
 		{
 			// Scrolling is allowed with an empty interval list only if the host still has space on
@@ -1006,7 +1006,7 @@ internal class SheetViewLayout
 				// Before rebuilding, the bounds are reset from the host and the window's own first
 				// row is fed back to the scroller. The offset is zeroed so no stale extent carries
 				// over into the relayout.
-				visibleBounds.숨(SheetHost.폕().퉫());
+				visibleBounds.숨(SheetHost.폕().RowHeaderRight());
 				visibleBounds.삾(SheetHost.찎());
 				columnScrollOffset = 0;
 				this.Scroller().뽔(this.SheetWindow().쓼());
@@ -1026,7 +1026,7 @@ internal class SheetViewLayout
 		{
 			if (this.Scroller().쓼() == 举.쎒)
 			{
-				visibleBounds.식(SheetHost.폕().쭙());
+				visibleBounds.식(SheetHost.폕().ColumnHeaderRight());
 				visibleBounds.셳(SheetHost.쭙());
 				rowScrollOffset = 0;
 				this.Scroller().쀉(this.SheetWindow().쑇());
@@ -1046,7 +1046,7 @@ internal class SheetViewLayout
 		举 action;
 		int index, last, available;
 		嚺.IntervalList list;
-		壙.AxisTracker axisTracker;
+		ViewTracker.AxisTracker axisTracker;
 		if (vertical)
 		{
 			action = this.Scroller().쑇();
@@ -1056,7 +1056,7 @@ internal class SheetViewLayout
 			last = this.SheetWindow().횩();
 			available = SheetHost.찎();
 			list = rowIntervals;
-			axisTracker = tracker.종();
+			axisTracker = tracker.GetRowTracker();
 		}
 		else
 		{
@@ -1067,7 +1067,7 @@ internal class SheetViewLayout
 			last = this.SheetWindow().왦();
 			available = SheetHost.쭙();
 			list = columnIntervals;
-			axisTracker = tracker.쟐();
+			axisTracker = tracker.GetColumnTracker();
 		}
 
 		if (action == 举.삾)
@@ -1078,28 +1078,28 @@ internal class SheetViewLayout
 			list.뽔(index, out shiftExtent, out shiftIndex, out changeCount, out extent);
 			if (vertical)
 			{
-				int left = SheetHost.폕().줺();
-				int limit = SheetHost.폕().퉫() + 1;
-				int width = SheetHost.폕().짯() + RowScrollOffset();
+				int left = SheetHost.폕().ColumnHeaderLeft();
+				int limit = SheetHost.폕().RowHeaderRight() + 1;
+				int width = SheetHost.폕().ColumnHeaderHeight() + RowScrollOffset();
 				int scrolledTop = ScrolledTop();
 				// The top is clamped to the scrolled edge, so a shift larger than the strip gives
 				// a zero height rather than a negative one.
 				int top = Math.Min(scrolledTop, limit - shiftExtent);
 				int height = scrolledTop - top;
-				tracker.뽔(new 헹(left, top, width, height));
+				tracker.SetPosition(new 헹(left, top, width, height));
 			}
 			else
 			{
-				int limit = SheetHost.폕().쭙() + 1;
-				int top = SheetHost.폕().컢();
+				int limit = SheetHost.폕().ColumnHeaderRight() + 1;
+				int top = SheetHost.폕().RowHeaderLeft();
 				int scrolledLeft = ScrolledLeft();
-				int height = SheetHost.폕().톶() + ColumnScrollOffset();
+				int height = SheetHost.폕().RowHeaderWidth() + ColumnScrollOffset();
 				int left = Math.Min(scrolledLeft, limit - shiftExtent);
 				int width = scrolledLeft - left;
-				tracker.뽔(new 헹(left, top, width, height));
+				tracker.SetPosition(new 헹(left, top, width, height));
 			}
-			axisTracker.셳(shiftExtent);
-			axisTracker.삾(shiftIndex);
+			axisTracker.SetOffset(shiftExtent);
+			axisTracker.SetPending(shiftIndex);
 			axisTracker.ChangeCount = changeCount;
 			index = list.삾();
 		}
@@ -1118,11 +1118,11 @@ internal class SheetViewLayout
 			// A full relayout keeps the current extent and marks the whole pane dirty, counting
 			// every existing interval as changed.
 			extent = vertical ? ViewBottom() : ViewRight();
-			int left = SheetHost.폕().줺();
-			int top = SheetHost.폕().컢();
-			int width = SheetHost.폕().짯() + RowScrollOffset();
-			int height = SheetHost.폕().톶() + ColumnScrollOffset();
-			tracker.뽔(new 헹(left, top, width, height));
+			int left = SheetHost.폕().ColumnHeaderLeft();
+			int top = SheetHost.폕().RowHeaderLeft();
+			int width = SheetHost.폕().ColumnHeaderHeight() + RowScrollOffset();
+			int height = SheetHost.폕().RowHeaderWidth() + ColumnScrollOffset();
+			tracker.SetPosition(new 헹(left, top, width, height));
 			axisTracker.ChangeCount = list.쓼();
 			index = list.삾();
 		}
@@ -1136,9 +1136,9 @@ internal class SheetViewLayout
 			int size;
 			bool found;
 			if (vertical)
-				found = 셸.셳(access, worksheet, index, last, out index, out size);
+				found = ChartUtil.FindNextVisibleRow(access, worksheet, index, last, out index, out size);
 			else
-				found = 셸.쀉(access, worksheet, index, last, out index, out size);
+				found = ChartUtil.FindNextVisibleColumn(access, worksheet, index, last, out index, out size);
 			if (!found)
 			{
 				// No further visible line exists up to the limit, so the index is pushed one past
@@ -1162,43 +1162,43 @@ internal class SheetViewLayout
 		{
 			int startExtent = extent;
 			int startCount = list.쓼();
-			axisTracker.셳(startExtent);
-			axisTracker.삾(startCount);
+			axisTracker.SetOffset(startExtent);
+			axisTracker.SetPending(startCount);
 			int edge = list.뽔(ref extent, available, fitMode);
 			axisTracker.ChangeCount = list.쓼() - startCount;
 			if (vertical)
 			{
-				int left = SheetHost.폕().줺();
-				int width = SheetHost.폕().짯() + RowScrollOffset();
+				int left = SheetHost.폕().ColumnHeaderLeft();
+				int width = SheetHost.폕().ColumnHeaderHeight() + RowScrollOffset();
 				int top, height;
 				if (action == 举.셳)
 				{
-					top = SheetHost.폕().퉫() + 1;
+					top = SheetHost.폕().RowHeaderRight() + 1;
 					height = edge;
 				}
 				else
 				{
-					top = SheetHost.폕().컢();
-					height = SheetHost.폕().톶() + ColumnScrollOffset();
+					top = SheetHost.폕().RowHeaderLeft();
+					height = SheetHost.폕().RowHeaderWidth() + ColumnScrollOffset();
 				}
-				tracker.뽔(new 헹(left, top, width, height));
+				tracker.SetPosition(new 헹(left, top, width, height));
 			}
 			else
 			{
 				int left, width;
 				if (action == 举.셳)
 				{
-					left = SheetHost.폕().쭙() + 1;
+					left = SheetHost.폕().ColumnHeaderRight() + 1;
 					width = edge;
 				}
 				else
 				{
-					left = SheetHost.폕().줺();
-					width = SheetHost.폕().짯() + RowScrollOffset();
+					left = SheetHost.폕().ColumnHeaderLeft();
+					width = SheetHost.폕().ColumnHeaderHeight() + RowScrollOffset();
 				}
-				int top = SheetHost.폕().컢();
-				int height = SheetHost.폕().톶() + ColumnScrollOffset();
-				tracker.뽔(new 헹(left, top, width, height));
+				int top = SheetHost.폕().RowHeaderLeft();
+				int height = SheetHost.폕().RowHeaderWidth() + ColumnScrollOffset();
+				tracker.SetPosition(new 헹(left, top, width, height));
 			}
 			index = list.삾();
 			last = vertical ? this.SheetWindow().횩() : this.SheetWindow().왦();
@@ -1210,8 +1210,8 @@ internal class SheetViewLayout
 
 		list.쀉(index);
 		int anchor = list.식();
-		axisTracker.쀉(anchor);
-		axisTracker.뽔(list.셳());
+		axisTracker.SetCurrentStart(anchor);
+		axisTracker.SetCurrentEnd(list.셳());
 		// When the sheet's end was reached and the lines do not fill the space, one extra pixel is
 		// added to the extent. The same is done under the other fit mode.
 		if (fitMode == 偝.삾 || extent < available)
@@ -1257,7 +1257,7 @@ internal class SheetViewLayout
 		index--;
 		if (index >= (rows ? this.SheetWindow().bmc() : this.SheetWindow().흞()))
 		{
-			int size = rows ? this.WorksheetImpl().뽔(access, index) : this.WorksheetImpl().숨(access, index);
+			int size = rows ? this.WorksheetImpl().GetRowHeightPixels(access, index) : this.WorksheetImpl().GetColumnWidthPixels(access, index);
 			if (size == 0)
 			{
 				嚺 interval = new 嚺();
@@ -1273,7 +1273,7 @@ internal class SheetViewLayout
 		Worksheet worksheet = this.WorksheetImpl();
 		int minimum = this.SheetWindow().흞();
 		int size;
-		if (셸.뽔(access, worksheet, column - 1, minimum, out column, out size))
+		if (ChartUtil.FindPreviousVisibleColumn(access, worksheet, column - 1, minimum, out column, out size))
 		{
 			嚺 interval = new 嚺();
 			interval.뽔(column, size);
@@ -1287,7 +1287,7 @@ internal class SheetViewLayout
 		Worksheet worksheet = this.WorksheetImpl();
 		int maximum = this.SheetWindow().왦();
 		int size;
-		if (셸.쀉(access, worksheet, column + 1, maximum, out column, out size))
+		if (ChartUtil.FindNextVisibleColumn(access, worksheet, column + 1, maximum, out column, out size))
 		{
 			嚺 interval = new 嚺();
 			interval.뽔(column, size);
@@ -1301,7 +1301,7 @@ internal class SheetViewLayout
 		Worksheet worksheet = this.WorksheetImpl();
 		int minimum = this.SheetWindow().bmc();
 		int size;
-		if (셸.삾(access, worksheet, row - 1, minimum, out row, out size))
+		if (ChartUtil.FindPreviousVisibleRow(access, worksheet, row - 1, minimum, out row, out size))
 		{
 			嚺 interval = new 嚺();
 			interval.뽔(row, size);
@@ -1315,7 +1315,7 @@ internal class SheetViewLayout
 		Worksheet worksheet = this.WorksheetImpl();
 		int maximum = this.SheetWindow().횩();
 		int size;
-		if (셸.셳(access, worksheet, row + 1, maximum, out row, out size))
+		if (ChartUtil.FindNextVisibleRow(access, worksheet, row + 1, maximum, out row, out size))
 		{
 			嚺 interval = new 嚺();
 			interval.뽔(row, size);
@@ -1339,7 +1339,7 @@ internal class SheetViewLayout
 		// overflows after others were taken, the walk steps forward one line, so the result is the
 		// earliest line of a page that fits fully. A single oversized line is kept as the page
 		// start.
-		while (셸.뽔(access, worksheet, column, minimum, out column, out size))
+		while (ChartUtil.FindPreviousVisibleColumn(access, worksheet, column, minimum, out column, out size))
 		{
 			int grown = extent + size;
 			if (grown > available)
@@ -1365,7 +1365,7 @@ internal class SheetViewLayout
 		int minimum = this.SheetWindow().bmc();
 		int extent = 0;
 		int size;
-		while (셸.삾(access, worksheet, row, minimum, out row, out size))
+		while (ChartUtil.FindPreviousVisibleRow(access, worksheet, row, minimum, out row, out size))
 		{
 			int grown = extent + size;
 			if (grown > available)

@@ -3,93 +3,79 @@ using System.Runtime.CompilerServices;
 internal sealed partial class CalcEngine : 鲴 {
     internal partial struct CalcContext {
         /// <summary>
-        /// Binary search over the cached column between StartRow and EndRow, returning an offset
-        /// from StartRow or -1 with lastError set to NA. Multiplying the comparison by matchType
-        /// flips the sense for descending data (matchType -1), so one loop serves both orders.
+        /// Binary search over the column between StartRow and EndRow, returning an offset from
+        /// StartRow or -1 with lastError set to NA. Multiplying the comparison by matchType flips
+        /// the sense for descending data (matchType -1), so one loop serves both orders. Only
+        /// entries of the lookup value's kind take part: a probe of another kind (or empty) moves
+        /// to the nearest entry of that kind, first toward low, then toward high. On an exact hit
+        /// the search walks to the last equal entry when matchType is 1 and to the first equal
+        /// entry otherwise, so duplicates resolve to a fixed end of the run.
+        /// V1 read the column through CellColumn cursor members that no build declares (entry
+        /// compare with a 'comparable' flag, move to an entry of a kind); this reads the cells with
+        /// CellColumn.CopyValueTo and compares with 凇.숨 instead.
         /// </summary>
         private int ApproximateMatch(壔.凇 lookupValue, CellColumn cache, int matchType) {
+            int start = StartRow;
             int low = StartRow;
-            int start = low;
             int high = EndRow;
-            int mid = (low + high) / 2;
-            while (true) {
+            壔.匱 kind = lookupValue.쎒();
+            this.PushSlot();
+            壔.凇 cell = this.ActiveSegment;
+            int found = -1;
+            while (low <= high) {
                 lastError = SpreadsheetGear.ValueError.None;
-                bool comparable;
-                // A comparison of zero with comparable false means the entry matched in value but
-                // not in kind, which is reported as NA rather than a hit.
-                int comparison = ParseCursor.삾(cache, mid).뽔(ref this, lookupValue, out comparable) * matchType;
-                if (comparison == 0) {
-                    if (comparable) {
-                        // On an exact hit, walk to the last equal entry when matchType is 1 and to
-                        // the first equal entry otherwise, so duplicates resolve to a fixed end of
-                        // the run.
-                        while (true) {
-                            if (matchType == 1) {
-                                if (mid >= high) {
-                                    break;
-                                }
-                                int next = mid;
-                                if (!cache.뽔(ref this, ref next, mid, ref high, lookupValue.쎒()) || ParseCursor.삾(cache, next).쀉(ref this, lookupValue) != 0) {
-                                    break;
-                                }
-                                mid = next;
-                                continue;
-                            }
-                            if (mid <= low) {
-                                break;
-                            }
-                            int previous = mid;
-                            // Shrinking high to mid keeps the backward probe from revisiting
-                            // entries at or beyond the current hit.
-                            high = mid;
-                            if (!cache.뽔(ref this, ref previous, low, ref high, lookupValue.쎒()) || ParseCursor.삾(cache, previous).쀉(ref this, lookupValue) != 0) {
-                                break;
-                            }
-                            mid = previous;
-                        }
-                        lastError = SpreadsheetGear.ValueError.None;
-                        return mid - start;
+                int mid = (low + high) / 2;
+                int probe = FindEntryOfKind(cache, cell, mid, low, -1, kind);
+                if (probe < 0) {
+                    probe = FindEntryOfKind(cache, cell, mid + 1, high, 1, kind);
+                    if (probe < 0) {
+                        break;
                     }
-                    lastError = SpreadsheetGear.ValueError.NA;
-                    return -1;
                 }
-                // When the probe is not comparable or its type differs from the lookup value's
-                // type, the cache is asked to move mid to a comparable entry inside low..high; if
-                // none exists the search ends with NA.
-                if (!comparable || cache.식(ref this) != lookupValue.쎒()) {
-                    if (!cache.뽔(ref this, ref mid, low, ref high, lookupValue.쎒())) {
-                        break;
-                    }
-                } else {
-                    // Probe lies before the lookup value in the active order, so the answer is at
-                    // or after mid.
-                    if (comparison < 0) {
-                        if (mid < high) {
-                            low = mid;
-                            mid = (low + high) / 2;
-                            // Integer halving can land back on low when low and high are adjacent;
-                            // stepping mid forward avoids an endless loop. Example: low 4, high 5
-                            // gives mid 4, so mid becomes 5.
-                            if (mid != low) {
-                                continue;
-                            }
-                            mid++;
-                            continue;
+                int comparison = cell.숨(ref this, lookupValue) * matchType;
+                if (comparison == 0) {
+                    found = probe;
+                    int step = matchType == 1 ? 1 : -1;
+                    int limit = matchType == 1 ? high : low;
+                    while (true) {
+                        int next = FindEntryOfKind(cache, cell, found + step, limit, step, kind);
+                        if (next < 0 || cell.숨(ref this, lookupValue) != 0) {
+                            break;
                         }
-                        // mid already equals high and still sorts before the lookup value, so the
-                        // last row is the best approximate match.
-                        return mid - start;
+                        found = next;
                     }
-                    // Probe sorts after the lookup value; with no room below low there is no row
-                    // that qualifies.
-                    if (mid <= low) {
-                        break;
-                    }
-                    high = mid - 1;
-                    mid = (low + high) / 2;
+                    break;
+                }
+                if (comparison < 0) {
+                    // The probe lies before the lookup value in the active order: the answer is at
+                    // or after it.
+                    found = probe;
+                    low = probe + 1;
+                } else {
+                    high = probe - 1;
                 }
             }
-            lastError = SpreadsheetGear.ValueError.NA;
+            this.PopSlot();
+            if (found < 0) {
+                lastError = SpreadsheetGear.ValueError.NA;
+                return -1;
+            }
+            lastError = SpreadsheetGear.ValueError.None;
+            return found - start;
+        }
+
+        /// <summary>
+        /// The first row from 'from' toward 'to' (step 1 or -1) whose cell holds a value of the
+        /// given kind, its value left in cell; -1 when there is none.
+        /// </summary>
+        private int FindEntryOfKind(CellColumn cache, 壔.凇 cell, int from, int to, int step, 壔.匱 kind) {
+            for (int row = from; step > 0 ? row <= to : row >= to; row += step) {
+                ParseCursor.Row = row;
+                cache.CopyValueTo(ref this, (壔.匬)cell);
+                if (((壔.匬)cell).GetKind() == kind) {
+                    return row;
+                }
+            }
             return -1;
         }
 

@@ -300,78 +300,49 @@ internal interface IIndexedList<T> {
     int GetCount();
 }
 internal delegate void RefAction<T>(ref T value);
-internal interface ILayoutRow {
+// The readable copies of V1's row-item interfaces 䑘 (ILayoutRow) and 䔍 (ILayoutRowList) that stood
+// here had no caller and repeat _.16.cs: dropped. The block interfaces below are V1's 䗂 and 䙷
+// (readable ILayoutBlock/ILayoutBlockList), named as their V1 implementers 䟡 and
+// 䟡.SegmentCollection (ThisFileGetsRenamed.cs) and the block list of _.4.2.cs call them.
+/// <summary>
+/// A block of a row's cell items: its anchor, first and last column (쳃/쵸/츭), itself as a segment
+/// (쾗), its underlying entry if any (컢), its outer box (큌), measuring and drawing.
+/// </summary>
+internal interface 䗂 : 䑘 {
     [SpecialName]
-    int GetIndex();
+    int 쳃();
     [SpecialName]
-    bool IsEmpty();
+    int 쵸();
     [SpecialName]
-    bool IsDirty();
-    헹 GetBounds(int first, int last);
-    bool Measure(UpdateImageImpl context, int index, int first, int last);
-    void Move(int from, int to);
-    void Paint(RenderContext context, ScanContext state, int first, int last);
-    void Attach(IValueReader reader);
-    /// <summary>
-    /// position is passed by ref and carries the write cursor across calls. The return value and
-    /// the cursor advance separately.
-    /// </summary>
-    int Collect(IValueReader reader, CharacterInfo[] items, int start, int count, ref int position, int first, int last);
+    int 츭();
+    [SpecialName]
+    䟡 쾗();
+    [SpecialName]
+    CellEntry 컢();
+    헹 큌();
+    bool 쪤(另 state);
+    void 뽔(RenderContext context, ScanContext target);
 }
+/// <summary>
+/// The list of a row's blocks: its segments (쑇()), entries (쓼()), count (얱()), the block at an
+/// index (쑇(int)) and its setter (쑇(int, 䗂)), the entry found for a pass (쑇(另)), shifting
+/// (쑇(int, int)) and resetting.
+/// </summary>
 [DefaultMember("Item")]
-internal interface ILayoutRowList {
+internal interface 䙷 {
     [SpecialName]
-    ILayoutRow GetRow(int index);
+    䟡.SegmentCollection 쑇();
     [SpecialName]
-    int GetCount();
+    CellEntry.EntryList 쓼();
     [SpecialName]
-    int GetFirst();
+    int 얱();
     [SpecialName]
-    ILayoutRow GetActiveRow();
+    䗂 쑇(int index);
     [SpecialName]
-    int GetLast();
+    void 쑇(int index, 䗂 item);
+    CellEntry 쑇(另 state);
+    void 쑇(int start, int delta);
     void Reset(int count);
-    void Update(UpdateImageImpl context);
-    void Clear();
-    䪵 GetLayout(UpdateImageImpl context, int index);
-    [SpecialName]
-    䪵.CellLayoutList GetLayouts();
-    [SpecialName]
-    䋮.CellBlockList GetBlocks();
-    void Shift(int from, int to);
-    bool Measure(UpdateImageImpl context, int index, int first, int last);
-    void Arrange(UpdateImageImpl context, int first, int last);
-}
-internal interface ILayoutBlock : ILayoutRow {
-    [SpecialName]
-    int GetStart();
-    [SpecialName]
-    int GetEnd();
-    [SpecialName]
-    int GetSpan();
-    [SpecialName]
-    CellEntry GetEntries();
-    [SpecialName]
-    䟡 GetSegments();
-    헹 GetOuterBounds();
-    bool Measure(UpdateImageImpl context);
-    void Paint(RenderContext context, ScanContext state);
-}
-[DefaultMember("Item")]
-internal interface ILayoutBlockList {
-    [SpecialName]
-    䟡.SegmentCollection GetSegments();
-    [SpecialName]
-    CellEntry.EntryList GetEntries();
-    [SpecialName]
-    int GetCount();
-    [SpecialName]
-    ILayoutBlock GetBlock(int index);
-    [SpecialName]
-    void SetBlock(int index, ILayoutBlock block);
-    CellEntry FindEntries(UpdateImageImpl context);
-    void Shift(int from, int to);
-    void Reset(int capacity);
 }
 internal interface IPackage : IDisposable {
     void Save();
@@ -499,8 +470,8 @@ internal interface IWorksheetView {
     PaneKind GetPaneKind();
     [SpecialName]
     ShapeSelection2 GetSelection();
-    [SpecialName]
-    ScrollState GetScrollState();
+    // ScrollState GetScrollState(); (slot of the readable grid host, PrintRenderer's IGridHost;
+    // ScrollState is declared in no build: left out until the grid host is joined, render-grid)
     int GetVisibleRows(bool partial);
     int GetVisibleColumns(bool partial);
     [SpecialName]
@@ -522,7 +493,7 @@ internal interface IWorksheetView {
     헹 Transform(헹 rect, 뛝 mapping);
     bool IsVisible(IShape shape);
     RenderDevice GetMetrics();
-    void AdjustRect(ref GridRect rect, HeaderLayout.Axis axis);
+    void AdjustRect(ref GridRect rect, SheetViewLayout.Axis axis);
     /// <summary>
     /// This returns all three gridline settings at once through out parameters. color and width
     /// apply when visible is true.
@@ -568,9 +539,8 @@ internal enum PatternKind : int {
     Value14 = 14,
     Value15 = 15,
 }
-internal interface IResolver {
-    bool TryResolve(LookupKey key, out LookupResult result);
-}
+// (A readable-only IResolver.TryResolve(LookupKey, out LookupResult) stood here: no caller, no
+// implementer, and neither type is declared in any build: dropped.)
 /// <summary>
 /// The reader keeps an index cursor that Skip and the Read calls move forward.
 /// </summary>

@@ -721,7 +721,7 @@ internal sealed partial class CalcEngine : 鲴
 
       string IArguments.CurrentFunctionName
       {
-        get { return compiler.state.㬢.뽔(true); }
+        get { return compiler.state.㬢.쐲(true); }
       }
 
       IWorksheet IArguments.CurrentWorksheet

@@ -19,6 +19,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			private ShapeFactory.ShapeImpl shape;
 
+			private static readonly string[] NoItems = new string[0];
+
 			public object Criteria1
 			{
 				get
@@ -140,7 +142,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					return shape;
 				}
-				shape = owner.owner.턁().픿();
+				shape = owner.owner.GetChartDrawing().CreateFilterDropDown();
 				return shape;
 			}
 
@@ -163,12 +165,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				EnsureShape();
 				// The button sits on the header row at the column's absolute sheet position.
-				shape.ShiftAnchor(owner.filterRange.MinRow, owner.filterRange.MinColumn + columnIndex);
+				shape.SetCell(owner.filterRange.MinRow, owner.filterRange.MinColumn + columnIndex);
 				ObjRecord obj = shape.Obj;
 				if (obj != null)
 				{
-					obj.뽔(shapeProperties);
-					shape.渏(轅.쓼);
+					// The drop-down's list is emptied, then the shape is told its layout changed
+					// (V2 bh_.cs: an empty string[] and shape change 7 = Layout).
+					obj.SetItems(NoItems);
+					shape.NotifyChanged(ShapeChange.Layout);
 				}
 				shape.Visible = IsButtonVisible();
 			}
@@ -710,6 +714,316 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// Reads the child elements of a filterColumn into the column's criterion: filters,
 			/// top10, customFilters, dynamicFilter, colorFilter or iconFilter; extLst is skipped.
 			/// </summary>
+			/// <summary>
+			/// Sets the column's criteria from the public filter call (IRange.AutoFilter / IFilter):
+			/// criteria1 and criteria2 as the operator reads them, the button shown unless
+			/// visibleDropDown is false. Joined from the V2 copy (bh_.cs 査(object, op, object,
+			/// bool)); And, Or and Custom with no text criterion set no criteria.
+			/// </summary>
+			internal void 뽔(object criteria1, SpreadsheetGear.AutoFilterOperator filterOperator, object criteria2, bool visibleDropDown)
+			{
+				hiddenButton = !visibleDropDown;
+				switch (filterOperator)
+				{
+				case SpreadsheetGear.AutoFilterOperator.Top10Items:
+					criteria = new gh(this, true, false, criteria1);
+					break;
+				case SpreadsheetGear.AutoFilterOperator.Top10Percent:
+					criteria = new gh(this, true, true, criteria1);
+					break;
+				case SpreadsheetGear.AutoFilterOperator.Bottom10Items:
+					criteria = new gh(this, false, false, criteria1);
+					break;
+				case SpreadsheetGear.AutoFilterOperator.Bottom10Percent:
+					criteria = new gh(this, false, true, criteria1);
+					break;
+				case SpreadsheetGear.AutoFilterOperator.Dynamic:
+					if (!(criteria1 is SpreadsheetGear.DynamicFilterCriteria))
+					{
+						throw new ArgumentException("Expected criteria1 to be a DynamicFilterCriteria.");
+					}
+					criteria = new DynamicFilter(this, (SpreadsheetGear.DynamicFilterCriteria)criteria1);
+					break;
+				case SpreadsheetGear.AutoFilterOperator.And:
+				case SpreadsheetGear.AutoFilterOperator.Or:
+				case SpreadsheetGear.AutoFilterOperator.Custom:
+				{
+					string text1 = criteria1 as string;
+					string text2 = criteria2 as string;
+					if (text1 != null || text2 != null)
+					{
+						criteria = new CustomFilter(this, filterOperator, text1, text2);
+					}
+					break;
+				}
+				case SpreadsheetGear.AutoFilterOperator.Values:
+				{
+					// The listed values become the group filter's values; the date groups of
+					// criteria2 (AutoFilterDateTimeGroupItem) carry no members yet, so none pass.
+					object[] items = criteria1 as object[];
+					System.Collections.Generic.List<壔.匬> values = null;
+					if (items != null)
+					{
+						values = new System.Collections.Generic.List<壔.匬>(items.Length);
+						for (int i = 0; i < items.Length; i++)
+						{
+							壔.匬 value = new 壔.匬(false);
+							if (items[i] != null && value.TrySetObject(items[i]))
+							{
+								values.Add(value);
+							}
+						}
+					}
+					criteria = new DateTimeGroupFilter(this, false, values, null);
+					break;
+				}
+				case SpreadsheetGear.AutoFilterOperator.CellColor:
+				case SpreadsheetGear.AutoFilterOperator.FontColor:
+					if (!(criteria1 is SpreadsheetGear.Color))
+					{
+						throw new ArgumentException("Expected criteria1 to be a Color.");
+					}
+					criteria = new CellInterior(this, filterOperator, (SpreadsheetGear.Color)criteria1);
+					break;
+				case SpreadsheetGear.AutoFilterOperator.AutomaticFontColor:
+					criteria = new CellInterior(this, filterOperator, SpreadsheetGear.SystemColors.WindowText);
+					break;
+				case SpreadsheetGear.AutoFilterOperator.NoFill:
+					criteria = new CellInterior(this, filterOperator, SpreadsheetGear.Colors.Transparent);
+					break;
+				case SpreadsheetGear.AutoFilterOperator.Icon:
+				case SpreadsheetGear.AutoFilterOperator.NoIcon:
+					// A null icon means the no-icon case.
+					脡 icon = criteria1 as 脡;
+					if (criteria1 != null && icon == null)
+					{
+						throw new ArgumentException("Expected criteria1 to be an IIcon or null for no icon.");
+					}
+					criteria = new IconFilter(this, icon);
+					break;
+				default:
+					throw new InvalidOperationException();
+				}
+				CompleteCriteria();
+			}
+
+			/// <summary>
+			/// Sets top 10 criteria read from the .xls AutoFilter record (ReadAutoFilter: grbit
+			/// bits 0x20 top, 0x40 percent, the count in bits 7-15, the stored threshold or NaN);
+			/// the button is shown (V2 bh_.cs 査(bool, bool, int, double)).
+			/// </summary>
+			internal void 뽔(bool top, bool percent, int count, double threshold)
+			{
+				showButton = true;
+				criteria = new gh(this, top, percent, count, threshold);
+				CompleteCriteria();
+			}
+
+			/// <summary>
+			/// Top 10 criteria (the top10 element; Top10Items, Top10Percent, Bottom10Items,
+			/// Bottom10Percent): a row stays when its number is among the largest (or smallest)
+			/// count items, or count percent of the column's numbers. Written from its callers (no
+			/// build holds the body; V2 kd.kf): the threshold is worked out before the rows are
+			/// filtered, and kept for the file (filterVal / the record's number).
+			/// </summary>
+			internal sealed class gh : CriteriaBase
+			{
+				private bool top = true;
+
+				private bool percent;
+
+				private double count = 10.0;
+
+				private double threshold = double.NaN;
+
+				internal gh(AutoFilterColumn column)
+					: base(column)
+				{
+				}
+
+				internal gh(AutoFilterColumn column, bool top, bool percent, object value)
+					: base(column)
+				{
+					this.top = top;
+					this.percent = percent;
+					if (value != null)
+					{
+						double number;
+						if (value is string text)
+						{
+							if (!double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))
+							{
+								throw new ArgumentException("Expected criteria1 to be a number.");
+							}
+						}
+						else
+						{
+							number = Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
+						}
+						// 1 to 500 items, or 1 to 100 percent.
+						if (number < 1.0 || number > (percent ? 100.0 : 500.0))
+						{
+							throw new ArgumentOutOfRangeException("criteria1");
+						}
+						count = Math.Floor(number);
+					}
+				}
+
+				internal gh(AutoFilterColumn column, bool top, bool percent, int count, double threshold)
+					: base(column)
+				{
+					this.top = top;
+					this.percent = percent;
+					this.count = count;
+					this.threshold = threshold;
+				}
+
+				/// <summary>Reads the top10 element's attributes (top, percent, val, filterVal).</summary>
+				internal void 뽔(StyleElementReader node)
+				{
+					Top10Reader reader = new Top10Reader();
+					reader.Node = node;
+					reader.Owner = this;
+					node.ForEachAttribute(new SimpleCallback(reader.Read));
+					((XmlPartReader)node).ReadEmptyContent();
+				}
+
+				internal override CriteriaBase 흞(AutoFilterColumn column)
+				{
+					return new gh(column, top, percent, (int)count, threshold);
+				}
+
+				internal override SpreadsheetGear.AutoFilterOperator bmc()
+				{
+					if (top)
+					{
+						return percent ? SpreadsheetGear.AutoFilterOperator.Top10Percent : SpreadsheetGear.AutoFilterOperator.Top10Items;
+					}
+					return percent ? SpreadsheetGear.AutoFilterOperator.Bottom10Percent : SpreadsheetGear.AutoFilterOperator.Bottom10Items;
+				}
+
+				internal override object bmd()
+				{
+					return count;
+				}
+
+				internal override bool 횩()
+				{
+					// The AutoFilter record itself holds top 10 criteria.
+					return false;
+				}
+
+				/// <summary>
+				/// The threshold from the column's numbers below the header row: the count-th
+				/// largest (top) or smallest number, count being a percent of the numbers when
+				/// percent is set (at least one). NaN when the column holds no number.
+				/// </summary>
+				internal override void bmf()
+				{
+					AutoFilterImpl autoFilter = cmy.owner;
+					Worksheet sheet = autoFilter.owner;
+					int column = autoFilter.filterRange.MinColumn + cmy.columnIndex;
+					System.Collections.Generic.List<double> numbers = new System.Collections.Generic.List<double>();
+					壔.凇 value = ((戅)sheet).뽔().GetFrame().state.ActiveSegment;
+					for (int row = autoFilter.filterRange.MinRow + 1; row <= autoFilter.filterRange.MaxRow; row++)
+					{
+						if (((戅)sheet).뽔(row, column, (壔.匬)value, true) && value.GetKind() == 壔.匱.쀉)
+						{
+							numbers.Add(value.dno);
+						}
+					}
+					threshold = double.NaN;
+					if (numbers.Count == 0)
+					{
+						return;
+					}
+					numbers.Sort();
+					int n = percent ? (int)Math.Floor(numbers.Count * count / 100.0) : (int)count;
+					if (n < 1)
+					{
+						n = 1;
+					}
+					if (n > numbers.Count)
+					{
+						n = numbers.Count;
+					}
+					threshold = top ? numbers[numbers.Count - n] : numbers[n - 1];
+				}
+
+				internal override bool bme(int row, int column, double number)
+				{
+					if (double.IsNaN(threshold))
+					{
+						return false;
+					}
+					return top ? number >= threshold : number <= threshold;
+				}
+
+				/// <summary>
+				/// The AutoFilter record's part: grbit (0x10 top 10, 0x20 top, 0x40 percent, the count
+				/// in bits 7-15), then the threshold as the first criterion (number, &gt;= for top,
+				/// &lt;= for bottom) and an empty second one, as ReadAutoFilter reads them.
+				/// </summary>
+				internal override void bmg(BiffRecordStream writer)
+				{
+					int flags = 0x10 | (top ? 0x20 : 0) | (percent ? 0x40 : 0) | (((int)count & 0x1FF) << 7);
+					writer.WriteUInt16(flags);
+					if (double.IsNaN(threshold))
+					{
+						writer.WriteZeros(10);
+					}
+					else
+					{
+						writer.WriteByte(4);
+						writer.WriteByte(top ? 6 : 3);
+						writer.WriteDouble(threshold);
+					}
+					writer.WriteZeros(10);
+				}
+
+				internal override void bmh(XmlPartWriter writer)
+				{
+					writer.WriteStartElement("top10");
+					writer.WriteFalseAttribute("top", top);
+					writer.WriteTrueAttribute("percent", percent);
+					writer.WriteNumberAttribute("val", count);
+					if (!double.IsNaN(threshold))
+					{
+						writer.WriteNumberAttribute("filterVal", threshold);
+					}
+					writer.WriteEndElement();
+				}
+
+				private sealed class Top10Reader
+				{
+					public StyleElementReader Node;
+
+					public gh Owner;
+
+					internal void Read()
+					{
+						switch (Node.CurrentLocalName())
+						{
+						case "top":
+							Owner.top = Node.ReadBoolean();
+							break;
+						case "percent":
+							Owner.percent = Node.ReadBoolean();
+							break;
+						case "val":
+							Owner.count = Node.ReadDouble();
+							break;
+						case "filterVal":
+							Owner.threshold = Node.ReadDouble();
+							break;
+						default:
+							Node.CheckAttribute();
+							break;
+						}
+					}
+				}
+			}
+
 			private sealed class FilterReader
 			{
 				public StyleElementReader Node;

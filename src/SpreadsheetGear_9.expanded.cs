@@ -584,7 +584,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       internal ContainsOperator TextContainsOperator() => this.containsOperator;
 
       [SpecialName]
-      internal bool HasDependencies() => this.formula1.뽔() != null && this.formula1.뽔().폕() || this.formula2.뽔() != null && this.formula2.뽔().폕() || this.ruleHandler != null && this.ruleHandler.IsActive();
+      // Guess: V1's Formula2.폕() is the reference test (readable twin Worksheet.9.2.cs:422 HasReferences());
+      // the member that does it here is DependsOnContext (recursive, reference nodes answer for themselves).
+      internal bool HasDependencies() => this.formula1.뽔() != null && this.formula1.뽔().DependsOnContext() || this.formula2.뽔() != null && this.formula2.뽔().DependsOnContext() || this.ruleHandler != null && this.ruleHandler.IsActive();
 
       [SpecialName]
       internal FormatConditionType ConditionType() => this.conditionType;

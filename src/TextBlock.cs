@@ -3,6 +3,34 @@ using System.Globalization;
 
 internal class TextBlock : TextElement
 {
+	// Flags of the text block itself (V6 keeps them on its cell text renderer, outside the
+	// TextElement options; no build declares them): auto size lays out without limits, a forced
+	// ellipsis trims by character (else by word), truncated is set by the last layout, and
+	// rotated text may align with its rotation.
+	private bool autoSize;
+
+	private bool ellipsisForced;
+
+	private bool textTruncated;
+
+	private bool alignsWithRotation;
+
+	internal bool IsAutoSize() => autoSize;
+
+	internal void SetAutoSize(bool value) => autoSize = value;
+
+	internal bool IsEllipsisForced => ellipsisForced;
+
+	internal void SetEllipsisForced(bool value) => ellipsisForced = value;
+
+	internal bool IsTextTruncated() => textTruncated;
+
+	internal void SetTruncated(bool value) => textTruncated = value;
+
+	internal bool AlignsWithRotation => alignsWithRotation;
+
+	internal void SetAlignsWithRotation(bool value) => alignsWithRotation = value;
+
 	private TextBlock.ParagraphLayout paragraphLayout;
 
 	internal void EnsureLayout(RenderContext context, ScanContext state)
@@ -59,7 +87,7 @@ internal class TextBlock : TextElement
 		bool multipleLines = HasMultipleLines();
 		// Only the first break index is looked at, and only when there are multiple lines.
 		int breakIndex = multipleLines ? lineLayout.GetPaddingPosition(0) : -1;
-		bool wrap = WrapText;
+		bool wrap = IsOptionM();
 		int rotation = Rotation();
 		int lineCount = 1;
 		double textWidth = 0d;
@@ -112,10 +140,10 @@ internal class TextBlock : TextElement
 				{
 					// A small rotation turns the box into the width and height that the unrotated
 					// text may use.
-					if (smallRotation && !IsFixedSize)
+					if (smallRotation && !IsOptionG())
 						ChartUtil.FitRotatedSize(rotation, ref maxWidth, ref maxHeight);
 				}
-				if (ShowsEllipsis)
+				if (IsOptionE())
 					ellipsisMode = IsEllipsisForced ? EllipsisMode.Forced : EllipsisMode.Fitted;
 				allowOverflow = false;
 			}
@@ -161,10 +189,10 @@ internal class TextBlock : TextElement
 					textHeight = lineHeight * lineCount;
 				// When forced ellipsis is adjusted, multiple lines are turned off and the forced
 				// flag is flipped, changing the mode for the next layout.
-				if (AdjustsEllipsis && ellipsisMode == EllipsisMode.Forced)
+				if (IsOptionK() && ellipsisMode == EllipsisMode.Forced)
 				{
 					if (lineCount > 1)
-						SetMultiLine(false);
+						SetOptionB(false);
 					SetEllipsisForced(!IsEllipsisForced);
 				}
 			}
@@ -683,7 +711,7 @@ internal class TextBlock : TextElement
 		{
 			if (!context.IsCompact())
 			{
-				SetDrawingPass(isDrawing);
+				SetAddToDirty(isDrawing);
 				context.BeginRender(this);
 				// Deferred contexts get the element as a separate item, and the series is closed
 				// so it can be added back in Reattach.
@@ -699,7 +727,7 @@ internal class TextBlock : TextElement
 			if (detached)
 			{
 				context.BeginSeries(this);
-				SetDrawingPass(isDrawing);
+				SetAddToDirty(isDrawing);
 			}
 		}
 

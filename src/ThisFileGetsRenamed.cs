@@ -103,7 +103,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	䜬 䗂.컢()
+	CellEntry 䗂.컢()
 	{
 		// A segment built here never has an underlying entry, so callers that need one must test
 		// for null.
@@ -120,23 +120,23 @@ internal class 䟡 : 䋮, 䗂, 䑘
 		return this.뽔(state, this.숨(), 쀉(), this.뽔());
 	}
 
-	void 䗂.뽔(RenderContext context, 慕 target)
+	void 䗂.뽔(RenderContext context, ScanContext target)
 	{
 		this.뽔(context, target, 쀉(), this.뽔());
 	}
 
 	internal class SegmentCollection : 咖<䗂>, 快, 㡎, 䙷
 	{
-		private FreeListArray<崗, 㦸> values;
+		private FreeListArray<CharacterInfo, 㦸> values;
 
-		private 慕 owner;
+		private ScanContext owner;
 
 		/// <summary>
 		/// The value list is reset at construction so it is usable before the first append.
 		/// </summary>
 		internal SegmentCollection()
 		{
-			values.삾();
+			values.ResetAllocation();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -162,13 +162,13 @@ internal class 䟡 : 䋮, 䗂, 䑘
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		private 慕 Owner()
+		private ScanContext Owner()
 		{
 			return owner;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		private void Owner(慕 value)
+		private void Owner(ScanContext value)
 		{
 			owner = value;
 		}
@@ -189,7 +189,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 			Owner(null);
 		}
 
-		internal void 뽔(另 state, 䜬 entry)
+		internal void 뽔(另 state, CellEntry entry)
 		{
 			((䪵)entry).뽔(state);
 			䗂 item;
@@ -213,15 +213,15 @@ internal class 䟡 : 䋮, 䗂, 䑘
 				((䋮)segment).뽔(((LayoutElement)entry).삾());
 				segment.뽔(((LayoutElement)entry).짯());
 				((䋮)segment).뽔(entry.팠());
-				entry.뽔(context, Owner(), (츲)segment);
+				entry.뽔(context, Owner(), (TextCollector)segment);
 				item = segment;
 			}
 			this.식(item);
 		}
 
-		internal 䜬 뽔(另 state)
+		internal CellEntry 뽔(另 state)
 		{
-			䜬 entry = state.쎒();
+			CellEntry entry = state.쎒();
 			Owner().뽔((䑘)entry);
 			return entry;
 		}
@@ -240,7 +240,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 		internal void 뽔(int count)
 		{
 			base.식();
-			values.삾();
+			values.ResetAllocation();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -256,7 +256,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		䜬.EntryList 䙷.쓼()
+		CellEntry.EntryList 䙷.쓼()
 		{
 			return null;
 		}
@@ -279,54 +279,54 @@ internal class 䟡 : 䋮, 䗂, 䑘
 			this.쀉(index, item);
 		}
 
-		int 快.줺(ref 崗 value, int start, int offset)
+		int 快.줺(ref CharacterInfo value, int start, int offset)
 		{
 			// The returned count plus the offset gives the slot where the value is stored, so the
 			// value lands right after the range the call reserved.
-			int count = values.뽔(start, offset, offset + 1, (㡎)this);
-			values.뽔(count + offset, value);
+			int count = values.Resize(start, offset, offset + 1, (㡎)this);
+			values[count + offset] = value;
 			return count;
 		}
 
-		void 快.줺(int index, out 崗 value)
+		void 快.줺(int index, out CharacterInfo value)
 		{
-			value = values.쀉(index);
+			value = values[index];
 		}
 
 		void 快.줺(int index, out int codePoint, out double number)
 		{
-			崗[] items = values.Items;
+			CharacterInfo[] items = values.Items;
 			codePoint = items[index].CodePoint;
 			number = items[index].NumericValue;
 		}
 
 		void 快.줺(int index, out ushort character, out double number)
 		{
-			崗[] items = values.Items;
+			CharacterInfo[] items = values.Items;
 			character = items[index].CharValue;
 			number = items[index].NumericValue;
 		}
 
 		void 快.줺(int index, out double number, out bool flag)
 		{
-			崗[] items = values.Items;
+			CharacterInfo[] items = values.Items;
 			number = items[index].NumericValue;
 			flag = items[index].뽔();
 		}
 
 		void 快.줺(int start, int count)
 		{
-			values.뽔(start, count);
+			values.Free(start, count);
 		}
 
-		int 快.줺(ref int position, ref int cursor, 崗[] buffer, int start, int count, ref int written, int first, int last)
+		int 快.줺(ref int position, ref int cursor, CharacterInfo[] buffer, int start, int count, ref int written, int first, int last)
 		{
-			return values.뽔(ref position, ref cursor, buffer, start, count, ref written, first, last, true);
+			return values.CopyBlock(ref position, ref cursor, buffer, start, count, ref written, first, last, true);
 		}
 
 		void 㡎.삾<TValue, TInfo>(ref FreeListArray<TValue, TInfo> list, TValue[] buffer, int position, int count, ref int written, int first, int last)
 		{
-			崗[] items = (崗[])(object)buffer;
+			CharacterInfo[] items = (CharacterInfo[])(object)buffer;
 			for (int i = 0; i < this.쓼(); i++)
 			{
 				position = ((䑘)this.셳(i)).쪤((快)this, items, position, count, ref written, first, last);
@@ -336,7 +336,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 			Owner().쭙().쪤((快)this, items, position, count, ref written, first, last);
 		}
 
-		䜬 䙷.쑇(另 state)
+		CellEntry 䙷.쑇(另 state)
 		{
 			return this.뽔(state);
 		}

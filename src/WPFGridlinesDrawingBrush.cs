@@ -4,14 +4,14 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 {
 	private 啐 owner;
 
-	private LayoutElement.acd rectangles;
+	private LayoutElement.GridCellList rectangles;
 
 	private EdgePair[] edges;
 
 	internal 䢖(啐 owner)
 	{
 		this.owner = owner;
-		rectangles = new LayoutElement.acd();
+		rectangles = new LayoutElement.GridCellList();
 	}
 
 	internal void 뽔(另 state, 헹 bounds)
@@ -203,7 +203,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 	internal override void Paint(RenderContext context)
 	{
 		base.SetSurface(context, true);
-		rectangles.Reset(0);
+		rectangles.Trim(0);
 		SheetViewLayout view = owner.종();
 		嚺.IntervalList rows = view.RowIntervals();
 		嚺.IntervalList columns = view.ColumnIntervals();
@@ -302,7 +302,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 					}
 					if (current.Style != 幼.쎒)
 					{
-						rectangles.뽔(context, GetEdgeFill(context, current), lineLeft, start, lineRight - lineLeft + 1, end - start + 1);
+						rectangles.AddCell(context, GetEdgeFill(context, current), lineLeft, start, lineRight - lineLeft + 1, end - start + 1);
 					}
 					else
 					{
@@ -366,10 +366,10 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 						}
 						// The gap is painted first, in the grid colour, so the two strokes then
 						// drawn thickX either side of it stay visible.
-						rectangles.뽔(context, gridFill, left - thickX, gapStart, thickX, gapEnd - gapStart + 1);
+						rectangles.AddCell(context, gridFill, left - thickX, gapStart, thickX, gapEnd - gapStart + 1);
 						더 lineFill = context.CreateSolidBrush(current.Color, true);
-						rectangles.뽔(context, lineFill, left - thickX * 2, leftStart, thickX, leftEnd - leftStart + 1);
-						rectangles.뽔(context, lineFill, left, rightStart, thickX, rightEnd - rightStart + 1);
+						rectangles.AddCell(context, lineFill, left - thickX * 2, leftStart, thickX, leftEnd - leftStart + 1);
+						rectangles.AddCell(context, lineFill, left, rightStart, thickX, rightEnd - rightStart + 1);
 					}
 				}
 			}
@@ -452,7 +452,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 					}
 					if (current.Style != 幼.쎒)
 					{
-						rectangles.뽔(context, GetEdgeFill(context, current), start, lineTop, end - start + 1, lineBottom - lineTop + 1);
+						rectangles.AddCell(context, GetEdgeFill(context, current), start, lineTop, end - start + 1, lineBottom - lineTop + 1);
 					}
 					else
 					{
@@ -515,10 +515,10 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 						{
 							lowerEnd = gapEnd = upperEnd = end;
 						}
-						rectangles.뽔(context, gridFill, gapStart, top - thickY, gapEnd - gapStart + 1, thickY);
+						rectangles.AddCell(context, gridFill, gapStart, top - thickY, gapEnd - gapStart + 1, thickY);
 						더 lineFill = context.CreateSolidBrush(current.Color, true);
-						rectangles.뽔(context, lineFill, upperStart, top - thickY * 2, upperEnd - upperStart + 1, thickY);
-						rectangles.뽔(context, lineFill, lowerStart, top, lowerEnd - lowerStart + 1, thickY);
+						rectangles.AddCell(context, lineFill, upperStart, top - thickY * 2, upperEnd - upperStart + 1, thickY);
+						rectangles.AddCell(context, lineFill, lowerStart, top, lowerEnd - lowerStart + 1, thickY);
 					}
 				}
 			}
@@ -529,7 +529,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 			top += rows.셳(row).뽔();
 		}
 		// Elements left over from the previous draw and not reused in this pass are removed.
-		rectangles.RemoveUIElements(context, UIElementsMode.Paint);
+		rectangles.Recycle(context, UIElementsMode.Paint);
 		this.ResetSurface(context, true);
 	}
 
@@ -605,13 +605,13 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 
 	private void GetVertical(int row, int column, out BorderEdge edge)
 	{
-		int index = row * (owner.종().헴().쓼() + 1) + column;
+		int index = row * (owner.종().ColumnIntervals().쓼() + 1) + column;
 		edge = edges[index].vertical;
 	}
 
 	private void GetHorizontal(int row, int column, out BorderEdge edge)
 	{
-		int index = row * (owner.종().헴().쓼() + 1) + column;
+		int index = row * (owner.종().ColumnIntervals().쓼() + 1) + column;
 		edge = edges[index].horizontal;
 	}
 

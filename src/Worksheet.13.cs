@@ -74,15 +74,15 @@ internal partial class Worksheet
         }
 
         public void SaveAs(string filename, FileFormat fileFormat) {
-            worksheet.ckd.SaveRange(worksheet, this, filename, fileFormat);
+            worksheet.ckd.뽔(worksheet, this, filename, fileFormat);
         }
 
         public byte[] SaveToMemory(FileFormat fileFormat) {
-            return worksheet.ckd.SaveRange(worksheet, this, fileFormat);
+            return worksheet.ckd.뽔(worksheet, this, fileFormat);
         }
 
         public void SaveToStream(Stream stream, FileFormat fileFormat) {
-            worksheet.ckd.SaveRange(worksheet, this, stream, fileFormat);
+            worksheet.ckd.뽔(worksheet, this, stream, fileFormat);
         }
 
         public void Select() {
@@ -117,12 +117,12 @@ internal partial class Worksheet
                 Recalculate(false);
                 bool shapesMoved = false;
                 // shapesMoved is set by the comparer when the comments of the sorted cells had to
-                // be detached and put back, and only then is the follow-up step run.
+                // be detached and put back, and only then is the sheet sent a refresh notice (V0 as well).
                 bool changed = new SortItem.SortComparer(worksheet, area, orientation, caseSensitive, keys).Reorder(ref shapesMoved);
                 worksheet.MarkColumnsChanged(area.MinColumn, area.MaxColumn, changed);
                 OnChanged(躐.쀉);
                 if (shapesMoved)
-                    GetCalculation().Recalculate(CalcReason.Sort);
+                    worksheet.뽔((迺)0);
             }
             finally {
                 GetWorkbookSet().EndUpdate();
@@ -895,7 +895,7 @@ internal partial class Worksheet
         private void SetColumnWidth(double width) {
             関.삾(width);
             worksheet.CheckProtection(鸞.삾);
-            worksheet.InvalidateColumnWidths();
+            worksheet.cjl();
             BeginChange(false, true, false);
             int units = worksheet.getZoomState().CharactersToColumnUnits(width);
             int column = area.MinColumn, lastColumn = area.MaxColumn;

@@ -678,7 +678,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		hidden = value;
 		if (value)
 		{
-			ckd.폕();
+			ckd.톶();
 		}
 	}
 
@@ -741,7 +741,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		sheetKind = value;
 		if (value != 0)
 		{
-			ckd.폕();
+			ckd.톶();
 		}
 	}
 

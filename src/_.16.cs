@@ -1086,9 +1086,9 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 	{
 		context.쾗().쀉(쟐());
 		// A derived layout also marks the second row it spans.
-		if (this is 䜬 derived)
+		if (this is CellEntry derived)
 		{
-			context.쾗().쀉(derived.삾());
+			context.쾗().쀉(derived.FirstColumn);
 		}
 	}
 
@@ -1254,14 +1254,14 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 
 		internal void 뽔(另 context)
 		{
-			壙.AxisTracker tracker = context.컢().숨().쟐();
-			if (!tracker.윛())
+			ViewTracker.AxisTracker tracker = context.컢().Tracker().GetColumnTracker();
+			if (!tracker.HasMoved())
 			{
 				return;
 			}
-			int first = tracker.식();
-			int last = tracker.숨();
-			int offset = tracker.쑇();
+			int first = tracker.GetCurrentStart();
+			int last = tracker.GetCurrentEnd();
+			int offset = tracker.GetOffset();
 			// Scrolling by a negative offset keeps the items from the first visible column on. It
 			// compacts them to the front and recycles the rest.
 			if (offset < 0)

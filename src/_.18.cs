@@ -5419,6 +5419,34 @@ internal class 沥 :
         return shapes != null && shapes.GetShapeCount() != 0;
     }
 
+    /// <summary>
+    /// Hands each top-level user shape of the chart, with its pixel bounds inside the chart, to the
+    /// renderer's shape list (V0 ChartModel.VisitShapes through IShapeVisitor.Visit, which adds the
+    /// shape with the same bounds as frame and clip frame). The bounds come from the shape's anchor
+    /// fractions of the chart area (ClientAnchor.GetPixelOffsets). Written from ChartRenderer's
+    /// caller and ChartCanvas's twin; hidden shapes are passed over (a guess: they are not drawn).
+    /// </summary>
+    internal void VisitShapes(ChartRenderer renderer, RenderDevice device)
+    {
+        if (shapes == null || shapes.GetShapeCount() == 0)
+        {
+            return;
+        }
+        ShapeFactory.ShapeImpl.ChildShapeCollection children = shapes.GetChildShapes();
+        for (int i = 0; i < children.Count; i++)
+        {
+            ShapeFactory.ShapeImpl shape = children[i];
+            if (!((IShape)shape).Visible)
+            {
+                continue;
+            }
+            int left, top, width, height;
+            shape.GetClientAnchor().GetPixelOffsets(device, out left, out top, out width, out height);
+            헹 bounds = new 헹(left, top, width, height);
+            renderer.PlaceShape(shape, bounds, bounds);
+        }
+    }
+
     private ShapeFactory.ShapeImpl.ShapeCollection GetOrCreateShapes()
     {
         if (shapes != null)

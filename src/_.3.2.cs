@@ -157,25 +157,25 @@ internal class 凇
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 짯()
 	{
-		return (changeFlags & ChangeFlags.쀉) != 0;
+		return (changeFlags & ChangeFlags.Value1) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 줺()
 	{
-		return (changeFlags & ChangeFlags.삾) != 0;
+		return (changeFlags & ChangeFlags.Value2) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 종()
 	{
-		return (changeFlags & ChangeFlags.숨) != 0;
+		return (changeFlags & ChangeFlags.Value8) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool 쟐()
 	{
-		return (changeFlags & ChangeFlags.셳) != 0;
+		return (changeFlags & ChangeFlags.Value4) != 0;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -335,18 +335,18 @@ internal class 凇
 	/// The boolean chooses the axis. Each axis converts the index through its own mapping on the
 	/// grid.
 	/// </summary>
-	internal void 뽔(嘅 A_0, 举 A_1, bool A_2, int A_3, bool A_4)
+	internal void 뽔(SheetViewLayout A_0, 举 A_1, bool A_2, int A_3, bool A_4)
 	{
 		if (A_2)
 		{
 			secondAxisMode = A_1;
-			secondAxisIndex = A_0.뽔(A_3);
+			secondAxisIndex = A_0.ClampRow(A_3);
 			secondAxisFlag = A_4;
 		}
 		else
 		{
 			firstAxisMode = A_1;
-			firstAxisIndex = A_0.쀉(A_3);
+			firstAxisIndex = A_0.ClampColumn(A_3);
 			firstAxisFlag = A_4;
 		}
 	}

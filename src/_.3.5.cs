@@ -902,7 +902,7 @@ internal partial class 壔
 			// from the start under the flags.
 			TextCursor parser = new TextCursor(format, dnp);
 			parser.SkipSpaces();
-			if (parser.鳮(ref dno, false, false) != NumberParser.MatchResult.ꠢ)
+			if (parser.ParseNumber(ref dno, false, false) != TextCursor.NumberFlags.Invalid && parser.IsAtEndAfterSpaces())
 			{
 				SetKind(匱.쀉);
 				return;
@@ -952,7 +952,7 @@ internal partial class 壔
 			{
 			case 匱.쀉:
 				// Numbers are formatted with 15 significant digits.
-				text.鳮(dno, 15, format);
+				text.AppendDouble(dno, 15, format);
 				break;
 			case 匱.셳:
 				text.숨(format.뽔(줺()));
@@ -961,7 +961,8 @@ internal partial class 壔
 				// With shareText the existing text is reused; otherwise it is copied.
 				if (shareText)
 				{
-					text.鳮(ref dnp);
+					// The buffer is a struct over a character array: sharing takes the same array.
+					text = dnp;
 				}
 				else
 				{
@@ -1183,7 +1184,7 @@ internal partial class 壔
 		internal bool HasCompoundArgument()
 		{
 			byte count = childCount;
-			if (count > 1 && (this is 櫅 || (count > 2 && this is 밿)))
+			if (count > 1 && (this is 櫅 || (count > 2 && this is 窤)))
 			{
 				return true;
 			}
@@ -1433,7 +1434,7 @@ internal partial class 壔
 			case 儍.쀉.쀉:
 				return 妉(0);
 			default:
-				if (this is 峄)
+				if (this is 弱)
 				{
 					return 妉(0);
 				}
@@ -1446,10 +1447,12 @@ internal partial class 壔
 			return visitCount;
 		}
 
-		internal sg_矗 GetCategory()
+		internal 儍.쀉 GetCategory()
 		{
-			// Keeps only bits 5 and 6 of the node code, so the category is one of 0, 32, 64 or 96.
-			return (sg_矗)((int)턁() & 96);
+			// Keeps only bits 5 and 6 of the node code, so the category is one of 0, 32, 64 or 96:
+			// the operand class bits of a token code (0x20 reference, 0x40 value, 0x60 array), which
+			// callers (Wwf_fdh.cs) put back on another code such as 43 (a #REF! reference).
+			return (儍.쀉)((int)턁() & 96);
 		}
 
 		internal virtual void 啋()

@@ -206,6 +206,53 @@ internal partial class 壔
 		{
 			this.鳮(ref state, result, this.firstOperand, this.鷝, this.黌, this.龻);
 		}
+
+		/// <summary>
+		/// The array form (V3 鳮, body not in this copy; written as V1's 櫅 array paths do, e.g.
+		/// TTestFunction/PercentRank CalcArray): the four operands into slots of their own (CalcArray
+		/// where an operand asks for it); when one gives an array (Formula2.IsArrayResult), the
+		/// function is spread over it (UpdateJumpOperators) and the array is the result, else the
+		/// function is evaluated once from the slots (CalcFromStack). An operand's error is the result.
+		/// </summary>
+		private void 鳮(ref CalcEngine.CalcContext state, 凇 result, Formula2 first, Formula2 second, Formula2 third, Formula2 fourth)
+		{
+			bool wasJumping = state.IsJumping();
+			int stackBase = state.SegmentIndex;
+			Formula2[] operands = { first, second, third, fourth };
+			bool spread = false;
+			foreach (Formula2 operand in operands)
+			{
+				state.PushSlot();
+				凇 value = state.ActiveSegment;
+				if (operand.NeedsArrayCalc())
+				{
+					operand.CalcArray(ref state, value);
+				}
+				else
+				{
+					operand.Calc(ref state, value);
+				}
+				if (櫅.IsArrayResult(ref state, operand, value))
+				{
+					spread = true;
+				}
+			}
+			if (!state.IsSuccess())
+			{
+				((匬)result).SetErrorFrom(ref state);
+			}
+			else if (spread)
+			{
+				this.UpdateJumpOperators(ref state, stackBase + 1, false);
+				result.SetOperator(ref state, state.SegmentArray[stackBase + 1], false);
+			}
+			else
+			{
+				this.CalcFromStack(ref state, stackBase + 1, (匬)result);
+			}
+			state.PopSlots(state.SegmentIndex - stackBase);
+			state.RestoreIsJumping(wasJumping);
+		}
 		
 		internal override Formula2 Clone(䳏 context)
 		{
@@ -950,11 +997,9 @@ internal partial class 壔
 		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 callback)
 		{
 			int count = this.ChildCount();
-			int offsetStart = state.ecz.ꍷ();
-			// Scratch slots are reserved so that each choice can record where its end jump sits.
-			// They are patched once the end of the code is known, then released at the end of this
-			// method.
-			state.ecz.ꆙ((offsetStart + count));
+			// Each choice records where its end jump sits (V3 kept these on the context's scratch
+			// list, ecz); they are patched once the end of the code is known.
+			int[] endJumps = new int[count];
 			dji[0].Emit(ref state);
 			state.emitter.WriteToken(儍.쀉.턁);
 			state.emitter.WriteByte((int)儍.뽔.쀉);
@@ -973,7 +1018,7 @@ internal partial class 壔
 				}
 				state.emitter.WriteToken(儍.쀉.턁);
 				state.emitter.WriteByte((int)儍.뽔.삾);
-				state.ecz.鳮((offsetStart + i) - 1, (char) state.emitter.뽔());
+				endJumps[i - 1] = state.emitter.뽔();
 				state.emitter.WriteUInt16(2);
 			}
 			state.emitter.WriteUInt16At((state.emitter.뽔() - tableStart), (tableStart + ((count - 1) * 2)));
@@ -983,12 +1028,11 @@ internal partial class 壔
 			int end = state.emitter.뽔();
 			for (int i = 1; i < count; i++)
 			{
-				int position = state.ecz.ꂪ((offsetStart + i) - 1);
+				int position = endJumps[i - 1];
 				// Each choice's end jump is patched to skip over the rest of the code. The 3
 				// accounts for the bytes that follow the recorded position.
 				state.emitter.WriteUInt16At((end - position) - 3, position);
 			}
-			state.ecz.ꆙ(offsetStart);
 		}
 
 		private static NodeFlags CombineOptions(Formula2[] arguments)
@@ -1025,10 +1069,12 @@ internal partial class 壔
 				if (this.NeedsArrayCalc())
 				{
 					GridRect range;
-					嶳 source = !state.eap.맟() ? state.eap.헡() as 嶳 : null;
-					if (source != null)
+					// V3 asked the chain's current formula for its array-formula node (嶳, V1 忦) and
+					// its range; V1's Formula2 gives the range (嫳) and says what the formula is (屝).
+					Formula2 source = !state.ChainHead.흞() ? state.ChainHead.삾() : null;
+					if (source != null && (source.屝() & Formula2.ArrayFormulaFlags.뽔) != 0)
 					{
-						range = source.矗();
+						range = source.嫳();
 					}
 					else
 					{

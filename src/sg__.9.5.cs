@@ -93,8 +93,17 @@ internal partial class 壔 {
 			state.PopSlots(this.ChildCount() - 1);
 		}
 
+		/// <summary>
+		/// Prepares the arguments (V3 鳮(ref, index, mode, 0, MaxOf(叡.쀉, mode)), body not in this copy):
+		/// guess: the first argument, the array or reference INDEX reads, in at least mode 쀉, the
+		/// others in mode; the answer as ꝴ's 枭 combines its operands'.
+		/// </summary>
 		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool isArray = false) {
-			return this.鳮(ref state, index, mode, 0, MaxOf(叡.쀉, mode));
+			Formula2.qw result = Formula2.GetEvalResult(this.GetFlags());
+			for (int i = 0; i < this.ChildCount(); i++) {
+				result &= this.dji[i].枭(ref state, index, i == 0 ? MaxOf(叡.쀉, mode) : mode, false);
+			}
+			return result;
 		}
 
 		// 踿 (V3: flags from the operands at compile): V1's constructor merges them (base(kind, flags, operand flags, count)).
@@ -170,15 +179,43 @@ internal partial class 壔 {
 			return false;
 		}
 
+		/// <summary>
+		/// The array form: V3 spread the function over array arguments (鳮(ref, result, dji)) inside a
+		/// pause of the context (똣()/뺊() asked, eee()/eeg() around it; no build shows their bodies,
+		/// left out). Written as V1's 櫅 array paths do (TTestFunction.CalcArray).
+		/// </summary>
 		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
-			bool suspend = state.똣() && this.뺊();
-			if (suspend) {
-				state.eee();
+			bool wasJumping = state.IsJumping();
+			int stackBase = state.SegmentIndex;
+			bool spread = false;
+			for (int i = 0; i < this.ChildCount(); i++) {
+				state.PushSlot();
+				凇 value = state.ActiveSegment;
+				if (this.dji[i].NeedsArrayCalc()) {
+					this.dji[i].CalcArray(ref state, value);
+				}
+				else {
+					this.dji[i].Calc(ref state, value);
+				}
+				if (IsArrayResult(ref state, this.dji[i], value)) {
+					spread = true;
+				}
 			}
-			this.鳮(ref state, result, this.dji);
-			if (suspend) {
-				state.eeg();
+			if (!state.IsSuccess()) {
+				((匬)result).SetErrorFrom(ref state);
 			}
+			else if (spread) {
+				this.UpdateJumpOperators(ref state, stackBase + 1, false);
+				result.SetOperator(ref state, state.SegmentArray[stackBase + 1], false);
+			}
+			else {
+				state.PopSlots(state.SegmentIndex - stackBase);
+				this.Calc(ref state, result);
+			}
+			if (state.SegmentIndex > stackBase) {
+				state.PopSlots(state.SegmentIndex - stackBase);
+			}
+			state.RestoreIsJumping(wasJumping);
 		}
 
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
@@ -203,10 +240,11 @@ internal partial class 壔 {
 		}
 
 		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool isArray = false) {
+			// V3 also marked the chain's current entry as having references known only when it is
+			// calculated (state.ꂪ(state.ecj.cdr)) and called state.ꊈ(); no build shows those members.
+			// The result is a guess: the reference is known only by evaluating (쀉 | 삾).
 			base.枭(ref state, index, mode, false);
-			state.ꂪ(state.ecj.cdr);
-			state.ꊈ();
-			return ArgumentInfo.EvalResult.鳮;
+			return Formula2.qw.쀉 | Formula2.qw.삾;
 		}
 
 		// 踿 (V3: flags from the operands at compile): V1's constructor merges them (base(kind, flags, operand flags, count)).
@@ -311,7 +349,8 @@ internal partial class 壔 {
 					}
 				}
 				else {
-					text.꺫();
+					// V3 꺫 (guess: TrimEnd; the range path allows trailing spaces, TryParseRange restores the cursor when it fails).
+					text.TrimEnd();
 					另 definedName = book.GetDefinedNamesInternal().뽔(ref text, sheet, true);
 					if (definedName == null) {
 						definedName = book.GetDefinedNamesInternal().뽔(ref text, (Worksheet)null, true);
@@ -388,8 +427,8 @@ internal partial class 壔 {
 					target.SetValue("");
 					return;
 				case 3:
-					if (sg_龻.黌 != null) {
-						target.SetValue(sg_龻.黌);
+					if (OsVersionText != null) {
+						target.SetValue(OsVersionText);
 					}
 					else {
 						target.SetError(ref state, SpreadsheetGear.ValueError.Value);
@@ -402,8 +441,8 @@ internal partial class 壔 {
 					target.SetError(ref state, SpreadsheetGear.ValueError.Value);
 					return;
 				case 6:
-					if (sg_龻.龻 != null) {
-						target.SetValue(sg_龻.龻);
+					if (SystemText != null) {
+						target.SetValue(SystemText);
 					}
 					else {
 						target.SetError(ref state, SpreadsheetGear.ValueError.Value);
@@ -425,6 +464,24 @@ internal partial class 壔 {
 					return;
 				}
 			}
+		}
+
+		/// <summary>
+		/// INFO("osversion") (V3 read a static text of its environment class sg_龻, which no build
+		/// declares): guess: "Windows (32-bit) NT " and the version as major.minor with two digits
+		/// on Windows, else the runtime's OS description.
+		/// </summary>
+		private static readonly string OsVersionText = MakeOsVersionText();
+
+		/// <summary>INFO("system") (V3 sg_龻.龻): guess: "mac" on macOS, else "pcdos".</summary>
+		private static readonly string SystemText = System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(System.Runtime.InteropServices.OSPlatform.OSX) ? "mac" : "pcdos";
+
+		private static string MakeOsVersionText() {
+			OperatingSystem os = Environment.OSVersion;
+			if (os.Platform == PlatformID.Win32NT) {
+				return "Windows (32-bit) NT " + os.Version.Major.ToString(System.Globalization.CultureInfo.InvariantCulture) + "." + os.Version.Minor.ToString("00", System.Globalization.CultureInfo.InvariantCulture);
+			}
+			return System.Runtime.InteropServices.RuntimeInformation.OSDescription;
 		}
 
 		private static EscapedNameBuffer[] InfoKeys = new EscapedNameBuffer[]

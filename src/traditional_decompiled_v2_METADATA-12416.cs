@@ -124,7 +124,7 @@ internal partial class Worksheet
 		internal bool 식(꼖 book)
 		{
 			CalcChain link = this.숨(book);
-			return link.흞() || link.HasBitEight() || this.GetFormula(book).왦();
+			return link.HasBitTwo() || link.HasBitEight() || this.GetFormula(book).IsOperatorNode();
 		}
 
 		/// <summary>
@@ -698,6 +698,7 @@ internal partial class Worksheet
 			}
 		}
 
+#if V0_NO_V1_CALLER // only caller: __.cs WriteArray(ref 壔.ArrayWriter2), whose one caller is V0's (SpreadsheetGear/Advanced/Cells/_.cs:433, itself under this guard); no build declares ArrayWriter2 (V0 struct 삋)
 		/// <summary>
 		/// An error kind writes the context error after recording the operand's error. A logical is
 		/// written as ValueError.Value here and is not converted.
@@ -728,6 +729,7 @@ internal partial class Worksheet
 				break;
 			}
 		}
+#endif
 
 		internal void 왦(ref CalcEngine.CalcContext context, ref double value)
 		{

@@ -842,7 +842,7 @@ using SpreadsheetGear;
                                         throw new ArgumentException("Invalid formula at " + value + ".");
                                     }
 
-                                    worksheet.숨(row, col, true);
+                                    worksheet.OnCellChanged(row, col, true);
                                 }
                                 else
                                 {
@@ -852,7 +852,7 @@ using SpreadsheetGear;
                                         throw new ArgumentException("Invalid array formula at " + value2 + ".");
                                     }
 
-                                    worksheet.뽔(arrayArea.MinRow, arrayArea.MinColumn, arrayArea.MaxRow, arrayArea.MaxColumn, true);
+                                    worksheet.OnAreaChanged(arrayArea.MinRow, arrayArea.MinColumn, arrayArea.MaxRow, arrayArea.MaxColumn, true);
                                 }
                             }
                         }
@@ -935,7 +935,7 @@ using SpreadsheetGear;
                 StringBuilder stringBuilder = null;
                 GridRect[] areas = GetAreas();
                 if (areas != null)
-                    buffer.뽔(Math.Min(areas.Length * 3, 65535), false);
+                    buffer.EnsureCapacity(Math.Min(areas.Length * 3, 65535));
 
                 // Keeps room for the next area's address, 30 characters plus a separator, plus the
                 // sheet prefix when external is set.
@@ -962,7 +962,7 @@ using SpreadsheetGear;
                         buffer.윛(0);
                     }
                     else
-                        buffer.뽔(reserve, false);
+                        buffer.EnsureCapacity(buffer.찎() + reserve);
                 }
 
                 // The buffer may have grown, so it is stored back on the workbook for later reuse.

@@ -140,6 +140,7 @@ internal partial class 戅 : ChannelCollection
 		return column < this.ckf.Length && this.ckf[column].TryGetNumberAt(row, ref value, option);
 	}
 	///<exclude/>
+#if V0_NO_V1_CALLER // V0 method: no V1 caller (checked by renaming it: no call site broke); its body names V0 members
 	internal void 뽔(int row, int column, ref CellColumn[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
 	{
 		// btc is raised for the whole copy and cleared afterwards. If a copy throws, it stays set.
@@ -172,6 +173,7 @@ internal partial class 戅 : ChannelCollection
 		}
 		cke.btc = false;
 	}//void 븹(int,int,慐[],int,int,int,int)
+#endif
 	///<exclude/>
 	internal void 븹(ref CellColumn.Probe state, int row, int column, bool option1, bool option2, bool option3)
 	{
@@ -347,6 +349,7 @@ internal partial class 戅 : ChannelCollection
 		return r;
 	}
 	///<exclude/>
+#if V0_NO_V1_CALLER // V0 method: no V1 caller (checked by renaming it: no call site broke); its body names V0 members
 	internal void 빥(ref CalcEngine.CalcContext range)
 	{
 		Worksheet worksheet = cke;
@@ -398,6 +401,7 @@ internal partial class 戅 : ChannelCollection
 			}
 		}
 	}//void 빥(ref 狽.CalcContext)
+#endif
 	///<exclude/>
 	internal void CollectValues(ref CalcEngine.CalcContext range)
 	{
@@ -423,6 +427,7 @@ internal partial class 戅 : ChannelCollection
 		}
 	}//void CollectValues(ref 狽.CalcContext)
 	///<exclude/>
+#if V0_NO_V1_CALLER // V0 method: no V1 caller (checked by renaming it: no call site broke); its body names V0 members
 	internal void 빏(ref CalcEngine.CalcContext range) { 븹(ref range, ckf); }
 	///<exclude/>
 	internal void 븹(ref CalcEngine.CalcContext range, ref 壔.삋 result)
@@ -445,6 +450,7 @@ internal partial class 戅 : ChannelCollection
 			columns[column].WriteArray(ref range, value, target);
 		range.뾃();
 	}//void 븹(ref 狽.CalcContext,慐[])
+#endif
 	///<exclude/>
 	internal void 뽔(int row, int column, int value, bool option)
 	{
@@ -452,6 +458,7 @@ internal partial class 戅 : ChannelCollection
 			this.ckf[column].븹(row, value, option);
 	}
 	///<exclude/>
+#if V0_NO_V1_CALLER // V0 method: no V1 caller (checked by renaming it: no call site broke); its body names V0 members
 	internal void 비(ref CalcEngine.CalcContext range)
 	{
 		foreach (CellColumn cells in ckf)
@@ -497,6 +504,7 @@ internal partial class 戅 : ChannelCollection
 			}
 		}
 	}//void 븹(ref 狽.CalcContext,韁)
+#endif
 	///<exclude/>
 	internal void 쀉(ref CalcEngine.CalcContext range, 壔.凇 value)
 	{
@@ -504,6 +512,7 @@ internal partial class 戅 : ChannelCollection
 		this.뽔(ref range, value.뺑(), 0, 0);
 	}//void 쀉(ref 狽.CalcContext,壔.凇)
 	///<exclude/>
+#if V0_NO_V1_CALLER // V0 method: no V1 caller (checked by renaming it: no call site broke); its body names V0 members
 	internal void 븹(ref CalcEngine.CalcContext range, 壔.凇 value, 陗 tracker, bool useWorksheet)
 	{
 		Worksheet worksheet = cke;
@@ -518,6 +527,7 @@ internal partial class 戅 : ChannelCollection
 		}
 		쀉(ref range, value);
 	}//void 븹(ref 狽.CalcContext,壔.凇,陗,bool)
+#endif
 	#region 븹
 	///<exclude/>
 	internal void 뽔(ref CalcEngine.CalcContext range, 壔.剼 target, int targetRow, int targetColumn)
@@ -526,7 +536,11 @@ internal partial class 戅 : ChannelCollection
 		{
 			// Columns beyond the table are emitted from the far end backwards, so doa shrinks to
 			// the last stored column before the per-column loop runs.
-			range.븹(target, targetRow, targetColumn + (range.EndCol - range.StartCol), range.EndRow - range.StartRow + 1);
+			// A column past the stored ones holds no cell: its rows are empty values (as the
+			// column walk's empty case, CellColumn.WriteValues).
+			int emptyColumn = targetColumn + (range.EndCol - range.StartCol);
+			for (int i = 0, rows = range.EndRow - range.StartRow + 1; i < rows; i++)
+				target.뽔(target.삾(targetRow + i, emptyColumn)).SetEmpty();
 			range.EndCol--;
 		}
 		for (int column = range.StartCol; column <= range.EndCol; column++)
@@ -536,6 +550,7 @@ internal partial class 戅 : ChannelCollection
 	///<exclude/>
 	internal object GetObject(int row, int column) { return (column < ckf.Length)?ckf[column].GetObject(row):null; }
 	///<exclude/>
+#if V0_NO_V1_CALLER // V0 method: no V1 caller (checked by renaming it: no call site broke); its body names V0 members
 	internal bool 븹(ref CalcEngine.CalcContext range, 壔.凇 cursor) { return 븹(ref range, ckf, cursor); }
 	///<exclude/>
 	internal static bool 븹(ref CalcEngine.CalcContext range, CellColumn[] columns, 壔.凇 cursor)
@@ -555,14 +570,18 @@ internal partial class 戅 : ChannelCollection
 		}
 		return true;
 	}//bool 븹(ref 狽.CalcContext,慐[],壔.凇)
+#endif
 	#region 비
 	///<exclude/>
+#if V0_NO_V1_CALLER // V0 method: no V1 caller (checked by renaming it: no call site broke); its body names V0 members
 	internal void 빚()
 	{
 		foreach (CellColumn cells in ckf) { cells.비(); }
 		return;
 	}
+#endif
 	///<exclude/>
+#if V0_NO_V1_CALLER // V0 method: no V1 caller (checked by renaming it: no call site broke); its body names V0 members
 	internal void 븹(ref CalcEngine.CalcContext range)
 	{
 		if (range.EndCol >= ckf.Length) range.EndCol = ckf.Length - 1;
@@ -583,7 +602,9 @@ internal partial class 戅 : ChannelCollection
 			}
 		}
 	}//void 븹(ref 狽.CalcContext)
+#endif
 	///<exclude/>
+#if V0_NO_V1_CALLER // V0 method: no V1 caller (checked by renaming it: no call site broke); its body names V0 members
 	internal bool 븹(GridRect area, Worksheet.jd.je visitor)
 	{
 		int lastColumn = area.MaxColumn;
@@ -609,6 +630,7 @@ internal partial class 戅 : ChannelCollection
 		}
 		return true;
 	}//bool 븹(GridRect,堟.jd.je)
+#endif
 	#endregion//비
 	#region 윾
 	///<exclude/>

@@ -1,0 +1,139 @@
+internal partial class 壔
+{
+	/// <summary>
+	/// The formula of an array formula's cells (<f t="array">; the readable copy names it
+	/// RangeFormula(sheet, range, formula)): one node for the whole range (嫳()), holding the formula
+	/// parsed from the range's first cell. Each cell takes the item of the result at its place in the
+	/// range: a result of one row or one column is repeated across, one past the result's size is
+	/// #N/A. Written from its callers; no build holds it.
+	/// </summary>
+	internal sealed class 忦 : Formula2
+	{
+		private readonly Worksheet sheet;
+
+		private readonly GridRect range;
+
+		private Formula2 formula;
+
+		/// <summary>Calculation generation stamp (CalcEngine.ResetGenerations sets it to 0).</summary>
+		internal int doo;
+
+		internal 忦(Worksheet sheet, GridRect range, Formula2 formula)
+			: base(儍.쀉.쀉, 0, formula.GetFlags(), 1)
+		{
+			this.sheet = sheet;
+			this.range = range;
+			this.formula = formula;
+		}
+
+		/// <summary>True when the array formula stands in one cell (GetDependencyKind: otherwise shared).</summary>
+		internal bool 뽔()
+		{
+			return range.IsSingleCell;
+		}
+
+		internal override GridRect 嫳()
+		{
+			return range;
+		}
+
+		internal override ArrayFormulaFlags 屝()
+		{
+			return ArrayFormulaFlags.뽔;
+		}
+
+		internal override Formula2 妉(int index)
+		{
+			return formula;
+		}
+
+		internal override void SetChild(int index, Formula2 child)
+		{
+			formula = child;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			忦 array = other as 忦;
+			return array != null && array.sheet == sheet && array.range.Equals(range) && array.formula == formula;
+		}
+
+		/// <summary>
+		/// The formula is evaluated as in the range's first cell (its relative references are
+		/// offsets from there); the item at the calculated cell's place goes to the target.
+		/// </summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			int row = state.currentRow;
+			int column = state.currentCol;
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			state.currentRow = range.MinRow;
+			state.currentCol = range.MinColumn;
+			formula.Calc(ref state, value);
+			state.currentRow = row;
+			state.currentCol = column;
+			int rows = 1;
+			int columns = 1;
+			value.뽔(ref rows, ref columns);
+			value.쀉(ref state, rows == 1 ? 0 : row - range.MinRow, columns == 1 ? 0 : column - range.MinColumn, target);
+			state.PopSlot();
+		}
+
+		/// <summary>The formula is mapped; the range stays (an unchanged formula keeps this node).</summary>
+		internal override Formula2 Clone(䳏 context)
+		{
+			Formula2 mapped = formula.Clone(context);
+			return mapped == formula ? this : context.쓹(new 忦(sheet, range, mapped));
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+			formula.浕(owner);
+		}
+	}
+
+	/// <summary>
+	/// A node that stands on the context's node stack for what follows it (V0 ChainedFormula):
+	/// 뽔() gives the node that takes its place (CalcContext.ConvertTopToken). 삾 is the marker
+	/// pushed under a cell's evaluation (CalcContext.EvaluateCurrent); nothing follows it.
+	/// </summary>
+	internal sealed class 書 : Formula2
+	{
+		internal static readonly 書 삾 = new 書(null);
+
+		private readonly Formula2 next;
+
+		internal 書(Formula2 next)
+			: base(儍.쀉.뽔, 0, 0)
+		{
+			this.next = next;
+		}
+
+		internal Formula2 뽔()
+		{
+			return next;
+		}
+
+		public override bool 壔(Formula2 other)
+		{
+			書 node = other as 書;
+			return node != null && node.next == next;
+		}
+
+		/// <summary>A stack marker has no value of its own.</summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			target.SetEmpty();
+		}
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			return this;
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+		}
+	}
+}

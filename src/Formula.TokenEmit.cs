@@ -1,0 +1,132 @@
+internal partial class 壔
+{
+	/// <summary>
+	/// What a node's emitter writes after the last operand of a function that jumps (IF, CHOOSE),
+	/// before that operand's closing goto (V3 庢, its 鳮): a space attribute standing before the
+	/// closing parenthesis must be written there, so that the goto still lands on the function
+	/// token. No V1 node implements it yet.
+	/// </summary>
+	internal interface 庢
+	{
+		void 鳮(ref CalcEngine.CalcContext state);
+	}
+
+	internal abstract partial class Formula2
+	{
+		/// <summary>
+		/// Writes the node's tokens into the context's token emitter (CalcContext.emitter, V1's
+		/// 儍.셳), in token order: the operands first, then the node's own token
+		/// (CalcEngine.Compile calls it on the top node).
+		/// </summary>
+		internal void Emit(ref CalcEngine.CalcContext state)
+		{
+			蛇(ref state, null);
+		}
+
+		/// <summary>
+		/// Writes the node's tokens (V3 蛇): every operand (妉), then the tail, when given, then the
+		/// node's own token (EmitToken). IF and CHOOSE write their jumps themselves.
+		/// </summary>
+		internal virtual void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		{
+			int count = ChildCount();
+			for (int i = 0; i < count; i++)
+			{
+				Formula2 operand = 妉(i);
+				if (operand != null)
+				{
+					operand.Emit(ref state);
+				}
+			}
+			if (tail != null)
+			{
+				tail.鳮(ref state);
+			}
+			EmitToken(ref state);
+		}
+
+		/// <summary>
+		/// Writes the node's own token: by default its code alone, which is the whole token of an
+		/// operator (codes 0x03 to 0x15) and a missing argument (0x16). A node whose token carries
+		/// data (a constant, a reference, a name, an attribute, an array) writes it in its
+		/// override; until one does, writing it fails rather than giving a broken token stream.
+		/// </summary>
+		internal virtual void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			int code = (int)턁();
+			if (code < 0x03 || code > 0x16)
+			{
+				throw new System.NotSupportedException("The token of formula node " + GetType().Name + " (code " + code + ") is not written yet.");
+			}
+			state.emitter.WriteToken(턁());
+		}
+
+		/// <summary>
+		/// The token of a function that takes a variable number of arguments (V3 똣): the node's
+		/// code when it is one (FuncVar, of any class), else the FuncVar code of the node's class
+		/// (the value class when it has none).
+		/// </summary>
+		internal 儍.쀉 똣()
+		{
+			int code = (int)턁();
+			if ((code & 0x1F) == (int)儍.쀉.헴 - 0x20)
+			{
+				return (儍.쀉)code;
+			}
+			int tokenClass = code & 0x60;
+			return (儍.쀉)((tokenClass == 0 ? 0x40 : tokenClass) | ((int)儍.쀉.헴 - 0x20));
+		}
+
+		/// <summary>
+		/// A token code put in a class (the name its callers use, Wwf_fdh.cs: a reference that cannot
+		/// be moved becomes the #REF! token 43 or 61 of the reference's class): code's base (its low
+		/// five bits) with the class bits of category (GetCategory: 0, 0x20, 0x40 or 0x60).
+		/// </summary>
+		internal static 儍.쀉 GetBaseHashCode(儍.쀉 code, 儍.쀉 category)
+		{
+			return (儍.쀉)(((int)code & 0x1F) | ((int)category & 0x60));
+		}
+
+		/// <summary>
+		/// Writes a function token: Func (fixed count: the function number) when the node's code
+		/// is one, else FuncVar (the argument count, then the function number).
+		/// </summary>
+		internal void EmitFunctionToken(ref CalcEngine.CalcContext state, int functionId)
+		{
+			int code = (int)턁();
+			if ((code & 0x1F) == (int)儍.쀉.픿 - 0x20)
+			{
+				state.emitter.WriteToken((儍.쀉)code);
+				state.emitter.WriteUInt16(functionId);
+				return;
+			}
+			state.emitter.WriteToken(똣());
+			state.emitter.WriteByte(ChildCount());
+			state.emitter.WriteUInt16(functionId);
+		}
+	}
+
+	internal abstract partial class 櫅
+	{
+		internal override void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			EmitFunctionToken(ref state, 蓩());
+		}
+	}
+
+	internal abstract partial class 窤
+	{
+		internal override void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			EmitFunctionToken(ref state, 蓩());
+		}
+	}
+
+	internal abstract partial class 䒿
+	{
+		internal override void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			EmitFunctionToken(ref state, 蓩());
+		}
+	}
+}

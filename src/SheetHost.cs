@@ -1,0 +1,359 @@
+using SpreadsheetGear;
+
+/// <summary>
+/// The host of one sheet view (V1 啐; V0 sg_칖, V6 낣, readable GridView): it owns the view's layout,
+/// scroll state, header metrics, window settings and gridline painter, and knows where the view
+/// stands on its surface. No build declares it; written from its callers (SheetViewLayout.cs,
+/// OutlineRenderer.cs, WPFGridlinesDrawingBrush.cs, _.4.2.cs, _.17.cs, RenderPass.cs).
+/// </summary>
+internal class 啐
+{
+	private readonly Worksheet worksheet;
+
+	private readonly 儒 window;
+
+	private readonly 凇 scroller;
+
+	private readonly SheetViewLayout layout;
+
+	private readonly HeaderLayout header;
+
+	private readonly 䢖 gridlines;
+
+	private int originX;
+
+	private int originY;
+
+	private int contentLeft;
+
+	private int contentTop;
+
+	private int availableWidth;
+
+	private int availableHeight;
+
+	private int rightReserve;
+
+	private int bottomReserve;
+
+	internal 啐(Worksheet worksheet, 儒 window)
+	{
+		this.worksheet = worksheet;
+		this.window = window;
+		scroller = new 凇();
+		layout = new SheetViewLayout(this);
+		header = new HeaderLayout(this);
+		gridlines = new 䢖(this);
+	}
+
+	/// <summary>The worksheet shown.</summary>
+	internal Worksheet 쓼()
+	{
+		return worksheet;
+	}
+
+	/// <summary>The window settings of the view (top row, left column, limits, gridlines).</summary>
+	internal 儒 줺()
+	{
+		return window;
+	}
+
+	/// <summary>The scroll and invalidation state of the view.</summary>
+	internal 凇 팠()
+	{
+		return scroller;
+	}
+
+	/// <summary>The cell areas that wait to be drawn again (the scroll state's).</summary>
+	internal 咛 큌()
+	{
+		return scroller.윛();
+	}
+
+	/// <summary>The layout of the visible rows and columns.</summary>
+	internal SheetViewLayout 종()
+	{
+		return layout;
+	}
+
+	/// <summary>The header metrics of the view.</summary>
+	internal HeaderLayout 폕()
+	{
+		return header;
+	}
+
+	/// <summary>The gridline painter of the view.</summary>
+	internal 䢖 풊()
+	{
+		return gridlines;
+	}
+
+	/// <summary>The left of the view on its surface.</summary>
+	internal int 식()
+	{
+		return originX;
+	}
+
+	/// <summary>A view x turned into a surface x.</summary>
+	internal int 식(int x)
+	{
+		return x + originX;
+	}
+
+	/// <summary>The top of the view on its surface.</summary>
+	internal int 숨()
+	{
+		return originY;
+	}
+
+	/// <summary>A view y turned into a surface y.</summary>
+	internal int 숨(int y)
+	{
+		return y + originY;
+	}
+
+	/// <summary>The left of the cell area (past the row headers).</summary>
+	internal int 컢()
+	{
+		return contentLeft;
+	}
+
+	/// <summary>The top of the cell area (below the column headers).</summary>
+	internal int 츭()
+	{
+		return contentTop;
+	}
+
+	/// <summary>The height available to rows.</summary>
+	internal int 찎()
+	{
+		return availableHeight;
+	}
+
+	/// <summary>The width available to columns.</summary>
+	internal int 쭙()
+	{
+		return availableWidth;
+	}
+
+	/// <summary>The height kept free below the rows (a full row must end above it).</summary>
+	internal int 쵸()
+	{
+		return bottomReserve;
+	}
+
+	/// <summary>The width kept free right of the columns.</summary>
+	internal int 쳃()
+	{
+		return rightReserve;
+	}
+
+	/// <summary>Places the view on its surface.</summary>
+	internal void SetBounds(int x, int y, int left, int top, int width, int height)
+	{
+		originX = x;
+		originY = y;
+		contentLeft = left;
+		contentTop = top;
+		availableWidth = width;
+		availableHeight = height;
+	}
+
+	internal void SetReserves(int right, int bottom)
+	{
+		rightReserve = right;
+		bottomReserve = bottom;
+	}
+}
+
+/// <summary>
+/// The window settings of a sheet view (V1 儒; V0 쬳): first row and column shown, the row and
+/// column limits, header sizes, the fit mode of the last line, the gridline settings and the
+/// measuring device. No build declares it; written from its callers (SheetViewLayout.cs,
+/// WPFGridlinesDrawingBrush.cs, _LOC.cs).
+/// </summary>
+internal class 儒
+{
+	private readonly SpreadsheetGear.IWorksheet worksheet;
+
+	private readonly RenderDevice device;
+
+	private int topRow;
+
+	private int leftColumn;
+
+	private int firstRowLimit;
+
+	private int lastRowLimit = 1048575;
+
+	private int firstColumnLimit;
+
+	private int lastColumnLimit = 16383;
+
+	private int headerWidth;
+
+	private int headerHeight;
+
+	private 偝 fitMode = 偝.뽔;
+
+	private SpreadsheetGear.Color gridColor;
+
+	private int gridColorIndex = -1;
+
+	private bool showGridlines = true;
+
+	internal 儒(SpreadsheetGear.IWorksheet worksheet, RenderDevice device)
+	{
+		this.worksheet = worksheet;
+		this.device = device;
+	}
+
+	/// <summary>The worksheet of the window.</summary>
+	internal SpreadsheetGear.IWorksheet bmj()
+	{
+		return worksheet;
+	}
+
+	/// <summary>The device to measure with; ᾏ() gives it back.</summary>
+	internal RenderDevice Ớ()
+	{
+		return device;
+	}
+
+	internal void ᾏ()
+	{
+	}
+
+	/// <summary>The first row shown.</summary>
+	internal int 쓼()
+	{
+		return topRow;
+	}
+
+	internal void 쎒(int row)
+	{
+		topRow = Clamp(row, firstRowLimit, lastRowLimit);
+	}
+
+	/// <summary>The first column shown.</summary>
+	internal int 쑇()
+	{
+		return leftColumn;
+	}
+
+	internal void 식(int column)
+	{
+		leftColumn = Clamp(column, firstColumnLimit, lastColumnLimit);
+	}
+
+	/// <summary>The first row shown (scrollable: past the row limit when asked).</summary>
+	internal int 식(bool scrollable)
+	{
+		return scrollable ? System.Math.Max(topRow, firstRowLimit) : topRow;
+	}
+
+	/// <summary>The first column shown (scrollable: past the column limit when asked).</summary>
+	internal int 쎒(bool scrollable)
+	{
+		return scrollable ? System.Math.Max(leftColumn, firstColumnLimit) : leftColumn;
+	}
+
+	/// <summary>The first row the view may show.</summary>
+	internal int bmc()
+	{
+		return firstRowLimit;
+	}
+
+	/// <summary>The last row the view may show.</summary>
+	internal int 횩()
+	{
+		return lastRowLimit;
+	}
+
+	/// <summary>The first column the view may show.</summary>
+	internal int 흞()
+	{
+		return firstColumnLimit;
+	}
+
+	/// <summary>The last column the view may show.</summary>
+	internal int 왦()
+	{
+		return lastColumnLimit;
+	}
+
+	internal void SetLimits(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		firstRowLimit = firstRow;
+		firstColumnLimit = firstColumn;
+		lastRowLimit = lastRow;
+		lastColumnLimit = lastColumn;
+		ᰆ();
+		bmi();
+	}
+
+	/// <summary>Brings the first row back inside the row limits.</summary>
+	internal void ᰆ()
+	{
+		topRow = Clamp(topRow, firstRowLimit, lastRowLimit);
+	}
+
+	/// <summary>Brings the first column back inside the column limits.</summary>
+	internal void bmi()
+	{
+		leftColumn = Clamp(leftColumn, firstColumnLimit, lastColumnLimit);
+	}
+
+	/// <summary>The width of the row headers.</summary>
+	internal int bmg()
+	{
+		return headerWidth;
+	}
+
+	/// <summary>The height of the column headers.</summary>
+	internal int bmh()
+	{
+		return headerHeight;
+	}
+
+	internal void SetHeaderSize(int width, int height)
+	{
+		headerWidth = width;
+		headerHeight = height;
+	}
+
+	/// <summary>How the last partly visible line is fitted.</summary>
+	internal 偝 bmd()
+	{
+		return fitMode;
+	}
+
+	internal void SetFitMode(偝 mode)
+	{
+		fitMode = mode;
+	}
+
+	/// <summary>The gridline settings: colour, colour index (-1: automatic) and whether they show.</summary>
+	internal void 식(out SpreadsheetGear.Color color, out int colorIndex, out bool show)
+	{
+		color = gridColor;
+		colorIndex = gridColorIndex;
+		show = showGridlines;
+	}
+
+	internal void SetGridlines(SpreadsheetGear.Color color, int colorIndex, bool show)
+	{
+		gridColor = color;
+		gridColorIndex = colorIndex;
+		showGridlines = show;
+	}
+
+	private static int Clamp(int value, int minimum, int maximum)
+	{
+		if (value < minimum)
+		{
+			return minimum;
+		}
+		return (value > maximum) ? maximum : value;
+	}
+}
