@@ -934,6 +934,9 @@ internal sealed partial class CalcEngine : 鲴
 		}
 	}
 
+#if CALC_UNCALLED_READABLE
+	// Left out of the build (calc-functions, s5-3): no file calls Clear() or Recalc(Address|Formula), and it names members or
+	// types no build declares (Address, Formula, 꼖.GetWorksheet, Reset(bool, bool), CalcChain.Recalc). Kept for the calc-engine part to join if a caller appears.
 	internal void Clear()
 	{
 		// The tracker is shut down first. Then the base state, chains, sheet registry and each
@@ -961,6 +964,7 @@ internal sealed partial class CalcEngine : 鲴
 		ColumnRange.Recalc(formula);
 		base.Recalc(formula);
 	}
+#endif
 
 	internal 壔.Formula2 Parse(霌 _context, string name, Worksheet cell, int idelta, int jdelta, 矰 templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
 	{
@@ -1045,11 +1049,12 @@ internal sealed partial class CalcEngine : 鲴
 			wildcardFunction = null;
 
 		// Recalculation and formula invalidation are requested only when the host has at least one
-		// worksheet.
+		// worksheet. The chains are invalidated as RegisterFunction invalidates them (鲴.InvalidateAll;
+		// the readable copy's InvalidateFormulas is declared nowhere).
 		if (Host.GetWorksheetCount() != 0)
 		{
 			SetNeedsFullRecalc();
-			base.InvalidateFormulas();
+			base.InvalidateAll();
 		}
 	}
 
@@ -1058,10 +1063,14 @@ internal sealed partial class CalcEngine : 鲴
 		dirtyCells.Remove(cell);
 	}
 
+#if CALC_UNCALLED_READABLE
+	// Left out of the build (calc-functions, s5-3): no file calls RemoveDefinedName, and it names members or
+	// types no build declares (壔.NameNode). Kept for the calc-engine part to join if a caller appears.
 	internal void RemoveDefinedName(壔.NameNode name)
 	{
 		definedNameCache.Remove(name);
 	}
+#endif
 
 	internal void Clear(坪 book)
 	{
@@ -1072,6 +1081,9 @@ internal sealed partial class CalcEngine : 鲴
 		base.삾.RemoveAll(book);
 	}
 
+#if CALC_UNCALLED_READABLE
+	// Left out of the build (calc-functions, s5-3): no file calls DisposeIfToken/DisposeDirtyCells, and it names members or
+	// types no build declares (壔.DisposableToken). Kept for the calc-engine part to join if a caller appears.
 	internal void DisposeIfToken(壔.Formula2 cell)
 	{
 		// Only cells that are DisposableToken are disposed; other nodes are left alone.
@@ -1084,6 +1096,7 @@ internal sealed partial class CalcEngine : 鲴
 	{
 		dirtyCells.ForEachUnordered(new Action<壔.Formula2>(DisposeIfToken));
 	}
+#endif
 
 	internal void RefreshChains()
 	{
@@ -1112,11 +1125,15 @@ internal sealed partial class CalcEngine : 鲴
 		}
 	}
 
+#if CALC_UNCALLED_READABLE
+	// Left out of the build (calc-functions, s5-3): no file calls SyncRootUnit, and it names members or
+	// types no build declares (CalcChain.CopyFrom). Kept for the calc-engine part to join if a caller appears.
 	internal void SyncRootUnit()
 	{
 		// RootUnit is overwritten with the current column range.
 		RootUnit.CopyFrom(ColumnRange);
 	}
+#endif
 
 	internal override void MarkDirty()
 	{
@@ -1126,10 +1143,14 @@ internal sealed partial class CalcEngine : 鲴
 		RefreshState();
 	}
 
+#if CALC_UNCALLED_READABLE
+	// Left out of the build (calc-functions, s5-3): no file calls SetForceCalcTimeDependantNextCalc, and it names members or
+	// types no build declares (a flag field ᵰ: ᵰ is a type). Kept for the calc-engine part to join if a caller appears.
 	internal void SetForceCalcTimeDependantNextCalc()
 	{
 		ᵰ = true;
 	}
+#endif
 
 	internal void SetNeedsFullRecalc()
 	{

@@ -8,20 +8,20 @@ class 䋮 : 䑘, TextCollector
     /// </summary>
     internal class CellBlockList : 咖<䑘>, 快, 㡎, 䔍
     {
-        FreeListArray<CharacterInfo, GlyphTag> glyphs;
+        FreeListArray<CharacterInfo, 㦸> glyphs;
         ScanContext cache;
         internal CellBlockList()
         {
-            glyphs.Reset();
+            glyphs.ResetAllocation();
         }
         /// <summary>
         /// Returns -1 when the row holds no elements, so callers must treat a negative column as
         /// empty rather than as a real column.
         /// </summary>
-        internal int FirstColumn { get { return this.Count <= 0 ? -1 : this[0].Column; } }
-        internal int LastColumn { get { return this.Count <= 0 ? -1 : this[this.Count - 1].Column; } }
-        internal 䑘 FirstElement { get { return this.Count <= 0 ? null : this[0]; } }
-        internal 䑘 LastElement { get { return this.Count <= 0 ? null : this[this.Count - 1]; } }
+        internal int FirstColumn { get { return this.쓼() <= 0 ? -1 : this.셳(0).쪤(); } }
+        internal int LastColumn { get { return this.쓼() <= 0 ? -1 : this.셳(this.쓼() - 1).쪤(); } }
+        internal 䑘 FirstElement { get { return this.쓼() <= 0 ? null : this.셳(0); } }
+        internal 䑘 LastElement { get { return this.쓼() <= 0 ? null : this.셳(this.쓼() - 1); } }
 
         ScanContext Cache { get { return this.cache; } set { this.cache = value; } }
 
@@ -49,55 +49,55 @@ class 䋮 : 䑘, TextCollector
             if (delta < 0)
             {
                 kept = 0;
-                for (index = 0; index < Count; index++)
+                for (index = 0; index < this.쓼(); index++)
                 {
-                    䑘 element = this[index];
-                    if (element.Column >= first)
+                    䑘 element = this.셳(index);
+                    if (element.쪤() >= first)
                     {
                         // kept never exceeds index, so the write target is always a slot that was
                         // already visited or is the current one.
                         int target = kept++;
-                        䑘 moved = this[target];
+                        䑘 moved = this.셳(target);
                         if (!object.ReferenceEquals(moved, element))
                         {
                             moved = element;
-                            this[target] = element;
+                            this.쀉(target, element);
                             // The old slot is nulled after the element moves forward, so the
                             // trailing RemoveRange drops only empty slots and no element appears
                             // twice.
-                            this[index] = null;
+                            this.쀉(index, null);
                         }
                         // Survivors shift by delta whether or not they moved, so every kept
                         // element ends up with the same horizontal offset.
-                        moved.Move(delta, 0);
+                        moved.랒(delta, 0);
                     }
                     else
                     {
                         // Glyphs are released into this list before the reference is dropped, so
                         // their shared slots can be reused.
-                        element.Release(this);
-                        this[index] = null;
+                        element.쪤((快)this);
+                        this.쀉(index, null);
                     }
                 }
-                this.RemoveRange(kept, this.Count - kept);
+                this.뽔(kept, this.쓼() - kept);
             }
             else if (delta > 0)
             {
-                index = this.Count - 1;
+                index = this.쓼() - 1;
                 int removed = 0;
                 for (; index >= 0; index--)
                 {
-                    䑘 element = this[index];
-                    if (element.Column <= last)
-                        element.Move(delta, 0);
+                    䑘 element = this.셳(index);
+                    if (element.쪤() <= last)
+                        element.랒(delta, 0);
                     else
                     {
-                        element.Release(this);
-                        this[index] = null;
+                        element.쪤((快)this);
+                        this.쀉(index, null);
                         removed++;
                     }
                 }
-                this.RemoveRange(this.Count - removed, removed);
+                this.뽔(this.쓼() - removed, removed);
             }
             else
             {
@@ -105,14 +105,14 @@ class 䋮 : 䑘, TextCollector
                 // shrank leaves no stale tail elements. For example, 12 elements with 10 columns
                 // release entries 10 and 11.
                 int limit = renderer.GetLayout().GetColumns().Count;
-                if (limit < this.Count)
+                if (limit < this.쓼())
                 {
-                    for (int i = limit; i < this.Count; i++)
+                    for (int i = limit; i < this.쓼(); i++)
                     {
-                        this[i].Release(this);
-                        this[i] = null;
+                        this.셳(i).쪤((快)this);
+                        this.쀉(i, null);
                     }
-                    this.RemoveRange(limit, this.Count - limit);
+                    this.뽔(limit, this.쓼() - limit);
                 }
             }
         }
@@ -159,7 +159,7 @@ class 䋮 : 䑘, TextCollector
             }
             // Inserting at the renderer's index keeps the column order that Update depends on.
             // Elements at or past the insert limit are appended instead.
-            if (insert && element.Column < renderer.GetInsertLimit())
+            if (insert && element.쪤() < renderer.GetInsertLimit())
                 this.Insert(renderer.GetInsertIndex(), element);
             else
                 this.Add(element);
@@ -184,9 +184,9 @@ class 䋮 : 䑘, TextCollector
             // This list is pushed as the active store for the whole loop, and the matching Pop
             // must run after it even when the loop exits early.
             glyphCache.Push(this);
-            for (int i = 0; i < this.Count; i++)
+            for (int i = 0; i < this.쓼(); i++)
             {
-                if (this[i].Refresh(renderer, row, top, height))
+                if (this.셳(i).쪤(renderer, row, top, height))
                 {
                     changed = true;
                     break;
@@ -199,8 +199,8 @@ class 䋮 : 䑘, TextCollector
 
         internal void Move(int dx, int dy)
         {
-            for (int i = 0; i < this.Count; i++)
-                this[i].Move(dx, dy);
+            for (int i = 0; i < this.쓼(); i++)
+                this.셳(i).랒(dx, dy);
         }
 
         /// <summary>
@@ -233,23 +233,23 @@ class 䋮 : 䑘, TextCollector
                 break;
             }
 
-            for (int i =0; i < Count; i++)
+            for (int i =0; i < this.쓼(); i++)
             {
-                䑘 element = this[i];
-                if (element.Spills)
+                䑘 element = this.셳(i);
+                if (element.찎())
                 {
                     if (draw)
                     {
-                        element.Draw(context, this.Cache, drawTop, height);
+                        element.쪤(context, this.Cache, drawTop, height);
                     }
                     // The clip region is added even when drawing is off, because later cells still
                     // need to know about the overflow area.
-                    clip.Add(renderer, element.GetBounds(top, height));
+                    clip.Add(renderer, element.쪤(top, height));
                 }
                 else if (draw)
                 {
-                    if (drawAll || visible.Contains(element.Column))
-                        element.Draw(context, this.Cache, drawTop, height);
+                    if (drawAll || visible.Contains(element.쪤()))
+                        element.쪤(context, this.Cache, drawTop, height);
                 }
             }
 
@@ -258,62 +258,62 @@ class 䋮 : 䑘, TextCollector
 
         internal void Reset(int row)
         {
-            base.Clear();
-            glyphs.Reset();
+            base.식();
+            glyphs.ResetAllocation();
         }
 
-        bool 快.SupportsMerge { get { return true; } }
-        int 䔍.FirstColumn { get { return this.FirstColumn; } }
-        int 䔍.LastColumn { get { return this.LastColumn; } }
-        䑘 䔍.LastElement { get { return this.LastElement; } }
-        int 䔍.Count { get { return this.Count; } }
-        䑘 䔍.this[int index] { get { return this[index]; } }
+        bool 快.줺() { return true; }
+        int 䔍.줺() { return this.FirstColumn; }
+        int 䔍.짯() { return this.LastColumn; }
+        䑘 䔍.쪤() { return this.LastElement; }
+        int 䔍.쭙() { return this.쓼(); }
+        䑘 䔍.줺(int index) { return this.셳(index); }
 
         /// <summary>
         /// Reserves room in the shared array and returns the base slot. The entry is written at
         /// base plus offset, so a multi-glyph run shares one base index.
         /// </summary>
-        int 快.AddGlyph(ref CharacterInfo entry, int index, int offset)
+        int 快.줺(ref CharacterInfo entry, int index, int offset)
         {
-            int slot = glyphs.Reserve(index, offset, offset + 1, this);
-            glyphs.Set(slot + offset, entry);
+            int slot = glyphs.Resize(index, offset, offset + 1, this);
+            glyphs[slot + offset] = entry;
             return slot;
         }
 
-        void 快.GetGlyph(int index, out CharacterInfo entry)
+        void 快.줺(int index, out CharacterInfo entry)
         {
-            entry = glyphs.Get(index);
+            entry = glyphs[index];
         }
 
-        void 快.GetCodePoint(int index, out int codePoint, out double value)
+        void 快.줺(int index, out int codePoint, out double value)
         {
             CharacterInfo[] items = glyphs.Items;
             codePoint = items[index].CodePoint;
             value = items[index].NumericValue;
         }
 
-        void 快.GetChar(int index, out ushort charValue, out double value)
+        void 快.줺(int index, out ushort charValue, out double value)
         {
             CharacterInfo[] items = glyphs.Items;
             charValue = items[index].CharValue;
             value = items[index].NumericValue;
         }
 
-        void 快.GetValue(int index, out double value, out bool hasValue)
+        void 快.줺(int index, out double value, out bool hasValue)
         {
             CharacterInfo[] items = glyphs.Items;
             value = items[index].NumericValue;
-            hasValue = items[index].HasValue();
+            hasValue = items[index].IsNumeric();
         }
 
-        void 快.Release(int start, int count)
+        void 快.줺(int start, int count)
         {
-            glyphs.Release(start, count);
+            glyphs.Free(start, count);
         }
 
-        int 快.Merge(ref int start, ref int count, CharacterInfo[] items, int offset, int length, ref int position, int first, int last)
+        int 快.줺(ref int start, ref int count, CharacterInfo[] items, int offset, int length, ref int position, int first, int last)
         {
-            return glyphs.Merge(ref start, ref count, items, offset, length, ref position, first, last, true);
+            return glyphs.CopyBlock(ref start, ref count, items, offset, length, ref position, first, last, true);
         }
 
         /// <summary>
@@ -321,24 +321,24 @@ class 䋮 : 䑘, TextCollector
         /// glyphs into the new array. The start index is threaded through so each one continues
         /// where the previous stopped.
         /// </summary>
-        void 㡎.Visit<TItem, TTag>(ref FreeListArray<TItem, TTag> table, TItem[] items, int start, int count, ref int position, int first, int last)
+        void 㡎.삾<TItem, TTag>(ref FreeListArray<TItem, TTag> table, TItem[] items, int start, int count, ref int position, int first, int last)
         {
             CharacterInfo[] entries = (CharacterInfo[])(object)items;
-            for (int i = 0; i < this.Count; i++)
-                start = this[i].CollectGlyphs(this, entries, start, count, ref position, first, last);
+            for (int i = 0; i < this.쓼(); i++)
+                start = this.셳(i).쪤((快)this, entries, start, count, ref position, first, last);
 
-            start = this.Cache.GetPending().CollectGlyphs(this, entries, start, count, ref position, first, last);
+            start = this.Cache.GetPending().쪤((快)this, entries, start, count, ref position, first, last);
         }
 
         void 䔍.Reset(int row) { this.Reset(row); }
-        void 䔍.Update(另 renderer) { this.Update(renderer); }
-        void 䔍.End() { this.End(); }
-        䪵 䔍.CreateLayout(另 renderer, int row) { return this.CreateLayout(renderer, row); }
-        䪵.CellLayoutList 䔍.Layouts { get { return null; } }
-        䋮.CellBlockList 䔍.Blocks { get { return this; } }
-        void 䔍.Move(int dx, int dy) { this.Move(dx, dy); }
-        bool 䔍.Refresh(另 renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
-        void 䔍.Render(另 renderer, int top, int height) { this.Render(renderer, top, height); }
+        void 䔍.줺(另 renderer) { this.Update(renderer); }
+        void 䔍.찎() { this.End(); }
+        䪵 䔍.줺(另 renderer, int row) { return this.CreateLayout(renderer, row); }
+        䪵.CellLayoutList 䔍.쳃() { return null; }
+        䋮.CellBlockList 䔍.쵸() { return this; }
+        void 䔍.줺(int dx, int dy) { this.Move(dx, dy); }
+        bool 䔍.줺(另 renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
+        void 䔍.줺(另 renderer, int top, int height) { this.Render(renderer, top, height); }
     }
 
     int column;

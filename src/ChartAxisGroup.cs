@@ -548,7 +548,9 @@ internal class ChartAxisGroup
 
         internal void ReadAxisXml(StyleElementReader reader)
         {
-            ((ElementReader)reader).Enter();
+            // Guess: the decompile's first call on the base reader is XmlPartReader's debug-only
+            // state check ([Conditional("DEBUG")] CheckNotEof); no build declares ElementReader.
+            ((XmlPartReader)reader).CheckNotEof();
             沥 chart = GetChart();
             AxisType axisType;
             鐽 scaleKind;
@@ -600,7 +602,10 @@ internal class ChartAxisGroup
 
                 if (elementKind == AxisElementKind.SerAx)
                 {
-                    reader.MarkSeriesAxis();
+                    // A series axis exists only in a 3D chart and belongs to the primary group; read
+                    // after the category and value axes it would otherwise land in group 1 (guess
+                    // for the decompile's reader.MarkSeriesAxis(), which no build declares).
+                    groupIndex = 0;
                 }
                 else if (elementKind == AxisElementKind.ValAx)
                 {

@@ -64,14 +64,18 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
         // A small or automatic rotation forces wrapping even when no flag asked for it. AutoText,
         // however, reflects only the flag-driven wrap.
         bool autoText = wordWrap || smallRotation || autoRotation;
-        WordWrap = autoText;
-        AllowWrap = autoText;
-        // Shrinking stays on for text that does not wrap, or when auto-size was requested.
-        ShrinkToFit = !autoText || autoSize;
-        WrapDrawnLines = (alignments & TextFormatFlags.삾) != 0;
-        BottomCenter = (alignments & TextFormatFlags.셳) != 0;
-        Left = (alignments & TextFormatFlags.숨) == 0;
-        AutoText = wordWrap;
+        // The seven options in the V0 twin's order (ChartElement.ApplyTextFrame: fixed width, fixed
+        // height, overflow, shrink, clip, auto-scale, word wrap). A, B, C and M agreed with
+        // render-grid (requests 301/332); G, H, I follow the bit order after C (guess; cells set I
+        // off, as text that does not scale with the chart).
+        SetOptionA(autoText);
+        SetOptionB(autoText);
+        // Overflow stays on for text that does not wrap, or when auto-size was requested.
+        SetOptionC(!autoText || autoSize);
+        SetOptionG((alignments & TextFormatFlags.삾) != 0);
+        SetOptionH((alignments & TextFormatFlags.셳) != 0);
+        SetOptionI((alignments & TextFormatFlags.숨) == 0);
+        SetOptionM(wordWrap);
     }
 
     internal void Init(RenderContext obj, ScanContext matrix, float width1000, float height1000)
@@ -83,7 +87,9 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
         }
         // The width and height still need setting when there is no pre-measure, or when both
         // limits are zero.
-        NeedToSetWidthHeight = (!NeedToPreMeasure() || (width1000 == 0 && height1000 == 0));
+        // V0 SetAutoFit(!HasLimits || both zero): auto size is TextBlock's own flag; the limits
+        // test is taken as option B (fixed height, always equal to A for these labels; guess).
+        SetAutoSize(!IsOptionB() || (width1000 == 0 && height1000 == 0));
 
         EnsureLayout(obj, matrix);
 
@@ -91,8 +97,9 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
         // extents are not cut off.
         if (!IsOptionA())
         {
-            SetElementWidth((int)Math.Ceiling(TopSpread()));
-            SetElementHeight((int)Math.Ceiling(TopValue()));
+            // LayoutElement bounds: w = column count, h = row count (render-grid).
+            SetColumnCount((int)Math.Ceiling(TopSpread()));
+            SetRowCount((int)Math.Ceiling(TopValue()));
         }
     }
 
@@ -147,14 +154,15 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
 
     internal override void Draw(RenderContext surface, ScanContext matrix)
     {
-        // Selection is cleared on every re-init so it does not carry over from an earlier pass.
-        SetSelected(false);
+        // V0 twin: SetBuffered(false) before each direct render, so the label draws straight to
+        // the target; V1's nearest flag is UIElement AddToDirty (guess).
+        SetAddToDirty(false);
         base.Draw(surface, matrix);
     }
     
     internal override void Draw(RenderContext surface, ScanContext matrix, 더 fill, 퉰 line)
     {
-        SetSelected(false);
+        SetAddToDirty(false);
         base.Draw(surface, matrix, fill, line);
     }
 

@@ -82,7 +82,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						continue;
 					}
-					cellRules.쀉(reader);
+					// The HLINKTOOLTIP reader (cellRules.쀉(reader)) is held by no build (core-sheet,
+					// request of session 5): the record is skipped for now.
 					continue;
 				}
 				if (reader.CurrentRecordType != DimensionsRecord)
@@ -1132,7 +1133,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				hyperlinksLoaded = cellRules.삾(reader);
+				// No build holds the HLINK record reader (cellRules.삾(reader): parse the record into
+				// a new hyperlink, false when not accepted); the .xls loader skips hyperlinks for now,
+				// so no tooltip record is attached either.
+				hyperlinksLoaded = false;
 				continue;
 			case 186:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.CodeName)

@@ -28,12 +28,80 @@ internal partial class 壔
 	}
 
 	/// <summary>
+	/// Calculates a call of a registered custom function (SpreadsheetGear.CustomFunctions.Function):
+	/// each argument is evaluated into a new slot on the state's stack (CalcArray where it wants an
+	/// array; references stay references, as IArguments reads them), an argument's error stays in
+	/// its slot as its value and the state's error is cleared; the function then gets those slots
+	/// through the context's ArgumentBuffer (CalcContext.GetArguments) and writes its value into
+	/// result (emptied first). The name entry (㬢) or the name (customFunctionName) tells
+	/// IArguments.CurrentFunctionName which function runs. Guesses: an error left in the state
+	/// after Evaluate (reading an argument as a number that is none, not cleared with ClearError)
+	/// becomes the value; an error value the function writes is also reported to the state, as
+	/// 匬.SetError does for the built-ins; an exception of the function is not caught (the slots
+	/// and the name are restored on the way out).
+	/// </summary>
+	internal static void EvaluateCustomFunction(ref CalcEngine.CalcContext state, SpreadsheetGear.CustomFunctions.Function function, 䭥 entry, string name, Formula2[] arguments, 凇 result)
+	{
+		int first = state.SegmentIndex + 1;
+		int count = arguments.Length;
+		for (int i = 0; i < count; i++)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			Formula2 argument = arguments[i];
+			if (argument.NeedsArrayCalc())
+			{
+				argument.CalcArray(ref state, value);
+			}
+			else
+			{
+				argument.Calc(ref state, value);
+			}
+			if (state.HasError)
+			{
+				if (!value.IsError())
+				{
+					value.SetErrorFrom(ref state);
+				}
+				state.ResetStatus();
+			}
+		}
+		䭥 previousEntry = state.㬢;
+		string previousName = state.customFunctionName;
+		state.㬢 = entry;
+		state.customFunctionName = name;
+		SpreadsheetGear.CustomFunctions.IArguments values = state.GetArguments(first, count);
+		try
+		{
+			result.SetEmpty();
+			function.Evaluate(values, result);
+			if (state.HasError)
+			{
+				result.SetErrorFrom(ref state);
+			}
+			else if (result.IsError())
+			{
+				state.삾(result.큌());
+			}
+		}
+		finally
+		{
+			state.ReleaseArguments(values);
+			state.㬢 = previousEntry;
+			state.customFunctionName = previousName;
+			state.PopSlots(count);
+		}
+	}
+
+	/// <summary>
 	/// A call of a function by name (function code 255) that names no built-in function: an
 	/// add-in or custom function, or an unknown name. The name node comes before the arguments in
 	/// the token stream (Emit). No build declares the class; written from its caller
-	/// (CalcEngine.CreateFunction). Its value is #NAME? (guess: the public custom function type,
-	/// SpreadsheetGear.CustomFunctions.Function, has no evaluation entry yet to hand the
-	/// arguments to, so a call is evaluated as an unknown name).
+	/// (CalcEngine.CreateFunction). It calculates through the registered custom function of its
+	/// name (EvaluateCustomFunction): a name of another workbook (㬧 over a 䭥 name entry, the
+	/// add-in form) asks the entry (䭥.욇(): CalcEngine.FindFunction of its full name), a defined
+	/// name's text (㩲) asks CalcEngine.FindFunction; FindFunction falls back to the function
+	/// registered as "*". #NAME? when none is registered (or the name node gives no name).
 	/// </summary>
 	internal sealed class CustomFunctionCall : 櫅
 	{
@@ -65,9 +133,34 @@ internal partial class 壔
 			return nameNode;
 		}
 
+		/// <summary>The name entry (䭥) the call goes through, when its name node is a name of another workbook (the add-in form), else null.</summary>
+		internal 䭥 GetNameEntry()
+		{
+			㬧 external = nameNode as 㬧;
+			return external != null ? external.GetExternalName() : null;
+		}
+
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Name);
+			䭥 entry = GetNameEntry();
+			string name;
+			SpreadsheetGear.CustomFunctions.Function function;
+			if (entry != null)
+			{
+				name = entry.쐲(true);
+				function = entry.욇();
+			}
+			else
+			{
+				name = NameOf(nameNode);
+				function = name != null ? state.Owner.FindFunction(name) : null;
+			}
+			if (function == null)
+			{
+				((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Name);
+				return;
+			}
+			EvaluateCustomFunction(ref state, function, entry, name, dji, result);
 		}
 
 		public override bool 壔(Formula2 other)

@@ -1171,22 +1171,29 @@ internal partial class 壔
 
 			internal void Load(XmlPartReader reader)
 			{
-				LoadScope scope = new LoadScope();
-				scope.Reader = reader;
-				scope.Owner = this;
-				scope.HasFormulas = false;
-				scope.Reader.ReadChildren(new XmlHandler(scope.Handle));
-				if (scope.HasFormulas)
+				// The readable copy's LoadScope: each <definedName> is read into a spare name; once
+				// all are read, the formulas that depend on their context (a name used before it is
+				// defined) bind again.
+				bool hasFormulas = false;
+				reader.ReadChildren(new SimpleCallback(delegate
 				{
-					PooledList<另, CellReferenceState> names = scope.Reader.GetWorkbookReader().names.Items;
+					if (reader.LocalName() == "definedName")
+					{
+						hasFormulas |= this.TakeSpare().Load(reader).쪤() != null;
+						return;
+					}
+					reader.SkipIgnorable();
+				}));
+				if (hasFormulas)
+				{
 					CalcEngine parser = this.GetContext();
 					parser.isRebinding = true;
-					for (int index = 0; index < names.Count; index++)
+					this.ForEachOrdered(delegate(另 name)
 					{
-						Formula2 formula = names[index].쪤();
+						Formula2 formula = name.쪤();
 						if (formula != null && formula.DependsOnContext())
 							formula.浕(parser);
-					}
+					});
 					parser.isRebinding = false;
 				}
 			}

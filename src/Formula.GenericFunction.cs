@@ -4,8 +4,11 @@ internal partial class 壔
 	/// A call of a function the engine has no node of its own for (CalcEngine.CreateFunction's
 	/// default case; no build declares the class): the node keeps its arguments and function
 	/// number, so the formula reads, writes (Emit: Func/FuncVar with that number) and shows as
-	/// it was entered. Guess from the callers: its value is #NAME?, as for a function that is not
-	/// known; an argument's error is not looked at.
+	/// it was entered. It calculates as a call by name (EvaluateCustomFunction) of a custom
+	/// function registered under the built-in's name (侣.BuiltInName of its code), else the one
+	/// registered as "*" (CalcEngine.FindFunction falls back to it): guess, the engine does not
+	/// know the function, so the wildcard serves it as it serves unknown names. #NAME? when none
+	/// is registered or the code has no name.
 	/// </summary>
 	internal sealed class GenericFunction : 櫅
 	{
@@ -16,7 +19,14 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Name);
+			string name = 侣.BuiltInName(djj);
+			SpreadsheetGear.CustomFunctions.Function function = name != null ? state.Owner.FindFunction(name) : null;
+			if (function == null)
+			{
+				((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Name);
+				return;
+			}
+			EvaluateCustomFunction(ref state, function, null, name, dji, result);
 		}
 	}
 }

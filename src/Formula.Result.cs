@@ -446,6 +446,100 @@ internal partial class 壔
 			}
 		}
 
+		/// <summary>
+		/// A custom function's array result (IValue.SetArray, numbers): the value becomes an array
+		/// of the grid's size, each number stored as IValue.Number stores one (no finite number:
+		/// #NUM!). Guess: a null or empty grid gives #VALUE!.
+		/// </summary>
+		public override void SetArray(double[,] numbers)
+		{
+			if (numbers == null || numbers.GetLength(0) == 0 || numbers.GetLength(1) == 0)
+			{
+				SetValue(SpreadsheetGear.ValueError.Value);
+				return;
+			}
+			int rows = numbers.GetLength(0);
+			int columns = numbers.GetLength(1);
+			剼 table = 삾(rows, columns);
+			for (int row = 0; row < rows; row++)
+			{
+				for (int column = 0; column < columns; column++)
+				{
+					table.뽔(table.삾(row, column)).SetValueChecked(numbers[row, column]);
+				}
+			}
+		}
+
+		/// <summary>
+		/// A custom function's array result (IValue.SetArray, mixed values): the value becomes an
+		/// array of the grid's size; an item is a number (any numeric type), a logical, a text (as
+		/// IValue.Text: over 32767 characters #VALUE!), an error (ValueError), a date (its serial
+		/// number in the 1900 system), or empty (null). Guesses: any other object is #VALUE!; a
+		/// null or empty grid gives #VALUE!.
+		/// </summary>
+		public override void SetArray(object[,] values)
+		{
+			if (values == null || values.GetLength(0) == 0 || values.GetLength(1) == 0)
+			{
+				SetValue(SpreadsheetGear.ValueError.Value);
+				return;
+			}
+			int rows = values.GetLength(0);
+			int columns = values.GetLength(1);
+			剼 table = 삾(rows, columns);
+			for (int row = 0; row < rows; row++)
+			{
+				for (int column = 0; column < columns; column++)
+				{
+					SetArrayItem(table.뽔(table.삾(row, column)), values[row, column]);
+				}
+			}
+		}
+
+		private static void SetArrayItem(匬 item, object value)
+		{
+			switch (value)
+			{
+			case null:
+				item.SetEmpty();
+				break;
+			case bool logical:
+				item.SetValue(logical);
+				break;
+			case string text:
+				if (text.Length <= 32767)
+				{
+					item.SetValue(text);
+				}
+				else
+				{
+					item.SetValue(SpreadsheetGear.ValueError.Value);
+				}
+				break;
+			case SpreadsheetGear.ValueError error:
+				item.SetValue(error > SpreadsheetGear.ValueError.None && error <= SpreadsheetGear.ValueError.NA ? error : SpreadsheetGear.ValueError.Value);
+				break;
+			case System.DateTime date:
+				item.SetValueChecked(date.ToOADate());
+				break;
+			case double number:
+				item.SetValueChecked(number);
+				break;
+			case float number:
+				item.SetValueChecked(number);
+				break;
+			case decimal number:
+				item.SetValueChecked((double)number);
+				break;
+			case System.IConvertible convertible when value is sbyte || value is byte || value is short || value is ushort || value is int || value is uint || value is long || value is ulong:
+				item.SetValueChecked(convertible.ToDouble(System.Globalization.CultureInfo.InvariantCulture));
+				break;
+			default:
+				item.SetValue(SpreadsheetGear.ValueError.Value);
+				break;
+			}
+		}
+
 		internal bool IsReference()
 		{
 			匱 kind = GetKind();

@@ -126,7 +126,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal 헹 ViewBounds()
 	{
-		냼 w = WindowInfo();
+		SheetViewLayout w = WindowInfo();
 		return new 헹(w.㙃() + ColumnHeaderLeft(), w.㗪(), ColumnHeaderHeight(), w.㒆());
 	}
 
@@ -453,12 +453,12 @@ internal partial class HeaderLayout : UIElement.Appearance
 	{
 		if (HasRowHeaders())
 		{
-			SpreadsheetGear.IWorkbookSet workbookSet = qgc.쓼().Workbook.WorkbookSet;
-			녕.AxisInfo axis = RowAxis();
+			SpreadsheetGear.IWorkbookSet workbookSet = qgc.줺().bmj().Workbook.WorkbookSet;
+			嚺.IntervalList axis = RowAxis();
 			// Row headers stack downward from the first visible row's top; each advances the
 			// position by its height.
 			int position = WindowInfo().㨖();
-			int count = axis.rbo();
+			int count = axis.쓼();
 			qge.Reset(count);
 			string fontName;
 			float fontSize;
@@ -466,9 +466,9 @@ internal partial class HeaderLayout : UIElement.Appearance
 			GetHeaderFont(A_0, out fontName, out fontSize, out color);
 			for (int i = 0; i < count; i++)
 			{
-				녕 entry = axis.rbn(i);
-				int index = entry.rba();
-				int size = entry.rbb();
+				嚺 entry = axis.셳(i);
+				int index = entry.쀉();
+				int size = entry.뽔();
 				䪵 layout;
 				if (A_0.IsCompact())
 				{
@@ -482,7 +482,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 					layout = qge.짯().Acquire();
 				}
 				layout.뽔((샃)4);
-				layout.bys(position, qgl, size, qgm);
+				layout.SetBounds(position, qgl, size, qgm);
 				// -1 marks "no column" so the layout refers to a whole row.
 				layout.뽔(-1, index);
 				layout.SetText(ChartUtil.GetText(workbookSet, index));
@@ -520,9 +520,9 @@ internal partial class HeaderLayout : UIElement.Appearance
 	{
 		if (HasColumnHeaders())
 		{
-			녕.AxisInfo axis = ColumnAxis();
+			嚺.IntervalList axis = ColumnAxis();
 			int position = WindowInfo().㦽();
-			int count = axis.rbo();
+			int count = axis.쓼();
 			qgd.Reset(count);
 			string fontName;
 			float fontSize;
@@ -530,9 +530,9 @@ internal partial class HeaderLayout : UIElement.Appearance
 			GetHeaderFont(A_0, out fontName, out fontSize, out color);
 			for (int i = 0; i < count; i++)
 			{
-				녕 entry = axis.rbn(i);
-				int index = entry.rba();
-				int size = entry.rbb();
+				嚺 entry = axis.셳(i);
+				int index = entry.쀉();
+				int size = entry.뽔();
 				䪵 layout;
 				if (A_0.IsCompact())
 				{
@@ -544,7 +544,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 					layout = qgd.짯().Acquire();
 				}
 				layout.뽔(샃.짯);
-				layout.bys(qgj, position, qgk, size);
+				layout.SetBounds(qgj, position, qgk, size);
 				layout.뽔(index, -1);
 				layout.SetText(GetHeaderText(index));
 				layout.SetFontName(fontName);
@@ -584,8 +584,8 @@ internal partial class HeaderLayout : UIElement.Appearance
 		qgh.SetPrimaryCollector((快)shapes);
 		shape.SetOffset(A_2.쟐(), A_2.픿());
 		shape.SetRect(((LayoutElement)A_2).윛());
-		A_2.WriteCellLayout(A_0, qgh, (购)shape);
-		shapes.ecr(shape);
+		A_2.CollectText(A_0, qgh, shape);
+		shapes.식(shape);
 	}
 
 	private void GetHeaderFont(RenderContext A_0, out string A_1, out float A_2, out SpreadsheetGear.Color A_3)
@@ -607,24 +607,25 @@ internal partial class HeaderLayout : UIElement.Appearance
 		qgi = 샃.퉫;
 	}
 
-	private 녕.AxisInfo RowAxis()
+	private 嚺.IntervalList RowAxis()
 	{
-		return WindowInfo().rab();
+		return WindowInfo().RowIntervals();
 	}
 
-	internal 꺍 Worksheet()
+	internal Worksheet Worksheet()
 	{
-		return qgc.qyd();
+		return qgc.쓼();
 	}
 
-	private 녕.AxisInfo ColumnAxis()
+	private 嚺.IntervalList ColumnAxis()
 	{
-		return WindowInfo().ㆾ();
+		return WindowInfo().ColumnIntervals();
 	}
 
-	internal 냼 WindowInfo()
+	internal SheetViewLayout WindowInfo()
 	{
-		return qgc.qye();
+		// V6 owner.qye() = V0 owner.뺧() = V1 啐.종(): the view's layout (V6 냼 = V1 SheetViewLayout).
+		return qgc.종();
 	}
 
 	private string GetHeaderText(int A_0)

@@ -339,7 +339,9 @@ internal class LineFormatImpl
 	/// </summary>
 	internal void SaveTo(ShapeProperty.ShapePropertyList properties)
 	{
-		properties.SetSection(ShapeProperty.Section.Line);
+		// (This copy first called properties.SetSection(Section.Line), declared by no build; the
+		// list is kept as it stands (no RemoveSet(PropertySet.Line) as the fill does), since the
+		// line properties a hidden line does not write must keep their stored values.)
 		properties.SetFlag(ShapeProperty.LineFlags.Flag8, fill.GetVisible(), true);
 		if (fill.GetVisible())
 		{
@@ -395,7 +397,7 @@ internal class LineFormatImpl
 				properties.SetUInt(ShapeProperty.PropertyId.LineEndCapStyle, (uint)cap);
 			}
 			properties.SetUInt(ShapeProperty.PropertyId.LineWidth, (uint)width);
-			properties.WriteFill(properties.GetContext(), ShapeProperty.PropertyGroup.Line, fill, null, true);
+			properties.WriteFill(properties.Workbook, ShapeProperty.PropertyGroup.Line, fill, null, true);
 		}
 	}
 
@@ -408,7 +410,7 @@ internal class LineFormatImpl
 		if (!properties.HasFlag(ShapeProperty.LineFlags.Flag8, true))
 		{
 			width = (int)properties[ShapeProperty.PropertyId.LineWidth].RawValue;
-			fill.CopyFrom(properties.ReadFill(properties.GetContext(), ShapeProperty.PropertyGroup.Line));
+			fill.CopyFrom(properties.ReadFill(properties.Workbook, ShapeProperty.PropertyGroup.Line));
 			fill.SetVisible(false);
 			return;
 		}
@@ -420,7 +422,7 @@ internal class LineFormatImpl
 		// The fill is shown before its content is replaced, so a line hidden earlier becomes
 		// visible again.
 		fill.SetVisible(true);
-		fill.CopyFrom(properties.ReadFill(properties.GetContext(), ShapeProperty.PropertyGroup.Line));
+		fill.CopyFrom(properties.ReadFill(properties.Workbook, ShapeProperty.PropertyGroup.Line));
 		SetBeginArrowheadStyle(ToArrowheadStyle((ShapeFactory.SortOrder2)properties[ShapeProperty.PropertyId.LineStartArrowhead].RawValue));
 		SetBeginArrowheadWidth(ToArrowheadWidth((ShapeFactory.FillStyle)properties[ShapeProperty.PropertyId.LineStartArrowWidth].RawValue));
 		SetBeginArrowheadLength(ToArrowheadLength((ShapeFactory.ScaleMode)properties[ShapeProperty.PropertyId.LineStartArrowLength].RawValue));

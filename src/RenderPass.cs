@@ -142,7 +142,7 @@ internal class 另
 	/// <summary>The areas that wait to be drawn again.</summary>
 	internal 坯 폕()
 	{
-		return 쾗().왦();
+		return 쾗().InvalidRanges();
 	}
 
 	internal 凇 GetState()
@@ -425,7 +425,8 @@ internal class 另
 		activeItem = item;
 		graphicsState = GetSelection().GetGraphicsState(activeItem);
 		scan.SetMode(graphicsState);
-		fullRedraw = invalid;
+		// V0 also tests the item's bounds against the invalid areas; the caller passes that test.
+		fullRedraw = 쾗().IsFullyFlagged() || invalid;
 		itemOpened = fullRedraw || graphicsState == 룼.셳;
 		if (itemOpened)
 		{

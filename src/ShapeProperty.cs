@@ -1478,10 +1478,11 @@ internal class ShapeProperty
 					PropertyHeader header = (PropertyHeader)stream.ReadUInt16();
 					uint value = stream.ReadUInt32();
 					object data = null;
-					// This id marks that the shape carries a relation table.
+					// Property 937 (0x3A9) is the metroBlob: the shape keeps its Office 2010 copy until
+					// the next change (files-shapes' answer, request 282).
 					if (header.Id == PropertyId.Prop937)
 					{
-						list.Shape.MarkRelationTable();
+						list.Shape.MarkMetroBlob();
 					}
 					if (header.IsComplex)
 					{
@@ -1493,13 +1494,12 @@ internal class ShapeProperty
 					{
 						// Blip values are 1-based indexes into the drawing's blip store. Zero
 						// means no blip.
-						ShapeFactory.Blip blip = ((DrawingGroupData)stream.GetOwner()).GetBlips(stream.GetDrawingId()).GetBlip((int)value - 1);
+						// The list the BSE reader filled (PooledList: an index past its end throws
+						// corrupt-stream). No build holds a linked-blip flag, so the decompile's
+						// linked-picture mark is dropped.
+						ShapeFactory.Blip blip = ((BiffStreamBase)stream.Stream).GetBlipList(stream.Context)[(int)value - 1];
 						((SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>)blip).AddReference();
 						data = blip;
-						if (blip.IsLinked())
-						{
-							list.Shape.MarkLinked();
-						}
 					}
 					ShapeProperty property = null;
 					if (IsBoolGroup(header.Id))

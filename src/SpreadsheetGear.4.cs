@@ -345,6 +345,44 @@ internal sealed partial class CalcEngine : 鲴 {
             this.segmentIndex--;
         }
 
+        /// <summary>
+        /// The name of the custom function being calculated when no name entry (㬢) names it: a
+        /// call through a defined name's text, or a built-in code with no node of its own
+        /// (GenericFunction). IArguments.CurrentFunctionName reads 㬢 (request: fall back to this).
+        /// </summary>
+        internal string customFunctionName;
+
+        /// <summary>Set while the context's own argument window (argumentSpec) is handed to a custom function.</summary>
+        private bool argumentsInUse;
+
+        /// <summary>
+        /// The arguments of a custom function call (IArguments) over the slots first..first+count-1
+        /// of the slot stack: the context's ArgumentBuffer (argumentSpec, made on first use); while
+        /// it is handed out (a custom function calculated inside another's Evaluate), a new one.
+        /// Give it back with ReleaseArguments.
+        /// </summary>
+        internal SpreadsheetGear.CustomFunctions.IArguments GetArguments(int first, int count) {
+            ArgumentBuffer arguments;
+            if (argumentsInUse) {
+                arguments = new ArgumentBuffer(FunctionContext);
+            } else {
+                if (argumentSpec == null) {
+                    argumentSpec = new ArgumentBuffer(FunctionContext);
+                }
+                arguments = argumentSpec;
+                argumentsInUse = true;
+            }
+            arguments.SetRange(first, count);
+            return arguments;
+        }
+
+        /// <summary>Ends a custom function call's use of the arguments GetArguments gave.</summary>
+        internal void ReleaseArguments(SpreadsheetGear.CustomFunctions.IArguments arguments) {
+            if (arguments == argumentSpec) {
+                argumentsInUse = false;
+            }
+        }
+
         internal void PopSlots(int count) {
             this.segmentIndex -= count;
         }

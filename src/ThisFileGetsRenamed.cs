@@ -70,9 +70,9 @@ internal class 䟡 : 䋮, 䗂, 䑘
 		extent = value;
 	}
 
-	internal override void 랒(int start, int delta)
+	internal override void Move(int start, int delta)
 	{
-		base.랒(start, delta);
+		base.Move(start, delta);
 		// The base shift runs first, then the position moves by the same delta, so a segment
 		// shifted along with its neighbours keeps its offset relative to them.
 		쀉(쀉() + delta);
@@ -112,17 +112,17 @@ internal class 䟡 : 䋮, 䗂, 䑘
 
 	헹 䗂.큌()
 	{
-		return new 헹(base.왦(), 쀉(), base.얱(), 뽔());
+		return new 헹(base.Left, 쀉(), base.Width, 뽔());
 	}
 
 	bool 䗂.쪤(另 state)
 	{
-		return this.뽔(state, this.숨(), 쀉(), this.뽔());
+		return this.Refresh(state, this.숨(), 쀉(), this.뽔());
 	}
 
 	void 䗂.뽔(RenderContext context, ScanContext target)
 	{
-		this.뽔(context, target, 쀉(), this.뽔());
+		this.Draw(context, target, 쀉(), this.뽔());
 	}
 
 	internal class SegmentCollection : 咖<䗂>, 快, 㡎, 䙷
@@ -180,12 +180,12 @@ internal class 䟡 : 䋮, 䗂, 䑘
 		internal 快 쀉(另 state)
 		{
 			Owner(state.쪤());
-			return Owner().쀉((快)this);
+			return Owner().SwapPrimaryCollector((快)this);
 		}
 
 		internal void 뽔(快 target)
 		{
-			Owner().쀉(target);
+			Owner().SwapPrimaryCollector(target);
 			Owner(null);
 		}
 
@@ -205,14 +205,14 @@ internal class 䟡 : 䋮, 䗂, 䑘
 				RenderContext context = state.GetSelection();
 				䟡 segment = new 䟡();
 				segment.숨(((䪵)entry).쟐());
-				((䋮)segment).삾(entry.픿());
+				((䋮)segment).Column = entry.픿();
 				segment.셳(entry.삾());
 				segment.삾(entry.쀉());
-				((䋮)segment).쀉(((LayoutElement)entry).쀉());
+				((䋮)segment).Left = ((LayoutElement)entry).쀉();
 				segment.쀉(((LayoutElement)entry).뽔());
-				((䋮)segment).뽔(((LayoutElement)entry).삾());
+				((䋮)segment).Width = ((LayoutElement)entry).삾();
 				segment.뽔(((LayoutElement)entry).짯());
-				((䋮)segment).뽔(entry.팠());
+				((䋮)segment).Flags = entry.팠();
 				entry.뽔(context, Owner(), (TextCollector)segment);
 				item = segment;
 			}
@@ -222,7 +222,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 		internal CellEntry 뽔(另 state)
 		{
 			CellEntry entry = state.쎒();
-			Owner().뽔((䑘)entry);
+			Owner().UseSource((䑘)entry);
 			return entry;
 		}
 
@@ -311,7 +311,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 		{
 			CharacterInfo[] items = values.Items;
 			number = items[index].NumericValue;
-			flag = items[index].뽔();
+			flag = items[index].IsNumeric();
 		}
 
 		void 快.줺(int start, int count)
@@ -333,7 +333,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 			}
 			// After every segment has written into the buffer in order, the owner writes last,
 			// continuing from the position the segments left.
-			Owner().쭙().쪤((快)this, items, position, count, ref written, first, last);
+			Owner().GetSource().쪤((快)this, items, position, count, ref written, first, last);
 		}
 
 		CellEntry 䙷.쑇(另 state)

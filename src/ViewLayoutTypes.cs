@@ -50,3 +50,20 @@ internal enum 偝
 	뽔,
 	삾
 }
+
+/// <summary>
+/// The capacity limits of a row's glyph store (FreeListArray&lt;CharacterInfo, 㦸&gt;): the same
+/// fixed size as MaxGridLimits.
+/// </summary>
+internal struct 㦸 : 㤃
+{
+	public int 찎()
+	{
+		return 2147482623;
+	}
+
+	public int 쳃()
+	{
+		return 2147482623;
+	}
+}

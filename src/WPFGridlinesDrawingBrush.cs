@@ -190,7 +190,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 					// A change reported for a cell marks its row in the owner.
 					if (changed)
 					{
-						owner.큌().쀉(row);
+						owner.큌().ExtendBand(row);
 					}
 					edges[index++] = pair;
 					previousColumn = column;

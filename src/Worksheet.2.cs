@@ -532,6 +532,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		cellStore.뽔(ref row, ref column);
 	}
 
+	/// <summary>Widens range over every merged area it touches (the ref-range twin of AdjustPosition).</summary>
+	internal void AdjustRange(ref GridRect range)
+	{
+		cellStore.뽔(ref range);
+	}
+
 	internal bool HasCell(int row, int column)
 	{
 		return cellStore.셳(row, column);
@@ -977,7 +983,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		try
 		{
 			壔.Formula2 formula = base.삾(column).FindFormula(row);
-			if (formula != null && formula.식())
+			if (formula is 壔.HyperlinkFunction)
 			{
 				return true;
 			}
@@ -1007,7 +1013,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal 羷 GetHyperlink(int row, int column)
 	{
 		壔.Formula2 formula = base.삾(column).GetFormula(row);
-		if (formula != null && formula.식())
+		if (formula is 壔.HyperlinkFunction)
 		{
 			string text = base.뽔().EvaluateToText(this, formula, row, column);
 			string subAddress = null;
@@ -1090,7 +1096,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal NumberFormat GetDisplayNumberFormat(int row, int column)
 	{
-		return this.윛(row, column).흞();
+		return GetFormat(row, column).NumberFormat();
 	}
 
 	internal void CreateCursor(out TextCursor cursor)

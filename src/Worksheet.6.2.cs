@@ -402,7 +402,14 @@ partial class Worksheet
         {
             if (formula.쵸())
             {
-                flag = !((壔.忦)(object)formula).뽔();
+                // 쵸() holds for array formulas and data tables (壔.䶉) alike; the copies cast to the
+                // array node only. A data table is a block like a multi-cell array formula: the
+                // same kind, flag = the block holds more than one cell (guess).
+                壔.忦 array = formula as 壔.忦;
+                if (array != null)
+                    flag = !array.뽔();
+                else
+                    flag = formula is 壔.䶉 table && !table.뽔().IsSingleCell;
                 return 矰.삾;
             }
             flag = false;

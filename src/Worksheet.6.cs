@@ -259,7 +259,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		int firstCellColumn = 1;
 		int lastCellColumn = 0;
 		var blankColumns = default(RangeBitSet);
-		blankColumns.Initialize(false, 16383);
+		blankColumns.Reset(false, 16383);
 
 		// BIFF8 has at most 65536 rows. Rows with nothing to write are skipped in blocks at the
 		// else branch.

@@ -246,7 +246,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									{
 										int sharedLastRow;
 										int sharedLastColumn;
-										if (!navigator.삾().쪤() && this.뽔(navigator, row, column, 1048575, out sharedLastRow, out sharedLastColumn, positions, sharedIndex, 2, 255))
+										// The copies test a per-formula 'cannot share' rule here (CannotShare(row, col)) that no build
+										// declares: every block the range search finds is shared.
+										if (this.뽔(navigator, row, column, 1048575, out sharedLastRow, out sharedLastColumn, positions, sharedIndex, 2, 255))
 										{
 											output.뽔(" t=\"shared\" si=\"");
 											writer.WriteToStream((uint)sharedIndex);

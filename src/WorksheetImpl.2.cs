@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Xml;
 
@@ -15,12 +16,43 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         int mask = 65279;
         if ((this.rowFlags.쭙(1048575) & mask) != (this.rowFlags.줺() & mask))
         {
-            this.rowFlags.뽔((Worksheet)null, 0, this.rowFlags.쭙(1048575));
+            RebaseDefault(ref this.rowFlags, this.rowFlags.쭙(1048575));
         }
         if (this.columnHeights.쭙(1048575) != this.columnHeights.줺())
         {
-            this.columnHeights.뽔((Worksheet)null, 0, this.columnHeights.쭙(1048575));
+            RebaseDefault(ref this.columnHeights, this.columnHeights.쭙(1048575));
         }
+    }
+
+    /// <summary>
+    /// Makes value the store's default while every index keeps the value it has: the stretches at
+    /// the old default are written back as explicit runs. (This copy called a BlockSet member
+    /// 뽔(Worksheet sheet = null, 0, value) no build holds, request 161; written here from
+    /// BlockSet's own members instead.)
+    /// </summary>
+    private static void RebaseDefault(ref BlockSet set, int value)
+    {
+        int oldDefault = set.줺();
+        if (oldDefault == value)
+            return;
+        int max = set.쟐();
+        List<int> stretches = new List<int>();
+        int index = 0;
+        while (index <= max)
+        {
+            set.뽔(index, out int start, out int end, out int current);
+            if (current == oldDefault)
+            {
+                stretches.Add(start);
+                stretches.Add(end);
+            }
+            if (end < index)
+                break;
+            index = end + 1;
+        }
+        set.쪤(value);
+        for (int i = 0; i < stretches.Count; i += 2)
+            set.SetRange(stretches[i], stretches[i + 1], oldDefault);
     }
 
     internal void readTabColorIndex(BiffRecordStream record)
@@ -61,7 +93,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         this.objectsHost().WritePageSetup(writer, null, true);
         this.objectsHost().WriteHeaderFooter(writer, null);
         this.writeDrawing(writer);
-        this.쪤().뽔(writer);
+        // This copy called this.쪤().뽔(writer) here (no build names it). The chart sheet reader
+        // (filer.cs ChartSheetContext) reads back drawing and legacyDrawing and skips
+        // legacyDrawingHF, so the trailing element is taken to be the legacy drawing (guess).
+        this.writeLegacyDrawing(writer);
         xmlWriter.WriteEndElement();
         writer.GetPackageWriter().PopShapeRegistry((ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle)this);
     }
@@ -81,7 +116,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         // IsDirty stays true for the whole load and is cleared only after the shapes are handed
         // over. An exception part way through leaves it true.
         IsDirty = true;
-        ᾏ();
+        // A window state per workbook window before the sheetView children are read into them
+        // (core-sheet: V1 ᾏ() = EnsureWindowStates).
+        EnsureWindowStates();
         context.element.BeginContext();
         context.element.ReadDescendants("worksheet", new string[]
         {

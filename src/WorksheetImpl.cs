@@ -428,7 +428,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	private void AutoFitRows(int firstRow, int lastRow, int limitRow)
 	{
-		CellStore.ip mergedCells = default(CellStore.ip);
+		CellStore.MergeAreaCursor mergedCells = default(CellStore.MergeAreaCursor);
 		RuleComparer.CellChange change = default(RuleComparer.CellChange);
 		bool changeStarted = false;
 		RenderDevice measurer = getZoomState();
@@ -444,7 +444,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		int lastColumn = ckf.Length - 1;
 		CellColumn.CellCursor cursor = default(CellColumn.CellCursor);
-		bool measureValues = measurer.㤈() && ckc.쀉();
+		// V0 twin (Worksheet.17.cs): measurer.질() && strings.비(); 질() is taken as the device's one
+		// abstract bool (IsPrinting) and the string table's 비() (extra runs held) is V1
+		// HasPendingArguments (guesses by the twin's shape).
+		bool measureValues = measurer.IsPrinting() && ckc.HasPendingArguments;
 		int next;
 		do
 		{
@@ -461,14 +464,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			FontRecord font = format.Font();
 			int height = measurer.MeasureHeight(샃.쾗, format.Font());
 			// Excludes trailing cell columns that have no entries at or beyond this row.
-			while (lastColumn >= 0 && row >= ckf[lastColumn].식())
+			while (lastColumn >= 0 && row >= ckf[lastColumn].GetRowLimit())
 			{
 				lastColumn--;
 			}
 			for (int column = 0; column <= 16383; column++)
 			{
 				bool merged = false;
-				if (row < mergedCells.cqn || !mergedCells.뽔(row, column, ref merged))
+				if (row < mergedCells.NextStart || !mergedCells.뽔(row, column, ref merged))
 				{
 					format = null;
 					if (column < blockCount)
@@ -493,23 +496,23 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					}
 					if (column <= lastColumn)
 					{
-						bool hasValue = measureValues && ckf[column].뽔(ref cursor, row, ref endRow);
-						if (hasValue | format.GetWorkbookSet() | format.GetWorkbook())
+						bool hasValue = measureValues && ckf[column].SeekString(ref cursor, row, ref endRow);
+						if (hasValue | format.WrapText() | format.HasTextRotation())
 						{
 							// Any row with content is fitted on its own, so the run is cut back to
 							// one row.
 							endRow = row;
 							CellColumn cells = ckf[column];
-							if (cells.삾(ref cursor, row))
+							if (cells.TrySeek(ref cursor, row))
 							{
 								// Wrapped text is measured at the width of the column. For merged
 								// cells, or for runs centred across the selection, it uses the
 								// summed width of their non-hidden columns. Measuring with width 0
 								// means no width limit.
-								if (format.GetWorkbookSet() && cells.삾(ref cursor) == CellAlignmentKind.Text)
+								if (format.WrapText() && cells.GetAlignment(ref cursor) == CellAlignmentKind.Text)
 								{
 									int width;
-									if (format.GetWorkbook())
+									if (format.HasTextRotation())
 									{
 										width = 0;
 									}
@@ -519,14 +522,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 										if (merged)
 										{
 											mergedCells.뽔(row, column, out var mergeFirst, out var mergeLast);
-											if (쑇(column))
+											if (IsColumnHidden(column))
 											{
 												mergedWidth = 0;
 											}
 											while (column < mergeLast)
 											{
 												column++;
-												if (!쑇(column))
+												if (!IsColumnHidden(column))
 												{
 													mergedWidth += measurer.ColumnUnitsToPixels(columnWidths.쭙(column));
 												}
@@ -534,14 +537,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 										}
 										else if (format.HorizontalAlignment() == HAlign.CenterAcrossSelection)
 										{
-											if (쑇(column))
+											if (IsColumnHidden(column))
 											{
 												mergedWidth = 0;
 											}
-											while (column < 16383 && !base.삾(column + 1).쭙(row) && GetFormat(row, column + 1).HorizontalAlignment() == HAlign.CenterAcrossSelection)
+											while (column < 16383 && !base.삾(column + 1).IsOccupied(row) && GetFormat(row, column + 1).HorizontalAlignment() == HAlign.CenterAcrossSelection)
 											{
 												column++;
-												if (!쑇(column))
+												if (!IsColumnHidden(column))
 												{
 													mergedWidth += measurer.ColumnUnitsToPixels(columnWidths.쭙(column));
 												}
@@ -569,7 +572,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 									// already consumed, so they are not measured twice.
 									continue;
 								}
-								if (hasValue || format.GetWorkbook())
+								if (hasValue || format.HasTextRotation())
 								{
 									if (!changeStarted)
 									{
@@ -624,10 +627,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			}
 			int newHeight = Math.Min(height, 8180);
 			// The run must not reach past the merged-area scan limit, which may be known only up
-			// to mergedCells.cqn.
-			if (endRow >= mergedCells.cqn)
+			// to mergedCells.NextStart.
+			if (endRow >= mergedCells.NextStart)
 			{
-				endRow = Math.Max(mergedCells.cqn - 1, row);
+				endRow = Math.Max(mergedCells.NextStart - 1, row);
 			}
 			if (!HasRowHeight(row, endRow, newHeight))
 			{
@@ -791,13 +794,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// </summary>
 	internal SpreadsheetGear.IRange ParseRange(string text, SpreadsheetGear.ReferenceStyle referenceStyle)
 	{
-		ParserBuffer.fjz.숨(text);
-		TextCursor cursor = new TextCursor(cjn(), ParserBuffer.fjz);
+		// The shared formula buffer of the set, as Worksheet.cs's EvaluateRanges/EvaluateValue use it.
+		ckb.formulaBuffer.숨(text);
+		TextCursor cursor = new TextCursor(cjn(), ckb.formulaBuffer);
 		SpreadsheetGear.IRange range = ParseRange(ref cursor, (CalcEngine.FormulaParser.ExecState)2, referenceStyle);
 		if (range != null)
 		{
-			cursor.쓼();
-			if (!cursor.턁())
+			cursor.SkipWhitespace();
+			if (!cursor.AtEnd)
 			{
 				range = null;
 			}
@@ -811,7 +815,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		CalcEngine parser = base.뽔();
 		try
 		{
-			쀉(out var row, out var column);
+			// Relative references resolve against the active cell.
+			GetActiveCell(out var row, out var column);
 			formula = parser.뽔(ref cursor, this, row, column, 矰.쀉, referenceStyle, this, state, true, false, false, false);
 			if (formula != null)
 			{
@@ -837,8 +842,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		CalcEngine.CompilerState compilerState = parser.GetFrame();
 		try
 		{
-			쀉(out var row, out var column);
-			formula = parser.뽔(ref cursor, this, row, column, 矰.뽔, ParserBuffer.㓅(), this, state, true, false, false, false);
+			// Relative references resolve against the active cell.
+			GetActiveCell(out var row, out var column);
+			formula = parser.뽔(ref cursor, this, row, column, 矰.뽔, ckb.GetReferenceStyle(), this, state, true, false, false, false);
 			if (formula != null)
 			{
 				formula.啋();
@@ -1384,11 +1390,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	private static bool TryGetLastCell(CellColumn cells, ref int value, ref int index)
 	{
-		int last = cells.식() - 1;
+		int last = cells.GetRowLimit() - 1;
 		if (last >= 0)
 		{
 			index = last;
-			value = cells.숨();
+			value = cells.GetFirstRow();
 			return true;
 		}
 		return false;
@@ -1404,12 +1410,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			if (index < max)
 			{
-				index = Math.Min(max, cells.쑇(index));
+				index = Math.Min(max, cells.GetRunEnd(index));
 			}
 		}
 		else if (index > min)
 		{
-			index = Math.Max(min, cells.식(index));
+			index = Math.Max(min, cells.GetRunStart(index));
 		}
 		return index;
 	}

@@ -825,7 +825,8 @@ internal partial class 壔
 
             internal QuoteEntry(坪 A_0) : base(A_0, 1)
             {
-                this.쓹(true);
+                // V4 쓹(true): the pool's duplicate switch, as NameTable2's constructor sets it.
+                this.AllowDuplicates = true;
             }
 
             /// <summary>
@@ -872,7 +873,7 @@ internal partial class 壔
 
             internal 壔.䰚 쐲(坪 A_0, Worksheet A_1, Worksheet A_2, bool A_3, bool A_4)
             {
-                壔.AreaReferencePtg a0 = this.GetWorkbook().cep().쐲(A_0, A_0 == this.GetWorkbook(), A_3, false, true);
+                壔.AreaReferencePtg a0 = this.GetWorkbook().GetExternalReferencesInternal().쐲(A_0, A_0 == this.GetWorkbook(), A_3, false, true);
                 if (A_1 == null)
                 {
                     return this.뽔(a0, null, null, A_4);

@@ -2136,6 +2136,15 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 	}
 
+	/// <summary>
+	/// Whether the set keeps data validations when it reads a file (the validations list's XML and
+	/// BIFF readers ask it; otherwise they skip them). No build holds a body or a setter: always on.
+	/// </summary>
+	internal bool fne()
+	{
+		return true;
+	}
+
 	internal void ResetAllWorkbooks()
 	{
 		for (int i = 0; i < workbookCount; i++)

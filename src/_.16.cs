@@ -555,7 +555,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			}
 		}
 		// Falls back to the row's own dirty state when nothing differs.
-		return context.쾗().뽔(쟐());
+		return context.쾗().InBand(쟐());
 	}
 
 	void 䑘.랒(int rowOffset, int columnOffset)
@@ -568,7 +568,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		base.Offset(rowOffset, columnOffset);
 		if (톶())
 		{
-			alignment.랒(rowOffset, columnOffset);
+			alignment.Offset(rowOffset, columnOffset);
 		}
 	}
 
@@ -581,7 +581,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 	{
 		if (톶())
 		{
-			alignment.식(renderContext);
+			alignment.Paint(renderContext);
 		}
 		base.Draw(renderContext, target);
 	}
@@ -601,7 +601,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		base.Initialize();
 		if (톶())
 		{
-			alignment.멦();
+			alignment.Initialize();
 		}
 	}
 
@@ -613,7 +613,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		flags = 䭪.뽔;
 		if (톶())
 		{
-			alignment.믐();
+			alignment.Reset();
 		}
 	}
 
@@ -622,7 +622,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		base.RemoveUIElements(renderContext, state);
 		if (톶())
 		{
-			alignment.轅(renderContext, state);
+			alignment.RemoveUIElements(renderContext, state);
 		}
 	}
 
@@ -654,7 +654,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		flags = other.flags;
 		if (other.톶())
 		{
-			EnsureAlignment().蒪(other.alignment);
+			EnsureAlignment().CopyFrom(other.alignment);
 		}
 		else
 		{
@@ -834,7 +834,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 
 	internal void 뽔(另 context, IRange range)
 	{
-		context.GetSelection().왦();
+		context.GetSelection().GetDevice();
 		Worksheet styles = context.윛();
 		this.ApplyFont(range.Font);
 		if (context.횩())
@@ -1068,7 +1068,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		{
 			if (overlay.쀉())
 			{
-				overlay.삾 = styles.식(palette, palette.셳(base.FontSize()));
+				overlay.삾 = styles.식(palette, palette.PointsToPixelsY(base.FontSize()));
 			}
 			EnsureAlignment().뽔(selection, ref style, ref overlay);
 		}
@@ -1084,11 +1084,11 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 
 	private void MarkRowDirty(另 context)
 	{
-		context.쾗().쀉(쟐());
+		context.쾗().ExtendBand(쟐());
 		// A derived layout also marks the second row it spans.
-		if (this is CellEntry derived)
+		if ((object)this is CellEntry derived)
 		{
-			context.쾗().쀉(derived.FirstColumn);
+			context.쾗().ExtendBand(derived.FirstColumn);
 		}
 	}
 
@@ -1180,7 +1180,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			}
 			base.SetTopSpread(ChartUtil.ToFloat(num));
 		}
-		삾(context.GetSelection(), context.쪤());
+		EnsureLayout(context.GetSelection(), context.쪤());
 	}
 
 	void HeaderLayout.HeaderItem.삾(헹 value)
@@ -1427,7 +1427,8 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 
 		void 䔍.줺(int rowOffset, int columnOffset)
 		{
-			Offset(rowOffset, columnOffset);
+			// UIList.Remove(a, b) offsets every live element by (a, b).
+			Remove(rowOffset, columnOffset);
 		}
 
 		bool 䔍.줺(另 context, int first, int last, int count)

@@ -716,24 +716,28 @@ internal partial class 壔
 			SetKind(匱.숨);
 		}
 
-		internal void StoreTo(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
+		/// <summary>
+		/// Stores the value as a formula cell's result: V1's guard setters write the cell's value
+		/// slot (the double beside the guard in its column), so the slot is passed with the guard.
+		/// </summary>
+		internal void StoreTo(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double value)
 		{
 			switch (Kind())
 			{
 			case 匱.쀉:
-				cell.鳮(ref state, dno);
+				cell.뽔(ref state, ref value, dno);
 				break;
 			case 匱.셳:
-				cell.鳮(state.Engine, 줺());
+				cell.뽔(state.Engine, ref value, 줺());
 				break;
 			case 匱.삾:
-				cell.鷝(state.Engine, ref dnp);
+				cell.뽔(state.Engine, ref dnp, ref value);
 				break;
 			case 匱.숨:
-				cell.鳮(state.Engine, 큌());
+				cell.SetError(state.Engine, ref value, 큌());
 				break;
 			default:
-				cell.ClearNumber(state.Engine);
+				cell.뽔(state.Engine, ref value);
 				break;
 			}
 		}

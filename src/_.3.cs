@@ -328,7 +328,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal RenderDevice getZoomState()
 	{
-		return ComputeZoomState(activeSelection.츭(), activeSelection.Zoom);
+		return ComputeZoomState(activeSelection.GetDisplayFormulas(), activeSelection.Zoom);
 	}
 
 	internal RenderDevice ComputeZoomState(bool flag, int zoom)
@@ -343,7 +343,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		// Zoom-derived column widths are not applied while a custom column width is set.
 		if (!hasCustomColumnWidth)
 		{
-			columnWidths.쪤(state.쟐());
+			columnWidths.쪤(state.GetStandardColumnWidth());
 		}
 	}
 
@@ -379,7 +379,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal bool isSheetProtected()
 	{
-		return this.짯();
+		// The protection word's top bit (鸞.쳃, the one Unprotect clears) marks a protected sheet.
+		return evalContext.HasAny(鸞.쳃);
 	}
 
 	internal 霌 getWorkbookHost()
@@ -668,7 +669,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	private static void CheckArrayFormula(꼖 workbookSet, ref ArrayGuard guard)
 	{
-		if (guard.쑇(workbookSet))
+		if (guard.TestFormula(workbookSet))
 		{
 			throw new InvalidOperationException("Operation is invalid for array formulas or data tables.");
 		}

@@ -587,6 +587,12 @@ internal partial class Worksheet
       return (Worksheet.ArrayGuard.CellFlags)flags;
     }
 
+    /// <summary>The cell's flag bits, for the column walks (__.cs CopyValues skips flagged cells; V1 찎()).</summary>
+    internal Worksheet.ArrayGuard.CellFlags GetFlags()
+    {
+      return (Worksheet.ArrayGuard.CellFlags)flags;
+    }
+
     [SpecialName]
     private void 뽔(Worksheet.ArrayGuard.CellFlags value)
     {
@@ -964,7 +970,7 @@ internal partial class Worksheet
         return;
       }
       CellColumn.ChainLink[] links = workbookSet.GetChains();
-      links[this.CellIndex].줺();
+      links[this.CellIndex].MarkDirty();
       if (this.식() == Worksheet.CellAlignmentKind.Text)
       {
         this.뽔(links[this.CellIndex].쭙(), ref value);
@@ -1039,7 +1045,7 @@ internal partial class Worksheet
         slot = buffers.Add(buffer);
         complexFlag = 2;
         value = slot;
-        ((戅)sheet).GetChainLinks()[this.CellIndex].줺();
+        ((戅)sheet).GetChainLinks()[this.CellIndex].MarkDirty();
       }
       return slot;
     }
@@ -1325,13 +1331,13 @@ internal partial class Worksheet
     internal void 삾(ref CalcEngine.CalcContext context)
     {
       this.숨(ref context);
-      context.Step();
+      context.Advance();
     }
 
     internal void 쀉(ref CalcEngine.CalcContext context)
     {
       context.CurrentCell.뽔(this.삾(context.Engine), ref context.ParseCursor);
-      context.Step();
+      context.Advance();
     }
 
     internal bool 뽔(ref CalcEngine.CalcContext context)

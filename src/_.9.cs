@@ -958,7 +958,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										// The length is clipped to the source's used extent but
 										// kept at least 1, so references to whole columns do not
 										// produce long runs of trailing blanks.
-										num4 = ((reference.drb >= source.식()) ? 1 : System.Math.Max(1, System.Math.Min(num4, source.삾(num7).식() - num6)));
+										num4 = ((reference.drb >= source.식()) ? 1 : System.Math.Max(1, System.Math.Min(num4, source.삾(num7).GetRowLimit() - num6)));
 									}
 									else
 									{
@@ -982,7 +982,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										if (flag19)
 										{
 											vm.state.ResetStatus();
-											reference.뽔(ref vm.state, A_0, A_1, cell);
+											reference.쀉(ref vm.state, A_0, A_1, cell);
 											bool flag20 = worksheet != null;
 											if (flag20)
 											{

@@ -61,7 +61,7 @@ internal partial class Worksheet
 				// With this option the captured range is first replaced by the result of 짯 on it.
 				if ((options & RestoreOptions.Formulas) != 0)
 				{
-					this.range = this.range.짯();
+					this.range = this.range.CollapseAreas();
 				}
 				this.options = options;
 				Worksheet worksheet = this.range.worksheet;

@@ -305,7 +305,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 
 		internal void 삾(BiffRecordStream reader)
 		{
-			if (reader.쳃().fne())
+			if (reader.Document.fne())
 			{
 				sheetFlags = (ValidationFlags)((BiffStreamBase)reader).ReadUInt16();
 				xWindow = ((BiffStreamBase)reader).ReadInt32();
@@ -331,12 +331,12 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				// With no validations read, the element is skipped rather than kept.
 				if (this.쑇 < 1)
 				{
-					state.Reader.쭙();
+					((XmlPartReader)state.Reader).FailCorrupt();
 					return;
 				}
 			}
 			else
-				state.Reader.헴();
+				((XmlPartReader)state.Reader).SkipElement();
 		}
 
 		internal void 뽔(XmlPartWriter writer)
@@ -363,7 +363,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 
 		internal void 쀉(BiffRecordStream reader)
 		{
-			if (reader.쳃().fne())
+			if (reader.Document.fne())
 			{
 				ChartEntry entry = new ChartEntry(this.얱);
 				entry.ReadRecord(reader);
@@ -422,18 +422,18 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 												cellTop + (rowHeight - dropDownHeight));
 
 						double dropDownWidth = 15;
-						this.쎒.뽔(selection.ColumnToPoints(column) + 1, top, dropDownWidth, dropDownHeight);
+						this.쎒.GetClientAnchor().SetBounds(selection.ColumnToPoints(column) + 1, top, dropDownWidth, dropDownHeight);
 						ObjRecord list = this.쎒.Obj;
 						if (list != null)
 						{
 							bool hasBlank;
-							list.뽔(entry.GetListItems(row, column, out hasBlank));
-							list.뽔(entry.ItemCells);
+							list.SetItems(entry.GetListItems(row, column, out hasBlank));
+							list.SetItemValues(entry.ItemCells);
 							this.얱.GetWorkbookSet();
-							list.뽔(row, column);
-							this.쎒.渏(轅.쓼);
+							list.SetLinkedCell(row, column);
+							this.쎒.NotifyChanged(ShapeChange.All);
 						}
-						this.쎒.숨(true);
+						this.쎒.SetVisible(true);
 						this.쎒.PoppedUp = ShapeFactory.ShapeImpl.GroupState.Popup;
 						return;
 					}
@@ -455,7 +455,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 					}
 					else
 					{
-						this.쎒.숨(false);
+						this.쎒.SetVisible(false);
 						this.쎒.PoppedUp = ShapeFactory.ShapeImpl.GroupState.None;
 					}
 				}

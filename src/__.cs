@@ -479,7 +479,7 @@ internal partial class CellColumn : 㡎
 		do
 		{
 			ref ChainLink link = ref links[guards[column + ready].CellIndex];
-			if (link.짯())
+			if (link.NeedsUpdate())
 			{
 				return ready;
 			}
@@ -505,7 +505,7 @@ internal partial class CellColumn : 㡎
 			ref ChainLink link = ref ChainLinks()[Cells.Items[context.ParseCursor.Column].CellIndex];
 			if (!link.뽔(ref context))
 			{
-				if (link.짯() && processed < firstPending)
+				if (link.NeedsUpdate() && processed < firstPending)
 				{
 					firstPending = processed;
 				}
@@ -520,7 +520,7 @@ internal partial class CellColumn : 㡎
 				continue;
 			}
 			Cells.Items[context.ParseCursor.Column].삾(ref context);
-			if (Cells.Items[context.ParseCursor.Column].쪤() && processed < firstPending)
+			if (Cells.Items[context.ParseCursor.Column].HasPayload && processed < firstPending)
 			{
 				firstPending = processed;
 			}
@@ -569,7 +569,7 @@ internal partial class CellColumn : 㡎
 			}
 			if (context.얱())
 			{
-				if (!links[linkIndex].짯())
+				if (!links[linkIndex].NeedsUpdate())
 				{
 					int passed = links[linkIndex].End - context.ParseCursor.Row + 1;
 					context.ParseCursor.Advance(passed);
@@ -581,7 +581,7 @@ internal partial class CellColumn : 㡎
 					continue;
 				}
 			}
-			else if (!links[linkIndex].뽔(ref context) && !links[linkIndex].짯())
+			else if (!links[linkIndex].뽔(ref context) && !links[linkIndex].NeedsUpdate())
 			{
 				int passed = links[linkIndex].Cursor - context.ParseCursor.Row + 1;
 				context.ParseCursor.Advance(passed);
@@ -678,6 +678,7 @@ internal partial class CellColumn : 㡎
 		Segments.Storage[FindSegmentIndex(index)].AppendText(ref context, this, index, ref buffer, style, quote);
 	}
 
+#if V0_NO_V1_CALLER // only callers: V0 methods of SpreadsheetGear/Advanced/Cells/_.cs under this guard; ArrayWriter (= 壔.Formula2, request 280) / ArrayWriter2 (V0 struct 삋) declared nowhere
 	internal void WriteArray(ref CalcEngine.CalcContext context, 壔.凇 evaluator, 壔.ArrayWriter writer)
 	{
 		for (int count = FirstRun(ref context); count != 0; count = NextRun(ref context))
@@ -728,7 +729,9 @@ internal partial class CellColumn : 㡎
 			}
 		}
 	}
+#endif
 
+#if V0_NO_V1_CALLER // only callers: V0 methods of SpreadsheetGear/Advanced/Cells/_.cs under this guard; ArrayWriter (= 壔.Formula2, request 280) / ArrayWriter2 (V0 struct 삋) declared nowhere
 	internal void WriteArray(ref CalcEngine.CalcContext context, 壔.凇 evaluator, ref 壔.ArrayWriter2 writer)
 	{
 		for (int count = FirstRun(ref context); count != 0; count = NextRun(ref context))
@@ -791,6 +794,7 @@ internal partial class CellColumn : 㡎
 			}
 		}
 	}
+#endif
 
 	internal void PushSingle(ref CalcEngine.CalcContext context)
 	{
@@ -889,7 +893,7 @@ internal partial class CellColumn : 㡎
 					{
 						if (context.activeChain == null)
 						{
-							if (link.종())
+							if (link.IsActive()) // V1 종(): a link with a generation (255 = inactive) is pending at that depth
 							{
 								if (!found)
 								{
@@ -1025,7 +1029,7 @@ internal partial class CellColumn : 㡎
 						int limit = Math.Min(lastRow, links[linkIndex].End);
 						if (limit > links[linkIndex].Cursor)
 						{
-							if (!skipFlagged || (Cells.Items[cursor.Column + i].찎() & (Worksheet.ArrayGuard.CellFlags.쀉 | Worksheet.ArrayGuard.CellFlags.셳)) == 0)
+							if (!skipFlagged || (Cells.Items[cursor.Column + i].GetFlags() & (Worksheet.ArrayGuard.CellFlags.쀉 | Worksheet.ArrayGuard.CellFlags.셳)) == 0)
 							{
 								return true;
 							}
@@ -1269,7 +1273,7 @@ internal partial class CellColumn : 㡎
 					// The step is at least 1 so the loop always moves forward, and at most what is
 					// left of the run.
 					int step = Math.Max(Math.Min(context.Engine.GetChains()[linkIndex].Cursor - context.ParseCursor.Row + 1, count - done), 1);
-					if (context.Engine.GetChains()[linkIndex].짯())
+					if (context.Engine.GetChains()[linkIndex].NeedsUpdate())
 					{
 						for (int i = 0; i < step; i++)
 						{

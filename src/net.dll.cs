@@ -79,7 +79,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							int position = navigator.퉫();
 							// The run written is capped at the cells still left, count minus
 							// offset.
-							int length = guards[position].뽔(this.sheet.ckb, guards, position, navigator.턁(), count - offset, this.formula);
+							int length = guards[position].SetFormulas(this.sheet.ckb, guards, position, navigator.턁(), count - offset, this.formula);
 							navigator.얱().Remove(navigator.GetNodeLink());
 
 							for (int k = 0; k < length; k++) {
@@ -195,11 +195,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							((戅)this.sheet).쀉(row, column, this.numericValue, false);
 							break;
 						case CellColumn.CellKind.Formula:
-							this.sheet.뽔(row, column, this.valueTarget);
+							this.sheet.SetFormulaCell(row, column, this.valueTarget);
 							break;
 						case CellColumn.CellKind.Text:
 							int stringIndex = this.StringIndex;
-							((戅)this.sheet).삾(row, column, stringIndex);
+							// 戅's text setter that adds no reference (V1 삾 by the naming rule: the first of
+							// the three (int, int, int) members; declared there under its V0 name 빏).
+							((戅)this.sheet).빏(row, column, stringIndex);
 							this.sheet.ckc.AddReference(stringIndex, ((戅)this.sheet).삾(column), row);
 							break;
 						case CellColumn.CellKind.LogicalOrError:
@@ -215,7 +217,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// Release is called after writing the value, since the cell now holds its own
 					// reference.
 					this.Release();
-					this.sheet.숨(row, column, false);
+					this.sheet.OnCellChanged(row, column, false);
 				}
 
 				private int StringIndex
@@ -246,7 +248,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			public void Dispose()
 			{
 				if (this.range != null) {
-					this.셳();
+					this.CheckRange();
 					if (cellBlocks != null) {
 						for (int i = 0; i < cellBlocks.Length; i++) {
 							cellBlocks[i].윛();
@@ -260,7 +262,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							CellColumn slot = cellSlots[i2];
 							// Each saved slot is cleared from index 0 through its count before the
 							// array is dropped.
-							slot.SetNumber(0, slot.식(), true);
+							slot.SetNumber(0, slot.GetRowLimit(), true);
 						}
 
 						cellSlots = null;
@@ -303,7 +305,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 
 					if (this.autoFilter != null) {
-						this.autoFilter.뽔();
+						this.autoFilter.ResetColumns();
 						this.autoFilter = null;
 					}
 
@@ -332,7 +334,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			internal void 뽔(bool useShift, SpreadsheetGear.DeleteShiftDirection direction)
 			{
-				if (this.range.팠()) {
+				if (this.range.IsSimpleDelete()) {
 					if (useShift) {
 						// When the range can be inserted into, undoing a delete means inserting
 						// again: a left shift is undone with a downward insert, any other with a
@@ -342,7 +344,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						this.뽔().Insert();
 					}
 				} else {
-					this.range.뽔(ref this.rowFlagBlock, useShift, direction);
+					this.range.InsertRowBlocks(ref this.rowFlagBlock, useShift, direction);
 				}
 			}
 
@@ -350,7 +352,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				// 삾 restores everything selected by the options across each area of the range,
 				// then releases the saved state.
-				this.셳();
+				this.CheckRange();
 				Worksheet sheet = this.range.worksheet;
 				int areaIndex = 0;
 				GridRect area;
@@ -359,7 +361,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// cells in one area are not wiped by clearing a later overlapping area.
 					do {
 						area = this.range.삾(areaIndex);
-						sheet.셳(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, false);
+						sheet.ClearRangeContents(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, false);
 						areaIndex++;
 					}
 					while (areaIndex < this.range.GetAreaCount());
@@ -375,7 +377,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					int firstRow = area.MinRow - this.baseRow;
 					int lastRow = area.MaxRow - this.baseRow;
 					if ((options & RestoreOptions.Formats) != 0) {
-						sheet.뽔(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, false, false, false, false, false);
+						sheet.ClearCellsInternal(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, false, false, false, false, false);
 						if (cellBlocks != null) {
 							// Walks columns from right to left, starting at the smaller of the
 							// area's last column and the last saved column block, so areas wider
@@ -385,7 +387,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									// The sheet's column block array is grown on demand before a
 									// saved block is copied into a column it does not yet cover.
 									if (column >= sheet.cellBlocks.Length) {
-										sheet.뽔(column);
+										sheet.EnsureCellBlocks(column);
 									}
 
 									sheet.cellBlocks[column].뽔(ref cellBlocks[column - baseIndex], firstRow, lastRow, area.MinRow, area.MaxRow);
@@ -403,19 +405,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						for (int j = 0; j < cellSlots.Length; j++) {
 							CellColumn sourceRow = cellSlots[j];
 							int column = j + baseIndex;
-							int count = sourceRow.식();
+							int count = sourceRow.GetRowLimit();
 							if (count != 0) {
 								CellColumn target = ((戅)sheet).쀉(column)[column];
-								target.뽔(sourceRow, 0, this.baseRow, count, count, false, true, null, true, false, false);
+								target.CopyRange(sourceRow, 0, this.baseRow, count, count, false, true, null, true, false, false);
 								// After the saved cells are copied back, only the links still
 								// owned by the saved row are rebound to the target row and
 								// re-registered; links already owned elsewhere are left alone.
-								target.뽔(this.baseRow, this.baseRow + count - 1, (ref CellColumn.Navigator navigator) => {
+								target.ForEachItem(this.baseRow, this.baseRow + count - 1, (ref CellColumn.Navigator navigator) => {
 									ArrayGuard[] guards = navigator.폕();
 									int position = navigator.퉫();
-									int link = guards[position].쭙();
+									int link = guards[position].CellIndex;
 									if ((object)navigator.GetNodes()[link].Owner == (object)sourceRow) {
-										guards[position].쀉(target, this.쭙);
+										// The saved cells were copied from row 0 to baseRow, so the
+										// link moves down by baseRow (guess for the decompile's field).
+										guards[position].쀉(target, this.baseRow);
 										((戅)sheet).뽔().쀉(navigator.GetNodeLink());
 									}
 								});
@@ -432,19 +436,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// Row flags are merged before the dirty state is set and heights are
 						// merged after it; the same order is kept for columns below.
 						this.MergeBlocks(ref this.rowFlagBlock, ref sheet.rowFlags, area.MinRow, area.MaxRow, 1048575);
-						sheet.dirtyState.뽔(true);
+						sheet.dirtyState.MarkRowsChanged(true);
 						this.MergeBlocks(ref this.rowHeightBlock, ref sheet.columnHeights, area.MinRow, area.MaxRow, 1048575);
 					}
 
 					if ((options & RestoreOptions.Columns) != 0) {
 						sheet.뽔(0, area.MinColumn, 1048575, area.MaxColumn, false, true, false);
 						this.MergeBlocks(ref leftFormatBlock, ref sheet.columnFlags, area.MinColumn, area.MaxColumn, 16383);
-						sheet.dirtyState.쀉(true);
+						sheet.dirtyState.MarkColumnsChanged(true);
 						this.MergeBlocks(ref rightFormatBlock, ref sheet.columnWidths, area.MinColumn, area.MaxColumn, 16383);
 					}
 
 					if ((options & RestoreOptions.Merges) != 0) {
-						sheet.쓼(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
+						sheet.ClearMergedCells(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 					}
 
 					if ((options & RestoreOptions.Rules) != 0) {
@@ -452,7 +456,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 
 					if ((options & RestoreOptions.Hyperlinks) != 0) {
-						sheet.윛(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
+						sheet.NotifyShapesOfRange(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 					}
 
 					if ((options & RestoreOptions.ConditionalFormats) != 0) {
@@ -460,7 +464,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 
 					if ((options & RestoreOptions.Comments) != 0) {
-						sheet.얱(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
+						sheet.ClearCommentsRange(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 					}
 
 					areaIndex++;
@@ -468,7 +472,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				while (areaIndex < this.range.GetAreaCount());
 				if (this.cellStoreCopy != null) {
 					for (int i4 = 0; i4 < this.cellStoreCopy.쀉(); i4++) {
-						sheet.쀉(this.cellStoreCopy.삾(i4));
+						sheet.MergeCells(this.cellStoreCopy.삾(i4));
 					}
 
 					this.cellStoreCopy = null;
@@ -512,21 +516,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					if (this.autoFilter != null) {
 						// Restoring a saved filter also puts back the row flags over the filter's
 						// rows, since filtering hides rows through those flags.
-						this.MergeBlocks(ref this.rowFlagBlock, ref sheet.rowFlags, this.autoFilter.줺(), this.autoFilter.종(), 1048575);
+						this.MergeBlocks(ref this.rowFlagBlock, ref sheet.rowFlags, this.autoFilter.GetFirstRow(), this.autoFilter.GetLastRow(), 1048575);
 						// Any filter currently on the sheet is torn down before the saved one
 						// replaces it.
 						if (sheet.autoFilter != null) {
 							sheet.autoFilter.NotifyChanged();
-							sheet.autoFilter.뽔();
+							sheet.autoFilter.ResetColumns();
 						}
 
 						sheet.autoFilter = this.autoFilter;
-						this.autoFilter.쟐();
+						this.autoFilter.ShowButtons();
 						sheet.UpdateAutoFilterApplied();
 						this.autoFilter.NotifyChanged();
 						this.autoFilter = null;
 					} else if (sheet.autoFilter != null) {
-						sheet.얱(true);
+						sheet.RemoveAutoFilter(true);
 					}
 				}
 
@@ -544,8 +548,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// still recognises.
 				for (int k = 0; k < this.listenerStates.Length; k++) {
 					Worksheet.ActiveCellState state = this.listenerStates[k].activeCell;
-					if (sheet.뽔(state)) {
-						state.뽔(this.listenerStates[k].style, this.listenerStates[k].borders);
+					if (sheet.IsWindowState(state)) {
+						state.SetSplit(this.listenerStates[k].style, this.listenerStates[k].borders);
 					}
 				}
 
@@ -849,7 +853,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			internal void 삾()
 			{
-				this.range.쓼();
+				this.range.CheckAccess();
 			}
 
 			internal Worksheet.CellRange 쀉()

@@ -831,6 +831,7 @@ namespace SpreadsheetGear
     {
         string Name { get; }
         IRange RefersToRange { get; }
+        bool Visible { get; set; }
         void Delete();
     }
     public interface INames : IEnumerable

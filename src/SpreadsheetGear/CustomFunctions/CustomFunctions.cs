@@ -12,6 +12,15 @@ namespace SpreadsheetGear.CustomFunctions
         }
 
         public string Name { get; }
+
+        /// <summary>
+        /// Calculates one call of the function: arguments gives the call's evaluated arguments
+        /// (references and arrays as they are; an argument whose evaluation failed holds its
+        /// error value), and the function writes its value into result. An error raised while
+        /// reading the arguments (for example GetNumber of a text) becomes the call's value
+        /// unless the function clears it with IArguments.ClearError.
+        /// </summary>
+        public abstract void Evaluate(IArguments arguments, IValue result);
     }
 
     /// <summary>
