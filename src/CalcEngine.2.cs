@@ -504,7 +504,9 @@ internal sealed partial class CalcEngine : 鲴 {
     internal int depth;
     internal int pendingIndex;
     internal int functionDepth;
+#if CALC_UNCALLED_READABLE // unused field of a type only the readable copy names
     internal LocalScope localScope;
+#endif
     internal CalcChain activeChain;
     private bool inRange;
     /// <summary>Every cell of a circular chain is evaluated, changed or not (the last pass).</summary>
@@ -521,7 +523,9 @@ internal sealed partial class CalcEngine : 鲴 {
     private ValueStack<FrameSlot> framePool;
     internal readonly 꼖 Engine;
     internal CellColumn.Navigator CurrentCell;
+#if CALC_UNCALLED_READABLE // unused field of a type only the readable copy names
     internal ValueInfo valueInfo;
+#endif
     internal GridRect cellValue;
     internal Worksheet activeSheet;
     internal bool InSingleCell;
@@ -549,7 +553,9 @@ internal sealed partial class CalcEngine : 鲴 {
     internal EscapedNameBuffer formulaText;
     internal bool hasEnded;
     internal 壔.凇 currentSegment;
+#if CALC_UNCALLED_READABLE // unused field of a type only the readable copy names
     internal 壔.SegmentLink pendingSegment;
+#endif
     internal 壔.凇 spareSegment;
     internal 壔.儍.셳 emitter;
     internal bool isSeparated;
@@ -566,7 +572,9 @@ internal sealed partial class CalcEngine : 鲴 {
     private int operatorIndex;
     private 坪 workbook;
     private ArgumentBuffer argumentSpec;
+#if CALC_UNCALLED_READABLE // unused field of a type only the readable copy names
     private 壔.FunctionResult pendingResult;
+#endif
     private bool hasPendingResult;
     private NumberFormat alternateFormat;
     private 坪 linkedWorkbook;
@@ -579,6 +587,8 @@ internal sealed partial class CalcEngine : 鲴 {
     private int segmentIndex;
     private int segmentCount;
 
+#if CALC_UNCALLED_READABLE
+    // Uncalled; 壔.IsValidName(.., bool) and TextCursor.IsIdentifier are declared nowhere.
     /// <summary>
     /// When the strict name check fails, there is a fallback. If a package is present and the name
     /// starts exactly at functionDepth, with a start greater than 0, the name may be a plain
@@ -593,6 +603,7 @@ internal sealed partial class CalcEngine : 鲴 {
       }
       return false;
     }
+#endif
 
     internal void FlushChain() {
       this.Chains[ChainHead.GetNodeLink()].Flush();
@@ -634,8 +645,10 @@ internal sealed partial class CalcEngine : 鲴 {
       workbook = null;
       activeRefs = null;
       argumentSpec = null;
+#if CALC_UNCALLED_READABLE
       pendingResult = null;
       valueInfo = default(ValueInfo);
+#endif
       cellValue = default(GridRect);
       activeSheet = null;
       hasPendingResult = false;
@@ -658,7 +671,9 @@ internal sealed partial class CalcEngine : 鲴 {
       Results = default(ResultSlot);
       㬢 = null;
       Stats = new 壔.StatsContext();
+#if CALC_UNCALLED_READABLE
       localScope = default(LocalScope);
+#endif
       random = global::MathUtil.WellRandom.Create();
       cellValues = null;
       referenceMode = SpreadsheetGear.ReferenceStyle.A1;
@@ -683,7 +698,9 @@ internal sealed partial class CalcEngine : 鲴 {
       formulaText = EscapedNameBuffer.SharedScratch;
       hasEnded = false;
       currentSegment = new 壔.凇();
+#if CALC_UNCALLED_READABLE
       pendingSegment = null;
+#endif
       spareSegment = new 壔.凇();
       linkedWorkbook = null;
       emitter = default(壔.儍.셳);

@@ -478,6 +478,10 @@ internal sealed partial class CalcEngine : 鲴
 	}
 	private void NotifyNavigators()
 	{
+#if CALC_UNCALLED_READABLE
+		// The queue is never filled (AttachNavigator, the only writer, is uncalled), and the queued
+		// objects are the other readable copy's calculation observers (IsAlive, IsChanged, GetOwner,
+		// GetTarget, GetRule), not the cell pointer CellColumn.Navigator: the loops stay out.
 		LinkedListNode<CellColumn.Navigator> node;
 		// Drains the whole queue. A navigator is reset and its owner notified only when it is
 		// still alive and has changed.
@@ -491,6 +495,9 @@ internal sealed partial class CalcEngine : 鲴
 				navigator.GetOwner().Notify(navigator.GetTarget(), false);
 			}
 		}
+#else
+		navigators.Clear();
+#endif
 	}
 	private bool RunRules()
 	{
@@ -499,6 +506,8 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			return false;
 		}
+#if CALC_UNCALLED_READABLE
+		// See NotifyNavigators: the queue is never filled.
 		phase = CalcPhase.Running;
 		try
 		{
@@ -528,6 +537,9 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			phase = CalcPhase.Idle;
 		}
+#else
+		return false;
+#endif
 	}
 	private void BeginCalc()
 	{
@@ -561,6 +573,8 @@ internal sealed partial class CalcEngine : 鲴
 	{
 		return phase;
 	}
+#if CALC_UNCALLED_READABLE
+	// Uncalled; the rule tables (壔.AreaRef.RuleTable) are declared nowhere.
 	internal bool HasRule(Worksheet sheet, int row, int column)
 	{
 		if (LocalRules.Contains(sheet, row, column))
@@ -573,6 +587,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 		return false;
 	}
+#endif
 	[SpecialName]
 	internal int GetRecalcDepth()
 	{
@@ -594,6 +609,16 @@ internal sealed partial class CalcEngine : 鲴
 			}
 		}
 	}
+	/// <summary>
+	/// Called when the recalculation depth wraps (BumpVersion). No build holds a body: the engine
+	/// keeps no other counter stamped with the depth (the stamps live with their callers, charts and
+	/// validations, which compare them for inequality and so refresh once more at worst), and the
+	/// formula generation stamps are reset by the workbook set (ResetGenerations) right after.
+	/// </summary>
+	private void ResetCounters()
+	{
+		lastVersion = 0;
+	}
 	internal int CommitVersion()
 	{
 		if (autoRecalc)
@@ -605,13 +630,13 @@ internal sealed partial class CalcEngine : 鲴
 	internal struct FrameSlot
 	{
 		internal CellRule Rule;
-		internal 壔.Operand Source;
-		internal 壔.Operand Target;
+		internal 壔.凇 Source;
+		internal 壔.凇 Target;
 		internal double Count;
 		internal short Column;
 		internal bool CollectValues;
 		internal bool CollectAndCount;
-		internal void Init(壔.Operand source, 壔.Operand target, bool collectValues, bool collectAndCount)
+		internal void Init(壔.凇 source, 壔.凇 target, bool collectValues, bool collectAndCount)
 		{
 			Source = source;
 			Target = target;
@@ -640,7 +665,7 @@ internal sealed partial class CalcEngine : 鲴
 				int endRow = context.EndRow;
 				// Narrows the context to the matching block in the target column for the visit,
 				// then restores the caller's row bounds.
-				context.StartRow = Target.FirstRow + offset;
+				context.StartRow = Target.drf + offset;
 				context.EndRow = context.StartRow + length - 1;
 				Target.GetSheet().GetColumn(Target.FirstColumn + Column).Visit(ref context);
 				context.StartRow = startRow;
@@ -913,8 +938,8 @@ internal sealed partial class CalcEngine : 鲴
 	}
 	internal struct CellRule
 	{
-		internal 壔.Operand Cell;
-		internal 壔.Operand Scratch;
+		internal 壔.凇 Cell;
+		internal 壔.凇 Scratch;
 		internal bool IsActive;
 		internal bool IsZero;
 		internal bool IsTerminal;
@@ -930,42 +955,42 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			if (IsActive && !((壔.匬)Cell).짯())
 			{
-				((壔.匬)Cell).Reset();
+				((壔.匬)Cell).MarkText();
 				if (IsZero)
 				{
 					// Puts the parsed operator symbol back in front of the text so the operand
 					// reads as it did before Init stripped it.
-					Cell.Text.Insert(0, 壔.SymbolFor(GetComparison()));
+					Cell.dnp.뽔(0, 壔.SymbolFor(GetComparison()));
 				}
 			}
 		}
-		internal void Init(ref CalcContext context, 壔.Operand operand, bool strict, 霌.ArgFlags argumentFlags)
+		internal void Init(ref CalcContext context, 壔.凇 operand, bool strict, 霌.ArgFlags argumentFlags)
 		{
 			Cell = operand;
 			isStrict = strict;
 			flags = argumentFlags;
 			SetComparison(壔.儍.쀉.윛);
-			operand.Prepare(ref context);
+			operand.쟐(ref context);
 			IsActive = ((壔.匬)operand).짯();
 			IsZero = false;
 			IsTerminal = false;
 			Scratch = null;
 			if (IsActive)
 			{
-				SetComparison(壔.ParseComparison(context.DefaultContext, ref operand.Text, GetComparison(), out IsZero));
-				((壔.匬)operand).Evaluate(ref context, 壔.匬.EvalMode.Literal);
+				SetComparison(壔.ParseComparison(context.DefaultContext, ref operand.dnp, GetComparison(), out IsZero));
+				((壔.匬)operand).Parse(ref context, 壔.匬.ConvertFlags.AllowAny);
 				if (((壔.匬)operand).짯())
 				{
 					// A strict equality test on text becomes an exact match when the criterion
 					// text is empty or has no operator marker.
-					if (strict && GetComparison() == 壔.儍.쀉.윛 && (Cell.Text.Length() == 0 || !IsZero))
+					if (strict && GetComparison() == 壔.儍.쀉.윛 && (Cell.dnp.Length() == 0 || !IsZero))
 					{
 						flags |= 霌.ArgFlags.ExactMatch;
 					}
-					霌.뽔(ref operand.Text, ref flags);
+					霌.뽔(ref operand.dnp, ref flags);
 					// An empty text left after the operator marker makes the criterion terminal,
 					// which Accepts and the Equal tests use to reject a match.
-					if (IsZero && operand.Text.Length() == 0)
+					if (IsZero && operand.dnp.Length() == 0)
 					{
 						IsTerminal = true;
 					}
@@ -973,7 +998,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			else
 			{
-				operand.Text.Clear();
+				operand.dnp.SetLength(0);
 				if (((壔.匬)operand).IsPending())
 				{
 					((壔.匬)operand).Resolve();
@@ -1018,7 +1043,7 @@ internal sealed partial class CalcEngine : 鲴
 			{
 				if (GetComparison() == 壔.儍.쀉.윛)
 				{
-					if (Cell.Text.Length() == 0)
+					if (Cell.dnp.Length() == 0)
 					{
 						// With an empty criterion text, an empty cell matches only when there was
 						// no operator marker. In strict mode, a marked empty criterion never
@@ -1032,25 +1057,25 @@ internal sealed partial class CalcEngine : 鲴
 							return false;
 						}
 					}
-					return record.MatchesPattern(ref context, bucket, ref Cell.Text, flags);
+					return record.MatchesPattern(ref context, bucket, ref Cell.dnp, flags);
 				}
 				if (GetComparison() == 壔.儍.쀉.줺)
 				{
-					if (record.GetLength(bucket) == 0 && Cell.Text.Length() == 0)
+					if (record.GetLength(bucket) == 0 && Cell.dnp.Length() == 0)
 					{
 						return IsZero;
 					}
-					return !record.MatchesPattern(ref context, bucket, ref Cell.Text, flags);
+					return !record.MatchesPattern(ref context, bucket, ref Cell.dnp, flags);
 				}
 				record.CopyTo(bucket, ref context.formulaText);
-				int order = context.DefaultContext.삾(ref context.formulaText, ref Cell.Text);
+				int order = context.DefaultContext.삾(ref context.formulaText, ref Cell.dnp);
 				if (!this.TestSign(order))
 				{
 					return false;
 				}
 				// An empty criterion text never satisfies an ordering comparison, even after the
 				// sign test passes.
-				if (Cell.Text.Length() == 0)
+				if (Cell.dnp.Length() == 0)
 				{
 					return false;
 				}
@@ -1065,16 +1090,16 @@ internal sealed partial class CalcEngine : 鲴
 				{
 					if (Scratch == null)
 					{
-						Scratch = new 壔.Operand();
+						Scratch = new 壔.凇();
 					}
 					record.CopyTo(bucket, ref context.formulaText);
-					Scratch.Text = context.formulaText;
-					((壔.匬)Scratch).Reset();
+					Scratch.dnp = context.formulaText;
+					((壔.匬)Scratch).MarkText();
 					// Parsing the cell text as an expression may set an error in the context, so
 					// the previous error is restored and the comparison leaves no side effect.
 					ValueError saved = context.Error;
-					((壔.匬)Scratch).Evaluate(ref context, 壔.匬.EvalMode.Expression);
-					int result = Scratch.CompareTo(ref context, Cell);
+					((壔.匬)Scratch).Parse(ref context, 壔.匬.ConvertFlags.AllowNonEmpty);
+					int result = Scratch.숨(ref context, Cell);
 					context.SetLastError(saved);
 					// A terminal criterion never matches under Equal, even when the comparison
 					// returns 0.
@@ -1096,7 +1121,7 @@ internal sealed partial class CalcEngine : 鲴
 			{
 				if (GetComparison() == 壔.儍.쀉.윛)
 				{
-					if (Cell.Text.Length() == 0)
+					if (Cell.dnp.Length() == 0)
 					{
 						if (text.Length() == 0)
 						{
@@ -1107,22 +1132,22 @@ internal sealed partial class CalcEngine : 鲴
 							return false;
 						}
 					}
-					return context.DefaultContext.뽔(ref Cell.Text, ref text, flags);
+					return context.DefaultContext.뽔(ref Cell.dnp, ref text, flags);
 				}
 				if (GetComparison() == 壔.儍.쀉.줺)
 				{
-					if (text.Length() == 0 && Cell.Text.Length() == 0)
+					if (text.Length() == 0 && Cell.dnp.Length() == 0)
 					{
 						return IsZero;
 					}
-					return !context.DefaultContext.뽔(ref Cell.Text, ref text, flags);
+					return !context.DefaultContext.뽔(ref Cell.dnp, ref text, flags);
 				}
-				int order = context.DefaultContext.삾(ref text, ref Cell.Text);
+				int order = context.DefaultContext.삾(ref text, ref Cell.dnp);
 				if (!this.TestSign(order))
 				{
 					return false;
 				}
-				if (Cell.Text.Length() == 0)
+				if (Cell.dnp.Length() == 0)
 				{
 					return false;
 				}
@@ -1137,13 +1162,13 @@ internal sealed partial class CalcEngine : 鲴
 				{
 					if (Scratch == null)
 					{
-						Scratch = new 壔.Operand();
+						Scratch = new 壔.凇();
 					}
-					Scratch.Text = text;
-					((壔.匬)Scratch).Reset();
+					Scratch.dnp = text;
+					((壔.匬)Scratch).MarkText();
 					ValueError saved = context.Error;
-					((壔.匬)Scratch).Evaluate(ref context, 壔.匬.EvalMode.Expression);
-					int result = Scratch.CompareTo(ref context, Cell);
+					((壔.匬)Scratch).Parse(ref context, 壔.匬.ConvertFlags.AllowNonEmpty);
+					int result = Scratch.숨(ref context, Cell);
 					context.SetLastError(saved);
 					if (result != 0 || IsTerminal)
 					{
@@ -1162,7 +1187,7 @@ internal sealed partial class CalcEngine : 鲴
 			Span<double> values = data.AsSpan(start, length);
 			if (this.IsNumberOperand())
 			{
-				double target = Cell.NumberValue;
+				double target = Cell.dno;
 				if (slot.Target == null)
 				{
 					if (slot.CollectValues)
@@ -1275,7 +1300,7 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			if (this.IsNumberOperand())
 			{
-				return this.TestOrder(MathUtil.CompareApprox(value, Cell.NumberValue)) != 0;
+				return this.TestOrder(MathUtil.CompareApprox(value, Cell.dno)) != 0;
 			}
 			if (Cell != null)
 			{
@@ -1293,7 +1318,7 @@ internal sealed partial class CalcEngine : 鲴
 				// An empty cell compares as zero, so its order against the criterion is
 				// -sign(target). For a target of 5, empty compares as less (-1), so it matches
 				// "<5" but not ">5".
-				int order = -Math.Sign(Cell.NumberValue);
+				int order = -Math.Sign(Cell.dno);
 				return this.TestOrder(order) != 0;
 			}
 			if (Cell != null)
@@ -1309,10 +1334,10 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			if (Cell != null)
 			{
-				if (((壔.匬)Cell).IsBoolean())
+				if (((壔.匬)Cell).IsBool())
 				{
 					ValueError saved = context.Error;
-					int order = -Cell.CompareBool(ref context, value);
+					int order = -Cell.셳(ref context, value);
 					context.SetLastError(saved);
 					if (!this.TestSign(order))
 					{
@@ -1333,7 +1358,7 @@ internal sealed partial class CalcEngine : 鲴
 				if (((壔.匬)Cell).IsError())
 				{
 					ValueError saved = context.Error;
-					int order = -Cell.CompareError(ref context, value);
+					int order = -Cell.뽔(ref context, value);
 					context.SetLastError(saved);
 					if (!this.TestSign(order))
 					{
@@ -1360,9 +1385,9 @@ internal sealed partial class CalcEngine : 鲴
 						// An empty Equal criterion is eligible unless strict mode requires the
 						// operator marker. A non-empty NotEqual criterion is also eligible.
 						// Ordered text comparisons never are.
-						return Cell.Text.Length() == 0 && (!isStrict || IsZero);
+						return Cell.dnp.Length() == 0 && (!isStrict || IsZero);
 					case 壔.儍.쀉.줺:
-						return Cell.Text.Length() != 0;
+						return Cell.dnp.Length() != 0;
 					default:
 						return false;
 					}

@@ -978,9 +978,12 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal 壔.Formula2 Parse(ref TextCursor name, Worksheet cell, int idelta, int jdelta, 矰 templateFunction, ReferenceStyle referenceStyle, Worksheet pasting, FormulaParser.ExecState _treatStatFormsAsPure, bool _fromUserString, bool _rejectCellRefsPastSs, bool _suppressUnknownNameError, bool _mayReplaceDefinedNames)
 	{
-		// isSuspended stays true only while the scope parses. It is cleared before Bind, on both
-		// the normal path and the exception path.
-		BeginParse();
+		// isSuspended stays true only while the scope parses. It is cleared on both the normal path
+		// and the exception path. The readable copy's BeginParse/Bind/Parse(formula, template, bool)
+		// are declared in no build: V1's FormulaParser.Parse (Compiler.cs) already completes the
+		// formula (operand classes, folding, interning) and ends the parse itself when it fails, so
+		// its result is returned as it is (guess; _suppressUnknownNameError has no use then: an
+		// unknown name is kept as a name entry by the parser and gives #NAME? when calculated).
 		isSuspended = true;
 		CompilerState pState = GetFrame();
 		pState.state.WorkbookOptions = cell.ckd;
@@ -988,12 +991,10 @@ internal sealed partial class CalcEngine : 鲴
 		try
 		{
 			壔.Formula2 rv = Scope.Parse(this, ref name, cell, idelta, jdelta, templateFunction, referenceStyle, pasting, _treatStatFormsAsPure, _fromUserString, _rejectCellRefsPastSs, _mayReplaceDefinedNames);
-			// The book is detached and the flag cleared before binding, so Bind and the second
-			// Parse run without the workbook attached.
 			pState.state.WorkbookOptions = null;
 			isSuspended = false;
 			if (rv != null)
-				return Parse(rv.Bind(this), templateFunction, _suppressUnknownNameError);
+				return rv;
 
 			// A null parse result still resets Position, the same as the exception path, so a
 			// failed parse leaves no stale position behind.

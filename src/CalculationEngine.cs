@@ -113,13 +113,18 @@ internal sealed partial class CalcEngine : 鲴
 
 	private 綘<壔.Formula2>.뽔 dirtyCells;
 
-	private 綘<壔.NameNode>.뽔 definedNameCache;
+	/// <summary>The defined names interned by InternName (V1 names the type 偘 there; the readable copy's NameNode, and the
+	/// other readable copy's Formula.Definition: the defined name, 另, the only 糣 class of its kind).</summary>
+	private 綘<壔.另>.뽔 definedNameCache;
 
 	private CalcEngine.CalcPhase phase;
 
+#if CALC_UNCALLED_READABLE
+	// Uncalled (only CalcEngine.HasRule reads them, and nothing calls HasRule); no build declares the table type.
 	internal 壔.AreaRef.RuleTable LocalRules;
 
 	internal 壔.AreaRef.RuleTable ExternalRules;
+#endif
 
 	internal DependencyTracker GetTracker()
 	{
@@ -159,7 +164,7 @@ internal sealed partial class CalcEngine : 鲴
 		autoRecalc = true;
 		cells = new 壔.Formula2[512];
 		dirtyCells = new 綘<壔.Formula2>.뽔(7);
-		definedNameCache = new 綘<壔.NameNode>.뽔(7);
+		definedNameCache = new 綘<壔.另>.뽔(7);
 		ColumnRange = new CalcChain(workbook, this, 鵩.짯, 魊.쀉, 0);
 		RootUnit = new CalcChain(workbook, this, 鵩.뽔, 魊.쀉, 0);
 		Position = default(PendingWork);
@@ -184,16 +189,21 @@ internal sealed partial class CalcEngine : 鲴
 		// discarded and every cell is recalculated.
 		if (Host.GetWorksheetCount() != 0)
 		{
-			this.ClearCompiled();
-			this.MarkAllDirty();
+			// The readable copy clears the compiled formulas and marks them all for a rebuild
+			// (ClearCompiled, MarkAllDirty; declared nowhere): V1 asks for the full recalculation
+			// that rebinds them, as Clear(Function) does when a function is removed.
+			this.SetNeedsFullRecalc();
 			base.InvalidateAll();
 		}
 	}
 
+#if CALC_UNCALLED_READABLE
+	// Uncalled; CalcChain has no MarkColumn.
 	internal void InvalidateColumn(int column)
 	{
 		ColumnRange.MarkColumn(column, true);
 	}
+#endif
 
 	/// <summary>
 	/// Queues a chain link that belongs to no chain yet on the chain of new formulas (ColumnRange,
@@ -215,6 +225,8 @@ internal sealed partial class CalcEngine : 鲴
 		return this.navigators;
 	}
 
+#if CALC_UNCALLED_READABLE
+	// Uncalled (Attach/Detach/IsAttached are members of the other readable copy's observer, not of CellColumn.Navigator).
 	internal void AttachNavigator(CellColumn.Navigator navigator)
 	{
 		// Detaching first keeps a navigator from appearing twice in the list.
@@ -231,8 +243,9 @@ internal sealed partial class CalcEngine : 鲴
 		this.navigators.Remove(navigator);
 		navigator.Detach();
 	}
+#endif
 
-	internal void AddDefinedName(壔.NameNode name)
+	internal void AddDefinedName(壔.另 name)
 	{
 		definedNameCache.Add(name);
 	}
@@ -277,6 +290,26 @@ internal sealed partial class CalcEngine : 鲴
 		}
 	}
 
+	/// <summary>
+	/// The readable copy's full rebuild (declared nowhere): the dependency cache is reset, every
+	/// defined name is rebound and every sheet's calculation reset (the full-recalculation request
+	/// that EnsureUpToDate carries out), then everything is recalculated as CalculateFull does.
+	/// </summary>
+	private void RebuildAndCalculate()
+	{
+		this.SetNeedsFullRecalc();
+		this.EnsureUpToDate();
+		this.CalculateFull(false, false);
+	}
+
+	/// <summary>
+	/// Called at the end of EnsureUpToDate when the workbook recalculates. No build holds a body: the
+	/// volatile cells are invalidated by Calculate (鲴.InvalidateVolatile) already, so nothing is left to do here.
+	/// </summary>
+	private void ApplyVolatile(ref CalcEngine.CalcContext context)
+	{
+	}
+
 	internal void CalculateRebuild()
 	{
 		if (!Host.NeverRecalc)
@@ -310,6 +343,8 @@ internal sealed partial class CalcEngine : 鲴
 		}
 	}
 
+#if CALC_UNCALLED_READABLE
+	// Uncalled; CalcContext has no Track (the other readable copy's SetObserver).
 	internal void CalculateNavigator(CellColumn.Navigator navigator, bool nested)
 	{
 		if (!Host.NeverRecalc)
@@ -340,6 +375,7 @@ internal sealed partial class CalcEngine : 鲴
 		}
 		this.Refresh();
 	}
+#endif
 
 	internal string EvaluateToText(Worksheet sheet, 壔.Formula2 formula, int row, int column)
 	{
@@ -505,7 +541,7 @@ internal sealed partial class CalcEngine : 鲴
 			壔.Formula2 formula = cells[position];
 			// Only the first successful fold is applied; the break below also ends wrapping for
 			// the cells after it.
-			if ((formula.GetFlags() & 壔.NodeFlags.Foldable) != 0 && 壔.HasFoldFlag(formula.GetFlags()))
+			if ((formula.GetFlags() & 壔.FoldableFlags) != 0 && 壔.HasFoldFlag(formula.GetFlags()))
 			{
 				CalcEngine.CompilerState frame = this.GetFrame();
 				frame.state.ResetStatus();
@@ -552,13 +588,13 @@ internal sealed partial class CalcEngine : 鲴
 				// isRebinding is true only while defined names are rebuilt, and it is reset before
 				// the per-sheet ResetCalc loop runs.
 				this.isRebinding = true;
-				sheet.GetDefinedNamesInternal().Invalidate();
-				sheet.GetDefinedNamesInternal().Rebuild();
+				sheet.GetDefinedNamesInternal().ResetAll();
+				sheet.GetDefinedNamesInternal().UpdateAll();
 				this.isRebinding = false;
 				int innerCount = sheet.GetSheetCountInternal();
 				for (int innerIndex = 0; innerIndex < innerCount; innerIndex++)
 				{
-					sheet.GetSheetInternal(innerIndex).ResetCalc();
+					sheet.식(innerIndex).ResetCells();
 				}
 			}
 			RootUnit.Clear();
@@ -584,10 +620,13 @@ internal sealed partial class CalcEngine : 鲴
 		if (this.externalRefsDirty)
 		{
 			int sheetCount = Host.GetWorksheetCount();
+#if CALC_UNCALLED_READABLE
+			// Nothing sets externalRefsDirty, and the external link list (AreaReferencePtg.xa) has no Rebuild.
 			for (int sheetIndex = 0; sheetIndex < sheetCount; sheetIndex++)
 			{
 				Host.GetWorkbook(sheetIndex).GetExternalReferencesInternal().Rebuild();
 			}
+#endif
 			this.externalRefsDirty = false;
 		}
 	}
@@ -602,7 +641,7 @@ internal sealed partial class CalcEngine : 鲴
 		return false;
 	}
 
-	internal bool IsCachedName(壔.NameNode name)
+	internal bool IsCachedName(壔.另 name)
 	{
 		if (!isSuspended)
 		{
@@ -701,6 +740,9 @@ internal sealed partial class CalcEngine : 鲴
 		return new 壔.NumberLiteral(value);
 	}
 
+#if CALC_UNCALLED_READABLE
+	// Uncalled: these three repeat DependencyNode's BIFF parse (CreateAreaReference(token, sheet, ..),
+	// 뽔(length, record[, area])); CellBlock is BiffRecordStream there, ParseMode is 矰, RefFlags the relative flags.
 	internal 壔.Formula2 CreateAreaReference(Worksheet sheet, int firstSheet, int lastSheet, int firstRow, int firstColumn, int lastRow, int lastColumn, RefFlags rowFlags, RefFlags columnFlags, bool firstRowAbsolute, bool firstColumnAbsolute, bool lastRowAbsolute, bool lastColumnAbsolute)
 	{
 		return new 壔.AreaRef(sheet, firstRow, firstColumn, lastRow, lastColumn, rowFlags, columnFlags, firstRowAbsolute, firstColumnAbsolute, lastRowAbsolute, lastColumnAbsolute);
@@ -716,6 +758,7 @@ internal sealed partial class CalcEngine : 鲴
 	{
 		return this.ParseFormula(tokenIndex, block, (壔.䭥)null, false, false, ParseMode.Normal, block.GetSheet(), false, false, true, false);
 	}
+#endif
 
 	internal 壔.Formula2 ParseFormula(ref TextCursor cursor, Worksheet sheet, int row, int column, SpreadsheetGear.ReferenceStyle style)
 	{
@@ -732,6 +775,9 @@ internal sealed partial class CalcEngine : 鲴
 		return new 壔.忦(sheet, range, formula);
 	}
 
+#if CALC_UNCALLED_READABLE
+	// Uncalled: EncodeRow/EncodeColumn (the BIFF writer's relative offsets) and RebindBlock, which
+	// DependencyNode's 뽔(BiffRecordStream) repeats in V1 terms.
 	private static int EncodeRow(bool absolute, int row, CellBlock block)
 	{
 		if (absolute)
@@ -801,6 +847,7 @@ internal sealed partial class CalcEngine : 鲴
 		// state in one step.
 		block.IsStreaming = (this.isRebinding = false);
 	}
+#endif
 
 	internal static System.DateTime GetNow()
 	{

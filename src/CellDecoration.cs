@@ -3,13 +3,37 @@ using System.Collections.Generic;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 
-internal partial class CellDecoration : ObjectBase
+/// <summary>
+/// The conditional-format decoration of a cell (V1 䥋, V0 sg_춦): its data bar and its icon set,
+/// laid out against the host cell (ICellAlignment) and drawn under the cell text.
+/// </summary>
+internal partial class 䥋 : UIElement.Appearance
 {
+    /// <summary>
+    /// Flags of the host cell (V0 sg_춦.aba). VerticalOffset: in print state the decoration is also
+    /// shifted by the cell's top (V0 aba.비, bit 1).
+    /// </summary>
+    [Flags]
+    internal enum AlignmentFlags
+    {
+        None = 0,
+        VerticalOffset = 1
+    }
+    /// <summary>
+    /// The cell a decoration sits in (V0 sg_춦.abb; V1's cell 䪵 implements it).
+    /// </summary>
+    internal interface ICellAlignment
+    {
+        AlignmentFlags GetFlags();
+        헹 GetBounds();
+        HAlign GetHorizontalAlign();
+        VAlign GetVerticalAlign();
+    }
     private ICellAlignment cellFormat;
     private IconSetRenderer iconSet;
     private DataBarRenderer dataBar;
 
-    internal CellDecoration(ICellAlignment format)
+    internal 䥋(ICellAlignment format)
     {
         cellFormat = format;
     }
@@ -29,7 +53,7 @@ internal partial class CellDecoration : ObjectBase
     {
         return iconSet != null;
     }
-    internal int IconIndex()
+    internal int IconSize()
     {
         if (!this.HasIconSet())
         {
@@ -37,7 +61,7 @@ internal partial class CellDecoration : ObjectBase
         }
         return iconSet.IconLevel();
     }
-    internal PixelRect CellBounds()
+    internal 헹 CellBounds()
     {
         return CellFormat().GetBounds();
     }
@@ -45,7 +69,7 @@ internal partial class CellDecoration : ObjectBase
     {
         return cellFormat;
     }
-    internal CellFlags RenderFlags()
+    internal AlignmentFlags RenderFlags()
     {
         return CellFormat().GetFlags();
     }
@@ -57,11 +81,14 @@ internal partial class CellDecoration : ObjectBase
     {
         return CellFormat().GetVerticalAlign();
     }
-    internal override ObjectKind Kind()
+    /// <summary>
+    /// The element kind: V0 sg_쥏.비 = 1, which 샃 does not name yet.
+    /// </summary>
+    internal override 샃 숨()
     {
-        return ObjectKind.CellDecoration;
+        return (샃)1;
     }
-    internal void Reset()
+    internal void ClearStyles()
     {
         if (this.HasDataBar())
         {
@@ -72,12 +99,12 @@ internal partial class CellDecoration : ObjectBase
             iconSet.Reset();
         }
     }
-    internal override void CopyFrom(DrawingObject other)
+    internal override void CopyFrom(UIElement other)
     {
         base.CopyFrom(other);
-        // This assumes other is a CellDecoration. Any other type gives a null source, which fails
+        // This assumes other is a 䥋. Any other type gives a null source, which fails
         // on the next call.
-        CellDecoration source = other as CellDecoration;
+        䥋 source = other as 䥋;
         if (source.HasDataBar())
         {
             // Only the style or state is copied. Cached geometry is rebuilt by Layout on the next
@@ -95,27 +122,27 @@ internal partial class CellDecoration : ObjectBase
         }
         iconSet = null;
     }
-    internal override void Clear()
+    internal override void Reset()
     {
-        Reset();
+        ClearStyles();
     }
     internal void DrawIcon(RenderContext context, Icon icon, int level)
     {
         // Draws only an icon. The empty bar style leaves any existing data bar untouched.
-        DataBarStyle style = DataBarStyle.Empty;
-        IconState state = IconState.Empty;
-        state.Icon = icon;
-        state.Level = level;
+        뒾 style = 뒾.Default;
+        땳 state = 땳.Default;
+        state.icon = icon;
+        state.삾 = level;
         DrawStyle(context, ref style, ref state);
     }
-    internal void DrawStyle(RenderContext context, ref DataBarStyle style, ref IconState state)
+    internal void DrawStyle(RenderContext context, ref 뒾 style, ref 땳 state)
     {
-        if (style.IsSet())
+        if (style.쀉())
         {
             EnsureDataBar().SetStyle(style);
         }
         // Setting a new state resets the cached shapes, so the next Paint lays them out again.
-        if (state.IsSet())
+        if (state.쀉())
         {
             EnsureIconSet().SetState(state);
         }
@@ -135,28 +162,28 @@ internal partial class CellDecoration : ObjectBase
         // Export always offsets X by the cell's left edge, and offsets Y only when the
         // VerticalOffset flag is set. Screen offsets both. Isolated uses no offset and draws
         // inside its own BeginRender/EndRender scope.
-        switch (context.GetRenderMode(this))
+        switch (context.GetGraphicsState(this))
         {
-            case RenderMode.Export:
-                offsetX = CellBounds().Left();
-                if ((RenderFlags() & CellFlags.VerticalOffset) != 0)
+            case 룼.삾:
+                offsetX = CellBounds().숨();
+                if ((RenderFlags() & AlignmentFlags.VerticalOffset) != 0)
                 {
-                    offsetY = CellBounds().Top();
+                    offsetY = CellBounds().삾();
                 }
                 break;
-            case RenderMode.Screen:
-                offsetX = CellBounds().Left();
-                offsetY = CellBounds().Top();
+            case 룼.Skip:
+                offsetX = CellBounds().숨();
+                offsetY = CellBounds().삾();
                 break;
-            case RenderMode.Isolated:
+            case 룼.셳:
                 isolated = true;
                 break;
         }
         if (isolated)
         {
-            context.SetCurrentObject(this);
-            BeginRender(context, true);
-            context.UpdateTransform();
+            AddUIElement(context);
+            SetSurface(context, true);
+            context.BeginGroup();
         }
         // The data bar is drawn before the icons, so the icons appear on top of it.
         if (this.HasDataBar())
@@ -169,8 +196,20 @@ internal partial class CellDecoration : ObjectBase
         }
         if (isolated)
         {
-            EndRender(context, true);
+            ResetSurface(context, true);
         }
+    }
+    /// <summary>
+    /// A bar whose start lies past its end grows from the right (V0 sg_좔.빏(), a method of the bar
+    /// settings beside its fields; read as start &gt; end, guess).
+    /// </summary>
+    internal static bool IsReversed(뒾 style)
+    {
+        return style.min > style.max;
+    }
+    internal static 횮 ToRectF(헹 rect)
+    {
+        return new 횮(rect.숨(), rect.삾(), rect.쎒(), rect.식());
     }
     private DataBarRenderer EnsureDataBar()
     {
@@ -190,22 +229,22 @@ internal partial class CellDecoration : ObjectBase
     }
     internal class DataBarRenderer
     {
-        private CellDecoration owner;
-        private PixelRect barBounds;
-        private LineSegment barBorder;
-        private DataBarStyle barStyle;
+        private 䥋 owner;
+        private 헹 barBounds;
+        private IntBounds barBorder;
+        private 뒾 barStyle;
 
-        internal DataBarRenderer(CellDecoration decoration)
+        internal DataBarRenderer(䥋 decoration)
         {
             owner = decoration;
         }
         internal bool HasBorder()
         {
-            return !barBorder.IsEmpty();
+            return !barBorder.IsEmpty;
         }
         internal bool HasBarBounds()
         {
-            return !barBounds.IsEmpty();
+            return !barBounds.뽔();
         }
         internal bool HasFill()
         {
@@ -213,20 +252,20 @@ internal partial class CellDecoration : ObjectBase
         }
         internal bool HasStyle()
         {
-            return barStyle.IsSet();
+            return barStyle.쀉();
         }
         internal void ResetState()
         {
-            barBounds = PixelRect.Empty;
-            barBorder = LineSegment.Empty;
-            barStyle = DataBarStyle.Empty;
+            barBounds = default(헹);
+            barBorder = IntBounds.Empty;
+            barStyle = 뒾.Default;
         }
         internal void CopyFrom(DataBarRenderer source)
         {
             ResetState();
-            barStyle.CopyFrom(source.barStyle);
+            barStyle = source.barStyle;
         }
-        internal void SetStyle(DataBarStyle style)
+        internal void SetStyle(뒾 style)
         {
             ResetState();
             barStyle = style;
@@ -239,26 +278,26 @@ internal partial class CellDecoration : ObjectBase
             {
                 // The offset is applied only for this draw and undone afterwards, so the cached
                 // geometry stays relative to the cell.
-                barBounds.Offset(offsetX, offsetY);
+                barBounds.뽔(offsetX, offsetY);
                 barBorder.Offset(offsetX, offsetY);
             }
             if (HasBorder())
             {
-                context.DrawSegment(CreateAxisPen(context), barBorder);
+                context.DrawLine(CreateAxisPen(context), barBorder);
             }
-            if (HasBarBounds() && barBounds.Width() > 0 && barBounds.Height() > 0)
+            if (HasBarBounds() && barBounds.쎒() > 0 && barBounds.식() > 0)
             {
                 context.FillArea(CreateFillBrush(context), barBounds);
-                if (barStyle.HasBorder)
+                if (barStyle.숨)
                 {
-                    PixelRect outline = barBounds;
-                    int length = outline.Width();
+                    헹 outline = barBounds;
+                    int length = outline.쎒();
                     // One pixel is taken off the width and height so that the hairline border lies
                     // inside the filled area. Bars 1 pixel wide or tall get no border.
-                    outline.SetWidth(length - 1);
-                    length = outline.Height();
-                    outline.SetHeight(length - 1);
-                    if (outline.Width() > 0 && outline.Height() > 0)
+                    outline.셳(length - 1);
+                    length = outline.식();
+                    outline.삾(length - 1);
+                    if (outline.쎒() > 0 && outline.식() > 0)
                     {
                         context.DrawOutline(CreateBorderPen(context), outline);
                     }
@@ -266,38 +305,39 @@ internal partial class CellDecoration : ObjectBase
             }
             if (offset)
             {
-                barBounds.Offset(-offsetX, -offsetY);
+                barBounds.뽔(-offsetX, -offsetY);
                 barBorder.Offset(-offsetX, -offsetY);
             }
         }
-        private RenderPen CreateAxisPen(RenderContext context)
+        private 퉰 CreateAxisPen(RenderContext context)
         {
-            return context.CreatePen(barStyle.AxisColor, 1d, PenCap.Round, PenJoin.Miter, LineDashStyle.SysDash);
+            return context.CreateStyledPen(barStyle.얱, 1d, 꼛.삾, (꿐)0, LineDashStyle.SysDash);
         }
-        private RenderPen CreateBorderPen(RenderContext context)
+        private 퉰 CreateBorderPen(RenderContext context)
         {
-            return context.CreateHairlinePen(barStyle.BorderColor);
+            return context.CreatePen(barStyle.쓼);
         }
-        private RenderBrush CreateFillBrush(RenderContext context)
+        private 더 CreateFillBrush(RenderContext context)
         {
-            Color fill = barStyle.FillColor;
-            if (barStyle.IsGradient)
+            Color fill = barStyle.쑇;
+            if (barStyle.식)
             {
                 // The white stop at 1.25 lies past the end of the bar, so the bar fades only part
                 // of the way toward white.
-                GradientStop[] stops = new GradientStop[] { new GradientStop(fill, 0f), new GradientStop(Colors.White, 1.25f) };
+                쟕[] stops = new 쟕[] { new 쟕(fill, 0f), new 쟕(Colors.White, 1.25f) };
                 // A reversed bar turns the gradient by 180° so that it fades away from the axis
                 // side.
-                int angle = barStyle.IsReversed() ? 180 : 0;
-                LinearGradient gradient = new LinearGradient(new UnitRect(0f, 0f, 1f, 1f), GradientOptions.Extend.Pad, angle, LinearGradient.AngleMode.Absolute);
-                RectF region = new RectF(barBounds);
-                bool fitToShape = context.GetRenderMode(Owner()) != RenderMode.Export;
-                BrushBuilder.Area area = new BrushBuilder.Area(region, true, fitToShape);
-                return context.CreateGradientBrush(GradientOptions.Interpolation.Linear, stops, gradient, area);
+                int angle = IsReversed(barStyle) ? 180 : 0;
+                // V0: new sg_즧(unit rect, sg_풑.aob.빥 (pad, 4), degrees, sg_즧.xx.비 (absolute angle, 1)).
+                유 gradient = new 유(new 횮(0f, 0f, 1f, 1f), 4, angle, 1);
+                횮 region = ToRectF(barBounds);
+                bool fitToShape = context.GetGraphicsState(Owner()) != 룼.삾;
+                ShapeGeometry.Data area = new ShapeGeometry.Data(region, region, fitToShape);
+                return context.CreateGradientBrush(ShapeFill.GradientPathKind.LINEAR, stops, gradient, area);
             }
             return context.CreateSolidBrush(fill, false);
         }
-        private CellDecoration Owner()
+        private 䥋 Owner()
         {
             return owner;
         }
@@ -309,19 +349,19 @@ internal partial class CellDecoration : ObjectBase
             {
                 int margin = 2;
                 int axisTop = 1;
-                PixelRect cell = Owner().CellBounds();
-                int cellWidth = cell.Width();
-                int cellHeight = cell.Height();
+                헹 cell = Owner().CellBounds();
+                int cellWidth = cell.쎒();
+                int cellHeight = cell.식();
                 // The bar spans the cell minus a 2-pixel margin on each side, plus one pixel.
                 // Example: a width of 20 gives 17.
                 int barWidth = cellWidth - margin * 2 + 1;
                 int barHeight = cellHeight - margin * 2 + 1;
                 // The start and end fractions scale the usable width into pixel positions.
                 // Example: 17 × 0.5 gives 8.5.
-                double start = barWidth * barStyle.StartFraction;
-                double end = barWidth * barStyle.EndFraction;
-                bool showAxis = barStyle.ShowAxis;
-                bool reversed = barStyle.IsReversed();
+                double start = barWidth * barStyle.min;
+                double end = barWidth * barStyle.max;
+                bool showAxis = barStyle.셳;
+                bool reversed = IsReversed(barStyle);
                 // A reversed bar swaps start and end so that it grows from the right. The axis
                 // then sits on the right edge.
                 if (reversed)
@@ -339,7 +379,7 @@ internal partial class CellDecoration : ObjectBase
                     int axisX = reversed ? right : left;
                     // The axis runs from y=1 to the bottom of the cell and does not use the bar
                     // margin.
-                    barBorder = new LineSegment(axisX, axisTop, axisX, cellHeight);
+                    barBorder = new IntBounds(axisX, axisTop, axisX, cellHeight);
                     if (!reversed)
                     {
                         // For bars that are not reversed, the bar is shifted one pixel right so
@@ -352,7 +392,7 @@ internal partial class CellDecoration : ObjectBase
                 // empty and is skipped by Draw.
                 left = Math.Max(left, margin);
                 right = Math.Min(right, margin + barWidth);
-                barBounds = PixelRect.FromLTRB(left, top, right, bottom);
+                barBounds = 헹.뽔(left, top, right, bottom);
             }
         }
     }
@@ -381,13 +421,13 @@ internal partial class CellDecoration : ObjectBase
         private static readonly Color Charcoal;
         private static readonly Color Black2;
 
-        private CellDecoration owner;
+        private 䥋 owner;
         private List<IconShape> shapes;
-        private IconState state;
-        private PixelRect bounds;
+        private 땳 state;
+        private 헹 bounds;
         private int spacing;
 
-        internal IconSetRenderer(CellDecoration decoration)
+        internal IconSetRenderer(䥋 decoration)
         {
             owner = decoration;
             shapes = new List<IconShape>();
@@ -402,29 +442,29 @@ internal partial class CellDecoration : ObjectBase
         }
         internal Icon IconKind()
         {
-            return state.Icon;
+            return state.icon;
         }
         internal int IconLevel()
         {
-            return state.Level;
+            return (int)state.삾;
         }
         internal bool IsSet()
         {
-            return state.IsSet();
+            return state.쀉();
         }
         internal void Reset()
         {
             shapes.Clear();
-            bounds = PixelRect.Empty;
-            state = IconState.Empty;
+            bounds = default(헹);
+            state = 땳.Default;
             spacing = 0;
         }
         internal void CopyFrom(IconSetRenderer source)
         {
             Reset();
-            state.CopyFrom(source.state);
+            state = source.state;
         }
-        internal void SetState(IconState newState)
+        internal void SetState(땳 newState)
         {
             Reset();
             state = newState;
@@ -447,7 +487,7 @@ internal partial class CellDecoration : ObjectBase
                 }
             }
         }
-        private CellDecoration Owner()
+        private 䥋 Owner()
         {
             return owner;
         }
@@ -455,7 +495,7 @@ internal partial class CellDecoration : ObjectBase
         {
             return spacing;
         }
-        private PixelRect Bounds()
+        private 헹 Bounds()
         {
             return bounds;
         }
@@ -465,8 +505,10 @@ internal partial class CellDecoration : ObjectBase
             // the list is empty, and they stay cached until Reset or SetState clears the list.
             if (IsSet() && !HasItems())
             {
-                RenderFont font = context.GetFont();
-                int margin = font != null ? font.GetPixelSize(24) : 0;
+                // V0 asks the context's metrics object for 24 units in pixels (null metrics give 0);
+                // V1's context holds only its device, and 24 is read as twips (guess).
+                RenderDevice device = context.GetDevice();
+                int margin = device != null ? device.TwipsToPixelsX(24) : 0;
                 // The icon level is used here as a pixel length, and the font margin is taken from
                 // it before rounding. When no font is available the margin is 0 and the whole
                 // level becomes the size.
@@ -479,7 +521,7 @@ internal partial class CellDecoration : ObjectBase
                 // stroke width of every shape. Example: size 30 gives Round(1.2), which is 1, and
                 // size 50 gives 2.
                 spacing = Math.Max((int)Math.Round(size * 0.04), 1);
-                PixelRect cell = Owner().CellBounds();
+                헹 cell = Owner().CellBounds();
                 // Spacing is added to the margin only after it has been worked out from the size,
                 // so the inset used for alignment is the font margin plus the stroke width.
                 margin += spacing;
@@ -491,10 +533,10 @@ internal partial class CellDecoration : ObjectBase
                     case HAlign.Center:
                         // Centring ignores the margin, so a centred icon is not inset by the font
                         // margin. Integer division rounds any odd leftover pixel down.
-                        x = (cell.Width() - size) / 2;
+                        x = (cell.쎒() - size) / 2;
                         break;
                     case HAlign.Right:
-                        x = cell.Width() - size - margin;
+                        x = cell.쎒() - size - margin;
                         break;
                     default:
                         x = margin;
@@ -507,17 +549,17 @@ internal partial class CellDecoration : ObjectBase
                         y = margin;
                         break;
                     case VAlign.Center:
-                        y = (cell.Height() - size) / 2;
+                        y = (cell.식() - size) / 2;
                         break;
                     // Any vertical alignment other than Top or Center puts the icon at the bottom
                     // of the cell, inset by the margin.
                     default:
-                        y = cell.Height() - size - margin;
+                        y = cell.식() - size - margin;
                         break;
                 }
                 // Every shape factory below reads these bounds through Bounds(), so they must be
                 // assigned before the switch that adds the shapes.
-                bounds = new PixelRect(x, y, size, size);
+                bounds = new 헹(x, y, size, size);
                 switch (IconKind())
                 {
                     case Icon.GrayUpArrow:
@@ -713,7 +755,7 @@ internal partial class CellDecoration : ObjectBase
                 // The first two boxes go on the lower row, so boxes fill from the bottom-left,
                 // then bottom-right, then upward.
                 float top = i < 2 ? offset : 0f;
-                RectF box = new RectF(left, top, boxSize, boxSize);
+                횮 box = new 횮(left, top, boxSize, boxSize);
                 // The first `filled` items take the blue palette and the rest take gray, so any
                 // filled count of 4 or more colours them all.
                 Color fill = filled > i ? SteelBlue : LightGray;
@@ -784,7 +826,7 @@ internal partial class CellDecoration : ObjectBase
             // The start and sweep angles travel in the rounding parameters and are used by
             // RectangleShape as pie angles. The white pie is drawn over the black disc, and an
             // outline-only circle is drawn last so that it stays on top.
-            AddRectangle(new RectF(0f, 0f, 1f, 1f), White2, null, null, startAngle, sweepAngle);
+            AddRectangle(new 횮(0f, 0f, 1f, 1f), White2, null, null, startAngle, sweepAngle);
             AddCircle(null, null, Black2);
         }
         private void AddBars(int filled)
@@ -801,7 +843,7 @@ internal partial class CellDecoration : ObjectBase
                 // Heights rise from 0.2 by steps of 0.8/3, giving 0.2, 0.47, 0.73 and 1.0 after
                 // rounding. Each bar sits on the bottom edge because its top is 1 − height.
                 float height = (float)Math.Round(minHeight + i * step, 2);
-                RectF bar = new RectF(i * (barWidth + gapWidth), 1f - height, barWidth, height);
+                횮 bar = new 횮(i * (barWidth + gapWidth), 1f - height, barWidth, height);
                 Color fill = filled > i ? SteelBlue : LightGray;
                 Color gradient = filled > i ? DeepBlue : LightGray;
                 Color stroke = filled > i ? NavyBlue : Gray;
@@ -810,7 +852,7 @@ internal partial class CellDecoration : ObjectBase
         }
         private void AddFullEllipse(Color? fill, Color? gradient, Color? stroke)
         {
-            AddEllipse(new RectF(0f, 0f, 1f, 1f), fill, gradient, stroke);
+            AddEllipse(new 횮(0f, 0f, 1f, 1f), fill, gradient, stroke);
         }
         private void AddStar(Color? fill, Color? gradient, Color? stroke, bool half)
         {
@@ -836,7 +878,7 @@ internal partial class CellDecoration : ObjectBase
                 // to 1.
                 points[i] = new UnitPoint((float)(x * 0.5 + 0.5), (float)(y * 0.5 + 0.5));
             }
-            AddPolygon(points, fill, gradient, stroke).SetLineStyle(PenJoin.Round);
+            AddPolygon(points, fill, gradient, stroke).SetLineStyle(꿐.삾);
         }
         private void AddTrafficLight(Color? fill, Color? gradient, Color? stroke)
         {
@@ -859,7 +901,7 @@ internal partial class CellDecoration : ObjectBase
         }
         private void AddDash(Color? fill, Color? gradient, Color? stroke)
         {
-            RectF dash = new RectF(0f, 0.4f, 1f, 0.2f);
+            횮 dash = new 횮(0f, 0.4f, 1f, 0.2f);
             AddEllipse(dash, fill, gradient, stroke);
         }
         private IconShape.ArcShape AddArc(UnitPoint center, double radiusX, double radiusY, Color? fill, Color? gradient, Color? stroke)
@@ -874,7 +916,7 @@ internal partial class CellDecoration : ObjectBase
             shapes.Add(shape);
             return shape;
         }
-        private IconShape.RectangleShape AddRectangle(RectF area, Color? fill, Color? gradient, Color? stroke, float roundX, float roundY)
+        private IconShape.RectangleShape AddRectangle(횮 area, Color? fill, Color? gradient, Color? stroke, float roundX, float roundY)
         {
             IconShape.RectangleShape shape = new IconShape.RectangleShape(this, area, fill, gradient, stroke, Bounds(), roundX, roundY);
             shapes.Add(shape);
@@ -886,7 +928,7 @@ internal partial class CellDecoration : ObjectBase
             shapes.Add(shape);
             return shape;
         }
-        private IconShape.EllipseShape AddEllipse(RectF area, Color? fill, Color? gradient, Color? stroke)
+        private IconShape.EllipseShape AddEllipse(횮 area, Color? fill, Color? gradient, Color? stroke)
         {
             IconShape.EllipseShape shape = new IconShape.EllipseShape(this, fill, gradient, stroke, area, Bounds());
             shapes.Add(shape);
@@ -940,8 +982,51 @@ internal partial class CellDecoration : ObjectBase
             private Color? secondaryColor;
             private Color? tertiaryColor;
             private float angle;
-            private PenJoin lineStyle;
+            private 꿐 lineStyle;
 
+            internal abstract void Offset(int dx, int dy);
+            internal abstract void Draw(RenderContext context);
+            /// <summary>
+            /// The bounding box of a point list (V0 sg_쥚.븹&lt;sg_쩢&gt;), for the polygon's gradient.
+            /// </summary>
+            protected static 헹 PointBounds(팥[] points)
+            {
+                if (points.Length == 0)
+                {
+                    return default(헹);
+                }
+                int left = points[0].삾();
+                int top = points[0].쀉();
+                int right = left;
+                int bottom = top;
+                for (int i = 1; i < points.Length; i++)
+                {
+                    left = Math.Min(left, points[i].삾());
+                    top = Math.Min(top, points[i].쀉());
+                    right = Math.Max(right, points[i].삾());
+                    bottom = Math.Max(bottom, points[i].쀉());
+                }
+                return 헹.뽔(left, top, right, bottom);
+            }
+            /// <summary>
+            /// A pie as GDI draws it: angles in degrees, clockwise from the x axis (y down).
+            /// </summary>
+            protected static 팥[] PiePoints(헹 rect, float startAngle, float sweepAngle)
+            {
+                double rx = rect.쎒() / 2d;
+                double ry = rect.식() / 2d;
+                double cx = rect.숨() + rx;
+                double cy = rect.삾() + ry;
+                int steps = Math.Max(1, (int)Math.Ceiling(Math.Abs(sweepAngle) / 5d));
+                팥[] points = new 팥[steps + 2];
+                points[0] = new 팥((int)Math.Round(cx), (int)Math.Round(cy));
+                for (int i = 0; i <= steps; i++)
+                {
+                    double a = (startAngle + sweepAngle * i / steps) * Math.PI / 180d;
+                    points[i + 1] = new 팥((int)Math.Round(cx + rx * Math.Cos(a)), (int)Math.Round(cy + ry * Math.Sin(a)));
+                }
+                return points;
+            }
             internal IconShape(IconSetRenderer renderer, Color? primary, Color? secondary, Color? tertiary)
             {
                 owner = renderer;
@@ -951,7 +1036,7 @@ internal partial class CellDecoration : ObjectBase
                 // The default gradient angle of 45 applies unless a factory calls SetAngle. Bars
                 // and boxes use 90, and the flag uses 0.
                 angle = 45f;
-                lineStyle = PenJoin.Miter;
+                lineStyle = (꿐)0;
             }
             internal float Angle()
             {
@@ -961,11 +1046,11 @@ internal partial class CellDecoration : ObjectBase
             {
                 angle = value;
             }
-            internal PenJoin LineStyle()
+            internal 꿐 LineStyle()
             {
                 return lineStyle;
             }
-            internal void SetLineStyle(PenJoin value)
+            internal void SetLineStyle(꿐 value)
             {
                 lineStyle = value;
             }
@@ -985,18 +1070,18 @@ internal partial class CellDecoration : ObjectBase
             {
                 return tertiaryColor;
             }
-            protected RenderBrush CreateFillForRect(RenderContext context, PixelRect rect)
+            protected 더 CreateFillForRect(RenderContext context, 헹 rect)
             {
-                return CreateFillForRegion(context, new RectF(rect));
+                return CreateFillForRegion(context, ToRectF(rect));
             }
-            protected RenderBrush CreateFillForRegion(RenderContext context, RectF region)
+            protected 더 CreateFillForRegion(RenderContext context, 횮 region)
             {
                 // Outside Export mode the brush area is fitted to the shape. In Export mode it is
                 // not.
-                bool fitToShape = context.GetRenderMode(Owner().Owner()) != RenderMode.Export;
-                return CreateGradientFill(context, new BrushBuilder.Area(region, true, fitToShape));
+                bool fitToShape = context.GetGraphicsState(Owner().Owner()) != 룼.삾;
+                return CreateGradientFill(context, new ShapeGeometry.Data(region, region, fitToShape));
             }
-            protected RenderBrush CreateGradientFill(RenderContext context, BrushBuilder.Area area)
+            protected 더 CreateGradientFill(RenderContext context, ShapeGeometry.Data area)
             {
                 if (PrimaryColor().HasValue)
                 {
@@ -1008,35 +1093,36 @@ internal partial class CellDecoration : ObjectBase
                         // no primary colour, null is returned, which leaves the shape unfilled.
                         if (end != start)
                         {
-                            GradientStop[] stops = new GradientStop[] { new GradientStop(start, 0f), new GradientStop(end, 1f) };
-                            LinearGradient gradient = new LinearGradient(new UnitRect(0f, 0f, 1f, 1f), GradientOptions.Extend.Pad, Angle(), LinearGradient.AngleMode.Scaled);
-                            return context.CreateGradientBrush(GradientOptions.Interpolation.Linear, stops, gradient, area);
+                            쟕[] stops = new 쟕[] { new 쟕(start, 0f), new 쟕(end, 1f) };
+                            // V0: the same gradient with the angle mode (sg_즧.xx)5 (scaled with the shape).
+                            유 gradient = new 유(new 횮(0f, 0f, 1f, 1f), 4, Angle(), 5);
+                            return context.CreateGradientBrush(ShapeFill.GradientPathKind.LINEAR, stops, gradient, area);
                         }
                     }
                     return context.CreateSolidBrush(start, false);
                 }
                 return null;
             }
-            protected RenderPen CreateStroke(RenderContext context)
+            protected 퉰 CreateStroke(RenderContext context)
             {
                 if (TertiaryColor().HasValue)
                 {
                     // Stroke width equals the renderer's spacing, so strokes grow with the icon
                     // size. When there is no tertiary colour, null is returned and no outline is
                     // drawn.
-                    return context.CreatePen(TertiaryColor().Value, Owner().Spacing(), PenCap.Round, LineStyle(), LineDashStyle.Solid);
+                    return context.CreateStyledPen(TertiaryColor().Value, Owner().Spacing(), 꼛.삾, LineStyle(), LineDashStyle.Solid);
                 }
                 return null;
             }
             internal class ArcShape : IconShape
             {
-                private PixelRect bounds;
+                private 헹 bounds;
 
-                internal ArcShape(IconSetRenderer renderer, UnitPoint center, double radiusX, double radiusY, Color? fill, Color? gradient, Color? stroke, PixelRect area) : base(renderer, fill, gradient, stroke)
+                internal ArcShape(IconSetRenderer renderer, UnitPoint center, double radiusX, double radiusY, Color? fill, Color? gradient, Color? stroke, 헹 area) : base(renderer, fill, gradient, stroke)
                 {
                     // Only the width is used to scale both axes. This relies on the icon bounds
                     // being square.
-                    double size = area.Width();
+                    double size = area.쎒();
                     float centerX = center.X();
                     float centerY = center.Y();
                     double left = centerX - radiusX;
@@ -1045,41 +1131,41 @@ internal partial class CellDecoration : ObjectBase
                     // Bottom. Truncation then rounds the ellipse inward on all four sides.
                     double right = 1d - (centerX + radiusX);
                     double bottom = 1d - (centerY + radiusY);
-                    int x1 = area.Left() + (int)(left * size);
-                    int y1 = area.Top() + (int)(top * size);
-                    int x2 = area.Right() - (int)(right * size);
-                    int y2 = area.Bottom() - (int)(bottom * size);
-                    bounds = PixelRect.FromLTRB(x1, y1, x2, y2);
+                    int x1 = area.숨() + (int)(left * size);
+                    int y1 = area.삾() + (int)(top * size);
+                    int x2 = area.셳() - (int)(right * size);
+                    int y2 = area.쀉() - (int)(bottom * size);
+                    bounds = 헹.뽔(x1, y1, x2, y2);
                 }
                 internal override void Offset(int dx, int dy)
                 {
-                    bounds.Offset(dx, dy);
+                    bounds.뽔(dx, dy);
                 }
                 internal override void Draw(RenderContext context)
                 {
                     try
                     {
-                        context.BeginSmoothing();
+                        context.PushState();
                         context.FillAndDrawEllipse(CreateFillForRect(context, bounds), CreateStroke(context), bounds);
                     }
                     finally
                     {
                         // EndSmoothing runs in finally, so antialiasing is switched off even if
                         // drawing throws.
-                        context.EndSmoothing();
+                        context.PopState();
                     }
                 }
             }
             internal class LineShape : IconShape
             {
-                private PixelPoint startPoint;
-                private PixelPoint endPoint;
+                private 팥 startPoint;
+                private 팥 endPoint;
 
-                internal LineShape(IconSetRenderer renderer, UnitPoint start, UnitPoint end, Color? stroke, PixelRect area) : base(renderer, null, null, stroke)
+                internal LineShape(IconSetRenderer renderer, UnitPoint start, UnitPoint end, Color? stroke, 헹 area) : base(renderer, null, null, stroke)
                 {
-                    int size = area.Width();
-                    startPoint = new PixelPoint(area.Left() + (int)Math.Round(start.X() * size), area.Top() + (int)Math.Round(start.Y() * size));
-                    endPoint = new PixelPoint(area.Left() + (int)Math.Round(end.X() * size), area.Top() + (int)Math.Round(end.Y() * size));
+                    int size = area.쎒();
+                    startPoint = new 팥(area.숨() + (int)Math.Round(start.X() * size), area.삾() + (int)Math.Round(start.Y() * size));
+                    endPoint = new 팥(area.숨() + (int)Math.Round(end.X() * size), area.삾() + (int)Math.Round(end.Y() * size));
                 }
                 internal override void Offset(int dx, int dy)
                 {
@@ -1088,55 +1174,53 @@ internal partial class CellDecoration : ObjectBase
                 }
                 internal override void Draw(RenderContext context)
                 {
-                    context.DrawLine(CreateStroke(context), startPoint.X(), startPoint.Y(), endPoint.X(), endPoint.Y());
+                    context.DrawLine(CreateStroke(context), startPoint.삾(), startPoint.쀉(), endPoint.삾(), endPoint.쀉());
                 }
             }
             internal class RectangleShape : IconShape
             {
-                private PixelRect bounds;
+                private 헹 bounds;
                 private float roundX;
                 private float roundY;
 
-                internal RectangleShape(IconSetRenderer renderer, RectF shapeArea, Color? fill, Color? gradient, Color? stroke, PixelRect area, float startAngle, float sweepAngle) : base(renderer, fill, gradient, stroke)
+                internal RectangleShape(IconSetRenderer renderer, 횮 shapeArea, Color? fill, Color? gradient, Color? stroke, 헹 area, float startAngle, float sweepAngle) : base(renderer, fill, gradient, stroke)
                 {
-                    int size = area.Width();
-                    bounds = new PixelRect(area.Left() + (int)Math.Round(shapeArea.X() * size), area.Top() + (int)Math.Round(shapeArea.Y() * size), (int)Math.Round(shapeArea.Width() * size), (int)Math.Round(shapeArea.Height() * size));
+                    int size = area.쎒();
+                    bounds = new 헹(area.숨() + (int)Math.Round(shapeArea.쑇() * size), area.삾() + (int)Math.Round(shapeArea.쎒() * size), (int)Math.Round(shapeArea.식() * size), (int)Math.Round(shapeArea.숨() * size));
                     roundX = startAngle;
                     roundY = sweepAngle;
                 }
                 internal override void Offset(int dx, int dy)
                 {
-                    bounds.Offset(dx, dy);
+                    bounds.뽔(dx, dy);
                 }
                 internal override void Draw(RenderContext context)
                 {
-                    RenderPath path = context.CreatePath();
+                    // V0 fills and outlines a pie path (AddPie); V1's path has no pie, so the pie is
+                    // drawn as a polygon: the centre, then the arc in steps of at most 5 degrees.
+                    팥[] points = PiePoints(bounds, roundX, roundY);
                     try
                     {
-                        path.AddPie(bounds.Left(), bounds.Top(), bounds.Width(), bounds.Height(), roundX, roundY);
-                        context.BeginSmoothing();
-                        context.DrawPath(CreateFillForRect(context, bounds), CreateStroke(context), path);
+                        context.PushState();
+                        context.FillAndDrawPolygon(CreateFillForRect(context, bounds), CreateStroke(context), points, 0, points.Length);
                     }
                     finally
                     {
-                        context.EndSmoothing();
-                        // The path is released in finally. EndSmoothing runs here too, even when
-                        // AddPie throws before BeginSmoothing has been called.
-                        path.Release();
+                        context.PopState();
                     }
                 }
             }
             internal class PolygonShape : IconShape
             {
-                private PixelPoint[] points;
+                private 팥[] points;
 
-                internal PolygonShape(IconSetRenderer renderer, UnitPoint[] shapePoints, Color? fill, Color? gradient, Color? stroke, PixelRect area) : base(renderer, fill, gradient, stroke)
+                internal PolygonShape(IconSetRenderer renderer, UnitPoint[] shapePoints, Color? fill, Color? gradient, Color? stroke, 헹 area) : base(renderer, fill, gradient, stroke)
                 {
-                    int size = area.Width();
-                    points = new PixelPoint[shapePoints.Length];
+                    int size = area.쎒();
+                    points = new 팥[shapePoints.Length];
                     for (int i = 0; i < shapePoints.Length; i++)
                     {
-                        points[i] = new PixelPoint(area.Left() + (int)Math.Round(shapePoints[i].X() * size), area.Top() + (int)Math.Round(shapePoints[i].Y() * size));
+                        points[i] = new 팥(area.숨() + (int)Math.Round(shapePoints[i].X() * size), area.삾() + (int)Math.Round(shapePoints[i].Y() * size));
                     }
                 }
                 internal override void Offset(int dx, int dy)
@@ -1150,30 +1234,30 @@ internal partial class CellDecoration : ObjectBase
                 {
                     try
                     {
-                        context.BeginSmoothing();
+                        context.PushState();
                         // The gradient is fitted to the bounding box of the polygon's own points,
                         // not to the icon square, so partial shapes get a full gradient across
                         // their extent.
-                        context.DrawPolygon(CreateFillForRect(context, PointGeometry.GetBounds(points)), CreateStroke(context), points, 0, points.Length);
+                        context.FillAndDrawPolygon(CreateFillForRect(context, PointBounds(points)), CreateStroke(context), points, 0, points.Length);
                     }
                     finally
                     {
-                        context.EndSmoothing();
+                        context.PopState();
                     }
                 }
             }
             internal class EllipseShape : IconShape
             {
-                private PixelRect bounds;
+                private 헹 bounds;
 
-                internal EllipseShape(IconSetRenderer renderer, Color? fill, Color? gradient, Color? stroke, RectF shapeArea, PixelRect area) : base(renderer, fill, gradient, stroke)
+                internal EllipseShape(IconSetRenderer renderer, Color? fill, Color? gradient, Color? stroke, 횮 shapeArea, 헹 area) : base(renderer, fill, gradient, stroke)
                 {
-                    int size = area.Width();
-                    bounds = new PixelRect(area.Left() + (int)Math.Round(shapeArea.X() * size), area.Top() + (int)Math.Round(shapeArea.Y() * size), (int)Math.Round(shapeArea.Width() * size), (int)Math.Round(shapeArea.Height() * size));
+                    int size = area.쎒();
+                    bounds = new 헹(area.숨() + (int)Math.Round(shapeArea.쑇() * size), area.삾() + (int)Math.Round(shapeArea.쎒() * size), (int)Math.Round(shapeArea.식() * size), (int)Math.Round(shapeArea.숨() * size));
                 }
                 internal override void Offset(int dx, int dy)
                 {
-                    bounds.Offset(dx, dy);
+                    bounds.뽔(dx, dy);
                 }
                 internal override void Draw(RenderContext context)
                 {

@@ -1,7 +1,11 @@
 /// <summary>
-/// A cell layout which also serves as a layout entry over a span of columns.
+/// A cell layout which also serves as a row block over a span of columns (V1 䜬; joined from the
+/// V6 copy of this file, base and interfaces under V1's names: 䪵 = the cell layout, 䗂 = a row
+/// block, 䙷 = a row's block list; V0 sg_춅 : sg_춼 in sg__.2.7.cs has the same members).
+/// The span's first and last columns hide LayoutElement's X/width accessors (V1 callers cast to
+/// LayoutElement for those: ThisFileGetsRenamed.cs SegmentCollection.뽔(另, CellEntry)).
 /// </summary>
-internal class CellEntry : CellLayout, ILayoutEntry, ILayoutItem
+internal class CellEntry : 䪵, 䗂, 䑘
 {
 	private int firstColumn;
 	private int lastColumn;
@@ -18,88 +22,117 @@ internal class CellEntry : CellLayout, ILayoutEntry, ILayoutItem
 		set { lastColumn = value; }
 	}
 
+	/// <summary>The span's first column (V0 빏()).</summary>
+	internal new int 삾()
+	{
+		return firstColumn;
+	}
+
+	/// <summary>Sets the span's first column (V0 비(int); _.4.2.cs sets it after the cell).</summary>
+	internal new void 쀉(int value)
+	{
+		firstColumn = value;
+	}
+
+	/// <summary>The span's last column (V0 비()).</summary>
+	internal new int 쀉()
+	{
+		return lastColumn;
+	}
+
+	/// <summary>Sets the span's last column (V0 븹(int)).</summary>
+	internal new void 뽔(int value)
+	{
+		lastColumn = value;
+	}
+
 	/// <summary>
 	/// Cast to LayoutElement to get the base bounds, so this call cannot be redirected through the
-	/// ILayoutEntry.GetBounds implementation.
+	/// block's own bounds accessor.
 	/// </summary>
-	internal Rect GetEntryBounds()
+	internal 헹 GetEntryBounds()
 	{
-		return ((LayoutElement)this).GetBounds();
+		return ((LayoutElement)this).윛();
 	}
 
-	internal override bool IsLayoutEntry
+	/// <summary>A cell entry is a layout entry (V0 죖() override).</summary>
+	internal override bool 뛝()
 	{
-		get { return true; }
+		return true;
 	}
 
-	int ILayoutEntry.Row
+	int 䗂.쳃()
 	{
-		get { return base.GetRow(); }
+		return 쟐();
 	}
 
-	int ILayoutEntry.FirstColumn
+	int 䗂.쵸()
 	{
-		get { return FirstColumn; }
+		return 삾();
 	}
 
-	int ILayoutEntry.LastColumn
+	int 䗂.츭()
 	{
-		get { return LastColumn; }
+		return 쀉();
 	}
 
-	Segment ILayoutEntry.Segment
+	䟡 䗂.쾗()
 	{
 		// Cell entries carry no segment; callers must handle null.
-		get { return null; }
+		return null;
 	}
 
-	CellEntry ILayoutEntry.Entry
+	CellEntry 䗂.컢()
 	{
-		get { return this; }
+		return this;
 	}
 
-	Rect ILayoutEntry.GetBounds()
+	헹 䗂.큌()
 	{
 		return GetEntryBounds();
 	}
 
-	bool ILayoutEntry.Contains(CellPoint point)
+	bool 䗂.쪤(另 state)
 	{
-		return Contains(point);
+		return 삾(state);
 	}
 
-	void ILayoutEntry.Render(RenderContext context, BlockRenderer renderer)
+	void 䗂.뽔(RenderContext context, ScanContext target)
 	{
-		Render(context, renderer);
+		Draw(context, target);
 	}
 
 	/// <summary>
-	/// A list of cell entries kept as UI elements.
+	/// A row's cell entries kept as UI elements (V1 䜬.EntryList; V0 sg_춅.aaw).
 	/// </summary>
-	internal class EntryList : UIElement.UIList<CellEntry>, ILayoutEntryList
+	internal class EntryList : UIElement.UIList<CellEntry>, 䙷
 	{
-		ILayoutEntry ILayoutEntryList.this[int index]
+		䗂 䙷.쑇(int index)
 		{
-			get { return this[index]; }
-			// Setting null stores null; any other value stores its CellEntry, so entries from
-			// other lists can be placed here.
-			set { this[index] = value != null ? value.Entry : null; }
+			return this[index];
 		}
 
-		Segment.SegmentCollection ILayoutEntryList.Segments
+		void 䙷.쑇(int index, 䗂 item)
 		{
-			// This list keeps no segments; the Segments view is always null.
-			get { return null; }
+			// Setting null stores null; any other value stores its entry, so entries from other
+			// lists can be placed here.
+			this[index] = item != null ? item.컢() : null;
 		}
 
-		CellEntry.EntryList ILayoutEntryList.Entries
+		䟡.SegmentCollection 䙷.쑇()
 		{
-			get { return this; }
+			// This list keeps no segments; the segment view is always null.
+			return null;
 		}
 
-		int ILayoutEntryList.Count
+		CellEntry.EntryList 䙷.쓼()
 		{
-			get { return Count; }
+			return this;
+		}
+
+		int 䙷.얱()
+		{
+			return Count();
 		}
 
 		internal override UIElement CreateUIElement()
@@ -107,26 +140,30 @@ internal class CellEntry : CellLayout, ILayoutEntry, ILayoutItem
 			return new CellEntry();
 		}
 
-		internal CellEntry Add(CellPoint point)
+		/// <summary>
+		/// The pass is not used; a fresh entry comes from the pooled Acquire, and callers set its
+		/// cell themselves.
+		/// </summary>
+		internal CellEntry Add(另 state)
 		{
-			// The point is ignored; a fresh entry comes from the pooled Add, and callers must set
-			// its cell themselves.
-			return Add();
+			return Acquire();
 		}
 
-		CellEntry ILayoutEntryList.Add(CellPoint point)
+		CellEntry 䙷.쑇(另 state)
 		{
-			return Add(point);
+			return Add(state);
 		}
 
-		void ILayoutEntryList.RemoveRange(int index, int count)
+		/// <summary>Trims count entries off the end (_.4.2.cs after compacting).</summary>
+		void 䙷.쑇(int index, int count)
 		{
 			RemoveRange(index, count);
 		}
 
-		void ILayoutEntryList.Reset(int capacity)
+		/// <summary>Drops the entries down to count (_.4.2.cs Reset(0): all at once).</summary>
+		void 䙷.Reset(int count)
 		{
-			Reset(capacity);
+			Truncate(count);
 		}
 	}
 }

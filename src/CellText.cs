@@ -34,13 +34,12 @@ class 䋮 : 䑘, TextCollector
             // Begin runs before the shift check, so the cache is opened even when nothing moved;
             // the caller is expected to close it with End.
             this.Begin(renderer);
-            AxisState axis = renderer.GetLayout().GetAxis();
-            AxisState.AxisTracker tracker = axis.GetTracker();
-            if (!axis.IsShifted()) return;
+            ViewTracker.AxisTracker tracker = renderer.컢().Tracker().GetColumnTracker();
+            if (!tracker.HasMoved()) return;
 
-            int first = tracker.GetFirst();
-            int last = tracker.GetLast();
-            int delta = tracker.GetDelta();
+            int first = tracker.GetCurrentStart();
+            int last = tracker.GetCurrentEnd();
+            int delta = tracker.GetOffset();
 
             int kept;
             int index;
@@ -104,7 +103,7 @@ class 䋮 : 䑘, TextCollector
                 // With no shift, the row is trimmed to the layout's column count, so a layout that
                 // shrank leaves no stale tail elements. For example, 12 elements with 10 columns
                 // release entries 10 and 11.
-                int limit = renderer.GetLayout().GetColumns().Count;
+                int limit = renderer.컢().ColumnIntervals().쓼();
                 if (limit < this.쓼())
                 {
                     for (int i = limit; i < this.쓼(); i++)
@@ -119,13 +118,13 @@ class 䋮 : 䑘, TextCollector
 
         internal void Begin(另 renderer)
         {
-            this.Cache = renderer.GetGlyphCache();
-            this.Cache.Begin(this);
+            this.Cache = renderer.쪤();
+            this.Cache.SwapPrimaryCollector(this);
         }
 
         internal void End()
         {
-            this.Cache.End();
+            this.Cache.ClearPrimaryCollector();
             this.Cache = null;
         }
 
@@ -138,37 +137,48 @@ class 䋮 : 䑘, TextCollector
         {
             // The layout is registered with the open cache before Prepare, so glyphs it produces
             // are tracked by this list. This requires that Begin has already been called.
-            this.Cache.Add(layout);
-            layout.Prepare(renderer);
+            this.Cache.UseSource(layout);
+            layout.뽔(renderer);
             䑘 element;
-            if (layout.IsSelfContained())
+            if (layout.윛())
             {
-                renderer.Invalidate();
+                renderer.셳();
                 element = layout;
             }
             else
             {
                 RenderContext context = renderer.GetSelection();
                 䋮 text = new 䋮();
-                text.Column = layout.GetColumn();
+                text.Column = layout.픿();
                 text.Left = ((LayoutElement)layout).GetLeft();
-                text.Width = ((LayoutElement)layout).GetWidth();
-                text.Flags = layout.GetFlags();
-                layout.RenderText(context, this.Cache, text);
+                text.Width = ((LayoutElement)layout).삾();
+                text.Flags = layout.팠();
+                layout.CollectText(context, this.Cache, text);
                 element = text;
             }
             // Inserting at the renderer's index keeps the column order that Update depends on.
             // Elements at or past the insert limit are appended instead.
-            if (insert && element.쪤() < renderer.GetInsertLimit())
-                this.Insert(renderer.GetInsertIndex(), element);
+            if (insert && element.쪤() < renderer.츭())
+                this.Insert(renderer.쳃(), element);
             else
-                this.Add(element);
+                this.식(element);
+        }
+
+        /// <summary>
+        /// Puts the element at index and moves the later ones up by one.
+        /// </summary>
+        void Insert(int index, 䑘 element)
+        {
+            this.식(element);
+            䑘[] items = this.쑇();
+            Array.Copy(items, index, items, index + 1, this.쓼() - 1 - index);
+            items[index] = element;
         }
 
         internal 䪵 CreateLayout(另 renderer, int row)
         {
-            䪵 layout = renderer.CreateCellLayout();
-            this.Cache.Add(layout);
+            䪵 layout = renderer.쑇();
+            this.Cache.UseSource(layout);
             return layout;
         }
 
@@ -180,10 +190,11 @@ class 䋮 : 䑘, TextCollector
         {
             bool changed = false;
 
-            ScanContext glyphCache = renderer.GetGlyphCache();
-            // This list is pushed as the active store for the whole loop, and the matching Pop
-            // must run after it even when the loop exits early.
-            glyphCache.Push(this);
+            ScanContext glyphCache = renderer.쪤();
+            // This list is the secondary store for the whole loop (its elements' glyphs live here,
+            // while a rebuilt layout writes into the primary one), cleared after it even when the
+            // loop exits early.
+            glyphCache.UseSecondaryCollector(this);
             for (int i = 0; i < this.쓼(); i++)
             {
                 if (this.셳(i).쪤(renderer, row, top, height))
@@ -192,7 +203,7 @@ class 䋮 : 䑘, TextCollector
                     break;
                 }
             }
-            glyphCache.Pop();
+            glyphCache.ClearSecondaryCollector();
 
             return changed;
         }
@@ -212,18 +223,18 @@ class 䋮 : 䑘, TextCollector
             this.Begin(renderer);
 
             RenderContext context = renderer.GetSelection();
-            ClipRegion clip = renderer.GetView().GetClipList();
-            ColumnSet visible = renderer.GetVisibleColumns();
+            䢖 clip = renderer.큌().풊();
+            坯 visible = renderer.폕();
 
-            bool draw = renderer.ShouldDraw();
+            bool draw = renderer.풊();
             bool drawAll;
             int drawTop;
             // Row or column selections draw every element from the top of the band. Other kinds
             // draw only visible columns at the row's own top.
             switch(renderer.GetSelectionKind())
             {
-            case SelectionKind.Rows:
-            case SelectionKind.Columns:
+            case (룼)2:
+            case (룼)3:
                 drawAll = true;
                 drawTop = 0;
                 break;
@@ -244,11 +255,11 @@ class 䋮 : 䑘, TextCollector
                     }
                     // The clip region is added even when drawing is off, because later cells still
                     // need to know about the overflow area.
-                    clip.Add(renderer, element.쪤(top, height));
+                    clip.뽔(renderer, element.쪤(top, height));
                 }
                 else if (draw)
                 {
-                    if (drawAll || visible.Contains(element.쪤()))
+                    if (drawAll || visible.뽔(renderer.CurrentRow(), element.쪤()))
                         element.쪤(context, this.Cache, drawTop, height);
                 }
             }
@@ -327,7 +338,7 @@ class 䋮 : 䑘, TextCollector
             for (int i = 0; i < this.쓼(); i++)
                 start = this.셳(i).쪤((快)this, entries, start, count, ref position, first, last);
 
-            start = this.Cache.GetPending().쪤((快)this, entries, start, count, ref position, first, last);
+            start = this.Cache.GetSource().쪤((快)this, entries, start, count, ref position, first, last);
         }
 
         void 䔍.Reset(int row) { this.Reset(row); }
@@ -344,7 +355,7 @@ class 䋮 : 䑘, TextCollector
     int column;
     int left;
     int width;
-    CellTextFlags flags;
+    䭪 flags;
     double offsetX;
     double offsetY;
 
@@ -353,15 +364,15 @@ class 䋮 : 䑘, TextCollector
     internal int Column { get { return this.column; } set { this.column = value; } }
     internal int Left { get { return this.left; } set { this.left = value; } }
     internal int Width { get { return this.width; } set { this.width = value; } }
-    internal CellTextFlags Flags { get { return this.flags; } set { this.flags = value; } }
-    internal bool HasOverflow { get { return (this.Flags & CellTextFlags.Overflow) != 0; } }
-    internal bool IsFormula { get { return (this.Flags & CellTextFlags.Formula) != 0; } }
+    internal 䭪 Flags { get { return this.flags; } set { this.flags = value; } }
+    internal bool HasOverflow { get { return (this.Flags & 䭪.쀉) != 0; } }
+    internal bool IsFormula { get { return (this.Flags & 䭪.윛) != 0; } }
     internal double OffsetX { get { return this.offsetX; } set { this.offsetX = value; } }
     internal double OffsetY { get { return this.offsetY; } set { this.offsetY = value; } }
     internal bool Spills { get { return this.SpillsLeft || this.SpillsRight; } }
-    internal bool SpillsLeft { get { return (this.Flags & CellTextFlags.SpillLeft) != 0; } }
-    internal bool SpillsRight { get { return (this.Flags & CellTextFlags.SpillRight) != 0; } }
-    internal bool Clipped { get { return (this.Flags & CellTextFlags.Clip) != 0; } set { this.Flags = value ? (this.Flags | CellTextFlags.Clip) : (this.Flags & ~(CellTextFlags.Clip)); } }
+    internal bool SpillsLeft { get { return (this.Flags & 䭪.숨) != 0; } }
+    internal bool SpillsRight { get { return (this.Flags & 䭪.셳) != 0; } }
+    internal bool Clipped { get { return (this.Flags & 䭪.Clip) != 0; } set { this.Flags = value ? (this.Flags | 䭪.Clip) : (this.Flags & ~(䭪.Clip)); } }
     internal 헹 GetBounds(int top, int height) { return new 헹(this.Left, top, this.Width, height); }
 
     /// <summary>
@@ -373,28 +384,30 @@ class 䋮 : 䑘, TextCollector
     {
         if (this.IsFormula)
         {
-            SpreadsheetGear.Advanced.Cells.IValue value = renderer.GetValues()[row, this.Column];
+            SpreadsheetGear.Advanced.Cells.IValue value = renderer.종()[row, this.Column];
             // Non-formula values, or a cell with no value, skip the rebuild and fall through to
             // the row-state check.
             if (value != null && value.HasFormula)
             {
                 SpreadsheetGear.IRange range = renderer.GetCellRange()[row, this.Column];
 
-                䪵 layout = renderer.CreateCellLayout();
-                layout.SetCell(row, this.Column);
+                䪵 layout = renderer.쑇();
+                layout.뽔(row, this.Column);
                 layout.SetBounds(this.Left, top, this.Width, height);
 
-                layout.Load(renderer, range, value);
+                layout.뽔(renderer, range, value);
 
-                layout.ApplyFormat(renderer, range);
+                layout.뽔(renderer, range);
 
-                ScanContext cache = renderer.GetGlyphCache();
-                快 activeStore = cache.GetActiveStore(), sharedStore = cache.GetSharedStore();
-                if (!((TextBlock)layout).GetBuilder().TryBuild(activeStore, sharedStore, ref evaluator))
+                // The rebuilt text's glyphs are in the primary store and this element's in the
+                // secondary one (this row's list); a mismatch means the text changed.
+                ScanContext cache = renderer.쪤();
+                快 primary = cache.GetPrimaryCollector(), secondary = cache.GetSecondaryCollector();
+                if (!layout.GetFirstSegment().Matches(primary, secondary, ref evaluator))
                     return true;
             }
         }
-        return renderer.GetRowState().Contains(row);
+        return renderer.쾗().InBand(row);
     }
 
     internal virtual void Move(int dx, int dy)
@@ -406,12 +419,12 @@ class 䋮 : 䑘, TextCollector
     {
         // An empty segment draws nothing, and the clip is set only around the actual draw so that
         // SetClip and ResetClip always come in pairs.
-        if (!evaluator.IsEmpty())
+        if (!evaluator.IsEmpty)
         {
             if (this.Clipped)
                 context.SetClip(this.GetBounds(top, height));
 
-            evaluator.Draw(context, cache.GetActiveStore(), this.Left + this.OffsetX, top + this.OffsetY);
+            evaluator.Draw(context, cache.GetPrimaryCollector(), this.Left + this.OffsetX, top + this.OffsetY);
 
             if (this.Clipped)
                 context.ResetClip();
@@ -425,8 +438,8 @@ class 䋮 : 䑘, TextCollector
     bool 䑘.쪤(另 renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
     void 䑘.랒(int dx, int dy) { this.Move(dx, dy); }
     void 䑘.쪤(RenderContext context, ScanContext cache, int top, int height) { this.Draw(context, cache, top, height); }
-    void 䑘.쪤(快 store) { evaluator.Release(store); }
-    int 䑘.쪤(快 store, CharacterInfo[] items, int start, int count, ref int position, int first, int last) { return evaluator.CollectGlyphs(store, items, start, count, ref position, first, last); }
+    void 䑘.쪤(快 store) { evaluator.ReleaseGlyphs(store); }
+    int 䑘.쪤(快 store, CharacterInfo[] items, int start, int count, ref int position, int first, int last) { return evaluator.CopyGlyphs(store, items, start, count, ref position, first, last); }
 
     void TextCollector.Add(TextBlock.TextSegment segment, double offsetX, double offsetY, bool clip)
     {

@@ -756,7 +756,9 @@ internal sealed partial class CalcEngine : 鲴 {
                             inner = inner.妉(0);
                         }
 
-                        if ((inner is 壔.痑 && !inner.쀉()) || inner is 壔.㵆) {
+                        // V1 tests 'inner is 壔.痑 && !inner.쀉()' (a function call; 痑 and its 쀉() are declared
+                        // nowhere): the three function bases stand for it.
+                        if (inner is 壔.櫅 || inner is 壔.窤 || inner is 壔.䒿 || inner is 壔.㵆) {
                             node = this.Intern(new 壔.悛(spaceAfter, node));
                             spaceAfter = 65535;
                         }
@@ -806,9 +808,13 @@ internal sealed partial class CalcEngine : 鲴 {
     internal Formula2 WrapResult(Formula2 formula, 矰 referenceMode, bool wrapImplicit) {
         // The & operator here is the non-short-circuit boolean AND, so both operands are
         // evaluated.
+#if CALC_UNCALLED_READABLE
+        // The set option 꼖.䑓 and the implicit-intersection wrapper 壔.甜 are declared nowhere; without
+        // them no formula is wrapped.
         if (wrapImplicit & Host.䑓) {
             formula = this.Intern(new 壔.甜(formula));
         }
+#endif
 
         // The outer wrapper is added only when the formula reports this property and the reference
         // mode is not 삾.
@@ -848,7 +854,7 @@ internal sealed partial class CalcEngine : 鲴 {
         return dirtyCells.AddIfNeeded(formula);
     }
 
-    internal 偘 InternName(偘 name) {
+    internal 壔.另 InternName(壔.另 name) {
         return definedNameCache.AddIfNeeded(name);
     }
 

@@ -91,6 +91,33 @@ internal partial class 壔
 		{
 			formula.浕(owner);
 		}
+
+		/// <summary>
+		/// The text is the formula's, written as in the range's first cell (where it was parsed), as
+		/// Calc evaluates it; the caller adds the braces of an array formula.
+		/// </summary>
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			int row = state.currentRow;
+			int column = state.currentCol;
+			state.currentRow = range.MinRow;
+			state.currentCol = range.MinColumn;
+			formula.AppendText(ref state, tail, ref text);
+			state.currentRow = row;
+			state.currentCol = column;
+		}
+
+		/// <summary>The tokens are the formula's, as in the range's first cell (guess: the array record's token stream).</summary>
+		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		{
+			int row = state.currentRow;
+			int column = state.currentCol;
+			state.currentRow = range.MinRow;
+			state.currentCol = range.MinColumn;
+			formula.蛇(ref state, tail);
+			state.currentRow = row;
+			state.currentCol = column;
+		}
 	}
 
 	/// <summary>

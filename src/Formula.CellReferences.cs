@@ -5,7 +5,7 @@ internal partial class 壔
 	/// row or column is held as an offset from the cell that holds the formula, as in 娾. It
 	/// evaluates to a reference to the cell (凇 kind 식), as 娾 does to an area.
 	/// </summary>
-	internal abstract class SheetCellReference : Formula2
+	internal abstract partial class SheetCellReference : Formula2
 	{
 		private readonly Worksheet sheet;
 
@@ -187,7 +187,7 @@ internal partial class 壔
 	/// A reference to one cell through an external sheet entry (CalcEngine.CreateReference with a
 	/// 䰚): one sheet gives its cell, a span of sheets #VALUE!, no sheet #REF!, as 宨 does.
 	/// </summary>
-	internal class ExternalReference : SheetCellReference
+	internal partial class ExternalReference : SheetCellReference
 	{
 		private readonly 䰚 externalSheet;
 

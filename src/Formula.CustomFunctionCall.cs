@@ -163,6 +163,40 @@ internal partial class 壔
 			EvaluateCustomFunction(ref state, function, entry, name, dji, result);
 		}
 
+		/// <summary>
+		/// The call's formula text: the function's name (the name entry's full text, "_xlfn." kept
+		/// so the text reads back the same: guess; or the defined name's text; else the name node's
+		/// own text), then the arguments in parentheses, separated by the context's list separator
+		/// (the 櫅 form, AppendFunctionText, has no built-in name for code 255).
+		/// </summary>
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			䭥 entry = GetNameEntry();
+			string name = entry != null ? entry.쐲(true) : NameOf(nameNode);
+			if (name != null)
+			{
+				text.식(name);
+			}
+			else
+			{
+				nameNode.AppendText(ref state, null, ref text);
+			}
+			text.삾('(');
+			char separator = state.DefaultContext.ListSeparator();
+			for (int i = 0; i < dji.Length; i++)
+			{
+				if (i > 0)
+				{
+					text.삾(separator);
+				}
+				if (dji[i] != null)
+				{
+					dji[i].AppendText(ref state, null, ref text);
+				}
+			}
+			text.삾(')');
+		}
+
 		public override bool 壔(Formula2 other)
 		{
 			return base.壔(other) && ((CustomFunctionCall)other).nameNode == nameNode;

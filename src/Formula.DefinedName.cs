@@ -104,6 +104,8 @@ internal partial class 壔
 			return this.GetWorkbook();
 		}
 
+#if CALC_UNCALLED_READABLE
+		// Uncalled (the ᠯ() callers are V3 files of another class); Formula2.쿛() is declared nowhere.
 		/// <summary>The kind of the name's formula, as 䭥.첿 reports it for a link; none without one.</summary>
 		internal 矌 ᠯ()
 		{
@@ -111,6 +113,7 @@ internal partial class 壔
 				return drr.쿛();
 			return 矌.쐲;
 		}
+#endif
 
 		/// <summary>Removes the name: it keeps no formula (the filter database name of a sheet whose filter is switched off).</summary>
 		internal void 팠()
@@ -205,6 +208,8 @@ internal partial class 壔
 			}
 		}
 
+#if CALC_UNCALLED_READABLE
+		// Uncalled; FormulaParser.EvalStack and Formula2.Resolve are the readable copy's.
 		internal void Resolve(ref FormulaParser.EvalStack stack)
 		{
 			if (drr != null && this.BeginEvaluation())
@@ -213,6 +218,7 @@ internal partial class 壔
 				EndEvaluation();
 			}
 		}
+#endif
 
 		#endregion
 
@@ -306,7 +312,16 @@ internal partial class 壔
 
 		private int FindBuiltInIndex()
 		{
-			return this.BuiltInTable().IndexOf(ref drq);
+			// The readable copy asks a built-in table (BuiltInTable().IndexOf, declared nowhere): the
+			// culture's built-in names, compared ignoring case as names are.
+			霌 culture = this.GetWorkbook().GetWorkbookSetCulture();
+			EscapedNameBuffer[] names = culture.BuiltInNames;
+			for (int i = 0; i < names.Length; i++)
+			{
+				if (culture.욇(ref names[i], ref drq))
+					return i;
+			}
+			return -1;
 		}
 
 		internal SpreadsheetGear.IRange 뽔(Worksheet sheet)
@@ -491,7 +506,9 @@ internal partial class 壔
 					int column = 0;
 					if (!absolute)
 						GetOrigin(out row, out column);
-					Formula2 expression = parser.Parse(ref source, sheet, row, column, 矰.삾, style, drs, FormulaParser.Options.Target.Name, false, true, false, false);
+					// Names parse as cell formulas do (ExecState.Suspended: the list separator is the union
+					// operator outside function arguments); the readable copy's target kind Name has no V1 value.
+					Formula2 expression = parser.Parse(ref source, sheet, row, column, 矰.삾, style, drs, CalcEngine.FormulaParser.ExecState.Suspended, false, true, false, false);
 					if (expression != null)
 					{
 						SetFormula(expression, !absolute);
@@ -500,7 +517,7 @@ internal partial class 壔
 				}
 				else
 				{
-					SetFormula(parser.CreateConstant(parser.ParseValue(ref source, this.GetWorkbook())), true);
+					SetFormula(ParseConstant(ref source, parser), true);
 					return;
 				}
 				throw new ArgumentException(string.Format("Invalid defined name '{0}' formula: \"{1}\".", drq.ToString(), text.ToString()));
@@ -511,18 +528,43 @@ internal partial class 壔
 			}
 		}
 
+		/// <summary>
+		/// A name's formula given without '=' is a constant (the readable copy's ParseValue and
+		/// CreateConstant, declared nowhere): a number or a logical when the whole text is one, else
+		/// the text itself.
+		/// </summary>
+		private Formula2 ParseConstant(ref TextCursor source, CalcEngine engine)
+		{
+			int start = source.Position;
+			double number = 0.0;
+			source.SkipSpaces();
+			if (source.ParseNumber(ref number, false, false) != TextCursor.NumberFlags.Invalid && source.IsAtEndAfterSpaces())
+				return engine.GetNumberValue(number);
+			source.Position = start;
+			source.SkipSpaces();
+			bool logical;
+			if (source.TryParseBoolean(out logical) && source.IsAtEndAfterSpaces())
+				return engine.GetBoolValue(logical);
+			source.Position = start;
+			return engine.CreateText(ref source, this.GetWorkbook());
+		}
+
+		/// <summary>
+		/// Gives the name another formula (null: none). As ChartSeries.ChangeFormula: the new
+		/// formula takes its use (啋) before the old one is released (堟); the first formula also
+		/// makes the name hold itself (AddReference), losing it lets go (Release). The readable copy
+		/// also unregisters the name from the workbook and asks the old formula what changed
+		/// (Activate, Engine.ChangeKind): no build declares them, so a change of a volatile formula
+		/// (either side) marks the engine dirty, and notify recalculates as before.
+		/// </summary>
 		internal void SetFormula(Formula2 expression, bool notify)
 		{
 			if (drr != expression)
 			{
-				坪 context = this.GetWorkbook();
-				context.Unregister(this, drr);
-				Engine.ChangeKind change = Engine.ChangeKind.None;
-				bool wasVolatile = false;
 				CalcEngine parser = this.GetContext();
+				bool wasVolatile = false;
 				if (drr == null)
 				{
-					expression.Activate();
 					drr = expression;
 					if (this.GetReferenceCount() != 0u)
 						expression.啋();
@@ -531,18 +573,16 @@ internal partial class 壔
 				}
 				else
 				{
-					change = drr.Activate();
 					wasVolatile = drr.IsVolatile();
 					if (expression != null)
 					{
-						expression.Activate();
 						expression.啋();
-						drr.堟(this.GetContext());
+						drr.堟(parser);
 						drr = expression;
 					}
 					else
 					{
-						drr.堟(this.GetContext());
+						drr.堟(parser);
 						drr = null;
 						this.Release();
 						this.GetPool().ClearSorted();
@@ -550,7 +590,7 @@ internal partial class 壔
 				}
 				if (notify)
 				{
-					if (Engine.NeedsRecalc(change) | wasVolatile)
+					if (wasVolatile || (drr != null && drr.IsVolatile()))
 						parser.MarkDirty();
 					parser.Recalculate(false);
 				}
@@ -573,6 +613,8 @@ internal partial class 壔
 				drr.浕(this.GetContext());
 		}
 
+#if CALC_UNCALLED_READABLE
+		// Uncalled (the binary writer does not write names yet); BiffStream is the readable copy's record stream.
 		internal void Save(BiffStream stream)
 		{
 			stream.BeginRecord(BiffStream.RecordType.Label);
@@ -630,6 +672,7 @@ internal partial class 壔
 			}
 			stream.EndRecord();
 		}
+#endif
 
 		#region Flag properties
 
@@ -897,6 +940,8 @@ internal partial class 壔
 				throw new ArgumentException("Illegal defined name.");
 			}
 
+#if CALC_UNCALLED_READABLE
+			// Uncalled (Worksheet.3.cs's InvalidateRange is a cell column's); DirtyRange is declared nowhere.
 			internal void InvalidateRange(int first, int last)
 			{
 				DirtyRange range = new DirtyRange();
@@ -904,6 +949,7 @@ internal partial class 壔
 				range.Last = last;
 				ForEachUnordered(new Action<另>(range.Apply));
 			}
+#endif
 
 			#region Sorting
 
@@ -985,12 +1031,16 @@ internal partial class 壔
 
 			internal void ResetAll()
 			{
-				ForEachUnordered(Cached.ResetAction ?? (Cached.ResetAction = new Action<另>(Cached.Instance.Reset)));
+				// The readable copy drops every name's cached binding here (its Cached helper, declared
+				// nowhere); V1 names keep no binding apart from their formula, so only the sorted list goes.
+				ClearSorted();
 			}
 
 			internal void UpdateAll()
 			{
-				ForEachUnordered(Cached.UpdateAction ?? (Cached.UpdateAction = new Action<另>(Cached.Instance.Update)));
+				// Binds again every name whose formula depends on where it is used (另.Relink), as
+				// CalcEngine.EnsureUpToDate asks under isRebinding.
+				ForEachUnordered(name => name.Relink());
 			}
 
 			#region Copying between sheets
@@ -1012,14 +1062,18 @@ internal partial class 壔
 						copier.쯸();
 					}
 					name.SetShared(copy);
-					copier.GetProgress().Step();
+					// The readable copy steps the copier's progress here (GetProgress().Step()); V1's
+					// sheet copier (䶄) keeps no progress.
 				}
 			}
 
 			private bool AppliesTo(另 name, Worksheet sheet)
 			{
 				Formula2 formula = name.쪤();
-				return formula != null && (name.drs == sheet || name.drs == null && formula.RefersTo(sheet));
+				// A workbook name goes with the sheet when its formula is a range on it (the readable
+				// copy's Formula2.RefersTo, declared nowhere; V1's TryGetRange tells it for a range).
+				GridRect area = default(GridRect);
+				return formula != null && (name.drs == sheet || name.drs == null && formula.TryGetRange(sheet, ref area));
 			}
 
 			internal void 뽔(Worksheet source, Worksheet target, 䶄 copier)
@@ -1144,20 +1198,23 @@ internal partial class 壔
 			{
 				sheet = null;
 				key = new TextCursor(this.GetCulture(), text);
-				NameTokenizer tokenizer = new NameTokenizer();
-				Engine.Tokens.Kind kind = tokenizer.Scan(this.GetWorkbook(), ref key, 0, 0, style, false);
+				// The readable copy's NameTokenizer is V1's ParsedReference (the formula parser's
+				// reference reader): a plain name gives the Name code (횩), a name after a sheet prefix
+				// NameX (Ớ); Name is the name's text, FindWorksheet the prefix's sheet.
+				ParsedReference tokenizer = default(ParsedReference);
+				壔.儍.쀉 kind = tokenizer.Parse(this.GetWorkbook(), ref key, 0, 0, style, false);
 				if (key.AtEnd)
 				{
-					key = tokenizer.token;
+					key = tokenizer.Name;
 					if (key.LooksLikeName(this.GetWorkbookSet()))
 					{
 						switch (kind)
 						{
-							case Engine.Tokens.Kind.Identifier:
-								sheet = tokenizer.GetSheet(this.GetWorkbook());
+							case 壔.儍.쀉.횩:
+								sheet = tokenizer.FindWorksheet(this.GetWorkbook());
 								return true;
-							case Engine.Tokens.Kind.QualifiedIdentifier:
-								sheet = tokenizer.GetSheet(this.GetWorkbook());
+							case 壔.儍.쀉.Ớ:
+								sheet = tokenizer.FindWorksheet(this.GetWorkbook());
 								return sheet != null;
 						}
 					}
@@ -1218,6 +1275,8 @@ internal partial class 壔
 				}
 			}
 
+#if CALC_UNCALLED_READABLE
+		// Uncalled (the binary reader reads NAME records elsewhere); BiffStream is the readable copy's record stream.
 			internal void Read(BiffStream stream)
 			{
 				stream.inLabel = true;
@@ -1287,12 +1346,16 @@ internal partial class 壔
 				stream.labelIndex++;
 				stream.inLabel = false;
 			}
+#endif
 
+#if CALC_UNCALLED_READABLE
+			// Uncalled; see 另.Save(BiffStream).
 			internal void Save(BiffStream stream)
 			{
 				foreach (另 name in sorted)
 					name.Save(stream);
 			}
+#endif
 
 			#endregion
 

@@ -122,16 +122,17 @@ internal partial class 壔
 		}
 
 		/// <summary>
-		/// Evaluates the node straight into a cell's value slot (V3 鱀); the default evaluates it
-		/// into a scratch slot and stores that.
+		/// Evaluates the node straight into a cell's value (V3 鱀): the guard and, as V1 keeps a
+		/// formula cell's number beside its guard, the cell's value slot (匬.StoreTo takes both);
+		/// the default evaluates it into a scratch slot and stores that.
 		/// </summary>
-		internal virtual void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
+		internal virtual void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
 		{
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
 			Calc(ref state, value);
 			value.쟐(ref state);
-			value.StoreTo(ref state, ref cell);
+			value.StoreTo(ref state, ref cell, ref slot);
 			state.PopSlot();
 		}
 

@@ -142,7 +142,7 @@ internal partial class 壔
 	}
 
 	/// <summary>A text constant (CalcEngine.CreateText): the text is the result.</summary>
-	internal class TextConstant : Formula2
+	internal partial class TextConstant : Formula2
 	{
 		private readonly string text;
 

@@ -114,5 +114,16 @@ internal partial class 壔
 		{
 			inner.浕(owner);
 		}
+
+		/// <summary>The wrapper is not written: text and tokens are the inner formula's (it carries the inner code).</summary>
+		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		{
+			inner.蛇(ref state, tail);
+		}
+
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			inner.AppendText(ref state, tail, ref text);
+		}
 	}
 }

@@ -91,12 +91,12 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal int SheetRowCount()
 	{
-		return WindowInfo().㞧();
+		return WindowInfo().ScrolledLeft();
 	}
 
 	internal int RowHeaderExtent()
 	{
-		return qgc.식() + WindowInfo().㛵();
+		return qgc.식() + WindowInfo().ViewRightEdge();
 	}
 
 	internal bool HasRowHeaders()
@@ -116,18 +116,18 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal int SheetHeight()
 	{
-		return WindowInfo().㠀();
+		return WindowInfo().ScrolledTop();
 	}
 
 	internal int SheetBottom()
 	{
-		return qgc.숨() + WindowInfo().㝎();
+		return qgc.숨() + WindowInfo().ViewBottomEdge();
 	}
 
 	internal 헹 ViewBounds()
 	{
 		SheetViewLayout w = WindowInfo();
-		return new 헹(w.㙃() + ColumnHeaderLeft(), w.㗪(), ColumnHeaderHeight(), w.㒆());
+		return new 헹(w.ContentLeft() + ColumnHeaderLeft(), w.ContentTop(), ColumnHeaderHeight(), w.ColumnsStartY());
 	}
 
 	internal int ColumnHeaderRight()
@@ -275,20 +275,26 @@ internal partial class HeaderLayout : UIElement.Appearance
 		더 hs = A_0.GetBackgroundBrush((뺤)4);
 		더 hs2 = A_0.GetBackgroundBrush((뺤)13);
 		퉰 rgn = A_0.GetBorderPen((뷯)2);
-		Render(A_0, hs, hs2, rgn, qgc.qxy().qwq(), true, false);
+		// V6 qgc.qxy().qwq() = V0 owner.뼠().뺧(): the areas waiting to be drawn (the view's
+		// invalidation tracker, 咛.InvalidRanges(); V6 reads its neighbour qwr() = SecondaryRanges()):
+		// only the headers of rows and columns in them are drawn, the corner always.
+		Render(A_0, hs, hs2, rgn, qgc.큌().InvalidRanges(), true, false);
 	}
 
-	internal void RenderPrint(RenderContext A_0)
+	internal void RenderSelection(RenderContext A_0)
 	{
-		늹 settings = Worksheet().㐭();
+		// V6 Worksheet().㐭() = V0 빏().뾤(): the sheet's selection state (V0 names the locals
+		// selectionState / hasSelection / selection / cornerSelected); V1's is SelectionState, loaded
+		// here from the sheet's window (guess). The pass highlights the selected headers.
+		SelectionState settings = SheetSelection();
 		더 hs = A_0.GetBackgroundBrush((뺤)5);
 		더 hs2 = A_0.GetBackgroundBrush((뺤)14);
 		퉰 item = A_0.GetBorderPen((뷯)3);
-		// Sheet headers are drawn only if printing includes them; the corner also needs the second
-		// setting.
-		bool include = settings.rff();
-		놮 sheetHeaders = (include ? settings.rfh() : null);
-		bool include2 = include && settings.rfg();
+		// Headers are highlighted only when the sheet has a selection; the corner also needs the
+		// state's flag.
+		bool include = settings.HasAreas();
+		坯 sheetHeaders = (include ? settings.GetAreas() : null);
+		bool include2 = include && settings.IsFlagged();
 		Render(A_0, hs, hs2, item, sheetHeaders, include2, true);
 	}
 
@@ -300,19 +306,19 @@ internal partial class HeaderLayout : UIElement.Appearance
 		qgm = A_3;
 	}
 
-	private void Render(RenderContext A_0, 더 A_1, 더 A_2, 퉰 A_3, 놮 A_4, bool A_5, bool A_6)
+	private void Render(RenderContext A_0, 더 A_1, 더 A_2, 퉰 A_3, 坯 A_4, bool A_5, bool A_6)
 	{
 		UpdateLayout(A_0);
 		SetSurface(A_0, true);
-		// Scroll offsets apply only when printing; on screen they stay zero, so no translate or
+		// Offsets apply only in the selection pass; the normal paint keeps them zero, so no translate or
 		// clip is pushed.
 		int num = 0;
 		int num2 = 0;
 		bool flag = false;
 		if (A_6)
 		{
-			num = qgc.qxu();
-			num2 = qgc.qxv();
+			num = qgc.SelectionOffsetX();
+			num2 = qgc.SelectionOffsetY();
 			// Nonzero when either offset is nonzero; one test replaces comparing each offset.
 			flag = (num | num2) != 0;
 		}
@@ -325,7 +331,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 				A_0.SetOffset(-num, 0.0);
 				// The clip grows upward by the vertical offset so the strip is not cut off after
 				// the shift.
-				A_0.SetClip(new 헹(0, WindowInfo().㦽() - num2, WindowInfo().㞧(), WindowInfo().㢲() + num2));
+				A_0.SetClip(new 헹(0, WindowInfo().ViewTop() - num2, WindowInfo().ScrolledLeft(), WindowInfo().ColumnScrollOffset() + num2));
 			}
 			if (A_0.IsCompact())
 			{
@@ -337,7 +343,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			while (num3-- > 0)
 			{
 				HeaderItem item = qgd.종(num3);
-				bool flag2 = A_4 != null && A_4.rbw(item.쎒());
+				bool flag2 = A_4 != null && RowInAreas(A_4, item.쎒());
 				if (A_0.IsCompact())
 				{
 					if (flag2)
@@ -364,7 +370,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			{
 				// Rows shift only vertically, mirroring the column strip.
 				A_0.SetOffset(0.0, -num2);
-				A_0.SetClip(new 헹(WindowInfo().㨖() - num, 0, WindowInfo().㥤() + num, WindowInfo().㠀()));
+				A_0.SetClip(new 헹(WindowInfo().ViewLeft() - num, 0, WindowInfo().RowScrollOffset() + num, WindowInfo().ScrolledTop()));
 			}
 			if (A_0.IsCompact())
 			{
@@ -374,7 +380,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			while (num4-- > 0)
 			{
 				HeaderItem item2 = qge.종(num4);
-				bool flag3 = A_4 != null && A_4.rbz(item2.삾());
+				bool flag3 = A_4 != null && ColumnInAreas(A_4, item2.삾());
 				if (A_0.IsCompact())
 				{
 					if (flag3)
@@ -437,7 +443,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			layout.Paint(A_0, A_2, A_3);
 			return;
 		}
-		// A hidden header while printing is marked invisible, yet still drawn if the context's
+		// An unselected header in the selection pass is marked invisible, yet still drawn if the context's
 		// check says so.
 		if (A_5)
 		{
@@ -457,7 +463,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 			嚺.IntervalList axis = RowAxis();
 			// Row headers stack downward from the first visible row's top; each advances the
 			// position by its height.
-			int position = WindowInfo().㨖();
+			int position = WindowInfo().ViewLeft();
 			int count = axis.쓼();
 			qge.Reset(count);
 			string fontName;
@@ -521,7 +527,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		if (HasColumnHeaders())
 		{
 			嚺.IntervalList axis = ColumnAxis();
-			int position = WindowInfo().㦽();
+			int position = WindowInfo().ViewTop();
 			int count = axis.쓼();
 			qgd.Reset(count);
 			string fontName;
@@ -598,7 +604,9 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	private void UpdateLayoutMode(RenderContext A_0)
 	{
-		if (A_0.ojr() && A_0.ojn().ohf)
+		// V6 ojr() / ojn().ohf, V0 빻() / 뺧().ekt: by V6's name order ojr is the fourth member after
+		// ojn = GetDevice(), i.e. IsMonochrome(); ohf is read as the device's one public flag (guess).
+		if (A_0.IsMonochrome() && A_0.GetDevice().IsCompact)
 		{
 			// The mode depends on both context checks; all other cases use the default mode.
 			qgi = 샃.팠;
@@ -610,6 +618,29 @@ internal partial class HeaderLayout : UIElement.Appearance
 	private 嚺.IntervalList RowAxis()
 	{
 		return WindowInfo().RowIntervals();
+	}
+
+	/// <summary>
+	/// V6 놮.rbw(row) / V0 sg_칷.비(row): some area of the list meets the row.
+	/// </summary>
+	private static bool RowInAreas(坯 areas, int row)
+	{
+		return areas.뽔(row, 0, row, 16383);
+	}
+
+	/// <summary>
+	/// V6 놮.rbz(column) / V0 sg_칷.빏(column): some area of the list meets the column.
+	/// </summary>
+	private static bool ColumnInAreas(坯 areas, int column)
+	{
+		return areas.뽔(0, column, 1048575, column);
+	}
+
+	private SelectionState SheetSelection()
+	{
+		SelectionState state = new SelectionState();
+		state.LoadFrom(((SpreadsheetGear.IWorksheet)Worksheet()).WindowInfo);
+		return state;
 	}
 
 	internal Worksheet Worksheet()

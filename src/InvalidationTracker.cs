@@ -189,7 +189,7 @@ internal class 咛
 				{
 					if (context == null)
 					{
-						range = sg_췳.븹(worksheet, range);
+						((Worksheet)worksheet).AdjustRange(ref range);
 					}
 					else
 					{

@@ -48,9 +48,13 @@ internal class LayoutElement : UIElement
 		return bounds.GetLeft();
 	}
 
-	internal override ElementKind GetElementKind()
+	/// <summary>
+	/// The element kind. No caller tests it for a plain layout element and no build's copy shows the
+	/// value: 0, a kind no other element returns (guess).
+	/// </summary>
+	internal override 샃 숨()
 	{
-		return ElementKind.Layout;
+		return (샃)0;
 	}
 
 	internal int GetRowCount()
@@ -133,11 +137,6 @@ internal class LayoutElement : UIElement
 		bounds = A_0;
 	}
 
-	internal void SetBounds(RangeInfo A_0)
-	{
-		bounds = CellRect.Create(A_0);
-	}
-
 	/// <summary>
 	/// The V1 pixel box over the same bounds: X is the column, Y the row, width the column count and
 	/// height the row count.
@@ -190,12 +189,18 @@ internal class LayoutElement : UIElement
 			return new LayoutElement();
 		}
 
-		internal void AddCell(RenderContext A_0, ElementStyle A_1, int A_2, int A_3, int A_4, int A_5)
+		/// <summary>
+		/// Adds a filled pixel box (x, y, width, height; the gridline rectangles of
+		/// WPFGridlinesDrawingBrush): the element is taken from the list, placed, then painted with the
+		/// fill and no pen.
+		/// </summary>
+		internal void AddCell(RenderContext context, 더 fill, int x, int y, int width, int height)
 		{
-			LayoutElement element = Add();
-			// Bounds are set before Initialize, so it runs on an already placed cell.
-			element.SetBounds(A_2, A_3, A_4, A_5);
-			element.Initialize(A_0, A_1, null);
+			LayoutElement element = Acquire();
+			// Bounds are set before painting, so it runs on an already placed box (row = y, column = x,
+			// as 뽔(헹) sets them).
+			element.SetBounds(y, x, height, width);
+			element.Paint(context, fill, null);
 		}
 	}
 }

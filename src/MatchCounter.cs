@@ -25,17 +25,17 @@ internal class MatchCounter : 壔.匬, 捯
 		// The reference cell writes its value into this object; the branch below then takes the
 		// target from whichever form was written.
 		sheet.뽔(rowIndex, columnIndex, this, false);
-		bool flag = this.찎();
+		bool flag = this.IsBool();
 		if (flag)
 		{
-			this.targetValue = CellColumn.뽔(this.줺());
+			this.targetValue = CellColumn.EncodeBoolean(this.줺());
 		}
 		else
 		{
-			bool flag2 = this.츭();
+			bool flag2 = this.IsError();
 			if (flag2)
 			{
-				this.targetValue = CellColumn.뽔(this.큌());
+				this.targetValue = CellColumn.EncodeError(this.큌());
 			}
 		}
 	}

@@ -153,7 +153,10 @@ internal struct ParsedReference
         if (isIndex)
         {
           --index;
-          if (index >= 0 && index < package.WorkbookPart.ExternalReferences.Count && package.WorkbookPart.ExternalReferences.Get(index).IsWorkbookLink() && this.TryParseItem(ref text))
+          // The file's links are the workbook's link pool in file order (read before the formulas);
+          // an add-in link is not a book (guess: the pool order is the file order).
+          壔.AreaReferencePtg[] links = workbook.GetExternalReferencesInternal().GetValuesOrdered();
+          if (index >= 0 && index < links.Length && !links[index].쪤() && this.TryParseItem(ref text))
             return true;
         }
       }
@@ -230,8 +233,8 @@ internal struct ParsedReference
     this.Name.Reset();
     if (text.TryParseRange(row, column, out this.Range, style, false, relaxed))
     {
-      if (workbook.workbookSet.clampRanges)
-        this.Range.Clamp();
+      // The other build clamped the range here under a set option; V1's set holds no such option
+      // and TryParseRange already keeps the range on the grid (guess: dropped).
       return this.Range.IsRange ? (this.Resolved ? 壔.儍.쀉.Area3d : 壔.儍.쀉.Area) : (this.Resolved ? 壔.儍.쀉.ᾏ : 壔.儍.쀉.흞);
     }
     if (text.TryReadName(out this.Name))
@@ -263,8 +266,9 @@ internal struct ParsedReference
   }
 
   /// <summary>
-  /// A failed lookup resets Book so that a later call tries again. Each book found is added to the
-  /// workbook set's link list.
+  /// A failed lookup resets Book so that a later call tries again. (The other build also added each
+  /// book found to a 'used links' list of the set; V1 holds none: the formula that interns the
+  /// reference holds the link.)
   /// </summary>
   internal bool TryResolveBook(坪 workbook)
   {
@@ -282,10 +286,9 @@ internal struct ParsedReference
           this.ObjectName.CopyTo(ref buffer);
           this.ObjectName = new TextCursor(this.ObjectName.Locale, buffer);
         }
-        this.Book = workbook.FindBook(this.ObjectName, false);
+        this.Book = workbook.GetExternalReferencesInternal().FindBook(this.ObjectName, false);
         if (this.Book == null)
           return false;
-        workbook.workbookSet.links.books.Add((LinkTarget) this.Book);
         if (!this.FirstSheet.AtEnd)
         {
           this.FirstSheetRef = this.Book.FindSheet(this.FirstSheet);
@@ -310,12 +313,8 @@ internal struct ParsedReference
       }
       else
       {
-        this.Book = workbook.workbookSet.GetSelfBook();
-        if (this.Book == null)
-        {
-          this.Book = workbook.CreateSelfBook(false);
-          workbook.workbookSet.links.books.Add((LinkTarget) this.Book);
-        }
+        // The workbook's own link, made on first use.
+        this.Book = workbook.GetExternalReferencesInternal().GetSelfBook(true);
         this.FirstSheetRef = this.Book.FindSheet(this.FirstSheet);
         if (this.FirstSheetRef != null)
         {
@@ -336,10 +335,9 @@ internal struct ParsedReference
           }
           // When a sheet name matches no sheet in the current book, it is tried as a book name
           // instead. This is not allowed when a last sheet is given.
-          this.Book = workbook.FindBook(this.FirstSheet, false);
+          this.Book = workbook.GetExternalReferencesInternal().FindBook(this.FirstSheet, false);
           if (this.Book == null)
             return false;
-          workbook.workbookSet.links.books.Add((LinkTarget) this.Book);
         }
       }
     }

@@ -464,4 +464,32 @@ internal struct 쟕
 /// </summary>
 internal class 유
 {
+	// The linear gradient geometry a brush is made from (V0 sg_즧(rect, spread mode, degrees,
+	// angle mode)); written from CellDecoration's two callers. Spread 4 = pad (V0 aob.빥); angle
+	// mode 1 = the angle as given, 5 = the angle scaled with the shape (V0 xx.비 / (xx)5).
+	private readonly 횮 bounds;
+
+	private readonly int spread;
+
+	private readonly double angle;
+
+	private readonly int angleMode;
+
+	internal 유(횮 bounds, int spread, double angle, int angleMode)
+	{
+		this.bounds = bounds;
+		this.spread = spread;
+		this.angle = angle;
+		this.angleMode = angleMode;
+	}
+
+	/// <summary>The gradient's unit rectangle, (0, 0, 1, 1) for a whole-shape gradient.</summary>
+	internal 횮 Bounds() => bounds;
+
+	internal int Spread() => spread;
+
+	/// <summary>The gradient angle in degrees.</summary>
+	internal double Angle() => angle;
+
+	internal int AngleMode() => angleMode;
 }

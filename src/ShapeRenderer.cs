@@ -5,9 +5,14 @@ using SpreadsheetGear.Shapes;
 internal class ShapeRenderer : ShapeBase {
 	private PictureRenderer pictureRenderer;
 	private CommentTextRenderer textRenderer;
-	private ConnectorLine.ArrowheadPair arrowheads;
-	private ConnectorLine commentConnector;
+	private Arrowhead.ArrowheadPair arrowheads;
+	private Arrowhead commentConnector;
 	private LayerInfo layer;
+
+	/// <summary>The layer the shape sits on (Arrowhead.ArrowheadPair reads the comment anchor from it).</summary>
+	internal LayerInfo Layer {
+		get { return layer; }
+	}
 
 	internal ShapeRenderer(ShapeBase.ShapeCollection collection) : base(collection) {}
 
@@ -40,7 +45,7 @@ internal class ShapeRenderer : ShapeBase {
 		// A hidden comment can only be hit while it is popped open; otherwise it is skipped before
 		// any geometry is built.
 		if (GetShapeType() == ShapeType.Comment
-			&& !((ShapeView)this).IsVisible()
+			&& !IsVisible()
 			&& ((ShapeFactory.ShapeImpl)GetShape()).PoppedUp != ShapeFactory.ShapeImpl.GroupState.Open) {
 			return false;
 		}
@@ -101,7 +106,7 @@ internal class ShapeRenderer : ShapeBase {
 		if (HasSeparateOutline) {
 			context.BeginGroup();
 			using (ShapeGeometry fillGeometry = CreateAutoShapeGeometry(context.GetDevice(), true, true)) {
-				context.FillPath(GetBrush(context, fillGeometry), fillGeometry.GetPath());
+				context.FillPath(context.CreateOutlineFill(GetShape().Fill, fillGeometry), fillGeometry.GetPath());
 			}
 			using (ShapeGeometry outlineGeometry = CreateAutoShapeGeometry(context.GetDevice(), false, true)) {
 				context.DrawPath(CreateLinePen(context), outlineGeometry.GetPath());
@@ -111,7 +116,7 @@ internal class ShapeRenderer : ShapeBase {
 		using (ShapeGeometry geometry = CreateGeometry(context.GetDevice(), true)) {
 			if (!geometry.IsEmpty()) {
 				context.BeginGroup();
-				더 brush = GetBrush(context, geometry);
+				더 brush = context.CreateOutlineFill(GetShape().Fill, geometry);
 				퉰 pen = CreateLinePen(context);
 				if (GetShapeType() == ShapeType.Line) {
 					ILineFormat lineFormat;
@@ -124,7 +129,7 @@ internal class ShapeRenderer : ShapeBase {
 							// The width is at least one pixel, so a zero-width line still gets
 							// visible arrowheads and line bounds.
 							int width = Math.Max(GetLineWidth(), 1);
-							헹 lineBounds = arrowheads.GetLineBounds((double)width);
+							헹 lineBounds = arrowheads.GetShortenedBounds((double)width);
 							context.GetDevice().DrawCanvas(canvas, lineBounds, 0d, IsFlippedHorizontally(), IsFlippedVertically());
 							context.FillPathWithPen(brush, pen, canvas);
 							Color color = ShapeUtilities.GetColor(lineFormat, false);
@@ -133,7 +138,7 @@ internal class ShapeRenderer : ShapeBase {
 							arrowheads.Draw(context, arrowBrush, arrowPen);
 							return;
 						} finally {
-							canvas.Release();
+							canvas.Reset();
 						}
 					}
 					context.FillPathWithPen(brush, pen, geometry.GetPath());
@@ -180,7 +185,7 @@ internal class ShapeRenderer : ShapeBase {
 			case ShapeType.TextBox:
 			case ShapeType.Comment:
 				if (textRenderer != null) {
-					textRenderer.Draw(context, GetTextStyle(), CreateFillBrush(context), CreateLinePen(context));
+					textRenderer.Draw(context, GetCache(), CreateFillBrush(context), CreateLinePen(context));
 				}
 				return;
 			}
@@ -212,7 +217,7 @@ internal class ShapeRenderer : ShapeBase {
 			RenderContext context = GetContainer().GetRenderContext();
 			// Arrowheads can reach past the line's own bounds, so the extent is widened before the
 			// base class records it.
-			arrowheads.ExpandBounds(context, CreateLinePen(context), ref bounds);
+			arrowheads.InflateBounds(context, CreateLinePen(context), ref bounds);
 		}
 		base.SetClipBounds(bounds);
 	}
@@ -225,7 +230,7 @@ internal class ShapeRenderer : ShapeBase {
 		lineFormat = GetShape().Line;
 		if (lineFormat.BeginArrowheadStyle != ArrowheadStyle.None
 		    || lineFormat.EndArrowheadStyle != ArrowheadStyle.None) {
-			arrowheads = ConnectorLine.ArrowheadPair.Create(this, lineFormat, arrowheads);
+			arrowheads = Arrowhead.ArrowheadPair.Update(this, lineFormat, arrowheads);
 			return true;
 		}
 		lineFormat = null;
@@ -285,8 +290,9 @@ internal class ShapeRenderer : ShapeBase {
 			fillPath = device.CreateAutoShapeCanvas(GetShape().AutoShapeType);
 			AutoShapeType autoShapeType = GetShape().AutoShapeType;
 			if (autoShapeType == AutoShapeType.RightTriangle) {
-				outlinePath = device.CreateCanvas();
-				outlinePath.AddFigures(fillPath.GetFigures());
+				// V1's canvas cannot copy figures; a second canvas of the same type holds the same
+				// figures (guess).
+				outlinePath = device.CreateAutoShapeCanvas(autoShapeType);
 			} else {
 				int typeNumber = (int)autoShapeType;
 				// Auto shape type numbers 33 to 38 and 53 to 58 get no outline path, so the
@@ -315,7 +321,7 @@ internal class ShapeRenderer : ShapeBase {
 	}
 
 	private void DrawCommentArrow(RenderContext context) {
-		if (ConnectorLine.ArrowheadPair.HasCommentConnector(this)) {
+		if (Arrowhead.ArrowheadPair.HasCalloutPointer(this)) {
 			if (textRenderer != null) {
 				textRenderer.PrepareLayer(context, RenderLayer.Overlay);
 			}
@@ -323,7 +329,7 @@ internal class ShapeRenderer : ShapeBase {
 			bool rightToLeft = context.GetLayoutDirection(this) == LayoutDirection.RightToLeft;
 			// In right-to-left layout the comment pointer is offset by the negated horizontal and
 			// vertical shifts; left-to-right uses no offset.
-			commentConnector = ConnectorLine.ArrowheadPair.CreateCommentConnector(this, commentConnector, rightToLeft ? -GetHorizontalShift() : 0, rightToLeft ? -GetVerticalShift() : 0);
+			commentConnector = Arrowhead.ArrowheadPair.UpdateCalloutArrowhead(this, commentConnector, rightToLeft ? -GetHorizontalShift() : 0, rightToLeft ? -GetVerticalShift() : 0);
 			Color color = ShapeUtilities.GetColor(GetShape().Line, true);
 			더 brush = context.CreateSolidBrush(color, true);
 			퉰 pen = context.CreateStyledPen(color, 1d, 꼛.삾, 꿐.삾, LineDashStyle.Solid);

@@ -36,6 +36,10 @@ internal class 啐
 
 	private int bottomReserve;
 
+	private int selectionOffsetX;
+
+	private int selectionOffsetY;
+
 	internal 啐(Worksheet worksheet, 儒 window)
 	{
 		this.worksheet = worksheet;
@@ -157,6 +161,26 @@ internal class 啐
 		contentTop = top;
 		availableWidth = width;
 		availableHeight = height;
+	}
+
+	/// <summary>
+	/// The shift of the header strips in the selection pass (HeaderLayout.RenderPrint; V6 qxu/qxv,
+	/// V0 owner.뾃()/뽸()); zero until a caller sets it.
+	/// </summary>
+	internal int SelectionOffsetX()
+	{
+		return selectionOffsetX;
+	}
+
+	internal int SelectionOffsetY()
+	{
+		return selectionOffsetY;
+	}
+
+	internal void SetSelectionOffset(int x, int y)
+	{
+		selectionOffsetX = x;
+		selectionOffsetY = y;
 	}
 
 	internal void SetReserves(int right, int bottom)

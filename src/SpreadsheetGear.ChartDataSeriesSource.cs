@@ -118,6 +118,55 @@ internal class ChartSeries : 壔.IFormulaOwner
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
+	/// <summary>
+	/// True when the series formula is a reference (V0 formula.뽸()): after parentheses and
+	/// attributes, a name, cell, area, 3D or error reference token, or a reference operator
+	/// (union, intersection, range). Written from the token codes (BIFF ptg values) of 儍.쀉;
+	/// no build holds the member. A name counts as a reference.
+	/// </summary>
+	private static bool IsReferenceFormula(Formula2 node)
+	{
+		while (node != null && (node.턁() == 儍.쀉.츭 || node.턁() == 儍.쀉.턁))
+			node = node.妉(0);
+		if (node == null)
+			return false;
+		int code = (int)node.턁();
+		if (code == (int)儍.쀉.짯 || code == (int)儍.쀉.쪤 || code == (int)儍.쀉.쭙)
+			return true;
+		if (code < 32 || code >= 128)
+			return false;
+		switch (code & 31)
+		{
+			case 0x03: // name
+			case 0x04: // ref
+			case 0x05: // area
+			case 0x06: // mem area
+			case 0x0A: // ref error
+			case 0x0B: // area error
+			case 0x0C: // relative ref
+			case 0x0D: // relative area
+			case 0x19: // external name
+			case 0x1A: // 3D ref
+			case 0x1B: // 3D area
+			case 0x1C: // 3D ref error
+			case 0x1D: // 3D area error
+				return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// What a candidate series formula gives (V0 result.븹(ref refs, out restricted, out invalid);
+	/// no build holds the body): several areas (a union) and a text result. Guess from the result
+	/// kinds of 凇 (匱.쟐 union, 匱.삾 text).
+	/// </summary>
+	private static void Classify(壔.凇 value, out bool isMultiArea, out bool hasText)
+	{
+		壔.匱 kind = value != null ? value.GetKind() : 壔.匱.뽔;
+		isMultiArea = kind == 壔.匱.쟐;
+		hasText = kind == 壔.匱.삾;
+	}
+
 	internal CalcEngine GetFormulaContext()
 	{
 		return GetWorkbookCalc().GetChartObject();
@@ -325,9 +374,11 @@ internal class ChartSeries : 壔.IFormulaOwner
 
 	internal void UpdateSheetReference()
 	{
-		if (formula != null && formula.IsSheetDependent())
+		// V0 twin (sg__.33.cs): if the formula depends on its sheet, rebind it to the sheet's new
+		// index. V1 binds again through the engine as 另.Relink does (guess: same step).
+		if (formula != null && formula.DependsOnContext())
 		{
-			formula.RebindSheet(((ISheetIndex)GetSheet()).Index());
+			formula.浕(GetFormulaContext());
 		}
 	}
 
@@ -740,7 +791,8 @@ internal class ChartSeries : 壔.IFormulaOwner
 		try
 		{
 			SpreadsheetGear.ReferenceStyle referenceStyle;
-			if (GetWorkbookModel().UsesWorkbookReferenceStyle())
+			// 坪.셳(): the workbook's formulas are in R1C1 (the set's reference style), core-book's V1 member (V0 twin: workbook.빚()).
+			if (GetWorkbookModel().셳())
 			{
 				referenceStyle = engine.Host.GetReferenceStyle();
 			}
@@ -765,7 +817,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 					formula = newFormula;
 					// A formula that is not a reference, such as an array constant, still counts
 					// as literal data.
-					if (formula.IsReference())
+					if (IsReferenceFormula(formula))
 					{
 						sourceMode = SourceMode.Reference;
 					}
@@ -1181,7 +1233,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 					// The formula is bound on the chart's sheet to learn whether it spans several
 					// areas or yields text. Those flags decide whether this part of the series
 					// accepts it.
-					engine.Evaluate(GetSheet(), newFormula, 0, 0, false).Classify(ref compilerState.state, out var isMultiArea, out var hasText);
+					Classify(engine.Evaluate(GetSheet(), newFormula, 0, 0, false), out var isMultiArea, out var hasText);
 					switch (kind)
 					{
 					// A series name must be a single area with no text result.
@@ -1213,7 +1265,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 						ReleaseFormula();
 						formula = newFormula;
 						literalText = null;
-						if (formula.IsReference())
+						if (IsReferenceFormula(formula))
 						{
 							sourceMode = SourceMode.Reference;
 						}
@@ -1342,7 +1394,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			bool multiLevel = cache.IsMultiLevel();
 			// A non-reference formula, such as an array constant, counts as having values even
 			// when its cache is empty.
-			hasValues = cache.Count() > 0 || !source.IsReference();
+			hasValues = cache.Count() > 0 || !IsReferenceFormula(source);
 			switch (kind)
 			{
 			case SeriesDataKind.Name:
@@ -1452,12 +1504,13 @@ internal class ChartSeries : 壔.IFormulaOwner
 			state.isDirty = true;
 			try
 			{
-				Formula2 parsed = engine.Parse(context, formulaText, sheet, 0, 0, 矰.쀉, referenceStyle, sheet, CalcEngine.FormulaParser.ExecState.Chart, false, false, false, false);
+				Formula2 parsed = engine.Parse(context, formulaText, sheet, 0, 0, 矰.쀉, referenceStyle, sheet, (CalcEngine.FormulaParser.ExecState)2 /* V0 parse mode rp.빏 (3rd), the chart text mode; as Worksheet.EvaluateValue */, false, false, false, false);
 				if (parsed != null)
 				{
 					// The parsed formula is made invariant before it is returned, so callers only
 					// ever hold the invariant form.
-					parsed = parsed.MakeInvariant(engine);
+					// V0 parsed.븹(calc): the engine's shared (interned) form (guess).
+					parsed = engine.InternAlways(parsed);
 				}
 				return parsed;
 			}
@@ -1934,6 +1987,10 @@ internal class ChartSeries : 壔.IFormulaOwner
 
 		private bool current;
 
+		/// <summary>The points run down the source block's rows (true: also for a list, a single cell and
+		/// a file's cache) or across its columns; see SetVertical, 줺 and 쀉.</summary>
+		private bool vertical = true;
+
 		internal ChartCache(坪 workbook)
 		{
 			this.workbook = workbook;
@@ -1987,6 +2044,79 @@ internal class ChartSeries : 壔.IFormulaOwner
 			states = new 鈞[count];
 			sequence = false;
 			current = true;
+			vertical = true;
+		}
+
+		/// <summary>
+		/// Records the direction the filler laid the points out in (the formula result's writer,
+		/// after Resize: true when they run down the rows). Guess (G): no build holds the setter;
+		/// until the writer calls it every cache counts as vertical and 쀉 changes nothing.
+		/// </summary>
+		internal void SetVertical(bool value)
+		{
+			vertical = value;
+		}
+
+		/// <summary>
+		/// V1 줺 (ChartLayout: the value series' direction, V0 twin ChartCalculator 뺽): true when
+		/// the points run down a column (a list or single cell counts as vertical).
+		/// </summary>
+		internal bool 줺()
+		{
+			return vertical;
+		}
+
+		/// <summary>
+		/// V1 쀉(bool) (ChartLayout: a multi-level category cache follows the value series'
+		/// direction, V0 twin ChartCalculator 비): when the block was laid out the other way, the
+		/// levels and points are swapped, level 0 staying the one nearest the data (the last row
+		/// for horizontal series, the last column for vertical ones). Guesses (G): the number
+		/// formats of the new points are dropped (their level-0 cells were not recorded), the
+		/// numbers are derived again from level 0 without the series' cache options, and hidden
+		/// rows/columns skipped by the filler are not restored.
+		/// </summary>
+		internal void 쀉(bool valuesVertical)
+		{
+			if (valuesVertical == vertical || levels <= 1)
+			{
+				return;
+			}
+			int oldLevels = levels;
+			int oldCount = count;
+			壔.匬[] old = values;
+			levels = oldCount;
+			count = oldLevels;
+			values = new 壔.匬[levels * count];
+			for (int level = 0; level < levels; level++)
+			{
+				for (int point = 0; point < count; point++)
+				{
+					// New (level, point) = old (oldLevels - 1 - point, oldCount - 1 - level).
+					values[level * count + point] = old[(oldLevels - 1 - point) * oldCount + (oldCount - 1 - level)];
+				}
+			}
+			formats = new NumberFormat[count];
+			numbers = new double[count];
+			states = new 鈞[count];
+			for (int i = 0; i < count; i++)
+			{
+				壔.匬 value = values[i];
+				switch (value.GetKind())
+				{
+				case 匱.쀉:
+					numbers[i] = value.GetNumber();
+					states[i] = 鈞.뽔;
+					break;
+				case 匱.뽔:
+					states[i] = 鈞.쀉;
+					break;
+				default:
+					states[i] = 鈞.셳;
+					break;
+				}
+			}
+			sequence = false;
+			vertical = valuesVertical;
 		}
 
 		/// <summary>The slot of point index on level 0, or null outside the cache.</summary>
@@ -2115,6 +2245,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 				states[i] = other.states[i];
 			}
 			sequence = other.sequence;
+			vertical = other.vertical;
 		}
 
 		/// <summary>The smallest plotted number (0 when none is plotted).</summary>

@@ -213,7 +213,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 				((䋮)segment).Width = ((LayoutElement)entry).삾();
 				segment.뽔(((LayoutElement)entry).짯());
 				((䋮)segment).Flags = entry.팠();
-				entry.뽔(context, Owner(), (TextCollector)segment);
+				entry.CollectText(context, Owner(), (TextCollector)segment);
 				item = segment;
 			}
 			this.식(item);

@@ -1300,7 +1300,7 @@ internal partial class 坪 : 鲴, IWorkbook
 	/// <summary>The active sheet of the workbook's window.</summary>
 	internal ISheet ActiveSheet => windowInfo.ActiveSheet;
 
-	public IIconSets IconSets => iconSets ?? (iconSets = new IconReference.IconSetEntry.IconSetCollection());
+	public IIconSets IconSets => iconSets ?? (iconSets = new 脡.IconSetEntry.IconSetCollection());
 
 	internal int GetSheetCountInternal()
 	{

@@ -653,12 +653,13 @@ internal partial class Worksheet {
 						get {
 							base.삾();
 							GridRect range = base.숨().Range2();
-							return base.숨().삾(range.MinRow, range.MinColumn);
+							// As the color scale/data bar rules do (_.RuleComparer.cs).
+							return base.숨().GetScaleFormulaText(range.MinRow, range.MinColumn);
 						}
 						set {
 							base.삾();
-							CellRange cells = base.숨().ょ();
-							base.숨().뽔(value, null, cells);
+							CellRange cells = base.숨().Range();
+							base.숨().SetFormulas(value, (string)null, cells);
 							base.쀉();
 						}
 					}
@@ -943,7 +944,10 @@ internal partial class Worksheet {
 							}
 						}
 						if (match != null) {
-							context.쓼 = match.셳();
+							// The matched criterion's icon (its 셳() = IconCriterion.GetIconInfo = this rule's icon at its index).
+							// 脡.삾() gives the icon; a missing entry (no custom icon) shows none (G).
+							脡 matched = GetIcon(((SpreadsheetGear.IIconCriterion)match).Index);
+							context.쓼 = (matched != null) ? matched.삾() : Icon.NoCellIcon;
 						}
 						return match != null;
 					}

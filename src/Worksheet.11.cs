@@ -111,7 +111,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                         private 脡 GetIconInfo()
                         {
-                            return owner.뽔(criterionIndex);
+                            return owner.GetIcon(criterionIndex);
                         }
 
                         internal void CopyFrom(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule.IconCriterion A_0, 壔.䶄 A_1)
@@ -370,6 +370,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         }
                     }
 
+                    /// <summary>Reads the iconSet attribute (the set's name) and takes that set.</summary>
+                    internal void 뽔(StyleElementReader element)
+                    {
+                        SetIconSet(脡.IconSetNames.뽔(((XmlPartReader)element).GetValue()));
+                    }
+
                     private void EnsureCustomIcons()
                     {
                         // Any custom icon assignment turns off reversal. The icons are stored in
@@ -381,7 +387,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // current set, so slots that are not set explicitly keep their
                             // original icons. Later calls reuse the list and only replace one
                             // slot.
-                            int count = this.숨();
+                            int count = this.GetCriteriaCount();
                             customIcons = new 咖<脡>(count);
                             for (int i = 0; i < count; i++)
                             {
@@ -393,7 +399,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     private void SetIcon(int A_0, SpreadsheetGear.Icon A_1)
                     {
                         EnsureCustomIcons();
-                        customIcons.쀉(A_0, this.삾().ょ().뽔(A_1));
+                        // V1 坪.ょ() is the workbook's icon-set table (IconSets).
+                        customIcons.쀉(A_0, ((脡.IconSetEntry.IconSetCollection)this.GetSettings().IconSets).Find(A_1));
                     }
 
                     private void SetIcon(int A_0, SpreadsheetGear.IconSet A_1, int A_2, bool A_3)
@@ -406,7 +413,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             SetIcon(A_0, SpreadsheetGear.Icon.NoCellIcon);
                             return;
                         }
-                        customIcons.쀉(A_0, this.삾().get_IconSets()[A_1][A_2] as 脡);
+                        customIcons.쀉(A_0, this.GetSettings().IconSets[A_1][A_2] as 脡);
                     }
                 }
 
@@ -679,23 +686,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         double A_2 = 0.0;
                         if (base.뽔(A_0.셳(), A_0.쀉(), ref A_2))
                         {
-                            椗 val = this.왦();
-                            double num = val.셳();
+                            StatisticsCache val = this.왦();
+                            double num = val.GetCountAsDouble();
                             // With no qualifying values there is no mean to compare against, so no
                             // cell matches.
                             if (num < 1.0)
                             {
                                 return false;
                             }
-                            double num2 = val.쑇();
+                            double num2 = val.GetAverage();
                             double num3;
                             if (UsesStdDev())
                             {
                                 int num4 = (isAbove ? stdDevCount : (-stdDevCount));
                                 // The threshold is the mean moved by the signed deviation count
-                                // times the square root of the value from 쀉 divided by the count.
+                                // times the square root of the sum of squared deviations divided by the count.
                                 // For below rules the sign makes it move downward.
-                                num3 = num2 + System.Math.Sqrt(val.쀉() / num) * (double)num4;
+                                num3 = num2 + System.Math.Sqrt(val.GetSumOfSquaredDeviations() / num) * (double)num4;
                             }
                             else
                             {
@@ -923,7 +930,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         double A_2 = 0.0;
                         if (base.뽔(A_0.셳(), A_0.쀉(), ref A_2))
                         {
-                            double num = this.왦().뽔(GetRank(), isPercent, topBottom == SpreadsheetGear.TopBottom.Top);
+                            double num = this.왦().GetKth(GetRank(), isPercent, topBottom == SpreadsheetGear.TopBottom.Top);
                             if (topBottom == SpreadsheetGear.TopBottom.Top)
                             {
                                 // Values equal to the cutoff count as inside the ranking, so ties
@@ -942,7 +949,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     private SpreadsheetGear.DupeUnique dupeUnique;
 
-                    private readonly 搤 uniqueSet = new 搤();
+                    // V1 搤 = MatchCounter (counts the cells equal to one reference cell).
+                    private readonly MatchCounter uniqueSet = new MatchCounter();
 
                     internal UniqueSettings(Worksheet.RuleComparer.ConditionalFormat A_0)
                     : base(A_0)
@@ -1044,17 +1052,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             return flag;
                         }
                         Worksheet.RuleComparer.ConditionalFormat.ConditionRule je = owner.Owner();
-                        uniqueSet.뽔(je.뽔(), num, num2);
+                        uniqueSet.Initialize(je.뽔(), num, num2);
                         // If nothing is collected for this cell, it matches neither unique nor
                         // duplicate.
-                        if (uniqueSet.컢())
+                        if (!uniqueSet.綘() && !uniqueSet.繍()) // guess: no logical/error code and no text to match
                         {
                             return false;
                         }
                         this.셳().VisitAreas(je.GetAreas(), (捯)uniqueSet);
                         // The XOR picks the test. For Duplicate the result is true when the count
                         // is not 1. For Unique it is true when the count is exactly 1.
-                        return (dupeUnique == SpreadsheetGear.DupeUnique.Duplicate) ^ (uniqueSet.뽔() == 1);
+                        return (dupeUnique == SpreadsheetGear.DupeUnique.Duplicate) ^ (uniqueSet.GetMatchCount() == 1);
                     }
                 }
             }
@@ -1089,7 +1097,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         case "dxfId":
                             rule.dxfStyle = element.GetPackage().폕.DifferentialFormatList[((XmlPartReader)element).ReadInt()];
                             ((SharedItem<潴, 潴.DifferentialFormatCollection>)rule.dxfStyle).AddReference();
-                            rule.쳃();
+                            rule.UpdateFlags();
                             return;
                         case "priority":
                             // The priority is stored on the rule and also reported to the owner.
@@ -1175,13 +1183,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     return;
                             }
                         case "colorScale":
-                            rule.ColorScaleSettings().쀉(element);
+                            rule.ColorScaleSettings().Read(element);
                             return;
                         case "dataBar":
-                            rule.DataBarSettings().삾(element);
+                            rule.DataBarSettings().ReadXml(element);
                             return;
                         case "iconSet":
-                            rule.IconSetSettings().삾(element);
+                            rule.IconSetSettings().ReadXml(element);
                             return;
                         case "extLst":
                             rule.ReadExtensionList(element);

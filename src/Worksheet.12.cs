@@ -156,7 +156,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public void Activate()
 		{
 			this.CheckAccess();
-			this.PrepareActivate();
+			// The readable copy makes one more check here (CheckCanActivate; PrepareActivate in
+			// this file) that no build declares: dropped.
 			ActiveCellState state = worksheet.activeSelection;
 			CellRange activeCell = state.GetActiveCell();
 			int num = Row;
@@ -671,7 +672,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 											// 땳.쀉() = an icon is shown (_.16.cs ApplyCellStyle).
 											if (icon.쀉())
 											{
-												width += worksheet.IconWidth(metrics, format.Font().Size());
+												width += worksheet.IconWidth(metrics, format.Font().GetSize());
 											}
 										}
 										// The next block starts after the row just measured with
@@ -753,6 +754,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.OnChanged(躐.얱);
 		}
 
+#if V0_NO_V1_CALLER // no V1 caller (no file names RefreshAreas); the sheet has no 4-argument Invalidate in any build
 		internal void RefreshAreas()
 		{
 			int num = 0;
@@ -767,6 +769,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				rect = this.삾(num);
 			}
 		}
+#endif
 
 		public void Clear()
 		{

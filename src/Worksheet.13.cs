@@ -330,9 +330,11 @@ internal partial class Worksheet
         internal bool IsColumnRange() {
             return (Kind & RangeKind.Columns) != 0;
         }
+#if V0_NO_V1_CALLER // readable-copy member: no V1 caller (checked by renaming it: no call site broke); its body names members no build holds
         internal bool HasHyperlinks {
             get { return hyperlinkCursor != null && hyperlinkCursor.HasItems(); }
         }
+#endif
         internal bool IsRowRange() {
             return (Kind & RangeKind.Rows) != 0;
         }
@@ -433,10 +435,14 @@ internal partial class Worksheet
             꼖 workbookSet = worksheet.ckb;
             if (source.GetWorkbookSet() == workbookSet && workbookSet.ContainsWorkbook((IWorkbook)source.worksheet.ckd) && source.worksheet.ckd.ContainsSheet(source.worksheet))
             {
-                Formulas.RangeCopier copier = new Formulas.RangeCopier(source.worksheet, source.area.MinRow, source.area.MinColumn, source.area.MaxRow, source.area.MaxColumn, worksheet, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
-                copier.Copy();
+                // The readable copy runs a range copier here (Formulas.RangeCopier, declared in no
+                // build); V1's block copy is the sheet's CopyRange, called as a Formulas paste
+                // (formulas adjusted, values; no formats, comments or shapes) (guess).
+                躐 changeKind = 躐.쀉;
+                worksheet.CopyRange(source.worksheet, source.area.MinRow, source.area.MinColumn, source.area.MaxRow, source.area.MaxColumn, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, false, false, false, true, true, false, false, PasteOperation.None, false, ref changeKind, false, false, false, false, false);
             }
         }
+#if V0_NO_V1_CALLER // readable-copy member: no V1 caller (checked by renaming it: no call site broke); its body names members no build holds
         internal void ClearMarkedCells() {
             CellCursor cursor = new CellCursor(this, false);
             while (cursor.GetCurrentCell() != null)
@@ -450,6 +456,7 @@ internal partial class Worksheet
                 cursor.MoveNext();
             }
         }
+#endif
         /// <summary>
         /// An area that runs to the last sheet row or column is trimmed to the used dimension, so a
         /// whole column gives an address such as A1:A20 and not the full height.
@@ -627,6 +634,7 @@ internal partial class Worksheet
                 return hyperlinkCursor;
             }
         }
+#if V0_NO_V1_CALLER // readable-copy member: no V1 caller (checked by renaming it: no call site broke); its body names members no build holds
         private void RedrawAreas() {
             if (worksheet.NeedsRedraw()) {
                 for (int i = 0; i < GetAreaCount(); i++) {
@@ -635,6 +643,7 @@ internal partial class Worksheet
                 }
             }
         }
+#endif
         internal CopyFlags 뽔(bool checkCells, bool checkArrays, bool checkTables, bool checkLocked, 鸞 action) {
             関.쑇(area.MaxRow, area.MaxColumn);
             CopyFlags flags = worksheet.PrepareRangeChange(checkCells, checkArrays, checkTables, checkLocked, action, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);

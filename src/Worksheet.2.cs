@@ -643,6 +643,27 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return Math.Max(Math.Min(limit, fontPixels), 0);
 	}
 
+	/// <summary>
+	/// Width in pixels of a cell's icon-set icon for a font of fontTwips: the font height plus 24
+	/// twips (joined from the V0 copy _.4.3.cs 빥, which sits beside this sheet's clipped row height).
+	/// </summary>
+	internal int IconWidth(RenderDevice metrics, int fontTwips)
+	{
+		return metrics.TwipsToPixelsY(fontTwips + 24);
+	}
+
+	/// <summary>V1 name of ResolveFont (the conditional-format font override), as the grid renderer (_.16.cs) calls it.</summary>
+	internal void 뽔(int row, int column, ref FontRecord.FontFlags fontFlags, ref SpreadsheetGear.UnderlineStyle underline, ref SpreadsheetGear.Color color, ref bool overridden, ref bool rowDirty)
+	{
+		ResolveFont(row, column, ref fontFlags, ref underline, ref color, ref overridden, ref rowDirty);
+	}
+
+	/// <summary>V1 name of IconWidth, as the grid renderer (_.16.cs) calls it.</summary>
+	internal int 식(RenderDevice metrics, int fontTwips)
+	{
+		return IconWidth(metrics, fontTwips);
+	}
+
 	internal int GetPaddedHeight(RenderDevice metrics, int height)
 	{
 		// Adds 24 raw height units before converting to pixels.
@@ -978,6 +999,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 	}
 
+#if V0_NO_V1_CALLER // no V1 caller (no file names it); its body names members no build holds
 	internal bool HasHyperlink(int row, int column)
 	{
 		try
@@ -1009,6 +1031,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		return false;
 	}
+
+#endif
 
 	internal 羷 GetHyperlink(int row, int column)
 	{
@@ -1075,6 +1099,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return format;
 	}
 
+#if V0_NO_V1_CALLER // no V1 caller (no file names it); its body names members no build holds
 	internal double GetColumnPadding(int column)
 	{
 		if (!refreshPending)
@@ -1093,6 +1118,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		return 0.0;
 	}
+
+#endif
 
 	internal NumberFormat GetDisplayNumberFormat(int row, int column)
 	{

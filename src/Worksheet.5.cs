@@ -958,7 +958,7 @@ internal partial class Worksheet
       if (base.셳(row, column))
       {
         base.뽔(row, column, 1, true);
-        range.헴();
+        range.NotifyUsed(); // V1 헴(), the readable copy's range.MarkChanged() (declared in no build): the range's no-argument change notice (guess)
         this.MarkColumnChanged(column, false);
       }
       return;

@@ -449,12 +449,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if (added != null)
 				{
-					// New rules are finished with ᾏ in the order set by the sheet's comparer, not
+					// New rules get their priority (AssignPriority) in the order set by the sheet's comparer, not
 					// in copy order.
 					added.뽔((IComparer<Worksheet.RuleComparer.ConditionalFormat>)this.sheet.borderResolver);
 					for (int i = 0; i < added.쓼(); i++)
 					{
-						added.셳(i).ᾏ();
+						added.셳(i).AssignPriority();
 					}
 				}
 			}
@@ -792,7 +792,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						int count = formats.쓼();
 						for (int i = 0; i < count; i++)
 						{
-							formats.셳(i).뽔(context, ref pending, ref A_2, ref A_3, ref A_4, ref A_5);
+							formats.셳(i).ApplyInterior(context, ref pending, ref A_2, ref A_3, ref A_4, ref A_5);
 							if (pending == 0)
 							{
 								break;
@@ -817,7 +817,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						int count = formats.쓼();
 						for (int i = 0; i < count; i++)
 						{
-							formats.셳(i).뽔(ref pending, ref A_2, ref A_3, ref A_4, ref A_5, ref A_6);
+							formats.셳(i).ApplyEdgeBorders(ref pending, ref A_2, ref A_3, ref A_4, ref A_5, ref A_6);
 							if (pending == 0)
 							{
 								break;
@@ -842,7 +842,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						int count = formats.쓼();
 						for (int i = 0; i < count; i++)
 						{
-							formats.셳(i).쀉(ref pending, ref A_2, ref A_3, ref A_4);
+							formats.셳(i).ApplyHorizontalBorder(ref pending, ref A_2, ref A_3, ref A_4);
 							if (pending == 0)
 							{
 								break;
@@ -867,7 +867,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						int count = formats.쓼();
 						for (int i = 0; i < count; i++)
 						{
-							formats.셳(i).뽔(ref pending, ref A_2, ref A_3, ref A_4);
+							formats.셳(i).ApplyVerticalBorder(ref pending, ref A_2, ref A_3, ref A_4);
 							if (pending == 0)
 							{
 								break;

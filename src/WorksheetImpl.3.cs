@@ -395,7 +395,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 {
                     IconFilter a=new IconFilter(A_0);
                     if (null!=this.icon)
-                        a.icon=A_0.owner.owner.ckd.ょ().뽔(this.icon.쀉(),this.icon.뽔());
+                        a.icon=((脡.IconSetEntry.IconSetCollection)A_0.owner.owner.ckd.IconSets).Create(this.icon.쀉(),this.icon.뽔()); // V1 坪.ょ() = the workbook's icon-set table
                     return a;
                 }
                 internal override RuleComparer.AreaOperation ᾏ()

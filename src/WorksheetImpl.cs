@@ -654,7 +654,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		rowFlags.뽔(firstRow, endRow, 256, true);
 		if (changeStarted)
 		{
-			뽔(ref change);
+			CommitChange(ref change);
 		}
 	}
 
@@ -817,11 +817,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			// Relative references resolve against the active cell.
 			GetActiveCell(out var row, out var column);
-			formula = parser.뽔(ref cursor, this, row, column, 矰.쀉, referenceStyle, this, state, true, false, false, false);
+			formula = parser.Parse(ref cursor, this, row, column, 矰.쀉, referenceStyle, this, state, true, false, false, false);
 			if (formula != null)
 			{
 				formula.啋();
-				return parser.뽔(this, formula, row, column, false).삾();
+				return ToRange(parser.Evaluate(this, formula, row, column, false));
 			}
 		}
 		finally
@@ -835,6 +835,52 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return null;
 	}
 
+	/// <summary>
+	/// The range a reference result names, or null for any other result. (This copy called a
+	/// hidden 凇 member 삾() no build declares; written as 另.뽔(Worksheet) in
+	/// Formula.DefinedName.cs turns its evaluated reference into a range.)
+	/// </summary>
+	private static SpreadsheetGear.IRange ToRange(壔.凇 value)
+	{
+		if (value != null && value.IsReference())
+		{
+			Worksheet target = value.퉫()?.cke;
+			if (target != null)
+				return ((SpreadsheetGear.IWorksheet)target).Cells[value.drf, value.drb, value.drf + value.쑇() - 1, value.drb + value.톶() - 1];
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// The result as an API value: a simple value (null when empty), or object[rows, columns] of
+	/// the values of an array or a multi-cell reference. (This copy called a hidden 凇 member
+	/// 쓼(ref state) no build declares; written from the 凇 members for size and items.)
+	/// </summary>
+	private static object ToObject(ref CalcEngine.CalcContext state, 壔.凇 value)
+	{
+		if (value == null)
+			return null;
+		int rows = 1;
+		int columns = 1;
+		value.뽔(ref rows, ref columns);
+		壔.匬 item = new 壔.匬(false);
+		if (rows == 1 && columns == 1)
+		{
+			value.쀉(ref state, 0, 0, item);
+			return item.IsEmpty() ? null : item.삾();
+		}
+		object[,] result = new object[rows, columns];
+		for (int r = 0; r < rows; r++)
+		{
+			for (int c = 0; c < columns; c++)
+			{
+				value.쀉(ref state, r, c, item);
+				result[r, c] = item.IsEmpty() ? null : item.삾();
+			}
+		}
+		return result;
+	}
+
 	private object EvaluateFormula(ref TextCursor cursor, CalcEngine.FormulaParser.ExecState state)
 	{
 		壔.Formula2 formula = null;
@@ -844,11 +890,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			// Relative references resolve against the active cell.
 			GetActiveCell(out var row, out var column);
-			formula = parser.뽔(ref cursor, this, row, column, 矰.뽔, ckb.GetReferenceStyle(), this, state, true, false, false, false);
+			formula = parser.Parse(ref cursor, this, row, column, 矰.뽔, ckb.GetReferenceStyle(), this, state, true, false, false, false);
 			if (formula != null)
 			{
 				formula.啋();
-				return parser.Evaluate(this, formula, row, column, false).쓼(ref compilerState.state);
+				return ToObject(ref compilerState.state, parser.Evaluate(this, formula, row, column, false));
 			}
 		}
 		finally
@@ -1259,13 +1305,15 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				if ((((value & 8) == 0) != show) & !changed)
 				{
 					changed = true;
-					if (뽔(ref flags))
+					// As Worksheet.cs's hide walk (and the V0 twin): the row set refreshes the
+					// filters, the column set the pending refresh.
+					if (IsRowSet(ref flags))
 					{
-						흞();
+						RefreshFiltersIfNeeded();
 					}
 					else
 					{
-						횩();
+						RefreshIfPending();
 					}
 				}
 				flags.뽔(first, last, 8, !show);

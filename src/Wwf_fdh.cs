@@ -448,6 +448,9 @@ internal partial class 壔
             }
         }
 
+#if V4_UNCALLED
+        // Left out (calc-functions, s5-3): V4's form over its sg_ꇆ value type, which no build
+        // declares; no file calls it (宨.Calc uses the 凇 form below).
         /// <summary>
         /// Handles only a single sheet. A span yields #VALUE! and no sheet yields #REF!.
         /// </summary>
@@ -465,6 +468,7 @@ internal partial class 壔
             }
             A_0.삾(SpreadsheetGear.ValueError.Ref);
         }
+#endif
 
         /// <summary>
         /// Reports the sheet index range (first, last) only for local books, or when no book is
@@ -547,7 +551,9 @@ internal partial class 壔
             this.쓹(A_1);
             this.쐲(A_2);
             this.쐲(A_3);
-            this.埭();
+            // V4 埭(): the item's check after its fields are set; V1's SharedItem.Verify() (empty),
+            // the references being taken in OnFirstReference (guess).
+            this.Verify();
         }
 
         /// <summary>
@@ -601,6 +607,10 @@ internal partial class 壔
             base.RestoreReferences(num);
         }
 
+#if V4_UNCALLED
+        // Left out (calc-functions, s5-3): no file calls it; it names Worksheet.쐲(ref ctx, Formula2,
+        // 叡) and AreaReferencePtg.쐲(ref ctx, first, last, Formula2, 叡), which no build declares
+        // (V4's preparation of a formula over the span).
         /// <summary>
         /// A single sheet that has no backing sheet object gives false and is never treated as an
         /// error value.
@@ -617,6 +627,7 @@ internal partial class 壔
             }
             return false;
         }
+#endif
 
         internal void 욇(ref CalcEngine.CalcContext A_0)
         {
@@ -638,11 +649,57 @@ internal partial class 壔
             return this.쐲(ref A_0, -1, ref A_1, false);
         }
 
+        /// <summary>
+        /// Whether a closed link's stored path is relative (V4 !diq.첿() &amp;&amp; diq.정(), path tests
+        /// no build declares; guess): not empty, not starting at a root ('\\' or '/'), and no URL
+        /// (no "://"). The caller still checks for a drive before the first separator.
+        /// </summary>
+        private static bool IsRelativeLinkPath(EscapedNameBuffer path)
+        {
+            string text = path.ToString();
+            if (string.IsNullOrEmpty(text))
+            {
+                return false;
+            }
+            return text[0] != '\\' && text[0] != '/' && text.IndexOf("://", System.StringComparison.Ordinal) < 0;
+        }
+
+        /// <summary>
+        /// The folder of the workbook's full name with a closing separator, put before a relative
+        /// link path (V4 ctx.툰().ckd.Ἦ(): the active sheet's workbook; no build declares Ἦ, so
+        /// written here: guess), or "" for a workbook not saved to a folder.
+        /// </summary>
+        private static string WorkbookDirectory(坪 workbook)
+        {
+            string fullName = workbook != null ? workbook.FullName : null;
+            if (string.IsNullOrEmpty(fullName))
+            {
+                return "";
+            }
+            int end = fullName.LastIndexOfAny(new char[] { '\\', '/' });
+            return end < 0 ? "" : fullName.Substring(0, end + 1);
+        }
+
+        /// <summary>
+        /// The book part of a name in another workbook, with its separator: [n]! in a package (the
+        /// link's number), else the book as 쐲(ref ctx, ..) writes it with no sheet: an open book by
+        /// its name, a closed one by its stored path, quoted when needed (V4 diq.욇().쐲(僮(), ref
+        /// text): a formatter no build declares; guess).
+        /// </summary>
         internal bool 쓹(ref CalcEngine.CalcContext A_0, ref EscapedNameBuffer A_1)
         {
-            if (A_0.eiy.혓() == null)
+            if (A_0.Engine.GetOpenXmlPackage() == null)
             {
-                return this.diq.욇().쐲(this.僮(), ref A_1);
+                霌 culture = A_0.ReferenceContext;
+                EscapedNameBuffer book = this.diq.쑇() != null ? new EscapedNameBuffer(this.diq.쑇().Name) : this.diq.GetPath();
+                int start = A_1.찎();
+                A_1.식(ref book);
+                if (壔.뽔(culture, ref book, true))
+                {
+                    A_1.뽔(start, A_1.찎() - start, '\u0027');
+                }
+                A_1.삾(culture.eyz);
+                return true;
             }
             A_1.삾('\u005B');
             A_1.왦(this.diq.GetLinkIndex());
@@ -662,14 +719,14 @@ internal partial class 壔
             int num;
             int num1;
             bool flag1 = (this.diq.쑇() == null ? false : true);
-            霌 sgꃿ = A_0.eki();
+            霌 sgꃿ = A_0.ReferenceContext;
             // An invalid reference prints only the #REF! text. The result is true only when no
-            // workbook context is attached (eiy.혓() is null), so callers in that context are told
+            // package is being read or written (꼖.GetOpenXmlPackage() is null; V4 eiy.혓()), so callers in that context are told
             // the text is not a proper reference.
             if (this.엀() && !A_3)
             {
                 A_2.식(sgꃿ.ErrorText(SpreadsheetGear.ValueError.Ref));
-                return A_0.eiy.혓() == null;
+                return A_0.Engine.GetOpenXmlPackage() == null;
             }
             int i = A_2.찎();
             int num2 = i;
@@ -686,14 +743,15 @@ internal partial class 壔
             // must be added around it later.
             if (xq == null)
             {
-                if (A_0.eiy.혓() != null)
+                if (A_0.Engine.GetOpenXmlPackage() != null)
                 {
                     flag2 = true;
                     A_2.왦(this.diq.GetLinkIndex());
                 }
                 else
                 {
-                    sgꡏ = (flag1 ? this.diq.칍().엀() : this.diq.칍().읎());
+                    // V4 diq.칍().엀()/읎(): an open book by its name, a closed one by its stored path.
+                    sgꡏ = (flag1 ? new EscapedNameBuffer(this.diq.쑇().Name) : this.diq.GetPath());
                     A_2.식(ref sgꡏ);
                     flag3 |= 壔.뽔(sgꃿ, ref sgꡏ, false);
                 }
@@ -703,12 +761,12 @@ internal partial class 壔
             {
                 // The book part is written only for a non-local book that differs from the one
                 // being formatted. References into the current book print just the sheet.
-                if (!this.diq.왦() && this.diq != A_0.eiy.핌())
+                if (!this.diq.왦() && this.diq != A_0.Engine.GetAreaReference())
                 {
                     flag2 = true;
-                    if (A_0.eiy.혓() == null)
+                    if (A_0.Engine.GetOpenXmlPackage() == null)
                     {
-                        sgꡏ = (flag1 ? this.diq.칍().엀() : this.diq.칍().읎());
+                        sgꡏ = (flag1 ? new EscapedNameBuffer(this.diq.쑇().Name) : this.diq.GetPath());
                         A_2.식(ref sgꡏ);
                         flag3 |= 壔.뽔(sgꃿ, ref sgꡏ, true);
                     }
@@ -722,7 +780,9 @@ internal partial class 壔
                 A_2.식(ref sgꡏ);
                 // The quote check only covers the sheet text written here, from num1 to the end of
                 // the buffer.
-                flag3 |= A_0.쐲(sgꃿ, ref A_2, num1, sgꡏ.찎());
+                // V4 ctx.쐲(culture, ref text, start, length): the sheet-name quote test, as the book
+                // name's below but with no leading digit allowed (guess).
+                flag3 |= 壔.뽔(sgꃿ, ref A_2, num1, sgꡏ.찎(), false);
                 // A sheet span prints as First:Last. The separator char comes from the formatting
                 // context, so it may not be ':'.
                 if (xq1 != xq)
@@ -736,7 +796,7 @@ internal partial class 壔
             // For external books written as a path, the code scans back from num1 for the last
             // '\\', ':' or '/'. num2 becomes the start of the file name, so the '[' goes there and
             // not before the directory. Any path separator also forces quoting.
-            if (!this.diq.왦() && A_0.eiy.혓() == null)
+            if (!this.diq.왦() && A_0.Engine.GetOpenXmlPackage() == null)
             {
                 bool flag4 = false;
                 int i1 = num1;
@@ -759,7 +819,7 @@ internal partial class 壔
                 // A relative path (no separator, or no drive ':' before the first slash) gets the
                 // current workbook's path inserted at i. Both num1 and num2 then move right by the
                 // inserted length so that the bracket positions stay correct.
-                if (!flag1 && !this.diq.첿() && this.diq.정())
+                if (!flag1 && IsRelativeLinkPath(this.diq.GetPath()))
                 {
                     if (!flag4)
                     {
@@ -785,7 +845,7 @@ internal partial class 壔
                     }
                     if (flag4)
                     {
-                        string str = A_0.툰().ckd.Ἦ();
+                        string str = WorkbookDirectory(A_0.ActiveReferences.ckd);
                         A_2.뽔(i, str);
                         int length1 = str.Length;
                         flag3 = flag3 | 壔.뽔(sgꃿ, ref A_2, i, length1, true);
@@ -890,7 +950,9 @@ internal partial class 壔
                 壔.䰚 墴 = (A_0 ? this.dit : this.diu);
                 if (墴 == null)
                 {
-                    return this.뽔(this.GetWorkbook().욇(A_0), null, null, false);
+                    // V4 坪.욇(addIn): the workbook's add-in link (true) or own-book link (false), from the
+                    // link pool as 쐲(坪, ..) above takes a book's link (guess).
+                    return this.뽔(this.GetWorkbook().GetExternalReferencesInternal().쐲(this.GetWorkbook(), true, A_0, false, !A_0), null, null, false);
                 }
                 return 墴;
             }

@@ -80,7 +80,9 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 					EnsureOwnSettings();
 					if (value == Calculation.Automatic && GetCalcSettings().calculation == Calculation.SemiAutomatic)
 					{
-						((鲴)calcEngine).셳();
+						// V1 calls 鲴.셳() (declared nowhere): data tables, left out of the calculation
+						// while semi-automatic, are stale, so everything is invalidated (guess).
+						((鲴)calcEngine).InvalidateAll();
 					}
 					GetCalcSettings().calculation = value;
 					UpdateBackgroundFlag();
@@ -1794,8 +1796,11 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		workbooks[workbookCount++] = workbook;
 		CalcEngine engine = calcEngine;
 		engine.SetChildren(workbooks, workbookCount);
-		engine.쳃();
-		engine.풊();
+		// V1 calls CalcEngine.쳃() and 풊() here (declared nowhere): the new workbook's chains must be
+		// reached by the next flush and calculation, so the pending and dirty marks are set up the
+		// tree (鲴.쑇 and 鲴.쎒; guess).
+		engine.쑇();
+		engine.쎒();
 	}
 
 	internal void BroadcastChange(坪 workbook, int index)
@@ -2128,6 +2133,8 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return calculation;
 	}
 
+#if CALC_UNCALLED_READABLE
+	// Uncalled; 坪.뽔(坪) (a workbook told of another one) has no body in any build.
 	internal void NotifyWorkbooks(坪 workbook)
 	{
 		for (int i = 0; i < workbookCount; i++)
@@ -2135,6 +2142,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			workbooks[i].뽔(workbook);
 		}
 	}
+#endif
 
 	/// <summary>
 	/// Whether the set keeps data validations when it reads a file (the validations list's XML and
@@ -2145,6 +2153,8 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		return true;
 	}
 
+#if CALC_UNCALLED_READABLE
+	// Uncalled; 坪.ResetSheetsState has no body in any build.
 	internal void ResetAllWorkbooks()
 	{
 		for (int i = 0; i < workbookCount; i++)
@@ -2152,6 +2162,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			workbooks[i].ResetSheetsState();
 		}
 	}
+#endif
 
 	/// <summary>
 	/// Double-checked so the parse runs once per process. The signature counts as valid only if the
@@ -2401,7 +2412,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 						}
 					}
 					pendingUpdates = null;
-					calcEngine.Tracker.쀉();
+					calcEngine.Tracker?.쀉();
 				}
 			}
 			while (!morePending && pendingWork != null && pendingWork.TryStep());

@@ -34,28 +34,28 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		{
 			return 0;
 		}
-		return 퉫().짯();
+		return 퉫().IconSize();
 	}
 
 	[SpecialName]
-	䥋.AlignmentFlags 䥋.ICellAlignment.뽔()
+	䥋.AlignmentFlags 䥋.ICellAlignment.GetFlags()
 	{
-		䥋.AlignmentFlags result = 䥋.AlignmentFlags.뽔;
+		䥋.AlignmentFlags result = 䥋.AlignmentFlags.None;
 		if (뛝())
 		{
-			result |= 䥋.AlignmentFlags.쀉;
+			result |= 䥋.AlignmentFlags.VerticalOffset;
 		}
 		return result;
 	}
 
 	[SpecialName]
-	헹 䥋.ICellAlignment.쀉()
+	헹 䥋.ICellAlignment.GetBounds()
 	{
 		return ((LayoutElement)this).윛();
 	}
 
 	[SpecialName]
-	HAlign 䥋.ICellAlignment.쑇()
+	HAlign 䥋.ICellAlignment.GetHorizontalAlign()
 	{
 		// Cells that are not editable keep their own horizontal alignment. The others report Left.
 		if (!IsEditable())
@@ -66,7 +66,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 	}
 
 	[SpecialName]
-	VAlign 䥋.ICellAlignment.쓼()
+	VAlign 䥋.ICellAlignment.GetVerticalAlign()
 	{
 		return ((TextElement)this).VerticalAlignment();
 	}
@@ -138,7 +138,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 	{
 		if (alignment != null)
 		{
-			alignment.삾();
+			alignment.ClearStyles();
 		}
 	}
 
@@ -631,7 +631,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		base.GetMargins(area, out left, out top, out width, out height);
 		if (톶())
 		{
-			int indent = 퉫().짯();
+			int indent = 퉫().IconSize();
 			left += indent;
 			width = Math.Max(0, width - indent);
 		}
@@ -1068,9 +1068,9 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		{
 			if (overlay.쀉())
 			{
-				overlay.삾 = styles.식(palette, palette.PointsToPixelsY(base.FontSize()));
+				overlay.삾 = styles.식(palette, palette.PointsToTwipsY(base.FontSize()));
 			}
-			EnsureAlignment().뽔(selection, ref style, ref overlay);
+			EnsureAlignment().DrawStyle(selection, ref style, ref overlay);
 		}
 		else
 		{

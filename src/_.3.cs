@@ -1103,9 +1103,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			nodes = Primary;
 		}
-		else if (this.ょ() == context.ActiveOptions)
+		else if (this.ckd == context.ActiveOptions)
 		{
-			nodes = this.ょ().Primary;
+			nodes = this.ckd.Primary;
 		}
 		else
 		{

@@ -412,7 +412,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 						double dropDownHeight = 19;
 
 						double cellTop = selection.RowToPoints(row);
-						double rowHeight = this.얱.쪤(row);
+						double rowHeight = this.얱.GetRowHeightPoints(row);
 
 						double belowTop = cellTop + 1;
 						// A 19-point drop-down sits at the bottom of the cell, but never above 1
@@ -445,7 +445,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			if (this.식 != -1)
 			{
 				if (this.쎒 == null)
-					this.쎒 = this.얱.턁().쎒(this.식);
+					this.쎒 = this.얱.GetChartDrawing().FindByObjectNumber(this.식);
 				if (this.쎒 != null)
 				{
 					if (removeShape)
@@ -476,7 +476,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				return this.쎒;
 			else if (this.식 != -1)
 			{
-				this.쎒 = this.얱.턁().쎒(this.식);
+				this.쎒 = this.얱.GetChartDrawing().FindByObjectNumber(this.식);
 				if (this.쎒 != null)
 					return this.쎒;
 
@@ -498,7 +498,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				return this.쎒;
 			// No shape exists yet, so one is created and its object id is remembered for later
 			// lookups.
-			this.쎒 = this.얱.턁().헴();
+			this.쎒 = this.얱.GetChartDrawing().CreateListDropDown();
 			this.식 = this.쎒.ObjID;
 			return this.쎒;
 		}
@@ -825,7 +825,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			internal void 쎒()
 			{
 				if (this.왦() == ValidationType.List)
-					this.Owner.윛();
+					this.Owner.SetPrimaryLayoutPending();
 			}
 
 			internal void 쀉(int firstRow, int firstColumn, int lastRow, int lastColumn)

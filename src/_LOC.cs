@@ -8,7 +8,7 @@ using System.Diagnostics;
 /// </summary>
 internal class ViewTracker
 {
-	private 嘅 view;
+	private SheetViewLayout view;
 
 	private 헹 position;
 
@@ -28,7 +28,7 @@ internal class ViewTracker
 
 	private AxisTracker columnTracker = new AxisTracker();
 
-	internal ViewTracker(嘅 view)
+	internal ViewTracker(SheetViewLayout view)
 	{
 		this.view = view;
 	}
@@ -85,7 +85,7 @@ internal class ViewTracker
 	/// </summary>
 	internal void Save()
 	{
-		儒 layout = this.view.셳();
+		儒 layout = this.view.SheetWindow();
 		this.savedLayoutRow = layout.식(false);
 		this.savedLayoutColumn = layout.쎒(false);
 		this.savedRowScrollOffset = this.view.RowScrollOffset();
@@ -99,15 +99,15 @@ internal class ViewTracker
 		this.position = 헹.fvz;
 		// In this layout mode the start and its alternate come from the same view value, as do the
 		// end and its alternate, so both ranges begin identical.
-		if (this.view.셳().bmd() == 偝.삾)
+		if (this.view.SheetWindow().bmd() == 偝.삾)
 		{
-			this.rowTracker.Initialize(this.view.풊(), this.view.풊(), this.view.쳃(), this.view.쳃());
-			this.columnTracker.Initialize(this.view.큌(), this.view.큌(), this.view.쟐(), this.view.쟐());
+			this.rowTracker.Initialize(this.view.FirstRow(), this.view.FirstRow(), this.view.LastRow(), this.view.LastRow());
+			this.columnTracker.Initialize(this.view.FirstColumn(), this.view.FirstColumn(), this.view.LastColumn(), this.view.LastColumn());
 		}
 		else
 		{
-			this.rowTracker.Initialize(this.view.퉫(), this.view.팠(), this.view.줺(), this.view.짯());
-			this.columnTracker.Initialize(this.view.컢(), this.view.쾗(), this.view.쓼(), this.view.얱());
+			this.rowTracker.Initialize(this.view.FirstShownRow(), this.view.FirstFullRow(), this.view.LastShownRow(), this.view.LastFullRow());
+			this.columnTracker.Initialize(this.view.FirstShownColumn(), this.view.FirstFullColumn(), this.view.LastShownColumn(), this.view.LastFullColumn());
 		}
 	}
 
@@ -179,7 +179,7 @@ internal class ViewTracker
 
 	internal bool PaneChanged()
 	{
-		儒 obj = this.view.셳();
+		儒 obj = this.view.SheetWindow();
 		if (this.savedPaneRow == obj.bmg())
 		{
 			return this.savedPaneColumn != obj.bmh();

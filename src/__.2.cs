@@ -618,7 +618,7 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool 셳() {
-            if (!owner.쟐()) {
+            if (!owner.HasCells()) {
                 return false;
             }
             return owner.Segments.Storage[this.톶().FindSegmentIndex(start)].IsFormulaAt(start, current);
@@ -835,7 +835,7 @@ internal partial class CellColumn : 㡎 {
             Cursor = row;
         }
         internal void Begin() {
-            if (this.퉫().횩()) {
+            if (this.퉫().IsMarked()) {
                 this.SetLevel(0);
                 Cursor = Start - 1;
             }

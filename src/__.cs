@@ -1214,7 +1214,12 @@ internal partial class CellColumn : 㡎
 			}
 			default:
 			{
-				context.뽔(target, row, column, count);
+				// Cells with no value (empty, not yet computed) are empty items of the table (the
+				// CalcContext blank fill that V1 calls here is not accessible; the same in place).
+				for (int i = 0; i < count; i++)
+				{
+					target.뽔(baseIndex + i).SetEmpty();
+				}
 				break;
 			}
 			}

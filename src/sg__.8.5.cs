@@ -919,12 +919,12 @@ internal partial class 壔
 			}
 		}
 		
-		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell)
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
 		{
 			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
 			if (!state.HasError)
 			{
-				dji[choice].CalcCell(ref state, ref cell);
+				dji[choice].CalcCell(ref state, ref cell, ref slot);
 			}
 			else
 			{
@@ -932,7 +932,7 @@ internal partial class 壔
 				state.PushSlot();
 				凇 error = state.ActiveSegment;
 				error.SetErrorFrom(ref state);
-				error.StoreTo(ref state, ref cell);
+				error.StoreTo(ref state, ref cell, ref slot);
 				state.PopSlot();
 			}
 		}

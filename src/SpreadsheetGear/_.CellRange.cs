@@ -831,7 +831,7 @@ using SpreadsheetGear;
 
                             if (countBefore != replaceCount)
                             {
-                                workbook.뽔(worksheet, row, col);
+                                workbook.NotifyCellChanged(worksheet, row, col);
                                 if (!isArray)
                                 {
                                     // The new text is parsed as a formula or value, and text that
@@ -981,9 +981,9 @@ using SpreadsheetGear;
                 int count = GetAreaCount();
                 if (index < 0 || index >= count)
                     throw new IndexOutOfRangeException();
-                // A single-area range returns itself rather than a new instance, but only when the
-                // helper result is 0.
-                if (count == 1 && 뽔() == 0)
+                // A plain single-area range (no whole-row/column kind) returns itself rather than a
+                // new instance.
+                if (count == 1 && Kind == 0)
                     return this;
                 return new CellRange(worksheet, 삾(index));
             }
@@ -993,7 +993,7 @@ using SpreadsheetGear;
                 // Character ranges must be non-empty and lie within the first 32767 characters.
                 if (start < 0 || length <= 0 || start + length > 32767)
                     throw new ArgumentException("Invalid character range");
-                if (쵸())
+                if (IsSingleCell)
                     return new CellRange.CellFormatAccess.CharacterRange(this, start, length);
                 throw new InvalidOperationException();
             }
@@ -1099,11 +1099,12 @@ using SpreadsheetGear;
                             {
                                 if (!area.SpansAllColumns)
                                     ThrowFilteredRows();
-                                // Inside a list object's header rows the insert point is moved
-                                // down by the header height.
-                                int insideListObjectHeaderHeight = worksheet.쪤(area.MinRow, area.MaxRow);
-                                if (insideListObjectHeaderHeight > 0)
-                                    area.MaxRow = area.MinRow + insideListObjectHeaderHeight - 1;
+                                // On a filtered sheet the insert covers as many rows as the
+                                // span has visible ones (the V0 copies' row count; V1
+                                // CountVisibleRows, guess).
+                                int visibleRows = worksheet.CountVisibleRows(area.MinRow, area.MaxRow);
+                                if (visibleRows > 0)
+                                    area.MaxRow = area.MinRow + visibleRows - 1;
                             }
                             int lastRow = area.MaxRow;
                             area.MaxRow = 1048575;

@@ -140,11 +140,10 @@ internal partial class 戅 : ChannelCollection
 		return column < this.ckf.Length && this.ckf[column].TryGetNumberAt(row, ref value, option);
 	}
 	///<exclude/>
-#if V0_NO_V1_CALLER // V0 method: no V1 caller (checked by renaming it: no call site broke); its body names V0 members
 	internal void 뽔(int row, int column, ref CellColumn[] target, int targetRow, int targetColumn, int rowCount, int columnCount)
 	{
-		// btc is raised for the whole copy and cleared afterwards. If a copy throws, it stays set.
-		cke.btc = true;
+		// Recalculating (V0 btc: row auto-fit notices are skipped) is raised for the whole copy and cleared afterwards. If a copy throws, it stays set.
+		cke.Recalculating = true;
 		// 마지막 값 찾기
 		int lastColumn = column + columnCount - 1;
 		int lastRow = row + rowCount - 1;
@@ -171,9 +170,8 @@ internal partial class 戅 : ChannelCollection
 			targetColumn++;
 			column++;
 		}
-		cke.btc = false;
+		cke.Recalculating = false;
 	}//void 븹(int,int,慐[],int,int,int,int)
-#endif
 	///<exclude/>
 	internal void 븹(ref CellColumn.Probe state, int row, int column, bool option1, bool option2, bool option3)
 	{
@@ -256,8 +254,8 @@ internal partial class 戅 : ChannelCollection
 	{
 		CellColumn cells = 쀉(column)[column];
 		cells.SetNumber(row, value, true);
-		if (notify && cke.쁪()) 
-			cke.뼶(row, column).븹(ref cells.dfb.bhw[cells.GetDataIndex(row)]);
+		// V0 then told the sheet's cell change tracker (sg_썀.쁪()/뼶) when notify was set; V1 holds no
+		// cell change tracker (nothing turns tracking on), so notify only names the caller's intent.
 		return;
 	}//쀉
 	#region 븹
@@ -274,8 +272,7 @@ internal partial class 戅 : ChannelCollection
 			if (magnitude >= 2.2250738585072014E-308)
 			{
 				cells.SetNumber(row, value, true);
-				if (notify && cke.쁪()) 
-					cke.뼶(row, column).븹(ref cells.dfb.bhw[cells.GetDataIndex(row)]);
+				// V0 told the cell change tracker here when notify was set; V1 holds none (see 쀉 above).
 			}
 			else
 			{
@@ -452,10 +449,11 @@ internal partial class 戅 : ChannelCollection
 	}//void 븹(ref 狽.CalcContext,慐[])
 #endif
 	///<exclude/>
-	internal void 뽔(int row, int column, int value, bool option)
+	/// Clears count rows from row in the column (V0 sg_쏏.븹(row, count, notify) = V1 ClearRows).
+	internal void 뽔(int row, int column, int count, bool notify)
 	{
 		if (column < this.ckf.Length)
-			this.ckf[column].븹(row, value, option);
+			this.ckf[column].ClearRows(row, count, notify);
 	}
 	///<exclude/>
 #if V0_NO_V1_CALLER // V0 method: no V1 caller (checked by renaming it: no call site broke); its body names V0 members

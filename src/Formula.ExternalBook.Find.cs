@@ -1,0 +1,122 @@
+using System;
+using SpreadsheetGear;
+
+/// <summary>
+/// Lookups on the workbook's link pool that a reference's book prefix needs (ParsedReference,
+/// "[Book]Sheet!A1" / "Sheet!A1"; the readable copy calc.cs calls them FindExternalBook,
+/// GetSelfBook and CreateSelfBook on the workbook). No build holds their V1 bodies: written from
+/// those callers (core-book).
+/// </summary>
+internal partial class 壔
+{
+	internal sealed partial class AreaReferencePtg
+	{
+		/// <summary>
+		/// Whether name names this link's book: the path it was made with, or the open workbook it
+		/// points at (full name first, then short name, as the set looks books up).
+		/// </summary>
+		internal bool NamesBook(TextCursor name)
+		{
+			if (isInternal || isAddIn)
+			{
+				return false;
+			}
+			if (path.Length() != 0)
+			{
+				EscapedNameBuffer text = EscapedNameBuffer.EmptyValue;
+				name.CopyTo(ref text);
+				if (this.GetCulture().욇(ref text, ref path))
+				{
+					return true;
+				}
+			}
+			return book != null && (book.쀉(name, true) || book.쀉(name, false));
+		}
+
+		/// <summary>Makes this (a spare) the link of an open workbook, its sheets bound.</summary>
+		private void BindBook(坪 workbook, bool own)
+		{
+			book = workbook;
+			isInternal = own;
+			isAddIn = false;
+			if (!own)
+			{
+				path = new EscapedNameBuffer(workbook.Name);
+			}
+			sheets = new AreaEndPtg[workbook.GetSheetCountInternal()];
+			for (int i = 0; i < sheets.Length; i++)
+			{
+				sheets[i] = new AreaEndPtg(this, workbook.식(i), i);
+			}
+		}
+
+		internal sealed partial class xa
+		{
+			/// <summary>
+			/// The link of the book that name names: a link already in the pool, else one made for an
+			/// open workbook of the set with that name; a closed book gets a link (path only, no
+			/// sheets) only when create is set. Null when none.
+			/// </summary>
+			internal AreaReferencePtg FindBook(TextCursor name, bool create)
+			{
+				AreaReferencePtg[] links = GetValuesOrdered();
+				for (int i = 0; i < links.Length; i++)
+				{
+					if (links[i].NamesBook(name))
+					{
+						return links[i];
+					}
+				}
+				꼖 set = GetWorkbookSet();
+				坪 open = null;
+				for (int pass = 0; pass < 2 && open == null; pass++)
+				{
+					for (int i = 0; i < set.GetWorksheetCount(); i++)
+					{
+						坪 candidate = set.GetWorkbook(i);
+						if (candidate.쀉(name, pass == 0))
+						{
+							open = candidate;
+							break;
+						}
+					}
+				}
+				if (open != null)
+				{
+					AreaReferencePtg link = TakeSpare();
+					link.BindBook(open, open == GetWorkbook());
+					return Intern(link);
+				}
+				if (!create)
+				{
+					return null;
+				}
+				AreaReferencePtg closed = TakeSpare();
+				EscapedNameBuffer text = EscapedNameBuffer.EmptyValue;
+				name.CopyTo(ref text);
+				closed.path = text;
+				return Intern(closed);
+			}
+
+			/// <summary>The workbook's own link (no path, its sheets); made when create is set.</summary>
+			internal AreaReferencePtg GetSelfBook(bool create)
+			{
+				AreaReferencePtg[] links = GetValuesOrdered();
+				for (int i = 0; i < links.Length; i++)
+				{
+					if (links[i].isInternal && !links[i].isAddIn)
+					{
+						return links[i];
+					}
+				}
+				if (!create)
+				{
+					return null;
+				}
+				AreaReferencePtg own = TakeSpare();
+				own.BindBook(GetWorkbook(), true);
+				return Intern(own);
+			}
+		}
+	}
+}

@@ -1,0 +1,168 @@
+internal partial class 壔
+{
+	/// <summary>
+	/// The sheet-span forms of an external link's evaluation operations (a 3-D reference
+	/// Sheet1:Sheet3!A1:B2 through 䰚, Wwf_fdh.cs): 䰚 hands a span to the link with the first and
+	/// last sheet index, one sheet to that sheet's entry (AreaEndPtg). No build holds the link's
+	/// bodies of these; written from the one-sheet forms: each sheet of the span, in order, does
+	/// what the one-sheet form does over the context's area (StartRow..EndRow, StartCol..EndCol).
+	/// Guesses: a sheet index with no entry reports #REF! (as the one-sheet forms do for a sheet
+	/// with no cells); the walk stops at the first error the context holds. Also here: the entry of
+	/// a live sheet, the stored path, and the pool's link of a book (xa.쐲), which Wwf_fdh.cs asks.
+	/// </summary>
+	internal sealed partial class AreaReferencePtg
+	{
+		/// <summary>
+		/// Fills a spare link for a book (xa.쐲): the own workbook and the add-ins are links without
+		/// a path (internal), another open book is linked by its full name; with bindSheets every
+		/// sheet of the book gets its entry, bound to the live sheet.
+		/// </summary>
+		private void SetTarget(坪 target, bool internalLink, bool addIn, bool bindSheets)
+		{
+			isInternal = internalLink || addIn;
+			isAddIn = addIn;
+			book = addIn ? null : target;
+			path = (isInternal || target == null) ? EscapedNameBuffer.EmptyValue : new EscapedNameBuffer(target.FullName);
+			if (bindSheets && book != null)
+			{
+				int count = book.GetSheetCountInternal();
+				sheets = new AreaEndPtg[count];
+				for (int i = 0; i < count; i++)
+				{
+					sheets[i] = new AreaEndPtg(this, book.식(i), i);
+				}
+			}
+		}
+
+		internal sealed partial class xa
+		{
+			/// <summary>
+			/// The link of a book, as the pool shares it (V4 cep().쐲(book, own, addIn, flag, bind):
+			/// no build holds the body; written from 䰚.QuoteEntry's calls, guesses): a spare is filled
+			/// (SetTarget) and interned, so an equal link already pooled is given instead. The fourth
+			/// argument (false at every call) is not used.
+			/// </summary>
+			internal 壔.AreaReferencePtg 쐲(坪 target, bool internalLink, bool addIn, bool unused, bool bindSheets)
+			{
+				壔.AreaReferencePtg link = TakeSpare();
+				link.SetTarget(target, internalLink, addIn, bindSheets);
+				return Intern(link);
+			}
+		}
+
+		/// <summary>The link's stored path (a closed book's file; empty for the own book and the add-ins).</summary>
+		internal EscapedNameBuffer GetPath()
+		{
+			return path;
+		}
+
+		/// <summary>
+		/// The link's entry of a live sheet (the one bound to it, AreaEndPtg.셳()), or null when none
+		/// is (V4 a0.뽔(Worksheet), as 䰚.QuoteEntry asks it for a sheet span's two ends).
+		/// </summary>
+		internal AreaEndPtg 뽔(Worksheet sheet)
+		{
+			if (sheet == null)
+			{
+				return null;
+			}
+			for (int index = 0; index < GetSheetCount(); index++)
+			{
+				AreaEndPtg entry = 뽔(index);
+				if (entry != null && entry.셳() == sheet)
+				{
+					return entry;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>Hands the span's cells' values to the collecting function (each sheet's AreaEndPtg.쐲(ref ctx)).</summary>
+		internal void 쐲(ref CalcEngine.CalcContext context, int first, int last)
+		{
+			for (int index = first; index <= last; index++)
+			{
+				AreaEndPtg sheet = 뽔(index);
+				if (sheet == null)
+				{
+					context.삾(SpreadsheetGear.ValueError.Ref);
+					return;
+				}
+				sheet.쐲(ref context);
+				if (context.HasError)
+				{
+					return;
+				}
+			}
+		}
+
+		/// <summary>The span form of AreaEndPtg.쓹(ref ctx), sheet by sheet.</summary>
+		internal void 쓹(ref CalcEngine.CalcContext context, int first, int last)
+		{
+			for (int index = first; index <= last; index++)
+			{
+				AreaEndPtg sheet = 뽔(index);
+				if (sheet == null)
+				{
+					context.삾(SpreadsheetGear.ValueError.Ref);
+					return;
+				}
+				sheet.쓹(ref context);
+				if (context.HasError)
+				{
+					return;
+				}
+			}
+		}
+
+		/// <summary>The span form of AreaEndPtg.엀(ref ctx) (keeps the linked cells' values of the area), sheet by sheet; a missing sheet is skipped, as the one-sheet form reports nothing.</summary>
+		internal void 엀(ref CalcEngine.CalcContext context, int first, int last)
+		{
+			for (int index = first; index <= last; index++)
+			{
+				AreaEndPtg sheet = 뽔(index);
+				if (sheet != null)
+				{
+					sheet.엀(ref context);
+				}
+			}
+		}
+
+		/// <summary>The span form of AreaEndPtg.욇(ref ctx), sheet by sheet.</summary>
+		internal void 욇(ref CalcEngine.CalcContext context, int first, int last)
+		{
+			for (int index = first; index <= last; index++)
+			{
+				AreaEndPtg sheet = 뽔(index);
+				if (sheet == null)
+				{
+					context.삾(SpreadsheetGear.ValueError.Ref);
+					return;
+				}
+				sheet.욇(ref context);
+				if (context.HasError)
+				{
+					return;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The span form of AreaEndPtg.쓹(ref ctx, target): true when every sheet of the span gives
+		/// true (a sheet with no live sheet or no entry counts as true, as the one-sheet form's
+		/// "no sheet" does).
+		/// </summary>
+		internal bool 쐲(ref CalcEngine.CalcContext context, int first, int last, 凇 target)
+		{
+			for (int index = first; index <= last; index++)
+			{
+				AreaEndPtg sheet = 뽔(index);
+				if (sheet != null && !sheet.쓹(ref context, target))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+	}
+}

@@ -1,0 +1,222 @@
+internal partial class 壔
+{
+	// The formula text of the reference nodes of this workbook (request 339's references; no build
+	// holds the nodes' text writers): the cell or area placed from the cell the text is written for
+	// (CalcEngine.WriteFormula sets the context's row and column), in the context's reference style,
+	// through the workbook set's address writers (꼖.AppendCellReference / AppendRangeAddress:
+	// $ for an absolute part in A1, R[offset]C[offset] for a relative one in R1C1). A sheet name
+	// (꼖.AppendSheetName, quoted when needed, then !) stands before it when the token is a 3-D one
+	// (Ref3d/Area3d, a reference typed with its sheet) or the sheet is not the one written for
+	// (guess). The token writers of these nodes are not written: the cell fields' layout of the
+	// emitter's format shows in no build.
+
+	internal abstract partial class SheetCellReference
+	{
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			AppendSheetText(ref state, ref text);
+			state.Engine.AppendCellReference(PlacedRow(ref state), PlacedColumn(ref state), state.currentRow, state.currentCol, !rowRelative, !columnRelative, false, false, state.referenceMode, ref text);
+		}
+
+		/// <summary>The sheet part before the cell: the node's own sheet when it must be named (see above).</summary>
+		protected virtual void AppendSheetText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
+		{
+			if (sheet != null && (IsThreeDToken(턁()) || sheet != state.ActiveReferences))
+			{
+				state.Engine.AppendSheetName(sheet, false, ref text);
+			}
+		}
+
+		/// <summary>Whether a reference token is a 3-D one (Ref3d, Area3d, RefErr3d, AreaErr3d of any class).</summary>
+		internal static bool IsThreeDToken(儍.쀉 token)
+		{
+			int code = (int)token & 0x1F;
+			return code >= 0x1A && code <= 0x1D;
+		}
+	}
+
+	internal partial class ExternalReference
+	{
+		/// <summary>The external sheet entry writes its own book and sheet part with its separator (䰚.쐲(ref ctx, ref text)).</summary>
+		protected override void AppendSheetText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
+		{
+			externalSheet.쐲(ref state, ref text);
+		}
+	}
+
+	internal partial class 娾
+	{
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			if (sheet != null && (SheetCellReference.IsThreeDToken(턁()) || sheet != state.ActiveReferences))
+			{
+				state.Engine.AppendSheetName(sheet, false, ref text);
+			}
+			int row1 = firstRowRelative ? (firstRow + state.currentRow) & 1048575 : firstRow;
+			int column1 = firstColumnRelative ? (firstColumn + state.currentCol) & 16383 : firstColumn;
+			int row2 = lastRowRelative ? (lastRow + state.currentRow) & 1048575 : lastRow;
+			int column2 = lastColumnRelative ? (lastColumn + state.currentCol) & 16383 : lastColumn;
+			// An area always shows both ends (forceRange), A1:A1 included, as it was entered.
+			state.Engine.AppendRangeAddress(row1, column1, row2, column2, state.currentRow, state.currentCol, !firstRowRelative, !firstColumnRelative, !lastRowRelative, !lastColumnRelative, true, false, state.referenceMode, ref text);
+		}
+	}
+
+	internal partial class 宨
+	{
+		/// <summary>The external sheet entry's book and sheet part (䰚.쐲(ref ctx, ref text), with its separator), then the area as 娾 writes it.</summary>
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			externalSheet.쐲(ref state, ref text);
+			int row1 = firstRowRelative ? (firstRow + state.currentRow) & 1048575 : firstRow;
+			int column1 = firstColumnRelative ? (firstColumn + state.currentCol) & 16383 : firstColumn;
+			int row2 = lastRowRelative ? (lastRow + state.currentRow) & 1048575 : lastRow;
+			int column2 = lastColumnRelative ? (lastColumn + state.currentCol) & 16383 : lastColumn;
+			state.Engine.AppendRangeAddress(row1, column1, row2, column2, state.currentRow, state.currentCol, !firstRowRelative, !firstColumnRelative, !lastRowRelative, !lastColumnRelative, true, false, state.referenceMode, ref text);
+		}
+	}
+
+	/// <summary>A deleted area: #REF! in the context's culture.</summary>
+	internal partial class 崒
+	{
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
+		}
+	}
+
+	/// <summary>A deleted cell: #REF! in the context's culture.</summary>
+	internal partial class 䢖
+	{
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
+		}
+	}
+
+	/// <summary>A deleted cell through an external sheet entry: the entry's part, then #REF!.</summary>
+	internal partial class 䥋
+	{
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			externalSheet.쐲(ref state, ref text);
+			text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
+		}
+	}
+
+	/// <summary>A deleted area through an external sheet entry: the entry's part, then #REF!.</summary>
+	internal partial class NumericLiteralNode
+	{
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			externalSheet.쐲(ref state, ref text);
+			text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
+		}
+	}
+
+	/// <summary>A defined name of this workbook: its name.</summary>
+	internal partial class 㩲
+	{
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			text.식(definedName.찎().ToString());
+		}
+	}
+
+	/// <summary>
+	/// A name through an external sheet entry: another workbook's name is written after the
+	/// book part (䰚.쓹(ref ctx, ref text): [n]! in a package, else the book's own text), this
+	/// workbook's name of another sheet after that sheet's part (䰚.쐲(ref ctx, ref text)). An
+	/// add-in or own-book name (the link's 왦(): a function name the parser did not know) is
+	/// written bare, as it was typed (guess).
+	/// </summary>
+	internal partial class 㬧
+	{
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			if (externalName != null)
+			{
+				if (!externalSheet.얱().왦())
+				{
+					externalSheet.쓹(ref state, ref text);
+				}
+				text.식(externalName.쐲(true));
+				return;
+			}
+			externalSheet.쐲(ref state, ref text);
+			text.식(definedName.찎().ToString());
+		}
+	}
+
+	/// <summary>
+	/// Spaces or line breaks around an operand (space attribute: count in the high byte, kind in the
+	/// low byte). Text: kinds 4/5 (before a closing parenthesis) after the operand's text, before its
+	/// last ")" when it ends with one; the other kinds before the operand's text (guesses from the
+	/// file format's kinds: 0/2/4/6 spaces, 1/3/5 line breaks). Tokens: the attribute token (Attr,
+	/// option 0x40, the 16-bit spacing) stands before the token it belongs to: after the operand's
+	/// own operands (as the operand's tail, 庢), or for kinds 4/5 after the whole operand, as the
+	/// token reader (DependencyNode.ParseFormula) attaches it.
+	/// </summary>
+	internal partial class 悛 : 庢
+	{
+		private int Kind => spacing & 0xFF;
+
+		private int Count => spacing >> 8;
+
+		private void AppendSpacing(ref EscapedNameBuffer text)
+		{
+			char c = (Kind & 1) != 0 ? '\n' : ' ';
+			for (int i = 0; i < Count; i++)
+			{
+				text.삾(c);
+			}
+		}
+
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			if (Kind == 4 || Kind == 5)
+			{
+				EscapedNameBuffer inner = default(EscapedNameBuffer);
+				operand.AppendText(ref state, tail, ref inner);
+				string written = inner.ToString();
+				if (written.EndsWith(")"))
+				{
+					text.식(written.Substring(0, written.Length - 1));
+					AppendSpacing(ref text);
+					text.삾(')');
+				}
+				else
+				{
+					text.식(written);
+					AppendSpacing(ref text);
+				}
+				return;
+			}
+			AppendSpacing(ref text);
+			operand.AppendText(ref state, tail, ref text);
+		}
+
+		/// <summary>The attribute token itself (庢.鳮, and EmitToken).</summary>
+		void 庢.鳮(ref CalcEngine.CalcContext state)
+		{
+			EmitToken(ref state);
+		}
+
+		internal override void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			state.emitter.WriteToken(턁());
+			state.emitter.WriteByte(0x40);
+			state.emitter.WriteUInt16(spacing);
+		}
+
+		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		{
+			if (Kind == 4 || Kind == 5 || tail != null)
+			{
+				operand.蛇(ref state, tail);
+				EmitToken(ref state);
+				return;
+			}
+			operand.蛇(ref state, this);
+		}
+	}
+}
