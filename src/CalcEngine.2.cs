@@ -254,21 +254,24 @@ internal sealed partial class CalcEngine : 鲴 {
       壔.䰚 sheetRef;
       壔.䭥.NameTable2 names;
       壔.䭥 name;
-      壔.ExternalBookKey key;
-      // For an internal book, FindExternalBook is given false as its second argument. A
-      // path-qualified book goes through GetOrAdd on the external reference table.
-      if (this.IsInternalBook()) {
-        book = this.workbook.FindExternalBook(cursor.ObjectName, false);
-      } else {
-        key = new 壔.ExternalBookKey(cursor.Path, cursor.ObjectName);
-        book = this.workbook.GetExternalReferencesInternal().GetOrAdd(key);
+      // The readable copy finds the book of an internal name (FindExternalBook) or adds a link keyed by
+      // path and book name (ExternalBookKey, GetOrAdd): V1's link pool does both through
+      // xa.FindBook(name, create), given the path and book name joined as ParsedReference joins them.
+      TextCursor bookName = cursor.ObjectName;
+      if (!cursor.Path.AtEnd) {
+        EscapedNameBuffer joined = new EscapedNameBuffer(cursor.Path.Remaining + cursor.ObjectName.Remaining);
+        cursor.Path.CopyTo(ref joined);
+        cursor.ObjectName.CopyTo(ref joined);
+        bookName = new TextCursor(cursor.ObjectName.Locale, joined);
       }
-      sheetRef = this.workbook.GetPivotCachesInternal().GetOrAdd(book, (壔.AreaReferencePtg.AreaEndPtg)null, (壔.AreaReferencePtg.AreaEndPtg)null, false);
+      book = this.workbook.GetExternalReferencesInternal().FindBook(bookName, true);
+      sheetRef = this.workbook.GetPivotCachesInternal().뽔(book, (壔.AreaReferencePtg.AreaEndPtg)null, (壔.AreaReferencePtg.AreaEndPtg)null, false);
       compiler.Position.뽔((覝)sheetRef);
       names = book.셳();
-      name = names.Find(0, cursor.Name);
+      name = names.뽔(0, cursor.Name);
       if (name == null) {
-        name = names.Add(0, cursor.Name, (string)null, (壔.Formula2)null, (壔.另)null, 壔.䭥.NameFlags.ExternalDefault);
+        // Added with no flags, as a copied formula's external name is (Formula.CopyContext.cs).
+        name = names.뽔(0, cursor.Name, (string)null, (壔.Formula2)null, (壔.另)null, default(壔.䭥.NameFlags));
       }
       compiler.Position.뽔((覝)name);
       kernelIndex++;
@@ -295,13 +298,23 @@ internal sealed partial class CalcEngine : 鲴 {
     /// The cursor is cleared before parsing so that no state from a previous reference leaks into
     /// this one.
     /// </summary>
+    /// <summary>
+    /// Whether a parsed reference is a sheet-level one that normal parsing binds to the parsed sheet
+    /// (ParsedReference.IsSheetLevel, asked of core-book: requests.tsv). No build shows what makes a
+    /// reference sheet-level; until that is known none is, so references keep the form they were
+    /// typed in (a plain A1 stays a plain reference, not Sheet1!A1).
+    /// </summary>
+    private static bool IsSheetLevel(ref ParsedReference reference) {
+      return false;
+    }
+
     private bool ReadReference() {
       cursor = default(ParsedReference);
       currentOp = cursor.Parse(this.workbook, ref lexer, rowOffset, columnOffset, referenceStyle, allowsFullReference);
       if (currentOp != 壔.儍.쀉.뽔) {
         // In normal parse mode, an unresolved sheet-level reference is bound, and its token is
         // promoted to the sheet-qualified cell or area kind.
-        if (this.contextKind == 矰.뽔 && cursor.IsSheetLevel() && !cursor.Resolved && !this.isComplete) {
+        if (this.contextKind == 矰.뽔 && IsSheetLevel(ref cursor) && !cursor.Resolved && !this.isComplete) {
           cursor.SetSheet(this.sheet);
           if (currentOp == 壔.儍.쀉.흞) {
             currentOp = 壔.儍.쀉.ᾏ;

@@ -651,7 +651,11 @@ internal sealed partial class CalcEngine : 鲴
 			Count += 1.0;
 			if (Target != null)
 			{
+#if CALC_UNCALLED_READABLE
+				// Unreached: a target column is set only by FrameSlot.Init, which nothing calls; its walker
+				// (Walker, 凇.GetWalker, 凇.GetSheet/FirstColumn) is the readable copy's and declared nowhere.
 				Target.GetWalker(ref context, index, Column).Emit(ref context);
+#endif
 				return false;
 			}
 			return CollectValues || CollectAndCount;
@@ -665,9 +669,13 @@ internal sealed partial class CalcEngine : 鲴
 				int endRow = context.EndRow;
 				// Narrows the context to the matching block in the target column for the visit,
 				// then restores the caller's row bounds.
+#if CALC_UNCALLED_READABLE
+				// Unreached: a target column is set only by FrameSlot.Init, which nothing calls; its walker
+				// (Walker, 凇.GetWalker, 凇.GetSheet/FirstColumn) is the readable copy's and declared nowhere.
 				context.StartRow = Target.drf + offset;
 				context.EndRow = context.StartRow + length - 1;
 				Target.GetSheet().GetColumn(Target.FirstColumn + Column).Visit(ref context);
+#endif
 				context.StartRow = startRow;
 				context.EndRow = endRow;
 			}
@@ -676,10 +684,14 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			if (Target != null)
 			{
+#if CALC_UNCALLED_READABLE
+				// Unreached: a target column is set only by FrameSlot.Init, which nothing calls; its walker
+				// (Walker, 凇.GetWalker, 凇.GetSheet/FirstColumn) is the readable copy's and declared nowhere.
 				if (Target.GetWalker(ref context, index, Column).Test(ref context))
 				{
 					Count += 1.0;
 				}
+#endif
 				return false;
 			}
 			return true;
@@ -999,9 +1011,11 @@ internal sealed partial class CalcEngine : 鲴
 			else
 			{
 				operand.dnp.SetLength(0);
-				if (((壔.匬)operand).IsPending())
+				// The readable copy's IsPending/Resolve (declared nowhere): an empty criterion counts
+				// as 0, as a blank criterion cell does in the sheet functions (guess).
+				if (((壔.匬)operand).IsEmpty())
 				{
-					((壔.匬)operand).Resolve();
+					((壔.匬)operand).ZeroIfEmpty();
 				}
 			}
 			mask = MaskFor(GetComparison());
@@ -1223,6 +1237,9 @@ internal sealed partial class CalcEngine : 鲴
 					}
 					return;
 				}
+#if CALC_UNCALLED_READABLE
+				// Unreached: a target column is set only by FrameSlot.Init, which nothing calls; its walker
+				// (Walker, 凇.GetWalker, 凇.GetSheet/FirstColumn) is the readable copy's and declared nowhere.
 				Walker walker = slot.Target.GetWalker(ref context, index, slot.Column);
 				int origin = context.ParseCursor.Row;
 				if (slot.CollectValues)
@@ -1252,6 +1269,7 @@ internal sealed partial class CalcEngine : 鲴
 						}
 					}
 				}
+#endif
 				return;
 			}
 			// A non-number criterion can match numbers only through NotEqual. A literal error
@@ -1260,6 +1278,9 @@ internal sealed partial class CalcEngine : 鲴
 			{
 				if (slot.Target != null)
 				{
+#if CALC_UNCALLED_READABLE
+				// Unreached: a target column is set only by FrameSlot.Init, which nothing calls; its walker
+				// (Walker, 凇.GetWalker, 凇.GetSheet/FirstColumn) is the readable copy's and declared nowhere.
 					Walker walker = slot.Target.GetWalker(ref context, index, slot.Column);
 					if (slot.CollectValues)
 					{
@@ -1281,6 +1302,7 @@ internal sealed partial class CalcEngine : 鲴
 						}
 						context.ParseCursor.Advance();
 					}
+#endif
 					return;
 				}
 				// With no target, all values match, so the whole span is added at once. The count

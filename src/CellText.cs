@@ -376,9 +376,9 @@ class 䋮 : 䑘, TextCollector
     internal 헹 GetBounds(int top, int height) { return new 헹(this.Left, top, this.Width, height); }
 
     /// <summary>
-    /// For formula cells, re-evaluates the current value and rebuilds its text. It returns true
-    /// when the rebuild fails, so the whole row is redone, and otherwise returns true only if the
-    /// renderer marks this row as changed.
+    /// For formula cells, re-evaluates the current value and lays its text out again. It returns
+    /// true when the new text differs, so the whole row is redone, and otherwise returns true only
+    /// if the renderer marks this row as changed.
     /// </summary>
     internal bool Refresh(另 renderer, int row, int top, int height)
     {

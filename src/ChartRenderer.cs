@@ -238,9 +238,9 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         if (!Bounds.Equals(bounds))
         {
             _layout.뽔(bounds);
-            // Guess: SpreadsheetGear.6.cs names the four change bits only Value1..8; a size change raises
-            // the bit the chart's shapes (ShapeBase) read as Layout, taken to be Value2.
-            Dirty.Add(ㇶ.얱 | ㇶ.쓼 | ㇶ.쑇 | ㇶ.쎒, ChangeFlags.Value2);
+            // A size change raises the bit the chart's shapes (ShapeBase) read as Layout: Value4
+            // (files-shapes, from the V0 twin's member order; Value8 = Rebuild).
+            Dirty.Add(ㇶ.얱 | ㇶ.쓼 | ㇶ.쑇 | ㇶ.쎒, ChangeFlags.Value4);
         }
     }
 

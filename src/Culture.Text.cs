@@ -68,6 +68,100 @@ internal partial class 霌
 		return text.찎() == 0 ? string.Empty : new string(text.컢(), 1, text.찎());
 	}
 
+	/// <summary>
+	/// Finds the first match of pattern[patternStart..] in text at or after from (0-based): returns
+	/// its start, or -1, with matchEnd one past its end (IRange.Find/Replace). With wildcards on,
+	/// '*' stands for any run (greedy: the longest match from the leftmost start), '?' for one
+	/// character and '~' makes the next '*', '?' or '~' plain. No build holds the body; written
+	/// from the caller (SpreadsheetGear/_.CellRange.cs) and the V0 call shapes.
+	/// </summary>
+	internal int 뽔(ref EscapedNameBuffer text, int from, out int matchEnd, ref EscapedNameBuffer pattern, int patternStart, bool caseSensitive, bool wildcards)
+	{
+		matchEnd = -1;
+		int textLength = text.찎();
+		int patternLength = pattern.찎() - patternStart;
+		char[] t = textLength == 0 ? new char[1] : text.컢();
+		char[] p = pattern.찎() == 0 ? new char[1] : pattern.컢();
+		// Tokens: the pattern's characters with escapes resolved; kind 0 = literal, 1 = '?', 2 = '*'.
+		char[] tokens = new char[Math.Max(patternLength, 0)];
+		byte[] kinds = new byte[tokens.Length];
+		int count = 0;
+		for (int i = 0; i < patternLength; i++)
+		{
+			char c = p[1 + patternStart + i];
+			if (wildcards && c == '~' && i + 1 < patternLength && IsEscapable(p[2 + patternStart + i]))
+			{
+				tokens[count] = p[2 + patternStart + i];
+				kinds[count++] = 0;
+				i++;
+			}
+			else
+			{
+				tokens[count] = c;
+				kinds[count++] = (byte)(!wildcards ? 0 : c == '?' ? 1 : c == '*' ? 2 : 0);
+			}
+		}
+		for (int start = Math.Max(from, 0); start <= textLength; start++)
+		{
+			// reach[j]: the tokens before j can match text[start..position).
+			bool[] reach = new bool[count + 1];
+			reach[0] = true;
+			for (int j = 0; j < count && kinds[j] == 2; j++)
+			{
+				reach[j + 1] = true;
+			}
+			int best = reach[count] ? start : -1;
+			for (int position = start; position < textLength; position++)
+			{
+				char ch = t[1 + position];
+				bool[] next = new bool[count + 1];
+				bool any = false;
+				for (int j = 0; j < count; j++)
+				{
+					if (!reach[j])
+					{
+						continue;
+					}
+					if (kinds[j] == 2)
+					{
+						next[j] = true;
+						next[j + 1] = true;
+					}
+					else if (kinds[j] == 1 || (caseSensitive ? tokens[j] == ch : SameChar(tokens[j], ch)))
+					{
+						next[j + 1] = true;
+					}
+				}
+				for (int j = 0; j < count; j++)
+				{
+					if (next[j] && kinds[j] == 2)
+					{
+						next[j + 1] = true;
+					}
+				}
+				for (int j = 0; j <= count; j++)
+				{
+					any |= next[j];
+				}
+				reach = next;
+				if (reach[count])
+				{
+					best = position + 1;
+				}
+				if (!any)
+				{
+					break;
+				}
+			}
+			if (best >= 0)
+			{
+				matchEnd = best;
+				return start;
+			}
+		}
+		return -1;
+	}
+
 	private bool SameChar(char first, char second)
 	{
 		return first == second || ToUpper(first) == ToUpper(second);

@@ -167,6 +167,9 @@ internal partial class 壔
 				/// <summary>The pool whose links are written.</summary>
 				internal 壔.AreaReferencePtg.xa 엀;
 
+#if CALC_UNCALLED_READABLE
+				// Uncalled: nothing makes an xo (the binary writer of the link records, V4); it names V4
+				// members of the link (쬱, dtc, 칍) that no V1 file declares.
 				internal void 쐲(壔.AreaReferencePtg link)
 				{
 					BiffRecordStream writer = this.쓹;
@@ -308,6 +311,7 @@ internal partial class 壔
 						}
 					}
 				}
+#endif
 			}
 
 			private sealed class NameWriter
@@ -387,6 +391,8 @@ internal partial class 壔
 				this.SetValues(sheet);
 			}
 
+#if CALC_UNCALLED_READABLE
+			// Uncalled; it names V4 members and types (慐, ehl, sg_ꇆ) no V1 file declares.
 			internal 慐 쐲(ref CalcEngine.CalcContext context, int column, int row)
 			{
 				if (this.Values() != null)
@@ -395,6 +401,7 @@ internal partial class 壔
 				}
 				return 戅.뽔(ref context, ValueError.Ref);
 			}
+#endif
 
 			internal 戅 읎()
 			{
@@ -458,7 +465,9 @@ internal partial class 壔
 			{
 				if (this.Values() != null)
 				{
-					this.Values().삾(ref context);
+					// V4 삾(ref ctx) on the cached sheet: its values in the context's rows and columns
+					// go to the collecting function (戅.CollectValues, guess).
+					this.Values().CollectValues(ref context);
 					return;
 				}
 				context.삾(ValueError.Ref);
@@ -482,13 +491,15 @@ internal partial class 壔
 				for (int i = context.StartCol; i <= last; i++)
 				{
 					CellColumn row = this.Values().삾(i);
-					if (row.엀(context.StartRow, context.EndRow))
+					if (row.HasAny(context.StartRow, context.EndRow))
 					{
 						this.LinkValues().줺(i)[i].쐲(row, context.StartRow, context.StartRow, context.EndRow - context.StartRow + 1, false);
 					}
 				}
 			}
 
+#if CALC_UNCALLED_READABLE
+			// Uncalled; it names V4 members and types (慐, ehl, sg_ꇆ) no V1 file declares.
 			internal void 쐲(ref CalcEngine.CalcContext context, sg_ꇆ target)
 			{
 				if (this.Values() != null)
@@ -498,6 +509,7 @@ internal partial class 壔
 				}
 				context.삾(ValueError.Ref);
 			}
+#endif
 
 			internal void 쐲(ref CalcEngine.CalcContext context, 壔.凇 target)
 			{

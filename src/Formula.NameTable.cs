@@ -134,7 +134,7 @@ internal partial class 壔
 								item.쐲(A_0);
 								item = this.Intern(item);
 								A_0.GetPackage().폕.NameList.AddAndReference(item);
-								this.GetContext().핌();
+								this.GetContext().EndParse();
 								return;
 							}
 							((XmlPartReader)A_0).SkipIgnorable();
@@ -169,7 +169,7 @@ internal partial class 壔
 								item.쓹(A_0);
 								item = this.Intern(item);
 								A_0.GetPackage().폕.NameList.AddAndReference(item);
-								this.GetContext().핌();
+								this.GetContext().EndParse();
 								return;
 							}
 							((XmlPartReader)A_0).SkipIgnorable();
@@ -203,7 +203,7 @@ internal partial class 壔
 						item.엀(A_0);
 						item = this.Intern(item);
 						A_0.GetPackage().폕.NameList.AddAndReference(item);
-						this.GetContext().핌();
+						this.GetContext().EndParse();
 						return;
 					}
 					((XmlPartReader)A_0).SkipIgnorable();
@@ -509,7 +509,7 @@ internal partial class 壔
 				{
 					if (target != null && this.GetWorkbook().SaveLinkValues)
 					{
-						bool savedFlag = calc.풅();
+						bool savedFlag = calc.ExitSuppressingStaleRepairNow();
 						formula = null;
 						壔.Formula2 sourceFormula = target.ᝨ();
 						if (sourceFormula != null)
@@ -526,7 +526,7 @@ internal partial class 壔
 							formula = calc.Intern((壔.Formula2) calc.GetErrorValue(SpreadsheetGear.ValueError.Ref));
 						}
 						// This restores the calc flag that was saved before the copy.
-						calc.쎒(savedFlag);
+						calc.EnterSuppressingStaleRepairNow(savedFlag);
 					}
 					dhr = target;
 				}
@@ -558,7 +558,7 @@ internal partial class 壔
 				}
 				if (recalculate)
 				{
-					calc.핌();
+					calc.EndParse();
 				}
 			}
 		}

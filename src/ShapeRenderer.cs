@@ -25,7 +25,7 @@ internal class ShapeRenderer : ShapeBase {
 
 	internal override void Visit<T>(RenderAction options, Action<T> visitor) {
 		if (pictureRenderer != null) {
-			ImageSource image = pictureRenderer.GetImage();
+			GraphicRenderer image = pictureRenderer.GetImage();
 			if (image != null) {
 				image.Visit<T>(options, visitor);
 			}
@@ -176,7 +176,7 @@ internal class ShapeRenderer : ShapeBase {
 					pictureRenderer.SetCropped(false);
 					// An uncropped picture keeps any destination rectangle already set and only
 					// falls back to the full shape size when none exists.
-					if (!pictureRenderer.GetDestinationRect().IsSet()) {
+					if (!pictureRenderer.HasDestinationRect()) {
 						pictureRenderer.SetDestinationRect(0, 0, device.PointsToPixelsX(GetShape().Width), device.PointsToPixelsY(GetShape().Height));
 					}
 				}
@@ -260,12 +260,17 @@ internal class ShapeRenderer : ShapeBase {
 		}
 		// Every text update starts from a cleared renderer, so settings from an earlier text frame
 		// never carry over.
-		textRenderer.SetStandardBox(textRenderer.숨() == 샃.컢);
-		textRenderer.SetEnabled(true);
-		// Keeping text upright and allowing rotation are both tied to the auto rotation flag.
+		// Readable SetStandardBox = V6 osf(text box): taken as option A, the exact box (no extra pixel,
+		// TextBlock.GetPixelBounds) for a text box (guess).
+		textRenderer.SetOptionA(textRenderer.숨() == 샃.컢);
+		// The V6 copy (ShapeBase+ShapeXXX.cs, 隐) sets osf(text box), osb(true), osj(wrap), ose(wrap)
+		// with wrap = !㒆(); V6 CellLayout.SetAlignmentFlags (ose, osj, osb, osd) = V1 䪵.뽔(wrap,
+		// enabled) (SetOptionM, B, J, N) gives osb = J, osj = B, ose = M. osf (the standard-box flag)
+		// is paired by guess (option A, above).
+		textRenderer.SetOptionJ(true);
 		bool upright = !textRenderer.IsAutoRotation();
-		textRenderer.SetKeepUpright(upright);
-		textRenderer.SetAllowRotation(upright);
+		textRenderer.SetOptionB(upright);
+		textRenderer.SetOptionM(upright);
 		textRenderer.Layout(context);
 	}
 
@@ -323,13 +328,17 @@ internal class ShapeRenderer : ShapeBase {
 	private void DrawCommentArrow(RenderContext context) {
 		if (Arrowhead.ArrowheadPair.HasCalloutPointer(this)) {
 			if (textRenderer != null) {
-				textRenderer.PrepareLayer(context, RenderLayer.Overlay);
+				// Readable PrepareLayer(context, RenderLayer.Overlay) = V1 UIElement.RemoveUIElements
+				// (the base opens the item on the context: BeginItem); the mode is a guess.
+				textRenderer.RemoveUIElements(context, UIElementsMode.Paint);
 			}
 			context.BeginGroup();
-			bool rightToLeft = context.GetLayoutDirection(this) == LayoutDirection.RightToLeft;
-			// In right-to-left layout the comment pointer is offset by the negated horizontal and
-			// vertical shifts; left-to-right uses no offset.
-			commentConnector = Arrowhead.ArrowheadPair.UpdateCalloutArrowhead(this, commentConnector, rightToLeft ? -GetHorizontalShift() : 0, rightToLeft ? -GetVerticalShift() : 0);
+			// When the context draws the shape on its own surface (state 셳, as RenderPass.BeginItem
+			// and CellDecoration read it), the pointer is shifted back by the shape's origin; else it
+			// keeps sheet coordinates (guess: readable GetLayoutDirection(this) == RightToLeft with
+			// the horizontal/vertical shifts = the shape's X/Y).
+			bool ownSurface = context.GetGraphicsState(this) == 룼.셳;
+			commentConnector = Arrowhead.ArrowheadPair.UpdateCalloutArrowhead(this, commentConnector, ownSurface ? -GetX() : 0, ownSurface ? -GetY() : 0);
 			Color color = ShapeUtilities.GetColor(GetShape().Line, true);
 			더 brush = context.CreateSolidBrush(color, true);
 			퉰 pen = context.CreateStyledPen(color, 1d, 꼛.삾, 꿐.삾, LineDashStyle.Solid);
@@ -398,9 +407,9 @@ internal class ShapeRenderer : ShapeBase {
 			base.Draw(context, style, null, null);
 		}
 
-		internal override void PrepareLayer(RenderContext context, RenderLayer renderLayer) {
-			frame.PrepareLayer(context, renderLayer);
-			base.PrepareLayer(context, renderLayer);
+		internal override void RemoveUIElements(RenderContext context, UIElementsMode mode) {
+			frame.RemoveUIElements(context, mode);
+			base.RemoveUIElements(context, mode);
 		}
 	}
 }

@@ -788,7 +788,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					cursor .MoveNext ();
 				}
-				얱 ();
+				// V1 얱(): the shown text may change height, so the rows are fitted again (guess: the
+				// readable copy calls OnNumberFormatChanged() here, declared in no build).
+				InvalidateRows ();
 				if (changed )
 					OnChanged (躐 .셳 );
 			}

@@ -186,7 +186,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 				{
 					int column = ((j + 1 < columnCount) ? columns.셳(j).쀉() : finalColumn);
 					bool changed = false;
-					sheet.뽔(row, column, previousRow, previousColumn, showGrid, gridColor, defaultColor, flag, out pair.vertical.Style, out pair.vertical.Color, out pair.horizontal.Style, out pair.horizontal.Color, ref changed);
+					sheet.GetGridlineBorders(row, column, previousRow, previousColumn, showGrid, gridColor, defaultColor, flag, out pair.vertical.Style, out pair.vertical.Color, out pair.horizontal.Style, out pair.horizontal.Color, ref changed);
 					// A change reported for a cell marks its row in the owner.
 					if (changed)
 					{

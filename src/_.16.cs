@@ -539,9 +539,10 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				other.뽔(((LayoutElement)this).윛());
 				other.뽔(context, range, value);
 				other.뽔(context, range);
-				// When both layouts hold plain text, a string compare is enough. Otherwise the
-				// full line layouts are compared.
-				if (lineLayout.GetText().쵸() && other.lineLayout.GetText().쵸())
+				// When neither format output holds text of its own (V0 buffer slot 0 = length 0,
+				// V1 EscapedNameBuffer.쵸() = IsEmpty()), a compare of the shown strings is enough.
+				// Otherwise the full line layouts are compared.
+				if (lineLayout.GetText().IsEmpty() && other.lineLayout.GetText().IsEmpty())
 				{
 					if (!string.Equals(base.Text(), ((TextElement)other).Text()))
 					{
@@ -714,8 +715,8 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				else if (num == 0)
 				{
 					// Unformatted general alignment: text goes left, other values go right unless
-					// the format code matches 49.
-					hAlign = ((!flag && 関.뽔(range).cze().종() != 49) ? HAlign.Right : HAlign.Left);
+					// the number format id is 49 (text; V0 range format 뾯().뺲(), V1 CellFormatAccess.줺(); the range's own FormatAccess is private).
+					hAlign = ((!flag && new Worksheet.CellRange.CellFormatAccess(関.뽔(range)).줺().GetFormatId() != 49) ? HAlign.Right : HAlign.Left);
 				}
 				else if (num == -90)
 				{

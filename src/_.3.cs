@@ -677,12 +677,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	private static void NotifyColumnRows(CellColumn column, int firstRow, int lastRow)
 	{
-		column.뽔(firstRow, lastRow, defaultCallback);
+		column.VisitFormulas(firstRow, lastRow, defaultCallback); // V1 뽔(int, int, 걂) (core-sheet's pointer; guess)
 	}
 
 	private static void NotifyColumnRows(CellColumn column, int firstRow, int lastRow, 걂 callback)
 	{
-		column.뽔(firstRow, lastRow, callback);
+		column.VisitFormulas(firstRow, lastRow, callback);
 	}
 
 	internal void CheckSameWorkbook(SpreadsheetGear.ISheet sheet, string operation)
@@ -1043,7 +1043,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		CellColumn[] columns = ckf;
 		foreach (CellColumn column in columns)
 		{
-			column.셳();
+			column.ReleaseSegments(); // V1 셳()
 		}
 		// The columns are swapped for the shared empty array, so later clamps against ckf.Length
 		// skip every column.
@@ -1170,7 +1170,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		if (MarkColumnsDirty(flag, row, firstColumn, lastRow, lastColumn))
 		{
-			GetWorkbookSet().calcEngine.셳(false);
+			GetWorkbookSet().calcEngine.CalculatePending(false); // V1 셳(false): the marked cells are calculated (guess, as Worksheet.cs/_.15.cs call it)
 		}
 	}
 
@@ -1206,7 +1206,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			comments.뽔(source.comments);
 			autoCalc = source.autoCalc;
 			horizontalBreaks.CopyFrom(source.horizontalBreaks);
-			this.뽔(source.짯());
+			// V1 this.뽔(source.짯()): as many calc chains as the source (guess: the chain count, made
+			// through ChannelCollection.GetOrCreate up to the last index).
+			int chainCount = source.짯();
+			if (chainCount > 0)
+				GetOrCreate(ckb, chainCount - 1);
 			RegisterSheet();
 			EscapedNameBuffer name = ckb.addressBuffer;
 			name.쀉(ref source.formatKey);
@@ -1391,7 +1395,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	private void ResetComments(bool redraw)
 	{
 		comments.뽔(redraw);
-		this.얱();
+		ClearPrimaryLayoutPending(); // V1 얱() (core-sheet's pointer)
 	}
 
 	private void RefreshAutoFilter()

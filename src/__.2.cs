@@ -395,10 +395,13 @@ internal partial class CellColumn : 㡎 {
             previous.쀉(GetNodeLink());
             return previous;
         }
+#if CALC_UNCALLED_READABLE
+        // Uncalled; ArrayGuard.쳃() is declared nowhere (asked of core-book with 쓼(꼖, int)).
         [System.Runtime.CompilerServices.SpecialName]
         internal bool Ớ() {
             return this.폕()[this.퉫()].쳃();
         }
+#endif
         [System.Runtime.CompilerServices.SpecialName]
         internal SpreadsheetGear.ValueError ḥ() {
             // Error codes are stored in the numeric slot as doubles and are read back through an
@@ -446,8 +449,13 @@ internal partial class CellColumn : 㡎 {
         internal int CountItems() {
             return this.폕()[this.퉫()].쎒(this.찎(), this.턁());
         }
+        /// <summary>
+        /// Gives the cell its own chain link before it is evaluated out of turn (CalcContext.PrepareCurrent):
+        /// V1 calls ArrayGuard.쓼(book, row), declared nowhere; ArrayGuard.쑇 splits the single row off
+        /// a shared link, which is what the evaluation needs (guess; asked of core-book).
+        /// </summary>
         internal void Collapse() {
-            this.폕()[this.퉫()].쓼(this.찎(), this.턁());
+            this.폕()[this.퉫()].쑇(this.찎(), this.턁());
         }
         internal int GetRunKind() {
             return this.폕()[this.퉫()].식(this.찎(), this.턁());

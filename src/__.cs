@@ -138,11 +138,13 @@ internal partial class CellColumn : 㡎
 		return Segments.Storage[found].DataOffset + index - Segments.Storage[found].FirstIndex;
 	}
 
+#if V0_NO_V1_CALLER // V1 method with no caller in any build (name and argument count grepped); its body names members no build declares
 	[SpecialName]
 	internal bool HasContextFlag()
 	{
 		return Context.풊();
 	}
+#endif
 
 	[SpecialName]
 	internal ChainLink[] ChainLinks()
@@ -1083,6 +1085,7 @@ internal partial class CellColumn : 㡎
 		return false;
 	}
 
+#if V0_NO_V1_CALLER // V1 method with no caller in any build (name and argument count grepped); its body names members no build declares
 	internal void CopyValues(ref CalcEngine.CalcContext context, double[] target, int offset)
 	{
 		for (int count = FirstSpan(ref context); count != 0; count = NextSpan(ref context))
@@ -1127,6 +1130,7 @@ internal partial class CellColumn : 㡎
 			}
 		}
 	}
+#endif
 
 	/// <summary>
 	/// Logical values read as 0.0, and in read-only mode they also record a value error. Error
@@ -1148,6 +1152,7 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
+#if V0_NO_V1_CALLER // V1 method with no caller in any build (name and argument count grepped); its body names members no build declares
 	internal void CopyValue(ref CalcEngine.CalcContext context, double[] target, int offset)
 	{
 		switch (Locate(ref context.ParseCursor))
@@ -1167,6 +1172,7 @@ internal partial class CellColumn : 㡎
 			return;
 		}
 	}
+#endif
 
 	internal void WriteValues(ref CalcEngine.CalcContext context, 壔.剼 target, int row, int column)
 	{
@@ -1232,6 +1238,7 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
+#if V0_NO_V1_CALLER // V1 method with no caller in any build (name and argument count grepped); its body names members no build declares
 	internal int Compare(ref CalcEngine.CalcContext context, 壔.凇 evaluator, out bool hasValue)
 	{
 		hasValue = true;
@@ -1252,6 +1259,7 @@ internal partial class CellColumn : 㡎
 			return -evaluator.퉫(ref context);
 		}
 	}
+#endif
 
 	/// <summary>
 	/// Returns the first row whose value matches pattern, or -1 when none does. Text and formula
