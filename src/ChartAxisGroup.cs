@@ -75,13 +75,6 @@ internal class ChartAxisGroup
         _owner = null;
     }
 
-    internal void ApplyLayout(AxisLayout layout)
-    {
-        _categoryAxis.ApplyLayout(layout);
-        _valueAxis.ApplyLayout(layout);
-        _seriesAxis.ApplyLayout(layout);
-    }
-
     internal void Relocate(壔.䳏 relocator)
     {
         _categoryAxis.Apply(relocator);
@@ -159,11 +152,9 @@ internal class ChartAxisGroup
             _valueAxis.GetOptions().AdjustLoaded(chartGroup);
             _seriesAxis.GetOptions().AdjustLoaded(chartGroup);
 
-            // Bar plots swap orientation, so the category axis is laid out rotated.
-            if (chartGroup.GetPlotKind() == ChartGroupType.Bar)
-            {
-                _categoryAxis.ApplyLayout(AxisLayout.Rotated, true);
-            }
+            // A bar plot's rotated axes are not recorded on the axis: the renderer (AxisSet.Initialize,
+            // ChartAxis.IsVertical) reads the orientation from the chart's AxisUsage. The decompiled
+            // "rotated layout" call on the category axis had no V1 member and was dropped (guess).
         }
     }
 
@@ -508,29 +499,11 @@ internal class ChartAxisGroup
 
         internal void ApplyRadarLayout()
         {
-            bool isRadar = false;
-            ChartGroup.ChartGroupCollection chartGroups = GetChart().GetChartGroups();
-
-            for (int i = 0; i < chartGroups.Count; ++i)
-            {
-                ChartGroupType kind = chartGroups.GetList().셳(i).GetPlotKind();
-
-                if (kind == ChartGroupType.Radar)
-                {
-                    isRadar = true;
-                }
-            }
-
-            if (isRadar)
-            {
-                for (int j = 0; j < _groups.쓼(); ++j)
-                {
-                    ChartAxisGroup group = _groups.셳(j);
-                    // Rotated is applied before Radial for every group.
-                    group.ApplyLayout(AxisLayout.Rotated);
-                    group.ApplyLayout(AxisLayout.Radial);
-                }
-            }
+            // Nothing to record: a radar chart's radial axes are not kept on the axes. The renderer
+            // picks the radar layout from the chart's AxisUsage (AxisSet.Initialize, usage.얱()).
+            // The decompiled body ("rotated, then radial layout" on each group's axes when any
+            // chart group is a radar) had no V1 member on the axis and was dropped (guess); the
+            // BIFF chart read still calls this after its groups are normalized.
         }
 
         internal ChartAxisGroup GetOrCreate(int index)

@@ -152,6 +152,16 @@ internal partial class 壔
 		}
 #endif
 
+		/// <summary>
+		/// Whether a name's formula refers to the sheet (V1 Formula2.쐲(Worksheet), declared nowhere):
+		/// a range on it, as DefinedName's sheet copy decides (guess).
+		/// </summary>
+		private static bool RefersToSheet(Formula2 formula, Worksheet sheet)
+		{
+			GridRect area = default(GridRect);
+			return formula.TryGetRange(sheet, ref area);
+		}
+
 		internal 另 쐲(另 A_0, bool A_1)
 		{
 			坪 ckl = sourceSheet.ckd;
@@ -226,7 +236,7 @@ internal partial class 壔
 					if (!핌)
 					{
 						result = ckl2.GetDefinedNamesInternal().쐲(A_0.찎(), targetSheet, false);
-						if (result == null && firstOption && A_0.ᝨ() != null && (ckl2 != ckl || A_0.ᝨ().쐲(sourceSheet)))
+						if (result == null && firstOption && A_0.ᝨ() != null && (ckl2 != ckl || RefersToSheet(A_0.ᝨ(), sourceSheet)))
 						{
 							result = 쐲(A_0, targetSheet);
 						}

@@ -104,16 +104,14 @@ internal partial class 壔
 			return this.GetWorkbook();
 		}
 
-#if CALC_UNCALLED_READABLE
-		// Uncalled (the ᠯ() callers are V3 files of another class); Formula2.쿛() is declared nowhere.
 		/// <summary>The kind of the name's formula, as 䭥.첿 reports it for a link; none without one.</summary>
 		internal 矌 ᠯ()
 		{
+			// 矌 is V4's name of NodeFlags (see 䭥.첿), 쿛() its GetFlags().
 			if (drr != null)
-				return drr.쿛();
+				return (矌)(ushort)drr.GetFlags();
 			return 矌.쐲;
 		}
-#endif
 
 		/// <summary>Removes the name: it keeps no formula (the filter database name of a sheet whose filter is switched off).</summary>
 		internal void 팠()

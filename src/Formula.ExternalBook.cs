@@ -493,7 +493,7 @@ internal partial class 壔
 					CellColumn row = this.Values().삾(i);
 					if (row.HasAny(context.StartRow, context.EndRow))
 					{
-						this.LinkValues().줺(i)[i].쐲(row, context.StartRow, context.StartRow, context.EndRow - context.StartRow + 1, false);
+						this.LinkValues().쀉(i)[i].FillGapsFrom(row, context.StartRow, context.StartRow, context.EndRow - context.StartRow + 1, false);
 					}
 				}
 			}
@@ -630,7 +630,28 @@ internal partial class 壔
 
 			internal bool 쓹(ref CalcEngine.CalcContext context, 壔.凇 target)
 			{
-				return this.sheet == null || this.sheet.삾(ref context, target);
+				return this.sheet == null || CheckSheet(ref context, this.sheet, target);
+			}
+
+			/// <summary>
+			/// Whether the formula cells of the context's area on the sheet are calculated (V4
+			/// Worksheet.삾(ref ctx, 凇), declared in no V1 file; the V0 sheet base's uncalled 븹(ref ctx,
+			/// columns, cursor) walks the columns the same way): each column's CellColumn.CheckRange, which
+			/// records the first cell not calculated yet in target (its row; the column here) and stops.
+			/// </summary>
+			private static bool CheckSheet(ref CalcEngine.CalcContext context, Worksheet sheet, 壔.凇 target)
+			{
+				CellColumn[] columns = sheet.ckf;
+				int last = Math.Min(context.EndCol, columns.Length - 1);
+				for (int column = context.StartCol; column <= last; column++)
+				{
+					if (!columns[column].CheckRange(ref context, target))
+					{
+						target.dra = column;
+						return false;
+					}
+				}
+				return true;
 			}
 
 			internal void 욇(ref CalcEngine.CalcContext context)
@@ -804,10 +825,11 @@ internal partial class 壔
 								return;
 							case "e":
 							{
-								((sg_읎)reader).죜.쓹(value);
+								// V4 parses the text through its reader's text cursor (sg_읎.죜); V1's TextCursor
+								// reads an error text the same way. Error text that does not parse becomes #N/A.
+								TextCursor errorText = new TextCursor(this.parent.owner.owner.GetCulture(), value);
 								ValueError error;
-								// Error text that does not parse becomes #N/A.
-								if (!((sg_읎)reader).죜.쐲(out error))
+								if (!errorText.TryParseError(out error))
 								{
 									error = ValueError.NA;
 								}

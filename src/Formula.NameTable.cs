@@ -339,7 +339,9 @@ internal partial class 壔
 			}
 			if (dhv != null)
 			{
-				return dhv.쿛();
+				// 矌 is V4's name of NodeFlags (same bits: V4's flag tests in sg__.4.9.cs and its function
+				// nodes' 쩪 | 쿛 = V1's 16512), 쿛() its GetFlags(); the two high V1 bits do not fit in 矌.
+				return (壔.矌)(ushort)dhv.GetFlags();
 			}
 			return 壔.矌.쐲;
 		}
@@ -408,7 +410,7 @@ internal partial class 壔
 
 		internal override void CopyFrom(壔.䭥 A_0)
 		{
-			this.쐲(ref A_0.dht, A_0.dhu, A_0.dhv, A_0.dhp, sg_㣕.쐲(A_0.dhx));
+			this.쐲(ref A_0.dht, A_0.dhu, A_0.dhv, A_0.dhp, (A_0.dhx == null ? null : (byte[])A_0.dhx.Clone()) /* V4 sg_㣕.쐲: a copy of the kept record bytes (guess) */);
 		}
 
 		internal void 쐲(ref EscapedNameBuffer A_0, int A_1, 壔.Formula2 A_2, 壔.䭥.NameFlags A_3, byte[] A_4)
@@ -550,11 +552,14 @@ internal partial class 壔
 				base.RestoreReferences(state);
 				if (A_0 && state != 0u)
 				{
-					if (壔.뽔(previousKind))
+					// V4: 壔.뽔(kind), calc.훚(), calc.ᠯ() (no V1 file declares them). As 另.SetFormula does
+					// when a name's formula changes (guess): a formula that was volatile (the flag test of
+					// Formula2.IsVolatile, 矌 being NodeFlags) marks the engine dirty, then it recalculates.
+					if (((壔.NodeFlags)previousKind & (壔.NodeFlags.쀉 | 壔.NodeFlags.삾 | 壔.NodeFlags.셳 | 壔.NodeFlags.쪤)) != 0)
 					{
-						calc.훚();
+						calc.MarkDirty();
 					}
-					calc.ᠯ();
+					calc.Recalculate(false);
 				}
 				if (recalculate)
 				{

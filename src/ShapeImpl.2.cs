@@ -1290,6 +1290,32 @@ internal partial class ShapeFactory
                 this.duplicatedShape = duplicatedShape;
                 this.index = index;
             }
+
+            /// <summary>
+            /// The undo record is dropped: the detached duplicate is deleted without notice
+            /// (joined from the other build's copy, _.8.2.cs akc.비).
+            /// </summary>
+            internal void 쀉()
+            {
+                this.duplicatedShape.Delete(false);
+            }
+
+            /// <summary>
+            /// The original is deleted before the duplicate is re-attached at the saved index,
+            /// which puts the duplicate back into the original's place (joined from the other
+            /// build's copy, _.8.2.cs akc.븹). The sheet's shape collection is taken from the
+            /// original before its delete clears it (that copy took it from the duplicate's sheet).
+            /// </summary>
+            internal void 뽔()
+            {
+                ShapeCollection shapes = this.originalShape._shapes;
+                this.originalShape.Delete();
+                this.duplicatedShape._shapes = shapes;
+                this.duplicatedShape._parentGroup = shapes.EnsureRootShape(true);
+                // The duplicate was made without a collection, so it was not counted yet.
+                shapes.AddShapeRefs(1);
+                shapes.EnsureChildShapes(true).Insert(this.duplicatedShape, this.index);
+            }
         }
 
         /// <summary>

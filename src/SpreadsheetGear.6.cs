@@ -81,7 +81,8 @@ internal interface Cell {
     void SetText(ref EscapedNameBuffer buffer, EscapedNameBuffer.NameEntry[] entries);
 }
 internal interface LayerInfo {
-    팥 GetLayer();
+    /// <summary>The layer's anchor point (V1 name 뽔: _.17.cs ShapeElement, Arrowhead.2.cs call it so).</summary>
+    팥 뽔();
 }
 internal interface IViewHost {
     /// <summary>

@@ -715,8 +715,9 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				else if (num == 0)
 				{
 					// Unformatted general alignment: text goes left, other values go right unless
-					// the number format id is 49 (text; V0 range format 뾯().뺲(), V1 CellFormatAccess.줺(); the range's own FormatAccess is private).
-					hAlign = ((!flag && new Worksheet.CellRange.CellFormatAccess(関.뽔(range)).줺().GetFormatId() != 49) ? HAlign.Right : HAlign.Left);
+					// the cell's number format id is 49 (text "@"; V0 range.뾯().뺲(), V1 the sheet's
+					// CellFormat.NumberFormat().GetFormatId(), as core-sheet pointed).
+					hAlign = ((!flag && context.윛().GetFormat(쟐(), 픿()).NumberFormat().GetFormatId() != 49) ? HAlign.Right : HAlign.Left);
 				}
 				else if (num == -90)
 				{
@@ -1462,7 +1463,12 @@ internal enum 䭪
 	얱 = 0x100,
 	왦 = 0x200,
 	윛 = 0x400,
-	쟐 = 0x800
+	쟐 = 0x800,
+	/// <summary>
+	/// The clip bit of a cell's text segment (CellText.cs, V1 䋮, which copies these flags): V0's
+	/// flag set has a 13th member that V0's cell layout never reads (view-layout, request 381).
+	/// </summary>
+	Clip = 0x1000
 }
 
 /// <summary>

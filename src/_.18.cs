@@ -2848,7 +2848,11 @@ internal class 沥 :
             shapes.PrepareIds();
             if (IsEmbeddedInShapes())
             {
-                shapes.EnsureRootShape(false).쑇();
+                // The chart sheet's drawing needs a patriarch with its ids before the write: a root
+                // made here (without an id) gets them as PrepareIds gives an existing root
+                // (decompiled 쑇(), guess: PrepareForSave; this collection is the chart's own user
+                // shapes, so no chart shape is reached again).
+                shapes.EnsureRootShape(false).PrepareForSave();
             }
         }
     }

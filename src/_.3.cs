@@ -41,7 +41,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// The refresh runs only when the value really changes and 㞙() holds.
 				if (this.㞙())
 				{
-					this.쳃();
+					this.NotifyListeners(); // V1 쳃() (V0 뼊(): every window restricts its selection)
 					this.뽔(default(迺));
 				}
 			}
@@ -254,7 +254,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		comments.뽔();
 		if (getChartShapes() != null)
 		{
-			getChartShapes().왦();
+			getChartShapes().RefreshAll(); // V1 왦() (files-shapes)
 		}
 	}
 
@@ -408,6 +408,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		return pageSetupData = new PageSetup2(this);
 	}
 
+	/// <summary>
+	/// Precision as displayed (V0 쁪()/빰(bool), btz): number cells and formula results are rounded
+	/// to what their number format shows (CellColumn.FlushRange, 戅 number sets with notify,
+	/// ArrayGuard flag 삾). The field keeps its first name, autoRecalc.
+	/// </summary>
 	internal bool getSuspended()
 	{
 		return autoRecalc;
@@ -524,7 +529,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void AutoFitRowsIfNeeded()
 	{
-		if (hasCustomLayout || (chartDrawing != null && chartDrawing.식()))
+		if (hasCustomLayout || (chartDrawing != null && chartDrawing.HasPendingChanges()))
 		{
 			// A custom layout, or drawings that report a need, trigger an auto-fit over every row,
 			// 0 to 1048575.
@@ -731,7 +736,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		if (chartDrawing != null)
 		{
 			this.쵸();
-			chartDrawing.쟐();
+			chartDrawing.ApplyPendingLayout(); // V1 쟐() (files-shapes)
 		}
 	}
 
@@ -883,7 +888,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		ShapeFactory.ShapeImpl.ShapeCollection shapes = chartDrawing;
 		if (shapes != null)
 		{
-			shapes.쀉(firstRow, firstColumn, lastRow, lastColumn);
+			shapes.ShiftComments(firstRow, firstColumn, lastRow, lastColumn); // V1 쀉(4 ints) (files-shapes)
 		}
 	}
 
@@ -894,7 +899,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void clearViews()
 	{
-		dirtyState.삾();
+		dirtyState.Update(); // V1 삾(): the outline levels brought up to date (guess: Outline2's one uncalled no-argument member besides the lock check)
 		borderResolver.쓼();
 		this.쵸();
 	}
@@ -1342,11 +1347,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				return;
 			}
-			shapes.쪤().ChartImpl.쑇(redraw);
+			shapes.GetLast().ChartImpl.쑇(redraw); // V1 쪤(): the chart sheet's chart shape, as GetChart() takes it
 		}
 		else
 		{
-			chartDrawing.삾(redraw);
+			chartDrawing.EnsureGroupBuilder(redraw); // V1 삾(bool) (files-shapes)
 		}
 	}
 

@@ -952,7 +952,11 @@ internal partial class Worksheet
     /// </summary>
     internal void 뽔(꼖 workbookSet, int cell, ref double value)
     {
-      this.쀉(workbookSet).쾗(cell, this.왦(workbookSet)).뽔(ref value);
+      // V1 sheet.쾗(row, 왦(set)).뽔(ref value): the cell's number format rounds the result to what it
+      // shows (precision as displayed; flag 삾 is set on formula cells by CellColumn.FlushRange,
+      // which rounds the number cells the same way). V0 twin: sheet.뼶(row, column) = the cell's
+      // format. The column is the chain owner's (CellColumn.Epoch).
+      this.쀉(workbookSet).GetNumberFormat(cell, workbookSet.GetChains()[cellIndex].Owner.Epoch).RoundToDisplayed(ref value);
       if (value == 0d)
       {
         complexFlag = 0;
@@ -1302,8 +1306,13 @@ internal partial class Worksheet
       cursor.Index += 1;
     }
 
+    /// <summary>
+    /// Whether the cell is being evaluated now (flag 쀉: set by 쎒() through Navigator.쭙() in
+    /// CalcContext.PrepareCurrent, cleared by 얱()); Navigator.Ớ() asks it so that AttachChain does not
+    /// move a cell that is on the evaluation stack (was a private 뽔() with no caller).
+    /// </summary>
     [SpecialName]
-    private bool 뽔()
+    internal bool 쳃()
     {
       return (this.숨() & Worksheet.ArrayGuard.CellFlags.쀉) != 0;
     }

@@ -395,13 +395,11 @@ internal partial class CellColumn : 㡎 {
             previous.쀉(GetNodeLink());
             return previous;
         }
-#if CALC_UNCALLED_READABLE
-        // Uncalled; ArrayGuard.쳃() is declared nowhere (asked of core-book with 쓼(꼖, int)).
+        /// <summary>CalcContext.AttachChain: the cell is not moved into another chain when this is true. ArrayGuard.쳃() is declared nowhere (asked of core-book).</summary>
         [System.Runtime.CompilerServices.SpecialName]
         internal bool Ớ() {
             return this.폕()[this.퉫()].쳃();
         }
-#endif
         [System.Runtime.CompilerServices.SpecialName]
         internal SpreadsheetGear.ValueError ḥ() {
             // Error codes are stored in the numeric slot as doubles and are read back through an

@@ -1080,4 +1080,30 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 	}
+
+	internal partial class CommentCollection
+	{
+		// Release members of the validation entry that the range-edit undo above calls on its
+		// copies (ChartEntry.식() clones). Written from those callers, after the conditional-format
+		// rule's pair the same undo uses (ConditionRule.쎒() calls 식(), which gives back its
+		// formats). Kept in this file (not the entry's own, _.9.cs / _.CommentCollection.cs) so
+		// they build only together with their one caller.
+		internal partial class ChartEntry
+		{
+			/// <summary>The undo record is dropped: the kept copy gives back its two formulas.</summary>
+			internal void 셳()
+			{
+				this.삾();
+			}
+
+			/// <summary>
+			/// The copy is let go (its area became empty after the edit): both held formulas are
+			/// released, as Register() does for the entries of a sheet's list.
+			/// </summary>
+			internal void 삾()
+			{
+				this.Register();
+			}
+		}
+	}
 }

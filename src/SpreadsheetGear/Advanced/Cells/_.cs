@@ -253,9 +253,13 @@ internal partial class 戅 : ChannelCollection
 	internal void 쀉(int row, int column, double value, bool notify)
 	{
 		CellColumn cells = 쀉(column)[column];
+		// V0 after the set: if (notify && sheet.쁪()) sheet.뼶(row, column).븹(ref stored value): with
+		// precision as displayed on (V1 Worksheet.getSuspended()/setSuspended, V0 쁪/빰, which round
+		// every number cell through ResetCells) the cell's number format rounds the value to what it
+		// shows. Rounding before the set stores the same value.
+		if (notify && cke.getSuspended())
+			cke.GetNumberFormat(row, column).RoundToDisplayed(ref value);
 		cells.SetNumber(row, value, true);
-		// V0 then told the sheet's cell change tracker (sg_썀.쁪()/뼶) when notify was set; V1 holds no
-		// cell change tracker (nothing turns tracking on), so notify only names the caller's intent.
 		return;
 	}//쀉
 	#region 븹
@@ -271,8 +275,10 @@ internal partial class 戅 : ChannelCollection
 		{
 			if (magnitude >= 2.2250738585072014E-308)
 			{
+				// Precision as displayed, as in 쀉 above.
+				if (notify && cke.getSuspended())
+					cke.GetNumberFormat(row, column).RoundToDisplayed(ref value);
 				cells.SetNumber(row, value, true);
-				// V0 told the cell change tracker here when notify was set; V1 holds none (see 쀉 above).
 			}
 			else
 			{

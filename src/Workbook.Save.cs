@@ -1,0 +1,161 @@
+using System;
+using System.IO;
+using SpreadsheetGear;
+
+/// <summary>
+/// The save of one sheet or one range (IWorksheet and IRange SaveAs, SaveToMemory and
+/// SaveToStream): the text formats write the cells through the csv writer
+/// (Worksheet.CsvExporter.Export); the package formats write a workbook of the same set that holds
+/// a copy of the sheet alone (Worksheet.CopyFrom, as ISheet.CopyAfter copies into another
+/// workbook) through the package writer (OpenXmlPackage).
+/// </summary>
+internal partial class 坪
+{
+	/// <summary>The file at path is created (or replaced) and written as the stream overload writes.</summary>
+	internal void 뽔(Worksheet sheet, Worksheet.CellRange range, string path, FileFormat fileFormat)
+	{
+		if (path == null)
+		{
+			throw new ArgumentNullException("path");
+		}
+		// The format is checked before the file is made, so a refused format leaves no empty file.
+		CheckSaveFormat(fileFormat);
+		using (FileStream stream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite, FileShare.None))
+		{
+			뽔(sheet, range, stream, fileFormat);
+		}
+	}
+
+	/// <summary>The bytes that the stream overload writes.</summary>
+	internal byte[] 뽔(Worksheet sheet, Worksheet.CellRange range, FileFormat fileFormat)
+	{
+		using (MemoryStream stream = new MemoryStream())
+		{
+			뽔(sheet, range, stream, fileFormat);
+			return stream.ToArray();
+		}
+	}
+
+	/// <summary>
+	/// Writes sheet, or only range of it when range is not null, to stream in fileFormat. CSV is
+	/// comma-separated text in the single-byte code page; UnicodeText is tab-separated UTF-8 text
+	/// behind its byte order mark (the csv writer writes that mark when told unicode).
+	/// </summary>
+	internal void 뽔(Worksheet sheet, Worksheet.CellRange range, Stream stream, FileFormat fileFormat)
+	{
+		if (stream == null)
+		{
+			throw new ArgumentNullException("stream");
+		}
+		sheet.cjl();
+		CheckSaveFormat(fileFormat);
+		switch (fileFormat)
+		{
+		case FileFormat.CSV:
+			Worksheet.CsvExporter.Export(sheet, range, stream, null, false, ',');
+			break;
+		case FileFormat.UnicodeText:
+			Worksheet.CsvExporter.Export(sheet, range, stream, new System.Text.UTF8Encoding(false), true, '\t');
+			break;
+		default:
+			SaveSheetCopy(sheet, range, stream, fileFormat);
+			break;
+		}
+	}
+
+	/// <summary>
+	/// Refuses a format that no writer of the library writes. Excel8: no build holds a writer of
+	/// the binary workbook stream (only the chart substreams are written), so a binary save is
+	/// refused here rather than written half.
+	/// </summary>
+	private static void CheckSaveFormat(FileFormat fileFormat)
+	{
+		switch (fileFormat)
+		{
+		case FileFormat.CSV:
+		case FileFormat.UnicodeText:
+		case FileFormat.OpenXMLWorkbook:
+		case FileFormat.OpenXMLWorkbookMacroEnabled:
+			return;
+		case FileFormat.Excel8:
+			throw new NotSupportedException("Saving in the binary workbook format (Excel8) is not supported.");
+		default:
+			throw new ArgumentOutOfRangeException("fileFormat");
+		}
+	}
+
+	/// <summary>
+	/// The package save of one sheet: a workbook of the same set, with the date system of this
+	/// one, gets a copy of the sheet under its own name, visible; for a range, the cells of the
+	/// copy outside the range are cleared (guess: the range keeps its address). The workbook joins
+	/// the set only while it is copied and written; then its sheet is removed, as a deleted sheet is
+	/// (its formulas leave the set's chains), and the workbook is closed.
+	/// </summary>
+	private void SaveSheetCopy(Worksheet sheet, Worksheet.CellRange range, Stream stream, FileFormat fileFormat)
+	{
+		坪 workbook = new 坪(workbookSet, workbookSet.GetWorkbooks().GetUniqueName(), false);
+		workbook.Date1904 = Date1904;
+		workbookSet.AddWorkbook(workbook);
+		bool copied = false;
+		try
+		{
+			Worksheet copy = workbook.뽔(0, sheet.Type);
+			copy.CopyFrom(sheet);
+			copied = true;
+			if (copy.Name != sheet.Name)
+			{
+				// CopyFrom decorates the name when the new workbook already holds it, which here
+				// can only be the copy itself.
+				copy.Name = sheet.Name;
+			}
+			if (copy.Visible != SheetVisibility.Visible)
+			{
+				copy.Visible = SheetVisibility.Visible;
+			}
+			if (range != null)
+			{
+				ClearOutside(copy, range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1);
+			}
+			OpenXmlPackage package = OpenXmlPackage.CreateForWrite(stream, workbook, fileFormat);
+			package.Save();
+		}
+		finally
+		{
+			try
+			{
+				if (copied)
+				{
+					workbook.뽔(0, workbook.sheetCount - 1);
+				}
+			}
+			finally
+			{
+				workbook.Close();
+			}
+		}
+	}
+
+	/// <summary>Clears every cell of sheet above, below, left and right of the area.</summary>
+	private static void ClearOutside(Worksheet sheet, int firstRow, int firstColumn, int lastRow, int lastColumn)
+	{
+		const int maxRow = 1048575;
+		const int maxColumn = 16383;
+		IRange cells = ((IWorksheet)sheet).Cells;
+		if (firstRow > 0)
+		{
+			cells[0, 0, firstRow - 1, maxColumn].Clear();
+		}
+		if (lastRow < maxRow)
+		{
+			cells[lastRow + 1, 0, maxRow, maxColumn].Clear();
+		}
+		if (firstColumn > 0)
+		{
+			cells[firstRow, 0, lastRow, firstColumn - 1].Clear();
+		}
+		if (lastColumn < maxColumn)
+		{
+			cells[firstRow, lastColumn + 1, lastRow, maxColumn].Clear();
+		}
+	}
+}
