@@ -1113,15 +1113,17 @@ internal sealed partial class CalcEngine : 鲴
 				links[index].Begin();
 				index = links[index].헴();
 			}
-			// RootUnit is disabled while its links are begun and is committed afterwards.
-			RootUnit.SetEnabled(false);
+			// RootUnit's waiting runs are merged into its main list before its links are begun, and
+			// the chain is marked dirty afterwards, as CalcChain.RefreshFormulas does (guess, calc-engine
+			// s5-4: the readable copy's SetEnabled(false)/Commit(); no build holds those names).
+			RootUnit.MergeSlots(false);
 			int rootIndex = RootUnit.GetHead();
 			while (rootIndex != 0)
 			{
 				links[rootIndex].Begin();
 				rootIndex = links[rootIndex].헴();
 			}
-			RootUnit.Commit();
+			RootUnit.SetDirtyFlag();
 			needsRefresh = true;
 		}
 	}
@@ -1138,10 +1140,13 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal override void MarkDirty()
 	{
-		// The third chain (삾) is reset and state refreshed after the base invalidation, in that order.
+		// After the base invalidation the recalculation version is bumped (guess, calc-engine s5-4:
+		// the readable copy's RefreshState(); BumpVersion had no caller, and the version readers -
+		// charts, validations, pictures - compare CommitVersion() stamps). The readable copy also
+		// reset the engine's circular chain (base.삾.Reset()): no CalcChain member of that shape
+		// fits (Clear would drop the circular formulas), so it is left out.
 		base.MarkDirty();
-		base.삾.Reset();
-		RefreshState();
+		BumpVersion();
 	}
 
 #if CALC_UNCALLED_READABLE

@@ -31,7 +31,10 @@ internal partial class 壔
 				if (name.千() != targetSheet.ckd)
 				{
 					TextCursor key = new TextCursor(ckl.GetWorkbookSetCulture(), name.찎());
-					entry = area.얱().셳().뽔(index, key, null, null, (name.千() == targetSheet.ᭋ()) ? name : null, default(䭥.NameFlags));
+					// V4 compared with a second workbook accessor of the target sheet (ᭋ()) that V1's
+					// Worksheet lacks; guess (calc-engine s5-4): the entry is bound to the live name when
+					// the name is the source workbook's own (always so for a 㬧 holding a defined name).
+					entry = area.얱().셳().뽔(index, key, null, null, (name.千() == sourceSheet.ckd) ? name : null, default(䭥.NameFlags));
 					얱().Position.뽔((覝)entry);
 					name = null;
 				}
@@ -173,7 +176,9 @@ internal partial class 壔
 			{
 				return result;
 			}
-			bool 핌 = A_0.핌();
+			// V4 핌(): guess (calc-engine s5-4) the function-name flag: a function name is matched at
+			// workbook level only, never recreated per sheet.
+			bool 핌 = A_0.IsFunctionName();
 			bool resolved = false;
 			if (!핌)
 			{
@@ -319,7 +324,9 @@ internal partial class 壔
 		internal override 䰚 牛(䰚 A_0)
 		{
 			坪 ckl = targetSheet.ckd;
-			䰚.QuoteEntry uj = (extraOption ? ckl.ᦽ() : ckl.GetPivotCachesInternal());
+			// V4 took a second sheet-reference table (ᦽ()) while an external name's formula is
+			// copied (extraOption); V1's workbook holds one table, so both use it (guess, calc-engine s5-4).
+			䰚.QuoteEntry uj = ckl.GetPivotCachesInternal();
 			꼖 cby = ckl.workbookSet;
 			AreaReferencePtg source = A_0.얱();
 			AreaReferencePtg.AreaEndPtg first = A_0.쩪();

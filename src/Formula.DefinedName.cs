@@ -747,6 +747,12 @@ internal partial class 壔
 			}
 		}
 
+		/// <summary>The function-name flag (a macro or add-in function name), for the copy context.</summary>
+		internal bool IsFunctionName()
+		{
+			return IsFunction;
+		}
+
 		private bool IsFunction
 		{
 			get { return (dro & Flags.Function) != 0; }

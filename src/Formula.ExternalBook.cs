@@ -43,6 +43,15 @@ internal partial class 壔
 			return isInternal;
 		}
 
+		/// <summary>
+		/// True for a DDE or OLE link (V4 쬱(): its names are items, which give #REF! rather than #NAME?
+		/// when unresolved). V1's links are workbook links only (no reader makes another kind): false.
+		/// </summary>
+		internal bool 쬱()
+		{
+			return false;
+		}
+
 		/// <summary>True for the add-in functions' link (its names are functions).</summary>
 		internal bool 쪤()
 		{
@@ -475,12 +484,19 @@ internal partial class 壔
 
 			internal void 쓹(ref CalcEngine.CalcContext context)
 			{
+#if CALC_UNCALLED_READABLE
+				// V4 walk 쀉(ref ctx) of the cached sheet: V1's 戅 holds one walk only (CollectValues).
 				if (this.Values() != null)
 				{
 					this.Values().쀉(ref context);
 					return;
 				}
 				context.삾(ValueError.Ref);
+#else
+				// Uncalled (calc-engine s5-4): its only callers, 䰚.쓹(ref ctx) (Wwf_fdh.cs) and the span
+				// form (Formula.ExternalBookSpan.cs), have no caller; V1 holds no such sheet walk.
+				throw new NotSupportedException();
+#endif
 			}
 
 			internal void 엀(ref CalcEngine.CalcContext context)
@@ -656,12 +672,19 @@ internal partial class 壔
 
 			internal void 욇(ref CalcEngine.CalcContext context)
 			{
+#if CALC_UNCALLED_READABLE
+				// V4 walk 식(ref ctx) of the cached sheet: V1's 戅 holds one walk only (CollectValues).
 				if (this.Values() != null)
 				{
 					this.Values().식(ref context);
 					return;
 				}
 				context.삾(ValueError.Ref);
+#else
+				// Uncalled (calc-engine s5-4): its only callers, 䰚.욇(ref ctx) (Wwf_fdh.cs) and the span
+				// form (Formula.ExternalBookSpan.cs), have no caller; V1 holds no such sheet walk.
+				throw new NotSupportedException();
+#endif
 			}
 
 			private 戅 LinkValues()

@@ -54,6 +54,9 @@ internal partial class 壔
 				return new 壔.䭥(this);
 			}
 
+#if CALC_UNCALLED_READABLE
+			// The BIFF ExternName read (V4): uncalled, the .xls reader builds no external book list
+			// (Workbook.Biff.cs); it names V4 link kinds (뽔() as a bool, 쬱(), NameTable2.dun) V1 lacks.
 			internal void 쐲(BiffRecordStream A_0)
 			{
 				// The offset is recorded only when the first item is read. It marks where this
@@ -119,6 +122,7 @@ internal partial class 壔
 				item = this.Intern(item);
 				A_0.Cache.NameList.AddAndReference(item);
 			}
+#endif
 
 			internal void 쐲(StyleElementReader A_0)
 			{
@@ -594,7 +598,8 @@ internal partial class 壔
 			// error value is returned.
 			if (dhv != null && A_0.TryMarkVisited((object) this, ref dhs, out flag, out num2))
 			{
-				dhv.ꊍ(ref A_0, A_1);
+				// V4 ꊍ: the formula evaluated into the target, as 另.쐲(ref ctx, 凇) does with Calc.
+				dhv.Calc(ref A_0, A_1);
 				A_0.UnmarkVisited((object) this, ref dhs, flag, num2);
 				return;
 			}
@@ -613,6 +618,8 @@ internal partial class 壔
 			return SpreadsheetGear.ValueError.Ref;
 		}
 
+#if CALC_UNCALLED_READABLE
+		// Uncalled (no 䭥.쓹(ref ctx, 凇) call anywhere); V4 镖 on Formula2 is declared by no build.
 		internal void 쓹(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			if (dhr != null)
@@ -630,6 +637,7 @@ internal partial class 壔
 			}
 			((壔.匬) A_1).SetError(ref A_0, this.엀());
 		}
+#endif
 
 		internal void 쐲(ref CalcEngine.CalcContext A_0)
 		{
@@ -677,6 +685,8 @@ internal partial class 壔
 			return true;
 		}
 
+#if CALC_UNCALLED_READABLE
+		// Uncalled (no 䭥.쓹(ref ctx) call anywhere); V4 羒 on Formula2 is declared by no build.
 		internal void 쓹(ref CalcEngine.CalcContext A_0)
 		{
 			if (dhv != null && this.켔())
@@ -685,6 +695,7 @@ internal partial class 壔
 				this.칍();
 			}
 		}
+#endif
 
 		internal void 쐲(out TextCursor A_0)
 		{
@@ -775,7 +786,7 @@ internal partial class 壔
 		{
 			A_0.WriteStartElement("definedName");
 			A_0.WriteTextAttribute("name", ref dht);
-			if (dhv is 壔.杁 || dhv is 壔.檕)
+			if (dhv is 壔.ExternalReference || dhv is 壔.宨)
 			{
 				if (this.GetWorkbook().SaveLinkValues)
 				{
@@ -816,7 +827,7 @@ internal partial class 壔
 			A_0.WriteByte(length);
 			A_0.WriteByte(wide);
 			A_0.WriteStringChars(ref A_0.TextBuilder, length, wide);
-			if (dhv is 壔.杁 || dhv is 壔.檕)
+			if (dhv is 壔.ExternalReference || dhv is 壔.宨)
 			{
 				if (this.GetWorkbook().SaveLinkValues)
 				{

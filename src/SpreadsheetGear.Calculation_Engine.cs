@@ -721,7 +721,7 @@ internal sealed partial class CalcEngine : 鲴
 
       string IArguments.CurrentFunctionName
       {
-        get { return compiler.state.㬢.쐲(true); }
+        get { return compiler.state.㬢 != null ? compiler.state.㬢.쐲(true) : compiler.state.customFunctionName; }
       }
 
       IWorksheet IArguments.CurrentWorksheet

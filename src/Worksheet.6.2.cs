@@ -217,7 +217,7 @@ partial class Worksheet
         {
             get
             {
-                return this.뽔();
+                return this.쳃();
             }
         }
 

@@ -2717,6 +2717,12 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal bool oleDbOpenXmlWorkaround;
 
+	/// <summary>
+	/// Whether cells record their links to dependents and precedents (BucketRange.Add). Nothing in
+	/// this build turns it on, so no links are recorded.
+	/// </summary>
+	internal bool 䑓;
+
 	internal bool noSharedFormulas;
 
 	internal readonly bool isFrozen;

@@ -301,10 +301,10 @@ internal partial class 壔
 				state.Values.셳(1);
 				break;
 			case 匱.셳:
-				state.ecl.Ꙅ();
+				state.Values.얱();
 				break;
 			case 匱.숨:
-				state.ecl.鳮(ref state, 큌());
+				state.Values.뽔(ref state, 큌());
 				break;
 			}
 		}
@@ -416,7 +416,7 @@ internal partial class 壔
 		{
 			// The state clamps or converts the number first; a result still outside the range
 			// reports a Value error and falls back to the minimum.
-			int value = state.鳮(ToNumber(ref state), minimum, maximum);
+			int value = state.TruncateToInt(ToNumber(ref state));
 			if (value >= minimum && value <= maximum)
 			{
 				return value;
@@ -472,6 +472,7 @@ internal partial class 壔
 			return ToBool(ref state);
 		}
 
+#if V0_NO_V1_CALLER // V3 copy: no caller in any file (by name and argument count); its flag ecr (report #VALUE! for text) is no V1 CalcContext member
 		internal void ReadNumber(ref CalcEngine.CalcContext state, ref double value)
 		{
 			if (Kind() == 匱.쀉)
@@ -494,6 +495,7 @@ internal partial class 壔
 				state.삾(큌());
 			}
 		}
+#endif
 
 		internal double ToNumber(ref CalcEngine.CalcContext state)
 		{
@@ -889,7 +891,7 @@ internal partial class 壔
 		{
 			if (Kind() == 匱.쀉)
 			{
-				state.eax.鳮(dno);
+				state.Results.Add(dno);
 			}
 			else if (Kind() == 匱.숨)
 			{
@@ -899,7 +901,7 @@ internal partial class 壔
 
 		internal void Parse(ref CalcEngine.CalcContext state, ConvertFlags flags)
 		{
-			Parse(state.DefaultContext, state.IsDate1904, flags, state.벬());
+			Parse(state.DefaultContext, state.IsDate1904, flags, state.DateDayCount());
 		}
 
 		internal void Parse(霌 format, bool option, ConvertFlags flags, int position = -1)

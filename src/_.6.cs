@@ -723,7 +723,7 @@ internal partial class Worksheet
       CellColumn.ChainLink[] links = workbookSet.GetChains();
       if (this.셳())
       {
-        workbookSet.calcEngine.뽔(new CellColumn.Navigator(links[index].Owner, cell));
+        workbookSet.calcEngine.ForgetNavigator(new CellColumn.Navigator(links[index].Owner, cell));
       }
       int slot = this.GetStringIndex(ref value);
       if (slot != 0)
@@ -1187,15 +1187,13 @@ internal partial class Worksheet
         CalcEngine engine = workbookSet.calcEngine;
         if (engine.GetFrame().state.ChainHead.흞())
         {
-          var suspended = engine.식();
-          if (suspended == false)
-          {
-            engine.픿();
-          }
+          // 식() was IsCalculating; the refresh 픿() ran before the check when not nested, and
+          // CalculateCellAt refreshes itself when not nested.
+          bool suspended = engine.IsCalculating();
           var links = workbookSet.GetChains();
           if (links[this.CellIndex].쳃(cell) || this.셳())
           {
-            engine.뽔(new CellColumn.Navigator(links[this.CellIndex].Owner, cell), suspended);
+            engine.CalculateCellAt(new CellColumn.Navigator(links[this.CellIndex].Owner, cell), suspended);
           }
         }
       }
@@ -1309,7 +1307,7 @@ internal partial class Worksheet
     /// <summary>
     /// Whether the cell is being evaluated now (flag 쀉: set by 쎒() through Navigator.쭙() in
     /// CalcContext.PrepareCurrent, cleared by 얱()); Navigator.Ớ() asks it so that AttachChain does not
-    /// move a cell that is on the evaluation stack (was a private 뽔() with no caller).
+    /// move a cell that is on the evaluation stack (was the private 뽔() that ArrayGuard.IsFlagged reads).
     /// </summary>
     [SpecialName]
     internal bool 쳃()
