@@ -362,7 +362,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					while (i < length)
 					{
-						formats[i].ḥ();
+						// V0/V3 ḥ(): the saved rule copies are dropped (net.dll.cs, with the saved
+						// hyperlinks and shapes), so each format lets go of its formulas and style (guess).
+						formats[i].Release();
 						i++;
 					}
 				}
@@ -870,7 +872,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						{
 							return true;
 						}
-						return this.formula.뽔() != null && this.formula.뽔().폕();
+						return this.formula.뽔() != null && this.formula.뽔().DependsOnContext();
 					}
 
 					[SpecialName]
@@ -907,7 +909,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						if (sourceFormula != null)
 						{
 							this.formula.뽔(((戅)this.GetSheet()).뽔(), context.뽔(sourceFormula, 0, 0, 0, 0, 矰.쀉, this.GetSheet(), false));
-							context.얱().쾗();
+							context.얱().EndParse();
 						}
 					}
 

@@ -1100,7 +1100,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal void NotifyChanged()
 		{
 			owner.쑇();
-			owner.흞();
+			owner.RefreshFiltersIfNeeded(); // V1 흞() = V0 뾯 (the map's pair), V3 ꜳ()
 			owner.dirtyState.MarkRowsChanged(false);
 			GetRange().OnChanged(躐.AutoFilter);
 		}

@@ -1241,16 +1241,8 @@ internal partial class 壔
 			}
 			if (IsComposite())
 			{
-				畋 list = this as 畋;
-				if (list != null)
-				{
-					return list.ꆙ();
-				}
-				呝 reference = this as 呝;
-				if (reference != null)
-				{
-					return reference.ꍷ();
-				}
+				// V3 let two node kinds answer for themselves here (畋.ꆙ(), 呝.ꍷ(); no V1 type is
+				// known for either): their children are asked like any other node's (guess).
 				for (int i = 0; i < ChildCount(); i++)
 				{
 					if (妉(i).DependsOnContext())
@@ -1319,13 +1311,17 @@ internal partial class 壔
 
 		internal bool UsesArrays()
 		{
-			return 鷝(GetFlags());
+			// V3 tested its own flag layout (鷝); in V1 a node is taken as an array unless its
+			// result is taken whole (NodeFlags.쟐), as GetEvalResult reads the same flag (guess).
+			return (GetFlags() & NodeFlags.쟐) == 0;
 		}
 
+#if V0_NO_V1_CALLER // V3 copy: no caller in any file (by name and argument count); V3's token test is no V1 member
 		internal bool AcceptsRanges()
 		{
 			return 鳮(GetFlags());
 		}
+#endif
 
 		internal bool IsAlwaysIncluded()
 		{
@@ -1359,7 +1355,8 @@ internal partial class 壔
 			{
 				return qw.쀉 | qw.삾;
 			}
-			state.ꊈ();
+			// V3 told the state here (state.ꊈ(), no V1 member holds it; guess: nothing to record,
+			// the node taken whole is prepared as it stands).
 			return qw.뽔;
 		}
 
@@ -1379,7 +1376,8 @@ internal partial class 壔
 		{
 			if (!(this is UnaryNode) && !(this is 㵆))
 			{
-				return 黌(턁());
+				// Operator and constant tokens have codes below 32 (V3 黌).
+				return IsLowRangeCode(턁());
 			}
 			return 妉(0).IsOperatorNode();
 		}
@@ -1389,14 +1387,30 @@ internal partial class 壔
 			return (GetState() & NodeState.쀉) != 0;
 		}
 
+#if V0_NO_V1_CALLER // V3 copy: no caller in any file (by name and argument count); V3's token test is no V1 member
 		internal bool IsArrayCode()
 		{
 			return 鷝(턁());
 		}
+#endif
 
+		/// <summary>
+		/// A cell or area reference token of any class (V3 鳮(code); guess: the tokens whose node
+		/// tests positions, see IsAlwaysIncluded).
+		/// </summary>
 		internal bool IsRangeCode()
 		{
-			return 鳮(턁());
+			switch (NormalizeCharCode(턁()))
+			{
+			case 儍.쀉.흞:
+			case 儍.쀉.Area:
+			case 儍.쀉.ᰆ:
+			case 儍.쀉.AreaN:
+			case 儍.쀉.ᾏ:
+			case 儍.쀉.Area3d:
+				return true;
+			}
+			return false;
 		}
 
 		internal bool IsVolatile()
@@ -1411,7 +1425,9 @@ internal partial class 壔
 				儍.쀉 code = NormalizeCharCode(node.code);
 				if (code == 儍.쀉.픿)
 				{
-					return 죏();
+					// V3 asked the function node (죏()); V1's volatile functions carry
+					// NodeFlags.삾 (VolatileFunction), tested above, so a function is not volatile here.
+					return false;
 				}
 				int value = (int)code;
 				// These node codes make the chain volatile even when no option flag is set.
@@ -1496,10 +1512,8 @@ internal partial class 壔
 		{
 			if (ChildCount() == 0)
 			{
-				if (this is 樗)
-				{
-					((樗)this).ꆙ();
-				}
+				// V3 refreshed one leaf kind here (樗.ꆙ(); no V1 type is known for it): a leaf has
+				// nothing to refresh in V1 (guess).
 				return;
 			}
 			for (int i = 0; i < childCount; i++)
@@ -1531,9 +1545,12 @@ internal partial class 壔
 
 		internal virtual void ArrayValue(ref CalcEngine.CalcContext state, Worksheet.ArrayGuard[] values, int start, int count)
 		{
-			for (int i = 0; i < count; i++)
+			// V3's guards held their numbers (궼()); V1's ArrayGuard holds none (the column keeps the
+			// numbers in its double[] slots, handed over through ArrayValue(double[])), as
+			// StatsContext.AddValues(ArrayGuard[]) says too.
+			if (count > 0)
 			{
-				PostProcess(ref state, values[start + i].궼());
+				throw new System.NotSupportedException("ArrayGuard[] values carry no numbers in V1; pass the column's double[] slots.");
 			}
 		}
 

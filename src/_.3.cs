@@ -1079,7 +1079,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		fullRecalcPending = true;
 	}
 
-	private void RefreshFiltersIfNeeded()
+	/// <summary>V1 흞() (V0 뾯): the auto-filter's change notice calls it too (SpreadsheetGear.cs NotifyChanged).</summary>
+	internal void RefreshFiltersIfNeeded()
 	{
 		꼖 workbookSet = ckb;
 		// & binds tighter than |, so this reads as filterDirty | (pending recalc & IsRecalcAllowed()).

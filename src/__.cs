@@ -930,7 +930,7 @@ internal partial class CellColumn : 㡎
 									if (link.GetState() != 玲.삾)
 									{
 										context.hasDeferred = true;
-										context.㘯().뽔(head, linkIndex);
+										context.㘯().MoveBefore(head, linkIndex); // V1 뽔(int, int) (calc-engine's FYI)
 										link.SetState(玲.삾);
 									}
 									if (mode != 0)
@@ -945,12 +945,13 @@ internal partial class CellColumn : 㡎
 									{
 										int rangeStart = link.Start;
 										int rangeEnd = link.End;
-										if ((object)formula is 壔.䋮 dimension)
+										if ((object)formula is 壔.SheetCellReference dimension)
 										{
 											// A formula whose referenced range starts before the
 											// link's start is marked volatile and the hit is
-											// dropped.
-											if (dimension.dqi && dimension.뽔(rangeStart) < rangeStart)
+											// dropped (V0 壔.䋮 = the cell reference, dqi = its
+											// relative row).
+											if (dimension.IsRowRelative() && dimension.ResolveRow(rangeStart) < rangeStart)
 											{
 												context.isVolatileResult = true;
 												found = false;
@@ -958,8 +959,12 @@ internal partial class CellColumn : 㡎
 										}
 										else
 										{
-											壔.PairArgument pair = (壔.PairArgument)(object)formula;
-											if (pair != null && pair.뽔(rangeStart, rangeEnd))
+											// V0 PairArgument.뽔(ref first, ref last): guess, the
+											// area (V1 娾), placed from the run's first row, ends
+											// above it, so every row of the run reads rows the run
+											// has already evaluated (rangeEnd no longer needed).
+											壔.娾 pair = formula as 壔.娾;
+											if (pair != null && pair.칍() && ((pair.춆() + rangeStart) & 1048575) < rangeStart)
 											{
 												context.isVolatileResult = true;
 												found = false;
@@ -1052,7 +1057,7 @@ internal partial class CellColumn : 㡎
 					{
 						int linkIndex = Cells.Items[cursor.Column + j].CellIndex;
 						int limit = Math.Min(lastRow, links[linkIndex].End);
-						if (links[linkIndex].퉫().줺())
+						if (links[linkIndex].퉫().IsMarked()) // V1 줺(): guess, the formulas recalculated every time (ChainLink.Begin)
 						{
 							if (limit > links[linkIndex].Cursor)
 							{

@@ -1,7 +1,6 @@
 using System;
 
 using SpreadsheetGear.Advanced.Cells;
-using SpreadsheetGear.Drawing;
 using SpreadsheetGear.Shapes;
 
 namespace SpreadsheetGear
