@@ -117,7 +117,7 @@ internal sealed partial class CalcEngine : 鲴
 		CompilerState frame = this.GetFrame();
 		this.Calculate(this, ref frame.state);
 		frame.state.ResetCellState();
-		frame.state.SnapshotCell.Clear();
+		frame.state.SnapshotCell.헴();
 		return this.IsCancelled();
 	}
 	[SpecialName]
