@@ -1113,6 +1113,10 @@ internal sealed partial class CalcEngine : 鲴
 				links[index].Begin();
 				index = links[index].헴();
 			}
+			// The new formulas (queued on ColumnRange by CalcEngine.쀉) join the root chain, which
+			// CalculateRoot evaluates: the readable copy's SyncRootUnit (RootUnit.CopyFrom(ColumnRange),
+			// called nowhere; V1's CalcChain.AppendFrom moves the links; guess, runtime-calc).
+			RootUnit.AppendFrom(ColumnRange);
 			// RootUnit's waiting runs are merged into its main list before its links are begun, and
 			// the chain is marked dirty afterwards, as CalcChain.RefreshFormulas does (guess, calc-engine
 			// s5-4: the readable copy's SetEnabled(false)/Commit(); no build holds those names).

@@ -401,7 +401,7 @@ internal struct CellBlock
 			int from = first + (index - targetFirst) % length;
 			source.뽔(from, out int _, out int end, out CellFormat value);
 			int stop = Math.Min(targetLast, index + Math.Min(end, last) - from);
-			Fill(index, stop, true, value, false);
+			Fill(index, stop, true, value == null ? null : formats.Share(value), false);
 			index = stop + 1;
 		}
 	}

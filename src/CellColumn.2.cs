@@ -1040,7 +1040,7 @@ internal partial class CellColumn : 㡎
 		int link = LinkFormula(row, formula);
 		formula.堟(Calculator());
 		Cells.Items[index].InitializeEmpty(Context, link, ref CellSlots.Items[index]);
-		if (ChainLinks()[link].Owner == null)
+		if (ChainLinks()[link].폕() == null)
 		{
 			Calculator().쀉(link);
 		}

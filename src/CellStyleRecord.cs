@@ -156,12 +156,13 @@ internal class CellStyleRecord : SharedItem<CellStyleRecord, CellStyleRecord.Cel
 		}
 
 		/// <summary>
-		/// Makes a style (not built in) for a style cell format that no style names, and adds it
-		/// with one reference.
+		/// Makes a style for a style cell format that no style names (the built-in Normal, id 0,
+		/// when normal is set; else not built in), and adds it with one reference.
 		/// </summary>
-		internal void 뽔(CellFormat styleXf)
+		internal void 뽔(CellFormat styleXf, bool normal = false)
 		{
 			CellStyleRecord style = this.TakeSpare();
+			style.builtIn = normal;
 			style.styleXf = styleXf;
 			styleXf.SetCellStyle(style);
 			((SharedItem<CellStyleRecord, CellStyleCollection>)style).AddReference();

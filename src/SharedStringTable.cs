@@ -1197,7 +1197,7 @@ internal class SharedStringTable
                         t.Records[local].IncrementReference(t);
                         // Indices follow document order, so the n-th si element maps to the n-th
                         // entry, duplicates included.
-                        Indices.식(tableIndex);
+                        Indices.식(item: tableIndex);
                         break;
                     }
                 case "extLst":

@@ -677,7 +677,7 @@ internal partial class ShapeFactory : IDrawingNode
 				if (ensureRows)
 					GetOwner().Update(top + height);
 
-				GetOwner().Update(true);
+				EnsureChildShapes(true);
 
 				ShapeImpl shapeImpl = new ShapeImpl(GetWorkbook(), this, RootShape, true);
 				shapeImpl._type = kind;
@@ -771,7 +771,7 @@ internal partial class ShapeFactory : IDrawingNode
 				ChildShapeCollection.CommentCollection comments = source.GetComments();
 				if (comments != null)
 				{
-					GetOwner().Update(true);
+					EnsureChildShapes(true);
 					comments.CopyFrom(this, RootShape, row1, column1, row2, column2, targetRow1, targetColumn1, targetRow2, targetColumn2, flag);
 				}
 			}

@@ -158,6 +158,12 @@ internal partial class 坪 : 鲴, IWorkbook
 	{
 		newlyCreated = false;
 		OpenXmlPackage package = workbook.GetPackage();
+		workbook.ReopenStream();
+		styles?.ReopenStream();
+		sharedStrings?.ReopenStream();
+		core?.ReopenStream();
+		custom?.ReopenStream();
+		package.Workbook = this;
 		package.폕 = new WorkbookPools(this);
 		if (styles != null)
 		{
@@ -303,7 +309,7 @@ internal partial class 坪 : 鲴, IWorkbook
 		});
 		for (int i = 0; i < sheetCount; i++)
 		{
-			using (StyleElementReader sheetReader = package.OpenRequiredRelatedReader(package.WorkbookPart, relationshipIds[i], out SpreadsheetGear.IO.Packaging.IPackagePart part))
+			using (StyleElementReader sheetReader = reader.OpenRelatedReader(relationshipIds[i]))
 			{
 				if (((ISheet)sheets[i]).Type == SheetType.Chart)
 				{
@@ -539,6 +545,7 @@ internal partial class 坪 : 鲴, IWorkbook
 			CellFormat format = cellFormats.TakeSpare();
 			format.InitializeDefault();
 			defaultFormat = cellFormats.Intern(format);
+			((SharedItem<CellFormat, CellFormat.CellFormatCollection>)defaultFormat).AddReference();
 		}
 		return defaultFormat;
 	}
@@ -564,7 +571,7 @@ internal partial class 坪 : 鲴, IWorkbook
 			CellFormat xf = tables.StyleFormatList[0];
 			if (xf.CellStyle() == null)
 			{
-				cellStyles.뽔(xf);
+				cellStyles.뽔(xf, true);
 			}
 			normalStyle = xf.CellStyle();
 		}
@@ -601,7 +608,7 @@ internal partial class 坪 : 鲴, IWorkbook
 			xf = styleFormats.Intern(xf);
 			if (xf.CellStyle() == null)
 			{
-				cellStyles.뽔(xf);
+				cellStyles.뽔(xf, true);
 			}
 			normalStyle = xf.CellStyle();
 		}
@@ -1171,7 +1178,8 @@ internal partial class 坪 : 鲴, IWorkbook
 	/// <summary>
 	/// Opens a stream that is neither a binary nor a package workbook as a text file
 	/// (WorkbookCollection.OpenWorkbookInternal): its comma-separated values go to the first
-	/// worksheet of a new workbook, which the caller then adds to the set.
+	/// worksheet of a new workbook, which the caller then adds to the set. The text is read in the
+	/// single-byte code page the csv writer writes, unless a byte order mark names another.
 	/// </summary>
 	internal static class CsvLoader
 	{
@@ -1179,7 +1187,7 @@ internal partial class 坪 : 鲴, IWorkbook
 		{
 			坪 workbook = new 坪(workbookSet, name, displayWaitScreen);
 			Worksheet sheet = workbook.뽔(0, SheetType.Worksheet);
-			Worksheet.CsvExporter.Import(sheet, new 䟜(new System.IO.StreamReader(stream)), ',');
+			Worksheet.CsvExporter.Import(sheet, new 䟜(new System.IO.StreamReader(stream, System.Text.CodePagesEncodingProvider.Instance.GetEncoding(1252))), ',');
 			return workbook;
 		}
 	}

@@ -180,7 +180,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         this.writeSheetViews(writer);
         this.writeSheetFormat(writer);
         this.writeColumns(writer, null);
-        this.삾(writer);
+        this.WriteSheetData(writer);
         this.writeProtection(writer);
         this.writeAutoFilter(writer);
         this.writeMergeCells(writer);

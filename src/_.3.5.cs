@@ -1356,8 +1356,8 @@ internal partial class 壔
 				return qw.쀉 | qw.삾;
 			}
 			// V3 told the state here (state.ꊈ(), no V1 member holds it; guess: nothing to record,
-			// the node taken whole is prepared as it stands).
-			return qw.뽔;
+			// a node with no dependency check of its own lets the chain go on, as CheckChain's 쀉 | 삾).
+			return qw.쀉 | qw.삾;
 		}
 
 		protected virtual bool ContainsCore(int row, int column)

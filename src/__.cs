@@ -627,14 +627,14 @@ internal partial class CellColumn : 㡎
 			switch (context.ParseCursor.Kind)
 			{
 			case CellKind.Number:
-				context.AddResults(DoubleValues.Items, context.ParseCursor.Column, count);
+				context.삾(DoubleValues.Items, context.ParseCursor.Column, count);
 				break;
 			case CellKind.Formula:
 			{
 				int ready = CountReady(ref context, count);
 				if (ready != 0)
 				{
-					context.AddResults(CellSlots.Items, context.ParseCursor.Column, ready);
+					context.삾(CellSlots.Items, context.ParseCursor.Column, ready);
 				}
 				// Rows from ready onward are evaluated one at a time, after the bulk copy of the
 				// earlier ones.

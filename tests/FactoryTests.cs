@@ -1,0 +1,27 @@
+using System;
+using SpreadsheetGear;
+using Xunit;
+
+[Collection("Factory")]
+public class FactoryTests
+{
+	[Fact]
+	public void AnUnsignedBuildIsRefused()
+	{
+		Signed.Set(false);
+		Assert.Throws<InvalidProgramException>(() => Factory.GetWorkbook());
+	}
+
+	[Fact]
+	public void NumbersTextAndAFormulaAreReadBack()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 2.5;
+		cells["A2"].Value = 4;
+		cells["B1"].Value = "Total";
+		cells["B2"].Formula = "=SUM(A1:A2)*2";
+		Assert.Equal("Total", cells["B1"].Value);
+		Assert.Equal(13.0, cells["B2"].Value);
+		Assert.Equal("=SUM(A1:A2)*2", cells["B2"].Formula);
+	}
+}
