@@ -548,6 +548,13 @@ internal partial struct EscapedNameBuffer
 		return result.ToString();
 	}
 
+	public override int GetHashCode()
+	{
+		// Hashes only the live characters, so two buffers with equal text hash alike whatever
+		// their spare capacity.
+		return 繍.HashChars(chars, 1, 찎());
+	}
+
 	public override string ToString()
 	{
 		if (찎() == 0)

@@ -116,9 +116,15 @@ internal partial class 壔
 			state.PopSlot();
 		}
 
+		/// <summary>A copy (䶄) to another sheet names the target sheet where this names the source one.</summary>
 		internal override Formula2 Clone(䳏 context)
 		{
-			return this;
+			䶄 copy = context as 䶄;
+			if (copy == null || sheet == null || copy.MapSheet(sheet) == sheet)
+			{
+				return this;
+			}
+			return context.쓹(context.얱().CreateReference(턁(), copy.MapSheet(sheet), row, rowRelative, column, columnRelative, option));
 		}
 
 		/// <summary>A reference holds its sheet and cell itself: there is nothing to bind again.</summary>

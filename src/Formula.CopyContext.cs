@@ -7,6 +7,12 @@ internal partial class 壔
 {
 	internal partial class 䶄
 	{
+		/// <summary>The sheet a copied reference names: the target sheet for the source sheet, else the same sheet.</summary>
+		internal Worksheet MapSheet(Worksheet sheet)
+		{
+			return sheet == sourceSheet ? targetSheet : sheet;
+		}
+
 		internal override Formula2 漿(㬧 A_0)
 		{
 			// When source and destination sheets are the same object, a defined-name token needs

@@ -495,7 +495,7 @@ internal partial class 壔
 			{
 				TextCursor source = new TextCursor(strings, text);
 				CalcEngine parser = this.GetContext();
-				if (absolute || source.StartsWith("="))
+				if (absolute || source.Skip('='))
 				{
 					Worksheet sheet = drs;
 					if (sheet == null)
