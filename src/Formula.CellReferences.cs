@@ -208,6 +208,21 @@ internal partial class 壔
 			return base.壔(other) && ((ExternalReference)other).externalSheet == externalSheet;
 		}
 
+		/// <summary>The node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
+		internal override void 啋()
+		{
+			if (VisitCount() == 0)
+				externalSheet.AddReference();
+			base.啋();
+		}
+
+		internal override void 堟(CalcEngine owner)
+		{
+			base.堟(owner);
+			if (VisitCount() == 0)
+				externalSheet.Release();
+		}
+
 		protected override Worksheet GetSheet(ref CalcEngine.CalcContext state)
 		{
 			Worksheet first = externalSheet.쯸();
