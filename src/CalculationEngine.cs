@@ -603,8 +603,12 @@ internal sealed partial class CalcEngine : 鲴
 		}
 		else if (needsRefresh)
 		{
+			// The readable copy's base.Reset() after a calculation (RefreshChains set needsRefresh):
+			// the tree's chains take back their depth slots and are marked (鲴.ClearAll), keeping
+			// their links. ResetAll cleared every chain, so a formula moved onto its sheet's chain
+			// was dropped and never calculated again (guess, runtime-calc 2).
 			RootUnit.Clear();
-			base.ResetAll();
+			base.ClearAll();
 		}
 		needsRefresh = false;
 		needsFullRecalc = false;

@@ -1172,7 +1172,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		bool bubble3D = false;
 		if (format != null)
 		{
-			hasLines = !format.GetFormat().IsNoLine();
+			hasLines = format.GetFormat().IsLineVisible();
 			hasMarkers = format.GetMarker().HasMarker();
 			exploded = format.GetExplosion().IsExploded();
 			bubble3D = format.GetSmooth().IsBubble3D();
@@ -1192,7 +1192,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		bool exploded = GetSeries().GetFirst().GetStyle()
 			.GetExplosion()
 			.IsExploded();
-		bool hasLines = !format.GetFormat().IsNoLine();
+		bool hasLines = format.GetFormat().IsLineVisible();
 		bool hasMarkers = format.GetMarker().HasMarker();
 		bool bubble3D = format.GetSmooth().IsBubble3D();
 		return GetChartType(GetChartFamily(), shape, hasLines, hasMarkers, exploded, bubble3D, smooth);

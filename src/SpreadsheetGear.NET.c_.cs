@@ -392,10 +392,10 @@ internal partial class ShapeFactory : IDrawingNode
 
 			IShape IShapes.AddChart(double left, double top, double width, double height)
 			{
-				// In the Xls format, when the owner chart is not embedded in a shapes collection,
-				// the chart is added to the parent drawing's shapes instead, and that call does
+				// When the owner is a chart that is not embedded in a shapes collection (a chart
+				// sheet), the chart is added to the parent drawing's shapes instead, and that call does
 				// its own checks. The edit check below runs only for the local path.
-				if (GetVersion() == WorkbookFormat.Biff && !GetChartOwner().IsEmbeddedInShapes())
+				if (GetOwnerKind() == ShapeFactory.종.뽔 && !GetChartOwner().IsEmbeddedInShapes())
 					return GetOwner().Shapes.AddChart(left, top, width, height);
 				VerifyEditable();
 
@@ -513,9 +513,9 @@ internal partial class ShapeFactory : IDrawingNode
 
 			IShape IShapes.AddFormControl(FormControlType type, double left, double top, double width, double height)
 			{
-				// Same redirect as AddChart: in the Xls format with a chart that is not embedded,
+				// Same redirect as AddChart: when the owner is a chart that is not embedded,
 				// form controls go to the parent shapes.
-				if (GetVersion() == WorkbookFormat.Biff && !GetChartOwner().IsEmbeddedInShapes())
+				if (GetOwnerKind() == ShapeFactory.종.뽔 && !GetChartOwner().IsEmbeddedInShapes())
 					return GetOwner().Shapes.AddFormControl(type, left, top, width, height);
 
 				VerifyEditable();

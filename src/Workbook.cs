@@ -714,6 +714,10 @@ internal partial class 坪 : 鲴, IWorkbook
 		{
 			sheets[i].SetCachedRowIndex(i);
 		}
+		// The sheets are the workbook's calculation groups (鲴 children), as the workbook set gives
+		// its engine the workbooks after every add (꼖.AddWorkbook): else CalcEngine.CollectNodes
+		// never reaches a sheet's chains and a formula moved onto them is not calculated again.
+		SetChildren(sheets, sheetCount);
 		return sheet;
 	}
 
@@ -736,6 +740,7 @@ internal partial class 坪 : 鲴, IWorkbook
 		{
 			sheets[i].SetCachedRowIndex(i);
 		}
+		SetChildren(sheets, sheetCount);
 	}
 
 	/// <summary>

@@ -1020,7 +1020,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         {
                             if (iterator.GetFont().GetSize() != twips || !iterator.HasOwnFont())
                             {
-                                iterator.GetEditableFont().뽔(twips);
+                                iterator.GetEditableFont().SetSize(twips);
                                 iterator.MarkChanged();
                                 changed = true;
                             }

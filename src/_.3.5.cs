@@ -1351,13 +1351,19 @@ internal partial class 壔
 
 		internal virtual qw 枭(ref CalcEngine.CalcContext state, int index, 叡 context, bool force = false)
 		{
-			if (UsesArrays())
-			{
-				return qw.쀉 | qw.삾;
-			}
+			// V3 answered 쀉 | 삾 for an array node (UsesArrays) before the line below; both answers
+			// are now the same, and the operands are checked for either.
 			// V3 told the state here (state.ꊈ(), no V1 member holds it; guess: nothing to record,
-			// a node with no dependency check of its own lets the chain go on, as CheckChain's 쀉 | 삾).
-			return qw.쀉 | qw.삾;
+			// a node with no dependency check of its own lets the chain go on, as CheckChain's 쀉 | 삾)
+			// when its operands do: each operand is checked (a reference asks its sheet's chains,
+			// Worksheet.AdvanceChains), and any operand that diverts the link diverts it, as the
+			// operator and function copies (sg__.8.5.cs, IndexFunction) combine theirs with &.
+			qw result = qw.쀉 | qw.삾;
+			for (int i = 0; i < ChildCount(); i++)
+			{
+				result &= 妉(i).枭(ref state, index, context, false);
+			}
+			return result;
 		}
 
 		protected virtual bool ContainsCore(int row, int column)

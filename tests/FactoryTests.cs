@@ -24,4 +24,15 @@ public class FactoryTests
 		Assert.Equal(13.0, cells["B2"].Value);
 		Assert.Equal("=SUM(A1:A2)*2", cells["B2"].Formula);
 	}
+
+	[Fact]
+	public void AFormulaIsRecalculatedAfterItsInputChanges()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 2;
+		cells["B1"].Formula = "=A1*2";
+		Assert.Equal(4.0, cells["B1"].Value);
+		cells["A1"].Value = 5;
+		Assert.Equal(10.0, cells["B1"].Value);
+	}
 }

@@ -1,0 +1,39 @@
+internal partial class 壔
+{
+	internal abstract partial class SheetCellReference
+	{
+		/// <summary>
+		/// The dependency check of a cell reference before its link is evaluated (the 枭 that no build
+		/// holds for the reference nodes): the referenced cells, placed from the link's first row
+		/// over its index rows, are put in the state and the sheet's chains are asked
+		/// (Worksheet.AdvanceChains, its V1 caller lost). When they move the link to another chain
+		/// (the sheet's or the column's, so that a change of the cells marks it dirty) or find a
+		/// precedent not yet calculated, the link is diverted (뽔); else it goes on (쀉 | 삾).
+		/// </summary>
+		internal override qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool force = false)
+		{
+			Worksheet cells = GetSheet(ref state);
+			if (cells == null)
+			{
+				return qw.쀉 | qw.삾;
+			}
+			state.StartRow = PlacedRow(ref state);
+			state.EndRow = rowRelative ? (row + state.currentRow + index - 1) & 1048575 : row;
+			state.StartCol = state.EndCol = PlacedColumn(ref state);
+			return cells.AdvanceChains(ref state, this, mode) ? qw.뽔 : qw.쀉 | qw.삾;
+		}
+	}
+
+	internal partial class 娾
+	{
+		/// <summary>The area's dependency check, as SheetCellReference.枭 does for one cell.</summary>
+		internal override qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool force = false)
+		{
+			state.StartRow = firstRowRelative ? (firstRow + state.currentRow) & 1048575 : firstRow;
+			state.StartCol = firstColumnRelative ? (firstColumn + state.currentCol) & 16383 : firstColumn;
+			state.EndRow = lastRowRelative ? (lastRow + state.currentRow + index - 1) & 1048575 : lastRow;
+			state.EndCol = lastColumnRelative ? (lastColumn + state.currentCol) & 16383 : lastColumn;
+			return sheet.AdvanceChains(ref state, this, mode) ? qw.뽔 : qw.쀉 | qw.삾;
+		}
+	}
+}

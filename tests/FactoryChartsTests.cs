@@ -1,0 +1,32 @@
+using System;
+using SpreadsheetGear;
+using SpreadsheetGear.Charts;
+using SpreadsheetGear.Shapes;
+using Xunit;
+
+[Collection("Factory")]
+public class FactoryChartsTests
+{
+	[Fact]
+	public void AChartIsAddedGivenDataATypeAndATitleAndReadBack()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = 1.0;
+		sheet.Cells["A2"].Value = 2.0;
+		sheet.Cells["A3"].Value = 3.0;
+		IShape shape = sheet.Shapes.AddChart(10, 20, 300, 200);
+		Assert.True(shape.HasChart);
+		IChart chart = shape.Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.ChartType = ChartType.Line;
+		chart.HasTitle = true;
+		chart.ChartTitle.Text = "Totals";
+		Assert.Equal(ChartType.Line, chart.ChartType);
+		Assert.Equal("Totals", chart.ChartTitle.Text);
+		Assert.Equal(1, chart.SeriesCollection.Count);
+		Assert.EndsWith("$A$1:$A$3", (string)chart.SeriesCollection[0].Values);
+		ChartSeries.ChartCache cache = ((ChartSeries2)chart.SeriesCollection[0]).GetData().GetEvaluatedValuesRef().GetCache();
+		Assert.Equal(3, cache.Count());
+		Assert.Equal(new double[] { 1.0, 2.0, 3.0 }, new double[] { cache.GetNumber(0, out _), cache.GetNumber(1, out _), cache.GetNumber(2, out _) });
+	}
+}

@@ -1,0 +1,28 @@
+using System;
+using SpreadsheetGear;
+using Xunit;
+
+[Collection("Factory")]
+public class FactoryNamesTests
+{
+	[Fact]
+	public void ANameRefersToACellAndAFormulaUsesIt()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		Assert.Equal("Sheet1", sheet.Name);
+		cells["A1"].Value = 3;
+		sheet.Names.Add("Rate", "=Sheet1!$A$1");
+		IName rate = sheet.Names["Rate"];
+		Assert.Equal("Rate", rate.Name);
+		Assert.Equal("$A$1", rate.RefersToRange.Address);
+		Assert.Equal(3.0, rate.RefersToRange.Value);
+		cells["B1"].Formula = "=Rate*2";
+		Assert.Equal(6.0, cells["B1"].Value);
+		Assert.Equal("=Rate*2", cells["B1"].Formula);
+		cells["A1"].Value = 5;
+		Assert.Equal(5.0, sheet.Names["Rate"].RefersToRange.Value);
+		cells["C1"].Value = 1.5;
+		Assert.Equal("1.5", cells["C1"].Text);
+	}
+}
