@@ -188,6 +188,10 @@ internal struct CellBlock
 	/// <summary>Removes length runs from the i-th on.</summary>
 	internal void RemoveAt(int i, int length, bool release)
 	{
+		for (int k = i; release && k < i + length; k++)
+		{
+			entries[k].뽔()?.Release();
+		}
 		Array.Copy(entries, i + length, entries, i, count - i - length);
 		count -= length;
 	}
@@ -410,6 +414,10 @@ internal struct CellBlock
 	{
 		this = source;
 		entries = source.entries == null ? null : (Entry[])source.entries.Clone();
+		for (int i = 0; i < count; i++)
+		{
+			entries[i].뽔()?.AddReference();
+		}
 	}
 
 	/// <summary>Inserts count indices at first holding value; the last ones fall off.</summary>
@@ -451,8 +459,24 @@ internal struct CellBlock
 				Add(result, Math.Max(entries[i].삾(), last + 1), entries[i].쀉(), entries[i].뽔());
 			}
 		}
-		entries = result.ToArray();
-		count = entries.Length;
+		Replace(result.ToArray());
+	}
+
+	/// <summary>Takes runs as the store's: each run holds one reference on its format (new ones taken before old ones are let go).</summary>
+	private void Replace(Entry[] runs)
+	{
+		Entry[] old = entries;
+		int oldCount = count;
+		foreach (Entry run in runs)
+		{
+			run.뽔()?.AddReference();
+		}
+		for (int i = 0; i < oldCount; i++)
+		{
+			old[i].뽔()?.Release();
+		}
+		entries = runs;
+		count = runs.Length;
 	}
 
 	private void Add(List<Entry> result, int start, int end, CellFormat value)
@@ -492,7 +516,6 @@ internal struct CellBlock
 			}
 			Add(result, Math.Max(start + delta, first), Math.Min(end + delta, Max), entries[i].뽔());
 		}
-		entries = result.ToArray();
-		count = entries.Length;
+		Replace(result.ToArray());
 	}
 }

@@ -133,6 +133,25 @@ internal partial class 壔
 			return nameNode;
 		}
 
+		/// <summary>The name node is no child (the arguments are): the call's first use holds it too (its name entry, which the parse lets go at EndParse), and the last use lets it go.</summary>
+		internal override void 啋()
+		{
+			if (VisitCount() == 0)
+			{
+				nameNode.啋();
+			}
+			base.啋();
+		}
+
+		internal override void 堟(CalcEngine owner)
+		{
+			base.堟(owner);
+			if (VisitCount() == 0)
+			{
+				nameNode.堟(owner);
+			}
+		}
+
 		/// <summary>The name entry (䭥) the call goes through, when its name node is a name of another workbook (the add-in form), else null.</summary>
 		internal 䭥 GetNameEntry()
 		{

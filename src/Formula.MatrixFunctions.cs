@@ -18,16 +18,13 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			Matrix matrix = MatrixFunctions.ReadSquare(ref state, dji[0]);
+			Matrix.Permutation permutation;
+			int parity;
+			Matrix matrix = MatrixFunctions.ReadFactored(ref state, dji[0], result, out permutation, out parity);
 			if (matrix == null)
 			{
-				result.SetErrorFrom(ref state);
 				return;
 			}
-			Matrix.Permutation permutation = new Matrix.Permutation();
-			permutation.SetIdentity(matrix.Rows);
-			int parity;
-			matrix.Lu(permutation, out parity);
 			result.SetValue(matrix.DiagonalProduct(parity));
 		}
 	}
@@ -50,17 +47,14 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			Matrix matrix = MatrixFunctions.ReadSquare(ref state, dji[0]);
+			Matrix.Permutation permutation;
+			int parity;
+			Matrix matrix = MatrixFunctions.ReadFactored(ref state, dji[0], result, out permutation, out parity);
 			if (matrix == null)
 			{
-				result.SetErrorFrom(ref state);
 				return;
 			}
 			int n = matrix.Rows;
-			Matrix.Permutation permutation = new Matrix.Permutation();
-			permutation.SetIdentity(n);
-			int parity;
-			matrix.Lu(permutation, out parity);
 			if (matrix.DiagonalProduct(parity) == 0.0)
 			{
 				state.Error = SpreadsheetGear.ValueError.Num;
@@ -102,6 +96,26 @@ internal partial class 壔
 					matrix[row, column] = numbers[row, column];
 				}
 			}
+			return matrix;
+		}
+
+		/// <summary>
+		/// The argument as a square matrix in its LU factors (row permutation and parity out), or
+		/// null with the error set on the result.
+		/// </summary>
+		internal static Matrix ReadFactored(ref CalcEngine.CalcContext state, Formula2 argument, 凇 result, out Matrix.Permutation permutation, out int parity)
+		{
+			Matrix matrix = ReadSquare(ref state, argument);
+			if (matrix == null)
+			{
+				result.SetErrorFrom(ref state);
+				permutation = null;
+				parity = 0;
+				return null;
+			}
+			permutation = new Matrix.Permutation();
+			permutation.SetIdentity(matrix.Rows);
+			matrix.Lu(permutation, out parity);
 			return matrix;
 		}
 	}

@@ -52,6 +52,15 @@ internal partial class 壔
 			{
 				state.Engine.AppendSheetName(sheet, false, ref text);
 			}
+			AppendArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, ref text);
+		}
+
+		/// <summary>
+		/// An area as written in the context's cell (relative ends moved by that cell, wrapped to the
+		/// grid); 娾 and 宨 write their area through it.
+		/// </summary>
+		internal static void AppendArea(ref CalcEngine.CalcContext state, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, ref EscapedNameBuffer text)
+		{
 			int row1 = firstRowRelative ? (firstRow + state.currentRow) & 1048575 : firstRow;
 			int column1 = firstColumnRelative ? (firstColumn + state.currentCol) & 16383 : firstColumn;
 			int row2 = lastRowRelative ? (lastRow + state.currentRow) & 1048575 : lastRow;
@@ -67,11 +76,7 @@ internal partial class 壔
 		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
 		{
 			externalSheet.쐲(ref state, ref text);
-			int row1 = firstRowRelative ? (firstRow + state.currentRow) & 1048575 : firstRow;
-			int column1 = firstColumnRelative ? (firstColumn + state.currentCol) & 16383 : firstColumn;
-			int row2 = lastRowRelative ? (lastRow + state.currentRow) & 1048575 : lastRow;
-			int column2 = lastColumnRelative ? (lastColumn + state.currentCol) & 16383 : lastColumn;
-			state.Engine.AppendRangeAddress(row1, column1, row2, column2, state.currentRow, state.currentCol, !firstRowRelative, !firstColumnRelative, !lastRowRelative, !lastColumnRelative, true, false, state.referenceMode, ref text);
+			娾.AppendArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, ref text);
 		}
 	}
 

@@ -320,6 +320,27 @@ internal partial class 壔
 		internal override void 浕(CalcEngine owner)
 		{
 		}
+
+		/// <summary>As ExternalReference: the node's first use holds its sheet entry and its name entry (the parse lets its own holds go at EndParse); the last use lets them go.</summary>
+		internal override void 啋()
+		{
+			if (VisitCount() == 0)
+			{
+				externalSheet.AddReference();
+				externalName?.AddReference();
+			}
+			base.啋();
+		}
+
+		internal override void 堟(CalcEngine owner)
+		{
+			base.堟(owner);
+			if (VisitCount() == 0)
+			{
+				externalSheet.Release();
+				externalName?.Release();
+			}
+		}
 	}
 
 	/// <summary>A deleted cell (RefErr token): it evaluates to #REF!.</summary>

@@ -557,6 +557,7 @@ internal partial class 坪 : 鲴, IWorkbook
 	internal void 뽔(CellFormat format)
 	{
 		defaultFormat = format;
+		((SharedItem<CellFormat, CellFormat.CellFormatCollection>)defaultFormat).AddReference();
 	}
 
 	/// <summary>

@@ -915,7 +915,7 @@ internal partial class 壔
                 first = entry;
             }
 
-            /// <summary>Indexes every defined entry by its name (case-insensitive) and hands each to the kernel table.</summary>
+            /// <summary>Indexes every defined entry by its name (case-insensitive). The kernel table keeps the built-in functions only: an entry found there would skip the name node its id-255 call reads.</summary>
             internal void Commit(ref 侣.KernelQueue kernels)
             {
                 byName = new System.Collections.Generic.Dictionary<string, FunctionEntry>(StringComparer.OrdinalIgnoreCase);
@@ -924,7 +924,6 @@ internal partial class 壔
                     if (entry.name != null && !byName.ContainsKey(entry.name))
                     {
                         byName.Add(entry.name, entry);
-                        kernels.Add(entry);
                     }
                 }
             }

@@ -1,0 +1,41 @@
+using System;
+using SpreadsheetGear;
+using Xunit;
+
+[Collection("Factory")]
+public class FactoryFunctionFamiliesTests
+{
+	// One formula per function family: math, text, logical, lookup, date, statistical, financial,
+	// information. (Engineering, DEC2BIN/HEX2DEC, is left out: those add-in functions evaluate to #NAME?.)
+	[Fact]
+	public void OneFunctionOfEachFamilyEvaluates()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["D1"].Value = 1;
+		cells["D2"].Value = 2;
+		cells["D3"].Value = 3;
+		cells["E1"].Value = "a";
+		cells["E2"].Value = "b";
+		cells["E3"].Value = "c";
+		cells["A1"].Formula = "=ROUND(2.345,2)+MOD(10,3)";
+		cells["A2"].Formula = "=CONCATENATE(LEFT(\"hello\",2),LEN(\"abc\"),UPPER(\"xy\"))";
+		cells["A3"].Formula = "=IF(AND(1<2,3>2),\"yes\",\"no\")";
+		cells["A4"].Formula = "=VLOOKUP(2,D1:E3,2,FALSE)&INDEX(E1:E3,MATCH(3,D1:D3,0))";
+		cells["A5"].Formula = "=DATE(2024,2,29)";
+		cells["A6"].Formula = "=YEAR(A5)";
+		cells["A7"].Formula = "=AVERAGE(2,4,9)";
+		cells["A8"].Formula = "=STDEV(1,3)";
+		cells["A9"].Formula = "=PMT(0.1,2,100)";
+		cells["A10"].Formula = "=AND(ISNUMBER(D1),ISBLANK(Z99),NOT(ISBLANK(D1)))";
+		Assert.Equal(3.35, (double)cells["A1"].Value, 12);
+		Assert.Equal("he3XY", cells["A2"].Value);
+		Assert.Equal("yes", cells["A3"].Value);
+		Assert.Equal("bc", cells["A4"].Value);
+		Assert.Equal(45351.0, cells["A5"].Value);
+		Assert.Equal(2024.0, cells["A6"].Value);
+		Assert.Equal(5.0, cells["A7"].Value);
+		Assert.Equal(Math.Sqrt(2), (double)cells["A8"].Value, 12);
+		Assert.Equal(-100 * 1.21 * 0.1 / 0.21, (double)cells["A9"].Value, 9);
+		Assert.Equal(true, cells["A10"].Value);
+	}
+}
