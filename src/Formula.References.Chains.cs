@@ -36,4 +36,16 @@ internal partial class 壔
 			return sheet.AdvanceChains(ref state, this, mode) ? qw.뽔 : qw.쀉 | qw.삾;
 		}
 	}
+
+	internal partial class 㩲
+	{
+		/// <summary>
+		/// The name's dependency check, as SheetCellReference.枭 does for its cell: the name's formula
+		/// is asked (另.쐲 checks it, guarded against a name that refers to itself).
+		/// </summary>
+		internal override qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool force = false)
+		{
+			return definedName.쐲(ref state, index, mode, force);
+		}
+	}
 }

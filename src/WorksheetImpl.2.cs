@@ -175,6 +175,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         // this element.
         xmlWriter.WriteAttributeString("mc", "Ignorable", null, "x14ac");
         xmlWriter.WriteAttributeString("xmlns", "x14ac", null, OpenXmlPackage.X14AcNamespace);
+        this.쵸();
         this.writeSheetPr(writer);
         this.writeDimension(writer);
         this.writeSheetViews(writer);

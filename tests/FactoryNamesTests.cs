@@ -22,6 +22,7 @@ public class FactoryNamesTests
 		Assert.Equal("=Rate*2", cells["B1"].Formula);
 		cells["A1"].Value = 5;
 		Assert.Equal(5.0, sheet.Names["Rate"].RefersToRange.Value);
+		Assert.Equal(10.0, cells["B1"].Value);
 		cells["C1"].Value = 1.5;
 		Assert.Equal("1.5", cells["C1"].Text);
 	}

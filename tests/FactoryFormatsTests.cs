@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using SpreadsheetGear;
+using Xunit;
+
+[Collection("Factory")]
+public class FactoryFormatsTests
+{
+	[Fact]
+	public void NumberFormatsShapeTextAndFontIsReadBack()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["A1"].Value = 2.5;
+		cells["A1"].NumberFormat = "0.00";
+		cells["A2"].Value = 0.25;
+		cells["A2"].NumberFormat = "0%";
+		cells["A3"].Value = 45000;
+		cells["A3"].NumberFormat = "yyyy-mm-dd";
+		cells["A4"].Value = -1234.5;
+		cells["A4"].NumberFormat = "#,##0;[Red](#,##0)";
+		cells["B1"].Font.Bold = true;
+		cells["B1"].Font.Size = 14;
+		Assert.Equal("0.00", cells["A1"].NumberFormat);
+		Assert.Equal("2.50", cells["A1"].Text);
+		Assert.Equal("25%", cells["A2"].Text);
+		Assert.Equal("2023-03-15", cells["A3"].Text);
+		Assert.Equal("(1,235)", cells["A4"].Text);
+		cells["A1"].Copy(cells["C1"]);
+		Assert.Equal("2.50", cells["C1"].Text);
+		Assert.Equal("2.50", cells["A1"].Text);
+		Assert.True(cells["B1"].Font.Bold);
+		Assert.Equal(14.0, cells["B1"].Font.Size);
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+		try
+		{
+			IRange read = Factory.GetWorkbook(path).Worksheets[0].Cells;
+			Assert.Equal("(1,235)", read["A4"].Text);
+			Assert.Equal("2.50", read["C1"].Text);
+			Assert.True(read["B1"].Font.Bold);
+			Assert.Equal(14.0, read["B1"].Font.Size);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+}
