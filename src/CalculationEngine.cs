@@ -604,11 +604,13 @@ internal sealed partial class CalcEngine : 鲴
 		else if (needsRefresh)
 		{
 			// The readable copy's base.Reset() after a calculation (RefreshChains set needsRefresh):
-			// the tree's chains take back their depth slots and are marked (鲴.ClearAll), keeping
-			// their links. ResetAll cleared every chain, so a formula moved onto its sheet's chain
-			// was dropped and never calculated again (guess, runtime-calc 2).
+			// the engine's own chains take back their depth slots (鲴.식), keeping their links and
+			// marking nothing. ResetAll cleared every chain, so a formula moved onto its sheet's chain
+			// was dropped (runtime-calc 2); ClearAll marked the tree dirty again after every
+			// calculation, so HasPendingRecalc never settled and chart series never refreshed
+			// (guess by effect, runtime-charts2).
 			RootUnit.Clear();
-			base.ClearAll();
+			base.식();
 		}
 		needsRefresh = false;
 		needsFullRecalc = false;

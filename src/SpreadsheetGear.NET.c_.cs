@@ -686,11 +686,11 @@ internal partial class ShapeFactory : IDrawingNode
 				shapeImpl._id = meta;
 				shapeImpl._shapeID = shapeID;
 				shapeImpl._flags = ShapeFlags.HaveAnchor | ShapeFlags.HaveShapeType;
-				// In the Xls format, controls are offset by a type-specific amount before the
-				// anchor is built. Only creation paths that pass adjustAnchor get this offset and
-				// the recomputed bounds below; comments and groups keep the coordinates they were
-				// given.
-				if (adjustAnchor && GetVersion() == WorkbookFormat.Biff)
+				// In a chart's shapes (종.뽔) the margin for the type is added before the anchor is
+				// built (IShape.Left and Top take it off again). Only creation paths that pass
+				// adjustAnchor get this offset and the recomputed bounds below; comments and groups
+				// keep the coordinates they were given.
+				if (adjustAnchor && GetOwnerKind() == ShapeFactory.종.뽔)
 				{
 					float offsetX; float offsetY;
 					ShapeFactory.GetMargins(objType, out offsetX, out offsetY);

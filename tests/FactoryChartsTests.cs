@@ -28,5 +28,10 @@ public class FactoryChartsTests
 		ChartSeries.ChartCache cache = ((ChartSeries2)chart.SeriesCollection[0]).GetData().GetEvaluatedValuesRef().GetCache();
 		Assert.Equal(3, cache.Count());
 		Assert.Equal(new double[] { 1.0, 2.0, 3.0 }, new double[] { cache.GetNumber(0, out _), cache.GetNumber(1, out _), cache.GetNumber(2, out _) });
+		sheet.Cells["A2"].Value = 5.0;
+		// No view calculates on release here: the series refreshes once the engine has nothing pending.
+		sheet.Workbook.WorkbookSet.Calculate();
+		cache = ((ChartSeries2)chart.SeriesCollection[0]).GetData().GetEvaluatedValuesRef().GetCache();
+		Assert.Equal(new double[] { 1.0, 5.0, 3.0 }, new double[] { cache.GetNumber(0, out _), cache.GetNumber(1, out _), cache.GetNumber(2, out _) });
 	}
 }

@@ -16,4 +16,68 @@ public class FactoryShapesTests
 		Assert.Equal(2, sheet.Shapes.Count);
 		Assert.Same(box, sheet.Shapes[box.Name]);
 	}
+
+	[Fact]
+	public void ALineWithAnArrowheadAndAPictureAreAddedAndMoved()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape line = sheet.Shapes.AddLine(10, 20, 110, 70);
+		Assert.Equal(ShapeType.Line, line.Type);
+		line.Line.EndArrowheadStyle = ArrowheadStyle.Triangle;
+		Assert.Equal(ArrowheadStyle.Triangle, line.Line.EndArrowheadStyle);
+		Assert.Equal(10, line.Left, 1);
+		Assert.Equal(20, line.Top, 1);
+		Assert.Equal(100, line.Width, 1);
+		Assert.Equal(50, line.Height, 1);
+
+		IShape picture = sheet.Shapes.AddPicture(OnePixelPng(), 30, 40, 60, 45);
+		Assert.Equal(ShapeType.Picture, picture.Type);
+		Assert.Equal(30, picture.Left, 1);
+		Assert.Equal(40, picture.Top, 1);
+		Assert.Equal(60, picture.Width, 1);
+		Assert.Equal(45, picture.Height, 1);
+		Assert.Equal(2, sheet.Shapes.Count);
+
+		picture.Left += 10;
+		Assert.Equal(40, picture.Left, 1);
+		Assert.Equal(60, picture.Width, 1);
+	}
+
+	// A 1x1 grey PNG: signature, IHDR, IDAT (zlib stored block) and IEND, each chunk with its CRC.
+	private static byte[] OnePixelPng()
+	{
+		var stream = new System.IO.MemoryStream();
+		stream.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+		WriteChunk(stream, "IHDR", new byte[] { 0, 0, 0, 1, 0, 0, 0, 1, 8, 0, 0, 0, 0 });
+		byte[] raw = { 0, 128 };
+		uint a = 1, b = 0;
+		foreach (byte x in raw) { a = (a + x) % 65521; b = (b + a) % 65521; }
+		uint adler = (b << 16) | a;
+		WriteChunk(stream, "IDAT", new byte[] { 0x78, 0x01, 1, 2, 0, 0xFD, 0xFF, raw[0], raw[1],
+			(byte)(adler >> 24), (byte)(adler >> 16), (byte)(adler >> 8), (byte)adler });
+		WriteChunk(stream, "IEND", new byte[0]);
+		return stream.ToArray();
+	}
+
+	private static void WriteChunk(System.IO.Stream stream, string type, byte[] data)
+	{
+		byte[] typeBytes = System.Text.Encoding.ASCII.GetBytes(type);
+		stream.Write(BigEndian((uint)data.Length));
+		stream.Write(typeBytes);
+		stream.Write(data);
+		uint crc = 0xFFFFFFFF;
+		foreach (byte[] part in new[] { typeBytes, data })
+			foreach (byte x in part)
+			{
+				crc ^= x;
+				for (int k = 0; k < 8; k++)
+					crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+			}
+		stream.Write(BigEndian(crc ^ 0xFFFFFFFF));
+	}
+
+	private static byte[] BigEndian(uint value)
+	{
+		return new byte[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value };
+	}
 }

@@ -35,4 +35,26 @@ public class FactoryTests
 		cells["A1"].Value = 5;
 		Assert.Equal(10.0, cells["B1"].Value);
 	}
+
+	[Fact]
+	public void AVolatileFormulaRecalculatesAndAFullRecalculationKeepsTheChains()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IRange cells = workbook.Worksheets[0].Cells;
+		cells["A1"].Formula = "=RAND()";
+		double first = (double)cells["A1"].Value;
+		workbook.WorkbookSet.Calculate();
+		double second = (double)cells["A1"].Value;
+		Assert.InRange(first, 0.0, 0.9999999999999999);
+		Assert.InRange(second, 0.0, 0.9999999999999999);
+		Assert.NotEqual(first, second);
+
+		cells["C1"].Value = 1;
+		cells["B1"].Formula = "=C1+1";
+		Assert.Equal(2.0, cells["B1"].Value);
+		workbook.WorkbookSet.CalculateFull();
+		Assert.Equal(2.0, cells["B1"].Value);
+		cells["C1"].Value = 5;
+		Assert.Equal(6.0, cells["B1"].Value);
+	}
 }
