@@ -598,7 +598,10 @@ internal sealed partial class CalcEngine : 鲴
 				}
 			}
 			RootUnit.Clear();
-			base.ResetAll();
+			// ClearAll, not ResetAll: ResetAll cleared every chain, so after a full rebuild
+			// (CalculateFullRebuild, function registration) B1 "=C1+1" no longer followed C1.
+			// ClearAll keeps the links and marks the tree dirty (guess by effect, runtime-rebuild).
+			base.ClearAll();
 			Primary.Invalidate(true);
 		}
 		else if (needsRefresh)

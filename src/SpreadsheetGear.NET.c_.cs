@@ -644,10 +644,11 @@ internal partial class ShapeFactory : IDrawingNode
 			internal ShapeImpl CreateGroup(ShapeImpl[] shapes, double left, double top, double width, double height, bool ensureRows)
 			{
 				int count = shapes.Length;
-				// In the Xls format, a group whose first member is a control is created as a
-				// control group, and this changes how NewShape allocates its ids. Only shapes[0]
+				// In a chart's shapes (종.뽔, the test that AddChart and NewShape make at the same
+				// first-commit expression), a group whose first member is a control is created as
+				// a control group, and this changes how NewShape allocates its ids. Only shapes[0]
 				// is examined.
-				bool flag = GetVersion() == WorkbookFormat.Biff && count > 0 && shapes[0].ObjIsControl;
+				bool flag = GetOwnerKind() == ShapeFactory.종.뽔 && count > 0 && shapes[0].ObjIsControl;
 				ShapeImpl shapeImpl = NewShape(ShapeFactory.ShapeCode.NotPrimitive, ObjRecord.ObjType.Group, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, ensureRows, false, flag);
 				shapeImpl._flags |= ShapeFlags.Group;
 				// The group is inserted next to the last shape of the input before any members are

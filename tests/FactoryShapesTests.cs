@@ -43,6 +43,25 @@ public class FactoryShapesTests
 		Assert.Equal(60, picture.Width, 1);
 	}
 
+	[Fact]
+	public void TwoShapesAreGroupedAndTheGroupEnclosesThem()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape first = sheet.Shapes.AddTextBox(10, 20, 100, 50);
+		IShape second = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 60, 90, 80, 40);
+		Assert.Equal(2, sheet.Shapes.Count);
+
+		IShapeRange range = sheet.Shapes.GetShapeRange(new[] { sheet.Shapes[first.Name], sheet.Shapes[second.Name] });
+		IShape group = range.Group();
+		Assert.Equal(ShapeType.Group, group.Type);
+		Assert.Equal(10, group.Left, 1);
+		Assert.Equal(20, group.Top, 1);
+		Assert.Equal(130, group.Width, 1);
+		Assert.Equal(110, group.Height, 1);
+		Assert.Equal(1, sheet.Shapes.Count);
+		Assert.Same(group, sheet.Shapes[group.Name]);
+	}
+
 	// A 1x1 grey PNG: signature, IHDR, IDAT (zlib stored block) and IEND, each chunk with its CRC.
 	private static byte[] OnePixelPng()
 	{

@@ -57,4 +57,17 @@ public class FactoryTests
 		cells["C1"].Value = 5;
 		Assert.Equal(6.0, cells["B1"].Value);
 	}
+
+	[Fact]
+	public void AFullRebuildKeepsTheChains()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IRange cells = workbook.Worksheets[0].Cells;
+		cells["C1"].Value = 1;
+		cells["B1"].Formula = "=C1+1";
+		Assert.Equal(2.0, cells["B1"].Value);
+		workbook.WorkbookSet.CalculateFullRebuild();
+		cells["C1"].Value = 5;
+		Assert.Equal(6.0, cells["B1"].Value);
+	}
 }
