@@ -11,7 +11,9 @@ class FontInfo
 
 	private FontProperties fontProperties;
 
-	internal double LineSpacing => Scale((double)fontManager.lineSpacingFactor);
+	// FontManager keeps the XML "ls" (line spacing) in spaceMaxHeight and "bs" (baseline) in
+	// lineSpacingFactor (both constructors), so the line spacing is read from spaceMaxHeight.
+	internal double LineSpacing => Scale((double)fontManager.spaceMaxHeight);
 
 	internal int EmSize => fontManager.spaceMaxWidth;
 

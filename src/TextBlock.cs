@@ -802,7 +802,9 @@ internal class TextBlock : TextElement
 			TextMargins margins = font.GetMargins(context, 샃.쾗);
 			// Line height in pixels uses cell margins whatever kind is passed.
 			double height = font.LineSpacing + (margins.Top + margins.Bottom);
-			return (int)Math.Ceiling(height);
+			// MeasureHeight callers take twips (RenderDevice.TwipsToPixelsY, AutoFitRows), as the
+			// twin in CellText.2.cs converts.
+			return context.PixelsToTwipsY(Math.Ceiling(height));
 		}
 
 		internal void Measure(RenderDevice context, ScanContext state, 샃 elementKind, FontRecord format, string text, bool vertical, bool option, double maxWidth, double maxHeight, out double width, out double height)
