@@ -563,8 +563,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			compiler.state.PushSlot();
 			壔.匬 value = (壔.匬)compiler.state.ActiveSegment;
 			RenderDevice metrics = worksheet.getZoomState();
-			// guess: the readable copies reset their measurer here; RenderDevice's nearest is ClearCache.
-			metrics.ClearCache();
+			// The readable copies reset their measurer here. The device's ClearCache is not that
+			// reset: it nulls the shared device's measurer and fitted text (DrawingDevice.cs), so
+			// every later measure threw. Nothing is reset.
 			GridRect rect = area;
 			int num = 0;
 			double width, height;
@@ -614,7 +615,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								if (format.HorizontalAlignment() != SpreadsheetGear.HAlign.CenterAcrossSelection)
 								{
-									cursor.MoveTo(cells, row);
+									// MoveTo only sets the row; Locate finds the segment and
+									// the kind (as cursor.SetRow(column, row).Locate(ref cursor)
+									// in _.CellRange.CellFormatAccess.cs).
+									cursor.MoveTo(cells, row).Locate(ref cursor);
 									if (format.WrapText() && cursor.Kind != CellColumn.CellKind.Empty && cells.GetAlignment(ref cursor) == CellAlignmentKind.Text)
 									{
 										int orientation = format.TextRotation();

@@ -46,4 +46,36 @@ public class FactoryFormatsTests
 			File.Delete(path);
 		}
 	}
+
+	[Fact]
+	public void BorderFillAlignmentStyleAndAutoFitAreReadBack()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		IRange b2 = cells["B2"];
+		b2.Value = "x";
+		b2.Borders[BordersIndex.EdgeBottom].LineStyle = LineStyle.Continuous;
+		b2.Borders[BordersIndex.EdgeBottom].Weight = BorderWeight.Thick;
+		Assert.Equal(LineStyle.Continuous, cells["B2"].Borders[BordersIndex.EdgeBottom].LineStyle);
+		Assert.Equal(BorderWeight.Thick, cells["B2"].Borders[BordersIndex.EdgeBottom].Weight);
+		Assert.Equal(LineStyle.None, cells["B2"].Borders[BordersIndex.EdgeTop].LineStyle);
+		b2.Interior.Color = Color.FromArgb(255, 0, 0);
+		Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), cells["B2"].Interior.Color.ToArgb());
+		b2.HorizontalAlignment = HAlign.Center;
+		b2.WrapText = true;
+		Assert.Equal(HAlign.Center, cells["B2"].HorizontalAlignment);
+		Assert.True(cells["B2"].WrapText);
+		IStyle style = cells["B2"].Style;
+		Assert.NotNull(style);
+		cells["C3"].Style = style;
+		Assert.NotNull(cells["C3"].Style);
+		Assert.Equal(style, cells["C3"].Style);
+		Assert.True(cells["B2"].StyleDefined);
+		cells["D1"].Value = "A rather long piece of text that needs a wide column";
+		double before = cells["D1"].ColumnWidth;
+		cells["D1"].Columns.AutoFit();
+		double after = cells["D1"].ColumnWidth;
+		Assert.True(after > before + 20 && after < 100, $"width {before} -> {after}");
+		Assert.Equal(before, cells["E1"].ColumnWidth);
+	}
 }
