@@ -192,6 +192,21 @@ internal partial class 壔
 			externalSheet.쐲(ref state, target);
 		}
 
+		/// <summary>As ExternalReference: the node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
+		internal override void 啋()
+		{
+			if (VisitCount() == 0)
+				externalSheet.AddReference();
+			base.啋();
+		}
+
+		internal override void 堟(CalcEngine owner)
+		{
+			base.堟(owner);
+			if (VisitCount() == 0)
+				externalSheet.Release();
+		}
+
 		internal override Formula2 Clone(䳏 context)
 		{
 			return context.泪(this);

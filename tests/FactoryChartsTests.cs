@@ -34,4 +34,28 @@ public class FactoryChartsTests
 		cache = ((ChartSeries2)chart.SeriesCollection[0]).GetData().GetEvaluatedValuesRef().GetCache();
 		Assert.Equal(new double[] { 1.0, 5.0, 3.0 }, new double[] { cache.GetNumber(0, out _), cache.GetNumber(1, out _), cache.GetNumber(2, out _) });
 	}
+
+	[Fact]
+	public void AChartSheetIsAddedPointedAtARangeAndReadBack()
+	{
+		IWorkbook book = Signed.NewWorkbook();
+		IWorksheet sheet = book.Worksheets[0];
+		sheet.Cells["A1"].Value = 1.0;
+		sheet.Cells["A2"].Value = 2.0;
+		sheet.Cells["A3"].Value = 3.0;
+		int before = book.Sheets.Count;
+		IChartSheet chartSheet = book.ChartSheets.Add();
+		Assert.Equal(before + 1, book.Sheets.Count);
+		Assert.Equal(1, book.ChartSheets.Count);
+		chartSheet.Name = "Totals Chart";
+		Assert.Equal("Totals Chart", chartSheet.Name);
+		Assert.Equal("Totals Chart", book.Sheets[chartSheet.Index].Name);
+		IChart chart = chartSheet.Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.ChartType = ChartType.Line;
+		Assert.Equal(ChartType.Line, chart.ChartType);
+		Assert.Equal(1, chart.SeriesCollection.Count);
+		Assert.Equal("=Sheet1!$A$1:$A$3", (string)chart.SeriesCollection[0].Values);
+		Assert.Equal(SheetType.Chart, chartSheet.Type);
+	}
 }
