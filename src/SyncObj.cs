@@ -702,7 +702,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public bool MergeCells {
 			get {
 				CheckAccess ();
-				return worksheet .셳 (Row ,Column );
+				return worksheet .cellStore .셳 (Row ,Column );
 			}
 			set {
 				CheckAccess ();

@@ -32,4 +32,21 @@ public class FactoryRangeTests
 		Assert.Equal(20.0, cells["C:C"].ColumnWidth, 6);
 		Assert.Equal(20.0, cells["C5"].ColumnWidth, 6);
 	}
+	[Fact]
+	public void MergingBlocksReadsBackAndFindAndReplaceReachAText()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B2:C3"].Merge();
+		Assert.True(cells["B2:C3"].MergeCells);
+		Assert.True(cells["C3"].MergeCells);
+		Assert.Equal("$B$2:$C$3", cells["C3"].MergeArea.Address);
+		Assert.False(cells["D4"].MergeCells);
+		cells["D5"].Value = "needle";
+		IRange found = cells.Find("needle", null, FindLookIn.Values, LookAt.Whole, SearchOrder.ByRows, SearchDirection.Next, false);
+		Assert.NotNull(found);
+		Assert.Equal("$D$5", found.Address);
+		int count = cells.Replace("needle", "thread", LookAt.Whole, SearchOrder.ByRows, false);
+		Assert.Equal(1, count);
+		Assert.Equal("thread", cells["D5"].Value);
+	}
 }
