@@ -43,6 +43,29 @@ internal class ㇱ : StyleElementReader
 	/// </summary>
 	internal void 뽔(string text, ShapeFactory.ShapeImpl.ShapeCollection drawing)
 	{
+		ForEachListItem(text, delegate(EscapedNameBuffer item)
+		{
+			int block;
+			if (item.Length() > 0 && TryParseInt(item, out block))
+			{
+				int index = block - 1;
+				if (drawing.GetOwnerSheet().GetIdBlock(index) != null)
+					block = drawing.ReserveIdBlock();
+				else
+					drawing.ReserveIds(index);
+				GetShapeRegistry().AddId(block, true);
+			}
+			return true;
+		});
+	}
+
+	/// <summary>
+	/// Splits a comma list ("1, 3", "21600,21600", "0.1in,0.05in"), spaces ignored, and hands each
+	/// item, empty ones too, to item in the shared scratch buffer, which is cleared after each; item
+	/// returns false to stop.
+	/// </summary>
+	private static void ForEachListItem(string text, Func<EscapedNameBuffer, bool> item)
+	{
 		int position = 0;
 		int length = text.Length;
 		EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
@@ -59,22 +82,14 @@ internal class ㇱ : StyleElementReader
 			}
 			if (position == length)
 				done = true;
-			if (done && buffer.Length() > 0)
+			if (done)
 			{
-				int block;
-				if (TryParseInt(buffer, out block))
-				{
-					int index = block - 1;
-					if (drawing.GetOwnerSheet().GetIdBlock(index) != null)
-						block = drawing.ReserveIdBlock();
-					else
-						drawing.ReserveIds(index);
-					GetShapeRegistry().AddId(block, true);
-				}
+				bool more = item(buffer);
 				buffer.윛(0);
+				if (!more)
+					return;
 			}
 		}
-		buffer.윛(0);
 	}
 
 	/// <summary>
@@ -113,41 +128,27 @@ internal class ㇱ : StyleElementReader
 	/// </summary>
 	internal bool TryParsePair(string text, out double width, out double height)
 	{
-		width = height = 0;
-		int position = 0;
-		bool haveWidth = false;
-		int length = text.Length;
-		EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
-		buffer.윛(0);
-		while (position < length)
+		double first = 0, second = 0;
+		bool haveWidth = false, haveBoth = false;
+		ForEachListItem(text, delegate(EscapedNameBuffer item)
 		{
-			char c = text[position++];
-			bool done = false;
-			switch (c)
+			int value;
+			if (item.Length() > 0 && TryParseInt(item, out value))
 			{
-				case ' ': break;
-				case ',': done = true; break;
-				default: buffer.Append(c); break;
-			}
-			if (position == length)
-				done = true;
-			if (done && buffer.Length() > 0)
-			{
-				int value;
-				if (TryParseInt(buffer, out value))
+				if (haveWidth)
 				{
-					if (haveWidth)
-					{
-						height = value;
-						return true;
-					}
-					width = value;
-					haveWidth = true;
+					second = value;
+					haveBoth = true;
+					return false;
 				}
-				buffer.윛(0);
+				first = value;
+				haveWidth = true;
 			}
-		}
-		return false;
+			return true;
+		});
+		width = first;
+		height = second;
+		return haveBoth;
 	}
 
 	/// <summary>
@@ -540,42 +541,25 @@ internal class ㇱ : StyleElementReader
 	/// </summary>
 	internal void ApplyTextboxInset(string insetText, ShapeFactory.ShapeImpl shape)
 	{
-		int position = 0;
 		int index = -1;
-		int length = insetText.Length;
-		EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
-		buffer.윛(0);
-		while (position < length)
+		ForEachListItem(insetText, delegate(EscapedNameBuffer item)
 		{
-			char c = insetText[position++];
-			bool done = false;
-			switch (c)
+			index++;
+			string inset = item.ToString();
+			double points;
+			if (inset.Length > 0 && TryParseLength(inset, out points))
 			{
-				case ' ': break;
-				case ',': done = true; break;
-				default: buffer.Append(c); break;
-			}
-			if (position == length)
-				done = true;
-			if (done)
-			{
-				index++;
-				string inset = buffer.ToString();
-				buffer.윛(0);
-				double points;
-				if (inset.Length > 0 && TryParseLength(inset, out points))
+				ShapeProperty.PropertyId id;
+				switch (index)
 				{
-					ShapeProperty.PropertyId id;
-					switch (index)
-					{
-						case 0: id = ShapeProperty.PropertyId.TextLeft; break;
-						case 1: id = ShapeProperty.PropertyId.TextTop; break;
-						case 2: id = ShapeProperty.PropertyId.TextRight; break;
-						default: id = ShapeProperty.PropertyId.TextBottom; break;
-					}
-					shape.Properties.SetUInt(id, ShapeProperty.PointsToEmu(points));
+					case 0: id = ShapeProperty.PropertyId.TextLeft; break;
+					case 1: id = ShapeProperty.PropertyId.TextTop; break;
+					case 2: id = ShapeProperty.PropertyId.TextRight; break;
+					default: id = ShapeProperty.PropertyId.TextBottom; break;
 				}
+				shape.Properties.SetUInt(id, ShapeProperty.PointsToEmu(points));
 			}
-		}
+			return true;
+		});
 	}
 }
