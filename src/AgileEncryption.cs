@@ -163,12 +163,13 @@ internal sealed class AgileEncryption
 	private byte[] HashPassword(Parameters parameters)
 	{
 		byte[] hash = null;
-		passwords.GetKeyData(passwordBytes =>
-		{
-			hash = Hash(parameters.HashAlgorithm, parameters.Salt, passwordBytes);
-		});
 		using (HashDigest digest = HashDigest.Create(parameters.HashAlgorithm))
 		{
+			// The rounds start from the digest's own state, so the first hash is made by it.
+			passwords.GetKeyData(passwordBytes =>
+			{
+				hash = digest.ComputeHash(ArrayUtil.Concat(parameters.Salt, passwordBytes));
+			});
 			digest.Iterate((uint)parameters.SpinCount, hash, true);
 		}
 		return hash;

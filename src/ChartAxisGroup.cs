@@ -256,6 +256,9 @@ internal class ChartAxisGroup
         _categoryAxis = new ChartAxis.CategoryAxis(this);
         _valueAxis = new ChartAxis.ValueAxis(this);
         _seriesAxis = new ChartAxis.SeriesAxis(this);
+        _categoryAxis.SetDefaults();
+        _valueAxis.SetDefaults();
+        _seriesAxis.SetDefaults();
     }
 
     /// <summary>

@@ -33,7 +33,7 @@ internal abstract class ChartImageHost : IChartHost
       int width = device.PointsToPixelsX(chartArea.쓼());
       int height = device.PointsToPixelsY(chartArea.얱());
       renderer.SetSize(width, height);
-      renderer.Dirty.Add(ChangeFlags.All);
+      renderer.Dirty.Add((ㇶ)InvalidateFlags.All, ChangeFlags.All);
       renderer.Render(context);
     }
   }

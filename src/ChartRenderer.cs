@@ -298,7 +298,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         {
             EnsureLegend(pass);
             if (HasLegend)
-                LegendView.Update(pass, 㐕.삾);
+                LegendView.Update(pass, 㐕.뽔);
             dirty.Add(ㇶ.쓼);
             dirty.Clear(ㇶ.쎒);
         }
@@ -375,7 +375,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
                 ElementLayout legendLayout = legend.GetLayout();
                 legendLayout.CheckLayout();
                 legendInLayout = legendLayout.IsOverlay;
-                LegendView.Update(pass, 㐕.뽔);
+                LegendView.Update(pass, 㐕.삾);
                 int legendWidth = LegendView.GetWidth();
                 int legendHeight = LegendView.GetHeight();
                 int legendLeft, legendTop;
@@ -469,9 +469,8 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             StoreLayout(plotLayout, innerRect);
             ClampToBounds(ref innerRect);
             _frame.SetClientBounds(innerRect);
-            dirty.Clear(ㇶ.쓼);
         }
-        // The frame is laid out on every pass, whether or not positioning ran.
+        // The frame lays itself out while ㇶ.쓼 is pending and clears it (ChartFrame.Layout).
         _frame.Layout(pass);
         dirty.Clear(ㇶ.윛);
         ResetSurface(context, false);

@@ -22,7 +22,7 @@ internal class ChartShapeHost : IViewHost {
         ShapeType type = shape.Type;
         switch (type) {
             case ShapeType.AutoShape:
-                supported = ShapeUtilities.뽔(shape.AutoShapeType);
+                supported = ShapeUtilities.IsSupportedAutoShape(shape.AutoShapeType);
                 break;
             case ShapeType.Chart:
             case ShapeType.Line:
@@ -39,7 +39,7 @@ internal class ChartShapeHost : IViewHost {
     }
 
     internal void Release() {
-        shapes.쀉((RenderContext)null, false);
+        shapes.Clear((RenderContext)null, false);
     }
 
     /// <summary>
@@ -47,12 +47,12 @@ internal class ChartShapeHost : IViewHost {
     /// them during the render.
     /// </summary>
     internal void Render(RenderContext context, 헹 area, 헹 drawBounds) {
-        SetViewContext(context.왦());
+        SetViewContext(context.GetDevice());
         bounds = drawBounds;
-        shapes.뽔(area.쓼(), area.쑇(), area.쎒(), area.식());
+        shapes.SetBounds(area.쓼(), area.쑇(), area.쎒(), area.식());
         // Waits on the collection's render task, so the call returns only after the render has
         // finished.
-        TaskHelpers.쀉(shapes.鈙(null, context));
+        TaskHelpers.Wait(shapes.PaintAsync(null, context));
     }
 
     private RenderDevice ViewContext() {
@@ -104,7 +104,7 @@ internal class ChartShapeHost : IViewHost {
     }
 
     InvalidateFlags IViewHost.GetPendingInvalidation() {
-        return InvalidateFlags.종;
+        return InvalidateFlags.All;
     }
 
     IChartHost IViewHost.GetChartHost() {
@@ -112,11 +112,11 @@ internal class ChartShapeHost : IViewHost {
     }
 
     Task<ChangeFlags> IViewHost.ProcessAsync(LockedObject locked) {
-        return TaskHelpers.뽔(ChangeFlags.식);
+        return TaskHelpers.FromResult(ChangeFlags.All);
     }
 
     ChangeFlags IViewHost.GetChanges() {
-        return ChangeFlags.식;
+        return ChangeFlags.All;
     }
 
     /// <summary>
@@ -124,7 +124,7 @@ internal class ChartShapeHost : IViewHost {
     /// the default value.
     /// </summary>
     void IViewHost.SetSuspended(bool value) {
-        shapes.뽔(shape, bounds, bounds);
+        shapes.AddShape(shape, bounds, bounds);
     }
 
     bool IViewHost.IsSelected(IShape target) {

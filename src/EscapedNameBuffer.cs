@@ -357,6 +357,22 @@ internal partial struct EscapedNameBuffer
 		뽔(index, c, 1);
 	}
 
+	/// <summary>
+	/// Puts ',' between groups of three digits, from start to the end; the first group takes the
+	/// remainder, or 3 when there is none ("1234567" becomes "1,234,567").
+	/// </summary>
+	internal void 얱(int start)
+	{
+		int position = (찎() - start) % 3;
+		if (position == 0)
+			position += 3;
+		while (start + position < 찎())
+		{
+			뽔(start + position, ',');
+			position += 4;
+		}
+	}
+
 	/// <summary>Inserts text at index.</summary>
 	internal void 뽔(int index, string text)
 	{

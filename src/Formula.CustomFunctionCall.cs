@@ -4,13 +4,16 @@ internal partial class 壔
 	/// The built-in function an add-in call (function code 255) names, when it names one: a
 	/// function newer than the file format is stored as a call of the name "_xlfn." and its name
 	/// (CalcEngine.CreateFunction's 255 path asks this first). The built-in's node, made as
-	/// CalcEngine.CreateFunction makes it (in the normal context, 矰.뽔: guess), or null when the
-	/// name node gives no name (only a defined-name node, 㩲, gives one here), names no built-in
-	/// function, or the argument count does not fit it. No build declares it; written from its caller.
+	/// CalcEngine.CreateFunction makes it (in the normal context, 矰.뽔: guess); an add-in function
+	/// (a FunctionEntry of CalcEngine.NumberStyle) that the engine calculates gets its
+	/// AddInFunctionCall. Null when the name node gives no name (a defined-name node, 㩲, or an
+	/// add-in name, 㬧 over its 䭥 entry, gives one), names no such function, or the argument count
+	/// does not fit it. No build declares it; written from its caller.
 	/// </summary>
 	internal static Formula2 ResolveNamedFunction(坪 book, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode)
 	{
-		string name = CustomFunctionCall.NameOf(nameNode);
+		㬧 external = nameNode as 㬧;
+		string name = external != null && external.GetExternalName() != null ? external.GetExternalName().쐲(true) : CustomFunctionCall.NameOf(nameNode);
 		if (name == null || book == null)
 		{
 			return null;
@@ -20,9 +23,17 @@ internal partial class 壔
 			name = name.Substring(6);
 		}
 		侣 function = CalcEngine.FormatKind.Lookup(new TextCursor(霌.屝, name));
-		if (function == null || function.Index > 379 || function.Index == 255 || arguments.Length < function.MinArgs || arguments.Length > function.MaxArgs)
+		if (function == null)
+		{
+			function = CalcEngine.NumberStyle.Create(new TextCursor(霌.屝, name));
+		}
+		if (function == null || function.Index > 379 || arguments.Length < function.MinArgs || arguments.Length > function.MaxArgs)
 		{
 			return null;
+		}
+		if (function.Index == 255)
+		{
+			return AddInFunctionCall.Create(book.ḥ(), kind, arguments, nameNode, (CalcEngine.ATFuncNum)((FunctionEntry)function).FunctionIndex);
 		}
 		return book.ḥ().CreateFunction(kind, function.Index, arguments, global::矰.뽔, book);
 	}
@@ -103,7 +114,7 @@ internal partial class 壔
 	/// name's text (㩲) asks CalcEngine.FindFunction; FindFunction falls back to the function
 	/// registered as "*". #NAME? when none is registered (or the name node gives no name).
 	/// </summary>
-	internal sealed class CustomFunctionCall : 櫅
+	internal class CustomFunctionCall : 櫅
 	{
 		private readonly CalcEngine engine;
 
@@ -230,7 +241,7 @@ internal partial class 壔
 			{
 				return this;
 			}
-			return context.쓹(new CustomFunctionCall(engine, 턁(), arguments, name));
+			return context.쓹(ResolveNamedFunction(context.욇(), 턁(), arguments, name) ?? new CustomFunctionCall(engine, 턁(), arguments, name));
 		}
 
 		internal override void 浕(CalcEngine owner)

@@ -226,6 +226,7 @@ internal partial class 壔
 		{
 			if (this.쪤() != null)
 			{
+				text.SetLength(0);
 				text.Append('=');
 				坪 context = this.GetPool().GetWorkbook();
 				Worksheet sheet;

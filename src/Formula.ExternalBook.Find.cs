@@ -50,8 +50,45 @@ internal partial class 壔
 			}
 		}
 
+		/// <summary>
+		/// count sheets were inserted at first in the link's book: each gets its entry, bound to the
+		/// live sheet, and the entries after them take their new places, as BindBook numbers them.
+		/// </summary>
+		private void InsertSheets(int first, int count)
+		{
+			AreaEndPtg[] entries = new AreaEndPtg[sheets.Length + count];
+			Array.Copy(sheets, 0, entries, 0, first);
+			Array.Copy(sheets, first, entries, first + count, sheets.Length - first);
+			for (int i = first; i < first + count; i++)
+			{
+				entries[i] = new AreaEndPtg(this, book.식(i), i);
+			}
+			for (int i = first + count; i < entries.Length; i++)
+			{
+				entries[i].쐲(i);
+			}
+			sheets = entries;
+		}
+
 		internal sealed partial class xa
 		{
+			/// <summary>
+			/// count sheets were inserted at first in workbook (坪.뽔(workbook, first, count), the set's
+			/// insertion broadcast): the links to that open workbook take entries for them, so that a
+			/// formula can name a sheet added after the link was made.
+			/// </summary>
+			internal void InsertSheets(坪 workbook, int first, int count)
+			{
+				AreaReferencePtg[] links = GetValuesOrdered();
+				for (int i = 0; i < links.Length; i++)
+				{
+					if (links[i].book == workbook)
+					{
+						links[i].InsertSheets(first, count);
+					}
+				}
+			}
+
 			/// <summary>
 			/// The link of the book that name names: a link already in the pool, else one made for an
 			/// open workbook of the set with that name; a closed book gets a link (path only, no

@@ -77,9 +77,15 @@ internal partial class 壔
 			return null;
 		}
 
-		/// <summary>Hands the span's cells' values to the collecting function (each sheet's AreaEndPtg.쐲(ref ctx)).</summary>
+		/// <summary>
+		/// Hands the span's cells' values to the collecting function (each sheet's AreaEndPtg.쐲(ref
+		/// ctx)); each sheet is given the area's columns afresh, as the sheet's walk moves StartCol
+		/// past EndCol.
+		/// </summary>
 		internal void 쐲(ref CalcEngine.CalcContext context, int first, int last)
 		{
+			int startColumn = context.StartCol;
+			int endColumn = context.EndCol;
 			for (int index = first; index <= last; index++)
 			{
 				AreaEndPtg sheet = 뽔(index);
@@ -88,6 +94,8 @@ internal partial class 壔
 					context.삾(SpreadsheetGear.ValueError.Ref);
 					return;
 				}
+				context.StartCol = startColumn;
+				context.EndCol = endColumn;
 				sheet.쐲(ref context);
 				if (context.HasError)
 				{
@@ -163,6 +171,24 @@ internal partial class 壔
 				}
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// The span form of the dependency check (䰚.쐲(ref ctx, formula, mode)): true when a sheet
+		/// of the span diverts the link (Worksheet.AdvanceChains), as the one-sheet form; a sheet with
+		/// no live sheet gives false there, so it is passed over.
+		/// </summary>
+		internal bool 쐲(ref CalcEngine.CalcContext context, int first, int last, Formula2 formula, 叡 mode)
+		{
+			for (int index = first; index <= last; index++)
+			{
+				AreaEndPtg sheet = 뽔(index);
+				if (sheet != null && sheet.셳() != null && sheet.셳().AdvanceChains(ref context, formula, mode))
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 	}
 }

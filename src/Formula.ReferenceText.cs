@@ -7,8 +7,11 @@ internal partial class 壔
 	// $ for an absolute part in A1, R[offset]C[offset] for a relative one in R1C1). A sheet name
 	// (꼖.AppendSheetName, quoted when needed, then !) stands before it when the token is a 3-D one
 	// (Ref3d/Area3d, a reference typed with its sheet) or the sheet is not the one written for
-	// (guess). The token writers of these nodes are not written: the cell fields' layout of the
-	// emitter's format shows in no build.
+	// (guess). The token writers write the token, the sheet entry of a 3-D one (the emitter's
+	// 뽔(䰚)), then the placed cell or area as the token reader (CalcEngine.ParseFormula) reads it
+	// back: rows in 16 bits, each column in its low byte with the relative flags in the top two bits
+	// (0x8000 row, 0x4000 column). A name's token is not written: the binary reader reads no Name
+	// records that its index would point into.
 
 	internal abstract partial class SheetCellReference
 	{
@@ -16,6 +19,19 @@ internal partial class 壔
 		{
 			AppendSheetText(ref state, ref text);
 			state.Engine.AppendCellReference(PlacedRow(ref state), PlacedColumn(ref state), state.currentRow, state.currentCol, !rowRelative, !columnRelative, false, false, state.referenceMode, ref text);
+		}
+
+		internal override void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			state.emitter.WriteToken(턁());
+			EmitSheet(ref state);
+			state.emitter.WriteUInt16(PlacedRow(ref state));
+			state.emitter.WriteUInt16(娾.ColumnField(PlacedColumn(ref state), rowRelative, columnRelative));
+		}
+
+		/// <summary>The sheet entry before the cell: none for a reference of this workbook's sheets.</summary>
+		protected virtual void EmitSheet(ref CalcEngine.CalcContext state)
+		{
 		}
 
 		/// <summary>The sheet part before the cell: the node's own sheet when it must be named (see above).</summary>
@@ -41,6 +57,11 @@ internal partial class 壔
 		protected override void AppendSheetText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
 			externalSheet.쐲(ref state, ref text);
+		}
+
+		protected override void EmitSheet(ref CalcEngine.CalcContext state)
+		{
+			state.emitter.뽔(externalSheet);
 		}
 	}
 
@@ -68,6 +89,27 @@ internal partial class 壔
 			// An area always shows both ends (forceRange), A1:A1 included, as it was entered.
 			state.Engine.AppendRangeAddress(row1, column1, row2, column2, state.currentRow, state.currentCol, !firstRowRelative, !firstColumnRelative, !lastRowRelative, !lastColumnRelative, true, false, state.referenceMode, ref text);
 		}
+
+		internal override void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			state.emitter.WriteToken(턁());
+			EmitArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
+		}
+
+		/// <summary>An area's token fields, placed as AppendArea places it: both rows, then both columns.</summary>
+		internal static void EmitArea(ref CalcEngine.CalcContext state, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative)
+		{
+			state.emitter.WriteUInt16(firstRowRelative ? (firstRow + state.currentRow) & 1048575 : firstRow);
+			state.emitter.WriteUInt16(lastRowRelative ? (lastRow + state.currentRow) & 1048575 : lastRow);
+			state.emitter.WriteUInt16(ColumnField(firstColumnRelative ? (firstColumn + state.currentCol) & 16383 : firstColumn, firstRowRelative, firstColumnRelative));
+			state.emitter.WriteUInt16(ColumnField(lastColumnRelative ? (lastColumn + state.currentCol) & 16383 : lastColumn, lastRowRelative, lastColumnRelative));
+		}
+
+		/// <summary>A column field: the column's low byte (the last column 16383 becomes 255) and the relative flags.</summary>
+		internal static int ColumnField(int column, bool rowRelative, bool columnRelative)
+		{
+			return (column & 255) | (rowRelative ? 0x8000 : 0) | (columnRelative ? 0x4000 : 0);
+		}
 	}
 
 	internal partial class 宨
@@ -77,6 +119,13 @@ internal partial class 壔
 		{
 			externalSheet.쐲(ref state, ref text);
 			娾.AppendArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, ref text);
+		}
+
+		internal override void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			state.emitter.WriteToken(턁());
+			state.emitter.뽔(externalSheet);
+			娾.EmitArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
 		}
 	}
 

@@ -37,6 +37,22 @@ internal partial class 壔
 		}
 	}
 
+	internal partial class 宨
+	{
+		/// <summary>
+		/// The dependency check of an area through an external sheet entry, as 娾.枭 does: the area
+		/// goes in the state and the entry's sheets are asked (䰚.쐲(ref ctx, formula, mode)).
+		/// </summary>
+		internal override qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool force = false)
+		{
+			state.StartRow = firstRowRelative ? (firstRow + state.currentRow) & 1048575 : firstRow;
+			state.StartCol = firstColumnRelative ? (firstColumn + state.currentCol) & 16383 : firstColumn;
+			state.EndRow = lastRowRelative ? (lastRow + state.currentRow + index - 1) & 1048575 : lastRow;
+			state.EndCol = lastColumnRelative ? (lastColumn + state.currentCol) & 16383 : lastColumn;
+			return externalSheet.쐲(ref state, this, mode) ? qw.뽔 : qw.쀉 | qw.삾;
+		}
+	}
+
 	internal partial class 㩲
 	{
 		/// <summary>
@@ -45,6 +61,19 @@ internal partial class 壔
 		/// </summary>
 		internal override qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool force = false)
 		{
+			return definedName.쐲(ref state, index, mode, force);
+		}
+	}
+
+	internal partial class 㬧
+	{
+		/// <summary>The name's dependency check, as Calc picks the name: the other workbook's, or else this workbook's name of the other sheet.</summary>
+		internal override qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool force = false)
+		{
+			if (externalName != null)
+			{
+				return externalName.쐲(ref state, index, mode, force);
+			}
 			return definedName.쐲(ref state, index, mode, force);
 		}
 	}

@@ -192,6 +192,20 @@ internal partial class 壔
 			externalSheet.쐲(ref state, target);
 		}
 
+		/// <summary>
+		/// The area, placed as in Calc, hands its cells' values to the collecting function through
+		/// the sheet entry (䰚.쐲(ref ctx)): one sheet's or, for a span, each sheet's in turn.
+		/// </summary>
+		internal override void CollectValues(ref CalcEngine.CalcContext state)
+		{
+			뽔(state.currentRow, state.currentCol, out GridRect area);
+			state.StartRow = area.MinRow;
+			state.StartCol = area.MinColumn;
+			state.EndRow = area.MaxRow;
+			state.EndCol = area.MaxColumn;
+			externalSheet.쐲(ref state);
+		}
+
 		/// <summary>As ExternalReference: the node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
 		internal override void 啋()
 		{

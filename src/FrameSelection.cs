@@ -6,8 +6,8 @@ internal class FrameSelection
 {
 	#region Private Fields
 
-	private 㬧 selected;
-	private 㬧 previous;
+	private ISelectable selected;
+	private ISelectable previous;
 	private SelectionHandles handles;
 
 	#endregion
@@ -51,7 +51,7 @@ internal class FrameSelection
 
 	#region Internal Methods
 
-	internal bool SelectAt(㬧 frame, int x, int y)
+	internal bool SelectAt(ISelectable frame, int x, int y)
 	{
 		if (frame.쀉(x, y))
 		{
@@ -60,7 +60,7 @@ internal class FrameSelection
 		}
 		return false;
 	}
-	internal bool SelectIfKind(㬧 frame, 铲 kind)
+	internal bool SelectIfKind(ISelectable frame, 铲 kind)
 	{
 		if (frame.쀉() == kind)
 		{
@@ -90,9 +90,9 @@ internal class FrameSelection
 	{
 		if (this.HasSelection())
 		{
-			handles.뽔(SelectionHandles.HandleMode.뽔);
+			handles.ResetPoints(SelectionHandles.HandleMode.Normal);
 			selected.쀉(context, handles);
-			handles.쀉(context);
+			handles.Draw(context);
 		}
 	}
 	internal void Deselect()
@@ -105,7 +105,7 @@ internal class FrameSelection
 
 	#region Private Methods
 
-	private void SetSelected(㬧 frame)
+	private void SetSelected(ISelectable frame)
 	{
 		selected = frame;
 	}

@@ -1,26 +1,26 @@
 /// <summary>
 /// Element collecting integer points; clearing it empties the list for reuse.
 /// </summary>
-internal class PointsElement : sg_쬨
+internal class PointsElement : UIElement
 {
-	private sg_쌉<IntPoint> points = new sg_쌉<IntPoint>();
+	private 咖<IntPoint> points = new 咖<IntPoint>();
 
-	internal sg_쌉<IntPoint> GetPoints() => this.points;
-	internal override sg_쥏 UIElementType => sg_쥏.뺲;
+	internal 咖<IntPoint> GetPoints() => this.points;
+	internal override 샃 숨() => 샃.윛;
 	internal void AddPoint(int x, int y)
 	{
-		this.points.빚(new IntPoint(x, y));
+		this.points.식(new IntPoint(x, y));
 	}
 	/// <summary>
 	/// Copies only base state; the point list of the other element is not copied.
 	/// </summary>
-	internal override void 옋(sg_쬨 other)
+	internal override void CopyFrom(UIElement other)
 	{
-		base.옋(other);
+		base.CopyFrom(other);
 	}
-	internal override void 줍()
+	internal override void Initialize()
 	{
-		base.줍();
-		this.points.빚();
+		base.Initialize();
+		this.points.식();
 	}
 }

@@ -402,6 +402,8 @@ internal enum 샃
 	숨 = 4,
 	식 = 5,
 	쓼 = 8,
+	/// <summary>A path of points (PointsElement; V0 뺲 = 11).</summary>
+	윛 = 11,
 	/// <summary>A row header cell.</summary>
 	짯 = 15,
 	/// <summary>40 twips of horizontal margin.</summary>

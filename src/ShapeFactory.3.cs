@@ -813,7 +813,7 @@ internal partial class ShapeFactory
 
 			internal static void WriteShape(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter xw, string elementName)
 			{
-				xw.WriteStartElement(elementName, "");
+				xw.WriteStartElement(elementName, "sp");
 				bool isFormControl = shapeType == SpreadsheetGear.Shapes.ShapeType.FormControl;
 				WriteMacro(_shape, isFormControl, true, xw);
 
@@ -873,7 +873,7 @@ internal partial class ShapeFactory
 
 			internal static void WriteGroupShape(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter xw, string elementName)
 			{
-				xw.WriteStartElement(elementName, "");
+				xw.WriteStartElement(elementName, "grpSp");
 				WriteNvGrpSpPr(_shape, shapeType, xw, elementName);
 				WriteGrpSpPr(_shape, xw, elementName);
 
@@ -919,7 +919,7 @@ internal partial class ShapeFactory
 
 			internal static void WriteConnector(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter xw, string elementName)
 			{
-				xw.WriteStartElement(elementName, "");
+				xw.WriteStartElement(elementName, "cxnSp");
 				WriteMacro(_shape, false, true, xw);
 				WriteConnectorNonVisual(_shape, shapeType, xw, elementName);
 				WriteSpPr(_shape, shapeType, xw, elementName);
@@ -940,7 +940,7 @@ internal partial class ShapeFactory
 
 			internal static void WriteConnectorNonVisual(ShapeImpl _shape, SpreadsheetGear.Shapes.ShapeType shapeType, XmlPartWriter xw, string elementName)
 			{
-				xw.WriteStartElement(elementName, "");
+				xw.WriteStartElement(elementName, "nvCxnSpPr");
 				WriteCNvPr(_shape, shapeType, xw, elementName);
 				WriteConnectorLocks(_shape, xw, elementName);
 				xw.WriteEndElement();
@@ -955,7 +955,7 @@ internal partial class ShapeFactory
 
 			internal static void WriteConnectorLocks(ShapeImpl _shape, XmlPartWriter xw, string elementName)
 			{
-				xw.WriteStartElement(elementName, "");
+				xw.WriteStartElement(elementName, "cNvCxnSpPr");
 				xw.WriteEndElement();
 			}
 

@@ -1491,19 +1491,19 @@ internal partial class ShapeFactory : IDrawingNode
 						case "col":
 							// Column is limited to 0..16384 and row to 0..1048576; offsets below
 							// zero become zero.
-							쀉 = (short)Reader.ReadInt(0, 16384);
+							쀉 = (short)Reader.ReadIntContent(0, 16384);
 							break;
 
 						case "colOff":
-							삾 = Math.Max(Reader.ReadDouble(), 0.0);
+							삾 = Math.Max(Reader.ReadBoundedDouble(), 0.0);
 							break;
 
 						case "row":
-							셳 = Reader.ReadInt(0, 1048576);
+							셳 = Reader.ReadIntContent(0, 1048576);
 							break;
 
 						case "rowOff":
-							숨 = Math.Max(Reader.ReadDouble(), 0.0);
+							숨 = Math.Max(Reader.ReadBoundedDouble(), 0.0);
 							break;
 
 						default:

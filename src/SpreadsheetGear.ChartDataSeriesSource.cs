@@ -2134,13 +2134,15 @@ internal class ChartSeries : 壔.IFormulaOwner
 			return values[level * count + index];
 		}
 
+		/// <summary>A point with no source cell (a default sequence, an array constant) takes General,
+		/// as ChartSeries.FormatAt does past the cache; null outside the cache.</summary>
 		internal NumberFormat GetNumberFormat(int index)
 		{
 			if (index < 0 || index >= count)
 			{
 				return null;
 			}
-			return formats[index];
+			return formats[index] ?? workbook.Ớ().GetItem(0);
 		}
 
 		/// <summary>The number format of the source cell of a point (set by the formula's writer).</summary>

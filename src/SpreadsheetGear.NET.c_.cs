@@ -612,10 +612,11 @@ internal partial class ShapeFactory : IDrawingNode
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextDirection, 2u);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 0xa0008u);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.LineColor, 0x8000040u);
-				// The Xls format uses the text-box fill defaults and a 1-point line given in EMU.
-				// Other formats use the theme Background1 fill and a 0.75-point line in
+				// In a chart's shapes (종.뽔, the test that AddChart and NewShape make at the same
+				// first-commit expression) the text-box fill defaults and a 1-point line given in
+				// EMU apply. Elsewhere the theme Background1 fill and a 0.75-point line in
 				// Background1 shaded by 0.5.
-				if (GetVersion() == WorkbookFormat.Biff)
+				if (GetOwnerKind() == ShapeFactory.종.뽔)
 				{
 					shapeImpl._properties.GetFill().ResetNoFill(ShapeFactory.ShapeCode.TextBox);
 					shapeImpl._properties.GetLine().SetDefault(ShapeFactory.ShapeCode.TextBox, (int)ShapeProperty.PointsToEmu(1.0));

@@ -1,6 +1,6 @@
 using SpreadsheetGear.Charts;
 
-class SystemDrawingBaseChart : BaseChart
+class SystemDrawingBaseChart : ChartImageHost
 {
 	internal SystemDrawingBaseChart(IChart chart)
 		: base(chart)
@@ -10,7 +10,7 @@ class SystemDrawingBaseChart : BaseChart
 	/// <summary>
 	/// Builds a fresh render context for each call.
 	/// </summary>
-	internal override RenderContext CreateRenderContext(LayoutManager layoutManager)
+	internal override RenderContext CreateRenderContext(RenderDevice layoutManager)
 	{
 		SystemDrawingRenderContext renderContext = new SystemDrawingRenderContext();
 		renderContext.Initialize(layoutManager, false, false);

@@ -8,6 +8,6 @@ internal class VectorMath : 셸
 {
 	internal static Vector2 CreateVector(double x, double y)
 	{
-		return new Vector2(쀉(x), 쀉(y));
+		return new Vector2(ChartUtil.ToFloat(x), ChartUtil.ToFloat(y));
 	}
 }

@@ -150,8 +150,8 @@ internal partial class 坪 : 鲴, IWorkbook
 	/// <summary>
 	/// A workbook read from a package (OpenXmlPackage.ReadWorkbook); any part but the workbook
 	/// part may be missing (null). The styles come first, then the shared strings and the document
-	/// properties, then the sheets the workbook part lists, each read from its own part. The theme
-	/// part and the workbook's defined names are not read here.
+	/// properties, then the sheets and the defined names the workbook part lists, each sheet read
+	/// from its own part. The theme part is not read here.
 	/// </summary>
 	internal 坪(꼖 workbookSet, string fileName, bool readMacros, StyleElementReader workbook, StyleElementReader theme, StyleElementReader styles, StyleElementReader sharedStrings, StyleElementReader core, StyleElementReader custom, System.IO.Stream vbaProject, bool isMacroEnabled)
 		: this(workbookSet, fileName, false)
@@ -301,8 +301,11 @@ internal partial class 坪 : 鲴, IWorkbook
 					relationshipIds.Add(relationshipId);
 				});
 				break;
+			case "definedNames":
+				GetDefinedNamesInternal().Load(reader);
+				break;
 			default:
-				// fileVersion, definedNames, calcPr, extLst and the rest: not read here.
+				// fileVersion, calcPr, extLst and the rest: not read here.
 				reader.SkipElement();
 				break;
 			}
@@ -472,6 +475,7 @@ internal partial class 坪 : 鲴, IWorkbook
 	/// </summary>
 	internal void 뽔(坪 workbook, int first, int count)
 	{
+		GetExternalReferencesInternal().InsertSheets(workbook, first, count);
 		sheetReferences.쐲(workbook, first, first + count - 1);
 	}
 
@@ -719,6 +723,7 @@ internal partial class 坪 : 鲴, IWorkbook
 		// its engine the workbooks after every add (꼖.AddWorkbook): else CalcEngine.CollectNodes
 		// never reaches a sheet's chains and a formula moved onto them is not calculated again.
 		SetChildren(sheets, sheetCount);
+		workbookSet.BroadcastInsertion(this, index, 1);
 		return sheet;
 	}
 
@@ -1183,9 +1188,10 @@ internal partial class 坪 : 鲴, IWorkbook
 
 	/// <summary>
 	/// Opens a stream that is neither a binary nor a package workbook as a text file
-	/// (WorkbookCollection.OpenWorkbookInternal): its comma-separated values go to the first
-	/// worksheet of a new workbook, which the caller then adds to the set. The text is read in the
-	/// single-byte code page the csv writer writes, unless a byte order mark names another.
+	/// (WorkbookCollection.OpenWorkbookInternal): its values go to the first worksheet of a new
+	/// workbook, which the caller then adds to the set. The text is read in the single-byte code
+	/// page the csv writer writes, comma-separated, unless a byte order mark names another
+	/// encoding: then it is unicode text (what the UnicodeText writer writes), tab-separated.
 	/// </summary>
 	internal static class CsvLoader
 	{
@@ -1193,7 +1199,9 @@ internal partial class 坪 : 鲴, IWorkbook
 		{
 			坪 workbook = new 坪(workbookSet, name, displayWaitScreen);
 			Worksheet sheet = workbook.뽔(0, SheetType.Worksheet);
-			Worksheet.CsvExporter.Import(sheet, new 䟜(new System.IO.StreamReader(stream, System.Text.CodePagesEncodingProvider.Instance.GetEncoding(1252))), ',');
+			System.IO.StreamReader text = new System.IO.StreamReader(stream, System.Text.CodePagesEncodingProvider.Instance.GetEncoding(1252));
+			text.Peek();
+			Worksheet.CsvExporter.Import(sheet, new 䟜(text), text.CurrentEncoding.CodePage == 1252 ? ',' : '\t');
 			return workbook;
 		}
 	}

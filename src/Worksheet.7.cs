@@ -154,7 +154,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							case 壔.匱.쀉:
 								break;
 							default:
-								output.뽔(" t=\"n\"");
+								output.뽔(" t=\"e\"");
 								break;
 							}
 							output.뽔('>');

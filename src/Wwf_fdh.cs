@@ -607,13 +607,10 @@ internal partial class 壔
             base.RestoreReferences(num);
         }
 
-#if V4_UNCALLED
-        // Left out (calc-functions, s5-3): no file calls it; it names Worksheet.쐲(ref ctx, Formula2,
-        // 叡) and AreaReferencePtg.쐲(ref ctx, first, last, Formula2, 叡), which no build declares
-        // (V4's preparation of a formula over the span).
         /// <summary>
-        /// A single sheet that has no backing sheet object gives false and is never treated as an
-        /// error value.
+        /// The dependency check of a formula over the entry's sheets (宨.枭): each sheet's chains are
+        /// asked (Worksheet.AdvanceChains). A single sheet that has no backing sheet object gives
+        /// false and is never treated as an error value.
         /// </summary>
         internal bool 쐲(ref CalcEngine.CalcContext A_0, 壔.Formula2 A_1, 壔.叡 A_2)
         {
@@ -623,11 +620,10 @@ internal partial class 壔
                 {
                     return this.diq.쐲(ref A_0, this.읎().쎒(), this.욇().쎒(), A_1, A_2);
                 }
-                return (this.읎().셳() == null ? false : this.읎().셳().쐲(ref A_0, A_1, A_2));
+                return (this.읎().셳() == null ? false : this.읎().셳().AdvanceChains(ref A_0, A_1, A_2));
             }
             return false;
         }
-#endif
 
         internal void 욇(ref CalcEngine.CalcContext A_0)
         {

@@ -1,6 +1,6 @@
 internal class 䨀 : UIElement.Appearance
 {
-	internal class ShapeElement : 필, LayerInfo
+	internal class ShapeElement : PointsElement, LayerInfo
 	{
 		internal class ShapeElementList : UIElement.UIList<ShapeElement>
 		{
@@ -29,9 +29,9 @@ internal class 䨀 : UIElement.Appearance
 			return shape;
 		}
 
-		internal override void 믐()
+		internal override void Initialize()
 		{
-			base.믐();
+			base.Initialize();
 			shape = null;
 			anchor = 헹.fvz;
 		}
@@ -44,7 +44,7 @@ internal class 䨀 : UIElement.Appearance
 			// of the scaled marker length ending at the anchor, then a vertical arm of the same
 			// length going down. For example, with a scaled length of 75, a left of 100 and a
 			// value of 40, the points are (25,41), (100,41) and (100,116).
-			int num = A_0.얱(MarkerLength);
+			int num = A_0.TwipsToPixelsX(MarkerLength);
 			int left = anchor.셳();
 			int num2 = anchor.삾();
 			// The one-unit offset places the corner just below the value taken from the anchor.
@@ -55,9 +55,9 @@ internal class 䨀 : UIElement.Appearance
 			int bottom = num2 + num3;
 			int x2 = left;
 			int bottom2 = num2 + num3 + num;
-			this.뽔(right, num4);
-			this.뽔(x, bottom);
-			this.뽔(x2, bottom2);
+			this.AddPoint(right, num4);
+			this.AddPoint(x, bottom);
+			this.AddPoint(x2, bottom2);
 		}
 
 		/// <summary>
@@ -83,29 +83,29 @@ internal class 䨀 : UIElement.Appearance
 	[System.Runtime.CompilerServices.SpecialName]
 	internal ShapeElement 뽔()
 	{
-		return this.elements.Last;
+		return this.elements.Last();
 	}
 
 	internal void 뽔(RenderDevice A_0, SpreadsheetGear.Shapes.IShape A_1, GridRect A_2)
 	{
-		헹 range = owner.종().뽔(A_2, true, 嘅.Axis.뽔);
-		this.elements.Add().뽔(A_0, A_1, range);
+		헹 range = owner.종().GetBounds(A_2, true, SheetViewLayout.Axis.View);
+		this.elements.Acquire().뽔(A_0, A_1, range);
 	}
 
 	/// <summary>
 	/// Stale elements are removed before painting, and the paint runs between the two calls that
 	/// open and close the drawing pass.
 	/// </summary>
-	internal override void 식(RenderContext A_0)
+	internal override void Paint(RenderContext A_0)
 	{
-		this.뽔(A_0, true);
-		this.elements.RemoveUIElements(A_0, 쀎.쀉);
+		this.SetSurface(A_0, true);
+		this.elements.Release(A_0, UIElementsMode.Paint);
 		this.elements.Paint(A_0);
-		this.쀉(A_0, true);
+		this.ResetSurface(A_0, true);
 	}
 
-	internal override void 릱()
+	internal override void Reset()
 	{
-		this.elements.Reset(0);
+		this.elements.Trim(0);
 	}
 }

@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 
 
 /// <summary>
-/// One set of numeric operations over ulong, 쪤 and 쭙. Each branch tests typeof(T), which the JIT
+/// One set of numeric operations over ulong, UInt128 and BigUnsigned. Each branch tests typeof(T), which the JIT
 /// folds away per instantiation, so only the matching branch survives. Any other T throws
 /// NotSupported.
 /// </summary>
@@ -52,7 +52,7 @@ internal struct
 
     /// <summary>
     /// Indexes the 64-bit and 128-bit power tables directly, so A_0 must be within table range;
-    /// only the 쭙 path computes the power.
+    /// only the BigUnsigned path computes the power.
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static T
@@ -63,15 +63,15 @@ internal struct
             return
                 (T)(object)(MathUtil.ㇱ[A_0]);
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                (T)(object)(쪤.PowersOfTen[A_0]);
+                (T)(object)(UInt128.PowersOfTen[A_0]);
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (T)(object)쭙.뽔(A_0);
+                (T)(object)BigUnsigned.뽔(A_0);
 
         throw NotSupported;
     }
@@ -86,15 +86,15 @@ internal struct
             return
                 63;
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
                 127;
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                쭙.PowerCache.삾().ThresholdBits;
+                BigUnsigned.PowerCache.삾().ThresholdBits;
 
         throw NotSupported;
     }
@@ -109,15 +109,15 @@ internal struct
             return
                 (T)(object)(ulong.MaxValue);
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                (T)(object)(쪤.Max);
+                (T)(object)(UInt128.Max);
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (T)(object)(쭙.PowerCache.삾().Power);
+                (T)(object)(BigUnsigned.PowerCache.삾().Power);
 
 
         throw NotSupported;
@@ -133,15 +133,15 @@ internal struct
             return
                 (T)(object)(ulong.MaxValue);
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                (T)(object)쪤.쑇(ulong.MaxValue);
+                (T)(object)UInt128.쑇(ulong.MaxValue);
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (T)(object)쭙.뽔(ulong.MaxValue);
+                (T)(object)BigUnsigned.뽔(ulong.MaxValue);
 
 
         throw NotSupported;
@@ -161,15 +161,15 @@ internal struct
             return
                 (T)(object)(1844674407370955161UL);
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                (T)(object)(쪤.MaxDiv10);
+                (T)(object)(UInt128.MaxDiv10);
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (T)(object)(쭙.PowerCache.삾().셳);
+                (T)(object)(BigUnsigned.PowerCache.삾().셳);
 
 
         throw NotSupported;
@@ -192,19 +192,19 @@ internal struct
             return
                  MathUtil.LeadingZeroCount((ulong)(object)A_0);
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                ((쪤)(object)A_0).식();
+                ((UInt128)(object)A_0).식();
 
 
-        // For 쭙, the count is measured against the cache's threshold width, not the value's own
+        // For BigUnsigned, the count is measured against the cache's threshold width, not the value's own
         // storage.
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
                 MaxBitIndex()
-                - ((쭙)(object)A_0).식();
+                - ((BigUnsigned)(object)A_0).식();
 
         throw NotSupported;
     }
@@ -219,15 +219,15 @@ internal struct
             return
                 MathUtil.TrailingZeroCount((ulong)(object)A_0);
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                ((쪤)(object)A_0).숨();
+                ((UInt128)(object)A_0).숨();
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((쭙)(object)A_0).셳();
+                ((BigUnsigned)(object)A_0).셳();
 
         throw NotSupported;
     }
@@ -243,17 +243,17 @@ internal struct
             return
                 63 - A_1;
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
                 127 - A_1;
 
-        // For 쭙, the index is reversed within the value's current word count times 64. For
+        // For BigUnsigned, the index is reversed within the value's current word count times 64. For
         // example, two words and A_1 = 5 gives 128 - 1 - 5 = 122.
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (int)((쭙)(object)A_0).컢() * 64 - 1 - A_1;
+                (int)((BigUnsigned)(object)A_0).컢() * 64 - 1 - A_1;
 
         throw NotSupported;
     }
@@ -261,7 +261,7 @@ internal struct
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static void
         MultiplyBy(
-            ref 쭙 A_0,
+            ref BigUnsigned A_0,
             T A_1,
             bool A_2)
     {
@@ -272,16 +272,16 @@ internal struct
             return;
         }
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
         {
-            A_0.쀉((쪤)(object)A_1, A_2);
+            A_0.쀉((UInt128)(object)A_1, A_2);
 
             return;
         }
 
-        // Anything that is not ulong or 쪤 is cast to 쭙, so an unsupported T fails at the cast
+        // Anything that is not ulong or UInt128 is cast to BigUnsigned, so an unsupported T fails at the cast
         // instead of throwing NotSupported.
-        A_0.삾((쭙)(object)A_1, A_2);
+        A_0.삾((BigUnsigned)(object)A_1, A_2);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -304,12 +304,12 @@ internal struct
                 (T)(object)quotient;
         }
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
         {
-            쪤 rem;
+            UInt128 rem;
 
-            쪤 quotient =
-                쪤.쀉((쪤)(object)A_0, (쪤)(object)A_1, out rem);
+            UInt128 quotient =
+                UInt128.쀉((UInt128)(object)A_0, (UInt128)(object)A_1, out rem);
 
             A_2 = (T)(object)rem;
 
@@ -317,12 +317,12 @@ internal struct
                 (T)(object)quotient;
         }
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
         {
-            쭙 rem;
+            BigUnsigned rem;
 
-            쭙 quotient =
-                쭙.뽔((쭙)(object)A_0, (쭙)(object)A_1, out rem);
+            BigUnsigned quotient =
+                BigUnsigned.뽔((BigUnsigned)(object)A_0, (BigUnsigned)(object)A_1, out rem);
 
             A_2 = (T)(object)rem;
 
@@ -353,16 +353,16 @@ internal struct
                 (T)(object)((ulong)A_0);
 
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                (T)(object)(쪤.뽔(A_0));
+                (T)(object)(UInt128.뽔(A_0));
 
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (T)(object)(쭙.뽔(A_0));
+                (T)(object)(BigUnsigned.뽔(A_0));
 
 
         throw NotSupported;
@@ -378,15 +378,15 @@ internal struct
             return
                 (ulong)(object)A_0;
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                (double)쪤.왦((쪤)(object)A_0);
+                (double)UInt128.왦((UInt128)(object)A_0);
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (double)쭙.셳((쭙)(object)A_0);
+                (double)BigUnsigned.셳((BigUnsigned)(object)A_0);
 
 
         throw NotSupported;
@@ -402,16 +402,16 @@ internal struct
                 (ulong)(object)A_1;
 
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                쪤.셳((쪤)(object)A_0, (쪤)(object)A_1);
+                UInt128.셳((UInt128)(object)A_0, (UInt128)(object)A_1);
 
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                쭙.셳((쭙)(object)A_0, (쭙)(object)A_1);
+                BigUnsigned.셳((BigUnsigned)(object)A_0, (BigUnsigned)(object)A_1);
 
 
         throw NotSupported;
@@ -419,7 +419,7 @@ internal struct
 
     /// <summary>
     /// Negative exponents give default together with FloatClass.Zero. Exponents of MaxDigits or more give
-    /// MaxValue with FloatClass.PositiveInfinity. 쭙 accepts any non-negative exponent.
+    /// MaxValue with FloatClass.PositiveInfinity. BigUnsigned accepts any non-negative exponent.
     /// </summary>
     internal static FloatClass
         TryPow10(
@@ -432,7 +432,7 @@ internal struct
 
         if (A_0 >= 0)
         {
-            if (typeof(T) == typeof(쭙))
+            if (typeof(T) == typeof(BigUnsigned))
 
                 A_1 =
                     Pow10(A_0);
@@ -487,19 +487,19 @@ internal struct
                 * ((ulong)(object)A_0));
 
 
-        else if (typeof(T) == typeof(쪤))
+        else if (typeof(T) == typeof(UInt128))
 
             A_0 =
 
-                (T)(object)쪤.쓼(쪤.PowersOfTen[A_1],
-                (쪤)(object)A_0);
+                (T)(object)UInt128.쓼(UInt128.PowersOfTen[A_1],
+                (UInt128)(object)A_0);
 
 
-        else if (typeof(T) == typeof(쭙))
+        else if (typeof(T) == typeof(BigUnsigned))
         {
-            var x = (쭙)(object)A_0;
+            var x = (BigUnsigned)(object)A_0;
 
-            x.쀉(쭙.뽔(A_1), A_2);
+            x.쀉(BigUnsigned.뽔(A_1), A_2);
 
 
             A_0 =
@@ -520,15 +520,15 @@ internal struct
             return
                 MathUtil.셳((ulong)(object)A_0);
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                ((쪤)(object)A_0).쓼();
+                ((UInt128)(object)A_0).쓼();
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((쭙)(object)A_0).식();
+                ((BigUnsigned)(object)A_0).식();
 
         throw NotSupported;
     }
@@ -568,13 +568,13 @@ internal struct
 
                 ((ulong)(object)A_0 / 10);
 
-        else if (typeof(T) == typeof(쪤))
+        else if (typeof(T) == typeof(UInt128))
 
-            A_0 = (T)(object)쪤.쎒((쪤)(object)A_0, 10UL);
+            A_0 = (T)(object)UInt128.쎒((UInt128)(object)A_0, 10UL);
 
-        else if (typeof(T) == typeof(쭙))
+        else if (typeof(T) == typeof(BigUnsigned))
 
-            A_0 = (T)(object)쭙.쎒((쭙)(object)A_0, 10UL);
+            A_0 = (T)(object)BigUnsigned.쎒((BigUnsigned)(object)A_0, 10UL);
 
         else
             throw NotSupported;
@@ -598,13 +598,13 @@ internal struct
                 (T)(object)
                 ((ulong)(object)A_0 * 10);
 
-        else if (typeof(T) == typeof(쪤))
+        else if (typeof(T) == typeof(UInt128))
 
-            A_0 = (T)(object)쪤.쓼((쪤)(object)A_0, 10UL);
+            A_0 = (T)(object)UInt128.쓼((UInt128)(object)A_0, 10UL);
 
-        else if (typeof(T) == typeof(쭙))
+        else if (typeof(T) == typeof(BigUnsigned))
 
-            A_0 = (T)(object)쭙.쓼((쭙)(object)A_0, 10UL);
+            A_0 = (T)(object)BigUnsigned.쓼((BigUnsigned)(object)A_0, 10UL);
 
         else
             throw NotSupported;
@@ -620,15 +620,15 @@ internal struct
             return
                 MathUtil.Log10Floor((ulong)(object)A_0);
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                ((쪤)(object)A_0).쑇();
+                ((UInt128)(object)A_0).쑇();
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((쭙)(object)A_0).쀉();
+                ((BigUnsigned)(object)A_0).쀉();
 
         throw NotSupported;
     }
@@ -651,15 +651,15 @@ internal struct
             return
                 20;
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
                 39;
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                쭙.PowerCache.삾().Digits;
+                BigUnsigned.PowerCache.삾().Digits;
 
         throw NotSupported;
     }
@@ -678,15 +678,15 @@ internal struct
             return
                 19;
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
                 38;
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                쭙.PowerCache.삾().Digits;
+                BigUnsigned.PowerCache.삾().Digits;
 
         throw NotSupported;
     }
@@ -707,15 +707,15 @@ internal struct
 
                 .Normal;
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                ((쪤)(object)A_0).쭙();
+                ((UInt128)(object)A_0).쭙();
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((쭙)(object)A_0).짯();
+                ((BigUnsigned)(object)A_0).짯();
 
         throw NotSupported;
     }
@@ -728,15 +728,15 @@ internal struct
             return
                 (ulong)(object)A_0 == 0;
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                ((쪤)(object)A_0).bbc();
+                ((UInt128)(object)A_0).bbc();
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((쭙)(object)A_0).줺();
+                ((BigUnsigned)(object)A_0).줺();
 
         throw NotSupported;
     }
@@ -751,15 +751,15 @@ internal struct
                 1) != default;
 
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                ((쪤)(object)A_0).줺();
+                ((UInt128)(object)A_0).줺();
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((쭙)(object)A_0).왦();
+                ((BigUnsigned)(object)A_0).왦();
 
         throw NotSupported;
     }
@@ -774,15 +774,15 @@ internal struct
             return
                 (ulong)(object)A_0;
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                ((쪤)(object)A_0).Low;
+                ((UInt128)(object)A_0).Low;
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((쭙)(object)A_0)
+                ((BigUnsigned)(object)A_0)
 
                 .퉫();
 
@@ -799,15 +799,15 @@ internal struct
             return
                 true;
 
-        if (typeof(T) == typeof(쪤))
+        if (typeof(T) == typeof(UInt128))
 
             return
-                ((쪤)(object)A_0).종();
+                ((UInt128)(object)A_0).종();
 
-        if (typeof(T) == typeof(쭙))
+        if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((쭙)(object)A_0).쑇();
+                ((BigUnsigned)(object)A_0).쑇();
 
         throw NotSupported;
     }
@@ -828,13 +828,13 @@ internal struct
                 ((ulong)(object)A_0 <<
                 A_1);
 
-        else if (typeof(T) == typeof(쪤))
+        else if (typeof(T) == typeof(UInt128))
 
-            A_0 = (T)(object)쪤.쀉((쪤)(object)A_0, A_1);
+            A_0 = (T)(object)UInt128.쀉((UInt128)(object)A_0, A_1);
 
-        else if (typeof(T) == typeof(쭙))
+        else if (typeof(T) == typeof(BigUnsigned))
         {
-            var x = (쭙)(object)A_0;
+            var x = (BigUnsigned)(object)A_0;
 
             x.쀉(A_1, A_2);
 
@@ -858,13 +858,13 @@ internal struct
                 ((ulong)(object)A_0 >>
                 A_1);
 
-        else if (typeof(T) == typeof(쪤))
+        else if (typeof(T) == typeof(UInt128))
 
-            A_0 = (T)(object)쪤.뽔((쪤)(object)A_0, A_1);
+            A_0 = (T)(object)UInt128.뽔((UInt128)(object)A_0, A_1);
 
-        else if (typeof(T) == typeof(쭙))
+        else if (typeof(T) == typeof(BigUnsigned))
         {
-            var x = (쭙)(object)A_0;
+            var x = (BigUnsigned)(object)A_0;
 
             x.뽔(A_1, A_2);
 
@@ -885,13 +885,13 @@ internal struct
 
                 ((ulong)(object)A_0 + 1);
 
-        else if (typeof(T) == typeof(쪤))
+        else if (typeof(T) == typeof(UInt128))
 
-            A_0 = (T)(object)쪤.왦((쪤)(object)A_0, 1UL);
+            A_0 = (T)(object)UInt128.왦((UInt128)(object)A_0, 1UL);
 
-        else if (typeof(T) == typeof(쭙))
+        else if (typeof(T) == typeof(BigUnsigned))
 
-            A_0 = (T)(object)쭙.왦((쭙)(object)A_0, 1UL);
+            A_0 = (T)(object)BigUnsigned.왦((BigUnsigned)(object)A_0, 1UL);
     }
 
     /// <summary>
@@ -1090,19 +1090,19 @@ internal struct
                     return;
             }
         }
-        else if (typeof(T) == typeof(쪤))
+        else if (typeof(T) == typeof(UInt128))
         {
-            var x = (쪤)(object)A_0;
+            var x = (UInt128)(object)A_0;
 
 
             // A power beyond the 128-bit table always makes the quotient zero, so the value is
             // simply cleared.
-            if (A_1 < 쪤.PowersOfTen.Length)
+            if (A_1 < UInt128.PowersOfTen.Length)
             {
                 if (A_2 == MathUtil.RoundingMode.쀉)
 
 
-                    쪤
+                    UInt128
 
                         .PowerEntries[A_1]
 
@@ -1113,7 +1113,7 @@ internal struct
 
                 else
                 {
-                    쪤
+                    UInt128
 
                         .PowerEntries[A_1]
 
@@ -1121,7 +1121,7 @@ internal struct
 
                         ref x,
 
-                        out 쪤
+                        out UInt128
                         tmp);
 
 
@@ -1136,7 +1136,7 @@ internal struct
 
                         tmp.CompareTo
 
-                        (쪤.PowersOfTen[A_1]);
+                        (UInt128.PowersOfTen[A_1]);
 
 
                     // Above half always rounds up. At exactly half, mode 숨 rounds up, and
@@ -1157,14 +1157,14 @@ internal struct
             else
                 A_0 = default;
         }
-        else if (typeof(T) == typeof(쭙))
+        else if (typeof(T) == typeof(BigUnsigned))
         {
-            var x = (쭙)(object)A_0;
+            var x = (BigUnsigned)(object)A_0;
 
 
             var tmp =
 
-                쭙.뽔(A_1);
+                BigUnsigned.뽔(A_1);
 
 
             if (A_2 == MathUtil.RoundingMode.쀉)
@@ -1183,12 +1183,12 @@ internal struct
 
                 (tmp,
 
-                out 쭙
+                out BigUnsigned
                 fraction,
 
                 A_3);
 
-                // Same doubling test as in the 128-bit branch, with the 쭙 remainder.
+                // Same doubling test as in the 128-bit branch, with the BigUnsigned remainder.
                 fraction.쀉(false);
 
                 var compare =
@@ -1233,18 +1233,18 @@ internal struct
                 ref A_1);
 
 
-        else if (typeof(T) == typeof(쪤))
+        else if (typeof(T) == typeof(UInt128))
         {
-            var x = (쪤)(object)A_0;
+            var x = (UInt128)(object)A_0;
 
             x.뽔(ref A_1);
 
 
             A_0 = (T)(object)x;
         }
-        else if (typeof(T) == typeof(쭙))
+        else if (typeof(T) == typeof(BigUnsigned))
         {
-            var x = (쭙)(object)A_0;
+            var x = (BigUnsigned)(object)A_0;
 
             x.뽔(ref A_1, A_2);
 

@@ -18,6 +18,7 @@ internal class SystemDrawingRenderContext : RenderContext
 		internal 헹 Bounds;
 		internal Color Color;
 		internal object Tag;
+		internal string Text;
 	}
 
 	internal sealed class RecordedPen : 퉰
@@ -76,15 +77,16 @@ internal class SystemDrawingRenderContext : RenderContext
 	}
 
 	internal readonly List<DrawnItem> Drawn = new List<DrawnItem>();
+	private readonly ScanContext measurer = new ScanContext();
 	private object tag;
 	private int offsetX;
 	private int offsetY;
 	private int saved;
 
-	private void Record(string operation, 헹 bounds, Color color)
+	private void Record(string operation, 헹 bounds, Color color, string text = null)
 	{
 		bounds.뽔(offsetX, offsetY);
-		Drawn.Add(new DrawnItem { Operation = operation, Bounds = bounds, Color = color, Tag = tag });
+		Drawn.Add(new DrawnItem { Operation = operation, Bounds = bounds, Color = color, Tag = tag, Text = text });
 	}
 
 	private void Record(string operation, int x, int y, int width, int height, Color color) => Record(operation, new 헹(x, y, width, height), color);
@@ -105,7 +107,17 @@ internal class SystemDrawingRenderContext : RenderContext
 	private static 헹 BoundsOf(ShapeCanvas path) => path is RecordedPath p ? p.Bounds : 헹.fvz;
 
 	internal override void BeginRender(UIElement item) { }
-	internal override void Prepare(UIElement item, 더 brush, 퉰 pen) { }
+	internal override void Prepare(UIElement item, 더 brush, 퉰 pen)
+	{
+		if (item is TextElement text)
+		{
+			Record("Text", ((LayoutElement)text).윛(), ColorOf(brush), text.Text());
+		}
+		else
+		{
+			Record("Item", item is LayoutElement box ? box.윛() : 헹.fvz, ColorOf(brush), item.GetType().Name);
+		}
+	}
 	internal override 룼 GetGraphicsState(UIElement item) => default(룼);
 	internal override int SaveState() => ++saved;
 	internal override void RestoreState(int token, UIElement item) { }
@@ -115,8 +127,11 @@ internal class SystemDrawingRenderContext : RenderContext
 	internal override void BeginSeries(UIElement item) { }
 	internal override void EndSeries(UIElement item) { }
 	internal override void SetTag(object tag) => this.tag = tag;
-	internal override void ApplyTextFormat(庁 format) { }
-	internal override double MeasureTextFormat(庁 format) => 0.0;
+	// Text is kept as a whole item (Prepare), not as glyphs: the text is laid out here on the
+	// context's device, and what Prepare is given is recorded with its shown text.
+	internal override bool IsCompact() => false;
+	internal override void ApplyTextFormat(TextBlock format) => format.Layout(GetDevice(), measurer);
+	internal override double MeasureTextFormat(TextBlock format) => format.TextHeight();
 	internal override 더 CreatePathFill(IFillFormat fill, ShapeCanvas canvas, bool isOutline = false) => CreateFill(fill);
 	internal override 더 CreateOutlineFill(IFillFormat fill, ShapeGeometry outline, bool isOutline = false) => CreateFill(fill);
 	internal override 더 CreatePolygonFill(IFillFormat fill, 팥[] points, bool closed, bool isOutline = false) => CreateFill(fill);
@@ -131,12 +146,12 @@ internal class SystemDrawingRenderContext : RenderContext
 	internal override 퉰 CreateLinePen(ILineFormat line) => CreateLinePen(line, 1.0, default(꼛), default(꿐));
 	internal override 퉰 CreateLinePen(ILineFormat line, double scale, 꼛 lineStart, 꿐 lineEnd) => line == null || !line.Visible ? null : CreatePen(line.ForeColor.RGB, line.Weight * scale);
 	private 더 CreateFill(IFillFormat fill) => fill == null || !fill.Visible ? null : CreateSolidBrush(fill.ForeColor.RGB);
-	internal override void FillRectangle(더 brush, 헹 bounds) => Record("FillRectangle", bounds, ColorOf(brush));
-	internal override void FillRectangle(더 brush, int x, int y, int width, int height) => Record("FillRectangle", x, y, width, height, ColorOf(brush));
-	internal override void FillAndDrawRectangle(더 brush, 퉰 pen, 헹 bounds) => Record("FillAndDrawRectangle", bounds, ColorOf(brush));
-	internal override void FillAndDrawRectangle(더 brush, 퉰 pen, int x, int y, int width, int height) => Record("FillAndDrawRectangle", x, y, width, height, ColorOf(brush));
-	internal override void DrawRectangle(퉰 pen, 헹 bounds) => Record("DrawRectangle", bounds, ColorOf(pen));
-	internal override void DrawRectangle(퉰 pen, int x, int y, int width, int height) => Record("DrawRectangle", x, y, width, height, ColorOf(pen));
+	internal override void FillEllipse(더 brush, 헹 bounds) => Record("FillEllipse", bounds, ColorOf(brush));
+	internal override void FillEllipse(더 brush, int x, int y, int width, int height) => Record("FillEllipse", x, y, width, height, ColorOf(brush));
+	internal override void FillAndDrawEllipse(더 brush, 퉰 pen, 헹 bounds) => Record("FillAndDrawEllipse", bounds, ColorOf(brush));
+	internal override void FillAndDrawEllipse(더 brush, 퉰 pen, int x, int y, int width, int height) => Record("FillAndDrawEllipse", x, y, width, height, ColorOf(brush));
+	internal override void DrawEllipse(퉰 pen, 헹 bounds) => Record("DrawEllipse", bounds, ColorOf(pen));
+	internal override void DrawEllipse(퉰 pen, int x, int y, int width, int height) => Record("DrawEllipse", x, y, width, height, ColorOf(pen));
 	internal override void DrawLine(퉰 pen, int x1, int y1, int x2, int y2) => Record("DrawLine", 헹.뽔(x1, y1, x2, y2), ColorOf(pen));
 	internal override void DrawLine(퉰 pen, IntBounds line) => Record("DrawLine", 헹.뽔(line.X, line.Y, line.Width, line.Height), ColorOf(pen));
 	internal override void DrawPointRange(퉰 pen, 팥[] points, int start, int count) => Record("DrawLines", points, start, count, ColorOf(pen));
@@ -159,8 +174,8 @@ internal class SystemDrawingRenderContext : RenderContext
 	internal override void SetClip(헹 bounds) { }
 	internal override void SetOffset(double x, double y)
 	{
-		offsetX = (int)x;
-		offsetY = (int)y;
+		offsetX += (int)x;
+		offsetY += (int)y;
 	}
 	internal override void CommitDrawing() { }
 	internal override void DrawCache(GraphicsTransform cache) { }

@@ -1,0 +1,349 @@
+using System;
+using SpreadsheetGear;
+
+internal partial class 壔
+{
+	/// <summary>
+	/// A call of an add-in or newer function (function code 255, its name node before the
+	/// arguments; CalcEngine.ATFuncNum) that the engine calculates itself: the number-base
+	/// conversions (DEC2BIN ... HEX2OCT), EDATE and EOMONTH, IFERROR, and SUMIFS, COUNTIFS,
+	/// AVERAGEIF and AVERAGEIFS. The text, tokens and copies are those of the call by name
+	/// (CustomFunctionCall). No build holds these functions; written from the id-255 factory path
+	/// (ResolveNamedFunction), as the functions are documented to behave.
+	/// </summary>
+	internal sealed class AddInFunctionCall : CustomFunctionCall
+	{
+		private readonly CalcEngine.ATFuncNum function;
+
+		internal AddInFunctionCall(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode, CalcEngine.ATFuncNum function)
+			: base(engine, kind, arguments, nameNode)
+		{
+			this.function = function;
+		}
+
+		/// <summary>The node of an add-in function the engine calculates, or null (the call stays a call by name).</summary>
+		internal static Formula2 Create(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode, CalcEngine.ATFuncNum function)
+		{
+			switch (function)
+			{
+			case CalcEngine.ATFuncNum.BIN2DEC:
+			case CalcEngine.ATFuncNum.BIN2HEX:
+			case CalcEngine.ATFuncNum.BIN2OCT:
+			case CalcEngine.ATFuncNum.DEC2BIN:
+			case CalcEngine.ATFuncNum.DEC2HEX:
+			case CalcEngine.ATFuncNum.DEC2OCT:
+			case CalcEngine.ATFuncNum.HEX2BIN:
+			case CalcEngine.ATFuncNum.HEX2DEC:
+			case CalcEngine.ATFuncNum.HEX2OCT:
+			case CalcEngine.ATFuncNum.OCT2BIN:
+			case CalcEngine.ATFuncNum.OCT2DEC:
+			case CalcEngine.ATFuncNum.OCT2HEX:
+			case CalcEngine.ATFuncNum.EDATE:
+			case CalcEngine.ATFuncNum.EOMONTH:
+			case CalcEngine.ATFuncNum.IFERROR:
+			case CalcEngine.ATFuncNum.SUMIFS:
+			case CalcEngine.ATFuncNum.COUNTIFS:
+			case CalcEngine.ATFuncNum.AVERAGEIF:
+			case CalcEngine.ATFuncNum.AVERAGEIFS:
+				return new AddInFunctionCall(engine, kind, arguments, nameNode, function);
+			default:
+				return null;
+			}
+		}
+
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			switch (function)
+			{
+			case CalcEngine.ATFuncNum.EDATE:
+			case CalcEngine.ATFuncNum.EOMONTH:
+				AddMonths(ref state, result);
+				break;
+			case CalcEngine.ATFuncNum.IFERROR:
+				IfError(ref state, result);
+				break;
+			case CalcEngine.ATFuncNum.SUMIFS:
+			case CalcEngine.ATFuncNum.COUNTIFS:
+			case CalcEngine.ATFuncNum.AVERAGEIF:
+			case CalcEngine.ATFuncNum.AVERAGEIFS:
+				Aggregate(ref state, result);
+				break;
+			default:
+				// The conversions are named X2Y: X the base converted from, Y the base converted to.
+				string name = function.ToString();
+				ConvertBase(ref state, result, BaseOf(name[0]), BaseOf(name[4]));
+				break;
+			}
+			if (state.HasError)
+			{
+				result.SetErrorFrom(ref state);
+			}
+		}
+
+		/// <summary>The number base a conversion's name letter stands for (B, O, D, H).</summary>
+		private static int BaseOf(char letter)
+		{
+			return letter == 'B' ? 2 : letter == 'O' ? 8 : letter == 'D' ? 10 : 16;
+		}
+
+		/// <summary>
+		/// X2Y(number [, places]): the number (text of at most 10 digits of base from, the tenth
+		/// digit's top bit the sign, or a decimal number) written in base to; a negative number as
+		/// 10 digits of two's complement, a positive one padded to places digits. A digit of
+		/// another base, a number past the 10 digits of base to, or too few places is #NUM!.
+		/// </summary>
+		private void ConvertBase(ref CalcEngine.CalcContext state, 凇 result, int from, int to)
+		{
+			double number;
+			if (from == 10)
+			{
+				number = Math.Truncate(dji[0].EvaluateNumber(ref state));
+			}
+			else
+			{
+				string text = EvaluateText(ref state, dji[0]).Trim();
+				number = 0.0;
+				if (text.Length > 10)
+				{
+					state.Error = ValueError.Num;
+				}
+				for (int i = 0; i < text.Length && !state.HasError; i++)
+				{
+					int digit = Uri.IsHexDigit(text[i]) ? Uri.FromHex(text[i]) : from;
+					if (digit >= from)
+					{
+						state.Error = ValueError.Num;
+					}
+					number = number * from + digit;
+				}
+				if (text.Length == 10 && number >= Math.Pow(from, 10) / 2)
+				{
+					number -= Math.Pow(from, 10);
+				}
+			}
+			if (state.HasError)
+			{
+				return;
+			}
+			if (to == 10)
+			{
+				result.SetNumber(ref state, number);
+				return;
+			}
+			double limit = Math.Pow(to, 10) / 2;
+			if (number < -limit || number >= limit)
+			{
+				state.Error = ValueError.Num;
+				return;
+			}
+			string digits = Convert.ToString(number < 0 ? (long)(number + 2 * limit) : (long)number, to).ToUpperInvariant();
+			if (dji.Length > 1 && number >= 0)
+			{
+				double places = Math.Truncate(dji[1].EvaluateNumber(ref state));
+				if (state.HasError)
+				{
+					return;
+				}
+				if (places < digits.Length || places > 10)
+				{
+					state.Error = ValueError.Num;
+					return;
+				}
+				digits = digits.PadLeft((int)places, '0');
+			}
+			result.SetValue(digits);
+		}
+
+		/// <summary>
+		/// EDATE(start, months): the date months whole months from start, its day cut to the month's
+		/// last; EOMONTH(start, months): the last day of that month. A start or a result outside the
+		/// book's date system is #NUM!.
+		/// </summary>
+		private void AddMonths(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			double start = Math.Floor(dji[0].EvaluateNumber(ref state));
+			double months = Math.Truncate(dji[1].EvaluateNumber(ref state));
+			if (state.HasError)
+			{
+				return;
+			}
+			if (!DateTimeUtil.IsInRange(start, state.IsDate1904) || Math.Abs(months) > 120000.0)
+			{
+				state.Error = ValueError.Num;
+				return;
+			}
+			DateTimeUtil date = default(DateTimeUtil);
+			date.SetValue(start, state.IsDate1904);
+			int total = date.Year * 12 + date.Month - 1 + (int)months;
+			int year = total / 12;
+			int month = total % 12;
+			int last = DateTimeUtil.DaysInMonth(month, year);
+			int day = function == CalcEngine.ATFuncNum.EOMONTH ? last : Math.Min(date.Day, last);
+			// Serial 0 is day 0 of January 1900: its day stays 0, the last day of the month before.
+			int serial = year < 10000 ? DateTimeUtil.GetSerialWrapped(year, month + 1, day, state.IsDate1904) : -1;
+			if (total < 0 || serial < 0)
+			{
+				state.Error = ValueError.Num;
+				return;
+			}
+			result.SetNumber(ref state, serial);
+		}
+
+		/// <summary>IFERROR(value, value_if_error): the value (a reference gives its cell's), or the second argument's where the value is an error.</summary>
+		private void IfError(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			dji[0].Calc(ref state, result);
+			result.쟐(ref state);
+			if (state.HasError || result.IsError())
+			{
+				state.ResetStatus();
+				dji[1].Calc(ref state, result);
+				result.쟐(ref state);
+			}
+		}
+
+		/// <summary>
+		/// SUMIFS(sum_range, range1, criterion1, ...), COUNTIFS(range1, criterion1, ...),
+		/// AVERAGEIF(range, criterion [, average_range]) and AVERAGEIFS(average_range, range1,
+		/// criterion1, ...): the places where every range meets its criterion (a criterion as SUMIF
+		/// takes it, ConditionalAggregateFunction.Criterion) are counted, or the numbers at those
+		/// places of the sum or average range are summed or averaged (no number to average is
+		/// #DIV/0!). Ranges of another size than the first are #VALUE!; an error summed is the result.
+		/// </summary>
+		private void Aggregate(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			bool averageIf = function == CalcEngine.ATFuncNum.AVERAGEIF;
+			int first = function == CalcEngine.ATFuncNum.COUNTIFS || averageIf ? 0 : 1;
+			int pairs = averageIf ? 1 : (dji.Length - first) / 2;
+			int slots = pairs * 2 + 2;
+			凇[] ranges = new 凇[pairs];
+			ConditionalAggregateFunction.Criterion[] tests = new ConditionalAggregateFunction.Criterion[pairs];
+			int rows = 1;
+			int columns = 1;
+			for (int i = 0; i < pairs; i++)
+			{
+				state.PushSlot();
+				ranges[i] = state.ActiveSegment;
+				dji[first + i * 2].CalcArray(ref state, ranges[i]);
+				state.PushSlot();
+				凇 criterion = state.ActiveSegment;
+				dji[first + i * 2 + 1].Calc(ref state, criterion);
+				criterion.쟐(ref state);
+				tests[i] = new ConditionalAggregateFunction.Criterion(ref state, criterion);
+				int rangeRows = 1;
+				int rangeColumns = 1;
+				ranges[i].뽔(ref rangeRows, ref rangeColumns);
+				if (i == 0)
+				{
+					rows = rangeRows;
+					columns = rangeColumns;
+				}
+				else if (rangeRows != rows || rangeColumns != columns)
+				{
+					state.Error = ValueError.Value;
+				}
+			}
+			state.PushSlot();
+			凇 values = null;
+			if (function != CalcEngine.ATFuncNum.COUNTIFS && (!averageIf || dji.Length > 2))
+			{
+				values = state.ActiveSegment;
+				dji[averageIf ? 2 : 0].CalcArray(ref state, values);
+				int valueRows = 1;
+				int valueColumns = 1;
+				values.뽔(ref valueRows, ref valueColumns);
+				if (averageIf && values.IsReference())
+				{
+					GridRect area = new GridRect(values.drf, values.drb, values.drf + rows - 1, values.drb + columns - 1);
+					values.SetReference(values.퉫(), ref area);
+				}
+				else if (valueRows != rows || valueColumns != columns)
+				{
+					state.Error = ValueError.Value;
+				}
+			}
+			else if (averageIf)
+			{
+				values = ranges[0];
+			}
+			state.PushSlot();
+			凇 item = state.ActiveSegment;
+			double total = 0.0;
+			int count = 0;
+			int numbers = 0;
+			for (int column = 0; column < columns && state.IsSuccess(); column++)
+			{
+				// Rows past the last used cell of every range are empty: they are counted at once.
+				int used = values != null ? ConditionalAggregateFunction.UsedRows(values, column, rows) : 0;
+				for (int i = 0; i < pairs; i++)
+				{
+					used = Math.Max(used, ConditionalAggregateFunction.UsedRows(ranges[i], column, rows));
+				}
+				used = Math.Min(used, rows);
+				bool emptyMatches = true;
+				item.SetEmpty();
+				for (int i = 0; i < pairs && emptyMatches; i++)
+				{
+					emptyMatches = tests[i].Matches(ref state, item);
+				}
+				if (emptyMatches)
+				{
+					count += rows - used;
+				}
+				for (int row = 0; row < used && state.IsSuccess(); row++)
+				{
+					bool matches = true;
+					for (int i = 0; i < pairs && matches; i++)
+					{
+						ranges[i].쀉(ref state, row, column, item);
+						if (item.IsError())
+						{
+							// An error read from a range is a value its criterion compares, not the result.
+							state.ResetStatus();
+						}
+						matches = tests[i].Matches(ref state, item);
+					}
+					if (!matches)
+					{
+						continue;
+					}
+					count++;
+					if (values != null)
+					{
+						values.쀉(ref state, row, column, item);
+						if (item.IsError())
+						{
+							state.Error = item.큌();
+						}
+						else if (item.쵸())
+						{
+							total += item.GetNumber();
+							numbers++;
+						}
+					}
+				}
+			}
+			state.PopSlots(slots);
+			if (state.HasError)
+			{
+				return;
+			}
+			if (function == CalcEngine.ATFuncNum.COUNTIFS)
+			{
+				result.SetValue((double)count);
+			}
+			else if (function == CalcEngine.ATFuncNum.SUMIFS)
+			{
+				result.SetValue(total);
+			}
+			else if (numbers == 0)
+			{
+				state.Error = ValueError.Div0;
+			}
+			else
+			{
+				result.SetValue(total / numbers);
+			}
+		}
+	}
+}

@@ -1,0 +1,67 @@
+using System;
+using SpreadsheetGear;
+using Xunit;
+
+[Collection("Factory")]
+public class FactoryCrossSheetTests
+{
+	[Fact]
+	public void AFormulaFollowsAnotherSheetsCells()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorksheet second = workbook.Worksheets.AddAfter(workbook.Worksheets[0]);
+		IRange cells = workbook.Worksheets[0].Cells;
+		Assert.Equal("Sheet2", second.Name);
+		second.Cells["A1"].Value = 2;
+		second.Cells["A2"].Value = 3;
+		second.Cells["A3"].Value = 4;
+		cells["B1"].Formula = "=Sheet2!A1*2";
+		cells["B2"].Formula = "=SUM(Sheet2!A1:A3)";
+		IWorksheet third = workbook.Worksheets.AddAfter(second);
+		third.Cells["A1"].Value = 7;
+		cells["B3"].Formula = "=SUM(Sheet2:Sheet3!A1:A2)";
+		Assert.Equal(4.0, cells["B1"].Value);
+		Assert.Equal(9.0, cells["B2"].Value);
+		Assert.Equal(12.0, cells["B3"].Value);
+		second.Cells["A1"].Value = 5;
+		third.Cells["A1"].Value = 8;
+		Assert.Equal(10.0, cells["B1"].Value);
+		Assert.Equal(12.0, cells["B2"].Value);
+		Assert.Equal(16.0, cells["B3"].Value);
+	}
+
+	[Fact]
+	public void AFormulaUsesAnotherSheetsName()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorksheet second = workbook.Worksheets.AddAfter(workbook.Worksheets[0]);
+		IRange cells = workbook.Worksheets[0].Cells;
+		second.Cells["A1"].Value = 3;
+		second.Names.Add("Rate", "=Sheet2!$A$1");
+		cells["B1"].Formula = "=Sheet2!Rate*2";
+		Assert.Equal(6.0, cells["B1"].Value);
+		Assert.Equal("=Sheet2!Rate*2", cells["B1"].Formula);
+		second.Cells["A1"].Value = 5;
+		Assert.Equal(10.0, cells["B1"].Value);
+	}
+
+	[Fact]
+	public void AnErrorValueIsGivenPropagatedAndTested()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Formula = "=1/0";
+		cells["A2"].Formula = "=A1+1";
+		cells["A3"].Formula = "=ISERROR(A1)";
+		cells["A4"].Value = "#N/A";
+		cells["A5"].Formula = "=SUM(B1:B2)";
+		cells["B1"].Value = 1;
+		cells["B2"].Formula = "=A4";
+		Assert.Equal(ValueError.Div0, cells["A1"].Value);
+		Assert.Equal("#DIV/0!", cells["A1"].Text);
+		Assert.Equal(ValueError.Div0, cells["A2"].Value);
+		Assert.Equal(true, cells["A3"].Value);
+		Assert.Equal(ValueError.NA, cells["A4"].Value);
+		Assert.Equal("#N/A", cells["A4"].Text);
+		Assert.Equal(ValueError.NA, cells["A5"].Value);
+	}
+}
