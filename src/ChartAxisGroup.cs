@@ -230,24 +230,8 @@ internal class ChartAxisGroup
             _seriesAxis.Write(writer);
         }
 
-        // Axis id references are written only when no category axis is forced.
-        if (!requiresCategory)
-        {
-            if (hasCategory)
-            {
-                _categoryAxis.WriteAxisId(writer);
-            }
-
-            if (hasValue)
-            {
-                _valueAxis.WriteAxisId(writer);
-            }
-
-            if (hasSeries)
-            {
-                _seriesAxis.WriteAxisId(writer);
-            }
-        }
+        // The axis id references belong to the chart groups (ChartGroup's AxisIds part): the plot
+        // area holds none after its axes.
     }
 
     internal ChartAxisGroup(ChartAxisGroup.AxisGroups owner)

@@ -22,8 +22,9 @@ internal partial class 壔
 		}
 
 		/// <summary>The node of an add-in function the engine calculates, or null (the call stays a call by name).</summary>
-		internal static Formula2 Create(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode, CalcEngine.ATFuncNum function)
+		internal static Formula2 Create(坪 book, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode, CalcEngine.ATFuncNum function)
 		{
+			CalcEngine engine = book.ḥ();
 			switch (function)
 			{
 			case CalcEngine.ATFuncNum.BIN2DEC:

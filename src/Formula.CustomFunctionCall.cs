@@ -33,7 +33,7 @@ internal partial class 壔
 		}
 		if (function.Index == 255)
 		{
-			return AddInFunctionCall.Create(book.ḥ(), kind, arguments, nameNode, (CalcEngine.ATFuncNum)((FunctionEntry)function).FunctionIndex);
+			return AddInFunctionCall.Create(book, kind, arguments, nameNode, (CalcEngine.ATFuncNum)((FunctionEntry)function).FunctionIndex);
 		}
 		return book.ḥ().CreateFunction(kind, function.Index, arguments, global::矰.뽔, book);
 	}

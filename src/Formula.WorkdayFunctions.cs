@@ -2,16 +2,24 @@ using System;
 using SpreadsheetGear;
 using double_ = System.Double;
 
-// The working-day and precise rounding functions of the V3 file sg__.10.5.cs (WORKDAY, NETWORKDAYS,
-// FLOOR.PRECISE, CEILING.PRECISE), moved here whole: add-in functions made by name, which V1's
-// function factory (Calculation.cs) does not name.
+// The working-day and precise rounding functions of the V3 file sg__.10.5.cs (WORKDAY.INTL,
+// NETWORKDAYS.INTL, FLOOR.PRECISE, CEILING.PRECISE), moved here whole: add-in functions called by
+// name, made by AddInFunctionCall.Create; V3's base 똣 (DayCountBase, the call by name with its name
+// node) is V1's CustomFunctionCall.
 internal partial class 壔 {
 /// <summary>
 /// This is the shared base for working-day functions. It holds the weekend pattern tables and the
 /// per-value filter used while collecting holidays.
 /// </summary>
-internal class WorkdayBase : 壔.똣 {
-internal WorkdayBase(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, (NodeFlags)16512, arguments, parent, option){
+internal class WorkdayBase : CustomFunctionCall {
+/// <summary>The book's date system (V3 黌(); guess: the constructor's option).</summary>
+protected readonly bool date1904;
+internal WorkdayBase(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent){
+this.date1904 = option;
+}
+/// <summary>Nodes of books in different date systems differ.</summary>
+public override bool 壔(Formula2 other) {
+return base.壔(other) && ((WorkdayBase)other).date1904 == date1904;
 }
 /// <summary>
 /// This is called once for each holiday value that is pushed during collection. Serials outside
@@ -26,11 +34,11 @@ state.Error = ValueError.Num;
 return;
 }
 if (!state.Stats.HasDateWindow || (serial >= state.Stats.WindowStart && serial <= state.Stats.WindowEnd)) {
-浕 date = default(浕);
-date.龻((double)serial, this.黌());
+DateTimeUtil date = default(DateTimeUtil);
+date.SetValue((double)serial, date1904);
 // DayIndexMap turns the day-of-week number (1..7) into a mask position (0..6). For example, day 1
 // maps to position 6 and day 2 maps to position 0.
-if (state.Stats.WeekendMask.ꂪ((int)DayIndexMap[date.꾚()]) == '0') {
+if (state.Stats.WeekendMask.CharAt((int)DayIndexMap[date.Weekday]) == '0') {
 state.Stats.NextStatistical(value);
 }
 }
@@ -39,7 +47,7 @@ state.Stats.NextStatistical(value);
 internal override void PostProcess(ref CalcEngine.CalcContext state) {
 state.Error = ValueError.Value;
 }
-internal override void 傡(ref CalcEngine.CalcContext state, bool value) {
+internal override void AddBool(ref CalcEngine.CalcContext state, bool value) {
 state.Error = ValueError.Value;
 }
 /// <summary>
@@ -47,32 +55,32 @@ state.Error = ValueError.Value;
 /// which '0' marks a working day. On an error it returns 0 and stores the error in the argument.
 /// </summary>
 internal int ReadWeekend(ref CalcEngine.CalcContext state, 凇 argument) {
-argument.곍(ref state);
-觕 valueKind = argument.ꨀ();
+argument.쟐(ref state);
+匱 valueKind = argument.GetKind();
 switch (valueKind) {
-case 觕.龻:
+case 匱.뽔:
 // An omitted or empty weekend argument falls back to pattern 1, "0000011", which gives 5 working
 // days.
-if (argument.뽹()) {
+if (argument.IsEmpty()) {
 argument.SetValue(WeekendMasks[1]);
 return (int)WorkdaysPerWeek[1];
 }
 ((匬)argument).SetError(ref state, ValueError.Num);
 return 0;
-case 觕.黌: {
-EscapedNameBuffer mask = argument.셗();
+case 匱.삾: {
+EscapedNameBuffer mask = argument.GetText();
 // A string mask must be exactly 7 characters, each '0' or '1'. Any other character yields #VALUE!.
-if (mask.ꍷ() != 7) {
+if (mask.GetLength() != 7) {
 ((匬)argument).SetError(ref state, ValueError.Value);
 return 0;
 }
 int workdays = 0;
 for (int i = 0; i < 7; i++) {
-if (mask.ꂪ(i) == '0') {
+if (mask.CharAt(i) == '0') {
 workdays++;
 }
 else {
-if (mask.ꂪ(i) != '1') {
+if (mask.CharAt(i) != '1') {
 ((匬)argument).SetError(ref state, ValueError.Value);
 return 0;
 }
@@ -80,11 +88,11 @@ return 0;
 }
 return workdays;
 }
-case 觕.ꂪ:
+case 匱.셳:
 ((匬)argument).SetError(ref state, ValueError.Num);
 return 0;
-case 觕.鷝: {
-int code = state.eed(argument.쁨());
+case 匱.쀉: {
+int code = (int)argument.GetNumber();
 if (code > 0 && code < 18 && !string.IsNullOrEmpty(WeekendMasks[code])) {
 argument.SetValue(WeekendMasks[code]);
 return (int)WorkdaysPerWeek[code];
@@ -165,7 +173,7 @@ EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
 凇 weekendArgument = state.ActiveSegment;
-if (this.dji[2].뜒()) {
+if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
 else {
@@ -173,10 +181,10 @@ this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.IsSuccess()) {
-weekend = weekendArgument.셗();
+weekend = weekendArgument.GetText();
 }
 if (this.ChildCount() == 4) {
-if (this.dji[3].뜒()) {
+if (this.dji[3].NeedsArrayCalc()) {
 this.dji[3].CalcArray(ref state, result);
 }
 else {
@@ -186,34 +194,34 @@ this.dji[3].Calc(ref state, result);
 }
 // When four arguments are given, the holidays argument is evaluated into result itself, which is
 // then used as the output.
-this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (匬)result);
+this.SetResult(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (匬)result);
 if (this.ChildCount() > 2) {
 state.PopSlot();
 }
 }
 internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
-if (this.궼() || state.노()) {
-bool savedFlag = state.ឮ();
+if (this.HasArrayArguments() || state.InJumpMode()) {
+bool savedFlag = state.IsJumping();
 int stackBase = state.SegmentIndex;
 bool hasArray = false;
 for (int i = 0; i < this.ChildCount(); i++) {
 state.PushSlot();
 凇 value = state.ActiveSegment;
 Formula2 argument = this.dji[i];
-if (argument.뜒()) {
+if (argument.NeedsArrayCalc()) {
 argument.CalcArray(ref state, value);
 }
 else {
 argument.Calc(ref state, value);
 }
-if (this.赐(i) && ꂪ(ref state, argument, value)) {
+if (this.SupportsOperator(i) && IsArrayResult(ref state, argument, value)) {
 hasArray = true;
 }
 }
 if (state.IsSuccess()) {
 if (hasArray) {
-this.鷝(ref state, stackBase + 1, false);
-result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
+this.UpdateJumpOperators(ref state, stackBase + 1, false);
+result.SetOperator(ref state, state.SegmentArray[stackBase + 1], false);
 }
 else {
 this.Calc(ref state, result);
@@ -222,13 +230,13 @@ this.Calc(ref state, result);
 else {
 result.SetValue(state.Error);
 }
-state.ꊈ(state.SegmentIndex - stackBase);
-state.鳮(savedFlag);
+state.PopSlots(state.SegmentIndex - stackBase);
+state.RestoreIsJumping(savedFlag);
 }else {
 this.Calc(ref state, result);
 }
 }
-internal override bool 赐(int index) {
+internal override bool SupportsOperator(int index) {
 return index == 2;
 }
 internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
@@ -238,19 +246,19 @@ if (this.ChildCount() >= 3) {
 凇 weekendArgument = state.SegmentArray[index + 2];
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.IsSuccess()) {
-weekend = weekendArgument.셗();
+weekend = weekendArgument.GetText();
 }
 }
-this.SetResult(ref state, ꂪ(ref state, state.SegmentArray[index]), ꂪ(ref state, state.SegmentArray[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.SegmentArray[index + 3] : null, result);
+this.SetResult(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), EvaluateDouble(ref state, state.SegmentArray[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.SegmentArray[index + 3] : null, result);
 }
-internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result, ref double slot) {
 凇 holidays = null;
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
 凇 weekendArgument = state.ActiveSegment;
-if (this.dji[2].뜒()) {
+if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
 else {
@@ -258,12 +266,12 @@ this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.IsSuccess()) {
-weekend = weekendArgument.셗();
+weekend = weekendArgument.GetText();
 }
 if (this.ChildCount() == 4) {
 state.PushSlot();
 holidays = state.ActiveSegment;
-if (this.dji[3].뜒()) {
+if (this.dji[3].NeedsArrayCalc()) {
 this.dji[3].CalcArray(ref state, holidays);
 }
 else {
@@ -271,8 +279,8 @@ this.dji[3].Calc(ref state, holidays);
 }
 }
 }
-result.鳮(ref state, this.AddWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
-state.ꊈ(this.ChildCount() - 2);
+result.뽔(ref state, ref slot, this.AddWorkdays(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
+state.PopSlots(this.ChildCount() - 2);
 }
 internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
 凇 holidays = null;
@@ -281,7 +289,7 @@ EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
 凇 weekendArgument = state.ActiveSegment;
-if (this.dji[2].뜒()) {
+if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
 else {
@@ -289,12 +297,12 @@ this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.IsSuccess()) {
-weekend = weekendArgument.셗();
+weekend = weekendArgument.GetText();
 }
 if (this.ChildCount() == 4) {
 state.PushSlot();
 holidays = state.ActiveSegment;
-if (this.dji[3].뜒()) {
+if (this.dji[3].NeedsArrayCalc()) {
 this.dji[3].CalcArray(ref state, holidays);
 }
 else {
@@ -302,8 +310,8 @@ this.dji[3].Calc(ref state, holidays);
 }
 }
 }
-double_ value = this.AddWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays);
-state.ꊈ(this.ChildCount() - 2);
+double_ value = this.AddWorkdays(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays);
+state.PopSlots(this.ChildCount() - 2);
 return value;
 }
 private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays, 匬 result) {
@@ -314,7 +322,7 @@ result.SetValue(this.AddWorkdays(ref state, startDate, days, weekend, workdaysPe
 /// list. The result is the serial date that is reached.
 /// </summary>
 private double_ AddWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays) {
-bool use1904 = this.黌();
+bool use1904 = date1904;
 int current = (int)startDate;
 int remaining = (int)days;
 // A mask of all '1' characters gives zero working days per week, which would otherwise loop
@@ -323,7 +331,7 @@ if (workdaysPerWeek < 1) {
 state.Error = ValueError.Value;
 return 0.0;
 }
-if (!sg_溁.鷝(startDate, use1904) || days > 2958465.0 || days < -2958465.0 || state.HasError) {
+if (!DateTimeUtil.IsInRange(startDate, use1904) || days > 2958465.0 || days < -2958465.0 || state.HasError) {
 state.Error = ValueError.Num;
 return 0.0;
 }
@@ -343,14 +351,14 @@ bool savedRestricted = state.Stats.HasDateWindow;
 // Holidays are collected unrestricted (궼 = false) but filtered against the weekend, and then
 // sorted. holidayIndex is set to the first holiday that lies after the start when moving forward,
 // or to the last one before the start when moving backward.
-if (holidays != null && !holidays.맟()) {
+if (holidays != null && !holidays.IsEmpty()) {
 state.Stats.WeekendMask = weekend;
 state.Stats.Mode = StatsContext.EvalMode.鳮;
 state.Stats.CurrentFunction = this;
 state.Stats.HasDateWindow = false;
-this.鷝(ref state, holidays);
+holidays.CalcArrayValue(ref state);
 if (!state.HasError && state.Stats.Evaluations() > stackBase) {
-sg_ꚅ.龻(state.Stats.EvaluationStack(), stackBase, state.Stats.Evaluations() - stackBase);
+System.Array.Sort(state.Stats.EvaluationStack(), stackBase, state.Stats.Evaluations() - stackBase);
 holidayEnd = state.Stats.Evaluations();
 for (int i = stackBase; i < holidayEnd; i++) {
 if ((int)state.Stats.EvaluationStack()[i] >= current) {
@@ -377,9 +385,9 @@ holidayEnd = -1;
 }
 }
 int dayOfWeek;
-浕 date = default(浕);
-date.龻((double)current, use1904);
-dayOfWeek = date.꾚();
+DateTimeUtil date = default(DateTimeUtil);
+date.SetValue((double)current, use1904);
+dayOfWeek = date.Weekday;
 if (remaining > 0) {
 // Whole weeks are skipped arithmetically. When the count divides evenly, one week is kept for the
 // loop so that the final working day is found day by day. For example, 10 days at 5 per week gives
@@ -405,7 +413,7 @@ left++;
 if (target <= 2958465) {
 while (left > 0) {
 // The value 48 is the character '0', meaning a working day in the mask.
-if (weekend.ꂪ((int)WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
+if (weekend.CharAt((int)WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
 if (holidayIndex < holidayEnd && (int)state.Stats.EvaluationStack()[holidayIndex] <= target) {
 holidayIndex++;
 }else {
@@ -449,7 +457,7 @@ left++;
 }
 if (target >= 0) {
 while (left > 0) {
-if (weekend.ꂪ((int)WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
+if (weekend.CharAt((int)WorkdayBase.DayIndexMap[dayOfWeek]) == 48) {
 if (holidayIndex >= 0 && (int)state.Stats.EvaluationStack()[holidayIndex] >= target) {
 holidayIndex--;
 }else {
@@ -477,7 +485,7 @@ state.Stats.SetEvaluations(stackBase);
 state.Stats.Mode = savedMode;
 state.Stats.CurrentFunction = savedNode;
 state.Stats.EndScope();
-if (sg_溁.鳮(target, use1904)) {
+if (DateTimeUtil.IsValidSerial(target, use1904)) {
 return target;
 }
 state.Error = ValueError.Num;
@@ -493,7 +501,7 @@ EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
 凇 weekendArgument = state.ActiveSegment;
-if (this.dji[2].뜒()) {
+if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
 else {
@@ -501,10 +509,10 @@ this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.IsSuccess()) {
-weekend = weekendArgument.셗();
+weekend = weekendArgument.GetText();
 }
 if (this.ChildCount() == 4) {
-if (this.dji[3].뜒()) {
+if (this.dji[3].NeedsArrayCalc()) {
 this.dji[3].CalcArray(ref state, result);
 }
 else {
@@ -512,34 +520,34 @@ this.dji[3].Calc(ref state, result);
 }
 }
 }
-this.SetResult(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (匬)result);
+this.SetResult(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (匬)result);
 if (this.ChildCount() > 2) {
 state.PopSlot();
 }
 }
 internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
-if (this.궼() || state.노()) {
-bool savedFlag = state.ឮ();
+if (this.HasArrayArguments() || state.InJumpMode()) {
+bool savedFlag = state.IsJumping();
 int stackBase = state.SegmentIndex;
 bool hasArray = false;
 for (int i = 0; i < this.ChildCount(); i++) {
 state.PushSlot();
 凇 value = state.ActiveSegment;
 Formula2 argument = this.dji[i];
-if (argument.뜒()) {
+if (argument.NeedsArrayCalc()) {
 argument.CalcArray(ref state, value);
 }
 else {
 argument.Calc(ref state, value);
 }
-if (this.赐(i) && ꂪ(ref state, argument, value)) {
+if (this.SupportsOperator(i) && IsArrayResult(ref state, argument, value)) {
 hasArray = true;
 }
 }
 if (state.IsSuccess()) {
 if (hasArray) {
-this.鷝(ref state, stackBase + 1, false);
-result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
+this.UpdateJumpOperators(ref state, stackBase + 1, false);
+result.SetOperator(ref state, state.SegmentArray[stackBase + 1], false);
 }
 else {
 this.Calc(ref state, result);
@@ -548,13 +556,13 @@ this.Calc(ref state, result);
 else {
 result.SetValue(state.Error);
 }
-state.ꊈ(state.SegmentIndex - stackBase);
-state.鳮(savedFlag);
+state.PopSlots(state.SegmentIndex - stackBase);
+state.RestoreIsJumping(savedFlag);
 }else {
 this.Calc(ref state, result);
 }
 }
-internal override bool 赐(int index) {
+internal override bool SupportsOperator(int index) {
 return index == 2;
 }
 internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
@@ -564,19 +572,19 @@ if (this.ChildCount() >= 3) {
 凇 weekendArgument = state.SegmentArray[index + 2];
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.IsSuccess()) {
-weekend = weekendArgument.셗();
+weekend = weekendArgument.GetText();
 }
 }
-this.SetResult(ref state, ꂪ(ref state, state.SegmentArray[index]), ꂪ(ref state, state.SegmentArray[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.SegmentArray[index + 3] : null, result);
+this.SetResult(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), EvaluateDouble(ref state, state.SegmentArray[index + 1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? state.SegmentArray[index + 3] : null, result);
 }
-internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
+internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result, ref double slot) {
 凇 holidays = null;
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
 凇 weekendArgument = state.ActiveSegment;
-if (this.dji[2].뜒()) {
+if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
 else {
@@ -584,12 +592,12 @@ this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.IsSuccess()) {
-weekend = weekendArgument.셗();
+weekend = weekendArgument.GetText();
 }
 if (this.ChildCount() == 4) {
 state.PushSlot();
 holidays = state.ActiveSegment;
-if (this.dji[3].뜒()) {
+if (this.dji[3].NeedsArrayCalc()) {
 this.dji[3].CalcArray(ref state, holidays);
 }
 else {
@@ -597,8 +605,8 @@ this.dji[3].Calc(ref state, holidays);
 }
 }
 }
-result.鳮(ref state, this.CountWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
-state.ꊈ(this.ChildCount() - 2);
+result.뽔(ref state, ref slot, this.CountWorkdays(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
+state.PopSlots(this.ChildCount() - 2);
 }
 internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
 凇 holidays = null;
@@ -607,7 +615,7 @@ EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() > 2) {
 state.PushSlot();
 凇 weekendArgument = state.ActiveSegment;
-if (this.dji[2].뜒()) {
+if (this.dji[2].NeedsArrayCalc()) {
 this.dji[2].CalcArray(ref state, weekendArgument);
 }
 else {
@@ -615,12 +623,12 @@ this.dji[2].Calc(ref state, weekendArgument);
 }
 workdaysPerWeek = this.ReadWeekend(ref state, weekendArgument);
 if (state.IsSuccess()) {
-weekend = weekendArgument.셗();
+weekend = weekendArgument.GetText();
 }
 if (this.ChildCount() == 4) {
 state.PushSlot();
 holidays = state.ActiveSegment;
-if (this.dji[3].뜒()) {
+if (this.dji[3].NeedsArrayCalc()) {
 this.dji[3].CalcArray(ref state, holidays);
 }
 else {
@@ -628,8 +636,8 @@ this.dji[3].Calc(ref state, holidays);
 }
 }
 }
-double_ value = this.CountWorkdays(ref state, this.黌(ref state, this.dji[0]), this.黌(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays);
-state.ꊈ(this.ChildCount() - 2);
+double_ value = this.CountWorkdays(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays);
+state.PopSlots(this.ChildCount() - 2);
 return value;
 }
 private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays, 匬 result) {
@@ -640,10 +648,10 @@ result.SetValue(this.CountWorkdays(ref state, startDate, endDate, weekend, workd
 /// negative count of the same magnitude.
 /// </summary>
 private double_ CountWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays) {
-bool use1904 = this.黌();
+bool use1904 = date1904;
 int startSerial = (int)startDate;
 int endSerial = (int)endDate;
-if (!sg_溁.鷝(startDate, use1904) || !sg_溁.鷝(endDate, use1904) || state.HasError) {
+if (!DateTimeUtil.IsInRange(startDate, use1904) || !DateTimeUtil.IsInRange(endDate, use1904) || state.HasError) {
 state.Error = ValueError.Num;
 return 0.0;
 }
@@ -654,25 +662,25 @@ endSerial = startSerial;
 startSerial = swap;
 reversed = 1;
 }
-浕 date = default(浕);
-date.龻((double)startSerial, use1904);
+DateTimeUtil date = default(DateTimeUtil);
+date.SetValue((double)startSerial, use1904);
 // Each full week contributes workdaysPerWeek. The start day and the remaining tail days are then
 // tested one at a time. For example, Monday to the next Monday gives 5 + 1 = 6 under the default
 // mask.
 int weeks = (endSerial - startSerial) / 7;
 int count = weeks * workdaysPerWeek;
-if (weekend.ꂪ((int)WorkdayBase.DayIndexMap[date.꾚()]) == 48) {
+if (weekend.CharAt((int)WorkdayBase.DayIndexMap[date.Weekday]) == 48) {
 count++;
 }
 int current = startSerial + weeks * 7;
 while (endSerial > current) {
 current++;
-date.龻((double)current, use1904);
-if (weekend.ꂪ((int)WorkdayBase.DayIndexMap[date.꾚()]) == 48) {
+date.SetValue((double)current, use1904);
+if (weekend.CharAt((int)WorkdayBase.DayIndexMap[date.Weekday]) == 48) {
 count++;
 }
 }
-if (holidays != null && !holidays.맟()) {
+if (holidays != null && !holidays.IsEmpty()) {
 state.Stats.BeginScope();
 Formula2 savedNode = state.Stats.CurrentFunction;
 StatsContext.EvalMode savedMode = state.Stats.Mode;
@@ -689,9 +697,9 @@ state.Stats.HasDateWindow = true;
 state.Stats.WeekendMask = weekend;
 state.Stats.Mode = StatsContext.EvalMode.鳮;
 state.Stats.CurrentFunction = this;
-this.鷝(ref state, holidays);
+holidays.CalcArrayValue(ref state);
 if (!state.HasError && state.Stats.Evaluations() > stackBase) {
-sg_ꚅ.龻(state.Stats.EvaluationStack(), stackBase, state.Stats.Evaluations() - stackBase);
+System.Array.Sort(state.Stats.EvaluationStack(), stackBase, state.Stats.Evaluations() - stackBase);
 int holidayEnd = state.Stats.Evaluations();
 int distinctHolidays = 0;
 // After sorting, duplicate holiday serials are subtracted only once.
@@ -714,41 +722,41 @@ state.Stats.EndScope();
 if (reversed != 0) {
 count = -count;
 }
-return state.ꑦ((double)count);
+return (double)count;
 }
 }
-internal class FloorPreciseFunction : 壔.DayCountBase {
-internal FloorPreciseFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, (NodeFlags)16512, arguments, parent){
+internal class FloorPreciseFunction : CustomFunctionCall {
+internal FloorPreciseFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, arguments, parent){
 }
 internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 ((匬)result).SetValue(this.EvaluateNumber(ref state));
 }
 internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
-result.SetValue(this.RoundDown(ref state, 鷝(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? 鳮(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
+result.SetValue(this.RoundDown(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
 }
 internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
-if (this.궼() || state.노()) {
-bool savedFlag = state.ឮ();
+if (this.HasArrayArguments() || state.InJumpMode()) {
+bool savedFlag = state.IsJumping();
 int stackBase = state.SegmentIndex;
 bool hasArray = false;
 for (int i = 0; i < this.ChildCount(); i++) {
 state.PushSlot();
 凇 value = state.ActiveSegment;
 Formula2 argument = this.dji[i];
-if (argument.뜒()) {
+if (argument.NeedsArrayCalc()) {
 argument.CalcArray(ref state, value);
 }
 else {
 argument.Calc(ref state, value);
 }
-if (this.赐(i) && ꂪ(ref state, argument, value)) {
+if (this.SupportsOperator(i) && IsArrayResult(ref state, argument, value)) {
 hasArray = true;
 }
 }
 if (state.IsSuccess()) {
 if (hasArray) {
-this.鷝(ref state, stackBase + 1, false);
-result.鳮(ref state, state.SegmentArray[stackBase + 1], false);
+this.UpdateJumpOperators(ref state, stackBase + 1, false);
+result.SetOperator(ref state, state.SegmentArray[stackBase + 1], false);
 }
 else {
 this.Calc(ref state, result);
@@ -757,20 +765,20 @@ this.Calc(ref state, result);
 else {
 result.SetValue(state.Error);
 }
-state.ꊈ(state.SegmentIndex - stackBase);
-state.鳮(savedFlag);
+state.PopSlots(state.SegmentIndex - stackBase);
+state.RestoreIsJumping(savedFlag);
 }else {
 this.Calc(ref state, result);
 }
 }
-internal override bool 赐(int index) {
+internal override bool SupportsOperator(int index) {
 return true;
 }
-internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
-result.鳮(ref state, this.RoundDown(ref state, 鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 鳮(ref state, this.dji[1], 1.0) : 1.0));
+internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result, ref double slot) {
+result.뽔(ref state, ref slot, this.RoundDown(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0));
 }
 internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
-return this.RoundDown(ref state, 鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 鳮(ref state, this.dji[1], 1.0) : 1.0);
+return this.RoundDown(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0);
 }
 /// <summary>
 /// Rounds number toward a multiple of |significance|. A result whose magnitude is outside the
@@ -779,7 +787,7 @@ return this.RoundDown(ref state, 鷝(ref state, this.dji[0]), (this.ChildCount()
 private double_ RoundDown(ref CalcEngine.CalcContext state, double_ number, double_ significance) {
 if (!state.HasError) {
 significance = System.Math.Abs(significance);
-double rounded = MathFunctions.MathUtil.鷝(number / significance);
+double rounded = System.Math.Floor(number / significance);
 if (rounded != 0.0) {
 rounded *= significance;
 double magnitude = System.Math.Abs(rounded);
@@ -793,22 +801,46 @@ return 0.0;
 return 0.0;
 }
 }
-internal partial class CeilingPreciseFunction : 壔.DayCountBase {
-internal CeilingPreciseFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, (NodeFlags)16512, arguments, parent){
+internal partial class CeilingPreciseFunction : CustomFunctionCall {
+internal CeilingPreciseFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, arguments, parent){
 }
 internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 ((匬)result).SetValue(this.EvaluateNumber(ref state));
 }
 internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
 if (!state.HasError) {
-result.SetValue(this.鳮(ref state, 鷝(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? 鳮(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
+result.SetValue(this.RoundToMultiple(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
 }
 }
-internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result) {
-result.鳮(ref state, this.鳮(ref state, 鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 鳮(ref state, this.dji[1], 1.0) : 1.0));
+internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result, ref double slot) {
+result.뽔(ref state, ref slot, this.RoundToMultiple(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0));
 }
 internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
-return this.鳮(ref state, 鷝(ref state, this.dji[0]), (this.ChildCount() == 2) ? 鳮(ref state, this.dji[1], 1.0) : 1.0);
+return this.RoundToMultiple(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0);
+}
+/// <summary>
+/// Rounds number up to a multiple of |significance| (joined from V3 sg__.11.4.cs). A result whose
+/// magnitude is outside the normal double range, or that is zero, returns 0.
+/// </summary>
+private double RoundToMultiple(ref CalcEngine.CalcContext state, double number, double significance) {
+if (!state.HasError) {
+significance = System.Math.Abs(significance);
+// Snaps number to a multiple of the absolute significance, so a negative significance rounds the
+// same as a positive one.
+double rounded = System.Math.Ceiling(number / significance);
+// A zero quotient gives 0 directly; the next check would reject it anyway, since zero lies below
+// the smallest normal double.
+if (rounded != 0.0) {
+rounded *= significance;
+double magnitude = System.Math.Abs(rounded);
+// Keeps only results whose magnitude is a normal finite double. Overflow to infinity and
+// subnormal results both fall through and yield 0.
+if (magnitude <= 1.7976931348623157E+308 && magnitude >= 2.2250738585072014E-308) {
+return rounded;
+}
+}
+}
+return 0.0;
 }
 }
 }

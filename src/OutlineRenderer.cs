@@ -92,10 +92,10 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	private void SetButtonBrush(퉰 value) {
 		this.buttonBrush = value;
 	}
-	private 嘅 View() {
+	private SheetViewLayout View() {
 		return this.owner.종();
 	}
-	private 侨 Metrics() {
+	private HeaderLayout Metrics() {
 		return this.owner.폕();
 	}
 	private bool IsPaintPending() {
@@ -239,7 +239,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		#region Private Members
 		readonly OutlineRenderer owner;
 		readonly System.Collections.Generic.List<OutlineLevel> levels;
-		叡<崗> glyphs;
+		叡<CharacterInfo> glyphs;
 		헹 barBounds, buttonBounds;
 		bool isRows;
 		#endregion
@@ -363,7 +363,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 						// buttonSize 14, it starts 3 below the strip top.
 						int y = this.buttonBounds.쑇() + (this.buttonBounds.식() - buttonSize) / 2;
 						button.쀉(x, y, buttonSize, buttonSize);
-						((Ḫ)button).뽔(셸.윛);
+						((TextElement)button).뽔(셸.윛);
 					}
 				}
 			} else {
@@ -382,7 +382,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 						TextBlock button = level.Button();
 						int x = this.buttonBounds.쓼() + (this.buttonBounds.쎒() - buttonSize) / 2;
 						button.쀉(x, y, buttonSize, buttonSize);
-						((Ḫ)button).뽔(셸.윛);
+						((TextElement)button).뽔(셸.윛);
 					}
 				}
 			}
@@ -513,7 +513,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				}
 			}
 		}
-		internal void Draw(RenderContext context, 慕 textRenderer) {
+		internal void Draw(RenderContext context, ScanContext textRenderer) {
 			if (this.HasBarArea()) {
 				더 backgroundPen = this.Owner().BackgroundPen();
 				더 buttonPen = this.Owner().ButtonPen();
@@ -595,7 +595,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		bool 快.줺() {
 			return false;
 		}
-		int 快.줺(ref 崗 glyph, int index, int mode) {
+		int 快.줺(ref CharacterInfo glyph, int index, int mode) {
 			this.glyphs.식(glyph);
 			if (mode != 0) {
 				return index;
@@ -605,7 +605,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				return this.glyphs.얱() - 1;
 			}
 		}
-		void 快.줺(int index, out 崗 glyph) {
+		void 快.줺(int index, out CharacterInfo glyph) {
 			glyph = this.glyphs.식(index);
 		}
 		void 快.줺(int index, out int codePoint, out double value) {
@@ -624,7 +624,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			flag = items[index].뽔();
 		}
 		void 快.줺(int first, int second) { }
-		int 快.줺(ref int first, ref int second, 崗[] items, int start, int count, ref int position, int offset, int limit) {
+		int 快.줺(ref int first, ref int second, CharacterInfo[] items, int start, int count, ref int position, int offset, int limit) {
 			return -1;
 		}
 		#endregion
@@ -763,7 +763,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				this.groups[i].Draw(context, buttonPen, buttonBrush, lineBrush, symbolBrush);
 			}
 		}
-		internal void DrawButton(RenderContext context, 慕 textRenderer, 더 pen, 퉰 brush) {
+		internal void DrawButton(RenderContext context, ScanContext textRenderer, 더 pen, 퉰 brush) {
 			((UIElement)this.Button()).식(false);
 			this.Button().쀉(context, textRenderer);
 			this.Button().躐(context, textRenderer, pen, brush);
@@ -771,7 +771,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		internal void Reset() {
 			this.groups.Reset(0);
 			this.markers.Clear();
-			((Ḫ)this.button).뽔(this.Level().ToString());
+			((TextElement)this.button).뽔(this.Level().ToString());
 			this.currentGroup = null;
 		}
 		#endregion

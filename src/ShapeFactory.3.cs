@@ -156,7 +156,7 @@ internal partial class ShapeFactory
 								xr.ForEachAttribute(new SimpleCallback(delegate
 								{
 									if (xr.CurrentLocalName() == "data")
-										xr.뽔(xr.ReadElementText(), _shapes);
+										xr.뽔(xr.GetValue(), _shapes);
 									else
 										xr.NoOp();
 								}));
@@ -220,7 +220,7 @@ internal partial class ShapeFactory
 								{
 									switch (xr.CurrentLocalName())
 									{
-										case "id": shapeTypeInfo.SetName(xr.ReadElementText()); break;
+										case "id": shapeTypeInfo.SetName(xr.GetValue()); break;
 										case "spt": shapeTypeInfo.SetShapeType((ShapeFactory.ShapeCode)(byte)xr.ReadInt()); break;
 										case "master":
 										case "spid": xr.NoOp(); break;
@@ -339,7 +339,7 @@ internal partial class ShapeFactory
 						return;
 					}
 
-					ObjRecord.ObjType objType = ShapeAttributeMapper.ParseObjectType(xr.ReadElementText());
+					ObjRecord.ObjType objType = ShapeAttributeMapper.ParseObjectType(xr.GetValue());
 
 					switch (objType)
 					{
@@ -380,9 +380,9 @@ internal partial class ShapeFactory
 					{
 						switch (xr.CurrentLocalName())
 						{
-							case "id": id = xr.ReadElementText(); break;
-							case "spid": spID = xr.ReadElementText(); break;
-							case "type": type = xr.ReadElementText(); break;
+							case "id": id = xr.GetValue(); break;
+							case "spid": spID = xr.GetValue(); break;
+							case "type": type = xr.GetValue(); break;
 						} // switch (xr.CurrentLocalName())
 					}
 					));

@@ -288,21 +288,21 @@ internal partial class ShapeFactory : IDrawingNode {
         switch (name)
         {
           case "alt":
-            properties.SetString((ShapeProperty.PropertyId) 897, reader.ReadElementText());
+            properties.SetString((ShapeProperty.PropertyId) 897, reader.GetValue());
             break;
           case "coordorigin":
             double originX;
             double originY;
             // Coordinate origin and size are kept only for groups and only when the value parses
             // as a pair; otherwise the attribute is dropped.
-            if (!shape.IsGroup || !reader.TryParsePair(reader.ReadElementText(), out originX, out originY))
+            if (!shape.IsGroup || !reader.TryParsePair(reader.GetValue(), out originX, out originY))
               break;
             registry.PeekOffset().SetOrigin(originX, originY);
             break;
           case "coordsize":
             double sizeX;
             double sizeY;
-            if (!shape.IsGroup || !reader.TryParsePair(reader.ReadElementText(), out sizeX, out sizeY))
+            if (!shape.IsGroup || !reader.TryParsePair(reader.GetValue(), out sizeX, out sizeY))
               break;
             registry.PeekOffset().SetExtent(sizeX, sizeY);
             break;
@@ -318,7 +318,7 @@ internal partial class ShapeFactory : IDrawingNode {
             break;
           case "insetmode":
             // Only the exact string "auto" sets the flag; anything else clears it.
-            bool insetAuto = reader.ReadElementText() == "auto";
+            bool insetAuto = reader.GetValue() == "auto";
             properties.SetFlag(ShapeProperty.ShapeLockFlags.AutoTextMargin, insetAuto);
             break;
           case "strokecolor":
@@ -332,14 +332,14 @@ internal partial class ShapeFactory : IDrawingNode {
             break;
           case "strokeweight":
             double strokeWeight;
-            if (!reader.TryParseDouble(reader.ReadElementText(), out strokeWeight))
+            if (!reader.TryParseDouble(reader.GetValue(), out strokeWeight))
               break;
             // Stroke weight is converted to the internal unit before storage, and a value that
             // does not parse is ignored.
             properties.SetUInt((ShapeProperty.PropertyId) 459, ShapeProperty.PointsToEmu(strokeWeight));
             break;
           case "style":
-            reader.삾(reader.ReadElementText(), shape);
+            reader.삾(reader.GetValue(), shape);
             break;
           // Every attribute not handled above, whether listed or not, is skipped the same way.
           default:

@@ -842,9 +842,9 @@ internal class ChartSeries : 壔.IFormulaOwner
 
 	private void WriteFormula(XmlPartWriter writer, bool extended = false)
 	{
-		// Formulas are always stored in R1C1 style, whatever reference style the workbook
-		// displays.
-		string formulaText = FormatFormula(GetFormulaContext(), formula, SpreadsheetGear.ReferenceStyle.R1C1);
+		// Formulas are always stored in A1 style, whatever reference style the workbook displays
+		// (the reader parses A1 unless the workbook's formulas are R1C1, as defined names do).
+		string formulaText = FormatFormula(GetFormulaContext(), formula, SpreadsheetGear.ReferenceStyle.A1);
 		writer.WriteTextElement(extended ? "cx" : "c", "f", formulaText);
 	}
 
@@ -1160,9 +1160,9 @@ internal class ChartSeries : 壔.IFormulaOwner
 		if (value is SpreadsheetGear.IRange)
 		{
 			SpreadsheetGear.IRange range = (SpreadsheetGear.IRange)value;
-			// The address carries a sheet prefix only when the range lives on a different sheet
-			// from the chart.
-			SetFormulaText(range.GetAddress(true, true, GetWorkbookState().GetReferenceStyle(), (object)range.Worksheet != (object)GetSheet(), null), allowEmpty);
+			// The address always carries its sheet, also on the chart's own sheet: a series
+			// formula is saved as it stands (c:f), and a file's series formula names its sheet.
+			SetFormulaText(range.GetAddress(true, true, GetWorkbookState().GetReferenceStyle(), true, null), allowEmpty);
 			return;
 		}
 		if (value is double)

@@ -47,13 +47,13 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// </summary>
 	internal bool 식(另 A_0)
 	{
-		嘅 grid = owner.종();
+		SheetViewLayout grid = owner.종();
 		咛 state = A_0.쾗();
-		慕 segments = null;
+		ScanContext segments = null;
 		if (A_0.GetSelection().IsCompact())
 		{
 			segments = A_0.쪤();
-			segments.뽔((快)entries.쑇());
+			segments.UseSecondaryCollector((快)entries.쑇());
 		}
 		bool result = false;
 		for (int i = 0; i < entries.얱(); i++)
@@ -65,13 +65,13 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 				int bottom = entry.쵸();
 				int left = ((䑘)entry).쪤();
 				int right = entry.츭();
-				if (grid.뽔(state, top, left, bottom, right, false))
+				if (grid.ClipToVisible(state, top, left, bottom, right, false))
 				{
 					result = true;
 				}
 			}
 		}
-		segments?.삾();
+		segments?.ClearSecondaryCollector();
 		return result;
 	}
 
@@ -88,9 +88,9 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 				entries = new 䟡.SegmentCollection();
 			}
 		}
-		else if (!(entries is 䜬.EntryList))
+		else if (!(entries is CellEntry.EntryList))
 		{
-			entries = new 䜬.EntryList();
+			entries = new CellEntry.EntryList();
 		}
 	}
 
@@ -100,11 +100,11 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	internal void 숨(另 A_0)
 	{
 		RenderContext context = A_0.GetSelection();
-		this.뽔(context, false);
+		this.SetSurface(context, false);
 		this.뽔(context.IsCompact());
 		䟡.SegmentCollection collection = entries.쑇();
 		快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
-		if (A_0.컢().숨().왦())
+		if (A_0.컢().Tracker().HasMoved())
 		{
 			this.ScrollEntries(A_0);
 		}
@@ -113,18 +113,18 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			this.RemoveStaleEntries(A_0);
 		}
 		collection?.뽔(saved);
-		this.쀉(context, false);
+		this.ResetSurface(context, false);
 	}
 
 	internal void 셳(另 A_0)
 	{
 		RenderContext context = A_0.GetSelection();
-		this.뽔(context, false);
+		this.SetSurface(context, false);
 		if (!context.IsCompact())
 		{
-			entries.쓼().RemoveUIElements(context, 쀎.쀉);
+			entries.쓼().Release(context, UIElementsMode.Paint);
 		}
-		this.쀉(context, false);
+		this.ResetSurface(context, false);
 	}
 
 	/// <summary>
@@ -139,11 +139,11 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			䟡.SegmentCollection collection = entries.쑇();
 			快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
 			SpreadsheetGear.Advanced.Cells.IValue value = A_0.종()[A_2, A_3];
-			䜬 entry = entries.쑇(A_0);
+			CellEntry entry = entries.쑇(A_0);
 			entry.뽔(A_2, A_3);
 			entry.쀉(A_4);
 			entry.뽔(A_5);
-			entry.쀉(A_6.쓼(), A_6.쑇(), A_6.쎒(), A_6.식());
+			entry.뽔(A_6);
 			if (value != null)
 			{
 				entry.뽔(A_0, A_1, value);
@@ -176,18 +176,18 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	internal void 삾(另 A_0)
 	{
 		RenderContext context = A_0.GetSelection();
-		慕 segments = A_0.쪤();
+		ScanContext segments = A_0.쪤();
 		䢖 painter = owner.풊();
 		䟡.SegmentCollection collection = entries.쑇();
 		快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
-		this.뽔(context, true);
+		this.SetSurface(context, true);
 		for (int i = 0; i < entries.얱(); i++)
 		{
 			䗂 entry = entries.쑇(i);
 			entry.뽔(context, segments);
 			painter.뽔(A_0, entry.큌());
 		}
-		this.쀉(context, true);
+		this.ResetSurface(context, true);
 		collection?.뽔(saved);
 	}
 
@@ -198,19 +198,19 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// </summary>
 	private void ScrollEntries(另 A_0)
 	{
-		壙 scroll = A_0.컢().숨();
+		ViewTracker scroll = A_0.컢().Tracker();
 		RenderContext context = A_0.GetSelection();
-		int num = scroll.종().쑇();
-		int num2 = scroll.쟐().쑇();
+		int num = scroll.GetRowTracker().GetOffset();
+		int num2 = scroll.GetColumnTracker().GetOffset();
 		GridRect result = default(GridRect);
-		scroll.뽔(ref result, false, false);
+		scroll.TryGetRange(ref result, false, false);
 		int num3 = 0;
 		int num4 = 0;
 		int i = entries.얱();
 		for (; num3 < i; num3++)
 		{
 			䗂 entry = entries.쑇(num3);
-			if (result.쀉(entry.쳃(), ((䑘)entry).쪤(), entry.쵸(), entry.츭()))
+			if (result.Intersects(entry.쳃(), ((䑘)entry).쪤(), entry.쵸(), entry.츭()))
 			{
 				entry.랒(num2, num);
 				if (num4 > 0)
@@ -228,7 +228,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 				}
 				else
 				{
-					entry.컢().轅(context, 쀎.셳);
+					entry.컢().RemoveUIElements(context, (UIElementsMode)3);
 				}
 				num4++;
 			}
@@ -242,7 +242,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// </summary>
 	private void RemoveStaleEntries(另 A_0)
 	{
-		坯 dirty = A_0.쾗().왦();
+		坯 dirty = A_0.쾗().InvalidRanges();
 		if (dirty.숨())
 		{
 			entries.Reset(0);
@@ -250,7 +250,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		}
 		RenderContext context = A_0.GetSelection();
 		GridRect result = default(GridRect);
-		A_0.컢().뽔(ref result, 嘅.Axis.뽔);
+		A_0.컢().GetVisibleRange(ref result, SheetViewLayout.Axis.View);
 		int num = 0;
 		int num2 = 0;
 		int i = entries.얱();
@@ -261,7 +261,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			int num4 = ((䑘)entry).쪤();
 			int num5 = entry.쵸();
 			int num6 = entry.츭();
-			if (!result.쀉(num3, num4, num5, num6) || dirty.뽔(num3, num4, num5, num6))
+			if (!result.Intersects(num3, num4, num5, num6) || dirty.뽔(num3, num4, num5, num6))
 			{
 				if (context.IsCompact())
 				{
@@ -269,7 +269,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 				}
 				else
 				{
-					entry.컢().轅(context, 쀎.셳);
+					entry.컢().RemoveUIElements(context, (UIElementsMode)3);
 				}
 				num2++;
 			}
