@@ -518,7 +518,11 @@ internal class ChartRenderState
 		_margins = PlotMargins.Empty;
 	}
 
-	internal void SetBounds(횮 chartBounds, 횮 plotBounds)
+	/// <summary>
+	/// The plot (inner: the data area the axes and series draw on) comes first, then the frame's
+	/// outer box, as ChartFrame.Layout passes them (V1 뽔(inner, outer)).
+	/// </summary>
+	internal void SetBounds(횮 plotBounds, 횮 chartBounds)
 	{
 		_chartBounds = 헹.뽔(chartBounds);
 		_plotBounds = 헹.뽔(plotBounds);

@@ -1032,7 +1032,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             EscapedNameBuffer buffer = text;
             buffer.SetLength(0);
             EscapedNameBuffer.NameEntry[] entries = null;
-            reader.ReadElement(null, () => {
+            reader.ReadChildren((string)null, () => {
                 if (reader.LocalName() == "font") {
                     this.ReadMarkupFont(reader, ref buffer, ref entries);
                 } else {

@@ -9,7 +9,8 @@ internal partial class 壔
 	/// conversions (DEC2BIN ... HEX2OCT), EDATE and EOMONTH, IFERROR, and SUMIFS, COUNTIFS,
 	/// AVERAGEIF and AVERAGEIFS. The text, tokens and copies are those of the call by name
 	/// (CustomFunctionCall). No build holds these functions; written from the id-255 factory path
-	/// (ResolveNamedFunction), as the functions are documented to behave.
+	/// (ResolveNamedFunction), as the functions are documented to behave. Create also makes the
+	/// add-in nodes another build holds (Formula.WorkdayFunctions.cs).
 	/// </summary>
 	internal sealed class AddInFunctionCall : CustomFunctionCall
 	{
@@ -27,6 +28,14 @@ internal partial class 壔
 			CalcEngine engine = book.ḥ();
 			switch (function)
 			{
+			case CalcEngine.ATFuncNum.WORKDAY_INTL:
+				return new WorkdayFunction(engine, kind, arguments, nameNode, book.Date1904);
+			case CalcEngine.ATFuncNum.NETWORKDAYS_INTL:
+				return new NetworkDaysFunction(engine, kind, arguments, nameNode, book.Date1904);
+			case CalcEngine.ATFuncNum.FLOOR_PRECISE:
+				return new FloorPreciseFunction(engine, kind, arguments, nameNode);
+			case CalcEngine.ATFuncNum.CEILING_PRECISE:
+				return new CeilingPreciseFunction(engine, kind, arguments, nameNode);
 			case CalcEngine.ATFuncNum.BIN2DEC:
 			case CalcEngine.ATFuncNum.BIN2HEX:
 			case CalcEngine.ATFuncNum.BIN2OCT:

@@ -915,6 +915,9 @@ internal class OpenXmlPackage : IDisposable
 		GetUri(nt, DcmiTypeNamespace);
 		GetUri(nt, XsiNamespace);
 		GetUri(nt, CustomPropertiesNamespace);
+		GetUri(nt, ㇱ.VmlNamespaceUri);
+		GetUri(nt, ㇱ.OfficeNamespaceUri);
+		GetUri(nt, ㇱ.ExcelNamespaceUri);
 		return new XmlReaderSettings { NameTable = nt };
 	}
 

@@ -17,7 +17,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		return this.top + this.height;
 	}
 	internal 헹 ColumnButtonBounds() {
-		return new 헹(this.Right(), this.Top(), this.Metrics().짯(), this.Height());
+		return new 헹(this.Right(), this.Top(), this.Metrics().ColumnHeaderHeight(), this.Height());
 	}
 	internal int Height() {
 		return this.height;
@@ -26,7 +26,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		return this.columnAxis;
 	}
 	internal 헹 ColumnBarBounds() {
-		return new 헹(this.Metrics().쭙(), this.Top(), this.Metrics().턁() - this.Metrics().쭙(), this.Height());
+		return new 헹(this.Metrics().ColumnHeaderRight(), this.Top(), this.Metrics().SheetRowCount() - this.Metrics().ColumnHeaderRight(), this.Height());
 	}
 	internal int ScreenLeft() {
 		return this.Owner().식() + this.Left();
@@ -41,13 +41,13 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		return this.top;
 	}
 	internal 헹 RowButtonBounds() {
-		return new 헹(this.Left(), this.Bottom(), this.Width(), this.Metrics().톶());
+		return new 헹(this.Left(), this.Bottom(), this.Width(), this.Metrics().RowHeaderWidth());
 	}
 	internal OutlineRenderer.OutlineAxis RowAxis() {
 		return this.rowAxis;
 	}
 	internal 헹 RowBarBounds() {
-		return new 헹(this.Left(), this.Metrics().퉫(), this.Width(), this.Metrics().쵸() - this.Metrics().퉫());
+		return new 헹(this.Left(), this.Metrics().RowHeaderRight(), this.Width(), this.Metrics().SheetHeight() - this.Metrics().RowHeaderRight());
 	}
 	internal int Right() {
 		return this.left + this.width;
@@ -155,16 +155,16 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		return null;
 	}
 	internal bool IsInRowBar(int x, int y) {
-		return this.HasWidth() && x >= this.Left() && x < this.Right() && y >= this.Metrics().퉫() && y < this.Metrics().쵸();
+		return this.HasWidth() && x >= this.Left() && x < this.Right() && y >= this.Metrics().RowHeaderRight() && y < this.Metrics().SheetHeight();
 	}
 	internal bool IsInRowButtons(int x, int y) {
-		return this.HasWidth() && x >= this.Left() && x < this.Right() && y >= this.Metrics().컢() && y < this.Metrics().퉫();
+		return this.HasWidth() && x >= this.Left() && x < this.Right() && y >= this.Metrics().RowHeaderLeft() && y < this.Metrics().RowHeaderRight();
 	}
 	internal bool IsInColumnBar(int x, int y) {
-		return this.HasHeight() && x >= this.Metrics().쭙() && x < this.Metrics().턁() && y >= this.Top() && y < this.Bottom();
+		return this.HasHeight() && x >= this.Metrics().ColumnHeaderRight() && x < this.Metrics().SheetRowCount() && y >= this.Top() && y < this.Bottom();
 	}
 	internal bool IsInColumnButtons(int x, int y) {
-		return this.HasHeight() && x >= this.Metrics().줺() && x < this.Metrics().쭙() && y >= this.Top() && y < this.Bottom();
+		return this.HasHeight() && x >= this.Metrics().ColumnHeaderLeft() && x < this.Metrics().ColumnHeaderRight() && y >= this.Top() && y < this.Bottom();
 	}
 	internal bool IsInCorner(int x, int y) {
 		return this.HasBoth() && x >= this.Left() && x < this.Right() && y >= this.Top() && y < this.Bottom();
@@ -177,7 +177,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		if (this.owner.팠().쵸()) {
 			var context = view.GetSelection();
 			this.SetPaintPending(true);
-			this.뽔(context, false);
+			this.SetSurface(context, false);
 			if (this.HasWidth()) {
 				this.rowAxis.Layout(context);
 			} else {
@@ -188,7 +188,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			} else {
 				this.columnAxis.Clear(context);
 			}
-			this.쀉(context, false);
+			this.ResetSurface(context, false);
 			this.owner.팠().쀉(䶉.숨);
 		}
 	}
@@ -199,16 +199,16 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		this.Layout(view);
 		if (this.IsPaintPending()) {
 			var context = view.GetSelection();
-			this.뽔(context, true);
+			this.SetSurface(context, true);
 			context.BeginGroup();
 			if (this.HasWidth() || this.HasHeight()) {
 				var textRenderer = view.쪤();
-				this.SetBackgroundPen(context.랗(뺤.쑇));
-				this.SetButtonPen(context.랗(뺤.셳));
-				this.SetButtonBrush(context.롌(뷯.뽔));
-				this.SetBackgroundBrush(context.롌(뷯.쀉));
-				this.SetLineBrush(context.롌(뷯.숨));
-				this.SetSymbolBrush(context.퉰(셸.윛, 2D));
+				this.SetBackgroundPen(context.GetBackgroundBrush(뺤.쑇));
+				this.SetButtonPen(context.GetBackgroundBrush(뺤.셳));
+				this.SetButtonBrush(context.GetBorderPen(뷯.뽔));
+				this.SetBackgroundBrush(context.GetBorderPen(뷯.쀉));
+				this.SetLineBrush(context.GetBorderPen(뷯.숨));
+				this.SetSymbolBrush(context.CreatePen(ChartUtil.DefaultFontColor, 2D));
 				this.rowAxis.Draw(context, textRenderer);
 				this.columnAxis.Draw(context, textRenderer);
 				// The corner where both strips meet is filled only when both exist.
@@ -224,7 +224,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				this.SetLineBrush(null);
 				this.SetSymbolBrush(null);
 			}
-			this.쀉(context, true);
+			this.ResetSurface(context, true);
 			this.SetPaintPending(false);
 		}
 	}
@@ -328,20 +328,20 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			int levelCount;
 			嚺.IntervalList intervals;
 			if (this.isRows) {
-				levelCount = sheet.톶();
-				summaryBefore = sheet.get_Outline().SummaryRow == SpreadsheetGear.SummaryRow.Above;
-				intervals = view.픿();
+				levelCount = sheet.GetOutlineRowLevelCount();
+				summaryBefore = sheet.Outline.SummaryRow == SpreadsheetGear.SummaryRow.Above;
+				intervals = view.RowIntervals();
 			} else {
-				levelCount = sheet.퉫();
-				summaryBefore = sheet.get_Outline().SummaryColumn == SpreadsheetGear.SummaryColumn.Left;
-				intervals = view.헴();
+				levelCount = sheet.GetOutlineColumnLevelCount();
+				summaryBefore = sheet.Outline.SummaryColumn == SpreadsheetGear.SummaryColumn.Left;
+				intervals = view.ColumnIntervals();
 			}
 			this.EnsureLevels(context, levelCount);
 			int buttonSize;
 			int margin;
 			int extent;
 			int markerLength;
-			셸.뽔(context.GetDevice(), out buttonSize, out margin, out extent, out markerLength);
+			ChartUtil.GetDefaultSizes(context.GetDevice(), out buttonSize, out margin, out extent, out markerLength);
 			if (this.isRows) {
 				this.barBounds = this.Owner().RowBarBounds();
 				this.buttonBounds = this.Owner().RowButtonBounds();
@@ -362,8 +362,8 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 						// The button is centred across the button strip. For a strip 20 high and
 						// buttonSize 14, it starts 3 below the strip top.
 						int y = this.buttonBounds.쑇() + (this.buttonBounds.식() - buttonSize) / 2;
-						button.쀉(x, y, buttonSize, buttonSize);
-						((TextElement)button).뽔(셸.윛);
+						button.뽔(new 헹(x, y, buttonSize, buttonSize));
+						((TextElement)button).SetFillColor(ChartUtil.DefaultFontColor);
 					}
 				}
 			} else {
@@ -381,8 +381,8 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 					if (this.HasButtonArea()) {
 						TextBlock button = level.Button();
 						int x = this.buttonBounds.쓼() + (this.buttonBounds.쎒() - buttonSize) / 2;
-						button.쀉(x, y, buttonSize, buttonSize);
-						((TextElement)button).뽔(셸.윛);
+						button.뽔(new 헹(x, y, buttonSize, buttonSize));
+						((TextElement)button).SetFillColor(ChartUtil.DefaultFontColor);
 					}
 				}
 			}
@@ -393,7 +393,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				if (summaryBefore) {
 					position = this.isRows ? view.ViewTop() : view.ViewLeft();
 				} else {
-					position = this.isRows ? view.ᾏ() : view.Ớ();
+					position = this.isRows ? view.ViewBottomEdge() : view.ViewRightEdge();
 				}
 				int previousPosition = position;
 				int intervalCount = intervals.쓼();
@@ -415,11 +415,11 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 							int limit;
 							if (summaryBefore) {
 								limit = 0;
-								line = sheet.뽔(index, limit, 1, true, this.isRows);
+								line = sheet.FindPreviousOutline(index, limit, 1, true, this.isRows);
 							} else {
 								// The last zero-based row (1048575) or column (16383) of a sheet.
 								limit = this.isRows ? 1048575 : 16383;
-								line = sheet.쀉(index, limit, 1, true, this.isRows);
+								line = sheet.FindNextOutline(index, limit, 1, true, this.isRows);
 							}
 							if (line == -1) {
 								line = limit;
@@ -439,9 +439,9 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 						this.ProcessLine(lineLevel, previousLevel, position, previousPosition, line, extent, this.isRows, summaryBefore, visible, true);
 						previousLevel = lineLevel;
 						if (summaryBefore) {
-							line = sheet.쀉(line, index - 1, lineLevel, false, this.isRows);
+							line = sheet.FindNextOutline(line, index - 1, lineLevel, false, this.isRows);
 						} else {
-							line = sheet.뽔(line, index + 1, lineLevel, false, this.isRows);
+							line = sheet.FindPreviousOutline(line, index + 1, lineLevel, false, this.isRows);
 						}
 						previousPosition = position;
 					}
@@ -498,11 +498,11 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 					previousPosition = position;
 					if (summaryBefore) {
 						int limit = this.isRows ? 1048575 : 16383;
-						current = sheet.쀉(current, limit, lineLevel, false, this.isRows);
+						current = sheet.FindNextOutline(current, limit, lineLevel, false, this.isRows);
 						position += step;
 					} else {
 						int limit = 0;
-						current = sheet.뽔(current, limit, lineLevel, false, this.isRows);
+						current = sheet.FindPreviousOutline(current, limit, lineLevel, false, this.isRows);
 						position -= step;
 					}
 					// -1 means the search found nothing. The walk then jumps to the closing index
@@ -524,7 +524,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				context.FillShape(backgroundPen, backgroundBrush, this.barBounds);
 				// Drawing is clipped to the bar. The clip is reset afterwards so later drawing is
 				// not cut off.
-				context.흣(this.barBounds);
+				context.SetClip(this.barBounds);
 				for (int count = this.LevelCount(), i = 0; i < count; i++) {
 					this.levels[i].DrawGroups(context, buttonPen, buttonBrush, lineBrush, symbolBrush);
 				}
@@ -537,15 +537,15 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				퉰 buttonBrush = this.Owner().ButtonBrush();
 				퉰 backgroundBrush = this.Owner().BackgroundBrush();
 				context.FillShape(backgroundPen, backgroundBrush, this.buttonBounds);
-				context.흣(this.buttonBounds);
+				context.SetClip(this.buttonBounds);
 				// The text renderer is bound to this axis only when the context asks for it, and
 				// released by the matching call after the buttons.
-				if (context.IsCompact()) textRenderer.쀉((快)this);
+				if (context.IsCompact()) textRenderer.SetPrimaryCollector((快)this);
 				for (int count = this.LevelCount(), i = 0; i < count; i++) {
 					this.levels[i].DrawButton(context, textRenderer, buttonPen, buttonBrush);
 				}
 				context.ResetClip();
-				if (context.IsCompact()) textRenderer.셳();
+				if (context.IsCompact()) textRenderer.ClearPrimaryCollector();
 			}
 		}
 		#endregion
@@ -585,10 +585,10 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			this.glyphs.식();
 		}
 		static int GetOutlineLevel(Worksheet sheet, int index, bool isRows) {
-			return isRows == false ? sheet.츭(index) : sheet.찎(index);
+			return isRows == false ? sheet.GetColumnOutlineLevel(index) : sheet.GetRowOutlineLevel(index);
 		}
 		static bool IsVisible(Worksheet sheet, int index, bool isRows) {
-			return isRows == false ? sheet.쎒(index) : sheet.숨(index);
+			return isRows == false ? sheet.IsColumnVisible(index) : sheet.IsRowVisible(index);
 		}
 		#endregion
 		#region 快 Members
@@ -621,7 +621,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		void 快.줺(int index, out double value, out bool flag) {
 			var items = this.glyphs.쓼();
 			value = items[index].NumericValue;
-			flag = items[index].뽔();
+			flag = items[index].IsNumeric();
 		}
 		void 快.줺(int first, int second) { }
 		int 快.줺(ref int first, ref int second, CharacterInfo[] items, int start, int count, ref int position, int offset, int limit) {
@@ -648,12 +648,12 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			this.groups = new OutlineGroup.OutlineGroupList();
 			this.markers = new IntBounds.BoundsList();
 			this.button = new TextBlock();
-			this.button.삾(8.5D);
+			this.button.SetFontSize(8.5D);
 		}
 		#endregion
 		#region Public Properties
 		internal int GroupCount() {
-			return this.groups.Count;
+			return this.groups.Count();
 		}
 		internal TextBlock Button() {
 			return this.button;
@@ -696,9 +696,9 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		internal void Validate() {
 			var view = this.axis.Owner().Owner().종();
 			if (this.IsRows()) {
-				view.픿();
+				view.RowIntervals();
 			} else {
-				view.헴();
+				view.ColumnIntervals();
 			}
 			for (int i = 0; i < this.GroupCount(); i++) {
 			}
@@ -710,7 +710,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			// line at this level or shallower closes the open group.
 			if (lineLevel > this.level) {
 				if (canStart && this.currentGroup == null && previousLevel == this.level) {
-					this.currentGroup = this.groups.Make();
+					this.currentGroup = this.groups.AcquireNext();
 					this.currentGroup.Begin(ref this.bounds, position, previousPosition, index, isRows, visible, summaryBefore);
 				}
 			} else {
@@ -718,7 +718,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 					// Groups that End rejects are dropped from the list, and the next deeper line
 					// may open a new one.
 					if (this.currentGroup.End(sheet, position, index, extent)) {
-						this.groups.Add(this.currentGroup);
+						this.groups.AcquireWithoutReset(this.currentGroup);
 					}
 					this.currentGroup = null;
 				}
@@ -764,14 +764,14 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			}
 		}
 		internal void DrawButton(RenderContext context, ScanContext textRenderer, 더 pen, 퉰 brush) {
-			((UIElement)this.Button()).식(false);
-			this.Button().쀉(context, textRenderer);
-			this.Button().躐(context, textRenderer, pen, brush);
+			((UIElement)this.Button()).SetHighlighted(false);
+			this.Button().EnsureLayout(context, textRenderer);
+			this.Button().Draw(context, textRenderer, pen, brush);
 		}
 		internal void Reset() {
-			this.groups.Reset(0);
+			this.groups.Trim(0);
 			this.markers.Clear();
-			((TextElement)this.button).뽔(this.Level().ToString());
+			((TextElement)this.button).SetText(this.Level().ToString());
 			this.currentGroup = null;
 		}
 		#endregion
@@ -865,7 +865,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 					// when the sheet returns an index no further than its last line.
 					int first = System.Math.Min(this.summaryIndex, this.lastIndex) - 1;
 					int last = System.Math.Max(this.summaryIndex, this.lastIndex);
-					int next = this.isRows ? sheet.쵸(first, last) : sheet.찎(first, last);
+					int next = this.isRows ? sheet.NextVisibleRow(first, last) : sheet.NextVisibleColumn(first, last);
 					this.expanded = next <= last;
 					// A collapsed group with no room for a button draws nothing and is not kept.
 					if (this.expanded || this.HasButton()) {
@@ -921,7 +921,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				}
 				return true;
 			}
-			internal override void 믐() {
+			internal override void Initialize() {
 				this.buttonBounds = 헹.fvz;
 			}
 			internal void Begin(ref 헹 levelBounds, int position, int previousPosition, int index, bool isRows, bool expanded, bool summaryFirst) {
@@ -959,7 +959,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				}
 				this.symbol.Draw(context, symbolBrush);
 			}
-			internal override void 릱() {
+			internal override void Reset() {
 				this.bracket.SetCapacity(0);
 				this.symbol.SetCapacity(0);
 				this.buttonBounds = 헹.fvz;
@@ -1008,12 +1008,12 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 				/// Each group is reset before the base list reset, so reused groups start without
 				/// old bracket, symbol or button bounds.
 				/// </summary>
-				internal override void Reset(int capacity) {
-					for (int i = 0; i < this.Count; i++) {
-						this[i].릱();
+				internal override void Trim(int capacity) {
+					for (int i = 0; i < this.Count(); i++) {
+						this[i].Reset();
 					}
 
-					base.Reset(capacity);
+					base.Trim(capacity);
 				}
 				#endregion
 			}

@@ -112,9 +112,6 @@ internal partial class 坪
 			case BiffRecordStream.RecordType.MsoDrawingGroup:
 				ReadBiffDrawingGroup(reader);
 				break;
-			case BiffRecordStream.RecordType.Name:
-				GetDefinedNamesInternal().Read(reader);
-				break;
 			case BiffRecordStream.RecordType.Window1:
 				// xWn, yWn, dxWn, dyWn and the option flags come before itabCur.
 				if (reader.RemainingLength() >= 12)
@@ -126,8 +123,8 @@ internal partial class 坪
 				// Not read here, as no class reads them yet: CodePage (BIFF8 text is Unicode or
 				// one byte a character), Palette (the workbook holds the default palette only),
 				// Style/StyleExt, XfExt/XfCrc, Theme, the protection records,
-				// and SupBook, ExternSheet, ExternName, Xct and Crn (no reader builds the stream's
-				// external book list that ExternSheet and 3-D references in formulas index);
+				// and Name, SupBook, ExternSheet, ExternName, Xct and Crn (no reader builds the
+				// stream's external book list that ExternSheet and the name formulas index);
 				// Continue and the interface, calculation and window records have nothing to keep.
 				break;
 			}

@@ -626,10 +626,30 @@ internal partial class 坪 : 鲴, IWorkbook
 		return theme ?? (theme = new ColorSchemeMapper());
 	}
 
-	/// <summary>The palette colour at a file palette index (0 to 63).</summary>
+	/// <summary>
+	/// The palette colour at a file palette index (0 to 63); past the palette the system colours
+	/// of the file's indexes: 64 automatic foreground, 65 automatic background, 80 and 81 the
+	/// comment (tooltip) background and text, 82 none; any other past 63 is automatic foreground.
+	/// </summary>
 	internal Color 삾(int paletteIndex)
 	{
-		return Color.FromArgb(unchecked((int)0xFF000000) | defaultPalette[paletteIndex]);
+		if (paletteIndex < 64)
+		{
+			return Color.FromArgb(unchecked((int)0xFF000000) | defaultPalette[paletteIndex]);
+		}
+		switch (paletteIndex)
+		{
+		case 65:
+			return SystemColors.Window;
+		case 80:
+			return Color.FromKnownColor(Color.KnownColor.Info);
+		case 81:
+			return Color.FromKnownColor(Color.KnownColor.InfoText);
+		case 82:
+			return SystemColors.Transparent;
+		default:
+			return SystemColors.WindowText;
+		}
 	}
 
 	/// <summary>

@@ -3,80 +3,80 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, ISheetInternal, ITab, IIndexedItem<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	#region Save
 
-	internal void Save(BiffWriter writer)
+	internal void Save(BiffRecordStream writer)
 	{
-		PrepareSave();
+		normalizeRowDefaults();
 
 		// Only the first 256 columns get per-column state, because the BIFF8 grid is 256 columns
 		// wide. LastSharedRow -1 means no shared-formula block is open in that column.
-		var positions = new CellPosition[Math.Min(columns.Length, 256)];
+		var positions = new CellPosition[Math.Min(ckf.Length, 256)];
 		for (int i1 = 0; i1 < positions.Length; i1++)
 			positions[i1].LastSharedRow = -1;
 
 		// Chart sheets delegate their whole stream and skip every worksheet record below.
 		if (this.Type == SheetType.Chart)
 		{
-			this.GetChartSheet().Save(writer, false);
+			this.GetChart().뽔(writer, false);
 			return;
 		}
 
-		var calcSettings = ParserBuffer.GetCalcSettings();
+		var calcSettings = ckb.GetCalcSettings();
 		var view = activeSelection;
 		var pageSetup = GetPageSetup();
-		var encoder = base.GetFormulaEncoder();
+		var encoder = ckb.calcEngine;
 
 		#region Header
 
-		writer.BeginRecord(BiffWriter.RecordType.CalcMode);
-		writer.WriteUInt16((short)calcSettings.Mode);
+		writer.BeginRecord(BiffRecordStream.RecordType.CalcMode);
+		writer.WriteUInt16((short)calcSettings.calculation);
 		writer.EndRecord();
 
-		writer.BeginRecord(BiffWriter.RecordType.CalcCount);
-		writer.WriteUInt16(calcSettings.GetIterationCount());
+		writer.BeginRecord(BiffRecordStream.RecordType.CalcCount);
+		writer.WriteUInt16(calcSettings.GetMaxIterations());
 		writer.EndRecord();
 
-		writer.BeginRecord(BiffWriter.RecordType.RefMode);
-		writer.WriteUInt16((short)calcSettings.ReferenceStyle);
+		writer.BeginRecord(BiffRecordStream.RecordType.RefMode);
+		writer.WriteUInt16((short)calcSettings.referenceStyle);
 		writer.EndRecord();
 
-		writer.BeginRecord(BiffWriter.RecordType.Iteration);
-		writer.Write(calcSettings.Iterate);
+		writer.BeginRecord(BiffRecordStream.RecordType.Iteration);
+		writer.WriteBoolean(calcSettings.iteration);
 		writer.EndRecord();
 
-		writer.BeginRecord(BiffWriter.RecordType.Delta);
-		writer.Write(calcSettings.MaxChange);
+		writer.BeginRecord(BiffRecordStream.RecordType.Delta);
+		writer.WriteDouble(calcSettings.maxChange);
 		writer.EndRecord();
 
-		writer.BeginRecord(BiffWriter.RecordType.SaveRecalc);
-		writer.Write(calcSettings.recalcOnChange);
+		writer.BeginRecord(BiffRecordStream.RecordType.SaveRecalc);
+		writer.WriteBoolean(calcSettings.recalcOnChange);
 		writer.EndRecord();
 
-		writer.BeginRecord(BiffWriter.RecordType.PrintHeaders);
-		writer.Write(pageSetup.PrintHeadingsValue);
+		writer.BeginRecord(BiffRecordStream.RecordType.PrintHeaders);
+		writer.WriteBoolean(pageSetup.PrintHeadingsValue);
 		writer.EndRecord();
 
-		writer.BeginRecord(BiffWriter.RecordType.PrintGridlines);
-		writer.Write(pageSetup.PrintGridlinesValue);
+		writer.BeginRecord(BiffRecordStream.RecordType.PrintGridLines);
+		writer.WriteBoolean(pageSetup.PrintGridlinesValue);
 		writer.EndRecord();
 
 		// Write GridSet => GRIDSET 130 (0x0082)
-		writer.BeginRecord(BiffWriter.RecordType.GridSet);
-		writer.Write(pageSetup.GridlinesSet);
+		writer.BeginRecord(BiffRecordStream.RecordType.GridSet);
+		writer.WriteBoolean(pageSetup.GridlinesSet);
 		writer.EndRecord();
 
-		writer.BeginRecord(BiffWriter.RecordType.Guts);
+		writer.BeginRecord(BiffRecordStream.RecordType.Guts);
 		dirtyState.WriteRecord(writer);
 		writer.EndRecord();
 
-		writer.BeginRecord(BiffWriter.RecordType.DefaultRowHeight);
+		writer.BeginRecord(BiffRecordStream.RecordType.DefaultRowHeight);
 		int bits = 0;
 		// Packs the default row flags into the DEFAULTROWHEIGHT option bits: custom height 1,
 		// hidden 2, thick top 4, thick bottom 8.
-		var flags = (RowFlags)(ushort)rowFlags.GetDefault();
+		var flags = (RowFlags)(ushort)rowFlags.줺();
 		if ((flags & RowFlags.CustomHeight) != 0)
 			bits = 1;
 		if ((flags & RowFlags.Hidden) != 0)
@@ -86,10 +86,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		if ((flags & RowFlags.ThickBottom) != 0)
 			bits |= 8;
 		writer.WriteUInt16(bits);
-		writer.WriteUInt16(columnHeights.GetDefault());
+		writer.WriteUInt16(columnHeights.줺());
 		writer.EndRecord();
 
-		writer.BeginRecord(BiffWriter.RecordType.WsBool);
+		writer.BeginRecord(BiffRecordStream.RecordType.WsBool);
 		// WSBOOL bit mask: 1 auto-break, 32 outline expanded, 64 summary below, 128 apply styles,
 		// 256 fit to page, 1024 outline symbols, 16384 right-to-left, 32768 show formulas.
 		bits = isRightToLeft ? 16384 : 0;
@@ -105,70 +105,70 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			bits |= 128;
 		if (pageSetup.FitToPagesEnabled)
 			bits |= 256;
-		if (view.ShowOutlineSymbols())
+		if (view.GetDisplayOutline())
 			bits |= 1024;
 		writer.WriteUInt16(bits);
 		writer.EndRecord();
 
-		horizontalBreaks.Save(writer);
-		dataValidations.Save(writer);
+		horizontalBreaks.WriteRecord(writer);
+		dataValidations.WriteRecord(writer);
 
-		pageSetup.FormatHeader(ref writer.TextBuilder);
-		writer.BeginRecord(BiffWriter.RecordType.Header);
+		pageSetup.WriteHeader(ref writer.TextBuilder);
+		writer.BeginRecord(BiffRecordStream.RecordType.Header);
 		// An empty header still emits an empty HEADER record; the string body is omitted when
 		// there is no text.
 		if (writer.TextBuilder.GetLength() != 0)
-			writer.WriteUnicodeString(ref writer.TextBuilder);
+			writer.WriteString(ref writer.TextBuilder);
 		writer.EndRecord();
 
-		pageSetup.FormatFooter(ref writer.TextBuilder);
+		pageSetup.WriteFooter(ref writer.TextBuilder);
 		// Write Footer => FOOTER 21 (0x0015)
-		writer.BeginRecord(BiffWriter.RecordType.Footer);
+		writer.BeginRecord(BiffRecordStream.RecordType.Footer);
 		if (writer.TextBuilder.GetLength() != 0)
-			writer.WriteUnicodeString(ref writer.TextBuilder);
+			writer.WriteString(ref writer.TextBuilder);
 		writer.EndRecord();
 
 		// Write HCenter => HCENTER 131 (0x0083)
-		writer.BeginRecord(BiffWriter.RecordType.HCenter);
-		writer.Write(pageSetup.CenterHorizontal);
+		writer.BeginRecord(BiffRecordStream.RecordType.HCenter);
+		writer.WriteBoolean(pageSetup.CenterHorizontal);
 		writer.EndRecord();
 
-		writer.BeginRecord(BiffWriter.RecordType.VCenter);
-		writer.Write(pageSetup.CenterVertical);
+		writer.BeginRecord(BiffRecordStream.RecordType.VCenter);
+		writer.WriteBoolean(pageSetup.CenterVertical);
 		writer.EndRecord();
 
-		writer.BeginRecord(BiffWriter.RecordType.LeftMargin);
+		writer.BeginRecord(BiffRecordStream.RecordType.LeftMargin);
 		writer.WriteDouble(pageSetup.LeftMarginInches);
 		writer.EndRecord();
 
-		writer.BeginRecord(BiffWriter.RecordType.RightMargin);
+		writer.BeginRecord(BiffRecordStream.RecordType.RightMargin);
 		writer.WriteDouble(pageSetup.RightMarginInches);
 		writer.EndRecord();
 
-		writer.BeginRecord(BiffWriter.RecordType.TopMargin);
+		writer.BeginRecord(BiffRecordStream.RecordType.TopMargin);
 		writer.WriteDouble(pageSetup.TopMarginInches);
 		writer.EndRecord();
 
-		writer.BeginRecord(BiffWriter.RecordType.BottomMargin);
+		writer.BeginRecord(BiffRecordStream.RecordType.BottomMargin);
 		writer.WriteDouble(pageSetup.BottomMarginInches);
 		writer.EndRecord();
 
 		if (pageSetup.PrinterSettings != null)
 		{
-			writer.BeginRecord(BiffWriter.RecordType.Pls);
-			writer.WriteBytes(pageSetup.PrinterSettings);
+			writer.BeginRecord(BiffRecordStream.RecordType.Pls);
+			writer.Write(pageSetup.PrinterSettings);
 			writer.EndRecord();
 		}
 
-		writer.BeginRecord(BiffWriter.RecordType.Setup);
+		writer.BeginRecord(BiffRecordStream.RecordType.Setup);
 		writer.WriteUInt16((ushort)pageSetup.PaperSizeValue);
-		writer.WriteUInt16(pageSetup.Scale);
+		writer.WriteUInt16(pageSetup.ZoomValue);
 		writer.WriteUInt16(pageSetup.FirstPage);
 		writer.WriteUInt16((int)pageSetup.WidePages);
 		writer.WriteUInt16((int)pageSetup.TallPages);
 		writer.WriteUInt16((int)pageSetup.PrintFlags);
 		writer.WriteUInt16((int)pageSetup.PrintQualityValue);
-		writer.WriteUInt16((int)pageSetup.VerticalQuality);
+		writer.WriteUInt16((int)pageSetup.PrintQualityVerticalValue);
 		writer.WriteDouble(pageSetup.HeaderMarginInches);
 		writer.WriteDouble(pageSetup.FooterMarginInches);
 		writer.WriteUInt16((int)pageSetup.OptionsMask);
@@ -178,34 +178,34 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 		#region Protection
 
-		if (this.IsContentsProtected())
+		if (this.㞙())
 		{
-			writer.BeginRecord(BiffWriter.RecordType.Protect);
-			writer.Write(true);
+			writer.BeginRecord(BiffRecordStream.RecordType.Protect);
+			writer.WriteBoolean(true);
 			writer.EndRecord();
 		}
 
-		if (this.IsScenariosProtected())
+		if (this.GetProtectScenarios())
 		{
-			writer.BeginRecord(BiffWriter.RecordType.ScenProtect);
-			writer.Write(true);
+			writer.BeginRecord(BiffRecordStream.RecordType.ScenProtect);
+			writer.WriteBoolean(true);
 			writer.EndRecord();
 		}
 
 		if (this.AreObjectsProtected())
 		{
-			writer.BeginRecord(BiffWriter.RecordType.ObjProtect);
-			writer.Write(true);
+			writer.BeginRecord(BiffRecordStream.RecordType.ObjProtect);
+			writer.WriteBoolean(true);
 			writer.EndRecord();
 		}
 
 		if (autoFilter2 != null && autoFilter2.IsProtected())
 		{
-			ushort protectionPassword = autoFilter2.GetPasswordHash();
+			ushort protectionPassword = autoFilter2.GetLegacyHash();
 			// A zero hash means no password, so no PASSWORD record is written.
 			if (protectionPassword != 0)
 			{
-				writer.BeginRecord(BiffWriter.RecordType.Password);
+				writer.BeginRecord(BiffRecordStream.RecordType.Password);
 				writer.WriteUInt16(protectionPassword);
 				writer.EndRecord();
 			}
@@ -213,17 +213,17 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 		#endregion // Protection
 
-		writer.BeginRecord(BiffWriter.RecordType.DefColWidth);
+		writer.BeginRecord(BiffRecordStream.RecordType.DefColWidth);
 		writer.WriteUInt16(8);
 		writer.EndRecord();
 
-		this.WriteColumnInfos(null, writer);
+		this.writeColumns(null, writer);
 
 		if (autoFilter != null)
-			autoFilter.Save(writer);
+			autoFilter.WriteBiff(writer);
 
 		// Write Dimensions => DIMENSIONS 512 (0x0200)
-		writer.BeginRecord(BiffWriter.RecordType.Dimensions);
+		writer.BeginRecord(BiffRecordStream.RecordType.Dimensions);
 		var bounds = dimension;
 		// An invalid extent is written as an empty default rectangle. A change flags the writer
 		// dirty because the stored dimension no longer matches the output.
@@ -235,26 +235,26 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		if (!cellBounds.IsValid())
 			cellBounds = default(GridRect);
 
-		writer.WriteInt32(bounds.GetTop());
+		writer.WriteInt32(bounds.MinRow);
 		// DIMENSIONS stores the row and column ends one past the last used index.
-		writer.WriteInt32(bounds.GetBottom() + 1);
-		writer.WriteInt16(bounds.GetLeft());
-		writer.WriteInt16(bounds.GetRight() + 1);
+		writer.WriteInt32(bounds.MaxRow + 1);
+		writer.WriteInt16(bounds.MinColumn);
+		writer.WriteInt16(bounds.MaxColumn + 1);
 		writer.WriteInt16(0);
 		writer.EndRecord();
 
 		#region Rows and cells
 
-		var rk = default(BiffRecordWriter.RkNumber);
-		var nextRk = default(BiffRecordWriter.RkNumber);
+		var rk = default(BiffStreamBase.RkNumber);
+		var nextRk = default(BiffStreamBase.RkNumber);
 		// Bit 0x100 is masked out here and in each row so it does not make rows look non-default.
 		// The ROW record sets 256 itself.
-		var defaultFlags = (RowFlags)(ushort)(rowFlags.GetDefault() & 0xFEFF);
-		int firstColumn = bounds.GetLeft();
-		int lastColumn = bounds.GetRight();
-		var cursor = default(ColumnData.CellCursor);
-		var navigator = ColumnData.Navigator.Create();
-		int nextRowBlock = cellBounds.GetTop();
+		var defaultFlags = (RowFlags)(ushort)(rowFlags.줺() & 0xFEFF);
+		int firstColumn = bounds.MinColumn;
+		int lastColumn = bounds.MaxColumn;
+		var cursor = default(CellColumn.CellCursor);
+		var navigator = CellColumn.Navigator.왦();
+		int nextRowBlock = cellBounds.MinRow;
 		int nextBlankBlock = nextRowBlock;
 		int firstCellColumn = 1;
 		int lastCellColumn = 0;
@@ -266,29 +266,29 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		for (int row = 0; row < 65536; row++)
 		{
 			if (row >= nextRowBlock)
-				this.UpdateRowExtent(ref firstColumn, ref lastColumn, ref nextRowBlock, ref firstCellColumn, ref lastCellColumn, row);
+				this.NarrowColumnRange(ref firstColumn, ref lastColumn, ref nextRowBlock, ref firstCellColumn, ref lastCellColumn, row);
 			if (row >= nextBlankBlock)
-				this.UpdateBlankColumns(firstColumn, lastColumn, ref nextBlankBlock, ref blankColumns, row);
+				this.ComputeStyledColumns(firstColumn, lastColumn, ref nextBlankBlock, ref blankColumns, row);
 
 			int col = firstCellColumn;
 			int lastCol = lastCellColumn;
-			int height = columnHeights.GetValue(row);
-			flags = (RowFlags)(ushort)(rowFlags.GetValue(row) & 0xFEFF);
-			FormatEntry rowFormat = cellFormats.GetValue(row);
+			int height = columnHeights.쭙(row);
+			flags = (RowFlags)(ushort)(rowFlags.쭙(row) & 0xFEFF);
+			CellFormat rowFormat = cellFormats.왦(row);
 			if (rowFormat != null)
 			{
 				// Row formats whose pool index exceeds 4095 do not fit the 12-bit XF field. A
 				// cell-less row whose format is only the default column style adds nothing, so the
 				// format is dropped.
-				if (rowFormat.GetPoolIndex() > 4095 || (col > lastCol && ReferenceEquals(rowFormat, columnStyles.GetDefault()) && columnStyles.HasDefault()))
+				if (((SharedItem<CellFormat, CellFormat.CellFormatCollection>)rowFormat).GetIndex() > 4095 || (col > lastCol && ReferenceEquals(rowFormat, columnStyles.줺()) && columnStyles.쎒()))
 					rowFormat = null;
 			}
 
 			// A ROW record is written only if the row has cells, a real custom height, non-default
 			// flags, or a row format.
-			if (col <= lastCol || ((flags & RowFlags.CustomHeight) != 0 && height != columnHeights.GetDefault()) || flags != defaultFlags || rowFormat != null)
+			if (col <= lastCol || ((flags & RowFlags.CustomHeight) != 0 && height != columnHeights.줺()) || flags != defaultFlags || rowFormat != null)
 			{
-				writer.BeginRecord(BiffWriter.RecordType.Row);
+				writer.BeginRecord(BiffRecordStream.RecordType.Row);
 				writer.WriteUInt16(row);
 				if (col <= lastCol)
 				{
@@ -314,7 +314,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				if (rowFormat != null)
 					bits |= 128;
 				writer.WriteUInt16(bits);
-				bits = rowFormat != null ? rowFormat.GetPoolIndex() : 15;
+				bits = rowFormat != null ? ((SharedItem<CellFormat, CellFormat.CellFormatCollection>)rowFormat).GetIndex() : 15;
 				if ((flags & RowFlags.ThickTop) != 0)
 					bits |= 4096;
 				if ((flags & RowFlags.ThickBottom) != 0)
@@ -322,7 +322,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				writer.WriteUInt16(bits);
 				writer.EndRecord();
 
-				FormatEntry format = null;
+				CellFormat format = null;
 				// The column loop writes one record per cell, or one per run for MULRK and
 				// MULBLANK. Each branch leaves col on the last column it consumed.
 				for (; col <= lastCol; col++)
@@ -330,22 +330,22 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					int runEnd;
 					if (col < positions.Length)
 					{
-						var columnData = columns[col];
-						cursor.MoveTo(columnData, ref positions[col].SegmentHint, row);
-						if (cursor.Kind != ColumnData.CellKind.Empty)
+						var columnData = ckf[col];
+						cursor.SeekFrom(columnData, ref positions[col].SegmentHint, row);
+						if (cursor.Kind != CellColumn.CellKind.Empty)
 						{
 							format = this.GetFormat(row, col);
 							// The record buffer is reused as the value buffer. The value is read
 							// before any record data is written for this cell.
-							var value = (Formulas.CellValueBuffer)writer.RecordBuffer;
-							columnData.Segments.Items[cursor.SegmentIndex].ReadValue(columnData, row, value, false);
-							if (cursor.Kind == ColumnData.CellKind.Formula)
+							var value = writer.RecordBuffer;
+							columnData.Segments.Storage[cursor.SegmentIndex].WriteValue(columnData, row, (壔.匬)value, false);
+							if (cursor.Kind == CellColumn.CellKind.Formula)
 							{
-								navigator.Load(columnData, ref cursor);
-								writer.BeginRecord(BiffWriter.RecordType.Formula);
+								navigator.뽔(columnData, ref cursor);
+								writer.BeginRecord(BiffRecordStream.RecordType.Formula);
 								writer.WriteUInt16(row);
 								writer.WriteUInt16(col);
-								writer.WriteFormat(format);
+								writer.WriteFormatIndex(format);
 								bool writeString = false;
 								// FORMULA stores its cached result in 8 bytes. A trailing 0xFFFF
 								// marks a non-number, with the first byte telling text (0),
@@ -371,29 +371,29 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 										break;
 									case CellAlignmentKind.Logical:
 										writer.WriteUInt16(1);
-										writer.WriteByte(navigator.GetBool() ? 1 : 0);
+										writer.WriteByte(navigator.ᵰ() ? 1 : 0);
 										writer.WriteZeros(3);
 										writer.WriteUInt16(65535);
 										break;
 									default:
 										writer.WriteUInt16(2);
-										writer.WriteByte((int)GetErrorCode(navigator.GetError()));
+										writer.WriteByte((int)ToErrorCode(navigator.ḥ()));
 										writer.WriteZeros(3);
 										writer.WriteUInt16(65535);
 										break;
 								}
 
 								bits = 0;
-								var formula = navigator.GetFormula();
+								var formula = navigator.삾();
 								// Option bit 1 means always recalculate and bit 2 means calculate
 								// on load. Bit 8 is added when the cell points into a shared
 								// formula.
-								if (formula.IsVolatile() | navigator.GetCalcState().IsAlwaysCalc())
+								if (formula.IsVolatile() | navigator.얱().HasBitZero())
 									bits = 1;
-								if (navigator.NeedsCalcOnLoad())
+								if (navigator.쟐())
 									bits |= 2;
-								var arrayFlags = formula.GetArrayFlags();
-								if (!Formulas.Formula2.IsArrayOrTable(arrayFlags))
+								var arrayFlags = formula.屝();
+								if (arrayFlags == 0)
 								{
 									int sharedLastRow, sharedLastColumn;
 									// This cell lies inside a block already started higher up or
@@ -409,7 +409,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 										writer.WriteUInt16(positions[col].AnchorRow);
 										writer.WriteUInt16(positions[col].AnchorColumn);
 									}
-									else if (!formula.CannotShare(row, col) && !(Workbook2.LimitSharedFormulas & value.IsLargeValue()) && this.TryFindSharedFormulaRange(navigator, row, col, 65535, out sharedLastRow, out sharedLastColumn, positions, row, 6, 255))
+									else if (this.뽔(navigator, row, col, 65535, out sharedLastRow, out sharedLastColumn, positions, row, 6, 255))
 									{
 										// SHAREDFMLA stores columns in one byte, so the last
 										// column is clamped to 255.
@@ -426,7 +426,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 										// after the anchor cell.
 										writer.EndRecord();
 
-										writer.BeginRecord(BiffWriter.RecordType.SharedFormula);
+										writer.BeginRecord(BiffRecordStream.RecordType.ShrFmla);
 										writer.WriteUInt16(row);
 										writer.WriteUInt16(sharedLastRow);
 										writer.WriteByte(col);
@@ -436,114 +436,114 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 										// The byte holds the cell count. The 255-cell cap on the
 										// search keeps it within one byte.
 										writer.WriteByte(cellCount);
-										encoder.Encode(navigator, true, out var sharedTokens, out var sharedExtra);
-										writer.WriteUInt16(sharedTokens.GetLength());
-										writer.WriteBytes(sharedTokens.GetBuffer(), 0, sharedTokens.GetLength());
-										if (sharedExtra.GetLength() != 0)
-											writer.WriteBytes(sharedExtra.GetBuffer(), 0, sharedExtra.GetLength());
+										encoder.Compile(navigator, true, out var sharedTokens, out var sharedExtra);
+										writer.WriteUInt16(sharedTokens.뽔());
+										writer.Write(sharedTokens.쀉(), 0, sharedTokens.뽔());
+										if (sharedExtra.뽔() != 0)
+											writer.Write(sharedExtra.쀉(), 0, sharedExtra.뽔());
 									}
 									else
 									{
 										writer.WriteUInt16(bits);
 										writer.WriteZeros(4);
-										encoder.Encode(navigator, false, out var tokens, out var extra);
-										writer.WriteUInt16(tokens.GetLength());
-										writer.WriteBytes(tokens.GetBuffer(), 0, tokens.GetLength());
-										if (extra.GetLength() != 0)
-											writer.WriteBytes(extra.GetBuffer(), 0, extra.GetLength());
+										encoder.Compile(navigator, false, out var tokens, out var extra);
+										writer.WriteUInt16(tokens.뽔());
+										writer.Write(tokens.쀉(), 0, tokens.뽔());
+										if (extra.뽔() != 0)
+											writer.Write(extra.쀉(), 0, extra.뽔());
 									}
 								}
 								else
 								{
-									bool hasInputHeaders = (arrayFlags & Formulas.Formula2.ArrayFormulaFlags.HasInputHeaders) != 0;
-									bool isArray = (arrayFlags & Formulas.Formula2.ArrayFormulaFlags.Array) != 0;
+									bool hasInputHeaders = (arrayFlags & 壔.Formula2.ArrayFormulaFlags.쀉) != 0;
+									bool isArray = (arrayFlags & 壔.Formula2.ArrayFormulaFlags.뽔) != 0;
 									writer.WriteUInt16(bits);
 									writer.WriteZeros(4);
-									var arrayRange = formula.GetArrayRange();
-									if (arrayRange.IsNonEmpty())
+									var arrayRange = formula.嫳();
+									if (arrayRange.IsValid())
 									{
 										if (hasInputHeaders)
 										{
 											// With input headers, the stored range excludes the
 											// header row and column, so the anchor moves one cell
 											// down and right.
-											int edge = arrayRange.GetTop();
-											arrayRange.SetTop(edge + 1);
-											edge = arrayRange.GetLeft();
-											arrayRange.SetLeft(edge + 1);
+											int edge = arrayRange.MinRow;
+											arrayRange.MinRow = edge + 1;
+											edge = arrayRange.MinColumn;
+											arrayRange.MinColumn = edge + 1;
 										}
 										writer.WriteUInt16(5);
 										writer.WriteByte(isArray ? 1 : 2);
-										writer.WriteUInt16(arrayRange.GetTop());
-										writer.WriteUInt16(arrayRange.GetLeft());
+										writer.WriteUInt16(arrayRange.MinRow);
+										writer.WriteUInt16(arrayRange.MinColumn);
 										// Only the top-left cell of the array or table emits ARRAY
 										// or TABLE. The other cells carry just the Exp or Tbl
 										// reference to it.
-										if (navigator.GetRow() == arrayRange.GetTop() && navigator.GetColumn() == arrayRange.GetLeft())
+										if (row == arrayRange.MinRow && col == arrayRange.MinColumn)
 										{
 											writer.EndRecord();
 											if (isArray)
 											{
-												writer.BeginRecord(BiffWriter.RecordType.Array);
-												writer.WriteUInt16(arrayRange.GetTop());
-												writer.WriteUInt16(arrayRange.GetBottom());
-												writer.WriteByte(arrayRange.GetLeft());
-												writer.WriteByte(arrayRange.GetRight());
+												writer.BeginRecord(BiffRecordStream.RecordType.Array);
+												writer.WriteUInt16(arrayRange.MinRow);
+												writer.WriteUInt16(arrayRange.MaxRow);
+												writer.WriteByte(arrayRange.MinColumn);
+												writer.WriteByte(arrayRange.MaxColumn);
 												bits = 0;
 												if (formula.IsVolatile())
 													bits = 1;
-												if (navigator.NeedsRecalc())
+												if (navigator.쟐())
 													bits |= 2;
 												writer.WriteUInt16(bits);
 												writer.WriteZeros(4);
-												encoder.Encode(navigator, false, out var arrayTokens, out var arrayExtra);
-												writer.WriteUInt16(arrayTokens.GetLength());
-												writer.WriteBytes(arrayTokens.GetBuffer(), 0, arrayTokens.GetLength());
-												if (arrayExtra.GetLength() != 0)
-													writer.WriteBytes(arrayExtra.GetBuffer(), 0, arrayExtra.GetLength());
+												encoder.Compile(navigator, false, out var arrayTokens, out var arrayExtra);
+												writer.WriteUInt16(arrayTokens.뽔());
+												writer.Write(arrayTokens.쀉(), 0, arrayTokens.뽔());
+												if (arrayExtra.뽔() != 0)
+													writer.Write(arrayExtra.쀉(), 0, arrayExtra.뽔());
 											}
 											else
 											{
-												writer.BeginRecord(BiffWriter.RecordType.Table);
-												writer.WriteUInt16(arrayRange.GetTop());
-												writer.WriteUInt16(arrayRange.GetBottom());
-												writer.WriteByte(arrayRange.GetLeft());
-												writer.WriteByte(arrayRange.GetRight());
-												var table = (Formulas.DataTableFormula)(object)formula;
-												var input = table.GetFirstInput();
+												writer.BeginRecord(BiffRecordStream.RecordType.Table);
+												writer.WriteUInt16(arrayRange.MinRow);
+												writer.WriteUInt16(arrayRange.MaxRow);
+												writer.WriteByte(arrayRange.MinColumn);
+												writer.WriteByte(arrayRange.MaxColumn);
+												var table = (壔.䶉)(object)formula;
+												var input = table.쎒();
 												bits = 0;
 												if (formula.IsVolatile())
 													bits = 1;
-												if (navigator.NeedsCalcOnLoad())
+												if (navigator.쟐())
 													bits |= 2;
 												// Table options: 4 marks row input, 12 (4|8) marks
 												// two inputs, 16 and 32 mark a deleted first or
 												// second input. A deleted input is written as
 												// 0xFFFF, 0xFFFF.
-												if (table.IsTwoInput())
+												if (table.셳() & table.숨())
 													bits |= 12;
-												else if (table.IsRowInput())
+												else if (table.셳())
 													bits |= 4;
-												if (table.FirstInputDeleted)
+												if (table.dqt)
 													bits |= 16;
-												if (table.SecondInputDeleted)
+												if (table.dqu)
 													bits |= 32;
 												writer.WriteUInt16(bits);
-												if (!table.FirstInputDeleted)
+												if (!table.dqt)
 												{
-													writer.WriteUInt16(input.GetRow());
-													writer.WriteUInt16(input.GetColumn());
+													writer.WriteUInt16(input.삾());
+													writer.WriteUInt16(input.쑇());
 												}
 												else
 												{
 													writer.WriteUInt16(65535);
 													writer.WriteUInt16(65535);
 												}
-												input = table.GetSecondInput();
-												if (!table.SecondInputDeleted)
+												input = table.식();
+												if (!table.dqu)
 												{
-													writer.WriteUInt16(input.GetRow());
-													writer.WriteUInt16(input.GetColumn());
+													writer.WriteUInt16(input.삾());
+													writer.WriteUInt16(input.쑇());
 												}
 												else
 												{
@@ -560,39 +560,39 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 										// reference.
 										writer.WriteUInt16(2);
 										writer.WriteByte(28);
-										writer.WriteByte((int)GetErrorCode(ValueError.NA));
+										writer.WriteByte((int)ToErrorCode(ValueError.NA));
 									}
 								}
 
 								if (writeString)
 								{
 									writer.EndRecord();
-									writer.BeginRecord(BiffWriter.RecordType.String);
-									navigator.GetString(out var text);
-									writer.WriteStringValue(ref text);
+									writer.BeginRecord(BiffRecordStream.RecordType.String);
+									navigator.쀉(out var text);
+									writer.WriteContinuableString(ref text);
 								}
 							}
 							else
 							{
-								switch (value.GetKind())
+								switch (value.Kind())
 								{
-									case Formulas.ValueKind.Number:
+									case 壔.匱.쀉:
 										// Numbers that fit the RK encoding are written compactly;
 										// others fall back to a full NUMBER record.
-										if (rk.TryEncode(value.GetNumber()))
+										if (rk.TryEncode(value.dno))
 										{
 											bool multiple = false;
 											// MULRK is used only when the next column also holds
 											// an RK-encodable number. A single RK cell uses RK.
 											if (col < lastCol && col + 1 < positions.Length)
 											{
-												columnData = columns[col + 1];
-												cursor.MoveTo(columnData, ref positions[col + 1].SegmentHint, row);
-												multiple = cursor.Kind == ColumnData.CellKind.Number && nextRk.TryEncode(columnData.DoubleValues.Items[cursor.Column]);
+												columnData = ckf[col + 1];
+												cursor.SeekFrom(columnData, ref positions[col + 1].SegmentHint, row);
+												multiple = cursor.Kind == CellColumn.CellKind.Number && nextRk.TryEncode(columnData.DoubleValues.Items[cursor.Column]);
 											}
 											if (multiple)
 											{
-												writer.BeginRecord(BiffWriter.RecordType.MulRk);
+												writer.BeginRecord(BiffRecordStream.RecordType.MulRk);
 												writer.WriteUInt16(row);
 												writer.WriteUInt16(col);
 												// Inside the loop, rk holds the value for col while
@@ -602,17 +602,17 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 												bool done = false;
 												while (true)
 												{
-													writer.WriteFormat(format);
-													writer.Write(ref rk);
+													writer.WriteFormatIndex(format);
+													writer.WriteRk(ref rk);
 													if (done)
 														break;
 													rk = nextRk;
 													format = this.GetFormat(row, col);
 													if (col < lastCol && col + 1 < positions.Length)
 													{
-														columnData = columns[col + 1];
-														cursor.MoveTo(columnData, ref positions[col + 1].SegmentHint, row);
-														if (cursor.Kind == ColumnData.CellKind.Number && nextRk.TryEncode(columnData.DoubleValues.Items[cursor.Column]))
+														columnData = ckf[col + 1];
+														cursor.SeekFrom(columnData, ref positions[col + 1].SegmentHint, row);
+														if (cursor.Kind == CellColumn.CellKind.Number && nextRk.TryEncode(columnData.DoubleValues.Items[cursor.Column]))
 														{
 															col++;
 															continue;
@@ -624,44 +624,44 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 											}
 											else
 											{
-												writer.BeginRecord(BiffWriter.RecordType.Rk);
+												writer.BeginRecord(BiffRecordStream.RecordType.Rk);
 												writer.WriteUInt16(row);
 												writer.WriteUInt16(col);
-												writer.WriteFormat(format);
-												writer.Write(ref rk);
+												writer.WriteFormatIndex(format);
+												writer.WriteRk(ref rk);
 											}
 										}
 										else
 										{
-											writer.BeginRecord(BiffWriter.RecordType.Number);
+											writer.BeginRecord(BiffRecordStream.RecordType.Number);
 											writer.WriteUInt16(row);
 											writer.WriteUInt16(col);
-											writer.WriteFormat(format);
-											writer.WriteDouble(ref rk);
+											writer.WriteFormatIndex(format);
+											writer.WriteRkFull(ref rk);
 										}
 										break;
-									case Formulas.ValueKind.Text:
-										writer.BeginRecord(BiffWriter.RecordType.LabelSst);
+									case 壔.匱.삾:
+										writer.BeginRecord(BiffRecordStream.RecordType.LabelSst);
 										writer.WriteUInt16(row);
 										writer.WriteUInt16(col);
-										writer.WriteFormat(format);
+										writer.WriteFormatIndex(format);
 										// LabelSst stores the index into the workbook shared
 										// string table, not the text.
-										writer.Write((uint)writer.GetSharedStringIndex(columnData.IntValues.Items[cursor.Column]));
+										writer.WriteUInt32((uint)writer.LookupSummary(columnData.IntValues.Items[cursor.Column]));
 										break;
 									default:
-										writer.BeginRecord(BiffWriter.RecordType.BoolErr);
+										writer.BeginRecord(BiffRecordStream.RecordType.BoolErr);
 										writer.WriteUInt16(row);
 										writer.WriteUInt16(col);
-										writer.WriteFormat(format);
-										if (value.IsBoolean())
+										writer.WriteFormatIndex(format);
+										if (value.Kind() == 壔.匱.셳)
 										{
-											writer.WriteByte(value.GetBoolean() ? 1 : 0);
+											writer.WriteByte(((壔.匬)value).줺() ? 1 : 0);
 											writer.WriteByte(0);
 										}
 										else
 										{
-											writer.WriteByte((int)GetErrorCode(value.GetError()));
+											writer.WriteByte((int)ToErrorCode(((壔.匬)value).큌()));
 											writer.WriteByte(1);
 										}
 										break;
@@ -674,27 +674,27 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 					// A null return means no formatted blank starts here, and runEnd gives the
 					// column to resume from.
-					if ((format = this.FindBlankRun(row, col, out runEnd, ref blankColumns)) != null)
+					if ((format = this.GetFormatAcross(row, col, out runEnd, ref blankColumns)) != null)
 					{
 						if (lastCol < runEnd)
 							runEnd = lastCol;
-						FormatEntry nextFormat = null;
+						CellFormat nextFormat = null;
 						// MULBLANK is used when the run covers more than one column or can be
 						// extended into following unoccupied formatted blanks.
-						if ((runEnd < lastCol && !this.IsCellOccupied(row, runEnd + 1) && (nextFormat = this.GetBlankFormatAt(row, runEnd + 1, out _)) != null) || col < runEnd)
+						if ((runEnd < lastCol && !this.쓼(row, runEnd + 1) && (nextFormat = this.GetExplicitFormat(row, runEnd + 1, out _)) != null) || col < runEnd)
 						{
-							writer.BeginRecord(BiffWriter.RecordType.MulBlank);
+							writer.BeginRecord(BiffRecordStream.RecordType.MulBlank);
 							writer.WriteUInt16(row);
 							writer.WriteUInt16(col);
 							for (; col <= runEnd; col++)
-								writer.WriteFormat(format);
+								writer.WriteFormatIndex(format);
 							while (nextFormat != null)
 							{
-								writer.WriteFormat(nextFormat);
+								writer.WriteFormatIndex(nextFormat);
 								col++;
-								if (col > lastCol || this.IsCellOccupied(row, col))
+								if (col > lastCol || this.쓼(row, col))
 									break;
-								nextFormat = this.GetBlankFormatAt(row, col, out _);
+								nextFormat = this.GetExplicitFormat(row, col, out _);
 							}
 							// col is stepped back to the last written column, because the for loop
 							// increments it again.
@@ -703,10 +703,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 						}
 						else
 						{
-							writer.BeginRecord(BiffWriter.RecordType.Blank);
+							writer.BeginRecord(BiffRecordStream.RecordType.Blank);
 							writer.WriteUInt16(row);
 							writer.WriteUInt16(col);
-							writer.WriteFormat(format);
+							writer.WriteFormatIndex(format);
 						}
 						writer.EndRecord();
 					}
@@ -720,7 +720,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				// Jumps straight to the row before the next change in row formats, flags, heights
 				// or cell block, so empty stretches cost nothing.
-				row = IndexMath.Min(nextRowBlock, cellFormats.GetNextChange(row), rowFlags.GetNextChange(row), columnHeights.GetNextChange(row)) - 1;
+				row = global::ArrayUtil.Min(nextRowBlock, cellFormats.쓼(row), rowFlags.종(row), columnHeights.종(row)) - 1;
 			}
 		}
 
@@ -728,20 +728,20 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 		#region Drawings
 
-		if (chartDrawing != null && chartDrawing.GetCount() != 0)
+		if (chartDrawing != null && chartDrawing.GetShapeCount() != 0)
 		{
-			writer.BeginRecord(BiffWriter.RecordType.MsoDrawing);
-			ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Write(chartDrawing, writer.GetDrawingStream());
+			writer.BeginRecord(BiffRecordStream.RecordType.MsoDrawing);
+			ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Write(chartDrawing, writer.GetSheetDrawing());
 			var selectedShapes = view.SelectedShapes;
 			if (selectedShapes != null)
 			{
-				int shapeCount = selectedShapes.GetCount();
+				int shapeCount = selectedShapes.GetCountNoCheck();
 				ShapeFactory.ShapeImpl lastForm = null;
 				int formCount = 0;
 				for (int index1 = 0; index1 < shapeCount; index1++)
 				{
-					var shape = selectedShapes.Get(index1);
-					if (shape.ClientType == ShapeFactory.ClientKind.Form)
+					var shape = ((IShapeList)selectedShapes)[index1];
+					if (shape.ClientType == ShapeFactory.종.뽔)
 					{
 						formCount++;
 						lastForm = shape;
@@ -749,8 +749,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				}
 				if (formCount > 0)
 				{
-					writer.BeginRecord(BiffWriter.RecordType.MsoDrawingSelection);
-					writer.Write(0xF1190000u);
+					writer.BeginRecord(BiffRecordStream.RecordType.MsoDrawingSelection);
+					writer.WriteUInt32(0xF1190000u);
 					// This is an Escher record header whose length is 12 fixed bytes plus 4 per
 					// selected form shape. The last form's ID is written ahead of the list.
 					writer.WriteInt32(12 + formCount * 4);
@@ -759,8 +759,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					writer.WriteInt32(lastForm.MsoID);
 					for (int index2 = 0; index2 < shapeCount; index2++)
 					{
-						var shape = selectedShapes.Get(index2);
-						if (shape.ClientType == ShapeFactory.ClientKind.Form)
+						var shape = ((IShapeList)selectedShapes)[index2];
+						if (shape.ClientType == ShapeFactory.종.뽔)
 							writer.WriteInt32(shape.MsoID);
 					}
 					writer.EndRecord();
@@ -768,29 +768,29 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			}
 		}
 
-		if (chartManager != null && chartManager.GetCount() != 0)
+		if (chartManager != null && chartManager.GetShapeCount() != 0)
 		{
-			writer.BeginRecord(BiffWriter.RecordType.FeatureHeader);
+			writer.BeginRecord(BiffRecordStream.RecordType.HfPicture);
 			writer.WriteUInt16(2150);
 			writer.WriteZeros(10);
 			writer.WriteByte(1);
 			writer.WriteZeros(1);
-			ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Write(chartManager, writer.GetFeatureStream());
+			ShapeFactory.ShapeImpl.ShapeCollection.ShapeCollectionCodec.Write(chartManager, writer.GetWorkbookDrawing());
 		}
 
 		#endregion // Drawings
 
 		#region Window
 
-		writer.BeginRecord(BiffWriter.RecordType.Window2);
+		writer.BeginRecord(BiffRecordStream.RecordType.Window2);
 		var viewFlags = view.ViewFlags;
 		// Only the workbook's active sheet is marked selected and paged in WINDOW2.
-		if (Workbook2.ActiveWorksheet.GetIndex() == this.Index)
-			viewFlags |= ActiveCellState.FormatStyle.Selected | ActiveCellState.FormatStyle.Paged;
+		if (ckd.ActiveSheet == this)
+			viewFlags |= ActiveCellState.FormatStyle.TabSelected | ActiveCellState.FormatStyle.Paged;
 		writer.WriteUInt16((ushort)viewFlags);
-		writer.WriteUInt16(Math.Min(view.GetTopRow(), 65535));
-		writer.WriteUInt16(Math.Min(view.GetLeftColumn(), 255));
-		writer.WriteUInt16(view.UsesAutoGridColor() ? 64 : view.DefaultColumnWidth);
+		writer.WriteUInt16(Math.Min(view.FirstRow, 65535));
+		writer.WriteUInt16(Math.Min(view.FirstColumn, 255));
+		writer.WriteUInt16(view.IsDefaultGridColor() ? 64 : view.DefaultColumnWidth);
 		writer.WriteZeros(2);
 		writer.WriteUInt16((int)view.ColorIndex2);
 		writer.WriteUInt16((int)view.ZoomPercent);
@@ -800,7 +800,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		// SCL is written only for non-default zoom, as a fraction ZoomPercent/100.
 		if (view.ZoomPercent != 0 && view.ZoomPercent != 100)
 		{
-			writer.BeginRecord(BiffWriter.RecordType.Scl);
+			writer.BeginRecord(BiffRecordStream.RecordType.Scl);
 			writer.WriteUInt16((int)view.ZoomPercent);
 			writer.WriteUInt16(100);
 			writer.EndRecord();
@@ -810,12 +810,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		// PANE is emitted only when the window is split or frozen, meaning more than one pane.
 		if (paneCount != 1)
 		{
-			writer.BeginRecord(BiffWriter.RecordType.Pane);
-			writer.WriteUInt16(Math.Min(32000, view.Split.X));
-			writer.WriteUInt16(Math.Min(32000, view.Split.Y));
-			writer.WriteUInt16(Math.Min(view.Split.GetTopRow(), 65535));
-			writer.WriteUInt16(Math.Min(view.Split.GetLeftColumn(), 255));
-			writer.WriteUInt16((int)view.ActivePane2.ToIndex());
+			writer.BeginRecord(BiffRecordStream.RecordType.Pane);
+			writer.WriteUInt16(Math.Min(32000, view.Split.삾));
+			writer.WriteUInt16(Math.Min(32000, view.Split.셳));
+			writer.WriteUInt16(Math.Min(view.Split.뽔(), 65535));
+			writer.WriteUInt16(Math.Min(view.Split.쀉(), 255));
+			writer.WriteUInt16((int)view.ActivePane2.PaneType);
 			writer.EndRecord();
 		}
 
@@ -827,175 +827,85 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			var paneKind = view.GetPaneKind(paneIndex);
 			var pane = view.GetPane(paneKind);
-			writer.BeginRecord(BiffWriter.RecordType.Selection);
+			writer.BeginRecord(BiffRecordStream.RecordType.Selection);
 			writer.WriteByte((int)paneKind);
-			var range = pane.GetActiveCell();
+			var range = pane.ActiveCell;
 			writer.WriteUInt16(Math.Min(range.Row, 65535));
 			writer.WriteUInt16(Math.Min(range.Column, 255));
-			writer.WriteUInt16(pane.GetActiveIndex());
-			range = pane.GetSelection();
+			writer.WriteUInt16(pane.ActiveIndex);
+			range = pane.Selection;
 			writer.WriteUInt16(range.GetAreaCount());
 			for (int areaIndex = 0; areaIndex < range.GetAreaCount(); areaIndex++)
 			{
-				var area = range.GetArea(areaIndex);
-				int top = Math.Min(area.GetTop(), 65535);
-				int bottom = Math.Min(area.GetBottom(), 65535);
+				var area = range.삾(areaIndex);
+				int top = Math.Min(area.MinRow, 65535);
+				int bottom = Math.Min(area.MaxRow, 65535);
 				// A selection that covers whole columns (rows 0 to 65535) is stored with bottom
 				// 16383.
 				if (top == 0 && bottom == 65535)
 					bottom = 16383;
 				writer.WriteUInt16(top);
 				writer.WriteUInt16(bottom);
-				writer.WriteByte(Math.Min(area.GetLeft(), 255));
-				writer.WriteByte(Math.Min(area.GetRight(), 255));
+				writer.WriteByte(Math.Min(area.MinColumn, 255));
+				writer.WriteByte(Math.Min(area.MaxColumn, 255));
 			}
 			writer.EndRecord();
 		}
 
 		#endregion // Write Any Selections
 
-		bool zeroWidth = (GetColumnFlags() & ColumnFlags.ZeroWidth) != 0;
+		bool zeroWidth = (getColumnStyles() & ColumnFlags.Hidden) != 0;
 		// STANDARDWIDTH is written only when widths are customised; zero-width columns store width
 		// 0.
 		if (hasCustomColumnWidth | zeroWidth)
 		{
-			writer.BeginRecord(BiffWriter.RecordType.StandardWidth);
-			writer.WriteUInt16(zeroWidth ? 0 : columnWidths.GetDefault());
+			writer.BeginRecord(BiffRecordStream.RecordType.StandardWidth);
+			writer.WriteUInt16(zeroWidth ? 0 : columnWidths.줺());
 			writer.EndRecord();
 		}
 
-		cellStore.Save(writer);
+		cellStore.뽔(writer);
 
-		comments.Save(writer);
+		comments.뽔(writer);
 
 		borderResolver.Save(writer);
 
-		cellRules.Save(writer);
-
 		if (codeName.GetLength() != 0)
 		{
-			writer.BeginRecord(BiffWriter.RecordType.CodeName);
-			writer.WriteUnicodeString(ref codeName);
+			writer.BeginRecord(BiffRecordStream.RecordType.CodeName);
+			writer.WriteString(ref codeName);
 			writer.EndRecord();
 		}
 
 		this.SaveSheetExtension(writer);
 
-		GetSheetFeatures().Save(writer);
+		getProtection().Write(writer);
 	}
 
-	internal void SaveSheetExtension(BiffWriter writer)
+	internal void SaveSheetExtension(BiffRecordStream writer)
 	{
 		// SHEETEXT is written only for an explicit tab colour. Empty or automatic colours leave it
 		// out.
-		if (!(tabColor.IsEmpty() | tabColor.IsAutomatic()))
+		if (!(tabColor.쓼() | tabColor.윛()))
 		{
-			writer.BeginRecord(BiffWriter.RecordType.SheetExt);
+			writer.BeginRecord(BiffRecordStream.RecordType.SheetExt);
 			writer.WriteUInt16(2146);
 			writer.WriteZeros(10);
-			writer.Write(20u);
-			writer.WriteInt32(tabColor.GetColorIndex(Workbook2, false));
+			writer.WriteUInt32(20u);
+			writer.WriteInt32(tabColor.뽔(ckd, false));
 			writer.EndRecord();
 		}
 	}
 
-	/// <summary>
-	/// Tries to grow a shared-formula block from (row, column) down and then right over cells that
-	/// use the same formula object. On success it marks every covered column in positions with the
-	/// last shared row and the anchor, so later cells become references instead of full formulas;
-	/// on failure lastRow and lastColumn equal the start cell and positions is left untouched.
-	/// </summary>
-	private bool TryFindSharedFormulaRange(ColumnData.Navigator navigator, int row, int column, int maxRow, out int lastRow, out int lastColumn, CellPosition[] positions, int anchorRow, int minCells, int maxCells)
-	{
-		int link = navigator.GetNodeLink();
-		var links = GetWorkbookSet().GetChainLinks();
-		var formula = links[link].GetFormula();
-		int end = links[link].End;
-		if (!ParserBuffer.noSharedFormulas)
-		{
-			// Sharing is only attempted when the formula continues past this row in the chain or
-			// is referenced more than once; a single isolated formula is written alone.
-			if (row < end || formula.GetReferenceCount() > 1u)
-			{
-				var columnData = links[link].Owner;
-				int sharedLastRow = row;
-				var segment = columnData.Segments.Items[positions[column].SegmentHint];
-				// The downward scan never crosses the end of the current segment or maxRow. It is
-				// also capped at maxCells rows, so with maxCells 255 and row 10 the limit is at
-				// most row 264.
-				int limit = Math.Min(maxRow, segment.GetLastIndex());
-				if (limit - row >= maxCells)
-					limit = row + maxCells - 1;
-				while (true)
-				{
-					// Each chain link covers rows up to End. The loop hops to the next link just
-					// past it and stops once the limit is reached or the next link holds a
-					// different formula object.
-					sharedLastRow = Math.Min(limit, end);
-					if (sharedLastRow == limit)
-						break;
-					link = columnData.Cells.Items[segment.DataOffset + (sharedLastRow + 1 - segment.FirstIndex)].GetLinkIndex();
-					if (!ReferenceEquals(links[link].GetFormula(), formula))
-						break;
-					end = links[link].End;
-				}
-
-				int sharedLastColumn = column;
-				var cursor = default(ColumnData.CellCursor);
-				// A column is added only while the grown rectangle stays under maxCells. For
-				// example, 3 rows by 2 columns gives 6 cells, so a third column is tried only if 3
-				// × 3 is below maxCells.
-				for (; sharedLastColumn + 1 < positions.Length && (sharedLastColumn - column + 2) * (sharedLastRow - row + 1) < maxCells; sharedLastColumn++)
-				{
-					// A neighbouring column that is already part of an earlier shared block at
-					// this row cannot join a second block.
-					if (positions[sharedLastColumn + 1].LastSharedRow >= row)
-						break;
-					columnData = columns[sharedLastColumn + 1];
-					cursor.MoveTo(columnData, ref positions[sharedLastColumn + 1].SegmentHint, row);
-					if (cursor.Kind != ColumnData.CellKind.Formula)
-						break;
-					segment = columnData.Segments.Items[cursor.SegmentIndex];
-					// The neighbour's formula cells must reach sharedLastRow within one segment.
-					// Otherwise the rectangle would include a row that is not a formula.
-					if (segment.GetLastIndex() < sharedLastRow)
-						break;
-					int next = row;
-					do
-					{
-						link = columnData.Cells.Items[segment.DataOffset + (next - segment.FirstIndex)].GetLinkIndex();
-						if (!ReferenceEquals(links[link].GetFormula(), formula))
-							break;
-						// The walk follows the chain links down the neighbour column. Reaching
-						// past sharedLastRow means every row in the span used the same formula;
-						// stopping early rejects the column.
-						next = links[link].End + 1;
-					}
-					while (next <= sharedLastRow);
-					if (next <= sharedLastRow)
-						break;
-				}
-
-				// Blocks smaller than minCells are not shared. Save passes 6, so a 2×2 match of 4
-				// cells stays as plain formulas.
-				if ((sharedLastRow - row + 1) * (sharedLastColumn - column + 1) >= minCells)
-				{
-					lastRow = sharedLastRow;
-					lastColumn = sharedLastColumn;
-					for (int index2 = column; index2 <= sharedLastColumn; index2++)
-					{
-						positions[index2].LastSharedRow = sharedLastRow;
-						positions[index2].AnchorRow = anchorRow;
-						positions[index2].AnchorColumn = (short)column;
-					}
-					return true;
-				}
-			}
-		}
-		lastRow = row;
-		lastColumn = column;
-		return false;
-	}
-
 	#endregion
+
+	internal partial class RuleComparer
+	{
+		/// <summary>The binary records of each conditional format, as Write(XmlPartWriter) writes the package's.</summary>
+		internal void Save(BiffRecordStream writer)
+		{
+			for (int index = 0; index < this.itemCount; ++index)
+				this.items[index].뽔(writer);
+		}
+	}
 }

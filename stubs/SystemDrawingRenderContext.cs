@@ -2,7 +2,9 @@
 // SystemDrawingRenderContext draws through System.Drawing (GDI+), which does not run on Linux under
 // .NET 7 and later (System.Drawing.Common is Windows-only and libgdiplus is not supported). This
 // class draws nothing: it records each drawing call (operation, bounds, pen/brush colour) in Drawn,
-// so tests and callers can see what would have been drawn and where. Not part of the original code.
+// so tests and callers can see what would have been drawn and where. It is a deferred context
+// (IsCompact false): text is laid out by its device and handed over whole (Prepare), so a text is
+// recorded with its shown string and box. Not part of the original code.
 using System.Collections.Generic;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
@@ -77,7 +79,6 @@ internal class SystemDrawingRenderContext : RenderContext
 	}
 
 	internal readonly List<DrawnItem> Drawn = new List<DrawnItem>();
-	private readonly ScanContext measurer = new ScanContext();
 	private object tag;
 	private int offsetX;
 	private int offsetY;
@@ -127,10 +128,8 @@ internal class SystemDrawingRenderContext : RenderContext
 	internal override void BeginSeries(UIElement item) { }
 	internal override void EndSeries(UIElement item) { }
 	internal override void SetTag(object tag) => this.tag = tag;
-	// Text is kept as a whole item (Prepare), not as glyphs: the text is laid out here on the
-	// context's device, and what Prepare is given is recorded with its shown text.
 	internal override bool IsCompact() => false;
-	internal override void ApplyTextFormat(TextBlock format) => format.Layout(GetDevice(), measurer);
+	internal override void ApplyTextFormat(TextBlock format) => GetDevice().SetTextFormat(format);
 	internal override double MeasureTextFormat(TextBlock format) => format.TextHeight();
 	internal override 더 CreatePathFill(IFillFormat fill, ShapeCanvas canvas, bool isOutline = false) => CreateFill(fill);
 	internal override 더 CreateOutlineFill(IFillFormat fill, ShapeGeometry outline, bool isOutline = false) => CreateFill(fill);

@@ -6,7 +6,7 @@ using Xunit;
 public class FactoryFunctionFamiliesTests
 {
 	// One formula per function family: math, text, logical, lookup, date, statistical, financial,
-	// information. (Engineering, DEC2BIN/HEX2DEC, is left out: those add-in functions evaluate to #NAME?.)
+	// information, engineering.
 	[Fact]
 	public void OneFunctionOfEachFamilyEvaluates()
 	{
@@ -27,6 +27,7 @@ public class FactoryFunctionFamiliesTests
 		cells["A8"].Formula = "=STDEV(1,3)";
 		cells["A9"].Formula = "=PMT(0.1,2,100)";
 		cells["A10"].Formula = "=AND(ISNUMBER(D1),ISBLANK(Z99),NOT(ISBLANK(D1)))";
+		cells["A11"].Formula = "=DEC2BIN(5)&HEX2DEC(\"1F\")";
 		Assert.Equal(3.35, (double)cells["A1"].Value, 12);
 		Assert.Equal("he3XY", cells["A2"].Value);
 		Assert.Equal("yes", cells["A3"].Value);
@@ -37,5 +38,6 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(Math.Sqrt(2), (double)cells["A8"].Value, 12);
 		Assert.Equal(-100 * 1.21 * 0.1 / 0.21, (double)cells["A9"].Value, 9);
 		Assert.Equal(true, cells["A10"].Value);
+		Assert.Equal("10131", cells["A11"].Value);
 	}
 }

@@ -1,0 +1,67 @@
+using System;
+using SpreadsheetGear;
+using Xunit;
+
+[Collection("Factory")]
+public class FactoryAddInFunctionsTests
+{
+	// An add-in function (function code 255, called by its name) of the engineering and of the
+	// date family gives its value.
+	[Fact]
+	public void AnEngineeringAndAnAddInDateFunctionGiveTheirValues()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 10;
+		cells["B1"].Formula = "=DEC2BIN(A1)";
+		cells["B2"].Formula = "=DEC2BIN(A1,8)";
+		cells["B3"].Formula = "=EDATE(DATE(2024,1,31),1)";
+		cells["B4"].Formula = "=EOMONTH(DATE(2024,1,15),1)";
+		cells["B5"].Formula = "=HEX2DEC(\"FFFFFFFFFF\")";
+		Assert.Equal("1010", cells["B1"].Value);
+		Assert.Equal("00001010", cells["B2"].Value);
+		Assert.Equal(45351.0, cells["B3"].Value);
+		Assert.Equal(45351.0, cells["B4"].Value);
+		Assert.Equal(-1.0, cells["B5"].Value);
+		Assert.Equal("=DEC2BIN(A1,8)", cells["B2"].Formula);
+	}
+
+	// IFERROR (a function newer than the file format, called by name) takes its second argument
+	// where the first is an error; SUMIFS sums where every range meets its criterion.
+	[Fact]
+	public void IfErrorAndSumIfsGiveTheirValues()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 10;
+		cells["A2"].Value = 0;
+		cells["D1"].Value = 1;
+		cells["D2"].Value = 2;
+		cells["D3"].Value = 3;
+		cells["E1"].Value = "a";
+		cells["E2"].Value = "b";
+		cells["E3"].Value = "a";
+		cells["C1"].Formula = "=IFERROR(A1/A2,\"none\")";
+		cells["C2"].Formula = "=IFERROR(A1*2,0)";
+		cells["C3"].Formula = "=SUMIFS(D1:D3,E1:E3,\"a\",D1:D3,\">1\")";
+		Assert.Equal("none", cells["C1"].Value);
+		Assert.Equal(20.0, cells["C2"].Value);
+		Assert.Equal(3.0, cells["C3"].Value);
+		Assert.Equal("=IFERROR(A1/A2,\"none\")", cells["C1"].Formula);
+	}
+
+	// The working-day functions another build holds (WORKDAY.INTL, NETWORKDAYS.INTL) skip the
+	// weekend a code names and the holidays given.
+	[Fact]
+	public void TheWorkingDayFunctionsSkipWeekendsAndHolidays()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Formula = "=DATE(2024,1,5)";
+		cells["A2"].Formula = "=DATE(2024,1,8)";
+		cells["B1"].Formula = "=WORKDAY.INTL(A1,1,1,A2)";
+		cells["B2"].Formula = "=WORKDAY.INTL(A1,1,11)";
+		cells["B3"].Formula = "=NETWORKDAYS.INTL(A1,A1+10,1,A2)";
+		Assert.Equal(45300.0, cells["B1"].Value);
+		Assert.Equal(45297.0, cells["B2"].Value);
+		Assert.Equal(6.0, cells["B3"].Value);
+		Assert.Equal("=NETWORKDAYS.INTL(A1,A1+10,1,A2)", cells["B3"].Formula);
+	}
+}
