@@ -20,10 +20,11 @@ internal class 坯
 		return count;
 	}
 
-	/// <summary>Whether the list holds no area.</summary>
+	/// <summary>Whether the list is one area covering the whole sheet (the readable copy GridRectList.cs:
+	/// IsEntireSheet; an invalidation of everything resolves to that one area).</summary>
 	internal bool 숨()
 	{
-		return count == 0;
+		return count == 1 && items[0].SpansAllRows && items[0].SpansAllColumns;
 	}
 
 	/// <summary>Empties the list, with room for the areas about to be added.</summary>

@@ -1154,7 +1154,9 @@ internal class CalcChain
 			if (count != 0)
 			{
 				Slot[] items = slots[generation].GetItems();
-				ClearDirty();
+				// The parallel form of CalculateTree's slot loop, which clears the same bit before
+				// each slot (찎); the chain's own dirty bit is cleared once nothing is left.
+				ClearBitFive();
 				for (int i = 1; i < count; i++)
 				{
 					handler.AddRange(this, items[i].first);

@@ -60,15 +60,15 @@ internal class ShapeStyle
     }
 
     /// <summary>
-    /// The theme is fetched after the start element is read and before the children, because the
-    /// index range checks in Read need the theme's style counts.
+    /// The theme is fetched after the element's attributes are checked and before the children,
+    /// because the index range checks in Read need the theme's style counts.
     /// </summary>
     internal void Load(StyleElementReader reader)
     {
         StyleRefDispatcher dispatcher = new StyleRefDispatcher();
         dispatcher.Reader = reader;
         dispatcher.Style = this;
-        dispatcher.Reader.ReadStartElement();
+        dispatcher.Reader.CheckAttributes();
         dispatcher.Theme = dispatcher.Reader.GetPackage().Workbook.GetThemeInternal();
         dispatcher.Reader.ReadChildren(OpenXmlPackage.DrawingNamespace, new SimpleCallback(dispatcher.Read));
     }

@@ -7,7 +7,8 @@ using SpreadsheetGear;
 /// SaveToStream): the text formats write the cells through the csv writer
 /// (Worksheet.CsvExporter.Export); the package formats write a workbook of the same set that holds
 /// a copy of the sheet alone (Worksheet.CopyFrom, as ISheet.CopyAfter copies into another
-/// workbook) through the package writer (OpenXmlPackage).
+/// workbook) through the package writer (OpenXmlPackage), or for Excel8 through the binary writer
+/// (SaveBiff).
 /// </summary>
 internal partial class 坪
 {
@@ -63,11 +64,7 @@ internal partial class 坪
 		}
 	}
 
-	/// <summary>
-	/// Refuses a format that no writer of the library writes. Excel8: no build holds a writer of
-	/// the binary workbook stream (only the chart substreams are written), so a binary save is
-	/// refused here rather than written half.
-	/// </summary>
+	/// <summary>Refuses a format that no writer of the library writes.</summary>
 	private static void CheckSaveFormat(FileFormat fileFormat)
 	{
 		switch (fileFormat)
@@ -76,9 +73,8 @@ internal partial class 坪
 		case FileFormat.UnicodeText:
 		case FileFormat.OpenXMLWorkbook:
 		case FileFormat.OpenXMLWorkbookMacroEnabled:
-			return;
 		case FileFormat.Excel8:
-			throw new NotSupportedException("Saving in the binary workbook format (Excel8) is not supported.");
+			return;
 		default:
 			throw new ArgumentOutOfRangeException("fileFormat");
 		}
@@ -116,8 +112,15 @@ internal partial class 坪
 			{
 				ClearOutside(copy, range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1);
 			}
-			OpenXmlPackage package = OpenXmlPackage.CreateForWrite(stream, workbook, fileFormat);
-			package.Save();
+			if (fileFormat == FileFormat.Excel8)
+			{
+				workbook.SaveBiff(stream);
+			}
+			else
+			{
+				OpenXmlPackage package = OpenXmlPackage.CreateForWrite(stream, workbook, fileFormat);
+				package.Save();
+			}
 		}
 		finally
 		{

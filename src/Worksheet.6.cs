@@ -9,7 +9,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal void Save(BiffRecordStream writer)
 	{
-		normalizeRowDefaults();
+		refreshChartShapes();
 
 		// Only the first 256 columns get per-column state, because the BIFF8 grid is 256 columns
 		// wide. LastSharedRow -1 means no shared-formula block is open in that column.
@@ -681,7 +681,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 						CellFormat nextFormat = null;
 						// MULBLANK is used when the run covers more than one column or can be
 						// extended into following unoccupied formatted blanks.
-						if ((runEnd < lastCol && !this.쓼(row, runEnd + 1) && (nextFormat = this.GetExplicitFormat(row, runEnd + 1, out _)) != null) || col < runEnd)
+						if ((runEnd < lastCol && !this.HasCellEntry(row, runEnd + 1) && (nextFormat = this.GetExplicitFormat(row, runEnd + 1, out _)) != null) || col < runEnd)
 						{
 							writer.BeginRecord(BiffRecordStream.RecordType.MulBlank);
 							writer.WriteUInt16(row);
@@ -692,7 +692,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 							{
 								writer.WriteFormatIndex(nextFormat);
 								col++;
-								if (col > lastCol || this.쓼(row, col))
+								if (col > lastCol || this.HasCellEntry(row, col))
 									break;
 								nextFormat = this.GetExplicitFormat(row, col, out _);
 							}

@@ -237,7 +237,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	}
 
 	/// <summary>
-	/// When the dirty set reports empty, all entries are dropped at once. Otherwise an entry is
+	/// When the dirty set is the whole sheet, all entries are dropped at once. Otherwise an entry is
 	/// removed if it lies outside the visible rectangle or overlaps a dirty region.
 	/// </summary>
 	private void RemoveStaleEntries(另 A_0)

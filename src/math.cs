@@ -61,7 +61,7 @@ internal struct
         if (typeof(T) == typeof(ulong))
 
             return
-                (T)(object)(MathUtil.ㇱ[A_0]);
+                (T)(object)(MathUtil.Pow10Ulongs[A_0]);
 
         if (typeof(T) == typeof(UInt128))
 
@@ -71,7 +71,7 @@ internal struct
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (T)(object)BigUnsigned.뽔(A_0);
+                (T)(object)BigUnsigned.PowerOfTen(A_0);
 
         throw NotSupported;
     }
@@ -94,7 +94,7 @@ internal struct
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                BigUnsigned.PowerCache.삾().ThresholdBits;
+                BigUnsigned.PowerCache.Current.ThresholdBits;
 
         throw NotSupported;
     }
@@ -117,7 +117,7 @@ internal struct
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (T)(object)(BigUnsigned.PowerCache.삾().Power);
+                (T)(object)(BigUnsigned.PowerCache.Current.Power);
 
 
         throw NotSupported;
@@ -136,12 +136,12 @@ internal struct
         if (typeof(T) == typeof(UInt128))
 
             return
-                (T)(object)UInt128.쑇(ulong.MaxValue);
+                (T)(object)new UInt128(ulong.MaxValue);
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (T)(object)BigUnsigned.뽔(ulong.MaxValue);
+                (T)(object)new BigUnsigned(ulong.MaxValue);
 
 
         throw NotSupported;
@@ -169,7 +169,7 @@ internal struct
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (T)(object)(BigUnsigned.PowerCache.삾().셳);
+                (T)(object)(BigUnsigned.PowerCache.Current.PowerOverTen);
 
 
         throw NotSupported;
@@ -195,7 +195,7 @@ internal struct
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).식();
+                ((UInt128)(object)A_0).LeadingZeroCount;
 
 
         // For BigUnsigned, the count is measured against the cache's threshold width, not the value's own
@@ -204,7 +204,7 @@ internal struct
 
             return
                 MaxBitIndex()
-                - ((BigUnsigned)(object)A_0).식();
+                - ((BigUnsigned)(object)A_0).Log2;
 
         throw NotSupported;
     }
@@ -222,12 +222,12 @@ internal struct
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).숨();
+                ((UInt128)(object)A_0).TrailingZeroCount;
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((BigUnsigned)(object)A_0).셳();
+                ((BigUnsigned)(object)A_0).TrailingZeros;
 
         throw NotSupported;
     }
@@ -253,7 +253,7 @@ internal struct
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (int)((BigUnsigned)(object)A_0).컢() * 64 - 1 - A_1;
+                (int)((BigUnsigned)(object)A_0).WordCount * 64 - 1 - A_1;
 
         throw NotSupported;
     }
@@ -267,21 +267,21 @@ internal struct
     {
         if (typeof(T) == typeof(ulong))
         {
-            A_0.쀉((ulong)(object)A_1, A_2);
+            A_0.Multiply((ulong)(object)A_1, A_2);
 
             return;
         }
 
         if (typeof(T) == typeof(UInt128))
         {
-            A_0.쀉((UInt128)(object)A_1, A_2);
+            A_0.Multiply((UInt128)(object)A_1, A_2);
 
             return;
         }
 
         // Anything that is not ulong or UInt128 is cast to BigUnsigned, so an unsupported T fails at the cast
         // instead of throwing NotSupported.
-        A_0.삾((BigUnsigned)(object)A_1, A_2);
+        A_0.Multiply((BigUnsigned)(object)A_1, A_2);
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -309,7 +309,7 @@ internal struct
             UInt128 rem;
 
             UInt128 quotient =
-                UInt128.쀉((UInt128)(object)A_0, (UInt128)(object)A_1, out rem);
+                UInt128.DivRem((UInt128)(object)A_0, (UInt128)(object)A_1, out rem);
 
             A_2 = (T)(object)rem;
 
@@ -322,7 +322,7 @@ internal struct
             BigUnsigned rem;
 
             BigUnsigned quotient =
-                BigUnsigned.뽔((BigUnsigned)(object)A_0, (BigUnsigned)(object)A_1, out rem);
+                BigUnsigned.DivRem((BigUnsigned)(object)A_0, (BigUnsigned)(object)A_1, out rem);
 
             A_2 = (T)(object)rem;
 
@@ -356,13 +356,13 @@ internal struct
         if (typeof(T) == typeof(UInt128))
 
             return
-                (T)(object)(UInt128.뽔(A_0));
+                (T)(object)(new UInt128(A_0));
 
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (T)(object)(BigUnsigned.뽔(A_0));
+                (T)(object)((BigUnsigned)A_0);
 
 
         throw NotSupported;
@@ -381,12 +381,12 @@ internal struct
         if (typeof(T) == typeof(UInt128))
 
             return
-                (double)UInt128.왦((UInt128)(object)A_0);
+                ((UInt128)(object)A_0).GetDouble();
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                (double)BigUnsigned.셳((BigUnsigned)(object)A_0);
+                ((BigUnsigned)(object)A_0).ToDouble();
 
 
         throw NotSupported;
@@ -405,13 +405,13 @@ internal struct
         if (typeof(T) == typeof(UInt128))
 
             return
-                UInt128.셳((UInt128)(object)A_0, (UInt128)(object)A_1);
+                (UInt128)(object)A_0 == (UInt128)(object)A_1;
 
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                BigUnsigned.셳((BigUnsigned)(object)A_0, (BigUnsigned)(object)A_1);
+                (BigUnsigned)(object)A_0 == (BigUnsigned)(object)A_1;
 
 
         throw NotSupported;
@@ -483,7 +483,7 @@ internal struct
 
                 (T)(object)
 
-                (MathUtil.ㇱ[A_1]
+                (MathUtil.Pow10Ulongs[A_1]
                 * ((ulong)(object)A_0));
 
 
@@ -491,7 +491,7 @@ internal struct
 
             A_0 =
 
-                (T)(object)UInt128.쓼(UInt128.PowersOfTen[A_1],
+                (T)(object)(UInt128.PowersOfTen[A_1] *
                 (UInt128)(object)A_0);
 
 
@@ -499,7 +499,7 @@ internal struct
         {
             var x = (BigUnsigned)(object)A_0;
 
-            x.쀉(BigUnsigned.뽔(A_1), A_2);
+            x.Multiply(BigUnsigned.PowerOfTen(A_1), A_2);
 
 
             A_0 =
@@ -518,17 +518,17 @@ internal struct
         if (typeof(T) == typeof(ulong))
 
             return
-                MathUtil.셳((ulong)(object)A_0);
+                MathUtil.HighestBit((ulong)(object)A_0);
 
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).쓼();
+                ((UInt128)(object)A_0).Log2;
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((BigUnsigned)(object)A_0).식();
+                ((BigUnsigned)(object)A_0).Log2;
 
         throw NotSupported;
     }
@@ -570,11 +570,11 @@ internal struct
 
         else if (typeof(T) == typeof(UInt128))
 
-            A_0 = (T)(object)UInt128.쎒((UInt128)(object)A_0, 10UL);
+            A_0 = (T)(object)((UInt128)(object)A_0 / 10UL);
 
         else if (typeof(T) == typeof(BigUnsigned))
 
-            A_0 = (T)(object)BigUnsigned.쎒((BigUnsigned)(object)A_0, 10UL);
+            A_0 = (T)(object)((BigUnsigned)(object)A_0 / 10UL);
 
         else
             throw NotSupported;
@@ -600,11 +600,11 @@ internal struct
 
         else if (typeof(T) == typeof(UInt128))
 
-            A_0 = (T)(object)UInt128.쓼((UInt128)(object)A_0, 10UL);
+            A_0 = (T)(object)((UInt128)(object)A_0 * 10UL);
 
         else if (typeof(T) == typeof(BigUnsigned))
 
-            A_0 = (T)(object)BigUnsigned.쓼((BigUnsigned)(object)A_0, 10UL);
+            A_0 = (T)(object)((BigUnsigned)(object)A_0 * 10UL);
 
         else
             throw NotSupported;
@@ -623,12 +623,12 @@ internal struct
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).쑇();
+                ((UInt128)(object)A_0).Log10;
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((BigUnsigned)(object)A_0).쀉();
+                ((BigUnsigned)(object)A_0).Log10;
 
         throw NotSupported;
     }
@@ -659,7 +659,7 @@ internal struct
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                BigUnsigned.PowerCache.삾().Digits;
+                BigUnsigned.PowerCache.Current.Digits;
 
         throw NotSupported;
     }
@@ -686,7 +686,7 @@ internal struct
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                BigUnsigned.PowerCache.삾().Digits;
+                BigUnsigned.PowerCache.Current.Digits;
 
         throw NotSupported;
     }
@@ -710,12 +710,12 @@ internal struct
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).쭙();
+                (FloatClass)((UInt128)(object)A_0).Sign;
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((BigUnsigned)(object)A_0).짯();
+                (FloatClass)((BigUnsigned)(object)A_0).Sign;
 
         throw NotSupported;
     }
@@ -731,12 +731,12 @@ internal struct
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).bbc();
+                ((UInt128)(object)A_0).IsZero;
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((BigUnsigned)(object)A_0).줺();
+                ((BigUnsigned)(object)A_0).IsZero;
 
         throw NotSupported;
     }
@@ -754,12 +754,12 @@ internal struct
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).줺();
+                ((UInt128)(object)A_0).IsOdd;
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((BigUnsigned)(object)A_0).왦();
+                ((BigUnsigned)(object)A_0).IsOdd;
 
         throw NotSupported;
     }
@@ -784,7 +784,7 @@ internal struct
             return
                 ((BigUnsigned)(object)A_0)
 
-                .퉫();
+                .GetLowWord();
 
         throw NotSupported;
     }
@@ -802,12 +802,12 @@ internal struct
         if (typeof(T) == typeof(UInt128))
 
             return
-                ((UInt128)(object)A_0).종();
+                ((UInt128)(object)A_0).IsUInt64;
 
         if (typeof(T) == typeof(BigUnsigned))
 
             return
-                ((BigUnsigned)(object)A_0).쑇();
+                ((BigUnsigned)(object)A_0).IsSingleWord;
 
         throw NotSupported;
     }
@@ -830,13 +830,13 @@ internal struct
 
         else if (typeof(T) == typeof(UInt128))
 
-            A_0 = (T)(object)UInt128.쀉((UInt128)(object)A_0, A_1);
+            A_0 = (T)(object)((UInt128)(object)A_0 << A_1);
 
         else if (typeof(T) == typeof(BigUnsigned))
         {
             var x = (BigUnsigned)(object)A_0;
 
-            x.쀉(A_1, A_2);
+            x.ShiftLeft(A_1, A_2);
 
             A_0 = (T)(object)x;
         }
@@ -860,13 +860,13 @@ internal struct
 
         else if (typeof(T) == typeof(UInt128))
 
-            A_0 = (T)(object)UInt128.뽔((UInt128)(object)A_0, A_1);
+            A_0 = (T)(object)((UInt128)(object)A_0 >> A_1);
 
         else if (typeof(T) == typeof(BigUnsigned))
         {
             var x = (BigUnsigned)(object)A_0;
 
-            x.뽔(A_1, A_2);
+            x.ShiftRight(A_1, A_2);
 
             A_0 = (T)(object)x;
         }
@@ -887,11 +887,11 @@ internal struct
 
         else if (typeof(T) == typeof(UInt128))
 
-            A_0 = (T)(object)UInt128.왦((UInt128)(object)A_0, 1UL);
+            A_0 = (T)(object)((UInt128)(object)A_0 + 1UL);
 
         else if (typeof(T) == typeof(BigUnsigned))
 
-            A_0 = (T)(object)BigUnsigned.왦((BigUnsigned)(object)A_0, 1UL);
+            A_0 = (T)(object)((BigUnsigned)(object)A_0 + 1UL);
     }
 
     /// <summary>
@@ -965,7 +965,7 @@ internal struct
             DivideByPow10
                 (ref tmp,
                 tmp2,
-                MathUtil.RoundingMode.숨,
+                MathUtil.RoundingMode.HalfAwayFromZero,
                 true);
 
             double
@@ -1041,7 +1041,7 @@ internal struct
         DivideByPow10
         (ref A_0,
         A_1,
-        MathUtil.RoundingMode.셳,
+        MathUtil.RoundingMode.HalfEven,
 
         A_2);
 
@@ -1051,7 +1051,7 @@ internal struct
         DivideByPow10(
             ref T A_0,
             int A_1,
-            MathUtil.RoundingMode A_2 = MathUtil.RoundingMode.셳,
+            MathUtil.RoundingMode A_2 = MathUtil.RoundingMode.HalfEven,
 
             bool A_3 = true)
     {
@@ -1059,23 +1059,23 @@ internal struct
         {
             switch (A_2)
             {
-                case MathUtil.RoundingMode.셳:
+                case MathUtil.RoundingMode.HalfEven:
 
                     A_0 =
 
                         (T)(object)
 
-                        MathUtil.삾((ulong)(object)A_0, A_1);
+                        MathUtil.DivideByPow10RoundHalfEven((ulong)(object)A_0, A_1);
 
                     return;
 
-                case MathUtil.RoundingMode.숨:
+                case MathUtil.RoundingMode.HalfAwayFromZero:
 
                     A_0 =
 
                         (T)(object)
 
-                        MathUtil.쀉((ulong)(object)A_0, A_1);
+                        MathUtil.DivideByPow10RoundHalfUp((ulong)(object)A_0, A_1);
 
                     return;
 
@@ -1085,7 +1085,7 @@ internal struct
 
                         (T)(object)
 
-                        MathUtil.셳((ulong)(object)A_0, A_1);
+                        MathUtil.DivideByPow10((ulong)(object)A_0, A_1);
 
                     return;
             }
@@ -1099,7 +1099,7 @@ internal struct
             // simply cleared.
             if (A_1 < UInt128.PowersOfTen.Length)
             {
-                if (A_2 == MathUtil.RoundingMode.쀉)
+                if (A_2 == MathUtil.RoundingMode.Floor)
 
 
                     UInt128
@@ -1128,7 +1128,7 @@ internal struct
                     // The remainder is doubled (a one-bit left shift) and compared with the full
                     // power, which tests it against half without a division. For example, with
                     // divisor 100 and remainder 50, doubling gives 100, a tie.
-                    tmp.쀉();
+                    tmp.Shl1();
 
 
                     var
@@ -1139,17 +1139,17 @@ internal struct
                         (UInt128.PowersOfTen[A_1]);
 
 
-                    // Above half always rounds up. At exactly half, mode 숨 rounds up, and
-                    // otherwise the quotient rounds up only when 줺 holds, which reads as
+                    // Above half always rounds up. At exactly half, mode HalfAwayFromZero rounds up, and
+                    // otherwise the quotient rounds up only when IsOdd holds, which reads as
                     // round-half-to-even.
                     if (compare > 0 ||
 
                         (compare == 0
 
-                        && (A_2 == MathUtil.RoundingMode.숨 ||
-                        x.줺())))
+                        && (A_2 == MathUtil.RoundingMode.HalfAwayFromZero ||
+                        x.IsOdd)))
 
-                        x.쟐();
+                        x.Inc();
                 }
                 A_0 = (T)(object)x;
 
@@ -1164,13 +1164,13 @@ internal struct
 
             var tmp =
 
-                BigUnsigned.뽔(A_1);
+                BigUnsigned.PowerOfTen(A_1);
 
 
-            if (A_2 == MathUtil.RoundingMode.쀉)
+            if (A_2 == MathUtil.RoundingMode.Floor)
 
 
-                x.뽔
+                x.Divide
 
                 (tmp,
 
@@ -1179,7 +1179,7 @@ internal struct
 
             else
             {
-                x.뽔
+                x.Divide
 
                 (tmp,
 
@@ -1189,7 +1189,7 @@ internal struct
                 A_3);
 
                 // Same doubling test as in the 128-bit branch, with the BigUnsigned remainder.
-                fraction.쀉(false);
+                fraction.ShiftLeftOne(false);
 
                 var compare =
 
@@ -1199,9 +1199,9 @@ internal struct
 
                     (compare == 0 &&
 
-                    (A_2 == MathUtil.RoundingMode.숨 ||
-                    x.왦())))
-                    x.셳(false);
+                    (A_2 == MathUtil.RoundingMode.HalfAwayFromZero ||
+                    x.IsOdd)))
+                    x.Increment(false);
             }
 
             A_0 = (T)(object)x;
@@ -1237,7 +1237,7 @@ internal struct
         {
             var x = (UInt128)(object)A_0;
 
-            x.뽔(ref A_1);
+            x.RemoveTrailingZeros(ref A_1);
 
 
             A_0 = (T)(object)x;
@@ -1246,7 +1246,7 @@ internal struct
         {
             var x = (BigUnsigned)(object)A_0;
 
-            x.뽔(ref A_1, A_2);
+            x.StripTrailingDecimalZeros(ref A_1, A_2);
 
             A_0 = (T)(object)x;
         }
