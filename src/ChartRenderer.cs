@@ -448,7 +448,8 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             }
             횮 plotRect = 횮.뽔(plotLeft, plotTop, plotRight, plotBottom);
             pass.PlotArea = plotRect;
-            ElementLayout plotLayout = PlotAreaInternal.삾();
+            // The plot area's own layout: ChartFrame.Layout reads its outer box from it.
+            ElementLayout plotLayout = PlotAreaInternal.셳();
             plotLayout.CheckLayout();
             bool automatic = plotLayout.Position == ChartElementPosition.Automatic;
             bool useDefault = plotLayout.IsCustom;

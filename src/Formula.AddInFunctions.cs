@@ -10,7 +10,8 @@ internal partial class 壔
 	/// AVERAGEIF and AVERAGEIFS. The text, tokens and copies are those of the call by name
 	/// (CustomFunctionCall). No build holds these functions; written from the id-255 factory path
 	/// (ResolveNamedFunction), as the functions are documented to behave. Create also makes the
-	/// add-in nodes another build holds (Formula.WorkdayFunctions.cs).
+	/// add-in nodes another build holds (Formula.WorkdayFunctions.cs) and those of the coupon and
+	/// bond functions (FormulaFunctions.2.cs, FunctionLibrary.cs).
 	/// </summary>
 	internal sealed class AddInFunctionCall : CustomFunctionCall
 	{
@@ -36,6 +37,34 @@ internal partial class 壔
 				return new FloorPreciseFunction(engine, kind, arguments, nameNode);
 			case CalcEngine.ATFuncNum.CEILING_PRECISE:
 				return new CeilingPreciseFunction(engine, kind, arguments, nameNode);
+			case CalcEngine.ATFuncNum.COUPDAYBS:
+				return new CouponDaysFromStartFunction(engine, kind, arguments, nameNode, book.Date1904);
+			case CalcEngine.ATFuncNum.COUPDAYS:
+				return new CouponPeriodDaysFunction(engine, kind, arguments, nameNode, book.Date1904);
+			case CalcEngine.ATFuncNum.COUPDAYSNC:
+				return new CouponDaysToNextFunction(engine, kind, arguments, nameNode, book.Date1904);
+			case CalcEngine.ATFuncNum.COUPNCD:
+				return new NextCouponDateFunction(engine, kind, arguments, nameNode, book.Date1904);
+			case CalcEngine.ATFuncNum.COUPNUM:
+				return new CouponCountFunction(engine, kind, arguments, nameNode, book.Date1904);
+			case CalcEngine.ATFuncNum.COUPPCD:
+				return new PreviousCouponDateFunction(engine, kind, arguments, nameNode, book.Date1904);
+			case CalcEngine.ATFuncNum.ACCRINTM:
+				return new AccruedInterestMaturityFunction(engine, kind, arguments, nameNode, book.Date1904);
+			case CalcEngine.ATFuncNum.CUMIPMT:
+				return new CumulativeInterestFunction(engine, kind, arguments, nameNode);
+			case CalcEngine.ATFuncNum.CUMPRINC:
+				return new CumulativePrincipalFunction(engine, kind, arguments, nameNode);
+			case CalcEngine.ATFuncNum.PRICE:
+				return new OddFirstPrice(engine, kind, arguments, nameNode, book.Date1904);
+			case CalcEngine.ATFuncNum.YIELD:
+				return new OddFirstYield(engine, kind, arguments, nameNode, book.Date1904);
+			case CalcEngine.ATFuncNum.ODDFPRICE:
+				return new OddLastPrice(engine, kind, arguments, nameNode, book.Date1904);
+			case CalcEngine.ATFuncNum.ODDFYIELD:
+				return new OddLastYield(engine, kind, arguments, nameNode, book.Date1904);
+			case CalcEngine.ATFuncNum.ODDLPRICE:
+				return new OddLastAccrued(engine, kind, arguments, nameNode, book.Date1904);
 			case CalcEngine.ATFuncNum.BIN2DEC:
 			case CalcEngine.ATFuncNum.BIN2HEX:
 			case CalcEngine.ATFuncNum.BIN2OCT:

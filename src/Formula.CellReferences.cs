@@ -53,12 +53,12 @@ internal partial class 壔
 			target.SetReference(cells, PlacedRow(ref state), PlacedColumn(ref state));
 		}
 
-		private int PlacedRow(ref CalcEngine.CalcContext state)
+		protected int PlacedRow(ref CalcEngine.CalcContext state)
 		{
 			return rowRelative ? (row + state.currentRow) & 1048575 : row;
 		}
 
-		private int PlacedColumn(ref CalcEngine.CalcContext state)
+		protected int PlacedColumn(ref CalcEngine.CalcContext state)
 		{
 			return columnRelative ? (column + state.currentCol) & 16383 : column;
 		}
@@ -237,6 +237,17 @@ internal partial class 壔
 				return null;
 			}
 			return first;
+		}
+
+		/// <summary>
+		/// The cell, placed as in Calc, hands its values to the collecting function through the
+		/// sheet entry (䰚.쐲(ref ctx)), as 宨 does: one sheet's or, for a span, each sheet's in turn.
+		/// </summary>
+		internal override void CollectValues(ref CalcEngine.CalcContext state)
+		{
+			state.StartRow = state.EndRow = PlacedRow(ref state);
+			state.StartCol = state.EndCol = PlacedColumn(ref state);
+			externalSheet.쐲(ref state);
 		}
 	}
 

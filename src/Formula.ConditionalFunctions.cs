@@ -71,6 +71,11 @@ internal partial class 壔
 					for (int row = 0; row < used && state.IsSuccess(); row++)
 					{
 						range.쀉(ref state, row, column, item);
+						if (item.IsError())
+						{
+							// An error read from the range is a value the criterion compares, not the result.
+							state.ResetStatus();
+						}
 						if (!test.Matches(ref state, item))
 						{
 							continue;

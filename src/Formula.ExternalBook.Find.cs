@@ -70,8 +70,74 @@ internal partial class 壔
 			sheets = entries;
 		}
 
+		/// <summary>
+		/// Sheets first to last were removed from the link's book: their entries leave the link,
+		/// numbered -1 (a gone sheet, as 䰚.QuoteEntry's helpers read it), and the entries after them
+		/// take their new places.
+		/// </summary>
+		private void RemoveSheets(int first, int last)
+		{
+			AreaEndPtg[] entries = new AreaEndPtg[sheets.Length - (last - first + 1)];
+			Array.Copy(sheets, 0, entries, 0, first);
+			Array.Copy(sheets, last + 1, entries, first, sheets.Length - last - 1);
+			for (int i = first; i <= last; i++)
+			{
+				sheets[i].쐲(-1);
+			}
+			for (int i = first; i < entries.Length; i++)
+			{
+				entries[i].쐲(i);
+			}
+			sheets = entries;
+		}
+
+		/// <summary>A sheet of the link's book moved: the entries take the book's order again, each its sheet's place.</summary>
+		private void OrderSheets()
+		{
+			AreaEndPtg[] entries = new AreaEndPtg[sheets.Length];
+			for (int i = 0; i < entries.Length; i++)
+			{
+				entries[i] = 뽔(book.식(i));
+				entries[i].쐲(i);
+			}
+			sheets = entries;
+		}
+
 		internal sealed partial class xa
 		{
+			/// <summary>
+			/// Sheets first to last were removed from workbook (坪.쀉(workbook, first, last), the set's
+			/// removal broadcast, after the sheet references were pulled in): the links to that open
+			/// workbook drop their entries.
+			/// </summary>
+			internal void RemoveSheets(坪 workbook, int first, int last)
+			{
+				AreaReferencePtg[] links = GetValuesOrdered();
+				for (int i = 0; i < links.Length; i++)
+				{
+					if (links[i].book == workbook)
+					{
+						links[i].RemoveSheets(first, last);
+					}
+				}
+			}
+
+			/// <summary>
+			/// A sheet of workbook moved (坪.뽔(workbook, index), the set's change broadcast, before
+			/// the sheet references put their ends in order): the links to that open workbook follow.
+			/// </summary>
+			internal void OrderSheets(坪 workbook)
+			{
+				AreaReferencePtg[] links = GetValuesOrdered();
+				for (int i = 0; i < links.Length; i++)
+				{
+					if (links[i].book == workbook)
+					{
+						links[i].OrderSheets();
+					}
+				}
+			}
+
 			/// <summary>
 			/// count sheets were inserted at first in workbook (坪.뽔(workbook, first, count), the set's
 			/// insertion broadcast): the links to that open workbook take entries for them, so that a

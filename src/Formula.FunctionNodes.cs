@@ -138,8 +138,10 @@ internal partial class 壔
 
 		/// <summary>
 		/// Hands the node's value to the function that collects values (state.Stats.CurrentFunction):
-		/// a number to PostProcess, a logical to AddBool, other non-empty values to PostProcess(state);
-		/// an error becomes the state's error. A reference gives its cells' values instead.
+		/// a number to PostProcess, a logical to AddBool, a text read as a number to PostProcess (a
+		/// text given as the argument itself, as SUM("3",1); a cell's text comes through the
+		/// reference's own CollectValues and is not read); an error becomes the state's error. A
+		/// reference gives its cells' values instead.
 		/// </summary>
 		internal virtual void CollectValues(ref CalcEngine.CalcContext state)
 		{
@@ -159,6 +161,13 @@ internal partial class 壔
 				state.Error = value.큌();
 				break;
 			case 匱.뽔:
+				break;
+			case 匱.삾:
+				double number = value.ToNumber(ref state);
+				if (!state.HasError)
+				{
+					function.PostProcess(ref state, number);
+				}
 				break;
 			case 匱.식:
 			case 匱.쑇:

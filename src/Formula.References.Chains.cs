@@ -24,6 +24,21 @@ internal partial class 壔
 		}
 	}
 
+	internal partial class ExternalReference
+	{
+		/// <summary>
+		/// The cell's dependency check through its sheet entry, as 宨.枭 does for an area: the
+		/// cells go in the state and the entry's sheet, or each sheet of a span, is asked.
+		/// </summary>
+		internal override qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool force = false)
+		{
+			state.StartRow = PlacedRow(ref state);
+			state.EndRow = IsRowRelative() ? (state.StartRow + index - 1) & 1048575 : state.StartRow;
+			state.StartCol = state.EndCol = PlacedColumn(ref state);
+			return externalSheet.쐲(ref state, this, mode) ? qw.뽔 : qw.쀉 | qw.삾;
+		}
+	}
+
 	internal partial class 娾
 	{
 		/// <summary>The area's dependency check, as SheetCellReference.枭 does for one cell.</summary>

@@ -3,8 +3,36 @@ using SpreadsheetGear;
 
 internal partial class 壔
 {
-    internal partial class BondPriceFunction : 壔.DateBasedFunction
+    /// <summary>
+    /// A function called by name whose arguments are dates of the book: the constructor's option
+    /// is the book's date system (Use1904). No build declares it; written from its callers.
+    /// </summary>
+    internal abstract class DateBasedFunction : CustomFunctionCall
     {
+        private readonly bool date1904;
+
+        internal DateBasedFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent)
+        {
+            this.date1904 = option;
+        }
+
+        internal bool Use1904()
+        {
+            return date1904;
+        }
+
+        /// <summary>Nodes of books in different date systems differ.</summary>
+        public override bool 壔(Formula2 other)
+        {
+            return base.壔(other) && ((DateBasedFunction)other).date1904 == date1904;
+        }
+    }
+    internal partial class BondPriceFunction : DateBasedFunction
+    {
+        internal BondPriceFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
+        {
+        }
+
         /// <summary>
         /// Computes accrued interest on a security with periodic coupons as par * rate / frequency
         /// * the accrued fraction of periods. calcFromIssue chooses whether accrual starts at issue
@@ -19,9 +47,9 @@ internal partial class 壔
                 // settlement, for a non-positive rate or par, or for a frequency other than 1, 2
                 // or 4. It also rejects a basis outside 0 to 4. No check orders firstInterest
                 // against settlement.
-                if (!DateSerial.IsValidSerial((double)issue, use1904) || 
-                    !DateSerial.IsValidSerial((double)firstInterest, use1904) || 
-                    !DateSerial.IsValidSerial((double)settlement, use1904) || 
+                if (!DateTimeUtil.IsInRange((double)issue, use1904) || 
+                    !DateTimeUtil.IsInRange((double)firstInterest, use1904) || 
+                    !DateTimeUtil.IsInRange((double)settlement, use1904) || 
                     issue == 0 || 
                     firstInterest == 0 || 
                     settlement == 0 || 
@@ -38,10 +66,10 @@ internal partial class 壔
                 }
                 else
                 {
-                    壔.CouponDate.DayCountBasis basis = (壔.CouponDate.DayCountBasis)basisCode;
-                    壔.CouponDate current = default(壔.CouponDate);
-                    壔.CouponDate settle = default(壔.CouponDate);
-                    壔.CouponDate first = default(壔.CouponDate);
+                    CouponDate.DayCountBasis basis = (CouponDate.DayCountBasis)basisCode;
+                    CouponDate current = default(CouponDate);
+                    CouponDate settle = default(CouponDate);
+                    CouponDate first = default(CouponDate);
                     current.FromSerial((double)issue, use1904);
                     settle.FromSerial((double)settlement, use1904);
                     first.FromSerial((double)firstInterest, use1904);
@@ -73,7 +101,7 @@ internal partial class 壔
                             int endYear = first.Year() - ((first.Month() != 8) ? 1 : 0);
                             // When the span holds exactly one February and its year is a leap
                             // year, the month is dropped only when both days are the 30th.
-                            bool singleLeapYear = startYear == endYear && 壔.CouponDate.IsLeapYear(startYear);
+                            bool singleLeapYear = startYear == endYear && CouponDate.IsLeapYear(startYear);
                             if (endYear - startYear >= 0)
                             {
                                 if (singleLeapYear)
@@ -95,7 +123,7 @@ internal partial class 壔
                             // In the quarterly cycle, only a first interest date in February moves
                             // the last February year back by one.
                             int endYear = first.Year() - ((first.Month() != 2) ? 0 : 1);
-                            bool singleLeapYear = startYear == endYear && 壔.CouponDate.IsLeapYear(startYear);
+                            bool singleLeapYear = startYear == endYear && CouponDate.IsLeapYear(startYear);
                             if (endYear - startYear >= 0)
                             {
                                 if (singleLeapYear)
@@ -136,7 +164,7 @@ internal partial class 壔
                             total -= (double)(periods - 1);
                         }
                     }
-                    壔.CouponDate next = default(壔.CouponDate);
+                    CouponDate next = default(CouponDate);
                     double accrued = 0.0;
                     double periodDays = 0.0;
                     // This stub-period phase runs only when issue comes before the first interest
@@ -145,7 +173,7 @@ internal partial class 壔
                     // period.
                     if (current.Serial() < first.Serial())
                     {
-                        壔.CouponDate previous = default(壔.CouponDate);
+                        CouponDate previous = default(CouponDate);
                         previous.SetPrevious(current, first, frequency, use1904);
                         while (previous.Serial() < first.Serial())
                         {
@@ -173,10 +201,10 @@ internal partial class 壔
                                     // the full period length. This applies when that coupon falls
                                     // exactly on settlement or when interest is not counted from
                                     // issue. For other bases the whole period counts.
-                                    if ((basis == 壔.CouponDate.DayCountBasis.Us30360 || basis == 壔.CouponDate.DayCountBasis.Actual360 || basis == 壔.CouponDate.DayCountBasis.Actual365)
+                                    if ((basis == CouponDate.DayCountBasis.Us30360 || basis == CouponDate.DayCountBasis.Actual360 || basis == CouponDate.DayCountBasis.Actual365)
                                         && (next.Serial() == settle.Serial() || !calcFromIssue))
                                     {
-                                        accrued = 壔.CouponDate.DaysToNextCoupon(current, first, frequency, basis, use1904, true);
+                                        accrued = CouponDate.DaysToNextCoupon(current, first, frequency, basis, use1904, true);
                                     }
                                     else
                                     {
@@ -236,11 +264,11 @@ internal partial class 壔
                         // months becomes Aug 31, not Aug 28.
                         if (next.Day() == next.DaysInMonth())
                         {
-                            day = 壔.CouponDate.DaysInMonth(month, year);
+                            day = CouponDate.DaysInMonth(month, year);
                         }
-                        else if (day > 壔.CouponDate.DaysInMonth(month, year))
+                        else if (day > CouponDate.DaysInMonth(month, year))
                         {
-                            day = 壔.CouponDate.DaysInMonth(month, year);
+                            day = CouponDate.DaysInMonth(month, year);
                         }
                         next.Set(year, month, day, use1904);
                         accrued = 0.0;
@@ -266,33 +294,33 @@ internal partial class 壔
     /// <summary>
     /// Accrued interest for a security that pays interest only at maturity.
     /// </summary>
-    internal class AccruedInterestMaturityFunction : 壔.DateBasedFunction
+    internal class AccruedInterestMaturityFunction : DateBasedFunction
     {
-        internal AccruedInterestMaturityFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent, option)
+        internal AccruedInterestMaturityFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
+        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
         {
             // Par defaults to 1000 when its argument is missing, and the basis defaults to 0
             // unless all five arguments are present.
-            double par = (!state.SegmentArray[index + 3].IsMissing()) ? this.StackToDouble(ref state, state.SegmentArray[index + 3]) : 1000.0;
-            result.SetValue(this.Compute(ref state, this.StackToInt(ref state, state.SegmentArray[index]), this.StackToInt(ref state, state.SegmentArray[index + 1]), this.StackToDouble(ref state, state.SegmentArray[index + 2]), par, (this.ChildCount() != 5) ? 0 : this.StackToInt(ref state, state.SegmentArray[index + 4])));
+            double par = (!state.SegmentArray[index + 3].IsEmpty()) ? EvaluateDouble(ref state, state.SegmentArray[index + 3]) : 1000.0;
+            result.SetValue(this.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateDouble(ref state, state.SegmentArray[index + 2]), par, (this.ChildCount() != 5) ? 0 : EvaluateInt(ref state, state.SegmentArray[index + 4])));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
+        internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.SetNumber(ref state, this.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), (this.ChildCount() <= 3) ? 1000.0 : this.ArgToDouble(ref state, this.children[3], 1000.0), (this.ChildCount() != 5) ? 0 : this.ArgToInt(ref state, this.children[4])));
+            cell.뽔(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), (this.ChildCount() <= 3) ? 1000.0 : EvaluateDouble(ref state, dji[3], 1000.0), (this.ChildCount() != 5) ? 0 : EvaluateInt(ref state, dji[4])));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return this.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), (this.ChildCount() <= 3) ? 1000.0 : this.ArgToDouble(ref state, this.children[3], 1000.0), (this.ChildCount() != 5) ? 0 : this.ArgToInt(ref state, this.children[4]));
+            return this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), (this.ChildCount() <= 3) ? 1000.0 : EvaluateDouble(ref state, dji[3], 1000.0), (this.ChildCount() != 5) ? 0 : EvaluateInt(ref state, dji[4]));
         }
 
         private double Compute(ref CalcEngine.CalcContext state, int issue, int settlement, double rate, double par, int basisCode)
@@ -304,7 +332,7 @@ internal partial class 壔
                 int settlementSerial = settlement;
                 // The issue date must be strictly before settlement. Zero serials are rejected
                 // even when they pass the serial range check.
-                if (!DateSerial.IsValidSerial((double)issue, use1904) || !DateSerial.IsValidSerial((double)settlement, use1904) || issueSerial == 0 || settlementSerial == 0 || issueSerial >= settlementSerial || rate <= 0.0 || par <= 0.0 || basisCode < 0 || basisCode > 4)
+                if (!DateTimeUtil.IsInRange((double)issue, use1904) || !DateTimeUtil.IsInRange((double)settlement, use1904) || issueSerial == 0 || settlementSerial == 0 || issueSerial >= settlementSerial || rate <= 0.0 || par <= 0.0 || basisCode < 0 || basisCode > 4)
                 {
                     state.Error = SpreadsheetGear.ValueError.Num;
                 }
@@ -312,7 +340,7 @@ internal partial class 壔
                 {
                     // Accrued interest is rate * par * the year fraction from issue to settlement.
                     // For example, rate 0.1, par 1000 and a year fraction of 0.5 give 50.
-                    return state.CheckResult(rate * par * 壔.BondHelper.YearFraction(ref state, issueSerial, settlementSerial, basisCode, use1904));
+                    return state.CheckResult(rate * par * BondHelper.YearFraction(ref state, issueSerial, settlementSerial, basisCode, use1904));
                 }
             }
             return 0.0;
@@ -322,30 +350,30 @@ internal partial class 壔
     /// Cumulative interest paid on a loan between two payment periods, inclusive.
     /// CumulativePrincipalFunction shares Compute and passes interest = false.
     /// </summary>
-    internal class CumulativeInterestFunction : 壔.DayCountBase
+    internal class CumulativeInterestFunction : CustomFunctionCall
     {
-        internal CumulativeInterestFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent)
+        internal CumulativeInterestFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(engine, kind, arguments, parent)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
+        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
         {
-            result.SetValue(壔.CumulativeInterestFunction.Compute(ref state, this.StackToDouble(ref state, state.SegmentArray[index]), this.StackToDouble(ref state, state.SegmentArray[index + 1]), this.StackToDouble(ref state, state.SegmentArray[index + 2]), this.StackToDouble(ref state, state.SegmentArray[index + 3]), this.StackToDouble(ref state, state.SegmentArray[index + 4]), this.StackToDouble(ref state, state.SegmentArray[index + 5]), true));
+            result.SetValue(CumulativeInterestFunction.Compute(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), EvaluateDouble(ref state, state.SegmentArray[index + 1]), EvaluateDouble(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateDouble(ref state, state.SegmentArray[index + 5]), true));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
+        internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.SetNumber(ref state, 壔.CumulativeInterestFunction.Compute(ref state, this.ArgToDouble(ref state, this.children[0]), this.ArgToDouble(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), this.ArgToDouble(ref state, this.children[3]), this.ArgToDouble(ref state, this.children[4]), this.ArgToDouble(ref state, this.children[5]), true));
+            cell.뽔(ref state, ref slot, CumulativeInterestFunction.Compute(ref state, EvaluateDouble(ref state, dji[0]), EvaluateDouble(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), true));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return 壔.CumulativeInterestFunction.Compute(ref state, this.ArgToDouble(ref state, this.children[0]), this.ArgToDouble(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), this.ArgToDouble(ref state, this.children[3]), this.ArgToDouble(ref state, this.children[4]), this.ArgToDouble(ref state, this.children[5]), true);
+            return CumulativeInterestFunction.Compute(ref state, EvaluateDouble(ref state, dji[0]), EvaluateDouble(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), true);
         }
 
         internal static double Compute(ref CalcEngine.CalcContext state, double rate, double periods, double presentValue, double startPeriod, double endPeriod, double type, bool interest)
@@ -361,7 +389,7 @@ internal partial class 壔
                 }
                 else
                 {
-                    double payment = 壔.PaymentHelper.Payment(ref state, rate, periods, presentValue, 0.0, type);
+                    double payment = AnnuityPayment(ref state, rate, periods, presentValue, 0.0, type);
                     if (!state.HasError)
                     {
                         double growth = 1.0 + rate;
@@ -378,7 +406,7 @@ internal partial class 壔
                         }
                         else if (type == 0.0)
                         {
-                            startBalance = 壔.InstallmentHelper.Balance(ref state, rate, first - 1.0, payment, presentValue, type);
+                            startBalance = AnnuityFutureValue(ref state, rate, first - 1.0, payment, presentValue, type);
                         }
                         else
                         {
@@ -386,9 +414,9 @@ internal partial class 壔
                             // helper is one period of growth ahead, so dividing by 1 + rate moves
                             // it back to the payment date. The end balance gets the same
                             // adjustment below.
-                            startBalance = 壔.InstallmentHelper.Balance(ref state, rate, first - 1.0, payment, presentValue, type) / growth;
+                            startBalance = AnnuityFutureValue(ref state, rate, first - 1.0, payment, presentValue, type) / growth;
                         }
-                        double endBalance = 壔.InstallmentHelper.Balance(ref state, rate, last, payment, presentValue, type);
+                        double endBalance = AnnuityFutureValue(ref state, rate, last, payment, presentValue, type);
                         if (type != 0.0)
                         {
                             endBalance /= growth;
@@ -410,59 +438,59 @@ internal partial class 壔
     /// Shares CumulativeInterestFunction.Compute and passes false so that the principal part is
     /// returned.
     /// </summary>
-    internal class CumulativePrincipalFunction : 壔.DayCountBase
+    internal class CumulativePrincipalFunction : CustomFunctionCall
     {
-        internal CumulativePrincipalFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent)
+        internal CumulativePrincipalFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(engine, kind, arguments, parent)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
+        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
         {
-            result.SetValue(壔.CumulativeInterestFunction.Compute(ref state, this.StackToDouble(ref state, state.SegmentArray[index]), this.StackToDouble(ref state, state.SegmentArray[index + 1]), this.StackToDouble(ref state, state.SegmentArray[index + 2]), this.StackToDouble(ref state, state.SegmentArray[index + 3]), this.StackToDouble(ref state, state.SegmentArray[index + 4]), this.StackToDouble(ref state, state.SegmentArray[index + 5]), false));
+            result.SetValue(CumulativeInterestFunction.Compute(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), EvaluateDouble(ref state, state.SegmentArray[index + 1]), EvaluateDouble(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateDouble(ref state, state.SegmentArray[index + 5]), false));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
+        internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.SetNumber(ref state, 壔.CumulativeInterestFunction.Compute(ref state, this.ArgToDouble(ref state, this.children[0]), this.ArgToDouble(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), this.ArgToDouble(ref state, this.children[3]), this.ArgToDouble(ref state, this.children[4]), this.ArgToDouble(ref state, this.children[5]), false));
+            cell.뽔(ref state, ref slot, CumulativeInterestFunction.Compute(ref state, EvaluateDouble(ref state, dji[0]), EvaluateDouble(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), false));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return 壔.CumulativeInterestFunction.Compute(ref state, this.ArgToDouble(ref state, this.children[0]), this.ArgToDouble(ref state, this.children[1]), this.ArgToDouble(ref state, this.children[2]), this.ArgToDouble(ref state, this.children[3]), this.ArgToDouble(ref state, this.children[4]), this.ArgToDouble(ref state, this.children[5]), false);
+            return CumulativeInterestFunction.Compute(ref state, EvaluateDouble(ref state, dji[0]), EvaluateDouble(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), false);
         }
     }
     /// <summary>
     /// Days from the start of the coupon period that contains settlement up to settlement.
     /// </summary>
-    internal class CouponDaysFromStartFunction : 壔.DateBasedFunction
+    internal class CouponDaysFromStartFunction : DateBasedFunction
     {
-        internal CouponDaysFromStartFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent, option)
+        internal CouponDaysFromStartFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
+        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
         {
-            result.SetValue(壔.CouponDaysFromStartFunction.Compute(ref state, this.StackToInt(ref state, state.SegmentArray[index]), this.StackToInt(ref state, state.SegmentArray[index + 1]), this.StackToInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
+            result.SetValue(CouponDaysFromStartFunction.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
+        internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.SetNumber(ref state, 壔.CouponDaysFromStartFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
+            cell.뽔(ref state, ref slot, CouponDaysFromStartFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return 壔.CouponDaysFromStartFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
+            return CouponDaysFromStartFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904());
         }
 
         internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
@@ -471,18 +499,18 @@ internal partial class 壔
             {
                 // The frequency must be 1, 2 or 4 and the basis must be from 0 to 4. Settlement
                 // must come strictly before maturity.
-                if (!DateSerial.IsValidSerial((double)settlement, use1904) || !DateSerial.IsValidSerial((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
+                if (!DateTimeUtil.IsInRange((double)settlement, use1904) || !DateTimeUtil.IsInRange((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
                 {
                     state.Error = SpreadsheetGear.ValueError.Num;
                 }
                 else
                 {
-                    壔.CouponDate settle = default(壔.CouponDate);
-                    壔.CouponDate mature = default(壔.CouponDate);
+                    CouponDate settle = default(CouponDate);
+                    CouponDate mature = default(CouponDate);
                     settle.FromSerial((double)settlement, use1904);
                     mature.FromSerial((double)maturity, use1904);
-                    壔.CouponDate.DayCountBasis basis = (壔.CouponDate.DayCountBasis)basisCode;
-                    int days = 壔.CouponDate.DaysFromPeriodStart(settle, mature, frequency, basis, use1904);
+                    CouponDate.DayCountBasis basis = (CouponDate.DayCountBasis)basisCode;
+                    int days = CouponDate.DaysFromPeriodStart(settle, mature, frequency, basis, use1904);
                     // A negative day count from the helper is reported as #NUM! rather than
                     // returned.
                     if (days < 0)
@@ -501,47 +529,47 @@ internal partial class 壔
     /// <summary>
     /// Length in days of the coupon period that contains settlement, under the chosen basis.
     /// </summary>
-    internal class CouponPeriodDaysFunction : 壔.DateBasedFunction
+    internal class CouponPeriodDaysFunction : DateBasedFunction
     {
-        internal CouponPeriodDaysFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent, option)
+        internal CouponPeriodDaysFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
+        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
         {
-            result.SetValue(壔.CouponPeriodDaysFunction.Compute(ref state, this.StackToInt(ref state, state.SegmentArray[index]), this.StackToInt(ref state, state.SegmentArray[index + 1]), this.StackToInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
+            result.SetValue(CouponPeriodDaysFunction.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
+        internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.SetNumber(ref state, 壔.CouponPeriodDaysFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
+            cell.뽔(ref state, ref slot, CouponPeriodDaysFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return 壔.CouponPeriodDaysFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
+            return CouponPeriodDaysFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904());
         }
 
         internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
             if (!state.HasError)
             {
-                if (!DateSerial.IsValidSerial((double)settlement, use1904) || !DateSerial.IsValidSerial((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
+                if (!DateTimeUtil.IsInRange((double)settlement, use1904) || !DateTimeUtil.IsInRange((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
                 {
                     state.Error = SpreadsheetGear.ValueError.Num;
                 }
                 else
                 {
-                    壔.CouponDate settle = default(壔.CouponDate);
-                    壔.CouponDate mature = default(壔.CouponDate);
+                    CouponDate settle = default(CouponDate);
+                    CouponDate mature = default(CouponDate);
                     settle.FromSerial((double)settlement, use1904);
                     mature.FromSerial((double)maturity, use1904);
-                    壔.CouponDate.DayCountBasis basis = (壔.CouponDate.DayCountBasis)basisCode;
+                    CouponDate.DayCountBasis basis = (CouponDate.DayCountBasis)basisCode;
                     double days = settle.PeriodDays(mature, frequency, basis, use1904, true);
                     if (days < 0.0)
                     {
@@ -559,48 +587,48 @@ internal partial class 壔
     /// <summary>
     /// Days from settlement to the next coupon date.
     /// </summary>
-    internal class CouponDaysToNextFunction : 壔.DateBasedFunction
+    internal class CouponDaysToNextFunction : DateBasedFunction
     {
-        internal CouponDaysToNextFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent, option)
+        internal CouponDaysToNextFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
+        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
         {
-            result.SetValue(壔.CouponDaysToNextFunction.Compute(ref state, this.StackToInt(ref state, state.SegmentArray[index]), this.StackToInt(ref state, state.SegmentArray[index + 1]), this.StackToInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
+            result.SetValue(CouponDaysToNextFunction.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
+        internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.SetNumber(ref state, 壔.CouponDaysToNextFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
+            cell.뽔(ref state, ref slot, CouponDaysToNextFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return 壔.CouponDaysToNextFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
+            return CouponDaysToNextFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904());
         }
 
         internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
             if (!state.HasError)
             {
-                if (!DateSerial.IsValidSerial((double)settlement, use1904) || !DateSerial.IsValidSerial((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
+                if (!DateTimeUtil.IsInRange((double)settlement, use1904) || !DateTimeUtil.IsInRange((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
                 {
                     state.Error = SpreadsheetGear.ValueError.Num;
                 }
                 else
                 {
-                    壔.CouponDate settle = default(壔.CouponDate);
-                    壔.CouponDate mature = default(壔.CouponDate);
+                    CouponDate settle = default(CouponDate);
+                    CouponDate mature = default(CouponDate);
                     settle.FromSerial((double)settlement, use1904);
                     mature.FromSerial((double)maturity, use1904);
-                    壔.CouponDate.DayCountBasis basis = (壔.CouponDate.DayCountBasis)basisCode;
-                    double days = 壔.CouponDate.DaysToNextCoupon(settle, mature, frequency, basis, use1904, true);
+                    CouponDate.DayCountBasis basis = (CouponDate.DayCountBasis)basisCode;
+                    double days = CouponDate.DaysToNextCoupon(settle, mature, frequency, basis, use1904, true);
                     if (days < 0.0)
                     {
                         state.Error = SpreadsheetGear.ValueError.Num;
@@ -618,45 +646,45 @@ internal partial class 壔
     /// Serial of the first coupon date after settlement, stepped back from maturity by the
     /// frequency. The basis is validated but does not affect the date.
     /// </summary>
-    internal class NextCouponDateFunction : 壔.DateBasedFunction
+    internal class NextCouponDateFunction : DateBasedFunction
     {
-        internal NextCouponDateFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent, option)
+        internal NextCouponDateFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
+        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
         {
-            result.SetValue(壔.NextCouponDateFunction.Compute(ref state, this.StackToInt(ref state, state.SegmentArray[index]), this.StackToInt(ref state, state.SegmentArray[index + 1]), this.StackToInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
+            result.SetValue(NextCouponDateFunction.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
+        internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.SetNumber(ref state, 壔.NextCouponDateFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
+            cell.뽔(ref state, ref slot, NextCouponDateFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return 壔.NextCouponDateFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
+            return NextCouponDateFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904());
         }
 
         internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
             if (!state.HasError)
             {
-                if (!DateSerial.IsValidSerial((double)settlement, use1904) || !DateSerial.IsValidSerial((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
+                if (!DateTimeUtil.IsInRange((double)settlement, use1904) || !DateTimeUtil.IsInRange((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
                 {
                     state.Error = SpreadsheetGear.ValueError.Num;
                 }
                 else
                 {
-                    壔.CouponDate settle = default(壔.CouponDate);
-                    壔.CouponDate mature = default(壔.CouponDate);
-                    壔.CouponDate next = default(壔.CouponDate);
+                    CouponDate settle = default(CouponDate);
+                    CouponDate mature = default(CouponDate);
+                    CouponDate next = default(CouponDate);
                     settle.FromSerial((double)settlement, use1904);
                     mature.FromSerial((double)maturity, use1904);
                     next.SetNext(settle, mature, frequency, use1904);
@@ -669,47 +697,47 @@ internal partial class 壔
     /// <summary>
     /// Number of coupons payable between settlement and maturity.
     /// </summary>
-    internal class CouponCountFunction : 壔.DateBasedFunction
+    internal class CouponCountFunction : DateBasedFunction
     {
-        internal CouponCountFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent, option)
+        internal CouponCountFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
+        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
         {
-            result.SetValue(壔.CouponCountFunction.Compute(ref state, this.StackToInt(ref state, state.SegmentArray[index]), this.StackToInt(ref state, state.SegmentArray[index + 1]), this.StackToInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
+            result.SetValue(CouponCountFunction.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
+        internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.SetNumber(ref state, 壔.CouponCountFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
+            cell.뽔(ref state, ref slot, CouponCountFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return 壔.CouponCountFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
+            return CouponCountFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904());
         }
 
         internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
             if (!state.HasError)
             {
-                if (!DateSerial.IsValidSerial((double)settlement, use1904) || !DateSerial.IsValidSerial((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
+                if (!DateTimeUtil.IsInRange((double)settlement, use1904) || !DateTimeUtil.IsInRange((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
                 {
                     state.Error = SpreadsheetGear.ValueError.Num;
                 }
                 else
                 {
-                    壔.CouponDate settle = default(壔.CouponDate);
-                    壔.CouponDate mature = default(壔.CouponDate);
+                    CouponDate settle = default(CouponDate);
+                    CouponDate mature = default(CouponDate);
                     settle.FromSerial((double)settlement, use1904);
                     mature.FromSerial((double)maturity, use1904);
-                    int count = 壔.CouponDate.CouponCount(settle, mature, frequency, use1904);
+                    int count = CouponDate.CouponCount(settle, mature, frequency, use1904);
                     if (count < 0)
                     {
                         state.Error = SpreadsheetGear.ValueError.Num;
@@ -721,8 +749,8 @@ internal partial class 壔
                     // Control never reaches this point, because both branches of the count check
                     // above exit first. The month-difference formula here, 12 * year difference +
                     // month difference scaled by frequency / 12, plays no part in the result.
-                    double previousCoupon = 壔.PreviousCouponDateFunction.Compute(ref state, settlement, maturity, frequency, basisCode, use1904);
-                    DateSerial date = default(DateSerial);
+                    double previousCoupon = PreviousCouponDateFunction.Compute(ref state, settlement, maturity, frequency, basisCode, use1904);
+                    CouponDate date = default(CouponDate);
                     date.FromSerial((double)maturity, use1904);
                     int maturityYear = date.Year();
                     int maturityMonth = date.Month();
@@ -739,45 +767,45 @@ internal partial class 壔
     /// Serial of the last coupon date on or before settlement. The basis is validated but does not
     /// affect the date.
     /// </summary>
-    internal class PreviousCouponDateFunction : 壔.DateBasedFunction
+    internal class PreviousCouponDateFunction : DateBasedFunction
     {
-        internal PreviousCouponDateFunction(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.Formula2[] arguments, 壔.Formula2 parent, bool option) : base(engine, descriptor, 壔.FunctionFlags.NumericResult | 壔.FunctionFlags.DateArguments, arguments, parent, option)
+        internal PreviousCouponDateFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
+        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateAt(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
         {
-            result.SetValue(壔.PreviousCouponDateFunction.Compute(ref state, this.StackToInt(ref state, state.SegmentArray[index]), this.StackToInt(ref state, state.SegmentArray[index + 1]), this.StackToInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : this.StackToInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
+            result.SetValue(PreviousCouponDateFunction.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
+        internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.SetNumber(ref state, 壔.PreviousCouponDateFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904()));
+            cell.뽔(ref state, ref slot, PreviousCouponDateFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
         {
-            return 壔.PreviousCouponDateFunction.Compute(ref state, this.ArgToInt(ref state, this.children[0]), this.ArgToInt(ref state, this.children[1]), this.ArgToInt(ref state, this.children[2]), (this.ChildCount() != 4) ? 0 : this.ArgToInt(ref state, this.children[3]), this.Use1904());
+            return PreviousCouponDateFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904());
         }
 
         internal static double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int frequency, int basisCode, bool use1904)
         {
             if (!state.HasError)
             {
-                if (!DateSerial.IsValidSerial((double)settlement, use1904) || !DateSerial.IsValidSerial((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
+                if (!DateTimeUtil.IsInRange((double)settlement, use1904) || !DateTimeUtil.IsInRange((double)maturity, use1904) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
                 {
                     state.Error = SpreadsheetGear.ValueError.Num;
                 }
                 else
                 {
-                    壔.CouponDate settle = default(壔.CouponDate);
-                    壔.CouponDate mature = default(壔.CouponDate);
-                    壔.CouponDate previous = default(壔.CouponDate);
+                    CouponDate settle = default(CouponDate);
+                    CouponDate mature = default(CouponDate);
+                    CouponDate previous = default(CouponDate);
                     settle.FromSerial((double)settlement, use1904);
                     mature.FromSerial((double)maturity, use1904);
                     previous.SetPrevious(settle, mature, frequency, use1904);
@@ -787,31 +815,31 @@ internal partial class 壔
             return 0.0;
         }
     }
-    internal abstract partial class NumericFunctionBase : 壔.DayCountBase
+    internal abstract partial class NumericFunctionBase : CustomFunctionCall
     {
-        internal NumericFunctionBase(CalcEngine engine, 壔.FunctionNode.Descriptor descriptor, 壔.FunctionFlags flags, 壔.Formula2[] arguments, 壔.Formula2 parent) : base(engine, descriptor, flags, arguments, parent)
+        internal NumericFunctionBase(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(engine, kind, arguments, parent)
         {
         }
 
-        internal override void EvaluateInto(ref CalcEngine.CalcContext state, 壔.ResultBase result)
+        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((壔.匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateToCell(ref CalcEngine.CalcContext state, ref CellValues.CellValue2 cell)
+        internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.SetNumber(ref state, this.EvaluateNumber(ref state));
+            cell.뽔(ref state, ref slot, this.EvaluateNumber(ref state));
         }
 
-        internal override void EvaluateToState(ref CalcEngine.CalcContext state)
+        internal override void 矰(ref CalcEngine.CalcContext state)
         {
-            state.Accumulator.SetNumber(this.EvaluateNumber(ref state));
+            state.WriteNumber(this.EvaluateNumber(ref state));
         }
 
         /// <summary>
         /// No argument accepts a range, so each argument has to resolve to a single value.
         /// </summary>
-        internal override bool AcceptsRange(int index)
+        internal override bool SupportsOperator(int index)
         {
             return false;
         }

@@ -4,7 +4,7 @@ using static SpreadsheetGear.ValueError;
 
 internal partial class 壔
 {
-	internal partial class BasisHolder : DayCountBase
+	internal partial class BasisHolder
 	{
 		private enum BasisKind
 		{
@@ -123,22 +123,22 @@ internal partial class 壔
 
 	internal abstract class OddBondBase : DateBasedFunction
 	{
-		internal OddBondBase(Calculator engine, 壔.FunctionTable.Definition definition, 壔.FunctionFlags flags, 壔.Formula2[] arguments, 壔.Formula2 owner, bool flag) : base(engine, definition, flags, arguments, owner, flag)
+		internal OddBondBase(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
-		internal abstract double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref 壔.CouponTerms terms);
+		internal abstract double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref CouponTerms terms);
 
 		/// <summary>
 		/// Terms for a bond whose only irregularity is settlement inside a coupon period. Coupons
 		/// are counted from settlement to maturity.
 		/// </summary>
-		internal bool TryGetTerms(ref CalcEngine.CalcContext state, ref 壔.CouponDate settlement, ref 壔.CouponDate maturity, int frequency, 壔.CouponDate.DayCountBasis basis, ref 壔.CouponTerms terms)
+		internal bool TryGetTerms(ref CalcEngine.CalcContext state, ref CouponDate settlement, ref CouponDate maturity, int frequency, CouponDate.DayCountBasis basis, ref CouponTerms terms)
 		{
 			terms.Frequency = frequency;
 
-			bool date1904 = this.UsesDate1904();
-			壔.CouponDate previous = new 壔.CouponDate();
+			bool date1904 = this.Use1904();
+			CouponDate previous = new CouponDate();
 			previous.SetPrevious(settlement, maturity, frequency, date1904);
 			// A previous coupon date at or before serial 0 falls before the start of the date
 			// system, so it is reported as #NUM.
@@ -150,14 +150,14 @@ internal partial class 壔
 			{
 				return false;
 			}
-			terms.Count = 壔.CouponDate.CouponCount(settlement, maturity, frequency, date1904);
+			terms.Count = CouponDate.CouponCount(settlement, maturity, frequency, date1904);
 
 			double periodDays = settlement.PeriodDays(maturity, frequency, basis, date1904, false);
-			int accruedDays = 壔.CouponDate.DaysSincePrevious(settlement, maturity, frequency, basis, date1904);
+			int accruedDays = CouponDate.DaysFromPeriodStart(settlement, maturity, frequency, basis, date1904);
 			// Rate holds the accrued fraction of the current period. For example, 30 accrued days
 			// in a 180-day period gives 0.1667.
 			terms.Rate = accruedDays / periodDays;
-			double daysToNext = 壔.CouponDate.DaysToNext(settlement, maturity, frequency, basis, date1904, false);
+			double daysToNext = CouponDate.DaysToNextCoupon(settlement, maturity, frequency, basis, date1904, false);
 			// FirstFraction is the fraction of a period left until the next coupon. In the same
 			// example it is 150/180 = 0.8333, and the discount exponents add this to the whole
 			// periods.
@@ -170,20 +170,20 @@ internal partial class 壔
 		/// issue to the first coupon is split into quasi-coupon periods laid out backward from the
 		/// first coupon date.
 		/// </summary>
-		internal bool TryGetTerms(ref CalcEngine.CalcContext state, int settlementSerial, int maturitySerial, int issueSerial, int firstCouponSerial, int frequency, 壔.CouponDate.DayCountBasis basis, ref 壔.CouponTerms terms)
+		internal bool TryGetTerms(ref CalcEngine.CalcContext state, int settlementSerial, int maturitySerial, int issueSerial, int firstCouponSerial, int frequency, CouponDate.DayCountBasis basis, ref CouponTerms terms)
 		{
 			terms.Frequency = frequency;
 
-			bool date1904 = this.UsesDate1904();
-			壔.CouponDate settlement = new 壔.CouponDate();
-			壔.CouponDate maturity = new 壔.CouponDate();
-			壔.CouponDate issue = new 壔.CouponDate();
-			壔.CouponDate firstCoupon = new 壔.CouponDate();
-			settlement.SetSerial((double)settlementSerial, date1904);
-			maturity.SetSerial((double)maturitySerial, date1904);
-			issue.SetSerial((double)issueSerial, date1904);
-			firstCoupon.SetSerial((double)firstCouponSerial, date1904);
-			壔.CouponDate previous = new 壔.CouponDate();
+			bool date1904 = this.Use1904();
+			CouponDate settlement = new CouponDate();
+			CouponDate maturity = new CouponDate();
+			CouponDate issue = new CouponDate();
+			CouponDate firstCoupon = new CouponDate();
+			settlement.FromSerial((double)settlementSerial, date1904);
+			maturity.FromSerial((double)maturitySerial, date1904);
+			issue.FromSerial((double)issueSerial, date1904);
+			firstCoupon.FromSerial((double)firstCouponSerial, date1904);
+			CouponDate previous = new CouponDate();
 			previous.SetPrevious(settlement, maturity, frequency, date1904);
 			if (previous.Serial() <= 0)
 			{
@@ -194,18 +194,18 @@ internal partial class 壔
 				return false;
 			}
 			// Count covers only the regular coupons from the first coupon date to maturity.
-			terms.Count = 壔.CouponDate.CouponCount(firstCoupon, maturity, frequency, date1904);
-			壔.CouponDate quasiStart = new 壔.CouponDate();
+			terms.Count = CouponDate.CouponCount(firstCoupon, maturity, frequency, date1904);
+			CouponDate quasiStart = new CouponDate();
 			quasiStart.SetPrevious(issue, firstCoupon, frequency, date1904);
-			int quasiPeriods = 壔.CouponDate.CouponCount(quasiStart, firstCoupon, frequency, date1904);
-			double daysToFirst = 壔.CouponDate.DaysToNext(settlement, firstCoupon, frequency, basis, date1904, false);
+			int quasiPeriods = CouponDate.CouponCount(quasiStart, firstCoupon, frequency, date1904);
+			double daysToFirst = CouponDate.DaysToNextCoupon(settlement, firstCoupon, frequency, basis, date1904, false);
 			double periodDays = settlement.PeriodDays(firstCoupon, frequency, basis, date1904, false);
 			terms.FirstFraction = daysToFirst / periodDays;
 			// A single quasi-period means the odd first period is shorter than one regular period.
 			if (quasiPeriods == 1)
 			{
 				double accrued = 0.0;
-				if (basis == 壔.CouponDate.DayCountBasis.ActualActual)
+				if (basis == CouponDate.DayCountBasis.ActualActual)
 				{
 					// Under actual/actual, accrued days are the raw serial difference. The other
 					// bases use their own day rule through DaysTo.
@@ -213,10 +213,10 @@ internal partial class 壔
 				}
 				else
 				{
-					accrued = issue.DaysTo(settlement, basis);
+					accrued = issue.DaysUntil(settlement, basis);
 				}
 				// Accrued days are rounded to a whole number before they become fractions.
-				MathFunctions.Round(ref accrued, 0);
+				accrued = Math.Round(accrued, MidpointRounding.AwayFromZero);
 				double total = accrued + daysToFirst;
 				terms.Rate = accrued / periodDays;
 				// LastFraction holds the length of the odd period in regular-period units. For
@@ -227,15 +227,15 @@ internal partial class 壔
 			}
 			else
 			{
-				壔.CouponDate periodStart = new 壔.CouponDate();
-				壔.CouponDate periodEnd = new 壔.CouponDate();
+				CouponDate periodStart = new CouponDate();
+				CouponDate periodEnd = new CouponDate();
 				double accrued = 0.0;
 				double length = 0.0;
 				// The earliest quasi-period is partial. Its length is the part from issue to the
 				// end of that quasi-period.
 				double days = issue.PeriodDays(firstCoupon, frequency, basis, date1904, false);
 				periodStart.SetNext(issue, firstCoupon, frequency, date1904);
-				length = days - 壔.CouponDate.DaysSincePrevious(issue, firstCoupon, frequency, basis, date1904);
+				length = days - CouponDate.DaysFromPeriodStart(issue, firstCoupon, frequency, basis, date1904);
 				// Settlement at or past the end of the earliest quasi-period means that whole
 				// partial period has accrued.
 				if (settlement.Serial() >= periodStart.Serial())
@@ -244,15 +244,15 @@ internal partial class 壔
 				}
 				else
 				{
-					accrued = 壔.CouponDate.DaysSincePrevious(settlement, firstCoupon, frequency, basis, date1904) - 壔.CouponDate.DaysSincePrevious(issue, firstCoupon, frequency, basis, date1904);
+					accrued = CouponDate.DaysFromPeriodStart(settlement, firstCoupon, frequency, basis, date1904) - CouponDate.DaysFromPeriodStart(issue, firstCoupon, frequency, basis, date1904);
 					terms.Shift = quasiPeriods - 1;
 				}
 				double accruedSum = accrued / days;
 				double lengthSum = length / days;
 				// Walk backward one quasi-period at a time, starting the day before the first
 				// coupon so that SetPrevious lands on the coupon date below it.
-				periodStart.SetSerial((double)(firstCouponSerial - 1), date1904);
-				壔.CouponDate next;
+				periodStart.FromSerial((double)(firstCouponSerial - 1), date1904);
+				CouponDate next;
 				for (int period = 1; period < quasiPeriods; period++)
 				{
 					periodEnd.SetPrevious(periodStart, firstCoupon, frequency, date1904);
@@ -272,21 +272,21 @@ internal partial class 壔
 					else
 					{
 						length = days;
-						accrued = 壔.CouponDate.DaysSincePrevious(settlement, firstCoupon, frequency, basis, date1904);
+						accrued = CouponDate.DaysFromPeriodStart(settlement, firstCoupon, frequency, basis, date1904);
 					}
 					accruedSum += accrued / days;
 					lengthSum += length / days;
 					// Step to the day before this period's start so the next SetPrevious yields
 					// the earlier quasi-coupon date.
-					periodStart.SetSerial((double)(periodEnd.Serial() - 1), date1904);
+					periodStart.FromSerial((double)(periodEnd.Serial() - 1), date1904);
 				}
 				terms.LastFraction = lengthSum;
 				terms.Rate = accruedSum;
-				next = new 壔.CouponDate();
+				next = new CouponDate();
 				next.SetNext(settlement, firstCoupon, frequency, date1904);
 				// This overwrites any Shift set above. Shift becomes the number of quasi-coupon
 				// dates from settlement to the first coupon, minus one.
-				terms.Shift = 壔.CouponDate.CouponCount(settlement, firstCoupon, frequency, date1904) - 1;
+				terms.Shift = CouponDate.CouponCount(settlement, firstCoupon, frequency, date1904) - 1;
 			}
 			// Offset keeps the number of quasi-periods in the odd first period.
 			terms.Offset = quasiPeriods;
@@ -298,18 +298,18 @@ internal partial class 壔
 		/// until maturity is reached or passed. Each step adds the accrued, total and remaining
 		/// fractions of that period.
 		/// </summary>
-		internal bool TryGetTerms(ref CalcEngine.CalcContext state, int settlementSerial, int maturitySerial, int lastCouponSerial, int frequency, 壔.CouponDate.DayCountBasis basis, ref 壔.CouponTerms terms)
+		internal bool TryGetTerms(ref CalcEngine.CalcContext state, int settlementSerial, int maturitySerial, int lastCouponSerial, int frequency, CouponDate.DayCountBasis basis, ref CouponTerms terms)
 		{
 			terms.Frequency = frequency;
 
-			bool date1904 = this.UsesDate1904();
-			壔.CouponDate settlement = new 壔.CouponDate();
-			壔.CouponDate maturity = new 壔.CouponDate();
-			壔.CouponDate periodStart = new 壔.CouponDate();
-			壔.CouponDate periodEnd = new 壔.CouponDate();
-			settlement.SetSerial((double)settlementSerial, date1904);
-			maturity.SetSerial((double)maturitySerial, date1904);
-			periodStart.SetSerial((double)lastCouponSerial, date1904);
+			bool date1904 = this.Use1904();
+			CouponDate settlement = new CouponDate();
+			CouponDate maturity = new CouponDate();
+			CouponDate periodStart = new CouponDate();
+			CouponDate periodEnd = new CouponDate();
+			settlement.FromSerial((double)settlementSerial, date1904);
+			maturity.FromSerial((double)maturitySerial, date1904);
+			periodStart.FromSerial((double)lastCouponSerial, date1904);
 			double accruedSum = 0.0;
 			double lengthSum = 0.0;
 			double remainingSum = 0.0;
@@ -328,13 +328,13 @@ internal partial class 壔
 				double periodDays;
 				switch (basis)
 				{
-					case 壔.CouponDate.DayCountBasis.ActualActual:
+					case CouponDate.DayCountBasis.ActualActual:
 						// Actual/actual uses the real period length. Actual/365 uses
 						// 365/frequency, and the other bases use 360/frequency; with frequency 2
 						// that is 182.5 or 180 days.
 						periodDays = periodEnd.Serial() - periodStart.Serial();
 						break;
-					case 壔.CouponDate.DayCountBasis.Actual365:
+					case CouponDate.DayCountBasis.Actual365:
 						periodDays = 365.0 / (double)frequency;
 						break;
 					default:
@@ -357,9 +357,9 @@ internal partial class 壔
 					// end, the period is cut off at maturity.
 					if (maturity.Serial() < periodEnd.Serial())
 					{
-						remaining = periodStart.DaysTo(maturity, basis) - periodStart.DaysTo(settlement, basis);
-						length = periodStart.DaysTo(maturity, basis);
-						accrued = periodStart.DaysTo(settlement, basis);
+						remaining = periodStart.DaysUntil(maturity, basis) - periodStart.DaysUntil(settlement, basis);
+						length = periodStart.DaysUntil(maturity, basis);
+						accrued = periodStart.DaysUntil(settlement, basis);
 					}
 					else if (settlement.Serial() == periodEnd.Serial())
 					{
@@ -369,9 +369,9 @@ internal partial class 壔
 					}
 					else
 					{
-						remaining = nominalDays - periodStart.DaysTo(settlement, basis);
+						remaining = nominalDays - periodStart.DaysUntil(settlement, basis);
 						length = nominalDays;
-						accrued = periodStart.DaysTo(settlement, basis);
+						accrued = periodStart.DaysUntil(settlement, basis);
 					}
 				}
 				else if (periodEnd.Serial() <= maturity.Serial())
@@ -381,7 +381,7 @@ internal partial class 壔
 				}
 				else
 				{
-					remaining = periodStart.DaysTo(maturity, basis);
+					remaining = periodStart.DaysUntil(maturity, basis);
 					length = remaining;
 				}
 				accruedSum += accrued / nominalDays;
@@ -399,7 +399,7 @@ internal partial class 壔
 			return true;
 		}
 
-		internal double SolveYield(ref CalcEngine.CalcContext state, double rate, double price, double redemption, ref 壔.CouponTerms terms)
+		internal double SolveYield(ref CalcEngine.CalcContext state, double rate, double price, double redemption, ref CouponTerms terms)
 		{
 			double zeroYieldPrice = this.PriceAt(ref state, rate, 0.0, redemption, ref terms);
 			// Price falls as yield rises, so a target price above the zero-yield price means the
@@ -512,54 +512,54 @@ internal partial class 壔
 
 	internal class OddFirstPrice : OddBondBase
 	{
-		internal OddFirstPrice(Calculator engine, 壔.FunctionTable.Definition definition, 壔.Formula2[] arguments, 壔.Formula2 owner, bool flag) : base(engine, definition, (壔.FunctionFlags)16512, arguments, owner, flag)
+		internal OddFirstPrice(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
-		internal override void Calculate(ref CalcEngine.CalcContext state, 壔.ResultBase result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((壔.匬)result).SetValue(CalculateNumber(ref state));
+			((匬)result).SetValue(EvaluateNumber(ref state));
 		}
 
-		internal override void CalculateFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
 			// The basis argument is optional; when only six arguments are given it defaults to 0.
-			result.SetValue(this.Compute(ref state, this.GetInt(ref state, state.SegmentArray[index]), this.GetInt(ref state, state.SegmentArray[index + 1]), this.GetDouble(ref state, state.SegmentArray[index + 2]), this.GetDouble(ref state, state.SegmentArray[index + 3]), this.GetDouble(ref state, state.SegmentArray[index + 4]), this.GetInt(ref state, state.SegmentArray[index + 5]), (base.ChildCount() == 7) ? this.GetInt(ref state, state.SegmentArray[index + 6]) : 0));
+			result.SetValue(this.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateDouble(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateInt(ref state, state.SegmentArray[index + 5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, state.SegmentArray[index + 6]) : 0));
 		}
 
-		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value)
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value, ref double slot)
 		{
-			value.SetNumber(ref state, this.Compute(ref state, this.GetInt(ref state, arguments[0]), this.GetInt(ref state, arguments[1]), this.GetDouble(ref state, arguments[2]), this.GetDouble(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetInt(ref state, arguments[5]), (base.ChildCount() == 7) ? this.GetInt(ref state, arguments[6]) : 0));
+			value.뽔(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateInt(ref state, dji[5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, dji[6]) : 0));
 		}
 
-		internal override double CalculateNumber(ref CalcEngine.CalcContext state)
+		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			return this.Compute(ref state, this.GetInt(ref state, arguments[0]), this.GetInt(ref state, arguments[1]), this.GetDouble(ref state, arguments[2]), this.GetDouble(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetInt(ref state, arguments[5]), (base.ChildCount() == 7) ? this.GetInt(ref state, arguments[6]) : 0);
+			return this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateInt(ref state, dji[5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, dji[6]) : 0);
 		}
 
 		internal double Compute(ref CalcEngine.CalcContext state, int settlementSerial, int maturitySerial, double rate, double yield, double redemption, int frequency, int basisCode)
 		{
 			if (!state.HasError)
 			{
-				bool date1904 = this.UsesDate1904();
+				bool date1904 = this.Use1904();
 				// Frequency must be 1, 2 or 4, and the basis code must be 0 to 4. Settlement must
 				// come strictly before maturity.
-				if (!壔.CouponDate.IsValid((double)settlementSerial, date1904) || !壔.CouponDate.IsValid((double)maturitySerial, date1904) || settlementSerial >= maturitySerial || rate < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
+				if (!DateTimeUtil.IsInRange((double)settlementSerial, date1904) || !DateTimeUtil.IsInRange((double)maturitySerial, date1904) || settlementSerial >= maturitySerial || rate < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
 				{
 					state.Error = Num;
 				}
 				else
 				{
-					壔.CouponTerms terms = default(壔.CouponTerms);
-					壔.CouponDate.DayCountBasis basis = (壔.CouponDate.DayCountBasis)basisCode;
-					壔.CouponDate settlementDate = new 壔.CouponDate();
-					壔.CouponDate maturityDate = new 壔.CouponDate();
-					settlementDate.SetSerial((double)settlementSerial, date1904);
-					maturityDate.SetSerial((double)maturitySerial, date1904);
+					CouponTerms terms = default(CouponTerms);
+					CouponDate.DayCountBasis basis = (CouponDate.DayCountBasis)basisCode;
+					CouponDate settlementDate = new CouponDate();
+					CouponDate maturityDate = new CouponDate();
+					settlementDate.FromSerial((double)settlementSerial, date1904);
+					maturityDate.FromSerial((double)maturitySerial, date1904);
 					if (this.TryGetTerms(ref state, ref settlementDate, ref maturityDate, frequency, basis, ref terms))
 					{
 						double price = this.PriceAt(ref state, rate, yield, redemption, ref terms);
-						return state.CheckNumber(price);
+						return state.CheckResult(price);
 					}
 					state.Error = Num;
 				}
@@ -567,7 +567,7 @@ internal partial class 壔
 			return 0.0;
 		}
 
-		internal static double ComputePrice(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref 壔.CouponTerms terms)
+		internal static double ComputePrice(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref CouponTerms terms)
 		{
 			double price = 0.0;
 			int period;
@@ -579,9 +579,9 @@ internal partial class 壔
 			{
 				for (period = 0; period < terms.Count; period++)
 				{
-					price += 100.0 * coupon / MathFunctions.Pow(1.0 + periodYield, period + terms.FirstFraction);
+					price += 100.0 * coupon / Math.Pow(1.0 + periodYield, period + terms.FirstFraction);
 				}
-				price += redemption / MathFunctions.Pow(1.0 + periodYield, terms.Count - 1 + terms.FirstFraction) - 100.0 * coupon * terms.Rate;
+				price += redemption / Math.Pow(1.0 + periodYield, terms.Count - 1 + terms.FirstFraction) - 100.0 * coupon * terms.Rate;
 			}
 			else
 			{
@@ -593,7 +593,7 @@ internal partial class 壔
 			return price;
 		}
 
-		internal override double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref 壔.CouponTerms terms)
+		internal override double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref CouponTerms terms)
 		{
 			return ComputePrice(ref state, rate, yield, redemption, ref terms);
 		}
@@ -601,47 +601,47 @@ internal partial class 壔
 
 	internal class OddFirstYield : OddBondBase
 	{
-		internal OddFirstYield(Calculator engine, 壔.FunctionTable.Definition definition, 壔.Formula2[] arguments, 壔.Formula2 owner, bool flag) : base(engine, definition, (壔.FunctionFlags)16512, arguments, owner, flag)
+		internal OddFirstYield(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
-		internal override void Calculate(ref CalcEngine.CalcContext state, 壔.ResultBase result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((壔.匬)result).SetValue(CalculateNumber(ref state));
+			((匬)result).SetValue(EvaluateNumber(ref state));
 		}
 
-		internal override void CalculateFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
-			result.SetValue(Compute(ref state, this.GetInt(ref state, state.SegmentArray[index]), this.GetInt(ref state, state.SegmentArray[index + 1]), this.GetDouble(ref state, state.SegmentArray[index + 2]), this.GetDouble(ref state, state.SegmentArray[index + 3]), this.GetDouble(ref state, state.SegmentArray[index + 4]), this.GetInt(ref state, state.SegmentArray[index + 5]), (base.ChildCount() == 7) ? this.GetInt(ref state, state.SegmentArray[index + 6]) : 0));
+			result.SetValue(Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateDouble(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateInt(ref state, state.SegmentArray[index + 5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, state.SegmentArray[index + 6]) : 0));
 		}
 
-		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value)
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value, ref double slot)
 		{
-			value.SetNumber(ref state, Compute(ref state, GetInt(ref state, arguments[0]), GetInt(ref state, arguments[1]), this.GetDouble(ref state, arguments[2]), this.GetDouble(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), GetInt(ref state, arguments[5]), (base.ChildCount() == 7) ? GetInt(ref state, arguments[6]) : 0));
+			value.뽔(ref state, ref slot, Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateInt(ref state, dji[5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, dji[6]) : 0));
 		}
 
-		internal override double CalculateNumber(ref CalcEngine.CalcContext state)
+		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			return Compute(ref state, GetInt(ref state, arguments[0]), GetInt(ref state, arguments[1]), this.GetDouble(ref state, arguments[2]), this.GetDouble(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), GetInt(ref state, arguments[5]), (base.ChildCount() == 7) ? GetInt(ref state, arguments[6]) : 0);
+			return Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateInt(ref state, dji[5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, dji[6]) : 0);
 		}
 
 		internal double Compute(ref CalcEngine.CalcContext state, int settlementSerial, int maturitySerial, double rate, double price, double redemption, int frequency, int basisCode)
 		{
 			if (!state.HasError)
 			{
-				bool date1904 = this.UsesDate1904();
-				if (!壔.CouponDate.IsValid((double)settlementSerial, date1904) || !壔.CouponDate.IsValid((double)maturitySerial, date1904) || settlementSerial >= maturitySerial || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
+				bool date1904 = this.Use1904();
+				if (!DateTimeUtil.IsInRange((double)settlementSerial, date1904) || !DateTimeUtil.IsInRange((double)maturitySerial, date1904) || settlementSerial >= maturitySerial || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4)
 				{
 					state.Error = Num;
 				}
 				else
 				{
-					壔.CouponTerms terms = default(壔.CouponTerms);
-					壔.CouponDate.DayCountBasis basis = (壔.CouponDate.DayCountBasis)basisCode;
-					壔.CouponDate settlementDate = new 壔.CouponDate();
-					壔.CouponDate maturityDate = new 壔.CouponDate();
-					settlementDate.SetSerial((double)settlementSerial, date1904);
-					maturityDate.SetSerial((double)maturitySerial, date1904);
+					CouponTerms terms = default(CouponTerms);
+					CouponDate.DayCountBasis basis = (CouponDate.DayCountBasis)basisCode;
+					CouponDate settlementDate = new CouponDate();
+					CouponDate maturityDate = new CouponDate();
+					settlementDate.FromSerial((double)settlementSerial, date1904);
+					maturityDate.FromSerial((double)maturitySerial, date1904);
 					if (TryGetTerms(ref state, ref settlementDate, ref maturityDate, frequency, basis, ref terms))
 					{
 						double yield = 0.0;
@@ -666,7 +666,7 @@ internal partial class 壔
 						{
 							yield = SolveYield(ref state, rate, price, redemption, ref terms);
 						}
-						return state.CheckNumber(yield);
+						return state.CheckResult(yield);
 					}
 					state.Error = Num;
 				}
@@ -674,7 +674,7 @@ internal partial class 壔
 			return 0.0;
 		}
 
-		internal override double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref 壔.CouponTerms terms)
+		internal override double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref CouponTerms terms)
 		{
 			return OddFirstPrice.ComputePrice(ref state, rate, yield, redemption, ref terms);
 		}
@@ -682,48 +682,48 @@ internal partial class 壔
 
 	internal class OddLastPrice : OddBondBase
 	{
-		internal OddLastPrice(Calculator engine, 壔.FunctionTable.Definition definition, 壔.Formula2[] arguments, 壔.Formula2 owner, bool flag) : base(engine, definition, (壔.FunctionFlags)16512, arguments, owner, flag)
+		internal OddLastPrice(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
-		internal override void Calculate(ref CalcEngine.CalcContext state, 壔.ResultBase result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((壔.匬)result).SetValue(CalculateNumber(ref state));
+			((匬)result).SetValue(EvaluateNumber(ref state));
 		}
 
-		internal override void CalculateFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
-			result.SetValue(this.Compute(ref state, this.GetInt(ref state, state.SegmentArray[index]), this.GetInt(ref state, state.SegmentArray[index + 1]), this.GetInt(ref state, state.SegmentArray[index + 2]), this.GetInt(ref state, state.SegmentArray[index + 3]), this.GetDouble(ref state, state.SegmentArray[index + 4]), this.GetDouble(ref state, state.SegmentArray[index + 5]), this.GetDouble(ref state, state.SegmentArray[index + 6]), this.GetInt(ref state, state.SegmentArray[index + 7]), (base.ChildCount() == 9) ? this.GetInt(ref state, state.SegmentArray[index + 8]) : 0));
+			result.SetValue(this.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), EvaluateInt(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateDouble(ref state, state.SegmentArray[index + 5]), EvaluateDouble(ref state, state.SegmentArray[index + 6]), EvaluateInt(ref state, state.SegmentArray[index + 7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, state.SegmentArray[index + 8]) : 0));
 		}
 
-		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value)
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value, ref double slot)
 		{
-			value.SetNumber(ref state, this.Compute(ref state, this.GetInt(ref state, arguments[0]), this.GetInt(ref state, arguments[1]), this.GetInt(ref state, arguments[2]), this.GetInt(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetDouble(ref state, arguments[5]), this.GetDouble(ref state, arguments[6]), this.GetInt(ref state, arguments[7]), (base.ChildCount() == 9) ? this.GetInt(ref state, arguments[8]) : 0));
+			value.뽔(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateInt(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateDouble(ref state, dji[6]), EvaluateInt(ref state, dji[7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, dji[8]) : 0));
 		}
 
-		internal override double CalculateNumber(ref CalcEngine.CalcContext state)
+		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			return this.Compute(ref state, this.GetInt(ref state, arguments[0]), this.GetInt(ref state, arguments[1]), this.GetInt(ref state, arguments[2]), this.GetInt(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetDouble(ref state, arguments[5]), this.GetDouble(ref state, arguments[6]), this.GetInt(ref state, arguments[7]), (base.ChildCount() == 9) ? this.GetInt(ref state, arguments[8]) : 0);
+			return this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateInt(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateDouble(ref state, dji[6]), EvaluateInt(ref state, dji[7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, dji[8]) : 0);
 		}
 
 		internal double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int issue, int firstCoupon, double rate, double yield, double redemption, int frequency, int basis)
 		{
 			if (!state.HasError)
 			{
-				bool date1904 = this.UsesDate1904();
+				bool date1904 = this.Use1904();
 				// The issue date must be a positive serial. Dates must be ordered issue <
 				// settlement < first coupon < maturity, and the yield may not be negative.
-				if (!壔.CouponDate.IsValid((double)settlement, date1904) || !壔.CouponDate.IsValid((double)maturity, date1904) || !壔.CouponDate.IsValid((double)issue, date1904) || !壔.CouponDate.IsValid((double)firstCoupon, date1904) || issue <= 0 || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || yield < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
+				if (!DateTimeUtil.IsInRange((double)settlement, date1904) || !DateTimeUtil.IsInRange((double)maturity, date1904) || !DateTimeUtil.IsInRange((double)issue, date1904) || !DateTimeUtil.IsInRange((double)firstCoupon, date1904) || issue <= 0 || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || yield < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
 				{
 					state.Error = Num;
 				}
 				else
 				{
-					壔.CouponTerms terms = default(壔.CouponTerms);
-					if (this.TryGetTerms(ref state, settlement, maturity, issue, firstCoupon, frequency, (壔.CouponDate.DayCountBasis)basis, ref terms))
+					CouponTerms terms = default(CouponTerms);
+					if (this.TryGetTerms(ref state, settlement, maturity, issue, firstCoupon, frequency, (CouponDate.DayCountBasis)basis, ref terms))
 					{
 						double price = this.PriceAt(ref state, rate, yield, redemption, ref terms);
-						return state.CheckNumber(price);
+						return state.CheckResult(price);
 					}
 					state.Error = Num;
 				}
@@ -731,7 +731,7 @@ internal partial class 壔
 			return 0.0;
 		}
 
-		internal static double ComputePrice(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref 壔.CouponTerms terms)
+		internal static double ComputePrice(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref CouponTerms terms)
 		{
 			double price = 0.0;
 			int period;
@@ -739,15 +739,15 @@ internal partial class 壔
 			double periodYield = yield / terms.Frequency;
 			for (period = 1; period <= terms.Count; period++)
 			{
-				price += 100.0 * coupon / MathFunctions.Pow(1.0 + periodYield, period + terms.Shift + terms.FirstFraction);
+				price += 100.0 * coupon / Math.Pow(1.0 + periodYield, period + terms.Shift + terms.FirstFraction);
 			}
 			// The redemption is discounted over all periods. The LastFraction coupon is discounted
 			// only to the shifted first fraction, and accrued interest (Rate) is subtracted.
-			price += redemption / MathFunctions.Pow(1.0 + periodYield, terms.Count + terms.Shift + terms.FirstFraction) + 100.0 * coupon * terms.LastFraction / MathFunctions.Pow(1.0 + periodYield, terms.Shift + terms.FirstFraction) - 100.0 * coupon * terms.Rate;
+			price += redemption / Math.Pow(1.0 + periodYield, terms.Count + terms.Shift + terms.FirstFraction) + 100.0 * coupon * terms.LastFraction / Math.Pow(1.0 + periodYield, terms.Shift + terms.FirstFraction) - 100.0 * coupon * terms.Rate;
 			return price;
 		}
 
-		internal override double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref 壔.CouponTerms terms)
+		internal override double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref CouponTerms terms)
 		{
 			return ComputePrice(ref state, rate, yield, redemption, ref terms);
 		}
@@ -755,49 +755,49 @@ internal partial class 壔
 
 	internal class OddLastYield : OddBondBase
 	{
-		internal OddLastYield(Calculator engine, 壔.FunctionTable.Definition definition, 壔.Formula2[] arguments, 壔.Formula2 owner, bool flag) : base(engine, definition, (壔.FunctionFlags)16512, arguments, owner, flag)
+		internal OddLastYield(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
-		internal override void Calculate(ref CalcEngine.CalcContext state, 壔.ResultBase result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((壔.匬)result).SetValue(CalculateNumber(ref state));
+			((匬)result).SetValue(EvaluateNumber(ref state));
 		}
 
-		internal override void CalculateFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
-			result.SetValue(Compute(ref state, this.GetInt(ref state, state.SegmentArray[index]), this.GetInt(ref state, state.SegmentArray[index + 1]), this.GetInt(ref state, state.SegmentArray[index + 2]), this.GetInt(ref state, state.SegmentArray[index + 3]), this.GetDouble(ref state, state.SegmentArray[index + 4]), this.GetDouble(ref state, state.SegmentArray[index + 5]), this.GetDouble(ref state, state.SegmentArray[index + 6]), this.GetInt(ref state, state.SegmentArray[index + 7]), (base.ChildCount() == 9) ? this.GetInt(ref state, state.SegmentArray[index + 8]) : 0));
+			result.SetValue(Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), EvaluateInt(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateDouble(ref state, state.SegmentArray[index + 5]), EvaluateDouble(ref state, state.SegmentArray[index + 6]), EvaluateInt(ref state, state.SegmentArray[index + 7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, state.SegmentArray[index + 8]) : 0));
 		}
 
-		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value)
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value, ref double slot)
 		{
-			value.SetNumber(ref state, Compute(ref state, GetInt(ref state, arguments[0]), GetInt(ref state, arguments[1]), GetInt(ref state, arguments[2]), GetInt(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetDouble(ref state, arguments[5]), this.GetDouble(ref state, arguments[6]), GetInt(ref state, arguments[7]), (base.ChildCount() == 9) ? GetInt(ref state, arguments[8]) : 0));
+			value.뽔(ref state, ref slot, Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateInt(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateDouble(ref state, dji[6]), EvaluateInt(ref state, dji[7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, dji[8]) : 0));
 		}
 
-		internal override double CalculateNumber(ref CalcEngine.CalcContext state)
+		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			return Compute(ref state, GetInt(ref state, arguments[0]), GetInt(ref state, arguments[1]), GetInt(ref state, arguments[2]), GetInt(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetDouble(ref state, arguments[5]), this.GetDouble(ref state, arguments[6]), GetInt(ref state, arguments[7]), (base.ChildCount() == 9) ? GetInt(ref state, arguments[8]) : 0);
+			return Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateInt(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateDouble(ref state, dji[6]), EvaluateInt(ref state, dji[7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, dji[8]) : 0);
 		}
 
 		internal double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int issue, int firstCoupon, double rate, double price, double redemption, int frequency, int basis)
 		{
 			if (!state.HasError)
 			{
-				bool date1904 = this.UsesDate1904();
+				bool date1904 = this.Use1904();
 				// Same ordering checks as for the price, plus a positive price. The yield is
 				// always found by the iterative solver.
-				if (!壔.CouponDate.IsValid((double)settlement, date1904) || !壔.CouponDate.IsValid((double)maturity, date1904) || !壔.CouponDate.IsValid((double)issue, date1904) || !壔.CouponDate.IsValid((double)firstCoupon, date1904) || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
+				if (!DateTimeUtil.IsInRange((double)settlement, date1904) || !DateTimeUtil.IsInRange((double)maturity, date1904) || !DateTimeUtil.IsInRange((double)issue, date1904) || !DateTimeUtil.IsInRange((double)firstCoupon, date1904) || issue >= settlement || settlement >= firstCoupon || firstCoupon >= maturity || rate < 0.0 || redemption <= 0.0 || price <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
 				{
 					state.Error = Num;
 				}
 				else
 				{
-					壔.CouponTerms terms = default(壔.CouponTerms);
-					if (TryGetTerms(ref state, settlement, maturity, issue, firstCoupon, frequency, (壔.CouponDate.DayCountBasis)basis, ref terms))
+					CouponTerms terms = default(CouponTerms);
+					if (TryGetTerms(ref state, settlement, maturity, issue, firstCoupon, frequency, (CouponDate.DayCountBasis)basis, ref terms))
 					{
 						double yield = 0.0;
 						yield = SolveYield(ref state, rate, price, redemption, ref terms);
-						return state.CheckNumber(yield);
+						return state.CheckResult(yield);
 					}
 					state.Error = Num;
 				}
@@ -805,7 +805,7 @@ internal partial class 壔
 			return 0.0;
 		}
 
-		internal override double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref 壔.CouponTerms terms)
+		internal override double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref CouponTerms terms)
 		{
 			return OddLastPrice.ComputePrice(ref state, rate, yield, redemption, ref terms);
 		}
@@ -813,28 +813,65 @@ internal partial class 壔
 
 	internal partial class OddLastAccrued : OddBondBase
 	{
-		internal OddLastAccrued(Calculator engine, 壔.FunctionTable.Definition definition, 壔.Formula2[] arguments, 壔.Formula2 owner, bool flag) : base(engine, definition, (壔.FunctionFlags)16512, arguments, owner, flag)
+		internal OddLastAccrued(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
-		internal override void Calculate(ref CalcEngine.CalcContext state, 壔.ResultBase result)
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((壔.匬)result).SetValue(CalculateNumber(ref state));
+			((匬)result).SetValue(EvaluateNumber(ref state));
 		}
 
-		internal override void CalculateFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
-			result.SetValue(this.Compute(ref state, this.GetInt(ref state, state.SegmentArray[index]), this.GetInt(ref state, state.SegmentArray[index + 1]), this.GetInt(ref state, state.SegmentArray[index + 2]), this.GetDouble(ref state, state.SegmentArray[index + 3]), this.GetDouble(ref state, state.SegmentArray[index + 4]), this.GetDouble(ref state, state.SegmentArray[index + 5]), this.GetInt(ref state, state.SegmentArray[index + 6]), (base.ChildCount() == 8) ? this.GetInt(ref state, state.SegmentArray[index + 7]) : 0));
+			result.SetValue(this.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateDouble(ref state, state.SegmentArray[index + 5]), EvaluateInt(ref state, state.SegmentArray[index + 6]), (base.ChildCount() == 8) ? EvaluateInt(ref state, state.SegmentArray[index + 7]) : 0));
 		}
 
-		internal override void CalculateValue(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value)
+		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value, ref double slot)
 		{
-			value.SetNumber(ref state, this.Compute(ref state, this.GetInt(ref state, arguments[0]), this.GetInt(ref state, arguments[1]), this.GetInt(ref state, arguments[2]), this.GetDouble(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetDouble(ref state, arguments[5]), this.GetInt(ref state, arguments[6]), (base.ChildCount() == 8) ? this.GetInt(ref state, arguments[7]) : 0));
+			value.뽔(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateInt(ref state, dji[6]), (base.ChildCount() == 8) ? EvaluateInt(ref state, dji[7]) : 0));
 		}
 
-		internal override double CalculateNumber(ref CalcEngine.CalcContext state)
+		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
 		{
-			return this.Compute(ref state, this.GetInt(ref state, arguments[0]), this.GetInt(ref state, arguments[1]), this.GetInt(ref state, arguments[2]), this.GetDouble(ref state, arguments[3]), this.GetDouble(ref state, arguments[4]), this.GetDouble(ref state, arguments[5]), this.GetInt(ref state, arguments[6]), (base.ChildCount() == 8) ? this.GetInt(ref state, arguments[7]) : 0);
+			return this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateInt(ref state, dji[6]), (base.ChildCount() == 8) ? EvaluateInt(ref state, dji[7]) : 0);
+		}
+
+		/// <summary>
+		/// The price of a bond with an odd last period (ODDLPRICE): dates ordered last interest <
+		/// settlement < maturity. No build holds it; written from its callers, with the terms of
+		/// the last-coupon TryGetTerms, as the function is documented.
+		/// </summary>
+		internal double Compute(ref CalcEngine.CalcContext state, int settlement, int maturity, int lastInterest, double rate, double yield, double redemption, int frequency, int basis)
+		{
+			if (!state.HasError)
+			{
+				bool date1904 = this.Use1904();
+				if (!DateTimeUtil.IsInRange((double)settlement, date1904) || !DateTimeUtil.IsInRange((double)maturity, date1904) || !DateTimeUtil.IsInRange((double)lastInterest, date1904) || lastInterest >= settlement || settlement >= maturity || rate < 0.0 || yield < 0.0 || redemption <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basis < 0 || basis > 4)
+				{
+					state.Error = Num;
+				}
+				else
+				{
+					CouponTerms terms = default(CouponTerms);
+					if (this.TryGetTerms(ref state, settlement, maturity, lastInterest, frequency, (CouponDate.DayCountBasis)basis, ref terms))
+					{
+						return state.CheckResult(this.PriceAt(ref state, rate, yield, redemption, ref terms));
+					}
+					state.Error = Num;
+				}
+			}
+			return 0.0;
+		}
+
+		/// <summary>
+		/// The redemption and the odd period's coupon (LastFraction periods) discounted over the
+		/// days left (FirstFraction periods) at simple interest, less the accrued interest (Rate).
+		/// </summary>
+		internal override double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref CouponTerms terms)
+		{
+			double coupon = 100.0 * rate / terms.Frequency;
+			return (redemption + terms.LastFraction * coupon) / (1.0 + terms.FirstFraction * yield / terms.Frequency) - terms.Rate * coupon;
 		}
 	}
 }

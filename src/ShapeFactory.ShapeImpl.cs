@@ -370,15 +370,15 @@ internal partial class ShapeFactory : IDrawingNode
                 {
                     double adjust = height - currentChildHeight;
 
-                    // Child edits are bracketed by Suspend/ResumeChildAnchors, and the group then
-                    // recomputes its own bounds from all children.
+                    // Child edits are bracketed by Suspend/ResumeChildAnchors; before the children
+                    // are made relative again the group recomputes its own bounds from all of them.
                     this._parentGroup.SuspendChildAnchors();
 
                     ShapeImpl.ChildAnchor childAnchor = _childAnchor;
                     childAnchor.Bottom = childAnchor.Bottom + adjust;
 
-                    this._parentGroup.ResumeChildAnchors();
                     this._parentGroup.UpdateGroupBounds();
+                    this._parentGroup.ResumeChildAnchors();
 
                     modified = true;
                 }
@@ -510,8 +510,8 @@ internal partial class ShapeFactory : IDrawingNode
                     childAnchor = _childAnchor;
                     childAnchor.Right = childAnchor.Right + adjust;
 
-                    this._parentGroup.ResumeChildAnchors();
                     this._parentGroup.UpdateGroupBounds();
+                    this._parentGroup.ResumeChildAnchors();
 
                     return true;
                 }
@@ -1039,8 +1039,8 @@ internal partial class ShapeFactory : IDrawingNode
                     childAnchor = _childAnchor;
                     childAnchor.Bottom = childAnchor.Bottom + adjust;
 
-                    this._parentGroup.ResumeChildAnchors();
                     this._parentGroup.UpdateGroupBounds();
+                    this._parentGroup.ResumeChildAnchors();
 
                     return true;
                 }
@@ -1276,8 +1276,8 @@ internal partial class ShapeFactory : IDrawingNode
                     ShapeImpl.ChildAnchor childAnchor = _childAnchor;
                     childAnchor.Right = childAnchor.Right + adjust;
 
-                    this._parentGroup.ResumeChildAnchors();
                     this._parentGroup.UpdateGroupBounds();
+                    this._parentGroup.ResumeChildAnchors();
 
                     modified = true;
                 }

@@ -6,10 +6,10 @@ internal partial class 坪
 	/// The workbook written as BIFF8 into the Workbook stream of a new compound file, in the order
 	/// the reader (Workbook.Biff.cs) reads it: the globals substream (BOF, CodePage, Window1 with
 	/// the active tab, DateMode, the fonts, number formats, cell formats and styles, a BoundSheet
-	/// record a sheet in tab order, the shared strings, EOF), then each sheet's substream (BOF,
-	/// Worksheet.Save, EOF), whose stream offset is then written into its BoundSheet record. As a
-	/// package save begins (BeginWrite), the shape factories first drop unused pictures and number
-	/// their shapes.
+	/// record a sheet in tab order, the drawing group, the shared strings, EOF), then each sheet's
+	/// substream (BOF, Worksheet.Save, EOF), whose stream offset is then written into its
+	/// BoundSheet record. As a package save begins (BeginWrite), the shape factories first drop
+	/// unused pictures and number their shapes.
 	/// </summary>
 	internal void SaveBiff(Stream stream)
 	{
@@ -93,6 +93,14 @@ internal partial class 坪
 			writer.WriteByte(writer.TextBuilder.Length());
 			writer.WriteByte(flags);
 			writer.WriteStringChars(ref writer.TextBuilder, writer.TextBuilder.Length(), flags);
+			writer.EndRecord();
+		}
+		ShapeFactory shapeFactory = drawings.뽔(WorkbookFormat.Biff);
+		if (shapeFactory != null)
+		{
+			// The sheets' shapes (ClientHandle.GetFactory) and their pictures.
+			writer.BeginRecord(BiffRecordStream.RecordType.MsoDrawingGroup);
+			shapeFactory.WriteDrawingGroup(writer.GetSheetDrawing());
 			writer.EndRecord();
 		}
 		sharedStrings.Save(writer);

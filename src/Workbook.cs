@@ -1271,10 +1271,17 @@ internal partial class 坪 : 鲴, IWorkbook
 	/// <summary>The workbook's short name.</summary>
 	public string Name => name;
 
-	/// <summary>Applies a formula update of the set to the formulas of the workbook's calculation chains.</summary>
+	/// <summary>
+	/// Applies a formula update of the set to the formulas of the workbook's calculation chains and
+	/// to each sheet's drawings, conditional formats and validations (Worksheet.ApplyToDrawings).
+	/// </summary>
 	internal void 뽔(壔.䳏 update)
 	{
 		VisitAll(update);
+		for (int i = 0; i < sheetCount; i++)
+		{
+			sheets[i].ApplyToDrawings(update);
+		}
 	}
 
 	/// <summary>Adds up the statistics of every cell column of every sheet (꼖.CollectStatistics).</summary>

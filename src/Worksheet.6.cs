@@ -870,6 +870,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 		borderResolver.Save(writer);
 
+		// The hyperlinks (cellRules) write no records here: no build holds the HLINK record
+		// writer (nor its reader, Decompiled.cs).
+
 		if (codeName.GetLength() != 0)
 		{
 			writer.BeginRecord(BiffRecordStream.RecordType.CodeName);

@@ -130,7 +130,7 @@ internal class SystemDrawingRenderContext : RenderContext
 	internal override void SetTag(object tag) => this.tag = tag;
 	internal override bool IsCompact() => false;
 	internal override void ApplyTextFormat(TextBlock format) => GetDevice().SetTextFormat(format);
-	internal override double MeasureTextFormat(TextBlock format) => format.TextHeight();
+	internal override double MeasureTextFormat(TextBlock format) => format.GetLineHeight(GetDevice());
 	internal override 더 CreatePathFill(IFillFormat fill, ShapeCanvas canvas, bool isOutline = false) => CreateFill(fill);
 	internal override 더 CreateOutlineFill(IFillFormat fill, ShapeGeometry outline, bool isOutline = false) => CreateFill(fill);
 	internal override 더 CreatePolygonFill(IFillFormat fill, 팥[] points, bool closed, bool isOutline = false) => CreateFill(fill);

@@ -1,0 +1,132 @@
+using System.Linq;
+using SpreadsheetGear;
+using SpreadsheetGear.Charts;
+using SpreadsheetGear.Shapes;
+using Xunit;
+
+[Collection("Factory")]
+public class FactoryDrawingTests
+{
+	[Fact]
+	public void FormattedCellsAreDrawnWithTheirShownTextAtTheirPlaces()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["A1"].Value = 1234.5;
+		cells["A1"].NumberFormat = "#,##0.00";
+		cells["B1"].Value = "Bold";
+		cells["B1"].Font.Bold = true;
+
+		// What the sheet's view does for one row of cells (the view's own paint is in no build):
+		// each cell is laid out from its value and format, measured and drawn by the row's list.
+		Worksheet worksheet = (Worksheet)sheet;
+		RenderDevice device = worksheet.getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		另 pass = new 另(new 啐(worksheet, new 儒(sheet, device)));
+		pass.Attach(context, null, false, false);
+		pass.Prepare(0);
+		䪵.CellLayoutList row = new 䪵.CellLayoutList();
+		int height = worksheet.GetRowHeightPixels(device, 0);
+		int[] lefts = new int[3];
+		for (int column = 0; column < 2; column++)
+		{
+			int width = pass.뽔(column);
+			lefts[column + 1] = lefts[column] + width;
+			pass.BeginCell(column, 0, height);
+			䪵 cell = row.뽔(pass, column);
+			cell.뽔(0, column);
+			cell.뽔(new 헹(lefts[column], 0, width, height));
+			cell.뽔(pass, cells[0, column], pass.종()[0, column]);
+			cell.뽔(pass, cells[0, column]);
+			cell.뽔(pass);
+		}
+		pass.쾗().InvalidateAll();
+		pass.쾗().Resolve(pass);
+		pass.BeginItem(new DefaultAppearance(), true);
+		row.뽔(pass, 0, 1);
+		pass.EndItem();
+
+		var texts = context.Drawn.Where(item => item.Operation == "Text").ToList();
+		Assert.Equal(new[] { "1,234.50", "Bold" }, texts.Select(item => item.Text));
+		Assert.InRange(texts[0].Bounds.숨(), lefts[0], lefts[1]);
+		Assert.InRange(texts[1].Bounds.숨(), lefts[1], lefts[2]);
+	}
+
+	[Fact]
+	public void ATextBoxAndAChartOnTheSheetAreDrawnWithTheirTextTitleAndColumns()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = 1.0;
+		sheet.Cells["A2"].Value = 2.0;
+		sheet.Cells["A3"].Value = 3.0;
+		IShape box = sheet.Shapes.AddTextBox(20, 20, 80, 30);
+		box.TextFrame.Characters.Text = "Note";
+		IShape chartShape = sheet.Shapes.AddChart(10, 80, 300, 200);
+		IChart chart = chartShape.Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.ChartType = ChartType.ColumnClustered;
+		chart.HasTitle = true;
+		chart.ChartTitle.Text = "Totals";
+
+		// Each shape is drawn by the off-screen shape host, placed on the sheet's pixel area.
+		RenderDevice device = ((Worksheet)sheet).getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		헹 boxBounds = PixelBounds(device, box);
+		헹 chartBounds = PixelBounds(device, chartShape);
+		new ChartShapeHost(box).Render(context, new 헹(0, 0, 2000, 2000), boxBounds);
+		new ChartShapeHost(chartShape).Render(context, new 헹(0, 0, 2000, 2000), chartBounds);
+
+		var note = context.Drawn.Single(item => item.Text == "Note");
+		Assert.Equal(boxBounds.숨(), note.Bounds.숨());
+		Assert.Equal(boxBounds.삾(), note.Bounds.삾());
+		var title = context.Drawn.Single(item => item.Text == "Totals");
+		Assert.InRange(title.Bounds.숨() + title.Bounds.쎒() / 2, chartBounds.숨() + chartBounds.쎒() / 2 - 2, chartBounds.숨() + chartBounds.쎒() / 2 + 2);
+		Assert.InRange(title.Bounds.삾(), chartBounds.삾(), chartBounds.삾() + chartBounds.식() / 4);
+		// The plot is drawn before the title and the legend: its three columns stand on one
+		// baseline inside the chart, as tall as 1, 2 and 3; the legend's key has their colour.
+		int titleIndex = context.Drawn.IndexOf(title);
+		var columns = context.Drawn.Take(titleIndex).Where(item => item.Operation == "FillShape").ToList();
+		var key = context.Drawn.Skip(titleIndex).Single(item => item.Operation == "FillShape");
+		Assert.Equal(3, columns.Count);
+		Assert.All(columns, column => Assert.Equal(key.Color, column.Color));
+		Assert.NotEqual(0, key.Color.ToArgb());
+		Assert.True(key.Bounds.식() > 0);
+		Assert.All(columns, column => Assert.True(chartBounds.삾(column.Bounds.숨(), column.Bounds.삾())));
+		Assert.All(columns, column => Assert.Equal(columns[0].Bounds.쀉(), column.Bounds.쀉()));
+		Assert.InRange(columns[1].Bounds.식(), 2 * columns[0].Bounds.식() - 2, 2 * columns[0].Bounds.식() + 2);
+		Assert.InRange(columns[2].Bounds.식(), 3 * columns[0].Bounds.식() - 2, 3 * columns[0].Bounds.식() + 2);
+	}
+
+	private static 헹 PixelBounds(RenderDevice device, IShape shape)
+	{
+		return new 헹(device.PointsToPixelsX(shape.Left), device.PointsToPixelsY(shape.Top), device.PointsToPixelsX(shape.Width), device.PointsToPixelsY(shape.Height));
+	}
+
+	[Fact]
+	public void APageSetupItsPrintAreaAndItsBreaksReadBackInPageOrder()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:H60"].Value = 1;
+		IPageSetup setup = sheet.PageSetup;
+		Assert.Equal(SpreadsheetGear.PageOrientation.Portrait, setup.Orientation);
+		setup.Orientation = SpreadsheetGear.PageOrientation.Landscape;
+		setup.LeftMargin = 36;
+		setup.TopMargin = 54;
+		setup.PrintArea = "$A$1:$H$60";
+		sheet.HPageBreaks.Add(sheet.Cells["A41"]);
+		sheet.HPageBreaks.Add(sheet.Cells["A21"]);
+		sheet.HPageBreaks.Add(sheet.Cells["C31:D31"]);
+		sheet.VPageBreaks.Add(sheet.Cells["E1"]);
+
+		Assert.Equal(SpreadsheetGear.PageOrientation.Landscape, setup.Orientation);
+		Assert.Equal(36.0, setup.LeftMargin);
+		Assert.Equal(54.0, setup.TopMargin);
+		Assert.Equal("$A$1:$H$60", setup.PrintArea);
+		// The breaks are kept in page order whatever order they were added in; each starts a page.
+		Assert.Equal(new[] { "$21:$21", "$31:$31", "$41:$41" }, Enumerable.Range(0, sheet.HPageBreaks.Count).Select(i => sheet.HPageBreaks[i].Location.Address));
+		Assert.Equal(PageBreakExtent.Full, sheet.HPageBreaks[1].Extent);
+		Assert.Equal("$E:$E", sheet.VPageBreaks[0].Location.Address);
+	}
+}
