@@ -12,6 +12,8 @@ internal abstract class ChartImageHost : IChartHost
 {
   private SpreadsheetGear.Charts.IChart chart;
 
+  private RenderDevice device;
+
   internal abstract RenderContext CreateRenderContext(RenderDevice device);
 
   internal ChartImageHost(SpreadsheetGear.Charts.IChart chart) => this.chart = chart;
@@ -24,6 +26,7 @@ internal abstract class ChartImageHost : IChartHost
   {
     沥.ChartAreaImpl chartArea = GetChartImpl().GetChartArea();
     ChartRenderer renderer = new ChartRenderer(this);
+    this.device = device;
     // The readable copy also sets the renderer's options to an image mode; V1's render pass takes
     // its state from the context (RenderContext.GetGraphicsState), so no option is set here.
     using (RenderContext context = CreateRenderContext(device))
@@ -62,7 +65,7 @@ internal abstract class ChartImageHost : IChartHost
 
   ShapeSelection2 IChartHost.GetSelection() => null;
 
-  RenderDevice IChartHost.GetMetrics() => null;
+  RenderDevice IChartHost.GetMetrics() => device;
 
   void IChartHost.Refresh()
   {

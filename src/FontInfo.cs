@@ -11,8 +11,9 @@ class FontInfo
 
 	private FontProperties fontProperties;
 
-	// FontManager keeps the XML "ls" (line spacing) in spaceMaxHeight and "bs" (baseline) in
-	// lineSpacingFactor (both constructors), so the line spacing is read from spaceMaxHeight.
+	// FontManager keeps the XML "ls" (line spacing) in spaceMaxHeight and "bs" (baseline, the
+	// ascent: its other constructor's ascent argument) in lineSpacingFactor, so the line spacing is
+	// read from spaceMaxHeight and the ascent from lineSpacingFactor.
 	internal double LineSpacing => Scale((double)fontManager.spaceMaxHeight);
 
 	internal int EmSize => fontManager.spaceMaxWidth;
@@ -33,7 +34,7 @@ class FontInfo
 
 	internal bool IsStrikeout => (Style & FontStyleFlags.Strikeout) != 0;
 
-	internal double Ascent => Scale((double)fontManager.ascentFactor);
+	internal double Ascent => Scale((double)fontManager.lineSpacingFactor);
 
 	internal double MaxHeight => Scale((double)fontManager.spaceMaxHeight);
 

@@ -1,9 +1,9 @@
 /// <summary>
-/// V1 搩 (V0 sg_켽, called in CoreGraphics.GetFont; no build declares it): the font a RenderDevice
-/// builds for a FontRecord, kept in the record's extra data (쑌). Written from its one caller,
-/// RenderDevice.GetCachedFont: ctor(device, font), 뽔() the font; the base fields 뽔/쀉 hold the
-/// zoom scale and dpiY it was built for, and 뽙 drops the font when the entry goes stale (the
-/// device's font cache shares it with every other record, so it is not released here).
+/// V1 搩 (V0 sg_켽, called in CoreGraphics.GetFont; readable copies CustomScales.cs and
+/// ConcreteTypeFace.cs): the font a RenderDevice builds for a FontRecord, kept in the record's
+/// extra data (쑌): ctor(device, font), 뽔() the font; the base fields 뽔/쀉 hold the zoom scale and
+/// dpiY it was built for. 뽙 is empty, as in both copies: the device's font cache shares the font
+/// with every other record.
 /// </summary>
 internal sealed class 搩 : 쑌
 {
@@ -22,6 +22,5 @@ internal sealed class 搩 : 쑌
 
 	internal override void 뽙()
 	{
-		font = null;
 	}
 }

@@ -11,7 +11,8 @@ internal partial class 壔
 	/// (CustomFunctionCall). No build holds these functions; written from the id-255 factory path
 	/// (ResolveNamedFunction), as the functions are documented to behave. Create also makes the
 	/// add-in nodes another build holds (Formula.WorkdayFunctions.cs) and those of the coupon and
-	/// bond functions (FormulaFunctions.2.cs, FunctionLibrary.cs).
+	/// bond functions (FormulaFunctions.2.cs, FunctionLibrary.cs) and of the collecting functions
+	/// of Formula.CollectingFunctions.cs.
 	/// </summary>
 	internal sealed class AddInFunctionCall : CustomFunctionCall
 	{
@@ -49,6 +50,8 @@ internal partial class 壔
 				return new CouponCountFunction(engine, kind, arguments, nameNode, book.Date1904);
 			case CalcEngine.ATFuncNum.COUPPCD:
 				return new PreviousCouponDateFunction(engine, kind, arguments, nameNode, book.Date1904);
+			case CalcEngine.ATFuncNum.ACCRINT:
+				return new AccruedInterestFunction(engine, kind, arguments, nameNode, book.Date1904);
 			case CalcEngine.ATFuncNum.ACCRINTM:
 				return new AccruedInterestMaturityFunction(engine, kind, arguments, nameNode, book.Date1904);
 			case CalcEngine.ATFuncNum.CUMIPMT:
@@ -56,15 +59,24 @@ internal partial class 壔
 			case CalcEngine.ATFuncNum.CUMPRINC:
 				return new CumulativePrincipalFunction(engine, kind, arguments, nameNode);
 			case CalcEngine.ATFuncNum.PRICE:
-				return new OddFirstPrice(engine, kind, arguments, nameNode, book.Date1904);
+				return new PriceFunction(engine, kind, arguments, nameNode, book.Date1904);
 			case CalcEngine.ATFuncNum.YIELD:
-				return new OddFirstYield(engine, kind, arguments, nameNode, book.Date1904);
+				return new YieldFunction(engine, kind, arguments, nameNode, book.Date1904);
 			case CalcEngine.ATFuncNum.ODDFPRICE:
-				return new OddLastPrice(engine, kind, arguments, nameNode, book.Date1904);
+				return new OddFirstPriceFunction(engine, kind, arguments, nameNode, book.Date1904);
 			case CalcEngine.ATFuncNum.ODDFYIELD:
-				return new OddLastYield(engine, kind, arguments, nameNode, book.Date1904);
+				return new OddFirstYieldFunction(engine, kind, arguments, nameNode, book.Date1904);
 			case CalcEngine.ATFuncNum.ODDLPRICE:
-				return new OddLastAccrued(engine, kind, arguments, nameNode, book.Date1904);
+				return new OddLastPriceFunction(engine, kind, arguments, nameNode, book.Date1904);
+			case CalcEngine.ATFuncNum.MODE_MULT:
+				return new ModeListFunction(engine, kind, arguments, nameNode);
+			case CalcEngine.ATFuncNum.PERCENTILE_EXC:
+			case CalcEngine.ATFuncNum.PERCENTILE_INC:
+			case CalcEngine.ATFuncNum.QUARTILE_EXC:
+			case CalcEngine.ATFuncNum.QUARTILE_INC:
+				return new PercentileFunction(engine, kind, arguments, nameNode, (int)function);
+			case CalcEngine.ATFuncNum.Z_TEST:
+				return new TStatisticFunction(engine, kind, arguments, nameNode);
 			case CalcEngine.ATFuncNum.BIN2DEC:
 			case CalcEngine.ATFuncNum.BIN2HEX:
 			case CalcEngine.ATFuncNum.BIN2OCT:

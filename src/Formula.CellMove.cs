@@ -117,8 +117,9 @@ internal partial class 壔
 
 		/// <summary>
 		/// Moves first..last along one axis: edges in start..end move by offset; with a negative
-		/// offset the band start+offset..start-1 is deleted and an edge in it goes to the band's
-		/// border (clipped). Edges pushed past max stop there (clipped).
+		/// offset the band start..start-offset-1 is deleted (as the sheet's stores take it: what
+		/// lands before start was in it) and an edge in it goes to the band's border (clipped).
+		/// Edges pushed past max stop there (clipped).
 		/// </summary>
 		private static bool MoveSpan(ref int first, ref int last, int start, int end, int offset, int max, out bool firstClipped, out bool lastClipped)
 		{
@@ -128,20 +129,20 @@ internal partial class 壔
 			if (first >= start && first <= end)
 			{
 				newFirst = first + offset;
-			}
-			else if (offset < 0 && first >= start + offset && first < start)
-			{
-				newFirst = start + offset;
-				firstClipped = true;
+				if (newFirst < start)
+				{
+					newFirst = start;
+					firstClipped = true;
+				}
 			}
 			if (last >= start && last <= end)
 			{
 				newLast = last + offset;
-			}
-			else if (offset < 0 && last >= start + offset && last < start)
-			{
-				newLast = start + offset - 1;
-				lastClipped = true;
+				if (newLast < start)
+				{
+					newLast = start - 1;
+					lastClipped = true;
+				}
 			}
 			if (newFirst > max)
 			{

@@ -1,17 +1,19 @@
 using SpreadsheetGear;
 
 // The statistical functions of the readable Functions.2.cs that V1's function factory (Calculation.cs) does
-// not name (T statistic, MODE.MULT, PERCENTILE/QUARTILE and their variants), moved here whole: functions made
-// by name, in the other build's constructor form.
+// not name (Z.TEST's statistic, MODE.MULT, the PERCENTILE/QUARTILE .INC/.EXC variants), moved here: functions
+// made by name (AddInFunctionCall.Create). The readable QuartileFunction (plain QUARTILE, whose node V1's
+// factory makes as RankedStatisticFunction) stays out.
 internal partial class 壔
 {
 	/// <summary>
-	/// One-sample test statistic, sqrt(n)*(x - mean)/sigma. When no sigma argument is given, sigma
-	/// is the sample standard deviation.
+	/// Z.TEST: the standard normal distribution of the one-sample statistic sqrt(n)*(x - mean)/sigma
+	/// (the one-tailed probability). When no sigma argument is given, sigma is the sample standard
+	/// deviation.
 	/// </summary>
-	internal sealed class TStatisticFunction : FunctionBase
+	internal sealed class TStatisticFunction : CustomFunctionCall
 	{
-		internal TStatisticFunction(CalcEngine A_0, ComparisonFunction.Creator A_1, 壔.Formula2[] A_2, 壔.Formula2 A_3) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
+		internal TStatisticFunction(CalcEngine A_0, 儍.쀉 A_1, Formula2[] A_2, Formula2 A_3) : base(A_0, A_1, A_2, A_3)
 		{
 		}
 		/// <summary>
@@ -63,28 +65,28 @@ internal partial class 壔
 			}
 			A_0.Stats.EvaluateSum2 += A_0.Stats.EvaluateSum * A_0.Stats.EvaluateSum;
 		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, 凇 A_1)
 		{
-			base.Arguments[0].Calc(ref A_0, A_1);
+			dji[0].Calc(ref A_0, A_1);
 			A_0.PushSlot();
-			壔.凇 value = A_0.ActiveSegment;
-			base.Arguments[1].Calc(ref A_0, value);
-			壔.凇 a_ = null;
+			凇 value = A_0.ActiveSegment;
+			dji[1].Calc(ref A_0, value);
+			凇 a_ = null;
 			if (this.ChildCount() == 3)
 			{
 				A_0.PushSlot();
 				a_ = A_0.ActiveSegment;
-				base.Arguments[2].Calc(ref A_0, a_);
+				dji[2].Calc(ref A_0, a_);
 			}
 			this.Process(ref A_0, A_1, value, a_, A_1);
 			// Pops the scratch values pushed for the second and optional third arguments.
 			A_0.PopSlots(this.ChildCount() - 1);
 		}
-		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 壔.匬 A_2)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 匬 A_2)
 		{
 			this.Process(ref A_0, A_0.SegmentArray[A_1], A_0.SegmentArray[A_1 + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_1 + 2] : null, A_2);
 		}
-		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 凇 A_1)
 		{
 			// The slow path is needed only when some argument can yield an array or a jump is in
 			// progress. Otherwise it is a plain scalar Calc.
@@ -93,8 +95,8 @@ internal partial class 壔
 				bool wasJumping = A_0.IsJumping();
 				int calcStackIndex = A_0.SegmentIndex;
 				A_0.PushSlot();
-				壔.凇 a_ = A_0.ActiveSegment;
-				base.Arguments[0].Calc(ref A_0, a_);
+				凇 a_ = A_0.ActiveSegment;
+				dji[0].Calc(ref A_0, a_);
 				// An error or early result from the first argument short-circuits before any other
 				// argument is evaluated.
 				if (A_0.HasError)
@@ -105,8 +107,8 @@ internal partial class 壔
 					return;
 				}
 				A_0.PushSlot();
-				壔.凇 a_2 = A_0.ActiveSegment;
-				壔.Formula2 function = base.Arguments[1];
+				凇 a_2 = A_0.ActiveSegment;
+				Formula2 function = dji[1];
 				if (function.NeedsArrayCalc())
 				{
 					function.CalcArray(ref A_0, a_2);
@@ -115,12 +117,12 @@ internal partial class 壔
 				{
 					function.Calc(ref A_0, a_2);
 				}
-				bool flag = IsArrayResult(ref A_0, base.Arguments[1], a_2);
+				bool flag = IsArrayResult(ref A_0, dji[1], a_2);
 				if (this.ChildCount() == 3)
 				{
 					A_0.PushSlot();
-					壔.凇 a_3 = A_0.ActiveSegment;
-					function = base.Arguments[2];
+					凇 a_3 = A_0.ActiveSegment;
+					function = dji[2];
 					if (function.NeedsArrayCalc())
 					{
 						function.CalcArray(ref A_0, a_3);
@@ -129,7 +131,7 @@ internal partial class 壔
 					{
 						function.Calc(ref A_0, a_3);
 					}
-					if (IsArrayResult(ref A_0, base.Arguments[1], a_3))
+					if (IsArrayResult(ref A_0, dji[1], a_3))
 					{
 						flag = true;
 					}
@@ -163,9 +165,9 @@ internal partial class 壔
 		{
 			return A_0 != 0;
 		}
-		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, 壔.凇 A_3, 壔.匬 A_4)
+		private void Process(ref CalcEngine.CalcContext A_0, 凇 A_1, 凇 A_2, 凇 A_3, 匬 A_4)
 		{
-			壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
+			Formula2 previousFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 			double num = A_0.Stats.EvaluateSum;
 			double num2 = A_0.Stats.EvaluateSum2;
@@ -193,13 +195,13 @@ internal partial class 壔
 					// which keeps the division finite.
 					if (A_0.Stats.EvaluateSum2 >= 2.2250738585072014E-308 && A_0.Stats.EvaluateSum2 <= 1.7976931348623157E+308)
 					{
-						A_4.SetNumber(ref A_0, Functions.ProcessResult(System.Math.Sqrt(num5) * (num6 - A_0.Stats.EvaluateSum) / System.Math.Sqrt(A_0.Stats.EvaluateSum2 / (double)(num5 - 1))));
+						A_4.SetNumber(ref A_0, StandardNormalDistribution(System.Math.Sqrt(num5) * (num6 - A_0.Stats.EvaluateSum) / System.Math.Sqrt(A_0.Stats.EvaluateSum2 / (double)(num5 - 1))));
 						done = true;
 					}
 				}
 				else
 				{
-					A_4.SetNumber(ref A_0, Functions.ProcessResult(System.Math.Sqrt(num5) * (num6 - A_0.Stats.EvaluateSum) / A_3.ToNumber(ref A_0)));
+					A_4.SetNumber(ref A_0, StandardNormalDistribution(System.Math.Sqrt(num5) * (num6 - A_0.Stats.EvaluateSum) / A_3.ToNumber(ref A_0)));
 					done = true;
 				}
 			}
@@ -218,9 +220,9 @@ internal partial class 壔
 	/// <summary>
 	/// Returns every value that shares the highest frequency, as a single column.
 	/// </summary>
-	internal sealed class ModeListFunction : FunctionBase
+	internal sealed class ModeListFunction : CustomFunctionCall
 	{
-		internal ModeListFunction(CalcEngine A_0, ComparisonFunction.Creator A_1, 壔.Formula2[] A_2, 壔.Formula2 A_3) : base(A_0, A_1, FunctionFlags.CollectsValues, A_2, A_3)
+		internal ModeListFunction(CalcEngine A_0, 儍.쀉 A_1, Formula2[] A_2, Formula2 A_3) : base(A_0, A_1, A_2, A_3)
 		{
 		}
 		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
@@ -231,11 +233,11 @@ internal partial class 壔
 		{
 			this.PostProcess(ref A_0, 0.0);
 		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, 凇 A_1)
 		{
 			this.Process(ref A_0, false, A_1);
 		}
-		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 凇 A_1)
 		{
 			this.Process(ref A_0, true, A_1);
 		}
@@ -244,7 +246,7 @@ internal partial class 壔
 			if (this.IsJumpAble(ref A_0, true))
 			{
 				A_0.Stats.BeginScope();
-				壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
+				Formula2 previousFunction = A_0.Stats.CurrentFunction;
 				StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 				int frequencyCount = A_0.Stats.FrequencyCount();
 				int evaluations = A_0.Stats.Evaluations();
@@ -253,7 +255,7 @@ internal partial class 壔
 				A_0.Stats.CurrentFunction = this;
 				A_0.Stats.EvaluateCount = 0;
 				this.EvaluateJumpArguments(ref A_0, 1);
-				壔.凇 value = A_0.ActiveSegment;
+				凇 value = A_0.ActiveSegment;
 				this.Process(ref A_0, evaluations, value);
 				A_0.Stats.EvaluateCount = evaluateCount;
 				A_0.Stats.SetFrequencyCount(frequencyCount);
@@ -263,10 +265,10 @@ internal partial class 壔
 				A_0.Stats.EndScope();
 			}
 		}
-		private void Process(ref CalcEngine.CalcContext A_0, bool A_1, 壔.凇 A_2)
+		private void Process(ref CalcEngine.CalcContext A_0, bool A_1, 凇 A_2)
 		{
 			A_0.Stats.BeginScope();
-			壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
+			Formula2 previousFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 			int frequencyCount = A_0.Stats.FrequencyCount();
 			int evaluations = A_0.Stats.Evaluations();
@@ -282,7 +284,7 @@ internal partial class 壔
 			{
 				for (int i = 0; i < this.ChildCount(); i++)
 				{
-					base.Arguments[i].CollectValues(ref A_0);
+					dji[i].CollectValues(ref A_0);
 				}
 			}
 			this.Process(ref A_0, evaluations, A_2);
@@ -297,7 +299,7 @@ internal partial class 壔
 		/// First pass finds the top frequency and how many entries share it. A new maximum resets
 		/// the tie count to 1. If no value occurs twice, the result is #N/A.
 		/// </summary>
-		private void Process(ref CalcEngine.CalcContext A_0, int A_1, 壔.凇 A_2)
+		private void Process(ref CalcEngine.CalcContext A_0, int A_1, 凇 A_2)
 		{
 			int evaluateCount = A_0.Stats.EvaluateCount;
 			int num = -1;
@@ -323,13 +325,13 @@ internal partial class 壔
 			{
 				// The output column has exactly num3 rows, filled in the order the values were
 				// collected.
-				A_2.SetArray(num3, 1);
+				剼 values = A_2.삾(num3, 1);
 				int num6 = 0;
 				for (int j = 0; j < evaluateCount; j++)
 				{
 					if (flags[num4 + j] == num2)
 					{
-						A_2.GetArray().GetItem(num6++, 0).SetValue(A_0.Stats.EvaluationStack()[A_0.Stats.Evaluations() - evaluateCount + j]);
+						values.뽔(values.삾(num6++, 0)).SetValue(A_0.Stats.EvaluationStack()[A_0.Stats.Evaluations() - evaluateCount + j]);
 					}
 				}
 				return;
@@ -338,14 +340,15 @@ internal partial class 壔
 		}
 	}
 	/// <summary>
-	/// Percentile and quartile. Value 186 or 187 of variantCode turns the second argument from a
-	/// quarter number into a fraction. Value 187 or 177 selects position p*(n-1); the rest use
+	/// Percentile and quartile. QUARTILE.EXC or QUARTILE.INC as variantCode (CalcEngine.ATFuncNum)
+	/// turns the second argument from a quarter number into a fraction. QUARTILE.INC or
+	/// PERCENTILE.INC selects position p*(n-1); the rest use
 	/// p*(n+1)-1.
 	/// </summary>
-	internal sealed class PercentileFunction : FunctionBase
+	internal sealed class PercentileFunction : CustomFunctionCall
 	{
 		private int variantCode;
-		internal PercentileFunction(CalcEngine A_0, ComparisonFunction.Creator A_1, 壔.Formula2[] A_2, 壔.Formula2 A_3, int A_4) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
+		internal PercentileFunction(CalcEngine A_0, 儍.쀉 A_1, Formula2[] A_2, Formula2 A_3, int A_4) : base(A_0, A_1, A_2, A_3)
 		{
 			this.variantCode = A_4;
 		}
@@ -365,28 +368,28 @@ internal partial class 壔
 		{
 			A_0.Stats.NextStatistical();
 		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
+		internal override void Calc(ref CalcEngine.CalcContext A_0, 凇 A_1)
 		{
-			base.Arguments[0].Calc(ref A_0, A_1);
+			dji[0].Calc(ref A_0, A_1);
 			A_0.PushSlot();
-			壔.凇 value = A_0.ActiveSegment;
-			base.Arguments[1].Calc(ref A_0, value);
+			凇 value = A_0.ActiveSegment;
+			dji[1].Calc(ref A_0, value);
 			this.Process(ref A_0, A_1, value, A_1);
 			A_0.PopSlot();
 		}
-		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 壔.匬 A_2)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 匬 A_2)
 		{
 			this.Process(ref A_0, A_0.SegmentArray[A_1], A_0.SegmentArray[A_1 + 1], A_2);
 		}
-		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
+		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 凇 A_1)
 		{
-			this.Process(ref A_0, A_1, base.Arguments[0], base.Arguments[1]);
+			this.Process(ref A_0, A_1, dji[0], dji[1]);
 		}
 		internal override void OnJump(ref CalcEngine.CalcContext A_0)
 		{
 			if (this.IsJumpAble(ref A_0, true))
 			{
-				壔.凇 value = A_0.ActiveSegment;
+				凇 value = A_0.ActiveSegment;
 				this.Process(ref A_0, value, A_0.SegmentArray[A_0.SegmentIndex + 1], value);
 			}
 		}
@@ -395,19 +398,54 @@ internal partial class 壔
 			return A_0 == 1;
 		}
 		/// <summary>
-		/// Reads the collected values by position, so the percentile lookup and the interpolation
-		/// assume they are in ascending order.
+		/// CalcArray's path (no build holds it; written from its caller, as TStatisticFunction's
+		/// CalcArray spreads): the values, then the fraction evaluated for an array; a fraction that
+		/// is an array spreads the function over its items, else the one percentile.
 		/// </summary>
-		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, 壔.匬 A_3)
+		private void Process(ref CalcEngine.CalcContext A_0, 凇 A_1, Formula2 A_2, Formula2 A_3)
+		{
+			bool wasJumping = A_0.IsJumping();
+			int calcStackIndex = A_0.SegmentIndex;
+			A_0.PushSlot();
+			凇 list = A_0.ActiveSegment;
+			A_2.Calc(ref A_0, list);
+			A_0.PushSlot();
+			凇 fraction = A_0.ActiveSegment;
+			if (A_3.NeedsArrayCalc())
+			{
+				A_3.CalcArray(ref A_0, fraction);
+			}
+			else
+			{
+				A_3.Calc(ref A_0, fraction);
+			}
+			if (IsArrayResult(ref A_0, A_3, fraction))
+			{
+				this.UpdateJumpOperators(ref A_0, calcStackIndex + 1, false);
+				A_1.SetOperator(ref A_0, A_0.SegmentArray[calcStackIndex + 1], false);
+			}
+			else
+			{
+				this.Process(ref A_0, list, fraction, (匬)A_1);
+			}
+			A_0.PopSlots(A_0.SegmentIndex - calcStackIndex);
+			A_0.RestoreIsJumping(wasJumping);
+		}
+		/// <summary>
+		/// Sorts the values it collected (from the evaluation stack's height at entry) and reads
+		/// them by position for the percentile lookup and the interpolation.
+		/// </summary>
+		private void Process(ref CalcEngine.CalcContext A_0, 凇 A_1, 凇 A_2, 匬 A_3)
 		{
 			if (A_0.HasError)
 			{
 				A_3.SetValue(A_0.Error);
 				return;
 			}
-			壔.Formula2 previousFunction = A_0.Stats.CurrentFunction;
+			Formula2 previousFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
 			int evaluations = A_0.Stats.Evaluations();
+			A_0.Stats.BeginScope();
 			A_0.Stats.Mode = StatsContext.EvalMode.Statistics;
 			A_0.Stats.CurrentFunction = this;
 			A_1.CalcArrayValue(ref A_0);
@@ -417,18 +455,19 @@ internal partial class 壔
 			if (num != 0 && A_0.IsSuccess())
 			{
 				double[] evaluationStack = A_0.Stats.EvaluationStack();
-				if (this.variantCode == 187 || this.variantCode == 186)
+				System.Array.Sort(evaluationStack, evaluations, num);
+				if (this.variantCode == (int)CalcEngine.ATFuncNum.QUARTILE_INC || this.variantCode == (int)CalcEngine.ATFuncNum.QUARTILE_EXC)
 				{
 					if (num2 >= 0.0 && num2 <= 4.0)
 					{
-						// The quarter number is rounded first, then scaled: 3 becomes 0.75. A
+						// The quarter number is truncated first, then scaled: 3 becomes 0.75. A
 						// quarter outside 0..4 stays unscaled and fails the 0..1 check below.
-						num2 = A_0.ExcelRound(num2) * 0.25;
+						num2 = A_0.TruncateToInt(num2) * 0.25;
 					}
 				}
 				if (num2 >= 0.0 && num2 <= 1.0)
 				{
-					if (this.variantCode == 187 || this.variantCode == 177)
+					if (this.variantCode == (int)CalcEngine.ATFuncNum.QUARTILE_INC || this.variantCode == (int)CalcEngine.ATFuncNum.PERCENTILE_INC)
 					{
 						// For example, with n=5 and p=0.3, the first formula gives 1.2, which
 						// interpolates 20% of the way from index 1 to index 2. The second gives
@@ -442,6 +481,7 @@ internal partial class 壔
 					}
 					double num3 = System.Math.Floor(num2);
 					int num4 = (int)num3;
+					int item = evaluations + num4;
 					if (num3 >= 0.0 && num3 < (double)(num - 1))
 					{
 						double num5 = num2 - num3;
@@ -449,16 +489,16 @@ internal partial class 壔
 						// treated as exact, so no interpolation happens.
 						if (num5 <= num2 * 2.220446049250313E-16)
 						{
-							A_3.SetValue(evaluationStack[num4]);
+							A_3.SetValue(evaluationStack[item]);
 						}
 						else
 						{
-							A_3.SetNumber(ref A_0, evaluationStack[num4] + (evaluationStack[num4 + 1] - evaluationStack[num4]) * num5);
+							A_3.SetNumber(ref A_0, evaluationStack[item] + (evaluationStack[item + 1] - evaluationStack[item]) * num5);
 						}
 					}
-					else if (num4 == num - 1 && MathFunctions.SpecialRound(ref num2, ref num3) == 0)
+					else if (num4 == num - 1 && global::MathUtil.Compare(ref num2, ref num3) == 0)
 					{
-						A_3.SetValue(evaluationStack[num4]);
+						A_3.SetValue(evaluationStack[item]);
 					}
 					else
 					{
@@ -479,34 +519,6 @@ internal partial class 壔
 			A_0.Stats.Mode = evalMode;
 			A_0.Stats.CurrentFunction = previousFunction;
 			A_0.Stats.EndScope();
-		}
-	}
-	internal sealed partial class QuartileFunction : FunctionBase
-	{
-		private int quartileMode;
-		internal QuartileFunction(CalcEngine A_0, ComparisonFunction.Creator A_1, 壔.Formula2[] A_2, 壔.Formula2 A_3, int A_4) : base(A_0, A_1, FunctionFlags.CollectsValues | FunctionFlags.ScalarResult, A_2, A_3)
-		{
-			this.quartileMode = A_4;
-		}
-		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, Worksheet.ArrayGuard[] A_1, int A_2, int A_3)
-		{
-			A_0.Stats.AddValues(A_1, A_2, A_3);
-		}
-		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, double[] A_1, int A_2, int A_3)
-		{
-			A_0.Stats.AddValues(A_1, A_2, A_3);
-		}
-		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
-		{
-			A_0.Stats.NextStatistical(A_1);
-		}
-		internal override void PostProcess(ref CalcEngine.CalcContext A_0)
-		{
-			A_0.Stats.NextStatistical();
-		}
-		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
-		{
-			this.Process(ref A_0, A_1);
 		}
 	}
 }

@@ -165,6 +165,19 @@ internal partial class 壔
 				return new 壔.AreaReferencePtg(this);
 			}
 
+			/// <summary>
+			/// The links' records of a binary workbook's globals (坪.SaveBiff), each link numbered in
+			/// write order (the ExternSheet entries name their book by that number).
+			/// </summary>
+			internal void WriteBiff(BiffRecordStream writer)
+			{
+				xo state = new xo();
+				state.쓹 = writer;
+				state.dua = 0;
+				state.엀 = this;
+				this.ForEachOrdered(new Action<壔.AreaReferencePtg>(state.쐲));
+			}
+
 			private sealed partial class xo
 			{
 				/// <summary>The stream the links are written to.</summary>
@@ -176,9 +189,10 @@ internal partial class 壔
 				/// <summary>The pool whose links are written.</summary>
 				internal 壔.AreaReferencePtg.xa 엀;
 
-#if CALC_UNCALLED_READABLE
-				// Uncalled: nothing makes an xo (the binary writer of the link records, V4); it names V4
-				// members of the link (쬱, dtc, 칍) that no V1 file declares.
+				/// <summary>
+				/// The link's SupBook record (xa.WriteBiff, the binary workbook's globals), then its
+				/// external names and the cached values of its sheets.
+				/// </summary>
 				internal void 쐲(壔.AreaReferencePtg link)
 				{
 					BiffRecordStream writer = this.쓹;
@@ -190,7 +204,7 @@ internal partial class 壔
 					int sheetCount = link.GetSheetCount();
 					writer.BeginRecord(BiffRecordStream.RecordType.SupBook);
 					writer.WriteUInt16(sheetCount);
-					// Links for which 춆() holds get one marker value instead of a path and
+					// Links for which 왦() holds get one marker value instead of a path and
 					// sheet names. They also never get cached values below.
 					if (link.왦())
 					{
@@ -206,16 +220,19 @@ internal partial class 壔
 						int length;
 						if (link.쬱())
 						{
+#if CALC_UNCALLED_READABLE
+							// A DDE or OLE link's topic (V4 dtc); V1's links are workbook links only.
 							link.dtc.엀(ref writer.TextBuilder);
+#endif
 						}
 						else
 						{
-							text = link.칍().읎();
+							text = link.GetPath();
 							length = text.Length();
 							int i = 0;
-							// flag starts from 정() and is also set by any encoding done below.
-							// When set, one marker unit precedes the text.
-							flag = link.셳();
+							// flag is set by any encoding done below. When set, one marker unit
+							// precedes the text. (V4 started it from a flag of the link that V1's
+							// links do not hold.)
 							char c = (length == 0) ? '\0' : this.엀.GetCulture().ToUpper(text.CharAt(0));
 							if (length >= 3 && c >= 'A' && c <= 'Z' && text.CharAt(1) == ':' && text.CharAt(2) == '\\')
 							{
@@ -298,6 +315,10 @@ internal partial class 壔
 						nameWriter.index = 0;
 						names.ForEachOrdered(new Action<壔.䭥>(nameWriter.Write));
 					}
+#if CALC_UNCALLED_READABLE
+					// The cached values (Xct and its Crn records) of a closed book's sheets: V1's
+					// sheet values (戅) hold no binary writer of the Crn records (V3 copy:
+					// WriteBinaryRows, Worksheet.18.2.cs).
 					if (!link.왦() && this.엀.GetWorkbook().SaveLinkValues)
 					{
 						// Sheets without values are skipped, but k still writes the original
@@ -319,8 +340,8 @@ internal partial class 壔
 							}
 						}
 					}
-				}
 #endif
+				}
 			}
 
 			private sealed class NameWriter

@@ -27,10 +27,30 @@ internal partial class 壔
             return base.壔(other) && ((DateBasedFunction)other).date1904 == date1904;
         }
     }
-    internal partial class BondPriceFunction : DateBasedFunction
+    internal partial class AccruedInterestFunction : DateBasedFunction
     {
-        internal BondPriceFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
+        internal AccruedInterestFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(engine, kind, arguments, parent, option)
         {
+        }
+
+        internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
+        {
+            ((匬)result).SetValue(this.EvaluateNumber(ref state));
+        }
+
+        internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
+        {
+            cell.뽔(ref state, ref slot, this.EvaluateNumber(ref state));
+        }
+
+        /// <summary>
+        /// ACCRINT(issue, first interest, settlement, rate, par, frequency [, basis [, calc
+        /// method]]): par 1000 where empty, basis 0 and accrual from issue where omitted. No build
+        /// holds the evaluators; written as the siblings' (AccruedInterestMaturityFunction).
+        /// </summary>
+        internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
+        {
+            return this.ComputeAccruedInterest(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4], 1000.0), EvaluateInt(ref state, dji[5]), (this.ChildCount() <= 6) ? 0 : EvaluateInt(ref state, dji[6]), this.ChildCount() <= 7 || EvaluateBool(ref state, dji[7]));
         }
 
         /// <summary>

@@ -510,9 +510,9 @@ internal partial class 壔
 		}
 	}
 
-	internal class OddFirstPrice : OddBondBase
+	internal class PriceFunction : OddBondBase
 	{
-		internal OddFirstPrice(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal PriceFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
@@ -599,9 +599,9 @@ internal partial class 壔
 		}
 	}
 
-	internal class OddFirstYield : OddBondBase
+	internal class YieldFunction : OddBondBase
 	{
-		internal OddFirstYield(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal YieldFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
@@ -676,13 +676,13 @@ internal partial class 壔
 
 		internal override double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref CouponTerms terms)
 		{
-			return OddFirstPrice.ComputePrice(ref state, rate, yield, redemption, ref terms);
+			return PriceFunction.ComputePrice(ref state, rate, yield, redemption, ref terms);
 		}
 	}
 
-	internal class OddLastPrice : OddBondBase
+	internal class OddFirstPriceFunction : OddBondBase
 	{
-		internal OddLastPrice(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal OddFirstPriceFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
@@ -753,9 +753,9 @@ internal partial class 壔
 		}
 	}
 
-	internal class OddLastYield : OddBondBase
+	internal class OddFirstYieldFunction : OddBondBase
 	{
-		internal OddLastYield(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal OddFirstYieldFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 
@@ -807,13 +807,13 @@ internal partial class 壔
 
 		internal override double PriceAt(ref CalcEngine.CalcContext state, double rate, double yield, double redemption, ref CouponTerms terms)
 		{
-			return OddLastPrice.ComputePrice(ref state, rate, yield, redemption, ref terms);
+			return OddFirstPriceFunction.ComputePrice(ref state, rate, yield, redemption, ref terms);
 		}
 	}
 
-	internal partial class OddLastAccrued : OddBondBase
+	internal partial class OddLastPriceFunction : OddBondBase
 	{
-		internal OddLastAccrued(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
+		internal OddLastPriceFunction(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 owner, bool flag) : base(engine, kind, arguments, owner, flag)
 		{
 		}
 

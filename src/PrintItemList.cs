@@ -11,11 +11,11 @@ using SpreadsheetGear.Shapes;
 /// </summary>
 internal class PrintItemList
 {
-	private readonly sg_삷 context;
+	private readonly PrintContext context;
 
-	private readonly List<sg_샂> items;
+	private readonly List<PagePrinter> items;
 
-	private sg_샂 currentItem;
+	private PagePrinter currentItem;
 
 	private int currentIndex;
 
@@ -32,10 +32,10 @@ internal class PrintItemList
 
 	internal IPageSetup GetPageSetup()
 	{
-		return GetCurrentItem().뼕();
+		return GetCurrentItem().GetPageSetup();
 	}
 
-	internal sg_샂 GetCurrentItem()
+	internal PagePrinter GetCurrentItem()
 	{
 		return currentItem;
 	}
@@ -45,7 +45,7 @@ internal class PrintItemList
 		return items.Count;
 	}
 
-	internal sg_삷 GetContext()
+	internal PrintContext GetContext()
 	{
 		return context;
 	}
@@ -55,15 +55,15 @@ internal class PrintItemList
 		return pageCount;
 	}
 
-	internal PrintItemList(sg_삷 context)
+	internal PrintItemList(PrintContext context)
 	{
 		this.context = context;
-		items = new List<sg_샂>();
+		items = new List<PagePrinter>();
 	}
 
 	internal 坪 GetWorkbook()
 	{
-		return items[0].뻴();
+		return items[0].GetWorkbookImpl();
 	}
 
 	internal string GetWorkbookName()
@@ -79,7 +79,7 @@ internal class PrintItemList
 	internal void Reset()
 	{
 		GetWorkbook().섚().빻();
-		SelectFirstItem().뺽();
+		SelectFirstItem().Reset();
 		pagesPrinted = 0;
 		pageNumber = GetPageSetup().FirstPageNumber;
 		// A zero or negative first page number is left as is, so the first page prints as one more
@@ -94,7 +94,7 @@ internal class PrintItemList
 	{
 	}
 
-	internal sg_샂 SelectFirstItem()
+	internal PagePrinter SelectFirstItem()
 	{
 		return SelectItem(0);
 	}
@@ -108,13 +108,13 @@ internal class PrintItemList
 		{
 			int value = currentIndex + 1;
 			currentIndex = value;
-			SelectItem(value).뺽();
+			SelectItem(value).Reset();
 			return true;
 		}
 		return false;
 	}
 
-	internal sg_샂 SelectItem(int index)
+	internal PagePrinter SelectItem(int index)
 	{
 		currentIndex = index;
 		return currentItem = items[index];
@@ -149,8 +149,8 @@ internal class PrintItemList
 
 	internal void CountPages(RenderContext graphics)
 	{
-		GetCurrentItem().비(graphics);
-		pageCount += GetCurrentItem().뼊();
+		GetCurrentItem().Paginate(graphics);
+		pageCount += GetCurrentItem().GetPageCount();
 	}
 
 	/// <summary>
@@ -160,7 +160,7 @@ internal class PrintItemList
 	{
 		pageNumber++;
 		pagesPrinted++;
-		if (!GetCurrentItem().븹(graphics, false))
+		if (!GetCurrentItem().RenderPage(graphics, false))
 		{
 			return MoveNextItem();
 		}
@@ -184,14 +184,14 @@ internal class PrintItemList
 		{
 			pageNumber++;
 			pagesPrinted++;
-			if (!GetCurrentItem().븹(graphics, true))
+			if (!GetCurrentItem().RenderPage(graphics, true))
 			{
 				MoveNextItem();
 			}
 		}
 		pageNumber++;
 		pagesPrinted++;
-		if (!GetCurrentItem().븹(graphics, false))
+		if (!GetCurrentItem().RenderPage(graphics, false))
 		{
 			return MoveNextItem();
 		}
@@ -315,7 +315,7 @@ internal class PrintItemList
 		// A multi-area range becomes one item per area, in area order.
 		if (range.AreaCount == 1)
 		{
-			AddItem(new sg_샂.bl(range, GetContext(), usedRange));
+			AddItem(new PagePrinter.RangePagePrinter(range, GetContext(), usedRange));
 			return;
 		}
 		for (int i = 0; i < range.AreaCount; i++)
@@ -326,11 +326,11 @@ internal class PrintItemList
 
 	private void AddChart(IChart chart)
 	{
-		sg_샂 item = new sg_샂.bk(chart, GetContext());
+		PagePrinter item = new PagePrinter.ChartPagePrinter(chart, GetContext());
 		AddItem(item);
 	}
 
-	private void AddItem(sg_샂 item)
+	private void AddItem(PagePrinter item)
 	{
 		items.Add(item);
 		// The first item added becomes current so the page setup is readable before Reset.

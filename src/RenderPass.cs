@@ -339,7 +339,7 @@ internal class 另
 		}
 	}
 
-	/// <summary>Whether the cell holds something.</summary>
+	/// <summary>Whether the cell stands in a merged area (the worksheet's merged-cell store).</summary>
 	internal bool 뽔(int row, int column)
 	{
 		return 윛().HasCell(row, column);

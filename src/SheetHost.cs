@@ -20,6 +20,10 @@ internal class 啐
 
 	private readonly 䢖 gridlines;
 
+	private readonly 另 pass;
+
+	private readonly RowElement.ElementList rowElements;
+
 	private int originX;
 
 	private int originY;
@@ -48,6 +52,8 @@ internal class 啐
 		layout = new SheetViewLayout(this);
 		header = new HeaderLayout(this);
 		gridlines = new 䢖(this);
+		pass = new 另(this);
+		rowElements = new RowElement.ElementList();
 	}
 
 	/// <summary>The worksheet shown.</summary>
@@ -187,6 +193,80 @@ internal class 啐
 	{
 		rightReserve = right;
 		bottomReserve = bottom;
+	}
+
+	/// <summary>The drawing pass of the view.</summary>
+	internal 另 Pass()
+	{
+		return pass;
+	}
+
+	/// <summary>
+	/// Lays the view's cells out for a surface (readable copy: WorksheetRenderer.Prepare and
+	/// PrepareCore): the pass is attached, its invalid areas resolved, and the cells inside them
+	/// laid out. The copy's other layers (cell fills, merged cells, adorners, headers, outline,
+	/// shapes) stand in no build and are not joined.
+	/// </summary>
+	internal void Prepare(RenderContext context)
+	{
+		pass.Attach(context, null, false, false);
+		pass.Prepare(0);
+		pass.쾗().Resolve(pass);
+		DrawCells(pass);
+	}
+
+	/// <summary>
+	/// Lays out and draws the view's cells onto a surface (readable copy: WorksheetRenderer.PaintCore,
+	/// the rows); the invalid areas are cleared only after painting.
+	/// </summary>
+	internal void Paint(RenderContext context)
+	{
+		Prepare(context);
+		rowElements.Paint(pass);
+		pass.쾗().Clear();
+		pass.ReleaseSurface();
+	}
+
+	/// <summary>
+	/// Walks the visible rows and columns, accumulating the pixel position from each line's size,
+	/// and lays out each cell inside the invalid areas in its row (readable copy:
+	/// WorksheetRenderer.DrawCells, the cells that are not merged).
+	/// </summary>
+	private void DrawCells(另 pass)
+	{
+		rowElements.BeginDraw(pass);
+		IRange visibleRange = pass.GetCellRange();
+		嚺.IntervalList rowSpans = layout.RowIntervals();
+		嚺.IntervalList columnSpans = layout.ColumnIntervals();
+		坯 mask = pass.폕();
+		int rowCount = rowSpans.쓼();
+		int columnCount = columnSpans.쓼();
+		int top = layout.ViewTop();
+		for (int visibleRowIndex = 0; visibleRowIndex < rowCount; visibleRowIndex++)
+		{
+			嚺 rowBounds = rowSpans.셳(visibleRowIndex);
+			int row = rowBounds.쀉();
+			int left = layout.ViewLeft();
+			int height = rowBounds.뽔();
+			RowElement rowElement = rowElements[visibleRowIndex];
+			rowElement.Begin(pass, row, top, height);
+			int width;
+			for (int visibleColumnIndex = 0; visibleColumnIndex < columnCount; left += width, visibleColumnIndex++)
+			{
+				嚺 columnBounds = columnSpans.셳(visibleColumnIndex);
+				int column = columnBounds.쀉();
+				width = columnBounds.뽔();
+				IRange range = visibleRange[row, column];
+				// A cell inside a merged area is drawn with its merge, whose layer is not joined.
+				if (!pass.뽔(row, column) && mask.뽔(row, column))
+				{
+					헹 cellClientBounds = new 헹(left, top, width, height);
+					rowElement.DrawCell(pass, range, column, ref cellClientBounds);
+				}
+			}
+			rowElement.End(pass);
+			top += height;
+		}
 	}
 }
 

@@ -113,20 +113,22 @@ internal interface IViewHost {
 }
 internal enum PrintRegion : int {
     /// <summary>
-    /// None is -1, so default(PrintRegion) is Value0, not None. Fields and arrays start out as
-    /// Value0 unless they are set to None explicitly.
+    /// None is -1, so default(PrintRegion) is Body, not None. Fields and arrays start out as
+    /// Body unless they are set to None explicitly. The names are the page printer's
+    /// (result_206200.cs, which indexes its four views by them); their order is a guess.
     /// </summary>
     None = -1,
-    Value0 = 0,
-    Value1 = 1,
-    Value2 = 2,
-    Value3 = 3,
+    Body = 0,
+    TitleRows = 1,
+    TitleColumns = 2,
+    Corner = 3,
 }
+/// <summary>The part of a page being laid out or drawn (the page printer's names; order a guess).</summary>
 internal enum PrintSection : int {
-    Value0 = 0,
-    Value1 = 1,
-    Value2 = 2,
-    Value3 = 3,
+    Page = 0,
+    Header = 1,
+    Body = 2,
+    Footer = 3,
 }
 internal interface PrintContext {
     [SpecialName]

@@ -7,9 +7,10 @@ internal partial class 坪
 	/// A workbook read from the Workbook stream of a compound file (BIFF8, WorkbookCollection's
 	/// open). The workbook globals come first: fonts, number formats and cell formats go to their
 	/// pools and to the stream's read tables, each BoundSheet record makes its sheet, in tab order,
-	/// so formulas can name any of them; then each sheet's substream is read, in stream order. The
-	/// store's other streams (the summary information, the macro project) are not read: no class
-	/// reads them yet. The set adds the workbook, then calls CompleteOpen.
+	/// so formulas can name any of them, and the SupBook and ExternSheet records the sheet
+	/// references that the formulas' tokens index; then each sheet's substream is read, in stream
+	/// order. The store's other streams (the summary information, the macro project) are not read:
+	/// no class reads them yet. The set adds the workbook, then calls CompleteOpen.
 	/// </summary>
 	internal 坪(꼖 workbookSet, string fileName, bool displayWaitScreen, CompoundFile store, CompoundFileStream workbookStream)
 		: this(workbookSet, fileName, displayWaitScreen)
@@ -59,6 +60,7 @@ internal partial class 坪
 			reader.OnCorruptData();
 		}
 		int activeTab = 0;
+		bool otherBooks = false;
 		// The shared string table may end early on a record that is not a Continue: that record's
 		// header is then read already and is handled on the next pass.
 		bool headerRead = false;
@@ -109,6 +111,20 @@ internal partial class 坪
 				sharedStringsRead = true;
 				headerRead = !complete;
 				break;
+			case BiffRecordStream.RecordType.SupBook:
+				if (!ReadSupBook(reader))
+				{
+					otherBooks = true;
+				}
+				break;
+			case BiffRecordStream.RecordType.ExternSheet:
+				// The entries name their book by the SupBook records' order: with a book that no
+				// link was made of, they stay unread.
+				if (!otherBooks)
+				{
+					GetPivotCachesInternal().쐲(reader, GetExternalReferencesInternal());
+				}
+				break;
 			case BiffRecordStream.RecordType.MsoDrawingGroup:
 				ReadBiffDrawingGroup(reader);
 				break;
@@ -123,12 +139,38 @@ internal partial class 坪
 				// Not read here, as no class reads them yet: CodePage (BIFF8 text is Unicode or
 				// one byte a character), Palette (the workbook holds the default palette only),
 				// Style/StyleExt, XfExt/XfCrc, Theme, the protection records,
-				// and Name, SupBook, ExternSheet, ExternName, Xct and Crn (no reader builds the
-				// stream's external book list that ExternSheet and the name formulas index);
+				// and Name, ExternName, Xct and Crn (no reader makes the defined names or a closed
+				// book's link, its names and values);
 				// Continue and the interface, calculation and window records have nothing to keep.
 				break;
 			}
 		}
+	}
+
+	/// <summary>
+	/// A SupBook record (the stream's list of books that the ExternSheet entries index, in record
+	/// order): the own workbook (marker 0x0401) and the add-in functions (0x3A01) take their link;
+	/// false for a book that its path names (no reader makes a closed book's link and sheets).
+	/// </summary>
+	private bool ReadSupBook(BiffRecordStream reader)
+	{
+		reader.ReadUInt16();
+		int marker = reader.ReadUInt16();
+		壔.AreaReferencePtg link;
+		if (marker == 1025)
+		{
+			link = GetExternalReferencesInternal().GetSelfBook(true);
+		}
+		else if (marker == 14849)
+		{
+			link = GetExternalReferencesInternal().쐲(this, true, true, false, false);
+		}
+		else
+		{
+			return false;
+		}
+		reader.Cache.AreaReferenceList.AddAndReference(link);
+		return true;
 	}
 
 	/// <summary>

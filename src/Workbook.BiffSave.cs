@@ -6,10 +6,10 @@ internal partial class 坪
 	/// The workbook written as BIFF8 into the Workbook stream of a new compound file, in the order
 	/// the reader (Workbook.Biff.cs) reads it: the globals substream (BOF, CodePage, Window1 with
 	/// the active tab, DateMode, the fonts, number formats, cell formats and styles, a BoundSheet
-	/// record a sheet in tab order, the drawing group, the shared strings, EOF), then each sheet's
-	/// substream (BOF, Worksheet.Save, EOF), whose stream offset is then written into its
-	/// BoundSheet record. As a package save begins (BeginWrite), the shape factories first drop
-	/// unused pictures and number their shapes.
+	/// record a sheet in tab order, the linked books and sheet references, the drawing group, the
+	/// shared strings, EOF), then each sheet's substream (BOF, Worksheet.Save, EOF), whose stream
+	/// offset is then written into its BoundSheet record. As a package save begins (BeginWrite),
+	/// the shape factories first drop unused pictures and number their shapes.
 	/// </summary>
 	internal void SaveBiff(Stream stream)
 	{
@@ -95,6 +95,10 @@ internal partial class 坪
 			writer.WriteStringChars(ref writer.TextBuilder, writer.TextBuilder.Length(), flags);
 			writer.EndRecord();
 		}
+		// The books that the formulas' sheet references name (SupBook), then those references
+		// (ExternSheet), which the tokens of the sheets' formulas index.
+		GetExternalReferencesInternal().WriteBiff(writer);
+		GetPivotCachesInternal().쐲(writer);
 		ShapeFactory shapeFactory = drawings.뽔(WorkbookFormat.Biff);
 		if (shapeFactory != null)
 		{

@@ -997,8 +997,8 @@ internal partial class 壔
 
             /// <summary>
             /// Writes record type 23 with the count, then each entry's book index and sheet pair.
-            /// Each entry's position is stored through 쩪(num) in the same order, so formula records
-            /// can refer to it by that index.
+            /// Each entry's position becomes its index in the same order, so formula records can
+            /// refer to it by that index (the tokens write GetIndex()).
             /// </summary>
             internal void 쐲(BiffRecordStream A_0)
             {
@@ -1137,7 +1137,7 @@ internal partial class 壔
                     壔.䰚 墴 = A_0;
                     int num = this.diz;
                     this.diz = num + 1;
-                    墴.얱().SetLinkIndex(num);
+                    ((詒<壔.䰚>)墴).뽔(num);
                     this.쓹.쐲.WriteInt16(A_0.얱().GetLinkIndex());
                     ushort num1 = 0;
                     ushort num2 = 0;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 using SpreadsheetGear.Charts;
- internal abstract class PagePrinter : Visual.Appearance {
+ internal abstract class PagePrinter : UIElement.Appearance {
  private readonly SpreadsheetGear.IWorksheet worksheet;
  private readonly SpreadsheetGear.IWorksheetWindowInfo windowInfo;
  private readonly SpreadsheetGear.IPageSetup pageSetup;
@@ -65,8 +65,8 @@ using SpreadsheetGear.Charts;
  internal SpreadsheetGear.IWorkbook GetWorkbook() {
  return this.GetWorksheet().Workbook;
  }
- internal WorkbookImpl GetWorkbookImpl() {
- return this.GetWorkbook() as WorkbookImpl;
+ internal 坪 GetWorkbookImpl() {
+ return this.GetWorkbook() as 坪;
  }
  internal SpreadsheetGear.IWorkbookSet GetWorkbookSet() {
  return this.GetWorkbook().WorkbookSet;
@@ -85,7 +85,7 @@ using SpreadsheetGear.Charts;
  }
  internal void Paginate(RenderContext context) {
  // Sections are entered Page then Body and left in reverse order. Each Enter and Leave records the
- // current section and pairs BeginRender with EndRender.
+ // current section and pairs SetSurface with ResetSurface.
  this.EnterSection(context, false, PrintSection.Page);
  this.EnterSection(context, false, PrintSection.Body);
  this.PaginateCore(context);
@@ -176,11 +176,11 @@ using SpreadsheetGear.Charts;
  }
  protected virtual void LeaveSection(RenderContext context, bool rendering, PrintSection section) {
  this.currentSection = section;
- this.EndRender(context, rendering);
+ this.ResetSurface(context, rendering);
  }
  protected virtual void EnterSection(RenderContext context, bool rendering, PrintSection section) {
  this.currentSection = section;
- base.BeginRender(context, rendering);
+ base.SetSurface(context, rendering);
  }
  internal abstract class HeaderFooterRenderer : LayoutElement {
  private readonly PagePrinter printer;
@@ -208,7 +208,7 @@ using SpreadsheetGear.Charts;
  this.GetPrinter().EnterSection(context, true, this.GetSection());
  textElements.Reset(0);
  this.pictures.Reset(0);
- RenderDevice metrics = context.GetMetrics();
+ RenderDevice metrics = context.GetDevice();
  TextLayoutCache cache = textElements.GetLayoutCache();
  string leftText = this.GetLeftText();
  string centerText = this.GetCenterText();
@@ -256,7 +256,7 @@ using SpreadsheetGear.Charts;
  }
  if (source.Length != 0) {
  text.SetLength(0);
- WorkbookImpl workbook = this.GetPrinter().GetWorkbookImpl();
+ 坪 workbook = this.GetPrinter().GetWorkbookImpl();
  WorkbookCulture culture = workbook.GetWorkbookSetCulture();
  StyleInfo normalStyle = workbook.GetStylesInternal();
  // Font name, size and style restart from the Normal style for each part, so codes in one part do
@@ -269,7 +269,7 @@ using SpreadsheetGear.Charts;
  for (int i = 0; i < source.Length; i++) {
  char c = source[i];
  if (c != '&') {
- text.AppendChar(c);
+ text.Append(c);
  } else if (i + 1 < source.Length) {
  c = source[++i];
  // Codes are mapped through the workbook culture before matching, so localized letters select the
@@ -297,7 +297,7 @@ using SpreadsheetGear.Charts;
  }
  }
  }
- text.AppendInt(pageNumber);
+ text.왦(pageNumber);
  continue;
  case 'B':
  // Bold, italic and underline apply to the whole part, so they count only before any text; later
@@ -320,7 +320,7 @@ using SpreadsheetGear.Charts;
  fontStyle |= FontStyleFlags.Underline;
  continue;
  case '&':
- text.AppendChar(c);
+ text.Append(c);
  continue;
  case 'D':
  text.Append(System.DateTime.Today.ToString(metrics.GetWorkbookSet().Culture.DateTimeFormat.ShortDatePattern));
@@ -335,7 +335,7 @@ using SpreadsheetGear.Charts;
  text.Append(this.GetPrinter().GetWorksheet().Name);
  continue;
  case 'N':
- text.AppendInt(this.GetPrinter().GetContext().GetTotalPageCount());
+ text.왦(this.GetPrinter().GetContext().GetTotalPageCount());
  continue;
  case 'G':
  // The text gathered so far marks where the picture splits the part. The graphic used is the one
@@ -397,8 +397,8 @@ using SpreadsheetGear.Charts;
  fontSize = size;
  }
  } else {
- text.AppendChar('&');
- text.AppendChar(c);
+ text.Append('&');
+ text.Append(c);
  }
  }
  }
@@ -571,7 +571,7 @@ using SpreadsheetGear.Charts;
  // amounts, so only the visible area lands at bounds. Image bounds are local or page-relative
  // depending on the group origin.
  if ((graphic as ShapeFactory.ShapeImpl.PictureGraphic).IsCropped()) {
- RenderDevice metrics = context.GetMetrics();
+ RenderDevice metrics = context.GetDevice();
  int cropLeft = metrics.PointsToPixelsX(graphic.CropLeft);
  int cropTop = metrics.PointsToPixelsY(graphic.CropTop);
  picture.SetBounds(bounds.숨() - cropLeft, bounds.삾() - cropTop, metrics.PointsToPixelsX(graphic.Width + graphic.CropLeft + graphic.CropRight), metrics.PointsToPixelsY(graphic.Height + graphic.CropTop + graphic.CropBottom));
@@ -726,7 +726,7 @@ using SpreadsheetGear.Charts;
  }
  internal class ChartPagePrinter : PagePrinter, IChartHost {
  private readonly SpreadsheetGear.Charts.IChart chart;
- internal ChartPagePrinter(SpreadsheetGear.Charts.IChart chart, PrintContext printContext) : base(((ChartImpl)chart).GetSheet(), ((ChartImpl)chart).GetSheet().GetWindowInfo(), chart.PageSetup, printContext) {
+ internal ChartPagePrinter(SpreadsheetGear.Charts.IChart chart, PrintContext printContext) : base(((沥)chart).쾗(), ((沥)chart).쾗().GetWindowInfo(), chart.PageSetup, printContext) {
  this.chart = chart;
  }
  protected override void PaginateCore(RenderContext context) {
@@ -735,12 +735,12 @@ using SpreadsheetGear.Charts;
  pageCount = 1;
  }
  protected override bool RenderBody(RenderContext context, bool measureOnly) {
- RenderDevice metrics = context.GetMetrics();
- ChartImpl.ChartAreaImpl chartArea = this.GetChartImpl().GetChartArea();
+ RenderDevice metrics = context.GetDevice();
+ 沥.ChartAreaImpl chartArea = this.GetChartImpl().GetChartArea();
  ChartRenderer renderer = new ChartRenderer(this);
  renderer.GetUpdateState().Invalidate(UpdateScope.Full);
- double chartWidth = chartArea.GetWidth();
- double chartHeight = chartArea.GetHeight();
+ double chartWidth = chartArea.쓼();
+ double chartHeight = chartArea.얱();
  int widthPixels = metrics.PointsToPixelsX(chartWidth);
  int heightPixels = metrics.PointsToPixelsY(chartHeight);
  헹 chartBounds = new 헹(0, 0, widthPixels, heightPixels);
@@ -778,8 +778,8 @@ using SpreadsheetGear.Charts;
  private SpreadsheetGear.Charts.IChart GetChart() {
  return chart;
  }
- private ChartImpl GetChartImpl() {
- return (ChartImpl)this.GetChart();
+ private 沥 GetChartImpl() {
+ return (沥)this.GetChart();
  }
  private void FitToBounds(헹 source, 헹 target, out 헹 fitted, out float scale) {
  float width = source.쎒();
@@ -807,34 +807,34 @@ using SpreadsheetGear.Charts;
  SpreadsheetGear.Charts.IChart IChartHost.GetChart() {
  return this.GetChart();
  }
- ChartImpl.ChartFormatState IChartHost.GetFormatState() {
+ 沥.ChartFormatState IChartHost.GetFormatState() {
  return null;
  }
- void IChartHost.OnShapeAdded(object shape) {
+ void IChartHost.Attach(object shape) {
  }
- void IChartHost.OnShapeRemoved(object shape) {
+ void IChartHost.Detach(object shape) {
  }
- LockableShapeTool IChartHost.CreateMoveTool(ShapeBase.ShapeCollection shapes, SpreadsheetGear.Shapes.IShape shape) {
+ LockableShapeTool IChartHost.CreateTool(ShapeBase.ShapeCollection shapes, SpreadsheetGear.Shapes.IShape shape) {
  return null;
  }
- LockableShapeTool IChartHost.CreateResizeTool(ShapeBase.ShapeCollection shapes, SpreadsheetGear.Shapes.IShape shape) {
+ LockableShapeTool IChartHost.CreateLockedTool(ShapeBase.ShapeCollection shapes, SpreadsheetGear.Shapes.IShape shape) {
  return null;
  }
- 헹 IChartHost.GetVisibleBounds() {
+ 헹 IChartHost.GetBounds() {
  return PixelRect.Empty;
  }
- 헹 IChartHost.AdjustBounds(헹 bounds, BoundsAdjustment adjustment) {
+ 헹 IChartHost.Transform(헹 bounds, 뛝 adjustment) {
  return bounds;
  }
  ShapeSelection2 IChartHost.GetSelection() {
  return null;
  }
  RenderDevice IChartHost.GetMetrics() {
- return base.GetRenderContext().GetMetrics();
+ return base.GetRenderContext().GetDevice();
  }
- void IChartHost.Invalidate() {
+ void IChartHost.Refresh() {
  }
- void IChartHost.EnsureVisible(int index, ref int x, ref int y) {
+ void IChartHost.AdjustPosition(int index, ref int x, ref int y) {
  }
  }
  internal class RangePagePrinter : PagePrinter, IWorksheetViewHost {
@@ -888,8 +888,8 @@ using SpreadsheetGear.Charts;
  // Expanding mode always prints from the sheet's first row and column, whatever range was passed
  // in.
  if (expandColumns) {
- printArea.SetFirstRow(0);
- printArea.SetFirstColumn(0);
+ printArea.MinRow = 0;
+ printArea.MinColumn = 0;
  }
  printTitles = sheet.Names["Print_Titles"];
  if (printTitles != null) {
@@ -922,7 +922,7 @@ using SpreadsheetGear.Charts;
  return this.currentBounds;
  }
  protected override void PaginateCore(RenderContext context) {
- RenderDevice metrics = context.GetMetrics();
+ RenderDevice metrics = context.GetDevice();
  SpreadsheetGear.IPageSetup setup = base.GetPageSetup();
  int maxZoom = 100;
  int minZoom = 10;
@@ -936,8 +936,8 @@ using SpreadsheetGear.Charts;
  bool expanding, firstStripDone;
  // Row heading width is measured for the largest row number that can print, title rows included,
  // so headings line up on every page.
- bodyHeadingWidth = rowHeadingWidth = printHeadings ? metrics.GetRowHeadingWidth(this.GetMaxRow()) : 0;
- bodyHeadingHeight = columnHeadingHeight = printHeadings ? metrics.GetColumnHeadingHeight() : 0;
+ bodyHeadingWidth = rowHeadingWidth = printHeadings ? metrics.GetRowHeaderWidth(this.GetMaxRow()) : 0;
+ bodyHeadingHeight = columnHeadingHeight = printHeadings ? metrics.GetDefaultRowHeight() : 0;
  titleCornerBounds = titleRowsBounds = this.titleColumnsBounds = bodyBounds;
  if (this.titleRowCount != 0) {
  if (titleColumnCount != 0) {
@@ -1007,11 +1007,11 @@ using SpreadsheetGear.Charts;
  // While expanding, the print area gains one column whenever the body still fits with the current
  // last column, and the count down restarts from the first row. Widening stops at column 16383 and
  // once the first strip ends.
- if (expanding && printArea.GetLastColumn() < 16383) {
- currentColumn = printArea.GetLastColumn();
+ if (expanding && printArea.MaxColumn < 16383) {
+ currentColumn = printArea.MaxColumn;
  if (this.RegionFits(context, PrintRegion.Body, pageBody, headingWidth, headingHeight)) {
- currentRow = printArea.GetFirstRow();
- printArea.SetLastColumn(currentColumn + 1);
+ currentRow = printArea.MinRow;
+ printArea.MaxColumn = currentColumn + 1;
  pagesDown = 1;
  continue;
  }
@@ -1022,17 +1022,17 @@ using SpreadsheetGear.Charts;
  // After the first strip is done, every iteration advances one column strip. When the first strip
  // ends, the column goes back to the print area's first column without being counted, since that
  // strip is already the initial pagesAcross of 1.
- if (currentRow > printArea.GetLastRow() || firstStripDone) {
+ if (currentRow > printArea.MaxRow || firstStripDone) {
  expanding = false;
  bool countStrip = firstStripDone;
  if (!firstStripDone) {
- currentColumn = printArea.GetFirstColumn();
+ currentColumn = printArea.MinColumn;
  firstStripDone = true;
  } else {
  currentColumn = this.GetView().GetNextColumn();
  }
- currentRow = printArea.GetFirstRow();
- if (currentColumn > printArea.GetLastColumn()) {
+ currentRow = printArea.MinRow;
+ if (currentColumn > printArea.MaxColumn) {
  break;
  }
  if (countStrip) {
@@ -1072,7 +1072,7 @@ using SpreadsheetGear.Charts;
  protected override bool RenderBody(RenderContext context, bool measureOnly) {
  bool morePages = true;
  SpreadsheetGear.IPageSetup setup = base.GetPageSetup();
- context.GetMetrics();
+ context.GetDevice();
  헹 rowTitles = titleRowsBounds;
  헹 columnTitles = this.titleColumnsBounds;
  헹 body = bodyBounds;
@@ -1146,19 +1146,19 @@ using SpreadsheetGear.Charts;
  // area.
  if (setup.Order == SpreadsheetGear.Order.DownThenOver) {
  currentRow = this.GetView().GetNextRow();
- if (currentRow > printArea.GetLastRow()) {
- currentRow = printArea.GetFirstRow();
+ if (currentRow > printArea.MaxRow) {
+ currentRow = printArea.MinRow;
  currentColumn = this.GetView().GetNextColumn();
- if (currentColumn > printArea.GetLastColumn()) {
+ if (currentColumn > printArea.MaxColumn) {
  morePages = false;
  }
  }
  } else {
  currentColumn = this.GetView().GetNextColumn();
- if (currentColumn > printArea.GetLastColumn()) {
- currentColumn = printArea.GetFirstColumn();
+ if (currentColumn > printArea.MaxColumn) {
+ currentColumn = printArea.MinColumn;
  currentRow = this.GetView().GetNextRow();
- if (currentRow > printArea.GetLastRow()) {
+ if (currentRow > printArea.MaxRow) {
  morePages = false;
  }
  }
@@ -1166,8 +1166,8 @@ using SpreadsheetGear.Charts;
  return morePages;
  }
  protected override void ResetPosition() {
- currentRow = printArea.GetFirstRow();
- currentColumn = printArea.GetFirstColumn();
+ currentRow = printArea.MinRow;
+ currentColumn = printArea.MinColumn;
  }
  protected override void EnterSection(RenderContext context, bool rendering, PrintSection section) {
  // Entering or leaving the default section clears the current region, so the host queries fall
@@ -1187,9 +1187,9 @@ using SpreadsheetGear.Charts;
  return views[(int)this.GetCurrentRegion()];
  }
  private int GetMaxRow() {
- return System.Math.Max(printArea.GetLastRow(), this.titleFirstRow + this.titleRowCount - 1);
+ return System.Math.Max(printArea.MaxRow, this.titleFirstRow + this.titleRowCount - 1);
  }
- private WorksheetView GetView() {
+ private SheetViewLayout GetView() {
  return this.GetCurrentView().GetView();
  }
  private void PrepareRegion(PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
@@ -1201,30 +1201,30 @@ using SpreadsheetGear.Charts;
  }
  private void MeasureRegion(RenderContext context, PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
  this.PrepareRegion(region, bounds, headingWidth, headingHeight);
- this.BeginRender(context, false);
- this.GetView().Layout(context.GetMetrics());
- this.EndRender(context, false);
+ this.SetSurface(context, false);
+ this.GetView().UpdateLayout(context.GetDevice());
+ this.ResetSurface(context, false);
  }
  private bool RegionFits(RenderContext context, PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
  this.PrepareRegion(region, bounds, headingWidth, headingHeight);
- this.BeginRender(context, false);
+ this.SetSurface(context, false);
  bool fits = this.GetCurrentView().FitsInViewport(context);
- this.EndRender(context, false);
+ this.ResetSurface(context, false);
  return fits;
  }
  private void RenderRegion(RenderContext context, PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
  this.PrepareRegion(region, bounds, headingWidth, headingHeight);
- this.BeginRender(context, true);
+ this.SetSurface(context, true);
  context.SetOffset(bounds.숨(), bounds.삾());
- TaskHelpers.WaitForCompletion(this.GetCurrentView().RenderAsync((LockedObject)null, context));
+ TaskHelpers.Wait(this.GetCurrentView().RenderAsync((LockedObject)null, context));
  context.SetOffset(-bounds.숨(), -bounds.삾());
- this.EndRender(context, true);
+ this.ResetSurface(context, true);
  }
- 헹 IWorksheetViewHost.AdjustBounds(헹 bounds, BoundsAdjustment adjustment) {
+ 헹 IWorksheetViewHost.AdjustBounds(헹 bounds, 뛝 adjustment) {
  return bounds;
  }
  RenderDevice IWorksheetViewHost.GetMetrics() {
- return base.GetRenderContext().GetMetrics();
+ return base.GetRenderContext().GetDevice();
  }
  void IWorksheetViewHost.Invalidate() {
  }
@@ -1276,9 +1276,9 @@ using SpreadsheetGear.Charts;
  if (!base.GetPageSetup().FitToPages || base.GetPageSetup().FitToPagesWide == 0) {
  // Unless the width is fit to a page count, the body stops at the column before the next manual
  // column page break, and never goes past the print area.
- return System.Math.Min(((Worksheet)base.GetWorksheet()).GetColumnPageBreaks().FindNext(currentColumn, 16384) - 1, printArea.GetLastColumn());
+ return System.Math.Min(((Worksheet)base.GetWorksheet()).GetVPageBreaks().GetNextBreak(currentColumn, 16384) - 1, printArea.MaxColumn);
  }
- return printArea.GetLastColumn();
+ return printArea.MaxColumn;
  }
  }
  int IWorksheetViewHost.GetLastRow() {
@@ -1289,9 +1289,9 @@ using SpreadsheetGear.Charts;
  default:
  // Same rule for rows and manual row page breaks, governed by FitToPagesTall.
  if (!base.GetPageSetup().FitToPages || base.GetPageSetup().FitToPagesTall == 0) {
- return System.Math.Min(((Worksheet)base.GetWorksheet()).GetRowPageBreaks().FindNext(currentRow, 1048576) - 1, printArea.GetLastRow());
+ return System.Math.Min(((Worksheet)base.GetWorksheet()).GetHPageBreaks().GetNextBreak(currentRow, 1048576) - 1, printArea.MaxRow);
  }
- return printArea.GetLastRow();
+ return printArea.MaxRow;
  }
  }
  int IWorksheetViewHost.GetOriginColumn() {
@@ -1300,7 +1300,7 @@ using SpreadsheetGear.Charts;
  case PrintRegion.TitleColumns:
  return titleFirstColumn;
  default:
- return printArea.GetFirstColumn();
+ return printArea.MinColumn;
  }
  }
  int IWorksheetViewHost.GetOriginRow() {
@@ -1309,7 +1309,7 @@ using SpreadsheetGear.Charts;
  case PrintRegion.TitleRows:
  return this.titleFirstRow;
  default:
- return printArea.GetFirstRow();
+ return printArea.MinRow;
  }
  }
  ViewMode IWorksheetViewHost.GetViewMode() {
@@ -1359,7 +1359,7 @@ using SpreadsheetGear.Charts;
  bool IWorksheetViewHost.IsShapeSelected(SpreadsheetGear.Shapes.IShape shape) {
  return false;
  }
- void IWorksheetViewHost.ExtendRange(ref GridRect range, WorksheetView.Axis axis) {
+ void IWorksheetViewHost.ExtendRange(ref GridRect range, SheetViewLayout.Axis axis) {
  }
  void IWorksheetViewHost.GetGridlineFormat(out SpreadsheetGear.Color color, out int colorIndex, out bool visible) {
  color = SpreadsheetGear.SystemColors.WindowText;

@@ -1,0 +1,83 @@
+using SpreadsheetGear;
+
+/// <summary>
+/// One visible row of a sheet view's cells: the row's cell items (the row list 䔍, here
+/// 䪵.CellLayoutList), each laid out from its cell's value and format and measured, then drawn as
+/// one item of the pass. No build declares it; written from the view's paint that calls it
+/// (WorksheetRenderer.cs DrawCells/PaintCore, joined into 啐 in SheetHost.cs).
+/// </summary>
+internal class RowElement : UIElement.Appearance
+{
+	private readonly 䪵.CellLayoutList cells = new 䪵.CellLayoutList();
+
+	private int row;
+
+	private int top;
+
+	private int height;
+
+	/// <summary>Starts the row at a top and height: its cells are laid out again.</summary>
+	internal void Begin(另 pass, int row, int top, int height)
+	{
+		this.row = row;
+		this.top = top;
+		this.height = height;
+		((䔍)cells).Reset(0);
+	}
+
+	/// <summary>
+	/// Lays out one cell of the row in its box, from its value and format, and measures it; a cell
+	/// that holds nothing has no text to lay out.
+	/// </summary>
+	internal void DrawCell(另 pass, IRange range, int column, ref 헹 bounds)
+	{
+		SpreadsheetGear.Advanced.Cells.IValue value = pass.종()[row, column];
+		if (value == null)
+		{
+			return;
+		}
+		pass.BeginCell(column, row, height);
+		䪵 cell = cells.뽔(pass, column);
+		cell.뽔(row, column);
+		cell.뽔(bounds);
+		cell.뽔(pass, range, value);
+		cell.뽔(pass, range);
+		cell.뽔(pass);
+	}
+
+	internal void End(另 pass)
+	{
+		((䔍)cells).찎();
+	}
+
+	/// <summary>Draws the row's cells as one item of the pass (drawn whole when it meets an invalid area).</summary>
+	internal void Paint(另 pass)
+	{
+		pass.BeginItem(this, pass.폕().뽔(row, 0, row, 16383));
+		((䔍)cells).줺(pass, top, height);
+		pass.EndItem();
+	}
+
+	/// <summary>The rows of a view, one element a visible row.</summary>
+	internal class ElementList : UIElement.UIList<RowElement>.SurfaceCollection
+	{
+		internal override UIElement CreateUIElement()
+		{
+			return new RowElement();
+		}
+
+		/// <summary>Starts a layout of the view's cells: one element for each visible row.</summary>
+		internal void BeginDraw(另 pass)
+		{
+			Truncate(pass.컢().RowIntervals().쓼());
+		}
+
+		internal void Paint(另 pass)
+		{
+			for (int i = 0; i < Count(); i++)
+			{
+				this[i].Paint(pass);
+			}
+		}
+	}
+}
