@@ -237,12 +237,12 @@ internal partial class AreaGrid
 	}
 
 	/// <summary>
-	/// The set after the cells of the block column1..column2 by row1..row2 move by columnOffset and
-	/// rowOffset, as cells move when rows or columns are inserted or deleted or a block is moved:
-	/// the moved block replaces what lay where it lands, cells moved past the grid are dropped, and
-	/// the other cells stay.
+	/// The set after the cells of the block row1..row2 by column1..column2 move by rowOffset and
+	/// columnOffset (rows first, as the rule and validation lists pass them), as cells move when
+	/// rows or columns are inserted or deleted or a block is moved: the moved block replaces what
+	/// lay where it lands, cells moved past the grid are dropped, and the other cells stay.
 	/// </summary>
-	internal AreaGrid 쀉(int column1, int row1, int column2, int row2, int columnOffset, int rowOffset)
+	internal AreaGrid 쀉(int row1, int column1, int row2, int column2, int rowOffset, int columnOffset)
 	{
 		AreaGrid result = new AreaGrid(maxColumn, maxRow);
 		for (int i = 0; i < count; i++)
@@ -266,9 +266,9 @@ internal partial class AreaGrid
 	}
 
 	/// <summary>The set after a block of cells moves, as 쀉(int, int, int, int, int, int) gives it.</summary>
-	internal AreaGrid 뽔(int column1, int row1, int column2, int row2, int columnOffset, int rowOffset)
+	internal AreaGrid 뽔(int row1, int column1, int row2, int column2, int rowOffset, int columnOffset)
 	{
-		return 쀉(column1, row1, column2, row2, columnOffset, rowOffset);
+		return 쀉(row1, column1, row2, column2, rowOffset, columnOffset);
 	}
 
 	/// <summary>Whether the set holds no cell.</summary>

@@ -731,7 +731,7 @@ internal partial class CellColumn : 㡎
 
 	internal bool HasValueAt(int row)
 	{
-		return Segments.Storage[FindSegmentIndex(row)].HasCellAlignment(this, row);
+		return IsOccupied(row);
 	}
 
 	internal bool TryGetNumberAt(int row, ref double obj, bool skip_nulls)

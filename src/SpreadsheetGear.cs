@@ -1134,7 +1134,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// row has nothing to show.
 			if (num < num2)
 			{
-				owner.뽔(num + 1, num2, false);
+				owner.SetRowsHidden(num + 1, num2, false);
 			}
 			for (int i = 0; i < columns.Count; i++)
 			{
@@ -1245,7 +1245,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					InvalidateRows();
 				}
-				owner.뽔(firstRow + 1, lastRow, false);
+				owner.SetRowsHidden(firstRow + 1, lastRow, false);
 			}
 			owner.autoFilterApplied = false;
 			columns.ClearAll();
@@ -1289,7 +1289,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// so a filter that matches everything leaves no stale hidden rows.
 			if (!owner.autoFilterApplied && num < num2)
 			{
-				owner.뽔(num + 1, num2, false);
+				owner.SetRowsHidden(num + 1, num2, false);
 			}
 			// The area pass is finalised only when one was actually started above.
 			if (operation != Worksheet.RuleComparer.AreaOperation.뽔)

@@ -736,7 +736,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						worksheet.rowFlags.SetDefault(worksheet.rowFlags.DefaultFlags() & clearMask);
 					}
-					worksheet.columnHeights.Reset(rect.MinRow, rect.MaxRow);
+					worksheet.columnHeights.SetRange(rect.MinRow, rect.MaxRow, worksheet.columnHeights.GetDefault());
 					worksheet.hasCustomLayout = true;
 				}
 				// Each area of a multi-area range is processed in turn. The first pass uses area.

@@ -518,7 +518,7 @@ internal partial class Worksheet
 
             private void ReadFormula(StyleElementReader reader, int index, int row, int column)
             {
-                this.ReadFormula(reader, index, row, column, reader.GetValue());
+                this.ReadFormula(reader, index, row, column, reader.ReadElementText());
             }
 
             internal void ReadFormula(StyleElementReader reader, int index, int row, int column, string text)

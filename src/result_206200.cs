@@ -144,7 +144,7 @@ using SpreadsheetGear.Charts;
  pageCount = 0;
  double dpiX = context.GetDpiX();
  double dpiY = context.GetDpiY();
- this.GetContext().GetPageMetrics(out this.pageBounds, out this.hardMarginX, out this.hardMarginY);
+ this.GetContext().GetPageArea(out this.pageBounds, out this.hardMarginX, out this.hardMarginY);
  SpreadsheetGear.IPageSetup setup = this.GetPageSetup();
  // Margins are converted from points: points times DPI divided by 72 gives device pixels, and the
  // result is never less than the hard margin. A 54-point margin at 96 DPI gives 72 pixels.
@@ -335,7 +335,7 @@ using SpreadsheetGear.Charts;
  text.Append(this.GetPrinter().GetWorksheet().Name);
  continue;
  case 'N':
- text.왦(this.GetPrinter().GetContext().GetTotalPageCount());
+ text.왦(this.GetPrinter().GetContext().GetPageCount());
  continue;
  case 'G':
  // The text gathered so far marks where the picture splits the part. The graphic used is the one
