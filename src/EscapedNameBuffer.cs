@@ -357,6 +357,19 @@ internal partial struct EscapedNameBuffer
 		뽔(index, c, 1);
 	}
 
+	/// <summary>Replaces every oldChar with newChar (joined from V5 StringBuffer.Replace).</summary>
+	internal void 뽔(char oldChar, char newChar)
+	{
+		int length = chars[0];
+		for (int i = 1; i <= length; i++)
+		{
+			if (chars[i] == oldChar)
+			{
+				chars[i] = newChar;
+			}
+		}
+	}
+
 	/// <summary>
 	/// Puts ',' between groups of three digits, from start to the end; the first group takes the
 	/// remainder, or 3 when there is none ("1234567" becomes "1,234,567").

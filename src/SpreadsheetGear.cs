@@ -924,7 +924,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					Worksheet sheet = autoFilter.owner;
 					int column = autoFilter.filterRange.MinColumn + cmy.columnIndex;
 					System.Collections.Generic.List<double> numbers = new System.Collections.Generic.List<double>();
-					壔.凇 value = ((戅)sheet).뽔().GetFrame().state.ActiveSegment;
+					CalcEngine.CompilerState compiler = ((戅)sheet).뽔().GetFrame();
+					compiler.state.PushSlot();
+					壔.凇 value = compiler.state.ActiveSegment;
 					for (int row = autoFilter.filterRange.MinRow + 1; row <= autoFilter.filterRange.MaxRow; row++)
 					{
 						if (((戅)sheet).뽔(row, column, (壔.匬)value, true) && value.GetKind() == 壔.匱.쀉)
@@ -932,6 +934,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							numbers.Add(value.dno);
 						}
 					}
+					compiler.state.PopSlot();
 					threshold = double.NaN;
 					if (numbers.Count == 0)
 					{

@@ -1164,9 +1164,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     formats = remaining;
                 }
 
-                internal void OffsetAreas(int col1, int row1, int col2, int row2, int colOffset, int rowOffset)
+                internal void OffsetAreas(int row1, int col1, int row2, int col2, int rowOffset, int colOffset)
                 {
-                    range = range.쀉(col1, row1, col2, row2, colOffset, rowOffset);
+                    range = range.쀉(row1, col1, row2, col2, rowOffset, colOffset);
                     this.OnAreasChanged();
                     this.InvalidateRange();
                 }
