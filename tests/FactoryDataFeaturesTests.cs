@@ -1,0 +1,175 @@
+using System;
+using System.Data;
+using System.IO;
+using SpreadsheetGear;
+using Xunit;
+
+[Collection("Factory")]
+public class FactoryDataFeaturesTests
+{
+	[Fact]
+	public void ACellValueRuleIsReadBackAndKeptAfterAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IFormatCondition rule = sheet.Cells["B2:C4"].FormatConditions.Add(FormatConditionType.CellValue, FormatConditionOperator.Greater, "=10", null);
+		rule.Interior.Color = Color.FromArgb(255, 0, 0);
+		Assert.Equal(1, sheet.Cells["C3"].FormatConditions.Count);
+		Assert.Equal(0, sheet.Cells["D3"].FormatConditions.Count);
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			IWorksheet opened = Factory.GetWorkbook(path).Worksheets[0];
+			foreach (IWorksheet s in new[] { sheet, opened })
+			{
+				IFormatCondition read = s.Cells["C3"].FormatConditions[0];
+				Assert.Equal(FormatConditionType.CellValue, read.Type);
+				Assert.Equal(FormatConditionOperator.Greater, read.Operator);
+				Assert.Equal("=10", read.Formula1);
+				Assert.Equal("$B$2:$C$4", read.AppliesTo.Address);
+				Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), read.Interior.Color.ToArgb());
+			}
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+	[Fact]
+	public void AWholeNumberValidationIsReadBackAndKeptAfterAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IValidation validation = sheet.Cells["B2:B5"].Validation;
+		validation.Add(ValidationType.WholeNumber, ValidationAlertStyle.Stop, ValidationOperator.Between, "1", "10");
+		validation.ErrorMessage = "From 1 to 10";
+		sheet.Cells["D2"].Validation.Add(ValidationType.List, ValidationAlertStyle.Warning, ValidationOperator.Default, "a,b,c", null);
+		sheet.Cells["B3"].Value = 5;
+		sheet.Cells["B4"].Value = 20;
+		Assert.True(sheet.Cells["B3"].Validation.Value);
+		Assert.False(sheet.Cells["B4"].Validation.Value);
+		Assert.False(sheet.Cells["C3"].HasValidation);
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			IWorksheet opened = Factory.GetWorkbook(path).Worksheets[0];
+			foreach (IWorksheet s in new[] { sheet, opened })
+			{
+				IValidation read = s.Cells["B5"].Validation;
+				Assert.Equal(ValidationType.WholeNumber, read.Type);
+				Assert.Equal(ValidationOperator.Between, read.Operator);
+				Assert.Equal(ValidationAlertStyle.Stop, read.AlertStyle);
+				Assert.Equal("1", read.Formula1);
+				Assert.Equal("10", read.Formula2);
+				Assert.Equal("From 1 to 10", read.ErrorMessage);
+				Assert.False(s.Cells["B4"].Validation.Value);
+				Assert.Equal("a,b,c", s.Cells["D2"].Validation.Formula1);
+			}
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+	[Fact]
+	public void AnAutoFilterHidesTheRowsThatFailItsCriterionUntilAllDataIsShown()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["A1"].Value = "Qty";
+		double[] values = { 5, 15, 8, 20, 12 };
+		for (int i = 0; i < values.Length; i++)
+			cells[i + 1, 0].Value = values[i];
+		IRange data = cells["A1:A6"];
+		data.AutoFilter(0, ">10", AutoFilterOperator.And, null, true);
+		Assert.True(sheet.AutoFilterMode);
+		Assert.Equal("$A$1:$A$6", sheet.AutoFilter.Range.Address);
+		Assert.True(sheet.AutoFilter.Filters[0].On);
+		Assert.Equal(">10", sheet.AutoFilter.Filters[0].Criteria1);
+		Assert.False(data.Rows[0, 0].EntireRow.Hidden);
+		for (int i = 0; i < values.Length; i++)
+			Assert.Equal(values[i] <= 10, data.Rows[i + 1, 0].EntireRow.Hidden);
+		sheet.AutoFilter.ShowAllData();
+		for (int i = 0; i < values.Length; i++)
+			Assert.False(cells[i + 1, 0].EntireRow.Hidden);
+		data.AutoFilter(0, 2, AutoFilterOperator.Top10Items, null, true);
+		for (int i = 0; i < values.Length; i++)
+			Assert.Equal(values[i] < 15, cells[i + 1, 0].EntireRow.Hidden);
+	}
+	[Fact]
+	public void AHyperlinkIsReadBackAndKeptAfterAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["B2"].Value = "Site";
+		sheet.Hyperlinks.Add(sheet.Cells["B2"], "https://example.com/", null, "Open the site", "Site");
+		Assert.Equal(1, sheet.Cells["A1:C3"].Hyperlinks.Count);
+		Assert.Equal(0, sheet.Cells["C3"].Hyperlinks.Count);
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			IWorksheet opened = Factory.GetWorkbook(path).Worksheets[0];
+			foreach (IWorksheet s in new[] { sheet, opened })
+			{
+				// The public hyperlink interface names no members; its address and tip are read inside.
+				Assert.Equal(1, s.Hyperlinks.Count);
+				羷 link = (羷)s.Cells["B2"].Hyperlinks[0];
+				Assert.Equal("https://example.com/", link.address);
+				Assert.Equal("Open the site", link.screenTip);
+				Assert.Equal("Site", link.textToDisplay);
+				Assert.Equal("Site", s.Cells["B2"].Value);
+			}
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+	[Fact]
+	public void ADataTableIsCopiedToCellsAndReadBackWithItsHeadersAndTypes()
+	{
+		DataTable source = new DataTable();
+		source.Columns.Add("Name", typeof(string));
+		source.Columns.Add("Qty", typeof(int));
+		source.Columns.Add("Price", typeof(double));
+		source.Columns.Add("Paid", typeof(bool));
+		source.Rows.Add("Pen", 3, 1.5, true);
+		source.Rows.Add("Ink", 10, 4.25, false);
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B2"].CopyFromDataTable(source, SpreadsheetGear.Data.SetDataFlags.None);
+		Assert.Equal("Name", cells["B2"].Value);
+		Assert.Equal("Paid", cells["E2"].Value);
+		Assert.Equal("Pen", cells["B3"].Value);
+		Assert.Equal(10.0, cells["C4"].Value);
+		Assert.Equal(false, cells["E4"].Value);
+		Assert.Null(cells["B5"].Value);
+
+		DataTable table = cells["B2:E4"].GetDataTable(SpreadsheetGear.Data.GetDataFlags.None);
+		Assert.Equal(new[] { "Name", "Qty", "Price", "Paid" }, new[] { table.Columns[0].ColumnName, table.Columns[1].ColumnName, table.Columns[2].ColumnName, table.Columns[3].ColumnName });
+		Assert.Equal(new[] { typeof(string), typeof(double), typeof(double), typeof(bool) }, new[] { table.Columns[0].DataType, table.Columns[1].DataType, table.Columns[2].DataType, table.Columns[3].DataType });
+		Assert.Equal(2, table.Rows.Count);
+		Assert.Equal("Ink", table.Rows[1]["Name"]);
+		Assert.Equal(3.0, table.Rows[0]["Qty"]);
+		Assert.Equal(4.25, table.Rows[1]["Price"]);
+		Assert.Equal(true, table.Rows[0]["Paid"]);
+	}
+	[Fact]
+	public void ValidationsRulesAndLinksFollowInsertedAndDeletedRows()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["C5"].Validation.Add(ValidationType.WholeNumber, ValidationAlertStyle.Stop, ValidationOperator.Between, "1", "10");
+		cells["D5"].FormatConditions.Add(FormatConditionType.CellValue, FormatConditionOperator.Greater, "=10", null);
+		sheet.Hyperlinks.Add(cells["E5"], "https://example.com/", null, null, null);
+		cells["A2"].EntireRow.Insert();
+		Assert.True(cells["C6"].HasValidation);
+		Assert.False(cells["C5"].HasValidation);
+		Assert.Equal("$D$6", cells["D6"].FormatConditions[0].AppliesTo.Address);
+		Assert.Equal(1, cells["E6"].Hyperlinks.Count);
+		cells["A2:A3"].EntireRow.Delete();
+		Assert.True(cells["C4"].HasValidation);
+		Assert.Equal("$D$4", cells["D4"].FormatConditions[0].AppliesTo.Address);
+		Assert.Equal(1, cells["E4"].Hyperlinks.Count);
+		Assert.Equal(0, cells["E6"].Hyperlinks.Count);
+	}
+}
