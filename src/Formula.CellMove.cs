@@ -53,6 +53,15 @@ internal partial class 壔
 			죜().Host.BroadcastFormulaUpdate(this);
 		}
 
+		/// <summary>
+		/// A formula of a shape, rule or validation through this change, as the move visitors of
+		/// another build do it (V4 珩): the formula is cloned through this visitor's node overrides.
+		/// </summary>
+		internal override 壔.Formula2 䪰(Worksheet sheet, int row, int column, int count, bool inBlock, 矰 kind, 壔.Formula2 formula)
+		{
+			return formula.Clone(this);
+		}
+
 		/// <summary>Moves a rectangle with the cells; false when the move does not touch it.</summary>
 		internal bool 뽔(ref GridRect rect)
 		{

@@ -107,7 +107,7 @@ internal partial class 壔
 			return DateTimeUtil.IsExcelLeapYear(year);
 		}
 
-		/// <summary>The schedule date months before maturity.</summary>
+		/// <summary>The schedule date months before maturity (after it where months is negative).</summary>
 		private void SetMonthsBefore(CouponDate maturity, int months, bool use1904)
 		{
 			int total = maturity.year * 12 + maturity.month - 1 - months;
@@ -153,15 +153,11 @@ internal partial class 壔
 		/// </summary>
 		internal bool TryAdvance(CouponDate start, int frequency, bool use1904)
 		{
-			int total = start.year * 12 + start.month - 1 + 12 / frequency;
-			int targetYear = total / 12;
-			int targetMonth = total % 12 + 1;
-			if (targetYear > 9999)
+			if ((start.year * 12 + start.month - 1 + 12 / frequency) / 12 > 9999)
 			{
 				return false;
 			}
-			int last = DaysInMonth(targetMonth, targetYear);
-			Set(targetYear, targetMonth, start.day == start.DaysInMonth() ? last : Math.Min(start.day, last), use1904);
+			SetMonthsBefore(start, -(12 / frequency), use1904);
 			return true;
 		}
 

@@ -5,21 +5,14 @@ using double_ = System.Double;
 // The working-day and precise rounding functions of the V3 file sg__.10.5.cs (WORKDAY.INTL,
 // NETWORKDAYS.INTL, FLOOR.PRECISE, CEILING.PRECISE), moved here whole: add-in functions called by
 // name, made by AddInFunctionCall.Create; V3's base 똣 (DayCountBase, the call by name with its name
-// node) is V1's CustomFunctionCall.
+// node) is V1's CustomFunctionCall; its date system (V3 黌()) is DateBasedFunction's.
 internal partial class 壔 {
 /// <summary>
 /// This is the shared base for working-day functions. It holds the weekend pattern tables and the
 /// per-value filter used while collecting holidays.
 /// </summary>
-internal class WorkdayBase : CustomFunctionCall {
-/// <summary>The book's date system (V3 黌(); guess: the constructor's option).</summary>
-protected readonly bool date1904;
-internal WorkdayBase(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent){
-this.date1904 = option;
-}
-/// <summary>Nodes of books in different date systems differ.</summary>
-public override bool 壔(Formula2 other) {
-return base.壔(other) && ((WorkdayBase)other).date1904 == date1904;
+internal class WorkdayBase : DateBasedFunction {
+internal WorkdayBase(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent, bool option) : base(owner, kind, arguments, parent, option){
 }
 /// <summary>
 /// This is called once for each holiday value that is pushed during collection. Serials outside
@@ -35,7 +28,7 @@ return;
 }
 if (!state.Stats.HasDateWindow || (serial >= state.Stats.WindowStart && serial <= state.Stats.WindowEnd)) {
 DateTimeUtil date = default(DateTimeUtil);
-date.SetValue((double)serial, date1904);
+date.SetValue((double)serial, Use1904());
 // DayIndexMap turns the day-of-week number (1..7) into a mask position (0..6). For example, day 1
 // maps to position 6 and day 2 maps to position 0.
 if (state.Stats.WeekendMask.CharAt((int)DayIndexMap[date.Weekday]) == '0') {
@@ -322,7 +315,7 @@ result.SetValue(this.AddWorkdays(ref state, startDate, days, weekend, workdaysPe
 /// list. The result is the serial date that is reached.
 /// </summary>
 private double_ AddWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays) {
-bool use1904 = date1904;
+bool use1904 = Use1904();
 int current = (int)startDate;
 int remaining = (int)days;
 // A mask of all '1' characters gives zero working days per week, which would otherwise loop
@@ -648,7 +641,7 @@ result.SetValue(this.CountWorkdays(ref state, startDate, endDate, weekend, workd
 /// negative count of the same magnitude.
 /// </summary>
 private double_ CountWorkdays(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays) {
-bool use1904 = date1904;
+bool use1904 = Use1904();
 int startSerial = (int)startDate;
 int endSerial = (int)endDate;
 if (!DateTimeUtil.IsInRange(startDate, use1904) || !DateTimeUtil.IsInRange(endDate, use1904) || state.HasError) {

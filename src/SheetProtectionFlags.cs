@@ -4,7 +4,7 @@ using System;
 /// A sheet's protection options, one flag word (the sheet protection object keeps it). The allow
 /// flags take the bits that callers' masks show: the row flags 셳, 식 and 쓼 are 0x94 and the
 /// column flags 삾, 숨 and 쑇 are 0x4A (_.3.cs); Protect's mask 0xF0007FFF covers bits 0 to 14
-/// and 28 to 31, which the remaining flags take in their declared order.
+/// and 28 to 31, which the remaining flags take in their declared order (쳃 is all four high bits).
 /// </summary>
 [Flags]
 internal enum 鸞 : uint
@@ -44,6 +44,7 @@ internal enum 鸞 : uint
 	쭙 = 0x20000000,
 	/// <summary>Protect scenarios.</summary>
 	찎 = 0x40000000,
-	/// <summary>The option that Unprotect clears.</summary>
-	쳃 = 0x80000000
+	/// <summary>The protection that Unprotect clears: the four bits above the allow flags
+	/// (contents, drawing objects, scenarios and the top bit).</summary>
+	쳃 = 0xF0000000
 }

@@ -379,7 +379,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal bool isSheetProtected()
 	{
-		// The protection word's top bit (鸞.쳃, the one Unprotect clears) marks a protected sheet.
+		// The protection word's high bits (鸞.쳃, the ones Unprotect clears) mark a protected sheet.
 		return evalContext.HasAny(鸞.쳃);
 	}
 

@@ -1,0 +1,270 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using SpreadsheetGear;
+using SpreadsheetGear.Shapes;
+using Xunit;
+
+[Collection("Factory")]
+public class FactoryShapesSaveTests
+{
+	[Fact]
+	public void ShapesSavedAsAPackageOpenWithTheirTypePlaceAndText()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		string rectangle = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50).Name;
+		IShape line = sheet.Shapes.AddLine(30, 100, 130, 150);
+		line.Line.EndArrowheadStyle = ArrowheadStyle.Triangle;
+		IShape box = sheet.Shapes.AddTextBox(150, 30, 120, 40);
+		box.TextFrame.Characters.Text = "Saved text";
+		string picture = sheet.Shapes.AddPicture(Png(), 200, 120, 60, 45).Name;
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			IShapes shapes = Factory.GetWorkbook(path).Worksheets[0].Shapes;
+			Assert.Equal(4, shapes.Count);
+			AssertShape(shapes[rectangle], ShapeType.AutoShape, 10, 20, 100, 50);
+			Assert.Equal(AutoShapeType.Rectangle, shapes[rectangle].AutoShapeType);
+			AssertShape(shapes[line.Name], ShapeType.Line, 30, 100, 100, 50);
+			Assert.Equal(ArrowheadStyle.Triangle, shapes[line.Name].Line.EndArrowheadStyle);
+			AssertShape(shapes[box.Name], ShapeType.TextBox, 150, 30, 120, 40);
+			Assert.Equal("Saved text", shapes[box.Name].TextFrame.Characters.Text);
+			Assert.True(shapes[box.Name].Fill.Visible);
+			Assert.Equal(0.75, shapes[box.Name].Line.Weight, 2);
+			AssertShape(shapes[picture], ShapeType.Picture, 200, 120, 60, 45);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
+	public void ShapesScaledAboutAnEdgeOrTheirPictureReadBackTheirNewSize()
+	{
+		IShapes shapes = Signed.NewWorkbook().Worksheets[0].Shapes;
+		IShape rectangle = shapes.AddShape(AutoShapeType.Rectangle, 40, 20, 100, 50);
+		rectangle.ScaleWidth(1.5, false, ScaleFrom.Middle);
+		rectangle.ScaleHeight(0.5, false, ScaleFrom.BottomRight);
+		AssertShape(rectangle, ShapeType.AutoShape, 15, 45, 150, 25);
+		// 4 x 2 pixels at 96 dpi are 3 x 1.5 points: twenty times the picture's own size.
+		IShape picture = shapes.AddPicture(Png(), 200, 120, 10, 10);
+		picture.LockAspectRatio = true;
+		picture.ScaleHeight(20, true, ScaleFrom.TopLeft);
+		AssertShape(picture, ShapeType.Picture, 200, 120, 60, 30);
+	}
+
+	[Fact]
+	public void AGroupMemberMovedAndScaledLeavesItsSiblingsAndTheGroupEnclosesThem()
+	{
+		IShapes shapes = Signed.NewWorkbook().Worksheets[0].Shapes;
+		IShape first = shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50);
+		IShape second = shapes.AddShape(AutoShapeType.Oval, 60, 90, 80, 40);
+		IShape group = shapes.GetShapeRange(new[] { first, second }).Group();
+		IShape member = group.GroupItems[0];
+		member.Left = 30;
+		member.ScaleWidth(1.5, false, ScaleFrom.TopLeft);
+		AssertShape(member, ShapeType.AutoShape, 30, 20, 150, 50);
+		AssertShape(group.GroupItems[1], ShapeType.AutoShape, 60, 90, 80, 40);
+		AssertShape(group, ShapeType.Group, 30, 20, 150, 110);
+	}
+
+	[Fact]
+	public void ACommentAndShapesMoveWithTheirCellsWhenRowsAndColumnsAreInsertedOrDeleted()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["B2"].AddComment("note");
+		IShape box = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 40, 50, 20);
+		IShape top = sheet.Shapes.AddShape(AutoShapeType.Oval, 200, 5, 50, 30);
+		double rowHeight = sheet.Cells["A1"].Height;
+		double columnWidth = sheet.Cells["A1"].Width;
+		sheet.Cells["A1"].EntireRow.Insert();
+		sheet.Cells["A1"].EntireColumn.Insert();
+		Assert.Null(sheet.Cells["B2"].Comment);
+		Assert.Equal("note", sheet.Cells["C3"].Comment.Shape.TextFrame.Characters.Text);
+		AssertShape(box, ShapeType.AutoShape, 10 + columnWidth, 40 + rowHeight, 50, 20);
+		// The oval's top lies in the deleted row: it is clipped to the row's place.
+		sheet.Cells["A2"].EntireRow.Delete();
+		AssertShape(top, ShapeType.AutoShape, 200 + columnWidth, rowHeight, 50, 35 - rowHeight);
+		AssertShape(box, ShapeType.AutoShape, 10 + columnWidth, 40, 50, 20);
+	}
+
+	[Fact]
+	public void AGroupSavedAsAPackageOpensWithItsMembers()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape first = sheet.Shapes.AddTextBox(10, 20, 100, 50);
+		IShape second = sheet.Shapes.AddShape(AutoShapeType.Oval, 60, 90, 80, 40);
+		sheet.Shapes.GetShapeRange(new[] { first, second }).Group();
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			IShapes shapes = Factory.GetWorkbook(path).Worksheets[0].Shapes;
+			Assert.Equal(1, shapes.Count);
+			AssertShape(shapes[0], ShapeType.Group, 10, 20, 130, 110);
+			IGroupShapes members = shapes[0].GroupItems;
+			Assert.Equal(2, members.Count);
+			AssertShape(members[0], ShapeType.TextBox, 10, 20, 100, 50);
+			AssertShape(members[1], ShapeType.AutoShape, 60, 90, 80, 40);
+			Assert.Equal(AutoShapeType.Oval, members[1].AutoShapeType);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
+	public void ACommentSavedAsAPackageOpensWithItsTextAndCell()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["C3"].AddComment("Checked twice");
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			IWorksheet opened = Factory.GetWorkbook(path).Worksheets[0];
+			Assert.Equal(1, opened.Shapes.Count);
+			Assert.Equal(ShapeType.Comment, opened.Shapes[0].Type);
+			Assert.Null(opened.Cells["B3"].Comment);
+			Assert.Equal("Checked twice", opened.Cells["C3"].Comment.Shape.TextFrame.Characters.Text);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
+	public void AShapesNameFlipsVisibilityAndPlacementSurviveAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape line = sheet.Shapes.AddLine(130, 150, 30, 100);
+		Assert.True(line.HorizontalFlip);
+		Assert.True(line.VerticalFlip);
+		IShape box = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50);
+		box.Name = "Box A";
+		box.Visible = false;
+		box.Placement = Placement.FreeFloating;
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			IShapes shapes = Factory.GetWorkbook(path).Worksheets[0].Shapes;
+			IShape openedLine = shapes[line.Name];
+			AssertShape(openedLine, ShapeType.Line, 30, 100, 100, 50);
+			Assert.True(openedLine.HorizontalFlip);
+			Assert.True(openedLine.VerticalFlip);
+			IShape openedBox = shapes["Box A"];
+			AssertShape(openedBox, ShapeType.AutoShape, 10, 20, 100, 50);
+			Assert.False(openedBox.Visible);
+			Assert.Equal(Placement.FreeFloating, openedBox.Placement);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
+	public void FormControlsSavedAsAPackageOpenWithTheirTypeLinkAndValue()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape check = sheet.Shapes.AddFormControl(FormControlType.CheckBox, 10, 20, 100, 20);
+		check.ControlFormat.LinkedCell = "$A$1";
+		check.ControlFormat.Value = 1;
+		IShape spinner = sheet.Shapes.AddFormControl(FormControlType.Spinner, 150, 20, 20, 40);
+		spinner.ControlFormat.Max = 50;
+		spinner.ControlFormat.Value = 7;
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			IShapes shapes = Factory.GetWorkbook(path).Worksheets[0].Shapes;
+			Assert.Equal(2, shapes.Count);
+			AssertShape(shapes[check.Name], ShapeType.FormControl, 10, 20, 100, 20);
+			Assert.Equal(FormControlType.CheckBox, shapes[check.Name].FormControlType);
+			Assert.Equal("$A$1", shapes[check.Name].ControlFormat.LinkedCell);
+			Assert.Equal(1, shapes[check.Name].ControlFormat.Value);
+			AssertShape(shapes[spinner.Name], ShapeType.FormControl, 150, 20, 20, 40);
+			Assert.Equal(FormControlType.Spinner, shapes[spinner.Name].FormControlType);
+			Assert.Equal(50, shapes[spinner.Name].ControlFormat.Max);
+			Assert.Equal(7, shapes[spinner.Name].ControlFormat.Value);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
+	public void AnOpenedShapeKeepsItsThemeStyleAndSavesAgain()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		string name = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50).Name;
+		string first = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		string second = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(first, FileFormat.OpenXMLWorkbook);
+			IWorksheet opened = Factory.GetWorkbook(first).Worksheets[0];
+			Assert.Equal(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1, opened.Shapes[name].Fill.ForeColor.ThemeColor);
+			opened.SaveAs(second, FileFormat.OpenXMLWorkbook);
+			IShape again = Factory.GetWorkbook(second).Worksheets[0].Shapes[name];
+			AssertShape(again, ShapeType.AutoShape, 10, 20, 100, 50);
+			Assert.Equal(SpreadsheetGear.Themes.ColorSchemeIndex.Accent1, again.Fill.ForeColor.ThemeColor);
+		}
+		finally
+		{
+			File.Delete(first);
+			File.Delete(second);
+		}
+	}
+
+	private static void AssertShape(IShape shape, ShapeType type, double left, double top, double width, double height)
+	{
+		Assert.Equal(type, shape.Type);
+		Assert.Equal(left, shape.Left, 1);
+		Assert.Equal(top, shape.Top, 1);
+		Assert.Equal(width, shape.Width, 1);
+		Assert.Equal(height, shape.Height, 1);
+	}
+
+	// A 4x2 grey PNG: signature, IHDR, IDAT (zlib) and IEND, each chunk with its CRC.
+	private static byte[] Png()
+	{
+		var pixels = new MemoryStream();
+		using (var zlib = new ZLibStream(pixels, CompressionLevel.Optimal, true))
+			zlib.Write(new byte[] { 0, 128, 128, 128, 128, 0, 64, 64, 64, 64 });
+		var png = new MemoryStream();
+		png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+		Chunk(png, "IHDR", new byte[] { 0, 0, 0, 4, 0, 0, 0, 2, 8, 0, 0, 0, 0 });
+		Chunk(png, "IDAT", pixels.ToArray());
+		Chunk(png, "IEND", new byte[0]);
+		return png.ToArray();
+	}
+
+	private static void Chunk(Stream png, string type, byte[] data)
+	{
+		byte[] body = new byte[4 + data.Length];
+		System.Text.Encoding.ASCII.GetBytes(type).CopyTo(body, 0);
+		data.CopyTo(body, 4);
+		uint crc = 0xFFFFFFFF;
+		foreach (byte x in body)
+		{
+			crc ^= x;
+			for (int k = 0; k < 8; k++)
+				crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+		}
+		png.Write(BigEndian((uint)data.Length));
+		png.Write(body);
+		png.Write(BigEndian(crc ^ 0xFFFFFFFF));
+	}
+
+	private static byte[] BigEndian(uint value)
+	{
+		return new byte[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value };
+	}
+}
