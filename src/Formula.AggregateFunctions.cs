@@ -109,9 +109,19 @@ internal partial class 壔
 			return state.Stats.EvaluateSum;
 		}
 
+		/// <summary>A changed argument makes the node again through the factory overload that makes it (SUM of one argument).</summary>
 		internal override Formula2 Clone(䳏 context)
 		{
-			return CloneFixedArity(context);
+			Formula2[] arguments = context.쐲(dji);
+			if (arguments == dji)
+			{
+				return this;
+			}
+			CalcEngine engine = context.얱();
+			engine.cells[0] = arguments[0];
+			Formula2 node = engine.CreateFunction(턁(), 蓩(), 0, 1, global::矰.뽔, context.욇());
+			engine.cells[0] = null;
+			return context.쓹(node);
 		}
 	}
 

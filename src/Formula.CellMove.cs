@@ -5,9 +5,9 @@ internal partial class 壔
 	/// the area top..bottom x left..right move by rowOffset/columnOffset. Worksheet.2/3 make it and
 	/// run it (쀉()) after the sheet's own stores moved; shapes and comments
 	/// (ShapeFactory.7 ApplyRangeChange, Comment.AdjustReferences) move their cells with 뽔(ref rect).
-	/// Written from its callers (no build holds it). Not done yet: the formula-reference overrides
-	/// (氣/泪/湸/漿/瀆/烍/熔 of 䳏, as 䶄 has them for copies) and 涱(漿) (壔.漿 is declared nowhere),
-	/// so formulas are not adjusted by it yet.
+	/// Written from its callers (no build holds it). The cells' formulas are walked (䧻) and their
+	/// areas on the sheet moved (氣); not done yet: the other reference overrides (泪/湸/漿 of 䳏,
+	/// as 䶄 has them for copies; single-cell references, whose Clone returns them unchanged).
 	/// </summary>
 	internal class 丹 : 䳏
 	{
@@ -28,6 +28,20 @@ internal partial class 壔
 		private readonly int rowOffset;
 
 		private readonly int columnOffset;
+
+		private Worksheet cellSheet;
+
+		private int cellRow;
+
+		private int cellColumn;
+
+		private int newRow;
+
+		private int newColumn;
+
+		private readonly System.Collections.Generic.List<CellColumn.Navigator> changedCells = new System.Collections.Generic.List<CellColumn.Navigator>();
+
+		private readonly System.Collections.Generic.List<Formula2> changedFormulas = new System.Collections.Generic.List<Formula2>();
 
 		internal 丹(Worksheet sheet, int top, int left, int bottom, int right, int rowOffset, int columnOffset)
 			: base(sheet.ckd.ḥ(), sheet.ckd)
@@ -51,6 +65,62 @@ internal partial class 壔
 		internal void 쀉()
 		{
 			죜().Host.BroadcastFormulaUpdate(this);
+			for (int i = 0; i < changedCells.Count; i++)
+			{
+				changedCells[i].뽔(changedFormulas[i]);
+			}
+		}
+
+		/// <summary>
+		/// One formula cell of a chain (CalcChain.Visit): its formula is seen from the place the
+		/// cell had before the move and cloned through this change; a changed one is set once the
+		/// walk is done. The cursor steps to the next cell.
+		/// </summary>
+		internal override void 䧻(ref CellColumn.Navigator cursor)
+		{
+			CellColumn.Navigator cell = cursor;
+			cursor = cursor.Next();
+			cellSheet = cell.쎒();
+			newRow = cellRow = cell.턁();
+			newColumn = cellColumn = cell.쾗();
+			if (cellSheet == sheet && cellColumn >= left && cellColumn <= right && cellRow >= top + System.Math.Max(rowOffset, 0) && cellRow <= bottom)
+			{
+				cellRow -= rowOffset;
+			}
+			if (cellSheet == sheet && cellRow >= top && cellRow <= bottom && cellColumn >= left + System.Math.Max(columnOffset, 0) && cellColumn <= right)
+			{
+				cellColumn -= columnOffset;
+			}
+			Formula2 formula = cell.삾();
+			Formula2 moved = formula.Clone(this);
+			if (moved != formula)
+			{
+				changedCells.Add(cell);
+				changedFormulas.Add(moved);
+			}
+		}
+
+		/// <summary>
+		/// An area on the formula's own sheet: its edges, placed from the cell's old place, move
+		/// with the cells (뽔(ref rect)) and are stored again from the cell's new place; an area
+		/// whose cells were all deleted becomes #REF!.
+		/// </summary>
+		internal override Formula2 氣(娾 area)
+		{
+			GridRect rect = new GridRect(area.첿() ? (area.쬱() + cellRow) & 1048575 : area.쬱(), area.읎() ? (area.욇() + cellColumn) & 16383 : area.욇(), area.칍() ? (area.춆() + cellRow) & 1048575 : area.춆(), area.죜() ? (area.정() + cellColumn) & 16383 : area.정());
+			if (cellSheet == sheet && 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
+			{
+				return 쓹(new 崒(Formula2.GetBaseHashCode((儍.쀉)43, area.GetCategory())));
+			}
+			int firstRow = area.첿() ? (rect.MinRow - newRow) & 1048575 : rect.MinRow;
+			int firstColumn = area.읎() ? (rect.MinColumn - newColumn) & 16383 : rect.MinColumn;
+			int lastRow = area.칍() ? (rect.MaxRow - newRow) & 1048575 : rect.MaxRow;
+			int lastColumn = area.죜() ? (rect.MaxColumn - newColumn) & 16383 : rect.MaxColumn;
+			if (firstRow == area.쬱() && firstColumn == area.욇() && lastRow == area.춆() && lastColumn == area.정())
+			{
+				return area;
+			}
+			return 쓹(얱().CreateAreaReference(area.턁(), cellSheet, firstRow, area.첿(), firstColumn, area.읎(), lastRow, area.칍(), lastColumn, area.죜(), djb));
 		}
 
 		/// <summary>

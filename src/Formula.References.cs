@@ -434,6 +434,21 @@ internal partial class 壔
 			return sheet == externalSheet ? this : context.쓹(new 䥋(턁(), sheet));
 		}
 
+		/// <summary>As 宨: the node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
+		internal override void 啋()
+		{
+			if (VisitCount() == 0)
+				externalSheet.AddReference();
+			base.啋();
+		}
+
+		internal override void 堟(CalcEngine owner)
+		{
+			base.堟(owner);
+			if (VisitCount() == 0)
+				externalSheet.Release();
+		}
+
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
 		internal override void 浕(CalcEngine owner)
 		{
@@ -471,6 +486,21 @@ internal partial class 壔
 		{
 			䰚 sheet = context.牛(externalSheet);
 			return sheet == externalSheet ? this : context.쓹(new NumericLiteralNode(턁(), sheet));
+		}
+
+		/// <summary>As 宨: the node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
+		internal override void 啋()
+		{
+			if (VisitCount() == 0)
+				externalSheet.AddReference();
+			base.啋();
+		}
+
+		internal override void 堟(CalcEngine owner)
+		{
+			base.堟(owner);
+			if (VisitCount() == 0)
+				externalSheet.Release();
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>

@@ -1136,39 +1136,50 @@ internal partial class 坪 : 鲴, IWorkbook
 	/// <summary>A sheet's settings changed (Worksheet.뽔(迺)); the command manager is told.</summary>
 	internal void 뽔(Worksheet sheet, 迺 change)
 	{
+		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnSheetChanged(sheet, change);
 	}
 
+	/// <summary>
+	/// A range changed: the set takes a new unique id, so a sheet whose change stamp was reset
+	/// takes a new one (Worksheet.cachedHash), as every change below does; the command manager is told.
+	/// </summary>
 	internal void 뽔(IRange range, 躐 change)
 	{
+		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnRangeChanged(range, change);
 	}
 
 	internal void 뽔(SpreadsheetGear.Charts.IChart chart, 跛 change)
 	{
+		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnChartChanged(chart, change);
 	}
 
 	internal void 뽔(IShapeList shapes, ShapeChange change)
 	{
+		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnShapeChanged(shapes, change);
 	}
 
 	/// <summary>The value of a cell of sheet changed (Worksheet.OnCellChanged).</summary>
 	internal void 뽔(Worksheet sheet, int row, int column, bool fireRangeChanged)
 	{
+		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnValueChanged(sheet, row, column, fireRangeChanged);
 	}
 
 	/// <summary>The values of an area of sheet changed (Worksheet.OnAreaChanged).</summary>
 	internal void 뽔(Worksheet sheet, int row1, int column1, int row2, int column2, bool fireRangeChanged)
 	{
+		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnValueChanged(sheet, row1, column1, row2, column2, fireRangeChanged);
 	}
 
 	/// <summary>A sheet window's state changed (Worksheet.OnActiveCellChanged).</summary>
 	internal void 뽔(Worksheet.ActiveCellState window, 鎃 change)
 	{
+		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnWorksheetWindowInfoChanged(window, change);
 	}
 
