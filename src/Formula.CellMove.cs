@@ -6,8 +6,8 @@ internal partial class 壔
 	/// run it (쀉()) after the sheet's own stores moved; shapes and comments
 	/// (ShapeFactory.7 ApplyRangeChange, Comment.AdjustReferences) move their cells with 뽔(ref rect).
 	/// Written from its callers (no build holds it). The cells' formulas are walked (䧻) and their
-	/// areas on the sheet moved (氣); not done yet: the other reference overrides (泪/湸/漿 of 䳏,
-	/// as 䶄 has them for copies; single-cell references, whose Clone returns them unchanged).
+	/// areas (氣, 泪) and cells (MoveCell) on the sheet moved; not done yet: the name overrides (湸/漿
+	/// of 䳏, as 䶄 has them for copies).
 	/// </summary>
 	internal class 丹 : 䳏
 	{
@@ -101,21 +101,38 @@ internal partial class 壔
 		}
 
 		/// <summary>
-		/// An area on the formula's own sheet: its edges, placed from the cell's old place, move
-		/// with the cells (뽔(ref rect)) and are stored again from the cell's new place; an area
+		/// A cell reference (SheetCellReference.Clone hands it here) on the sheet whose cells move:
+		/// as 氣 does for an area; a deleted cell becomes #REF!.
+		/// </summary>
+		internal Formula2 MoveCell(SheetCellReference reference, Worksheet target, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		{
+			int oldRow = rowRelative ? (row + cellRow) & 1048575 : row;
+			int oldColumn = columnRelative ? (column + cellColumn) & 16383 : column;
+			GridRect rect = new GridRect(oldRow, oldColumn, oldRow, oldColumn);
+			if ((target ?? cellSheet) == sheet && 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
+			{
+				return 쓹(new 䢖(Formula2.GetBaseHashCode((儍.쀉)42, reference.GetCategory())));
+			}
+			int newCellRow = rowRelative ? (rect.MinRow - newRow) & 1048575 : rect.MinRow;
+			int newCellColumn = columnRelative ? (rect.MinColumn - newColumn) & 16383 : rect.MinColumn;
+			if (newCellRow == row && newCellColumn == column)
+			{
+				return reference;
+			}
+			return 쓹(얱().CreateReference(reference.턁(), target, newCellRow, rowRelative, newCellColumn, columnRelative, option));
+		}
+
+		/// <summary>
+		/// An area on the formula's own sheet: its edges move with the cells (MoveArea); an area
 		/// whose cells were all deleted becomes #REF!.
 		/// </summary>
 		internal override Formula2 氣(娾 area)
 		{
-			GridRect rect = new GridRect(area.첿() ? (area.쬱() + cellRow) & 1048575 : area.쬱(), area.읎() ? (area.욇() + cellColumn) & 16383 : area.욇(), area.칍() ? (area.춆() + cellRow) & 1048575 : area.춆(), area.죜() ? (area.정() + cellColumn) & 16383 : area.정());
-			if (cellSheet == sheet && 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
+			int firstRow = area.쬱(), firstColumn = area.욇(), lastRow = area.춆(), lastColumn = area.정();
+			if (!MoveArea(cellSheet, area.첿(), ref firstRow, area.읎(), ref firstColumn, area.칍(), ref lastRow, area.죜(), ref lastColumn))
 			{
 				return 쓹(new 崒(Formula2.GetBaseHashCode((儍.쀉)43, area.GetCategory())));
 			}
-			int firstRow = area.첿() ? (rect.MinRow - newRow) & 1048575 : rect.MinRow;
-			int firstColumn = area.읎() ? (rect.MinColumn - newColumn) & 16383 : rect.MinColumn;
-			int lastRow = area.칍() ? (rect.MaxRow - newRow) & 1048575 : rect.MaxRow;
-			int lastColumn = area.죜() ? (rect.MaxColumn - newColumn) & 16383 : rect.MaxColumn;
 			if (firstRow == area.쬱() && firstColumn == area.욇() && lastRow == area.춆() && lastColumn == area.정())
 			{
 				return area;
@@ -124,12 +141,45 @@ internal partial class 壔
 		}
 
 		/// <summary>
-		/// A formula of a shape, rule or validation through this change, as the move visitors of
-		/// another build do it (V4 珩): the formula is cloned through this visitor's node overrides.
+		/// An area through a sheet entry of one sheet: as 氣 when the entry names the sheet whose
+		/// cells move; a deleted one keeps its entry (#REF!).
 		/// </summary>
-		internal override 壔.Formula2 䪰(Worksheet sheet, int row, int column, int count, bool inBlock, 矰 kind, 壔.Formula2 formula)
+		internal override Formula2 泪(宨 area)
 		{
-			return formula.Clone(this);
+			䰚 entry = area.엀();
+			if (entry.쯸() != sheet || entry.첿() != sheet)
+			{
+				return area;
+			}
+			int firstRow = area.쬱(), firstColumn = area.욇(), lastRow = area.춆(), lastColumn = area.정();
+			if (!MoveArea(sheet, area.첿(), ref firstRow, area.읎(), ref firstColumn, area.칍(), ref lastRow, area.죜(), ref lastColumn))
+			{
+				return 쓹(new NumericLiteralNode(Formula2.GetBaseHashCode((儍.쀉)61, area.GetCategory()), entry));
+			}
+			if (firstRow == area.쬱() && firstColumn == area.욇() && lastRow == area.춆() && lastColumn == area.정())
+			{
+				return area;
+			}
+			return 쓹(얱().CreateExternalAreaReference(area.턁(), entry, firstRow, area.첿(), firstColumn, area.읎(), lastRow, area.칍(), lastColumn, area.죜(), djb));
+		}
+
+		/// <summary>
+		/// Moves an area on the target sheet: its edges, placed from the cell's old place, move with
+		/// the cells (뽔(ref rect)) and are stored again from the cell's new place. False when the
+		/// move deleted all of its cells.
+		/// </summary>
+		private bool MoveArea(Worksheet target, bool firstRowRelative, ref int firstRow, bool firstColumnRelative, ref int firstColumn, bool lastRowRelative, ref int lastRow, bool lastColumnRelative, ref int lastColumn)
+		{
+			GridRect rect = new GridRect(firstRowRelative ? (firstRow + cellRow) & 1048575 : firstRow, firstColumnRelative ? (firstColumn + cellColumn) & 16383 : firstColumn, lastRowRelative ? (lastRow + cellRow) & 1048575 : lastRow, lastColumnRelative ? (lastColumn + cellColumn) & 16383 : lastColumn);
+			if (target == sheet && 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
+			{
+				return false;
+			}
+			firstRow = firstRowRelative ? (rect.MinRow - newRow) & 1048575 : rect.MinRow;
+			firstColumn = firstColumnRelative ? (rect.MinColumn - newColumn) & 16383 : rect.MinColumn;
+			lastRow = lastRowRelative ? (rect.MaxRow - newRow) & 1048575 : rect.MaxRow;
+			lastColumn = lastColumnRelative ? (rect.MaxColumn - newColumn) & 16383 : rect.MaxColumn;
+			return true;
 		}
 
 		/// <summary>Moves a rectangle with the cells; false when the move does not touch it.</summary>

@@ -1222,7 +1222,8 @@ internal partial class 坪 : 鲴, IWorkbook
 	/// (WorkbookCollection.OpenWorkbookInternal): its values go to the first worksheet of a new
 	/// workbook, which the caller then adds to the set. The text is read in the single-byte code
 	/// page the csv writer writes, comma-separated, unless a byte order mark names another
-	/// encoding: then it is unicode text (what the UnicodeText writer writes), tab-separated.
+	/// encoding: then it is unicode text (what the UnicodeText writer writes), tab-separated, but
+	/// for a file named .csv (a csv saved as UTF-8 carries the mark too).
 	/// </summary>
 	internal static class CsvLoader
 	{
@@ -1232,7 +1233,7 @@ internal partial class 坪 : 鲴, IWorkbook
 			Worksheet sheet = workbook.뽔(0, SheetType.Worksheet);
 			System.IO.StreamReader text = new System.IO.StreamReader(stream, System.Text.CodePagesEncodingProvider.Instance.GetEncoding(1252));
 			text.Peek();
-			Worksheet.CsvExporter.Import(sheet, new 䟜(text), text.CurrentEncoding.CodePage == 1252 ? ',' : '\t');
+			Worksheet.CsvExporter.Import(sheet, new 䟜(text), name.EndsWith(".csv", StringComparison.OrdinalIgnoreCase) || text.CurrentEncoding.CodePage == 1252 ? ',' : '\t');
 			return workbook;
 		}
 	}

@@ -7,10 +7,10 @@ using System.Text;
 // library's compound file writer. The Workbook stream holds the globals (BOF, one font, the Normal
 // style format and one cell format, BoundSheet, Sst, EOF) and the sheet's substream (BOF, a
 // Number and a LabelSst record, EOF), padded to 4096 bytes as the format keeps it out of the
-// mini stream.
+// mini stream. Given formula tokens, B1 holds a Formula record with them (cached number 0).
 internal static class BiffTestFile
 {
-	internal static string Write(string sheetName, double number, string text)
+	internal static string Write(string sheetName, double number, string text, byte[] formula = null)
 	{
 		List<byte> globals = new List<byte>();
 		Record(globals, 0x0809, U16(0x0600), U16(5), new byte[12]);
@@ -38,6 +38,10 @@ internal static class BiffTestFile
 		}
 		Record(globals, 0x0809, U16(0x0600), U16(0x10), new byte[12]);
 		Record(globals, 0x0203, U16(0), U16(0), U16(1), BitConverter.GetBytes(number));
+		if (formula != null)
+		{
+			Record(globals, 0x0006, U16(0), U16(1), U16(1), new byte[8], U16(0), U32(0), U16(formula.Length), formula);
+		}
 		Record(globals, 0x00FD, U16(1), U16(0), U16(1), U32(0));
 		Record(globals, 0x000A);
 		while (globals.Count < 4096)
