@@ -1280,26 +1280,30 @@ internal partial class 壔
 				}
 			}
 
-#if CALC_UNCALLED_READABLE
-		// Uncalled (the binary reader reads NAME records elsewhere); BiffStream is the readable copy's record stream.
-			internal void Read(BiffStream stream)
+			/// <summary>
+			/// A Name record of the binary globals (坪.ReadBiffGlobals): the name at the stream's next
+			/// place in its name list (the place a Name token's index names), read while the stream's
+			/// rebinding waits (IsDirty); a name used before this record marks the stream for
+			/// rebinding (IsStreaming) at its next formula.
+			/// </summary>
+			internal void Read(BiffRecordStream stream)
 			{
-				stream.inLabel = true;
-				ushort options = stream.ReadUInt16();
+				stream.IsDirty = true;
+				int options = stream.ReadUInt16();
 				stream.ReadByte();
 				int length = stream.ReadByte();
 				int formulaLength = stream.ReadUInt16();
 				stream.Skip(2);
-				int sheetIndex = stream.ReadIndex() - 1;
-				Worksheet sheet = sheetIndex >= 0 ? stream.GetWorkbook().GetSheet(sheetIndex) : null;
+				int sheetIndex = stream.ReadUInt16() - 1;
+				Worksheet sheet = sheetIndex >= 0 ? stream.Workbook.식(sheetIndex) : null;
 				stream.ReadByte();
 				int descriptionLength = stream.ReadByte();
 				int helpTopicLength = stream.ReadByte();
 				stream.ReadByte();
 				int encoding = stream.ReadByte();
-				另 name = 뽔(stream.names.Items, stream.labelIndex, true);
+				另 name = 뽔(stream.Cache.CellReferenceList, stream.BlockLength, true);
 				uint references = name.DetachReferences();
-				stream.ReadChars(length, encoding, ref name.drq);
+				stream.ReadStringChars(length, encoding, ref name.drq);
 				TextCursor key;
 				龈 reference;
 				bool visible;
@@ -1343,15 +1347,14 @@ internal partial class 壔
 				if (formulaLength != 0)
 					name.SetFormula(this.GetContext().ParseFormula(formulaLength, stream, null, true, true, 矰.삾, sheet, true, false, false, false), false);
 				if (descriptionLength != 0)
-					stream.ReadChars(descriptionLength, stream.ReadByte(), ref this.GetWorkbookSet().addressBuffer);
+					stream.ReadStringChars(descriptionLength, stream.ReadByte(), ref this.GetWorkbookSet().addressBuffer);
 				if (helpTopicLength != 0)
-					stream.ReadChars(helpTopicLength, stream.ReadByte(), ref this.GetWorkbookSet().addressBuffer);
+					stream.ReadStringChars(helpTopicLength, stream.ReadByte(), ref this.GetWorkbookSet().addressBuffer);
 				if (references != 0u)
-					stream.namesUsed = true;
-				stream.labelIndex++;
-				stream.inLabel = false;
+					stream.IsStreaming = true;
+				stream.BlockLength++;
+				stream.IsDirty = false;
 			}
-#endif
 
 #if CALC_UNCALLED_READABLE
 			// Uncalled; see 另.Save(BiffStream).

@@ -10,8 +10,8 @@ internal partial class 壔
 	// (guess). The token writers write the token, the sheet entry of a 3-D one (the emitter's
 	// 뽔(䰚)), then the placed cell or area as the token reader (CalcEngine.ParseFormula) reads it
 	// back: rows in 16 bits, each column in its low byte with the relative flags in the top two bits
-	// (0x8000 row, 0x4000 column). A name's token is not written: the binary reader reads no Name
-	// records that its index would point into.
+	// (0x8000 row, 0x4000 column). A name's token holds the name's place in the order the
+	// workbook sorts its names (Name records stand in that order).
 
 	internal abstract partial class SheetCellReference
 	{
@@ -173,6 +173,14 @@ internal partial class 壔
 		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
 		{
 			text.식(definedName.찎().ToString());
+		}
+
+		/// <summary>The token, the name's place among the workbook's sorted names plus one, 16 reserved bits.</summary>
+		internal override void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			state.emitter.WriteToken(턁());
+			state.emitter.WriteUInt16(System.Array.IndexOf(definedName.GetPool().GetSorted(), definedName) + 1);
+			state.emitter.WriteUInt16(0);
 		}
 	}
 

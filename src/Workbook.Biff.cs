@@ -128,6 +128,9 @@ internal partial class 坪
 			case BiffRecordStream.RecordType.MsoDrawingGroup:
 				ReadBiffDrawingGroup(reader);
 				break;
+			case BiffRecordStream.RecordType.Name:
+				GetDefinedNamesInternal().Read(reader);
+				break;
 			case BiffRecordStream.RecordType.Window1:
 				// xWn, yWn, dxWn, dyWn and the option flags come before itabCur.
 				if (reader.RemainingLength() >= 12)
@@ -139,8 +142,8 @@ internal partial class 坪
 				// Not read here, as no class reads them yet: CodePage (BIFF8 text is Unicode or
 				// one byte a character), Palette (the workbook holds the default palette only),
 				// Style/StyleExt, XfExt/XfCrc, Theme, the protection records,
-				// and Name, ExternName, Xct and Crn (no reader makes the defined names or a closed
-				// book's link, its names and values);
+				// and ExternName, Xct and Crn (no reader makes a closed book's link, its names and
+				// values);
 				// Continue and the interface, calculation and window records have nothing to keep.
 				break;
 			}

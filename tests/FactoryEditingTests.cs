@@ -1,0 +1,105 @@
+using System;
+using SpreadsheetGear;
+using Xunit;
+
+[Collection("Factory")]
+public class FactoryEditingTests
+{
+	[Fact]
+	public void DeletingRowsShrinksASumOverThemAndASumOfOnlyThemReadsRef()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IRange other = workbook.Worksheets.AddAfter(workbook.Worksheets[0]).Cells;
+		IRange cells = workbook.Worksheets[0].Cells;
+		cells["C1"].Formula = "=Sheet2!#REF!+1";
+		Assert.Equal("=Sheet2!#REF!+1", cells["C1"].Formula);
+		for (int i = 1; i <= 5; i++)
+		{
+			cells["A" + i].Value = i;
+		}
+		cells["B1"].Formula = "=SUM(A1:A5)";
+		other["B1"].Formula = "=SUM(Sheet1!A2:A3)";
+		Assert.Equal(15.0, cells["B1"].Value);
+		Assert.Equal(5.0, other["B1"].Value);
+		cells["2:3"].Delete();
+		Assert.Equal("=SUM(A1:A3)", cells["B1"].Formula);
+		Assert.Equal(10.0, cells["B1"].Value);
+		Assert.Equal("=SUM(Sheet1!#REF!)", other["B1"].Formula);
+		Assert.Equal(ValueError.Ref, other["B1"].Value);
+	}
+
+	[Fact]
+	public void CopyAdjustsARelativeFormulaAndKeepsValuesAndFormats()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 3;
+		cells["A1"].NumberFormat = "0.00";
+		cells["B1"].Formula = "=A1*2";
+		cells["A1:B1"].Copy(cells["A3"]);
+		Assert.Equal(3.0, cells["A3"].Value);
+		Assert.Equal("0.00", cells["A3"].NumberFormat);
+		Assert.Equal("=A3*2", cells["B3"].Formula);
+		Assert.Equal(6.0, cells["B3"].Value);
+	}
+
+	[Fact]
+	public void FillDownCopiesAndAutoFillExtendsASeries()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 1;
+		cells["A2"].Value = 2;
+		cells["A1:A2"].AutoFill(cells["A1:A5"], AutoFillType.FillDefault);
+		Assert.Equal(3.0, cells["A3"].Value);
+		Assert.Equal(5.0, cells["A5"].Value);
+		cells["B1"].Formula = "=A1*10";
+		cells["B1:B3"].FillDown();
+		Assert.Equal("=A3*10", cells["B3"].Formula);
+		Assert.Equal(30.0, cells["B3"].Value);
+	}
+
+	[Fact]
+	public void SortOrdersRowsUnderAHeader()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = "n";
+		cells["B1"].Value = "t";
+		cells["A2"].Value = 3; cells["B2"].Value = "c";
+		cells["A3"].Value = 1; cells["B3"].Value = "a";
+		cells["A4"].Value = 2; cells["B4"].Value = "b";
+		cells["A2:B4"].Sort(SortOrientation.Rows, false, new SortKey(0, SortOrder.Ascending, SortDataOption.Normal));
+		Assert.Equal("n", cells["A1"].Value);
+		Assert.Equal(1.0, cells["A2"].Value);
+		Assert.Equal("a", cells["B2"].Value);
+		Assert.Equal("c", cells["B4"].Value);
+	}
+
+	[Fact]
+	public void CollapsingAGroupHidesItsRows()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["2:4"].Rows.Group();
+		Assert.Equal(2, cells["3:3"].OutlineLevel);
+		sheet.Outline.ShowLevels(1, 0);
+		Assert.True(cells["3:3"].Hidden);
+		Assert.False(cells["5:5"].Hidden);
+		sheet.Outline.ShowLevels(2, 0);
+		Assert.False(cells["3:3"].Hidden);
+	}
+
+	[Fact]
+	public void AProtectedSheetRefusesALockedCell()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["B1"].Locked = false;
+		sheet.Protect("pw");
+		Assert.True(sheet.ProtectContents);
+		Assert.ThrowsAny<Exception>(() => cells["A1"].Value = 1);
+		cells["B1"].Value = 2;
+		Assert.Equal(2.0, cells["B1"].Value);
+		sheet.Unprotect("pw");
+		cells["A1"].Value = 1;
+		Assert.Equal(1.0, cells["A1"].Value);
+	}
+}
