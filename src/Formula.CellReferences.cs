@@ -116,9 +116,17 @@ internal partial class 壔
 			state.PopSlot();
 		}
 
-		/// <summary>A copy (䶄) to another sheet names the target sheet where this names the source one.</summary>
+		/// <summary>
+		/// A cell move (丹) moves the cell (丹.MoveCell); a copy (䶄) to another sheet names the target
+		/// sheet where this names the source one.
+		/// </summary>
 		internal override Formula2 Clone(䳏 context)
 		{
+			丹 move = context as 丹;
+			if (move != null)
+			{
+				return move.MoveCell(this, sheet, row, rowRelative, column, columnRelative, option);
+			}
 			䶄 copy = context as 䶄;
 			if (copy == null || sheet == null || copy.MapSheet(sheet) == sheet)
 			{

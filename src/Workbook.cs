@@ -453,20 +453,27 @@ internal partial class 坪 : 鲴, IWorkbook
 
 	/// <summary>
 	/// Sheets first to last of workbook were removed (꼖.BroadcastRemoval): the workbook's sheet
-	/// references into that workbook are pulled in.
+	/// references into that workbook are pulled in, its links to that workbook drop the sheets'
+	/// entries, and the chains of the formulas over other sheets (this workbook's and the set's)
+	/// are marked.
 	/// </summary>
 	internal void 쀉(坪 workbook, int first, int last)
 	{
 		sheetReferences.쓹(workbook, first, last);
+		GetExternalReferencesInternal().RemoveSheets(workbook, first, last);
+		뽔(鵩.삾, false);
 	}
 
 	/// <summary>
-	/// A sheet of workbook was moved (꼖.BroadcastChange): the sheet references into that workbook
-	/// keep their first sheet no later than their last.
+	/// A sheet of workbook was moved (꼖.BroadcastChange): the links to that workbook take its
+	/// order, the sheet references into it keep their first sheet no later than their last, and
+	/// the chains of the formulas over other sheets are marked.
 	/// </summary>
 	internal void 뽔(坪 workbook, int index)
 	{
+		GetExternalReferencesInternal().OrderSheets(workbook);
 		sheetReferences.쐲(workbook, index, index);
+		뽔(鵩.삾, false);
 	}
 
 	/// <summary>

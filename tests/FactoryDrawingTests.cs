@@ -16,41 +16,30 @@ public class FactoryDrawingTests
 		cells["A1"].NumberFormat = "#,##0.00";
 		cells["B1"].Value = "Bold";
 		cells["B1"].Font.Bold = true;
+		cells["A3"].Value = "Third";
 
-		// What the sheet's view does for one row of cells (the view's own paint is in no build):
-		// each cell is laid out from its value and format, measured and drawn by the row's list.
+		// The sheet's view lays out its visible rows and columns and paints the cells inside its
+		// invalid areas: each cell from its value and format, measured and drawn by its row.
 		Worksheet worksheet = (Worksheet)sheet;
 		RenderDevice device = worksheet.getZoomState();
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
-		另 pass = new 另(new 啐(worksheet, new 儒(sheet, device)));
-		pass.Attach(context, null, false, false);
-		pass.Prepare(0);
-		䪵.CellLayoutList row = new 䪵.CellLayoutList();
-		int height = worksheet.GetRowHeightPixels(device, 0);
-		int[] lefts = new int[3];
-		for (int column = 0; column < 2; column++)
-		{
-			int width = pass.뽔(column);
-			lefts[column + 1] = lefts[column] + width;
-			pass.BeginCell(column, 0, height);
-			䪵 cell = row.뽔(pass, column);
-			cell.뽔(0, column);
-			cell.뽔(new 헹(lefts[column], 0, width, height));
-			cell.뽔(pass, cells[0, column], pass.종()[0, column]);
-			cell.뽔(pass, cells[0, column]);
-			cell.뽔(pass);
-		}
-		pass.쾗().InvalidateAll();
-		pass.쾗().Resolve(pass);
-		pass.BeginItem(new DefaultAppearance(), true);
-		row.뽔(pass, 0, 1);
-		pass.EndItem();
+		啐 view = new 啐(worksheet, new 儒(sheet, device));
+		view.SetBounds(0, 0, 0, 0, 300, 100);
+		view.팠().뽔(䶉.삾);
+		view.종().UpdateLayout(device);
+		view.Pass().쾗().InvalidateAll();
+		view.Paint(context);
+		int[] lefts = { 0, worksheet.GetColumnWidthPixels(device, 0), 0 };
+		lefts[2] = lefts[1] + worksheet.GetColumnWidthPixels(device, 1);
 
 		var texts = context.Drawn.Where(item => item.Operation == "Text").ToList();
-		Assert.Equal(new[] { "1,234.50", "Bold" }, texts.Select(item => item.Text));
+		int height = worksheet.GetRowHeightPixels(device, 0);
+		Assert.Equal(new[] { "1,234.50", "Bold", "Third" }, texts.Select(item => item.Text));
 		Assert.InRange(texts[0].Bounds.숨(), lefts[0], lefts[1]);
 		Assert.InRange(texts[1].Bounds.숨(), lefts[1], lefts[2]);
+		Assert.InRange(texts[2].Bounds.숨(), lefts[0], lefts[1]);
+		Assert.InRange(texts[2].Bounds.삾(), 2 * height, 3 * height);
 	}
 
 	[Fact]
