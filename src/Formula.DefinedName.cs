@@ -1344,8 +1344,15 @@ internal partial class 壔
 					name.dro &= ~另.Flags.BuiltIn;
 				}
 				name.RestoreReferences(references);
+				// Held while the formula is set, as the package reader does: a name no formula uses yet
+				// would not take its formula's use (啋), so its 3-D references would let go at the
+				// read's end.
 				if (formulaLength != 0)
+				{
+					name.AddReference();
 					name.SetFormula(this.GetContext().ParseFormula(formulaLength, stream, null, true, true, 矰.삾, sheet, true, false, false, false), false);
+					name.Release();
+				}
 				if (descriptionLength != 0)
 					stream.ReadStringChars(descriptionLength, stream.ReadByte(), ref this.GetWorkbookSet().addressBuffer);
 				if (helpTopicLength != 0)

@@ -7,10 +7,13 @@ using System.Text;
 // library's compound file writer. The Workbook stream holds the globals (BOF, one font, the Normal
 // style format and one cell format, BoundSheet, Sst, EOF) and the sheet's substream (BOF, a
 // Number and a LabelSst record, EOF), padded to 4096 bytes as the format keeps it out of the
-// mini stream. Given formula tokens, B1 holds a Formula record with them (cached number 0).
+// mini stream. Given formula tokens, B1 holds a Formula record with them (cached number 0); given
+// a name, a Name record of the sheet (its formula's tokens; a one-character name below a space is
+// a built-in one) follows the BoundSheet, the own book's SupBook and an ExternSheet entry for the
+// sheet (3-D references index it).
 internal static class BiffTestFile
 {
-	internal static string Write(string sheetName, double number, string text, byte[] formula = null)
+	internal static string Write(string sheetName, double number, string text, byte[] formula = null, string name = null, byte[] nameFormula = null)
 	{
 		List<byte> globals = new List<byte>();
 		Record(globals, 0x0809, U16(0x0600), U16(5), new byte[12]);
@@ -23,6 +26,12 @@ internal static class BiffTestFile
 		}
 		int boundSheetAt = globals.Count;
 		Record(globals, 0x0085, U32(0), new byte[] { 0, 0 }, Text8(sheetName));
+		if (name != null)
+		{
+			Record(globals, 0x01AE, U16(1), U16(0x0401));
+			Record(globals, 0x0017, U16(1), U16(0), U16(0), U16(0));
+			Record(globals, 0x0018, U16(name.Length == 1 && name[0] < ' ' ? 0x20 : 0), new byte[] { 0, (byte)name.Length }, U16(nameFormula.Length), U16(0), U16(1), new byte[4], new byte[] { 0 }, Encoding.Latin1.GetBytes(name), nameFormula);
+		}
 		List<byte> sst = new List<byte>();
 		sst.AddRange(U32(1));
 		sst.AddRange(U32(1));

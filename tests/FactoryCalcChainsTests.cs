@@ -1,0 +1,99 @@
+using System;
+using SpreadsheetGear;
+using Xunit;
+
+[Collection("Factory")]
+public class FactoryCalcChainsTests
+{
+	[Fact]
+	public void AFormulaPutIntoAReferencedRangeRecalculatesTheAggregates()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 1;
+		cells["A2"].Value = 2;
+		cells["B1"].Formula = "=SUM(A1:A2)";
+		cells["B2"].Formula = "=COUNTIF(A1:A2,\">50\")";
+		cells["A2"].Formula = "=1/0";
+		Assert.Equal(ValueError.Div0, cells["B1"].Value);
+		cells["A2"].Value = 7;
+		Assert.Equal(8.0, cells["B1"].Value);
+		Assert.Equal(0.0, cells["B2"].Value);
+		cells["A2"].Formula = "=100";
+		Assert.Equal(101.0, cells["B1"].Value);
+		Assert.Equal(1.0, cells["B2"].Value);
+	}
+
+	[Fact]
+	public void ATextGivenToAnAggregateIsReadAsANumberAndACellsTextIsNot()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Formula = "=\"3\"";
+		cells["B1"].Formula = "=SUM(\"3\",1)";
+		cells["B2"].Formula = "=SUM(A1,1)";
+		cells["B3"].Formula = "=SUM(\"abc\",1)";
+		cells["B4"].Formula = "=COUNT(\"3\",1,\"x\")";
+		Assert.Equal(4.0, cells["B1"].Value);
+		Assert.Equal(1.0, cells["B2"].Value);
+		Assert.Equal(ValueError.Value, cells["B3"].Value);
+		Assert.Equal(2.0, cells["B4"].Value);
+	}
+
+	[Fact]
+	public void ACellOverASpanOfSheetsIsSummedAndFollowed()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorksheet second = workbook.Worksheets.AddAfter(workbook.Worksheets[0]);
+		IWorksheet third = workbook.Worksheets.AddAfter(second);
+		IRange cells = workbook.Worksheets[0].Cells;
+		second.Cells["A1"].Value = 2;
+		third.Cells["A1"].Value = 5;
+		cells["B1"].Formula = "=SUM(Sheet2:Sheet3!A1)";
+		cells["B2"].Formula = "=Sheet2:Sheet3!A1";
+		Assert.Equal(7.0, cells["B1"].Value);
+		Assert.Equal(ValueError.Value, cells["B2"].Value);
+		third.Cells["A1"].Value = 10;
+		Assert.Equal(12.0, cells["B1"].Value);
+		Assert.Equal("=SUM(Sheet2:Sheet3!A1)", cells["B1"].Formula);
+	}
+
+	[Fact]
+	public void FormulasFollowTheSheetsPlacesAfterASheetIsDeletedOrMoved()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorksheet second = workbook.Worksheets.AddAfter(workbook.Worksheets[0]);
+		IWorksheet third = workbook.Worksheets.AddAfter(second);
+		IWorksheet fourth = workbook.Worksheets.AddAfter(third);
+		IRange cells = workbook.Worksheets[0].Cells;
+		cells["A1"].Value = 1;
+		second.Cells["A1"].Value = 2;
+		third.Cells["A1"].Value = 3;
+		fourth.Cells["A1"].Value = 4;
+		cells["B1"].Formula = "=Sheet3!A1*2";
+		cells["B2"].Formula = "=SUM(Sheet2:Sheet4!A1)";
+		Assert.Equal(9.0, cells["B2"].Value);
+		second.Delete();
+		Assert.Equal(6.0, cells["B1"].Value);
+		Assert.Equal("=Sheet3!A1*2", cells["B1"].Formula);
+		Assert.Equal(7.0, cells["B2"].Value);
+		cells["B3"].Formula = "=SUM(Sheet1:Sheet3!A1)";
+		Assert.Equal(4.0, cells["B3"].Value);
+		fourth.MoveBefore(third);
+		Assert.Equal(8.0, cells["B3"].Value);
+		Assert.Equal("=SUM(Sheet1:Sheet3!A1)", cells["B3"].Formula);
+	}
+
+	[Fact]
+	public void AConditionalCountOverARangeWithAnErrorCountsTheCellsThatMeetIt()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 1;
+		cells["A2"].Formula = "=1/0";
+		cells["A3"].Value = 5;
+		cells["B1"].Formula = "=COUNTIF(A1:A3,\">=0\")";
+		cells["B2"].Formula = "=COUNTIF(A1:A3,\"<>1\")";
+		cells["B3"].Formula = "=SUMIF(A1:A3,\">0\")";
+		Assert.Equal(2.0, cells["B1"].Value);
+		Assert.Equal(2.0, cells["B2"].Value);
+		Assert.Equal(6.0, cells["B3"].Value);
+	}
+}
