@@ -552,7 +552,8 @@ internal partial class 壔
 			{
 				if (this.Values() != null)
 				{
-					this.Values().쀉(ref context, target);
+					GridRect area = new GridRect(context.StartRow, context.StartCol, context.EndRow, context.EndCol);
+					target.SetReference(this.Values(), ref area);
 					return;
 				}
 				((壔.匬)target).SetError(ref context, ValueError.Ref);

@@ -26,4 +26,23 @@ public class FactoryNamesTests
 		cells["C1"].Value = 1.5;
 		Assert.Equal("1.5", cells["C1"].Text);
 	}
+
+	[Fact]
+	public void ANameRefersToAnAreaAndASumUsesIt()
+	{
+		IWorkbook book = Signed.NewWorkbook();
+		IWorksheet sheet = book.Worksheets[0];
+		sheet.Name = "Data";
+		IRange cells = sheet.Cells;
+		cells["A1"].Value = 1;
+		cells["B1"].Value = 2;
+		cells["A2"].Value = 3;
+		cells["B2"].Value = 4;
+		sheet.Names.Add("Data", "=Data!$A$1:$B$2");
+		Assert.Equal("$A$1:$B$2", sheet.Names["Data"].RefersToRange.Address);
+		cells["C1"].Formula = "=SUM(Data)";
+		Assert.Equal(10.0, cells["C1"].Value);
+		cells["B2"].Value = 14;
+		Assert.Equal(20.0, cells["C1"].Value);
+	}
 }
