@@ -80,9 +80,17 @@ internal partial class 壔
 			state.PopSlot();
 		}
 
-		/// <summary>The formula is mapped; the range stays (an unchanged formula keeps this node).</summary>
+		/// <summary>
+		/// The formula is mapped; the range stays (an unchanged formula keeps this node). A cell move
+		/// (丹) moves the range with the cells and the formula from its first cell.
+		/// </summary>
 		internal override Formula2 Clone(䳏 context)
 		{
+			丹 move = context as 丹;
+			if (move != null)
+			{
+				return move.MoveArray(this, sheet, range, formula);
+			}
 			Formula2 mapped = formula.Clone(context);
 			return mapped == formula ? this : context.쓹(new 忦(sheet, range, mapped));
 		}

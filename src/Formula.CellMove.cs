@@ -5,9 +5,10 @@ internal partial class 壔
 	/// the area top..bottom x left..right move by rowOffset/columnOffset. Worksheet.2/3 make it and
 	/// run it (쀉()) after the sheet's own stores moved; shapes and comments
 	/// (ShapeFactory.7 ApplyRangeChange, Comment.AdjustReferences) move their cells with 뽔(ref rect).
-	/// Written from its callers (no build holds it). The cells' formulas are walked (䧻) and their
-	/// areas (氣, 泪) and cells (MoveCell) on the sheet moved; not done yet: the name overrides (湸/漿
-	/// of 䳏, as 䶄 has them for copies).
+	/// Written from its callers (V4's 寐, sg__.6.6.cs, is the same move over that build's store). The
+	/// cells' formulas are walked (䧻) and their areas (氣, 泪), cells (MoveCell) and array ranges
+	/// (MoveArray) on the sheet moved; not done yet: the name overrides (湸/漿 of 䳏, as 䶄 has them
+	/// for copies).
 	/// </summary>
 	internal class 丹 : 䳏
 	{
@@ -61,9 +62,15 @@ internal partial class 壔
 			return sheet;
 		}
 
-		/// <summary>Runs the change over every workbook of the set (their formulas, names, shapes).</summary>
+		/// <summary>
+		/// Runs the change over the engine's chains of formulas not yet calculated (new ones and the
+		/// root's, as V4's move walks the engine's chains first) and every workbook of the set (their
+		/// formulas, names, shapes).
+		/// </summary>
 		internal void 쀉()
 		{
+			죜().ColumnRange.Visit(this);
+			죜().RootUnit.Visit(this);
 			죜().Host.BroadcastFormulaUpdate(this);
 			for (int i = 0; i < changedCells.Count; i++)
 			{
@@ -102,10 +109,16 @@ internal partial class 壔
 
 		/// <summary>
 		/// A cell reference (SheetCellReference.Clone hands it here) on the sheet whose cells move:
-		/// as 氣 does for an area; a deleted cell becomes #REF!.
+		/// as 氣 does for an area; a deleted cell becomes #REF!. One through a sheet entry moves on
+		/// the entry's sheet.
 		/// </summary>
 		internal Formula2 MoveCell(SheetCellReference reference, Worksheet target, int row, bool rowRelative, int column, bool columnRelative, bool option)
 		{
+			ExternalReference external = reference as ExternalReference;
+			if (external != null)
+			{
+				return MoveCell(reference, external.externalSheet, row, rowRelative, column, columnRelative, option);
+			}
 			int oldRow = rowRelative ? (row + cellRow) & 1048575 : row;
 			int oldColumn = columnRelative ? (column + cellColumn) & 16383 : column;
 			GridRect rect = new GridRect(oldRow, oldColumn, oldRow, oldColumn);
@@ -120,6 +133,57 @@ internal partial class 壔
 				return reference;
 			}
 			return 쓹(얱().CreateReference(reference.턁(), target, newCellRow, rowRelative, newCellColumn, columnRelative, option));
+		}
+
+		/// <summary>
+		/// A cell reference through a sheet entry: as the other MoveCell when the entry names the one
+		/// sheet whose cells move; a deleted one keeps its entry (#REF!).
+		/// </summary>
+		internal Formula2 MoveCell(SheetCellReference reference, 䰚 entry, int row, bool rowRelative, int column, bool columnRelative, bool option)
+		{
+			int oldRow = rowRelative ? (row + cellRow) & 1048575 : row;
+			int oldColumn = columnRelative ? (column + cellColumn) & 16383 : column;
+			GridRect rect = new GridRect(oldRow, oldColumn, oldRow, oldColumn);
+			if (entry.쯸() == sheet && entry.첿() == sheet && 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
+			{
+				return 쓹(new NumericLiteralNode(Formula2.GetBaseHashCode((儍.쀉)60, reference.GetCategory()), entry));
+			}
+			int newCellRow = rowRelative ? (rect.MinRow - newRow) & 1048575 : rect.MinRow;
+			int newCellColumn = columnRelative ? (rect.MinColumn - newColumn) & 16383 : rect.MinColumn;
+			if (newCellRow == row && newCellColumn == column)
+			{
+				return reference;
+			}
+			return 쓹(얱().CreateReference(reference.턁(), entry, newCellRow, rowRelative, newCellColumn, columnRelative, option));
+		}
+
+		/// <summary>
+		/// An array formula's node (忦.Clone hands it here): its range moves with the cells (as V4's
+		/// move does with its array node), and its formula, seen from the range's first cell, moves
+		/// as a cell's formula does from there.
+		/// </summary>
+		internal Formula2 MoveArray(忦 array, Worksheet target, GridRect range, Formula2 formula)
+		{
+			GridRect moved = range;
+			if (target == sheet)
+			{
+				뽔(ref moved);
+			}
+			int row = cellRow, column = cellColumn, movedRow = newRow, movedColumn = newColumn;
+			cellRow = range.MinRow;
+			cellColumn = range.MinColumn;
+			newRow = moved.MinRow;
+			newColumn = moved.MinColumn;
+			Formula2 mapped = formula.Clone(this);
+			cellRow = row;
+			cellColumn = column;
+			newRow = movedRow;
+			newColumn = movedColumn;
+			if (mapped == formula && moved.Equals(range))
+			{
+				return array;
+			}
+			return 쓹(new 忦(target, moved, mapped));
 		}
 
 		/// <summary>
@@ -141,18 +205,14 @@ internal partial class 壔
 		}
 
 		/// <summary>
-		/// An area through a sheet entry of one sheet: as 氣 when the entry names the sheet whose
-		/// cells move; a deleted one keeps its entry (#REF!).
+		/// An area through a sheet entry: as 氣 on the entry's sheet when it names one sheet (a span
+		/// of sheets keeps its cells); a deleted one keeps its entry (#REF!).
 		/// </summary>
 		internal override Formula2 泪(宨 area)
 		{
 			䰚 entry = area.엀();
-			if (entry.쯸() != sheet || entry.첿() != sheet)
-			{
-				return area;
-			}
 			int firstRow = area.쬱(), firstColumn = area.욇(), lastRow = area.춆(), lastColumn = area.정();
-			if (!MoveArea(sheet, area.첿(), ref firstRow, area.읎(), ref firstColumn, area.칍(), ref lastRow, area.죜(), ref lastColumn))
+			if (!MoveArea(entry.쯸() == entry.첿() ? entry.쯸() : null, area.첿(), ref firstRow, area.읎(), ref firstColumn, area.칍(), ref lastRow, area.죜(), ref lastColumn))
 			{
 				return 쓹(new NumericLiteralNode(Formula2.GetBaseHashCode((儍.쀉)61, area.GetCategory()), entry));
 			}

@@ -203,7 +203,7 @@ internal partial class 壔
 	/// </summary>
 	internal partial class ExternalReference : SheetCellReference
 	{
-		private readonly 䰚 externalSheet;
+		internal readonly 䰚 externalSheet;
 
 		internal ExternalReference(儍.쀉 kind, 䰚 externalSheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 			: base(kind, null, row, rowRelative, column, columnRelative, option)

@@ -91,4 +91,13 @@ internal class PictureRenderer : LayoutElement
 	{
 		Paint(context, brush, pen);
 	}
+
+	/// <summary>The pooled pictures of a page's header or footer (PagePrinter.HeaderFooterRenderer).</summary>
+	internal class PictureList : UIElement.UIList<PictureRenderer>
+	{
+		internal override UIElement CreateUIElement()
+		{
+			return new PictureRenderer();
+		}
+	}
 }

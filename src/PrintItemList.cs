@@ -251,7 +251,7 @@ internal class PrintItemList
 		if (range == null)
 		{
 			usedRange = true;
-			range = 関.븹(worksheet).셜();
+			range = 関.븹(worksheet).GetUsedRangeInternal();
 		}
 		AddRange(range, usedRange);
 	}
@@ -283,7 +283,7 @@ internal class PrintItemList
 					}
 					break;
 				}
-				sg_썀.js selection = 関.븹(windowInfo.RangeSelection).뼶();
+				Worksheet.CellRange selection = 関.븹(windowInfo.RangeSelection).Clone();
 				if (selection.뽗())
 				{
 					AddRange((IRange)selection, false);
@@ -311,7 +311,7 @@ internal class PrintItemList
 
 	private void AddRange(IRange range, bool usedRange)
 	{
-		((꼖)range.WorkbookSet).샣();
+		((꼖)range.WorkbookSet).VerifyLock();
 		// A multi-area range becomes one item per area, in area order.
 		if (range.AreaCount == 1)
 		{

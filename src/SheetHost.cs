@@ -195,6 +195,16 @@ internal class 啐
 		bottomReserve = bottom;
 	}
 
+	/// <summary>
+	/// Lays the view out and tells whether every column up to the window's last column fits fully
+	/// (the printer widens its print area while this holds).
+	/// </summary>
+	internal bool FitsInViewport(RenderContext context)
+	{
+		layout.UpdateLayout(context.GetDevice());
+		return layout.GetNextColumn() > window.왦();
+	}
+
 	/// <summary>The drawing pass of the view.</summary>
 	internal 另 Pass()
 	{
@@ -271,12 +281,58 @@ internal class 啐
 }
 
 /// <summary>
-/// The window settings of a sheet view (V1 儒; V0 쬳): first row and column shown, the row and
+/// The host of a sheet view's window (V1 儒; V0 쬳; readable IWorksheetViewHost): first row and
+/// column shown, the row and column limits, the measuring device and the gridline settings. The
+/// page printer implements it for each printed region; SheetWindow is the on-screen settings.
+/// </summary>
+internal interface 儒
+{
+	SpreadsheetGear.IWorksheet bmj();
+
+	RenderDevice Ớ();
+
+	void ᾏ();
+
+	int 쓼();
+
+	void 쎒(int row);
+
+	int 쑇();
+
+	void 식(int column);
+
+	int 식(bool scrollable);
+
+	int 쎒(bool scrollable);
+
+	int bmc();
+
+	int 횩();
+
+	int 흞();
+
+	int 왦();
+
+	void ᰆ();
+
+	void bmi();
+
+	int bmg();
+
+	int bmh();
+
+	偝 bmd();
+
+	void 식(out SpreadsheetGear.Color color, out int colorIndex, out bool show);
+}
+
+/// <summary>
+/// The window settings of a sheet view (the 儒 of a view on a surface): first row and column shown, the row and
 /// column limits, header sizes, the fit mode of the last line, the gridline settings and the
 /// measuring device. No build declares it; written from its callers (SheetViewLayout.cs,
 /// WPFGridlinesDrawingBrush.cs, _LOC.cs).
 /// </summary>
-internal class 儒
+internal class SheetWindow : 儒
 {
 	private readonly SpreadsheetGear.IWorksheet worksheet;
 
@@ -306,82 +362,82 @@ internal class 儒
 
 	private bool showGridlines = true;
 
-	internal 儒(SpreadsheetGear.IWorksheet worksheet, RenderDevice device)
+	internal SheetWindow(SpreadsheetGear.IWorksheet worksheet, RenderDevice device)
 	{
 		this.worksheet = worksheet;
 		this.device = device;
 	}
 
 	/// <summary>The worksheet of the window.</summary>
-	internal SpreadsheetGear.IWorksheet bmj()
+	public SpreadsheetGear.IWorksheet bmj()
 	{
 		return worksheet;
 	}
 
 	/// <summary>The device to measure with; ᾏ() gives it back.</summary>
-	internal RenderDevice Ớ()
+	public RenderDevice Ớ()
 	{
 		return device;
 	}
 
-	internal void ᾏ()
+	public void ᾏ()
 	{
 	}
 
 	/// <summary>The first row shown.</summary>
-	internal int 쓼()
+	public int 쓼()
 	{
 		return topRow;
 	}
 
-	internal void 쎒(int row)
+	public void 쎒(int row)
 	{
 		topRow = Clamp(row, firstRowLimit, lastRowLimit);
 	}
 
 	/// <summary>The first column shown.</summary>
-	internal int 쑇()
+	public int 쑇()
 	{
 		return leftColumn;
 	}
 
-	internal void 식(int column)
+	public void 식(int column)
 	{
 		leftColumn = Clamp(column, firstColumnLimit, lastColumnLimit);
 	}
 
 	/// <summary>The first row shown (scrollable: past the row limit when asked).</summary>
-	internal int 식(bool scrollable)
+	public int 식(bool scrollable)
 	{
 		return scrollable ? System.Math.Max(topRow, firstRowLimit) : topRow;
 	}
 
 	/// <summary>The first column shown (scrollable: past the column limit when asked).</summary>
-	internal int 쎒(bool scrollable)
+	public int 쎒(bool scrollable)
 	{
 		return scrollable ? System.Math.Max(leftColumn, firstColumnLimit) : leftColumn;
 	}
 
 	/// <summary>The first row the view may show.</summary>
-	internal int bmc()
+	public int bmc()
 	{
 		return firstRowLimit;
 	}
 
 	/// <summary>The last row the view may show.</summary>
-	internal int 횩()
+	public int 횩()
 	{
 		return lastRowLimit;
 	}
 
 	/// <summary>The first column the view may show.</summary>
-	internal int 흞()
+	public int 흞()
 	{
 		return firstColumnLimit;
 	}
 
 	/// <summary>The last column the view may show.</summary>
-	internal int 왦()
+	public int 왦()
 	{
 		return lastColumnLimit;
 	}
@@ -397,25 +453,25 @@ internal class 儒
 	}
 
 	/// <summary>Brings the first row back inside the row limits.</summary>
-	internal void ᰆ()
+	public void ᰆ()
 	{
 		topRow = Clamp(topRow, firstRowLimit, lastRowLimit);
 	}
 
 	/// <summary>Brings the first column back inside the column limits.</summary>
-	internal void bmi()
+	public void bmi()
 	{
 		leftColumn = Clamp(leftColumn, firstColumnLimit, lastColumnLimit);
 	}
 
 	/// <summary>The width of the row headers.</summary>
-	internal int bmg()
+	public int bmg()
 	{
 		return headerWidth;
 	}
 
 	/// <summary>The height of the column headers.</summary>
-	internal int bmh()
+	public int bmh()
 	{
 		return headerHeight;
 	}
@@ -427,7 +483,7 @@ internal class 儒
 	}
 
 	/// <summary>How the last partly visible line is fitted.</summary>
-	internal 偝 bmd()
+	public 偝 bmd()
 	{
 		return fitMode;
 	}
@@ -438,7 +494,7 @@ internal class 儒
 	}
 
 	/// <summary>The gridline settings: colour, colour index (-1: automatic) and whether they show.</summary>
-	internal void 식(out SpreadsheetGear.Color color, out int colorIndex, out bool show)
+	public void 식(out SpreadsheetGear.Color color, out int colorIndex, out bool show)
 	{
 		color = gridColor;
 		colorIndex = gridColorIndex;

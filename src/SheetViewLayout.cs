@@ -284,6 +284,12 @@ internal class SheetViewLayout
 		return rowIntervals.셳();
 	}
 
+	/// <summary>The row after the last laid-out row (where the next printed page starts).</summary>
+	internal int GetNextRow()
+	{
+		return rowIntervals.삾();
+	}
+
 	internal int LastRowOrDefault()
 	{
 		int row = this.LastRow();
@@ -357,6 +363,12 @@ internal class SheetViewLayout
 	internal int LastColumn()
 	{
 		return columnIntervals.셳();
+	}
+
+	/// <summary>The column after the last laid-out column (where the next printed page starts).</summary>
+	internal int GetNextColumn()
+	{
+		return columnIntervals.삾();
 	}
 
 	internal int LastColumnOrDefault()

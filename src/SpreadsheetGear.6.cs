@@ -130,19 +130,20 @@ internal enum PrintSection : int {
     Body = 2,
     Footer = 3,
 }
+/// <summary>The print device of the page printer (its names are the printer's, by slot).</summary>
 internal interface PrintContext {
     [SpecialName]
     RenderContext GetRenderContext();
     [SpecialName]
-    bool IsPreview();
+    bool IsCancellationRequested();
     [SpecialName]
-    bool IsBlackAndWhite();
+    bool IgnoresHardMargins();
     [SpecialName]
     int GetPageNumber();
     [SpecialName]
     int GetPageCount();
-    void GetPageArea(out 헹 area, out int columns, out int rows);
-    void NextPage();
+    void GetPageArea(out 헹 area, out int hardMarginX, out int hardMarginY);
+    void InvalidateLayout();
 }
 internal enum ChartPart : int {
     Value0 = 0,

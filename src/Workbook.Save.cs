@@ -112,6 +112,12 @@ internal partial class 坪
 			{
 				ClearOutside(copy, range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1);
 			}
+			// The writers store each formula's cached value as it stands (a copied formula waits
+			// for calculation): unless calculation is manual, the pending cells are calculated first.
+			if (workbookSet.GetCalculation() != Calculation.Manual)
+			{
+				workbookSet.RunCalculation();
+			}
 			if (fileFormat == FileFormat.Excel8)
 			{
 				workbook.SaveBiff(stream);

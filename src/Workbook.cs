@@ -1291,12 +1291,14 @@ internal partial class 坪 : 鲴, IWorkbook
 	public string Name => name;
 
 	/// <summary>
-	/// Applies a formula update of the set to the formulas of the workbook's calculation chains and
-	/// to each sheet's drawings, conditional formats and validations (Worksheet.ApplyToDrawings).
+	/// Applies a formula update of the set to the formulas of the workbook's calculation chains, to
+	/// its defined names and to each sheet's drawings, conditional formats and validations
+	/// (Worksheet.ApplyToDrawings).
 	/// </summary>
 	internal void 뽔(壔.䳏 update)
 	{
 		VisitAll(update);
+		GetDefinedNamesInternal().Adjust(update);
 		for (int i = 0; i < sheetCount; i++)
 		{
 			sheets[i].ApplyToDrawings(update);

@@ -51,16 +51,13 @@ using SpreadsheetGear.Charts;
  return this.printableBounds;
  }
  internal SpreadsheetGear.IPageSetup GetPageSetup() {
- return PageSetupHelper.Resolve(this.GetRawPageSetup());
+ return 仳.뽔(this.GetRawPageSetup());
  }
  internal PrintSection GetCurrentSection() {
  return this.currentSection;
  }
  internal int GetPageCount() {
  return pageCount;
- }
- internal override AppearanceKind GetKind() {
- return AppearanceKind.Page;
  }
  internal SpreadsheetGear.IWorkbook GetWorkbook() {
  return this.GetWorksheet().Workbook;
@@ -101,11 +98,11 @@ using SpreadsheetGear.Charts;
  if (shiftOrigin) {
  context.SetOffset(-this.hardMarginX, -this.hardMarginY);
  }
- header.Render(context);
+ header.Paint(context);
  this.EnterSection(context, true, PrintSection.Body);
  bool result = this.RenderBody(context, measureOnly);
  this.LeaveSection(context, true, PrintSection.Body);
- footer.Render(context);
+ footer.Paint(context);
  if (shiftOrigin) {
  context.SetOffset(this.hardMarginX, this.hardMarginY);
  }
@@ -157,22 +154,22 @@ using SpreadsheetGear.Charts;
  this.printableBounds = this.pageBounds;
  // Header and footer take the whole page bounds before the margins shrink printableBounds. Moving
  // these calls below the shrink would place them inside the body area.
- header.SetBounds(this.printableBounds);
- footer.SetBounds(this.printableBounds);
- this.printableBounds.SetLeft(this.printableBounds.숨() + leftMargin);
- this.printableBounds.SetTop(this.printableBounds.삾() + topMargin);
+ header.뽔(this.printableBounds);
+ footer.뽔(this.printableBounds);
+ this.printableBounds.식(this.printableBounds.숨() + leftMargin);
+ this.printableBounds.숨(this.printableBounds.삾() + topMargin);
  this.printableBounds.셳(this.printableBounds.쎒() - (leftMargin + rightMargin));
  this.printableBounds.삾(this.printableBounds.식() - (topMargin + bottomMargin));
- header.SetLeft(this.printableBounds.숨());
+ header.SetColumn(this.printableBounds.숨());
  // The header starts headerMargin pixels below the page top and spans the body's width.
- header.SetTop(headerMargin);
- header.SetWidth(this.printableBounds.쎒());
- header.SetHeight(header.GetHeight() - headerMargin);
- footer.SetLeft(this.printableBounds.숨());
- footer.SetWidth(this.printableBounds.쎒());
+ header.SetRow(headerMargin);
+ header.SetColumnCount(this.printableBounds.쎒());
+ header.SetRowCount(header.GetRowCount() - headerMargin);
+ footer.SetColumn(this.printableBounds.숨());
+ footer.SetColumnCount(this.printableBounds.쎒());
  // Only the footer's height shrinks. Its text is bottom-aligned, so it ends footerMargin pixels
  // above the page bottom.
- footer.SetHeight(footer.GetHeight() - footerMargin);
+ footer.SetRowCount(footer.GetRowCount() - footerMargin);
  }
  protected virtual void LeaveSection(RenderContext context, bool rendering, PrintSection section) {
  this.currentSection = section;
@@ -184,8 +181,8 @@ using SpreadsheetGear.Charts;
  }
  internal abstract class HeaderFooterRenderer : LayoutElement {
  private readonly PagePrinter printer;
- private readonly TextElement.LayoutList textElements;
- private readonly PictureShape.PictureShapeList pictures;
+ private readonly TextBlock.LayoutList textElements;
+ private readonly PictureRenderer.PictureList pictures;
  internal abstract string GetCenterText();
  internal abstract string GetLeftText();
  internal abstract string GetRightText();
@@ -193,8 +190,8 @@ using SpreadsheetGear.Charts;
  internal abstract SpreadsheetGear.VAlign GetVerticalAlignment();
  internal HeaderFooterRenderer(PagePrinter printer) {
  this.printer = printer;
- textElements = new TextElement.LayoutList();
- this.pictures = new PictureShape.PictureShapeList();
+ textElements = new TextBlock.LayoutList();
+ this.pictures = new PictureRenderer.PictureList();
  }
  internal SpreadsheetGear.IPageSetup GetPageSetup() {
  return this.GetPrinter().GetPageSetup();
@@ -202,14 +199,14 @@ using SpreadsheetGear.Charts;
  internal PagePrinter GetPrinter() {
  return printer;
  }
- internal override void Render(RenderContext context) {
+ internal override void Paint(RenderContext context) {
  // Text and picture elements are pooled. Reset(0) marks them all for reuse, and those not added
  // again on this pass are removed at the end.
  this.GetPrinter().EnterSection(context, true, this.GetSection());
- textElements.Reset(0);
- this.pictures.Reset(0);
+ textElements.Truncate(0);
+ this.pictures.Truncate(0);
  RenderDevice metrics = context.GetDevice();
- TextLayoutCache cache = textElements.GetLayoutCache();
+ ScanContext cache = textElements.State;
  string leftText = this.GetLeftText();
  string centerText = this.GetCenterText();
  string rightText = this.GetRightText();
@@ -224,7 +221,7 @@ using SpreadsheetGear.Charts;
  string textBeforePicture = null;
  for (int part = 0; part < 3; part++) {
  string source;
- PictureShape picture = null;
+ PictureRenderer picture = null;
  switch (part) {
  case 0:
  source = leftText;
@@ -257,24 +254,24 @@ using SpreadsheetGear.Charts;
  if (source.Length != 0) {
  text.SetLength(0);
  坪 workbook = this.GetPrinter().GetWorkbookImpl();
- WorkbookCulture culture = workbook.GetWorkbookSetCulture();
- StyleInfo normalStyle = workbook.GetStylesInternal();
+ 霌 culture = workbook.GetWorkbookSetCulture();
+ FontRecord normalStyle = workbook.GetStylesInternal();
  // Font name, size and style restart from the Normal style for each part, so codes in one part do
  // not carry into the next.
  string fontName = normalStyle.GetName();
  // A Normal style size of 220 becomes 11.
  float fontSize = normalStyle.GetSize() / 20f;
  FontStyleFlags fontStyle = FontStyleFlags.None;
- TextElement element;
+ TextBlock element;
  for (int i = 0; i < source.Length; i++) {
  char c = source[i];
  if (c != '&') {
  text.Append(c);
  } else if (i + 1 < source.Length) {
  c = source[++i];
- // Codes are mapped through the workbook culture before matching, so localized letters select the
- // same fields.
- char code = culture.MapHeaderFooterCode(c);
+ // Codes are upper-cased through the workbook culture before matching, so &p selects the same
+ // field as &P.
+ char code = culture.ToUpper(c);
  switch (code) {
  case 'P':
  int pageNumber = this.GetPrinter().GetContext().GetPageNumber();
@@ -341,10 +338,9 @@ using SpreadsheetGear.Charts;
  // The text gathered so far marks where the picture splits the part. The graphic used is the one
  // set for this part of the header or footer.
  textBeforePicture = text.ToString();
- picture = this.pictures.Add();
- picture.SetBounds(0, 0, metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height));
- picture.SetSelectable(false);
- picture.SetGraphic(metrics.CreateGraphicRenderer(graphic));
+ picture = this.pictures.Acquire();
+ picture.SetBounds(new 헹(0, 0, metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height)));
+ picture.SetSource(metrics.CreateGraphicRenderer(graphic));
  continue;
  case '"':
  // &"font,style" sets the font only before any text. An empty name or "-" keeps the current font,
@@ -402,14 +398,14 @@ using SpreadsheetGear.Charts;
  }
  }
  }
- element = textElements.Add();
- element.ResetFormat();
- ((ITextFormat)element).SetHorizontalAlignment(alignment);
- ((ITextFormat)element).SetVerticalAlignment(verticalAlignment);
- ((ITextFormat)element).SetText(text.ToString());
+ element = textElements.Acquire();
+ element.ResetDefaults();
+ element.SetHorizontalAlignment(alignment);
+ element.SetVerticalAlignment(verticalAlignment);
+ element.SetText(text.ToString());
  element.SetFont(fontName, (double)fontSize, fontStyle, SpreadsheetGear.Colors.Black);
- ((LayoutElement)element).SetBounds(this.GetBounds());
- element.Measure(context, cache);
+ element.SetBounds(this.GetBounds());
+ element.FitToElement(context, cache);
  if (picture == null) {
  element.Draw(context, cache);
  } else {
@@ -418,8 +414,8 @@ using SpreadsheetGear.Charts;
  }
  }
  }
- textElements.RemoveUIElements(context, ElementRemoval.Unused);
- this.pictures.RemoveUIElements(context, ElementRemoval.Unused);
+ textElements.Release(context, UIElementsMode.Paint);
+ this.pictures.Release(context, UIElementsMode.Paint);
  this.GetPrinter().LeaveSection(context, true, this.GetSection());
  }
  /// <summary>
@@ -427,25 +423,25 @@ using SpreadsheetGear.Charts;
  /// of the picture, the first trailing line sits right of it, and the rest of the trailing text
  /// goes below.
  /// </summary>
- private void RenderWithPicture(RenderContext context, SpreadsheetGear.Printing.IGraphic graphic, TextElement element, PictureShape picture, TextLayoutCache cache, string textBeforePicture) {
+ private void RenderWithPicture(RenderContext context, SpreadsheetGear.Printing.IGraphic graphic, TextBlock element, PictureRenderer picture, ScanContext cache, string textBeforePicture) {
  int pictureHeight;
  int pictureWidth;
- if (picture.HasImageSize()) {
- pictureHeight = picture.GetImageSize().GetHeight();
- pictureWidth = picture.GetImageSize().GetWidth();
+ if (picture.HasDestinationRect()) {
+ pictureHeight = picture.GetDestinationRect().식();
+ pictureWidth = picture.GetDestinationRect().쎒();
  } else {
- pictureHeight = picture.GetHeight();
- pictureWidth = ((LayoutElement)picture).GetWidth();
+ pictureHeight = picture.GetRowCount();
+ pictureWidth = picture.GetColumnCount();
  }
- string textAfterPicture = element.GetText().Substring(textBeforePicture.Length, element.GetText().Length - textBeforePicture.Length);
- 헹 bounds = ((LayoutElement)element).GetBounds();
- int alignedTop = ((ITextFormat)element).GetVerticalAlignment() == SpreadsheetGear.VAlign.Bottom ? this.GetBounds().GetHeight() - pictureHeight : this.GetBounds().GetTop();
+ string textAfterPicture = element.Text().Substring(textBeforePicture.Length, element.Text().Length - textBeforePicture.Length);
+ 헹 bounds = element.윛();
+ int alignedTop = element.VerticalAlignment() == SpreadsheetGear.VAlign.Bottom ? this.GetRowCount() - pictureHeight : this.GetTop();
  헹 pictureBounds;
  pictureBounds = default(헹);
  // A picture with no text is placed by the part's alignment. For example, a picture 100 pixels
  // wide centered in a 600-pixel part starts 250 pixels in.
  if (string.IsNullOrEmpty(textBeforePicture) && string.IsNullOrEmpty(textAfterPicture)) {
- switch (element.GetHorizontalAlignment()) {
+ switch (element.HorizontalAlignment()) {
  case SpreadsheetGear.HAlign.Center:
  pictureBounds = new 헹(bounds.숨() + bounds.쎒() / 2 - pictureWidth / 2, alignedTop, pictureWidth, pictureHeight);
  break;
@@ -459,153 +455,154 @@ using SpreadsheetGear.Charts;
  this.DrawPicture(context, picture, pictureBounds, graphic);
  return;
  }
- SpreadsheetGear.VAlign verticalAlignment = ((ITextFormat)element).GetVerticalAlignment();
+ SpreadsheetGear.VAlign verticalAlignment = element.VerticalAlignment();
  string leadingLines = null;
  string lastLeadingLine = null;
  string firstTrailingLine = null;
  string trailingLines = null;
- TextElement leading = element;
+ TextBlock leading = element;
  leading.SetAutoSize(true);
- ((ITextFormat)leading).SetVerticalAlignment(SpreadsheetGear.VAlign.Top);
- TextElement lastLeading = this.CreateLineElement(element, SpreadsheetGear.VAlign.Top, false);
- TextElement firstTrailing = this.CreateLineElement(element, SpreadsheetGear.VAlign.Top, false);
- TextElement trailing = this.CreateLineElement(element, SpreadsheetGear.VAlign.Top, true);
+ leading.SetVerticalAlignment(SpreadsheetGear.VAlign.Top);
+ TextBlock lastLeading = this.CreateLineElement(element, SpreadsheetGear.VAlign.Top, false);
+ TextBlock firstTrailing = this.CreateLineElement(element, SpreadsheetGear.VAlign.Top, false);
+ TextBlock trailing = this.CreateLineElement(element, SpreadsheetGear.VAlign.Top, true);
  this.SplitLeadingText(context, leading, cache, pictureWidth, textBeforePicture, out leadingLines, out lastLeadingLine);
- ((ITextFormat)leading).SetText(leadingLines);
- leading.Measure(context, cache);
- ((ITextFormat)lastLeading).SetText(lastLeadingLine);
- lastLeading.Measure(context, cache);
+ leading.SetText(leadingLines);
+ leading.FitToElement(context, cache);
+ lastLeading.SetText(lastLeadingLine);
+ lastLeading.FitToElement(context, cache);
  // The first trailing line may use only the width left beside the picture and the last leading
  // line.
- this.SplitTrailingText(context, trailing, cache, (int)(bounds.쎒() - pictureWidth - lastLeading.GetTextWidth()), textAfterPicture, out trailingLines, out firstTrailingLine);
- ((ITextFormat)firstTrailing).SetText(firstTrailingLine);
- firstTrailing.Measure(context, cache);
- ((ITextFormat)trailing).SetText(trailingLines);
- trailing.Measure(context, cache);
+ this.SplitTrailingText(context, trailing, cache, (int)(bounds.쎒() - pictureWidth - lastLeading.TextWidth()), textAfterPicture, out trailingLines, out firstTrailingLine);
+ firstTrailing.SetText(firstTrailingLine);
+ firstTrailing.FitToElement(context, cache);
+ trailing.SetText(trailingLines);
+ trailing.FitToElement(context, cache);
  int pictureTop;
  // For bottom alignment the block moves to the bottom of the bounds. It is sized to the leading
  // text, the picture and the trailing text, plus one pixel.
  if (verticalAlignment == SpreadsheetGear.VAlign.Bottom) {
- int totalHeight = (int)(leading.GetTextHeight() + pictureHeight + trailing.GetTextHeight()) + 1;
+ int totalHeight = (int)(leading.TextHeight() + pictureHeight + trailing.TextHeight()) + 1;
  bounds = new 헹(bounds.숨(), bounds.삾() + bounds.식() - totalHeight, bounds.쎒(), totalHeight);
  }
  if (!string.IsNullOrEmpty(leadingLines)) {
- ((LayoutElement)leading).SetBounds(bounds);
+ leading.뽔(bounds);
  leading.Draw(context, cache);
  }
- pictureTop = (int)(bounds.삾() + leading.GetTextHeight());
+ pictureTop = (int)(bounds.삾() + leading.TextHeight());
  if (!string.IsNullOrEmpty(lastLeadingLine)) {
  int lineLeft;
  // The line beside the picture is placed so its bottom meets the picture's bottom.
- int lineTop = (int)(bounds.삾() + leading.GetTextHeight() + pictureHeight - (int)lastLeading.GetTextHeight());
- int lineWidth = bounds.쎒() - pictureWidth - (int)firstTrailing.GetTextWidth();
+ int lineTop = (int)(bounds.삾() + leading.TextHeight() + pictureHeight - (int)lastLeading.TextHeight());
+ int lineWidth = bounds.쎒() - pictureWidth - (int)firstTrailing.TextWidth();
  int lineHeight = bounds.식();
- switch (lastLeading.GetHorizontalAlignment()) {
+ switch (lastLeading.HorizontalAlignment()) {
  case SpreadsheetGear.HAlign.Center:
  // Centered parts center the row made of the last leading line, the picture and the first trailing
  // line as one unit. In 600 pixels with widths 100, 50 and 150, the row starts at 150, the picture
  // at 251 and the trailing line at 300. The line is then left-aligned within those bounds.
- lineLeft = (int)(bounds.숨() + (bounds.쎒() - lastLeading.GetTextWidth() - firstTrailing.GetTextWidth() - pictureWidth) / 2f);
- ((LayoutElement)lastLeading).SetBounds(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
- ((ITextFormat)lastLeading).SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
- pictureBounds = new 헹((int)(lineLeft + lastLeading.GetTextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
+ lineLeft = (int)(bounds.숨() + (bounds.쎒() - lastLeading.TextWidth() - firstTrailing.TextWidth() - pictureWidth) / 2f);
+ lastLeading.뽔(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ lastLeading.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
+ pictureBounds = new 헹((int)(lineLeft + lastLeading.TextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
  break;
  case SpreadsheetGear.HAlign.Right:
- lineLeft = (int)(bounds.숨() + bounds.쎒() - lastLeading.GetTextWidth() - firstTrailing.GetTextWidth() - pictureWidth);
- ((LayoutElement)lastLeading).SetBounds(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
- ((ITextFormat)lastLeading).SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
- pictureBounds = new 헹((int)(lineLeft + lastLeading.GetTextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
+ lineLeft = (int)(bounds.숨() + bounds.쎒() - lastLeading.TextWidth() - firstTrailing.TextWidth() - pictureWidth);
+ lastLeading.뽔(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ lastLeading.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
+ pictureBounds = new 헹((int)(lineLeft + lastLeading.TextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
  break;
  default:
  lineLeft = bounds.숨();
- ((LayoutElement)lastLeading).SetBounds(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
- pictureBounds = new 헹((int)(lineLeft + lastLeading.GetTextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
+ lastLeading.뽔(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ pictureBounds = new 헹((int)(lineLeft + lastLeading.TextWidth() + 1f), pictureTop, pictureWidth, pictureHeight);
  break;
  }
- lastLeading.Measure(context, cache);
+ lastLeading.FitToElement(context, cache);
  lastLeading.Draw(context, cache);
  }
  if (!string.IsNullOrEmpty(firstTrailingLine)) {
  int lineLeft;
- int lineTop = (int)(bounds.삾() + leading.GetTextHeight() + pictureHeight - (int)firstTrailing.GetTextHeight());
- int lineWidth = bounds.쎒() - pictureWidth - (int)lastLeading.GetTextWidth();
+ int lineTop = (int)(bounds.삾() + leading.TextHeight() + pictureHeight - (int)firstTrailing.TextHeight());
+ int lineWidth = bounds.쎒() - pictureWidth - (int)lastLeading.TextWidth();
  int lineHeight = bounds.식();
- switch (firstTrailing.GetHorizontalAlignment()) {
+ switch (firstTrailing.HorizontalAlignment()) {
  case SpreadsheetGear.HAlign.Center:
- lineLeft = (int)(bounds.숨() + (bounds.쎒() - lastLeading.GetTextWidth() - firstTrailing.GetTextWidth() - pictureWidth) / 2f + lastLeading.GetTextWidth() + pictureWidth);
- ((LayoutElement)firstTrailing).SetBounds(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
- ((ITextFormat)firstTrailing).SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
+ lineLeft = (int)(bounds.숨() + (bounds.쎒() - lastLeading.TextWidth() - firstTrailing.TextWidth() - pictureWidth) / 2f + lastLeading.TextWidth() + pictureWidth);
+ firstTrailing.뽔(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ firstTrailing.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
  if (string.IsNullOrEmpty(lastLeadingLine)) {
  // With no leading line on the picture row, the picture sits one pixel left of the trailing line.
  pictureBounds = new 헹(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
  }
  break;
  case SpreadsheetGear.HAlign.Right:
- lineLeft = (int)(bounds.숨() + bounds.쎒() - firstTrailing.GetTextWidth());
- ((LayoutElement)firstTrailing).SetBounds(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
- ((ITextFormat)firstTrailing).SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
+ lineLeft = (int)(bounds.숨() + bounds.쎒() - firstTrailing.TextWidth());
+ firstTrailing.뽔(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ firstTrailing.SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
  if (string.IsNullOrEmpty(lastLeadingLine)) {
  pictureBounds = new 헹(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
  }
  break;
  default:
- lineLeft = bounds.숨() + (int)lastLeading.GetTextWidth() + pictureWidth;
- ((LayoutElement)firstTrailing).SetBounds(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
+ lineLeft = bounds.숨() + (int)lastLeading.TextWidth() + pictureWidth;
+ firstTrailing.뽔(new 헹(lineLeft, lineTop, lineWidth, lineHeight));
  if (string.IsNullOrEmpty(lastLeadingLine)) {
  pictureBounds = new 헹(lineLeft - pictureWidth - 1, pictureTop, pictureWidth, pictureHeight);
  }
  break;
  }
- firstTrailing.Measure(context, cache);
+ firstTrailing.FitToElement(context, cache);
  firstTrailing.Draw(context, cache);
  }
  if (!string.IsNullOrEmpty(trailingLines)) {
- ((LayoutElement)trailing).SetBounds(new 헹(bounds.숨(), (int)(bounds.삾() + leading.GetTextHeight() + pictureHeight), bounds.쎒(), (int)(trailing.GetTextHeight() + 1f)));
+ trailing.뽔(new 헹(bounds.숨(), (int)(bounds.삾() + leading.TextHeight() + pictureHeight), bounds.쎒(), (int)(trailing.TextHeight() + 1f)));
  trailing.Draw(context, cache);
  }
  this.DrawPicture(context, picture, pictureBounds, graphic);
  }
- private void DrawPicture(RenderContext context, PictureShape picture, 헹 bounds, SpreadsheetGear.Printing.IGraphic graphic) {
- picture.MoveTo(bounds.숨(), bounds.삾());
+ private void DrawPicture(RenderContext context, PictureRenderer picture, 헹 bounds, SpreadsheetGear.Printing.IGraphic graphic) {
+ picture.SetColumn(bounds.숨());
+ picture.SetRow(bounds.삾());
  // A cropped picture's shape is sized to the uncropped image and shifted up and left by the crop
  // amounts, so only the visible area lands at bounds. Image bounds are local or page-relative
  // depending on the group origin.
- if ((graphic as ShapeFactory.ShapeImpl.PictureGraphic).IsCropped()) {
+ if ((graphic as ShapeFactory.ShapeImpl.PictureGraphic).PictureFormat.IsCropped()) {
  RenderDevice metrics = context.GetDevice();
  int cropLeft = metrics.PointsToPixelsX(graphic.CropLeft);
  int cropTop = metrics.PointsToPixelsY(graphic.CropTop);
- picture.SetBounds(bounds.숨() - cropLeft, bounds.삾() - cropTop, metrics.PointsToPixelsX(graphic.Width + graphic.CropLeft + graphic.CropRight), metrics.PointsToPixelsY(graphic.Height + graphic.CropTop + graphic.CropBottom));
- if (context.GetGroupOrigin(this) == GroupOrigin.Local) {
- picture.SetImageBounds(cropLeft, cropTop, metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height));
+ picture.SetBounds(new 헹(bounds.숨() - cropLeft, bounds.삾() - cropTop, metrics.PointsToPixelsX(graphic.Width + graphic.CropLeft + graphic.CropRight), metrics.PointsToPixelsY(graphic.Height + graphic.CropTop + graphic.CropBottom)));
+ if (context.GetGraphicsState(this) == 룼.셳) {
+ picture.SetDestinationRect(cropLeft, cropTop, metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height));
  } else {
- picture.SetImageBounds(bounds.숨(), bounds.삾(), metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height));
+ picture.SetDestinationRect(bounds.숨(), bounds.삾(), metrics.PointsToPixelsX(graphic.Width), metrics.PointsToPixelsY(graphic.Height));
  }
- context.BeginGroup(picture);
+ context.BeginGroup();
  context.EndSeries(picture);
- picture.Render(context);
+ picture.Paint(context);
  context.EndGroup();
  } else {
- picture.Render(context);
+ picture.Paint(context);
  }
  // The graphic renderer is released after every draw; each pass creates a new one.
- picture.ReleaseGraphic();
+ picture.Release();
  }
- private void SplitLeadingText(RenderContext context, TextElement element, TextLayoutCache cache, int pictureWidth, string text, out string leadingLines, out string lastLine) {
- int availableWidth = ((LayoutElement)element).GetWidth();
- 헹 bounds = ((LayoutElement)element).GetBounds();
- ((LayoutElement)element).SetBounds(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
+ private void SplitLeadingText(RenderContext context, TextBlock element, ScanContext cache, int pictureWidth, string text, out string leadingLines, out string lastLine) {
+ int availableWidth = element.GetColumnCount();
+ 헹 bounds = element.윛();
+ element.뽔(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
  leadingLines = null;
  lastLine = null;
- ((ITextFormat)element).SetText(text);
- element.Measure(context, cache);
+ element.SetText(text);
+ element.FitToElement(context, cache);
  // Text that fits on one line goes entirely beside the picture.
- if (element.GetTextWidth() <= availableWidth) {
+ if (element.TextWidth() <= availableWidth) {
  lastLine = text;
  } else {
  System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
  string line = null;
  string[] words = text.Split(' ', System.StringSplitOptions.None);
- ((ITextFormat)element).SetText(null);
+ element.SetText(null);
  EscapedNameBuffer buffer = new EscapedNameBuffer("");
  // Greedy word wrap at the full width. The words are rejoined with single spaces, and the
  // element's own wrapping breaks them again.
@@ -614,25 +611,25 @@ using SpreadsheetGear.Charts;
  buffer.Append(" ");
  }
  buffer.Append(words[i]);
- ((ITextFormat)element).SetText(buffer.ToString());
- ((LayoutElement)element).SetBounds(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
- element.Measure(context, cache);
- if (element.GetTextWidth() <= availableWidth) {
- line = element.GetText();
+ element.SetText(buffer.ToString());
+ element.뽔(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
+ element.FitToElement(context, cache);
+ if (element.TextWidth() <= availableWidth) {
+ line = element.Text();
  } else {
  lines.Add(line);
  buffer.SetLength(0);
  buffer.Append(words[i]);
- ((ITextFormat)element).SetText(buffer.ToString());
- line = element.GetText();
+ element.SetText(buffer.ToString());
+ line = element.Text();
  }
  }
  // The last line must also leave room for the picture.
  availableWidth -= pictureWidth;
- ((ITextFormat)element).SetText(line);
- ((LayoutElement)element).SetBounds(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
- element.Measure(context, cache);
- if (element.GetTextWidth() <= availableWidth) {
+ element.SetText(line);
+ element.뽔(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
+ element.FitToElement(context, cache);
+ if (element.TextWidth() <= availableWidth) {
  lastLine = line;
  } else {
  lines.Add(line);
@@ -642,28 +639,28 @@ using SpreadsheetGear.Charts;
  leadingLines = string.IsNullOrEmpty(leadingLines) ? fullLine : leadingLines + " " + fullLine;
  }
  }
- ((LayoutElement)element).SetBounds(bounds);
+ element.뽔(bounds);
  }
- private void SplitTrailingText(RenderContext context, TextElement element, TextLayoutCache cache, int availableWidth, string text, out string remainder, out string firstLine) {
- 헹 bounds = ((LayoutElement)element).GetBounds();
- ((LayoutElement)element).SetBounds(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
+ private void SplitTrailingText(RenderContext context, TextBlock element, ScanContext cache, int availableWidth, string text, out string remainder, out string firstLine) {
+ 헹 bounds = element.윛();
+ element.뽔(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
  remainder = null;
- ((ITextFormat)element).SetText(text);
- element.Measure(context, cache);
- if (element.GetTextWidth() <= availableWidth) {
+ element.SetText(text);
+ element.FitToElement(context, cache);
+ if (element.TextWidth() <= availableWidth) {
  firstLine = text;
  } else {
  string line = null;
  string[] words = text.Split(' ', System.StringSplitOptions.None);
- ((ITextFormat)element).SetText(null);
+ element.SetText(null);
  for (int i = 0; i < words.Length; i++) {
- ((ITextFormat)element).SetText(string.IsNullOrEmpty(element.GetText()) ? words[i] : element.GetText() + " " + words[i]);
- ((LayoutElement)element).SetBounds(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
- element.Measure(context, cache);
- if (!(element.GetTextWidth() <= availableWidth)) {
+ element.SetText(string.IsNullOrEmpty(element.Text()) ? words[i] : element.Text() + " " + words[i]);
+ element.뽔(new 헹(bounds.숨(), bounds.삾(), int.MaxValue, bounds.식()));
+ element.FitToElement(context, cache);
+ if (!(element.TextWidth() <= availableWidth)) {
  break;
  }
- line = element.GetText();
+ line = element.Text();
  }
  firstLine = line;
  if (firstLine.Length < text.Length) {
@@ -672,16 +669,16 @@ using SpreadsheetGear.Charts;
  remainder = remainder.TrimStart();
  }
  }
- ((LayoutElement)element).SetBounds(bounds);
+ element.뽔(bounds);
  }
- private TextElement CreateLineElement(TextElement source, SpreadsheetGear.VAlign verticalAlignment = SpreadsheetGear.VAlign.Top, bool wrapText = true) {
- TextElement element = textElements.Add();
- element.ResetFormat();
- element.SetWrapText(wrapText);
+ private TextBlock CreateLineElement(TextBlock source, SpreadsheetGear.VAlign verticalAlignment = SpreadsheetGear.VAlign.Top, bool wrapText = true) {
+ TextBlock element = textElements.Acquire();
+ element.ResetDefaults();
+ element.SetOptionM(wrapText);
  element.SetAutoSize(true);
- ((ITextFormat)element).SetHorizontalAlignment(source.GetHorizontalAlignment());
- ((ITextFormat)element).SetVerticalAlignment(verticalAlignment);
- ((LayoutElement)element).SetBounds(((LayoutElement)source).GetBounds());
+ element.SetHorizontalAlignment(source.HorizontalAlignment());
+ element.SetVerticalAlignment(verticalAlignment);
+ element.뽔(source.윛());
  element.SetFont(source.FontName(), source.FontSize(), source.FontStyle(), SpreadsheetGear.Colors.Black);
  return element;
  }
@@ -738,7 +735,7 @@ using SpreadsheetGear.Charts;
  RenderDevice metrics = context.GetDevice();
  沥.ChartAreaImpl chartArea = this.GetChartImpl().GetChartArea();
  ChartRenderer renderer = new ChartRenderer(this);
- renderer.GetUpdateState().Invalidate(UpdateScope.Full);
+ renderer.Dirty.Add((ㇶ)InvalidateFlags.All, ChangeFlags.All);
  double chartWidth = chartArea.쓼();
  double chartHeight = chartArea.얱();
  int widthPixels = metrics.PointsToPixelsX(chartWidth);
@@ -761,7 +758,7 @@ using SpreadsheetGear.Charts;
  if (base.HasOffset()) {
  context.SetOffset(this.GetOffsetX(), this.GetOffsetY());
  }
- this.Render(context);
+ this.Paint(context);
  renderer.Render(context);
  if (base.HasOffset()) {
  context.SetOffset(-this.GetOffsetX(), -this.GetOffsetY());
@@ -788,14 +785,14 @@ using SpreadsheetGear.Charts;
  float targetHeight = target.식();
  FloatPoint size;
  this.ScaleToFit(width, height, targetWidth, targetHeight, out size, out scale);
- float fittedWidth = size.GetX();
- float fittedHeight = size.GetY();
+ float fittedWidth = size.X;
+ float fittedHeight = size.Y;
  // The fitted size never exceeds the target, so half the difference centers it. In the example
  // above the chart sits 100 pixels below the target's top.
  float left = target.숨() + System.Math.Abs(fittedWidth - targetWidth) / 2f;
  float top = target.삾() + System.Math.Abs(fittedHeight - targetHeight) / 2f;
- FloatRect rect = new FloatRect(left, top, fittedWidth, fittedHeight);
- fitted = PixelRect.FromFloatRect(rect);
+ 횮 rect = new 횮(left, top, fittedWidth, fittedHeight);
+ fitted = 헹.뽔(rect);
  }
  private void ScaleToFit(float width, float height, float targetWidth, float targetHeight, out FloatPoint size, out float scale) {
  // Takes the larger of the two ratios, so the scaled chart fits in both directions and keeps its
@@ -821,7 +818,7 @@ using SpreadsheetGear.Charts;
  return null;
  }
  헹 IChartHost.GetBounds() {
- return PixelRect.Empty;
+ return 헹.fvz;
  }
  헹 IChartHost.Transform(헹 bounds, 뛝 adjustment) {
  return bounds;
@@ -837,8 +834,8 @@ using SpreadsheetGear.Charts;
  void IChartHost.AdjustPosition(int index, ref int x, ref int y) {
  }
  }
- internal class RangePagePrinter : PagePrinter, IWorksheetViewHost {
- private readonly System.Collections.Generic.List<WorksheetViewRenderer> views;
+ internal class RangePagePrinter : PagePrinter, 儒 {
+ private readonly System.Collections.Generic.List<啐> views;
  private GridRect printArea;
  private 헹 titleCornerBounds;
  private 헹 titleRowsBounds;
@@ -874,13 +871,12 @@ using SpreadsheetGear.Charts;
  }
  lastColumn = usedRange.Column + usedRange.ColumnCount - 1;
  }
- views = new System.Collections.Generic.List<WorksheetViewRenderer>(4);
+ views = new System.Collections.Generic.List<啐>(4);
  SpreadsheetGear.IName printTitles;
  // One view per print region. GetCurrentView indexes this list by the region's numeric value, so
  // every region used for measuring or rendering must map to 0 through 3.
  for (int i = 0; i < 4; i++) {
- WorksheetViewRenderer view = new WorksheetViewRenderer(this);
- view.GetCache().Clear();
+ 啐 view = new 啐(base.GetWorksheetImpl(), this);
  views.Add(view);
  }
  printArea = new GridRect(range.Row, range.Column, lastRow, lastColumn);
@@ -952,12 +948,12 @@ using SpreadsheetGear.Charts;
  titleCornerBounds.삾(titleHeight);
  // The body starts one pixel inside the title corner, so the two regions share a border line
  // instead of drawing two.
- bodyBounds.SetLeft(titleCornerBounds.셳() - 1);
- titleRowsBounds.SetLeft(bodyBounds.숨());
+ bodyBounds.식(titleCornerBounds.셳() - 1);
+ titleRowsBounds.식(bodyBounds.숨());
  bodyBounds.셳(remainingWidth);
  titleRowsBounds.셳(remainingWidth);
- bodyBounds.SetTop(titleCornerBounds.쀉() - 1);
- this.titleColumnsBounds.SetTop(bodyBounds.삾());
+ bodyBounds.숨(titleCornerBounds.쀉() - 1);
+ this.titleColumnsBounds.숨(bodyBounds.삾());
  bodyBounds.삾(remainingHeight);
  this.titleColumnsBounds.삾(remainingHeight);
  // With both kinds of titles, the headings belong to the title regions, so the body gets none.
@@ -965,14 +961,14 @@ using SpreadsheetGear.Charts;
  } else {
  this.MeasureRegion(context, PrintRegion.TitleRows, bodyBounds, rowHeadingWidth, columnHeadingHeight);
  titleRowsBounds.삾(this.GetView().ViewBottom() + columnHeadingHeight);
- bodyBounds.SetTop(titleRowsBounds.쀉() - 1);
+ bodyBounds.숨(titleRowsBounds.쀉() - 1);
  bodyBounds.삾(bodyBounds.식() - titleRowsBounds.식());
  bodyHeadingHeight = 0;
  }
  } else if (titleColumnCount != 0) {
  this.MeasureRegion(context, PrintRegion.TitleColumns, bodyBounds, rowHeadingWidth, columnHeadingHeight);
  this.titleColumnsBounds.셳(this.GetView().ViewRight() + rowHeadingWidth);
- bodyBounds.SetLeft(this.titleColumnsBounds.셳() - 1);
+ bodyBounds.식(this.titleColumnsBounds.셳() - 1);
  bodyBounds.셳(bodyBounds.쎒() - this.titleColumnsBounds.쎒());
  bodyHeadingWidth = 0;
  }
@@ -996,12 +992,12 @@ using SpreadsheetGear.Charts;
  // with the full column heading.
  if (currentRow < this.titleFirstRow) {
  headingHeight = columnHeadingHeight;
- pageBody.SetTop(titleRowsBounds.삾());
+ pageBody.숨(titleRowsBounds.삾());
  pageBody.삾(pageBody.식() + titleRowsBounds.식());
  }
  if (currentColumn < titleFirstColumn) {
  headingWidth = rowHeadingWidth;
- pageBody.SetLeft(this.titleColumnsBounds.숨());
+ pageBody.식(this.titleColumnsBounds.숨());
  pageBody.셳(pageBody.쎒() + this.titleColumnsBounds.쎒());
  }
  // While expanding, the print area gains one column whenever the body still fits with the current
@@ -1082,16 +1078,16 @@ using SpreadsheetGear.Charts;
  int titleColumns = titleColumnCount;
  if (currentRow < this.titleFirstRow) {
  headingHeight = columnHeadingHeight;
- body.SetTop(rowTitles.삾());
- columnTitles.SetTop(rowTitles.삾());
+ body.숨(rowTitles.삾());
+ columnTitles.숨(rowTitles.삾());
  body.삾(body.식() + rowTitles.식());
  columnTitles.삾(body.식());
  titleRows = 0;
  }
  if (currentColumn < titleFirstColumn) {
  headingWidth = rowHeadingWidth;
- body.SetLeft(this.titleColumnsBounds.숨());
- rowTitles.SetLeft(this.titleColumnsBounds.숨());
+ body.식(this.titleColumnsBounds.숨());
+ rowTitles.식(this.titleColumnsBounds.숨());
  body.셳(body.쎒() + this.titleColumnsBounds.쎒());
  rowTitles.셳(body.쎒());
  titleColumns = 0;
@@ -1115,7 +1111,7 @@ using SpreadsheetGear.Charts;
  if (base.HasOffset()) {
  context.SetOffset(base.GetOffsetX(), base.GetOffsetY());
  }
- this.Render(context);
+ this.Paint(context);
  // Pages above the title rows or left of the title columns have already cleared titleRows or
  // titleColumns, so only the titles that apply to this page are drawn. With both kinds of titles,
  // the title rows get only column headings and the title columns only row headings; the corner
@@ -1133,7 +1129,7 @@ using SpreadsheetGear.Charts;
  }
  this.RenderRegion(context, PrintRegion.Body, body, headingWidth, headingHeight);
  if (setup.PrintGridlines || setup.PrintHeadings) {
- 퉰 pen = context.CreatePen(SpreadsheetGear.Colors.Black, context.GetGridLineWidth());
+ 퉰 pen = context.CreatePen(SpreadsheetGear.Colors.Black, context.GetLineScale());
  // The border box runs from the corner's top left to the content's right and bottom. Adding 0.5
  // before truncating rounds to the nearest pixel.
  context.DrawBox(pen, (int)(titleCornerBounds.숨() + 0.5f), (int)(titleCornerBounds.삾() + 0.5f), this.GetView().ContentRight() - titleCornerBounds.숨(), this.GetView().ContentBottom() - titleCornerBounds.삾());
@@ -1183,21 +1179,20 @@ using SpreadsheetGear.Charts;
  }
  base.LeaveSection(context, rendering, section);
  }
- private WorksheetViewRenderer GetCurrentView() {
+ private 啐 GetCurrentView() {
  return views[(int)this.GetCurrentRegion()];
  }
  private int GetMaxRow() {
  return System.Math.Max(printArea.MaxRow, this.titleFirstRow + this.titleRowCount - 1);
  }
  private SheetViewLayout GetView() {
- return this.GetCurrentView().GetView();
+ return this.GetCurrentView().종();
  }
  private void PrepareRegion(PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
  this.currentRegion = region;
  this.currentBounds = bounds;
- this.GetCurrentView().SetViewport(bounds, headingWidth, headingHeight, 0, 0);
- this.GetCurrentView().GetUpdateState().Invalidate(UpdateTarget.Cells, ChangeFlags.Layout, UpdateScope.Full);
- this.GetCurrentView().GetCache().Clear();
+ this.GetCurrentView().SetBounds(0, 0, headingWidth, headingHeight, bounds.쎒() - headingWidth, bounds.식() - headingHeight);
+ this.GetCurrentView().팠().뽔(䶉.삾, ChangeFlags.All, (ㇶ)InvalidateFlags.All);
  }
  private void MeasureRegion(RenderContext context, PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
  this.PrepareRegion(region, bounds, headingWidth, headingHeight);
@@ -1216,25 +1211,16 @@ using SpreadsheetGear.Charts;
  this.PrepareRegion(region, bounds, headingWidth, headingHeight);
  this.SetSurface(context, true);
  context.SetOffset(bounds.숨(), bounds.삾());
- TaskHelpers.Wait(this.GetCurrentView().RenderAsync((LockedObject)null, context));
+ this.GetCurrentView().Paint(context);
  context.SetOffset(-bounds.숨(), -bounds.삾());
  this.ResetSurface(context, true);
  }
- 헹 IWorksheetViewHost.AdjustBounds(헹 bounds, 뛝 adjustment) {
- return bounds;
- }
- RenderDevice IWorksheetViewHost.GetMetrics() {
+ RenderDevice 儒.Ớ() {
  return base.GetRenderContext().GetDevice();
  }
- void IWorksheetViewHost.Invalidate() {
+ void 儒.ᾏ() {
  }
- bool IWorksheetViewHost.IsEditing() {
- return false;
- }
- bool IWorksheetViewHost.DisplayZeros() {
- return base.GetWorksheet().WindowInfo.DisplayZeros;
- }
- int IWorksheetViewHost.GetFirstColumn() {
+ int 儒.쑇() {
  switch (this.currentRegion) {
  case PrintRegion.Corner:
  case PrintRegion.TitleColumns:
@@ -1248,9 +1234,9 @@ using SpreadsheetGear.Charts;
  return currentColumn;
  }
  }
- void IWorksheetViewHost.SetFirstColumn(int column) {
+ void 儒.식(int column) {
  }
- int IWorksheetViewHost.GetFirstRow() {
+ int 儒.쓼() {
  switch (this.currentRegion) {
  case PrintRegion.Corner:
  case PrintRegion.TitleRows:
@@ -1262,12 +1248,9 @@ using SpreadsheetGear.Charts;
  return currentRow;
  }
  }
- void IWorksheetViewHost.SetFirstRow(int row) {
+ void 儒.쎒(int row) {
  }
- bool IWorksheetViewHost.IsPrinting() {
- return true;
- }
- int IWorksheetViewHost.GetLastColumn() {
+ int 儒.왦() {
  switch (this.currentRegion) {
  case PrintRegion.Corner:
  case PrintRegion.TitleColumns:
@@ -1281,7 +1264,7 @@ using SpreadsheetGear.Charts;
  return printArea.MaxColumn;
  }
  }
- int IWorksheetViewHost.GetLastRow() {
+ int 儒.횩() {
  switch (this.currentRegion) {
  case PrintRegion.Corner:
  case PrintRegion.TitleRows:
@@ -1294,7 +1277,7 @@ using SpreadsheetGear.Charts;
  return printArea.MaxRow;
  }
  }
- int IWorksheetViewHost.GetOriginColumn() {
+ int 儒.흞() {
  switch (this.currentRegion) {
  case PrintRegion.Corner:
  case PrintRegion.TitleColumns:
@@ -1303,7 +1286,7 @@ using SpreadsheetGear.Charts;
  return printArea.MinColumn;
  }
  }
- int IWorksheetViewHost.GetOriginRow() {
+ int 儒.bmc() {
  switch (this.currentRegion) {
  case PrintRegion.Corner:
  case PrintRegion.TitleRows:
@@ -1312,56 +1295,29 @@ using SpreadsheetGear.Charts;
  return printArea.MinRow;
  }
  }
- ViewMode IWorksheetViewHost.GetViewMode() {
- return ViewMode.Normal;
+ 偝 儒.bmd() {
+ return 偝.뽔;
  }
- ShapeSelection2 IWorksheetViewHost.GetSelection() {
- return null;
- }
- CellEditor IWorksheetViewHost.GetCellEditor() {
- return null;
- }
- int IWorksheetViewHost.GetSplitColumn(bool frozen) {
+ int 儒.쎒(bool frozen) {
  return 0;
  }
- int IWorksheetViewHost.GetSplitRow(bool frozen) {
+ int 儒.식(bool frozen) {
  return 0;
  }
- int IWorksheetViewHost.GetScrollColumn() {
+ int 儒.bmh() {
  return 0;
  }
- int IWorksheetViewHost.GetScrollRow() {
+ int 儒.bmg() {
  return 0;
  }
- void IWorksheetViewHost.Refresh() {
+ void 儒.ᰆ() {
  }
- void IWorksheetViewHost.UpdateScrollBars() {
+ void 儒.bmi() {
  }
- SpreadsheetGear.IWorksheet IWorksheetViewHost.GetWorksheet() {
+ SpreadsheetGear.IWorksheet 儒.bmj() {
  return base.GetWorksheet();
  }
- SpreadsheetGear.IWorksheetWindowInfo IWorksheetViewHost.GetWindowInfo() {
- return base.GetWindowInfo();
- }
- int IWorksheetViewHost.GetZoom() {
- return zoom;
- }
- void IWorksheetViewHost.OnShapeAdded(object shape) {
- }
- void IWorksheetViewHost.OnShapeRemoved(object shape) {
- }
- LockableShapeTool IWorksheetViewHost.CreateMoveTool(ShapeBase.ShapeCollection shapes, SpreadsheetGear.Shapes.IShape shape) {
- return null;
- }
- LockableShapeTool IWorksheetViewHost.CreateResizeTool(ShapeBase.ShapeCollection shapes, SpreadsheetGear.Shapes.IShape shape) {
- return null;
- }
- bool IWorksheetViewHost.IsShapeSelected(SpreadsheetGear.Shapes.IShape shape) {
- return false;
- }
- void IWorksheetViewHost.ExtendRange(ref GridRect range, SheetViewLayout.Axis axis) {
- }
- void IWorksheetViewHost.GetGridlineFormat(out SpreadsheetGear.Color color, out int colorIndex, out bool visible) {
+ void 儒.식(out SpreadsheetGear.Color color, out int colorIndex, out bool visible) {
  color = SpreadsheetGear.SystemColors.WindowText;
  colorIndex = -1;
  visible = base.GetPageSetup().PrintGridlines;

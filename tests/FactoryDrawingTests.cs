@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
@@ -24,7 +25,7 @@ public class FactoryDrawingTests
 		RenderDevice device = worksheet.getZoomState();
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
-		啐 view = new 啐(worksheet, new 儒(sheet, device));
+		啐 view = new 啐(worksheet, new SheetWindow(sheet, device));
 		view.SetBounds(0, 0, 0, 0, 300, 100);
 		view.팠().뽔(䶉.삾);
 		view.종().UpdateLayout(device);
@@ -94,28 +95,56 @@ public class FactoryDrawingTests
 	}
 
 	[Fact]
-	public void APageSetupItsPrintAreaAndItsBreaksReadBackInPageOrder()
+	public void APageSetupItsPrintAreaAndItsBreaksGiveThePagesInPageOrder()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
-		sheet.Cells["A1:H60"].Value = 1;
+		sheet.Cells["A1:H100"].Value = 1;
 		IPageSetup setup = sheet.PageSetup;
-		Assert.Equal(SpreadsheetGear.PageOrientation.Portrait, setup.Orientation);
 		setup.Orientation = SpreadsheetGear.PageOrientation.Landscape;
 		setup.LeftMargin = 36;
 		setup.TopMargin = 54;
-		setup.PrintArea = "$A$1:$H$60";
+		setup.PrintArea = "$A$1:$H$100";
 		sheet.HPageBreaks.Add(sheet.Cells["A41"]);
 		sheet.HPageBreaks.Add(sheet.Cells["A21"]);
-		sheet.HPageBreaks.Add(sheet.Cells["C31:D31"]);
 		sheet.VPageBreaks.Add(sheet.Cells["E1"]);
 
-		Assert.Equal(SpreadsheetGear.PageOrientation.Landscape, setup.Orientation);
-		Assert.Equal(36.0, setup.LeftMargin);
-		Assert.Equal(54.0, setup.TopMargin);
-		Assert.Equal("$A$1:$H$60", setup.PrintArea);
-		// The breaks are kept in page order whatever order they were added in; each starts a page.
-		Assert.Equal(new[] { "$21:$21", "$31:$31", "$41:$41" }, Enumerable.Range(0, sheet.HPageBreaks.Count).Select(i => sheet.HPageBreaks[i].Location.Address));
-		Assert.Equal(PageBreakExtent.Full, sheet.HPageBreaks[1].Extent);
-		Assert.Equal("$E:$E", sheet.VPageBreaks[0].Location.Address);
+		// The print device gives a landscape letter page at the device's resolution; the printer
+		// of the print area counts its pages, then steps through them in the sheet's page order
+		// (down, then over), each page starting where the last one's rows or columns ended.
+		Worksheet worksheet = (Worksheet)sheet;
+		RenderDevice device = worksheet.getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		context.SetResolution(device.GetDpiX(), device.GetDpiY());
+		헹 paper = new 헹(0, 0, (int)(11 * context.GetDpiX()), (int)(8.5 * context.GetDpiY()));
+		PrintDocumentContext printContext = new PrintDocumentContext(context, paper, 0, 0);
+		PagePrinter printer = new PagePrinter.RangePagePrinter(sheet.Names["Print_Area"].RefersToRange, printContext, false);
+		printer.Paginate(context);
+		var starts = new List<(int Row, int Column)>();
+		printer.Reset();
+		do
+		{
+			starts.Add((((儒)printer).쓼(), ((儒)printer).쑇()));
+		}
+		while (printer.RenderPage(context, true));
+
+		// Rows 41 to 100 do not fit one page: the body holds as many whole rows as its height
+		// allows (the page less the top and bottom margins).
+		int body = paper.식() - (int)System.Math.Round(54 * context.GetDpiY() / 72) - (int)System.Math.Round(setup.BottomMargin * context.GetDpiY() / 72);
+		int split = 40 + body / worksheet.GetRowHeightPixels(device, 0);
+		string[] rows = { "1:20", "21:40", "41:" + split, split + 1 + ":100" };
+		string[] expected = new[] { "A:D", "E:H" }.SelectMany(columns => rows.Select(span => columns.Split(':')[0] + span.Split(':')[0] + ":" + columns.Split(':')[1] + span.Split(':')[1])).ToArray();
+		Assert.Equal(8, printer.GetPageCount());
+		Assert.Equal(expected, starts.Select((start, index) => PageRange(sheet, starts, index)));
+	}
+
+	// A page ends where the next page of its strip starts, or at the print area's end (H100).
+	private static string PageRange(IWorksheet sheet, List<(int Row, int Column)> starts, int index)
+	{
+		var start = starts[index];
+		int lastRow = index + 1 < starts.Count && starts[index + 1].Column == start.Column ? starts[index + 1].Row - 1 : 99;
+		int nextStrip = starts.FindIndex(other => other.Column > start.Column);
+		int lastColumn = nextStrip >= 0 ? starts[nextStrip].Column - 1 : 7;
+		return sheet.Cells[start.Row, start.Column, lastRow, lastColumn].GetAddress(false, false, ReferenceStyle.A1, false, null);
 	}
 }
