@@ -87,23 +87,48 @@ internal partial class 壔
 		{
 			CellColumn.Navigator cell = cursor;
 			cursor = cursor.Next();
-			cellSheet = cell.쎒();
-			newRow = cellRow = cell.턁();
-			newColumn = cellColumn = cell.쾗();
-			if (cellSheet == sheet && cellColumn >= left && cellColumn <= right && cellRow >= top + System.Math.Max(rowOffset, 0) && cellRow <= bottom)
-			{
-				cellRow -= rowOffset;
-			}
-			if (cellSheet == sheet && cellRow >= top && cellRow <= bottom && cellColumn >= left + System.Math.Max(columnOffset, 0) && cellColumn <= right)
-			{
-				cellColumn -= columnOffset;
-			}
+			Place(cell.쎒(), cell.턁(), cell.쾗(), true);
 			Formula2 formula = cell.삾();
 			Formula2 moved = formula.Clone(this);
 			if (moved != formula)
 			{
 				changedCells.Add(cell);
 				changedFormulas.Add(moved);
+			}
+		}
+
+		/// <summary>
+		/// A formula placed at row, column of a sheet (a chart series', a control's link, a
+		/// validation's or conditional format's; V4's move places it the same way): cloned through
+		/// this change as a cell's formula there, with the given scope. A relative place stands where
+		/// the move put it.
+		/// </summary>
+		internal override Formula2 䪰(Worksheet target, int row, int column, int count, bool relative, 矰 scope, Formula2 formula)
+		{
+			Place(target, row, column, relative);
+			矰 cellScope = djb;
+			djb = scope;
+			Formula2 moved = formula.Clone(this);
+			djb = cellScope;
+			return moved;
+		}
+
+		/// <summary>
+		/// Sets the place a formula is seen from: newRow/newColumn where it stands, cellRow/cellColumn
+		/// where it stood before the move (moved: the place lies in the moved area and went with it).
+		/// </summary>
+		private void Place(Worksheet target, int row, int column, bool moved)
+		{
+			cellSheet = target;
+			newRow = cellRow = row;
+			newColumn = cellColumn = column;
+			if (moved && cellSheet == sheet && cellColumn >= left && cellColumn <= right && cellRow >= top + System.Math.Max(rowOffset, 0) && cellRow <= bottom)
+			{
+				cellRow -= rowOffset;
+			}
+			if (moved && cellSheet == sheet && cellRow >= top && cellRow <= bottom && cellColumn >= left + System.Math.Max(columnOffset, 0) && cellColumn <= right)
+			{
+				cellColumn -= columnOffset;
 			}
 		}
 

@@ -1,5 +1,6 @@
 using System;
 using SpreadsheetGear;
+using SpreadsheetGear.Charts;
 using Xunit;
 
 [Collection("Factory")]
@@ -18,14 +19,78 @@ public class FactoryEditingTests
 			cells["A" + i].Value = i;
 		}
 		cells["B1"].Formula = "=SUM(A1:A5)";
+		cells["D1"].Formula = "=A2";
+		cells["D5"].Formula = "=A1+A5";
+		cells["E5"].Formula = "=$A$4";
+		other["A5"].Value = 7;
+		cells["F5"].Formula = "=Sheet2!A5";
 		other["B1"].Formula = "=SUM(Sheet1!A2:A3)";
 		Assert.Equal(15.0, cells["B1"].Value);
 		Assert.Equal(5.0, other["B1"].Value);
 		cells["2:3"].Delete();
 		Assert.Equal("=SUM(A1:A3)", cells["B1"].Formula);
 		Assert.Equal(10.0, cells["B1"].Value);
+		Assert.Equal("=#REF!", cells["D1"].Formula);
+		Assert.Equal(ValueError.Ref, cells["D1"].Value);
+		Assert.Equal("=A1+A3", cells["D3"].Formula);
+		Assert.Equal(6.0, cells["D3"].Value);
+		Assert.Equal("=$A$2", cells["E3"].Formula);
+		Assert.Equal(4.0, cells["E3"].Value);
+		Assert.Equal("=Sheet2!A5", cells["F3"].Formula);
+		Assert.Equal(7.0, cells["F3"].Value);
 		Assert.Equal("=SUM(Sheet1!#REF!)", other["B1"].Formula);
 		Assert.Equal(ValueError.Ref, other["B1"].Value);
+	}
+
+	[Fact]
+	public void ANameOverDeletedRowsFollowsItsCells()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		for (int i = 1; i <= 5; i++)
+		{
+			cells["A" + i].Value = i;
+		}
+		sheet.Names.Add("Total", "=Sheet1!$A$1:$A$5");
+		cells["B5"].Formula = "=SUM(Total)";
+		cells["2:3"].Delete();
+		Assert.Equal("$A$1:$A$3", sheet.Names["Total"].RefersToRange.Address);
+		Assert.Equal(10.0, cells["B3"].Value);
+	}
+
+	[Fact]
+	public void AnArrayFormulaMovedByARowInsertKeepsItsCellsAndValue()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		for (int i = 1; i <= 3; i++)
+		{
+			cells["A" + i].Value = i;
+		}
+		cells["B1:B3"].FormulaArray = "=A1:A3";
+		Assert.True(cells["B2"].HasArray);
+		cells["1:1"].Insert();
+		Assert.False(cells["B1"].HasArray);
+		Assert.True(cells["B3"].HasArray);
+		Assert.Equal("$B$2:$B$4", cells["B3"].CurrentArray.Address);
+		Assert.Equal("=A2:A4", cells["B3"].FormulaArray);
+		Assert.Equal(2.0, cells["B3"].Value);
+		cells["A3"].Value = 10;
+		Assert.Equal(10.0, cells["B3"].Value);
+	}
+
+	[Fact]
+	public void AChartSeriesFollowsItsCellsDownAnInsertedRow()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		for (int i = 1; i <= 3; i++)
+		{
+			cells["B" + i].Value = i;
+		}
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(cells["B1:B3"], RowCol.Columns);
+		cells["1:1"].Insert();
+		Assert.Equal("=Sheet1!$B$2:$B$4", (string)chart.SeriesCollection[0].Values);
 	}
 
 	[Fact]
