@@ -465,7 +465,9 @@ internal sealed partial class CalcEngine : 鲴
       owningState.state.SetSheet(sheet);
       this.inArgumentList = false;
       this.operatorState = (OperandClass) contextKind;
-      this.hasError = this.hasRangeContext = this.isBusy = false;
+      // An array formula over several cells (its callers' last flag) takes its operands as arrays.
+      this.hasError = allowsExternal;
+      this.hasRangeContext = this.isBusy = false;
       this.kernelIndex = -1;
       this.formulas = owner.cells;
       壔.Formula2 formula = (壔.Formula2) null;

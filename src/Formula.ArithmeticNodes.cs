@@ -5,8 +5,8 @@ internal partial class 壔
 	/// <summary>
 	/// Subtraction, multiplication and division (CalcEngine.CreateOrderedOperation,
 	/// CreateScaledOperation, BuildDivision): both operands taken as numbers, or one of them folded
-	/// into constant when the formula was compiled (constantLeft tells which); an error of either
-	/// becomes the result.
+	/// into constant when the formula was compiled (constantLeft tells which), item by item over an
+	/// array operand; an error of either becomes the result.
 	/// </summary>
 	internal abstract class ArithmeticNode : BinaryNode
 	{
@@ -34,10 +34,57 @@ internal partial class 壔
 			return node != null && node.GetType() == GetType() && node.left == left && node.right == right && node.constant == constant;
 		}
 
+		/// <summary>
+		/// The operands go into slots of their own (CalcArray where an operand asks for it); when one
+		/// gives an array, the operator is spread over it (UpdateJumpOperators) and the array is the
+		/// result, else it is applied once to the slots (CalcFromStack).
+		/// </summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double a = folded && constantLeft ? constant : left.EvaluateNumber(ref state);
-			double b = folded && !constantLeft ? constant : right.EvaluateNumber(ref state);
+			int first = state.SegmentIndex + 1;
+			bool spread = EvaluateOperand(ref state, left, folded && constantLeft);
+			spread |= EvaluateOperand(ref state, right, folded && !constantLeft);
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+			}
+			else if (spread)
+			{
+				UpdateJumpOperators(ref state, first, false);
+				target.SetOperator(ref state, state.SegmentArray[first], false);
+			}
+			else
+			{
+				CalcFromStack(ref state, first, target);
+			}
+			state.PopSlots(2);
+		}
+
+		private bool EvaluateOperand(ref CalcEngine.CalcContext state, Formula2 operand, bool isConstant)
+		{
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			if (isConstant)
+			{
+				value.SetNumber(ref state, constant);
+				return false;
+			}
+			if (operand.NeedsArrayCalc())
+			{
+				operand.CalcArray(ref state, value);
+			}
+			else
+			{
+				operand.Calc(ref state, value);
+			}
+			return 櫅.IsArrayResult(ref state, operand, value);
+		}
+
+		/// <summary>The operator applied to the operands' values in the slots index and index + 1, taken as numbers.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			double a = state.SegmentArray[index].ToNumber(ref state);
+			double b = state.SegmentArray[index + 1].ToNumber(ref state);
 			double value = 0.0;
 			if (!state.HasError)
 			{
@@ -45,10 +92,10 @@ internal partial class 壔
 			}
 			if (state.HasError)
 			{
-				target.SetErrorFrom(ref state);
+				result.SetErrorFrom(ref state);
 				return;
 			}
-			target.SetNumber(ref state, value);
+			result.SetNumber(ref state, value);
 		}
 
 		internal override Formula2 Clone(䳏 context)

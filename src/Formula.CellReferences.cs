@@ -30,6 +30,8 @@ internal partial class 壔
 			this.option = option;
 		}
 
+		internal override bool 퉫() => rowRelative || columnRelative;
+
 		public override bool 壔(Formula2 other)
 		{
 			SheetCellReference cell = other as SheetCellReference;

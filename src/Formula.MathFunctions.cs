@@ -17,19 +17,53 @@ internal partial class 壔
 
 		protected abstract double Compute(ref CalcEngine.CalcContext state, double value);
 
+		/// <summary>
+		/// The operand goes into a slot of its own (CalcArray where it asks for it); when it gives an
+		/// array, the function is spread over it (UpdateJumpOperators) and the array is the result.
+		/// </summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double value = djk.EvaluateNumber(ref state);
+			int first = state.SegmentIndex + 1;
+			state.PushSlot();
+			凇 operand = state.ActiveSegment;
+			if (djk.NeedsArrayCalc())
+			{
+				djk.CalcArray(ref state, operand);
+			}
+			else
+			{
+				djk.Calc(ref state, operand);
+			}
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+			}
+			else if (櫅.IsArrayResult(ref state, djk, operand))
+			{
+				UpdateJumpOperators(ref state, first, false);
+				target.SetOperator(ref state, state.SegmentArray[first], false);
+			}
+			else
+			{
+				柸(ref state, operand, target);
+			}
+			state.PopSlot();
+		}
+
+		/// <summary>The function of the operand's value, taken as a number.</summary>
+		internal override void 柸(ref CalcEngine.CalcContext state, 凇 operand, 匬 result)
+		{
+			double value = operand.ToNumber(ref state);
 			if (!state.HasError)
 			{
 				value = Compute(ref state, value);
 			}
 			if (state.HasError)
 			{
-				target.SetErrorFrom(ref state);
+				result.SetErrorFrom(ref state);
 				return;
 			}
-			target.SetNumber(ref state, value);
+			result.SetNumber(ref state, value);
 		}
 	}
 

@@ -57,6 +57,8 @@ internal partial class 壔
 
 		internal bool 죜() => lastColumnRelative;
 
+		internal override bool 퉫() => firstRowRelative || firstColumnRelative || lastRowRelative || lastColumnRelative;
+
 		public override bool 壔(Formula2 other)
 		{
 			娾 area = other as 娾;
@@ -142,6 +144,8 @@ internal partial class 壔
 		}
 
 		internal 䰚 엀() => externalSheet;
+
+		internal override bool 퉫() => firstRowRelative || firstColumnRelative || lastRowRelative || lastColumnRelative;
 
 		internal int 쬱() => firstRow;
 

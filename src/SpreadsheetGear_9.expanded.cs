@@ -545,7 +545,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       }
 
       [SpecialName]
-      internal bool HasVolatileFormula() => this.formula1.뽔() != null && this.formula1.뽔().IsVolatile() || this.formula2.뽔() != null && this.formula2.뽔().IsVolatile();
+      internal bool HasVolatileFormula() => this.formula1.뽔() != null && this.formula1.뽔().퉫() || this.formula2.뽔() != null && this.formula2.뽔().퉫();
 
       [SpecialName]
       internal FormatConditionOperator FormatOperator() => this.formatOperator;

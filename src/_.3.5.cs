@@ -1233,6 +1233,23 @@ internal partial class 壔
 			return 妉(0).IsSimpleChain();
 		}
 
+		/// <summary>
+		/// Whether the formula reads differently at each place it stands: it holds a relative
+		/// reference (V1 퉫; the readable validation copy's HasRelativeReferences). References answer
+		/// for themselves, other nodes through their children.
+		/// </summary>
+		internal virtual bool 퉫()
+		{
+			for (int i = 0; i < ChildCount(); i++)
+			{
+				if (妉(i).퉫())
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
 		internal bool DependsOnContext()
 		{
 			if ((GetFlags() & (NodeFlags.삾 | NodeFlags.셳 | NodeFlags.줺)) != 0)

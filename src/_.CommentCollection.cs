@@ -951,11 +951,9 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 					first = Formula12.뽔(),
 					second = Formula22.뽔();
 				CalcEngine formatNumberProvider = ((戅)Owner).뽔();
-				// Formulas that 퉫 marks are adjusted one block of context.dld rows at a time, and
-				// each block whose result differs is split into its own entry.
-				// V1 asks Formula2.퉫() (declared nowhere; the formula's result depends on where it
-				// stands): DependsOnContext is the nearest V1 test (guess).
-				if ((first != null && first.DependsOnContext()) || (second != null && second.DependsOnContext()))
+				// Formulas that 퉫 marks (a relative reference) are adjusted one block of context.dld
+				// rows at a time, and each block whose result differs is split into its own entry.
+				if ((first != null && first.퉫()) || (second != null && second.퉫()))
 				{
 					AreaGrid
 						pending = new AreaGrid(16383, 1048575);

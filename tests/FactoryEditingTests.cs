@@ -167,4 +167,22 @@ public class FactoryEditingTests
 		cells["A1"].Value = 1;
 		Assert.Equal(1.0, cells["A1"].Value);
 	}
+
+	[Fact]
+	public void ARelativeValidationFormulaFollowsAnInsertedRow()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["D2"].Validation.Add(ValidationType.WholeNumber, ValidationAlertStyle.Stop, ValidationOperator.Equal, "=A2", null);
+		cells["1:1"].Insert();
+		Assert.Equal("=A3", cells["D3"].Validation.Formula1);
+	}
+
+	[Fact]
+	public void ARelativeConditionalFormatFormulaFollowsAnInsertedRow()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["D2"].FormatConditions.Add(FormatConditionType.Expression, FormatConditionOperator.Between, "=A2>0", null);
+		cells["1:1"].Insert();
+		Assert.Equal("=A3>0", cells["D3"].FormatConditions[0].Formula1);
+	}
 }
