@@ -1,8 +1,8 @@
 internal partial class 壔
 {
 	/// <summary>
-	/// Addition (CalcEngine.BuildAddition): the sum of the operands djn and djo taken as numbers;
-	/// an error of either becomes the result.
+	/// Addition (CalcEngine.BuildAddition): the sum of the operands djn and djo taken as numbers,
+	/// item by item over an array operand; an error of either becomes the result.
 	/// </summary>
 	internal partial class 嘀 : Formula2
 	{
@@ -47,14 +47,42 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double left = djn.EvaluateNumber(ref state);
-			double right = djo.EvaluateNumber(ref state);
+			int first = state.SegmentIndex + 1;
+			bool spread = EvaluateOperand(ref state, djn);
+			spread |= EvaluateOperand(ref state, djo);
 			if (state.HasError)
 			{
 				target.SetErrorFrom(ref state);
+			}
+			else if (spread)
+			{
+				UpdateJumpOperators(ref state, first, false);
+				target.SetOperator(ref state, state.SegmentArray[first], false);
+			}
+			else
+			{
+				CalcFromStack(ref state, first, target);
+			}
+			state.PopSlots(2);
+		}
+
+		/// <summary>An operand evaluated into a slot of its own (EvaluateIntoSlot): true when it is an array.</summary>
+		protected virtual bool EvaluateOperand(ref CalcEngine.CalcContext state, Formula2 operand)
+		{
+			return EvaluateIntoSlot(ref state, operand);
+		}
+
+		/// <summary>The sum of the operands' values in the slots index and index + 1, taken as numbers.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			double left = state.SegmentArray[index].ToNumber(ref state);
+			double right = state.SegmentArray[index + 1].ToNumber(ref state);
+			if (state.HasError)
+			{
+				result.SetErrorFrom(ref state);
 				return;
 			}
-			target.SetNumber(ref state, Add(left, right));
+			result.SetNumber(ref state, Add(left, right));
 		}
 
 		internal override Formula2 Clone(䳏 context)
@@ -96,15 +124,16 @@ internal partial class 壔
 			return base.壔(other) && ((堟)other).constant == constant;
 		}
 
-		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		/// <summary>The operand that is not the constant as 嘀's; the constant's slot holds the number.</summary>
+		protected override bool EvaluateOperand(ref CalcEngine.CalcContext state, Formula2 operand)
 		{
-			double value = Operand().EvaluateNumber(ref state);
-			if (state.HasError)
+			if (operand == Operand())
 			{
-				target.SetErrorFrom(ref state);
-				return;
+				return EvaluateIntoSlot(ref state, operand);
 			}
-			target.SetNumber(ref state, value + constant);
+			state.PushSlot();
+			state.ActiveSegment.SetNumber(ref state, constant);
+			return false;
 		}
 
 		/// <summary>The operand that is not the constant.</summary>

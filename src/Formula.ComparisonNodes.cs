@@ -50,7 +50,8 @@ internal partial class 壔
 	/// <summary>
 	/// A comparison of two values, the result a logical: numbers by value, text ignoring case, and
 	/// across kinds number &lt; text &lt; logical; an empty operand is taken as the other's kind's
-	/// empty value (0, "", FALSE); an error of either becomes the result. One operand may be a number
+	/// empty value (0, "", FALSE); item by item over an array operand; an error of either becomes the
+	/// result. One operand may be a number
 	/// folded in when the formula was compiled (constantLeft tells which).
 	/// </summary>
 	internal class Operation<TOperator> : BinaryNode where TOperator : OperatorStrategy
@@ -82,39 +83,51 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			state.PushSlot();
-			凇 a = state.ActiveSegment;
-			Evaluate(ref state, left, folded && constantLeft, a);
-			state.PushSlot();
-			凇 b = state.ActiveSegment;
-			Evaluate(ref state, right, folded && !constantLeft, b);
-			if (!state.HasError)
+			int first = state.SegmentIndex + 1;
+			bool spread = Evaluate(ref state, left, folded && constantLeft);
+			spread |= Evaluate(ref state, right, folded && !constantLeft);
+			if (state.HasError)
 			{
-				int order = Order(ref state, a, b);
-				state.PopSlot();
-				state.PopSlot();
-				target.SetValue(TOperator.Test(order));
-				return;
+				target.SetErrorFrom(ref state);
 			}
-			state.PopSlot();
-			state.PopSlot();
-			target.SetErrorFrom(ref state);
+			else if (spread)
+			{
+				UpdateJumpOperators(ref state, first, false);
+				target.SetOperator(ref state, state.SegmentArray[first], false);
+			}
+			else
+			{
+				CalcFromStack(ref state, first, target);
+			}
+			state.PopSlots(2);
 		}
 
-		private void Evaluate(ref CalcEngine.CalcContext state, Formula2 operand, bool isConstant, 凇 value)
+		private bool Evaluate(ref CalcEngine.CalcContext state, Formula2 operand, bool isConstant)
 		{
-			if (isConstant)
+			if (!isConstant)
 			{
-				value.SetNumber(ref state, constant);
+				return EvaluateIntoSlot(ref state, operand);
+			}
+			state.PushSlot();
+			state.ActiveSegment.SetNumber(ref state, constant);
+			return false;
+		}
+
+		/// <summary>The comparison of the operands' values in the slots index and index + 1.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			凇 a = state.SegmentArray[index];
+			凇 b = state.SegmentArray[index + 1];
+			// A reference (a cell or an area) is compared through its value.
+			a.쟐(ref state);
+			b.쟐(ref state);
+			if (a.IsError() || b.IsError())
+			{
+				state.Error = a.IsError() ? a.큌() : b.큌();
+				result.SetErrorFrom(ref state);
 				return;
 			}
-			operand.Calc(ref state, value);
-			// A reference (a cell or an area) is compared through its value.
-			value.쟐(ref state);
-			if (value.IsError())
-			{
-				state.Error = value.큌();
-			}
+			result.SetValue(TOperator.Test(Order(ref state, a, b)));
 		}
 
 		private static int Order(ref CalcEngine.CalcContext state, 凇 a, 凇 b)

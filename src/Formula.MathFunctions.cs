@@ -77,21 +77,44 @@ internal partial class 壔
 
 		protected abstract double Compute(ref CalcEngine.CalcContext state, double left, double right);
 
+		/// <summary>As UnaryMathFunction.Calc, for both operands.</summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double left = djn.EvaluateNumber(ref state);
-			double right = djo.EvaluateNumber(ref state);
-			double value = 0.0;
-			if (!state.HasError)
-			{
-				value = Compute(ref state, left, right);
-			}
+			int first = state.SegmentIndex + 1;
+			bool spread = EvaluateIntoSlot(ref state, djn);
+			spread |= EvaluateIntoSlot(ref state, djo);
 			if (state.HasError)
 			{
 				target.SetErrorFrom(ref state);
+			}
+			else if (spread)
+			{
+				UpdateJumpOperators(ref state, first, false);
+				target.SetOperator(ref state, state.SegmentArray[first], false);
+			}
+			else
+			{
+				CalcFromStack(ref state, first, target);
+			}
+			state.PopSlots(2);
+		}
+
+		/// <summary>The function of the operands' values, taken as numbers.</summary>
+		internal override void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
+		{
+			double a = left.ToNumber(ref state);
+			double b = right.ToNumber(ref state);
+			double value = 0.0;
+			if (!state.HasError)
+			{
+				value = Compute(ref state, a, b);
+			}
+			if (state.HasError)
+			{
+				result.SetErrorFrom(ref state);
 				return;
 			}
-			target.SetNumber(ref state, value);
+			result.SetNumber(ref state, value);
 		}
 	}
 

@@ -1,6 +1,25 @@
 internal partial class 壔
 {
 	/// <summary>
+	/// An operand evaluated into a new slot (CalcArray where it asks for it), as the arithmetic
+	/// nodes do: true when its value is an array the operator is spread over (櫅.IsArrayResult).
+	/// </summary>
+	internal static bool EvaluateIntoSlot(ref CalcEngine.CalcContext state, Formula2 operand)
+	{
+		state.PushSlot();
+		凇 value = state.ActiveSegment;
+		if (operand.NeedsArrayCalc())
+		{
+			operand.CalcArray(ref state, value);
+		}
+		else
+		{
+			operand.Calc(ref state, value);
+		}
+		return 櫅.IsArrayResult(ref state, operand, value);
+	}
+
+	/// <summary>
 	/// An operator of one operand (unary plus and minus, percent): Formula2 looks through it to its
 	/// operand (IsVolatile, IsSimpleChain); Apply gives the result from the operand as a number.
 	/// </summary>
@@ -41,13 +60,34 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double value = operand.EvaluateNumber(ref state);
+			int first = state.SegmentIndex + 1;
+			bool spread = EvaluateIntoSlot(ref state, operand);
 			if (state.HasError)
 			{
 				target.SetErrorFrom(ref state);
+			}
+			else if (spread)
+			{
+				UpdateJumpOperators(ref state, first, false);
+				target.SetOperator(ref state, state.SegmentArray[first], false);
+			}
+			else
+			{
+				CalcFromStack(ref state, first, target);
+			}
+			state.PopSlot();
+		}
+
+		/// <summary>The operator applied to the operand's value in the slot index, taken as a number.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			double value = state.SegmentArray[index].ToNumber(ref state);
+			if (state.HasError)
+			{
+				result.SetErrorFrom(ref state);
 				return;
 			}
-			target.SetNumber(ref state, Apply(value));
+			result.SetNumber(ref state, Apply(value));
 		}
 
 		internal override Formula2 Clone(䳏 context)
@@ -114,13 +154,38 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			string text = EvaluateText(ref state, left) + EvaluateText(ref state, right);
+			int first = state.SegmentIndex + 1;
+			bool spread = EvaluateIntoSlot(ref state, left);
+			spread |= EvaluateIntoSlot(ref state, right);
 			if (state.HasError)
 			{
 				target.SetErrorFrom(ref state);
+			}
+			else if (spread)
+			{
+				UpdateJumpOperators(ref state, first, false);
+				target.SetOperator(ref state, state.SegmentArray[first], false);
+			}
+			else
+			{
+				CalcFromStack(ref state, first, target);
+			}
+			state.PopSlots(2);
+		}
+
+		/// <summary>The operands' values in the slots index and index + 1, as text, joined.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			EscapedNameBuffer left = default(EscapedNameBuffer);
+			EscapedNameBuffer right = default(EscapedNameBuffer);
+			state.SegmentArray[index].ToText(ref state, ref left);
+			state.SegmentArray[index + 1].ToText(ref state, ref right);
+			if (state.HasError)
+			{
+				result.SetErrorFrom(ref state);
 				return;
 			}
-			target.SetValue(text);
+			result.SetValue(left.ToString() + right.ToString());
 		}
 
 		internal override Formula2 Clone(䳏 context)

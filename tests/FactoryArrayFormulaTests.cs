@@ -20,4 +20,26 @@ public class FactoryArrayFormulaTests
 		Assert.Equal(Math.Sqrt(5), (double)cells["G2"].Value, 12);
 		Assert.Equal(18.0, cells["H1"].Value);
 	}
+
+	[Fact]
+	public void AnArrayFormulaSpreadsAdditionNegationComparisonAndJoining()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 4;
+		cells["A2"].Value = 5;
+		cells["B1"].Value = 1;
+		cells["B2"].Value = 2;
+		cells["C1:C2"].FormulaArray = "=A1:A2+B1:B2";
+		cells["D1:D2"].FormulaArray = "=-A1:A2";
+		cells["E1:E2"].FormulaArray = "=A1:A2>4";
+		cells["F1:F2"].FormulaArray = "=A1:A2&\"x\"";
+		Assert.Equal(5.0, cells["C1"].Value);
+		Assert.Equal(7.0, cells["C2"].Value);
+		Assert.Equal(-4.0, cells["D1"].Value);
+		Assert.Equal(-5.0, cells["D2"].Value);
+		Assert.Equal(false, cells["E1"].Value);
+		Assert.Equal(true, cells["E2"].Value);
+		Assert.Equal("4x", cells["F1"].Value);
+		Assert.Equal("5x", cells["F2"].Value);
+	}
 }
