@@ -50,20 +50,7 @@ internal partial class 壔
 			int first = state.SegmentIndex + 1;
 			bool spread = EvaluateOperand(ref state, djn);
 			spread |= EvaluateOperand(ref state, djo);
-			if (state.HasError)
-			{
-				target.SetErrorFrom(ref state);
-			}
-			else if (spread)
-			{
-				UpdateJumpOperators(ref state, first, false);
-				target.SetOperator(ref state, state.SegmentArray[first], false);
-			}
-			else
-			{
-				CalcFromStack(ref state, first, target);
-			}
-			state.PopSlots(2);
+			CalcFromSlots(ref state, first, 2, spread, target);
 		}
 
 		/// <summary>An operand evaluated into a slot of its own (EvaluateIntoSlot): true when it is an array.</summary>

@@ -86,20 +86,7 @@ internal partial class 壔
 			int first = state.SegmentIndex + 1;
 			bool spread = Evaluate(ref state, left, folded && constantLeft);
 			spread |= Evaluate(ref state, right, folded && !constantLeft);
-			if (state.HasError)
-			{
-				target.SetErrorFrom(ref state);
-			}
-			else if (spread)
-			{
-				UpdateJumpOperators(ref state, first, false);
-				target.SetOperator(ref state, state.SegmentArray[first], false);
-			}
-			else
-			{
-				CalcFromStack(ref state, first, target);
-			}
-			state.PopSlots(2);
+			CalcFromSlots(ref state, first, 2, spread, target);
 		}
 
 		private bool Evaluate(ref CalcEngine.CalcContext state, Formula2 operand, bool isConstant)

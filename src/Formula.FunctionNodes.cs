@@ -385,6 +385,29 @@ internal partial class 壔
 			state.RestoreIsJumping(wasJumping);
 			state.SegmentArray[first].SetTable(results);
 		}
+
+		/// <summary>
+		/// The end of an operator's Calc whose count operands stand in the slots from first on
+		/// (壔.EvaluateIntoSlot): the state's error, the operator spread over an array operand
+		/// (UpdateJumpOperators), or CalcFromStack on the slots; then the slots are popped.
+		/// </summary>
+		internal void CalcFromSlots(ref CalcEngine.CalcContext state, int first, int count, bool spread, 凇 target)
+		{
+			if (state.HasError)
+			{
+				target.SetErrorFrom(ref state);
+			}
+			else if (spread)
+			{
+				UpdateJumpOperators(ref state, first, false);
+				target.SetOperator(ref state, state.SegmentArray[first], false);
+			}
+			else
+			{
+				CalcFromStack(ref state, first, target);
+			}
+			state.PopSlots(count);
+		}
 	}
 
 	/// <summary>

@@ -83,20 +83,7 @@ internal partial class 壔
 			int first = state.SegmentIndex + 1;
 			bool spread = EvaluateIntoSlot(ref state, djn);
 			spread |= EvaluateIntoSlot(ref state, djo);
-			if (state.HasError)
-			{
-				target.SetErrorFrom(ref state);
-			}
-			else if (spread)
-			{
-				UpdateJumpOperators(ref state, first, false);
-				target.SetOperator(ref state, state.SegmentArray[first], false);
-			}
-			else
-			{
-				CalcFromStack(ref state, first, target);
-			}
-			state.PopSlots(2);
+			CalcFromSlots(ref state, first, 2, spread, target);
 		}
 
 		/// <summary>The function of the operands' values, taken as numbers.</summary>

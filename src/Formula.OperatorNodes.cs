@@ -62,20 +62,7 @@ internal partial class 壔
 		{
 			int first = state.SegmentIndex + 1;
 			bool spread = EvaluateIntoSlot(ref state, operand);
-			if (state.HasError)
-			{
-				target.SetErrorFrom(ref state);
-			}
-			else if (spread)
-			{
-				UpdateJumpOperators(ref state, first, false);
-				target.SetOperator(ref state, state.SegmentArray[first], false);
-			}
-			else
-			{
-				CalcFromStack(ref state, first, target);
-			}
-			state.PopSlot();
+			CalcFromSlots(ref state, first, 1, spread, target);
 		}
 
 		/// <summary>The operator applied to the operand's value in the slot index, taken as a number.</summary>
@@ -157,20 +144,7 @@ internal partial class 壔
 			int first = state.SegmentIndex + 1;
 			bool spread = EvaluateIntoSlot(ref state, left);
 			spread |= EvaluateIntoSlot(ref state, right);
-			if (state.HasError)
-			{
-				target.SetErrorFrom(ref state);
-			}
-			else if (spread)
-			{
-				UpdateJumpOperators(ref state, first, false);
-				target.SetOperator(ref state, state.SegmentArray[first], false);
-			}
-			else
-			{
-				CalcFromStack(ref state, first, target);
-			}
-			state.PopSlots(2);
+			CalcFromSlots(ref state, first, 2, spread, target);
 		}
 
 		/// <summary>The operands' values in the slots index and index + 1, as text, joined.</summary>
