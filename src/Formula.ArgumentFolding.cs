@@ -112,30 +112,11 @@ internal partial class 壔
 	/// A text argument taken as a number (the other readable copy's NumberCoercion): the inner
 	/// formula's value converted to a number; text and tokens are the inner formula's.
 	/// </summary>
-	internal sealed class WrappedNode : Formula2
+	internal sealed class WrappedNode : InnerNode
 	{
-		private Formula2 inner;
-
 		internal WrappedNode(Formula2 inner)
-			: base(inner.턁(), NodeFlags.쀉, inner.GetFlags(), 1)
+			: base(inner.턁(), inner)
 		{
-			this.inner = inner;
-		}
-
-		internal override Formula2 妉(int index)
-		{
-			return inner;
-		}
-
-		internal override void SetChild(int index, Formula2 child)
-		{
-			inner = child;
-		}
-
-		public override bool 壔(Formula2 other)
-		{
-			WrappedNode node = other as WrappedNode;
-			return node != null && node.inner == inner;
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
@@ -149,19 +130,9 @@ internal partial class 壔
 			return inner.EvaluateNumber(ref state);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		protected override Formula2 Wrap(Formula2 mapped)
 		{
-			Formula2 mapped = inner.Clone(context);
-			if (mapped == inner)
-			{
-				return this;
-			}
-			return context.쓹(new WrappedNode(mapped));
-		}
-
-		internal override void 浕(CalcEngine owner)
-		{
-			inner.浕(owner);
+			return new WrappedNode(mapped);
 		}
 
 		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)

@@ -3,15 +3,16 @@ using System;
 internal partial class 壔
 {
 	/// <summary>
-	/// Parentheses around one formula (the tParen token, a parenthesised operand of the parser, a
-	/// pasted operand): the value, the reference and the collected values are the inner formula's.
+	/// A node over one inner formula (parentheses 㵆, the single-value wrapper 弱, a text argument
+	/// taken as a number): the one child, a copy that wraps the inner formula's copy (Wrap), and
+	/// the binding that goes on to the inner formula.
 	/// </summary>
-	internal sealed class 㵆 : Formula2
+	internal abstract class InnerNode : Formula2
 	{
-		private Formula2 inner;
+		protected Formula2 inner;
 
-		internal 㵆(Formula2 inner)
-			: base(儍.쀉.츭, NodeFlags.쀉, inner.GetFlags(), 1)
+		protected InnerNode(儍.쀉 code, Formula2 inner)
+			: base(code, NodeFlags.쀉, inner.GetFlags(), 1)
 		{
 			this.inner = inner;
 		}
@@ -28,8 +29,38 @@ internal partial class 壔
 
 		public override bool 壔(Formula2 other)
 		{
-			㵆 node = other as 㵆;
-			return node != null && node.inner == inner;
+			InnerNode node = other as InnerNode;
+			return node != null && node.GetType() == GetType() && node.inner == inner;
+		}
+
+		/// <summary>This kind of node over mapped, the copy of the inner formula.</summary>
+		protected abstract Formula2 Wrap(Formula2 mapped);
+
+		internal override Formula2 Clone(䳏 context)
+		{
+			Formula2 mapped = inner.Clone(context);
+			if (mapped == inner)
+			{
+				return this;
+			}
+			return context.쓹(Wrap(mapped));
+		}
+
+		internal override void 浕(CalcEngine owner)
+		{
+			inner.浕(owner);
+		}
+	}
+
+	/// <summary>
+	/// Parentheses around one formula (the tParen token, a parenthesised operand of the parser, a
+	/// pasted operand): the value, the reference and the collected values are the inner formula's.
+	/// </summary>
+	internal sealed class 㵆 : InnerNode
+	{
+		internal 㵆(Formula2 inner)
+			: base(儍.쀉.츭, inner)
+		{
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
@@ -47,19 +78,9 @@ internal partial class 壔
 			return inner.TryGetRange(sheet, ref range);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		protected override Formula2 Wrap(Formula2 mapped)
 		{
-			Formula2 mapped = inner.Clone(context);
-			if (mapped == inner)
-			{
-				return this;
-			}
-			return context.쓹(new 㵆(mapped));
-		}
-
-		internal override void 浕(CalcEngine owner)
-		{
-			inner.浕(owner);
+			return new 㵆(mapped);
 		}
 	}
 
@@ -68,30 +89,11 @@ internal partial class 壔
 	/// a cell's formula in it, and CalcChain wraps or unwraps a formula when a rebind changes that
 	/// flag. The inner value, when an array or a reference, becomes its single value (凇.쟐).
 	/// </summary>
-	internal sealed class 弱 : Formula2
+	internal sealed class 弱 : InnerNode
 	{
-		private Formula2 inner;
-
 		internal 弱(Formula2 inner)
-			: base(inner.턁(), NodeFlags.쀉, inner.GetFlags(), 1)
+			: base(inner.턁(), inner)
 		{
-			this.inner = inner;
-		}
-
-		internal override Formula2 妉(int index)
-		{
-			return inner;
-		}
-
-		internal override void SetChild(int index, Formula2 child)
-		{
-			inner = child;
-		}
-
-		public override bool 壔(Formula2 other)
-		{
-			弱 node = other as 弱;
-			return node != null && node.inner == inner;
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
@@ -100,19 +102,9 @@ internal partial class 壔
 			target.쟐(ref state);
 		}
 
-		internal override Formula2 Clone(䳏 context)
+		protected override Formula2 Wrap(Formula2 mapped)
 		{
-			Formula2 mapped = inner.Clone(context);
-			if (mapped == inner)
-			{
-				return this;
-			}
-			return context.쓹(new 弱(mapped));
-		}
-
-		internal override void 浕(CalcEngine owner)
-		{
-			inner.浕(owner);
+			return new 弱(mapped);
 		}
 
 		/// <summary>The wrapper is not written: text and tokens are the inner formula's (it carries the inner code).</summary>
