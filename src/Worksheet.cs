@@ -1098,23 +1098,6 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	}
 
 	/// <summary>
-	/// Writes the SheetExt record of a chart sheet, only for an explicit tab colour. Empty or
-	/// automatic colours leave it out.
-	/// </summary>
-	internal void 뽔(BiffRecordStream writer)
-	{
-		if (!(tabColor.쓼() | tabColor.윛()))
-		{
-			writer.BeginRecord(BiffRecordStream.RecordType.SheetExt);
-			writer.WriteUInt16(2146);
-			writer.WriteZeros(10);
-			writer.WriteUInt32(20u);
-			writer.WriteInt32(tabColor.뽔(ckd, false));
-			writer.EndRecord();
-		}
-	}
-
-	/// <summary>
 	/// Clears flag bits 0x17 across first..last and bit 16 on the neighbour just after (after is
 	/// true) or just before. If any cleared block had bit 8, the row or column layout is rebuilt.
 	/// </summary>

@@ -5032,7 +5032,7 @@ internal class 沥 :
         }
         if (chartSheet)
         {
-            sheet.뽔(writer);
+            sheet.SaveSheetExtension(writer);
         }
         pageSetup.WriteHeader(ref writer.TextBuilder);
         writer.BeginRecord(BiffRecordStream.RecordType.Header);
