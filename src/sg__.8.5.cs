@@ -222,20 +222,7 @@ internal partial class 壔
 			bool spread = false;
 			foreach (Formula2 operand in operands)
 			{
-				state.PushSlot();
-				凇 value = state.ActiveSegment;
-				if (operand.NeedsArrayCalc())
-				{
-					operand.CalcArray(ref state, value);
-				}
-				else
-				{
-					operand.Calc(ref state, value);
-				}
-				if (櫅.IsArrayResult(ref state, operand, value))
-				{
-					spread = true;
-				}
+				spread |= EvaluateIntoSlot(ref state, operand);
 			}
 			if (!state.IsSuccess())
 			{
