@@ -1037,7 +1037,7 @@ internal partial class Worksheet
 
 		private static bool IsForward(FillDirection fillDirection)
 		{
-			return fillDirection <= FillDirection.Down;
+			return fillDirection <= FillDirection.Right;
 		}
 
 		internal void Init(Worksheet sheet, GridRect source, GridRect target, FillDirection fillDirection, SpreadsheetGear.DataSeriesType seriesType, SpreadsheetGear.DataSeriesDate dateType, bool useTrend)
@@ -1049,7 +1049,7 @@ internal partial class Worksheet
 			type = seriesType;
 			dateUnit = dateType;
 			// The default step is 1 going right or down and -1 going left or up, because IsForward
-			// treats every direction up to Down as forward.
+			// treats every direction up to Right as forward.
 			step = IsForward(fillDirection) ? 1d : -1d;
 			stopValue = double.NaN;
 			// The default series type never uses a trend.
