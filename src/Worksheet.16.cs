@@ -1085,15 +1085,15 @@ internal partial class Worksheet
 			bool findData = seriesType == SpreadsheetGear.DataSeriesType.AutoFill || useTrend;
 			switch (fillDirection)
 			{
-				case FillDirection.Right:
+				case FillDirection.Down:
 					for (int row = range.MinColumn; row <= range.MaxColumn; row++)
 					{
 						CellColumn rowData = ((戅)sheet).삾(row);
 						int column = range.MinRow;
 						if (findData)
 						{
-							// This is the last column with data, capped at the end of the range. A
-							// row is skipped when it has no data in the range, or when it is
+							// This is the last row with data, capped at the end of the range. A
+							// column is skipped when it has no data in the range, or when it is
 							// already full and no trend is asked for.
 							column = Math.Min(range.MaxRow, rowData.GetRowLimit() - 1);
 							if (column < range.MinRow)
@@ -1106,7 +1106,7 @@ internal partial class Worksheet
 							continue;
 						}
 						// The source ends at the data and the target starts right after it, both
-						// limited to the current row.
+						// limited to the current column.
 						sourceRange.MaxRow = column;
 						targetRange.MinRow = column + 1;
 						sourceRange.MinColumn = row;
@@ -1116,7 +1116,7 @@ internal partial class Worksheet
 						this.Fill();
 					}
 					return;
-				case FillDirection.Down:
+				case FillDirection.Right:
 					for (int column = range.MinRow; column <= range.MaxRow; column++)
 					{
 						int row;
@@ -1141,7 +1141,7 @@ internal partial class Worksheet
 						this.Fill();
 					}
 					return;
-				case FillDirection.Left:
+				case FillDirection.Up:
 					for (int row = range.MinColumn; row <= range.MaxColumn; row++)
 					{
 						CellColumn rowData = ((戅)sheet).삾(row);
@@ -1152,8 +1152,8 @@ internal partial class Worksheet
 							if (firstColumn >= rowData.GetRowLimit())
 								continue;
 							column = firstColumn;
-							// For a leftward fill, the first column holding data in the range
-							// becomes the source start, and the target ends just before it.
+							// For an upward fill, the first row holding data in the range
+							// becomes the source start, and the target ends just above it.
 							while (column < range.MaxRow && !rowData.IsOccupied(column))
 								column++;
 							if (column <= range.MinRow && !useTrend)
@@ -1172,7 +1172,7 @@ internal partial class Worksheet
 						this.Fill();
 					}
 					return;
-				case FillDirection.Up:
+				case FillDirection.Left:
 					for (int column = range.MinRow; column <= range.MaxRow; column++)
 					{
 						int row = range.MaxColumn;
@@ -1181,8 +1181,8 @@ internal partial class Worksheet
 							row = range.MinColumn;
 							if (row >= sheet.ckf.Length)
 								continue;
-							// For an upward fill, the first row holding data becomes the source
-							// start, and the target ends just above it.
+							// For a leftward fill, the first column holding data becomes the
+							// source start, and the target ends just before it.
 							while (row < range.MaxColumn && !((戅)sheet).셳(column, row))
 								row++;
 							if (row >= range.MaxColumn)
