@@ -27,4 +27,18 @@ public class FactoryFillTests
 		cells["Q1:Q4"].DataSeries(true, DataSeriesType.DataSeriesLinear, DataSeriesDate.Day, 2, 100, false);
 		Assert.Equal(11.0, cells["Q4"].Value);
 	}
+
+	[Fact]
+	public void MonthAndYearFillsKeepAMonthEndInShorterMonths()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:B4"].NumberFormat = "yyyy-mm-dd";
+		cells["A1"].Value = new DateTime(2024, 1, 31).ToOADate();
+		cells["A1"].AutoFill(cells["A1:A4"], AutoFillType.FillMonths);
+		Assert.Equal(new DateTime(2024, 2, 29).ToOADate(), cells["A2"].Value);
+		Assert.Equal(new DateTime(2024, 4, 30).ToOADate(), cells["A4"].Value);
+		cells["B1"].Value = new DateTime(2024, 2, 29).ToOADate();
+		cells["B1"].AutoFill(cells["B1:B2"], AutoFillType.FillYears);
+		Assert.Equal(new DateTime(2025, 2, 28).ToOADate(), cells["B2"].Value);
+	}
 }
