@@ -478,7 +478,7 @@ internal class ChartAxisGroup
 
             for (int j = 0; j < _groups.쓼(); ++j)
             {
-                _groups.셳(j).GetAxis(AxisType.Category).GetOptions().SetAxisBetweenCategories(betweenCategories);
+                _groups.셳(j).GetAxis(AxisType.Category).GetOptions().SetCrossBetween(betweenCategories);
             }
 
             GetGroup(groupIndex).ApplyChartType(chartType);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using SpreadsheetGear;
 using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
@@ -57,5 +58,41 @@ public class FactoryChartsTests
 		Assert.Equal(1, chart.SeriesCollection.Count);
 		Assert.Equal("=Sheet1!$A$1:$A$3", (string)chart.SeriesCollection[0].Values);
 		Assert.Equal(SheetType.Chart, chartSheet.Type);
+	}
+
+	[Fact]
+	public void AScatterChartBecomesAScatterWithLinesALineChartAndAScatterAgain()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:B3"].Value = new object[,] { { 1.0, 3.0 }, { 2.0, 5.0 }, { 4.0, 7.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:B3"], RowCol.Columns);
+		chart.ChartType = ChartType.XYScatter;
+		foreach (ChartType type in new[] { ChartType.XYScatterLines, ChartType.Line, ChartType.XYScatter })
+		{
+			chart.ChartType = type;
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			try
+			{
+				foreach (IChart read in new[] { chart, Factory.GetWorkbook(path).Worksheets[0].Shapes[0].Chart })
+				{
+					Assert.Equal(type, read.ChartType);
+					Assert.Equal(2, read.SeriesCollection.Count);
+					Assert.Equal("=Sheet1!$A$1:$A$3", (string)read.SeriesCollection[0].Values);
+					Assert.Equal("=Sheet1!$B$1:$B$3", (string)read.SeriesCollection[1].Values);
+					// A scatter's category axis holds a value scale; a line chart's holds categories.
+					IAxis categories = read.Axes[AxisType.Category];
+					if (type == ChartType.Line)
+						Assert.Equal(CategoryType.AutomaticScale, categories.CategoryType);
+					else
+						Assert.Equal(ScaleType.Linear, categories.ScaleType);
+				}
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
 	}
 }
