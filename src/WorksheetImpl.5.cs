@@ -1237,14 +1237,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							day = 浕.뽔(month, year);
 						}
 
-						int serial = 浕.뽔(year, month + 1, day, date1904, false);
+						int serial = 浕.뽔(year, month + 1, day, date1904, true);
 						// A day past 28 that has no valid serial in the target month is lowered
 						// until it fits. Example: the 31st plus one month steps down to 30, 29 and
 						// then 28 or 29.
 						while (serial < 0 && day > 28)
 						{
 							day--;
-							serial = 浕.뽔(year, month + 1, day, date1904, false);
+							serial = 浕.뽔(year, month + 1, day, date1904, true);
 						}
 
 						if (0 <= serial)

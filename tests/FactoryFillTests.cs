@@ -41,4 +41,14 @@ public class FactoryFillTests
 		cells["B1"].AutoFill(cells["B1:B2"], AutoFillType.FillYears);
 		Assert.Equal(new DateTime(2025, 2, 28).ToOADate(), cells["B2"].Value);
 	}
+
+	[Fact]
+	public void ADateTypedWithATwoDigitYearIsADate()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = "1/5/24";
+		cells["A2"].Formula = "=DATEVALUE(\"1/5/95\")";
+		Assert.Equal(new DateTime(2024, 1, 5).ToOADate(), cells["A1"].Value);
+		Assert.Equal(new DateTime(1995, 1, 5).ToOADate(), cells["A2"].Value);
+	}
 }

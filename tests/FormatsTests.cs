@@ -35,7 +35,7 @@ public class FormatsTests
 		Assert.Equal(61.0, 浕.뽔(new DateTime(1900, 3, 1).Ticks, false));
 		Assert.Equal(59.0, 浕.뽔(new DateTime(1900, 2, 28).Ticks, false));
 		Assert.Equal(-1, 浕.뽔(2023, 2, 29, false, false));
-		Assert.Equal(45323, 浕.뽔(2023, 14, 1, false, true));
+		Assert.Equal(9137, 浕.뽔(25, 1, 5, false, true));
 		Assert.False(浕.삾(2958466.0, false));
 		Assert.False(浕.삾(-1.0, true));
 	}
