@@ -55,6 +55,21 @@ internal partial class 壔
 			target.SetReference(cells, PlacedRow(ref state), PlacedColumn(ref state));
 		}
 
+		/// <summary>
+		/// As 娾: the cell placed from A1 (a context with no cell and no sheet being calculated),
+		/// when its sheet is the one given.
+		/// </summary>
+		internal override bool TryGetRange(Worksheet sheet, ref GridRect range)
+		{
+			CalcEngine.CalcContext state = default(CalcEngine.CalcContext);
+			if (GetSheet(ref state) != sheet)
+			{
+				return false;
+			}
+			range = new GridRect(PlacedRow(ref state), PlacedColumn(ref state));
+			return true;
+		}
+
 		protected int PlacedRow(ref CalcEngine.CalcContext state)
 		{
 			return rowRelative ? (row + state.currentRow) & 1048575 : row;

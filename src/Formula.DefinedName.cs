@@ -304,9 +304,11 @@ internal partial class 壔
 
 		#endregion
 
+		/// <summary>Whether the name's formula is a range on the sheet that is the area (IRange.Name).</summary>
 		internal bool 뽔(Worksheet sheet, ref GridRect area)
 		{
-			return drr != null && drr.TryGetRange(sheet, ref area);
+			GridRect range = default(GridRect);
+			return drr != null && drr.TryGetRange(sheet, ref range) && range.IsSameAs(area);
 		}
 
 		private int FindBuiltInIndex()

@@ -81,6 +81,20 @@ internal partial class 壔
 			target.SetReference(sheet, ref area);
 		}
 
+		/// <summary>
+		/// The area, placed as in Calc from A1 (as a name's formula holds it), when it is on the
+		/// sheet: the range a name refers to (IRange.Name; a name goes with its sheet's copy).
+		/// </summary>
+		internal override bool TryGetRange(Worksheet sheet, ref GridRect range)
+		{
+			if (this.sheet != sheet)
+			{
+				return false;
+			}
+			range = GridRect.CreateOrdered(firstRow & 1048575, firstColumn & 16383, lastRow & 1048575, lastColumn & 16383);
+			return true;
+		}
+
 		/// <summary>The area, placed as in Calc, hands its cells' values to the collecting function.</summary>
 		internal override void CollectValues(ref CalcEngine.CalcContext state)
 		{
@@ -194,6 +208,17 @@ internal partial class 壔
 			state.EndRow = area.MaxRow;
 			state.EndCol = area.MaxColumn;
 			externalSheet.쐲(ref state, target);
+		}
+
+		/// <summary>As 娾: the area placed from A1, when the sheet entry is that one sheet.</summary>
+		internal override bool TryGetRange(Worksheet sheet, ref GridRect range)
+		{
+			if (externalSheet.쯸() != sheet || externalSheet.첿() != sheet)
+			{
+				return false;
+			}
+			뽔(0, 0, out range);
+			return true;
 		}
 
 		/// <summary>

@@ -45,4 +45,16 @@ public class FactoryNamesTests
 		cells["B2"].Value = 14;
 		Assert.Equal(20.0, cells["C1"].Value);
 	}
+
+	[Fact]
+	public void ARangeThatANameRefersToGivesThatName()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Names.Add("Box", "=Sheet1!$A$1:$B$2");
+		sheet.Names.Add("Corner", "=Sheet1!$C$3");
+		Assert.Equal("Box", sheet.Cells["A1:B2"].Name.Name);
+		Assert.Equal("Corner", sheet.Cells["C3"].Name.Name);
+		Assert.Null(sheet.Cells["A1:B3"].Name);
+		Assert.Equal("$A$1:$B$2", sheet.Cells["A1:B2"].Address);
+	}
 }
