@@ -362,7 +362,8 @@ internal sealed partial class CalcEngine : 鲴
           break;
         case OperandClass.뽔:
         case OperandClass.삾:
-          valueClass = 祚.삾;
+          // The whole formula; over several array cells (hasError, see Parse) it keeps its items.
+          valueClass = this.hasError ? 祚.셳 : 祚.삾;
           break;
         case OperandClass.Condition:
           if (this.hasError || this.hasRangeContext)

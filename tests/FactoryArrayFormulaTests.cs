@@ -42,4 +42,19 @@ public class FactoryArrayFormulaTests
 		Assert.Equal("4x", cells["F1"].Value);
 		Assert.Equal("5x", cells["F2"].Value);
 	}
+
+	[Fact]
+	public void RowAndColumnOverARangeGiveEachItemInAnArrayFormula()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B1:B3"].FormulaArray = "=ROW(A1:A3)*10";
+		cells["C1:C3"].FormulaArray = "=ROW(A1:A3)";
+		cells["D1:F1"].FormulaArray = "=COLUMN(A1:C1)";
+		Assert.Equal(10.0, cells["B1"].Value);
+		Assert.Equal(30.0, cells["B3"].Value);
+		Assert.Equal(2.0, cells["C2"].Value);
+		Assert.Equal(3.0, cells["C3"].Value);
+		Assert.Equal(1.0, cells["D1"].Value);
+		Assert.Equal(3.0, cells["F1"].Value);
+	}
 }
