@@ -1,12 +1,15 @@
+using System.Threading.Tasks;
 using SpreadsheetGear;
 
 /// <summary>
 /// The host of one sheet view (V1 啐; V0 sg_칖, V6 낣, readable GridView): it owns the view's layout,
 /// scroll state, header metrics, window settings and gridline painter, and knows where the view
 /// stands on its surface. No build declares it; written from its callers (SheetViewLayout.cs,
-/// OutlineRenderer.cs, WPFGridlinesDrawingBrush.cs, _.4.2.cs, _.17.cs, RenderPass.cs).
+/// OutlineRenderer.cs, WPFGridlinesDrawingBrush.cs, _.4.2.cs, _.17.cs, RenderPass.cs). As the
+/// readable copy (WorksheetRenderer.cs) is, it is the host of the sheet's shapes layer and the sink
+/// the sheet places its shapes into.
 /// </summary>
-internal class 啐
+internal class 啐 : 랗, IViewHost
 {
 	private readonly Worksheet worksheet;
 
@@ -23,6 +26,8 @@ internal class 啐
 	private readonly 另 pass;
 
 	private readonly RowElement.ElementList rowElements;
+
+	private readonly ShapeBase.ShapeCollection shapes;
 
 	private int originX;
 
@@ -54,6 +59,10 @@ internal class 啐
 		gridlines = new 䢖(this);
 		pass = new 另(this);
 		rowElements = new RowElement.ElementList();
+		shapes = new ShapeBase.ShapeCollection(this);
+		// A new view has everything to do: layout, shapes and parts (V0's pass state is made so,
+		// CellRenderContext's constructor).
+		scroller.뽔(䶉.삾, ChangeFlags.All, (ㇶ)InvalidateFlags.All);
 	}
 
 	/// <summary>The worksheet shown.</summary>
@@ -158,7 +167,10 @@ internal class 啐
 		return rightReserve;
 	}
 
-	/// <summary>Places the view on its surface.</summary>
+	/// <summary>
+	/// Places the view on its surface (readable copy: Arrange): the shapes layer takes the cell
+	/// area, and the whole view waits to be drawn again.
+	/// </summary>
 	internal void SetBounds(int x, int y, int left, int top, int width, int height)
 	{
 		originX = x;
@@ -167,6 +179,8 @@ internal class 啐
 		contentTop = top;
 		availableWidth = width;
 		availableHeight = height;
+		shapes.SetBounds(left, top, left + width, top + height);
+		pass.쾗().InvalidateAll();
 	}
 
 	/// <summary>
@@ -213,26 +227,29 @@ internal class 啐
 
 	/// <summary>
 	/// Lays the view's cells out for a surface (readable copy: WorksheetRenderer.Prepare and
-	/// PrepareCore): the pass is attached, its invalid areas resolved, and the cells inside them
-	/// laid out. The copy's other layers (cell fills, merged cells, adorners, headers, outline,
-	/// shapes) stand in no build and are not joined.
+	/// PrepareCore): the pass is attached, its invalid areas resolved into cell ranges and into
+	/// rectangles of the layout, and the cells inside them laid out. The copy's other cell layers
+	/// (cell fills, merged cells, adorners, headers, outline) stand in no build and are not joined.
 	/// </summary>
 	internal void Prepare(RenderContext context)
 	{
 		pass.Attach(context, null, false, false);
 		pass.Prepare(0);
 		pass.쾗().Resolve(pass);
+		pass.쾗().BuildRects(layout);
 		DrawCells(pass);
 	}
 
 	/// <summary>
-	/// Lays out and draws the view's cells onto a surface (readable copy: WorksheetRenderer.PaintCore,
-	/// the rows); the invalid areas are cleared only after painting.
+	/// Lays out and draws the view's cells, then its shapes, onto a surface (readable copy:
+	/// WorksheetRenderer.PaintCore, the rows and PaintShapesAsync); the invalid areas are cleared
+	/// only after painting.
 	/// </summary>
 	internal void Paint(RenderContext context)
 	{
 		Prepare(context);
 		rowElements.Paint(pass);
+		TaskHelpers.Wait(shapes.PaintAsync(null, context));
 		pass.쾗().Clear();
 		pass.ReleaseSurface();
 	}
@@ -277,6 +294,130 @@ internal class 啐
 			rowElement.End(pass);
 			top += height;
 		}
+	}
+
+	/// <summary>
+	/// A comment's indicator cell (readable copy: the shape elements layer, which stands in no
+	/// build): not drawn.
+	/// </summary>
+	internal override void Add(RenderDevice scale, ShapeFactory.ShapeImpl shape, GridRect cell)
+	{
+	}
+
+	/// <summary>A shape placed by the sheet: added to (or refreshed in) the shapes layer.</summary>
+	internal override void Add(RenderDevice scale, ShapeFactory.ShapeImpl shape, 헹 bounds, 헹 outerBounds)
+	{
+		shapes.AddShape(shape, bounds, outerBounds);
+	}
+
+	// The shapes layer's host (readable copy: WorksheetRenderer's IViewHost): the view's change
+	// state is the scroll state's, as the printer raises it.
+	void IViewHost.Invalidate(InvalidateFlags flags)
+	{
+		scroller.쀉((ㇶ)flags);
+	}
+
+	void IViewHost.Invalidate(ChangeFlags flags)
+	{
+		scroller.쀉(flags);
+	}
+
+	void IViewHost.Attach(object target)
+	{
+	}
+
+	void IViewHost.Detach(object target)
+	{
+	}
+
+	LockableShapeTool IViewHost.CreateTool(ShapeBase.ShapeCollection collection, SpreadsheetGear.Shapes.IShape shape)
+	{
+		return null;
+	}
+
+	LockableShapeTool IViewHost.CreateLockedTool(ShapeBase.ShapeCollection collection, SpreadsheetGear.Shapes.IShape shape)
+	{
+		return null;
+	}
+
+	헹 IViewHost.Transform(헹 rect, 뛝 mapping)
+	{
+		return rect;
+	}
+
+	RenderDevice IViewHost.GetMetrics()
+	{
+		return window.Ớ();
+	}
+
+	bool IViewHost.IsVisible(SpreadsheetGear.Shapes.IShape shape)
+	{
+		return false;
+	}
+
+	ShapeSelection2 IViewHost.GetSelection()
+	{
+		return null;
+	}
+
+	InvalidateFlags IViewHost.GetPendingInvalidation()
+	{
+		return (InvalidateFlags)scroller.셳();
+	}
+
+	IChartHost IViewHost.GetChartHost()
+	{
+		return null;
+	}
+
+	Task<ChangeFlags> IViewHost.ProcessAsync(LockedObject lockedObject)
+	{
+		return TaskHelpers.FromResult(scroller.숨());
+	}
+
+	ChangeFlags IViewHost.GetChanges()
+	{
+		return scroller.숨();
+	}
+
+	/// <summary>
+	/// Lays the sheet's shapes out over the visible cells (readable copy: LayoutShapes): the sheet
+	/// places each one into this view (Add) with the window's device, which is given back after.
+	/// </summary>
+	void IViewHost.SetSuspended(bool suspended)
+	{
+		GridRect visibleRange = default(GridRect);
+		if (layout.GetVisibleRange(ref visibleRange, SheetViewLayout.Axis.View))
+		{
+			RenderDevice device = window.Ớ();
+			try
+			{
+				GridRect expandedRange = visibleRange;
+				worksheet.DrawShapes(this, device, ref visibleRange, ref expandedRange, suspended);
+			}
+			finally
+			{
+				window.ᾏ();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Whether a shape prints (readable copy: IsShapePrinted): a comment prints in place only when
+	/// the page setup says so; any other shape by its own print flag.
+	/// </summary>
+	bool IViewHost.IsSelected(SpreadsheetGear.Shapes.IShape shape)
+	{
+		if (shape.Type != SpreadsheetGear.Shapes.ShapeType.Comment)
+		{
+			return shape.PrintObject;
+		}
+		return window.bmj().PageSetup.PrintComments == PrintLocation.InPlace;
+	}
+
+	void IViewHost.Refresh()
+	{
+		window.ᾏ();
 	}
 }
 

@@ -1,8 +1,9 @@
 // Stand-in for the concrete render context that SystemDrawingBaseChart creates. The library's own
 // SystemDrawingRenderContext draws through System.Drawing (GDI+), which does not run on Linux under
 // .NET 7 and later (System.Drawing.Common is Windows-only and libgdiplus is not supported). This
-// class draws nothing: it records each drawing call (operation, bounds, pen/brush colour) in Drawn,
-// so tests and callers can see what would have been drawn and where. It is a deferred context
+// class draws nothing: it records each drawing call (operation, bounds, pen/brush colour, and the
+// figure a device drew into a path) in Drawn, so tests and callers can see what would have been
+// drawn and where. It is a deferred context
 // (IsCompact false): text is laid out by its device and handed over whole (Prepare), so a text is
 // recorded with its shown string and box. Not part of the original code.
 using System.Collections.Generic;
@@ -41,11 +42,12 @@ internal class SystemDrawingRenderContext : RenderContext
 	}
 
 	/// <summary>
-	/// A path that keeps the bounds of what was added to it.
+	/// A path that keeps the bounds of what was added to it (and the figure a device drew into it).
 	/// </summary>
 	internal sealed class RecordedPath : ShapeCanvas
 	{
 		internal 헹 Bounds;
+		internal string Figure;
 		private bool any;
 		private void Add(헹 rect)
 		{
@@ -107,6 +109,8 @@ internal class SystemDrawingRenderContext : RenderContext
 
 	private static 헹 BoundsOf(ShapeCanvas path) => path is RecordedPath p ? p.Bounds : 헹.fvz;
 
+	private static string FigureOf(ShapeCanvas path) => path is RecordedPath p ? p.Figure : null;
+
 	internal override void BeginRender(UIElement item) { }
 	internal override void Prepare(UIElement item, 더 brush, 퉰 pen)
 	{
@@ -154,9 +158,9 @@ internal class SystemDrawingRenderContext : RenderContext
 	internal override void DrawLine(퉰 pen, int x1, int y1, int x2, int y2) => Record("DrawLine", 헹.뽔(x1, y1, x2, y2), ColorOf(pen));
 	internal override void DrawLine(퉰 pen, IntBounds line) => Record("DrawLine", 헹.뽔(line.X, line.Y, line.Width, line.Height), ColorOf(pen));
 	internal override void DrawPointRange(퉰 pen, 팥[] points, int start, int count) => Record("DrawLines", points, start, count, ColorOf(pen));
-	internal override void FillPath(더 brush, ShapeCanvas path) => Record("FillPath", BoundsOf(path), ColorOf(brush));
-	internal override void FillPathWithPen(더 brush, 퉰 pen, ShapeCanvas path) => Record("FillPath", BoundsOf(path), ColorOf(brush));
-	internal override void DrawPath(퉰 pen, ShapeCanvas path) => Record("DrawPath", BoundsOf(path), ColorOf(pen));
+	internal override void FillPath(더 brush, ShapeCanvas path) => Record("FillPath", BoundsOf(path), ColorOf(brush), FigureOf(path));
+	internal override void FillPathWithPen(더 brush, 퉰 pen, ShapeCanvas path) => Record("FillPath", BoundsOf(path), ColorOf(brush), FigureOf(path));
+	internal override void DrawPath(퉰 pen, ShapeCanvas path) => Record("DrawPath", BoundsOf(path), ColorOf(pen), FigureOf(path));
 	internal override void FillPolygon(더 brush, 팥[] points, int start, int count) => Record("FillPolygon", points, start, count, ColorOf(brush));
 	internal override void FillAndDrawPolygon(더 brush, 퉰 pen, 팥[] points, int start, int count) => Record("FillPolygon", points, start, count, ColorOf(brush));
 	internal override void DrawPolygon(퉰 pen, 팥[] points, int start, int count) => Record("DrawPolygon", points, start, count, ColorOf(pen));

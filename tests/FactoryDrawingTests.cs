@@ -19,17 +19,15 @@ public class FactoryDrawingTests
 		cells["B1"].Font.Bold = true;
 		cells["A3"].Value = "Third";
 
-		// The sheet's view lays out its visible rows and columns and paints the cells inside its
-		// invalid areas: each cell from its value and format, measured and drawn by its row.
+		// The sheet's view lays out its visible rows and columns and, on its first paint, draws the
+		// cells of its whole area: each cell from its value and format, measured and drawn by its row.
 		Worksheet worksheet = (Worksheet)sheet;
 		RenderDevice device = worksheet.getZoomState();
 		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
 		context.Initialize(device, false, false);
 		啐 view = new 啐(worksheet, new SheetWindow(sheet, device));
 		view.SetBounds(0, 0, 0, 0, 300, 100);
-		view.팠().뽔(䶉.삾);
 		view.종().UpdateLayout(device);
-		view.Pass().쾗().InvalidateAll();
 		view.Paint(context);
 		int[] lefts = { 0, worksheet.GetColumnWidthPixels(device, 0), 0 };
 		lefts[2] = lefts[1] + worksheet.GetColumnWidthPixels(device, 1);
@@ -41,6 +39,36 @@ public class FactoryDrawingTests
 		Assert.InRange(texts[1].Bounds.숨(), lefts[1], lefts[2]);
 		Assert.InRange(texts[2].Bounds.숨(), lefts[0], lefts[1]);
 		Assert.InRange(texts[2].Bounds.삾(), 2 * height, 3 * height);
+	}
+
+	[Fact]
+	public void TheSheetViewDrawsTheShapesOnItAfterItsCells()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = "Cell";
+		IShape box = sheet.Shapes.AddTextBox(20, 30, 80, 30);
+		box.TextFrame.Characters.Text = "Note";
+		IShape oval = sheet.Shapes.AddShape(AutoShapeType.Oval, 120, 40, 60, 40);
+
+		// On its first paint the view lays the sheet's shapes out over its visible cells and draws
+		// them after the cells, each at its place, through the host's device (a stand-in).
+		Worksheet worksheet = (Worksheet)sheet;
+		SystemDrawingDevice device = new SystemDrawingDevice();
+		device.Initialize(worksheet, false, 100);
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		啐 view = new 啐(worksheet, new SheetWindow(sheet, device));
+		view.SetBounds(0, 0, 0, 0, 400, 200);
+		view.종().UpdateLayout(device);
+		view.Paint(context);
+
+		var texts = context.Drawn.Where(item => item.Operation == "Text").ToList();
+		Assert.Equal(new[] { "Cell", "Note" }, texts.Select(item => item.Text));
+		Assert.Equal(PixelBounds(device, box).숨(), texts[1].Bounds.숨());
+		Assert.Equal(PixelBounds(device, box).삾(), texts[1].Bounds.삾());
+		// The sheet places a shape by its cell anchor: to a pixel of its place in points.
+		헹 drawn = context.Drawn.Single(item => item.Text == "Oval").Bounds, place = PixelBounds(device, oval);
+		Assert.All(new[] { drawn.숨() - place.숨(), drawn.삾() - place.삾(), drawn.쎒() - place.쎒(), drawn.식() - place.식() }, offset => Assert.InRange(offset, -1, 1));
 	}
 
 	[Fact]
@@ -87,6 +115,34 @@ public class FactoryDrawingTests
 		Assert.All(columns, column => Assert.Equal(columns[0].Bounds.쀉(), column.Bounds.쀉()));
 		Assert.InRange(columns[1].Bounds.식(), 2 * columns[0].Bounds.식() - 2, 2 * columns[0].Bounds.식() + 2);
 		Assert.InRange(columns[2].Bounds.식(), 3 * columns[0].Bounds.식() - 2, 3 * columns[0].Bounds.식() + 2);
+	}
+
+	[Fact]
+	public void ARectangleAnOvalALineAndAPictureAreDrawnAtTheirPlaces()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape[] shapes =
+		{
+			sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50),
+			sheet.Shapes.AddShape(AutoShapeType.Oval, 60, 90, 80, 40),
+			sheet.Shapes.AddLine(30, 150, 130, 200),
+			sheet.Shapes.AddPicture(Png(), 200, 120, 60, 45),
+		};
+
+		// The host's device (a stand-in) hands out the canvases and the picture renderer that each
+		// shape's renderer draws with; each shape is drawn by the off-screen shape host.
+		SystemDrawingDevice device = new SystemDrawingDevice();
+		device.Initialize((Worksheet)sheet, false, 100);
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		foreach (IShape shape in shapes)
+		{
+			new ChartShapeHost(shape).Render(context, new 헹(0, 0, 2000, 2000), PixelBounds(device, shape));
+		}
+
+		var drawn = context.Drawn.Where(item => item.Operation == "FillPath" || item.Text == "PictureRenderer").ToList();
+		Assert.Equal(new[] { "Rectangle", "Oval", "Line", "PictureRenderer" }, drawn.Select(item => item.Text));
+		Assert.Equal(shapes.Select(shape => PixelBounds(device, shape)), drawn.Select(item => item.Bounds));
 	}
 
 	private static 헹 PixelBounds(RenderDevice device, IShape shape)
@@ -138,6 +194,47 @@ public class FactoryDrawingTests
 		Assert.Equal(expected, starts.Select((start, index) => PageRange(sheet, starts, index)));
 	}
 
+	[Fact]
+	public void APageOfThePrintAreaPrintsItsCellsAtTheirPlacesAndTheChartOnIt()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = "One";
+		sheet.Cells["C2"].Value = 0.25;
+		sheet.Cells["C2"].NumberFormat = "0%";
+		IChart chart = sheet.Shapes.AddChart(20, 60, 200, 120).Chart;
+		chart.SetSourceData(sheet.Cells["C1:C2"], RowCol.Columns);
+		chart.HasTitle = true;
+		chart.ChartTitle.Text = "Totals";
+		IPageSetup setup = sheet.PageSetup;
+		setup.LeftMargin = setup.TopMargin = 72;
+		setup.PrintArea = "$A$1:$F$20";
+
+		// The page's body starts at its margins (an inch): each cell is printed with its shown text
+		// in its column and row (a number right-aligned), and the chart over the cells it stands on.
+		Worksheet worksheet = (Worksheet)sheet;
+		RenderDevice device = worksheet.getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		context.SetResolution(device.GetDpiX(), device.GetDpiY());
+		PrintDocumentContext printContext = new PrintDocumentContext(context, new 헹(0, 0, 816, 1056), 0, 0);
+		PagePrinter printer = new PagePrinter.RangePagePrinter(sheet.Names["Print_Area"].RefersToRange, printContext, false);
+		printer.Paginate(context);
+		printer.Reset();
+		printer.RenderPage(context);
+
+		int inch = (int)device.GetDpiX(), width = worksheet.GetColumnWidthPixels(device, 0), height = worksheet.GetRowHeightPixels(device, 0);
+		var texts = context.Drawn.Where(item => item.Operation == "Text").ToList();
+		var one = texts.Single(item => item.Text == "One");
+		var quarter = texts.Single(item => item.Text == "25%");
+		Assert.InRange(one.Bounds.숨(), inch, inch + width);
+		Assert.InRange(one.Bounds.삾(), inch, inch + height);
+		Assert.InRange(quarter.Bounds.셳(), inch + 2 * width, inch + 3 * width);
+		Assert.InRange(quarter.Bounds.삾(), inch + height, inch + 2 * height);
+		var title = texts.Single(item => item.Text == "Totals");
+		Assert.InRange(title.Bounds.숨(), inch + device.PointsToPixelsX(20), inch + device.PointsToPixelsX(220));
+		Assert.InRange(title.Bounds.삾(), inch + device.PointsToPixelsY(60), inch + device.PointsToPixelsY(180));
+	}
+
 	// A page ends where the next page of its strip starts, or at the print area's end (H100).
 	private static string PageRange(IWorksheet sheet, List<(int Row, int Column)> starts, int index)
 	{
@@ -146,5 +243,11 @@ public class FactoryDrawingTests
 		int nextStrip = starts.FindIndex(other => other.Column > start.Column);
 		int lastColumn = nextStrip >= 0 ? starts[nextStrip].Column - 1 : 7;
 		return sheet.Cells[start.Row, start.Column, lastRow, lastColumn].GetAddress(false, false, ReferenceStyle.A1, false, null);
+	}
+
+	// The head of a 4 by 2 PNG: its signature and its header chunk.
+	private static byte[] Png()
+	{
+		return new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 4, 0, 0, 0, 2, 8, 0, 0, 0, 0, 0, 0, 0, 0 };
 	}
 }
