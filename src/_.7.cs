@@ -862,13 +862,14 @@ internal partial class Worksheet
                 return new BorderLine((幼)(styles >> styleShift & 15), 毫.삾(index));
             }
 
-            private void GetFormulaTokens(out 壔.儍.셳 tokens, 壔.Formula2 formula)
+            private void GetFormulaTokens(out 壔.儍.셳 tokens, 壔.Formula2 formula, BiffRecordStream writer)
             {
-                // A null formula gives an empty token list.
+                // A null formula gives an empty token list. A formula is compiled at the record's
+                // mark, the first area's top left cell, where the reader parses it again.
                 if (null != formula)
                 {
                     壔.儍.셳 unused;
-                    ((戅)this.owner.뽔()).뽔().Compile(formula, false, true, out tokens, out unused);
+                    ((戅)this.owner.뽔()).뽔().Compile(writer.Mark, writer.Limit, formula, false, true, out tokens, out unused);
                 }
                 else
                     tokens = new 壔.儍.셳();

@@ -50,7 +50,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 writer.WriteByte((int)type);
                 writer.WriteByte((int)formatOperator);
                 壔.儍.셳 buffer;
-                this.GetFormulaTokens(out buffer, first);
+                this.GetFormulaTokens(out buffer, first, writer);
                 if (ownsFirst)
                 {
                     // The handler-built formula is released once its bytes are in the buffer. It
@@ -67,7 +67,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 }
                 // A null second formula, as for the text-like types, is expected to give an empty
                 // buffer, so its length field is written as zero.
-                this.GetFormulaTokens(out buffer, second);
+                this.GetFormulaTokens(out buffer, second, writer);
                 ((BiffStreamBase)writer).WriteUInt16(firstBytes.Length);
                 ((BiffStreamBase)writer).WriteUInt16(buffer.뽔());
                 // The option mask starts with every "not modified" bit set. Each property that is

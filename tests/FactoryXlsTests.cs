@@ -23,4 +23,23 @@ public class FactoryXlsTests
 			File.Delete(path);
 		}
 	}
+
+	[Fact]
+	public void ARuleFormulaComesBackAtItsCellsFromAnXlsFile()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorksheet sheet = workbook.Worksheets[0];
+		sheet.Cells["A2:A5"].FormatConditions.Add(FormatConditionType.Expression, FormatConditionOperator.None, "=$B2>12", null);
+		string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xls");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.Excel8);
+			IRange read = workbook.WorkbookSet.Workbooks.Open(path).Worksheets[0].Cells;
+			Assert.Equal("=$B2>12", read["A2"].FormatConditions[0].Formula1);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
 }
