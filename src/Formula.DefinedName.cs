@@ -1063,7 +1063,11 @@ internal partial class 壔
 						copy.dro = (copy.dro & ~copied) | (name.dro & copied);
 						copy.drm = name.drm;
 						copier.쬱();
+						// Held while the formula is set, as Define and the readers do, so the copy takes
+						// its formula's use (啋) before the copier's parse lets its 3-D references go.
+						copy.AddReference();
 						copy.SetFormula(copier.뽔(name.쪤(), 0, 0, 0, 0, 矰.삾, target, false), false);
+						copy.Release();
 						copier.쯸();
 					}
 					name.SetShared(copy);
