@@ -119,8 +119,9 @@ internal partial class 壔
 		}
 
 		/// <summary>
-		/// A cell move (丹) moves the cell (丹.MoveCell); a copy (䶄) to another sheet names the target
-		/// sheet where this names the source one.
+		/// A cell move (丹) moves the cell (丹.MoveCell); a copy (䶄) moves or transposes it and names
+		/// the target sheet where this names the source one (䶄.瀆). One through a sheet entry stays
+		/// as it is (V4's 烍, under #if in Formula.CopyContext.cs, is not joined).
 		/// </summary>
 		internal override Formula2 Clone(䳏 context)
 		{
@@ -130,11 +131,11 @@ internal partial class 壔
 				return move.MoveCell(this, sheet, row, rowRelative, column, columnRelative, option);
 			}
 			䶄 copy = context as 䶄;
-			if (copy == null || sheet == null || copy.MapSheet(sheet) == sheet)
+			if (copy == null || this is ExternalReference)
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateReference(턁(), copy.MapSheet(sheet), row, rowRelative, column, columnRelative, option));
+			return copy.瀆(this, sheet, row, rowRelative, column, columnRelative, option);
 		}
 
 		/// <summary>A reference holds its sheet and cell itself: there is nothing to bind again.</summary>

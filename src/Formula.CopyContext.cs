@@ -107,24 +107,26 @@ internal partial class 壔
 			return A_0;
 		}
 
-#if V4_REFERENCE_NODES // V4 reference nodes 抗/杁/湀 have no V1 type (V1: SheetCellReference, ExternalReference; Clone returns this)
-		internal override Formula2 瀆(抗 A_0)
+		/// <summary>
+		/// A cell reference (SheetCellReference.Clone hands it here): its row and column move, or are
+		/// transposed, as an area's corners are (氣); one moved off the sheet becomes #REF!.
+		/// </summary>
+		internal Formula2 瀆(SheetCellReference A_0, Worksheet sheet, int row, bool rowRelative, int column, bool columnRelative, bool option)
 		{
-			int num = A_0.즣();
-			int num2 = A_0.읎();
-			if (쐲(ref num, ref num2, A_0.dpz, A_0.엀))
+			int num = row;
+			int num2 = column;
+			if (쐲(ref num, ref num2, rowRelative, columnRelative))
 			{
 				// Even unchanged coordinates need a new token when the sheet changes or 읎()
 				// requests a copy.
-				if (읎() || targetSheet != sourceSheet || num != A_0.즣() || num2 != A_0.읎())
+				if (읎() || MapSheet(sheet) != sheet || num != row || num2 != column)
 				{
-					return 쓹(얱().쐲(A_0.턁(), targetSheet, num, A_0.dpz, num2, A_0.엀, djc));
+					return 쓹(얱().CreateReference(A_0.턁(), MapSheet(sheet), num, rowRelative, num2, columnRelative, option));
 				}
 				return A_0;
 			}
-			return 쓹(new 棏(Formula2.쐲(徳.쓹.乑, A_0.dnn())));
+			return 쓹(new 䢖(Formula2.GetBaseHashCode((儍.쀉)42, A_0.GetCategory())));
 		}
-#endif
 
 #if V4_REFERENCE_NODES // V4 reference nodes 抗/杁/湀 have no V1 type (V1: SheetCellReference, ExternalReference; Clone returns this)
 		internal override Formula2 烍(杁 A_0)

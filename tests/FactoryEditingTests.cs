@@ -185,4 +185,20 @@ public class FactoryEditingTests
 		cells["1:1"].Insert();
 		Assert.Equal("=A3>0", cells["D3"].FormatConditions[0].Formula1);
 	}
+
+	[Fact]
+	public void ACopyWithTransposeMovesCellReferencesAsAreas()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["M1"].Value = 4;
+		cells["M2"].Value = 3;
+		cells["N1"].Formula = "=M1*$M$2";
+		cells["O1"].Formula = "=SUM(M1:N1)";
+		cells["M1:O1"].Copy(cells["V1"], PasteType.All, PasteOperation.None, false, true);
+		Assert.Equal("=V1*$M$2", cells["V2"].Formula);
+		Assert.Equal("=SUM(V1:V2)", cells["V3"].Formula);
+		Assert.Equal(16.0, cells["V3"].Value);
+		cells["N1"].Copy(cells["A5"]);
+		Assert.Equal("=#REF!*$M$2", cells["A5"].Formula);
+	}
 }
