@@ -781,6 +781,7 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			return null;
 		}
+		sheet.MarkFormatsChanged();
 		return new 壔.忦(sheet, range, formula);
 	}
 

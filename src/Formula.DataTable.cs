@@ -114,6 +114,7 @@ internal sealed partial class CalcEngine
 	/// </summary>
 	internal 壔.Formula2 뽔(Worksheet sheet, int row, int column, int firstRow, int firstColumn, int lastRow, int lastColumn, 龈 firstInput, 龈 secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
 	{
+		sheet.markDirty();
 		return Intern(new 壔.䶉(new GridRect(firstRow, firstColumn, lastRow, lastColumn), firstInput, secondInput, usesFirstInput, usesSecondInput, firstDeleted, secondDeleted));
 	}
 }

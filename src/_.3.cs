@@ -1074,6 +1074,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		return ckb.GetLocale().삾(ref formatKey, ref name);
 	}
 
+	/// <summary>The sheet holds data tables (their maker calls it): PrepareRangeChange checks edits against them, a copy calculates first.</summary>
 	internal void markDirty()
 	{
 		fullRecalcPending = true;

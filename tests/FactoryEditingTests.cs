@@ -201,4 +201,18 @@ public class FactoryEditingTests
 		cells["N1"].Copy(cells["A5"]);
 		Assert.Equal("=#REF!*$M$2", cells["A5"].Formula);
 	}
+
+	[Fact]
+	public void AnEditInsideAnArrayFormulaIsRefused()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["C80:C82"].FormulaArray = "=A80:A82*2";
+		Assert.Throws<InvalidOperationException>(() => cells["C81"].Value = 5);
+		Assert.Throws<InvalidOperationException>(() => cells["B81:C81"].Merge());
+		Assert.Throws<InvalidOperationException>(() => cells["C81"].Insert(InsertShiftDirection.Down));
+		Assert.Equal("=A80:A82*2", cells["C81"].FormulaArray);
+		cells["C80:C82"].ClearContents();
+		cells["C81"].Value = 5;
+		Assert.Equal(5.0, cells["C81"].Value);
+	}
 }
