@@ -69,6 +69,9 @@ internal sealed partial class CalcEngine : 鲴 {
         }
         Formula2[] stack = cells;
         int top = -1;
+        // The highest slot this parse has filled: a failure after a push (top++) and before its node
+        // is stored leaves the slot at top empty, or holding another parse's node.
+        int filled = -1;
         CalcEngine.CompilerState compilerState = this.GetFrame();
         // The compiler state is bound to the workbook for the length of the parse and is set back
         // to null on both the success path and the failure path.
@@ -765,6 +768,7 @@ internal sealed partial class CalcEngine : 鲴 {
                     }
 
                     stack[top] = node;
+                    filled = top;
                 }
             } while (reader.식() > 0);
             // A well-formed formula uses up all its bytes and leaves exactly one value on the
@@ -783,6 +787,10 @@ internal sealed partial class CalcEngine : 鲴 {
         } catch {
             // On failure, every node still on the stack is released before the exception is passed
             // on, so a partly built tree does not stay in the shared stack.
+            if (top > filled) {
+                top = filled;
+            }
+
             while (top >= 0) {
                 Formula2 pending = stack[top--];
                 pending.啋();

@@ -137,6 +137,12 @@ internal partial class 壔
 			return context.쓹(context.얱().CreateReference(턁(), copy.MapSheet(sheet), row, rowRelative, column, columnRelative, option));
 		}
 
+		/// <summary>The same cell through another sheet entry (ExternalReference's copy).</summary>
+		protected Formula2 CloneWithSheet(䳏 context, 䰚 externalSheet)
+		{
+			return context.쓹(context.얱().CreateReference(턁(), externalSheet, row, rowRelative, column, columnRelative, option));
+		}
+
 		/// <summary>A reference holds its sheet and cell itself: there is nothing to bind again.</summary>
 		internal override void 浕(CalcEngine owner)
 		{
@@ -231,6 +237,17 @@ internal partial class 壔
 			base.堟(owner);
 			if (VisitCount() == 0)
 				externalSheet.Release();
+		}
+
+		/// <summary>
+		/// The sheet entry is mapped as the adjuster maps it for 宨 (a copy, 䶄.牛: the target sheet
+		/// for the source sheet, the target workbook's entry when the copy goes to another workbook);
+		/// an entry kept is cloned as the base clones the cell (a cell move moves it).
+		/// </summary>
+		internal override Formula2 Clone(䳏 context)
+		{
+			䰚 mapped = context.牛(externalSheet);
+			return mapped == externalSheet ? base.Clone(context) : CloneWithSheet(context, mapped);
 		}
 
 		protected override Worksheet GetSheet(ref CalcEngine.CalcContext state)

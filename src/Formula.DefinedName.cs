@@ -612,11 +612,9 @@ internal partial class 壔
 				drr.浕(this.GetContext());
 		}
 
-#if CALC_UNCALLED_READABLE
-		// Uncalled (the binary writer does not write names yet); BiffStream is the readable copy's record stream.
-		internal void Save(BiffStream stream)
+		internal void Save(BiffRecordStream stream)
 		{
-			stream.BeginRecord(BiffStream.RecordType.Label);
+			stream.BeginRecord(BiffRecordStream.RecordType.Name);
 			ushort options = 0;
 			if (!IsShown)
 				options = 1;
@@ -650,7 +648,7 @@ internal partial class 壔
 			extra = default(儍.셳);
 			if (drr != null)
 			{
-				stream.GetContext().parser.Compile(drr, false, false, out tokens, out extra);
+				stream.Document.calcEngine.Compile(drr, false, false, out tokens, out extra);
 				stream.WriteUInt16(tokens.뽔());
 			}
 			else
@@ -662,16 +660,15 @@ internal partial class 壔
 			stream.WriteByte(0);
 			stream.WriteByte(0);
 			stream.WriteByte(encoding);
-			stream.WriteChars(ref text, length, encoding);
+			stream.WriteStringChars(ref text, length, encoding);
 			if (tokens.뽔() != 0)
 			{
-				stream.WriteBytes(tokens.쀉(), 0, tokens.뽔());
+				stream.Write(tokens.쀉(), 0, tokens.뽔());
 				if (extra.뽔() != 0)
-					stream.WriteBytes(extra.쀉(), 0, extra.뽔());
+					stream.Write(extra.쀉(), 0, extra.뽔());
 			}
 			stream.EndRecord();
 		}
-#endif
 
 		#region Flag properties
 
@@ -1063,7 +1060,12 @@ internal partial class 壔
 						copy.dro = (copy.dro & ~copied) | (name.dro & copied);
 						copy.drm = name.drm;
 						copier.쬱();
+						// Held while the formula is set, as Define and the readers do: a name no formula
+						// uses yet would not take its formula's use (啋), so the formula's sheet entries,
+						// held by the copier (CalcEngine.Position) only until it ends, would let go.
+						copy.AddReference();
 						copy.SetFormula(copier.뽔(name.쪤(), 0, 0, 0, 0, 矰.삾, target, false), false);
+						copy.Release();
 						copier.쯸();
 					}
 					name.SetShared(copy);
@@ -1363,14 +1365,11 @@ internal partial class 壔
 				stream.IsDirty = false;
 			}
 
-#if CALC_UNCALLED_READABLE
-			// Uncalled; see 另.Save(BiffStream).
-			internal void Save(BiffStream stream)
+			internal void Save(BiffRecordStream stream)
 			{
-				foreach (另 name in sorted)
+				foreach (另 name in GetSorted())
 					name.Save(stream);
 			}
-#endif
 
 			#endregion
 

@@ -6,10 +6,10 @@ internal partial class 坪
 	/// The workbook written as BIFF8 into the Workbook stream of a new compound file, in the order
 	/// the reader (Workbook.Biff.cs) reads it: the globals substream (BOF, CodePage, Window1 with
 	/// the active tab, DateMode, the fonts, number formats, cell formats and styles, a BoundSheet
-	/// record a sheet in tab order, the linked books and sheet references, the drawing group, the
-	/// shared strings, EOF), then each sheet's substream (BOF, Worksheet.Save, EOF), whose stream
-	/// offset is then written into its BoundSheet record. As a package save begins (BeginWrite),
-	/// the shape factories first drop unused pictures and number their shapes.
+	/// record a sheet in tab order, the linked books and sheet references, the defined names, the
+	/// drawing group, the shared strings, EOF), then each sheet's substream (BOF, Worksheet.Save,
+	/// EOF), whose stream offset is then written into its BoundSheet record. As a package save
+	/// begins (BeginWrite), the shape factories first drop unused pictures and number their shapes.
 	/// </summary>
 	internal void SaveBiff(Stream stream)
 	{
@@ -99,6 +99,9 @@ internal partial class 坪
 		// (ExternSheet), which the tokens of the sheets' formulas index.
 		GetExternalReferencesInternal().WriteBiff(writer);
 		GetPivotCachesInternal().쐲(writer);
+		// The defined names (Name), in their sorted order, which the Name tokens index; their
+		// formulas index the sheet references above.
+		GetDefinedNamesInternal().Save(writer);
 		ShapeFactory shapeFactory = drawings.뽔(WorkbookFormat.Biff);
 		if (shapeFactory != null)
 		{
