@@ -135,8 +135,8 @@ internal partial class 壔
 
 		/// <summary>
 		/// A cell move (丹) moves the cell (丹.MoveCell); a copy (䶄) moves or transposes it and names
-		/// the target sheet where this names the source one (䶄.瀆). One through a sheet entry stays
-		/// as it is (V4's 烍, under #if in Formula.CopyContext.cs, is not joined).
+		/// the target sheet where this names the source one (䶄.瀆); one through a sheet entry maps
+		/// the entry too (䶄.烍).
 		/// </summary>
 		internal override Formula2 Clone(䳏 context)
 		{
@@ -146,17 +146,16 @@ internal partial class 壔
 				return move.MoveCell(this, sheet, row, rowRelative, column, columnRelative, option);
 			}
 			䶄 copy = context as 䶄;
-			if (copy == null || this is ExternalReference)
+			if (copy == null)
 			{
 				return this;
 			}
+			ExternalReference external = this as ExternalReference;
+			if (external != null)
+			{
+				return copy.烍(external, row, rowRelative, column, columnRelative, option);
+			}
 			return copy.瀆(this, sheet, row, rowRelative, column, columnRelative, option);
-		}
-
-		/// <summary>The same cell through another sheet entry (ExternalReference's copy).</summary>
-		protected Formula2 CloneWithSheet(䳏 context, 䰚 externalSheet)
-		{
-			return context.쓹(context.얱().CreateReference(턁(), externalSheet, row, rowRelative, column, columnRelative, option));
 		}
 
 		/// <summary>A reference holds its sheet and cell itself: there is nothing to bind again.</summary>
@@ -253,17 +252,6 @@ internal partial class 壔
 			base.堟(owner);
 			if (VisitCount() == 0)
 				externalSheet.Release();
-		}
-
-		/// <summary>
-		/// The sheet entry is mapped as the adjuster maps it for 宨 (a copy, 䶄.牛: the target sheet
-		/// for the source sheet, the target workbook's entry when the copy goes to another workbook);
-		/// an entry kept is cloned as the base clones the cell (a cell move moves it).
-		/// </summary>
-		internal override Formula2 Clone(䳏 context)
-		{
-			䰚 mapped = context.牛(externalSheet);
-			return mapped == externalSheet ? base.Clone(context) : CloneWithSheet(context, mapped);
 		}
 
 		protected override Worksheet GetSheet(ref CalcEngine.CalcContext state)

@@ -128,25 +128,28 @@ internal partial class 壔
 			return 쓹(new 䢖(Formula2.GetBaseHashCode((儍.쀉)42, A_0.GetCategory())));
 		}
 
-#if V4_REFERENCE_NODES // V4 reference nodes 抗/杁/湀 have no V1 type (V1: SheetCellReference, ExternalReference; Clone returns this)
-		internal override Formula2 烍(杁 A_0)
+		/// <summary>
+		/// A cell reference through a sheet entry (SheetCellReference.Clone hands it here): the entry
+		/// is mapped (牛) as 泪 maps a 3-D area's, the cell moved or transposed as 瀆 does; one moved
+		/// off the sheet becomes #REF! through the entry (䥋).
+		/// </summary>
+		internal Formula2 烍(ExternalReference A_0, int row, bool rowRelative, int column, bool columnRelative, bool option)
 		{
-			䰚 area = 牛(A_0.엀());
-			int num = A_0.즣();
-			int num2 = A_0.읎();
-			if (쐲(ref num, ref num2, A_0.dpz, ((抗)A_0).엀))
+			䰚 area = 牛(A_0.externalSheet);
+			int num = row;
+			int num2 = column;
+			if (쐲(ref num, ref num2, rowRelative, columnRelative))
 			{
-				if (읎() || area != A_0.엀() || num != A_0.즣() || num2 != A_0.읎())
+				if (읎() || area != A_0.externalSheet || num != row || num2 != column)
 				{
-					return 쓹(얱().쐲(A_0.턁(), area, num, A_0.dpz, num2, ((抗)A_0).엀, djc));
+					return 쓹(얱().CreateReference(A_0.턁(), area, num, rowRelative, num2, columnRelative, option));
 				}
 				return A_0;
 			}
-			return 쓹(new 榖(Formula2.쐲(徳.쓹.RefErr3d, A_0.dnn()), area));
+			return 쓹(new 䥋(Formula2.GetBaseHashCode((儍.쀉)60, A_0.GetCategory()), area));
 		}
-#endif
 
-#if V4_REFERENCE_NODES // V4 reference nodes 抗/杁/湀 have no V1 type (V1: SheetCellReference, ExternalReference; Clone returns this)
+#if V4_REFERENCE_NODES // V4 reference node 湀 has no V1 type
 		internal override Formula2 熔(湀 A_0)
 		{
 			sg_ꣅ range = A_0.즣();

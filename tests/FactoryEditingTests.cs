@@ -200,6 +200,11 @@ public class FactoryEditingTests
 		Assert.Equal(16.0, cells["V3"].Value);
 		cells["N1"].Copy(cells["A5"]);
 		Assert.Equal("=#REF!*$M$2", cells["A5"].Formula);
+		cells["N1"].Formula = "=Sheet1!M1*$M$2";
+		cells["M1:N1"].Copy(cells["X1"], PasteType.All, PasteOperation.None, false, true);
+		Assert.Equal("=Sheet1!X1*$M$2", cells["X2"].Formula);
+		cells["N1"].Copy(cells["A6"]);
+		Assert.Equal("=Sheet1!#REF!*$M$2", cells["A6"].Formula);
 	}
 
 	[Fact]
