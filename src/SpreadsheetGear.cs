@@ -1191,6 +1191,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal void DefineFilterDatabase()
 		{
 			owner.ckb.addressBuffer.숨("=");
+			// With its sheet: a 3-D area, as the .xls reader (TryGetFilterDatabase) takes the name.
+			owner.ckb.AppendSheetName(owner, false, ref owner.ckb.addressBuffer);
 			owner.ckb.AppendAreaAddress(filterRange, 0, 0, true, true, true, true, false, owner.ckb.GetReferenceStyle(), ref owner.ckb.addressBuffer);
 			owner.Names.Add(owner.cjn().ezn, owner.ckb.addressBuffer.ToString()).Visible = false;
 		}
