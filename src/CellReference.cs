@@ -1,6 +1,7 @@
 /// <summary>
 /// A cell reference: a row and a column, whether each is relative, a mark that the reference is
-/// one corner of an area (GridRect.IsRange), and a mark that its cell was deleted (#REF!).
+/// one corner of an area (GridRect.IsRange), a mark that its cell was deleted (#REF!), and the
+/// byte in which a range keeps its kind.
 /// </summary>
 internal struct 龈
 {
@@ -18,11 +19,19 @@ internal struct 龈
 
 	private byte flags;
 
+	/// <summary>
+	/// The kind (RangeKind) of the range whose top-left reference this is (CellRange.Kind); only
+	/// Cells, Rows, Columns, EntireRow, EntireColumn and their enumerators set it, so a range from an
+	/// address has none.
+	/// </summary>
+	internal byte OutlineLevel;
+
 	internal 龈(int row, int column)
 	{
 		this.row = row;
 		this.column = column;
 		flags = 0;
+		OutlineLevel = 0;
 	}
 
 	/// <summary>The row.</summary>

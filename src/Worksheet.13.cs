@@ -1026,15 +1026,14 @@ internal partial class Worksheet
             OnChanged(躐.쎒);
         }
         private RangeKind Kind {
-            get { return (RangeKind)((area.Min.셳() ? 1 : 0) | (area.Min.쎒() ? 2 : 0)); }
+            get { return (RangeKind)area.Min.OutlineLevel; }
         }
         /// <summary>
-        /// Keep this in step with Kind: the kind is kept in the top-left reference's two relative
-        /// flags, whose bits (1 row, 2 column) are those of RangeKind.
+        /// Keep this in step with Kind: the byte cast keeps only the low eight bits of the kind
+        /// flags.
         /// </summary>
         private void SetKind(RangeKind kind) {
-            area.Min.뽔((kind & RangeKind.Rows) != 0);
-            area.Min.셳((kind & RangeKind.Columns) != 0);
+            area.Min.OutlineLevel = (byte)kind;
         }
         internal sealed partial class MultiAreaRange : CellRange {
             private readonly GridRect[] areas;

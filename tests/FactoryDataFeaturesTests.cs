@@ -172,4 +172,20 @@ public class FactoryDataFeaturesTests
 		Assert.Equal(1, cells["E4"].Hyperlinks.Count);
 		Assert.Equal(0, cells["E6"].Hyperlinks.Count);
 	}
+
+	[Fact]
+	public void ADataTableOverAPlainInputCellFillsItsBlockWithTheTableFormula()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["A1"].Value = 1;
+		cells["B1"].Formula = "=A1*2";
+		cells["A2"].Value = 3;
+		cells["A3"].Value = 5;
+		cells["A1:B3"].Table(null, cells["A1"]);
+		Assert.True(cells["B2"].HasFormula);
+		Assert.True(cells["B3"].HasFormula);
+		Assert.Equal(3.0, cells["A2"].Value);
+		Assert.Equal(2.0, cells["B1"].Value);
+	}
 }

@@ -144,12 +144,12 @@ public class FactoryEditingTests
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
 		IRange cells = sheet.Cells;
 		cells["2:4"].Rows.Group();
-		Assert.Equal(2, cells["3:3"].OutlineLevel);
+		Assert.Equal(2, cells["3:3"].EntireRow.OutlineLevel);
 		sheet.Outline.ShowLevels(1, 0);
-		Assert.True(cells["3:3"].Hidden);
-		Assert.False(cells["5:5"].Hidden);
+		Assert.True(cells["3:3"].EntireRow.Hidden);
+		Assert.False(cells["5:5"].EntireRow.Hidden);
 		sheet.Outline.ShowLevels(2, 0);
-		Assert.False(cells["3:3"].Hidden);
+		Assert.False(cells["3:3"].EntireRow.Hidden);
 	}
 
 	[Fact]
