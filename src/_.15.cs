@@ -1377,7 +1377,9 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	/// queue is woken. When this set owns commands and the head waiter is async, it is woken
 	/// through its TaskCompletionSource after leaving the monitor; otherwise it is woken by
 	/// Monitor.Pulse. With an empty queue, deferred actions run first. Background recalculation is
-	/// queued only when nothing else ran and recalculation is actually pending.
+	/// queued only when nothing else ran, recalculation is actually pending and a lock is required
+	/// (requiresLock: callers of the API then hold the lock, VerifyLock), so it never runs beside a
+	/// caller that holds none.
 	/// </summary>
 	private void FinishRelease(bool startBackground, bool pendingWorkLeft)
 	{
@@ -1396,7 +1398,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 					}
 				}
 			}
-			else if (!RunDeferredActions() && startBackground && BackgroundCalculation && lockState == LockState.Idle && GetCalculation() != Calculation.Manual && calcEngine.HasPendingRecalc() && !calcEngine.IsCalculating())
+			else if (!RunDeferredActions() && startBackground && requiresLock && lockState == LockState.Idle && calcEngine.HasPendingRecalc() && !calcEngine.IsCalculating())
 			{
 				TaskHelpers.RunDispose(this);
 				lockState = LockState.Queued;

@@ -72,10 +72,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	}
 
 	/// <summary>
-	/// Throws once the sheet's workbook is closed (joined from V0 sg__.7.cs 삡: bvg.샘()).
+	/// The set's lock check (joined from V0 sg__.7.cs 삡: bvg.샘(), bvg the workbook set); then
+	/// throws once the sheet's workbook is closed.
 	/// </summary>
 	internal void cjl()
 	{
+		ckb.VerifyLock();
 		ckd.EnsureWorkbookOpen();
 	}
 

@@ -96,4 +96,28 @@ public class FactoryCalcChainsTests
 		Assert.Equal(2.0, cells["B2"].Value);
 		Assert.Equal(6.0, cells["B3"].Value);
 	}
+
+	[Fact]
+	public void FormulasReadAfterSortsWithBackgroundCalculationAreRight()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IRange cells = workbook.Worksheets[0].Cells;
+		Assert.True(workbook.WorkbookSet.BackgroundCalculation);
+		for (int row = 1; row <= 5; row++)
+		{
+			cells[row - 1, 0].Value = 6 - row;
+			cells[row - 1, 1].Value = row * 10;
+		}
+		cells["A7"].Formula = "=SUM(A1:A5)+A1";
+		cells["B7"].Formula = "=B1*2";
+		for (int i = 0; i < 6; i++)
+		{
+			int key = i % 2;
+			cells["A1:B5"].Sort(SortOrientation.Rows, false, new SortKey(key, SortOrder.Ascending, SortDataOption.Normal));
+			Assert.Equal(key == 0 ? 16.0 : 20.0, cells["A7"].Value);
+			Assert.Equal(key == 0 ? 100.0 : 20.0, cells["B7"].Value);
+		}
+		cells["C7"].Formula = "=A7+B7";
+		Assert.Equal(40.0, cells["C7"].Value);
+	}
 }
