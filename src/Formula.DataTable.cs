@@ -101,6 +101,33 @@ internal partial class 壔
 		internal override void 浕(CalcEngine owner)
 		{
 		}
+
+		/// <summary>
+		/// TABLE(r1,r2): the row input, the list separator, the column input, either left empty when
+		/// the table has none (a one-input table keeps its input in 쎒()). The cells are written as
+		/// the file's r1/r2 hold them (Worksheet.7.cs, GetCellAddress): no $ in A1 style, and in
+		/// R1C1 style their own row and column.
+		/// </summary>
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			text.식("TABLE(");
+			if (usesFirstInput)
+			{
+				AppendInput(ref state, firstInput, ref text);
+			}
+			text.삾(state.DefaultContext.ListSeparator());
+			if (usesSecondInput)
+			{
+				AppendInput(ref state, usesFirstInput ? secondInput : firstInput, ref text);
+			}
+			text.삾(')');
+		}
+
+		private static void AppendInput(ref CalcEngine.CalcContext state, 龈 cell, ref EscapedNameBuffer text)
+		{
+			bool absolute = state.referenceMode != SpreadsheetGear.ReferenceStyle.A1;
+			state.Engine.AppendCellReference(cell.삾(), cell.쑇(), state.currentRow, state.currentCol, absolute, absolute, false, false, state.referenceMode, ref text);
+		}
 	}
 }
 

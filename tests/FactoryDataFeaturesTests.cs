@@ -187,5 +187,15 @@ public class FactoryDataFeaturesTests
 		Assert.True(cells["B3"].HasFormula);
 		Assert.Equal(3.0, cells["A2"].Value);
 		Assert.Equal(2.0, cells["B1"].Value);
+		Assert.Equal("=TABLE(,A1)", cells["B2"].Formula);
+	}
+
+	[Fact]
+	public void ATwoInputDataTableWritesItsRowInputThenItsColumnInput()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:C3"].Table(cells["E1"], cells["E2"]);
+		Assert.Equal("=TABLE(E1,E2)", cells["C3"].Formula);
+		Assert.Equal("=TABLE(R1C5,R2C5)", cells["C3"].FormulaR1C1);
 	}
 }
