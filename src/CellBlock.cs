@@ -75,10 +75,14 @@ internal struct CellBlock
 		get { return lastOffset + 1048575; }
 	}
 
-	/// <summary>Starts the store with the workbook's formats, a default format and the last index.</summary>
+	/// <summary>
+	/// Starts the store with the workbook's formats, a default format (the store holds a reference
+	/// on it, as on each run's) and the last index.
+	/// </summary>
 	internal void 뽔(CellFormat.CellFormatCollection formats, CellFormat value, int max)
 	{
 		this.formats = formats;
+		value?.AddReference();
 		defaultValue = value;
 		lastOffset = max - 1048575;
 		entries = null;
@@ -149,9 +153,14 @@ internal struct CellBlock
 		return defaultValue;
 	}
 
-	/// <summary>Sets the default format; runs that now equal it are dropped.</summary>
+	/// <summary>
+	/// Sets the default format (a reference taken on it, the old one's let go); runs that now equal
+	/// it are dropped.
+	/// </summary>
 	internal void 쎒(CellFormat value)
 	{
+		value?.AddReference();
+		defaultValue?.Release();
 		defaultValue = value;
 		Fill(0, Max, false, null, false);
 	}
@@ -413,6 +422,7 @@ internal struct CellBlock
 	internal void CopyFrom(ref CellBlock source)
 	{
 		this = source;
+		defaultValue?.AddReference();
 		entries = source.entries == null ? null : (Entry[])source.entries.Clone();
 		for (int i = 0; i < count; i++)
 		{

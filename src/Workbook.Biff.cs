@@ -81,7 +81,7 @@ internal partial class 坪
 				{
 					if (normal.CellStyle() == null)
 					{
-						cellStyles.뽔(normal);
+						cellStyles.뽔(normal, true);
 					}
 					normalStyle = normal.CellStyle();
 				}
