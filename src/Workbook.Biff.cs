@@ -102,6 +102,32 @@ internal partial class 坪
 			case BiffRecordStream.RecordType.Xf:
 				cellFormats.ReadRecord(reader);
 				break;
+			case BiffRecordStream.RecordType.XfExt:
+				// The future record header and a reserved word, the index of the XF (record order),
+				// a reserved word and the count of extensions (CellFormat's AttributeGroup.WriteRecord).
+				reader.Skip(14);
+				int xfIndex = reader.ReadUInt16();
+				reader.Skip(2);
+				CellFormat extended = reader.Cache.CellFormatList[xfIndex];
+				if (extended.IsCellStyleXf())
+				{
+					// A style format is pooled as itself, and cell formats name it as their parent.
+					extended.ReadExtensions(reader, reader.ReadUInt16());
+					break;
+				}
+				// Records that differ by their extensions only were pooled as one format: a copy
+				// takes them and is pooled, and replaces the record's format, and the default format
+				// when it is the sixteenth record's.
+				CellFormat copy = cellFormats.CreateCopy(extended);
+				copy.ReadExtensions(reader, reader.ReadUInt16());
+				copy = cellFormats.Intern(copy);
+				if ((object)extended == (object)defaultFormat)
+				{
+					뽔(copy);
+					((SharedItem<CellFormat, CellFormat.CellFormatCollection>)extended).Release();
+				}
+				reader.Cache.CellFormatList[xfIndex] = copy;
+				break;
 			case BiffRecordStream.RecordType.BoundSheet:
 				ReadBoundSheet(reader, sheetOffsets);
 				break;
@@ -141,7 +167,7 @@ internal partial class 坪
 			default:
 				// Not read here, as no class reads them yet: CodePage (BIFF8 text is Unicode or
 				// one byte a character), Palette (the workbook holds the default palette only),
-				// Style/StyleExt, XfExt/XfCrc, Theme, the protection records,
+				// Style/StyleExt, XfCrc, Theme, the protection records,
 				// and ExternName, Xct and Crn (no reader makes a closed book's link, its names and
 				// values);
 				// Continue and the interface, calculation and window records have nothing to keep.
