@@ -460,7 +460,7 @@ internal sealed partial class CalcEngine : 鲴
 				this.GetFrame().state.ClearFlags();
 				// Rules run only after a full calculation that was not cancelled. Any true result,
 				// whether from cancellation or stopping, still notifies pending navigators.
-				if (this.RunFullCalc() || this.RunRules())
+				if (this.RunFullCalc() || this.RunRules() || !nested && this.RunDataTables())
 				{
 					this.NotifyNavigators();
 					return true;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 internal partial class 壔
 {
@@ -9,10 +10,13 @@ internal partial class 壔
 	/// = two-dimensional) and whether each input reference was deleted (dqt, dqu).
 	/// Written from its callers (Worksheet.5.cs/Worksheet.13.cs/Decompiled.cs create it through
 	/// CalcEngine.뽔(13 args), Worksheet.7.cs writes it back); no build holds it.
-	/// Not done yet: the what-if evaluation (Calc gives #N/A, see there).
+	/// The node is volatile (the record's fAlwaysCalc): a table is calculated again with every
+	/// calculation, as a spreadsheet does, its cells taking the results of the what-if pass (Fill).
 	/// </summary>
 	internal sealed class 䶉 : Formula2
 	{
+		private readonly Worksheet sheet;
+
 		private readonly GridRect range;
 
 		private readonly 龈 firstInput;
@@ -29,9 +33,13 @@ internal partial class 壔
 		/// <summary>The second input reference (r2) was deleted (del2).</summary>
 		internal readonly bool dqu;
 
-		internal 䶉(GridRect range, 龈 firstInput, 龈 secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
-			: base(儍.쀉.삾, 0, 0)
+		/// <summary>The results of the last what-if pass, row by row over the block (null: none yet).</summary>
+		private 匬[] results;
+
+		internal 䶉(Worksheet sheet, GridRect range, 龈 firstInput, 龈 secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
+			: base(儍.쀉.삾, NodeFlags.삾, 0)
 		{
+			this.sheet = sheet;
 			this.range = range;
 			this.firstInput = firstInput;
 			this.secondInput = secondInput;
@@ -79,17 +87,106 @@ internal partial class 壔
 		public override bool 壔(Formula2 other)
 		{
 			䶉 table = other as 䶉;
-			return table != null && table.range.Equals(range) && table.firstInput.Equals(firstInput) && table.secondInput.Equals(secondInput)
+			return table != null && table.sheet == sheet && table.range.Equals(range) && table.firstInput.Equals(firstInput) && table.secondInput.Equals(secondInput)
 				&& table.usesFirstInput == usesFirstInput && table.usesSecondInput == usesSecondInput && table.dqt == dqt && table.dqu == dqu;
 		}
 
 		/// <summary>
-		/// Not written yet: a data table cell is the table's formula cell evaluated with the input
-		/// cell(s) set to the row/column headers of the block; until then the cells give #N/A.
+		/// A data table cell is the table's formula cell evaluated with the input cell(s) set to the
+		/// block's row/column headers. The engine cannot be entered again from here, so the cell
+		/// takes the result of the last what-if pass (#N/A before the first) and asks the engine for
+		/// a pass after this calculation (CalcEngine.RequestDataTable).
 		/// </summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			target.SetError(ref state, SpreadsheetGear.ValueError.NA);
+			state.Engine.calcEngine.RequestDataTable(this);
+			匬[] values = results;
+			if (values == null || !range.Contains(state.currentRow, state.currentCol))
+			{
+				target.SetError(ref state, SpreadsheetGear.ValueError.NA);
+				return;
+			}
+			target.CopyFrom(values[(state.currentRow - range.MinRow) * range.ColumnCount + state.currentCol - range.MinColumn]);
+		}
+
+		/// <summary>
+		/// The what-if pass (CalcEngine.RunDataTables, after a calculation, on its thread): for each
+		/// cell of the block the row input takes the header above it and the column input the one
+		/// left of it, the workbook is calculated and the formula cell read (the corner for two
+		/// inputs, else the header row's or column's cell); the inputs are then put back as they
+		/// were, value or formula. True when the calculation was cancelled. A block whose cells
+		/// moved (Clone does not move the node yet) gets no results, and its cells are calculated
+		/// again (volatile, as after a change of the block's column): they give #N/A.
+		/// </summary>
+		internal bool Fill(CalcEngine engine)
+		{
+			if (((戅)sheet).쎒(range.MinRow, range.MinColumn) != this)
+			{
+				results = null;
+				sheet.MarkColumnChanged(range.MinColumn, false);
+				return false;
+			}
+			int top = range.MinRow - 1;
+			int left = range.MinColumn - 1;
+			龈 columnInput = usesFirstInput ? secondInput : firstInput;
+			CellColumn savedRow = usesFirstInput ? Save(firstInput) : null;
+			CellColumn savedColumn = usesSecondInput ? Save(columnInput) : null;
+			匬[] values = new 匬[range.RowCount * range.ColumnCount];
+			bool cancelled = false;
+			for (int row = range.MinRow, index = 0; row <= range.MaxRow && !cancelled; row++)
+			{
+				for (int column = range.MinColumn; column <= range.MaxColumn && !cancelled; column++, index++)
+				{
+					if (usesFirstInput)
+					{
+						Put(firstInput, ((戅)sheet).쀉(column)[column], top, false);
+					}
+					if (usesSecondInput)
+					{
+						Put(columnInput, ((戅)sheet).쀉(left)[left], row, false);
+					}
+					cancelled = engine.CalculateDataTableStep();
+					values[index] = new 匬(false);
+					((戅)sheet).뽔(usesSecondInput ? top : row, usesFirstInput ? left : column, values[index], false);
+				}
+			}
+			if (usesFirstInput)
+			{
+				Put(firstInput, savedRow, firstInput.삾(), true);
+				savedRow.ClearRows(firstInput.삾(), 1, false);
+			}
+			if (usesSecondInput)
+			{
+				Put(columnInput, savedColumn, columnInput.삾(), true);
+				savedColumn.ClearRows(columnInput.삾(), 1, false);
+			}
+			if (!cancelled)
+			{
+				results = values;
+			}
+			return cancelled;
+		}
+
+		/// <summary>A copy of the input cell, value or formula, in a column of its own.</summary>
+		private CellColumn Save(龈 cell)
+		{
+			int column = cell.쑇();
+			CellColumn saved = new CellColumn(sheet, column);
+			saved.CopyRange(((戅)sheet).쀉(column)[column], cell.삾(), cell.삾(), 1, 1, true, true, null, false, false);
+			return saved;
+		}
+
+		/// <summary>
+		/// The input cell takes the source cell (its value, or with formulas a saved cell whole, its
+		/// formula queued for calculation), with no undo or event; its column is marked changed, as
+		/// Goal Seek sets its input (as holding a formula when one is put back, as the formula
+		/// setter marks it).
+		/// </summary>
+		private void Put(龈 cell, CellColumn source, int sourceRow, bool formulas)
+		{
+			int column = cell.쑇();
+			((戅)sheet).쀉(column)[column].CopyRange(source, sourceRow, cell.삾(), 1, 1, true, formulas, null, true, formulas);
+			sheet.MarkColumnChanged(column, formulas && source.GetFormula(sourceRow) != null);
 		}
 
 		/// <summary>A copy keeps the node (its references are not moved by a copy context yet).</summary>
@@ -142,6 +239,71 @@ internal sealed partial class CalcEngine
 	internal 壔.Formula2 뽔(Worksheet sheet, int row, int column, int firstRow, int firstColumn, int lastRow, int lastColumn, 龈 firstInput, 龈 secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
 	{
 		sheet.markDirty();
-		return Intern(new 壔.䶉(new GridRect(firstRow, firstColumn, lastRow, lastColumn), firstInput, secondInput, usesFirstInput, usesSecondInput, firstDeleted, secondDeleted));
+		return Intern(new 壔.䶉(sheet, new GridRect(firstRow, firstColumn, lastRow, lastColumn), firstInput, secondInput, usesFirstInput, usesSecondInput, firstDeleted, secondDeleted));
+	}
+
+	/// <summary>The data tables whose cells were calculated since the last what-if pass.</summary>
+	private List<壔.䶉> dataTables;
+
+	/// <summary>A what-if pass runs: the table cells it calculates ask for no other.</summary>
+	private bool dataTablePass;
+
+	/// <summary>Asks for the table's what-if pass after this calculation (cells calculate in parallel).</summary>
+	internal void RequestDataTable(壔.䶉 table)
+	{
+		if (dataTablePass)
+		{
+			return;
+		}
+		lock (this)
+		{
+			dataTables = dataTables ?? new List<壔.䶉>();
+			if (!dataTables.Contains(table))
+			{
+				dataTables.Add(table);
+			}
+		}
+	}
+
+	/// <summary>
+	/// One calculation of the pass, as Recalculate runs one after cells change (CalculateCellAt):
+	/// the changed cells and new formulas are taken in first. True when it was cancelled.
+	/// </summary>
+	internal bool CalculateDataTableStep()
+	{
+		EnsureUpToDate();
+		GetFrame().state.ClearFlags();
+		return RunFullCalc();
+	}
+
+	/// <summary>
+	/// Runs after a calculation that is not nested in another (Recalculate): each table asked for
+	/// fills its results (壔.䶉.Fill), then one more calculation, the inputs put back, gives the
+	/// table cells (volatile) their results. True when the calculation was cancelled.
+	/// </summary>
+	private bool RunDataTables()
+	{
+		List<壔.䶉> tables = dataTables;
+		if (tables == null)
+		{
+			return false;
+		}
+		dataTables = null;
+		dataTablePass = true;
+		try
+		{
+			foreach (壔.䶉 table in tables)
+			{
+				if (table.Fill(this))
+				{
+					return true;
+				}
+			}
+			return CalculateDataTableStep();
+		}
+		finally
+		{
+			dataTablePass = false;
+		}
 	}
 }

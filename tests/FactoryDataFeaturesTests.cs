@@ -179,23 +179,37 @@ public class FactoryDataFeaturesTests
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
 		IRange cells = sheet.Cells;
 		cells["A1"].Value = 1;
-		cells["B1"].Formula = "=A1*2";
+		cells["C1"].Formula = "=A1*2";
+		cells["B1"].Formula = "=C1+1";
 		cells["A2"].Value = 3;
 		cells["A3"].Value = 5;
 		cells["A1:B3"].Table(null, cells["A1"]);
 		Assert.True(cells["B2"].HasFormula);
 		Assert.True(cells["B3"].HasFormula);
 		Assert.Equal(3.0, cells["A2"].Value);
-		Assert.Equal(2.0, cells["B1"].Value);
 		Assert.Equal("=TABLE(,A1)", cells["B2"].Formula);
+		Assert.Equal(7.0, cells["B2"].Value);
+		Assert.Equal(11.0, cells["B3"].Value);
+		cells["A2"].Value = 4;
+		Assert.Equal(9.0, cells["B2"].Value);
+		Assert.Equal(1.0, cells["A1"].Value);
+		Assert.Equal(3.0, cells["B1"].Value);
 	}
 
 	[Fact]
 	public void ATwoInputDataTableWritesItsRowInputThenItsColumnInput()
 	{
 		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Formula = "=E1*10+E2";
+		cells["B1"].Value = 1;
+		cells["C1"].Value = 2;
+		cells["A2"].Value = 3;
+		cells["A3"].Value = 4;
 		cells["A1:C3"].Table(cells["E1"], cells["E2"]);
 		Assert.Equal("=TABLE(E1,E2)", cells["C3"].Formula);
 		Assert.Equal("=TABLE(R1C5,R2C5)", cells["C3"].FormulaR1C1);
+		Assert.Equal(23.0, cells["C2"].Value);
+		Assert.Equal(14.0, cells["B3"].Value);
+		Assert.Null(cells["E1"].Value);
 	}
 }
