@@ -49,4 +49,18 @@ public class FactoryRangeTests
 		Assert.Equal(1, count);
 		Assert.Equal("thread", cells["D5"].Value);
 	}
+
+	[Fact]
+	public void AZeroWidthHidesAColumnAndARowHeightKeepsTheRowsOutlineLevel()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["C:C"].EntireColumn.ColumnWidth = 0;
+		Assert.True(cells["C:C"].EntireColumn.Hidden);
+		Assert.Equal(0.0, cells["C5"].ColumnWidth);
+		cells["2:4"].Rows.Group();
+		cells["3:3"].EntireRow.RowHeight = 20.0;
+		Assert.Equal(2, cells["3:3"].EntireRow.OutlineLevel);
+		cells["6:6"].EntireRow.OutlineLevel = 3;
+		Assert.Equal(3, cells["6:6"].EntireRow.OutlineLevel);
+	}
 }
