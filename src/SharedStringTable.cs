@@ -386,7 +386,8 @@ internal class SharedStringTable
     /// <summary>Appends the text of string index to value.</summary>
     internal void AppendTo(int index, ref EscapedNameBuffer value)
     {
-        value.Append(this.GetString(index));
+        var t = this[index];
+        t.Records[GetLocalIndex(index)].AppendTo(t, ref value);
     }
 
     /// <summary>

@@ -63,4 +63,14 @@ public class FactoryRangeTests
 		cells["6:6"].EntireRow.OutlineLevel = 3;
 		Assert.Equal(3, cells["6:6"].EntireRow.OutlineLevel);
 	}
+
+	[Fact]
+	public void ATextTypedWithALeadingApostropheShowsItInItsEntry()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Formula = "'12";
+		Assert.Equal("12", cells["A1"].Value);
+		Assert.Equal('\'', cells["A1"].PrefixCharacter);
+		Assert.Equal("'12", cells["A1"].Entry);
+	}
 }
