@@ -443,8 +443,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal SpreadsheetGear.ISheet getSheetImpl()
 	{
-		// The adapter is chosen once and cached until resetState clears it. A later protection
-		// change does not switch it.
+		// The adapter is chosen once and cached until resetState clears it. A later change of the
+		// hidden flag (GetHidden: V1 짯(), V3 GetIsHidden, V0 삖) does not switch it.
 		if (sheetAdapter != null)
 		{
 			return sheetAdapter;
@@ -459,7 +459,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			sheetAdapter = new 顶(this);
 			break;
 		default:
-			if (isSheetProtected())
+			if (GetHidden())
 			{
 				sheetAdapter = new 溿(this);
 			}
@@ -1215,11 +1215,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			comments.뽔(source.comments);
 			autoCalc = source.autoCalc;
 			horizontalBreaks.CopyFrom(source.horizontalBreaks);
-			// V1 this.뽔(source.짯()): as many calc chains as the source (guess: the chain count, made
-			// through ChannelCollection.GetOrCreate up to the last index).
-			int chainCount = source.짯();
-			if (chainCount > 0)
-				GetOrCreate(ckb, chainCount - 1);
+			SetHidden(source.GetHidden());
 			RegisterSheet();
 			EscapedNameBuffer name = ckb.addressBuffer;
 			name.쀉(ref source.formatKey);

@@ -73,4 +73,17 @@ public class FactoryRangeTests
 		Assert.Equal('\'', cells["A1"].PrefixCharacter);
 		Assert.Equal("'12", cells["A1"].Entry);
 	}
+
+	[Fact]
+	public void AProtectedSheetIsCopiedAndListedAsAWorksheet()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorksheet sheet = workbook.Worksheets[0];
+		sheet.Cells["A1"].Value = 2;
+		sheet.Protect("pw");
+		IWorksheet copy = Assert.IsAssignableFrom<IWorksheet>(sheet.CopyAfter(sheet));
+		Assert.True(copy.ProtectContents);
+		Assert.Equal(2.0, copy.Cells["A1"].Value);
+		Assert.IsAssignableFrom<IWorksheet>(workbook.Sheets[0]);
+	}
 }
