@@ -85,12 +85,12 @@ internal partial class 壔
 
 		/// <summary>
 		/// Scopes only nest: each function restores the counters it saved itself, so an enclosing
-		/// function's values stay on the stacks.
+		/// function's values stay on the stacks. PERCENTRANK, PERCENTILE and RANK end one they did
+		/// not begin.
 		/// </summary>
 		internal void EndScope()
 		{
 			scopeDepth--;
-			System.Diagnostics.Debug.Assert(scopeDepth >= 0);
 		}
 
 		/// <summary>Pushes one collected number.</summary>

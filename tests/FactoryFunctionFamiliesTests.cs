@@ -40,4 +40,17 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(true, cells["A10"].Value);
 		Assert.Equal("10131", cells["A11"].Value);
 	}
+
+	// PERCENTRANK ends a statistics scope it never began (first commit's PercentRankFunction).
+	[Fact]
+	public void PercentRankGivesTheRankOfAValueAmongTheNumbers()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		for (int i = 1; i <= 5; i++)
+		{
+			cells[i - 1, 0].Value = i;
+		}
+		cells["B1"].Formula = "=PERCENTRANK(A1:A5,2.5)";
+		Assert.Equal(0.375, cells["B1"].Value);
+	}
 }
