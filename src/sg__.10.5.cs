@@ -8,6 +8,13 @@ internal sealed partial class RankFunction : 壔.櫅 {
 private readonly int rankMode;
 internal RankFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 216){
 }
+// The collecting half of the class, the first commit's readable part (Functions.2.cs, MatchFunction : FunctionBase).
+internal override void PostProcess(ref CalcEngine.CalcContext state, double_ value) {
+state.Stats.NextStatistical(value);
+}
+internal override void PostProcess(ref CalcEngine.CalcContext state) {
+state.Stats.NextStatistical();
+}
 internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
 if (this.HasArrayArguments() || state.InJumpMode()) {
 bool savedFlag = state.IsJumping();
@@ -111,6 +118,7 @@ state.Stats.Mode = StatsContext.EvalMode.鳮;
 state.Stats.CurrentFunction = this;
 values.CalcArrayValue(ref state);
 int count = state.Stats.Evaluations() - start;
+System.Array.Sort(state.Stats.EvaluationStack(), start, count);
 bool ascending = order != null && order.ToNumber(ref state) != 0;
 if (state.IsSuccess()) {
 // The slice from start up to ddp()-1 is treated as sorted ascending and binary-searched for an

@@ -53,4 +53,20 @@ public class FactoryFunctionFamiliesTests
 		cells["B1"].Formula = "=PERCENTRANK(A1:A5,2.5)";
 		Assert.Equal(0.375, cells["B1"].Value);
 	}
+
+	// RANK collects its numbers (the first commit's readable half of the class) and sorts them before its search.
+	[Fact]
+	public void RankGivesThePlaceOfANumberInUnsortedNumbers()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		int[] numbers = { 5, 1, 4, 2, 3 };
+		for (int i = 0; i < numbers.Length; i++)
+		{
+			cells[i, 0].Value = numbers[i];
+		}
+		cells["B1"].Formula = "=RANK(4,A1:A5)";
+		cells["B2"].Formula = "=RANK(4,A1:A5,1)";
+		Assert.Equal(2.0, cells["B1"].Value);
+		Assert.Equal(4.0, cells["B2"].Value);
+	}
 }
