@@ -490,10 +490,11 @@ internal partial class 壔
 			if (A_0.IsSuccess() && num != 0 && num3 > 0)
 			{
 				double[] evaluationStack = A_0.Stats.EvaluationStack();
+				System.Array.Sort(evaluationStack, evaluations, num);
 				int num4 = A_0.Stats.Evaluations() - 1;
 				int num5 = evaluations;
-				// Binary search for the first collected value not below x. It relies on ascending
-				// order.
+				// Binary search for the first collected value not below x, in the values sorted
+				// above.
 				int num6 = num5 + num4 >> 1;
 				while (num5 != num4)
 				{

@@ -54,6 +54,20 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(0.375, cells["B1"].Value);
 	}
 
+	// PERCENTRANK's search reads the numbers in ascending order, whatever order the cells hold.
+	[Fact]
+	public void PercentRankOverUnsortedNumbers()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		int[] numbers = { 5, 1, 4, 2, 3 };
+		for (int i = 0; i < numbers.Length; i++)
+		{
+			cells[i, 0].Value = numbers[i];
+		}
+		cells["B1"].Formula = "=PERCENTRANK(A1:A5,3.5)";
+		Assert.Equal(0.625, cells["B1"].Value);
+	}
+
 	// RANK collects its numbers (the first commit's readable half of the class) and sorts them before its search.
 	[Fact]
 	public void RankGivesThePlaceOfANumberInUnsortedNumbers()
