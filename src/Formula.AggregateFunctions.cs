@@ -35,9 +35,16 @@ internal partial class 壔
 			state.Stats.EvaluateCount++;
 		}
 
+		/// <summary>
+		/// A logical of a reference counts as 1 or 0 in AND, OR, COUNTA and the A forms (AVERAGEA
+		/// 361 to VARA 367); the others leave it out.
+		/// </summary>
 		internal override void AddBool(ref CalcEngine.CalcContext state, bool value)
 		{
-			PostProcess(ref state, value ? 1.0 : 0.0);
+			if (djj == 36 || djj == 37 || djj == 169 || (djj >= 361 && djj <= 367))
+			{
+				PostProcess(ref state, value ? 1.0 : 0.0);
+			}
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)

@@ -109,7 +109,7 @@ internal partial class 壔
 			return sheet ?? state.ActiveReferences;
 		}
 
-		/// <summary>A referenced logical counts as a value that is not a number, as text does.</summary>
+		/// <summary>A referenced logical goes to AddBool, as a cell walk hands it (CellColumn.PushBoolOrError).</summary>
 		internal override void CollectValues(ref CalcEngine.CalcContext state)
 		{
 			state.PushSlot();
@@ -120,6 +120,9 @@ internal partial class 壔
 			{
 			case 匱.쀉:
 				function.PostProcess(ref state, value.GetNumber());
+				break;
+			case 匱.셳:
+				function.AddBool(ref state, value.줺());
 				break;
 			case 匱.숨:
 				state.Error = value.큌();

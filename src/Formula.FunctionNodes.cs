@@ -138,7 +138,8 @@ internal partial class 壔
 
 		/// <summary>
 		/// Hands the node's value to the function that collects values (state.Stats.CurrentFunction):
-		/// a number to PostProcess, a logical to AddBool, a text read as a number to PostProcess (a
+		/// a number, or a logical as 1 or 0, to PostProcess (a logical of a reference goes to AddBool,
+		/// as the cell walks hand it), a text read as a number to PostProcess (a
 		/// text given as the argument itself, as SUM("3",1); a cell's text comes through the
 		/// reference's own CollectValues and is not read); an error becomes the state's error. A
 		/// reference gives its cells' values instead.
@@ -155,7 +156,7 @@ internal partial class 壔
 				function.PostProcess(ref state, value.GetNumber());
 				break;
 			case 匱.셳:
-				function.AddBool(ref state, value.줺());
+				function.PostProcess(ref state, value.줺() ? 1.0 : 0.0);
 				break;
 			case 匱.숨:
 				state.Error = value.큌();

@@ -83,4 +83,24 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(2.0, cells["B1"].Value);
 		Assert.Equal(4.0, cells["B2"].Value);
 	}
+
+	// A logical in a cell is left out of SUM, COUNT and AVERAGE, and counted by AND, COUNTA and
+	// AVERAGEA; a logical given as the argument itself counts as 1.
+	[Fact]
+	public void ALogicalOfACellCountsOnlyWhereTheFunctionCountsLogicals()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = true;
+		cells["A2"].Value = 3;
+		cells["B1"].Formula = "=SUM(A1:A2)";
+		cells["B2"].Formula = "=COUNT(A1:A2)+COUNTA(A1:A2)";
+		cells["B3"].Formula = "=AVERAGE(A1:A2)+AVERAGEA(A1:A2)";
+		cells["B4"].Formula = "=AND(A1)";
+		cells["B5"].Formula = "=SUM(TRUE,A1,A2)";
+		Assert.Equal(3.0, cells["B1"].Value);
+		Assert.Equal(3.0, cells["B2"].Value);
+		Assert.Equal(5.0, cells["B3"].Value);
+		Assert.Equal(true, cells["B4"].Value);
+		Assert.Equal(4.0, cells["B5"].Value);
+	}
 }
