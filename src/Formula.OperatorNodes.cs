@@ -101,12 +101,14 @@ internal partial class 壔
 		protected override UnaryNode Create(Formula2 operand) { return new NegationNode(operand); }
 	}
 
-	/// <summary>-(-x), collapsed by the parser into one node over x: x taken as a number.</summary>
+	/// <summary>-(-x), collapsed by the parser into one node over x: x taken as a number; its text and tokens are both minus signs.</summary>
 	internal sealed class DoubleNegationNode : UnaryNode
 	{
 		internal DoubleNegationNode(Formula2 operand) : base(儍.쀉.쳃, operand) { }
 		protected override double Apply(double value) { return value; }
 		protected override UnaryNode Create(Formula2 operand) { return new DoubleNegationNode(operand); }
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text) { text.삾('-'); base.AppendText(ref state, tail, ref text); }
+		internal override void EmitToken(ref CalcEngine.CalcContext state) { base.EmitToken(ref state); base.EmitToken(ref state); }
 	}
 
 	/// <summary>Unary plus: x taken as a number.</summary>

@@ -103,4 +103,15 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(true, cells["B4"].Value);
 		Assert.Equal(4.0, cells["B5"].Value);
 	}
+
+	// The parser makes one node of two minus signs; its text keeps both.
+	[Fact]
+	public void ADoubleMinusReadsBackAsSet()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = "3";
+		cells["B1"].Formula = "=1*--A1";
+		Assert.Equal(3.0, cells["B1"].Value);
+		Assert.Equal("=1*--A1", cells["B1"].Formula);
+	}
 }
