@@ -212,7 +212,9 @@ internal partial class 壔
 	/// <summary>
 	/// Spaces or line breaks around an operand (space attribute: count in the high byte, kind in the
 	/// low byte). Text: kinds 4/5 (before a closing parenthesis) after the operand's text, before its
-	/// last ")" when it ends with one; the other kinds before the operand's text (guesses from the
+	/// last ")" when it ends with one; kinds 0/1 over a binary operator, which the parser wraps in
+	/// the spaces it read before the operator (CalcEngine.ParseLevel), before the operator's symbol;
+	/// the other kinds before the operand's text (guesses from the
 	/// file format's kinds: 0/2/4/6 spaces, 1/3/5 line breaks). Tokens: the attribute token (Attr,
 	/// option 0x40, the 16-bit spacing) stands before the token it belongs to: after the operand's
 	/// own operands (as the operand's tail, 庢), or for kinds 4/5 after the whole operand, as the
@@ -251,6 +253,15 @@ internal partial class 壔
 					text.식(written);
 					AppendSpacing(ref text);
 				}
+				return;
+			}
+			int code = (int)operand.턁();
+			if (Kind <= 1 && operand.ChildCount() == 2 && OperatorSymbol(ref state, code) != null)
+			{
+				operand.妉(0).AppendText(ref state, null, ref text);
+				AppendSpacing(ref text);
+				text.식(OperatorSymbol(ref state, code));
+				operand.妉(1).AppendText(ref state, null, ref text);
 				return;
 			}
 			AppendSpacing(ref text);

@@ -114,4 +114,14 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(3.0, cells["B1"].Value);
 		Assert.Equal("=1*--A1", cells["B1"].Formula);
 	}
+
+	// Spaces typed before an operator read back before its symbol.
+	[Fact]
+	public void SpacesAroundAnOperatorReadBackWhereTheyWereTyped()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B1"].Formula = "=A1 + 1";
+		Assert.Equal("=A1 + 1", cells["B1"].Formula);
+		Assert.Equal(1.0, cells["B1"].Value);
+	}
 }
