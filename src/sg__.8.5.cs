@@ -838,6 +838,10 @@ internal partial class 壔
 			{
 				dji[choice].Calc(ref state, result);
 			}
+			else
+			{
+				result.SetErrorFrom(ref state);
+			}
 		}
 		
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
@@ -970,6 +974,11 @@ internal partial class 壔
 			if (!state.HasError)
 			{
 				dji[choice].矰(ref state);
+			}
+			else
+			{
+				// The selector's error is the cell's (V1's writers take the state's error and clear it).
+				state.WriteError();
 			}
 		}
 		

@@ -124,4 +124,19 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal("=A1 + 1", cells["B1"].Formula);
 		Assert.Equal(1.0, cells["B1"].Value);
 	}
+
+	// CHOOSE with an index past its values gives #VALUE!, and the error stays in its own cell.
+	[Fact]
+	public void ChooseOutOfRangeGivesValueErrorToItsCellOnly()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 4;
+		cells["B1"].Formula = "=CHOOSE(A1,1,2)";
+		cells["B2"].Formula = "=A1+1";
+		cells["B3"].Formula = "=ISERROR(CHOOSE(A1,1,2))";
+		cells["A1"].Value = 5;
+		Assert.Equal(ValueError.Value, cells["B1"].Value);
+		Assert.Equal(6.0, cells["B2"].Value);
+		Assert.Equal(true, cells["B3"].Value);
+	}
 }
