@@ -181,7 +181,7 @@ internal sealed partial class CalcEngine : 鲴 {
         /// index from the cache means no match; otherwise the result is relative to StartRow.
         /// </summary>
         private int CachedMatch(壔.凇 lookupValue, CellColumn cache) {
-            int index = ((壔.匬)lookupValue).짯() ? cache.FindMatch(ref this, lookupValue) : ((壔.匬)lookupValue).쵸() ? cache.FindValue(ref this, lookupValue.dno) : cache.FindMatch(ref this, lookupValue);
+            int index = ((壔.匬)lookupValue).짯() ? cache.FindMatch(ref this, ref lookupValue.dnp) : ((壔.匬)lookupValue).쵸() ? cache.FindValue(ref this, lookupValue.dno) : cache.FindMatch(ref this, lookupValue);
             if (index >= 0) {
                 lastError = SpreadsheetGear.ValueError.None;
                 return index - StartRow;

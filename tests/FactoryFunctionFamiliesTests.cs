@@ -139,4 +139,19 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(6.0, cells["B2"].Value);
 		Assert.Equal(true, cells["B3"].Value);
 	}
+
+	// An exact MATCH or VLOOKUP of a text in a column takes * and ? as wildcards.
+	[Fact]
+	public void AnExactLookupOfTextInAColumnTakesWildcards()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = "apple";
+		cells["A2"].Value = "cherry";
+		cells["B1"].Value = 1;
+		cells["B2"].Value = 2;
+		cells["C1"].Formula = "=MATCH(\"ch*\",A1:A2,0)";
+		cells["C2"].Formula = "=VLOOKUP(\"?pple\",A1:B2,2,FALSE)";
+		Assert.Equal(2.0, cells["C1"].Value);
+		Assert.Equal(1.0, cells["C2"].Value);
+	}
 }
