@@ -40,4 +40,118 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(true, cells["A10"].Value);
 		Assert.Equal("10131", cells["A11"].Value);
 	}
+
+	// PERCENTRANK ends a statistics scope it never began (first commit's PercentRankFunction).
+	[Fact]
+	public void PercentRankGivesTheRankOfAValueAmongTheNumbers()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		for (int i = 1; i <= 5; i++)
+		{
+			cells[i - 1, 0].Value = i;
+		}
+		cells["B1"].Formula = "=PERCENTRANK(A1:A5,2.5)";
+		Assert.Equal(0.375, cells["B1"].Value);
+	}
+
+	// PERCENTRANK's search reads the numbers in ascending order, whatever order the cells hold.
+	[Fact]
+	public void PercentRankOverUnsortedNumbers()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		int[] numbers = { 5, 1, 4, 2, 3 };
+		for (int i = 0; i < numbers.Length; i++)
+		{
+			cells[i, 0].Value = numbers[i];
+		}
+		cells["B1"].Formula = "=PERCENTRANK(A1:A5,3.5)";
+		Assert.Equal(0.625, cells["B1"].Value);
+	}
+
+	// RANK collects its numbers (the first commit's readable half of the class) and sorts them before its search.
+	[Fact]
+	public void RankGivesThePlaceOfANumberInUnsortedNumbers()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		int[] numbers = { 5, 1, 4, 2, 3 };
+		for (int i = 0; i < numbers.Length; i++)
+		{
+			cells[i, 0].Value = numbers[i];
+		}
+		cells["B1"].Formula = "=RANK(4,A1:A5)";
+		cells["B2"].Formula = "=RANK(4,A1:A5,1)";
+		Assert.Equal(2.0, cells["B1"].Value);
+		Assert.Equal(4.0, cells["B2"].Value);
+	}
+
+	// A logical in a cell is left out of SUM, COUNT and AVERAGE, and counted by AND, COUNTA and
+	// AVERAGEA; a logical given as the argument itself counts as 1.
+	[Fact]
+	public void ALogicalOfACellCountsOnlyWhereTheFunctionCountsLogicals()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = true;
+		cells["A2"].Value = 3;
+		cells["B1"].Formula = "=SUM(A1:A2)";
+		cells["B2"].Formula = "=COUNT(A1:A2)+COUNTA(A1:A2)";
+		cells["B3"].Formula = "=AVERAGE(A1:A2)+AVERAGEA(A1:A2)";
+		cells["B4"].Formula = "=AND(A1)";
+		cells["B5"].Formula = "=SUM(TRUE,A1,A2)";
+		Assert.Equal(3.0, cells["B1"].Value);
+		Assert.Equal(3.0, cells["B2"].Value);
+		Assert.Equal(5.0, cells["B3"].Value);
+		Assert.Equal(true, cells["B4"].Value);
+		Assert.Equal(4.0, cells["B5"].Value);
+	}
+
+	// The parser makes one node of two minus signs; its text keeps both.
+	[Fact]
+	public void ADoubleMinusReadsBackAsSet()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = "3";
+		cells["B1"].Formula = "=1*--A1";
+		Assert.Equal(3.0, cells["B1"].Value);
+		Assert.Equal("=1*--A1", cells["B1"].Formula);
+	}
+
+	// Spaces typed before an operator read back before its symbol.
+	[Fact]
+	public void SpacesAroundAnOperatorReadBackWhereTheyWereTyped()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B1"].Formula = "=A1 + 1";
+		Assert.Equal("=A1 + 1", cells["B1"].Formula);
+		Assert.Equal(1.0, cells["B1"].Value);
+	}
+
+	// CHOOSE with an index past its values gives #VALUE!, and the error stays in its own cell.
+	[Fact]
+	public void ChooseOutOfRangeGivesValueErrorToItsCellOnly()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 4;
+		cells["B1"].Formula = "=CHOOSE(A1,1,2)";
+		cells["B2"].Formula = "=A1+1";
+		cells["B3"].Formula = "=ISERROR(CHOOSE(A1,1,2))";
+		cells["A1"].Value = 5;
+		Assert.Equal(ValueError.Value, cells["B1"].Value);
+		Assert.Equal(6.0, cells["B2"].Value);
+		Assert.Equal(true, cells["B3"].Value);
+	}
+
+	// An exact MATCH or VLOOKUP of a text in a column takes * and ? as wildcards.
+	[Fact]
+	public void AnExactLookupOfTextInAColumnTakesWildcards()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = "apple";
+		cells["A2"].Value = "cherry";
+		cells["B1"].Value = 1;
+		cells["B2"].Value = 2;
+		cells["C1"].Formula = "=MATCH(\"ch*\",A1:A2,0)";
+		cells["C2"].Formula = "=VLOOKUP(\"?pple\",A1:B2,2,FALSE)";
+		Assert.Equal(2.0, cells["C1"].Value);
+		Assert.Equal(1.0, cells["C2"].Value);
+	}
 }
