@@ -1818,7 +1818,7 @@ double value = 0;
 if
 (
 valueParser.
-TryParseNumber
+TryParseNumberRoundTrip
 (
 ref value
 )
