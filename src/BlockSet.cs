@@ -325,10 +325,13 @@ internal struct BlockSet
 		뽔(first, last, bits, set);
 	}
 
-	/// <summary>Puts the bits of mask in first..last to those of bits.</summary>
+	/// <summary>
+	/// Keeps the bits of mask in first..last and adds those of bits, as the callers set the
+	/// default (GetDefault() &amp; mask | bits).
+	/// </summary>
 	internal void SetBits(int first, int last, int mask, int bits)
 	{
-		쀉(first, last, ~mask, bits & mask);
+		쀉(first, last, mask, bits);
 	}
 
 	internal void SetRange(int first, int last, int value)
