@@ -136,6 +136,16 @@ internal partial class 壔
 		{
 			text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
 		}
+
+		/// <summary>The token and the area's eight bytes, which the token reader skips, as zeros.</summary>
+		internal override void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			state.emitter.WriteToken(턁());
+			state.emitter.WriteUInt16(0);
+			state.emitter.WriteUInt16(0);
+			state.emitter.WriteUInt16(0);
+			state.emitter.WriteUInt16(0);
+		}
 	}
 
 	/// <summary>A deleted cell: #REF! in the context's culture.</summary>
@@ -144,6 +154,14 @@ internal partial class 壔
 		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
 		{
 			text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
+		}
+
+		/// <summary>The token and the cell's four bytes, which the token reader skips, as zeros.</summary>
+		internal override void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			state.emitter.WriteToken(턁());
+			state.emitter.WriteUInt16(0);
+			state.emitter.WriteUInt16(0);
 		}
 	}
 
@@ -155,6 +173,15 @@ internal partial class 壔
 			externalSheet.쐲(ref state, ref text);
 			text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
 		}
+
+		/// <summary>The token, the sheet entry and the cell's four bytes, which the token reader skips, as zeros.</summary>
+		internal override void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			state.emitter.WriteToken(턁());
+			state.emitter.뽔(externalSheet);
+			state.emitter.WriteUInt16(0);
+			state.emitter.WriteUInt16(0);
+		}
 	}
 
 	/// <summary>A deleted area through an external sheet entry: the entry's part, then #REF!.</summary>
@@ -164,6 +191,17 @@ internal partial class 壔
 		{
 			externalSheet.쐲(ref state, ref text);
 			text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
+		}
+
+		/// <summary>The token, the sheet entry and the area's eight bytes, which the token reader skips, as zeros.</summary>
+		internal override void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			state.emitter.WriteToken(턁());
+			state.emitter.뽔(externalSheet);
+			state.emitter.WriteUInt16(0);
+			state.emitter.WriteUInt16(0);
+			state.emitter.WriteUInt16(0);
+			state.emitter.WriteUInt16(0);
 		}
 	}
 
