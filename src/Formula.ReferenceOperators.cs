@@ -26,6 +26,26 @@ internal partial class 壔
 		protected abstract ReferenceOperatorNode Create(Formula2 left, Formula2 right);
 
 		/// <summary>
+		/// The operator's token (tIsect, tUnion or tRange), from which the token reader makes the
+		/// node; the node's own code is the Mem token of its subexpression.
+		/// </summary>
+		protected abstract 儍.쀉 OperatorToken();
+
+		/// <summary>The operands with the operator's symbol between them, as a binary operator is written.</summary>
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			left.AppendText(ref state, null, ref text);
+			text.식(OperatorSymbol(ref state, (int)OperatorToken()));
+			right.AppendText(ref state, null, ref text);
+		}
+
+		/// <summary>The operator's token after the operands' (the token reader takes the Mem token as optional).</summary>
+		internal override void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			state.emitter.WriteToken(OperatorToken());
+		}
+
+		/// <summary>
 		/// Evaluates an operand to an area of cells: an error operand, an operand that is no
 		/// reference (#VALUE!) or one on other cells than the first operand's (#VALUE!) puts the
 		/// error in target and gives false.
@@ -142,6 +162,11 @@ internal partial class 壔
 		{
 			return new OffsetNode(턁(), left, right);
 		}
+
+		protected override 儍.쀉 OperatorToken()
+		{
+			return 儍.쀉.짯;
+		}
 	}
 
 	/// <summary>The range operator (:): the smallest area that holds both.</summary>
@@ -161,6 +186,11 @@ internal partial class 壔
 		protected override ReferenceOperatorNode Create(Formula2 left, Formula2 right)
 		{
 			return new RangeNode(턁(), left, right);
+		}
+
+		protected override 儍.쀉 OperatorToken()
+		{
+			return 儍.쀉.쭙;
 		}
 	}
 
@@ -196,6 +226,11 @@ internal partial class 壔
 		protected override ReferenceOperatorNode Create(Formula2 left, Formula2 right)
 		{
 			return new UnionNode(턁(), left, right);
+		}
+
+		protected override 儍.쀉 OperatorToken()
+		{
+			return 儍.쀉.쪤;
 		}
 	}
 }

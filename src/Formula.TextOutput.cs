@@ -46,7 +46,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The symbol of a binary operator code (0x03 to 0x11), or null.</summary>
-		private static string OperatorSymbol(ref CalcEngine.CalcContext state, int code)
+		protected static string OperatorSymbol(ref CalcEngine.CalcContext state, int code)
 		{
 			switch (code)
 			{
