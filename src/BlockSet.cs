@@ -325,7 +325,10 @@ internal struct BlockSet
 		뽔(first, last, bits, set);
 	}
 
-	/// <summary>Keeps the bits of mask in first..last and sets those of bits (mask clears the rest).</summary>
+	/// <summary>
+	/// Keeps the bits of mask in first..last and adds those of bits, as the callers set the
+	/// default (GetDefault() &amp; mask | bits).
+	/// </summary>
 	internal void SetBits(int first, int last, int mask, int bits)
 	{
 		쀉(first, last, mask, bits);
