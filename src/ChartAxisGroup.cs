@@ -592,11 +592,11 @@ internal class ChartAxisGroup
             switch (scaleKind)
             {
                 case 鐽.뽔:
-                    axis.GetOptions().SetCategoryType(CategoryType.CategoryScale);
+                    axis.GetOptions().ApplyCategoryType(CategoryType.CategoryScale);
                     break;
 
                 case 鐽.삾:
-                    axis.GetOptions().SetCategoryType(CategoryType.TimeScale);
+                    axis.GetOptions().ApplyCategoryType(CategoryType.TimeScale);
                     break;
 
                 case 鐽.쀉:

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using SpreadsheetGear;
+using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
 using Xunit;
 
@@ -60,6 +62,34 @@ public class FactoryShapesTests
 		Assert.Equal(110, group.Height, 1);
 		Assert.Equal(1, sheet.Shapes.Count);
 		Assert.Same(group, sheet.Shapes[group.Name]);
+	}
+
+	[Fact]
+	public void ASurfaceChartSavedAsAPackageOpensWithItsTypeAndSeries()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:C3"].Value = new object[,] { { 1.0, 4.0, 2.0 }, { 2.0, 5.0, 3.0 }, { 3.0, 6.0, 1.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:C3"], RowCol.Columns);
+		chart.ChartType = ChartType.Surface;
+		IChart opened = SavedAndOpened(sheet).Shapes[0].Chart;
+		Assert.Equal(ChartType.Surface, opened.ChartType);
+		Assert.Equal(3, opened.SeriesCollection.Count);
+		Assert.Equal("=Sheet1!$C$1:$C$3", (string)opened.SeriesCollection[2].Values);
+	}
+
+	private static IWorksheet SavedAndOpened(IWorksheet sheet)
+	{
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			return Factory.GetWorkbook(path).Worksheets[0];
+		}
+		finally
+		{
+			File.Delete(path);
+		}
 	}
 
 	// A 1x1 grey PNG: signature, IHDR, IDAT (zlib stored block) and IEND, each chunk with its CRC.
