@@ -396,7 +396,9 @@ internal class ChartConverter
       AxisType axisType = this.GetAxisType();
       if (axisType == AxisType.Category || axisType == AxisType.Value)
       {
-        ChartAxis.AxisOptions options = this.axis.GetOptions();
+        // c:crosses and c:crossesAt of this axis tell where the crossing axis meets it: the
+        // crossing axis's options hold them (as the writer reads them, as for crossBetween).
+        ChartAxis.AxisOptions options = this.axis.GetCrossingAxis().GetOptions();
         if ((this.flags & ChartConverter.AxisAdapter.AxisFlags.Visible) != ChartConverter.AxisAdapter.AxisFlags.None)
           this.axis.SetVisible(this.visible);
         // CrossesAt is applied before Crosses, so when both are present the crossing mode is
@@ -406,7 +408,7 @@ internal class ChartConverter
         if ((this.flags & ChartConverter.AxisAdapter.AxisFlags.Crosses) != ChartConverter.AxisAdapter.AxisFlags.None)
           options.SetCrosses(this.crosses);
         if ((this.flags & ChartConverter.AxisAdapter.AxisFlags.CrossBetween) != ChartConverter.AxisAdapter.AxisFlags.None)
-          this.axis.GetCrossingAxis().GetOptions().SetCrossBetween(this.crossBetween);
+          options.SetCrossBetween(this.crossBetween);
       }
       if (this.title == null)
         return;

@@ -78,6 +78,21 @@ public class FactoryShapesTests
 		Assert.Equal("=Sheet1!$C$1:$C$3", (string)opened.SeriesCollection[2].Values);
 	}
 
+	[Fact]
+	public void WhereTheAxesCrossIsKeptThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:A3"].Value = new object[,] { { 1.0 }, { 2.0 }, { 3.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.Axes[AxisType.Value].CrossesAt = 2.5;
+		chart.Axes[AxisType.Category].Crosses = AxisCrosses.Maximum;
+		IAxes opened = SavedAndOpened(sheet).Shapes[0].Chart.Axes;
+		Assert.Equal(AxisCrosses.Custom, opened[AxisType.Value].Crosses);
+		Assert.Equal(2.5, opened[AxisType.Value].CrossesAt);
+		Assert.Equal(AxisCrosses.Maximum, opened[AxisType.Category].Crosses);
+	}
+
 	private static IWorksheet SavedAndOpened(IWorksheet sheet)
 	{
 		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
