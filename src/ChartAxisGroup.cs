@@ -215,12 +215,19 @@ internal class ChartAxisGroup
         bool hasSeries = usage.뽔(AxisType.Series, false);
         bool requiresCategory = usage.숨();
 
+        // As WriteRecords: the secondary group writes its value axis before its category axis,
+        // the order in which ReadAxisXml takes a secondary group's axes.
+        if (GetIndex() == 1 && hasValue)
+        {
+            _valueAxis.Write(writer);
+        }
+
         if (hasCategory | requiresCategory)
         {
             _categoryAxis.Write(writer);
         }
 
-        if (hasValue)
+        if (GetIndex() != 1 && hasValue)
         {
             _valueAxis.Write(writer);
         }

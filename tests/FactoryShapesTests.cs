@@ -93,6 +93,26 @@ public class FactoryShapesTests
 		Assert.Equal(AxisCrosses.Maximum, opened[AxisType.Category].Crosses);
 	}
 
+	[Fact]
+	public void AColumnChartWithALineOnASecondaryAxisKeepsItsScaleThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:B3"].Value = new object[,] { { 1.0, 40.0 }, { 2.0, 45.0 }, { 3.0, 30.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:B3"], RowCol.Columns);
+		chart.ChartType = ChartType.ColumnClustered;
+		chart.SeriesCollection[1].ChartType = ChartType.Line;
+		chart.SeriesCollection[1].AxisGroup = AxisGroup.Secondary;
+		chart.Axes[AxisType.Value, AxisGroup.Secondary].MaximumScale = 60;
+		IChart opened = SavedAndOpened(sheet).Shapes[0].Chart;
+		Assert.Equal(ChartType.Line, opened.SeriesCollection[1].ChartType);
+		Assert.Equal(AxisGroup.Secondary, opened.SeriesCollection[1].AxisGroup);
+		IAxis secondary = opened.Axes[AxisType.Value, AxisGroup.Secondary];
+		Assert.False(secondary.MaximumScaleIsAuto);
+		Assert.Equal(60, secondary.MaximumScale);
+		Assert.True(opened.Axes[AxisType.Value].MaximumScaleIsAuto);
+	}
+
 	private static IWorksheet SavedAndOpened(IWorksheet sheet)
 	{
 		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
