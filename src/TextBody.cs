@@ -1260,7 +1260,7 @@ internal class TextBody : Cell
 					if (runEnd > start)
 					{
 						writer.WriteStartElement("a", "t", OpenXmlPackage.DrawingNamespace);
-						writer.WriteBuffer(ref text, start, runEnd - start);
+						writer.WriteContent(ref text, start, runEnd - start);
 						start = runEnd;
 						writer.WriteEndElement();
 					}

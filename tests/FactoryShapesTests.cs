@@ -113,6 +113,21 @@ public class FactoryShapesTests
 		Assert.True(opened.Axes[AxisType.Value].MaximumScaleIsAuto);
 	}
 
+	[Fact]
+	public void ASpaceFormattedApartInATextBoxIsKeptThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape box = sheet.Shapes.AddTextBox(10, 20, 200, 50);
+		box.TextFrame.Characters.Text = "Net Sales";
+		box.TextFrame.GetCharacters(0, 3).Font.Bold = true;
+		box.TextFrame.GetCharacters(4, 5).Font.Italic = true;
+		ITextFrame opened = SavedAndOpened(sheet).Shapes[box.Name].TextFrame;
+		Assert.Equal("Net Sales", opened.Characters.Text);
+		Assert.True(opened.GetCharacters(0, 3).Font.Bold);
+		Assert.False(opened.GetCharacters(3, 1).Font.Bold);
+		Assert.True(opened.GetCharacters(4, 5).Font.Italic);
+	}
+
 	private static IWorksheet SavedAndOpened(IWorksheet sheet)
 	{
 		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
