@@ -490,7 +490,7 @@ internal partial class ShapeFactory
         if (!this.HasGroupBuilder())
         {
           this.ShapeLockCache = new ShapeImpl.OverlapGroup.GroupBuilder(this);
-          this.ShapeLockCache.뽔();
+          this.ShapeLockCache.Build();
         }
         return this.ShapeLockCache;
       }

@@ -128,6 +128,19 @@ public class FactoryShapesTests
 		Assert.True(opened.GetCharacters(4, 5).Font.Italic);
 	}
 
+	[Fact]
+	public void OptionButtonsShareTheirLinkedCellWhichHoldsTheCheckedOnesPlace()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape first = sheet.Shapes.AddFormControl(FormControlType.OptionButton, 10, 20, 80, 20);
+		IShape second = sheet.Shapes.AddFormControl(FormControlType.OptionButton, 10, 50, 80, 20);
+		first.ControlFormat.LinkedCell = "$E$1";
+		second.ControlFormat.Value = 1;
+		Assert.Equal(2.0, sheet.Cells["E1"].Value);
+		Assert.Equal(0, first.ControlFormat.Value);
+		Assert.Equal("$E$1", second.ControlFormat.LinkedCell);
+	}
+
 	private static IWorksheet SavedAndOpened(IWorksheet sheet)
 	{
 		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
