@@ -300,7 +300,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
             angle = 45;
             break;
           }
-          case GradientStyleFlags.Vertical: {
+          case GradientStyleFlags.Horizontal: {
             angle = 90;
             break;
           }

@@ -141,6 +141,16 @@ public class FactoryShapesTests
 		Assert.Equal("$E$1", second.ControlFormat.LinkedCell);
 	}
 
+	[Fact]
+	public void AHorizontalGradientReadsBackAsHorizontalBeforeAndAfterAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape shape = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50);
+		shape.Fill.TwoColorGradient(GradientStyle.HorizontalFromBottom);
+		Assert.Equal(GradientStyle.HorizontalFromBottom, shape.Fill.GradientStyle);
+		Assert.Equal(GradientStyle.HorizontalFromBottom, SavedAndOpened(sheet).Shapes[shape.Name].Fill.GradientStyle);
+	}
+
 	private static IWorksheet SavedAndOpened(IWorksheet sheet)
 	{
 		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
