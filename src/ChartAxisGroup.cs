@@ -161,7 +161,8 @@ internal class ChartAxisGroup
     /// <summary>
     /// Writes the axes present in this group's usage. A category axis is also written when the
     /// usage requires one. Group 0 writes category, value, series; group 1 writes value before
-    /// category and never a series axis. Other indexes write nothing.
+    /// category and never a series axis; then the titles of the axes written. Other indexes write
+    /// nothing.
     /// </summary>
     internal void WriteRecords(BiffRecordStream writer)
     {
@@ -203,6 +204,26 @@ internal class ChartAxisGroup
                     _categoryAxis.SaveRecords(writer);
                 }
                 break;
+
+            default:
+                return;
+        }
+
+        // The axis titles follow the group's axes, where the reader takes a title's ObjectLink
+        // for this group's axis.
+        if (writeCategory)
+        {
+            _categoryAxis.SaveTitle(writer);
+        }
+
+        if (hasValue)
+        {
+            _valueAxis.SaveTitle(writer);
+        }
+
+        if (hasSeries && GetIndex() == 0)
+        {
+            _seriesAxis.SaveTitle(writer);
         }
     }
 

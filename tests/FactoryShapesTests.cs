@@ -151,6 +151,31 @@ public class FactoryShapesTests
 		Assert.Equal(GradientStyle.HorizontalFromBottom, SavedAndOpened(sheet).Shapes[shape.Name].Fill.GradientStyle);
 	}
 
+	[Fact]
+	public void AxisTitlesAreKeptThroughAnXlsSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:A3"].Value = new object[,] { { 1.0 }, { 2.0 }, { 3.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.Axes[AxisType.Value].HasTitle = true;
+		chart.Axes[AxisType.Value].AxisTitle.Text = "Amount";
+		chart.Axes[AxisType.Category].HasTitle = true;
+		chart.Axes[AxisType.Category].AxisTitle.Text = "Month";
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.Excel8);
+			IAxes opened = Factory.GetWorkbook(path).Worksheets[0].Shapes[0].Chart.Axes;
+			Assert.Equal("Amount", opened[AxisType.Value].AxisTitle.Text);
+			Assert.Equal("Month", opened[AxisType.Category].AxisTitle.Text);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
 	private static IWorksheet SavedAndOpened(IWorksheet sheet)
 	{
 		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
