@@ -161,7 +161,8 @@ internal class ChartAxisGroup
     /// <summary>
     /// Writes the axes present in this group's usage. A category axis is also written when the
     /// usage requires one. Group 0 writes category, value, series; group 1 writes value before
-    /// category and never a series axis. Other indexes write nothing.
+    /// category and never a series axis; then the titles of the axes written. Other indexes write
+    /// nothing.
     /// </summary>
     internal void WriteRecords(BiffRecordStream writer)
     {
@@ -203,6 +204,26 @@ internal class ChartAxisGroup
                     _categoryAxis.SaveRecords(writer);
                 }
                 break;
+
+            default:
+                return;
+        }
+
+        // The axis titles follow the group's axes, where the reader takes a title's ObjectLink
+        // for this group's axis.
+        if (writeCategory)
+        {
+            _categoryAxis.SaveTitle(writer);
+        }
+
+        if (hasValue)
+        {
+            _valueAxis.SaveTitle(writer);
+        }
+
+        if (hasSeries && GetIndex() == 0)
+        {
+            _seriesAxis.SaveTitle(writer);
         }
     }
 
@@ -215,12 +236,19 @@ internal class ChartAxisGroup
         bool hasSeries = usage.뽔(AxisType.Series, false);
         bool requiresCategory = usage.숨();
 
+        // As WriteRecords: the secondary group writes its value axis before its category axis,
+        // the order in which ReadAxisXml takes a secondary group's axes.
+        if (GetIndex() == 1 && hasValue)
+        {
+            _valueAxis.Write(writer);
+        }
+
         if (hasCategory | requiresCategory)
         {
             _categoryAxis.Write(writer);
         }
 
-        if (hasValue)
+        if (GetIndex() != 1 && hasValue)
         {
             _valueAxis.Write(writer);
         }
@@ -592,11 +620,11 @@ internal class ChartAxisGroup
             switch (scaleKind)
             {
                 case 鐽.뽔:
-                    axis.GetOptions().SetCategoryType(CategoryType.CategoryScale);
+                    axis.GetOptions().ApplyCategoryType(CategoryType.CategoryScale);
                     break;
 
                 case 鐽.삾:
-                    axis.GetOptions().SetCategoryType(CategoryType.TimeScale);
+                    axis.GetOptions().ApplyCategoryType(CategoryType.TimeScale);
                     break;
 
                 case 鐽.쀉:

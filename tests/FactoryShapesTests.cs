@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using SpreadsheetGear;
+using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
 using Xunit;
 
@@ -60,6 +62,132 @@ public class FactoryShapesTests
 		Assert.Equal(110, group.Height, 1);
 		Assert.Equal(1, sheet.Shapes.Count);
 		Assert.Same(group, sheet.Shapes[group.Name]);
+	}
+
+	[Fact]
+	public void ASurfaceChartSavedAsAPackageOpensWithItsTypeAndSeries()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:C3"].Value = new object[,] { { 1.0, 4.0, 2.0 }, { 2.0, 5.0, 3.0 }, { 3.0, 6.0, 1.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:C3"], RowCol.Columns);
+		chart.ChartType = ChartType.Surface;
+		IChart opened = SavedAndOpened(sheet).Shapes[0].Chart;
+		Assert.Equal(ChartType.Surface, opened.ChartType);
+		Assert.Equal(3, opened.SeriesCollection.Count);
+		Assert.Equal("=Sheet1!$C$1:$C$3", (string)opened.SeriesCollection[2].Values);
+	}
+
+	[Fact]
+	public void WhereTheAxesCrossIsKeptThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:A3"].Value = new object[,] { { 1.0 }, { 2.0 }, { 3.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.Axes[AxisType.Value].CrossesAt = 2.5;
+		chart.Axes[AxisType.Category].Crosses = AxisCrosses.Maximum;
+		IAxes opened = SavedAndOpened(sheet).Shapes[0].Chart.Axes;
+		Assert.Equal(AxisCrosses.Custom, opened[AxisType.Value].Crosses);
+		Assert.Equal(2.5, opened[AxisType.Value].CrossesAt);
+		Assert.Equal(AxisCrosses.Maximum, opened[AxisType.Category].Crosses);
+	}
+
+	[Fact]
+	public void AColumnChartWithALineOnASecondaryAxisKeepsItsScaleThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:B3"].Value = new object[,] { { 1.0, 40.0 }, { 2.0, 45.0 }, { 3.0, 30.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:B3"], RowCol.Columns);
+		chart.ChartType = ChartType.ColumnClustered;
+		chart.SeriesCollection[1].ChartType = ChartType.Line;
+		chart.SeriesCollection[1].AxisGroup = AxisGroup.Secondary;
+		chart.Axes[AxisType.Value, AxisGroup.Secondary].MaximumScale = 60;
+		IChart opened = SavedAndOpened(sheet).Shapes[0].Chart;
+		Assert.Equal(ChartType.Line, opened.SeriesCollection[1].ChartType);
+		Assert.Equal(AxisGroup.Secondary, opened.SeriesCollection[1].AxisGroup);
+		IAxis secondary = opened.Axes[AxisType.Value, AxisGroup.Secondary];
+		Assert.False(secondary.MaximumScaleIsAuto);
+		Assert.Equal(60, secondary.MaximumScale);
+		Assert.True(opened.Axes[AxisType.Value].MaximumScaleIsAuto);
+	}
+
+	[Fact]
+	public void ASpaceFormattedApartInATextBoxIsKeptThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape box = sheet.Shapes.AddTextBox(10, 20, 200, 50);
+		box.TextFrame.Characters.Text = "Net Sales";
+		box.TextFrame.GetCharacters(0, 3).Font.Bold = true;
+		box.TextFrame.GetCharacters(4, 5).Font.Italic = true;
+		ITextFrame opened = SavedAndOpened(sheet).Shapes[box.Name].TextFrame;
+		Assert.Equal("Net Sales", opened.Characters.Text);
+		Assert.True(opened.GetCharacters(0, 3).Font.Bold);
+		Assert.False(opened.GetCharacters(3, 1).Font.Bold);
+		Assert.True(opened.GetCharacters(4, 5).Font.Italic);
+	}
+
+	[Fact]
+	public void OptionButtonsShareTheirLinkedCellWhichHoldsTheCheckedOnesPlace()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape first = sheet.Shapes.AddFormControl(FormControlType.OptionButton, 10, 20, 80, 20);
+		IShape second = sheet.Shapes.AddFormControl(FormControlType.OptionButton, 10, 50, 80, 20);
+		first.ControlFormat.LinkedCell = "$E$1";
+		second.ControlFormat.Value = 1;
+		Assert.Equal(2.0, sheet.Cells["E1"].Value);
+		Assert.Equal(0, first.ControlFormat.Value);
+		Assert.Equal("$E$1", second.ControlFormat.LinkedCell);
+	}
+
+	[Fact]
+	public void AHorizontalGradientReadsBackAsHorizontalBeforeAndAfterAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape shape = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50);
+		shape.Fill.TwoColorGradient(GradientStyle.HorizontalFromBottom);
+		Assert.Equal(GradientStyle.HorizontalFromBottom, shape.Fill.GradientStyle);
+		Assert.Equal(GradientStyle.HorizontalFromBottom, SavedAndOpened(sheet).Shapes[shape.Name].Fill.GradientStyle);
+	}
+
+	[Fact]
+	public void AxisTitlesAreKeptThroughAnXlsSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:A3"].Value = new object[,] { { 1.0 }, { 2.0 }, { 3.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.Axes[AxisType.Value].HasTitle = true;
+		chart.Axes[AxisType.Value].AxisTitle.Text = "Amount";
+		chart.Axes[AxisType.Category].HasTitle = true;
+		chart.Axes[AxisType.Category].AxisTitle.Text = "Month";
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.Excel8);
+			IAxes opened = Factory.GetWorkbook(path).Worksheets[0].Shapes[0].Chart.Axes;
+			Assert.Equal("Amount", opened[AxisType.Value].AxisTitle.Text);
+			Assert.Equal("Month", opened[AxisType.Category].AxisTitle.Text);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	private static IWorksheet SavedAndOpened(IWorksheet sheet)
+	{
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			return Factory.GetWorkbook(path).Worksheets[0];
+		}
+		finally
+		{
+			File.Delete(path);
+		}
 	}
 
 	// A 1x1 grey PNG: signature, IHDR, IDAT (zlib stored block) and IEND, each chunk with its CRC.
