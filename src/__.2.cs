@@ -917,9 +917,11 @@ internal partial class CellColumn : 㡎 {
         }
         /// <summary>
         /// Takes the link out of its slot generation as its run joins the chain's main list
-        /// (CalcChain.Slot.Splice), where links carry Generation 255.
+        /// (CalcChain.Slot.Splice), where links carry Generation 255, and sets its pass count back
+        /// to 0, as MergeSlots does for the links already there (every link ends at level 0).
         /// </summary>
         internal void 쟐() {
+            this.SetLevel(0);
             Generation = 255;
         }
         /// <summary>Clears the dirty bit once the run has been recorded in its chain's slots.</summary>

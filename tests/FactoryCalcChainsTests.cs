@@ -120,4 +120,19 @@ public class FactoryCalcChainsTests
 		cells["C7"].Formula = "=A7+B7";
 		Assert.Equal(40.0, cells["C7"].Value);
 	}
+
+	[Fact]
+	public void ADependentFollowsACellThatTurnsFromAValueToAFormulaAndBackAgainAndAgain()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 1;
+		cells["C1"].Formula = "=A1*3";
+		for (int round = 1; round <= 8; round++)
+		{
+			cells["A1"].Formula = "=2+" + round;
+			Assert.Equal((2.0 + round) * 3, cells["C1"].Value);
+			cells["A1"].Value = round * 10;
+			Assert.Equal(round * 30.0, cells["C1"].Value);
+		}
+	}
 }
