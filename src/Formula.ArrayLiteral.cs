@@ -37,5 +37,103 @@ internal partial class 壔
 		internal override void 浕(CalcEngine owner)
 		{
 		}
+
+		/// <summary>
+		/// The items in braces, row by row, with the context's array column separator (줺)
+		/// between the items of a row and its row separator (종) between rows, as the Compiler
+		/// reads them; each item as its constant node writes it (an empty one as nothing).
+		/// </summary>
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			text.삾('{');
+			for (int row = 0; row < array.Rows; row++)
+			{
+				if (row != 0)
+				{
+					text.삾(state.DefaultContext.종());
+				}
+				for (int column = 0; column < array.Columns; column++)
+				{
+					if (column != 0)
+					{
+						text.삾(state.DefaultContext.줺());
+					}
+					匬 item = array.셳(column, row);
+					switch (item.GetKind())
+					{
+					case 匱.쀉:
+						text.AppendDouble(item.dno, 15, state.DefaultContext);
+						break;
+					case 匱.삾:
+						text.삾('"');
+						text.식(item.dnp.ToString().Replace("\"", "\"\""));
+						text.삾('"');
+						break;
+					case 匱.셳:
+						text.식(state.DefaultContext.뽔(item.dnn));
+						break;
+					case 匱.숨:
+						text.식(state.DefaultContext.ErrorText(item.큌()));
+						break;
+					}
+				}
+			}
+			text.삾('}');
+		}
+
+		/// <summary>
+		/// The token and its 7 unused bytes; the values go to the data that follows the tokens
+		/// (the context's opState) as the token reader (DependencyNode) and 剼 read them back: the
+		/// last column (a byte) and the last row (16 bits), then row by row, each row's items in
+		/// turn, a type byte and 8 bytes (a number, a logical or an error code in the first byte, nothing
+		/// when empty) or a text as a BIFF8 string.
+		/// </summary>
+		internal override void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			state.emitter.WriteToken(턁());
+			for (int i = 0; i < 7; i++)
+			{
+				state.emitter.WriteByte(0);
+			}
+			state.opState.WriteByte(array.Columns - 1);
+			state.opState.WriteUInt16(array.Rows - 1);
+			for (int row = 0; row < array.Rows; row++)
+			{
+				for (int column = 0; column < array.Columns; column++)
+				{
+					匬 item = array.셳(column, row);
+					int type;
+					int first = 0;
+					switch (item.GetKind())
+					{
+					case 匱.쀉:
+						state.opState.WriteByte(0x01);
+						state.opState.鳮(ref item.dno);
+						continue;
+					case 匱.삾:
+						state.opState.WriteByte(0x02);
+						state.opState.鳮(ref item.dnp, false);
+						continue;
+					case 匱.셳:
+						type = 0x04;
+						first = item.dnn ? 1 : 0;
+						break;
+					case 匱.숨:
+						type = 0x10;
+						first = (int)Worksheet.ToErrorCode(item.큌());
+						break;
+					default:
+						type = 0x00;
+						break;
+					}
+					state.opState.WriteByte(type);
+					state.opState.WriteByte(first);
+					for (int i = 1; i < 8; i++)
+					{
+						state.opState.WriteByte(0);
+					}
+				}
+			}
+		}
 	}
 }
