@@ -482,7 +482,8 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 	internal void CopyValue(ref EscapedNameBuffer buffer)
 	{
 		buffer.윛(0);
-		buffer.Append(GetReader().Value);
+		string text = GetReader().Value;
+		buffer.삾(text, 0, text.Length);
 	}
 
 	internal void TrimWhitespace(string text, ref int start, ref int length)
