@@ -6,7 +6,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 try {
                     // Only areas that span entire rows are reported. Any exception while resolving
                     // the name yields an empty string instead of propagating.
-                    SpreadsheetGear.IRange titles = this.worksheet.ParseRange(this.worksheet.cjn().ezm, SpreadsheetGear.ReferenceStyle.R1C1);
+                    SpreadsheetGear.IRange titles = this.worksheet.ParseRange(this.worksheet.cjn().ezm, SpreadsheetGear.ReferenceStyle.A1);
                     if (titles != null) {
                         System.Text.StringBuilder text = new System.Text.StringBuilder();
                         for (int i = 0; i < titles.AreaCount; i++) {
@@ -28,7 +28,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 this.CheckAccess();
                 SpreadsheetGear.IRange rows = null;
                 if (value != null && value.Length != 0) {
-                    rows = this.worksheet.ParseRange(value, SpreadsheetGear.ReferenceStyle.R1C1);
+                    rows = this.worksheet.ParseRange(value, SpreadsheetGear.ReferenceStyle.A1);
                     // Only a single area that is not made of whole columns is accepted.
                     if (rows == null || rows.AreaCount != 1 || rows.IsEntireColumns) {
                         throw new System.ArgumentException(string.Concat("Invalid print title rows: '", value, "'."));
@@ -54,7 +54,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 // A formula of just "=" means neither columns nor rows are set. In that case the
                 // name is deleted instead of stored.
                 if (formula.Length > 1) {
-                    this.worksheet.Names.Add(this.worksheet.cjn().ezm, formula.ToString(), SpreadsheetGear.ReferenceStyle.R1C1);
+                    this.worksheet.Names.Add(this.worksheet.cjn().ezm, formula.ToString(), SpreadsheetGear.ReferenceStyle.A1);
                     return;
                 }
                 SpreadsheetGear.IName name = this.worksheet.Names[this.worksheet.cjn().ezm];
