@@ -154,4 +154,15 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(2.0, cells["C1"].Value);
 		Assert.Equal(1.0, cells["C2"].Value);
 	}
+
+	// A formula whose value is empty (an empty cell, an omitted argument) gives 0.
+	[Fact]
+	public void AFormulaOfAnEmptyCellGivesZero()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B1"].Formula = "=A1";
+		cells["B2"].Formula = "=IF(TRUE,,1)";
+		Assert.Equal(0.0, cells["B1"].Value);
+		Assert.Equal(0.0, cells["B2"].Value);
+	}
 }
