@@ -122,6 +122,17 @@ internal partial class 壔
 			left.浕(owner);
 			right.浕(owner);
 		}
+
+		/// <summary>
+		/// The operands with the operator's symbol between them (Formula2.OperatorSymbol of the
+		/// token the parser made the node from, CalcEngine.ApplyBinary): its own code is the Mem token's.
+		/// </summary>
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			left.AppendText(ref state, null, ref text);
+			text.식(OperatorSymbol(ref state, (int)(this is OffsetNode ? 儍.쀉.짯 : this is UnionNode ? 儍.쀉.쪤 : 儍.쀉.쭙)));
+			right.AppendText(ref state, null, ref text);
+		}
 	}
 
 	/// <summary>The intersection operator (a space): the cells both areas hold.</summary>

@@ -165,4 +165,18 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(0.0, cells["B1"].Value);
 		Assert.Equal(0.0, cells["B2"].Value);
 	}
+
+	// The reference operators (intersection, union, range) read back as set.
+	[Fact]
+	public void ReferenceOperatorsReadBackAsSet()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		for (int i = 1; i <= 5; i++)
+		{
+			cells[i - 1, 0].Value = i;
+		}
+		cells["C1"].Formula = "=SUM(A1:A5 A3:B3,(A1,A2),A1:A2:A4)";
+		Assert.Equal(16.0, cells["C1"].Value);
+		Assert.Equal("=SUM(A1:A5 A3:B3,(A1,A2),A1:A2:A4)", cells["C1"].Formula);
+	}
 }
