@@ -37,5 +37,45 @@ internal partial class 壔
 		internal override void 浕(CalcEngine owner)
 		{
 		}
+
+		/// <summary>
+		/// The items in braces, with the separators the parser reads (Compiler.ParseArrayLiteral:
+		/// 霌.줺 between columns, 霌.종 between rows), each written as its constant node writes it
+		/// (Formula.ConstantOutput.cs).
+		/// </summary>
+		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		{
+			霌 context = state.DefaultContext;
+			text.삾('{');
+			for (int row = 0; row < array.Rows; row++)
+			{
+				for (int column = 0; column < array.Columns; column++)
+				{
+					if (row > 0 || column > 0)
+					{
+						text.삾(column > 0 ? context.줺() : context.종());
+					}
+					匬 item = array.셳(column, row);
+					switch (item.GetKind())
+					{
+					case 匱.쀉:
+						text.AppendDouble(item.GetNumber(), 15, context);
+						break;
+					case 匱.삾:
+						text.삾('"');
+						text.식(item.GetText().ToString().Replace("\"", "\"\""));
+						text.삾('"');
+						break;
+					case 匱.셳:
+						text.식(context.뽔(item.줺()));
+						break;
+					case 匱.숨:
+						text.식(context.ErrorText(item.큌()));
+						break;
+					}
+				}
+			}
+			text.삾('}');
+		}
 	}
 }

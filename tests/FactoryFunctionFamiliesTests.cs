@@ -179,4 +179,14 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(16.0, cells["C1"].Value);
 		Assert.Equal("=SUM(A1:A5 A3:B3,(A1,A2),A1:A2:A4)", cells["C1"].Formula);
 	}
+
+	// An array constant reads back as set.
+	[Fact]
+	public void AnArrayConstantReadsBackAsSet()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Formula = "=INDEX({1,\"a\";TRUE,#N/A},1,2)";
+		Assert.Equal("a", cells["A1"].Value);
+		Assert.Equal("=INDEX({1,\"a\";TRUE,#N/A},1,2)", cells["A1"].Formula);
+	}
 }
