@@ -55,10 +55,14 @@ internal partial class 壔
 			double sum2 = stats.EvaluateSum2;
 			int count = stats.EvaluateCount;
 			int evaluations = stats.Evaluations();
+			bool numericMode = state.Values.numericMode;
 			stats.CurrentFunction = this;
 			stats.EvaluateSum = 0.0;
 			stats.EvaluateSum2 = 0.0;
 			stats.EvaluateCount = 0;
+			// COUNTA and the A forms take the cell walks' numeric mode (CellColumn.PushAll,
+			// PushBoolOrError): a cell's text, FALSE or error comes as an entry of its own.
+			state.Values.numericMode = djj == 169 || (djj >= 361 && djj <= 367);
 			for (int i = FirstCollected(ref state); i < dji.Length; i++)
 			{
 				dji[i].CollectValues(ref state);
@@ -68,6 +72,7 @@ internal partial class 壔
 					PostProcess(ref state);
 				}
 			}
+			state.Values.numericMode = numericMode;
 			double result = state.HasError ? 0.0 : Compute(ref state);
 			stats.CurrentFunction = previousFunction;
 			stats.EvaluateSum = sum;
@@ -176,6 +181,8 @@ internal partial class 壔
 		{
 			if (djj == 169)
 			{
+				// An error a cell walk hands over in the numeric mode is counted here, not returned.
+				state.ResetStatus();
 				state.Stats.EvaluateCount++;
 			}
 		}

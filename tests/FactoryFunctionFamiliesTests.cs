@@ -189,4 +189,18 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal("a", cells["A1"].Value);
 		Assert.Equal("=INDEX({1,\"a\";TRUE,#N/A},1,2)", cells["A1"].Formula);
 	}
+
+	// COUNTA counts the text and the errors of a range; AVERAGEA counts a text of a range as 0.
+	[Fact]
+	public void CountAAndAverageACountTheTextOfARange()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = "a";
+		cells["A2"].Formula = "=1/0";
+		cells["A3"].Value = 4;
+		cells["B1"].Formula = "=COUNTA(A1:A3)";
+		cells["B2"].Formula = "=AVERAGEA(A1,A3:A4,A1:A1)";
+		Assert.Equal(3.0, cells["B1"].Value);
+		Assert.Equal(4.0 / 3.0, (double)cells["B2"].Value, 12);
+	}
 }
