@@ -216,6 +216,12 @@ internal partial class 壔
 			state.PushSlot();
 			凇 range = state.ActiveSegment;
 			dji[0].CalcArray(ref state, range);
+			if (state.HasError)
+			{
+				state.PopSlot();
+				result.SetErrorFrom(ref state);
+				return;
+			}
 			int rows = 1;
 			int columns = 1;
 			range.뽔(ref rows, ref columns);
@@ -227,6 +233,9 @@ internal partial class 壔
 				for (int column = 0; column < columns; column++)
 				{
 					range.쀉(ref state, row, column, item);
+					// Reading a cell's error reports it (ArrayGuard's copy of a value): here it is a
+					// cell that is not blank (the V3 walk, Worksheet.18.2.cs CountBlanks, reads no values).
+					state.ResetStatus();
 					if (item.IsEmpty() || (item.짯() && item.GetText().ToString().Length == 0))
 					{
 						count++;

@@ -203,4 +203,15 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(3.0, cells["B1"].Value);
 		Assert.Equal(4.0 / 3.0, (double)cells["B2"].Value, 12);
 	}
+
+	// COUNTBLANK counts the blank cells of a range that holds an error.
+	[Fact]
+	public void CountBlankOverARangeWithAnError()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Formula = "=1/0";
+		cells["A3"].Value = 2;
+		cells["B1"].Formula = "=COUNTBLANK(A1:A4)";
+		Assert.Equal(2.0, cells["B1"].Value);
+	}
 }
