@@ -45,7 +45,48 @@ internal partial class 壔
 			return functionId;
 		}
 
+		/// <summary>
+		/// As InfoTypeFunction, but an array (or an area in an array context) is looked at item by
+		/// item (柸), as UnaryMathFunction spreads: {=ISNUMBER(A1:A3)}, SUMPRODUCT(--ISTEXT(A1:A3)).
+		/// </summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			int first = state.SegmentIndex + 1;
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			if (djk.NeedsArrayCalc())
+			{
+				djk.CalcArray(ref state, value);
+			}
+			else
+			{
+				djk.Calc(ref state, value);
+			}
+			if (!state.HasError && 櫅.IsArrayResult(ref state, djk, value))
+			{
+				UpdateJumpOperators(ref state, first, false);
+				target.SetOperator(ref state, state.SegmentArray[first], false);
+			}
+			else
+			{
+				柸(ref state, value, target);
+			}
+			state.PopSlot();
+		}
+
+		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 result)
+		{
+			value.쟐(ref state);
+			state.ResetStatus();
+			result.SetValue(Test(value));
+		}
+
 		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 凇 target)
+		{
+			target.SetValue(Test(value));
+		}
+
+		private bool Test(凇 value)
 		{
 			匱 kind = value.GetKind();
 			bool result;
@@ -76,7 +117,7 @@ internal partial class 壔
 				result = kind == 匱.셳;
 				break;
 			}
-			target.SetValue(result);
+			return result;
 		}
 	}
 

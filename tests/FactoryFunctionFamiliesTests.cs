@@ -214,4 +214,19 @@ public class FactoryFunctionFamiliesTests
 		cells["B1"].Formula = "=COUNTBLANK(A1:A4)";
 		Assert.Equal(2.0, cells["B1"].Value);
 	}
+
+	// An IS function over a range in an array context gives one answer for each cell.
+	[Fact]
+	public void AnIsFunctionIsSpreadOverARangeInAnArrayContext()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 1;
+		cells["A2"].Value = "x";
+		cells["A3"].Value = 3;
+		cells["B1"].Formula = "=SUMPRODUCT(--ISNUMBER(A1:A4))";
+		cells["C1:C2"].FormulaArray = "=ISTEXT(A1:A2)";
+		Assert.Equal(2.0, cells["B1"].Value);
+		Assert.Equal(false, cells["C1"].Value);
+		Assert.Equal(true, cells["C2"].Value);
+	}
 }
