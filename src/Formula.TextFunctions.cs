@@ -24,17 +24,48 @@ internal partial class 壔
 		{
 		}
 
-		protected abstract void Compute(ref CalcEngine.CalcContext state, string text, 凇 target);
+		protected abstract void Compute(ref CalcEngine.CalcContext state, string text, 匬 target);
 
+		/// <summary>
+		/// The argument goes into a slot of its own (CalcArray where it asks for it); an array result
+		/// is spread (UpdateJumpOperators, each item through 柸), as UnaryMathFunction does.
+		/// </summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			string text = EvaluateText(ref state, djk);
+			int first = state.SegmentIndex + 1;
+			state.PushSlot();
+			凇 value = state.ActiveSegment;
+			if (djk.NeedsArrayCalc())
+			{
+				djk.CalcArray(ref state, value);
+			}
+			else
+			{
+				djk.Calc(ref state, value);
+			}
+			if (!state.HasError && 櫅.IsArrayResult(ref state, djk, value))
+			{
+				UpdateJumpOperators(ref state, first, false);
+				target.SetOperator(ref state, state.SegmentArray[first], false);
+			}
+			else
+			{
+				柸(ref state, value, target);
+			}
+			state.PopSlot();
+		}
+
+		/// <summary>The function of the operand's value, taken as text; an error of the state becomes the result.</summary>
+		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 result)
+		{
+			EscapedNameBuffer text = default(EscapedNameBuffer);
+			value.ToText(ref state, ref text);
 			if (state.HasError)
 			{
-				target.SetErrorFrom(ref state);
+				result.SetErrorFrom(ref state);
 				return;
 			}
-			Compute(ref state, text, target);
+			Compute(ref state, text.ToString(), result);
 		}
 	}
 
@@ -50,7 +81,7 @@ internal partial class 壔
 
 		internal override int 蓩() { return functionId; }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 凇 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target)
 		{
 			target.SetNumber(ref state, text.Length);
 		}
@@ -61,7 +92,7 @@ internal partial class 壔
 	{
 		internal CodeFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 121; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 凇 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target)
 		{
 			if (text.Length == 0)
 			{
@@ -97,14 +128,14 @@ internal partial class 壔
 	{
 		internal LowerFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 112; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 凇 target) { target.SetValue(text.ToLowerInvariant()); }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target) { target.SetValue(text.ToLowerInvariant()); }
 	}
 
 	internal sealed class UpperFunction : UnaryTextFunction
 	{
 		internal UpperFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 113; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 凇 target) { target.SetValue(text.ToUpperInvariant()); }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target) { target.SetValue(text.ToUpperInvariant()); }
 	}
 
 	/// <summary>PROPER: a letter after a non-letter upper case, every other letter lower case.</summary>
@@ -112,7 +143,7 @@ internal partial class 壔
 	{
 		internal ProperFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 114; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 凇 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target)
 		{
 			StringBuilder result = new StringBuilder(text.Length);
 			bool afterLetter = false;
@@ -130,7 +161,7 @@ internal partial class 壔
 	{
 		internal TrimFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 118; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 凇 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target)
 		{
 			StringBuilder result = new StringBuilder(text.Length);
 			foreach (char c in text)
@@ -153,7 +184,7 @@ internal partial class 壔
 	{
 		internal CleanFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 		internal override int 蓩() { return 162; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 凇 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target)
 		{
 			StringBuilder result = new StringBuilder(text.Length);
 			foreach (char c in text)

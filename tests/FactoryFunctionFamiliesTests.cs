@@ -229,4 +229,17 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(false, cells["C1"].Value);
 		Assert.Equal(true, cells["C2"].Value);
 	}
+
+	// A text function of one text (LEN, UPPER, ...) over a range in an array context gives one answer for each cell.
+	[Fact]
+	public void ATextFunctionIsSpreadOverARangeInAnArrayContext()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = "ab";
+		cells["A2"].Value = "cde";
+		cells["B1"].Formula = "=SUMPRODUCT(LEN(A1:A2))";
+		cells["C1:C2"].FormulaArray = "=UPPER(A1:A2)";
+		Assert.Equal(5.0, cells["B1"].Value);
+		Assert.Equal("CDE", cells["C2"].Value);
+	}
 }
