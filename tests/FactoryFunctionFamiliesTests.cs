@@ -154,4 +154,92 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(2.0, cells["C1"].Value);
 		Assert.Equal(1.0, cells["C2"].Value);
 	}
+
+	// A formula whose value is empty (an empty cell, an omitted argument) gives 0.
+	[Fact]
+	public void AFormulaOfAnEmptyCellGivesZero()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B1"].Formula = "=A1";
+		cells["B2"].Formula = "=IF(TRUE,,1)";
+		Assert.Equal(0.0, cells["B1"].Value);
+		Assert.Equal(0.0, cells["B2"].Value);
+	}
+
+	// The reference operators (intersection, union, range) read back as set.
+	[Fact]
+	public void ReferenceOperatorsReadBackAsSet()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		for (int i = 1; i <= 5; i++)
+		{
+			cells[i - 1, 0].Value = i;
+		}
+		cells["C1"].Formula = "=SUM(A1:A5 A3:B3,(A1,A2),A1:A2:A4)";
+		Assert.Equal(16.0, cells["C1"].Value);
+		Assert.Equal("=SUM(A1:A5 A3:B3,(A1,A2),A1:A2:A4)", cells["C1"].Formula);
+	}
+
+	// An array constant reads back as set.
+	[Fact]
+	public void AnArrayConstantReadsBackAsSet()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Formula = "=INDEX({1,\"a\";TRUE,#N/A},1,2)";
+		Assert.Equal("a", cells["A1"].Value);
+		Assert.Equal("=INDEX({1,\"a\";TRUE,#N/A},1,2)", cells["A1"].Formula);
+	}
+
+	// COUNTA counts the text and the errors of a range; AVERAGEA counts a text of a range as 0.
+	[Fact]
+	public void CountAAndAverageACountTheTextOfARange()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = "a";
+		cells["A2"].Formula = "=1/0";
+		cells["A3"].Value = 4;
+		cells["B1"].Formula = "=COUNTA(A1:A3)";
+		cells["B2"].Formula = "=AVERAGEA(A1,A3:A4,A1:A1)";
+		Assert.Equal(3.0, cells["B1"].Value);
+		Assert.Equal(4.0 / 3.0, (double)cells["B2"].Value, 12);
+	}
+
+	// COUNTBLANK counts the blank cells of a range that holds an error.
+	[Fact]
+	public void CountBlankOverARangeWithAnError()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Formula = "=1/0";
+		cells["A3"].Value = 2;
+		cells["B1"].Formula = "=COUNTBLANK(A1:A4)";
+		Assert.Equal(2.0, cells["B1"].Value);
+	}
+
+	// An IS function over a range in an array context gives one answer for each cell.
+	[Fact]
+	public void AnIsFunctionIsSpreadOverARangeInAnArrayContext()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 1;
+		cells["A2"].Value = "x";
+		cells["A3"].Value = 3;
+		cells["B1"].Formula = "=SUMPRODUCT(--ISNUMBER(A1:A4))";
+		cells["C1:C2"].FormulaArray = "=ISTEXT(A1:A2)";
+		Assert.Equal(2.0, cells["B1"].Value);
+		Assert.Equal(false, cells["C1"].Value);
+		Assert.Equal(true, cells["C2"].Value);
+	}
+
+	// A text function of one text (LEN, UPPER, ...) over a range in an array context gives one answer for each cell.
+	[Fact]
+	public void ATextFunctionIsSpreadOverARangeInAnArrayContext()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = "ab";
+		cells["A2"].Value = "cde";
+		cells["B1"].Formula = "=SUMPRODUCT(LEN(A1:A2))";
+		cells["C1:C2"].FormulaArray = "=UPPER(A1:A2)";
+		Assert.Equal(5.0, cells["B1"].Value);
+		Assert.Equal("CDE", cells["C2"].Value);
+	}
 }
