@@ -192,7 +192,7 @@ internal partial class 壔
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
 			Calc(ref state, value);
-			// A reference (=A1, =A1:A3) writes its value: the cell, or the one in the calculated cell's row or column.
+			// A reference (=A1, =A1:A3) writes its value: the cell, or the one in the calculated cell's row or column; an empty cell gives 0.
 			value.쟐(ref state);
 			switch (value.GetKind())
 			{
@@ -209,7 +209,7 @@ internal partial class 壔
 				state.WriteErrorValue(value.큌());
 				break;
 			default:
-				state.WriteBlank();
+				state.WriteNumber(0.0);
 				break;
 			}
 			state.PopSlot();

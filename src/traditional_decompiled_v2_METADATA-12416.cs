@@ -928,7 +928,7 @@ internal partial class Worksheet
 				result.SetValue(value);
 				return;
 			case Worksheet.CellAlignmentKind.None:
-				result.SetEmpty();
+				result.SetZero();
 				return;
 			case Worksheet.CellAlignmentKind.Text:
 				result.SetValue(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
@@ -955,7 +955,7 @@ internal partial class Worksheet
 				result.SetValue(value);
 				return;
 			case Worksheet.CellAlignmentKind.None:
-				result.SetEmpty();
+				result.SetZero();
 				return;
 			case Worksheet.CellAlignmentKind.Text:
 				result.SetValue(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
@@ -982,7 +982,7 @@ internal partial class Worksheet
 				result.SetValue(value);
 				return;
 			case Worksheet.CellAlignmentKind.None:
-				result.SetEmpty();
+				result.SetZero();
 				return;
 			case Worksheet.CellAlignmentKind.Text:
 				result.SetValue(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
@@ -1022,7 +1022,7 @@ internal partial class Worksheet
 				result.SetValue(value);
 				return true;
 			case Worksheet.CellAlignmentKind.None:
-				result.SetEmpty();
+				result.SetZero();
 				return true;
 			case Worksheet.CellAlignmentKind.Text:
 				result.SetValue(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);

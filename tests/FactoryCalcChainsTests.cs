@@ -135,4 +135,21 @@ public class FactoryCalcChainsTests
 			Assert.Equal(round * 30.0, cells["C1"].Value);
 		}
 	}
+
+	[Fact]
+	public void AFormulaWhoseResultIsAnEmptyCellGivesZero()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Formula = "=C99";
+		cells["A2"].Formula = "=Sheet1!C99";
+		cells["A3"].Formula = "=IF(TRUE,C99)";
+		cells["A4"].Formula = "=ISBLANK(C99)";
+		cells["A5"].Formula = "=A1&\"x\"";
+		Assert.Equal(0.0, cells["A1"].Value);
+		Assert.Equal("0", cells["A1"].Text);
+		Assert.Equal(0.0, cells["A2"].Value);
+		Assert.Equal(0.0, cells["A3"].Value);
+		Assert.Equal(true, cells["A4"].Value);
+		Assert.Equal("0x", cells["A5"].Value);
+	}
 }
