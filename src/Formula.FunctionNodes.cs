@@ -208,11 +208,8 @@ internal partial class 壔
 			case 匱.숨:
 				state.WriteErrorValue(value.큌());
 				break;
-			case 匱.뽔:
-				// An empty value (an empty cell, an omitted argument) is the number 0, as StoreTo keeps it.
-				state.WriteNumber(0.0);
-				break;
 			default:
+				// An empty value (an empty cell, an omitted argument) is the number 0, as StoreTo keeps it.
 				state.WriteNumber(0.0);
 				break;
 			}
