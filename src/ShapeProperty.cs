@@ -57,9 +57,10 @@ internal class ShapeProperty
 		// the highest registered id.
 		descriptors = new PropertyInfo[1990];
 		descriptorCache = new Dictionary<PropertyId, DefaultShapeProperty>();
-		// Each Register call also caches a DefaultShapeProperty that carries the set's default
-		// value. That default comes from PropertySetDefaults, which therefore has to be
-		// initialisable at this point.
+		// The DefaultShapeProperty of each id, which carries the set's default value, is cached on
+		// first use (ShapePropertyList.GetDefault), not here: PropertySetDefaults' constructor
+		// calls GetLastValueId, so when its static constructor runs first it starts this one
+		// before it has defined its sets, and every default cached here would read 0.
 		Register(PropertyId.Prop4, PropertyValueType.Fixed);
 		Register(PropertyId.Prop127, PropertyValueType.BooleanGroup);
 		Register(PropertyId.Prop128, PropertyValueType.Integer);
@@ -482,8 +483,6 @@ internal class ShapeProperty
 	{
 		PropertyInfo info = new PropertyInfo(id, type);
 		descriptors[(ushort)id] = info;
-		DefaultShapeProperty property = new DefaultShapeProperty(id, ShapePropertyList.GetDefaultValue(id));
-		descriptorCache.Add(id, property);
 	}
 
 	internal static PropertySet GetSet(PropertyId id)
@@ -1709,8 +1708,7 @@ internal class ShapeProperty
 		internal ShapeProperty GetDefault(PropertyId id)
 		{
 			DefaultShapeProperty property;
-			// Double-checked lookup. The cache is filled in the static constructor, but
-			// unregistered ids are added lazily under the lock.
+			// Double-checked lookup. Ids are added lazily under the lock.
 			if (!descriptorCache.TryGetValue(id, out property))
 			{
 				lock (descriptorCache)

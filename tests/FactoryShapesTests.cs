@@ -176,6 +176,28 @@ public class FactoryShapesTests
 		}
 	}
 
+	[Fact]
+	public void AnAutoShapesColoursAreOpaqueAfterAnXlsSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape shape = sheet.Shapes.AddShape(AutoShapeType.Oval, 10, 20, 100, 50);
+		shape.Fill.ForeColor.RGB = Color.FromArgb(200, 10, 20);
+		shape.Line.ForeColor.RGB = Color.FromArgb(0, 0, 200);
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.Excel8);
+			IShape opened = Factory.GetWorkbook(path).Worksheets[0].Shapes[shape.Name];
+			Assert.Equal(Color.FromArgb(200, 10, 20).ToArgb(), opened.Fill.ForeColor.RGB.ToArgb());
+			Assert.Equal(Color.FromArgb(0, 0, 200).ToArgb(), opened.Line.ForeColor.RGB.ToArgb());
+			Assert.Equal(0, opened.Fill.Transparency);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
 	private static IWorksheet SavedAndOpened(IWorksheet sheet)
 	{
 		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
