@@ -845,14 +845,15 @@ internal partial class ShapeFactory
 							state.List = state.Obj.FindRecord(ObjRecord.RecordKind.ListBoxData) as ObjRecord.ControlRecord.ListRecord;
 							state.List?.SetNoThreeD(false);
 							// -1 marks "no selection read"; the selected value is set only when an
-							// attribute changed it.
+							// attribute changed it, once the children have given a list its items
+							// (a selection past the items is clamped).
 							state.Value = -1.0;
 							state.Element.ForEachAttribute(state.ReadAttribute);
+							state.Element.ReadChildren(OpenXmlPackage.X14Namespace, state.ReadChild);
 							if (state.Value != -1.0)
 							{
 								state.Obj.SetValue(state.Value, false);
 							}
-							state.Element.ReadChildren(OpenXmlPackage.X14Namespace, state.ReadChild);
 							break;
 						}
 					}

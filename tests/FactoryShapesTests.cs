@@ -198,6 +198,20 @@ public class FactoryShapesTests
 		}
 	}
 
+	[Fact]
+	public void ADropDownsItemsAndSelectionAreKeptThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape dropDown = sheet.Shapes.AddFormControl(FormControlType.DropDown, 10, 20, 100, 20);
+		dropDown.ControlFormat.AddItem("one");
+		dropDown.ControlFormat.AddItem("two");
+		dropDown.ControlFormat.AddItem("zero", 0);
+		dropDown.ControlFormat.ListIndex = 2;
+		IControlFormat opened = SavedAndOpened(sheet).Shapes[dropDown.Name].ControlFormat;
+		Assert.Equal(new[] { "zero", "one", "two" }, opened.List);
+		Assert.Equal(2, opened.ListIndex);
+	}
+
 	private static IWorksheet SavedAndOpened(IWorksheet sheet)
 	{
 		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
