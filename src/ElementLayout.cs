@@ -673,7 +673,7 @@ internal class ElementLayout
 
     private void WriteLayoutXLS(BiffRecordStream writer, LayoutRecordMode xyMode, LayoutRecordMode whMode, LayoutUnits xyUnits, LayoutUnits whUnits, bool keepAutoXY, bool keepAutoWH)
     {
-        writer.BeginRecord(BiffRecordStream.RecordType.CrtLayout12);
+        writer.BeginRecord(BiffRecordStream.RecordType.Pos);
         writer.WriteUInt16((int)xyMode);
         writer.WriteUInt16((int)whMode);
         this.WritePositionPtXLS(writer, xyUnits, whUnits, keepAutoXY, keepAutoWH, true);
@@ -682,7 +682,7 @@ internal class ElementLayout
 
     private static void WriteEmptyLayoutXLS(BiffRecordStream writer, LayoutRecordMode xyMode, LayoutRecordMode whMode)
     {
-        writer.BeginRecord(BiffRecordStream.RecordType.CrtLayout12);
+        writer.BeginRecord(BiffRecordStream.RecordType.Pos);
         writer.WriteUInt16((int)xyMode);
         writer.WriteUInt16((int)whMode);
         writer.WriteZeros(16);
@@ -1080,7 +1080,7 @@ internal class ElementLayout
 
         internal void WriteXLS(BiffRecordStream writer)
         {
-            writer.BeginRecord(BiffRecordStream.RecordType.CrtLayout12);
+            writer.BeginRecord(BiffRecordStream.RecordType.Pos);
             writer.WriteUInt16((int)this.xyMode);
             writer.WriteUInt16((int)this.whMode);
             writer.WriteInt32(this.x);

@@ -212,6 +212,31 @@ public class FactoryShapesTests
 		Assert.Equal(2, opened.ListIndex);
 	}
 
+	[Fact]
+	public void AChartOpenedFromAnXlsLaysOutItsAutomaticScale()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:A3"].Value = new object[,] { { 10.0 }, { 20.0 }, { 40.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.HasLegend = true;
+		chart.Legend.Position = LegendPosition.Bottom;
+		Assert.Equal(45.0, chart.Axes[AxisType.Value].MaximumScale);
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.Excel8);
+			IChart opened = Factory.GetWorkbook(path).Worksheets[0].Shapes[0].Chart;
+			Assert.Equal(LegendPosition.Bottom, opened.Legend.Position);
+			Assert.True(opened.Axes[AxisType.Value].MaximumScaleIsAuto);
+			Assert.Equal(45.0, opened.Axes[AxisType.Value].MaximumScale);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
 	private static IWorksheet SavedAndOpened(IWorksheet sheet)
 	{
 		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
