@@ -1525,11 +1525,11 @@ internal partial class ShapeFactory : IDrawingNode
 					switch (Reader.LocalName())
 					{
 						case "x":
-							쀉 = Reader.ReadDouble();
+							쀉 = Reader.ReadBoundedDouble();
 							break;
 
 						case "y":
-							삾 = Reader.ReadDouble();
+							삾 = Reader.ReadBoundedDouble();
 							break;
 
 						default:

@@ -5472,7 +5472,7 @@ internal class 沥 :
                     using (StyleElementReader partReader = reader.OpenRelatedReader(id))
                     {
                         partReader.GetPackage().PushShapeRegistry((ClientHandle)this);
-                        ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.ReadDrawing(GetOrCreateShapes(), partReader);
+                        ShapeFactory.ShapeImpl.ShapeCollection.ControlReaders.ReadUserShapes(GetOrCreateShapes(), partReader);
                         partReader.GetPackage().PopShapeRegistry((ClientHandle)this);
                     }
                 }

@@ -237,6 +237,23 @@ public class FactoryShapesTests
 		}
 	}
 
+	[Fact]
+	public void AShapeInAChartIsKeptThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:A3"].Value = new object[,] { { 10.0 }, { 20.0 }, { 40.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.Shapes.AddTextBox(30, 40, 90, 30).TextFrame.Characters.Text = "Note";
+		IShapes opened = SavedAndOpened(sheet).Shapes[0].Chart.Shapes;
+		Assert.Equal(1, opened.Count);
+		Assert.Equal(ShapeType.TextBox, opened[0].Type);
+		Assert.Equal("Note", opened[0].TextFrame.Characters.Text);
+		Assert.Equal(30, opened[0].Left, 0);
+		Assert.Equal(40, opened[0].Top, 0);
+		Assert.Equal(90, opened[0].Width, 0);
+	}
+
 	private static IWorksheet SavedAndOpened(IWorksheet sheet)
 	{
 		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
