@@ -176,6 +176,84 @@ public class FactoryShapesTests
 		}
 	}
 
+	[Fact]
+	public void AnAutoShapesColoursAreOpaqueAfterAnXlsSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape shape = sheet.Shapes.AddShape(AutoShapeType.Oval, 10, 20, 100, 50);
+		shape.Fill.ForeColor.RGB = Color.FromArgb(200, 10, 20);
+		shape.Line.ForeColor.RGB = Color.FromArgb(0, 0, 200);
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.Excel8);
+			IShape opened = Factory.GetWorkbook(path).Worksheets[0].Shapes[shape.Name];
+			Assert.Equal(Color.FromArgb(200, 10, 20).ToArgb(), opened.Fill.ForeColor.RGB.ToArgb());
+			Assert.Equal(Color.FromArgb(0, 0, 200).ToArgb(), opened.Line.ForeColor.RGB.ToArgb());
+			Assert.Equal(0, opened.Fill.Transparency);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
+	public void ADropDownsItemsAndSelectionAreKeptThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape dropDown = sheet.Shapes.AddFormControl(FormControlType.DropDown, 10, 20, 100, 20);
+		dropDown.ControlFormat.AddItem("one");
+		dropDown.ControlFormat.AddItem("two");
+		dropDown.ControlFormat.AddItem("zero", 0);
+		dropDown.ControlFormat.ListIndex = 2;
+		IControlFormat opened = SavedAndOpened(sheet).Shapes[dropDown.Name].ControlFormat;
+		Assert.Equal(new[] { "zero", "one", "two" }, opened.List);
+		Assert.Equal(2, opened.ListIndex);
+	}
+
+	[Fact]
+	public void AChartOpenedFromAnXlsLaysOutItsAutomaticScale()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:A3"].Value = new object[,] { { 10.0 }, { 20.0 }, { 40.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.HasLegend = true;
+		chart.Legend.Position = LegendPosition.Bottom;
+		Assert.Equal(45.0, chart.Axes[AxisType.Value].MaximumScale);
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.Excel8);
+			IChart opened = Factory.GetWorkbook(path).Worksheets[0].Shapes[0].Chart;
+			Assert.Equal(LegendPosition.Bottom, opened.Legend.Position);
+			Assert.True(opened.Axes[AxisType.Value].MaximumScaleIsAuto);
+			Assert.Equal(45.0, opened.Axes[AxisType.Value].MaximumScale);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
+	public void AShapeInAChartIsKeptThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:A3"].Value = new object[,] { { 10.0 }, { 20.0 }, { 40.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.Shapes.AddTextBox(30, 40, 90, 30).TextFrame.Characters.Text = "Note";
+		IShapes opened = SavedAndOpened(sheet).Shapes[0].Chart.Shapes;
+		Assert.Equal(1, opened.Count);
+		Assert.Equal(ShapeType.TextBox, opened[0].Type);
+		Assert.Equal("Note", opened[0].TextFrame.Characters.Text);
+		Assert.Equal(30, opened[0].Left, 0);
+		Assert.Equal(40, opened[0].Top, 0);
+		Assert.Equal(90, opened[0].Width, 0);
+	}
+
 	private static IWorksheet SavedAndOpened(IWorksheet sheet)
 	{
 		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
