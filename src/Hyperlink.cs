@@ -118,6 +118,12 @@ internal class 羷 : IHyperlink
 			GridRect area = new GridRect(anchor.Row, anchor.Column, anchor.Row + anchor.RowCount - 1, anchor.Column + anchor.ColumnCount - 1);
 			羷 link = new 羷(this, area, screenTip, false, textToDisplay, subAddress, address, null);
 			Append(link);
+			// The anchor's first cell shows the text to display, or, when it is empty, where the link leads.
+			IRange cell = anchor[0, 0];
+			if (textToDisplay != null || cell.Value == null)
+			{
+				cell.Value = textToDisplay ?? address ?? subAddress;
+			}
 			return link;
 		}
 

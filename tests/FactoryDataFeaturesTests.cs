@@ -100,8 +100,10 @@ public class FactoryDataFeaturesTests
 	public void AHyperlinkIsReadBackAndKeptAfterAPackageSave()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
-		sheet.Cells["B2"].Value = "Site";
+		sheet.Cells["B2"].Value = "Old";
 		sheet.Hyperlinks.Add(sheet.Cells["B2"], "https://example.com/", null, "Open the site", "Site");
+		sheet.Hyperlinks.Add(sheet.Cells["B4"], "https://example.com/", null, null, null);
+		Assert.Equal("https://example.com/", sheet.Cells["B4"].Value);
 		Assert.Equal(1, sheet.Cells["A1:C3"].Hyperlinks.Count);
 		Assert.Equal(0, sheet.Cells["C3"].Hyperlinks.Count);
 		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
@@ -112,7 +114,7 @@ public class FactoryDataFeaturesTests
 			foreach (IWorksheet s in new[] { sheet, opened })
 			{
 				// The public hyperlink interface names no members; its address and tip are read inside.
-				Assert.Equal(1, s.Hyperlinks.Count);
+				Assert.Equal(2, s.Hyperlinks.Count);
 				羷 link = (羷)s.Cells["B2"].Hyperlinks[0];
 				Assert.Equal("https://example.com/", link.address);
 				Assert.Equal("Open the site", link.screenTip);
