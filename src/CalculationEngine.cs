@@ -258,6 +258,9 @@ internal sealed partial class CalcEngine : 鲴
 			base.InvalidateVolatile();
 			if (!silent)
 			{
+				// Refreshed first, as CalculatePending (the background run of a silent call) does, so
+				// formulas entered since the last calculation join the root chain (RefreshChains).
+				this.EnsureUpToDate();
 				this.Recalculate(force);
 				Host.RaiseEndCalculate(账.숨);
 			}
@@ -280,6 +283,7 @@ internal sealed partial class CalcEngine : 鲴
 			base.InvalidateAll();
 			if (!silent)
 			{
+				this.EnsureUpToDate();
 				this.Recalculate(force);
 				Host.RaiseEndCalculate(账.숨);
 			}

@@ -135,4 +135,24 @@ public class FactoryCalcChainsTests
 			Assert.Equal(round * 30.0, cells["C1"].Value);
 		}
 	}
+
+	[Fact]
+	public void WithManualCalculationANewFormulaAndAChangedInputShowTheirResultsAfterCalculate()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorkbookSet set = workbook.WorkbookSet;
+		set.Calculation = Calculation.Manual;
+		IRange cells = workbook.Worksheets[0].Cells;
+		cells["A1"].Value = 2;
+		cells["B1"].Formula = "=A1*3";
+		set.Calculate();
+		cells["C1"].Formula = "=A1*4";
+		set.Calculate();
+		Assert.Equal(8.0, cells["C1"].Value);
+		cells["A1"].Value = 5;
+		Assert.Equal(6.0, cells["B1"].Value);
+		set.Calculate();
+		Assert.Equal(15.0, cells["B1"].Value);
+		Assert.Equal(20.0, cells["C1"].Value);
+	}
 }
