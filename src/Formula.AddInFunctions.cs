@@ -6,8 +6,10 @@ internal partial class 壔
 	/// <summary>
 	/// A call of an add-in or newer function (function code 255, its name node before the
 	/// arguments; CalcEngine.ATFuncNum) that the engine calculates itself: the number-base
-	/// conversions (DEC2BIN ... HEX2OCT), EDATE and EOMONTH, IFERROR, and SUMIFS, COUNTIFS,
-	/// AVERAGEIF and AVERAGEIFS. The text, tokens and copies are those of the call by name
+	/// conversions (DEC2BIN ... HEX2OCT), EDATE and EOMONTH, IFERROR, SUMIFS, COUNTIFS,
+	/// AVERAGEIF and AVERAGEIFS, GCD, LCM, MROUND, QUOTIENT, ISEVEN, ISODD, DELTA, GESTEP,
+	/// RANDBETWEEN, ERF, ERFC, XOR, WEEKNUM and YEARFRAC, and WORKDAY and NETWORKDAYS (through
+	/// their .INTL nodes). The text, tokens and copies are those of the call by name
 	/// (CustomFunctionCall). No build holds these functions; written from the id-255 factory path
 	/// (ResolveNamedFunction), as the functions are documented to behave. Create also makes the
 	/// add-in nodes another build holds (Formula.WorkdayFunctions.cs) and those of the coupon and
@@ -18,10 +20,18 @@ internal partial class 壔
 	{
 		private readonly CalcEngine.ATFuncNum function;
 
+		/// <summary>WORKDAY, NETWORKDAYS: the .INTL node that calculates the call.</summary>
+		private Formula2 intl;
+
 		internal AddInFunctionCall(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode, CalcEngine.ATFuncNum function)
 			: base(engine, kind, arguments, nameNode)
 		{
 			this.function = function;
+			if (function == CalcEngine.ATFuncNum.RANDBETWEEN)
+			{
+				// A new number at each calculation, as RAND (VolatileFunction).
+				options |= NodeFlags.삾;
+			}
 		}
 
 		/// <summary>The node of an add-in function the engine calculates, or null (the call stays a call by name).</summary>
@@ -96,7 +106,33 @@ internal partial class 壔
 			case CalcEngine.ATFuncNum.COUNTIFS:
 			case CalcEngine.ATFuncNum.AVERAGEIF:
 			case CalcEngine.ATFuncNum.AVERAGEIFS:
+			case CalcEngine.ATFuncNum.GCD:
+			case CalcEngine.ATFuncNum.LCM:
+			case CalcEngine.ATFuncNum.XOR:
+			case CalcEngine.ATFuncNum.MROUND:
+			case CalcEngine.ATFuncNum.QUOTIENT:
+			case CalcEngine.ATFuncNum.ISEVEN:
+			case CalcEngine.ATFuncNum.ISODD:
+			case CalcEngine.ATFuncNum.DELTA:
+			case CalcEngine.ATFuncNum.GESTEP:
+			case CalcEngine.ATFuncNum.RANDBETWEEN:
+			case CalcEngine.ATFuncNum.ERF:
+			case CalcEngine.ATFuncNum.ERF_PRECISE:
+			case CalcEngine.ATFuncNum.ERFC:
+			case CalcEngine.ATFuncNum.ERFC_PRECISE:
+			case CalcEngine.ATFuncNum.WEEKNUM:
+			case CalcEngine.ATFuncNum.YEARFRAC:
 				return new AddInFunctionCall(engine, kind, arguments, nameNode, function);
+			case CalcEngine.ATFuncNum.WORKDAY:
+			case CalcEngine.ATFuncNum.NETWORKDAYS:
+			{
+				// The .INTL node over these arguments, its weekend left empty (Saturday and Sunday)
+				// and the holidays after it; the call keeps its own text and tokens.
+				Formula2[] intlArguments = arguments.Length > 2 ? new Formula2[] { arguments[0], arguments[1], engine.blankValue, arguments[2] } : arguments;
+				AddInFunctionCall call = new AddInFunctionCall(engine, kind, arguments, nameNode, function);
+				call.intl = function == CalcEngine.ATFuncNum.WORKDAY ? (Formula2)new WorkdayFunction(engine, kind, intlArguments, nameNode, book.Date1904) : new NetworkDaysFunction(engine, kind, intlArguments, nameNode, book.Date1904);
+				return call;
+			}
 			default:
 				return null;
 			}
@@ -118,6 +154,36 @@ internal partial class 壔
 			case CalcEngine.ATFuncNum.AVERAGEIF:
 			case CalcEngine.ATFuncNum.AVERAGEIFS:
 				Aggregate(ref state, result);
+				break;
+			case CalcEngine.ATFuncNum.GCD:
+			case CalcEngine.ATFuncNum.LCM:
+				Divisors(ref state, result);
+				break;
+			case CalcEngine.ATFuncNum.XOR:
+				ExclusiveOr(ref state, result);
+				break;
+			case CalcEngine.ATFuncNum.MROUND:
+			case CalcEngine.ATFuncNum.QUOTIENT:
+			case CalcEngine.ATFuncNum.ISEVEN:
+			case CalcEngine.ATFuncNum.ISODD:
+			case CalcEngine.ATFuncNum.DELTA:
+			case CalcEngine.ATFuncNum.GESTEP:
+			case CalcEngine.ATFuncNum.RANDBETWEEN:
+			case CalcEngine.ATFuncNum.ERF:
+			case CalcEngine.ATFuncNum.ERF_PRECISE:
+			case CalcEngine.ATFuncNum.ERFC:
+			case CalcEngine.ATFuncNum.ERFC_PRECISE:
+				OfNumbers(ref state, result);
+				break;
+			case CalcEngine.ATFuncNum.WEEKNUM:
+				WeekNumber(ref state, result);
+				break;
+			case CalcEngine.ATFuncNum.YEARFRAC:
+				YearFraction(ref state, result);
+				break;
+			case CalcEngine.ATFuncNum.WORKDAY:
+			case CalcEngine.ATFuncNum.NETWORKDAYS:
+				intl.Calc(ref state, result);
 				break;
 			default:
 				// The conversions are named X2Y: X the base converted from, Y the base converted to.
@@ -238,6 +304,232 @@ internal partial class 壔
 				return;
 			}
 			result.SetNumber(ref state, serial);
+		}
+
+		/// <summary>
+		/// The values of the arguments (GCD, LCM, XOR): an argument's value, or
+		/// each item of the range or array it gives, empty items left out. As numbers, truncated
+		/// (a logical is #VALUE!), or as logicals, 1 or 0 (a text of a range or array left out).
+		/// An error is the result.
+		/// </summary>
+		private System.Collections.Generic.List<double> Values(ref CalcEngine.CalcContext state, bool logical)
+		{
+			System.Collections.Generic.List<double> values = new System.Collections.Generic.List<double>();
+			state.PushSlot();
+			凇 argument = state.ActiveSegment;
+			state.PushSlot();
+			凇 item = state.ActiveSegment;
+			for (int i = 0; i < dji.Length && !state.HasError; i++)
+			{
+				dji[i].CalcArray(ref state, argument);
+				bool many = argument.IsReference() || argument.GetKind() == 匱.윛;
+				int rows = 1;
+				int columns = 1;
+				argument.뽔(ref rows, ref columns);
+				for (int column = 0; column < columns && !state.HasError; column++)
+				{
+					int used = ConditionalAggregateFunction.UsedRows(argument, column, rows);
+					for (int row = 0; row < used && !state.HasError; row++)
+					{
+						argument.쀉(ref state, row, column, item);
+						匱 kind = item.GetKind();
+						if (kind == 匱.숨)
+						{
+							state.Error = item.큌();
+						}
+						else if (kind == 匱.셳 && !logical)
+						{
+							state.Error = ValueError.Value;
+						}
+						else if (kind != 匱.뽔 && (kind != 匱.삾 || !many || !logical))
+						{
+							values.Add(logical ? (item.ToBool(ref state) ? 1.0 : 0.0) : Math.Truncate(item.ToNumber(ref state)));
+						}
+					}
+				}
+			}
+			state.PopSlots(2);
+			return values;
+		}
+
+		/// <summary>
+		/// GCD(number1, ...): the greatest common divisor of the numbers (0 for none); LCM(number1,
+		/// ...): their least common multiple (0 where one is 0). A number below 0 or from 2^53 on,
+		/// or a multiple from 2^53 on, is #NUM!.
+		/// </summary>
+		private void Divisors(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			System.Collections.Generic.List<double> numbers = Values(ref state, false);
+			bool gcd = function == CalcEngine.ATFuncNum.GCD;
+			double value = gcd ? 0.0 : 1.0;
+			for (int i = 0; i < numbers.Count && !state.HasError; i++)
+			{
+				double a = value;
+				double b = numbers[i];
+				if (b < 0.0 || b >= 9007199254740992.0)
+				{
+					state.Error = ValueError.Num;
+				}
+				while (b != 0.0)
+				{
+					double rest = a % b;
+					a = b;
+					b = rest;
+				}
+				value = gcd ? a : (a == 0.0 ? 0.0 : value / a * numbers[i]);
+			}
+			if (value >= 9007199254740992.0)
+			{
+				state.Error = ValueError.Num;
+			}
+			if (!state.HasError)
+			{
+				result.SetNumber(ref state, value);
+			}
+		}
+
+		/// <summary>XOR(logical1, ...): TRUE where an odd number of the values is TRUE; no value is #VALUE!.</summary>
+		private void ExclusiveOr(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			System.Collections.Generic.List<double> values = Values(ref state, true);
+			if (!state.HasError && values.Count == 0)
+			{
+				state.Error = ValueError.Value;
+			}
+			if (!state.HasError)
+			{
+				double count = 0.0;
+				foreach (double value in values)
+				{
+					count += value;
+				}
+				result.SetValue(count % 2.0 == 1.0);
+			}
+		}
+
+		/// <summary>
+		/// The functions of one or two numbers (the second 0 where it is left out): ISEVEN and ISODD
+		/// of the number truncated; DELTA (1 where the numbers are equal) and GESTEP (1 where the
+		/// number is at least the step); MROUND, the number rounded to the nearest multiple (half
+		/// away from 0; numbers of different signs #NUM!); QUOTIENT, the whole part of the quotient
+		/// (#DIV/0! by 0); RANDBETWEEN, a whole number from bottom to top (none #NUM!); ERF, the
+		/// error function from 0 to the number, or from the first to the second; ERFC, 1 less ERF.
+		/// </summary>
+		private void OfNumbers(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			double number = dji[0].EvaluateNumber(ref state);
+			double other = dji.Length > 1 ? dji[1].EvaluateNumber(ref state) : 0.0;
+			if (state.HasError)
+			{
+				return;
+			}
+			switch (function)
+			{
+			case CalcEngine.ATFuncNum.ISEVEN:
+			case CalcEngine.ATFuncNum.ISODD:
+				result.SetValue((Math.Truncate(number) % 2.0 == 0.0) == (function == CalcEngine.ATFuncNum.ISEVEN));
+				break;
+			case CalcEngine.ATFuncNum.DELTA:
+				result.SetValue(number == other ? 1.0 : 0.0);
+				break;
+			case CalcEngine.ATFuncNum.GESTEP:
+				result.SetValue(number >= other ? 1.0 : 0.0);
+				break;
+			case CalcEngine.ATFuncNum.MROUND:
+				if (number * other < 0.0)
+				{
+					state.Error = ValueError.Num;
+					break;
+				}
+				result.SetNumber(ref state, other == 0.0 ? 0.0 : Math.Round(number / other, MidpointRounding.AwayFromZero) * other);
+				break;
+			case CalcEngine.ATFuncNum.QUOTIENT:
+				if (other == 0.0)
+				{
+					state.Error = ValueError.Div0;
+					break;
+				}
+				result.SetNumber(ref state, Math.Truncate(number / other));
+				break;
+			case CalcEngine.ATFuncNum.RANDBETWEEN:
+				double bottom = Math.Ceiling(number);
+				double top = Math.Floor(other);
+				if (bottom > top)
+				{
+					state.Error = ValueError.Num;
+					break;
+				}
+				result.SetNumber(ref state, bottom + Math.Floor(state.NextRandom() * (top - bottom + 1.0)));
+				break;
+			case CalcEngine.ATFuncNum.ERFC:
+			case CalcEngine.ATFuncNum.ERFC_PRECISE:
+				result.SetNumber(ref state, ComplementaryError(number));
+				break;
+			default:
+				result.SetNumber(ref state, dji.Length > 1 ? ComplementaryError(number) - ComplementaryError(other) : 1.0 - ComplementaryError(number));
+				break;
+			}
+		}
+
+		/// <summary>The complementary error function, erfc(x) = 2 Φ(-x √2), from the standard normal distribution.</summary>
+		private static double ComplementaryError(double x)
+		{
+			return 2.0 * StandardNormalDistribution(-x * Math.Sqrt(2.0));
+		}
+
+		/// <summary>
+		/// WEEKNUM(date [, type]): the week of the date in its year, the weeks starting on the day
+		/// the type names (1 or 17 Sunday, 2 or 11 Monday, 12 to 16 Tuesday to Saturday) and the
+		/// first holding 1 January; type 21 the ISO week (from Monday, the year of its Thursday). A
+		/// date outside the book's dates or another type is #NUM!.
+		/// </summary>
+		private void WeekNumber(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			double serial = Math.Floor(dji[0].EvaluateNumber(ref state));
+			double type = dji.Length > 1 ? Math.Truncate(dji[1].EvaluateNumber(ref state)) : 1.0;
+			if (state.HasError)
+			{
+				return;
+			}
+			// The week's first day as a weekday (1 Sunday to 7 Saturday), 0 for no type.
+			int first = type == 1.0 || type == 2.0 ? (int)type : type >= 11.0 && type <= 17.0 ? (int)(type - 10.0) % 7 + 1 : type == 21.0 ? 2 : 0;
+			if (first == 0 || !DateTimeUtil.IsInRange(serial, state.IsDate1904))
+			{
+				state.Error = ValueError.Num;
+				return;
+			}
+			DateTimeUtil date = default(DateTimeUtil);
+			date.SetValue(serial, state.IsDate1904);
+			int weekStart = (int)serial - (date.Weekday - first + 7) % 7;
+			if (type == 21.0)
+			{
+				date.SetValue(weekStart + 3, state.IsDate1904);
+				result.SetNumber(ref state, (weekStart + 3 - DateTimeUtil.GetSerial(date.Year, 1, 1, state.IsDate1904)) / 7 + 1);
+				return;
+			}
+			result.SetNumber(ref state, Math.Max(0, weekStart - DateTimeUtil.GetSerial(date.Year, 1, 1, state.IsDate1904) + 6) / 7 + 1);
+		}
+
+		/// <summary>
+		/// YEARFRAC(start, end [, basis]): the fraction of a year between the whole dates under the
+		/// basis (0 US 30/360, 1 actual/actual, 2 actual/360, 3 actual/365, 4 European 30/360;
+		/// BondHelper.YearFraction). A date outside the book's dates or another basis is #NUM!.
+		/// </summary>
+		private void YearFraction(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			double start = Math.Floor(dji[0].EvaluateNumber(ref state));
+			double end = Math.Floor(dji[1].EvaluateNumber(ref state));
+			double basis = dji.Length > 2 ? Math.Truncate(dji[2].EvaluateNumber(ref state)) : 0.0;
+			if (state.HasError)
+			{
+				return;
+			}
+			if (!DateTimeUtil.IsInRange(start, state.IsDate1904) || !DateTimeUtil.IsInRange(end, state.IsDate1904) || basis < 0.0 || basis > 4.0)
+			{
+				state.Error = ValueError.Num;
+				return;
+			}
+			result.SetNumber(ref state, BondHelper.YearFraction(ref state, (int)start, (int)end, (int)basis, state.IsDate1904));
 		}
 
 		/// <summary>IFERROR(value, value_if_error): the value (a reference gives its cell's), or the second argument's where the value is an error.</summary>

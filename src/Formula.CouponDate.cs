@@ -247,7 +247,8 @@ internal partial class 壔
 		/// The fraction of a year from start to end under the basis (as YEARFRAC): 30/360 days
 		/// over 360 for the 30/360 bases, actual days over 360 or 365, and for actual/actual the
 		/// actual days over the length of the year (366 where a 29 February lies in a span of a
-		/// year or less), or over the average length of the years spanned.
+		/// year or less, or both dates lie in one leap year), or over the average length of the
+		/// years spanned.
 		/// </summary>
 		internal static double YearFraction(ref CalcEngine.CalcContext state, int start, int end, int basisCode, bool use1904)
 		{
@@ -271,7 +272,8 @@ internal partial class 壔
 			bool withinYear = first.Year() == last.Year() || (last.Year() == first.Year() + 1 && (last.Month() < first.Month() || (last.Month() == first.Month() && last.Day() <= first.Day())));
 			if (withinYear)
 			{
-				bool leapDay = false;
+				// Two dates of one leap year count 366 days, a 29 February between them or not.
+				bool leapDay = first.Year() == last.Year() && CouponDate.IsLeapYear(first.Year());
 				for (int y = first.Year(); y <= last.Year() && !leapDay; y++)
 				{
 					if (CouponDate.IsLeapYear(y))

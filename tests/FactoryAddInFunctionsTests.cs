@@ -64,4 +64,34 @@ public class FactoryAddInFunctionsTests
 		Assert.Equal(6.0, cells["B3"].Value);
 		Assert.Equal("=NETWORKDAYS.INTL(A1,A1+10,1,A2)", cells["B3"].Formula);
 	}
+	// The add-in math, engineering, logical and date functions that no build holds give their values.
+	[Fact]
+	public void TheWrittenAddInFunctionsGiveTheirValues()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 24;
+		cells["A2"].Value = 60;
+		string[] formulas = {
+			"=GCD(A1:A2,36)", "=LCM(4,6.9)", "=MROUND(11,3)", "=QUOTIENT(-7,2)", "=ISEVEN(2.5)", "=ISODD(-3)",
+			"=DELTA(5,5)", "=GESTEP(-1)", "=RANDBETWEEN(4,4.5)", "=XOR(TRUE,FALSE,A1>0)", "=ERF(1)", "=ERFC(1)",
+			"=WEEKNUM(DATE(2024,1,7))", "=NETWORKDAYS(DATE(2024,1,5),DATE(2024,1,15),DATE(2024,1,8))",
+			"=WORKDAY(DATE(2024,1,5),1,DATE(2024,1,8))", "=YEARFRAC(DATE(2024,1,1),DATE(2024,7,1))" };
+		object[] values = { 12.0, 12.0, 12.0, -3.0, true, true, 1.0, 0.0, 4.0, false, 0.842700793, 0.157299207, 2.0, 6.0, 45300.0, 0.5 };
+		for (int i = 0; i < formulas.Length; i++)
+		{
+			cells[i, 2].Formula = formulas[i];
+			object value = cells[i, 2].Value;
+			Assert.Equal(values[i], value is double number ? Math.Round(number, 9) : value);
+		}
+		Assert.Equal("=WORKDAY(DATE(2024,1,5),1,DATE(2024,1,8))", cells[14, 2].Formula);
+	}
+
+	// A negative number is #NUM! in GCD.
+	[Fact]
+	public void GcdOfANegativeNumberIsANumberError()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Formula = "=GCD(4,-1)";
+		Assert.Equal(ValueError.Num, cells["A1"].Value);
+	}
 }
