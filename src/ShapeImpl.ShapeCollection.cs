@@ -756,7 +756,7 @@ internal partial class ShapeFactory
         {
           shape._obj = new ObjRecord(chart, shape);
           ObjRecord.ObjType objType = shape._obj.GetObjType();
-          shape.ApplyControlProperties(objType, true);
+          shape.ApplyControlFormat(objType, true);
           shape.ParentShapesList.뽔(shape, 1);
         }
         else

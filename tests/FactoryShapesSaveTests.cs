@@ -169,6 +169,33 @@ public class FactoryShapesSaveTests
 	}
 
 	[Fact]
+	public void AHiddenShapeAndATextBoxsFrameSurviveAnXlsSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape hidden = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50);
+		hidden.Visible = false;
+		IShape box = sheet.Shapes.AddTextBox(150, 30, 120, 40);
+		box.TextFrame.Orientation = TextOrientation.Upward;
+		box.TextFrame.MarginLeft = 12;
+		box.TextFrame.AutoSize = true;
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.Excel8);
+			IShapes shapes = Factory.GetWorkbook(path).Worksheets[0].Shapes;
+			Assert.False(shapes[hidden.Name].Visible);
+			ITextFrame frame = shapes[box.Name].TextFrame;
+			Assert.Equal(TextOrientation.Upward, frame.Orientation);
+			Assert.Equal(12, frame.MarginLeft, 1);
+			Assert.True(frame.AutoSize);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
 	public void FormControlsSavedAsAPackageOpenWithTheirTypeLinkAndValue()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
