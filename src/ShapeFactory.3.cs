@@ -577,7 +577,7 @@ internal partial class ShapeFactory
 
 					_shape._shapeID = _shape._id;
 					_shape._obj.SetObjectId(internalID);
-					_shape.ApplyControlProperties(_shape._obj.GetObjType(), true);
+					_shape.ApplyControlFormat(_shape._obj.GetObjType(), true);
 					_shapes.AddShapeRefs(1);
 					_siblings.Add(_shape);
 					ShapeCollection.삾(_shape);

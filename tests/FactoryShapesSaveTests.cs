@@ -169,7 +169,7 @@ public class FactoryShapesSaveTests
 	}
 
 	[Fact]
-	public void AHiddenShapeAndATextBoxsFrameSurviveAnXlsSave()
+	public void AHiddenShapeAndTheTextFramesOfATextBoxAndACommentSurviveASave()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
 		IShape hidden = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50);
@@ -178,20 +178,25 @@ public class FactoryShapesSaveTests
 		box.TextFrame.Orientation = TextOrientation.Upward;
 		box.TextFrame.MarginLeft = 12;
 		box.TextFrame.AutoSize = true;
-		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
-		try
+		sheet.Cells["B2"].AddComment("Note").Shape.TextFrame.MarginLeft = 11;
+		foreach (string extension in new[] { ".xls", ".xlsx" })
 		{
-			sheet.SaveAs(path, FileFormat.Excel8);
-			IShapes shapes = Factory.GetWorkbook(path).Worksheets[0].Shapes;
-			Assert.False(shapes[hidden.Name].Visible);
-			ITextFrame frame = shapes[box.Name].TextFrame;
-			Assert.Equal(TextOrientation.Upward, frame.Orientation);
-			Assert.Equal(12, frame.MarginLeft, 1);
-			Assert.True(frame.AutoSize);
-		}
-		finally
-		{
-			File.Delete(path);
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + extension);
+			try
+			{
+				sheet.SaveAs(path, extension == ".xls" ? FileFormat.Excel8 : FileFormat.OpenXMLWorkbook);
+				IWorksheet opened = Factory.GetWorkbook(path).Worksheets[0];
+				Assert.False(opened.Shapes[hidden.Name].Visible);
+				ITextFrame frame = opened.Shapes[box.Name].TextFrame;
+				Assert.Equal(TextOrientation.Upward, frame.Orientation);
+				Assert.Equal(12, frame.MarginLeft, 1);
+				Assert.True(frame.AutoSize);
+				Assert.Equal(11, opened.Cells["B2"].Comment.Shape.TextFrame.MarginLeft, 1);
+			}
+			finally
+			{
+				File.Delete(path);
+			}
 		}
 	}
 
