@@ -47,29 +47,20 @@ internal partial class 壔
 
 		/// <summary>
 		/// As InfoTypeFunction, but an array (or an area in an array context) is looked at item by
-		/// item (柸), as UnaryMathFunction spreads: {=ISNUMBER(A1:A3)}, SUMPRODUCT(--ISTEXT(A1:A3)).
+		/// item (柸), as UnaryMathFunction spreads (the argument through EvaluateIntoSlot; its error
+		/// is the value looked at): {=ISNUMBER(A1:A3)}, SUMPRODUCT(--ISTEXT(A1:A3)).
 		/// </summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
 			int first = state.SegmentIndex + 1;
-			state.PushSlot();
-			凇 value = state.ActiveSegment;
-			if (djk.NeedsArrayCalc())
-			{
-				djk.CalcArray(ref state, value);
-			}
-			else
-			{
-				djk.Calc(ref state, value);
-			}
-			if (!state.HasError && 櫅.IsArrayResult(ref state, djk, value))
+			if (EvaluateIntoSlot(ref state, djk) && !state.HasError)
 			{
 				UpdateJumpOperators(ref state, first, false);
 				target.SetOperator(ref state, state.SegmentArray[first], false);
 			}
 			else
 			{
-				柸(ref state, value, target);
+				柸(ref state, state.SegmentArray[first], target);
 			}
 			state.PopSlot();
 		}

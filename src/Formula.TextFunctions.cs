@@ -27,32 +27,14 @@ internal partial class 壔
 		protected abstract void Compute(ref CalcEngine.CalcContext state, string text, 匬 target);
 
 		/// <summary>
-		/// The argument goes into a slot of its own (CalcArray where it asks for it); an array result
-		/// is spread (UpdateJumpOperators, each item through 柸), as UnaryMathFunction does.
+		/// The argument goes into a slot of its own (EvaluateIntoSlot); its error is the result, an
+		/// array result is spread, else 柸 gives it (CalcFromSlots), as UnaryMathFunction does.
 		/// </summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
 			int first = state.SegmentIndex + 1;
-			state.PushSlot();
-			凇 value = state.ActiveSegment;
-			if (djk.NeedsArrayCalc())
-			{
-				djk.CalcArray(ref state, value);
-			}
-			else
-			{
-				djk.Calc(ref state, value);
-			}
-			if (!state.HasError && 櫅.IsArrayResult(ref state, djk, value))
-			{
-				UpdateJumpOperators(ref state, first, false);
-				target.SetOperator(ref state, state.SegmentArray[first], false);
-			}
-			else
-			{
-				柸(ref state, value, target);
-			}
-			state.PopSlot();
+			bool spread = EvaluateIntoSlot(ref state, djk);
+			CalcFromSlots(ref state, first, 1, spread, target);
 		}
 
 		/// <summary>The function of the operand's value, taken as text; an error of the state becomes the result.</summary>
