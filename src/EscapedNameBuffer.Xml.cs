@@ -45,10 +45,16 @@ internal partial struct EscapedNameBuffer
 	/// </summary>
 	internal void Unescape()
 	{
+		Unescape(1);
+	}
+
+	/// <summary>As Unescape, from the character at index from on (1 the first).</summary>
+	private void Unescape(int from)
+	{
 		char[] text = chars;
 		int length = text[0];
-		int target = 1;
-		int index = 1;
+		int target = from;
+		int index = from;
 		while (index <= length)
 		{
 			int code = -1;

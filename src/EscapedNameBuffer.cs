@@ -150,26 +150,15 @@ internal partial struct EscapedNameBuffer
 
 	/// <summary>
 	/// Appends count characters of a string from start, each _xHHHH_ escape of the package text
-	/// decoded to its character as it goes (V0's sg_잗 빏).
+	/// decoded to its character (Unescape, over the appended part; V0's sg_잗 빏).
 	/// </summary>
 	internal void 삾(string text, int start, int count)
 	{
 		Reserve(count);
 		int length = chars[0];
-		for (int end = start + count; start < end; length++)
-		{
-			int code;
-			if (start + 7 <= end && text[start] == '_' && text[start + 1] == 'x' && text[start + 6] == '_' && int.TryParse(text.AsSpan(start + 2, 4), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out code))
-			{
-				chars[length + 1] = (char)code;
-				start += 7;
-			}
-			else
-			{
-				chars[length + 1] = text[start++];
-			}
-		}
-		chars[0] = (char)length;
+		text.CopyTo(start, chars, length + 1, count);
+		chars[0] = (char)(length + count);
+		Unescape(length + 1);
 	}
 
 	/// <summary>
