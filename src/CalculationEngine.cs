@@ -785,7 +785,6 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			return null;
 		}
-		sheet.MarkFormatsChanged();
 		return new 壔.忦(sheet, range, formula);
 	}
 

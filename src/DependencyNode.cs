@@ -38,7 +38,6 @@ internal sealed partial class CalcEngine : 鲴 {
     /// </summary>
     internal Formula2 뽔(int length, BiffRecordStream record, GridRect area) {
         Formula2 formula = ParseFormula(length, record, (䭥)null, false, false, 矰.삾, record.CurrentContext, false, false, true, !area.IsSingleCell);
-        record.CurrentContext.MarkFormatsChanged();
         return new 壔.忦(record.CurrentContext, area, formula);
     }
 

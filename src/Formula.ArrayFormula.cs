@@ -24,6 +24,7 @@ internal partial class 壔
 			this.sheet = sheet;
 			this.range = range;
 			this.formula = formula;
+			sheet.MarkFormatsChanged();
 		}
 
 		/// <summary>True when the array formula stands in one cell (GetDependencyKind: otherwise shared).</summary>

@@ -684,7 +684,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	/// <summary>The sheet holds array formulas (their makers call it), so PrepareRangeChange checks edits against them.</summary>
+	/// <summary>The sheet holds array formulas (the array formula node calls it as it is made), so PrepareRangeChange checks edits against them.</summary>
 	internal void MarkFormatsChanged()
 	{
 		formatsChanged = true;
