@@ -83,7 +83,8 @@ internal partial class 壔
 
 		/// <summary>
 		/// The formula is mapped; the range stays (an unchanged formula keeps this node). A cell move
-		/// (丹) moves the range with the cells and the formula from its first cell.
+		/// (丹) moves the range with the cells and the formula from its first cell; a cell copy (䶄)
+		/// places the range over the copied cells on its target sheet (CopyArray).
 		/// </summary>
 		internal override Formula2 Clone(䳏 context)
 		{
@@ -91,6 +92,11 @@ internal partial class 壔
 			if (move != null)
 			{
 				return move.MoveArray(this, sheet, range, formula);
+			}
+			䶄 copy = context as 䶄;
+			if (copy != null)
+			{
+				return copy.CopyArray(range, formula);
 			}
 			Formula2 mapped = formula.Clone(context);
 			return mapped == formula ? this : context.쓹(new 忦(sheet, range, mapped));

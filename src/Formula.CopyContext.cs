@@ -149,6 +149,46 @@ internal partial class 壔
 			return 쓹(new 䥋(Formula2.GetBaseHashCode((儍.쀉)60, A_0.GetCategory()), area));
 		}
 
+		/// <summary>
+		/// An array formula's node (忦.Clone hands it here), as V4's copy places its array block (涱):
+		/// the range, cut to the copied cells, goes to the target sheet as the cells go (moved by the
+		/// copy's offset, or transposed) and is cut to the target cells; the chain of copied cells
+		/// stops at its last row (종). The formula is copied as a cell's from the range's first cell
+		/// to the new range's first cell.
+		/// </summary>
+		internal Formula2 CopyArray(GridRect range, Formula2 formula)
+		{
+			GridRect source = range;
+			source.Intersect(firstRange);
+			int firstRow = source.MinRow, firstColumn = source.MinColumn, lastRow = source.MaxRow, lastColumn = source.MaxColumn;
+			if (!thirdOption)
+			{
+				firstRow += djl - sourceRow;
+				lastRow += djl - sourceRow;
+				firstColumn += targetColumn - sourceColumn;
+				lastColumn += targetColumn - sourceColumn;
+			}
+			else
+			{
+				쐲(ref firstRow, true, ref firstColumn, true);
+				쐲(ref lastRow, true, ref lastColumn, true);
+			}
+			GridRect target = new GridRect(firstRow, firstColumn, lastRow, lastColumn);
+			target.Intersect(secondRange);
+			종 = target.MaxRow - djl + 1;
+			int row = sourceRow, column = sourceColumn, newRow = djl, newColumn = targetColumn;
+			sourceRow = source.MinRow;
+			sourceColumn = source.MinColumn;
+			djl = firstRow;
+			targetColumn = firstColumn;
+			Formula2 mapped = formula.Clone(this);
+			sourceRow = row;
+			sourceColumn = column;
+			djl = newRow;
+			targetColumn = newColumn;
+			return 쓹(new 忦(targetSheet, target, mapped));
+		}
+
 #if V4_REFERENCE_NODES // V4 reference node 湀 has no V1 type
 		internal override Formula2 熔(湀 A_0)
 		{

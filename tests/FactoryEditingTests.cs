@@ -220,4 +220,25 @@ public class FactoryEditingTests
 		cells["C81"].Value = 5;
 		Assert.Equal(5.0, cells["C81"].Value);
 	}
+
+	[Fact]
+	public void ACopiedArrayFormulaStandsOverItsTargetCells()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IRange cells = workbook.Worksheets[0].Cells;
+		IRange other = workbook.Worksheets.AddAfter(workbook.Worksheets[0]).Cells;
+		cells["C80:C82"].FormulaArray = "=A80:A82*2";
+		other["C2"].Value = 5;
+		cells["C2"].Value = 7;
+		cells["C80:C82"].Copy(other["E1"]);
+		cells["C80:C82"].Copy(cells["E1"]);
+		foreach (IRange target in new[] { other, cells })
+		{
+			Assert.Equal("$E$1:$E$3", target["E2"].CurrentArray.Address);
+			Assert.Equal("=C1:C3*2", target["E2"].FormulaArray);
+			Assert.Throws<InvalidOperationException>(() => target["E3"].Value = 1);
+		}
+		Assert.Equal(10.0, other["E2"].Value);
+		Assert.Equal(14.0, cells["E2"].Value);
+	}
 }
