@@ -230,10 +230,11 @@ internal class 啐 : 랗, IViewHost
 	/// PrepareCore): the pass is attached, its invalid areas resolved into cell ranges and into
 	/// rectangles of the layout, and the cells inside them laid out. The copy's other cell layers
 	/// (cell fills, merged cells, adorners, headers, outline) stand in no build and are not joined.
+	/// The pass shows formulas and zeros as the sheet's window says (V0 reads both from its view).
 	/// </summary>
 	internal void Prepare(RenderContext context)
 	{
-		pass.Attach(context, null, false, false);
+		pass.Attach(context, null, worksheet.GetWindowInfo().DisplayFormulas, worksheet.GetWindowInfo().DisplayZeros);
 		pass.Prepare(0);
 		pass.쾗().Resolve(pass);
 		pass.쾗().BuildRects(layout);

@@ -42,6 +42,35 @@ public class FactoryDrawingTests
 	}
 
 	[Fact]
+	public void TheSheetViewDrawsZerosAndFormulasAsItsWindowSays()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = 0.0;
+		sheet.Cells["A2"].Formula = "=1+1";
+
+		// A new sheet's window shows zeros; with DisplayFormulas on, a formula cell shows its formula.
+		Assert.Equal(new[] { "0", "2" }, DrawnTexts(sheet));
+		sheet.WindowInfo.DisplayFormulas = true;
+		Assert.Equal(new[] { "0", "=1+1" }, DrawnTexts(sheet));
+		sheet.WindowInfo.DisplayFormulas = false;
+		sheet.WindowInfo.DisplayZeros = false;
+		Assert.Equal(new[] { "", "2" }, DrawnTexts(sheet));
+	}
+
+	private static IEnumerable<string> DrawnTexts(IWorksheet sheet)
+	{
+		Worksheet worksheet = (Worksheet)sheet;
+		RenderDevice device = worksheet.getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		啐 view = new 啐(worksheet, new SheetWindow(sheet, device));
+		view.SetBounds(0, 0, 0, 0, 300, 100);
+		view.종().UpdateLayout(device);
+		view.Paint(context);
+		return context.Drawn.Where(item => item.Operation == "Text").Select(item => item.Text).ToList();
+	}
+
+	[Fact]
 	public void TheSheetViewDrawsTheShapesOnItAfterItsCells()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
