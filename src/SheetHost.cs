@@ -231,10 +231,13 @@ internal class 啐 : 랗, IViewHost
 	/// rectangles of the layout, and the cells inside them laid out. The copy's other cell layers
 	/// (cell fills, merged cells, adorners, headers, outline) stand in no build and are not joined.
 	/// The pass shows formulas and zeros as the sheet's window says (V0 reads both from its view).
+	/// The layout is brought up to date first (the copy's grid.Update), as the page printer
+	/// invalidates a region's view and paints it without laying it out.
 	/// </summary>
 	internal void Prepare(RenderContext context)
 	{
 		pass.Attach(context, null, worksheet.GetWindowInfo().DisplayFormulas, worksheet.GetWindowInfo().DisplayZeros);
+		layout.UpdateLayout(context.GetDevice());
 		pass.Prepare(0);
 		pass.쾗().Resolve(pass);
 		pass.쾗().BuildRects(layout);

@@ -264,6 +264,38 @@ public class FactoryDrawingTests
 		Assert.InRange(title.Bounds.삾(), inch + device.PointsToPixelsY(60), inch + device.PointsToPixelsY(180));
 	}
 
+	[Fact]
+	public void TitleColumnsArePrintedBesideTheRowsOfEachPage()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		for (int row = 0; row < 40; row++)
+		{
+			sheet.Cells[row, 0].Value = "A" + (row + 1);
+			sheet.Cells[row, 1].Value = "B" + (row + 1);
+		}
+		sheet.PageSetup.PrintArea = "$A$1:$B$40";
+		sheet.PageSetup.PrintTitleColumns = "$A:$A";
+		sheet.HPageBreaks.Add(sheet.Cells["A21"]);
+
+		// The second page holds rows 21 to 40: its title column repeats column A of those rows.
+		Worksheet worksheet = (Worksheet)sheet;
+		RenderDevice device = worksheet.getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		context.SetResolution(device.GetDpiX(), device.GetDpiY());
+		PrintDocumentContext printContext = new PrintDocumentContext(context, new 헹(0, 0, 816, 1056), 0, 0);
+		PagePrinter printer = new PagePrinter.RangePagePrinter(sheet.Names["Print_Area"].RefersToRange, printContext, false);
+		printer.Paginate(context);
+		printer.Reset();
+		printer.RenderPage(context);
+		int second = context.Drawn.Count;
+		printer.RenderPage(context);
+
+		var texts = context.Drawn.Skip(second).Where(item => item.Operation == "Text").Select(item => item.Text).ToList();
+		Assert.Equal(Enumerable.Range(21, 20).Select(row => "A" + row), texts.Where(text => text[0] == 'A'));
+		Assert.Equal(Enumerable.Range(21, 20).Select(row => "B" + row), texts.Where(text => text[0] == 'B'));
+	}
+
 	// A page ends where the next page of its strip starts, or at the print area's end (H100).
 	private static string PageRange(IWorksheet sheet, List<(int Row, int Column)> starts, int index)
 	{
