@@ -42,6 +42,35 @@ public class FactoryDrawingTests
 	}
 
 	[Fact]
+	public void TheSheetViewDrawsZerosAndFormulasAsItsWindowSays()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = 0.0;
+		sheet.Cells["A2"].Formula = "=1+1";
+
+		// A new sheet's window shows zeros; with DisplayFormulas on, a formula cell shows its formula.
+		Assert.Equal(new[] { "0", "2" }, DrawnTexts(sheet));
+		sheet.WindowInfo.DisplayFormulas = true;
+		Assert.Equal(new[] { "0", "=1+1" }, DrawnTexts(sheet));
+		sheet.WindowInfo.DisplayFormulas = false;
+		sheet.WindowInfo.DisplayZeros = false;
+		Assert.Equal(new[] { "", "2" }, DrawnTexts(sheet));
+	}
+
+	private static IEnumerable<string> DrawnTexts(IWorksheet sheet)
+	{
+		Worksheet worksheet = (Worksheet)sheet;
+		RenderDevice device = worksheet.getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		啐 view = new 啐(worksheet, new SheetWindow(sheet, device));
+		view.SetBounds(0, 0, 0, 0, 300, 100);
+		view.종().UpdateLayout(device);
+		view.Paint(context);
+		return context.Drawn.Where(item => item.Operation == "Text").Select(item => item.Text).ToList();
+	}
+
+	[Fact]
 	public void TheSheetViewDrawsTheShapesOnItAfterItsCells()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
@@ -233,6 +262,38 @@ public class FactoryDrawingTests
 		var title = texts.Single(item => item.Text == "Totals");
 		Assert.InRange(title.Bounds.숨(), inch + device.PointsToPixelsX(20), inch + device.PointsToPixelsX(220));
 		Assert.InRange(title.Bounds.삾(), inch + device.PointsToPixelsY(60), inch + device.PointsToPixelsY(180));
+	}
+
+	[Fact]
+	public void TitleColumnsArePrintedBesideTheRowsOfEachPage()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		for (int row = 0; row < 40; row++)
+		{
+			sheet.Cells[row, 0].Value = "A" + (row + 1);
+			sheet.Cells[row, 1].Value = "B" + (row + 1);
+		}
+		sheet.PageSetup.PrintArea = "$A$1:$B$40";
+		sheet.PageSetup.PrintTitleColumns = "$A:$A";
+		sheet.HPageBreaks.Add(sheet.Cells["A21"]);
+
+		// The second page holds rows 21 to 40: its title column repeats column A of those rows.
+		Worksheet worksheet = (Worksheet)sheet;
+		RenderDevice device = worksheet.getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		context.SetResolution(device.GetDpiX(), device.GetDpiY());
+		PrintDocumentContext printContext = new PrintDocumentContext(context, new 헹(0, 0, 816, 1056), 0, 0);
+		PagePrinter printer = new PagePrinter.RangePagePrinter(sheet.Names["Print_Area"].RefersToRange, printContext, false);
+		printer.Paginate(context);
+		printer.Reset();
+		printer.RenderPage(context);
+		int second = context.Drawn.Count;
+		printer.RenderPage(context);
+
+		var texts = context.Drawn.Skip(second).Where(item => item.Operation == "Text").Select(item => item.Text).ToList();
+		Assert.Equal(Enumerable.Range(21, 20).Select(row => "A" + row), texts.Where(text => text[0] == 'A'));
+		Assert.Equal(Enumerable.Range(21, 20).Select(row => "B" + row), texts.Where(text => text[0] == 'B'));
 	}
 
 	// A page ends where the next page of its strip starts, or at the print area's end (H100).
