@@ -1483,7 +1483,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 				{
 					if (reader.CurrentLocalName() == "position")
 					{
-						stop.position = ((XmlPartReader)reader).ReadDoubleVal();
+						stop.position = ((XmlPartReader)reader).ReadDouble();
 					}
 				}
 
@@ -1516,19 +1516,19 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 					gradient.fill.pattern = (byte)gradient.ParseGradientType(((XmlPartReader)reader).GetValue());
 					break;
 				case "degree":
-					gradient.degree = ((XmlPartReader)reader).ReadDoubleVal();
+					gradient.degree = ((XmlPartReader)reader).ReadDouble();
 					break;
 				case "left":
-					gradient.left = ((XmlPartReader)reader).ReadDoubleVal();
+					gradient.left = ((XmlPartReader)reader).ReadDouble();
 					break;
 				case "right":
-					gradient.right = ((XmlPartReader)reader).ReadDoubleVal();
+					gradient.right = ((XmlPartReader)reader).ReadDouble();
 					break;
 				case "top":
-					gradient.top = ((XmlPartReader)reader).ReadDoubleVal();
+					gradient.top = ((XmlPartReader)reader).ReadDouble();
 					break;
 				case "bottom":
-					gradient.bottom = ((XmlPartReader)reader).ReadDoubleVal();
+					gradient.bottom = ((XmlPartReader)reader).ReadDouble();
 					break;
 				default:
 					((XmlPartReader)reader).CheckAttribute();

@@ -78,4 +78,35 @@ public class FactoryFormatsTests
 		Assert.True(after > before + 20 && after < 100, $"width {before} -> {after}");
 		Assert.Equal(before, cells["E1"].ColumnWidth);
 	}
+	[Fact]
+	public void AGradientFillIsReadBack()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["A1"].Interior.Pattern = Pattern.LinearGradient;
+		ILinearGradient linear = (ILinearGradient)cells["A1"].Interior.Gradient;
+		linear.Degree = 45;
+		linear.ColorStops.Add(0.5).Color = Color.FromArgb(0, 255, 0);
+		cells["A2"].Interior.Pattern = Pattern.RectangularGradient;
+		((IRectangularGradient)cells["A2"].Interior.Gradient).RectangleLeft = 0.5;
+		foreach (FileFormat format in new[] { FileFormat.OpenXMLWorkbook })
+		{
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + (format == FileFormat.Excel8 ? ".xls" : ".xlsx"));
+			sheet.SaveAs(path, format);
+			try
+			{
+				IRange read = Factory.GetWorkbook(path).Worksheets[0].Cells;
+				ILinearGradient a1 = (ILinearGradient)read["A1"].Interior.Gradient;
+				Assert.Equal(45.0, a1.Degree);
+				Assert.Equal(3, a1.ColorStops.Count);
+				Assert.Equal(0.5, a1.ColorStops[1].Position);
+				Assert.Equal(Color.FromArgb(0, 255, 0).ToArgb(), a1.ColorStops[1].Color.ToArgb());
+				Assert.Equal(0.5, ((IRectangularGradient)read["A2"].Interior.Gradient).RectangleLeft);
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
+	}
 }
