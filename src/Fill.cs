@@ -1234,7 +1234,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 			// stops give 52 + 2 * 22 = 96.
 			int count = System.Math.Min(this.StopCount(), 256);
 			int size = 52 + count * 22;
-			((BiffStreamBase)record).WriteInt32(size);
+			((BiffStreamBase)record).WriteUInt16(size);
 			// This is the inverse of ReadBinary: 0 means linear and 1 means rectangular.
 			record.WriteInt32((fill.PatternValue() != SpreadsheetGear.Pattern.LinearGradient) ? 1 : 0);
 			((BiffStreamBase)record).WriteDouble(degree);
@@ -1399,7 +1399,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 			internal void ReadBinary(BiffRecordStream record)
 			{
 				// Only the low byte of the stored kind is used.
-				毫.ColorKind colorKind = (毫.ColorKind)(byte)((BiffStreamBase)record).ReadUInt32();
+				毫.ColorKind colorKind = (毫.ColorKind)(byte)((BiffStreamBase)record).ReadUInt16();
 				int value = ((BiffStreamBase)record).ReadInt32();
 				((BiffStreamBase)record).ReadDouble(ref position);
 				double tint = 0.0;
@@ -1429,7 +1429,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 
 			internal void WriteBinary(BiffRecordStream record)
 			{
-				((BiffStreamBase)record).WriteInt32((int)color.쑇());
+				((BiffStreamBase)record).WriteUInt16((int)color.쑇());
 				int value;
 				// Every kind other than RGB is written as a theme index.
 				if (color.쑇() == 毫.ColorKind.삾)

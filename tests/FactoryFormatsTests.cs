@@ -89,7 +89,7 @@ public class FactoryFormatsTests
 		linear.ColorStops.Add(0.5).Color = Color.FromArgb(0, 255, 0);
 		cells["A2"].Interior.Pattern = Pattern.RectangularGradient;
 		((IRectangularGradient)cells["A2"].Interior.Gradient).RectangleLeft = 0.5;
-		foreach (FileFormat format in new[] { FileFormat.OpenXMLWorkbook })
+		foreach (FileFormat format in new[] { FileFormat.OpenXMLWorkbook, FileFormat.Excel8 })
 		{
 			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + (format == FileFormat.Excel8 ? ".xls" : ".xlsx"));
 			sheet.SaveAs(path, format);
