@@ -1234,7 +1234,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 			// stops give 52 + 2 * 22 = 96.
 			int count = System.Math.Min(this.StopCount(), 256);
 			int size = 52 + count * 22;
-			((BiffStreamBase)record).WriteInt32(size);
+			((BiffStreamBase)record).WriteUInt16(size);
 			// This is the inverse of ReadBinary: 0 means linear and 1 means rectangular.
 			record.WriteInt32((fill.PatternValue() != SpreadsheetGear.Pattern.LinearGradient) ? 1 : 0);
 			((BiffStreamBase)record).WriteDouble(degree);
@@ -1399,7 +1399,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 			internal void ReadBinary(BiffRecordStream record)
 			{
 				// Only the low byte of the stored kind is used.
-				毫.ColorKind colorKind = (毫.ColorKind)(byte)((BiffStreamBase)record).ReadUInt32();
+				毫.ColorKind colorKind = (毫.ColorKind)(byte)((BiffStreamBase)record).ReadUInt16();
 				int value = ((BiffStreamBase)record).ReadInt32();
 				((BiffStreamBase)record).ReadDouble(ref position);
 				double tint = 0.0;
@@ -1429,7 +1429,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 
 			internal void WriteBinary(BiffRecordStream record)
 			{
-				((BiffStreamBase)record).WriteInt32((int)color.쑇());
+				((BiffStreamBase)record).WriteUInt16((int)color.쑇());
 				int value;
 				// Every kind other than RGB is written as a theme index.
 				if (color.쑇() == 毫.ColorKind.삾)
@@ -1483,7 +1483,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 				{
 					if (reader.CurrentLocalName() == "position")
 					{
-						stop.position = ((XmlPartReader)reader).ReadDoubleVal();
+						stop.position = ((XmlPartReader)reader).ReadDouble();
 					}
 				}
 
@@ -1516,19 +1516,19 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 					gradient.fill.pattern = (byte)gradient.ParseGradientType(((XmlPartReader)reader).GetValue());
 					break;
 				case "degree":
-					gradient.degree = ((XmlPartReader)reader).ReadDoubleVal();
+					gradient.degree = ((XmlPartReader)reader).ReadDouble();
 					break;
 				case "left":
-					gradient.left = ((XmlPartReader)reader).ReadDoubleVal();
+					gradient.left = ((XmlPartReader)reader).ReadDouble();
 					break;
 				case "right":
-					gradient.right = ((XmlPartReader)reader).ReadDoubleVal();
+					gradient.right = ((XmlPartReader)reader).ReadDouble();
 					break;
 				case "top":
-					gradient.top = ((XmlPartReader)reader).ReadDoubleVal();
+					gradient.top = ((XmlPartReader)reader).ReadDouble();
 					break;
 				case "bottom":
-					gradient.bottom = ((XmlPartReader)reader).ReadDoubleVal();
+					gradient.bottom = ((XmlPartReader)reader).ReadDouble();
 					break;
 				default:
 					((XmlPartReader)reader).CheckAttribute();
