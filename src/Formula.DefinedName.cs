@@ -162,6 +162,18 @@ internal partial class 壔
 			target.SetError(ref state, SpreadsheetGear.ValueError.Name);
 		}
 
+		/// <summary>The name's formula hands its values to the collecting function (a 3-D or union reference each of its areas); a name without one gives #NAME?.</summary>
+		internal void CollectValues(ref CalcEngine.CalcContext state)
+		{
+			if (drr != null && this.BeginEvaluation())
+			{
+				drr.CollectValues(ref state);
+				EndEvaluation();
+				return;
+			}
+			state.Error = SpreadsheetGear.ValueError.Name;
+		}
+
 		internal Formula2.qw 쐲(ref CalcEngine.CalcContext state, int index, 叡 context, bool force)
 		{
 			if (drr != null && this.BeginEvaluation())

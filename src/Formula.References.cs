@@ -321,6 +321,11 @@ internal partial class 壔
 			definedName.쐲(ref state, target);
 		}
 
+		internal override void CollectValues(ref CalcEngine.CalcContext state)
+		{
+			definedName.CollectValues(ref state);
+		}
+
 		internal override Formula2 Clone(䳏 context)
 		{
 			return context.湸(this);
@@ -367,6 +372,16 @@ internal partial class 壔
 				return;
 			}
 			definedName.쐲(ref state, target);
+		}
+
+		internal override void CollectValues(ref CalcEngine.CalcContext state)
+		{
+			if (externalName != null)
+			{
+				base.CollectValues(ref state);
+				return;
+			}
+			definedName.CollectValues(ref state);
 		}
 
 		internal override Formula2 Clone(䳏 context)

@@ -64,4 +64,26 @@ public class FactoryCrossSheetTests
 		Assert.Equal("#N/A", cells["A4"].Text);
 		Assert.Equal(ValueError.NA, cells["A5"].Value);
 	}
+
+	[Fact]
+	public void ASumOfANameGivesTheValuesOfItsThreeDAndUnionReferences()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorksheet first = workbook.Worksheets[0];
+		IWorksheet second = workbook.Worksheets.AddAfter(first);
+		IRange cells = first.Cells;
+		cells["A1"].Value = 2;
+		cells["C1"].Value = 1;
+		second.Cells["C1"].Value = 4;
+		first.Names.Add("Span", "=Sheet1:Sheet2!$C$1");
+		first.Names.Add("Pair", "=Sheet1!$A$1,Sheet1!$C$1");
+		cells["E1"].Formula = "=SUM(Span)";
+		cells["E2"].Formula = "=SUM(Pair)";
+		Assert.Equal(5.0, cells["E1"].Value);
+		Assert.Equal(3.0, cells["E2"].Value);
+		second.Cells["C1"].Value = 6;
+		cells["A1"].Value = 5;
+		Assert.Equal(7.0, cells["E1"].Value);
+		Assert.Equal(6.0, cells["E2"].Value);
+	}
 }
