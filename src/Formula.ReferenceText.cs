@@ -242,7 +242,16 @@ internal partial class 壔
 				text.식(externalName.쐲(true));
 				return;
 			}
-			externalSheet.쐲(ref state, ref text);
+			if (externalSheet.쯸() == null && definedName.쭙() != null)
+			{
+				// A copied sheet's node (Formula.CopyContext.cs) holds the name through its book's
+				// entry, with no sheet: the sheet written is the name's own.
+				externalSheet.쐲(ref state, definedName.쭙().Index, ref text, false);
+			}
+			else
+			{
+				externalSheet.쐲(ref state, ref text);
+			}
 			text.식(definedName.찎().ToString());
 		}
 	}

@@ -86,4 +86,24 @@ public class FactoryCrossSheetTests
 		Assert.Equal(7.0, cells["E1"].Value);
 		Assert.Equal(6.0, cells["E2"].Value);
 	}
+
+	[Fact]
+	public void ACopiedSheetsFormulaNamesTheSheetOfItsSheetLevelName()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorksheet first = workbook.Worksheets[0];
+		IWorksheet second = workbook.Worksheets.AddAfter(first);
+		second.Cells["A1"].Value = 4;
+		second.Names.Add("Rate", "=Sheet2!$A$1");
+		first.Cells["B1"].Value = 3;
+		first.Names.Add("Mine", "=Sheet1!$B$1");
+		first.Cells["A1"].Formula = "=Sheet2!Rate";
+		first.Cells["A2"].Formula = "=Sheet1!Mine+1";
+		IWorksheet copy = (IWorksheet)first.CopyAfter(second);
+		Assert.Equal("=Sheet2!Rate", copy.Cells["A1"].Formula);
+		Assert.Equal("='Sheet1 (2)'!Mine+1", copy.Cells["A2"].Formula);
+		IWorksheet other = (IWorksheet)first.CopyAfter(workbook.WorkbookSet.Workbooks.Add().Worksheets[0]);
+		Assert.Equal("='Sheet1 (2)'!Mine+1", other.Cells["A2"].Formula);
+		Assert.Equal(4.0, other.Cells["A2"].Value);
+	}
 }
