@@ -585,6 +585,21 @@ internal partial class 壔
 			return this.GetCulture().욇(ref dht, ref A_0.dht) && dhu == A_0.dhu;
 		}
 
+		/// <summary>
+		/// The live name this one is bound to hands its values to the collecting function, as a
+		/// name of this workbook does (a 3-D or union reference each of its areas); false when
+		/// none is bound, and the caller takes the name's value.
+		/// </summary>
+		internal bool CollectValues(ref CalcEngine.CalcContext A_0)
+		{
+			if (dhr != null)
+			{
+				dhr.CollectValues(ref A_0);
+				return true;
+			}
+			return false;
+		}
+
 		internal void 쐲(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			if (dhr != null)

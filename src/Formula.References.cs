@@ -378,7 +378,10 @@ internal partial class 壔
 		{
 			if (externalName != null)
 			{
-				base.CollectValues(ref state);
+				if (!externalName.CollectValues(ref state))
+				{
+					base.CollectValues(ref state);
+				}
 				return;
 			}
 			definedName.CollectValues(ref state);

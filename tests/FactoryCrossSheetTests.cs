@@ -85,6 +85,11 @@ public class FactoryCrossSheetTests
 		cells["A1"].Value = 5;
 		Assert.Equal(7.0, cells["E1"].Value);
 		Assert.Equal(6.0, cells["E2"].Value);
+		IRange other = workbook.WorkbookSet.Workbooks.Add().Worksheets[0].Cells;
+		other["A1"].Formula = "=SUM([Book1]Sheet1!Span)";
+		Assert.Equal(7.0, other["A1"].Value);
+		second.Cells["C1"].Value = 8;
+		Assert.Equal(9.0, other["A1"].Value);
 	}
 
 	[Fact]
