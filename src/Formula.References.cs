@@ -321,6 +321,11 @@ internal partial class 壔
 			definedName.쐲(ref state, target);
 		}
 
+		internal override void CollectValues(ref CalcEngine.CalcContext state)
+		{
+			definedName.CollectValues(ref state);
+		}
+
 		internal override Formula2 Clone(䳏 context)
 		{
 			return context.湸(this);
@@ -367,6 +372,19 @@ internal partial class 壔
 				return;
 			}
 			definedName.쐲(ref state, target);
+		}
+
+		internal override void CollectValues(ref CalcEngine.CalcContext state)
+		{
+			if (externalName != null)
+			{
+				if (!externalName.CollectValues(ref state))
+				{
+					base.CollectValues(ref state);
+				}
+				return;
+			}
+			definedName.CollectValues(ref state);
 		}
 
 		internal override Formula2 Clone(䳏 context)

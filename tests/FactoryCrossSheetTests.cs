@@ -64,4 +64,51 @@ public class FactoryCrossSheetTests
 		Assert.Equal("#N/A", cells["A4"].Text);
 		Assert.Equal(ValueError.NA, cells["A5"].Value);
 	}
+
+	[Fact]
+	public void ASumOfANameGivesTheValuesOfItsThreeDAndUnionReferences()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorksheet first = workbook.Worksheets[0];
+		IWorksheet second = workbook.Worksheets.AddAfter(first);
+		IRange cells = first.Cells;
+		cells["A1"].Value = 2;
+		cells["C1"].Value = 1;
+		second.Cells["C1"].Value = 4;
+		first.Names.Add("Span", "=Sheet1:Sheet2!$C$1");
+		first.Names.Add("Pair", "=Sheet1!$A$1,Sheet1!$C$1");
+		cells["E1"].Formula = "=SUM(Span)";
+		cells["E2"].Formula = "=SUM(Pair)";
+		Assert.Equal(5.0, cells["E1"].Value);
+		Assert.Equal(3.0, cells["E2"].Value);
+		second.Cells["C1"].Value = 6;
+		cells["A1"].Value = 5;
+		Assert.Equal(7.0, cells["E1"].Value);
+		Assert.Equal(6.0, cells["E2"].Value);
+		IRange other = workbook.WorkbookSet.Workbooks.Add().Worksheets[0].Cells;
+		other["A1"].Formula = "=SUM([Book1]Sheet1!Span)";
+		Assert.Equal(7.0, other["A1"].Value);
+		second.Cells["C1"].Value = 8;
+		Assert.Equal(9.0, other["A1"].Value);
+	}
+
+	[Fact]
+	public void ACopiedSheetsFormulaNamesTheSheetOfItsSheetLevelName()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorksheet first = workbook.Worksheets[0];
+		IWorksheet second = workbook.Worksheets.AddAfter(first);
+		second.Cells["A1"].Value = 4;
+		second.Names.Add("Rate", "=Sheet2!$A$1");
+		first.Cells["B1"].Value = 3;
+		first.Names.Add("Mine", "=Sheet1!$B$1");
+		first.Cells["A1"].Formula = "=Sheet2!Rate";
+		first.Cells["A2"].Formula = "=Sheet1!Mine+1";
+		IWorksheet copy = (IWorksheet)first.CopyAfter(second);
+		Assert.Equal("=Sheet2!Rate", copy.Cells["A1"].Formula);
+		Assert.Equal("='Sheet1 (2)'!Mine+1", copy.Cells["A2"].Formula);
+		IWorksheet other = (IWorksheet)first.CopyAfter(workbook.WorkbookSet.Workbooks.Add().Worksheets[0]);
+		Assert.Equal("='Sheet1 (2)'!Mine+1", other.Cells["A2"].Formula);
+		Assert.Equal(4.0, other.Cells["A2"].Value);
+	}
 }
