@@ -254,6 +254,18 @@ internal partial class 壔
 			}
 			text.식(definedName.찎().ToString());
 		}
+
+		/// <summary>
+		/// NameX: the token, the sheet entry, the name's number plus one (another workbook's name:
+		/// its place among its link's ExternName records; this workbook's: as 㩲's), 16 reserved bits.
+		/// </summary>
+		internal override void EmitToken(ref CalcEngine.CalcContext state)
+		{
+			state.emitter.WriteToken(턁());
+			state.emitter.뽔(externalSheet);
+			state.emitter.WriteUInt16((externalName != null ? ((詒<䭥>)externalName).뽔() : System.Array.IndexOf(definedName.GetPool().GetSorted(), definedName)) + 1);
+			state.emitter.WriteUInt16(0);
+		}
 	}
 
 	/// <summary>
