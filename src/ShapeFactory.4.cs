@@ -830,7 +830,7 @@ internal partial class ShapeFactory
 							// The record set must be rebuilt for the new type before the value and
 							// list records are looked up.
 							state.Obj.BuildRecords();
-							state.Shape.ApplyControlProperties(state.ObjectType, true);
+							state.Shape.ApplyControlFormat(state.ObjectType, true);
 							state.Obj.SetLocked(false);
 							if (state.Shape.HasText)
 							{

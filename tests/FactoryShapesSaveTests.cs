@@ -232,6 +232,24 @@ public class FactoryShapesSaveTests
 	}
 
 	[Fact]
+	public void AFormControlsTextMarginSurvivesAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape button = sheet.Shapes.AddFormControl(FormControlType.ButtonControl, 150, 20, 80, 30);
+		button.TextFrame.MarginLeft = 9;
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			Assert.Equal(9, Factory.GetWorkbook(path).Worksheets[0].Shapes[button.Name].TextFrame.MarginLeft, 1);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
 	public void AnOpenedShapeKeepsItsThemeStyleAndSavesAgain()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
