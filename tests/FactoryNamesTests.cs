@@ -57,4 +57,21 @@ public class FactoryNamesTests
 		Assert.Null(sheet.Cells["A1:B3"].Name);
 		Assert.Equal("$A$1:$B$2", sheet.Cells["A1:B2"].Address);
 	}
+
+	[Fact]
+	public void APrintAreaAndANameFollowInsertsOnTheSheetAndItsCopy()
+	{
+		IWorkbook book = Signed.NewWorkbook();
+		IWorksheet sheet = book.Worksheets[0];
+		sheet.PageSetup.PrintArea = "$B$2:$D$9";
+		sheet.Names.Add("Box", "=Sheet1!$B$2:$D$9");
+		IWorksheet copy = (IWorksheet)sheet.CopyAfter(sheet);
+		sheet.Cells["1:1"].Insert();
+		Assert.Equal("$B$3:$D$10", sheet.PageSetup.PrintArea);
+		Assert.Equal("$B$3:$D$10", sheet.Names["Box"].RefersToRange.Address);
+		copy.Cells["A:A"].Insert();
+		Assert.Equal("$C$2:$E$9", copy.PageSetup.PrintArea);
+		Assert.Equal("$C$2:$E$9", copy.Names["Box"].RefersToRange.Address);
+		Assert.Equal("$B$3:$D$10", sheet.PageSetup.PrintArea);
+	}
 }
