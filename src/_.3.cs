@@ -1210,6 +1210,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			躐 pasteMode = 躐.뽔;
 			hasCustomColumnWidth = source.hasCustomColumnWidth;
+			columnWidths.쪤(source.columnWidths.줺());
 			this.CopyRange(source, 0, 0, 1048575, 16383, 0, 0, 1048575, 16383, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, true, ref pasteMode, false, false, false, false, true);
 			borderResolver.뽔(source.borderResolver);
 			comments.뽔(source.comments);
