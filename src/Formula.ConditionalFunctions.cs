@@ -7,9 +7,9 @@ internal partial class 壔
 	/// cells at the same places of sum_range (range itself when left out; a reference is sized as
 	/// range) or counted. A criterion is a value (equal to it) or a text with an optional leading
 	/// "=", "&lt;&gt;", "&lt;", "&lt;=", "&gt;" or "&gt;=": what follows compares as a number when it
-	/// reads as one, as a logical for TRUE and FALSE, else as text (ignoring case; '*' and '?' are
-	/// wildcards for = and &lt;&gt;). An empty criterion with "=" or none matches empty cells. An error in
-	/// a summed cell is the result.
+	/// reads as one, as a logical for TRUE and FALSE, as an error for an error's text, else as text
+	/// (ignoring case; '*' and '?' are wildcards for = and &lt;&gt;). An empty criterion with "=" or
+	/// none matches empty cells. An error in a summed cell is the result.
 	/// </summary>
 	internal sealed class ConditionalAggregateFunction : 櫅
 	{
@@ -27,6 +27,11 @@ internal partial class 壔
 			凇 criterion = state.ActiveSegment;
 			dji[1].Calc(ref state, criterion);
 			criterion.쟐(ref state);
+			if (criterion.IsError())
+			{
+				// An error criterion is a value the cells compare with, not the result.
+				state.ResetStatus();
+			}
 			state.PushSlot();
 			凇 sumRange = state.ActiveSegment;
 			bool summing = 蓩() == 345;
@@ -205,6 +210,11 @@ internal partial class 壔
 				{
 					kind = 匱.셳;
 					logical = state.DefaultContext.뽔(ref text, "TRUE");
+					return;
+				}
+				if (reader.TryParseError(out error) && reader.IsAtEndAfterSpaces())
+				{
+					kind = 匱.숨;
 					return;
 				}
 				霌.뽔(ref text, ref flags);

@@ -242,4 +242,17 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(5.0, cells["B1"].Value);
 		Assert.Equal("CDE", cells["C2"].Value);
 	}
+
+	// COUNTIF counts the error cells its criterion names, given as text or as the error itself.
+	[Fact]
+	public void CountIfCountsTheErrorItsCriterionNames()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B1"].Formula = "=1/0";
+		cells["B2"].Value = 2;
+		cells["C1"].Formula = "=COUNTIF(B1:B3,\"#DIV/0!\")";
+		cells["C2"].Formula = "=COUNTIF(B1:B3,#DIV/0!)";
+		Assert.Equal(1.0, cells["C1"].Value);
+		Assert.Equal(1.0, cells["C2"].Value);
+	}
 }
