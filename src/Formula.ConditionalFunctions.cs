@@ -524,6 +524,11 @@ internal partial class 壔
 				int columns = 1;
 				values.뽔(ref rows, ref columns);
 				Worksheet sheet = values.IsReference() && values.퉫() != null ? values.퉫().cke : null;
+				if (sheet != null && skipHidden)
+				{
+					// Hiding or showing a row of the sheet calculates its formulas again (RefreshFiltersIfNeeded).
+					sheet.MarkFilterDirty();
+				}
 				// Rows past the last used cell add nothing.
 				int used = 0;
 				for (int column = 0; column < columns; column++)

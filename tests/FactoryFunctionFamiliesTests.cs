@@ -255,4 +255,21 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(1.0, cells["C1"].Value);
 		Assert.Equal(1.0, cells["C2"].Value);
 	}
+
+	// SUBTOTAL's 1xx forms follow a row being hidden or shown.
+	[Fact]
+	public void SubtotalFollowsARowBeingHidden()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		for (int i = 1; i <= 5; i++)
+		{
+			cells[i - 1, 0].Value = i;
+		}
+		cells["B1"].Formula = "=SUBTOTAL(109,A1:A5)";
+		Assert.Equal(15.0, cells["B1"].Value);
+		cells["A2"].EntireRow.Hidden = true;
+		Assert.Equal(13.0, cells["B1"].Value);
+		cells["A2"].EntireRow.Hidden = false;
+		Assert.Equal(15.0, cells["B1"].Value);
+	}
 }
