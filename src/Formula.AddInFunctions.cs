@@ -572,6 +572,11 @@ internal partial class 壔
 				凇 criterion = state.ActiveSegment;
 				dji[first + i * 2 + 1].Calc(ref state, criterion);
 				criterion.쟐(ref state);
+				if (criterion.IsError())
+				{
+					// An error criterion is a value the cells compare with, not the result (as COUNTIF's).
+					state.ResetStatus();
+				}
 				tests[i] = new ConditionalAggregateFunction.Criterion(ref state, criterion);
 				int rangeRows = 1;
 				int rangeColumns = 1;

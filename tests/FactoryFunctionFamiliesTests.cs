@@ -252,8 +252,10 @@ public class FactoryFunctionFamiliesTests
 		cells["B2"].Value = 2;
 		cells["C1"].Formula = "=COUNTIF(B1:B3,\"#DIV/0!\")";
 		cells["C2"].Formula = "=COUNTIF(B1:B3,#DIV/0!)";
+		cells["C3"].Formula = "=COUNTIFS(B1:B3,#DIV/0!)";
 		Assert.Equal(1.0, cells["C1"].Value);
 		Assert.Equal(1.0, cells["C2"].Value);
+		Assert.Equal(1.0, cells["C3"].Value);
 	}
 
 	// SUBTOTAL's 1xx forms follow a row being hidden or shown.
