@@ -176,6 +176,23 @@ internal class ㇱ : StyleElementReader
 	}
 
 	/// <summary>
+	/// The number of a VML shape id ("_x0000_s1025" gives 1025): the digits after "_s", which must
+	/// stand past the id's start; any other id (a shape's own name) gives false.
+	/// </summary>
+	internal bool 뽔(string text, out int id)
+	{
+		int start = text.IndexOf("_s") + 2;
+		if (start > 2)
+		{
+			valueParser.SetText(text, start, text.Length - start);
+			if (valueParser.TryReadInteger(out id))
+				return true;
+		}
+		id = 0;
+		return false;
+	}
+
+	/// <summary>
 	/// A VML fraction: a number with an "f" suffix is already 16.16 fixed and is kept; a plain
 	/// number is converted to fixed.
 	/// </summary>

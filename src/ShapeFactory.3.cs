@@ -397,7 +397,7 @@ internal partial class ShapeFactory
 
 						int idInt;
 
-						if (xr.TryGetIntAttribute(spID, out idInt))
+						if (xr.뽔(spID, out idInt))
 							_shape._id = idInt;
 					}
 					else if (id != null)
@@ -410,7 +410,7 @@ internal partial class ShapeFactory
 
 						int idInt;
 
-						if (xr.TryGetIntAttribute(id, out idInt))
+						if (xr.뽔(id, out idInt))
 						{
 							_shape._id = idInt;
 							id = null;

@@ -138,6 +138,23 @@ public class FactoryShapesSaveTests
 	}
 
 	[Fact]
+	public void ACommentsShapeNameSurvivesAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		string name = sheet.Cells["B2"].AddComment("hi").Shape.Name;
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			Assert.Equal(name, Factory.GetWorkbook(path).Worksheets[0].Cells["B2"].Comment.Shape.Name);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
 	public void AShapesNameFlipsVisibilityAndPlacementSurviveAPackageSave()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
