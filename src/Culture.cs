@@ -71,7 +71,7 @@ internal partial class 霌
 		formats[44] = "_(\"$\"* #,##0.00_);_(\"$\"* (#,##0.00);_(\"$\"* \"-\"??_);_(@_)";
 		formats[45] = "mm:ss";
 		formats[46] = "[h]:mm:ss";
-		formats[47] = "mmss.0";
+		formats[47] = "mm:ss.0";
 		formats[48] = "##0.0E+0";
 		formats[49] = "@";
 		return formats;

@@ -29,4 +29,13 @@ public class FactoryTextTests
 			File.Delete(path);
 		}
 	}
+
+	[Fact]
+	public void ATimeWithTenthsOfASecondReadFromCsvShowsMinutesAndSeconds()
+	{
+		Signed.NewWorkbook();
+		IRange read = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(System.Text.Encoding.ASCII.GetBytes("23:59:59.5\r\n")).Worksheets[0].Cells;
+		Assert.Equal("mm:ss.0", read["A1"].NumberFormat);
+		Assert.Equal("59:59.5", read["A1"].Text);
+	}
 }
