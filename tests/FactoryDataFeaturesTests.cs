@@ -214,4 +214,16 @@ public class FactoryDataFeaturesTests
 		Assert.Equal(14.0, cells["B3"].Value);
 		Assert.Null(cells["E1"].Value);
 	}
+	[Fact]
+	public void AListValidationFromARangeAcceptsEveryItemOfTheRange()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["C1:C3"].Value = new object[,] { { "red" }, { "green" }, { "blue" } };
+		cells["A1"].Validation.Add(ValidationType.List, ValidationAlertStyle.Stop, ValidationOperator.Default, "=$C$1:$C$3", null);
+		cells["A1"].Value = "blue";
+		Assert.True(cells["A1"].Validation.Value);
+		cells["A1"].Value = "pink";
+		Assert.False(cells["A1"].Validation.Value);
+	}
 }
