@@ -880,6 +880,19 @@ internal sealed partial class CalcEngine : 鲴 {
     }
 
     /// <summary>
+    /// The slot just above the top, a scratch value that leaves every pushed slot (a result still
+    /// read among them) as it is; usable before anything is pushed.
+    /// </summary>
+    internal 壔.凇 NextSegment {
+      get {
+        if (segmentIndex + 1 >= segmentCount) {
+          EnsureValueCapacity(segmentIndex + 2);
+        }
+        return segments[segmentIndex + 1];
+      }
+    }
+
+    /// <summary>
     /// The active sheet's workbook takes precedence. Without an active sheet, the workbook options
     /// are used.
     /// </summary>

@@ -966,9 +966,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									}
 								}
 								this.ErrorMessages = new string[System.Math.Max(num4, num5)];
-								// A value of its own: the slot on top of the stack after PushSlot is the reference itself,
-								// which reading a cell into it would overwrite (every item would read as the first one).
-								壔.匬 cell = new 壔.匬(false);
+								壔.匬 cell = vm.state.NextSegment;
 								int num8 = 0;
 								int num9 = 0;
 								for (A_0 = 0; A_0 < num4; A_0++)
@@ -1113,7 +1111,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if (kind == 壔.匱.쀉)
 				{
-					壔.凇 under = vm.state.ActiveSegment;
+					壔.凇 under = vm.state.NextSegment;
 					vm.state.SetSheet(this.Owner);
 					try
 					{

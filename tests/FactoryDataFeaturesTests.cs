@@ -226,4 +226,14 @@ public class FactoryDataFeaturesTests
 		cells["A1"].Value = "pink";
 		Assert.False(cells["A1"].Validation.Value);
 	}
+	[Fact]
+	public void AListValidationOfNumbersAcceptsANumberOfItsList()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Validation.Add(ValidationType.List, ValidationAlertStyle.Stop, ValidationOperator.Default, "1,2,3", null);
+		cells["A1"].Value = 2;
+		Assert.True(cells["A1"].Validation.Value);
+		cells["A1"].Value = 4;
+		Assert.False(cells["A1"].Validation.Value);
+	}
 }
