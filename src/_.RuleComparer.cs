@@ -243,13 +243,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         var other = (ColorScaleRule)rule;
                         ResetColorCount(other.colorCount);
                         hasDefaultOrder = other.hasDefaultOrder;
-                        var otherCriteria = other.criteria;
-                        var size = otherCriteria.쓼();
+                        var size = other.CriteriaCount();
                         criteria = new 咖<ColorScaleCriterion>(size);
                         for (int i = 0; i < size; i++)
                         {
                             var criterion = new ColorScaleCriterion(this, i, false);
-                            criterion.CopyFrom(otherCriteria.셳(i), context);
+                            criterion.CopyFrom(other.GetCriterion(i), context);
                             criteria.식(criterion);
                         }
                     }

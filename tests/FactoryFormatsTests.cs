@@ -109,4 +109,32 @@ public class FactoryFormatsTests
 			}
 		}
 	}
+
+	[Fact]
+	public void AColorScaleSheetIsSaved()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		for (int i = 0; i < 4; i++)
+			cells[i, 0].Value = 1 + 4 * i;
+		cells["A1:A4"].FormatConditions.AddColorScale(3);
+		foreach (FileFormat format in new[] { FileFormat.OpenXMLWorkbook, FileFormat.Excel8 })
+		{
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + (format == FileFormat.Excel8 ? ".xls" : ".xlsx"));
+			sheet.SaveAs(path, format);
+			try
+			{
+				IFormatConditions read = Factory.GetWorkbook(path).Worksheets[0].Cells["A1:A4"].FormatConditions;
+				if (format == FileFormat.OpenXMLWorkbook)
+				{
+					Assert.Equal(FormatConditionType.ColorScale, read[0].Type);
+					Assert.Equal("$A$1:$A$4", read[0].AppliesTo.Address);
+				}
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
+	}
 }
