@@ -346,18 +346,9 @@ internal partial class 壔
 				CalcEngine parser = this.GetContext();
 				int row, column;
 				GetOrigin(out row, out column);
-				// The name's formula is evaluated; only a reference gives a range (its cells' sheet,
-				// first row drf, first column drb, 쑇() rows by 톶() columns).
-				凇 value = parser.Evaluate(sheet, drr, row, column, false);
-				if (value != null && value.IsReference())
-				{
-					Worksheet target = value.퉫()?.cke;
-					if (target != null)
-					{
-						return ((SpreadsheetGear.IWorksheet)target).Cells[value.drf, value.drb, value.drf + value.쑇() - 1, value.drb + value.톶() - 1];
-					}
-				}
-				return null;
+				// The name's formula is evaluated; only a reference gives a range (a union the areas
+				// of its operands).
+				return Worksheet.ToRange(parser, sheet, drr, row, column);
 			}
 			return null;
 		}

@@ -821,7 +821,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (formula != null)
 			{
 				formula.啋();
-				return ToRange(parser.Evaluate(this, formula, row, column, false));
+				壔.㩲 name = formula as 壔.㩲;
+				return name != null ? name.욇().뽔(this) : ToRange(parser, this, formula, row, column);
 			}
 		}
 		finally
@@ -849,6 +850,27 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				return ((SpreadsheetGear.IWorksheet)target).Cells[value.drf, value.drb, value.drf + value.쑇() - 1, value.drb + value.톶() - 1];
 		}
 		return null;
+	}
+
+	/// <summary>
+	/// The range a formula names: a union gives the areas of both its operands, on one sheet; any
+	/// other formula is evaluated as above.
+	/// </summary>
+	internal static SpreadsheetGear.IRange ToRange(CalcEngine parser, Worksheet sheet, 壔.Formula2 formula, int row, int column)
+	{
+		if (!(formula is 壔.UnionNode))
+			return ToRange(parser.Evaluate(sheet, formula, row, column, false));
+		SpreadsheetGear.IRange first = ToRange(parser, sheet, formula.妉(0), row, column);
+		SpreadsheetGear.IRange second = ToRange(parser, sheet, formula.妉(1), row, column);
+		if (first == null || second == null || first.Worksheet != second.Worksheet)
+			return null;
+		System.Collections.Generic.List<GridRect> areas = new System.Collections.Generic.List<GridRect>();
+		foreach (SpreadsheetGear.IRange range in new[] { first, second })
+		{
+			foreach (SpreadsheetGear.IRange area in range.Areas)
+				areas.Add(new GridRect(area.Row, area.Column, area.Row + area.RowCount - 1, area.Column + area.ColumnCount - 1));
+		}
+		return CellRange.Create((Worksheet)first.Worksheet, areas);
 	}
 
 	/// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using SpreadsheetGear;
 using Xunit;
 
@@ -85,5 +86,56 @@ public class FactoryRangeTests
 		Assert.True(copy.ProtectContents);
 		Assert.Equal(2.0, copy.Cells["A1"].Value);
 		Assert.IsAssignableFrom<IWorksheet>(workbook.Sheets[0]);
+	}
+
+	[Fact]
+	public void PrintTitleRowsAndColumnsSetTogetherReadBack()
+	{
+		IPageSetup setup = Signed.NewWorkbook().Worksheets[0].PageSetup;
+		setup.PrintTitleRows = "$1:$2";
+		setup.PrintTitleColumns = "$A:$A";
+		Assert.Equal("$1:$2", setup.PrintTitleRows);
+		Assert.Equal("$A:$A", setup.PrintTitleColumns);
+	}
+
+	[Fact]
+	public void APrintAreaOfTwoAreasReadsBack()
+	{
+		IPageSetup setup = Signed.NewWorkbook().Worksheets[0].PageSetup;
+		setup.PrintArea = "A1:B5,D1:E5";
+		Assert.Equal("$A$1:$B$5,$D$1:$E$5", setup.PrintArea);
+	}
+
+	[Fact]
+	public void EachAreaOfThePrintAreaPrintsOnItsOwnPageWithTheTitleRowsAndColumns()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		for (int row = 0; row < 8; row++)
+			for (int column = 0; column < 5; column++)
+				sheet.Cells[row, column].Value = "" + (char)('A' + column) + (row + 1);
+		sheet.PageSetup.PrintArea = "C3:C4,E6:E7";
+		sheet.PageSetup.PrintTitleRows = "$1:$2";
+		sheet.PageSetup.PrintTitleColumns = "$A:$A";
+
+		RenderDevice device = ((Worksheet)sheet).getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		context.SetResolution(device.GetDpiX(), device.GetDpiY());
+		PrintDocumentContext printContext = new PrintDocumentContext(context, new 헹(0, 0, 816, 1056), 0, 0);
+		IRange printArea = sheet.Names["Print_Area"].RefersToRange;
+		Assert.Equal(2, printArea.AreaCount);
+		string[][] pages = { new[] { "A1", "A2", "A3", "A4", "C1", "C2", "C3", "C4" }, new[] { "A1", "A2", "A6", "A7", "E1", "E2", "E6", "E7" } };
+		for (int page = 0; page < 2; page++)
+		{
+			// Each area is printed by a printer of its own, the title rows and columns on its page.
+			PagePrinter printer = new PagePrinter.RangePagePrinter(printArea.GetArea(page), printContext, false);
+			printer.Paginate(context);
+			Assert.Equal(1, printer.GetPageCount());
+			printer.Reset();
+			int start = context.Drawn.Count;
+			printer.RenderPage(context);
+			var texts = context.Drawn.Skip(start).Where(item => item.Operation == "Text").Select(item => item.Text);
+			Assert.Equal(pages[page], texts.OrderBy(text => text));
+		}
 	}
 }
