@@ -710,6 +710,18 @@ internal partial class CellColumn : 㡎
 	internal bool CopyRange(CellColumn source, int sourceRow, int row, int count, int period, bool deepCopy, bool includeFormulas, 壔.䶄 context, bool notify, bool adjust, bool clearTarget = true)
 	{
 		bool result = false;
+		// A target that starts inside its source, below its first row, in this same column would
+		// read rows already written: it is copied from its last rows up, in pieces that neither
+		// wrap the source pattern nor reach their own source rows.
+		if (this == source && row > sourceRow && row < sourceRow + period)
+		{
+			for (int end = count, length; end > 0; end -= length)
+			{
+				length = Math.Min(row - sourceRow, (end - 1) % period + 1);
+				result |= this.CopyRange(source, sourceRow + (end - length) % period, row + end - length, length, length, deepCopy, includeFormulas, context, notify, adjust, clearTarget);
+			}
+			return result;
+		}
 		int available = 0;
 		int current = 0;
 		int index = 0;

@@ -665,24 +665,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				base.쀉(lastNeeded);
 			}
 		}
-		int sourceColumn = sourceLeft;
-		while (targetLeft <= targetRight)
+		// A target at or right of its source on this sheet is walked from its last column, so that
+		// no source column is read after it is written.
+		bool back = source == this && targetLeft >= sourceLeft;
+		for (int i = targetLeft; i <= targetRight; i++)
 		{
-			CellColumn sourceCells = ((戅)source).삾(sourceColumn);
+			int targetColumn = back ? targetLeft + targetRight - i : i;
+			// The source columns repeat cyclically when the target is wider than the source.
+			CellColumn sourceCells = ((戅)source).삾(sourceLeft + (targetColumn - targetLeft) % (sourceRight - sourceLeft + 1));
 			if (sourceCells.HasAny(sourceTop, sourceBottom))
 			{
-				CellColumn targetCells = base.쀉(targetLeft)[targetLeft];
+				CellColumn targetCells = base.쀉(targetColumn)[targetColumn];
 				changed |= targetCells.CopyRange(sourceCells, sourceTop, targetTop, targetBottom - targetTop + 1, sourceBottom - sourceTop + 1, true, adjustFormulas, context, true, true, true);
 			}
-			else if (targetLeft < ckf.Length)
+			else if (targetColumn < ckf.Length)
 			{
-				ckf[targetLeft].ClearRows(targetTop, targetBottom - targetTop + 1, true);
-			}
-			targetLeft++;
-			// The source columns repeat cyclically when the target is wider than the source.
-			if ((sourceColumn = sourceColumn + 1) > sourceRight)
-			{
-				sourceColumn = sourceLeft;
+				ckf[targetColumn].ClearRows(targetTop, targetBottom - targetTop + 1, true);
 			}
 		}
 		return changed;
@@ -690,6 +688,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void CopyCellFormats(Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
 	{
+		// A target that starts inside its source, below its first row, would read formats already
+		// written: it is copied from its last rows up, in pieces that neither wrap the source nor
+		// reach their own source rows (as the column copy does).
+		if (source == this && targetTop > sourceTop && targetTop <= sourceBottom)
+		{
+			for (int end = targetBottom - targetTop + 1, length; end > 0; end -= length)
+			{
+				length = Math.Min(targetTop - sourceTop, (end - 1) % (sourceBottom - sourceTop + 1) + 1);
+				int top = sourceTop + (end - length) % (sourceBottom - sourceTop + 1);
+				CopyCellFormats(source, top, sourceLeft, top + length - 1, sourceRight, targetTop + end - length, targetLeft, targetTop + end - 1, targetRight);
+			}
+			return;
+		}
 		CellFormat lastSourceFormat = null;
 		CellFormat currentFormat = null;
 		CellFormat formatToApply = null;
@@ -699,10 +710,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		int sourceRowCount = sourceBottom - sourceTop + 1;
 		int sourceColumnCount = sourceRight - sourceLeft + 1;
 		int runLength = 0;
+		// A target at or right of its source on this sheet is walked from its last column, as the
+		// values are (CopyCellValues).
+		bool back = source == this && targetLeft >= sourceLeft;
 		for (int columnIndex = 0; columnIndex < targetColumnCount; columnIndex++)
 		{
-			int targetColumn = targetLeft + columnIndex;
-			int sourceColumn = sourceLeft + columnIndex % sourceColumnCount;
+			int targetColumn = back ? targetRight - columnIndex : targetLeft + columnIndex;
+			int sourceColumn = sourceLeft + (targetColumn - targetLeft) % sourceColumnCount;
 			int sourceRow = sourceTop - 1;
 			int blockStart = 0;
 			int blockEnd = targetTop;
@@ -806,7 +820,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			// Columns past both sheets' cell blocks are styled only by column style. Identical
 			// neighbouring columns are skipped together.
-			if (runLength == targetRowCount && sourceColumn >= source.cellBlocks.Length && targetColumn >= cellBlocks.Length)
+			if (!back && runLength == targetRowCount && sourceColumn >= source.cellBlocks.Length && targetColumn >= cellBlocks.Length)
 			{
 				int sourceStyleEnd = source.columnStyles.쓼(sourceColumn);
 				int targetStyleEnd = columnStyles.쓼(targetColumn);

@@ -241,4 +241,23 @@ public class FactoryEditingTests
 		Assert.Equal(10.0, other["E2"].Value);
 		Assert.Equal(14.0, cells["E2"].Value);
 	}
+
+	[Fact]
+	public void ACopyDownOrRightOverItsSourceCopiesTheSourceAsItWas()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		for (int i = 1; i <= 3; i++)
+		{
+			cells["A" + i].Value = i;
+			cells[0, i + 1].Value = i;
+		}
+		cells["A3"].Formula = "=B9+3";
+		cells["A3"].NumberFormat = "0.0";
+		cells["A1:A3"].Copy(cells["A2"]);
+		cells["C1:E1"].Copy(cells["D1"]);
+		Assert.Equal(new object[,] { { 1.0 }, { 1.0 }, { 2.0 }, { 3.0 } }, cells["A1:A4"].Value);
+		Assert.Equal("=B10+3", cells["A4"].Formula);
+		Assert.Equal("0.0", cells["A4"].NumberFormat);
+		Assert.Equal(new object[,] { { 1.0, 1.0, 2.0, 3.0 } }, cells["C1:F1"].Value);
+	}
 }
