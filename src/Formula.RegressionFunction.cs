@@ -97,7 +97,9 @@ internal partial class 壔
 				}
 			}
 			Matrix qr = new Matrix(fit);
-			Matrix yMatrix = new Matrix(n, 1);
+			// The solve writes a coefficient's worth of rows when there are fewer rows than coefficients.
+			Matrix yMatrix = new Matrix(Math.Max(n, columns), 1);
+			yMatrix.SetView(0, 0, n, 1);
 			for (int i = 0; i < n; i++)
 			{
 				yMatrix[i, 0] = observed[i];

@@ -274,4 +274,16 @@ public class FactoryFunctionFamiliesTests
 		cells["A2"].EntireRow.Hidden = false;
 		Assert.Equal(15.0, cells["B1"].Value);
 	}
+
+	// LINEST and TREND over one point give the solver's answer instead of throwing.
+	[Fact]
+	public void LinestAndTrendOverOnePoint()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B1"].Value = 5;
+		cells["A1"].Formula = "=LINEST(B1)";
+		cells["A2"].Formula = "=TREND(B1)";
+		Assert.Equal(2.5, (double)cells["A1"].Value, 12);
+		Assert.Equal(5.0, (double)cells["A2"].Value, 12);
+	}
 }
