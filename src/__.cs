@@ -919,9 +919,14 @@ internal partial class CellColumn : 㡎
 								if (linkIndex != head)
 								{
 									// Outside the head link, this returns at once when the head's
-									// 숨() value is nonzero and the link's 식() state is not 0.
+									// 숨() value is nonzero and the link's 식() state is not 0: the
+									// head, retried, waits on a link this pass met and has not
+									// calculated (a circular reference), so it goes to its owner's
+									// circular chain (as SplitChains picks it), which
+									// CalculateCircular repeats.
 									if (links[head].GetLevel() != 0 && (int)link.GetState() != 0)
 									{
+										context.SetActiveChain(chain.GetOwner()[鵩.종], 0);
 										return true;
 									}
 									found = true;

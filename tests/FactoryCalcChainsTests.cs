@@ -172,4 +172,24 @@ public class FactoryCalcChainsTests
 		Assert.Equal(15.0, cells["B1"].Value);
 		Assert.Equal(20.0, cells["C1"].Value);
 	}
+
+	// A circular pair converges with iteration on, and keeps one pass's values with it off.
+	[Fact]
+	public void ACircularPairIsIteratedToItsFixedPoint()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorkbookSet set = workbook.WorkbookSet;
+		IRange cells = workbook.Worksheets[0].Cells;
+		cells["D1"].Formula = "=D2*0.5+10";
+		cells["D2"].Formula = "=D1";
+		set.CalculateFull();
+		Assert.Equal(10.0, cells["D1"].Value);
+		Assert.Equal(10.0, cells["D2"].Value);
+		set.Iteration = true;
+		set.MaxIterations = 100;
+		set.MaxChange = 0.001;
+		set.CalculateFull();
+		Assert.Equal(20.0, (double)cells["D1"].Value, 2);
+		Assert.Equal(20.0, (double)cells["D2"].Value, 2);
+	}
 }
