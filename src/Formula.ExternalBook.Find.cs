@@ -158,10 +158,18 @@ internal partial class 壔
 			/// <summary>
 			/// The link of the book that name names: a link already in the pool, else one made for an
 			/// open workbook of the set with that name; a closed book gets a link (path only, no
-			/// sheets) only when create is set. Null when none.
+			/// sheets) only when create is set. Null when none. While a package is read, a number
+			/// names the link of the package's externalLink part of that place (1 first).
 			/// </summary>
 			internal AreaReferencePtg FindBook(TextCursor name, bool create)
 			{
+				OpenXmlPackage package = GetWorkbookSet().GetOpenXmlPackage();
+				TextCursor number = name;
+				int index;
+				if (package != null && package.폕 != null && number.TryReadInteger(out index) && number.AtEnd)
+				{
+					return (index >= 1 && index <= package.폕.AreaReferenceList.Count) ? package.폕.AreaReferenceList[index - 1] : null;
+				}
 				AreaReferencePtg[] links = GetValuesOrdered();
 				for (int i = 0; i < links.Length; i++)
 				{

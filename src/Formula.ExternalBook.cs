@@ -112,6 +112,102 @@ internal partial class 壔
 			linkIndex = index;
 		}
 
+		/// <summary>
+		/// The link's externalLink part (xa.WriteLinks; V3 ExternalLink.Write and WriteExternalBook,
+		/// sg__.11.4.cs): the book's path as the part's external relationship, its sheet names and
+		/// its external names. V1's links are workbook links only, and V1 holds no package writer of
+		/// a sheet's cached values (sheetDataSet).
+		/// </summary>
+		internal void Write(XmlPartWriter writer)
+		{
+			System.Xml.XmlWriter xmlWriter = writer.GetXmlWriter();
+			xmlWriter.WriteStartElement("externalLink", OpenXmlPackage.WorksheetNamespace);
+			xmlWriter.WriteStartElement("externalBook");
+			string id = writer.NextRelationshipId();
+			writer.CreateExternalRelationship(XmlPartWriter.ToLinkTarget(path.ToString(), GetWorkbook().FullName), OpenXmlPackage.ExternalLinkPathRelationshipType, id);
+			xmlWriter.WriteAttributeString("xmlns", "r", null, OpenXmlPackage.RelationshipsNamespace);
+			xmlWriter.WriteAttributeString("r", "id", null, id);
+			if (sheets.Length != 0)
+			{
+				writer.WriteStartElement("sheetNames");
+				for (int i = 0; i < sheets.Length; i++)
+				{
+					writer.WriteStartElement("sheetName");
+					writer.WriteTextAttribute("val", sheets[i].즣());
+					writer.WriteEndElement();
+				}
+				writer.WriteEndElement();
+			}
+			if (names != null)
+			{
+				names.엀(writer);
+			}
+			xmlWriter.WriteEndElement();
+			xmlWriter.WriteEndElement();
+		}
+
+		/// <summary>
+		/// The children of an externalBook element (xa.ReadExternalLinkPart; V3 ReadContent): its
+		/// sheet names (xt), its external names and its sheets' cached values (xu); a link bound to
+		/// an open workbook keeps that book's sheets.
+		/// </summary>
+		internal void ReadContent(StyleElementReader reader)
+		{
+			reader.ReadChildren(delegate
+			{
+				switch (reader.LocalName())
+				{
+				case "sheetNames":
+					xt sheetReader = new xt();
+					sheetReader.dul = reader;
+					sheetReader.쓹 = this;
+					sheetReader.엀 = new List<AreaEndPtg>();
+					reader.ReadChildren(new SimpleCallback(sheetReader.쐲));
+					if (book == null)
+					{
+						sheets = sheetReader.엀.ToArray();
+					}
+					break;
+				case "definedNames":
+					셳().엀(reader);
+					break;
+				case "sheetDataSet":
+					if (book != null)
+					{
+						reader.SkipElement();
+						break;
+					}
+					xu dataReader = new xu();
+					dataReader.dum = reader;
+					dataReader.쓹 = this;
+					reader.ReadChildren(new SimpleCallback(dataReader.쐲));
+					break;
+				default:
+					((XmlPartReader)reader).SkipIgnorable();
+					break;
+				}
+			});
+		}
+
+		/// <summary>
+		/// The sheet names that a SupBook record gives after the book's path (坪.ReadSupBook), as
+		/// xo.쐲 writes them: each takes its entry, in index order; a link bound to an open workbook
+		/// keeps that book's sheets.
+		/// </summary>
+		internal void ReadSheetNames(BiffRecordStream reader, int count)
+		{
+			if (book != null)
+			{
+				return;
+			}
+			sheets = new AreaEndPtg[count];
+			for (int i = 0; i < count; i++)
+			{
+				reader.ReadString(ref reader.TextBuilder);
+				sheets[i] = new AreaEndPtg(this, reader.TextBuilder, i);
+			}
+		}
+
 		internal override void Reset()
 		{
 			base.Reset();
@@ -163,6 +259,76 @@ internal partial class 壔
 			internal override 壔.AreaReferencePtg CreateItem()
 			{
 				return new 壔.AreaReferencePtg(this);
+			}
+
+			/// <summary>
+			/// The externalReferences element of the workbook part (坪.WriteWorkbookElement; V3
+			/// ExternalLinkFactory.WriteLinks): each link to another book is numbered from 1 in write
+			/// order, the number the formulas' "[n]" give it, and written as an externalLink part.
+			/// </summary>
+			internal void WriteLinks(XmlPartWriter writer)
+			{
+				int index = 1;
+				foreach (壔.AreaReferencePtg link in GetValuesOrdered())
+				{
+					if (link.왦())
+					{
+						continue;
+					}
+					if (index == 1)
+					{
+						writer.WriteStartElement("externalReferences");
+					}
+					link.SetLinkIndex(index);
+					string id = writer.NextRelationshipId();
+					writer.WritePart(OpenXmlPackage.xlDir + "externalLinks/externalLink" + index + ".xml", OpenXmlPackage.ExternalLinkRelationshipType, OpenXmlPackage.ExternalLinkContentType, id, new Action<XmlPartWriter>(link.Write));
+					writer.WriteStartElement("externalReference");
+					writer.WriteAttribute("r", "id", OpenXmlPackage.RelationshipsNamespace, id);
+					writer.WriteEndElement();
+					index++;
+				}
+				if (index != 1)
+				{
+					writer.WriteEndElement();
+				}
+			}
+
+			/// <summary>
+			/// An externalLink part that the workbook part's externalReferences name (坪.ReadWorkbookPart;
+			/// V3 ExternalLinkFactory.ReadExternalLinkPart and ReadRelationship): the book that its
+			/// external relationship names takes its link (FindBook: the open workbook of that name,
+			/// else a closed book's link), which joins the package's link list (the formulas' "[n]"),
+			/// then the link's content is read.
+			/// </summary>
+			internal void ReadExternalLinkPart(StyleElementReader reader)
+			{
+				reader.ReadDescendants("externalLink", OpenXmlPackage.WorksheetNamespace, delegate
+				{
+					if (reader.LocalName() != "externalBook")
+					{
+						((XmlPartReader)reader).SkipIgnorable();
+						return;
+					}
+					string path = reader.GetRelationshipTarget(reader.GetReader().GetAttribute("id", OpenXmlPackage.RelationshipsNamespace));
+					// XmlPartWriter.ToLinkTarget undone: a path on another drive got "file:///", one on
+					// the workbook's drive lost its drive and took slashes (V3 turned the slashes back
+					// whether or not the workbook has a drive: here only with the drive put back).
+					if (path.StartsWith("file:///"))
+					{
+						path = path.Substring(8);
+					}
+					else if (path.StartsWith("/"))
+					{
+						string fullName = GetWorkbook().FullName;
+						if (fullName != null && fullName.Length > 2 && fullName[1] == ':')
+						{
+							path = fullName.Substring(0, 2) + path.Replace('/', '\\');
+						}
+					}
+					壔.AreaReferencePtg link = FindBook(new TextCursor(GetCulture(), path), true);
+					reader.GetPackage().폕.AreaReferenceList.AddAndReference(link);
+					link.ReadContent(reader);
+				});
 			}
 
 			/// <summary>

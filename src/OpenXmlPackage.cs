@@ -500,12 +500,16 @@ internal class OpenXmlPackage : IDisposable
 						readMacros = false;
 				}
 				StyleElementReader workbookReader = OpenReader(workbookPart);
+				// As while the package is written (Save): its formulas' text names other books by
+				// their links' numbers ("[1]Sheet1!A1", ParsedReference).
+				workbookSet.SetCurrentPackage(this);
 				try
 				{
 					return new 坪(workbookSet, fileName, readMacros, workbookReader, theme, styles, sharedStrings, core, custom, vbaProject, isMacroEnabled);
 				}
 				finally
 				{
+					workbookSet.SetCurrentPackage(null);
 					theme?.Dispose();
 					styles?.Dispose();
 					sharedStrings?.Dispose();

@@ -168,8 +168,7 @@ internal partial class 坪
 				// Not read here, as no class reads them yet: CodePage (BIFF8 text is Unicode or
 				// one byte a character), Palette (the workbook holds the default palette only),
 				// Style/StyleExt, XfCrc, Theme, the protection records,
-				// and ExternName, Xct and Crn (no reader makes a closed book's link, its names and
-				// values);
+				// and ExternName, Xct and Crn (a linked book's names and cached values);
 				// Continue and the interface, calculation and window records have nothing to keep.
 				break;
 			}
@@ -179,11 +178,14 @@ internal partial class 坪
 	/// <summary>
 	/// A SupBook record (the stream's list of books that the ExternSheet entries index, in record
 	/// order): the own workbook (marker 0x0401) and the add-in functions (0x3A01) take their link;
-	/// false for a book that its path names (no reader makes a closed book's link and sheets).
+	/// another book, its path then its sheet names in place of the marker (as the link writer
+	/// writes them, 壔.AreaReferencePtg.xa.WriteBiff), takes the link of the book its path names
+	/// (the open workbook of that name, else a closed book's link). False for a book of no sheets
+	/// (a DDE or OLE link: V1's links are workbook links only).
 	/// </summary>
 	private bool ReadSupBook(BiffRecordStream reader)
 	{
-		reader.ReadUInt16();
+		int sheetCount = reader.ReadUInt16();
 		int marker = reader.ReadUInt16();
 		壔.AreaReferencePtg link;
 		if (marker == 1025)
@@ -194,12 +196,46 @@ internal partial class 坪
 		{
 			link = GetExternalReferencesInternal().쐲(this, true, true, false, false);
 		}
-		else
+		else if (sheetCount == 0)
 		{
 			return false;
 		}
+		else
+		{
+			reader.ReadStringChars(marker, reader.ReadByte(), ref reader.TextBuilder);
+			link = GetExternalReferencesInternal().FindBook(new TextCursor(GetWorkbookSetCulture(), DecodeBookPath(reader.TextBuilder.ToString())), true);
+			link.ReadSheetNames(reader, sheetCount);
+		}
 		reader.Cache.AreaReferenceList.AddAndReference(link);
 		return true;
+	}
+
+	/// <summary>
+	/// A SupBook path as the link writer encodes it, decoded: after a leading 1 (an encoded path),
+	/// 1 and a drive letter start the path on that drive (1 and '@' a share), 3 stands for a
+	/// backslash and 4 for the parent folder.
+	/// </summary>
+	private static string DecodeBookPath(string text)
+	{
+		if (text.Length == 0 || text[0] != '\u0001')
+		{
+			return text;
+		}
+		System.Text.StringBuilder path = new System.Text.StringBuilder();
+		for (int i = 1; i < text.Length; i++)
+		{
+			char c = text[i];
+			if (c == '\u0001' && i + 1 < text.Length)
+			{
+				c = text[++i];
+				path.Append(c == '@' ? "\\\\" : c + ":\\");
+			}
+			else
+			{
+				path.Append(c == '\u0003' ? "\\" : c == '\u0004' ? "..\\" : c.ToString());
+			}
+		}
+		return path.ToString();
 	}
 
 	/// <summary>

@@ -239,9 +239,10 @@ internal partial class 坪 : 鲴, IWorkbook
 	}
 
 	/// <summary>
-	/// The workbook element: the 1904 date system, the active tab and the sheets. Every sheet is
-	/// made first, in tab order, so formulas can name any of them; then each is read from the part
-	/// its relationship id names (a chartsheet part gives a chart sheet).
+	/// The workbook element: the 1904 date system, the active tab, the sheets and the links to
+	/// other books (each from its externalLink part). Every sheet is made first, in tab order, so
+	/// formulas can name any of them; then each is read from the part its relationship id names (a
+	/// chartsheet part gives a chart sheet).
 	/// </summary>
 	private void ReadWorkbookPart(StyleElementReader reader, OpenXmlPackage package)
 	{
@@ -299,6 +300,16 @@ internal partial class 坪 : 鲴, IWorkbook
 					SheetType type = package.WorkbookPart.GetRelationship(relationshipId).RelationshipType == OpenXmlPackage.ChartsheetRelationshipType ? SheetType.Chart : SheetType.Worksheet;
 					InsertSheet(sheetCount, sheetName, visibility, type);
 					relationshipIds.Add(relationshipId);
+				});
+				break;
+			case "externalReferences":
+				reader.ReadChildren(delegate
+				{
+					using (StyleElementReader linkReader = reader.OpenRelatedReader(reader.GetReader().GetAttribute("id", OpenXmlPackage.RelationshipsNamespace)))
+					{
+						GetExternalReferencesInternal().ReadExternalLinkPart(linkReader);
+					}
+					reader.SkipElement();
 				});
 				break;
 			case "definedNames":
@@ -979,7 +990,7 @@ internal partial class 坪 : 鲴, IWorkbook
 	/// <summary>
 	/// The workbook element of workbook.xml, its children in the schema's order: the 1904 date
 	/// system, the window's active tab, the sheets (each with the relationship id that
-	/// OpenXmlPackage gives the part of sheet i), then the defined names.
+	/// OpenXmlPackage gives the part of sheet i), the links to other books, then the defined names.
 	/// </summary>
 	internal void WriteWorkbookElement(XmlPartWriter writer)
 	{
@@ -1019,6 +1030,7 @@ internal partial class 坪 : 鲴, IWorkbook
 			writer.WriteEndElement();
 		}
 		writer.WriteEndElement();
+		GetExternalReferencesInternal().WriteLinks(writer);
 		GetDefinedNamesInternal().Save(writer);
 		xmlWriter.WriteEndElement();
 	}

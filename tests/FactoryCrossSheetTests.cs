@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using SpreadsheetGear;
 using Xunit;
 
@@ -110,5 +111,32 @@ public class FactoryCrossSheetTests
 		IWorksheet other = (IWorksheet)first.CopyAfter(workbook.WorkbookSet.Workbooks.Add().Worksheets[0]);
 		Assert.Equal("='Sheet1 (2)'!Mine+1", other.Cells["A2"].Formula);
 		Assert.Equal(4.0, other.Cells["A2"].Value);
+	}
+
+	[Fact]
+	public void ASheetSavedAloneLinksTheOtherSheetsWorkbook()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorksheet sheet = workbook.Worksheets[0];
+		IWorksheet other = workbook.Worksheets.AddAfter(sheet);
+		other.Name = "Other";
+		other.Cells["A1"].Value = 21;
+		sheet.Cells["A1"].Formula = "=Other!A1*2";
+		foreach (FileFormat format in new[] { FileFormat.OpenXMLWorkbook, FileFormat.Excel8 })
+		{
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			try
+			{
+				sheet.SaveAs(path, format);
+				Assert.Contains("[Book1]Other'!A1*2", Factory.GetWorkbook(path).Worksheets[0].Cells["A1"].Formula);
+				IRange opened = workbook.WorkbookSet.Workbooks.Open(path).Worksheets[0].Cells;
+				Assert.Equal("=[Book1]Other!A1*2", opened["A1"].Formula);
+				Assert.Equal(42.0, opened["A1"].Value);
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
 	}
 }
