@@ -174,15 +174,20 @@ internal partial class 壔
 			state.Error = SpreadsheetGear.ValueError.Name;
 		}
 
+		/// <summary>
+		/// The name's dependency check: the formula that uses the name waits on the workbook's chain,
+		/// which SetFormula marks when the name changes (a formula whose name holds a constant would
+		/// otherwise wait on no chain once calculated); then the name's formula is asked.
+		/// </summary>
 		internal Formula2.qw 쐲(ref CalcEngine.CalcContext state, int index, 叡 context, bool force)
 		{
+			Formula2.qw result = state.CheckChain(this.GetWorkbook().Primary);
 			if (drr != null && this.BeginEvaluation())
 			{
-				Formula2.qw result = drr.枭(ref state, index, context, force);
+				result &= drr.枭(ref state, index, context, force);
 				EndEvaluation();
-				return result;
 			}
-			return Formula2.qw.쀉 | Formula2.qw.삾;
+			return result;
 		}
 
 		#region Evaluation
@@ -570,7 +575,8 @@ internal partial class 壔
 		/// makes the name hold itself (AddReference), losing it lets go (Release). The readable copy
 		/// also unregisters the name from the workbook and asks the old formula what changed
 		/// (Activate, Engine.ChangeKind): no build declares them, so a change of a volatile formula
-		/// (either side) marks the engine dirty, and notify recalculates as before.
+		/// (either side) marks the engine dirty. Notify then marks the workbook's chain, where the
+		/// formulas that use the name wait (쐲's dependency check), and recalculates.
 		/// </summary>
 		internal void SetFormula(Formula2 expression, bool notify)
 		{
@@ -607,6 +613,7 @@ internal partial class 壔
 				{
 					if (wasVolatile || (drr != null && drr.IsVolatile()))
 						parser.MarkDirty();
+					this.GetWorkbook().Primary.Invalidate(true);
 					parser.Recalculate(false);
 				}
 			}

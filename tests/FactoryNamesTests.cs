@@ -74,4 +74,37 @@ public class FactoryNamesTests
 		Assert.Equal("$C$2:$E$9", copy.Names["Box"].RefersToRange.Address);
 		Assert.Equal("$B$3:$D$10", sheet.PageSetup.PrintArea);
 	}
+
+	[Fact]
+	public void ARedefinedNameGivesItsFormulasItsNewValue()
+	{
+		IWorksheet ns = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = ns.Cells;
+		cells["A1"].Value = 5;
+		cells["A2"].Value = 7;
+		ns.Names.Add("Rate", "=0.2");
+		ns.Names.Add("Ref", "=Sheet1!$A$1");
+		cells["C1"].Formula = "=Rate*100";
+		cells["E1"].Formula = "=Ref*2";
+		Assert.Equal(20.0, cells["C1"].Value);
+		Assert.Equal(10.0, cells["E1"].Value);
+		ns.Names.Add("Rate", "=0.3");
+		ns.Names.Add("Ref", "=Sheet1!$A$2");
+		Assert.Equal(30.0, cells["C1"].Value);
+		Assert.Equal(14.0, cells["E1"].Value);
+		cells["A2"].Value = 8;
+		Assert.Equal(16.0, cells["E1"].Value);
+	}
+
+	[Fact]
+	public void ADeletedNameGivesItsFormulasANameError()
+	{
+		IWorksheet ns = Signed.NewWorkbook().Worksheets[0];
+		ns.Names.Add("Rate", "=0.2");
+		ns.Cells["C1"].Formula = "=Rate*100";
+		Assert.Equal(20.0, ns.Cells["C1"].Value);
+		ns.Names["Rate"].Delete();
+		Assert.Equal(ValueError.Name, ns.Cells["C1"].Value);
+		Assert.Equal("=Rate*100", ns.Cells["C1"].Formula);
+	}
 }
