@@ -76,7 +76,7 @@ internal partial class 壔
 		/// </summary>
 		internal override qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool force = false)
 		{
-			return definedName.쐲(ref state, index, mode, force);
+			return Name().쐲(ref state, index, mode, force);
 		}
 	}
 

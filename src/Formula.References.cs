@@ -309,6 +309,16 @@ internal partial class 壔
 
 		internal Worksheet 읎() => sheet;
 
+		/// <summary>
+		/// The name evaluated: the parse's entry or, while that is only used (no formula, the
+		/// workbook entry ParseName makes for an unknown name), the sheet's own name of that text
+		/// defined after the formula, which ParseName would now take first.
+		/// </summary>
+		private 另 Name()
+		{
+			return (definedName.쪤() == null && sheet != null ? definedName.GetPool().쐲(definedName.찎(), sheet, true) : null) ?? definedName;
+		}
+
 		public override bool 壔(Formula2 other)
 		{
 			㩲 name = other as 㩲;
@@ -318,12 +328,12 @@ internal partial class 壔
 		/// <summary>The name's formula is evaluated into the target; a name without one gives #NAME?.</summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			definedName.쐲(ref state, target);
+			Name().쐲(ref state, target);
 		}
 
 		internal override void CollectValues(ref CalcEngine.CalcContext state)
 		{
-			definedName.CollectValues(ref state);
+			Name().CollectValues(ref state);
 		}
 
 		internal override Formula2 Clone(䳏 context)

@@ -107,4 +107,15 @@ public class FactoryNamesTests
 		Assert.Equal(ValueError.Name, ns.Cells["C1"].Value);
 		Assert.Equal("=Rate*100", ns.Cells["C1"].Formula);
 	}
+
+	[Fact]
+	public void ANameDefinedAfterAFormulaUsedItGivesItsValue()
+	{
+		IWorksheet ns = Signed.NewWorkbook().Worksheets[0];
+		ns.Cells["A1"].Value = 5;
+		ns.Cells["B1"].Formula = "=Later*2";
+		Assert.Equal(ValueError.Name, ns.Cells["B1"].Value);
+		ns.Names.Add("Later", "=Sheet1!$A$1");
+		Assert.Equal(10.0, ns.Cells["B1"].Value);
+	}
 }
