@@ -976,8 +976,12 @@ internal partial class CellColumn : 㡎
 											}
 										}
 									}
-									if (found && mode != 0)
+									// A hit kept here is the head reading its own cells (a
+									// cell that refers to itself), so it goes to its owner's
+									// circular chain as a retried head does above.
+									if (found)
 									{
+										context.SetActiveChain(chain.GetOwner()[鵩.종], 0);
 										return true;
 									}
 								}

@@ -192,4 +192,24 @@ public class FactoryCalcChainsTests
 		Assert.Equal(20.0, (double)cells["D1"].Value, 2);
 		Assert.Equal(20.0, (double)cells["D2"].Value, 2);
 	}
+
+	// A cell that refers to itself is iterated with iteration on, and gets one pass with it off.
+	[Fact]
+	public void ASelfReferenceIsIterated()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorkbookSet set = workbook.WorkbookSet;
+		IRange cells = workbook.Worksheets[0].Cells;
+		cells["F1"].Formula = "=F1+1";
+		cells["F2"].Formula = "=F2*0.5+10";
+		set.Iteration = true;
+		set.MaxIterations = 100;
+		set.MaxChange = 0.001;
+		set.CalculateFull();
+		Assert.Equal(100.0, cells["F1"].Value);
+		Assert.Equal(20.0, (double)cells["F2"].Value, 2);
+		set.Iteration = false;
+		set.CalculateFull();
+		Assert.Equal(101.0, cells["F1"].Value);
+	}
 }
