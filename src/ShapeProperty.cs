@@ -2048,7 +2048,7 @@ internal class ShapeProperty
 		/// </summary>
 		internal void WriteEffects(XmlPartWriter writer)
 		{
-			writer.WriteStartElement("a", "effectLst");
+			writer.WriteStartElement("a", "effectLst", OpenXmlPackage.DrawingNamespace);
 			writer.WriteEndElement();
 		}
 

@@ -254,6 +254,20 @@ public class FactoryShapesTests
 		Assert.Equal(90, opened[0].Width, 0);
 	}
 
+	[Fact]
+	public void ALineInAChartIsKeptThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:A3"].Value = new object[,] { { 10.0 }, { 20.0 }, { 40.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.Shapes.AddLine(30, 40, 120, 70);
+		IShapes opened = SavedAndOpened(sheet).Shapes[0].Chart.Shapes;
+		Assert.Equal(1, opened.Count);
+		Assert.Equal(ShapeType.Line, opened[0].Type);
+		Assert.Equal(90, opened[0].Width, 0);
+	}
+
 	private static IWorksheet SavedAndOpened(IWorksheet sheet)
 	{
 		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
