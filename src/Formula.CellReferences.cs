@@ -274,6 +274,27 @@ internal partial class 壔
 		}
 
 		/// <summary>
+		/// A sheet of a closed book (no live sheet, GetSheet's #REF!) gives the cell of the values
+		/// that its link has cached (AreaEndPtg.읎(), as 宨 reads them); else as any sheet's cell.
+		/// </summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			AreaReferencePtg.AreaEndPtg entry = externalSheet.쩪();
+			if (entry != null && entry == externalSheet.쬱() && entry.셳() == null && entry.읎() != null)
+			{
+				target.SetReference(entry.읎(), PlacedRow(ref state), PlacedColumn(ref state));
+				return;
+			}
+			base.Calc(ref state, target);
+		}
+
+		/// <summary>The cell, placed as in Calc, is kept in its link's snapshot (䰚.쐲(ref ctx, row, column)).</summary>
+		internal override void KeepLinkValues(ref CalcEngine.CalcContext state)
+		{
+			externalSheet.쐲(ref state, PlacedRow(ref state), PlacedColumn(ref state));
+		}
+
+		/// <summary>
 		/// The cell, placed as in Calc, hands its values to the collecting function through the
 		/// sheet entry (䰚.쐲(ref ctx)), as 宨 does: one sheet's or, for a span, each sheet's in turn.
 		/// </summary>

@@ -114,9 +114,9 @@ internal partial class 壔
 
 		/// <summary>
 		/// The link's externalLink part (xa.WriteLinks; V3 ExternalLink.Write and WriteExternalBook,
-		/// sg__.11.4.cs): the book's path as the part's external relationship, its sheet names and
-		/// its external names. V1's links are workbook links only, and V1 holds no package writer of
-		/// a sheet's cached values (sheetDataSet).
+		/// sg__.11.4.cs): the book's path as the part's external relationship, its sheet names, its
+		/// external names and, with SaveLinkValues, each sheet's cached values (AreaEndPtg.정(), 戅.삾)
+		/// numbered by the sheet's place. V1's links are workbook links only.
 		/// </summary>
 		internal void Write(XmlPartWriter writer)
 		{
@@ -141,6 +141,30 @@ internal partial class 壔
 			if (names != null)
 			{
 				names.엀(writer);
+			}
+			if (GetWorkbook().SaveLinkValues)
+			{
+				bool started = false;
+				for (int i = 0; i < sheets.Length; i++)
+				{
+					戅 values = sheets[i].정();
+					if (values != null)
+					{
+						if (!started)
+						{
+							writer.WriteStartElement("sheetDataSet");
+							started = true;
+						}
+						writer.WriteStartElement("sheetData");
+						writer.WriteIntAttribute("sheetId", i);
+						values.삾(writer);
+						writer.WriteEndElement();
+					}
+				}
+				if (started)
+				{
+					writer.WriteEndElement();
+				}
 			}
 			xmlWriter.WriteEndElement();
 			xmlWriter.WriteEndElement();
@@ -268,6 +292,7 @@ internal partial class 壔
 			/// </summary>
 			internal void WriteLinks(XmlPartWriter writer)
 			{
+				KeepLinkValues();
 				int index = 1;
 				foreach (壔.AreaReferencePtg link in GetValuesOrdered())
 				{
@@ -332,11 +357,61 @@ internal partial class 壔
 			}
 
 			/// <summary>
+			/// Before the links are written with their values (SaveLinkValues): each sheet of a link
+			/// to another open book drops its snapshot (AreaEndPtg.쯸), then takes the cells that the
+			/// formulas of the workbook's sheets name there (Formula2.KeepLinkValues, each formula
+			/// placed at its cell; 䰚.엀), which the writers give as its cached values (AreaEndPtg.정).
+			/// No build holds a caller of the snapshot code: written here.
+			/// </summary>
+			private void KeepLinkValues()
+			{
+				if (!GetWorkbook().SaveLinkValues)
+				{
+					return;
+				}
+				bool open = false;
+				foreach (壔.AreaReferencePtg link in GetValuesOrdered())
+				{
+					if (!link.왦() && link.쑇() != null)
+					{
+						open = true;
+						for (int i = 0; i < link.GetSheetCount(); i++)
+						{
+							link.뽔(i).쯸();
+						}
+					}
+				}
+				if (!open)
+				{
+					return;
+				}
+				CalcEngine.CalcContext state = default(CalcEngine.CalcContext);
+				for (int sheet = 0; sheet < GetWorkbook().GetSheetCountInternal(); sheet++)
+				{
+					CellColumn[] columns = GetWorkbook().식(sheet).ckf;
+					for (int column = 0; column < columns.Length; column++)
+					{
+						for (int row = 0; row < columns[column].GetRowLimit(); row++)
+						{
+							壔.Formula2 formula = columns[column].GetFormula(row);
+							if (formula != null)
+							{
+								state.currentRow = row;
+								state.currentCol = column;
+								formula.KeepLinkValues(ref state);
+							}
+						}
+					}
+				}
+			}
+
+			/// <summary>
 			/// The links' records of a binary workbook's globals (坪.SaveBiff), each link numbered in
 			/// write order (the ExternSheet entries name their book by that number).
 			/// </summary>
 			internal void WriteBiff(BiffRecordStream writer)
 			{
+				KeepLinkValues();
 				xo state = new xo();
 				state.쓹 = writer;
 				state.dua = 0;
@@ -481,10 +556,8 @@ internal partial class 壔
 						nameWriter.index = 0;
 						names.ForEachOrdered(new Action<壔.䭥>(nameWriter.Write));
 					}
-#if CALC_UNCALLED_READABLE
-					// The cached values (Xct and its Crn records) of a closed book's sheets: V1's
-					// sheet values (戅) hold no binary writer of the Crn records (V3 copy:
-					// WriteBinaryRows, Worksheet.18.2.cs).
+					// The cached values of the link's sheets: an Xct record each, then its Crn
+					// records (戅.븹).
 					if (!link.왦() && this.엀.GetWorkbook().SaveLinkValues)
 					{
 						// Sheets without values are skipped, but k still writes the original
@@ -496,17 +569,16 @@ internal partial class 壔
 							{
 								writer.BeginRecord(BiffRecordStream.RecordType.Xct);
 								// A 0 is written at this position as a placeholder. It is then
-								// patched with what values.정 returns after the body is
-								// written.
+								// patched with the count of Crn records that values.븹 returns
+								// after they are written.
 								uint position = writer.StreamOffset();
 								writer.WriteUInt16(0);
 								writer.WriteUInt16(k);
 								writer.EndRecord();
-								writer.PatchUInt16(position, values.식(writer));
+								writer.PatchUInt16(position, values.븹(writer));
 							}
 						}
 					}
-#endif
 				}
 			}
 

@@ -184,6 +184,19 @@ internal partial class 壔
 		}
 
 		/// <summary>
+		/// Keeps, in the links to other open books, the cells that the node names there (the links'
+		/// snapshots, 坪's link writers): a reference through a sheet entry keeps its cells (䰚.엀),
+		/// any other node asks its children.
+		/// </summary>
+		internal virtual void KeepLinkValues(ref CalcEngine.CalcContext state)
+		{
+			for (int i = 0; i < ChildCount(); i++)
+			{
+				妉(i)?.KeepLinkValues(ref state);
+			}
+		}
+
+		/// <summary>
 		/// Evaluates the node into the cell being calculated (the chain's current cell, as
 		/// CalcContext.Write* address it; V3 象): the value goes to the writer of its kind.
 		/// </summary>

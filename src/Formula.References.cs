@@ -210,6 +210,17 @@ internal partial class 壔
 			externalSheet.쐲(ref state, target);
 		}
 
+		/// <summary>The area, placed as in Calc, is kept in its link's snapshot (䰚.엀(ref ctx)).</summary>
+		internal override void KeepLinkValues(ref CalcEngine.CalcContext state)
+		{
+			뽔(state.currentRow, state.currentCol, out GridRect area);
+			state.StartRow = area.MinRow;
+			state.StartCol = area.MinColumn;
+			state.EndRow = area.MaxRow;
+			state.EndCol = area.MaxColumn;
+			externalSheet.엀(ref state);
+		}
+
 		/// <summary>As 娾: the area placed from A1, when the sheet entry is that one sheet.</summary>
 		internal override bool TryGetRange(Worksheet sheet, ref GridRect range)
 		{

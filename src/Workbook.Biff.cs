@@ -61,6 +61,8 @@ internal partial class 坪
 		}
 		int activeTab = 0;
 		bool otherBooks = false;
+		// The sheet of the last SupBook's link that an Xct record gives its Crn records' values.
+		壔.AreaReferencePtg.AreaEndPtg cachedSheet = null;
 		// The shared string table may end early on a record that is not a Continue: that record's
 		// header is then read already and is handled on the next pass.
 		bool headerRead = false;
@@ -143,6 +145,29 @@ internal partial class 坪
 					otherBooks = true;
 				}
 				break;
+			case BiffRecordStream.RecordType.Xct:
+				// The count of Crn records, then the sheet's place in the link (the link writer's
+				// xo.쐲): a sheet of a closed book takes the values; a bound one keeps its sheet's.
+				cachedSheet = null;
+				if (!otherBooks)
+				{
+					reader.Skip(2);
+					int sheetIndex = reader.ReadUInt16();
+					壔.AreaReferencePtg link = reader.Cache.AreaReferenceList[reader.Cache.AreaReferenceList.Count - 1];
+					// As the package reader (xu): a place past the link's sheets is corrupt.
+					if (sheetIndex >= link.GetSheetCount())
+					{
+						reader.OnCorruptData();
+					}
+					if (link.뽔(sheetIndex).쐲(reader))
+					{
+						cachedSheet = link.뽔(sheetIndex);
+					}
+				}
+				break;
+			case BiffRecordStream.RecordType.Crn:
+				cachedSheet?.쓹(reader);
+				break;
 			case BiffRecordStream.RecordType.ExternSheet:
 				// The entries name their book by the SupBook records' order: with a book that no
 				// link was made of, they stay unread.
@@ -168,7 +193,7 @@ internal partial class 坪
 				// Not read here, as no class reads them yet: CodePage (BIFF8 text is Unicode or
 				// one byte a character), Palette (the workbook holds the default palette only),
 				// Style/StyleExt, XfCrc, Theme, the protection records,
-				// and ExternName, Xct and Crn (a linked book's names and cached values);
+				// and ExternName (a linked book's names);
 				// Continue and the interface, calculation and window records have nothing to keep.
 				break;
 			}

@@ -39,7 +39,11 @@ internal partial class 坪 : 鲴, IWorkbook
 
 	private bool isOpen;
 
-	internal bool SaveLinkValues;
+	/// <summary>
+	/// Whether the links to other books are saved with their cells' values (on, as the set's close
+	/// turns it off before the books close, WorkbookCollection).
+	/// </summary>
+	internal bool SaveLinkValues = true;
 
 	internal bool isEncrypted;
 

@@ -128,7 +128,9 @@ public class FactoryCrossSheetTests
 			try
 			{
 				sheet.SaveAs(path, format);
-				Assert.Contains("[Book1]Other'!A1*2", Factory.GetWorkbook(path).Worksheets[0].Cells["A1"].Formula);
+				IRange alone = Factory.GetWorkbook(path).Worksheets[0].Cells;
+				Assert.Contains("[Book1]Other'!A1*2", alone["A1"].Formula);
+				Assert.Equal(42.0, alone["A1"].Value);
 				IRange opened = workbook.WorkbookSet.Workbooks.Open(path).Worksheets[0].Cells;
 				Assert.Equal("=[Book1]Other!A1*2", opened["A1"].Formula);
 				Assert.Equal(42.0, opened["A1"].Value);
