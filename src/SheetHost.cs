@@ -169,7 +169,7 @@ internal class 啐 : 랗, IViewHost
 
 	/// <summary>
 	/// Places the view on its surface (readable copy: Arrange): the shapes layer takes the cell
-	/// area, and the whole view waits to be drawn again.
+	/// area from the view's origin, and the whole view waits to be drawn again.
 	/// </summary>
 	internal void SetBounds(int x, int y, int left, int top, int width, int height)
 	{
@@ -179,7 +179,7 @@ internal class 啐 : 랗, IViewHost
 		contentTop = top;
 		availableWidth = width;
 		availableHeight = height;
-		shapes.SetBounds(left, top, left + width, top + height);
+		shapes.SetBounds(left - x, top - y, left - x + width, top - y + height);
 		pass.쾗().InvalidateAll();
 	}
 

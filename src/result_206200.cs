@@ -1191,7 +1191,7 @@ using SpreadsheetGear.Charts;
  private void PrepareRegion(PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {
  this.currentRegion = region;
  this.currentBounds = bounds;
- this.GetCurrentView().SetBounds(0, 0, headingWidth, headingHeight, bounds.쎒() - headingWidth, bounds.식() - headingHeight);
+ this.GetCurrentView().SetBounds(bounds.숨(), bounds.삾(), bounds.숨() + headingWidth, bounds.삾() + headingHeight, bounds.쎒() - headingWidth, bounds.식() - headingHeight);
  this.GetCurrentView().팠().뽔(䶉.삾, ChangeFlags.All, (ㇶ)InvalidateFlags.All);
  }
  private void MeasureRegion(RenderContext context, PrintRegion region, 헹 bounds, int headingWidth, int headingHeight) {

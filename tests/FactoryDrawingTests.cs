@@ -296,6 +296,35 @@ public class FactoryDrawingTests
 		Assert.Equal(Enumerable.Range(21, 20).Select(row => "B" + row), texts.Where(text => text[0] == 'B'));
 	}
 
+	[Fact]
+	public void PrintedGridlinesFrameThePrintedCellsFromTheBodysCorner()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:B3"].Value = 7;
+		IPageSetup setup = sheet.PageSetup;
+		setup.LeftMargin = setup.TopMargin = 72;
+		setup.PrintArea = "$A$1:$B$3";
+		setup.PrintGridlines = true;
+
+		// The frame runs from the body's top left (the margins, an inch) round its two columns and three rows.
+		Worksheet worksheet = (Worksheet)sheet;
+		RenderDevice device = worksheet.getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		context.SetResolution(device.GetDpiX(), device.GetDpiY());
+		PagePrinter printer = new PagePrinter.RangePagePrinter(sheet.Names["Print_Area"].RefersToRange, new PrintDocumentContext(context, new 헹(0, 0, 816, 1056), 0, 0), false);
+		printer.Paginate(context);
+		printer.Reset();
+		printer.RenderPage(context);
+
+		int inch = (int)device.GetDpiX(), width = worksheet.GetColumnWidthPixels(device, 0), height = worksheet.GetRowHeightPixels(device, 0);
+		헹 frame = context.Drawn.Single(item => item.Operation == "DrawBox").Bounds;
+		Assert.Equal(inch, frame.숨());
+		Assert.Equal(inch, frame.삾());
+		Assert.InRange(frame.쎒(), 2 * width, 2 * width + 1);
+		Assert.InRange(frame.식(), 3 * height, 3 * height + 1);
+	}
+
 	// A page ends where the next page of its strip starts, or at the print area's end (H100).
 	private static string PageRange(IWorksheet sheet, List<(int Row, int Column)> starts, int index)
 	{
