@@ -549,7 +549,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.쎒();
 					for (int i = 0; i < this.itemCount; i++)
 					{
-						this.items[i].RefreshAll();
+						this.items[i].TrackChanges();
 					}
 					if (!calc.HasPendingRecalc())
 					{

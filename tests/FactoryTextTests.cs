@@ -1,6 +1,9 @@
 using System;
+using System.Data;
 using System.IO;
+using System.Linq;
 using SpreadsheetGear;
+using SpreadsheetGear.Data;
 using Xunit;
 
 [Collection("Factory")]
@@ -37,5 +40,18 @@ public class FactoryTextTests
 		IRange read = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(System.Text.Encoding.ASCII.GetBytes("23:59:59.5\r\n")).Worksheets[0].Cells;
 		Assert.Equal("mm:ss.0", read["A1"].NumberFormat);
 		Assert.Equal("59:59.5", read["A1"].Text);
+	}
+
+	[Fact]
+	public void ACellValueRuleKeepsItsFormulaAndFormatsOnlyTheCellsThatMeetIt()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = 0.5;
+		sheet.Cells["A2"].Value = -0.5;
+		IFormatCondition rule = sheet.Cells["A1:A2"].FormatConditions.Add(FormatConditionType.CellValue, FormatConditionOperator.Greater, "0", null);
+		rule.NumberFormat = "0.0%";
+		DataTable table = sheet.Cells["A1:A2"].GetDataTable(GetDataFlags.FormattedText | GetDataFlags.NoColumnHeaders);
+		Assert.Equal(new object[] { "50.0%", "-0.5" }, table.Rows.Cast<DataRow>().Select(row => row[0]));
+		Assert.Equal("=0", rule.Formula1);
 	}
 }
