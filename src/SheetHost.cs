@@ -232,7 +232,9 @@ internal class 啐 : 랗, IViewHost
 	/// (cell fills, merged cells, adorners, headers, outline) stand in no build and are not joined.
 	/// The pass shows formulas and zeros as the sheet's window says (V0 reads both from its view).
 	/// The layout is brought up to date first (the copy's grid.Update), as the page printer
-	/// invalidates a region's view and paints it without laying it out.
+	/// invalidates a region's view and paints it without laying it out. The cells are laid out
+	/// with the conditional formats of the visible rows in force (the copy's BeginVisibleCalc and
+	/// EndVisibleCalc: SetCalcRange over all columns, ClearCalcRange).
 	/// </summary>
 	internal void Prepare(RenderContext context)
 	{
@@ -241,7 +243,9 @@ internal class 啐 : 랗, IViewHost
 		pass.Prepare(0);
 		pass.쾗().Resolve(pass);
 		pass.쾗().BuildRects(layout);
+		worksheet.ApplyAreaOperation(layout.FirstRow(), 0, layout.LastRow(), 16383, Worksheet.RuleComparer.AreaOperation.줺);
 		DrawCells(pass);
+		worksheet.resetFormatting();
 	}
 
 	/// <summary>

@@ -54,4 +54,22 @@ public class FactoryTextTests
 		Assert.Equal(new object[] { "50.0%", "-0.5" }, table.Rows.Cast<DataRow>().Select(row => row[0]));
 		Assert.Equal("=0", rule.Formula1);
 	}
+
+	[Fact]
+	public void TheSheetViewShowsACellUnderTheNumberFormatOfItsConditionalFormat()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = 0.5;
+		sheet.Cells["A2"].Value = -0.5;
+		sheet.Cells["A1:A2"].FormatConditions.Add(FormatConditionType.CellValue, FormatConditionOperator.Greater, "0", null).NumberFormat = "0.0%";
+		Worksheet worksheet = (Worksheet)sheet;
+		RenderDevice device = worksheet.getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		啐 view = new 啐(worksheet, new SheetWindow(sheet, device));
+		view.SetBounds(0, 0, 0, 0, 300, 100);
+		view.종().UpdateLayout(device);
+		view.Paint(context);
+		Assert.Equal(new[] { "50.0%", "-0.5" }, context.Drawn.Where(item => item.Operation == "Text").Select(item => item.Text));
+	}
 }
