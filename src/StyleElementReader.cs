@@ -397,6 +397,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 	{
 		switch (text)
 		{
+		case null:
 		case "single":
 			return SpreadsheetGear.UnderlineStyle.Single;
 		case "double":
@@ -406,7 +407,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		case "doubleAccounting":
 			return SpreadsheetGear.UnderlineStyle.DoubleAccounting;
 		default:
-			// Unknown or missing underline values read as no underline.
+			// Unknown underline values read as no underline.
 			return SpreadsheetGear.UnderlineStyle.None;
 		}
 	}

@@ -72,4 +72,22 @@ public class FactoryTextTests
 		view.Paint(context);
 		Assert.Equal(new[] { "50.0%", "-0.5" }, context.Drawn.Where(item => item.Operation == "Text").Select(item => item.Text));
 	}
+
+	[Fact]
+	public void ASingleUnderlineIsKeptThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = "x";
+		sheet.Cells["A1"].Font.Underline = UnderlineStyle.Single;
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+		try
+		{
+			Assert.Equal(UnderlineStyle.Single, Factory.GetWorkbook(path).Worksheets[0].Cells["A1"].Font.Underline);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
 }
