@@ -147,10 +147,12 @@ internal class 咖<T>
 	}
 
 	/// <summary>
-	/// Makes room for at least capacity items.
+	/// Empties the list and makes room for at least capacity items (its callers fill it again:
+	/// ValueBuffer.Prepare, GradientFill.CopyFrom).
 	/// </summary>
 	internal void 뽔(long capacity)
 	{
+		식();
 		Grow((int)Math.Min(capacity, int.MaxValue - 64));
 	}
 

@@ -90,4 +90,17 @@ public class FactoryTextTests
 			File.Delete(path);
 		}
 	}
+
+	[Fact]
+	public void AUniqueValuesRuleFollowsTheValuesOfItsCells()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = 1.0;
+		sheet.Cells["A2"].Value = 1.0;
+		sheet.Cells["A3"].Value = 2.0;
+		sheet.Cells["A1:A3"].FormatConditions.AddUniqueValues().NumberFormat = "\"U\"0";
+		Assert.Equal(new object[] { "1", "1", "U2" }, sheet.Cells["A1:A3"].GetDataTable(GetDataFlags.FormattedText | GetDataFlags.NoColumnHeaders).Rows.Cast<DataRow>().Select(row => row[0]));
+		sheet.Cells["A1"].Value = 2.0;
+		Assert.Equal(new object[] { "2", "U1", "2" }, sheet.Cells["A1:A3"].GetDataTable(GetDataFlags.FormattedText | GetDataFlags.NoColumnHeaders).Rows.Cast<DataRow>().Select(row => row[0]));
+	}
 }
