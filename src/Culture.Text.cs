@@ -233,10 +233,23 @@ internal partial class 霌
 		return 뽔(ref text, FalseText);
 	}
 
-	/// <summary>Whether a text can be stored one byte a character (no character above 255).</summary>
+	/// <summary>Whether a criterion text holds a wildcard: a '*' or '?' that no '~' makes plain.</summary>
 	internal bool 삾(ref EscapedNameBuffer text)
 	{
-		return text.IsCompressible();
+		int length = text.찎();
+		for (int i = 0; i < length; i++)
+		{
+			char c = text.짯(i);
+			if (c == '*' || c == '?')
+			{
+				return true;
+			}
+			if (c == '~' && i + 1 < length && IsEscapable(text.짯(i + 1)))
+			{
+				i++;
+			}
+		}
+		return false;
 	}
 
 	/// <summary>

@@ -556,8 +556,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						((BiffStreamBase)writer).WriteZeros(4);
 					}
-					// At most 252 characters are declared, and the final return reports whether
-					// the text needed the wide encoding.
+					// At most 252 characters are declared; a text with no wildcard is a simple
+					// comparison, marked in the next byte and reported by the final return.
 					writer.WriteByte(Math.Min(criterion.dnp.찎(), 252));
 					bool flag2 = writer.Document.GetLocale().삾(ref criterion.dnp);
 					writer.WriteByte(!flag2 ? 1 : 0);

@@ -236,4 +236,14 @@ public class FactoryDataFeaturesTests
 		cells["A1"].Value = 4;
 		Assert.False(cells["A1"].Validation.Value);
 	}
+	[Fact]
+	public void AnAutoFilterComparesTextsWithoutWildcardsInOrder()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:A5"].Value = new object[,] { { "Name" }, { "Ann" }, { "bob" }, { "Cid" }, { "Al" } };
+		cells["A1:A5"].AutoFilter(0, ">B", AutoFilterOperator.And, null, true);
+		Assert.Equal(new[] { true, false, false, true }, new[] { cells["A2"].EntireRow.Hidden, cells["A3"].EntireRow.Hidden, cells["A4"].EntireRow.Hidden, cells["A5"].EntireRow.Hidden });
+		cells["A1:A5"].AutoFilter(0, "<>*o*", AutoFilterOperator.And, null, true);
+		Assert.Equal(new[] { false, true, false, false }, new[] { cells["A2"].EntireRow.Hidden, cells["A3"].EntireRow.Hidden, cells["A4"].EntireRow.Hidden, cells["A5"].EntireRow.Hidden });
+	}
 }
