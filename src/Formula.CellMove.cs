@@ -333,11 +333,17 @@ internal partial class 壔
 		/// Moves first..last along one axis: edges in start..end move by offset; with a negative
 		/// offset the band start..start-offset-1 is deleted (as the sheet's stores take it: what
 		/// lands before start was in it) and an edge in it goes to the band's border (clipped).
-		/// Edges pushed past max stop there (clipped).
+		/// Edges pushed past max stop there (clipped). As V4's move (寐) has it, a whole span (all
+		/// rows of whole columns, all columns of whole rows) stays whole unless the move spans all of
+		/// them, and an edge at max keeps its place.
 		/// </summary>
 		private static bool MoveSpan(ref int first, ref int last, int start, int end, int offset, int max, out bool firstClipped, out bool lastClipped)
 		{
 			firstClipped = lastClipped = false;
+			if (first == 0 && last == max && System.Math.Abs(offset) != max + 1)
+			{
+				return false;
+			}
 			int newFirst = first;
 			int newLast = last;
 			if (first >= start && first <= end)
@@ -349,7 +355,7 @@ internal partial class 壔
 					firstClipped = true;
 				}
 			}
-			if (last >= start && last <= end)
+			if (last >= start && last <= end && last != max)
 			{
 				newLast = last + offset;
 				if (newLast < start)

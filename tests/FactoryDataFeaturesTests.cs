@@ -246,4 +246,17 @@ public class FactoryDataFeaturesTests
 		cells["A1:A5"].AutoFilter(0, "<>*o*", AutoFilterOperator.And, null, true);
 		Assert.Equal(new[] { false, true, false, false }, new[] { cells["A2"].EntireRow.Hidden, cells["A3"].EntireRow.Hidden, cells["A4"].EntireRow.Hidden, cells["A5"].EntireRow.Hidden });
 	}
+	[Fact]
+	public void WholeColumnAndRowReferencesStayWholeWhenRowsOrColumnsAreInserted()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["C1"].Formula = "=SUM(A:A)";
+		cells["C2"].Formula = "=SUM(2:2)";
+		cells["A1"].EntireRow.Insert();
+		Assert.Equal("=SUM(A:A)", cells["C2"].Formula);
+		Assert.Equal("=SUM(3:3)", cells["C3"].Formula);
+		cells["A1"].EntireColumn.Insert();
+		Assert.Equal("=SUM(B:B)", cells["D2"].Formula);
+		Assert.Equal("=SUM(3:3)", cells["D3"].Formula);
+	}
 }
