@@ -288,7 +288,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			get {
 				CheckAccess ();
 				GridRect region =new GridRect (area .MinRow ,area .MinColumn );
-				worksheet .ExpandToCurrentRegion (ref region );
+				worksheet .ExpandCurrentRegion (ref region );
 				if (!region .IsSameAs (area ))
 					return new CellRange (worksheet ,region );
 				return this ;

@@ -944,7 +944,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			int left = area.MinColumn;
 			int bottom = area.MaxRow;
 			int right = area.MaxColumn;
-			while ((top > 0 || left > 0) && HasCell(Math.Max(0, top - 1), Math.Max(left - 1, 0)))
+			while ((top > 0 || left > 0) && HasCellValue(Math.Max(0, top - 1), Math.Max(left - 1, 0)))
 			{
 				if (top > 0)
 				{
@@ -955,7 +955,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					left--;
 				}
 			}
-			while ((bottom < 1048575 || right < lastColumn) && HasCell(Math.Min(bottom + 1, 1048575), Math.Min(right + 1, lastColumn)))
+			while ((bottom < 1048575 || right < lastColumn) && HasCellValue(Math.Min(bottom + 1, 1048575), Math.Min(right + 1, lastColumn)))
 			{
 				if (bottom < 1048575)
 				{
@@ -966,7 +966,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					right++;
 				}
 			}
-			while ((top > 0 || right < lastColumn) && HasCell(Math.Max(top - 1, 0), Math.Min(right + 1, lastColumn)))
+			while ((top > 0 || right < lastColumn) && HasCellValue(Math.Max(top - 1, 0), Math.Min(right + 1, lastColumn)))
 			{
 				if (top > 0)
 				{
@@ -977,7 +977,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					right++;
 				}
 			}
-			while ((bottom < 1048575 || left > 0) && HasCell(Math.Min(bottom + 1, 1048575), Math.Max(left - 1, 0)))
+			while ((bottom < 1048575 || left > 0) && HasCellValue(Math.Min(bottom + 1, 1048575), Math.Max(left - 1, 0)))
 			{
 				if (bottom < 1048575)
 				{
@@ -988,19 +988,19 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					left--;
 				}
 			}
-			if (top > 0 && HasCellsIn(top - 1, left, top - 1, right))
+			if (top > 0 && RowHasData(ckf, top - 1, left, right))
 			{
 				top--;
 			}
-			if (bottom < 1048575 && HasCellsIn(bottom + 1, left, bottom + 1, right))
+			if (bottom < 1048575 && RowHasData(ckf, bottom + 1, left, right))
 			{
 				bottom++;
 			}
-			if (left > 0 && HasCellsIn(top, left - 1, bottom, left - 1))
+			if (left > 0 && ColumnHasData(ckf, left - 1, top, bottom))
 			{
 				left--;
 			}
-			if (right < lastColumn && HasCellsIn(top, right + 1, bottom, right + 1))
+			if (right < lastColumn && ColumnHasData(ckf, right + 1, top, bottom))
 			{
 				right++;
 			}

@@ -259,4 +259,16 @@ public class FactoryDataFeaturesTests
 		Assert.Equal("=SUM(B:B)", cells["D2"].Formula);
 		Assert.Equal("=SUM(3:3)", cells["D3"].Formula);
 	}
+	[Fact]
+	public void ACurrentRegionTakesInDiagonalNeighbours()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B2"].Value = 1;
+		cells["C3"].Value = 2;
+		cells["C4"].Value = 3;
+		cells["F6"].Value = 4;
+		Assert.Equal("$B$2:$C$4", cells["B2"].CurrentRegion.Address);
+		Assert.Equal("$A$1:$C$4", cells["A1"].CurrentRegion.Address);
+		Assert.Equal("$F$6", cells["F6"].CurrentRegion.Address);
+	}
 }
