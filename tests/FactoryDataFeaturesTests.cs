@@ -236,4 +236,39 @@ public class FactoryDataFeaturesTests
 		cells["A1"].Value = 4;
 		Assert.False(cells["A1"].Validation.Value);
 	}
+	[Fact]
+	public void AnAutoFilterComparesTextsWithoutWildcardsInOrder()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:A5"].Value = new object[,] { { "Name" }, { "Ann" }, { "bob" }, { "Cid" }, { "Al" } };
+		cells["A1:A5"].AutoFilter(0, ">B", AutoFilterOperator.And, null, true);
+		Assert.Equal(new[] { true, false, false, true }, new[] { cells["A2"].EntireRow.Hidden, cells["A3"].EntireRow.Hidden, cells["A4"].EntireRow.Hidden, cells["A5"].EntireRow.Hidden });
+		cells["A1:A5"].AutoFilter(0, "<>*o*", AutoFilterOperator.And, null, true);
+		Assert.Equal(new[] { false, true, false, false }, new[] { cells["A2"].EntireRow.Hidden, cells["A3"].EntireRow.Hidden, cells["A4"].EntireRow.Hidden, cells["A5"].EntireRow.Hidden });
+	}
+	[Fact]
+	public void WholeColumnAndRowReferencesStayWholeWhenRowsOrColumnsAreInserted()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["C1"].Formula = "=SUM(A:A)";
+		cells["C2"].Formula = "=SUM(2:2)";
+		cells["A1"].EntireRow.Insert();
+		Assert.Equal("=SUM(A:A)", cells["C2"].Formula);
+		Assert.Equal("=SUM(3:3)", cells["C3"].Formula);
+		cells["A1"].EntireColumn.Insert();
+		Assert.Equal("=SUM(B:B)", cells["D2"].Formula);
+		Assert.Equal("=SUM(3:3)", cells["D3"].Formula);
+	}
+	[Fact]
+	public void ACurrentRegionTakesInDiagonalNeighbours()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B2"].Value = 1;
+		cells["C3"].Value = 2;
+		cells["C4"].Value = 3;
+		cells["F6"].Value = 4;
+		Assert.Equal("$B$2:$C$4", cells["B2"].CurrentRegion.Address);
+		Assert.Equal("$A$1:$C$4", cells["A1"].CurrentRegion.Address);
+		Assert.Equal("$F$6", cells["F6"].CurrentRegion.Address);
+	}
 }
