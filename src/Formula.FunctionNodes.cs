@@ -78,10 +78,15 @@ internal partial class 壔
 
 		/// <summary>
 		/// Whether the node is evaluated for an array result (V3 뜒): its token is of the array
-		/// class (NodeFlags.종, set from the code in the constructor).
+		/// class (NodeFlags.종, set from the code in the constructor); parentheses and spaces answer
+		/// for the operand that takes their class (Formula2.뽔), as IsLowerCase looks through them.
 		/// </summary>
 		internal bool NeedsArrayCalc()
 		{
+			if (this is 㵆 || this is 悛)
+			{
+				return 妉(0).NeedsArrayCalc();
+			}
 			return (options & NodeFlags.종) != 0;
 		}
 

@@ -286,4 +286,17 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(2.5, (double)cells["A1"].Value, 12);
 		Assert.Equal(5.0, (double)cells["A2"].Value, 12);
 	}
+
+	// A reference in parentheses or after a space, under an operator in an array context, gives its items.
+	[Fact]
+	public void AReferenceInParenthesesOrAfterASpaceIsSpreadInAnArrayContext()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 2;
+		cells["A2"].Value = 3;
+		cells["B1"].Formula = "=SUMPRODUCT((A1:A2)*(A1:A2))";
+		cells["B2"].Formula = "=SUMPRODUCT(1* A1:A2)";
+		Assert.Equal(13.0, cells["B1"].Value);
+		Assert.Equal(5.0, cells["B2"].Value);
+	}
 }
