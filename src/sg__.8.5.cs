@@ -1003,7 +1003,7 @@ internal partial class 壔
 			int tableStart = state.emitter.뽔();
 			// A jump table with two entries per argument is reserved, and each entry is filled
 			// with the offset of that choice's code.
-			state.emitter.WriteUInt16((count * 2));
+			state.emitter.쀉((count * 2));
 			for (int i = 1; i < count; i++)
 			{
 				state.emitter.WriteUInt16At((state.emitter.뽔() - tableStart), (tableStart + ((i - 1) * 2)));

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using SpreadsheetGear;
 using Xunit;
 
@@ -298,5 +299,25 @@ public class FactoryFunctionFamiliesTests
 		cells["B2"].Formula = "=SUMPRODUCT(1* A1:A2)";
 		Assert.Equal(13.0, cells["B1"].Value);
 		Assert.Equal(5.0, cells["B2"].Value);
+	}
+
+	// CHOOSE saved as .xls tokens (its jump table) opens with its text and value.
+	[Fact]
+	public void ChooseSavedAsXlsOpensWithItsFormula()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Formula = "=CHOOSE(2,5,6,7)";
+		string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xls");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.Excel8);
+			IRange read = Factory.GetWorkbook(path).Worksheets[0].Cells;
+			Assert.Equal("=CHOOSE(2,5,6,7)", read["A1"].Formula);
+			Assert.Equal(6.0, read["A1"].Value);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
 	}
 }
