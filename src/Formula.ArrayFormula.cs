@@ -71,7 +71,14 @@ internal partial class 壔
 			凇 value = state.ActiveSegment;
 			state.currentRow = range.MinRow;
 			state.currentCol = range.MinColumn;
-			formula.Calc(ref state, value);
+			if (formula.NeedsArrayCalc())
+			{
+				formula.CalcArray(ref state, value);
+			}
+			else
+			{
+				formula.Calc(ref state, value);
+			}
 			state.currentRow = row;
 			state.currentCol = column;
 			int rows = 1;

@@ -320,4 +320,17 @@ public class FactoryFunctionFamiliesTests
 			File.Delete(path);
 		}
 	}
+
+	// An array formula over several cells evaluates its formula in its array form (RANK of each number).
+	[Fact]
+	public void AnArrayFormulaOverSeveralCellsTakesItsFunctionsArrayForm()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 1;
+		cells["A2"].Value = 2;
+		cells["A3"].Value = 3;
+		cells["B1:B3"].FormulaArray = "=RANK(A1:A3,A1:A3)";
+		Assert.Equal(3.0, cells["B1"].Value);
+		Assert.Equal(1.0, cells["B3"].Value);
+	}
 }
