@@ -518,6 +518,13 @@ internal partial class 壔 {
 			target.SetValue(state.Int(value.ToNumber(ref state)));
 		}
 
+		/// <summary>The array form: the argument in a slot of its own, INT spread over an array (柸 for each item).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+			int first = state.SegmentIndex + 1;
+			bool spread = EvaluateIntoSlot(ref state, djk);
+			CalcFromSlots(ref state, first, 1, spread, result);
+		}
+
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state) {

@@ -333,4 +333,18 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(3.0, cells["B1"].Value);
 		Assert.Equal(1.0, cells["B3"].Value);
 	}
+
+	// INT over an array in an array context gives one whole number for each item.
+	[Fact]
+	public void IntIsSpreadOverAnArrayInAnArrayContext()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 1;
+		cells["A2"].Value = 2;
+		cells["A3"].Value = 3;
+		cells["B1"].Formula = "=SUMPRODUCT(INT(A1:A3/2))";
+		cells["C1:C3"].FormulaArray = "=INT(A1:A3/2)";
+		Assert.Equal(2.0, cells["B1"].Value);
+		Assert.Equal(1.0, cells["C3"].Value);
+	}
 }
