@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using SpreadsheetGear;
 using Xunit;
 
@@ -285,5 +286,65 @@ public class FactoryFunctionFamiliesTests
 		cells["A2"].Formula = "=TREND(B1)";
 		Assert.Equal(2.5, (double)cells["A1"].Value, 12);
 		Assert.Equal(5.0, (double)cells["A2"].Value, 12);
+	}
+
+	// A reference in parentheses or after a space, under an operator in an array context, gives its items.
+	[Fact]
+	public void AReferenceInParenthesesOrAfterASpaceIsSpreadInAnArrayContext()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 2;
+		cells["A2"].Value = 3;
+		cells["B1"].Formula = "=SUMPRODUCT((A1:A2)*(A1:A2))";
+		cells["B2"].Formula = "=SUMPRODUCT(1* A1:A2)";
+		Assert.Equal(13.0, cells["B1"].Value);
+		Assert.Equal(5.0, cells["B2"].Value);
+	}
+
+	// CHOOSE saved as .xls tokens (its jump table) opens with its text and value.
+	[Fact]
+	public void ChooseSavedAsXlsOpensWithItsFormula()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Formula = "=CHOOSE(2,5,6,7)";
+		string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xls");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.Excel8);
+			IRange read = Factory.GetWorkbook(path).Worksheets[0].Cells;
+			Assert.Equal("=CHOOSE(2,5,6,7)", read["A1"].Formula);
+			Assert.Equal(6.0, read["A1"].Value);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	// An array formula over several cells evaluates its formula in its array form (RANK of each number).
+	[Fact]
+	public void AnArrayFormulaOverSeveralCellsTakesItsFunctionsArrayForm()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 1;
+		cells["A2"].Value = 2;
+		cells["A3"].Value = 3;
+		cells["B1:B3"].FormulaArray = "=RANK(A1:A3,A1:A3)";
+		Assert.Equal(3.0, cells["B1"].Value);
+		Assert.Equal(1.0, cells["B3"].Value);
+	}
+
+	// INT over an array in an array context gives one whole number for each item.
+	[Fact]
+	public void IntIsSpreadOverAnArrayInAnArrayContext()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 1;
+		cells["A2"].Value = 2;
+		cells["A3"].Value = 3;
+		cells["B1"].Formula = "=SUMPRODUCT(INT(A1:A3/2))";
+		cells["C1:C3"].FormulaArray = "=INT(A1:A3/2)";
+		Assert.Equal(2.0, cells["B1"].Value);
+		Assert.Equal(1.0, cells["C3"].Value);
 	}
 }
