@@ -14,9 +14,6 @@ internal sealed class 얶
 	private FontStyleFlags fontStyle;
 	private SpreadsheetGear.Color color = SpreadsheetGear.SystemColors.WindowText;
 	private string text = string.Empty;
-	// Read by TextElement.IsEditable() only; no caller sets or reads it otherwise, so its meaning
-	// is not shown by any build.
-	private bool editable;
 
 	internal string Text => text;
 
@@ -51,7 +48,11 @@ internal sealed class 얶
 		color = value;
 	}
 
-	internal bool 윛() => editable;
+	/// <summary>
+	/// Whether the run holds text (TextElement.IsEditable; readable copy TextShape.HasText:
+	/// GetMainRun().HasText()), which the cell's measuring step waits on.
+	/// </summary>
+	internal bool 윛() => text.Length > 0;
 
 	/// <summary>Sets the text; null becomes empty.</summary>
 	internal void 쀉(string value)
@@ -118,7 +119,6 @@ internal sealed class 얶
 		fontStyle = other.fontStyle;
 		color = other.color;
 		text = other.text;
-		editable = other.editable;
 	}
 
 	/// <summary>

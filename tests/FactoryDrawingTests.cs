@@ -57,6 +57,17 @@ public class FactoryDrawingTests
 		Assert.Equal(new[] { "", "2" }, DrawnTexts(sheet));
 	}
 
+	[Fact]
+	public void ANumberTooWideForItsColumnIsDrawnAsHashMarks()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = 123456789;
+		sheet.Cells["A1"].NumberFormat = "#,##0.00";
+
+		// "123,456,789.00" does not fit a standard-width column: the cell shows "#" marks across it.
+		Assert.Matches("^#+$", DrawnTexts(sheet).Single());
+	}
+
 	private static IEnumerable<string> DrawnTexts(IWorksheet sheet)
 	{
 		Worksheet worksheet = (Worksheet)sheet;
