@@ -1,6 +1,6 @@
 /// <summary>
-/// The line style of a cell border, by its file code (0 to 15), and two values past the codes
-/// that drawing uses for the gridline of a side with no border.
+/// The line style of a cell border, by its file code (0 to 13), and the two codes past them that
+/// drawing uses for the gridline of a side with no border (ranked by BorderLine.StyleRanks).
 /// </summary>
 internal enum 幼 : byte
 {
@@ -32,12 +32,12 @@ internal enum 幼 : byte
 	쟐 = 12,
 	/// <summary>Slanted dash dot.</summary>
 	종 = 13,
-	/// <summary>Dotted hair.</summary>
+	/// <summary>A gridline, drawn as thin as a hair line.</summary>
 	줺 = 14,
-	/// <summary>Gridline.</summary>
+	/// <summary>A gridline that a fill hides: not drawn, one pixel where it meets a line.</summary>
 	짯 = 15,
 	/// <summary>The gridline of a side with no border.</summary>
-	熶 = 16,
+	熶 = 14,
 	/// <summary>A side with no border whose gridline a fill hides.</summary>
-	熷 = 17
+	熷 = 15
 }

@@ -247,12 +247,16 @@ internal class 啐 : 랗, IViewHost
 	/// <summary>
 	/// Lays out and draws the view's cells, then its shapes, onto a surface (readable copy:
 	/// WorksheetRenderer.PaintCore, the rows and PaintShapesAsync); the invalid areas are cleared
-	/// only after painting.
+	/// only after painting. The gridline painter takes the edges of the laid-out cells before the
+	/// rows are drawn (a row clears the edges under its overflowing text, _.16.cs) and draws the
+	/// gridlines and borders left after them.
 	/// </summary>
 	internal void Paint(RenderContext context)
 	{
 		Prepare(context);
+		gridlines.뽔(pass);
 		rowElements.Paint(pass);
+		gridlines.Paint(context);
 		TaskHelpers.Wait(shapes.PaintAsync(null, context));
 		pass.쾗().Clear();
 		pass.ReleaseSurface();

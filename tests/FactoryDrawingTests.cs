@@ -336,6 +336,37 @@ public class FactoryDrawingTests
 		Assert.InRange(frame.식(), 3 * height, 3 * height + 1);
 	}
 
+	[Fact]
+	public void PrintedGridlinesAndACellsBorderAreDrawnOnTheCellEdges()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:B3"].Value = 7;
+		sheet.Cells["B2"].Borders.Color = Colors.Red;
+		IPageSetup setup = sheet.PageSetup;
+		setup.LeftMargin = setup.TopMargin = 72;
+		setup.PrintArea = "$A$1:$B$3";
+		setup.PrintGridlines = true;
+		Worksheet worksheet = (Worksheet)sheet;
+		RenderDevice device = worksheet.getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		context.SetResolution(device.GetDpiX(), device.GetDpiY());
+		PagePrinter printer = new PagePrinter.RangePagePrinter(sheet.Names["Print_Area"].RefersToRange, new PrintDocumentContext(context, new 헹(0, 0, 816, 1056), 0, 0), false);
+		printer.Paginate(context);
+		printer.Reset();
+		printer.RenderPage(context);
+
+		// Each line is a box of its colour: grey gridlines down the column edges, B2's red border round B2.
+		int inch = (int)device.GetDpiX(), width = worksheet.GetColumnWidthPixels(device, 0), height = worksheet.GetRowHeightPixels(device, 0);
+		var lines = context.Drawn.Where(item => item.Text == "LayoutElement").ToList();
+		var grid = lines.Where(line => line.Color.ToArgb() == ChartUtil.DefaultGrayColor.ToArgb() && line.Bounds.쎒() == 1);
+		Assert.Equal(new[] { inch, inch + width, inch + 2 * width }, grid.Select(line => line.Bounds.숨()).Distinct());
+		var red = lines.Where(line => line.Color.ToArgb() == Colors.Red.ToArgb()).ToList();
+		Assert.Equal(4, red.Count);
+		Assert.Equal((inch + width, inch + 2 * width), (red.Min(line => line.Bounds.숨()), red.Max(line => line.Bounds.숨())));
+		Assert.Equal((inch + height, inch + 2 * height), (red.Min(line => line.Bounds.삾()), red.Max(line => line.Bounds.삾())));
+	}
+
 	// A page ends where the next page of its strip starts, or at the print area's end (H100).
 	private static string PageRange(IWorksheet sheet, List<(int Row, int Column)> starts, int index)
 	{
