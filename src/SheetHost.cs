@@ -29,6 +29,8 @@ internal class 啐 : 랗, IViewHost
 
 	private readonly ShapeBase.ShapeCollection shapes;
 
+	private readonly LayoutElement.GridCellList fills;
+
 	private int originX;
 
 	private int originY;
@@ -60,6 +62,7 @@ internal class 啐 : 랗, IViewHost
 		pass = new 另(this);
 		rowElements = new RowElement.ElementList();
 		shapes = new ShapeBase.ShapeCollection(this);
+		fills = new LayoutElement.GridCellList();
 		// A new view has everything to do: layout, shapes and parts (V0's pass state is made so,
 		// CellRenderContext's constructor).
 		scroller.뽔(䶉.삾, ChangeFlags.All, (ㇶ)InvalidateFlags.All);
@@ -229,7 +232,8 @@ internal class 啐 : 랗, IViewHost
 	/// Lays the view's cells out for a surface (readable copy: WorksheetRenderer.Prepare and
 	/// PrepareCore): the pass is attached, its invalid areas resolved into cell ranges and into
 	/// rectangles of the layout, and the cells inside them laid out. The copy's other cell layers
-	/// (cell fills, merged cells, adorners, headers, outline) stand in no build and are not joined.
+	/// (cell fills but the solid ones DrawCells draws, merged cells, adorners, headers, outline)
+	/// stand in no build and are not joined.
 	/// The pass shows formulas and zeros as the sheet's window says (V0 reads both from its view).
 	/// The layout is brought up to date first (the copy's grid.Update), as the page printer
 	/// invalidates a region's view and paints it without laying it out.
@@ -264,11 +268,12 @@ internal class 啐 : 랗, IViewHost
 
 	/// <summary>
 	/// Walks the visible rows and columns, accumulating the pixel position from each line's size,
-	/// and lays out each cell inside the invalid areas in its row (readable copy:
-	/// WorksheetRenderer.DrawCells, the cells that are not merged).
+	/// lays out each cell inside the invalid areas in its row, and draws each cell's solid fill
+	/// (readable copy: WorksheetRenderer.DrawCells, the cells that are not merged).
 	/// </summary>
 	private void DrawCells(另 pass)
 	{
+		fills.Trim(0);
 		rowElements.BeginDraw(pass);
 		IRange visibleRange = pass.GetCellRange();
 		嚺.IntervalList rowSpans = layout.RowIntervals();
@@ -297,6 +302,12 @@ internal class 啐 : 랗, IViewHost
 				{
 					헹 cellClientBounds = new 헹(left, top, width, height);
 					rowElement.DrawCell(pass, range, column, ref cellClientBounds);
+				}
+				// A solid fill grows a pixel right and down over the trailing gridlines (the copy's
+				// background layer, which stands in no build, is drawn under the rows: drawn here).
+				if (range.Interior.Pattern == SpreadsheetGear.Pattern.Solid)
+				{
+					fills.AddCell(pass.GetSelection(), pass.GetSelection().CreateSolidBrush(range.Interior.Color, false), left, top, width + 1, height + 1);
 				}
 			}
 			rowElement.End(pass);

@@ -68,6 +68,28 @@ public class FactoryDrawingTests
 		Assert.Matches("^#+$", DrawnTexts(sheet).Single());
 	}
 
+	[Fact]
+	public void ACellsSolidFillIsDrawnUnderItsText()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["B2"].Value = "Blue";
+		sheet.Cells["B2"].Interior.Color = Colors.Blue;
+		Worksheet worksheet = (Worksheet)sheet;
+		RenderDevice device = worksheet.getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		啐 view = new 啐(worksheet, new SheetWindow(sheet, device));
+		view.SetBounds(0, 0, 0, 0, 300, 100);
+		view.종().UpdateLayout(device);
+		view.Paint(context);
+
+		// The fill covers B2 and the gridlines on its right and bottom, before the text is drawn.
+		int width = worksheet.GetColumnWidthPixels(device, 0), height = worksheet.GetRowHeightPixels(device, 0);
+		var fill = context.Drawn.Single(item => item.Color.ToArgb() == Colors.Blue.ToArgb());
+		Assert.Equal(new 헹(width, height, width + 1, height + 1), fill.Bounds);
+		Assert.True(context.Drawn.IndexOf(fill) < context.Drawn.FindIndex(item => item.Text == "Blue"));
+	}
+
 	private static IEnumerable<string> DrawnTexts(IWorksheet sheet)
 	{
 		Worksheet worksheet = (Worksheet)sheet;
