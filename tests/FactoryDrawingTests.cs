@@ -57,6 +57,39 @@ public class FactoryDrawingTests
 		Assert.Equal(new[] { "", "2" }, DrawnTexts(sheet));
 	}
 
+	[Fact]
+	public void ANumberTooWideForItsColumnIsDrawnAsHashMarks()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = 123456789;
+		sheet.Cells["A1"].NumberFormat = "#,##0.00";
+
+		// "123,456,789.00" does not fit a standard-width column: the cell shows "#" marks across it.
+		Assert.Matches("^#+$", DrawnTexts(sheet).Single());
+	}
+
+	[Fact]
+	public void ACellsSolidFillIsDrawnUnderItsText()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["B2"].Value = "Blue";
+		sheet.Cells["B2"].Interior.Color = Colors.Blue;
+		Worksheet worksheet = (Worksheet)sheet;
+		RenderDevice device = worksheet.getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		啐 view = new 啐(worksheet, new SheetWindow(sheet, device));
+		view.SetBounds(0, 0, 0, 0, 300, 100);
+		view.종().UpdateLayout(device);
+		view.Paint(context);
+
+		// The fill covers B2 and the gridlines on its right and bottom, before the text is drawn.
+		int width = worksheet.GetColumnWidthPixels(device, 0), height = worksheet.GetRowHeightPixels(device, 0);
+		var fill = context.Drawn.Single(item => item.Color.ToArgb() == Colors.Blue.ToArgb());
+		Assert.Equal(new 헹(width, height, width + 1, height + 1), fill.Bounds);
+		Assert.True(context.Drawn.IndexOf(fill) < context.Drawn.FindIndex(item => item.Text == "Blue"));
+	}
+
 	private static IEnumerable<string> DrawnTexts(IWorksheet sheet)
 	{
 		Worksheet worksheet = (Worksheet)sheet;
@@ -323,6 +356,37 @@ public class FactoryDrawingTests
 		Assert.Equal(inch, frame.삾());
 		Assert.InRange(frame.쎒(), 2 * width, 2 * width + 1);
 		Assert.InRange(frame.식(), 3 * height, 3 * height + 1);
+	}
+
+	[Fact]
+	public void PrintedGridlinesAndACellsBorderAreDrawnOnTheCellEdges()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:B3"].Value = 7;
+		sheet.Cells["B2"].Borders.Color = Colors.Red;
+		IPageSetup setup = sheet.PageSetup;
+		setup.LeftMargin = setup.TopMargin = 72;
+		setup.PrintArea = "$A$1:$B$3";
+		setup.PrintGridlines = true;
+		Worksheet worksheet = (Worksheet)sheet;
+		RenderDevice device = worksheet.getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		context.SetResolution(device.GetDpiX(), device.GetDpiY());
+		PagePrinter printer = new PagePrinter.RangePagePrinter(sheet.Names["Print_Area"].RefersToRange, new PrintDocumentContext(context, new 헹(0, 0, 816, 1056), 0, 0), false);
+		printer.Paginate(context);
+		printer.Reset();
+		printer.RenderPage(context);
+
+		// Each line is a box of its colour: grey gridlines down the column edges, B2's red border round B2.
+		int inch = (int)device.GetDpiX(), width = worksheet.GetColumnWidthPixels(device, 0), height = worksheet.GetRowHeightPixels(device, 0);
+		var lines = context.Drawn.Where(item => item.Text == "LayoutElement").ToList();
+		var grid = lines.Where(line => line.Color.ToArgb() == ChartUtil.DefaultGrayColor.ToArgb() && line.Bounds.쎒() == 1);
+		Assert.Equal(new[] { inch, inch + width, inch + 2 * width }, grid.Select(line => line.Bounds.숨()).Distinct());
+		var red = lines.Where(line => line.Color.ToArgb() == Colors.Red.ToArgb()).ToList();
+		Assert.Equal(4, red.Count);
+		Assert.Equal((inch + width, inch + 2 * width), (red.Min(line => line.Bounds.숨()), red.Max(line => line.Bounds.숨())));
+		Assert.Equal((inch + height, inch + 2 * height), (red.Min(line => line.Bounds.삾()), red.Max(line => line.Bounds.삾())));
 	}
 
 	// A page ends where the next page of its strip starts, or at the print area's end (H100).
