@@ -840,11 +840,31 @@ internal partial class 壔
 
 		/// <summary>
 		/// The condition as a logical picks the branch that is evaluated; with no value for false a
-		/// false condition gives FALSE; an error of the condition is the result.
+		/// false condition gives FALSE; an error of the condition is the result. A condition that
+		/// gives an array (壔.EvaluateIntoSlot) spreads IF over its items as CHOOSE's array form
+		/// does: each branch in a slot of its own, an error of one kept there, CalcFromStack on each
+		/// place's items (CalcFromSlots).
 		/// </summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			bool condition = djr.敛(ref state);
+			int first = state.SegmentIndex + 1;
+			if (EvaluateIntoSlot(ref state, djr) && state.IsSuccess())
+			{
+				for (int i = 1; i < ChildCount(); i++)
+				{
+					state.PushSlot();
+					妉(i).CalcArray(ref state, state.ActiveSegment);
+					if (state.HasError)
+					{
+						state.ActiveSegment.SetErrorFrom(ref state);
+						state.ResetStatus();
+					}
+				}
+				CalcFromSlots(ref state, first, ChildCount(), true, target);
+				return;
+			}
+			bool condition = state.SegmentArray[first].ToBool(ref state);
+			state.PopSlot();
 			if (state.HasError)
 			{
 				target.SetErrorFrom(ref state);
@@ -860,6 +880,20 @@ internal partial class 壔
 			else
 			{
 				target.SetValue(false);
+			}
+		}
+
+		/// <summary>IF on one place's items in the slots from index on: the condition's, the value when true and, when given, when false.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			bool condition = state.SegmentArray[index].ToBool(ref state);
+			if (!state.HasError && (condition || djt != null))
+			{
+				state.SegmentArray[index + (condition ? 1 : 2)].CopyTo(ref state, result);
+			}
+			else if (!state.HasError)
+			{
+				result.SetValue(false);
 			}
 		}
 

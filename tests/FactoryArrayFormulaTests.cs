@@ -57,4 +57,20 @@ public class FactoryArrayFormulaTests
 		Assert.Equal(1.0, cells["D1"].Value);
 		Assert.Equal(3.0, cells["F1"].Value);
 	}
+
+	[Fact]
+	public void IfSpreadsOverAnArrayCondition()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:A3"].Value = new object[,] { { 1 }, { 2 }, { 3 } };
+		cells["C1:C3"].Value = new object[,] { { 10 }, { 20 }, { 30 } };
+		cells["E1"].FormulaArray = "=SUM(IF(A1:A3>1,C1:C3,0))";
+		cells["F1:F3"].FormulaArray = "=IF(A1:A3>1,C1:C3,0)";
+		cells["G1"].FormulaArray = "=SUMPRODUCT(IF(A1:A3>1,C1:C3,0))";
+		cells["H2"].Formula = "=IF(A2>1,C2,0)";
+		Assert.Equal(50.0, cells["E1"].Value);
+		Assert.Equal(new object[,] { { 0.0 }, { 20.0 }, { 30.0 } }, cells["F1:F3"].Value);
+		Assert.Equal(50.0, cells["G1"].Value);
+		Assert.Equal(20.0, cells["H2"].Value);
+	}
 }
