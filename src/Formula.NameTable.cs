@@ -54,9 +54,10 @@ internal partial class 壔
 				return new 壔.䭥(this);
 			}
 
-#if CALC_UNCALLED_READABLE
-			// The BIFF ExternName read (V4): uncalled, the .xls reader builds no external book list
-			// (Workbook.Biff.cs); it names V4 link kinds (뽔() as a bool, 쬱(), NameTable2.dun) V1 lacks.
+			/// <summary>
+			/// An ExternName record of the link's SupBook (V4's read, called by the .xls globals
+			/// reader): the name's flags, sheet, text and, for a workbook link, its formula.
+			/// </summary>
 			internal void 쐲(BiffRecordStream A_0)
 			{
 				// The offset is recorded only when the first item is read. It marks where this
@@ -81,7 +82,7 @@ internal partial class 壔
 				{
 					// A formula that is not kept is still skipped by its length. Otherwise the
 					// reader would be misaligned for the next record.
-					if (this.dhz.뽔())
+					if (!this.dhz.쬱())
 					{
 						int formulaLength = A_0.ReadUInt16();
 						if (formulaLength > 0)
@@ -104,10 +105,6 @@ internal partial class 壔
 					}
 				}
 				item.쐲(sheetIndex, ur, uf, bytes);
-				if ((uf & 壔.䭥.NameFlags.정) != 0)
-				{
-					this.dhz.셳().dun = true;
-				}
 				if (!this.dhz.쬱())
 				{
 					TextCursor parser = new TextCursor(this.GetWorkbookSet().GetLocale(), item.dht);
@@ -122,7 +119,6 @@ internal partial class 壔
 				item = this.Intern(item);
 				A_0.Cache.NameList.AddAndReference(item);
 			}
-#endif
 
 			internal void 쐲(StyleElementReader A_0)
 			{
@@ -828,7 +824,7 @@ internal partial class 壔
 			// the read above.
 			A_0.WriteUInt16((dhu >= 0 && dhu < this.쬱().GetSheetCount()) ? (dhu + 1) : 0);
 			A_0.WriteZeros(2);
-			A_0.TextBuilder.식(ref dht);
+			A_0.TextBuilder.쀉(ref dht);
 			int builtInIndex = this.GetCulture().정(ref A_0.TextBuilder);
 			// A built-in name is written as a single character holding its index instead of its
 			// text.

@@ -168,6 +168,14 @@ internal partial class 坪
 			case BiffRecordStream.RecordType.Crn:
 				cachedSheet?.쓹(reader);
 				break;
+			case BiffRecordStream.RecordType.ExternName:
+				// A name of the last SupBook's link (the link writer's xo.쐲 writes them after it),
+				// in the order that NameX tokens number them.
+				if (!otherBooks)
+				{
+					reader.Cache.AreaReferenceList[reader.Cache.AreaReferenceList.Count - 1].셳().쐲(reader);
+				}
+				break;
 			case BiffRecordStream.RecordType.ExternSheet:
 				// The entries name their book by the SupBook records' order: with a book that no
 				// link was made of, they stay unread.
@@ -192,8 +200,7 @@ internal partial class 坪
 			default:
 				// Not read here, as no class reads them yet: CodePage (BIFF8 text is Unicode or
 				// one byte a character), Palette (the workbook holds the default palette only),
-				// Style/StyleExt, XfCrc, Theme, the protection records,
-				// and ExternName (a linked book's names);
+				// Style/StyleExt, XfCrc, Theme, the protection records;
 				// Continue and the interface, calculation and window records have nothing to keep.
 				break;
 			}
