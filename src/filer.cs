@@ -836,7 +836,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (element.LocalName() == "mergeCell")
 			{
 				// The reader is moved onto the ref attribute to parse it, then back to the element
-				// so EndElement can finish it.
+				// so SkipElement can finish it.
 				element.GetReader().MoveToAttribute("ref");
 				GridRect range;
 				element.ReadRange(out range);
@@ -847,7 +847,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.overlapFound = true;
 				this.sheet.cellStore.삾(range);
 				this.lastRange = range;
-				(element as XmlPartReader).ReadToEndElement();
+				element.SkipElement();
 			}
 			else
 				(element as XmlPartReader).SkipIgnorable();
