@@ -55,6 +55,16 @@ internal partial class 壔
 			return range;
 		}
 
+		/// <summary>
+		/// The table's range with the row and column of its inputs above and left of the block, as
+		/// the array-formula range member's callers read a data table (the .xls writer and the edit
+		/// check, Worksheet.6.cs and ArrayFormulaCheck.Verify, take the block one row and column in).
+		/// </summary>
+		internal override GridRect 嫳()
+		{
+			return new GridRect(range.MinRow - 1, range.MinColumn - 1, range.MaxRow, range.MaxColumn);
+		}
+
 		/// <summary>The first input cell (r1).</summary>
 		internal 龈 쎒()
 		{

@@ -42,4 +42,19 @@ public class FactoryXlsTests
 			File.Delete(path);
 		}
 	}
+
+	[Fact]
+	public void ADataTableRoundTripsThroughAnXlsFile()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["A1"].Value = 2;
+		cells["E1"].Formula = "=A1*10";
+		cells["D2"].Value = 1;
+		cells["D3"].Value = 2;
+		cells["D1:E3"].Table(null, cells["A1"]);
+		IRange read = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(sheet.SaveToMemory(FileFormat.Excel8)).Worksheets[0].Cells;
+		Assert.Equal("=TABLE(,A1)", read["E3"].Formula);
+		Assert.Equal(20.0, read["E3"].Value);
+	}
 }
