@@ -255,6 +255,9 @@ internal partial class 壔
 			{
 				Worksheet sheet = other.sheets[i].셳();
 				sheets[i] = (sheet != null) ? new AreaEndPtg(this, sheet, i) : new AreaEndPtg(this, other.sheets[i].즣(), i);
+				// A closed book's sheet keeps its cached values (a bound one its live sheet), as the
+				// copy context keeps the cached values of the link's names (䶄.쐲(AreaReferencePtg, 䭥)).
+				sheets[i].SetValues(other.sheets[i].읎());
 			}
 		}
 
@@ -978,7 +981,7 @@ internal partial class 壔
 				return this.values;
 			}
 
-			private void SetValues(戅 values)
+			internal void SetValues(戅 values)
 			{
 				this.values = values;
 			}

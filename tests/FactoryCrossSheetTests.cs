@@ -131,6 +131,8 @@ public class FactoryCrossSheetTests
 				IRange alone = Factory.GetWorkbook(path).Worksheets[0].Cells;
 				Assert.Contains("[Book1]Other'!A1*2", alone["A1"].Formula);
 				Assert.Equal(42.0, alone["A1"].Value);
+				alone.Worksheet.SaveAs(path + "2", format);
+				Assert.Equal(42.0, Factory.GetWorkbook(path + "2").Worksheets[0].Cells["A1"].Value);
 				IRange opened = workbook.WorkbookSet.Workbooks.Open(path).Worksheets[0].Cells;
 				Assert.Equal("=[Book1]Other!A1*2", opened["A1"].Formula);
 				Assert.Equal(42.0, opened["A1"].Value);
@@ -138,6 +140,7 @@ public class FactoryCrossSheetTests
 			finally
 			{
 				File.Delete(path);
+				File.Delete(path + "2");
 			}
 		}
 	}
