@@ -153,7 +153,14 @@ internal partial class 壔
 		{
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
-			Calc(ref state, value);
+			if (NeedsArrayCalc())
+			{
+				CalcArray(ref state, value);
+			}
+			else
+			{
+				Calc(ref state, value);
+			}
 			Formula2 function = state.Stats.CurrentFunction;
 			switch (value.GetKind())
 			{

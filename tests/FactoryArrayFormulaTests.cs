@@ -73,4 +73,15 @@ public class FactoryArrayFormulaTests
 		Assert.Equal(50.0, cells["G1"].Value);
 		Assert.Equal(20.0, cells["H2"].Value);
 	}
+
+	[Fact]
+	public void SumCollectsTheArrayFormOfItsArgument()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:A3"].Value = new object[,] { { 1 }, { 2 }, { 3 } };
+		cells["E1"].FormulaArray = "=SUM(INT(A1:A3/2))";
+		cells["E2"].FormulaArray = "=SUM(RANK(A1:A3,A1:A3))";
+		Assert.Equal(2.0, cells["E1"].Value);
+		Assert.Equal(6.0, cells["E2"].Value);
+	}
 }
