@@ -832,8 +832,16 @@ internal partial class 壔
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
 			// The selector is read as a number in 1..ChildCount-1, so it picks directly among
-			// dji[1] onward.
-			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
+			// dji[1] onward; a selector that gives an array spreads CHOOSE as its array form does.
+			int first = state.SegmentIndex + 1;
+			if (EvaluateIntoSlot(ref state, dji[0]) && state.IsSuccess())
+			{
+				state.PopSlot();
+				CalcArray(ref state, result);
+				return;
+			}
+			int choice = state.SegmentArray[first].ToIntInRange(ref state, 1, this.ChildCount() - 1);
+			state.PopSlot();
 			if (!state.HasError)
 			{
 				dji[choice].Calc(ref state, result);
@@ -930,7 +938,16 @@ internal partial class 壔
 		
 		internal override void CollectValues(ref CalcEngine.CalcContext state)
 		{
-			int choice = dji[0].脭(ref state);
+			// A selector that gives an array hands the spread's items (Calc, then the default).
+			int first = state.SegmentIndex + 1;
+			if (EvaluateIntoSlot(ref state, dji[0]))
+			{
+				state.PopSlot();
+				base.CollectValues(ref state);
+				return;
+			}
+			int choice = state.SegmentArray[first].ToInt(ref state);
+			state.PopSlot();
 			// Selectors outside 1..ChildCount-1 raise #VALUE!. (V3 also counted the error here for
 			// the functions that count errors; in V1 they do that themselves, AggregateFunction.CountsErrors.)
 			if ((choice >= 1) && (choice < this.ChildCount()))

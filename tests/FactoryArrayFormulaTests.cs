@@ -84,4 +84,13 @@ public class FactoryArrayFormulaTests
 		Assert.Equal(2.0, cells["E1"].Value);
 		Assert.Equal(6.0, cells["E2"].Value);
 	}
+
+	[Fact]
+	public void ChooseSpreadsOverAnArraySelectorInSum()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:A2"].Value = new object[,] { { 1 }, { 2 } };
+		cells["E1"].FormulaArray = "=SUM(CHOOSE({1;2;2},A1,A2))";
+		Assert.Equal(5.0, cells["E1"].Value);
+	}
 }
