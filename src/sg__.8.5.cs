@@ -299,6 +299,15 @@ internal partial class 壔
 			result.SetValue(state.Ceiling(left.ToNumber(ref state), right.ToNumber(ref state)));
 		}
 		
+		/// <summary>The array form: each argument in a slot of its own, CEILING spread over an array (搼 for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			int first = state.SegmentIndex + 1;
+			bool spread = EvaluateIntoSlot(ref state, djn);
+			spread |= EvaluateIntoSlot(ref state, djo);
+			CalcFromSlots(ref state, first, 2, spread, result);
+		}
+		
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 		
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -662,6 +671,15 @@ internal partial class 壔
 			result.SetValue(state.ChiDist(left.ToNumber(ref state), state.DegreesOfFreedom(right.ToNumber(ref state))));
 		}
 		
+		/// <summary>The array form: each argument in a slot of its own, CHIDIST spread over an array (搼 for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			int first = state.SegmentIndex + 1;
+			bool spread = EvaluateIntoSlot(ref state, djn);
+			spread |= EvaluateIntoSlot(ref state, djo);
+			CalcFromSlots(ref state, first, 2, spread, result);
+		}
+		
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 		
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -694,6 +712,15 @@ internal partial class 壔
 		internal override void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
 		{
 			result.SetValue(state.ChiInv(left.ToNumber(ref state), state.DegreesOfFreedom(right.ToNumber(ref state))));
+		}
+		
+		/// <summary>The array form: each argument in a slot of its own, CHIINV spread over an array (搼 for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			int first = state.SegmentIndex + 1;
+			bool spread = EvaluateIntoSlot(ref state, djn);
+			spread |= EvaluateIntoSlot(ref state, djo);
+			CalcFromSlots(ref state, first, 2, spread, result);
 		}
 		
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.

@@ -93,4 +93,13 @@ public class FactoryArrayFormulaTests
 		cells["E1"].FormulaArray = "=SUM(CHOOSE({1;2;2},A1,A2))";
 		Assert.Equal(5.0, cells["E1"].Value);
 	}
+
+	[Fact]
+	public void CeilingSpreadsOverAnArrayInSumProduct()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:A3"].Value = new object[,] { { 1 }, { 2 }, { 3 } };
+		cells["E1"].Formula = "=SUMPRODUCT(CEILING(A1:A3,2))";
+		Assert.Equal(8.0, cells["E1"].Value);
+	}
 }
