@@ -548,6 +548,16 @@ internal partial class 壔 {
 			((匬)target).SetValue(this.ComputePaymentPart(ref state, state.SegmentArray[index].ToNumber(ref state), state.SegmentArray[index + 1].ToNumber(ref state), state.SegmentArray[index + 2].ToNumber(ref state), state.SegmentArray[index + 3].ToNumber(ref state), (this.ChildCount() > 4) ? state.SegmentArray[index + 4].ToNumber(ref state) : 0.0, (this.ChildCount() > 5) ? state.SegmentArray[index + 5].ToNumber(ref state) : 0.0));
 		}
 
+		/// <summary>The array form: each argument in a slot of its own, the function spread over an array (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+			int first = state.SegmentIndex + 1;
+			bool spread = false;
+			for (int i = 0; i < this.ChildCount(); i++) {
+				spread |= EvaluateIntoSlot(ref state, this.dji[i]);
+			}
+			CalcFromSlots(ref state, first, this.ChildCount(), spread, result);
+		}
+
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state) {

@@ -102,4 +102,13 @@ public class FactoryArrayFormulaTests
 		cells["E1"].Formula = "=SUMPRODUCT(CEILING(A1:A3,2))";
 		Assert.Equal(8.0, cells["E1"].Value);
 	}
+
+	[Fact]
+	public void PpmtSpreadsOverAnArrayOfPeriodsInSumProduct()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:A3"].Value = new object[,] { { 1 }, { 2 }, { 3 } };
+		cells["E1"].Formula = "=SUMPRODUCT(PPMT(0.1,A1:A3,3,100))";
+		Assert.Equal(-100.0, (double)cells["E1"].Value, 9);
+	}
 }
