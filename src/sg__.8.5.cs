@@ -299,6 +299,15 @@ internal partial class 壔
 			result.SetValue(state.Ceiling(left.ToNumber(ref state), right.ToNumber(ref state)));
 		}
 		
+		/// <summary>The array form: each argument in a slot of its own, CEILING spread over an array (搼 for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			int first = state.SegmentIndex + 1;
+			bool spread = EvaluateIntoSlot(ref state, djn);
+			spread |= EvaluateIntoSlot(ref state, djo);
+			CalcFromSlots(ref state, first, 2, spread, result);
+		}
+		
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 		
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -662,6 +671,15 @@ internal partial class 壔
 			result.SetValue(state.ChiDist(left.ToNumber(ref state), state.DegreesOfFreedom(right.ToNumber(ref state))));
 		}
 		
+		/// <summary>The array form: each argument in a slot of its own, CHIDIST spread over an array (搼 for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			int first = state.SegmentIndex + 1;
+			bool spread = EvaluateIntoSlot(ref state, djn);
+			spread |= EvaluateIntoSlot(ref state, djo);
+			CalcFromSlots(ref state, first, 2, spread, result);
+		}
+		
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 		
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -694,6 +712,15 @@ internal partial class 壔
 		internal override void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
 		{
 			result.SetValue(state.ChiInv(left.ToNumber(ref state), state.DegreesOfFreedom(right.ToNumber(ref state))));
+		}
+		
+		/// <summary>The array form: each argument in a slot of its own, CHIINV spread over an array (搼 for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			int first = state.SegmentIndex + 1;
+			bool spread = EvaluateIntoSlot(ref state, djn);
+			spread |= EvaluateIntoSlot(ref state, djo);
+			CalcFromSlots(ref state, first, 2, spread, result);
 		}
 		
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
@@ -832,8 +859,16 @@ internal partial class 壔
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
 			// The selector is read as a number in 1..ChildCount-1, so it picks directly among
-			// dji[1] onward.
-			int choice = dji[0].舜(ref state, 1, this.ChildCount() - 1);
+			// dji[1] onward; a selector that gives an array spreads CHOOSE as its array form does.
+			int first = state.SegmentIndex + 1;
+			if (EvaluateIntoSlot(ref state, dji[0]) && state.IsSuccess())
+			{
+				state.PopSlot();
+				CalcArray(ref state, result);
+				return;
+			}
+			int choice = state.SegmentArray[first].ToIntInRange(ref state, 1, this.ChildCount() - 1);
+			state.PopSlot();
 			if (!state.HasError)
 			{
 				dji[choice].Calc(ref state, result);
@@ -930,7 +965,16 @@ internal partial class 壔
 		
 		internal override void CollectValues(ref CalcEngine.CalcContext state)
 		{
-			int choice = dji[0].脭(ref state);
+			// A selector that gives an array hands the spread's items (Calc, then the default).
+			int first = state.SegmentIndex + 1;
+			if (EvaluateIntoSlot(ref state, dji[0]))
+			{
+				state.PopSlot();
+				base.CollectValues(ref state);
+				return;
+			}
+			int choice = state.SegmentArray[first].ToInt(ref state);
+			state.PopSlot();
 			// Selectors outside 1..ChildCount-1 raise #VALUE!. (V3 also counted the error here for
 			// the functions that count errors; in V1 they do that themselves, AggregateFunction.CountsErrors.)
 			if ((choice >= 1) && (choice < this.ChildCount()))
