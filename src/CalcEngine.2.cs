@@ -313,8 +313,10 @@ internal sealed partial class CalcEngine : 鲴 {
       currentOp = cursor.Parse(this.workbook, ref lexer, rowOffset, columnOffset, referenceStyle, allowsFullReference);
       if (currentOp != 壔.儍.쀉.뽔) {
         // In normal parse mode, an unresolved sheet-level reference is bound, and its token is
-        // promoted to the sheet-qualified cell or area kind.
-        if (this.contextKind == 矰.뽔 && IsSheetLevel(ref cursor) && !cursor.Resolved && !this.isComplete) {
+        // promoted to the sheet-qualified cell or area kind; so is a cell or area of a name's formula
+        // (allowsFullReference, where ParseName takes a name as the sheet's 3-D one): the name holds
+        // Sheet1!$A$1, as the filter database name (=$A$1:$C$5, read back as a 宨) shows.
+        if ((this.contextKind == 矰.뽔 && IsSheetLevel(ref cursor) || this.allowsFullReference && (currentOp == 壔.儍.쀉.흞 || currentOp == 壔.儍.쀉.Area)) && !cursor.Resolved && !this.isComplete) {
           cursor.SetSheet(this.sheet);
           if (currentOp == 壔.儍.쀉.흞) {
             currentOp = 壔.儍.쀉.ᾏ;
