@@ -356,6 +356,21 @@ internal partial class 壔
 		internal override void 浕(CalcEngine owner)
 		{
 		}
+
+		/// <summary>As 㬧: the node's first use holds its name entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>
+		internal override void 啋()
+		{
+			if (VisitCount() == 0)
+				definedName.AddReference();
+			base.啋();
+		}
+
+		internal override void 堟(CalcEngine owner)
+		{
+			base.堟(owner);
+			if (VisitCount() == 0)
+				definedName.Release();
+		}
 	}
 
 	/// <summary>

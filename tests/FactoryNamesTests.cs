@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using SpreadsheetGear;
 using Xunit;
 
@@ -117,5 +118,30 @@ public class FactoryNamesTests
 		Assert.Equal(ValueError.Name, ns.Cells["B1"].Value);
 		ns.Names.Add("Later", "=Sheet1!$A$1");
 		Assert.Equal(10.0, ns.Cells["B1"].Value);
+	}
+
+	[Fact]
+	public void AnUndefinedNameSavedAsXlsOpensAndTakesItsLaterDefinition()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = 5;
+		sheet.Cells["B1"].Formula = "=Undefd*2";
+		sheet.Cells["B2"].Formula = "=MYFUNC(1)";
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.Excel8);
+			IWorksheet read = Factory.GetWorkbook(path).Worksheets[0];
+			Assert.Equal("=Undefd*2", read.Cells["B1"].Formula);
+			Assert.Equal(ValueError.Name, read.Cells["B1"].Value);
+			Assert.Equal("=MYFUNC(1)", read.Cells["B2"].Formula);
+			Assert.Equal(ValueError.Name, read.Cells["B2"].Value);
+			read.Names.Add("Undefd", "=Sheet1!$A$1");
+			Assert.Equal(10.0, read.Cells["B1"].Value);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
 	}
 }
