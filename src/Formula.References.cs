@@ -433,13 +433,14 @@ internal partial class 壔
 		{
 		}
 
-		/// <summary>As ExternalReference: the node's first use holds its sheet entry and its name entry (the parse lets its own holds go at EndParse); the last use lets them go.</summary>
+		/// <summary>As ExternalReference: the node's first use holds its sheet entry and its name entry, the other workbook's or this one's (the parse lets its own holds go at EndParse); the last use lets them go.</summary>
 		internal override void 啋()
 		{
 			if (VisitCount() == 0)
 			{
 				externalSheet.AddReference();
 				externalName?.AddReference();
+				definedName?.AddReference();
 			}
 			base.啋();
 		}
@@ -451,6 +452,7 @@ internal partial class 壔
 			{
 				externalSheet.Release();
 				externalName?.Release();
+				definedName?.Release();
 			}
 		}
 	}

@@ -144,4 +144,26 @@ public class FactoryNamesTests
 			File.Delete(path);
 		}
 	}
+
+	[Fact]
+	public void AnUndefinedSheetNameSavedAsXlsOpensAndTakesItsLaterDefinition()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = 5;
+		sheet.Cells["B1"].Formula = "=Sheet1!Foo*2";
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.Excel8);
+			IWorksheet read = Factory.GetWorkbook(path).Worksheets[0];
+			Assert.Equal("=Sheet1!Foo*2", read.Cells["B1"].Formula);
+			Assert.Equal(ValueError.Name, read.Cells["B1"].Value);
+			read.Names.Add("Foo", "=Sheet1!$A$1");
+			Assert.Equal(10.0, read.Cells["B1"].Value);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
 }
