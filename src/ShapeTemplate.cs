@@ -8,11 +8,11 @@ internal class ShapeTemplate
     internal ShapeTemplate(Worksheet context, ShapeFactory.ShapeImpl.ShapeCollection shapes)
     {
         // The backing shape has no parent, and the shapes argument goes unused. Its properties are
-        // cleared and then seeded with fixed fill, line and geometry boolean defaults, so
-        // templates never inherit other defaults.
+        // marked as read from properties (so the shapes it is copied onto take their fill and line
+        // from what is read) and then seeded with fixed fill, line and geometry boolean defaults.
         this.shape = new ShapeFactory.ShapeImpl(context, null, null, false);
         ShapeProperty.ShapePropertyList properties = this.shape.Properties;
-        properties.Clear();
+        properties.ResetToProperties();
         properties.SetUInt(ShapeProperty.PropertyId.FillBooleans, 1048592U);
         properties.SetUInt(ShapeProperty.PropertyId.LineBooleans, 524296U);
         properties.SetUInt(ShapeProperty.PropertyId.GeometryBooleans, 3735609U);

@@ -290,6 +290,35 @@ public class FactoryShapesSaveTests
 		}
 	}
 
+	[Fact]
+	public void ACommentsFillAndLineSurviveAPackageSaveAndItsDefaultLookIsANewOnes()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape plain = sheet.Cells["B2"].AddComment("plain").Shape;
+		IShape red = sheet.Cells["C3"].AddComment("red").Shape;
+		red.Fill.ForeColor.RGB = Color.FromArgb(255, 0, 0);
+		red.Line.ForeColor.RGB = Color.FromArgb(0, 0, 255);
+		sheet.Cells["D4"].AddComment("unfilled").Shape.Fill.Visible = false;
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			IRange cells = Factory.GetWorkbook(path).Worksheets[0].Cells;
+			IShape opened = cells["B2"].Comment.Shape;
+			Assert.True(opened.Fill.Visible);
+			Assert.Equal(plain.Fill.ForeColor.RGB, opened.Fill.ForeColor.RGB);
+			Assert.Equal(plain.Line.ForeColor.RGB, opened.Line.ForeColor.RGB);
+			Assert.Equal(plain.Line.Weight, opened.Line.Weight, 2);
+			Assert.Equal(Color.FromArgb(255, 0, 0), cells["C3"].Comment.Shape.Fill.ForeColor.RGB);
+			Assert.Equal(Color.FromArgb(0, 0, 255), cells["C3"].Comment.Shape.Line.ForeColor.RGB);
+			Assert.False(cells["D4"].Comment.Shape.Fill.Visible);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
 	private static void AssertShape(IShape shape, ShapeType type, double left, double top, double width, double height)
 	{
 		Assert.Equal(type, shape.Type);
