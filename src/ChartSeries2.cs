@@ -4663,7 +4663,6 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     SetShowsContent(true);
                 }
-                얱().SetDeleted(false);
                 return;
             }
             IsDeleted = true;

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using SpreadsheetGear;
+using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
 using Xunit;
 
@@ -312,6 +313,33 @@ public class FactoryShapesSaveTests
 			Assert.Equal(Color.FromArgb(255, 0, 0), cells["C3"].Comment.Shape.Fill.ForeColor.RGB);
 			Assert.Equal(Color.FromArgb(0, 0, 255), cells["C3"].Comment.Shape.Line.ForeColor.RGB);
 			Assert.False(cells["D4"].Comment.Shape.Fill.Visible);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
+	public void DataLabelsKeepTheirFontAndOrientationThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:A3"].Value = 5;
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.SeriesCollection[0].HasDataLabels = true;
+		IDataLabels labels = chart.SeriesCollection[0].DataLabels;
+		labels.Font.Bold = true;
+		labels.Orientation = 90;
+		Assert.True(labels.AutoText);
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			IDataLabels opened = Factory.GetWorkbook(path).Worksheets[0].Shapes[0].Chart.SeriesCollection[0].DataLabels;
+			Assert.True(opened.Font.Bold);
+			Assert.Equal(90, opened.Orientation);
+			Assert.True(opened.AutoText);
 		}
 		finally
 		{
