@@ -619,7 +619,7 @@ internal class TextBody : Cell
 				{
 					return;
 				}
-				rotation = reader.ReadDouble();
+				rotation = reader.ReadAngle();
 				state.SetRotationSet(true);
 				return;
 			case "vert":
@@ -1140,7 +1140,7 @@ internal class TextBody : Cell
 			host.GetRotation(out double rotation, out bool vertical, out bool isDefault);
 			if (!isDefault)
 			{
-				writer.WriteNumberAttribute("rot", rotation);
+				writer.WriteAngleAttribute("rot", rotation);
 				string vert = vertical ? "wordArtVert" : "horz";
 				writer.WriteAttribute("vert", vert);
 			}

@@ -347,6 +347,31 @@ public class FactoryShapesSaveTests
 		}
 	}
 
+	[Fact]
+	public void AChartTitlesOrientationIsSavedInSixtyThousandthsOfADegree()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:A3"].Value = 5;
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.HasTitle = true;
+		chart.ChartTitle.Text = "Sales";
+		chart.ChartTitle.Orientation = 45;
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			using (ZipArchive zip = ZipFile.OpenRead(path))
+			using (StreamReader part = new StreamReader(zip.GetEntry("xl/charts/chart1.xml").Open()))
+				Assert.Contains("rot=\"-2700000\"", part.ReadToEnd());
+			Assert.Equal(45, Factory.GetWorkbook(path).Worksheets[0].Shapes[0].Chart.ChartTitle.Orientation);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
 	private static void AssertShape(IShape shape, ShapeType type, double left, double top, double width, double height)
 	{
 		Assert.Equal(type, shape.Type);
