@@ -332,7 +332,7 @@ internal partial class ShapeFactory : IDrawingNode {
             break;
           case "strokeweight":
             double strokeWeight;
-            if (!reader.TryParseDouble(reader.GetValue(), out strokeWeight))
+            if (!reader.TryParseLength(reader.GetValue(), out strokeWeight))
               break;
             // Stroke weight is converted to the internal unit before storage, and a value that
             // does not parse is ignored.

@@ -372,6 +372,23 @@ public class FactoryShapesSaveTests
 		}
 	}
 
+	[Fact]
+	public void ACommentsLineWeightSurvivesAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["B2"].AddComment("note").Shape.Line.Weight = 2;
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			Assert.Equal(2, Factory.GetWorkbook(path).Worksheets[0].Cells["B2"].Comment.Shape.Line.Weight, 2);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
 	private static void AssertShape(IShape shape, ShapeType type, double left, double top, double width, double height)
 	{
 		Assert.Equal(type, shape.Type);
