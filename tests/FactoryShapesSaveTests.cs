@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using SpreadsheetGear;
+using SpreadsheetGear.Charts;
 using SpreadsheetGear.Shapes;
 using Xunit;
 
@@ -287,6 +288,104 @@ public class FactoryShapesSaveTests
 		{
 			File.Delete(first);
 			File.Delete(second);
+		}
+	}
+
+	[Fact]
+	public void ACommentsFillAndLineSurviveAPackageSaveAndItsDefaultLookIsANewOnes()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape plain = sheet.Cells["B2"].AddComment("plain").Shape;
+		IShape red = sheet.Cells["C3"].AddComment("red").Shape;
+		red.Fill.ForeColor.RGB = Color.FromArgb(255, 0, 0);
+		red.Line.ForeColor.RGB = Color.FromArgb(0, 0, 255);
+		sheet.Cells["D4"].AddComment("unfilled").Shape.Fill.Visible = false;
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			IRange cells = Factory.GetWorkbook(path).Worksheets[0].Cells;
+			IShape opened = cells["B2"].Comment.Shape;
+			Assert.True(opened.Fill.Visible);
+			Assert.Equal(plain.Fill.ForeColor.RGB, opened.Fill.ForeColor.RGB);
+			Assert.Equal(plain.Line.ForeColor.RGB, opened.Line.ForeColor.RGB);
+			Assert.Equal(plain.Line.Weight, opened.Line.Weight, 2);
+			Assert.Equal(Color.FromArgb(255, 0, 0), cells["C3"].Comment.Shape.Fill.ForeColor.RGB);
+			Assert.Equal(Color.FromArgb(0, 0, 255), cells["C3"].Comment.Shape.Line.ForeColor.RGB);
+			Assert.False(cells["D4"].Comment.Shape.Fill.Visible);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
+	public void DataLabelsKeepTheirFontAndOrientationThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:A3"].Value = 5;
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.SeriesCollection[0].HasDataLabels = true;
+		IDataLabels labels = chart.SeriesCollection[0].DataLabels;
+		labels.Font.Bold = true;
+		labels.Orientation = 90;
+		Assert.True(labels.AutoText);
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			IDataLabels opened = Factory.GetWorkbook(path).Worksheets[0].Shapes[0].Chart.SeriesCollection[0].DataLabels;
+			Assert.True(opened.Font.Bold);
+			Assert.Equal(90, opened.Orientation);
+			Assert.True(opened.AutoText);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
+	public void AChartTitlesOrientationIsSavedInSixtyThousandthsOfADegree()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:A3"].Value = 5;
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:A3"], RowCol.Columns);
+		chart.HasTitle = true;
+		chart.ChartTitle.Text = "Sales";
+		chart.ChartTitle.Orientation = 45;
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			using (ZipArchive zip = ZipFile.OpenRead(path))
+			using (StreamReader part = new StreamReader(zip.GetEntry("xl/charts/chart1.xml").Open()))
+				Assert.Contains("rot=\"-2700000\"", part.ReadToEnd());
+			Assert.Equal(45, Factory.GetWorkbook(path).Worksheets[0].Shapes[0].Chart.ChartTitle.Orientation);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
+	public void ACommentsLineWeightSurvivesAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["B2"].AddComment("note").Shape.Line.Weight = 2;
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			Assert.Equal(2, Factory.GetWorkbook(path).Worksheets[0].Cells["B2"].Comment.Shape.Line.Weight, 2);
+		}
+		finally
+		{
+			File.Delete(path);
 		}
 	}
 
