@@ -1227,6 +1227,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int stringIndex = ckd.GetExternalLinksInternal().Add(ref nameBuffer, nameEntries);
 				base.뽔(reader.Mark, reader.Limit, stringIndex);
 				continue;
+			case 221:
+				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ScenProtect)
+				{
+					continue;
+				}
+				this.SetProtectScenarios(((BiffStreamBase)reader).ReadBoolean());
+				continue;
 			case 229:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.MergeCells)
 				{

@@ -3,8 +3,10 @@ using System.IO;
 using System.IO.Compression;
 using System.Security.Cryptography;
 using System.Text;
+using SpreadsheetGear;
 using Xunit;
 
+[Collection("Factory")]
 public class FilesTests
 {
 	private static byte[] SampleData()
@@ -245,5 +247,25 @@ public class FilesTests
 		cipher.SetPosition(37);
 		cipher.Decrypt(copy, 2, copy.Length);
 		Assert.Equal(data, copy);
+	}
+
+	[Fact]
+	public void AnXlsKeepsTheSheetsScenarioProtection()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Protect("pw", true, true, true, false, false, false, false, false, false, false, false, false, false, false, false);
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.Excel8);
+			IWorksheet opened = Factory.GetWorkbook(path).Worksheets[0];
+			Assert.True(opened.ProtectContents);
+			Assert.True(opened.ProtectDrawingObjects);
+			Assert.True(opened.ProtectScenarios);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
 	}
 }
