@@ -129,6 +129,13 @@ internal partial struct EscapedNameBuffer
 		chars[length] = c;
 	}
 
+	/// <summary>Replaces the text with one character (V0's 비).</summary>
+	internal void 쀉(char c)
+	{
+		쭙();
+		삾(c);
+	}
+
 	internal void 식(string text)
 	{
 		Reserve(text.Length);

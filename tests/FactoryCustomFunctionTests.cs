@@ -29,4 +29,28 @@ public class FactoryCustomFunctionTests
 		Assert.Equal("=TWICE(A1)", cells["B1"].Formula);
 		Assert.Equal(6.0, cells["B1"].Value);
 	}
+
+	private sealed class FormulaText : Function
+	{
+		public FormulaText() : base("FORMULATEXTOF")
+		{
+		}
+
+		public override void Evaluate(IArguments arguments, IValue result)
+		{
+			result.Text = arguments.CurrentFormula;
+		}
+	}
+
+	[Fact]
+	public void TheCurrentFormulaOfAnArrayFormulaAndACharValueAreTheirText()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		workbook.WorkbookSet.Add(new FormulaText());
+		IRange cells = workbook.Worksheets[0].Cells;
+		cells["A1:A2"].FormulaArray = "=FORMULATEXTOF()";
+		Assert.Equal("{=FORMULATEXTOF()}", cells["A1"].Value);
+		cells["B1"].Value = 'c';
+		Assert.Equal("c", cells["B1"].Value);
+	}
 }
