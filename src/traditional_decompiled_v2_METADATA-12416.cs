@@ -118,13 +118,13 @@ internal partial class Worksheet
 		}
 
 		/// <summary>
-		/// True when the owning link meets either of its two flag tests, or when the formula itself
-		/// reports the condition checked by 왦.
+		/// True when the owning link is a volatile or a circular chain, or when the formula itself
+		/// is volatile.
 		/// </summary>
 		internal bool 식(꼖 book)
 		{
 			CalcChain link = this.숨(book);
-			return link.HasBitTwo() || link.HasBitEight() || this.GetFormula(book).IsOperatorNode();
+			return link.HasBitZero() || link.HasBitEight() || this.GetFormula(book).IsVolatile();
 		}
 
 		/// <summary>

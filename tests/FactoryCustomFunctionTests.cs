@@ -53,4 +53,15 @@ public class FactoryCustomFunctionTests
 		cells["B1"].Value = 'c';
 		Assert.Equal("c", cells["B1"].Value);
 	}
+
+	[Fact]
+	public void OnlyAVolatileFormulaIsVolatileOrCircular()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 1;
+		cells["B1"].Formula = "=A1*2";
+		cells["C1"].Formula = "=NOW()";
+		Assert.False(cells["B1"].IsVolatileOrCircularFormula);
+		Assert.True(cells["C1"].IsVolatileOrCircularFormula);
+	}
 }
