@@ -131,7 +131,8 @@ internal partial class 坪 : 鲴, IWorkbook
 		: base(workbookSet, (鲴)workbookSet.calcEngine, 鵩.식)
 	{
 		this.workbookSet = workbookSet;
-		this.name = fullName = name;
+		this.name = System.IO.Path.GetFileName(name);
+		fullName = name;
 		this.displayWaitScreen = displayWaitScreen;
 		sheetCollection = new SheetCollection(this);
 		chartSheetCollection = new ChartSheetCollection(this);
