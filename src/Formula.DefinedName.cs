@@ -567,7 +567,8 @@ internal partial class 壔
 		/// also unregisters the name from the workbook and asks the old formula what changed
 		/// (Activate, Engine.ChangeKind): no build declares them, so a change of a volatile formula
 		/// (either side) marks the engine dirty. Notify then marks the workbook's chain, where the
-		/// formulas that use the name wait (쐲's dependency check), and recalculates.
+		/// formulas that use the name wait (쐲's dependency check), and calculates what is pending
+		/// (CalculatePending: formulas entered since the last calculation join the root chain first).
 		/// </summary>
 		internal void SetFormula(Formula2 expression, bool notify)
 		{
@@ -605,7 +606,7 @@ internal partial class 壔
 					if (wasVolatile || (drr != null && drr.IsVolatile()))
 						parser.MarkDirty();
 					this.GetWorkbook().Primary.Invalidate(true);
-					parser.Recalculate(false);
+					parser.CalculatePending(false);
 				}
 			}
 		}

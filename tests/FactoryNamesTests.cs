@@ -166,4 +166,22 @@ public class FactoryNamesTests
 			File.Delete(path);
 		}
 	}
+
+	[Fact]
+	public void AFormulaEnteredAfterACalculationTakesANameDefinedOrDeletedBeforeItIsRead()
+	{
+		IWorksheet ns = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = ns.Cells;
+		cells["A1"].Value = 5;
+		cells["B1"].Formula = "=A1*2";
+		Assert.Equal(10.0, cells["B1"].Value);
+		cells["B3"].Formula = "=Rate*2";
+		ns.Names.Add("Rate", "=3");
+		Assert.Equal(6.0, cells["B3"].Value);
+		ns.Workbook.WorkbookSet.Calculate();
+		Assert.Equal(6.0, cells["B3"].Value);
+		cells["C1"].Formula = "=Rate*100";
+		ns.Names["Rate"].Delete();
+		Assert.Equal(ValueError.Name, cells["C1"].Value);
+	}
 }
