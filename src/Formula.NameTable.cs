@@ -554,12 +554,13 @@ internal partial class 壔
 				{
 					// V4: 壔.뽔(kind), calc.훚(), calc.ᠯ() (no V1 file declares them). As 另.SetFormula does
 					// when a name's formula changes (guess): a formula that was volatile (the flag test of
-					// Formula2.IsVolatile, 矌 being NodeFlags) marks the engine dirty, then it recalculates.
+					// Formula2.IsVolatile, 矌 being NodeFlags) marks the engine dirty, then what is pending is
+					// calculated (CalculatePending: formulas entered since the last calculation too).
 					if (((壔.NodeFlags)previousKind & (壔.NodeFlags.쀉 | 壔.NodeFlags.삾 | 壔.NodeFlags.셳 | 壔.NodeFlags.쪤)) != 0)
 					{
 						calc.MarkDirty();
 					}
-					calc.Recalculate(false);
+					calc.CalculatePending(false);
 				}
 				if (recalculate)
 				{
