@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using SpreadsheetGear;
 using SpreadsheetGear.CustomFunctions;
 using Xunit;
@@ -63,5 +64,32 @@ public class FactoryCustomFunctionTests
 		cells["C1"].Formula = "=NOW()";
 		Assert.False(cells["B1"].IsVolatileOrCircularFormula);
 		Assert.True(cells["C1"].IsVolatileOrCircularFormula);
+	}
+
+	[Fact]
+	public void ACustomFunctionSavedAsXlsOpensWithItsValueOrNameError()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		workbook.WorkbookSet.Add(new Twice());
+		IWorksheet sheet = workbook.Worksheets[0];
+		sheet.Cells["A1"].Value = 2.5;
+		sheet.Cells["B1"].Formula = "=TWICE(A1)";
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.Excel8);
+			IWorkbookSet set = Factory.GetWorkbookSet();
+			set.Add(new Twice());
+			IRange read = set.Workbooks.Open(path).Worksheets[0].Cells;
+			Assert.Equal("=TWICE(A1)", read["B1"].Formula);
+			Assert.Equal(6.0, read["B1"].Value);
+			read = Factory.GetWorkbook(path).Worksheets[0].Cells;
+			Assert.Equal("=TWICE(A1)", read["B1"].Formula);
+			Assert.Equal(ValueError.Name, read["B1"].Value);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
 	}
 }
