@@ -991,14 +991,16 @@ internal sealed partial class CalcEngine : 鲴 {
 
     /// <summary>
     /// Undoes TryMarkVisited once the item's evaluation is over: in single-cell mode the item
-    /// leaves the visit list; keepValue and the depth get back the values it returned.
+    /// leaves the visit list; keepValue and, outside that mode (where it was set), the depth get
+    /// back the values it returned.
     /// </summary>
     internal void UnmarkVisited(object item, ref int depth, bool wasKeeping, int previousDepth) {
       if (InSingleCell && argumentIndex > 0) {
         argumentValues[--argumentIndex] = null;
       }
       keepValue = wasKeeping;
-      depth = previousDepth;
+      if (!InSingleCell)
+        depth = previousDepth;
     }
 
     /// <summary>Hands a number of a reference to the function collecting values (Stats.CurrentFunction).</summary>

@@ -153,10 +153,12 @@ internal partial class 壔
 
 		internal void 쐲(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			if (drr != null && this.BeginEvaluation())
+			bool keeping;
+			int depth;
+			if (drr != null && state.TryMarkVisited(this, ref drt, out keeping, out depth))
 			{
 				drr.Calc(ref state, target);
-				EndEvaluation();
+				state.UnmarkVisited(this, ref drt, keeping, depth);
 				return;
 			}
 			target.SetError(ref state, SpreadsheetGear.ValueError.Name);
@@ -165,10 +167,12 @@ internal partial class 壔
 		/// <summary>The name's formula hands its values to the collecting function (a 3-D or union reference each of its areas); a name without one gives #NAME?.</summary>
 		internal void CollectValues(ref CalcEngine.CalcContext state)
 		{
-			if (drr != null && this.BeginEvaluation())
+			bool keeping;
+			int depth;
+			if (drr != null && state.TryMarkVisited(this, ref drt, out keeping, out depth))
 			{
 				drr.CollectValues(ref state);
-				EndEvaluation();
+				state.UnmarkVisited(this, ref drt, keeping, depth);
 				return;
 			}
 			state.Error = SpreadsheetGear.ValueError.Name;

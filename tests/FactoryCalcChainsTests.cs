@@ -212,4 +212,23 @@ public class FactoryCalcChainsTests
 		set.CalculateFull();
 		Assert.Equal(101.0, cells["F1"].Value);
 	}
+
+	// Cells of many columns calculate on several threads at once, each evaluating the same name.
+	[Fact]
+	public void ANameUsedByManyCellsOfOneCalculationGivesEachItsValue()
+	{
+		int wrong = 0;
+		for (int book = 0; book < 4; book++)
+		{
+			IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+			sheet.Cells["A1"].Value = 1;
+			sheet.Names.Add("One", "=Sheet1!$A$1");
+			sheet.Cells["B1:K100"].Formula = "=One+SUM(One)";
+			for (int row = 0; row < 100; row++)
+				for (int column = 1; column <= 10; column++)
+					if (!2.0.Equals(sheet.Cells[row, column].Value))
+						wrong++;
+		}
+		Assert.Equal(0, wrong);
+	}
 }
