@@ -5,7 +5,7 @@ internal partial class 壔
 	/// <summary>
 	/// Options of a formula node (Formula2.GetFlags; V1 also names the type 枭). No build declares
 	/// them: the members are the ones the nodes test, one bit each in the order of the hidden names
-	/// (종 is bit 4096, as CalcChain's refresh tests it).
+	/// (종 is bit 4096, as CalcChain's refresh tests it), but 쳃, a mask.
 	/// </summary>
 	[Flags]
 	internal enum NodeFlags
@@ -31,7 +31,12 @@ internal partial class 壔
 		쪤 = 0x8000,
 		/// <summary>The node can contain positions.</summary>
 		쭙 = 0x10000,
-		쳃 = 0x40000
+		/// <summary>
+		/// The flags a node takes from its children (Formula2's constructor, V3 꺫): the bits that
+		/// Formula2.IsVolatile tests but 쀉, which every parenthesis carries, so =RAND()+A1 is
+		/// volatile as =RAND() is.
+		/// </summary>
+		쳃 = 삾 | 셳 | 쪤
 	}
 
 	/// <summary>State bits a node reports through Formula2.GetState.</summary>

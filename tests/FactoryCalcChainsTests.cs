@@ -212,4 +212,17 @@ public class FactoryCalcChainsTests
 		set.CalculateFull();
 		Assert.Equal(101.0, cells["F1"].Value);
 	}
+
+	[Fact]
+	public void AFormulaOverAVolatileFunctionIsCalculatedAgain()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IRange cells = workbook.Worksheets[0].Cells;
+		cells["A1"].Value = 1;
+		cells["B1"].Formula = "=RAND()+A1";
+		object first = cells["B1"].Value;
+		workbook.WorkbookSet.Calculate();
+		Assert.NotEqual(first, cells["B1"].Value);
+		Assert.True(cells["B1"].IsVolatileOrCircularFormula);
+	}
 }
