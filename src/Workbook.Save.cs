@@ -98,12 +98,6 @@ internal partial class 坪
 			Worksheet copy = workbook.뽔(0, sheet.Type);
 			copy.CopyFrom(sheet);
 			copied = true;
-			if (copy.Name != sheet.Name)
-			{
-				// CopyFrom decorates the name when the new workbook already holds it, which here
-				// can only be the copy itself.
-				copy.Name = sheet.Name;
-			}
 			if (copy.Visible != SheetVisibility.Visible)
 			{
 				copy.Visible = SheetVisibility.Visible;

@@ -1051,10 +1051,14 @@ internal partial class 坪 : 鲴, IWorkbook
 		stream.Write(vbaProject, 0, vbaProject.Length);
 	}
 
-	/// <summary>The sheet named name (case is ignored, as Sheets[name]); null when the workbook has none.</summary>
+	/// <summary>
+	/// The sheet named name (case is ignored, as Sheets[name]); null when the workbook has none. A
+	/// sheet taking a new name (between 삾(Worksheet) and 셳(Worksheet)) is not found.
+	/// </summary>
 	internal Worksheet 뽔(EscapedNameBuffer name)
 	{
-		return (Worksheet)sheetCollection[name.ToString()];
+		Worksheet sheet = (Worksheet)sheetCollection[name.ToString()];
+		return sheet == renamingSheet ? null : sheet;
 	}
 
 	/// <summary>The sheet named by the text of name (ParsedReference.FindWorksheet), as 뽔(EscapedNameBuffer).</summary>
@@ -1105,18 +1109,23 @@ internal partial class 坪 : 鲴, IWorkbook
 		workbookSet.ProcessPendingItems();
 	}
 
+	/// <summary>The sheet between 삾(Worksheet) and 셳(Worksheet), which name lookups pass over.</summary>
+	private Worksheet renamingSheet;
+
 	/// <summary>
 	/// Called before a sheet of the workbook takes a new name (a rename or a copy); 셳 follows once
-	/// it has it. The workbook finds its sheets by name on each lookup, so it keeps no index to
-	/// update.
+	/// it has it. Until then the sheet is out of the lookup by name (뽔(EscapedNameBuffer)), so a
+	/// copy's check for its source's name does not find the copy's own first name.
 	/// </summary>
 	internal void 삾(Worksheet sheet)
 	{
+		renamingSheet = sheet;
 	}
 
 	/// <summary>Called once sheet has its new name (see 삾(Worksheet)).</summary>
 	internal void 셳(Worksheet sheet)
 	{
+		renamingSheet = null;
 	}
 
 	/// <summary>Whether the workbook's formulas are written in R1C1 style (the set's reference style).</summary>

@@ -1,6 +1,8 @@
 using System;
+using SpreadsheetGear;
 using Xunit;
 
+[Collection("Factory")]
 public class CoreBookTests
 {
 	[Fact]
@@ -71,5 +73,15 @@ public class CoreBookTests
 		Assert.Equal(1e308, 윛.뽔(308));
 		Assert.Equal(1e-23, 윛.쀉(23));
 		Assert.NotEqual(1.0 / 윛.뽔(23), 윛.쀉(23));
+	}
+
+	[Fact]
+	public void ASheetCopiedIntoAnotherWorkbookKeepsItsNameUnlessThatWorkbookHasIt()
+	{
+		ISheet source = Signed.NewWorkbook().Sheets[0];
+		ISheet target = source.WorkbookSet.Workbooks.Add().Sheets[0];
+		target.Name = "Data";
+		Assert.Equal("Sheet1", source.CopyBefore(target).Name);
+		Assert.Equal("Sheet1 (2)", source.CopyAfter(target).Name);
 	}
 }
