@@ -179,13 +179,15 @@ internal partial class 壔
 		}
 
 		/// <summary>
-		/// The name's dependency check: the formula that uses the name waits on the workbook's chain,
-		/// which SetFormula marks when the name changes (a formula whose name holds a constant would
-		/// otherwise wait on no chain once calculated); then the name's formula is asked.
+		/// The name's dependency check: the formula that uses the name waits on its sheet's chain (as a
+		/// volatile formula on its sheet's volatile chain), where formulas that read their sheet's cells
+		/// wait too; SetFormula marks each sheet's chain when the name changes (a formula whose name
+		/// holds a constant would otherwise wait on no chain once calculated). Then the name's formula
+		/// is asked.
 		/// </summary>
 		internal Formula2.qw 쐲(ref CalcEngine.CalcContext state, int index, 叡 context, bool force)
 		{
-			Formula2.qw result = state.CheckChain(this.GetWorkbook().Primary);
+			Formula2.qw result = state.CheckChain(state.ActiveReferences.Primary);
 			if (drr != null && this.BeginEvaluation())
 			{
 				result &= drr.枭(ref state, index, context, force);
@@ -570,7 +572,7 @@ internal partial class 壔
 		/// makes the name hold itself (AddReference), losing it lets go (Release). The readable copy
 		/// also unregisters the name from the workbook and asks the old formula what changed
 		/// (Activate, Engine.ChangeKind): no build declares them, so a change of a volatile formula
-		/// (either side) marks the engine dirty. Notify then marks the workbook's chain, where the
+		/// (either side) marks the engine dirty. Notify then marks each sheet's chain, where the
 		/// formulas that use the name wait (쐲's dependency check), and calculates what is pending
 		/// (CalculatePending: formulas entered since the last calculation join the root chain first).
 		/// </summary>
@@ -609,7 +611,8 @@ internal partial class 壔
 				{
 					if (wasVolatile || (drr != null && drr.IsVolatile()))
 						parser.MarkDirty();
-					this.GetWorkbook().Primary.Invalidate(true);
+					for (int i = 0; i < this.GetWorkbook().GetSheetCountInternal(); i++)
+						this.GetWorkbook().식(i).Primary.Invalidate(true);
 					parser.CalculatePending(false);
 				}
 			}

@@ -184,4 +184,19 @@ public class FactoryNamesTests
 		ns.Names["Rate"].Delete();
 		Assert.Equal(ValueError.Name, cells["C1"].Value);
 	}
+
+	[Fact]
+	public void FormulasOverSevenCellsThatUseANameGiveTheirSum()
+	{
+		IWorksheet ns = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = ns.Cells;
+		cells["A1"].Value = 1;
+		ns.Names.Add("One", "=Sheet1!$A$1");
+		cells["B1:H1"].Formula = "=One*2";
+		Assert.Equal(2.0, cells["B1"].Value);
+		cells["AH1"].Formula = "=SUM(B1:H1)";
+		cells["AH2"].Formula = "=SUM(B1:H1)+1";
+		Assert.Equal(14.0, cells["AH1"].Value);
+		Assert.Equal(15.0, cells["AH2"].Value);
+	}
 }
