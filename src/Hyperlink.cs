@@ -106,6 +106,7 @@ internal class 羷 : IHyperlink
 		{
 			for (int i = count - 1; i >= 0; i--)
 			{
+				items[i].area.TrimBy(firstRow, firstColumn, rowOffset != 0 ? firstRow - rowOffset - 1 : lastRow, columnOffset != 0 ? firstColumn - columnOffset - 1 : lastColumn);
 				if (!items[i].area.AdjustForRemoval(firstRow, firstColumn, lastRow, lastColumn, rowOffset, columnOffset))
 				{
 					RemoveAt(i);

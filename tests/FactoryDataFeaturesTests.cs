@@ -271,4 +271,21 @@ public class FactoryDataFeaturesTests
 		Assert.Equal("$A$1:$C$4", cells["A1"].CurrentRegion.Address);
 		Assert.Equal("$F$6", cells["F6"].CurrentRegion.Address);
 	}
+
+	[Fact]
+	public void AHyperlinkWhoseFirstRowOrColumnIsDeletedKeepsItsStart()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		sheet.Hyperlinks.Add(cells["B3:B5"], "https://example.com/", null, null, null);
+		sheet.Hyperlinks.Add(cells["D7:F7"], "https://example.com/", null, null, null);
+		cells["3:3"].Delete();
+		cells["D:D"].Delete();
+		Assert.Equal(0, cells["B2"].Hyperlinks.Count);
+		Assert.Equal(1, cells["B3:B4"].Hyperlinks.Count);
+		Assert.Equal(0, cells["B5"].Hyperlinks.Count);
+		Assert.Equal(0, cells["C6"].Hyperlinks.Count);
+		Assert.Equal(1, cells["D6:E6"].Hyperlinks.Count);
+		Assert.Equal(0, cells["F6"].Hyperlinks.Count);
+	}
 }
