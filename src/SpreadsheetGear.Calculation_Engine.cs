@@ -801,8 +801,11 @@ internal sealed partial class CalcEngine : 鲴
       {
         if (index >= 0 && index < count)
         {
-          壔.凇 value = GetValues()[offset + index];
+          compiler.state.PushSlot();
+          壔.凇 value = compiler.state.ActiveSegment;
+          value.SetOperator(ref compiler.state, GetValues()[offset + index], false);
           value.셳(ref compiler.state);
+          compiler.state.PopSlot();
           // A value that is not text after conversion is returned as an empty string.
           if (!((壔.匬)value).짯())
             return "";

@@ -92,4 +92,27 @@ public class FactoryCustomFunctionTests
 			File.Delete(path);
 		}
 	}
+
+	private sealed class TextThenLogical : Function
+	{
+		public TextThenLogical() : base("TEXTTHENLOGICAL")
+		{
+		}
+
+		public override void Evaluate(IArguments arguments, IValue result)
+		{
+			string text = arguments.GetText(0);
+			result.Text = text + arguments.GetLogical(0) + arguments[0].Type;
+		}
+	}
+
+	[Fact]
+	public void ReadingAnArgumentAsTextLeavesItsValueForLaterReaders()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		workbook.WorkbookSet.Add(new TextThenLogical());
+		IRange cells = workbook.Worksheets[0].Cells;
+		cells["A1"].Formula = "=TEXTTHENLOGICAL(5)";
+		Assert.Equal("5TrueNumber", cells["A1"].Value);
+	}
 }
