@@ -1165,14 +1165,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			endColumn = ckf.Length - 1;
 		}
+		// As each column's scan (CheckDependencies): a nonzero mode returns at the first hit; mode
+		// 0 records every column's hits, so a formula waits after the last link it depends on.
+		bool found = false;
 		for (int i = context.StartCol; i <= endColumn; i++)
 		{
 			if (ckf[i].CheckDependencies(ref context, formula, mode))
 			{
-				return true;
+				if (mode != 壔.叡.뽔)
+				{
+					return true;
+				}
+				found = true;
 			}
 		}
-		return false;
+		return found;
 	}
 
 	internal void InvalidateColumns(bool flag, int row, int firstColumn, int lastRow, int lastColumn)

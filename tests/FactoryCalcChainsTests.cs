@@ -244,4 +244,18 @@ public class FactoryCalcChainsTests
 		Assert.NotEqual(first, cells["B1"].Value);
 		Assert.True(cells["B1"].IsVolatileOrCircularFormula);
 	}
+
+	[Fact]
+	public void ASumOverSevenCellsOfAnotherSheetsFormulasIsCalculated()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorksheet sheet = workbook.Worksheets[0];
+		workbook.Worksheets.AddAfter(sheet).Cells["A1"].Value = 1;
+		sheet.Cells["B1:H1"].Formula = "=Sheet2!$A$1*2";
+		Assert.Equal(2.0, sheet.Cells["B1"].Value);
+		sheet.Cells["AH1"].Formula = "=SUM(B1:H1)";
+		sheet.Cells["AH2"].Formula = "=SUM(B1:H1)+1";
+		Assert.Equal(14.0, sheet.Cells["AH1"].Value);
+		Assert.Equal(15.0, sheet.Cells["AH2"].Value);
+	}
 }
