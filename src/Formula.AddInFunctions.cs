@@ -545,6 +545,23 @@ internal partial class 壔
 			}
 		}
 
+		/// <summary>IFERROR's array form: spread over an array value (CalcFromStack for each place's items); the other functions take one value.</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			if (function != CalcEngine.ATFuncNum.IFERROR)
+			{
+				Calc(ref state, result);
+				return;
+			}
+			CalcFromArguments(ref state, true, result);
+		}
+
+		/// <summary>IFERROR on one place's items: the value, or the value if error where the value is an error.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			state.SegmentArray[state.SegmentArray[index].IsError() ? index + 1 : index].CopyTo(ref state, result);
+		}
+
 		/// <summary>
 		/// SUMIFS(sum_range, range1, criterion1, ...), COUNTIFS(range1, criterion1, ...),
 		/// AVERAGEIF(range, criterion [, average_range]) and AVERAGEIFS(average_range, range1,

@@ -133,7 +133,18 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double value = djk.EvaluateNumber(ref state);
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: the part spread over an array of serials (柸 for each item).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void 柸(ref CalcEngine.CalcContext state, 凇 operand, 匬 target)
+		{
+			double value = operand.ToNumber(ref state);
 			if (!state.HasError)
 			{
 				if (!DateTimeUtil.IsInRange(value, date1904))

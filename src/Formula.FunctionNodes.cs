@@ -435,6 +435,36 @@ internal partial class 壔
 			}
 			state.PopSlots(count);
 		}
+
+		/// <summary>
+		/// A function through its item form (CalcFromStack; uw's 柸, 伄's 搼): each argument in a slot
+		/// of its own, taken as one value (Calc); as the array form (asArray) through EvaluateIntoSlot,
+		/// an error of one kept there as its value as an array's items are (IFERROR takes them), and
+		/// spread over an array argument; then CalcFromSlots, as IntFunction.CalcArray does.
+		/// </summary>
+		internal void CalcFromArguments(ref CalcEngine.CalcContext state, bool asArray, 凇 target)
+		{
+			int first = state.SegmentIndex + 1;
+			bool spread = false;
+			for (int i = 0; i < ChildCount(); i++)
+			{
+				if (asArray)
+				{
+					spread |= EvaluateIntoSlot(ref state, 妉(i));
+				}
+				else
+				{
+					state.PushSlot();
+					妉(i).Calc(ref state, state.ActiveSegment);
+				}
+				if (asArray && state.HasError)
+				{
+					state.ActiveSegment.SetErrorFrom(ref state);
+					state.ResetStatus();
+				}
+			}
+			CalcFromSlots(ref state, first, ChildCount(), spread, target);
+		}
 	}
 
 	/// <summary>

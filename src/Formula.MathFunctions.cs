@@ -454,8 +454,19 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double number = dji[0].EvaluateNumber(ref state);
-			double digits = dji.Length > 1 ? dji[1].EvaluateNumber(ref state) : 0.0;
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: TRUNC spread over an array (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		{
+			double number = state.SegmentArray[index].ToNumber(ref state);
+			double digits = dji.Length > 1 ? state.SegmentArray[index + 1].ToNumber(ref state) : 0.0;
 			if (state.HasError)
 			{
 				target.SetErrorFrom(ref state);
@@ -504,7 +515,18 @@ internal partial class 壔
 		internal override int 蓩() { return 38; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			bool value = djk.敛(ref state);
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: NOT spread over an array (柸 for each item).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void 柸(ref CalcEngine.CalcContext state, 凇 operand, 匬 target)
+		{
+			bool value = operand.ToBool(ref state);
 			if (state.HasError)
 			{
 				target.SetErrorFrom(ref state);

@@ -268,8 +268,28 @@ internal partial class 壔
 
 		protected override void Compute(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			string text = Text(ref state, 0);
-			double count = Whole(ref state, 1, 1.0);
+			Take(ref state, Text(ref state, 0), Whole(ref state, 1, 1.0), target);
+		}
+
+		/// <summary>The array form: LEFT or RIGHT spread over an array (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			EscapedNameBuffer text = default(EscapedNameBuffer);
+			state.SegmentArray[index].ToText(ref state, ref text);
+			Take(ref state, text.ToString(), dji.Length > 1 ? Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state)) : 1.0, result);
+			if (state.HasError)
+			{
+				result.SetErrorFrom(ref state);
+			}
+		}
+
+		private void Take(ref CalcEngine.CalcContext state, string text, double count, 匬 target)
+		{
 			if (state.HasError)
 			{
 				return;
@@ -526,9 +546,17 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			state.PushSlot();
-			凇 value = state.ActiveSegment;
-			djk.Calc(ref state, value);
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: the text parsed for each item of an array (柸).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
+		{
 			value.쟐(ref state);
 			double number = 0.0;
 			if (value.짯())
@@ -537,7 +565,7 @@ internal partial class 壔
 				value.ToText(ref state, ref text);
 				number = Parse(ref state, ref text);
 			}
-			else if (value.IsBool() || 蓩() != 33)
+			else if (value.IsBool() || 蓩() != 33 && !value.IsError())
 			{
 				state.Error = ValueError.Value;
 			}
@@ -545,7 +573,6 @@ internal partial class 壔
 			{
 				number = value.ToNumber(ref state);
 			}
-			state.PopSlot();
 			if (state.HasError)
 			{
 				target.SetErrorFrom(ref state);
@@ -618,14 +645,21 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			state.PushSlot();
-			凇 value = state.ActiveSegment;
-			djn.Calc(ref state, value);
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: TEXT spread over an array (搼 for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void 搼(ref CalcEngine.CalcContext state, 凇 value, 凇 formatValue, 匬 target)
+		{
 			value.CopyTo(ref state, target);
-			state.PopSlot();
 			state.PushSlot();
 			凇 format = state.ActiveSegment;
-			djo.冐(ref state, ref format.dnp);
+			formatValue.ToText(ref state, ref format.dnp);
 			if (state.HasError)
 			{
 				state.PopSlot();

@@ -111,4 +111,22 @@ public class FactoryArrayFormulaTests
 		cells["E1"].Formula = "=SUMPRODUCT(PPMT(0.1,A1:A3,3,100))";
 		Assert.Equal(-100.0, (double)cells["E1"].Value, 9);
 	}
+
+	[Fact]
+	public void TextDateAndErrorFunctionsSpreadOverAnArray()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:A3"].Value = new object[,] { { 1 }, { 2 }, { 3 } };
+		cells["C1:C3"].Value = new object[,] { { 10 }, { 20 }, { 30 } };
+		cells["E1"].Formula = "=SUMPRODUCT(LEFT(C1:C3,1)*1)";
+		cells["E2"].Formula = "=SUMPRODUCT(VALUE(C1:C3&\"\"))";
+		cells["E3"].Formula = "=SUMPRODUCT(TRUNC(A1:A3/2))";
+		cells["E4"].Formula = "=SUMPRODUCT(DAY(A1:A3))";
+		cells["E5"].Formula = "=SUMPRODUCT(TEXT(A1:A3,\"0\")*1)";
+		cells["E6"].Formula = "=SUMPRODUCT(IFERROR(1/(A1:A3-2),0))";
+		cells["E7"].Formula = "=LEFT(C2,1)&TRUNC(2.5)";
+		cells["F1:F3"].FormulaArray = "=NOT(A1:A3>1)";
+		Assert.Equal(new object[,] { { 6.0 }, { 60.0 }, { 2.0 }, { 6.0 }, { 6.0 }, { 0.0 }, { "22" } }, cells["E1:E7"].Value);
+		Assert.Equal(new object[,] { { true }, { false }, { false } }, cells["F1:F3"].Value);
+	}
 }
