@@ -30,10 +30,21 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: the function spread over an array argument (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		{
 			double[] values = new double[dji.Length];
 			for (int i = 0; i < dji.Length; i++)
 			{
-				values[i] = dji[i].EvaluateNumber(ref state);
+				values[i] = state.SegmentArray[index + i].ToNumber(ref state);
 			}
 			double value = 0.0;
 			if (!state.HasError)

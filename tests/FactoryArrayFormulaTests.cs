@@ -129,4 +129,17 @@ public class FactoryArrayFormulaTests
 		Assert.Equal(new object[,] { { 6.0 }, { 60.0 }, { 2.0 }, { 6.0 }, { 6.0 }, { 0.0 }, { "22" } }, cells["E1:E7"].Value);
 		Assert.Equal(new object[,] { { true }, { false }, { false } }, cells["F1:F3"].Value);
 	}
+
+	[Fact]
+	public void NumericFunctionsSpreadOverAnArrayInSumProduct()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:A3"].Value = new object[,] { { 1 }, { 2 }, { 3 } };
+		cells["E1"].Formula = "=SUMPRODUCT(SLN(100,0,A1:A3))";
+		cells["E2"].Formula = "=SUMPRODUCT(LOG(A1:A3*10))";
+		cells["E3"].Formula = "=LOG(100)+SLN(100,0,4)";
+		Assert.Equal(1100.0 / 6, (double)cells["E1"].Value, 9);
+		Assert.Equal(Math.Log10(6000), (double)cells["E2"].Value, 9);
+		Assert.Equal(27.0, cells["E3"].Value);
+	}
 }
