@@ -362,7 +362,7 @@ internal sealed partial class CalcEngine : 鲴
           break;
         case OperandClass.뽔:
         case OperandClass.삾:
-          // The whole formula; over several array cells (hasError, see Parse) it keeps its items.
+          // The whole formula; in an array formula (hasError, see Parse) it keeps its items.
           valueClass = this.hasError ? 祚.셳 : 祚.삾;
           break;
         case OperandClass.Condition:
@@ -466,8 +466,8 @@ internal sealed partial class CalcEngine : 鲴
       owningState.state.SetSheet(sheet);
       this.inArgumentList = false;
       this.operatorState = (OperandClass) contextKind;
-      // An array formula over several cells (its callers' last flag) takes its operands as arrays.
-      this.hasError = allowsExternal;
+      // An array formula (矰.삾, in one cell or several) takes its operands as arrays.
+      this.hasError = contextKind == 矰.삾;
       this.hasRangeContext = this.isBusy = false;
       this.kernelIndex = -1;
       this.formulas = owner.cells;

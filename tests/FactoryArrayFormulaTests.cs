@@ -142,4 +142,16 @@ public class FactoryArrayFormulaTests
 		Assert.Equal(Math.Log10(6000), (double)cells["E2"].Value, 9);
 		Assert.Equal(27.0, cells["E3"].Value);
 	}
+
+	[Fact]
+	public void AnArrayFormulaInOneCellShowsItsArraysFirstItem()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:A3"].Value = new object[,] { { 1 }, { 2 }, { 3 } };
+		cells["H11"].FormulaArray = "=A1:A3*2";
+		cells["H12"].FormulaArray = "=A1:A3";
+		cells["H13"].FormulaArray = "=SUM(A1:A3*2)";
+		cells["H14"].FormulaArray = "=SQRT(A1:A3)";
+		Assert.Equal(new object[,] { { 2.0 }, { 1.0 }, { 12.0 }, { 1.0 } }, cells["H11:H14"].Value);
+	}
 }
