@@ -440,7 +440,7 @@ internal partial class 壔
 		/// A function through its item form (CalcFromStack; uw's 柸, 伄's 搼): each argument in a slot
 		/// of its own, taken as one value (Calc); as the array form (asArray) through EvaluateIntoSlot,
 		/// an error of one kept there as its value as an array's items are (IFERROR takes them), and
-		/// spread over an array argument; then CalcFromSlots, as IntFunction.CalcArray does.
+		/// spread over an array argument; then CalcFromSlots (the array forms of INT, CEILING and others).
 		/// </summary>
 		internal void CalcFromArguments(ref CalcEngine.CalcContext state, bool asArray, 凇 target)
 		{

@@ -302,10 +302,7 @@ internal partial class 壔
 		/// <summary>The array form: each argument in a slot of its own, CEILING spread over an array (搼 for each place's items).</summary>
 		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			int first = state.SegmentIndex + 1;
-			bool spread = EvaluateIntoSlot(ref state, djn);
-			spread |= EvaluateIntoSlot(ref state, djo);
-			CalcFromSlots(ref state, first, 2, spread, result);
+			CalcFromArguments(ref state, true, result);
 		}
 		
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
@@ -674,10 +671,7 @@ internal partial class 壔
 		/// <summary>The array form: each argument in a slot of its own, CHIDIST spread over an array (搼 for each place's items).</summary>
 		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			int first = state.SegmentIndex + 1;
-			bool spread = EvaluateIntoSlot(ref state, djn);
-			spread |= EvaluateIntoSlot(ref state, djo);
-			CalcFromSlots(ref state, first, 2, spread, result);
+			CalcFromArguments(ref state, true, result);
 		}
 		
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
@@ -717,10 +711,7 @@ internal partial class 壔
 		/// <summary>The array form: each argument in a slot of its own, CHIINV spread over an array (搼 for each place's items).</summary>
 		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			int first = state.SegmentIndex + 1;
-			bool spread = EvaluateIntoSlot(ref state, djn);
-			spread |= EvaluateIntoSlot(ref state, djo);
-			CalcFromSlots(ref state, first, 2, spread, result);
+			CalcFromArguments(ref state, true, result);
 		}
 		
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.

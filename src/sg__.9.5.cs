@@ -520,9 +520,7 @@ internal partial class 壔 {
 
 		/// <summary>The array form: the argument in a slot of its own, INT spread over an array (柸 for each item).</summary>
 		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
-			int first = state.SegmentIndex + 1;
-			bool spread = EvaluateIntoSlot(ref state, djk);
-			CalcFromSlots(ref state, first, 1, spread, result);
+			CalcFromArguments(ref state, true, result);
 		}
 
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
@@ -550,12 +548,7 @@ internal partial class 壔 {
 
 		/// <summary>The array form: each argument in a slot of its own, the function spread over an array (CalcFromStack for each place's items).</summary>
 		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
-			int first = state.SegmentIndex + 1;
-			bool spread = false;
-			for (int i = 0; i < this.ChildCount(); i++) {
-				spread |= EvaluateIntoSlot(ref state, this.dji[i]);
-			}
-			CalcFromSlots(ref state, first, this.ChildCount(), spread, result);
+			CalcFromArguments(ref state, true, result);
 		}
 
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
