@@ -92,7 +92,18 @@ internal partial class 壔
 		internal override int 蓩() { return 111; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double value = djk.EvaluateNumber(ref state);
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: CHAR spread over an array (柸 for each item).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void 柸(ref CalcEngine.CalcContext state, 凇 operand, 匬 target)
+		{
+			double value = operand.ToNumber(ref state);
 			if (!state.HasError && (value < 1.0 || value >= 256.0))
 			{
 				state.Error = ValueError.Value;
@@ -187,8 +198,22 @@ internal partial class 壔
 		internal override int 蓩() { return 117; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			string left = EvaluateText(ref state, djn);
-			string right = EvaluateText(ref state, djo);
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: EXACT spread over an array (搼 for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void 搼(ref CalcEngine.CalcContext state, 凇 leftValue, 凇 rightValue, 匬 target)
+		{
+			EscapedNameBuffer text = default(EscapedNameBuffer);
+			leftValue.ToText(ref state, ref text);
+			string left = text.ToString();
+			rightValue.ToText(ref state, ref text);
+			string right = text.ToString();
 			if (state.HasError)
 			{
 				target.SetErrorFrom(ref state);
@@ -205,8 +230,20 @@ internal partial class 壔
 		internal override int 蓩() { return 30; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			EscapedNameBuffer text = new EscapedNameBuffer(EvaluateText(ref state, djn));
-			double count = djo.EvaluateNumber(ref state);
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: REPT spread over an array (搼 for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void 搼(ref CalcEngine.CalcContext state, 凇 textValue, 凇 countValue, 匬 target)
+		{
+			EscapedNameBuffer text = default(EscapedNameBuffer);
+			textValue.ToText(ref state, ref text);
+			double count = countValue.ToNumber(ref state);
 			if (!state.HasError)
 			{
 				state.RepeatText(ref text, count);
@@ -231,27 +268,40 @@ internal partial class 壔
 			this.fixedArity = fixedArity;
 		}
 
-		/// <summary>The result from the arguments; an error it reports to the state becomes the result.</summary>
-		protected abstract void Compute(ref CalcEngine.CalcContext state, 凇 target);
+		/// <summary>The result from the arguments' values in the slots from index on; an error it reports to the state becomes the result.</summary>
+		protected abstract void Compute(ref CalcEngine.CalcContext state, int index, 匬 target);
 
-		/// <summary>Argument index as text.</summary>
-		protected string Text(ref CalcEngine.CalcContext state, int index)
+		/// <summary>The value of argument (its slot index + argument) as text.</summary>
+		protected string Text(ref CalcEngine.CalcContext state, int index, int argument)
 		{
-			return EvaluateText(ref state, dji[index]);
+			EscapedNameBuffer text = default(EscapedNameBuffer);
+			state.SegmentArray[index + argument].ToText(ref state, ref text);
+			return text.ToString();
 		}
 
-		/// <summary>The whole part of argument index, or the default where it is not given.</summary>
-		protected double Whole(ref CalcEngine.CalcContext state, int index, double defaultValue)
+		/// <summary>The whole part of argument (its slot index + argument), or the default where it is not given.</summary>
+		protected double Whole(ref CalcEngine.CalcContext state, int index, int argument, double defaultValue)
 		{
-			return index < dji.Length ? Math.Floor(dji[index].EvaluateNumber(ref state)) : defaultValue;
+			return argument < dji.Length ? Math.Floor(state.SegmentArray[index + argument].ToNumber(ref state)) : defaultValue;
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			Compute(ref state, target);
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: the function spread over an array (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			Compute(ref state, index, result);
 			if (state.HasError)
 			{
-				target.SetErrorFrom(ref state);
+				result.SetErrorFrom(ref state);
 			}
 		}
 
@@ -266,30 +316,10 @@ internal partial class 壔
 	{
 		internal SubstringFunction(儍.쀉 kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, 凇 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
 		{
-			Take(ref state, Text(ref state, 0), Whole(ref state, 1, 1.0), target);
-		}
-
-		/// <summary>The array form: LEFT or RIGHT spread over an array (CalcFromStack for each place's items).</summary>
-		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
-		{
-			CalcFromArguments(ref state, true, result);
-		}
-
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
-		{
-			EscapedNameBuffer text = default(EscapedNameBuffer);
-			state.SegmentArray[index].ToText(ref state, ref text);
-			Take(ref state, text.ToString(), dji.Length > 1 ? Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state)) : 1.0, result);
-			if (state.HasError)
-			{
-				result.SetErrorFrom(ref state);
-			}
-		}
-
-		private void Take(ref CalcEngine.CalcContext state, string text, double count, 匬 target)
-		{
+			string text = Text(ref state, index, 0);
+			double count = Whole(ref state, index, 1, 1.0);
 			if (state.HasError)
 			{
 				return;
@@ -310,11 +340,11 @@ internal partial class 壔
 	{
 		internal MidFunction(儍.쀉 kind, Formula2 text, Formula2 start, Formula2 count, int functionId) : base(kind, new Formula2[] { text, start, count }, functionId, true) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, 凇 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
 		{
-			string text = Text(ref state, 0);
-			double start = Whole(ref state, 1, 1.0);
-			double count = Whole(ref state, 2, 0.0);
+			string text = Text(ref state, index, 0);
+			double start = Whole(ref state, index, 1, 1.0);
+			double count = Whole(ref state, index, 2, 0.0);
 			if (state.HasError)
 			{
 				return;
@@ -339,12 +369,12 @@ internal partial class 壔
 	{
 		internal ReplaceFunction(儍.쀉 kind, Formula2 text, Formula2 start, Formula2 count, Formula2 newText, int functionId) : base(kind, new Formula2[] { text, start, count, newText }, functionId, true) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, 凇 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
 		{
-			string text = Text(ref state, 0);
-			double start = Whole(ref state, 1, 1.0);
-			double count = Whole(ref state, 2, 0.0);
-			string newText = Text(ref state, 3);
+			string text = Text(ref state, index, 0);
+			double start = Whole(ref state, index, 1, 1.0);
+			double count = Whole(ref state, index, 2, 0.0);
+			string newText = Text(ref state, index, 3);
 			if (state.HasError)
 			{
 				return;
@@ -368,12 +398,12 @@ internal partial class 壔
 	{
 		internal SubstituteFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 120, false) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, 凇 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
 		{
-			string text = Text(ref state, 0);
-			string oldText = Text(ref state, 1);
-			string newText = Text(ref state, 2);
-			double instance = Whole(ref state, 3, 0.0);
+			string text = Text(ref state, index, 0);
+			string oldText = Text(ref state, index, 1);
+			string newText = Text(ref state, index, 2);
+			double instance = Whole(ref state, index, 3, 0.0);
 			if (state.HasError)
 			{
 				return;
@@ -417,11 +447,11 @@ internal partial class 壔
 	{
 		internal FindFunction(儍.쀉 kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, 凇 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
 		{
-			string find = Text(ref state, 0);
-			string within = Text(ref state, 1);
-			double start = Whole(ref state, 2, 1.0);
+			string find = Text(ref state, index, 0);
+			string within = Text(ref state, index, 1);
+			double start = Whole(ref state, index, 2, 1.0);
 			if (state.HasError)
 			{
 				return;
@@ -482,12 +512,12 @@ internal partial class 壔
 	{
 		internal ConcatenateFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 336, false) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, 凇 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
 		{
 			StringBuilder result = new StringBuilder();
 			for (int i = 0; i < dji.Length && !state.HasError; i++)
 			{
-				result.Append(Text(ref state, i));
+				result.Append(Text(ref state, index, i));
 			}
 			if (!state.HasError)
 			{
@@ -503,19 +533,16 @@ internal partial class 壔
 	{
 		internal RomanFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 354, false) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, 凇 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
 		{
-			double number = Whole(ref state, 0, 0.0);
+			double number = Whole(ref state, index, 0, 0.0);
 			double form = 0.0;
 			if (dji.Length > 1)
 			{
 				// A logical form is TRUE = classic (0), FALSE = simplest (4).
-				state.PushSlot();
-				凇 value = state.ActiveSegment;
-				dji[1].Calc(ref state, value);
+				凇 value = state.SegmentArray[index + 1];
 				value.쟐(ref state);
 				form = value.IsBool() ? (value.ToBool(ref state) ? 0.0 : 4.0) : Math.Floor(value.ToNumber(ref state));
-				state.PopSlot();
 			}
 			if (state.HasError)
 			{
@@ -695,22 +722,29 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			state.PushSlot();
-			凇 argument = state.ActiveSegment;
-			dji[0].Calc(ref state, argument);
-			double number = argument.ToNumber(ref state);
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: the function spread over an array (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		{
+			double number = state.SegmentArray[index].ToNumber(ref state);
 			double decimals = 2.0;
 			if (ChildCount() > 1)
 			{
-				dji[1].Calc(ref state, argument);
+				凇 argument = state.SegmentArray[index + 1];
 				if (!argument.IsEmpty())
 				{
 					decimals = Math.Truncate(argument.ToNumber(ref state));
 				}
 			}
-			state.PopSlot();
 			bool fixedFormat = 蓩() == 14;
-			bool noCommas = fixedFormat && ChildCount() > 2 && dji[2].铈(ref state, false);
+			bool noCommas = fixedFormat && ChildCount() > 2 && state.SegmentArray[index + 2].ToBoolOr(ref state, false);
 			if (!state.HasError && decimals > 127.0)
 			{
 				state.Error = ValueError.Value;
@@ -755,15 +789,26 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double row = Math.Truncate(dji[0].EvaluateNumber(ref state));
-			double column = Math.Truncate(dji[1].EvaluateNumber(ref state));
-			double mode = dji.Length > 2 ? Math.Truncate(dji[2].菺(ref state, ref DefaultAbsolute)) : 1.0;
-			bool a1 = dji.Length <= 3 || dji[3].铈(ref state, true);
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: ADDRESS spread over an array (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		{
+			double row = Math.Truncate(state.SegmentArray[index].ToNumber(ref state));
+			double column = Math.Truncate(state.SegmentArray[index + 1].ToNumber(ref state));
+			double mode = dji.Length > 2 && !state.SegmentArray[index + 2].IsEmpty() ? Math.Truncate(state.SegmentArray[index + 2].ToNumber(ref state)) : 1.0;
+			bool a1 = dji.Length <= 3 || state.SegmentArray[index + 3].ToBoolOr(ref state, true);
 			state.PushSlot();
 			凇 sheet = state.ActiveSegment;
 			if (dji.Length > 4)
 			{
-				dji[4].冐(ref state, ref sheet.dnp);
+				state.SegmentArray[index + 4].ToText(ref state, ref sheet.dnp);
 			}
 			else
 			{
@@ -803,7 +848,5 @@ internal partial class 壔
 			int columnIndex = a1 || columnAbsolute ? (int)column - 1 : (int)column;
 			state.Engine.AppendCellReference(rowIndex, columnIndex, 0, 0, rowAbsolute, columnAbsolute, false, false, a1 ? ReferenceStyle.A1 : ReferenceStyle.R1C1, ref target.dnp);
 		}
-
-		private static double DefaultAbsolute = 1.0;
 	}
 }

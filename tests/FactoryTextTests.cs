@@ -103,4 +103,22 @@ public class FactoryTextTests
 		sheet.Cells["A1"].Value = 2.0;
 		Assert.Equal(new object[] { "2", "U1", "2" }, sheet.Cells["A1:A3"].GetDataTable(GetDataFlags.FormattedText | GetDataFlags.NoColumnHeaders).Rows.Cast<DataRow>().Select(row => row[0]));
 	}
+
+	[Fact]
+	public void TextFunctionsSpreadOverAnArray()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:B3"].Value = new object[,] { { "apple", 1 }, { "banana", 2 }, { "cherry", 3 } };
+		string[] formulas = { "LEN(MID(A1:A3,2,3))", "LEN(MIDB(A1:A3,2,3))", "LEN(REPT(\"x\",B1:B3))", "LEN(SUBSTITUTE(A1:A3,\"a\",\"\"))",
+			"--ISNUMBER(FIND(\"e\",A1:A3))", "--ISNUMBER(FINDB(\"e\",A1:A3))", "--ISNUMBER(SEARCH(\"AN\",A1:A3))", "--ISNUMBER(SEARCHB(\"AN\",A1:A3))",
+			"--EXACT(A1:A3,\"banana\")", "LEN(REPLACE(A1:A3,1,1,\"XY\"))", "LEN(REPLACEB(A1:A3,1,1,\"XY\"))", "CODE(CHAR(B1:B3+64))",
+			"LEN(FIXED(B1:B3*1000))", "LEN(DOLLAR(B1:B3))", "LEN(USDOLLAR(B1:B3))", "LEN(ROMAN(B1:B3))", "LEN(CONCATENATE(A1:A3,\"!\"))", "LEN(ADDRESS(B1:B3,1))" };
+		for (int i = 0; i < formulas.Length; i++)
+		{
+			cells[i, 4].Formula = "=SUMPRODUCT(" + formulas[i] + ")";
+		}
+		cells["F1"].FormulaArray = "=SUM(LEN(MID(A1:A3,2,3)))";
+		Assert.Equal(new object[] { 9.0, 9.0, 6.0, 13.0, 2.0, 2.0, 1.0, 1.0, 1.0, 20.0, 20.0, 198.0, 24.0, 15.0, 15.0, 6.0, 20.0, 12.0, 9.0 },
+			Enumerable.Range(0, formulas.Length).Select(i => cells[i, 4].Value).Append(cells["F1"].Value));
+	}
 }
