@@ -178,6 +178,23 @@ internal partial class 壔
 			state.Error = SpreadsheetGear.ValueError.Name;
 		}
 
+		/// <summary>The areas of the name's formula (Formula2.CalcArea); a name without one is one area, #NAME?.</summary>
+		internal void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		{
+			bool keeping;
+			int depth;
+			if (drr != null && state.TryMarkVisited(this, ref drt, out keeping, out depth))
+			{
+				drr.CalcArea(ref state, target, ref area, asArray);
+				state.UnmarkVisited(this, ref drt, keeping, depth);
+				return;
+			}
+			if (--area == 0)
+			{
+				target.SetError(ref state, SpreadsheetGear.ValueError.Name);
+			}
+		}
+
 		/// <summary>
 		/// The name's dependency check: the formula that uses the name waits on its sheet's chain (as a
 		/// volatile formula on its sheet's volatile chain), where formulas that read their sheet's cells

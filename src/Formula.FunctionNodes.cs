@@ -196,6 +196,27 @@ internal partial class 壔
 		}
 
 		/// <summary>
+		/// The areas of the node's reference one by one (AREAS, INDEX's area number): area counts
+		/// down past each area, and the area that brings it to 0 is evaluated into target. A union
+		/// holds its operands' areas, parentheses and a name their formula's; any other node is one
+		/// area, its value (asArray: CalcArray's).
+		/// </summary>
+		internal virtual void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		{
+			if (--area == 0)
+			{
+				if (asArray)
+				{
+					CalcArray(ref state, target);
+				}
+				else
+				{
+					Calc(ref state, target);
+				}
+			}
+		}
+
+		/// <summary>
 		/// Keeps, in the links to other open books, the cells that the node names there (the links'
 		/// snapshots, 坪's link writers): a reference through a sheet entry keeps its cells (䰚.엀),
 		/// any other node asks its children.

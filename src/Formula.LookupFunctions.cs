@@ -185,7 +185,10 @@ internal partial class 壔
 		}
 	}
 
-	/// <summary>AREAS(reference) (75): 1 for a reference to cells (as ISREF tells them), else #VALUE!.</summary>
+	/// <summary>
+	/// AREAS(reference) (75): the number of areas of the reference (Formula2.CalcArea: a union's,
+	/// a name's); one area must evaluate to a reference (a cell, INDIRECT, OFFSET), else #VALUE!.
+	/// </summary>
 	internal sealed class AreasFunction : uw
 	{
 		internal AreasFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
@@ -194,12 +197,24 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			if (djk is 娾 || djk is 宨 || djk is SheetCellReference)
+			int area = int.MaxValue;
+			djk.CalcArea(ref state, target, ref area, false);
+			int count = int.MaxValue - area;
+			if (count == 1)
 			{
-				target.SetValue(1.0);
-				return;
+				area = 1;
+				djk.CalcArea(ref state, target, ref area, false);
+				if (target.IsError())
+				{
+					return;
+				}
+				if (!target.IsReference())
+				{
+					target.SetError(ref state, SpreadsheetGear.ValueError.Value);
+					return;
+				}
 			}
-			target.SetError(ref state, SpreadsheetGear.ValueError.Value);
+			target.SetValue((double)count);
 		}
 	}
 

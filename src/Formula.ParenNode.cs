@@ -73,6 +73,11 @@ internal partial class 壔
 			inner.CollectValues(ref state);
 		}
 
+		internal override void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		{
+			inner.CalcArea(ref state, target, ref area, asArray);
+		}
+
 		internal override bool TryGetRange(Worksheet sheet, ref GridRect range)
 		{
 			return inner.TryGetRange(sheet, ref range);

@@ -223,6 +223,15 @@ internal partial class 壔
 			right.CollectValues(ref state);
 		}
 
+		internal override void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		{
+			left.CalcArea(ref state, target, ref area, asArray);
+			if (area > 0)
+			{
+				right.CalcArea(ref state, target, ref area, asArray);
+			}
+		}
+
 		protected override ReferenceOperatorNode Create(Formula2 left, Formula2 right)
 		{
 			return new UnionNode(턁(), left, right);

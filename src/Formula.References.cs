@@ -347,6 +347,11 @@ internal partial class 壔
 			Name().CollectValues(ref state);
 		}
 
+		internal override void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		{
+			Name().CalcArea(ref state, target, ref area, asArray);
+		}
+
 		internal override Formula2 Clone(䳏 context)
 		{
 			return context.湸(this);
@@ -421,6 +426,16 @@ internal partial class 壔
 				return;
 			}
 			definedName.CollectValues(ref state);
+		}
+
+		internal override void CalcArea(ref CalcEngine.CalcContext state, 凇 target, ref int area, bool asArray)
+		{
+			if (externalName != null)
+			{
+				base.CalcArea(ref state, target, ref area, asArray);
+				return;
+			}
+			definedName.CalcArea(ref state, target, ref area, asArray);
 		}
 
 		internal override Formula2 Clone(䳏 context)

@@ -113,11 +113,11 @@ internal partial class 壔 {
 		}
 
 		private void EvaluateArguments(ref CalcEngine.CalcContext state, 凇 result, bool asArray) {
-			if (!asArray) {
-				this.dji[0].Calc(ref state, result);
-			}
-			else {
-				this.dji[0].CalcArray(ref state, result);
+			// A reference of several areas (a union, a name) gives its area-th area (Formula2.CalcArea),
+			// the first unless the area is given, which is evaluated before it; that area is area 1.
+			int areaLeft = 1;
+			if (this.ChildCount() < 4) {
+				this.dji[0].CalcArea(ref state, result, ref areaLeft, asArray);
 			}
 			double row = 0.0;
 			double column = 0.0;
@@ -151,6 +151,14 @@ internal partial class 壔 {
 					}
 				}
 				state.PopSlot();
+			}
+			if (this.ChildCount() == 4) {
+				areaLeft = (int)area;
+				this.dji[0].CalcArea(ref state, result, ref areaLeft, asArray);
+				if (areaLeft != 0) {
+					result.SetError(ref state, SpreadsheetGear.ValueError.Ref);
+				}
+				area = 1.0;
 			}
 			result.Index(ref state, row, column, area, this.ChildCount());
 			if (state.HasError) {

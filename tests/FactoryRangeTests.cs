@@ -138,4 +138,27 @@ public class FactoryRangeTests
 			Assert.Equal(pages[page], texts.OrderBy(text => text));
 		}
 	}
+
+	[Fact]
+	public void AreasAndIndexTakeTheAreasOfAUnionANameIndirectAndOffset()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["A1:A3"].Value = new object[,] { { 3 }, { 7 }, { 5 } };
+		cells["B1:B3"].Value = new object[,] { { 1 }, { 2 }, { 3 } };
+		sheet.Names.Add("Multi", "=Sheet1!$A$1:$A$2,Sheet1!$B$1:$B$3");
+		sheet.Names.Add("Rates", "=Sheet1!$H$1:$H$5");
+		string[] formulas = { "=AREAS((A1:A2,B1:B3))", "=AREAS((B2:D4,E5,F6:I9))", "=AREAS(Multi)", "=SUM(Multi)", "=AREAS(Rates)",
+			"=AREAS(INDIRECT(\"A1:B2\"))", "=AREAS(OFFSET(A1,0,0,2,2))", "=AREAS(A1:B2)", "=INDEX((A1:A3,B1:B3),2,1,2)",
+			"=INDEX((A1:A3,B1:B3),2,1)", "=INDEX(Multi,2,1,2)", "=INDEX((A1:A3,B1:B3),2,1,3)", "=ROWS(INDEX((A1:A3,B1:B3),0,1,2))" };
+		object[] expected = { 2.0, 3.0, 2.0, 16.0, 1.0, 1.0, 1.0, 1.0, 2.0, 7.0, 2.0, ValueError.Ref, 3.0 };
+		for (int i = 0; i < formulas.Length; i++)
+		{
+			cells[10 + i, 0].Formula = formulas[i];
+			Assert.Equal(expected[i], cells[10 + i, 0].Value);
+		}
+		cells["B2"].Value = 9;
+		Assert.Equal(9.0, cells["A19"].Value);
+		Assert.Equal(9.0, cells["A21"].Value);
+	}
 }
