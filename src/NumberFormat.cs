@@ -3380,7 +3380,7 @@ internal class NumberFormat : 裨
 					output.식("mm");
 					break;
 				case FormatToken.MonthLetter:
-					output.식("");
+					output.식("mmmmm");
 					break;
 				case FormatToken.MonthName:
 					output.식("mmmm");
