@@ -3,15 +3,22 @@ using System.IO;
 using SpreadsheetGear;
 
 /// <summary>
-/// The save of one sheet or one range (IWorksheet and IRange SaveAs, SaveToMemory and
-/// SaveToStream): the text formats write the cells through the csv writer
-/// (Worksheet.CsvExporter.Export); the package formats write a workbook of the same set that holds
+/// The save of the workbook, one sheet or one range (IWorkbook, IWorksheet and IRange SaveAs,
+/// SaveToMemory and SaveToStream): the text formats write the cells of the sheet (the active
+/// sheet for the workbook) through the csv writer (Worksheet.CsvExporter.Export); the package
+/// formats write the workbook itself, or for a sheet or range a workbook of the same set that holds
 /// a copy of the sheet alone (Worksheet.CopyFrom, as ISheet.CopyAfter copies into another
-/// workbook) through the package writer (OpenXmlPackage), or for Excel8 through the binary writer
+/// workbook), through the package writer (OpenXmlPackage), or for Excel8 through the binary writer
 /// (SaveBiff).
 /// </summary>
 internal partial class 坪
 {
+	public void SaveAs(string filename, FileFormat fileFormat) => 뽔(null, null, filename, fileFormat);
+
+	public byte[] SaveToMemory(FileFormat fileFormat) => 뽔(null, null, fileFormat);
+
+	public void SaveToStream(Stream stream, FileFormat fileFormat) => 뽔(null, null, stream, fileFormat);
+
 	/// <summary>The file at path is created (or replaced) and written as the stream overload writes.</summary>
 	internal void 뽔(Worksheet sheet, Worksheet.CellRange range, string path, FileFormat fileFormat)
 	{
@@ -38,7 +45,8 @@ internal partial class 坪
 	}
 
 	/// <summary>
-	/// Writes sheet, or only range of it when range is not null, to stream in fileFormat. CSV is
+	/// Writes sheet, or only range of it when range is not null, or the whole workbook when sheet is
+	/// null, to stream in fileFormat. CSV is
 	/// comma-separated text in the single-byte code page; UnicodeText is tab-separated UTF-8 text
 	/// behind its byte order mark (the csv writer writes that mark when told unicode).
 	/// </summary>
@@ -48,18 +56,26 @@ internal partial class 坪
 		{
 			throw new ArgumentNullException("stream");
 		}
-		sheet.cjl();
+		Worksheet written = sheet ?? (Worksheet)ActiveSheet;
+		written.cjl();
 		CheckSaveFormat(fileFormat);
 		switch (fileFormat)
 		{
 		case FileFormat.CSV:
-			Worksheet.CsvExporter.Export(sheet, range, stream, null, false, ',');
+			Worksheet.CsvExporter.Export(written, range, stream, null, false, ',');
 			break;
 		case FileFormat.UnicodeText:
-			Worksheet.CsvExporter.Export(sheet, range, stream, new System.Text.UTF8Encoding(false), true, '\t');
+			Worksheet.CsvExporter.Export(written, range, stream, new System.Text.UTF8Encoding(false), true, '\t');
 			break;
 		default:
-			SaveSheetCopy(sheet, range, stream, fileFormat);
+			if (sheet == null)
+			{
+				SaveWorkbook(stream, fileFormat);
+			}
+			else
+			{
+				SaveSheetCopy(sheet, range, stream, fileFormat);
+			}
 			break;
 		}
 	}
@@ -106,21 +122,7 @@ internal partial class 坪
 			{
 				ClearOutside(copy, range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1);
 			}
-			// The writers store each formula's cached value as it stands (a copied formula waits
-			// for calculation): unless calculation is manual, the pending cells are calculated first.
-			if (workbookSet.GetCalculation() != Calculation.Manual)
-			{
-				workbookSet.RunCalculation();
-			}
-			if (fileFormat == FileFormat.Excel8)
-			{
-				workbook.SaveBiff(stream);
-			}
-			else
-			{
-				OpenXmlPackage package = OpenXmlPackage.CreateForWrite(stream, workbook, fileFormat);
-				package.Save();
-			}
+			workbook.SaveWorkbook(stream, fileFormat);
 		}
 		finally
 		{
@@ -135,6 +137,28 @@ internal partial class 坪
 			{
 				workbook.Close();
 			}
+		}
+	}
+
+	/// <summary>
+	/// Writes every sheet of this workbook to stream through the package writer, or for Excel8 the
+	/// binary writer. The writers store each formula's cached value as it stands (a copied formula
+	/// waits for calculation): unless calculation is manual, the pending cells are calculated first.
+	/// </summary>
+	private void SaveWorkbook(Stream stream, FileFormat fileFormat)
+	{
+		if (workbookSet.GetCalculation() != Calculation.Manual)
+		{
+			workbookSet.RunCalculation();
+		}
+		if (fileFormat == FileFormat.Excel8)
+		{
+			SaveBiff(stream);
+		}
+		else
+		{
+			OpenXmlPackage package = OpenXmlPackage.CreateForWrite(stream, this, fileFormat);
+			package.Save();
 		}
 	}
 

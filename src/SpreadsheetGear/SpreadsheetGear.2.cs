@@ -1164,6 +1164,9 @@ namespace SpreadsheetGear
         ISheets Sheets { get; }
         IWorkbookSet WorkbookSet { get; }
         IWorksheets Worksheets { get; }
+        void SaveAs(string filename, FileFormat fileFormat);
+        byte[] SaveToMemory(FileFormat fileFormat);
+        void SaveToStream(Stream stream, FileFormat fileFormat);
     }
     public interface IWorkbookSet : IFactoryChild
     {
