@@ -142,10 +142,6 @@ internal partial class 壔
 		{
 			switch (function)
 			{
-			case CalcEngine.ATFuncNum.EDATE:
-			case CalcEngine.ATFuncNum.EOMONTH:
-				AddMonths(ref state, result);
-				break;
 			case CalcEngine.ATFuncNum.IFERROR:
 				IfError(ref state, result);
 				break;
@@ -162,6 +158,30 @@ internal partial class 壔
 			case CalcEngine.ATFuncNum.XOR:
 				ExclusiveOr(ref state, result);
 				break;
+			case CalcEngine.ATFuncNum.WORKDAY:
+			case CalcEngine.ATFuncNum.NETWORKDAYS:
+				intl.Calc(ref state, result);
+				break;
+			default:
+				// A function of one value per argument: its item form (CalcFromStack) over the arguments' slots.
+				CalcFromArguments(ref state, false, result);
+				break;
+			}
+			if (state.HasError)
+			{
+				result.SetErrorFrom(ref state);
+			}
+		}
+
+		/// <summary>The item form of the functions of one value per argument: the function on one place's items, the first at index.</summary>
+		private void OfOneValues(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			switch (function)
+			{
+			case CalcEngine.ATFuncNum.EDATE:
+			case CalcEngine.ATFuncNum.EOMONTH:
+				AddMonths(ref state, index, result);
+				break;
 			case CalcEngine.ATFuncNum.MROUND:
 			case CalcEngine.ATFuncNum.QUOTIENT:
 			case CalcEngine.ATFuncNum.ISEVEN:
@@ -173,22 +193,18 @@ internal partial class 壔
 			case CalcEngine.ATFuncNum.ERF_PRECISE:
 			case CalcEngine.ATFuncNum.ERFC:
 			case CalcEngine.ATFuncNum.ERFC_PRECISE:
-				OfNumbers(ref state, result);
+				OfNumbers(ref state, index, result);
 				break;
 			case CalcEngine.ATFuncNum.WEEKNUM:
-				WeekNumber(ref state, result);
+				WeekNumber(ref state, index, result);
 				break;
 			case CalcEngine.ATFuncNum.YEARFRAC:
-				YearFraction(ref state, result);
-				break;
-			case CalcEngine.ATFuncNum.WORKDAY:
-			case CalcEngine.ATFuncNum.NETWORKDAYS:
-				intl.Calc(ref state, result);
+				YearFraction(ref state, index, result);
 				break;
 			default:
 				// The conversions are named X2Y: X the base converted from, Y the base converted to.
 				string name = function.ToString();
-				ConvertBase(ref state, result, BaseOf(name[0]), BaseOf(name[4]));
+				ConvertBase(ref state, index, result, BaseOf(name[0]), BaseOf(name[4]));
 				break;
 			}
 			if (state.HasError)
@@ -209,16 +225,18 @@ internal partial class 壔
 		/// 10 digits of two's complement, a positive one padded to places digits. A digit of
 		/// another base, a number past the 10 digits of base to, or too few places is #NUM!.
 		/// </summary>
-		private void ConvertBase(ref CalcEngine.CalcContext state, 凇 result, int from, int to)
+		private void ConvertBase(ref CalcEngine.CalcContext state, int index, 匬 result, int from, int to)
 		{
 			double number;
 			if (from == 10)
 			{
-				number = Math.Truncate(dji[0].EvaluateNumber(ref state));
+				number = Math.Truncate(state.SegmentArray[index].ToNumber(ref state));
 			}
 			else
 			{
-				string text = EvaluateText(ref state, dji[0]).Trim();
+				EscapedNameBuffer buffer = default(EscapedNameBuffer);
+				state.SegmentArray[index].ToText(ref state, ref buffer);
+				string text = buffer.ToString().Trim();
 				number = 0.0;
 				if (text.Length > 10)
 				{
@@ -256,7 +274,7 @@ internal partial class 壔
 			string digits = Convert.ToString(number < 0 ? (long)(number + 2 * limit) : (long)number, to).ToUpperInvariant();
 			if (dji.Length > 1 && number >= 0)
 			{
-				double places = Math.Truncate(dji[1].EvaluateNumber(ref state));
+				double places = Math.Truncate(state.SegmentArray[index + 1].ToNumber(ref state));
 				if (state.HasError)
 				{
 					return;
@@ -276,10 +294,10 @@ internal partial class 壔
 		/// last; EOMONTH(start, months): the last day of that month. A start or a result outside the
 		/// book's date system is #NUM!.
 		/// </summary>
-		private void AddMonths(ref CalcEngine.CalcContext state, 凇 result)
+		private void AddMonths(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
-			double start = Math.Floor(dji[0].EvaluateNumber(ref state));
-			double months = Math.Truncate(dji[1].EvaluateNumber(ref state));
+			double start = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
+			double months = Math.Truncate(state.SegmentArray[index + 1].ToNumber(ref state));
 			if (state.HasError)
 			{
 				return;
@@ -415,10 +433,10 @@ internal partial class 壔
 		/// (#DIV/0! by 0); RANDBETWEEN, a whole number from bottom to top (none #NUM!); ERF, the
 		/// error function from 0 to the number, or from the first to the second; ERFC, 1 less ERF.
 		/// </summary>
-		private void OfNumbers(ref CalcEngine.CalcContext state, 凇 result)
+		private void OfNumbers(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
-			double number = dji[0].EvaluateNumber(ref state);
-			double other = dji.Length > 1 ? dji[1].EvaluateNumber(ref state) : 0.0;
+			double number = state.SegmentArray[index].ToNumber(ref state);
+			double other = dji.Length > 1 ? state.SegmentArray[index + 1].ToNumber(ref state) : 0.0;
 			if (state.HasError)
 			{
 				return;
@@ -483,10 +501,10 @@ internal partial class 壔
 		/// first holding 1 January; type 21 the ISO week (from Monday, the year of its Thursday). A
 		/// date outside the book's dates or another type is #NUM!.
 		/// </summary>
-		private void WeekNumber(ref CalcEngine.CalcContext state, 凇 result)
+		private void WeekNumber(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
-			double serial = Math.Floor(dji[0].EvaluateNumber(ref state));
-			double type = dji.Length > 1 ? Math.Truncate(dji[1].EvaluateNumber(ref state)) : 1.0;
+			double serial = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
+			double type = dji.Length > 1 ? Math.Truncate(state.SegmentArray[index + 1].ToNumber(ref state)) : 1.0;
 			if (state.HasError)
 			{
 				return;
@@ -515,11 +533,11 @@ internal partial class 壔
 		/// basis (0 US 30/360, 1 actual/actual, 2 actual/360, 3 actual/365, 4 European 30/360;
 		/// BondHelper.YearFraction). A date outside the book's dates or another basis is #NUM!.
 		/// </summary>
-		private void YearFraction(ref CalcEngine.CalcContext state, 凇 result)
+		private void YearFraction(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
-			double start = Math.Floor(dji[0].EvaluateNumber(ref state));
-			double end = Math.Floor(dji[1].EvaluateNumber(ref state));
-			double basis = dji.Length > 2 ? Math.Truncate(dji[2].EvaluateNumber(ref state)) : 0.0;
+			double start = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
+			double end = Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state));
+			double basis = dji.Length > 2 ? Math.Truncate(state.SegmentArray[index + 2].ToNumber(ref state)) : 0.0;
 			if (state.HasError)
 			{
 				return;
@@ -545,20 +563,44 @@ internal partial class 壔
 			}
 		}
 
-		/// <summary>IFERROR's array form: spread over an array value (CalcFromStack for each place's items); the other functions take one value.</summary>
+		/// <summary>
+		/// The array form: IFERROR and the functions of one value per argument spread over an array
+		/// value (CalcFromStack for each place's items; CalcFromItems also over a range), WORKDAY
+		/// and NETWORKDAYS through their .INTL node's item form; the functions over ranges (SUMIFS ...
+		/// AVERAGEIFS, GCD, LCM, XOR) take them whole.
+		/// </summary>
 		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			switch (function)
+			{
+			case CalcEngine.ATFuncNum.SUMIFS:
+			case CalcEngine.ATFuncNum.COUNTIFS:
+			case CalcEngine.ATFuncNum.AVERAGEIF:
+			case CalcEngine.ATFuncNum.AVERAGEIFS:
+			case CalcEngine.ATFuncNum.GCD:
+			case CalcEngine.ATFuncNum.LCM:
+			case CalcEngine.ATFuncNum.XOR:
+				Calc(ref state, result);
+				return;
+			case CalcEngine.ATFuncNum.WORKDAY:
+			case CalcEngine.ATFuncNum.NETWORKDAYS:
+				((CustomFunctionCall)intl).CalcFromItems(ref state, result);
+				return;
+			case CalcEngine.ATFuncNum.IFERROR:
+				CalcFromArguments(ref state, true, result);
+				return;
+			}
+			CalcFromItems(ref state, result);
+		}
+
+		/// <summary>IFERROR on one place's items: the value, or the value if error where the value is an error; the other functions through OfOneValues.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
 			if (function != CalcEngine.ATFuncNum.IFERROR)
 			{
-				Calc(ref state, result);
+				OfOneValues(ref state, index, result);
 				return;
 			}
-			CalcFromArguments(ref state, true, result);
-		}
-
-		/// <summary>IFERROR on one place's items: the value, or the value if error where the value is an error.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
-		{
 			state.SegmentArray[state.SegmentArray[index].IsError() ? index + 1 : index].CopyTo(ref state, result);
 		}
 

@@ -127,6 +127,46 @@ internal partial class 壔
 			this.nameNode = nameNode;
 		}
 
+		/// <summary>
+		/// The array form of an add-in function through its item form (CalcFromStack), as
+		/// CalcFromArguments: each argument in a slot of its own, an error kept there, the function
+		/// spread over an array argument. The add-in kernel's arguments are of the reference class
+		/// (FunctionEntry.ResultFactory.Add), which an array context leaves a reference, so a range
+		/// of more than one cell is spread over as an array is. An argument taken whole
+		/// (SupportsOperator) stays as it is.
+		/// </summary>
+		internal void CalcFromItems(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			int first = state.SegmentIndex + 1;
+			bool spread = false;
+			for (int i = 0; i < dji.Length; i++)
+			{
+				state.PushSlot();
+				凇 value = state.ActiveSegment;
+				if (dji[i].NeedsArrayCalc())
+				{
+					dji[i].CalcArray(ref state, value);
+				}
+				else
+				{
+					dji[i].Calc(ref state, value);
+				}
+				if (state.HasError)
+				{
+					value.SetErrorFrom(ref state);
+					state.ResetStatus();
+				}
+				else if (!SupportsOperator(i))
+				{
+					int rows = 1;
+					int columns = 1;
+					value.뽔(ref rows, ref columns);
+					spread |= value.GetKind() == 匱.윛 || (value.IsReference() && rows * columns > 1);
+				}
+			}
+			CalcFromSlots(ref state, first, dji.Length, spread, target);
+		}
+
 		/// <summary>The name a name node gives (a defined name's text), or null.</summary>
 		internal static string NameOf(Formula2 nameNode)
 		{

@@ -25,9 +25,20 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double year = Math.Floor(dji[0].EvaluateNumber(ref state));
-			double month = Math.Floor(dji[1].EvaluateNumber(ref state));
-			double day = Math.Floor(dji[2].EvaluateNumber(ref state));
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: DATE spread over an array argument (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		{
+			double year = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
+			double month = Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state));
+			double day = Math.Floor(state.SegmentArray[index + 2].ToNumber(ref state));
 			if (!state.HasError)
 			{
 				int serial = -1;
@@ -73,9 +84,20 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double hour = Math.Floor(dji[0].EvaluateNumber(ref state));
-			double minute = Math.Floor(dji[1].EvaluateNumber(ref state));
-			double second = Math.Floor(dji[2].EvaluateNumber(ref state));
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: TIME spread over an array argument (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		{
+			double hour = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
+			double minute = Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state));
+			double second = Math.Floor(state.SegmentArray[index + 2].ToNumber(ref state));
 			if (!state.HasError)
 			{
 				double seconds = hour * 3600.0 + minute * 60.0 + second;
@@ -216,8 +238,19 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double value = dji[0].EvaluateNumber(ref state);
-			double type = dji.Length > 1 ? Math.Floor(dji[1].EvaluateNumber(ref state)) : 1.0;
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: WEEKDAY spread over an array argument (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		{
+			double value = state.SegmentArray[index].ToNumber(ref state);
+			double type = dji.Length > 1 ? Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state)) : 1.0;
 			if (!state.HasError)
 			{
 				if (!DateTimeUtil.IsInRange(value, date1904) || type < 1.0 || type > 3.0)

@@ -192,45 +192,12 @@ if (this.ChildCount() > 2) {
 state.PopSlot();
 }
 }
+/// <summary>The array form: WORKDAY.INTL spread over an array or range argument, the holidays taken whole (CalcFromStack for each place's items).</summary>
 internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
-if (this.HasArrayArguments() || state.InJumpMode()) {
-bool savedFlag = state.IsJumping();
-int stackBase = state.SegmentIndex;
-bool hasArray = false;
-for (int i = 0; i < this.ChildCount(); i++) {
-state.PushSlot();
-凇 value = state.ActiveSegment;
-Formula2 argument = this.dji[i];
-if (argument.NeedsArrayCalc()) {
-argument.CalcArray(ref state, value);
-}
-else {
-argument.Calc(ref state, value);
-}
-if (this.SupportsOperator(i) && IsArrayResult(ref state, argument, value)) {
-hasArray = true;
-}
-}
-if (state.IsSuccess()) {
-if (hasArray) {
-this.UpdateJumpOperators(ref state, stackBase + 1, false);
-result.SetOperator(ref state, state.SegmentArray[stackBase + 1], false);
-}
-else {
-this.Calc(ref state, result);
-}
-}
-else {
-result.SetValue(state.Error);
-}
-state.PopSlots(state.SegmentIndex - stackBase);
-state.RestoreIsJumping(savedFlag);
-}else {
-this.Calc(ref state, result);
-}
+CalcFromItems(ref state, result);
 }
 internal override bool SupportsOperator(int index) {
-return index == 2;
+return index == 3;
 }
 internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
 int workdaysPerWeek = 5;
@@ -518,45 +485,12 @@ if (this.ChildCount() > 2) {
 state.PopSlot();
 }
 }
+/// <summary>The array form: NETWORKDAYS.INTL spread over an array or range argument, the holidays taken whole (CalcFromStack for each place's items).</summary>
 internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
-if (this.HasArrayArguments() || state.InJumpMode()) {
-bool savedFlag = state.IsJumping();
-int stackBase = state.SegmentIndex;
-bool hasArray = false;
-for (int i = 0; i < this.ChildCount(); i++) {
-state.PushSlot();
-凇 value = state.ActiveSegment;
-Formula2 argument = this.dji[i];
-if (argument.NeedsArrayCalc()) {
-argument.CalcArray(ref state, value);
-}
-else {
-argument.Calc(ref state, value);
-}
-if (this.SupportsOperator(i) && IsArrayResult(ref state, argument, value)) {
-hasArray = true;
-}
-}
-if (state.IsSuccess()) {
-if (hasArray) {
-this.UpdateJumpOperators(ref state, stackBase + 1, false);
-result.SetOperator(ref state, state.SegmentArray[stackBase + 1], false);
-}
-else {
-this.Calc(ref state, result);
-}
-}
-else {
-result.SetValue(state.Error);
-}
-state.PopSlots(state.SegmentIndex - stackBase);
-state.RestoreIsJumping(savedFlag);
-}else {
-this.Calc(ref state, result);
-}
+CalcFromItems(ref state, result);
 }
 internal override bool SupportsOperator(int index) {
-return index == 2;
+return index == 3;
 }
 internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
 int workdaysPerWeek = 5;
@@ -727,45 +661,12 @@ internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
 result.SetValue(this.RoundDown(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
 }
+/// <summary>The array form: FLOOR.PRECISE spread over an array or range argument (CalcFromStack for each place's items).</summary>
 internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
-if (this.HasArrayArguments() || state.InJumpMode()) {
-bool savedFlag = state.IsJumping();
-int stackBase = state.SegmentIndex;
-bool hasArray = false;
-for (int i = 0; i < this.ChildCount(); i++) {
-state.PushSlot();
-凇 value = state.ActiveSegment;
-Formula2 argument = this.dji[i];
-if (argument.NeedsArrayCalc()) {
-argument.CalcArray(ref state, value);
-}
-else {
-argument.Calc(ref state, value);
-}
-if (this.SupportsOperator(i) && IsArrayResult(ref state, argument, value)) {
-hasArray = true;
-}
-}
-if (state.IsSuccess()) {
-if (hasArray) {
-this.UpdateJumpOperators(ref state, stackBase + 1, false);
-result.SetOperator(ref state, state.SegmentArray[stackBase + 1], false);
-}
-else {
-this.Calc(ref state, result);
-}
-}
-else {
-result.SetValue(state.Error);
-}
-state.PopSlots(state.SegmentIndex - stackBase);
-state.RestoreIsJumping(savedFlag);
-}else {
-this.Calc(ref state, result);
-}
+CalcFromItems(ref state, result);
 }
 internal override bool SupportsOperator(int index) {
-return true;
+return false;
 }
 internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result, ref double slot) {
 result.뽔(ref state, ref slot, this.RoundDown(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0));
@@ -799,6 +700,10 @@ internal CeilingPreciseFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] argum
 }
 internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 ((匬)result).SetValue(this.EvaluateNumber(ref state));
+}
+/// <summary>The array form: CEILING.PRECISE spread over an array or range argument (CalcFromStack for each place's items).</summary>
+internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+CalcFromItems(ref state, result);
 }
 internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
 if (!state.HasError) {

@@ -381,6 +381,12 @@ internal partial class 壔
             ((匬)result).SetValue(this.EvaluateNumber(ref state));
         }
 
+        /// <summary>The array form: CUMIPMT spread over an array or range argument (CalcFromStack for each place's items).</summary>
+        internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+        {
+            CalcFromItems(ref state, result);
+        }
+
         internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
         {
             result.SetValue(CumulativeInterestFunction.Compute(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), EvaluateDouble(ref state, state.SegmentArray[index + 1]), EvaluateDouble(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateDouble(ref state, state.SegmentArray[index + 5]), true));
@@ -467,6 +473,12 @@ internal partial class 壔
         internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
             ((匬)result).SetValue(this.EvaluateNumber(ref state));
+        }
+
+        /// <summary>The array form: CUMPRINC spread over an array or range argument (CalcFromStack for each place's items).</summary>
+        internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+        {
+            CalcFromItems(ref state, result);
         }
 
         internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)

@@ -79,6 +79,19 @@ internal partial class 壔
 		{
 			((匬)result).SetValue(this.鳮(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref DefaultScale) : 1.0));
 		}
+
+		/// <summary>The array form: BETADIST or BETAINV spread over an array argument (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		/// <summary>The value from the arguments' slots, an empty upper bound 1 as 菺 gives it.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			凇[] values = state.SegmentArray;
+			result.SetValue(this.鳮(ref state, values[index].ToNumber(ref state), values[index + 1].ToNumber(ref state), values[index + 2].ToNumber(ref state), (this.ChildCount() > 3) ? values[index + 3].ToNumber(ref state) : 0.0, (this.ChildCount() > 4 && !values[index + 4].IsEmpty()) ? values[index + 4].ToNumber(ref state) : 1.0));
+		}
 		
 		internal override void 矰(ref CalcEngine.CalcContext state)
 		{

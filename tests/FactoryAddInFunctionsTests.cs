@@ -86,6 +86,25 @@ public class FactoryAddInFunctionsTests
 		Assert.Equal("=WORKDAY(DATE(2024,1,5),1,DATE(2024,1,8))", cells[14, 2].Formula);
 	}
 
+	// In an array context the date, beta and add-in functions are taken once per item of an
+	// argument's array or range (WORKDAY's holidays whole).
+	[Fact]
+	public void DateBetaAndAddInFunctionsSpreadOverAnArgumentsItems()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B1:C3"].Value = new object[,] { { 1, 45292 }, { 2, 45293 }, { 3, 45294 } };
+		string[] formulas = {
+			"=SUMPRODUCT(DAY(DATE(2024,B1:B3,31)))", "=SUMPRODUCT(HOUR(TIME(B1:B3,0,0)))", "=SUMPRODUCT(WEEKDAY(C1:C3))",
+			"=SUMPRODUCT(BETADIST(0.5,B1:B3,1))", "=SUMPRODUCT(EDATE(C1:C3,1))", "=SUMPRODUCT(--ISEVEN(B1:B3))",
+			"=SUMPRODUCT(LEN(DEC2BIN(B1:B3)))", "=SUMPRODUCT(WORKDAY(C1,B1:B3,C2))", "=SUMPRODUCT(CEILING.PRECISE(1,B1:B3))" };
+		double[] values = { 64, 6, 9, 0.875, 135972, 1, 5, 135885, 6 };
+		for (int i = 0; i < formulas.Length; i++)
+		{
+			cells[i, 4].Formula = formulas[i];
+			Assert.Equal(values[i], (double)cells[i, 4].Value, 9);
+		}
+	}
+
 	// A negative number is #NUM! in GCD.
 	[Fact]
 	public void GcdOfANegativeNumberIsANumberError()
