@@ -217,8 +217,8 @@ internal partial class 壔
 
 	/// <summary>
 	/// WEEKDAY(serial [, type]): type 1 (the default) counts Sunday 1 to Saturday 7, type 2
-	/// Monday 1 to Sunday 7, type 3 Monday 0 to Sunday 6; another type or a serial outside the
-	/// date system is #NUM!.
+	/// Monday 1 to Sunday 7, type 3 Monday 0 to Sunday 6, types 11 to 17 from 1 on Monday to
+	/// Sunday in turn (as WEEKNUM's); another type or a serial outside the date system is #NUM!.
 	/// </summary>
 	internal sealed class WeekdayFunction : 櫅
 	{
@@ -253,7 +253,7 @@ internal partial class 壔
 			double type = dji.Length > 1 ? Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state)) : 1.0;
 			if (!state.HasError)
 			{
-				if (!DateTimeUtil.IsInRange(value, date1904) || type < 1.0 || type > 3.0)
+				if (!DateTimeUtil.IsInRange(value, date1904) || type < 1.0 || type > 17.0 || (type > 3.0 && type < 11.0))
 				{
 					state.Error = ValueError.Num;
 				}
@@ -268,6 +268,11 @@ internal partial class 壔
 					else if (type == 3.0)
 					{
 						weekday = (weekday + 5) % 7;
+					}
+					else if (type >= 11.0)
+					{
+						// The week's first day (1 Sunday to 7 Saturday) counts 1: 11 Monday ... 17 Sunday.
+						weekday = (weekday - ((int)type - 10) % 7 + 6) % 7 + 1;
 					}
 					target.SetNumber(ref state, weekday);
 					return;

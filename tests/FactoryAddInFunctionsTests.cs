@@ -105,6 +105,19 @@ public class FactoryAddInFunctionsTests
 		}
 	}
 
+	// WEEKDAY's types 11 to 17 count from 1 on Monday to Sunday in turn; 4 and 18 are #NUM!.
+	[Fact]
+	public void WeekdayTypesElevenToSeventeenStartTheWeekOnMondayToSunday()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Formula = "=WEEKDAY(DATE(2024,3,15),11)&WEEKDAY(DATE(2024,3,15),16)&WEEKDAY(DATE(2024,3,15),17)&WEEKDAY(DATE(2024,3,17),12)";
+		cells["A2"].Formula = "=WEEKDAY(DATE(2024,3,15),4)";
+		cells["A3"].Formula = "=WEEKDAY(DATE(2024,3,15),18)";
+		Assert.Equal("5766", cells["A1"].Value);
+		Assert.Equal(ValueError.Num, cells["A2"].Value);
+		Assert.Equal(ValueError.Num, cells["A3"].Value);
+	}
+
 	// A negative number is #NUM! in GCD.
 	[Fact]
 	public void GcdOfANegativeNumberIsANumberError()
