@@ -25,9 +25,20 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double year = Math.Floor(dji[0].EvaluateNumber(ref state));
-			double month = Math.Floor(dji[1].EvaluateNumber(ref state));
-			double day = Math.Floor(dji[2].EvaluateNumber(ref state));
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: DATE spread over an array argument (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		{
+			double year = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
+			double month = Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state));
+			double day = Math.Floor(state.SegmentArray[index + 2].ToNumber(ref state));
 			if (!state.HasError)
 			{
 				int serial = -1;
@@ -73,9 +84,20 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double hour = Math.Floor(dji[0].EvaluateNumber(ref state));
-			double minute = Math.Floor(dji[1].EvaluateNumber(ref state));
-			double second = Math.Floor(dji[2].EvaluateNumber(ref state));
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: TIME spread over an array argument (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		{
+			double hour = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
+			double minute = Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state));
+			double second = Math.Floor(state.SegmentArray[index + 2].ToNumber(ref state));
 			if (!state.HasError)
 			{
 				double seconds = hour * 3600.0 + minute * 60.0 + second;
@@ -195,8 +217,8 @@ internal partial class 壔
 
 	/// <summary>
 	/// WEEKDAY(serial [, type]): type 1 (the default) counts Sunday 1 to Saturday 7, type 2
-	/// Monday 1 to Sunday 7, type 3 Monday 0 to Sunday 6; another type or a serial outside the
-	/// date system is #NUM!.
+	/// Monday 1 to Sunday 7, type 3 Monday 0 to Sunday 6, types 11 to 17 from 1 on Monday to
+	/// Sunday in turn (as WEEKNUM's); another type or a serial outside the date system is #NUM!.
 	/// </summary>
 	internal sealed class WeekdayFunction : 櫅
 	{
@@ -216,11 +238,22 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double value = dji[0].EvaluateNumber(ref state);
-			double type = dji.Length > 1 ? Math.Floor(dji[1].EvaluateNumber(ref state)) : 1.0;
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: WEEKDAY spread over an array argument (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		{
+			double value = state.SegmentArray[index].ToNumber(ref state);
+			double type = dji.Length > 1 ? Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state)) : 1.0;
 			if (!state.HasError)
 			{
-				if (!DateTimeUtil.IsInRange(value, date1904) || type < 1.0 || type > 3.0)
+				if (!DateTimeUtil.IsInRange(value, date1904) || type < 1.0 || type > 17.0 || (type > 3.0 && type < 11.0))
 				{
 					state.Error = ValueError.Num;
 				}
@@ -235,6 +268,11 @@ internal partial class 壔
 					else if (type == 3.0)
 					{
 						weekday = (weekday + 5) % 7;
+					}
+					else if (type >= 11.0)
+					{
+						// The week's first day (1 Sunday to 7 Saturday) counts 1: 11 Monday ... 17 Sunday.
+						weekday = (weekday - ((int)type - 10) % 7 + 6) % 7 + 1;
 					}
 					target.SetNumber(ref state, weekday);
 					return;
