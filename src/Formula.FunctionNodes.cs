@@ -478,10 +478,25 @@ internal partial class 壔
 		protected readonly int djj;
 
 		internal 櫅(儍.쀉 kind, NodeFlags flags, Formula2[] arguments, int functionId)
-			: base(kind, flags, arguments.Length)
+			: base(kind, flags, ArgumentFlags(arguments), arguments.Length)
 		{
 			dji = arguments;
 			djj = functionId;
+		}
+
+		/// <summary>
+		/// The arguments' options together, of which the node takes what a node takes from its
+		/// children (NodeFlags.쳃), as the fixed-operand functions take their operands': =SUM(RAND(),1)
+		/// is volatile as =RAND()+1 is.
+		/// </summary>
+		private static NodeFlags ArgumentFlags(Formula2[] arguments)
+		{
+			NodeFlags flags = 0;
+			for (int i = 0; i < arguments.Length; i++)
+			{
+				flags |= arguments[i].GetFlags();
+			}
+			return flags;
 		}
 
 		/// <summary>The function's code (its BIFF function number).</summary>

@@ -246,6 +246,23 @@ public class FactoryCalcChainsTests
 	}
 
 	[Fact]
+	public void AVolatileArgumentOfAFunctionMakesTheFormulaVolatile()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IRange cells = workbook.Worksheets[0].Cells;
+		cells["A1"].Formula = "=SUM(RAND(),1)";
+		cells["A2"].Formula = "=MAX(RAND(),0)";
+		cells["A3"].Formula = "=SUM(B1,1)";
+		object first = cells["A1"].Value;
+		object second = cells["A2"].Value;
+		workbook.WorkbookSet.Calculate();
+		Assert.NotEqual(first, cells["A1"].Value);
+		Assert.NotEqual(second, cells["A2"].Value);
+		Assert.True(cells["A1"].IsVolatileOrCircularFormula);
+		Assert.False(cells["A3"].IsVolatileOrCircularFormula);
+	}
+
+	[Fact]
 	public void ASumOverSevenCellsOfAnotherSheetsFormulasIsCalculated()
 	{
 		IWorkbook workbook = Signed.NewWorkbook();
