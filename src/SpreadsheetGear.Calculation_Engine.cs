@@ -64,7 +64,13 @@ internal sealed partial class CalcEngine : 鲴
           // means evaluation was diverted to another chain or deferred. When the formula requires
           // it, the sheet chain is checked first, using a non-short-circuit &, so the formula is
           // always evaluated.
-          if ((formula.IsVolatile() ? CheckChain(this.ActiveReferences.Shadowed) & formula.枭(ref this, count, mode, false) : formula.枭(ref this, count, mode, false)) == (壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾))
+          壔.Formula2.qw prepared = formula.IsVolatile() ? CheckChain(this.ActiveReferences.Shadowed) & formula.枭(ref this, count, mode, false) : formula.枭(ref this, count, mode, false);
+          // A formula that reads no cell is diverted from nothing on the root chain, which is
+          // emptied after each calculation; it goes to the chain of its column, as one reading its
+          // own column does (Worksheet.AdvanceChain), where a full calculation reaches it.
+          if (prepared == (壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾) && root.IsRoot())
+            prepared = CheckChain(((ChannelCollection)this.ActiveReferences).GetOrCreate(this.Engine, this.CurrentColumn()));
+          if (prepared == (壔.Formula2.qw.쀉 | 壔.Formula2.qw.삾))
           {
             links[link].SetState(玲.셳);
             links[link].SetLevel(links[link].GetLevel() + 1);
