@@ -225,8 +225,9 @@ internal partial class 壔
 				adjuster.쬱(); // V1 삾(): begin (djj on)
 				// Placed at A1 of the name's sheet (none for a workbook name), as other placed formulas are,
 				// so that its references without a sheet move on that sheet; 矰.삾 as the name's parse.
-				SetFormula(adjuster.䪰(drs, 0, 0, 1, false, 矰.삾, drr), true);
+				Formula2 moved = adjuster.䪰(drs, 0, 0, 1, false, 矰.삾, drr);
 				EndEvaluation();
+				SetFormula(moved, true);
 				adjuster.쯸(); // V1 쀉(): end
 			}
 		}

@@ -295,6 +295,22 @@ public class FactoryCalcChainsTests
 	}
 
 	[Fact]
+	public void ANameOverAnotherSheetsCellFollowsAnInsertOrDeleteBeforeItsFormulaIsRead()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		IWorksheet first = workbook.Worksheets[0];
+		IWorksheet second = workbook.Worksheets.AddAfter(first);
+		first.Cells["A3"].Value = 30;
+		second.Names.Add("Mid", "=Sheet1!$A$3");
+		second.Cells["A2"].Formula = "=Mid";
+		first.Cells["1:1"].EntireRow.Insert();
+		Assert.Equal(30.0, second.Cells["A2"].Value);
+		second.Cells["B2"].Formula = "=Mid";
+		first.Cells["4:5"].EntireRow.Delete();
+		Assert.Equal(ValueError.Ref, second.Cells["B2"].Value);
+	}
+
+	[Fact]
 	public void ASumOverSevenCellsOfAnotherSheetsFormulasIsCalculated()
 	{
 		IWorkbook workbook = Signed.NewWorkbook();
