@@ -240,10 +240,15 @@ internal partial class AreaGrid
 	/// The set after the cells of the block row1..row2 by column1..column2 move by rowOffset and
 	/// columnOffset (rows first, as the rule and validation lists pass them), as cells move when
 	/// rows or columns are inserted or deleted or a block is moved: the moved block replaces what
-	/// lay where it lands, cells moved past the grid are dropped, and the other cells stay.
+	/// lay where it lands, cells moved past the grid are dropped, and the other cells stay. For a
+	/// delete (negative offsets) the block given begins with the deleted band (row1..row1 -
+	/// rowOffset - 1, column alike, as the hyperlinks count it), whose cells go; the cells after it
+	/// move into it, and the areas that then line up are joined.
 	/// </summary>
 	internal AreaGrid 쀉(int row1, int column1, int row2, int column2, int rowOffset, int columnOffset)
 	{
+		row1 -= System.Math.Min(rowOffset, 0);
+		column1 -= System.Math.Min(columnOffset, 0);
 		AreaGrid result = new AreaGrid(maxColumn, maxRow);
 		for (int i = 0; i < count; i++)
 		{
@@ -261,6 +266,10 @@ internal partial class AreaGrid
 			{
 				result.식(firstColumn + columnOffset, firstRow + rowOffset, lastColumn + columnOffset, lastRow + rowOffset);
 			}
+		}
+		if (rowOffset < 0 || columnOffset < 0)
+		{
+			result.Join();
 		}
 		return result;
 	}
@@ -375,6 +384,30 @@ internal partial class AreaGrid
 		{
 			areas = kept;
 			count = keptCount;
+		}
+	}
+
+	/// <summary>
+	/// Joins two areas of the same rows whose columns meet, or of the same columns whose rows meet,
+	/// into one, until no two do; the joined area keeps the first one's place.
+	/// </summary>
+	private void Join()
+	{
+		for (int i = 0; i < count; i++)
+		{
+			for (int j = i + 1; j < count; j++)
+			{
+				GridRect a = areas[i];
+				GridRect b = areas[j];
+				if ((a.MinRow == b.MinRow && a.MaxRow == b.MaxRow && (a.MaxColumn + 1 == b.MinColumn || b.MaxColumn + 1 == a.MinColumn)) || (a.MinColumn == b.MinColumn && a.MaxColumn == b.MaxColumn && (a.MaxRow + 1 == b.MinRow || b.MaxRow + 1 == a.MinRow)))
+				{
+					areas[i] = new GridRect(System.Math.Min(a.MinRow, b.MinRow), System.Math.Min(a.MinColumn, b.MinColumn), System.Math.Max(a.MaxRow, b.MaxRow), System.Math.Max(a.MaxColumn, b.MaxColumn));
+					System.Array.Copy(areas, j + 1, areas, j, count - j - 1);
+					count--;
+					i = -1;
+					break;
+				}
+			}
 		}
 	}
 

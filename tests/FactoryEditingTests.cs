@@ -260,4 +260,20 @@ public class FactoryEditingTests
 		Assert.Equal("0.0", cells["A4"].NumberFormat);
 		Assert.Equal(new object[,] { { 1.0, 1.0, 2.0, 3.0 } }, cells["C1:F1"].Value);
 	}
+
+	[Fact]
+	public void RulesAndValidationsKeepTheCellsBeforeADeletedBand()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B40:D40"].FormatConditions.Add(FormatConditionType.Expression, FormatConditionOperator.Between, "=$A$40>0", null);
+		cells["B5:D5"].Validation.Add(ValidationType.WholeNumber, ValidationAlertStyle.Stop, ValidationOperator.Between, "1", "10");
+		cells["C:C"].EntireColumn.Delete();
+		Assert.Equal("$B$40:$C$40", cells["B40"].FormatConditions[0].AppliesTo.Address);
+		Assert.Equal(new[] { true, true, false }, new[] { cells["B5"].HasValidation, cells["C5"].HasValidation, cells["D5"].HasValidation });
+		cells["E5:E9"].FormatConditions.Add(FormatConditionType.CellValue, FormatConditionOperator.Greater, "=10", null);
+		cells["G5:G8"].Validation.Add(ValidationType.WholeNumber, ValidationAlertStyle.Stop, ValidationOperator.Between, "1", "10");
+		cells["6:7"].Delete();
+		Assert.Equal("$E$5:$E$7", cells["E5"].FormatConditions[0].AppliesTo.Address);
+		Assert.Equal(new[] { true, true, false }, new[] { cells["G5"].HasValidation, cells["G6"].HasValidation, cells["G7"].HasValidation });
+	}
 }
