@@ -718,7 +718,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// Sets the column's criteria from the public filter call (IRange.AutoFilter / IFilter):
 			/// criteria1 and criteria2 as the operator reads them, the button shown unless
 			/// visibleDropDown is false. Joined from the V2 copy (bh_.cs 査(object, op, object,
-			/// bool)); And, Or and Custom with no text criterion set no criteria.
+			/// bool)); And, Or and Custom with no text or number criterion set no criteria.
 			/// </summary>
 			internal void 뽔(object criteria1, SpreadsheetGear.AutoFilterOperator filterOperator, object criteria2, bool visibleDropDown)
 			{
@@ -748,8 +748,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				case SpreadsheetGear.AutoFilterOperator.Or:
 				case SpreadsheetGear.AutoFilterOperator.Custom:
 				{
-					string text1 = criteria1 as string;
-					string text2 = criteria2 as string;
+					string text1 = CriterionText(criteria1);
+					string text2 = CriterionText(criteria2);
 					if (text1 != null || text2 != null)
 					{
 						criteria = new CustomFilter(this, filterOperator, text1, text2);
@@ -805,6 +805,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					throw new InvalidOperationException();
 				}
 				CompleteCriteria();
+			}
+
+			/// <summary>
+			/// The text of a criterion of the filter call: a string as it is, a number as the set's
+			/// culture writes it (the criterion reads its text by that culture), anything else none.
+			/// </summary>
+			private string CriterionText(object criterion)
+			{
+				IConvertible number = criterion as IConvertible;
+				if (number != null && number.GetTypeCode() >= TypeCode.SByte && number.GetTypeCode() <= TypeCode.Decimal)
+				{
+					return number.ToString(owner.owner.ckb.GetLocale().윛());
+				}
+				return criterion as string;
 			}
 
 			/// <summary>

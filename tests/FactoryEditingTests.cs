@@ -276,4 +276,27 @@ public class FactoryEditingTests
 		Assert.Equal("$E$5:$E$7", cells["E5"].FormatConditions[0].AppliesTo.Address);
 		Assert.Equal(new[] { true, true, false }, new[] { cells["G5"].HasValidation, cells["G6"].HasValidation, cells["G7"].HasValidation });
 	}
+
+	[Fact]
+	public void ANumberAsAnAutoFilterValueKeepsTheRowsHoldingIt()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["A1"].Value = "Name";
+		cells["B1"].Value = "Qty";
+		double[] values = { 5, 8, 12, 8 };
+		for (int i = 0; i < values.Length; i++)
+		{
+			cells[i + 1, 0].Value = "Item" + i;
+			cells[i + 1, 1].Value = values[i];
+		}
+		foreach (object criterion in new object[] { 8.0, 8 })
+		{
+			sheet.AutoFilterMode = false;
+			cells["A1:B5"].AutoFilter(1, criterion, AutoFilterOperator.And, null, true);
+			Assert.True(sheet.AutoFilter.Filters[1].On);
+			for (int i = 0; i < values.Length; i++)
+				Assert.Equal(values[i] != 8, cells[i + 1, 0].EntireRow.Hidden);
+		}
+	}
 }
