@@ -260,4 +260,43 @@ public class FactoryEditingTests
 		Assert.Equal("0.0", cells["A4"].NumberFormat);
 		Assert.Equal(new object[,] { { 1.0, 1.0, 2.0, 3.0 } }, cells["C1:F1"].Value);
 	}
+
+	[Fact]
+	public void RulesAndValidationsKeepTheCellsBeforeADeletedBand()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B40:D40"].FormatConditions.Add(FormatConditionType.Expression, FormatConditionOperator.Between, "=$A$40>0", null);
+		cells["B5:D5"].Validation.Add(ValidationType.WholeNumber, ValidationAlertStyle.Stop, ValidationOperator.Between, "1", "10");
+		cells["C:C"].EntireColumn.Delete();
+		Assert.Equal("$B$40:$C$40", cells["B40"].FormatConditions[0].AppliesTo.Address);
+		Assert.Equal(new[] { true, true, false }, new[] { cells["B5"].HasValidation, cells["C5"].HasValidation, cells["D5"].HasValidation });
+		cells["E5:E9"].FormatConditions.Add(FormatConditionType.CellValue, FormatConditionOperator.Greater, "=10", null);
+		cells["G5:G8"].Validation.Add(ValidationType.WholeNumber, ValidationAlertStyle.Stop, ValidationOperator.Between, "1", "10");
+		cells["6:7"].Delete();
+		Assert.Equal("$E$5:$E$7", cells["E5"].FormatConditions[0].AppliesTo.Address);
+		Assert.Equal(new[] { true, true, false }, new[] { cells["G5"].HasValidation, cells["G6"].HasValidation, cells["G7"].HasValidation });
+	}
+
+	[Fact]
+	public void ANumberAsAnAutoFilterValueKeepsTheRowsHoldingIt()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["A1"].Value = "Name";
+		cells["B1"].Value = "Qty";
+		double[] values = { 5, 8, 12, 8 };
+		for (int i = 0; i < values.Length; i++)
+		{
+			cells[i + 1, 0].Value = "Item" + i;
+			cells[i + 1, 1].Value = values[i];
+		}
+		foreach (object criterion in new object[] { 8.0, 8 })
+		{
+			sheet.AutoFilterMode = false;
+			cells["A1:B5"].AutoFilter(1, criterion, AutoFilterOperator.And, null, true);
+			Assert.True(sheet.AutoFilter.Filters[1].On);
+			for (int i = 0; i < values.Length; i++)
+				Assert.Equal(values[i] != 8, cells[i + 1, 0].EntireRow.Hidden);
+		}
+	}
 }
