@@ -623,7 +623,9 @@ internal partial class 壔
 	/// <summary>
 	/// A function over the numbers of some of its arguments, each kept in order on the state's
 	/// evaluation stack (Collect pushes one argument's numbers and gives their count; text,
-	/// logicals and empty cells of references are left out); Calc takes them off again.
+	/// logicals and empty cells of references are left out); the item form takes them off again.
+	/// The arguments stand in slots (Formula2.CalcFromArguments): the collected ones whole
+	/// (SupportsOperator), the others spread over in an array context.
 	/// </summary>
 	internal abstract class SampleFunction : 櫅
 	{
@@ -638,28 +640,46 @@ internal partial class 壔
 			state.Stats.EvaluateCount++;
 		}
 
-		/// <summary>Pushes the argument's numbers and gives their count; the caller's counters stay as they were.</summary>
-		protected int Collect(ref CalcEngine.CalcContext state, Formula2 argument)
+		/// <summary>Pushes the numbers of the argument's value (its slot) and gives their count; the caller's counters stay as they were.</summary>
+		protected int Collect(ref CalcEngine.CalcContext state, 凇 argument)
 		{
 			StatsContext stats = state.Stats;
 			Formula2 previousFunction = stats.CurrentFunction;
 			int previousCount = stats.EvaluateCount;
 			stats.CurrentFunction = this;
 			stats.EvaluateCount = 0;
-			argument.CollectValues(ref state);
+			CollectValue(ref state, argument);
 			int count = stats.EvaluateCount;
 			stats.CurrentFunction = previousFunction;
 			stats.EvaluateCount = previousCount;
 			return count;
 		}
 
-		/// <summary>The result from the numbers pushed since start (the evaluation stack); an error goes to the state.</summary>
-		protected abstract double Compute(ref CalcEngine.CalcContext state, double[] values, int start);
+		/// <summary>The result from the arguments' slots from index on, the numbers pushed since start (the evaluation stack); an error goes to the state.</summary>
+		protected abstract double Compute(ref CalcEngine.CalcContext state, int index, int start);
+
+		/// <summary>The first argument's numbers are taken whole.</summary>
+		internal override bool SupportsOperator(int index)
+		{
+			return index == 0;
+		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: spread over an array of an argument taken as one value (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		/// <summary>The item form: the function from the arguments' slots from index on.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		{
 			int start = state.Stats.Evaluations();
-			double result = Compute(ref state, state.Stats.EvaluationStack(), start);
+			double result = Compute(ref state, index, start);
 			state.Stats.SetEvaluations(start);
 			if (state.HasError)
 			{
@@ -701,11 +721,11 @@ internal partial class 壔
 		{
 		}
 
-		protected override double Compute(ref CalcEngine.CalcContext state, double[] values, int start)
+		protected override double Compute(ref CalcEngine.CalcContext state, int index, int start)
 		{
-			int count = Collect(ref state, dji[0]);
-			double pick = dji[1].EvaluateNumber(ref state);
-			values = state.Stats.EvaluationStack();
+			int count = Collect(ref state, state.SegmentArray[index]);
+			double pick = state.SegmentArray[index + 1].ToNumber(ref state);
+			double[] values = state.Stats.EvaluationStack();
 			if (state.HasError)
 			{
 				return 0.0;
@@ -766,12 +786,12 @@ internal partial class 壔
 		{
 		}
 
-		protected override double Compute(ref CalcEngine.CalcContext state, double[] values, int start)
+		protected override double Compute(ref CalcEngine.CalcContext state, int index, int start)
 		{
-			int count = Collect(ref state, dji[0]);
-			double financeRate = dji[1].EvaluateNumber(ref state);
-			double reinvestRate = dji[2].EvaluateNumber(ref state);
-			values = state.Stats.EvaluationStack();
+			int count = Collect(ref state, state.SegmentArray[index]);
+			double financeRate = state.SegmentArray[index + 1].ToNumber(ref state);
+			double reinvestRate = state.SegmentArray[index + 2].ToNumber(ref state);
+			double[] values = state.Stats.EvaluationStack();
 			if (state.HasError)
 			{
 				return 0.0;
@@ -811,12 +831,12 @@ internal partial class 壔
 		{
 		}
 
-		protected override double Compute(ref CalcEngine.CalcContext state, double[] values, int start)
+		protected override double Compute(ref CalcEngine.CalcContext state, int index, int start)
 		{
-			int count = Collect(ref state, dji[0]);
-			double x = dji[1].EvaluateNumber(ref state);
-			double sigma = dji.Length > 2 ? dji[2].EvaluateNumber(ref state) : 0.0;
-			values = state.Stats.EvaluationStack();
+			int count = Collect(ref state, state.SegmentArray[index]);
+			double x = state.SegmentArray[index + 1].ToNumber(ref state);
+			double sigma = dji.Length > 2 ? state.SegmentArray[index + 2].ToNumber(ref state) : 0.0;
+			double[] values = state.Stats.EvaluationStack();
 			if (state.HasError)
 			{
 				return 0.0;
@@ -851,11 +871,17 @@ internal partial class 壔
 		{
 		}
 
-		protected override double Compute(ref CalcEngine.CalcContext state, double[] values, int start)
+		/// <summary>Both arguments' numbers are taken whole.</summary>
+		internal override bool SupportsOperator(int index)
 		{
-			int count1 = Collect(ref state, dji[0]);
-			int count2 = Collect(ref state, dji[1]);
-			values = state.Stats.EvaluationStack();
+			return true;
+		}
+
+		protected override double Compute(ref CalcEngine.CalcContext state, int index, int start)
+		{
+			int count1 = Collect(ref state, state.SegmentArray[index]);
+			int count2 = Collect(ref state, state.SegmentArray[index + 1]);
+			double[] values = state.Stats.EvaluationStack();
 			if (state.HasError)
 			{
 				return 0.0;

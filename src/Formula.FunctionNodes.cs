@@ -161,6 +161,16 @@ internal partial class 壔
 			{
 				Calc(ref state, value);
 			}
+			CollectValue(ref state, value);
+			state.PopSlot();
+		}
+
+		/// <summary>
+		/// Hands an evaluated value to the function that collects values, as CollectValues hands
+		/// the node's (a function's item form collects an argument's slot so).
+		/// </summary>
+		internal static void CollectValue(ref CalcEngine.CalcContext state, 凇 value)
+		{
 			Formula2 function = state.Stats.CurrentFunction;
 			switch (value.GetKind())
 			{
@@ -192,7 +202,6 @@ internal partial class 壔
 				function.PostProcess(ref state);
 				break;
 			}
-			state.PopSlot();
 		}
 
 		/// <summary>
@@ -441,6 +450,9 @@ internal partial class 壔
 		/// of its own, taken as one value (Calc); as the array form (asArray) through EvaluateIntoSlot,
 		/// an error of one kept there as its value as an array's items are (IFERROR takes them), and
 		/// spread over an array argument; then CalcFromSlots (the array forms of INT, CEILING and others).
+		/// An argument the function takes whole (SupportsOperator: LARGE's numbers, COUNTIF's range,
+		/// MATCH's array) is evaluated for an array (CalcArray, as those functions read it), never
+		/// spread over (UpdateJumpOperators hands it whole to each place), and its error is the result.
 		/// </summary>
 		internal void CalcFromArguments(ref CalcEngine.CalcContext state, bool asArray, 凇 target)
 		{
@@ -448,16 +460,23 @@ internal partial class 壔
 			bool spread = false;
 			for (int i = 0; i < ChildCount(); i++)
 			{
-				if (asArray)
+				bool whole = SupportsOperator(i);
+				bool keepError = asArray && !whole && !state.HasError;
+				if (asArray && !whole)
 				{
 					spread |= EvaluateIntoSlot(ref state, 妉(i));
+				}
+				else if (whole)
+				{
+					state.PushSlot();
+					妉(i).CalcArray(ref state, state.ActiveSegment);
 				}
 				else
 				{
 					state.PushSlot();
 					妉(i).Calc(ref state, state.ActiveSegment);
 				}
-				if (asArray && state.HasError)
+				if (keepError && state.HasError)
 				{
 					state.ActiveSegment.SetErrorFrom(ref state);
 					state.ResetStatus();

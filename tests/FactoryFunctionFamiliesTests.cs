@@ -347,4 +347,24 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(2.0, cells["B1"].Value);
 		Assert.Equal(1.0, cells["C3"].Value);
 	}
+
+	// A function that takes a range whole and one value is spread over an array of that value, the range staying whole.
+	[Fact]
+	public void ARangeFunctionIsSpreadOverAnArrayOfItsOneValue()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		string[] names = { "apple", "banana", "cherry" };
+		for (int i = 0; i < 3; i++)
+		{
+			cells[i, 0].Value = names[i];
+			cells[i, 1].Value = i + 1;
+		}
+		string[] formulas = { "=SUMPRODUCT(LARGE(B1:B3,{1,2}))", "=SUMPRODUCT(SMALL(B1:B3,{1,2}))", "=SUMPRODUCT(PERCENTILE(B1:B3,{0,1}))", "=SUMPRODUCT(QUARTILE(B1:B3,{0,4}))" };
+		double[] expected = { 5, 3, 4, 4 };
+		for (int i = 0; i < formulas.Length; i++)
+		{
+			cells[i, 3].Formula = formulas[i];
+			Assert.Equal(expected[i], cells[i, 3].Value);
+		}
+	}
 }
