@@ -393,9 +393,10 @@ internal partial class 壔
 				this.Process(ref A_0, value, A_0.SegmentArray[A_0.SegmentIndex + 1], value);
 			}
 		}
+		/// <summary>The array of numbers is taken whole; k is spread over (UpdateJumpOperators).</summary>
 		internal override bool SupportsOperator(int A_0)
 		{
-			return A_0 == 1;
+			return A_0 == 0;
 		}
 		/// <summary>
 		/// CalcArray's path (no build holds it; written from its caller, as TStatisticFunction's

@@ -451,9 +451,10 @@ internal partial class 壔
 				this.Process(ref A_0, (壔.匬)A_0.ActiveSegment, A_0.ActiveSegment, A_0.SegmentArray[A_0.SegmentIndex + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_0.SegmentIndex + 2] : null);
 			}
 		}
+		/// <summary>The array of numbers is taken whole; x and the significance are spread over (UpdateJumpOperators).</summary>
 		internal override bool SupportsOperator(int A_0)
 		{
-			return A_0 > 0;
+			return A_0 == 0;
 		}
 		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{

@@ -359,8 +359,9 @@ public class FactoryFunctionFamiliesTests
 			cells[i, 0].Value = names[i];
 			cells[i, 1].Value = i + 1;
 		}
-		string[] formulas = { "=SUMPRODUCT(LARGE(B1:B3,{1,2}))", "=SUMPRODUCT(SMALL(B1:B3,{1,2}))", "=SUMPRODUCT(PERCENTILE(B1:B3,{0,1}))", "=SUMPRODUCT(QUARTILE(B1:B3,{0,4}))" };
-		double[] expected = { 5, 3, 4, 4 };
+		string[] formulas = { "=SUMPRODUCT(LARGE(B1:B3,{1,2}))", "=SUMPRODUCT(SMALL(B1:B3,{1,2}))", "=SUMPRODUCT(PERCENTILE(B1:B3,{0,1}))", "=SUMPRODUCT(QUARTILE(B1:B3,{0,4}))",
+			"=SUMPRODUCT(PERCENTRANK(B1:B3,{1,3}))", "=SUMPRODUCT(QUARTILE.EXC(B1:B3,{1,3}))" };
+		double[] expected = { 5, 3, 4, 4, 1, 4 };
 		for (int i = 0; i < formulas.Length; i++)
 		{
 			cells[i, 3].Formula = formulas[i];
