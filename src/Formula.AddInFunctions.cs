@@ -153,7 +153,8 @@ internal partial class 壔
 			case CalcEngine.ATFuncNum.COUNTIFS:
 			case CalcEngine.ATFuncNum.AVERAGEIF:
 			case CalcEngine.ATFuncNum.AVERAGEIFS:
-				Aggregate(ref state, result);
+				// As COUNTIF's: a criterion's error is kept as the value compared with, an array of criteria spread over.
+				CalcFromArguments(ref state, true, result);
 				break;
 			case CalcEngine.ATFuncNum.GCD:
 			case CalcEngine.ATFuncNum.LCM:
@@ -556,10 +557,26 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		/// <summary>IFERROR on one place's items: the value, or the value if error where the value is an error.</summary>
+		/// <summary>IFERROR on one place's items: the value, or the value if error where the value is an error; SUMIFS and its kin on one place's criteria.</summary>
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
+			if (function != CalcEngine.ATFuncNum.IFERROR)
+			{
+				Aggregate(ref state, index, result);
+				return;
+			}
 			state.SegmentArray[state.SegmentArray[index].IsError() ? index + 1 : index].CopyTo(ref state, result);
+		}
+
+		/// <summary>SUMIFS, COUNTIFS, AVERAGEIF and AVERAGEIFS take their ranges whole (their criteria are spread over); the other functions none.</summary>
+		internal override bool SupportsOperator(int index)
+		{
+			if (function != CalcEngine.ATFuncNum.SUMIFS && function != CalcEngine.ATFuncNum.COUNTIFS && function != CalcEngine.ATFuncNum.AVERAGEIF && function != CalcEngine.ATFuncNum.AVERAGEIFS)
+			{
+				return false;
+			}
+			int first = function == CalcEngine.ATFuncNum.COUNTIFS || function == CalcEngine.ATFuncNum.AVERAGEIF ? 0 : 1;
+			return (index - first) % 2 != 1;
 		}
 
 		/// <summary>
@@ -569,25 +586,21 @@ internal partial class 壔
 		/// takes it, ConditionalAggregateFunction.Criterion) are counted, or the numbers at those
 		/// places of the sum or average range are summed or averaged (no number to average is
 		/// #DIV/0!). Ranges of another size than the first are #VALUE!; an error summed is the result.
+		/// The arguments stand in the slots from index on.
 		/// </summary>
-		private void Aggregate(ref CalcEngine.CalcContext state, 凇 result)
+		private void Aggregate(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
 			bool averageIf = function == CalcEngine.ATFuncNum.AVERAGEIF;
 			int first = function == CalcEngine.ATFuncNum.COUNTIFS || averageIf ? 0 : 1;
 			int pairs = averageIf ? 1 : (dji.Length - first) / 2;
-			int slots = pairs * 2 + 2;
 			凇[] ranges = new 凇[pairs];
 			ConditionalAggregateFunction.Criterion[] tests = new ConditionalAggregateFunction.Criterion[pairs];
 			int rows = 1;
 			int columns = 1;
 			for (int i = 0; i < pairs; i++)
 			{
-				state.PushSlot();
-				ranges[i] = state.ActiveSegment;
-				dji[first + i * 2].CalcArray(ref state, ranges[i]);
-				state.PushSlot();
-				凇 criterion = state.ActiveSegment;
-				dji[first + i * 2 + 1].Calc(ref state, criterion);
+				ranges[i] = state.SegmentArray[index + first + i * 2];
+				凇 criterion = state.SegmentArray[index + first + i * 2 + 1];
 				criterion.쟐(ref state);
 				if (criterion.IsError())
 				{
@@ -608,12 +621,10 @@ internal partial class 壔
 					state.Error = ValueError.Value;
 				}
 			}
-			state.PushSlot();
 			凇 values = null;
 			if (function != CalcEngine.ATFuncNum.COUNTIFS && (!averageIf || dji.Length > 2))
 			{
-				values = state.ActiveSegment;
-				dji[averageIf ? 2 : 0].CalcArray(ref state, values);
+				values = state.SegmentArray[index + (averageIf ? 2 : 0)];
 				int valueRows = 1;
 				int valueColumns = 1;
 				values.뽔(ref valueRows, ref valueColumns);
@@ -688,9 +699,10 @@ internal partial class 壔
 					}
 				}
 			}
-			state.PopSlots(slots);
+			state.PopSlot();
 			if (state.HasError)
 			{
+				result.SetErrorFrom(ref state);
 				return;
 			}
 			if (function == CalcEngine.ATFuncNum.COUNTIFS)
@@ -703,7 +715,7 @@ internal partial class 壔
 			}
 			else if (numbers == 0)
 			{
-				state.Error = ValueError.Div0;
+				result.SetError(ref state, ValueError.Div0);
 			}
 			else
 			{

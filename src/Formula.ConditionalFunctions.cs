@@ -9,7 +9,8 @@ internal partial class 壔
 	/// "=", "&lt;&gt;", "&lt;", "&lt;=", "&gt;" or "&gt;=": what follows compares as a number when it
 	/// reads as one, as a logical for TRUE and FALSE, as an error for an error's text, else as text
 	/// (ignoring case; '*' and '?' are wildcards for = and &lt;&gt;). An empty criterion with "=" or
-	/// none matches empty cells. An error in a summed cell is the result.
+	/// none matches empty cells. An error in a summed cell is the result. The ranges are taken
+	/// whole; the function is spread over an array of criteria.
 	/// </summary>
 	internal sealed class ConditionalAggregateFunction : 櫅
 	{
@@ -18,38 +19,44 @@ internal partial class 壔
 		{
 		}
 
+		internal override bool SupportsOperator(int index)
+		{
+			return index != 1;
+		}
+
+		/// <summary>
+		/// The arguments in slots as for the array form: a criterion's error is kept there as the value
+		/// the cells compare with, and an array of criteria is spread over (CalcFromStack for each place's criterion).
+		/// </summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			state.PushSlot();
-			凇 range = state.ActiveSegment;
-			dji[0].CalcArray(ref state, range);
-			state.PushSlot();
-			凇 criterion = state.ActiveSegment;
-			dji[1].Calc(ref state, criterion);
+			CalcFromArguments(ref state, true, result);
+		}
+
+		/// <summary>The item form: the range, the criterion and the sum range in the slots from index on.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			凇 range = state.SegmentArray[index];
+			凇 criterion = state.SegmentArray[index + 1];
 			criterion.쟐(ref state);
 			if (criterion.IsError())
 			{
 				// An error criterion is a value the cells compare with, not the result.
 				state.ResetStatus();
 			}
-			state.PushSlot();
-			凇 sumRange = state.ActiveSegment;
+			凇 sumRange = range;
 			bool summing = 蓩() == 345;
 			int rows = 1;
 			int columns = 1;
 			range.뽔(ref rows, ref columns);
 			if (summing && ChildCount() > 2)
 			{
-				dji[2].CalcArray(ref state, sumRange);
+				sumRange = state.SegmentArray[index + 2];
 				if (sumRange.IsReference())
 				{
 					GridRect area = new GridRect(sumRange.drf, sumRange.drb, sumRange.drf + rows - 1, sumRange.drb + columns - 1);
 					sumRange.SetReference(sumRange.퉫(), ref area);
 				}
-			}
-			else
-			{
-				sumRange = range;
 			}
 			state.PushSlot();
 			凇 item = state.ActiveSegment;
@@ -101,7 +108,7 @@ internal partial class 壔
 					}
 				}
 			}
-			state.PopSlots(4);
+			state.PopSlot();
 			if (!state.IsSuccess())
 			{
 				result.SetErrorFrom(ref state);
