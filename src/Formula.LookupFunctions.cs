@@ -3,6 +3,7 @@ internal partial class 壔
 	/// <summary>
 	/// MATCH(value, array[, type]) (64): the one-based position of value in a one-row or
 	/// one-column array or reference, by CalcContext.Match (type 0 exact, 1 the default, -1).
+	/// The array is taken whole; in an array context the function is spread over an array of values.
 	/// </summary>
 	internal sealed class MatchFunction : 櫅
 	{
@@ -11,15 +12,27 @@ internal partial class 壔
 		{
 		}
 
+		internal override bool SupportsOperator(int index)
+		{
+			return index == 1;
+		}
+
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			dji[0].Calc(ref state, result);
-			state.PushSlot();
-			凇 array = state.ActiveSegment;
-			dji[1].CalcArray(ref state, array);
-			int matchType = ChildCount() > 2 ? state.TruncateToInt(dji[2].EvaluateNumber(ref state)) : 1;
-			int position = LookupFunctions.Find(ref state, result, array, System.Math.Sign(matchType), 64);
-			state.PopSlot();
+			CalcFromArguments(ref state, false, result);
+		}
+
+		/// <summary>The array form: spread over an array of values (CalcFromStack for each place's value).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		/// <summary>The item form: the value, the array and the type in the slots from index on.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			int matchType = ChildCount() > 2 ? state.TruncateToInt(state.SegmentArray[index + 2].ToNumber(ref state)) : 1;
+			int position = LookupFunctions.Find(ref state, state.SegmentArray[index], state.SegmentArray[index + 1], System.Math.Sign(matchType), 64);
 			if (position < 0)
 			{
 				result.SetErrorFrom(ref state);

@@ -368,5 +368,7 @@ public class FactoryFunctionFamiliesTests
 			cells[i, 3].Formula = formulas[i];
 			Assert.Equal(expected[i], cells[i, 3].Value);
 		}
+		cells["E1"].FormulaArray = "=SUM(--ISNUMBER(MATCH(A1:A3,{\"apple\",\"cherry\"},0)))";
+		Assert.Equal(2.0, cells["E1"].Value);
 	}
 }
