@@ -430,7 +430,7 @@ internal abstract class 龍 : DataLabelFormat.IDataLabelOptions
                 case "overlay":
                     // The XML flag means the title overlays the plot area, which is the inverse of
                     // being included in layout.
-                    Label.윛().IsOverlay = !Element.ReadBool();
+                    Label.윛().OverlayFlag = !Element.ReadBool();
                     return;
                 case "spPr":
                     Label.쵸().ReadShapeProperties(Element);

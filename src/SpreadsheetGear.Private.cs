@@ -699,7 +699,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
           break;
         case "overlay":
           // The XML overlay flag is the inverse of IncludeInLayout.
-          this.GetLayout().IsOverlay = !A_0.ReadFlag();
+          this.GetLayout().OverlayFlag = !A_0.ReadFlag();
           break;
         default:
           ((XmlPartReader) A_0).SkipIgnorable();

@@ -389,6 +389,34 @@ public class FactoryShapesSaveTests
 		}
 	}
 
+	[Fact]
+	public void AProtectedSheetWithAChartOpensFromAPackage()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = 1.0;
+		sheet.Cells["A2"].Value = 2.0;
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:A2"], RowCol.Columns);
+		chart.HasTitle = true;
+		chart.ChartTitle.Text = "Sales";
+		sheet.Protect("pw");
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			// The legend and the title each carry an overlay flag, read while the sheet is protected.
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			IWorksheet opened = Factory.GetWorkbook(path).Worksheets[0];
+			Assert.True(opened.ProtectContents);
+			IChart read = opened.Shapes[0].Chart;
+			Assert.Equal("Sales", read.ChartTitle.Text);
+			Assert.True(read.HasLegend);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
 	private static void AssertShape(IShape shape, ShapeType type, double left, double top, double width, double height)
 	{
 		Assert.Equal(type, shape.Type);
