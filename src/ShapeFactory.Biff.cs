@@ -33,4 +33,25 @@ internal partial class ShapeFactory
 			this.defaultRecord.Write(writer);
 		writer.EndContainer();
 	}
+
+	/// <summary>
+	/// The Dgg record of a binary workbook's drawing group, as WriteDrawingGroup writes it: the
+	/// highest shape id and the id blocks (a drawing id and a count each) are set up again, so ids
+	/// are handed out after the sheets' shapes; the shape and drawing counts are left to the
+	/// sheets' drawings, which count their shapes as they are read.
+	/// </summary>
+	internal void ReadDrawingGroupIds(DrawingRecords.DrawingStream reader)
+	{
+		this.maxShapeId = reader.ReadInt32();
+		int blockCount = reader.ReadInt32() - 1;
+		reader.SkipBytes(8);
+		this.idBlocks = new ShapeFactory.IdBlock[blockCount];
+		for (int index = 0; index < blockCount; ++index)
+		{
+			int drawingId = reader.ReadInt32();
+			int count = reader.ReadInt32();
+			if (drawingId != 0)
+				this.idBlocks[index] = new ShapeFactory.IdBlock(drawingId, count);
+		}
+	}
 }

@@ -272,8 +272,9 @@ internal partial class 坪
 
 	/// <summary>
 	/// The MsoDrawingGroup record (the drawing group container; MsoDrawingGroup records that follow
-	/// continue it): each BSE of its blip store is read into the binary shape factory's blip store
-	/// and the stream's blip list, which the sheets' picture properties index.
+	/// continue it): its Dgg record sets up the binary shape factory's shape ids, and each BSE of
+	/// its blip store is read into the factory's blip store and the stream's blip list, which the
+	/// sheets' picture properties index.
 	/// </summary>
 	private void ReadBiffDrawingGroup(BiffRecordStream reader)
 	{
@@ -290,6 +291,9 @@ internal partial class 坪
 				break;
 			case DrawingRecords.RecordType.Bse:
 				ShapeFactory.Blip.BlipCollection.SectionSerializer.쀉(blips, drawing);
+				break;
+			case DrawingRecords.RecordType.Dgg:
+				뽔(WorkbookFormat.Biff, true).ReadDrawingGroupIds(drawing);
 				break;
 			default:
 				drawing.SkipBytes(drawing.RecordLength);
