@@ -50,7 +50,7 @@ partial class Worksheet
                 /// <summary>The kind of area operation that applying the criteria runs as.</summary>
                 internal virtual RuleComparer.AreaOperation ᾏ() { return RuleComparer.AreaOperation.뽔; }
 
-                /// <summary>Writes the criteria into the AutoFilter record; only custom criteria put any there.</summary>
+                /// <summary>Writes the criteria into the AutoFilter record; only custom, top 10 and value-list criteria put any there.</summary>
                 internal virtual void bmg(BiffRecordStream writer) { }
 
                 /// <summary>Writes the criteria part of the AutoFilter12 record.</summary>

@@ -128,6 +128,39 @@ partial class Worksheet
                     return Count() > 2 || dates != null && dates.Count != 0;
                 }
 
+                /// <summary>
+                /// The AutoFilter record's part, as ReadAutoFilter reads a value list back: up to two
+                /// entries (the values, then the blank entry as an empty text) as equal criteria joined
+                /// with Or, then their strings; more entries or date groups leave both criteria empty.
+                /// </summary>
+                internal override void bmg(BiffRecordStream writer)
+                {
+                    int count = 횩() ? 0 : Count();
+                    int flags = count == 2 ? 1 : 0;
+                    int position = writer.CurrentRecordLength();
+                    ((BiffStreamBase)writer).WriteZeros(2);
+                    for (int i = 0; i < count; i++)
+                    {
+                        if (AutoFilterColumn.WriteCriterion(writer, Entry(i), CriteriaOperator.쀉, false))
+                            flags |= 4 << i;
+                    }
+                    ((BiffStreamBase)writer)[position] = (byte)flags;
+                    for (int i = count; i < 2; i++)
+                        ((BiffStreamBase)writer).WriteZeros(10);
+                    for (int i = 0; i < count; i++)
+                        AutoFilterColumn.WriteCriterionString(writer, Entry(i));
+                }
+
+                /// <summary>The value at index, or past the values the blank entry as an empty text.</summary>
+                private 壔.匬 Entry(int index)
+                {
+                    if (values != null && index < values.Count)
+                        return values[index];
+                    壔.匬 blank = new 壔.匬(false);
+                    blank.SetEmptyText();
+                    return blank;
+                }
+
                 internal override void bmh(XmlPartWriter writer)
                 {
                     writer.WriteStartElement("filters");
