@@ -521,6 +521,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public bool Hidden {
 			get {
 				CheckAccess ();
+				if (Kind ==0 &&(IsEntireColumns ||IsEntireRows ))
+					return (IsEntireColumns ?EntireColumn :EntireRow ).Hidden ;
 				if ((Kind &RangeKind .Columns )!=0 )
 					return worksheet .IsColumnHidden (area .MinColumn );
 				else if ((Kind &RangeKind .Rows )!=0 )
@@ -528,10 +530,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				else
 					throw new InvalidOperationException (this .GetLocale ().흞 );
 			}
-			// Rows are hidden for a range of row kind, otherwise columns. Each area span is
-			// applied in one call.
+			// Rows are hidden for a range of row kind, otherwise columns; an address of whole
+			// columns or whole rows ("B:B", "2:2") is taken as its entire columns or rows. Each
+			// area span is applied in one call.
 			set {
 				CheckAccess ();
+				if (Kind ==0 &&(IsEntireColumns ||IsEntireRows )) {
+					(IsEntireColumns ?EntireColumn :EntireRow ).Hidden =value ;
+					return ;
+				}
 				EnsureEntireRowsOrColumns ();
 				bool columns =IsColumnRange ();
 				// Bit 4 marks rows and bit 2 marks columns in the flags passed to the worksheet.

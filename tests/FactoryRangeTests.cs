@@ -66,6 +66,19 @@ public class FactoryRangeTests
 	}
 
 	[Fact]
+	public void AnAddressOfWholeRowsOrColumnsHidesThem()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["2:2"].Hidden = true;
+		cells["B:B"].Hidden = true;
+		Assert.True(cells["A2"].EntireRow.Hidden);
+		Assert.True(cells["B1"].EntireColumn.Hidden);
+		Assert.True(cells["2:2"].Hidden);
+		Assert.False(cells["3:3"].Hidden);
+		Assert.Throws<InvalidOperationException>(() => cells["A2"].Hidden = true);
+	}
+
+	[Fact]
 	public void ATextTypedWithALeadingApostropheShowsItInItsEntry()
 	{
 		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
