@@ -33,7 +33,7 @@ internal partial class 壔
 		쭙 = 0x10000,
 		/// <summary>
 		/// The flags a node takes from its children (Formula2's constructor, V3 꺫): the bits that
-		/// Formula2.IsVolatile tests but 쀉, which every parenthesis carries, so =RAND()+A1 is
+		/// Formula2.IsVolatile tests but 쀉, a node's own (a folded argument's), so =RAND()+A1 is
 		/// volatile as =RAND() is.
 		/// </summary>
 		쳃 = 삾 | 셳 | 쪤

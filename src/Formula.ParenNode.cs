@@ -5,14 +5,15 @@ internal partial class 壔
 	/// <summary>
 	/// A node over one inner formula (parentheses 㵆, the single-value wrapper 弱, a text argument
 	/// taken as a number): the one child, a copy that wraps the inner formula's copy (Wrap), and
-	/// the binding that goes on to the inner formula.
+	/// the binding that goes on to the inner formula. It has no flag of its own, only those it
+	/// takes from the inner formula, so =(A1+1) is not volatile and =(RAND()) is.
 	/// </summary>
 	internal abstract class InnerNode : Formula2
 	{
 		protected Formula2 inner;
 
 		protected InnerNode(儍.쀉 code, Formula2 inner)
-			: base(code, NodeFlags.쀉, inner.GetFlags(), 1)
+			: base(code, 0, inner.GetFlags(), 1)
 		{
 			this.inner = inner;
 		}

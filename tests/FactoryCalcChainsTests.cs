@@ -295,6 +295,25 @@ public class FactoryCalcChainsTests
 	}
 
 	[Fact]
+	public void AFormulaInParenthesesIsNotVolatile()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		workbook.WorkbookSet.Add(new Tick());
+		IRange cells = workbook.Worksheets[0].Cells;
+		cells["A1"].Value = 1;
+		cells["B1"].Formula = "=(TICK()+0*A1)";
+		cells["C1"].Formula = "=(A1+1)";
+		cells["D1"].Formula = "=(RAND())";
+		object first = cells["B1"].Value;
+		workbook.WorkbookSet.Calculate();
+		Assert.Equal(first, cells["B1"].Value);
+		Assert.False(cells["C1"].IsVolatileOrCircularFormula);
+		Assert.True(cells["D1"].IsVolatileOrCircularFormula);
+		cells["A1"].Value = 2;
+		Assert.Equal(3.0, cells["C1"].Value);
+	}
+
+	[Fact]
 	public void ANameOverAnotherSheetsCellFollowsAnInsertOrDeleteBeforeItsFormulaIsRead()
 	{
 		IWorkbook workbook = Signed.NewWorkbook();
