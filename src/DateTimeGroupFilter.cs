@@ -151,6 +151,43 @@ partial class Worksheet
                         AutoFilterColumn.WriteCriterionString(writer, Entry(i));
                 }
 
+                /// <summary>
+                /// The AutoFilter12 record's part where the AutoFilter record cannot hold the list (횩),
+                /// as ReadAutoFilter12 reads a value list back: the counts of entries and date groups,
+                /// then each entry (as bmg gives them) and each date group in a continue record of its own.
+                /// </summary>
+                internal override void bmi(BiffRecordStream writer)
+                {
+                    int count = Count();
+                    int dateCount = dates != null ? dates.Count : 0;
+                    writer.WriteInt32(0);
+                    writer.WriteInt32(0);
+                    writer.WriteInt32(count);
+                    writer.WriteInt32(dateCount);
+                    writer.WriteInt16(8);
+                    writer.WriteInt32(0);
+                    ((BiffStreamBase)writer).WriteUInt32(uint.MaxValue);
+                    ((BiffStreamBase)writer).WriteZeros(16);
+                    for (int i = 0; i < count + dateCount; i++)
+                    {
+                        writer.EndRecord();
+                        writer.BeginRecord(BiffRecordStream.RecordType.ContinueFrt12);
+                        ((BiffStreamBase)writer).WriteUInt16(2175);
+                        ((BiffStreamBase)writer).WriteUInt16(1);
+                        ((BiffStreamBase)writer).WriteUInt16(cmy.owner.filterRange.MinRow);
+                        ((BiffStreamBase)writer).WriteUInt16(cmy.owner.filterRange.MaxRow);
+                        ((BiffStreamBase)writer).WriteUInt16(cmy.owner.filterRange.MinColumn);
+                        ((BiffStreamBase)writer).WriteUInt16(cmy.owner.filterRange.MaxColumn);
+                        if (i < count)
+                        {
+                            AutoFilterColumn.WriteCriterion(writer, Entry(i), CriteriaOperator.쀉, true);
+                            AutoFilterColumn.WriteCriterionString(writer, Entry(i));
+                        }
+                        else
+                            dates[i - count].WriteBiff(writer);
+                    }
+                }
+
                 /// <summary>The value at index, or past the values the blank entry as an empty text.</summary>
                 private 壔.匬 Entry(int index)
                 {
@@ -338,6 +375,22 @@ partial class Worksheet
                             default:
                                 return this.셳() == date.식() && this.식() == date.쟐() && this.숨() == date.쵸() && this.삾() == date.쭙() && this.쀉() == date.줺() && this.뽔() == date.왦();
                         }
+                    }
+
+                    /// <summary>
+                    /// Writes the item as ReadDateGroupItem reads it: year through second, 6 bytes of
+                    /// padding, then the grouping (V0's copy, _.6.2.cs fg).
+                    /// </summary>
+                    internal void WriteBiff(BiffRecordStream writer)
+                    {
+                        writer.WriteInt16(this.셳());
+                        writer.WriteInt16(this.식());
+                        writer.WriteInt32(this.숨());
+                        writer.WriteInt16(this.삾());
+                        writer.WriteInt16(this.쀉());
+                        writer.WriteInt16(this.뽔());
+                        ((BiffStreamBase)writer).WriteZeros(6);
+                        writer.WriteInt32((int)this.쎒());
                     }
 
                     /// <summary>
