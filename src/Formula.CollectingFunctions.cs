@@ -131,7 +131,7 @@ internal partial class 壔
 					{
 						function.Calc(ref A_0, a_3);
 					}
-					if (IsArrayResult(ref A_0, dji[1], a_3))
+					if (IsArrayResult(ref A_0, function, a_3))
 					{
 						flag = true;
 					}
@@ -161,9 +161,10 @@ internal partial class 壔
 			}
 			this.Calc(ref A_0, A_1);
 		}
+		/// <summary>The array is taken whole; x and sigma are spread over (UpdateJumpOperators).</summary>
 		internal override bool SupportsOperator(int A_0)
 		{
-			return A_0 != 0;
+			return A_0 == 0;
 		}
 		private void Process(ref CalcEngine.CalcContext A_0, 凇 A_1, 凇 A_2, 凇 A_3, 匬 A_4)
 		{
