@@ -81,7 +81,7 @@ this.FindPosition(ref state, (匬)state.ActiveSegment, state.ActiveSegment, stat
 }
 }
 internal override bool SupportsOperator(int index) {
-return index > 0;
+return index == 1;
 }
 internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 this.dji[0].Calc(ref state, result);
