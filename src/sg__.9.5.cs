@@ -638,8 +638,14 @@ internal partial class 壔 {
 			return state.Accumulator;
 		}
 
+		/// <summary>The values are taken whole; the guess is spread over.</summary>
 		internal override bool SupportsOperator(int argumentIndex) {
-			return argumentIndex != 0;
+			return argumentIndex == 0;
+		}
+
+		/// <summary>The array form: spread over an array of guesses (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
+			CalcFromArguments(ref state, true, result);
 		}
 
 		private void EvaluateRate(ref CalcEngine.CalcContext state) {
