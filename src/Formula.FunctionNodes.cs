@@ -610,12 +610,32 @@ internal partial class 壔
 			return context.쓹(node);
 		}
 
-		/// <summary>Whether an argument that the function spreads over (not SupportsOperator) is evaluated for an array.</summary>
+		/// <summary>
+		/// Whether an argument that the function spreads over (not SupportsOperator) can give an array:
+		/// it, or an operand under it, is evaluated for an array (an operator has no class of its own,
+		/// so B1:B3+0 gives an array where B1:B3 is of the array class).
+		/// </summary>
 		internal bool HasArrayArguments()
 		{
 			for (int i = 0; i < dji.Length; i++)
 			{
-				if (!SupportsOperator(i) && dji[i].NeedsArrayCalc())
+				if (!SupportsOperator(i) && CanGiveArray(dji[i]))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		private static bool CanGiveArray(Formula2 node)
+		{
+			if (node.NeedsArrayCalc())
+			{
+				return true;
+			}
+			for (int i = 0; i < node.ChildCount(); i++)
+			{
+				if (node.妉(i) != null && CanGiveArray(node.妉(i)))
 				{
 					return true;
 				}

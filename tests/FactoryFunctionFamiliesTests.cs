@@ -362,8 +362,9 @@ public class FactoryFunctionFamiliesTests
 		string[] formulas = { "=SUMPRODUCT(LARGE(B1:B3,{1,2}))", "=SUMPRODUCT(SMALL(B1:B3,{1,2}))", "=SUMPRODUCT(PERCENTILE(B1:B3,{0,1}))", "=SUMPRODUCT(QUARTILE(B1:B3,{0,4}))",
 			"=SUMPRODUCT(PERCENTRANK(B1:B3,{1,3}))", "=SUMPRODUCT(QUARTILE.EXC(B1:B3,{1,3}))", "=SUM(COUNTIF(A1:A3,{\"apple\",\"cherry\"}))",
 			"=SUM(SUMIF(A1:A3,{\"apple\",\"cherry\"},B1:B3))", "=SUM(COUNTIFS(A1:A3,{\"apple\",\"cherry\"}))", "=SUM(SUMIFS(B1:B3,A1:A3,{\"apple\",\"cherry\"}))",
-			"=ROUND(SUMPRODUCT(Z.TEST(B1:B3,{1,2})),4)", "=SUMPRODUCT(Z.TEST(B1:B3,2,B1:B3))", "=SUMPRODUCT(RANK(2,B1:B3,{0,1}))", "=ROUND(SUMPRODUCT(IRR({-10,6,6},{0.1,0.2})),4)" };
-		double[] expected = { 5, 3, 4, 4, 1, 4, 2, 4, 2, 4, 0.5416, 1.5, 4, 0.2613 };
+			"=ROUND(SUMPRODUCT(Z.TEST(B1:B3,{1,2})),4)", "=SUMPRODUCT(Z.TEST(B1:B3,2,B1:B3))", "=SUMPRODUCT(RANK(2,B1:B3,{0,1}))", "=ROUND(SUMPRODUCT(IRR({-10,6,6},{0.1,0.2})),4)",
+			"=SUMPRODUCT(PERCENTRANK(B1:B3,B1:B3+0))" };
+		double[] expected = { 5, 3, 4, 4, 1, 4, 2, 4, 2, 4, 0.5416, 1.5, 4, 0.2613, 1.5 };
 		for (int i = 0; i < formulas.Length; i++)
 		{
 			cells[i, 3].Formula = formulas[i];
