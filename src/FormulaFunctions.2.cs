@@ -21,6 +21,12 @@ internal partial class 壔
             return date1904;
         }
 
+        /// <summary>The array form: the function spread over an array or range argument (CalcFromStack for each place's items), as CUMIPMT's.</summary>
+        internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+        {
+            CalcFromItems(ref state, result);
+        }
+
         /// <summary>Nodes of books in different date systems differ.</summary>
         public override bool 壔(Formula2 other)
         {
@@ -36,6 +42,13 @@ internal partial class 壔
         internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
             ((匬)result).SetValue(this.EvaluateNumber(ref state));
+        }
+
+        /// <summary>The item form: the arguments in the slots from index on, par 1000 where empty.</summary>
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+        {
+            double par = (!state.SegmentArray[index + 4].IsEmpty()) ? EvaluateDouble(ref state, state.SegmentArray[index + 4]) : 1000.0;
+            result.SetValue(this.ComputeAccruedInterest(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), par, EvaluateInt(ref state, state.SegmentArray[index + 5]), (this.ChildCount() <= 6) ? 0 : EvaluateInt(ref state, state.SegmentArray[index + 6]), this.ChildCount() <= 7 || EvaluateBool(ref state, state.SegmentArray[index + 7])));
         }
 
         internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
