@@ -45,7 +45,8 @@ internal partial class 壔
 	/// <summary>
 	/// VLOOKUP (102) / HLOOKUP (101)(value, table, index[, approximate]): value is looked up in
 	/// the table's first column (first row), and the item of that row (column) in the index-th
-	/// column (row) is the result; index below 1 gives #VALUE!, past the table #REF!.
+	/// column (row) is the result; index below 1 gives #VALUE!, past the table #REF!. The table is
+	/// taken whole; in an array context the function is spread over an array of values (or indexes).
 	/// </summary>
 	internal sealed class LookupTableFunction : 櫅
 	{
@@ -54,15 +55,29 @@ internal partial class 壔
 		{
 		}
 
+		internal override bool SupportsOperator(int index)
+		{
+			return index == 1;
+		}
+
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
+			CalcFromArguments(ref state, false, result);
+		}
+
+		/// <summary>The array form: spread over an array of values (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		/// <summary>The item form: the value, the table, the index and the match kind in the slots from first on.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int first, 匬 result)
+		{
 			bool vertical = 蓩() == 102;
-			dji[0].Calc(ref state, result);
-			state.PushSlot();
-			凇 table = state.ActiveSegment;
-			dji[1].CalcArray(ref state, table);
-			int index = state.TruncateToInt(dji[2].EvaluateNumber(ref state));
-			bool approximate = ChildCount() <= 3 || dji[3].铈(ref state, true);
+			凇 table = state.SegmentArray[first + 1];
+			int index = state.TruncateToInt(state.SegmentArray[first + 2].ToNumber(ref state));
+			bool approximate = ChildCount() <= 3 || state.SegmentArray[first + 3].ToBoolOr(ref state, true);
 			int rows = 1;
 			int columns = 1;
 			table.뽔(ref rows, ref columns);
@@ -76,23 +91,21 @@ internal partial class 壔
 			}
 			if (!state.IsSuccess())
 			{
-				state.PopSlot();
 				result.SetErrorFrom(ref state);
 				return;
 			}
 			state.PushSlot();
-			凇 first = state.ActiveSegment;
-			first.SetOperator(ref state, table, false);
-			first.Index(ref state, vertical ? 0 : 1, vertical ? 1 : 0, 1, 3);
-			int position = LookupFunctions.Find(ref state, result, first, approximate ? 1 : 0, 蓩());
+			凇 keys = state.ActiveSegment;
+			keys.SetOperator(ref state, table, false);
+			keys.Index(ref state, vertical ? 0 : 1, vertical ? 1 : 0, 1, 3);
+			int position = LookupFunctions.Find(ref state, state.SegmentArray[first], keys, approximate ? 1 : 0, 蓩());
+			state.PopSlot();
 			if (position < 0)
 			{
-				state.PopSlots(2);
 				result.SetErrorFrom(ref state);
 				return;
 			}
 			table.쀉(ref state, vertical ? position : index - 1, vertical ? index - 1 : position, result);
-			state.PopSlots(2);
 		}
 	}
 
@@ -100,6 +113,8 @@ internal partial class 壔
 	/// LOOKUP(value, vector[, result]) (28): an approximate match in the vector (with two
 	/// arguments, the first column of an array of at least as many rows as columns, else its first
 	/// row), the result the item at that place of result (or of the array's last column or row).
+	/// The vector and result are taken whole; in an array context the function is spread over an
+	/// array of values.
 	/// </summary>
 	internal sealed class LookupFunction : 櫅
 	{
@@ -108,12 +123,26 @@ internal partial class 壔
 		{
 		}
 
+		internal override bool SupportsOperator(int index)
+		{
+			return index > 0;
+		}
+
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			dji[0].Calc(ref state, result);
-			state.PushSlot();
-			凇 vector = state.ActiveSegment;
-			dji[1].CalcArray(ref state, vector);
+			CalcFromArguments(ref state, false, result);
+		}
+
+		/// <summary>The array form: spread over an array of values (CalcFromStack for each place's value).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		/// <summary>The item form: the value, the vector and the result in the slots from first on.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int first, 匬 result)
+		{
+			凇 vector = state.SegmentArray[first + 1];
 			state.PushSlot();
 			凇 values = state.ActiveSegment;
 			int rows = 1;
@@ -122,7 +151,7 @@ internal partial class 壔
 			bool vertical = rows >= columns;
 			if (ChildCount() > 2)
 			{
-				dji[2].CalcArray(ref state, values);
+				values.SetOperator(ref state, state.SegmentArray[first + 2], false);
 				values.뽔(ref rows, ref columns);
 				vertical = rows > 1;
 			}
@@ -132,7 +161,7 @@ internal partial class 壔
 				values.Index(ref state, vertical ? 0 : rows, vertical ? columns : 0, 1, 3);
 				vector.Index(ref state, vertical ? 0 : 1, vertical ? 1 : 0, 1, 3);
 			}
-			int position = LookupFunctions.Find(ref state, result, vector, 1, 28);
+			int position = LookupFunctions.Find(ref state, state.SegmentArray[first], vector, 1, 28);
 			if (position >= 0)
 			{
 				values.쀉(ref state, vertical ? position : 0, vertical ? 0 : position, result);
@@ -141,7 +170,7 @@ internal partial class 壔
 			{
 				result.SetErrorFrom(ref state);
 			}
-			state.PopSlots(2);
+			state.PopSlot();
 		}
 	}
 
