@@ -14,7 +14,7 @@ internal partial class 壔
 		{
 		}
 
-		protected abstract void Inspect(ref CalcEngine.CalcContext state, 凇 value, 凇 target);
+		protected abstract void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target);
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
@@ -26,6 +26,34 @@ internal partial class 壔
 			state.ResetStatus();
 			Inspect(ref state, value, target);
 			state.PopSlot();
+		}
+
+		/// <summary>
+		/// The Calc of a function a spreadsheet spreads (the IS functions, ERROR.TYPE): an array (or
+		/// an area in an array context) is looked at item by item (柸), as UnaryMathFunction spreads
+		/// (the argument through EvaluateIntoSlot; its error is the value looked at):
+		/// {=ISNUMBER(A1:A3)}, SUMPRODUCT(--ISTEXT(A1:A3)).
+		/// </summary>
+		protected void CalcItems(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			int first = state.SegmentIndex + 1;
+			if (EvaluateIntoSlot(ref state, djk) && !state.HasError)
+			{
+				UpdateJumpOperators(ref state, first, false);
+				target.SetOperator(ref state, state.SegmentArray[first], false);
+			}
+			else
+			{
+				柸(ref state, state.SegmentArray[first], target);
+			}
+			state.PopSlot();
+		}
+
+		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 result)
+		{
+			value.쟐(ref state);
+			state.ResetStatus();
+			Inspect(ref state, value, result);
 		}
 	}
 
@@ -45,34 +73,13 @@ internal partial class 壔
 			return functionId;
 		}
 
-		/// <summary>
-		/// As InfoTypeFunction, but an array (or an area in an array context) is looked at item by
-		/// item (柸), as UnaryMathFunction spreads (the argument through EvaluateIntoSlot; its error
-		/// is the value looked at): {=ISNUMBER(A1:A3)}, SUMPRODUCT(--ISTEXT(A1:A3)).
-		/// </summary>
+		/// <summary>As InfoTypeFunction, but spread over an array (CalcItems).</summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			int first = state.SegmentIndex + 1;
-			if (EvaluateIntoSlot(ref state, djk) && !state.HasError)
-			{
-				UpdateJumpOperators(ref state, first, false);
-				target.SetOperator(ref state, state.SegmentArray[first], false);
-			}
-			else
-			{
-				柸(ref state, state.SegmentArray[first], target);
-			}
-			state.PopSlot();
+			CalcItems(ref state, target);
 		}
 
-		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 result)
-		{
-			value.쟐(ref state);
-			state.ResetStatus();
-			result.SetValue(Test(value));
-		}
-
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 凇 target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
 		{
 			target.SetValue(Test(value));
 		}
@@ -119,7 +126,7 @@ internal partial class 壔
 
 		internal override int 蓩() { return 86; }
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 凇 target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
 		{
 			double type;
 			switch (value.GetKind())
@@ -152,7 +159,13 @@ internal partial class 壔
 
 		internal override int 蓩() { return 261; }
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 凇 target)
+		/// <summary>As InfoTypeFunction, but spread over an array (CalcItems), as the IS functions.</summary>
+		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
+		{
+			CalcItems(ref state, target);
+		}
+
+		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
 		{
 			if (!value.IsError())
 			{
@@ -193,7 +206,7 @@ internal partial class 壔
 
 		internal override int 蓩() { return 131; }
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 凇 target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
 		{
 			switch (value.GetKind())
 			{
@@ -220,7 +233,7 @@ internal partial class 壔
 
 		internal override int 蓩() { return 130; }
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 凇 target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
 		{
 			switch (value.GetKind())
 			{
