@@ -304,9 +304,22 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double startValue = Math.Floor(dji[0].EvaluateNumber(ref state));
-			double endValue = Math.Floor(dji[1].EvaluateNumber(ref state));
-			string unit = EvaluateText(ref state, dji[2]).ToUpperInvariant();
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: DATEDIF spread over an array argument (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		{
+			double startValue = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
+			double endValue = Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state));
+			EscapedNameBuffer text = default(EscapedNameBuffer);
+			state.SegmentArray[index + 2].ToText(ref state, ref text);
+			string unit = text.ToString().ToUpperInvariant();
 			if (!state.HasError)
 			{
 				if (startValue > endValue || !DateTimeUtil.IsInRange(startValue, date1904) || !DateTimeUtil.IsInRange(endValue, date1904))
