@@ -967,13 +967,21 @@ internal partial class 壔
 		/// <summary>Evaluates y and x (y first, as SLOPE(known_y, known_x) takes them) and sums their pairs.</summary>
 		internal static PairedSums Collect(ref CalcEngine.CalcContext state, Formula2 yArgument, Formula2 xArgument)
 		{
-			PairedSums sums = default(PairedSums);
 			state.PushSlot();
 			凇 ys = state.ActiveSegment;
 			yArgument.CalcArray(ref state, ys);
 			state.PushSlot();
 			凇 xs = state.ActiveSegment;
 			xArgument.CalcArray(ref state, xs);
+			PairedSums sums = Collect(ref state, ys, xs);
+			state.PopSlots(2);
+			return sums;
+		}
+
+		/// <summary>Sums the pairs of y and x already evaluated (FORECAST's item form reads them from its slots).</summary>
+		internal static PairedSums Collect(ref CalcEngine.CalcContext state, 凇 ys, 凇 xs)
+		{
+			PairedSums sums = default(PairedSums);
 			state.PushSlot();
 			凇 y = state.ActiveSegment;
 			state.PushSlot();
@@ -1005,7 +1013,7 @@ internal partial class 壔
 					sums.Count++;
 				}
 			}
-			state.PopSlots(4);
+			state.PopSlots(2);
 			if (sums.Count > 0)
 			{
 				sums.MeanX /= sums.Count;
@@ -1106,10 +1114,26 @@ internal partial class 壔
 			return CloneFixedArity(context);
 		}
 
+		internal override bool SupportsOperator(int index)
+		{
+			return index > 0;
+		}
+
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			double x = dji[0].EvaluateNumber(ref state);
-			PairedSums sums = PairedSums.Collect(ref state, dji[1], dji[2]);
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: spread over an array of x, the known values taken whole (CalcFromStack for each place's x).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		{
+			double x = state.SegmentArray[index].ToNumber(ref state);
+			PairedSums sums = PairedSums.Collect(ref state, state.SegmentArray[index + 1], state.SegmentArray[index + 2]);
 			if (state.IsSuccess() && sums.Sxx == 0.0)
 			{
 				state.Error = ValueError.Div0;
