@@ -54,7 +54,8 @@ internal partial class 壔
 
 	/// <summary>
 	/// Parentheses around one formula (the tParen token, a parenthesised operand of the parser, a
-	/// pasted operand): the value, the reference and the collected values are the inner formula's.
+	/// pasted operand): the value, the array form, the reference and the collected values are the
+	/// inner formula's.
 	/// </summary>
 	internal sealed class 㵆 : InnerNode
 	{
@@ -66,6 +67,11 @@ internal partial class 壔
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
 			inner.Calc(ref state, target);
+		}
+
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			inner.CalcArray(ref state, result);
 		}
 
 		internal override void CollectValues(ref CalcEngine.CalcContext state)

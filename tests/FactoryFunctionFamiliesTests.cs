@@ -371,4 +371,29 @@ public class FactoryFunctionFamiliesTests
 		cells["E1"].FormulaArray = "=SUM(--ISNUMBER(MATCH(A1:A3,{\"apple\",\"cherry\"},0)))";
 		Assert.Equal(2.0, cells["E1"].Value);
 	}
+
+	// Lookups, ERROR.TYPE, DATEDIF, FORECAST, the coupon functions and a function in parentheses spread over an array of their one value.
+	[Fact]
+	public void MoreFunctionsAreSpreadOverAnArrayOfTheirOneValue()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		string[] names = { "apple", "banana", "cherry" };
+		for (int i = 0; i < 3; i++)
+		{
+			cells[i, 0].Value = names[i];
+			cells[i, 1].Value = i + 1;
+		}
+		string[] formulas = { "=SUMPRODUCT(VLOOKUP({\"apple\",\"cherry\"},A1:B3,2,FALSE))", "=SUMPRODUCT(HLOOKUP({1,3},{1,2,3;10,20,30},2,FALSE))",
+			"=SUMPRODUCT(LOOKUP(B1:B3,{1,2,3},{10,20,30}))", "=SUMPRODUCT(IFERROR(ERROR.TYPE(1/(B1:B3-2)),0))", "=SUMPRODUCT(DATEDIF(0,B1:B3*100,\"m\"))",
+			"=SUMPRODUCT(FORECAST(B1:B3,{2,4,6},{1,2,3}))", "=SUMPRODUCT(COUPNUM(45291+B1:B3,45691+B1:B3,2))",
+			"=SUMPRODUCT(ACCRINT(45191+B1:B3,45391+B1:B3,45291+B1:B3,0.05,1000,2))", "=SUMPRODUCT((DATE(2024,B1:B3,1)))" };
+		double[] expected = { 4, 40, 60, 2, 18, 12, 9, 40.833333333, 135967 };
+		for (int i = 0; i < formulas.Length; i++)
+		{
+			cells[i, 3].Formula = formulas[i];
+			Assert.Equal(expected[i], (double)cells[i, 3].Value, 8);
+		}
+		cells["E1"].FormulaArray = "=SUM(LEN((MID(A1:A3,2,3))))";
+		Assert.Equal(9.0, cells["E1"].Value);
+	}
 }
