@@ -496,7 +496,8 @@ internal partial class 壔
 	/// SUBTOTAL (344): function_num 1-11 (AVERAGE, COUNT, COUNTA, MAX, MIN, PRODUCT, STDEV, STDEVP,
 	/// SUM, VAR, VARP) over the values of the references, skipping cells whose formula calls SUBTOTAL
 	/// (Formula2.헴) and, for 101-111, hidden rows; another number: #VALUE!. An error among the
-	/// values is the result.
+	/// values is the result. The references are taken whole; in an array context the function is
+	/// spread over an array of function_num.
 	/// </summary>
 	internal sealed class SubtotalFunction : 櫅
 	{
@@ -505,12 +506,26 @@ internal partial class 壔
 		{
 		}
 
+		internal override bool SupportsOperator(int index)
+		{
+			return index > 0;
+		}
+
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			state.PushSlot();
-			凇 values = state.ActiveSegment;
-			dji[0].Calc(ref state, values);
-			int function = (int)values.ToNumber(ref state);
+			CalcFromArguments(ref state, false, result);
+		}
+
+		/// <summary>The array form: spread over an array of function_num (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		/// <summary>The item form: function_num and the references in the slots from index on.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		{
+			int function = (int)state.SegmentArray[index].ToNumber(ref state);
 			bool skipHidden = function > 100;
 			if (skipHidden)
 			{
@@ -526,7 +541,7 @@ internal partial class 壔
 			int nonEmpty = 0;
 			for (int i = 1; i < ChildCount() && state.IsSuccess(); i++)
 			{
-				dji[i].CalcArray(ref state, values);
+				凇 values = state.SegmentArray[index + i];
 				int rows = 1;
 				int columns = 1;
 				values.뽔(ref rows, ref columns);
@@ -574,7 +589,7 @@ internal partial class 壔
 					}
 				}
 			}
-			state.PopSlots(2);
+			state.PopSlot();
 			if (!state.IsSuccess())
 			{
 				result.SetErrorFrom(ref state);

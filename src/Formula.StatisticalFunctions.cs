@@ -1212,7 +1212,8 @@ internal partial class 壔
 	/// <summary>
 	/// PROB(x_range, prob_range, lower[, upper]) (317): the sum of the probabilities of the x in
 	/// lower..upper (upper defaults to lower). Ranges of different counts give #N/A; a probability
-	/// outside 0..1, or probabilities whose sum is not 1, #NUM!.
+	/// outside 0..1, or probabilities whose sum is not 1, #NUM!. The ranges are taken whole; in an
+	/// array context the function is spread over an array of limits.
 	/// </summary>
 	internal sealed class ProbFunction : 櫅
 	{
@@ -1221,16 +1222,29 @@ internal partial class 壔
 		{
 		}
 
+		internal override bool SupportsOperator(int index)
+		{
+			return index < 2;
+		}
+
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			state.PushSlot();
-			凇 xs = state.ActiveSegment;
-			dji[0].CalcArray(ref state, xs);
-			state.PushSlot();
-			凇 ps = state.ActiveSegment;
-			dji[1].CalcArray(ref state, ps);
-			double lower = dji[2].EvaluateNumber(ref state);
-			double upper = ChildCount() > 3 ? dji[3].EvaluateNumber(ref state) : lower;
+			CalcFromArguments(ref state, false, target);
+		}
+
+		/// <summary>The array form: spread over an array of limits (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		/// <summary>The item form: the ranges and the limits in the slots from index on.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		{
+			凇 xs = state.SegmentArray[index];
+			凇 ps = state.SegmentArray[index + 1];
+			double lower = state.SegmentArray[index + 2].ToNumber(ref state);
+			double upper = ChildCount() > 3 ? state.SegmentArray[index + 3].ToNumber(ref state) : lower;
 			state.PushSlot();
 			凇 x = state.ActiveSegment;
 			state.PushSlot();
@@ -1269,7 +1283,7 @@ internal partial class 壔
 					sum += probability;
 				}
 			}
-			state.PopSlots(4);
+			state.PopSlots(2);
 			if (state.IsSuccess() && Math.Abs(total - 1.0) > 1E-07)
 			{
 				state.Error = ValueError.Num;

@@ -8,26 +8,37 @@ internal partial class 壔
 		{
 		}
 
-		/// <summary>The two ranges into slots of their own, tails and type as whole numbers, then Process.</summary>
+		/// <summary>The two ranges are taken whole; in an array context the function is spread over an array of tails or types.</summary>
+		internal override bool SupportsOperator(int index)
+		{
+			return index < 2;
+		}
+
+		/// <summary>The arguments into slots of their own (Formula2.CalcFromArguments), then the item form.</summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{
-			state.PushSlot();
-			壔.凇 first = state.ActiveSegment;
-			dji[0].Calc(ref state, first);
-			state.PushSlot();
-			壔.凇 second = state.ActiveSegment;
-			dji[1].Calc(ref state, second);
-			double tails = System.Math.Floor(dji[2].EvaluateNumber(ref state));
-			double type = System.Math.Floor(dji[3].EvaluateNumber(ref state));
+			CalcFromArguments(ref state, false, result);
+		}
+
+		/// <summary>The array form: spread over an array of tails or types (CalcFromStack for each place's items).</summary>
+		internal override void CalcArray(ref CalcEngine.CalcContext state, 壔.凇 result)
+		{
+			CalcFromArguments(ref state, true, result);
+		}
+
+		/// <summary>The item form: the two ranges in the slots from index on, tails and type as whole numbers, then Process.</summary>
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+		{
+			double tails = System.Math.Floor(state.SegmentArray[index + 2].ToNumber(ref state));
+			double type = System.Math.Floor(state.SegmentArray[index + 3].ToNumber(ref state));
 			if (!state.HasError)
 			{
-				Process(ref state, first, second, tails == 1.0 || tails == 2.0 ? (int)tails : 0, type >= 1.0 && type <= 3.0 ? (int)type : 0, result);
+				Process(ref state, state.SegmentArray[index], state.SegmentArray[index + 1], tails == 1.0 || tails == 2.0 ? (int)tails : 0, type >= 1.0 && type <= 3.0 ? (int)type : 0, result);
 			}
 			if (state.HasError)
 			{
 				result.SetErrorFrom(ref state);
 			}
-			state.PopSlots(2);
 		}
 
 		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, int A_3, int A_4, 壔.匬 A_5)
