@@ -196,15 +196,15 @@ internal partial class 壔
 		}
 
 		/// <summary>
-		/// The name's dependency check: the formula that uses the name waits on its sheet's chain (as a
-		/// volatile formula on its sheet's volatile chain), where formulas that read their sheet's cells
-		/// wait too; SetFormula marks each sheet's chain when the name changes (a formula whose name
-		/// holds a constant would otherwise wait on no chain once calculated). Then the name's formula
-		/// is asked.
+		/// The name's dependency check: the formula that uses the name waits on its sheet's chain, where
+		/// formulas that read their sheet's cells wait too, or, when the name's formula is volatile, on
+		/// its sheet's volatile chain, as CalculateChain puts a volatile formula; SetFormula marks each
+		/// sheet's chain when the name changes (a formula whose name holds a constant would otherwise
+		/// wait on no chain once calculated). Then the name's formula is asked.
 		/// </summary>
 		internal Formula2.qw 쐲(ref CalcEngine.CalcContext state, int index, 叡 context, bool force)
 		{
-			Formula2.qw result = state.CheckChain(state.ActiveReferences.Primary);
+			Formula2.qw result = state.CheckChain(drr != null && drr.IsVolatile() ? state.ActiveReferences.Shadowed : state.ActiveReferences.Primary);
 			if (drr != null && this.BeginEvaluation())
 			{
 				result &= drr.枭(ref state, index, context, force);

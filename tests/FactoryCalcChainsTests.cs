@@ -254,11 +254,15 @@ public class FactoryCalcChainsTests
 		cells["A1"].Formula = "=SUM(RAND(),1)";
 		cells["A2"].Formula = "=MAX(RAND(),0)";
 		cells["A3"].Formula = "=SUM(B1,1)";
+		workbook.Worksheets[0].Names.Add("Rnd", "=RAND()");
+		cells["A4"].Formula = "=SUM(Rnd,1)";
 		object first = cells["A1"].Value;
 		object second = cells["A2"].Value;
+		object fourth = cells["A4"].Value;
 		workbook.WorkbookSet.Calculate();
 		Assert.NotEqual(first, cells["A1"].Value);
 		Assert.NotEqual(second, cells["A2"].Value);
+		Assert.NotEqual(fourth, cells["A4"].Value);
 		Assert.True(cells["A1"].IsVolatileOrCircularFormula);
 		Assert.False(cells["A3"].IsVolatileOrCircularFormula);
 	}
