@@ -50,8 +50,12 @@ partial class Worksheet
                 /// <summary>The kind of area operation that applying the criteria runs as.</summary>
                 internal virtual RuleComparer.AreaOperation ᾏ() { return RuleComparer.AreaOperation.뽔; }
 
-                /// <summary>Writes the criteria into the AutoFilter record; only custom, top 10 and value-list criteria put any there.</summary>
-                internal virtual void bmg(BiffRecordStream writer) { }
+                /// <summary>
+                /// Writes the criteria into the AutoFilter record: the flags and two criteria, which
+                /// ReadAutoFilterRecord reads back; only custom, top 10 and value-list criteria put any
+                /// there, the others leave them empty (their AutoFilter12 record carries them).
+                /// </summary>
+                internal virtual void bmg(BiffRecordStream writer) { ((BiffStreamBase)writer).WriteZeros(22); }
 
                 /// <summary>Writes the criteria part of the AutoFilter12 record.</summary>
                 internal virtual void bmi(BiffRecordStream writer) { }
