@@ -139,25 +139,27 @@ partial class Worksheet
                 }
 
                 /// <summary>
-                /// The colour operator is inferred from the stored fill. A cell-colour record with
-                /// no solid fill becomes NoFill. A font record with no fill, no pattern, or a back
-                /// colour for which 쓼 is true becomes AutomaticFontColor.
+                /// The colour operator is inferred from the stored fill (V3's copy, Filters.cs
+                /// LoadBinary). A font-colour record (the AutoFilter12 type 2) with a solid fill whose
+                /// pattern colour is automatic becomes AutomaticFontColor, else FontColor. A cell-colour
+                /// record with no fill, no pattern, or a back colour for which 쓼 is true becomes
+                /// NoFill, else CellColor.
                 /// </summary>
-                internal void ReadBinary(BiffRecordStream reader, bool isCellColor)
+                internal void ReadBinary(BiffRecordStream reader, bool fontColor)
                 {
                     var formats = reader.Workbook.횩();
                     var format = formats.TakeSpare();
                     format.삾(reader);
                     cellFormat = formats.Intern(format);
                     var fill = cellFormat.셳();
-                    if (isCellColor)
+                    if (fontColor)
                         colorOperator = (fill != null && fill.GetPattern() == SpreadsheetGear.Pattern.Solid &&
-                            fill.GetPatternColor().윛()) ? SpreadsheetGear.AutoFilterOperator.CellColor :
-                            SpreadsheetGear.AutoFilterOperator.NoFill;
+                            fill.GetPatternColor().윛()) ? SpreadsheetGear.AutoFilterOperator.AutomaticFontColor :
+                            SpreadsheetGear.AutoFilterOperator.FontColor;
                     else
                         colorOperator = (fill == null || fill.GetPattern() == SpreadsheetGear.Pattern.None || fill.GetColor().쓼()) ?
-                            SpreadsheetGear.AutoFilterOperator.AutomaticFontColor :
-                            SpreadsheetGear.AutoFilterOperator.FontColor;
+                            SpreadsheetGear.AutoFilterOperator.NoFill :
+                            SpreadsheetGear.AutoFilterOperator.CellColor;
                 }
 
                 internal void Read(StyleElementReader reader)
