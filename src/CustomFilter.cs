@@ -31,9 +31,9 @@ partial class Worksheet
                 internal CustomFilter(AutoFilterColumn column, bool and, 壔.匬 value1, CriteriaSide side1, 壔.匬 value2, CriteriaSide side2)
                     : base(column)
                 {
-                    isAnd = and;
                     firstCriterion = CreateCriterion(value1, side1);
                     secondCriterion = CreateCriterion(value2, side2);
+                    isAnd = and && secondCriterion != null;
                 }
 
                 private static FilterCriterion CreateCriterion(Worksheet worksheet, string criteria)
