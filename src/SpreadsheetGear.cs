@@ -384,6 +384,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (firstSide == CriteriaSide.쀉 && secondSide == CriteriaSide.쀉)
 				{
 					System.Collections.Generic.List<壔.匬> list = null;
+					// An equal blank, read as an empty text for a custom filter, is the list's blank entry.
+					if (second != null && second.GetKind() == 壔.匱.삾 && second.dnp.찎() == 0)
+					{
+						hasBlanks = true;
+						second = null;
+					}
+					if (first != null && first.GetKind() == 壔.匱.삾 && first.dnp.찎() == 0)
+					{
+						hasBlanks = true;
+						first = second;
+						second = null;
+					}
 					if (first != null)
 					{
 						list = new System.Collections.Generic.List<壔.匬>();
