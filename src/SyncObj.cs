@@ -521,8 +521,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public bool Hidden {
 			get {
 				CheckAccess ();
-				if (Kind ==0 &&(IsEntireColumns ||IsEntireRows ))
-					return (IsEntireColumns ?EntireColumn :EntireRow ).Hidden ;
+				if (WholeRowsOrColumns () is CellRange whole )
+					return whole .Hidden ;
 				if ((Kind &RangeKind .Columns )!=0 )
 					return worksheet .IsColumnHidden (area .MinColumn );
 				else if ((Kind &RangeKind .Rows )!=0 )
@@ -535,8 +535,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// area span is applied in one call.
 			set {
 				CheckAccess ();
-				if (Kind ==0 &&(IsEntireColumns ||IsEntireRows )) {
-					(IsEntireColumns ?EntireColumn :EntireRow ).Hidden =value ;
+				if (WholeRowsOrColumns () is CellRange whole ) {
+					whole .Hidden =value ;
 					return ;
 				}
 				EnsureEntireRowsOrColumns ();
@@ -874,12 +874,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public int OutlineLevel {
 			get {
 				CheckAccess ();
+				if (WholeRowsOrColumns () is CellRange whole )
+					return whole .OutlineLevel ;
 				EnsureEntireRowsOrColumns ();
 				bool defined ;
 				return GetOutlineLevel (out defined ) +1;
 			}
 			set {
 				CheckAccess ();
+				if (WholeRowsOrColumns () is CellRange whole ) {
+					whole .OutlineLevel =value ;
+					return ;
+				}
 				if (value >=1 &&value <=8 ) {
 					EnsureEntireRowsOrColumns ();
 					if (IsRowRange () )

@@ -553,6 +553,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public void AutoFit()
 		{
 			this.CheckAccess();
+			if (this.WholeRowsOrColumns() is CellRange whole)
+			{
+				whole.AutoFit();
+				return;
+			}
 			this.EnsureEntireRowsOrColumns();
 			worksheet.CheckFormatPermission(this.IsRowRange(), this.IsColumnRange(), false, false);
 			this.BeginChange(this.IsRowRange(), this.IsColumnRange(), false);

@@ -543,6 +543,7 @@ internal partial class Worksheet
         /// for example when the level is already at its limit in the given direction.
         /// </summary>
         internal void ChangeOutlineLevel(int delta) {
+            if (WholeRowsOrColumns() is CellRange whole) { whole.ChangeOutlineLevel(delta); return; }
             EnsureSingleArea();
             EnsureEntireRowsOrColumns();
             if (IsRowRange()) worksheet.CheckProtection(鸞.셳);
@@ -692,6 +693,11 @@ internal partial class Worksheet
         private void EnsureEntireRowsOrColumns() {
             if ((Kind & (RangeKind.Columns | RangeKind.Rows)) == 0)
                 throw new InvalidOperationException("Operation is valid only for rows or columns.");
+        }
+        // An address of whole columns or whole rows ("B:B", "2:2") has no kind; the members of rows or
+        // columns take it as its entire columns (tested first) or rows. Null for any other range.
+        private CellRange WholeRowsOrColumns() {
+            return Kind == 0 && (IsEntireColumns || IsEntireRows) ? (CellRange)(IsEntireColumns ? EntireColumn : EntireRow) : null;
         }
         /// <summary>
         /// Returns true only when the target had to be resized to the source shape because its size

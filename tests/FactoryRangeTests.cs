@@ -66,7 +66,7 @@ public class FactoryRangeTests
 	}
 
 	[Fact]
-	public void AnAddressOfWholeRowsOrColumnsHidesThem()
+	public void AnAddressOfWholeRowsOrColumnsHidesGroupsAndFitsThem()
 	{
 		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
 		cells["2:2"].Hidden = true;
@@ -76,6 +76,21 @@ public class FactoryRangeTests
 		Assert.True(cells["2:2"].Hidden);
 		Assert.False(cells["3:3"].Hidden);
 		Assert.Throws<InvalidOperationException>(() => cells["A2"].Hidden = true);
+		cells["9:9"].OutlineLevel = 2;
+		cells["10:11"].Group();
+		cells["C:C"].Group();
+		Assert.Equal(2, cells["A9"].EntireRow.OutlineLevel);
+		Assert.Equal(2, cells["11:11"].OutlineLevel);
+		Assert.Equal(2, cells["C1"].EntireColumn.OutlineLevel);
+		cells["10:11"].Ungroup();
+		Assert.Equal(1, cells["A11"].EntireRow.OutlineLevel);
+		cells["C3"].Value = "a text wider than a column";
+		cells["3:3"].RowHeight = 50.0;
+		cells["C:C"].ColumnWidth = 1.0;
+		cells["3:3"].AutoFit();
+		cells["C:C"].AutoFit();
+		Assert.InRange(cells["C3"].RowHeight, 12.0, 16.0);
+		Assert.InRange(cells["C3"].ColumnWidth, 15.0, 40.0);
 	}
 
 	[Fact]
