@@ -901,6 +901,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public bool OutlineLevelDefined {
 			get {
 				CheckAccess ();
+				if (WholeRowsOrColumns () is CellRange whole )
+					return whole .OutlineLevelDefined ;
 				bool defined =false;
 				if ((Kind & (RangeKind .Columns |RangeKind .Rows ))!=0 )
 					GetOutlineLevel (out defined );
@@ -1038,6 +1040,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public bool ShowDetail {
 			get {
 				CheckAccess ();
+				if (WholeRowsOrColumns () is CellRange whole )
+					return whole .ShowDetail ;
 				EnsureEntireRowsOrColumns ();
 				if (IsRowRange ())
 				{
@@ -1053,6 +1057,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set {
 				CheckAccess ();
+				if (WholeRowsOrColumns () is CellRange whole ) {
+					whole .ShowDetail =value ;
+					return ;
+				}
 				EnsureEntireRowsOrColumns ();
 				bool rows =IsRowRange ();
 				worksheet .CheckFormatPermission (rows ,IsColumnRange () ,false ,false );

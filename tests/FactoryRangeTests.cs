@@ -82,6 +82,11 @@ public class FactoryRangeTests
 		Assert.Equal(2, cells["A9"].EntireRow.OutlineLevel);
 		Assert.Equal(2, cells["11:11"].OutlineLevel);
 		Assert.Equal(2, cells["C1"].EntireColumn.OutlineLevel);
+		Assert.True(cells["9:9"].OutlineLevelDefined);
+		cells["12:12"].ShowDetail = false;
+		Assert.True(cells["A10"].EntireRow.Hidden);
+		Assert.False(cells["12:12"].ShowDetail);
+		cells["12:12"].ShowDetail = true;
 		cells["10:11"].Ungroup();
 		Assert.Equal(1, cells["A11"].EntireRow.OutlineLevel);
 		cells["C3"].Value = "a text wider than a column";
