@@ -496,8 +496,8 @@ internal partial class 壔
 	/// SUBTOTAL (344): function_num 1-11 (AVERAGE, COUNT, COUNTA, MAX, MIN, PRODUCT, STDEV, STDEVP,
 	/// SUM, VAR, VARP) over the values of the references, skipping cells whose formula calls SUBTOTAL
 	/// (Formula2.헴) and, for 101-111, hidden rows; another number: #VALUE!. An error among the
-	/// values is the result. The references are taken whole; in an array context the function is
-	/// spread over an array of function_num.
+	/// values is the result. The references are taken whole (a union or a name of several areas
+	/// area by area); in an array context the function is spread over an array of function_num.
 	/// </summary>
 	internal sealed class SubtotalFunction : 櫅
 	{
@@ -509,6 +509,13 @@ internal partial class 壔
 		internal override bool SupportsOperator(int index)
 		{
 			return index > 0;
+		}
+
+		/// <summary>A reference of several areas (a union, a name) stands in its slot by its first area (Formula2.CalcArea).</summary>
+		internal override void CalcWhole(ref CalcEngine.CalcContext state, int index, 凇 target)
+		{
+			int area = 1;
+			妉(index).CalcArea(ref state, target, ref area, true);
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
@@ -539,6 +546,7 @@ internal partial class 壔
 			凇 item = state.ActiveSegment;
 			System.Collections.Generic.List<double> numbers = new System.Collections.Generic.List<double>();
 			int nonEmpty = 0;
+			int area = 1;
 			for (int i = 1; i < ChildCount() && state.IsSuccess(); i++)
 			{
 				凇 values = state.SegmentArray[index + i];
@@ -587,6 +595,17 @@ internal partial class 壔
 							nonEmpty++;
 						}
 					}
+				}
+				// The argument's next area, where it has one, takes its slot and is walked in turn.
+				int next = ++area;
+				妉(i).CalcArea(ref state, values, ref next, true);
+				if (next == 0)
+				{
+					i--;
+				}
+				else
+				{
+					area = 1;
 				}
 			}
 			state.PopSlot();

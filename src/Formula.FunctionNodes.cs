@@ -490,7 +490,7 @@ internal partial class 壔
 				else if (whole)
 				{
 					state.PushSlot();
-					妉(i).CalcArray(ref state, state.ActiveSegment);
+					CalcWhole(ref state, i, state.ActiveSegment);
 				}
 				else
 				{
@@ -504,6 +504,12 @@ internal partial class 壔
 				}
 			}
 			CalcFromSlots(ref state, first, ChildCount(), spread, target);
+		}
+
+		/// <summary>An argument the function takes whole, evaluated for an array (SUBTOTAL: a union's first area).</summary>
+		internal virtual void CalcWhole(ref CalcEngine.CalcContext state, int index, 凇 target)
+		{
+			妉(index).CalcArray(ref state, target);
 		}
 	}
 

@@ -259,7 +259,7 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(1.0, cells["C3"].Value);
 	}
 
-	// SUBTOTAL's 1xx forms follow a row being hidden or shown.
+	// SUBTOTAL's 1xx forms follow a row being hidden or shown, over an area or each area of a union.
 	[Fact]
 	public void SubtotalFollowsARowBeingHidden()
 	{
@@ -269,9 +269,12 @@ public class FactoryFunctionFamiliesTests
 			cells[i - 1, 0].Value = i;
 		}
 		cells["B1"].Formula = "=SUBTOTAL(109,A1:A5)";
+		cells["B2"].Formula = "=SUBTOTAL(109,(A1:A2,A5))";
 		Assert.Equal(15.0, cells["B1"].Value);
+		Assert.Equal(8.0, cells["B2"].Value);
 		cells["A2"].EntireRow.Hidden = true;
 		Assert.Equal(13.0, cells["B1"].Value);
+		Assert.Equal(6.0, cells["B2"].Value);
 		cells["A2"].EntireRow.Hidden = false;
 		Assert.Equal(15.0, cells["B1"].Value);
 	}
