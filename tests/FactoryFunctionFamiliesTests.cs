@@ -377,7 +377,7 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(2.0, cells["E1"].Value);
 	}
 
-	// Lookups, ERROR.TYPE, DATEDIF, FORECAST, the coupon functions, PROB, TTEST, SUBTOTAL and a function in parentheses spread over an array of their one value.
+	// Lookups, ERROR.TYPE, DATEDIF, FORECAST, the coupon functions, PROB, TTEST (paired, pooled and unequal variances), SUBTOTAL and a function in parentheses spread over an array of their one value.
 	[Fact]
 	public void MoreFunctionsAreSpreadOverAnArrayOfTheirOneValue()
 	{
@@ -392,8 +392,9 @@ public class FactoryFunctionFamiliesTests
 			"=SUMPRODUCT(LOOKUP(B1:B3,{1,2,3},{10,20,30}))", "=SUMPRODUCT(IFERROR(ERROR.TYPE(1/(B1:B3-2)),0))", "=SUMPRODUCT(DATEDIF(0,B1:B3*100,\"m\"))",
 			"=SUMPRODUCT(FORECAST(B1:B3,{2,4,6},{1,2,3}))", "=SUMPRODUCT(COUPNUM(45291+B1:B3,45691+B1:B3,2))",
 			"=SUMPRODUCT(ACCRINT(45191+B1:B3,45391+B1:B3,45291+B1:B3,0.05,1000,2))", "=SUMPRODUCT((DATE(2024,B1:B3,1)))",
-			"=SUMPRODUCT(PROB({1,2,3},{0.2,0.3,0.5},{1,2},3))", "=SUMPRODUCT(TTEST({1,2,3},{2,3,5},{1,2},1))", "=SUMPRODUCT(SUBTOTAL({9,2},B1:B3))" };
-		double[] expected = { 4, 40, 60, 2, 18, 12, 9, 40.833333333, 135967, 1.8, 0.085786437, 9 };
+			"=SUMPRODUCT(PROB({1,2,3},{0.2,0.3,0.5},{1,2},3))", "=SUMPRODUCT(TTEST({1,2,3},{2,3,5},{1,2},1))", "=SUMPRODUCT(SUBTOTAL({9,2},B1:B3))",
+			"=SUMPRODUCT(TTEST({1,2,3},{2,3,5},2,{2,3}))" };
+		double[] expected = { 4, 40, 60, 2, 18, 12, 9, 40.833333333, 135967, 1.8, 0.085786437, 9, 0.274576629 + 0.284627179 };
 		for (int i = 0; i < formulas.Length; i++)
 		{
 			cells[i, 3].Formula = formulas[i];
