@@ -327,7 +327,10 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
-			if (djk is 娾 || djk is 宨 || djk is SheetCellReference)
+			// A reference of several areas (a union, a name of one) is one too (Formula2.CalcArea counts them).
+			int areas = int.MaxValue;
+			djk.CalcArea(ref state, target, ref areas, false);
+			if (djk is 娾 || djk is 宨 || djk is SheetCellReference || areas < int.MaxValue - 1)
 			{
 				target.SetValue(true);
 				return;

@@ -279,6 +279,17 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(15.0, cells["B1"].Value);
 	}
 
+	// ISREF of a reference of several areas (a union) is TRUE, in a cell and spread in SUMPRODUCT.
+	[Fact]
+	public void IsrefOfAUnionIsTrue()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Formula = "=ISREF((B1:B2,B3))";
+		cells["A2"].Formula = "=SUMPRODUCT(--ISREF((B1:B2,B3)))";
+		Assert.Equal(true, cells["A1"].Value);
+		Assert.Equal(1.0, cells["A2"].Value);
+	}
+
 	// LINEST and TREND over one point give the solver's answer instead of throwing.
 	[Fact]
 	public void LinestAndTrendOverOnePoint()
