@@ -681,7 +681,7 @@ internal sealed partial class CalcEngine : 鲴
 				node = new 壔.OrFunction(kind, arguments);
 				break;
 			case 329:
-				node = new 壔.PercentRankFunction(kind, arguments);
+				node = new 壔.PercentRankFunction(kind, arguments, (int)ATFuncNum.PERCENTRANK_INC);
 				break;
 			case 59:
 				node = new 壔.PmtFunction(kind, arguments);
@@ -696,7 +696,7 @@ internal sealed partial class CalcEngine : 鲴
 				node = new 壔.PvFunction(kind, arguments);
 				break;
 			case 216:
-				node = new 壔.RankFunction(kind, arguments);
+				node = new 壔.RankFunction(kind, arguments, (int)ATFuncNum.RANK_EQ);
 				break;
 			case 60:
 				node = new 壔.RateFunction(kind, arguments);

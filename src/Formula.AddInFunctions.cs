@@ -14,13 +14,16 @@ internal partial class 壔
 	/// (ResolveNamedFunction), as the functions are documented to behave. Create also makes the
 	/// add-in nodes another build holds (Formula.WorkdayFunctions.cs) and those of the coupon and
 	/// bond functions (FormulaFunctions.2.cs, FunctionLibrary.cs) and of the collecting functions
-	/// of Formula.CollectingFunctions.cs.
+	/// of Formula.CollectingFunctions.cs. PERCENTRANK.EXC and .INC, RANK.AVG and .EQ, MODE.SNGL and
+	/// T.TEST are calculated by the node of the function they vary (Functions.2.cs, sg__.10.5.cs;
+	/// the first commit's constructors took the name node and the variant), ISO.CEILING by
+	/// CEILING.PRECISE's.
 	/// </summary>
 	internal sealed class AddInFunctionCall : CustomFunctionCall
 	{
 		private readonly CalcEngine.ATFuncNum function;
 
-		/// <summary>WORKDAY, NETWORKDAYS: the .INTL node that calculates the call.</summary>
+		/// <summary>WORKDAY, NETWORKDAYS: the .INTL node that calculates the call; PERCENTRANK.EXC and .INC, RANK.AVG and .EQ, MODE.SNGL, T.TEST: the node of the function they vary.</summary>
 		private Formula2 intl;
 
 		internal AddInFunctionCall(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode, CalcEngine.ATFuncNum function)
@@ -47,6 +50,7 @@ internal partial class 壔
 			case CalcEngine.ATFuncNum.FLOOR_PRECISE:
 				return new FloorPreciseFunction(engine, kind, arguments, nameNode);
 			case CalcEngine.ATFuncNum.CEILING_PRECISE:
+			case CalcEngine.ATFuncNum.ISO_CEILING:
 				return new CeilingPreciseFunction(engine, kind, arguments, nameNode);
 			case CalcEngine.ATFuncNum.COUPDAYBS:
 				return new CouponDaysFromStartFunction(engine, kind, arguments, nameNode, book.Date1904);
@@ -87,6 +91,18 @@ internal partial class 壔
 				return new PercentileFunction(engine, kind, arguments, nameNode, (int)function);
 			case CalcEngine.ATFuncNum.Z_TEST:
 				return new TStatisticFunction(engine, kind, arguments, nameNode);
+			case CalcEngine.ATFuncNum.PERCENTRANK_EXC:
+			case CalcEngine.ATFuncNum.PERCENTRANK_INC:
+			case CalcEngine.ATFuncNum.RANK_AVG:
+			case CalcEngine.ATFuncNum.RANK_EQ:
+			case CalcEngine.ATFuncNum.MODE_SNGL:
+			case CalcEngine.ATFuncNum.T_TEST:
+			{
+				// The call keeps its own text and tokens; the built-in's node calculates it.
+				AddInFunctionCall call = new AddInFunctionCall(engine, kind, arguments, nameNode, function);
+				call.intl = function == CalcEngine.ATFuncNum.T_TEST ? new TTestFunction(kind, arguments) : function == CalcEngine.ATFuncNum.MODE_SNGL ? new ModeFunction(kind, arguments) : function <= CalcEngine.ATFuncNum.PERCENTRANK_INC ? (Formula2)new PercentRankFunction(kind, arguments, (int)function) : new RankFunction(kind, arguments, (int)function);
+				return call;
+			}
 			case CalcEngine.ATFuncNum.BIN2DEC:
 			case CalcEngine.ATFuncNum.BIN2HEX:
 			case CalcEngine.ATFuncNum.BIN2OCT:
@@ -161,6 +177,12 @@ internal partial class 壔
 				break;
 			case CalcEngine.ATFuncNum.WORKDAY:
 			case CalcEngine.ATFuncNum.NETWORKDAYS:
+			case CalcEngine.ATFuncNum.PERCENTRANK_EXC:
+			case CalcEngine.ATFuncNum.PERCENTRANK_INC:
+			case CalcEngine.ATFuncNum.RANK_AVG:
+			case CalcEngine.ATFuncNum.RANK_EQ:
+			case CalcEngine.ATFuncNum.MODE_SNGL:
+			case CalcEngine.ATFuncNum.T_TEST:
 				intl.Calc(ref state, result);
 				break;
 			default:
@@ -586,6 +608,14 @@ internal partial class 壔
 			case CalcEngine.ATFuncNum.WORKDAY:
 			case CalcEngine.ATFuncNum.NETWORKDAYS:
 				((CustomFunctionCall)intl).CalcFromItems(ref state, result);
+				return;
+			case CalcEngine.ATFuncNum.PERCENTRANK_EXC:
+			case CalcEngine.ATFuncNum.PERCENTRANK_INC:
+			case CalcEngine.ATFuncNum.RANK_AVG:
+			case CalcEngine.ATFuncNum.RANK_EQ:
+			case CalcEngine.ATFuncNum.MODE_SNGL:
+			case CalcEngine.ATFuncNum.T_TEST:
+				intl.CalcArray(ref state, result);
 				return;
 			case CalcEngine.ATFuncNum.IFERROR:
 				CalcFromArguments(ref state, true, result);

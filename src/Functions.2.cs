@@ -357,10 +357,10 @@ internal partial class 壔
 	internal sealed class PercentRankFunction : 櫅
 	{
 		private int rankMode;
-		/// <summary>PERCENTRANK ranks as the inclusive variant (rankMode 179, i/(n-1)).</summary>
-		internal PercentRankFunction(儍.쀉 kind, 壔.Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 329)
+		/// <summary>The rank variant as its CalcEngine.ATFuncNum: PERCENTRANK ranks as PERCENTRANK.INC (i/(n-1)), PERCENTRANK.EXC as (i+1)/(n+1).</summary>
+		internal PercentRankFunction(儍.쀉 kind, 壔.Formula2[] arguments, int A_2) : base(kind, (NodeFlags)16512, arguments, 329)
 		{
-			this.rankMode = 179;
+			this.rankMode = A_2;
 		}
 		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, double[] A_1, int A_2, int A_3)
 		{
@@ -524,11 +524,11 @@ internal partial class 壔
 					}
 					num6 = num5 + num4 >> 1;
 				}
-				// For rankMode 179 the rank is i/(n-1), where i is the 0-based position; an x
+				// For PERCENTRANK.INC the rank is i/(n-1), where i is the 0-based position; an x
 				// equal to the largest value gives 1. For the other modes it is (i+1)/(n+1). For
-				// example, with values 1..4 and x=2.5: i=2, so 179 gives (1+0.5)/3 = 0.5 and the
+				// example, with values 1..4 and x=2.5: i=2, so .INC gives (1+0.5)/3 = 0.5 and the
 				// others give 1.5/5 + 0.2 = 0.5.
-				if (this.rankMode == 179)
+				if (this.rankMode == (int)CalcEngine.ATFuncNum.PERCENTRANK_INC)
 				{
 					if (num2 == evaluationStack[num6])
 					{
@@ -567,7 +567,7 @@ internal partial class 壔
 				if (num3 <= 20)
 				{
 					global::MathUtil.ScaleByPow10InPlace(ref num2, num3);
-					if (this.rankMode == 178)
+					if (this.rankMode == (int)CalcEngine.ATFuncNum.PERCENTRANK_EXC)
 					{
 						num2 = System.Math.Round(num2, 1);
 					}

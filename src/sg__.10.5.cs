@@ -4,9 +4,10 @@ using double_ = System.Double;
 
 internal partial class 壔 {
 internal sealed partial class RankFunction : 壔.櫅 {
-/// <summary>The rank variant: 190 averages the ranks of tied values; RANK itself gives ties the first rank.</summary>
+/// <summary>The rank variant as its CalcEngine.ATFuncNum: RANK.AVG averages the ranks of tied values; RANK and RANK.EQ give ties the first rank.</summary>
 private readonly int rankMode;
-internal RankFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, (NodeFlags)16512, arguments, 216){
+internal RankFunction(儍.쀉 kind, Formula2[] arguments, int mode) : base(kind, (NodeFlags)16512, arguments, 216){
+this.rankMode = mode;
 }
 // The collecting half of the class, the first commit's readable part (Functions.2.cs, MatchFunction : FunctionBase).
 internal override void PostProcess(ref CalcEngine.CalcContext state, double_ value) {
@@ -143,9 +144,9 @@ if (ascending) {
 if (mid > low && target == sorted[mid - 1]) {
 high = mid - 1;
 }else {
-// In mode 190, ties are averaged: the run of equal values from mid to last gives rank
+// In RANK.AVG, ties are averaged: the run of equal values from mid to last gives rank
 // ((mid+last)/2 - start + 1). For example, with start=0 and ties at indices 2..4, the rank is 4.
-if (this.rankMode == 190) {
+if (this.rankMode == (int)CalcEngine.ATFuncNum.RANK_AVG) {
 int last = mid;
 while (last < count - 1 &&
 sorted[last + 1] == sorted[mid]) {
@@ -160,7 +161,7 @@ break;
 }else if (mid < high && target == sorted[mid + 1]) {
 low = mid + 1;
 }else {
-if (this.rankMode == 190) {
+if (this.rankMode == (int)CalcEngine.ATFuncNum.RANK_AVG) {
 int first = mid;
 while (first > 0 &&
 sorted[first - 1] == sorted[mid]) {

@@ -399,4 +399,44 @@ public class FactoryFunctionFamiliesTests
 		cells["E1"].FormulaArray = "=SUM(LEN((MID(A1:A3,2,3))))";
 		Assert.Equal(9.0, cells["E1"].Value);
 	}
+
+	// The newer names of PERCENTRANK, RANK, MODE, TTEST and CEILING.PRECISE (calls by name) over 1 to 5 and 3, 4, 7, 8, 11 give
+	// their values, read back with their own names and keep both through .xlsx: PERCENTRANK.EXC of 2 is 2/6, RANK.AVG averages
+	// the tied ranks 2 and 3, the paired T.TEST as TTEST's, ISO.CEILING as CEILING.PRECISE.
+	[Fact]
+	public void NewerNamesOfRankModeTTestAndCeilingEvaluate()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		double[] other = { 3, 4, 7, 8, 11 };
+		for (int i = 0; i < 5; i++)
+		{
+			cells[i, 0].Value = i + 1;
+			cells[i, 1].Value = other[i];
+		}
+		string[] formulas = { "=PERCENTRANK.EXC(A1:A5,2)", "=PERCENTRANK.INC(A1:A5,2.5)", "=RANK.EQ(4,A1:A5)", "=RANK.AVG(3,{1,3,3,5},1)",
+			"=MODE.SNGL(1,2,2,3)", "=T.TEST(A1:A5,B1:B5,2,1)", "=ISO.CEILING(-2.3,2)" };
+		double[] values = { 0.333, 0.375, 2, 2.5, 2, 0.0085809187219248, -2 };
+		for (int i = 0; i < formulas.Length; i++)
+		{
+			cells[i, 2].Formula = formulas[i];
+		}
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			IRange read = Factory.GetWorkbook(path).Worksheets[0].Cells;
+			for (int i = 0; i < formulas.Length; i++)
+			{
+				Assert.Equal(formulas[i], cells[i, 2].Formula);
+				Assert.Equal(values[i], (double)cells[i, 2].Value, 12);
+				Assert.Equal(formulas[i], read[i, 2].Formula);
+				Assert.Equal(values[i], (double)read[i, 2].Value, 12);
+			}
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
 }
