@@ -14,6 +14,30 @@ internal partial class 壔
 			return index < 2;
 		}
 
+		/// <summary>
+		/// The two-sample passes over a range (ProcessTwoSample): with Flags=0 each number is counted
+		/// and summed, with Flags=1 its squared deviation from EvaluateSum (by then the mean) is
+		/// summed, as TStatisticFunction's.
+		/// </summary>
+		internal override void ArrayValue(ref CalcEngine.CalcContext A_0, double[] A_1, int A_2, int A_3)
+		{
+			for (int i = 0; i < A_3; i++)
+			{
+				PostProcess(ref A_0, A_1[A_2 + i]);
+			}
+		}
+		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
+		{
+			if (A_0.Stats.Flags == 0)
+			{
+				A_0.Stats.EvaluateCount++;
+				A_0.Stats.EvaluateSum += A_1;
+				return;
+			}
+			double num = A_1 - A_0.Stats.EvaluateSum;
+			A_0.Stats.EvaluateSum2 += num * num;
+		}
+
 		/// <summary>The arguments into slots of their own (Formula2.CalcFromArguments), then the item form.</summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 壔.凇 result)
 		{

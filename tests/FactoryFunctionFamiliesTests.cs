@@ -402,7 +402,7 @@ public class FactoryFunctionFamiliesTests
 
 	// The newer names of PERCENTRANK, RANK, MODE, TTEST and CEILING.PRECISE (calls by name) over 1 to 5 and 3, 4, 7, 8, 11 give
 	// their values, read back with their own names and keep both through .xlsx: PERCENTRANK.EXC of 2 is 2/6, RANK.AVG averages
-	// the tied ranks 2 and 3, the paired T.TEST as TTEST's, ISO.CEILING as CEILING.PRECISE.
+	// the tied ranks 2 and 3, T.TEST as TTEST's (paired, and the pooled t = 3.6/1.6 of 8 degrees), ISO.CEILING as CEILING.PRECISE.
 	[Fact]
 	public void NewerNamesOfRankModeTTestAndCeilingEvaluate()
 	{
@@ -415,8 +415,8 @@ public class FactoryFunctionFamiliesTests
 			cells[i, 1].Value = other[i];
 		}
 		string[] formulas = { "=PERCENTRANK.EXC(A1:A5,2)", "=PERCENTRANK.INC(A1:A5,2.5)", "=RANK.EQ(4,A1:A5)", "=RANK.AVG(3,{1,3,3,5},1)",
-			"=MODE.SNGL(1,2,2,3)", "=T.TEST(A1:A5,B1:B5,2,1)", "=ISO.CEILING(-2.3,2)" };
-		double[] values = { 0.333, 0.375, 2, 2.5, 2, 0.0085809187219248, -2 };
+			"=MODE.SNGL(1,2,2,3)", "=T.TEST(A1:A5,B1:B5,2,1)", "=T.TEST(A1:A5,B1:B5,2,2)", "=ISO.CEILING(-2.3,2)" };
+		double[] values = { 0.333, 0.375, 2, 2.5, 2, 0.0085809187219248, 0.0545673057999, -2 };
 		for (int i = 0; i < formulas.Length; i++)
 		{
 			cells[i, 2].Formula = formulas[i];
