@@ -8,9 +8,9 @@ internal partial class 壔
 	/// arguments; CalcEngine.ATFuncNum) that the engine calculates itself: the number-base
 	/// conversions (DEC2BIN ... HEX2OCT), EDATE and EOMONTH, IFERROR, SUMIFS, COUNTIFS,
 	/// AVERAGEIF and AVERAGEIFS, GCD, LCM, MROUND, QUOTIENT, ISEVEN, ISODD, DELTA, GESTEP,
-	/// RANDBETWEEN, ERF, ERFC, XOR, WEEKNUM and YEARFRAC, and WORKDAY and NETWORKDAYS (through
-	/// their .INTL nodes). The text, tokens and copies are those of the call by name
-	/// (CustomFunctionCall). No build holds these functions; written from the id-255 factory path
+	/// RANDBETWEEN, ERF, ERFC, XOR, WEEKNUM (ISOWEEKNUM as its type 21) and YEARFRAC, and WORKDAY
+	/// and NETWORKDAYS (through their .INTL nodes). The text, tokens and copies are those of the
+	/// call by name (CustomFunctionCall). No build holds these functions; written from the id-255 factory path
 	/// (ResolveNamedFunction), as the functions are documented to behave. Create also makes the
 	/// add-in nodes another build holds (Formula.WorkdayFunctions.cs) and those of the coupon and
 	/// bond functions (FormulaFunctions.2.cs, FunctionLibrary.cs) and of the collecting functions
@@ -137,6 +137,7 @@ internal partial class 壔
 			case CalcEngine.ATFuncNum.ERFC:
 			case CalcEngine.ATFuncNum.ERFC_PRECISE:
 			case CalcEngine.ATFuncNum.WEEKNUM:
+			case CalcEngine.ATFuncNum.ISOWEEKNUM:
 			case CalcEngine.ATFuncNum.YEARFRAC:
 				return new AddInFunctionCall(engine, kind, arguments, nameNode, function);
 			case CalcEngine.ATFuncNum.WORKDAY:
@@ -219,6 +220,7 @@ internal partial class 壔
 				OfNumbers(ref state, index, result);
 				break;
 			case CalcEngine.ATFuncNum.WEEKNUM:
+			case CalcEngine.ATFuncNum.ISOWEEKNUM:
 				WeekNumber(ref state, index, result);
 				break;
 			case CalcEngine.ATFuncNum.YEARFRAC:
@@ -522,12 +524,12 @@ internal partial class 壔
 		/// WEEKNUM(date [, type]): the week of the date in its year, the weeks starting on the day
 		/// the type names (1 or 17 Sunday, 2 or 11 Monday, 12 to 16 Tuesday to Saturday) and the
 		/// first holding 1 January; type 21 the ISO week (from Monday, the year of its Thursday). A
-		/// date outside the book's dates or another type is #NUM!.
+		/// date outside the book's dates or another type is #NUM!. ISOWEEKNUM(date): type 21.
 		/// </summary>
 		private void WeekNumber(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
 			double serial = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
-			double type = dji.Length > 1 ? Math.Truncate(state.SegmentArray[index + 1].ToNumber(ref state)) : 1.0;
+			double type = function == CalcEngine.ATFuncNum.ISOWEEKNUM ? 21.0 : dji.Length > 1 ? Math.Truncate(state.SegmentArray[index + 1].ToNumber(ref state)) : 1.0;
 			if (state.HasError)
 			{
 				return;

@@ -400,11 +400,12 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(9.0, cells["E1"].Value);
 	}
 
-	// The newer names of PERCENTRANK, RANK, MODE, TTEST and CEILING.PRECISE (calls by name) over 1 to 5 and 3, 4, 7, 8, 11 give
+	// The newer names of PERCENTRANK, RANK, MODE, TTEST, CEILING.PRECISE and WEEKNUM (calls by name) over 1 to 5 and 3, 4, 7, 8, 11 give
 	// their values, read back with their own names and keep both through .xlsx: PERCENTRANK.EXC of 2 is 2/6, RANK.AVG averages
-	// the tied ranks 2 and 3, T.TEST as TTEST's (paired, and the pooled t = 3.6/1.6 of 8 degrees), ISO.CEILING as CEILING.PRECISE.
+	// the tied ranks 2 and 3, T.TEST as TTEST's (paired, and the pooled t = 3.6/1.6 of 8 degrees), ISO.CEILING as CEILING.PRECISE,
+	// ISOWEEKNUM as WEEKNUM's type 21 (1 January 2021 in the 53rd week of 2020).
 	[Fact]
-	public void NewerNamesOfRankModeTTestAndCeilingEvaluate()
+	public void NewerNamesOfBuiltInFunctionsEvaluate()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
 		IRange cells = sheet.Cells;
@@ -415,8 +416,9 @@ public class FactoryFunctionFamiliesTests
 			cells[i, 1].Value = other[i];
 		}
 		string[] formulas = { "=PERCENTRANK.EXC(A1:A5,2)", "=PERCENTRANK.INC(A1:A5,2.5)", "=RANK.EQ(4,A1:A5)", "=RANK.AVG(3,{1,3,3,5},1)",
-			"=MODE.SNGL(1,2,2,3)", "=T.TEST(A1:A5,B1:B5,2,1)", "=T.TEST(A1:A5,B1:B5,2,2)", "=ISO.CEILING(-2.3,2)" };
-		double[] values = { 0.333, 0.375, 2, 2.5, 2, 0.0085809187219248, 0.0545673057999, -2 };
+			"=MODE.SNGL(1,2,2,3)", "=T.TEST(A1:A5,B1:B5,2,1)", "=T.TEST(A1:A5,B1:B5,2,2)", "=ISO.CEILING(-2.3,2)",
+			"=ISOWEEKNUM(DATE(2021,1,1))" };
+		double[] values = { 0.333, 0.375, 2, 2.5, 2, 0.0085809187219248, 0.0545673057999, -2, 53 };
 		for (int i = 0; i < formulas.Length; i++)
 		{
 			cells[i, 2].Formula = formulas[i];
