@@ -8,19 +8,22 @@ internal partial class 壔
 	/// arguments; CalcEngine.ATFuncNum) that the engine calculates itself: the number-base
 	/// conversions (DEC2BIN ... HEX2OCT), EDATE and EOMONTH, IFERROR, SUMIFS, COUNTIFS,
 	/// AVERAGEIF and AVERAGEIFS, GCD, LCM, MROUND, QUOTIENT, ISEVEN, ISODD, DELTA, GESTEP,
-	/// RANDBETWEEN, ERF, ERFC, XOR, WEEKNUM and YEARFRAC, and WORKDAY and NETWORKDAYS (through
-	/// their .INTL nodes). The text, tokens and copies are those of the call by name
-	/// (CustomFunctionCall). No build holds these functions; written from the id-255 factory path
+	/// RANDBETWEEN, ERF, ERFC, XOR, WEEKNUM (ISOWEEKNUM as its type 21) and YEARFRAC, and WORKDAY
+	/// and NETWORKDAYS (through their .INTL nodes). The text, tokens and copies are those of the
+	/// call by name (CustomFunctionCall). No build holds these functions; written from the id-255 factory path
 	/// (ResolveNamedFunction), as the functions are documented to behave. Create also makes the
 	/// add-in nodes another build holds (Formula.WorkdayFunctions.cs) and those of the coupon and
 	/// bond functions (FormulaFunctions.2.cs, FunctionLibrary.cs) and of the collecting functions
-	/// of Formula.CollectingFunctions.cs.
+	/// of Formula.CollectingFunctions.cs. PERCENTRANK.EXC and .INC, RANK.AVG and .EQ, MODE.SNGL and
+	/// T.TEST are calculated by the node of the function they vary (Functions.2.cs, sg__.10.5.cs;
+	/// the first commit's constructors took the name node and the variant), ISO.CEILING by
+	/// CEILING.PRECISE's.
 	/// </summary>
 	internal sealed class AddInFunctionCall : CustomFunctionCall
 	{
 		private readonly CalcEngine.ATFuncNum function;
 
-		/// <summary>WORKDAY, NETWORKDAYS: the .INTL node that calculates the call.</summary>
+		/// <summary>WORKDAY, NETWORKDAYS: the .INTL node that calculates the call; PERCENTRANK.EXC and .INC, RANK.AVG and .EQ, MODE.SNGL, T.TEST: the node of the function they vary.</summary>
 		private Formula2 intl;
 
 		internal AddInFunctionCall(CalcEngine engine, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode, CalcEngine.ATFuncNum function)
@@ -47,6 +50,7 @@ internal partial class 壔
 			case CalcEngine.ATFuncNum.FLOOR_PRECISE:
 				return new FloorPreciseFunction(engine, kind, arguments, nameNode);
 			case CalcEngine.ATFuncNum.CEILING_PRECISE:
+			case CalcEngine.ATFuncNum.ISO_CEILING:
 				return new CeilingPreciseFunction(engine, kind, arguments, nameNode);
 			case CalcEngine.ATFuncNum.COUPDAYBS:
 				return new CouponDaysFromStartFunction(engine, kind, arguments, nameNode, book.Date1904);
@@ -87,6 +91,18 @@ internal partial class 壔
 				return new PercentileFunction(engine, kind, arguments, nameNode, (int)function);
 			case CalcEngine.ATFuncNum.Z_TEST:
 				return new TStatisticFunction(engine, kind, arguments, nameNode);
+			case CalcEngine.ATFuncNum.PERCENTRANK_EXC:
+			case CalcEngine.ATFuncNum.PERCENTRANK_INC:
+			case CalcEngine.ATFuncNum.RANK_AVG:
+			case CalcEngine.ATFuncNum.RANK_EQ:
+			case CalcEngine.ATFuncNum.MODE_SNGL:
+			case CalcEngine.ATFuncNum.T_TEST:
+			{
+				// The call keeps its own text and tokens; the built-in's node calculates it.
+				AddInFunctionCall call = new AddInFunctionCall(engine, kind, arguments, nameNode, function);
+				call.intl = function == CalcEngine.ATFuncNum.T_TEST ? new TTestFunction(kind, arguments) : function == CalcEngine.ATFuncNum.MODE_SNGL ? new ModeFunction(kind, arguments) : function <= CalcEngine.ATFuncNum.PERCENTRANK_INC ? (Formula2)new PercentRankFunction(kind, arguments, (int)function) : new RankFunction(kind, arguments, (int)function);
+				return call;
+			}
 			case CalcEngine.ATFuncNum.BIN2DEC:
 			case CalcEngine.ATFuncNum.BIN2HEX:
 			case CalcEngine.ATFuncNum.BIN2OCT:
@@ -121,6 +137,7 @@ internal partial class 壔
 			case CalcEngine.ATFuncNum.ERFC:
 			case CalcEngine.ATFuncNum.ERFC_PRECISE:
 			case CalcEngine.ATFuncNum.WEEKNUM:
+			case CalcEngine.ATFuncNum.ISOWEEKNUM:
 			case CalcEngine.ATFuncNum.YEARFRAC:
 				return new AddInFunctionCall(engine, kind, arguments, nameNode, function);
 			case CalcEngine.ATFuncNum.WORKDAY:
@@ -161,6 +178,12 @@ internal partial class 壔
 				break;
 			case CalcEngine.ATFuncNum.WORKDAY:
 			case CalcEngine.ATFuncNum.NETWORKDAYS:
+			case CalcEngine.ATFuncNum.PERCENTRANK_EXC:
+			case CalcEngine.ATFuncNum.PERCENTRANK_INC:
+			case CalcEngine.ATFuncNum.RANK_AVG:
+			case CalcEngine.ATFuncNum.RANK_EQ:
+			case CalcEngine.ATFuncNum.MODE_SNGL:
+			case CalcEngine.ATFuncNum.T_TEST:
 				intl.Calc(ref state, result);
 				break;
 			default:
@@ -197,6 +220,7 @@ internal partial class 壔
 				OfNumbers(ref state, index, result);
 				break;
 			case CalcEngine.ATFuncNum.WEEKNUM:
+			case CalcEngine.ATFuncNum.ISOWEEKNUM:
 				WeekNumber(ref state, index, result);
 				break;
 			case CalcEngine.ATFuncNum.YEARFRAC:
@@ -500,12 +524,12 @@ internal partial class 壔
 		/// WEEKNUM(date [, type]): the week of the date in its year, the weeks starting on the day
 		/// the type names (1 or 17 Sunday, 2 or 11 Monday, 12 to 16 Tuesday to Saturday) and the
 		/// first holding 1 January; type 21 the ISO week (from Monday, the year of its Thursday). A
-		/// date outside the book's dates or another type is #NUM!.
+		/// date outside the book's dates or another type is #NUM!. ISOWEEKNUM(date): type 21.
 		/// </summary>
 		private void WeekNumber(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
 			double serial = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
-			double type = dji.Length > 1 ? Math.Truncate(state.SegmentArray[index + 1].ToNumber(ref state)) : 1.0;
+			double type = function == CalcEngine.ATFuncNum.ISOWEEKNUM ? 21.0 : dji.Length > 1 ? Math.Truncate(state.SegmentArray[index + 1].ToNumber(ref state)) : 1.0;
 			if (state.HasError)
 			{
 				return;
@@ -586,6 +610,14 @@ internal partial class 壔
 			case CalcEngine.ATFuncNum.WORKDAY:
 			case CalcEngine.ATFuncNum.NETWORKDAYS:
 				((CustomFunctionCall)intl).CalcFromItems(ref state, result);
+				return;
+			case CalcEngine.ATFuncNum.PERCENTRANK_EXC:
+			case CalcEngine.ATFuncNum.PERCENTRANK_INC:
+			case CalcEngine.ATFuncNum.RANK_AVG:
+			case CalcEngine.ATFuncNum.RANK_EQ:
+			case CalcEngine.ATFuncNum.MODE_SNGL:
+			case CalcEngine.ATFuncNum.T_TEST:
+				intl.CalcArray(ref state, result);
 				return;
 			case CalcEngine.ATFuncNum.IFERROR:
 				CalcFromArguments(ref state, true, result);
