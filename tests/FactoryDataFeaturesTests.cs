@@ -247,6 +247,15 @@ public class FactoryDataFeaturesTests
 		Assert.Equal(new[] { false, true, false, false }, new[] { cells["A2"].EntireRow.Hidden, cells["A3"].EntireRow.Hidden, cells["A4"].EntireRow.Hidden, cells["A5"].EntireRow.Hidden });
 	}
 	[Fact]
+	public void AnAutomaticFontColorAutoFilterKeepsTheCellsOfTheDefaultFont()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:A4"].Value = new object[,] { { "Name" }, { "Ann" }, { "Bob" }, { "Cid" } };
+		cells["A3"].Font.Color = Colors.Red;
+		cells["A1:A4"].AutoFilter(0, null, AutoFilterOperator.AutomaticFontColor, null, true);
+		Assert.Equal(new[] { false, true, false }, new[] { cells["A2"].EntireRow.Hidden, cells["A3"].EntireRow.Hidden, cells["A4"].EntireRow.Hidden });
+	}
+	[Fact]
 	public void WholeColumnAndRowReferencesStayWholeWhenRowsOrColumnsAreInserted()
 	{
 		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
