@@ -772,21 +772,27 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					// The listed values become the group filter's values; the date groups of
 					// criteria2 (AutoFilterDateTimeGroupItem) carry no members yet, so none pass.
+					// An empty text or "=" is the blank entry (as Criteria1 gives it back).
 					object[] items = criteria1 as object[];
 					System.Collections.Generic.List<壔.匬> values = null;
+					bool blanks = false;
 					if (items != null)
 					{
 						values = new System.Collections.Generic.List<壔.匬>(items.Length);
 						for (int i = 0; i < items.Length; i++)
 						{
 							壔.匬 value = new 壔.匬(false);
-							if (items[i] != null && value.TrySetObject(items[i]))
+							if (items[i] as string == "" || items[i] as string == "=")
+							{
+								blanks = true;
+							}
+							else if (items[i] != null && value.TrySetObject(items[i]))
 							{
 								values.Add(value);
 							}
 						}
 					}
-					criteria = new DateTimeGroupFilter(this, false, values, null);
+					criteria = new DateTimeGroupFilter(this, blanks, values, null);
 					break;
 				}
 				case SpreadsheetGear.AutoFilterOperator.CellColor:

@@ -256,6 +256,21 @@ public class FactoryDataFeaturesTests
 		Assert.Equal(new[] { false, true, false }, new[] { cells["A2"].EntireRow.Hidden, cells["A3"].EntireRow.Hidden, cells["A4"].EntireRow.Hidden });
 	}
 	[Fact]
+	public void AnEmptyTextOrEqualsInAnAutoFilterValueListKeepsTheBlankCells()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["A1"].Value = "Name";
+		cells["A2"].Value = "Ann";
+		cells["A4"].Value = "Bob";
+		foreach (string blank in new[] { "", "=" })
+		{
+			cells["A1:A4"].AutoFilter(0, new[] { "Ann", blank }, AutoFilterOperator.Values, null, true);
+			Assert.Equal(new[] { false, false, true }, new[] { cells["A2"].EntireRow.Hidden, cells["A3"].EntireRow.Hidden, cells["A4"].EntireRow.Hidden });
+			Assert.Equal("=", sheet.AutoFilter.Filters[0].Criteria1);
+		}
+	}
+	[Fact]
 	public void WholeColumnAndRowReferencesStayWholeWhenRowsOrColumnsAreInserted()
 	{
 		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
