@@ -730,7 +730,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// Sets the column's criteria from the public filter call (IRange.AutoFilter / IFilter):
 			/// criteria1 and criteria2 as the operator reads them, the button shown unless
 			/// visibleDropDown is false. Joined from the V2 copy (bh_.cs 査(object, op, object,
-			/// bool)); And, Or and Custom with no text or number criterion set no criteria.
+			/// bool)); And, Or and Custom with no text, number or date criterion set no criteria.
 			/// </summary>
 			internal void 뽔(object criteria1, SpreadsheetGear.AutoFilterOperator filterOperator, object criteria2, bool visibleDropDown)
 			{
@@ -827,10 +827,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			/// <summary>
 			/// The text of a criterion of the filter call: a string as it is, a number as the set's
-			/// culture writes it (the criterion reads its text by that culture), anything else none.
+			/// culture writes it (the criterion reads its text by that culture), a date as its number
+			/// of the book's date system shown in the date format (as a date cell shows it, which an
+			/// equal criterion compares), anything else none.
 			/// </summary>
 			private string CriterionText(object criterion)
 			{
+				if (criterion is DateTime)
+				{
+					EscapedNameBuffer date;
+					owner.owner.FormatNumber(owner.owner.ckd.Ớ().GetItem(14), 浕.뽔(((DateTime)criterion).Ticks, owner.owner.ckd.Date1904), out date);
+					return date.ToString();
+				}
 				IConvertible number = criterion as IConvertible;
 				if (number != null && number.GetTypeCode() >= TypeCode.SByte && number.GetTypeCode() <= TypeCode.Decimal)
 				{

@@ -284,17 +284,20 @@ public class FactoryEditingTests
 		IRange cells = sheet.Cells;
 		cells["A1"].Value = "Name";
 		cells["B1"].Value = "Qty";
+		cells["C1"].Value = "Day";
 		double[] values = { 5, 8, 12, 8 };
 		for (int i = 0; i < values.Length; i++)
 		{
 			cells[i + 1, 0].Value = "Item" + i;
 			cells[i + 1, 1].Value = values[i];
+			cells[i + 1, 2].Value = new DateTime(2024, 1, (int)values[i]);
 		}
-		foreach (object criterion in new object[] { 8.0, 8 })
+		foreach (object criterion in new object[] { 8.0, 8, new DateTime(2024, 1, 8) })
 		{
 			sheet.AutoFilterMode = false;
-			cells["A1:B5"].AutoFilter(1, criterion, AutoFilterOperator.And, null, true);
-			Assert.True(sheet.AutoFilter.Filters[1].On);
+			int field = criterion is DateTime ? 2 : 1;
+			cells["A1:C5"].AutoFilter(field, criterion, AutoFilterOperator.And, null, true);
+			Assert.True(sheet.AutoFilter.Filters[field].On);
 			for (int i = 0; i < values.Length; i++)
 				Assert.Equal(values[i] != 8, cells[i + 1, 0].EntireRow.Hidden);
 		}
