@@ -640,15 +640,30 @@ internal partial class 壔
 			state.Stats.EvaluateCount++;
 		}
 
-		/// <summary>Pushes the numbers of the argument's value (its slot) and gives their count; the caller's counters stay as they were.</summary>
-		protected int Collect(ref CalcEngine.CalcContext state, 凇 argument)
+		/// <summary>
+		/// Pushes the numbers of argument i (its slot from index, then its further areas: a union or a
+		/// name of several areas, Formula2.CalcArea) and gives their count; the caller's counters stay as they were.
+		/// </summary>
+		protected int Collect(ref CalcEngine.CalcContext state, int index, int i)
 		{
+			凇 argument = state.SegmentArray[index + i];
 			StatsContext stats = state.Stats;
 			Formula2 previousFunction = stats.CurrentFunction;
 			int previousCount = stats.EvaluateCount;
 			stats.CurrentFunction = this;
 			stats.EvaluateCount = 0;
 			CollectValue(ref state, argument);
+			state.PushSlot();
+			for (int area = 2, next = 0; next == 0 && state.IsSuccess(); area++)
+			{
+				next = area;
+				妉(i).CalcArea(ref state, state.ActiveSegment, ref next, true);
+				if (next == 0)
+				{
+					CollectValue(ref state, state.ActiveSegment);
+				}
+			}
+			state.PopSlot();
 			int count = stats.EvaluateCount;
 			stats.CurrentFunction = previousFunction;
 			stats.EvaluateCount = previousCount;
@@ -662,6 +677,13 @@ internal partial class 壔
 		internal override bool SupportsOperator(int index)
 		{
 			return index == 0;
+		}
+
+		/// <summary>A reference of several areas stands in its slot by its first area (Collect takes the others).</summary>
+		internal override void CalcWhole(ref CalcEngine.CalcContext state, int index, 凇 target)
+		{
+			int area = 1;
+			妉(index).CalcArea(ref state, target, ref area, true);
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
@@ -723,7 +745,7 @@ internal partial class 壔
 
 		protected override double Compute(ref CalcEngine.CalcContext state, int index, int start)
 		{
-			int count = Collect(ref state, state.SegmentArray[index]);
+			int count = Collect(ref state, index, 0);
 			double pick = state.SegmentArray[index + 1].ToNumber(ref state);
 			double[] values = state.Stats.EvaluationStack();
 			if (state.HasError)
@@ -788,7 +810,7 @@ internal partial class 壔
 
 		protected override double Compute(ref CalcEngine.CalcContext state, int index, int start)
 		{
-			int count = Collect(ref state, state.SegmentArray[index]);
+			int count = Collect(ref state, index, 0);
 			double financeRate = state.SegmentArray[index + 1].ToNumber(ref state);
 			double reinvestRate = state.SegmentArray[index + 2].ToNumber(ref state);
 			double[] values = state.Stats.EvaluationStack();
@@ -833,7 +855,7 @@ internal partial class 壔
 
 		protected override double Compute(ref CalcEngine.CalcContext state, int index, int start)
 		{
-			int count = Collect(ref state, state.SegmentArray[index]);
+			int count = Collect(ref state, index, 0);
 			double x = state.SegmentArray[index + 1].ToNumber(ref state);
 			double sigma = dji.Length > 2 ? state.SegmentArray[index + 2].ToNumber(ref state) : 0.0;
 			double[] values = state.Stats.EvaluationStack();
@@ -879,8 +901,8 @@ internal partial class 壔
 
 		protected override double Compute(ref CalcEngine.CalcContext state, int index, int start)
 		{
-			int count1 = Collect(ref state, state.SegmentArray[index]);
-			int count2 = Collect(ref state, state.SegmentArray[index + 1]);
+			int count1 = Collect(ref state, index, 0);
+			int count2 = Collect(ref state, index, 1);
 			double[] values = state.Stats.EvaluationStack();
 			if (state.HasError)
 			{

@@ -290,6 +290,28 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(1.0, cells["A2"].Value);
 	}
 
+	// LARGE, SMALL, PERCENTILE, QUARTILE, TRIMMEAN and MIRR take the numbers of each area of a union or a name of several areas (1, 2 and 4).
+	[Fact]
+	public void SampleFunctionsTakeEachAreaOfAUnion()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		for (int i = 0; i < 4; i++)
+		{
+			cells[i, 1].Value = i + 1;
+		}
+		sheet.Names.Add("Multi", "=Sheet1!$B$1:$B$2,Sheet1!$B$4");
+		string[] formulas = { "=LARGE((B1:B2,B4),2)", "=SMALL(Multi,3)", "=PERCENTILE((B1:B2,B4),0.3)", "=QUARTILE(Multi,1)", "=TRIMMEAN(Multi,0.2)*3", "=SUMPRODUCT(LARGE((B1:B2,B4),{1,2}))" };
+		double[] expected = { 2, 4, 1.6, 1.5, 7, 6 };
+		for (int i = 0; i < formulas.Length; i++)
+		{
+			cells[i, 3].Formula = formulas[i];
+			Assert.Equal(expected[i], (double)cells[i, 3].Value, 12);
+		}
+		cells["E1"].Formula = "=MIRR((B1:B2,B4),0.1,0.1)";
+		Assert.Equal(ValueError.Div0, cells["E1"].Value);
+	}
+
 	// LINEST and TREND over one point give the solver's answer instead of throwing.
 	[Fact]
 	public void LinestAndTrendOverOnePoint()
