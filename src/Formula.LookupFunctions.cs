@@ -77,7 +77,7 @@ internal partial class 壔
 			bool vertical = 蓩() == 102;
 			凇 table = state.SegmentArray[first + 1];
 			int index = state.TruncateToInt(state.SegmentArray[first + 2].ToNumber(ref state));
-			bool approximate = ChildCount() <= 3 || state.SegmentArray[first + 3].ToBoolOr(ref state, true);
+			bool approximate = ChildCount() <= 3 || state.SegmentArray[first + 3].ToBoolOr(ref state, 妉(3) is BlankNode);
 			int rows = 1;
 			int columns = 1;
 			table.뽔(ref rows, ref columns);

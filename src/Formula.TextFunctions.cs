@@ -738,7 +738,7 @@ internal partial class 壔
 			if (ChildCount() > 1)
 			{
 				凇 argument = state.SegmentArray[index + 1];
-				if (!argument.IsEmpty())
+				if (!(妉(1) is BlankNode))
 				{
 					decimals = Math.Truncate(argument.ToNumber(ref state));
 				}
@@ -802,8 +802,8 @@ internal partial class 壔
 		{
 			double row = Math.Truncate(state.SegmentArray[index].ToNumber(ref state));
 			double column = Math.Truncate(state.SegmentArray[index + 1].ToNumber(ref state));
-			double mode = dji.Length > 2 && !state.SegmentArray[index + 2].IsEmpty() ? Math.Truncate(state.SegmentArray[index + 2].ToNumber(ref state)) : 1.0;
-			bool a1 = dji.Length <= 3 || state.SegmentArray[index + 3].ToBoolOr(ref state, true);
+			double mode = dji.Length > 2 && !(dji[2] is BlankNode) ? Math.Truncate(state.SegmentArray[index + 2].ToNumber(ref state)) : 1.0;
+			bool a1 = dji.Length <= 3 || state.SegmentArray[index + 3].ToBoolOr(ref state, dji[3] is BlankNode);
 			state.PushSlot();
 			凇 sheet = state.ActiveSegment;
 			if (dji.Length > 4)

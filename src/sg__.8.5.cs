@@ -86,11 +86,11 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		/// <summary>The value from the arguments' slots, an empty upper bound 1 as 菺 gives it.</summary>
+		/// <summary>The value from the arguments' slots, an omitted upper bound 1 as 菺 gives it.</summary>
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
 			凇[] values = state.SegmentArray;
-			result.SetValue(this.鳮(ref state, values[index].ToNumber(ref state), values[index + 1].ToNumber(ref state), values[index + 2].ToNumber(ref state), (this.ChildCount() > 3) ? values[index + 3].ToNumber(ref state) : 0.0, (this.ChildCount() > 4 && !values[index + 4].IsEmpty()) ? values[index + 4].ToNumber(ref state) : 1.0));
+			result.SetValue(this.鳮(ref state, values[index].ToNumber(ref state), values[index + 1].ToNumber(ref state), values[index + 2].ToNumber(ref state), (this.ChildCount() > 3) ? values[index + 3].ToNumber(ref state) : 0.0, (this.ChildCount() > 4 && !(this.妉(4) is BlankNode)) ? values[index + 4].ToNumber(ref state) : 1.0));
 		}
 		
 		internal override void 矰(ref CalcEngine.CalcContext state)

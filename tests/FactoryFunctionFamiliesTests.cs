@@ -312,6 +312,27 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(ValueError.Div0, cells["E1"].Value);
 	}
 
+	// A blank cell given for an optional argument counts as 0 or FALSE in an array formula as in a cell; a left-out argument takes
+	// the default: FIXED's decimals, ADDRESS's abs_num and a1, VLOOKUP's range_lookup and BETADIST's upper bound.
+	[Fact]
+	public void ABlankCellIsNoLeftOutArgumentInAnArrayFormula()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B1"].Value = 1;
+		cells["B2"].Value = 2;
+		cells["C1"].Value = 10;
+		cells["C2"].Value = 20;
+		string[] formulas = { "=FIXED(1234.567,A1)", "=FIXED(1234.567,)", "=ADDRESS(2,3,1,A1)", "=ADDRESS(2,3,A1)", "=VLOOKUP(1.5,B1:C2,2,A1)", "=BETADIST(0.5,2,1,0,A1)" };
+		object[] expected = { "1,235", "1,234.57", "R2C3", ValueError.Value, ValueError.NA, ValueError.Num };
+		for (int i = 0; i < formulas.Length; i++)
+		{
+			cells[i, 4].Formula = formulas[i];
+			cells[i, 5].FormulaArray = formulas[i];
+			Assert.Equal(expected[i], cells[i, 4].Value);
+			Assert.Equal(expected[i], cells[i, 5].Value);
+		}
+	}
+
 	// LINEST and TREND over one point give the solver's answer instead of throwing.
 	[Fact]
 	public void LinestAndTrendOverOnePoint()
