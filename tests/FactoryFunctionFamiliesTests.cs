@@ -290,6 +290,49 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(1.0, cells["A2"].Value);
 	}
 
+	// LARGE, SMALL, PERCENTILE, QUARTILE, TRIMMEAN and MIRR take the numbers of each area of a union or a name of several areas (1, 2 and 4).
+	[Fact]
+	public void SampleFunctionsTakeEachAreaOfAUnion()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		for (int i = 0; i < 4; i++)
+		{
+			cells[i, 1].Value = i + 1;
+		}
+		sheet.Names.Add("Multi", "=Sheet1!$B$1:$B$2,Sheet1!$B$4");
+		string[] formulas = { "=LARGE((B1:B2,B4),2)", "=SMALL(Multi,3)", "=PERCENTILE((B1:B2,B4),0.3)", "=QUARTILE(Multi,1)", "=TRIMMEAN(Multi,0.2)*3", "=SUMPRODUCT(LARGE((B1:B2,B4),{1,2}))" };
+		double[] expected = { 2, 4, 1.6, 1.5, 7, 6 };
+		for (int i = 0; i < formulas.Length; i++)
+		{
+			cells[i, 3].Formula = formulas[i];
+			Assert.Equal(expected[i], (double)cells[i, 3].Value, 12);
+		}
+		cells["E1"].Formula = "=MIRR((B1:B2,B4),0.1,0.1)";
+		Assert.Equal(ValueError.Div0, cells["E1"].Value);
+	}
+
+	// A blank cell given for an optional argument counts as 0 or FALSE in an array formula as in a cell; a left-out argument takes
+	// the default: FIXED's decimals, ADDRESS's abs_num and a1, VLOOKUP's range_lookup and BETADIST's upper bound.
+	[Fact]
+	public void ABlankCellIsNoLeftOutArgumentInAnArrayFormula()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B1"].Value = 1;
+		cells["B2"].Value = 2;
+		cells["C1"].Value = 10;
+		cells["C2"].Value = 20;
+		string[] formulas = { "=FIXED(1234.567,A1)", "=FIXED(1234.567,)", "=ADDRESS(2,3,1,A1)", "=ADDRESS(2,3,A1)", "=VLOOKUP(1.5,B1:C2,2,A1)", "=BETADIST(0.5,2,1,0,A1)" };
+		object[] expected = { "1,235", "1,234.57", "R2C3", ValueError.Value, ValueError.NA, ValueError.Num };
+		for (int i = 0; i < formulas.Length; i++)
+		{
+			cells[i, 4].Formula = formulas[i];
+			cells[i, 5].FormulaArray = formulas[i];
+			Assert.Equal(expected[i], cells[i, 4].Value);
+			Assert.Equal(expected[i], cells[i, 5].Value);
+		}
+	}
+
 	// LINEST and TREND over one point give the solver's answer instead of throwing.
 	[Fact]
 	public void LinestAndTrendOverOnePoint()
