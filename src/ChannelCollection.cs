@@ -27,6 +27,22 @@ internal class ChannelCollection : 鲴
 		return (index < this.짯()) ? this.종()[index] : null;
 	}
 
+	/// <summary>
+	/// Puts the item at from at index to and the item at to at from, so a column's chain (keyed by
+	/// the column's index, its Epoch) goes with the column when columns are inserted or deleted.
+	/// Nothing moves while from has no item.
+	/// </summary>
+	internal void MoveChain(꼖 workbook, int from, int to)
+	{
+		if (from < this.짯())
+		{
+			CalcChain item = base.Channels[from];
+			CalcChain other = GetOrCreate(workbook, to);
+			base.Channels[from] = other;
+			base.Channels[to] = item;
+		}
+	}
+
 	private 鵩 GetItemKind()
 	{
 		return (鵩)this.itemKind;

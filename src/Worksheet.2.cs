@@ -273,12 +273,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				int col;
 				if (remaining > 0)
 				{
-					// Column objects past the deleted block are moved down and renumbered, and the
-					// freed tail gets fresh columns, so ckf keeps its length.
+					// Column objects past the deleted block are moved down with their chains and
+					// renumbered, and the freed tail gets fresh columns, so ckf keeps its length.
 					for (col = left; col < left + remaining; col++)
 					{
 						CellColumn column = ckf[col + columnCount];
 						column.Epoch = col;
+						MoveChain(ckb, col + columnCount, col);
 						ckf[col] = column;
 					}
 					for (; col < ckf.Length; col++)

@@ -1182,9 +1182,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					do
 					{
 						CellColumn moved = ckf[column];
-						// The moved column keeps its object but takes its new index, and a fresh
-						// empty column fills the vacated slot.
+						// The moved column keeps its object and its chain but takes its new index,
+						// and a fresh empty column fills the vacated slot.
 						moved.Epoch = column + columnCount;
+						MoveChain(ckb, column, column + columnCount);
 						ckf[column + columnCount] = moved;
 						ckf[column] = new CellColumn(this, column);
 						column--;

@@ -346,4 +346,29 @@ public class FactoryCalcChainsTests
 		Assert.Equal(14.0, sheet.Cells["AH1"].Value);
 		Assert.Equal(15.0, sheet.Cells["AH2"].Value);
 	}
+
+	[Fact]
+	public void AFormulaReadingItsOwnColumnFollowsItAfterColumnsAreInsertedOrDeleted()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["D90"].Value = 7;
+		cells["D1"].Formula = "=D90+1";
+		cells["F90"].Value = 1;
+		cells["D2"].Formula = "=F90+1";
+		Assert.Equal(8.0, cells["D1"].Value);
+		cells["A:A"].EntireColumn.Insert();
+		Assert.Equal(8.0, cells["E1"].Value);
+		cells["E90"].Value = 70;
+		cells["G90"].Value = 5;
+		Assert.Equal(71.0, cells["E1"].Value);
+		Assert.Equal(6.0, cells["E2"].Value);
+		cells["A:B"].EntireColumn.Delete();
+		Assert.Equal(71.0, cells["C1"].Value);
+		cells["C90"].Value = 9;
+		Assert.Equal(10.0, cells["C1"].Value);
+		cells["1:1"].EntireRow.Insert();
+		Assert.Equal(10.0, cells["C2"].Value);
+		cells["C91"].Value = 2;
+		Assert.Equal(3.0, cells["C2"].Value);
+	}
 }
