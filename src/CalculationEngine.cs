@@ -101,6 +101,10 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal bool isRebinding;
 
+	/// <summary>On while a move of cells (壔.丹) sets its moved formulas: what a name that it moves
+	/// changes is calculated after the move (壔.另.SetFormula).</summary>
+	internal bool isMoving;
+
 	private System.Collections.Generic.LinkedList<CellColumn.Navigator> navigators;
 
 	private double todaySerial;

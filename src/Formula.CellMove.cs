@@ -65,17 +65,20 @@ internal partial class 壔
 		/// <summary>
 		/// Runs the change over the engine's chains of formulas not yet calculated (new ones and the
 		/// root's, as V4's move walks the engine's chains first) and every workbook of the set (their
-		/// formulas, names, shapes).
+		/// formulas, names, shapes). Until the moved cells' formulas are set, a moved name marks what
+		/// uses it and calculates nothing (isMoving): that waits for a read after the move.
 		/// </summary>
 		internal void 쀉()
 		{
 			죜().ColumnRange.Visit(this);
 			죜().RootUnit.Visit(this);
+			죜().isMoving = true;
 			죜().Host.BroadcastFormulaUpdate(this);
 			for (int i = 0; i < changedCells.Count; i++)
 			{
 				changedCells[i].뽔(changedFormulas[i]);
 			}
+			죜().isMoving = false;
 		}
 
 		/// <summary>

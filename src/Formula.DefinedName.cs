@@ -592,7 +592,8 @@ internal partial class 壔
 		/// (Activate, Engine.ChangeKind): no build declares them, so a change of a volatile formula
 		/// (either side) marks the engine dirty. Notify then marks each sheet's chain, where the
 		/// formulas that use the name wait (쐲's dependency check), and calculates what is pending
-		/// (CalculatePending: formulas entered since the last calculation join the root chain first).
+		/// (CalculatePending: formulas entered since the last calculation join the root chain first),
+		/// but not while a move of cells sets its moved formulas (isMoving; 丹.쀉).
 		/// </summary>
 		internal void SetFormula(Formula2 expression, bool notify)
 		{
@@ -631,7 +632,8 @@ internal partial class 壔
 						parser.MarkDirty();
 					for (int i = 0; i < this.GetWorkbook().GetSheetCountInternal(); i++)
 						this.GetWorkbook().식(i).Primary.Invalidate(true);
-					parser.CalculatePending(false);
+					if (!parser.isMoving)
+						parser.CalculatePending(false);
 				}
 			}
 		}

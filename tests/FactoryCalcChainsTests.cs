@@ -334,6 +334,25 @@ public class FactoryCalcChainsTests
 	}
 
 	[Fact]
+	public void ANameOverADeletedRowBecomesRefWhileAnArrayFormulaMovesUp()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["A1"].Value = 1;
+		cells["A2"].Value = 2;
+		cells["G3:G4"].FormulaArray = "=A1:A2*2";
+		sheet.Names.Add("K", "=Sheet1!$A$1");
+		cells["J5"].Formula = "=K";
+		Assert.Equal(1.0, cells["J5"].Value);
+		cells["1:1"].EntireRow.Delete();
+		Assert.Equal(ValueError.Ref, cells["J4"].Value);
+		Assert.Equal("$G$2:$G$3", cells["G2"].CurrentArray.Address);
+		Assert.Equal(4.0, cells["G2"].Value);
+		sheet.Workbook.WorkbookSet.CalculateFull();
+		Assert.Equal(4.0, cells["G3"].Value);
+	}
+
+	[Fact]
 	public void ASumOverSevenCellsOfAnotherSheetsFormulasIsCalculated()
 	{
 		IWorkbook workbook = Signed.NewWorkbook();
