@@ -350,7 +350,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 						CellFormat format = ((col > 16383) ? defaultRange() : GetFormat(row, col + columnCount));
 						if (!object.ReferenceEquals(GetFormat(row, col), format))
 						{
-							쀉(col);
+							EnsureCellBlocks(col);
 							cellBlocks[col].쀉(row, format);
 						}
 					}
@@ -397,7 +397,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				}
 				else
 				{
-					쀉(col);
+					EnsureCellBlocks(col);
 					int row = top;
 					while (true)
 					{

@@ -139,6 +139,22 @@ public class FactoryEditingTests
 	}
 
 	[Fact]
+	public void CellsDeletedUpUnderAnInsertedRowOrLeftOfAFormattedColumnShift()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 1;
+		cells["A4"].Value = 4;
+		cells["2:2"].Insert();
+		cells["A1:A3"].Delete(DeleteShiftDirection.Up);
+		Assert.Equal(4.0, cells["A2"].Value);
+		cells["J:J"].Font.Bold = true;
+		cells["C1"].Value = 5;
+		cells["A1:A3"].Delete(DeleteShiftDirection.Left);
+		Assert.Equal(5.0, cells["B1"].Value);
+		Assert.True(cells["I1"].Font.Bold);
+	}
+
+	[Fact]
 	public void CollapsingAGroupHidesItsRows()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
