@@ -430,11 +430,19 @@ internal struct CellBlock
 		}
 	}
 
-	/// <summary>Inserts count indices at first holding value; the last ones fall off.</summary>
+	/// <summary>
+	/// Inserts count indices at first; the last ones fall off. They take the format at first - 1
+	/// (the default at 0), keeping only the borders it shares with value, the format after them.
+	/// </summary>
 	internal void Insert(int first, int count, CellFormat.CellFormatCollection formats, CellFormat value)
 	{
+		CellFormat before = first > 0 ? 왦(first - 1) : defaultValue;
+		if (before != null && value != null)
+		{
+			before = before.WithBordersOf(value);
+		}
 		Shift(first, count);
-		Fill(first, Math.Min(first + count - 1, Max), true, value, false);
+		Fill(first, Math.Min(first + count - 1, Max), true, before, false);
 	}
 
 	/// <summary>Deletes the indices first..first+count-1; the ones after move down.</summary>

@@ -155,6 +155,23 @@ public class FactoryEditingTests
 	}
 
 	[Fact]
+	public void AnInsertedRowTakesTheFormatOfTheRowAbove()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Font.Bold = true;
+		cells["A1"].Borders[BordersIndex.EdgeBottom].LineStyle = LineStyle.Continuous;
+		cells["A2"].Font.Italic = true;
+		cells["3:3"].Font.Bold = true;
+		cells["2:2"].Insert();
+		cells["5:5"].Insert();
+		Assert.True(cells["A2"].Font.Bold);
+		Assert.False(cells["A2"].Font.Italic);
+		Assert.Equal(LineStyle.None, cells["A2"].Borders[BordersIndex.EdgeBottom].LineStyle);
+		Assert.True(cells["A3"].Font.Italic);
+		Assert.True(cells["Z5"].Font.Bold);
+	}
+
+	[Fact]
 	public void CollapsingAGroupHidesItsRows()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
