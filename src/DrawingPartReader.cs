@@ -22,13 +22,14 @@ internal class ㇱ : StyleElementReader
 	}
 
 	/// <summary>
-	/// Starts reading a VML part into drawing: its sheet's metrics are taken and the registry's id
-	/// flag is cleared.
+	/// Starts reading a VML part into drawing: its sheet's metrics are taken and the registry's
+	/// state is reset (its id flag and the templates of the previous sheet's part), as the VML
+	/// writer's SetDrawing does.
 	/// </summary>
 	internal void 뽔(ShapeFactory.ShapeImpl.ShapeCollection drawing)
 	{
 		metrics = drawing.GetWorkbook().getZoomState();
-		GetShapeRegistry().SetIdFlag(false);
+		GetShapeRegistry().Reset(false);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
