@@ -17,7 +17,10 @@ internal partial class 壔
 	{
 		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
 		{
-			AppendSheetText(ref state, ref text);
+			if (!AppendSheetText(ref state, ref text))
+			{
+				return;
+			}
 			state.Engine.AppendCellReference(PlacedRow(ref state), PlacedColumn(ref state), state.currentRow, state.currentCol, !rowRelative, !columnRelative, false, false, state.referenceMode, ref text);
 		}
 
@@ -34,13 +37,17 @@ internal partial class 壔
 		{
 		}
 
-		/// <summary>The sheet part before the cell: the node's own sheet when it must be named (see above).</summary>
-		protected virtual void AppendSheetText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
+		/// <summary>
+		/// The sheet part before the cell: the node's own sheet when it must be named (see above).
+		/// False when the part is a deleted sheet's #REF! in a package, which takes no cell after it.
+		/// </summary>
+		protected virtual bool AppendSheetText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
 			if (sheet != null && (IsThreeDToken(턁()) || sheet != state.ActiveReferences))
 			{
 				state.Engine.AppendSheetName(sheet, false, ref text);
 			}
+			return true;
 		}
 
 		/// <summary>Whether a reference token is a 3-D one (Ref3d, Area3d, RefErr3d, AreaErr3d of any class).</summary>
@@ -53,10 +60,13 @@ internal partial class 壔
 
 	internal partial class ExternalReference
 	{
-		/// <summary>The external sheet entry writes its own book and sheet part with its separator (䰚.쐲(ref ctx, ref text)).</summary>
-		protected override void AppendSheetText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
+		/// <summary>
+		/// The external sheet entry writes its own book and sheet part with its separator (䰚.쐲(ref ctx, ref text)),
+		/// or #REF! alone for a deleted sheet, false in a package (the text is no proper reference there).
+		/// </summary>
+		protected override bool AppendSheetText(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
-			externalSheet.쐲(ref state, ref text);
+			return externalSheet.쐲(ref state, ref text);
 		}
 
 		protected override void EmitSheet(ref CalcEngine.CalcContext state)
@@ -117,8 +127,10 @@ internal partial class 壔
 		/// <summary>The external sheet entry's book and sheet part (䰚.쐲(ref ctx, ref text), with its separator), then the area as 娾 writes it.</summary>
 		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
 		{
-			externalSheet.쐲(ref state, ref text);
-			娾.AppendArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, ref text);
+			if (externalSheet.쐲(ref state, ref text))
+			{
+				娾.AppendArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, ref text);
+			}
 		}
 
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
@@ -170,8 +182,10 @@ internal partial class 壔
 	{
 		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
 		{
-			externalSheet.쐲(ref state, ref text);
-			text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
+			if (externalSheet.쐲(ref state, ref text))
+			{
+				text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
+			}
 		}
 
 		/// <summary>The token, the sheet entry and the cell's four bytes, which the token reader skips, as zeros.</summary>
@@ -189,8 +203,10 @@ internal partial class 壔
 	{
 		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
 		{
-			externalSheet.쐲(ref state, ref text);
-			text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
+			if (externalSheet.쐲(ref state, ref text))
+			{
+				text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
+			}
 		}
 
 		/// <summary>The token, the sheet entry and the area's eight bytes, which the token reader skips, as zeros.</summary>
