@@ -262,11 +262,14 @@ internal partial class 壔
 			{
 				// A copied sheet's node (Formula.CopyContext.cs) holds the name through its book's
 				// entry, with no sheet: the sheet written is the name's own.
-				externalSheet.쐲(ref state, definedName.쭙().Index, ref text, false);
+				if (!externalSheet.쐲(ref state, definedName.쭙().Index, ref text, false))
+				{
+					return;
+				}
 			}
-			else
+			else if (!externalSheet.쐲(ref state, ref text))
 			{
-				externalSheet.쐲(ref state, ref text);
+				return;
 			}
 			text.식(definedName.찎().ToString());
 		}

@@ -771,13 +771,19 @@ internal partial class 坪 : 鲴, IWorkbook
 	}
 
 	/// <summary>
-	/// Removes sheets first to last (Worksheet.Delete): each is torn down, every workbook of the set
-	/// pulls in its references to them, and the sheets after them move down.
+	/// Removes sheets first to last (Worksheet.Delete): each one's own names are deleted (a local
+	/// name is written by its sheet's index) and it is torn down, every workbook of the set pulls in
+	/// its references to them, and the sheets after them move down.
 	/// </summary>
 	internal void 뽔(int first, int last)
 	{
 		for (int i = first; i <= last; i++)
 		{
+			GetDefinedNamesInternal().GetSheetNames(sheets[i], out 壔.另[] names);
+			foreach (壔.另 name in names)
+			{
+				name.팠();
+			}
 			sheets[i].disposeState();
 		}
 		workbookSet.BroadcastRemoval(this, first, last);
