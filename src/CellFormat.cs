@@ -1504,17 +1504,20 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		}
 
 		/// <summary>
-		/// A cached result stored on xf is returned when one is present. The same cache is checked
-		/// in Unlocked as well, so whichever method fills it first decides what the other returns.
+		/// A result cached on xf (while a copy lasts) is returned only when it holds the number
+		/// format asked for; a paste of several number formats onto one target format builds the
+		/// others and keeps the first in the cache. The same cache is checked in Unlocked as well.
 		/// </summary>
 		internal CellFormat WithNumberFormat(CellFormat xf, NumberFormat numberFormat)
 		{
-			if (((SharedItem<CellFormat, CellFormatCollection>)xf).GetShared() != null)
-				return ((SharedItem<CellFormat, CellFormatCollection>)xf).GetShared();
+			CellFormat cached = ((SharedItem<CellFormat, CellFormatCollection>)xf).GetShared();
+			if (cached != null && (object)cached.NumberFormat() == numberFormat)
+				return cached;
 			CellFormat copy = this.CreateCopy(xf);
 			copy.SetNumberFormat(numberFormat);
 			CellFormat result = this.Intern(copy);
-			((SharedItem<CellFormat, CellFormatCollection>)xf).SetShared(result);
+			if (cached == null)
+				((SharedItem<CellFormat, CellFormatCollection>)xf).SetShared(result);
 			return result;
 		}
 

@@ -111,6 +111,26 @@ public class FactoryFormatsTests
 	}
 
 	[Fact]
+	public void APasteWithNumberFormatsGivesEachCellItsOwn()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		string[] formats = { "0.0", "0.00%", "0.000", "#,##0" };
+		for (int i = 0; i < 4; i++)
+			cells[i / 2, i % 2].NumberFormat = formats[i];
+		cells["A1:B2"].Value = 1.5;
+		cells["D1:E5"].Font.Bold = true;
+		cells["A1:B2"].Copy(cells["D1"], PasteType.ValuesAndNumberFormats, PasteOperation.None, false, false);
+		cells["A1:B2"].Copy(cells["D4"], PasteType.FormulasAndNumberFormats, PasteOperation.None, false, false);
+		for (int i = 0; i < 4; i++)
+		{
+			Assert.Equal(formats[i], cells[i / 2, 3 + i % 2].NumberFormat);
+			Assert.Equal(formats[i], cells[3 + i / 2, 3 + i % 2].NumberFormat);
+		}
+		Assert.Equal("150.00%", cells["E1"].Text);
+		Assert.True(cells["E5"].Font.Bold);
+	}
+
+	[Fact]
 	public void AColorScaleSheetIsSaved()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
