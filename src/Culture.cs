@@ -268,11 +268,12 @@ internal partial class 霌
 	}
 
 	/// <summary>
-	/// Whether a one-character literal of a number format is written without quotes.
+	/// Whether a one-character literal of a number format is written without quotes: the
+	/// currency symbol, which a format may hold bare.
 	/// </summary>
 	internal bool 짯(char c)
 	{
-		return "$-+/():!^&'~{}<>= ".IndexOf(c) >= 0;
+		return CurrencySymbol().Length == 1 && CurrencySymbol()[0] == c;
 	}
 
 	/// <summary>The text of a logical value.</summary>

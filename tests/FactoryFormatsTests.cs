@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using SpreadsheetGear;
 using Xunit;
@@ -135,6 +136,31 @@ public class FactoryFormatsTests
 			{
 				File.Delete(path);
 			}
+		}
+	}
+
+	[Fact]
+	public void CurrencyAndQuotedLiteralsReadBackAsSet()
+	{
+		Signed.Set(true);
+		CultureInfo us = new CultureInfo("en-US");
+		IWorksheet sheet = Factory.GetWorkbook(us).Worksheets[0];
+		IRange cells = sheet.Cells;
+		string accounting = "_($* #,##0_);_($* (#,##0);_($* \"-\"_);_(@_)";
+		cells["A1"].Value = 0;
+		cells["A1"].NumberFormat = accounting;
+		cells["A2"].Value = 1234.5;
+		cells["A2"].NumberFormat = "$#,##0.00";
+		cells["A1:A2"].Copy(cells["B1"]);
+		Assert.Equal(accounting, cells["B1"].NumberFormat);
+		Assert.Equal("$#,##0.00", cells["B2"].NumberFormat);
+		Assert.Equal(" $- ", cells["B1"].Text);
+		foreach (FileFormat format in new[] { FileFormat.OpenXMLWorkbook, FileFormat.Excel8 })
+		{
+			IRange read = Factory.GetWorkbookSet(us).Workbooks.OpenFromMemory(sheet.SaveToMemory(format)).Worksheets[0].Cells;
+			Assert.Equal(accounting, read["A1"].NumberFormat);
+			Assert.Equal("$#,##0.00", read["A2"].NumberFormat);
+			Assert.Equal("$1,234.50", read["A2"].Text);
 		}
 	}
 }
