@@ -130,6 +130,7 @@ internal sealed partial class CalcEngine : 鲴
 		RefreshChains();
 		if (RootUnit.HasBitTwo())
 		{
+			context.ClearFlags();
 			context.ResetStatus();
 			EnterFrameScope();
 			try
@@ -457,6 +458,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			try
 			{
+				this.GetFrame().state.ClearFlags();
 				this.GetFrame().state.ResetStatus();
 				// Rules run only after a full calculation that was not cancelled. Any true result,
 				// whether from cancellation or stopping, still notifies pending navigators.
