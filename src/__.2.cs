@@ -978,8 +978,8 @@ internal partial class CellColumn : 㡎 {
                 Cursor = limit - 1;
             }
             if ((int)this.폕().GetKind() <= 4) {
-                if (this.폕().GetKind() == 鵩.짯) {
-                    this.뽔(((ChannelCollection)block.Context).GetOrCreate(block.Dependencies(), block.Epoch));
+                if (this.폕().GetKind() == 鵩.쀉) {
+                    ((ChannelCollection)block.Context).GetOrCreate(block.Dependencies(), block.Epoch).TakeItem(this.ToCursor());
                     return;
                 }
                 this.폕().SetBitSixAndNotify();

@@ -390,4 +390,24 @@ public class FactoryCalcChainsTests
 		cells["C91"].Value = 2;
 		Assert.Equal(3.0, cells["C2"].Value);
 	}
+
+	[Fact]
+	public void AFormulaReadingItsOwnColumnFollowsItAfterCellsAreShiftedRightOrLeft()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["D90"].Value = 7;
+		cells["D1"].Formula = "=D90+1";
+		cells["D2:D3"].Formula = "=D$90+2";
+		Assert.Equal(8.0, cells["D1"].Value);
+		cells["A1:A100"].Insert(InsertShiftDirection.Right);
+		Assert.Equal(8.0, cells["E1"].Value);
+		cells["E90"].Value = 70;
+		Assert.Equal(71.0, cells["E1"].Value);
+		Assert.Equal(72.0, cells["E3"].Value);
+		cells["A1:B100"].Delete(DeleteShiftDirection.Left);
+		Assert.Equal(71.0, cells["C1"].Value);
+		cells["C90"].Value = 9;
+		Assert.Equal(10.0, cells["C1"].Value);
+		Assert.Equal(11.0, cells["C3"].Value);
+	}
 }
