@@ -970,12 +970,12 @@ internal partial class CellColumn : 㡎 {
         }
         /// <summary>
         /// Rebinds the run to a block and clamps Cursor below the limit, so that evaluation never
-        /// points past the valid rows.
+        /// points past the valid rows, and no lower than Start - 1 (SetCursor), before the run.
         /// </summary>
         internal void 뽔(CellColumn block, int limit, int last) {
             Owner = block;
             if (Cursor >= limit) {
-                Cursor = limit - 1;
+                this.SetCursor(limit - 1);
             }
             if ((int)this.폕().GetKind() <= 4) {
                 if (this.폕().GetKind() == 鵩.쀉) {

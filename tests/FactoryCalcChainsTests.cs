@@ -399,6 +399,9 @@ public class FactoryCalcChainsTests
 		cells["D1"].Formula = "=D90+1";
 		cells["D2:D3"].Formula = "=D$90+2";
 		Assert.Equal(8.0, cells["D1"].Value);
+		cells["F90"].Value = 1;
+		cells["D5"].Formula = "=F90+1";
+		Assert.Equal(2.0, cells["D5"].Value);
 		cells["A1:A100"].Insert(InsertShiftDirection.Right);
 		Assert.Equal(8.0, cells["E1"].Value);
 		cells["E90"].Value = 70;
@@ -409,5 +412,7 @@ public class FactoryCalcChainsTests
 		cells["C90"].Value = 9;
 		Assert.Equal(10.0, cells["C1"].Value);
 		Assert.Equal(11.0, cells["C3"].Value);
+		cells["E90"].Value = 9;
+		Assert.Equal(10.0, cells["C5"].Value);
 	}
 }
