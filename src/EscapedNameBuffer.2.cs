@@ -18,7 +18,7 @@ internal partial struct EscapedNameBuffer
 		BigDecimal<ulong> value = format.locale;
 		int exponent = value.톶();
 		string digits;
-		if (exponent >= -4 && exponent < width)
+		if (exponent >= -4 && exponent < width && value.Round(0).ToString(CultureInfo.InvariantCulture).Length <= width)
 		{
 			int places = width - Math.Max(exponent + 1, 1) - 1;
 			if (places < 0)

@@ -183,4 +183,14 @@ public class FactoryFormatsTests
 			Assert.Equal("$1,234.50", read["A2"].Text);
 		}
 	}
+
+	[Fact]
+	public void GeneralRoundedPastElevenDigitsTurnsScientific()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 99999999999.5;
+		cells["A2"].Value = 9999999999.95;
+		Assert.Equal("1E+11", cells["A1"].Text);
+		Assert.Equal("10000000000", cells["A2"].Text);
+	}
 }
