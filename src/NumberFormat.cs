@@ -3869,6 +3869,10 @@ internal class NumberFormat : 裨
 				{
 					if (index == 0 && sectionCount != 0)
 					{
+						if (value.dno < 0.0)
+						{
+							output.text.삾('-');
+						}
 						BigDecimal<ulong>.뽔(value.dno, out output.locale);
 						output.AppendGeneral(generalDigits, ref output.text, workbook.GetWorkbookSetCulture());
 						return output.GetGeneralDigits() > 0;

@@ -193,4 +193,13 @@ public class FactoryFormatsTests
 		Assert.Equal("1E+11", cells["A1"].Text);
 		Assert.Equal("10000000000", cells["A2"].Text);
 	}
+
+	[Fact]
+	public void ANegativeNumberUnderTheTextFormatKeepsItsSign()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = -1234.5;
+		cells["A1"].NumberFormat = "@";
+		Assert.Equal("-1234.5", cells["A1"].Text);
+	}
 }
