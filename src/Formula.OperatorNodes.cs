@@ -111,11 +111,12 @@ internal partial class 壔
 		internal override void EmitToken(ref CalcEngine.CalcContext state) { base.EmitToken(ref state); base.EmitToken(ref state); }
 	}
 
-	/// <summary>Unary plus: x taken as a number.</summary>
+	/// <summary>Unary plus: x's value unchanged (text and logicals stay as they are).</summary>
 	internal sealed class UnaryPlusNode : UnaryNode
 	{
 		internal UnaryPlusNode(Formula2 operand) : base(儍.쀉.찎, operand) { }
 		protected override double Apply(double value) { return value; }
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) { state.SegmentArray[index].CopyTo(ref state, result); }
 		protected override UnaryNode Create(Formula2 operand) { return new UnaryPlusNode(operand); }
 	}
 

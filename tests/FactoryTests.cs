@@ -70,4 +70,20 @@ public class FactoryTests
 		cells["C1"].Value = 5;
 		Assert.Equal(6.0, cells["B1"].Value);
 	}
+
+	[Fact]
+	public void AUnaryPlusKeepsItsOperandsValue()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = "abc";
+		cells["B1"].Formula = "=+A1";
+		cells["B2"].Formula = "=+TRUE";
+		cells["B3"].Formula = "=ISTEXT(+\"x\")";
+		cells["B4"].Formula = "=+A9";
+		Assert.Equal("abc", cells["B1"].Value);
+		Assert.Equal(true, cells["B2"].Value);
+		Assert.Equal(true, cells["B3"].Value);
+		Assert.Equal(0.0, cells["B4"].Value);
+		Assert.Equal("=+A1", cells["B1"].Formula);
+	}
 }
