@@ -377,7 +377,7 @@ internal partial class 壔
 				newLast = max;
 				lastClipped = true;
 			}
-			if (newLast < newFirst)
+			if (newLast < newFirst && !lastClipped)
 			{
 				newLast = newFirst;
 			}

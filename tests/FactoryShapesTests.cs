@@ -46,6 +46,23 @@ public class FactoryShapesTests
 	}
 
 	[Fact]
+	public void AShapeWhollyInDeletedRowsOrColumnsKeepsNoHeightOrWidth()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape box = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 100, 50, 80, 40);
+		sheet.Cells["1:10"].EntireRow.Delete();
+		Assert.Equal(0, box.Top, 1);
+		Assert.Equal(0, box.Height, 1);
+		Assert.Equal(80, box.Width, 1);
+		IShape tall = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 100, 50, 20, 40);
+		double left = sheet.Cells["A1:B1"].Width;
+		sheet.Cells["C:D"].EntireColumn.Delete();
+		Assert.Equal(left, tall.Left, 1);
+		Assert.Equal(0, tall.Width, 1);
+		Assert.Equal(40, tall.Height, 1);
+	}
+
+	[Fact]
 	public void TwoShapesAreGroupedAndTheGroupEnclosesThem()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
