@@ -551,8 +551,8 @@ internal partial class 壔
 		/// <summary>
 		/// INDEX (V3 鳮(ref, row, column, area, count)): narrows an array or a reference in place to
 		/// the item at the one-based row and column, or to a whole column (row 0) or row (column 0);
-		/// with only a row given, a one-row value is indexed by column. Past the size, or an area
-		/// other than 1: #REF!.
+		/// with only a row given, a one-row value is indexed by column. An array's whole row or column
+		/// stays an array, one item or more. Past the size, or an area other than 1: #REF!.
 		/// </summary>
 		internal void Index(ref CalcEngine.CalcContext state, double row, double column, double area, int argumentCount)
 		{
@@ -593,7 +593,7 @@ internal partial class 壔
 				break;
 			case 匱.윛:
 				剼 whole = array;
-				if (height == 1 && width == 1)
+				if (r != 0 && c != 0)
 				{
 					CopyFrom(whole.뽔(whole.삾(firstRow, firstColumn)));
 					break;

@@ -458,6 +458,21 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(9.0, cells["E1"].Value);
 	}
 
+	// A one-row or one-column array constant is a lookup table as its range is.
+	[Fact]
+	public void OneRowOrColumnArrayConstantIsALookupTable()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		string[] formulas = { "=VLOOKUP(1,{1,2},2,FALSE)", "=HLOOKUP(1,{1;5},2,FALSE)", "=VLOOKUP(2,{1,10;2,20},2,FALSE)",
+			"=HLOOKUP(2,{1,2;10,20},2,FALSE)", "=MATCH(2,{1,2,3},0)", "=LOOKUP(2,{1,2,3},{10,20,30})", "=INDEX({5},1)+INDEX({1,2},1,2)" };
+		double[] expected = { 2, 5, 20, 20, 2, 20, 7 };
+		for (int i = 0; i < formulas.Length; i++)
+		{
+			cells[i, 0].Formula = formulas[i];
+			Assert.Equal(expected[i], cells[i, 0].Value);
+		}
+	}
+
 	// The newer names of PERCENTRANK, RANK, MODE, TTEST, CEILING.PRECISE and WEEKNUM (calls by name) over 1 to 5 and 3, 4, 7, 8, 11 give
 	// their values, read back with their own names and keep both through .xlsx: PERCENTRANK.EXC of 2 is 2/6, RANK.AVG averages
 	// the tied ranks 2 and 3, T.TEST as TTEST's (paired, and the pooled t = 3.6/1.6 of 8 degrees), ISO.CEILING as CEILING.PRECISE,
