@@ -176,19 +176,17 @@ internal partial class 壔
 			case CalcEngine.ATFuncNum.XOR:
 				ExclusiveOr(ref state, result);
 				break;
-			case CalcEngine.ATFuncNum.WORKDAY:
-			case CalcEngine.ATFuncNum.NETWORKDAYS:
-			case CalcEngine.ATFuncNum.PERCENTRANK_EXC:
-			case CalcEngine.ATFuncNum.PERCENTRANK_INC:
-			case CalcEngine.ATFuncNum.RANK_AVG:
-			case CalcEngine.ATFuncNum.RANK_EQ:
-			case CalcEngine.ATFuncNum.MODE_SNGL:
-			case CalcEngine.ATFuncNum.T_TEST:
-				intl.Calc(ref state, result);
-				break;
 			default:
-				// A function of one value per argument: its item form (CalcFromStack) over the arguments' slots.
-				CalcFromArguments(ref state, false, result);
+				// The node that calculates the call (intl), or a function of one value per argument: its
+				// item form (CalcFromStack) over the arguments' slots.
+				if (intl != null)
+				{
+					intl.Calc(ref state, result);
+				}
+				else
+				{
+					CalcFromArguments(ref state, false, result);
+				}
 				break;
 			}
 			if (state.HasError)
@@ -607,20 +605,13 @@ internal partial class 壔
 			case CalcEngine.ATFuncNum.XOR:
 				Calc(ref state, result);
 				return;
-			case CalcEngine.ATFuncNum.WORKDAY:
-			case CalcEngine.ATFuncNum.NETWORKDAYS:
-				((CustomFunctionCall)intl).CalcFromItems(ref state, result);
-				return;
-			case CalcEngine.ATFuncNum.PERCENTRANK_EXC:
-			case CalcEngine.ATFuncNum.PERCENTRANK_INC:
-			case CalcEngine.ATFuncNum.RANK_AVG:
-			case CalcEngine.ATFuncNum.RANK_EQ:
-			case CalcEngine.ATFuncNum.MODE_SNGL:
-			case CalcEngine.ATFuncNum.T_TEST:
-				intl.CalcArray(ref state, result);
-				return;
 			case CalcEngine.ATFuncNum.IFERROR:
 				CalcFromArguments(ref state, true, result);
+				return;
+			}
+			if (intl != null)
+			{
+				intl.CalcArray(ref state, result);
 				return;
 			}
 			CalcFromItems(ref state, result);
