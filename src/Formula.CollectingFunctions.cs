@@ -43,14 +43,7 @@ internal partial class 壔
 		}
 		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
 		{
-			if (A_0.Stats.Flags == 0)
-			{
-				A_0.Stats.EvaluateCount++;
-				A_0.Stats.EvaluateSum += A_1;
-				return;
-			}
-			double num = A_1 - A_0.Stats.EvaluateSum;
-			A_0.Stats.EvaluateSum2 += num * num;
+			A_0.Stats.NextTwoPass(A_1);
 		}
 		/// <summary>
 		/// A blank or non-numeric entry that reaches here is treated as 0. It is counted in the

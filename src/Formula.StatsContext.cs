@@ -103,6 +103,23 @@ internal partial class 壔
 			evaluationStack[evaluations++] = value;
 		}
 
+		/// <summary>
+		/// A number of a two-pass sample statistic (Z.TEST, TTEST's two samples): with Flags=0 it is
+		/// counted and summed, with Flags=1 its squared deviation from EvaluateSum, which by then
+		/// holds the mean, is summed.
+		/// </summary>
+		internal void NextTwoPass(double value)
+		{
+			if (Flags == 0)
+			{
+				EvaluateCount++;
+				EvaluateSum += value;
+				return;
+			}
+			double deviation = value - EvaluateSum;
+			EvaluateSum2 += deviation * deviation;
+		}
+
 		/// <summary>A value that is not a number is not collected.</summary>
 		internal void NextStatistical()
 		{

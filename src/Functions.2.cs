@@ -15,19 +15,11 @@ internal partial class 壔
 		}
 
 		/// <summary>
-		/// The two-sample passes' numbers (ProcessTwoSample): with Flags=0 count and sum, with Flags=1
-		/// squared deviations from EvaluateSum, which by then holds the mean (as TStatisticFunction's).
+		/// The two-sample passes' numbers (ProcessTwoSample), as TStatisticFunction's (StatsContext.NextTwoPass).
 		/// </summary>
 		internal override void PostProcess(ref CalcEngine.CalcContext A_0, double A_1)
 		{
-			if (A_0.Stats.Flags == 0)
-			{
-				A_0.Stats.EvaluateCount++;
-				A_0.Stats.EvaluateSum += A_1;
-				return;
-			}
-			double num = A_1 - A_0.Stats.EvaluateSum;
-			A_0.Stats.EvaluateSum2 += num * num;
+			A_0.Stats.NextTwoPass(A_1);
 		}
 
 		/// <summary>The arguments into slots of their own (Formula2.CalcFromArguments), then the item form.</summary>
