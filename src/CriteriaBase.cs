@@ -60,6 +60,39 @@ partial class Worksheet
                 /// <summary>Writes the criteria part of the AutoFilter12 record.</summary>
                 internal virtual void bmi(BiffRecordStream writer) { }
 
+                /// <summary>
+                /// The head of the AutoFilter12 record's criteria part, as ReadAutoFilter12 reads it:
+                /// the filter type, the dynamic filter's code, the criteria and date group counts, then
+                /// 8, 0, -1 and 16 zeros.
+                /// </summary>
+                internal static void WriteExtendedHead(BiffRecordStream writer, int type, int code, int criteriaCount, int dateGroupCount)
+                {
+                    writer.WriteInt32(type);
+                    writer.WriteInt32(code);
+                    writer.WriteInt32(criteriaCount);
+                    writer.WriteInt32(dateGroupCount);
+                    writer.WriteInt16(8);
+                    writer.WriteInt32(0);
+                    ((BiffStreamBase)writer).WriteUInt32(uint.MaxValue);
+                    ((BiffStreamBase)writer).WriteZeros(16);
+                }
+
+                /// <summary>
+                /// Ends the record and begins the continue record of one more criterion or date group
+                /// of the AutoFilter12 record: its type (2175), flags 1 and the filter range.
+                /// </summary>
+                internal void BeginExtendedContinue(BiffRecordStream writer)
+                {
+                    writer.EndRecord();
+                    writer.BeginRecord(BiffRecordStream.RecordType.ContinueFrt12);
+                    ((BiffStreamBase)writer).WriteUInt16(2175);
+                    ((BiffStreamBase)writer).WriteUInt16(1);
+                    ((BiffStreamBase)writer).WriteUInt16(cmy.owner.filterRange.MinRow);
+                    ((BiffStreamBase)writer).WriteUInt16(cmy.owner.filterRange.MaxRow);
+                    ((BiffStreamBase)writer).WriteUInt16(cmy.owner.filterRange.MinColumn);
+                    ((BiffStreamBase)writer).WriteUInt16(cmy.owner.filterRange.MaxColumn);
+                }
+
                 /// <summary>Writes the criteria inside the filterColumn element.</summary>
                 internal abstract void bmh(XmlPartWriter writer);
 

@@ -160,24 +160,10 @@ partial class Worksheet
                 {
                     int count = Count();
                     int dateCount = dates != null ? dates.Count : 0;
-                    writer.WriteInt32(0);
-                    writer.WriteInt32(0);
-                    writer.WriteInt32(count);
-                    writer.WriteInt32(dateCount);
-                    writer.WriteInt16(8);
-                    writer.WriteInt32(0);
-                    ((BiffStreamBase)writer).WriteUInt32(uint.MaxValue);
-                    ((BiffStreamBase)writer).WriteZeros(16);
+                    WriteExtendedHead(writer, 0, 0, count, dateCount);
                     for (int i = 0; i < count + dateCount; i++)
                     {
-                        writer.EndRecord();
-                        writer.BeginRecord(BiffRecordStream.RecordType.ContinueFrt12);
-                        ((BiffStreamBase)writer).WriteUInt16(2175);
-                        ((BiffStreamBase)writer).WriteUInt16(1);
-                        ((BiffStreamBase)writer).WriteUInt16(cmy.owner.filterRange.MinRow);
-                        ((BiffStreamBase)writer).WriteUInt16(cmy.owner.filterRange.MaxRow);
-                        ((BiffStreamBase)writer).WriteUInt16(cmy.owner.filterRange.MinColumn);
-                        ((BiffStreamBase)writer).WriteUInt16(cmy.owner.filterRange.MaxColumn);
+                        BeginExtendedContinue(writer);
                         if (i < count)
                         {
                             AutoFilterColumn.WriteCriterion(writer, Entry(i), CriteriaOperator.쀉, true);

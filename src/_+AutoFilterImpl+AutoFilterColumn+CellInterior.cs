@@ -17,14 +17,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           // The condition count written here is 2 or 1 depending on this check, and the cell
           // format record comes after the fixed header.
           int num1 = this.IsFontColorFilter() ? 2 : 1;
-          pic.WriteInt32(num1);
-          pic.WriteInt32(0);
-          pic.WriteInt32(0);
-          pic.WriteInt32(0);
-          pic.WriteInt16(8);
-          pic.WriteInt32(0);
-          ((BiffStreamBase) pic).WriteUInt32(uint.MaxValue);
-          ((BiffStreamBase) pic).WriteZeros(16);
+          AutoFilterColumn.CriteriaBase.WriteExtendedHead(pic, num1, 0, 0, 0);
           this.cellFormat.뽔(pic);
         }
 
@@ -659,24 +652,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             case default(DynamicFilterCriteria):
               break;
           }
-          record.WriteInt32(0);
-          record.WriteInt32(AutoFilterImpl.DynamicCriteriaToCode(this.criteria));
-          record.WriteInt32(num1);
-          record.WriteInt32(0);
-          record.WriteInt16(8);
-          record.WriteInt32(0);
-          ((BiffStreamBase) record).WriteUInt32(uint.MaxValue);
-          ((BiffStreamBase) record).WriteZeros(16);
+          AutoFilterColumn.CriteriaBase.WriteExtendedHead(record, 0, AutoFilterImpl.DynamicCriteriaToCode(this.criteria), num1, 0);
           for (int index = 0; index < num1; ++index)
           {
-            record.EndRecord();
-            record.BeginRecord(BiffRecordStream.RecordType.ContinueFrt12);
-            ((BiffStreamBase) record).WriteUInt16(2175);
-            ((BiffStreamBase) record).WriteUInt16(1);
-            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.MinRow);
-            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.MaxRow);
-            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.MinColumn);
-            ((BiffStreamBase) record).WriteUInt16(this.cmy.owner.filterRange.MaxColumn);
+            this.BeginExtendedContinue(record);
             // The first condition written carries fromValue with the primary operator, and the
             // second carries toValue with the operator for the range's upper end.
             double num3 = index == 0 ? this.fromValue : this.toValue;
