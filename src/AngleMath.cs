@@ -199,6 +199,10 @@ internal static class AngleMath
 			{
 				lastSide = ((lastSide == AngleMath.RightTriangle2.KnownSide.Adjacent) ? AngleMath.RightTriangle2.KnownSide.Opposite : AngleMath.RightTriangle2.KnownSide.Adjacent);
 			}
+			if (previousSide == AngleMath.RightTriangle2.KnownSide.Adjacent || previousSide == AngleMath.RightTriangle2.KnownSide.Opposite)
+			{
+				previousSide = ((previousSide == AngleMath.RightTriangle2.KnownSide.Adjacent) ? AngleMath.RightTriangle2.KnownSide.Opposite : AngleMath.RightTriangle2.KnownSide.Adjacent);
+			}
 		}
 
 		/// <summary>
