@@ -98,7 +98,7 @@ internal class ArrayUtil
         T[] resized = new T[length];
         if (array != null)
         {
-            ArrayUtil.Copy(array, resized, array.Length);
+            ArrayUtil.Copy(array, resized, Math.Min(array.Length, length));
         }
         array = resized;
     }
