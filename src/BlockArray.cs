@@ -155,7 +155,7 @@ internal struct BlockArray<TItem, TCapacity> where TCapacity : struct, IStorageC
         return start;
       }
       this.EnsureCapacity(count, freeCount, reusable, ref slot, relocator);
-      if (slot >= 0)
+      if (relocator != null && slot >= 0)
         return slot;
     }
     int previousEnd = this.end;
