@@ -446,8 +446,9 @@ internal class CalcChain
 		if (slots.Length != 0 && slots[0].GetCount() != 0)
 		{
 			// count - 1 is the last entry in use, because entry 0 is left empty.
-			int last = slots[0].GetCount() - 1;
-			return GetLinks()[slots[0].GetItems()[last].last].ToEndCursor();
+			int slot = GetLastUsedSlot();
+			int last = slots[slot].GetCount() - 1;
+			return GetLinks()[slots[slot].GetItems()[last].last].ToEndCursor();
 		}
 		return CellColumn.Navigator.왦();
 	}
@@ -863,11 +864,15 @@ internal class CalcChain
 		{
 			links[next].종(index);
 		}
-		else
+		else if (next != 0)
 		{
 			// A negative next means after was the last cell of a run, so the run's last entry has
 			// to move to the new cell.
 			slots[generation].GetItems()[-next].last = index;
+		}
+		else
+		{
+			tail = index;
 		}
 		links[after].줺(index);
 		links[index].뽔(this, generation);
