@@ -129,7 +129,7 @@ internal sealed partial class CalcEngine : CalcPool
   {
     if (!function.Name.Equals("*"))
     {
-      customFunctions.Add(function.Name, function);
+      customFunctions.Add(function.Name.ToUpper(), function);
     }
     else
     {
@@ -507,9 +507,8 @@ internal sealed partial class CalcEngine : CalcPool
   }
 
   /// <summary>
-  /// The lookup upper-cases the name. Names stored by AddCustomFunction are not upper-cased, so a
-  /// name containing lower case will not be found. An unknown name returns the "*" function, or
-  /// null if none is set.
+  /// The lookup upper-cases the name. Names stored by AddCustomFunction are upper-cased too, so
+  /// the lookup ignores case. An unknown name returns the "*" function, or null if none is set.
   /// </summary>
   internal SpreadsheetGear.CustomFunctions.Function FindCustomFunction(string name)
   {
