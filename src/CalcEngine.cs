@@ -336,7 +336,7 @@ internal sealed partial class CalcEngine : 鲴
 			// Clears the pooled arrays up to the first null slot so that evaluated units are not
 			// kept alive between calculations. This relies on the used entries being packed at the
 			// front.
-			for (int i = 0; i < units.Length && units[i] != null; i++)
+			for (int i = 0; units != null && i < units.Length && units[i] != null; i++)
 			{
 				units[i] = null;
 			}
