@@ -24,6 +24,15 @@ internal class CellListElement : UIElement
     internal override void CopyFrom(UIElement source)
     {
         base.CopyFrom(source);
+        CellListElement other = source as CellListElement;
+        if (other != null && other != this)
+        {
+            cells.Clear();
+            foreach (CellReference cell in other.cells)
+            {
+                cells.Add(cell);
+            }
+        }
     }
 
     internal override void Reset()
