@@ -515,7 +515,7 @@ partial class sg_쏏 : sg_셽
                 A_1.비(this.dfb.bhw[A_0.dnm.dfj]);
                 return true;
             default:
-                A_0.솈().븹();
+                A_1.뺆();
                 return true;
         }
     }
