@@ -726,6 +726,8 @@ internal partial class Worksheet
 								// The position is checked before the walk, so a value that
 								// sg_猬.GradientData.鳮 rejects throws before any cell is touched.
 								sg_猬.GradientData.鳮(value);
+								int index = this.stopIndex;
+								int newIndex = index;
 								Cell cell = this.parentGradient.parentInterior.cell;
 								cell.cub.鳮(false, false, false, true);
 								bool flag = false;
@@ -733,21 +735,22 @@ internal partial class Worksheet
 								while (cursor.Ꙅ() != null)
 								{
 									sg_猬.GradientData gradient = this.GetMatchingGradient(cursor);
-									if (gradient != null && gradient.ꂪ(this.stopIndex) != value)
+									if (gradient != null && gradient.ꂪ(index) != value)
 									{
 										sg_卮 book = this.GetBookRef();
 										sg_땵 entry = cursor.GetCellFormat();
 										sg_猬 format = book.옂().黌(entry.ꤑ());
-										// The returned index replaces stopIndex, so this wrapper
-										// keeps addressing the same stop if the change moves it to
-										// another index.
-										this.stopIndex = format.ꂪ().鳮(this.stopIndex, value);
+										// The returned index replaces stopIndex after the walk, so
+										// this wrapper keeps addressing the same stop if the change
+										// moves it to another index.
+										newIndex = format.ꂪ().鳮(index, value);
 										entry.鳮(book.옂().ꂪ(format));
 										entry.ꕕ(true);
 										flag = true;
 									}
 									cursor.WriteCurrentCell();
 								}
+								this.stopIndex = newIndex;
 								if (flag)
 								{
 									this.NotifyChanged();
