@@ -179,6 +179,7 @@ internal partial class CellColumn {
 				// No links are in use, so the store falls back to the shared one-slot array.
 				if (count == 0) {
 					Nodes = EmptyNodes;
+					Head = 0;
 					return;
 				}
 				ChainLink[] target = new ChainLink[count + 1];
