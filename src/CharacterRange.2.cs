@@ -977,7 +977,7 @@ internal sealed class CharacterRange : ICharacters
 							sg_잗.ug run = runs[i];
 							if (run.븹() < from + replaced || (i == 0 && wasEmpty))
 							{
-								if (run.븹() < replaced + inserted)
+								if (run.븹() < from + inserted)
 								{
 									array[count++] = new sg_잗.ug(run.븹(), run.비());
 									run.비().빻();
