@@ -597,8 +597,9 @@ internal class ChartAxisGroup
                 }
                 else if (elementKind == AxisElementKind.ValAx)
                 {
-                    // A value axis read first in a scatter chart, or as the third axis with fewer
-                    // than two value axes, is stored as the category axis.
+                    // A value axis read first in a scatter chart, or as the fourth axis with fewer
+                    // than two category axes (a secondary scatter group's x axis), is stored as the
+                    // category axis.
                     if (axisCount == 0)
                     {
                         if (converter.HasSeparateScatterGroup())
@@ -606,7 +607,7 @@ internal class ChartAxisGroup
                             axisType = AxisType.Category;
                         }
                     }
-                    else if (axisCount == 3 && converter.GetValueAxisCount() < 2)
+                    else if (axisCount == 3 && converter.GetCategoryAxisCount() < 2)
                     {
                         axisType = AxisType.Category;
                     }
