@@ -229,7 +229,7 @@ internal class ChartElementLayout
 
   /// <summary>
   /// The inner branches read this.inner without a null check, so a layout that is automatic or
-  /// targets outer needs an inner layout before this is called.
+  /// targets inner needs an inner layout before this is called.
   /// </summary>
   internal bool IsDefault()
   {
@@ -240,7 +240,7 @@ internal class ChartElementLayout
       // or-ed.
       result |= (this.IsDefaultPosition() || this.inner.IsDefaultPosition());
     }
-    else if (this.UseInnerLayoutTarget())
+    else if (!this.UseInnerLayoutTarget())
     {
       result |= this.IsDefaultPosition();
     }
@@ -252,7 +252,7 @@ internal class ChartElementLayout
     {
       result |= (this.IsDefaultSize() || this.inner.IsDefaultSize());
     }
-    else if (this.UseInnerLayoutTarget())
+    else if (!this.UseInnerLayoutTarget())
     {
       result |= this.IsDefaultSize();
     }
@@ -423,7 +423,7 @@ internal class ChartElementLayout
   {
     if (this.HasLabelOrPlotArea())
     {
-      ManualRecord record = this.labelRecord;
+      ManualRecord record = this.labelRecord ?? this.plotAreaRecord;
       if (this.host.UsesManualLayout())
       {
         double chartWidth = this.GetSafeChartWidth();
