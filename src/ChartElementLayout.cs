@@ -583,9 +583,8 @@ internal class ChartElementLayout
 	{
 		if (HasAnyLayoutRecord)
 		{
-			// Only the main record is converted; an extra record present alone would leave this
-			// null while HasAnyLayoutRecord is true.
-			LayoutRecord record = layoutRecord;
+			// The main record is converted when present; otherwise the extra record is used.
+			LayoutRecord record = layoutRecord ?? extraLayoutRecord;
 			if (owner.CanApplyLayoutRecord)
 			{
 				double width = SafeBoundsWidth;
