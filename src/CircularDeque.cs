@@ -35,6 +35,9 @@ internal struct CircularDeque<ValueType>
   internal void Clear()
     {
     _all_items = s_empty_array;
+    _head = 0;
+    _tail = 0;
+    Count = 0;
     }
 
   internal Boolean GetNextAndIncrement( ref Int32 iPos )
@@ -53,7 +56,7 @@ internal struct CircularDeque<ValueType>
       pos = items.Length - 1;
 
     ValueType last = items[pos];
-    while( true )
+    while( pos != index )
       {
       Int32 prev = pos - 1;
       if( prev < 0 )
