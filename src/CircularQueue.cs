@@ -35,6 +35,9 @@ internal struct CircularQueue<ValueType>
   internal void Clear()
     {
     _all_items = s_empty_array;
+    _mod_len = 0;
+    _tail = 0;
+    Count = 0;
     }
 
   internal Boolean GetNextAndIncrement( ref Int32 iPos )
