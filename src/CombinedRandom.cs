@@ -121,7 +121,7 @@ internal class CombinedRandom
 
 	internal ulong NextULong()
 	{
-		return (ulong)(uint)(Next() & 0xFFFFFF) | (ulong)(uint)((Next() & 0xFFFFFF) << 24) | (uint)((Next() & 0xFFFF) << 16);
+		return (ulong)(uint)(Next() & 0xFFFFFF) | ((ulong)(uint)(Next() & 0xFFFFFF) << 24) | ((ulong)(uint)(Next() & 0xFFFF) << 48);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
