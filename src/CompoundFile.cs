@@ -794,7 +794,7 @@ internal class CompoundFile
         {
             if (buffer.Length == GetSectorSize())
             {
-                if (state.Read(buffer, 0, buffer.Length, (uint)(512 + sector * buffer.Length)) != buffer.Length)
+                if (state.Read(buffer, 0, buffer.Length, (uint)(buffer.Length + sector * buffer.Length)) != buffer.Length)
                 {
                     ThrowCorrupt();
                 }
@@ -848,7 +848,7 @@ internal class CompoundFile
             }
             if (sectorSize == GetSectorSize())
             {
-                if (state.Read(buffer, offset, chunk, (uint)(512 + sector * sectorSize + sectorOffset)) != chunk)
+                if (state.Read(buffer, offset, chunk, (uint)(sectorSize + sector * sectorSize + sectorOffset)) != chunk)
                 {
                     ThrowCorrupt();
                 }
@@ -902,7 +902,7 @@ internal class CompoundFile
         {
             if (buffer.Length == GetSectorSize())
             {
-                state.Write(buffer, 0, buffer.Length, (uint)(512 + sector * buffer.Length));
+                state.Write(buffer, 0, buffer.Length, (uint)(buffer.Length + sector * buffer.Length));
                 return;
             }
             CompoundFileStream miniStream = GetMiniStream();
@@ -950,7 +950,7 @@ internal class CompoundFile
             }
             if (sectorSize == GetSectorSize())
             {
-                state.Write(buffer, offset, chunk, (uint)(512 + sector * sectorSize + sectorOffset));
+                state.Write(buffer, offset, chunk, (uint)(sectorSize + sector * sectorSize + sectorOffset));
             }
             else
             {
