@@ -60,7 +60,7 @@ internal abstract class ConcreteFont
 
 	internal bool IsUnderlined()
 	{
-		return (this.Style() & FontStyle.ShowComments) != 0;
+		return (this.Style() & FontStyle.Underline) != 0;
 	}
 
 	internal bool IsStruckThrough()
