@@ -541,7 +541,7 @@ internal partial class sg_呝 : sg_悀, SpreadsheetGear.IWorksheet, SpreadsheetG
 							}
 							else
 							{
-								writer.黌("xm", "f", this.numericValue.ToString());
+								writer.黌("xm", "f", this.numericValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
 							}
 						}
 						writer.ꍷ();
