@@ -137,7 +137,7 @@ internal sealed partial class sg_쓌 : sg_윴
                         item = this.븹(ref dkp.efc, reader.뻴());
                         break;
                     // An unrecognised subtype in this token cannot be sized reliably. Setting top
-                    // to -1 drops the whole operand stack, and the skip then consumes everything
+                    // to 0 drops the whole operand stack, and the skip then consumes everything
                     // left. The token itself is replaced by a #NAME? error value.
                     case sg_썋.썖.비.뽁:
                         reader.dcy = true;
@@ -158,7 +158,7 @@ internal sealed partial class sg_쓌 : sg_윴
                             default:
                                 // Every remaining byte is skipped here, so the loop ends after
                                 // this token.
-                                top = -1;
+                                top = 0;
                                 skipSize = tokens.빰();
                                 break;
                         }
