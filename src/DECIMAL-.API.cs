@@ -142,7 +142,7 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 			return;
 		}
 		if (GetTag(Bits) != Tag.Special)
-			ExponentOffset(Bits);
+			Bits = 뽔(Bits, ExponentOffset(Bits) + scale);
 	}
 
 	internal static ulong 뽔(ulong x, int scale)
@@ -215,8 +215,8 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 		ulong residual = (lowBits | 0x10000000000000) & 0x1FFFFFFFFFFFFFUL;
 		if (lowExponent == 0x0)
 		{
-			value = 0.0;
-			bits = 0ul;
+			value = high;
+			bits = ((ulong)scale << 54) | (ulong)Tag.Zero;
 			return;
 		}
 		if (lowExponent == 0x7FFu)
@@ -317,16 +317,16 @@ internal partial struct ExtendedDouble : IComparable<ExtendedDouble>
 					// The residual exponent is rebuilt from the high value's exponent, 53 places
 					// lower, because only mantissa bits are stored.
 					int exponent = MathUtil.GetBinaryExponent(ref value) - 53;
-					// Shifting right by 2 and masking to 53 bits is meant to recover the residual
+					// Masking the residual field and shifting right by 2 is meant to recover the residual
 					// mantissa field before the exponent is attached.
-					bits = ((bits >> 2) & 0x1FFFFFFFFFFFFFUL) | ((ulong)(exponent + 1023) << 52);
+					bits = ((bits & ResidualMask) >> 2) | ((ulong)(exponent + 1023) << 52);
 					residual = MathUtil.BitsToDouble((long)bits);
 					return true;
 				}
 			case Tag.Negative:
 				{
 					int exponent = MathUtil.GetBinaryExponent(ref value) - 53;
-					bits = 0x8000000000000000UL | ((bits >> 2) & 0x1FFFFFFFFFFFFFUL) | ((ulong)(exponent + 1023) << 52);
+					bits = 0x8000000000000000UL | ((bits & ResidualMask) >> 2) | ((ulong)(exponent + 1023) << 52);
 					residual = MathUtil.BitsToDouble((long)bits);
 					return true;
 				}
