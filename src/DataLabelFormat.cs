@@ -115,7 +115,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	/// <summary>
 	/// The XML side uses the opposite sign, so +30 here becomes -30 there. The options'
-	/// vertical-text switch is reported as the sentinel 1000, which SetRotation turns back into
+	/// vertical-text switch is reported as the sentinel -1000, which SetRotation turns back into
 	/// VerticalText. Stacked text (255) is reported as vertical and never as a default.
 	/// </summary>
 	void TextBody.ITextBodyHost.GetRotation(out double rotation, out bool vertical, out bool isDefault)
@@ -126,7 +126,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		bool alwaysWrite = options.AlwaysWriteRotation;
 		if (options.VerticalText)
 		{
-			rotation = 1000d;
+			rotation = -1000d;
 			return;
 		}
 		int degrees = this.Rotation;
@@ -144,7 +144,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	void TextBody.ITextBodyHost.SetRotation(double rotation, bool vertical)
 	{
-		// The incoming rotation is negated back to this class's sign. The 1000 sentinel sets
+		// The incoming rotation is negated back to this class's sign. The -1000 sentinel sets
 		// VerticalText and zeroes the angle, while the vertical flag maps to the stacked value
 		// 255. Both checks must come before the Rotation setter, which would otherwise store the
 		// sentinel as a raw angle.
