@@ -104,11 +104,11 @@ internal class DataLabelSettings : DataLabelNumberFormat.IOwner, ManualLayout.IO
         isStacked = false;
         isDefault = true;
 
-        // 1000 is the marker angle for vertical text. Vertical takes precedence over both stacked
+        // -1000 is the marker angle for vertical text. Vertical takes precedence over both stacked
         // and rotated text.
         bool autoAngle = owner.IsAutoRotation();
         if (owner.IsVertical()) {
-            angle = 1000;
+            angle = -1000;
             return;
         }
 
