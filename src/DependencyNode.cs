@@ -220,7 +220,7 @@ internal sealed partial class CalcEngine : 鲴 {
                                     skipCount = 13;
                                     break;
                                 default:
-                                    top = -1;
+                                    top = 0;
                                     skipCount = reader.식();
                                     break;
                             }
