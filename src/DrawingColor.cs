@@ -768,7 +768,7 @@ internal class DrawingColor
 		AddPreset("ltBlue", 173, 216, 230, PresetColorIndex.LightBlue);
 		AddPreset("ltCoral", 240, 128, 128, PresetColorIndex.LightCoral);
 		AddPreset("ltCyan", 224, 255, 255, PresetColorIndex.LightCyan);
-		AddPreset("ltGoldenrodYellow", 250, 250, 120, PresetColorIndex.LightGoldenrodYellow);
+		AddPreset("ltGoldenrodYellow", 250, 250, 210, PresetColorIndex.LightGoldenrodYellow);
 		AddPreset("ltGray", 211, 211, 211, PresetColorIndex.LightGray);
 		AddPreset("ltGreen", 144, 238, 144, PresetColorIndex.LightGreen);
 		AddPreset("ltPink", 255, 182, 193, PresetColorIndex.LightPink);
