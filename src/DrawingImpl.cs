@@ -257,8 +257,12 @@ class DrawingImpl : TextShaper
 				}
 				else
 				{
-					// If Arial itself cannot be opened, this branch recurses on Arial again with
-					// no further stop in the shown code.
+					// If Arial itself cannot be opened, the lookup stops here instead of trying
+					// Arial again.
+					if (originalName == "Arial")
+					{
+						throw new InvalidOperationException("The font file could not be found.");
+					}
 					key.Name = "Arial";
 				}
 				if (fontFile == null)
