@@ -119,8 +119,8 @@ internal sealed partial class sg_㟗 : sg_宀
 				case rp.ᬬ.親.馿:
 					// An unreadable name token is marked on the stream and replaced by a #NAME?
 					// error node. Sub-types 1, 2, 3, 6 and 7 carry 4 bytes and sub-type 10 carries
-					// 13. Any other sub-type skips all remaining tokens and resets top to -1 so
-					// the stack is abandoned.
+					// 13. Any other sub-type skips all remaining tokens, releases the operands
+					// already on the stack and leaves the error node as the only operand.
 					stream.dmu = true;
 					top++;
 					int skip;
@@ -137,7 +137,12 @@ internal sealed partial class sg_㟗 : sg_宀
 						skip = 13;
 						break;
 					default:
-						top = -1;
+						while (--top >= 0)
+						{
+							operands[top].㜤();
+							operands[top].㧰(this);
+						}
+						top = 0;
 						skip = tokens.裷();
 						break;
 					}
