@@ -920,9 +920,9 @@ internal class FillFormat : sg_錁<FillFormat, FillFormat.FillTable>, sg_裦<Fil
             } else {
                 int foregroundIndex;
                 int backgroundIndex;
-                // Differential fills swap the default indices (65 for fgColor, 64 for bgColor).
-                // This matches the swapped assignment that every differential fill takes below.
-                if (differential) {
+                // Differential and patterned fills use 65 for fgColor and 64 for bgColor, matching
+                // the assignment they take below. A non-differential solid fill uses the reverse.
+                if (differential || IsPatterned(RawPattern())) {
                     foregroundIndex = 65;
                     backgroundIndex = 64;
                 } else {
