@@ -85,8 +85,8 @@ internal bool IsEqual
 FillFormat other
 )
 {
-// When this fill has no gradient, the other's gradient is not compared, so a.IsEqual(b) can differ
-// from b.IsEqual(a).
+// A gradient is equal only to an equal gradient, and no gradient only to none, so a.IsEqual(b)
+// matches b.IsEqual(a).
 return fillPattern==other
 .
 fillPattern
@@ -119,7 +119,8 @@ ToArgb
 &&
 (
 fillGradient==null
-||fillGradient.
+?other.fillGradient==null
+:other.fillGradient!=null&&fillGradient.
 IsEqual
 (
 other
