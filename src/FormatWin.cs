@@ -201,7 +201,7 @@ internal class FormatWin : IDocumentProperties
 
     internal void Insert(CustomDocumentProperty property, int index) {
         properties.Insert(index, ref property);
-        propertyTable.Add(property);
+        GetTable().Add(property);
         property.SetCollection(this);
         MarkChanged();
     }
