@@ -271,11 +271,11 @@ internal struct GridRect {
 						return false;
 					}
 					minRow += rowShift;
-					// An edge that was inside the removed band must not move above the row just
-					// before the band. For example, MinRow 6 with shift -3 would become 3, so it
-					// is clamped to 4.
-					if (minRow < firstRow - 1) {
-						minRow = firstRow - 1;
+					// An edge that was inside the removed band must not move above the band's
+					// first row. For example, MinRow 6 with shift -3 would become 3, so it
+					// is clamped to 5.
+					if (minRow < firstRow) {
+						minRow = firstRow;
 					}
 				}
 				if (maxRow >= firstRow) {
@@ -293,8 +293,8 @@ internal struct GridRect {
 						return false;
 					}
 					minColumn += columnShift;
-					if (minColumn < firstColumn - 1) {
-						minColumn = firstColumn - 1;
+					if (minColumn < firstColumn) {
+						minColumn = firstColumn;
 					}
 				}
 				// Unlike the row branch, MaxColumn only shifts when it lies within
@@ -330,8 +330,8 @@ internal struct GridRect {
 						return;
 					}
 					minRow += rowShift;
-					if (minRow < firstRow - 1) {
-						minRow = firstRow - 1;
+					if (minRow < firstRow) {
+						minRow = firstRow;
 					}
 				}
 				if (maxRow >= firstRow) {
@@ -358,8 +358,8 @@ internal struct GridRect {
 					return;
 				}
 				minColumn += columnShift;
-				if (minColumn < firstColumn - 1) {
-					minColumn = firstColumn - 1;
+				if (minColumn < firstColumn) {
+					minColumn = firstColumn;
 				}
 			}
 			if (maxColumn >= firstColumn && maxColumn <= lastColumn) {
