@@ -66,6 +66,8 @@ class GridRectList
 	{
 		// Reuses the object already in the slot and overwrites its coordinates.
 		GridRect rect = this [index];
+		if (rect == null)
+			rect = new GridRect ();
 		rect.Set (row1, column1, row2, column2);
 		// Normalize runs after every write, so stored rectangles keep whatever order it sets on
 		// their corners.
