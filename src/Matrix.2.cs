@@ -580,8 +580,9 @@ internal class Matrix
   {
     double[] v = Values;
     int index, limit;
-    for (index = origin, limit = origin + RowCount * ColumnCount; index < limit; index++)
-      v[index] = 0;
+    for (int j = 0; j < ColumnCount; j++)
+      for (index = ColumnIndex(j), limit = index + RowCount; index < limit; index++)
+        v[index] = 0;
   }
 
   /// <summary>
