@@ -1050,7 +1050,7 @@ internal static class NumberUtility
 			// A parabolic step is accepted only if it is smaller than half the step before last
 			// and lands inside the bracket; otherwise a golden-section step is taken into the
 			// larger segment.
-			if (Math.Abs(p) < Math.Abs(0.5 * q * r) && p < q * (lower - minimum) && p < q * (upper - minimum))
+			if (Math.Abs(p) < Math.Abs(0.5 * q * r) && p > q * (lower - minimum) && p < q * (upper - minimum))
 			{
 				step = p / q;
 				candidate = minimum + step;
@@ -1341,7 +1341,7 @@ internal static class NumberUtility
 	}
 
 	/// <summary>
-	/// Smallest prime at least as large as minimum, with 1 returned for input of 0 or less.
+	/// Smallest prime above minimum (for hash table sizing), with 1 returned for input of 0 or less.
 	/// </summary>
 	internal static int NextPrime(int minimum)
 	{
