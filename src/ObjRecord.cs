@@ -453,6 +453,10 @@ internal class ObjRecord
 		}
 		catch
 		{
+			if (updateLinkedCell)
+			{
+				throw;
+			}
 		}
 		// The cell is written only after a real change, so setting the same value twice does not
 		// touch the sheet.
@@ -1010,11 +1014,11 @@ internal class ObjRecord
 		return macro.GetText();
 	}
 	/// <summary>
-	/// Adds a new macro record each call; FindRecord returns the earliest one.
+	/// Replaces any existing macro record, so FindRecord returns the latest macro.
 	/// </summary>
 	internal void SetMacro(string macro)
 	{
-		this.records.Add(new ControlRecord.TextRecord(RecordKind.Macro, macro));
+		this.ReplaceRecord(new ControlRecord.TextRecord(RecordKind.Macro, macro), RecordKind.Macro);
 	}
 	internal string GetChartMacro(XmlPartWriter writer)
 	{
@@ -2000,19 +2004,19 @@ internal class ObjRecord
 			return (double)this.ReadUInt16(8);
 		}
 		/// <summary>
-		/// Writes max first, then pulls current and min down to it. Lowering max below current
-		/// moves current down; lowering it below min then lowers min through SetMin.
+		/// Writes max first, then pulls min and current down to it. Lowering max below min
+		/// lowers min through SetMin; lowering it below current then moves current down.
 		/// </summary>
 		internal void SetMax(double value)
 		{
 			this.WriteMax(value);
-			if (this.GetMax() < this.GetCurrent())
-			{
-				this.SetCurrent(this.GetMax());
-			}
 			if (this.GetMax() < this.GetMin())
 			{
 				this.SetMin(this.GetMax());
+			}
+			if (this.GetMax() < this.GetCurrent())
+			{
+				this.SetCurrent(this.GetMax());
 			}
 		}
 		internal void WriteMax(double value)
@@ -2077,8 +2081,8 @@ internal class ObjRecord
 				writer.WriteNumberAttribute("page", page);
 			}
 			uint current = (uint)this.GetCurrent();
-			// Values equal to the defaults (increment 1, min 0, page 1, value 1) are left out.
-			if (current != 1u)
+			// Values equal to the defaults (increment 1, min 0, page 1, value 0) are left out.
+			if (current != 0u)
 			{
 				writer.WriteNumberAttribute("val", current);
 			}
