@@ -272,7 +272,8 @@ internal partial class OfficeArtDrawing : IDrawingNode
 
             internal Shape AddPicture(string name, byte[] data, double left, double top, double width, double height)
             {
-                Shape shape = CreateShape(ShapeType.PictureFrame, ShapeInfo.ShapeKind.Picture, ShapeInfo.ShapeRole.Normal, ShapeInfo.ShapeStyle.Standard, left, top, width, height, true);
+                Shape shape = CreateShape(ShapeType.PictureFrame, ShapeInfo.ShapeKind.Picture, ShapeInfo.ShapeRole.Normal, ShapeInfo.ShapeStyle.Standard, left, top, width, height, true, true, false);
+                Children.Add(shape);
                 OfficeArtProperty.Table properties = shape.Properties;
                 shape.Info.Set(ShapeInfo.Setting.ColorIndex, (ushort)65535);
                 shape.Info.Set(ShapeInfo.Setting.PatternStyle, (ushort)1);
