@@ -304,7 +304,7 @@ internal class OfficeArtRecords
             {
                 owner.containerLength = containerLength;
                 owner.currentContext = context;
-                owner.SetHandler(handler);
+                owner.handler = handler;
             }
         }
 
