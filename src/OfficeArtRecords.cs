@@ -172,8 +172,11 @@ internal class OfficeArtRecords
 						next = list[num++];
 						shape = next;
 					}
-					while (next == null);
-					list[num - 1] = null;
+					while (next == null && num < list.Count);
+					if (next != null)
+					{
+						list[num - 1] = null;
+					}
 					result = shape;
 				}
 			}
@@ -190,8 +193,7 @@ internal class OfficeArtRecords
 		}
 
 		/// <summary>
-		/// Restores the saved parent state, including its group. Restoring a null group unwinds
-		/// every remaining level through SetCurrentGroup.
+		/// Restores the saved parent state, including its group. Only this one level is unwound.
 		/// </summary>
 		internal void PopContainer()
 		{
@@ -509,7 +511,7 @@ internal class OfficeArtRecords
 				owner.containerRemaining = this.containerRemaining;
 				owner.coordinates = this.coordinates;
 				owner.currentShape = this.currentShape;
-				owner.SetCurrentGroup(this.group);
+				owner.currentGroup = this.group;
 			}
 		}
 
