@@ -879,19 +879,20 @@ internal class OpcPackageFactory
             }
 
             /// <summary>
-            /// In Open mode the .rels file must exist or Load throws. The set is registered with
-            /// the package so that Close saves it in Create mode.
+            /// In Open mode the .rels file must exist or Load throws, and the set is kept only once
+            /// loaded. The set is registered with the package so that Close saves it in Create mode.
             /// </summary>
             internal PartRelationships GetRelationships()
             {
                 if (relationships == null)
                 {
-                    relationships = new PartRelationships(package, this);
+                    PartRelationships loaded = new PartRelationships(package, this);
                     if (package.mode == FileMode.Open)
                     {
-                        relationships.Load();
+                        loaded.Load();
                     }
-                    package.relationshipSets.Add(relationships);
+                    package.relationshipSets.Add(loaded);
+                    relationships = loaded;
                 }
                 return relationships;
             }
