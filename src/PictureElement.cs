@@ -22,7 +22,7 @@ internal class PictureElement : sg_쪤
 	internal bool HasClip() => this.hasClip;
 	internal void SetHasClip(bool value)
 	{
-		this.hasClip = false;
+		this.hasClip = value;
 	}
 	internal IntRectangle GetClip() => this.clipBounds;
 	internal void DisposeImage()
