@@ -58,6 +58,11 @@ internal struct PooledQueue<T> where T : new()
 			current = array.Length - 1;
 		}
 
+		if (current == index)
+		{
+			return;
+		}
+
 		T last = array[current];
 		for (;;)
 		{
