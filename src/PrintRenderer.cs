@@ -279,7 +279,7 @@ internal abstract partial class PrintRenderer : ObjectBase {
             헹 area = textBox.GetRect();
             // Footers align the picture to the bottom of the section rectangle and headers to its
             // top.
-            int pictureTop = textBox.VerticalAlign() == SpreadsheetGear.VAlign.Bottom ? GetRect().Height() - pictureHeight : GetRect().Y();
+            int pictureTop = textBox.VerticalAlign() == SpreadsheetGear.VAlign.Bottom ? GetRect().Y() + GetRect().Height() - pictureHeight : GetRect().Y();
             헹 pictureRect;
             pictureRect = default(헹);
             // With no text on either side, the picture alone is placed by the part's alignment.
@@ -500,7 +500,6 @@ internal abstract partial class PrintRenderer : ObjectBase {
                 } else {
                     fullLines.Add(current);
                 }
-                lastLine = current;
                 foreach (string fullLine in fullLines) {
                     lines = string.IsNullOrEmpty(lines) ? fullLine : string.Concat(lines, " ", fullLine);
                 }
@@ -539,7 +538,9 @@ internal abstract partial class PrintRenderer : ObjectBase {
                 firstLine = fitting;
                 // Skips the separator space after the first line. Extra leading spaces are trimmed
                 // as well.
-                if (firstLine.Length < text.Length) {
+                if (firstLine == null) {
+                    lines = text;
+                } else if (firstLine.Length < text.Length) {
                     lines = text.Substring(firstLine.Length + 1);
                     lines = lines.TrimStart();
                 }
