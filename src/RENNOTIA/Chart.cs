@@ -1285,6 +1285,9 @@ namespace RENNOTIA
 					}
 					catch
 					{
+					}
+					finally
+					{
 						this.mPendingEvents = PendingEvents.None;
 					}
 				}
