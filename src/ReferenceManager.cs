@@ -311,7 +311,7 @@ internal sealed partial class sg_쓌 : sg_윴 {
             // Clears references up to the first null slot so that pooled arrays do not hold nodes
             // between runs.
             for (index = 0;
-                index < nodes.Length && nodes[index] != null;
+                nodes != null && index < nodes.Length && nodes[index] != null;
                 nodes[index] = null, ++index) {
             }
 
