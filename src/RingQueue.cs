@@ -113,11 +113,17 @@ internal struct RingQueue<T> where T : new()
 	}
 
 	/// <summary>
-	/// Needs a non-full queue: the tail slot's old value is saved, replaced by item, then enqueued
-	/// again.
+	/// A queue that is not full just enqueues item. A full one (tail on head) puts item in the head
+	/// slot and enqueues the old head at the back.
 	/// </summary>
 	internal void ReplaceTailAndEnqueue(T item)
 	{
+		if (this.Count == 0 || this.Count != this.items.Length)
+		{
+			this.Enqueue(item);
+			return;
+		}
+
 		T previous = this.items[this.tail];
 		this.items[this.tail] = item;
 		this.Enqueue(previous);
