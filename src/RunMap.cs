@@ -412,7 +412,7 @@ internal struct RunMap {
             next = run.End + 1;
         }
         // The unset tail up to UpperBound is handled the same way.
-        if (next < this.UpperBound)
+        if (next <= this.UpperBound)
         {
             this.AppendRun(context, argument, next, this.UpperBound, this.defaultValue, newDefault, this.runs.Length - 1, ref written, ref buffer);
         }
@@ -1029,7 +1029,7 @@ internal struct RunMap {
     {
         if (sourceFirst == 0 && targetFirst == 0 && sourceLast == this.UpperBound && targetLast == this.UpperBound)
         {
-            this.defaultValue = RunMap.Blend(this.defaultValue, source.defaultValue, mask);
+            this.defaultValue = RunMap.Blend(source.defaultValue, this.defaultValue, mask);
         }
         int sourceIndex = sourceFirst;
         while (targetFirst <= targetLast)
@@ -1468,7 +1468,7 @@ internal struct RunMap {
                 last = Math.Min(last, this.runs[this.PhysicalIndex(this.Cursor + 1)].Start - 1);
             }
         }
-        this[this.PhysicalIndex(index)] = value;
+        this[index] = value;
         if (index < last)
         {
             index = last;
