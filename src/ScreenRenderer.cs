@@ -47,8 +47,8 @@ internal class ScreenRenderer : RenderDevice
 				LFont = null;
 			}
 			// A load that throws or returns null falls back to the same key with the name set to
-			// Arial.
-			if (LFont == null)
+			// Arial, unless the name already is Arial.
+			if (LFont == null && key.鷝 != "Arial")
 			{
 				string LName = key.鷝;
 				key.鷝 = "Arial";
