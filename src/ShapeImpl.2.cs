@@ -118,7 +118,7 @@ internal partial class ShapeFactory
             }
 
             /// <summary>
-            /// Inserts before nextShape. nextShape is dereferenced, so it must not be null here.
+            /// Inserts before nextShape; a null nextShape appends at the end.
             /// </summary>
             internal void Insert(ShapeImpl shape, ShapeImpl nextShape)
             {
@@ -129,7 +129,7 @@ internal partial class ShapeFactory
                 // A group placed in front of a chart is put in the Deferred run and counted directly, so
                 // it is not passed through the per-key update that would also register its
                 // comment.
-                if (shape.IsGroup && nextShape.HasChartControl)
+                if (shape.IsGroup && nextShape != null && nextShape.HasChartControl)
                 {
                     shape._cachedSortedType = ChildSortKey.Deferred;
                     ++PendingChanges; // Increment number of charts
@@ -171,6 +171,7 @@ internal partial class ShapeFactory
 
                 // Add the count at the end
                 Count3 += count;
+                ResetBookmarks();
             }
 
             /// <summary>
@@ -745,14 +746,14 @@ internal partial class ShapeFactory
             }
 
             /// <summary>
-            /// Removal reverses insertion: unlink, drop the count, shrink parent indexes by one,
-            /// then undo the per-key counters.
+            /// Removal reverses insertion: unlink, drop the count, shrink parent indexes by the
+            /// shape plus its nested descendants, then undo the per-key counters.
             /// </summary>
             internal void Remove(ShapeImpl child)
             {
                 뽔(child);
                 --Count3;
-                쀉(-1);
+                쀉(-(child._childShapes == null ? 1 : child._childShapes.CurrentIndex + 1));
                 뽔(child, -1);
             }
 
