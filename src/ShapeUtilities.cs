@@ -183,8 +183,7 @@ internal class ShapeUtilities : 셸
 		ShapeFactory.ShapeImpl workShape = shape as ShapeFactory.ShapeImpl;
 		if (workShape.Worksheet.㞙())
 		{
-			if (IsPartOfChart(shape)) return false;//Part of a chart can't be locked.
-			if (shape.Locked) return true;
+			if (shape.Locked && !IsPartOfChart(shape)) return true;//Part of a chart can't be locked by sheet protection.
 		}
 		if (workShape.HasChart && workShape.Chart.ProtectSelection)
 			return true;
