@@ -184,7 +184,7 @@ internal class SheetViewState
         }
         bool spansAllColumns = this.SpansAllColumns(selection);
         bool spansAllRows = this.SpansAllRows(selection);
-        if (spansAllColumns && spansAllRows)
+        if (spansAllColumns == spansAllRows)
         {
             return;
         }
