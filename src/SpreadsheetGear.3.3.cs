@@ -306,11 +306,15 @@ internal partial class sg_炌 : sg_煩, IWorksheet, ISheet, IPrintable, Spreadsh
                 }
 
                 /// <summary>
-                /// Custom conditions are not copied. The same instance serves the new filter.
+                /// Returns a new instance owned by the new filter, holding the same conditions.
                 /// </summary>
                 internal override ke 洘(kd filter)
                 {
-                    return this;
+                    kq copy = new kq(filter);
+                    copy.isAnd = isAnd;
+                    copy.first = first;
+                    copy.second = second;
+                    return copy;
                 }
 
                 internal void 査(sg_殳 reader)
