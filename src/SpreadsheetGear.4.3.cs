@@ -1235,6 +1235,9 @@ internal partial class mq
           this.ccx = source.ccx;
           this.ccy = source.ccy;
           this.ccz = source.ccz;
+          // Sharing is set from the copied flags before the colors are copied, so an unlinked
+          // negative color keeps the copied value.
+          this.査();
           this.ccl.査(source.ccl);
           this.ccm.査(source.ccm);
           this.ccn.栌(source.ccn);
