@@ -684,8 +684,7 @@ internal class sg_뻴 : System.IDisposable
 
 	/// <summary>
 	/// Every child element must have an ignorable prefix. Text and other non-element content are
-	/// passed over without checks. Ignorable children are not skipped here, and the loop reads into
-	/// them.
+	/// passed over without checks. Ignorable children are skipped whole, with all of their content.
 	/// </summary>
 	internal void 뻓()
 	{
@@ -703,6 +702,10 @@ internal class sg_뻴 : System.IDisposable
 				if (!뻿())
 				{
 					뻴();
+				}
+				else
+				{
+					뽭();
 				}
 				break;
 			case System.Xml.XmlNodeType.EndElement:
