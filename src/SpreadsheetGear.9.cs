@@ -64,6 +64,10 @@ internal partial class sg_湬 : sg_潼
 			while (offset + chunkOverhead <= length)
 			{
 				int chunkLength = sg_湬.de.栌(this.梶, offset);
+				if (chunkLength < 0 || chunkLength > length - offset - chunkOverhead)
+				{
+					break;
+				}
 				byte b = this.梶[offset + 4];
 				byte b2 = this.梶[offset + 5];
 				byte b3 = this.梶[offset + 6];
@@ -100,8 +104,8 @@ internal partial class sg_湬 : sg_潼
 						break;
 					}
 				}
-				// A corrupt length can push the offset past the end, which ends the loop; a
-				// negative length read from a high byte can move it backwards.
+				// A negative length, or one running past the end, ends the scan above, so the
+				// offset only moves forwards.
 				offset += chunkLength + chunkOverhead;
 			}
 			return found;
@@ -511,8 +515,8 @@ internal partial class sg_湬 : sg_潼
 				case sg_湬.ez.桐:
 				case sg_湬.ez.桡:
 					record.梥 = reader.栌(25);
-					// Skips what bdj counts past the 25-byte header before the length-prefixed
-					// image bytes.
+					// The record length is set from bdj (which counts the 25-byte header) before the
+					// rest of the record is read as the image bytes.
 					reader.bco((int)record.bdj - 25);
 					record.梶 = reader.栌(reader.栌());
 					break;
