@@ -63,7 +63,7 @@ internal partial class DocumentProperties : IDocumentProperties
 		for (int i = 0; i < items.빥(); i++)
 		{
 			sg_쓁 property = items[i];
-			if ((object)(IsValidName(property.뺆()) ? index.비(properties[i]) : null) != (object)property)
+			if ((object)(IsValidName(property.뺆()) ? index.비(property) : null) != (object)property)
 			{
 				items.빏(i);
 				// Step back so the entry that moved into this slot is checked too.
