@@ -185,7 +185,7 @@ namespace SpreadsheetGear.Advanced.Cells
 				{
 					correction -= rowCount - originalParameters - 1;
 				}
-				double totalVariance = totalSumOfSquares / (double)(parameters - 1 + correction);
+				double totalVariance = totalSumOfSquares / (double)(rowCount - 1 + correction);
 				return residualSumOfSquares / (double)(rowCount - parameters - 1 + correction) / totalVariance;
 			}
 
