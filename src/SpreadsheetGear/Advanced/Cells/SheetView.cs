@@ -234,9 +234,9 @@ namespace SpreadsheetGear.Advanced.Cells
 			{
 				bool sameRows = HasSameRows(selection);
 				bool sameColumns = HasSameColumns(selection);
-				// A selection covering both the full rows and the full columns leaves the active
-				// cell as it is.
-				if (sameRows & sameColumns)
+				// A selection covering both the full rows and the full columns, or neither, leaves
+				// the active cell as it is.
+				if (sameRows == sameColumns)
 				{
 					return;
 				}
