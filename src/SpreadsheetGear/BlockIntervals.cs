@@ -795,7 +795,7 @@ using System.Diagnostics;
 			{
 				if (_cEnd < _bStart)
 				{
-					if (!iCompareRef.InRange(_bStart) && iCompareRef.CurrentBlockIndex + 1 == iCompareRef.count)
+					if (!iCompareRef.InRange(_bStart) && iCompareRef.CurrentBlockIndex + 1 == iCompareRef.count && iCompareRef.currentBlock.End < _bStart)
 						return false;
 					_cStart = iCompareRef.currentBlock.Start;
 					_cEnd = iCompareRef.currentBlock.End;
@@ -804,7 +804,7 @@ using System.Diagnostics;
 				{
 					if (_bEnd >= _cStart)
 						break;
-					if (!InRange(_cStart) && CurrentBlockIndex + 1 == this.count)
+					if (!InRange(_cStart) && CurrentBlockIndex + 1 == this.count && this.currentBlock.End < _cStart)
 						return false;
 					_bStart = this.currentBlock.Start;
 					_bEnd = this.currentBlock.End;
