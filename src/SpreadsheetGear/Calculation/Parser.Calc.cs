@@ -1216,6 +1216,8 @@ namespace SpreadsheetGear.Calculation
               doh = false;
               entries[index].SetPassCount(entries[index].PassCount() + 1);
               index = doj != 0 ? entries[doj].Next() : chain.First();
+              if (index == 0)
+                return IsCancelled();
               int waiting = index;
               while (entries[waiting].State() == CellState.Waiting)
               {
