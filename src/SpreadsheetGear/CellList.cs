@@ -616,6 +616,7 @@ namespace SpreadsheetGear
 			segmentCount = gapStart = source.segmentCount;
 			gapLength = segments.Length - segmentCount;
 			valueTable = source.valueTable;
+			DefaultValue = source.defaultValue;
 			for (int i = 0; i < segmentCount; i++)
 			{
 				segments[i] = source.segments[source.Phys(i)];
