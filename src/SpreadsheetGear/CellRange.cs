@@ -325,11 +325,11 @@ namespace SpreadsheetGear
 						}
 						startRow += rowShift;
 						// A start row inside the removed band would land above the band after
-						// shifting, so it is held at firstRow - 1. For a delete of rows 10 to 12,
-						// a range from row 11 first becomes row 8 and is then held at row 9.
-						if (startRow < firstRow - 1)
+						// shifting, so it is held at firstRow. For a delete of rows 10 to 12,
+						// a range from row 11 first becomes row 8 and is then held at row 10.
+						if (startRow < firstRow)
 						{
-							startRow = firstRow - 1;
+							startRow = firstRow;
 						}
 					}
 					if (endRow >= firstRow)
@@ -354,9 +354,9 @@ namespace SpreadsheetGear
 							return false;
 						}
 						startCol += columnShift;
-						if (startCol < firstColumn - 1)
+						if (startCol < firstColumn)
 						{
-							startCol = firstColumn - 1;
+							startCol = firstColumn;
 						}
 					}
 					// Unlike the row branch, the end column moves only when it lies inside
