@@ -101,7 +101,7 @@ internal sealed class Chars : ICharacters
 							Fragment.TextRun oldTextRun = textRuns[i];
 							if (oldTextRun.FirstCharacter < beforeTextCount + oldTextCount || (i == 0 && emptyFragment))
 							{
-								if (oldTextRun.FirstCharacter < oldTextCount + newTextCount)
+								if (oldTextRun.FirstCharacter < beforeTextCount + newTextCount)
 								{
 									newTextRuns[j++] = new Fragment.TextRun(oldTextRun.FirstCharacter, oldTextRun.Font);
 									oldTextRun.Font.AddRef();
@@ -119,9 +119,11 @@ internal sealed class Chars : ICharacters
 							oldTextRun.Font.Dispose();
 						} while (++i < textRuns.Length);
 
-						// Slots past j stay default when runs inside the replaced range are
+						// The array is trimmed to j when runs inside the replaced range are
 						// dropped.
-						textRuns = newTextRuns;
+						if (j < newTextRuns.Length)
+							Array.Resize(ref newTextRuns, j);
+						textRuns = j == 0 ? null : newTextRuns;
 						break;
 					}
 				}
