@@ -400,10 +400,12 @@ using System.Threading.Tasks;
 
       private void ReleaseForPageBreaks(RenderContext g)
       {
-        // Page breaks reset every live slot down to zero, whatever the high-water mark.
-        int index = this.count;
+        // Page breaks reset every slot below the count or the high-water mark, whichever is
+        // higher, and the count drops to zero.
+        int index = Math.Max(this.count, this.highWater);
         while (index-- > 0)
           this.ResetAt(g, index, UIElementsMode.PageBreaks);
+        this.count = 0;
         // The high-water mark is cleared after a release, so the next pass starts tracking afresh.
         this.highWater = 0;
       }
