@@ -893,9 +893,9 @@ namespace SpreadsheetGear
 		[SpecialName]
 		public static bool LessThanOrEqual(DoubleDouble left, double right)
 		{
-			// The first clause already covers equal hi parts, so a value whose hi equals right but
-			// lo is positive still tests as less-or-equal.
-			return left.hi <= right || (left.hi == right && left.lo <= 0.0);
+			// Equal hi parts fall back to the sign of lo, so a value whose hi equals right but lo
+			// is positive tests as greater.
+			return left.hi < right || (left.hi == right && left.lo <= 0.0);
 		}
 
 		
@@ -925,7 +925,7 @@ namespace SpreadsheetGear
 		[SpecialName]
 		public static bool GreaterThanOrEqual(DoubleDouble left, double right)
 		{
-			return left.hi >= right || (left.hi == right && left.lo >= 0.0);
+			return left.hi > right || (left.hi == right && left.lo >= 0.0);
 		}
 
 		
@@ -1359,7 +1359,7 @@ namespace SpreadsheetGear
 		internal static void MultiplyAddParts(double high, double low, double factor, double addend, out double resultHigh, out double resultLow)
 		{
 			DoubleDouble.MultiplyParts(high, low, factor, out resultHigh, out resultLow);
-			DoubleDouble.AddParts(high, resultLow, addend, out resultHigh, out resultLow);
+			DoubleDouble.AddParts(resultHigh, resultLow, addend, out resultHigh, out resultLow);
 		}
 
 		
@@ -1738,10 +1738,15 @@ namespace SpreadsheetGear
 		
 		internal void Round()
 		{
-			// Adding 0.5 and truncating rounds half up for positive values; for negative values
-			// truncation goes toward zero, so -2.5 becomes -2.
+			// Adding 0.5 and taking the floor rounds half up, so -2.5 becomes -2; truncation goes
+			// toward zero, so a result raised by truncation is stepped down by one.
 			this.AddValue(0.5);
+			DoubleDouble shifted = this;
 			this.Truncate();
+			if (DoubleDouble.LessThan(shifted, this))
+			{
+				this.SubtractValue(1.0);
+			}
 		}
 
 		
