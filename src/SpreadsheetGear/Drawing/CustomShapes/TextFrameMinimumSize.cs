@@ -77,7 +77,7 @@ namespace SpreadsheetGear.Drawing.CustomShapes
             SetClipText((flags & TextFrameMinimumSizeFlags.Clip) != 0);
             // The flag is inverted: EOLHeight turns end-of-line height off.
             SetUseEndOfLineHeight((flags & TextFrameMinimumSizeFlags.EOLHeight) == 0);
-            SetSpacesAreVisible(wordsAreVisible);
+            SetSpacesAreVisible(spacesAreVisible);
         }
 
         /// <summary>
