@@ -42,7 +42,7 @@ namespace SpreadsheetGear.Formulas.Design
 		{
 			active = isActive;
 
-			isComplete = false;
+			isComplete = isPending = false;
 			startSeen = endSeen = false;
 			pendingNode = lastNode = firstNode = rootNode = currentNode = null;
 		}
