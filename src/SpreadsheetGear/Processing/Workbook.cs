@@ -788,7 +788,7 @@ private class rw
     {
         int first = start + chunk * chunkSize;
         int count = Math.Min(nodes[nodeIndex].dga - first + 1, chunkSize);
-        local.dnk.비(nodes[nodeIndex].dfw, first);
+        local.dnk.븹(nodes[nodeIndex].dfw, first);
         if (local.dnk.dnl.빏().븹(ref local.dnk, count))
             loopState.Break();
         return local;
