@@ -453,7 +453,7 @@ namespace SpreadsheetGear
 				ReleaseValue(entry.Value);
 				next = entry.Last + 1;
 			}
-			if (next < LastIndex)
+			if (next <= LastIndex)
 				AddRebuiltEntry(sheet, sheetIndex, next, LastIndex, _defaultValue, newDefault, _values.Length - 1, ref count, ref list);
 
 			if (list.Count != 0)
@@ -764,6 +764,7 @@ namespace SpreadsheetGear
 		internal RLEArray Clone()
 		{
 			RLEArray result = default(RLEArray);
+			result._defaultValue = _defaultValue;
 			result.CopyFrom(ref this);
 			return result;
 		}
@@ -849,14 +850,14 @@ namespace SpreadsheetGear
 			{
 				if (aEnd < start)
 				{
-					if (!array.IsIndexInEntry(start) && array.CachedEntryIndex + 1 == array._entryCount)
+					if (!array.IsIndexInEntry(start) && array._cachedEntry.Last < start && array.CachedEntryIndex + 1 == array._entryCount)
 						return false;
 					aStart = array._cachedEntry.Index;
 					aEnd = array._cachedEntry.Last;
 				}
 				else if (end < aStart)
 				{
-					if (!IsIndexInEntry(aStart) && CachedEntryIndex + 1 == _entryCount)
+					if (!IsIndexInEntry(aStart) && _cachedEntry.Last < aStart && CachedEntryIndex + 1 == _entryCount)
 						return false;
 					start = _cachedEntry.Index;
 					end = _cachedEntry.Last;
