@@ -111,6 +111,11 @@ namespace SpreadsheetGear.Shapes.Picture.PngLib
 		}
 		internal void SwapAndEnqueue(T0 item)
 		{
+			if (this.count == 0 || this.count != this.items.Length)
+			{
+				this.Enqueue(item);
+				return;
+			}
 			T0 t = this.items[this.tail];
 			this.items[this.tail] = item;
 			this.Enqueue(t);
