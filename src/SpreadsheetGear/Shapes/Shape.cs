@@ -1050,11 +1050,11 @@ namespace SpreadsheetGear.Shapes
 			}
 
 			internal bool PrintObjectInternal {
-				// This assumes a form control or freeform is present, because _freeform is
-				// dereferenced without a check.
-				get { return _freeform.PrintObject; }
+				// Shapes without form control info report that they print, and setting the flag
+				// on them has no effect.
+				get { return _freeform == null || _freeform.PrintObject; }
 				set {
-					if (_freeform.PrintObject != value) {
+					if (_freeform != null && _freeform.PrintObject != value) {
 						_freeform.PrintObject = value;
 						UpdateInternal(UP.PRINT);
 					}
