@@ -1053,9 +1053,9 @@ namespace SpreadsheetGear.Shapes
 				internal void Insert(Shape shape, int index)
 				{
 					Shape nextToInsert = m_firstShape;
-					// This loop increments index toward zero, so only a zero index stops at the
-					// head. A positive index walks to the end of the list and inserts at the tail.
-					for (; index != 0 && nextToInsert != null; index++, nextToInsert = nextToInsert.baseNext)
+					// This loop decrements index toward zero, so it stops at the shape at that
+					// index. An index past the end walks to the end of the list and inserts at the tail.
+					for (; index != 0 && nextToInsert != null; index--, nextToInsert = nextToInsert.baseNext)
 					{
 					}
 					m_count++;
