@@ -293,7 +293,12 @@ namespace SpreadsheetGear.Storages.OPC.Impl
 					string rels_path = this.GetRelationshipsPath();
 					sg_浭.ci part_f = this.package.archive.栌(rels_path);
 					if (part_f == null)
-						Package.ThrowInvalidPackage();
+					{
+						// Only the package-level set is required. A part without its own .rels has an empty set.
+						if (this.part == null)
+							Package.ThrowInvalidPackage();
+						return;
+					}
 					var READER = new sg_栿(part_f.桲(), sg_殑.査(), this.package.options);
 					READER.樊();
 					READER.査("Relationships", sg_殑.槹, delegate()
@@ -751,8 +756,8 @@ namespace SpreadsheetGear.Storages.OPC.Impl
 
 				internal RelationshipCollection GetRelationships()
 				{
-					// Sets are created on first use. In Open mode, Load throws when the part has
-					// no .rels entry.
+					// Sets are created on first use. In Open mode, a part with no .rels entry
+					// gets an empty set.
 					if (this.relationships == null)
 					{
 						this.relationships = new RelationshipCollection(this.package, this);
