@@ -679,6 +679,8 @@ namespace SpreadsheetGear
 			// Returns whether the input was non-negative; the magnitude comes from the
 			// two's-complement bytes.
 			bool isNonNegative = value.Sign >= 0;
+			if (!isNonNegative)
+				value = System.Numerics.BigInteger.Negate(value);
 			if (value <= ulong.MaxValue)
 			{
 				result._valueOrLength = (ulong)value;
@@ -1105,6 +1107,8 @@ namespace SpreadsheetGear
 		/// </summary>
 		public override int GetHashCode()
 		{
+			if (_words != null && Length() == 1)
+				return _words[0].GetHashCode();
 			int hash = _valueOrLength.GetHashCode();
 			if (_words != null)
 				for (int index = 0; index < Length(); index++)
@@ -1278,7 +1282,7 @@ namespace SpreadsheetGear
 			{
 				if (_words != null)
 				{
-					uint length = Length();
+					uint length = System.Math.Min(Length(), other.Length());
 					this.SetLength(1);
 					for (uint index = 0; index < length; index++)
 					{
@@ -2465,6 +2469,7 @@ namespace SpreadsheetGear
 						this.Assign(quotient, copy);
 						copy = false;
 						this = quotient;
+						copyQuotient = true;
 						exponent = exponent + zeros;
 						continue;
 					}
