@@ -622,6 +622,8 @@ namespace SpreadsheetGear.Windows.Controls
 			{
 				char c = text[posV++];
 
+				done = false;
+
 				switch (c)
 				{
 					case ' ': break;
