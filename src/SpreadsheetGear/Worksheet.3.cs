@@ -587,7 +587,7 @@ namespace SpreadsheetGear {
       internal bool 쓹(sg_ꣅ range) {
         if (this.쓹() != 0) {
           sg_ꣅ[] items = this.cot.bdj;
-          for (int index = this.쐲(range.첿() - 1); index < items.Length && items[index].첿() <= range.춆(); index = this.cot.엀(index)) {
+          for (int index = this.쐲(range.첿() - this.cou + 1); index < items.Length && items[index].첿() <= range.춆(); index = this.cot.엀(index)) {
             if (items[index].읎(range))
               return items[index].쓹(range);
           }
@@ -715,7 +715,7 @@ namespace SpreadsheetGear {
       internal void 욇(int row1, int column1, int row2, int column2) {
         if (this.쓹() != 0) {
           sg_ꣅ[] items = this.cot.bdj;
-          int index = this.쐲(row1);
+          int index = this.쐲(row1 - this.cou + 1);
           while (index < items.Length && items[index].첿() <= row2) {
             if (items[index].죜(row1, column1, row2, column2)) {
               int position = this.cot.정(index);
