@@ -415,7 +415,7 @@ namespace SpreadsheetGear
           {
             throw new ArgumentException( "Invalid formula." );
           }
-          if (!cin.IsCell())
+          if (!IsSingleCell())
           {
             FillFromFirstCell( defaultFormula, ref changedFlags );
           }
