@@ -53,6 +53,10 @@ partial class Worksheet {
 				} else if (cha == '"' && text.桐()) {
 					do {
 						cha = reader.Read();
+						if (cha == -1) {
+							cha = 0;
+							break;
+						}
 						if (cha == '"') {
 							if (reader.栌() == '"')
 								reader.Read();
@@ -136,7 +140,7 @@ partial class Worksheet {
 
 							// If there are CSV delimiters, quote the string.
 							bool quote = false;
-							// Quoting depends only on this fixed set of characters.
+							// Quoting depends on this fixed set of characters and the delimiter.
 							for (int x = 1; x <= length && !quote; x++) {
 								switch (xw[x]) {
 									case '\x9':		// tab
@@ -146,6 +150,10 @@ partial class Worksheet {
 									case ',':		// comma
 									case '،':		// Arabic
 										quote = true;
+										break;
+									default:
+										if (xw[x] == chDelimiter)
+											quote = true;
 										break;
 								}
 							}
@@ -173,7 +181,7 @@ partial class Worksheet {
 									} else {
 										// Much slower, but will include all UTF-8 characters.
 										aux[0] = cha;
-										int outputSize = enc.GetBytes(aux, 0, 1, auxByteArray, 0, true);
+										int outputSize = enc.GetBytes(aux, 0, 1, auxByteArray, 0, !char.IsHighSurrogate(cha));
 										stream.Write(auxByteArray, 0, outputSize);
 									}
 								}
