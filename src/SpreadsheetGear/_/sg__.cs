@@ -609,7 +609,10 @@ namespace SpreadsheetGear._
 		{
 			acb bucket = ꂪ(handle);
 			bucket.黌()[黌(handle)].鷝(bucket, handle);
-			link.dte.Ꙅ(position, link.dtf);
+			if (link.dte != null)
+			{
+				link.dte.Ꙅ(position, link.dtf);
+			}
 		}
 
 		internal void 鷝(sg_姷 writer)
