@@ -636,7 +636,7 @@ namespace SpreadsheetGear
         {
           for (int j = A_5; j <= A_7; j += A_3 - A_1 + 1)
           {
-            for (int k = A_6; k <= A_8; k += A_8 - A_6 + 1)
+            for (int k = A_6; k <= A_8; k += A_4 - A_2 + 1)
             {
               sg_ꣅ bb = lt.엀();
               if (bb.첿() < A_1)
@@ -760,7 +760,7 @@ namespace SpreadsheetGear
         int row = A_0;
         do
         {
-          gcell = 풅(A_0, A_1);
+          gcell = 풅(row, column);
           gcell.춆().쬱();
           int run_end_row;
           sg_롑 current = 쐲(row, A_2, column, out run_end_row);
