@@ -146,7 +146,7 @@ internal struct FreeListArray<T, TLimits> where TLimits : struct, 㤃
 			Expand(count, freeTotal, keep, ref movedStart, copier);
 			// Expand sets movedStart to the new block start only when a copier rebuilt the array.
 			// Otherwise it stays at its caller value and the plain append below is used.
-			if (movedStart >= 0)
+			if (copier != null && movedStart >= 0)
 			{
 				return movedStart;
 			}
@@ -997,8 +997,8 @@ internal struct GapBuffer<T>
 		int high = GapStart - 1;
 		int tailLow = GapStart + GapLength;
 		int tailHigh = array.Length - 1;
-		// Both segments are scanned from both ends at once, using reference equality. There is no
-		// exit for a missing value: the loop never ends if value is absent.
+		// Both segments are scanned from both ends at once, using reference equality. A missing
+		// value gives -1 once both segments are exhausted.
 		while (true)
 		{
 			if (low <= high)
@@ -1027,12 +1027,20 @@ internal struct GapBuffer<T>
 				tailLow++;
 				tailHigh--;
 			}
+			if (low > high && tailLow > tailHigh)
+			{
+				return -1;
+			}
 		}
 	}
 
 	internal void Remove(T value)
 	{
-		this.RemoveAt(this.IndexOf(value));
+		int index = this.IndexOf(value);
+		if (index >= 0)
+		{
+			this.RemoveAt(index);
+		}
 	}
 
 	internal void RemoveAt(int index)
