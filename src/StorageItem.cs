@@ -18,14 +18,19 @@ internal class StorageItem
                 switch (type)
                 {
                 case DirectoryEntry.FontFamily.Storage:
-                    value = new Storage(file.OpenStorage(name));
+                {
+                    CompoundFile storage = file.OpenStorage(name);
+                    value = new Storage(storage);
+                    storage.Release();
                     break;
+                }
                 case DirectoryEntry.FontFamily.Stream:
                 {
                     CompoundFileStream stream = file.OpenStream(name, 512);
                     int length = (int)stream.Length;
                     byte[] data = new byte[length];
                     stream.Read(data, 0, length);
+                    stream.Close();
                     value = data;
                     break;
                 }
