@@ -421,7 +421,7 @@ internal abstract class TabStripBase : UIElement.Appearance
 
         internal SheetTab FirstTab
         {
-            get { return _tabs[_firstIndex]; }
+            get { return _tabs[0]; }
         }
 
         internal int FirstIndex
