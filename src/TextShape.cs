@@ -501,6 +501,7 @@ class TextShape : ShapeBase
 		{
 			// With one run left, its font becomes the main run's font and the whole text goes into
 			// that run.
+			GetRuns().SetCount(1);
 			SetFont(textRuns[0].GetFont());
 			string text2 = text.ToString();
 			if (normalize)
