@@ -641,7 +641,7 @@ internal partial class ThemeColor
         AddPreset("ltBlue", 173, 216, 230, PresetColor.LightBlue);
         AddPreset("ltCoral", 240, 128, 128, PresetColor.LightCoral);
         AddPreset("ltCyan", 224, 255, 255, PresetColor.LightCyan);
-        AddPreset("ltGoldenrodYellow", 250, 250, 120, PresetColor.LightGoldenrodYellow);
+        AddPreset("ltGoldenrodYellow", 250, 250, 210, PresetColor.LightGoldenrodYellow);
         AddPreset("ltGray", 211, 211, 211, PresetColor.LightGray);
         AddPreset("ltGreen", 144, 238, 144, PresetColor.LightGreen);
         AddPreset("ltPink", 255, 182, 193, PresetColor.LightPink);
