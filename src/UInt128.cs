@@ -560,12 +560,13 @@ internal struct UInt128 : IComparable<UInt128>
 	internal bool AddOverflow(UInt128 other)
 	{
 		Low += other.Low;
-		// The carry is folded into the local copy of other.High. Overflow is then detected when
-		// the high sum wraps, but a carry into an all-ones other.High is not reported.
-		if (Low < other.Low)
-			other.High++;
+		// The high words are added first and the carry afterwards. Overflow is detected when
+		// either step wraps the high word.
+		ulong carry = Low < other.Low ? (ulong)1 : (ulong)0;
 		High += other.High;
-		return High < other.High;
+		bool overflow = High < other.High;
+		High += carry;
+		return overflow | (High < carry);
 	}
 
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
