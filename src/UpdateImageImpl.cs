@@ -429,7 +429,7 @@ internal class UpdateImageImpl
 	{
 		// Horizontal shift of text rotated across the pass height: at 45 degrees the tangent is 1,
 		// so a height of 20 gives 20 pixels.
-		rotatedOverflow = (IsRotated() ? ((int)((double)height / rotationTangent)) : 0);
+		rotatedOverflow = (IsRotated() ? ((int)((double)height / System.Math.Abs(rotationTangent))) : 0);
 		leftOverflowUsed = (rightOverflowUsed = 0);
 		originX = x;
 		originY = y;
