@@ -204,7 +204,7 @@ internal struct DateTimeUtil
 
     internal static bool IsValidSerial(int serialDay, bool date1904) {
         if (date1904)
-            serialDay -= Date1904Offset;
+            serialDay += Date1904Offset;
         return serialDay >= 1 && !(serialDay > MaxDays);
     }
 
@@ -361,9 +361,9 @@ internal struct DateTimeUtil
             serial = 0;
             if ((flags & DateFlags.DateValid) != 0) {
                 // Month and day are zero based here, so this adds whole days before the month plus
-                // the day index.
-                serial = DaysBeforeYear(year) + cumulativeDays[month] + day;
-                if (IsExcelLeapYear(year) && month > 2)
+                // the one-based day.
+                serial = DaysBeforeYear(year) + (month != 0 ? cumulativeDays[month - 1] : 0) + day + 1;
+                if (IsExcelLeapYear(year) && month > 1)
                     ++serial;
             }
             flags |= DateFlags.SerialValid;
