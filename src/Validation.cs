@@ -280,7 +280,7 @@ internal class Validation
     {
         // The unsigned compare of first to last also rejects a negative first even when last is
         // valid.
-        return (uint)firstColumn <= (uint)lastColumn && lastColumn <= 16383;
+        return (uint)firstColumn <= (uint)lastColumn && (uint)lastColumn <= 16383u;
     }
 
     internal static bool IsValidColumnCount(int count)
@@ -312,7 +312,7 @@ internal class Validation
 
     internal static bool IsValidRange(int firstRow, int firstColumn, int lastRow, int lastColumn)
     {
-        return (uint)firstRow <= (uint)lastRow && lastRow <= 1048575 && (uint)firstColumn <= (uint)lastColumn && lastColumn <= 16383;
+        return (uint)firstRow <= (uint)lastRow && (uint)lastRow <= 1048575u && (uint)firstColumn <= (uint)lastColumn && (uint)lastColumn <= 16383u;
     }
 
     internal static bool IsValidRow(int row)
@@ -322,7 +322,7 @@ internal class Validation
 
     internal static bool IsValidRowRange(int firstRow, int lastRow)
     {
-        return (uint)firstRow <= (uint)lastRow && lastRow <= 1048575;
+        return (uint)firstRow <= (uint)lastRow && (uint)lastRow <= 1048575u;
     }
 
     internal static bool IsValidRowCount(int count)
