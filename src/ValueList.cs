@@ -182,7 +182,7 @@ internal struct ValueList<Type>
   internal void Remove( Type t )
     {
     Int32 i = 0;
-    while( true )
+    while( i < m_top )
       {
       if( Object.ReferenceEquals( m_all_items[i], t ) )
         {
