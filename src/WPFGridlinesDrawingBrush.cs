@@ -274,7 +274,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 				int startRightOrder = startRight.Compare(ref current);
 				int afterOrder = after.Compare(ref current);
 				int endLeftOrder = endLeft.Compare(ref current);
-				int endRightOrder = endLeft.Compare(ref current);
+				int endRightOrder = endRight.Compare(ref current);
 				int lineLeft = left - current.GetWidth(thinX, thickX, false);
 				// Only styles of nonzero width are drawn; the rectangle ends just left of the
 				// gridline or, for offset styles, extends past it by thick.
