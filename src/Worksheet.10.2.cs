@@ -1031,6 +1031,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							list.SetLinkedCell(((SpreadsheetGear.IWorkbookSet)workbookSet).GetAddress(row, column, row, column, 0, 0, true, true, true, true, false, workbookSet.GetReferenceStyle()), false);
 							dropDown.NotifyChanged(ShapeChange.All);
 						}
+						dropDown.Visible = true;
 						dropDown.Raise(Drawing.DrawingObject.ControlEvent.Shown);
 						return;
 					}
