@@ -267,7 +267,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 return;
                         }
                         phase = CursorPhase.Cells;
+                        currentColumn = Bounds.ꜳ();
                         currentCell = sheet.낉(currentColumn, currentRow);
+                        EnsureColumnFormat();
                         return;
                     // Sheet phase: the sheet-wide format is written once, and then the row phase
                     // begins.
