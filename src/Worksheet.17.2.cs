@@ -198,9 +198,9 @@ internal partial class Worksheet : WorksheetBase, SpreadsheetGear.IWorksheet, Sp
 						{
 							lastColumn--;
 						}
-						if (lastColumn < sourceRange.FirstColumn() || lastColumn >= sourceRange.LastColumn())
+						if (lastColumn < sourceRange.FirstColumn() || (lastColumn >= sourceRange.LastColumn() && !trendFlag))
 						{
-							return;
+							continue;
 						}
 					}
 					else
@@ -270,7 +270,7 @@ internal partial class Worksheet : WorksheetBase, SpreadsheetGear.IWorksheet, Sp
 						}
 						if (firstColumn >= sourceRange.LastColumn())
 						{
-							return;
+							continue;
 						}
 					}
 					else
