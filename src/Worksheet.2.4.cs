@@ -784,17 +784,17 @@ internal partial class Worksheet : SheetCells, SpreadsheetGear.IWorksheet, Sprea
                 }
                 viewSettings.DeleteColumns(firstColumn, columnCount);
                 remaining = Columns.Length - 1 - lastColumn;
+                column = firstColumn;
                 if (remaining > 0) {
-                    column = firstColumn;
                     for (; column < firstColumn + remaining; column++) {
                         ColumnCells cells = Columns[column + columnCount];
                         // Each moved column is told its new index.
                         cells.Index = column;
                         Columns[column] = cells;
                     }
-                    for (; column < Columns.Length; column++) {
-                        Columns[column] = new ColumnCells(this, column);
-                    }
+                }
+                for (; column < Columns.Length; column++) {
+                    Columns[column] = new ColumnCells(this, column);
                 }
                 column = firstColumn;
                 for (; column <= lastColumn && column < rows.Length; column++) {
