@@ -193,7 +193,7 @@ internal partial class Worksheet : SheetBase, IWorksheet, ISheet, IPrintable, IV
                         replacement = null;
                     }
                 }
-                SetFormatRange(firstRow, column, lastRow, replacement);
+                SetFormatRange(firstRow, column, runEnd, replacement);
             }
             firstRow = runEnd + 1;
         }
