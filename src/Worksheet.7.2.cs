@@ -1071,7 +1071,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         break;
                     }
-                    if (items[index].Overlaps(range))
+                    if (items[index].Intersects(top, left, bottom, right))
                     {
                         items[index].Union(ref top, ref left, ref bottom, ref right);
                     }
@@ -1334,8 +1334,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         }
 
         /// <summary>
-        /// Starts from top, not top - baseRow + 1, so only areas whose first row is at or below top
-        /// are tested.
+        /// Starts from top - baseRow + 1, so areas whose first row is above top but which reach
+        /// into the range are tested too.
         /// </summary>
         internal void RemoveIntersecting(int top, int left, int bottom, int right)
         {
@@ -1344,7 +1344,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 return;
             }
             global::CellRange[] items = this.areas.items;
-            int index = this.FindFirstIndex(top);
+            int index = this.FindFirstIndex(top - this.baseRow + 1);
             while (index < items.Length && items[index].GetFirstRow() <= bottom)
             {
                 if (items[index].Intersects(top, left, bottom, right))
