@@ -712,10 +712,9 @@ internal partial class Worksheet
 					{
 						color = font.GetColor().Resolve(GetBookContext(), true);
 						colorSet = true;
-						// Only the Shadow, Outline, Superscript, Subscript, Condense and Extend
-						// bits survive this mask, so every other bit still pending in dirtyFlag is
-						// cleared here too.
-						dirtyFlag &= (FontFormat.FontFlags.Shadow | FontFormat.FontFlags.Outline | FontFormat.FontFlags.Superscript | FontFormat.FontFlags.Subscript | FontFormat.FontFlags.Condense | FontFormat.FontFlags.Extend);
+						// Only the ColorDefined bit is cleared, so other pending attributes can
+						// still come from later rules.
+						dirtyFlag &= ~FontFormat.FontFlags.ColorDefined;
 					}
 				}
 			}
