@@ -1552,8 +1552,8 @@ ref preserve
 preserveSpace = preserve;
 }
 /// <summary>
-/// Content must be empty; only child elements with ignorable prefixes are allowed, and they are not
-/// skipped but read through.
+/// Content must be empty; only child elements with ignorable prefixes are allowed, and they are
+/// skipped whole.
 /// </summary>
 internal void ReadEmptyContent()
 {
@@ -1594,6 +1594,12 @@ IsIgnorable
 {
 ThrowCorrupt();
 }
+this
+.
+SkipElement
+(
+)
+;
 break
 ;
 case System.Xml.XmlNodeType.EndElement:
