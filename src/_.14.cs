@@ -305,7 +305,7 @@ internal class 餫
 				stream.Position = indSumCase ? summaryInfoPos : docSumInfoPos;
 				a_write.Write(absoluteBlockPos);
 				stream.Position = absoluteBlockPos;
-				uint blockSize = (uint)(pos2 - docSumInfoPos);
+				uint blockSize = (uint)(pos2 - absoluteBlockPos);
 				stream.Position = absoluteBlockPos;
 				a_write.Write(blockSize);
 				a_write.Write(offsets.얱());
