@@ -295,6 +295,7 @@ internal partial class FillElement : 鈋
             if (nuz != null && nuz.MergeSolid(color, nuy))
             {
                 nuy = nuz;
+                nuz = null;
                 SetCount(Count - 1);
             }
         }
@@ -319,6 +320,7 @@ internal partial class FillElement : 鈋
             if (nuz != null && nuz.MergeTwoColor(direction, firstColor, secondColor, nuy))
             {
                 nuy = nuz;
+                nuz = null;
                 SetCount(Count - 1);
             }
         }
