@@ -174,7 +174,10 @@ internal partial struct CompensatedDouble : System.IComparable<CompensatedDouble
 		{
 			if (!A_0.IsUnpacked())
 			{
-				A_0.Normalize();
+				if (!A_0.Normalize())
+				{
+					return new sg_뺜(StateFromBits(A_0._bits));
+				}
 				continue;
 			}
 			return new sg_뺜(A_0._value, BitsToDouble(A_0._bits));
@@ -245,8 +248,8 @@ internal partial struct CompensatedDouble : System.IComparable<CompensatedDouble
 		}
 		else if (GetPackedState(_bits) != PackedState.Special)
 		{
-			// The count is only read here; a packed value is left as it is.
-			GetCount(_bits);
+			// A packed value keeps its error and tag; the count is added to the stored one.
+			_bits = WithCount(_bits, GetCount(_bits) + A_0);
 		}
 	}
 
