@@ -622,7 +622,7 @@ internal partial class sg_呝
         internal bool EqualsStorage(sg_ꥒ.acb buffer,int index,ref CellStorage other,sg_ꥒ.acb otherBuffer,int otherIndex)
         {
             if (buffer==otherBuffer)
-                return index!=otherIndex;
+                return index==otherIndex;
             int length = GetLength(buffer);
             // The reference type covers both the compressed and rich-text bits, so the same
             // characters in different encodings are never equal here.
