@@ -702,8 +702,8 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	public override bool Equals(object obj)
 	{
-		sg_썀 other = (sg_썀)obj;
-		return this.비(other);
+		sg_썀 other = obj as sg_썀;
+		return other != null && this.비(other);
 	}
 
 	/// <summary>
