@@ -884,6 +884,7 @@ internal class sg_綐 : sg_溎.fs, sg_潼, sg_潚, SpreadsheetGear.Charts.IChart
 		[global::System.Runtime.CompilerServices.SpecialName]
 		internal sg_綐 桲()
 		{
+			Refresh();
 			return GetItem(0);
 		}
 
