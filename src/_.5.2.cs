@@ -544,7 +544,7 @@ internal partial class sg_썀 : sg_쏚, IWorksheet, ISheet, IPrintable, IFactory
 		int rowFirst;
 		int rowLast;
 		sg_졝 format;
-		this.buf.븹(lastRow, out rowFirst, out rowLast, out format);
+		this.buf.븹(row, out rowFirst, out rowLast, out format);
 		if (format == null)
 		{
 			format = this.btk[column];
@@ -750,7 +750,7 @@ internal partial class sg_썀 : sg_쏚, IWorksheet, ISheet, IPrintable, IFactory
 			for (;;)
 			{
 				column++;
-				if (column >= columns.Length)
+				if (column >= columns.Length || column >= result)
 				{
 					break;
 				}
