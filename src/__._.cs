@@ -91,7 +91,7 @@ internal partial class sg_팦 : sg_포
         븹(44, ShapeType.Callout, AutoShapeType.LineCallout2AccentBar);
         븹(45, ShapeType.Callout, AutoShapeType.LineCallout3AccentBar);
         븹(46, ShapeType.Callout, AutoShapeType.LineCallout4AccentBar);
-        븹(47, ShapeType.Callout, AutoShapeType.LineCallout1);
+        븹(47, ShapeType.Callout, AutoShapeType.LineCallout2);
         븹(48, ShapeType.Callout, AutoShapeType.LineCallout3);
         븹(49, ShapeType.Callout, AutoShapeType.LineCallout4);
         븹(50, ShapeType.Callout, AutoShapeType.LineCallout2BorderandAccentBar);
@@ -106,7 +106,7 @@ internal partial class sg_팦 : sg_포
         븹(59, AutoShapeType.Star16Point, "star16", "Star: 16 Points");
         븹(60, AutoShapeType.Star32Point, "star32", "Star: 32 Points");
         븹(61, ShapeType.Callout, AutoShapeType.RectangularCallout, "wedgeRectCallout", "Speech Bubble: Rectangle");
-        븹(62, ShapeType.Callout, AutoShapeType.RoundedRectangularCallout, "wedgeRoundRectCallout", null, false);
+        븹(62, ShapeType.Callout, AutoShapeType.RoundedRectangularCallout, "wedgeRoundRectCallout", "Speech Bubble: Rectangle with Corners Rounded");
         븹(63, ShapeType.Callout, AutoShapeType.OvalCallout, "wedgeEllipseCallout", "Speech Bubble: Oval");
         븹(64, AutoShapeType.Wave, "wave");
         븹(65, AutoShapeType.FoldedCorner, "foldedCorner", "Rectangle: Folded Corner");
@@ -468,7 +468,7 @@ internal partial class sg_팦 : sg_포
         sg_팦.bvq[A_0] = A_2;
         sg_팦.bvr[A_0] = A_3;
         sg_팦.bvs[A_0] = A_4;
-        // Only rows with a preset name and A_5 true are reachable by name. Rows 75, 202, 62 and
+        // Only rows with a preset name and A_5 true are reachable by name. Rows 75, 202 and
         // 201 pass false, so "rect" keeps mapping to code 1. Because Add throws on a duplicate
         // key, every other preset name used must be unique.
         if (A_3 != null && A_5)
