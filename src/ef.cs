@@ -1170,7 +1170,7 @@ internal partial class sg_팦 : sg_포
 				비(shape.bwe == null ? 1 : shape.bwe.뻞() + 1);
 				// The shape goes to the second layer only when both it and the shape it precedes
 				// qualify; then it is counted in gml instead of the ordinary count.
-				if (shape.뾯() && next.뾃())
+				if (shape.뾯() && next != null && next.뾃())
 				{
 					shape.bwt = sg_팦.eu.ajr.ajs.비;
 					gml++;
