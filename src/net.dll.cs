@@ -337,9 +337,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (this.range.IsSimpleDelete()) {
 					if (useShift) {
 						// When the range can be inserted into, undoing a delete means inserting
-						// again: a left shift is undone with a downward insert, any other with a
-						// rightward one.
-						this.뽔().Insert(direction == SpreadsheetGear.DeleteShiftDirection.Left ? SpreadsheetGear.InsertShiftDirection.Down : SpreadsheetGear.InsertShiftDirection.Right);
+						// again: a left shift is undone with a rightward insert, any other with a
+						// downward one.
+						this.뽔().Insert(direction == SpreadsheetGear.DeleteShiftDirection.Left ? SpreadsheetGear.InsertShiftDirection.Right : SpreadsheetGear.InsertShiftDirection.Down);
 					} else {
 						this.뽔().Insert();
 					}
