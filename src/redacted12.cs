@@ -516,7 +516,7 @@ internal partial class sg_呝 : sg_悀, SpreadsheetGear.IWorksheet, SpreadsheetG
                             break;
                         default:
                             Reader.씓();
-                            break;
+                            return;
                     }
                     string text = Reader.꺫();
                     // An empty formula element leaves the existing formula unchanged.
