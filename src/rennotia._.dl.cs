@@ -143,12 +143,12 @@ internal partial class DrawingGroup : IDrawingNode
 			}
 
 			/// <summary>
-			/// A shape is written only when it has no client anchor or its anchor is empty. Other
+			/// A shape is written only when it has no client anchor or its anchor is not empty. Other
 			/// shapes are not written as records; the writer is marked deferred for them.
 			/// </summary>
 			internal static bool IsWritable(Shape shape)
 			{
-				return shape.bdv == null || shape.bdv.IsEmpty();
+				return shape.bdv == null || !shape.bdv.IsEmpty();
 			}
 
 			/// <summary>
@@ -357,11 +357,12 @@ internal partial class DrawingGroup : IDrawingNode
 			/// </summary>
 			public SpreadsheetGear.Shapes.IShape this[string index]
 			{
-				// The name lookup doesn't call EnsureShapes, unlike Count and the integer indexer,
-				// so it only sees shapes that are already loaded.
+				// The name lookup calls EnsureShapes, like Count and the integer indexer,
+				// so it sees all shapes of the sheet.
 				get
 				{
 					CheckAccess();
+					sheet.EnsureShapes(false);
 					Shape.ShapeList list = Items;
 					if (list != null)
 					{
