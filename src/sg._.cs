@@ -282,8 +282,8 @@ internal partial class sg_桀
 		{
 			sg_桀.爣 value = A_0.ekm()[A_1];
 			// Keeps unwrapping the value until it becomes text, a number, an error or an
-			// unsupported kind. Empty and the unsupported kind both give a value error here, while
-			// the scalar path parses empty as empty text.
+			// unsupported kind. Empty is parsed as empty text, as in the scalar path, while the
+			// unsupported kind gives a value error.
 			while (true)
 			{
 				switch (value.켔())
@@ -298,6 +298,8 @@ internal partial class sg_桀
 					A_2.쓹(ref A_0, value.ᦽ());
 					return;
 				case sg_桀.玱.쐲:
+					A_2.쓹(this.쐲(ref A_0, this.emptyText, (this.켔() >= 2) ? A_0.ekm()[A_1 + 1] : null, (this.켔() == 3) ? A_0.ekm()[A_1 + 2] : null));
+					return;
 				case sg_桀.玱.욇:
 					A_2.쓹(ref A_0, SpreadsheetGear.ValueError.Value);
 					return;
@@ -1006,7 +1008,7 @@ internal partial class sg_桀
 			}
 			if (A_0.ᦽ())
 			{
-				this.쐲(ref A_0, A_1, criteria, averageRange, A_1);
+				this.쐲(ref A_0, A_1, criteria, averageRange, (sg_桀.戈)A_1);
 			}
 			A_0.죜(this.켔() - 1);
 		}
