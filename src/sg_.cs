@@ -737,7 +737,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
                     if (ReferenceEquals(newStyle, defaultStyle))
                         newStyle = null;
                 }
-                this.븹(firstRow, column, lastRow, newStyle);
+                this.븹(firstRow, column, runEnd, newStyle);
             }
             // runEnd is the last row of the current run. The loop always moves forward, so it ends
             // once lastRow is passed.
