@@ -434,7 +434,7 @@ internal partial class sg_炝
 					if (rows <= 2 || columns <= 2)
 					{
 						// Ties stack by rows.
-						bool stackRows = rows >= columns;
+						bool stackRows = rows <= columns;
 						int length = stackRows ? rows : columns;
 						bool matches = true;
 						for (int i = 1; i < this.cxn && matches; i++)
