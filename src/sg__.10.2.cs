@@ -87,9 +87,14 @@ internal static class sg_쬝
 
 	internal static double 비(double A_0)
 	{
-		// Wraps toward (-pi, pi]; C# % keeps the dividend's sign, so inputs below -pi stay below
-		// -pi.
-		return (A_0 + Math.PI) % (Math.PI * 2.0) - Math.PI;
+		// Wraps toward (-pi, pi]; C# % keeps the dividend's sign, so a negative remainder is
+		// shifted up by a full turn.
+		double num = (A_0 + Math.PI) % (Math.PI * 2.0);
+		if (num < 0.0)
+		{
+			num += Math.PI * 2.0;
+		}
+		return num - Math.PI;
 	}
 
 	internal static int 븹(double A_0)
