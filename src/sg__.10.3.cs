@@ -483,7 +483,7 @@ internal partial class sg_炌 : sg_煩, IWorksheet, ISheet, IPrintable, IValues,
 			if (栌() != 0)
 			{
 				sg_瘱[] axi = items.axi;
-				for (int i = FindFirst(area.梶() - 1); i < axi.Length && axi[i].梶() <= area.棇(); i = items.栝(i))
+				for (int i = FindFirst(area.梶() - maxRowSpan + 1); i < axi.Length && axi[i].梶() <= area.棇(); i = items.栝(i))
 				{
 					if (axi[i].栿(area))
 					{
