@@ -1132,6 +1132,8 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 								// Checks the position once, before any cell is touched. A bad
 								// value therefore changes nothing.
 								sg_쓭.sb.비(value);
+								int index = stopIndex;
+								int newIndex = stopIndex;
 								kf range = owner.clu.뺑;
 								range.cku.븹(false, false, false, true, sg_윿.비);
 								bool flag = false;
@@ -1139,21 +1141,22 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 								while (cursor.빻() != null)
 								{
 									sg_쓭.sb gradient = StopsAt(cursor);
-									if (gradient != null && gradient.븹(stopIndex) != value)
+									if (gradient != null && gradient.븹(index) != value)
 									{
 										sg_쌵 workbook = 빏();
 										sg_졝 cell = cursor.빚();
 										sg_쓭 format = workbook.뾎().빥(cell.뽢());
 										// Moving a stop can change its index, so stopIndex is
-										// taken from the result. This keeps later calls on this
-										// stop pointing at the same entry.
-										stopIndex = format.뻞().븹(stopIndex, value);
+										// taken from the result once every cell is done. This
+										// keeps later calls on this stop pointing at the same entry.
+										newIndex = format.뻞().븹(index, value);
 										cell.븹(workbook.뾎().빏(format));
 										cell.뺜(true);
 										flag = true;
 									}
 									cursor.비();
 								}
+								stopIndex = newIndex;
 								if (flag)
 								{
 									Notify();
