@@ -361,7 +361,7 @@ internal void 빰(int A_0, int A_1)
 		}
 		if (A_0 < A_1)
 		{
-			state = this.뻈(A_0);
+			state = this.뻈(A_1);
 			if (!state.뾯())
 			{
 				state.뿅();
