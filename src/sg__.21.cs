@@ -837,6 +837,8 @@ internal struct sg_잗 {
             int length = this.뻿();
             this.뺲(length + signLength + digitCount + -shift);
             char[] chArray = this.buffer;
+            if (signLength != 0)
+                chArray[++length] = '-';
             sg_잗.WriteDigits(chArray, length, digitCount, sg_빥<ulong>.뺲(number));
             while (shift < 0)
                 chArray[length + digitCount + -shift++] = '0';
