@@ -283,7 +283,7 @@ internal struct sg_잢 {
 					bool hasNumber;
 					// If the part after the operator is only a column part, the range is built
 					// from the first cell and that column.
-					if ((short)style == 0 && ParseR1C1Part(locale.dwz, out column, out columnRelative, out hasNumber, baseColumn)) {
+					if (style != ReferenceStyle.A1 && ParseR1C1Part(locale.dwz, out column, out columnRelative, out hasNumber, baseColumn)) {
 						range.빥(column);
 						range.cbn.빚(columnRelative);
 						range.븹(true);
@@ -1620,7 +1620,7 @@ internal struct sg_잢 {
 		int digitCount = 0;
 		int chunkDigits = 0;
 		while (true) {
-			if ((uint)(c - 49) <= 9u) {
+			if ((uint)(c - 49) <= 8u) {
 				chunk = (ulong)(c - 48);
 				digitCount = (chunkDigits = 1);
 				if (afterPoint) {
