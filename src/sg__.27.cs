@@ -195,7 +195,7 @@ internal class sg_촁
 	/// </summary>
 	internal void 빥(int value)
 	{
-		this.margins.빚(System.Math.Max(this.margins.빥(), value));
+		this.margins.빥(System.Math.Max(this.margins.빥(), value));
 	}
 
 	internal void 빚(int value)
