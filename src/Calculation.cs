@@ -1045,7 +1045,7 @@ internal sealed partial class CalcEngine : 鲴
 		// The wildcard function is held in its own field, not in functionsByName, so removing it
 		// only clears the field.
 		if ((object)cf != wildcardFunction)
-			functionsByName.Remove(cf.Name);
+			functionsByName.Remove(cf.Name.ToUpper());
 		else
 			wildcardFunction = null;
 

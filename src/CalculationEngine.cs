@@ -183,7 +183,7 @@ internal sealed partial class CalcEngine : 鲴
 		// any other name twice throws from Dictionary.Add.
 		if (!function.Name.Equals("*"))
 		{
-			functionsByName.Add(function.Name, function);
+			functionsByName.Add(function.Name.ToUpper(), function);
 		}
 		else
 		{
@@ -709,8 +709,7 @@ internal sealed partial class CalcEngine : 鲴
 	internal SpreadsheetGear.CustomFunctions.Function FindFunction(string name)
 	{
 		SpreadsheetGear.CustomFunctions.Function function;
-		// Lookup upper-cases the name, so functions registered under names that are not upper case
-		// are never found here.
+		// Lookup upper-cases the name, as RegisterFunction does, so names match in any case.
 		if (functionsByName.TryGetValue(name.ToUpper(), out function))
 		{
 			return function;
