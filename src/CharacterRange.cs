@@ -140,7 +140,7 @@ public string Text
                         if (Chara.뽔() < OldStart + OldLength || (j == 0 && IsEmpty))
                         {
                             
-                            if (Chara.뽔() < OldLength + NewLength)
+                            if (Chara.뽔() < OldStart + NewLength)
                             {
                                 NewRanges[NewRangeCount++] = new EscapedNameBuffer.NameEntry(Chara.뽔(), Chara.쀉());
                                 Chara.쀉().AddReference();
