@@ -694,6 +694,7 @@ internal partial class Worksheet
 								// Validates the position before touching any cell, so an
 								// out-of-range value changes nothing.
 								Fill.GradientFill.CheckPosition(value);
+								int newIndex = index;
 								CellFormatAccess owner = gradient.interior.Owner;
 								owner.dbn.뽔(false, false, false, true, 鸞.쀉);
 								bool changed = false;
@@ -706,15 +707,16 @@ internal partial class Worksheet
 										坪 workbook = this.Workbook;
 										CellFormat cell = cursor.GetEditableCell();
 										Fill format = workbook.풊().CreateCopy(cell.Fill());
-										// Moving a stop can reorder the stops; the index is
-										// updated to follow this stop to its new slot.
-										index = format.Gradient().SetStopPosition(index, value);
+										// Moving a stop can reorder the stops; the index follows
+										// this stop to its new slot once every cell is done.
+										newIndex = format.Gradient().SetStopPosition(index, value);
 										cell.SetFill(workbook.풊().Intern(format));
 										cell.SetApplyFill(true);
 										changed = true;
 									}
 									cursor.MoveNext();
 								}
+								index = newIndex;
 								if (changed)
 								{
 									this.NotifyChanged();
