@@ -511,7 +511,7 @@ internal sealed partial class sg_㟗 : sg_宀
 				// Stops at the first null, so this relies on every filled slot being contiguous
 				// from index zero; the references are cleared so pooled arrays do not keep
 				// evaluated items alive between recalculations.
-				for (int i = 0; i < pending.Length && pending[i] != null; i++)
+				for (int i = 0; pending != null && i < pending.Length && pending[i] != null; i++)
 				{
 					pending[i] = null;
 				}
