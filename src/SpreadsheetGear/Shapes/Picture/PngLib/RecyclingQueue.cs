@@ -56,7 +56,7 @@ namespace SpreadsheetGear.Shapes.Picture.PngLib
 				num = array.Length - 1;
 			}
 			T0 t = array[num];
-			while (true)
+			while (num != index)
 			{
 				int num2 = num - 1;
 				if (num2 < 0)
