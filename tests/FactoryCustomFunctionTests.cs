@@ -31,6 +31,31 @@ public class FactoryCustomFunctionTests
 		Assert.Equal(6.0, cells["B1"].Value);
 	}
 
+	private sealed class Halve : Function
+	{
+		public Halve() : base("Halve")
+		{
+		}
+
+		public override void Evaluate(IArguments arguments, IValue result)
+		{
+			result.Number = arguments.GetNumber(0) / 2;
+		}
+	}
+
+	[Fact]
+	public void ACustomFunctionNamedInMixedCaseIsCalledInAnyCase()
+	{
+		IWorkbook workbook = Signed.NewWorkbook();
+		workbook.WorkbookSet.Add(new Halve());
+		IRange cells = workbook.Worksheets[0].Cells;
+		cells["A1"].Value = 5.0;
+		cells["B1"].Formula = "=HALVE(A1)";
+		cells["B2"].Formula = "=halve(A1)";
+		Assert.Equal(2.5, cells["B1"].Value);
+		Assert.Equal(2.5, cells["B2"].Value);
+	}
+
 	private sealed class FormulaText : Function
 	{
 		public FormulaText() : base("FORMULATEXTOF")
