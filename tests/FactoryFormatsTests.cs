@@ -112,6 +112,26 @@ public class FactoryFormatsTests
 	}
 
 	[Fact]
+	public void MovingAGradientStopPastAnotherMovesTheSameStopInEveryCell()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Font.Bold = true;
+		cells["A1:A2"].Interior.Pattern = Pattern.LinearGradient;
+		ILinearGradient gradient = (ILinearGradient)cells["A1:A2"].Interior.Gradient;
+		gradient.ColorStops.Add(0.5).Color = Color.FromArgb(0, 255, 0);
+		int white = gradient.ColorStops[0].Color.ToArgb();
+		gradient.ColorStops[0].Position = 0.75;
+		foreach (string address in new[] { "A1", "A2" })
+		{
+			IColorStops stops = ((ILinearGradient)cells[address].Interior.Gradient).ColorStops;
+			Assert.Equal(0.5, stops[0].Position);
+			Assert.Equal(Color.FromArgb(0, 255, 0).ToArgb(), stops[0].Color.ToArgb());
+			Assert.Equal(0.75, stops[1].Position);
+			Assert.Equal(white, stops[1].Color.ToArgb());
+		}
+	}
+
+	[Fact]
 	public void APasteWithNumberFormatsGivesEachCellItsOwn()
 	{
 		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
