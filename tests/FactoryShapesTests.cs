@@ -131,6 +131,25 @@ public class FactoryShapesTests
 	}
 
 	[Fact]
+	public void AScatterChartWithASeriesOnASecondaryAxisKeepsItsScaleThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:C3"].Value = new object[,] { { 1.0, 40.0, 5.0 }, { 2.0, 45.0, 6.0 }, { 3.0, 30.0, 7.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:C3"], RowCol.Columns);
+		chart.ChartType = ChartType.XYScatter;
+		chart.SeriesCollection[1].AxisGroup = AxisGroup.Secondary;
+		chart.Axes[AxisType.Value, AxisGroup.Secondary].MaximumScale = 60;
+		IChart opened = SavedAndOpened(sheet).Shapes[0].Chart;
+		Assert.Equal(AxisGroup.Secondary, opened.SeriesCollection[1].AxisGroup);
+		IAxis secondary = opened.Axes[AxisType.Value, AxisGroup.Secondary];
+		Assert.NotNull(secondary);
+		Assert.False(secondary.MaximumScaleIsAuto);
+		Assert.Equal(60, secondary.MaximumScale);
+		Assert.True(opened.Axes[AxisType.Value].MaximumScaleIsAuto);
+	}
+
+	[Fact]
 	public void ASpaceFormattedApartInATextBoxIsKeptThroughAPackageSave()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
