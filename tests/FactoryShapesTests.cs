@@ -165,6 +165,19 @@ public class FactoryShapesTests
 	}
 
 	[Fact]
+	public void ReplacingBoldTextInATextBoxLeavesTheTextAfterItPlain()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		ITextFrame frame = sheet.Shapes.AddTextBox(10, 20, 200, 50).TextFrame;
+		frame.Characters.Text = "abcdefghij";
+		frame.GetCharacters(3, 3).Font.Bold = true;
+		frame.GetCharacters(2, 6).Text = "X";
+		Assert.Equal("abXij", frame.Characters.Text);
+		Assert.False(frame.GetCharacters(3, 1).Font.Bold);
+		Assert.False(frame.GetCharacters(4, 1).Font.Bold);
+	}
+
+	[Fact]
 	public void OptionButtonsShareTheirLinkedCellWhichHoldsTheCheckedOnesPlace()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
