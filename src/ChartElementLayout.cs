@@ -386,10 +386,10 @@ internal class ChartElementLayout
 			if (IsPositionAutomatic)
 			{
 				// With an automatic position either layout counts; otherwise only the one the
-				// target names is checked. innerLayout must exist on the non-inner-target paths.
+				// target names is checked. innerLayout must exist on the automatic and inner paths.
 				result |= IsPositionEmpty || innerLayout.IsPositionEmpty;
 			}
-			else if (IsInnerTarget)
+			else if (!IsInnerTarget)
 			{
 				result |= IsPositionEmpty;
 			}
@@ -401,7 +401,7 @@ internal class ChartElementLayout
 			{
 				result |= IsSizeEmpty || innerLayout.IsSizeEmpty;
 			}
-			else if (IsInnerTarget)
+			else if (!IsInnerTarget)
 			{
 				result |= IsSizeEmpty;
 			}

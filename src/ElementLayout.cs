@@ -283,13 +283,13 @@ internal class ElementLayout
             bool b = false;
             if (this.IsSpecialXY)
                 b |= this.IsDefaultXY || this.recEx.IsDefaultXY;
-            else if (this.IsInnerTarget)
+            else if (!this.IsInnerTarget)
                 b |= this.IsDefaultXY;
             else
                 b |= this.recEx.IsDefaultXY;
             if (this.IsSpecialWH)
                 b |= this.IsDefaultWH || this.recEx.IsDefaultWH;
-            else if (this.IsInnerTarget)
+            else if (!this.IsInnerTarget)
                 b |= this.IsDefaultWH;
             else
                 b |= this.recEx.IsDefaultWH;
