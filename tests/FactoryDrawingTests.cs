@@ -180,6 +180,35 @@ public class FactoryDrawingTests
 	}
 
 	[Fact]
+	public void AChartsPlotAreaSetByHandIsWhereItsColumnsAreDrawn()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1"].Value = 1.0;
+		sheet.Cells["A2"].Value = 2.0;
+		IShape chartShape = sheet.Shapes.AddChart(10, 80, 300, 200);
+		IChart chart = chartShape.Chart;
+		chart.SetSourceData(sheet.Cells["A1:A2"], RowCol.Columns);
+		chart.ChartType = ChartType.ColumnClustered;
+		chart.HasLegend = false;
+		chart.PlotArea.Width = 100;
+		chart.PlotArea.Left = 150;
+
+		// The plot area spans from the middle of the chart to five sixths of its width; it is drawn
+		// there, with its columns, and drawing leaves it as it was set.
+		RenderDevice device = ((Worksheet)sheet).getZoomState();
+		SystemDrawingRenderContext context = new SystemDrawingRenderContext();
+		context.Initialize(device, false, false);
+		헹 chartBounds = PixelBounds(device, chartShape);
+		new ChartShapeHost(chartShape).Render(context, new 헹(0, 0, 2000, 2000), chartBounds);
+		var columns = context.Drawn.Where(item => item.Operation == "FillShape").ToList();
+		Assert.Equal(2, columns.Count);
+		Assert.All(columns, column => Assert.InRange(column.Bounds.숨(), chartBounds.숨() + chartBounds.쎒() / 2, chartBounds.숨() + chartBounds.쎒() * 5 / 6));
+		Assert.All(columns, column => Assert.InRange(column.Bounds.숨() + column.Bounds.쎒(), chartBounds.숨() + chartBounds.쎒() / 2, chartBounds.숨() + chartBounds.쎒() * 5 / 6));
+		Assert.Equal(150, chart.PlotArea.Left, 1);
+		Assert.Equal(100, chart.PlotArea.Width, 1);
+	}
+
+	[Fact]
 	public void ARectangleAnOvalALineAndAPictureAreDrawnAtTheirPlaces()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
