@@ -615,15 +615,19 @@ internal class FormulaChain
 		int next = entries[after].GetNext();
 		entries[entry].SetPrevious(after);
 		entries[entry].SetNext(next);
-		// A non-positive next means `after` ended a segment, so that segment's tail moves to the
-		// new entry. This assumes `after` is itself in a level; a next of 0 would index slot 0.
+		// A negative next means `after` ended a segment, so that segment's tail moves to the new
+		// entry; a next of 0 means `after` was the main-list tail.
 		if (next > 0)
 		{
 			entries[next].SetPrevious(entry);
 		}
-		else
+		else if (next != 0)
 		{
 			levels[level].GetSegments()[-next].Tail = entry;
+		}
+		else
+		{
+			tail = entry;
 		}
 		entries[after].SetNext(entry);
 		entries[entry].Attach(this, level);
