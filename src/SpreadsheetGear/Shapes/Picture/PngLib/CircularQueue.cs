@@ -30,11 +30,14 @@ namespace SpreadsheetGear.Shapes.Picture.PngLib
 			return this.count == 0;
 		}
 		/// <summary>
-		/// Only items is set; head, tail and count keep their default of zero.
+		/// Empties the queue: head, tail and count go back to zero with the empty array.
 		/// </summary>
 		internal void InitEmpty()
 		{
 			this.items = CircularQueue<T0>.Empty;
+			this.head = 0;
+			this.tail = 0;
+			this.count = 0;
 		}
 		/// <summary>
 		/// Advances an index taken from GetHead, wrapping at the array end. Returns false once the
