@@ -464,14 +464,14 @@ internal partial struct CompensatedDouble : System.IComparable<CompensatedDouble
 				int num = sg_뻈.빰(ref A_0) - 53;
 				// Rebuilds a double from the stored significand with an exponent 53 below the high
 				// part's. This is the inverse of the shift in PackRelative.
-				bits = ((bits >> 2) & 0x1FFFFFFFFFFFFFuL) | ((ulong)(num + 1023) << 52);
+				bits = ((bits & PRECISION_RESET_MASK) >> 2) | ((ulong)(num + 1023) << 52);
 				A_2 = sg_뻈.비((long)bits);
 				return true;
 			}
 			case PackedState.Negative:
 			{
 				int num = sg_뻈.빰(ref A_0) - 53;
-				bits = 0x8000000000000000uL | ((bits >> 2) & 0x1FFFFFFFFFFFFFuL) | ((ulong)(num + 1023) << 52);
+				bits = 0x8000000000000000uL | ((bits & PRECISION_RESET_MASK) >> 2) | ((ulong)(num + 1023) << 52);
 				A_2 = sg_뻈.비((long)bits);
 				return true;
 			}
