@@ -1575,7 +1575,8 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 				reader.ForEachAttribute(new SimpleCallback(OnAttribute));
 				// Default colors depend on the pattern read from the attributes. For None both
 				// colors are empty; otherwise they are indexes 64 and 65, in an order set by
-				// differential.
+				// differential and by the pattern: differential and patterned fills take 65 for
+				// fgColor and 64 for bgColor, matching the swapped assignment below.
 				if (fill.PatternValue() == SpreadsheetGear.Pattern.None)
 				{
 					colors.foreground = 毫.eeg;
@@ -1585,7 +1586,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 				{
 					int foregroundIndex;
 					int backgroundIndex;
-					if (differential)
+					if (differential || Fill.IsPatterned(fill.PatternValue()))
 					{
 						foregroundIndex = 65;
 						backgroundIndex = 64;
