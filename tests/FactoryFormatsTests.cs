@@ -132,6 +132,21 @@ public class FactoryFormatsTests
 	}
 
 	[Fact]
+	public void APatternFillKeepsItsAutomaticColoursThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IInterior interior = sheet.Cells["A1"].Interior;
+		interior.Pattern = Pattern.Gray50;
+		int color = interior.Color.ToArgb();
+		int patternColor = interior.PatternColor.ToArgb();
+		Assert.NotEqual(color, patternColor);
+		IInterior read = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(sheet.Workbook.SaveToMemory(FileFormat.OpenXMLWorkbook)).Worksheets[0].Cells["A1"].Interior;
+		Assert.Equal(Pattern.Gray50, read.Pattern);
+		Assert.Equal(color, read.Color.ToArgb());
+		Assert.Equal(patternColor, read.PatternColor.ToArgb());
+	}
+
+	[Fact]
 	public void APasteWithNumberFormatsGivesEachCellItsOwn()
 	{
 		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
