@@ -284,10 +284,10 @@ internal struct CellRange {
                         return false;
                     }
                     row1 += rowShift;
-                    if (row1 < firstRow - 1) {
-                        // An edge that would land inside the removed band is pinned to the row
-                        // just above it.
-                        row1 = firstRow - 1;
+                    if (row1 < firstRow) {
+                        // A first row that was inside the removed band is pinned to the band's
+                        // first row.
+                        row1 = firstRow;
                     }
                 }
                 if (row2 >= firstRow) {
@@ -305,8 +305,8 @@ internal struct CellRange {
                         return false;
                     }
                     column1 += columnShift;
-                    if (column1 < firstColumn - 1) {
-                        column1 = firstColumn - 1;
+                    if (column1 < firstColumn) {
+                        column1 = firstColumn;
                     }
                 }
                 // Unlike the row branch, the last column only moves when it is inside firstColumn
@@ -343,8 +343,8 @@ internal struct CellRange {
                         return;
                     }
                     row1 += rowShift;
-                    if (row1 < firstRow - 1) {
-                        row1 = firstRow - 1;
+                    if (row1 < firstRow) {
+                        row1 = firstRow;
                     }
                 }
                 if (row2 >= firstRow) {
@@ -369,8 +369,8 @@ internal struct CellRange {
                     return;
                 }
                 column1 += columnShift;
-                if (column1 < firstColumn - 1) {
-                    column1 = firstColumn - 1;
+                if (column1 < firstColumn) {
+                    column1 = firstColumn;
                 }
             }
             if (column2 >= firstColumn && column2 <= lastColumn) {

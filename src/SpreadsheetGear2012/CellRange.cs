@@ -372,11 +372,11 @@ namespace SpreadsheetGear2012
 							return false;
 						}
 						newFirstRow += rowShift;
-						// Bounds that fall inside the removed band are pinned to firstRow - 1, the
-						// row where the removed band ends.
-						if (newFirstRow < firstRow - 1)
+						// A first row that fell inside the removed band is pinned to the band's
+						// first row.
+						if (newFirstRow < firstRow)
 						{
-							newFirstRow = firstRow - 1;
+							newFirstRow = firstRow;
 						}
 					}
 					if (newLastRow >= firstRow)
@@ -401,9 +401,9 @@ namespace SpreadsheetGear2012
 							return false;
 						}
 						newFirstColumn += columnShift;
-						if (newFirstColumn < firstColumn - 1)
+						if (newFirstColumn < firstColumn)
 						{
-							newFirstColumn = firstColumn - 1;
+							newFirstColumn = firstColumn;
 						}
 					}
 					// Unlike the row branch, the last column moves only while it lies inside the
