@@ -117,6 +117,55 @@ public class FilesTests
 	}
 
 	[Fact]
+	public void CompoundFileWith4096ByteSectorsReadsBack()
+	{
+		// A version 4 file: the 512-byte header fills the whole first 4096-byte sector, then
+		// sector 0 holds the FAT, sector 1 the directory and sectors 2 to 4 the stream.
+		byte[] data = SampleData().AsSpan(0, 10000).ToArray();
+		byte[] bytes = new byte[4096 * 6];
+		BitConverter.TryWriteBytes(bytes.AsSpan(0), 16220472316735377360uL);
+		BitConverter.TryWriteBytes(bytes.AsSpan(24), (ushort)62);
+		BitConverter.TryWriteBytes(bytes.AsSpan(26), (ushort)4);
+		BitConverter.TryWriteBytes(bytes.AsSpan(28), (ushort)65534);
+		BitConverter.TryWriteBytes(bytes.AsSpan(30), (ushort)12);
+		BitConverter.TryWriteBytes(bytes.AsSpan(32), (ushort)6);
+		BitConverter.TryWriteBytes(bytes.AsSpan(40), 1);
+		BitConverter.TryWriteBytes(bytes.AsSpan(44), 1);
+		BitConverter.TryWriteBytes(bytes.AsSpan(48), 1);
+		BitConverter.TryWriteBytes(bytes.AsSpan(56), 4096);
+		BitConverter.TryWriteBytes(bytes.AsSpan(60), -2);
+		BitConverter.TryWriteBytes(bytes.AsSpan(68), -2);
+		for (int i = 76; i < 512; i += 4)
+			BitConverter.TryWriteBytes(bytes.AsSpan(i), i == 76 ? 0 : -1);
+		int[] fat = { -3, -2, 3, 4, -2 };
+		for (int i = 0; i < 1024; i++)
+			BitConverter.TryWriteBytes(bytes.AsSpan(4096 + i * 4), i < fat.Length ? fat[i] : -1);
+		for (int entry = 0; entry < 32; entry++)
+		{
+			int at = 8192 + entry * 128;
+			string name = entry == 0 ? "Root Entry" : entry == 1 ? "Workbook" : null;
+			BitConverter.TryWriteBytes(bytes.AsSpan(at + 68), -1);
+			BitConverter.TryWriteBytes(bytes.AsSpan(at + 72), -1);
+			BitConverter.TryWriteBytes(bytes.AsSpan(at + 76), entry == 0 ? 1 : -1);
+			if (name == null)
+				continue;
+			Encoding.Unicode.GetBytes(name, bytes.AsSpan(at));
+			BitConverter.TryWriteBytes(bytes.AsSpan(at + 64), (ushort)(name.Length * 2 + 2));
+			bytes[at + 66] = (byte)(entry == 0 ? 5 : 2);
+			bytes[at + 67] = 1;
+			BitConverter.TryWriteBytes(bytes.AsSpan(at + 116), entry == 0 ? -2 : 2);
+			BitConverter.TryWriteBytes(bytes.AsSpan(at + 120), entry == 0 ? 0 : data.Length);
+		}
+		data.CopyTo(bytes, 4096 * 3);
+
+		CompoundFile read = CompoundFile.Open(new MemoryStream(bytes));
+		CompoundFileStream stream = read.OpenStream("Workbook", 512);
+		byte[] back = new byte[stream.Length];
+		Assert.Equal(data.Length, stream.Read(back, 0, back.Length));
+		Assert.Equal(data, back);
+	}
+
+	[Fact]
 	public void CompoundFileWithoutSignatureIsCorrupt()
 	{
 		IOException error = Assert.Throws<IOException>(() => CompoundFile.Open(new MemoryStream(new byte[600])));
