@@ -1438,7 +1438,7 @@ internal static class MathUtil
             double point;
             // The parabolic step is accepted only when it is under half the step before last and
             // lands inside the bracket. This guarantees progress.
-            if (Math.Abs(p) < Math.Abs(0.5 * q * r) && p < q * (lower - argMin) && p < q * (upper - argMin))
+            if (Math.Abs(p) < Math.Abs(0.5 * q * r) && p > q * (lower - argMin) && p < q * (upper - argMin))
             {
                 step = p / q;
                 point = argMin + step;
