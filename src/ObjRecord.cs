@@ -1978,21 +1978,20 @@ internal class ObjRecord
 			return (double)this.ReadUInt16(6);
 		}
 		/// <summary>
-		/// Writes min first, then pulls current and max up to it, so the record keeps min &lt;=
-		/// current &lt;= max. With min=0, cur=5, max=10, setting min to 20 gives max=20 first? No:
-		/// current is raised to 20 first, which passes SetCurrent only if max already allows it, so
-		/// raising min past max throws at SetCurrent.
+		/// Writes min first, then pulls max and current up to it, so the record keeps min &lt;=
+		/// current &lt;= max. Raising min past max raises max through SetMax; raising it past
+		/// current then moves current up.
 		/// </summary>
 		internal void SetMin(double value)
 		{
 			this.WriteMin(value);
-			if (this.GetMin() > this.GetCurrent())
-			{
-				this.SetCurrent(this.GetMin());
-			}
 			if (this.GetMin() > this.GetMax())
 			{
 				this.SetMax(this.GetMin());
+			}
+			if (this.GetMin() > this.GetCurrent())
+			{
+				this.SetCurrent(this.GetMin());
 			}
 		}
 		internal void WriteMin(double value)
