@@ -110,8 +110,7 @@ class DrawingRecords {
 
         /// <summary>
         /// Shapes sharing an id are handed out one per call in registration order. Each returned
-        /// entry is nulled so the next call gets the following shape. The loop relies on an
-        /// unclaimed entry remaining in the list.
+        /// entry is nulled so the next call gets the following shape; once all are taken, null.
         /// </summary>
         internal ShapeFactory.ShapeImpl FindShape(ushort id) {
             object entry;
@@ -126,8 +125,10 @@ class DrawingRecords {
                 do {
                     candidate = list.셳(index++);
                     shape = candidate;
-                } while (candidate == null);
-                list.쀉(index - 1, null);
+                } while (candidate == null && index < list.쓼());
+                if (candidate != null) {
+                    list.쀉(index - 1, null);
+                }
                 return shape;
             }
             return null;
@@ -345,8 +346,7 @@ class DrawingRecords {
 
         internal ShapeFactory.ShapeImpl.ChildShapeCollection ActiveLayer {
             get { return activeLayer; }
-            // Clearing the layer unwinds every saved level. Each restore also reassigns
-            // ActiveLayer, and the loop stops when depth reaches 0.
+            // Clearing the layer unwinds every saved level; the loop stops when depth reaches 0.
             set {
                 if (value == null) {
                     while (depth != 0) {
@@ -374,7 +374,7 @@ class DrawingRecords {
                 owner.parentLength = parentLength;
                 owner.frame = this.frame;
                 owner.activeShape = this.activeShape;
-                owner.ActiveLayer = this.activeLayer;
+                owner.activeLayer = this.activeLayer;
             }
         }
 
