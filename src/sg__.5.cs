@@ -969,19 +969,20 @@ internal class ZipFactory
 			}
 
 			/// <summary>
-			/// Created on first use and read from the archive only in Open mode. It is also added
-			/// to relationshipSets so that a later save writes it out.
+			/// Created on first use and read from the archive only in Open mode; kept only once
+			/// loaded. It is also added to relationshipSets so that a later save writes it out.
 			/// </summary>
 			internal RelationshipCollection GetRelationships()
 			{
 				if (this.relationships == null)
 				{
-					this.relationships = new RelationshipCollection(this.package, this);
+					RelationshipCollection loaded = new RelationshipCollection(this.package, this);
 					if (this.package.mode == FileMode.Open)
 					{
-						this.relationships.Load();
+						loaded.Load();
 					}
-					this.package.relationshipSets.Add(this.relationships);
+					this.package.relationshipSets.Add(loaded);
+					this.relationships = loaded;
 				}
 				return this.relationships;
 			}
