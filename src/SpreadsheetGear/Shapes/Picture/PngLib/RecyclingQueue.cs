@@ -55,6 +55,10 @@ namespace SpreadsheetGear.Shapes.Picture.PngLib
 			{
 				num = array.Length - 1;
 			}
+			if (num == index)
+			{
+				return;
+			}
 			T0 t = array[num];
 			while (num != index)
 			{
