@@ -435,7 +435,7 @@ using SpreadsheetGear.Charts;
  }
  string textAfterPicture = element.Text().Substring(textBeforePicture.Length, element.Text().Length - textBeforePicture.Length);
  헹 bounds = element.윛();
- int alignedTop = element.VerticalAlignment() == SpreadsheetGear.VAlign.Bottom ? this.GetRowCount() - pictureHeight : this.GetTop();
+ int alignedTop = element.VerticalAlignment() == SpreadsheetGear.VAlign.Bottom ? this.GetTop() + this.GetRowCount() - pictureHeight : this.GetTop();
  헹 pictureBounds;
  pictureBounds = default(헹);
  // A picture with no text is placed by the part's alignment. For example, a picture 100 pixels
@@ -634,7 +634,6 @@ using SpreadsheetGear.Charts;
  } else {
  lines.Add(line);
  }
- lastLine = line;
  foreach (string fullLine in lines) {
  leadingLines = string.IsNullOrEmpty(leadingLines) ? fullLine : leadingLines + " " + fullLine;
  }
@@ -663,7 +662,9 @@ using SpreadsheetGear.Charts;
  line = element.Text();
  }
  firstLine = line;
- if (firstLine.Length < text.Length) {
+ if (firstLine == null) {
+ remainder = text;
+ } else if (firstLine.Length < text.Length) {
  // Skips the space after the first line and any further leading spaces.
  remainder = text.Substring(firstLine.Length + 1);
  remainder = remainder.TrimStart();
