@@ -250,6 +250,25 @@ public class FactoryShapesSaveTests
 	}
 
 	[Fact]
+	public void ASpinnerHoldingOneKeepsItsValueThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape spinner = sheet.Shapes.AddFormControl(FormControlType.Spinner, 150, 20, 20, 40);
+		spinner.ControlFormat.Value = 1;
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			IShapes shapes = Factory.GetWorkbook(path).Worksheets[0].Shapes;
+			Assert.Equal(1, shapes[spinner.Name].ControlFormat.Value);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
 	public void AFormControlsTextMarginSurvivesAPackageSave()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
