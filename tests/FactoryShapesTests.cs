@@ -191,6 +191,31 @@ public class FactoryShapesTests
 	}
 
 	[Fact]
+	public void LoweringASpinnersMaxBelowItsMinPullsMinAndValueDown()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IControlFormat spinner = sheet.Shapes.AddFormControl(FormControlType.Spinner, 10, 20, 20, 40).ControlFormat;
+		spinner.Min = 10;
+		spinner.Value = 10;
+		spinner.Max = 5;
+		Assert.Equal(5, spinner.Max);
+		Assert.Equal(5, spinner.Min);
+		Assert.Equal(5, spinner.Value);
+	}
+
+	[Fact]
+	public void RaisingASpinnersMinAboveItsMaxPullsMaxAndValueUp()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IControlFormat spinner = sheet.Shapes.AddFormControl(FormControlType.Spinner, 10, 20, 20, 40).ControlFormat;
+		spinner.Max = 100;
+		spinner.Min = 200;
+		Assert.Equal(200, spinner.Min);
+		Assert.Equal(200, spinner.Max);
+		Assert.Equal(200, spinner.Value);
+	}
+
+	[Fact]
 	public void AHorizontalGradientReadsBackAsHorizontalBeforeAndAfterAPackageSave()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
