@@ -191,6 +191,17 @@ public class FactoryShapesTests
 	}
 
 	[Fact]
+	public void ASpinnerValueAboveItsMaxIsRefusedAndTheValueKept()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IControlFormat spinner = sheet.Shapes.AddFormControl(FormControlType.Spinner, 10, 20, 20, 40).ControlFormat;
+		spinner.Max = 50;
+		spinner.Value = 7;
+		Assert.Throws<ArgumentOutOfRangeException>(() => spinner.Value = 100);
+		Assert.Equal(7, spinner.Value);
+	}
+
+	[Fact]
 	public void LoweringASpinnersMaxBelowItsMinPullsMinAndValueDown()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
