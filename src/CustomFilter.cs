@@ -57,7 +57,11 @@ partial class Worksheet
 
                 internal override CriteriaBase 흞(AutoFilterColumn column)
                 {
-                    return this;
+                    CustomFilter copy = new CustomFilter(column);
+                    copy.isAnd = isAnd;
+                    copy.firstCriterion = firstCriterion;
+                    copy.secondCriterion = secondCriterion;
+                    return copy;
                 }
 
                 internal void SetEqualBlank()
