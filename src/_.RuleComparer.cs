@@ -945,6 +945,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         maxLength = other.maxLength;
                         minPoint.뽔(other.minPoint, context);
                         maxPoint.뽔(other.maxPoint, context);
+                        // Sharing is set from the copied flags before the colors are copied, so an
+                        // unshared negative color keeps the copied value.
+                        UpdateSharedColors();
                         axisColor.CopyFrom(other.axisColor);
                         barColor.CopyFrom(other.barColor);
                         borderColor.CopyFrom(other.borderColor);
