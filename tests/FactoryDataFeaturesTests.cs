@@ -247,6 +247,19 @@ public class FactoryDataFeaturesTests
 		Assert.Equal(new[] { false, true, false, false }, new[] { cells["A2"].EntireRow.Hidden, cells["A3"].EntireRow.Hidden, cells["A4"].EntireRow.Hidden, cells["A5"].EntireRow.Hidden });
 	}
 	[Fact]
+	public void ACopiedSheetsCustomAutoFilterTestsTheCopysOwnCells()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["A1:A4"].Value = new object[,] { { "Qty" }, { 15 }, { 8 }, { 20 } };
+		cells["A1:A4"].AutoFilter(0, "=15", AutoFilterOperator.Or, "=20", true);
+		IWorksheet copy = (IWorksheet)sheet.CopyAfter(sheet);
+		copy.Cells["A3"].Value = 20;
+		copy.AutoFilter.ApplyFilter();
+		Assert.False(copy.Cells["A3"].EntireRow.Hidden);
+		Assert.True(cells["A3"].EntireRow.Hidden);
+	}
+	[Fact]
 	public void AnAutomaticFontColorAutoFilterKeepsTheCellsOfTheDefaultFont()
 	{
 		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
