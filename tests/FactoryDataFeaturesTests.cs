@@ -36,6 +36,19 @@ public class FactoryDataFeaturesTests
 		}
 	}
 	[Fact]
+	public void ACopiedDataBarKeepsItsOwnNegativeBarColor()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IDatabar bar = sheet.Cells["A1:A3"].FormatConditions.AddDatabar().Databar;
+		bar.BarColor.Color = Color.FromArgb(0, 0, 255);
+		bar.NegativeBarFormat.ColorType = DataBarNegativeColorType.Color;
+		bar.NegativeBarFormat.Color.Color = Color.FromArgb(255, 0, 0);
+		IWorksheet copy = (IWorksheet)sheet.CopyAfter(sheet);
+		INegativeBarFormat copied = copy.Cells["A1"].FormatConditions[0].Databar.NegativeBarFormat;
+		Assert.Equal(DataBarNegativeColorType.Color, copied.ColorType);
+		Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), copied.Color.Color.ToArgb());
+	}
+	[Fact]
 	public void AWholeNumberValidationIsReadBackAndKeptAfterAPackageSave()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
