@@ -49,17 +49,18 @@ internal static class PresetGradients
 				if (previous == null || stop.GetPosition() != previous.GetPosition())
 				{
 					// Offsets are halved into 0 to 0.5, after flipping with 1 - offset when
-					// reverse is set; for example, 0.4 becomes 0.2, or 0.3 when reversed.
-					result[targetIndex++] = new ShapeFill.GradientStop((reverse ? 1f - stop.GetPosition() : stop.GetPosition()) / 2f, stop.GetColor());
+					// reverse is set; for example, 0.4 becomes 0.2, or 0.3 when reversed. Reversed
+					// offsets fall, so they fill the first half from its end and it still rises.
+					result[reverse ? distinctCount - 1 - targetIndex++ : targetIndex++] = new ShapeFill.GradientStop((reverse ? 1f - stop.GetPosition() : stop.GetPosition()) / 2f, stop.GetColor());
 					previous = stop;
 				}
 				sourceIndex++;
 			}
-			// The second half is filled from the start of the first half with offset 1 - x, so the
-			// entry at 0.25 yields one at 0.75.
+			// The second half is filled from the end of the first half backwards with offset 1 - x,
+			// so the entry at 0.25 yields one at 0.75.
 			for (int i = distinctCount; i < resultLength; i++)
 			{
-				ShapeFill.GradientStop source = result[i - distinctCount];
+				ShapeFill.GradientStop source = result[resultLength - 1 - i];
 				result[i] = new ShapeFill.GradientStop(1f - source.GetPosition(), source.GetColor());
 			}
 			return result;
