@@ -237,6 +237,19 @@ public class FactoryShapesTests
 	}
 
 	[Fact]
+	public void AMirroredPresetGradientsStopsRiseAndEndOnTheFirstColour()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape shape = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50);
+		shape.Fill.PresetGradient(GradientStyle.HorizontalFromEdges, PresetGradientType.Daybreak);
+		IGradientStops stops = shape.Fill.GradientStops;
+		Assert.Equal(7, stops.Count);
+		for (int i = 1; i < stops.Count; i++)
+			Assert.True(stops[i - 1].Position < stops[i].Position);
+		Assert.Equal(stops[0].Color.RGB, stops[stops.Count - 1].Color.RGB);
+	}
+
+	[Fact]
 	public void AxisTitlesAreKeptThroughAnXlsSave()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
