@@ -985,12 +985,13 @@ internal partial class ShapeFactory : IDrawingNode
 
         internal bool PrintObject
         {
-            // This assumes a control record exists; a shape without one fails here.
-            get { return _obj.IsPrintable(); }
+            // Shapes without a control record report that they print, and setting the flag on
+            // them has no effect.
+            get { return _obj == null || _obj.IsPrintable(); }
             set
             {
                 // Print changes are stored and notified only when the value differs.
-                if (_obj.IsPrintable() != value)
+                if (_obj != null && _obj.IsPrintable() != value)
                 {
                     _obj.SetPrintable(value);
                     this.NotifyChanged(ShapeChange.Print);
