@@ -239,7 +239,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (this.쀉() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(range.MinRow - 1); i < cells.Length && cells[i].MinRow <= range.MaxRow; i = areas.NextPhysical(i))
+        for (int i = this.뽔(range.MinRow - maxWidth + 1); i < cells.Length && cells[i].MinRow <= range.MaxRow; i = areas.NextPhysical(i))
         {
           if (cells[i].Intersects(range))
           {
@@ -487,7 +487,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       if (this.쀉() != 0)
       {
         GridRect[] cells = areas.Storage;
-        int i = this.뽔(row1);
+        int i = this.뽔(row1 - maxWidth + 1);
         while (i < cells.Length && cells[i].MinRow <= row2)
         {
           if (cells[i].Intersects(row1, col1, row2, col2))
