@@ -52,6 +52,16 @@ public class FactoryRangeTests
 	}
 
 	[Fact]
+	public void ClearingTheFormatsOfAMiddleRowOfAMergedBlockUnmergesIt()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B2:B5"].Merge();
+		cells["B4:C4"].ClearFormats();
+		Assert.False(cells["B2"].MergeCells);
+		Assert.Equal("$B$2", cells["B2"].MergeArea.Address);
+	}
+
+	[Fact]
 	public void AZeroWidthHidesAColumnAndARowHeightKeepsTheRowsOutlineLevel()
 	{
 		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
