@@ -463,7 +463,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				bool simple;
 				if (!worksheet .EnterText (area .MinRow ,area .MinColumn ,value ,SpreadsheetGear.ReferenceStyle.R1C1 ,out simple ,true ))
 					throw new ArgumentException ("Invalid formula.") ;
-				if (!area .IsSingleCell)
+				if (!IsSingleCell)
 					뽔 (simple ,ref dirty );
 				OnChanged (dirty );
 			}
