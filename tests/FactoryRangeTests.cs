@@ -19,6 +19,16 @@ public class FactoryRangeTests
 	}
 
 	[Fact]
+	public void AnR1C1FormulaSetOnSeveralAreasFillsEveryArea()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1,C2:C3"].FormulaR1C1 = "=ROW()*10";
+		Assert.Equal(10.0, cells["A1"].Value);
+		Assert.Equal(20.0, cells["C2"].Value);
+		Assert.Equal(30.0, cells["C3"].Value);
+	}
+
+	[Fact]
 	public void RowHeightsReadInPointsAndAColumnWidthReadsBack()
 	{
 		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
