@@ -872,6 +872,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						do
 						{
 							ch = reader.Read();
+							if (ch == -1)
+							{
+								ch = 0;
+								break;
+							}
 							if (ch == 34)
 							{
 								if (reader.삾() != 34)
