@@ -34,6 +34,15 @@ public class FactoryTextTests
 	}
 
 	[Fact]
+	public void AQuotedLastCsvFieldWithoutItsClosingQuoteIsStillRead()
+	{
+		Signed.NewWorkbook();
+		IRange read = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(System.Text.Encoding.ASCII.GetBytes("1,\"net")).Worksheets[0].Cells;
+		Assert.Equal(1.0, read["A1"].Value);
+		Assert.Equal("net", read["B1"].Value);
+	}
+
+	[Fact]
 	public void ATimeWithTenthsOfASecondReadFromCsvShowsMinutesAndSeconds()
 	{
 		Signed.NewWorkbook();
