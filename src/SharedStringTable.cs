@@ -465,7 +465,8 @@ internal class SharedStringTable
     {
         var shard = this[index];
         shard.Records[GetLocalIndex(index)].ReleaseReference(shard, index);
-        sheet.Context.UpdateRowHeightFlag(cell, sheet.Epoch);
+        if (null != sheet.Context)
+            sheet.Context.UpdateRowHeightFlag(cell, sheet.Epoch);
     }
 
     /// <summary>
