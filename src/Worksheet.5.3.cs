@@ -67,6 +67,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					do
 					{
 						ch = reader.Read();
+						if (ch == -1)
+						{
+							ch = 0;
+							break;
+						}
 						// Inside quotes a doubled quote stands for one literal quote; a single
 						// quote closes the section and reading resumes in the outer loop.
 						if (ch == 34)
@@ -278,10 +283,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							for (int j = 1; j <= length; j++)
 							{
 								char c = buffer[j];
-								// The quote check always uses comma, tab, CR, LF, quote and the
-								// Arabic comma, not the delimiter argument; the opening quote is
-								// written as soon as one is found.
-								if (c == '\t' || c == '\n' || c == '\r' || c == '"' || c == ',' || c == '،')
+								// The quote check uses comma, tab, CR, LF, quote, the Arabic comma
+								// and the delimiter; the opening quote is written as soon as one is
+								// found.
+								if (c == '\t' || c == '\n' || c == '\r' || c == '"' || c == ',' || c == '،' || c == delimiter)
 								{
 									stream.WriteByte(34);
 									quoted = true;
@@ -318,7 +323,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								else
 								{
 									chars[0] = c2;
-									int byteCount = encoder.GetBytes(chars, 0, 1, bytes, 0, true);
+									int byteCount = encoder.GetBytes(chars, 0, 1, bytes, 0, !char.IsHighSurrogate(c2));
 									stream.Write(bytes, 0, byteCount);
 								}
 							}
