@@ -1125,8 +1125,8 @@ internal partial class Worksheet
 							row = Math.Min(range.MaxColumn, sheet.ckf.Length - 1);
 							while (row > range.MinColumn && !((戅)sheet).셳(column, row))
 								row--;
-							if (row < range.MinColumn || row >= range.MaxColumn)
-								return;
+							if (row < range.MinColumn || (row >= range.MaxColumn && !useTrend))
+								continue;
 						}
 						else
 						{

@@ -946,9 +946,9 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
                         {
                             lastColumn--;
                         }
-                        if (lastColumn < A_1.栮() || lastColumn >= A_1.栿())
+                        if (lastColumn < A_1.栮() || (lastColumn >= A_1.栿() && !A_7))
                         {
-                            return;
+                            continue;
                         }
                     }
                     else
@@ -1024,7 +1024,7 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
                         }
                         if (firstColumn >= A_1.栿())
                         {
-                            return;
+                            continue;
                         }
                     }
                     else
