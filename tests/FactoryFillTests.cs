@@ -28,6 +28,20 @@ public class FactoryFillTests
 		Assert.Equal(11.0, cells["Q4"].Value);
 	}
 
+	// An auto-fill series along rows skips a row whose data already reaches the range end and
+	// still fills the rows after it.
+	[Fact]
+	public void AnAutoFillSeriesAlongRowsFillsTheRowsAfterAFullOne()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:D1"].Value = new object[,] { { 1, 2, 3, 4 } };
+		cells["A2:B2"].Value = new object[,] { { 1, 2 } };
+		cells["A1:D2"].DataSeries(false, DataSeriesType.AutoFill, DataSeriesDate.Day, 1, 100, false);
+		Assert.Equal(4.0, cells["D1"].Value);
+		Assert.Equal(3.0, cells["C2"].Value);
+		Assert.Equal(4.0, cells["D2"].Value);
+	}
+
 	[Fact]
 	public void MonthAndYearFillsKeepAMonthEndInShorterMonths()
 	{
