@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.IO.Compression;
 using SpreadsheetGear;
 using Xunit;
 
@@ -63,6 +65,36 @@ public class FactoryAddInFunctionsTests
 		Assert.Equal(45297.0, cells["B2"].Value);
 		Assert.Equal(6.0, cells["B3"].Value);
 		Assert.Equal("=NETWORKDAYS.INTL(A1,A1+10,1,A2)", cells["B3"].Formula);
+	}
+
+	// In a workbook on the 1904 date system, WORKDAY.INTL gives a date of the system's first years
+	// instead of #NUM!: 0 is Friday 1 January 1904, and the next working day is 3.
+	[Fact]
+	public void WorkdayIntlGivesAnEarlyDateOfThe1904DateSystem()
+	{
+		IWorkbook book = Signed.NewWorkbook();
+		MemoryStream stream = new MemoryStream();
+		byte[] package = book.Worksheets[0].SaveToMemory(FileFormat.OpenXMLWorkbook);
+		stream.Write(package, 0, package.Length);
+		using (ZipArchive zip = new ZipArchive(stream, ZipArchiveMode.Update, true))
+		{
+			ZipArchiveEntry entry = zip.GetEntry("xl/workbook.xml");
+			string xml;
+			using (StreamReader reader = new StreamReader(entry.Open()))
+			{
+				xml = reader.ReadToEnd();
+			}
+			entry.Delete();
+			int start = xml.IndexOf('>', xml.IndexOf("<workbook")) + 1;
+			xml = xml.Insert(start, "<workbookPr date1904=\"1\"/>");
+			using (StreamWriter writer = new StreamWriter(zip.CreateEntry("xl/workbook.xml").Open()))
+			{
+				writer.Write(xml);
+			}
+		}
+		IRange cells = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(stream.ToArray()).Worksheets[0].Cells;
+		cells["B1"].Formula = "=WORKDAY.INTL(0,1)";
+		Assert.Equal(3.0, cells["B1"].Value);
 	}
 	// The add-in math, engineering, logical and date functions that no build holds give their values.
 	[Fact]
