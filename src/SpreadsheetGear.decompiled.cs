@@ -517,7 +517,7 @@ internal struct SerialDateTime
 	{
 		if (use1904)
 		{
-			serial -= 1462;
+			serial += 1462;
 		}
 		if (serial >= 1)
 		{
@@ -757,8 +757,8 @@ internal struct SerialDateTime
 			serialDays = 0;
 			if ((valid & Parts.Date) != 0)
 			{
-				serialDays = DaysBeforeYear(year) + CumulativeDays[month] + day;
-				if (IsLeapYear(year) && month > 2)
+				serialDays = DaysBeforeYear(year) + (month != 0 ? CumulativeDays[month - 1] : 0) + day + 1;
+				if (IsLeapYear(year) && month > 1)
 				{
 					serialDays++;
 				}
