@@ -697,7 +697,7 @@ internal partial class Worksheet : SheetCells, SpreadsheetGear.IWorksheet, Sprea
         for (int targetColumn = firstColumn; targetColumn <= lastColumn; targetColumn++) {
             int targetRow = firstRow;
             do {
-                format = GetFormat(firstRow, firstColumn);
+                format = GetFormat(targetRow, targetColumn);
                 format.GetBorders().GetMask();
                 int targetRunEnd;
                 FormatRecord existing = GetFormatRun(targetRow, lastRow, targetColumn, out targetRunEnd);
@@ -710,8 +710,7 @@ internal partial class Worksheet : SheetCells, SpreadsheetGear.IWorksheet, Sprea
                     targetRunEnd--;
                 }
                 FormatRecord updated = format;
-                // When every edge is mixed and the cell has no borders, the top-left format is
-                // applied without border changes.
+                // When every edge is mixed and the cell has no borders, the run is left as it is.
                 if (!allMixed || existing.GetBorders().GetMask() != 0) {
                     if (sides == null) {
                         sides = new BorderLine[4];

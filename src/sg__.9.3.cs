@@ -560,7 +560,7 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				for (int j = destFirstRow; j <= destLastRow; j += srcLastRow - srcFirstRow + 1)
 				{
-					for (int k = destFirstCol; k <= destLastCol; k += destLastCol - destFirstCol + 1)
+					for (int k = destFirstCol; k <= destLastCol; k += srcLastCol - srcFirstCol + 1)
 					{
 						sg_瘱 area = item.栝();
 						if (area.梶() < srcFirstRow)
@@ -704,9 +704,8 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
 			int currentRow = firstRow;
 			do
 			{
-				// This is re-read on every run because writing the first run can replace the
-				// top-left cell's format.
-				format = this.楠(firstRow, firstCol);
+				// Each run keeps its own format; only its borders change.
+				format = this.楠(currentRow, column);
 				format.棇().梔();
 				int endRow;
 				sg_瞅 existingFormat = this.査(currentRow, lastRow, column, out endRow);
