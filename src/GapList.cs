@@ -152,8 +152,7 @@ internal struct GapList<T>
   }
 
   /// <summary>
-  /// Compares by reference from both ends of each segment at once. It never returns -1 and loops
-  /// forever if item is absent, so Remove needs a present item.
+  /// Compares by reference from both ends of each segment at once; -1 when item is absent.
   /// </summary>
   internal int IndexOf(T item)
   {
@@ -182,10 +181,17 @@ internal struct GapList<T>
         ++tailLow;
         --tailHigh;
       }
+      if (headLow > headHigh && tailLow > tailHigh)
+        return -1;
     }
   }
 
-  internal void Remove(T item) => this.RemoveAt(this.IndexOf(item));
+  internal void Remove(T item)
+  {
+    int index = this.IndexOf(item);
+    if (index >= 0)
+      this.RemoveAt(index);
+  }
 
   internal void RemoveAt(int index)
   {
