@@ -182,12 +182,12 @@ namespace SpreadsheetGear.Shapes.Picture.PngLib
 			return result;
 		}
 		/// <summary>
-		/// Loops until it finds item by reference identity, so item must be present.
+		/// Removes the first item that is item by reference identity; an absent item is ignored.
 		/// </summary>
 		internal void Remove(T0 item)
 		{
 			int num = 0;
-			while (true)
+			while (num < this.count)
 			{
 				if (object.ReferenceEquals(this.items[num], item))
 				{
@@ -195,7 +195,10 @@ namespace SpreadsheetGear.Shapes.Picture.PngLib
 				}
 				num++;
 			}
-			this.RemoveAt(num);
+			if (num < this.count)
+			{
+				this.RemoveAt(num);
+			}
 		}
 		internal bool Contains(T0 item)
 		{
