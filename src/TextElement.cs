@@ -713,6 +713,7 @@ internal abstract class TextElement : LayoutElement {
 			this.ResetLayout();
 			return;
 		}
+		TextState().쀉(1);
 		this.ApplyFormat(entries[0].쀉());
 		string wholeText = buffer.ToString();
 		if (decode)
