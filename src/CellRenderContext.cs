@@ -445,7 +445,7 @@ internal class CellRenderContext
 		{
 			// Horizontal reach of rotated text is extent divided by the tangent of the angle; at
 			// 45 degrees the tangent is 1, so an extent of 20 allows 20 units of spill.
-			rotatedOverflowLimit = (int)((double)extent / rotationTangent);
+			rotatedOverflowLimit = (int)((double)extent / Math.Abs(rotationTangent));
 		}
 		else
 		{
