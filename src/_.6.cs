@@ -200,7 +200,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         int col2 = range.MaxColumn;
         for (; i < cells.Length && cells[i].MinRow <= row2; i = areas.NextPhysical(i))
         {
-          if (cells[i].Intersects(range))
+          if (cells[i].Intersects(row1, col1, row2, col2))
           {
             cells[i].ExtendBounds(ref row1, ref col1, ref row2, ref col2);
           }
