@@ -839,7 +839,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				maxRow = end;
 			}
 		}
-		cellFormats.TryGetRun(maxRow, out start, out end, out format);
+		cellFormats.TryGetRun(row, out start, out end, out format);
 		if (format == null)
 		{
 			format = columnStyles.GetValue(column);
