@@ -74,7 +74,7 @@ internal partial class ShapeFactory : IDrawingNode
 		Register(44, ShapeType.Callout, AutoShapeType.LineCallout2AccentBar);
 		Register(45, ShapeType.Callout, AutoShapeType.LineCallout3AccentBar);
 		Register(46, ShapeType.Callout, AutoShapeType.LineCallout4AccentBar);
-		Register(47, ShapeType.Callout, AutoShapeType.LineCallout1);
+		Register(47, ShapeType.Callout, AutoShapeType.LineCallout2);
 		Register(48, ShapeType.Callout, AutoShapeType.LineCallout3);
 		Register(49, ShapeType.Callout, AutoShapeType.LineCallout4);
 		Register(50, ShapeType.Callout, AutoShapeType.LineCallout2BorderandAccentBar);
@@ -89,7 +89,7 @@ internal partial class ShapeFactory : IDrawingNode
 		Register(59, AutoShapeType.Star16Point, "star16", "Star: 16 Points");
 		Register(60, AutoShapeType.Star32Point, "star32", "Star: 32 Points");
 		Register(61, ShapeType.Callout, AutoShapeType.RectangularCallout, "wedgeRectCallout", "Speech Bubble: Rectangle");
-		Register(62, ShapeType.Callout, AutoShapeType.RoundedRectangularCallout, "wedgeRoundRectCallout", null, false);
+		Register(62, ShapeType.Callout, AutoShapeType.RoundedRectangularCallout, "wedgeRoundRectCallout", "Speech Bubble: Rectangle with Corners Rounded");
 		Register(63, ShapeType.Callout, AutoShapeType.OvalCallout, "wedgeEllipseCallout", "Speech Bubble: Oval");
 		Register(64, AutoShapeType.Wave, "wave");
 		Register(65, AutoShapeType.FoldedCorner, "foldedCorner", "Rectangle: Folded Corner");
@@ -186,7 +186,7 @@ internal partial class ShapeFactory : IDrawingNode
 		Register(199, AutoShapeType.ActionButtonSound, "actionButtonSound");
 		Register(200, AutoShapeType.ActionButtonMovie, "actionButtonMovie", "Action Button: Video");
 		// The form control entry uses AutoShapeType.Mixed with "rect". The trailing false matches
-		// the picture, text box and rounded callout entries.
+		// the picture and text box entries.
 		Register(201, ShapeType.FormControl, AutoShapeType.Mixed, "rect", null, false);
 	}
 
