@@ -297,6 +297,17 @@ public class FactoryShapesTests
 	}
 
 	[Fact]
+	public void ALineCalloutAndARoundedCalloutKeepTheirTypes()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape line = sheet.Shapes.AddShape(AutoShapeType.LineCallout2, 10, 10, 50, 50);
+		IShape rounded = sheet.Shapes.AddShape(AutoShapeType.RoundedRectangularCallout, 100, 10, 50, 50);
+		Assert.Equal(AutoShapeType.LineCallout2, line.AutoShapeType);
+		IWorksheet read = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(sheet.SaveToMemory(FileFormat.OpenXMLWorkbook)).Worksheets[0];
+		Assert.Equal(AutoShapeType.RoundedRectangularCallout, read.Shapes[rounded.Name].AutoShapeType);
+	}
+
+	[Fact]
 	public void ADropDownsItemsAndSelectionAreKeptThroughAPackageSave()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
