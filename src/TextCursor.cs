@@ -341,7 +341,7 @@ internal struct TextCursor
 					// Only in R1C1 style, a cell followed by a bare column part (e.g. R1C1:C3)
 					// becomes an area whose last column comes from that part and whose last row
 					// equals the first cell's row.
-					if (style == default(ReferenceStyle) && this.TryParseR1C1Part(this.locale.ColumnPrefix, out column, out columnRelative, out hasNumber, baseColumn))
+					if (style == ReferenceStyle.R1C1 && this.TryParseR1C1Part(this.locale.ColumnPrefix, out column, out columnRelative, out hasNumber, baseColumn))
 					{
 						range.MaxColumn = column;
 						range.Max.셳(columnRelative);
