@@ -1407,8 +1407,6 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					string text = this.Reader.LocalName();
 					if (text == "formula1")
 					{
-						// Elements other than formula1 and formula2 are skipped, but their text is
-						// still read; Target then keeps the last formula slot that was set.
 						this.FormulaIndex = 1;
 						this.Target = this.Validation2.Formula12;
 					}
@@ -1420,6 +1418,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					else
 					{
 						((XmlPartReader)this.Reader).SkipIgnorable();
+						return;
 					}
 					string text3 = this.Reader.ReadElementText();
 					bool flag = text3.Length != 0;

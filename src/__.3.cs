@@ -153,7 +153,7 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
                         break;
                     default:
                         reader.櫖();
-                        break;
+                        return;
                     }
                     string text = reader.椾();
                     if (text.Length != 0)
