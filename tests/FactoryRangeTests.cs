@@ -119,6 +119,15 @@ public class FactoryRangeTests
 	}
 
 	[Fact]
+	public void AnA1FormulaWhoseRangeEndsInABareLetterKeepsThatLetter()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 2;
+		cells["A5"].Formula = "=SUM(A1:C)";
+		Assert.Equal("=SUM(A1:C)", cells["A5"].Formula);
+	}
+
+	[Fact]
 	public void ATextTypedWithALeadingApostropheShowsItInItsEntry()
 	{
 		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
