@@ -311,6 +311,37 @@ public class FactoryShapesSaveTests
 	}
 
 	[Fact]
+	public void AShapeFilledWithThePresetLightGoldenrodYellowOpensWithThatColour()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape shape = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50);
+		shape.Fill.ForeColor.RGB = Color.FromArgb(1, 2, 3);
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+		try
+		{
+			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
+			using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Update))
+			{
+				ZipArchiveEntry entry = zip.GetEntry("xl/drawings/drawing1.xml");
+				string xml;
+				using (StreamReader reader = new StreamReader(entry.Open()))
+					xml = reader.ReadToEnd();
+				Assert.Contains("<a:srgbClr val=\"010203\"", xml);
+				xml = xml.Replace("<a:srgbClr val=\"010203\"", "<a:prstClr val=\"ltGoldenrodYellow\"");
+				entry.Delete();
+				using (StreamWriter writer = new StreamWriter(zip.CreateEntry("xl/drawings/drawing1.xml").Open()))
+					writer.Write(xml);
+			}
+			IShape opened = Factory.GetWorkbook(path).Worksheets[0].Shapes[0];
+			Assert.Equal(Color.FromArgb(250, 250, 210), opened.Fill.ForeColor.RGB);
+		}
+		finally
+		{
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
 	public void ACommentsFillAndLineSurviveAPackageSaveAndItsDefaultLookIsANewOnes()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
