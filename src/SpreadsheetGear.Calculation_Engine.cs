@@ -147,6 +147,8 @@ internal sealed partial class CalcEngine : 鲴
             hasDeferred = false;
             links[link].SetLevel(links[link].GetLevel() + 1);
             link = matchIndex != 0 ? links[matchIndex].헴() : root.GetHead();
+            if (link == 0)
+              return this.HasExternalLinks();
             int pending = link;
             while (links[pending].GetState() == 玲.삾)
             {
