@@ -512,7 +512,7 @@ internal class ElementLayout
         // Raw records are turned into fractions only once, and are cleared afterwards.
         if (this.IsPositionValid)
         {
-            ElementLayout.LayoutCache rec = this.PosXY;
+            ElementLayout.LayoutCache rec = this.PosXY ?? this.PosWH;
             if (this.Parent.IsXlsLayoutNeeded)
             {
                 double ceWidth = this.ChartElementWidth;
