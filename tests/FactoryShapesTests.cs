@@ -250,6 +250,21 @@ public class FactoryShapesTests
 	}
 
 	[Fact]
+	public void AReversedMirroredPresetGradientsStopsRiseAndStayOpaqueThroughAnXlsSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape shape = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50);
+		shape.Fill.PresetGradient(GradientStyle.HorizontalFromMiddle, PresetGradientType.Daybreak);
+		IFillFormat fill = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(sheet.SaveToMemory(FileFormat.Excel8)).Worksheets[0].Shapes[0].Fill;
+		IGradientStops stops = fill.GradientStops;
+		Assert.Equal(7, stops.Count);
+		for (int i = 1; i < stops.Count; i++)
+			Assert.True(stops[i - 1].Position < stops[i].Position);
+		Assert.Equal(0.0, fill.Transparency);
+		Assert.Equal(255, fill.ForeColor.RGB.A);
+	}
+
+	[Fact]
 	public void AxisTitlesAreKeptThroughAnXlsSave()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
