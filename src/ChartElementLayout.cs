@@ -386,10 +386,10 @@ internal class ChartElementLayout
 			if (IsPositionAutomatic)
 			{
 				// With an automatic position either layout counts; otherwise only the one the
-				// target names is checked. innerLayout must exist on the non-inner-target paths.
+				// target names is checked. innerLayout must exist on the automatic and inner paths.
 				result |= IsPositionEmpty || innerLayout.IsPositionEmpty;
 			}
-			else if (IsInnerTarget)
+			else if (!IsInnerTarget)
 			{
 				result |= IsPositionEmpty;
 			}
@@ -401,7 +401,7 @@ internal class ChartElementLayout
 			{
 				result |= IsSizeEmpty || innerLayout.IsSizeEmpty;
 			}
-			else if (IsInnerTarget)
+			else if (!IsInnerTarget)
 			{
 				result |= IsSizeEmpty;
 			}
@@ -583,9 +583,8 @@ internal class ChartElementLayout
 	{
 		if (HasAnyLayoutRecord)
 		{
-			// Only the main record is converted; an extra record present alone would leave this
-			// null while HasAnyLayoutRecord is true.
-			LayoutRecord record = layoutRecord;
+			// The main record is converted when present; otherwise the extra record is used.
+			LayoutRecord record = layoutRecord ?? extraLayoutRecord;
 			if (owner.CanApplyLayoutRecord)
 			{
 				double width = SafeBoundsWidth;

@@ -283,13 +283,13 @@ internal class ElementLayout
             bool b = false;
             if (this.IsSpecialXY)
                 b |= this.IsDefaultXY || this.recEx.IsDefaultXY;
-            else if (this.IsInnerTarget)
+            else if (!this.IsInnerTarget)
                 b |= this.IsDefaultXY;
             else
                 b |= this.recEx.IsDefaultXY;
             if (this.IsSpecialWH)
                 b |= this.IsDefaultWH || this.recEx.IsDefaultWH;
-            else if (this.IsInnerTarget)
+            else if (!this.IsInnerTarget)
                 b |= this.IsDefaultWH;
             else
                 b |= this.recEx.IsDefaultWH;
@@ -512,7 +512,7 @@ internal class ElementLayout
         // Raw records are turned into fractions only once, and are cleared afterwards.
         if (this.IsPositionValid)
         {
-            ElementLayout.LayoutCache rec = this.PosXY;
+            ElementLayout.LayoutCache rec = this.PosXY ?? this.PosWH;
             if (this.Parent.IsXlsLayoutNeeded)
             {
                 double ceWidth = this.ChartElementWidth;

@@ -453,6 +453,10 @@ internal class ObjRecord
 		}
 		catch
 		{
+			if (updateLinkedCell)
+			{
+				throw;
+			}
 		}
 		// The cell is written only after a real change, so setting the same value twice does not
 		// touch the sheet.
@@ -1010,11 +1014,11 @@ internal class ObjRecord
 		return macro.GetText();
 	}
 	/// <summary>
-	/// Adds a new macro record each call; FindRecord returns the earliest one.
+	/// Replaces any existing macro record, so FindRecord returns the latest macro.
 	/// </summary>
 	internal void SetMacro(string macro)
 	{
-		this.records.Add(new ControlRecord.TextRecord(RecordKind.Macro, macro));
+		this.ReplaceRecord(new ControlRecord.TextRecord(RecordKind.Macro, macro), RecordKind.Macro);
 	}
 	internal string GetChartMacro(XmlPartWriter writer)
 	{
@@ -1974,21 +1978,20 @@ internal class ObjRecord
 			return (double)this.ReadUInt16(6);
 		}
 		/// <summary>
-		/// Writes min first, then pulls current and max up to it, so the record keeps min &lt;=
-		/// current &lt;= max. With min=0, cur=5, max=10, setting min to 20 gives max=20 first? No:
-		/// current is raised to 20 first, which passes SetCurrent only if max already allows it, so
-		/// raising min past max throws at SetCurrent.
+		/// Writes min first, then pulls max and current up to it, so the record keeps min &lt;=
+		/// current &lt;= max. Raising min past max raises max through SetMax; raising it past
+		/// current then moves current up.
 		/// </summary>
 		internal void SetMin(double value)
 		{
 			this.WriteMin(value);
-			if (this.GetMin() > this.GetCurrent())
-			{
-				this.SetCurrent(this.GetMin());
-			}
 			if (this.GetMin() > this.GetMax())
 			{
 				this.SetMax(this.GetMin());
+			}
+			if (this.GetMin() > this.GetCurrent())
+			{
+				this.SetCurrent(this.GetMin());
 			}
 		}
 		internal void WriteMin(double value)
@@ -2000,19 +2003,19 @@ internal class ObjRecord
 			return (double)this.ReadUInt16(8);
 		}
 		/// <summary>
-		/// Writes max first, then pulls current and min down to it. Lowering max below current
-		/// moves current down; lowering it below min then lowers min through SetMin.
+		/// Writes max first, then pulls min and current down to it. Lowering max below min
+		/// lowers min through SetMin; lowering it below current then moves current down.
 		/// </summary>
 		internal void SetMax(double value)
 		{
 			this.WriteMax(value);
-			if (this.GetMax() < this.GetCurrent())
-			{
-				this.SetCurrent(this.GetMax());
-			}
 			if (this.GetMax() < this.GetMin())
 			{
 				this.SetMin(this.GetMax());
+			}
+			if (this.GetMax() < this.GetCurrent())
+			{
+				this.SetCurrent(this.GetMax());
 			}
 		}
 		internal void WriteMax(double value)
@@ -2077,8 +2080,8 @@ internal class ObjRecord
 				writer.WriteNumberAttribute("page", page);
 			}
 			uint current = (uint)this.GetCurrent();
-			// Values equal to the defaults (increment 1, min 0, page 1, value 1) are left out.
-			if (current != 1u)
+			// Values equal to the defaults (increment 1, min 0, page 1, value 0) are left out.
+			if (current != 0u)
 			{
 				writer.WriteNumberAttribute("val", current);
 			}

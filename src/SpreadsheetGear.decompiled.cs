@@ -63,7 +63,7 @@ internal partial class DocumentProperties : IDocumentProperties
 		for (int i = 0; i < items.빥(); i++)
 		{
 			sg_쓁 property = items[i];
-			if ((object)(IsValidName(property.뺆()) ? index.비(properties[i]) : null) != (object)property)
+			if ((object)(IsValidName(property.뺆()) ? index.비(property) : null) != (object)property)
 			{
 				items.빏(i);
 				// Step back so the entry that moved into this slot is checked too.
@@ -517,7 +517,7 @@ internal struct SerialDateTime
 	{
 		if (use1904)
 		{
-			serial -= 1462;
+			serial += 1462;
 		}
 		if (serial >= 1)
 		{
@@ -757,8 +757,8 @@ internal struct SerialDateTime
 			serialDays = 0;
 			if ((valid & Parts.Date) != 0)
 			{
-				serialDays = DaysBeforeYear(year) + CumulativeDays[month] + day;
-				if (IsLeapYear(year) && month > 2)
+				serialDays = DaysBeforeYear(year) + (month != 0 ? CumulativeDays[month - 1] : 0) + day + 1;
+				if (IsLeapYear(year) && month > 1)
 				{
 					serialDays++;
 				}

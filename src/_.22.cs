@@ -174,7 +174,10 @@ internal partial struct CompensatedDouble : System.IComparable<CompensatedDouble
 		{
 			if (!A_0.IsUnpacked())
 			{
-				A_0.Normalize();
+				if (!A_0.Normalize())
+				{
+					return new sg_뺜(StateFromBits(A_0._bits));
+				}
 				continue;
 			}
 			return new sg_뺜(A_0._value, BitsToDouble(A_0._bits));
@@ -245,8 +248,8 @@ internal partial struct CompensatedDouble : System.IComparable<CompensatedDouble
 		}
 		else if (GetPackedState(_bits) != PackedState.Special)
 		{
-			// The count is only read here; a packed value is left as it is.
-			GetCount(_bits);
+			// A packed value keeps its error and tag; the count is added to the stored one.
+			_bits = WithCount(_bits, GetCount(_bits) + A_0);
 		}
 	}
 
@@ -461,14 +464,14 @@ internal partial struct CompensatedDouble : System.IComparable<CompensatedDouble
 				int num = sg_뻈.빰(ref A_0) - 53;
 				// Rebuilds a double from the stored significand with an exponent 53 below the high
 				// part's. This is the inverse of the shift in PackRelative.
-				bits = ((bits >> 2) & 0x1FFFFFFFFFFFFFuL) | ((ulong)(num + 1023) << 52);
+				bits = ((bits & PRECISION_RESET_MASK) >> 2) | ((ulong)(num + 1023) << 52);
 				A_2 = sg_뻈.비((long)bits);
 				return true;
 			}
 			case PackedState.Negative:
 			{
 				int num = sg_뻈.빰(ref A_0) - 53;
-				bits = 0x8000000000000000uL | ((bits >> 2) & 0x1FFFFFFFFFFFFFuL) | ((ulong)(num + 1023) << 52);
+				bits = 0x8000000000000000uL | ((bits & PRECISION_RESET_MASK) >> 2) | ((ulong)(num + 1023) << 52);
 				A_2 = sg_뻈.비((long)bits);
 				return true;
 			}

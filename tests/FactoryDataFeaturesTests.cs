@@ -36,6 +36,19 @@ public class FactoryDataFeaturesTests
 		}
 	}
 	[Fact]
+	public void ACopiedDataBarKeepsItsOwnNegativeBarColor()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IDatabar bar = sheet.Cells["A1:A3"].FormatConditions.AddDatabar().Databar;
+		bar.BarColor.Color = Color.FromArgb(0, 0, 255);
+		bar.NegativeBarFormat.ColorType = DataBarNegativeColorType.Color;
+		bar.NegativeBarFormat.Color.Color = Color.FromArgb(255, 0, 0);
+		IWorksheet copy = (IWorksheet)sheet.CopyAfter(sheet);
+		INegativeBarFormat copied = copy.Cells["A1"].FormatConditions[0].Databar.NegativeBarFormat;
+		Assert.Equal(DataBarNegativeColorType.Color, copied.ColorType);
+		Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), copied.Color.Color.ToArgb());
+	}
+	[Fact]
 	public void AWholeNumberValidationIsReadBackAndKeptAfterAPackageSave()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
@@ -245,6 +258,19 @@ public class FactoryDataFeaturesTests
 		Assert.Equal(new[] { true, false, false, true }, new[] { cells["A2"].EntireRow.Hidden, cells["A3"].EntireRow.Hidden, cells["A4"].EntireRow.Hidden, cells["A5"].EntireRow.Hidden });
 		cells["A1:A5"].AutoFilter(0, "<>*o*", AutoFilterOperator.And, null, true);
 		Assert.Equal(new[] { false, true, false, false }, new[] { cells["A2"].EntireRow.Hidden, cells["A3"].EntireRow.Hidden, cells["A4"].EntireRow.Hidden, cells["A5"].EntireRow.Hidden });
+	}
+	[Fact]
+	public void ACopiedSheetsCustomAutoFilterTestsTheCopysOwnCells()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IRange cells = sheet.Cells;
+		cells["A1:A4"].Value = new object[,] { { "Qty" }, { 15 }, { 8 }, { 20 } };
+		cells["A1:A4"].AutoFilter(0, "=15", AutoFilterOperator.Or, "=20", true);
+		IWorksheet copy = (IWorksheet)sheet.CopyAfter(sheet);
+		copy.Cells["A3"].Value = 20;
+		copy.AutoFilter.ApplyFilter();
+		Assert.False(copy.Cells["A3"].EntireRow.Hidden);
+		Assert.True(cells["A3"].EntireRow.Hidden);
 	}
 	[Fact]
 	public void AnAutomaticFontColorAutoFilterKeepsTheCellsOfTheDefaultFont()

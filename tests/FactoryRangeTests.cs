@@ -19,6 +19,16 @@ public class FactoryRangeTests
 	}
 
 	[Fact]
+	public void AnR1C1FormulaSetOnSeveralAreasFillsEveryArea()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1,C2:C3"].FormulaR1C1 = "=ROW()*10";
+		Assert.Equal(10.0, cells["A1"].Value);
+		Assert.Equal(20.0, cells["C2"].Value);
+		Assert.Equal(30.0, cells["C3"].Value);
+	}
+
+	[Fact]
 	public void RowHeightsReadInPointsAndAColumnWidthReadsBack()
 	{
 		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
@@ -49,6 +59,16 @@ public class FactoryRangeTests
 		int count = cells.Replace("needle", "thread", LookAt.Whole, SearchOrder.ByRows, false);
 		Assert.Equal(1, count);
 		Assert.Equal("thread", cells["D5"].Value);
+	}
+
+	[Fact]
+	public void ClearingTheFormatsOfAMiddleRowOfAMergedBlockUnmergesIt()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["B2:B5"].Merge();
+		cells["B4:C4"].ClearFormats();
+		Assert.False(cells["B2"].MergeCells);
+		Assert.Equal("$B$2", cells["B2"].MergeArea.Address);
 	}
 
 	[Fact]
@@ -96,6 +116,15 @@ public class FactoryRangeTests
 		cells["C:C"].AutoFit();
 		Assert.InRange(cells["C3"].RowHeight, 12.0, 16.0);
 		Assert.InRange(cells["C3"].ColumnWidth, 15.0, 40.0);
+	}
+
+	[Fact]
+	public void AnA1FormulaWhoseRangeEndsInABareLetterKeepsThatLetter()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1"].Value = 2;
+		cells["A5"].Formula = "=SUM(A1:C)";
+		Assert.Equal("=SUM(A1:C)", cells["A5"].Formula);
 	}
 
 	[Fact]

@@ -131,6 +131,25 @@ public class FactoryShapesTests
 	}
 
 	[Fact]
+	public void AScatterChartWithASeriesOnASecondaryAxisKeepsItsScaleThroughAPackageSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Cells["A1:C3"].Value = new object[,] { { 1.0, 40.0, 5.0 }, { 2.0, 45.0, 6.0 }, { 3.0, 30.0, 7.0 } };
+		IChart chart = sheet.Shapes.AddChart(10, 20, 300, 200).Chart;
+		chart.SetSourceData(sheet.Cells["A1:C3"], RowCol.Columns);
+		chart.ChartType = ChartType.XYScatter;
+		chart.SeriesCollection[1].AxisGroup = AxisGroup.Secondary;
+		chart.Axes[AxisType.Value, AxisGroup.Secondary].MaximumScale = 60;
+		IChart opened = SavedAndOpened(sheet).Shapes[0].Chart;
+		Assert.Equal(AxisGroup.Secondary, opened.SeriesCollection[1].AxisGroup);
+		IAxis secondary = opened.Axes[AxisType.Value, AxisGroup.Secondary];
+		Assert.NotNull(secondary);
+		Assert.False(secondary.MaximumScaleIsAuto);
+		Assert.Equal(60, secondary.MaximumScale);
+		Assert.True(opened.Axes[AxisType.Value].MaximumScaleIsAuto);
+	}
+
+	[Fact]
 	public void ASpaceFormattedApartInATextBoxIsKeptThroughAPackageSave()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
@@ -143,6 +162,19 @@ public class FactoryShapesTests
 		Assert.True(opened.GetCharacters(0, 3).Font.Bold);
 		Assert.False(opened.GetCharacters(3, 1).Font.Bold);
 		Assert.True(opened.GetCharacters(4, 5).Font.Italic);
+	}
+
+	[Fact]
+	public void ReplacingBoldTextInATextBoxLeavesTheTextAfterItPlain()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		ITextFrame frame = sheet.Shapes.AddTextBox(10, 20, 200, 50).TextFrame;
+		frame.Characters.Text = "abcdefghij";
+		frame.GetCharacters(3, 3).Font.Bold = true;
+		frame.GetCharacters(2, 6).Text = "X";
+		Assert.Equal("abXij", frame.Characters.Text);
+		Assert.False(frame.GetCharacters(3, 1).Font.Bold);
+		Assert.False(frame.GetCharacters(4, 1).Font.Bold);
 	}
 
 	[Fact]
@@ -159,6 +191,42 @@ public class FactoryShapesTests
 	}
 
 	[Fact]
+	public void ASpinnerValueAboveItsMaxIsRefusedAndTheValueKept()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IControlFormat spinner = sheet.Shapes.AddFormControl(FormControlType.Spinner, 10, 20, 20, 40).ControlFormat;
+		spinner.Max = 50;
+		spinner.Value = 7;
+		Assert.Throws<ArgumentOutOfRangeException>(() => spinner.Value = 100);
+		Assert.Equal(7, spinner.Value);
+	}
+
+	[Fact]
+	public void LoweringASpinnersMaxBelowItsMinPullsMinAndValueDown()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IControlFormat spinner = sheet.Shapes.AddFormControl(FormControlType.Spinner, 10, 20, 20, 40).ControlFormat;
+		spinner.Min = 10;
+		spinner.Value = 10;
+		spinner.Max = 5;
+		Assert.Equal(5, spinner.Max);
+		Assert.Equal(5, spinner.Min);
+		Assert.Equal(5, spinner.Value);
+	}
+
+	[Fact]
+	public void RaisingASpinnersMinAboveItsMaxPullsMaxAndValueUp()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IControlFormat spinner = sheet.Shapes.AddFormControl(FormControlType.Spinner, 10, 20, 20, 40).ControlFormat;
+		spinner.Max = 100;
+		spinner.Min = 200;
+		Assert.Equal(200, spinner.Min);
+		Assert.Equal(200, spinner.Max);
+		Assert.Equal(200, spinner.Value);
+	}
+
+	[Fact]
 	public void AHorizontalGradientReadsBackAsHorizontalBeforeAndAfterAPackageSave()
 	{
 		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
@@ -166,6 +234,34 @@ public class FactoryShapesTests
 		shape.Fill.TwoColorGradient(GradientStyle.HorizontalFromBottom);
 		Assert.Equal(GradientStyle.HorizontalFromBottom, shape.Fill.GradientStyle);
 		Assert.Equal(GradientStyle.HorizontalFromBottom, SavedAndOpened(sheet).Shapes[shape.Name].Fill.GradientStyle);
+	}
+
+	[Fact]
+	public void AMirroredPresetGradientsStopsRiseAndEndOnTheFirstColour()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape shape = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50);
+		shape.Fill.PresetGradient(GradientStyle.HorizontalFromEdges, PresetGradientType.Daybreak);
+		IGradientStops stops = shape.Fill.GradientStops;
+		Assert.Equal(7, stops.Count);
+		for (int i = 1; i < stops.Count; i++)
+			Assert.True(stops[i - 1].Position < stops[i].Position);
+		Assert.Equal(stops[0].Color.RGB, stops[stops.Count - 1].Color.RGB);
+	}
+
+	[Fact]
+	public void AReversedMirroredPresetGradientsStopsRiseAndStayOpaqueThroughAnXlsSave()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape shape = sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50);
+		shape.Fill.PresetGradient(GradientStyle.HorizontalFromMiddle, PresetGradientType.Daybreak);
+		IFillFormat fill = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(sheet.SaveToMemory(FileFormat.Excel8)).Worksheets[0].Shapes[0].Fill;
+		IGradientStops stops = fill.GradientStops;
+		Assert.Equal(7, stops.Count);
+		for (int i = 1; i < stops.Count; i++)
+			Assert.True(stops[i - 1].Position < stops[i].Position);
+		Assert.Equal(0.0, fill.Transparency);
+		Assert.Equal(255, fill.ForeColor.RGB.A);
 	}
 
 	[Fact]
@@ -213,6 +309,17 @@ public class FactoryShapesTests
 		{
 			File.Delete(path);
 		}
+	}
+
+	[Fact]
+	public void ALineCalloutAndARoundedCalloutKeepTheirTypes()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		IShape line = sheet.Shapes.AddShape(AutoShapeType.LineCallout2, 10, 10, 50, 50);
+		IShape rounded = sheet.Shapes.AddShape(AutoShapeType.RoundedRectangularCallout, 100, 10, 50, 50);
+		Assert.Equal(AutoShapeType.LineCallout2, line.AutoShapeType);
+		IWorksheet read = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(sheet.SaveToMemory(FileFormat.OpenXMLWorkbook)).Worksheets[0];
+		Assert.Equal(AutoShapeType.RoundedRectangularCallout, read.Shapes[rounded.Name].AutoShapeType);
 	}
 
 	[Fact]

@@ -30,11 +30,14 @@ namespace SpreadsheetGear.Shapes.Picture.PngLib
 			return this.count == 0;
 		}
 		/// <summary>
-		/// Only items is set; head, tail and count keep their default of zero.
+		/// Empties the queue: head, tail and count go back to zero with the empty array.
 		/// </summary>
 		internal void InitEmpty()
 		{
 			this.items = CircularQueue<T0>.Empty;
+			this.head = 0;
+			this.tail = 0;
+			this.count = 0;
 		}
 		/// <summary>
 		/// Advances an index taken from GetHead, wrapping at the array end. Returns false once the
@@ -111,6 +114,11 @@ namespace SpreadsheetGear.Shapes.Picture.PngLib
 		}
 		internal void SwapAndEnqueue(T0 item)
 		{
+			if (this.count == 0 || this.count != this.items.Length)
+			{
+				this.Enqueue(item);
+				return;
+			}
 			T0 t = this.items[this.tail];
 			this.items[this.tail] = item;
 			this.Enqueue(t);

@@ -55,8 +55,12 @@ namespace SpreadsheetGear.Shapes.Picture.PngLib
 			{
 				num = array.Length - 1;
 			}
+			if (num == index)
+			{
+				return;
+			}
 			T0 t = array[num];
-			while (true)
+			while (num != index)
 			{
 				int num2 = num - 1;
 				if (num2 < 0)
