@@ -504,14 +504,14 @@ internal class SharedStringTable
                     if (emptyTableIndex != int.MaxValue)
                     {
                         while (0 != gapSize--)
-                            gap.식(int.MinValue);
+                            gap.식(item: int.MinValue);
                     }
                     // For example, with used, unused, used at locals 0, 1 and 2, local 2 becomes
                     // new index base+1. The map starts at local 2 and holds the entry 1.
                     if (indexBase + i != index)
                     {
                         if (i < emptyTableIndex) emptyTableIndex = i;
-                        gap.식((index - indexBase));
+                        gap.식(item: index - indexBase);
                     }
                     ++index;
                     stringLength += s[i].GetLength(t);
