@@ -209,6 +209,8 @@ internal class sg_쿁 : sg_팼.aea, sg_포, sg_폖, SpreadsheetGear.Charts.IChar
       internal sg_쿁 뺜()
       {
          // Throws or misbehaves on an empty collection, because there is no item 0.
+         this.RefreshItems();
+
          return this[0];
       }
 
