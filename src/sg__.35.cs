@@ -976,6 +976,7 @@ internal partial class sg_팱 : sg_앦<sg_푻>, sg_앛<sg_푻>, sg_쁔
 			int position = ((sg_썷)(object)stream).뺑();
 			sg_쓸 font = stream.뺑();
 			runs[index] = new sg_잗.ug(position, font);
+			((sg_옡<sg_쓸, sg_쓸.sj>)(object)font).빻();
 		}
 	}
 
