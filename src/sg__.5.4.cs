@@ -138,7 +138,7 @@ internal class sg_펪 : IGradientStops, IEnumerable<IGradientStop>, IEnumerable
 	internal static bool 비(sg_폖 A_0, bool A_1)
 	{
 		StopsMatcher matcher = new StopsMatcher();
-		matcher.reference = A_0[0].빥();
+		matcher.reference = A_0[0].비(A_1);
 		// Stops count as shared only when the first fill is a gradient and every fill has an equal
 		// stop list.
 		return matcher.reference.뻩() == sg_풑.any.빏 && sg_팼.aea.븹(A_0, A_1, matcher.Matches);
