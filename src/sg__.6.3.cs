@@ -5,6 +5,7 @@ using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using System.Security.Cryptography;
 using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
 using System.Xml.Serialization;
 
 	internal class sg_檒
@@ -39,9 +40,17 @@ using System.Xml.Serialization;
 			{
 				// Send queues the callback and blocks until the loop has run it; the flag covers
 				// the case where the callback finishes before the caller begins waiting.
+				Exception error = null;
 				Post(delegate(object A_0)
 				{
-					d.Invoke(state);
+					try
+					{
+						d.Invoke(state);
+					}
+					catch (Exception ex)
+					{
+						error = ex;
+					}
 					lock (this)
 					{
 						sendCompleted = true;
@@ -61,6 +70,10 @@ using System.Xml.Serialization;
 					}
 					// Reset so the next Send waits again.
 					sendCompleted = false;
+				}
+				if (error != null)
+				{
+					ExceptionDispatchInfo.Capture(error).Throw();
 				}
 			}
 
