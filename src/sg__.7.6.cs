@@ -1229,7 +1229,7 @@ internal partial class sg_桀
 			{
 				// A logical where a number is expected reports #VALUE! to the context.
 				A_0.쐲(ValueError.Value);
-				A_1.쐲(this.ᦽ());
+				A_1.쐲(ValueError.Value);
 				return;
 			}
 			if (dms() == 玱.쐲)
