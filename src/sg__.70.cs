@@ -257,7 +257,7 @@ internal class sg_꺹 : IDisposable
 		{
 			if (keySize != 192)
 			{
-				if (keySize != 16)
+				if (keySize != 256)
 				{
 					ThrowInvalidEncryption();
 				}
