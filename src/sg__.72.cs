@@ -128,7 +128,7 @@ internal partial class sg_杹 : sg_熔, SpreadsheetGear.IWorksheet, SpreadsheetG
 										// percent and percentile results are computed once per
 										// cell and then reused by every criterion that compares
 										// against them.
-										percentile = ((((double)values.첿() <= 1.0) ? 0.0 : (sg_㣕.쐲(values, value) / (lastIndex * 100.0))));
+										percentile = ((((double)values.첿() <= 1.0) ? 0.0 : (sg_㣕.쐲(values, value) / lastIndex * 100.0)));
 										percentileComputed = true;
 									}
 
