@@ -16,7 +16,7 @@ internal class sg_瀷
 		{
 			index = source.index;
 			// The colour is deep-copied so two shapes never share one mutable colour object.
-			color = new sg_溟(source.color);
+			color = source.color != null ? new sg_溟(source.color) : null;
 		}
 
 		internal void Set(int newIndex, sg_溟 newColor)
