@@ -944,7 +944,7 @@ internal partial class sg_썀 : sg_쏚, SpreadsheetGear.IWorksheet, SpreadsheetG
 				A_2.븹(0.0);
 				break;
 			case sg_썀.hn.빥:
-				A_0.빏(A_1.뼶());
+				A_0.빏(빚(ref A_3));
 				A_2.븹(A_0.섻());
 				break;
 			case sg_썀.hn.빏:
