@@ -349,7 +349,7 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
     internal bool 査(sg_皨.yo A_0, int A_1, ref sg_炌.mc A_2, sg_皨.yo A_3, int A_4)
     {
       if (object.ReferenceEquals(A_0, A_3))
-        return A_1 != A_4;
+        return A_1 == A_4;
       int a = this.栝(A_0);
       if (a != A_2.栝(A_3) || ((int) this.桐() != (int) A_2.桐()))
         return false;
