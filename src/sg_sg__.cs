@@ -163,7 +163,10 @@ internal partial class sg_썀
 			// An empty or null search string matches nothing and returns 0 before the sheet is
 			// touched.
 			if (what == null || what.Length == 0)
+			{
+				scope.dnk.뾤();
 				return 0;
+			}
 			sg_읠 range;
 			range = default(sg_읠);
 			int row = 0;
@@ -174,10 +177,14 @@ internal partial class sg_썀
 			{
 				enumerator.빏();
 				if (!enumerator.븹(ref range, after, ref row, ref col, ref advance, searchOrder))
+				{
+					scope.dnk.뾤();
 					return 0;
+				}
 			}
 			else if (!enumerator.비(ref range, after, ref row, ref col, ref advance, searchOrder))
 			{
+				scope.dnk.뾤();
 				return 0;
 			}
 			try
@@ -981,8 +988,9 @@ internal partial class sg_썀
 					context.쀒();
 				}
 			}
-			// With no valid tokens, count is 0 and list is null, which is passed on to the list
-			// overload.
+			// With no valid tokens, count is 0 and list is null, so no range is returned.
+			if (count == 0)
+				return null;
 			if (count == 1)
 				return new js(worksheet, first);
 			return 븹(worksheet, list);
