@@ -292,7 +292,7 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
         } else
           if(col1<col) col=col1;
       }
-      this.bvn.査(col, out col0, out col1, out style);
+      this.bvn.査(row, out col0, out col1, out style);
       if(style==null) style=this.bus.桐(maxCol);
       edgeCol=System.Math.Min(col, col1);
       return style;
@@ -404,7 +404,7 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
         sg_煘[] coms=this.com;
         while(++row<coms.Length) {
           if(coms[row].梃()==0) continue;
-          return row;
+          return System.Math.Min(row, rtn);
         }
       }
       return rtn;
