@@ -1139,7 +1139,10 @@ internal partial class sg_呝 : sg_悀, SpreadsheetGear.IWorksheet, SpreadsheetG
             else
             {
                 if (runLevel < level)
-                    return backward ? runEnd : runStart;
+                {
+                    index = backward ? runEnd : runStart;
+                    break;
+                }
                 index = this.SetOutlineLevelHidden(ref flags, index, level + 1, backward, !collapsed & show);
             }
         }
