@@ -2726,10 +2726,9 @@ internal static class MathUtil
 
         internal ulong NextUInt64()
         {
-            // The ranges of the three draws overlap rather than being placed end to end: the
-            // second draw occupies bits 24–47, while the third, shifted left by 16 and truncated
-            // to uint, fills only bits 16–31, so it is ORed into bits already set.
-            return (ulong)(uint)(NextInt() & 0xFFFFFF) | (ulong)(uint)((NextInt() & 0xFFFFFF) << 24) | (uint)((NextInt() & 0xFFFF) << 16);
+            // The three draws are placed end to end: the first fills bits 0–23, the second bits
+            // 24–47, and the third bits 48–63.
+            return (ulong)(uint)(NextInt() & 0xFFFFFF) | (ulong)(uint)(NextInt() & 0xFFFFFF) << 24 | (ulong)(uint)(NextInt() & 0xFFFF) << 48;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
