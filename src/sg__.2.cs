@@ -517,9 +517,17 @@ internal class sg_쀨
       /// </summary>
       public override void Send(SendOrPostCallback d, object state)
       {
+          Exception error = null;
           this.Post((SendOrPostCallback)(unused =>
           {
-              d(state);
+              try
+              {
+                  d(state);
+              }
+              catch (Exception ex)
+              {
+                  error = ex;
+              }
               lock (this)
               {
                   this.sendCompleted = true;
@@ -539,6 +547,8 @@ internal class sg_쀨
               // Reset under the lock so the next Send starts from a clean state.
               this.sendCompleted = false;
           }
+          if (error != null)
+              System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
       }
 
       internal void RunUntilComplete(Task task)
