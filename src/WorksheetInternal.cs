@@ -826,7 +826,10 @@ internal partial class WorksheetInternal
             areas.Wrap = true;
             // An empty or null search string finds nothing and replaces nothing.
             if (what == null || what.Length == 0)
+            {
+                context.Scratch.PopPair();
                 return 0;
+            }
             global::CellRange current = default(global::CellRange);
             int row = 0, column = 0;
             bool prepared = false, advance = true;
@@ -834,10 +837,16 @@ internal partial class WorksheetInternal
             {
                 areas.Reverse();
                 if (!areas.MovePrevious(ref current, after, ref row, ref column, ref advance, searchOrder))
+                {
+                    context.Scratch.PopPair();
                     return 0;
+                }
             }
             else if (!areas.MoveNext(ref current, after, ref row, ref column, ref advance, searchOrder))
+            {
+                context.Scratch.PopPair();
                 return 0;
+            }
 
             try
             {

@@ -153,6 +153,7 @@ internal partial class sg_杹 : sg_熔, IWorksheet, ISheet, IPrintable, IValues,
 			// A null or empty search string matches nothing.
 			if (what == null || what.Length == 0)
 			{
+				scratch.ehj.elb();
 				return 0;
 			}
 			sg_ꣅ area = default(sg_ꣅ);
@@ -165,11 +166,13 @@ internal partial class sg_杹 : sg_熔, IWorksheet, ISheet, IPrintable, IValues,
 				areas.욇();
 				if (!areas.쓹(ref area, after, ref row, ref column, ref advance, searchOrder))
 				{
+					scratch.ehj.elb();
 					return 0;
 				}
 			}
 			else if (!areas.쐲(ref area, after, ref row, ref column, ref advance, searchOrder))
 			{
+				scratch.ehj.elb();
 				return 0;
 			}
 			try

@@ -595,7 +595,10 @@ using SpreadsheetGear;
                 areas.쓼 = true;
 
                 if (what == null || what.Length == 0)
+                {
+                    compiler.state.PopSlots(2);
                     return (0);
+                }
 
                 GridRect current = default(GridRect);
                 int row = 0;
@@ -606,10 +609,16 @@ using SpreadsheetGear;
                 {
                     areas.삾();
                     if (!areas.뽔(ref current, after, ref row, ref col, ref advance, searchOrder))
+                    {
+                        compiler.state.PopSlots(2);
                         return (0);
+                    }
                 }
                 else if (!areas.쀉(ref current, after, ref row, ref col, ref advance, searchOrder))
+                {
+                    compiler.state.PopSlots(2);
                     return (0);
+                }
 
                 try
                 {
