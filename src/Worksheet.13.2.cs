@@ -152,6 +152,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IValues,
                     book.ReportParseError();
                 }
             }
+            if (found == 0)
+                return null;
             if (found == 1)
                 return new CellRange(worksheet, first);
             return Create(worksheet, areas);

@@ -285,7 +285,7 @@ internal partial class Worksheet
         /// <summary>
         /// The text is a list of A1 addresses separated by single spaces, for example "A1:B2 D4"
         /// gives two areas. Any token that does not parse is treated as a corrupt stream. Empty
-        /// text leaves count at 0 and passes a null list to Create.
+        /// text leaves count at 0 and gives no range.
         /// </summary>
         internal static CellRange Parse(Worksheet worksheet, 霌 context, string text)
         {
@@ -324,6 +324,8 @@ internal partial class Worksheet
                 else
                     workbookSet.ThrowCorruptStream();
             }
+            if (count == 0)
+                return null;
             return count == 1 ? new CellRange(worksheet, first) : Create(worksheet, rects);
         }
 

@@ -1005,6 +1005,10 @@ internal partial class sg_杹 : sg_熔, IWorksheet, ISheet, IPrintable, IValues,
 					workbookSet.Ἦ();
 				}
 			}
+			if (count == 0)
+			{
+				return null;
+			}
 			if (count == 1)
 			{
 				return new sg_杹.pm(sheet, cInternalRange);
