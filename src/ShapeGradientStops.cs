@@ -53,10 +53,7 @@ internal class ShapeGradientStops : IGradientStops, IEnumerable<IGradientStop>, 
 
     internal static bool HasCommonGradient(IShapePropertySource shapes, bool forLine)
     {
-        // The reference is the shape fill of the first shape, while the other shapes are read
-        // through the forLine selector, so a line gradient is compared against the first shape's
-        // shape fill.
-        ShapeFill referenceFill = shapes[0].GetFill();
+        ShapeFill referenceFill = shapes[0].GetFill(forLine);
         // True only when the first fill is a gradient and every selected fill is a gradient with a
         // stop list equal to it.
         return referenceFill.GetKind() == ShapeFill.FillKind.Gradient && ShapeProperty.ShapePropertyList.AllFills(shapes, forLine, fill => fill.GetKind() == ShapeFill.FillKind.Gradient && System.Linq.Enumerable.SequenceEqual(referenceFill.GetStops(), fill.GetStops()));
