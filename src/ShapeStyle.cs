@@ -189,7 +189,7 @@ internal class ShapeStyle
         internal StyleRef(StyleRef other)
         {
             index = other.index;
-            color = new ThemeColor(other.color);
+            color = other.color != null ? new ThemeColor(other.color) : null;
         }
 
         internal void Set(int index, ThemeColor color)
