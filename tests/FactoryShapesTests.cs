@@ -406,6 +406,24 @@ public class FactoryShapesTests
 		}
 	}
 
+	// A shape whose style has a reference without a colour (an empty <a:effectRef idx="0"/>, as
+	// other producers write it) is copied with its sheet: the copy keeps no colour there instead of
+	// failing on the missing one.
+	[Fact]
+	public void AShapeWithAnEmptyStyleReferenceIsCopiedWithItsSheet()
+	{
+		IWorksheet sheet = Signed.NewWorkbook().Worksheets[0];
+		sheet.Shapes.AddShape(AutoShapeType.Rectangle, 10, 20, 100, 50);
+		byte[] package = Packages.EditPart(sheet.SaveToMemory(FileFormat.OpenXMLWorkbook), "xl/drawings/drawing1.xml", xml =>
+		{
+			int start = xml.IndexOf("<a:effectRef");
+			return xml.Remove(start, xml.IndexOf("</a:effectRef>") + 14 - start).Insert(start, "<a:effectRef idx=\"0\"/>");
+		});
+		IWorksheet read = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(package).Worksheets[0];
+		IWorksheet copy = (IWorksheet)read.CopyAfter(read);
+		Assert.Equal(1, copy.Shapes.Count);
+	}
+
 	// A 1x1 grey PNG: signature, IHDR, IDAT (zlib stored block) and IEND, each chunk with its CRC.
 	private static byte[] OnePixelPng()
 	{
