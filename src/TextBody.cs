@@ -1440,6 +1440,7 @@ internal class TextBody : Cell
 			int position = stream.ReadInt16();
 			FontRecord font = stream.ReadFont();
 			runs[i] = new EscapedNameBuffer.NameEntry(position, font);
+			font.AddReference();
 		}
 	}
 
