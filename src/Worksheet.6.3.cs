@@ -416,8 +416,7 @@ internal partial class Worksheet
 			{
 				case CellKind.鷝: dayCount.仃(ref context, NumericValue); break;
 				case CellKind.鳮: dayCount.仃(ref context, 0.0); break;
-				// Reports value's error, not this cell's.
-				case CellKind.Kind4: context.鳮(value.렁()); if (context.ecl.ꂪ()) context.쪭(); break;
+				case CellKind.Kind4: context.鳮(GetErrorValue()); if (context.ecl.ꂪ()) context.쪭(); break;
 				case CellKind.黌:
 				// value must be a NumberResult here, or the cast throws.
 				case CellKind.Kind5: StoreIntoRaw(ref context, (sg_啌.NumberResult)value); dayCount.仃(ref context, dayCount.ꂪ(ref context, value)); break;
@@ -430,7 +429,7 @@ internal partial class Worksheet
 			{
 				case CellKind.鷝: accumulator.鳮(NumericValue); break;
 				case CellKind.鳮: accumulator.鳮(0d); break;
-				case CellKind.Kind4: context.鳮(value.렁()); accumulator.鳮(context.낉()); break;
+				case CellKind.Kind4: context.鳮(GetErrorValue()); accumulator.鳮(context.낉()); break;
 				case CellKind.黌:
 				case CellKind.Kind5: StoreIntoRaw(ref context, (sg_啌.NumberResult)value); accumulator.鳮(ref context, value.셗()); break;
 				// Booleans are passed on as #VALUE!, while blanks add 0.
