@@ -697,7 +697,7 @@ internal partial class Worksheet : SheetCells, SpreadsheetGear.IWorksheet, Sprea
         for (int targetColumn = firstColumn; targetColumn <= lastColumn; targetColumn++) {
             int targetRow = firstRow;
             do {
-                format = GetFormat(targetRow, targetColumn);
+                format = GetFormat(firstRow, firstColumn);
                 format.GetBorders().GetMask();
                 int targetRunEnd;
                 FormatRecord existing = GetFormatRun(targetRow, lastRow, targetColumn, out targetRunEnd);
@@ -710,7 +710,8 @@ internal partial class Worksheet : SheetCells, SpreadsheetGear.IWorksheet, Sprea
                     targetRunEnd--;
                 }
                 FormatRecord updated = format;
-                // When every edge is mixed and the cell has no borders, the run is left as it is.
+                // When every edge is mixed and the cell has no borders, the top-left format is
+                // applied without border changes.
                 if (!allMixed || existing.GetBorders().GetMask() != 0) {
                     if (sides == null) {
                         sides = new BorderLine[4];

@@ -704,8 +704,9 @@ internal partial class sg_炌 : sg_煩, SpreadsheetGear.IWorksheet, SpreadsheetG
 			int currentRow = firstRow;
 			do
 			{
-				// Each run keeps its own format; only its borders change.
-				format = this.楠(currentRow, column);
+				// This is re-read on every run because writing the first run can replace the
+				// top-left cell's format.
+				format = this.楠(firstRow, firstCol);
 				format.棇().梔();
 				int endRow;
 				sg_瞅 existingFormat = this.査(currentRow, lastRow, column, out endRow);
