@@ -760,7 +760,7 @@ namespace SpreadsheetGear
         int row = A_0;
         do
         {
-          gcell = 풅(row, column);
+          gcell = 풅(A_0, A_1);
           gcell.춆().쬱();
           int run_end_row;
           sg_롑 current = 쐲(row, A_2, column, out run_end_row);
