@@ -617,7 +617,7 @@ internal partial class Worksheet
                             worksheet.ClearRangeContents(rect.MinRow + 1, rect.MinColumn, rect.MaxRow, rect.MinColumn, true);
                         if (rect.ColumnCount > 1)
                             worksheet.ClearRangeContents(rect.MinRow, rect.MinColumn + 1, rect.MaxRow, rect.MaxColumn, true);
-                        worksheet.UpdateRulesRange(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn); // guess: the merged area's conditional formats are refreshed
+                        worksheet.ApplyOutlineBorders(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
                     }
                 }
             }
