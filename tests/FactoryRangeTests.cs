@@ -62,6 +62,21 @@ public class FactoryRangeTests
 	}
 
 	[Fact]
+	public void MergingGivesTheAreaTheTopLeftFormatWithOnlyItsOutline()
+	{
+		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
+		cells["A1:B2"].Borders.LineStyle = LineStyle.Continuous;
+		cells["A1"].Font.Bold = true;
+		cells["B2"].NumberFormat = "0.00%";
+		cells["A1:B2"].Merge();
+		cells["A1:B2"].UnMerge();
+		Assert.True(cells["B2"].Font.Bold);
+		Assert.Equal("General", cells["B2"].NumberFormat);
+		Assert.Equal(LineStyle.Continuous, cells["B2"].Borders[BordersIndex.EdgeBottom].LineStyle);
+		Assert.Equal(LineStyle.None, cells["B2"].Borders[BordersIndex.EdgeTop].LineStyle);
+	}
+
+	[Fact]
 	public void ClearingTheFormatsOfAMiddleRowOfAMergedBlockUnmergesIt()
 	{
 		IRange cells = Signed.NewWorkbook().Worksheets[0].Cells;
