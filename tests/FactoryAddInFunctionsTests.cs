@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.IO.Compression;
 using SpreadsheetGear;
 using Xunit;
 
@@ -73,26 +72,9 @@ public class FactoryAddInFunctionsTests
 	public void WorkdayIntlGivesAnEarlyDateOfThe1904DateSystem()
 	{
 		IWorkbook book = Signed.NewWorkbook();
-		MemoryStream stream = new MemoryStream();
-		byte[] package = book.Worksheets[0].SaveToMemory(FileFormat.OpenXMLWorkbook);
-		stream.Write(package, 0, package.Length);
-		using (ZipArchive zip = new ZipArchive(stream, ZipArchiveMode.Update, true))
-		{
-			ZipArchiveEntry entry = zip.GetEntry("xl/workbook.xml");
-			string xml;
-			using (StreamReader reader = new StreamReader(entry.Open()))
-			{
-				xml = reader.ReadToEnd();
-			}
-			entry.Delete();
-			int start = xml.IndexOf('>', xml.IndexOf("<workbook")) + 1;
-			xml = xml.Insert(start, "<workbookPr date1904=\"1\"/>");
-			using (StreamWriter writer = new StreamWriter(zip.CreateEntry("xl/workbook.xml").Open()))
-			{
-				writer.Write(xml);
-			}
-		}
-		IRange cells = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(stream.ToArray()).Worksheets[0].Cells;
+		byte[] package = Packages.EditPart(book.Worksheets[0].SaveToMemory(FileFormat.OpenXMLWorkbook), "xl/workbook.xml", xml =>
+			xml.Insert(xml.IndexOf('>', xml.IndexOf("<workbook")) + 1, "<workbookPr date1904=\"1\"/>"));
+		IRange cells = Factory.GetWorkbookSet().Workbooks.OpenFromMemory(package).Worksheets[0].Cells;
 		cells["B1"].Formula = "=WORKDAY.INTL(0,1)";
 		Assert.Equal(3.0, cells["B1"].Value);
 	}

@@ -320,18 +320,11 @@ public class FactoryShapesSaveTests
 		try
 		{
 			sheet.SaveAs(path, FileFormat.OpenXMLWorkbook);
-			using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Update))
+			File.WriteAllBytes(path, Packages.EditPart(File.ReadAllBytes(path), "xl/drawings/drawing1.xml", xml =>
 			{
-				ZipArchiveEntry entry = zip.GetEntry("xl/drawings/drawing1.xml");
-				string xml;
-				using (StreamReader reader = new StreamReader(entry.Open()))
-					xml = reader.ReadToEnd();
 				Assert.Contains("<a:srgbClr val=\"010203\"", xml);
-				xml = xml.Replace("<a:srgbClr val=\"010203\"", "<a:prstClr val=\"ltGoldenrodYellow\"");
-				entry.Delete();
-				using (StreamWriter writer = new StreamWriter(zip.CreateEntry("xl/drawings/drawing1.xml").Open()))
-					writer.Write(xml);
-			}
+				return xml.Replace("<a:srgbClr val=\"010203\"", "<a:prstClr val=\"ltGoldenrodYellow\"");
+			}));
 			IShape opened = Factory.GetWorkbook(path).Worksheets[0].Shapes[0];
 			Assert.Equal(Color.FromArgb(250, 250, 210), opened.Fill.ForeColor.RGB);
 		}
