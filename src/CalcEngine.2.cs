@@ -300,7 +300,7 @@ internal sealed partial class CalcEngine : 鲴 {
     /// </summary>
     /// <summary>
     /// Whether a parsed reference is a sheet-level one that normal parsing binds to the parsed sheet
-    /// (ParsedReference.IsSheetLevel, asked of core-book: requests.tsv). No build shows what makes a
+    /// (ParsedReference.IsSheetLevel). No build shows what makes a
     /// reference sheet-level; until that is known none is, so references keep the form they were
     /// typed in (a plain A1 stays a plain reference, not Sheet1!A1).
     /// </summary>

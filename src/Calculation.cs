@@ -935,8 +935,8 @@ internal sealed partial class CalcEngine : 鲴
 	}
 
 #if CALC_UNCALLED_READABLE
-	// Left out of the build (calc-functions, s5-3): no file calls Clear() or Recalc(Address|Formula), and it names members or
-	// types no build declares (Address, Formula, 꼖.GetWorksheet, Reset(bool, bool), CalcChain.Recalc). Kept for the calc-engine part to join if a caller appears.
+	// Left out of the build: no file calls Clear() or Recalc(Address|Formula), and it names members or
+	// types no build declares (Address, Formula, 꼖.GetWorksheet, Reset(bool, bool), CalcChain.Recalc). Kept for when a caller appears.
 	internal void Clear()
 	{
 		// The tracker is shut down first. Then the base state, chains, sheet registry and each
@@ -1065,8 +1065,8 @@ internal sealed partial class CalcEngine : 鲴
 	}
 
 #if CALC_UNCALLED_READABLE
-	// Left out of the build (calc-functions, s5-3): no file calls RemoveDefinedName, and it names members or
-	// types no build declares (壔.NameNode). Kept for the calc-engine part to join if a caller appears.
+	// Left out of the build: no file calls RemoveDefinedName, and it names members or
+	// types no build declares (壔.NameNode). Kept for when a caller appears.
 	internal void RemoveDefinedName(壔.NameNode name)
 	{
 		definedNameCache.Remove(name);
@@ -1083,8 +1083,8 @@ internal sealed partial class CalcEngine : 鲴
 	}
 
 #if CALC_UNCALLED_READABLE
-	// Left out of the build (calc-functions, s5-3): no file calls DisposeIfToken/DisposeDirtyCells, and it names members or
-	// types no build declares (壔.DisposableToken). Kept for the calc-engine part to join if a caller appears.
+	// Left out of the build: no file calls DisposeIfToken/DisposeDirtyCells, and it names members or
+	// types no build declares (壔.DisposableToken). Kept for when a caller appears.
 	internal void DisposeIfToken(壔.Formula2 cell)
 	{
 		// Only cells that are DisposableToken are disposed; other nodes are left alone.
@@ -1115,11 +1115,11 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			// The new formulas (queued on ColumnRange by CalcEngine.쀉) join the root chain, which
 			// CalculateRoot evaluates: the readable copy's SyncRootUnit (RootUnit.CopyFrom(ColumnRange),
-			// called nowhere; V1's CalcChain.AppendFrom moves the links; guess, runtime-calc).
+			// called nowhere; V1's CalcChain.AppendFrom moves the links; guess).
 			RootUnit.AppendFrom(ColumnRange);
 			// RootUnit's waiting runs are merged into its main list before its links are begun, and
-			// the chain is marked dirty afterwards, as CalcChain.RefreshFormulas does (guess, calc-engine
-			// s5-4: the readable copy's SetEnabled(false)/Commit(); no build holds those names).
+			// the chain is marked dirty afterwards, as CalcChain.RefreshFormulas does (guess:
+			// the readable copy's SetEnabled(false)/Commit(); no build holds those names).
 			RootUnit.MergeSlots(false);
 			int rootIndex = RootUnit.GetHead();
 			while (rootIndex != 0)
@@ -1133,8 +1133,8 @@ internal sealed partial class CalcEngine : 鲴
 	}
 
 #if CALC_UNCALLED_READABLE
-	// Left out of the build (calc-functions, s5-3): no file calls SyncRootUnit, and it names members or
-	// types no build declares (CalcChain.CopyFrom). Kept for the calc-engine part to join if a caller appears.
+	// Left out of the build: no file calls SyncRootUnit, and it names members or
+	// types no build declares (CalcChain.CopyFrom). Kept for when a caller appears.
 	internal void SyncRootUnit()
 	{
 		// RootUnit is overwritten with the current column range.
@@ -1144,7 +1144,7 @@ internal sealed partial class CalcEngine : 鲴
 
 	internal override void MarkDirty()
 	{
-		// After the base invalidation the recalculation version is bumped (guess, calc-engine s5-4:
+		// After the base invalidation the recalculation version is bumped (guess:
 		// the readable copy's RefreshState(); BumpVersion had no caller, and the version readers -
 		// charts, validations, pictures - compare CommitVersion() stamps). The readable copy also
 		// reset the engine's circular chain (base.삾.Reset()): no CalcChain member of that shape
@@ -1154,8 +1154,8 @@ internal sealed partial class CalcEngine : 鲴
 	}
 
 #if CALC_UNCALLED_READABLE
-	// Left out of the build (calc-functions, s5-3): no file calls SetForceCalcTimeDependantNextCalc, and it names members or
-	// types no build declares (a flag field ᵰ: ᵰ is a type). Kept for the calc-engine part to join if a caller appears.
+	// Left out of the build: no file calls SetForceCalcTimeDependantNextCalc, and it names members or
+	// types no build declares (a flag field ᵰ: ᵰ is a type). Kept for when a caller appears.
 	internal void SetForceCalcTimeDependantNextCalc()
 	{
 		ᵰ = true;

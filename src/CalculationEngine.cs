@@ -608,7 +608,7 @@ internal sealed partial class CalcEngine : 鲴
 			RootUnit.Clear();
 			// ClearAll, not ResetAll: ResetAll cleared every chain, so after a full rebuild
 			// (CalculateFullRebuild, function registration) B1 "=C1+1" no longer followed C1.
-			// ClearAll keeps the links and marks the tree dirty (guess by effect, runtime-rebuild).
+			// ClearAll keeps the links and marks the tree dirty (guess by effect).
 			base.ClearAll();
 			Primary.Invalidate(true);
 		}
@@ -617,9 +617,9 @@ internal sealed partial class CalcEngine : 鲴
 			// The readable copy's base.Reset() after a calculation (RefreshChains set needsRefresh):
 			// the engine's own chains take back their depth slots (鲴.식), keeping their links and
 			// marking nothing. ResetAll cleared every chain, so a formula moved onto its sheet's chain
-			// was dropped (runtime-calc 2); ClearAll marked the tree dirty again after every
+			// was dropped; ClearAll marked the tree dirty again after every
 			// calculation, so HasPendingRecalc never settled and chart series never refreshed
-			// (guess by effect, runtime-charts2).
+			// (guess by effect).
 			RootUnit.Clear();
 			base.식();
 		}

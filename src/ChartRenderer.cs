@@ -239,7 +239,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         {
             _layout.뽔(bounds);
             // A size change raises the bit the chart's shapes (ShapeBase) read as Layout: Value4
-            // (files-shapes, from the V0 twin's member order; Value8 = Rebuild).
+            // (from the V0 twin's member order; Value8 = Rebuild).
             Dirty.Add(ㇶ.얱 | ㇶ.쓼 | ㇶ.쑇 | ㇶ.쎒, ChangeFlags.Value4);
         }
     }

@@ -1,5 +1,5 @@
 // V1 뒾 and 땳 (V0 sg_좔 / sg_좟, V3 sg_띓 / sg_롂): what the conditional formats show in one cell
-// besides font/fill/border. No build declares them; written from their callers (core-sheet):
+// besides font/fill/border. No build declares them; written from their callers:
 // Worksheet.RuleComparer.뽔(row, column, ref 뒾, ref 땳, ref bool show, ref bool) (Worksheet.9.cs:681,
 // Worksheet.ResolveBorders in _.3.cs) fills them through the data bar and icon set rules
 // (Worksheet.10.cs FillBarInfo/FillIconInfo); the grid renderer (_.16.cs ApplyCellStyle), the row

@@ -65,8 +65,8 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
         // however, reflects only the flag-driven wrap.
         bool autoText = wordWrap || smallRotation || autoRotation;
         // The seven options in the V0 twin's order (ChartElement.ApplyTextFrame: fixed width, fixed
-        // height, overflow, shrink, clip, auto-scale, word wrap). A, B, C and M agreed with
-        // render-grid (requests 301/332); G, H, I follow the bit order after C (guess; cells set I
+        // height, overflow, shrink, clip, auto-scale, word wrap). A, B, C and M are
+        // certain; G, H, I follow the bit order after C (guess; cells set I
         // off, as text that does not scale with the chart).
         SetOptionA(autoText);
         SetOptionB(autoText);
@@ -97,7 +97,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
         // extents are not cut off.
         if (!IsOptionA())
         {
-            // LayoutElement bounds: w = column count, h = row count (render-grid).
+            // LayoutElement bounds: w = column count, h = row count.
             SetColumnCount((int)Math.Ceiling(TopSpread()));
             SetRowCount((int)Math.Ceiling(TopValue()));
         }

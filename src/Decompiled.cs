@@ -82,8 +82,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						continue;
 					}
-					// The HLINKTOOLTIP reader (cellRules.쀉(reader)) is held by no build (core-sheet,
-					// request of session 5): the record is skipped for now.
+					// The HLINKTOOLTIP reader (cellRules.쀉(reader)) is held by no build:
+					// the record is skipped.
 					continue;
 				}
 				if (reader.CurrentRecordType != DimensionsRecord)

@@ -1,6 +1,6 @@
 internal partial class 壔
 {
-	// The token and text writers of the constant nodes (request 339's constants; no build holds the
+	// The token and text writers of the constant nodes (no build holds the
 	// nodes' writers): the token is the code and the value as the file format stores it (Num: 8 IEEE
 	// bytes, Int: 16 bits, Bool: one byte, Err: the error's byte code, Str: a short-count string, as
 	// the token reader (儍.삾 / DependencyNode.ParseFormula) reads them back); the text is the value

@@ -38,7 +38,7 @@ internal partial class 壔
 				{
 					TextCursor key = new TextCursor(ckl.GetWorkbookSetCulture(), name.찎());
 					// V4 compared with a second workbook accessor of the target sheet (ᭋ()) that V1's
-					// Worksheet lacks; guess (calc-engine s5-4): the entry is bound to the live name when
+					// Worksheet lacks; guess: the entry is bound to the live name when
 					// the name is the source workbook's own (always so for a 㬧 holding a defined name).
 					entry = area.얱().셳().뽔(index, key, null, null, (name.千() == sourceSheet.ckd) ? name : null, default(䭥.NameFlags));
 					얱().Position.뽔((覝)entry);
@@ -227,7 +227,7 @@ internal partial class 壔
 			{
 				return result;
 			}
-			// V4 핌(): guess (calc-engine s5-4) the function-name flag: a function name is matched at
+			// V4 핌(): guess: the function-name flag; a function name is matched at
 			// workbook level only, never recreated per sheet.
 			bool 핌 = A_0.IsFunctionName();
 			bool resolved = false;
@@ -376,7 +376,7 @@ internal partial class 壔
 		{
 			坪 ckl = targetSheet.ckd;
 			// V4 took a second sheet-reference table (ᦽ()) while an external name's formula is
-			// copied (extraOption); V1's workbook holds one table, so both use it (guess, calc-engine s5-4).
+			// copied (extraOption); V1's workbook holds one table, so both use it (guess).
 			䰚.QuoteEntry uj = ckl.GetPivotCachesInternal();
 			꼖 cby = ckl.workbookSet;
 			AreaReferencePtg source = A_0.얱();

@@ -5,7 +5,7 @@ using SpreadsheetGear;
 /// Lookups on the workbook's link pool that a reference's book prefix needs (ParsedReference,
 /// "[Book]Sheet!A1" / "Sheet!A1"; the readable copy calc.cs calls them FindExternalBook,
 /// GetSelfBook and CreateSelfBook on the workbook). No build holds their V1 bodies: written from
-/// those callers (core-book).
+/// those callers.
 /// </summary>
 internal partial class 壔
 {

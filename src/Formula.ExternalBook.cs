@@ -755,7 +755,7 @@ internal partial class 壔
 				}
 				context.삾(ValueError.Ref);
 #else
-				// Uncalled (calc-engine s5-4): its only callers, 䰚.쓹(ref ctx) (Wwf_fdh.cs) and the span
+				// Uncalled: its only callers, 䰚.쓹(ref ctx) (Wwf_fdh.cs) and the span
 				// form (Formula.ExternalBookSpan.cs), have no caller; V1 holds no such sheet walk.
 				throw new NotSupportedException();
 #endif
@@ -944,7 +944,7 @@ internal partial class 壔
 				}
 				context.삾(ValueError.Ref);
 #else
-				// Uncalled (calc-engine s5-4): its only callers, 䰚.욇(ref ctx) (Wwf_fdh.cs) and the span
+				// Uncalled: its only callers, 䰚.욇(ref ctx) (Wwf_fdh.cs) and the span
 				// form (Formula.ExternalBookSpan.cs), have no caller; V1 holds no such sheet walk.
 				throw new NotSupportedException();
 #endif

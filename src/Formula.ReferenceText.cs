@@ -1,6 +1,6 @@
 internal partial class 壔
 {
-	// The formula text of the reference nodes of this workbook (request 339's references; no build
+	// The formula text of the reference nodes of this workbook (no build
 	// holds the nodes' text writers): the cell or area placed from the cell the text is written for
 	// (CalcEngine.WriteFormula sets the context's row and column), in the context's reference style,
 	// through the workbook set's address writers (꼖.AppendCellReference / AppendRangeAddress:

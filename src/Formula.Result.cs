@@ -425,7 +425,7 @@ internal partial class 壔
 				points[count++] = i;
 			}
 			cache.Resize(levels, count, levels);
-			// The cache keeps the direction the points were laid out in (request 378).
+			// The cache keeps the direction the points were laid out in.
 			cache.SetVertical(down);
 			for (int p = 0; p < count; p++)
 			{

@@ -135,7 +135,7 @@ internal partial class 壔
 
 		/// <summary>
 		/// V3's run of formula cells: V1 hands a column's numbers as double[] (CellColumn.CellSlots),
-		/// never an ArrayGuard[] (an ArrayGuard holds no number of its own; request 213), so no V1
+		/// never an ArrayGuard[] (an ArrayGuard holds no number of its own), so no V1
 		/// caller reaches this.
 		/// </summary>
 		internal void AddValues(Worksheet.ArrayGuard[] values, int start, int count)

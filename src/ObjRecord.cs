@@ -617,7 +617,7 @@ internal class ObjRecord
 					{
 						this.loadingInternalItems = true;
 						// This copy asked the sheet to refill the list here (Worksheet.숨(shape));
-						// no build holds that sheet member (core-sheet, request 277). The owners
+						// no build holds that sheet member. The owners
 						// push an internal list's items themselves (the autofilter button empties
 						// it in PositionButton, the validation drop-down sets them), so the items
 						// are kept as they stand.

@@ -1478,7 +1478,7 @@ internal class ShapeProperty
 					uint value = stream.ReadUInt32();
 					object data = null;
 					// Property 937 (0x3A9) is the metroBlob: the shape keeps its Office 2010 copy until
-					// the next change (files-shapes' answer, request 282).
+					// the next change.
 					if (header.Id == PropertyId.Prop937)
 					{
 						list.Shape.MarkMetroBlob();

@@ -475,7 +475,7 @@ internal interface IWorksheetView {
     [SpecialName]
     ShapeSelection2 GetSelection();
     // ScrollState GetScrollState(); (slot of the readable grid host, PrintRenderer's IGridHost;
-    // ScrollState is declared in no build: left out until the grid host is joined, render-grid)
+    // ScrollState is declared in no build: left out until the grid host is joined)
     int GetVisibleRows(bool partial);
     int GetVisibleColumns(bool partial);
     [SpecialName]

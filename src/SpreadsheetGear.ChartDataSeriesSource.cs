@@ -791,7 +791,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		try
 		{
 			SpreadsheetGear.ReferenceStyle referenceStyle;
-			// 坪.셳(): the workbook's formulas are in R1C1 (the set's reference style), core-book's V1 member (V0 twin: workbook.빚()).
+			// 坪.셳(): the workbook's formulas are in R1C1 (the set's reference style), a V1 member (V0 twin: workbook.빚()).
 			if (GetWorkbookModel().셳())
 			{
 				referenceStyle = engine.Host.GetReferenceStyle();

@@ -27,7 +27,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     /// <summary>
     /// Makes value the store's default while every index keeps the value it has: the stretches at
     /// the old default are written back as explicit runs. (This copy called a BlockSet member
-    /// 뽔(Worksheet sheet = null, 0, value) no build holds, request 161; written here from
+    /// 뽔(Worksheet sheet = null, 0, value) no build holds; written here from
     /// BlockSet's own members instead.)
     /// </summary>
     private static void RebaseDefault(ref BlockSet set, int value)
@@ -117,7 +117,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         // over. An exception part way through leaves it true.
         IsDirty = true;
         // A window state per workbook window before the sheetView children are read into them
-        // (core-sheet: V1 ᾏ() = EnsureWindowStates).
+        // (V1 ᾏ() = EnsureWindowStates).
         EnsureWindowStates();
         context.element.BeginContext();
         context.element.ReadDescendants("worksheet", new string[]

@@ -449,7 +449,7 @@ internal partial class 壔
         }
 
 #if V4_UNCALLED
-        // Left out (calc-functions, s5-3): V4's form over its sg_ꇆ value type, which no build
+        // Left out: V4's form over its sg_ꇆ value type, which no build
         // declares; no file calls it (宨.Calc uses the 凇 form below).
         /// <summary>
         /// Handles only a single sheet. A span yields #VALUE! and no sheet yields #REF!.

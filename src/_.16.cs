@@ -716,7 +716,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				{
 					// Unformatted general alignment: text goes left, other values go right unless
 					// the cell's number format id is 49 (text "@"; V0 range.뾯().뺲(), V1 the sheet's
-					// CellFormat.NumberFormat().GetFormatId(), as core-sheet pointed).
+					// CellFormat.NumberFormat().GetFormatId()).
 					hAlign = ((!flag && context.윛().GetFormat(쟐(), 픿()).NumberFormat().GetFormatId() != 49) ? HAlign.Right : HAlign.Left);
 				}
 				else if (num == -90)
@@ -1466,7 +1466,7 @@ internal enum 䭪
 	쟐 = 0x800,
 	/// <summary>
 	/// The clip bit of a cell's text segment (CellText.cs, V1 䋮, which copies these flags): V0's
-	/// flag set has a 13th member that V0's cell layout never reads (view-layout, request 381).
+	/// flag set has a 13th member that V0's cell layout never reads.
 	/// </summary>
 	Clip = 0x1000
 }

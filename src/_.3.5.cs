@@ -309,7 +309,7 @@ internal partial class 壔
 			}
 		}
 
-#if V0_NO_V1_CALLER // V3 copy: no caller in any build file; 콘 (= V0 struct 삋, the array writer of request 280, __.cs WriteArray(ref ArrayWriter2)) is declared nowhere
+#if V0_NO_V1_CALLER // V3 copy: no caller in any build file; 콘 (= V0 struct 삋, the array writer of __.cs WriteArray(ref ArrayWriter2)) is declared nowhere
 		internal void WriteTo(ref CalcEngine.CalcContext state, ref 콘 target)
 		{
 			if (Kind() == 匱.쀉)

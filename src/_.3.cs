@@ -256,7 +256,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		comments.뽔();
 		if (getChartShapes() != null)
 		{
-			getChartShapes().RefreshAll(); // V1 왦() (files-shapes)
+			getChartShapes().RefreshAll(); // V1 왦()
 		}
 	}
 
@@ -684,7 +684,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	private static void NotifyColumnRows(CellColumn column, int firstRow, int lastRow)
 	{
-		column.VisitFormulas(firstRow, lastRow, defaultCallback); // V1 뽔(int, int, 걂) (core-sheet's pointer; guess)
+		column.VisitFormulas(firstRow, lastRow, defaultCallback); // V1 뽔(int, int, 걂) (guess)
 	}
 
 	private static void NotifyColumnRows(CellColumn column, int firstRow, int lastRow, 걂 callback)
@@ -738,7 +738,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		if (chartDrawing != null)
 		{
 			this.쵸();
-			chartDrawing.ApplyPendingLayout(); // V1 쟐() (files-shapes)
+			chartDrawing.ApplyPendingLayout(); // V1 쟐()
 		}
 	}
 
@@ -890,7 +890,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		ShapeFactory.ShapeImpl.ShapeCollection shapes = chartDrawing;
 		if (shapes != null)
 		{
-			shapes.ShiftComments(firstRow, firstColumn, lastRow, lastColumn); // V1 쀉(4 ints) (files-shapes)
+			shapes.ShiftComments(firstRow, firstColumn, lastRow, lastColumn); // V1 쀉(4 ints)
 		}
 	}
 
@@ -1359,7 +1359,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		else
 		{
-			chartDrawing.EnsureGroupBuilder(redraw); // V1 삾(bool) (files-shapes)
+			chartDrawing.EnsureGroupBuilder(redraw); // V1 삾(bool)
 		}
 	}
 
@@ -1408,7 +1408,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	private void ResetComments(bool redraw)
 	{
 		comments.뽔(redraw);
-		ClearPrimaryLayoutPending(); // V1 얱() (core-sheet's pointer)
+		ClearPrimaryLayoutPending(); // V1 얱()
 	}
 
 	private void RefreshAutoFilter()

@@ -395,7 +395,7 @@ internal partial class CellColumn : 㡎 {
             previous.쀉(GetNodeLink());
             return previous;
         }
-        /// <summary>CalcContext.AttachChain: the cell is not moved into another chain when this is true. ArrayGuard.쳃() is declared nowhere (asked of core-book).</summary>
+        /// <summary>CalcContext.AttachChain: the cell is not moved into another chain when this is true. ArrayGuard.쳃() is declared nowhere.</summary>
         [System.Runtime.CompilerServices.SpecialName]
         internal bool Ớ() {
             return this.폕()[this.퉫()].쳃();
@@ -450,7 +450,7 @@ internal partial class CellColumn : 㡎 {
         /// <summary>
         /// Gives the cell its own chain link before it is evaluated out of turn (CalcContext.PrepareCurrent):
         /// V1 calls ArrayGuard.쓼(book, row), declared nowhere; ArrayGuard.쑇 splits the single row off
-        /// a shared link, which is what the evaluation needs (guess; asked of core-book).
+        /// a shared link, which is what the evaluation needs (guess).
         /// </summary>
         internal void Collapse() {
             this.폕()[this.퉫()].쑇(this.찎(), this.턁());
