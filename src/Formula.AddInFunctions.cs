@@ -15,9 +15,8 @@ internal partial class 壔
 	/// add-in nodes another build holds (Formula.WorkdayFunctions.cs) and those of the coupon and
 	/// bond functions (FormulaFunctions.2.cs, FunctionLibrary.cs) and of the collecting functions
 	/// of Formula.CollectingFunctions.cs. PERCENTRANK.EXC and .INC, RANK.AVG and .EQ, MODE.SNGL and
-	/// T.TEST are calculated by the node of the function they vary (Functions.2.cs, sg__.10.5.cs;
-	/// the first commit's constructors took the name node and the variant), ISO.CEILING by
-	/// CEILING.PRECISE's.
+	/// T.TEST are calculated by the node of the function they vary (Functions.2.cs, sg__.10.5.cs),
+	/// ISO.CEILING by CEILING.PRECISE's.
 	/// </summary>
 	internal sealed class AddInFunctionCall : CustomFunctionCall
 	{

@@ -612,8 +612,8 @@ internal partial class ShapeFactory : IDrawingNode
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextDirection, 2u);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.TextBooleans, 0xa0008u);
 				shapeImpl._properties.SetUInt(ShapeProperty.PropertyId.LineColor, 0x8000040u);
-				// In a chart's shapes (종.뽔, the test that AddChart and NewShape make at the same
-				// first-commit expression) the text-box fill defaults and a 1-point line given in
+				// In a chart's shapes (종.뽔, the same test that AddChart and NewShape
+				// make) the text-box fill defaults and a 1-point line given in
 				// EMU apply. Elsewhere the theme Background1 fill and a 0.75-point line in
 				// Background1 shaded by 0.5.
 				if (GetOwnerKind() == ShapeFactory.종.뽔)
@@ -645,8 +645,8 @@ internal partial class ShapeFactory : IDrawingNode
 			internal ShapeImpl CreateGroup(ShapeImpl[] shapes, double left, double top, double width, double height, bool ensureRows)
 			{
 				int count = shapes.Length;
-				// In a chart's shapes (종.뽔, the test that AddChart and NewShape make at the same
-				// first-commit expression), a group whose first member is a control is created as
+				// In a chart's shapes (종.뽔, the same test that AddChart and NewShape
+				// make), a group whose first member is a control is created as
 				// a control group, and this changes how NewShape allocates its ids. Only shapes[0]
 				// is examined.
 				bool flag = GetOwnerKind() == ShapeFactory.종.뽔 && count > 0 && shapes[0].ObjIsControl;

@@ -193,7 +193,7 @@ internal sealed class 얶
 		internal string 얱() => 셳();
 
 		/// <summary>
-		/// TextBlock's layout (first commit's name): true when a run's font differs from the first
+		/// TextBlock's layout: true when a run's font differs from the first
 		/// run's in name, size or style, so lines may differ in height. Judgment from the one caller:
 		/// no build holds the member.
 		/// </summary>

@@ -42,7 +42,7 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal("10131", cells["A11"].Value);
 	}
 
-	// PERCENTRANK ends a statistics scope it never began (first commit's PercentRankFunction).
+	// PERCENTRANK ends a statistics scope it never began.
 	[Fact]
 	public void PercentRankGivesTheRankOfAValueAmongTheNumbers()
 	{
@@ -69,7 +69,7 @@ public class FactoryFunctionFamiliesTests
 		Assert.Equal(0.625, cells["B1"].Value);
 	}
 
-	// RANK collects its numbers (the first commit's readable half of the class) and sorts them before its search.
+	// RANK collects its numbers and sorts them before its search.
 	[Fact]
 	public void RankGivesThePlaceOfANumberInUnsortedNumbers()
 	{
