@@ -147,15 +147,15 @@ internal partial class 壔
 			{
 				return MoveCell(reference, external.externalSheet, row, rowRelative, column, columnRelative, option);
 			}
-			int oldRow = rowRelative ? (row + cellRow) & 1048575 : row;
-			int oldColumn = columnRelative ? (column + cellColumn) & 16383 : column;
+			int oldRow = rowRelative ? (row + cellRow) & MaxRow : row;
+			int oldColumn = columnRelative ? (column + cellColumn) & MaxColumn : column;
 			GridRect rect = new GridRect(oldRow, oldColumn, oldRow, oldColumn);
 			if ((target ?? cellSheet) == sheet && 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
 			{
 				return 쓹(new 䢖(Formula2.GetBaseHashCode((儍.쀉)42, reference.GetCategory())));
 			}
-			int newCellRow = rowRelative ? (rect.MinRow - newRow) & 1048575 : rect.MinRow;
-			int newCellColumn = columnRelative ? (rect.MinColumn - newColumn) & 16383 : rect.MinColumn;
+			int newCellRow = rowRelative ? (rect.MinRow - newRow) & MaxRow : rect.MinRow;
+			int newCellColumn = columnRelative ? (rect.MinColumn - newColumn) & MaxColumn : rect.MinColumn;
 			if (newCellRow == row && newCellColumn == column)
 			{
 				return reference;
@@ -169,15 +169,15 @@ internal partial class 壔
 		/// </summary>
 		internal Formula2 MoveCell(SheetCellReference reference, 䰚 entry, int row, bool rowRelative, int column, bool columnRelative, bool option)
 		{
-			int oldRow = rowRelative ? (row + cellRow) & 1048575 : row;
-			int oldColumn = columnRelative ? (column + cellColumn) & 16383 : column;
+			int oldRow = rowRelative ? (row + cellRow) & MaxRow : row;
+			int oldColumn = columnRelative ? (column + cellColumn) & MaxColumn : column;
 			GridRect rect = new GridRect(oldRow, oldColumn, oldRow, oldColumn);
 			if (entry.쯸() == sheet && entry.첿() == sheet && 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
 			{
 				return 쓹(new NumericLiteralNode(Formula2.GetBaseHashCode((儍.쀉)60, reference.GetCategory()), entry));
 			}
-			int newCellRow = rowRelative ? (rect.MinRow - newRow) & 1048575 : rect.MinRow;
-			int newCellColumn = columnRelative ? (rect.MinColumn - newColumn) & 16383 : rect.MinColumn;
+			int newCellRow = rowRelative ? (rect.MinRow - newRow) & MaxRow : rect.MinRow;
+			int newCellColumn = columnRelative ? (rect.MinColumn - newColumn) & MaxColumn : rect.MinColumn;
 			if (newCellRow == row && newCellColumn == column)
 			{
 				return reference;
@@ -258,15 +258,15 @@ internal partial class 壔
 		/// </summary>
 		private bool MoveArea(Worksheet target, bool firstRowRelative, ref int firstRow, bool firstColumnRelative, ref int firstColumn, bool lastRowRelative, ref int lastRow, bool lastColumnRelative, ref int lastColumn)
 		{
-			GridRect rect = new GridRect(firstRowRelative ? (firstRow + cellRow) & 1048575 : firstRow, firstColumnRelative ? (firstColumn + cellColumn) & 16383 : firstColumn, lastRowRelative ? (lastRow + cellRow) & 1048575 : lastRow, lastColumnRelative ? (lastColumn + cellColumn) & 16383 : lastColumn);
+			GridRect rect = new GridRect(firstRowRelative ? (firstRow + cellRow) & MaxRow : firstRow, firstColumnRelative ? (firstColumn + cellColumn) & MaxColumn : firstColumn, lastRowRelative ? (lastRow + cellRow) & MaxRow : lastRow, lastColumnRelative ? (lastColumn + cellColumn) & MaxColumn : lastColumn);
 			if (target == sheet && 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
 			{
 				return false;
 			}
-			firstRow = firstRowRelative ? (rect.MinRow - newRow) & 1048575 : rect.MinRow;
-			firstColumn = firstColumnRelative ? (rect.MinColumn - newColumn) & 16383 : rect.MinColumn;
-			lastRow = lastRowRelative ? (rect.MaxRow - newRow) & 1048575 : rect.MaxRow;
-			lastColumn = lastColumnRelative ? (rect.MaxColumn - newColumn) & 16383 : rect.MaxColumn;
+			firstRow = firstRowRelative ? (rect.MinRow - newRow) & MaxRow : rect.MinRow;
+			firstColumn = firstColumnRelative ? (rect.MinColumn - newColumn) & MaxColumn : rect.MinColumn;
+			lastRow = lastRowRelative ? (rect.MaxRow - newRow) & MaxRow : rect.MaxRow;
+			lastColumn = lastColumnRelative ? (rect.MaxColumn - newColumn) & MaxColumn : rect.MaxColumn;
 			return true;
 		}
 

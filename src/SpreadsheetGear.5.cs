@@ -115,7 +115,7 @@ internal class Validation
 	{
 		// Names must be 1 to 31 characters long. A single quote is allowed only inside a name,
 		// never as its first or last character.
-		bool flag = name != null && name.Length >= 1 && name.Length <= 31;
+		bool flag = name != null && name.Length >= 1 && name.Length <= MaxSheetNameLength;
 		if (flag)
 		{
 			for (int i = 0; i < name.Length; i++)
@@ -175,9 +175,9 @@ internal class Validation
 
 	internal static void ValidateCellTextLength(int length)
 	{
-		if (length < 0 || length > 32767)
+		if (length < 0 || length > MaxCellTextLength)
 		{
-			throw new System.ArgumentOutOfRangeException("Cell text length cannot exceed " + 32767.ToString() + ".");
+			throw new System.ArgumentOutOfRangeException("Cell text length cannot exceed " + MaxCellTextLength.ToString() + ".");
 		}
 	}
 
@@ -229,17 +229,17 @@ internal class Validation
 
 	internal static void ValidateFormulaLength(int length)
 	{
-		if (length > 32767)
+		if (length > MaxFormulaLength)
 		{
-			throw new System.ArgumentException(string.Format("Formula length cannot exceed {0} characters.", 32767));
+			throw new System.ArgumentException(string.Format("Formula length cannot exceed {0} characters.", MaxFormulaLength));
 		}
 	}
 
 	internal static void ValidateIndentLevel(int level)
 	{
-		if (level < 0 || level > 255)
+		if (level < 0 || level > MaxIndentLevel)
 		{
-			throw new System.ArgumentException(string.Format("Indent level cannot be less than zero or greater than {0}.", 255));
+			throw new System.ArgumentException(string.Format("Indent level cannot be less than zero or greater than {0}.", MaxIndentLevel));
 		}
 	}
 
@@ -397,17 +397,17 @@ internal class Validation
 
 	internal static void ValidateRow(int row)
 	{
-		if (row < 0 || row > 1048575)
+		if (row < 0 || row > MaxRowIndex)
 		{
-			throw new System.ArgumentOutOfRangeException("Row must be between 0 and " + 1048575.ToString() + ".");
+			throw new System.ArgumentOutOfRangeException("Row must be between 0 and " + MaxRowIndex.ToString() + ".");
 		}
 	}
 
 	internal static void ValidateSheetIndex(int index)
 	{
-		if (index < 0 || index > 65530)
+		if (index < 0 || index > MaxSheetIndex)
 		{
-			throw new System.ArgumentOutOfRangeException("Sheet index must be between 0 and " + 65530.ToString() + ".");
+			throw new System.ArgumentOutOfRangeException("Sheet index must be between 0 and " + MaxSheetIndex.ToString() + ".");
 		}
 	}
 
@@ -453,7 +453,7 @@ internal class Validation
 
 	internal static bool IsAllRows(int firstRow, int lastRow)
 	{
-		return lastRow == 1048575 && firstRow == 0;
+		return lastRow == MaxRowIndex && firstRow == 0;
 	}
 
 	internal static bool IsValidCalculation(Calculation calculation)
@@ -472,18 +472,18 @@ internal class Validation
 	/// </summary>
 	internal static bool IsValidColumn(int column)
 	{
-		return (uint)column <= 16383u;
+		return (uint)column <= LastColumn;
 	}
 
 	internal static bool IsValidColumns(int firstColumn, int lastColumn)
 	{
-		return (uint)firstColumn <= (uint)lastColumn && (uint)lastColumn <= 16383u;
+		return (uint)firstColumn <= (uint)lastColumn && (uint)lastColumn <= LastColumn;
 	}
 
 	internal static bool IsValidColumnCount(int count)
 	{
 		// A count may equal 16384, one more than the last valid column index.
-		return (uint)count <= 16384u;
+		return (uint)count <= ColumnCount;
 	}
 
 	internal static bool IsValidHAlign(HAlign align)
@@ -529,27 +529,27 @@ internal class Validation
 
 	internal static bool IsValidCell(int row, int column)
 	{
-		return (uint)row <= 1048575u && (uint)column <= 16383u;
+		return (uint)row <= MaxRowIndex && (uint)column <= LastColumn;
 	}
 
 	internal static bool IsValidCells(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
-		return (uint)firstRow <= (uint)lastRow && (uint)lastRow <= 1048575u && (uint)firstColumn <= (uint)lastColumn && (uint)lastColumn <= 16383u;
+		return (uint)firstRow <= (uint)lastRow && (uint)lastRow <= MaxRowIndex && (uint)firstColumn <= (uint)lastColumn && (uint)lastColumn <= LastColumn;
 	}
 
 	internal static bool IsValidRow(int row)
 	{
-		return (uint)row <= 1048575u;
+		return (uint)row <= MaxRowIndex;
 	}
 
 	internal static bool IsValidRows(int firstRow, int lastRow)
 	{
-		return (uint)firstRow <= (uint)lastRow && (uint)lastRow <= 1048575u;
+		return (uint)firstRow <= (uint)lastRow && (uint)lastRow <= MaxRowIndex;
 	}
 
 	internal static bool IsValidRowCount(int count)
 	{
-		return (uint)count <= 1048576u;
+		return (uint)count <= RowCountLimit;
 	}
 
 	internal static void CheckLimit(int value, int limit)
@@ -607,7 +607,7 @@ internal class Validation
 			WorkbookLimit = int.MaxValue;
 			SheetLimit = Validation.MaxSheetCount;
 			ColumnLimit = Validation.ColumnCount;
-			RowLimit = 1048576;
+			RowLimit = Validation.RowCountLimit;
 		}
 	}
 
