@@ -358,7 +358,7 @@ internal class BuiltinDocumentProperties
     var count = BuiltinDefinitions.Length;
     for (int i = 0; i < count; ++i)
     {
-      if (FormatWin.NamesEqual((string)BuiltinDefinitions[i].Name, A_0))
+      if (FormatWin.NamesEqual(BuiltinDefinitions[i].Name, A_0))
         return GetOrAdd(i);
     }
 
@@ -469,7 +469,7 @@ internal class BuiltinDocumentProperties
   {
     object value = Find(A_3)?.GetValue();
     if (value != null)
-      A_0.WriteTextElement(A_1, A_2, FormatDateTime((System.DateTime)(DateTime)value));
+      A_0.WriteTextElement(A_1, A_2, FormatDateTime((DateTime)value));
   }
 
   private void WriteW3cDate(XmlPartWriter A_0, string A_1, int A_2)
@@ -479,7 +479,7 @@ internal class BuiltinDocumentProperties
     {
       A_0.WriteStartElement("dcterms", A_1, OpenXmlPackage.DcTermsNamespace);
       A_0.GetXmlWriter().WriteAttributeString("xsi", "type", OpenXmlPackage.XsiNamespace, "dcterms:W3CDTF");
-      var str = FormatDateTime((System.DateTime)(DateTime)value);
+      var str = FormatDateTime((DateTime)value);
       A_0.GetXmlWriter().WriteString(str);
       A_0.WriteEndElement();
     }

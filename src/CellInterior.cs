@@ -211,7 +211,7 @@ partial class Worksheet
                 internal override object bmd()
                 {
                     if (IsFontColorFilter())
-                        return (SpreadsheetGear.Color)GetFilterColor();
+                        return GetFilterColor();
                     return this;
                 }
 

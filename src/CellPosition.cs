@@ -33,7 +33,7 @@ internal struct CellPosition
   {
     this.row = row;
     this.column = (short) column;
-    this.OutlineLevel = (byte) (this.flags = (byte) 0);
+    this.OutlineLevel = this.flags = (byte) 0;
   }
 
   [System.Runtime.CompilerServices.SpecialName]

@@ -449,7 +449,7 @@ internal partial class CellColumn : 㡎
 			}
 			else
 			{
-				result = CellColumn.ToBoolean((int)store.IntValues.Items[this.DataOffset + offset]);
+				result = CellColumn.ToBoolean(store.IntValues.Items[this.DataOffset + offset]);
 			}
 			return result;
 		}
@@ -511,7 +511,7 @@ internal partial class CellColumn : 㡎
 					result = store.StringTable().GetString(store.IntValues.Items[offset]);
 					return result;
 				default:
-					packed = (int)store.IntValues.Items[offset];
+					packed = store.IntValues.Items[offset];
 					if (CellColumn.IsBooleanCode(packed))
 					{
 						bool flag = CellColumn.ToBoolean(packed);

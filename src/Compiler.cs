@@ -429,7 +429,7 @@ internal sealed partial class CalcEngine : 鲴
         return false;
       if (this.cursor.FirstSheetRef == null)
         this.cursor.FirstSheetRef = this.cursor.LastSheetRef = this.cursor.Book.뽔(0);
-      range = (壔.䰚) this.workbook.GetPivotCachesInternal().뽔(this.cursor.Book, this.cursor.FirstSheetRef, this.cursor.LastSheetRef, false);
+      range = this.workbook.GetPivotCachesInternal().뽔(this.cursor.Book, this.cursor.FirstSheetRef, this.cursor.LastSheetRef, false);
       this.compiler.Position.뽔((覝) range);
       return true;
     }
@@ -618,7 +618,7 @@ internal sealed partial class CalcEngine : 鲴
                 definedName = names.뽔(ref this.cursor.Name, (Worksheet) null, false);
                 if (definedName == null)
                 {
-                  definedName = (壔.另) ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).TakeSpare();
+                  definedName = ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).TakeSpare();
                   壔.Formula2 errorValue = this.compiler.Intern((壔.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Name));
                   definedName.뽔(escaped, (Worksheet) null, errorValue, false, false, (string) null, 0);
                   definedName.왦();
@@ -632,7 +632,7 @@ internal sealed partial class CalcEngine : 鲴
             }
             else
             {
-              definedName = (壔.另) ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).TakeSpare();
+              definedName = ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).TakeSpare();
               definedName.뽔(ref this.cursor.Name, this.cursor.IsResolved() ? sheet : (Worksheet) null, true, true, (string) null, 0);
               this.compiler.Position.뽔((覝) definedName);
             }
@@ -640,7 +640,7 @@ internal sealed partial class CalcEngine : 鲴
         }
         else if (this.allowsFullReference && !isExternal)
         {
-          range = (壔.䰚) sheet.ckd.GetPivotCachesInternal().뽔(sheet);
+          range = sheet.ckd.GetPivotCachesInternal().뽔(sheet);
           this.currentOp = 壔.儍.쀉.Ớ;
         }
       }
@@ -699,15 +699,15 @@ internal sealed partial class CalcEngine : 鲴
           areaEnd = nameSheet != null ? area.뽔(nameSheet.Index) : (壔.AreaReferencePtg.AreaEndPtg) null;
           if ((object) ((SharedItem<壔.另, 壔.另.CellReferenceState>) definedName).GetWorkbook() == (object) this.workbook)
           {
-            range = (壔.䰚) this.workbook.GetPivotCachesInternal().뽔(area, areaEnd, areaEnd, false);
+            range = this.workbook.GetPivotCachesInternal().뽔(area, areaEnd, areaEnd, false);
             this.compiler.Position.뽔((覝) range);
           }
           else
           {
-            range = (壔.䰚) this.workbook.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
+            range = this.workbook.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
             this.compiler.Position.뽔((覝) range);
             TextCursor localName = new TextCursor(this.lexer.Locale, definedName.찎());
-            addedName = (壔.䭥) range.얱().셳().뽔(nameSheet != null ? nameSheet.Index : -1, localName, (string) null, (壔.Formula2) null, definedName, default(壔.䭥.NameFlags));
+            addedName = range.얱().셳().뽔(nameSheet != null ? nameSheet.Index : -1, localName, (string) null, (壔.Formula2) null, definedName, default(壔.䭥.NameFlags));
             this.compiler.Position.뽔((覝) addedName);
             definedName = (壔.另) null;
           }
@@ -716,8 +716,8 @@ internal sealed partial class CalcEngine : 鲴
         {
           if (!this.cursor.Name.LooksLikeName(this.Host))
             return false;
-          range = (壔.䰚) this.workbook.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
-          addedName = (壔.䭥) area.셳().뽔(areaEnd != null ? areaEnd.쎒() : -1, this.cursor.Name, (string) null, (壔.Formula2) null, (壔.另) null, default(壔.䭥.NameFlags));
+          range = this.workbook.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
+          addedName = area.셳().뽔(areaEnd != null ? areaEnd.쎒() : -1, this.cursor.Name, (string) null, (壔.Formula2) null, (壔.另) null, default(壔.䭥.NameFlags));
           this.compiler.Position.뽔((覝) addedName);
         }
       }
@@ -735,7 +735,7 @@ internal sealed partial class CalcEngine : 鲴
       string formula)
     {
       CalcEngine owner = this.Compiler;
-      range = (壔.䰚) this.workbook.GetPivotCachesInternal().뽔(true);
+      range = this.workbook.GetPivotCachesInternal().뽔(true);
       owner.Position.뽔((覝) range);
       壔.䭥.NameTable2 names = range.얱().셳();
       name = names.뽔(-1, this.cursor.Name);
@@ -924,7 +924,7 @@ internal sealed partial class CalcEngine : 鲴
           }
           return parsed;
         case 壔.儍.쀉.팠:
-          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.GetIntValue((int) this.numberValue);
+          this.formulas[++this.kernelIndex] = this.compiler.GetIntValue((int) this.numberValue);
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.폕:
@@ -947,7 +947,7 @@ internal sealed partial class CalcEngine : 鲴
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.쾗:
-          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.CreateText(ref this.savedLexer, this.workbook);
+          this.formulas[++this.kernelIndex] = this.compiler.CreateText(ref this.savedLexer, this.workbook);
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.䀕:
@@ -1003,11 +1003,11 @@ internal sealed partial class CalcEngine : 鲴
           column = (column - this.columnOffset) & 16383;
         if (this.currentOp == 壔.儍.쀉.흞)
         {
-          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.CreateReference(壔.儍.쀉.흞, this.sheet, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), this.allowsExternal);
+          this.formulas[++this.kernelIndex] = this.compiler.CreateReference(壔.儍.쀉.흞, this.sheet, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), this.allowsExternal);
         }
         else if (this.currentOp == 壔.儍.쀉.ᾏ)
         {
-          this.formulas[++this.kernelIndex] = (壔.Formula2) this.compiler.CreateReference(this.currentOp, range, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), this.allowsExternal);
+          this.formulas[++this.kernelIndex] = this.compiler.CreateReference(this.currentOp, range, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), this.allowsExternal);
         }
         else
         {
@@ -1019,9 +1019,9 @@ internal sealed partial class CalcEngine : 鲴
             lastColumn = (lastColumn - this.columnOffset) & 16383;
           ++this.kernelIndex;
           if (this.currentOp == (壔.儍.쀉) 37)
-            this.formulas[this.kernelIndex] = (壔.Formula2) this.compiler.CreateAreaReference(this.currentOp, this.sheet, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), lastRow, this.cursor.Range.Max.셳(), lastColumn, this.cursor.Range.Max.쎒(), this.contextKind);
+            this.formulas[this.kernelIndex] = this.compiler.CreateAreaReference(this.currentOp, this.sheet, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), lastRow, this.cursor.Range.Max.셳(), lastColumn, this.cursor.Range.Max.쎒(), this.contextKind);
           else
-            this.formulas[this.kernelIndex] = (壔.Formula2) this.compiler.CreateExternalAreaReference(this.currentOp, range, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), lastRow, this.cursor.Range.Max.셳(), lastColumn, this.cursor.Range.Max.쎒(), this.contextKind);
+            this.formulas[this.kernelIndex] = this.compiler.CreateExternalAreaReference(this.currentOp, range, row, this.cursor.Range.Min.셳(), column, this.cursor.Range.Min.쎒(), lastRow, this.cursor.Range.Max.셳(), lastColumn, this.cursor.Range.Max.쎒(), this.contextKind);
         }
         return true;
       }

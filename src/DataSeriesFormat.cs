@@ -361,7 +361,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
     internal void ReadFlags(BiffRecordStream reader)
     {
-        _recordFlags = (ushort)((BiffStreamBase)reader).ReadUInt16();
+        _recordFlags = ((BiffStreamBase)reader).ReadUInt16();
     }
 
     internal void ReadKind(BiffRecordStream reader)
@@ -440,7 +440,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         }
 
         int support = index % 6;
-        ColorSchemeIndex schemeIndex = (ColorSchemeIndex)(ColorSchemeIndex.Accent1 + support);
+        ColorSchemeIndex schemeIndex = ColorSchemeIndex.Accent1 + support;
         ThemeColor.ColorBuilder bandedColors = new ThemeColor.ColorBuilder(schemeIndex);
         double osieIndex = (index / 6) + 1;
         double osieCount = (count / 6) + 2;

@@ -289,21 +289,21 @@ internal class ListZip : IDisposable // Container we read/write a Zip archive in
         for (uint j = 8; j > 0; --j)
         {
           if ((k & 1) == 1)
-            k = (uint)((k >> 1) ^ perm);
+            k = (k >> 1) ^ perm;
           else
             k >>= 1;
         }
 
-        Table0[i] = (uint)k;
+        Table0[i] = k;
       }
 
       for (uint i = 0; i < Table0.Length; ++i)
       {
         // Each higher table advances an entry by one more zero byte, which lets Compute handle
         // four input bytes in one step.
-        Table1[i] = (uint)((Table0[i] >> 8) ^ Table0[(int)(Table0[i] & 0xff)]);
-        Table2[i] = (uint)((Table1[i] >> 8) ^ Table0[(int)(Table1[i] & 0xff)]);
-        Table3[i] = (uint)((Table2[i] >> 8) ^ Table0[(int)(Table2[i] & 0xff)]);
+        Table1[i] = (Table0[i] >> 8) ^ Table0[(int)(Table0[i] & 0xff)];
+        Table2[i] = (Table1[i] >> 8) ^ Table0[(int)(Table1[i] & 0xff)];
+        Table3[i] = (Table2[i] >> 8) ^ Table0[(int)(Table2[i] & 0xff)];
       }
 
     }

@@ -175,7 +175,7 @@ internal class Md4Hash {
     private uint RoundF(uint a, uint b, uint c, uint d, uint x, int shift) {
         // The selection function picks bits of c where b is set and bits of d elsewhere; the sum
         // wraps modulo 2^32.
-        uint num = unchecked ((uint)(a + ((b & c) | (~b & d)) + x));
+        uint num = unchecked (a + ((b & c) | (~b & d)) + x);
         // Left rotation by shift; shift is always between 3 and 19 here, so neither shift amount
         // is 0 or 32.
         return unchecked((num << shift) | (num >> 32 - shift));
@@ -183,7 +183,7 @@ internal class Md4Hash {
 
     private uint RoundG(uint a, uint b, uint c, uint d, uint x, int shift) {
         // Majority function plus the second-round additive constant.
-        uint num = unchecked ((uint)(a + ((b & (c | d)) | (c & d)) + x + 1518500249u));
+        uint num = unchecked (a + ((b & (c | d)) | (c & d)) + x + 1518500249u);
         return unchecked((num << shift) | (num >> 32 - shift));
     }
 

@@ -158,7 +158,7 @@ internal abstract class ShapeBase : UIElement.Appearance {
 			if ( result == null )
 				return null;
 
-			ObjRecord.ObjType objType = impl.Obj != null ? (ObjRecord.ObjType)impl.Obj.GetObjType() : ObjRecord.ObjType.MSODrawing;
+			ObjRecord.ObjType objType = impl.Obj != null ? impl.Obj.GetObjType() : ObjRecord.ObjType.MSODrawing;
 			if ( isNew ) {
 
 				// To enable proper sort (rendering) order we don't always add at the end.

@@ -134,7 +134,7 @@ internal partial class ShapeFactory
       {
         ShapeImpl shape = this.CreateShape((ShapeFactory.ShapeCode) (byte) 75, ObjRecord.ObjType.Picture, ObjRecord.ValueSourceKind.None, (ObjRecord.ShapeFlags) (ushort) 24593, left, top, width, height, true);
         global::ShapeProperty.ShapePropertyList properties = shape._properties;
-        shape._obj.AddUInt16Record(ObjRecord.RecordKind.ClipboardFormat, (ushort) ushort.MaxValue);
+        shape._obj.AddUInt16Record(ObjRecord.RecordKind.ClipboardFormat, ushort.MaxValue);
         shape._obj.AddUInt16Record(ObjRecord.RecordKind.PictureOptions, (ushort) 1);
         ShapeFactory.ImageFormat format;
         // The image must be normalised before the blip is filled, because the blip stores both the

@@ -537,7 +537,7 @@ internal class SharedStringTable
 
         writer.SetTableSummary(table);
         writer.BeginRecord(BiffRecordStream.RecordType.Sst);
-        ((BiffStreamBase)writer).WriteUInt32((uint)(table.TotalLength <= uint.MaxValue ? (uint)table.TotalLength : uint.MaxValue));
+        ((BiffStreamBase)writer).WriteUInt32(table.TotalLength <= uint.MaxValue ? (uint)table.TotalLength : uint.MaxValue);
         ((BiffStreamBase)writer).WriteUInt32((uint)table.Count);
 
         // One entry per block of eight strings, rounded up, plus one spare. For example, 17

@@ -7,7 +7,7 @@ internal class 繍
 
     private static uint ReadUInt16(byte[] data, int offset)
     {
-        return (uint)data[offset] | (uint)((uint)data[offset + 1] << 8);
+        return (uint)data[offset] | ((uint)data[offset + 1] << 8);
     }
 
     /// <summary>

@@ -168,7 +168,7 @@ internal struct UInt128 : IComparable<UInt128>
 	{
 		BigInteger result = new BigInteger(source.Low);
 		if (source.High != 0)
-			return (BigInteger)(new BigInteger(source.High) << 64) + result;
+			return (new BigInteger(source.High) << 64) + result;
 		return result;
 	}
 

@@ -1256,7 +1256,7 @@ internal partial class 壔
         internal 壔.Formula2[] 쐲(壔.Formula2[] A_0)
         {
             壔.Formula2[] array = A_0;
-            if ((int)A_0.Length != 0)
+            if (A_0.Length != 0)
             {
                 int num = 0;
                 while (true)
@@ -1267,14 +1267,14 @@ internal partial class 壔
                     {
                         if (array == A_0)
                         {
-                            int length = (int)A_0.Length;
+                            int length = A_0.Length;
                             array = new 壔.Formula2[length];
                             global::ArrayUtil.Copy(A_0, array, length);
                         }
                         array[num] = ur1;
                     }
                     num++;
-                    if (num >= (int)A_0.Length)
+                    if (num >= A_0.Length)
                     {
                         break;
                     }

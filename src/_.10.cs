@@ -215,7 +215,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 // bits outside the mask, e.g. level 1 closes 255 ^ 3 = 252.
                 if (level < previousLevel)
                 {
-                    int closedLevels = (int)(mask ^ byte.MaxValue);
+                    int closedLevels = mask ^ byte.MaxValue;
                     // If none of the closed levels had a visible run, the groups closing here are
                     // collapsed: a visible summary run gets bit 16, and a hidden one keeps its
                     // original value.

@@ -182,7 +182,7 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
 
         internal T0[] ValuesUnordered {
             get {
-                if (count == 0) return (T0[])emptyValues;
+                if (count == 0) return emptyValues;
                 T0[] array = new T0[count];
                 int num = 0;
                 for (int i = 0; i < table.Length; i++) {
@@ -240,7 +240,7 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
                 IncrementCount();
             }
             else {
-                table[index] = (T0)item;
+                table[index] = item;
                 IncrementCount();
             }
         }
@@ -282,13 +282,13 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
 
                 T0[] array3 = new T0[array2.Length + 1];
                 ArrayUtil.Copy((System.Array)array2, (System.Array)array3, array2.Length);
-                array3[array2.Length] = (T0)item;
+                array3[array2.Length] = item;
                 table[index] = array3;
                 IncrementCount();
                 return item;
             }
 
-            table[index] = (T0)item;
+            table[index] = item;
             IncrementCount();
             return item;
         }

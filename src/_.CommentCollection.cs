@@ -783,7 +783,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			internal void 쀉(ValidationType value)
 			{
 				// Don't call 쎒 in here since it calls 왦!
-				Flags = (Flags & ~(uint)15u) | (uint)value;
+				Flags = (Flags & ~15u) | (uint)value;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]

@@ -51,7 +51,7 @@ internal struct sg_셜
 	{
 		// Unsigned read: mask of bitCount ones, so reading 4 bits from 0xAB at position 0 gives
 		// 0xB.
-		int result = (int)((uint)bits >> readPosition & (uint)(~(-1 << bitCount)));
+		int result = (int)(bits >> readPosition & (uint)(~(-1 << bitCount)));
 		readPosition += bitCount;
 		return (uint)result;
 	}
@@ -87,7 +87,7 @@ internal struct sg_셜
 
 	internal bool 빏()
 	{
-		return ((uint)bits & (1 << readPosition++)) != 0;
+		return (bits & (1 << readPosition++)) != 0;
 	}
 
 	internal void 비(int bitCount)

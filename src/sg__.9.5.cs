@@ -551,7 +551,7 @@ internal partial class 壔 {
 		}
 
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
-			((匬)target).SetValue(this.ComputePaymentPart(ref state, state.SegmentArray[index].ToNumber(ref state), state.SegmentArray[index + 1].ToNumber(ref state), state.SegmentArray[index + 2].ToNumber(ref state), state.SegmentArray[index + 3].ToNumber(ref state), (this.ChildCount() > 4) ? state.SegmentArray[index + 4].ToNumber(ref state) : 0.0, (this.ChildCount() > 5) ? state.SegmentArray[index + 5].ToNumber(ref state) : 0.0));
+			target.SetValue(this.ComputePaymentPart(ref state, state.SegmentArray[index].ToNumber(ref state), state.SegmentArray[index + 1].ToNumber(ref state), state.SegmentArray[index + 2].ToNumber(ref state), state.SegmentArray[index + 3].ToNumber(ref state), (this.ChildCount() > 4) ? state.SegmentArray[index + 4].ToNumber(ref state) : 0.0, (this.ChildCount() > 5) ? state.SegmentArray[index + 5].ToNumber(ref state) : 0.0));
 		}
 
 		/// <summary>The array form: each argument in a slot of its own, the function spread over an array (CalcFromStack for each place's items).</summary>
