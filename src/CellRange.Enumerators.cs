@@ -1,6 +1,5 @@
 /// <summary>
-/// The range enumerators, joined from another build's copy (Worksheet.15.2.cs) under the names
-/// that this build's callers use.
+/// The range enumerators.
 /// </summary>
 internal partial class Worksheet
 {

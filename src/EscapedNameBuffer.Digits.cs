@@ -2,8 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 
 /// <summary>
-/// A whole number written with a fixed count of digits (joined from the V0 copy, sg__.21.cs:
-/// 븹(ulong, int) and its two WriteDigits).
+/// A whole number written with a fixed count of digits.
 /// </summary>
 internal partial struct EscapedNameBuffer
 {

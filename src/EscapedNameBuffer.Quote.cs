@@ -1,5 +1,5 @@
 /// <summary>
-/// Quoting a span of the buffer (joined from V0's sg_잗): a sheet or workbook name that needs
+/// Quoting a span of the buffer: a sheet or workbook name that needs
 /// quotes in a reference; and the future-function prefix test of an external name.
 /// </summary>
 internal partial struct EscapedNameBuffer

@@ -52,8 +52,7 @@ internal partial struct EscapedNameBuffer
 	/// (a number taken as text: 匬.FormatTo gives 15 digits): fixed notation while it has at most
 	/// 20 integer digits and fewer than 19 fraction digits, else scientific with an exponent of at
 	/// least two digits (1.5E+21); trailing fraction zeros are dropped, the culture's decimal
-	/// separator is used. Joined from the other build's copy of this buffer (StringBuffer.cs
-	/// AppendDouble); the digits come from the runtime's rounding to digits places.
+	/// separator is used. The digits come from the runtime's rounding to digits places.
 	/// </summary>
 	internal void AppendDouble(double value, int digits, 霌 culture)
 	{

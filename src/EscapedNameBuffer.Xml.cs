@@ -4,8 +4,8 @@ using System.Text;
 using System.Xml;
 
 /// <summary>
-/// Writing the buffer to XML and appending the numbers the XML writer puts in parts (joined from
-/// V0's sg_잗). Characters that XML cannot hold are written as _xHHHH_, and a literal _xHHHH_ has
+/// Writing the buffer to XML and appending the numbers the XML writer puts in parts.
+/// Characters that XML cannot hold are written as _xHHHH_, and a literal _xHHHH_ has
 /// its underscore written as _x005f_ so that reading gives back the text.
 /// </summary>
 internal partial struct EscapedNameBuffer
@@ -39,8 +39,8 @@ internal partial struct EscapedNameBuffer
 	}
 
 	/// <summary>
-	/// Decodes the _xHHHH_ escapes of the text in place, _x005f_ giving back '_' (joined from V0's
-	/// sg_잗): the reverse of Escape. The text never grows; a sequence with a bad hex digit is
+	/// Decodes the _xHHHH_ escapes of the text in place, _x005f_ giving back '_':
+	/// the reverse of Escape. The text never grows; a sequence with a bad hex digit is
 	/// kept as it is.
 	/// </summary>
 	internal void Unescape()

@@ -368,7 +368,7 @@ internal partial struct EscapedNameBuffer
 		뽔(index, c, 1);
 	}
 
-	/// <summary>Replaces every oldChar with newChar (joined from V5 StringBuffer.Replace).</summary>
+	/// <summary>Replaces every oldChar with newChar.</summary>
 	internal void 뽔(char oldChar, char newChar)
 	{
 		int length = chars[0];

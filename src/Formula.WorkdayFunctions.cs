@@ -717,7 +717,7 @@ internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
 return this.RoundToMultiple(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0);
 }
 /// <summary>
-/// Rounds number up to a multiple of |significance| (joined from V3 sg__.11.4.cs). A result whose
+/// Rounds number up to a multiple of |significance|. A result whose
 /// magnitude is outside the normal double range, or that is zero, returns 0.
 /// </summary>
 private double RoundToMultiple(ref CalcEngine.CalcContext state, double number, double significance) {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 /// <summary>
 /// One visible line (row or column) of a sheet view: its index and its size along the axis.
-/// V1's names; joined from the readable copy (PaneDataTable.cs, class Chunk with IntervalList).
 /// </summary>
 internal class 嚺
 {

@@ -201,8 +201,7 @@ internal interface IColorFormatInternal {
 
 /// <summary>
 /// The fore or back color (isBack) of the fill, or of the line fill (isLine), of the shapes in the
-/// context: read from the first shape, written to all (joined from the V2 copy's
-/// ShapeRangeColorFormat in SpreadsheetGear.decompiled.2.cs).
+/// context: read from the first shape, written to all.
 /// </summary>
 internal sealed class FillColorTarget : IColorTarget {
     private readonly IShapePropertySource context;

@@ -1293,8 +1293,7 @@ internal partial class ShapeFactory
             }
 
             /// <summary>
-            /// The undo record is dropped: the detached duplicate is deleted without notice
-            /// (joined from the other build's copy, _.8.2.cs akc.비).
+            /// The undo record is dropped: the detached duplicate is deleted without notice.
             /// </summary>
             internal void 쀉()
             {
@@ -1303,9 +1302,8 @@ internal partial class ShapeFactory
 
             /// <summary>
             /// The original is deleted before the duplicate is re-attached at the saved index,
-            /// which puts the duplicate back into the original's place (joined from the other
-            /// build's copy, _.8.2.cs akc.븹). The sheet's shape collection is taken from the
-            /// original before its delete clears it (that copy took it from the duplicate's sheet).
+            /// which puts the duplicate back into the original's place. The sheet's shape collection is
+            /// taken from the original before its delete clears it.
             /// </summary>
             internal void 뽔()
             {

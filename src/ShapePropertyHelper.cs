@@ -1,6 +1,5 @@
 /// <summary>
-/// Tests over the property lists of the selected shapes, for the formats' "Defined" properties
-/// (joined from the V2 copy's ShapeRangeFormatHelper.HaveSameValue/HaveSameFlag).
+/// Tests over the property lists of the selected shapes, for the formats' "Defined" properties.
 /// </summary>
 internal static class ShapePropertyHelper {
     /// <summary>

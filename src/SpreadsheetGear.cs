@@ -729,8 +729,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// <summary>
 			/// Sets the column's criteria from the public filter call (IRange.AutoFilter / IFilter):
 			/// criteria1 and criteria2 as the operator reads them, the button shown unless
-			/// visibleDropDown is false. Joined from the V2 copy (bh_.cs 査(object, op, object,
-			/// bool)); And, Or and Custom with no text, number or date criterion set no criteria.
+			/// visibleDropDown is false. And, Or and Custom with no text, number or date criterion
+			/// set no criteria.
 			/// </summary>
 			internal void 뽔(object criteria1, SpreadsheetGear.AutoFilterOperator filterOperator, object criteria2, bool visibleDropDown)
 			{

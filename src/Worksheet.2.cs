@@ -646,7 +646,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	/// <summary>
 	/// Width in pixels of a cell's icon-set icon for a font of fontTwips: the font height plus 24
-	/// twips (joined from the V0 copy _.4.3.cs 빥, which sits beside this sheet's clipped row height).
+	/// twips.
 	/// </summary>
 	internal int IconWidth(RenderDevice metrics, int fontTwips)
 	{

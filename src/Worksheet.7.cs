@@ -401,7 +401,6 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// use the same formula object. On success it marks every covered column in positions with the
 	/// last shared row and the anchor, so later cells become references instead of full formulas;
 	/// on failure lastRow and lastColumn equal the start cell and positions is left untouched.
-	/// (Joined from the readable copy in Worksheet.6.cs, TryFindSharedFormulaRange.)
 	/// </summary>
 	private bool 뽔(CellColumn.Navigator navigator, int row, int column, int maxRow, out int lastRow, out int lastColumn, CellPosition[] positions, int anchorRow, int minCells, int maxCells)
 	{

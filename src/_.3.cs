@@ -72,7 +72,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	}
 
 	/// <summary>
-	/// The set's lock check (joined from V0 sg__.7.cs 삡: bvg.샘(), bvg the workbook set); then
+	/// The set's lock check; then
 	/// throws once the sheet's workbook is closed.
 	/// </summary>
 	internal void cjl()

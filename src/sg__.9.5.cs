@@ -927,7 +927,7 @@ internal partial class 壔 {
 				outcome.龻 = true;
 			}
 
-			// Joined from V2's copy of this solver (uca.cs, 瞧.tg): the bracket search that V3's part lacks.
+			// The bracket search.
 
 			/// <summary>The lowest rate factor worth trying for a span of periods (V2 RateBounds' lower bound).</summary>
 			internal static double 鳮(double periods) {
