@@ -168,14 +168,14 @@ internal abstract class BiffStreamBase {
 		this.workbook = workbook;
 		BlockIndex = -1;
 		if (useReadAhead) {
-			ReadAhead = new BlockStreamReader(stream, ReadAheadCount, 16384, Capacity);
+			ReadAhead = new BlockStreamReader(stream, ReadAheadCount, DefaultBufferSize, Capacity);
 			Buffer = ReadAhead.Buffer;
 			if (workbook != null) {
 				Cache = new WorkbookPools(workbook);
 			}
 		} else {
 			BaseStream = stream;
-			Buffer = new byte[16384];
+			Buffer = new byte[DefaultBufferSize];
 			RecordBuffer = new 壔.凇();
 		}
 		ScratchBuffer = new byte[8];

@@ -37,7 +37,7 @@ partial class Worksheet
 		{
 			get
 			{
-				return (this.flags & 2147483648u) != 0u;
+				return (this.flags & FlagIsByteText) != 0u;
 			}
 		}
 
@@ -45,7 +45,7 @@ partial class Worksheet
 		{
 			get
 			{
-				return (this.flags & 1073741824u) != 0u;
+				return (this.flags & FlagHasFormulas) != 0u;
 			}
 		}
 
@@ -53,7 +53,7 @@ partial class Worksheet
 		{
 			get
 			{
-				return (this.flags & 536870912u) == 0u;
+				return (this.flags & FlagIsLongHeader) == 0u;
 			}
 		}
 
@@ -61,7 +61,7 @@ partial class Worksheet
 		{
 			get
 			{
-				return (this.flags & 268435456u) != 0u;
+				return (this.flags & FlagIsShared) != 0u;
 			}
 		}
 
@@ -70,7 +70,7 @@ partial class Worksheet
 			get
 			{
 				// Skips the header: 2 bytes when short, 6 when long.
-				return this.offset + (this.IsShortHeader ? 2 : 6);
+				return this.offset + (this.IsShortHeader ? ShortDataOffset : LongDataOffset);
 			}
 		}
 
@@ -78,7 +78,7 @@ partial class Worksheet
 		{
 			get
 			{
-				return this.flags & 3221225472u;
+				return this.flags & KindMask;
 			}
 		}
 
@@ -96,7 +96,7 @@ partial class Worksheet
 		{
 			// Lengths above 255 need the long header because the short header stores the length in
 			// one byte.
-			return length <= 255;
+			return length <= MaxShortLength;
 		}
 
 		internal int Link
@@ -121,19 +121,19 @@ partial class Worksheet
 		{
 			if (this.IsShortHeader)
 			{
-				int shortSize = bucket.Storage[this.offset + 1];
+				int shortSize = bucket.Storage[this.offset + ShortLengthOffset];
 				if (!this.IsByteText)
 				{
 					shortSize *= 2;
 				}
-				return shortSize + 2;
+				return shortSize + ShortDataOffset;
 			}
 			int longSize = this.GetLength(bucket);
 			if (!this.IsByteText)
 			{
 				longSize *= 2;
 			}
-			return longSize + 6;
+			return longSize + LongDataOffset;
 		}
 
 		internal void Clear(int value)
@@ -149,7 +149,7 @@ partial class Worksheet
 			// reading a header value; its attached entries are also retained once.
 			if (!this.IsShared)
 			{
-				this.flags |= 268435456u;
+				this.flags |= FlagIsShared;
 				if (this.HasFormulas)
 				{
 					EscapedNameBuffer.NameEntry[] entries = bucket.Owner.GetPendingArguments(index);
@@ -172,7 +172,7 @@ partial class Worksheet
 			// A zero count read here also marks the record as shared before it is incremented.
 			if (count == 0u)
 			{
-				this.flags |= 268435456u;
+				this.flags |= FlagIsShared;
 			}
 			this.SetReferenceCount(bucket, count + 1u);
 		}
@@ -199,7 +199,7 @@ partial class Worksheet
 				// through offset.
 				bucket.UpdateStorage(this.offset, this.GetByteSize(bucket));
 				this.offset = 0;
-				this.flags &= 134217727u;
+				this.flags &= OffsetMask;
 				return;
 			}
 			this.SetReferenceCount(bucket, count - 1u);
@@ -223,20 +223,20 @@ partial class Worksheet
 		{
 			if (!this.IsShortHeader)
 			{
-				return bucket.Storage[this.offset + 4] | bucket.Storage[this.offset + 4 + 1] << 8;
+				return bucket.Storage[this.offset + LongLengthOffset] | bucket.Storage[this.offset + LongLengthOffset + 1] << 8;
 			}
-			return bucket.Storage[this.offset + 1];
+			return bucket.Storage[this.offset + ShortLengthOffset];
 		}
 
 		internal void SetLength(SharedStringTable.StringBucket bucket, int length)
 		{
 			if (this.IsShortHeader)
 			{
-				bucket.Storage[this.offset + 1] = (byte)length;
+				bucket.Storage[this.offset + ShortLengthOffset] = (byte)length;
 				return;
 			}
-			bucket.Storage[this.offset + 4] = (byte)length;
-			bucket.Storage[this.offset + 4 + 1] = (byte)(length >> 8);
+			bucket.Storage[this.offset + LongLengthOffset] = (byte)length;
+			bucket.Storage[this.offset + LongLengthOffset + 1] = (byte)(length >> 8);
 		}
 
 		internal uint GetReferenceCount(SharedStringTable.StringBucket bucket)
@@ -256,7 +256,7 @@ partial class Worksheet
 				// into a new block with a long header: the data is copied, the old block is freed,
 				// and the length is rewritten. Execution then falls through to write all four
 				// count bytes.
-				if (count <= 255u)
+				if (count <= MaxShortCount)
 				{
 					bucket.Storage[this.offset] = (byte)count;
 					return;
@@ -266,10 +266,10 @@ partial class Worksheet
 				int newOffset = bucket.Allocate(byteSize + 4);
 				// Copies only the character data (byteSize minus the 2-byte short header) into the
 				// space after the new 6-byte header.
-				global::ArrayUtil.Copy(bucket.Storage, this.DataOffset, bucket.Storage, newOffset + 6, byteSize - 2);
+				global::ArrayUtil.Copy(bucket.Storage, this.DataOffset, bucket.Storage, newOffset + LongDataOffset, byteSize - ShortDataOffset);
 				bucket.UpdateStorage(this.offset, byteSize);
 				this.offset = newOffset;
-				this.flags |= 536870912u;
+				this.flags |= FlagIsLongHeader;
 				this.SetLength(bucket, length);
 			}
 			bucket.Storage[this.offset] = (byte)count;
@@ -656,16 +656,16 @@ partial class Worksheet
 			this.flags = (uint)initialFlags;
 			if (isByteText)
 			{
-				this.flags |= 2147483648u;
+				this.flags |= FlagIsByteText;
 			}
 			int byteLength = isByteText ? length : (length * 2);
-			int headerSize = 2;
+			int headerSize = ShortDataOffset;
 			// Chooses the header from the character count, not the byte count, because the header
 			// length field counts characters.
 			if (!this.FitsShortHeader(length))
 			{
-				headerSize = 6;
-				this.flags |= 536870912u;
+				headerSize = LongDataOffset;
+				this.flags |= FlagIsLongHeader;
 			}
 			// The count is written before the length because the count is stored first in the
 			// header; a starting count of 0 always fits the chosen header, so no relocation
@@ -676,7 +676,7 @@ partial class Worksheet
 			if (entries != null)
 			{
 				bucket.Owner.AddPendingArguments(index, entries);
-				this.flags |= 1073741824u;
+				this.flags |= FlagHasFormulas;
 			}
 		}
 

@@ -236,7 +236,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 		// bit is set. Reading a section that is absent would shift every later field.
 		uint num = ((BiffStreamBase)reader).ReadUInt32();
 		reader.Skip(2);
-		if (((int)num & 67108864) != 0)
+		if ((num & FontFlag) != 0)
 		{
 			reader.Skip(64);
 			((BiffStreamBase)reader).ReadInt32();
@@ -284,46 +284,46 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 				font.SetColorSet(true);
 			}
 		}
-		if (((int)num & 268435456) != 0)
+		if ((num & BorderFlag) != 0)
 		{
 			int num1 = ((BiffStreamBase)reader).ReadUInt16();
 			int val = ((BiffStreamBase)reader).ReadInt32();
 			reader.Skip(2);
 			忦 border = this.식();
 			// A cleared "unchanged" bit means this edge carries a value.
-			if (((int)num & 1024) == 0)
+			if ((num & LeftBorderUnchangedFlag) == 0)
 			{
 				border[0] = CreateBorder(val, 0, num1, 0);
 				border.삾(true);
 			}
-			if (((int)num & 2048) == 0)
+			if ((num & RightBorderUnchangedFlag) == 0)
 			{
 				border[1] = CreateBorder(val, 7, num1, 4);
 				border.뽔(true);
 			}
-			if (((int)num & 4096) == 0)
+			if ((num & TopBorderUnchangedFlag) == 0)
 			{
 				border[2] = CreateBorder(val, 16, num1, 8);
 				border.셳(true);
 			}
-			if (((int)num & 8192) == 0)
+			if ((num & BottomBorderUnchangedFlag) == 0)
 			{
 				border[3] = CreateBorder(val, 23, num1, 12);
 				border.쀉(true);
 			}
 		}
 		// Without the pattern flag no fill section follows, so reading stops here.
-		if (((int)num & 536870912) == 0)
+		if ((num & PatternFlag) == 0)
 			return;
 		int id = ((BiffStreamBase)reader).ReadUInt16();
 		int flags = ((BiffStreamBase)reader).ReadInt16();
 		Fill fill = this.쎒();
-		if (((int)num & 65536) == 0)
+		if ((num & PatternStyleUnchangedFlag) == 0)
 		{
 			fill.SetPattern((SpreadsheetGear.Pattern)(id >> 10 & 63));
 			fill.SetPatternSet(true);
 		}
-		if (((int)num & 262144) == 0)
+		if ((num & BackColorUnchangedFlag) == 0)
 		{
 			// Background color sits in bits 7-13 of the second fill word; anything above 63 maps
 			// to 65. For example, 0x1F80 gives (0x1F80 & 0x3F80) >> 7 = 63.
@@ -333,7 +333,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 			fill.SetColor(毫.삾(elem));
 			fill.SetColorSet(true);
 		}
-		if (((int)num & 131072) != 0)
+		if ((num & ForeColorUnchangedFlag) != 0)
 			return;
 		// Foreground color is the low 7 bits of the same word; anything above 63 maps to 64, so
 		// background and foreground use different fallback indexes.
@@ -364,13 +364,13 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 		坪 book = writer.Workbook;
 		// Writing starts from the default mask. Section bits are OR'd in, and each "unchanged" bit
 		// is cleared for every part that is set, so a cleared bit marks a written value.
-		uint flags = 2151677951;
+		uint flags = DefaultFlags;
 		FontRecord font = this.쀉();
 		bool flag1 = font != null && font.GetExplicitFlags() != 0;
 		group = new CellFormat.CellFormatAttribute.AttributeGroup(null, 0);
 		if (flag1)
 		{
-			flags |= 67108864U;
+			flags |= FontFlag;
 			font.CollectAttributes(group);
 		}
 		Fill fill = this.셳();
@@ -378,7 +378,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 		bool flag3 = false;
 		if (flag2)
 		{
-			flags |= 536870912U;
+			flags |= PatternFlag;
 			bool flag5;
 			bool flag6;
 			bool flag7;
@@ -413,7 +413,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 		bool flag4 = border != null && border.쎒() != 0;
 		if (flag4)
 		{
-			flags |= 268435456U;
+			flags |= BorderFlag;
 			if (border.숨())
 				flags &= 4294966271U;
 			if (border.쀉())
@@ -426,7 +426,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 		}
 		// If no section changed the default mask, the record is written with zero flags instead of
 		// the default value.
-		if (flags == 2151677951U)
+		if (flags == DefaultFlags)
 			flags = 0;
 		((BiffStreamBase)writer).WriteUInt32(flags);
 		((BiffStreamBase)writer).WriteZeros(2);
