@@ -87,7 +87,7 @@ internal class CustomDocumentProperty
     if (A_0.Kind != System.DateTimeKind.Utc)
       A_0 = A_0.ToUniversalTime();
 
-    if ((A_0.Ticks < 599581440000000000L) || (A_0.Ticks > 3154748255990000000L))
+    if ((A_0.Ticks < MinDateTicks) || (A_0.Ticks > MaxDateTicks))
     {
       if (A_1)
         throw new System.ArgumentException($"Document property dates must be between {MinDate.ToString()} and {MaxDate.ToString()} inclusive.");

@@ -522,8 +522,8 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 	internal static bool TryParse(string text, out DoubleDouble result)
 	{
 		TextCursor cursor = new TextCursor(霌.屝, text);
-		// Digit count 33 matches DigitLimit, the decimal precision kept for text input.
-		return cursor.TryParseExact<DoubleDouble, ulong>(out result, 33);
+		// DigitLimit is the decimal precision kept for text input.
+		return cursor.TryParseExact<DoubleDouble, ulong>(out result, DigitLimit);
 	}
 
 	internal string ToDebugString()
@@ -1629,8 +1629,8 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 				{
 					// 10^308 is the largest finite table entry; bigger powers are applied in
 					// chunks of at most 308, for example 500 becomes 308 and then 192.
-					Multiply(PowersOfTen[Math.Min(308, power)]);
-					power -= 308;
+					Multiply(PowersOfTen[Math.Min(MaxDecimalExponent, power)]);
+					power -= MaxDecimalExponent;
 				}
 				while (power > 0);
 			}
@@ -1638,8 +1638,8 @@ internal struct DoubleDouble : System.IComparable<DoubleDouble>
 			{
 				do
 				{
-					Divide(PowersOfTen[Math.Min(308, -power)]);
-					power += 308;
+					Divide(PowersOfTen[Math.Min(MaxDecimalExponent, -power)]);
+					power += MaxDecimalExponent;
 				}
 				while (power < 0);
 			}

@@ -5,8 +5,7 @@ using System.Runtime.CompilerServices;
 internal partial class ShapeFactory : IDrawingNode
 {
   /// <summary>
-  /// BlockMask, BlockShift and BlockSize describe the same 1024-ID block; the block code writes the
-  /// shift inline as 10.
+  /// BlockMask, BlockShift and BlockSize describe the same 1024-ID block.
   /// </summary>
   private const int BlockMask = 1023;
   private const int BlockShift = 10;
@@ -90,7 +89,7 @@ internal partial class ShapeFactory : IDrawingNode
       // A free slot is reused only if its range ends above minShapeId; slot i covers IDs from
       // (i+1)<<10 up, e.g. slot 2 starts at 3072 and ends below 4096. With no match the block is
       // appended after the last slot.
-      if (this.idBlocks[index] == null && index + 1 << 10 > minShapeId)
+      if (this.idBlocks[index] == null && index + 1 << BlockShift > minShapeId)
       {
         slot = index;
         break;
@@ -116,7 +115,7 @@ internal partial class ShapeFactory : IDrawingNode
     this.idBlocks[index] = new ShapeFactory.IdBlock(drawingId, (byte) 0);
     // Returns the first shape ID of the block: slot 0 starts at 1024, so IDs below 1024 are never
     // handed out.
-    return index + 1 << 10;
+    return index + 1 << BlockShift;
   }
 
   internal int GetNextDrawingId()
@@ -165,7 +164,7 @@ internal partial class ShapeFactory : IDrawingNode
       this.maxShapeId = shapeId + 1;
     // Inverse of CreateBlock's base: ID 3072 to 4095 maps to slot 2. The slot must already hold a
     // block, or this throws.
-    int index = (shapeId >> 10) - 1;
+    int index = (shapeId >> BlockShift) - 1;
     this.idBlocks[index].Register(count);
   }
 

@@ -144,7 +144,7 @@ internal class Validation
 		}
 		if (!flag)
 		{
-			throw new System.ArgumentException(string.Format("Sheet names must be between 1 and {0} characters long, may not start or end with a single quote (') character, and may not contain any of the following characters:\r\n\r\n    [ ] * / : ? or \\", 31));
+			throw new System.ArgumentException(string.Format("Sheet names must be between 1 and {0} characters long, may not start or end with a single quote (') character, and may not contain any of the following characters:\r\n\r\n    [ ] * / : ? or \\", MaxSheetNameLength));
 		}
 	}
 

@@ -227,7 +227,7 @@ internal struct DateTimeUtil
     internal void SetValueSeconds(double value, bool date1904) {
         if (is1904 = date1904)
             value += Date1904Offset;
-        value = Round(value * 86400);
+        value = Round(value * SecondsPerDay);
         serial = (int)(value / SecondsPerDay);
         // Time is kept to whole seconds here; the millisecond part is always zero.
         milliseconds = (int)(value - serial * (double)SecondsPerDay) * 1000;
