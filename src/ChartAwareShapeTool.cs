@@ -1,9 +1,8 @@
 using SpreadsheetGear.Shapes;
 
 /// <summary>
-/// The view of a shape group (ShapeBase.ShapeCollection.AddShape makes one for ShapeType.Group, as
-/// the other builds make their group view there). A group draws nothing itself; it is hit through
-/// its rotated and flipped frame.
+/// The view of a shape group (ShapeBase.ShapeCollection.AddShape makes one for ShapeType.Group). A
+/// group draws nothing itself; it is hit through its rotated and flipped frame.
 /// </summary>
 internal class ChartAwareShapeTool : ShapeBase
 {

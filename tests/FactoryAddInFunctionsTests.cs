@@ -49,8 +49,8 @@ public class FactoryAddInFunctionsTests
 		Assert.Equal("=IFERROR(A1/A2,\"none\")", cells["C1"].Formula);
 	}
 
-	// The working-day functions another build holds (WORKDAY.INTL, NETWORKDAYS.INTL) skip the
-	// weekend a code names and the holidays given.
+	// The working-day functions (WORKDAY.INTL, NETWORKDAYS.INTL) skip the weekend a code names and
+	// the holidays given.
 	[Fact]
 	public void TheWorkingDayFunctionsSkipWeekendsAndHolidays()
 	{
