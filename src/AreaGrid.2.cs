@@ -8,7 +8,7 @@ internal partial class AreaGrid
 	{
 		for (int i = 0; i < range.GetAreaCount(); i++)
 		{
-			GridRect area = range.삾(i);
+			GridRect area = range.GetAreaRect(i);
 			식(area.MinColumn, area.MinRow, area.MaxColumn, area.MaxRow);
 		}
 	}
@@ -18,7 +18,7 @@ internal partial class AreaGrid
 	{
 		for (int i = 0; i < range.GetAreaCount(); i++)
 		{
-			쀉(range.삾(i));
+			쀉(range.GetAreaRect(i));
 		}
 	}
 
@@ -27,7 +27,7 @@ internal partial class AreaGrid
 	{
 		for (int i = 0; i < range.GetAreaCount(); i++)
 		{
-			if (셳(range.삾(i)))
+			if (셳(range.GetAreaRect(i)))
 			{
 				return true;
 			}
@@ -46,7 +46,7 @@ internal partial class AreaGrid
 	{
 		for (int i = 0; i < range.GetAreaCount(); i++)
 		{
-			GridRect area = range.삾(i);
+			GridRect area = range.GetAreaRect(i);
 			if (!뽔(ref area))
 			{
 				return false;

@@ -339,7 +339,7 @@ internal partial class Arrowhead
 			return new 팥(point.삾(), point.쀉() + 2);
 		}
 
-		internal void InflateBounds(RenderContext context, 퉰 pen, ref 헹 shapeBounds)
+		internal void InflateBounds(RenderContext context, RenderPen pen, ref 헹 shapeBounds)
 		{
 			if (pen == null)
 			{
@@ -363,7 +363,7 @@ internal partial class Arrowhead
 			shapeBounds.쀉(inflate, inflate);
 		}
 
-		internal void Draw(RenderContext context, 더 fill, 퉰 pen)
+		internal void Draw(RenderContext context, 더 fill, RenderPen pen)
 		{
 			// Without a pen there is no line width to size heads from, so nothing is drawn.
 			if (pen != null)

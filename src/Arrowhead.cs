@@ -150,7 +150,7 @@ internal partial class Arrowhead {
 		SetAngle(ComputeAngle(GetTip(), GetTail()));
 	}
 
-	internal void Draw(RenderContext context, 더 fill, 퉰 pen)
+	internal void Draw(RenderContext context, 더 fill, RenderPen pen)
 	{
 		// Only callout pointers draw their own line; arrowheads from an ArrowheadPair pass
 		// drawLine false.
@@ -167,7 +167,7 @@ internal partial class Arrowhead {
 					// For pointed heads the line stops short of the tip so its end does not show
 					// through the point; diamond and oval heads are centred on the tip and cover
 					// the line end.
-					lineEnd = Arrowhead.ArrowheadPair.MoveTowards(GetTip(), GetTail(), (int)pen.셽(), this);
+					lineEnd = Arrowhead.ArrowheadPair.MoveTowards(GetTip(), GetTail(), (int)pen.GetWidth(), this);
 					break;
 				case ArrowheadStyle.None:
 				case ArrowheadStyle.Diamond:
@@ -242,9 +242,9 @@ internal partial class Arrowhead {
 		}
 	}
 
-	private void GetSize(RenderContext context, 퉰 pen, out int arrowWidth, out int arrowLength)
+	private void GetSize(RenderContext context, RenderPen pen, out int arrowWidth, out int arrowLength)
 	{
-		ComputeSize(context.GetDevice(), GetWidth(), GetLength(), (double)pen.셽(), out arrowWidth, out arrowLength);
+		ComputeSize(context.GetDevice(), GetWidth(), GetLength(), (double)pen.GetWidth(), out arrowWidth, out arrowLength);
 	}
 
 	/// <summary>
@@ -293,7 +293,7 @@ internal partial class Arrowhead {
 	/// Points are built with the tip at the top and the body below it, then turned about the tip by
 	/// the stored angle.
 	/// </summary>
-	private 팥[] GetPoints(RenderContext context, 퉰 pen, out int arrowWidth, out int arrowLength)
+	private 팥[] GetPoints(RenderContext context, RenderPen pen, out int arrowWidth, out int arrowLength)
 	{
 		GetSize(context, pen, out arrowWidth, out arrowLength);
 		int x = GetTip().삾();
@@ -326,7 +326,7 @@ internal partial class Arrowhead {
 				GetTip(),
 				new 팥(x + halfWidth, y + arrowLength)
 			};
-			int penWidth = (int)pen.셽();
+			int penWidth = (int)pen.GetWidth();
 			// For pens wider than 2, every point moves down by the pen width less one so the
 			// stroked outline does not overshoot the tip.
 			if (penWidth > 2)

@@ -63,12 +63,12 @@ internal abstract partial class AxisLayout
 
     internal bool IsDateAxis()
     {
-        return GetActiveScale().GetScaleKind() == 鐽.삾;
+        return GetActiveScale().GetScaleKind() == AxisScaleKind.TimeCategory;
     }
 
     internal bool IsLogAxis()
     {
-        return GetActiveScale().GetScaleKind() == 鐽.쀉;
+        return GetActiveScale().GetScaleKind() == AxisScaleKind.Value;
     }
 
     internal AxisTickLayout GetTickLayout()
@@ -171,7 +171,7 @@ internal abstract partial class AxisLayout
     {
         SpreadsheetGear.Charts.AxisType type = axis.Type;
         ChartAxis.AxisOptions options = axis.GetOptions();
-        鐽 kind = axis.GetAxisKind();
+        AxisScaleKind kind = axis.GetAxisKind();
         bool categoryIsVertical = A_0.쓼();
         isSuppressed = A_0.얱();
         isReversed = options.GetReversePlotOrder();
@@ -262,7 +262,7 @@ internal abstract partial class AxisLayout
         // matches, scale stays unset and SetOptions below fails.
         switch (kind)
         {
-        case 鐽.쀉:
+        case AxisScaleKind.Value:
             switch (options.GetScaleType())
             {
             case SpreadsheetGear.Charts.ScaleType.Linear:
@@ -273,10 +273,10 @@ internal abstract partial class AxisLayout
                 break;
             }
             break;
-        case 鐽.삾:
+        case AxisScaleKind.TimeCategory:
             scale = new AxisScale.AxisScaleBase.DateScale(this);
             break;
-        case 鐽.뽔:
+        case AxisScaleKind.Category:
             if (type == SpreadsheetGear.Charts.AxisType.Series)
             {
                 scale = new AxisScale.AxisScaleBase.CategoryScale2(this);
@@ -413,7 +413,7 @@ internal abstract partial class AxisLayout
             if (IsVisible())
             {
                 RenderContext renderer = A_0.Renderer;
-                퉰 format = A_0.CreatePen(axis.Format);
+                RenderPen format = A_0.CreatePen(axis.Format);
                 GetTickLayout().DrawAxisLine(renderer, format);
             }
             break;
@@ -421,13 +421,13 @@ internal abstract partial class AxisLayout
             if (HasMinorGridlines())
             {
                 RenderContext renderer = A_0.Renderer;
-                퉰 minorFormat = A_0.CreatePen(axis.MinorGridlines.Format);
+                RenderPen minorFormat = A_0.CreatePen(axis.MinorGridlines.Format);
                 GetTickLayout().DrawMinorGridlines(renderer, minorFormat);
             }
             if (HasMajorGridlines())
             {
                 RenderContext renderer = A_0.Renderer;
-                퉰 majorFormat = A_0.CreatePen(axis.MajorGridlines.Format);
+                RenderPen majorFormat = A_0.CreatePen(axis.MajorGridlines.Format);
                 GetTickLayout().DrawMajorGridlines(renderer, majorFormat);
             }
             break;

@@ -139,7 +139,7 @@ internal abstract partial class AxisLayout
             /// </summary>
             protected override void GetLabelLayout(RenderContext A_0, int A_1, out TextFormatFlags A_2, out float A_3, out float A_4)
             {
-                A_2 = TextFormatFlags.쀉 | TextFormatFlags.셳;
+                A_2 = TextFormatFlags.AutoSize | TextFormatFlags.셳;
                 A_3 = (A_4 = 0f);
                 if (A_1 != 0)
                 {
@@ -229,11 +229,11 @@ internal abstract partial class AxisLayout
                         {
                             if (vertical)
                             {
-                                A_2 |= TextFormatFlags.식 | TextFormatFlags.쑇;
+                                A_2 |= TextFormatFlags.식 | TextFormatFlags.ShrinkToFit;
                             }
                             else
                             {
-                                A_2 |= TextFormatFlags.쎒;
+                                A_2 |= TextFormatFlags.WordWrap;
                             }
                         }
                         ChartUtil.FitRotatedSize((double)labelRotation, ref A_3, ref A_4);
@@ -241,7 +241,7 @@ internal abstract partial class AxisLayout
                 }
                 else if (GetLabelMetrics().IsStacked())
                 {
-                    A_2 = TextFormatFlags.쀉;
+                    A_2 = TextFormatFlags.AutoSize;
                     if (vertical)
                     {
                         A_2 |= TextFormatFlags.숨;
@@ -251,11 +251,11 @@ internal abstract partial class AxisLayout
                 {
                     if (vertical)
                     {
-                        A_2 |= TextFormatFlags.쎒;
+                        A_2 |= TextFormatFlags.WordWrap;
                     }
                     else
                     {
-                        A_2 |= TextFormatFlags.쑇;
+                        A_2 |= TextFormatFlags.ShrinkToFit;
                     }
                 }
                 A_3 = System.Math.Max(A_3, 1f);
@@ -737,7 +737,7 @@ internal abstract partial class AxisLayout
 
             private readonly 咖<double> minorValues;
 
-            private 魏 chartKind;
+            private AxisSetKind chartKind;
 
             private NumberFormat labelFormat;
 
@@ -1168,7 +1168,7 @@ internal abstract partial class AxisLayout
                         double span = System.Math.Abs(max - min);
                         double largest = System.Math.Max(System.Math.Abs(min), System.Math.Abs(max));
                         double extent = System.Math.Max(span, largest);
-                        bool padded = chartKind == 魏.뽔;
+                        bool padded = chartKind == AxisSetKind.Bubble;
                         double newMin = min;
                         double newMax = max;
                         // An all-zero range shows 0 to 1. With only the minimum automatic it
@@ -1419,14 +1419,14 @@ internal abstract partial class AxisLayout
                     double ratio;
                     switch (chartKind)
                     {
-                    case 魏.뽔:
+                    case AxisSetKind.Bubble:
                         ratio = 0.0;
                         break;
-                    case 魏.쀉:
-                    case 魏.삾:
+                    case AxisSetKind.Stacked100:
+                    case AxisSetKind.Radar:
                         ratio = (A_2 ? 0.0 : large);
                         break;
-                    case 魏.셳:
+                    case AxisSetKind.Scatter:
                         ratio = small;
                         break;
                     default:
@@ -1552,7 +1552,7 @@ internal abstract partial class AxisLayout
                         major = System.Math.Max(majorUnit, logBase);
                         major = ToScaleValue(major);
                     }
-                    if (autoMaximum && chartKind == 魏.뽔)
+                    if (autoMaximum && chartKind == AxisSetKind.Bubble)
                     {
                         double span = System.Math.Abs(max - min);
                         span = System.Math.Max(span, 1.0);
@@ -1642,7 +1642,7 @@ internal abstract partial class AxisLayout
 
         private ChartAxis.AxisOptions options;
 
-        private 鐽 scaleKind;
+        private AxisScaleKind scaleKind;
 
         private double crossesAt;
 
@@ -1701,7 +1701,7 @@ internal abstract partial class AxisLayout
             owner = A_0;
         }
 
-        internal 鐽 GetScaleKind()
+        internal AxisScaleKind GetScaleKind()
         {
             return scaleKind;
         }
@@ -1730,7 +1730,7 @@ internal abstract partial class AxisLayout
             return true;
         }
 
-        internal void SetOptions(ChartAxis.AxisOptions A_0, 鐽 A_1)
+        internal void SetOptions(ChartAxis.AxisOptions A_0, AxisScaleKind A_1)
         {
             options = A_0;
             scaleKind = A_1;
@@ -1982,7 +1982,7 @@ internal abstract partial class AxisLayout
 
         protected virtual void GetLabelLayout(RenderContext A_0, int A_1, out TextFormatFlags A_2, out float A_3, out float A_4)
         {
-            A_2 = TextFormatFlags.쀉 | TextFormatFlags.숨;
+            A_2 = TextFormatFlags.AutoSize | TextFormatFlags.숨;
             A_3 = (A_4 = 0f);
         }
 
@@ -2176,7 +2176,7 @@ internal abstract partial class AxisLayout
                 items.식();
             }
 
-            internal void DrawAxisLines(RenderContext A_0, 퉰 A_1)
+            internal void DrawAxisLines(RenderContext A_0, RenderPen A_1)
             {
                 if (A_1 != null)
                 {
@@ -2188,7 +2188,7 @@ internal abstract partial class AxisLayout
                 }
             }
 
-            internal void DrawMajorGridlines(RenderContext A_0, 퉰 A_1)
+            internal void DrawMajorGridlines(RenderContext A_0, RenderPen A_1)
             {
                 if (A_1 != null)
                 {
@@ -2200,7 +2200,7 @@ internal abstract partial class AxisLayout
                 }
             }
 
-            internal void DrawMinorGridlines(RenderContext A_0, 퉰 A_1)
+            internal void DrawMinorGridlines(RenderContext A_0, RenderPen A_1)
             {
                 if (A_1 != null)
                 {
@@ -2310,19 +2310,19 @@ internal abstract partial class AxisLayout
         /// <summary>
         /// Minor ticks are drawn before majors, then the axis line on top.
         /// </summary>
-        internal void DrawAxisLine(RenderContext A_0, 퉰 A_1)
+        internal void DrawAxisLine(RenderContext A_0, RenderPen A_1)
         {
             minorTicks.Draw(A_0, A_1);
             majorTicks.Draw(A_0, A_1);
             A_0.DrawLine(A_1, bounds);
         }
 
-        internal void DrawMajorGridlines(RenderContext A_0, 퉰 A_1)
+        internal void DrawMajorGridlines(RenderContext A_0, RenderPen A_1)
         {
             majorGridlines.Draw(A_0, A_1);
         }
 
-        internal void DrawMinorGridlines(RenderContext A_0, 퉰 A_1)
+        internal void DrawMinorGridlines(RenderContext A_0, RenderPen A_1)
         {
             minorGridlines.Draw(A_0, A_1);
         }
@@ -2480,7 +2480,7 @@ internal abstract partial class AxisLayout
                 int maxWidth = A_0.GetMaxWidth(vertical);
                 int maxHeight = A_0.GetMaxHeight(vertical);
                 SpreadsheetGear.Shapes.ITextFrame textFrame = ((龍)title).쀉();
-                Init(context, style, textFrame, orientation, (float)maxWidth, (float)maxHeight, TextFormatFlags.쎒);
+                Init(context, style, textFrame, orientation, (float)maxWidth, (float)maxHeight, TextFormatFlags.WordWrap);
                 break;
             }
             }

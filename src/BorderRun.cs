@@ -24,7 +24,7 @@ internal class BorderRun
 			runs = new 咖<BorderRun>();
 		}
 
-		internal void Add(퉰 pen, float scaledWidth)
+		internal void Add(RenderPen pen, float scaledWidth)
 		{
 			// A line joins the previous run only when pen and width both match, so runs stay
 			// contiguous.
@@ -84,7 +84,7 @@ internal class BorderRun
 		}
 	}
 
-	private 퉰 pen;
+	private RenderPen pen;
 
 	private 팥[] points;
 
@@ -120,7 +120,7 @@ internal class BorderRun
 		}
 	}
 
-	internal 퉰 Pen
+	internal RenderPen Pen
 	{
 		get
 		{

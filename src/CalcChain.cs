@@ -604,10 +604,10 @@ internal class CalcChain
 	internal void ResetLinkGuards()
 	{
 		CellColumn.ChainLink[] nodes = GetLinks();
-		ForEach(index => nodes[index].뽔((꼖 engine, ref Worksheet.ArrayGuard guard) => guard.얱()));
+		ForEach(index => nodes[index].뽔((꼖 engine, ref Worksheet.ArrayGuard guard) => guard.ClearEvaluating()));
 	}
 
-	internal void ForEachLink(걂 callback)
+	internal void ForEachLink(CellVisitor callback)
 	{
 		ForEach(index => GetLinks()[index].뽔(callback));
 	}
@@ -1356,7 +1356,7 @@ internal class CalcChain
 				{
 					if ((oldState & 壔.NodeFlags.종) == 0)
 					{
-						formula = engine.InternAlways((壔.Formula2)new 壔.弱(formula));
+						formula = engine.InternAlways((壔.Formula2)new 壔.SingleValueNode(formula));
 					}
 					else
 					{

@@ -1,7 +1,7 @@
 /// <summary>
 /// Called for the array guard of a chain link, with the workbook set.
 /// </summary>
-internal delegate void 걂(꼖 engine, ref Worksheet.ArrayGuard guard);
+internal delegate void CellVisitor(꼖 engine, ref Worksheet.ArrayGuard guard);
 
 /// <summary>
 /// Called for each link of a chain with its index, and the slot and entry of its run (0, 0 for

@@ -275,7 +275,7 @@ internal sealed partial class CalcEngine : 鲴 {
       }
       compiler.Position.뽔((覝)name);
       kernelIndex++;
-      this.formulas[kernelIndex] = new 壔.㬧(壔.儍.쀉.Ớ, sheetRef, name, null);
+      this.formulas[kernelIndex] = new 壔.ExternalNameNode(壔.儍.쀉.Ớ, sheetRef, name, null);
     }
 
     /// <summary>

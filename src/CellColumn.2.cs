@@ -39,7 +39,7 @@ internal partial class CellColumn : 㡎
 						{
 							for (int i = first; i < count; i++)
 							{
-								if (Cells.Items[cursor.Column + i].뽔(ref cx, Context, ref cx.frame.Rule, ref CellSlots.Items[cursor.Column + i], true))
+								if (Cells.Items[cursor.Column + i].MatchesRule(ref cx, Context, ref cx.frame.Rule, ref CellSlots.Items[cursor.Column + i], true))
 								{
 									cx.frame.CountMatch(ref cx, cursor.Row + i - cx.StartRow);
 								}
@@ -49,7 +49,7 @@ internal partial class CellColumn : 㡎
 						{
 							for (int i = first; i < count; i++)
 							{
-								if (Cells.Items[cursor.Column + i].뽔(ref cx, Context, ref cx.frame.Rule, ref CellSlots.Items[cursor.Column + i], !cx.frame.CollectAndCount) && cx.frame.VisitMatch(ref cx, cursor.Row + i - cx.StartRow))
+								if (Cells.Items[cursor.Column + i].MatchesRule(ref cx, Context, ref cx.frame.Rule, ref CellSlots.Items[cursor.Column + i], !cx.frame.CollectAndCount) && cx.frame.VisitMatch(ref cx, cursor.Row + i - cx.StartRow))
 								{
 									Cells.Items[cursor.Column + i].삾(ref cx, ref CellSlots.Items[cursor.Column + i]);
 								}
@@ -212,7 +212,7 @@ internal partial class CellColumn : 㡎
 			case CellKind.Number:
 				return 壔.凇.뽔(ref DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].종(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].GetTypeCode(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
@@ -280,7 +280,7 @@ internal partial class CellColumn : 㡎
 			case CellKind.Number:
 				return global::MathUtil.CompareApprox(DoubleValues.Items[cx.ParseCursor.Column], obj);
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].쀉(ref cx, ref CellSlots.Items[cx.ParseCursor.Column], ref obj);
+				return Cells.Items[cx.ParseCursor.Column].CompareWith(ref cx, ref CellSlots.Items[cx.ParseCursor.Column], ref obj);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
@@ -313,7 +313,7 @@ internal partial class CellColumn : 㡎
 			case CellKind.Number:
 				return -1;
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].쀉(ref cx, ref obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].CompareWithText(ref cx, ref obj, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
@@ -349,7 +349,7 @@ internal partial class CellColumn : 㡎
 			case CellKind.Number:
 				return -obj.CompareValueWithNumber(ref cx, ref DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].뽔(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].CompareWithFormula(ref cx, obj, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
@@ -450,7 +450,7 @@ internal partial class CellColumn : 㡎
 					return 0;
 				}
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].쟐(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].GetSignRank(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
@@ -478,7 +478,7 @@ internal partial class CellColumn : 㡎
 			case CellKind.Number:
 				return DoubleValues.Items[cx.ParseCursor.Column] != 0.0;
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].쓼(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].ToBoolean(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
@@ -507,7 +507,7 @@ internal partial class CellColumn : 㡎
 			case CellKind.Number:
 				return DoubleValues.Items[cx.ParseCursor.Column];
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].쑇(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].ToNumber(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
@@ -751,7 +751,7 @@ internal partial class CellColumn : 㡎
 			case CellKind.Number:
 				return owner.MatchNumber(ref cx, DoubleValues.Items[cx.ParseCursor.Column]);
 			case CellKind.Formula:
-				return Cells.Items[cx.ParseCursor.Column].뽔(ref cx, ref owner, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return Cells.Items[cx.ParseCursor.Column].MatchesRule(ref cx, ref owner, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
@@ -783,7 +783,7 @@ internal partial class CellColumn : 㡎
 			case CellKind.Formula:
 				// A formula counts only when no result is already pending, and then by the outcome
 				// of Evaluate.
-				return !cx.HasResult && Cells.Items[cx.ParseCursor.Column].쓼(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
+				return !cx.HasResult && Cells.Items[cx.ParseCursor.Column].ToBoolean(ref cx, ref CellSlots.Items[cx.ParseCursor.Column]);
 			case CellKind.Text:
 				{
 					int index = IntValues.Items[cx.ParseCursor.Column];
@@ -829,7 +829,7 @@ internal partial class CellColumn : 㡎
 				piece.삾(ref cx, ref padding, DoubleValues.Items[cx.ParseCursor.Column]);
 				break;
 			case CellKind.Formula:
-				Cells.Items[cx.ParseCursor.Column].뽔(ref cx, ref CellSlots.Items[cx.ParseCursor.Column], ref piece, ref padding);
+				Cells.Items[cx.ParseCursor.Column].CopyValueTo(ref cx, ref CellSlots.Items[cx.ParseCursor.Column], ref piece, ref padding);
 				break;
 			case CellKind.Text:
 				{
@@ -842,7 +842,7 @@ internal partial class CellColumn : 㡎
 				EmitCoded(cx.Engine, ref piece, ref padding, IntValues.Items[cx.ParseCursor.Column]);
 				break;
 			default:
-				piece.쀉(cx.Engine, ref padding);
+				piece.SetNoneKind(cx.Engine, ref padding);
 				break;
 		}
 	}
@@ -852,7 +852,7 @@ internal partial class CellColumn : 㡎
 	{
 		if (IsBooleanCode(code))
 		{
-			piece.뽔(engine, ref padding, ToBoolean(code));
+			piece.SetLogical(engine, ref padding, ToBoolean(code));
 			return;
 		}
 		piece.SetError(engine, ref padding, ToValueError(code));
@@ -1114,7 +1114,7 @@ internal partial class CellColumn : 㡎
 		return default(T);
 	}
 
-	internal void VisitCell(int row, 걂 visitor)
+	internal void VisitCell(int row, CellVisitor visitor)
 	{
 		Segment segment = Segments.Storage[FindSegmentIndex(row)];
 		if (segment.Kind == CellKind.Formula)
@@ -1127,7 +1127,7 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal void VisitFormulas(int row, int limit, 걂 visitor)
+	internal void VisitFormulas(int row, int limit, CellVisitor visitor)
 	{
 		int segment = FindSegmentIndex(row);
 		int next;
@@ -1143,7 +1143,7 @@ internal partial class CellColumn : 㡎
 		while (next < Segments.Storage.Length);
 	}
 
-	internal void VisitItems(int row, int limit, 걂 visitor)
+	internal void VisitItems(int row, int limit, CellVisitor visitor)
 	{
 		int segment = FindSegmentIndex(row);
 		int next;

@@ -904,7 +904,7 @@ internal partial class CellColumn : 㡎
 								sourceIndex = sourceRow;
 							}
 							sourceOffset = source.GetDataIndex(sourceIndex);
-							source.Cells.Items[sourceOffset].뽔(source, ref source.CellSlots.Items[sourceOffset], this, row + i, notify);
+							source.Cells.Items[sourceOffset].CopyValueToColumn(source, ref source.CellSlots.Items[sourceOffset], this, row + i, notify);
 							i++;
 							sourceIndex++;
 						}
@@ -1094,10 +1094,10 @@ internal partial class CellColumn : 㡎
 		switch (code)
 		{
 		case 0:
-			cell.뽔(owner, ref slot, false);
+			cell.SetLogical(owner, ref slot, false);
 			return;
 		case 255:
-			cell.뽔(owner, ref slot, true);
+			cell.SetLogical(owner, ref slot, true);
 			return;
 		default:
 			cell.SetError(owner, ref slot, (ValueError)code);

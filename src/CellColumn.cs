@@ -21,7 +21,7 @@ internal partial class CellColumn : 㡎
                     while (done < count)
                     {
                         if (!ctx.얱())
-                            Cells.Items[ctx.ParseCursor.Column].식(ref ctx);
+                            Cells.Items[ctx.ParseCursor.Column].RefreshValue(ref ctx);
                         int link = Cells.Items[ctx.ParseCursor.Column].CellIndex;
                         // Formula cells sharing one link are handled as a block: the step runs
                         // from the cursor row to the link's Cursor row, clipped to what is left of
@@ -126,7 +126,7 @@ internal partial class CellColumn : 㡎
                         while (done < count)
                         {
                             if (!ctx.얱())
-                                Cells.Items[ctx.ParseCursor.Column].식(ref ctx);
+                                Cells.Items[ctx.ParseCursor.Column].RefreshValue(ref ctx);
                             int link = Cells.Items[ctx.ParseCursor.Column].CellIndex;
                             // This is the same link-block stepping as in FindMatch: at least 1
                             // row, and at most what remains of the run.
@@ -143,7 +143,7 @@ internal partial class CellColumn : 㡎
                             {
                                 for (int i = 0; i < step; i++)
                                 {
-                                    if (Cells.Items[ctx.ParseCursor.Column + i].쀉(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column + i], ref value) == 0)
+                                    if (Cells.Items[ctx.ParseCursor.Column + i].CompareWith(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column + i], ref value) == 0)
                                         return ctx.ParseCursor.Row + i;
                                 }
                             }
@@ -358,7 +358,7 @@ internal partial class CellColumn : 㡎
                     break;
                 case CellKind.Formula:
                     for (int i = 0; i < count; i++)
-                        Cells.Items[cursor.Column + i].뽔(pending);
+                        Cells.Items[cursor.Column + i].SetPrecisionAsDisplayed(pending);
                     break;
             }
             cursor.Row += count;
@@ -441,7 +441,7 @@ internal partial class CellColumn : 㡎
         } while (segment < Segments.Storage.Length);
     }
 
-    internal void Visit(int firstRow, int lastRow, 抺 visitor)
+    internal void Visit(int firstRow, int lastRow, INumberSink visitor)
     {
         int segment = FindSegmentIndex(firstRow);
         do
@@ -687,7 +687,7 @@ internal partial class CellColumn : 㡎
                             {
                                 for (int end = range.Blocks.NextBlock(cursor.Row - ctx.StartRow, ref k, count); k < end; k++)
                                 {
-                                    if (!Cells.Items[cursor.Column + k].뽔(ref ctx, ref range.RuleState, ref CellSlots.Items[cursor.Column + k], true))
+                                    if (!Cells.Items[cursor.Column + k].MatchesRule(ref ctx, ref range.RuleState, ref CellSlots.Items[cursor.Column + k], true))
                                         range.Blocks.Mark(cursor.Row + k - ctx.StartRow);
                                 }
                             }
@@ -856,16 +856,16 @@ internal partial class CellColumn : 㡎
             case CellKind.Formula:
                 ref Worksheet.ArrayGuard guard = ref Cells.Items[ctx.ParseCursor.Column];
                 if (!ctx.얱())
-                    guard.식(ref ctx);
+                    guard.RefreshValue(ref ctx);
                 if (slot.CollectAndCount && slot.Target != null)
                 {
-                    if (guard.뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[ctx.ParseCursor.Column], true))
+                    if (guard.MatchesRule(ref ctx, ref slot.Rule, ref CellSlots.Items[ctx.ParseCursor.Column], true))
                     {
                         slot.CountMatch(ref ctx, 0);
                         return;
                     }
                 }
-                else if (guard.뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[ctx.ParseCursor.Column], !slot.CollectAndCount) && slot.VisitMatch(ref ctx, 0))
+                else if (guard.MatchesRule(ref ctx, ref slot.Rule, ref CellSlots.Items[ctx.ParseCursor.Column], !slot.CollectAndCount) && slot.VisitMatch(ref ctx, 0))
                 {
                     guard.삾(ref ctx, ref CellSlots.Items[ctx.ParseCursor.Column]);
                     return;
@@ -984,7 +984,7 @@ internal partial class CellColumn : 㡎
                         {
                             for (int i = settled; i < count; i++)
                             {
-                                if (Cells.Items[cursor.Column + i].뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[cursor.Column + i], true))
+                                if (Cells.Items[cursor.Column + i].MatchesRule(ref ctx, ref slot.Rule, ref CellSlots.Items[cursor.Column + i], true))
                                     slot.CountMatch(ref ctx, cursor.Row + i - ctx.StartRow);
                             }
                         }
@@ -992,7 +992,7 @@ internal partial class CellColumn : 㡎
                         {
                             for (int i = settled; i < count; i++)
                             {
-                                if (Cells.Items[cursor.Column + i].뽔(ref ctx, ref slot.Rule, ref CellSlots.Items[cursor.Column + i], !slot.CollectAndCount) && slot.VisitMatch(ref ctx, cursor.Row + i - ctx.StartRow))
+                                if (Cells.Items[cursor.Column + i].MatchesRule(ref ctx, ref slot.Rule, ref CellSlots.Items[cursor.Column + i], !slot.CollectAndCount) && slot.VisitMatch(ref ctx, cursor.Row + i - ctx.StartRow))
                                     Cells.Items[cursor.Column + i].삾(ref ctx, ref CellSlots.Items[cursor.Column + i]);
                             }
                         }

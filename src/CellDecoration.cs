@@ -309,11 +309,11 @@ internal partial class 䥋 : UIElement.Appearance
                 barBorder.Offset(-offsetX, -offsetY);
             }
         }
-        private 퉰 CreateAxisPen(RenderContext context)
+        private RenderPen CreateAxisPen(RenderContext context)
         {
             return context.CreateStyledPen(barStyle.얱, 1d, 꼛.삾, (꿐)0, LineDashStyle.SysDash);
         }
-        private 퉰 CreateBorderPen(RenderContext context)
+        private RenderPen CreateBorderPen(RenderContext context)
         {
             return context.CreatePen(barStyle.쓼);
         }
@@ -1103,7 +1103,7 @@ internal partial class 䥋 : UIElement.Appearance
                 }
                 return null;
             }
-            protected 퉰 CreateStroke(RenderContext context)
+            protected RenderPen CreateStroke(RenderContext context)
             {
                 if (TertiaryColor().HasValue)
                 {

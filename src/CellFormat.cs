@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollection>, 糣<CellFormat>
+internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollection>, IBaseEquatable<CellFormat>
 {
 	private CellFlags flags;
 	private byte horizontalAlignment;
@@ -38,7 +38,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		return borders.쓼() || fill.HasPattern();
 	}
 
-	bool 糣<CellFormat>.壔(CellFormat other)
+	bool IBaseEquatable<CellFormat>.BaseEquals(CellFormat other)
 	{
 		if (!IsCellStyleXf())
 			return (object)font == (object)other.font &&

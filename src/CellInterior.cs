@@ -123,7 +123,7 @@ partial class Worksheet
                 /// The copy gets its own format registered in the target column's workbook, so the
                 /// two filters do not share cellFormat.
                 /// </summary>
-                internal override CriteriaBase 흞(AutoFilterColumn column)
+                internal override CriteriaBase CopyFor(AutoFilterColumn column)
                 {
                     var copy = new CellInterior(column);
                     copy.colorOperator = colorOperator;
@@ -166,11 +166,11 @@ partial class Worksheet
                 {
                     var state = new ColorReadState();
                     state.reader = reader;
-                    state.쀉 = this;
+                    state.Filter = this;
                     // Starts as CellColor. Reading the attributes can change it to FontColor
                     // before the fill checks below.
                     colorOperator = SpreadsheetGear.AutoFilterOperator.CellColor;
-                    state.reader.ForEachAttribute(new SimpleCallback(state.뽔));
+                    state.reader.ForEachAttribute(new SimpleCallback(state.OnAttribute));
                     // The reader's 쭙 is called when no format was read. cellFormat is used right
                     // after this.
                     if (cellFormat == null)
@@ -194,7 +194,7 @@ partial class Worksheet
                 internal override SpreadsheetGear.AutoFilterOperator bmc() { return colorOperator; }
 
                 /// <summary>Colour filters live in the AutoFilter12 record only (bmi writes its body).</summary>
-                internal override bool 횩() { return true; }
+                internal override bool NeedsAutoFilter12Record() { return true; }
 
                 [System.Runtime.CompilerServices.SpecialName]
                 private bool IsFontColorFilter()
@@ -260,7 +260,7 @@ partial class Worksheet
                         var color = fontColor.숨(workbook, true);
                         bool strike = false;
                         bool outline = false;
-                        worksheet.borderResolver.뽔(row, column, ref fontFlags, ref underline, ref color, ref strike, ref outline);
+                        worksheet.borderResolver.ResolveFont(row, column, ref fontFlags, ref underline, ref color, ref strike, ref outline);
                         if (this.colorOperator == SpreadsheetGear.AutoFilterOperator.FontColor)
                             return GetFill().GetPatternColor().삾(workbook, true) == color.ToArgb();
                         // Automatic font colour matches only when the font has no explicit colour
@@ -280,7 +280,7 @@ partial class Worksheet
                         var gradient = fill.Gradient();
                         var conditional = false;
 
-                        worksheet.borderResolver.뽔(row, column, ref pattern, ref cellColor, ref patternColor, ref gradient, ref conditional);
+                        worksheet.borderResolver.ResolveFill(row, column, ref pattern, ref cellColor, ref patternColor, ref gradient, ref conditional);
                         var filterFill = this.GetFill();
                         // The patterns must agree first. For NoFill, a match therefore means the
                         // cell also has no pattern.

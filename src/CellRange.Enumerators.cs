@@ -81,7 +81,7 @@ internal partial class Worksheet
                 if (areaIndex + 1 < range.GetAreaCount())
                 {
                     areaIndex++;
-                    area = range.삾(areaIndex);
+                    area = range.GetAreaRect(areaIndex);
                     row = area.MinRow;
                     column = area.MinColumn;
                     return hasCurrent = true;
@@ -122,13 +122,13 @@ internal partial class Worksheet
             private int segmentStart;
             private int segmentEnd;
             private CellRange range;
-            internal bool 쓼;
+            internal bool WrapAround;
             private bool fromEnd;
             private bool started;
 
-            internal int 셳() => areaIndex;
+            internal int GetAreaIndex() => areaIndex;
 
-            internal void 삾()
+            internal void StartFromEnd()
             {
                 fromEnd = true;
                 areaIndex = range.GetAreaCount();
@@ -148,7 +148,7 @@ internal partial class Worksheet
                 areaIndex = -1;
                 area = default(GridRect);
                 segmentStart = segmentEnd = 0;
-                쓼 = afterOutside = fromEnd = started = wrapped = false;
+                WrapAround = afterOutside = fromEnd = started = wrapped = false;
             }
 
             private void Restart()
@@ -163,7 +163,7 @@ internal partial class Worksheet
                 return range.worksheet.NextVisibleRowBlock(from, limit, ref start, ref end);
             }
 
-            internal bool 쀉(out GridRect result)
+            internal bool NextArea(out GridRect result)
             {
                 do
                 {
@@ -172,7 +172,7 @@ internal partial class Worksheet
                         if (areaIndex + 1 < range.GetAreaCount())
                         {
                             areaIndex++;
-                            area = range.삾(areaIndex);
+                            area = range.GetAreaRect(areaIndex);
                             if (!splitAreas)
                             {
                                 result = area;
@@ -216,7 +216,7 @@ internal partial class Worksheet
             /// and only considers areas that contain it. atStart becomes false once the match is
             /// not at the area's first row.
             /// </summary>
-            internal bool 쀉(ref GridRect found, SpreadsheetGear.IRange after, ref int row, ref int column, ref bool atStart, SpreadsheetGear.SearchOrder order)
+            internal bool NextForward(ref GridRect found, SpreadsheetGear.IRange after, ref int row, ref int column, ref bool atStart, SpreadsheetGear.SearchOrder order)
             {
                 atStart = true;
                 if (after != null)
@@ -231,7 +231,7 @@ internal partial class Worksheet
                         if (areaIndex + 1 < range.GetAreaCount())
                         {
                             areaIndex++;
-                            area = range.삾(areaIndex);
+                            area = range.GetAreaRect(areaIndex);
                             if (after == null)
                             {
                                 row = area.MinRow;
@@ -258,13 +258,13 @@ internal partial class Worksheet
                             // For wrap-around, the enumerator restarts once with wrapping turned
                             // off, so the recursive call cannot loop forever. The flag is then set
                             // back for later calls.
-                            if (쓼)
+                            if (WrapAround)
                             {
                                 Restart();
-                                쓼 = false;
+                                WrapAround = false;
                                 wrapped = true;
-                                bool result = 쀉(ref found, after, ref row, ref column, ref atStart, order);
-                                쓼 = true;
+                                bool result = NextForward(ref found, after, ref row, ref column, ref atStart, order);
+                                WrapAround = true;
                                 return result;
                             }
                             return false;
@@ -304,7 +304,7 @@ internal partial class Worksheet
             /// Mirror of 쀉(ref found, ...) that walks areas and segments from the end towards the start. The
             /// result reports the last row and last column of the segment.
             /// </summary>
-            internal bool 뽔(ref GridRect found, SpreadsheetGear.IRange after, ref int row, ref int column, ref bool atStart, SpreadsheetGear.SearchOrder order)
+            internal bool NextBackward(ref GridRect found, SpreadsheetGear.IRange after, ref int row, ref int column, ref bool atStart, SpreadsheetGear.SearchOrder order)
             {
                 atStart = false;
                 if (after != null)
@@ -320,7 +320,7 @@ internal partial class Worksheet
                         if (areaIndex != 0)
                         {
                             areaIndex--;
-                            area = range.삾(areaIndex);
+                            area = range.GetAreaRect(areaIndex);
                             if (after == null)
                             {
                                 row = area.MaxRow;
@@ -344,13 +344,13 @@ internal partial class Worksheet
                         {
                             if (!started)
                                 CheckAfterContained();
-                            if (쓼)
+                            if (WrapAround)
                             {
                                 Restart();
-                                쓼 = false;
+                                WrapAround = false;
                                 wrapped = true;
-                                bool result = 뽔(ref found, after, ref row, ref column, ref atStart, order);
-                                쓼 = true;
+                                bool result = NextBackward(ref found, after, ref row, ref column, ref atStart, order);
+                                WrapAround = true;
                                 return result;
                             }
                             return false;
@@ -402,7 +402,7 @@ internal partial class Worksheet
                         if (areaIndex != 0)
                         {
                             areaIndex--;
-                            area = range.삾(areaIndex);
+                            area = range.GetAreaRect(areaIndex);
                             if (!splitAreas)
                             {
                                 result = area;
@@ -412,12 +412,12 @@ internal partial class Worksheet
                         }
                         else
                         {
-                            if (쓼)
+                            if (WrapAround)
                             {
                                 Restart();
-                                쓼 = false;
+                                WrapAround = false;
                                 bool moved = MovePrevious(out result);
-                                쓼 = true;
+                                WrapAround = true;
                                 return moved;
                             }
                             result = default(GridRect);

@@ -308,7 +308,7 @@ internal partial class CellColumn {
 					store.StringTable().AddDependencies(Index, ref workbook.workbookSet.addressBuffer);
 					return engine.CreateText(ref store.Dependencies().addressBuffer, workbook);
 				case CellKind.Formula:
-					return Cell.숨(workbook.workbookSet, ref Number);
+					return Cell.ToValueNode(workbook.workbookSet, ref Number);
 				case CellKind.LogicalOrError:
 					// Error cells also hold booleans; IsBooleanCode tells the two apart.
 					if (!CellColumn.IsBooleanCode(this.GetIndex()))
@@ -326,7 +326,7 @@ internal partial class CellColumn {
 				case CellKind.Text:
 					return Worksheet.CellAlignmentKind.Text;
 				case CellKind.Formula:
-					return Cell.식();
+					return Cell.GetValueKind();
 				default:
 					if (!CellColumn.IsBooleanCode(this.GetIndex()))
 						return Worksheet.CellAlignmentKind.Error;
@@ -347,7 +347,7 @@ internal partial class CellColumn {
 				case CellKind.Number:
 					return Number;
 				case CellKind.Formula:
-					if (Cell.식() != Worksheet.CellAlignmentKind.Number)
+					if (Cell.GetValueKind() != Worksheet.CellAlignmentKind.Number)
 						return 0d;
 					return Number;
 				default:
@@ -459,7 +459,7 @@ internal partial class CellColumn {
 			int epoch = store.Epoch;
 			// On a protected sheet, hidden cells yield the shared empty scratch text instead of
 			// their value.
-			if (!sheet.㞙() || !sheet.GetFormat(row, epoch).Hidden()) {
+			if (!sheet.GetProtectContents() || !sheet.GetFormat(row, epoch).Hidden()) {
 				int offset = row - FirstIndex;
 				if (offset < Length) {
 					switch (Kind) {
@@ -481,7 +481,7 @@ internal partial class CellColumn {
 							text = workbookSet.addressBuffer;
 							return;
 						case CellKind.Formula:
-							store.Cells.Items[DataOffset + offset].뽔(sheet.ckb, row, flag, out text);
+							store.Cells.Items[DataOffset + offset].WriteFormulaToBuffer(sheet.ckb, row, flag, out text);
 							return;
 						default:
 							sheet.ckb.addressBuffer.숨(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.cjn()));
@@ -506,7 +506,7 @@ internal partial class CellColumn {
 						store.StringTable().AppendTo(store.IntValues.Items[DataOffset + offset], ref buffer);
 						return;
 					case CellKind.Formula:
-						store.Cells.Items[DataOffset + offset].뽔(workbookSet, ref context, row, ref buffer, style, flag);
+						store.Cells.Items[DataOffset + offset].WriteFormulaText(workbookSet, ref context, row, ref buffer, style, flag);
 						return;
 					default:
 						buffer.Append(CellColumn.FormatEncodedValue(store.IntValues.Items[DataOffset + offset], sheet.cjn()));
@@ -680,7 +680,7 @@ internal partial class CellColumn {
 				Worksheet.ArrayGuard[] cells = store.Cells.Items;
 				double[] slots = store.CellSlots.Items;
 				for (int i = 0; i < length; i++) {
-					cells[DataOffset + i].쀉(store.Dependencies(), FirstIndex + i, ref slots[DataOffset + i]);
+					cells[DataOffset + i].RemoveCell(store.Dependencies(), FirstIndex + i, ref slots[DataOffset + i]);
 				}
 			}
 		}
@@ -693,7 +693,7 @@ internal partial class CellColumn {
 					Worksheet.ArrayGuard[] cells = store.Cells.Items;
 					double[] slots = store.CellSlots.Items;
 					for (; first <= last; first++) {
-						cells[DataOffset + first].쀉(store.Dependencies(), FirstIndex + first, ref slots[DataOffset + first]);
+						cells[DataOffset + first].RemoveCell(store.Dependencies(), FirstIndex + first, ref slots[DataOffset + first]);
 					}
 					return;
 				case CellKind.Text:
@@ -753,7 +753,7 @@ internal partial class CellColumn {
 							Worksheet.ArrayGuard[] cells = store.Cells.Items;
 							double[] slots = store.CellSlots.Items;
 							for (int i = 0; i < count; i++) {
-								cells[DataOffset + first + i].쀉(store.Dependencies(), FirstIndex + first + i, ref slots[DataOffset + first + i]);
+								cells[DataOffset + first + i].RemoveCell(store.Dependencies(), FirstIndex + first + i, ref slots[DataOffset + first + i]);
 							}
 						}
 						this.RemoveItems<Worksheet.ArrayGuard, Block>(store, ref store.Cells, first, count, ref segmentIndex);
@@ -843,7 +843,7 @@ internal partial class CellColumn {
 			return true;
 		}
 
-		internal bool Accumulate(CellColumn store, int from, int to, 抺 accumulator) {
+		internal bool Accumulate(CellColumn store, int from, int to, INumberSink accumulator) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;
@@ -859,7 +859,7 @@ internal partial class CellColumn {
 				last += DataOffset;
 				switch (Kind) {
 					case CellKind.Number:
-						accumulator.臖(store.DoubleValues.Items, first, length);
+						accumulator.AddNumbers(store.DoubleValues.Items, first, length);
 						break;
 					case CellKind.Formula:
 						Worksheet.ArrayGuard[] cells = store.Cells.Items;
@@ -868,11 +868,11 @@ internal partial class CellColumn {
 						int plain = CellColumn.CountReadyRows(cells, store.ChainLinks(), from, first, length);
 						double[] slots = store.CellSlots.Items;
 						if (plain != 0) {
-							accumulator.臖(slots, first, plain);
+							accumulator.AddNumbers(slots, first, plain);
 							first += plain;
 						}
 						while (first <= last) {
-							cells[first].뽔(accumulator, ref slots[first]);
+							cells[first].AddNumberTo(accumulator, ref slots[first]);
 							first++;
 						}
 						break;
@@ -968,7 +968,7 @@ internal partial class CellColumn {
 						Worksheet.ArrayGuard[] cells = store.Cells.Items;
 						double[] slots = store.CellSlots.Items;
 						for (; first <= last; first++) {
-							cells[first].뽔(store.Dependencies(), FirstIndex + first - DataOffset, action, ref slots[first]);
+							cells[first].VisitNumber(store.Dependencies(), FirstIndex + first - DataOffset, action, ref slots[first]);
 						}
 						break;
 				}
@@ -976,7 +976,7 @@ internal partial class CellColumn {
 			return true;
 		}
 
-		internal bool VisitChains(CellColumn store, int from, int to, 걂 visitor) {
+		internal bool VisitChains(CellColumn store, int from, int to, CellVisitor visitor) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;
@@ -1007,7 +1007,7 @@ internal partial class CellColumn {
 			return true;
 		}
 
-		internal bool VisitCells(CellColumn store, int from, int to, 걂 visitor) {
+		internal bool VisitCells(CellColumn store, int from, int to, CellVisitor visitor) {
 			int last = to - FirstIndex;
 			if (last < 0)
 				return false;

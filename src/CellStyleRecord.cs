@@ -5,7 +5,7 @@
 /// style formats) and, for a built-in style, the built-in id and outline level of its style
 /// record.
 /// </summary>
-internal class CellStyleRecord : SharedItem<CellStyleRecord, CellStyleRecord.CellStyleCollection>, 糣<CellStyleRecord>, SpreadsheetGear.IStyle
+internal class CellStyleRecord : SharedItem<CellStyleRecord, CellStyleRecord.CellStyleCollection>, IBaseEquatable<CellStyleRecord>, SpreadsheetGear.IStyle
 {
 	private bool builtIn;
 	private byte builtInId;
@@ -29,7 +29,7 @@ internal class CellStyleRecord : SharedItem<CellStyleRecord, CellStyleRecord.Cel
 		return GetBaseHashCode();
 	}
 
-	bool 糣<CellStyleRecord>.壔(CellStyleRecord other)
+	bool IBaseEquatable<CellStyleRecord>.BaseEquals(CellStyleRecord other)
 	{
 		if (builtIn)
 			return other.builtIn && builtInId == other.builtInId && outlineLevel == other.outlineLevel;

@@ -8,7 +8,7 @@ class 䋮 : 䑘, TextCollector
     /// </summary>
     internal class CellBlockList : 咖<䑘>, 快, 㡎, 䔍
     {
-        FreeListArray<CharacterInfo, 㦸> glyphs;
+        FreeListArray<CharacterInfo, GlyphStoreLimits> glyphs;
         ScanContext cache;
         internal CellBlockList()
         {

@@ -160,9 +160,9 @@ internal abstract class ChartAxis : IAxis
             if (this.HasMajorGridlines != value)
             {
                 if (value)
-                    this.GetLines(瀮.쀉, true);
+                    this.GetLines(AxisLineKind.MajorGridlines, true);
                 else
-                    this.RemoveLines(瀮.쀉);
+                    this.RemoveLines(AxisLineKind.MajorGridlines);
                 this.OnChanged(跛.Axis, 着.뽔);
             }
         }
@@ -182,9 +182,9 @@ internal abstract class ChartAxis : IAxis
             if (this.HasMinorGridlines != value)
             {
                 if (value)
-                    this.GetLines(瀮.삾, true);
+                    this.GetLines(AxisLineKind.MinorGridlines, true);
                 else
-                    this.RemoveLines(瀮.삾);
+                    this.RemoveLines(AxisLineKind.MinorGridlines);
                 this.OnChanged(跛.Axis, 着.뽔);
             }
         }
@@ -546,11 +546,11 @@ internal abstract class ChartAxis : IAxis
     /// <summary>
     /// A date kind is downgraded to plain category when the axis group no longer holds time data.
     /// </summary>
-    internal 鐽 GetAxisKind()
+    internal AxisScaleKind GetAxisKind()
     {
-        鐽 kind = this.GetOptions().GetKind();
-        if (kind == 鐽.삾 && !this.GetAxisGroup(false).HasCategoryScale())
-            kind = 鐽.뽔;
+        AxisScaleKind kind = this.GetOptions().GetKind();
+        if (kind == AxisScaleKind.TimeCategory && !this.GetAxisGroup(false).HasCategoryScale())
+            kind = AxisScaleKind.Category;
         return kind;
     }
 
@@ -600,8 +600,8 @@ internal abstract class ChartAxis : IAxis
     internal virtual void Detach(Worksheet context)
     {
         tickLabels.Detach(context);
-        this.RemoveLines(瀮.쀉);
-        this.RemoveLines(瀮.삾);
+        this.RemoveLines(AxisLineKind.MajorGridlines);
+        this.RemoveLines(AxisLineKind.MinorGridlines);
         this.RemoveTitle();
         owner = null;
         format = null;
@@ -645,13 +645,13 @@ internal abstract class ChartAxis : IAxis
         }
     }
 
-    internal LinesFormat GetLines(瀮 which, bool initialize)
+    internal LinesFormat GetLines(AxisLineKind which, bool initialize)
     {
         switch (which)
         {
-            case 瀮.뽔:
+            case AxisLineKind.AxisLine:
                 return format;
-            case 瀮.쀉:
+            case AxisLineKind.MajorGridlines:
                 if (majorGridlines == null)
                 {
                     majorGridlines = new LinesFormat(this.GetChart());
@@ -659,7 +659,7 @@ internal abstract class ChartAxis : IAxis
                         majorGridlines.Reset();
                 }
                 return majorGridlines;
-            case 瀮.삾:
+            case AxisLineKind.MinorGridlines:
                 if (minorGridlines == null)
                 {
                     minorGridlines = new LinesFormat(this.GetChart());
@@ -672,18 +672,18 @@ internal abstract class ChartAxis : IAxis
         }
     }
 
-    internal void RemoveLines(瀮 which)
+    internal void RemoveLines(AxisLineKind which)
     {
         switch (which)
         {
-            case 瀮.쀉:
+            case AxisLineKind.MajorGridlines:
                 if (majorGridlines != null)
                 {
                     majorGridlines.Dispose();
                     majorGridlines = null;
                 }
                 break;
-            case 瀮.삾:
+            case AxisLineKind.MinorGridlines:
                 if (minorGridlines != null)
                 {
                     minorGridlines.Dispose();
@@ -713,13 +713,13 @@ internal abstract class ChartAxis : IAxis
     {
         format.CopyFrom(source.format);
         if (source.majorGridlines != null)
-            this.GetLines(瀮.쀉, false).CopyFrom(source.majorGridlines);
+            this.GetLines(AxisLineKind.MajorGridlines, false).CopyFrom(source.majorGridlines);
         else
-            this.RemoveLines(瀮.쀉);
+            this.RemoveLines(AxisLineKind.MajorGridlines);
         if (source.minorGridlines != null)
-            this.GetLines(瀮.삾, false).CopyFrom(source.minorGridlines);
+            this.GetLines(AxisLineKind.MinorGridlines, false).CopyFrom(source.minorGridlines);
         else
-            this.RemoveLines(瀮.삾);
+            this.RemoveLines(AxisLineKind.MinorGridlines);
         tickLabels.CopyFrom(source.tickLabels, context);
         if (source.axisTitle != null)
             this.EnsureTitle(false, false).뽔((龍)source.axisTitle, context);
@@ -750,7 +750,7 @@ internal abstract class ChartAxis : IAxis
                 case ChartType.Radar:
                 case ChartType.RadarFilled:
                 case ChartType.RadarMarkers:
-                    this.GetLines(瀮.쀉, true);
+                    this.GetLines(AxisLineKind.MajorGridlines, true);
                     break;
                 default:
                     if (this.GetAxisGroupIndex() == 1)
@@ -1105,9 +1105,9 @@ internal abstract class ChartAxis : IAxis
         // ApplyChartType has settled the options.
         switch (this.GetOptions().GetKind())
         {
-            case 鐽.쀉:
+            case AxisScaleKind.Value:
                 return AxisElementKind.ValAx;
-            case 鐽.삾:
+            case AxisScaleKind.TimeCategory:
                 return AxisElementKind.DateAx;
             default:
                 return AxisElementKind.CatAx;
@@ -1183,18 +1183,18 @@ internal abstract class ChartAxis : IAxis
         this.GetOptions().Save(writer);
         tickLabels.Save(writer);
 
-        this.WriteLinesHeader(writer, 瀮.뽔);
+        this.WriteLinesHeader(writer, AxisLineKind.AxisLine);
         format.WriteBiff(writer);
 
         if (majorGridlines != null)
         {
-            this.WriteLinesHeader(writer, 瀮.쀉);
+            this.WriteLinesHeader(writer, AxisLineKind.MajorGridlines);
             majorGridlines.WriteBiff(writer);
         }
 
         if (minorGridlines != null)
         {
-            this.WriteLinesHeader(writer, 瀮.삾);
+            this.WriteLinesHeader(writer, AxisLineKind.MinorGridlines);
             minorGridlines.WriteBiff(writer);
         }
 
@@ -1203,11 +1203,11 @@ internal abstract class ChartAxis : IAxis
             switch (this.Type)
             {
                 case AxisType.Category:
-                    this.WriteLinesHeader(writer, 瀮.셳);
+                    this.WriteLinesHeader(writer, AxisLineKind.WallsAndFloor);
                     this.GetChart().GetBackWall().셳().Write(writer);
                     break;
                 case AxisType.Value:
-                    this.WriteLinesHeader(writer, 瀮.셳);
+                    this.WriteLinesHeader(writer, AxisLineKind.WallsAndFloor);
                     this.GetChart().GetFloor().셳().Write(writer);
                     break;
             }
@@ -1291,7 +1291,7 @@ internal abstract class ChartAxis : IAxis
         }
     }
 
-    private void WriteLinesHeader(BiffRecordStream writer, 瀮 which)
+    private void WriteLinesHeader(BiffRecordStream writer, AxisLineKind which)
     {
         writer.BeginRecord(BiffRecordStream.RecordType.AxisLine);
         ((BiffStreamBase)writer).WriteUInt16((int)which);
@@ -1524,7 +1524,7 @@ internal abstract class ChartAxis : IAxis
 
         internal abstract double GetCategoryOffset();
 
-        internal abstract 鐽 GetKind();
+        internal abstract AxisScaleKind GetKind();
 
         internal abstract void ApplyChartType(ChartType chartType);
 
@@ -1743,9 +1743,9 @@ internal abstract class ChartAxis : IAxis
                 return 0.5;
             }
 
-            internal override 鐽 GetKind()
+            internal override AxisScaleKind GetKind()
             {
-                return 鐽.뽔;
+                return AxisScaleKind.Category;
             }
 
             internal override void Detach()
@@ -2017,10 +2017,10 @@ internal abstract class ChartAxis : IAxis
                     minorUnitIsAuto = false;
                 }
 
-                internal override 鐽 GetKind()
+                internal override AxisScaleKind GetKind()
                 {
                     if (this.IsTimeScale())
-                        return 鐽.삾;
+                        return AxisScaleKind.TimeCategory;
                     return base.GetKind();
                 }
 
@@ -2403,7 +2403,7 @@ internal abstract class ChartAxis : IAxis
             {
                 // Percent-usage axes take the chart's percent format instead of the axis group
                 // default.
-                if (this.GetUsageKind() == 魏.쀉)
+                if (this.GetUsageKind() == AxisSetKind.Stacked100)
                     return this.GetChart().얱();
 
                 return base.GetDefaultNumberFormat();
@@ -2521,9 +2521,9 @@ internal abstract class ChartAxis : IAxis
                 return double.MaxValue;
             }
 
-            internal override 鐽 GetKind()
+            internal override AxisScaleKind GetKind()
             {
-                return 鐽.쀉;
+                return AxisScaleKind.Value;
             }
 
             internal override void Detach()
@@ -2633,7 +2633,7 @@ internal abstract class ChartAxis : IAxis
                 writer.BeginRecord(BiffRecordStream.RecordType.ValueRange);
 
                 bool logarithmic = this.GetScaleType() == ScaleType.Logarithmic;
-                bool percent = this.GetUsageKind() == 魏.쀉;
+                bool percent = this.GetUsageKind() == AxisSetKind.Stacked100;
                 bool rightAngle = base.IsView3DRightAngle();
                 bool autoCrossesAt = true;
                 bool crossesAtMaximum = false;
@@ -2778,7 +2778,7 @@ internal abstract class ChartAxis : IAxis
                 minorUnitIsAuto = false;
             }
 
-            private 魏 GetUsageKind()
+            private AxisSetKind GetUsageKind()
             {
                 return this.GetAxisUsage().뽔();
             }
@@ -3267,10 +3267,10 @@ internal abstract class ChartAxis : IAxis
                         Axis.SetVisible(false);
                     break;
                 case "majorGridlines":
-                    Axis.GetLines(瀮.쀉, true).Read(Element);
+                    Axis.GetLines(AxisLineKind.MajorGridlines, true).Read(Element);
                     break;
                 case "minorGridlines":
-                    Axis.GetLines(瀮.삾, true).Read(Element);
+                    Axis.GetLines(AxisLineKind.MinorGridlines, true).Read(Element);
                     break;
                 case "title":
                     {

@@ -40,14 +40,14 @@ internal enum 簳
 /// Which lines of an axis a line format belongs to; the value is the id the binary axis-line
 /// record carries (ChartAxis.WriteLinesHeader).
 /// </summary>
-internal enum 瀮
+internal enum AxisLineKind
 {
 	/// <summary>The axis line.</summary>
-	뽔 = 0,
+	AxisLine = 0,
 	/// <summary>Major gridlines.</summary>
-	쀉 = 1,
+	MajorGridlines = 1,
 	/// <summary>Minor gridlines.</summary>
-	삾 = 2,
+	MinorGridlines = 2,
 	/// <summary>Walls and floor.</summary>
-	셳 = 3
+	WallsAndFloor = 3
 }

@@ -541,30 +541,30 @@ internal class ChartAxisGroup
             ((XmlPartReader)reader).CheckNotEof();
             沥 chart = GetChart();
             AxisType axisType;
-            鐽 scaleKind;
+            AxisScaleKind scaleKind;
             AxisElementKind elementKind = ChartAxis.ParseElementKind(reader.LocalName());
 
             switch (elementKind)
             {
                 case AxisElementKind.CatAx:
                     axisType = AxisType.Category;
-                    scaleKind = 鐽.뽔;
+                    scaleKind = AxisScaleKind.Category;
                     break;
 
                 case AxisElementKind.DateAx:
                     axisType = AxisType.Category;
-                    scaleKind = 鐽.삾;
+                    scaleKind = AxisScaleKind.TimeCategory;
                     break;
 
                 case AxisElementKind.SerAx:
                     axisType = AxisType.Series;
-                    scaleKind = 鐽.뽔;
+                    scaleKind = AxisScaleKind.Category;
                     break;
 
                 case AxisElementKind.ValAx:
                 default:
                     axisType = AxisType.Value;
-                    scaleKind = 鐽.쀉;
+                    scaleKind = AxisScaleKind.Value;
                     break;
             }
 
@@ -620,15 +620,15 @@ internal class ChartAxisGroup
 
             switch (scaleKind)
             {
-                case 鐽.뽔:
+                case AxisScaleKind.Category:
                     axis.GetOptions().ApplyCategoryType(CategoryType.CategoryScale);
                     break;
 
-                case 鐽.삾:
+                case AxisScaleKind.TimeCategory:
                     axis.GetOptions().ApplyCategoryType(CategoryType.TimeScale);
                     break;
 
-                case 鐽.쀉:
+                case AxisScaleKind.Value:
                     axis.EnsureValueOptions(true);
                     break;
             }

@@ -71,12 +71,12 @@ internal enum 謌
 /// Line weight of a chart format, as the binary line-format record stores it (a signed value):
 /// 뽔 hairline, 쀉 narrow, 삾 medium, 셳 wide.
 /// </summary>
-internal enum 证
+internal enum ChartLineWeight
 {
-	뽔 = -1,
-	쀉 = 0,
-	삾 = 1,
-	셳 = 2
+	Hairline = -1,
+	Narrow = 0,
+	Medium = 1,
+	Wide = 2
 }
 
 /// <summary>
@@ -129,11 +129,11 @@ internal enum 熘 : byte
 /// Taper of a 3-D bar as the binary bar-shape record stores it: 뽔 none, 쀉 to a point, 삾 to the
 /// maximum.
 /// </summary>
-internal enum 牍 : byte
+internal enum BarTaper : byte
 {
-	뽔 = 0,
-	쀉 = 1,
-	삾 = 2
+	None = 0,
+	ToPoint = 1,
+	ToMaximum = 2
 }
 
 /// <summary>
@@ -308,23 +308,23 @@ internal enum 竉
 /// <summary>
 /// What kind of chart 沥.쓼() reports: 셳 for a classic chart, 뽔 for a chartEx.
 /// </summary>
-internal enum 糨
+internal enum ChartPartKind
 {
-	뽔 = 0,
-	셳 = 3
+	ChartEx = 0,
+	Classic = 3
 }
 
 /// <summary>
 /// How an axis set is used by its chart groups: 뽔 bubble, 쀉 100% stacked, 삾 radar, 셳 scatter,
 /// 숨 the other category charts.
 /// </summary>
-internal enum 魏
+internal enum AxisSetKind
 {
-	뽔,
-	쀉,
-	삾,
-	셳,
-	숨
+	Bubble,
+	Stacked100,
+	Radar,
+	Scatter,
+	Other
 }
 
 /// <summary>

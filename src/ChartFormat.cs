@@ -15,7 +15,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 		void GetFillColorDefaults(out SpreadsheetGear.Color A_0, out 酩 A_1);
 
-		void GetLineColorDefaults(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2);
+		void GetLineColorDefaults(out SpreadsheetGear.Color A_0, out 謌 A_1, out ChartLineWeight A_2);
 
 		void GetFillDefaults(out ThemeColor A_0, out 酩 A_1);
 
@@ -380,7 +380,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	private 瑬 fillState;
 
-	private 甡 lineState;
+	private PendingLineDefault lineState;
 
 	private bool fillAutomatic;
 
@@ -526,7 +526,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	[System.Runtime.CompilerServices.SpecialName]
 	internal bool IsLinePendingDefault()
 	{
-		return lineState == 甡.삾;
+		return lineState == PendingLineDefault.ColorDefaults;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -717,17 +717,17 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	{
 		A_0.Skip(4);
 		謌 lineStyle = (謌)((BiffStreamBase)A_0).ReadUInt16();
-		证 weight = (证)((BiffStreamBase)A_0).ReadInt16();
+		ChartLineWeight weight = (ChartLineWeight)((BiffStreamBase)A_0).ReadInt16();
 		ushort num = ((BiffStreamBase)A_0).ReadUInt16();
 		lineAutomatic = (num & 1) != 0;
 		axisOn = (num & 4) != 0;
 		if (lineAutomatic)
 		{
-			lineState = 甡.삾;
+			lineState = PendingLineDefault.ColorDefaults;
 			A_0.Skip(2);
 			return;
 		}
-		lineState = 甡.뽔;
+		lineState = PendingLineDefault.None;
 		SpreadsheetGear.Color color2 = ((BiffStreamBase)A_0).ReadColor();
 		base.SetLegacyLine(color2, lineStyle, weight);
 	}
@@ -796,7 +796,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		SpreadsheetGear.Color A_ = SystemColors.WindowText;
 		int A_2 = 77;
 		謌 A_3 = 謌.뽔;
-		证 A_4 = 证.뽔;
+		ChartLineWeight A_4 = ChartLineWeight.Hairline;
 		base.GetLegacyLine(ref A_, ref A_2, ref A_3, ref A_4);
 		int A_5 = A_.ToArgb();
 		A_0.BeginRecord(BiffRecordStream.RecordType.LineFormat);
@@ -987,11 +987,11 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	{
 		if (lineAutomatic = A_0)
 		{
-			lineState = 甡.쀉;
+			lineState = PendingLineDefault.ThemeDefaults;
 		}
 		else
 		{
-			lineState = 甡.뽔;
+			lineState = PendingLineDefault.None;
 		}
 		lineWidthPending = false;
 	}
@@ -999,7 +999,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void SetLineAutomaticDefault()
 	{
 		lineAutomatic = true;
-		lineState = 甡.삾;
+		lineState = PendingLineDefault.ColorDefaults;
 		lineWidthPending = false;
 	}
 
@@ -1032,7 +1032,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		}
 		if ((A_0 & 痖.삾) != 0 && lineAutomatic && lineState == 0)
 		{
-			lineState = 甡.쀉;
+			lineState = PendingLineDefault.ThemeDefaults;
 		}
 	}
 
@@ -1214,12 +1214,12 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		source.Prepare(痖.삾);
 		if (lineState != 0)
 		{
-			甡 a = lineState;
-			if (a != 甡.쀉)
+			PendingLineDefault a = lineState;
+			if (a != PendingLineDefault.ThemeDefaults)
 			{
-				if (a == 甡.삾)
+				if (a == PendingLineDefault.ColorDefaults)
 				{
-					source.GetLineColorDefaults(out SpreadsheetGear.Color A_, out 謌 A_2, out 证 A_3);
+					source.GetLineColorDefaults(out SpreadsheetGear.Color A_, out 謌 A_2, out ChartLineWeight A_3);
 					base.SetLegacyLine(A_, A_2, A_3);
 					lineAutomatic = false;
 				}
@@ -1242,7 +1242,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 					A_7.GetFill().ConvertToNoFill();
 				}
 			}
-			lineState = 甡.뽔;
+			lineState = PendingLineDefault.None;
 		}
 		else if (lineWidthPending)
 		{

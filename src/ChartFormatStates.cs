@@ -13,11 +13,11 @@ internal enum 瑬
 /// A chart element's line default still to be applied (ChartFormat.EnsureLine), as 瑬 for the
 /// fill.
 /// </summary>
-internal enum 甡
+internal enum PendingLineDefault
 {
-	뽔,
-	쀉,
-	삾
+	None,
+	ThemeDefaults,
+	ColorDefaults
 }
 
 /// <summary>

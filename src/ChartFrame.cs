@@ -176,7 +176,7 @@ internal abstract class ChartFrame : ISelectable
 			axes.Draw(args, LegendStyleOptions.쀉);
 			if (rendering)
 			{
-				퉰 stroke = args.CreatePen(format);
+				RenderPen stroke = args.CreatePen(format);
 				context.DrawOutline(stroke, bounds);
 			}
 			groupRenderers.PaintLayer(args, ㅁ.삾);

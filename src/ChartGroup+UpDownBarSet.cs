@@ -180,11 +180,11 @@ internal partial class ChartGroup
 			fill = 酩.쀉;
 		}
 
-		void ChartFormat.IFormatSource.GetLineColorDefaults(out Color color, out 謌 dash, out 证 weight)
+		void ChartFormat.IFormatSource.GetLineColorDefaults(out Color color, out 謌 dash, out ChartLineWeight weight)
 		{
 			color = SystemColors.WindowText;
 			dash = 謌.뽔;
-			weight = 证.뽔;
+			weight = ChartLineWeight.Hairline;
 		}
 
 		void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor color, out 酩 fill)

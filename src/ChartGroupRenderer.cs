@@ -362,12 +362,12 @@ internal abstract class ChartGroupRenderer
 				}
 				if (paintDropLines)
 				{
-					퉰 stroke = args.CreatePen(this.GetChartGroup().DropLines.Format);
+					RenderPen stroke = args.CreatePen(this.GetChartGroup().DropLines.Format);
 					dropLines.Draw(context, stroke);
 				}
 				if (paintHighLow)
 				{
-					퉰 stroke = args.CreatePen(this.GetChartGroup().HiLoLines.Format);
+					RenderPen stroke = args.CreatePen(this.GetChartGroup().HiLoLines.Format);
 					highLowLines.Draw(context, stroke);
 				}
 				if (paintBars)
@@ -843,7 +843,7 @@ internal abstract class ChartGroupRenderer
 			{
 				헹 rectangle = rectangles.셳(i);
 				더 brush = args.CreateBrush(fill, rectangle, isDown);
-				퉰 stroke = args.CreatePen(line);
+				RenderPen stroke = args.CreatePen(line);
 				context.FillShape(brush, stroke, rectangle);
 			}
 		}

@@ -94,11 +94,11 @@ internal enum ㅁ
 /// The kind of scale an axis has (ChartAxis.AxisOptions.GetKind): 뽔 category, 쀉 value,
 /// 삾 time-scale category.
 /// </summary>
-internal enum 鐽
+internal enum AxisScaleKind
 {
-	뽔,
-	쀉,
-	삾
+	Category,
+	Value,
+	TimeCategory
 }
 
 /// <summary>

@@ -442,17 +442,17 @@ internal class ChartRenderState
 		return _renderer.CreatePolygonFill(fill, points, fitToBounds, invert);
 	}
 
-	internal 퉰 CreatePen(IChartFormat format)
+	internal RenderPen CreatePen(IChartFormat format)
 	{
 		return this.CreatePen(format.Line);
 	}
 
-	internal 퉰 CreatePen(ILineFormat line)
+	internal RenderPen CreatePen(ILineFormat line)
 	{
 		return _renderer.CreateLinePen(line);
 	}
 
-	internal 퉰 CreatePen(ILineFormat line, float width, 꼛 lineCap, 꿐 lineJoin)
+	internal RenderPen CreatePen(ILineFormat line, float width, 꼛 lineCap, 꿐 lineJoin)
 	{
 		return _renderer.CreateLinePen(line, width, lineCap, lineJoin);
 	}

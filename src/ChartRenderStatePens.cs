@@ -8,7 +8,7 @@ using SpreadsheetGear.Shapes;
 /// </summary>
 internal static class ChartRenderStatePens
 {
-	internal static 퉰 CreatePen(this ChartRenderState state, ILineFormat line, float width)
+	internal static RenderPen CreatePen(this ChartRenderState state, ILineFormat line, float width)
 	{
 		return state.CreatePen(line, width, 꼛.삾, (꿐)0);
 	}

@@ -630,7 +630,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         if (rendering)
         {
             pass.ResetClip();
-            퉰 line = pass.CreatePen(format);
+            RenderPen line = pass.CreatePen(format);
             context.DrawOutline(line, Bounds);
             ResetSurface(context, true);
             // Shapes are drawn last, on top of the chart, outside the SetSurface and ResetSurface group.
@@ -744,7 +744,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
             int maxWidth = pass.MaxTitleWidth;
             int maxHeight = pass.MaxTitleHeight;
             ITextFrame textFrame = text.쀉();
-            Init(context, matrix, textFrame, xm, maxWidth, maxHeight, TextFormatFlags.쎒);
+            Init(context, matrix, textFrame, xm, maxWidth, maxHeight, TextFormatFlags.WordWrap);
         }
 
         protected override IChartFormat GetChartFormat() => ChartTitle.Format;

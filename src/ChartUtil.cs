@@ -784,7 +784,7 @@ internal class ChartUtil
   /// <summary>
   /// Reference equality first, so two nulls count as equal.
   /// </summary>
-  internal static bool AreEqual(퉰 first, 퉰 second) => (object) first == (object) second || first != null && second != null && first.EqualsReference(second);
+  internal static bool AreEqual(RenderPen first, RenderPen second) => (object) first == (object) second || first != null && second != null && first.EqualsReference(second);
 
   internal static float ToFloat(double value) => (float) value;
 

@@ -344,7 +344,7 @@ internal partial class CellColumn : 㡎
 					break;
 				case CellColumn.CellKind.Formula:
 					// Formula cells pass their cached slot by ref so evaluation can refresh it.
-					store.Cells.Items[this.DataOffset + offset].뽔(store.Dependencies(), index, writer, evaluate, ref store.CellSlots.Items[this.DataOffset + offset]);
+					store.Cells.Items[this.DataOffset + offset].WriteValue(store.Dependencies(), index, writer, evaluate, ref store.CellSlots.Items[this.DataOffset + offset]);
 					break;
 				case CellColumn.CellKind.Text:
 					store.StringTable().SetComputedValue(store.IntValues.Items[this.DataOffset + offset], writer);
@@ -369,7 +369,7 @@ internal partial class CellColumn : 㡎
 			bool flag = offset < this.Length && this.Kind == CellColumn.CellKind.Formula;
 			if (flag)
 			{
-				store.Cells.Items[this.DataOffset + offset].뽔(store.Dependencies(), writer, index, ref store.CellSlots.Items[this.DataOffset + offset]);
+				store.Cells.Items[this.DataOffset + offset].StoreResult(store.Dependencies(), writer, index, ref store.CellSlots.Items[this.DataOffset + offset]);
 			}
 		}
 
@@ -402,7 +402,7 @@ internal partial class CellColumn : 㡎
 					result = true;
 					break;
 				case CellColumn.CellKind.Formula:
-					result = store.Cells.Items[this.DataOffset + offset].뽔(store.Dependencies(), index, ref store.CellSlots.Items[this.DataOffset + offset], ref value, evaluate);
+					result = store.Cells.Items[this.DataOffset + offset].TryGetNumber(store.Dependencies(), index, ref store.CellSlots.Items[this.DataOffset + offset], ref value, evaluate);
 					break;
 				default:
 					result = false;
@@ -445,7 +445,7 @@ internal partial class CellColumn : 㡎
 			bool result;
 			if (CellColumn.CellKind.LogicalOrError != this.Kind)
 			{
-				result = store.Cells.Items[this.DataOffset + offset].삾(ref store.CellSlots.Items[this.DataOffset + offset]);
+				result = store.Cells.Items[this.DataOffset + offset].ToLogical(ref store.CellSlots.Items[this.DataOffset + offset]);
 			}
 			else
 			{
@@ -475,9 +475,9 @@ internal partial class CellColumn : 㡎
 					{
 						// When evaluate is set, the formula is recalculated before its text is
 						// read.
-						store.Cells.Items[this.DataOffset + offset].뽔(store.Dependencies(), index);
+						store.Cells.Items[this.DataOffset + offset].RecalculateIfNeeded(store.Dependencies(), index);
 					}
-					result = store.Cells.Items[this.DataOffset + offset].식(store.Dependencies(), ref store.CellSlots.Items[this.DataOffset + offset]);
+					result = store.Cells.Items[this.DataOffset + offset].GetTextOrEmpty(store.Dependencies(), ref store.CellSlots.Items[this.DataOffset + offset]);
 					return result;
 				}
 				case CellColumn.CellKind.Text:
@@ -505,7 +505,7 @@ internal partial class CellColumn : 㡎
 					result = store.DoubleValues.Items[offset];
 					return result;
 				case CellColumn.CellKind.Formula:
-					result = store.Cells.Items[offset].삾(store.Dependencies(), index, ref store.CellSlots.Items[offset]);
+					result = store.Cells.Items[offset].GetBoxedValue(store.Dependencies(), index, ref store.CellSlots.Items[offset]);
 					return result;
 				case CellColumn.CellKind.Text:
 					result = store.StringTable().GetString(store.IntValues.Items[offset]);

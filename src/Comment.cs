@@ -4,7 +4,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Shapes;
 
 /// <summary>Represents a comment associated with a cell in the worksheet.</summary>
-internal class Comment : TextBody, IComment, 糣<Comment>
+internal class Comment : TextBody, IComment, IBaseEquatable<Comment>
 {
     /// <summary>Bit values for the <see cref="flags"/> member.</summary>
     internal enum CommentFlags : ushort
@@ -125,12 +125,12 @@ internal class Comment : TextBody, IComment, 糣<Comment>
         return that.Row == this.Row && that.Column == this.Column;
     }
 
-    bool 糣<Comment>.壔(Comment other)
+    bool IBaseEquatable<Comment>.BaseEquals(Comment other)
     {
         return IsSameCell(other);
     }
 
-    int 糣<Comment>.GetBaseHashCode()
+    int IBaseEquatable<Comment>.GetBaseHashCode()
     {
         return GetHashCode();
     }

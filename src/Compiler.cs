@@ -481,7 +481,7 @@ internal sealed partial class CalcEngine : 鲴
             this.formulas[0] = (壔.Formula2) new 壔.嚵(formula.妉(0), formula.妉(1));
             break;
           case 壔.儍.쀉.숨:
-            this.formulas[0] = (壔.Formula2) new 壔.䭪(formula.妉(0), formula.妉(1));
+            this.formulas[0] = (壔.Formula2) new 壔.FinalSubtractionNode(formula.妉(0), formula.妉(1));
             break;
           default:
             壔.Formula2.뽔(ref this, ref this.formulas[0]);
@@ -724,7 +724,7 @@ internal sealed partial class CalcEngine : 鲴
       if (range == null)
         this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.㩲(this.currentOp, definedName, this.filter);
       else
-        this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.㬧(this.currentOp, range, addedName, definedName);
+        this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.ExternalNameNode(this.currentOp, range, addedName, definedName);
       return true;
     }
 
@@ -910,7 +910,7 @@ internal sealed partial class CalcEngine : 鲴
           if (this.error != SpreadsheetGear.ValueError.Ref)
             this.formulas[this.kernelIndex] = (壔.Formula2) this.compiler.GetErrorValue(this.error);
           else
-            this.formulas[this.kernelIndex] = (壔.Formula2) new 壔.䢖((壔.儍.쀉) 42);
+            this.formulas[this.kernelIndex] = (壔.Formula2) new 壔.DeletedCellNode((壔.儍.쀉) 42);
           this.AddLeadingSpace();
           return this.ParseOperator();
         case 壔.儍.쀉.픿:

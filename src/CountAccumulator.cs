@@ -1,7 +1,7 @@
 /// <summary>
 /// Counts values and ignores them otherwise.
 /// </summary>
-internal class CountAccumulator : 抺
+internal class CountAccumulator : INumberSink
 {
 	private long count;
 
@@ -15,12 +15,12 @@ internal class CountAccumulator : 抺
 		this.count = 0L;
 	}
 
-	public void 脡(double value)
+	public void AddNumber(double value)
 	{
 		this.count += 1L;
 	}
 
-	public void 臖(double[] values, int offset, int length)
+	public void AddNumbers(double[] values, int offset, int length)
 	{
 		this.count += (long)length;
 	}

@@ -21,7 +21,7 @@ partial class Worksheet
                 }
 
                 /// <summary>A copy of these criteria for the given column.</summary>
-                internal abstract CriteriaBase 흞(AutoFilterColumn column);
+                internal abstract CriteriaBase CopyFor(AutoFilterColumn column);
 
                 /// <summary>Called after the criteria are copied or read, to complete them.</summary>
                 internal virtual void cmz() { }
@@ -42,7 +42,7 @@ partial class Worksheet
                 internal virtual object ᰆ() { return null; }
 
                 /// <summary>True when the binary format needs an AutoFilter12 record after the AutoFilter record.</summary>
-                internal abstract bool 횩();
+                internal abstract bool NeedsAutoFilter12Record();
 
                 /// <summary>True when the binary format can hold the criteria.</summary>
                 internal virtual bool bdc() { return true; }
@@ -115,24 +115,24 @@ partial class Worksheet
                 /// Reads the comparison that starts a criteria text ("&lt;", "&lt;=", "&lt;&gt;",
                 /// "&gt;", "&gt;=" or "="); a text without one compares for equality.
                 /// </summary>
-                internal static CriteriaSide 뽔(ref TextCursor cursor)
+                internal static CriteriaSide ReadComparison(ref TextCursor cursor)
                 {
                     if (cursor.Skip('<'))
                     {
                         if (cursor.Skip('='))
-                            return CriteriaSide.삾;
+                            return CriteriaSide.LessThanOrEqual;
                         if (cursor.Skip('>'))
-                            return CriteriaSide.숨;
-                        return CriteriaSide.뽔;
+                            return CriteriaSide.NotEqual;
+                        return CriteriaSide.LessThan;
                     }
                     if (cursor.Skip('>'))
                     {
                         if (cursor.Skip('='))
-                            return CriteriaSide.식;
-                        return CriteriaSide.셳;
+                            return CriteriaSide.GreaterThanOrEqual;
+                        return CriteriaSide.GreaterThan;
                     }
                     cursor.Skip('=');
-                    return CriteriaSide.쀉;
+                    return CriteriaSide.Equal;
                 }
 
                 /// <summary>
@@ -142,7 +142,7 @@ partial class Worksheet
                 /// logical or error. The worksheet, null when reading a file, gives the date system.
                 /// An empty list entry gives null.
                 /// </summary>
-                internal static 壔.匬 뽔(꼖 workbookSet, ref TextCursor cursor, bool equal, bool listEntry, Worksheet worksheet)
+                internal static 壔.匬 ReadValue(꼖 workbookSet, ref TextCursor cursor, bool equal, bool listEntry, Worksheet worksheet)
                 {
                     壔.凇 value = new 壔.凇();
                     value.MarkText();

@@ -3,7 +3,7 @@ using System.Diagnostics;
 
 internal class CustomDocumentProperty
   : 綘<CustomDocumentProperty>
-  , 糣<CustomDocumentProperty>
+  , IBaseEquatable<CustomDocumentProperty>
   , SpreadsheetGear.IDocumentProperty
 {
   private object propertyValue;
@@ -305,12 +305,12 @@ internal class CustomDocumentProperty
     return 繍.뽔(this.GetName());
   }
 
-  int 糣<CustomDocumentProperty>.GetBaseHashCode()
+  int IBaseEquatable<CustomDocumentProperty>.GetBaseHashCode()
   {
     return GetBaseHashCode();
   }
 
-  bool 糣<CustomDocumentProperty>.壔(CustomDocumentProperty A_0)
+  bool IBaseEquatable<CustomDocumentProperty>.BaseEquals(CustomDocumentProperty A_0)
   {
     return FormatWin.NamesEqual(this.GetName(), A_0.GetName());
   }

@@ -53,9 +53,9 @@ partial class Worksheet
                 internal CustomFilter(AutoFilterColumn column) : base(column) { }
 
                 [System.Runtime.CompilerServices.SpecialName]
-                internal override bool 횩() { return false; }
+                internal override bool NeedsAutoFilter12Record() { return false; }
 
-                internal override CriteriaBase 흞(AutoFilterColumn column)
+                internal override CriteriaBase CopyFor(AutoFilterColumn column)
                 {
                     CustomFilter copy = new CustomFilter(column);
                     copy.isAnd = isAnd;

@@ -40,13 +40,13 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
         bool smallRotation = HasSmallRotation(), autoRotation = IsAutoRotation();
 
         bool wordWrap = false;
-        bool autoSize = (alignments & TextFormatFlags.쀉) != 0;
+        bool autoSize = (alignments & TextFormatFlags.AutoSize) != 0;
         // An explicit WordWrap flag always wraps. ShrinkToFit wraps only when the text has a break
         // point, which is whitespace or a dash. Text with no break point can grow only if AutoSize
         // is also set.
-        if ((alignments & TextFormatFlags.쎒) != 0)
+        if ((alignments & TextFormatFlags.WordWrap) != 0)
             wordWrap = true;
-        else if ((alignments & TextFormatFlags.쑇) != 0)
+        else if ((alignments & TextFormatFlags.ShrinkToFit) != 0)
         {
             string s = Text();
             for (int i = 0; !wordWrap && i < s.Length; i++)
@@ -148,7 +148,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
         RenderContext surface = pass.Renderer;
         ScanContext matrix = pass.Target;
         더 drawFill = pass.CreateBrush(fill, 윛(), false);
-        퉰 drawLine = pass.CreatePen(defaultLine);
+        RenderPen drawLine = pass.CreatePen(defaultLine);
         Draw(surface, matrix, drawFill, drawLine);
     }
 
@@ -160,7 +160,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
         base.Draw(surface, matrix);
     }
     
-    internal override void Draw(RenderContext surface, ScanContext matrix, 더 fill, 퉰 line)
+    internal override void Draw(RenderContext surface, ScanContext matrix, 더 fill, RenderPen line)
     {
         SetAddToDirty(false);
         base.Draw(surface, matrix, fill, line);

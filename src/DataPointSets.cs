@@ -38,7 +38,7 @@ internal class DataPointSets {
                 ChartFormat format = categoryRenderer.Series.GetStyle().GetFormat();
                 IFillFormat fill = ((IChartFormat)format).Fill;
                 ILineFormat line = ((IChartFormat)format).Line;
-                퉰 lineStyle = painter.CreatePen(line);
+                RenderPen lineStyle = painter.CreatePen(line);
                 for (int i = 0; i < count; i++) {
                     팥[] points = sets.셳(i).Points();
                     더 fillStyle = painter.CreateBrush(fill, points, false, true);

@@ -72,11 +72,11 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         }
     }
 
-    void ChartFormat.IFormatSource.GetLineColorDefaults(out Color color, out 謌 pattern, out 证 compound)
+    void ChartFormat.IFormatSource.GetLineColorDefaults(out Color color, out 謌 pattern, out ChartLineWeight compound)
     {
         color = Colors.Black;
         pattern = 謌.뽔;
-        compound = 证.쀉;
+        compound = ChartLineWeight.Narrow;
 
         switch (this.GetGroupType())
         {
@@ -84,7 +84,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
                 color = this.GetAutomaticColor(false);
                 break;
             case 潹.식:
-                compound = 证.삾;
+                compound = ChartLineWeight.Medium;
                 break;
         }
     }
@@ -490,7 +490,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
     internal class BarShapeState
     {
         private 熘 _shape;
-        private 牍 _direction;
+        private BarTaper _direction;
 
         /// <summary>
         /// Two fields encode the six shapes, and this must stay the inverse of SetShape. An unknown
@@ -503,14 +503,14 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             {
                 case 熘.쀉:
                     switch (_direction) {
-                        case 牍.쀉: return BarShape.ConeToPoint;
-                        case 牍.삾: return BarShape.ConeToMax;
+                        case BarTaper.ToPoint: return BarShape.ConeToPoint;
+                        case BarTaper.ToMaximum: return BarShape.ConeToMax;
                         default: return BarShape.Cylinder;
                     }
                 default:
                     switch (_direction) {
-                        case 牍.쀉: return BarShape.PyramidToPoint;
-                        case 牍.삾: return BarShape.PyramidToMax;
+                        case BarTaper.ToPoint: return BarShape.PyramidToPoint;
+                        case BarTaper.ToMaximum: return BarShape.PyramidToMax;
                         default: return BarShape.Box;
                     }
             }
@@ -524,12 +524,12 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             switch (value)
             {
                 default: break;
-                case BarShape.Box: _shape = 熘.뽔; _direction = 牍.뽔; break;
-                case BarShape.PyramidToPoint: _shape = 熘.뽔; _direction = 牍.쀉; break;
-                case BarShape.PyramidToMax: _shape = 熘.뽔; _direction = 牍.삾; break;
-                case BarShape.Cylinder: _shape = 熘.쀉; _direction = 牍.뽔; break;
-                case BarShape.ConeToPoint: _shape = 熘.쀉; _direction = 牍.쀉; break;
-                case BarShape.ConeToMax: _shape = 熘.쀉; _direction = 牍.삾; break;
+                case BarShape.Box: _shape = 熘.뽔; _direction = BarTaper.None; break;
+                case BarShape.PyramidToPoint: _shape = 熘.뽔; _direction = BarTaper.ToPoint; break;
+                case BarShape.PyramidToMax: _shape = 熘.뽔; _direction = BarTaper.ToMaximum; break;
+                case BarShape.Cylinder: _shape = 熘.쀉; _direction = BarTaper.None; break;
+                case BarShape.ConeToPoint: _shape = 熘.쀉; _direction = BarTaper.ToPoint; break;
+                case BarShape.ConeToMax: _shape = 熘.쀉; _direction = BarTaper.ToMaximum; break;
             }
         }
         internal void CopyFrom(DataSeriesFormat.BarShapeState other)
@@ -541,7 +541,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         {
             return (_shape == other._shape) && (_direction == other._direction);
         }
-        internal void Reset() { _shape = 熘.뽔; _direction = 牍.뽔; }
+        internal void Reset() { _shape = 熘.뽔; _direction = BarTaper.None; }
 
         /// <summary>
         /// An unknown name is reported through element.쭙() and stored as Box. A missing value
@@ -581,7 +581,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         internal void ReadRecord(BiffRecordStream reader)
         {
             _shape = (熘)((BiffStreamBase)reader).ReadByte();
-            _direction = (牍)((BiffStreamBase)reader).ReadByte();
+            _direction = (BarTaper)((BiffStreamBase)reader).ReadByte();
         }
         /// <summary>
         /// When alwaysWriteLongPart is set, the record holds Box values whatever shape is stored.
@@ -589,11 +589,11 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         internal void WriteRecord(BiffRecordStream writer, bool alwaysWriteLongPart)
         {
             熘 shape;
-            牍 direction;
+            BarTaper direction;
             if (alwaysWriteLongPart)
             {
                 shape = 熘.뽔;
-                direction = 牍.뽔;
+                direction = BarTaper.None;
             }
             else
             {
@@ -730,9 +730,9 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             }
         }
 
-        void ChartFormat.IFormatSource.GetLineColorDefaults(out Color foreground, out 謌 pattern, out 证 compound)
+        void ChartFormat.IFormatSource.GetLineColorDefaults(out Color foreground, out 謌 pattern, out ChartLineWeight compound)
         {
-            compound = 证.뽔;
+            compound = ChartLineWeight.Hairline;
             if (this.GetGroupType() == 潹.셳)
             {
                 foreground = _dataSeries.GetAutomaticColor(false);
@@ -1007,7 +1007,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
                 謌 pattern = autoData ? 謌.식 : 謌.뽔;
                 酩 availability = invertIfNegative ? 酩.뽔 : 酩.쀉;
 
-                ((ShapeProperty.ShapePropertyList)_shapeProperties).SetLegacyLine(foreground, pattern, 证.뽔);
+                ((ShapeProperty.ShapePropertyList)_shapeProperties).SetLegacyLine(foreground, pattern, ChartLineWeight.Hairline);
                 _shapeProperties.SetLegacyFill(background, availability);
             }
             _size = (short)((BiffStreamBase)reader).ReadUInt32();
@@ -1026,7 +1026,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             int foreIndex = 77;
             int backIndex = 77;
             謌 pattern = 謌.뽔;
-            证 compound = 证.뽔;
+            ChartLineWeight compound = ChartLineWeight.Hairline;
             _shapeProperties.GetLegacyLine(ref foreground, ref foreIndex, ref pattern, ref compound);
             bool invertIfNegative, autoData;
             _shapeProperties.GetLegacyFill(ref background, ref backIndex, out invertIfNegative);

@@ -27,42 +27,42 @@ partial class Worksheet
                 }
 
                 /// <summary>Reads a filters element: its attributes, then its filter and dateGroupItem children.</summary>
-                internal CriteriaBase 삾(StyleElementReader node)
+                internal CriteriaBase ReadFilters(StyleElementReader node)
                 {
-                    숨 reader = new 숨();
+                    FiltersReader reader = new FiltersReader();
                     reader.Reader = node;
                     reader.Group2 = this;
-                    node.ForEachAttribute(new SimpleCallback(reader.쀉));
-                    node.ReadChildren(new SimpleCallback(reader.뽔));
+                    node.ForEachAttribute(new SimpleCallback(reader.OnAttribute));
+                    node.ReadChildren(new SimpleCallback(reader.OnElement));
                     return this;
                 }
 
                 /// <summary>Reads one filter element; a val that parses is added to the values.</summary>
-                internal void 쀉(StyleElementReader reader)
+                internal void ReadFilter(StyleElementReader reader)
                 {
                     ValueLoader loader = new ValueLoader();
                     loader.Reader = reader;
-                    loader.삾 = this;
-                    reader.ForEachAttribute(new SimpleCallback(loader.뽔));
+                    loader.Filter = this;
+                    reader.ForEachAttribute(new SimpleCallback(loader.OnAttribute));
                     ((XmlPartReader)reader).ReadEmptyContent();
-                    if (loader.쀉 != null)
+                    if (loader.Value != null)
                     {
                         if (values == null)
                             values = new System.Collections.Generic.List<壔.匬>();
-                        values.Add(loader.쀉);
+                        values.Add(loader.Value);
                     }
                 }
 
                 /// <summary>Reads one dateGroupItem element into the date groups.</summary>
-                internal void 뽔(StyleElementReader reader)
+                internal void ReadDateGroupItem(StyleElementReader reader)
                 {
-                    셳 item = new 셳();
+                    DateGroupItemReader item = new DateGroupItemReader();
                     item.Reader = reader;
-                    reader.ForEachAttribute(new SimpleCallback(item.뽔));
+                    reader.ForEachAttribute(new SimpleCallback(item.OnAttribute));
                     ((XmlPartReader)reader).ReadEmptyContent();
                     if (dates == null)
                         dates = new System.Collections.Generic.List<DateGroupItemWriter>();
-                    dates.Add(new DateGroupItemWriter(item.쑇, item.쀉, item.삾, item.Day, item.숨, item.식, item.쎒));
+                    dates.Add(new DateGroupItemWriter(item.Grouping, item.Year, item.Month, item.Day, item.Hour, item.Minute, item.Second));
                 }
 
                 /// <summary>The number of criteria entries: the values and the blank entry.</summary>
@@ -71,7 +71,7 @@ partial class Worksheet
                     return (values != null ? values.Count : 0) + (cnc ? 1 : 0);
                 }
 
-                internal override CriteriaBase 흞(AutoFilterColumn column)
+                internal override CriteriaBase CopyFor(AutoFilterColumn column)
                 {
                     return new DateTimeGroupFilter(column, cnc, values, dates);
                 }
@@ -123,7 +123,7 @@ partial class Worksheet
 
                 /// <summary>The binary AutoFilter record holds two values at most and no date groups.</summary>
                 [System.Runtime.CompilerServices.SpecialName]
-                internal override bool 횩()
+                internal override bool NeedsAutoFilter12Record()
                 {
                     return Count() > 2 || dates != null && dates.Count != 0;
                 }
@@ -135,13 +135,13 @@ partial class Worksheet
                 /// </summary>
                 internal override void bmg(BiffRecordStream writer)
                 {
-                    int count = 횩() ? 0 : Count();
+                    int count = NeedsAutoFilter12Record() ? 0 : Count();
                     int flags = count == 2 ? 1 : 0;
                     int position = writer.CurrentRecordLength();
                     ((BiffStreamBase)writer).WriteZeros(2);
                     for (int i = 0; i < count; i++)
                     {
-                        if (AutoFilterColumn.WriteCriterion(writer, Entry(i), CriteriaOperator.쀉, false))
+                        if (AutoFilterColumn.WriteCriterion(writer, Entry(i), CriteriaOperator.Equal, false))
                             flags |= 4 << i;
                     }
                     ((BiffStreamBase)writer)[position] = (byte)flags;
@@ -166,7 +166,7 @@ partial class Worksheet
                         BeginExtendedContinue(writer);
                         if (i < count)
                         {
-                            AutoFilterColumn.WriteCriterion(writer, Entry(i), CriteriaOperator.쀉, true);
+                            AutoFilterColumn.WriteCriterion(writer, Entry(i), CriteriaOperator.Equal, true);
                             AutoFilterColumn.WriteCriterionString(writer, Entry(i));
                         }
                         else
@@ -290,37 +290,37 @@ partial class Worksheet
 
                     private readonly byte second;
 
-                    internal DateTimeGrouping 쎒()
+                    internal DateTimeGrouping GetGrouping()
                     {
                         return (DateTimeGrouping)this.grouping;
                     }
 
-                    internal int 식()
+                    internal int GetMonth()
                     {
                         return this.month;
                     }
 
-                    internal int 숨()
+                    internal int GetDay()
                     {
                         return this.day;
                     }
 
-                    internal int 셳()
+                    internal int GetYear()
                     {
                         return this.year;
                     }
 
-                    internal int 삾()
+                    internal int GetHour()
                     {
                         return this.hour;
                     }
 
-                    internal int 쀉()
+                    internal int GetMinute()
                     {
                         return this.minute;
                     }
 
-                    internal int 뽔()
+                    internal int GetSecond()
                     {
                         return this.second;
                     }
@@ -346,20 +346,20 @@ partial class Worksheet
                     /// </summary>
                     internal bool Matches(ref 浕 date)
                     {
-                        switch (this.쎒())
+                        switch (this.GetGrouping())
                         {
                             case DateTimeGrouping.Year:
-                                return this.셳() == date.식();
+                                return this.GetYear() == date.식();
                             case DateTimeGrouping.Month:
-                                return this.셳() == date.식() && this.식() == date.쟐();
+                                return this.GetYear() == date.식() && this.GetMonth() == date.쟐();
                             case DateTimeGrouping.Day:
-                                return this.셳() == date.식() && this.식() == date.쟐() && this.숨() == date.쵸();
+                                return this.GetYear() == date.식() && this.GetMonth() == date.쟐() && this.GetDay() == date.쵸();
                             case DateTimeGrouping.Hour:
-                                return this.셳() == date.식() && this.식() == date.쟐() && this.숨() == date.쵸() && this.삾() == date.쭙();
+                                return this.GetYear() == date.식() && this.GetMonth() == date.쟐() && this.GetDay() == date.쵸() && this.GetHour() == date.쭙();
                             case DateTimeGrouping.Minute:
-                                return this.셳() == date.식() && this.식() == date.쟐() && this.숨() == date.쵸() && this.삾() == date.쭙() && this.쀉() == date.줺();
+                                return this.GetYear() == date.식() && this.GetMonth() == date.쟐() && this.GetDay() == date.쵸() && this.GetHour() == date.쭙() && this.GetMinute() == date.줺();
                             default:
-                                return this.셳() == date.식() && this.식() == date.쟐() && this.숨() == date.쵸() && this.삾() == date.쭙() && this.쀉() == date.줺() && this.뽔() == date.왦();
+                                return this.GetYear() == date.식() && this.GetMonth() == date.쟐() && this.GetDay() == date.쵸() && this.GetHour() == date.쭙() && this.GetMinute() == date.줺() && this.GetSecond() == date.왦();
                         }
                     }
 
@@ -369,14 +369,14 @@ partial class Worksheet
                     /// </summary>
                     internal void WriteBiff(BiffRecordStream writer)
                     {
-                        writer.WriteInt16(this.셳());
-                        writer.WriteInt16(this.식());
-                        writer.WriteInt32(this.숨());
-                        writer.WriteInt16(this.삾());
-                        writer.WriteInt16(this.쀉());
-                        writer.WriteInt16(this.뽔());
+                        writer.WriteInt16(this.GetYear());
+                        writer.WriteInt16(this.GetMonth());
+                        writer.WriteInt32(this.GetDay());
+                        writer.WriteInt16(this.GetHour());
+                        writer.WriteInt16(this.GetMinute());
+                        writer.WriteInt16(this.GetSecond());
                         ((BiffStreamBase)writer).WriteZeros(6);
-                        writer.WriteInt32((int)this.쎒());
+                        writer.WriteInt32((int)this.GetGrouping());
                     }
 
                     /// <summary>
@@ -387,24 +387,24 @@ partial class Worksheet
                     internal void WriteXml(XmlPartWriter writer)
                     {
                         writer.WriteStartElement("dateGroupItem");
-                        writer.WriteIntAttribute("year", this.셳());
+                        writer.WriteIntAttribute("year", this.GetYear());
                         // The nesting relies on the enum order Year < Month < Day < Hour < Minute
                         // < Second. None is 255 and passes every test, so it would write all six
                         // fields.
-                        if (this.쎒() >= DateTimeGrouping.Month)
+                        if (this.GetGrouping() >= DateTimeGrouping.Month)
                         {
-                            writer.WriteIntAttribute("month", this.식());
-                            if (this.쎒() >= DateTimeGrouping.Day)
+                            writer.WriteIntAttribute("month", this.GetMonth());
+                            if (this.GetGrouping() >= DateTimeGrouping.Day)
                             {
-                                writer.WriteIntAttribute("day", this.숨());
-                                if (this.쎒() >= DateTimeGrouping.Hour)
+                                writer.WriteIntAttribute("day", this.GetDay());
+                                if (this.GetGrouping() >= DateTimeGrouping.Hour)
                                 {
-                                    writer.WriteIntAttribute("hour", this.삾());
-                                    if (this.쎒() >= DateTimeGrouping.Minute)
+                                    writer.WriteIntAttribute("hour", this.GetHour());
+                                    if (this.GetGrouping() >= DateTimeGrouping.Minute)
                                     {
-                                        writer.WriteIntAttribute("minute", this.쀉());
-                                        if (this.쎒() >= DateTimeGrouping.Second)
-                                            writer.WriteIntAttribute("second", this.뽔());
+                                        writer.WriteIntAttribute("minute", this.GetMinute());
+                                        if (this.GetGrouping() >= DateTimeGrouping.Second)
+                                            writer.WriteIntAttribute("second", this.GetSecond());
                                     }
                                 }
                             }
@@ -412,7 +412,7 @@ partial class Worksheet
                         // The grouping attribute defaults to "year", so Year, and any value not
                         // listed below such as None, is written as "year".
                         string type = "year";
-                        switch (this.쎒())
+                        switch (this.GetGrouping())
                         {
                             case DateTimeGrouping.Month: type = "month"; break;
                             case DateTimeGrouping.Day: type = "day"; break;
@@ -432,15 +432,15 @@ partial class Worksheet
                 private sealed class ValueLoader
                 {
                     public StyleElementReader Reader;
-                    public 壔.匬 쀉;
-                    public DateTimeGroupFilter 삾;
+                    public 壔.匬 Value;
+                    public DateTimeGroupFilter Filter;
 
-                    internal void 뽔()
+                    internal void OnAttribute()
                     {
                         if (Reader.CurrentLocalName() == "val")
                         {
                             Reader.LoadParser(true);
-                            쀉 = CriteriaBase.뽔(삾.cmy.owner.owner.ckb, ref Reader.valueParser, true, true, null);
+                            Value = CriteriaBase.ReadValue(Filter.cmy.owner.owner.ckb, ref Reader.valueParser, true, true, null);
                             return;
                         }
                         ((XmlPartReader)Reader).CheckAttribute();

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// The named constants give the full record types that are matched on; the switch below
@@ -22,7 +22,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	private const BiffRecordStream.RecordType HyperlinkTooltipRecord = (BiffRecordStream.RecordType)2048;
 	private const BiffRecordStream.RecordType FeatureHeaderRecord = (BiffRecordStream.RecordType)2151;
 
-	internal void 숨(BiffRecordStream reader)
+	internal void ReadBinary(BiffRecordStream reader)
 	{
 		GridRect previousArea;
 		previousArea = default(GridRect);
@@ -758,10 +758,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				activeSelection.Split.삾 = ((BiffStreamBase)reader).ReadUInt16();
-				activeSelection.Split.셳 = ((BiffStreamBase)reader).ReadUInt16();
-				activeSelection.Split.뽔((int)((BiffStreamBase)reader).ReadUInt16());
-				activeSelection.Split.쀉((int)((BiffStreamBase)reader).ReadByte());
+				activeSelection.Split.ColumnSplit = ((BiffStreamBase)reader).ReadUInt16();
+				activeSelection.Split.RowSplit = ((BiffStreamBase)reader).ReadUInt16();
+				activeSelection.Split.SetTopRow((int)((BiffStreamBase)reader).ReadUInt16());
+				activeSelection.Split.SetLeftColumn((int)((BiffStreamBase)reader).ReadByte());
 				reader.Skip(1);
 				ActiveCellState.PaneKind activePane = (ActiveCellState.PaneKind)((BiffStreamBase)reader).ReadUInt16();
 				if (!ActiveCellState.IsValidPane(activePane))
@@ -1115,7 +1115,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				comments.삾(reader);
+				comments.ReadHeaderRecord(reader);
 				continue;
 			case 182:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.Txo)
@@ -1210,7 +1210,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					continue;
 				}
-				comments.쀉(reader);
+				comments.ReadEntryRecord(reader);
 				continue;
 			case 214:
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.RString)
@@ -1241,9 +1241,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				// Merged areas are appended after those already stored; the count word of each
 				// record sets how many follow.
-				int mergeIndex = cellStore.쀉();
+				int mergeIndex = cellStore.GetCount();
 				int mergeEnd = mergeIndex + ((BiffStreamBase)reader).ReadUInt16();
-				cellStore.쀉(mergeEnd);
+				cellStore.Reserve(mergeEnd);
 				GridRect mergeArea = default(GridRect);
 				for (; mergeIndex < mergeEnd; mergeIndex++)
 				{
@@ -1269,7 +1269,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						areasOutOfOrder = true;
 					}
-					cellStore.삾(mergeArea);
+					cellStore.Append(mergeArea);
 					previousArea = mergeArea;
 				}
 				continue;
@@ -1327,7 +1327,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		if (areasOutOfOrder)
 		{
-			cellStore.뽔();
+			cellStore.SortAndRemoveDuplicates();
 		}
 		this.UpdateAutoFilterApplied();
 		if (calcSettings != null)
@@ -1340,7 +1340,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			pageSetupData.PrinterSettings = null;
 		}
 		// With no split in either direction the 0x8 view flag is cleared.
-		if ((activeSelection.Split.삾 | activeSelection.Split.셳) == 0)
+		if ((activeSelection.Split.ColumnSplit | activeSelection.Split.RowSplit) == 0)
 		{
 			activeSelection.ViewFlags &= (ActiveCellState.FormatStyle)0xFFF7;
 		}

@@ -120,7 +120,7 @@ internal sealed partial class CalcEngine : 鲴 {
                     case global::壔.儍.쀉.숨: {
                             top--;
                             this.OptimizeCells(top, 2);
-                            node = reader.식() > 0 ? this.CreateOrderedOperation(stack[top], stack[top + 1], top) : new global::壔.䭪(stack[top], stack[top + 1]);
+                            node = reader.식() > 0 ? this.CreateOrderedOperation(stack[top], stack[top + 1], top) : new global::壔.FinalSubtractionNode(stack[top], stack[top + 1]);
                             break;
                         }
                     case global::壔.儍.쀉.식: {
@@ -387,7 +387,7 @@ internal sealed partial class CalcEngine : 鲴 {
                     case global::壔.儍.쀉.㡎: {
                             reader.뽔(4);
                             top++;
-                            node = new global::壔.䢖(token);
+                            node = new global::壔.DeletedCellNode(token);
                             break;
                         }
                     case global::壔.儍.쀉.AreaErr:
@@ -523,7 +523,7 @@ internal sealed partial class CalcEngine : 鲴 {
                                     definedName = record.Workbook.GetDefinedNamesInternal().뽔(record.Cache.CellReferenceList, nameIndex, localNames);
                                 }
 
-                                node = new global::壔.㬧(token, externalSheet, externalName, definedName);
+                                node = new global::壔.ExternalNameNode(token, externalSheet, externalName, definedName);
                             }
 
                             break;
@@ -807,7 +807,7 @@ internal sealed partial class CalcEngine : 鲴 {
         // A name that belongs to another sheet is encoded as an external name token. The offset 57
         // + (token - 35) keeps the class variant, that is reference, value or array.
         if (definedName.쭙() != null && definedName.쭙() != sheet) {
-            return new global::壔.㬧(57 + (token - 35), record.Workbook.GetPivotCachesInternal().뽔(definedName.쭙()), null, definedName);
+            return new global::壔.ExternalNameNode(57 + (token - 35), record.Workbook.GetPivotCachesInternal().뽔(definedName.쭙()), null, definedName);
         }
 
         return new global::壔.㩲(token, definedName, sheet);
@@ -827,7 +827,7 @@ internal sealed partial class CalcEngine : 鲴 {
         // The outer wrapper is added only when the formula reports this property and the reference
         // mode is not 삾.
         if (formula.HasLowerCaseFlag() && referenceMode != 矰.삾) {
-            formula = this.Intern(new 壔.弱(formula));
+            formula = this.Intern(new 壔.SingleValueNode(formula));
         }
 
         return formula;
@@ -921,7 +921,7 @@ internal sealed partial class CalcEngine : 鲴 {
             // still goes through the general division node.
             if (constant != 0)
             {
-                return new 壔.斎(left, right, constant);
+                return new 壔.DivideByConstantNode(left, right, constant);
             }
         }
 

@@ -4,7 +4,7 @@ using System.IO;
 /// <summary>
 /// Reader of a drawing part (DrawingML or VML shapes), opened through a drawing relationship.
 /// </summary>
-internal class ㇱ : StyleElementReader
+internal class DrawingPartReader : StyleElementReader
 {
 	internal static readonly string VmlNamespaceUri = "urn:schemas-microsoft-com:vml";
 	internal static readonly string OfficeNamespaceUri = "urn:schemas-microsoft-com:office:office";
@@ -16,7 +16,7 @@ internal class ㇱ : StyleElementReader
 	/// <summary>The metrics of the sheet being read, which turn VML pixel offsets into points.</summary>
 	private RenderDevice metrics;
 
-	internal ㇱ(OpenXmlPackage sourcePackage, SpreadsheetGear.IO.Packaging.IPackagePart sourcePart, Stream stream)
+	internal DrawingPartReader(OpenXmlPackage sourcePackage, SpreadsheetGear.IO.Packaging.IPackagePart sourcePart, Stream stream)
 		: base(sourcePackage, sourcePart, stream)
 	{
 	}
@@ -26,7 +26,7 @@ internal class ㇱ : StyleElementReader
 	/// state is reset (its id flag and the templates of the previous sheet's part), as the VML
 	/// writer's SetDrawing does.
 	/// </summary>
-	internal void 뽔(ShapeFactory.ShapeImpl.ShapeCollection drawing)
+	internal void BeginDrawing(ShapeFactory.ShapeImpl.ShapeCollection drawing)
 	{
 		metrics = drawing.GetWorkbook().getZoomState();
 		GetShapeRegistry().Reset(false);
@@ -42,7 +42,7 @@ internal class ㇱ : StyleElementReader
 	/// Reads an o:idmap data list ("1, 3"): each number n claims id block n - 1 of the drawing and
 	/// is registered; a block already taken is replaced by a newly reserved one.
 	/// </summary>
-	internal void 뽔(string text, ShapeFactory.ShapeImpl.ShapeCollection drawing)
+	internal void ReadIdMap(string text, ShapeFactory.ShapeImpl.ShapeCollection drawing)
 	{
 		ForEachListItem(text, delegate(EscapedNameBuffer item)
 		{
@@ -180,7 +180,7 @@ internal class ㇱ : StyleElementReader
 	/// The number of a VML shape id ("_x0000_s1025" gives 1025): the digits after "_s", which must
 	/// stand past the id's start; any other id (a shape's own name) gives false.
 	/// </summary>
-	internal bool 뽔(string text, out int id)
+	internal bool TryParseShapeId(string text, out int id)
 	{
 		int start = text.IndexOf("_s") + 2;
 		if (start > 2)
@@ -437,7 +437,7 @@ internal class ㇱ : StyleElementReader
 	/// group takes left, top, width and height in its group's coordinates; any other shape takes
 	/// margin-left, margin-top, width and height in points, and visibility.
 	/// </summary>
-	internal void 삾(string styleText, ShapeFactory.ShapeImpl shape)
+	internal void ApplyPositionStyle(string styleText, ShapeFactory.ShapeImpl shape)
 	{
 		double left = 0;
 		double top = 0;

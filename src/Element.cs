@@ -1580,12 +1580,12 @@ internal abstract class Element
 						int maxHeight = par.MaxTitleWidth;
 						if (textFrame != null)
 						{
-							dataLabel.Init(context, fonts, textFrame, rotation, maxWidth, maxHeight, TextFormatFlags.쎒);
+							dataLabel.Init(context, fonts, textFrame, rotation, maxWidth, maxHeight, TextFormatFlags.WordWrap);
 						}
 						else
 						{
 							IFont font = format.Font;
-							dataLabel.Init(context, fonts, font, text, rotation, maxWidth, maxHeight, TextFormatFlags.쎒);
+							dataLabel.Init(context, fonts, font, text, rotation, maxWidth, maxHeight, TextFormatFlags.WordWrap);
 							if (!color.IsEmpty)
 							{
 								dataLabel.SetFillColor(color);
@@ -1756,7 +1756,7 @@ internal abstract class Element
 			{
 				RenderContext context = par.Renderer;
 				ChartSeries2.ErrorBar2 errorBar = this.ErrorBar;
-				퉰 pen = par.CreatePen((IChartFormat)errorBar.GetFormat());
+				RenderPen pen = par.CreatePen((IChartFormat)errorBar.GetFormat());
 				if (errorBar.GetEndStyle() == EndStyleCap.Cap)
 				{
 					bounds.DrawExtended(context, pen, par.LargeGap);
@@ -2035,7 +2035,7 @@ internal abstract class Element
 								int height = plotArea.식();
 								int bottom = plotArea.쀉();
 								int rotation = source.왦();
-								label.Init(context, fonts, font, text, rotation, width, height, TextFormatFlags.쎒);
+								label.Init(context, fonts, font, text, rotation, width, height, TextFormatFlags.WordWrap);
 								if (!color.IsEmpty)
 								{
 									label.SetFillColor(color);
@@ -2108,7 +2108,7 @@ internal abstract class Element
 			if (this.HasPoints)
 			{
 				RenderContext context = par.Renderer;
-				퉰 pen = par.CreatePen(this.Trendline.Format.Line, 1584f, 꼛.뽔, 꿐.삾);
+				RenderPen pen = par.CreatePen(this.Trendline.Format.Line, 1584f, 꼛.뽔, 꿐.삾);
 				context.DrawPointRange(pen, this.points, 0, this.points.Length);
 			}
 		}

@@ -1,4 +1,4 @@
-class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
+class Fill : SharedItem<Fill, Fill.FillCollection>, IBaseEquatable<Fill>
 {
 	private Fill.FillKind kind;
 
@@ -225,7 +225,7 @@ class Fill : SharedItem<Fill, Fill.FillCollection>, 糣<Fill>
 		return false;
 	}
 
-	bool 糣<Fill>.壔(Fill other)
+	bool IBaseEquatable<Fill>.BaseEquals(Fill other)
 	{
 		return this.IsEqual(other);
 	}

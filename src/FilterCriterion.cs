@@ -32,10 +32,10 @@ partial class Worksheet
                     var workbookSet = worksheet.ckb;
                     workbookSet.formulaBuffer.숨(criteria);
                     TextCursor cursor = new TextCursor(workbookSet.GetLocale(), workbookSet.formulaBuffer);
-                    criterionOperator = CriteriaBase.뽔(ref cursor);
+                    criterionOperator = CriteriaBase.ReadComparison(ref cursor);
                     // The third argument is true only for equality, which lets the parser read the
                     // value with rules that apply to equal.
-                    valueSet = CriteriaBase.뽔(worksheet.ckb, ref cursor, criterionOperator == CriteriaSide.쀉, false, worksheet);
+                    valueSet = CriteriaBase.ReadValue(worksheet.ckb, ref cursor, criterionOperator == CriteriaSide.Equal, false, worksheet);
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
@@ -46,12 +46,12 @@ partial class Worksheet
                 {
                     switch (criterionOperator)
                     {
-                        case CriteriaSide.쀉: return CriteriaOperator.쀉;
-                        case CriteriaSide.식: return CriteriaOperator.식;
-                        case CriteriaSide.셳: return CriteriaOperator.셳;
-                        case CriteriaSide.삾: return CriteriaOperator.삾;
-                        case CriteriaSide.뽔: return CriteriaOperator.뽔;
-                        default: return CriteriaOperator.숨;
+                        case CriteriaSide.Equal: return CriteriaOperator.Equal;
+                        case CriteriaSide.GreaterThanOrEqual: return CriteriaOperator.GreaterThanOrEqual;
+                        case CriteriaSide.GreaterThan: return CriteriaOperator.GreaterThan;
+                        case CriteriaSide.LessThanOrEqual: return CriteriaOperator.LessThanOrEqual;
+                        case CriteriaSide.LessThan: return CriteriaOperator.LessThan;
+                        default: return CriteriaOperator.NotEqual;
                     }
                 }
 
@@ -60,7 +60,7 @@ partial class Worksheet
                 /// </summary>
                 internal void SetEqualBlank()
                 {
-                    criterionOperator = CriteriaSide.쀉;
+                    criterionOperator = CriteriaSide.Equal;
                     valueSet = new 壔.凇();
                     valueSet.MarkText();
                     valueSet.dnp = EscapedNameBuffer.SharedScratch;
@@ -72,13 +72,13 @@ partial class Worksheet
                 /// </summary>
                 internal void Read(StyleElementReader reader)
                 {
-                    criterionOperator = CriteriaSide.쀉;
+                    criterionOperator = CriteriaSide.Equal;
                     reader.ForEachAttribute(() =>
                     {
                         switch (reader.CurrentLocalName())
                         {
                             case "operator": criterionOperator = ParseOperator(reader, ((XmlPartReader)reader).GetValue()); break;
-                            case "val": reader.LoadParser(true); valueSet = CriteriaBase.뽔(reader.GetPackage().WorkbookSet, ref reader.valueParser, criterionOperator == CriteriaSide.쀉, false, null); break;
+                            case "val": reader.LoadParser(true); valueSet = CriteriaBase.ReadValue(reader.GetPackage().WorkbookSet, ref reader.valueParser, criterionOperator == CriteriaSide.Equal, false, null); break;
                             default: ((XmlPartReader)reader).CheckAttribute(); break;
                         }
                     });
@@ -89,7 +89,7 @@ partial class Worksheet
                         // comparison with a space.
                         if (valueSet.dnp.찎() == 1 && valueSet.dnp.짯(0) == ' ')
                         {
-                            if (criterionOperator == CriteriaSide.쀉 || criterionOperator == CriteriaSide.숨)
+                            if (criterionOperator == CriteriaSide.Equal || criterionOperator == CriteriaSide.NotEqual)
                                 valueSet.dnp.쭙(); // space represents blank
                         }
                     }
@@ -102,7 +102,7 @@ partial class Worksheet
                 /// </summary>
                 internal object[] GetEqualValues()
                 {
-                    if (criterionOperator == CriteriaSide.쀉)
+                    if (criterionOperator == CriteriaSide.Equal)
                         return new object[] { valueSet.삾() };
                     return null;
                 }
@@ -115,11 +115,11 @@ partial class Worksheet
                 {
                     switch (criterionOperator)
                     {
-                        case CriteriaSide.쀉: return comparison == 0;
-                        case CriteriaSide.식: return comparison >= 0;
-                        case CriteriaSide.셳: return comparison > 0;
-                        case CriteriaSide.삾: return comparison <= 0;
-                        case CriteriaSide.뽔: return comparison < 0;
+                        case CriteriaSide.Equal: return comparison == 0;
+                        case CriteriaSide.GreaterThanOrEqual: return comparison >= 0;
+                        case CriteriaSide.GreaterThan: return comparison > 0;
+                        case CriteriaSide.LessThanOrEqual: return comparison <= 0;
+                        case CriteriaSide.LessThan: return comparison < 0;
                         default: return comparison != 0;
                     }
                 }
@@ -131,8 +131,8 @@ partial class Worksheet
                 internal bool MatchesBlank()
                 {
                     if (valueSet.짯() && valueSet.dnp.IsEmpty())
-                        return criterionOperator == CriteriaSide.쀉;
-                    return criterionOperator == CriteriaSide.숨;
+                        return criterionOperator == CriteriaSide.Equal;
+                    return criterionOperator == CriteriaSide.NotEqual;
                 }
 
                 /// <summary>
@@ -154,7 +154,7 @@ partial class Worksheet
                             hasWildcards = comparer.삾(ref valueSet.dnp);
                     }
 
-                    if (criterionOperator == CriteriaSide.쀉 && !hasWildcards)
+                    if (criterionOperator == CriteriaSide.Equal && !hasWildcards)
                         worksheet.TryGetDisplayText(row, column, out text);
                     // Trims leading and trailing spaces. trailing is only measured when some
                     // characters are left after the leading ones, so an all-space string is not
@@ -171,12 +171,12 @@ partial class Worksheet
                     }
                     bool isBlank = text.IsEmpty();
                     if (isBlankCriterion)
-                        return criterionOperator == (isBlank ? CriteriaSide.쀉 : CriteriaSide.숨);
-                    if (criterionOperator == CriteriaSide.쀉 && !(hasWildcards || isBlank))
+                        return criterionOperator == (isBlank ? CriteriaSide.Equal : CriteriaSide.NotEqual);
+                    if (criterionOperator == CriteriaSide.Equal && !(hasWildcards || isBlank))
                         return comparer.쀉(ref valueSet.dnp, ref text);
                     // A non-text value can never equal text, so only not-equal succeeds.
                     if (!valueSet.짯())
-                        return criterionOperator == CriteriaSide.숨;
+                        return criterionOperator == CriteriaSide.NotEqual;
 
                     if (hasWildcards)
                         return MatchesComparison(comparer.뽔(ref valueSet.dnp, ref text, default(霌.ArgFlags)) ? 0 : 1);
@@ -190,28 +190,28 @@ partial class Worksheet
                 /// </summary>
                 internal bool Matches(Worksheet worksheet, int row, int column, double number)
                 {
-                    if (criterionOperator == CriteriaSide.쀉)
+                    if (criterionOperator == CriteriaSide.Equal)
                         return MatchesDisplayText(worksheet, row, column);
                     if (!valueSet.쵸())
-                        return criterionOperator == CriteriaSide.숨;
+                        return criterionOperator == CriteriaSide.NotEqual;
                     return MatchesComparison(global::MathUtil.CompareApprox(number, valueSet.dno));
                 }
 
                 internal bool Matches(Worksheet worksheet, int row, int column, bool logical)
                 {
-                    if (criterionOperator == CriteriaSide.쀉)
+                    if (criterionOperator == CriteriaSide.Equal)
                         return MatchesDisplayText(worksheet, row, column);
                     if (!valueSet.IsBool())
-                        return criterionOperator == CriteriaSide.숨;
+                        return criterionOperator == CriteriaSide.NotEqual;
                     return MatchesComparison(Utilities.Compare(logical, valueSet.줺()));
                 }
 
                 internal bool Matches(Worksheet worksheet, int row, int column, SpreadsheetGear.ValueError error)
                 {
-                    if (criterionOperator == CriteriaSide.쀉)
+                    if (criterionOperator == CriteriaSide.Equal)
                         return MatchesDisplayText(worksheet, row, column);
                     if (!valueSet.IsError())
-                        return criterionOperator == CriteriaSide.숨;
+                        return criterionOperator == CriteriaSide.NotEqual;
                     return MatchesComparison((int)error - (int)valueSet.큌());
                 }
 
@@ -235,7 +235,7 @@ partial class Worksheet
                 [System.Runtime.CompilerServices.SpecialName]
                 internal bool IsEqualBlank()
                 {
-                    return criterionOperator == CriteriaSide.쀉 && valueSet.dnp.IsEmpty();
+                    return criterionOperator == CriteriaSide.Equal && valueSet.dnp.IsEmpty();
                 }
 
                 /// <summary>
@@ -245,14 +245,14 @@ partial class Worksheet
                 internal void WriteXml(XmlPartWriter writer)
                 {
                     writer.WriteStartElement("customFilter");
-                    if (criterionOperator != CriteriaSide.쀉)
+                    if (criterionOperator != CriteriaSide.Equal)
                         writer.WriteAttribute("operator", FormatOperator(criterionOperator));
                     var workbookSet = writer.GetPackageWriter().WorkbookSet;
                     workbookSet.formulaBuffer.쭙();
                     valueSet.FormatTo(writer.GetSettings(), ref workbookSet.formulaBuffer, false);
                     if (workbookSet.formulaBuffer.찎() == 0)
                     {
-                        if (criterionOperator == CriteriaSide.쀉 || criterionOperator == CriteriaSide.숨)
+                        if (criterionOperator == CriteriaSide.Equal || criterionOperator == CriteriaSide.NotEqual)
                             workbookSet.formulaBuffer.삾(' ');
                     }
                     writer.WriteTextAttribute("val", ref workbookSet.formulaBuffer);
@@ -268,11 +268,11 @@ partial class Worksheet
                     string prefix;
                     switch (criterionOperator)
                     {
-                        case CriteriaSide.쀉: prefix = "="; break;
-                        case CriteriaSide.식: prefix = ">="; break;
-                        case CriteriaSide.셳: prefix = ">"; break;
-                        case CriteriaSide.삾: prefix = "<="; break;
-                        case CriteriaSide.뽔: prefix = "<"; break;
+                        case CriteriaSide.Equal: prefix = "="; break;
+                        case CriteriaSide.GreaterThanOrEqual: prefix = ">="; break;
+                        case CriteriaSide.GreaterThan: prefix = ">"; break;
+                        case CriteriaSide.LessThanOrEqual: prefix = "<="; break;
+                        case CriteriaSide.LessThan: prefix = "<"; break;
                         default: prefix = "<>"; break;
                     }
                     valueSet.ToText(ref workbookSet.calcEngine.GetFrame().state, ref workbookSet.formulaBuffer);
@@ -284,16 +284,16 @@ partial class Worksheet
                 {
                     switch (name)
                     {
-                        case "equal": return CriteriaSide.쀉;
-                        case "lessThan": return CriteriaSide.뽔;
-                        case "lessThanOrEqual": return CriteriaSide.삾;
-                        case "notEqual": return CriteriaSide.숨;
-                        case "greaterThanOrEqual": return CriteriaSide.식;
-                        case "greaterThan": return CriteriaSide.셳;
+                        case "equal": return CriteriaSide.Equal;
+                        case "lessThan": return CriteriaSide.LessThan;
+                        case "lessThanOrEqual": return CriteriaSide.LessThanOrEqual;
+                        case "notEqual": return CriteriaSide.NotEqual;
+                        case "greaterThanOrEqual": return CriteriaSide.GreaterThanOrEqual;
+                        case "greaterThan": return CriteriaSide.GreaterThan;
                         // An unknown operator name is passed to reader.쭙 and falls back to equal.
                         default:
                             reader.ThrowCorrupt();
-                            return CriteriaSide.쀉;
+                            return CriteriaSide.Equal;
                     }
                 }
 
@@ -301,11 +301,11 @@ partial class Worksheet
                 {
                     switch (side)
                     {
-                        case CriteriaSide.쀉: return "equal";
-                        case CriteriaSide.뽔: return "lessThan";
-                        case CriteriaSide.삾: return "lessThanOrEqual";
-                        case CriteriaSide.숨: return "notEqual";
-                        case CriteriaSide.식: return "greaterThanOrEqual";
+                        case CriteriaSide.Equal: return "equal";
+                        case CriteriaSide.LessThan: return "lessThan";
+                        case CriteriaSide.LessThanOrEqual: return "lessThanOrEqual";
+                        case CriteriaSide.NotEqual: return "notEqual";
+                        case CriteriaSide.GreaterThanOrEqual: return "greaterThanOrEqual";
                         // Every side not listed above, greater-than included, is written as
                         // "greaterThan".
                         default: return "greaterThan";

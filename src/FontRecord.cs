@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 
-internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<FontRecord> {
+internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseEquatable<FontRecord> {
     private static Dictionary<string, FontMetrics> fontMetrics;
     internal static 毫 DefaultTextColor;
     internal static 毫 DefaultIndexedColor;
@@ -189,7 +189,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
     internal bool IsEquivalent(FontRecord other) {
         return other.size == this.size && other.GetComparableFlags() == this.GetComparableFlags() && 毫.쀉(other.color, this.color) && other.GetUnderlineValue() == this.GetUnderlineValue() && other.GetThemeFontValue() == this.GetThemeFontValue() && base.GetCulture().NamesEqual(other.name, this.name);
     }
-    bool 糣<FontRecord>.壔(FontRecord other) {
+    bool IBaseEquatable<FontRecord>.BaseEquals(FontRecord other) {
         return this.IsEquivalent(other);
     }
     static FontRecord() {
@@ -494,7 +494,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         }
         writer.WriteEndElement();
     }
-    private void ApplyMarkupElement(ㇱ reader) {
+    private void ApplyMarkupElement(DrawingPartReader reader) {
         string a = reader.LocalName();
         switch (a) {
         case "b":
@@ -1028,7 +1028,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
                 }
             });
         }
-        internal void ReadRichText(ㇱ reader, ref EscapedNameBuffer text, out EscapedNameBuffer.NameEntry[] runs) {
+        internal void ReadRichText(DrawingPartReader reader, ref EscapedNameBuffer text, out EscapedNameBuffer.NameEntry[] runs) {
             EscapedNameBuffer buffer = text;
             buffer.SetLength(0);
             EscapedNameBuffer.NameEntry[] entries = null;
@@ -1042,7 +1042,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
             text = buffer;
             runs = entries;
         }
-        private void ReadMarkupFont(ㇱ reader, ref EscapedNameBuffer text, ref EscapedNameBuffer.NameEntry[] runs) {
+        private void ReadMarkupFont(DrawingPartReader reader, ref EscapedNameBuffer text, ref EscapedNameBuffer.NameEntry[] runs) {
             꼖 settings = this.GetWorkbookSet();
             // Markup fonts also begin as a copy of the default style font; only face, size and
             // color are read from attributes.
@@ -1097,7 +1097,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, 糣<Fo
         /// a style bit, and other end tags are passed over. Nesting depth grows with the number of
         /// nodes.
         /// </summary>
-        private void ReadMarkupContent(ㇱ reader, FontRecord font, ref EscapedNameBuffer text) {
+        private void ReadMarkupContent(DrawingPartReader reader, FontRecord font, ref EscapedNameBuffer text) {
             XmlReader xmlReader = reader.GetReader();
             if (!xmlReader.IsEmptyElement) {
                 reader.ReadNext();

@@ -1,11 +1,11 @@
 /// <summary>
 /// A format's colour slot (a colour scale or data bar colour), read and set as stored.
 /// </summary>
-internal interface 芋
+internal interface IColorSlot
 {
-    毫 뽔();
+    毫 GetStoredColor();
 
-    void 뽔(毫 value);
+    void SetStoredColor(毫 value);
 }
 
 /// <summary>

@@ -39,7 +39,7 @@ internal partial class 壔
 			}
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			嘀 node = other as 嘀;
 			return node != null && node.GetType() == GetType() && node.djn == djn && node.djo == djo;
@@ -106,9 +106,9 @@ internal partial class 壔
 			this.constant = constant;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			return base.壔(other) && ((堟)other).constant == constant;
+			return base.BaseEquals(other) && ((堟)other).constant == constant;
 		}
 
 		/// <summary>The operand that is not the constant as 嘀's; the constant's slot holds the number.</summary>

@@ -63,7 +63,7 @@ internal partial class 壔
 			inner = child;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			ScaledNode node = other as ScaledNode;
 			return node != null && node.GetType() == GetType() && node.inner == inner && node.value.Equals(value);
@@ -88,12 +88,12 @@ internal partial class 壔
 		{
 		}
 
-		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
 			inner.蛇(ref state, tail);
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			inner.AppendText(ref state, tail, ref text);
 		}
@@ -135,12 +135,12 @@ internal partial class 壔
 			return new WrappedNode(mapped);
 		}
 
-		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
 			inner.蛇(ref state, tail);
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			inner.AppendText(ref state, tail, ref text);
 		}

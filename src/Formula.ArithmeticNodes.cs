@@ -28,7 +28,7 @@ internal partial class 壔
 
 		protected abstract ArithmeticNode Create(Formula2 left, Formula2 right);
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			ArithmeticNode node = other as ArithmeticNode;
 			return node != null && node.GetType() == GetType() && node.left == left && node.right == right && node.constant == constant;
@@ -192,11 +192,11 @@ internal partial class 壔
 	}
 
 	/// <summary>Division by a constant right operand other than 0.</summary>
-	internal sealed class 斎 : ArithmeticNode
+	internal sealed class DivideByConstantNode : ArithmeticNode
 	{
-		internal 斎(Formula2 left, Formula2 right, double constant) : base(儍.쀉.쎒, left, right, true, false, constant) { }
+		internal DivideByConstantNode(Formula2 left, Formula2 right, double constant) : base(儍.쀉.쎒, left, right, true, false, constant) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Divide(ref state, a, b); }
-		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new 斎(l, r, constant); }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new DivideByConstantNode(l, r, constant); }
 	}
 
 	/// <summary>Division of a constant left operand.</summary>

@@ -53,7 +53,7 @@ internal partial class 壔
 			formula = child;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			忦 array = other as 忦;
 			return array != null && array.sheet == sheet && array.range.Equals(range) && array.formula == formula;
@@ -118,7 +118,7 @@ internal partial class 壔
 		/// The text is the formula's, written as in the range's first cell (where it was parsed), as
 		/// Calc evaluates it; the caller adds the braces of an array formula.
 		/// </summary>
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			int row = state.currentRow;
 			int column = state.currentCol;
@@ -130,7 +130,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The tokens are the formula's, as in the range's first cell (guess: the array record's token stream).</summary>
-		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
 			int row = state.currentRow;
 			int column = state.currentCol;
@@ -164,7 +164,7 @@ internal partial class 壔
 			return next;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			書 node = other as 書;
 			return node != null && node.next == next;

@@ -16,7 +16,7 @@ internal partial class 壔
 			this.array = array;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			ArrayLiteral literal = other as ArrayLiteral;
 			return literal != null && literal.턁() == 턁() && literal.array == array;
@@ -43,7 +43,7 @@ internal partial class 壔
 		/// between the items of a row and its row separator (종) between rows, as the Compiler
 		/// reads them; each item as its constant node writes it (an empty one as nothing).
 		/// </summary>
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.삾('{');
 			for (int row = 0; row < array.Rows; row++)

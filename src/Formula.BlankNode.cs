@@ -11,7 +11,7 @@ internal partial class 壔
 		{
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			return other is BlankNode;
 		}

@@ -152,7 +152,7 @@ internal partial class 壔
 			GridRect rect = new GridRect(oldRow, oldColumn, oldRow, oldColumn);
 			if ((target ?? cellSheet) == sheet && 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
 			{
-				return 쓹(new 䢖(Formula2.GetBaseHashCode((儍.쀉)42, reference.GetCategory())));
+				return 쓹(new DeletedCellNode(Formula2.GetBaseHashCode((儍.쀉)42, reference.GetCategory())));
 			}
 			int newCellRow = rowRelative ? (rect.MinRow - newRow) & MaxRow : rect.MinRow;
 			int newCellColumn = columnRelative ? (rect.MinColumn - newColumn) & MaxColumn : rect.MinColumn;

@@ -32,7 +32,7 @@ internal partial class 壔
 
 		internal override bool 퉫() => rowRelative || columnRelative;
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			SheetCellReference cell = other as SheetCellReference;
 			return cell != null && cell.GetType() == GetType() && cell.턁() == 턁() && cell.sheet == sheet && cell.row == row && cell.column == column && cell.rowRelative == rowRelative && cell.columnRelative == columnRelative && cell.option == option;
@@ -237,9 +237,9 @@ internal partial class 壔
 			this.externalSheet = externalSheet;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			return base.壔(other) && ((ExternalReference)other).externalSheet == externalSheet;
+			return base.BaseEquals(other) && ((ExternalReference)other).externalSheet == externalSheet;
 		}
 
 		/// <summary>The node's first use holds its sheet entry (the parse lets its own hold go at EndParse); the last use lets it go.</summary>

@@ -75,7 +75,7 @@ internal partial class 壔
 			this.constant = constant;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			Operation<TOperator> node = other as Operation<TOperator>;
 			return node != null && node.GetType() == GetType() && node.턁() == 턁() && node.left == left && node.right == right && node.constant == constant;

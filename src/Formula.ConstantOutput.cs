@@ -17,7 +17,7 @@ internal partial class 壔
 			state.emitter.鳮(ref number);
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.AppendDouble(value, 15, state.DefaultContext);
 		}
@@ -31,7 +31,7 @@ internal partial class 壔
 			state.emitter.WriteUInt16(value);
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.식(value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
@@ -45,7 +45,7 @@ internal partial class 壔
 			state.emitter.WriteByte(value ? 1 : 0);
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.식(state.DefaultContext.뽔(value));
 		}
@@ -59,7 +59,7 @@ internal partial class 壔
 			state.emitter.WriteByte((int)Worksheet.ToErrorCode(error));
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.식(state.DefaultContext.ErrorText(error));
 		}
@@ -74,7 +74,7 @@ internal partial class 壔
 			state.emitter.鳮(ref buffer, true);
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.삾('"');
 			text.식(this.text.Replace("\"", "\"\""));

@@ -13,7 +13,7 @@ internal partial class 壔
 			return sheet == sourceSheet ? targetSheet : sheet;
 		}
 
-		internal override Formula2 漿(㬧 A_0)
+		internal override Formula2 漿(ExternalNameNode A_0)
 		{
 			// When source and destination sheets are the same object, a defined-name token needs
 			// no rewriting.
@@ -102,7 +102,7 @@ internal partial class 壔
 			// returned so callers can test for change by reference equality.
 			if (area != A_0.GetExternalSheet() || name != A_0.GetDefinedName() || entry != A_0.GetExternalName())
 			{
-				return 쓹(new 㬧(A_0.턁(), area, entry, name));
+				return 쓹(new ExternalNameNode(A_0.턁(), area, entry, name));
 			}
 			return A_0;
 		}
@@ -125,7 +125,7 @@ internal partial class 壔
 				}
 				return A_0;
 			}
-			return 쓹(new 䢖(Formula2.GetBaseHashCode((儍.쀉)42, A_0.GetCategory())));
+			return 쓹(new DeletedCellNode(Formula2.GetBaseHashCode((儍.쀉)42, A_0.GetCategory())));
 		}
 
 		/// <summary>
@@ -666,7 +666,7 @@ internal partial class 壔
 			A_0 = num;
 		}
 	}
-	internal partial class 㬧
+	internal partial class ExternalNameNode
 	{
 		/// <summary>The external sheet entry the name is reached through.</summary>
 		internal 䰚 GetExternalSheet()

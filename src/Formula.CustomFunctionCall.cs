@@ -12,7 +12,7 @@ internal partial class 壔
 	/// </summary>
 	internal static Formula2 ResolveNamedFunction(坪 book, 儍.쀉 kind, Formula2[] arguments, Formula2 nameNode)
 	{
-		㬧 external = nameNode as 㬧;
+		ExternalNameNode external = nameNode as ExternalNameNode;
 		string name = external != null && external.GetExternalName() != null ? external.GetExternalName().쐲(true) : CustomFunctionCall.NameOf(nameNode);
 		if (name == null || book == null)
 		{
@@ -206,7 +206,7 @@ internal partial class 壔
 		/// <summary>The name entry (䭥) the call goes through, when its name node is a name of another workbook (the add-in form), else null.</summary>
 		internal 䭥 GetNameEntry()
 		{
-			㬧 external = nameNode as 㬧;
+			ExternalNameNode external = nameNode as ExternalNameNode;
 			return external != null ? external.GetExternalName() : null;
 		}
 
@@ -239,7 +239,7 @@ internal partial class 壔
 		/// own text), then the arguments in parentheses, separated by the context's list separator
 		/// (the 櫅 form, AppendFunctionText, has no built-in name for code 255).
 		/// </summary>
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			䭥 entry = GetNameEntry();
 			string name = entry != null ? entry.쐲(true) : NameOf(nameNode);
@@ -267,9 +267,9 @@ internal partial class 壔
 			text.삾(')');
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			return base.壔(other) && ((CustomFunctionCall)other).nameNode == nameNode;
+			return base.BaseEquals(other) && ((CustomFunctionCall)other).nameNode == nameNode;
 		}
 
 		/// <summary>The name node and the arguments are mapped; unchanged ones keep this node.</summary>
@@ -291,7 +291,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The name node, the arguments, the tail, then FuncVar with the argument count (the name counts) and code 255.</summary>
-		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
 			nameNode.Emit(ref state);
 			for (int i = 0; i < dji.Length; i++)
@@ -300,7 +300,7 @@ internal partial class 壔
 			}
 			if (tail != null)
 			{
-				tail.鳮(ref state);
+				tail.EmitTail(ref state);
 			}
 			state.emitter.WriteToken(똣());
 			state.emitter.WriteByte(dji.Length + 1);

@@ -94,7 +94,7 @@ internal partial class 壔
 			return ArrayFormulaFlags.쀉;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			䶉 table = other as 䶉;
 			return table != null && table.sheet == sheet && table.range.Equals(range) && table.firstInput.Equals(firstInput) && table.secondInput.Equals(secondInput)
@@ -215,7 +215,7 @@ internal partial class 壔
 		/// the file's r1/r2 hold them (Worksheet.7.cs, GetCellAddress): no $ in A1 style, and in
 		/// R1C1 style their own row and column.
 		/// </summary>
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.식("TABLE(");
 			if (usesFirstInput)

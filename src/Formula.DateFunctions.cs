@@ -12,9 +12,9 @@ internal partial class 壔
 		private readonly bool date1904;
 
 		/// <summary>Nodes of books in different date systems differ.</summary>
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			return base.壔(other) && ((DateFunction)other).date1904 == date1904;
+			return base.BaseEquals(other) && ((DateFunction)other).date1904 == date1904;
 		}
 
 		internal DateFunction(儍.쀉 kind, Formula2 year, Formula2 month, Formula2 day, bool date1904)
@@ -136,9 +136,9 @@ internal partial class 壔
 		private readonly bool date1904;
 
 		/// <summary>Nodes of books in different date systems differ.</summary>
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			return base.壔(other) && ((DatePartFunction)other).date1904 == date1904;
+			return base.BaseEquals(other) && ((DatePartFunction)other).date1904 == date1904;
 		}
 
 		internal DatePartFunction(儍.쀉 kind, Formula2 serial, int functionId, bool date1904)
@@ -225,9 +225,9 @@ internal partial class 壔
 		private readonly bool date1904;
 
 		/// <summary>Nodes of books in different date systems differ.</summary>
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			return base.壔(other) && ((WeekdayFunction)other).date1904 == date1904;
+			return base.BaseEquals(other) && ((WeekdayFunction)other).date1904 == date1904;
 		}
 
 		internal WeekdayFunction(儍.쀉 kind, Formula2[] arguments, bool date1904)
@@ -291,9 +291,9 @@ internal partial class 壔
 		private readonly bool date1904;
 
 		/// <summary>Nodes of books in different date systems differ.</summary>
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			return base.壔(other) && ((DateDifFunction)other).date1904 == date1904;
+			return base.BaseEquals(other) && ((DateDifFunction)other).date1904 == date1904;
 		}
 
 		internal DateDifFunction(儍.쀉 kind, Formula2 start, Formula2 end, Formula2 unit, bool date1904)

@@ -9,7 +9,7 @@ internal partial class 壔
 	/// <summary>
 	/// A defined name of a workbook, global or local to a sheet, and (nested) the workbook's names.
 	/// </summary>
-	internal sealed partial class 另 : SharedItem<另, 另.CellReferenceState>, SpreadsheetGear.IName, IFormulaOwner, 糣<另>
+	internal sealed partial class 另 : SharedItem<另, 另.CellReferenceState>, SpreadsheetGear.IName, IFormulaOwner, IBaseEquatable<另>
 	{
 		/// <summary>
 		/// Name flags; the BIFF and XML option bits are mapped one by one when read or written.
@@ -825,7 +825,7 @@ internal partial class 壔
 				SetFormula(expression, true);
 		}
 
-		bool 糣<另>.壔(另 other)
+		bool IBaseEquatable<另>.BaseEquals(另 other)
 		{
 			return this.GetCulture().욇(ref drq, ref other.drq) && drs == other.drs;
 		}

@@ -4,7 +4,7 @@ using SpreadsheetGear;
 
 internal partial class 壔
 {
-	internal sealed partial class AreaReferencePtg : SharedItem<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa>, 糣<壔.AreaReferencePtg>
+	internal sealed partial class AreaReferencePtg : SharedItem<壔.AreaReferencePtg, 壔.AreaReferencePtg.xa>, IBaseEquatable<壔.AreaReferencePtg>
 	{
 		private 坪 book;
 
@@ -261,7 +261,7 @@ internal partial class 壔
 			}
 		}
 
-		bool 糣<壔.AreaReferencePtg>.壔(壔.AreaReferencePtg other)
+		bool IBaseEquatable<壔.AreaReferencePtg>.BaseEquals(壔.AreaReferencePtg other)
 		{
 			return isInternal == other.isInternal && isAddIn == other.isAddIn && (object)book == (object)other.book && this.GetCulture().욇(ref path, ref other.path);
 		}

@@ -27,9 +27,9 @@ internal partial class 壔
 	/// - as the last operation of a formula: a difference far smaller than its operands becomes 0
 	/// and an infinite one #NUM! (CalcContext.Subtract).
 	/// </summary>
-	internal sealed class 䭪 : ArithmeticNode
+	internal sealed class FinalSubtractionNode : ArithmeticNode
 	{
-		internal 䭪(Formula2 left, Formula2 right)
+		internal FinalSubtractionNode(Formula2 left, Formula2 right)
 			: base(儍.쀉.숨, left, right, false, false, 0.0)
 		{
 		}
@@ -41,7 +41,7 @@ internal partial class 壔
 
 		protected override ArithmeticNode Create(Formula2 left, Formula2 right)
 		{
-			return new 䭪(left, right);
+			return new FinalSubtractionNode(left, right);
 		}
 	}
 }

@@ -561,7 +561,7 @@ internal partial class 壔
 			dji[index] = child;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			櫅 function = other as 櫅;
 			if (function == null || function.GetType() != GetType() || function.턁() != 턁() || function.蓩() != 蓩() || function.dji.Length != dji.Length)
@@ -714,9 +714,9 @@ internal partial class 壔
 	}
 
 	/// <summary>A function over an argument array whose values it collects as numbers (IRR).</summary>
-	internal abstract partial class 驢 : 櫅
+	internal abstract partial class NumberArrayFunction : 櫅
 	{
-		internal 驢(儍.쀉 kind, Formula2[] arguments, int functionId)
+		internal NumberArrayFunction(儍.쀉 kind, Formula2[] arguments, int functionId)
 			: base(kind, (NodeFlags)16512, arguments, functionId)
 		{
 		}
@@ -736,7 +736,7 @@ internal partial class 壔
 		/// <summary>The function's code (its BIFF function number).</summary>
 		internal abstract int 蓩();
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			窤 function = other as 窤;
 			if (function == null || function.GetType() != GetType() || function.턁() != 턁() || function.蓩() != 蓩())
@@ -1015,7 +1015,7 @@ internal partial class 壔
 			}
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			䒿 function = other as 䒿;
 			return function != null && function.턁() == 턁() && function.djr == djr && function.djs == djs && function.djt == djt;

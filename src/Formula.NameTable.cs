@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 
 internal partial class 壔
 {
-	internal sealed partial class 䭥 : SharedItem<壔.䭥, 壔.䭥.NameTable2>, 糣<壔.䭥>
+	internal sealed partial class 䭥 : SharedItem<壔.䭥, 壔.䭥.NameTable2>, IBaseEquatable<壔.䭥>
 	{
 		[DefaultMember("Item")]
 		internal sealed partial class NameTable2 : SharedItem<壔.䭥, 壔.䭥.NameTable2>.Pool
@@ -281,7 +281,7 @@ internal partial class 壔
 
 		private byte[] dhx;
 
-		bool 糣<壔.䭥>.壔(壔.䭥 A_0)
+		bool IBaseEquatable<壔.䭥>.BaseEquals(壔.䭥 A_0)
 		{
 			return 쐲(A_0);
 		}

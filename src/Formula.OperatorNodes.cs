@@ -52,7 +52,7 @@ internal partial class 壔
 			operand = child;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			UnaryNode node = other as UnaryNode;
 			return node != null && node.GetType() == GetType() && node.operand == operand;
@@ -107,7 +107,7 @@ internal partial class 壔
 		internal DoubleNegationNode(Formula2 operand) : base(儍.쀉.쳃, operand) { }
 		protected override double Apply(double value) { return value; }
 		protected override UnaryNode Create(Formula2 operand) { return new DoubleNegationNode(operand); }
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text) { text.삾('-'); base.AppendText(ref state, tail, ref text); }
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text) { text.삾('-'); base.AppendText(ref state, tail, ref text); }
 		internal override void EmitToken(ref CalcEngine.CalcContext state) { base.EmitToken(ref state); base.EmitToken(ref state); }
 	}
 
@@ -136,7 +136,7 @@ internal partial class 壔
 		{
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			ConcatNode node = other as ConcatNode;
 			return node != null && node.left == left && node.right == right;
@@ -208,7 +208,7 @@ internal partial class 壔
 			return new EscapedNameBuffer(text);
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			TextConstant constant = other as TextConstant;
 			return constant != null && constant.GetType() == GetType() && constant.text == text;

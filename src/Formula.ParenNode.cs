@@ -28,7 +28,7 @@ internal partial class 壔
 			inner = child;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			InnerNode node = other as InnerNode;
 			return node != null && node.GetType() == GetType() && node.inner == inner;
@@ -101,9 +101,9 @@ internal partial class 壔
 	/// a cell's formula in it, and CalcChain wraps or unwraps a formula when a rebind changes that
 	/// flag. The inner value, when an array or a reference, becomes its single value (凇.쟐).
 	/// </summary>
-	internal sealed class 弱 : InnerNode
+	internal sealed class SingleValueNode : InnerNode
 	{
-		internal 弱(Formula2 inner)
+		internal SingleValueNode(Formula2 inner)
 			: base(inner.턁(), inner)
 		{
 		}
@@ -116,16 +116,16 @@ internal partial class 壔
 
 		protected override Formula2 Wrap(Formula2 mapped)
 		{
-			return new 弱(mapped);
+			return new SingleValueNode(mapped);
 		}
 
 		/// <summary>The wrapper is not written: text and tokens are the inner formula's (it carries the inner code).</summary>
-		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
 			inner.蛇(ref state, tail);
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			inner.AppendText(ref state, tail, ref text);
 		}

@@ -32,7 +32,7 @@ internal partial class 壔
 		protected abstract 儍.쀉 OperatorToken();
 
 		/// <summary>The operands with the operator's symbol between them, as a binary operator is written.</summary>
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			left.AppendText(ref state, null, ref text);
 			text.식(OperatorSymbol(ref state, (int)OperatorToken()));
@@ -83,7 +83,7 @@ internal partial class 壔
 			return found;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			ReferenceOperatorNode node = other as ReferenceOperatorNode;
 			return node != null && node.GetType() == GetType() && node.턁() == 턁() && node.left == left && node.right == right;

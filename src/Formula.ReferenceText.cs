@@ -15,7 +15,7 @@ internal partial class 壔
 
 	internal abstract partial class SheetCellReference
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			if (!AppendSheetText(ref state, ref text))
 			{
@@ -77,7 +77,7 @@ internal partial class 壔
 
 	internal partial class 娾
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			if (sheet != null && (SheetCellReference.IsThreeDToken(턁()) || sheet != state.ActiveReferences))
 			{
@@ -125,7 +125,7 @@ internal partial class 壔
 	internal partial class 宨
 	{
 		/// <summary>The external sheet entry's book and sheet part (䰚.쐲(ref ctx, ref text), with its separator), then the area as 娾 writes it.</summary>
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			if (externalSheet.쐲(ref state, ref text))
 			{
@@ -144,7 +144,7 @@ internal partial class 壔
 	/// <summary>A deleted area: #REF! in the context's culture.</summary>
 	internal partial class 崒
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
 		}
@@ -161,9 +161,9 @@ internal partial class 壔
 	}
 
 	/// <summary>A deleted cell: #REF! in the context's culture.</summary>
-	internal partial class 䢖
+	internal partial class DeletedCellNode
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.식(state.DefaultContext.ErrorText(SpreadsheetGear.ValueError.Ref));
 		}
@@ -180,7 +180,7 @@ internal partial class 壔
 	/// <summary>A deleted cell through an external sheet entry: the entry's part, then #REF!.</summary>
 	internal partial class 䥋
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			if (externalSheet.쐲(ref state, ref text))
 			{
@@ -201,7 +201,7 @@ internal partial class 壔
 	/// <summary>A deleted area through an external sheet entry: the entry's part, then #REF!.</summary>
 	internal partial class NumericLiteralNode
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			if (externalSheet.쐲(ref state, ref text))
 			{
@@ -224,7 +224,7 @@ internal partial class 壔
 	/// <summary>A defined name of this workbook: its name.</summary>
 	internal partial class 㩲
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			text.식(definedName.찎().ToString());
 		}
@@ -245,9 +245,9 @@ internal partial class 壔
 	/// add-in or own-book name (the link's 왦(): a function name the parser did not know) is
 	/// written bare, as it was typed (guess).
 	/// </summary>
-	internal partial class 㬧
+	internal partial class ExternalNameNode
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			if (externalName != null)
 			{
@@ -298,7 +298,7 @@ internal partial class 壔
 	/// own operands (as the operand's tail, 庢), or for kinds 4/5 after the whole operand, as the
 	/// token reader (DependencyNode.ParseFormula) attaches it.
 	/// </summary>
-	internal partial class 悛 : 庢
+	internal partial class 悛 : ITokenTail
 	{
 		private int Kind => spacing & 0xFF;
 
@@ -313,7 +313,7 @@ internal partial class 壔
 			}
 		}
 
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			if (Kind == 4 || Kind == 5)
 			{
@@ -347,7 +347,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The attribute token itself (庢.鳮, and EmitToken).</summary>
-		void 庢.鳮(ref CalcEngine.CalcContext state)
+		void ITokenTail.EmitTail(ref CalcEngine.CalcContext state)
 		{
 			EmitToken(ref state);
 		}
@@ -359,7 +359,7 @@ internal partial class 壔
 			state.emitter.WriteUInt16(spacing);
 		}
 
-		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
 			if (Kind == 4 || Kind == 5 || tail != null)
 			{

@@ -80,7 +80,7 @@ internal partial class 壔
 		}
 	}
 
-	internal partial class 㬧
+	internal partial class ExternalNameNode
 	{
 		/// <summary>The name's dependency check, as Calc picks the name: the other workbook's, or else this workbook's name of the other sheet.</summary>
 		internal override qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool force = false)

@@ -59,7 +59,7 @@ internal partial class 壔
 
 		internal override bool 퉫() => firstRowRelative || firstColumnRelative || lastRowRelative || lastColumnRelative;
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			娾 area = other as 娾;
 			return area != null && area.GetType() == GetType() && area.턁() == 턁() && area.sheet == sheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
@@ -190,7 +190,7 @@ internal partial class 壔
 			area = new GridRect(top, left, bottom, right);
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			宨 area = other as 宨;
 			return area != null && area.GetType() == GetType() && area.턁() == 턁() && area.externalSheet == externalSheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
@@ -280,7 +280,7 @@ internal partial class 壔
 		{
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			return other is 崒 && other.턁() == 턁();
 		}
@@ -330,7 +330,7 @@ internal partial class 壔
 			return (definedName.쪤() == null && sheet != null ? definedName.GetPool().쐲(definedName.찎(), sheet, true) : null) ?? definedName;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			㩲 name = other as 㩲;
 			return name != null && name.턁() == 턁() && (object)name.definedName == definedName && name.sheet == sheet;
@@ -382,7 +382,7 @@ internal partial class 壔
 	/// A name reached through an external sheet entry (NameX token): a name of another workbook
 	/// (䭥), or a defined name of this workbook that belongs to another sheet.
 	/// </summary>
-	internal partial class 㬧 : Formula2
+	internal partial class ExternalNameNode : Formula2
 	{
 		private readonly 䰚 externalSheet;
 
@@ -390,7 +390,7 @@ internal partial class 壔
 
 		private readonly 另 definedName;
 
-		internal 㬧(儍.쀉 token, 䰚 externalSheet, 䭥 externalName, 另 definedName)
+		internal ExternalNameNode(儍.쀉 token, 䰚 externalSheet, 䭥 externalName, 另 definedName)
 			: base(token, 0, 0)
 		{
 			this.externalSheet = externalSheet;
@@ -398,9 +398,9 @@ internal partial class 壔
 			this.definedName = definedName;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			㬧 name = other as 㬧;
+			ExternalNameNode name = other as ExternalNameNode;
 			return name != null && name.턁() == 턁() && name.externalSheet == externalSheet && (object)name.externalName == externalName && (object)name.definedName == definedName;
 		}
 
@@ -473,16 +473,16 @@ internal partial class 壔
 	}
 
 	/// <summary>A deleted cell (RefErr token): it evaluates to #REF!.</summary>
-	internal partial class 䢖 : Formula2
+	internal partial class DeletedCellNode : Formula2
 	{
-		internal 䢖(儍.쀉 token)
+		internal DeletedCellNode(儍.쀉 token)
 			: base(token, 0, 0)
 		{
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			return other is 䢖 && other.턁() == 턁();
+			return other is DeletedCellNode && other.턁() == 턁();
 		}
 
 		/// <summary>A deleted reference evaluates to #REF!.</summary>
@@ -515,7 +515,7 @@ internal partial class 壔
 			this.externalSheet = externalSheet;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			䥋 reference = other as 䥋;
 			return reference != null && reference.턁() == 턁() && reference.externalSheet == externalSheet;
@@ -569,7 +569,7 @@ internal partial class 壔
 			this.externalSheet = externalSheet;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			NumericLiteralNode reference = other as NumericLiteralNode;
 			return reference != null && reference.턁() == 턁() && reference.externalSheet == externalSheet;
@@ -630,7 +630,7 @@ internal partial class 壔
 			this.value = value;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			NumberLiteral number = other as NumberLiteral;
 			return number != null && number.턁() == 턁() && number.value == value;
@@ -664,7 +664,7 @@ internal partial class 壔
 			this.error = error;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			ErrorValue value = other as ErrorValue;
 			return value != null && value.error == error;
@@ -698,7 +698,7 @@ internal partial class 壔
 			this.value = value;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			BoolValue logical = other as BoolValue;
 			return logical != null && logical.value == value;
@@ -734,7 +734,7 @@ internal partial class 壔
 
 		internal int Value() => value;
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			IntegerLiteral integer = other as IntegerLiteral;
 			return integer != null && integer.value == value;
@@ -792,7 +792,7 @@ internal partial class 壔
 			operand = child;
 		}
 
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
 			悛 space = other as 悛;
 			return space != null && space.spacing == spacing && space.operand == operand;

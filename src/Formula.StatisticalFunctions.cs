@@ -732,9 +732,9 @@ internal partial class 壔
 		private readonly bool date1904;
 
 		/// <summary>Nodes of books in different date systems differ.</summary>
-		public override bool 壔(Formula2 other)
+		public override bool BaseEquals(Formula2 other)
 		{
-			return base.壔(other) && ((Days360Function)other).date1904 == date1904;
+			return base.BaseEquals(other) && ((Days360Function)other).date1904 == date1904;
 		}
 
 		internal Days360Function(儍.쀉 kind, Formula2[] arguments, bool date1904) : base(kind, arguments, 220, false)

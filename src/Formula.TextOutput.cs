@@ -12,7 +12,7 @@ internal partial class 壔
 		/// override; until one does, writing it fails rather than giving wrong text. No build
 		/// holds the text writer of the nodes; the operator symbols are the file format's.
 		/// </summary>
-		internal virtual void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal virtual void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			int code = (int)턁();
 			string symbol = OperatorSymbol(ref state, code);
@@ -74,7 +74,7 @@ internal partial class 壔
 		/// the operands in parentheses, separated by the context's list separator; the tail stands
 		/// before the closing parenthesis.
 		/// </summary>
-		internal void AppendFunctionText(ref CalcEngine.CalcContext state, int functionId, 庢 tail, ref EscapedNameBuffer text)
+		internal void AppendFunctionText(ref CalcEngine.CalcContext state, int functionId, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			string name = 侣.BuiltInName(functionId);
 			if (name == null)
@@ -103,7 +103,7 @@ internal partial class 壔
 
 	internal abstract partial class 櫅
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			AppendFunctionText(ref state, 蓩(), tail, ref text);
 		}
@@ -111,7 +111,7 @@ internal partial class 壔
 
 	internal abstract partial class 窤
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			AppendFunctionText(ref state, 蓩(), tail, ref text);
 		}
@@ -119,7 +119,7 @@ internal partial class 壔
 
 	internal abstract partial class 䒿
 	{
-		internal override void AppendText(ref CalcEngine.CalcContext state, 庢 tail, ref EscapedNameBuffer text)
+		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
 			AppendFunctionText(ref state, 蓩(), tail, ref text);
 		}

@@ -6,9 +6,9 @@ internal partial class 壔
 	/// closing parenthesis must be written there, so that the goto still lands on the function
 	/// token. The space attribute node (悛, Formula.ReferenceText.cs) is one: it passes itself to its operand.
 	/// </summary>
-	internal interface 庢
+	internal interface ITokenTail
 	{
-		void 鳮(ref CalcEngine.CalcContext state);
+		void EmitTail(ref CalcEngine.CalcContext state);
 	}
 
 	internal abstract partial class Formula2
@@ -27,7 +27,7 @@ internal partial class 壔
 		/// Writes the node's tokens (V3 蛇): every operand (妉), then the tail, when given, then the
 		/// node's own token (EmitToken). IF and CHOOSE write their jumps themselves.
 		/// </summary>
-		internal virtual void 蛇(ref CalcEngine.CalcContext state, 庢 tail)
+		internal virtual void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail)
 		{
 			int count = ChildCount();
 			for (int i = 0; i < count; i++)
@@ -40,7 +40,7 @@ internal partial class 壔
 			}
 			if (tail != null)
 			{
-				tail.鳮(ref state);
+				tail.EmitTail(ref state);
 			}
 			EmitToken(ref state);
 		}

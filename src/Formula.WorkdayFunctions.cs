@@ -239,7 +239,7 @@ this.dji[3].Calc(ref state, holidays);
 }
 }
 }
-result.뽔(ref state, ref slot, this.AddWorkdays(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
+result.SetNumber(ref state, ref slot, this.AddWorkdays(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
 state.PopSlots(this.ChildCount() - 2);
 }
 internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
@@ -532,7 +532,7 @@ this.dji[3].Calc(ref state, holidays);
 }
 }
 }
-result.뽔(ref state, ref slot, this.CountWorkdays(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
+result.SetNumber(ref state, ref slot, this.CountWorkdays(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, holidays));
 state.PopSlots(this.ChildCount() - 2);
 }
 internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
@@ -669,7 +669,7 @@ internal override bool SupportsOperator(int index) {
 return false;
 }
 internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result, ref double slot) {
-result.뽔(ref state, ref slot, this.RoundDown(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0));
+result.SetNumber(ref state, ref slot, this.RoundDown(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0));
 }
 internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
 return this.RoundDown(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0);
@@ -711,7 +711,7 @@ result.SetValue(this.RoundToMultiple(ref state, EvaluateDouble(ref state, state.
 }
 }
 internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard result, ref double slot) {
-result.뽔(ref state, ref slot, this.RoundToMultiple(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0));
+result.SetNumber(ref state, ref slot, this.RoundToMultiple(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0));
 }
 internal override double_ EvaluateNumber(ref CalcEngine.CalcContext state) {
 return this.RoundToMultiple(ref state, EvaluateDouble(ref state, this.dji[0]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, this.dji[1], 1.0) : 1.0);

@@ -28,9 +28,9 @@ internal partial class 壔
         }
 
         /// <summary>Nodes of books in different date systems differ.</summary>
-        public override bool 壔(Formula2 other)
+        public override bool BaseEquals(Formula2 other)
         {
-            return base.壔(other) && ((DateBasedFunction)other).date1904 == date1904;
+            return base.BaseEquals(other) && ((DateBasedFunction)other).date1904 == date1904;
         }
     }
     internal partial class AccruedInterestFunction : DateBasedFunction
@@ -53,7 +53,7 @@ internal partial class 壔
 
         internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.뽔(ref state, ref slot, this.EvaluateNumber(ref state));
+            cell.SetNumber(ref state, ref slot, this.EvaluateNumber(ref state));
         }
 
         /// <summary>
@@ -348,7 +348,7 @@ internal partial class 壔
 
         internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.뽔(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), (this.ChildCount() <= 3) ? 1000.0 : EvaluateDouble(ref state, dji[3], 1000.0), (this.ChildCount() != 5) ? 0 : EvaluateInt(ref state, dji[4])));
+            cell.SetNumber(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), (this.ChildCount() <= 3) ? 1000.0 : EvaluateDouble(ref state, dji[3], 1000.0), (this.ChildCount() != 5) ? 0 : EvaluateInt(ref state, dji[4])));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -407,7 +407,7 @@ internal partial class 壔
 
         internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.뽔(ref state, ref slot, CumulativeInterestFunction.Compute(ref state, EvaluateDouble(ref state, dji[0]), EvaluateDouble(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), true));
+            cell.SetNumber(ref state, ref slot, CumulativeInterestFunction.Compute(ref state, EvaluateDouble(ref state, dji[0]), EvaluateDouble(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), true));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -501,7 +501,7 @@ internal partial class 壔
 
         internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.뽔(ref state, ref slot, CumulativeInterestFunction.Compute(ref state, EvaluateDouble(ref state, dji[0]), EvaluateDouble(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), false));
+            cell.SetNumber(ref state, ref slot, CumulativeInterestFunction.Compute(ref state, EvaluateDouble(ref state, dji[0]), EvaluateDouble(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), false));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -530,7 +530,7 @@ internal partial class 壔
 
         internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.뽔(ref state, ref slot, CouponDaysFromStartFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
+            cell.SetNumber(ref state, ref slot, CouponDaysFromStartFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -592,7 +592,7 @@ internal partial class 壔
 
         internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.뽔(ref state, ref slot, CouponPeriodDaysFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
+            cell.SetNumber(ref state, ref slot, CouponPeriodDaysFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -650,7 +650,7 @@ internal partial class 壔
 
         internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.뽔(ref state, ref slot, CouponDaysToNextFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
+            cell.SetNumber(ref state, ref slot, CouponDaysToNextFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -709,7 +709,7 @@ internal partial class 壔
 
         internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.뽔(ref state, ref slot, NextCouponDateFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
+            cell.SetNumber(ref state, ref slot, NextCouponDateFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -760,7 +760,7 @@ internal partial class 壔
 
         internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.뽔(ref state, ref slot, CouponCountFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
+            cell.SetNumber(ref state, ref slot, CouponCountFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -830,7 +830,7 @@ internal partial class 壔
 
         internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.뽔(ref state, ref slot, PreviousCouponDateFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
+            cell.SetNumber(ref state, ref slot, PreviousCouponDateFunction.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, dji[3]), this.Use1904()));
         }
 
         internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -873,7 +873,7 @@ internal partial class 壔
 
         internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)
         {
-            cell.뽔(ref state, ref slot, this.EvaluateNumber(ref state));
+            cell.SetNumber(ref state, ref slot, this.EvaluateNumber(ref state));
         }
 
         internal override void 矰(ref CalcEngine.CalcContext state)

@@ -529,7 +529,7 @@ internal partial class 壔
 
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value, ref double slot)
 		{
-			value.뽔(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateInt(ref state, dji[5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, dji[6]) : 0));
+			value.SetNumber(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateInt(ref state, dji[5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, dji[6]) : 0));
 		}
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -617,7 +617,7 @@ internal partial class 壔
 
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value, ref double slot)
 		{
-			value.뽔(ref state, ref slot, Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateInt(ref state, dji[5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, dji[6]) : 0));
+			value.SetNumber(ref state, ref slot, Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateDouble(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateInt(ref state, dji[5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, dji[6]) : 0));
 		}
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -698,7 +698,7 @@ internal partial class 壔
 
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value, ref double slot)
 		{
-			value.뽔(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateInt(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateDouble(ref state, dji[6]), EvaluateInt(ref state, dji[7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, dji[8]) : 0));
+			value.SetNumber(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateInt(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateDouble(ref state, dji[6]), EvaluateInt(ref state, dji[7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, dji[8]) : 0));
 		}
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -771,7 +771,7 @@ internal partial class 壔
 
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value, ref double slot)
 		{
-			value.뽔(ref state, ref slot, Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateInt(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateDouble(ref state, dji[6]), EvaluateInt(ref state, dji[7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, dji[8]) : 0));
+			value.SetNumber(ref state, ref slot, Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateInt(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateDouble(ref state, dji[6]), EvaluateInt(ref state, dji[7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, dji[8]) : 0));
 		}
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)
@@ -829,7 +829,7 @@ internal partial class 壔
 
 		internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard value, ref double slot)
 		{
-			value.뽔(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateInt(ref state, dji[6]), (base.ChildCount() == 8) ? EvaluateInt(ref state, dji[7]) : 0));
+			value.SetNumber(ref state, ref slot, this.Compute(ref state, EvaluateInt(ref state, dji[0]), EvaluateInt(ref state, dji[1]), EvaluateInt(ref state, dji[2]), EvaluateDouble(ref state, dji[3]), EvaluateDouble(ref state, dji[4]), EvaluateDouble(ref state, dji[5]), EvaluateInt(ref state, dji[6]), (base.ChildCount() == 8) ? EvaluateInt(ref state, dji[7]) : 0));
 		}
 
 		internal override double EvaluateNumber(ref CalcEngine.CalcContext state)

@@ -272,9 +272,9 @@ internal partial class HeaderLayout : UIElement.Appearance
 
 	internal override void Paint(RenderContext A_0)
 	{
-		더 hs = A_0.GetBackgroundBrush((뺤)4);
-		더 hs2 = A_0.GetBackgroundBrush((뺤)13);
-		퉰 rgn = A_0.GetBorderPen((뷯)2);
+		더 hs = A_0.GetBackgroundBrush((BackgroundKind)4);
+		더 hs2 = A_0.GetBackgroundBrush((BackgroundKind)13);
+		RenderPen rgn = A_0.GetBorderPen((뷯)2);
 		// V6 qgc.qxy().qwq() = V0 owner.뼠().뺧(): the areas waiting to be drawn (the view's
 		// invalidation tracker, 咛.InvalidRanges(); V6 reads its neighbour qwr() = SecondaryRanges()):
 		// only the headers of rows and columns in them are drawn, the corner always.
@@ -287,9 +287,9 @@ internal partial class HeaderLayout : UIElement.Appearance
 		// selectionState / hasSelection / selection / cornerSelected); V1's is SelectionState, loaded
 		// here from the sheet's window (guess). The pass highlights the selected headers.
 		SelectionState settings = SheetSelection();
-		더 hs = A_0.GetBackgroundBrush((뺤)5);
-		더 hs2 = A_0.GetBackgroundBrush((뺤)14);
-		퉰 item = A_0.GetBorderPen((뷯)3);
+		더 hs = A_0.GetBackgroundBrush((BackgroundKind)5);
+		더 hs2 = A_0.GetBackgroundBrush((BackgroundKind)14);
+		RenderPen item = A_0.GetBorderPen((뷯)3);
 		// Headers are highlighted only when the sheet has a selection; the corner also needs the
 		// state's flag.
 		bool include = settings.HasAreas();
@@ -306,7 +306,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		qgm = A_3;
 	}
 
-	private void Render(RenderContext A_0, 더 A_1, 더 A_2, 퉰 A_3, 坯 A_4, bool A_5, bool A_6)
+	private void Render(RenderContext A_0, 더 A_1, 더 A_2, RenderPen A_3, 坯 A_4, bool A_5, bool A_6)
 	{
 		UpdateLayout(A_0);
 		SetSurface(A_0, true);
@@ -425,7 +425,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		ResetSurface(A_0, true);
 	}
 
-	private void RenderHeader(RenderContext A_0, HeaderItem A_1, 더 A_2, 퉰 A_3, bool A_4, bool A_5)
+	private void RenderHeader(RenderContext A_0, HeaderItem A_1, 더 A_2, RenderPen A_3, bool A_4, bool A_5)
 	{
 		䪵 layout = A_1.컢();
 		// Computed once, before any visibility change, and reused by both branches.

@@ -1,4 +1,4 @@
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
     internal sealed partial class PageSetup2 : SpreadsheetGear.IPageSetup, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle {
         public string PrintTitleRows {
             get {
@@ -641,7 +641,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             }
         }
         private void MarkChanged() {
-            this.worksheet.뽔(迺.Page);
+            this.worksheet.OnSheetChanged(迺.Page);
         }
         /// <summary>
         /// A null value is stored as an empty string. A change is raised only when the text
@@ -966,16 +966,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         int SpreadsheetGear.IHyperlinks.Count {
             get {
                 Worksheet.CellRange.ParallelSortWorker worker = new Worksheet.CellRange.ParallelSortWorker();
-                worker.쀉 = this;
+                worker.Range = this;
                 this.CheckAccess();
                 worker.count = ((羷.RuleList<羷>)worksheet.cellRules).쀉();
-                worker.삾 = 0;
+                worker.Total = 0;
                 // Counting runs in parallel only for 4096 or more hyperlinks, split into blocks of
                 // 1024. For example, 5000 hyperlinks make 5 blocks.
                 if (worker.count >= 4096 && RuntimeConfig.ParallelEnabled) {
                     int blocks = worker.count + 1024 - 1 >> 10;
-                    System.Threading.Tasks.Parallel.For<int>(0, blocks, Worksheet.CellRange.ZeroProvider.쀉 ?? (Worksheet.CellRange.ZeroProvider.쀉 = new System.Func<int>(Worksheet.CellRange.ZeroProvider.Instance.뽔)), new System.Func<int, System.Threading.Tasks.ParallelLoopState, int, int>(worker.뽔), new System.Action<int>(worker.뽔));
-                    return worker.삾;
+                    System.Threading.Tasks.Parallel.For<int>(0, blocks, Worksheet.CellRange.ZeroProvider.CachedDelegate ?? (Worksheet.CellRange.ZeroProvider.CachedDelegate = new System.Func<int>(Worksheet.CellRange.ZeroProvider.Instance.GetZero)), new System.Func<int, System.Threading.Tasks.ParallelLoopState, int, int>(worker.CountBlock), new System.Action<int>(worker.AddSubtotal));
+                    return worker.Total;
                 }
                 return worksheet.cellRules.뽔(ref area, 0, worker.count);
             }
@@ -1007,7 +1007,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             return false;
         }
         public override int GetHashCode() {
-            return 繍.뽔(繍.뽔(繍.뽔(繍.뽔(繍.뽔(((糣<Worksheet>)worksheet).GetBaseHashCode(), (int)this.Kind), area.MinColumn), area.MaxColumn), area.MinRow), area.MaxRow);
+            return 繍.뽔(繍.뽔(繍.뽔(繍.뽔(繍.뽔(((IBaseEquatable<Worksheet>)worksheet).GetBaseHashCode(), (int)this.Kind), area.MinColumn), area.MaxColumn), area.MinRow), area.MaxRow);
         }
         public override string ToString() {
             if (worksheet.ckb != null) {
@@ -1019,15 +1019,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         /// Counts the hyperlinks that meet the range, block by block of 1024, for the parallel count.
         /// </summary>
         internal sealed class ParallelSortWorker {
-            internal Worksheet.CellRange 쀉;
+            internal Worksheet.CellRange Range;
             internal int count;
-            internal int 삾;
-            internal int 뽔(int block, System.Threading.Tasks.ParallelLoopState state, int subtotal) {
+            internal int Total;
+            internal int CountBlock(int block, System.Threading.Tasks.ParallelLoopState state, int subtotal) {
                 int start = block << 10;
-                return subtotal + 쀉.worksheet.cellRules.뽔(ref 쀉.area, start, System.Math.Min(start + 1024, count));
+                return subtotal + Range.worksheet.cellRules.뽔(ref Range.area, start, System.Math.Min(start + 1024, count));
             }
-            internal void 뽔(int subtotal) {
-                System.Threading.Interlocked.Add(ref 삾, subtotal);
+            internal void AddSubtotal(int subtotal) {
+                System.Threading.Interlocked.Add(ref Total, subtotal);
             }
         }
         /// <summary>
@@ -1035,8 +1035,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         /// </summary>
         internal sealed class ZeroProvider {
             internal static readonly ZeroProvider Instance = new ZeroProvider();
-            internal static System.Func<int> 쀉;
-            internal int 뽔() {
+            internal static System.Func<int> CachedDelegate;
+            internal int GetZero() {
                 return 0;
             }
         }

@@ -38,7 +38,7 @@ internal struct IntBounds
 		/// <summary>
 		/// A null pen draws nothing.
 		/// </summary>
-		internal void Draw(RenderContext graphics, 퉰 pen)
+		internal void Draw(RenderContext graphics, RenderPen pen)
 		{
 			if (pen != null)
 			{
@@ -54,7 +54,7 @@ internal struct IntBounds
 		/// After each line, draws an extra line reaching extent units past one end; lines with X
 		/// equal to Width extend sideways, others extend vertically.
 		/// </summary>
-		internal void DrawExtended(RenderContext graphics, 퉰 pen, int extent)
+		internal void DrawExtended(RenderContext graphics, RenderPen pen, int extent)
 		{
 			if (pen == null)
 			{

@@ -4,7 +4,7 @@ using System.Diagnostics;
 /// Keeps the capacity largest values seen, in descending order; threshold is the smallest kept
 /// value, which is the k-th largest.
 /// </summary>
-internal class LargestValuesAccumulator : 抺
+internal class LargestValuesAccumulator : INumberSink
 {
 	private double[] values;
 
@@ -87,7 +87,7 @@ internal class LargestValuesAccumulator : 抺
 		this.threshold = array[this.count - 1];
 	}
 
-	public void 脡(double value)
+	public void AddNumber(double value)
 	{
 		bool flag = this.count < this.values.Length;
 		if (flag)
@@ -104,7 +104,7 @@ internal class LargestValuesAccumulator : 抺
 		}
 	}
 
-	public void 臖(double[] source, int offset, int length)
+	public void AddNumbers(double[] source, int offset, int length)
 	{
 		int i = 0;
 		while (this.count < this.values.Length && i < length)

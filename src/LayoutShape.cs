@@ -95,7 +95,7 @@ internal class LayoutShape : TextCollector, HeaderLayout.HeaderItem
     /// Draws the fill first, then the text, then the border, so the border stays on top of the
     /// text.
     /// </summary>
-    internal void DrawShape(RenderContext context, ScanContext measurer, 더 fill, 퉰 pen)
+    internal void DrawShape(RenderContext context, ScanContext measurer, 더 fill, RenderPen pen)
     {
         int left = Left();
         int top = Top();

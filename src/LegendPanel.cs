@@ -43,7 +43,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				潹 kind = item.GetKind();
 				if (kind == 潹.셳 || kind == 潹.식)
 				{
-					퉰 linePen = context.CreatePen(format.Line, 1.5f);
+					RenderPen linePen = context.CreatePen(format.Line, 1.5f);
 					int left = symbolBounds.쓼();
 					int right = symbolBounds.셳();
 					int middle = (symbolBounds.쑇() + symbolBounds.쀉()) / 2;
@@ -60,7 +60,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 							shape.Set(center, middle, size, markerStyle, 0, SegmentFlags.Gap);
 							SpreadsheetGear.Charts.IChartFormat markerFormat = markerState.GetFormat();
 							더 markerFill = context.CreateBrush(markerFormat.Fill, shape.Rect, false, false, false, true);
-							퉰 markerPen = context.CreatePen(markerFormat.Line, 2f);
+							RenderPen markerPen = context.CreatePen(markerFormat.Line, 2f);
 							shape.Draw(renderContext, markerFill, markerPen);
 						}
 					}
@@ -68,7 +68,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				else
 				{
 					더 fill = context.CreateBrush(format, symbolBounds, true);
-					퉰 outline = context.CreatePen(format.Line, 2f);
+					RenderPen outline = context.CreatePen(format.Line, 2f);
 					renderContext.FillShape(fill, outline, symbolBounds);
 				}
 			}
@@ -184,7 +184,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 					SpreadsheetGear.IFont font = entry.FontSource().Font;
 					string text = entry.GetText();
 					SeriesLabelLayout label = item.label;
-					label.Init(font, text, 0, TextFormatFlags.삾 | TextFormatFlags.쎒);
+					label.Init(font, text, 0, TextFormatFlags.삾 | TextFormatFlags.WordWrap);
 					((TextElement)label).SetHorizontalAlignment(SpreadsheetGear.HAlign.Left);
 					int textLineHeight = (int)renderContext.MeasureTextFormat(label);
 					lineHeight = Math.Max(lineHeight, textLineHeight);
@@ -750,7 +750,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 		{
 			context.ResetClip();
 			ResetSurface(renderContext, true);
-			퉰 outline = context.CreatePen(format);
+			RenderPen outline = context.CreatePen(format);
 			renderContext.DrawOutline(outline, bounds);
 		}
 	}

@@ -65,7 +65,7 @@ internal struct MarkerRenderStateS
 
 	internal int BitmapIndex => _bitmapIndex;
 
-	internal void Draw(RenderContext g, 더 brush, 퉰 pen)
+	internal void Draw(RenderContext g, 더 brush, RenderPen pen)
 	{
 		// Shared half extent; for an even size, e.g. 8, the diamond and cross shapes span CenterX
 		// - 4 to CenterX + 4, which is one pixel wider than the square.
@@ -280,7 +280,7 @@ internal struct MarkerRenderStateS
 		/// Draws every visible marker with a single chart format and a pen supplied by the caller,
 		/// without looking up per-point formats.
 		/// </summary>
-		internal void Draw(ChartRenderState state, IChartFormat chartFormat, 퉰 pen)
+		internal void Draw(ChartRenderState state, IChartFormat chartFormat, RenderPen pen)
 		{
 			if (HasFillOrLine)
 			{
@@ -313,7 +313,7 @@ internal struct MarkerRenderStateS
 			DataSeriesFormat seriesNode = points.GetData().GetStyle();
 			IChartFormat seriesFormat = seriesNode.GetFormat();
 			ILineFormat seriesLine = seriesFormat.Line;
-			퉰 seriesPen = state.CreatePen(seriesLine, 1584f, 꼛.뽔, 꿐.삾);
+			RenderPen seriesPen = state.CreatePen(seriesLine, 1584f, 꼛.뽔, 꿐.삾);
 
 			// At least two points are needed to form a segment.
 			if (HasConnectedPoints & isPrimaryPass && count > 1)
@@ -328,7 +328,7 @@ internal struct MarkerRenderStateS
 					MarkerRenderStateS ptRenderState = _pointsList.셳(j);
 					if (ptRenderState.HasLine)
 					{
-						퉰 linePen;
+						RenderPen linePen;
 						// A per-point format, if one exists, overrides the series pen for the
 						// segment that arrives at this point.
 						IChartFormat pointFormat = points.GetVariedFormat(ptRenderState.BitmapIndex, false, true, false);
@@ -385,7 +385,7 @@ internal struct MarkerRenderStateS
 								lineFormat = seriesLine;
 							}
 							더 fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
-							퉰 pen = state.CreatePen(lineFormat);
+							RenderPen pen = state.CreatePen(lineFormat);
 							ptRenderState.Draw(g, fill, pen);
 						} // end if()
 					} // end for()
@@ -423,7 +423,7 @@ internal struct MarkerRenderStateS
 							lineFormat = markerLine;
 						}
 						더 fill = state.CreateBrush(fillFormat, ptRenderState.Rect, false, false, ptRenderState.HasFill, true);
-						퉰 pen = state.CreatePen(lineFormat);
+						RenderPen pen = state.CreatePen(lineFormat);
 						ptRenderState.Draw(g, fill, pen);
 					}
 				}

@@ -1,7 +1,7 @@
 /// <summary>
 /// Tracks count, sum, minimum and maximum in one pass over a range.
 /// </summary>
-internal class MinMaxSumAccumulator : 抺
+internal class MinMaxSumAccumulator : INumberSink
 {
 	private double minimum;
 
@@ -40,7 +40,7 @@ internal class MinMaxSumAccumulator : 抺
 		this.count = 0L;
 	}
 
-	public void 脡(double value)
+	public void AddNumber(double value)
 	{
 		bool flag = this.count != 0L;
 		if (flag)
@@ -74,7 +74,7 @@ internal class MinMaxSumAccumulator : 抺
 	/// of 0 on an empty accumulator still reads values[offset], so callers must pass at least one
 	/// value then.
 	/// </summary>
-	public void 臖(double[] values, int offset, int length)
+	public void AddNumbers(double[] values, int offset, int length)
 	{
 		double total = this.sum;
 		double min = this.minimum;

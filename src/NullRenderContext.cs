@@ -16,7 +16,7 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void Prepare(UIElement item, 더 brush, 퉰 pen)
+	internal override void Prepare(UIElement item, 더 brush, RenderPen pen)
 	{
 	}
 
@@ -28,19 +28,19 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void FillAndDrawEllipse(더 brush, 퉰 pen, 헹 rect)
+	internal override void FillAndDrawEllipse(더 brush, RenderPen pen, 헹 rect)
 	{
 	}
 
-	internal override void FillAndDrawEllipse(더 brush, 퉰 pen, int x, int y, int width, int height)
+	internal override void FillAndDrawEllipse(더 brush, RenderPen pen, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void DrawEllipse(퉰 pen, 헹 rect)
+	internal override void DrawEllipse(RenderPen pen, 헹 rect)
 	{
 	}
 
-	internal override void DrawEllipse(퉰 pen, int x, int y, int width, int height)
+	internal override void DrawEllipse(RenderPen pen, int x, int y, int width, int height)
 	{
 	}
 
@@ -97,27 +97,27 @@ class NullRenderContext : RenderContext
 		return null;
 	}
 
-	internal override 퉰 CreatePen(Color color)
+	internal override RenderPen CreatePen(Color color)
 	{
 		return null;
 	}
 
-	internal override 퉰 CreatePen(Color color, double width)
+	internal override RenderPen CreatePen(Color color, double width)
 	{
 		return null;
 	}
 
-	internal override 퉰 CreateStyledPen(Color color, double width, 꼛 cap, 꿐 join, LineDashStyle dash)
+	internal override RenderPen CreateStyledPen(Color color, double width, 꼛 cap, 꿐 join, LineDashStyle dash)
 	{
 		return null;
 	}
 
-	internal override 퉰 CreateLinePen(ILineFormat lineFormat)
+	internal override RenderPen CreateLinePen(ILineFormat lineFormat)
 	{
 		return null;
 	}
 
-	internal override 퉰 CreateLinePen(ILineFormat lineFormat, double defaultWidth, 꼛 cap, 꿐 join)
+	internal override RenderPen CreateLinePen(ILineFormat lineFormat, double defaultWidth, 꼛 cap, 꿐 join)
 	{
 		return null;
 	}
@@ -156,15 +156,15 @@ class NullRenderContext : RenderContext
 		return false;
 	}
 
-	internal override void DrawLine(퉰 pen, int x1, int y1, int x2, int y2)
+	internal override void DrawLine(RenderPen pen, int x1, int y1, int x2, int y2)
 	{
 	}
 
-	internal override void DrawLine(퉰 pen, IntBounds line)
+	internal override void DrawLine(RenderPen pen, IntBounds line)
 	{
 	}
 
-	internal override void DrawPointRange(퉰 pen, 팥[] points, int startIndex, int count)
+	internal override void DrawPointRange(RenderPen pen, 팥[] points, int startIndex, int count)
 	{
 	}
 
@@ -176,11 +176,11 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void FillPathWithPen(더 brush, 퉰 pen, ShapeCanvas path)
+	internal override void FillPathWithPen(더 brush, RenderPen pen, ShapeCanvas path)
 	{
 	}
 
-	internal override void DrawPath(퉰 pen, ShapeCanvas path)
+	internal override void DrawPath(RenderPen pen, ShapeCanvas path)
 	{
 	}
 
@@ -188,11 +188,11 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void FillAndDrawPolygon(더 brush, 퉰 pen, 팥[] points, int startIndex, int count)
+	internal override void FillAndDrawPolygon(더 brush, RenderPen pen, 팥[] points, int startIndex, int count)
 	{
 	}
 
-	internal override void DrawPolygon(퉰 pen, 팥[] points, int startIndex, int count)
+	internal override void DrawPolygon(RenderPen pen, 팥[] points, int startIndex, int count)
 	{
 	}
 
@@ -204,19 +204,19 @@ class NullRenderContext : RenderContext
 	{
 	}
 
-	internal override void FillShape(더 brush, 퉰 pen, 헹 rect)
+	internal override void FillShape(더 brush, RenderPen pen, 헹 rect)
 	{
 	}
 
-	internal override void FillShapeRect(더 brush, 퉰 pen, int x, int y, int width, int height)
+	internal override void FillShapeRect(더 brush, RenderPen pen, int x, int y, int width, int height)
 	{
 	}
 
-	internal override void DrawOutline(퉰 pen, 헹 rect)
+	internal override void DrawOutline(RenderPen pen, 헹 rect)
 	{
 	}
 
-	internal override void DrawBox(퉰 pen, int x, int y, int width, int height)
+	internal override void DrawBox(RenderPen pen, int x, int y, int width, int height)
 	{
 	}
 

@@ -590,7 +590,7 @@ internal class OpenXmlPackage : IDisposable
 		return OpenReader(relatedPart);
 	}
 
-	internal ㇱ OpenRelatedDrawingReader(SpreadsheetGear.IO.Packaging.IPackagePart part, string relationshipType, out SpreadsheetGear.IO.Packaging.IPackagePart relatedPart)
+	internal DrawingPartReader OpenRelatedDrawingReader(SpreadsheetGear.IO.Packaging.IPackagePart part, string relationshipType, out SpreadsheetGear.IO.Packaging.IPackagePart relatedPart)
 	{
 		SpreadsheetGear.IO.Packaging.IPackageRelationship relationship = part.GetRelationship(relationshipType);
 		Uri partUri = zip.CombineUri(part.Uri, relationship.TargetUri);
@@ -599,7 +599,7 @@ internal class OpenXmlPackage : IDisposable
 		if (part != null)
 		{
 			Stream stream = new PartStream(part.GetStreamReader(), false, workerQueue, packageStream);
-			return new ㇱ(this, part, stream);
+			return new DrawingPartReader(this, part, stream);
 		}
 		MissingPart();
 		return null;
@@ -919,9 +919,9 @@ internal class OpenXmlPackage : IDisposable
 		GetUri(nt, DcmiTypeNamespace);
 		GetUri(nt, XsiNamespace);
 		GetUri(nt, CustomPropertiesNamespace);
-		GetUri(nt, ㇱ.VmlNamespaceUri);
-		GetUri(nt, ㇱ.OfficeNamespaceUri);
-		GetUri(nt, ㇱ.ExcelNamespaceUri);
+		GetUri(nt, DrawingPartReader.VmlNamespaceUri);
+		GetUri(nt, DrawingPartReader.OfficeNamespaceUri);
+		GetUri(nt, DrawingPartReader.ExcelNamespaceUri);
 		return new XmlReaderSettings { NameTable = nt };
 	}
 

@@ -3,11 +3,11 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	readonly 啐 owner;
 	readonly OutlineAxis rowAxis, columnAxis;
 	int left, width, top, height;
-	퉰 backgroundBrush;
+	RenderPen backgroundBrush;
 	더 backgroundPen, buttonPen;
-	퉰 buttonBrush;
+	RenderPen buttonBrush;
 	bool paintPending;
-	퉰 symbolBrush, lineBrush;
+	RenderPen symbolBrush, lineBrush;
 	internal OutlineRenderer(啐 owner) {
 		this.owner = owner;
 		this.rowAxis = new OutlineRenderer.OutlineAxis(this, true);
@@ -68,10 +68,10 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 		return this.HasWidth() && this.HasHeight();
 	}
 	#region Private - Local Properties
-	private 퉰 BackgroundBrush() {
+	private RenderPen BackgroundBrush() {
 		return this.backgroundBrush;
 	}
-	private void SetBackgroundBrush(퉰 value) {
+	private void SetBackgroundBrush(RenderPen value) {
 		this.backgroundBrush = value;
 	}
 	private 더 BackgroundPen() {
@@ -86,10 +86,10 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	private void SetButtonPen(더 value) {
 		this.buttonPen = value;
 	}
-	private 퉰 ButtonBrush() {
+	private RenderPen ButtonBrush() {
 		return this.buttonBrush;
 	}
-	private void SetButtonBrush(퉰 value) {
+	private void SetButtonBrush(RenderPen value) {
 		this.buttonBrush = value;
 	}
 	private SheetViewLayout View() {
@@ -107,16 +107,16 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	private 啐 Owner() {
 		return this.owner;
 	}
-	private 퉰 SymbolBrush() {
+	private RenderPen SymbolBrush() {
 		return this.symbolBrush;
 	}
-	private void SetSymbolBrush(퉰 value) {
+	private void SetSymbolBrush(RenderPen value) {
 		this.symbolBrush = value;
 	}
-	private 퉰 LineBrush() {
+	private RenderPen LineBrush() {
 		return this.lineBrush;
 	}
-	private void SetLineBrush(퉰 value) {
+	private void SetLineBrush(RenderPen value) {
 		this.lineBrush = value;
 	}
 	#endregion Private - Local Properties
@@ -203,8 +203,8 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			context.BeginGroup();
 			if (this.HasWidth() || this.HasHeight()) {
 				var textRenderer = view.쪤();
-				this.SetBackgroundPen(context.GetBackgroundBrush(뺤.쑇));
-				this.SetButtonPen(context.GetBackgroundBrush(뺤.셳));
+				this.SetBackgroundPen(context.GetBackgroundBrush(BackgroundKind.OutlineBackground));
+				this.SetButtonPen(context.GetBackgroundBrush(BackgroundKind.OutlineButton));
 				this.SetButtonBrush(context.GetBorderPen(뷯.뽔));
 				this.SetBackgroundBrush(context.GetBorderPen(뷯.쀉));
 				this.SetLineBrush(context.GetBorderPen(뷯.숨));
@@ -517,10 +517,10 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			if (this.HasBarArea()) {
 				더 backgroundPen = this.Owner().BackgroundPen();
 				더 buttonPen = this.Owner().ButtonPen();
-				퉰 buttonBrush = this.Owner().ButtonBrush();
-				퉰 backgroundBrush = this.Owner().BackgroundBrush();
-				퉰 lineBrush = this.Owner().LineBrush();
-				퉰 symbolBrush = this.Owner().SymbolBrush();
+				RenderPen buttonBrush = this.Owner().ButtonBrush();
+				RenderPen backgroundBrush = this.Owner().BackgroundBrush();
+				RenderPen lineBrush = this.Owner().LineBrush();
+				RenderPen symbolBrush = this.Owner().SymbolBrush();
 				context.FillShape(backgroundPen, backgroundBrush, this.barBounds);
 				// Drawing is clipped to the bar. The clip is reset afterwards so later drawing is
 				// not cut off.
@@ -534,8 +534,8 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 			if (this.HasButtonArea()) {
 				더 backgroundPen = this.Owner().BackgroundPen();
 				더 buttonPen = this.Owner().ButtonPen();
-				퉰 buttonBrush = this.Owner().ButtonBrush();
-				퉰 backgroundBrush = this.Owner().BackgroundBrush();
+				RenderPen buttonBrush = this.Owner().ButtonBrush();
+				RenderPen backgroundBrush = this.Owner().BackgroundBrush();
 				context.FillShape(backgroundPen, backgroundBrush, this.buttonBounds);
 				context.SetClip(this.buttonBounds);
 				// The text renderer is bound to this axis only when the context asks for it, and
@@ -757,13 +757,13 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 
 			return null;
 		}
-		internal void DrawGroups(RenderContext context, 더 buttonPen, 퉰 buttonBrush, 퉰 lineBrush, 퉰 symbolBrush) {
+		internal void DrawGroups(RenderContext context, 더 buttonPen, RenderPen buttonBrush, RenderPen lineBrush, RenderPen symbolBrush) {
 			this.markers.Draw(context, lineBrush);
 			for (int count = this.GroupCount(), i = 0; i < count; i++) {
 				this.groups[i].Draw(context, buttonPen, buttonBrush, lineBrush, symbolBrush);
 			}
 		}
-		internal void DrawButton(RenderContext context, ScanContext textRenderer, 더 pen, 퉰 brush) {
+		internal void DrawButton(RenderContext context, ScanContext textRenderer, 더 pen, RenderPen brush) {
 			((UIElement)this.Button()).SetHighlighted(false);
 			this.Button().EnsureLayout(context, textRenderer);
 			this.Button().Draw(context, textRenderer, pen, brush);
@@ -952,7 +952,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 					this.buttonBounds = 헹.뽔(left, top, right, bottom);
 				}
 			}
-			internal void Draw(RenderContext context, 더 buttonPen, 퉰 buttonBrush, 퉰 lineBrush, 퉰 symbolBrush) {
+			internal void Draw(RenderContext context, 더 buttonPen, RenderPen buttonBrush, RenderPen lineBrush, RenderPen symbolBrush) {
 				this.bracket.Draw(context, lineBrush);
 				if (this.HasButton()) {
 					context.FillShape(buttonPen, buttonBrush, this.buttonBounds);

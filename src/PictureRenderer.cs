@@ -87,7 +87,7 @@ internal class PictureRenderer : LayoutElement
 	}
 
 	/// <summary>V6 梬(context, brush, pen): fill, image and outline are drawn by the context.</summary>
-	internal void Draw(RenderContext context, 더 brush, 퉰 pen)
+	internal void Draw(RenderContext context, 더 brush, RenderPen pen)
 	{
 		Paint(context, brush, pen);
 	}

@@ -86,7 +86,7 @@ internal struct PointFormatEntry
                     }
                     헹 bounds = entry.Bounds;
                     더 drawFill = pass.CreateBrush(fill, bounds, true);
-                    퉰 drawLine = pass.CreatePen(line);
+                    RenderPen drawLine = pass.CreatePen(line);
                     context.FillShape(drawFill, drawLine, bounds);
                 }
             }

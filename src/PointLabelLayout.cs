@@ -111,7 +111,7 @@ internal struct PointLabelLayout
 						// The brush is built from the path's shape, so gradient and picture fills
 						// follow the rounded rectangle.
 						더 brush = state.CreateBrush(fill, path, true);
-						퉰 pen = state.CreatePen(line);
+						RenderPen pen = state.CreatePen(line);
 						renderer.FillPathWithPen(brush, pen, path);
 					}
 					finally

@@ -392,7 +392,7 @@ internal abstract partial class AxisLayout
                 if (IsVisible())
                 {
                     RenderContext renderer = A_0.Renderer;
-                    퉰 format = A_0.CreatePen(axis.Format);
+                    RenderPen format = A_0.CreatePen(axis.Format);
                     // The renderer state is pushed and popped around each spoke batch, because the
                     // drawing changes that state.
                     renderer.BeginGroup();
@@ -404,7 +404,7 @@ internal abstract partial class AxisLayout
                 if (HasMinorGridlines())
                 {
                     RenderContext renderer = A_0.Renderer;
-                    퉰 minorFormat = A_0.CreatePen(axis.MinorGridlines.Format);
+                    RenderPen minorFormat = A_0.CreatePen(axis.MinorGridlines.Format);
                     renderer.BeginGroup();
                     spokeTicks.DrawMinorGridlines(renderer, minorFormat);
                     renderer.EndGroup();
@@ -412,7 +412,7 @@ internal abstract partial class AxisLayout
                 if (HasMajorGridlines())
                 {
                     RenderContext renderer = A_0.Renderer;
-                    퉰 majorFormat = A_0.CreatePen(axis.MajorGridlines.Format);
+                    RenderPen majorFormat = A_0.CreatePen(axis.MajorGridlines.Format);
                     renderer.BeginGroup();
                     spokeTicks.DrawMajorGridlines(renderer, majorFormat);
                     renderer.EndGroup();
@@ -521,7 +521,7 @@ internal abstract partial class AxisLayout
         /// </summary>
         private void GetRadarLabelLayout(RenderContext A_0, AxisLabelMetrics A_1, out TextFormatFlags A_2, out float A_3, out float A_4)
         {
-            A_2 = TextFormatFlags.쀉 | TextFormatFlags.셳;
+            A_2 = TextFormatFlags.AutoSize | TextFormatFlags.셳;
             A_3 = GetAxisWidth() / 4;
             A_4 = GetAxisHeight() / (GetSpokeCount() / 2 + 1);
             if (A_1.IsRotated())
@@ -535,17 +535,17 @@ internal abstract partial class AxisLayout
                 }
                 else
                 {
-                    A_2 |= TextFormatFlags.쎒;
+                    A_2 |= TextFormatFlags.WordWrap;
                     ChartUtil.FitRotatedSize((double)rotation, ref A_3, ref A_4);
                 }
             }
             else if (A_1.IsStacked())
             {
-                A_2 = TextFormatFlags.쀉;
+                A_2 = TextFormatFlags.AutoSize;
             }
             else
             {
-                A_2 |= TextFormatFlags.쎒;
+                A_2 |= TextFormatFlags.WordWrap;
             }
             // The width is never below 1, so text measurement never gets an empty width.
             A_3 = System.Math.Max(A_3, 1f);

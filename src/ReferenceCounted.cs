@@ -2,10 +2,10 @@
 /// A hash and equality on the base state only, separate from any object Equals override. Values
 /// that are equal under 壔 must return the same GetBaseHashCode.
 /// </summary>
-internal interface 糣<T>
+internal interface IBaseEquatable<T>
 {
     int GetBaseHashCode();
-    bool 壔(T other);
+    bool BaseEquals(T other);
 }
 
 /// <summary>

@@ -8,7 +8,7 @@ internal partial class 셸
 	/// Whether two pens draw alike: the same object, or both non-null and equal by
 	/// 퉰.EqualsReference. Two nulls are equal. BorderRun joins chart line runs whose pens match.
 	/// </summary>
-	internal static bool 뽔(퉰 first, 퉰 second)
+	internal static bool 뽔(RenderPen first, RenderPen second)
 	{
 		return ReferenceEquals(first, second) || (first != null && second != null && first.EqualsReference(second));
 	}

@@ -29,7 +29,7 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract void BeginRender(UIElement item);
     
-    internal abstract void Prepare(UIElement item, 더 brush, 퉰 pen);
+    internal abstract void Prepare(UIElement item, 더 brush, RenderPen pen);
     
     internal abstract 룼 GetGraphicsState(UIElement item);
     
@@ -69,57 +69,57 @@ internal abstract class RenderContext : IDisposable
     
     internal abstract ShapeCanvas CreatePath();
     
-    internal abstract 퉰 CreatePen(Color color);
+    internal abstract RenderPen CreatePen(Color color);
     
-    internal abstract 퉰 CreatePen(Color color, double width);
+    internal abstract RenderPen CreatePen(Color color, double width);
     
-    internal abstract 퉰 CreateStyledPen(Color color, double width, 꼛 lineStart, 꿐 lineEnd, LineDashStyle dashStyle);
+    internal abstract RenderPen CreateStyledPen(Color color, double width, 꼛 lineStart, 꿐 lineEnd, LineDashStyle dashStyle);
     
-    internal abstract 퉰 CreateLinePen(ILineFormat line);
+    internal abstract RenderPen CreateLinePen(ILineFormat line);
     
-    internal abstract 퉰 CreateLinePen(ILineFormat line, double scale, 꼛 lineStart, 꿐 lineEnd);
+    internal abstract RenderPen CreateLinePen(ILineFormat line, double scale, 꼛 lineStart, 꿐 lineEnd);
     
     internal abstract void FillEllipse(더 brush, 헹 bounds);
     
     internal abstract void FillEllipse(더 brush, int x, int y, int width, int height);
     
-    internal abstract void FillAndDrawEllipse(더 brush, 퉰 pen, 헹 bounds);
+    internal abstract void FillAndDrawEllipse(더 brush, RenderPen pen, 헹 bounds);
     
-    internal abstract void FillAndDrawEllipse(더 brush, 퉰 pen, int x, int y, int width, int height);
+    internal abstract void FillAndDrawEllipse(더 brush, RenderPen pen, int x, int y, int width, int height);
     
-    internal abstract void DrawEllipse(퉰 pen, 헹 bounds);
+    internal abstract void DrawEllipse(RenderPen pen, 헹 bounds);
     
-    internal abstract void DrawEllipse(퉰 pen, int x, int y, int width, int height);
+    internal abstract void DrawEllipse(RenderPen pen, int x, int y, int width, int height);
     
-    internal abstract void DrawLine(퉰 pen, int x1, int y1, int x2, int y2);
+    internal abstract void DrawLine(RenderPen pen, int x1, int y1, int x2, int y2);
     
-    internal abstract void DrawLine(퉰 pen, IntBounds line);
+    internal abstract void DrawLine(RenderPen pen, IntBounds line);
     
-    internal abstract void DrawPointRange(퉰 pen, 팥[] points, int start, int count);
+    internal abstract void DrawPointRange(RenderPen pen, 팥[] points, int start, int count);
     
     internal abstract void FillPath(더 brush, ShapeCanvas path);
     
-    internal abstract void FillPathWithPen(더 brush, 퉰 pen, ShapeCanvas path);
+    internal abstract void FillPathWithPen(더 brush, RenderPen pen, ShapeCanvas path);
     
-    internal abstract void DrawPath(퉰 pen, ShapeCanvas path);
+    internal abstract void DrawPath(RenderPen pen, ShapeCanvas path);
     
     internal abstract void FillPolygon(더 brush, 팥[] points, int start, int count);
     
-    internal abstract void FillAndDrawPolygon(더 brush, 퉰 pen, 팥[] points, int start, int count);
+    internal abstract void FillAndDrawPolygon(더 brush, RenderPen pen, 팥[] points, int start, int count);
     
-    internal abstract void DrawPolygon(퉰 pen, 팥[] points, int start, int count);
+    internal abstract void DrawPolygon(RenderPen pen, 팥[] points, int start, int count);
     
     internal abstract void FillArea(더 brush, 헹 bounds);
     
     internal abstract void FillBox(더 brush, int x, int y, int width, int height);
     
-    internal abstract void FillShape(더 brush, 퉰 pen, 헹 bounds);
+    internal abstract void FillShape(더 brush, RenderPen pen, 헹 bounds);
     
-    internal abstract void FillShapeRect(더 brush, 퉰 pen, int x, int y, int width, int height);
+    internal abstract void FillShapeRect(더 brush, RenderPen pen, int x, int y, int width, int height);
     
-    internal abstract void DrawOutline(퉰 pen, 헹 bounds);
+    internal abstract void DrawOutline(RenderPen pen, 헹 bounds);
     
-    internal abstract void DrawBox(퉰 pen, int x, int y, int width, int height);
+    internal abstract void DrawBox(RenderPen pen, int x, int y, int width, int height);
     
     internal abstract bool IsVisible(헹 bounds);
     
@@ -241,14 +241,14 @@ internal abstract class RenderContext : IDisposable
     /// A null pen draws nothing. Bounds grow by half the pen's 셽 value, rounded up, plus one. The
     /// result is drawn only when it has more than one point.
     /// </summary>
-    internal virtual void DrawCurve(퉰 pen, 팥[] points, int start, int count, float tension, 헹 bounds)
+    internal virtual void DrawCurve(RenderPen pen, 팥[] points, int start, int count, float tension, 헹 bounds)
     {
         if (pen != null)
         {
             叡<팥> curve;
             curve = default(叡<팥>);
             curve.쎒();
-            int inflate = (int)Math.Ceiling(pen.셽() * 50f / 100f) + 1;
+            int inflate = (int)Math.Ceiling(pen.GetWidth() * 50f / 100f) + 1;
             bounds.쀉(inflate, inflate);
             CurveBuilder.AddCurve(ref curve, points, start, count + 1, tension, false, bounds);
             if (curve.얱() > 1)
@@ -279,7 +279,7 @@ internal abstract class RenderContext : IDisposable
         this.FillBox(horizontalBrush, left, bottom + 1 - thickness, width + 1, thickness);
     }
     
-    internal void OutlineRectangle(헹 bounds, 퉰 pen)
+    internal void OutlineRectangle(헹 bounds, RenderPen pen)
     {
         if (pen != null)
         {
@@ -290,15 +290,15 @@ internal abstract class RenderContext : IDisposable
     /// <summary>
     /// Unlisted kinds return null, and callers have to allow for that.
     /// </summary>
-    internal virtual 더 GetBackgroundBrush(뺤 kind)
+    internal virtual 더 GetBackgroundBrush(BackgroundKind kind)
     {
         switch (kind)
         {
-            case 뺤.숨:
-            case 뺤.종:
-            case 뺤.쳃:
+            case BackgroundKind.숨:
+            case BackgroundKind.종:
+            case BackgroundKind.쳃:
                 return this.CreateSolidBrush(SystemColors.Window, false);
-            case 뺤.쓼:
+            case BackgroundKind.Gridlines:
                 return this.CreateSolidBrush(ChartUtil.DefaultGrayColor, false);
             default:
                 return null;
@@ -308,7 +308,7 @@ internal abstract class RenderContext : IDisposable
     /// <summary>
     /// Only kinds 삾 and 왦 get a pen; every other kind returns null.
     /// </summary>
-    internal virtual 퉰 GetBorderPen(뷯 kind)
+    internal virtual RenderPen GetBorderPen(뷯 kind)
     {
         if (kind == 뷯.삾 || kind == 뷯.왦)
         {
@@ -350,12 +350,12 @@ internal abstract class RenderContext : IDisposable
         this.FillPolygon(brush, points.쑇(), 0, points.쓼());
     }
     
-    internal void FillAndDrawPolygon(더 brush, 퉰 pen, 咖<팥> points)
+    internal void FillAndDrawPolygon(더 brush, RenderPen pen, 咖<팥> points)
     {
         this.FillAndDrawPolygon(brush, pen, points.쑇(), 0, points.쓼());
     }
     
-    internal void DrawPolygon(퉰 pen, 咖<팥> points)
+    internal void DrawPolygon(RenderPen pen, 咖<팥> points)
     {
         this.DrawPolygon(pen, points.쑇(), 0, points.쓼());
     }

@@ -368,14 +368,14 @@ internal enum 벅
 /// <summary>
 /// The kind of background a RenderContext gives a brush for.
 /// </summary>
-internal enum 뺤
+internal enum BackgroundKind
 {
 	숨,
 	종,
 	쳃,
-	쓼,
-	쑇,
-	셳
+	Gridlines,
+	OutlineBackground,
+	OutlineButton
 }
 
 /// <summary>

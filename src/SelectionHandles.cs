@@ -139,7 +139,7 @@ internal class SelectionHandles
 		if (IsVisible)
 		{
 			더 backgroundBrush = graphics.CreateSolidBrush(SpreadsheetGear.SystemColors.Window, false);
-			퉰 pen = graphics.CreatePen(SpreadsheetGear.SystemColors.WindowText, graphics.GetLineScale());
+			RenderPen pen = graphics.CreatePen(SpreadsheetGear.SystemColors.WindowText, graphics.GetLineScale());
 			for (int i = 0; i < points.Count; i++)
 			{
 				헹 handleBounds = points[i].Bounds;
@@ -184,7 +184,7 @@ internal class SelectionHandles
 		}
 		case HandleMode.Dashed:
 		{
-			퉰 pen = graphics.CreateStyledPen(SpreadsheetGear.SystemColors.WindowText, graphics.GetLineScale(), 꼛.삾, 꿐.쀉, SpreadsheetGear.Shapes.LineDashStyle.Dash);
+			RenderPen pen = graphics.CreateStyledPen(SpreadsheetGear.SystemColors.WindowText, graphics.GetLineScale(), 꼛.삾, 꿐.쀉, SpreadsheetGear.Shapes.LineDashStyle.Dash);
 			헹 outline = 헹.fvz;
 			for (int i = 0; i < bounds.Count; i++)
 			{

@@ -650,12 +650,12 @@ internal abstract class ShapeBase : UIElement.Appearance {
 		return context.CreateRectangleFill( fill, this.GetLocalBounds(), true, true, false, false );
 	}
 
-	protected 퉰 CreateLinePen( RenderContext context ) {
+	protected RenderPen CreateLinePen( RenderContext context ) {
 		SpreadsheetGear.Shapes.ILineFormat line = this.GetShape().Line;
-		퉰 pen = context.CreateLinePen( line );
+		RenderPen pen = context.CreateLinePen( line );
 		// The last pen's width is cached for hit-test tolerance, and is zero when no pen is
 		// created.
-		this.lineWidth = pen != null ? (int)pen.셽() : 0; // 셽(): the pen width (퉰's one float)
+		this.lineWidth = pen != null ? (int)pen.GetWidth() : 0; // 셽(): the pen width (퉰's one float)
 		return pen;
 	}
 

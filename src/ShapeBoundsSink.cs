@@ -3,7 +3,7 @@
 /// drawing (Worksheet.DrawShapes): a comment's indicator cell, or a shape's box and its box
 /// widened by the line.
 /// </summary>
-internal abstract class 랗 {
+internal abstract class ShapeBoundsSink {
     /// <summary>The cell (grown to its merged area) whose comment indicator is shown.</summary>
     internal abstract void Add(RenderDevice scale, ShapeFactory.ShapeImpl shape, GridRect cell);
 

@@ -96,19 +96,19 @@ internal partial class ShapeFactory
 				/// <summary>
 				/// Reads the shapes for the specified worksheet.
 				/// </summary>
-				internal static void Read(ShapeCollection _shapes, ㇱ xr)
+				internal static void Read(ShapeCollection _shapes, DrawingPartReader xr)
 				{
 					if (xr.GetReader().ReadToFollowing("xml", ""))
 					{
-						xr.뽔(_shapes);
-						xr.ReadChildren(ㇱ.Namespaces, new SimpleCallback(delegate { ReadXml(_shapes, xr); }));
+						xr.BeginDrawing(_shapes);
+						xr.ReadChildren(DrawingPartReader.Namespaces, new SimpleCallback(delegate { ReadXml(_shapes, xr); }));
 					}
 				}
 
 				/// <summary>
 				/// VML root elements.
 				/// </summary>
-				static void ReadXml(ShapeCollection _shapes, ㇱ xr)
+				static void ReadXml(ShapeCollection _shapes, DrawingPartReader xr)
 				{
 					string localName = xr.LocalName();
 
@@ -145,10 +145,10 @@ internal partial class ShapeFactory
 				/// <summary>
 				/// Shape Layout elements (idmap).
 				/// </summary>
-				static void ReadShapeLayout(ShapeCollection _shapes, ㇱ xr)
+				static void ReadShapeLayout(ShapeCollection _shapes, DrawingPartReader xr)
 				{
 					xr.ForEachAttribute(new SimpleCallback(delegate { xr.NoOp(); }));
-					xr.ReadChildren(ㇱ.OfficeNamespaceUri, new SimpleCallback(delegate
+					xr.ReadChildren(DrawingPartReader.OfficeNamespaceUri, new SimpleCallback(delegate
 					{
 						switch (xr.LocalName())
 						{
@@ -156,7 +156,7 @@ internal partial class ShapeFactory
 								xr.ForEachAttribute(new SimpleCallback(delegate
 								{
 									if (xr.CurrentLocalName() == "data")
-										xr.뽔(xr.GetValue(), _shapes);
+										xr.ReadIdMap(xr.GetValue(), _shapes);
 									else
 										xr.NoOp();
 								}));
@@ -174,7 +174,7 @@ internal partial class ShapeFactory
 				/// <param name="_siblings">Collection to insert the group into.</param>
 				/// <param name="_parent">Parent of the group.</param>
 				/// <param name="xr">Reader positioned on the group element.</param>
-				static void Read(ShapeCollection _shapes, ChildShapeCollection _siblings, ShapeImpl _parent, ㇱ xr)
+				static void Read(ShapeCollection _shapes, ChildShapeCollection _siblings, ShapeImpl _parent, DrawingPartReader xr)
 				{
 					ShapeRegistry registry = xr.GetShapeRegistry();
 					registry.PushNewOffset();
@@ -194,7 +194,7 @@ internal partial class ShapeFactory
 
 					_shape._obj.SetObjectId(internalID);
 					// Now read all contained shapes.
-					xr.ReadChildren(ㇱ.Namespaces, new SimpleCallback(delegate { ReadXml2(_shapes, _children, _shape, xr); }));
+					xr.ReadChildren(DrawingPartReader.Namespaces, new SimpleCallback(delegate { ReadXml2(_shapes, _children, _shape, xr); }));
 
 					if (_children.Count == 0)
 					{
@@ -208,7 +208,7 @@ internal partial class ShapeFactory
 				/// <summary>
 				/// Reads a shape type or shape element.
 				/// </summary>
-				static void Read(ShapeCollection _shapes, ChildShapeCollection _siblings, ShapeImpl _parent, ShapeImpl _shape, ㇱ xr)
+				static void Read(ShapeCollection _shapes, ChildShapeCollection _siblings, ShapeImpl _parent, ShapeImpl _shape, DrawingPartReader xr)
 				{
 					switch (xr.LocalName())
 					{
@@ -227,7 +227,7 @@ internal partial class ShapeFactory
 										default: ShapeAttributeMapper.ReadShapeAttribute(shapeTypeInfo.GetShape(), xr); break;
 									}
 								}));
-								xr.ReadChildren(ㇱ.Namespaces, new SimpleCallback(delegate
+								xr.ReadChildren(DrawingPartReader.Namespaces, new SimpleCallback(delegate
 								{
 									if (xr.LocalName() == "complex")
 										xr.SkipElement();
@@ -259,7 +259,7 @@ internal partial class ShapeFactory
 										_shape.ClearUnsupported();
 										_shape._obj = new ObjRecord(_shape, ObjRecord.ObjType.Picture, 0, ObjRecord.ShapeFlags.Default);
 										_shape._clientAnchor.SetPlacementFlags(AnchorPlacement.FreeFloating);
-										xr.ReadChildren(ㇱ.Namespaces, new SimpleCallback(delegate
+										xr.ReadChildren(DrawingPartReader.Namespaces, new SimpleCallback(delegate
 										{
 											xr.LocalName();
 											ShapeAttributeMapper.ReadShapeElement(_shape, xr);
@@ -272,7 +272,7 @@ internal partial class ShapeFactory
 								}
 								else if (type == ShapeFactory.ShapeCode.HostControl || type == ShapeFactory.ShapeCode.TextBox)
 								{
-									xr.ReadChildren(ㇱ.Namespaces, new SimpleCallback(delegate { ReadShapeChild(_shape, xr); }));
+									xr.ReadChildren(DrawingPartReader.Namespaces, new SimpleCallback(delegate { ReadShapeChild(_shape, xr); }));
 								}
 								else
 								{
@@ -304,7 +304,7 @@ internal partial class ShapeFactory
 				/// <summary>
 				/// Child elements of a control or text box shape.
 				/// </summary>
-				static void ReadShapeChild(ShapeImpl _shape, ㇱ xr)
+				static void ReadShapeChild(ShapeImpl _shape, DrawingPartReader xr)
 				{
 					switch (xr.LocalName())
 					{
@@ -331,7 +331,7 @@ internal partial class ShapeFactory
 				/// <summary>
 				/// Attributes of the client data element.
 				/// </summary>
-				static void ReadClientDataAttribute(ShapeImpl _shape, ㇱ xr)
+				static void ReadClientDataAttribute(ShapeImpl _shape, DrawingPartReader xr)
 				{
 					if (xr.CurrentLocalName() != "ObjectType")
 					{
@@ -364,7 +364,7 @@ internal partial class ShapeFactory
 					}
 				}
 
-				static ShapeImpl FindOrReadShape(ShapeCollection _shapes, ShapeImpl _parent, ShapeImpl _shape, ㇱ xr, out int internalID, out bool isListedShapeType)
+				static ShapeImpl FindOrReadShape(ShapeCollection _shapes, ShapeImpl _parent, ShapeImpl _shape, DrawingPartReader xr, out int internalID, out bool isListedShapeType)
 				{
 					internalID = 0;
 					isListedShapeType = false;
@@ -397,7 +397,7 @@ internal partial class ShapeFactory
 
 						int idInt;
 
-						if (xr.뽔(spID, out idInt))
+						if (xr.TryParseShapeId(spID, out idInt))
 							_shape._id = idInt;
 					}
 					else if (id != null)
@@ -410,7 +410,7 @@ internal partial class ShapeFactory
 
 						int idInt;
 
-						if (xr.뽔(id, out idInt))
+						if (xr.TryParseShapeId(id, out idInt))
 						{
 							_shape._id = idInt;
 							id = null;
@@ -522,7 +522,7 @@ internal partial class ShapeFactory
 				} // ShapeImpl FindOrReadShape(...)
 
 
-				static void ReadXml2(ShapeCollection _shapes, ChildShapeCollection _children, ShapeImpl _group, ㇱ xr)
+				static void ReadXml2(ShapeCollection _shapes, ChildShapeCollection _children, ShapeImpl _group, DrawingPartReader xr)
 				{
 					var localName = xr.LocalName();
 
@@ -596,9 +596,9 @@ internal partial class ShapeFactory
 					xw.WriteStartElement("xml");
 
 					#region GenerateNamespaces
-					xw.WriteAttribute("xmlns", "v", (string)null, ㇱ.VmlNamespaceUri);
-					xw.WriteAttribute("xmlns", "o", (string)null, ㇱ.OfficeNamespaceUri);
-					xw.WriteAttribute("xmlns", "x", (string)null, ㇱ.ExcelNamespaceUri);
+					xw.WriteAttribute("xmlns", "v", (string)null, DrawingPartReader.VmlNamespaceUri);
+					xw.WriteAttribute("xmlns", "o", (string)null, DrawingPartReader.OfficeNamespaceUri);
+					xw.WriteAttribute("xmlns", "x", (string)null, DrawingPartReader.ExcelNamespaceUri);
 					#endregion GenerateNamespaces
 
 					// Write meta-data about the shapes.

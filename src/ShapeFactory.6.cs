@@ -194,7 +194,7 @@ internal partial class ShapeFactory : IDrawingNode {
 
     internal partial class ShapeAttributeMapper
     {
-      internal static void ReadClientData(ShapeImpl shape, ㇱ reader)
+      internal static void ReadClientData(ShapeImpl shape, DrawingPartReader reader)
       {
         ClientDataParser parser = new ClientDataParser();
         parser.Reader = reader;
@@ -216,7 +216,7 @@ internal partial class ShapeFactory : IDrawingNode {
         parser.HasRow = false;
         parser.HasColumn = false;
         parser.State = -1;
-        parser.Reader.ReadChildren(ㇱ.ExcelNamespaceUri, new SimpleCallback(parser.ReadElement));
+        parser.Reader.ReadChildren(DrawingPartReader.ExcelNamespaceUri, new SimpleCallback(parser.ReadElement));
         // A note whose row or column was not set while parsing the client data marks the shape
         // unsupported; the two flags start false just above.
         if (parser.Note != null && (!parser.HasRow || !parser.HasColumn))
@@ -280,7 +280,7 @@ internal partial class ShapeFactory : IDrawingNode {
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
-      internal static void ReadShapeAttribute(ShapeImpl shape, ㇱ reader)
+      internal static void ReadShapeAttribute(ShapeImpl shape, DrawingPartReader reader)
       {
         ShapeRegistry registry = reader.GetShapeRegistry();
         ShapeProperty.ShapePropertyList properties = shape._properties;
@@ -339,7 +339,7 @@ internal partial class ShapeFactory : IDrawingNode {
             properties.SetUInt((ShapeProperty.PropertyId) 459, ShapeProperty.PointsToEmu(strokeWeight));
             break;
           case "style":
-            reader.삾(reader.GetValue(), shape);
+            reader.ApplyPositionStyle(reader.GetValue(), shape);
             break;
           // Every attribute not handled above, whether listed or not, is skipped the same way.
           default:
@@ -589,7 +589,7 @@ internal partial class ShapeFactory : IDrawingNode {
           writer.WriteAttribute("o", "insetmode", (string) null, "auto");
       }
 
-      internal static void ReadShapeElement(ShapeImpl shape, ㇱ reader)
+      internal static void ReadShapeElement(ShapeImpl shape, DrawingPartReader reader)
       {
         switch (reader.LocalName())
         {
@@ -743,7 +743,7 @@ internal partial class ShapeFactory : IDrawingNode {
         }
       }
 
-      private static void ReadFill(ShapeImpl shape, ㇱ reader)
+      private static void ReadFill(ShapeImpl shape, DrawingPartReader reader)
       {
         FillParser parser = new FillParser();
         parser.Reader = reader;
@@ -841,7 +841,7 @@ internal partial class ShapeFactory : IDrawingNode {
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
-      private static void ReadImageData(ShapeImpl shape, ㇱ reader)
+      private static void ReadImageData(ShapeImpl shape, DrawingPartReader reader)
       {
         ImageDataParser parser = new ImageDataParser();
         parser.Reader = reader;
@@ -889,7 +889,7 @@ internal partial class ShapeFactory : IDrawingNode {
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
-      internal static void ReadLock(ShapeImpl shape, ㇱ reader)
+      internal static void ReadLock(ShapeImpl shape, DrawingPartReader reader)
       {
         ShapeLocksParser parser = new ShapeLocksParser();
         parser.Reader = reader;
@@ -953,7 +953,7 @@ internal partial class ShapeFactory : IDrawingNode {
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
-      private static void ReadPath(ShapeImpl shape, ㇱ reader)
+      private static void ReadPath(ShapeImpl shape, DrawingPartReader reader)
       {
         PathAllowedParser parser = new PathAllowedParser();
         parser.Reader = reader;
@@ -997,7 +997,7 @@ internal partial class ShapeFactory : IDrawingNode {
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
-      private static void ReadShadow(ShapeImpl shape, ㇱ reader)
+      private static void ReadShadow(ShapeImpl shape, DrawingPartReader reader)
       {
         ShadowParser parser = new ShadowParser();
         parser.Reader = reader;
@@ -1015,7 +1015,7 @@ internal partial class ShapeFactory : IDrawingNode {
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
-      private static void ReadStroke(ShapeImpl shape, ㇱ reader)
+      private static void ReadStroke(ShapeImpl shape, DrawingPartReader reader)
       {
         StrokeParser parser = new StrokeParser();
         parser.Reader = reader;
@@ -1037,7 +1037,7 @@ internal partial class ShapeFactory : IDrawingNode {
         ((XmlPartWriter) writer).WriteEndElement();
       }
 
-      private static void ReadTextbox(ShapeImpl shape, ㇱ reader)
+      private static void ReadTextbox(ShapeImpl shape, DrawingPartReader reader)
       {
         TextboxParser parser = new TextboxParser();
         parser.Reader = reader;

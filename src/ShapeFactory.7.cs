@@ -621,7 +621,7 @@ internal partial class ShapeFactory : IDrawingNode
 									}
 									if (topClipped || bottomClipped || leftClipped || rightClipped)
 									{
-										shape.Worksheet.GetWorkbookSet().GetChangeListener()?.뽔(false);
+										shape.Worksheet.GetWorkbookSet().GetChangeListener()?.SetRegistered(false);
 									}
 									leftFixed = TopResolved = LeftResolved = SizeResolved = false;
 									shape.FlushMetroBlob();

@@ -1,5 +1,5 @@
 internal partial class ShapeFactory : IDrawingNode {
-    internal partial class Blip : SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>, 糣<ShapeFactory.Blip> {
+    internal partial class Blip : SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>, IBaseEquatable<ShapeFactory.Blip> {
         // The BSE record fields in record order, then the image header and data, the package
         // relationship id and the client that owns the picture.
         internal ShapeFactory.ImageFormat kindPrimary;
@@ -618,7 +618,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// Forwards the pool's hash to the object-identity hash inherited from 簮, so bucket
         /// placement never depends on field contents.
         /// </summary>
-        int 糣<ShapeFactory.Blip>.GetBaseHashCode() {
+        int IBaseEquatable<ShapeFactory.Blip>.GetBaseHashCode() {
             return GetBaseHashCode();
         }
 
@@ -626,7 +626,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// Equality used by the pool when matching entries; delegates to this blip's own comparison
         /// overload.
         /// </summary>
-        bool 糣<ShapeFactory.Blip>.壔(ShapeFactory.Blip other) {
+        bool IBaseEquatable<ShapeFactory.Blip>.BaseEquals(ShapeFactory.Blip other) {
             return this.뽔(other);
         }
 

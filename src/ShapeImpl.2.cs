@@ -461,19 +461,19 @@ internal partial class ShapeFactory
                     action(shape);
             }
 
-            internal void CollectBounds(랗 source, RenderDevice offset, bool flag, ref GridRect oldBounds, ref GridRect newBounds)
+            internal void CollectBounds(ShapeBoundsSink source, RenderDevice offset, bool flag, ref GridRect oldBounds, ref GridRect newBounds)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.CollectBounds(source, offset, flag, ref oldBounds, ref newBounds);
             }
 
-            internal void CollectBounds(랗 source, RenderDevice offset, bool flag)
+            internal void CollectBounds(ShapeBoundsSink source, RenderDevice offset, bool flag)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.CollectBounds(source, offset, flag);
             }
 
-            internal void CollectBounds(랗 source, RenderDevice offset, ref 헹 current)
+            internal void CollectBounds(ShapeBoundsSink source, RenderDevice offset, ref 헹 current)
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.CollectChildBounds(source, offset, ref current);

@@ -21,7 +21,7 @@ internal partial class ShapeFactory
         children.뽔(row1, column1, row2, column2, ref movers);
       }
 
-      internal void ApplyRangeChange(랗 range, RenderDevice change, bool flag, ref GridRect oldBounds, ref GridRect newBounds)
+      internal void ApplyRangeChange(ShapeBoundsSink range, RenderDevice change, bool flag, ref GridRect oldBounds, ref GridRect newBounds)
       {
         ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
         if (children == null)
@@ -29,7 +29,7 @@ internal partial class ShapeFactory
         children.CollectBounds(range, change, flag, ref oldBounds, ref newBounds);
       }
 
-      internal void ApplyRangeChange(랗 range, RenderDevice change, bool flag)
+      internal void ApplyRangeChange(ShapeBoundsSink range, RenderDevice change, bool flag)
       {
         ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
         if (children == null)

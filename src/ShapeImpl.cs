@@ -236,7 +236,7 @@ internal partial class ShapeFactory : IDrawingNode
       /// </summary>
       private sealed class ClientDataParser
       {
-        public ㇱ Reader;
+        public DrawingPartReader Reader;
         public ShapeFactory.종 Mode;
         public ShapeFactory.ShapeImpl.ClientAnchor Anchor;
         public ObjRecord Record;
@@ -493,7 +493,7 @@ internal partial class ShapeFactory : IDrawingNode
       
       private sealed class ImageDataParser
       {
-        public ㇱ Reader;
+        public DrawingPartReader Reader;
         public ShapeFactory.ShapeImpl Shape;
         public ShapeProperty.ShapePropertyList Properties;
 
@@ -565,7 +565,7 @@ internal partial class ShapeFactory : IDrawingNode
       
       private sealed class ShapeLocksParser
       {
-        public ㇱ Reader;
+        public DrawingPartReader Reader;
         public ShapeProperty.ShapePropertyList Properties;
 
         /// <summary>
@@ -620,7 +620,7 @@ internal partial class ShapeFactory : IDrawingNode
       
       private sealed class PathAllowedParser
       {
-        public ㇱ Reader;
+        public DrawingPartReader Reader;
         public ShapeProperty.ShapePropertyList Properties;
 
         /// <summary>
@@ -672,7 +672,7 @@ internal partial class ShapeFactory : IDrawingNode
       
       private sealed class ShadowParser
       {
-        public ㇱ Reader;
+        public DrawingPartReader Reader;
         public ShapeProperty.ShapePropertyList Properties;
 
         internal void ReadAttribute()
@@ -712,7 +712,7 @@ internal partial class ShapeFactory : IDrawingNode
       
       private sealed class StrokeParser
       {
-        public ㇱ Reader;
+        public DrawingPartReader Reader;
         public ShapeProperty.ShapePropertyList Properties;
 
         /// <summary>
@@ -763,7 +763,7 @@ internal partial class ShapeFactory : IDrawingNode
       
       private sealed class TextboxParser
       {
-        public ㇱ Reader;
+        public DrawingPartReader Reader;
         public ShapeFactory.ShapeImpl Shape2;
         public TextBody Text;
 
@@ -801,7 +801,7 @@ internal partial class ShapeFactory : IDrawingNode
       
       private sealed class FillParser
       {
-        public ㇱ Reader;
+        public DrawingPartReader Reader;
         public ShapeProperty.ShapePropertyList Properties;
 
         internal void ReadAttribute()

@@ -286,15 +286,15 @@ internal class ShapeProperty
 	/// </summary>
 	internal static class LineWeights
 	{
-		internal static double ToPoints(证 weight)
+		internal static double ToPoints(ChartLineWeight weight)
 		{
 			switch (weight)
 			{
-			case 证.뽔:
+			case ChartLineWeight.Hairline:
 				return 0.25;
-			case 证.쀉:
+			case ChartLineWeight.Narrow:
 				return 0.75;
-			case 证.삾:
+			case ChartLineWeight.Medium:
 				return 2.25;
 			default:
 				return 3.0;
@@ -2733,7 +2733,7 @@ internal class ShapeProperty
 			fillState = ListState.Modified;
 		}
 
-		internal void GetLegacyLine(ref SpreadsheetGear.Color color, ref int colorIndex, ref 謌 style, ref 证 weight)
+		internal void GetLegacyLine(ref SpreadsheetGear.Color color, ref int colorIndex, ref 謌 style, ref ChartLineWeight weight)
 		{
 			LineFormatImpl lineFormat = GetLine();
 			// The weight is bucketed in quarter points. For example, 0.75 pt gives 3 (Narrow), 2
@@ -2742,22 +2742,22 @@ internal class ShapeProperty
 			{
 			case 0:
 			case 1:
-				weight = 证.뽔;
+				weight = ChartLineWeight.Hairline;
 				break;
 			case 2:
 			case 3:
 			case 4:
 			case 5:
-				weight = 证.쀉;
+				weight = ChartLineWeight.Narrow;
 				break;
 			case 6:
 			case 7:
 			case 8:
 			case 9:
-				weight = 证.삾;
+				weight = ChartLineWeight.Medium;
 				break;
 			default:
-				weight = 证.셳;
+				weight = ChartLineWeight.Wide;
 				break;
 			}
 			if (lineFormat.GetFill().GetVisible())
@@ -2798,7 +2798,7 @@ internal class ShapeProperty
 			}
 		}
 
-		internal void SetLegacyLine(SpreadsheetGear.Color color, 謌 style, 证 weight)
+		internal void SetLegacyLine(SpreadsheetGear.Color color, 謌 style, ChartLineWeight weight)
 		{
 			LineFormatImpl lineFormat = new LineFormatImpl();
 			line = lineFormat;

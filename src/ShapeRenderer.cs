@@ -117,7 +117,7 @@ internal class ShapeRenderer : ShapeBase {
 			if (!geometry.IsEmpty()) {
 				context.BeginGroup();
 				더 brush = context.CreateOutlineFill(GetShape().Fill, geometry);
-				퉰 pen = CreateLinePen(context);
+				RenderPen pen = CreateLinePen(context);
 				if (GetShapeType() == ShapeType.Line) {
 					ILineFormat lineFormat;
 					// A line with an arrowhead at either end is drawn with its own canvas and
@@ -134,7 +134,7 @@ internal class ShapeRenderer : ShapeBase {
 							context.FillPathWithPen(brush, pen, canvas);
 							Color color = ShapeUtilities.GetColor(lineFormat, false);
 							더 arrowBrush = context.CreateSolidBrush(color, true);
-							퉰 arrowPen = context.CreateStyledPen(color, width, 꼛.삾, 꿐.삾, LineDashStyle.Solid);
+							RenderPen arrowPen = context.CreateStyledPen(color, width, 꼛.삾, 꿐.삾, LineDashStyle.Solid);
 							arrowheads.Draw(context, arrowBrush, arrowPen);
 							return;
 						} finally {
@@ -341,7 +341,7 @@ internal class ShapeRenderer : ShapeBase {
 			commentConnector = Arrowhead.ArrowheadPair.UpdateCalloutArrowhead(this, commentConnector, ownSurface ? -GetX() : 0, ownSurface ? -GetY() : 0);
 			Color color = ShapeUtilities.GetColor(GetShape().Line, true);
 			더 brush = context.CreateSolidBrush(color, true);
-			퉰 pen = context.CreateStyledPen(color, 1d, 꼛.삾, 꿐.삾, LineDashStyle.Solid);
+			RenderPen pen = context.CreateStyledPen(color, 1d, 꼛.삾, 꿐.삾, LineDashStyle.Solid);
 			commentConnector.Draw(context, brush, pen);
 		} else {
 			// The cached connector is dropped once the comment has no pointer, so a stale one is
@@ -400,7 +400,7 @@ internal class ShapeRenderer : ShapeBase {
 			}
 		}
 
-		internal override void Draw(RenderContext context, ScanContext style, 더 brush, 퉰 pen) {
+		internal override void Draw(RenderContext context, ScanContext style, 더 brush, RenderPen pen) {
 			frame.Paint(context, brush, pen);
 			// The frame already drew the fill and border, so the text pass gets no brush or pen to
 			// avoid painting them again.

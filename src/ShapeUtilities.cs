@@ -181,7 +181,7 @@ internal class ShapeUtilities : 셸
 	internal static bool IsLockedShape(IShape shape)
 	{
 		ShapeFactory.ShapeImpl workShape = shape as ShapeFactory.ShapeImpl;
-		if (workShape.Worksheet.㞙())
+		if (workShape.Worksheet.GetProtectContents())
 		{
 			if (shape.Locked && !IsPartOfChart(shape)) return true;//Part of a chart can't be locked by sheet protection.
 		}
@@ -200,7 +200,7 @@ internal class ShapeUtilities : 셸
 	internal static bool IsLockedText(IShape shape)
 	{
 		ShapeFactory.ShapeImpl workShape = shape as ShapeFactory.ShapeImpl;
-		if (workShape.Worksheet.㞙())
+		if (workShape.Worksheet.GetProtectContents())
 		{
 			if (IsPartOfChart(shape)) return false;//Part of a chart can't have locked text.
 			return !workShape.HasText || workShape.TextFrame.LockText;

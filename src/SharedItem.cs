@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 
 internal abstract class SharedItem<TV, TRow> : 詒<TV>, 覝, 裨
-where TV : SharedItem<TV, TRow>, 糣<TV>, 覝, 裨
+where TV : SharedItem<TV, TRow>, IBaseEquatable<TV>, 覝, 裨
 where TRow : SharedItem<TV, TRow>.Pool
 {
     private TRow pool;

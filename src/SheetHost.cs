@@ -9,7 +9,7 @@ using SpreadsheetGear;
 /// readable copy (WorksheetRenderer.cs) is, it is the host of the sheet's shapes layer and the sink
 /// the sheet places its shapes into.
 /// </summary>
-internal class 啐 : 랗, IViewHost
+internal class 啐 : ShapeBoundsSink, IViewHost
 {
 	private readonly Worksheet worksheet;
 

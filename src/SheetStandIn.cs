@@ -5,9 +5,9 @@
 /// not handed out as an IWorksheet. Written from getSheetImpl, its one caller (guess: what the
 /// flag marks, a macro or dialog sheet kept as a worksheet, is not known).
 /// </summary>
-internal sealed class 溿 : SheetBase
+internal sealed class SheetStandIn : SheetBase
 {
-	internal 溿(Worksheet owner) : base(owner)
+	internal SheetStandIn(Worksheet owner) : base(owner)
 	{
 	}
 }

@@ -817,7 +817,7 @@ internal class SheetViewLayout
 	#endregion Hit testing
 
 	#region Scrolling
-	internal void Scroll(bool vertical, 폕 kind, bool byPage, int amount, bool fullLines)
+	internal void Scroll(bool vertical, AxisScrollKind kind, bool byPage, int amount, bool fullLines)
 	{
 		tracker.Save();
 		if (vertical)
@@ -828,23 +828,23 @@ internal class SheetViewLayout
 			{
 				int first = fullLines ? this.FirstFullRowOrDefault() : this.FirstRowOrDefault();
 				int last = this.LastRowOrDefault();
-				if (kind == 폕.셳)
+				if (kind == AxisScrollKind.ToIndex)
 				{
 					// An absolute target is turned into a relative move. For example, with the
 					// first row at 10 a target of 4 becomes back by 6 and a target of 25 becomes
 					// forward by 15.
 					if (amount < first)
 					{
-						kind = 폕.쀉;
+						kind = AxisScrollKind.Back;
 						amount = first - amount;
 					}
 					else
 					{
 						amount -= first;
-						kind = 폕.삾;
+						kind = AxisScrollKind.Forward;
 					}
 				}
-				if (kind == 폕.삾)
+				if (kind == AxisScrollKind.Forward)
 				{
 					int limit = this.SheetWindow().횩();
 					if (first < limit)
@@ -858,7 +858,7 @@ internal class SheetViewLayout
 							this.Scroller().뽔(this, 举.삾, true, target, fullLines);
 					}
 				}
-				else if (kind == 폕.쀉)
+				else if (kind == AxisScrollKind.Back)
 				{
 					int minimum = this.SheetWindow().bmc();
 					if (first > minimum)
@@ -907,7 +907,7 @@ internal class SheetViewLayout
 				}
 				else
 				{
-					this.Scroller().뽔(this, kind == 폕.숨 ? 举.식 : 举.숨, true, 0, fullLines);
+					this.Scroller().뽔(this, kind == AxisScrollKind.ToEnd ? 举.식 : 举.숨, true, 0, fullLines);
 				}
 			}
 		}
@@ -917,20 +917,20 @@ internal class SheetViewLayout
 			{
 				int first = fullLines ? this.FirstFullColumnOrDefault() : this.FirstColumnOrDefault();
 				int last = this.LastColumnOrDefault();
-				if (kind == 폕.셳)
+				if (kind == AxisScrollKind.ToIndex)
 				{
 					if (amount < first)
 					{
-						kind = 폕.쀉;
+						kind = AxisScrollKind.Back;
 						amount = first - amount;
 					}
 					else
 					{
 						amount -= first;
-						kind = 폕.삾;
+						kind = AxisScrollKind.Forward;
 					}
 				}
-				if (kind == 폕.삾)
+				if (kind == AxisScrollKind.Forward)
 				{
 					int limit = this.SheetWindow().왦();
 					if (first < limit)
@@ -950,7 +950,7 @@ internal class SheetViewLayout
 						return;
 					}
 				}
-				else if (kind == 폕.쀉)
+				else if (kind == AxisScrollKind.Back)
 				{
 					int minimum = this.SheetWindow().흞();
 					if (first > minimum)
@@ -994,7 +994,7 @@ internal class SheetViewLayout
 				}
 				else
 				{
-					this.Scroller().뽔(this, kind == 폕.숨 ? 举.식 : 举.숨, false, 0, fullLines);
+					this.Scroller().뽔(this, kind == AxisScrollKind.ToEnd ? 举.식 : 举.숨, false, 0, fullLines);
 				}
 			}
 		}

@@ -4,7 +4,7 @@ using System.Diagnostics;
 /// Mirror of the largest-values tracker: keeps the capacity smallest values in ascending order,
 /// with threshold as the k-th smallest.
 /// </summary>
-internal class SmallestValuesAccumulator : 抺
+internal class SmallestValuesAccumulator : INumberSink
 {
 	private double[] values;
 
@@ -85,7 +85,7 @@ internal class SmallestValuesAccumulator : 抺
 		this.threshold = array[this.count - 1];
 	}
 
-	public void 脡(double value)
+	public void AddNumber(double value)
 	{
 		bool flag = this.count < this.values.Length;
 		if (flag)
@@ -102,7 +102,7 @@ internal class SmallestValuesAccumulator : 抺
 		}
 	}
 
-	public void 臖(double[] source, int offset, int length)
+	public void AddNumbers(double[] source, int offset, int length)
 	{
 		int i = 0;
 		while (this.count < this.values.Length && i < length)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Resources;
 using System.Runtime.Versioning;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 
 	internal partial class RuleComparer : IComparer<Worksheet.RuleComparer.ConditionalFormat>
@@ -13,12 +13,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal partial class ConditionalFormat
 		{
 
-			internal partial class ConditionRule : 綘<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>, 糣<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>
+			internal partial class ConditionRule : 綘<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>, IBaseEquatable<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>
 			{
 
 				private static Worksheet.RuleComparer.ConditionalFormat[] EmptyFormats = new Worksheet.RuleComparer.ConditionalFormat[0];
 
-				internal void 뽔(Worksheet.CellRange cellRange, 咖<Worksheet.RuleComparer.ConditionalFormat> list, bool addRules, ref int maxPriority)
+				internal void CollectFormatsAndMaxPriority(Worksheet.CellRange cellRange, 咖<Worksheet.RuleComparer.ConditionalFormat> list, bool addRules, ref int maxPriority)
 				{
 					// Collects the rules, when asked to, and raises maxPriority to the highest
 					// priority seen, so the caller can number the next rule above all existing
@@ -43,7 +43,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 				}
 
-				internal void 쀉(int minPriority)
+				internal void ShiftPriorities(int minPriority)
 				{
 					int count = this.GetCount();
 
@@ -65,7 +65,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 				}
 
-				internal int 뽔(Worksheet.RuleComparer.ConditionalFormat format)
+				internal int IndexOf(Worksheet.RuleComparer.ConditionalFormat format)
 				{
 					int count = this.GetCount();
 
@@ -82,17 +82,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return -1;
 				}
 
-				internal void 뽔(int value)
+				internal void RaiseVersion(int value)
 				{
-					owner.borderResolver.삾(value);
+					owner.borderResolver.RaiseVersion(value);
 				}
 
-				internal int 얱()
+				internal int NextVersion()
 				{
-					return owner.borderResolver.삾();
+					return owner.borderResolver.NextVersion();
 				}
 
-				internal void 뽔(bool sort = false)
+				internal void AssignPriorities(bool sort = false)
 				{
 					int count = this.GetCount();
 
@@ -109,7 +109,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 				}
 
-				private void 쓼()
+				private void SaveUndoCopy()
 				{
 					Worksheet.CellRange.RangeNode node = owner.ckb.GetChangeListener();
 
@@ -119,11 +119,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 						copy.AddAreas(this);
 
-						node.뽔(copy);
+						node.SaveConditionRule(copy);
 					}
 				}
 
-				internal 壔.Formula2 뽔(壔.Formula2 formula, 壔.䳏 adjuster)
+				internal 壔.Formula2 AdjustFormula(壔.Formula2 formula, 壔.䳏 adjuster)
 				{
 					if (formula != null)
 					{
@@ -133,7 +133,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return formula;
 				}
 
-				internal 壔.Formula2 뽔(壔.Formula2 formula, int row, int column, 壔.䳏 adjuster)
+				internal 壔.Formula2 AdjustFormula(壔.Formula2 formula, int row, int column, 壔.䳏 adjuster)
 				{
 					if (formula != null)
 					{
@@ -161,29 +161,29 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return range.삾(cellRange);
 				}
 
-				internal bool 뽔(GridRect rect)
+				internal bool ContainsArea(GridRect rect)
 				{
 					return range.뽔(ref rect);
 				}
 
-				internal void 쑇()
+				internal void MarkDirty()
 				{
 					this.dirty = true;
 				}
 
-				internal bool 쀉(Worksheet.CellRange cellRange)
+				internal bool ContainsRange(Worksheet.CellRange cellRange)
 				{
 					return range.셳(cellRange);
 				}
 
-				internal void 뽔(Worksheet.CellRange cellRange)
+				internal void SetRange(Worksheet.CellRange cellRange)
 				{
 					range.쀉();
 					range.쎒(cellRange);
 					this.InvalidateRange();
 				}
 
-				internal void 쀉(BiffRecordStream reader)
+				internal void ReadBinary(BiffRecordStream reader)
 				{
 					// Record layout: rule count, one ignored value, bounding rows and columns,
 					// then the area count and each area as first row, last row, first column, last
@@ -233,7 +233,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					((BiffStreamBase)reader).ClearMark();
 				}
 
-				internal bool 뽔(StyleElementReader reader, bool parseFlag)
+				internal bool ReadXml(StyleElementReader reader, bool parseFlag)
 				{
 					Worksheet.RuleComparer.ConditionalFormat.ConditionRule.CfRuleReader ruleReader = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule.CfRuleReader();
 
@@ -252,7 +252,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return ruleReader.IsValid && this.GetCount() > 0;
 				}
 
-				internal bool 뽔(StyleElementReader reader)
+				internal bool ReadExtensionXml(StyleElementReader reader)
 				{
 					Worksheet.RuleComparer.ConditionalFormat.ConditionRule.CfRuleLoader ruleLoader = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule.CfRuleLoader();
 
@@ -276,7 +276,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return ruleLoader.isValid && this.GetCount() > 0;
 				}
 
-				internal void 뽔(XmlPartWriter writer)
+				internal void WriteXml(XmlPartWriter writer)
 				{
 					if (this.GetCount() > 0)
 					{
@@ -293,7 +293,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							// A rule may belong to both outputs. Extension rules go to a lazily
 							// created extension writer, and plain rules go to one
 							// conditionalFormatting element.
-							if ((kind & Worksheet.RuleComparer.ConditionalFormat.ConditionFlags.삾) != 0)
+							if ((kind & Worksheet.RuleComparer.ConditionalFormat.ConditionFlags.Extension) != 0)
 							{
 								if (extWriter == null)
 								{
@@ -303,7 +303,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								extWriter.뽔(format, kind);
 							}
 
-							if ((kind & Worksheet.RuleComparer.ConditionalFormat.ConditionFlags.쀉) != 0)
+							if ((kind & Worksheet.RuleComparer.ConditionalFormat.ConditionFlags.Standard) != 0)
 							{
 								// The element and its sqref are opened only for the first plain
 								// rule, so a block without plain rules writes no empty element.
@@ -328,7 +328,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 				}
 
-				internal void 뽔(Worksheet.CellRange cellRange, ref List<Worksheet.RuleComparer.ConditionalFormat.ConditionRule> result)
+				internal void CollectIntersecting(Worksheet.CellRange cellRange, ref List<Worksheet.RuleComparer.ConditionalFormat.ConditionRule> result)
 				{
 					if (this.삾(cellRange))
 					{
@@ -352,10 +352,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				internal void 쎒()
 				{
-					this.식();
+					this.ReleaseFormats();
 				}
 
-				internal void 식()
+				internal void ReleaseFormats()
 				{
 					int i = 0;
 					int length = formats.Length;
@@ -369,7 +369,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 				}
 
-				internal void 뽔(BiffRecordStream writer)
+				internal void WriteBinary(BiffRecordStream writer)
 				{
 					GridRect bounds;
 					bounds = default(GridRect);
@@ -400,7 +400,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							// several records, each carrying its own bounds.
 							if (areas.Count == 1026)
 							{
-								this.뽔(writer, areas, bounds);
+								this.WriteRecords(writer, areas, bounds);
 								areas.Clear();
 							}
 						}
@@ -408,11 +408,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					if (areas.Count != 0)
 					{
-						this.뽔(writer, areas, bounds);
+						this.WriteRecords(writer, areas, bounds);
 					}
 				}
 
-				internal void 뽔(BiffRecordStream writer, List<GridRect> areas, GridRect bounds)
+				internal void WriteRecords(BiffRecordStream writer, List<GridRect> areas, GridRect bounds)
 				{
 					int areaCount = areas.Count;
 					int ruleCount = 0;
@@ -435,7 +435,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						writer.BeginRecord(BiffRecordStream.RecordType.CondFmt);
 						((BiffStreamBase)writer).WriteUInt16(ruleCount);
-						((BiffStreamBase)writer).WriteUInt16(this.숨() ? 1 : 0);
+						((BiffStreamBase)writer).WriteUInt16(this.HasDependencies() ? 1 : 0);
 						((BiffStreamBase)writer).WriteUInt16(bounds.MinRow);
 						((BiffStreamBase)writer).WriteUInt16(bounds.MaxRow);
 						((BiffStreamBase)writer).WriteUInt16(bounds.MinColumn);
@@ -478,24 +478,24 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 
 				[SpecialName]
-				internal bool 숨()
+				internal bool HasDependencies()
 				{
 					// The flag is recomputed lazily after any change marked the block dirty.
 					if (dirty)
 					{
-						this.셳();
+						this.UpdateHasDependencies();
 					}
 
 					return hasBorders;
 				}
 
-				private void 셳()
+				private void UpdateHasDependencies()
 				{
-					this.hasBorders = this.쀉();
+					this.hasBorders = this.AnyFormatHasDependencies();
 					this.dirty = false;
 				}
 
-				private bool 쀉()
+				private bool AnyFormatHasDependencies()
 				{
 					int i = 0;
 					int length = formats.Length;
@@ -513,18 +513,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return false;
 				}
 
-				int 糣<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>.GetBaseHashCode()
+				int IBaseEquatable<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>.GetBaseHashCode()
 				{
 					return GetBaseHashCode();
 				}
 
-				bool 糣<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>.壔(Worksheet.RuleComparer.ConditionalFormat.ConditionRule other)
+				bool IBaseEquatable<Worksheet.RuleComparer.ConditionalFormat.ConditionRule>.BaseEquals(Worksheet.RuleComparer.ConditionalFormat.ConditionRule other)
 				{
 					return this.IsEquivalent(other, true);
 				}
 
 				[SpecialName]
-				internal Worksheet 뽔()
+				internal Worksheet GetWorksheet()
 				{
 					return this.owner;
 				}
@@ -561,7 +561,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							}
 							else
 							{
-								this.Owner.range.뽔(this.Owner.뽔().GetWorkbookSet(), this.Reader.GetDefaultMode(), ((XmlPartReader)this.Reader).GetValue(), ref this.RefRow, ref this.RefColumn, this.ParseFlag);
+								this.Owner.range.뽔(this.Owner.GetWorksheet().GetWorkbookSet(), this.Reader.GetDefaultMode(), ((XmlPartReader)this.Reader).GetValue(), ref this.RefRow, ref this.RefColumn, this.ParseFlag);
 							}
 						}
 						else
@@ -694,7 +694,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 						else
 						{
-							this.owner.range.뽔(this.owner.뽔().GetWorkbookSet(), this.reader.GetDefaultMode(), ((XmlPartReader)this.reader).ReadText(), ref this.refRow, ref this.refColumn, false);
+							this.owner.range.뽔(this.owner.GetWorksheet().GetWorkbookSet(), this.reader.GetDefaultMode(), ((XmlPartReader)this.reader).ReadText(), ref this.refRow, ref this.refColumn, false);
 						}
 					}
 				}
@@ -715,77 +715,77 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				internal abstract bool AppliesTo2(Worksheet.RuleComparer.CellContext context);
 
 				[SpecialName]
-				private StatisticsCache 왦()
+				private StatisticsCache GetStatistics()
 				{
 					return owner.Owner().changeTracker;
 				}
 
 				[SpecialName]
-				private double 얱()
+				private double GetMinimum()
 				{
-					return this.왦().GetMinimum();
+					return this.GetStatistics().GetMinimum();
 				}
 
 				[SpecialName]
-				private double 쓼()
+				private double GetMaximum()
 				{
-					return this.왦().GetMaximum();
+					return this.GetStatistics().GetMaximum();
 				}
 
 				[SpecialName]
-				private double 쑇()
+				private double GetAverage()
 				{
-					return this.왦().GetAverage();
+					return this.GetStatistics().GetAverage();
 				}
 
 				[SpecialName]
-				private double 쎒()
+				private double GetCount()
 				{
-					return this.왦().GetCountAsDouble();
+					return this.GetStatistics().GetCountAsDouble();
 				}
 
 				[SpecialName]
-				private double 식()
+				private double GetSumOfSquaredDeviations()
 				{
-					return this.왦().GetSumOfSquaredDeviations();
+					return this.GetStatistics().GetSumOfSquaredDeviations();
 				}
 
-				private bool 뽔(int row, int column, ref double value)
+				private bool TryGetNumber(int row, int column, ref double value)
 				{
-					return this.셳().뽔(row, column, ref value, true);
+					return this.GetWorksheet().뽔(row, column, ref value, true);
 				}
 
-				private 咖<double> 뽔(bool sorted)
+				private 咖<double> GetValues(bool sorted)
 				{
-					return this.왦().GetValues(sorted);
+					return this.GetStatistics().GetValues(sorted);
 				}
 
 				[SpecialName]
-				internal Worksheet.RuleComparer.ConditionalFormat 숨()
+				internal Worksheet.RuleComparer.ConditionalFormat GetOwner()
 				{
 					return this.owner;
 				}
 
 				[SpecialName]
-				internal Worksheet 셳()
+				internal Worksheet GetWorksheet()
 				{
-					return this.숨().GetWorksheet();
+					return this.GetOwner().GetWorksheet();
 				}
 
-				internal void 삾()
+				internal void CheckAccess()
 				{
-					this.셳().cjl();
+					this.GetWorksheet().cjl();
 				}
 
-				internal void 쀉()
+				internal void RaiseChange()
 				{
-					this.숨().RaiseChange();
+					this.GetOwner().RaiseChange();
 				}
 
 				[SpecialName]
 				internal virtual Worksheet.RuleComparer.ConditionalFormat.ConditionFlags GetFormatType()
 				{
-					return Worksheet.RuleComparer.ConditionalFormat.ConditionFlags.쀉;
+					return Worksheet.RuleComparer.ConditionalFormat.ConditionFlags.Standard;
 				}
 
 				internal virtual void ComputeValue(Worksheet.CellRange cellRange, ref EscapedNameBuffer buffer)
@@ -809,7 +809,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 				}
 
-				internal 壔.Formula2 뽔()
+				internal 壔.Formula2 ParseComputedFormula()
 				{
 					Worksheet sheet = this.owner.GetWorksheet();
 					Worksheet.CellRange cellRange = this.owner.Range();
@@ -856,13 +856,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 
 					[SpecialName]
-					internal bool 윛()
+					internal bool IsGreaterEqual()
 					{
 						return this.greaterEqual;
 					}
 
 					[SpecialName]
-					internal bool 왦()
+					internal bool DependsOnCells()
 					{
 						SpreadsheetGear.ConditionValueTypes type = this.valueType;
 						
@@ -876,30 +876,30 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 
 					[SpecialName]
-					internal double 얱()
+					internal double GetThreshold()
 					{
 						return this.threshold;
 					}
 
 					[SpecialName]
-					internal void 뽔(double value)
+					internal void SetThreshold(double value)
 					{
 						this.threshold = value;
 					}
 
 					[SpecialName]
-					internal SpreadsheetGear.ConditionValueTypes 쓼()
+					internal SpreadsheetGear.ConditionValueTypes GetValueType()
 					{
 						return this.valueType;
 					}
 
 					[SpecialName]
-					internal void 쀉(SpreadsheetGear.ConditionValueTypes type)
+					internal void SetValueTypeRaw(SpreadsheetGear.ConditionValueTypes type)
 					{
 						this.valueType = type;
 					}
 
-					internal void 뽔(ConditionValue source, 壔.䶄 context)
+					internal void CopyValueFrom(ConditionValue source, 壔.䶄 context)
 					{
 						this.valueType = source.valueType;
 						this.greaterEqual = source.greaterEqual;
@@ -913,7 +913,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 					}
 
-					internal bool 뽔(ConditionValue other)
+					internal bool IsSameValueAs(ConditionValue other)
 					{
 						return this.valueType == other.valueType && this.greaterEqual == other.greaterEqual && this.threshold == other.threshold && object.ReferenceEquals(this.formula.뽔(), other.formula.뽔());
 					}
@@ -930,32 +930,32 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						return hash;
 					}
 
-					internal bool 뽔(ConditionRule2 rule, int row, int column, double defaultValue, out double result)
+					internal bool TryResolve(ConditionRule2 rule, int row, int column, double defaultValue, out double result)
 					{
 						result = defaultValue;
 
-						switch (this.쓼())
+						switch (this.GetValueType())
 						{
 						case SpreadsheetGear.ConditionValueTypes.AutomaticMin:
 							// Automatic minimum is never above zero: a lowest value of 5 yields 0,
 							// while a lowest value of -3 yields -3.
-							result = Math.Min(rule.얱(), 0d);
+							result = Math.Min(rule.GetMinimum(), 0d);
 							break;
 						case SpreadsheetGear.ConditionValueTypes.AutomaticMax:
 							// Automatic maximum is never below zero: a highest value of -4 yields
 							// 0, while a highest value of 7 yields 7.
-							result = Math.Max(rule.쓼(), 0d);
+							result = Math.Max(rule.GetMaximum(), 0d);
 							break;
 						case SpreadsheetGear.ConditionValueTypes.LowestValue:
-							result = rule.얱();
+							result = rule.GetMinimum();
 							break;
 						case SpreadsheetGear.ConditionValueTypes.HighestValue:
-							result = rule.쓼();
+							result = rule.GetMaximum();
 							break;
 						case SpreadsheetGear.ConditionValueTypes.Percent:
 							{
-								double lowest = rule.얱();
-								double highest = rule.쓼();
+								double lowest = rule.GetMinimum();
+								double highest = rule.GetMaximum();
 
 								if (lowest != highest)
 								{
@@ -963,7 +963,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 									// A percent whose formula does not evaluate to a number makes
 									// the whole threshold unresolved, and the caller gets false.
-									if (!this.뽔(row, column, out percent))
+									if (!this.TryEvaluateThreshold(row, column, out percent))
 									{
 										return false;
 									}
@@ -981,10 +981,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 						case SpreadsheetGear.ConditionValueTypes.Percentile:
 							{
-								咖<double> values = rule.뽔(true);
+								咖<double> values = rule.GetValues(true);
 								double percentile;
 
-								if (!this.뽔(row, column, out percentile))
+								if (!this.TryEvaluateThreshold(row, column, out percentile))
 								{
 									return false;
 								}
@@ -996,7 +996,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							}
 
 						default:
-							if (!this.뽔(row, column, out result))
+							if (!this.TryEvaluateThreshold(row, column, out result))
 							{
 								return false;
 							}
@@ -1007,7 +1007,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						return true;
 					}
 
-					internal bool 뽔(int row, int column, out double result)
+					internal bool TryEvaluateThreshold(int row, int column, out double result)
 					{
 						// The stored threshold is the answer when there is no formula; a formula,
 						// when present, replaces it with the evaluated number.
@@ -1036,7 +1036,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						return true;
 					}
 
-					internal virtual void 쟐()
+					internal virtual void ClearFormula()
 					{
 						this.formula.뽔(((戅)this.GetSheet()).뽔(), (壔.Formula2)null);
 					}
@@ -1110,12 +1110,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 					}
 
-					internal virtual void 쀉(XmlPartWriter writer)
+					internal virtual void WriteCfvo(XmlPartWriter writer)
 					{
 						writer.WriteStartElement("cfvo");
 						this.WriteType(writer, false);
 
-						if (!this.숨())
+						if (!this.TypeHasNoValue())
 						{
 							if (this.HasFormula())
 							{
@@ -1139,7 +1139,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						writer.WriteEndElement();
 					}
 
-					internal virtual void 삾(XmlPartWriter writer)
+					internal virtual void WriteX14Cfvo(XmlPartWriter writer)
 					{
 						writer.WriteStartElement("x14", "cfvo");
 						this.WriteType(writer, true);
@@ -1149,7 +1149,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							writer.WriteBoolAttribute("gte", this.greaterEqual);
 						}
 
-						if (!this.숨())
+						if (!this.TypeHasNoValue())
 						{
 							if (this.HasFormula())
 							{
@@ -1206,7 +1206,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 
 					[SpecialName]
-					protected SpreadsheetGear.FormatConditionOperator 쑇()
+					protected SpreadsheetGear.FormatConditionOperator GetOperator()
 					{
 						if (!greaterEqual)
 						{
@@ -1217,7 +1217,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 
 					[SpecialName]
-					protected void 뽔(SpreadsheetGear.FormatConditionOperator conditionOperator)
+					protected void SetOperator(SpreadsheetGear.FormatConditionOperator conditionOperator)
 					{
 						this.CheckSheet();
 						bool inclusive;
@@ -1244,13 +1244,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 
 					[SpecialName]
-					protected SpreadsheetGear.ConditionValueTypes 쎒()
+					protected SpreadsheetGear.ConditionValueTypes GetConditionValueType()
 					{
 						return this.valueType;
 					}
 
 					[SpecialName]
-					protected void 뽔(SpreadsheetGear.ConditionValueTypes type)
+					protected void SetConditionValueType(SpreadsheetGear.ConditionValueTypes type)
 					{
 						this.CheckSheet();
 
@@ -1263,7 +1263,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								// A type without its own value clears the formula. A type that
 								// needs a value but has no formula gets the default threshold, so
 								// the rule always has a usable number.
-								if (this.숨())
+								if (this.TypeHasNoValue())
 								{
 									this.SetFormula(null);
 								}
@@ -1272,7 +1272,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									this.threshold = this.GetDefaultThreshold();
 								}
 
-								this.GetRuleOwner().Owner().쑇();
+								this.GetRuleOwner().Owner().MarkDirty();
 								this.NotifyChanged();
 							}
 						}
@@ -1283,7 +1283,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 
 					[SpecialName]
-					protected object 식()
+					protected object GetValue()
 					{
 						this.CheckSheet();
 
@@ -1296,7 +1296,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 
 					[SpecialName]
-					protected void 뽔(object value)
+					protected void SetValue(object value)
 					{
 						this.CheckSheet();
 						bool changed = false;
@@ -1354,7 +1354,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 
 					[SpecialName]
-					protected bool 숨()
+					protected bool TypeHasNoValue()
 					{
 						SpreadsheetGear.ConditionValueTypes type = this.valueType;
 
@@ -1435,7 +1435,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// causes no change notification.
 						if (!object.ReferenceEquals(this.formula.뽔(), value))
 						{
-							this.GetRuleOwner().Owner().쑇();
+							this.GetRuleOwner().Owner().MarkDirty();
 							this.formula.뽔(((戅)this.GetSheet()).뽔(), value);
 						}
 					}
@@ -1528,7 +1528,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 				}
 
-				internal partial class ColorSlot : 芋, SpreadsheetGear.IFormatColor
+				internal partial class ColorSlot : IColorSlot, SpreadsheetGear.IFormatColor
 				{
 					private ConditionRule2 owner;
 

@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear;
 
-internal class 筹
+internal class GoalSeeker
 {
     internal class GoalSeekOptions
     {
@@ -48,9 +48,9 @@ internal class 筹
 
         private double previousResult;
 
-        private 筹.GoalSeekOptions.SearchPhase previousPhase;
+        private GoalSeeker.GoalSeekOptions.SearchPhase previousPhase;
 
-        private 筹.GoalSeekOptions.SearchPhase phase;
+        private GoalSeeker.GoalSeekOptions.SearchPhase phase;
 
         private bool lowUpdated;
 
@@ -58,7 +58,7 @@ internal class 筹
 
         private int interpolationCount;
 
-        private 筹.GoalSeekOptions.ProbeStep probeStep;
+        private GoalSeeker.GoalSeekOptions.ProbeStep probeStep;
 
         /// <summary>
         /// Returns the next input to try, given the result the current input produced. Called once
@@ -74,7 +74,7 @@ internal class 筹
             }
             bool done = false;
             int trend = 0;
-            if (this.phase != 筹.GoalSeekOptions.SearchPhase.Initial)
+            if (this.phase != GoalSeeker.GoalSeekOptions.SearchPhase.Initial)
             {
                 // A negative trend means this result is closer to target than the previous one, a
                 // positive trend means it moved away, and 0 means a tie or a NaN result. It is
@@ -83,7 +83,7 @@ internal class 筹
             }
             // In Bisect, the low and high bounds are updated only by the Bisect case below, so
             // that it can track which side moved since the last midpoint.
-            if (this.phase != 筹.GoalSeekOptions.SearchPhase.Bisect)
+            if (this.phase != GoalSeeker.GoalSeekOptions.SearchPhase.Bisect)
             {
                 if (result < target)
                 {
@@ -97,11 +97,11 @@ internal class 筹
                         // Once both a below-target point and an above-target point exist, the
                         // answer is bracketed. Seeding previous* with the opposite end lets the
                         // first interpolation span the whole bracket.
-                        if (this.phase != 筹.GoalSeekOptions.SearchPhase.Interpolate && this.hasHigh)
+                        if (this.phase != GoalSeeker.GoalSeekOptions.SearchPhase.Interpolate && this.hasHigh)
                         {
                             this.previousInput = this.highInput;
                             this.previousResult = this.highResult;
-                            this.phase = 筹.GoalSeekOptions.SearchPhase.Interpolate;
+                            this.phase = GoalSeeker.GoalSeekOptions.SearchPhase.Interpolate;
                         }
                     }
                 }
@@ -112,11 +112,11 @@ internal class 筹
                         this.hasHigh = true;
                         this.highInput = input;
                         this.highResult = result;
-                        if (this.phase != 筹.GoalSeekOptions.SearchPhase.Interpolate && this.hasLow)
+                        if (this.phase != GoalSeeker.GoalSeekOptions.SearchPhase.Interpolate && this.hasLow)
                         {
                             this.previousInput = this.lowInput;
                             this.previousResult = this.lowResult;
-                            this.phase = 筹.GoalSeekOptions.SearchPhase.Interpolate;
+                            this.phase = GoalSeeker.GoalSeekOptions.SearchPhase.Interpolate;
                         }
                     }
                 }
@@ -137,7 +137,7 @@ internal class 筹
             {
                 switch (this.phase)
                 {
-                    case 筹.GoalSeekOptions.SearchPhase.Initial:
+                    case GoalSeeker.GoalSeekOptions.SearchPhase.Initial:
                         this.baseInput = input;
                         this.baseResult = result;
                         if (input != 0.0)
@@ -153,11 +153,11 @@ internal class 筹
                         this.step = this.baseStep;
                         guess += this.baseStep;
                         this.stepExponent = 1;
-                        this.phase = 筹.GoalSeekOptions.SearchPhase.Probe;
-                        this.probeStep = 筹.GoalSeekOptions.ProbeStep.PositiveWide;
+                        this.phase = GoalSeeker.GoalSeekOptions.SearchPhase.Probe;
+                        this.probeStep = GoalSeeker.GoalSeekOptions.ProbeStep.PositiveWide;
                         done = true;
                         break;
-                    case 筹.GoalSeekOptions.SearchPhase.Probe:
+                    case GoalSeeker.GoalSeekOptions.SearchPhase.Probe:
                         {
                             // The probe moved the result closer to target than the base did, so
                             // that direction is kept and the search walks on with growing steps.
@@ -173,7 +173,7 @@ internal class 筹
                                 {
                                     this.step = -0.05;
                                 }
-                                this.phase = 筹.GoalSeekOptions.SearchPhase.Expand;
+                                this.phase = GoalSeeker.GoalSeekOptions.SearchPhase.Expand;
                             }
                             else
                             {
@@ -185,21 +185,21 @@ internal class 筹
                                 // k has no cap, so 1 << k wraps after 31 increments.
                                 switch (this.probeStep)
                                 {
-                                    case 筹.GoalSeekOptions.ProbeStep.PositiveNarrow:
-                                        this.probeStep = 筹.GoalSeekOptions.ProbeStep.PositiveWide;
+                                    case GoalSeeker.GoalSeekOptions.ProbeStep.PositiveNarrow:
+                                        this.probeStep = GoalSeeker.GoalSeekOptions.ProbeStep.PositiveWide;
                                         offset = this.baseStep * (1 << this.stepExponent);
                                         break;
-                                    case 筹.GoalSeekOptions.ProbeStep.PositiveWide:
-                                        this.probeStep = 筹.GoalSeekOptions.ProbeStep.NegativeWide;
+                                    case GoalSeeker.GoalSeekOptions.ProbeStep.PositiveWide:
+                                        this.probeStep = GoalSeeker.GoalSeekOptions.ProbeStep.NegativeWide;
                                         offset = -this.baseStep * (1 << this.stepExponent);
                                         break;
-                                    case 筹.GoalSeekOptions.ProbeStep.NegativeWide:
+                                    case GoalSeeker.GoalSeekOptions.ProbeStep.NegativeWide:
                                         this.stepExponent++;
-                                        this.probeStep = 筹.GoalSeekOptions.ProbeStep.NegativeNarrow;
+                                        this.probeStep = GoalSeeker.GoalSeekOptions.ProbeStep.NegativeNarrow;
                                         offset = -this.baseStep / (1 << this.stepExponent);
                                         break;
                                     default:
-                                        this.probeStep = 筹.GoalSeekOptions.ProbeStep.PositiveNarrow;
+                                        this.probeStep = GoalSeeker.GoalSeekOptions.ProbeStep.PositiveNarrow;
                                         offset = this.baseStep / (1 << this.stepExponent);
                                         break;
                                 }
@@ -209,7 +209,7 @@ internal class 筹
                             }
                             break;
                         }
-                    case 筹.GoalSeekOptions.SearchPhase.Expand:
+                    case GoalSeeker.GoalSeekOptions.SearchPhase.Expand:
                         {
                             // The result got worse along the walk, so the search restarts probing
                             // from the best point seen.
@@ -220,10 +220,10 @@ internal class 筹
                             }
                             else
                             {
-                                筹.GoalSeekOptions.ProbeStep lastStep = this.probeStep;
+                                GoalSeeker.GoalSeekOptions.ProbeStep lastStep = this.probeStep;
                                 // Only a walk that began from a wide probe doubles its step each
                                 // time; one that began from a narrow probe keeps a constant step.
-                                if (lastStep == 筹.GoalSeekOptions.ProbeStep.PositiveWide || lastStep == 筹.GoalSeekOptions.ProbeStep.NegativeWide)
+                                if (lastStep == GoalSeeker.GoalSeekOptions.ProbeStep.PositiveWide || lastStep == GoalSeeker.GoalSeekOptions.ProbeStep.NegativeWide)
                                 {
                                     this.step *= 2.0;
                                 }
@@ -242,10 +242,10 @@ internal class 筹
                             }
                             break;
                         }
-                    case 筹.GoalSeekOptions.SearchPhase.Interpolate:
+                    case GoalSeeker.GoalSeekOptions.SearchPhase.Interpolate:
                         {
                             bool giveUp = false;
-                            if (this.previousPhase == 筹.GoalSeekOptions.SearchPhase.Interpolate)
+                            if (this.previousPhase == GoalSeeker.GoalSeekOptions.SearchPhase.Interpolate)
                             {
                                 this.interpolationCount++;
                                 // Interpolation switches to bisection after 27 consecutive
@@ -253,12 +253,12 @@ internal class 筹
                                 // away from target.
                                 if (this.interpolationCount == 27)
                                 {
-                                    this.phase = 筹.GoalSeekOptions.SearchPhase.Bisect;
+                                    this.phase = GoalSeeker.GoalSeekOptions.SearchPhase.Bisect;
                                     giveUp = true;
                                 }
                                 else if (trend > 0)
                                 {
-                                    this.phase = 筹.GoalSeekOptions.SearchPhase.Bisect;
+                                    this.phase = GoalSeeker.GoalSeekOptions.SearchPhase.Bisect;
                                     giveUp = true;
                                 }
                             }
@@ -297,18 +297,18 @@ internal class 筹
                                         // previousPhase is set to Interpolate so that Bisect, on
                                         // this same pass, resets its side flags instead of
                                         // treating input as a fresh midpoint result.
-                                        this.previousPhase = 筹.GoalSeekOptions.SearchPhase.Interpolate;
-                                        this.phase = 筹.GoalSeekOptions.SearchPhase.Bisect;
+                                        this.previousPhase = GoalSeeker.GoalSeekOptions.SearchPhase.Interpolate;
+                                        this.phase = GoalSeeker.GoalSeekOptions.SearchPhase.Bisect;
                                     }
                                 }
                             }
                             break;
                         }
-                    case 筹.GoalSeekOptions.SearchPhase.Bisect:
+                    case GoalSeeker.GoalSeekOptions.SearchPhase.Bisect:
                         {
                             // Coming from an earlier bisection step, the current input is the last
                             // midpoint, and it replaces the bracket end on its side.
-                            if (this.previousPhase == 筹.GoalSeekOptions.SearchPhase.Bisect)
+                            if (this.previousPhase == GoalSeeker.GoalSeekOptions.SearchPhase.Bisect)
                             {
                                 if (result < target)
                                 {
@@ -333,7 +333,7 @@ internal class 筹
                                 // interpolation.
                                 if (this.lowUpdated & this.highUpdated)
                                 {
-                                    this.phase = 筹.GoalSeekOptions.SearchPhase.Interpolate;
+                                    this.phase = GoalSeeker.GoalSeekOptions.SearchPhase.Interpolate;
                                     break;
                                 }
                             }
@@ -445,8 +445,8 @@ internal class 筹
             this.step = this.baseStep;
             guess += this.baseStep;
             this.stepExponent = 1;
-            this.phase = 筹.GoalSeekOptions.SearchPhase.Probe;
-            this.probeStep = 筹.GoalSeekOptions.ProbeStep.PositiveWide;
+            this.phase = GoalSeeker.GoalSeekOptions.SearchPhase.Probe;
+            this.probeStep = GoalSeeker.GoalSeekOptions.ProbeStep.PositiveWide;
         }
 
         public GoalSeekOptions()
@@ -464,7 +464,7 @@ internal class 筹
 
     protected Worksheet.CellRange changingCell;
 
-    private 筹.GoalSeekOptions strategy;
+    private GoalSeeker.GoalSeekOptions strategy;
 
     private long workbookSetVersion;
 
@@ -492,7 +492,7 @@ internal class 筹
         return this.workbookSet;
     }
 
-    internal 筹(IRange resultRange, double targetValue, IRange changingRange, 筹.GoalSeekOptions strategy)
+    internal GoalSeeker(IRange resultRange, double targetValue, IRange changingRange, GoalSeeker.GoalSeekOptions strategy)
     {
         this.resultCell = (Worksheet.CellRange)resultRange;
         this.targetValue = targetValue;
@@ -507,7 +507,7 @@ internal class 筹
         // The workbook-set version is recorded so that TryStep can stop if the workbook set
         // changes between steps.
         this.workbookSetVersion = this.GetWorkbookSet().NextUniqueId();
-        this.changingCell.뽔(true, false, true, true, 鸞.뽔);
+        this.changingCell.PrepareChange(true, false, true, true, 鸞.뽔);
         this.changingCell.EnsureSingleCell();
         this.resultCell.EnsureSingleCell();
         this.resultCell.EnsureSameSheet(changingRange);
@@ -521,7 +521,7 @@ internal class 筹
         }
     }
 
-    internal bool 삾()
+    internal bool Run()
     {
         // The calculation mode is forced to Automatic so that each input write recalculates the
         // result cell. The original mode is restored afterwards, and the workbook set is

@@ -3,7 +3,7 @@ using System.Collections;
 using SpreadsheetGear;
 using SpreadsheetGear.Themes;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class CellRange : IRange, IEnumerable, IPrintable, IFactoryChild, IHyperlinks
     {
@@ -55,9 +55,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     if (workingEntry == null)
                     {
                         workingEntry = originalEntry;
-                        if (!workingEntry.Owner().쀉(formatCondition.GetTargetRange()))
+                        if (!workingEntry.Owner().ContainsRange(formatCondition.GetTargetRange()))
                         {
-                            formatCondition.collection.셳();
+                            formatCondition.collection.EnsureConsistent();
                             workingEntry = workingEntry.Owner().Clone(false).GetFormat(formatCondition.conditionIndex);
                         }
                         else
@@ -98,12 +98,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                             // These steps run on the new rule in this order. Until the assignment
                             // at the end, this FormatCondition and its GetFormat still refer to
                             // the old rule.
-                            range.뽔(false, false, true, true, 鸞.쀉);
-                            range.worksheet.borderResolver.삾(range);
+                            range.PrepareChange(false, false, true, true, 鸞.쀉);
+                            range.worksheet.borderResolver.RemoveRange(range);
                             Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = workingEntry.Owner();
                             rule.InternStyles();
-                            rule.뽔(false);
-                            range.worksheet.borderResolver.삾(rule);
+                            rule.AssignPriorities(false);
+                            range.worksheet.borderResolver.Add(rule);
                             rule.AddRange(range);
                             // From here on, GetFormat, GetRuleRange and any later editor of this
                             // object read the new rule.
@@ -1211,12 +1211,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
             internal Worksheet.CellRange GetCollectionRange()
             {
-                return collection.쀉();
+                return collection.GetRange();
             }
 
             private Worksheet GetWorksheet()
             {
-                return collection.뽔();
+                return collection.GetWorksheet();
             }
 
             private 坪 GetWorkbook()
@@ -1236,7 +1236,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
             private void CheckCollection()
             {
-                collection.삾();
+                collection.CheckAccess();
             }
 
             private void NotifyChanged()

@@ -861,12 +861,12 @@ internal sealed partial class CalcEngine : 鲴 {
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteAccumulator() {
-            ChainHead.폕()[ChainHead.퉫()].셳(ref this, ref ChainHead.팠()[ChainHead.퉫()], Accumulator);
+            ChainHead.폕()[ChainHead.퉫()].SetNumberResult(ref this, ref ChainHead.팠()[ChainHead.퉫()], Accumulator);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteNumber(double value) {
-            ChainHead.폕()[ChainHead.퉫()].셳(ref this, ref ChainHead.팠()[ChainHead.퉫()], value);
+            ChainHead.폕()[ChainHead.퉫()].SetNumberResult(ref this, ref ChainHead.팠()[ChainHead.퉫()], value);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -882,7 +882,7 @@ internal sealed partial class CalcEngine : 鲴 {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteBoolean(bool value) {
             if (IsSuccess()) {
-                ChainHead.폕()[ChainHead.퉫()].뽔(Engine, ref ChainHead.팠()[ChainHead.퉫()], value);
+                ChainHead.폕()[ChainHead.퉫()].SetLogical(Engine, ref ChainHead.팠()[ChainHead.퉫()], value);
                 return;
             }
             this.WriteError();
@@ -891,7 +891,7 @@ internal sealed partial class CalcEngine : 鲴 {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteBlank() {
             if (IsSuccess()) {
-                ChainHead.폕()[ChainHead.퉫()].셳(Engine, ref ChainHead.팠()[ChainHead.퉫()]);
+                ChainHead.폕()[ChainHead.퉫()].SetEmptyText(Engine, ref ChainHead.팠()[ChainHead.퉫()]);
                 return;
             }
             this.WriteError();
@@ -900,7 +900,7 @@ internal sealed partial class CalcEngine : 鲴 {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteText(ref EscapedNameBuffer text) {
             if (IsSuccess()) {
-                ChainHead.폕()[ChainHead.퉫()].뽔(Engine, ref text, ref ChainHead.팠()[ChainHead.퉫()]);
+                ChainHead.폕()[ChainHead.퉫()].SetText(Engine, ref text, ref ChainHead.팠()[ChainHead.퉫()]);
                 return;
             }
             this.WriteError();
@@ -1028,7 +1028,7 @@ internal sealed partial class CalcEngine : 鲴 {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteCurrent() {
             if (IsSuccess()) {
-                ChainHead.폕()[ChainHead.퉫()].뽔(Engine, ref ChainHead.팠()[ChainHead.퉫()]);
+                ChainHead.폕()[ChainHead.퉫()].ClearToNone(Engine, ref ChainHead.팠()[ChainHead.퉫()]);
                 return;
             }
             this.WriteError();
@@ -1036,12 +1036,12 @@ internal sealed partial class CalcEngine : 鲴 {
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void WriteCurrentUnchecked() {
-            ChainHead.폕()[ChainHead.퉫()].뽔(Engine, ref ChainHead.팠()[ChainHead.퉫()]);
+            ChainHead.폕()[ChainHead.퉫()].ClearToNone(Engine, ref ChainHead.팠()[ChainHead.퉫()]);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal void StoreResult(double value) {
-            ChainHead.폕()[ChainHead.퉫()].뽔(ref this, ref ChainHead.팠()[ChainHead.퉫()], value);
+            ChainHead.폕()[ChainHead.퉫()].SetNumber(ref this, ref ChainHead.팠()[ChainHead.퉫()], value);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -1170,9 +1170,9 @@ internal sealed partial class CalcEngine : 鲴 {
                 }
                 Worksheet.ArrayGuard[] guards = ChainHead.폕();
                 int slot = ChainHead.퉫();
-                guards[slot].쎒();
+                guards[slot].MarkEvaluating();
                 links[linkIndex].퉫().矰(ref this);
-                guards[slot].얱();
+                guards[slot].ClearEvaluating();
                 linkIndex = guards[slot].CellIndex;
                 links = this.Chains;
                 links[linkIndex].짯(this.CurrentRow());

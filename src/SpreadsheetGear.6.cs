@@ -190,13 +190,13 @@ internal enum InvalidateFlags : int {
 [Flags]
 internal enum TextFormatFlags : int {
     None = 0,
-    쀉 = 1,
+    AutoSize = 1,
     삾 = 2,
     셳 = 4,
     숨 = 8,
     식 = 16,
-    쎒 = 32,
-    쑇 = 64,
+    WordWrap = 32,
+    ShrinkToFit = 64,
 }
 internal enum LayoutMode : int {
     Value0 = 0,

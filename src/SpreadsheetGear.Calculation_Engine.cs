@@ -531,7 +531,7 @@ internal sealed partial class CalcEngine : 鲴
       {
         ref Worksheet.ArrayGuard guard = ref position.폕()[position.퉫()];
         SnapshotCell.쀉(in position);
-        CalcChain owner = guard.숨(Engine);
+        CalcChain owner = guard.GetCalcChain(Engine);
         if (chain.GetKind() < owner.GetKind())
           break;
         chain.MoveItem(in start, in position);
@@ -548,7 +548,7 @@ internal sealed partial class CalcEngine : 鲴
       ref CellColumn.Navigator position = ref ChainHead;
       int next = iterationCount - 1;
       CellColumn.Navigator start = CellColumn.Navigator.왦();
-      CalcChain owner = position.폕()[position.퉫()].숨(Engine);
+      CalcChain owner = position.폕()[position.퉫()].GetCalcChain(Engine);
       do
       {
         SnapshotCell.쀉(in position);
@@ -563,7 +563,7 @@ internal sealed partial class CalcEngine : 鲴
         position = ref operandStack[next--].Head;
         if (position.흞())
           break;
-        owner = position.폕()[position.퉫()].숨(Engine);
+        owner = position.폕()[position.퉫()].GetCalcChain(Engine);
       } while ((int)owner.GetKindClass() < (int)level);
       cursor = ChainHead.얱();
     }
@@ -590,7 +590,7 @@ internal sealed partial class CalcEngine : 鲴
         ref CellColumn.Navigator position = ref operandStack[next--].Head;
         if (position.흞())
           break;
-        CalcChain candidate = position.폕()[position.퉫()].숨(Engine);
+        CalcChain candidate = position.폕()[position.퉫()].GetCalcChain(Engine);
         if (!ReferenceEquals(owner, candidate))
         {
           owner = candidate;
@@ -712,7 +712,7 @@ internal sealed partial class CalcEngine : 鲴
           try
           {
             꼖 engine = compiler.state.Engine;
-            head.폕()[head.퉫()].뽔(engine, ref compiler.state, head.턁(), ref compiler.state.formulaText, engine.GetReferenceStyle(), true);
+            head.폕()[head.퉫()].WriteFormulaText(engine, ref compiler.state, head.턁(), ref compiler.state.formulaText, engine.GetReferenceStyle(), true);
             return compiler.state.formulaText.ToString();
           }
           finally

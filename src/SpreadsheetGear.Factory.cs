@@ -700,7 +700,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// Reports the on-screen pixel extents of this shape and its children for one pane. Shapes
         /// without a client anchor report nothing.
         /// </summary>
-        internal void CollectBounds(랗 sink, RenderDevice scale, bool showObjects, ref GridRect visibleRange, ref GridRect paneRange) {
+        internal void CollectBounds(ShapeBoundsSink sink, RenderDevice scale, bool showObjects, ref GridRect visibleRange, ref GridRect paneRange) {
                 if (_clientAnchor == null) {
                     return;
                 }
@@ -801,7 +801,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// Full-sheet variant with no range clipping. The outer bounds equal the inner bounds, with
         /// no line padding.
         /// </summary>
-        internal void CollectBounds(랗 sink, RenderDevice scale, bool showObjects) {
+        internal void CollectBounds(ShapeBoundsSink sink, RenderDevice scale, bool showObjects) {
                 if (!showObjects || Hidden || _clientAnchor == null) {
                     return;
                 }
@@ -813,7 +813,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     _childShapes.CollectBounds(sink, scale, ref bounds);
                 }
             }
-        internal void CollectChildBounds(랗 sink, RenderDevice scale, ref 헹 parentBounds) {
+        internal void CollectChildBounds(ShapeBoundsSink sink, RenderDevice scale, ref 헹 parentBounds) {
                 int parentWidth = parentBounds.쎒();
                 int parentHeight = parentBounds.식();
                 // A parent with zero width or height hides this child and all its descendants.

@@ -369,11 +369,11 @@ internal class 默 : ChartFormat.IFormatSource
     A_1 = 酩.쀉;
   }
 
-  void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
+  void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color A_0, out 謌 A_1, out ChartLineWeight A_2)
   {
     A_0 = SpreadsheetGear.SystemColors.WindowText;
     A_1 = 謌.뽔;
-    A_2 = 证.뽔;
+    A_2 = ChartLineWeight.Hairline;
   }
 
   void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor A_0, out 酩 A_1)
@@ -1028,11 +1028,11 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
     A_1 = 酩.쀉;
   }
 
-  void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color A_0, out 謌 A_1, out 证 A_2)
+  void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color A_0, out 謌 A_1, out ChartLineWeight A_2)
   {
     A_0 = SpreadsheetGear.SystemColors.WindowText;
     A_1 = 謌.뽔;
-    A_2 = 证.뽔;
+    A_2 = ChartLineWeight.Hairline;
   }
 
   void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor A_0, out 酩 A_1)

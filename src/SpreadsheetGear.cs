@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class AutoFilterImpl : SpreadsheetGear.IAutoFilter
 	{
@@ -85,7 +85,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				showButton = source.showButton;
 				if (source.criteria != null)
 				{
-					criteria = source.criteria.흞(this);
+					criteria = source.criteria.CopyFor(this);
 					criteria.cmz();
 				}
 			}
@@ -186,7 +186,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				if (criteria != null)
 				{
-					return criteria.횩();
+					return criteria.NeedsAutoFilter12Record();
 				}
 				return false;
 			}
@@ -218,7 +218,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal void ReadGroupFilter(StyleElementReader node)
 			{
 				DateTimeGroupFilter groupFilter = new DateTimeGroupFilter(this);
-				criteria = groupFilter.삾(node);
+				criteria = groupFilter.ReadFilters(node);
 			}
 
 			internal void ApplyToRows()
@@ -322,17 +322,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				FilterReader reader = new FilterReader();
 				reader.Node = node;
-				reader.쀉 = this;
+				reader.Column = this;
 				hiddenButton = hidden;
 				showButton = show;
-				reader.Node.ReadChildren(new SimpleCallback(reader.뽔));
+				reader.Node.ReadChildren(new SimpleCallback(reader.OnElement));
 				CompleteCriteria();
 			}
 
 			internal void ReadTop10(StyleElementReader node)
 			{
 				gh top10 = new gh(this);
-				top10.뽔(node);
+				top10.ReadXml(node);
 				criteria = top10;
 			}
 
@@ -346,7 +346,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal void ReadDynamicFilter(StyleElementReader node)
 			{
 				DynamicFilter dynamicFilter = new DynamicFilter(this);
-				dynamicFilter.뽔(node);
+				dynamicFilter.ReadXml(node);
 				criteria = dynamicFilter;
 			}
 
@@ -381,7 +381,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// When neither criterion carries a comparison, the pair is read as an equality
 				// list and becomes a group filter that includes the blank flag. Otherwise it
 				// becomes a custom filter with And as the inverse of joinWithOr.
-				if (firstSide == CriteriaSide.쀉 && secondSide == CriteriaSide.쀉)
+				if (firstSide == CriteriaSide.Equal && secondSide == CriteriaSide.Equal)
 				{
 					System.Collections.Generic.List<壔.匬> list = null;
 					// An equal blank, read as an empty text for a custom filter, is the list's blank entry.
@@ -440,14 +440,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				stringLength = 0;
 				CriteriaType type = (CriteriaType)((BiffStreamBase)reader).ReadByte();
 				CriteriaOperator comparison = (CriteriaOperator)((BiffStreamBase)reader).ReadByte();
-				side = CriteriaSide.쀉;
+				side = CriteriaSide.Equal;
 				壔.匬 criterion = null;
 				switch (type)
 				{
-				case CriteriaType.뽔:
+				case CriteriaType.None:
 					reader.Skip(8);
 					break;
-				case CriteriaType.쀉:
+				case CriteriaType.RkNumber:
 				{
 					uint rk = ((BiffStreamBase)reader).ReadUInt32();
 					reader.Skip(4);
@@ -455,14 +455,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					criterion.SetValue(BiffStreamBase.RkNumber.Decode(rk));
 					break;
 				}
-				case CriteriaType.삾:
+				case CriteriaType.Double:
 					criterion = new 壔.匬(false);
 					if (((BiffStreamBase)reader).TryReadDouble())
 					{
 						criterion.SetValue(reader.DoubleValue);
 					}
 					break;
-				case CriteriaType.셳:
+				case CriteriaType.String:
 					// In a continued record the 4 skipped bytes come after the length and flag
 					// bytes instead of before them, so the block is still 10 bytes long.
 					if (!continued)
@@ -478,7 +478,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						reader.Skip(4);
 					}
 					break;
-				case CriteriaType.숨:
+				case CriteriaType.LogicalOrError:
 				{
 					int num = ((BiffStreamBase)reader).ReadByte();
 					bool flag = ((BiffStreamBase)reader).ReadByte() != 0;
@@ -494,7 +494,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					break;
 				}
-				case CriteriaType.쎒:
+				case CriteriaType.Blanks:
 					// When blanks are not read as a criterion, the block only sets hasBlanks and
 					// returns no criterion.
 					if (!blankAsCriterion)
@@ -508,7 +508,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					reader.Skip(8);
 					break;
 				case CriteriaType.식:
-				case CriteriaType.쑇:
+				case CriteriaType.NonBlanks:
 					criterion = new 壔.匬(false);
 					criterion.SetEmptyText();
 					reader.Skip(8);
@@ -521,20 +521,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					switch (comparison)
 					{
-					case CriteriaOperator.뽔:
-						side = CriteriaSide.뽔;
+					case CriteriaOperator.LessThan:
+						side = CriteriaSide.LessThan;
 						break;
-					case CriteriaOperator.숨:
-						side = CriteriaSide.숨;
+					case CriteriaOperator.NotEqual:
+						side = CriteriaSide.NotEqual;
 						break;
-					case CriteriaOperator.셳:
-						side = CriteriaSide.셳;
+					case CriteriaOperator.GreaterThan:
+						side = CriteriaSide.GreaterThan;
 						break;
-					case CriteriaOperator.식:
-						side = CriteriaSide.식;
+					case CriteriaOperator.GreaterThanOrEqual:
+						side = CriteriaSide.GreaterThanOrEqual;
 						break;
-					case CriteriaOperator.삾:
-						side = CriteriaSide.삾;
+					case CriteriaOperator.LessThanOrEqual:
+						side = CriteriaSide.LessThanOrEqual;
 						break;
 					}
 				}
@@ -556,11 +556,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						// An empty string is written as a special type: 14 for operator 숨, 12 for
 						// 쀉, and 10 otherwise. The return value reports whether the operator was 쀉
 						// or 숨.
-						writer.WriteByte((comparison == CriteriaOperator.숨) ? 14 : ((comparison != CriteriaOperator.쀉) ? 10 : 12));
+						writer.WriteByte((comparison == CriteriaOperator.NotEqual) ? 14 : ((comparison != CriteriaOperator.Equal) ? 10 : 12));
 						writer.WriteByte((int)comparison);
-						writer.WriteInt32((comparison != CriteriaOperator.숨) ? 5242879 : 0);
+						writer.WriteInt32((comparison != CriteriaOperator.NotEqual) ? 5242879 : 0);
 						((BiffStreamBase)writer).WriteZeros(4);
-						return comparison == CriteriaOperator.쀉 || comparison == CriteriaOperator.숨;
+						return comparison == CriteriaOperator.Equal || comparison == CriteriaOperator.NotEqual;
 					}
 					writer.WriteByte(6);
 					writer.WriteByte((int)comparison);
@@ -669,7 +669,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// dateGroupCount date groups, each in its own continue record. Values that read as none
 			/// are left out.
 			/// </summary>
-			internal void 뽔(BiffRecordStream reader, bool hidden, int criteriaCount, int dateGroupCount)
+			internal void ReadValuesFilter(BiffRecordStream reader, bool hidden, int criteriaCount, int dateGroupCount)
 			{
 				hiddenButton = hidden;
 				System.Collections.Generic.List<壔.匬> values = null;
@@ -704,7 +704,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// Reads a dynamic filter of an AutoFilter12 record: the criterion and, when given, its
 			/// one or two bounds, each in its own continue record.
 			/// </summary>
-			internal void 뽔(BiffRecordStream reader, bool hidden, int criteriaCount, DynamicFilterCriteria dynamicCriteria)
+			internal void ReadDynamicFilterRecord(BiffRecordStream reader, bool hidden, int criteriaCount, DynamicFilterCriteria dynamicCriteria)
 			{
 				hiddenButton = hidden;
 				bool hasBlanks = false;
@@ -732,7 +732,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// visibleDropDown is false. And, Or and Custom with no text, number or date criterion
 			/// set no criteria.
 			/// </summary>
-			internal void 뽔(object criteria1, SpreadsheetGear.AutoFilterOperator filterOperator, object criteria2, bool visibleDropDown)
+			internal void SetCriteria(object criteria1, SpreadsheetGear.AutoFilterOperator filterOperator, object criteria2, bool visibleDropDown)
 			{
 				hiddenButton = !visibleDropDown;
 				switch (filterOperator)
@@ -852,7 +852,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// bits 0x20 top, 0x40 percent, the count in bits 7-15, the stored threshold or NaN);
 			/// the button is shown (V2 bh_.cs 査(bool, bool, int, double)).
 			/// </summary>
-			internal void 뽔(bool top, bool percent, int count, double threshold)
+			internal void SetTop10(bool top, bool percent, int count, double threshold)
 			{
 				showButton = true;
 				criteria = new gh(this, top, percent, count, threshold);
@@ -919,7 +919,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 
 				/// <summary>Reads the top10 element's attributes (top, percent, val, filterVal).</summary>
-				internal void 뽔(StyleElementReader node)
+				internal void ReadXml(StyleElementReader node)
 				{
 					Top10Reader reader = new Top10Reader();
 					reader.Node = node;
@@ -928,7 +928,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					((XmlPartReader)node).ReadEmptyContent();
 				}
 
-				internal override CriteriaBase 흞(AutoFilterColumn column)
+				internal override CriteriaBase CopyFor(AutoFilterColumn column)
 				{
 					return new gh(column, top, percent, (int)count, threshold);
 				}
@@ -947,7 +947,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return count;
 				}
 
-				internal override bool 횩()
+				internal override bool NeedsAutoFilter12Record()
 				{
 					// The AutoFilter record itself holds top 10 criteria.
 					return false;
@@ -1071,29 +1071,29 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				public StyleElementReader Node;
 
-				public AutoFilterColumn 쀉;
+				public AutoFilterColumn Column;
 
-				internal void 뽔()
+				internal void OnElement()
 				{
 					switch (Node.LocalName())
 					{
 					case "filters":
-						쀉.ReadGroupFilter(Node);
+						Column.ReadGroupFilter(Node);
 						break;
 					case "top10":
-						쀉.ReadTop10(Node);
+						Column.ReadTop10(Node);
 						break;
 					case "customFilters":
-						쀉.ReadCustomFilters(Node);
+						Column.ReadCustomFilters(Node);
 						break;
 					case "dynamicFilter":
-						쀉.ReadDynamicFilter(Node);
+						Column.ReadDynamicFilter(Node);
 						break;
 					case "colorFilter":
-						쀉.ReadColorFilter(Node);
+						Column.ReadColorFilter(Node);
 						break;
 					case "iconFilter":
-						쀉.ReadIconFilter(Node);
+						Column.ReadIconFilter(Node);
 						break;
 					case "extLst":
 						Node.SkipElement();
@@ -1250,7 +1250,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			ExpandAndDefine();
 			AutoFilterColumn column = columns[index];
 			column.Clear(false);
-			column.뽔(criteria1, filterOperator, criteria2, visibleDropDown);
+			column.SetCriteria(criteria1, filterOperator, criteria2, visibleDropDown);
 			ApplyColumnFilters();
 		}
 
@@ -1366,7 +1366,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			int i = 0;
 			while (i < range.GetAreaCount())
 			{
-				GridRect area = range.삾(i);
+				GridRect area = range.GetAreaRect(i);
 				// Only areas that cover some filtered column and include the header row count as
 				// intersecting.
 				if (area.IntersectColumns(filterRange.MinColumn, filterRange.MaxColumn) && area.ContainsRow(filterRange.MinRow))
@@ -1484,7 +1484,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					sortKey = reader.DoubleValue;
 				}
-				column.뽔(flag4, (num2 & 0x40) != 0, (num2 & 0xFF80) >> 7, sortKey);
+				column.SetTop10(flag4, (num2 & 0x40) != 0, (num2 & 0xFF80) >> 7, sortKey);
 				reader.Skip(10);
 			}
 			else
@@ -1680,10 +1680,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// codes.
 					if (dynamicType == 0)
 					{
-						column.뽔(reader, hidden, criteriaCount, dateGroupCount);
+						column.ReadValuesFilter(reader, hidden, criteriaCount, dateGroupCount);
 						return;
 					}
-					column.뽔(reader, hidden, criteriaCount, DynamicCriteriaFromCode(reader, dynamicType));
+					column.ReadDynamicFilterRecord(reader, hidden, criteriaCount, DynamicCriteriaFromCode(reader, dynamicType));
 					return;
 				case 1:
 				case 2:
@@ -1714,17 +1714,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			FilterButtonReader reader = new FilterButtonReader();
 			reader.Node = node;
-			reader.쀉 = -1;
-			reader.삾 = false;
-			reader.셳 = true;
-			reader.Node.ForEachAttribute(new SimpleCallback(reader.뽔));
+			reader.ColumnId = -1;
+			reader.HiddenButton = false;
+			reader.ShowButton = true;
+			reader.Node.ForEachAttribute(new SimpleCallback(reader.OnAttribute));
 			// A colId outside the filter width is rejected before it is used to index the column
 			// list.
-			if (reader.쀉 < 0 || reader.쀉 >= filterRange.ColumnCount)
+			if (reader.ColumnId < 0 || reader.ColumnId >= filterRange.ColumnCount)
 			{
 				reader.Node.FailCorrupt();
 			}
-			columns[reader.쀉].ReadFilterColumn(reader.Node, reader.삾, reader.셳);
+			columns[reader.ColumnId].ReadFilterColumn(reader.Node, reader.HiddenButton, reader.ShowButton);
 		}
 
 		/// <summary>
@@ -1735,24 +1735,24 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			public StyleElementReader Node;
 
-			public int 쀉;
+			public int ColumnId;
 
-			public bool 삾;
+			public bool HiddenButton;
 
-			public bool 셳;
+			public bool ShowButton;
 
-			internal void 뽔()
+			internal void OnAttribute()
 			{
 				switch (Node.CurrentLocalName())
 				{
 				case "colId":
-					쀉 = (int)Node.ReadUInt();
+					ColumnId = (int)Node.ReadUInt();
 					break;
 				case "hiddenButton":
-					삾 = Node.ReadBoolean();
+					HiddenButton = Node.ReadBoolean();
 					break;
 				case "showButton":
-					셳 = Node.ReadBoolean();
+					ShowButton = Node.ReadBoolean();
 					break;
 				default:
 					Node.CheckAttribute();

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, 糣<Worksheet>, ITab, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IBaseEquatable<Worksheet>, ITab, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱
 {
   internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
   {
@@ -250,8 +250,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
     internal void AddRule(BiffRecordStream source)
     {
       ConditionalFormat.ConditionRule rule = new ConditionalFormat.ConditionRule(this.sheet);
-      this.삾(rule);
-      rule.쀉(source);
+      this.Add(rule);
+      rule.ReadBinary(source);
     }
 
     /// <summary>
@@ -261,34 +261,34 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
     internal void ReadRule(StyleElementReader element, bool extended)
     {
       ConditionalFormat.ConditionRule rule = new ConditionalFormat.ConditionRule(this.sheet);
-      this.삾(rule);
-      if (rule.뽔(element, extended))
+      this.Add(rule);
+      if (rule.ReadXml(element, extended))
         return;
-      this.셳(this.itemCount - 1);
+      this.RemoveAt(this.itemCount - 1);
     }
 
     internal void ReadExtRule(StyleElementReader element)
     {
       ConditionalFormat.ConditionRule rule = new ConditionalFormat.ConditionRule(this.sheet);
-      this.삾(rule);
-      if (rule.뽔(element))
+      this.Add(rule);
+      if (rule.ReadExtensionXml(element))
         return;
-      this.셳(this.itemCount - 1);
+      this.RemoveAt(this.itemCount - 1);
     }
 
     internal void ReadConditionalFormatting(StyleElementReader element)
     {
       ConditionalFormatReader formatReader = new ConditionalFormatReader();
       formatReader.reader = element;
-      formatReader.쀉 = this;
-      formatReader.reader.ReadChildren(OpenXmlPackage.X14Namespace, new SimpleCallback(formatReader.뽔));
+      formatReader.Owner = this;
+      formatReader.reader.ReadChildren(OpenXmlPackage.X14Namespace, new SimpleCallback(formatReader.OnElement));
     }
 
     internal void Write(XmlPartWriter writer)
     {
       writer.AdvanceTracker();
       for (int index = 0; index < this.itemCount; ++index)
-        this.items[index].뽔(writer);
+        this.items[index].WriteXml(writer);
     }
 
     /// <summary>
@@ -299,11 +299,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
     {
       int count = rules.Count;
       for (int index = 0; index < count; ++index)
-        this.뽔(rules[index].GetAreas());
+        this.RemoveAreas(rules[index].GetAreas());
       for (int index = 0; index < count; ++index)
       {
         ConditionalFormat.ConditionRule rule = rules[index];
-        ConditionalFormat.ConditionRule existing = this.뽔(rule);
+        ConditionalFormat.ConditionRule existing = this.AddOrFindEqual(rule);
         // When the lookup returns the rule itself, it is not copied onto itself.
         if (!object.ReferenceEquals(existing, rule))
           existing.AddAreas(rule);
@@ -314,7 +314,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
     internal void CollectRules(CellRange range, ref List<ConditionalFormat.ConditionRule> rules)
     {
       for (int index = 0; index < this.itemCount; ++index)
-        this.items[index].뽔(range, ref rules);
+        this.items[index].CollectIntersecting(range, ref rules);
     }
 
     internal void Apply(BiffRecordStream target)
@@ -322,7 +322,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       if (this.itemCount == 0)
         return;
       for (int index = 0; index < this.itemCount; ++index)
-        this.items[index].뽔(target);
+        this.items[index].WriteBinary(target);
     }
 
     [SpecialName]
@@ -399,14 +399,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           }
           else
           {
-            copy.dxfStyle = newOwner.뽔().ckd.횩().CreateCopy(this.dxfStyle);
+            copy.dxfStyle = newOwner.GetWorksheet().ckd.횩().CreateCopy(this.dxfStyle);
             if (shareFormat)
               copy.InternStyle();
             else
               copy.UpdateFlags();
           }
         }
-        CalcEngine engine = ((戅) newOwner.뽔()).뽔();
+        CalcEngine engine = ((戅) newOwner.GetWorksheet()).뽔();
         if (adjuster == null)
         {
           copy.formula1.뽔(engine, this.formula1.뽔());
@@ -453,7 +453,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         this.formatOperator = conditionOperator;
         this.containsOperator = containsOperator;
         this.timePeriod = timePeriod;
-        CalcEngine engine = ((戅) owner.뽔()).뽔();
+        CalcEngine engine = ((戅) owner.GetWorksheet()).뽔();
         this.formula1.뽔(engine, formula1);
         this.formula2.뽔(engine, formula2);
       }
@@ -476,7 +476,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         switch (this.conditionType)
         {
           case FormatConditionType.TextString:
-            if ((this.GetKind() & ConditionFlags.삾) != 0)
+            if ((this.GetKind() & ConditionFlags.Extension) != 0)
               return false;
             break;
           case FormatConditionType.Top10:
@@ -534,14 +534,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             // Text rules whose second formula is not of the plain text kind are flagged, which
             // IsSupported then rejects.
             if (formula != null && formula.턁() != 壔.儍.쀉.쾗)
-              return ConditionFlags.삾;
+              return ConditionFlags.Extension;
             break;
           case FormatConditionType.ColorScale:
           case FormatConditionType.Databar:
           case FormatConditionType.IconSets:
             return this.ruleHandler.GetFormatType();
         }
-        return ConditionFlags.쀉;
+        return ConditionFlags.Standard;
       }
 
       [SpecialName]
@@ -614,9 +614,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       /// </summary>
       internal bool Evaluate(CellContext context)
       {
-        int column = context.셳();
-        int row = context.쀉();
-        Worksheet worksheet = this.owner.뽔();
+        int column = context.GetRow();
+        int row = context.GetColumn();
+        Worksheet worksheet = this.owner.GetWorksheet();
         CalcEngine engine = ((戅) worksheet).뽔();
         CalcEngine.CompilerState compiler = engine.GetFrame();
         bool flag = false;
@@ -716,7 +716,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       internal 壔.凇 EvaluateFormula(壔.Formula2 formula, int column, int row, ref bool hasError)
       {
         壔.凇 value;
-        Worksheet sheet = this.owner.뽔();
+        Worksheet sheet = this.owner.GetWorksheet();
         CalcEngine engine = ((戅) sheet).뽔();
         CalcEngine.CompilerState compiler = engine.GetFrame();
         if (formula != null)
@@ -772,7 +772,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       /// </summary>
       internal EscapedNameBuffer FormatFormula(壔.Formula2 formula, int row, int column, bool a1Style)
       {
-        Worksheet worksheet = this.owner.뽔();
+        Worksheet worksheet = this.owner.GetWorksheet();
         꼖 workbook = worksheet.ckb;
         workbook.formulaBuffer.윛(0);
         if (formula != null)

@@ -2,7 +2,7 @@
 /// Adds up squared distances from a fixed mean; Reset must get the final mean, so this needs a
 /// second pass after the sum is known.
 /// </summary>
-internal class SquaredDeviationAccumulator : 抺
+internal class SquaredDeviationAccumulator : INumberSink
 {
 	private double mean;
 
@@ -19,13 +19,13 @@ internal class SquaredDeviationAccumulator : 抺
 		this.sumOfSquares = 0.0;
 	}
 
-	public void 脡(double value)
+	public void AddNumber(double value)
 	{
 		double deviation = value - this.mean;
 		this.sumOfSquares += deviation * deviation;
 	}
 
-	public void 臖(double[] values, int offset, int length)
+	public void AddNumbers(double[] values, int offset, int length)
 	{
 		double center = this.mean;
 		double total = this.sumOfSquares;

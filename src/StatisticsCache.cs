@@ -159,7 +159,7 @@ internal class StatisticsCache
 	/// Reads the sheet area until values are buffered; from then on, every pass replays the buffer
 	/// instead of going back to the sheet.
 	/// </summary>
-	internal void Accumulate(抺 accumulator)
+	internal void Accumulate(INumberSink accumulator)
 	{
 		bool flag = this.valuesDirty;
 		if (flag)
@@ -169,7 +169,7 @@ internal class StatisticsCache
 		else
 		{
 			ValueBuffer buffer = this.values;
-			accumulator.臖(buffer.쑇(), 0, buffer.쓼());
+			accumulator.AddNumbers(buffer.쑇(), 0, buffer.쓼());
 		}
 	}
 

@@ -107,10 +107,10 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		return reader;
 	}
 
-	internal ㇱ OpenRelatedPart(string relationshipId)
+	internal DrawingPartReader OpenRelatedPart(string relationshipId)
 	{
 		SpreadsheetGear.IO.Packaging.IPackagePart relatedPart;
-		ㇱ relatedReader = package.OpenRelatedDrawingReader(part, relationshipId, out relatedPart);
+		DrawingPartReader relatedReader = package.OpenRelatedDrawingReader(part, relationshipId, out relatedPart);
 		relatedReader.ReopenStream();
 		return relatedReader;
 	}

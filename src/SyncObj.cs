@@ -1,7 +1,7 @@
 using System;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣 <Worksheet >, ShapeFactory .ShapeImpl .ShapeCollection .ClientHandle {
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable <Worksheet >, ShapeFactory .ShapeImpl .ShapeCollection .ClientHandle {
 	internal partial class CellRange : SpreadsheetGear.IRange , System.Collections.IEnumerable , SpreadsheetGear.IPrintable , SpreadsheetGear.IFactoryChild , SpreadsheetGear.IHyperlinks {
 		/// <summary>
 		/// Resolves an address relative to this range's top-left cell. The address may list several
@@ -120,14 +120,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool AddIndent {
 			get {
-				return FormatAccess.흞 () ;
+				return FormatAccess.AddIndent () ;
 			}
 			// The same pattern is used by every format setter here. Each cell's record is
 			// rewritten only when its value differs or the group's defined flag is unset. A change
 			// notice is raised only if some cell was actually rewritten.
 			set {
 				CheckAccess () ;
-				뽔 (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,鸞 .쀉 );
 				bool changed = false;
 				CellCursor cursor = new CellCursor (this ,false ) ;
 				while (cursor .GetCurrentCell () !=null ) {
@@ -145,7 +145,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool AddIndentDefined {
 			get {
-				return FormatAccess.횩 () ;
+				return FormatAccess.IsAddIndentDefined () ;
 			}
 		}
 		public string Address {
@@ -155,10 +155,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool AllowEdit {
 			get {
-				if (!worksheet .㞙 ())
+				if (!worksheet .GetProtectContents ())
 					return true ;
 				CellFormatAccess ownerA = FormatAccess ;
-				return !ownerA .쭙 () &&ownerA .쪤 () ;
+				return !ownerA .Locked () &&ownerA .IsLockedDefined () ;
 			}
 		}
 		public int AreaCount {
@@ -173,12 +173,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public IBorders Borders {
 			get {
-				return FormatAccess.픿 ();
+				return FormatAccess.Borders ();
 			}
 		}
 		public SpreadsheetGear.IRange Cells {
 			get {
-				return 삾 (default (RangeKind ));
+				return WithKind (default (RangeKind ));
 			}
 		}
 		public int Column {
@@ -195,7 +195,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// Returns this range itself when it already has the wanted kind. Otherwise a new range
 		/// with the same areas and the new kind is built.
 		/// </summary>
-		private CellRange 삾(RangeKind row) {
+		private CellRange WithKind(RangeKind row) {
 			if (Kind==row )
 				return this ;
 			GridRect [] areas = GetAreas ();
@@ -205,7 +205,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.IRange Columns {
 			get {
-				return 삾(RangeKind .Columns );
+				return WithKind(RangeKind .Columns );
 			}
 		}
 		public double ColumnWidth {
@@ -303,13 +303,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public SpreadsheetGear.IRange EndLeft {
 			get {
 				CheckAccess ();
-				return new CellRange (worksheet ,area .Min .삾 (),worksheet .삾 (area .Min .삾 () ,area .Min .쑇 () ,-1 ));
+				return new CellRange (worksheet ,area .Min .삾 (),worksheet .FindEdgeInRow (area .Min .삾 () ,area .Min .쑇 () ,-1 ));
 			}
 		}
 		public SpreadsheetGear.IRange EndRight {
 			get {
 				CheckAccess ();
-				return new CellRange (worksheet ,area .Min .삾 (),worksheet .삾 (area .Min .삾 () ,area .Min .쑇 () ,1 ));
+				return new CellRange (worksheet ,area .Min .삾 (),worksheet .FindEdgeInRow (area .Min .삾 () ,area .Min .쑇 () ,1 ));
 			}
 		}
 		public SpreadsheetGear.IRange EndUp {
@@ -373,7 +373,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.IFont Font {
 			get {
-				return FormatAccess.풊 () ;
+				return FormatAccess.Font () ;
 			}
 		}
 		public SpreadsheetGear.IFormatConditions FormatConditions {
@@ -396,7 +396,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// it is then copied to every area so relative references shift per cell.
 			set {
 				CheckAccess ();
-				뽔 (true ,false ,false ,true ,鸞 .뽔 );
+				PrepareChange (true ,false ,false ,true ,鸞 .뽔 );
 				躐 dirty = 躐 .쀉 ;
 				int row =area .MinRow;
 				int col =area .MinColumn;
@@ -406,7 +406,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (!worksheet .EnterText (row ,col ,value ,worksheet .ckb .GetReferenceStyle (),out simple ,true ))
 					throw new ArgumentException ("Invalid formula.") ;
 				if (!IsSingleCell)
-					뽔 (simple ,ref dirty );
+					CopyTopLeftFormula (simple ,ref dirty );
 				OnChanged (dirty );
 			}
 		}
@@ -418,7 +418,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CheckAccess ();
 				// Unlike Formula, the third flag is true and the whole rectangle is passed, so one
 				// array formula covers the full area.
-				뽔 (true ,false ,true ,true ,鸞 .뽔 );
+				PrepareChange (true ,false ,true ,true ,鸞 .뽔 );
 				if (!worksheet .EnterRangeValue (area .MinRow ,area .MinColumn ,area .MaxRow ,area .MaxColumn ,value ))
 					throw new ArgumentException ("Invalid array formula.");
 				OnChanged (躐 .쀉 );
@@ -426,11 +426,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool FormulaHidden {
 			get {
-				return FormatAccess.폕 () ;
+				return FormatAccess.FormulaHidden () ;
 			}
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true, 鸞 .뽔 );
+				PrepareChange (false, false, false, true, 鸞 .뽔 );
 				bool changed = false;
 				CellCursor cursor = new CellCursor (this ,false );
 				while (cursor .GetCurrentCell () !=null ) {
@@ -448,7 +448,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool FormulaHiddenDefined {
 			get {
-				return FormatAccess.팠 () ;
+				return FormatAccess.IsFormulaHiddenDefined () ;
 			}
 		}
 		public string FormulaR1C1 {
@@ -458,24 +458,24 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			set {
 				CheckAccess ();
-				뽔 (true ,false ,false ,true ,鸞 .뽔 );
+				PrepareChange (true ,false ,false ,true ,鸞 .뽔 );
 				躐 dirty = 躐 .쀉 ;
 				bool simple;
 				if (!worksheet .EnterText (area .MinRow ,area .MinColumn ,value ,SpreadsheetGear.ReferenceStyle.R1C1 ,out simple ,true ))
 					throw new ArgumentException ("Invalid formula.") ;
 				if (!IsSingleCell)
-					뽔 (simple ,ref dirty );
+					CopyTopLeftFormula (simple ,ref dirty );
 				OnChanged (dirty );
 			}
 		}
 		public bool HasArray {
 			get {
-				return FormatAccess.퉫 () ;
+				return FormatAccess.HasArray () ;
 			}
 		}
 		public bool HasArrayDefined {
 			get {
-				return FormatAccess.톶 ();
+				return FormatAccess.IsHasArrayDefined ();
 			}
 		}
 		/// <summary>
@@ -487,7 +487,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (drawing !=null ) {
 				int i =0 ;
 				do {
-					GridRect rect =삾 (i );
+					GridRect rect =GetAreaRect (i );
 					if (drawing .HasComments (rect.MinRow ,rect.MinColumn ,rect.MaxRow ,rect.MaxColumn))
 						return true ;
 				}while (++i <GetAreaCount ());
@@ -502,14 +502,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool HasFormulaDefined {
 			get {
-				return FormatAccess.큌 () ;
+				return FormatAccess.IsHasFormulaDefined () ;
 			}
 		}
 		public bool HasValidation {
 			get {
 				CheckAccess ();
 				bool found;
-				return worksheet .comments .뽔 (this ,out found) !=null ;
+				return worksheet .comments .FindIntersecting (this ,out found) !=null ;
 			}
 		}
 		public double Height {
@@ -546,7 +546,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				BeginChange (IsRowRange () ,columns ,false );
 				AreaEnumerator enumerator = new AreaEnumerator (this ,columns );
 				GridRect rect;
-				while (enumerator .쀉 (out rect )) {
+				while (enumerator .NextArea (out rect )) {
 					if (columns ) worksheet .SetColumnsHidden (rect .MinColumn ,rect .MaxColumn ,value );
 					else worksheet .SetRowsHidden (rect .MinRow ,rect .MaxRow ,value );
 				}
@@ -555,11 +555,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.HAlign HorizontalAlignment {
 			get {
-				return FormatAccess.쾗 ();
+				return FormatAccess.HorizontalAlignment ();
 			}
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,鸞 .쀉 );
 				bool changed = false;
 				// Values outside the HAlign set are rejected before any cell is touched.
 				if (関 .뽔 (value )) {
@@ -581,7 +581,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool HorizontalAlignmentDefined {
 			get {
-				return FormatAccess.컢 ();
+				return FormatAccess.IsHorizontalAlignmentDefined ();
 			}
 		}
 		public SpreadsheetGear.IHyperlinks Hyperlinks {
@@ -591,13 +591,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public int IndentLevel {
 			get {
-				return FormatAccess.츭 () ;
+				return FormatAccess.IndentLevel () ;
 			}
 			// Any nonzero indent forces alignment to Left unless it is already Left, Right or
 			// Distributed. For example, a centered cell given indent 2 becomes left-aligned.
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,鸞 .쀉 );
 				bool changed = false;
 				// This call checks the value's range before the loop runs.
 				関.얱 (value );
@@ -621,7 +621,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.IInterior Interior {
 			get {
-				return FormatAccess.쳃 ();
+				return FormatAccess.Interior ();
 			}
 		}
 		/// <summary>
@@ -674,11 +674,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool Locked {
 			get {
-				return FormatAccess.쭙 () ;
+				return FormatAccess.Locked () ;
 			}
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true ,鸞 .뽔 );
+				PrepareChange (false, false, false, true ,鸞 .뽔 );
 				bool changed =false ;
 				CellCursor cursor = new CellCursor (this ,false );
 				while (cursor .GetCurrentCell () !=null ) {
@@ -696,20 +696,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool LockedDefined {
 			get {
-				return FormatAccess.쪤 () ;
+				return FormatAccess.IsLockedDefined () ;
 			}
 		}
 		public SpreadsheetGear.IRange MergeArea {
 			get {
 				CheckAccess ();
 				EnsureSingleArea ();
-				return worksheet .cellStore .뽔 (this );
+				return worksheet .cellStore .GetMergeArea (this );
 			}
 		}
 		public bool MergeCells {
 			get {
 				CheckAccess ();
-				return worksheet .cellStore .셳 (Row ,Column );
+				return worksheet .cellStore .IsMerged (Row ,Column );
 			}
 			set {
 				CheckAccess ();
@@ -747,7 +747,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 		internal NumberFormat GetCellFormat () {
-			return FormatAccess.줺 ();
+			return FormatAccess.GetNumberFormat ();
 		}
 		/// <summary>
 		/// Moves to the next or previous cell that is unlocked and visible. When the search returns
@@ -760,17 +760,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			龈 cell =worksheet .FindNextCell (area .MinRow ,area .MinColumn ,vertical ,previous );
 			if (cell .삾 () !=area .MinRow ||cell .쑇 () !=area .MinColumn )
 				return new CellRange (worksheet ,cell );
-			if ((worksheet .㞙 () &&worksheet .GetFormat (cell .삾 () ,cell .쑇 () ).Locked ())||worksheet .IsRowHidden (cell .삾 () )||worksheet .IsColumnHidden (cell .쑇 () ))
+			if ((worksheet .GetProtectContents () &&worksheet .GetFormat (cell .삾 () ,cell .쑇 () ).Locked ())||worksheet .IsRowHidden (cell .삾 () )||worksheet .IsColumnHidden (cell .쑇 () ))
 				return null ;
 			return this ;
 		}
 		public string NumberFormat {
 			get {
-				return FormatAccess.짯 () ;
+				return FormatAccess.NumberFormatText () ;
 			}
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,鸞 .쀉 );
 				꼖 scratch =worksheet .ckb ;
 				// A null value is rejected. An empty string is replaced in the buffer before
 				// parsing.
@@ -830,16 +830,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool NumberFormatDefined {
 			get {
-				return FormatAccess.종 () ;
+				return FormatAccess.IsNumberFormatDefined () ;
 			}
 		}
 		public int Orientation {
 			get {
-				return FormatAccess.쟐 () ;
+				return FormatAccess.Orientation () ;
 			}
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,鸞 .쀉 );
 				// Accepts degrees from -90 to 90, plus 255. Any other value throws before any cell
 				// changes.
 				if (value >=-90 &&value <=90 ||value ==255 ) {
@@ -864,7 +864,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool OrientationDefined {
 			get {
-				return FormatAccess.윛 () ;
+				return FormatAccess.IsOrientationDefined () ;
 			}
 		}
 		/// <summary>
@@ -953,15 +953,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public char PrefixCharacter {
 			get {
-				return FormatAccess.왦 () ;
+				return FormatAccess.PrefixCharacter () ;
 			}
 		}
 		/// <summary>
 		/// Only '\0', meaning no prefix, and the apostrophe are accepted.
 		/// </summary>
-		public void 뽔 (char value ) {
+		public void SetPrefixCharacter (char value ) {
 			CheckAccess ();
-			뽔 (true ,true ,false ,true ,鸞 .쀉 );
+			PrepareChange (true ,true ,false ,true ,鸞 .쀉 );
 			bool hasPrefix ;
 			if (value ==0L)
 				hasPrefix =false ;
@@ -985,7 +985,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool PrefixCharacterDefined {
 			get {
-				return FormatAccess.얱 () ;
+				return FormatAccess.IsPrefixCharacterDefined () ;
 			}
 		}
 		public SpreadsheetGear.IRange Range {
@@ -993,7 +993,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return Cells ;
 			}
 		}
-		internal void 뽔 (out int loRow ,out int loCol ) {
+		internal void GetTopLeft (out int loRow ,out int loCol ) {
 			loRow =area .MinRow;
 			loCol =area .MinColumn;
 		}
@@ -1034,7 +1034,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public SpreadsheetGear.IRange Rows {
 			get {
-				return 삾(RangeKind .Rows );
+				return WithKind(RangeKind .Rows );
 			}
 		}
 		public bool ShowDetail {
@@ -1072,16 +1072,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					EnsureSingleColumn ();
 					worksheet .ShowDetail (ref worksheet .columnFlags ,area .MinColumn ,worksheet .dirtyState .ApplyStyles ,value );
 				}
-				worksheet .뽔 (迺 .沾 );
+				worksheet .OnSheetChanged (迺 .沾 );
 			}
 		}
 		public bool ShrinkToFit {
 			get {
-				return FormatAccess.쓼 () ;
+				return FormatAccess.ShrinkToFit () ;
 			}
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true ,鸞 .쀉 );
+				PrepareChange (false, false, false, true ,鸞 .쀉 );
 				bool changed = false;
 				CellCursor cursor = new CellCursor (this ,false );
 				while (cursor .GetCurrentCell () !=null ) {
@@ -1099,17 +1099,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool ShrinkToFitDefined {
 			get {
-				return FormatAccess.쑇 () ;
+				return FormatAccess.IsShrinkToFitDefined () ;
 			}
 		}
 		public SpreadsheetGear.IStyle Style {
 			get {
-				return FormatAccess.쎒 () ;
+				return FormatAccess.Style () ;
 			}
 			set {
 				CheckAccess ();
-				뽔 (false, false, false, true ,鸞 .쀉 );
-				if (뽔 (((CellStyleRecord )value ).쑇 ()))
+				PrepareChange (false, false, false, true ,鸞 .쀉 );
+				if (ApplyStyle (((CellStyleRecord )value ).쑇 ()))
 					OnChanged (躐 .셳 );
 			}
 		}
@@ -1118,7 +1118,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// the style it does not set itself. Returns whether anything changed, so the caller raises
 		/// one notice.
 		/// </summary>
-		internal bool 뽔 (CellFormat loStyle ) {
+		internal bool ApplyStyle (CellFormat loStyle ) {
 			bool loAnyChanges =false;
 			CellCursor loData = new CellCursor (this ,false );
 			while (true ) {
@@ -1137,7 +1137,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		public bool StyleDefined {
 			get {
-				return FormatAccess.식 () ;
+				return FormatAccess.IsStyleDefined () ;
 			}
 		}
 		public string Text {
@@ -1167,12 +1167,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		/// Copies the top-left cell's formula across every area, except when an area is just that
 		/// cell.
 		/// </summary>
-		private void 뽔 (bool loSimpleFormula ,ref 躐 loDirty ) {
+		private void CopyTopLeftFormula (bool loSimpleFormula ,ref 躐 loDirty ) {
 			int row =area .MinRow;
 			int col =area .MinColumn;
 			int i =0 ;
 			do {
-				GridRect other =삾 (i );
+				GridRect other =GetAreaRect (i );
 				if (other .MinRow !=row ||other .MaxRow !=row ||other .MinColumn !=col ||other .MaxColumn !=col ) {
 					// This call is always balanced by the one in the outer finally.
 					worksheet .ckd .쪤 ();

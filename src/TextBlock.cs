@@ -269,7 +269,7 @@ internal class TextBlock : TextElement
 		Draw(context, state, null, null);
 	}
 
-	internal virtual void Draw(RenderContext context, ScanContext state, 더 brush, 퉰 pen)
+	internal virtual void Draw(RenderContext context, ScanContext state, 더 brush, RenderPen pen)
 	{
 		if (context.IsCompact())
 		{
@@ -692,7 +692,7 @@ internal class TextBlock : TextElement
 			base.PerformLayout(context, state);
 		}
 
-		internal override void Draw(RenderContext context, ScanContext state, 더 brush, 퉰 pen)
+		internal override void Draw(RenderContext context, ScanContext state, 더 brush, RenderPen pen)
 		{
 			if (context.GetDevice().IsCompact)
 			{
@@ -1440,7 +1440,7 @@ internal class TextBlock : TextElement
 			double ascent = lineFont.Ascent;
 			if (Font.IsUnderline)
 			{
-				퉰 underlinePen = context.CreatePen(Color, Font.UnderlineThickness);
+				RenderPen underlinePen = context.CreatePen(Color, Font.UnderlineThickness);
 				int left = (int)x;
 				int right = (int)Math.Ceiling(x + Width);
 				// Underline position and thickness come from the segment's own font. Strikeout
@@ -1450,7 +1450,7 @@ internal class TextBlock : TextElement
 			}
 			if (Font.IsStrikeout)
 			{
-				퉰 strikeoutPen = context.CreatePen(Color, lineFont.StrikeoutThickness);
+				RenderPen strikeoutPen = context.CreatePen(Color, lineFont.StrikeoutThickness);
 				int left = (int)x;
 				int right = (int)Math.Ceiling(x + Width);
 				int lineY = (int)Math.Ceiling(y + ascent - lineFont.StrikeoutPosition);

@@ -503,7 +503,7 @@ internal class TextBody : Cell
 		Sheet.GetWorkbook().GetFonts().WriteRichText(writer, elementName, ref text, runs);
 	}
 
-	internal void ReadRichText(ㇱ reader)
+	internal void ReadRichText(DrawingPartReader reader)
 	{
 		Sheet.GetWorkbook().GetFonts().ReadRichText(reader, ref text, out runs);
 	}

@@ -127,7 +127,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 
 	internal class SegmentCollection : 咖<䗂>, 快, 㡎, 䙷
 	{
-		private FreeListArray<CharacterInfo, 㦸> values;
+		private FreeListArray<CharacterInfo, GlyphStoreLimits> values;
 
 		private ScanContext owner;
 

@@ -320,7 +320,7 @@ internal class SheetContext
 
   private CommandId command;
 
-  private 鈙 kindC;
+  private WorkbookSetChange kindC;
 
   private 邯 kindD;
 
@@ -591,12 +591,12 @@ internal class SheetContext
     this.workbookSet = A_0;
   }
 
-  internal 鈙 GetKindC()
+  internal WorkbookSetChange GetKindC()
   {
     return this.kindC;
   }
 
-  internal void SetKindC(鈙 A_0)
+  internal void SetKindC(WorkbookSetChange A_0)
   {
     this.kindC = A_0;
   }

@@ -1,7 +1,7 @@
 /// <summary>
 /// Collects every value of the range so it can be sorted or indexed later.
 /// </summary>
-internal class ValueBuffer : 咖<double>, 抺
+internal class ValueBuffer : 咖<double>, INumberSink
 {
 	internal void Clear()
 	{
@@ -13,12 +13,12 @@ internal class ValueBuffer : 咖<double>, 抺
 		base.뽔(expectedCount);
 	}
 
-	public void 脡(double value)
+	public void AddNumber(double value)
 	{
 		this.식(value);
 	}
 
-	public void 臖(double[] values, int offset, int length)
+	public void AddNumbers(double[] values, int offset, int length)
 	{
 		this.뽔(values, offset, length);
 	}

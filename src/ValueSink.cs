@@ -2,9 +2,9 @@
 /// Takes numbers one at a time or a run of an array; the accumulators (count, sums, smallest and
 /// largest values, ...) implement it, and cell visits feed it.
 /// </summary>
-internal interface 抺
+internal interface INumberSink
 {
-	void 脡(double value);
+	void AddNumber(double value);
 
-	void 臖(double[] values, int offset, int length);
+	void AddNumbers(double[] values, int offset, int length);
 }

@@ -32,13 +32,13 @@ internal enum 䶉
 /// How SheetViewLayout.Scroll moves an axis: 쀉 back and 삾 forward by an amount, 셳 to an index,
 /// 숨 to the far end; any other kind scrolls to the start.
 /// </summary>
-internal enum 폕
+internal enum AxisScrollKind
 {
-	뽔,
-	쀉,
-	삾,
-	셳,
-	숨
+	ToStart,
+	Back,
+	Forward,
+	ToIndex,
+	ToEnd
 }
 
 /// <summary>
@@ -55,7 +55,7 @@ internal enum 偝
 /// The capacity limits of a row's glyph store (FreeListArray&lt;CharacterInfo, 㦸&gt;): the same
 /// fixed size as MaxGridLimits.
 /// </summary>
-internal struct 㦸 : 㤃
+internal struct GlyphStoreLimits : 㤃
 {
 	public int 찎()
 	{

@@ -99,7 +99,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		// the grid is hidden and gets an empty colour.
 		if (showGrid && colorIndex == -1)
 		{
-			더 fill = context.GetBackgroundBrush(뺤.쓼);
+			더 fill = context.GetBackgroundBrush(BackgroundKind.Gridlines);
 			if (fill != null)
 			{
 				gridColor = fill.龍();

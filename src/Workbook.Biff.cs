@@ -376,7 +376,7 @@ internal partial class 坪
 			{
 			case BiffStreamBase.BiffSheetType.Worksheet:
 			case BiffStreamBase.BiffSheetType.MacroSheet:
-				sheet.숨(reader);
+				sheet.ReadBinary(reader);
 				break;
 			case BiffStreamBase.BiffSheetType.Chart:
 				sheet.ReadBiffChartSheet(reader);

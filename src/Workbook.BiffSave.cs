@@ -121,7 +121,7 @@ internal partial class 坪
 			writer.WriteBof(BiffStreamBase.ToBiffSheetType(sheet.Type));
 			// The used range is brought up to date first, as the package writer does
 			// (writeWorksheet): Save writes Dimensions and the rows from it.
-			sheet.쵸();
+			sheet.RefreshUsedRanges();
 			sheet.Save(writer);
 			writer.BeginRecord(BiffRecordStream.RecordType.Eof);
 			writer.EndRecord();

@@ -27,7 +27,7 @@ internal interface IDisposableObject
 /// <summary>
 /// What changed in a workbook set, as the set tells its command manager.
 /// </summary>
-internal enum 鈙
+internal enum WorkbookSetChange
 {
 	Settings,
 	ReferenceStyle,
@@ -100,7 +100,7 @@ internal interface ᵰ
 
 	void 猇(账 reason);
 
-	void 繗(鈙 change);
+	void 繗(WorkbookSetChange change);
 
 	/// <summary>Rows first to last of sheet need their height fitted.</summary>
 	void 睅(Worksheet sheet, int first, int last);
@@ -135,9 +135,9 @@ internal interface ᵰ
 /// <summary>
 /// A link that a workbook set holds, attached to another set by 뽔.
 /// </summary>
-internal interface 줿
+internal interface IWorkbookSetLink
 {
-	void 뽔(꼖 workbookSet);
+	void Attach(꼖 workbookSet);
 }
 
 /// <summary>

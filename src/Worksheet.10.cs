@@ -15,19 +15,19 @@ internal partial class Worksheet {
 						bool isNegative = false;
 						// A cell whose value cannot be read leaves start, end and flags at zero or
 						// false, and they are still written to the context below.
-						int row = context.셳();
-						int column = context.쀉();
+						int row = context.GetRow();
+						int column = context.GetColumn();
 						double value = 0.0;
-						if (this.뽔(row, column, ref value)) {
+						if (this.TryGetNumber(row, column, ref value)) {
 							isNegative = (value < 0.0);
 							double min;
 							// If a threshold cannot be resolved, the rule does not apply and the
 							// context is left untouched.
-							if (!minPoint.뽔(this, row, column, value, out min)) {
+							if (!minPoint.TryResolve(this, row, column, value, out min)) {
 								return false;
 							}
 							double max;
-							if (!maxPoint.뽔(this, row, column, value, out max)) {
+							if (!maxPoint.TryResolve(this, row, column, value, out max)) {
 								return false;
 							}
 							bool linear = false;
@@ -43,7 +43,7 @@ internal partial class Worksheet {
 								// With an automatic minimum the threshold comes from the base
 								// rule's value, not from the computed min. An all-positive range
 								// has no axis and falls back to the plain linear bar.
-								double threshold = (minPoint.쓼() == ConditionValueTypes.AutomaticMin) ? base.얱() : min;
+								double threshold = (minPoint.GetValueType() == ConditionValueTypes.AutomaticMin) ? base.GetMinimum() : min;
 								if (threshold > 0.0) {
 									linear = true;
 									break;
@@ -238,10 +238,10 @@ internal partial class Worksheet {
 						// noise does not change the comparison below.
 						start = Math.Round(start, 4);
 						end = Math.Round(end, 4);
-						context.숨 = start;
-						context.식 = end;
+						context.BarMinimum = start;
+						context.BarMaximum = end;
 						context.쎒 = hasAxis;
-						context.쑇 = isNegative;
+						context.IsNegative = isNegative;
 						// The rule applies when 뒾.뽔 accepts the bar geometry, or when the value is
 						// hidden, so a hidden-value cell still applies.
 						return (뒾.뽔(hasAxis, start, end) || !showValue);
@@ -252,13 +252,13 @@ internal partial class Worksheet {
 					/// must run first for the same context.
 					/// </summary>
 					internal void FillBarInfo(CellContext context, ref 뒾 info, ref bool showText) {
-						info.min = context.숨;
-						info.max = context.식;
+						info.min = context.BarMinimum;
+						info.max = context.BarMaximum;
 						info.셳 = context.쎒;
 						info.숨 = border;
 						info.식 = gradient;
 						info.얱 = ((IFormatColor)axisColor).Color;
-						if (context.쑇) {
+						if (context.IsNegative) {
 							info.쑇 = ((IFormatColor)negativeColor).Color;
 							info.쓼 = ((IFormatColor)negativeBorderColor).Color;
 						}
@@ -279,8 +279,8 @@ internal partial class Worksheet {
 						base.OnChanged();
 						axisPosition = DataBarAxisPosition.Automatic;
 						gradient = false;
-						minPoint.쀉(ConditionValueTypes.AutomaticMin);
-						maxPoint.쀉(ConditionValueTypes.AutomaticMax);
+						minPoint.SetValueTypeRaw(ConditionValueTypes.AutomaticMin);
+						maxPoint.SetValueTypeRaw(ConditionValueTypes.AutomaticMax);
 					}
 
 					/// <summary>
@@ -288,8 +288,8 @@ internal partial class Worksheet {
 					/// links while the owner is still attached.
 					/// </summary>
 					internal override void Detach() {
-						minPoint.쟐();
-						maxPoint.쟐();
+						minPoint.ClearFormula();
+						maxPoint.ClearFormula();
 						base.Detach();
 					}
 
@@ -372,8 +372,8 @@ internal partial class Worksheet {
 						if (!showValue) {
 							writer.WriteBoolAttribute("showValue", showValue);
 						}
-						minPoint.쀉(writer);
-						maxPoint.쀉(writer);
+						minPoint.WriteCfvo(writer);
+						maxPoint.WriteCfvo(writer);
 						barColor.Write(writer, null, "color");
 						writer.WriteEndElement();
 					}
@@ -397,8 +397,8 @@ internal partial class Worksheet {
 						if (axisPosition != DataBarAxisPosition.Automatic) {
 							this.WriteAxisPosition(writer);
 						}
-						minPoint.삾(writer);
-						maxPoint.삾(writer);
+						minPoint.WriteX14Cfvo(writer);
+						maxPoint.WriteX14Cfvo(writer);
 						if (border) {
 							borderColor.Write(writer, "x14", "borderColor");
 						}
@@ -441,28 +441,28 @@ internal partial class Worksheet {
 						internal BarConditionValue(DataBarRule owner, bool isHighest) {
 							this.owner = owner;
 							this.isHighest = isHighest;
-							this.쀉(GetDefaultValueType());
-							this.뽔(GetDefaultThreshold());
+							this.SetValueTypeRaw(GetDefaultValueType());
+							this.SetThreshold(GetDefaultThreshold());
 						}
 
-						ConditionValueTypes IConditionValue.Type => this.쎒();
+						ConditionValueTypes IConditionValue.Type => this.GetConditionValueType();
 
-						object IConditionValue.Value => this.식();
+						object IConditionValue.Value => this.GetValue();
 
 						void IConditionValue.Modify(ConditionValueTypes type, object value) {
-							this.뽔(type);
-							base.뽔(value);
+							this.SetConditionValueType(type);
+							base.SetValue(value);
 						}
 
 						protected override ConditionalFormat GetRuleOwner()
-							=> (owner as ConditionRule2).숨();
+							=> (owner as ConditionRule2).GetOwner();
 
 						/// <summary>
 						/// Percent thresholds default to 0 or 100 and percentile thresholds to 10
 						/// or 90, depending on whether this is the upper point.
 						/// </summary>
 						protected override double GetDefaultThreshold() {
-							switch (this.쓼()) {
+							switch (this.GetValueType()) {
 							case ConditionValueTypes.Number:
 								return 0.0;
 							case ConditionValueTypes.Percent:
@@ -470,7 +470,7 @@ internal partial class Worksheet {
 							case ConditionValueTypes.Percentile:
 								return (double)(isHighest ? 90 : 10);
 							default:
-								return this.얱();
+								return this.GetThreshold();
 							}
 						}
 
@@ -505,11 +505,11 @@ internal partial class Worksheet {
 
 						internal void CopyFrom(BarConditionValue source, 壔.䶄 context) {
 							isHighest = source.isHighest;
-							base.뽔(source, context);
+							base.CopyValueFrom(source, context);
 						}
 
 						internal bool IsSameAs(BarConditionValue other)
-							=> isHighest == other.isHighest && base.뽔(other);
+							=> isHighest == other.isHighest && base.IsSameValueAs(other);
 
 						/// <summary>
 						/// The distinct odd constants keep the upper and lower points from hashing
@@ -651,16 +651,16 @@ internal partial class Worksheet {
 
 					string IIconSetCondition.Formula {
 						get {
-							base.삾();
-							GridRect range = base.숨().Range2();
+							base.CheckAccess();
+							GridRect range = base.GetOwner().Range2();
 							// As the color scale/data bar rules do (_.RuleComparer.cs).
-							return base.숨().GetScaleFormulaText(range.MinRow, range.MinColumn);
+							return base.GetOwner().GetScaleFormulaText(range.MinRow, range.MinColumn);
 						}
 						set {
-							base.삾();
-							CellRange cells = base.숨().Range();
-							base.숨().SetFormulas(value, (string)null, cells);
-							base.쀉();
+							base.CheckAccess();
+							CellRange cells = base.GetOwner().Range();
+							base.GetOwner().SetFormulas(value, (string)null, cells);
+							base.RaiseChange();
 						}
 					}
 
@@ -671,7 +671,7 @@ internal partial class Worksheet {
 							return this;
 						}
 						set {
-							base.삾();
+							base.CheckAccess();
 							// Custom is rejected because custom icons cannot be selected through
 							// this setter.
 							if (value == null) {
@@ -682,7 +682,7 @@ internal partial class Worksheet {
 								throw new ArgumentException("Invalid icon set type.");
 							}
 							this.SetIconSet(id);
-							base.쀉();
+							base.RaiseChange();
 						}
 					}
 
@@ -691,7 +691,7 @@ internal partial class Worksheet {
 							return this.IsReverseOrder();
 						}
 						set {
-							base.삾();
+							base.CheckAccess();
 							// Reversing does not apply to custom icons, since they are listed in
 							// their explicit order.
 							if (this.HasCustomIcons()) {
@@ -699,7 +699,7 @@ internal partial class Worksheet {
 							}
 							if (this.IsReverseOrder() != value) {
 								this.SetReverseOrder(value);
-								base.쀉();
+								base.RaiseChange();
 							}
 						}
 					}
@@ -709,17 +709,17 @@ internal partial class Worksheet {
 							return this.IsShowIconOnly();
 						}
 						set {
-							base.삾();
+							base.CheckAccess();
 							if (this.IsShowIconOnly() != value) {
 								this.SetShowIconOnly(value);
-								base.쀉();
+								base.RaiseChange();
 							}
 						}
 					}
 
 					IIconCriterion IIconCriteria.this[int index] {
 						get {
-							base.삾();
+							base.CheckAccess();
 							if (index < 0 || index >= this.GetCriteriaCount()) {
 								throw new IndexOutOfRangeException("Invalid criterion index.");
 							}
@@ -729,14 +729,14 @@ internal partial class Worksheet {
 
 					int IIconCriteria.Count {
 						get {
-							base.삾();
+							base.CheckAccess();
 							return this.GetCriteriaCount();
 						}
 					}
 
 					IIcon IIconSet.this[int index] {
 						get {
-							base.삾();
+							base.CheckAccess();
 							if (index < 0 || index >= this.GetCriteriaCount()) {
 								throw new IndexOutOfRangeException("Invalid icon index.");
 							}
@@ -746,14 +746,14 @@ internal partial class Worksheet {
 
 					int IIconSet.Count {
 						get {
-							base.삾();
+							base.CheckAccess();
 							return this.GetCriteriaCount();
 						}
 					}
 
 					IconSet IIconSet.ID {
 						get {
-							base.삾();
+							base.CheckAccess();
 							if (!this.HasCustomIcons()) {
 								return this.GetIconSetId();
 							}
@@ -766,20 +766,20 @@ internal partial class Worksheet {
 
 					internal override ConditionFlags GetFormatType() {
 						if (this.HasCustomIcons()) {
-							return ConditionFlags.삾;
+							return ConditionFlags.Extension;
 						}
 						IconSet iconSet = this.GetIconSetId();
 						// Built-in sets from ThreeStars through FiveBoxes are classed with custom
 						// icons.
 						if (iconSet >= IconSet.ThreeStars && iconSet <= IconSet.FiveBoxes) {
-							return ConditionFlags.삾;
+							return ConditionFlags.Extension;
 						}
-						return ConditionFlags.쀉;
+						return ConditionFlags.Standard;
 					}
 
 					internal override bool IsActive() {
 						for (int i = 0; i < this.GetCriteriaCount(); i++) {
-							if (criteria.셳(i).왦()) {
+							if (criteria.셳(i).DependsOnCells()) {
 								return true;
 							}
 						}
@@ -823,7 +823,7 @@ internal partial class Worksheet {
 						criteria = new 咖<IconCriterion>(criteriaCount);
 						for (int j = 0; j < criteriaCount; j++) {
 							IconCriterion criterion = new IconCriterion(this, j);
-							criterion.뽔(sourceCriteria.셳(j), context);
+							criterion.CopyValueFrom(sourceCriteria.셳(j), context);
 							criteria.식(criterion);
 						}
 					}
@@ -837,7 +837,7 @@ internal partial class Worksheet {
 							int otherCount = other.criteria.쓼();
 							if (count == otherCount) {
 								for (int j = 0; j < count; j++) {
-									if (!criteria.셳(j).뽔(other.criteria.셳(j))) {
+									if (!criteria.셳(j).IsSameValueAs(other.criteria.셳(j))) {
 										return false;
 									}
 								}
@@ -872,11 +872,11 @@ internal partial class Worksheet {
 					}
 
 					internal override bool AppliesTo2(CellContext context) {
-						int row = context.셳();
-						int column = context.쀉();
+						int row = context.GetRow();
+						int column = context.GetColumn();
 						IconCriterion match = null;
 						double value = 0.0;
-						if (this.뽔(row, column, ref value)) {
+						if (this.TryGetNumber(row, column, ref value)) {
 							bool percentReady = false;
 							bool percentileReady = false;
 							double percent = 0.0;
@@ -887,17 +887,17 @@ internal partial class Worksheet {
 							for (int index = this.GetCriteriaCount(); --index > 0; ) {
 								IconCriterion criterion = criteria.셳(index);
 								double threshold;
-								if (!criterion.뽔(row, column, out threshold)) {
+								if (!criterion.TryEvaluateThreshold(row, column, out threshold)) {
 									return false;
 								}
 								double compared;
-								switch (((ConditionValue)criterion).쓼()) {
+								switch (((ConditionValue)criterion).GetValueType()) {
 								case ConditionValueTypes.Percent:
 									// Percent and percentile are computed at most once per cell
 									// and shared by all criteria of that type.
 									if (!percentReady) {
-										double low = base.얱();
-										double high = base.쓼();
+										double low = base.GetMinimum();
+										double high = base.GetMaximum();
 										// For example, a range of 10 to 30 and a value of 15 give
 										// 25 percent. A constant range gives 0.
 										percent = ((low != high) ? ((value - low) / (high - low) * 100.0) : 0.0);
@@ -907,7 +907,7 @@ internal partial class Worksheet {
 									break;
 								case ConditionValueTypes.Percentile: {
 									if (!percentileReady) {
-										咖<double> sorted = base.뽔(true);
+										咖<double> sorted = base.GetValues(true);
 										int count = sorted.쓼();
 										if (count > 1) {
 											int position = global::ArrayUtil.LowerBound(sorted, value);
@@ -934,7 +934,7 @@ internal partial class Worksheet {
 								}
 								// The criterion chooses whether reaching the threshold counts (>=)
 								// or only exceeding it (>).
-								if (criterion.윛() ? (compared >= threshold) : (compared > threshold)) {
+								if (criterion.IsGreaterEqual() ? (compared >= threshold) : (compared > threshold)) {
 									match = criterion;
 									break;
 								}
@@ -947,13 +947,13 @@ internal partial class Worksheet {
 							// The matched criterion's icon (its 셳() = IconCriterion.GetIconInfo = this rule's icon at its index).
 							// 脡.삾() gives the icon; a missing entry (no custom icon) shows none (G).
 							脡 matched = GetIcon(((SpreadsheetGear.IIconCriterion)match).Index);
-							context.쓼 = (matched != null) ? matched.삾() : Icon.NoCellIcon;
+							context.Icon = (matched != null) ? matched.삾() : Icon.NoCellIcon;
 						}
 						return match != null;
 					}
 
 					internal void FillIconInfo(CellContext context, ref 땳 info, ref bool showText) {
-						info.icon = context.쓼;
+						info.icon = context.Icon;
 						showText = (showText & showValue);
 					}
 
@@ -965,7 +965,7 @@ internal partial class Worksheet {
 					private void DetachCriteria() {
 						if (criteria != null) {
 							for (int count = criteria.쓼(), i = 0; i < count; i++) {
-								criteria.셳(i).쟐();
+								criteria.셳(i).ClearFormula();
 							}
 						}
 					}
@@ -1008,7 +1008,7 @@ internal partial class Worksheet {
 						reader.element.ForEachAttribute(new SimpleCallback(reader.ReadAttribute));
 						this.EnsureCriteria();
 						if (reader.isCustom) {
-							this.뽔();
+							this.ParseComputedFormula();
 						}
 						reader.criterionCount = criteria.쓼();
 						reader.criterionReadCount = 0;
@@ -1040,7 +1040,7 @@ internal partial class Worksheet {
 							writer.WriteBoolAttribute("reverse", isReversed);
 						}
 						for (int count = criteria.쓼(), i = 0; i < count; i++) {
-							criteria.셳(i).쀉(writer);
+							criteria.셳(i).WriteCfvo(writer);
 						}
 						writer.WriteEndElement();
 					}
@@ -1060,7 +1060,7 @@ internal partial class Worksheet {
 						}
 						int count = criteria.쓼();
 						for (int i = 0; i < count; i++) {
-							criteria.셳(i).삾(writer);
+							criteria.셳(i).WriteX14Cfvo(writer);
 						}
 						if (this.HasCustomIcons()) {
 							for (int j = 0; j < count; j++) {
@@ -1100,7 +1100,7 @@ internal partial class Worksheet {
 					}
 
 					private 坪 GetSettings()
-						=> base.숨().GetSettings();
+						=> base.GetOwner().GetSettings();
 
 					/// <summary>
 					/// Criteria are created lazily and match the icon count of the current set.
@@ -1115,7 +1115,7 @@ internal partial class Worksheet {
 							for (int i = 0; i < count; i++) {
 								criteria.식(new IconCriterion(this, i));
 							}
-							base.숨().Owner().쑇();
+							base.GetOwner().Owner().MarkDirty();
 						}
 					}
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class RuleComparer : System.Collections.Generic.IComparer<Worksheet.RuleComparer.ConditionalFormat>
     {
@@ -24,8 +24,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         {
                             owner = A_0;
                             criterionIndex = A_1;
-                            base.쀉(GetDefaultValueType());
-                            base.뽔(GetDefaultThreshold());
+                            base.SetValueTypeRaw(GetDefaultValueType());
+                            base.SetThreshold(GetDefaultThreshold());
                         }
                         SpreadsheetGear.Icon SpreadsheetGear.IIconCriterion.Icon
                         {
@@ -54,11 +54,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         {
                             get
                             {
-                                return base.쑇();
+                                return base.GetOperator();
                             }
                             set
                             {
-                                base.뽔(value);
+                                base.SetOperator(value);
                             }
                         }
 
@@ -66,7 +66,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         {
                             get
                             {
-                                return base.쎒();
+                                return base.GetConditionValueType();
                             }
                             set
                             {
@@ -75,7 +75,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 // later criteria accept a type.
                                 if (criterionIndex > 0)
                                 {
-                                    base.뽔(value);
+                                    base.SetConditionValueType(value);
                                     return;
                                 }
                                 throw new System.InvalidOperationException("Value cannot be set on first criterion.");
@@ -86,7 +86,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         {
                             get
                             {
-                                return base.식();
+                                return base.GetValue();
                             }
                             set
                             {
@@ -94,7 +94,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 // stays fixed, so assigning it always throws.
                                 if (criterionIndex > 0)
                                 {
-                                    base.뽔(value);
+                                    base.SetValue(value);
                                     return;
                                 }
                                 throw new System.InvalidOperationException("Value cannot be set on first criterion.");
@@ -119,14 +119,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // The criterion index is copied as well, so the copy refers to the
                             // same icon slot as its source.
                             criterionIndex = A_0.criterionIndex;
-                            base.뽔((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.ConditionValue)A_0, A_1);
+                            base.CopyValueFrom((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.ConditionValue)A_0, A_1);
                         }
 
                         internal bool IsSameAs(Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule.IconCriterion A_0)
                         {
                             // Two criteria are equal only if they have the same slot index and the
                             // same base value settings.
-                            return criterionIndex == A_0.criterionIndex && base.뽔((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.ConditionValue)A_0);
+                            return criterionIndex == A_0.criterionIndex && base.IsSameValueAs((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.ConditionValue)A_0);
                         }
 
                         public override int GetHashCode()
@@ -164,13 +164,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         [SpecialName]
                         protected override Worksheet.RuleComparer.ConditionalFormat GetRuleOwner()
                         {
-                            return ((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2)owner).숨();
+                            return ((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2)owner).GetOwner();
                         }
 
                         [SpecialName]
                         protected override double GetDefaultThreshold()
                         {
-                            SpreadsheetGear.ConditionValueTypes conditionValueTypes = base.쓼();
+                            SpreadsheetGear.ConditionValueTypes conditionValueTypes = base.GetValueType();
                             switch (conditionValueTypes)
                             {
                                 case SpreadsheetGear.ConditionValueTypes.Percent:
@@ -185,7 +185,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 case SpreadsheetGear.ConditionValueTypes.Number:
                                     return 0.0;
                             }
-                            return base.얱();
+                            return base.GetThreshold();
                         }
 
                         [SpecialName]
@@ -202,12 +202,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                         private void CheckOwner()
                         {
-                            ((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2)owner).삾();
+                            ((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2)owner).CheckAccess();
                         }
 
                         private void NotifyOwner()
                         {
-                            ((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2)owner).쀉();
+                            ((Worksheet.RuleComparer.ConditionalFormat.ConditionRule2)owner).RaiseChange();
                         }
                     }
 
@@ -226,7 +226,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             switch (element.CurrentLocalName())
                             {
                                 case "iconSet":
-                                    owner.뽔(element);
+                                    owner.ReadIconSetAttribute(element);
                                     return;
                                 case "showValue":
                                     owner.showValue = ((XmlPartReader)element).ReadBoolean();
@@ -275,7 +275,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             switch (element.CurrentLocalName())
                             {
                                 case "iconSet":
-                                    owner.뽔(element);
+                                    owner.ReadIconSetAttribute(element);
                                     return;
                                 case "showValue":
                                     owner.showValue = ((XmlPartReader)element).ReadBoolean();
@@ -371,7 +371,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     }
 
                     /// <summary>Reads the iconSet attribute (the set's name) and takes that set.</summary>
-                    internal void 뽔(StyleElementReader element)
+                    internal void ReadIconSetAttribute(StyleElementReader element)
                     {
                         SetIconSet(脡.IconSetNames.뽔(((XmlPartReader)element).GetValue()));
                     }
@@ -441,13 +441,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         }
                         set
                         {
-                            base.삾();
+                            base.CheckAccess();
                             // Each setter checks its owner first and notifies only on a real
                             // change. The Top10 and UniqueValues setters follow the same pattern.
                             if (GetAboveBelow() != value)
                             {
                                 SetAboveBelow(value);
-                                base.쀉();
+                                base.RaiseChange();
                             }
                         }
                     }
@@ -467,7 +467,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         }
                         set
                         {
-                            base.삾();
+                            base.CheckAccess();
                             if (!UsesStdDev())
                             {
                                 throw new System.InvalidOperationException("Invalid AboveBelow type.");
@@ -481,7 +481,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             if (GetStdDevCount() != value)
                             {
                                 SetStdDevCount(value);
-                                base.쀉();
+                                base.RaiseChange();
                             }
                         }
                     }
@@ -684,9 +684,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     internal override bool AppliesTo2(Worksheet.RuleComparer.CellContext A_0)
                     {
                         double A_2 = 0.0;
-                        if (base.뽔(A_0.셳(), A_0.쀉(), ref A_2))
+                        if (base.TryGetNumber(A_0.GetRow(), A_0.GetColumn(), ref A_2))
                         {
-                            StatisticsCache val = this.왦();
+                            StatisticsCache val = this.GetStatistics();
                             double num = val.GetCountAsDouble();
                             // With no qualifying values there is no mean to compare against, so no
                             // cell matches.
@@ -754,11 +754,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         }
                         set
                         {
-                            base.삾();
+                            base.CheckAccess();
                             if (IsPercent() != value)
                             {
                                 SetPercent(value);
-                                base.쀉();
+                                base.RaiseChange();
                             }
                         }
                     }
@@ -771,7 +771,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         }
                         set
                         {
-                            base.삾();
+                            base.CheckAccess();
                             if (IsPercent())
                             {
                                 // Percent ranks run from 1 to 100. Item ranks run from 1 to 1000.
@@ -787,7 +787,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             if (GetRank() != value)
                             {
                                 SetRank(value);
-                                base.쀉();
+                                base.RaiseChange();
                             }
                         }
                     }
@@ -800,11 +800,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         }
                         set
                         {
-                            base.삾();
+                            base.CheckAccess();
                             if (GetTopBottom() != value)
                             {
                                 SetTopBottom(value);
-                                base.쀉();
+                                base.RaiseChange();
                             }
                         }
                     }
@@ -928,9 +928,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     internal override bool AppliesTo2(Worksheet.RuleComparer.CellContext A_0)
                     {
                         double A_2 = 0.0;
-                        if (base.뽔(A_0.셳(), A_0.쀉(), ref A_2))
+                        if (base.TryGetNumber(A_0.GetRow(), A_0.GetColumn(), ref A_2))
                         {
-                            double num = this.왦().GetKth(GetRank(), isPercent, topBottom == SpreadsheetGear.TopBottom.Top);
+                            double num = this.GetStatistics().GetKth(GetRank(), isPercent, topBottom == SpreadsheetGear.TopBottom.Top);
                             if (topBottom == SpreadsheetGear.TopBottom.Top)
                             {
                                 // Values equal to the cutoff count as inside the ranking, so ties
@@ -966,11 +966,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         }
                         set
                         {
-                            base.삾();
+                            base.CheckAccess();
                             if (GetDupeUnique() != value)
                             {
                                 SetDupeUnique(value);
-                                base.쀉();
+                                base.RaiseChange();
                             }
                         }
                     }
@@ -1034,11 +1034,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     internal override bool AppliesTo2(Worksheet.RuleComparer.CellContext A_0)
                     {
                         double A_2 = 0.0;
-                        int num = A_0.셳();
-                        int num2 = A_0.쀉();
-                        if (base.뽔(num, num2, ref A_2))
+                        int num = A_0.GetRow();
+                        int num2 = A_0.GetColumn();
+                        if (base.TryGetNumber(num, num2, ref A_2))
                         {
-                            咖<double> A_3 = base.뽔(true);
+                            咖<double> A_3 = base.GetValues(true);
                             int num3 = ArrayUtil.LowerBound(A_3, A_2);
                             // flag is true when the position returned for this value is the last
                             // in the list or the next entry differs, which is taken to mean the
@@ -1052,14 +1052,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             return flag;
                         }
                         Worksheet.RuleComparer.ConditionalFormat.ConditionRule je = owner.Owner();
-                        uniqueSet.Initialize(je.뽔(), num, num2);
+                        uniqueSet.Initialize(je.GetWorksheet(), num, num2);
                         // If nothing is collected for this cell, it matches neither unique nor
                         // duplicate.
                         if (!uniqueSet.綘() && !uniqueSet.繍()) // guess: no logical/error code and no text to match
                         {
                             return false;
                         }
-                        this.셳().VisitAreas(je.GetAreas(), (捯)uniqueSet);
+                        this.GetWorksheet().VisitAreas(je.GetAreas(), (捯)uniqueSet);
                         // The XOR picks the test. For Duplicate the result is true when the count
                         // is not 1. For Unique it is true when the count is exactly 1.
                         return (dupeUnique == SpreadsheetGear.DupeUnique.Duplicate) ^ (uniqueSet.GetMatchCount() == 1);
@@ -1101,7 +1101,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             return;
                         case "priority":
                             // The priority is stored on the rule and also reported to the owner.
-                            rule.owner.뽔(rule.priority = ((XmlPartReader)element).ReadInt());
+                            rule.owner.RaiseVersion(rule.priority = ((XmlPartReader)element).ReadInt());
                             return;
                         case "stopIfTrue":
                             rule.stopIfTrue = ((XmlPartReader)element).ReadBoolean();
@@ -1226,7 +1226,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // hasPriority records whether the attribute was present, so a missing
                             // priority can be told apart from an explicit one.
                             hasPriority = true;
-                            rule.owner.뽔(rule.priority = ((XmlPartReader)element).ReadInt());
+                            rule.owner.RaiseVersion(rule.priority = ((XmlPartReader)element).ReadInt());
                             return;
                         case "stopIfTrue":
                             rule.stopIfTrue = ((XmlPartReader)element).ReadBoolean();

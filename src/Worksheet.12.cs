@@ -1,6 +1,6 @@
 using System;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
 	{
@@ -18,7 +18,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			set
 			{
 				this.CheckAccess();
-				this.뽔(true, false, false, true, 鸞.뽔);
+				this.PrepareChange(true, false, false, true, 鸞.뽔);
 				躐 changes = 躐.뽔;
 				int row = area.MinRow;
 				int column = area.MinColumn;
@@ -44,7 +44,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// A non-array value for a multi-cell range is written into the top-left cell
 					// and then copied to the rest of the range.
 					worksheet.SetValue(row, column, value, out changed, this);
-					this.뽔(changed, ref changes);
+					this.CopyTopLeftFormula(changed, ref changes);
 				}
 				this.OnChanged(changes);
 			}
@@ -61,7 +61,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			set
 			{
 				this.CheckAccess();
-				this.뽔(false, false, false, true, 鸞.쀉);
+				this.PrepareChange(false, false, false, true, 鸞.쀉);
 				if (関.뽔(value))
 				{
 					bool flag = false;
@@ -125,7 +125,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			set
 			{
 				this.CheckAccess();
-				this.뽔(false, false, false, true, 鸞.쀉);
+				this.PrepareChange(false, false, false, true, 鸞.쀉);
 				bool flag = false;
 				CellCursor cursor = new CellCursor(this, false);
 				while (cursor.GetCurrentCell() != null)
@@ -254,7 +254,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// cover the source. Every other fill type writes only to the trimmed destination rect.
 			if (autoFillType == SpreadsheetGear.AutoFillType.LinearTrend || autoFillType == SpreadsheetGear.AutoFillType.GrowthTrend)
 			{
-				this.뽔(true, false, false, true, 鸞.뽔);
+				this.PrepareChange(true, false, false, true, 鸞.뽔);
 				worksheet.CheckNotMerged(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 			}
 			else
@@ -409,7 +409,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.CheckAccess();
 			this.EnsureSingleArea();
 			this.CheckNoAutoFilter();
-			this.뽔(true, false, false, true, 鸞.뽔);
+			this.PrepareChange(true, false, false, true, 鸞.뽔);
 			worksheet.CheckNotMerged(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 			DataSeriesFiller filler = default(DataSeriesFiller);
 			filler.InitSeries(worksheet, area, fillDown ? DataSeriesFiller.FillDirection.Down : DataSeriesFiller.FillDirection.Right, type, date, step, stop, trend);
@@ -502,7 +502,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return;
 			}
 			this.EnsureSingleArea();
-			this.뽔(false, false, false, true, 鸞.뽔);
+			this.PrepareChange(false, false, false, true, 鸞.뽔);
 			worksheet.CreateAutoFilter(area);
 			// CreateAutoFilter can leave autoFilter null when the range cannot be filtered, so the
 			// result is checked before NotifyChanged is called.
@@ -517,7 +517,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			this.CheckAccess();
 			this.EnsureSingleArea();
-			if (worksheet.㞙())
+			if (worksheet.GetProtectContents())
 			{
 				if (!worksheet.IsAllowed(鸞.왦))
 				{
@@ -530,7 +530,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					throw new System.InvalidOperationException(worksheet.getWorkbookHost().ezc);
 				}
 			}
-			this.뽔(false, false, false, true, 鸞.왦);
+			this.PrepareChange(false, false, false, true, 鸞.왦);
 			worksheet.ApplyAutoFilter(area, field, criteria1, op, criteria2, visibleDropDown);
 			worksheet.autoFilter.NotifyChanged();
 		}
@@ -788,9 +788,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal void ClearCore(bool removeHyperlinks)
 		{
 			this.CheckAccess();
-			this.뽔(true, false, true, true, 鸞.뽔);
+			this.PrepareChange(true, false, true, true, 鸞.뽔);
 			AreaEnumerator areas = new AreaEnumerator(this);
-			while (areas.쀉(out GridRect rect))
+			while (areas.NextArea(out GridRect rect))
 			{
 				worksheet.ClearRangeContents(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true);
 				// Row and column ranges, or entire rows and columns, also clear the row or column
@@ -818,7 +818,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			this.CheckAccess();
 			AreaEnumerator areas = new AreaEnumerator(this);
-			while (areas.쀉(out GridRect rect))
+			while (areas.NextArea(out GridRect rect))
 			{
 				worksheet.NotifyShapesOfRange(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 			}
@@ -864,7 +864,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				worksheet.ResetBlockFlags(ref worksheet.columnFlags, num2, num3, worksheet.dirtyState.ApplyStyles);
 				worksheet.dirtyState.MarkColumnsChanged(false);
 			}
-			worksheet.뽔(迺.괓);
+			worksheet.OnSheetChanged(迺.괓);
 		}
 
 		internal void GetShapeFlags(out bool first, out bool second)
@@ -876,7 +876,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int i = 0;
 				while (i < GetAreaCount())
 				{
-					GridRect rect = this.삾(i);
+					GridRect rect = this.GetAreaRect(i);
 					shapes.GetComments().Check(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, ref first, ref second);
 					int num = i + 1;
 					i = num;
@@ -892,7 +892,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int i = 0;
 				while (i < GetAreaCount())
 				{
-					GridRect rect = this.삾(i);
+					GridRect rect = this.GetAreaRect(i);
 					shapes.GetComments().SetVisible(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, value);
 					int num = i + 1;
 					i = num;
@@ -910,9 +910,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal void ClearContentsCore()
 		{
-			this.뽔(true, false, true, true, 鸞.뽔);
+			this.PrepareChange(true, false, true, true, 鸞.뽔);
 			AreaEnumerator areas = new AreaEnumerator(this);
-			while (areas.쀉(out GridRect rect))
+			while (areas.NextArea(out GridRect rect))
 			{
 				worksheet.ClearRangeContents(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, true);
 			}
@@ -921,9 +921,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		public void ClearFormats()
 		{
 			this.CheckAccess();
-			this.뽔(false, false, false, true, 鸞.쀉);
+			this.PrepareChange(false, false, false, true, 鸞.쀉);
 			AreaEnumerator areas = new AreaEnumerator(this);
-			while (areas.쀉(out GridRect rect))
+			while (areas.NextArea(out GridRect rect))
 			{
 				worksheet.UpdateRulesRange(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
 				worksheet.ClearCellsInternal(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn, this.IsRowRange() || rect.SpansAllColumns, this.IsColumnRange() || rect.SpansAllRows, true, false, true);
@@ -937,7 +937,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.CheckAccess();
 			this.EnsureSingleArea();
 			CellRange target = 関.뽔(destination, "destination");
-			CopyFlags copyFlags = target.뽔(true, false, true, true, 鸞.뽔);
+			CopyFlags copyFlags = target.PrepareChange(true, false, true, true, 鸞.뽔);
 			// Source values are recalculated first, so the copy does not carry stale results.
 			if (worksheet.fullRecalcPending)
 			{
@@ -951,7 +951,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int count = target.GetAreaCount();
 				for (int i = 0; i < count; i++)
 				{
-					GridRect rect = target.삾(i);
+					GridRect rect = target.GetAreaRect(i);
 					// A single source cell copied where CopyFlags allow a single-cell fill is done
 					// in two passes. The first copies format data to the top-left cell only, and
 					// the second fills values across the whole area.

@@ -98,10 +98,10 @@ internal partial class Worksheet
         {
             CheckAccess();
             EnsureSingleArea();
-            if (worksheet.㞙() && !worksheet.IsAllowed(鸞.얱))
+            if (worksheet.GetProtectContents() && !worksheet.IsAllowed(鸞.얱))
                 throw new InvalidOperationException(worksheet.getWorkbookHost().ezc);
 
-            뽔(false, true, false, true, 鸞.뽔);
+            PrepareChange(false, true, false, true, 鸞.뽔);
             worksheet.CheckNotMerged(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
             int maxKey = (orientation == SortOrientation.Rows ? ColumnCount : RowCount) - 1;
             for (int i = 0; i < keys.Length; i++) {
@@ -122,7 +122,7 @@ internal partial class Worksheet
                 worksheet.MarkColumnsChanged(area.MinColumn, area.MaxColumn, changed);
                 OnChanged(躐.쀉);
                 if (shapesMoved)
-                    worksheet.뽔((迺)0);
+                    worksheet.OnSheetChanged((迺)0);
             }
             finally {
                 GetWorkbookSet().EndUpdate();
@@ -362,7 +362,7 @@ internal partial class Worksheet
             worksheet.AutoFitRows(area.MinRow, area.MaxRow);
             // Area 0 is the main area handled above, so the loop starts at 1.
             for (int i = 1; i < GetAreaCount(); i++) {
-                GridRect rect = 삾(i);
+                GridRect rect = GetAreaRect(i);
                 worksheet.AutoFitRows(rect.MinRow, rect.MaxRow);
             }
         }
@@ -387,7 +387,7 @@ internal partial class Worksheet
             int index = areaIndex;
             int count = GetAreaCount();
             do {
-                if (삾(index).Contains(row, column)) {
+                if (GetAreaRect(index).Contains(row, column)) {
                     areaIndex = index;
                     return true;
                 }
@@ -466,7 +466,7 @@ internal partial class Worksheet
         internal string GetUsedAreaText() {
             GridRect rect = area;
             if ((rect.MaxRow == 1048575) || (rect.MaxColumn == 16383)) {
-                worksheet.쵸();
+                worksheet.RefreshUsedRanges();
                 if ((rect.MaxRow == 1048575))
                     rect.MaxRow = worksheet.dimension.MaxRow;
                 if ((rect.MaxColumn == 16383))
@@ -482,7 +482,7 @@ internal partial class Worksheet
         /// </summary>
         internal DataTable GetDataTable(int areaIndex, GetDataFlags flags) {
             DataTable table = new DataTable();
-            GridRect rect = 삾(areaIndex);
+            GridRect rect = GetAreaRect(areaIndex);
             int row = rect.MinRow;
             // guess: 식 (16) = the conditional number formats, the bit RuleComparer.뽔(row, column,
             // ref NumberFormat, ref bool) tests; resetFormatting() below ends it.
@@ -537,7 +537,7 @@ internal partial class Worksheet
             worksheet.resetFormatting();
             return table;
         }
-        internal GridRect 삾(int index) {
+        internal GridRect GetAreaRect(int index) {
             return (0 == index ? area : GetAreas()[index]);
         }
         /// <summary>
@@ -570,10 +570,10 @@ internal partial class Worksheet
         /// </summary>
         internal void SetMergeCells(bool merge) {
             EnsureNotSingleCell();
-            뽔(true, true, true, true, 鸞.뽔);
+            PrepareChange(true, true, true, true, 鸞.뽔);
             int index = 0;
             do {
-                GridRect rect = 삾(index);
+                GridRect rect = GetAreaRect(index);
                 worksheet.ClearMergedCells(rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
                 if (merge) {
                     worksheet.MergeCells(rect);
@@ -647,13 +647,13 @@ internal partial class Worksheet
             }
         }
 #endif
-        internal CopyFlags 뽔(bool checkCells, bool checkArrays, bool checkTables, bool checkLocked, 鸞 action) {
+        internal CopyFlags PrepareChange(bool checkCells, bool checkArrays, bool checkTables, bool checkLocked, 鸞 action) {
             関.쑇(area.MaxRow, area.MaxColumn);
             CopyFlags flags = worksheet.PrepareRangeChange(checkCells, checkArrays, checkTables, checkLocked, action, area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
             // Any extra area means the edit no longer covers a single block, so the Single flag is
             // cleared even if each area would set it.
             for (int i = 1; i < GetAreaCount(); i++) {
-                GridRect rect = 삾(i);
+                GridRect rect = GetAreaRect(i);
                 関.쑇(rect.MaxRow, rect.MaxColumn);
                 flags |= worksheet.PrepareRangeChange(checkCells, checkArrays, checkTables, checkLocked, action, rect.MinRow, rect.MinColumn, rect.MaxRow, rect.MaxColumn);
                 flags &= ~CopyFlags.Single;
@@ -736,7 +736,7 @@ internal partial class Worksheet
             bool first = true;
             for (int i = 0; i < GetAreaCount(); i++)
             {
-                GridRect rect = 삾(i);
+                GridRect rect = GetAreaRect(i);
                 if (first)
                     first = false;
                 else
@@ -978,7 +978,7 @@ internal partial class Worksheet
                 worksheet.AdjustShapes(firstRow, firstColumn, lastRow, lastColumn, rows, columns, cells);
                 if ((index = index + 1) == GetAreaCount())
                     break;
-                GridRect rect = 삾(index);
+                GridRect rect = GetAreaRect(index);
                 firstRow = rect.MinRow;
                 firstColumn = rect.MinColumn;
                 lastRow = rect.MaxRow;

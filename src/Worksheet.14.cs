@@ -769,7 +769,7 @@ internal partial class Worksheet
 			/// </summary>
 			internal void Apply(CellRange range)
 			{
-				range.뽔(false, false, false, true, 鸞.쀉);
+				range.PrepareChange(false, false, false, true, 鸞.쀉);
 				CellCursor cursor = new CellCursor(range, true);
 				while (cursor.GetCurrentCell() != null)
 				{
@@ -975,8 +975,8 @@ internal partial class Worksheet
 				var access = owner as CellFormatAccess;
 				var characters = owner as CellFormatAccess.CharacterRange;
 				source = access;
-				CellRange range = owner.ㄼ();
-				range.뽔(false, false, false, true, 鸞.쀉);
+				CellRange range = owner.GetRange();
+				range.PrepareChange(false, false, false, true, 鸞.쀉);
 				usesCellCursor = false;
 				cellCursor = default(CellCursor);
 				textRunReader = default(CellFormatAccess.CharacterRange.FontRunEditor);
@@ -1057,7 +1057,7 @@ internal partial class Worksheet
 					if (source != null)
 					{
 						areaIndex = 0;
-						currentArea = source.ㄼ().area;
+						currentArea = source.GetRange().area;
 						// Here column steps through rows and row through columns, as the
 						// assignments show. column starts one before the first row because the
 						// scan pre-increments it.
@@ -1074,7 +1074,7 @@ internal partial class Worksheet
 					}
 					while (true)
 					{
-						Worksheet sheet = source.ㄼ().worksheet;
+						Worksheet sheet = source.GetRange().worksheet;
 						if (row < sheet.ckf.Length)
 						{
 							// The scan stops at the last stored row of that column. Example: for
@@ -1098,7 +1098,7 @@ internal partial class Worksheet
 						if (++row > currentArea.MaxColumn)
 						{
 							areaIndex++;
-							GridRect[] areas = source.ㄼ().GetAreas();
+							GridRect[] areas = source.GetRange().GetAreas();
 							// A null area array means there is only one area, so the walk ends
 							// after it.
 							if (areas == null || areaIndex == areas.Length)
@@ -1121,7 +1121,7 @@ internal partial class Worksheet
 			internal bool TryLoadTextCell()
 			{
 				CellColumn.ItemRef item = default(CellColumn.ItemRef);
-				Worksheet sheet = source.ㄼ().worksheet;
+				Worksheet sheet = source.GetRange().worksheet;
 				if (!((戅)sheet).븹(column, row, ref item))
 				{
 					return false;
@@ -1575,7 +1575,7 @@ internal partial class Worksheet
 			/// </summary>
 			private void Start()
 			{
-				if (rowEnumerator.쀉(out Area))
+				if (rowEnumerator.NextArea(out Area))
 				{
 					rowOnEdge = Area.SpansAllColumns;
 					continuesBeyondArea = Area.SpansAllRows;

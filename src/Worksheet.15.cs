@@ -1,6 +1,6 @@
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
     {
@@ -51,7 +51,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 bool consistent;
                 // A null result means no validation. consistent is false when cells of the range
                 // carry differing rules. Both cases throw, so callers never see null.
-                CommentCollection.ChartEntry validation = target.worksheet.comments.뽔(target, out consistent);
+                CommentCollection.ChartEntry validation = target.worksheet.comments.FindIntersecting(target, out consistent);
                 if (validation == null)
                     throw new System.InvalidOperationException("Range does not contain data validation.");
                 if (!consistent)
@@ -64,7 +64,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 get
                 {
                     CommentCollection.ChartEntry validation = GetValidation();
-                    return validation != null ? validation.컢() : ValidationAlertStyle.Warning;
+                    return validation != null ? validation.GetAlertStyle() : ValidationAlertStyle.Warning;
                 }
             }
 
@@ -73,7 +73,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 get
                 {
                     CommentCollection.ChartEntry validation = GetValidation();
-                    return validation != null ? validation.쵸() : "";
+                    return validation != null ? validation.GetErrorMessage() : "";
                 }
 
                 set
@@ -81,8 +81,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     EnsureValid();
                     value = 関.뽔(value);
                     ValidationEditor editor = new ValidationEditor(this);
-                    if (!value.Equals(editor.Original.쵸()))
-                        editor.GetWorking().셳(value);
+                    if (!value.Equals(editor.Original.GetErrorMessage()))
+                        editor.GetWorking().SetErrorMessage(value);
                     editor.Commit();
                 }
             }
@@ -92,7 +92,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 get
                 {
                     CommentCollection.ChartEntry validation = GetValidation();
-                    return validation != null ? validation.쳃() : "";
+                    return validation != null ? validation.GetErrorTitle() : "";
                 }
 
                 set
@@ -100,8 +100,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     EnsureValid();
                     value = 関.뽔(value);
                     ValidationEditor editor = new ValidationEditor(this);
-                    if (!value.Equals(editor.Original.쳃()))
-                        editor.GetWorking().삾(value);
+                    if (!value.Equals(editor.Original.GetErrorTitle()))
+                        editor.GetWorking().SetErrorTitle(value);
                     editor.Commit();
                 }
             }
@@ -111,7 +111,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 get
                 {
                     CommentCollection.ChartEntry validation = GetValidation();
-                    return validation != null ? validation.셳(Row, Column) : "";
+                    return validation != null ? validation.GetFormula1Text(Row, Column) : "";
                 }
             }
 
@@ -120,7 +120,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 get
                 {
                     CommentCollection.ChartEntry validation = GetValidation();
-                    return validation != null ? validation.삾(Row, Column) : "";
+                    return validation != null ? validation.GetFormula2Text(Row, Column) : "";
                 }
             }
 
@@ -129,15 +129,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 get
                 {
                     CommentCollection.ChartEntry validation = GetValidation();
-                    return validation == null || validation.찎();
+                    return validation == null || validation.GetIgnoreBlank();
                 }
 
                 set
                 {
                     EnsureValid();
                     ValidationEditor editor = new ValidationEditor(this);
-                    if (value != editor.Original.찎())
-                        editor.GetWorking().셳(value);
+                    if (value != editor.Original.GetIgnoreBlank())
+                        editor.GetWorking().SetIgnoreBlank(value);
                     editor.Commit();
                 }
             }
@@ -147,15 +147,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 get
                 {
                     CommentCollection.ChartEntry validation = GetValidation();
-                    return validation == null || validation.츭();
+                    return validation == null || validation.GetInCellDropdown();
                 }
 
                 set
                 {
                     EnsureValid();
                     ValidationEditor editor = new ValidationEditor(this);
-                    if (value != editor.Original.츭())
-                        editor.GetWorking().숨(value);
+                    if (value != editor.Original.GetInCellDropdown())
+                        editor.GetWorking().SetInCellDropdown(value);
                     editor.Commit();
                 }
             }
@@ -165,7 +165,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 get
                 {
                     CommentCollection.ChartEntry validation = GetValidation();
-                    return validation != null ? validation.쭙() : "";
+                    return validation != null ? validation.GetInputMessage() : "";
                 }
 
                 set
@@ -173,8 +173,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     EnsureValid();
                     value = 関.뽔(value);
                     ValidationEditor editor = new ValidationEditor(this);
-                    if (!value.Equals(editor.Original.쭙()))
-                        editor.GetWorking().쀉(value);
+                    if (!value.Equals(editor.Original.GetInputMessage()))
+                        editor.GetWorking().SetInputMessage(value);
                     editor.Commit();
                 }
             }
@@ -184,7 +184,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 get
                 {
                     CommentCollection.ChartEntry validation = GetValidation();
-                    return validation != null ? validation.쪤() : "";
+                    return validation != null ? validation.GetInputTitle() : "";
                 }
 
                 set
@@ -192,8 +192,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     EnsureValid();
                     value = 関.뽔(value);
                     ValidationEditor editor = new ValidationEditor(this);
-                    if (!value.Equals(editor.Original.쪤()))
-                        editor.GetWorking().뽔(value);
+                    if (!value.Equals(editor.Original.GetInputTitle()))
+                        editor.GetWorking().SetInputTitle(value);
                     editor.Commit();
                 }
             }
@@ -203,7 +203,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 get
                 {
                     CommentCollection.ChartEntry validation = GetValidation();
-                    return validation != null ? validation.짯() : ValidationOperator.Default;
+                    return validation != null ? validation.GetOperator() : ValidationOperator.Default;
                 }
             }
 
@@ -212,15 +212,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 get
                 {
                     CommentCollection.ChartEntry validation = GetValidation();
-                    return validation == null || validation.종();
+                    return validation == null || validation.GetShowError();
                 }
 
                 set
                 {
                     EnsureValid();
                     ValidationEditor editor = new ValidationEditor(this);
-                    if (value != editor.Original.종())
-                        editor.GetWorking().삾(value);
+                    if (value != editor.Original.GetShowError())
+                        editor.GetWorking().SetShowError(value);
                     editor.Commit();
                 }
             }
@@ -230,15 +230,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 get
                 {
                     CommentCollection.ChartEntry validation = GetValidation();
-                    return validation == null || validation.쟐();
+                    return validation == null || validation.GetShowInput();
                 }
 
                 set
                 {
                     EnsureValid();
                     ValidationEditor editor = new ValidationEditor(this);
-                    if (value != editor.Original.쟐())
-                        editor.GetWorking().쀉(value);
+                    if (value != editor.Original.GetShowInput())
+                        editor.GetWorking().SetShowInput(value);
                     editor.Commit();
                 }
             }
@@ -248,7 +248,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 get
                 {
                     CommentCollection.ChartEntry validation = GetValidation();
-                    return validation != null ? validation.왦() : ValidationType.InputOnly;
+                    return validation != null ? validation.GetValidationType() : ValidationType.InputOnly;
                 }
             }
 
@@ -258,7 +258,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             {
                 EnsureValid();
                 bool consistent;
-                CommentCollection.ChartEntry validation = range.worksheet.comments.뽔(range, out consistent);
+                CommentCollection.ChartEntry validation = range.worksheet.comments.FindIntersecting(range, out consistent);
                 if (validation != null)
                     throw new System.InvalidOperationException("Data validation already exists.");
                 壔.Formula2 first = null;
@@ -272,7 +272,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     first = CreateFormula(sheet, row, column, type, op, formula1, 1, false, locale);
                     second = CreateFormula(sheet, row, column, type, op, formula2, 2, false, locale);
                     validation = new CommentCollection.ChartEntry(range.worksheet, type, alertStyle, op, first, second);
-                    range.worksheet.comments.쀉(validation, range);
+                    range.worksheet.comments.AddWithRange(validation, range);
                     range.NotifyUsed();
                 }
                 finally
@@ -303,7 +303,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     second = CreateFormula(sheet, row, column, type, op, formula2, 2, false, locale);
                     // The entry is only changed when the new settings differ from the current
                     // ones.
-                    if (!editor.Original.쀉(type, alertStyle, op, first, second))
+                    if (!editor.Original.IsSame(type, alertStyle, op, first, second))
                         editor.GetWorking().Modify(type, alertStyle, op, first, second);
                     editor.Commit();
                 }
@@ -419,7 +419,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 // cleared.
                 for (int i = 0; i < range.GetAreaCount(); i++)
                 {
-                    GridRect area = range.삾(i);
+                    GridRect area = range.GetAreaRect(i);
                     range.worksheet.ClearCommentsRange(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
                 }
                 range.NotifyUsed();
@@ -452,7 +452,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         working = original;
                         if (!AppliesOnlyTo(working, validation.range))
-                            working = working.식();
+                            working = working.Clone();
                     }
                     return working;
                 }
@@ -463,14 +463,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 /// </summary>
                 private static bool AppliesOnlyTo(CommentCollection.ChartEntry entry, CellRange range)
                 {
-                    AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(entry.줺());
+                    AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(entry.GetRanges());
                     GridRect area = default(GridRect);
                     while (entry.NextArea(ref cursor, ref area))
                     {
                         bool inside = false;
                         for (int i = 0; i < range.GetAreaCount() && !inside; i++)
                         {
-                            GridRect outer = range.삾(i);
+                            GridRect outer = range.GetAreaRect(i);
                             inside = outer.MinRow <= area.MinRow && area.MaxRow <= outer.MaxRow && outer.MinColumn <= area.MinColumn && area.MaxColumn <= outer.MaxColumn;
                         }
                         if (!inside)
@@ -485,13 +485,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     {
                         CellRange target = validation.range;
                         if ((object)working == (object)original)
-                            target.worksheet.comments.뽔(working, target);
+                            target.worksheet.comments.MergeIntoEqual(working, target);
                         else
                         {
                             // The shared entry is first removed from this range, then the edited
                             // copy is added for it, so cells outside the range keep the old rule.
                             validation.Delete();
-                            target.worksheet.comments.쀉(working, validation.range);
+                            target.worksheet.comments.AddWithRange(working, validation.range);
                         }
                         target.NotifyUsed();
                     }

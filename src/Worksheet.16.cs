@@ -85,27 +85,27 @@ internal partial class Worksheet
 			{
 				// With this condition true, the pane is derived entirely from which splits exist.
 				// Otherwise the current pane is only moved when its split has gone.
-				if (Split.삾 != 0)
-					kind = Split.셳 != 0 ? PaneKind.BottomRight : PaneKind.TopRight;
+				if (Split.ColumnSplit != 0)
+					kind = Split.RowSplit != 0 ? PaneKind.BottomRight : PaneKind.TopRight;
 				else
-					kind = Split.셳 != 0 ? PaneKind.BottomLeft : PaneKind.TopLeft;
+					kind = Split.RowSplit != 0 ? PaneKind.BottomLeft : PaneKind.TopLeft;
 			}
 			else
 			{
 				switch (ActivePane2.PaneType)
 				{
 					case PaneKind.BottomLeft:
-						if (Split.셳 == 0)
+						if (Split.RowSplit == 0)
 							kind = PaneKind.TopLeft;
 						break;
 					case PaneKind.TopRight:
-						if (Split.삾 == 0)
+						if (Split.ColumnSplit == 0)
 							kind = PaneKind.TopLeft;
 						break;
 					case PaneKind.BottomRight:
-						if (Split.셳 == 0)
-							kind = Split.삾 == 0 ? PaneKind.TopLeft : PaneKind.TopRight;
-						else if (Split.삾 == 0)
+						if (Split.RowSplit == 0)
+							kind = Split.ColumnSplit == 0 ? PaneKind.TopLeft : PaneKind.TopRight;
+						else if (Split.ColumnSplit == 0)
 							kind = PaneKind.BottomLeft;
 						break;
 				}
@@ -130,7 +130,7 @@ internal partial class Worksheet
 			List<ShapeFactory.ShapeImpl> shapes = null;
 			// The active cell is only moved when the sheet is in that condition, selection is
 			// enabled, and the current cell is locked.
-			if (OwnerSheet.㞙() && OwnerSheet.getEnableSelection() != default(SpreadsheetGear.EnableSelection) && OwnerSheet.getEnableSelection() != SpreadsheetGear.EnableSelection.NoSelection)
+			if (OwnerSheet.GetProtectContents() && OwnerSheet.getEnableSelection() != default(SpreadsheetGear.EnableSelection) && OwnerSheet.getEnableSelection() != SpreadsheetGear.EnableSelection.NoSelection)
 			{
 				SpreadsheetGear.IRange cell = OwnerSheet.GetWindowInfo().ActiveCell;
 				if (cell.Locked)
@@ -263,28 +263,28 @@ internal partial class Worksheet
 
 		internal void ResetBottomPanes()
 		{
-			if (Split.셳 == 0)
+			if (Split.RowSplit == 0)
 				return;
 			// The new bottom panes start with their selection at the split row. The right-hand
 			// pane starts at the split column too.
-			CellRange cell = new CellRange(OwnerSheet, Split.뽔(), FirstColumn);
+			CellRange cell = new CellRange(OwnerSheet, Split.GetTopRow(), FirstColumn);
 			GetPane(PaneKind.BottomLeft).Select(cell, 0, cell, true);
-			if (Split.삾 != 0)
+			if (Split.ColumnSplit != 0)
 			{
-				cell = new CellRange(OwnerSheet, Split.뽔(), Split.쀉());
+				cell = new CellRange(OwnerSheet, Split.GetTopRow(), Split.GetLeftColumn());
 				GetPane(PaneKind.BottomRight).Select(cell, 0, cell, true);
 			}
 		}
 
 		internal void ResetRightPanes()
 		{
-			if (Split.삾 == 0)
+			if (Split.ColumnSplit == 0)
 				return;
-			CellRange cell = new CellRange(OwnerSheet, FirstRow, Split.쀉());
+			CellRange cell = new CellRange(OwnerSheet, FirstRow, Split.GetLeftColumn());
 			GetPane(PaneKind.TopRight).Select(cell, 0, cell, true);
-			if (Split.셳 != 0)
+			if (Split.RowSplit != 0)
 			{
-				cell = new CellRange(OwnerSheet, Split.뽔(), Split.쀉());
+				cell = new CellRange(OwnerSheet, Split.GetTopRow(), Split.GetLeftColumn());
 				GetPane(PaneKind.BottomRight).Select(cell, 0, cell, true);
 			}
 		}
@@ -304,7 +304,7 @@ internal partial class Worksheet
 			RenderDevice metrics = GetMetrics();
 			// The split width is never taken as less than 20, even when the header width is equal
 			// to or larger than XSplit.
-			int splitWidth = metrics.TwipsToPixelsX(Math.Max(Split.삾 - RowHeaderWidth, 20));
+			int splitWidth = metrics.TwipsToPixelsX(Math.Max(Split.ColumnSplit - RowHeaderWidth, 20));
 			// 16383 is the last column index, so the scan cannot run past the sheet.
 			while (column < 16383)
 			{
@@ -340,7 +340,7 @@ internal partial class Worksheet
 			int row = FirstRow;
 			int totalHeight = 0;
 			RenderDevice metrics = GetMetrics();
-			int splitHeight = metrics.TwipsToPixelsY(Math.Max(Split.셳 - ColumnHeaderHeight, 20));
+			int splitHeight = metrics.TwipsToPixelsY(Math.Max(Split.RowSplit - ColumnHeaderHeight, 20));
 			while (row < 1048575)
 			{
 				int rowHeight = OwnerSheet.GetRowHeightPixels(metrics, row);
@@ -377,7 +377,7 @@ internal partial class Worksheet
 
 		internal PaneKind GetPaneKind(int index)
 		{
-			return GetPaneKind(index, Split.삾, Split.셳);
+			return GetPaneKind(index, Split.ColumnSplit, Split.RowSplit);
 		}
 
 		internal PaneInfo GetPane(int index)
@@ -409,7 +409,7 @@ internal partial class Worksheet
 
 		internal int GetPaneIndex(PaneKind kind)
 		{
-			return GetPaneIndex(kind, Split.삾, Split.셳);
+			return GetPaneIndex(kind, Split.ColumnSplit, Split.RowSplit);
 		}
 
 		internal static int GetPaneIndex(PaneKind kind, int xSplit, int ySplit)
@@ -476,13 +476,13 @@ internal partial class Worksheet
 				columns += RowHeaderWidth;
 			}
 			// This method returns true when the split had to change.
-			if (Split.삾 != columns || lastColumn > Split.쀉() || IsFrozen())
+			if (Split.ColumnSplit != columns || lastColumn > Split.GetLeftColumn() || IsFrozen())
 			{
 				SetFrozen(false);
 				SetSplitFromFreeze(false);
-				Split.삾 = columns;
-				if (lastColumn > Split.쀉())
-					Split.쀉(lastColumn);
+				Split.ColumnSplit = columns;
+				if (lastColumn > Split.GetLeftColumn())
+					Split.SetLeftColumn(lastColumn);
 				return true;
 			}
 			return false;
@@ -503,13 +503,13 @@ internal partial class Worksheet
 				AssertValidSplitSize(rows);
 				rows += ColumnHeaderHeight;
 			}
-			if (Split.셳 != rows || lastRow > Split.뽔() || IsFrozen())
+			if (Split.RowSplit != rows || lastRow > Split.GetTopRow() || IsFrozen())
 			{
 				SetFrozen(false);
 				SetSplitFromFreeze(false);
-				Split.셳 = rows;
-				if (lastRow > Split.뽔())
-					Split.뽔(lastRow);
+				Split.RowSplit = rows;
+				if (lastRow > Split.GetTopRow())
+					Split.SetTopRow(lastRow);
 				return true;
 			}
 			return false;
@@ -521,21 +521,21 @@ internal partial class Worksheet
 		{
 			private int rowOffset;
 			private short columnOffset;
-			internal int 삾;
-			internal int 셳;
+			internal int ColumnSplit;
+			internal int RowSplit;
 
 			internal bool SameAs(ref FormatBorders other)
 			{
-				return 쀉() == other.쀉() && 뽔() == other.뽔() && 삾 == other.삾 && 셳 == other.셳;
+				return GetLeftColumn() == other.GetLeftColumn() && GetTopRow() == other.GetTopRow() && ColumnSplit == other.ColumnSplit && RowSplit == other.RowSplit;
 			}
 
 			/// <summary>Left column of the bottom-right pane.</summary>
-			internal int 쀉() { return columnOffset; }
-			internal void 쀉(int value) { columnOffset = (short)value; }
+			internal int GetLeftColumn() { return columnOffset; }
+			internal void SetLeftColumn(int value) { columnOffset = (short)value; }
 
 			/// <summary>Top row of the bottom-right pane.</summary>
-			internal int 뽔() { return rowOffset; }
-			internal void 뽔(int value) { rowOffset = value; }
+			internal int GetTopRow() { return rowOffset; }
+			internal void SetTopRow(int value) { rowOffset = value; }
 		}
 
 		internal class PaneInfo : SpreadsheetGear.IPane
@@ -614,7 +614,7 @@ internal partial class Worksheet
 				get
 				{
 					if (!IsLeft)
-						return view.Split.쀉();
+						return view.Split.GetLeftColumn();
 					return view.FirstColumn;
 				}
 				set
@@ -627,12 +627,12 @@ internal partial class Worksheet
 					// or there is no vertical split.
 					if (IsLeft)
 					{
-						if (!view.IsFrozen() || view.Split.삾 == 0)
+						if (!view.IsFrozen() || view.Split.ColumnSplit == 0)
 							view.FirstColumn = value;
 					}
 					else
 					{
-						view.Split.쀉(value);
+						view.Split.SetLeftColumn(value);
 					}
 					view.NotifyChanged(鎃.Scroll);
 				}
@@ -643,7 +643,7 @@ internal partial class Worksheet
 				get
 				{
 					if (!IsTop)
-						return view.Split.뽔();
+						return view.Split.GetTopRow();
 					return view.FirstRow;
 				}
 				set
@@ -653,12 +653,12 @@ internal partial class Worksheet
 					関.쓼(value);
 					if (IsTop)
 					{
-						if (!view.IsFrozen() || view.Split.셳 == 0)
+						if (!view.IsFrozen() || view.Split.RowSplit == 0)
 							view.FirstRow = value;
 					}
 					else
 					{
-						view.Split.뽔(value);
+						view.Split.SetTopRow(value);
 					}
 					view.NotifyChanged(鎃.Scroll);
 				}
@@ -727,11 +727,11 @@ internal partial class Worksheet
 					}
 					// When the merge version of the cell store moves on, the cell is widened again
 					// to its full merge area. Whole rows and columns are left as they are.
-					if (mergeVersion != view.OwnerSheet.cellStore.삾())
+					if (mergeVersion != view.OwnerSheet.cellStore.GetVersion())
 					{
 						if (!(visibleRange.IsEntireColumns | visibleRange.IsEntireRows))
 							visibleRange = 関.뽔(visibleRange.EntireMergeArea);
-						mergeVersion = view.OwnerSheet.cellStore.삾();
+						mergeVersion = view.OwnerSheet.cellStore.GetVersion();
 					}
 					return visibleRange;
 				}
@@ -917,17 +917,17 @@ internal partial class Worksheet
 				switch (reader.CurrentLocalName())
 				{
 					case "xSplit":
-						view.Split.삾 = (int)((XmlPartReader)reader).ReadDouble();
+						view.Split.ColumnSplit = (int)((XmlPartReader)reader).ReadDouble();
 						return;
 					case "ySplit":
-						view.Split.셳 = (int)((XmlPartReader)reader).ReadDouble();
+						view.Split.RowSplit = (int)((XmlPartReader)reader).ReadDouble();
 						return;
 					case "topLeftCell":
 						row = 0;
 						column = 0;
 						reader.ReadCellReference(ref row, ref column);
-						view.Split.뽔(row);
-						view.Split.쀉(column);
+						view.Split.SetTopRow(row);
+						view.Split.SetLeftColumn(column);
 						return;
 					case "activePane":
 						activePane = ActiveCellState.ParsePaneKind(((XmlPartReader)reader).GetValue(), reader);

@@ -2,7 +2,7 @@ using global::System;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal void CopyConditionalRules(Worksheet source, int srcTop, int srcLeft, int srcBottom, int srcRight, int dstTop, int dstLeft, int dstBottom, int dstRight)
 	{
@@ -456,10 +456,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		// Stores, rules, border overrides and comments are shifted only after the cell data, with
 		// the same offsets, so they stay aligned with the moved cells.
-		cellStore.쀉(top, left, bottom, right, rowOffset, columnOffset);
+		cellStore.OffsetAreas(top, left, bottom, right, rowOffset, columnOffset);
 		cellRules.쀉(top, left, bottom, right, rowOffset, columnOffset);
-		borderResolver.쀉(top, left, bottom, right, rowOffset, columnOffset);
-		comments.쀉(top, left, bottom, right, rowOffset, columnOffset);
+		borderResolver.OffsetAreas(top, left, bottom, right, rowOffset, columnOffset);
+		comments.OffsetAreas(top, left, bottom, right, rowOffset, columnOffset);
 		if (autoFilter != null)
 		{
 			autoFilter.DeleteCells(top, left, top + rowCount - 1, left + columnCount - 1, rowOffset, columnOffset);
@@ -509,13 +509,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			chartDrawing.Visit(context);
 		}
-		borderResolver.뽔(context);
-		comments.뽔(context);
+		borderResolver.AdjustFormulas(context);
+		comments.AdjustFormulas(context);
 	}
 
 	internal void GetActiveCell(out int row, out int column)
 	{
-		activeSelection.GetActiveCell().뽔(out row, out column);
+		activeSelection.GetActiveCell().GetTopLeft(out row, out column);
 	}
 
 	internal int QueryCellCount(int top, int left, int bottom, int right, bool flag)
@@ -525,28 +525,28 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal IRange ResolveRange(IRange range)
 	{
-		return cellStore.뽔(range);
+		return cellStore.GetMergeArea(range);
 	}
 
 	internal void AdjustPosition(ref int row, ref int column)
 	{
-		cellStore.뽔(ref row, ref column);
+		cellStore.MoveToTopLeft(ref row, ref column);
 	}
 
 	/// <summary>Widens range over every merged area it touches (the ref-range twin of AdjustPosition).</summary>
 	internal void AdjustRange(ref GridRect range)
 	{
-		cellStore.뽔(ref range);
+		cellStore.ExpandToCover(ref range);
 	}
 
 	internal bool HasCell(int row, int column)
 	{
-		return cellStore.셳(row, column);
+		return cellStore.IsMerged(row, column);
 	}
 
 	internal bool HasCellsIn(int top, int left, int bottom, int right)
 	{
-		return cellStore.쀉(top, left, bottom, right);
+		return cellStore.Intersects(top, left, bottom, right);
 	}
 
 	internal void GetGridlineBorders(int row, int column, int rowAbove, int columnLeft, bool showGridlines, Color gridlineColor, Color automaticColor, bool hideUnderFill, out 幼 topStyle, out Color topColor, out 幼 leftStyle, out Color leftColor, ref bool resolved)
@@ -856,7 +856,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 	}
 
-	internal void VisitColumns(int top, int left, int bottom, int right, 抺 visitor)
+	internal void VisitColumns(int top, int left, int bottom, int right, INumberSink visitor)
 	{
 		if (right >= ckf.Length)
 		{
@@ -882,7 +882,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 	}
 
-	internal void VisitAreas(AreaGrid areas, 抺 visitor)
+	internal void VisitAreas(AreaGrid areas, INumberSink visitor)
 	{
 		AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(areas);
 		while (cursor.삾())

@@ -3,7 +3,7 @@ partial class Worksheet
 	/// <summary>
 	/// Row/column key whose hash and equality use only the two coordinates.
 	/// </summary>
-	internal class CellKey : 簮, 糣<CellKey>
+	internal class CellKey : 簮, IBaseEquatable<CellKey>
 	{
 		private int row;
 
@@ -41,7 +41,7 @@ partial class Worksheet
 			return this.column * 1048576 + this.row;
 		}
 
-		public bool 壔(CellKey other)
+		public bool BaseEquals(CellKey other)
 		{
 			return this.row == other.row && this.column == other.column;
 		}

@@ -1,4 +1,4 @@
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// Jumps over a run of columns with equal flags once the position is past the last allocated
@@ -27,7 +27,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// found, it stops at the sheet edge. Hidden columns (flag bit 8) are stepped over and never
 	/// become the result.
 	/// </summary>
-	private int 삾(int row, int column, int direction)
+	private int FindEdgeInRow(int row, int column, int direction)
 	{
 		bool startOnValue = this.HasCellValue(row, column);
 		bool firstStep = true;
@@ -310,7 +310,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		if (range.SpansAllRows | range.SpansAllColumns)
 		{
-			쵸();
+			RefreshUsedRanges();
 			if (range.SpansAllRows && dimension.MaxRow < range.MaxRow)
 			{
 				range.MaxRow = System.Math.Max(range.MinRow, dimension.MaxRow);
@@ -437,7 +437,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// includes column and row styles, flags and drawing bounds. Returns whether dimension is
 	/// non-empty.
 	/// </summary>
-	internal bool 쵸()
+	internal bool RefreshUsedRanges()
 	{
 		if (dirty)
 		{
@@ -489,7 +489,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				lastRange = default(GridRect);
 			}
-			cellStore.쀉(ref firstRow, ref firstColumn, ref lastRow, ref lastColumn);
+			cellStore.ExtendBoundsToAll(ref firstRow, ref firstColumn, ref lastRow, ref lastColumn);
 			int savedFirstRow = firstRow;
 			int savedFirstColumn = firstColumn;
 			int savedLastRow = lastRow;
@@ -1346,15 +1346,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// Borders, comments and formula references are shifted over the whole band out to the
 			// last column. This runs before the new cells copy borders and comments from the
 			// column to their left.
-			borderResolver.쀉(firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset);
-			comments.쀉(firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset);
+			borderResolver.OffsetAreas(firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset);
+			comments.OffsetAreas(firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset);
 			new 壔.丹(this, firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset).쀉();
 			if (firstColumn > 0)
 			{
-				borderResolver.뽔(firstRow, firstColumn, lastRow, lastColumn);
-				borderResolver.뽔((壔.䶄)null, borderResolver, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
-				comments.쀉(firstRow, firstColumn, lastRow, lastColumn);
-				comments.뽔((壔.䶄)null, comments, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
+				borderResolver.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
+				borderResolver.CopyRange((壔.䶄)null, borderResolver, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
+				comments.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
+				comments.CopyRange((壔.䶄)null, comments, firstRow, firstColumn - 1, lastRow, firstColumn - 1, firstRow, firstColumn, lastRow, lastColumn);
 			}
 			// From here on lastColumn marks the end of the affected area, no longer the inserted
 			// block.
@@ -1446,19 +1446,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					ckf[column].ShiftRowsFrom(firstRow, rowOffset);
 				}
 			}
-			borderResolver.쀉(firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset);
-			comments.쀉(firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset);
+			borderResolver.OffsetAreas(firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset);
+			comments.OffsetAreas(firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset);
 			new 壔.丹(this, firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset).쀉();
 			if (firstRow > 0)
 			{
-				borderResolver.뽔(firstRow, firstColumn, lastRow, lastColumn);
-				borderResolver.뽔((壔.䶄)null, borderResolver, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
-				comments.쀉(firstRow, firstColumn, lastRow, lastColumn);
-				comments.뽔((壔.䶄)null, comments, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
+				borderResolver.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
+				borderResolver.CopyRange((壔.䶄)null, borderResolver, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
+				comments.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
+				comments.CopyRange((壔.䶄)null, comments, firstRow - 1, firstColumn, firstRow - 1, lastColumn, firstRow, firstColumn, lastRow, lastColumn);
 			}
 			lastRow = 1048575;
 		}
-		cellStore.쀉(firstRow, firstColumn, lastRow, lastColumn, rowOffset, columnOffset);
+		cellStore.OffsetAreas(firstRow, firstColumn, lastRow, lastColumn, rowOffset, columnOffset);
 		cellRules.Shift(firstRow, firstColumn, lastRow, lastColumn, rowOffset, columnOffset);
 		if (autoFilter != null)
 		{
@@ -1479,7 +1479,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return false;
 			}
 		}
-		if (cellStore.쀉(firstRow, firstColumn, lastRow, lastColumn))
+		if (cellStore.Intersects(firstRow, firstColumn, lastRow, lastColumn))
 		{
 			return false;
 		}

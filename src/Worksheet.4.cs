@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// Walks rowSet run by run from first to last; inside each run whose flags lack bit 8 (not
@@ -41,27 +41,27 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal bool IsCellSet(int row, int column)
 	{
-		return cellStore.셳(row, column);
+		return cellStore.IsMerged(row, column);
 	}
 
 	internal bool IsCellMarked(int row, int column)
 	{
-		return cellStore.삾(row, column);
+		return cellStore.IsInMultiCellArea(row, column);
 	}
 
 	internal bool IsAreaMarked(int row1, int column1, int row2, int column2)
 	{
-		return cellStore.삾(row1, column1, row2, column2);
+		return cellStore.IntersectsMultiCellArea(row1, column1, row2, column2);
 	}
 
 	internal bool TryGetCellMark(int row, int column, out bool mark)
 	{
-		return cellStore.뽔(row, column, out mark);
+		return cellStore.IsInMultiRowArea(row, column, out mark);
 	}
 
 	internal bool IsCellFlagged(int row, int column)
 	{
-		return cellStore.쀉(row, column);
+		return cellStore.IsCoveredCell(row, column);
 	}
 
 	internal bool IsRowHidden(int row)
@@ -115,7 +115,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.DetachShape((ShapeFactory.ShapeImpl)(object)shape);
 			break;
 		case ObjRecord.ValueSourceKind.DataValidation:
-			comments.쀉((ShapeFactory.ShapeImpl)(object)shape);
+			comments.ForgetDropDownShape((ShapeFactory.ShapeImpl)(object)shape);
 			break;
 		}
 		for (int i = 0; i < listeners.얱(); i++)
@@ -146,7 +146,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal void 뽔(迺 change)
+	internal void OnSheetChanged(迺 change)
 	{
 		changeStamp = 0L;
 		dirty = true;

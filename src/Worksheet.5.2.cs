@@ -365,7 +365,7 @@ partial class Worksheet
 		internal void StoreIn(SharedStringTable.StringBucket bucket, ref CalcEngine.CalcContext context, ref Worksheet.ArrayGuard guard, ref double value)
 		{
 			this.CopyTo(bucket, ref context.formulaText);
-			guard.뽔(context.Engine, ref context.formulaText, ref value);
+			guard.SetText(context.Engine, ref context.formulaText, ref value);
 		}
 
 		internal void LoadInto(SharedStringTable.StringBucket bucket, 壔.匬 target)

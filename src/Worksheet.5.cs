@@ -923,7 +923,7 @@ internal partial class Worksheet
         this.EnterText(row, column, text, this.ckb.GetReferenceStyle(), out formatChanged, false);
         return;
       }
-      this.흞(row, column);
+      this.ClearCell(row, column);
       return;
     }
     else if (value is int)

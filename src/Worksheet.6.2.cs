@@ -24,14 +24,14 @@ partial class Worksheet
         internal void SetError(꼖 engine, ref double value, SpreadsheetGear.ValueError error)
         {
             // Sets the error kind before writing the code, so the value is read as an error.
-            this.뽔(engine, CellAlignmentKind.Error, ref value);
+            this.SetValueKind(engine, CellAlignmentKind.Error, ref value);
             value = (int)error;
         }
 
         internal SpreadsheetGear.ValueError GetError(ref CellColumn.Navigator navigator, ref double value)
         {
-            this.뽔(navigator.찎(), navigator.턁());
-            if (this.식() != CellAlignmentKind.Error)
+            this.RecalculateIfNeeded(navigator.찎(), navigator.턁());
+            if (this.GetValueKind() != CellAlignmentKind.Error)
             {
                 return SpreadsheetGear.ValueError.None;
             }
@@ -42,26 +42,26 @@ partial class Worksheet
         {
             꼖 engine = navigator.쎒().ckb;
             engine.addressBuffer.윛(0);
-            this.뽔(engine, ref engine.calcEngine.GetFrame().state, navigator.턁(), ref engine.addressBuffer, engine.GetReferenceStyle(), false);
+            this.WriteFormulaText(engine, ref engine.calcEngine.GetFrame().state, navigator.턁(), ref engine.addressBuffer, engine.GetReferenceStyle(), false);
             return engine.addressBuffer.ToString();
         }
 
         internal bool GetLogical(ref CellColumn.Navigator navigator, ref double value)
         {
-            this.뽔(navigator.찎(), navigator.턁());
-            return this.식() == CellAlignmentKind.Logical && this.삾(ref value);
+            this.RecalculateIfNeeded(navigator.찎(), navigator.턁());
+            return this.GetValueKind() == CellAlignmentKind.Logical && this.ToLogical(ref value);
         }
 
         internal double GetNumber(ref CellColumn.Navigator navigator, ref double value)
         {
-            this.뽔(navigator.찎(), navigator.턁());
+            this.RecalculateIfNeeded(navigator.찎(), navigator.턁());
             // A number reads directly from the value; the other numeric kind reads as 0; any other
             // kind gives NaN.
-            if (this.식() == CellAlignmentKind.Number)
+            if (this.GetValueKind() == CellAlignmentKind.Number)
             {
                 return value;
             }
-            if (this.식() == CellAlignmentKind.None)
+            if (this.GetValueKind() == CellAlignmentKind.None)
             {
                 return 0.0;
             }
@@ -70,13 +70,13 @@ partial class Worksheet
 
         internal string GetText(ref CellColumn.Navigator navigator, ref double value)
         {
-            this.뽔(navigator.찎(), navigator.턁());
-            if (this.식() == CellAlignmentKind.Text)
+            this.RecalculateIfNeeded(navigator.찎(), navigator.턁());
+            if (this.GetValueKind() == CellAlignmentKind.Text)
             {
                 return this.GetFormulas(navigator.쎒())[this.GetStringIndex(ref value)].ToString();
             }
             // This text kind is always the empty string; other non-text kinds give null.
-            if (this.식() == CellAlignmentKind.EmptyText)
+            if (this.GetValueKind() == CellAlignmentKind.EmptyText)
             {
                 return "";
             }
@@ -85,7 +85,7 @@ partial class Worksheet
 
         internal int GetStringIndex(ref double value)
         {
-            if (this.식() != CellAlignmentKind.Text)
+            if (this.GetValueKind() != CellAlignmentKind.Text)
             {
                 return 0;
             }
@@ -95,7 +95,7 @@ partial class Worksheet
 
         private EscapedNameBuffer[] GetEngineFormulas(꼖 engine)
         {
-            return this.쀉(engine).formulaQueue.Items;
+            return this.GetWorksheet(engine).formulaQueue.Items;
         }
 
         internal EscapedNameBuffer[] GetFormulas(Worksheet sheet)
@@ -110,8 +110,8 @@ partial class Worksheet
 
         internal SpreadsheetGear.Advanced.Cells.ValueType GetValueType(꼖 engine, int index)
         {
-            this.뽔(engine, index);
-            switch (this.식())
+            this.RecalculateIfNeeded(engine, index);
+            switch (this.GetValueKind())
             {
             case CellAlignmentKind.None:
             case CellAlignmentKind.Number:
@@ -128,8 +128,8 @@ partial class Worksheet
 
         internal SpreadsheetGear.ValueType GetCellValueType(꼖 engine, int index)
         {
-            this.뽔(engine, index);
-            switch (this.식())
+            this.RecalculateIfNeeded(engine, index);
+            switch (this.GetValueKind())
             {
             case CellAlignmentKind.None:
             case CellAlignmentKind.Number:
@@ -148,15 +148,15 @@ partial class Worksheet
         {
             꼖 engine = navigator.쎒().ckb;
             engine.addressBuffer.윛(0);
-            this.뽔(navigator.찎(), ref engine.calcEngine.GetFrame().state, navigator.턁(), ref engine.addressBuffer, engine.GetReferenceStyle(), false);
+            this.WriteFormulaText(navigator.찎(), ref engine.calcEngine.GetFrame().state, navigator.턁(), ref engine.addressBuffer, engine.GetReferenceStyle(), false);
             engine.addressBuffer.쀉(builder);
         }
 
         internal void GetText(ref CellColumn.Navigator navigator, ref double value, System.Text.StringBuilder builder, int index)
         {
-            this.뽔(navigator.찎(), index);
+            this.RecalculateIfNeeded(navigator.찎(), index);
             builder.Length = 0;
-            if (this.식() == CellAlignmentKind.Text)
+            if (this.GetValueKind() == CellAlignmentKind.Text)
             {
                 this.GetFormulas(navigator.쎒())[this.GetStringIndex(ref value)].쀉(builder);
             }
@@ -176,7 +176,7 @@ partial class Worksheet
         {
             this.cellIndex = index;
             this.flags = (byte)(sheet.getSuspended() ? 2 : 0);
-            switch (other.식())
+            switch (other.GetValueKind())
             {
             case CellAlignmentKind.None:
                 this.complexFlag = 0;
@@ -189,13 +189,13 @@ partial class Worksheet
             case CellAlignmentKind.Text:
                 // String payloads are re-added from the source sheet's formula queue, because
                 // string indices are not valid across sheets.
-                this.뽔(sheet, ref other.GetFormulas(source)[other.GetStringIndex(ref otherValue)], ref value);
+                this.SetText(sheet, ref other.GetFormulas(source)[other.GetStringIndex(ref otherValue)], ref value);
                 return;
             case CellAlignmentKind.EmptyText:
-                this.셳(sheet.GetWorkbookSet(), ref value);
+                this.SetEmptyText(sheet.GetWorkbookSet(), ref value);
                 return;
             case CellAlignmentKind.Logical:
-                this.뽔(sheet.GetWorkbookSet(), ref value, other.삾(ref otherValue));
+                this.SetLogical(sheet.GetWorkbookSet(), ref value, other.ToLogical(ref otherValue));
                 return;
             default:
                 this.SetError(sheet.GetWorkbookSet(), ref value, other.GetErrorValue(ref otherValue));
@@ -217,7 +217,7 @@ partial class Worksheet
         {
             get
             {
-                return this.쳃();
+                return this.IsEvaluating();
             }
         }
 
@@ -257,7 +257,7 @@ partial class Worksheet
             {
                 // Relies on the declaration order of CellAlignmentKind: kinds after 쀉 carry a
                 // payload that the shared link counts.
-                return this.식() > CellAlignmentKind.Number;
+                return this.GetValueKind() > CellAlignmentKind.Number;
             }
         }
 
@@ -265,7 +265,7 @@ partial class Worksheet
         {
             get
             {
-                return this.식() <= CellAlignmentKind.Number;
+                return this.GetValueKind() <= CellAlignmentKind.Number;
             }
         }
 
@@ -425,7 +425,7 @@ partial class Worksheet
         {
             get
             {
-                return this.식();
+                return this.GetValueKind();
             }
         }
 
@@ -439,7 +439,7 @@ partial class Worksheet
             // Calls 쎒 only when the current link does not already cover the row.
             if (!engine.GetChains()[this.CellIndex].쟐(row))
             {
-                this.쎒(engine, row);
+                this.SplitLinkAt(engine, row);
             }
         }
     }

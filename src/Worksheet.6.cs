@@ -3,7 +3,7 @@ using System;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	#region Save
 
@@ -178,7 +178,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 		#region Protection
 
-		if (this.㞙())
+		if (this.GetProtectContents())
 		{
 			writer.BeginRecord(BiffRecordStream.RecordType.Protect);
 			writer.WriteBoolean(true);
@@ -409,7 +409,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 										writer.WriteUInt16(positions[col].AnchorRow);
 										writer.WriteUInt16(positions[col].AnchorColumn);
 									}
-									else if (this.뽔(navigator, row, col, 65535, out sharedLastRow, out sharedLastColumn, positions, row, 6, 255))
+									else if (this.TryFindSharedFormulaRange(navigator, row, col, 65535, out sharedLastRow, out sharedLastColumn, positions, row, 6, 255))
 									{
 										// SHAREDFMLA stores columns in one byte, so the last
 										// column is clamped to 255.
@@ -811,10 +811,10 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		if (paneCount != 1)
 		{
 			writer.BeginRecord(BiffRecordStream.RecordType.Pane);
-			writer.WriteUInt16(Math.Min(32000, view.Split.삾));
-			writer.WriteUInt16(Math.Min(32000, view.Split.셳));
-			writer.WriteUInt16(Math.Min(view.Split.뽔(), 65535));
-			writer.WriteUInt16(Math.Min(view.Split.쀉(), 255));
+			writer.WriteUInt16(Math.Min(32000, view.Split.ColumnSplit));
+			writer.WriteUInt16(Math.Min(32000, view.Split.RowSplit));
+			writer.WriteUInt16(Math.Min(view.Split.GetTopRow(), 65535));
+			writer.WriteUInt16(Math.Min(view.Split.GetLeftColumn(), 255));
 			writer.WriteUInt16((int)view.ActivePane2.PaneType);
 			writer.EndRecord();
 		}
@@ -837,7 +837,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			writer.WriteUInt16(range.GetAreaCount());
 			for (int areaIndex = 0; areaIndex < range.GetAreaCount(); areaIndex++)
 			{
-				var area = range.삾(areaIndex);
+				var area = range.GetAreaRect(areaIndex);
 				int top = Math.Min(area.MinRow, 65535);
 				int bottom = Math.Min(area.MaxRow, 65535);
 				// A selection that covers whole columns (rows 0 to 65535) is stored with bottom
@@ -864,9 +864,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			writer.EndRecord();
 		}
 
-		cellStore.뽔(writer);
+		cellStore.WriteBinary(writer);
 
-		comments.뽔(writer);
+		comments.WriteRecords(writer);
 
 		borderResolver.Save(writer);
 
@@ -908,7 +908,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		internal void Save(BiffRecordStream writer)
 		{
 			for (int index = 0; index < this.itemCount; ++index)
-				this.items[index].뽔(writer);
+				this.items[index].WriteBinary(writer);
 		}
 	}
 }

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
-	private static 걂 defaultCallback = new 걂(CheckArrayFormula);
+	private static CellVisitor defaultCallback = new CellVisitor(CheckArrayFormula);
 
 	private static CellBlock[] emptyRowStyles = new CellBlock[0];
 
@@ -248,7 +248,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										int sharedLastColumn;
 										// The copies test a per-formula 'cannot share' rule here (CannotShare(row, col)) that no build
 										// declares: every block the range search finds is shared.
-										if (this.뽔(navigator, row, column, 1048575, out sharedLastRow, out sharedLastColumn, positions, sharedIndex, 2, 255))
+										if (this.TryFindSharedFormulaRange(navigator, row, column, 1048575, out sharedLastRow, out sharedLastColumn, positions, sharedIndex, 2, 255))
 										{
 											output.뽔(" t=\"shared\" si=\"");
 											writer.WriteToStream((uint)sharedIndex);
@@ -402,7 +402,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	/// last shared row and the anchor, so later cells become references instead of full formulas;
 	/// on failure lastRow and lastColumn equal the start cell and positions is left untouched.
 	/// </summary>
-	private bool 뽔(CellColumn.Navigator navigator, int row, int column, int maxRow, out int lastRow, out int lastColumn, CellPosition[] positions, int anchorRow, int minCells, int maxCells)
+	private bool TryFindSharedFormulaRange(CellColumn.Navigator navigator, int row, int column, int maxRow, out int lastRow, out int lastColumn, CellPosition[] positions, int anchorRow, int minCells, int maxCells)
 	{
 		int link = navigator.GetNodeLink();
 		CellColumn.ChainLink[] links = ckb.GetChains();
@@ -800,10 +800,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal bool ContainsShape(ShapeFactory.ShapeImpl shape)
 	{
-		return comments.뽔(shape);
+		return comments.TryAttachDropDownShape(shape);
 	}
 
-	internal void DrawShapes(랗 renderer, RenderDevice options, ref GridRect visibleRange, ref GridRect clipRange, bool printing)
+	internal void DrawShapes(ShapeBoundsSink renderer, RenderDevice options, ref GridRect visibleRange, ref GridRect clipRange, bool printing)
 	{
 		if (chartDrawing != null)
 		{
@@ -814,12 +814,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	int 糣<Worksheet>.GetBaseHashCode()
+	int IBaseEquatable<Worksheet>.GetBaseHashCode()
 	{
 		return base.GetHashCode();
 	}
 
-	bool 糣<Worksheet>.壔(Worksheet other)
+	bool IBaseEquatable<Worksheet>.BaseEquals(Worksheet other)
 	{
 		return (object)this == (object)other;
 	}
@@ -1073,7 +1073,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			else
 			{
-				sheet.쵸();
+				sheet.RefreshUsedRanges();
 				row = sheet.lastRange.Min.삾();
 				firstColumn = sheet.lastRange.Min.쑇();
 				lastRow = sheet.lastRange.Max.삾();

@@ -8,7 +8,7 @@ internal partial class Worksheet :
 	SpreadsheetGear.IWorksheetWindowInfos,
 	豱,
 	SpreadsheetGear.ITab,
-	糣<Worksheet>,
+	IBaseEquatable<Worksheet>,
 	ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 }

@@ -1,19 +1,19 @@
 using System;
 using System.Collections.Generic;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CellStore : IComparer<GridRect>
 	{
-		internal void 쀉(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
+		internal void OffsetAreas(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
 		{
-			if (this.쀉() != 0)
+			if (this.GetCount() != 0)
 			{
 				bool needsSort = false;
 				GridRect[] cells = this.areas.Storage;
 				// Start the scan maxWidth - 1 before A_0 so that areas beginning before A_0 are
 				// still checked.
-				int index = this.뽔(A_0 - this.maxWidth + 1);
+				int index = this.FindFirstFromRow(A_0 - this.maxWidth + 1);
 				while (index < cells.Length)
 				{
 					GridRect area = cells[index];
@@ -54,18 +54,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if (needsSort)
 				{
-					this.뽔();
+					this.SortAndRemoveDuplicates();
 				}
 			}
 		}
 
 		internal void 뽔(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
 		{
-			if (this.쀉() != 0)
+			if (this.GetCount() != 0)
 			{
 				bool needsSort = false;
 				GridRect[] cells = this.areas.Storage;
-				int index = this.뽔(A_0 - this.maxWidth + 1);
+				int index = this.FindFirstFromRow(A_0 - this.maxWidth + 1);
 				// The scan stops at the first area that starts after A_2. Later areas cannot lie
 				// inside the shifted block.
 				while (index < cells.Length && cells[index].MinRow <= A_2)
@@ -86,12 +86,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if (needsSort)
 				{
-					this.뽔();
+					this.SortAndRemoveDuplicates();
 				}
 			}
 		}
 
-		internal void 뽔()
+		internal void SortAndRemoveDuplicates()
 		{
 			this.areas.Sort(this);
 			GridRect[] cells = this.areas.Storage;
@@ -117,7 +117,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 뽔(BiffRecordStream A_0)
+		internal void WriteBinary(BiffRecordStream A_0)
 		{
 			int total = 0;
 			GridRect[] cells = this.areas.Storage;
@@ -162,7 +162,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 뽔(XmlPartWriter A_0)
+		internal void WriteXml(XmlPartWriter A_0)
 		{
 			int index = this.areas.ToPhysical(0);
 			GridRect[] cells = this.areas.Storage;
@@ -170,7 +170,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (index < cells.Length)
 			{
 				A_0.WriteStartElement("mergeCells");
-				A_0.WriteIntAttribute("count", this.쀉());
+				A_0.WriteIntAttribute("count", this.GetCount());
 				do
 				{
 					A_0.WriteStartElement("mergeCell");
@@ -196,15 +196,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			private int position;
 
-			internal void 뽔(Worksheet.CellStore A_0, int A_1)
+			internal void Start(Worksheet.CellStore A_0, int A_1)
 			{
 				// int.MaxValue in NextStart means no area is left to reach.
 				this.NextStart = int.MaxValue;
-				if (A_0.쀉() != 0)
+				if (A_0.GetCount() != 0)
 				{
 					this.owner = A_0;
 					GridRect[] cells = A_0.areas.Storage;
-					int index = A_0.뽔(A_1 - A_0.maxWidth + 1);
+					int index = A_0.FindFirstFromRow(A_1 - A_0.maxWidth + 1);
 					if (index < cells.Length)
 					{
 						this.position = index;
@@ -213,7 +213,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 
-			internal void 뽔(int A_0, int A_1, out int A_2, out int A_3)
+			internal void GetColumnSpan(int A_0, int A_1, out int A_2, out int A_3)
 			{
 				GridRect[] cells = this.owner.areas.Storage;
 				int index = this.position;
@@ -233,7 +233,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// without moving the cursor. A_2 is set only when a covering area is found. The result
 			/// is true when that area spans more than one row.
 			/// </summary>
-			internal bool 뽔(int A_0, int A_1, ref bool A_2)
+			internal bool MoveToCovering(int A_0, int A_1, ref bool A_2)
 			{
 				GridRect[] cells = this.owner.areas.Storage;
 				int index = this.position;
@@ -311,7 +311,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.sheet = A_0;
 		}
 
-		internal void 삾(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0)
+		internal void Add(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0)
 		{
 			// Each added rule counts toward the next duplicate merge in 쀉(int).
 			this.dirtyCount++;
@@ -329,7 +329,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.items[this.itemCount++] = A_0;
 		}
 
-		internal void 얱()
+		internal void RefreshAll()
 		{
 			for (int i = 0; i < this.itemCount; i++)
 			{
@@ -337,21 +337,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 쓼()
+		internal void RemoveRulesNeedingFormula()
 		{
 			for (int i = 0; i < this.itemCount; i++)
 			{
 				if (this.items[i].AnyNeedsFormula())
 				{
 					// 셳 moves later items down by one, so i is stepped back to revisit this index.
-					this.셳(i);
+					this.RemoveAt(i);
 					i--;
 				}
 			}
-			this.쀉(1);
+			this.MergeDuplicates(1);
 		}
 
-		internal void 뽔(int A_0, int A_1, int A_2, int A_3)
+		internal void RemoveArea(int A_0, int A_1, int A_2, int A_3)
 		{
 			for (int i = 0; i < this.itemCount; i++)
 			{
@@ -359,22 +359,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				rule.RemoveArea(A_0, A_1, A_2, A_3);
 				if (!rule.HasRange())
 				{
-					this.셳(i);
+					this.RemoveAt(i);
 					i--;
 				}
 			}
 		}
 
-		internal void 삾(Worksheet.CellRange A_0)
+		internal void RemoveRange(Worksheet.CellRange A_0)
 		{
 			for (int i = 0; i < A_0.GetAreaCount(); i++)
 			{
-				GridRect area = A_0.삾(i);
-				this.뽔(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
+				GridRect area = A_0.GetAreaRect(i);
+				this.RemoveArea(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 			}
 		}
 
-		internal void 뽔(AreaGrid A_0)
+		internal void RemoveAreas(AreaGrid A_0)
 		{
 			for (int i = 0; i < this.itemCount; i++)
 			{
@@ -382,21 +382,21 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				rule.RemoveAreas(A_0);
 				if (!rule.HasRange())
 				{
-					this.셳(i);
+					this.RemoveAt(i);
 					i--;
 				}
 			}
 		}
 
-		internal void 쑇()
+		internal void Clear()
 		{
 			while (this.itemCount != 0)
 			{
-				this.items[--this.itemCount].식();
+				this.items[--this.itemCount].ReleaseFormats();
 			}
 		}
 
-		internal void 뽔(Worksheet.RuleComparer A_0)
+		internal void CopyFrom(Worksheet.RuleComparer A_0)
 		{
 			int count = A_0.itemCount;
 			if (count != 0)
@@ -415,7 +415,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 뽔(壔.䶄 A_0, Worksheet.RuleComparer A_1, int A_2, int A_3, int A_4, int A_5, int A_6, int A_7, int A_8, int A_9)
+		internal void CopyRange(壔.䶄 A_0, Worksheet.RuleComparer A_1, int A_2, int A_3, int A_4, int A_5, int A_6, int A_7, int A_8, int A_9)
 		{
 			int count = A_1.itemCount;
 			if (count != 0)
@@ -442,7 +442,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								added = new 咖<Worksheet.RuleComparer.ConditionalFormat>();
 							}
 							target.CopyFormatsTo(added);
-							this.삾(target);
+							this.Add(target);
 						}
 						target.CopyAreas(source, A_2, A_3, A_4, A_5, A_6, A_7, A_8, A_9);
 					}
@@ -460,9 +460,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 셳(int A_0)
+		internal void RemoveAt(int A_0)
 		{
-			this.items[A_0].식();
+			this.items[A_0].ReleaseFormats();
 			if (A_0 + 1 < this.itemCount)
 			{
 				global::ArrayUtil.Copy(this.items, A_0 + 1, this.items, A_0, this.itemCount - (A_0 + 1));
@@ -472,7 +472,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			this.items[--this.itemCount] = null;
 		}
 
-		internal void 쀉(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0)
+		internal void Remove(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0)
 		{
 			int index = 0;
 			// The rule must be in the list. There is no bound check, and a missing rule runs past
@@ -481,10 +481,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				index++;
 			}
-			this.셳(index);
+			this.RemoveAt(index);
 		}
 
-		internal void 쀉(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
+		internal void OffsetAreas(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
 		{
 			for (int i = 0; i < this.itemCount; i++)
 			{
@@ -492,40 +492,40 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				rule.OffsetAreas(A_0, A_1, A_2, A_3, A_4, A_5);
 				if (!rule.HasRange())
 				{
-					this.셳(i);
+					this.RemoveAt(i);
 					i--;
 				}
 			}
 		}
 
-		internal void 쎒()
+		internal void ClearCellCache()
 		{
 			this.lastTicks = 0L;
-			if (this.state.삾 != null)
+			if (this.state.Table != null)
 			{
-				this.state.삾.Clear();
+				this.state.Table.Clear();
 				return;
 			}
-			Worksheet.RuleComparer.CellContext.CellKeyTable table = this.state.쀉.쀉();
+			Worksheet.RuleComparer.CellContext.CellKeyTable table = this.state.TableSlot.Get();
 			if (table != null)
 			{
 				table.Clear();
 			}
 		}
 
-		internal void 뽔(int A_0, int A_1, int A_2, int A_3, Worksheet.RuleComparer.AreaOperation A_4, out Worksheet.RuleComparer.CellChange A_5)
+		internal void PushOperation(int A_0, int A_1, int A_2, int A_3, Worksheet.RuleComparer.AreaOperation A_4, out Worksheet.RuleComparer.CellChange A_5)
 		{
-			this.숨();
+			this.ReturnCellTable();
 			// The previous state goes back to the caller so it can be restored later with 뽔(ref
 			// CellChange).
 			A_5 = this.state;
 			this.state = default(Worksheet.RuleComparer.CellChange);
-			this.뽔(A_0, A_1, A_2, A_3, A_4);
+			this.BeginOperation(A_0, A_1, A_2, A_3, A_4);
 		}
 
-		internal void 뽔(int A_0, int A_1, int A_2, int A_3, Worksheet.RuleComparer.AreaOperation A_4)
+		internal void BeginOperation(int A_0, int A_1, int A_2, int A_3, Worksheet.RuleComparer.AreaOperation A_4)
 		{
-			this.state.셳 = A_4;
+			this.state.Operation = A_4;
 			// 385 selects bits 0, 7 and 8. The coordinates are remapped through the sheet only
 			// when both the operation and 왦 carry one of these bits.
 			if (((ushort)A_4 & (ushort)this.왦 & 385) != 0)
@@ -535,7 +535,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				A_2 = this.sheet.VisibleRowAfter(A_2);
 				A_3 = this.sheet.VisibleColumnAfter(A_3);
 			}
-			this.state.entries = this.뽔(A_0, A_1, A_2, A_3, A_4, out this.state.숨);
+			this.state.entries = this.GetFormatsInArea(A_0, A_1, A_2, A_3, A_4, out this.state.FoundOperations);
 			if (this.state.entries != null)
 			{
 				꼖 workbook = this.sheet.ckb;
@@ -546,7 +546,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// recalc is checked again on the next call.
 				if (calc.GetRecalcDepth() != this.lastRevision && !calc.HasPendingRecalc() || this.lastTicks != workbook.NextUniqueId())
 				{
-					this.쎒();
+					this.ClearCellCache();
 					for (int i = 0; i < this.itemCount; i++)
 					{
 						this.items[i].TrackChanges();
@@ -557,54 +557,54 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					this.lastTicks = workbook.NextUniqueId();
 				}
-				this.셳();
+				this.TakeCellTable();
 			}
 		}
 
-		internal void 식()
+		internal void EndOperation()
 		{
-			this.숨();
+			this.ReturnCellTable();
 			this.state.entries = null;
-			this.state.셳 = Worksheet.RuleComparer.AreaOperation.뽔;
+			this.state.Operation = Worksheet.RuleComparer.AreaOperation.뽔;
 		}
 
-		internal void 뽔(ref Worksheet.RuleComparer.CellChange A_0)
+		internal void RestoreState(ref Worksheet.RuleComparer.CellChange A_0)
 		{
 			this.state = A_0;
-			if (this.state.뽔())
+			if (this.state.HasOperation())
 			{
-				this.셳();
+				this.TakeCellTable();
 			}
 		}
 
-		private void 숨()
+		private void ReturnCellTable()
 		{
-			if (this.state.삾 != null)
+			if (this.state.Table != null)
 			{
 				// The cell table goes back to 쀉 so that only one state holds it at a time.
-				this.state.쀉.뽔(this.state.삾);
-				this.state.삾 = null;
+				this.state.TableSlot.Return(this.state.Table);
+				this.state.Table = null;
 			}
 		}
 
-		private void 셳()
+		private void TakeCellTable()
 		{
-			this.state.삾 = this.state.쀉.쀉();
-			if (this.state.삾 != null)
+			this.state.Table = this.state.TableSlot.Get();
+			if (this.state.Table != null)
 			{
 				// After taking the table, 쀉's reference is cleared so the table is not shared.
-				this.state.쀉.쀉(null);
+				this.state.TableSlot.Set(null);
 			}
 		}
 
-		private Worksheet.RuleComparer.CellContext 뽔(int A_0, int A_1, ref bool A_2)
+		private Worksheet.RuleComparer.CellContext EvaluateCell(int A_0, int A_1, ref bool A_2)
 		{
 			Worksheet.RuleComparer.CellContext context = null;
 			while (this.state.entries != null)
 			{
-				if (this.state.삾 != null)
+				if (this.state.Table != null)
 				{
-					context = this.state.삾.뽔(A_0, A_1);
+					context = this.state.Table.Find(A_0, A_1);
 					if (context != null)
 					{
 						break;
@@ -621,22 +621,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							context = new Worksheet.RuleComparer.CellContext(A_0, A_1);
 							// Computed contexts are cached only for the 줺 operation. Other
 							// operations evaluate the cell again on every call.
-							if (this.state.셳 == Worksheet.RuleComparer.AreaOperation.줺)
+							if (this.state.Operation == Worksheet.RuleComparer.AreaOperation.줺)
 							{
-								if (this.state.삾 == null)
+								if (this.state.Table == null)
 								{
-									this.state.삾 = new Worksheet.RuleComparer.CellContext.CellKeyTable();
+									this.state.Table = new Worksheet.RuleComparer.CellContext.CellKeyTable();
 								}
-								this.state.삾.Add(context);
+								this.state.Table.Add(context);
 							}
 						}
-						if (format.Owner().숨())
+						if (format.Owner().HasDependencies())
 						{
-							context.삾 = true;
+							context.IsVolatile = true;
 						}
 						if (format.Evaluate(context))
 						{
-							context.뽔(format);
+							context.AddFormat(format);
 							// A matching stop-if-true rule keeps lower-priority formats from
 							// applying to this cell.
 							if (format.StopIfTrue2())
@@ -653,7 +653,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				// The result is marked volatile when a format asked for it or a recalc is still
 				// pending, so the caller knows it may change.
-				A_2 = context.삾 || ((戅)this.sheet).뽔().HasPendingRecalc();
+				A_2 = context.IsVolatile || ((戅)this.sheet).뽔().HasPendingRecalc();
 			}
 			return context;
 		}
@@ -661,7 +661,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal int 뽔(int A_0, int A_1, int A_2)
 		{
 			int result = A_1 + 1;
-			if ((this.state.숨 & (Worksheet.RuleComparer.AreaOperation.삾 | Worksheet.RuleComparer.AreaOperation.셳 | Worksheet.RuleComparer.AreaOperation.식)) != 0)
+			if ((this.state.FoundOperations & (Worksheet.RuleComparer.AreaOperation.삾 | Worksheet.RuleComparer.AreaOperation.셳 | Worksheet.RuleComparer.AreaOperation.식)) != 0)
 			{
 				int count = this.state.entries.쓼();
 				for (int i = 0; i < count; i++)
@@ -678,39 +678,39 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			return result;
 		}
 
-		internal void 뽔(int A_0, int A_1, ref 뒾 A_2, ref 땳 A_3, ref bool A_4, ref bool A_5)
+		internal void ResolveDataBarAndIcon(int A_0, int A_1, ref 뒾 A_2, ref 땳 A_3, ref bool A_4, ref bool A_5)
 		{
-			if ((this.state.숨 & (Worksheet.RuleComparer.AreaOperation.삾 | Worksheet.RuleComparer.AreaOperation.셳)) != 0)
+			if ((this.state.FoundOperations & (Worksheet.RuleComparer.AreaOperation.삾 | Worksheet.RuleComparer.AreaOperation.셳)) != 0)
 			{
-				Worksheet.RuleComparer.CellContext context = this.뽔(A_0, A_1, ref A_5);
+				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_5);
 				if (context != null)
 				{
-					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
+					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
 						// The first format with a data bar supplies the bar, and the first with an
 						// icon set supplies the icon. Later ones are ignored for that part.
-						Worksheet.RuleComparer.SheetPart pending = Worksheet.RuleComparer.SheetPart.쀉 | Worksheet.RuleComparer.SheetPart.삾;
+						Worksheet.RuleComparer.SheetPart pending = Worksheet.RuleComparer.SheetPart.DataBar | Worksheet.RuleComparer.SheetPart.IconSet;
 						int count = formats.쓼();
 						for (int i = 0; i < count; i++)
 						{
 							Worksheet.RuleComparer.ConditionalFormat format = formats.셳(i);
-							if ((pending & Worksheet.RuleComparer.SheetPart.쀉) != 0)
+							if ((pending & Worksheet.RuleComparer.SheetPart.DataBar) != 0)
 							{
 								Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.DataBarRule dataBar = format.DataBarSettings();
 								if (dataBar != null)
 								{
 									dataBar.FillBarInfo(context, ref A_2, ref A_4);
-									pending &= ~Worksheet.RuleComparer.SheetPart.쀉;
+									pending &= ~Worksheet.RuleComparer.SheetPart.DataBar;
 								}
 							}
-							if ((pending & Worksheet.RuleComparer.SheetPart.삾) != 0)
+							if ((pending & Worksheet.RuleComparer.SheetPart.IconSet) != 0)
 							{
 								Worksheet.RuleComparer.ConditionalFormat.ConditionRule2.IconSetRule iconSet = format.IconSetSettings();
 								if (iconSet != null)
 								{
 									iconSet.FillIconInfo(context, ref A_3, ref A_4);
-									pending &= ~Worksheet.RuleComparer.SheetPart.삾;
+									pending &= ~Worksheet.RuleComparer.SheetPart.IconSet;
 								}
 							}
 							if (pending == 0)
@@ -723,14 +723,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 뽔(int A_0, int A_1, ref FontRecord.FontFlags A_2, ref SpreadsheetGear.UnderlineStyle A_3, ref SpreadsheetGear.Color A_4, ref bool A_5, ref bool A_6)
+		internal void ResolveFont(int A_0, int A_1, ref FontRecord.FontFlags A_2, ref SpreadsheetGear.UnderlineStyle A_3, ref SpreadsheetGear.Color A_4, ref bool A_5, ref bool A_6)
 		{
-			if ((this.state.숨 & Worksheet.RuleComparer.AreaOperation.윛) != 0)
+			if ((this.state.FoundOperations & Worksheet.RuleComparer.AreaOperation.윛) != 0)
 			{
-				Worksheet.RuleComparer.CellContext context = this.뽔(A_0, A_1, ref A_6);
+				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_6);
 				if (context != null)
 				{
-					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
+					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
 						// Formats come in priority order. Each one clears the font flags it sets,
@@ -753,14 +753,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 뽔(int A_0, int A_1, ref NumberFormat A_2, ref bool A_3)
+		internal void ResolveNumberFormat(int A_0, int A_1, ref NumberFormat A_2, ref bool A_3)
 		{
-			if ((this.state.숨 & Worksheet.RuleComparer.AreaOperation.식) != 0)
+			if ((this.state.FoundOperations & Worksheet.RuleComparer.AreaOperation.식) != 0)
 			{
-				Worksheet.RuleComparer.CellContext context = this.뽔(A_0, A_1, ref A_3);
+				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_3);
 				if (context != null)
 				{
-					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
+					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
 						bool pending = true;
@@ -778,14 +778,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 뽔(int A_0, int A_1, ref SpreadsheetGear.Pattern A_2, ref SpreadsheetGear.Color A_3, ref SpreadsheetGear.Color A_4, ref Fill.GradientFill A_5, ref bool A_6)
+		internal void ResolveFill(int A_0, int A_1, ref SpreadsheetGear.Pattern A_2, ref SpreadsheetGear.Color A_3, ref SpreadsheetGear.Color A_4, ref Fill.GradientFill A_5, ref bool A_6)
 		{
-			if ((this.state.숨 & Worksheet.RuleComparer.AreaOperation.왦) != 0)
+			if ((this.state.FoundOperations & Worksheet.RuleComparer.AreaOperation.왦) != 0)
 			{
-				Worksheet.RuleComparer.CellContext context = this.뽔(A_0, A_1, ref A_6);
+				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_6);
 				if (context != null)
 				{
-					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
+					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
 						Fill.FillFlags pending = Fill.FillFlags.All;
@@ -805,12 +805,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal void 뽔(int A_0, int A_1, ref BorderLine A_2, ref bool A_3, ref BorderLine A_4, ref bool A_5, ref SpreadsheetGear.Pattern A_6, ref bool A_7)
 		{
-			if ((this.state.숨 & (Worksheet.RuleComparer.AreaOperation.쀉 | Worksheet.RuleComparer.AreaOperation.쓼 | Worksheet.RuleComparer.AreaOperation.얱)) != 0)
+			if ((this.state.FoundOperations & (Worksheet.RuleComparer.AreaOperation.쀉 | Worksheet.RuleComparer.AreaOperation.쓼 | Worksheet.RuleComparer.AreaOperation.얱)) != 0)
 			{
-				Worksheet.RuleComparer.CellContext context = this.뽔(A_0, A_1, ref A_7);
+				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_7);
 				if (context != null)
 				{
-					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
+					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
 						忦.BorderFlags pending = 忦.BorderFlags.숨 | 忦.BorderFlags.식;
@@ -830,12 +830,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal void 쀉(int A_0, int A_1, ref BorderLine A_2, ref bool A_3, ref SpreadsheetGear.Pattern A_4, ref bool A_5)
 		{
-			if ((this.state.숨 & (Worksheet.RuleComparer.AreaOperation.쀉 | Worksheet.RuleComparer.AreaOperation.쓼 | Worksheet.RuleComparer.AreaOperation.얱)) != 0)
+			if ((this.state.FoundOperations & (Worksheet.RuleComparer.AreaOperation.쀉 | Worksheet.RuleComparer.AreaOperation.쓼 | Worksheet.RuleComparer.AreaOperation.얱)) != 0)
 			{
-				Worksheet.RuleComparer.CellContext context = this.뽔(A_0, A_1, ref A_5);
+				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_5);
 				if (context != null)
 				{
-					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
+					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
 						忦.BorderFlags pending = 忦.BorderFlags.쑇;
@@ -855,12 +855,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal void 뽔(int A_0, int A_1, ref BorderLine A_2, ref bool A_3, ref SpreadsheetGear.Pattern A_4, ref bool A_5)
 		{
-			if ((this.state.숨 & (Worksheet.RuleComparer.AreaOperation.쀉 | Worksheet.RuleComparer.AreaOperation.쓼 | Worksheet.RuleComparer.AreaOperation.얱)) != 0)
+			if ((this.state.FoundOperations & (Worksheet.RuleComparer.AreaOperation.쀉 | Worksheet.RuleComparer.AreaOperation.쓼 | Worksheet.RuleComparer.AreaOperation.얱)) != 0)
 			{
-				Worksheet.RuleComparer.CellContext context = this.뽔(A_0, A_1, ref A_5);
+				Worksheet.RuleComparer.CellContext context = this.EvaluateCell(A_0, A_1, ref A_5);
 				if (context != null)
 				{
-					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.뽔();
+					咖<Worksheet.RuleComparer.ConditionalFormat> formats = context.GetFormats();
 					if (formats != null)
 					{
 						忦.BorderFlags pending = 忦.BorderFlags.쎒;
@@ -878,7 +878,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 삾(int A_0)
+		internal void RaiseVersion(int A_0)
 		{
 			// The version only ever rises. A lower value is ignored.
 			if (A_0 > this.version)
@@ -887,12 +887,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal int 삾()
+		internal int NextVersion()
 		{
 			return ++this.version;
 		}
 
-		internal void 뽔(壔.䳏 A_0)
+		internal void AdjustFormulas(壔.䳏 A_0)
 		{
 			// isModified is cleared for every rule first. The second pass then skips any rule
 			// marked during that pass.
@@ -908,18 +908,18 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					rule.AdjustFormulas(A_0);
 					if (!rule.HasRange())
 					{
-						this.셳(j);
+						this.RemoveAt(j);
 						j--;
 					}
 				}
 			}
 		}
 
-		internal 咖<Worksheet.RuleComparer.ConditionalFormat> 뽔(int A_0, int A_1, int A_2, int A_3, Worksheet.RuleComparer.AreaOperation A_4, out Worksheet.RuleComparer.AreaOperation A_5)
+		internal 咖<Worksheet.RuleComparer.ConditionalFormat> GetFormatsInArea(int A_0, int A_1, int A_2, int A_3, Worksheet.RuleComparer.AreaOperation A_4, out Worksheet.RuleComparer.AreaOperation A_5)
 		{
 			// Pending duplicate merges are applied before collecting, and the result is sorted by
 			// this comparer's priority.
-			this.쀉(1);
+			this.MergeDuplicates(1);
 			咖<Worksheet.RuleComparer.ConditionalFormat> formats = null;
 			A_5 = Worksheet.RuleComparer.AreaOperation.뽔;
 			if (this.HasFlag(A_4) && 関.뽔(A_0, A_1, A_2, A_3))
@@ -938,7 +938,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		internal void 뽔(Worksheet.CellRange A_0, 咖<Worksheet.RuleComparer.ConditionalFormat> A_1, out Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_2, out bool A_3, int A_4)
 		{
-			this.쀉(A_4);
+			this.MergeDuplicates(A_4);
 			// version starts at 0 and each rule may raise it through the ref argument.
 			this.version = 0;
 			A_2 = null;
@@ -964,23 +964,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							A_3 = false;
 						}
 					}
-					if (A_2 == null && rule.쀉(A_0))
+					if (A_2 == null && rule.ContainsRange(A_0))
 					{
 						A_2 = rule;
 					}
 				}
-				rule.뽔(A_0, A_1, intersects, ref this.version);
+				rule.CollectFormatsAndMaxPriority(A_0, A_1, intersects, ref this.version);
 			}
 			A_1.뽔(this);
 		}
 
 		internal Worksheet.RuleComparer.ConditionalFormat.ConditionRule 쀉(Worksheet.CellRange A_0)
 		{
-			this.쀉(1);
+			this.MergeDuplicates(1);
 			for (int i = 0; i < this.itemCount; i++)
 			{
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.items[i];
-				if (rule.쀉(A_0))
+				if (rule.ContainsRange(A_0))
 				{
 					return rule;
 				}
@@ -988,7 +988,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			return null;
 		}
 
-		internal void 쀉(int A_0)
+		internal void MergeDuplicates(int A_0)
 		{
 			// Merging runs only when at least A_0 rules have been added since the last merge, and
 			// at least one has. With A_0 = 1, any add triggers it.
@@ -1029,7 +1029,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									// The rule being visited is folded into the equal rule found
 									// earlier and then removed.
 									existing.AddAreas(rule);
-									this.쀉(rule);
+									this.Remove(rule);
 								}
 							}
 						}
@@ -1043,7 +1043,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			for (int i = 0; i < this.itemCount; i++)
 			{
-				this.items[i].쀉(A_0);
+				this.items[i].ShiftPriorities(A_0);
 			}
 		}
 
@@ -1055,7 +1055,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				rule.뽔(A_0, A_1, A_2, A_3, A_4, A_5);
 				if (!rule.HasRange())
 				{
-					this.셳(i);
+					this.RemoveAt(i);
 					i--;
 				}
 			}
@@ -1089,23 +1089,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			return result;
 		}
 
-		internal Worksheet.RuleComparer.ConditionalFormat.ConditionRule 뽔(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0, int A_1, int A_2, int A_3)
+		internal Worksheet.RuleComparer.ConditionalFormat.ConditionRule AddWithColumnArea(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0, int A_1, int A_2, int A_3)
 		{
-			Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.뽔(A_0);
+			Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = this.AddOrFindEqual(A_0);
 			// The area is one column wide, with rows A_1 to A_1 + A_3 - 1. For example A_1 = 4 and
 			// A_3 = 3 give rows 4 to 6.
 			rule.AddArea(A_1, A_2, A_1 + A_3 - 1, A_2);
 			return rule;
 		}
 
-		internal Worksheet.RuleComparer.ConditionalFormat.ConditionRule 뽔(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0)
+		internal Worksheet.RuleComparer.ConditionalFormat.ConditionRule AddOrFindEqual(Worksheet.RuleComparer.ConditionalFormat.ConditionRule A_0)
 		{
 			int index = 0;
 			while (true)
 			{
 				if (index == this.itemCount)
 				{
-					this.삾(A_0);
+					this.Add(A_0);
 					break;
 				}
 				else
@@ -1115,7 +1115,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						// When an equal rule already exists, the incoming one is released and the
 						// existing one is returned in its place.
-						A_0.식();
+						A_0.ReleaseFormats();
 						A_0 = existing;
 						break;
 					}
@@ -1128,7 +1128,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			return A_0;
 		}
 
-		internal void 뽔(SpreadsheetGear.FormatConditionType A_0)
+		internal void ValidateCondition(SpreadsheetGear.FormatConditionType A_0)
 		{
 			// Only these types are valid with no operator or operand. Any other type throws
 			// ArgumentException.
@@ -1154,7 +1154,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 뽔(SpreadsheetGear.FormatConditionType A_0, ref SpreadsheetGear.FormatConditionOperator A_1, string A_2, string A_3)
+		internal void ValidateCondition(SpreadsheetGear.FormatConditionType A_0, ref SpreadsheetGear.FormatConditionOperator A_1, string A_2, string A_3)
 		{
 			SpreadsheetGear.FormatConditionType formatConditionType = A_0;
 			if (formatConditionType == SpreadsheetGear.FormatConditionType.CellValue || formatConditionType == SpreadsheetGear.FormatConditionType.Expression)
@@ -1164,7 +1164,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			throw new ArgumentException("Invalid conditional format type.");
 		}
 
-		internal void 뽔(SpreadsheetGear.FormatConditionType A_0, SpreadsheetGear.ContainsOperator A_1, string A_2)
+		internal void ValidateCondition(SpreadsheetGear.FormatConditionType A_0, SpreadsheetGear.ContainsOperator A_1, string A_2)
 		{
 			if (A_0 != SpreadsheetGear.FormatConditionType.TextString)
 			{
@@ -1176,7 +1176,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal void 뽔(SpreadsheetGear.FormatConditionType A_0, SpreadsheetGear.TimePeriods A_1)
+		internal void ValidateCondition(SpreadsheetGear.FormatConditionType A_0, SpreadsheetGear.TimePeriods A_1)
 		{
 			if (A_0 != SpreadsheetGear.FormatConditionType.TimePeriod)
 			{

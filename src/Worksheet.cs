@@ -7,7 +7,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 using SpreadsheetGear.Shapes;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	#region Class Members
 
@@ -498,7 +498,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		deferred.Callback = action;
 		if (bucketMap != null)
 		{
-			deferred.쀉 = new 꿋(this);
+			deferred.Visit = new 꿋(this);
 			bucketMap.ForEachUnordered(new Action<CellKey>(deferred.Run));
 		}
 	}
@@ -769,7 +769,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (autoCalc != value)
 			{
 				autoCalc = value;
-				뽔((迺)3);
+				OnSheetChanged((迺)3);
 			}
 		}
 	}
@@ -806,7 +806,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			formatKey.셳(value);
 			NotifySheetRenamed();
 			base.뽔().Primary.Invalidate(true);
-			뽔((迺)1);
+			OnSheetChanged((迺)1);
 		}
 	}
 
@@ -847,7 +847,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			formatKey.쀉(ref ckb.addressBuffer);
 			NotifySheetRenamed();
 			base.뽔().Primary.Invalidate(true);
-			뽔((迺)1);
+			OnSheetChanged((迺)1);
 		}
 	}
 
@@ -889,7 +889,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (isRightToLeft != value)
 			{
 				isRightToLeft = value;
-				뽔((迺)3);
+				OnSheetChanged((迺)3);
 			}
 		}
 	}
@@ -905,7 +905,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (showFormulas != value)
 			{
 				showFormulas = value;
-				뽔((迺)3);
+				OnSheetChanged((迺)3);
 			}
 		}
 	}
@@ -921,7 +921,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			getProtection().SetFlag(value, 鸞.쪤, true);
 		}
 	}
-	internal bool 㞙() => getProtection().HasAny(鸞.쪤);
+	internal bool GetProtectContents() => getProtection().HasAny(鸞.쪤);
 	internal void SetProtectContents(bool value) => getProtection().SetFlag(value, 鸞.쪤, false);
 	internal bool GetProtectContentsEffective() => getProtection().HasAnyIncludingOverrides(鸞.쪤);
 
@@ -986,7 +986,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				int width = getZoomState().CharactersToColumnUnits(value);
 				columnWidths.쪤(width);
 				hasCustomColumnWidth = true;
-				뽔((迺)3);
+				OnSheetChanged((迺)3);
 			}
 		}
 	}
@@ -999,7 +999,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		get
 		{
 			cjl();
-			쵸();
+			RefreshUsedRanges();
 			if (sharedRangeBackup != null)
 			{
 				return sharedRangeBackup;
@@ -1010,7 +1010,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal IRange GetUsedRangeInternal()
 	{
-		쵸();
+		RefreshUsedRanges();
 		return new CellRange(this, storedRange);
 	}
 
@@ -1039,7 +1039,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				visibility = value;
 				Select();
-				뽔((迺)4);
+				OnSheetChanged((迺)4);
 				break;
 			}
 			case SheetVisibility.Hidden:
@@ -1053,7 +1053,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 						visibility = value;
 						ckd.퉫();
 						ckd.톶();
-						뽔((迺)4);
+						OnSheetChanged((迺)4);
 						return;
 					}
 				}
@@ -1083,7 +1083,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// <summary>
 	/// Whether every cell of area, which lies wholly in the validation entry, passes its rule.
 	/// </summary>
-	internal bool 뽔(GridRect area, CommentCollection.ChartEntry entry)
+	internal bool AreaPassesValidation(GridRect area, CommentCollection.ChartEntry entry)
 	{
 		for (int column = area.MinColumn; column <= area.MaxColumn; column++)
 		{
@@ -1235,7 +1235,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (毫.뽔(tabColor, color))
 			{
 				tabColor = color;
-				뽔((迺)2);
+				OnSheetChanged((迺)2);
 			}
 		}
 	}
@@ -1254,7 +1254,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (毫.뽔(tabColor, color))
 			{
 				tabColor = color;
-				뽔((迺)2);
+				OnSheetChanged((迺)2);
 			}
 		}
 	}
@@ -1273,7 +1273,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (毫.뽔(color, tabColor))
 			{
 				tabColor = color;
-				뽔((迺)2);
+				OnSheetChanged((迺)2);
 			}
 		}
 	}
@@ -1296,7 +1296,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				if (毫.뽔(tabColor, color))
 				{
 					tabColor = color;
-					뽔((迺)2);
+					OnSheetChanged((迺)2);
 				}
 			}
 		}
@@ -1316,7 +1316,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		if (毫.뽔(tabColor, color))
 		{
 			tabColor = color;
-			뽔((迺)2);
+			OnSheetChanged((迺)2);
 		}
 	}
 	#endregion
@@ -1362,7 +1362,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// Clears an occupied cell and marks its column changed, as an empty text value does; an
 	/// empty cell is left as it is.
 	/// </summary>
-	internal void 흞(int row, int column)
+	internal void ClearCell(int row, int column)
 	{
 		if (column < ckf.Length)
 		{
@@ -1442,7 +1442,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal void ResetDrawings()
 	{
 		chartDrawing?.풊();
-		comments.셳();
+		comments.InvalidateCaches();
 	}
 
 	void IValues.SetText(int row, int column, string text)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System;
 using System.Xml;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     /// <summary>
     /// Brings the stored default row flags and default row height into line with the values held at
@@ -85,7 +85,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         XmlWriter xmlWriter = writer.GetXmlWriter();
         xmlWriter.WriteStartElement("chartsheet", OpenXmlPackage.MainNamespace);
         xmlWriter.WriteAttributeString("xmlns", "r", null, OpenXmlPackage.RelationshipsNamespace);
-        this.쵸();
+        this.RefreshUsedRanges();
         this.writeChartSheetPr(writer);
         this.writeChartSheetViews(writer);
         this.writeChartProtection(writer);
@@ -175,7 +175,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         // this element.
         xmlWriter.WriteAttributeString("mc", "Ignorable", null, "x14ac");
         xmlWriter.WriteAttributeString("xmlns", "x14ac", null, OpenXmlPackage.X14AcNamespace);
-        this.쵸();
+        this.RefreshUsedRanges();
         this.writeSheetPr(writer);
         this.writeDimension(writer);
         this.writeSheetViews(writer);
@@ -186,7 +186,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         this.writeAutoFilter(writer);
         this.writeMergeCells(writer);
         this.borderResolver.Write(writer);
-        this.comments.뽔(writer);
+        this.comments.WriteXml(writer);
         this.cellRules.뽔(writer);
         this.objectsHost().WritePrintOptions(writer);
         this.writePageMargins(writer);
@@ -373,7 +373,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         }
         // Chart sheets use "content" where worksheets use "sheet", and never write "scenarios".
         bool isChart = this.GetSheetKind() == SpreadsheetGear.SheetType.Chart;
-        if (this.㞙())
+        if (this.GetProtectContents())
         {
             writer.WriteBoolAttribute(isChart ? "content" : "sheet", true);
         }
@@ -853,20 +853,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         // When a count attribute is present, it is passed to cellStore before any child is read.
         if (context.element.TryGetIntAttribute("count", out count))
         {
-            this.cellStore.쀉(count);
+            this.cellStore.Reserve(count);
         }
         context.lastRange = default(GridRect);
         context.overlapFound = false;
         context.element.ReadChildren(new SimpleCallback(context.ReadElement));
         if (context.overlapFound)
         {
-            this.cellStore.뽔();
+            this.cellStore.SortAndRemoveDuplicates();
         }
     }
 
     private void writeMergeCells(XmlPartWriter writer)
     {
-        this.cellStore.뽔(writer);
+        this.cellStore.WriteXml(writer);
     }
 
     /// <summary>

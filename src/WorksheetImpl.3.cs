@@ -5,7 +5,7 @@ using System.Text;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class AutoFilterImpl : IAutoFilter
     {
@@ -391,7 +391,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 /// Makes a copy for another column. The icon is looked up again through the target
                 /// column's workbook by its two keys, so the copy holds an icon from that workbook.
                 /// </summary>
-                internal override CriteriaBase 흞(AutoFilterColumn A_0)
+                internal override CriteriaBase CopyFor(AutoFilterColumn A_0)
                 {
                     IconFilter a=new IconFilter(A_0);
                     if (null!=this.icon)
@@ -402,7 +402,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 {
                     return RuleComparer.AreaOperation.삾;
                 }
-                internal override bool 횩()
+                internal override bool NeedsAutoFilter12Record()
                 {
                     return false;
                 }
@@ -566,14 +566,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             /// </summary>
             internal enum CriteriaType
             {
-                뽔,
-                쀉=2,
-                삾=4,
-                셳=6,
-                숨=8,
+                None,
+                RkNumber=2,
+                Double=4,
+                String=6,
+                LogicalOrError=8,
                 식=10,
-                쎒=12,
-                쑇=14
+                Blanks=12,
+                NonBlanks=14
             }
             /// <summary>
             /// The values start at 1, so 0 does not name any operator: 1 is less than, 2 equal,
@@ -581,24 +581,24 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             /// </summary>
             internal enum CriteriaOperator
             {
-                뽔=1,
-                쀉,
-                삾,
-                셳,
-                숨,
-                식
+                LessThan=1,
+                Equal,
+                LessThanOrEqual,
+                GreaterThan,
+                NotEqual,
+                GreaterThanOrEqual
             }
             /// <summary>
             /// The comparison of one criterion, with the values of CriteriaOperator.
             /// </summary>
             internal enum CriteriaSide
             {
-                뽔=1,
-                쀉,
-                삾,
-                셳,
-                숨,
-                식
+                LessThan=1,
+                Equal,
+                LessThanOrEqual,
+                GreaterThan,
+                NotEqual,
+                GreaterThanOrEqual
             }
         }
     }

@@ -59,7 +59,7 @@ partial class Worksheet {
 		/// Panes count as a 2x2 grid: each non-zero split (columns in 삾, rows in 셳) doubles the
 		/// count, so the result is 1, 2 or 4.
 		/// </summary>
-		public int Count { get {return (Split.삾 != 0 ? 2 : 1) * (Split.셳 != 0 ? 2 : 1); }}
+		public int Count { get {return (Split.ColumnSplit != 0 ? 2 : 1) * (Split.RowSplit != 0 ? 2 : 1); }}
 		public bool DisplayFormulas {
 			get {return GetDisplayFormulas(); }
 			set {
@@ -193,7 +193,7 @@ partial class Worksheet {
 				if(!関.식(value))
 					throw new ArgumentOutOfRangeException();
 
-				if(!IsFrozen() || Split.삾 == 0) {
+				if(!IsFrozen() || Split.ColumnSplit == 0) {
 					if(FirstColumn != value) {
 						FirstColumn = value;
 						NotifyChanged(鎃.Scroll);
@@ -206,8 +206,8 @@ partial class Worksheet {
 					if(value < firstUnfrozen)
 						value = firstUnfrozen;
 
-					if(value != Split.쀉()) {
-						Split.쀉(value);
+					if(value != Split.GetLeftColumn()) {
+						Split.SetLeftColumn(value);
 						NotifyChanged(鎃.Scroll);
 					}
 				}
@@ -218,7 +218,7 @@ partial class Worksheet {
 		internal int GetScrollColumnOrNone() {
 			// Returns -1 when columns are frozen, meaning the top-left scroll column is not the
 			// one the user moves.
-			return (!IsFrozen() || Split.삾 == 0) ? FirstColumn : -1;
+			return (!IsFrozen() || Split.ColumnSplit == 0) ? FirstColumn : -1;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -252,7 +252,7 @@ partial class Worksheet {
 				if(!関.삾(value))
 					throw new ArgumentOutOfRangeException();
 
-				if(!IsFrozen() || Split.셳 == 0) {
+				if(!IsFrozen() || Split.RowSplit == 0) {
 					if(FirstRow != value) {
 						// This repeats the range check above. Because of that check this branch
 						// always passes.
@@ -268,8 +268,8 @@ partial class Worksheet {
 					if(value < firstUnfrozen)
 						value = firstUnfrozen;
 
-					if(value != Split.뽔()) {
-						Split.뽔(value);
+					if(value != Split.GetTopRow()) {
+						Split.SetTopRow(value);
 						NotifyChanged(鎃.Scroll);
 					}
 				}
@@ -278,7 +278,7 @@ partial class Worksheet {
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetScrollRowOrNone() {
-			return (!IsFrozen() || Split.셳 == 0) ? FirstRow : -1;
+			return (!IsFrozen() || Split.RowSplit == 0) ? FirstRow : -1;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -291,12 +291,12 @@ partial class Worksheet {
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetFirstUnfrozenColumn() {
-			return (!IsFrozen() || Split.삾 == 0) ? 0 : FirstColumn + Split.삾;
+			return (!IsFrozen() || Split.ColumnSplit == 0) ? 0 : FirstColumn + Split.ColumnSplit;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetFirstUnfrozenRow() {
-			return (!IsFrozen() || Split.셳 == 0) ? 0 : FirstRow + Split.셳;
+			return (!IsFrozen() || Split.RowSplit == 0) ? 0 : FirstRow + Split.RowSplit;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -318,11 +318,11 @@ partial class Worksheet {
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetSplitColumnCount() {
-			if (!IsFrozen() && Split.삾 != 0) {
+			if (!IsFrozen() && Split.ColumnSplit != 0) {
 				int first, second;
 				return GetSplitColumns(out first, out second);
 			}
-			return Split.삾;
+			return Split.ColumnSplit;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -358,12 +358,12 @@ partial class Worksheet {
 		public double SplitHorizontal {
 			get {
 				EnsureValid();
-				if(Split.삾 != 0) {
+				if(Split.ColumnSplit != 0) {
 					var metrics = GetMetrics();
 					// An unfrozen split is read back in points, and its width is never taken as
 					// less than 20 after the offset is removed. A frozen split is the width of its
 					// columns from the scroll column on.
-					return (!IsFrozen()) ? metrics.TwipsToPointsX(System.Math.Max(Split.삾 - RowHeaderWidth, 20)) : metrics.PixelsToPointsX(OwnerSheet.GetColumnsWidthPixels(metrics, FirstColumn, FirstColumn + Split.삾 - 1));
+					return (!IsFrozen()) ? metrics.TwipsToPointsX(System.Math.Max(Split.ColumnSplit - RowHeaderWidth, 20)) : metrics.PixelsToPointsX(OwnerSheet.GetColumnsWidthPixels(metrics, FirstColumn, FirstColumn + Split.ColumnSplit - 1));
 				}
 				return 0;
 			}
@@ -378,14 +378,14 @@ partial class Worksheet {
 
 				// Setting a split always unfreezes, even when the size is the same, because a
 				// frozen layout can't hold a split in points.
-				if(Split.삾 != size || IsFrozen()) {
+				if(Split.ColumnSplit != size || IsFrozen()) {
 					SetFrozen(false);
 					SetSplitFromFreeze(false);
-					Split.삾 = size;
-					if(Split.삾 != 0) {
+					Split.ColumnSplit = size;
+					if(Split.ColumnSplit != 0) {
 						int first, scrollColumn;
 						GetSplitColumns(out first, out scrollColumn);
-						Split.쀉(scrollColumn);
+						Split.SetLeftColumn(scrollColumn);
 					}
 					UpdateActivePane();
 					ResetRightPanes();
@@ -396,11 +396,11 @@ partial class Worksheet {
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int GetSplitRowCount() {
-			if (!IsFrozen() && Split.셳 != 0) {
+			if (!IsFrozen() && Split.RowSplit != 0) {
 				int first, second;
 				return GetSplitRows(out first, out second);
 			}
-			return Split.셳;
+			return Split.RowSplit;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -429,9 +429,9 @@ partial class Worksheet {
 		public double SplitVertical {
 			get {
 				EnsureValid();
-				if(Split.셳 != 0) {
+				if(Split.RowSplit != 0) {
 					var metrics = GetMetrics();
-					return (!IsFrozen()) ? metrics.TwipsToPointsY(System.Math.Max(Split.셳 - ColumnHeaderHeight, 20)) : metrics.PixelsToPointsY(OwnerSheet.GetRowsHeightPixels(metrics, FirstRow, FirstRow + Split.셳 - 1));
+					return (!IsFrozen()) ? metrics.TwipsToPointsY(System.Math.Max(Split.RowSplit - ColumnHeaderHeight, 20)) : metrics.PixelsToPointsY(OwnerSheet.GetRowsHeightPixels(metrics, FirstRow, FirstRow + Split.RowSplit - 1));
 				}
 				return 0;
 			}
@@ -442,14 +442,14 @@ partial class Worksheet {
 				if(size > 0)
 					size += ColumnHeaderHeight;
 
-				if(Split.셳 != size || IsFrozen()) {
+				if(Split.RowSplit != size || IsFrozen()) {
 					SetFrozen(false);
 					SetSplitFromFreeze(false);
-					Split.셳 = size;
-					if(Split.셳 != 0) {
+					Split.RowSplit = size;
+					if(Split.RowSplit != 0) {
 						int first, scrollRow;
 						GetSplitRows(out first, out scrollRow);
-						Split.뽔(scrollRow);
+						Split.SetTopRow(scrollRow);
 					}
 					UpdateActivePane();
 					ResetBottomPanes();
@@ -550,7 +550,7 @@ partial class Worksheet {
 			if(activeCellAreaIndex < 0 || activeCellAreaIndex >= selectionRange.GetAreaCount())
 				throw new System.ArgumentOutOfRangeException("Invalid activeCellAreaIndex.");
 
-			if(!selectionRange.삾(activeCellAreaIndex).Contains(activeRange.Row, activeRange.Column))
+			if(!selectionRange.GetAreaRect(activeCellAreaIndex).Contains(activeRange.Row, activeRange.Column))
 				throw new System.ArgumentOutOfRangeException("Active cell must be contained by active area of selection.");
 
 			ActivePane2.Select(selectionRange, activeCellAreaIndex, activeRange, userSelection);
@@ -761,11 +761,11 @@ partial class Worksheet {
 		}
 
 		internal void WritePane(XmlPartWriter writer, Worksheet sheet) {
-			if((Split.삾 | Split.셳) != 0) {
+			if((Split.ColumnSplit | Split.RowSplit) != 0) {
 				writer.WriteStartElement("pane");
-				writer.WriteIntAttribute("xSplit", Split.삾);
-				writer.WriteIntAttribute("ySplit", Split.셳);
-				writer.WriteRangeAttribute("topLeftCell", new 龈(Split.뽔(), Split.쀉()));
+				writer.WriteIntAttribute("xSplit", Split.ColumnSplit);
+				writer.WriteIntAttribute("ySplit", Split.RowSplit);
+				writer.WriteRangeAttribute("topLeftCell", new 龈(Split.GetTopRow(), Split.GetLeftColumn()));
 				if(ActivePane2.PaneType != PaneKind.TopLeft)
 					writer.WriteAttribute("activePane", GetPaneKindName(ActivePane2.PaneType));
 
@@ -862,11 +862,11 @@ partial class Worksheet {
 			if(bottomScrollRow > row)
 				SetBottomPaneScrollRow(System.Math.Min(bottomScrollRow + count, 1048575));
 
-			if(IsFrozen() && Split.셳 != 0) {
+			if(IsFrozen() && Split.RowSplit != 0) {
 				var firstRow = ScrollRow;
-				var lastRow = firstRow + Split.셳 - 1;
+				var lastRow = firstRow + Split.RowSplit - 1;
 				if(lastRow >= row)
-					Split.셳 = System.Math.Min(lastRow + count, 1048574) - firstRow + 1;
+					Split.RowSplit = System.Math.Min(lastRow + count, 1048574) - firstRow + 1;
 			}
 		}
 
@@ -876,14 +876,14 @@ partial class Worksheet {
 			if(bottomScrollRow > row)
 				SetBottomPaneScrollRow(newScrollRow = System.Math.Max(bottomScrollRow - count, GetScrollRowOrNone() + 1));
 
-			if(IsFrozen() && Split.셳 != 0) {
+			if(IsFrozen() && Split.RowSplit != 0) {
 				var firstRow = ScrollRow;
-				var lastRow = firstRow + Split.셳 - 1;
+				var lastRow = firstRow + Split.RowSplit - 1;
 				if(lastRow >= row) {
 					// The frozen block shrinks by count but never below one row, because lastRow -
 					// count is floored at firstRow.
-					Split.셳 = System.Math.Max(lastRow - count, firstRow) - firstRow + 1;
-					lastRow = firstRow + Split.셳 - 1;
+					Split.RowSplit = System.Math.Max(lastRow - count, firstRow) - firstRow + 1;
+					lastRow = firstRow + Split.RowSplit - 1;
 				}
 				// After shrinking, a bottom pane that started past the frozen block but was pulled
 				// onto it is moved to the first row after the block, so the two panes don't
@@ -898,10 +898,10 @@ partial class Worksheet {
 			if(rightScrollColumn > column)
 				SetRightPaneScrollColumn(System.Math.Min(rightScrollColumn + count, 16383));
 
-			if(IsFrozen() && Split.삾 != 0) {
-				var lastColumn = ScrollColumn + Split.삾 - 1;
+			if(IsFrozen() && Split.ColumnSplit != 0) {
+				var lastColumn = ScrollColumn + Split.ColumnSplit - 1;
 				if(lastColumn >= column)
-					Split.삾 = System.Math.Min(lastColumn + count, 16382) - FirstColumn + 1;
+					Split.ColumnSplit = System.Math.Min(lastColumn + count, 16382) - FirstColumn + 1;
 			}
 		}
 
@@ -911,14 +911,14 @@ partial class Worksheet {
 			if(rightScrollColumn > column)
 				SetRightPaneScrollColumn(newScrollColumn = System.Math.Max(rightScrollColumn - count, GetScrollColumnOrNone() + 1));
 
-			if(IsFrozen() && Split.삾 != 0) {
+			if(IsFrozen() && Split.ColumnSplit != 0) {
 				var firstColumn = ScrollColumn;
-				var lastColumn = firstColumn + Split.삾 - 1;
+				var lastColumn = firstColumn + Split.ColumnSplit - 1;
 				if(lastColumn >= column) {
 					// Deleting inside the frozen block shrinks it, but it never goes below one
 					// column.
-					Split.삾 = System.Math.Max(lastColumn - count, firstColumn) - FirstColumn + 1;
-					lastColumn = firstColumn + Split.삾 - 1;
+					Split.ColumnSplit = System.Math.Max(lastColumn - count, firstColumn) - FirstColumn + 1;
+					lastColumn = firstColumn + Split.ColumnSplit - 1;
 				}
 				// This mirrors the row case: the right pane is pushed past the frozen columns if
 				// deletion pulled it into them.
@@ -955,7 +955,7 @@ partial class Worksheet {
 					// top-left scroll position. Any non-zero distance is at least one. When the
 					// cell is at A1 the split falls back to 1x1, so a freeze always has some
 					// split.
-					if(Split.삾 == 0 && Split.셳 == 0) {
+					if(Split.ColumnSplit == 0 && Split.RowSplit == 0) {
 						int columns = column, rows = row;
 
 						if(columns != 0)
@@ -966,8 +966,8 @@ partial class Worksheet {
 						if(columns == 0 && rows == 0)
 							columns = rows = 1;
 
-						Split.삾 = columns;
-						Split.셳 = rows;
+						Split.ColumnSplit = columns;
+						Split.RowSplit = rows;
 						
 						// Records that this split came from the freeze, so unfreezing removes it
 						// completely instead of going back to a plain split.
@@ -976,30 +976,30 @@ partial class Worksheet {
 					else {
 						// An existing unfrozen split is turned into whole columns and rows, at
 						// least one of each kind that is present.
-						if(Split.삾 != 0)
-							Split.삾 = System.Math.Max(GetSplitColumnCount(), 1);
-						if(Split.셳 != 0)
-							Split.셳 = System.Math.Max(GetSplitRowCount(), 1);
+						if(Split.ColumnSplit != 0)
+							Split.ColumnSplit = System.Math.Max(GetSplitColumnCount(), 1);
+						if(Split.RowSplit != 0)
+							Split.RowSplit = System.Math.Max(GetSplitRowCount(), 1);
 					}
 
 					// The scroll position of the unfrozen pane must start right after the frozen
 					// columns, capped at the last column. It is only moved forward, never back.
-					if(Split.삾 != 0) {
-						var scrollColumn = FirstColumn + Split.삾;
+					if(Split.ColumnSplit != 0) {
+						var scrollColumn = FirstColumn + Split.ColumnSplit;
 						if(scrollColumn > 16383)
 							scrollColumn = 16383;
 
-						if(scrollColumn > Split.쀉())
-							Split.쀉(scrollColumn);
+						if(scrollColumn > Split.GetLeftColumn())
+							Split.SetLeftColumn(scrollColumn);
 					}
 
-					if(Split.셳 != 0) {
-						var scrollRow = FirstRow + Split.셳;
+					if(Split.RowSplit != 0) {
+						var scrollRow = FirstRow + Split.RowSplit;
 						if(scrollRow > 1048575)
 							scrollRow = 1048575;
 
-						if(scrollRow > Split.뽔())
-							Split.뽔(scrollRow);
+						if(scrollRow > Split.GetTopRow())
+							Split.SetTopRow(scrollRow);
 					}
 
 					// Every pane gets the active pane's selection, so the panes agree once the
@@ -1012,20 +1012,20 @@ partial class Worksheet {
 					SetFrozen(true);
 				}
 				else {
-					splitColumns = Split.삾;
-					splitRows = Split.셳;
+					splitColumns = Split.ColumnSplit;
+					splitRows = Split.RowSplit;
 					// A split created by freezing is dropped along with its pane scroll positions.
 					// A split the user had before freezing is restored below through 쀉 and 뽔.
 					if(IsSplitFromFreeze()) {
 						splitColumns = splitRows = 0;
-						Split.쀉(0);
-						Split.뽔(0);
+						Split.SetLeftColumn(0);
+						Split.SetTopRow(0);
 						SetSplitFromFreeze(false);
 					}
-					Split.삾 = 0;
-					Split.셳 = 0;
-					Split.뽔(0);
-					Split.쀉(0);
+					Split.ColumnSplit = 0;
+					Split.RowSplit = 0;
+					Split.SetTopRow(0);
+					Split.SetLeftColumn(0);
 					SetFrozen(false);
 
 					if(splitColumns != 0) SetSplitColumns(splitColumns);

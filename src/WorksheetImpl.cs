@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using SpreadsheetGear;
 using SpreadsheetGear.Advanced.Cells;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, IValues, IWorksheetWindowInfos, 豱, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// Converts a vertical distance in measurer units to a fractional row index by walking runs of
@@ -432,7 +432,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		RuleComparer.CellChange change = default(RuleComparer.CellChange);
 		bool changeStarted = false;
 		RenderDevice measurer = getZoomState();
-		mergedCells.뽔(cellStore, firstRow);
+		mergedCells.Start(cellStore, firstRow);
 		int row = firstRow;
 		int endRow;
 		int blockCount = cellBlocks.Length;
@@ -471,7 +471,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			for (int column = 0; column <= 16383; column++)
 			{
 				bool merged = false;
-				if (row < mergedCells.NextStart || !mergedCells.뽔(row, column, ref merged))
+				if (row < mergedCells.NextStart || !mergedCells.MoveToCovering(row, column, ref merged))
 				{
 					format = null;
 					if (column < blockCount)
@@ -521,7 +521,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 										int mergedWidth = measurer.ColumnUnitsToPixels(columnWidths.쭙(column));
 										if (merged)
 										{
-											mergedCells.뽔(row, column, out var mergeFirst, out var mergeLast);
+											mergedCells.GetColumnSpan(row, column, out var mergeFirst, out var mergeLast);
 											if (IsColumnHidden(column))
 											{
 												mergedWidth = 0;
@@ -674,7 +674,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	private void CheckProtection(鸞 permission)
 	{
-		if (㞙() && !IsAllowed(permission))
+		if (GetProtectContents() && !IsAllowed(permission))
 		{
 			throw new InvalidOperationException(cjn().ezc);
 		}
@@ -693,7 +693,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	internal bool CheckFormatPermission(bool rows, bool columns, bool quiet = false, bool throwAlways = false)
 	{
 		bool allowed = true;
-		if ((columns | rows) & 㞙() & (quiet | !IsAllowed(鸞.짯)))
+		if ((columns | rows) & GetProtectContents() & (quiet | !IsAllowed(鸞.짯)))
 		{
 			鸞 permission = (鸞)((uint)(rows ? 4 : 0) | (uint)(columns ? 2 : 0));
 			allowed &= IsAllowed(permission);
@@ -707,7 +707,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal bool CheckRangeEditable(int top, int left, int bottom, int right, bool throwIfLocked = false)
 	{
-		if (㞙() && HasLockedCells(top, left, bottom, right))
+		if (GetProtectContents() && HasLockedCells(top, left, bottom, right))
 		{
 			if (throwIfLocked)
 			{
@@ -777,7 +777,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal bool CanSelect(GridRect area)
 	{
-		if (㞙())
+		if (GetProtectContents())
 		{
 			if (!((int)getEnableSelection() != 0))
 			{
@@ -1004,7 +1004,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				right++;
 			}
-			cellStore.뽔(ref top, ref left, ref bottom, ref right);
+			cellStore.ExtendWithAdjacent(ref top, ref left, ref bottom, ref right);
 			if (area.IsSameAs(top, left, bottom, right))
 			{
 				break;
@@ -1015,14 +1015,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		do
 		{
 			previous = area;
-			cellStore.뽔(ref area);
+			cellStore.ExpandToCover(ref area);
 		}
 		while (!area.IsSameAs(previous));
 	}
 
 	internal bool ExpandMerged(ref GridRect area)
 	{
-		return cellStore.뽔(ref area);
+		return cellStore.ExpandToCover(ref area);
 	}
 
 	internal int FindNextOutline(int index, int last, int level, bool matchLevel, bool rows)

@@ -1,6 +1,6 @@
 internal partial class 壔
 {
-    internal sealed partial class 䭥 : SharedItem<壔.䭥, 壔.䭥.NameTable2>, 糣<壔.䭥>
+    internal sealed partial class 䭥 : SharedItem<壔.䭥, 壔.䭥.NameTable2>, IBaseEquatable<壔.䭥>
     {
         internal sealed partial class NameTable2 : SharedItem<壔.䭥, 壔.䭥.NameTable2>.Pool
         {
@@ -194,7 +194,7 @@ internal partial class 壔
         }
     }
 
-    internal sealed class 䰚 : SharedItem<壔.䰚, 壔.䰚.QuoteEntry>, 糣<壔.䰚>
+    internal sealed class 䰚 : SharedItem<壔.䰚, 壔.䰚.QuoteEntry>, IBaseEquatable<壔.䰚>
     {
         private bool dip;
 
@@ -399,7 +399,7 @@ internal partial class 壔
         /// Equality must use the same four fields as GetHashCode, or lookups in the owning table
         /// break.
         /// </summary>
-        bool 糣<壔.䰚>.壔(壔.䰚 A_0)
+        bool IBaseEquatable<壔.䰚>.BaseEquals(壔.䰚 A_0)
         {
             if (this.diq != A_0.diq)
             {
@@ -1302,7 +1302,7 @@ internal partial class 壔
             return A_0;
         }
 
-        internal virtual 壔.Formula2 漿(壔.㬧 A_0)
+        internal virtual 壔.Formula2 漿(壔.ExternalNameNode A_0)
         {
             return A_0;
         }

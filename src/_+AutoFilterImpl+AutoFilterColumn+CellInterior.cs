@@ -4,7 +4,7 @@ using SpreadsheetGear;
 using SpreadsheetGear.Themes;
 #pragma warning disable 628
 #nullable disable
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
   internal partial class AutoFilterImpl : IAutoFilter
   {
@@ -377,7 +377,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 this.GetGradientFill();
                 this.gradient.interior.ModifyFormat(fill =>
                 {
-                  Color rgb = this.쀉().GetThemeInternal().뽔(value).RGB;
+                  Color rgb = this.GetWorkbook().GetThemeInternal().뽔(value).RGB;
                   fill.Gradient().SetStopColor(this.stopIndex, 毫.뽔(rgb));
                 });
               }
@@ -402,7 +402,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             }
 
             [SpecialName]
-            internal 坪 쀉() => this.gradient.interior.GetWorkbook();
+            internal 坪 GetWorkbook() => this.gradient.interior.GetWorkbook();
 
             Fill.GradientFill GetGradientFill()
             {
@@ -499,19 +499,19 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         sealed class ColorReadState
         {
           public StyleElementReader reader;
-          public AutoFilterColumn.CellInterior 쀉;
+          public AutoFilterColumn.CellInterior Filter;
 
-          internal void 뽔()
+          internal void OnAttribute()
           {
             switch (this.reader.CurrentLocalName())
             {
               case "dxfId":
-                this.쀉.cellFormat = this.reader.GetPackage().폕.DifferentialFormatList[((XmlPartReader) this.reader).ReadInt()];
+                this.Filter.cellFormat = this.reader.GetPackage().폕.DifferentialFormatList[((XmlPartReader) this.reader).ReadInt()];
                 break;
               case "cellColor":
                 // The cellColor attribute read back from the file chooses between operator value 5
                 // and operator value 7.
-                this.쀉.colorOperator = (AutoFilterOperator) (((XmlPartReader) this.reader).ReadBoolean() ? 5 : 7);
+                this.Filter.colorOperator = (AutoFilterOperator) (((XmlPartReader) this.reader).ReadBoolean() ? 5 : 7);
                 break;
               default:
                 ((XmlPartReader) this.reader).CheckAttribute();
@@ -556,18 +556,18 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         /// The copy keeps both bounds as well as the criterion, because the two-argument
         /// constructor would reset them to NaN.
         /// </summary>
-        internal override AutoFilterColumn.CriteriaBase 흞(AutoFilterColumn column) => new AutoFilterColumn.DynamicFilter(column, this.criteria)
+        internal override AutoFilterColumn.CriteriaBase CopyFor(AutoFilterColumn column) => new AutoFilterColumn.DynamicFilter(column, this.criteria)
         {
           fromValue = this.fromValue,
           toValue = this.toValue
         };
 
-        internal void 뽔(StyleElementReader node)
+        internal void ReadXml(StyleElementReader node)
         {
           DynamicFilterReader reader = new DynamicFilterReader();
           reader.Node = node;
-          reader.쀉 = this;
-          reader.Node.ForEachAttribute(new SimpleCallback(reader.뽔));
+          reader.Filter = this;
+          reader.Node.ForEachAttribute(new SimpleCallback(reader.OnAttribute));
           ((XmlPartReader) reader.Node).ReadEmptyContent();
         }
 
@@ -578,20 +578,20 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         sealed class DynamicFilterReader
         {
           public StyleElementReader Node;
-          public AutoFilterColumn.DynamicFilter 쀉;
+          public AutoFilterColumn.DynamicFilter Filter;
 
-          internal void 뽔()
+          internal void OnAttribute()
           {
             switch (this.Node.CurrentLocalName())
             {
               case "type":
-                this.쀉.criteria = DynamicFilter.ParseCriteria(this.Node, ((XmlPartReader) this.Node).GetValue());
+                this.Filter.criteria = DynamicFilter.ParseCriteria(this.Node, ((XmlPartReader) this.Node).GetValue());
                 break;
               case "val":
-                this.쀉.fromValue = ((XmlPartReader) this.Node).ReadDouble();
+                this.Filter.fromValue = ((XmlPartReader) this.Node).ReadDouble();
                 break;
               case "maxVal":
-                this.쀉.toValue = ((XmlPartReader) this.Node).ReadDouble();
+                this.Filter.toValue = ((XmlPartReader) this.Node).ReadDouble();
                 break;
               default:
                 ((XmlPartReader) this.Node).CheckAttribute();
@@ -601,7 +601,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         }
 
         [SpecialName]
-        internal override bool 횩() => true;
+        internal override bool NeedsAutoFilter12Record() => true;
 
         [SpecialName]
         internal override AutoFilterOperator bmc() => AutoFilterOperator.Dynamic;
@@ -614,16 +614,16 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
         internal override void bmi(BiffRecordStream record)
         {
           int num1 = 0;
-          AutoFilterColumn.CriteriaOperator num2 = AutoFilterColumn.CriteriaOperator.쀉;
-          AutoFilterColumn.CriteriaOperator gk = AutoFilterColumn.CriteriaOperator.쀉;
+          AutoFilterColumn.CriteriaOperator num2 = AutoFilterColumn.CriteriaOperator.Equal;
+          AutoFilterColumn.CriteriaOperator gk = AutoFilterColumn.CriteriaOperator.Equal;
           switch (this.criteria)
           {
             case DynamicFilterCriteria.AboveAverage:
-              num2 = AutoFilterColumn.CriteriaOperator.셳;
+              num2 = AutoFilterColumn.CriteriaOperator.GreaterThan;
               num1 = 1;
               break;
             case DynamicFilterCriteria.BelowAverage:
-              num2 = AutoFilterColumn.CriteriaOperator.뽔;
+              num2 = AutoFilterColumn.CriteriaOperator.LessThan;
               num1 = 1;
               break;
             case DynamicFilterCriteria.Today:
@@ -642,8 +642,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             case DynamicFilterCriteria.LastYear:
             case DynamicFilterCriteria.NextYear:
             case DynamicFilterCriteria.YearToDate:
-              num2 = AutoFilterColumn.CriteriaOperator.식;
-              gk = AutoFilterColumn.CriteriaOperator.삾;
+              num2 = AutoFilterColumn.CriteriaOperator.GreaterThanOrEqual;
+              gk = AutoFilterColumn.CriteriaOperator.LessThanOrEqual;
               // Date periods write two conditions for a lower and an upper bound, averages write
               // one, and the default criterion writes none, so the loop below runs zero, one or
               // two times.

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal sealed partial class Outline2 : SpreadsheetGear.IOutline
     {
@@ -27,7 +27,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 if (ApplyStyles != ((uint)(int)value != 0))
                 {
                     ApplyStyles = !ApplyStyles;
-                    this.owner.뽔(迺.괓);
+                    this.owner.OnSheetChanged(迺.괓);
                 }
             }
         }
@@ -50,7 +50,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 if (SummaryBelow != ((uint)(int)value != 0))
                 {
                     SummaryBelow = !SummaryBelow;
-                    this.owner.뽔(迺.괓);
+                    this.owner.OnSheetChanged(迺.괓);
                 }
             }
         }
@@ -69,7 +69,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             // first reports a change.
             if (this.owner.ApplyOutlineLevel(ref this.owner.rowFlags, rowLevels, this.owner.dirtyState.SummaryBelow) | this.owner.ApplyOutlineLevel(ref this.owner.columnFlags, columnLevels, this.owner.dirtyState.ApplyStyles))
             {
-                this.owner.뽔(迺.괓);
+                this.owner.OnSheetChanged(迺.괓);
             }
         }
 
@@ -921,7 +921,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		private void NotifyChanged()
 		{
-			worksheet.뽔(迺.괓);
+			worksheet.OnSheetChanged(迺.괓);
 		}
     }
 

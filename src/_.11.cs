@@ -1,6 +1,6 @@
 using System;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
     {
@@ -10,9 +10,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         /// </summary>
         internal abstract class RangeBase
         {
-            internal abstract Worksheet.CellRange ㄼ();
+            internal abstract Worksheet.CellRange GetRange();
 
-            internal abstract void ㇱ();
+            internal abstract void EnsureCurrent();
         }
 
         internal sealed partial class CellFormatAccess : Worksheet.CellRange.RangeBase
@@ -27,7 +27,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 private readonly int dbz;
 
-                private long 숨;
+                private long stamp;
 
                 public SpreadsheetGear.IWorkbookSet WorkbookSet => dbw.GetWorkbookSet();
 
@@ -92,7 +92,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         EnsureValid();
                         // Marks the range as data-modified before any edit, so the change is
                         // recorded even if a later step throws.
-                        dbw.뽔(false, false, false, true, 鸞.뽔);
+                        dbw.PrepareChange(false, false, false, true, 鸞.뽔);
                         // A null value is treated as a deletion of the addressed span.
                         if (value == null)
                         {
@@ -175,7 +175,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                                 }
                                                 else
                                                 {
-                                                    Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(ㄼ(), false);
+                                                    Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(GetRange(), false);
                                                     if (!object.ReferenceEquals(cursor.GetCurrentCell().Font(), run.쀉()))
                                                     {
                                                         cursor.GetEditableCell().SetFont(run.쀉());
@@ -254,7 +254,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
-                internal override Worksheet.CellRange ㄼ()
+                internal override Worksheet.CellRange GetRange()
                 {
                     return dbw;
                 }
@@ -269,10 +269,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 /// Recomputes the aggregated font for the span only when the sheet's change stamp 숨
                 /// differs from cjo(). Otherwise the cached CharactersFont values are reused.
                 /// </summary>
-                internal override void ㇱ()
+                internal override void EnsureCurrent()
                 {
                     Worksheet sheet = dbw.worksheet;
-                    if (숨 == sheet.cachedHash())
+                    if (stamp == sheet.cachedHash())
                     {
                         return;
                     }
@@ -314,7 +314,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     }
                     // Recording the stamp after the merge keeps a partial result from being cached
                     // if loading throws.
-                    숨 = sheet.cachedHash();
+                    stamp = sheet.cachedHash();
                 }
 
                 internal void EnsureValid()
@@ -330,7 +330,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 [System.Runtime.CompilerServices.SpecialName]
                 private bool IsHidden()
                 {
-                    if (!dbw.worksheet.㞙())
+                    if (!dbw.worksheet.GetProtectContents())
                     {
                         return false;
                     }
@@ -711,10 +711,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 [System.Runtime.CompilerServices.SpecialName]
                 internal 坪 GetWorkbook()
                 {
-                    return owner.ㄼ().worksheet.ckd;
+                    return owner.GetRange().worksheet.ckd;
                 }
 
-                public SpreadsheetGear.IWorkbookSet WorkbookSet => owner.ㄼ().GetWorkbookSet();
+                public SpreadsheetGear.IWorkbookSet WorkbookSet => owner.GetRange().GetWorkbookSet();
 
                 public bool Bold
                 {
@@ -1351,7 +1351,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 private void Refresh()
                 {
-                    owner.ㇱ();
+                    owner.EnsureCurrent();
                 }
 
                 private void CheckWorkbook()
@@ -1361,7 +1361,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 private void NotifyChanged()
                 {
-                    owner.ㄼ().OnChanged(躐.Format);
+                    owner.GetRange().OnChanged(躐.Format);
                 }
 
                 /// <summary>
@@ -1369,7 +1369,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 /// </summary>
                 private void NotifyChangedAndAutoFit()
                 {
-                    Worksheet.CellRange range = owner.ㄼ();
+                    Worksheet.CellRange range = owner.GetRange();
                     range.InvalidateRows();
                     range.OnChanged(躐.Format);
                 }
@@ -1406,7 +1406,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     set
                     {
                         CheckWorkbook();
-                        Owner.dbn.뽔(false, false, false, true, 鸞.쀉);
+                        Owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
                         bool changed = false;
                         Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, false);
                         while (cursor.GetCurrentCell() != null)
@@ -1450,7 +1450,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // instead of storing a colour.
                     if (!color.쓼())
                     {
-                        Owner.dbn.뽔(false, false, false, true, 鸞.쀉);
+                        Owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
                         bool changed = false;
                         Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, false);
                         while (cursor.GetCurrentCell() != null)
@@ -1503,7 +1503,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         // become a colour whose form depends on each cell's pattern.
                         if (value != -2)
                         {
-                            Owner.dbn.뽔(false, false, false, true, 鸞.쀉);
+                            Owner.dbn.PrepareChange(false, false, false, true, 鸞.쀉);
                             bool changed = false;
                             Worksheet.CellRange.CellCursor cursor = new Worksheet.CellRange.CellCursor(Owner.dbn, false);
                             while (cursor.GetCurrentCell() != null)

@@ -22,7 +22,7 @@ internal class 簮 {
 /// Base for objects kept in the pooled hash set below; the type parameter supplies hashing and
 /// equality through 糣.
 /// </summary>
-internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
+internal abstract class 綘<T0> : 簮 where T0 : class, IBaseEquatable<T0> {
     protected 綘() {
     }
 
@@ -97,19 +97,19 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
                     if ((object)item2 != null) {
                         // Lookup compares by 壔 equality, whereas Contains and Remove compare by
                         // reference.
-                        if (item2.壔(item)) return item2;
+                        if (item2.BaseEquals(item)) return item2;
                         return default(T0);
                     }
                     BucketPair item3 = (obj as BucketPair);
                     if (item3 != null) {
-                        if (item3.Item1.壔(item)) return item3.Item1;
-                        if (item3.Item2.壔(item)) return item3.Item2;
+                        if (item3.Item1.BaseEquals(item)) return item3.Item1;
+                        if (item3.Item2.BaseEquals(item)) return item3.Item2;
                         return default(T0);
                     }
                     T0[] array = (T0[])obj;
                     foreach (var v in array) {
                         item2 = v;
-                        if (item2.壔(item)) return item2;
+                        if (item2.BaseEquals(item)) return item2;
                     }
                 }
                 return default(T0);
@@ -255,7 +255,7 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
             if (obj != null) {
                 T0 val = (obj as T0);
                 if ((object)val != null) {
-                    if (val.壔(item)) return val;
+                    if (val.BaseEquals(item)) return val;
                     BucketPair val2 = new BucketPair(val, item);
                     table[index] = val2;
                     IncrementCount();
@@ -263,8 +263,8 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
                 }
                 BucketPair val3 = (obj as BucketPair);
                 if (val3 != null) {
-                    if (val3.Item1.壔(item)) return val3.Item1;
-                    if (val3.Item2.壔(item)) return val3.Item2;
+                    if (val3.Item1.BaseEquals(item)) return val3.Item1;
+                    if (val3.Item2.BaseEquals(item)) return val3.Item2;
                     T0[] array = new T0[3]{
                         val3.Item1,
                         val3.Item2,
@@ -277,7 +277,7 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
                 T0[] array2 = (T0[])obj;
                 for (int i = 0; i < array2.Length; i++) {
                     T0 val4 = array2[i];
-                    if (val4.壔(item)) return val4;
+                    if (val4.BaseEquals(item)) return val4;
                 }
 
                 T0[] array3 = new T0[array2.Length + 1];
@@ -433,7 +433,7 @@ internal abstract class 綘<T0> : 簮 where T0 : class, 糣<T0> {
 /// A pooled item with its slot index (ushort.MaxValue while it has none) and the shared value that
 /// stands for it.
 /// </summary>
-internal abstract class 詒<T0> : 綘<T0> where T0 : class, 糣<T0> {
+internal abstract class 詒<T0> : 綘<T0> where T0 : class, IBaseEquatable<T0> {
     internal ushort 삾 = ushort.MaxValue;
     internal T0 셳;
 

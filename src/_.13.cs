@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴> {
+internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEquatable<潴> {
 	internal class DifferentialFormatCollection : SharedItem<潴, 潴.DifferentialFormatCollection>.Pool {
 		internal DifferentialFormatCollection(坪 workbook)
 			: base(workbook, 0)
@@ -692,7 +692,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, 糣<潴>
 	/// </summary>
 	/// <param name="other">The DXF we are comparing to.</param>
 	/// <returns>True if they are the same, false if not.</returns>
-	public bool 壔(潴 other)
+	public bool BaseEquals(潴 other)
 	{
 		// Both the presence checks and the value checks must pass. The number format is compared
 		// by reference, which relies on formats being shared through the workbook's pool.

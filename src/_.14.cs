@@ -3,10 +3,10 @@ using System;
 using System.IO;
 using System.Text;
 
-internal class 餫
+internal class BiffPropertySetSerializer
 {
 	internal const string SummaryInformationName = "\u0005SummaryInformation";
-	internal const string 삾 = "\u0005DocumentSummaryInformation";
+	internal const string DocumentSummaryInformationName = "\u0005DocumentSummaryInformation";
 	private const string UndefinedValueText = "Undefined value";
 	private static readonly Guid SummaryInformationFormatId = new Guid("f29f85e0-4ff9-1068-ab91-08002b27b3d9");
 	private static readonly Guid DocumentSummaryInformationFormatId = new Guid("D5CDD502-2E9C-101B-9397-08002B2CF9AE");
@@ -53,7 +53,7 @@ internal class 餫
 		return -1;
 	}
 
-	internal static string 뽔(BiffRecordStream context, BinaryReader reader, int length, int codePage, ref Encoding encoding)
+	internal static string ReadString(BiffRecordStream context, BinaryReader reader, int length, int codePage, ref Encoding encoding)
 	{
 		string result = null;
 		// int.MinValue means no code page property was read, so the text cannot be decoded and the
@@ -155,7 +155,7 @@ internal class 餫
 			writer.Write(dateTimeVal.Ticks - 504911232000000000L);
 		}
 	}
-	internal static void 뽔(BiffRecordStream context, Stream stream, bool isSummaryInformation)
+	internal static void Write(BiffRecordStream context, Stream stream, bool isSummaryInformation)
 	{
 		using (stream)
 		using (BinaryWriter a_write = new BinaryWriter(stream))

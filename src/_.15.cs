@@ -86,7 +86,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 					}
 					GetCalcSettings().calculation = value;
 					UpdateBackgroundFlag();
-					NotifyChange(鈙.Settings);
+					NotifyChange(WorkbookSetChange.Settings);
 					return;
 				}
 				throw new ArgumentException();
@@ -107,7 +107,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			{
 				EnsureOwnSettings();
 				GetCalcSettings().recalcOnChange = value;
-				NotifyChange(鈙.Settings);
+				NotifyChange(WorkbookSetChange.Settings);
 			}
 		}
 	}
@@ -128,7 +128,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				{
 					((鲴)calcEngine).MarkDirty();
 				}
-				NotifyChange(鈙.Settings);
+				NotifyChange(WorkbookSetChange.Settings);
 			}
 		}
 	}
@@ -367,7 +367,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			{
 				EnsureOwnSettings();
 				GetCalcSettings().iteration = value;
-				NotifyChange(鈙.Settings);
+				NotifyChange(WorkbookSetChange.Settings);
 			}
 		}
 	}
@@ -406,14 +406,14 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 					{
 						EnsureOwnSettings();
 						GetCalcSettings().maxChange = value;
-						NotifyChange(鈙.Settings);
+						NotifyChange(WorkbookSetChange.Settings);
 						return;
 					}
 					if (value >= 0.0)
 					{
 						EnsureOwnSettings();
 						GetCalcSettings().maxChange = 0.0;
-						NotifyChange(鈙.Settings);
+						NotifyChange(WorkbookSetChange.Settings);
 						return;
 					}
 				}
@@ -458,7 +458,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				{
 					EnsureOwnSettings();
 					GetCalcSettings().SetMaxIterations((ushort)value);
-					NotifyChange(鈙.Settings);
+					NotifyChange(WorkbookSetChange.Settings);
 					return;
 				}
 				throw new ArgumentException("MaxIterations must be between 1 and 32767.");
@@ -516,7 +516,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 			if (NeverRecalc != value)
 			{
 				neverRecalc = value;
-				NotifyChange(鈙.Settings);
+				NotifyChange(WorkbookSetChange.Settings);
 			}
 		}
 	}
@@ -565,7 +565,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				}
 				EnsureOwnSettings();
 				GetCalcSettings().referenceStyle = value;
-				NotifyChange(鈙.ReferenceStyle);
+				NotifyChange(WorkbookSetChange.ReferenceStyle);
 			}
 		}
 	}
@@ -758,7 +758,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		flagSet = true;
 	}
 
-	internal void Schedule(걂 item)
+	internal void Schedule(CellVisitor item)
 	{
 		calcEngine.ApplyToAll(item);
 	}
@@ -833,10 +833,10 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal void AttachExternalLink(꼖 source)
 	{
-		줿 link = source.externalLink;
+		IWorkbookSetLink link = source.externalLink;
 		if (link != null)
 		{
-			link.뽔(this);
+			link.Attach(this);
 		}
 	}
 
@@ -845,7 +845,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		isDisposing = true;
 		calcEngine.ShutdownExec();
 		workbookCollection.CloseAll();
-		NotifyChange(鈙.Disposed);
+		NotifyChange(WorkbookSetChange.Disposed);
 		if (renderCache != null)
 		{
 			renderCache.ClearCache();
@@ -1742,7 +1742,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	{
 		if (changeListener != null)
 		{
-			changeListener.뽔(sheet, row, column, count, formula);
+			changeListener.SaveConditionalFormat(sheet, row, column, count, formula);
 		}
 	}
 
@@ -1750,7 +1750,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	{
 		if (changeListener != null)
 		{
-			changeListener.뽔(this, name, formula);
+			changeListener.SaveValidation(this, name, formula);
 		}
 	}
 
@@ -1760,7 +1760,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		{
 			CellColumn.Probe probe = default(CellColumn.Probe);
 			((戅)sheet).뽔(ref probe, row, column);
-			changeListener.뽔(sheet, row, column, ref probe);
+			changeListener.SaveHyperlink(sheet, row, column, ref probe);
 		}
 	}
 
@@ -2065,7 +2065,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		}
 	}
 
-	internal void NotifyChange(鈙 change)
+	internal void NotifyChange(WorkbookSetChange change)
 	{
 		if (activeCommandManager != null)
 		{
@@ -2743,7 +2743,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal bool webServiceEnabled;
 
-	internal 筹 pendingWork;
+	internal GoalSeeker pendingWork;
 
 	internal 咖<CellColumn.Navigator> pendingUpdates;
 
@@ -2821,7 +2821,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	private 鸞 suspendMode = 鸞.짯;
 
-	internal 줿 externalLink;
+	internal IWorkbookSetLink externalLink;
 
 	private RenderDevice renderCache;
 

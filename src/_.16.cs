@@ -843,7 +843,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		{
 			ApplyCellStyle(context, false, out _);
 			ApplyFont(context, false);
-			if (!range.FormulaHidden || !styles.㞙())
+			if (!range.FormulaHidden || !styles.GetProtectContents())
 			{
 				SetText(range.Formula, false);
 			}

@@ -366,7 +366,7 @@ internal class 沥 :
 
             private bool isUsed;
 
-            private 魏 direction;
+            private AxisSetKind direction;
 
             internal int 왦()
             {
@@ -422,7 +422,7 @@ internal class 沥 :
                 return hasAxisLines;
             }
 
-            internal 魏 뽔()
+            internal AxisSetKind 뽔()
             {
                 return direction;
             }
@@ -463,19 +463,19 @@ internal class 沥 :
                 {
                     if (group.IsBubble())
                     {
-                        direction = 魏.뽔;
+                        direction = AxisSetKind.Bubble;
                     }
                     else if (group.IsScatter())
                     {
-                        direction = 魏.셳;
+                        direction = AxisSetKind.Scatter;
                     }
                     else if (group.IsStacked100())
                     {
-                        direction = 魏.쀉;
+                        direction = AxisSetKind.Stacked100;
                     }
                     else
                     {
-                        direction = 魏.숨;
+                        direction = AxisSetKind.Other;
                     }
                 }
                 switch (group.GetChartFamily())
@@ -503,7 +503,7 @@ internal class 沥 :
                         isRadar = true;
                         // A radar group overrides the direction set from the first group, whatever
                         // order the groups come in.
-                        direction = 魏.삾;
+                        direction = AxisSetKind.Radar;
                         return;
                     case ChartTypeInternal.Area3D:
                     case ChartTypeInternal.Line3D:
@@ -1165,11 +1165,11 @@ internal class 沥 :
             fill = 酩.쀉;
         }
 
-        void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color color, out 謌 line, out 证 weight)
+        void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color color, out 謌 line, out ChartLineWeight weight)
         {
             color = SpreadsheetGear.SystemColors.WindowText;
             line = 謌.뽔;
-            weight = 证.뽔;
+            weight = ChartLineWeight.Hairline;
         }
 
         void ChartFormat.IFormatSource.GetFillDefaults(out ThemeColor color, out 酩 fill)
@@ -3408,7 +3408,7 @@ internal class 沥 :
             ChartAxis valueAxis = axes.GetAxis(AxisType.Value, 0);
             categoryAxis.GetTickLabels().SetMajorTickMark(TickMark.Outside);
             valueAxis.GetTickLabels().SetMajorTickMark(TickMark.Outside);
-            valueAxis.GetLines(瀮.쀉, true);
+            valueAxis.GetLines(AxisLineKind.MajorGridlines, true);
         }
         view3D.뽔();
         chartArea.뽔(withDefaults);
@@ -3579,13 +3579,13 @@ internal class 沥 :
         return workbook.addressBuffer;
     }
 
-    internal 糨 쓼()
+    internal ChartPartKind 쓼()
     {
         if (!IsChartEx())
         {
-            return 糨.셳;
+            return ChartPartKind.Classic;
         }
-        return 糨.뽔;
+        return ChartPartKind.ChartEx;
     }
 
     internal void 뽔(跛 change, 着 flags)
@@ -4014,7 +4014,7 @@ internal class 沥 :
         bool chartSheet = IsChartSheet();
         // Protection is written when any flag is set, or when a chart sheet has sheet-level
         // protection. The chartObject and userInterface values are always 0.
-        if (GetProtectData() | GetProtectFormatting() | GetProtectSelection() || chartSheet && (sheet.㞙() || sheet.getProtection().HasAny(鸞.쭙)))
+        if (GetProtectData() | GetProtectFormatting() | GetProtectSelection() || chartSheet && (sheet.GetProtectContents() || sheet.getProtection().HasAny(鸞.쭙)))
         {
             writer.WriteStartElement("c", "protection");
             writer.WriteIndexValElement("c", "chartObject", 0);
@@ -4872,7 +4872,7 @@ internal class 沥 :
                 case 33:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.AxisLine)
                     {
-                        瀮 lineKind = (瀮)((BiffStreamBase)reader).ReadUInt16();
+                        AxisLineKind lineKind = (AxisLineKind)((BiffStreamBase)reader).ReadUInt16();
                         // Line kinds 0..2 are axis lines. The wall kind goes to the floor for a
                         // value axis and to the back wall otherwise; the back wall is copied to
                         // the side wall when the group block closes.
@@ -4880,7 +4880,7 @@ internal class 沥 :
                         {
                             format = axis.GetLines(lineKind, false).GetFormat();
                         }
-                        else if (lineKind == 瀮.셳)
+                        else if (lineKind == AxisLineKind.WallsAndFloor)
                         {
                             if (axis.Type == AxisType.Value)
                             {
@@ -5090,7 +5090,7 @@ internal class 沥 :
         writer.EndRecord();
         if (chartSheet)
         {
-            if (sheet.㞙())
+            if (sheet.GetProtectContents())
             {
                 writer.BeginRecord(BiffRecordStream.RecordType.Protect);
                 ((BiffStreamBase)writer).WriteBoolean(true);
@@ -5409,7 +5409,7 @@ internal class 沥 :
         }
     }
 
-    internal void 뽔(랗 context, RenderDevice options)
+    internal void 뽔(ShapeBoundsSink context, RenderDevice options)
     {
         if (shapes != null)
         {
@@ -5512,7 +5512,7 @@ internal class 沥 :
                 string id = ((XmlPartReader)reader).GetValue();
                 if (큌().ReadObjects)
                 {
-                    using (ㇱ partReader = reader.OpenRelatedPart(id))
+                    using (DrawingPartReader partReader = reader.OpenRelatedPart(id))
                     {
                         partReader.GetPackage().PushShapeRegistry((ClientHandle)this);
                         ShapeFactory.ShapeImpl.ShapeCollection.ShapeLayoutSerializer.Read(GetOrCreateShapes(), partReader);

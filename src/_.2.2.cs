@@ -10,12 +10,12 @@ partial class Worksheet
                 /// Reads the attribute and child elements of a filters element into the owning
                 /// DateTimeGroupFilter.
                 /// </summary>
-                private sealed class 숨
+                private sealed class FiltersReader
                 {
                     public StyleElementReader Reader;
                     public DateTimeGroupFilter Group2;
 
-                    public 숨()
+                    public FiltersReader()
                     {
                     }
 
@@ -23,7 +23,7 @@ partial class Worksheet
                     /// blank sets the filter's blank flag. calendarType is handed to Reader.횩 and
                     /// does not change the filter.
                     /// </summary>
-                    internal void 쀉()
+                    internal void OnAttribute()
                     {
                         {
                             var name = Reader.CurrentLocalName();
@@ -40,14 +40,14 @@ partial class Worksheet
                     /// filter children carry single values and dateGroupItem children carry date
                     /// parts. Both are delegated to the owning group.
                     /// </summary>
-                    internal void 뽔()
+                    internal void OnElement()
                     {
                         {
                             var name = Reader.LocalName();
                             switch (name)
                             {
-                                case "filter": Group2.쀉(Reader); break;
-                                case "dateGroupItem": Group2.뽔(Reader); break;
+                                case "filter": Group2.ReadFilter(Reader); break;
+                                case "dateGroupItem": Group2.ReadDateGroupItem(Reader); break;
                                 default: ((XmlPartReader)Reader).SkipIgnorable(); break;
                             }
                         }

@@ -729,19 +729,19 @@ internal partial class 壔
 			switch (Kind())
 			{
 			case 匱.쀉:
-				cell.뽔(ref state, ref value, dno);
+				cell.SetNumber(ref state, ref value, dno);
 				break;
 			case 匱.셳:
-				cell.뽔(state.Engine, ref value, 줺());
+				cell.SetLogical(state.Engine, ref value, 줺());
 				break;
 			case 匱.삾:
-				cell.뽔(state.Engine, ref dnp, ref value);
+				cell.SetText(state.Engine, ref dnp, ref value);
 				break;
 			case 匱.숨:
 				cell.SetError(state.Engine, ref value, 큌());
 				break;
 			default:
-				cell.뽔(state.Engine, ref value);
+				cell.ClearToNone(state.Engine, ref value);
 				break;
 			}
 		}
@@ -1061,7 +1061,7 @@ internal partial class 壔
 		}
 	}
 
-	internal abstract partial class Formula2 : 簮, 糣<Formula2>
+	internal abstract partial class Formula2 : 簮, IBaseEquatable<Formula2>
 	{
 		protected NodeFlags options;
 
@@ -1074,7 +1074,7 @@ internal partial class 壔
 		/// <summary>The token code of the node (턁).</summary>
 		private 儍.쀉 code;
 
-		public abstract bool 壔(Formula2 other);
+		public abstract bool BaseEquals(Formula2 other);
 
 		internal abstract void Calc(ref CalcEngine.CalcContext state, 凇 target);
 
@@ -1481,7 +1481,7 @@ internal partial class 壔
 			case 儍.쀉.쀉:
 				return 妉(0);
 			default:
-				if (this is 弱)
+				if (this is SingleValueNode)
 				{
 					return 妉(0);
 				}

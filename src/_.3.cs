@@ -1,6 +1,6 @@
 using System;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal ProtectionPassword GetAutoFilter2(string text)
 	{
@@ -39,10 +39,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				enableSelection = value;
 				// The refresh runs only when the value really changes and 㞙() holds.
-				if (this.㞙())
+				if (this.GetProtectContents())
 				{
 					this.NotifyListeners(); // V1 쳃() (V0 뼊(): every window restricts its selection)
-					this.뽔(default(迺));
+					this.OnSheetChanged(default(迺));
 				}
 			}
 		}
@@ -165,7 +165,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void UpdateProtectionFlags()
 	{
-		if (this.㞙())
+		if (this.GetProtectContents())
 		{
 			getProtection().IsEnabled = this.GetProtectDrawingObjects();
 			getProtection().IsVisible = this.GetProtectScenarios();
@@ -252,8 +252,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void refreshRowsAndCells()
 	{
-		borderResolver.얱();
-		comments.뽔();
+		borderResolver.RefreshAll();
+		comments.RegisterAll();
 		if (getChartShapes() != null)
 		{
 			getChartShapes().RefreshAll(); // V1 왦()
@@ -262,22 +262,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void ResolveFont(int row, int column, ref FontRecord.FontFlags fontFlags, ref SpreadsheetGear.UnderlineStyle underline, ref SpreadsheetGear.Color color, ref bool hasColor, ref bool found)
 	{
-		borderResolver.뽔(row, column, ref fontFlags, ref underline, ref color, ref hasColor, ref found);
+		borderResolver.ResolveFont(row, column, ref fontFlags, ref underline, ref color, ref hasColor, ref found);
 	}
 
 	internal void ResolveFormat(int row, int column, ref NumberFormat format, ref bool found)
 	{
-		borderResolver.뽔(row, column, ref format, ref found);
+		borderResolver.ResolveNumberFormat(row, column, ref format, ref found);
 	}
 
 	internal void ResolveInterior(int row, int column, ref SpreadsheetGear.Pattern pattern, ref SpreadsheetGear.Color color, ref SpreadsheetGear.Color patternColor, ref Fill.GradientFill gradient, ref bool found)
 	{
-		borderResolver.뽔(row, column, ref pattern, ref color, ref patternColor, ref gradient, ref found);
+		borderResolver.ResolveFill(row, column, ref pattern, ref color, ref patternColor, ref gradient, ref found);
 	}
 
 	internal void ResolveBorders(int row, int column, ref 뒾 borders, ref 땳 borderColors, ref bool hasBorders, ref bool found)
 	{
-		borderResolver.뽔(row, column, ref borders, ref borderColors, ref hasBorders, ref found);
+		borderResolver.ResolveDataBarAndIcon(row, column, ref borders, ref borderColors, ref hasBorders, ref found);
 	}
 
 	/// V1 name of ResolveFormat (the conditional number format), as V1 callers use it
@@ -299,12 +299,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void ApplyAreaOperation(int firstRow, int firstColumn, int lastRow, int lastColumn, RuleComparer.AreaOperation operation)
 	{
-		borderResolver.뽔(firstRow, firstColumn, lastRow, lastColumn, operation);
+		borderResolver.BeginOperation(firstRow, firstColumn, lastRow, lastColumn, operation);
 	}
 
 	internal void ApplyAreaOperation(int firstRow, int firstColumn, int lastRow, int lastColumn, RuleComparer.AreaOperation operation, out RuleComparer.CellChange change)
 	{
-		borderResolver.뽔(firstRow, firstColumn, lastRow, lastColumn, operation, out change);
+		borderResolver.PushOperation(firstRow, firstColumn, lastRow, lastColumn, operation, out change);
 	}
 
 	/// V1 name of ApplyAreaOperation with the change record, as V1 callers (WorksheetImpl AutoFitRows) use it
@@ -315,7 +315,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void resetFormatting()
 	{
-		borderResolver.식();
+		borderResolver.EndOperation();
 	}
 
 	internal bool HasAreaOperation(RuleComparer.AreaOperation operation)
@@ -325,7 +325,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void CommitChange(ref RuleComparer.CellChange change)
 	{
-		borderResolver.뽔(ref change);
+		borderResolver.RestoreState(ref change);
 	}
 
 	internal RenderDevice getZoomState()
@@ -461,7 +461,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		default:
 			if (GetHidden())
 			{
-				sheetAdapter = new 溿(this);
+				sheetAdapter = new SheetStandIn(this);
 			}
 			break;
 		}
@@ -470,7 +470,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void MergeCells(GridRect area)
 	{
-		cellStore.뽔(area);
+		cellStore.Insert(area);
 	}
 
 	private bool IsWindowState(ActiveCellState state)
@@ -521,7 +521,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal bool GetMergeArea(ref GridRect area)
 	{
-		return cellStore.뽔(area.MinRow, area.MinColumn, ref area);
+		return cellStore.TryGetArea(area.MinRow, area.MinColumn, ref area);
 	}
 
 	internal void CopyNameTo(ref EscapedNameBuffer buffer)
@@ -567,7 +567,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void CheckNotMerged(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
-		if (cellStore.쀉(firstRow, firstColumn, lastRow, lastColumn))
+		if (cellStore.Intersects(firstRow, firstColumn, lastRow, lastColumn))
 		{
 			throw new InvalidOperationException("Unable to perform operation on merged cells.");
 		}
@@ -619,11 +619,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		// The sheet is only checked when the range holds locked cells. Whole rows mean columns 0
 		// through 16383, and whole columns mean rows 0 through 1048575. The non-short-circuit &
 		// evaluates both comparisons.
-		if (checkProtection && this.㞙() && !IsProtected(flags, check.lastColumn == 16383 & check.firstColumn == 0, check.lastRow == 1048575 & check.firstRow == 0) && HasLockedCells(check.firstRow, check.firstColumn, check.lastRow, check.lastColumn))
+		if (checkProtection && this.GetProtectContents() && !IsProtected(flags, check.lastColumn == 16383 & check.firstColumn == 0, check.lastRow == 1048575 & check.firstRow == 0) && HasLockedCells(check.firstRow, check.firstColumn, check.lastRow, check.lastColumn))
 		{
 			throw new InvalidOperationException(getWorkbookHost().쳃);
 		}
-		CopyFlags result = (CopyFlags)(collectFlags ? (int)cellStore.셳(check.firstRow, check.firstColumn, check.lastRow, check.lastColumn) : 0);
+		CopyFlags result = (CopyFlags)(collectFlags ? (int)cellStore.GetMergeFlags(check.firstRow, check.firstColumn, check.lastRow, check.lastColumn) : 0);
 		if ((notifyEdges | notifyAll) & (formatsChanged | fullRecalcPending))
 		{
 			// Columns at or beyond ckf.Length have no stored cells, so the range is clamped to
@@ -645,7 +645,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				else
 				{
-					걂 callback = new 걂(check.Verify);
+					CellVisitor callback = new CellVisitor(check.Verify);
 					// Column 0 has no left neighbour, so it is treated as an interior column.
 					if (first != 0)
 					{
@@ -687,7 +687,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		column.VisitFormulas(firstRow, lastRow, defaultCallback); // V1 뽔(int, int, 걂) (guess)
 	}
 
-	private static void NotifyColumnRows(CellColumn column, int firstRow, int lastRow, 걂 callback)
+	private static void NotifyColumnRows(CellColumn column, int firstRow, int lastRow, CellVisitor callback)
 	{
 		column.VisitFormulas(firstRow, lastRow, callback);
 	}
@@ -719,8 +719,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		// released last.
 		ClearRangeContents(0, 0, 1048575, 16383, true);
 		ClearCellsInternal(0, 0, 1048575, 16383, true, true, true, true, true);
-		borderResolver.쑇();
-		comments.뽔(this);
+		borderResolver.Clear();
+		comments.ClearAll(this);
 		if (autoFilter != null)
 		{
 			this.RemoveAutoFilter(false);
@@ -737,7 +737,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		if (chartDrawing != null)
 		{
-			this.쵸();
+			this.RefreshUsedRanges();
 			chartDrawing.ApplyPendingLayout(); // V1 쟐()
 		}
 	}
@@ -896,29 +896,29 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void UpdateRulesRange(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
-		borderResolver.뽔(firstRow, firstColumn, lastRow, lastColumn);
+		borderResolver.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
 	}
 
 	internal void clearViews()
 	{
 		dirtyState.Update(); // V1 삾(): the outline levels brought up to date (guess: Outline2's one uncalled no-argument member besides the lock check)
-		borderResolver.쓼();
-		this.쵸();
+		borderResolver.RemoveRulesNeedingFormula();
+		this.RefreshUsedRanges();
 	}
 
 	internal void InvalidateRules()
 	{
-		borderResolver.쀉(1);
+		borderResolver.MergeDuplicates(1);
 	}
 
 	internal void AddRuleRange(CellRange range)
 	{
-		borderResolver.삾(range);
+		borderResolver.RemoveRange(range);
 	}
 
 	internal void ClearCommentsRange(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
-		comments.쀉(firstRow, firstColumn, lastRow, lastColumn);
+		comments.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
 	}
 
 	internal void ClearCellsInternal(int firstRow, int firstColumn, int lastRow, int lastColumn, bool clearRows, bool clearColumns, bool applyStyles, bool removeStyle, bool clearMerges)
@@ -1022,7 +1022,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void ClearMergedCells(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
-		cellStore.뽔(firstRow, firstColumn, lastRow, lastColumn);
+		cellStore.RemoveIntersecting(firstRow, firstColumn, lastRow, lastColumn);
 	}
 
 	internal void ClearRuleArea(int firstRow, int firstColumn, int lastRow, int lastColumn)
@@ -1066,8 +1066,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			chartManager.ReleaseAll(false);
 			chartManager = null;
 		}
-		borderResolver.쑇();
-		comments.뽔(this);
+		borderResolver.Clear();
+		comments.ClearAll(this);
 		resetState();
 	}
 
@@ -1219,8 +1219,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			hasCustomColumnWidth = source.hasCustomColumnWidth;
 			columnWidths.쪤(source.columnWidths.줺());
 			this.CopyRange(source, 0, 0, 1048575, 16383, 0, 0, 1048575, 16383, true, false, false, true, true, false, false, SpreadsheetGear.PasteOperation.None, true, ref pasteMode, false, false, false, false, true);
-			borderResolver.뽔(source.borderResolver);
-			comments.뽔(source.comments);
+			borderResolver.CopyFrom(source.borderResolver);
+			comments.CopyFrom(source.comments);
 			autoCalc = source.autoCalc;
 			horizontalBreaks.CopyFrom(source.horizontalBreaks);
 			SetHidden(source.GetHidden());
@@ -1339,7 +1339,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 		if (redraw)
 		{
-			this.쵸();
+			this.RefreshUsedRanges();
 		}
 		SpreadsheetGear.SheetType type = this.GetSheetKind();
 		// Type 0 refreshes the whole drawing collection. Chart sheets refresh only the first child
@@ -1388,13 +1388,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal bool ContainsShape(SpreadsheetGear.Shapes.IShape shape)
 	{
-		return comments.뽔(shape);
+		return comments.IsDropDownShape(shape);
 	}
 
 	internal void OnShapeRemoved(ShapeFactory.ShapeImpl shape)
 	{
 		// Comments are reset only when the removed shape is the current comment shape.
-		if (comments.삾() == shape)
+		if (comments.GetDropDownShape() == shape)
 		{
 			ResetComments(false);
 		}
@@ -1402,12 +1402,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal ShapeFactory.ShapeImpl GetCommentShape()
 	{
-		return comments.삾();
+		return comments.GetDropDownShape();
 	}
 
 	private void ResetComments(bool redraw)
 	{
-		comments.뽔(redraw);
+		comments.UpdateDropDown(redraw);
 		ClearPrimaryLayoutPending(); // V1 얱()
 	}
 

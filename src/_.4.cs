@@ -1,6 +1,6 @@
 using System;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	/// <summary>
 	/// Scans forward along the row, wrapping to the next row after column 16383 and to row 0 after
@@ -13,7 +13,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		int currentRow = row;
 		int currentColumn = column;
-		bool checkLocked = this.㞙();
+		bool checkLocked = this.GetProtectContents();
 		int first;
 		int last;
 		int nextRow = currentRow + 1;
@@ -147,7 +147,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	{
 		int currentRow = row;
 		int currentColumn = column;
-		bool checkLocked = this.㞙();
+		bool checkLocked = this.GetProtectContents();
 		int first;
 		int last;
 		int nextRow = currentRow - 1;
@@ -262,7 +262,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		int currentRow = row;
 		int nextRow = currentRow + 1;
 		int currentColumn = column;
-		bool checkLocked = this.㞙();
+		bool checkLocked = this.GetProtectContents();
 		int first;
 		int last;
 		CellFormat columnStyle = null;
@@ -380,7 +380,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		int currentRow = row;
 		int nextRow = currentRow - 1;
 		int currentColumn = column;
-		bool checkLocked = this.㞙();
+		bool checkLocked = this.GetProtectContents();
 		int first;
 		int last;
 		CellFormat columnStyle = null;
@@ -762,7 +762,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					lastSourceFormat = sourceFormat;
 					CellFormat format;
-					if (!this.㞙() || !sourceFormat.Locked())
+					if (!this.GetProtectContents() || !sourceFormat.Locked())
 					{
 						if (formats == null)
 						{
@@ -886,7 +886,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if ((flags & ItemFlags.SkipCellStore) == 0)
 			{
 				this.ClearMergedCells(targetTop, targetLeft, targetBottom, targetRight);
-				cellStore.뽔(source.cellStore, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
+				cellStore.CopyAreas(source.cellStore, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
 			}
 		}
 		if ((flags & ItemFlags.Values) != 0)
@@ -1019,7 +1019,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							{
 								lastSourceFormat = sourceFormat;
 								CellFormat format;
-								if (!this.㞙() || !sourceFormat.Locked() || !copyFormats)
+								if (!this.GetProtectContents() || !sourceFormat.Locked() || !copyFormats)
 								{
 									if (targetFormats == null)
 									{
@@ -1356,11 +1356,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	internal void CopyConditionalFormats(壔.䶄 context, Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
 	{
-		borderResolver.뽔(context, source.borderResolver, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
+		borderResolver.CopyRange(context, source.borderResolver, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
 	}
 
 	internal void CopyComments(壔.䶄 context, Worksheet source, int sourceTop, int sourceLeft, int sourceBottom, int sourceRight, int targetTop, int targetLeft, int targetBottom, int targetRight)
 	{
-		comments.뽔(context, source.comments, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
+		comments.CopyRange(context, source.comments, sourceTop, sourceLeft, sourceBottom, sourceRight, targetTop, targetLeft, targetBottom, targetRight);
 	}
 }

@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
   [DefaultMemberAttribute("Item")]
   internal partial class CellStore : System.Collections.Generic.IComparer<GridRect>
@@ -22,24 +22,24 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     private int maxWidth, version;
 
     [SpecialName]
-    internal GridRect 삾(int index)
+    internal GridRect GetAreaAt(int index)
     {
       return areas[index];
     }
 
     [SpecialName]
-    internal int 삾()
+    internal int GetVersion()
     {
       return version;
     }
 
     [SpecialName]
-    internal int 쀉()
+    internal int GetCount()
     {
       return areas.Count;
     }
 
-    internal void 쀉(int value)
+    internal void Reserve(int value)
     {
       areas.Reserve(value);
     }
@@ -48,10 +48,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     /// Equal means the same count and pairwise-equal areas in sorted order. Both walks begin at the
     /// first live slot and skip the gap through 쓼.
     /// </summary>
-    internal bool 뽔(Worksheet.CellStore other)
+    internal bool IsSameAs(Worksheet.CellStore other)
     {
-      int remaining = this.쀉();
-      if (remaining != other.쀉())
+      int remaining = this.GetCount();
+      if (remaining != other.GetCount())
       {
         return false;
       }
@@ -88,7 +88,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     /// Appends without searching for a position. The caller must add in sorted order, or the
     /// early-stopping scans will miss areas.
     /// </summary>
-    internal void 삾(GridRect area)
+    internal void Append(GridRect area)
     {
       ++version;
       if (area.RowCount > maxWidth)
@@ -98,16 +98,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       areas.Add(area);
     }
 
-    internal Worksheet.CopyFlags 셳(int row1, int col1, int row2, int col2)
+    internal Worksheet.CopyFlags GetMergeFlags(int row1, int col1, int row2, int col2)
     {
       var result = Worksheet.CopyFlags.None;
       
-      if (this.쀉() != 0)
+      if (this.GetCount() != 0)
       {
         var cells = areas.Storage;
         // Start early enough to catch areas that begin above row1 but extend into it. For example,
         // with maxWidth 3 and row1 10, the scan starts at areas beginning on row 8.
-        var i=this.뽔(row1 - maxWidth + 1);
+        var i=this.FindFirstFromRow(row1 - maxWidth + 1);
         for (; i < cells.Length && cells[i].MinRow<=row2; i=areas.NextPhysical(i))
         {
           if (cells[i].Intersects(row1, col1, row2, col2))
@@ -131,7 +131,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       return result;
     }
 
-    internal void 쀉(ref int row1, ref int col1, ref int row2, ref int col2)
+    internal void ExtendBoundsToAll(ref int row1, ref int col1, ref int row2, ref int col2)
     {
       var cells = areas.Storage;
       var i = 0;
@@ -146,9 +146,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       }
     }
 
-    internal void 뽔(ref int row, ref int column)
+    internal void MoveToTopLeft(ref int row, ref int column)
     {
-      int index = this.뽔(row, column);
+      int index = this.FindAreaIndex(row, column);
       if (index >= 0)
       {
         row = areas.Storage[index].MinRow;
@@ -160,12 +160,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     /// The result store is created lazily, so result stays null when nothing overlaps. With
     /// skipCovered set, areas already overlapping something in result are not added again.
     /// </summary>
-    internal void 뽔(ref Worksheet.CellStore result, GridRect range, bool skipCovered)
+    internal void CollectIntersecting(ref Worksheet.CellStore result, GridRect range, bool skipCovered)
     {
-      if (this.쀉() != 0)
+      if (this.GetCount() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(range.MinRow - maxWidth + 1); i < cells.Length && cells[i].MinRow <= range.MaxRow; i = areas.NextPhysical(i))
+        for (int i = this.FindFirstFromRow(range.MinRow - maxWidth + 1); i < cells.Length && cells[i].MinRow <= range.MaxRow; i = areas.NextPhysical(i))
         {
           if (cells[i].Intersects(range.MinRow, range.MinColumn, range.MaxRow, range.MaxColumn))
           {
@@ -173,9 +173,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             {
               result = new Worksheet.CellStore(worksheet);
             }
-            if (!skipCovered || !result.쀉(cells[i].MinRow, cells[i].MinColumn, cells[i].MaxRow, cells[i].MaxColumn))
+            if (!skipCovered || !result.Intersects(cells[i].MinRow, cells[i].MinColumn, cells[i].MaxRow, cells[i].MaxColumn))
             {
-              result.뽔(cells[i]);
+              result.Insert(cells[i]);
             }
           }
         }
@@ -187,13 +187,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     /// widened by ref, so areas reached only through the growth are still visited. Returns true
     /// only if range actually changed.
     /// </summary>
-    internal bool 뽔(ref GridRect range)
+    internal bool ExpandToCover(ref GridRect range)
     {
       bool changed = false;
-      if (this.쀉() != 0)
+      if (this.GetCount() != 0)
       {
         GridRect[] cells = areas.Storage;
-        int i = this.뽔(range.MinRow - maxWidth + 1);
+        int i = this.FindFirstFromRow(range.MinRow - maxWidth + 1);
         int row1 = range.MinRow;
         int col1 = range.MinColumn;
         int row2 = range.MaxRow;
@@ -219,12 +219,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     /// therefore allows a 쟐() up to row2 + 1. Only areas whose top-left cell passes worksheet.왦
     /// widen the bounds.
     /// </summary>
-    internal void 뽔(ref int row1, ref int col1, ref int row2, ref int col2)
+    internal void ExtendWithAdjacent(ref int row1, ref int col1, ref int row2, ref int col2)
     {
-      if (this.쀉() != 0)
+      if (this.GetCount() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow-1 <= row2; i = areas.NextPhysical(i))
+        for (int i = this.FindFirstFromRow(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow-1 <= row2; i = areas.NextPhysical(i))
         {
           if (cells[i].MaxRow+1 >= row1 && cells[i].MinColumn-1 <= col2 && cells[i].MaxColumn + 1 >= col1 && worksheet.HasCellValue(cells[i].MinRow, cells[i].MinColumn))
           {
@@ -236,10 +236,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
     internal bool 쀉(GridRect range)
     {
-      if (this.쀉() != 0)
+      if (this.GetCount() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(range.MinRow - maxWidth + 1); i < cells.Length && cells[i].MinRow <= range.MaxRow; i = areas.NextPhysical(i))
+        for (int i = this.FindFirstFromRow(range.MinRow - maxWidth + 1); i < cells.Length && cells[i].MinRow <= range.MaxRow; i = areas.NextPhysical(i))
         {
           if (cells[i].Intersects(range))
           {
@@ -250,23 +250,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       return true;
     }
 
-    internal bool 셳(int row, int column)
+    internal bool IsMerged(int row, int column)
     {
-      return this.뽔(row, column) >= 0;
+      return this.FindAreaIndex(row, column) >= 0;
     }
 
-    internal bool 삾(int row, int column)
+    internal bool IsInMultiCellArea(int row, int column)
     {
-      int index = this.뽔(row, column);
+      int index = this.FindAreaIndex(row, column);
       return index >= 0 && areas.Storage[index].CellCount != 1;
     }
 
-    internal bool 삾(int row1, int col1, int row2, int col2)
+    internal bool IntersectsMultiCellArea(int row1, int col1, int row2, int col2)
     {
-      if (this.쀉() != 0)
+      if (this.GetCount() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.NextPhysical(i))
+        for (int i = this.FindFirstFromRow(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.NextPhysical(i))
         {
           if (cells[i].Intersects(row1, col1, row2, col2) && cells[i].CellCount != 1)
           {
@@ -277,9 +277,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       return false;
     }
 
-    internal bool 뽔(int row, int column, out bool merged)
+    internal bool IsInMultiRowArea(int row, int column, out bool merged)
     {
-      int index = this.뽔(row, column);
+      int index = this.FindAreaIndex(row, column);
       if (index >= 0)
       {
         merged = true;
@@ -289,19 +289,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       return false;
     }
 
-    internal bool 쀉(int row, int column)
+    internal bool IsCoveredCell(int row, int column)
     {
-      int index = this.뽔(row, column);
+      int index = this.FindAreaIndex(row, column);
       // True only for a covered cell that is not the area's top-left corner.
       return index >= 0 && (areas.Storage[index].MinRow != row || areas.Storage[index].MinColumn != column);
     }
 
-    internal bool 쀉(int row1, int col1, int row2, int col2)
+    internal bool Intersects(int row1, int col1, int row2, int col2)
     {
-      if (this.쀉() != 0)
+      if (this.GetCount() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.NextPhysical(i))
+        for (int i = this.FindFirstFromRow(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.NextPhysical(i))
         {
           if (cells[i].Intersects(row1, col1, row2, col2))
           {
@@ -312,9 +312,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       return false;
     }
 
-    internal SpreadsheetGear.IRange 뽔(SpreadsheetGear.IRange range)
+    internal SpreadsheetGear.IRange GetMergeArea(SpreadsheetGear.IRange range)
     {
-      int index = this.뽔(range.Row, range.Column);
+      int index = this.FindAreaIndex(range.Row, range.Column);
       if (index < 0)
       {
         return range;
@@ -323,9 +323,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       return merged;
     }
 
-    internal bool 뽔(int row, int column, ref GridRect area)
+    internal bool TryGetArea(int row, int column, ref GridRect area)
     {
-      int index = this.뽔(row, column);
+      int index = this.FindAreaIndex(row, column);
       if (index >= 0)
       {
         area = areas.Storage[index];
@@ -338,12 +338,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     /// Returns the storage index of the area containing (row, column), or -1. Because the index is
     /// a raw storage slot, callers read areas.Storage directly instead of going through 숨.
     /// </summary>
-    internal int 뽔(int row, int column)
+    internal int FindAreaIndex(int row, int column)
     {
-      if (this.쀉() != 0)
+      if (this.GetCount() != 0)
       {
         GridRect[] cells = areas.Storage;
-        int i = this.뽔(row - maxWidth + 1);
+        int i = this.FindFirstFromRow(row - maxWidth + 1);
         for (; i < cells.Length && cells[i].MinRow <= row; i = areas.NextPhysical(i))
         {
           // This area starts at or above row but does not contain the cell. Keep looking, since a
@@ -366,10 +366,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     internal int 뽔(int row1, int col1, int row2, int col2, bool returnRow)
     {
       AreaGrid grid = null;
-      if (this.쀉() != 0)
+      if (this.GetCount() != 0)
       {
         GridRect[] cells = areas.Storage;
-        for (int i = this.뽔(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.NextPhysical(i))
+        for (int i = this.FindFirstFromRow(row1 - maxWidth + 1); i < cells.Length && cells[i].MinRow <= row2; i = areas.NextPhysical(i))
         {
           if (cells[i].Intersects(row1, col1, row2, col2) && !cells[i].IsWithin(row1, col1, row2, col2))
           {
@@ -402,7 +402,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     /// equal rows it returns the leftmost one. If every area starts above row, it returns
     /// cells.Length, which callers use as their loop stop.
     /// </summary>
-    private int 뽔(int row)
+    private int FindFirstFromRow(int row)
     {
       var cells = areas.Storage;
       var low = 0;
@@ -458,7 +458,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     /// Sorted insert. Equal keys go after existing ones, because the search only moves left on a
     /// strictly negative comparison, so insertion order among equals is kept.
     /// </summary>
-    internal void 뽔(GridRect area)
+    internal void Insert(GridRect area)
     {
       ++version;
       if (area.RowCount > maxWidth)
@@ -466,7 +466,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
         maxWidth = area.RowCount;
       }
       int low = 0;
-      int high = this.쀉() - 1;
+      int high = this.GetCount() - 1;
       while (low <= high)
       {
         int mid = low + high >> 1;
@@ -482,12 +482,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
       areas.Insert(low, ref area);
     }
 
-    internal void 뽔(int row1, int col1, int row2, int col2)
+    internal void RemoveIntersecting(int row1, int col1, int row2, int col2)
     {
-      if (this.쀉() != 0)
+      if (this.GetCount() != 0)
       {
         GridRect[] cells = areas.Storage;
-        int i = this.뽔(row1 - maxWidth + 1);
+        int i = this.FindFirstFromRow(row1 - maxWidth + 1);
         while (i < cells.Length && cells[i].MinRow <= row2)
         {
           if (cells[i].Intersects(row1, col1, row2, col2))
@@ -514,12 +514,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     /// source pasted into rows 10 to 15 lands at rows 10, 12 and 14, each copy offset from row1 and
     /// col1.
     /// </summary>
-    internal void 뽔(Worksheet.CellStore source, int row1, int col1, int row2, int col2, int destRow1, int destCol1, int destRow2, int destCol2)
+    internal void CopyAreas(Worksheet.CellStore source, int row1, int col1, int row2, int col2, int destRow1, int destCol1, int destRow2, int destCol2)
     {
-      if (source.쀉() != 0)
+      if (source.GetCount() != 0)
       {
         GridRect[] cells = source.areas.Storage;
-        int i = source.뽔(row1 - source.maxWidth + 1);
+        int i = source.FindFirstFromRow(row1 - source.maxWidth + 1);
         if (i < cells.Length)
         {
           叡<GridRect> found;
@@ -550,7 +550,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                   GridRect area = cells[x];
                   area.Offset(row - row1, column - col1);
-                  this.뽔(area);
+                  this.Insert(area);
                 }
               }
             }
@@ -567,22 +567,22 @@ internal partial class Worksheet
     [Flags]
     internal enum CellFlags
     {
-      뽔 = 0,
-      쀉 = 1,
-      삾 = 2,
+      None = 0,
+      Evaluating = 1,
+      PrecisionAsDisplayed = 2,
       셳 = 4,
       숨 = 8,
       식 = 65504,
     }
 
     [SpecialName]
-    internal Worksheet.CellAlignmentKind 식()
+    internal Worksheet.CellAlignmentKind GetValueKind()
     {
       return (Worksheet.CellAlignmentKind)complexFlag;
     }
 
     [SpecialName]
-    private Worksheet.ArrayGuard.CellFlags 숨()
+    private Worksheet.ArrayGuard.CellFlags GetFlagBits()
     {
       return (Worksheet.ArrayGuard.CellFlags)flags;
     }
@@ -594,7 +594,7 @@ internal partial class Worksheet
     }
 
     [SpecialName]
-    private void 뽔(Worksheet.ArrayGuard.CellFlags value)
+    private void SetFlags(Worksheet.ArrayGuard.CellFlags value)
     {
       flags = (byte)value;
     }
@@ -602,22 +602,22 @@ internal partial class Worksheet
     [SpecialName]
     internal bool 셳()
     {
-      return (this.숨() & Worksheet.ArrayGuard.CellFlags.숨) != 0;
+      return (this.GetFlagBits() & Worksheet.ArrayGuard.CellFlags.숨) != 0;
     }
 
     internal void 삾()
     {
-      this.뽔(this.숨() | Worksheet.ArrayGuard.CellFlags.숨);
+      this.SetFlags(this.GetFlagBits() | Worksheet.ArrayGuard.CellFlags.숨);
     }
 
     internal void 쀉()
     {
-      this.뽔(this.숨() & ~Worksheet.ArrayGuard.CellFlags.숨);
+      this.SetFlags(this.GetFlagBits() & ~Worksheet.ArrayGuard.CellFlags.숨);
     }
 
-    internal void 뽔(CellColumn source, ref double value, CellColumn target, int index, bool flag)
+    internal void CopyValueToColumn(CellColumn source, ref double value, CellColumn target, int index, bool flag)
     {
-      Worksheet.CellAlignmentKind kind = this.식();
+      Worksheet.CellAlignmentKind kind = this.GetValueKind();
       switch (kind)
       {
         case Worksheet.CellAlignmentKind.Number:
@@ -634,7 +634,7 @@ internal partial class Worksheet
           target.SetText(index, id, flag);
           break;
         case Worksheet.CellAlignmentKind.Logical:
-          target.SetLogical(index, this.삾(ref value), flag);
+          target.SetLogical(index, this.ToLogical(ref value), flag);
           break;
         default:
           target.SetError(index, this.GetErrorValue(ref value), flag);
@@ -642,13 +642,13 @@ internal partial class Worksheet
       }
     }
 
-    internal void 뽔(꼖 workbookSet, int cell, 壔.匬 writer, bool refresh, ref double value)
+    internal void WriteValue(꼖 workbookSet, int cell, 壔.匬 writer, bool refresh, ref double value)
     {
       if (refresh)
       {
-        this.뽔(workbookSet, cell);
+        this.RecalculateIfNeeded(workbookSet, cell);
       }
-      switch (this.식())
+      switch (this.GetValueKind())
       {
         case Worksheet.CellAlignmentKind.Number:
           writer.SetValue(value);
@@ -664,7 +664,7 @@ internal partial class Worksheet
           writer.SetEmptyText();
           return;
         case Worksheet.CellAlignmentKind.Logical:
-          writer.SetValue(this.삾(ref value));
+          writer.SetValue(this.ToLogical(ref value));
           return;
         default:
           writer.SetValue(this.GetErrorValue(ref value));
@@ -672,18 +672,18 @@ internal partial class Worksheet
       }
     }
 
-    internal bool 뽔(꼖 workbookSet, int cell, ref double value, ref double number, bool refresh)
+    internal bool TryGetNumber(꼖 workbookSet, int cell, ref double value, ref double number, bool refresh)
     {
       if (refresh)
       {
-        this.뽔(workbookSet, cell);
+        this.RecalculateIfNeeded(workbookSet, cell);
       }
-      if (this.식() == Worksheet.CellAlignmentKind.Number)
+      if (this.GetValueKind() == Worksheet.CellAlignmentKind.Number)
       {
         number = value;
         return true;
       }
-      if (this.식() == Worksheet.CellAlignmentKind.None)
+      if (this.GetValueKind() == Worksheet.CellAlignmentKind.None)
       {
         number = 0d;
         return true;
@@ -691,10 +691,10 @@ internal partial class Worksheet
       return false;
     }
 
-    internal 壔.Formula2 숨(꼖 workbookSet, ref double value)
+    internal 壔.Formula2 ToValueNode(꼖 workbookSet, ref double value)
     {
       CalcEngine engine = workbookSet.calcEngine;
-      switch (this.식())
+      switch (this.GetValueKind())
       {
         case Worksheet.CellAlignmentKind.Number:
           return engine.GetNumberValue(value);
@@ -702,12 +702,12 @@ internal partial class Worksheet
           return engine.blankValue;
         case Worksheet.CellAlignmentKind.Text:
           EscapedNameBuffer text;
-          this.뽔(workbookSet, ref value, out text);
-          return engine.CreateText(ref text, this.뽔(workbookSet));
+          this.GetTextBuffer(workbookSet, ref value, out text);
+          return engine.CreateText(ref text, this.GetWorkbook(workbookSet));
         case Worksheet.CellAlignmentKind.EmptyText:
           return engine.emptyValue;
         case Worksheet.CellAlignmentKind.Logical:
-          return engine.GetBoolValue(this.삾(ref value));
+          return engine.GetBoolValue(this.ToLogical(ref value));
         default:
           return engine.GetErrorValue(this.GetErrorValue(ref value));
       }
@@ -717,7 +717,7 @@ internal partial class Worksheet
     /// Order matters here. Pending recalc is queued while the flag is still set, and the text slot
     /// is released before the kind and index are cleared and the link is told the cell is gone.
     /// </summary>
-    internal void 쀉(꼖 workbookSet, int cell, ref double value)
+    internal void RemoveCell(꼖 workbookSet, int cell, ref double value)
     {
       int index = this.CellIndex;
       CellColumn.ChainLink[] links = workbookSet.GetChains();
@@ -738,43 +738,43 @@ internal partial class Worksheet
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal void 쓼()
     {
-      this.뽔(this.숨() | Worksheet.ArrayGuard.CellFlags.셳);
+      this.SetFlags(this.GetFlagBits() | Worksheet.ArrayGuard.CellFlags.셳);
     }
 
     internal void 쑇()
     {
-      this.뽔(this.숨() & ~Worksheet.ArrayGuard.CellFlags.셳);
+      this.SetFlags(this.GetFlagBits() & ~Worksheet.ArrayGuard.CellFlags.셳);
     }
 
-    internal void 셳(꼖 workbookSet, ref double value)
+    internal void SetEmptyText(꼖 workbookSet, ref double value)
     {
-      this.뽔(workbookSet, Worksheet.CellAlignmentKind.EmptyText, ref value);
+      this.SetValueKind(workbookSet, Worksheet.CellAlignmentKind.EmptyText, ref value);
     }
 
-    internal void 쎒()
+    internal void MarkEvaluating()
     {
-      this.뽔(this.숨() | Worksheet.ArrayGuard.CellFlags.쀉);
+      this.SetFlags(this.GetFlagBits() | Worksheet.ArrayGuard.CellFlags.Evaluating);
     }
 
-    internal void 뽔(ref CalcEngine.CalcContext context, ref double value, ref Worksheet.ArrayGuard target, ref double targetValue)
+    internal void CopyValueTo(ref CalcEngine.CalcContext context, ref double value, ref Worksheet.ArrayGuard target, ref double targetValue)
     {
-      this.식(ref context);
-      switch (this.식())
+      this.RefreshValue(ref context);
+      switch (this.GetValueKind())
       {
         case Worksheet.CellAlignmentKind.Number:
-          target.뽔(ref context, ref targetValue, value);
+          target.SetNumber(ref context, ref targetValue, value);
           return;
         case Worksheet.CellAlignmentKind.None:
-          target.뽔(context.Engine, ref targetValue);
+          target.ClearToNone(context.Engine, ref targetValue);
           break;
         case Worksheet.CellAlignmentKind.Text:
-          target.뽔(target.쀉(context.Engine), ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)], ref targetValue);
+          target.SetText(target.GetWorksheet(context.Engine), ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)], ref targetValue);
           break;
         case Worksheet.CellAlignmentKind.EmptyText:
-          target.셳(context.Engine, ref targetValue);
+          target.SetEmptyText(context.Engine, ref targetValue);
           break;
         case Worksheet.CellAlignmentKind.Logical:
-          target.뽔(context.Engine, ref targetValue, this.삾(ref value));
+          target.SetLogical(context.Engine, ref targetValue, this.ToLogical(ref value));
           break;
         case Worksheet.CellAlignmentKind.Error:
           target.SetError(context.Engine, ref targetValue, this.GetErrorValue(ref value));
@@ -795,12 +795,12 @@ internal partial class Worksheet
     internal void 쀉(꼖 workbookSet, int cell)
     {
       workbookSet.GetChains()[this.CellIndex].쎒(cell);
-      this.얱();
+      this.ClearEvaluating();
     }
 
-    internal void 얱()
+    internal void ClearEvaluating()
     {
-      this.뽔(this.숨() & ~Worksheet.ArrayGuard.CellFlags.쀉);
+      this.SetFlags(this.GetFlagBits() & ~Worksheet.ArrayGuard.CellFlags.Evaluating);
     }
 
     internal void 셳(꼖 workbookSet)
@@ -818,32 +818,32 @@ internal partial class Worksheet
     /// then calls ᵰ on the context. On success, a zero is stored as the zero kind rather than as
     /// the number 0.
     /// </summary>
-    internal void 셳(ref CalcEngine.CalcContext context, ref double value, double number)
+    internal void SetNumberResult(ref CalcEngine.CalcContext context, ref double value, double number)
     {
       if (context.IsSuccess())
       {
         if (number != 0)
         {
-          if (this.식() != Worksheet.CellAlignmentKind.Number)
+          if (this.GetValueKind() != Worksheet.CellAlignmentKind.Number)
           {
-            this.삾(context.Engine, ref value);
+            this.SetNumberKind(context.Engine, ref value);
           }
           // Any previous text slot is released by 삾 before value is overwritten, because for text
           // the value holds the slot index.
           value = number;
-          if ((this.숨() & Worksheet.ArrayGuard.CellFlags.삾) != 0)
+          if ((this.GetFlagBits() & Worksheet.ArrayGuard.CellFlags.PrecisionAsDisplayed) != 0)
           {
-            this.뽔(context.Engine, context.CurrentRow(), ref value);
+            this.RoundToDisplayed(context.Engine, context.CurrentRow(), ref value);
           }
         }
-        else if (this.식() != Worksheet.CellAlignmentKind.None)
+        else if (this.GetValueKind() != Worksheet.CellAlignmentKind.None)
         {
-          this.쀉(context.Engine, ref value);
+          this.SetNoneKind(context.Engine, ref value);
           value = 0;
         }
         return;
       }
-      this.뽔(context.Engine, Worksheet.CellAlignmentKind.Error, ref value);
+      this.SetValueKind(context.Engine, Worksheet.CellAlignmentKind.Error, ref value);
       this.SetErrorValue(ref value, context.Error);
       context.ResetStatus();
     }
@@ -852,19 +852,19 @@ internal partial class Worksheet
     {
       if (number != 0)
       {
-        if (this.식() != Worksheet.CellAlignmentKind.Number)
+        if (this.GetValueKind() != Worksheet.CellAlignmentKind.Number)
         {
-          this.삾(context.Engine, ref value);
+          this.SetNumberKind(context.Engine, ref value);
         }
         value = number;
-        if ((this.숨() & Worksheet.ArrayGuard.CellFlags.삾) != 0)
+        if ((this.GetFlagBits() & Worksheet.ArrayGuard.CellFlags.PrecisionAsDisplayed) != 0)
         {
-          this.뽔(context.Engine, context.CurrentRow(), ref value);
+          this.RoundToDisplayed(context.Engine, context.CurrentRow(), ref value);
         }
       }
-      else if (this.식() != Worksheet.CellAlignmentKind.None)
+      else if (this.GetValueKind() != Worksheet.CellAlignmentKind.None)
       {
-        this.쀉(context.Engine, ref value);
+        this.SetNoneKind(context.Engine, ref value);
         value = 0;
       }
     }
@@ -883,30 +883,30 @@ internal partial class Worksheet
         {
           if (magnitude >= 2.2250738585072014e-308)
           {
-            if (this.식() != Worksheet.CellAlignmentKind.Number)
+            if (this.GetValueKind() != Worksheet.CellAlignmentKind.Number)
             {
-              this.삾(context.Engine, ref value);
+              this.SetNumberKind(context.Engine, ref value);
             }
             value = number;
-            if ((this.숨() & Worksheet.ArrayGuard.CellFlags.삾) != 0)
+            if ((this.GetFlagBits() & Worksheet.ArrayGuard.CellFlags.PrecisionAsDisplayed) != 0)
             {
-              this.뽔(context.Engine, context.CurrentRow(), ref value);
+              this.RoundToDisplayed(context.Engine, context.CurrentRow(), ref value);
             }
           }
-          else if (this.식() != Worksheet.CellAlignmentKind.None)
+          else if (this.GetValueKind() != Worksheet.CellAlignmentKind.None)
           {
-            this.쀉(context.Engine, ref value);
+            this.SetNoneKind(context.Engine, ref value);
             value = 0;
           }
         }
         else
         {
-          this.뽔(context.Engine, Worksheet.CellAlignmentKind.Error, ref value);
+          this.SetValueKind(context.Engine, Worksheet.CellAlignmentKind.Error, ref value);
           this.SetErrorValue(ref value, SpreadsheetGear.ValueError.Num);
         }
         return;
       }
-      this.뽔(context.Engine, Worksheet.CellAlignmentKind.Error, ref value);
+      this.SetValueKind(context.Engine, Worksheet.CellAlignmentKind.Error, ref value);
       this.SetErrorValue(ref value, context.Error);
       context.ResetStatus();
     }
@@ -934,29 +934,29 @@ internal partial class Worksheet
       return true;
     }
 
-    internal void 뽔(ref CalcEngine.CalcContext context, ref double value, double number)
+    internal void SetNumber(ref CalcEngine.CalcContext context, ref double value, double number)
     {
-      if (this.식() != Worksheet.CellAlignmentKind.Number)
+      if (this.GetValueKind() != Worksheet.CellAlignmentKind.Number)
       {
-        this.삾(context.Engine, ref value);
+        this.SetNumberKind(context.Engine, ref value);
       }
       value = number;
-      if ((this.숨() & Worksheet.ArrayGuard.CellFlags.삾) != 0)
+      if ((this.GetFlagBits() & Worksheet.ArrayGuard.CellFlags.PrecisionAsDisplayed) != 0)
       {
-        this.뽔(context.Engine, context.CurrentRow(), ref value);
+        this.RoundToDisplayed(context.Engine, context.CurrentRow(), ref value);
       }
     }
 
     /// <summary>
     /// After writing, a zero value resets the kind to 0.
     /// </summary>
-    internal void 뽔(꼖 workbookSet, int cell, ref double value)
+    internal void RoundToDisplayed(꼖 workbookSet, int cell, ref double value)
     {
       // V1 sheet.쾗(row, 왦(set)).뽔(ref value): the cell's number format rounds the result to what it
       // shows (precision as displayed; flag 삾 is set on formula cells by CellColumn.FlushRange,
       // which rounds the number cells the same way). V0 twin: sheet.뼶(row, column) = the cell's
       // format. The column is the chain owner's (CellColumn.Epoch).
-      this.쀉(workbookSet).GetNumberFormat(cell, workbookSet.GetChains()[cellIndex].Owner.Epoch).RoundToDisplayed(ref value);
+      this.GetWorksheet(workbookSet).GetNumberFormat(cell, workbookSet.GetChains()[cellIndex].Owner.Epoch).RoundToDisplayed(ref value);
       if (value == 0d)
       {
         complexFlag = 0;
@@ -967,40 +967,40 @@ internal partial class Worksheet
     /// No-op when the kind is unchanged. Leaving the text kind hands the old slot back through
     /// formulaQueue before the kind byte is replaced.
     /// </summary>
-    internal void 뽔(꼖 workbookSet, Worksheet.CellAlignmentKind kind, ref double value)
+    internal void SetValueKind(꼖 workbookSet, Worksheet.CellAlignmentKind kind, ref double value)
     {
-      if (this.식() == kind)
+      if (this.GetValueKind() == kind)
       {
         return;
       }
       CellColumn.ChainLink[] links = workbookSet.GetChains();
       links[this.CellIndex].MarkDirty();
-      if (this.식() == Worksheet.CellAlignmentKind.Text)
+      if (this.GetValueKind() == Worksheet.CellAlignmentKind.Text)
       {
-        this.뽔(links[this.CellIndex].쭙(), ref value);
+        this.ReleaseTextSlot(links[this.CellIndex].쭙(), ref value);
       }
       complexFlag = (byte)kind;
     }
 
-    private void 뽔(Worksheet sheet, ref double value)
+    private void ReleaseTextSlot(Worksheet sheet, ref double value)
     {
       sheet.formulaQueue.Remove(this.GetStringIndex(ref value));
     }
 
-    internal void 삾(꼖 workbookSet, ref double value)
+    internal void SetNumberKind(꼖 workbookSet, ref double value)
     {
-      if (this.식() == Worksheet.CellAlignmentKind.Text)
+      if (this.GetValueKind() == Worksheet.CellAlignmentKind.Text)
       {
-        this.뽔(this.쀉(workbookSet), ref value);
+        this.ReleaseTextSlot(this.GetWorksheet(workbookSet), ref value);
       }
       complexFlag = 1;
     }
 
-    internal void 쀉(꼖 workbookSet, ref double value)
+    internal void SetNoneKind(꼖 workbookSet, ref double value)
     {
-      if (this.식() == Worksheet.CellAlignmentKind.Text)
+      if (this.GetValueKind() == Worksheet.CellAlignmentKind.Text)
       {
-        this.뽔(this.쀉(workbookSet), ref value);
+        this.ReleaseTextSlot(this.GetWorksheet(workbookSet), ref value);
       }
       complexFlag = 0;
     }
@@ -1008,16 +1008,16 @@ internal partial class Worksheet
     /// <summary>
     /// An empty string never takes a slot. The cell becomes the empty-text kind instead.
     /// </summary>
-    internal void 뽔(꼖 workbookSet, string text, ref double value)
+    internal void SetText(꼖 workbookSet, string text, ref double value)
     {
       int length = text.Length;
       if (length == 0)
       {
-        this.뽔(workbookSet, Worksheet.CellAlignmentKind.EmptyText, ref value);
+        this.SetValueKind(workbookSet, Worksheet.CellAlignmentKind.EmptyText, ref value);
         return;
       }
-      Worksheet sheet = this.쀉(workbookSet);
-      int slot = this.뽔(sheet, length, ref value);
+      Worksheet sheet = this.GetWorksheet(workbookSet);
+      int slot = this.GetTextSlot(sheet, length, ref value);
       this.GetFormulas(sheet)[slot].숨(text);
     }
 
@@ -1026,11 +1026,11 @@ internal partial class Worksheet
     /// the buffer when it is too short. Otherwise a new slot is taken, the kind becomes text (2),
     /// and value is set to the slot index.
     /// </summary>
-    internal int 뽔(Worksheet sheet, int length, ref double value)
+    internal int GetTextSlot(Worksheet sheet, int length, ref double value)
     {
       SlotTable<EscapedNameBuffer> buffers = this.GetFormulaQueue(sheet);
       int slot;
-      if (this.식() == Worksheet.CellAlignmentKind.Text)
+      if (this.GetValueKind() == Worksheet.CellAlignmentKind.Text)
       {
         slot = this.GetStringIndex(ref value);
         EscapedNameBuffer buffer = buffers[slot];
@@ -1054,36 +1054,36 @@ internal partial class Worksheet
       return slot;
     }
 
-    internal void 뽔(꼖 workbookSet, ref EscapedNameBuffer text, ref double value)
+    internal void SetText(꼖 workbookSet, ref EscapedNameBuffer text, ref double value)
     {
-      this.뽔(this.쀉(workbookSet), ref text, ref value);
+      this.SetText(this.GetWorksheet(workbookSet), ref text, ref value);
     }
 
-    internal void 뽔(Worksheet sheet, ref EscapedNameBuffer text, ref double value)
+    internal void SetText(Worksheet sheet, ref EscapedNameBuffer text, ref double value)
     {
       int length = text.찎();
       if (length == 0)
       {
-        this.뽔(sheet.GetWorkbookSet(), Worksheet.CellAlignmentKind.EmptyText, ref value);
+        this.SetValueKind(sheet.GetWorkbookSet(), Worksheet.CellAlignmentKind.EmptyText, ref value);
         return;
       }
-      int slot = this.뽔(sheet, length, ref value);
+      int slot = this.GetTextSlot(sheet, length, ref value);
       this.GetFormulas(sheet)[slot].쀉(ref text);
     }
 
-    internal void 뽔(꼖 workbookSet, ref double value)
+    internal void ClearToNone(꼖 workbookSet, ref double value)
     {
-      if (this.식() != Worksheet.CellAlignmentKind.None)
+      if (this.GetValueKind() != Worksheet.CellAlignmentKind.None)
       {
-        this.쀉(workbookSet, ref value);
+        this.SetNoneKind(workbookSet, ref value);
         value = 0d;
       }
     }
 
     internal void 셳(ref CalcEngine.CalcContext context, ref double value)
     {
-      this.식(ref context);
-      switch (this.식())
+      this.RefreshValue(ref context);
+      switch (this.GetValueKind())
       {
         case Worksheet.CellAlignmentKind.Number:
           context.Values.뽔(value);
@@ -1106,12 +1106,12 @@ internal partial class Worksheet
 
     internal void 삾(ref CalcEngine.CalcContext context, ref double value)
     {
-      this.식(ref context);
-      if (this.식() != Worksheet.CellAlignmentKind.Number)
+      this.RefreshValue(ref context);
+      if (this.GetValueKind() != Worksheet.CellAlignmentKind.Number)
       {
-        if (this.식() != Worksheet.CellAlignmentKind.None)
+        if (this.GetValueKind() != Worksheet.CellAlignmentKind.None)
         {
-          if (this.식() == Worksheet.CellAlignmentKind.Error)
+          if (this.GetValueKind() == Worksheet.CellAlignmentKind.Error)
           {
             context.삾(this.GetErrorValue(ref value));
           }
@@ -1125,12 +1125,12 @@ internal partial class Worksheet
 
     internal bool 쀉(ref CalcEngine.CalcContext context, ref double value)
     {
-      this.식(ref context);
-      if (this.식() != Worksheet.CellAlignmentKind.Number)
+      this.RefreshValue(ref context);
+      if (this.GetValueKind() != Worksheet.CellAlignmentKind.Number)
       {
-        if (this.식() != Worksheet.CellAlignmentKind.None)
+        if (this.GetValueKind() != Worksheet.CellAlignmentKind.None)
         {
-          if (this.식() == Worksheet.CellAlignmentKind.Error)
+          if (this.GetValueKind() == Worksheet.CellAlignmentKind.Error)
           {
             context.삾(this.GetErrorValue(ref value));
           }
@@ -1145,11 +1145,11 @@ internal partial class Worksheet
 
     internal void 뽔(ref CalcEngine.CalcContext context, ref double value)
     {
-      if (this.식() != Worksheet.CellAlignmentKind.Number)
+      if (this.GetValueKind() != Worksheet.CellAlignmentKind.Number)
       {
-        if (this.식() != Worksheet.CellAlignmentKind.None)
+        if (this.GetValueKind() != Worksheet.CellAlignmentKind.None)
         {
-          if (this.식() == Worksheet.CellAlignmentKind.Error)
+          if (this.GetValueKind() == Worksheet.CellAlignmentKind.Error)
           {
             context.삾(this.GetErrorValue(ref value));
           }
@@ -1161,12 +1161,12 @@ internal partial class Worksheet
       context.Results.Add(value);
     }
 
-    internal void 뽔(꼖 workbookSet, int cell, System.Action<double> callback, ref double value)
+    internal void VisitNumber(꼖 workbookSet, int cell, System.Action<double> callback, ref double value)
     {
-      this.뽔(workbookSet, cell);
-      if (this.식() != Worksheet.CellAlignmentKind.Number)
+      this.RecalculateIfNeeded(workbookSet, cell);
+      if (this.GetValueKind() != Worksheet.CellAlignmentKind.Number)
       {
-        if (this.식() != Worksheet.CellAlignmentKind.None)
+        if (this.GetValueKind() != Worksheet.CellAlignmentKind.None)
         {
           return;
         }
@@ -1180,7 +1180,7 @@ internal partial class Worksheet
     /// Recalc runs only when 㬢() is nonzero and NeverRecalc is off. The engine's suspended state is
     /// read before 픿 and then passed through, so a suspended engine is not resumed here.
     /// </summary>
-    internal void 뽔(꼖 workbookSet, int cell)
+    internal void RecalculateIfNeeded(꼖 workbookSet, int cell)
     {
       if ((ushort)workbookSet.GetCalculation() != 0 && !workbookSet.NeverRecalc)
       {
@@ -1203,12 +1203,12 @@ internal partial class Worksheet
     /// Equal only when the index, the flag byte, the kind byte and the stored double all match. A
     /// NaN value never compares equal.
     /// </summary>
-    internal bool 뽔(ref double value, ref Worksheet.ArrayGuard other, ref double otherValue)
+    internal bool IsIdentical(ref double value, ref Worksheet.ArrayGuard other, ref double otherValue)
     {
       return cellIndex == other.cellIndex && flags == other.flags && complexFlag == other.complexFlag && value == otherValue;
     }
 
-    internal void 식(ref CalcEngine.CalcContext context)
+    internal void RefreshValue(ref CalcEngine.CalcContext context)
     {
       if (context.얱())
       {
@@ -1220,10 +1220,10 @@ internal partial class Worksheet
       }
     }
 
-    internal bool 뽔(ref CalcEngine.CalcContext context, ref CalcEngine.CellRule rule, ref double value)
+    internal bool MatchesRule(ref CalcEngine.CalcContext context, ref CalcEngine.CellRule rule, ref double value)
     {
-      this.식(ref context);
-      switch (this.식())
+      this.RefreshValue(ref context);
+      switch (this.GetValueKind())
       {
         case Worksheet.CellAlignmentKind.Number:
           return rule.MatchNumber(ref context, value);
@@ -1235,7 +1235,7 @@ internal partial class Worksheet
           EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
           return rule.MatchText(ref context, ref empty);
         case Worksheet.CellAlignmentKind.Logical:
-          return rule.MatchBoolean(ref context, this.삾(ref value));
+          return rule.MatchBoolean(ref context, this.ToLogical(ref value));
         default:
           return rule.MatchError(ref context, this.GetErrorValue(ref value));
       }
@@ -1245,9 +1245,9 @@ internal partial class Worksheet
     /// Only text, empty-text and error kinds are tested. Numbers, zero and logicals return false.
     /// includeText false makes both text kinds fail.
     /// </summary>
-    internal bool 뽔(ref CalcEngine.CalcContext context, Worksheet sheet, ref CalcEngine.CellRule rule, ref double value, bool includeText = true)
+    internal bool MatchesRule(ref CalcEngine.CalcContext context, Worksheet sheet, ref CalcEngine.CellRule rule, ref double value, bool includeText = true)
     {
-      switch (this.식())
+      switch (this.GetValueKind())
       {
         case Worksheet.CellAlignmentKind.Text:
           return includeText && rule.MatchText(ref context, ref this.GetFormulas(sheet)[this.GetStringIndex(ref value)]);
@@ -1261,9 +1261,9 @@ internal partial class Worksheet
       }
     }
 
-    internal bool 뽔(ref CalcEngine.CalcContext context, ref CalcEngine.CellRule rule, ref double value, bool includeText = true)
+    internal bool MatchesRule(ref CalcEngine.CalcContext context, ref CalcEngine.CellRule rule, ref double value, bool includeText = true)
     {
-      switch (this.식())
+      switch (this.GetValueKind())
       {
         case Worksheet.CellAlignmentKind.Number:
           return rule.MatchNumber(ref context, value);
@@ -1275,7 +1275,7 @@ internal partial class Worksheet
           EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
           return includeText && rule.MatchText(ref context, ref empty);
         case Worksheet.CellAlignmentKind.Logical:
-          return rule.MatchBoolean(ref context, this.삾(ref value));
+          return rule.MatchBoolean(ref context, this.ToLogical(ref value));
         default:
           return rule.MatchError(ref context, this.GetErrorValue(ref value));
       }
@@ -1287,11 +1287,11 @@ internal partial class Worksheet
     /// </summary>
     internal void 뽔(ref CalcEngine.CalcContext context, ref CalcEngine.RangeCursor cursor, ref double value)
     {
-      if (this.식() != Worksheet.CellAlignmentKind.Number)
+      if (this.GetValueKind() != Worksheet.CellAlignmentKind.Number)
       {
-        if (this.식() != Worksheet.CellAlignmentKind.None)
+        if (this.GetValueKind() != Worksheet.CellAlignmentKind.None)
         {
-          if (this.식() == Worksheet.CellAlignmentKind.Error)
+          if (this.GetValueKind() == Worksheet.CellAlignmentKind.Error)
           {
             context.삾(this.GetErrorValue(ref value));
           }
@@ -1310,24 +1310,24 @@ internal partial class Worksheet
     /// move a cell that is on the evaluation stack (was the private 뽔() that ArrayGuard.IsFlagged reads).
     /// </summary>
     [SpecialName]
-    internal bool 쳃()
+    internal bool IsEvaluating()
     {
-      return (this.숨() & Worksheet.ArrayGuard.CellFlags.쀉) != 0;
+      return (this.GetFlagBits() & Worksheet.ArrayGuard.CellFlags.Evaluating) != 0;
     }
 
-    internal Worksheet 쀉(꼖 workbookSet)
+    internal Worksheet GetWorksheet(꼖 workbookSet)
     {
       return workbookSet.GetChains()[cellIndex].쭙();
     }
 
-    private 坪 뽔(꼖 workbookSet)
+    private 坪 GetWorkbook(꼖 workbookSet)
     {
       return workbookSet.GetChains()[cellIndex].쵸();
     }
 
     private void 숨(ref CalcEngine.CalcContext context)
     {
-      context.CurrentCell.뽔(this.삾(context.Engine), ref context.ParseCursor);
+      context.CurrentCell.뽔(this.GetColumn(context.Engine), ref context.ParseCursor);
     }
 
     [Conditional("DEBUG")]
@@ -1343,7 +1343,7 @@ internal partial class Worksheet
 
     internal void 쀉(ref CalcEngine.CalcContext context)
     {
-      context.CurrentCell.뽔(this.삾(context.Engine), ref context.ParseCursor);
+      context.CurrentCell.뽔(this.GetColumn(context.Engine), ref context.ParseCursor);
       context.Advance();
     }
 
@@ -1352,7 +1352,7 @@ internal partial class Worksheet
       return context.Engine.GetChains()[this.CellIndex].뽔(ref context);
     }
 
-    internal CellColumn 삾(꼖 workbookSet)
+    internal CellColumn GetColumn(꼖 workbookSet)
     {
       return workbookSet.GetChains()[cellIndex].Owner;
     }

@@ -293,15 +293,15 @@ internal partial class Worksheet
                 if (object.ReferenceEquals(this.formula1.뽔(), first) && object.ReferenceEquals(this.formula2.뽔(), second))
                     return;
                 // The owner is notified before either formula slot changes.
-                this.owner.쑇();
-                CalcEngine book = ((戅)this.owner.뽔()).뽔();
+                this.owner.MarkDirty();
+                CalcEngine book = ((戅)this.owner.GetWorksheet()).뽔();
                 this.formula1.뽔(book, first);
                 this.formula2.뽔(book, second);
             }
 
             internal void AssignPriority()
             {
-                this.priority = this.owner.얱();
+                this.priority = this.owner.NextVersion();
             }
 
             internal void RaiseChange()
@@ -354,7 +354,7 @@ internal partial class Worksheet
                 state.position = 0;
                 state.name = null;
                 state.value = null;
-                state.element.ReadChildren(OpenXmlPackage.ExtensionNamespaces, new SimpleCallback(state.뽔));
+                state.element.ReadChildren(OpenXmlPackage.ExtensionNamespaces, new SimpleCallback(state.OnElement));
                 first = state.name;
                 second = state.value;
                 return state.isExtended;
@@ -523,7 +523,7 @@ internal partial class Worksheet
 
             internal void ReadFormula(StyleElementReader reader, int index, int row, int column, string text)
             {
-                Worksheet sheet = this.owner.뽔();
+                Worksheet sheet = this.owner.GetWorksheet();
                 CalcEngine book = ((戅)sheet).뽔();
                 // An index of 1 selects the first formula, and any other value selects the second.
                 壔.凂 target = index == 1 ? this.formula1 : this.formula2;
@@ -538,7 +538,7 @@ internal partial class Worksheet
             private void ReadText(StyleElementReader reader)
             {
                 string text = ((XmlPartReader)reader).GetValue();
-                Worksheet sheet = this.owner.뽔();
+                Worksheet sheet = this.owner.GetWorksheet();
                 꼖 engine = sheet.ckb;
                 CalcEngine book = ((戅)sheet).뽔();
                 engine.addressBuffer.숨(text);
@@ -551,7 +551,7 @@ internal partial class Worksheet
                 ExtensionReader extension = new ExtensionReader();
                 extension.reader = reader;
                 extension.rule = this;
-                extension.reader.ReadChildren(new SimpleCallback(extension.쀉));
+                extension.reader.ReadChildren(new SimpleCallback(extension.OnExtElement));
             }
 
             internal void WriteRule(XmlPartWriter writer, ConditionFlags flags, int row, int column)
@@ -600,7 +600,7 @@ internal partial class Worksheet
                     this.ruleHandler.OnBeforeSave(writer);
                 // This writes a reference element carrying the rule id so the x14 copy of the rule
                 // can be matched to this one. The uri value is a fixed extension identifier.
-                if ((flags & ConditionFlags.삾) != 0)
+                if ((flags & ConditionFlags.Extension) != 0)
                 {
                     writer.WriteStartElement("extLst");
                     writer.WriteStartElement("ext");
@@ -620,7 +620,7 @@ internal partial class Worksheet
                 // The full attribute set is written only when flags equals 삾 exactly. Any other
                 // value writes just the type and id. The id must match the one WriteRule writes
                 // under extLst, because GetOrCreateId links the two elements.
-                bool flag = flags == ConditionFlags.삾;
+                bool flag = flags == ConditionFlags.Extension;
                 if (flag)
                 {
                     writer.WriteIntAttribute("priority", this.priority);
@@ -869,7 +869,7 @@ internal partial class Worksheet
                 if (null != formula)
                 {
                     壔.儍.셳 unused;
-                    ((戅)this.owner.뽔()).뽔().Compile(writer.Mark, writer.Limit, formula, false, true, out tokens, out unused);
+                    ((戅)this.owner.GetWorksheet()).뽔().Compile(writer.Mark, writer.Limit, formula, false, true, out tokens, out unused);
                 }
                 else
                     tokens = new 壔.儍.셳();

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
     {
@@ -15,7 +15,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             /// </summary>
             private void WriteRecord(BiffRecordStream writer)
             {
-                Worksheet sheet = owner.뽔();
+                Worksheet sheet = owner.GetWorksheet();
                 坪 workbook = sheet.ckd;
                 writer.BeginRecord(BiffRecordStream.RecordType.Cf);
                 SpreadsheetGear.FormatConditionType type = conditionType;
@@ -43,7 +43,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                         type = SpreadsheetGear.FormatConditionType.Expression;
                         // This formula is created here rather than taken from the rule, so it must
                         // be released after it is serialized (see ownsFirst).
-                        first = ruleHandler.뽔();
+                        first = ruleHandler.ParseComputedFormula();
                         ownsFirst = true;
                         break;
                 }
@@ -276,7 +276,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     BorderLine border = borders[index];
                     lineStyles = lineStyles | (int)border.Style << styleShift;
-                    int color = border.LineColor.뽔(owner.뽔().ckd, true);
+                    int color = border.LineColor.뽔(owner.GetWorksheet().ckd, true);
                     colors = colors | color << colorShift;
                 }
             }
@@ -287,7 +287,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             /// </summary>
             internal void Release()
             {
-                CalcEngine context = ((戅)owner.뽔()).뽔();
+                CalcEngine context = ((戅)owner.GetWorksheet()).뽔();
                 formula1.뽔(context, (壔.Formula2)null);
                 formula2.뽔(context, (壔.Formula2)null);
                 if (dxfStyle != null)
@@ -304,7 +304,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
             internal Worksheet GetWorksheet()
             {
-                return owner.뽔();
+                return owner.GetWorksheet();
             }
 
             internal 坪 GetSettings()
@@ -589,7 +589,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             {
                 if (dxfStyle != null)
                 {
-                    潴 copy = owner.뽔().ckd.횩().CreateCopy(dxfStyle);
+                    潴 copy = owner.GetWorksheet().ckd.횩().CreateCopy(dxfStyle);
                     ((SharedItem<潴, 潴.DifferentialFormatCollection>)dxfStyle).Release();
                     dxfStyle = copy;
                 }
@@ -676,7 +676,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             {
                 if (dxfStyle == null)
                 {
-                    dxfStyle = owner.뽔().ckd.횩().TakeSpare();
+                    dxfStyle = owner.GetWorksheet().ckd.횩().TakeSpare();
                     dxfStyle.쓼();
                 }
                 return dxfStyle;
@@ -856,7 +856,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 return fill != null && fill.IsColorSet();
             }
 
-            internal partial class ConditionRule : 綘<ConditionRule>, 糣<ConditionRule>
+            internal partial class ConditionRule : 綘<ConditionRule>, IBaseEquatable<ConditionRule>
             {
                 private CellRange cachedRange;
                 private GridRect cachedBounds;
@@ -897,7 +897,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
                 internal void TrackChanges()
                 {
-                    changeTracker.Initialize(this.뽔(), this.GetAreas());
+                    changeTracker.Initialize(this.GetWorksheet(), this.GetAreas());
                 }
 
                 /// <summary>
@@ -908,7 +908,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 {
                     if (cachedRange == null)
                     {
-                        cachedRange = CellRange.Create(this.뽔(), range);
+                        cachedRange = CellRange.Create(this.GetWorksheet(), range);
                         range.쀉(ref cachedBounds);
                     }
                 }
@@ -961,14 +961,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 /// </summary>
                 internal ConditionalFormat AddFormat(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.FormatConditionOperator op, SpreadsheetGear.ContainsOperator containsOperator, SpreadsheetGear.TimePeriods timePeriod, string formula1Text, string formula2Text, string text, CellRange cellRange)
                 {
-                    Worksheet sheet = this.뽔();
+                    Worksheet sheet = this.GetWorksheet();
                     壔.Formula2 first = null;
                     壔.Formula2 second = null;
                     try
                     {
                         sheet.borderResolver.ParseFormulas(type, op, containsOperator, timePeriod, formula1Text, formula2Text, text, cellRange, out first, out second);
                         ConditionalFormat format = new ConditionalFormat(this, type, op, containsOperator, timePeriod, first, second);
-                        this.쑇();
+                        this.MarkDirty();
                         this.AppendFormat(format);
                         return format;
                     }
@@ -1066,7 +1066,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     if (!this.HasRange())
                     {
                         // Once no area is left, the rule is removed from the sheet's collection.
-                        owner.borderResolver.쀉(this);
+                        owner.borderResolver.Remove(this);
                     }
                     this.InvalidateRange();
                 }
@@ -1149,7 +1149,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     int count = this.GetCount();
                     if (count == 1)
                     {
-                        owner.borderResolver.쀉(this);
+                        owner.borderResolver.Remove(this);
                         return;
                     }
                     formats[index].Release();
@@ -1237,11 +1237,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             ConditionalFormat format = formats[i];
                             壔.Formula2 first = format.formula1.뽔();
                             壔.Formula2 second = format.formula2.뽔();
-                            壔.Formula2 newFirst = this.뽔(first, adjuster);
-                            壔.Formula2 newSecond = this.뽔(second, adjuster);
+                            壔.Formula2 newFirst = this.AdjustFormula(first, adjuster);
+                            壔.Formula2 newSecond = this.AdjustFormula(second, adjuster);
                             if ((object)newFirst != (object)first || (object)newSecond != (object)second)
                             {
-                                this.쓼();
+                                this.SaveUndoCopy();
                                 format.formula1.뽔(context, newFirst);
                                 format.formula2.뽔(context, newSecond);
                             }
@@ -1270,13 +1270,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                     ConditionalFormat format = formats[i];
                                     壔.Formula2 first = format.formula1.뽔();
                                     壔.Formula2 second = format.formula2.뽔();
-                                    壔.Formula2 newFirst = this.뽔(first, row, col, adjuster);
-                                    壔.Formula2 newSecond = this.뽔(second, row, col, adjuster);
+                                    壔.Formula2 newFirst = this.AdjustFormula(first, row, col, adjuster);
+                                    壔.Formula2 newSecond = this.AdjustFormula(second, row, col, adjuster);
                                     if ((object)newFirst != (object)first || (object)newSecond != (object)second)
                                     {
                                         if (!split)
                                         {
-                                            this.쓼();
+                                            this.SaveUndoCopy();
                                             // The cursor is told the areas will change before the
                                             // first split, because RemoveArea below modifies the
                                             // grid being iterated.
@@ -1298,7 +1298,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                 if (copy != null)
                                 {
                                     this.RemoveArea(row, col, row + adjuster.dld - 1, col);
-                                    comparer.뽔(copy, row, col, adjuster.dld);
+                                    comparer.AddWithColumnArea(copy, row, col, adjuster.dld);
                                 }
                                 row += adjuster.dld;
                             }

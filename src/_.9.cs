@@ -1,4 +1,4 @@
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CommentCollection
 	{
@@ -10,9 +10,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				bool flag = listener != null;
 				if (flag)
 				{
-					Worksheet.CommentCollection.ChartEntry entry = this.식();
-					entry.쀉(this);
-					listener.뽔(entry);
+					Worksheet.CommentCollection.ChartEntry entry = this.Clone();
+					entry.AddRangesOf(this);
+					listener.SaveChartEntry(entry);
 				}
 			}
 
@@ -49,7 +49,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				bool flag = A_1 != null;
 				if (flag)
 				{
-					SpreadsheetGear.ValidationType validationType = this.왦();
+					SpreadsheetGear.ValidationType validationType = this.GetValidationType();
 					壔.儍.쀉 kind = A_1.턁();
 					if (kind == 壔.儍.쀉.쾗)
 					{
@@ -100,7 +100,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						bool flag7 = !A_4;
 						if (flag7)
 						{
-							SpreadsheetGear.ValidationType validationType2 = this.왦();
+							SpreadsheetGear.ValidationType validationType2 = this.GetValidationType();
 							if (validationType2 != SpreadsheetGear.ValidationType.Date)
 							{
 								if (validationType2 == SpreadsheetGear.ValidationType.Time)
@@ -146,7 +146,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal void ShiftRanges(int A_0, int A_1, int A_2, int A_3, int A_4, int A_5)
 			{
 				this.Ranges = this.Ranges.뽔(A_0, A_1, A_2, A_3, A_4, A_5);
-				this.쎒();
+				this.NotifyListChanged();
 			}
 
 			internal bool ValidateAreas(GridRect A_0)
@@ -159,7 +159,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					bool flag = rect.Intersects(A_0);
 					if (flag)
 					{
-						bool flag2 = !this.Owner.뽔(rect, this);
+						bool flag2 = !this.Owner.AreaPassesValidation(rect, this);
 						if (flag2)
 						{
 							return false;
@@ -191,15 +191,15 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			internal void Modify(SpreadsheetGear.ValidationType A_0, SpreadsheetGear.ValidationAlertStyle A_1, SpreadsheetGear.ValidationOperator A_2, 壔.Formula2 A_3, 壔.Formula2 A_4)
 			{
-				this.쎒();
-				this.삾(A_0);
-				this.쀉(A_1);
-				this.쀉(A_2);
+				this.NotifyListChanged();
+				this.SetValidationType(A_0);
+				this.SetAlertStyle(A_1);
+				this.SetOperator(A_2);
 				CalcEngine fju = ((戅)this.Owner).뽔();
 				this.Formula12.뽔(fju, A_3);
 				this.Formula22.뽔(fju, A_4);
-				this.쑇();
-				this.쎒();
+				this.UpdateExplicitList();
+				this.NotifyListChanged();
 			}
 
 			internal void ReadRecord(BiffRecordStream A_0)
@@ -247,7 +247,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 				}
 				// 쎒 runs after the ranges are loaded so it sees the final area set.
-				this.쎒();
+				this.NotifyListChanged();
 				((BiffStreamBase)A_0).ClearMark();
 			}
 
@@ -267,13 +267,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				reader.Target = null;
 				reader.FormulaIndex = 0;
 				reader.Reader.ReadChildren(new SimpleCallback(reader.OnElement));
-				this.쑇();
+				this.UpdateExplicitList();
 			}
 
 			internal void WriteXml(XmlPartWriter A_0)
 			{
 				A_0.WriteStartElement("dataValidation");
-				SpreadsheetGear.ValidationType validationType = this.왦();
+				SpreadsheetGear.ValidationType validationType = this.GetValidationType();
 				// Values equal to the format defaults (type none, errorStyle stop, operator
 				// between) are left out and restored by the parse defaults on read.
 				bool flag = validationType != SpreadsheetGear.ValidationType.InputOnly;
@@ -281,36 +281,36 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					A_0.WriteAttribute("type", Worksheet.CommentCollection.ChartEntry.TypeToString(validationType));
 				}
-				SpreadsheetGear.ValidationAlertStyle validationAlertStyle = this.컢();
+				SpreadsheetGear.ValidationAlertStyle validationAlertStyle = this.GetAlertStyle();
 				bool flag2 = validationAlertStyle != SpreadsheetGear.ValidationAlertStyle.Stop;
 				if (flag2)
 				{
 					A_0.WriteAttribute("errorStyle", Worksheet.CommentCollection.ChartEntry.AlertStyleToString(validationAlertStyle));
 				}
-				SpreadsheetGear.ValidationOperator validationOperator = this.짯();
+				SpreadsheetGear.ValidationOperator validationOperator = this.GetOperator();
 				bool flag3 = validationOperator != SpreadsheetGear.ValidationOperator.Default;
 				if (flag3)
 				{
 					A_0.WriteAttribute("operator", Worksheet.CommentCollection.ChartEntry.OperatorToString(validationOperator));
 				}
-				bool flag4 = this.찎();
+				bool flag4 = this.GetIgnoreBlank();
 				if (flag4)
 				{
 					A_0.WriteBoolAttribute("allowBlank", true);
 				}
 				// The stored flag is the inverse of showDropDown, so the attribute is written only
 				// when the flag is off; OnAttribute inverts it back on read.
-				bool flag5 = !this.츭();
+				bool flag5 = !this.GetInCellDropdown();
 				if (flag5)
 				{
 					A_0.WriteBoolAttribute("showDropDown", true);
 				}
-				bool flag6 = this.쟐();
+				bool flag6 = this.GetShowInput();
 				if (flag6)
 				{
 					A_0.WriteBoolAttribute("showInputMessage", true);
 				}
-				bool flag7 = this.종();
+				bool flag7 = this.GetShowError();
 				if (flag7)
 				{
 					A_0.WriteBoolAttribute("showErrorMessage", true);
@@ -639,7 +639,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				bool flag = this.Intersects(A_0);
 				if (flag)
 				{
-					Worksheet.CommentCollection.ChartEntry entry = this.식();
+					Worksheet.CommentCollection.ChartEntry entry = this.Clone();
 					entry.Ranges.쎒(A_0);
 					entry.Ranges.삾(this.Ranges);
 					bool flag2 = A_1 == null;
@@ -655,12 +655,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				// With allowBlank set, a blank cell passes every rule type before any value is
 				// read.
-				bool flag = this.찎() && !A_0.IsOccupied(A_1);
+				bool flag = this.GetIgnoreBlank() && !A_0.IsOccupied(A_1);
 				if (flag)
 				{
 					return true;
 				}
-				SpreadsheetGear.ValidationType validationType = this.왦();
+				SpreadsheetGear.ValidationType validationType = this.GetValidationType();
 				壔.匬 value = this.ValueCache;
 				// Custom and InputOnly rules do not need the cell value, so the value is only
 				// loaded into the reused ValueCache for the other types.
@@ -678,7 +678,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CalcEngine fju = ((戅)this.Owner).뽔();
 				CalcEngine.CompilerState vm = fju.GetFrame();
 				int epoch = A_0.Epoch;
-				switch (this.왦())
+				switch (this.GetValidationType())
 				{
 				case SpreadsheetGear.ValidationType.Custom:
 					{
@@ -767,7 +767,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return false;
 				}
 				int num2 = global::MathUtil.CompareApprox(number, lower);
-				switch (this.짯())
+				switch (this.GetOperator())
 				{
 				case SpreadsheetGear.ValidationOperator.Default:
 				case SpreadsheetGear.ValidationOperator.NotBetween:
@@ -778,7 +778,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							return false;
 						}
 						int num3 = global::MathUtil.CompareApprox(number, upper);
-						bool flag15 = this.짯() == SpreadsheetGear.ValidationOperator.Default;
+						bool flag15 = this.GetOperator() == SpreadsheetGear.ValidationOperator.Default;
 						if (flag15)
 						{
 							return num2 >= 0 && num3 <= 0;
@@ -1072,7 +1072,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				bool flag;
 				string[] array = this.GetListItems(A_0, A_1, out flag);
 				// With allowBlank set, any list that has blank items accepts every value.
-				bool flag2 = this.찎() & this.HasBlankItems;
+				bool flag2 = this.GetIgnoreBlank() & this.HasBlankItems;
 				if (flag2)
 				{
 					return true;
@@ -1205,7 +1205,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			internal void Reset()
 			{
-				this.쎒();
+				this.NotifyListChanged();
 				CalcEngine fju = ((戅)this.Owner).뽔();
 				this.Formula12.뽔(fju, (壔.Formula2)null);
 				this.Formula22.뽔(fju, (壔.Formula2)null);
@@ -1333,12 +1333,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					{
 						if (text2 == "type")
 						{
-							this.Validation2.쀉(Worksheet.CommentCollection.ChartEntry.ParseType(this.Reader, ((XmlPartReader)this.Reader).GetValue()));
+							this.Validation2.SetValidationTypeBits(Worksheet.CommentCollection.ChartEntry.ParseType(this.Reader, ((XmlPartReader)this.Reader).GetValue()));
 							return;
 						}
 						if (text2 == "errorStyle")
 						{
-							this.Validation2.쀉(Worksheet.CommentCollection.ChartEntry.ParseAlertStyle(this.Reader, ((XmlPartReader)this.Reader).GetValue()));
+							this.Validation2.SetAlertStyle(Worksheet.CommentCollection.ChartEntry.ParseAlertStyle(this.Reader, ((XmlPartReader)this.Reader).GetValue()));
 							return;
 						}
 						if (text2 == "imeMode")
@@ -1348,27 +1348,27 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						}
 						if (text2 == "operator")
 						{
-							this.Validation2.쀉(Worksheet.CommentCollection.ChartEntry.ParseOperator(this.Reader, ((XmlPartReader)this.Reader).GetValue()));
+							this.Validation2.SetOperator(Worksheet.CommentCollection.ChartEntry.ParseOperator(this.Reader, ((XmlPartReader)this.Reader).GetValue()));
 							return;
 						}
 						if (text2 == "allowBlank")
 						{
-							this.Validation2.셳(((XmlPartReader)this.Reader).ReadBoolean());
+							this.Validation2.SetIgnoreBlank(((XmlPartReader)this.Reader).ReadBoolean());
 							return;
 						}
 						if (text2 == "showDropDown")
 						{
-							this.Validation2.숨(!((XmlPartReader)this.Reader).ReadBoolean());
+							this.Validation2.SetInCellDropdown(!((XmlPartReader)this.Reader).ReadBoolean());
 							return;
 						}
 						if (text2 == "showInputMessage")
 						{
-							this.Validation2.쀉(((XmlPartReader)this.Reader).ReadBoolean());
+							this.Validation2.SetShowInput(((XmlPartReader)this.Reader).ReadBoolean());
 							return;
 						}
 						if (text2 == "showErrorMessage")
 						{
-							this.Validation2.삾(((XmlPartReader)this.Reader).ReadBoolean());
+							this.Validation2.SetShowError(((XmlPartReader)this.Reader).ReadBoolean());
 							return;
 						}
 						if (text2 == "errorTitle")
@@ -1424,7 +1424,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					bool flag = text3.Length != 0;
 					if (flag)
 					{
-						壔.Formula2 qu = Worksheet.CellRange.ValidationImpl.CreateFormula(this.Validation2.Owner, this.Row, this.Column, this.Validation2.왦(), this.Validation2.짯(), text3, this.FormulaIndex, true, this.Reader.GetDefaultMode());
+						壔.Formula2 qu = Worksheet.CellRange.ValidationImpl.CreateFormula(this.Validation2.Owner, this.Row, this.Column, this.Validation2.GetValidationType(), this.Validation2.GetOperator(), text3, this.FormulaIndex, true, this.Reader.GetDefaultMode());
 						CalcEngine fju = ((戅)this.Validation2.Owner).뽔();
 						this.Target.뽔(fju, qu);
 						qu.堟(fju);
@@ -1487,12 +1487,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					if (text2 == "yWindow")
 					{
-						this.Validations.숨 = ((XmlPartReader)this.Reader).ReadInt();
+						this.Validations.yWindow = ((XmlPartReader)this.Reader).ReadInt();
 						return;
 					}
 					if (text2 == "count")
 					{
-						this.Validations.쓼 = new Worksheet.CommentCollection.ChartEntry[this.Validations.쑇];
+						this.Validations.entries = new Worksheet.CommentCollection.ChartEntry[this.Validations.entryCount];
 						return;
 					}
 				}
@@ -1507,8 +1507,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					if (text2 == "dataValidation")
 					{
-						Worksheet.CommentCollection.ChartEntry entry = new Worksheet.CommentCollection.ChartEntry(this.Validations.얱);
-						this.Validations.삾(entry);
+						Worksheet.CommentCollection.ChartEntry entry = new Worksheet.CommentCollection.ChartEntry(this.Validations.worksheet);
+						this.Validations.Add(entry);
 						entry.ReadXml(this.Reader, this.Option);
 						return;
 					}

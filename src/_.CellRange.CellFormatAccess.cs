@@ -90,21 +90,21 @@ internal partial class Worksheet
 			/// changes is recomputed rather than stale.
 			/// </summary>
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 흞()
+			internal bool AddIndent()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return addIndent;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 횩()
+			internal bool IsAddIndentDefined()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return addIndentDefined;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal BorderCollection 픿()
+			internal BorderCollection Borders()
 			{
 				if (borders == null)
 				{
@@ -114,7 +114,7 @@ internal partial class Worksheet
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal SpreadsheetGear.IFont 풊()
+			internal SpreadsheetGear.IFont Font()
 			{
 				if (font == null)
 				{
@@ -124,63 +124,63 @@ internal partial class Worksheet
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 폕()
+			internal bool FormulaHidden()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return formulaHidden;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 팠()
+			internal bool IsFormulaHiddenDefined()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return formulaHiddenDefined;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 퉫()
+			internal bool HasArray()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return hasArray;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 톶()
+			internal bool IsHasArrayDefined()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return hasArrayDefined;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 큌()
+			internal bool IsHasFormulaDefined()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return hasFormulaDefined;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal SpreadsheetGear.HAlign 쾗()
+			internal SpreadsheetGear.HAlign HorizontalAlignment()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return horizontalAlignment;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 컢()
+			internal bool IsHorizontalAlignmentDefined()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return horizontalAlignmentDefined;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal int 츭()
+			internal int IndentLevel()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return indentLevel;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal SpreadsheetGear.IInterior 쳃()
+			internal SpreadsheetGear.IInterior Interior()
 			{
 				if (interior == null)
 				{
@@ -200,16 +200,16 @@ internal partial class Worksheet
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 쭙()
+			internal bool Locked()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return locked;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 쪤()
+			internal bool IsLockedDefined()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return lockedDefined;
 			}
 
@@ -218,9 +218,9 @@ internal partial class Worksheet
 			/// the cache whenever a new first value is taken.
 			/// </summary>
 			[System.Runtime.CompilerServices.SpecialName]
-			internal string 짯()
+			internal string NumberFormatText()
 			{
-				ㇱ();
+				EnsureCurrent();
 				if (numberFormatText == null)
 				{
 					꼖 buffer = dbn.worksheet.ckb;
@@ -232,106 +232,106 @@ internal partial class Worksheet
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal NumberFormat 줺()
+			internal NumberFormat GetNumberFormat()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return numberFormat;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 종()
+			internal bool IsNumberFormatDefined()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return numberFormatDefined;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal int 쟐()
+			internal int Orientation()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return orientation;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 윛()
+			internal bool IsOrientationDefined()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return orientationDefined;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal char 왦()
+			internal char PrefixCharacter()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return prefixCharacter;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 얱()
+			internal bool IsPrefixCharacterDefined()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return prefixCharacterDefined;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal override CellRange ㄼ()
+			internal override CellRange GetRange()
 			{
 				return dbn;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 쓼()
+			internal bool ShrinkToFit()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return shrinkToFit;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 쑇()
+			internal bool IsShrinkToFitDefined()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return shrinkToFitDefined;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal CellStyleRecord 쎒()
+			internal CellStyleRecord Style()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return style;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 식()
+			internal bool IsStyleDefined()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return styleDefined;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal SpreadsheetGear.VAlign VerticalAlignment()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return verticalAlignment;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal bool IsVerticalAlignmentDefined()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return verticalAlignmentDefined;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal bool WrapText()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return wrapText;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
 			internal bool IsWrapTextDefined()
 			{
-				ㇱ();
+				EnsureCurrent();
 				return wrapTextDefined;
 			}
 
@@ -339,7 +339,7 @@ internal partial class Worksheet
 			/// Rebuilds only when the stamp check fails, so repeated reads on an unchanged sheet
 			/// cost nothing.
 			/// </summary>
-			internal override void ㇱ()
+			internal override void EnsureCurrent()
 			{
 				if (!IsCurrent())
 				{

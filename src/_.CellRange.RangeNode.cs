@@ -100,7 +100,7 @@ internal partial class Worksheet
 					this.autoFilter = new AutoFilterImpl(worksheet, worksheet.autoFilter);
 					// When filters are captured, the filter's own rows are saved as well, even
 					// outside the range.
-					this.뽔(ref worksheet.rowFlags, ref this.rowFlagBlock, this.autoFilter.GetFirstRow(), this.autoFilter.GetLastRow(), 1048575);
+					this.SaveBlocks(ref worksheet.rowFlags, ref this.rowFlagBlock, this.autoFilter.GetFirstRow(), this.autoFilter.GetLastRow(), 1048575);
 				}
 				if ((options & RestoreOptions.ConditionalFormats) != 0)
 				{
@@ -108,7 +108,7 @@ internal partial class Worksheet
 				}
 				if ((options & RestoreOptions.Comments) != 0)
 				{
-					worksheet.comments.뽔(this.range, ref this.commentEntries);
+					worksheet.comments.CollectIntersecting(this.range, ref this.commentEntries);
 				}
 				areaIndex = 0;
 				while (true)
@@ -143,8 +143,8 @@ internal partial class Worksheet
 								this.cellBlocks[slot].뽔(ref worksheet.cellBlocks[column], area.MinRow, area.MaxRow, firstRow, lastRow);
 							}
 						}
-						this.뽔(this.range.IsRowRange(), area.SpansAllColumns, ref worksheet.cellFormats, ref this.rowState, area.MinRow, area.MaxRow, 1048575);
-						this.뽔(this.range.IsColumnRange(), area.SpansAllRows, ref worksheet.columnStyles, ref columnState, area.MinColumn, area.MaxColumn, 16383);
+						this.SaveCellBlocks(this.range.IsRowRange(), area.SpansAllColumns, ref worksheet.cellFormats, ref this.rowState, area.MinRow, area.MaxRow, 1048575);
+						this.SaveCellBlocks(this.range.IsColumnRange(), area.SpansAllRows, ref worksheet.columnStyles, ref columnState, area.MinColumn, area.MaxColumn, 16383);
 					}
 					if ((options & RestoreOptions.Hyperlinks) != 0 && worksheet.chartDrawing != null)
 					{
@@ -156,19 +156,19 @@ internal partial class Worksheet
 					}
 					if ((options & RestoreOptions.Rows) != 0)
 					{
-						this.뽔(ref worksheet.rowFlags, ref this.rowFlagBlock, area.MinRow, area.MaxRow, 1048575);
-						this.뽔(ref worksheet.columnHeights, ref this.rowHeightBlock, area.MinRow, area.MaxRow, 1048575);
+						this.SaveBlocks(ref worksheet.rowFlags, ref this.rowFlagBlock, area.MinRow, area.MaxRow, 1048575);
+						this.SaveBlocks(ref worksheet.columnHeights, ref this.rowHeightBlock, area.MinRow, area.MaxRow, 1048575);
 					}
 					if ((options & RestoreOptions.Columns) != 0)
 					{
-						this.뽔(ref worksheet.columnFlags, ref leftFormatBlock, area.MinColumn, area.MaxColumn, 16383);
-						this.뽔(ref worksheet.columnWidths, ref rightFormatBlock, area.MinColumn, area.MaxColumn, 16383);
+						this.SaveBlocks(ref worksheet.columnFlags, ref leftFormatBlock, area.MinColumn, area.MaxColumn, 16383);
+						this.SaveBlocks(ref worksheet.columnWidths, ref rightFormatBlock, area.MinColumn, area.MaxColumn, 16383);
 					}
 					if ((options & RestoreOptions.Merges) != 0)
 					{
 						// The last argument tells the store whether this is a later area, so it
 						// can append instead of starting fresh.
-						worksheet.cellStore.뽔(ref this.cellStoreCopy, area, areaIndex != 0);
+						worksheet.cellStore.CollectIntersecting(ref this.cellStoreCopy, area, areaIndex != 0);
 					}
 					if ((options & RestoreOptions.Rules) != 0)
 					{
@@ -230,7 +230,7 @@ internal partial class Worksheet
 			/// Saves rows or columns first..last of the sheet's set; the counterpart of MergeBlocks,
 			/// which writes them back. An empty saved set is first sized like the sheet's.
 			/// </summary>
-			private void 뽔(ref BlockSet current, ref BlockSet saved, int first, int last, int maxIndex)
+			private void SaveBlocks(ref BlockSet current, ref BlockSet saved, int first, int last, int maxIndex)
 			{
 				if (saved.짯() == 0)
 				{
@@ -243,7 +243,7 @@ internal partial class Worksheet
 			/// Saves the row or column formats first..last when the range or the area spans them;
 			/// the counterpart of MergeCellBlocks.
 			/// </summary>
-			private void 뽔(bool rangeFlag, bool areaFlag, ref CellBlock current, ref CellBlock saved, int first, int last, int maxIndex)
+			private void SaveCellBlocks(bool rangeFlag, bool areaFlag, ref CellBlock current, ref CellBlock saved, int first, int last, int maxIndex)
 			{
 				if (rangeFlag || areaFlag)
 				{

@@ -16,128 +16,128 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 		/// </summary>
 		private ValidationFlags sheetFlags;
 		private int xWindow;
-		private int 숨;
-		private int 식;
-		private ShapeFactory.ShapeImpl 쎒;
-		private int 쑇;
-		private ChartEntry[] 쓼;
-		private Worksheet 얱;
+		private int yWindow;
+		private int dropDownObjectId;
+		private ShapeFactory.ShapeImpl dropDownShape;
+		private int entryCount;
+		private ChartEntry[] entries;
+		private Worksheet worksheet;
 
 		internal CommentCollection(Worksheet worksheet)
 		{
-			this.얱 = worksheet;
+			this.worksheet = worksheet;
 			sheetFlags = ValidationFlags.Third;
 			// -1 means no drop-down shape object id is known; 쎒 holds the resolved shape when
 			// there is one.
-			식 = -1;
+			dropDownObjectId = -1;
 		}
 
-		internal void 셳()
+		internal void InvalidateCaches()
 		{
-			for (int i = 0; i < 쑇; i++)
-				쓼[i].쓼();
+			for (int i = 0; i < entryCount; i++)
+				entries[i].InvalidateCache();
 		}
 
-		internal void 삾(ChartEntry entry)
+		internal void Add(ChartEntry entry)
 		{
-			if (쓼 is null || 쑇 == 쓼.Length)
+			if (entries is null || entryCount == entries.Length)
 			{
 				// The entry array grows by 1.7 times with a floor of 3, so a count of 10 grows the
 				// array to 17 slots.
-				ChartEntry[] grown = new ChartEntry[System.Math.Max(3, 쑇 * 17 / 10)];
-				if (쓼 != null)
-					global::ArrayUtil.Copy(쓼, grown, 쑇);
-				쓼 = grown;
+				ChartEntry[] grown = new ChartEntry[System.Math.Max(3, entryCount * 17 / 10)];
+				if (entries != null)
+					global::ArrayUtil.Copy(entries, grown, entryCount);
+				entries = grown;
 			}
-			쓼[쑇++] = entry;
+			entries[entryCount++] = entry;
 		}
 
-		internal void 쀉(ShapeFactory.ShapeImpl shape)
+		internal void ForgetDropDownShape(ShapeFactory.ShapeImpl shape)
 		{
-			if (쎒 == shape)
-				쎒 = null;
+			if (dropDownShape == shape)
+				dropDownShape = null;
 		}
 
-		internal bool 뽔(ShapeFactory.ShapeImpl shape)
+		internal bool TryAttachDropDownShape(ShapeFactory.ShapeImpl shape)
 		{
 			bool flag = false;
-			if (this.식 == shape.ObjID && 쎒 == null)
+			if (this.dropDownObjectId == shape.ObjID && dropDownShape == null)
 			{
-				쎒 = shape;
+				dropDownShape = shape;
 				flag = true;
 			}
 			return flag;
 		}
 
-		internal void 쀉(int firstRow, int firstColumn, int lastRow, int lastColumn)
+		internal void RemoveArea(int firstRow, int firstColumn, int lastRow, int lastColumn)
 		{
-			for (int i = 0; i < 쑇; i++)
+			for (int i = 0; i < entryCount; i++)
 			{
-				ChartEntry entry = 쓼[i];
-				entry.쀉(firstRow, firstColumn, lastRow, lastColumn);
-				if (!entry.얱())
+				ChartEntry entry = entries[i];
+				entry.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
+				if (!entry.HasRanges())
 				{
 					// Removing an entry shifts the later entries down, so the index steps back to
 					// revisit the same slot.
-					뽔(i);
+					RemoveAt(i);
 					i--;
 				}
 			}
 		}
 
-		internal void 뽔(AreaGrid areas)
+		internal void RemoveAreas(AreaGrid areas)
 		{
-			for (int i = 0; i < 쑇; i++)
+			for (int i = 0; i < entryCount; i++)
 			{
-				ChartEntry entry = 쓼[i];
-				entry.뽔(areas);
-				if (!entry.얱())
+				ChartEntry entry = entries[i];
+				entry.RemoveAreas(areas);
+				if (!entry.HasRanges())
 				{
-					뽔(i);
+					RemoveAt(i);
 					i--;
 				}
 			}
 		}
 
-		internal void 뽔(Worksheet worksheet)
+		internal void ClearAll(Worksheet worksheet)
 		{
-			while (쑇 != 0)
-				쓼[--쑇].Clear();
+			while (entryCount != 0)
+				entries[--entryCount].Clear();
 		}
 
-		internal void 뽔(CommentCollection source)
+		internal void CopyFrom(CommentCollection source)
 		{
 			sheetFlags = source.sheetFlags;
 			xWindow = source.xWindow;
-			숨 = source.숨;
-			식 = source.식;
-			쓼 = new ChartEntry[source.쑇];
-			if (source.쑇 != 0)
+			yWindow = source.yWindow;
+			dropDownObjectId = source.dropDownObjectId;
+			entries = new ChartEntry[source.entryCount];
+			if (source.entryCount != 0)
 			{
 				// The whole sheet as the source and target area, rows 0 to 1048575 and columns 0
 				// to 16383, so the copied formulas keep their references.
 				GridRect wholeSheet = new GridRect(0, 0, 1048575, 16383);
-				壔.䶄 translator = new 壔.䶄(source.얱, this.얱, false, wholeSheet, wholeSheet, true, false);
-				for (int i = 0; i < source.쑇; i++)
+				壔.䶄 translator = new 壔.䶄(source.worksheet, this.worksheet, false, wholeSheet, wholeSheet, true, false);
+				for (int i = 0; i < source.entryCount; i++)
 				{
-					쓼[i] = new ChartEntry(this.얱);
-					쓼[i].뽔(translator, source.쓼[i], true);
-					쑇++;
+					entries[i] = new ChartEntry(this.worksheet);
+					entries[i].CopyFrom(translator, source.entries[i], true);
+					entryCount++;
 				}
 			}
 		}
 
-		internal void 뽔(壔.䶄 translator, CommentCollection source, int srcFirstRow, int srcFirstColumn, int srcLastRow, int srcLastColumn, int dstFirstRow, int dstFirstColumn, int dstLastRow, int dstLastColumn)
+		internal void CopyRange(壔.䶄 translator, CommentCollection source, int srcFirstRow, int srcFirstColumn, int srcLastRow, int srcLastColumn, int dstFirstRow, int dstFirstColumn, int dstLastRow, int dstLastColumn)
 		{
 			int
-				count = source.쑇;
+				count = source.entryCount;
 			if (count != 0)
 			{
 				if (translator == null)
-					translator = new 壔.䶄(source.얱, this.얱, false, new GridRect(srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn), new GridRect(dstFirstRow, dstFirstColumn, dstLastRow, dstLastColumn), false, false);
+					translator = new 壔.䶄(source.worksheet, this.worksheet, false, new GridRect(srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn), new GridRect(dstFirstRow, dstFirstColumn, dstLastRow, dstLastColumn), false, false);
 				for (int i = 0; i < count; ++i)
 				{
-					ChartEntry entry = source.쓼[i];
+					ChartEntry entry = source.entries[i];
 					if (entry.Intersects(srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn))
 					{
 						ChartEntry target = entry;
@@ -145,71 +145,71 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 						// otherwise a translated copy is added to this collection first.
 						if (source != this)
 						{
-							target = new ChartEntry(this.얱);
-							target.뽔(translator, entry, false);
-							삾(target);
+							target = new ChartEntry(this.worksheet);
+							target.CopyFrom(translator, entry, false);
+							Add(target);
 						}
-						target.뽔(entry, srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn, dstFirstRow, dstFirstColumn, dstLastRow, dstLastColumn);
+						target.CopyAreas(entry, srcFirstRow, srcFirstColumn, srcLastRow, srcLastColumn, dstFirstRow, dstFirstColumn, dstLastRow, dstLastColumn);
 					}
 				}
 			}
 		}
 
-		internal int 쀉(ChartEntry entry)
+		internal int IndexOf(ChartEntry entry)
 		{
 			int
 				i = 0;
 			// There is no bounds check: the entry must be in the array, or the loop runs past 쑇
 			// and throws.
 			for (;; i++)
-				if (entry == 쓼[i])
+				if (entry == entries[i])
 					return i;
 		}
 
-		internal void 뽔(int index)
+		internal void RemoveAt(int index)
 		{
-			쓼[index].Clear();
-			if (index + 1 < 쑇)
-				global::ArrayUtil.Copy(쓼, index + 1, 쓼, index, 쑇 - (index + 1));
-			쓼[--쑇] = null;
+			entries[index].Clear();
+			if (index + 1 < entryCount)
+				global::ArrayUtil.Copy(entries, index + 1, entries, index, entryCount - (index + 1));
+			entries[--entryCount] = null;
 		}
 
-		internal void 쀉(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowCount, int columnCount)
+		internal void OffsetAreas(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowCount, int columnCount)
 		{
-			for (int i = 0; i < 쑇; i++)
+			for (int i = 0; i < entryCount; i++)
 			{
-				ChartEntry entry = 쓼[i];
-				entry.쀉(firstRow, firstColumn, lastRow, lastColumn, rowCount, columnCount);
-				if (!entry.얱())
+				ChartEntry entry = entries[i];
+				entry.OffsetAreas(firstRow, firstColumn, lastRow, lastColumn, rowCount, columnCount);
+				if (!entry.HasRanges())
 				{
-					뽔(i);
+					RemoveAt(i);
 					i--;
 				}
 			}
 		}
 
-		internal void 뽔(壔.䳏 context)
+		internal void AdjustFormulas(壔.䳏 context)
 		{
 			AreaGrid
 				processed = null;
-			for (int i = 0; i < 쑇; i++)
+			for (int i = 0; i < entryCount; i++)
 			{
-				ChartEntry entry = 쓼[i];
-				entry.뽔(context, ref processed);
-				if (!entry.얱())
+				ChartEntry entry = entries[i];
+				entry.AdjustFormulas(context, ref processed);
+				if (!entry.HasRanges())
 				{
-					뽔(i);
+					RemoveAt(i);
 					i--;
 				}
 			}
 		}
 
-		internal ChartEntry 뽔(CellRange range, out bool contained)
+		internal ChartEntry FindIntersecting(CellRange range, out bool contained)
 		{
 			contained = true;
-			for (int i = 0; i < 쑇; i++)
+			for (int i = 0; i < entryCount; i++)
 			{
-				ChartEntry entry = 쓼[i];
+				ChartEntry entry = entries[i];
 				if (entry.Intersects(range))
 				{
 					contained = entry.삾(range);
@@ -219,24 +219,24 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			return null;
 		}
 
-		internal void 뽔(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowCount, int columnCount)
+		internal void ShiftRanges(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowCount, int columnCount)
 		{
-			for (int i = 0; i < 쑇; i++)
+			for (int i = 0; i < entryCount; i++)
 			{
-				ChartEntry entry = 쓼[i];
+				ChartEntry entry = entries[i];
 				entry.ShiftRanges(firstRow, firstColumn, lastRow, lastColumn, rowCount, columnCount);
-				if (!entry.얱())
+				if (!entry.HasRanges())
 				{
-					뽔(i);
+					RemoveAt(i);
 					i--;
 				}
 			}
 		}
 
-		internal bool 뽔(int firstRow, int firstColumn, int lastRow, int lastColumn)
+		internal bool Intersects(int firstRow, int firstColumn, int lastRow, int lastColumn)
 		{
-			for (int i = 0; i < 쑇; ++i)
-				if (쓼[i].Intersects(firstRow, firstColumn, lastRow, lastColumn))
+			for (int i = 0; i < entryCount; ++i)
+				if (entries[i].Intersects(firstRow, firstColumn, lastRow, lastColumn))
 					return true;
 			return false;
 		}
@@ -245,51 +245,51 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 		{
 			bool
 				flag = true;
-			for (int i = 0; i < 쑇; i++)
+			for (int i = 0; i < entryCount; i++)
 			{
-				ChartEntry entry = 쓼[i];
+				ChartEntry entry = entries[i];
 				if (entry.Intersects(range) && !entry.삾(range))
 					flag = false;
 			}
 			return flag;
 		}
 
-		internal void 쀉(ChartEntry entry, CellRange range)
+		internal void AddWithRange(ChartEntry entry, CellRange range)
 		{
-			뽔(entry).셳(range);
+			AddOrFindEqual(entry).AddRange(range);
 		}
 
-		internal void 뽔(ChartEntry entry, int row, int column, int rowCount)
+		internal void AddWithColumnArea(ChartEntry entry, int row, int column, int rowCount)
 		{
-			뽔(entry).삾(row, column, row + rowCount - 1, column);
+			AddOrFindEqual(entry).AddArea(row, column, row + rowCount - 1, column);
 		}
 
-		internal void 뽔(ChartEntry entry, CellRange range)
+		internal void MergeIntoEqual(ChartEntry entry, CellRange range)
 		{
 			int
 				i;
-			for (i = 0; i < 쑇; i++)
+			for (i = 0; i < entryCount; i++)
 			{
-				ChartEntry other = 쓼[i];
-				if (other != entry && other.뽔(entry))
+				ChartEntry other = entries[i];
+				if (other != entry && other.IsSameExceptRanges(entry))
 				{
 					// An entry with the same settings already exists, so this one is removed and
 					// its range is merged into the other.
-					뽔(쀉(entry));
-					other.셳(range);
+					RemoveAt(IndexOf(entry));
+					other.AddRange(range);
 					return;
 				}
 			}
 		}
 
-		internal ChartEntry 뽔(ChartEntry entry)
+		internal ChartEntry AddOrFindEqual(ChartEntry entry)
 		{
 			int
 				i;
-			for (i = 0; i < 쑇; i++)
+			for (i = 0; i < entryCount; i++)
 			{
-				ChartEntry other = 쓼[i];
-				if (other.뽔(entry))
+				ChartEntry other = entries[i];
+				if (other.IsSameExceptRanges(entry))
 				{
 					// A duplicate is released and the existing entry is returned, so callers must
 					// use the returned entry rather than the one passed in.
@@ -298,38 +298,38 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 					break;
 				}
 			}
-			if (i == 쑇)
-				삾(entry);
+			if (i == entryCount)
+				Add(entry);
 			return entry;
 		}
 
-		internal void 삾(BiffRecordStream reader)
+		internal void ReadHeaderRecord(BiffRecordStream reader)
 		{
 			if (reader.Document.fne())
 			{
 				sheetFlags = (ValidationFlags)((BiffStreamBase)reader).ReadUInt16();
 				xWindow = ((BiffStreamBase)reader).ReadInt32();
-				숨 = ((BiffStreamBase)reader).ReadInt32();
-				식 = ((BiffStreamBase)reader).ReadInt32();
+				yWindow = ((BiffStreamBase)reader).ReadInt32();
+				dropDownObjectId = ((BiffStreamBase)reader).ReadInt32();
 				int count = ((BiffStreamBase)reader).ReadInt32();
 				// Only sizes the array; the entries are filled in by later records, each advancing
 				// 쑇.
-				쓼 = new ChartEntry[count];
+				entries = new ChartEntry[count];
 			}
 		}
 
-		internal void 뽔(StyleElementReader reader, bool flag)
+		internal void ReadXml(StyleElementReader reader, bool flag)
 		{
 			DataValidationsReader state = new DataValidationsReader();
 			state.Reader = reader;
 			state.Validations = this;
 			state.Option = flag;
-			if (this.얱.ckb.fne())
+			if (this.worksheet.ckb.fne())
 			{
 				state.Reader.ForEachAttribute(new SimpleCallback(state.OnAttribute));
 				state.Reader.ReadChildren(new SimpleCallback(state.OnElement));
 				// With no validations read, the element is skipped rather than kept.
-				if (this.쑇 < 1)
+				if (this.entryCount < 1)
 				{
 					((XmlPartReader)state.Reader).FailCorrupt();
 					return;
@@ -339,35 +339,35 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				((XmlPartReader)state.Reader).SkipElement();
 		}
 
-		internal void 뽔(XmlPartWriter writer)
+		internal void WriteXml(XmlPartWriter writer)
 		{
-			int count = this.쑇;
+			int count = this.entryCount;
 			if (count != 0)
 			{
 				writer.WriteStartElement("dataValidations");
 				// The window offsets are written only when either one is nonzero.
-				if ((this.xWindow | this.숨) != 0)
+				if ((this.xWindow | this.yWindow) != 0)
 				{
 					writer.WriteIntAttribute("xWindow", this.xWindow);
-					writer.WriteIntAttribute("yWindow", this.숨);
+					writer.WriteIntAttribute("yWindow", this.yWindow);
 				}
 
 				writer.WriteIntAttribute("count", count);
 
 				for (int i = 0; i < count; i++)
-					this.쓼[i].WriteXml(writer);
+					this.entries[i].WriteXml(writer);
 				writer.WriteEndElement();
 
 			}
 		}
 
-		internal void 쀉(BiffRecordStream reader)
+		internal void ReadEntryRecord(BiffRecordStream reader)
 		{
 			if (reader.Document.fne())
 			{
-				ChartEntry entry = new ChartEntry(this.얱);
+				ChartEntry entry = new ChartEntry(this.worksheet);
 				entry.ReadRecord(reader);
-				this.쓼[this.쑇++] = entry;
+				this.entries[this.entryCount++] = entry;
 			}
 		}
 
@@ -376,43 +376,43 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			for (int count = entries.Count, i = 0; i < count; i++)
 			{
 				ChartEntry entry = entries[i];
-				this.뽔(entry.줺());
-				ChartEntry merged = 뽔(entry);
+				this.RemoveAreas(entry.GetRanges());
+				ChartEntry merged = AddOrFindEqual(entry);
 				if (merged != entry)
-					merged.쀉(entry);
-				merged.쎒();
+					merged.AddRangesOf(entry);
+				merged.NotifyListChanged();
 			}
 		}
 
-		internal void 뽔(CellRange range, ref List<ChartEntry> found)
+		internal void CollectIntersecting(CellRange range, ref List<ChartEntry> found)
 		{
-			for (int i = 0; i < 쑇; i++)
-				쓼[i].CollectIntersection(range, ref found);
+			for (int i = 0; i < entryCount; i++)
+				entries[i].CollectIntersection(range, ref found);
 		}
 
-		internal void 뽔(bool removeShape)
+		internal void UpdateDropDown(bool removeShape)
 		{
-			if (this.쑇 != 0)
+			if (this.entryCount != 0)
 			{
-				ActiveCellState selection = this.얱.activeSelection;
+				ActiveCellState selection = this.worksheet.activeSelection;
 				IRange activeCell = selection.ActiveCell;
 				int row = activeCell.Row;
 				int column = activeCell.Column;
-				for (int k = 0; k < this.쑇; ++k)
+				for (int k = 0; k < this.entryCount; ++k)
 				{
-					ChartEntry entry = this.쓼[k];
+					ChartEntry entry = this.entries[k];
 					// The drop-down is shown only for a List validation at the active cell whose
 					// in-cell drop-down bit 9 is clear.
-					if (entry.쀉(row, column) &&
-						entry.왦() == ValidationType.List &&
-						entry.츭())
+					if (entry.ContainsCell(row, column) &&
+						entry.GetValidationType() == ValidationType.List &&
+						entry.GetInCellDropdown())
 					{
-						this.쀉();
+						this.GetOrCreateDropDownShape();
 
 						double dropDownHeight = 19;
 
 						double cellTop = selection.RowToPoints(row);
-						double rowHeight = this.얱.GetRowHeightPoints(row);
+						double rowHeight = this.worksheet.GetRowHeightPoints(row);
 
 						double belowTop = cellTop + 1;
 						// A 19-point drop-down sits at the bottom of the cell, but never above 1
@@ -422,19 +422,19 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 												cellTop + (rowHeight - dropDownHeight));
 
 						double dropDownWidth = 15;
-						this.쎒.GetClientAnchor().SetBounds(selection.ColumnToPoints(column) + 1, top, dropDownWidth, dropDownHeight);
-						ObjRecord list = this.쎒.Obj;
+						this.dropDownShape.GetClientAnchor().SetBounds(selection.ColumnToPoints(column) + 1, top, dropDownWidth, dropDownHeight);
+						ObjRecord list = this.dropDownShape.Obj;
 						if (list != null)
 						{
 							bool hasBlank;
 							list.SetItems(entry.GetListItems(row, column, out hasBlank));
 							list.SetItemValues(entry.ItemCells);
-							this.얱.GetWorkbookSet();
+							this.worksheet.GetWorkbookSet();
 							list.SetLinkedCell(row, column);
-							this.쎒.NotifyChanged(ShapeChange.All);
+							this.dropDownShape.NotifyChanged(ShapeChange.All);
 						}
-						this.쎒.SetVisible(true);
-						this.쎒.PoppedUp = ShapeFactory.ShapeImpl.GroupState.Popup;
+						this.dropDownShape.SetVisible(true);
+						this.dropDownShape.PoppedUp = ShapeFactory.ShapeImpl.GroupState.Popup;
 						return;
 					}
 				}
@@ -442,82 +442,82 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 
 			// Reached when no list validation covers the active cell, so any existing drop-down is
 			// hidden, or deleted when removeShape is set.
-			if (this.식 != -1)
+			if (this.dropDownObjectId != -1)
 			{
-				if (this.쎒 == null)
-					this.쎒 = this.얱.GetChartDrawing().FindByObjectNumber(this.식);
-				if (this.쎒 != null)
+				if (this.dropDownShape == null)
+					this.dropDownShape = this.worksheet.GetChartDrawing().FindByObjectNumber(this.dropDownObjectId);
+				if (this.dropDownShape != null)
 				{
 					if (removeShape)
 					{
-						this.쎒.Delete();
-						this.쎒 = null;
+						this.dropDownShape.Delete();
+						this.dropDownShape = null;
 					}
 					else
 					{
-						this.쎒.SetVisible(false);
-						this.쎒.PoppedUp = ShapeFactory.ShapeImpl.GroupState.None;
+						this.dropDownShape.SetVisible(false);
+						this.dropDownShape.PoppedUp = ShapeFactory.ShapeImpl.GroupState.None;
 					}
 				}
 
 				// The shape id cannot be resolved, so the id and window offsets are reset to keep
 				// them from pointing at a missing shape.
-				if (this.쎒 == null)
+				if (this.dropDownShape == null)
 				{
-					this.식 = -1;
-					this.xWindow = this.숨 = 0;
+					this.dropDownObjectId = -1;
+					this.xWindow = this.yWindow = 0;
 				}
 			}
 		}
 
-		internal ShapeFactory.ShapeImpl 삾()
+		internal ShapeFactory.ShapeImpl GetDropDownShape()
 		{
-			if (this.쎒 != null)
-				return this.쎒;
-			else if (this.식 != -1)
+			if (this.dropDownShape != null)
+				return this.dropDownShape;
+			else if (this.dropDownObjectId != -1)
 			{
-				this.쎒 = this.얱.GetChartDrawing().FindByObjectNumber(this.식);
-				if (this.쎒 != null)
-					return this.쎒;
+				this.dropDownShape = this.worksheet.GetChartDrawing().FindByObjectNumber(this.dropDownObjectId);
+				if (this.dropDownShape != null)
+					return this.dropDownShape;
 
-				this.식 = -1;
-				this.xWindow = this.숨 = 0;
+				this.dropDownObjectId = -1;
+				this.xWindow = this.yWindow = 0;
 			}
 			return null;
 		}
 
-		internal bool 뽔(IShape shape)
+		internal bool IsDropDownShape(IShape shape)
 		{
-			return shape == this.쎒;
+			return shape == this.dropDownShape;
 		}
 
-		private ShapeFactory.ShapeImpl 쀉()
+		private ShapeFactory.ShapeImpl GetOrCreateDropDownShape()
 		{
-			this.삾();
-			if (this.쎒 != null)
-				return this.쎒;
+			this.GetDropDownShape();
+			if (this.dropDownShape != null)
+				return this.dropDownShape;
 			// No shape exists yet, so one is created and its object id is remembered for later
 			// lookups.
-			this.쎒 = this.얱.GetChartDrawing().CreateListDropDown();
-			this.식 = this.쎒.ObjID;
-			return this.쎒;
+			this.dropDownShape = this.worksheet.GetChartDrawing().CreateListDropDown();
+			this.dropDownObjectId = this.dropDownShape.ObjID;
+			return this.dropDownShape;
 		}
 
 		internal bool 뽔(CellRange range)
 		{
 			for (int areaCount = range.GetAreaCount(), areaIndex = 0; areaIndex < areaCount; ++areaIndex)
 			{
-				GridRect area = range.삾(areaIndex);
-				for (int i = 0; i < this.쑇; ++i)
+				GridRect area = range.GetAreaRect(areaIndex);
+				for (int i = 0; i < this.entryCount; ++i)
 				{
-					ChartEntry entry = this.쓼[i];
+					ChartEntry entry = this.entries[i];
 					if (entry.Intersects(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn))
 					{
 						// If the area lies wholly in this entry, the owner decides whether it is
 						// allowed; otherwise a partial overlap fails unless 쀉 allows it.
 						if (entry.삾(area))
 						{
-							if (this.얱.뽔(area, entry))
+							if (this.worksheet.AreaPassesValidation(area, entry))
 								break;
 							return false;
 						}
@@ -529,30 +529,30 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			return true;
 		}
 
-		internal void 뽔(BiffRecordStream writer)
+		internal void WriteRecords(BiffRecordStream writer)
 		{
-			if (this.쑇 != 0)
+			if (this.entryCount != 0)
 			{
 				int
 					recordCount = 0;
-				for (int i = 0; i < this.쑇; i++)
-					recordCount += (this.쓼[i].GetAreaCount() + 512 - 1) / 512;
+				for (int i = 0; i < this.entryCount; i++)
+					recordCount += (this.entries[i].GetAreaCount() + 512 - 1) / 512;
 				writer.BeginRecord((BiffRecordStream.RecordType)434);
 				((BiffStreamBase)writer).WriteUInt16((int)(ushort)this.sheetFlags);
 				writer.WriteInt32(this.xWindow);
-				writer.WriteInt32(this.숨);
-				writer.WriteInt32(this.식);
+				writer.WriteInt32(this.yWindow);
+				writer.WriteInt32(this.dropDownObjectId);
 				writer.WriteInt32(recordCount);
 				writer.EndRecord();
-				for (int j = 0; j < this.쑇; j++)
-					this.쓼[j].WriteRecord(writer);
+				for (int j = 0; j < this.entryCount; j++)
+					this.entries[j].WriteRecord(writer);
 			}
 		}
 
-		internal void 뽔()
+		internal void RegisterAll()
 		{
-			for (int i = 0; i < this.쑇; ++i)
-				this.쓼[i].Register();
+			for (int i = 0; i < this.entryCount; ++i)
+				this.entries[i].Register();
 		}
 
 		internal partial class ChartEntry
@@ -589,17 +589,17 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				// Sets the bits that the accessors of this class read: 8 (쀉 bool), 18 (쟐) and 19
 				// (종), with bit 9 clear so the drop-down is shown.
 				Flags = 786688u;
-				삾(type);
-				쀉(alertStyle);
-				쀉(validationOperator);
+				SetValidationType(type);
+				SetAlertStyle(alertStyle);
+				SetOperator(validationOperator);
 				CalcEngine formatNumberProvider = ((戅)worksheet).뽔();
 				Formula12.뽔(formatNumberProvider, formula1);
 				Formula22.뽔(formatNumberProvider, formula2);
-				쑇();
+				UpdateExplicitList();
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal ValidationAlertStyle 컢()
+			internal ValidationAlertStyle GetAlertStyle()
 			{
 				// Bits 4 to 6 of Flags hold the alert style, bits 0 to 3 the type, and bits 20 to
 				// 23 the operator.
@@ -607,69 +607,69 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal void 쀉(ValidationAlertStyle value)
+			internal void SetAlertStyle(ValidationAlertStyle value)
 			{
 				Flags = (Flags & ~(7u << 4)) | (((uint)value) << 4);
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 츭()
+			internal bool GetInCellDropdown()
 			{
 				return (Flags & (1u << 9)) == 0;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal void 숨(bool value)
+			internal void SetInCellDropdown(bool value)
 			{
 				if (value == false)
 					Flags |= (1u << 9);
 				else
 					Flags &= ~(1u << 9);
-				쎒();
+				NotifyListChanged();
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal string 쵸()
+			internal string GetErrorMessage()
 			{
 				return ErrorMessage2;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal void 셳(string value)
+			internal void SetErrorMessage(string value)
 			{
 				ErrorMessage2 = 関.뽔(value);
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal string 쳃()
+			internal string GetErrorTitle()
 			{
 				return ErrorTitle2;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal void 삾(string value)
+			internal void SetErrorTitle(string value)
 			{
 				ErrorTitle2 = 関.뽔(value);
 			}
 
-			internal string 셳(int row, int column)
+			internal string GetFormula1Text(int row, int column)
 			{
 				return FormatFormula(Owner.cjn(), Formula12.뽔(), row, column, false);
 			}
 
-			internal string 삾(int row, int column)
+			internal string GetFormula2Text(int row, int column)
 			{
 				return FormatFormula(Owner.cjn(), Formula22.뽔(), row, column, false);
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 찎()
+			internal bool GetIgnoreBlank()
 			{
 				return (Flags & (1u << 8)) != 0;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal void 셳(bool value)
+			internal void SetIgnoreBlank(bool value)
 			{
 				if (value)
 					Flags |= (1u << 8);
@@ -678,55 +678,55 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal string 쭙()
+			internal string GetInputMessage()
 			{
 				return Prompt;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal void 쀉(string value)
+			internal void SetInputMessage(string value)
 			{
 				Prompt = 関.뽔(value);
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal string 쪤()
+			internal string GetInputTitle()
 			{
 				return PromptTitle;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal void 뽔(string value)
+			internal void SetInputTitle(string value)
 			{
 				PromptTitle = 関.뽔(value);
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal ValidationOperator 짯()
+			internal ValidationOperator GetOperator()
 			{
 				return (ValidationOperator)((Flags >> 20) & 15u);
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal void 쀉(ValidationOperator value)
+			internal void SetOperator(ValidationOperator value)
 			{
 				Flags = (Flags & ~(15u << 20)) | (((uint)value) << 20);
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal AreaGrid 줺()
+			internal AreaGrid GetRanges()
 			{
 				return Ranges;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 종()
+			internal bool GetShowError()
 			{
 				return (Flags & (1u << 19)) != 0;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal void 삾(bool value)
+			internal void SetShowError(bool value)
 			{
 				if (value)
 					Flags |= (1u << 19);
@@ -735,13 +735,13 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 쟐()
+			internal bool GetShowInput()
 			{
 				return (Flags & (1u << 18)) != 0;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal void 쀉(bool value)
+			internal void SetShowInput(bool value)
 			{
 				if (value)
 					Flags |= (1u << 18);
@@ -750,13 +750,13 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 윛()
+			internal bool IsExplicitList()
 			{
 				return (Flags & (1u << 7)) != 0;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal void 뽔(bool value)
+			internal void SetExplicitList(bool value)
 			{
 				if (value)
 					Flags |= (1u << 7);
@@ -765,79 +765,79 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal ValidationType 왦()
+			internal ValidationType GetValidationType()
 			{
 				return (ValidationType)(Flags & 15u);
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal void 삾(ValidationType value)
+			internal void SetValidationType(ValidationType value)
 			{
 				// 쎒 is called both before and after the type changes, so the owner is notified
 				// when the type moves into or out of List.
-				쎒();
-				쀉(value);
-				쎒();
+				NotifyListChanged();
+				SetValidationTypeBits(value);
+				NotifyListChanged();
 			}
 
-			internal void 쀉(ValidationType value)
+			internal void SetValidationTypeBits(ValidationType value)
 			{
 				// Don't call 쎒 in here since it calls 왦!
 				Flags = (Flags & ~15u) | (uint)value;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 얱()
+			internal bool HasRanges()
 			{
 				return Ranges.숨() == false;
 			}
 
-			internal void 쓼()
+			internal void InvalidateCache()
 			{
 				CachedSheetVersion = 0;
 			}
 
-			internal void 삾(int firstRow, int firstColumn, int lastRow, int lastColumn)
+			internal void AddArea(int firstRow, int firstColumn, int lastRow, int lastColumn)
 			{
 				Ranges.식(firstColumn, firstRow, lastColumn, lastRow);
-				쎒();
+				NotifyListChanged();
 			}
 
-			internal void 셳(CellRange range)
+			internal void AddRange(CellRange range)
 			{
 				Ranges.쎒(range);
-				쎒();
+				NotifyListChanged();
 			}
 
-			internal void 쀉(ChartEntry other)
+			internal void AddRangesOf(ChartEntry other)
 			{
 				Ranges.쑇(other.Ranges);
-				쎒();
+				NotifyListChanged();
 			}
 
-			internal void 쑇()
+			internal void UpdateExplicitList()
 			{
 				// The 윛 bit is set only for List validations whose first formula is of type 壔.TextConstant (a literal list).
-				뽔(왦() == ValidationType.List &&
+				SetExplicitList(GetValidationType() == ValidationType.List &&
 				   Formula12.뽔() is 壔.TextConstant);
 			}
 
-			internal void 쎒()
+			internal void NotifyListChanged()
 			{
-				if (this.왦() == ValidationType.List)
+				if (this.GetValidationType() == ValidationType.List)
 					this.Owner.SetPrimaryLayoutPending();
 			}
 
-			internal void 쀉(int firstRow, int firstColumn, int lastRow, int lastColumn)
+			internal void RemoveArea(int firstRow, int firstColumn, int lastRow, int lastColumn)
 			{
 				Ranges.쀉(firstColumn, firstRow, lastColumn, lastRow);
-				쎒();
+				NotifyListChanged();
 			}
 
-			internal void 뽔(AreaGrid areas)
+			internal void RemoveAreas(AreaGrid areas)
 			{
 				Ranges.뽔(areas);
-				쎒();
+				NotifyListChanged();
 			}
 
 			internal bool 삾(CellRange range)
@@ -850,12 +850,12 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				return Ranges.셳(area);
 			}
 
-			internal bool 쀉(int row, int column)
+			internal bool ContainsCell(int row, int column)
 			{
 				return Ranges.쀉(column, row);
 			}
 
-			internal void 뽔(壔.䶄 translator, ChartEntry source, bool copyRanges)
+			internal void CopyFrom(壔.䶄 translator, ChartEntry source, bool copyRanges)
 			{
 				Flags = source.Flags;
 				PromptTitle = source.PromptTitle;
@@ -889,10 +889,10 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 
 				if (copyRanges)
 					Ranges.쎒(source.Ranges);
-				쎒();
+				NotifyListChanged();
 			}
 
-			internal ChartEntry 식()
+			internal ChartEntry Clone()
 			{
 				ChartEntry
 					clone = new ChartEntry(Owner);
@@ -906,24 +906,24 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				clone.Formula12.뽔(formatNumberProvider, Formula12.뽔());
 				clone.Formula22.뽔(formatNumberProvider, Formula22.뽔());
 
-				clone.쎒();
+				clone.NotifyListChanged();
 
 				return clone;
 			}
 
-			internal void 뽔(ChartEntry source, int srcFirstRow, int srcFirstColumn, int srcLastRow, int srcLastColumn, int dstFirstRow, int dstFirstColumn, int dstLastRow, int dstLastColumn)
+			internal void CopyAreas(ChartEntry source, int srcFirstRow, int srcFirstColumn, int srcLastRow, int srcLastColumn, int dstFirstRow, int dstFirstColumn, int dstLastRow, int dstLastColumn)
 			{
 				Ranges.뽔(source.Ranges, srcFirstColumn, srcFirstRow, srcLastColumn, srcLastRow, dstFirstColumn, dstFirstRow, dstLastColumn, dstLastRow, 16383, 1048575);
-				쎒();
+				NotifyListChanged();
 			}
 
-			internal void 쀉(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowCount, int columnCount)
+			internal void OffsetAreas(int firstRow, int firstColumn, int lastRow, int lastColumn, int rowCount, int columnCount)
 			{
 				Ranges = Ranges.쀉(firstRow, firstColumn, lastRow, lastColumn, rowCount, columnCount);
-				쎒();
+				NotifyListChanged();
 			}
 
-			internal bool 뽔(ChartEntry other)
+			internal bool IsSameExceptRanges(ChartEntry other)
 			{
 				// If the validations are the same except for ranges then return true.
 				return (Flags == other.Flags &&
@@ -935,17 +935,17 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 						ErrorTitle2.Equals(other.ErrorTitle2));
 			}
 
-			internal bool 쀉(ValidationType type, ValidationAlertStyle alertStyle, ValidationOperator validationOperator, 壔.Formula2 formula1, 壔.Formula2 formula2)
+			internal bool IsSame(ValidationType type, ValidationAlertStyle alertStyle, ValidationOperator validationOperator, 壔.Formula2 formula1, 壔.Formula2 formula2)
 			{
 				// Test whether we are the same.
-				return (this.왦() == type &&
-						this.컢() == alertStyle &&
-						this.짯() == validationOperator &&
+				return (this.GetValidationType() == type &&
+						this.GetAlertStyle() == alertStyle &&
+						this.GetOperator() == validationOperator &&
 						this.Formula12.뽔() == formula1 &&
 						this.Formula22.뽔() == formula2);
 			}
 
-			internal void 뽔(壔.䳏 context, ref AreaGrid processed)
+			internal void AdjustFormulas(壔.䳏 context, ref AreaGrid processed)
 			{
 				壔.Formula2
 					first = Formula12.뽔(),
@@ -989,11 +989,11 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 										NotifyChanged();
 										changed = true;
 									}
-									ChartEntry copy = 식();
+									ChartEntry copy = Clone();
 									copy.Formula12.뽔(formatNumberProvider, newFirst);
 									copy.Formula22.뽔(formatNumberProvider, newSecond);
-									쀉(row, column, row + context.dld - 1, column);
-									validations.뽔(copy, row, column, context.dld);
+									RemoveArea(row, column, row + context.dld - 1, column);
+									validations.AddWithColumnArea(copy, row, column, context.dld);
 								}
 							}
 						}

@@ -12,7 +12,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 		{
 			private sealed partial class CfRuleState
 			{
-				internal void 뽔()
+				internal void OnElement()
 				{
 					// Extended rule content is read only while isExtended is true; otherwise the
 					// element is skipped.
@@ -76,19 +76,19 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				public StyleElementReader reader;
 				public ConditionalFormat rule;
 
-				internal void 쀉()
+				internal void OnExtElement()
 				{
 					ExtensionUriReader uriReader = new ExtensionUriReader();
 					uriReader.owner = this;
 					if (reader.LocalName() == "ext")
 					{
 						uriReader.state = ExtensionState.None;
-						reader.ForEachAttribute(new SimpleCallback(uriReader.뽔));
+						reader.ForEachAttribute(new SimpleCallback(uriReader.OnAttribute));
 						// The id element is read only when the extension URI matched the expected
 						// value.
 						if (uriReader.state == ExtensionState.Other)
 						{
-							reader.ReadChildren(OpenXmlPackage.X14Namespace, new SimpleCallback(this.뽔));
+							reader.ReadChildren(OpenXmlPackage.X14Namespace, new SimpleCallback(this.OnIdElement));
 							return;
 						}
 						reader.SkipElement();
@@ -97,7 +97,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 					reader.ThrowCorrupt();
 				}
 
-				internal void 뽔()
+				internal void OnIdElement()
 				{
 					if (reader.LocalName() == "id")
 					{
@@ -114,7 +114,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				public ExtensionState state;
 				public ExtensionReader owner;
 
-				internal void 뽔()
+				internal void OnAttribute()
 				{
 					if (owner.reader.CurrentLocalName() == "uri")
 					{
@@ -129,44 +129,44 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 
 			internal enum ConditionFlags : int
 			{
-				뽔 = 0,
-				쀉 = 1,
-				삾 = 2,
+				None = 0,
+				Standard = 1,
+				Extension = 2,
 			}
 		}
 
-		internal class CellContext : 簮, 糣<CellContext>
+		internal class CellContext : 簮, IBaseEquatable<CellContext>
 		{
 			[System.Runtime.CompilerServices.SpecialName]
-			internal int 셳()
+			internal int GetRow()
 			{
 				return row;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal int 쀉()
+			internal int GetColumn()
 			{
 				return column;
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal 咖<ConditionalFormat> 뽔()
+			internal 咖<ConditionalFormat> GetFormats()
 			{
-				return 얱;
+				return formats;
 			}
 			internal CellContext()
 			{
 			}
 			internal CellContext(int row, int column)
 			{
-				뽔(row, column);
+				SetCell(row, column);
 			}
 
-			internal void 뽔(ConditionalFormat rule)
+			internal void AddFormat(ConditionalFormat rule)
 			{
-				if (얱 == null)
-					얱 = new 咖<ConditionalFormat>(1);
-				얱.식(rule);
+				if (formats == null)
+					formats = new 咖<ConditionalFormat>(1);
+				formats.식(rule);
 			}
 
 			public override int GetHashCode()
@@ -176,7 +176,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				return column * 1048576 + row;
 			}
 
-			public bool 壔(CellContext other)
+			public bool BaseEquals(CellContext other)
 			{
 				return (
 					row == other.row &&
@@ -186,16 +186,16 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 
 			private int row;
 			private short column;
-			internal bool 삾;
+			internal bool IsVolatile;
 			internal SpreadsheetGear.Color color;
-			internal double 숨;
-			internal double 식;
+			internal double BarMinimum;
+			internal double BarMaximum;
 			internal bool 쎒;
-			internal bool 쑇;
-			internal SpreadsheetGear.Icon 쓼;
-			private 咖<ConditionalFormat> 얱;
+			internal bool IsNegative;
+			internal SpreadsheetGear.Icon Icon;
+			private 咖<ConditionalFormat> formats;
 
-			internal void 뽔(int row, int column)
+			internal void SetCell(int row, int column)
 			{
 				this.row = row;
 				this.column = (short)column;
@@ -205,11 +205,11 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			{
 				internal CellKeyTable() : base(7) {}
 
-				internal CellContext 뽔(int row, int column)
+				internal CellContext Find(int row, int column)
 				{
 					// Reuses one probe object for lookups so no CellContext is allocated per
 					// query; the lookup is not reentrant.
-					probe.뽔(row, column);
+					probe.SetCell(row, column);
 					return this[probe];
 				}
 
@@ -219,9 +219,9 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 
 		private enum SheetPart : uint
 		{
-			뽔 = 0,
-			쀉 = 1,
-			삾 = 2,
+			None = 0,
+			DataBar = 1,
+			IconSet = 2,
 		}
 
 		internal struct CellChange
@@ -232,28 +232,28 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			internal bool 뽔()
+			internal bool HasOperation()
 			{
 				// True when any bit of the low 16 bits of 셳 is set.
-				return (ushort)셳 != 0;
+				return (ushort)Operation != 0;
 			}
 
 			internal 咖<ConditionalFormat> entries;
-			internal 䈴<CellContext.CellKeyTable> 쀉;
-			internal CellContext.CellKeyTable 삾;
-			internal AreaOperation 셳;
-			internal AreaOperation 숨;
+			internal LendingSlot<CellContext.CellKeyTable> TableSlot;
+			internal CellContext.CellKeyTable Table;
+			internal AreaOperation Operation;
+			internal AreaOperation FoundOperations;
 		}
 
 		private sealed class ConditionalFormatReader
 		{
 			public StyleElementReader reader;
-			public RuleComparer 쀉;
+			public RuleComparer Owner;
 
-			internal void 뽔()
+			internal void OnElement()
 			{
 				if (reader.LocalName() == "conditionalFormatting")
-					쀉.ReadExtRule(reader);
+					Owner.ReadExtRule(reader);
 				else
 					((global::XmlPartReader)reader).SkipIgnorable();
 			}
@@ -286,21 +286,21 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 /// 쀉(item) replaces what is held (null empties it). A struct, so a field of it holds nothing until
 /// something is put in.
 /// </summary>
-internal struct 䈴<T> where T : class
+internal struct LendingSlot<T> where T : class
 {
 	private T item;
 
-	internal T 쀉()
+	internal T Get()
 	{
 		return item;
 	}
 
-	internal void 뽔(T value)
+	internal void Return(T value)
 	{
 		item = value;
 	}
 
-	internal void 쀉(T value)
+	internal void Set(T value)
 	{
 		item = value;
 	}

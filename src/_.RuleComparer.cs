@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, IWorksheetWindowInfos, 豱, ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
     internal partial class RuleComparer : IComparer<RuleComparer.ConditionalFormat>
     {
@@ -11,7 +11,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
             internal abstract partial class ConditionRule2
             {
                 /// <summary>Wraps a Color value and possibly inheriting a different value.</summary>
-                internal partial class ColorSlot : 芋, IFormatColor
+                internal partial class ColorSlot : IColorSlot, IFormatColor
                 {
                     SpreadsheetGear.Themes.ColorSchemeIndex IFormatColor.ThemeColor
                     {
@@ -45,9 +45,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     }
 
                     [System.Runtime.CompilerServices.SpecialName]
-                    毫 芋.뽔() { return EffectiveColor(); }
+                    毫 IColorSlot.GetStoredColor() { return EffectiveColor(); }
                     [System.Runtime.CompilerServices.SpecialName]
-                    void 芋.뽔(毫 value)
+                    void IColorSlot.SetStoredColor(毫 value)
                     {
                         CheckWorksheet();
                         SetColor(value);
@@ -123,7 +123,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     [System.Runtime.CompilerServices.SpecialName]
                     private ConditionalFormat GetFormat()
                     {
-                        return owner.숨();
+                        return owner.GetOwner();
                     }
 
                     [System.Runtime.CompilerServices.SpecialName]
@@ -172,16 +172,16 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     {
                         get
                         {
-                            base.삾();
-                            GridRect range = base.숨().Range2();
-                            return base.숨().GetScaleFormulaText(range.MinRow, range.MinColumn);
+                            base.CheckAccess();
+                            GridRect range = base.GetOwner().Range2();
+                            return base.GetOwner().GetScaleFormulaText(range.MinRow, range.MinColumn);
                         }
                         set
                         {
-                            base.삾();
-                            CellRange target = base.숨().Range();
-                            base.숨().SetFormulas(value, (string)null, target);
-                            base.쀉();
+                            base.CheckAccess();
+                            CellRange target = base.GetOwner().Range();
+                            base.GetOwner().SetFormulas(value, (string)null, target);
+                            base.RaiseChange();
                         }
                     }
 
@@ -189,7 +189,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     {
                         get
                         {
-                            base.삾();
+                            base.CheckAccess();
                             // Valid indexes run from 0 to Count - 1, that is 0–1 for two colors
                             // and 0–2 for three. Reading Count may build the default criteria.
                             if (index < 0 || index >= CriteriaCount())
@@ -198,7 +198,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         }
                     }
 
-                    int IColorScaleCriteria.Count { get { base.삾(); return CriteriaCount(); } }
+                    int IColorScaleCriteria.Count { get { base.CheckAccess(); return CriteriaCount(); } }
 
                     /// <summary>Internal use.</summary>
                     [System.Runtime.CompilerServices.SpecialName]
@@ -207,18 +207,18 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     [System.Runtime.CompilerServices.SpecialName]
                     internal void SetColorCount(int value)
                     {
-                        base.삾();
+                        base.CheckAccess();
                         // Setting the same count again keeps the existing criteria. Any other
                         // value resets them.
                         if (colorCount != value)
                         {
                             ResetColorCount(value);
-                            base.쀉();
+                            base.RaiseChange();
                         }
                     }
 
                     [System.Runtime.CompilerServices.SpecialName]
-                    internal override ConditionFlags GetFormatType() { return ConditionFlags.쀉; }
+                    internal override ConditionFlags GetFormatType() { return ConditionFlags.Standard; }
 
                     /// <summary>
                     /// The scale is active when at least one criterion reports so. Checking the
@@ -228,7 +228,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     internal override bool IsActive()
                     {
                         for (int i = 0; i < CriteriaCount(); i++)
-                            if (criteria.셳(i).왦())
+                            if (criteria.셳(i).DependsOnCells())
                                 return true;
                         return false;
                     }
@@ -295,12 +295,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     /// </summary>
                     internal override bool AppliesTo2(CellContext context)
                     {
-                        int row = context.셳();
-                        int column = context.쀉();
+                        int row = context.GetRow();
+                        int column = context.GetColumn();
                         double value = 0.0;
                         // Only cells that give a numeric value are shaded. For any other cell the
                         // rule does not apply.
-                        if (뽔(row, column, ref value))
+                        if (TryGetNumber(row, column, ref value))
                         {
                             EnsureCriteria();
                             double minValue, maxValue;
@@ -405,7 +405,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     {
                         ColorScaleCriterion criterion = criteria.셳(index);
                         pointColor = criterion.GetColor();
-                        return criterion.뽔(this, row, column, value, out pointValue);
+                        return criterion.TryResolve(this, row, column, value, out pointValue);
                     }
 
                     /// <summary>
@@ -434,7 +434,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     {
                         if (criteria != null)
                             for (int size = criteria.쓼(), i = 0; i < size; i++)
-                                criteria.셳(i).쟐();
+                                criteria.셳(i).ClearFormula();
                     }
 
                     /// <summary>
@@ -523,7 +523,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         writer.WriteStartElement("colorScale");
                         int size = criteria.쓼();
                         for (int i = 0; i < size; i++)
-                            criteria.셳(i).쀉(writer);
+                            criteria.셳(i).WriteCfvo(writer);
                         for (int j = 0; j < size; j++)
                             criteria.셳(j).WriteColor(writer);
                         writer.WriteEndElement();
@@ -552,7 +552,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                             criteria = new 咖<ColorScaleCriterion>(size);
                             for (int i = 0; i < size; i++)
                                 criteria.식(new ColorScaleCriterion(this, i, false));
-                            base.숨().Owner().쑇();
+                            base.GetOwner().Owner().MarkDirty();
                         }
                     }
 
@@ -571,8 +571,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                                 formatColor = new ColorSlot(scale, 毫.뽔(0, 0, 0));
                             else
                             {
-                                쀉(GetDefaultValueType());
-                                base.뽔(GetDefaultThreshold());
+                                SetValueTypeRaw(GetDefaultValueType());
+                                base.SetThreshold(GetDefaultThreshold());
                                 formatColor = new ColorSlot(scale, DefaultColor());
                             }
                         }
@@ -581,14 +581,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         int IColorScaleCriterion.Index { get { return index; } }
                         SpreadsheetGear.ConditionValueTypes IColorScaleCriterion.Type
                         {
-                            get { return base.쎒(); }
-                            set { base.뽔(value); }
+                            get { return base.GetConditionValueType(); }
+                            set { base.SetConditionValueType(value); }
                         }
 
                         object IColorScaleCriterion.Value
                         {
-                            get { return base.식(); }
-                            set { base.뽔(value); }
+                            get { return base.GetValue(); }
+                            set { base.SetValue(value); }
                         }
 
                         [System.Runtime.CompilerServices.SpecialName]
@@ -600,7 +600,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                             // position of its source.
                             index = other.index;
                             formatColor.CopyFrom(other.formatColor);
-                            base.뽔((ConditionRule2.ConditionValue)other, context);
+                            base.CopyValueFrom((ConditionRule2.ConditionValue)other, context);
                         }
 
                         /// <summary>Internal use.</summary>
@@ -608,7 +608,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         {
                             // The index is part of equality, so the same thresholds at different
                             // positions do not count as equal.
-                            return index == other.index && formatColor.IsSameAs(other.formatColor) && base.뽔((ConditionRule2.ConditionValue)other);
+                            return index == other.index && formatColor.IsSameAs(other.formatColor) && base.IsSameValueAs((ConditionRule2.ConditionValue)other);
                         }
 
                         /// <summary>Overrides GetHashCode()</summary>
@@ -631,7 +631,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         [System.Runtime.CompilerServices.SpecialName]
                         protected override ConditionalFormat GetRuleOwner()
                         {
-                            return ((ConditionRule2)scale).숨();
+                            return ((ConditionRule2)scale).GetOwner();
                         }
 
                         [System.Runtime.CompilerServices.SpecialName]
@@ -639,7 +639,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         {
                             // Percent ends default to 0 and 100, and percentile ends to 10 and 90.
                             // A middle point defaults to 50 for either type.
-                            switch (base.쓼())
+                            switch (base.GetValueType())
                             {
                                 case SpreadsheetGear.ConditionValueTypes.Number:
                                     return 0.0;
@@ -656,7 +656,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                                         return 10.0;
                                     return 50.0;
                                 default:
-                                    return base.얱();
+                                    return base.GetThreshold();
                             }
                         }
 
@@ -762,11 +762,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         get { return axisPosition; }
                         set
                         {
-                            base.삾();
+                            base.CheckAccess();
                             if (axisPosition != value)
                             {
                                 axisPosition = value;
-                                base.쀉();
+                                base.RaiseChange();
                             }
                         }
                     }
@@ -778,12 +778,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         get { return gradient ? DataBarFillType.Gradient : DataBarFillType.Solid; }
                         set
                         {
-                            base.삾();
+                            base.CheckAccess();
                             bool isGradient = value == DataBarFillType.Gradient;
                             if (gradient != isGradient)
                             {
                                 gradient = isGradient;
-                                base.쀉();
+                                base.RaiseChange();
                             }
                         }
                     }
@@ -792,16 +792,16 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     {
                         get
                         {
-                            base.삾();
-                            GridRect range = base.숨().Range2();
-                            return base.숨().GetScaleFormulaText(range.MinRow, range.MinColumn);
+                            base.CheckAccess();
+                            GridRect range = base.GetOwner().Range2();
+                            return base.GetOwner().GetScaleFormulaText(range.MinRow, range.MinColumn);
                         }
                         set
                         {
-                            base.삾();
-                            CellRange target = base.숨().Range();
-                            base.숨().SetFormulas(value, (string)null, target);
-                            base.쀉();
+                            base.CheckAccess();
+                            CellRange target = base.GetOwner().Range();
+                            base.GetOwner().SetFormulas(value, (string)null, target);
+                            base.RaiseChange();
                         }
                     }
 
@@ -813,7 +813,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         get { return maxLength; }
                         set
                         {
-                            base.삾();
+                            base.CheckAccess();
                             if (maxLength != value)
                             {
                                 // Zero and 100 are inclusive. PercentMax may not fall below
@@ -822,7 +822,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                                 if (value < 0 || value > 100 || value < minLength)
                                     throw new ArgumentException("Percent max must be between 0 and 100.");
                                 maxLength = (ushort)value;
-                                base.쀉();
+                                base.RaiseChange();
                             }
                         }
                     }
@@ -832,7 +832,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         get { return minLength; }
                         set
                         {
-                            base.삾();
+                            base.CheckAccess();
                             if (minLength != value)
                             {
                                 // PercentMin may not exceed PercentMax. For example, with max 30,
@@ -840,7 +840,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                                 if (value < 0 || value > 100 || value > maxLength)
                                     throw new ArgumentException("Percent min must be between 0 and 100.");
                                 minLength = (ushort)value;
-                                base.쀉();
+                                base.RaiseChange();
                             }
                         }
                     }
@@ -850,11 +850,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         get { return showValue; }
                         set
                         {
-                            base.삾();
+                            base.CheckAccess();
                             if (showValue != value)
                             {
                                 showValue = value;
-                                base.쀉();
+                                base.RaiseChange();
                             }
                         }
                     }
@@ -865,12 +865,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         get { return border ? DataBarBorderType.Solid : DataBarBorderType.None; }
                         set
                         {
-                            base.삾();
+                            base.CheckAccess();
                             bool isSolid = value == DataBarBorderType.Solid;
                             if (border != isSolid)
                             {
                                 border = isSolid;
-                                base.쀉();
+                                base.RaiseChange();
                             }
                         }
                     }
@@ -881,7 +881,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         get { return negativeBorderColorSameAsPositive ? DataBarNegativeColorType.SameAsPositive : DataBarNegativeColorType.Color; }
                         set
                         {
-                            base.삾();
+                            base.CheckAccess();
                             bool sameAsPositive = value == DataBarNegativeColorType.SameAsPositive;
                             if (negativeBorderColorSameAsPositive != sameAsPositive)
                             {
@@ -889,7 +889,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                                 // Relinks or unlinks the negative slots so that sharing follows
                                 // the flag. Unsharing copies the current inherited color first.
                                 UpdateSharedColors();
-                                base.쀉();
+                                base.RaiseChange();
                             }
                         }
                     }
@@ -900,13 +900,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         get { return negativeBarColorSameAsPositive ? DataBarNegativeColorType.SameAsPositive : DataBarNegativeColorType.Color; }
                         set
                         {
-                            base.삾();
+                            base.CheckAccess();
                             bool sameAsPositive = value == DataBarNegativeColorType.SameAsPositive;
                             if (negativeBarColorSameAsPositive != sameAsPositive)
                             {
                                 negativeBarColorSameAsPositive = sameAsPositive;
                                 UpdateSharedColors();
-                                base.쀉();
+                                base.RaiseChange();
                             }
                         }
                     }
@@ -920,17 +920,17 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     [System.Runtime.CompilerServices.SpecialName]
                     internal override ConditionFlags GetFormatType()
                     {
-                        ConditionFlags result = ConditionFlags.쀉;
+                        ConditionFlags result = ConditionFlags.Standard;
                         // Any of these settings marks the rule with the extra flag. The length
                         // check sets it for the defaults too, since minLength starts at 0 and
                         // maxLength at 100.
-                        if (border || !gradient || !negativeBarColorSameAsPositive || axisPosition != DataBarAxisPosition.None || minLength == 0 || maxLength == 100 || minPoint.쓼() == ConditionValueTypes.AutomaticMin || maxPoint.쓼() == ConditionValueTypes.AutomaticMax)
-                            result |= ConditionFlags.삾;
+                        if (border || !gradient || !negativeBarColorSameAsPositive || axisPosition != DataBarAxisPosition.None || minLength == 0 || maxLength == 100 || minPoint.GetValueType() == ConditionValueTypes.AutomaticMin || maxPoint.GetValueType() == ConditionValueTypes.AutomaticMax)
+                            result |= ConditionFlags.Extension;
                         return result;
                     }
 
                     [System.Runtime.CompilerServices.SpecialName]
-                    internal override bool IsActive() { return minPoint.왦() || maxPoint.왦(); }
+                    internal override bool IsActive() { return minPoint.DependsOnCells() || maxPoint.DependsOnCells(); }
 
                     internal override void CopyFrom(ConditionRule2 rule, 壔.䶄 context)
                     {
@@ -943,8 +943,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         gradient = other.gradient;
                         minLength = other.minLength;
                         maxLength = other.maxLength;
-                        minPoint.뽔(other.minPoint, context);
-                        maxPoint.뽔(other.maxPoint, context);
+                        minPoint.CopyValueFrom(other.minPoint, context);
+                        maxPoint.CopyValueFrom(other.maxPoint, context);
                         // Sharing is set from the copied flags before the colors are copied, so an
                         // unshared negative color keeps the copied value.
                         UpdateSharedColors();
@@ -962,7 +962,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                     internal override bool IsSameAs(ConditionRule2 rule)
                     {
                         var other = (DataBarRule)rule;
-                        return axisPosition == other.axisPosition && negativeBarColorSameAsPositive == other.negativeBarColorSameAsPositive && negativeBorderColorSameAsPositive == other.negativeBorderColorSameAsPositive && showValue == other.showValue && border == other.border && gradient == other.gradient && minLength == other.minLength && maxLength == other.maxLength && minPoint.뽔(other.minPoint) && maxPoint.뽔(other.maxPoint) && axisColor.IsSameAs(other.axisColor) && barColor.IsSameAs(other.barColor) && borderColor.IsSameAs(other.borderColor) && negativeColor.IsSameAs(other.negativeColor) && negativeBorderColor.IsSameAs(other.negativeBorderColor);
+                        return axisPosition == other.axisPosition && negativeBarColorSameAsPositive == other.negativeBarColorSameAsPositive && negativeBorderColorSameAsPositive == other.negativeBorderColorSameAsPositive && showValue == other.showValue && border == other.border && gradient == other.gradient && minLength == other.minLength && maxLength == other.maxLength && minPoint.IsSameValueAs(other.minPoint) && maxPoint.IsSameValueAs(other.maxPoint) && axisColor.IsSameAs(other.axisColor) && barColor.IsSameAs(other.barColor) && borderColor.IsSameAs(other.borderColor) && negativeColor.IsSameAs(other.negativeColor) && negativeBorderColor.IsSameAs(other.negativeBorderColor);
                     }
 
                     /// <summary>Overrides GetHashCode()</summary>

@@ -11,7 +11,7 @@ internal partial class CellColumn : 㡎 {
             return this.Kind == CellColumn.CellKind.Formula;
         }
         internal void 뽔(CellColumn block) {
-            block.Cells.Items[Column].뽔(block.Dependencies(), Row);
+            block.Cells.Items[Column].RecalculateIfNeeded(block.Dependencies(), Row);
         }
     }
     /// <summary>
@@ -137,7 +137,7 @@ internal partial class CellColumn : 㡎 {
             this.폕()[this.퉫()].쀉(this.찎(), this.턁());
         }
         internal bool 뽔(ref Worksheet.ArrayGuard guard, ref double number) {
-            return this.폕()[this.퉫()].뽔(ref this.팠()[this.퉫()], ref guard, ref number);
+            return this.폕()[this.퉫()].IsIdentical(ref this.팠()[this.퉫()], ref guard, ref number);
         }
         internal void 셳(ref CellColumn.Navigator other) {
             this = other;
@@ -147,7 +147,7 @@ internal partial class CellColumn : 㡎 {
             return this.폕()[this.퉫()].윛();
         }
         internal void 쀉(out EscapedNameBuffer buffer) {
-            this.폕()[this.퉫()].뽔(this.찎(), ref this.팠()[this.퉫()], out buffer);
+            this.폕()[this.퉫()].GetTextBuffer(this.찎(), ref this.팠()[this.퉫()], out buffer);
         }
         internal void 뽔(CellColumn block, ref CellColumn.CellCursor cursor) {
             owner = block;
@@ -185,7 +185,7 @@ internal partial class CellColumn : 㡎 {
             return start == other.start && (object)owner == (object)other.owner;
         }
         internal void Store() {
-            this.폕()[this.퉫()].셳(this.찎(), ref this.팠()[this.퉫()]);
+            this.폕()[this.퉫()].SetEmptyText(this.찎(), ref this.팠()[this.퉫()]);
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal int GetNodeLink() {
@@ -206,7 +206,7 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal Worksheet.CellAlignmentKind GetValueKind() {
-            return this.폕()[this.퉫()].식();
+            return this.폕()[this.퉫()].GetValueKind();
         }
         internal void MoveNext() {
             this.셳(GetNodeLink());
@@ -398,7 +398,7 @@ internal partial class CellColumn : 㡎 {
         /// <summary>CalcContext.AttachChain: the cell is not moved into another chain when this is true. ArrayGuard.쳃() is declared nowhere.</summary>
         [System.Runtime.CompilerServices.SpecialName]
         internal bool Ớ() {
-            return this.폕()[this.퉫()].쳃();
+            return this.폕()[this.퉫()].IsEvaluating();
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal SpreadsheetGear.ValueError ḥ() {
@@ -416,23 +416,23 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal void 뽔(bool value) {
-            this.폕()[this.퉫()].뽔(this.찎(), ref this.팠()[this.퉫()], value);
+            this.폕()[this.퉫()].SetLogical(this.찎(), ref this.팠()[this.퉫()], value);
         }
         internal void 뽔(ref EscapedNameBuffer buffer) {
-            this.폕()[this.퉫()].뽔(this.쎒(), ref buffer, ref this.팠()[this.퉫()]);
+            this.폕()[this.퉫()].SetText(this.쎒(), ref buffer, ref this.팠()[this.퉫()]);
         }
         internal void Clear() {
             if (this.폕()[this.퉫()].윛() != Worksheet.CellAlignmentKind.Number) {
-                this.폕()[this.퉫()].삾(this.찎(), ref this.팠()[this.퉫()]);
+                this.폕()[this.퉫()].SetNumberKind(this.찎(), ref this.팠()[this.퉫()]);
             }
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool IsEmpty() {
-            return this.폕()[this.퉫()].쟐();
+            return this.폕()[this.퉫()].IsPrecisionAsDisplayed();
         }
         internal void 삾(ref CalcEngine.CalcContext context) {
             context.ParseCursor.SetRow(this.톶(), this.턁());
-            this.폕()[this.퉫()].식(ref context);
+            this.폕()[this.퉫()].RefreshValue(ref context);
         }
         internal void Reset() {
             this.폕()[this.퉫()].쓼();
@@ -442,10 +442,10 @@ internal partial class CellColumn : 㡎 {
             return this.폕()[this.퉫()].종();
         }
         internal int CountRun() {
-            return this.폕()[this.퉫()].쑇(this.찎(), this.턁());
+            return this.폕()[this.퉫()].EnsureOwnLink(this.찎(), this.턁());
         }
         internal int CountItems() {
-            return this.폕()[this.퉫()].쎒(this.찎(), this.턁());
+            return this.폕()[this.퉫()].SplitLinkAt(this.찎(), this.턁());
         }
         /// <summary>
         /// Gives the cell its own chain link before it is evaluated out of turn (CalcContext.PrepareCurrent):
@@ -453,10 +453,10 @@ internal partial class CellColumn : 㡎 {
         /// a shared link, which is what the evaluation needs (guess).
         /// </summary>
         internal void Collapse() {
-            this.폕()[this.퉫()].쑇(this.찎(), this.턁());
+            this.폕()[this.퉫()].EnsureOwnLink(this.찎(), this.턁());
         }
         internal int GetRunKind() {
-            return this.폕()[this.퉫()].식(this.찎(), this.턁());
+            return this.폕()[this.퉫()].SplitLinkAfter(this.찎(), this.턁());
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool HasNext() {
@@ -468,16 +468,16 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal bool 횩() {
-            return this.폕()[this.퉫()].식(this.찎());
+            return this.폕()[this.퉫()].IsVolatile(this.찎());
         }
         internal void 헴() {
             owner = null;
         }
         internal void 픿() {
-            this.폕()[this.퉫()].뽔(this.찎(), this.턁());
+            this.폕()[this.퉫()].RecalculateIfNeeded(this.찎(), this.턁());
         }
         internal object 풊() {
-            return this.폕()[this.퉫()].삾(this.찎(), this.턁(), ref this.팠()[this.퉫()]);
+            return this.폕()[this.퉫()].GetBoxedValue(this.찎(), this.턁(), ref this.팠()[this.퉫()]);
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal Worksheet.ArrayGuard[] 폕() {
@@ -556,13 +556,13 @@ internal partial class CellColumn : 㡎 {
             return owner.Dependencies();
         }
         internal void 쭙() {
-            this.폕()[this.퉫()].쎒();
+            this.폕()[this.퉫()].MarkEvaluating();
         }
         internal void 쪤() {
-            this.폕()[this.퉫()].얱();
+            this.폕()[this.퉫()].ClearEvaluating();
         }
         internal void 뽔(壔.匬 value) {
-            this.폕()[this.퉫()].뽔(this.찎(), value, this.턁(), ref this.팠()[this.퉫()]);
+            this.폕()[this.퉫()].StoreResult(this.찎(), value, this.턁(), ref this.팠()[this.퉫()]);
         }
         internal void 짯() {
             GetNodes()[GetNodeLink()].짯(this.턁());
@@ -572,7 +572,7 @@ internal partial class CellColumn : 㡎 {
             return GetNodes()[GetNodeLink()].쟐(this.턁());
         }
         internal void 뽔(ref CalcEngine.CalcContext context, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle style, bool flag) {
-            this.폕()[this.퉫()].뽔(this.찎(), ref context, this.턁(), ref buffer, style, flag);
+            this.폕()[this.퉫()].WriteFormulaText(this.찎(), ref context, this.턁(), ref buffer, style, flag);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
         internal bool 종() {
@@ -592,7 +592,7 @@ internal partial class CellColumn : 㡎 {
         }
         [System.Runtime.CompilerServices.SpecialName]
         internal CalcChain 얱() {
-            return this.폕()[this.퉫()].숨(this.찎());
+            return this.폕()[this.퉫()].GetCalcChain(this.찎());
         }
         internal void 쓼() {
             this.폕()[this.퉫()].셳(this.찎());
@@ -607,7 +607,7 @@ internal partial class CellColumn : 㡎 {
         internal T 뽔<T>(Selector<T> selector) {
             return selector.Invoke(this.찎(), ref this.폕()[this.퉫()]);
         }
-        internal void 뽔(걂 action) {
+        internal void 뽔(CellVisitor action) {
             action.Invoke(this.찎(), ref this.폕()[this.퉫()]);
         }
         internal void 뽔(ref CellColumn.Navigator other) {
@@ -640,7 +640,7 @@ internal partial class CellColumn : 㡎 {
             this.폕()[this.퉫()].SetFormula(this.찎(), this.턁(), formula);
         }
         internal void 쀉() {
-            this.폕()[this.퉫()].뽔(this.찎(), ref this.팠()[this.퉫()]);
+            this.폕()[this.퉫()].ClearToNone(this.찎(), ref this.팠()[this.퉫()]);
         }
 
         [System.Diagnostics.Conditional("DEBUG")]
@@ -1159,17 +1159,17 @@ internal partial class CellColumn : 㡎 {
             }
             return false;
         }
-        internal void 뽔(걂 action) {
+        internal void 뽔(CellVisitor action) {
             this.뽔(Start, End, Owner.FindSegmentIndex(Start), action);
         }
-        internal void 뽔(int first, int last, 걂 action) {
+        internal void 뽔(int first, int last, CellVisitor action) {
             this.뽔(first, last, Owner.FindSegmentIndex(first), action);
         }
         /// <summary>
         /// Applies the action to each cell from first to last, inclusive. The rows are converted to
         /// offsets within one segment, so the range must not cross a segment boundary.
         /// </summary>
-        internal void 뽔(int first, int last, int segmentIndex, 걂 action) {
+        internal void 뽔(int first, int last, int segmentIndex, CellVisitor action) {
             CellColumn.Segment segment = Owner.Segments.Storage[segmentIndex];
             int position = first - segment.FirstIndex;
             int end = last - segment.FirstIndex;

@@ -238,7 +238,7 @@ internal partial class CellColumn : 㡎
 						matches = criteria.bme(cursor.Row, epoch, DoubleValues.Items[cursor.Column]);
 						break;
 					case CellKind.Formula:
-						matches = Cells.Items[cursor.Column].뽔(Dependencies(), cursor.Row, criteria, ref CellSlots.Items[cursor.Column]);
+						matches = Cells.Items[cursor.Column].MatchesCriteria(Dependencies(), cursor.Row, criteria, ref CellSlots.Items[cursor.Column]);
 						break;
 					case CellKind.Text:
 						// The text is expanded into the sheet's shared addressBuffer, so this call
@@ -301,7 +301,7 @@ internal partial class CellColumn : 㡎
 				// counted through each cell.
 				for (int j = CountReady(ref context, count); j < count; j++)
 				{
-					total += Cells.Items[context.ParseCursor.Column + j].왦();
+					total += Cells.Items[context.ParseCursor.Column + j].CountEmptyText();
 				}
 				break;
 			}
@@ -338,7 +338,7 @@ internal partial class CellColumn : 㡎
 			context.큌(DoubleValues.Items[context.ParseCursor.Column]);
 			return;
 		case CellKind.Formula:
-			Cells.Items[context.ParseCursor.Column].윛(ref context, ref CellSlots.Items[context.ParseCursor.Column]);
+			Cells.Items[context.ParseCursor.Column].AddToAggregation(ref context, ref CellSlots.Items[context.ParseCursor.Column]);
 			return;
 		case CellKind.Text:
 			// Text adds nothing unless the value collector asks for it, in which case the state is
@@ -1045,7 +1045,7 @@ internal partial class CellColumn : 㡎
 						int limit = Math.Min(lastRow, links[linkIndex].End);
 						if (limit > links[linkIndex].Cursor)
 						{
-							if (!skipFlagged || (Cells.Items[cursor.Column + i].GetFlags() & (Worksheet.ArrayGuard.CellFlags.쀉 | Worksheet.ArrayGuard.CellFlags.셳)) == 0)
+							if (!skipFlagged || (Cells.Items[cursor.Column + i].GetFlags() & (Worksheet.ArrayGuard.CellFlags.Evaluating | Worksheet.ArrayGuard.CellFlags.셳)) == 0)
 							{
 								return true;
 							}
@@ -1294,7 +1294,7 @@ internal partial class CellColumn : 㡎
 				{
 					if (!context.얱())
 					{
-						Cells.Items[context.ParseCursor.Column].식(ref context);
+						Cells.Items[context.ParseCursor.Column].RefreshValue(ref context);
 					}
 					int linkIndex = Cells.Items[context.ParseCursor.Column].CellIndex;
 					// The step is at least 1 so the loop always moves forward, and at most what is

@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	#region Loading
 
@@ -13,8 +13,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		internal void Run(CellKey key)
 		{
 			BucketRange range = (BucketRange)(object)key;
-			this.쀉.Add(range);
-			this.Callback(this.쀉);
+			this.Visit.Add(range);
+			this.Callback(this.Visit);
 		}
 	}
 
@@ -137,7 +137,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			else if (element.LocalName() == "conditionalFormatting")
 				sheet.borderResolver.ReadRule(element, (options & 坪.AppVersionFlags.Excel2010) != 0);
 			else if (element.LocalName() == "dataValidations")
-				sheet.comments.뽔(element, (options & 坪.AppVersionFlags.Excel2010) != 0);
+				sheet.comments.ReadXml(element, (options & 坪.AppVersionFlags.Excel2010) != 0);
 			else if (element.LocalName() == "hyperlinks")
 				sheet.cellRules.Load(element);
 			else if (element.LocalName() == "printOptions")
@@ -568,7 +568,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				string a = (this.element as XmlPartReader).GetValue();
 				if (this.sheet.ckb.ReadObjects)
 				{
-					ㇱ part = this.element.OpenRelatedPart(a);
+					DrawingPartReader part = this.element.OpenRelatedPart(a);
 					using (part)
 					{
 						part.GetPackage().PushShapeRegistry(this.sheet);
@@ -593,7 +593,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			if (element.CurrentLocalName() == "id")
 			{
 				string relationshipId = (this.element as XmlPartReader).GetValue();
-				ㇱ part = this.element.OpenRelatedPart(relationshipId);
+				DrawingPartReader part = this.element.OpenRelatedPart(relationshipId);
 				using (part)
 				{
 					ShapeFactory.ShapeImpl.ShapeCollection shapes = this.sheet.GetChartManager();
@@ -843,9 +843,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				element.GetReader().MoveToElement();
 				// Ranges are appended unsorted; a range that sorts before the previous one marks the
 				// store for one sort after the last mergeCell (readMergeCells).
-				if ((this.sheet.cellStore.쀉() != 0) && (this.lastRange.CompareTo(ref range) > 0))
+				if ((this.sheet.cellStore.GetCount() != 0) && (this.lastRange.CompareTo(ref range) > 0))
 					this.overlapFound = true;
-				this.sheet.cellStore.삾(range);
+				this.sheet.cellStore.Append(range);
 				this.lastRange = range;
 				element.SkipElement();
 			}

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using SpreadsheetGear;
 
-internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, 糣<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
+internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetGear.ISheet, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.Advanced.Cells.IValues, SpreadsheetGear.IWorksheetWindowInfos, 豱, SpreadsheetGear.ITab, IBaseEquatable<Worksheet>, ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle
 {
 	internal partial class CellRange : SpreadsheetGear.IRange, IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
 	{
@@ -332,23 +332,23 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 
-			internal void 뽔(bool useShift, SpreadsheetGear.DeleteShiftDirection direction)
+			internal void UndoDelete(bool useShift, SpreadsheetGear.DeleteShiftDirection direction)
 			{
 				if (this.range.IsSimpleDelete()) {
 					if (useShift) {
 						// When the range can be inserted into, undoing a delete means inserting
 						// again: a left shift is undone with a rightward insert, any other with a
 						// downward one.
-						this.뽔().Insert(direction == SpreadsheetGear.DeleteShiftDirection.Left ? SpreadsheetGear.InsertShiftDirection.Right : SpreadsheetGear.InsertShiftDirection.Down);
+						this.GetRange().Insert(direction == SpreadsheetGear.DeleteShiftDirection.Left ? SpreadsheetGear.InsertShiftDirection.Right : SpreadsheetGear.InsertShiftDirection.Down);
 					} else {
-						this.뽔().Insert();
+						this.GetRange().Insert();
 					}
 				} else {
 					this.range.InsertRowBlocks(ref this.rowFlagBlock, useShift, direction);
 				}
 			}
 
-			internal void 삾()
+			internal void Restore()
 			{
 				// 삾 restores everything selected by the options across each area of the range,
 				// then releases the saved state.
@@ -360,7 +360,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// Values in every area are cleared first, in a separate pass, so that restored
 					// cells in one area are not wiped by clearing a later overlapping area.
 					do {
-						area = this.range.삾(areaIndex);
+						area = this.range.GetAreaRect(areaIndex);
 						sheet.ClearRangeContents(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn, false);
 						areaIndex++;
 					}
@@ -373,7 +373,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// any other combination falls to the widest kind.
 				躐 change = ((options == RestoreOptions.Formats) ? 躐.삾 : (((options == RestoreOptions.Values) || options == (RestoreOptions.Formats | RestoreOptions.Values)) ? 躐.쀉 : 躐.얱));
 				do {
-					area = this.range.삾(areaIndex);
+					area = this.range.GetAreaRect(areaIndex);
 					int firstRow = area.MinRow - this.baseRow;
 					int lastRow = area.MaxRow - this.baseRow;
 					if ((options & RestoreOptions.Formats) != 0) {
@@ -419,7 +419,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									if ((object)navigator.GetNodes()[link].Owner == (object)sourceRow) {
 										// The saved cells were copied from row 0 to baseRow, so the
 										// link moves down by baseRow (guess for the decompile's field).
-										guards[position].쀉(target, this.baseRow);
+										guards[position].MoveLink(target, this.baseRow);
 										((戅)sheet).뽔().쀉(navigator.GetNodeLink());
 									}
 								});
@@ -460,7 +460,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 
 					if ((options & RestoreOptions.ConditionalFormats) != 0) {
-						sheet.borderResolver.뽔(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
+						sheet.borderResolver.RemoveArea(area.MinRow, area.MinColumn, area.MaxRow, area.MaxColumn);
 					}
 
 					if ((options & RestoreOptions.Comments) != 0) {
@@ -471,8 +471,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				while (areaIndex < this.range.GetAreaCount());
 				if (this.cellStoreCopy != null) {
-					for (int i4 = 0; i4 < this.cellStoreCopy.쀉(); i4++) {
-						sheet.MergeCells(this.cellStoreCopy.삾(i4));
+					for (int i4 = 0; i4 < this.cellStoreCopy.GetCount(); i4++) {
+						sheet.MergeCells(this.cellStoreCopy.GetAreaAt(i4));
 					}
 
 					this.cellStoreCopy = null;
@@ -558,17 +558,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				this.Dispose();
 			}
 
-			internal bool 쀉()
+			internal bool IsRegistered()
 			{
-				return this.registered && this.뽔() != null;
+				return this.registered && this.GetRange() != null;
 			}
 
-			internal void 뽔(bool value)
+			internal void SetRegistered(bool value)
 			{
 				this.registered = value;
 			}
 
-			internal Worksheet.CellRange 뽔()
+			internal Worksheet.CellRange GetRange()
 			{
 				return this.range;
 			}
@@ -578,12 +578,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// only kept for restore when it still reaches outside it, otherwise it is dropped at
 			/// once.
 			/// </summary>
-			internal void 뽔(Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule)
+			internal void SaveConditionRule(Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule)
 			{
 				if ((options & RestoreOptions.ConditionalFormats) != 0) {
 					rule.GetAreas().쀉(this.range);
 					if (!rule.HasRange()) {
-						rule.식();
+						rule.ReleaseFormats();
 						return;
 					}
 				}
@@ -599,11 +599,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// Comments follow the same rule as conditional formats: kept only when they still
 			/// reach outside the range.
 			/// </summary>
-			internal void 뽔(Worksheet.CommentCollection.ChartEntry entry)
+			internal void SaveChartEntry(Worksheet.CommentCollection.ChartEntry entry)
 			{
 				if ((options & RestoreOptions.Comments) != 0) {
-					entry.줺().쀉(this.range);
-					if (!entry.얱()) {
+					entry.GetRanges().쀉(this.range);
+					if (!entry.HasRanges()) {
 						entry.삾();
 						return;
 					}
@@ -616,7 +616,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				this.commentEntries.Add(entry);
 			}
 
-			internal void 뽔(Worksheet sheet, int row, int column, int count, 壔.Formula2 formula)
+			internal void SaveConditionalFormat(Worksheet sheet, int row, int column, int count, 壔.Formula2 formula)
 			{
 				if (this.conditionalFormats == null) {
 					this.conditionalFormats = new List<ConditionalFormat>();
@@ -628,7 +628,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				formula.啋();
 			}
 
-			internal void 뽔(꼖 source, 壔.IFormulaOwner valueApplier, 壔.Formula2 formula)
+			internal void SaveValidation(꼖 source, 壔.IFormulaOwner valueApplier, 壔.Formula2 formula)
 			{
 				if (this.validations == null) {
 					this.validations = new List<DataValidationRule>();
@@ -641,7 +641,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 
-			internal void 뽔(Worksheet sheet, int row, int column, ref CellColumn.Probe probe)
+			internal void SaveHyperlink(Worksheet sheet, int row, int column, ref CellColumn.Probe probe)
 			{
 				if (this.hyperlinks == null) {
 					this.hyperlinks = new List<HyperlinkRef>();
@@ -702,7 +702,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					this.CheckIndex(index);
 					Worksheet.RuleComparer.ConditionalFormat format = formatConditions.셳(index);
 					Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = format.Owner();
-					return new FormatCondition(this, rule, rule.뽔(format), index);
+					return new FormatCondition(this, rule, rule.IndexOf(format), index);
 				}
 			}
 
@@ -723,25 +723,25 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			public IFormatCondition Add(SpreadsheetGear.FormatConditionType type)
 			{
-				this.뽔().borderResolver.뽔(type);
+				this.GetWorksheet().borderResolver.ValidateCondition(type);
 				return this.AddCondition(type, SpreadsheetGear.FormatConditionOperator.None, SpreadsheetGear.ContainsOperator.None, SpreadsheetGear.TimePeriods.None, null, null, null, 2);
 			}
 
 			public IFormatCondition Add(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.FormatConditionOperator op, string formula1, string formula2)
 			{
-				this.뽔().borderResolver.뽔(type, ref op, formula1, formula2);
+				this.GetWorksheet().borderResolver.ValidateCondition(type, ref op, formula1, formula2);
 				return this.AddCondition(type, op, SpreadsheetGear.ContainsOperator.None, SpreadsheetGear.TimePeriods.None, formula1, formula2, null, 2);
 			}
 
 			public IFormatCondition Add(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.ContainsOperator textOperator, string comparisonText)
 			{
-				this.뽔().borderResolver.뽔(type, textOperator, comparisonText);
+				this.GetWorksheet().borderResolver.ValidateCondition(type, textOperator, comparisonText);
 				return this.AddCondition(type, SpreadsheetGear.FormatConditionOperator.None, textOperator, SpreadsheetGear.TimePeriods.None, null, null, comparisonText, 2);
 			}
 
 			public IFormatCondition Add(SpreadsheetGear.FormatConditionType type, SpreadsheetGear.TimePeriods periodOperator)
 			{
-				this.뽔().borderResolver.뽔(type, periodOperator);
+				this.GetWorksheet().borderResolver.ValidateCondition(type, periodOperator);
 				return this.AddCondition(type, SpreadsheetGear.FormatConditionOperator.None, SpreadsheetGear.ContainsOperator.None, periodOperator, null, null, null, 2);
 			}
 
@@ -753,7 +753,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			public IFormatCondition AddColorScale(int colorScaleType)
 			{
 				SpreadsheetGear.FormatConditionType type = SpreadsheetGear.FormatConditionType.ColorScale;
-				this.뽔().borderResolver.뽔(type);
+				this.GetWorksheet().borderResolver.ValidateCondition(type);
 				// Only 2 or 3 pass: subtracting 2 and comparing as unsigned turns every value
 				// below 2 into a large number, so one test covers both ends.
 				if ((uint)(colorScaleType - 2) > 1u) {
@@ -788,17 +788,17 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// Adding refreshes with a limit of 40 rather than 1, so a shared rule covering the
 				// range can be found and new conditions join it.
 				this.Refresh(40);
-				Worksheet sheet = this.뽔();
+				Worksheet sheet = this.GetWorksheet();
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule;
 				if (currentCondition != null) {
 					rule = currentCondition;
 				} else {
 					rule = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule(sheet);
-					sheet.borderResolver.삾(rule);
+					sheet.borderResolver.Add(rule);
 					rule.AddRange(this.range);
 				}
 
-				Worksheet.RuleComparer.ConditionalFormat format = rule.AddFormat(type, op, textOperator, periodOperator, formula1, formula2, comparisonText, this.쀉());
+				Worksheet.RuleComparer.ConditionalFormat format = rule.AddFormat(type, op, textOperator, periodOperator, formula1, formula2, comparisonText, this.GetRange());
 				if (type == SpreadsheetGear.FormatConditionType.ColorScale) {
 					format.ColorScaleSettings().ResetColorCount(colorScaleType);
 				}
@@ -812,9 +812,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			public void Delete()
 			{
-				this.삾();
-				this.range.뽔(false, false, true, true, 鸞.쀉);
-				this.range.worksheet.borderResolver.삾(this.range);
+				this.CheckAccess();
+				this.range.PrepareChange(false, false, true, true, 鸞.쀉);
+				this.range.worksheet.borderResolver.RemoveRange(this.range);
 				this.range.OnChanged(躐.삾);
 			}
 
@@ -829,8 +829,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			/// </summary>
 			private void Refresh(int limit = 1)
 			{
-				this.삾();
-				Worksheet sheet = this.뽔();
+				this.CheckAccess();
+				Worksheet sheet = this.GetWorksheet();
 				if (lastVersion != sheet.cachedHash()) {
 					if (formatConditions == null) {
 						formatConditions = new 咖<Worksheet.RuleComparer.ConditionalFormat>();
@@ -842,7 +842,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 
-			internal void 셳()
+			internal void EnsureConsistent()
 			{
 				this.Refresh(1);
 				// Throws when the range's cells do not all share the same conditional formats.
@@ -851,19 +851,19 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 
-			internal void 삾()
+			internal void CheckAccess()
 			{
 				this.range.CheckAccess();
 			}
 
-			internal Worksheet.CellRange 쀉()
+			internal Worksheet.CellRange GetRange()
 			{
 				return this.range;
 			}
 
-			internal Worksheet 뽔()
+			internal Worksheet GetWorksheet()
 			{
-				return this.쀉().Sheet;
+				return this.GetRange().Sheet;
 			}
 		}
 
@@ -943,7 +943,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						throw new ArgumentNullException();
 					}
 
-					꼖 buffer = this.collection.뽔().ckb;
+					꼖 buffer = this.collection.GetWorksheet().ckb;
 					buffer.formulaBuffer.셳(value);
 					if (buffer.formulaBuffer.찎() == 0) {
 						buffer.GetLocale().식(ref buffer.formulaBuffer);
@@ -990,25 +990,25 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 			public void Modify(SpreadsheetGear.FormatConditionType type)
 			{
-				this.GetWorksheet().borderResolver.뽔(type);
+				this.GetWorksheet().borderResolver.ValidateCondition(type);
 				this.ApplyModification(type, FormatConditionOperator.None, ContainsOperator.None, TimePeriods.None, null, null, null);
 			}
 
 			public void Modify(SpreadsheetGear.FormatConditionType type, FormatConditionOperator op, string formula1, string formula2)
 			{
-				this.GetWorksheet().borderResolver.뽔(type, ref op, formula1, formula2);
+				this.GetWorksheet().borderResolver.ValidateCondition(type, ref op, formula1, formula2);
 				this.ApplyModification(type, op, ContainsOperator.None, TimePeriods.None, formula1, formula2, null);
 			}
 
 			public void Modify(SpreadsheetGear.FormatConditionType type, ContainsOperator textOperator, string comparisonText)
 			{
-				this.GetWorksheet().borderResolver.뽔(type, textOperator, comparisonText);
+				this.GetWorksheet().borderResolver.ValidateCondition(type, textOperator, comparisonText);
 				this.ApplyModification(type, FormatConditionOperator.None, textOperator, TimePeriods.None, null, null, comparisonText);
 			}
 
 			public void Modify(SpreadsheetGear.FormatConditionType type, TimePeriods periodOperator)
 			{
-				this.GetWorksheet().borderResolver.뽔(type, periodOperator);
+				this.GetWorksheet().borderResolver.ValidateCondition(type, periodOperator);
 				this.ApplyModification(type, FormatConditionOperator.None, ContainsOperator.None, periodOperator, null, null, null);
 			}
 
@@ -1032,7 +1032,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							format.ClearHandler();
 						}
 
-						format.Owner().쑇();
+						format.Owner().MarkDirty();
 					}
 
 					edit.Commit(躐.삾);
@@ -1047,20 +1047,20 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				Worksheet.RuleComparer.ConditionalFormat format = this.GetFormat();
 				Worksheet.RuleComparer.ConditionalFormat.ConditionRule rule = format.Owner();
 				Worksheet.CellRange newRange = range as Worksheet.CellRange;
-				if (!rule.쀉(newRange)) {
+				if (!rule.ContainsRange(newRange)) {
 					Worksheet.CellRange oldRange = rule.GetRange();
-					Worksheet sheet = rule.뽔();
+					Worksheet sheet = rule.GetWorksheet();
 					AreaGrid grid;
 					// A rule holding a single condition is just moved to the new range; otherwise
 					// the condition is copied to a rule for the new range, created if none exists,
 					// and removed from the old rule.
 					if (rule.GetCount() == 1) {
-						rule.뽔(newRange);
+						rule.SetRange(newRange);
 					} else {
 						Worksheet.RuleComparer.ConditionalFormat.ConditionRule target = sheet.borderResolver.쀉(newRange);
 						if (target == null) {
 							target = new Worksheet.RuleComparer.ConditionalFormat.ConditionRule(sheet);
-							sheet.borderResolver.삾(target);
+							sheet.borderResolver.Add(target);
 							target.AddRange(newRange);
 						}
 

@@ -1130,7 +1130,7 @@ using SpreadsheetGear.Charts;
  }
  this.RenderRegion(context, PrintRegion.Body, body, headingWidth, headingHeight);
  if (setup.PrintGridlines || setup.PrintHeadings) {
- 퉰 pen = context.CreatePen(SpreadsheetGear.Colors.Black, context.GetLineScale());
+ RenderPen pen = context.CreatePen(SpreadsheetGear.Colors.Black, context.GetLineScale());
  // The border box runs from the corner's top left to the content's right and bottom. Adding 0.5
  // before truncating rounds to the nearest pixel.
  context.DrawBox(pen, (int)(titleCornerBounds.숨() + 0.5f), (int)(titleCornerBounds.삾() + 0.5f), this.GetView().ContentRight() - titleCornerBounds.숨(), this.GetView().ContentBottom() - titleCornerBounds.삾());

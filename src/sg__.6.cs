@@ -152,7 +152,7 @@ internal class 鲴
         삾.Clear();
     }
 
-    internal void ApplyToAll(걂 action)
+    internal void ApplyToAll(CellVisitor action)
     {
         int itemCount = 짯();
         鲴[] childNodes = GetChildren();

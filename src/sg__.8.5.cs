@@ -9,7 +9,7 @@ internal partial class 壔
 		{
 		}
 
-		internal double 鳮(ref CalcEngine.CalcContext state, double value, double alpha, double beta, double lowerBound, double upperBound)
+		internal double EvaluateBeta(ref CalcEngine.CalcContext state, double value, double alpha, double beta, double lowerBound, double upperBound)
 		{
 			// Non-positive shape parameters skip straight to #NUM!. NaN in either parameter also
 			// fails these comparisons and ends in #NUM!.
@@ -77,7 +77,7 @@ internal partial class 壔
 		/// <summary>The value as 矰 computes it, into the result.</summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(this.鳮(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref DefaultScale) : 1.0));
+			((匬)result).SetValue(this.EvaluateBeta(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref DefaultScale) : 1.0));
 		}
 
 		/// <summary>The array form: BETADIST or BETAINV spread over an array argument (CalcFromStack for each place's items).</summary>
@@ -90,14 +90,14 @@ internal partial class 壔
 		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
 		{
 			凇[] values = state.SegmentArray;
-			result.SetValue(this.鳮(ref state, values[index].ToNumber(ref state), values[index + 1].ToNumber(ref state), values[index + 2].ToNumber(ref state), (this.ChildCount() > 3) ? values[index + 3].ToNumber(ref state) : 0.0, (this.ChildCount() > 4 && !(this.妉(4) is BlankNode)) ? values[index + 4].ToNumber(ref state) : 1.0));
+			result.SetValue(this.EvaluateBeta(ref state, values[index].ToNumber(ref state), values[index + 1].ToNumber(ref state), values[index + 2].ToNumber(ref state), (this.ChildCount() > 3) ? values[index + 3].ToNumber(ref state) : 0.0, (this.ChildCount() > 4 && !(this.妉(4) is BlankNode)) ? values[index + 4].ToNumber(ref state) : 1.0));
 		}
 		
 		internal override void 矰(ref CalcEngine.CalcContext state)
 		{
 			// A missing fourth argument defaults the lower bound to 0, and a missing fifth
 			// argument defaults the upper bound to 1.
-			state.WriteNumber(this.鳮(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref DefaultScale) : 1.0));
+			state.WriteNumber(this.EvaluateBeta(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref DefaultScale) : 1.0));
 		}
 	}
 
@@ -1038,7 +1038,7 @@ internal partial class 壔
 			dji[0].溿(ref state);
 		}
 		
-		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 callback)
+		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail callback)
 		{
 			int count = this.ChildCount();
 			// Each choice records where its end jump sits (V3 kept these on the context's scratch
@@ -1058,7 +1058,7 @@ internal partial class 壔
 				dji[i].Emit(ref state);
 				if (((i + 1) == count) && (callback != null))
 				{
-					callback.鳮(ref state);
+					callback.EmitTail(ref state);
 				}
 				state.emitter.WriteToken(儍.쀉.턁);
 				state.emitter.WriteByte((int)儍.뽔.삾);

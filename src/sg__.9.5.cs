@@ -18,7 +18,7 @@ internal partial class 壔 {
 			return context.쓹(new IfFunction(턁(), condition, whenTrue, whenFalse));
 		}
 
-		internal override void 蛇(ref CalcEngine.CalcContext state, 庢 tail) {
+		internal override void 蛇(ref CalcEngine.CalcContext state, ITokenTail tail) {
 			djr.Emit(ref state);
 			state.emitter.WriteToken(儍.쀉.턁);
 			state.emitter.WriteByte((int)儍.뽔.뽔);
@@ -35,7 +35,7 @@ internal partial class 壔 {
 				this.djt.Emit(ref state);
 			}
 			if (tail != null) {
-				tail.鳮(ref state);
+				tail.EmitTail(ref state);
 			}
 			state.emitter.WriteToken(儍.쀉.턁);
 			state.emitter.WriteByte((int)儍.뽔.삾);
@@ -599,7 +599,7 @@ internal partial class 壔 {
 		}
 	}
 
-	internal sealed partial class IrrFunction : 驢 {
+	internal sealed partial class IrrFunction : NumberArrayFunction {
 		internal IrrFunction(儍.쀉 token, Formula2[] arguments) : base(token, arguments, 62) {
 		}
 

@@ -9,7 +9,7 @@ internal partial class Worksheet
 		/// row at position is split off into a new link and this guard is relinked to it. Returns
 		/// the link index after the split.
 		/// </summary>
-		internal int 쑇(꼖 book, int position)
+		internal int EnsureOwnLink(꼖 book, int position)
 		{
 			int current = this.CellIndex;
 			CellColumn.ChainLink[] links = book.GetChains();
@@ -35,7 +35,7 @@ internal partial class Worksheet
 		/// existing link index and the smaller half moves to a new link, so fewer cells have to be
 		/// relinked. Returns the index of the link that starts at position.
 		/// </summary>
-		internal int 쎒(꼖 book, int position)
+		internal int SplitLinkAt(꼖 book, int position)
 		{
 			int current = this.CellIndex;
 			CellColumn.ChainLink[] links = book.GetChains();
@@ -74,7 +74,7 @@ internal partial class Worksheet
 		/// Returns the link that ends at position; a link that already ends there is returned
 		/// unchanged.
 		/// </summary>
-		internal int 식(꼖 book, int position)
+		internal int SplitLinkAfter(꼖 book, int position)
 		{
 			int current = this.CellIndex;
 			CellColumn.ChainLink[] links = book.GetChains();
@@ -114,16 +114,16 @@ internal partial class Worksheet
 
 		internal bool 종()
 		{
-			return (this.숨() & CellFlags.셳) != 0;
+			return (this.GetFlagBits() & CellFlags.셳) != 0;
 		}
 
 		/// <summary>
 		/// True when the owning link is a volatile or a circular chain, or when the formula itself
 		/// is volatile.
 		/// </summary>
-		internal bool 식(꼖 book)
+		internal bool IsVolatile(꼖 book)
 		{
-			CalcChain link = this.숨(book);
+			CalcChain link = this.GetCalcChain(book);
 			return link.HasBitZero() || link.HasBitEight() || this.GetFormula(book).IsVolatile();
 		}
 
@@ -131,12 +131,12 @@ internal partial class Worksheet
 		/// Logical values are stored as doubles: any non-zero value reads as true, and only 0.0
 		/// reads as false.
 		/// </summary>
-		internal bool 삾(ref double value)
+		internal bool ToLogical(ref double value)
 		{
 			return value != 0.0;
 		}
 
-		internal void 뽔(ref double value, bool flag)
+		internal void SetLogicalValue(ref double value, bool flag)
 		{
 			value = (flag ? 1.0 : 0.0);
 		}
@@ -145,10 +145,10 @@ internal partial class Worksheet
 		/// The kind must be set to logical before the payload is written, so that readers decode
 		/// the double as a flag and not as a number.
 		/// </summary>
-		internal void 뽔(꼖 book, ref double value, bool flag)
+		internal void SetLogical(꼖 book, ref double value, bool flag)
 		{
-			this.뽔(book, Worksheet.CellAlignmentKind.Logical, ref value);
-			this.뽔(ref value, flag);
+			this.SetValueKind(book, Worksheet.CellAlignmentKind.Logical, ref value);
+			this.SetLogicalValue(ref value, flag);
 		}
 
 		internal bool 숨(꼖 book, int position)
@@ -165,7 +165,7 @@ internal partial class Worksheet
 		/// Writes a computed result into the cell only when the row is covered by this link. The
 		/// result is released at the end whether or not it was stored.
 		/// </summary>
-		internal void 뽔(꼖 book, 壔.匬 result, int position, ref double value)
+		internal void StoreResult(꼖 book, 壔.匬 result, int position, ref double value)
 		{
 			if (this.숨(book, position))
 			{
@@ -181,16 +181,16 @@ internal partial class Worksheet
 					}
 					break;
 				case 壔.匱.셳:
-					this.뽔(book, ref value, result.줺());
+					this.SetLogical(book, ref value, result.줺());
 					break;
 				case 壔.匱.삾:
-					this.뽔(this.쀉(book), ref result.dnp, ref value);
+					this.SetText(this.GetWorksheet(book), ref result.dnp, ref value);
 					break;
 				case 壔.匱.숨:
 					this.SetError(book, ref value, result.큌());
 					break;
 				}
-				CalcChain link = this.숨(book);
+				CalcChain link = this.GetCalcChain(book);
 				// The root link is never marked by this step; only non-root links are flagged
 				// after a store.
 				if (!link.IsRoot())
@@ -206,31 +206,31 @@ internal partial class Worksheet
 			return value;
 		}
 
-		internal bool 쟐()
+		internal bool IsPrecisionAsDisplayed()
 		{
-			return (this.숨() & CellFlags.삾) != 0;
+			return (this.GetFlagBits() & CellFlags.PrecisionAsDisplayed) != 0;
 		}
 
-		internal void 뽔(bool enabled)
+		internal void SetPrecisionAsDisplayed(bool enabled)
 		{
 			if (enabled)
 			{
-				this.뽔(this.숨() | CellFlags.삾);
+				this.SetFlags(this.GetFlagBits() | CellFlags.PrecisionAsDisplayed);
 				return;
 			}
 			// -3 clears only bit 1, the same bit that is set in the branch above, and keeps every
 			// other flag.
-			this.뽔(this.숨() & (CellFlags)(-3));
+			this.SetFlags(this.GetFlagBits() & (CellFlags)(-3));
 		}
 
-		internal CalcChain 숨(꼖 book)
+		internal CalcChain GetCalcChain(꼖 book)
 		{
 			return book.GetChains()[this.cellIndex].폕();
 		}
 
 		internal Worksheet.CellAlignmentKind 윛()
 		{
-			return this.식();
+			return this.GetValueKind();
 		}
 
 		/// <summary>
@@ -238,7 +238,7 @@ internal partial class Worksheet
 		/// requested and the formula is an array formula; otherwise asArray is cleared so that no
 		/// closing brace is written.
 		/// </summary>
-		internal void 뽔(꼖 book, ref CalcEngine.CalcContext context, int row, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle referenceStyle, bool asArray)
+		internal void WriteFormulaText(꼖 book, ref CalcEngine.CalcContext context, int row, ref EscapedNameBuffer buffer, SpreadsheetGear.ReferenceStyle referenceStyle, bool asArray)
 		{
 			buffer.윛(0);
 			if (asArray)
@@ -253,7 +253,7 @@ internal partial class Worksheet
 				}
 			}
 			buffer.삾('=');
-			book.calcEngine.WriteFormula(ref context, new CellColumn.Navigator(this.삾(book), row), this.GetFormula(book), referenceStyle, ref buffer);
+			book.calcEngine.WriteFormula(ref context, new CellColumn.Navigator(this.GetColumn(book), row), this.GetFormula(book), referenceStyle, ref buffer);
 			if (asArray)
 			{
 				buffer.삾('}');
@@ -264,10 +264,10 @@ internal partial class Worksheet
 		/// Each kind is mapped to a type code through 壔.凇. Errors are also recorded on the context
 		/// before the code is returned.
 		/// </summary>
-		internal int 종(ref CalcEngine.CalcContext context, ref double value)
+		internal int GetTypeCode(ref CalcEngine.CalcContext context, ref double value)
 		{
-			this.식(ref context);
-			switch (this.식())
+			this.RefreshValue(ref context);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				return 壔.凇.뽔(ref value);
@@ -278,7 +278,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return 0;
 			case Worksheet.CellAlignmentKind.Logical:
-				return 壔.凇.뽔(this.삾(ref value));
+				return 壔.凇.뽔(this.ToLogical(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
@@ -297,8 +297,8 @@ internal partial class Worksheet
 		/// </summary>
 		internal int 뽔(ref CalcEngine.CalcContext context, bool offset, ref double value)
 		{
-			this.식(ref context);
-			switch (this.식())
+			this.RefreshValue(ref context);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.None:
 			case Worksheet.CellAlignmentKind.Number:
@@ -323,10 +323,10 @@ internal partial class Worksheet
 		/// Three-way comparison against other. Kinds are ranked as number or blank, then text, then
 		/// logical (2), then error (3). A blank is compared as zero, so other = 5 returns -1.
 		/// </summary>
-		internal int 쀉(ref CalcEngine.CalcContext context, ref double value, ref double other)
+		internal int CompareWith(ref CalcEngine.CalcContext context, ref double value, ref double other)
 		{
-			this.식(ref context);
-			switch (this.식())
+			this.RefreshValue(ref context);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				return global::MathUtil.CompareApprox(value, other);
@@ -360,9 +360,9 @@ internal partial class Worksheet
 		/// Same ranking as the comparison above, but this one neither refreshes the cell nor uses
 		/// the same numeric comparer.
 		/// </summary>
-		internal int 뽔(ref CalcEngine.CalcContext context, ref double value, ref double other)
+		internal int CompareWithoutRefresh(ref CalcEngine.CalcContext context, ref double value, ref double other)
 		{
-			switch (this.식())
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				return global::MathUtil.Compare(ref value, ref other);
@@ -401,10 +401,10 @@ internal partial class Worksheet
 		/// Compares the cell with text. Number and blank rank below text (-1), and logical and
 		/// error rank above it (1 and 2).
 		/// </summary>
-		internal int 쀉(ref CalcEngine.CalcContext context, ref EscapedNameBuffer text, ref double value)
+		internal int CompareWithText(ref CalcEngine.CalcContext context, ref EscapedNameBuffer text, ref double value)
 		{
-			this.식(ref context);
-			switch (this.식())
+			this.RefreshValue(ref context);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.None:
 			case Worksheet.CellAlignmentKind.Number:
@@ -431,10 +431,10 @@ internal partial class Worksheet
 		/// Each result is negated, because the formula compares itself against the cell and the
 		/// caller needs the cell-first order.
 		/// </summary>
-		internal int 뽔(ref CalcEngine.CalcContext context, 壔.Formula2 formula, ref double value)
+		internal int CompareWithFormula(ref CalcEngine.CalcContext context, 壔.Formula2 formula, ref double value)
 		{
-			this.식(ref context);
-			switch (this.식())
+			this.RefreshValue(ref context);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				return -formula.CompareValueWithNumber(ref context, ref value);
@@ -445,7 +445,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return -formula.CompareValueWithEmptyText(ref context, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
-				return -formula.CompareValueWithLogical(ref context, this.삾(ref value));
+				return -formula.CompareValueWithLogical(ref context, this.ToLogical(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 				context.삾(this.GetErrorValue(ref value));
 				return -1;
@@ -456,8 +456,8 @@ internal partial class Worksheet
 
 		internal int 셳(ref CalcEngine.CalcContext context, 壔.凇 operand, ref double value)
 		{
-			this.식(ref context);
-			switch (this.식())
+			this.RefreshValue(ref context);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				return -operand.쀉(ref context, ref value);
@@ -468,7 +468,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
-				return -operand.셳(ref context, this.삾(ref value));
+				return -operand.셳(ref context, this.ToLogical(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
@@ -482,8 +482,8 @@ internal partial class Worksheet
 
 		internal int 삾(ref CalcEngine.CalcContext context, 壔.凇 operand, ref double value)
 		{
-			this.식(ref context);
-			switch (this.식())
+			this.RefreshValue(ref context);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				return -operand.뽔(ref context, ref value);
@@ -494,7 +494,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
-				return -operand.셳(ref context, this.삾(ref value));
+				return -operand.셳(ref context, this.ToLogical(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
@@ -512,7 +512,7 @@ internal partial class Worksheet
 		/// </summary>
 		internal int 쀉(ref CalcEngine.CalcContext context, 壔.凇 operand, ref double value)
 		{
-			switch (this.식())
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				return -operand.쀉(ref context, ref value);
@@ -523,7 +523,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
-				return -operand.셳(ref context, this.삾(ref value));
+				return -operand.셳(ref context, this.ToLogical(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
@@ -537,7 +537,7 @@ internal partial class Worksheet
 
 		internal int 뽔(ref CalcEngine.CalcContext context, 壔.凇 operand, ref double value)
 		{
-			switch (this.식())
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				return -operand.뽔(ref context, ref value);
@@ -548,7 +548,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return -operand.뽔(ref context, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
-				return -operand.셳(ref context, this.삾(ref value));
+				return -operand.셳(ref context, this.ToLogical(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
@@ -564,10 +564,10 @@ internal partial class Worksheet
 		/// Sign-style ranking: a number gives its sign, a blank gives 0, text gives 1, a logical
 		/// gives 2 and an error gives 3.
 		/// </summary>
-		internal int 쟐(ref CalcEngine.CalcContext context, ref double value)
+		internal int GetSignRank(ref CalcEngine.CalcContext context, ref double value)
 		{
-			this.식(ref context);
-			switch (this.식())
+			this.RefreshValue(ref context);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				if (value > 0.0)
@@ -599,13 +599,13 @@ internal partial class Worksheet
 
 		internal int 얱(ref CalcEngine.CalcContext context)
 		{
-			this.식(ref context);
-			return (this.식() == Worksheet.CellAlignmentKind.EmptyText) ? 1 : 0;
+			this.RefreshValue(ref context);
+			return (this.GetValueKind() == Worksheet.CellAlignmentKind.EmptyText) ? 1 : 0;
 		}
 
-		internal int 왦()
+		internal int CountEmptyText()
 		{
-			return (this.식() == Worksheet.CellAlignmentKind.EmptyText) ? 1 : 0;
+			return (this.GetValueKind() == Worksheet.CellAlignmentKind.EmptyText) ? 1 : 0;
 		}
 
 		/// <summary>
@@ -613,10 +613,10 @@ internal partial class Worksheet
 		/// context.Values.쭙() is true. A logical counts as 1.0 or flushes in that mode, and
 		/// otherwise is passed on as a flag.
 		/// </summary>
-		internal void 윛(ref CalcEngine.CalcContext context, ref double value)
+		internal void AddToAggregation(ref CalcEngine.CalcContext context, ref double value)
 		{
-			this.식(ref context);
-			switch (this.식())
+			this.RefreshValue(ref context);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				context.큌(value);
@@ -643,7 +643,7 @@ internal partial class Worksheet
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
 			{
-				bool flag = this.삾(ref value);
+				bool flag = this.ToLogical(ref value);
 				if (context.Values.쭙())
 				{
 					if (flag)
@@ -667,7 +667,7 @@ internal partial class Worksheet
 
 		internal void 뽔(ref CalcEngine.CalcContext context, 壔.凇 operand, 壔.Formula2 writer, ref double value)
 		{
-			switch (this.식())
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				writer.PostProcess(ref context, value);
@@ -691,7 +691,7 @@ internal partial class Worksheet
 				writer.PostProcess(ref context, ((壔.匬)operand).ToNumber(ref context));
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
-				writer.AddBool(ref context, this.삾(ref value));
+				writer.AddBool(ref context, this.ToLogical(ref value));
 				return;
 			default:
 				return;
@@ -733,7 +733,7 @@ internal partial class Worksheet
 
 		internal void 왦(ref CalcEngine.CalcContext context, ref double value)
 		{
-			switch (this.식())
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				context.큌(value);
@@ -760,7 +760,7 @@ internal partial class Worksheet
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
 			{
-				bool flag = this.삾(ref value);
+				bool flag = this.ToLogical(ref value);
 				if (context.Values.쭙())
 				{
 					if (flag)
@@ -785,40 +785,40 @@ internal partial class Worksheet
 		/// <summary>
 		/// Only numbers are pushed; kind 0 adds a placeholder, and every other kind adds nothing.
 		/// </summary>
-		internal void 얱(ref CalcEngine.CalcContext context, ref double value)
+		internal void PushNumber(ref CalcEngine.CalcContext context, ref double value)
 		{
-			if (this.식() == Worksheet.CellAlignmentKind.Number)
+			if (this.GetValueKind() == Worksheet.CellAlignmentKind.Number)
 			{
 				context.Values.삾(value);
 				return;
 			}
-			if (0 == this.식())
+			if (0 == this.GetValueKind())
 			{
 				context.Values.줺();
 			}
 		}
 
-		internal SpreadsheetGear.ValueError 뽔(ref double value)
+		internal SpreadsheetGear.ValueError GetErrorOrNone(ref double value)
 		{
-			if (this.식() != Worksheet.CellAlignmentKind.Error)
+			if (this.GetValueKind() != Worksheet.CellAlignmentKind.Error)
 			{
 				return SpreadsheetGear.ValueError.None;
 			}
 			return this.GetErrorValue(ref value);
 		}
 
-		internal void 뽔(꼖 book, int row, bool asArray, out EscapedNameBuffer text)
+		internal void WriteFormulaToBuffer(꼖 book, int row, bool asArray, out EscapedNameBuffer text)
 		{
 			book.addressBuffer.윛(0);
-			this.뽔(book, ref book.calcEngine.GetFrame().state, row, ref book.addressBuffer, book.GetReferenceStyle(), asArray);
+			this.WriteFormulaText(book, ref book.calcEngine.GetFrame().state, row, ref book.addressBuffer, book.GetReferenceStyle(), asArray);
 			text = book.addressBuffer;
 		}
 
-		internal bool 뽔(꼖 book, int row, Worksheet.AutoFilterImpl.AutoFilterColumn.CriteriaBase criteria, ref double value)
+		internal bool MatchesCriteria(꼖 book, int row, Worksheet.AutoFilterImpl.AutoFilterColumn.CriteriaBase criteria, ref double value)
 		{
-			this.뽔(book, row);
+			this.RecalculateIfNeeded(book, row);
 			int detail = this.GetSpan(book);
-			switch (this.식())
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				return criteria.bme(row, detail, value);
@@ -829,7 +829,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return criteria.ᵰ(row, detail, EscapedNameBuffer.SharedScratch);
 			case Worksheet.CellAlignmentKind.Logical:
-				return criteria.ḥ(row, detail, this.삾(ref value));
+				return criteria.ḥ(row, detail, this.ToLogical(ref value));
 			case Worksheet.CellAlignmentKind.Error:
 				return criteria.Ớ(row, detail, this.GetErrorValue(ref value));
 			default:
@@ -841,13 +841,13 @@ internal partial class Worksheet
 		/// Truthiness: a number is true when it is non-zero and a blank is false. Text is parsed by
 		/// the context, and an empty string sets #VALUE!.
 		/// </summary>
-		internal bool 쓼(ref CalcEngine.CalcContext context, ref double value)
+		internal bool ToBoolean(ref CalcEngine.CalcContext context, ref double value)
 		{
-			this.식(ref context);
-			switch (this.식())
+			this.RefreshValue(ref context);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Logical:
-				return this.삾(ref value);
+				return this.ToLogical(ref value);
 			case Worksheet.CellAlignmentKind.Number:
 				return value != 0.0;
 			case Worksheet.CellAlignmentKind.None:
@@ -865,10 +865,10 @@ internal partial class Worksheet
 			}
 		}
 
-		internal double 쑇(ref CalcEngine.CalcContext context, ref double value)
+		internal double ToNumber(ref CalcEngine.CalcContext context, ref double value)
 		{
-			this.식(ref context);
-			switch (this.식())
+			this.RefreshValue(ref context);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				return value;
@@ -891,8 +891,8 @@ internal partial class Worksheet
 
 		internal void 뽔(ref CalcEngine.CalcContext context, ref EscapedNameBuffer text, ref double value)
 		{
-			this.식(ref context);
-			switch (this.식())
+			this.RefreshValue(ref context);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				text.윛(0);
@@ -902,7 +902,7 @@ internal partial class Worksheet
 				text.쀉('0');
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
-				text.숨(context.DefaultContext.뽔(this.삾(ref value)));
+				text.숨(context.DefaultContext.뽔(this.ToLogical(ref value)));
 				return;
 			case Worksheet.CellAlignmentKind.Text:
 				text.쀉(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
@@ -921,8 +921,8 @@ internal partial class Worksheet
 
 		internal void 셳(ref CalcEngine.CalcContext context, 壔.匬 result, ref double value)
 		{
-			this.식(ref context);
-			switch (this.식())
+			this.RefreshValue(ref context);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				result.SetValue(value);
@@ -937,7 +937,7 @@ internal partial class Worksheet
 				result.SetEmptyText();
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
-				result.SetValue(this.삾(ref value));
+				result.SetValue(this.ToLogical(ref value));
 				return;
 			case Worksheet.CellAlignmentKind.Error:
 				result.SetError(ref context, this.GetErrorValue(ref value));
@@ -949,7 +949,7 @@ internal partial class Worksheet
 
 		internal void 삾(ref CalcEngine.CalcContext context, 壔.匬 result, ref double value)
 		{
-			switch (this.식())
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				result.SetValue(value);
@@ -964,7 +964,7 @@ internal partial class Worksheet
 				result.SetEmptyText();
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
-				result.SetValue(this.삾(ref value));
+				result.SetValue(this.ToLogical(ref value));
 				return;
 			case Worksheet.CellAlignmentKind.Error:
 				result.SetError(ref context, this.GetErrorValue(ref value));
@@ -976,7 +976,7 @@ internal partial class Worksheet
 
 		internal void 쀉(ref CalcEngine.CalcContext context, 壔.匬 result, ref double value)
 		{
-			switch (this.식())
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				result.SetValue(value);
@@ -991,7 +991,7 @@ internal partial class Worksheet
 				result.SetEmptyText();
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
-				result.SetValue(this.삾(ref value));
+				result.SetValue(this.ToLogical(ref value));
 				return;
 			case Worksheet.CellAlignmentKind.Error:
 				result.SetError(ref context, this.GetErrorValue(ref value));
@@ -1016,7 +1016,7 @@ internal partial class Worksheet
 					return false;
 				}
 			}
-			switch (this.식())
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				result.SetValue(value);
@@ -1031,7 +1031,7 @@ internal partial class Worksheet
 				result.SetEmptyText();
 				return true;
 			case Worksheet.CellAlignmentKind.Logical:
-				result.SetValue(this.삾(ref value));
+				result.SetValue(this.ToLogical(ref value));
 				return true;
 			case Worksheet.CellAlignmentKind.Error:
 				result.SetError(ref context, this.GetErrorValue(ref value));
@@ -1043,8 +1043,8 @@ internal partial class Worksheet
 
 		internal 壔.匱 쓼(ref CalcEngine.CalcContext context)
 		{
-			this.식(ref context);
-			switch (this.식())
+			this.RefreshValue(ref context);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 			case Worksheet.CellAlignmentKind.None:
@@ -1065,10 +1065,10 @@ internal partial class Worksheet
 		/// Numeric coercion in which text and logicals become 0. They raise #VALUE! only when
 		/// context.IsReadOnly is set.
 		/// </summary>
-		internal double 쎒(ref CalcEngine.CalcContext context, ref double value)
+		internal double ToNumberOrZero(ref CalcEngine.CalcContext context, ref double value)
 		{
-			this.식(ref context);
-			switch (this.식())
+			this.RefreshValue(ref context);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				return value;
@@ -1090,9 +1090,9 @@ internal partial class Worksheet
 			}
 		}
 
-		internal double 식(ref CalcEngine.CalcContext context, ref double value)
+		internal double ToNumberOrZeroWithoutRefresh(ref CalcEngine.CalcContext context, ref double value)
 		{
-			switch (this.식())
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				return value;
@@ -1116,24 +1116,24 @@ internal partial class Worksheet
 
 		internal bool 뽔(ref CalcEngine.CalcContext context, ref EscapedNameBuffer text, 霌.ArgFlags flags, ref double value)
 		{
-			if (this.식() == Worksheet.CellAlignmentKind.Text)
+			if (this.GetValueKind() == Worksheet.CellAlignmentKind.Text)
 			{
 				return context.DefaultContext.뽔(ref text, ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)], flags);
 			}
 			EscapedNameBuffer empty = EscapedNameBuffer.SharedScratch;
-			return this.식() == Worksheet.CellAlignmentKind.EmptyText && context.DefaultContext.뽔(ref text, ref empty, flags);
+			return this.GetValueKind() == Worksheet.CellAlignmentKind.EmptyText && context.DefaultContext.뽔(ref text, ref empty, flags);
 		}
 
-		internal EscapedNameBuffer 식(꼖 book, ref double value)
+		internal EscapedNameBuffer GetTextOrEmpty(꼖 book, ref double value)
 		{
-			if (this.식() == Worksheet.CellAlignmentKind.Text)
+			if (this.GetValueKind() == Worksheet.CellAlignmentKind.Text)
 			{
 				return this.GetEngineFormulas(book)[this.GetStringIndex(ref value)];
 			}
 			return EscapedNameBuffer.SharedScratch;
 		}
 
-		internal void 뽔(꼖 book, ref double value, out EscapedNameBuffer text)
+		internal void GetTextBuffer(꼖 book, ref double value, out EscapedNameBuffer text)
 		{
 			text = this.GetEngineFormulas(book)[this.GetStringIndex(ref value)];
 		}
@@ -1142,7 +1142,7 @@ internal partial class Worksheet
 		/// Shifts the link by offset rows and hands it to cells. Start and End move together, so
 		/// the span length is kept.
 		/// </summary>
-		internal void 쀉(CellColumn cells, int offset)
+		internal void MoveLink(CellColumn cells, int offset)
 		{
 			꼖 book = cells.Dependencies();
 			CellColumn.ChainLink[] links = book.GetChains();
@@ -1217,7 +1217,7 @@ internal partial class Worksheet
 			// written.
 			if (destination.CellIndex != 0)
 			{
-				destination.쀉(targetBook, targetRow, ref target.CellSlots.Items[slot]);
+				destination.RemoveCell(targetBook, targetRow, ref target.CellSlots.Items[slot]);
 			}
 			壔.Formula2 formula = this.GetFormula(source.Dependencies());
 			if (copier != null)
@@ -1259,7 +1259,7 @@ internal partial class Worksheet
 		{
 			if (destination.CellIndex != 0)
 			{
-				destination.쀉(target.Dependencies(), targetRow, ref slotValue);
+				destination.RemoveCell(target.Dependencies(), targetRow, ref slotValue);
 			}
 			destination.CopyFrom(target.Context, slot, ref slotValue, source.Context, ref this, ref value);
 		}
@@ -1270,7 +1270,7 @@ internal partial class Worksheet
 		/// </summary>
 		internal void 뽔(꼖 book, int row, ref double value, ref double sum, ref int count)
 		{
-			this.뽔(book, row);
+			this.RecalculateIfNeeded(book, row);
 			Worksheet.CellAlignmentKind kind = this.윛();
 			if (kind != 0)
 			{
@@ -1287,20 +1287,20 @@ internal partial class Worksheet
 			}
 		}
 
-		internal void 뽔(抺 sink, ref double value)
+		internal void AddNumberTo(INumberSink sink, ref double value)
 		{
 			Worksheet.CellAlignmentKind kind = this.윛();
 			if (kind != 0)
 			{
 				if (kind == Worksheet.CellAlignmentKind.Number)
 				{
-					sink.脡(value);
+					sink.AddNumber(value);
 					return;
 				}
 			}
 			else
 			{
-				sink.脡(0.0);
+				sink.AddNumber(0.0);
 			}
 		}
 
@@ -1312,7 +1312,7 @@ internal partial class Worksheet
 				sink.聬(ref this.GetEngineFormulas(book)[this.GetStringIndex(ref value)]);
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
-				sink.缂(CellColumn.EncodeBoolean(this.삾(ref value)));
+				sink.缂(CellColumn.EncodeBoolean(this.ToLogical(ref value)));
 				return;
 			case Worksheet.CellAlignmentKind.Error:
 				sink.缂(CellColumn.EncodeError(this.GetErrorValue(ref value)));
@@ -1322,9 +1322,9 @@ internal partial class Worksheet
 			}
 		}
 
-		internal Worksheet.CellAlignmentKind 삾(꼖 book, int row)
+		internal Worksheet.CellAlignmentKind GetValueKindAt(꼖 book, int row)
 		{
-			this.뽔(book, row);
+			this.RecalculateIfNeeded(book, row);
 			return this.윛();
 		}
 
@@ -1332,10 +1332,10 @@ internal partial class Worksheet
 		/// Boxes the value for outside callers. The final default case treats every remaining kind
 		/// as an error.
 		/// </summary>
-		internal object 삾(꼖 book, int row, ref double value)
+		internal object GetBoxedValue(꼖 book, int row, ref double value)
 		{
-			this.뽔(book, row);
-			switch (this.식())
+			this.RecalculateIfNeeded(book, row);
+			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
 				return BoxedValues.Box(value);
@@ -1346,7 +1346,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.EmptyText:
 				return string.Empty;
 			case Worksheet.CellAlignmentKind.Logical:
-				return BoxedValues.Box(this.삾(ref value));
+				return BoxedValues.Box(this.ToLogical(ref value));
 			default:
 				return BoxedValues.Box(this.GetErrorValue(ref value));
 			}

@@ -6,7 +6,7 @@ using SpreadsheetGear;
 /// with trailing empty sides dropped, plus a flag word for diagonals, outline and which sides were
 /// given.
 /// </summary>
-internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
+internal class 忦 : SharedItem<忦, 忦.BorderCollection>, IBaseEquatable<忦> {
 
 	/// <summary>
 	/// Maps array slots 0 to 4 to the edge kinds used when walking colours, so only the first five
@@ -470,7 +470,7 @@ internal class 忦 : SharedItem<忦, 忦.BorderCollection>, 糣<忦> {
 		return true;
 	}
 	
-	bool 糣<忦>.壔(忦 other)
+	bool IBaseEquatable<忦>.BaseEquals(忦 other)
 	{
 		return this.쀉(other);
 	}

@@ -24,13 +24,13 @@ internal class SystemDrawingRenderContext : RenderContext
 		internal string Text;
 	}
 
-	internal sealed class RecordedPen : 퉰
+	internal sealed class RecordedPen : RenderPen
 	{
 		internal Color PenColor;
 		internal float Width;
 		internal override Color Color => PenColor;
-		internal override float 셽() => Width;
-		internal override bool EqualsReference(퉰 src) => ReferenceEquals(this, src);
+		internal override float GetWidth() => Width;
+		internal override bool EqualsReference(RenderPen src) => ReferenceEquals(this, src);
 		internal override void Dispose() { }
 	}
 
@@ -103,7 +103,7 @@ internal class SystemDrawingRenderContext : RenderContext
 		Record(operation, path.Bounds, color);
 	}
 
-	private static Color ColorOf(퉰 pen) => pen is RecordedPen p ? p.PenColor : default(Color);
+	private static Color ColorOf(RenderPen pen) => pen is RecordedPen p ? p.PenColor : default(Color);
 
 	private static Color ColorOf(더 brush) => brush is RecordedBrush b ? b.Color : default(Color);
 
@@ -112,7 +112,7 @@ internal class SystemDrawingRenderContext : RenderContext
 	private static string FigureOf(ShapeCanvas path) => path is RecordedPath p ? p.Figure : null;
 
 	internal override void BeginRender(UIElement item) { }
-	internal override void Prepare(UIElement item, 더 brush, 퉰 pen)
+	internal override void Prepare(UIElement item, 더 brush, RenderPen pen)
 	{
 		if (item is TextElement text)
 		{
@@ -143,33 +143,33 @@ internal class SystemDrawingRenderContext : RenderContext
 	internal override 더 CreatePatternBrush(깦 pattern, Color foreColor, Color backColor) => new RecordedBrush { Color = foreColor };
 	internal override 더 CreateSolidBrush(Color color, bool isOutline = false) => new RecordedBrush { Color = AdjustColor(color, false) };
 	internal override ShapeCanvas CreatePath() => new RecordedPath();
-	internal override 퉰 CreatePen(Color color) => CreatePen(color, 1.0);
-	internal override 퉰 CreatePen(Color color, double width) => new RecordedPen { PenColor = AdjustColor(color, true), Width = (float)width };
-	internal override 퉰 CreateStyledPen(Color color, double width, 꼛 lineStart, 꿐 lineEnd, LineDashStyle dashStyle) => CreatePen(color, width);
-	internal override 퉰 CreateLinePen(ILineFormat line) => CreateLinePen(line, 1.0, default(꼛), default(꿐));
-	internal override 퉰 CreateLinePen(ILineFormat line, double scale, 꼛 lineStart, 꿐 lineEnd) => line == null || !line.Visible ? null : CreatePen(line.ForeColor.RGB, line.Weight * scale);
+	internal override RenderPen CreatePen(Color color) => CreatePen(color, 1.0);
+	internal override RenderPen CreatePen(Color color, double width) => new RecordedPen { PenColor = AdjustColor(color, true), Width = (float)width };
+	internal override RenderPen CreateStyledPen(Color color, double width, 꼛 lineStart, 꿐 lineEnd, LineDashStyle dashStyle) => CreatePen(color, width);
+	internal override RenderPen CreateLinePen(ILineFormat line) => CreateLinePen(line, 1.0, default(꼛), default(꿐));
+	internal override RenderPen CreateLinePen(ILineFormat line, double scale, 꼛 lineStart, 꿐 lineEnd) => line == null || !line.Visible ? null : CreatePen(line.ForeColor.RGB, line.Weight * scale);
 	private 더 CreateFill(IFillFormat fill) => fill == null || !fill.Visible ? null : CreateSolidBrush(fill.ForeColor.RGB);
 	internal override void FillEllipse(더 brush, 헹 bounds) => Record("FillEllipse", bounds, ColorOf(brush));
 	internal override void FillEllipse(더 brush, int x, int y, int width, int height) => Record("FillEllipse", x, y, width, height, ColorOf(brush));
-	internal override void FillAndDrawEllipse(더 brush, 퉰 pen, 헹 bounds) => Record("FillAndDrawEllipse", bounds, ColorOf(brush));
-	internal override void FillAndDrawEllipse(더 brush, 퉰 pen, int x, int y, int width, int height) => Record("FillAndDrawEllipse", x, y, width, height, ColorOf(brush));
-	internal override void DrawEllipse(퉰 pen, 헹 bounds) => Record("DrawEllipse", bounds, ColorOf(pen));
-	internal override void DrawEllipse(퉰 pen, int x, int y, int width, int height) => Record("DrawEllipse", x, y, width, height, ColorOf(pen));
-	internal override void DrawLine(퉰 pen, int x1, int y1, int x2, int y2) => Record("DrawLine", 헹.뽔(x1, y1, x2, y2), ColorOf(pen));
-	internal override void DrawLine(퉰 pen, IntBounds line) => Record("DrawLine", 헹.뽔(line.X, line.Y, line.Width, line.Height), ColorOf(pen));
-	internal override void DrawPointRange(퉰 pen, 팥[] points, int start, int count) => Record("DrawLines", points, start, count, ColorOf(pen));
+	internal override void FillAndDrawEllipse(더 brush, RenderPen pen, 헹 bounds) => Record("FillAndDrawEllipse", bounds, ColorOf(brush));
+	internal override void FillAndDrawEllipse(더 brush, RenderPen pen, int x, int y, int width, int height) => Record("FillAndDrawEllipse", x, y, width, height, ColorOf(brush));
+	internal override void DrawEllipse(RenderPen pen, 헹 bounds) => Record("DrawEllipse", bounds, ColorOf(pen));
+	internal override void DrawEllipse(RenderPen pen, int x, int y, int width, int height) => Record("DrawEllipse", x, y, width, height, ColorOf(pen));
+	internal override void DrawLine(RenderPen pen, int x1, int y1, int x2, int y2) => Record("DrawLine", 헹.뽔(x1, y1, x2, y2), ColorOf(pen));
+	internal override void DrawLine(RenderPen pen, IntBounds line) => Record("DrawLine", 헹.뽔(line.X, line.Y, line.Width, line.Height), ColorOf(pen));
+	internal override void DrawPointRange(RenderPen pen, 팥[] points, int start, int count) => Record("DrawLines", points, start, count, ColorOf(pen));
 	internal override void FillPath(더 brush, ShapeCanvas path) => Record("FillPath", BoundsOf(path), ColorOf(brush), FigureOf(path));
-	internal override void FillPathWithPen(더 brush, 퉰 pen, ShapeCanvas path) => Record("FillPath", BoundsOf(path), ColorOf(brush), FigureOf(path));
-	internal override void DrawPath(퉰 pen, ShapeCanvas path) => Record("DrawPath", BoundsOf(path), ColorOf(pen), FigureOf(path));
+	internal override void FillPathWithPen(더 brush, RenderPen pen, ShapeCanvas path) => Record("FillPath", BoundsOf(path), ColorOf(brush), FigureOf(path));
+	internal override void DrawPath(RenderPen pen, ShapeCanvas path) => Record("DrawPath", BoundsOf(path), ColorOf(pen), FigureOf(path));
 	internal override void FillPolygon(더 brush, 팥[] points, int start, int count) => Record("FillPolygon", points, start, count, ColorOf(brush));
-	internal override void FillAndDrawPolygon(더 brush, 퉰 pen, 팥[] points, int start, int count) => Record("FillPolygon", points, start, count, ColorOf(brush));
-	internal override void DrawPolygon(퉰 pen, 팥[] points, int start, int count) => Record("DrawPolygon", points, start, count, ColorOf(pen));
+	internal override void FillAndDrawPolygon(더 brush, RenderPen pen, 팥[] points, int start, int count) => Record("FillPolygon", points, start, count, ColorOf(brush));
+	internal override void DrawPolygon(RenderPen pen, 팥[] points, int start, int count) => Record("DrawPolygon", points, start, count, ColorOf(pen));
 	internal override void FillArea(더 brush, 헹 bounds) => Record("FillArea", bounds, ColorOf(brush));
 	internal override void FillBox(더 brush, int x, int y, int width, int height) => Record("FillBox", x, y, width, height, ColorOf(brush));
-	internal override void FillShape(더 brush, 퉰 pen, 헹 bounds) => Record("FillShape", bounds, ColorOf(brush));
-	internal override void FillShapeRect(더 brush, 퉰 pen, int x, int y, int width, int height) => Record("FillShapeRect", x, y, width, height, ColorOf(brush));
-	internal override void DrawOutline(퉰 pen, 헹 bounds) => Record("DrawOutline", bounds, ColorOf(pen));
-	internal override void DrawBox(퉰 pen, int x, int y, int width, int height) => Record("DrawBox", x, y, width, height, ColorOf(pen));
+	internal override void FillShape(더 brush, RenderPen pen, 헹 bounds) => Record("FillShape", bounds, ColorOf(brush));
+	internal override void FillShapeRect(더 brush, RenderPen pen, int x, int y, int width, int height) => Record("FillShapeRect", x, y, width, height, ColorOf(brush));
+	internal override void DrawOutline(RenderPen pen, 헹 bounds) => Record("DrawOutline", bounds, ColorOf(pen));
+	internal override void DrawBox(RenderPen pen, int x, int y, int width, int height) => Record("DrawBox", x, y, width, height, ColorOf(pen));
 	internal override bool IsVisible(헹 bounds) => true;
 	internal override void ExcludeClip(헹 bounds) { }
 	internal override void ClipToRects(List<헹> rects) { }

@@ -18,7 +18,7 @@ using SpreadsheetGear;
                 EnsureSingleArea();
 
                 CellRange target = 関.뽔(destination, "destination");
-                뽔(false, false, true, false, 鸞.뽔);
+                PrepareChange(false, false, true, false, 鸞.뽔);
 
                 bool hasOrigin = origin != null;
                 鸞 prepareKind = 鸞.뽔;
@@ -60,7 +60,7 @@ using SpreadsheetGear;
                         int areaCount = target.GetAreaCount();
                         for (int index = 0; index < areaCount; index++)
                         {
-                            GridRect targetArea = target.삾(index);
+                            GridRect targetArea = target.GetAreaRect(index);
                             // The target area may be changed here to fit the source or the
                             // transposed shape; skip means that area gets nothing, and restore
                             // means the area must be put back after pasting.
@@ -319,10 +319,10 @@ using SpreadsheetGear;
                             else if (value != null)
                                 sheet.SetString(firstRow + r, firstCol + c, value.ToString());
                             else
-                                sheet.흞(firstRow + r, firstCol + c);
+                                sheet.ClearCell(firstRow + r, firstCol + c);
                         }
                     }
-                    sheet.뽔(迺.DataLoaded);
+                    sheet.OnSheetChanged(迺.DataLoaded);
 
                     // Stop once everything fits; otherwise carry on writing on a new sheet added
                     // after the current one.
@@ -414,7 +414,7 @@ using SpreadsheetGear;
                 CellRange usedRange = null;
                 for (int i = 0; i < GetAreaCount(); i++)
                 {
-                    GridRect current = 삾(i);
+                    GridRect current = GetAreaRect(i);
                     if (current.SpansAllRows || current.SpansAllColumns)
                     {
                         if (usedRange == null)
@@ -592,7 +592,7 @@ using SpreadsheetGear;
                 compiler.state.PushSlot();
                 壔.凇 output = compiler.state.ActiveSegment;
                 CellRange.AreaEnumerator areas = new CellRange.AreaEnumerator(this);
-                areas.쓼 = true;
+                areas.WrapAround = true;
 
                 if (what == null || what.Length == 0)
                 {
@@ -607,14 +607,14 @@ using SpreadsheetGear;
                 bool advance = true;
                 if (searchDirection == SearchDirection.Previous)
                 {
-                    areas.삾();
-                    if (!areas.뽔(ref current, after, ref row, ref col, ref advance, searchOrder))
+                    areas.StartFromEnd();
+                    if (!areas.NextBackward(ref current, after, ref row, ref col, ref advance, searchOrder))
                     {
                         compiler.state.PopSlots(2);
                         return (0);
                     }
                 }
-                else if (!areas.쀉(ref current, after, ref row, ref col, ref advance, searchOrder))
+                else if (!areas.NextForward(ref current, after, ref row, ref col, ref advance, searchOrder))
                 {
                     compiler.state.PopSlots(2);
                     return (0);
@@ -623,7 +623,7 @@ using SpreadsheetGear;
                 try
                 {
                     int replaceCount = 0;
-                    worksheet.쵸();
+                    worksheet.RefreshUsedRanges();
                     GridRect preparedArea = current;
                     GridRect usedRange = worksheet.lastRange;
                     ClipSearchArea(ref usedRange, ref current, ref preparedArea, ref prepared);
@@ -675,7 +675,7 @@ using SpreadsheetGear;
                                     {
                                         if (++row > current.MaxRow)
                                         {
-                                            areas.쀉(ref current, null, ref row, ref col, ref advance, searchOrder);
+                                            areas.NextForward(ref current, null, ref row, ref col, ref advance, searchOrder);
                                             ClipSearchArea(ref usedRange, ref current, ref preparedArea, ref prepared);
                                             row = current.MinRow;
                                         }
@@ -687,7 +687,7 @@ using SpreadsheetGear;
                                 {
                                     if (--row < current.MinRow)
                                     {
-                                        areas.뽔(ref current, null, ref row, ref col, ref advance, searchOrder);
+                                        areas.NextBackward(ref current, null, ref row, ref col, ref advance, searchOrder);
                                         ClipSearchArea(ref usedRange, ref current, ref preparedArea, ref prepared);
                                         row = current.MaxRow;
                                     }
@@ -701,7 +701,7 @@ using SpreadsheetGear;
                                 {
                                     if (++col > current.MaxColumn)
                                     {
-                                        areas.쀉(ref current, null, ref row, ref col, ref advance, searchOrder);
+                                        areas.NextForward(ref current, null, ref row, ref col, ref advance, searchOrder);
                                         ClipSearchArea(ref usedRange, ref current, ref preparedArea, ref prepared);
                                         col = current.MinColumn;
                                     }
@@ -713,7 +713,7 @@ using SpreadsheetGear;
                             {
                                 if (--col < current.MinColumn)
                                 {
-                                    areas.뽔(ref current, null, ref row, ref col, ref advance, searchOrder);
+                                    areas.NextBackward(ref current, null, ref row, ref col, ref advance, searchOrder);
                                     ClipSearchArea(ref usedRange, ref current, ref preparedArea, ref prepared);
                                     col = current.MaxColumn;
                                 }
@@ -726,12 +726,12 @@ using SpreadsheetGear;
                         // an empty cell still counts as visited.
                         if (started)
                         {
-                            if (startRow == row && startCol == col && startArea == areas.셳())
+                            if (startRow == row && startCol == col && startArea == areas.GetAreaIndex())
                                 break;
                         }
                         else
                         {
-                            startArea = areas.셳();
+                            startArea = areas.GetAreaIndex();
                             startRow = row;
                             startCol = col;
                             started = true;
@@ -802,7 +802,7 @@ using SpreadsheetGear;
 
                                     // A replacement on a protected or locked cell or array is
                                     // skipped rather than raising an error.
-                                    if (worksheet.㞙())
+                                    if (worksheet.GetProtectContents())
                                     {
                                         if (isArray ? worksheet.HasLockedCells(arrayArea.MinRow, arrayArea.MinColumn, arrayArea.MaxRow, arrayArea.MaxColumn) : worksheet.GetFormat(row, col).Locked())
                                             break;
@@ -994,7 +994,7 @@ using SpreadsheetGear;
                 // new instance.
                 if (count == 1 && Kind == 0)
                     return this;
-                return new CellRange(worksheet, 삾(index));
+                return new CellRange(worksheet, GetAreaRect(index));
             }
 
             public ICharacters GetCharacters(int start, int length)
@@ -1029,7 +1029,7 @@ using SpreadsheetGear;
 
             public bool GoalSeek(double goal, IRange changingCell)
             {
-                return new 筹(this, goal, changingCell, new 筹.GoalSeekOptions()).삾();
+                return new GoalSeeker(this, goal, changingCell, new GoalSeeker.GoalSeekOptions()).Run();
             }
 
             public void Group()
@@ -1097,7 +1097,7 @@ using SpreadsheetGear;
                             if (worksheet.autoFilterApplied && !area.SpansAllRows)
                                 ThrowFilteredRows();
                             area.MaxColumn = 16383;
-                            뽔(true, false, true, false, prepareKind);
+                            PrepareChange(true, false, true, false, prepareKind);
                             area.MaxColumn = range.MaxColumn;
                             // For example, inserting 3 columns checks that columns 16381..16383 of
                             // those rows are free.
@@ -1117,7 +1117,7 @@ using SpreadsheetGear;
                             }
                             int lastRow = area.MaxRow;
                             area.MaxRow = 1048575;
-                            뽔(true, false, true, false, prepareKind);
+                            PrepareChange(true, false, true, false, prepareKind);
                             area.MaxRow = lastRow;
                             // For example, inserting 5 rows checks that rows 1048571..1048575 of
                             // those columns are free.
