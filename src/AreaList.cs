@@ -3,32 +3,32 @@ using System;
 /// <summary>
 /// An ordered list of areas: the areas a window has selected (SelectionState), a region to redraw.
 /// </summary>
-internal class 坯
+internal class AreaList
 {
 	private GridRect[] items;
 
 	private int count;
 
-	internal 坯(int capacity)
+	internal AreaList(int capacity)
 	{
 		items = new GridRect[capacity];
 	}
 
 	/// <summary>The number of areas.</summary>
-	internal int 쀉()
+	internal int GetCount()
 	{
 		return count;
 	}
 
 	/// <summary>Whether the list is one area covering the whole sheet (the readable copy GridRectList.cs:
 	/// IsEntireSheet; an invalidation of everything resolves to that one area).</summary>
-	internal bool 숨()
+	internal bool IsEntireSheet()
 	{
 		return count == 1 && items[0].SpansAllRows && items[0].SpansAllColumns;
 	}
 
 	/// <summary>Empties the list, with room for the areas about to be added.</summary>
-	internal void 숨(int capacity)
+	internal void Clear(int capacity)
 	{
 		count = 0;
 		if (items.Length < capacity)
@@ -37,19 +37,19 @@ internal class 坯
 		}
 	}
 
-	internal GridRect 셳(int index)
+	internal GridRect GetItem(int index)
 	{
 		return items[index];
 	}
 
 	/// <summary>The first area.</summary>
-	internal GridRect 셳()
+	internal GridRect GetFirst()
 	{
 		return items[0];
 	}
 
 	/// <summary>Adds an area at the end.</summary>
-	internal void 쀉(GridRect area)
+	internal void Add(GridRect area)
 	{
 		if (count == items.Length)
 		{
@@ -58,27 +58,27 @@ internal class 坯
 		items[count++] = area;
 	}
 
-	internal void 쀉(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	internal void Add(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
-		쀉(new GridRect(firstRow, firstColumn, lastRow, lastColumn));
+		Add(new GridRect(firstRow, firstColumn, lastRow, lastColumn));
 	}
 
 	/// <summary>Replaces the area at index.</summary>
-	internal void 뽔(int index, int firstRow, int firstColumn, int lastRow, int lastColumn)
+	internal void SetItem(int index, int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
 		items[index] = new GridRect(firstRow, firstColumn, lastRow, lastColumn);
 	}
 
 	/// <summary>Becomes a copy of other's areas.</summary>
-	internal void 뽔(坯 other)
+	internal void CopyFrom(AreaList other)
 	{
-		숨(other.count);
+		Clear(other.count);
 		Array.Copy(other.items, items, other.count);
 		count = other.count;
 	}
 
 	/// <summary>Whether any area overlaps the given one.</summary>
-	internal bool 뽔(int firstRow, int firstColumn, int lastRow, int lastColumn)
+	internal bool Intersects(int firstRow, int firstColumn, int lastRow, int lastColumn)
 	{
 		for (int i = 0; i < count; i++)
 		{
@@ -91,7 +91,7 @@ internal class 坯
 	}
 
 	/// <summary>Whether any area holds the cell.</summary>
-	internal bool 뽔(int row, int column)
+	internal bool Contains(int row, int column)
 	{
 		for (int i = 0; i < count; i++)
 		{

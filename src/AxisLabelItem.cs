@@ -310,11 +310,11 @@ internal abstract partial class AxisLayout
             base.Draw(renderer, style);
         }
 
-        protected override 铲 SelectionKind
+        protected override ChartElementKind SelectionKind
         {
             get
             {
-                return 铲.쀉;
+                return ChartElementKind.Axis;
             }
         }
     }

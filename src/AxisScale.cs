@@ -367,9 +367,9 @@ internal abstract partial class AxisLayout
                     return A_0;
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3)
                 {
-                    A_2 = new 壔.匬(false);
+                    A_2 = new 壔.CalcValue(false);
                     A_2.SetValue((double)(A_1 + 1));
                     A_3 = labelFormat;
                 }
@@ -492,7 +492,7 @@ internal abstract partial class AxisLayout
                     return A_0;
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3)
                 {
                     labelSource.GetLabel(A_0, A_1, out A_2, out A_3);
                 }
@@ -537,9 +537,9 @@ internal abstract partial class AxisLayout
             /// </summary>
             internal class DateScale : AxisScaleBase
             {
-                private readonly 咖<壔.匬> dateValues;
+                private readonly 咖<壔.CalcValue> dateValues;
 
-                private 鸣 dateRange;
+                private DateAxisScale dateRange;
 
                 private NumberFormat labelFormat;
 
@@ -556,7 +556,7 @@ internal abstract partial class AxisLayout
                 internal DateScale(AxisLayout A_0)
                     : base(A_0)
                 {
-                    dateValues = new 咖<壔.匬>();
+                    dateValues = new 咖<壔.CalcValue>();
                 }
 
                 protected override int GetBaseItemCount()
@@ -623,7 +623,7 @@ internal abstract partial class AxisLayout
                         }
                         // Recomputes the dates for the new step. The loop also runs while the list
                         // is empty, so the first call always fills it.
-                        dateRange.뽔(dateValues, stepUnit, step);
+                        dateRange.FillTicks(dateValues, stepUnit, step);
                     }
                 }
 
@@ -677,7 +677,7 @@ internal abstract partial class AxisLayout
                     return ToDateIndex(dateValues.셳(A_0).GetNumber());
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3)
                 {
                     A_2 = dateValues.셳(A_1);
                     A_3 = labelFormat;
@@ -707,22 +707,22 @@ internal abstract partial class AxisLayout
 
                 private SpreadsheetGear.Charts.TimeUnit GetBaseUnit()
                 {
-                    return dateRange.쑇();
+                    return dateRange.GetBaseUnit();
                 }
 
                 private double GetMaxDate()
                 {
-                    return dateRange.삾();
+                    return dateRange.GetMaximum();
                 }
 
                 private double GetMinDate()
                 {
-                    return dateRange.쀉();
+                    return dateRange.GetMinimum();
                 }
 
                 private double ToDateIndex(double A_0)
                 {
-                    return dateRange.쀉(A_0);
+                    return dateRange.GetUnitIndex(A_0);
                 }
             }
         }
@@ -733,7 +733,7 @@ internal abstract partial class AxisLayout
         /// </summary>
         internal abstract class NumericScaleBase : AxisScale
         {
-            private readonly 咖<壔.匬> tickValues;
+            private readonly 咖<壔.CalcValue> tickValues;
 
             private readonly 咖<double> minorValues;
 
@@ -782,7 +782,7 @@ internal abstract partial class AxisLayout
             internal NumericScaleBase(AxisLayout A_0)
                 : base(A_0)
             {
-                tickValues = new 咖<壔.匬>();
+                tickValues = new 咖<壔.CalcValue>();
                 minorValues = new 咖<double>();
             }
 
@@ -966,7 +966,7 @@ internal abstract partial class AxisLayout
                 return IsWithinScale(A_0, A_1, A_2);
             }
 
-            protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
+            protected override void GetLabelSource(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3)
             {
                 A_2 = tickValues.셳(A_1);
                 A_3 = labelFormat;
@@ -1025,7 +1025,7 @@ internal abstract partial class AxisLayout
 
             private void AddTickValue(double A_0)
             {
-                壔.匬 value = new 壔.匬(false);
+                壔.CalcValue value = new 壔.CalcValue(false);
                 value.SetValue(A_0);
                 tickValues.식(value);
             }
@@ -1460,14 +1460,14 @@ internal abstract partial class AxisLayout
             /// </summary>
             internal class LogarithmicScale : NumericScaleBase
             {
-                private readonly 壔.匬 labelValue;
+                private readonly 壔.CalcValue labelValue;
 
                 private double logBase;
 
                 internal LogarithmicScale(AxisLayout A_0)
                     : base(A_0)
                 {
-                    labelValue = new 壔.匬(false);
+                    labelValue = new 壔.CalcValue(false);
                 }
 
                 protected override int GetNumericMaxTicks()
@@ -1501,7 +1501,7 @@ internal abstract partial class AxisLayout
                     return IsWithinScale(ToScaleValue(A_0), A_1, A_2);
                 }
 
-                protected override void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3)
+                protected override void GetLabelSource(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3)
                 {
                     base.GetLabelSource(A_0, A_1, out A_2, out A_3);
                     labelValue.SetValue(FromScaleValue(A_2.GetNumber()));
@@ -1690,7 +1690,7 @@ internal abstract partial class AxisLayout
 
         internal abstract double GetItemValue(int A_0);
 
-        protected abstract void GetLabelSource(int A_0, int A_1, out 壔.匬 A_2, out NumberFormat A_3);
+        protected abstract void GetLabelSource(int A_0, int A_1, out 壔.CalcValue A_2, out NumberFormat A_3);
 
         protected abstract void LoadOptions(沥.ChartTypeState.AxisUsage A_0, ChartLayout.AxisGroup2 A_1);
 
@@ -2491,11 +2491,11 @@ internal abstract partial class AxisLayout
             return GetAxisTitle().Format;
         }
 
-        protected override 铲 SelectionKind
+        protected override ChartElementKind SelectionKind
         {
             get
             {
-                return 铲.삾;
+                return ChartElementKind.AxisTitle;
             }
         }
 

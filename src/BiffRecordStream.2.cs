@@ -72,26 +72,26 @@ internal class BiffRecordStream : BiffStreamBase
 		{
 			// A cached writer is reused across sheets. Its active layer is cleared when it belongs
 			// to another sheet, so shapes are not added to the wrong layer.
-			if (chartDrawing.ActiveLayer != null && (object)chartDrawing.ActiveLayer.쟐() != (object)CurrentContext)
+			if (chartDrawing.ActiveLayer != null && (object)chartDrawing.ActiveLayer.GetWorksheet() != (object)CurrentContext)
 			{
 				chartDrawing.ActiveLayer = null;
 			}
 			return chartDrawing;
 		}
-		return chartDrawing = new DrawingRecords.DrawingStream(this, ShapeFactory.종.뽔);
+		return chartDrawing = new DrawingRecords.DrawingStream(this, ShapeFactory.ShapeClientKind.Chart);
 	}
 
 	internal DrawingRecords.DrawingStream GetSheetDrawing()
 	{
 		if (sheetDrawing != null)
 		{
-			if (sheetDrawing.ActiveLayer != null && (object)sheetDrawing.ActiveLayer.쟐() != (object)CurrentContext)
+			if (sheetDrawing.ActiveLayer != null && (object)sheetDrawing.ActiveLayer.GetWorksheet() != (object)CurrentContext)
 			{
 				sheetDrawing.ActiveLayer = null;
 			}
 			return sheetDrawing;
 		}
-		return sheetDrawing = new DrawingRecords.DrawingStream(this, ShapeFactory.종.삾);
+		return sheetDrawing = new DrawingRecords.DrawingStream(this, ShapeFactory.ShapeClientKind.Worksheet);
 	}
 
 	internal DrawingRecords.DrawingStream GetWorkbookDrawing()
@@ -104,7 +104,7 @@ internal class BiffRecordStream : BiffStreamBase
 			}
 			return workbookDrawing;
 		}
-		return workbookDrawing = new DrawingRecords.DrawingStream(this, ShapeFactory.종.쀉);
+		return workbookDrawing = new DrawingRecords.DrawingStream(this, ShapeFactory.ShapeClientKind.쀉);
 	}
 
 	internal DrawingRecords.DrawingStream GetEmbeddedChartDrawing()
@@ -115,7 +115,7 @@ internal class BiffRecordStream : BiffStreamBase
 		{
 			return embeddedChartDrawing;
 		}
-		return embeddedChartDrawing = new DrawingRecords.DrawingStream(this, ShapeFactory.종.뽔);
+		return embeddedChartDrawing = new DrawingRecords.DrawingStream(this, ShapeFactory.ShapeClientKind.Chart);
 	}
 
 	internal void InitDecryption()

@@ -133,8 +133,8 @@ internal abstract class BiffStreamBase {
 			ReadAhead.Close();
 		}
 	}
-	internal PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection> GetBlipList(ShapeFactory.종 kind) {
-		if (kind == ShapeFactory.종.쀉) {
+	internal PooledList<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection> GetBlipList(ShapeFactory.ShapeClientKind kind) {
+		if (kind == ShapeFactory.ShapeClientKind.쀉) {
 			return Cache.AmkSecondaryList;
 		}
 		return Cache.AmkPrimaryList;

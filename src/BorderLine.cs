@@ -30,7 +30,7 @@ internal struct BorderLine
         2
     };
 
-    internal static readonly BorderLine Empty = new BorderLine(幼.뽔, 毫.eeg);
+    internal static readonly BorderLine Empty = new BorderLine(BorderLineStyle.None, 毫.eeg);
 
     public override int GetHashCode()
     {
@@ -50,32 +50,32 @@ internal struct BorderLine
     /// Every no-line request shares the Empty instance, so the colour index passed with it is
     /// dropped.
     /// </summary>
-    internal static BorderLine Create(幼 lineStyle, int colorIndex)
+    internal static BorderLine Create(BorderLineStyle lineStyle, int colorIndex)
     {
-        if (lineStyle == 幼.뽔)
+        if (lineStyle == BorderLineStyle.None)
         {
             return Empty;
         }
         return new BorderLine(lineStyle, colorIndex);
     }
 
-    internal BorderLine(幼 lineStyle, int colorIndex)
+    internal BorderLine(BorderLineStyle lineStyle, int colorIndex)
     {
         style = (byte)lineStyle;
         color = 毫.삾(colorIndex);
     }
 
-    internal BorderLine(幼 lineStyle, 毫 lineColor)
+    internal BorderLine(BorderLineStyle lineStyle, 毫 lineColor)
     {
         style = (byte)lineStyle;
         color = lineColor;
     }
 
-    internal 幼 Style
+    internal BorderLineStyle Style
     {
         get
         {
-            return (幼)style;
+            return (BorderLineStyle)style;
         }
         set
         {
@@ -103,13 +103,13 @@ internal struct BorderLine
     {
         get
         {
-            return Style == 幼.뽔 && 毫.쀉(color, 毫.eeg);
+            return Style == BorderLineStyle.None && 毫.쀉(color, 毫.eeg);
         }
     }
 
     internal void Clear()
     {
-        Style = 幼.뽔;
+        Style = BorderLineStyle.None;
         color = 毫.eeg;
     }
 
@@ -158,14 +158,14 @@ internal struct BorderLine
         color = newColor;
         if (!newColor.쓼())
         {
-            if (Style == 幼.뽔)
+            if (Style == BorderLineStyle.None)
             {
-                Style = 幼.쀉;
+                Style = BorderLineStyle.Thin;
             }
         }
-        else if (Style != 幼.뽔)
+        else if (Style != BorderLineStyle.None)
         {
-            Style = 幼.뽔;
+            Style = BorderLineStyle.None;
         }
     }
 
@@ -173,10 +173,10 @@ internal struct BorderLine
     /// This mirrors ApplyColor. A visible style gets the automatic colour (index 64) when no colour
     /// is set, and clearing the style resets any colour.
     /// </summary>
-    internal void ApplyStyle(幼 newStyle)
+    internal void ApplyStyle(BorderLineStyle newStyle)
     {
         Style = newStyle;
-        if (newStyle != 幼.뽔)
+        if (newStyle != BorderLineStyle.None)
         {
             if (color.쓼())
             {
@@ -240,28 +240,28 @@ internal struct BorderLine
     /// <summary>
     /// These are the medium, thick and double codes, including the medium dashed variants.
     /// </summary>
-    internal static bool IsWide(幼 lineStyle)
+    internal static bool IsWide(BorderLineStyle lineStyle)
     {
         switch (lineStyle)
         {
-            case 幼.삾:
-            case 幼.식:
-            case 幼.쎒:
-            case 幼.쓼:
-            case 幼.왦:
-            case 幼.쟐:
+            case BorderLineStyle.Medium:
+            case BorderLineStyle.Thick:
+            case BorderLineStyle.Double:
+            case BorderLineStyle.MediumDashed:
+            case BorderLineStyle.MediumDashDot:
+            case BorderLineStyle.MediumDashDotDot:
                 return true;
             default:
                 return false;
         }
     }
 
-    internal static bool IsThickOrDouble(幼 lineStyle)
+    internal static bool IsThickOrDouble(BorderLineStyle lineStyle)
     {
-        return lineStyle == 幼.식 || lineStyle == 幼.쎒;
+        return lineStyle == BorderLineStyle.Thick || lineStyle == BorderLineStyle.Double;
     }
 
-    internal static int CompareStyles(幼 firstStyle, SpreadsheetGear.Color firstColor, 幼 secondStyle, SpreadsheetGear.Color secondColor)
+    internal static int CompareStyles(BorderLineStyle firstStyle, SpreadsheetGear.Color firstColor, BorderLineStyle secondStyle, SpreadsheetGear.Color secondColor)
     {
         int num = StyleRanks[(int)firstStyle] - StyleRanks[(int)secondStyle];
         if (num == 0 && firstColor != secondColor)
@@ -273,38 +273,38 @@ internal struct BorderLine
         return num;
     }
 
-    internal static 幼 ParseStyle(string text)
+    internal static BorderLineStyle ParseStyle(string text)
     {
         switch (text)
         {
             case "thin":
-                return 幼.쀉;
+                return BorderLineStyle.Thin;
             case "medium":
-                return 幼.삾;
+                return BorderLineStyle.Medium;
             case "dashed":
-                return 幼.셳;
+                return BorderLineStyle.Dashed;
             case "dotted":
-                return 幼.숨;
+                return BorderLineStyle.Dotted;
             case "thick":
-                return 幼.식;
+                return BorderLineStyle.Thick;
             case "double":
-                return 幼.쎒;
+                return BorderLineStyle.Double;
             case "hair":
-                return 幼.쑇;
+                return BorderLineStyle.Hair;
             case "mediumDashed":
-                return 幼.쓼;
+                return BorderLineStyle.MediumDashed;
             case "dashDot":
-                return 幼.얱;
+                return BorderLineStyle.DashDot;
             case "mediumDashDot":
-                return 幼.왦;
+                return BorderLineStyle.MediumDashDot;
             case "dashDotDot":
-                return 幼.윛;
+                return BorderLineStyle.DashDotDot;
             case "mediumDashDotDot":
-                return 幼.쟐;
+                return BorderLineStyle.MediumDashDotDot;
             case "slantDashDot":
-                return 幼.종;
+                return BorderLineStyle.SlantedDashDot;
             default:
-                return 幼.뽔;
+                return BorderLineStyle.None;
         }
     }
 
@@ -312,37 +312,37 @@ internal struct BorderLine
     /// Codes not listed are written as "none", and ParseStyle maps unknown text back to the no-line
     /// code.
     /// </summary>
-    internal static string StyleToString(幼 lineStyle)
+    internal static string StyleToString(BorderLineStyle lineStyle)
     {
         switch (lineStyle)
         {
             default:
                 return "none";
-            case 幼.쀉:
+            case BorderLineStyle.Thin:
                 return "thin";
-            case 幼.삾:
+            case BorderLineStyle.Medium:
                 return "medium";
-            case 幼.셳:
+            case BorderLineStyle.Dashed:
                 return "dashed";
-            case 幼.숨:
+            case BorderLineStyle.Dotted:
                 return "dotted";
-            case 幼.식:
+            case BorderLineStyle.Thick:
                 return "thick";
-            case 幼.쎒:
+            case BorderLineStyle.Double:
                 return "double";
-            case 幼.쑇:
+            case BorderLineStyle.Hair:
                 return "hair";
-            case 幼.쓼:
+            case BorderLineStyle.MediumDashed:
                 return "mediumDashed";
-            case 幼.얱:
+            case BorderLineStyle.DashDot:
                 return "dashDot";
-            case 幼.왦:
+            case BorderLineStyle.MediumDashDot:
                 return "mediumDashDot";
-            case 幼.윛:
+            case BorderLineStyle.DashDotDot:
                 return "dashDotDot";
-            case 幼.쟐:
+            case BorderLineStyle.MediumDashDotDot:
                 return "mediumDashDotDot";
-            case 幼.종:
+            case BorderLineStyle.SlantedDashDot:
                 return "slantDashDot";
         }
     }
@@ -374,7 +374,7 @@ internal struct BorderLine
         }));
         // The colour that was read is kept only when the line has a style. A colour with no style
         // leaves the cleared default.
-        if (Style != 幼.뽔)
+        if (Style != BorderLineStyle.None)
         {
             color = readColor;
         }
@@ -385,7 +385,7 @@ internal struct BorderLine
         writer.WriteStartElement(elementName);
         // With no style the element is written empty unless writeAlways is set. In that case
         // "none" is written together with the colour.
-        if (Style != 幼.뽔 || writeAlways)
+        if (Style != BorderLineStyle.None || writeAlways)
         {
             writer.WriteAttribute("style", StyleToString(Style));
             writer.WriteColorElement("color", color, false);
@@ -397,76 +397,76 @@ internal struct BorderLine
     /// Continuous, dash, dash-dot and dash-dot-dot use the weight to choose the line code. Dot and
     /// double ignore the weight. Any line style not listed maps to slant dash-dot.
     /// </summary>
-    internal static 幼 FromLineStyle(SpreadsheetGear.LineStyle lineStyle, SpreadsheetGear.BorderWeight weight)
+    internal static BorderLineStyle FromLineStyle(SpreadsheetGear.LineStyle lineStyle, SpreadsheetGear.BorderWeight weight)
     {
         switch (lineStyle)
         {
             case SpreadsheetGear.LineStyle.None:
-                return 幼.뽔;
+                return BorderLineStyle.None;
             case SpreadsheetGear.LineStyle.Continuous:
                 switch (weight)
                 {
                     case SpreadsheetGear.BorderWeight.Medium:
-                        return 幼.삾;
+                        return BorderLineStyle.Medium;
                     case SpreadsheetGear.BorderWeight.Thick:
-                        return 幼.식;
+                        return BorderLineStyle.Thick;
                     case SpreadsheetGear.BorderWeight.Hairline:
-                        return 幼.쑇;
+                        return BorderLineStyle.Hair;
                     default:
-                        return 幼.쀉;
+                        return BorderLineStyle.Thin;
                 }
             case SpreadsheetGear.LineStyle.Dash:
                 if (weight == SpreadsheetGear.BorderWeight.Medium)
                 {
-                    return 幼.쓼;
+                    return BorderLineStyle.MediumDashed;
                 }
-                return 幼.셳;
+                return BorderLineStyle.Dashed;
             case SpreadsheetGear.LineStyle.Dot:
-                return 幼.숨;
+                return BorderLineStyle.Dotted;
             case SpreadsheetGear.LineStyle.DashDot:
                 if (weight == SpreadsheetGear.BorderWeight.Medium)
                 {
-                    return 幼.왦;
+                    return BorderLineStyle.MediumDashDot;
                 }
-                return 幼.얱;
+                return BorderLineStyle.DashDot;
             case SpreadsheetGear.LineStyle.DashDotDot:
                 if (weight == SpreadsheetGear.BorderWeight.Medium)
                 {
-                    return 幼.쟐;
+                    return BorderLineStyle.MediumDashDotDot;
                 }
-                return 幼.윛;
+                return BorderLineStyle.DashDotDot;
             case SpreadsheetGear.LineStyle.Double:
-                return 幼.쎒;
+                return BorderLineStyle.Double;
             default:
-                return 幼.종;
+                return BorderLineStyle.SlantedDashDot;
         }
     }
 
-    internal static SpreadsheetGear.LineStyle ToLineStyle(幼 lineStyle)
+    internal static SpreadsheetGear.LineStyle ToLineStyle(BorderLineStyle lineStyle)
     {
         switch (lineStyle)
         {
             default:
                 return SpreadsheetGear.LineStyle.None;
-            case 幼.쀉:
-            case 幼.삾:
-            case 幼.식:
-            case 幼.쑇:
+            case BorderLineStyle.Thin:
+            case BorderLineStyle.Medium:
+            case BorderLineStyle.Thick:
+            case BorderLineStyle.Hair:
                 return SpreadsheetGear.LineStyle.Continuous;
-            case 幼.셳:
-            case 幼.쓼:
+            case BorderLineStyle.Dashed:
+            case BorderLineStyle.MediumDashed:
                 return SpreadsheetGear.LineStyle.Dash;
-            case 幼.숨:
+            case BorderLineStyle.Dotted:
                 return SpreadsheetGear.LineStyle.Dot;
-            case 幼.쎒:
+            case BorderLineStyle.Double:
                 return SpreadsheetGear.LineStyle.Double;
-            case 幼.얱:
-            case 幼.왦:
+            case BorderLineStyle.DashDot:
+            case BorderLineStyle.MediumDashDot:
                 return SpreadsheetGear.LineStyle.DashDot;
-            case 幼.윛:
-            case 幼.쟐:
+            case BorderLineStyle.DashDotDot:
+            case BorderLineStyle.MediumDashDotDot:
                 return SpreadsheetGear.LineStyle.DashDotDot;
-            case 幼.종:
+            case BorderLineStyle.SlantedDashDot:
                 return SpreadsheetGear.LineStyle.SlantDashDot;
         }
     }
@@ -475,22 +475,22 @@ internal struct BorderLine
     /// Slant dash-dot counts as medium weight and double counts as thick. Codes not listed report
     /// thin.
     /// </summary>
-    internal static SpreadsheetGear.BorderWeight ToBorderWeight(幼 lineStyle)
+    internal static SpreadsheetGear.BorderWeight ToBorderWeight(BorderLineStyle lineStyle)
     {
         switch (lineStyle)
         {
             default:
                 return SpreadsheetGear.BorderWeight.Thin;
-            case 幼.삾:
-            case 幼.쓼:
-            case 幼.왦:
-            case 幼.쟐:
-            case 幼.종:
+            case BorderLineStyle.Medium:
+            case BorderLineStyle.MediumDashed:
+            case BorderLineStyle.MediumDashDot:
+            case BorderLineStyle.MediumDashDotDot:
+            case BorderLineStyle.SlantedDashDot:
                 return SpreadsheetGear.BorderWeight.Medium;
-            case 幼.식:
-            case 幼.쎒:
+            case BorderLineStyle.Thick:
+            case BorderLineStyle.Double:
                 return SpreadsheetGear.BorderWeight.Thick;
-            case 幼.쑇:
+            case BorderLineStyle.Hair:
                 return SpreadsheetGear.BorderWeight.Hairline;
         }
     }
@@ -500,43 +500,43 @@ internal struct BorderLine
     /// not listed follow the medium branch. Thin double maps to the plain thin code, because only
     /// the thick weight keeps double.
     /// </summary>
-    internal static 幼 FromBorderWeight(SpreadsheetGear.BorderWeight weight, SpreadsheetGear.LineStyle lineStyle)
+    internal static BorderLineStyle FromBorderWeight(SpreadsheetGear.BorderWeight weight, SpreadsheetGear.LineStyle lineStyle)
     {
         switch (weight)
         {
             case SpreadsheetGear.BorderWeight.Hairline:
-                return 幼.쑇;
+                return BorderLineStyle.Hair;
             case SpreadsheetGear.BorderWeight.Thin:
                 switch (lineStyle)
                 {
                     case SpreadsheetGear.LineStyle.Dash:
-                        return 幼.셳;
+                        return BorderLineStyle.Dashed;
                     case SpreadsheetGear.LineStyle.Dot:
-                        return 幼.숨;
+                        return BorderLineStyle.Dotted;
                     case SpreadsheetGear.LineStyle.DashDot:
-                        return 幼.얱;
+                        return BorderLineStyle.DashDot;
                     case SpreadsheetGear.LineStyle.DashDotDot:
-                        return 幼.윛;
+                        return BorderLineStyle.DashDotDot;
                     default:
-                        return 幼.쀉;
+                        return BorderLineStyle.Thin;
                 }
             case SpreadsheetGear.BorderWeight.Thick:
                 if (lineStyle == SpreadsheetGear.LineStyle.Double)
                 {
-                    return 幼.쎒;
+                    return BorderLineStyle.Double;
                 }
-                return 幼.식;
+                return BorderLineStyle.Thick;
             default:
                 switch (lineStyle)
                 {
                     case SpreadsheetGear.LineStyle.Dash:
-                        return 幼.쓼;
+                        return BorderLineStyle.MediumDashed;
                     case SpreadsheetGear.LineStyle.DashDot:
-                        return 幼.왦;
+                        return BorderLineStyle.MediumDashDot;
                     case SpreadsheetGear.LineStyle.DashDotDot:
-                        return 幼.쟐;
+                        return BorderLineStyle.MediumDashDotDot;
                     default:
-                        return 幼.삾;
+                        return BorderLineStyle.Medium;
                 }
         }
     }

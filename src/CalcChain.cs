@@ -939,7 +939,7 @@ internal class CalcChain
 		flags = (byte)((int)GetFlags() & 7);
 	}
 
-	internal void ForEachLinkRef(곷 visitor)
+	internal void ForEachLinkRef(ChainLinkVisitor visitor)
 	{
 		CellColumn.ChainLink[] links = GetLinks();
 		for (int i = 0; i < slots.Length; i++)
@@ -1349,7 +1349,7 @@ internal class CalcChain
 			if (formula.DependsOnContext())
 			{
 				壔.NodeFlags oldState = formula.GetFlags();
-				formula.浕(engine);
+				formula.Rebind(engine);
 				// Bit 4096 of the state changed during the refresh, so the formula is replaced
 				// with the wrapped or rebuilt form and stored back in its link.
 				if ((((ushort)oldState ^ (ushort)formula.GetFlags()) & 4096) != 0 && !壔.Formula2.뽔(formula.屝()))
@@ -1360,7 +1360,7 @@ internal class CalcChain
 					}
 					else
 					{
-						formula = formula.妉(0);
+						formula = formula.GetChild(0);
 					}
 					links[index].뽔(formula);
 				}

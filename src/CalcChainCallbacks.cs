@@ -7,7 +7,7 @@ internal delegate void CellVisitor(꼖 engine, ref Worksheet.ArrayGuard guard);
 /// Called for each link of a chain with its index, and the slot and entry of its run (0, 0 for
 /// links of the main list).
 /// </summary>
-internal delegate void 곷(ref CellColumn.ChainLink link, int index, int slot, int entry);
+internal delegate void ChainLinkVisitor(ref CellColumn.ChainLink link, int index, int slot, int entry);
 
 /// <summary>
 /// Called for each run of a chain with its first and last link index.

@@ -98,7 +98,7 @@ internal sealed partial class CalcEngine : 鲴 {
 
     private static bool IsReferenceOperand(壔.Formula2 node) {
       while (node.턁() == 壔.儍.쀉.츭) {
-        node = node.妉(0);
+        node = node.GetChild(0);
       }
       return ((int)node.턁() & 96) == 32;
     }
@@ -266,14 +266,14 @@ internal sealed partial class CalcEngine : 鲴 {
       }
       book = this.workbook.GetExternalReferencesInternal().FindBook(bookName, true);
       sheetRef = this.workbook.GetPivotCachesInternal().뽔(book, (壔.AreaReferencePtg.AreaEndPtg)null, (壔.AreaReferencePtg.AreaEndPtg)null, false);
-      compiler.Position.뽔((覝)sheetRef);
+      compiler.Position.뽔((IReferenceCounted)sheetRef);
       names = book.셳();
       name = names.뽔(0, cursor.Name);
       if (name == null) {
         // Added with no flags, as a copied formula's external name is (Formula.CopyContext.cs).
         name = names.뽔(0, cursor.Name, (string)null, (壔.Formula2)null, (壔.另)null, default(壔.䭥.NameFlags));
       }
-      compiler.Position.뽔((覝)name);
+      compiler.Position.뽔((IReferenceCounted)name);
       kernelIndex++;
       this.formulas[kernelIndex] = new 壔.ExternalNameNode(壔.儍.쀉.Ớ, sheetRef, name, null);
     }
@@ -558,7 +558,7 @@ internal sealed partial class CalcEngine : 鲴 {
     /// The name entry of the add-in or custom function being calculated (V0 쇫; IArguments.CurrentFunctionName
     /// gives its full name). Was the readable copy's functionResult, reset to null with the frame.
     /// </summary>
-    internal 壔.䭥 㬢;
+    internal 壔.䭥 FunctionEntry;
     internal 壔.StatsContext Stats;
     internal double Accumulator;
     internal double lastValue;
@@ -684,7 +684,7 @@ internal sealed partial class CalcEngine : 鲴 {
       SnapshotCell = CellColumn.Navigator.왦();
       Accumulator = lastValue = tempValue = 0d;
       Results = default(ResultSlot);
-      㬢 = null;
+      FunctionEntry = null;
       Stats = new 壔.StatsContext();
 #if CALC_UNCALLED_READABLE
       localScope = default(LocalScope);
@@ -847,7 +847,7 @@ internal sealed partial class CalcEngine : 鲴 {
     /// Chain recalculation: a formula cell that a reference reaches is evaluated first when it is
     /// not yet (cleared by EnterRecalc); outside it (ExitRecalc) cells are read as they stand.
     /// </summary>
-    internal bool 얱() {
+    internal bool SkipEvaluation() {
       return skipEvaluation;
     }
 
@@ -868,7 +868,7 @@ internal sealed partial class CalcEngine : 鲴 {
     }
 
     /// <summary>The chain being calculated (readable Cursor).</summary>
-    internal CalcChain 㘯() {
+    internal CalcChain GetCursor() {
       return cursor;
     }
 
@@ -1004,7 +1004,7 @@ internal sealed partial class CalcEngine : 鲴 {
     }
 
     /// <summary>Hands a number of a reference to the function collecting values (Stats.CurrentFunction).</summary>
-    internal void 큌(double value) {
+    internal void AddNumber(double value) {
       Stats.CurrentFunction.PostProcess(ref this, value);
     }
 
@@ -1017,22 +1017,22 @@ internal sealed partial class CalcEngine : 鲴 {
     }
 
     /// <summary>Hands a logical value of a reference to the collecting function.</summary>
-    internal void 삾(bool value) {
+    internal void AddBool(bool value) {
       Stats.CurrentFunction.AddBool(ref this, value);
     }
 
     /// <summary>Hands a run of numbers (values[start..start+count)) to the collecting function.</summary>
-    internal void 삾(double[] values, int start, int count) {
+    internal void AddNumbers(double[] values, int start, int count) {
       Stats.CurrentFunction.ArrayValue(ref this, values, start, count);
     }
 
     /// <summary>Hands a run of formula cells' values to the collecting function.</summary>
-    internal void 삾(Worksheet.ArrayGuard[] values, int start, int count) {
+    internal void AddCellValues(Worksheet.ArrayGuard[] values, int start, int count) {
       Stats.CurrentFunction.ArrayValue(ref this, values, start, count);
     }
 
     /// <summary>Reports an error (匬.SetError); as with Error, only the first is kept.</summary>
-    internal void 삾(SpreadsheetGear.ValueError error) {
+    internal void ReportError(SpreadsheetGear.ValueError error) {
       Error = error;
     }
 

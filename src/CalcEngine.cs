@@ -967,9 +967,9 @@ internal sealed partial class CalcEngine : 鲴
 		private const byte GreaterBit = 4;
 		internal void Restore()
 		{
-			if (IsActive && !((壔.匬)Cell).짯())
+			if (IsActive && !((壔.CalcValue)Cell).IsTextValue())
 			{
-				((壔.匬)Cell).MarkText();
+				((壔.CalcValue)Cell).MarkText();
 				if (IsZero)
 				{
 					// Puts the parsed operator symbol back in front of the text so the operand
@@ -985,15 +985,15 @@ internal sealed partial class CalcEngine : 鲴
 			flags = argumentFlags;
 			SetComparison(壔.儍.쀉.윛);
 			operand.쟐(ref context);
-			IsActive = ((壔.匬)operand).짯();
+			IsActive = ((壔.CalcValue)operand).IsTextValue();
 			IsZero = false;
 			IsTerminal = false;
 			Scratch = null;
 			if (IsActive)
 			{
 				SetComparison(壔.ParseComparison(context.DefaultContext, ref operand.dnp, GetComparison(), out IsZero));
-				((壔.匬)operand).Parse(ref context, 壔.匬.ConvertFlags.AllowAny);
-				if (((壔.匬)operand).짯())
+				((壔.CalcValue)operand).Parse(ref context, 壔.CalcValue.ConvertFlags.AllowAny);
+				if (((壔.CalcValue)operand).IsTextValue())
 				{
 					// A strict equality test on text becomes an exact match when the criterion
 					// text is empty or has no operator marker.
@@ -1015,9 +1015,9 @@ internal sealed partial class CalcEngine : 鲴
 				operand.dnp.SetLength(0);
 				// The readable copy's IsPending/Resolve (declared nowhere): an empty criterion counts
 				// as 0, as a blank criterion cell does in the sheet functions (guess).
-				if (((壔.匬)operand).IsEmpty())
+				if (((壔.CalcValue)operand).IsEmpty())
 				{
-					((壔.匬)operand).ZeroIfEmpty();
+					((壔.CalcValue)operand).ZeroIfEmpty();
 				}
 			}
 			mask = MaskFor(GetComparison());
@@ -1110,11 +1110,11 @@ internal sealed partial class CalcEngine : 鲴
 					}
 					record.CopyTo(bucket, ref context.formulaText);
 					Scratch.dnp = context.formulaText;
-					((壔.匬)Scratch).MarkText();
+					((壔.CalcValue)Scratch).MarkText();
 					// Parsing the cell text as an expression may set an error in the context, so
 					// the previous error is restored and the comparison leaves no side effect.
 					ValueError saved = context.Error;
-					((壔.匬)Scratch).Parse(ref context, 壔.匬.ConvertFlags.AllowNonEmpty);
+					((壔.CalcValue)Scratch).Parse(ref context, 壔.CalcValue.ConvertFlags.AllowNonEmpty);
 					int result = Scratch.숨(ref context, Cell);
 					context.SetLastError(saved);
 					// A terminal criterion never matches under Equal, even when the comparison
@@ -1181,9 +1181,9 @@ internal sealed partial class CalcEngine : 鲴
 						Scratch = new 壔.凇();
 					}
 					Scratch.dnp = text;
-					((壔.匬)Scratch).MarkText();
+					((壔.CalcValue)Scratch).MarkText();
 					ValueError saved = context.Error;
-					((壔.匬)Scratch).Parse(ref context, 壔.匬.ConvertFlags.AllowNonEmpty);
+					((壔.CalcValue)Scratch).Parse(ref context, 壔.CalcValue.ConvertFlags.AllowNonEmpty);
 					int result = Scratch.숨(ref context, Cell);
 					context.SetLastError(saved);
 					if (result != 0 || IsTerminal)
@@ -1276,7 +1276,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			// A non-number criterion can match numbers only through NotEqual. A literal error
 			// criterion that did not come from text parsing matches nothing.
-			if ((IsActive || !((壔.匬)Cell).IsError()) && this.GetComparison() == 壔.儍.쀉.줺)
+			if ((IsActive || !((壔.CalcValue)Cell).IsError()) && this.GetComparison() == 壔.儍.쀉.줺)
 			{
 				if (slot.Target != null)
 				{
@@ -1328,7 +1328,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			if (Cell != null)
 			{
-				if (GetComparison() != 壔.儍.쀉.줺 || (!IsActive && ((壔.匬)Cell).IsError()))
+				if (GetComparison() != 壔.儍.쀉.줺 || (!IsActive && ((壔.CalcValue)Cell).IsError()))
 				{
 					return false;
 				}
@@ -1347,7 +1347,7 @@ internal sealed partial class CalcEngine : 鲴
 			}
 			if (Cell != null)
 			{
-				if (GetComparison() != 壔.儍.쀉.줺 || (!IsActive && ((壔.匬)Cell).IsError()))
+				if (GetComparison() != 壔.儍.쀉.줺 || (!IsActive && ((壔.CalcValue)Cell).IsError()))
 				{
 					return false;
 				}
@@ -1358,7 +1358,7 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			if (Cell != null)
 			{
-				if (((壔.匬)Cell).IsBool())
+				if (((壔.CalcValue)Cell).IsBool())
 				{
 					ValueError saved = context.Error;
 					int order = -Cell.셳(ref context, value);
@@ -1368,7 +1368,7 @@ internal sealed partial class CalcEngine : 鲴
 						return false;
 					}
 				}
-				else if (GetComparison() != 壔.儍.쀉.줺 || (!IsActive && ((壔.匬)Cell).IsError()))
+				else if (GetComparison() != 壔.儍.쀉.줺 || (!IsActive && ((壔.CalcValue)Cell).IsError()))
 				{
 					return false;
 				}
@@ -1379,7 +1379,7 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			if (Cell != null)
 			{
-				if (((壔.匬)Cell).IsError())
+				if (((壔.CalcValue)Cell).IsError())
 				{
 					ValueError saved = context.Error;
 					int order = -Cell.뽔(ref context, value);
@@ -1504,7 +1504,7 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			if (Cell != null)
 			{
-				return ((壔.匬)Cell).짯();
+				return ((壔.CalcValue)Cell).IsTextValue();
 			}
 			return false;
 		}
@@ -1513,7 +1513,7 @@ internal sealed partial class CalcEngine : 鲴
 		{
 			if (Cell != null)
 			{
-				return ((壔.匬)Cell).쵸();
+				return ((壔.CalcValue)Cell).IsNumberValue();
 			}
 			return false;
 		}

@@ -213,7 +213,7 @@ internal sealed partial class CalcEngine : 鲴
 	/// Queues a chain link that belongs to no chain yet on the chain of new formulas (ColumnRange,
 	/// kind 짯); ChainLink.뽔(CellColumn, int, int) later hands such links to their column's chain.
 	/// </summary>
-	internal void 쀉(int link)
+	internal void QueueNewFormulaLink(int link)
 	{
 		ColumnRange.Append(link, true);
 	}

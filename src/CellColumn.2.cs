@@ -24,7 +24,7 @@ internal partial class CellColumn : 㡎
 						// When evaluation is skipped, only cells from the first unevaluated one
 						// onward are tested; otherwise the run is evaluated first and ResolveRows
 						// gives the start index.
-						if (cx.얱())
+						if (cx.SkipEvaluation())
 						{
 							first = CountReadyRows(Cells.Items, ChainLinks(), cursor.Row, cursor.Column, count);
 						}
@@ -560,13 +560,13 @@ internal partial class CellColumn : 㡎
 		{
 			case CellKind.Number:
 				cx.PushSlot();
-				((壔.匬)cx.ActiveSegment).SetValue(DoubleValues.Items[cx.ParseCursor.Column]);
+				((壔.CalcValue)cx.ActiveSegment).SetValue(DoubleValues.Items[cx.ParseCursor.Column]);
 				return;
 			case CellKind.Formula:
 				if (Cells.Items[cx.ParseCursor.Column].쑇(ref cx))
 				{
 						cx.PushSlot();
-					Cells.Items[cx.ParseCursor.Column].삾(ref cx, (壔.匬)cx.ActiveSegment, ref CellSlots.Items[cx.ParseCursor.Column]);
+					Cells.Items[cx.ParseCursor.Column].삾(ref cx, (壔.CalcValue)cx.ActiveSegment, ref CellSlots.Items[cx.ParseCursor.Column]);
 					return;
 				}
 				break;
@@ -575,12 +575,12 @@ internal partial class CellColumn : 㡎
 						cx.PushSlot();
 					int index = IntValues.Items[cx.ParseCursor.Column];
 					SharedStringTable.StringBucket bucket = StringTable()[index];
-					bucket.Records[SharedStringTable.GetLocalIndex(index)].LoadInto(bucket, (壔.匬)cx.ActiveSegment);
+					bucket.Records[SharedStringTable.GetLocalIndex(index)].LoadInto(bucket, (壔.CalcValue)cx.ActiveSegment);
 					return;
 				}
 			case CellKind.LogicalOrError:
 				cx.PushSlot();
-				((壔.匬)cx.ActiveSegment).SetFromCode(IntValues.Items[cx.ParseCursor.Column]);
+				((壔.CalcValue)cx.ActiveSegment).SetFromCode(IntValues.Items[cx.ParseCursor.Column]);
 				return;
 			default:
 				cx.PushSlot();
@@ -589,7 +589,7 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal bool TryCopyTo(ref CalcEngine.CalcContext cx, 壔.匬 obj)
+	internal bool TryCopyTo(ref CalcEngine.CalcContext cx, 壔.CalcValue obj)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
@@ -661,7 +661,7 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal void CopyTo(ref CalcEngine.CalcContext cx, 壔.匬 obj)
+	internal void CopyTo(ref CalcEngine.CalcContext cx, 壔.CalcValue obj)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
@@ -687,7 +687,7 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal void CopyValueTo(ref CalcEngine.CalcContext cx, 壔.匬 obj)
+	internal void CopyValueTo(ref CalcEngine.CalcContext cx, 壔.CalcValue obj)
 	{
 		switch (Locate(ref cx.ParseCursor))
 		{
@@ -713,12 +713,12 @@ internal partial class CellColumn : 㡎
 		}
 	}
 
-	internal bool TryCopyAt(int row, 壔.匬 sink, bool skip_nulls)
+	internal bool TryCopyAt(int row, 壔.CalcValue sink, bool skip_nulls)
 	{
 		return Segments.Storage[FindSegmentIndex(row)].WriteValue(this, row, sink, skip_nulls);
 	}
 
-	internal void CopyAt(int row, 壔.匬 sink)
+	internal void CopyAt(int row, 壔.CalcValue sink)
 	{
 		Segments.Storage[FindSegmentIndex(row)].WriteFormula(this, row, sink);
 	}
@@ -1042,7 +1042,7 @@ internal partial class CellColumn : 㡎
 		Cells.Items[index].InitializeEmpty(Context, link, ref CellSlots.Items[index]);
 		if (ChainLinks()[link].폕() == null)
 		{
-			Calculator().쀉(link);
+			Calculator().QueueNewFormulaLink(link);
 		}
 	}
 
@@ -1059,7 +1059,7 @@ internal partial class CellColumn : 㡎
 		Cells.Items[slot].InitializeFormula(this, row, formula, ref CellSlots.Items[slot]);
 		if (retain)
 		{
-			Calculator().쀉(Cells.Items[slot].CellIndex);
+			Calculator().QueueNewFormulaLink(Cells.Items[slot].CellIndex);
 		}
 	}
 

@@ -102,7 +102,7 @@ internal partial class CellColumn : 㡎
 			return column.Segments.IsValidPhysical(index) && segments[index].Contains(this.Row) && segments[index].GetDataIndex(this.Row) == this.Column;
 		}
 	}
-	internal void ForEachSegment(int row, int count, 곷 visitor)
+	internal void ForEachSegment(int row, int count, ChainLinkVisitor visitor)
 	{
 		int index = this.FindSegmentIndex(row);
 		while (this.Segments.Storage[index].VisitChainLinks(this, row, count, visitor))

@@ -20,7 +20,7 @@ internal partial class CellColumn : 㡎
                     int done = 0;
                     while (done < count)
                     {
-                        if (!ctx.얱())
+                        if (!ctx.SkipEvaluation())
                             Cells.Items[ctx.ParseCursor.Column].RefreshValue(ref ctx);
                         int link = Cells.Items[ctx.ParseCursor.Column].CellIndex;
                         // Formula cells sharing one link are handled as a block: the step runs
@@ -125,7 +125,7 @@ internal partial class CellColumn : 㡎
                         int done = 0;
                         while (done < count)
                         {
-                            if (!ctx.얱())
+                            if (!ctx.SkipEvaluation())
                                 Cells.Items[ctx.ParseCursor.Column].RefreshValue(ref ctx);
                             int link = Cells.Items[ctx.ParseCursor.Column].CellIndex;
                             // This is the same link-block stepping as in FindMatch: at least 1
@@ -421,7 +421,7 @@ internal partial class CellColumn : 㡎
                 links[link].End = firstRow;
                 // A link with no frame yet is queued once for every cell attached to it.
                 if (links[link].폕() == null)
-                    Calculator().쀉(link);
+                    Calculator().QueueNewFormulaLink(link);
                 index++;
                 firstRow++;
             } while (firstRow <= endRow);
@@ -855,7 +855,7 @@ internal partial class CellColumn : 㡎
                 break;
             case CellKind.Formula:
                 ref Worksheet.ArrayGuard guard = ref Cells.Items[ctx.ParseCursor.Column];
-                if (!ctx.얱())
+                if (!ctx.SkipEvaluation())
                     guard.RefreshValue(ref ctx);
                 if (slot.CollectAndCount && slot.Target != null)
                 {
@@ -969,7 +969,7 @@ internal partial class CellColumn : 㡎
                         // When the context is already settled, the settled prefix is only
                         // measured. Otherwise ResolveRows is called, which works from
                         // ctx.ParseCursor, so the cursor is set to this run first.
-                        if (ctx.얱())
+                        if (ctx.SkipEvaluation())
                         {
                             settled = CountReadyRows(Cells.Items, ChainLinks(), cursor.Row, cursor.Column, count);
                         }

@@ -7,7 +7,7 @@ using SpreadsheetGear.Shapes;
 /// The conditional-format decoration of a cell (V1 䥋, V0 sg_춦): its data bar and its icon set,
 /// laid out against the host cell (ICellAlignment) and drawn under the cell text.
 /// </summary>
-internal partial class 䥋 : UIElement.Appearance
+internal partial class CellDecoration : UIElement.Appearance
 {
     /// <summary>
     /// Flags of the host cell (V0 sg_춦.aba). VerticalOffset: in print state the decoration is also
@@ -33,7 +33,7 @@ internal partial class 䥋 : UIElement.Appearance
     private IconSetRenderer iconSet;
     private DataBarRenderer dataBar;
 
-    internal 䥋(ICellAlignment format)
+    internal CellDecoration(ICellAlignment format)
     {
         cellFormat = format;
     }
@@ -104,7 +104,7 @@ internal partial class 䥋 : UIElement.Appearance
         base.CopyFrom(other);
         // This assumes other is a 䥋. Any other type gives a null source, which fails
         // on the next call.
-        䥋 source = other as 䥋;
+        CellDecoration source = other as CellDecoration;
         if (source.HasDataBar())
         {
             // Only the style or state is copied. Cached geometry is rebuilt by Layout on the next
@@ -130,19 +130,19 @@ internal partial class 䥋 : UIElement.Appearance
     {
         // Draws only an icon. The empty bar style leaves any existing data bar untouched.
         뒾 style = 뒾.Default;
-        땳 state = 땳.Default;
+        CellIconState state = CellIconState.Default;
         state.icon = icon;
-        state.삾 = level;
+        state.width = level;
         DrawStyle(context, ref style, ref state);
     }
-    internal void DrawStyle(RenderContext context, ref 뒾 style, ref 땳 state)
+    internal void DrawStyle(RenderContext context, ref 뒾 style, ref CellIconState state)
     {
         if (style.쀉())
         {
             EnsureDataBar().SetStyle(style);
         }
         // Setting a new state resets the cached shapes, so the next Paint lays them out again.
-        if (state.쀉())
+        if (state.HasIcon())
         {
             EnsureIconSet().SetState(state);
         }
@@ -229,12 +229,12 @@ internal partial class 䥋 : UIElement.Appearance
     }
     internal class DataBarRenderer
     {
-        private 䥋 owner;
+        private CellDecoration owner;
         private 헹 barBounds;
         private IntBounds barBorder;
         private 뒾 barStyle;
 
-        internal DataBarRenderer(䥋 decoration)
+        internal DataBarRenderer(CellDecoration decoration)
         {
             owner = decoration;
         }
@@ -337,7 +337,7 @@ internal partial class 䥋 : UIElement.Appearance
             }
             return context.CreateSolidBrush(fill, false);
         }
-        private 䥋 Owner()
+        private CellDecoration Owner()
         {
             return owner;
         }
@@ -421,13 +421,13 @@ internal partial class 䥋 : UIElement.Appearance
         private static readonly Color Charcoal;
         private static readonly Color Black2;
 
-        private 䥋 owner;
+        private CellDecoration owner;
         private List<IconShape> shapes;
-        private 땳 state;
+        private CellIconState state;
         private 헹 bounds;
         private int spacing;
 
-        internal IconSetRenderer(䥋 decoration)
+        internal IconSetRenderer(CellDecoration decoration)
         {
             owner = decoration;
             shapes = new List<IconShape>();
@@ -446,17 +446,17 @@ internal partial class 䥋 : UIElement.Appearance
         }
         internal int IconLevel()
         {
-            return (int)state.삾;
+            return (int)state.width;
         }
         internal bool IsSet()
         {
-            return state.쀉();
+            return state.HasIcon();
         }
         internal void Reset()
         {
             shapes.Clear();
             bounds = default(헹);
-            state = 땳.Default;
+            state = CellIconState.Default;
             spacing = 0;
         }
         internal void CopyFrom(IconSetRenderer source)
@@ -464,7 +464,7 @@ internal partial class 䥋 : UIElement.Appearance
             Reset();
             state = source.state;
         }
-        internal void SetState(땳 newState)
+        internal void SetState(CellIconState newState)
         {
             Reset();
             state = newState;
@@ -487,7 +487,7 @@ internal partial class 䥋 : UIElement.Appearance
                 }
             }
         }
-        private 䥋 Owner()
+        private CellDecoration Owner()
         {
             return owner;
         }

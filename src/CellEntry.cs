@@ -92,7 +92,7 @@ internal class CellEntry : 䪵, 䗂, 䑘
 		return GetEntryBounds();
 	}
 
-	bool 䗂.쪤(另 state)
+	bool 䗂.쪤(RenderPass state)
 	{
 		return 삾(state);
 	}
@@ -144,12 +144,12 @@ internal class CellEntry : 䪵, 䗂, 䑘
 		/// The pass is not used; a fresh entry comes from the pooled Acquire, and callers set its
 		/// cell themselves.
 		/// </summary>
-		internal CellEntry Add(另 state)
+		internal CellEntry Add(RenderPass state)
 		{
 			return Acquire();
 		}
 
-		CellEntry 䙷.쑇(另 state)
+		CellEntry 䙷.쑇(RenderPass state)
 		{
 			return Add(state);
 		}

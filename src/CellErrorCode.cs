@@ -3,20 +3,20 @@
 /// #VALUE! 0x0F, #REF! 0x17, #NAME? 0x1D, #NUM! 0x24, #N/A 0x2A). Worksheet.ToErrorCode and
 /// Worksheet.ToValueError convert between it and ValueError.
 /// </summary>
-internal enum 瑧 : byte
+internal enum CellErrorCode : byte
 {
 	/// <summary>#NULL!</summary>
-	뽔 = 0x00,
+	Null = 0x00,
 	/// <summary>#DIV/0!</summary>
-	쀉 = 0x07,
+	Div0 = 0x07,
 	/// <summary>#VALUE!</summary>
-	삾 = 0x0F,
+	Value = 0x0F,
 	/// <summary>#REF!</summary>
-	셳 = 0x17,
+	Ref = 0x17,
 	/// <summary>#NAME?</summary>
-	숨 = 0x1D,
+	Name = 0x1D,
 	/// <summary>#NUM!</summary>
-	식 = 0x24,
+	Num = 0x24,
 	/// <summary>#N/A</summary>
-	쎒 = 0x2A,
+	NA = 0x2A,
 }

@@ -832,11 +832,11 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		// Each border edge takes a 4-bit line style and a 7-bit palette colour index. Bottom and
 		// diagonal take their colour and style from extra; left, right and top take theirs from
 		// borderStyles, borderColors and the low 7 bits of extra.
-		BorderLine bottom = BorderLine.Create((幼)(borderStyles >> 12 & 15), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone((int)(extra >> 7 & 127)));
-		BorderLine diagonal = BorderLine.Create((幼)(int)(extra >> 21 & 15u), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone((int)(extra >> 14 & 127)));
-		BorderLine left = BorderLine.Create((幼)(borderStyles & 15), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone(borderColors & 127));
-		BorderLine right = BorderLine.Create((幼)(borderStyles >> 4 & 15), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone(borderColors >> 7 & 127));
-		BorderLine top = BorderLine.Create((幼)(borderStyles >> 8 & 15), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone((int)extra & 127));
+		BorderLine bottom = BorderLine.Create((BorderLineStyle)(borderStyles >> 12 & 15), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone((int)(extra >> 7 & 127)));
+		BorderLine diagonal = BorderLine.Create((BorderLineStyle)(int)(extra >> 21 & 15u), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone((int)(extra >> 14 & 127)));
+		BorderLine left = BorderLine.Create((BorderLineStyle)(borderStyles & 15), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone(borderColors & 127));
+		BorderLine right = BorderLine.Create((BorderLineStyle)(borderStyles >> 4 & 15), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone(borderColors >> 7 & 127));
+		BorderLine top = BorderLine.Create((BorderLineStyle)(borderStyles >> 8 & 15), SpreadsheetGear.ColorIndexConverter.NormalizeIndexZeroAsNone((int)extra & 127));
 		忦.BorderFlags borderFlags = 忦.BorderFlags.뽔;
 		if ((borderColors & 16384) != 0)
 			borderFlags |= 忦.BorderFlags.삾;
@@ -1035,7 +1035,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 	{
 		// 65535 marks a record with no id yet, so each record and its font, borders and fill are
 		// collected only once per save.
-		if (((詒<CellFormat>)this).뽔() == 65535)
+		if (((IndexedItem<CellFormat>)this).GetSlotIndex() == 65535)
 		{
 			if (IsCellStyleXf())
 				tables.StyleFormatList.AddWithoutReference(this);
@@ -1639,7 +1639,7 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 		internal void WriteRecords(BiffRecordStream writer)
 		{
 			CellFormat defaultXf = this.GetWorkbook().뽔();
-			((詒<CellFormat>)defaultXf).뽔(15);
+			((IndexedItem<CellFormat>)defaultXf).SetSlotIndex(15);
 			int idCounter = SlotCount;
 			CellFormat[] formatSlots = new CellFormat[SlotCount];
 			formatSlots[15] = defaultXf;
@@ -1649,12 +1649,12 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 				int id = styleXf.CellStyle().뽔(ref idCounter);
 				if (id >= 0)
 				{
-					((詒<CellFormat>)styleXf).뽔(id);
+					((IndexedItem<CellFormat>)styleXf).SetSlotIndex(id);
 					if (id < formatSlots.Length)
 						formatSlots[id] = styleXf;
 				}
 				else
-					((詒<CellFormat>)styleXf).뽔(0);
+					((IndexedItem<CellFormat>)styleXf).SetSlotIndex(0);
 			}));
 			CellFormat filler = null;
 			int index = 0;
@@ -1672,20 +1672,20 @@ internal class CellFormat : SharedItem<CellFormat, CellFormat.CellFormatCollecti
 						((SharedItem<CellFormat, CellFormatCollection>)filler).MarkModified();
 					}
 					xf = filler;
-					((詒<CellFormat>)xf).뽔(slot);
+					((IndexedItem<CellFormat>)xf).SetSlotIndex(slot);
 				}
 				resultSize = xf.WriteRecord(writer, resultSize, ref groups, index++);
 			}
 			this.GetWorkbook().흞().ForEachOrdered(new System.Action<CellFormat>(styleXf =>
 			{
-				if (((詒<CellFormat>)styleXf).뽔() >= SlotCount)
+				if (((IndexedItem<CellFormat>)styleXf).GetSlotIndex() >= SlotCount)
 					resultSize = styleXf.WriteRecord(writer, resultSize, ref groups, index++);
 			}));
 			this.ForEachOrdered(new System.Action<CellFormat>(xf =>
 			{
 				if ((object)xf != (object)defaultXf)
 				{
-					((詒<CellFormat>)xf).뽔(idCounter++);
+					((IndexedItem<CellFormat>)xf).SetSlotIndex(idCounter++);
 					resultSize = xf.WriteRecord(writer, resultSize, ref groups, index++);
 				}
 			}));

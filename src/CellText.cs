@@ -29,12 +29,12 @@ class 䋮 : 䑘, TextCollector
         /// Realigns the row after a horizontal scroll: elements still in view are shifted by the
         /// scroll delta, and the rest release their glyphs and are dropped.
         /// </summary>
-        internal void Update(另 renderer)
+        internal void Update(RenderPass renderer)
         {
             // Begin runs before the shift check, so the cache is opened even when nothing moved;
             // the caller is expected to close it with End.
             this.Begin(renderer);
-            ViewTracker.AxisTracker tracker = renderer.컢().Tracker().GetColumnTracker();
+            ViewTracker.AxisTracker tracker = renderer.GetLayout().Tracker().GetColumnTracker();
             if (!tracker.HasMoved()) return;
 
             int first = tracker.GetCurrentStart();
@@ -103,7 +103,7 @@ class 䋮 : 䑘, TextCollector
                 // With no shift, the row is trimmed to the layout's column count, so a layout that
                 // shrank leaves no stale tail elements. For example, 12 elements with 10 columns
                 // release entries 10 and 11.
-                int limit = renderer.컢().ColumnIntervals().쓼();
+                int limit = renderer.GetLayout().ColumnIntervals().쓼();
                 if (limit < this.쓼())
                 {
                     for (int i = limit; i < this.쓼(); i++)
@@ -116,9 +116,9 @@ class 䋮 : 䑘, TextCollector
             }
         }
 
-        internal void Begin(另 renderer)
+        internal void Begin(RenderPass renderer)
         {
-            this.Cache = renderer.쪤();
+            this.Cache = renderer.GetScan();
             this.Cache.SwapPrimaryCollector(this);
         }
 
@@ -133,7 +133,7 @@ class 䋮 : 䑘, TextCollector
         /// forces a redraw; any other layout is flattened into a lightweight CellText that keeps
         /// only its column, position, flags and rendered text.
         /// </summary>
-        internal void AddLayout(另 renderer, 䪵 layout, bool insert)
+        internal void AddLayout(RenderPass renderer, 䪵 layout, bool insert)
         {
             // The layout is registered with the open cache before Prepare, so glyphs it produces
             // are tracked by this list. This requires that Begin has already been called.
@@ -142,7 +142,7 @@ class 䋮 : 䑘, TextCollector
             䑘 element;
             if (layout.윛())
             {
-                renderer.셳();
+                renderer.ReleaseSecondaryElement();
                 element = layout;
             }
             else
@@ -158,8 +158,8 @@ class 䋮 : 䑘, TextCollector
             }
             // Inserting at the renderer's index keeps the column order that Update depends on.
             // Elements at or past the insert limit are appended instead.
-            if (insert && element.쪤() < renderer.츭())
-                this.Insert(renderer.쳃(), element);
+            if (insert && element.쪤() < renderer.CurrentColumn())
+                this.Insert(renderer.NextSequence(), element);
             else
                 this.식(element);
         }
@@ -175,9 +175,9 @@ class 䋮 : 䑘, TextCollector
             items[index] = element;
         }
 
-        internal 䪵 CreateLayout(另 renderer, int row)
+        internal 䪵 CreateLayout(RenderPass renderer, int row)
         {
-            䪵 layout = renderer.쑇();
+            䪵 layout = renderer.GetPrimaryElement();
             this.Cache.UseSource(layout);
             return layout;
         }
@@ -186,11 +186,11 @@ class 䋮 : 䑘, TextCollector
         /// Returns true as soon as any element reports a change. The remaining elements are skipped
         /// because the caller treats true as a reason to rebuild the row.
         /// </summary>
-        internal bool Refresh(另 renderer, int row, int top, int height)
+        internal bool Refresh(RenderPass renderer, int row, int top, int height)
         {
             bool changed = false;
 
-            ScanContext glyphCache = renderer.쪤();
+            ScanContext glyphCache = renderer.GetScan();
             // This list is the secondary store for the whole loop (its elements' glyphs live here,
             // while a rebuilt layout writes into the primary one), cleared after it even when the
             // loop exits early.
@@ -218,15 +218,15 @@ class 䋮 : 䑘, TextCollector
         /// Draws the row and records the bounds of spilling text in the view's clip list, so
         /// neighbouring cells do not paint over it.
         /// </summary>
-        internal void Render(另 renderer, int top, int height)
+        internal void Render(RenderPass renderer, int top, int height)
         {
             this.Begin(renderer);
 
             RenderContext context = renderer.GetSelection();
-            䢖 clip = renderer.큌().풊();
-            坯 visible = renderer.폕();
+            䢖 clip = renderer.GetOwner().풊();
+            AreaList visible = renderer.InvalidRanges();
 
-            bool draw = renderer.풊();
+            bool draw = renderer.IsFullRedraw();
             bool drawAll;
             int drawTop;
             // Row or column selections draw every element from the top of the band. Other kinds
@@ -259,7 +259,7 @@ class 䋮 : 䑘, TextCollector
                 }
                 else if (draw)
                 {
-                    if (drawAll || visible.뽔(renderer.CurrentRow(), element.쪤()))
+                    if (drawAll || visible.Contains(renderer.CurrentRow(), element.쪤()))
                         element.쪤(context, this.Cache, drawTop, height);
                 }
             }
@@ -342,14 +342,14 @@ class 䋮 : 䑘, TextCollector
         }
 
         void 䔍.Reset(int row) { this.Reset(row); }
-        void 䔍.줺(另 renderer) { this.Update(renderer); }
+        void 䔍.줺(RenderPass renderer) { this.Update(renderer); }
         void 䔍.찎() { this.End(); }
-        䪵 䔍.줺(另 renderer, int row) { return this.CreateLayout(renderer, row); }
+        䪵 䔍.줺(RenderPass renderer, int row) { return this.CreateLayout(renderer, row); }
         䪵.CellLayoutList 䔍.쳃() { return null; }
         䋮.CellBlockList 䔍.쵸() { return this; }
         void 䔍.줺(int dx, int dy) { this.Move(dx, dy); }
-        bool 䔍.줺(另 renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
-        void 䔍.줺(另 renderer, int top, int height) { this.Render(renderer, top, height); }
+        bool 䔍.줺(RenderPass renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
+        void 䔍.줺(RenderPass renderer, int top, int height) { this.Render(renderer, top, height); }
     }
 
     int column;
@@ -380,18 +380,18 @@ class 䋮 : 䑘, TextCollector
     /// true when the new text differs, so the whole row is redone, and otherwise returns true only
     /// if the renderer marks this row as changed.
     /// </summary>
-    internal bool Refresh(另 renderer, int row, int top, int height)
+    internal bool Refresh(RenderPass renderer, int row, int top, int height)
     {
         if (this.IsFormula)
         {
-            SpreadsheetGear.Advanced.Cells.IValue value = renderer.종()[row, this.Column];
+            SpreadsheetGear.Advanced.Cells.IValue value = renderer.GetValues()[row, this.Column];
             // Non-formula values, or a cell with no value, skip the rebuild and fall through to
             // the row-state check.
             if (value != null && value.HasFormula)
             {
                 SpreadsheetGear.IRange range = renderer.GetCellRange()[row, this.Column];
 
-                䪵 layout = renderer.쑇();
+                䪵 layout = renderer.GetPrimaryElement();
                 layout.뽔(row, this.Column);
                 layout.SetBounds(this.Left, top, this.Width, height);
 
@@ -401,13 +401,13 @@ class 䋮 : 䑘, TextCollector
 
                 // The rebuilt text's glyphs are in the primary store and this element's in the
                 // secondary one (this row's list); a mismatch means the text changed.
-                ScanContext cache = renderer.쪤();
+                ScanContext cache = renderer.GetScan();
                 快 primary = cache.GetPrimaryCollector(), secondary = cache.GetSecondaryCollector();
                 if (!layout.GetFirstSegment().Matches(primary, secondary, ref evaluator))
                     return true;
             }
         }
-        return renderer.쾗().InBand(row);
+        return renderer.GetInvalidationTracker().InBand(row);
     }
 
     internal virtual void Move(int dx, int dy)
@@ -435,7 +435,7 @@ class 䋮 : 䑘, TextCollector
     bool 䑘.쭙() { return this.HasOverflow; }
     bool 䑘.찎() { return this.Spills; }
     헹 䑘.쪤(int top, int height) { return this.GetBounds(top, height); }
-    bool 䑘.쪤(另 renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
+    bool 䑘.쪤(RenderPass renderer, int row, int top, int height) { return this.Refresh(renderer, row, top, height); }
     void 䑘.랒(int dx, int dy) { this.Move(dx, dy); }
     void 䑘.쪤(RenderContext context, ScanContext cache, int top, int height) { this.Draw(context, cache, top, height); }
     void 䑘.쪤(快 store) { evaluator.ReleaseGlyphs(store); }

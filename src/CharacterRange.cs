@@ -516,7 +516,7 @@ internal struct FormatRunCursor
 //-------------------
 // class CharacterFont
 
-internal sealed class CharacterFont : 臖, IFont
+internal sealed class CharacterFont : IStoredFontColor, IFont
 {
     #region Implementation
 
@@ -581,9 +581,9 @@ internal sealed class CharacterFont : 臖, IFont
         }
     }
 
-    毫 臖.삾() { return InternalColor; }
+    毫 IStoredFontColor.삾() { return InternalColor; }
 
-    void 臖.셳(毫 color) { InternalColor = color; }
+    void IStoredFontColor.셳(毫 color) { InternalColor = color; }
 
     /// <include file='RangeDoc.xml' path='//Member[@name="Color"]/*' />
     public SpreadsheetGear.Color Color 

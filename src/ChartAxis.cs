@@ -1220,17 +1220,17 @@ internal abstract class ChartAxis : IAxis
     {
         if (axisTitle != null)
         {
-            邴 kind;
+            TextLinkTarget kind;
             switch (this.Type)
             {
                 case AxisType.Value:
-                    kind = 邴.삾;
+                    kind = TextLinkTarget.ValueAxisTitle;
                     break;
                 case AxisType.Series:
-                    kind = 邴.식;
+                    kind = TextLinkTarget.SeriesAxisTitle;
                     break;
                 default:
-                    kind = 邴.셳;
+                    kind = TextLinkTarget.CategoryAxisTitle;
                     break;
             }
             axisTitle.얱().WriteBiff(writer, kind, 0, 0);

@@ -57,14 +57,14 @@ internal enum 痖
 /// Line pattern of a chart format, as the binary line-format record stores it (ChartFormat.
 /// WriteLineFormat): 뽔 solid, 쀉 dash, 삾 dot, 셳 dash-dot, 숨 dash-dot-dot, 식 none.
 /// </summary>
-internal enum 謌
+internal enum ChartLinePattern
 {
-	뽔 = 0,
-	쀉 = 1,
-	삾 = 2,
-	셳 = 3,
-	숨 = 4,
-	식 = 5
+	Solid = 0,
+	Dash = 1,
+	Dot = 2,
+	DashDot = 3,
+	DashDotDot = 4,
+	None = 5
 }
 
 /// <summary>
@@ -143,27 +143,27 @@ internal enum BarTaper : byte
 /// 줺 high-low lines, 쪤 legend, 쭙 legend entry, 쳃 plot area, 츭 radar axis labels, 컢 series,
 /// 큌 trendline, 톶 up bars.
 /// </summary>
-internal enum 铲
+internal enum ChartElementKind
 {
-	뽔 = 0,
-	쀉 = 1,
-	삾 = 2,
-	셳 = 3,
-	숨 = 4,
-	쑇 = 7,
-	쓼 = 8,
-	얱 = 9,
-	왦 = 10,
-	쟐 = 12,
-	종 = 13,
-	줺 = 14,
-	쪤 = 16,
-	쭙 = 17,
-	쳃 = 19,
-	츭 = 21,
-	컢 = 22,
-	큌 = 24,
-	톶 = 26
+	None = 0,
+	Axis = 1,
+	AxisTitle = 2,
+	ChartArea = 3,
+	ChartTitle = 4,
+	DownBars = 7,
+	DropLines = 8,
+	XErrorBars = 9,
+	YErrorBars = 10,
+	MajorGridlines = 12,
+	MinorGridlines = 13,
+	HighLowLines = 14,
+	Legend = 16,
+	LegendEntry = 17,
+	PlotArea = 19,
+	RadarAxisLabels = 21,
+	Series = 22,
+	Trendline = 24,
+	UpBars = 26
 }
 
 /// <summary>
@@ -213,13 +213,13 @@ internal enum LegendStyleOptions
 /// 삾 the value axis title, 셳 the category axis title, 숨 a series or data point label, 식 the
 /// series axis title.
 /// </summary>
-internal enum 邴
+internal enum TextLinkTarget
 {
-	쀉 = 1,
-	삾 = 2,
-	셳 = 3,
-	숨 = 4,
-	식 = 7
+	ChartTitle = 1,
+	ValueAxisTitle = 2,
+	CategoryAxisTitle = 3,
+	DataLabel = 4,
+	SeriesAxisTitle = 7
 }
 
 /// <summary>
@@ -238,11 +238,11 @@ internal enum 矵
 /// Which default text a binary default-text record introduces: 뽔 and 쀉 the chart group's data
 /// label defaults, 삾 all text of the chart area.
 /// </summary>
-internal enum 蕤
+internal enum DefaultTextKind
 {
 	뽔 = 0,
 	쀉 = 1,
-	삾 = 2
+	AllText = 2
 }
 
 /// <summary>
@@ -287,12 +287,12 @@ internal enum 閧
 /// 셳 a refresh is pending.
 /// </summary>
 [Flags]
-internal enum 稔
+internal enum ChartRefreshFlags
 {
-	뽔 = 0,
+	None = 0,
 	쀉 = 0x1,
 	삾 = 0x2,
-	셳 = 0x4
+	Suspended = 0x4
 }
 
 /// <summary>
@@ -368,9 +368,9 @@ internal enum CategoryKind
 /// labels are made (ChartSeries2 ApplyPendingLabelFlags); 뽔 is none.
 /// </summary>
 [Flags]
-internal enum 滄 : ushort
+internal enum AttachedLabelFlags : ushort
 {
-	뽔 = 0,
+	None = 0,
 	Value = 0x1,
 	Percentage = 0x2,
 	CategoryAndPercentage = 0x4,

@@ -12,7 +12,7 @@ using SpreadsheetGear.Charts;
 /// </summary>
 internal class ChartElementTarget
 {
-    private 铲 kind;
+    private ChartElementKind kind;
 
     private AxisType axisType;
 
@@ -38,7 +38,7 @@ internal class ChartElementTarget
         return (uint)kind != 0u;
     }
 
-    internal 铲 GetKind()
+    internal ChartElementKind GetKind()
     {
         return kind;
     }
@@ -56,7 +56,7 @@ internal class ChartElementTarget
         {
             switch (kind)
             {
-                case 铲.쀉:
+                case ChartElementKind.Axis:
                     {
                         IAxis axis = GetAxis(chart);
                         if (axis != null)
@@ -67,7 +67,7 @@ internal class ChartElementTarget
                         }
                         break;
                     }
-                case 铲.삾:
+                case ChartElementKind.AxisTitle:
                     {
                         IAxisTitle axisTitle = GetAxisTitle(chart);
                         if (axisTitle != null)
@@ -78,7 +78,7 @@ internal class ChartElementTarget
                         }
                         break;
                     }
-                case 铲.숨:
+                case ChartElementKind.ChartTitle:
                     {
                         IChartTitle chartTitle = GetChartTitle(chart);
                         if (chartTitle != null)
@@ -89,7 +89,7 @@ internal class ChartElementTarget
                         }
                         break;
                     }
-                case 铲.츭:
+                case ChartElementKind.RadarAxisLabels:
                     {
                         ITickLabels tickLabels = GetRadarAxisLabels(chart);
                         if (tickLabels != null)
@@ -114,7 +114,7 @@ internal class ChartElementTarget
         IChartFormat result = null;
         switch (kind)
         {
-            case 铲.쀉:
+            case ChartElementKind.Axis:
                 {
                     IAxis axis = GetAxis(chart);
                     if (axis != null)
@@ -123,7 +123,7 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.삾:
+            case ChartElementKind.AxisTitle:
                 {
                     IAxisTitle axisTitle = GetAxisTitle(chart);
                     if (axisTitle != null)
@@ -132,10 +132,10 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.셳:
+            case ChartElementKind.ChartArea:
                 result = GetChartArea(chart).Format;
                 break;
-            case 铲.숨:
+            case ChartElementKind.ChartTitle:
                 {
                     IChartTitle chartTitle = GetChartTitle(chart);
                     if (chartTitle != null)
@@ -144,7 +144,7 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.쑇:
+            case ChartElementKind.DownBars:
                 {
                     IDownBars downBars = GetDownBars(chart);
                     if (downBars != null)
@@ -153,7 +153,7 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.쓼:
+            case ChartElementKind.DropLines:
                 {
                     IDropLines dropLines = GetDropLines(chart);
                     if (dropLines != null)
@@ -163,18 +163,18 @@ internal class ChartElementTarget
                     break;
                 }
             // Both error bar kinds share one collection; the kind picks which entry is returned.
-            case 铲.얱:
-            case 铲.왦:
+            case ChartElementKind.XErrorBars:
+            case ChartElementKind.YErrorBars:
                 {
                     ChartSeries2.ErrorBar2.ErrorBarCollection errorBars = GetErrorBars(chart);
                     if (errorBars != null)
                     {
-                        result = errorBars.CreateFormatCollection((kind == 铲.얱) ? ((玷)2) : ((玷)3));
+                        result = errorBars.CreateFormatCollection((kind == ChartElementKind.XErrorBars) ? ((玷)2) : ((玷)3));
                     }
                     break;
                 }
-            case 铲.쟐:
-            case 铲.종:
+            case ChartElementKind.MajorGridlines:
+            case ChartElementKind.MinorGridlines:
                 {
                     IGridlines gridlines = GetGridlines(chart);
                     if (gridlines != null)
@@ -183,7 +183,7 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.줺:
+            case ChartElementKind.HighLowLines:
                 {
                     IHiLoLines hiLoLines = GetHiLoLines(chart);
                     if (hiLoLines != null)
@@ -192,7 +192,7 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.쪤:
+            case ChartElementKind.Legend:
                 {
                     ILegend legend = GetLegend(chart);
                     if (legend != null)
@@ -201,10 +201,10 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.쳃:
+            case ChartElementKind.PlotArea:
                 result = GetPlotArea(chart).Format;
                 break;
-            case 铲.컢:
+            case ChartElementKind.Series:
                 {
                     ISeries series = GetSeries(chart);
                     if (series != null)
@@ -213,7 +213,7 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.큌:
+            case ChartElementKind.Trendline:
                 {
                     ITrendline trendline = GetTrendline(chart);
                     if (trendline != null)
@@ -222,7 +222,7 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.톶:
+            case ChartElementKind.UpBars:
                 {
                     IUpBars upBars = GetUpBars(chart);
                     if (upBars != null)
@@ -243,7 +243,7 @@ internal class ChartElementTarget
         IFont result = null;
         switch (kind)
         {
-            case 铲.쀉:
+            case ChartElementKind.Axis:
                 {
                     IAxis axis = GetAxis(chart);
                     if (axis != null)
@@ -252,7 +252,7 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.삾:
+            case ChartElementKind.AxisTitle:
                 {
                     IAxisTitle axisTitle = GetAxisTitle(chart);
                     if (axisTitle != null)
@@ -261,10 +261,10 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.셳:
+            case ChartElementKind.ChartArea:
                 result = GetChartArea(chart).Font;
                 break;
-            case 铲.숨:
+            case ChartElementKind.ChartTitle:
                 {
                     IChartTitle chartTitle = GetChartTitle(chart);
                     if (chartTitle != null)
@@ -273,7 +273,7 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.쪤:
+            case ChartElementKind.Legend:
                 {
                     ILegend legend = GetLegend(chart);
                     if (legend != null)
@@ -282,7 +282,7 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.츭:
+            case ChartElementKind.RadarAxisLabels:
                 {
                     ITickLabels tickLabels = GetRadarAxisLabels(chart);
                     if (tickLabels != null)
@@ -306,7 +306,7 @@ internal class ChartElementTarget
         found = false;
         switch (kind)
         {
-            case 铲.쀉:
+            case ChartElementKind.Axis:
                 {
                     IAxis axis = GetAxis(chart);
                     if (axis == null)
@@ -318,7 +318,7 @@ internal class ChartElementTarget
                     found = true;
                     break;
                 }
-            case 铲.츭:
+            case ChartElementKind.RadarAxisLabels:
                 {
                     ITickLabels tickLabels = GetRadarAxisLabels(chart);
                     if (tickLabels != null)
@@ -332,28 +332,28 @@ internal class ChartElementTarget
         }
     }
 
-    internal static ChartElementTarget Create(铲 targetKind)
+    internal static ChartElementTarget Create(ChartElementKind targetKind)
     {
         ChartElementTarget obj = new ChartElementTarget();
         obj.Init(targetKind);
         return obj;
     }
 
-    internal static ChartElementTarget Create(铲 targetKind, IAxis axis)
+    internal static ChartElementTarget Create(ChartElementKind targetKind, IAxis axis)
     {
         ChartElementTarget obj = new ChartElementTarget();
         obj.Init(targetKind, axis);
         return obj;
     }
 
-    internal static ChartElementTarget Create(铲 targetKind, ISeries series)
+    internal static ChartElementTarget Create(ChartElementKind targetKind, ISeries series)
     {
         ChartElementTarget obj = new ChartElementTarget();
         obj.Init(targetKind, series);
         return obj;
     }
 
-    internal static ChartElementTarget Create(铲 targetKind, ITrendline trendline)
+    internal static ChartElementTarget Create(ChartElementKind targetKind, ITrendline trendline)
     {
         ChartElementTarget obj = new ChartElementTarget();
         obj.Init(targetKind, trendline);
@@ -366,13 +366,13 @@ internal class ChartElementTarget
     /// </summary>
     internal void Reset()
     {
-        kind = 铲.뽔;
+        kind = ChartElementKind.None;
         axisType = AxisType.Category;
         axisGroup = (seriesIndex = 0);
         chartGroupIndex = 0;
     }
 
-    internal void Init(铲 targetKind)
+    internal void Init(ChartElementKind targetKind)
     {
         Reset();
         kind = targetKind;
@@ -382,7 +382,7 @@ internal class ChartElementTarget
     /// Axis type and group are taken from the live axis so the same axis can be found again on
     /// later calls.
     /// </summary>
-    internal void Init(铲 targetKind, IAxis axis)
+    internal void Init(ChartElementKind targetKind, IAxis axis)
     {
         Init(targetKind);
         axisType = axis.Type;
@@ -392,7 +392,7 @@ internal class ChartElementTarget
     /// <summary>
     /// The series must be a ChartSeries2, or the cast throws.
     /// </summary>
-    internal void Init(铲 targetKind, ISeries series)
+    internal void Init(ChartElementKind targetKind, ISeries series)
     {
         Init(targetKind);
         ChartSeries2 obj = (ChartSeries2)(object)series;
@@ -404,7 +404,7 @@ internal class ChartElementTarget
     /// Stores the owning series index and the trendline's index within it; the chart group index
     /// stays 0 from Reset.
     /// </summary>
-    internal void Init(铲 targetKind, ITrendline trendline)
+    internal void Init(ChartElementKind targetKind, ITrendline trendline)
     {
         Init(targetKind);
         ChartSeries2.Trendline impl = (ChartSeries2.Trendline)(object)trendline;
@@ -416,7 +416,7 @@ internal class ChartElementTarget
     {
         switch (kind)
         {
-            case 铲.쀉:
+            case ChartElementKind.Axis:
                 {
                     IAxis axis = GetAxis(chart);
                     if (axis != null)
@@ -425,7 +425,7 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.삾:
+            case ChartElementKind.AxisTitle:
                 {
                     IAxisTitle axisTitle = GetAxisTitle(chart);
                     if (axisTitle != null)
@@ -434,7 +434,7 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.숨:
+            case ChartElementKind.ChartTitle:
                 {
                     IChartTitle chartTitle = GetChartTitle(chart);
                     if (chartTitle != null)
@@ -443,7 +443,7 @@ internal class ChartElementTarget
                     }
                     break;
                 }
-            case 铲.츭:
+            case ChartElementKind.RadarAxisLabels:
                 {
                     ITickLabels tickLabels = GetRadarAxisLabels(chart);
                     if (tickLabels != null)
@@ -463,7 +463,7 @@ internal class ChartElementTarget
     {
         switch (kind)
         {
-            case 铲.쀉:
+            case ChartElementKind.Axis:
                 {
                     IAxis axis = GetAxis(chart);
                     if (axis == null)
@@ -478,7 +478,7 @@ internal class ChartElementTarget
                     axis.TickLabels.NumberFormat = numberFormat;
                     break;
                 }
-            case 铲.츭:
+            case ChartElementKind.RadarAxisLabels:
                 {
                     ITickLabels tickLabels = GetRadarAxisLabels(chart);
                     if (tickLabels != null)
@@ -580,9 +580,9 @@ internal class ChartElementTarget
         {
             switch (kind)
             {
-                case 铲.쟐:
+                case ChartElementKind.MajorGridlines:
                     return axis.MajorGridlines;
-                case 铲.종:
+                case ChartElementKind.MinorGridlines:
                     return axis.MinorGridlines;
             }
         }

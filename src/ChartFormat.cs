@@ -15,11 +15,11 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 		void GetFillColorDefaults(out SpreadsheetGear.Color A_0, out 酩 A_1);
 
-		void GetLineColorDefaults(out SpreadsheetGear.Color A_0, out 謌 A_1, out ChartLineWeight A_2);
+		void GetLineColorDefaults(out SpreadsheetGear.Color A_0, out ChartLinePattern A_1, out ChartLineWeight A_2);
 
 		void GetFillDefaults(out ThemeColor A_0, out 酩 A_1);
 
-		void GetLineDefaults(out ThemeColor A_0, out 謌 A_1, out float A_2);
+		void GetLineDefaults(out ThemeColor A_0, out ChartLinePattern A_1, out float A_2);
 
 		void OnChanged(PropertyCategory A_0);
 	}
@@ -643,7 +643,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 
 	internal double GetDefaultLineWeight()
 	{
-		source.GetLineDefaults(out ThemeColor _, out 謌 _, out float weight);
+		source.GetLineDefaults(out ThemeColor _, out ChartLinePattern _, out float weight);
 		return weight;
 	}
 
@@ -716,7 +716,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 	internal void ReadLineFormat(BiffRecordStream A_0)
 	{
 		A_0.Skip(4);
-		謌 lineStyle = (謌)((BiffStreamBase)A_0).ReadUInt16();
+		ChartLinePattern lineStyle = (ChartLinePattern)((BiffStreamBase)A_0).ReadUInt16();
 		ChartLineWeight weight = (ChartLineWeight)((BiffStreamBase)A_0).ReadInt16();
 		ushort num = ((BiffStreamBase)A_0).ReadUInt16();
 		lineAutomatic = (num & 1) != 0;
@@ -795,7 +795,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		this.EnsureLine();
 		SpreadsheetGear.Color A_ = SystemColors.WindowText;
 		int A_2 = 77;
-		謌 A_3 = 謌.뽔;
+		ChartLinePattern A_3 = ChartLinePattern.Solid;
 		ChartLineWeight A_4 = ChartLineWeight.Hairline;
 		base.GetLegacyLine(ref A_, ref A_2, ref A_3, ref A_4);
 		int A_5 = A_.ToArgb();
@@ -1219,7 +1219,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			{
 				if (a == PendingLineDefault.ColorDefaults)
 				{
-					source.GetLineColorDefaults(out SpreadsheetGear.Color A_, out 謌 A_2, out ChartLineWeight A_3);
+					source.GetLineColorDefaults(out SpreadsheetGear.Color A_, out ChartLinePattern A_2, out ChartLineWeight A_3);
 					base.SetLegacyLine(A_, A_2, A_3);
 					lineAutomatic = false;
 				}
@@ -1227,7 +1227,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 			else
 			{
 				ThemeColor A_4;
-				謌 A_5;
+				ChartLinePattern A_5;
 				float A_6;
 				source.GetLineDefaults(out A_4, out A_5, out A_6);
 				LineFormatImpl A_7 = base.GetLine();
@@ -1247,7 +1247,7 @@ internal class ChartFormat : ShapeProperty.ShapePropertyList, IDrawingNode, ISha
 		else if (lineWidthPending)
 		{
 			ThemeColor A_8;
-			謌 A_9;
+			ChartLinePattern A_9;
 			float A_10;
 			source.GetLineDefaults(out A_8, out A_9, out A_10);
 			LineFormatImpl A_11 = base.GetLine();

@@ -24,11 +24,11 @@ internal enum PendingLineDefault
 /// An automatic marker's pending work (DataSeriesFormat.MarkerState): 뽔 nothing, 쀉 style and
 /// size to derive again, 삾 an automatic marker made explicit.
 /// </summary>
-internal enum 迿
+internal enum PendingMarkerWork
 {
-	뽔,
-	쀉,
-	삾
+	None,
+	DeriveAgain,
+	MadeExplicit
 }
 
 /// <summary>The flags word of the BIFF SERFMT record: smoothed line, 3-D bubbles.</summary>

@@ -207,9 +207,9 @@ internal abstract class ChartFrame : ISelectable
 
 	#region Interface Implementation
 
-	铲 ISelectable.쀉()
+	ChartElementKind ISelectable.쀉()
 	{
-		return 铲.쳃;
+		return ChartElementKind.PlotArea;
 	}
 	/// <summary>
 	/// Formatting protection adds a flag to the handles drawn around the frame.

@@ -180,10 +180,10 @@ internal partial class ChartGroup
 			fill = 酩.쀉;
 		}
 
-		void ChartFormat.IFormatSource.GetLineColorDefaults(out Color color, out 謌 dash, out ChartLineWeight weight)
+		void ChartFormat.IFormatSource.GetLineColorDefaults(out Color color, out ChartLinePattern dash, out ChartLineWeight weight)
 		{
 			color = SystemColors.WindowText;
-			dash = 謌.뽔;
+			dash = ChartLinePattern.Solid;
 			weight = ChartLineWeight.Hairline;
 		}
 
@@ -200,10 +200,10 @@ internal partial class ChartGroup
 			fill = 酩.쀉;
 		}
 
-		void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor color, out 謌 dash, out float width)
+		void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor color, out ChartLinePattern dash, out float width)
 		{
 			color = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
-			dash = 謌.뽔;
+			dash = ChartLinePattern.Solid;
 			// 0.75 pt matches the hairline weight of the legacy default.
 			width = 0.75f;
 		}

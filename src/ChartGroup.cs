@@ -2679,7 +2679,7 @@ internal partial class ChartGroup : IChartGroup, DataSeriesFormat.ISeriesHost, D
 		GetModel().톶().뽔(stream, this);
 		if (index == 0 && GetModel().HasLegend)
 		{
-			GetModel().픿().뽔(stream);
+			GetModel().픿().WriteBiff(stream);
 		}
 		if (upDownBars != null)
 		{

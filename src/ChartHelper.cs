@@ -816,15 +816,15 @@ internal class ChartHelper {
 	/// <summary>
 	/// Unknown kinds return an empty string.
 	/// </summary>
-	internal static string GetElementName(铲 kind) {
+	internal static string GetElementName(ChartElementKind kind) {
 		switch (kind) {
-			case 铲.셳:
+			case ChartElementKind.ChartArea:
 				return ChartHelper.ChartAreaName;
-			case 铲.숨:
+			case ChartElementKind.ChartTitle:
 				return "Chart Title";
-			case 铲.쪤:
+			case ChartElementKind.Legend:
 				return ChartHelper.LegendName;
-			case 铲.쳃:
+			case ChartElementKind.PlotArea:
 				return ChartHelper.PlotAreaName;
 			default:
 				return "";

@@ -69,7 +69,7 @@ internal class ChartLayout
         private NumberFormat categoryFormat;
         private NumberFormat valueFormat;
         private NumberFormat seriesFormat;
-        private 鸣 categoryScale;
+        private DateAxisScale categoryScale;
         private double maxValue;
         private double minValue;
         private double maxCategory;
@@ -119,7 +119,7 @@ internal class ChartLayout
 
         internal double GetMinValue() => minValue;
 
-        internal 鸣 GetCategoryScale() => categoryScale;
+        internal DateAxisScale GetCategoryScale() => categoryScale;
 
         internal bool HasRange() => hasRange;
 
@@ -131,7 +131,7 @@ internal class ChartLayout
 
         internal int GetCategoryLevels() => categoryLevels;
 
-        internal bool HasActiveCategoryScale() => HasCategoryScale() && !categoryScale.셳();
+        internal bool HasActiveCategoryScale() => HasCategoryScale() && !categoryScale.IsSequence();
 
         internal bool AreCategoriesClean() => !dirtyCategories;
 
@@ -143,8 +143,8 @@ internal class ChartLayout
             if (other.categoryScale != null)
             {
                 if (categoryScale == null)
-                    categoryScale = new 鸣();
-                categoryScale.뽔(other.categoryScale);
+                    categoryScale = new DateAxisScale();
+                categoryScale.CopyFrom(other.categoryScale);
             }
             else
             {
@@ -175,7 +175,7 @@ internal class ChartLayout
         internal void FormatCategoryLabel(int level, int pointIndex, ref EscapedNameBuffer text)
         {
             ChartSeries.ChartCache cache = GetCategoryData().GetCache();
-            壔.匬 value = cache.GetValue(level, pointIndex);
+            壔.CalcValue value = cache.GetValue(level, pointIndex);
             NumberFormat format = cache.GetNumberFormat(pointIndex);
             text.윛(0);
             GetChart().뽔(value, format, ref text);
@@ -185,8 +185,8 @@ internal class ChartLayout
         {
             if (HasCategoryScale())
             {
-                start = categoryScale.뽔(pointIndex, out state);
-                end = categoryScale.뽔(categoryScale.쑇(), start);
+                start = categoryScale.GetNumber(pointIndex, out state);
+                end = categoryScale.TruncateToUnit(categoryScale.GetBaseUnit(), start);
                 return;
             }
             start = end = pointIndex;
@@ -197,7 +197,7 @@ internal class ChartLayout
         {
             if (HasCategoryScale())
             {
-                categoryScale.뽔(pointCount, out min, out max);
+                categoryScale.GetRange(pointCount, out min, out max);
                 return;
             }
             min = 1.0;
@@ -306,8 +306,8 @@ internal class ChartLayout
             }
             if (useScale)
             {
-                categoryScale = new 鸣();
-                if (!categoryScale.뽔(axis, categoryData, maxPointCount))
+                categoryScale = new DateAxisScale();
+                if (!categoryScale.Bind(axis, categoryData, maxPointCount))
                     categoryScale = null;
             }
         }
@@ -362,7 +362,7 @@ internal class ChartLayout
         {
             if (!HasCategoryScale())
                 return;
-            categoryScale.삾(minCategory, maxCategory);
+            categoryScale.ApplyManualRange(minCategory, maxCategory);
             SeriesLayout.SeriesLayoutList layouts = GetSeriesLayouts();
             int layoutCount = layouts.GetCount();
             for (int i = 0; i < layoutCount; i++)
@@ -808,7 +808,7 @@ internal class ChartLayout
             seriesList.ApplyCategoryScale(context);
             if (hiLoKeys != null)
             {
-                鸣 scale = context.GetCategoryScale();
+                DateAxisScale scale = context.GetCategoryScale();
                 for (int i = 0; i < hiLoKeys.GetCount(); i++)
                 {
                     SortKey2 key = hiLoKeys.GetItem(i);
@@ -817,7 +817,7 @@ internal class ChartLayout
             }
             if (upDownKeys != null)
             {
-                鸣 scale = context.GetCategoryScale();
+                DateAxisScale scale = context.GetCategoryScale();
                 for (int i = 0; i < upDownKeys.GetCount(); i++)
                 {
                     SortKey2 key = upDownKeys.GetItem(i);
@@ -897,7 +897,7 @@ internal class ChartLayout
             internal bool IsRemoved()
             {
                 ChartLegend.akv options = source.GetEntryOptions(index);
-                return options != null && options.식();
+                return options != null && options.IsDeleted();
             }
 
             internal ChartLegend GetLegend() => list.GetLegend();
@@ -911,11 +911,11 @@ internal class ChartLayout
                 ChartLegend.akv options = source.GetEntryOptions(index);
                 if (options != null)
                 {
-                    DataLabelFormat format = options.셳();
+                    DataLabelFormat format = options.GetText();
                     if (format != null)
                         return format;
                 }
-                return GetLegend().식();
+                return GetLegend().GetText();
             }
 
             internal class LegendEntryList
@@ -1350,7 +1350,7 @@ internal class ChartLayout
         {
             if (!isCategoryBased)
                 return;
-            鸣 scale = context.GetCategoryScale();
+            DateAxisScale scale = context.GetCategoryScale();
             for (int i = 0; i < pointCount; i++)
             {
                 SortKey2 key = keys.GetItem(i);
@@ -2162,7 +2162,7 @@ internal class ChartLayout
                 {
                     start = minX;
                     if (forward > 0.0)
-                        end = axisGroup.GetCategoryScale().셳(maxX, forward);
+                        end = axisGroup.GetCategoryScale().AddUnits(maxX, forward);
                 }
                 double span = Math.Abs(end - start);
                 isSmooth = true;
@@ -2301,7 +2301,7 @@ internal class ChartLayout
             {
                 if (!HasFit())
                     return;
-                鸣 scale = context.GetCategoryScale();
+                DateAxisScale scale = context.GetCategoryScale();
                 if (GetTrendlineType() == TrendlineType.MovingAvg)
                 {
                     int rows = movingAverage.Rows;
@@ -2310,18 +2310,18 @@ internal class ChartLayout
                         double x = movingAverage[index, 0];
                         double y = movingAverage[index, 1];
                         if (!double.IsNaN(x) && !double.IsNaN(y))
-                            movingAverage[index, 0] = scale.쀉(x);
+                            movingAverage[index, 0] = scale.GetUnitIndex(x);
                     }
                     return;
                 }
-                scaledStart = scale.쀉(scaledStart);
-                scaledEnd = scale.쀉(scaledEnd);
+                scaledStart = scale.GetUnitIndex(scaledStart);
+                scaledEnd = scale.GetUnitIndex(scaledEnd);
             }
 
             private void EvaluateCurve(LayoutContext context, Matrix curve, int count, double curveStart, double curveEnd)
             {
                 DataSeries series = GetSeries();
-                鸣 scale = series.GetSeriesLayout().GetAxisGroup().GetCategoryScale();
+                DateAxisScale scale = series.GetSeriesLayout().GetAxisGroup().GetCategoryScale();
                 TrendlineType type = GetEffectiveType();
                 double span = Math.Abs(curveEnd - curveStart);
                 int intervals = count - 1;
@@ -2367,7 +2367,7 @@ internal class ChartLayout
                         if (categoryBased)
                         {
                             if (scale != null)
-                                x = scale.뽔(x);
+                                x = scale.ToUnitPosition(x);
                             else
                                 x--;
                         }
@@ -2504,7 +2504,7 @@ internal class ChartLayout
 
         internal 沥 GetChart() => GetSeriesLayout().GetChart();
 
-        internal 鸣 GetCategoryScale() => GetAxisGroup().GetCategoryScale();
+        internal DateAxisScale GetCategoryScale() => GetAxisGroup().GetCategoryScale();
 
         internal bool HasLogScale() => HasCategoryLogScale() || HasValueLogScale();
 

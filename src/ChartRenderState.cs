@@ -27,7 +27,7 @@ internal class ChartRenderState
 	private 팥 _hitPoint;
 	private PlotMargins _margins;
 	private HitTestMode _hitTestMode;
-	private 铲 _hitTestElement;
+	private ChartElementKind _hitTestElement;
 	private RenderPhase _phase;
 	private ChartPart _part;
 	private AxisStyleOptions _axisStyle;
@@ -378,7 +378,7 @@ internal class ChartRenderState
 	{
 		bool result = this.HitTester.Finish();
 		_hitTestMode = HitTestMode.None;
-		_hitTestElement = 铲.뽔;
+		_hitTestElement = ChartElementKind.None;
 		_phase = RenderPhase.None;
 		_transformKind = 룼.뽔;
 		return result;
@@ -502,7 +502,7 @@ internal class ChartRenderState
 		_extraLargeGap = metrics.PointsToPixelsX(8d);
 	}
 
-	internal void BeginHitTest(HitTestMode mode, 铲 element, int x, int y)
+	internal void BeginHitTest(HitTestMode mode, ChartElementKind element, int x, int y)
 	{
 		_hitTestMode = mode;
 		_hitTestElement = element;

@@ -222,7 +222,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
     /// Runs a full Process so the pass visits every element and can apply the selection. Returns
     /// whether the selection changed.
     /// </summary>
-    internal bool Select(HitTestMode action, 铲 kind, int x, int y)
+    internal bool Select(HitTestMode action, ChartElementKind kind, int x, int y)
     {
         _pass.BeginHitTest(action, kind, x, y);
         Process(_pass);
@@ -639,7 +639,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
         }
     }
 
-    铲 ISelectable.쀉() => 铲.셳;
+    ChartElementKind ISelectable.쀉() => ChartElementKind.ChartArea;
 
     void ISelectable.쀉(RenderContext context, SelectionHandles handles)
     {
@@ -749,7 +749,7 @@ internal class ChartRenderer : UIElement.Appearance.AppearanceVariant, ISelectab
 
         protected override IChartFormat GetChartFormat() => ChartTitle.Format;
 
-        protected override 铲 SelectionKind => 铲.숨;
+        protected override ChartElementKind SelectionKind => ChartElementKind.ChartTitle;
 
         private IChartTitle ChartTitle => _renderer.ChartTitle;
 

@@ -2280,7 +2280,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
                 if (legendEntry != null)
                 {
-                    legendEntry.뽔(entryFont);
+                    legendEntry.ApplyRunFormat(entryFont);
                 }
             }
 
@@ -2322,7 +2322,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
                 if (legendEntry != null)
                 {
-                    legendEntry.뽔(update);
+                    legendEntry.UpdateReferences(update);
                 }
             }
 
@@ -2334,7 +2334,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
                 if (legendEntry != null)
                 {
-                    legendEntry.삾();
+                    legendEntry.ActivateSeries();
                 }
             }
 
@@ -2346,7 +2346,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 }
                 if (legendEntry != null)
                 {
-                    legendEntry.쀉();
+                    legendEntry.DeactivateSeries();
                 }
             }
 
@@ -2379,7 +2379,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     legendEntry = new ChartLegend.akv(GetChart());
                     if (applyDefaults)
                     {
-                        legendEntry.뽔();
+                        legendEntry.Reset();
                     }
                 }
                 return legendEntry;
@@ -2534,7 +2534,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
             {
                 if (legendEntry != null)
                 {
-                    legendEntry.쀉(context);
+                    legendEntry.Release(context);
                     legendEntry = null;
                 }
             }
@@ -2568,7 +2568,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 ChartLegend.akv sourceEntry = source.legendEntry;
                 if (sourceEntry != null)
                 {
-                    EnsureLegendEntry(false).뽔(sourceEntry, context);
+                    EnsureLegendEntry(false).CopyFrom(sourceEntry, context);
                     return;
                 }
                 DisposeLegendEntry(disposeContext);
@@ -3302,7 +3302,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 string ChartLayout.LegendLayout.LegendEntry.ILegendEntrySource.GetText(int index)
                 {
                     ChartSeries.ChartCache cache = data.GetCategoriesRef().GetCache();
-                    壔.匬 value = null;
+                    壔.CalcValue value = null;
                     NumberFormat format = null;
                     if (cache != null)
                     {
@@ -3449,7 +3449,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.뽔(update);
+                        legendEntry.UpdateReferences(update);
                     }
                     for (int count = items.쓼(), i = 0; i < count; i++)
                     {
@@ -3469,7 +3469,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.삾();
+                        legendEntry.ActivateSeries();
                     }
                     for (int count = items.쓼(), i = 0; i < count; i++)
                     {
@@ -3489,7 +3489,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.쀉();
+                        legendEntry.DeactivateSeries();
                     }
                     for (int count = items.쓼(), i = 0; i < count; i++)
                     {
@@ -3538,7 +3538,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     sourceEntry = source.legendEntry;
                     if (sourceEntry != null)
                     {
-                        EnsureLegendEntry(false).뽔(sourceEntry, context);
+                        EnsureLegendEntry(false).CopyFrom(sourceEntry, context);
                     }
                     else
                     {
@@ -3580,7 +3580,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.뽔(font);
+                        legendEntry.ApplyRunFormat(font);
                     }
                     for (int count = items.쓼(), i = 0; i < count; i++)
                     {
@@ -3835,7 +3835,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     {
                         ChartSeries categories = data.GetCategoriesRef();
                         ChartSeries.ChartCache categoryCache = categories.GetCache();
-                        壔.匬 categoryValue = categoryCache.GetValue(index);
+                        壔.CalcValue categoryValue = categoryCache.GetValue(index);
                         bool isText = categories.GetDataMode() == ChartSeries.SeriesValueType.String;
                         if (useSourceFormat && categoryValue != null)
                         {
@@ -3851,7 +3851,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             buffer.Append(separator);
                         }
                         ChartSeries.ChartCache valueCache = data.GetValuesRef().GetCache();
-                        壔.匬 value = valueCache.GetValue(index);
+                        壔.CalcValue value = valueCache.GetValue(index);
                         bool isText = true;
                         if (useSourceFormat && value != null)
                         {
@@ -3867,7 +3867,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             buffer.Append(separator);
                         }
                         ChartSeries.ChartCache bubbleCache = data.GetBubbleSizesRef().GetCache();
-                        壔.匬 bubbleSize = bubbleCache.GetValue(index);
+                        壔.CalcValue bubbleSize = bubbleCache.GetValue(index);
                         if (useSourceFormat && bubbleSize != null)
                         {
                             numberFormat = bubbleCache.GetNumberFormat(index);
@@ -3962,7 +3962,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                         legendEntry = new ChartLegend.akv(GetChart());
                         if (applyDefaults)
                         {
-                            legendEntry.뽔();
+                            legendEntry.Reset();
                         }
                     }
                     return legendEntry;
@@ -4175,7 +4175,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 internal void ApplyPendingLabelFlags()
                 {
                     DataSeriesFormat seriesStyle;
-                    滄 flags;
+                    AttachedLabelFlags flags;
                     if (data.owner.IsSeries() && VaryColors())
                     {
                         DataSeriesFormat style = GetData().GetStyle();
@@ -4194,13 +4194,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     }
                     seriesStyle = data.style;
                     flags = seriesStyle.GetKind();
-                    if (flags != 滄.뽔)
+                    if (flags != AttachedLabelFlags.None)
                     {
-                        bool categoryAndPercentage = (flags & 滄.CategoryAndPercentage) != 0;
-                        bool showBubbleSize = (flags & 滄.BubbleSize) != 0;
-                        bool showCategory = categoryAndPercentage || (flags & 滄.CategoryName) != 0;
-                        bool showPercentage = categoryAndPercentage || (flags & 滄.Percentage) != 0;
-                        bool showValue = (flags & 滄.Value) != 0;
+                        bool categoryAndPercentage = (flags & AttachedLabelFlags.CategoryAndPercentage) != 0;
+                        bool showBubbleSize = (flags & AttachedLabelFlags.BubbleSize) != 0;
+                        bool showCategory = categoryAndPercentage || (flags & AttachedLabelFlags.CategoryName) != 0;
+                        bool showPercentage = categoryAndPercentage || (flags & AttachedLabelFlags.Percentage) != 0;
+                        bool showValue = (flags & AttachedLabelFlags.Value) != 0;
                         if (showBubbleSize | showPercentage | showValue | showCategory)
                         {
                             DataLabelScope kind;
@@ -4218,7 +4218,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             format.ShowPercentage = showPercentage;
                             format.ShowValue = showValue;
                         }
-                        seriesStyle.SetKind(滄.뽔);
+                        seriesStyle.SetKind(AttachedLabelFlags.None);
                     }
                 }
 
@@ -4276,7 +4276,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                     DataLabelFormat defaultFormat = labels != null ? labels.얱() : null;
                     if (defaultFormat != null && labels.IsVisible())
                     {
-                        defaultFormat.WriteBiff(stream, 邴.숨, seriesIndex, 65535);
+                        defaultFormat.WriteBiff(stream, TextLinkTarget.DataLabel, seriesIndex, 65535);
                     }
                     for (int count = Math.Min(GetStoredCount(), GetRecordCount()), i = 0; i < count; i++)
                     {
@@ -4288,7 +4288,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             {
                                 if (defaultFormat == null || !defaultFormat.IsEqual(pointFormat))
                                 {
-                                    pointFormat.WriteBiff(stream, 邴.숨, seriesIndex, point.index);
+                                    pointFormat.WriteBiff(stream, TextLinkTarget.DataLabel, seriesIndex, point.index);
                                 }
                             }
                         }
@@ -4310,13 +4310,13 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                             ChartLegend.akv entry = point.legendEntry;
                             if (entry != null)
                             {
-                                entry.뽔(stream, i);
+                                entry.WriteBiff(stream, i);
                             }
                         }
                     }
                     if (legendEntry != null)
                     {
-                        legendEntry.뽔(stream, 65535);
+                        legendEntry.WriteBiff(stream, 65535);
                     }
                 }
 
@@ -4360,7 +4360,7 @@ internal class ChartSeries2 : ISeries, ChartSeries2.IStyleSet
                 {
                     if (legendEntry != null)
                     {
-                        legendEntry.쀉(context);
+                        legendEntry.Release(context);
                         legendEntry = null;
                     }
                 }

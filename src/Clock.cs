@@ -6,13 +6,13 @@ using System.Diagnostics;
 internal static class Clock
 {
 	/// <summary>Timer ticks per second.</summary>
-	internal static long 숨()
+	internal static long GetFrequency()
 	{
 		return Stopwatch.Frequency;
 	}
 
 	/// <summary>The timer's current tick count.</summary>
-	internal static long 식()
+	internal static long GetTimestamp()
 	{
 		return Stopwatch.GetTimestamp();
 	}

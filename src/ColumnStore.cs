@@ -20,7 +20,7 @@ internal partial class CellColumn : 㡎
 		/// in this segment; returns false only when lastIndex lies before the segment, which tells
 		/// the caller to stop scanning later segments.
 		/// </summary>
-		internal bool VisitChainLinks(CellColumn store, int firstIndex, int lastIndex, 곷 callback)
+		internal bool VisitChainLinks(CellColumn store, int firstIndex, int lastIndex, ChainLinkVisitor callback)
 		{
 			int last = lastIndex - this.FirstIndex;
 			bool result;
@@ -331,7 +331,7 @@ internal partial class CellColumn : 㡎
 		/// Streams the stored value into writer; past the end the writer receives its empty call
 		/// and false is returned.
 		/// </summary>
-		internal bool WriteValue(CellColumn store, int index, 壔.匬 writer, bool evaluate)
+		internal bool WriteValue(CellColumn store, int index, 壔.CalcValue writer, bool evaluate)
 		{
 			int offset = index - this.FirstIndex;
 			bool result;
@@ -363,7 +363,7 @@ internal partial class CellColumn : 㡎
 			return result;
 		}
 
-		internal void WriteFormula(CellColumn store, int index, 壔.匬 writer)
+		internal void WriteFormula(CellColumn store, int index, 壔.CalcValue writer)
 		{
 			int offset = index - this.FirstIndex;
 			bool flag = offset < this.Length && this.Kind == CellColumn.CellKind.Formula;

@@ -139,10 +139,10 @@ internal class Comment : TextBody, IComment, IBaseEquatable<Comment>
     internal override void AdjustReferences(壔.䳏 change, Worksheet sheet)
     {
         GridRect rect = new GridRect(position.GetRow(), position.GetColumn());
-        壔.丹 move = change as 壔.丹;
+        壔.CellMoveChange move = change as 壔.CellMoveChange;
         // Reference comparison: only edits on this very sheet move the comment. The move returns
         // false when the cell is not moved.
-        if (move != null && (object)move.뽔() == (object)sheet && move.뽔(ref rect))
+        if (move != null && (object)move.GetSheet() == (object)sheet && move.MoveRect(ref rect))
         {
             ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection comments = this.Comments;
             // Removed before the position changes and added afterwards, so the collection files

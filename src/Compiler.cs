@@ -430,7 +430,7 @@ internal sealed partial class CalcEngine : 鲴
       if (this.cursor.FirstSheetRef == null)
         this.cursor.FirstSheetRef = this.cursor.LastSheetRef = this.cursor.Book.뽔(0);
       range = this.workbook.GetPivotCachesInternal().뽔(this.cursor.Book, this.cursor.FirstSheetRef, this.cursor.LastSheetRef, false);
-      this.compiler.Position.뽔((覝) range);
+      this.compiler.Position.뽔((IReferenceCounted) range);
       return true;
     }
 
@@ -478,10 +478,10 @@ internal sealed partial class CalcEngine : 鲴
         switch (formula.턁())
         {
           case 壔.儍.쀉.셳:
-            this.formulas[0] = (壔.Formula2) new 壔.嚵(formula.妉(0), formula.妉(1));
+            this.formulas[0] = (壔.Formula2) new 壔.嚵(formula.GetChild(0), formula.GetChild(1));
             break;
           case 壔.儍.쀉.숨:
-            this.formulas[0] = (壔.Formula2) new 壔.FinalSubtractionNode(formula.妉(0), formula.妉(1));
+            this.formulas[0] = (壔.Formula2) new 壔.FinalSubtractionNode(formula.GetChild(0), formula.GetChild(1));
             break;
           default:
             壔.Formula2.뽔(ref this, ref this.formulas[0]);
@@ -506,7 +506,7 @@ internal sealed partial class CalcEngine : 鲴
     internal bool ParseArrayLiteral()
     {
       this.compilerState.state.PushSlot();
-      壔.剼 table = this.compilerState.state.ActiveSegment.삾(1, 1);
+      壔.ValueTable table = this.compilerState.state.ActiveSegment.삾(1, 1);
       this.compilerState.state.PopSlot();
       int leadingSpaces = this.operandCount;
       int columns = 1;
@@ -515,7 +515,7 @@ internal sealed partial class CalcEngine : 鲴
       char next;
       while (true)
       {
-        壔.匬 element = table.셳(column, row);
+        壔.CalcValue element = table.GetItemAt(column, row);
         if (!this.ParseOperand())
           return false;
         switch (this.currentOp)
@@ -556,7 +556,7 @@ internal sealed partial class CalcEngine : 鲴
           this.lexer.Advance();
           if (row == 0)
           {
-            table.쀉(columns = column + 1, 1);
+            table.Resize(columns = column + 1, 1);
             continue;
           }
           if (column != columns)
@@ -568,14 +568,14 @@ internal sealed partial class CalcEngine : 鲴
         this.lexer.Advance();
         if (column != columns)
           return false;
-        table.쀉(columns, ++row + 1);
+        table.Resize(columns, ++row + 1);
         column = 0;
       }
       if (next != '}' || column != columns)
         return false;
       this.lexer.Advance();
-      壔.剼 array = new 壔.剼(row + 1, columns);
-      array.뽔(table);
+      壔.ValueTable array = new 壔.ValueTable(row + 1, columns);
+      array.CopyFrom(table);
       array.drv = true;
       this.formulas[++this.kernelIndex] = (壔.Formula2) new 壔.ArrayLiteral(壔.儍.쀉.ㄼ, array);
       this.AddLeadingSpace(leadingSpaces);
@@ -622,7 +622,7 @@ internal sealed partial class CalcEngine : 鲴
                   壔.Formula2 errorValue = this.compiler.Intern((壔.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Name));
                   definedName.뽔(escaped, (Worksheet) null, errorValue, false, false, (string) null, 0);
                   definedName.왦();
-                  this.compiler.Position.뽔((覝) definedName);
+                  this.compiler.Position.뽔((IReferenceCounted) definedName);
                 }
               }
             }
@@ -634,7 +634,7 @@ internal sealed partial class CalcEngine : 鲴
             {
               definedName = ((SharedItem<壔.另, 壔.另.CellReferenceState>.Pool) names).TakeSpare();
               definedName.뽔(ref this.cursor.Name, this.cursor.IsResolved() ? sheet : (Worksheet) null, true, true, (string) null, 0);
-              this.compiler.Position.뽔((覝) definedName);
+              this.compiler.Position.뽔((IReferenceCounted) definedName);
             }
           }
         }
@@ -678,7 +678,7 @@ internal sealed partial class CalcEngine : 鲴
               if (area.왦())
               {
                 definedName = names.뽔(this.cursor.Name, areaEnd?.셳(), true);
-                this.compiler.Position.뽔((覝) definedName);
+                this.compiler.Position.뽔((IReferenceCounted) definedName);
               }
               else if (areaEnd == null)
               {
@@ -700,15 +700,15 @@ internal sealed partial class CalcEngine : 鲴
           if ((object) ((SharedItem<壔.另, 壔.另.CellReferenceState>) definedName).GetWorkbook() == (object) this.workbook)
           {
             range = this.workbook.GetPivotCachesInternal().뽔(area, areaEnd, areaEnd, false);
-            this.compiler.Position.뽔((覝) range);
+            this.compiler.Position.뽔((IReferenceCounted) range);
           }
           else
           {
             range = this.workbook.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
-            this.compiler.Position.뽔((覝) range);
+            this.compiler.Position.뽔((IReferenceCounted) range);
             TextCursor localName = new TextCursor(this.lexer.Locale, definedName.찎());
             addedName = range.얱().셳().뽔(nameSheet != null ? nameSheet.Index : -1, localName, (string) null, (壔.Formula2) null, definedName, default(壔.䭥.NameFlags));
-            this.compiler.Position.뽔((覝) addedName);
+            this.compiler.Position.뽔((IReferenceCounted) addedName);
             definedName = (壔.另) null;
           }
         }
@@ -718,7 +718,7 @@ internal sealed partial class CalcEngine : 鲴
             return false;
           range = this.workbook.GetPivotCachesInternal().뽔(area, (壔.AreaReferencePtg.AreaEndPtg) null, (壔.AreaReferencePtg.AreaEndPtg) null, false);
           addedName = area.셳().뽔(areaEnd != null ? areaEnd.쎒() : -1, this.cursor.Name, (string) null, (壔.Formula2) null, (壔.另) null, default(壔.䭥.NameFlags));
-          this.compiler.Position.뽔((覝) addedName);
+          this.compiler.Position.뽔((IReferenceCounted) addedName);
         }
       }
       if (range == null)
@@ -736,7 +736,7 @@ internal sealed partial class CalcEngine : 鲴
     {
       CalcEngine owner = this.Compiler;
       range = this.workbook.GetPivotCachesInternal().뽔(true);
-      owner.Position.뽔((覝) range);
+      owner.Position.뽔((IReferenceCounted) range);
       壔.䭥.NameTable2 names = range.얱().셳();
       name = names.뽔(-1, this.cursor.Name);
       if (name == null)
@@ -744,7 +744,7 @@ internal sealed partial class CalcEngine : 鲴
         壔.Formula2 errorValue = owner.Intern((壔.Formula2) this.Compiler.GetErrorValue(SpreadsheetGear.ValueError.Ref));
         name = names.뽔(-1, text, formula, errorValue, (壔.另) null, default(壔.䭥.NameFlags));
       }
-      owner.Position.뽔((覝) name);
+      owner.Position.뽔((IReferenceCounted) name);
       this.currentOp = 壔.儍.쀉.Ớ;
     }
 

@@ -54,15 +54,15 @@ internal struct 뒾
 /// is Icon.NoCellIcon (WorksheetImpl.3.cs icon filter). 삾 is the icon's width, filled in by the
 /// grid renderer (_.16.cs) before it lays out the cell.
 /// </summary>
-internal struct 땳
+internal struct CellIconState
 {
-	internal static readonly 땳 Default = default(땳);
+	internal static readonly CellIconState Default = default(CellIconState);
 
 	internal SpreadsheetGear.Icon icon;
-	internal double 삾;
+	internal double width;
 
 	/// <summary>True when an icon is shown (_.16.cs: overlay.쀉()).</summary>
-	internal bool 쀉()
+	internal bool HasIcon()
 	{
 		return icon != SpreadsheetGear.Icon.NoCellIcon;
 	}

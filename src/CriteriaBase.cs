@@ -142,7 +142,7 @@ partial class Worksheet
                 /// logical or error. The worksheet, null when reading a file, gives the date system.
                 /// An empty list entry gives null.
                 /// </summary>
-                internal static 壔.匬 ReadValue(꼖 workbookSet, ref TextCursor cursor, bool equal, bool listEntry, Worksheet worksheet)
+                internal static 壔.CalcValue ReadValue(꼖 workbookSet, ref TextCursor cursor, bool equal, bool listEntry, Worksheet worksheet)
                 {
                     壔.凇 value = new 壔.凇();
                     value.MarkText();
@@ -150,7 +150,7 @@ partial class Worksheet
                     if (listEntry && value.dnp.IsEmpty())
                         return null;
                     if (!equal && !listEntry)
-                        value.Parse(cursor.Locale, worksheet != null && worksheet.ckd.Date1904, 壔.匬.ConvertFlags.AllowAny);
+                        value.Parse(cursor.Locale, worksheet != null && worksheet.ckd.Date1904, 壔.CalcValue.ConvertFlags.AllowAny);
                     return value;
                 }
             }

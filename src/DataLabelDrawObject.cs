@@ -10,7 +10,7 @@ using SpreadsheetGear.Shapes;
 /// </summary>
 internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
 {
-    protected abstract 铲 SelectionKind { get; }
+    protected abstract ChartElementKind SelectionKind { get; }
 
     internal void Init(ITextFrame textFrame, int xm, TextFormatFlags alignments)
     {
@@ -168,7 +168,7 @@ internal abstract class DataLabelDrawObject : TextBlock.GlyphBlock, ISelectable
 
     protected virtual IChartFormat GetChartFormat() => null;
 
-    铲 ISelectable.쀉() => SelectionKind;
+    ChartElementKind ISelectable.쀉() => SelectionKind;
 
     void ISelectable.쀉(RenderContext context, SelectionHandles handles) => handles.Add(context, 윛(), 묛.얱, false);
 

@@ -951,7 +951,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 
 	internal void WriteBiff(BiffStreamBase stream)
 	{
-		this.WriteBiff(stream, (邴)0, 0, 0);
+		this.WriteBiff(stream, (TextLinkTarget)0, 0, 0);
 	}
 
 	/// <summary>
@@ -959,7 +959,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 	/// before writing. Category plus percentage gets its extra combined flag. The position is
 	/// written as Custom only for a data point's label with a manual, non-automatic layout.
 	/// </summary>
-	internal void WriteBiff(BiffStreamBase stream, 邴 linkType, int linkIndex, int linkSubIndex)
+	internal void WriteBiff(BiffStreamBase stream, TextLinkTarget linkType, int linkIndex, int linkSubIndex)
 	{
 		BiffRecordStream record = (BiffRecordStream)stream;
 		record.BeginRecord(BiffRecordStream.RecordType.Text);
@@ -1003,7 +1003,7 @@ internal class DataLabelFormat : ChartSeries.IChartHost, ElementLayout.ILayoutHo
 		record.WriteUInt16((int)writtenFlags);
 		record.WriteUInt16(colorIndex);
 		SpreadsheetGear.Charts.DataLabelPosition writtenPosition = position;
-		if (manualLayout && linkType == 邴.숨 && !this.Layout.IsSpecialCustom)
+		if (manualLayout && linkType == TextLinkTarget.DataLabel && !this.Layout.IsSpecialCustom)
 		{
 			writtenPosition = SpreadsheetGear.Charts.DataLabelPosition.Custom;
 		}

@@ -13,7 +13,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
     private readonly ushort _seriesIndex;
     private ushort _pointIndex;
     private ushort _recordFlags;
-    private 滄 _kind;
+    private AttachedLabelFlags _kind;
 
     internal interface ISeriesHost
     {
@@ -72,10 +72,10 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         }
     }
 
-    void ChartFormat.IFormatSource.GetLineColorDefaults(out Color color, out 謌 pattern, out ChartLineWeight compound)
+    void ChartFormat.IFormatSource.GetLineColorDefaults(out Color color, out ChartLinePattern pattern, out ChartLineWeight compound)
     {
         color = Colors.Black;
-        pattern = 謌.뽔;
+        pattern = ChartLinePattern.Solid;
         compound = ChartLineWeight.Narrow;
 
         switch (this.GetGroupType())
@@ -103,17 +103,17 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         }
     }
 
-    void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor fillMode, out 謌 pattern, out float transparency)
+    void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor fillMode, out ChartLinePattern pattern, out float transparency)
     {
         fillMode = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
-        pattern = 謌.뽔;
+        pattern = ChartLinePattern.Solid;
         transparency = .75f;
         switch (this.GetGroupType())
         {
             default:
                 return;
             case 潹.삾:
-                pattern = 謌.식;
+                pattern = ChartLinePattern.None;
                 return;
             case 潹.셳:
                 fillMode = this.GetAutomaticFill();
@@ -137,8 +137,8 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         this.ApplyFillFormat(fillFormat);
     }
 
-    [System.Runtime.CompilerServices.SpecialName] internal 滄 GetKind() { return _kind; }
-    [System.Runtime.CompilerServices.SpecialName] internal void SetKind(滄 value) { _kind = value; }
+    [System.Runtime.CompilerServices.SpecialName] internal AttachedLabelFlags GetKind() { return _kind; }
+    [System.Runtime.CompilerServices.SpecialName] internal void SetKind(AttachedLabelFlags value) { _kind = value; }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal 潹 GetGroupType()
@@ -225,7 +225,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         _explosion.Reset();
         _smooth.Reset();
         _marker.Reset();
-        _kind = 滄.뽔;
+        _kind = AttachedLabelFlags.None;
         _recordFlags = 0;
     }
 
@@ -366,7 +366,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
 
     internal void ReadKind(BiffRecordStream reader)
     {
-        _kind = (滄)((BiffStreamBase)reader).ReadUInt16();
+        _kind = (AttachedLabelFlags)((BiffStreamBase)reader).ReadUInt16();
     }
 
     /// <summary>
@@ -612,7 +612,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
     {
         private readonly DataSeriesFormat _dataSeries;
         private readonly ChartFormat _shapeProperties;
-        private 迿 _automatic;
+        private PendingMarkerWork _automatic;
         private MarkerStyle _markerStyle;
         private short _size;
         private bool _isAutoMarker;
@@ -730,18 +730,18 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             }
         }
 
-        void ChartFormat.IFormatSource.GetLineColorDefaults(out Color foreground, out 謌 pattern, out ChartLineWeight compound)
+        void ChartFormat.IFormatSource.GetLineColorDefaults(out Color foreground, out ChartLinePattern pattern, out ChartLineWeight compound)
         {
             compound = ChartLineWeight.Hairline;
             if (this.GetGroupType() == 潹.셳)
             {
                 foreground = _dataSeries.GetAutomaticColor(false);
-                pattern = 謌.뽔;
+                pattern = ChartLinePattern.Solid;
             }
             else
             {
                 foreground = SystemColors.WindowText;
-                pattern = 謌.식;
+                pattern = ChartLinePattern.None;
             }
         }
 
@@ -769,18 +769,18 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             }
         }
 
-        void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor fillMode, out 謌 pattern, out float transparency)
+        void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor fillMode, out ChartLinePattern pattern, out float transparency)
         {
             transparency = 0.75f;
             if (this.GetGroupType() == 潹.셳)
             {
                 fillMode = _dataSeries.GetAutomaticFill();
-                pattern = 謌.뽔;
+                pattern = ChartLinePattern.Solid;
             }
             else
             {
                 fillMode = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
-                pattern = 謌.식;
+                pattern = ChartLinePattern.None;
             }
         }
 
@@ -798,7 +798,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         {
             if (other._isAutoMarker)
             {
-                if (other._automatic == 迿.삾)
+                if (other._automatic == PendingMarkerWork.MadeExplicit)
                     SetLoadedAutomatic();
                 else
                     SetAutomatic(true);
@@ -863,9 +863,9 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         internal void SetAutomatic(bool automatic)
         {
             if (_isAutoMarker = automatic)
-                _automatic = 迿.쀉;
+                _automatic = PendingMarkerWork.DeriveAgain;
             else
-                _automatic = 迿.뽔;
+                _automatic = PendingMarkerWork.None;
         }
 
         internal void Read(StyleElementReader element)
@@ -990,21 +990,21 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             bool autoData = ((flags & 0x20) != 0);
             if (_isAutoMarker)
             {
-                _automatic = 迿.삾;
+                _automatic = PendingMarkerWork.MadeExplicit;
                 _shapeProperties.SetAutomaticDefaults();
 
                 reader.Skip(4);
             }
             else
             {
-                _automatic = 迿.뽔;
+                _automatic = PendingMarkerWork.None;
                 _shapeProperties.SetFillAutomatic(false);
                 _shapeProperties.SetLineAutomatic(false);
 
                 Color foreground = ((BiffStreamBase)reader).ReadColor();
                 Color background = ((BiffStreamBase)reader).ReadColor();
 
-                謌 pattern = autoData ? 謌.식 : 謌.뽔;
+                ChartLinePattern pattern = autoData ? ChartLinePattern.None : ChartLinePattern.Solid;
                 酩 availability = invertIfNegative ? 酩.뽔 : 酩.쀉;
 
                 ((ShapeProperty.ShapePropertyList)_shapeProperties).SetLegacyLine(foreground, pattern, ChartLineWeight.Hairline);
@@ -1025,12 +1025,12 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
             Color background = SystemColors.WindowText;
             int foreIndex = 77;
             int backIndex = 77;
-            謌 pattern = 謌.뽔;
+            ChartLinePattern pattern = ChartLinePattern.Solid;
             ChartLineWeight compound = ChartLineWeight.Hairline;
             _shapeProperties.GetLegacyLine(ref foreground, ref foreIndex, ref pattern, ref compound);
             bool invertIfNegative, autoData;
             _shapeProperties.GetLegacyFill(ref background, ref backIndex, out invertIfNegative);
-            autoData = (pattern == 謌.식);
+            autoData = (pattern == ChartLinePattern.None);
 
             int foreColor = foreground.ToArgb();
             int backColor = background.ToArgb();
@@ -1127,7 +1127,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         private void SetLoadedAutomatic()
         {
             _isAutoMarker = true;
-            _automatic = 迿.삾;
+            _automatic = PendingMarkerWork.MadeExplicit;
         }
         /// <summary>
         /// Size is stored in twentieths, so 7 becomes 140. An automatic marker first takes a
@@ -1172,8 +1172,8 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         /// </summary>
         internal void InvalidateAutomatic()
         {
-            if (_isAutoMarker && (_automatic == 迿.뽔))
-                _automatic = 迿.쀉;
+            if (_isAutoMarker && (_automatic == PendingMarkerWork.None))
+                _automatic = PendingMarkerWork.DeriveAgain;
         }
 
         /// <summary>
@@ -1187,15 +1187,15 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
         private void Update()
         {
             _dataSeries.Refresh();
-            if (_automatic != 迿.뽔)
+            if (_automatic != PendingMarkerWork.None)
             {
                 switch (_automatic)
                 {
-                    case 迿.쀉:
+                    case PendingMarkerWork.DeriveAgain:
                         _markerStyle = this.GetAutomaticStyle();
                         _size = this.GetAutomaticSize();
                         break;
-                    case 迿.삾:
+                    case PendingMarkerWork.MadeExplicit:
                         _markerStyle = this.GetAutomaticStyle();
                         // In the loaded case the size falls back to 100 (5 points) instead of the
                         // derived size when the series format reports 컢().
@@ -1206,7 +1206,7 @@ internal class DataSeriesFormat : ChartFormat.IFormatSource
                         _isAutoMarker = false;
                         break;
                 }
-                _automatic = 迿.뽔;
+                _automatic = PendingMarkerWork.None;
             }
         }
         private void Prepare()

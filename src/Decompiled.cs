@@ -49,9 +49,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		CalcEngine formulaParser = base.뽔();
 		if (reader.IsStreaming)
 		{
-			formulaParser.뽔(reader);
+			formulaParser.RebindBlock(reader);
 		}
-		壔.匬 cellValue = new 壔.匬(false);
+		壔.CalcValue cellValue = new 壔.CalcValue(false);
 		reader.SetContext(this);
 		BiffRecordStream.RecordType previousType = reader.CurrentRecordType;
 		List<ShapeFactory.ShapeImpl> selectedShapes = null;
@@ -149,7 +149,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					base.뽔(reader.Mark, reader.Limit, boolOrError != 0);
 					continue;
 				}
-				base.뽔(reader.Mark, reader.Limit, ToValueError((瑧)boolOrError));
+				base.뽔(reader.Mark, reader.Limit, ToValueError((CellErrorCode)boolOrError));
 				continue;
 			case 6:
 				if (reader.CurrentRecordType != FormulaRecord && reader.CurrentRecordType != Formula4Record)
@@ -177,7 +177,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						cellValue.SetValue(reader.PeekByte(8) != 0);
 						break;
 					case 2:
-						cellValue.SetValue(ToValueError((瑧)reader.PeekByte(8)));
+						cellValue.SetValue(ToValueError((CellErrorCode)reader.PeekByte(8)));
 						break;
 					default:
 						reader.OnCorruptData();
@@ -192,7 +192,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// expression is parsed as an ordinary formula.
 				if (formulaLength != 5 || reader.PeekByte(0) != 1 && reader.PeekByte(0) != 2)
 				{
-					this.SetFormulaCell(reader.Mark, reader.Limit, formulaParser.뽔(formulaLength, reader));
+					this.SetFormulaCell(reader.Mark, reader.Limit, formulaParser.ParseCellFormula(formulaLength, reader));
 				}
 				else
 				{
@@ -285,7 +285,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								secondInput = default(龈);
 								secondInputDeleted = true;
 							}
-							this.SetFormulaCell(reader.Mark, reader.Limit, formulaParser.뽔(this, reader.Mark, reader.Limit, tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn, firstInput, secondInput, hasInputMode, notSingleColumnInput, firstInputDeleted, secondInputDeleted));
+							this.SetFormulaCell(reader.Mark, reader.Limit, formulaParser.CreateTableFormula(this, reader.Mark, reader.Limit, tableFirstRow, tableFirstColumn, tableLastRow, tableLastColumn, firstInput, secondInput, hasInputMode, notSingleColumnInput, firstInputDeleted, secondInputDeleted));
 						}
 						else
 						{
@@ -296,11 +296,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 							壔.Formula2 formula;
 							if (isShared)
 							{
-								formula = formulaParser.뽔(formulaLength, reader, sharedArea);
+								formula = formulaParser.ParseArrayFormula(formulaLength, reader, sharedArea);
 							}
 							else
 							{
-								formula = formulaParser.뽔(formulaLength, reader);
+								formula = formulaParser.ParseCellFormula(formulaLength, reader);
 							}
 							this.SetFormulaCell(reader.Mark, reader.Limit, formula);
 						}

@@ -7,7 +7,7 @@ internal sealed partial class CalcEngine : 鲴 {
     /// (record.Mark), wrapped into the 1048576 rows of the grid. A shared formula (isRelative)
     /// stores the offset itself in 16 bits, as tRefN does; a cell formula stores the row.
     /// </summary>
-    private static int 쀉(bool isRelative, int row, BiffRecordStream record) {
+    private static int ToRelativeRow(bool isRelative, int row, BiffRecordStream record) {
         if (isRelative) {
             row = (row + record.Mark) & 65535;
         }
@@ -15,7 +15,7 @@ internal sealed partial class CalcEngine : 鲴 {
     }
 
     /// <summary>The column counterpart of 쀉: 8 stored bits, 16384 columns.</summary>
-    private static int 뽔(bool isRelative, int column, BiffRecordStream record) {
+    private static int ToRelativeColumn(bool isRelative, int column, BiffRecordStream record) {
         if (isRelative) {
             column = (column + record.Limit) & 255;
         }
@@ -28,7 +28,7 @@ internal sealed partial class CalcEngine : 鲴 {
     /// copy's ParseFormula(formulaIndex, block) passes (no names table, absolute tokens, normal
     /// operand mode, the record's sheet, wrapped as a cell formula). Decompiled.cs:194/300.
     /// </summary>
-    internal Formula2 뽔(int length, BiffRecordStream record) {
+    internal Formula2 ParseCellFormula(int length, BiffRecordStream record) {
         return ParseFormula(length, record, (䭥)null, false, false, 矰.뽔, record.CurrentContext, false, false, true, false);
     }
 
@@ -36,7 +36,7 @@ internal sealed partial class CalcEngine : 鲴 {
     /// The formula of an ARRAY record over area (its first cell is the record's cell): parsed with
     /// operands as arrays, as CalcEngine.ParseSharedFormula does for &lt;f t="array"&gt;.
     /// </summary>
-    internal Formula2 뽔(int length, BiffRecordStream record, GridRect area) {
+    internal Formula2 ParseArrayFormula(int length, BiffRecordStream record, GridRect area) {
         Formula2 formula = ParseFormula(length, record, (䭥)null, false, false, 矰.삾, record.CurrentContext, false, false, true, !area.IsSingleCell);
         return new 壔.忦(record.CurrentContext, area, formula);
     }
@@ -46,7 +46,7 @@ internal sealed partial class CalcEngine : 鲴 {
     /// the formulas that depend on their context (names defined after the one that uses them), once;
     /// the readable copy names it RebindBlock (a dirty stream is left as it is).
     /// </summary>
-    internal void 뽔(BiffRecordStream record) {
+    internal void RebindBlock(BiffRecordStream record) {
         if (record.IsDirty) {
             return;
         }
@@ -56,7 +56,7 @@ internal sealed partial class CalcEngine : 鲴 {
         for (int index = 0; index < record.BlockLength && index < names.Count; index++) {
             Formula2 formula = names[index].쪤();
             if (formula != null && formula.DependsOnContext()) {
-                formula.浕(this);
+                formula.Rebind(this);
             }
         }
 
@@ -65,7 +65,7 @@ internal sealed partial class CalcEngine : 鲴 {
 
     internal Formula2 ParseFormula(int length, BiffRecordStream record, 䭥 arrayData, bool localNames, bool isRelative, 矰 referenceMode, Worksheet sheet, bool resetPosition, bool skipMemData, bool wrapImplicit, bool refFlag) {
         if (record.IsStreaming) {
-            this.뽔(record);
+            this.RebindBlock(record);
         }
         Formula2[] stack = cells;
         int top = -1;
@@ -96,7 +96,7 @@ internal sealed partial class CalcEngine : 鲴 {
                     case global::壔.儍.쀉.쳃: {
                             global::壔.NegationNode negation = stack[top] as global::壔.NegationNode;
                             if (negation != null) {
-                                node = new global::壔.DoubleNegationNode(negation.妉(0));
+                                node = new global::壔.DoubleNegationNode(negation.GetChild(0));
                                 if (negation.VisitCount() == 0) {
                                     this.RemoveDirtyCell(negation);
                                 }
@@ -231,7 +231,7 @@ internal sealed partial class CalcEngine : 鲴 {
                         }
                     case global::壔.儍.쀉.톶: {
                             top++;
-                            node = this.GetErrorValue(Worksheet.ToValueError((瑧)(int)reader.숨()));
+                            node = this.GetErrorValue(Worksheet.ToValueError((CellErrorCode)(int)reader.숨()));
                             break;
                         }
                     case global::壔.儍.쀉.퉫: {
@@ -257,10 +257,10 @@ internal sealed partial class CalcEngine : 鲴 {
                             // so 1 is added to each to get the counts.
                             int columnCount = ((BiffStreamBase)record).ReadByte() + 1;
                             int rowCount = ((BiffStreamBase)record).ReadUInt16() + 1;
-                            global::壔.剼 array = new global::壔.剼(rowCount, columnCount);
+                            global::壔.ValueTable array = new global::壔.ValueTable(rowCount, columnCount);
                             for (int row = 0; row < rowCount; row++) {
                                 for (int column = 0; column < columnCount; column++) {
-                                    array.뽔(row, column, record);
+                                    array.ReadItem(row, column, record);
                                 }
                             }
 
@@ -292,11 +292,11 @@ internal sealed partial class CalcEngine : 鲴 {
                             bool columnRelative = (column & 16384) != 0;
                             column &= 255;
                             if (rowRelative) {
-                                row = 쀉(isRelative, row, record);
+                                row = ToRelativeRow(isRelative, row, record);
                             }
 
                             if (columnRelative) {
-                                column = 뽔(isRelative, column, record);
+                                column = ToRelativeColumn(isRelative, column, record);
                             }
 
                             top++;
@@ -329,12 +329,12 @@ internal sealed partial class CalcEngine : 鲴 {
 
                             if (firstRowRelative)
                             {
-                                firstRow = 쀉(isRelative, firstRow, record);
+                                firstRow = ToRelativeRow(isRelative, firstRow, record);
                             }
 
                             if (firstColumnRelative)
                             {
-                                firstColumn = 뽔(isRelative, firstColumn, record);
+                                firstColumn = ToRelativeColumn(isRelative, firstColumn, record);
                             }
 
                             if (lastRowRelative)
@@ -343,14 +343,14 @@ internal sealed partial class CalcEngine : 鲴 {
                                 // 1048575, it is left as it is, so that adjusting it does not move
                                 // the end of a full-column range.
                                 if (!isRelative || lastRow != 1048575) {
-                                    lastRow = 쀉(isRelative, lastRow, record);
+                                    lastRow = ToRelativeRow(isRelative, lastRow, record);
                                 }
                             }
 
                             if (lastColumnRelative)
                             {
                                 if (!isRelative || lastColumn != 16383) {
-                                    lastColumn = 뽔(isRelative, lastColumn, record);
+                                    lastColumn = ToRelativeColumn(isRelative, lastColumn, record);
                                 }
                             }
 
@@ -538,11 +538,11 @@ internal sealed partial class CalcEngine : 鲴 {
                             bool columnRelative = (column & 16384) != 0;
                             column &= 255;
                             if (rowRelative) {
-                                row = 쀉(isRelative, row, record);
+                                row = ToRelativeRow(isRelative, row, record);
                             }
 
                             if (columnRelative) {
-                                column = 뽔(isRelative, column, record);
+                                column = ToRelativeColumn(isRelative, column, record);
                             }
 
                             top++;
@@ -573,25 +573,25 @@ internal sealed partial class CalcEngine : 鲴 {
 
                             if (firstRowRelative)
                             {
-                                firstRow = 쀉(isRelative, firstRow, record);
+                                firstRow = ToRelativeRow(isRelative, firstRow, record);
                             }
 
                             if (firstColumnRelative)
                             {
-                                firstColumn = 뽔(isRelative, firstColumn, record);
+                                firstColumn = ToRelativeColumn(isRelative, firstColumn, record);
                             }
 
                             if (lastRowRelative)
                             {
                                 if (!isRelative || lastRow != 1048575) {
-                                    lastRow = 쀉(isRelative, lastRow, record);
+                                    lastRow = ToRelativeRow(isRelative, lastRow, record);
                                 }
                             }
 
                             if (lastColumnRelative)
                             {
                                 if (!isRelative || lastColumn != 16383) {
-                                    lastColumn = 뽔(isRelative, lastColumn, record);
+                                    lastColumn = ToRelativeColumn(isRelative, lastColumn, record);
                                 }
                             }
 
@@ -756,7 +756,7 @@ internal sealed partial class CalcEngine : 鲴 {
                     if (spaceAfter != 65535) {
                         Formula2 inner = node;
                         if (inner is 壔.悛) {
-                            inner = inner.妉(0);
+                            inner = inner.GetChild(0);
                         }
 
                         // V1 tests 'inner is 壔.痑 && !inner.쀉()' (a function call; 痑 and its 쀉() are declared
@@ -894,7 +894,7 @@ internal sealed partial class CalcEngine : 鲴 {
         }
 
         if (token != global::壔.儍.쀉.AreaV) {
-            return new 壔.娾(token, sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
+            return new 壔.SheetAreaReference(token, sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
         }
 
         return new 壔.AreaReferenceValue(sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode);
@@ -914,7 +914,7 @@ internal sealed partial class CalcEngine : 鲴 {
         if (this.TryFoldPair(ref left, ref right, position, out leftConstant, out rightConstant, ref constant)) {
             if (leftConstant)
             {
-                return new 壔.擙(left, right, constant);
+                return new 壔.ConstantLeftDivision(left, right, constant);
             }
 
             // A constant divisor of zero is not turned into a specialized node, so dividing by it

@@ -15,7 +15,7 @@ class DrawingRecords {
         private RecordType recordType;
         private int recordVersion;
         private SavedSegment[] savedSegments;
-        private ShapeFactory.종 context;
+        private ShapeFactory.ShapeClientKind context;
         internal ShapeFactory.ShapeImpl currentShape;
         internal ShapeFactory.ShapeImpl previousShape;
         internal ShapeFactory.ShapeImpl activeShape;
@@ -23,7 +23,7 @@ class DrawingRecords {
         private Dictionary<ushort, object> shapesById;
         private ShapeFactory.ShapeImpl.ChildShapeCollection activeLayer;
 
-        internal DrawingStream(BiffRecordStream stream, ShapeFactory.종 context) {
+        internal DrawingStream(BiffRecordStream stream, ShapeFactory.ShapeClientKind context) {
             this.stream = stream;
             this.context = context;
         }
@@ -36,7 +36,7 @@ class DrawingRecords {
             get { return recordLength; }
         }
 
-        internal ShapeFactory.종 Context {
+        internal ShapeFactory.ShapeClientKind Context {
             get { return context; }
         }
 

@@ -1506,7 +1506,7 @@ internal abstract class Element
 			this.index = index;
 		}
 
-		protected override 铲 SelectionKind { get { return (铲)5; } }
+		protected override ChartElementKind SelectionKind { get { return (ChartElementKind)5; } }
 
 		private ChartRenderer ChartRenderer { get { return owner.ChartRenderer; } }
 
@@ -2197,7 +2197,7 @@ internal abstract class Element
 				this.source = source;
 			}
 
-			protected override 铲 SelectionKind { get { return (铲)25; } }
+			protected override ChartElementKind SelectionKind { get { return (ChartElementKind)25; } }
 
 			private ChartRenderer ChartRenderer { get { return owner.ChartRenderer; } }
 

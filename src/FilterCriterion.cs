@@ -11,11 +11,11 @@ partial class Worksheet
             internal class FilterCriterion
             {
                 private CriteriaSide criterionOperator;
-                private 壔.匬 valueSet;
+                private 壔.CalcValue valueSet;
 
                 internal FilterCriterion() { }
 
-                internal FilterCriterion(壔.匬 value, CriteriaSide side)
+                internal FilterCriterion(壔.CalcValue value, CriteriaSide side)
                 {
                     criterionOperator = side;
                     valueSet = value;
@@ -39,7 +39,7 @@ partial class Worksheet
                 }
 
                 [System.Runtime.CompilerServices.SpecialName]
-                internal 壔.匬 GetValue() { return valueSet; }
+                internal 壔.CalcValue GetValue() { return valueSet; }
 
                 [System.Runtime.CompilerServices.SpecialName]
                 internal CriteriaOperator GetCriteriaOperator()
@@ -82,7 +82,7 @@ partial class Worksheet
                             default: ((XmlPartReader)reader).CheckAttribute(); break;
                         }
                     });
-                    if (valueSet.짯())
+                    if (valueSet.IsTextValue())
                     {
                         // A single space stored as the value means blank, but only for equal and
                         // not-equal. For example, "<> " becomes "<> blank", while "> " stays a
@@ -103,7 +103,7 @@ partial class Worksheet
                 internal object[] GetEqualValues()
                 {
                     if (criterionOperator == CriteriaSide.Equal)
-                        return new object[] { valueSet.삾() };
+                        return new object[] { valueSet.ToObject() };
                     return null;
                 }
 
@@ -130,7 +130,7 @@ partial class Worksheet
                 /// </summary>
                 internal bool MatchesBlank()
                 {
-                    if (valueSet.짯() && valueSet.dnp.IsEmpty())
+                    if (valueSet.IsTextValue() && valueSet.dnp.IsEmpty())
                         return criterionOperator == CriteriaSide.Equal;
                     return criterionOperator == CriteriaSide.NotEqual;
                 }
@@ -146,7 +146,7 @@ partial class Worksheet
                     霌 comparer = workbookSet.GetLocale();
                     bool hasWildcards = false;
                     bool isBlankCriterion = false;
-                    if (valueSet.짯())
+                    if (valueSet.IsTextValue())
                     {
                         if (valueSet.dnp.IsEmpty())
                             isBlankCriterion = true;
@@ -175,7 +175,7 @@ partial class Worksheet
                     if (criterionOperator == CriteriaSide.Equal && !(hasWildcards || isBlank))
                         return comparer.쀉(ref valueSet.dnp, ref text);
                     // A non-text value can never equal text, so only not-equal succeeds.
-                    if (!valueSet.짯())
+                    if (!valueSet.IsTextValue())
                         return criterionOperator == CriteriaSide.NotEqual;
 
                     if (hasWildcards)
@@ -192,7 +192,7 @@ partial class Worksheet
                 {
                     if (criterionOperator == CriteriaSide.Equal)
                         return MatchesDisplayText(worksheet, row, column);
-                    if (!valueSet.쵸())
+                    if (!valueSet.IsNumberValue())
                         return criterionOperator == CriteriaSide.NotEqual;
                     return MatchesComparison(global::MathUtil.CompareApprox(number, valueSet.dno));
                 }
@@ -203,7 +203,7 @@ partial class Worksheet
                         return MatchesDisplayText(worksheet, row, column);
                     if (!valueSet.IsBool())
                         return criterionOperator == CriteriaSide.NotEqual;
-                    return MatchesComparison(Utilities.Compare(logical, valueSet.줺()));
+                    return MatchesComparison(Utilities.Compare(logical, valueSet.GetBool()));
                 }
 
                 internal bool Matches(Worksheet worksheet, int row, int column, SpreadsheetGear.ValueError error)
@@ -212,7 +212,7 @@ partial class Worksheet
                         return MatchesDisplayText(worksheet, row, column);
                     if (!valueSet.IsError())
                         return criterionOperator == CriteriaSide.NotEqual;
-                    return MatchesComparison((int)error - (int)valueSet.큌());
+                    return MatchesComparison((int)error - (int)valueSet.GetErrorCode());
                 }
 
                 /// <summary>

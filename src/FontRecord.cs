@@ -1012,7 +1012,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
         }
         internal void WriteBiff(BiffRecordStream stream) {
             FontRecord target = this.GetWorkbook().GetStylesInternal();
-            ((詒<FontRecord>)target).뽔(0);
+            ((IndexedItem<FontRecord>)target).SetSlotIndex(0);
             // The default font is written four times as the first four entries and gets index 0;
             // every other font is then numbered from 4.
             for (int i = 0; i < 4; i++) {
@@ -1023,7 +1023,7 @@ internal class FontRecord : SharedItem<FontRecord, FontRecord.FontTable>, IBaseE
                 // The default font is skipped here because it is already among the first four
                 // entries.
                 if ((object)font != (object)target) {
-                    ((詒<FontRecord>)font).뽔(nextIndex++);
+                    ((IndexedItem<FontRecord>)font).SetSlotIndex(nextIndex++);
                     font.WriteBiff(stream);
                 }
             });

@@ -5,11 +5,11 @@
 /// dpiY it was built for. 뽙 is empty, as in both copies: the device's font cache shares the font
 /// with every other record.
 /// </summary>
-internal sealed class 搩 : 쑌
+internal sealed class DeviceFontData : 쑌
 {
 	private FontInfo font;
 
-	internal 搩(RenderDevice device, FontRecord record)
+	internal DeviceFontData(RenderDevice device, FontRecord record)
 	{
 		base.뽔 = device.GetZoomScale();
 		base.쀉 = device.GetDpiY();
@@ -18,7 +18,7 @@ internal sealed class 搩 : 쑌
 		font = device.GetFont(run);
 	}
 
-	internal FontInfo 뽔() => font;
+	internal FontInfo GetFont() => font;
 
 	internal override void 뽙()
 	{

@@ -29,7 +29,7 @@ internal interface 菵
 /// <summary>
 /// A font's colour as stored.
 /// </summary>
-internal interface 臖
+internal interface IStoredFontColor
 {
     毫 삾();
 

@@ -195,7 +195,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The item form of the functions of one value per argument: the function on one place's items, the first at index.</summary>
-		private void OfOneValues(ref CalcEngine.CalcContext state, int index, 匬 result)
+		private void OfOneValues(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			switch (function)
 			{
@@ -247,7 +247,7 @@ internal partial class 壔
 		/// 10 digits of two's complement, a positive one padded to places digits. A digit of
 		/// another base, a number past the 10 digits of base to, or too few places is #NUM!.
 		/// </summary>
-		private void ConvertBase(ref CalcEngine.CalcContext state, int index, 匬 result, int from, int to)
+		private void ConvertBase(ref CalcEngine.CalcContext state, int index, CalcValue result, int from, int to)
 		{
 			double number;
 			if (from == 10)
@@ -316,7 +316,7 @@ internal partial class 壔
 		/// last; EOMONTH(start, months): the last day of that month. A start or a result outside the
 		/// book's date system is #NUM!.
 		/// </summary>
-		private void AddMonths(ref CalcEngine.CalcContext state, int index, 匬 result)
+		private void AddMonths(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			double start = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
 			double months = Math.Truncate(state.SegmentArray[index + 1].ToNumber(ref state));
@@ -375,7 +375,7 @@ internal partial class 壔
 						匱 kind = item.GetKind();
 						if (kind == 匱.숨)
 						{
-							state.Error = item.큌();
+							state.Error = item.GetErrorCode();
 						}
 						else if (kind == 匱.셳 && !logical)
 						{
@@ -455,7 +455,7 @@ internal partial class 壔
 		/// (#DIV/0! by 0); RANDBETWEEN, a whole number from bottom to top (none #NUM!); ERF, the
 		/// error function from 0 to the number, or from the first to the second; ERFC, 1 less ERF.
 		/// </summary>
-		private void OfNumbers(ref CalcEngine.CalcContext state, int index, 匬 result)
+		private void OfNumbers(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			double number = state.SegmentArray[index].ToNumber(ref state);
 			double other = dji.Length > 1 ? state.SegmentArray[index + 1].ToNumber(ref state) : 0.0;
@@ -523,7 +523,7 @@ internal partial class 壔
 		/// first holding 1 January; type 21 the ISO week (from Monday, the year of its Thursday). A
 		/// date outside the book's dates or another type is #NUM!. ISOWEEKNUM(date): type 21.
 		/// </summary>
-		private void WeekNumber(ref CalcEngine.CalcContext state, int index, 匬 result)
+		private void WeekNumber(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			double serial = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
 			double type = function == CalcEngine.ATFuncNum.ISOWEEKNUM ? 21.0 : dji.Length > 1 ? Math.Truncate(state.SegmentArray[index + 1].ToNumber(ref state)) : 1.0;
@@ -555,7 +555,7 @@ internal partial class 壔
 		/// basis (0 US 30/360, 1 actual/actual, 2 actual/360, 3 actual/365, 4 European 30/360;
 		/// BondHelper.YearFraction). A date outside the book's dates or another basis is #NUM!.
 		/// </summary>
-		private void YearFraction(ref CalcEngine.CalcContext state, int index, 匬 result)
+		private void YearFraction(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			double start = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
 			double end = Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state));
@@ -617,7 +617,7 @@ internal partial class 壔
 		}
 
 		/// <summary>IFERROR on one place's items: the value, or the value if error where the value is an error; SUMIFS and its kin on one place's criteria; the other functions through OfOneValues.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			switch (function)
 			{
@@ -656,7 +656,7 @@ internal partial class 壔
 		/// #DIV/0!). Ranges of another size than the first are #VALUE!; an error summed is the result.
 		/// The arguments stand in the slots from index on.
 		/// </summary>
-		private void Aggregate(ref CalcEngine.CalcContext state, int index, 匬 result)
+		private void Aggregate(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			bool averageIf = function == CalcEngine.ATFuncNum.AVERAGEIF;
 			int first = function == CalcEngine.ATFuncNum.COUNTIFS || averageIf ? 0 : 1;
@@ -757,9 +757,9 @@ internal partial class 壔
 						values.쀉(ref state, row, column, item);
 						if (item.IsError())
 						{
-							state.Error = item.큌();
+							state.Error = item.GetErrorCode();
 						}
-						else if (item.쵸())
+						else if (item.IsNumberValue())
 						{
 							total += item.GetNumber();
 							numbers++;

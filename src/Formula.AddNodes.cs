@@ -22,7 +22,7 @@ internal partial class 壔
 			return left + right;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return index == 0 ? djn : djo;
 		}
@@ -60,7 +60,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The sum of the operands' values in the slots index and index + 1, taken as numbers.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			double left = state.SegmentArray[index].ToNumber(ref state);
 			double right = state.SegmentArray[index + 1].ToNumber(ref state);
@@ -88,10 +88,10 @@ internal partial class 壔
 			return new 嘀(left, right);
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			djn.浕(owner);
-			djo.浕(owner);
+			djn.Rebind(owner);
+			djo.Rebind(owner);
 		}
 	}
 

@@ -657,7 +657,7 @@ internal partial class 壔
 			for (int area = 2, next = 0; next == 0 && state.IsSuccess(); area++)
 			{
 				next = area;
-				妉(i).CalcArea(ref state, state.ActiveSegment, ref next, true);
+				GetChild(i).CalcArea(ref state, state.ActiveSegment, ref next, true);
 				if (next == 0)
 				{
 					CollectValue(ref state, state.ActiveSegment);
@@ -683,7 +683,7 @@ internal partial class 壔
 		internal override void CalcWhole(ref CalcEngine.CalcContext state, int index, 凇 target)
 		{
 			int area = 1;
-			妉(index).CalcArea(ref state, target, ref area, true);
+			GetChild(index).CalcArea(ref state, target, ref area, true);
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
@@ -698,7 +698,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The item form: the function from the arguments' slots from index on.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			int start = state.Stats.Evaluations();
 			double result = Compute(ref state, index, start);

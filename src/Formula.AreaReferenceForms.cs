@@ -4,7 +4,7 @@ internal partial class 壔
 	/// The value form (AreaV) of an area reference on a sheet (CalcEngine.CreateAreaReference; V1 壔.嫳,
 	/// a name that Formula2's range member 嫳() also has).
 	/// </summary>
-	internal sealed class AreaReferenceValue : 娾
+	internal sealed class AreaReferenceValue : SheetAreaReference
 	{
 		internal AreaReferenceValue(Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
 			: base(儍.쀉.AreaV, sheet, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, referenceMode)
@@ -28,7 +28,7 @@ internal partial class 壔
 	/// An area reference made without a sheet (CalcEngine.CreateAreaReference with no sheet): it is
 	/// to the sheet being calculated (state.ActiveReferences), as CellReference is for one cell.
 	/// </summary>
-	internal class PairArgument : 娾
+	internal class PairArgument : SheetAreaReference
 	{
 		internal PairArgument(儍.쀉 token, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative)
 			: base(token, null, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, global::矰.뽔)
@@ -38,10 +38,10 @@ internal partial class 壔
 		/// <summary>The area, placed from the cell being calculated, in the context's row and column bounds.</summary>
 		private void PlaceArea(ref CalcEngine.CalcContext state)
 		{
-			state.StartRow = 첿() ? (쬱() + state.currentRow) & 1048575 : 쬱();
-			state.StartCol = 읎() ? (욇() + state.currentCol) & 16383 : 욇();
-			state.EndRow = 칍() ? (춆() + state.currentRow) & 1048575 : 춆();
-			state.EndCol = 죜() ? (정() + state.currentCol) & 16383 : 정();
+			state.StartRow = IsFirstRowRelative() ? (GetFirstRow() + state.currentRow) & 1048575 : GetFirstRow();
+			state.StartCol = IsFirstColumnRelative() ? (GetFirstColumn() + state.currentCol) & 16383 : GetFirstColumn();
+			state.EndRow = IsLastRowRelative() ? (GetLastRow() + state.currentRow) & 1048575 : GetLastRow();
+			state.EndCol = IsLastColumnRelative() ? (GetLastColumn() + state.currentCol) & 16383 : GetLastColumn();
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)

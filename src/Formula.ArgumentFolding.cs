@@ -53,7 +53,7 @@ internal partial class 壔
 			return value;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return inner;
 		}
@@ -84,7 +84,7 @@ internal partial class 壔
 			return this;
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 

@@ -68,7 +68,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The operator applied to the operands' values in the slots index and index + 1, taken as numbers.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			double a = state.SegmentArray[index].ToNumber(ref state);
 			double b = state.SegmentArray[index + 1].ToNumber(ref state);
@@ -96,10 +96,10 @@ internal partial class 壔
 			return context.쓹(Create(mappedLeft, mappedRight));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			left.浕(owner);
-			right.浕(owner);
+			left.Rebind(owner);
+			right.Rebind(owner);
 		}
 
 		protected static double Subtract(double a, double b)
@@ -200,11 +200,11 @@ internal partial class 壔
 	}
 
 	/// <summary>Division of a constant left operand.</summary>
-	internal sealed class 擙 : ArithmeticNode
+	internal sealed class ConstantLeftDivision : ArithmeticNode
 	{
-		internal 擙(Formula2 left, Formula2 right, double constant) : base(儍.쀉.쎒, left, right, true, true, constant) { }
+		internal ConstantLeftDivision(Formula2 left, Formula2 right, double constant) : base(儍.쀉.쎒, left, right, true, true, constant) { }
 		protected override double Apply(ref CalcEngine.CalcContext state, double a, double b) { return Divide(ref state, a, b); }
-		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new 擙(l, r, constant); }
+		protected override ArithmeticNode Create(Formula2 l, Formula2 r) { return new ConstantLeftDivision(l, r, constant); }
 	}
 
 	/// <summary>^ (CalcEngine.CreatePower).</summary>

@@ -43,7 +43,7 @@ internal partial class 壔
 			return ArrayFormulaFlags.뽔;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return formula;
 		}
@@ -95,7 +95,7 @@ internal partial class 壔
 		/// </summary>
 		internal override Formula2 Clone(䳏 context)
 		{
-			丹 move = context as 丹;
+			CellMoveChange move = context as CellMoveChange;
 			if (move != null)
 			{
 				return move.MoveArray(this, sheet, range, formula);
@@ -109,9 +109,9 @@ internal partial class 壔
 			return mapped == formula ? this : context.쓹(new 忦(sheet, range, mapped));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			formula.浕(owner);
+			formula.Rebind(owner);
 		}
 
 		/// <summary>
@@ -181,7 +181,7 @@ internal partial class 壔
 			return this;
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}

@@ -8,9 +8,9 @@ internal partial class 壔
 	/// </summary>
 	internal sealed class ArrayLiteral : Formula2
 	{
-		private readonly 剼 array;
+		private readonly ValueTable array;
 
-		internal ArrayLiteral(儍.쀉 code, 剼 array)
+		internal ArrayLiteral(儍.쀉 code, ValueTable array)
 			: base(code, 0, 0)
 		{
 			this.array = array;
@@ -34,7 +34,7 @@ internal partial class 壔
 		}
 
 		/// <summary>A constant has nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 
@@ -58,7 +58,7 @@ internal partial class 壔
 					{
 						text.삾(state.DefaultContext.줺());
 					}
-					匬 item = array.셳(column, row);
+					CalcValue item = array.GetItemAt(column, row);
 					switch (item.GetKind())
 					{
 					case 匱.쀉:
@@ -73,7 +73,7 @@ internal partial class 壔
 						text.식(state.DefaultContext.뽔(item.dnn));
 						break;
 					case 匱.숨:
-						text.식(state.DefaultContext.ErrorText(item.큌()));
+						text.식(state.DefaultContext.ErrorText(item.GetErrorCode()));
 						break;
 					}
 				}
@@ -101,7 +101,7 @@ internal partial class 壔
 			{
 				for (int column = 0; column < array.Columns; column++)
 				{
-					匬 item = array.셳(column, row);
+					CalcValue item = array.GetItemAt(column, row);
 					int type;
 					int first = 0;
 					switch (item.GetKind())
@@ -120,7 +120,7 @@ internal partial class 壔
 						break;
 					case 匱.숨:
 						type = 0x10;
-						first = (int)Worksheet.ToErrorCode(item.큌());
+						first = (int)Worksheet.ToErrorCode(item.GetErrorCode());
 						break;
 					default:
 						type = 0x00;

@@ -42,13 +42,13 @@ internal partial class 壔
 			{
 				return false;
 			}
-			if ((node is 櫅 list && list.蓩() == code) || (node is 窤 fixedFunction && fixedFunction.蓩() == code))
+			if ((node is 櫅 list && list.蓩() == code) || (node is 窤 fixedFunction && fixedFunction.GetFunctionNumber() == code))
 			{
 				return true;
 			}
 			for (int i = 0; i < node.ChildCount(); i++)
 			{
-				if (CallsFunction(node.妉(i), code))
+				if (CallsFunction(node.GetChild(i), code))
 				{
 					return true;
 				}

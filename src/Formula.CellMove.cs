@@ -10,7 +10,7 @@ internal partial class 壔
 	/// (MoveArray) on the sheet moved; not done yet: the name overrides (湸/漿 of 䳏, as 䶄 has them
 	/// for copies).
 	/// </summary>
-	internal class 丹 : 䳏
+	internal class CellMoveChange : 䳏
 	{
 		private const int MaxRow = 1048575;
 
@@ -44,7 +44,7 @@ internal partial class 壔
 
 		private readonly System.Collections.Generic.List<Formula2> changedFormulas = new System.Collections.Generic.List<Formula2>();
 
-		internal 丹(Worksheet sheet, int top, int left, int bottom, int right, int rowOffset, int columnOffset)
+		internal CellMoveChange(Worksheet sheet, int top, int left, int bottom, int right, int rowOffset, int columnOffset)
 			: base(sheet.ckd.ḥ(), sheet.ckd)
 		{
 			this.sheet = sheet;
@@ -57,7 +57,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The sheet whose cells move.</summary>
-		internal Worksheet 뽔()
+		internal Worksheet GetSheet()
 		{
 			return sheet;
 		}
@@ -68,7 +68,7 @@ internal partial class 壔
 		/// formulas, names, shapes). Until the moved cells' formulas are set, a moved name marks what
 		/// uses it and calculates nothing (isMoving): that waits for a read after the move.
 		/// </summary>
-		internal void 쀉()
+		internal void Apply()
 		{
 			죜().ColumnRange.Visit(this);
 			죜().RootUnit.Visit(this);
@@ -150,7 +150,7 @@ internal partial class 壔
 			int oldRow = rowRelative ? (row + cellRow) & MaxRow : row;
 			int oldColumn = columnRelative ? (column + cellColumn) & MaxColumn : column;
 			GridRect rect = new GridRect(oldRow, oldColumn, oldRow, oldColumn);
-			if ((target ?? cellSheet) == sheet && 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
+			if ((target ?? cellSheet) == sheet && MoveRect(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
 			{
 				return 쓹(new DeletedCellNode(Formula2.GetBaseHashCode((儍.쀉)42, reference.GetCategory())));
 			}
@@ -172,7 +172,7 @@ internal partial class 壔
 			int oldRow = rowRelative ? (row + cellRow) & MaxRow : row;
 			int oldColumn = columnRelative ? (column + cellColumn) & MaxColumn : column;
 			GridRect rect = new GridRect(oldRow, oldColumn, oldRow, oldColumn);
-			if (entry.쯸() == sheet && entry.첿() == sheet && 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
+			if (entry.쯸() == sheet && entry.첿() == sheet && MoveRect(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
 			{
 				return 쓹(new NumericLiteralNode(Formula2.GetBaseHashCode((儍.쀉)60, reference.GetCategory()), entry));
 			}
@@ -195,7 +195,7 @@ internal partial class 壔
 			GridRect moved = range;
 			if (target == sheet)
 			{
-				뽔(ref moved);
+				MoveRect(ref moved);
 			}
 			int row = cellRow, column = cellColumn, movedRow = newRow, movedColumn = newColumn;
 			cellRow = range.MinRow;
@@ -218,18 +218,18 @@ internal partial class 壔
 		/// An area on the formula's own sheet: its edges move with the cells (MoveArea); an area
 		/// whose cells were all deleted becomes #REF!.
 		/// </summary>
-		internal override Formula2 氣(娾 area)
+		internal override Formula2 氣(SheetAreaReference area)
 		{
-			int firstRow = area.쬱(), firstColumn = area.욇(), lastRow = area.춆(), lastColumn = area.정();
-			if (!MoveArea(cellSheet, area.첿(), ref firstRow, area.읎(), ref firstColumn, area.칍(), ref lastRow, area.죜(), ref lastColumn))
+			int firstRow = area.GetFirstRow(), firstColumn = area.GetFirstColumn(), lastRow = area.GetLastRow(), lastColumn = area.GetLastColumn();
+			if (!MoveArea(cellSheet, area.IsFirstRowRelative(), ref firstRow, area.IsFirstColumnRelative(), ref firstColumn, area.IsLastRowRelative(), ref lastRow, area.IsLastColumnRelative(), ref lastColumn))
 			{
 				return 쓹(new 崒(Formula2.GetBaseHashCode((儍.쀉)43, area.GetCategory())));
 			}
-			if (firstRow == area.쬱() && firstColumn == area.욇() && lastRow == area.춆() && lastColumn == area.정())
+			if (firstRow == area.GetFirstRow() && firstColumn == area.GetFirstColumn() && lastRow == area.GetLastRow() && lastColumn == area.GetLastColumn())
 			{
 				return area;
 			}
-			return 쓹(얱().CreateAreaReference(area.턁(), cellSheet, firstRow, area.첿(), firstColumn, area.읎(), lastRow, area.칍(), lastColumn, area.죜(), djb));
+			return 쓹(얱().CreateAreaReference(area.턁(), cellSheet, firstRow, area.IsFirstRowRelative(), firstColumn, area.IsFirstColumnRelative(), lastRow, area.IsLastRowRelative(), lastColumn, area.IsLastColumnRelative(), djb));
 		}
 
 		/// <summary>
@@ -259,7 +259,7 @@ internal partial class 壔
 		private bool MoveArea(Worksheet target, bool firstRowRelative, ref int firstRow, bool firstColumnRelative, ref int firstColumn, bool lastRowRelative, ref int lastRow, bool lastColumnRelative, ref int lastColumn)
 		{
 			GridRect rect = new GridRect(firstRowRelative ? (firstRow + cellRow) & MaxRow : firstRow, firstColumnRelative ? (firstColumn + cellColumn) & MaxColumn : firstColumn, lastRowRelative ? (lastRow + cellRow) & MaxRow : lastRow, lastColumnRelative ? (lastColumn + cellColumn) & MaxColumn : lastColumn);
-			if (target == sheet && 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
+			if (target == sheet && MoveRect(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped) && ((topClipped && bottomClipped) || (leftClipped && rightClipped)))
 			{
 				return false;
 			}
@@ -271,9 +271,9 @@ internal partial class 壔
 		}
 
 		/// <summary>Moves a rectangle with the cells; false when the move does not touch it.</summary>
-		internal bool 뽔(ref GridRect rect)
+		internal bool MoveRect(ref GridRect rect)
 		{
-			return 뽔(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped);
+			return MoveRect(ref rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped);
 		}
 
 		/// <summary>
@@ -282,7 +282,7 @@ internal partial class 壔
 		/// border (the out flag says so); a move on both axes moves the rectangle only when it lies
 		/// wholly in the area. False when the rectangle is not touched.
 		/// </summary>
-		internal bool 뽔(ref GridRect rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped)
+		internal bool MoveRect(ref GridRect rect, out bool topClipped, out bool leftClipped, out bool bottomClipped, out bool rightClipped)
 		{
 			topClipped = leftClipped = bottomClipped = rightClipped = false;
 			if (rowOffset != 0 && columnOffset != 0)

@@ -30,7 +30,7 @@ internal partial class 壔
 			this.option = option;
 		}
 
-		internal override bool 퉫() => rowRelative || columnRelative;
+		internal override bool HasRelativeReferences() => rowRelative || columnRelative;
 
 		public override bool BaseEquals(Formula2 other)
 		{
@@ -122,10 +122,10 @@ internal partial class 壔
 				function.PostProcess(ref state, value.GetNumber());
 				break;
 			case 匱.셳:
-				function.AddBool(ref state, value.줺());
+				function.AddBool(ref state, value.GetBool());
 				break;
 			case 匱.숨:
-				state.Error = value.큌();
+				state.Error = value.GetErrorCode();
 				break;
 			case 匱.뽔:
 				break;
@@ -143,7 +143,7 @@ internal partial class 壔
 		/// </summary>
 		internal override Formula2 Clone(䳏 context)
 		{
-			丹 move = context as 丹;
+			CellMoveChange move = context as CellMoveChange;
 			if (move != null)
 			{
 				return move.MoveCell(this, sheet, row, rowRelative, column, columnRelative, option);
@@ -162,7 +162,7 @@ internal partial class 壔
 		}
 
 		/// <summary>A reference holds its sheet and cell itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}

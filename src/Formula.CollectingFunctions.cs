@@ -75,7 +75,7 @@ internal partial class 壔
 			// Pops the scratch values pushed for the second and optional third arguments.
 			A_0.PopSlots(this.ChildCount() - 1);
 		}
-		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 匬 A_2)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, CalcValue A_2)
 		{
 			this.Process(ref A_0, A_0.SegmentArray[A_1], A_0.SegmentArray[A_1 + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_1 + 2] : null, A_2);
 		}
@@ -159,7 +159,7 @@ internal partial class 壔
 		{
 			return A_0 == 0;
 		}
-		private void Process(ref CalcEngine.CalcContext A_0, 凇 A_1, 凇 A_2, 凇 A_3, 匬 A_4)
+		private void Process(ref CalcEngine.CalcContext A_0, 凇 A_1, 凇 A_2, 凇 A_3, CalcValue A_4)
 		{
 			Formula2 previousFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
@@ -319,13 +319,13 @@ internal partial class 壔
 			{
 				// The output column has exactly num3 rows, filled in the order the values were
 				// collected.
-				剼 values = A_2.삾(num3, 1);
+				ValueTable values = A_2.삾(num3, 1);
 				int num6 = 0;
 				for (int j = 0; j < evaluateCount; j++)
 				{
 					if (flags[num4 + j] == num2)
 					{
-						values.뽔(values.삾(num6++, 0)).SetValue(A_0.Stats.EvaluationStack()[A_0.Stats.Evaluations() - evaluateCount + j]);
+						values.GetItem(values.GetIndex(num6++, 0)).SetValue(A_0.Stats.EvaluationStack()[A_0.Stats.Evaluations() - evaluateCount + j]);
 					}
 				}
 				return;
@@ -371,7 +371,7 @@ internal partial class 壔
 			this.Process(ref A_0, A_1, value, A_1);
 			A_0.PopSlot();
 		}
-		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 匬 A_2)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, CalcValue A_2)
 		{
 			this.Process(ref A_0, A_0.SegmentArray[A_1], A_0.SegmentArray[A_1 + 1], A_2);
 		}
@@ -421,7 +421,7 @@ internal partial class 壔
 			}
 			else
 			{
-				this.Process(ref A_0, list, fraction, (匬)A_1);
+				this.Process(ref A_0, list, fraction, (CalcValue)A_1);
 			}
 			A_0.PopSlots(A_0.SegmentIndex - calcStackIndex);
 			A_0.RestoreIsJumping(wasJumping);
@@ -430,7 +430,7 @@ internal partial class 壔
 		/// Sorts the values it collected (from the evaluation stack's height at entry) and reads
 		/// them by position for the percentile lookup and the interpolation.
 		/// </summary>
-		private void Process(ref CalcEngine.CalcContext A_0, 凇 A_1, 凇 A_2, 匬 A_3)
+		private void Process(ref CalcEngine.CalcContext A_0, 凇 A_1, 凇 A_2, CalcValue A_3)
 		{
 			if (A_0.HasError)
 			{

@@ -101,7 +101,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The comparison of the operands' values in the slots index and index + 1.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			凇 a = state.SegmentArray[index];
 			凇 b = state.SegmentArray[index + 1];
@@ -110,7 +110,7 @@ internal partial class 壔
 			b.쟐(ref state);
 			if (a.IsError() || b.IsError())
 			{
-				state.Error = a.IsError() ? a.큌() : b.큌();
+				state.Error = a.IsError() ? a.GetErrorCode() : b.GetErrorCode();
 				result.SetErrorFrom(ref state);
 				return;
 			}
@@ -142,7 +142,7 @@ internal partial class 壔
 			case 匱.쀉:
 				return a.IsEmpty() ? 0.0.CompareTo(b.GetNumber()) : b.IsEmpty() ? a.GetNumber().CompareTo(0.0) : a.GetNumber().CompareTo(b.GetNumber());
 			case 匱.셳:
-				return (a.IsEmpty() ? false : a.줺()).CompareTo(b.IsEmpty() ? false : b.줺());
+				return (a.IsEmpty() ? false : a.GetBool()).CompareTo(b.IsEmpty() ? false : b.GetBool());
 			default:
 				{
 					string textA = a.IsEmpty() ? string.Empty : a.GetText().ToString();
@@ -173,10 +173,10 @@ internal partial class 壔
 			return new Operation<TOperator>(턁(), l, r);
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			left.浕(owner);
-			right.浕(owner);
+			left.Rebind(owner);
+			right.Rebind(owner);
 		}
 	}
 

@@ -34,7 +34,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The item form: the range, the criterion and the sum range in the slots from index on.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			凇 range = state.SegmentArray[index];
 			凇 criterion = state.SegmentArray[index + 1];
@@ -98,9 +98,9 @@ internal partial class 壔
 							sumRange.쀉(ref state, row, column, item);
 							if (item.IsError())
 							{
-								state.Error = item.큌();
+								state.Error = item.GetErrorCode();
 							}
-							else if (item.쵸())
+							else if (item.IsNumberValue())
 							{
 								total += item.GetNumber();
 							}
@@ -164,10 +164,10 @@ internal partial class 壔
 					number = criterion.GetNumber();
 					return;
 				case 匱.셳:
-					logical = criterion.줺();
+					logical = criterion.GetBool();
 					return;
 				case 匱.숨:
-					error = criterion.큌();
+					error = criterion.GetErrorCode();
 					return;
 				case 匱.삾:
 					break;
@@ -227,7 +227,7 @@ internal partial class 壔
 				霌.뽔(ref text, ref flags);
 			}
 
-			internal bool Matches(ref CalcEngine.CalcContext state, 匬 item)
+			internal bool Matches(ref CalcEngine.CalcContext state, CalcValue item)
 			{
 				匱 itemKind = item.GetKind();
 				int comparison;
@@ -250,10 +250,10 @@ internal partial class 壔
 					comparison = item.GetNumber().CompareTo(number);
 					break;
 				case 匱.셳:
-					comparison = item.줺() == logical ? 0 : (item.줺() ? 1 : -1);
+					comparison = item.GetBool() == logical ? 0 : (item.GetBool() ? 1 : -1);
 					break;
 				case 匱.숨:
-					comparison = item.큌() == error ? 0 : 1;
+					comparison = item.GetErrorCode() == error ? 0 : 1;
 					break;
 				default:
 					if (operation <= 1)
@@ -344,7 +344,7 @@ internal partial class 壔
 				for (int row = 1; row < criteriaRows; row++)
 				{
 					criteria.쀉(ref state, row, column, item);
-					bool empty = item.IsEmpty() || (item.짯() && item.dnp.찎() == 0);
+					bool empty = item.IsEmpty() || (item.IsTextValue() && item.dnp.찎() == 0);
 					tested[row, column] = empty ? -1 : target;
 					if (!empty)
 					{
@@ -379,9 +379,9 @@ internal partial class 壔
 					item.CopyTo(ref state, result);
 					continue;
 				}
-				if (id == 199 ? !item.IsEmpty() : item.쵸())
+				if (id == 199 ? !item.IsEmpty() : item.IsNumberValue())
 				{
-					double value = item.쵸() ? item.GetNumber() : 0.0;
+					double value = item.IsNumberValue() ? item.GetNumber() : 0.0;
 					count++;
 					sum += value;
 					numbers.Add(value);
@@ -447,19 +447,19 @@ internal partial class 壔
 		/// <summary>The database column a field or criteria label names (a label, or a number from 1 for a field), or -1.</summary>
 		private static int FindColumn(ref CalcEngine.CalcContext state, 凇 database, int columns, 凇 label, 凇 header)
 		{
-			if (label.쵸())
+			if (label.IsNumberValue())
 			{
 				int index = (int)label.GetNumber() - 1;
 				return index >= 0 && index < columns ? index : -1;
 			}
-			if (!label.짯())
+			if (!label.IsTextValue())
 			{
 				return -1;
 			}
 			for (int column = 0; column < columns; column++)
 			{
 				database.쀉(ref state, 0, column, header);
-				if (header.짯() && state.DefaultContext.쀉(ref header.dnp, ref label.dnp))
+				if (header.IsTextValue() && state.DefaultContext.쀉(ref header.dnp, ref label.dnp))
 				{
 					return column;
 				}
@@ -515,7 +515,7 @@ internal partial class 壔
 		internal override void CalcWhole(ref CalcEngine.CalcContext state, int index, 凇 target)
 		{
 			int area = 1;
-			妉(index).CalcArea(ref state, target, ref area, true);
+			GetChild(index).CalcArea(ref state, target, ref area, true);
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
@@ -530,7 +530,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The item form: function_num and the references in the slots from index on.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			int function = (int)state.SegmentArray[index].ToNumber(ref state);
 			bool skipHidden = function > 100;
@@ -584,9 +584,9 @@ internal partial class 壔
 						values.쀉(ref state, row, column, item);
 						if (item.IsError())
 						{
-							state.Error = item.큌();
+							state.Error = item.GetErrorCode();
 						}
-						else if (item.쵸())
+						else if (item.IsNumberValue())
 						{
 							numbers.Add(item.GetNumber());
 						}
@@ -598,7 +598,7 @@ internal partial class 壔
 				}
 				// The argument's next area, where it has one, takes its slot and is walked in turn.
 				int next = ++area;
-				妉(i).CalcArea(ref state, values, ref next, true);
+				GetChild(i).CalcArea(ref state, values, ref next, true);
 				if (next == 0)
 				{
 					i--;

@@ -31,7 +31,7 @@ internal partial class 壔
 				Worksheet owner = name.쭙();
 				int index = ((owner != null) ? owner.Index : -1);
 				area = ckl.GetPivotCachesInternal().쐲(name.千(), null, null, false, area.죜());
-				얱().Position.뽔((覝)area);
+				얱().Position.뽔((IReferenceCounted)area);
 				// A name resolved in another workbook cannot be referenced directly, so it becomes
 				// an external-name entry and the local name is cleared.
 				if (name.千() != targetSheet.ckd)
@@ -41,7 +41,7 @@ internal partial class 壔
 					// Worksheet lacks; guess: the entry is bound to the live name when
 					// the name is the source workbook's own (always so for a 㬧 holding a defined name).
 					entry = area.얱().셳().뽔(index, key, null, null, (name.千() == sourceSheet.ckd) ? name : null, default(䭥.NameFlags));
-					얱().Position.뽔((覝)entry);
+					얱().Position.뽔((IReferenceCounted)entry);
 					name = null;
 				}
 			}
@@ -84,7 +84,7 @@ internal partial class 壔
 						if (sheet != null)
 						{
 							area = ckl.GetPivotCachesInternal().쐲(ckl, sheet, sheet, false, false);
-							얱().Position.뽔((覝)area);
+							얱().Position.뽔((IReferenceCounted)area);
 						}
 					}
 					name = ckl.GetDefinedNamesInternal().쐲(entry.즣(), sheet, false);
@@ -93,7 +93,7 @@ internal partial class 壔
 					if (name == null)
 					{
 						name = ckl.GetDefinedNamesInternal().Create(entry.즣(), sheet, true);
-						얱().Position.뽔((覝)name);
+						얱().Position.뽔((IReferenceCounted)name);
 					}
 					entry = null;
 				}
@@ -331,7 +331,7 @@ internal partial class 壔
 		{
 			另 created = targetSheet.ckd.GetDefinedNamesInternal().TakeSpare();
 			created.뽔(A_0.찎(), A_1, null, A_0.IsShown, false, null, 0);
-			얱().Position.뽔((覝)created);
+			얱().Position.뽔((IReferenceCounted)created);
 			return created;
 		}
 
@@ -367,7 +367,7 @@ internal partial class 壔
 				formula = formula.Clone(this);
 			}
 			A_1 = A_0.셳().뽔(A_1.쩪(), key, null, formula, (죜() != 얱()) ? null : A_1.정(), A_1.쿛());
-			얱().Position.뽔((覝)A_1);
+			얱().Position.뽔((IReferenceCounted)A_1);
 			extraOption = false;
 			return A_1;
 		}
@@ -509,7 +509,7 @@ internal partial class 壔
 					}
 				}
 			}
-			얱().Position.뽔((覝)result);
+			얱().Position.뽔((IReferenceCounted)result);
 			return result;
 		}
 

@@ -77,9 +77,9 @@ internal partial class 壔
 				state.ResetStatus();
 			}
 		}
-		䭥 previousEntry = state.㬢;
+		䭥 previousEntry = state.FunctionEntry;
 		string previousName = state.customFunctionName;
-		state.㬢 = entry;
+		state.FunctionEntry = entry;
 		state.customFunctionName = name;
 		SpreadsheetGear.CustomFunctions.IArguments values = state.GetArguments(first, count);
 		try
@@ -92,13 +92,13 @@ internal partial class 壔
 			}
 			else if (result.IsError())
 			{
-				state.삾(result.큌());
+				state.ReportError(result.GetErrorCode());
 			}
 		}
 		finally
 		{
 			state.ReleaseArguments(values);
-			state.㬢 = previousEntry;
+			state.FunctionEntry = previousEntry;
 			state.customFunctionName = previousName;
 			state.PopSlots(count);
 		}
@@ -227,7 +227,7 @@ internal partial class 壔
 			}
 			if (function == null)
 			{
-				((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Name);
+				((CalcValue)result).SetError(ref state, SpreadsheetGear.ValueError.Name);
 				return;
 			}
 			EvaluateCustomFunction(ref state, function, entry, name, dji, result);
@@ -284,10 +284,10 @@ internal partial class 壔
 			return context.쓹(ResolveNamedFunction(context.욇(), 턁(), arguments, name) ?? new CustomFunctionCall(engine, 턁(), arguments, name));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			nameNode.浕(owner);
-			base.浕(owner);
+			nameNode.Rebind(owner);
+			base.Rebind(owner);
 		}
 
 		/// <summary>The name node, the arguments, the tail, then FuncVar with the argument count (the name counts) and code 255.</summary>

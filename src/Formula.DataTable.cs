@@ -13,7 +13,7 @@ internal partial class 壔
 	/// The node is volatile (the record's fAlwaysCalc): a table is calculated again with every
 	/// calculation, as a spreadsheet does, its cells taking the results of the what-if pass (Fill).
 	/// </summary>
-	internal sealed class 䶉 : Formula2
+	internal sealed class DataTableFormula : Formula2
 	{
 		private readonly Worksheet sheet;
 
@@ -34,9 +34,9 @@ internal partial class 壔
 		internal readonly bool dqu;
 
 		/// <summary>The results of the last what-if pass, row by row over the block (null: none yet).</summary>
-		private 匬[] results;
+		private CalcValue[] results;
 
-		internal 䶉(Worksheet sheet, GridRect range, 龈 firstInput, 龈 secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
+		internal DataTableFormula(Worksheet sheet, GridRect range, 龈 firstInput, 龈 secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
 			: base(儍.쀉.삾, NodeFlags.삾, 0)
 		{
 			this.sheet = sheet;
@@ -50,7 +50,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The table's result block.</summary>
-		internal GridRect 뽔()
+		internal GridRect GetResultRange()
 		{
 			return range;
 		}
@@ -66,25 +66,25 @@ internal partial class 壔
 		}
 
 		/// <summary>The first input cell (r1).</summary>
-		internal 龈 쎒()
+		internal 龈 GetFirstInput()
 		{
 			return firstInput;
 		}
 
 		/// <summary>The second input cell (r2, two-dimensional tables).</summary>
-		internal 龈 식()
+		internal 龈 GetSecondInput()
 		{
 			return secondInput;
 		}
 
 		/// <summary>The row input is used (dtr, or dt2D together with 숨()).</summary>
-		internal bool 셳()
+		internal bool UsesFirstInput()
 		{
 			return usesFirstInput;
 		}
 
 		/// <summary>The column input is used (!dtr, or dt2D together with 셳()).</summary>
-		internal bool 숨()
+		internal bool UsesSecondInput()
 		{
 			return usesSecondInput;
 		}
@@ -96,7 +96,7 @@ internal partial class 壔
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			䶉 table = other as 䶉;
+			DataTableFormula table = other as DataTableFormula;
 			return table != null && table.sheet == sheet && table.range.Equals(range) && table.firstInput.Equals(firstInput) && table.secondInput.Equals(secondInput)
 				&& table.usesFirstInput == usesFirstInput && table.usesSecondInput == usesSecondInput && table.dqt == dqt && table.dqu == dqu;
 		}
@@ -110,7 +110,7 @@ internal partial class 壔
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
 			state.Engine.calcEngine.RequestDataTable(this);
-			匬[] values = results;
+			CalcValue[] values = results;
 			if (values == null || !range.Contains(state.currentRow, state.currentCol))
 			{
 				target.SetError(ref state, SpreadsheetGear.ValueError.NA);
@@ -141,7 +141,7 @@ internal partial class 壔
 			龈 columnInput = usesFirstInput ? secondInput : firstInput;
 			CellColumn savedRow = usesFirstInput ? Save(firstInput) : null;
 			CellColumn savedColumn = usesSecondInput ? Save(columnInput) : null;
-			匬[] values = new 匬[range.RowCount * range.ColumnCount];
+			CalcValue[] values = new CalcValue[range.RowCount * range.ColumnCount];
 			bool cancelled = false;
 			for (int row = range.MinRow, index = 0; row <= range.MaxRow && !cancelled; row++)
 			{
@@ -156,7 +156,7 @@ internal partial class 壔
 						Put(columnInput, ((戅)sheet).쀉(left)[left], row, false);
 					}
 					cancelled = engine.CalculateDataTableStep();
-					values[index] = new 匬(false);
+					values[index] = new CalcValue(false);
 					((戅)sheet).뽔(usesSecondInput ? top : row, usesFirstInput ? left : column, values[index], false);
 				}
 			}
@@ -205,7 +205,7 @@ internal partial class 壔
 			return this;
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 
@@ -246,20 +246,20 @@ internal sealed partial class CalcEngine
 	/// block's first cell), firstInput/secondInput the input cells, usesFirstInput/usesSecondInput
 	/// which are used, firstDeleted/secondDeleted their deleted flags.
 	/// </summary>
-	internal 壔.Formula2 뽔(Worksheet sheet, int row, int column, int firstRow, int firstColumn, int lastRow, int lastColumn, 龈 firstInput, 龈 secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
+	internal 壔.Formula2 CreateTableFormula(Worksheet sheet, int row, int column, int firstRow, int firstColumn, int lastRow, int lastColumn, 龈 firstInput, 龈 secondInput, bool usesFirstInput, bool usesSecondInput, bool firstDeleted, bool secondDeleted)
 	{
 		sheet.markDirty();
-		return Intern(new 壔.䶉(sheet, new GridRect(firstRow, firstColumn, lastRow, lastColumn), firstInput, secondInput, usesFirstInput, usesSecondInput, firstDeleted, secondDeleted));
+		return Intern(new 壔.DataTableFormula(sheet, new GridRect(firstRow, firstColumn, lastRow, lastColumn), firstInput, secondInput, usesFirstInput, usesSecondInput, firstDeleted, secondDeleted));
 	}
 
 	/// <summary>The data tables whose cells were calculated since the last what-if pass.</summary>
-	private List<壔.䶉> dataTables;
+	private List<壔.DataTableFormula> dataTables;
 
 	/// <summary>A what-if pass runs: the table cells it calculates ask for no other.</summary>
 	private bool dataTablePass;
 
 	/// <summary>Asks for the table's what-if pass after this calculation (cells calculate in parallel).</summary>
-	internal void RequestDataTable(壔.䶉 table)
+	internal void RequestDataTable(壔.DataTableFormula table)
 	{
 		if (dataTablePass)
 		{
@@ -267,7 +267,7 @@ internal sealed partial class CalcEngine
 		}
 		lock (this)
 		{
-			dataTables = dataTables ?? new List<壔.䶉>();
+			dataTables = dataTables ?? new List<壔.DataTableFormula>();
 			if (!dataTables.Contains(table))
 			{
 				dataTables.Add(table);
@@ -293,7 +293,7 @@ internal sealed partial class CalcEngine
 	/// </summary>
 	private bool RunDataTables()
 	{
-		List<壔.䶉> tables = dataTables;
+		List<壔.DataTableFormula> tables = dataTables;
 		if (tables == null)
 		{
 			return false;
@@ -302,7 +302,7 @@ internal sealed partial class CalcEngine
 		dataTablePass = true;
 		try
 		{
-			foreach (壔.䶉 table in tables)
+			foreach (壔.DataTableFormula table in tables)
 			{
 				if (table.Fill(this))
 				{

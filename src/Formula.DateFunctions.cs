@@ -34,7 +34,7 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			double year = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
 			double month = Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state));
@@ -93,7 +93,7 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			double hour = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
 			double minute = Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state));
@@ -148,7 +148,7 @@ internal partial class 壔
 			this.date1904 = date1904;
 		}
 
-		internal override int 蓩()
+		internal override int GetFunctionNumber()
 		{
 			return functionId;
 		}
@@ -164,7 +164,7 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void 柸(ref CalcEngine.CalcContext state, 凇 operand, 匬 target)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 operand, CalcValue target)
 		{
 			double value = operand.ToNumber(ref state);
 			if (!state.HasError)
@@ -247,7 +247,7 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			double value = state.SegmentArray[index].ToNumber(ref state);
 			double type = dji.Length > 1 ? Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state)) : 1.0;
@@ -313,7 +313,7 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			double startValue = Math.Floor(state.SegmentArray[index].ToNumber(ref state));
 			double endValue = Math.Floor(state.SegmentArray[index + 1].ToNumber(ref state));
@@ -405,7 +405,7 @@ internal partial class 壔
 	internal sealed class NowFunction : VolatileFunction
 	{
 		internal NowFunction(儍.쀉 kind) : base(kind) { }
-		internal override int 蓩() { return 74; }
+		internal override int GetFunctionNumber() { return 74; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, state.DateSerial); }
 	}
 
@@ -413,7 +413,7 @@ internal partial class 壔
 	internal sealed class TodayFunction : VolatileFunction
 	{
 		internal TodayFunction(儍.쀉 kind) : base(kind) { }
-		internal override int 蓩() { return 221; }
+		internal override int GetFunctionNumber() { return 221; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, Math.Floor(state.DateSerial)); }
 	}
 
@@ -423,7 +423,7 @@ internal partial class 壔
 		private static readonly Random random = new Random();
 
 		internal RandFunction(儍.쀉 kind) : base(kind) { }
-		internal override int 蓩() { return 63; }
+		internal override int GetFunctionNumber() { return 63; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, random.NextDouble()); }
 	}
 }

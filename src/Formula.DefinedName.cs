@@ -202,7 +202,7 @@ internal partial class 壔
 		/// sheet's chain when the name changes (a formula whose name holds a constant would otherwise
 		/// wait on no chain once calculated). Then the name's formula is asked.
 		/// </summary>
-		internal Formula2.qw 쐲(ref CalcEngine.CalcContext state, int index, 叡 context, bool force)
+		internal Formula2.qw 쐲(ref CalcEngine.CalcContext state, int index, PrepareMode context, bool force)
 		{
 			Formula2.qw result = state.CheckChain(drr != null && drr.IsVolatile() ? state.ActiveReferences.Shadowed : state.ActiveReferences.Primary);
 			if (drr != null && this.BeginEvaluation())
@@ -232,7 +232,7 @@ internal partial class 壔
 			}
 			stack.PopToken();
 			stack.PushSlot();
-			((匬)stack.ActiveSegment).SetError(ref stack, SpreadsheetGear.ValueError.Name);
+			((CalcValue)stack.ActiveSegment).SetError(ref stack, SpreadsheetGear.ValueError.Name);
 		}
 
 		internal void Adjust(䳏 adjuster)
@@ -651,7 +651,7 @@ internal partial class 壔
 		internal void Relink()
 		{
 			if (drr != null && drr.DependsOnContext())
-				drr.浕(this.GetContext());
+				drr.Rebind(this.GetContext());
 		}
 
 		internal void Save(BiffRecordStream stream)
@@ -1297,7 +1297,7 @@ internal partial class 壔
 					{
 						Formula2 formula = name.쪤();
 						if (formula != null && formula.DependsOnContext())
-							formula.浕(parser);
+							formula.Rebind(parser);
 					});
 					parser.isRebinding = false;
 				}

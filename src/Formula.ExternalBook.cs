@@ -741,7 +741,7 @@ internal partial class 壔
 					this.Values().CollectValues(ref context);
 					return;
 				}
-				context.삾(ValueError.Ref);
+				context.ReportError(ValueError.Ref);
 			}
 
 			internal void 쓹(ref CalcEngine.CalcContext context)
@@ -797,7 +797,7 @@ internal partial class 壔
 					target.SetReference(this.Values(), ref area);
 					return;
 				}
-				((壔.匬)target).SetError(ref context, ValueError.Ref);
+				((壔.CalcValue)target).SetError(ref context, ValueError.Ref);
 			}
 
 			internal void 쐲(Worksheet sheet)
@@ -880,7 +880,7 @@ internal partial class 壔
 						reader.Skip(8);
 						break;
 					case 16:
-						this.Values().뽔(row, column, Worksheet.ToValueError((瑧)(int)reader.PeekByte(0)));
+						this.Values().뽔(row, column, Worksheet.ToValueError((CellErrorCode)(int)reader.PeekByte(0)));
 						reader.Skip(8);
 						break;
 					default:

@@ -91,7 +91,7 @@ internal partial class 壔
 				AreaEndPtg sheet = 뽔(index);
 				if (sheet == null)
 				{
-					context.삾(SpreadsheetGear.ValueError.Ref);
+					context.ReportError(SpreadsheetGear.ValueError.Ref);
 					return;
 				}
 				context.StartCol = startColumn;
@@ -112,7 +112,7 @@ internal partial class 壔
 				AreaEndPtg sheet = 뽔(index);
 				if (sheet == null)
 				{
-					context.삾(SpreadsheetGear.ValueError.Ref);
+					context.ReportError(SpreadsheetGear.ValueError.Ref);
 					return;
 				}
 				sheet.쓹(ref context);
@@ -144,7 +144,7 @@ internal partial class 壔
 				AreaEndPtg sheet = 뽔(index);
 				if (sheet == null)
 				{
-					context.삾(SpreadsheetGear.ValueError.Ref);
+					context.ReportError(SpreadsheetGear.ValueError.Ref);
 					return;
 				}
 				sheet.욇(ref context);
@@ -178,7 +178,7 @@ internal partial class 壔
 		/// of the span diverts the link (Worksheet.AdvanceChains), as the one-sheet form; a sheet with
 		/// no live sheet gives false there, so it is passed over.
 		/// </summary>
-		internal bool 쐲(ref CalcEngine.CalcContext context, int first, int last, Formula2 formula, 叡 mode)
+		internal bool 쐲(ref CalcEngine.CalcContext context, int first, int last, Formula2 formula, PrepareMode mode)
 		{
 			for (int index = first; index <= last; index++)
 			{

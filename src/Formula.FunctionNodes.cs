@@ -85,7 +85,7 @@ internal partial class 壔
 		{
 			if (this is 㵆 || this is 悛)
 			{
-				return 妉(0).NeedsArrayCalc();
+				return GetChild(0).NeedsArrayCalc();
 			}
 			return (options & NodeFlags.종) != 0;
 		}
@@ -108,7 +108,7 @@ internal partial class 壔
 		/// Evaluates the node from its operands already on the state's slot stack, the first at
 		/// index (V3 䳥; EvaluateInto calls it). A node with no such form evaluates itself.
 		/// </summary>
-		internal virtual void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal virtual void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			state.PushSlot();
 			凇 value = state.ActiveSegment;
@@ -178,10 +178,10 @@ internal partial class 壔
 				function.PostProcess(ref state, value.GetNumber());
 				break;
 			case 匱.셳:
-				function.PostProcess(ref state, value.줺() ? 1.0 : 0.0);
+				function.PostProcess(ref state, value.GetBool() ? 1.0 : 0.0);
 				break;
 			case 匱.숨:
-				state.Error = value.큌();
+				state.Error = value.GetErrorCode();
 				break;
 			case 匱.뽔:
 				break;
@@ -234,7 +234,7 @@ internal partial class 壔
 		{
 			for (int i = 0; i < ChildCount(); i++)
 			{
-				妉(i)?.KeepLinkValues(ref state);
+				GetChild(i)?.KeepLinkValues(ref state);
 			}
 		}
 
@@ -255,13 +255,13 @@ internal partial class 壔
 				state.WriteNumber(value.GetNumber());
 				break;
 			case 匱.셳:
-				state.WriteBoolean(value.줺());
+				state.WriteBoolean(value.GetBool());
 				break;
 			case 匱.삾:
 				state.WriteText(ref value.dnp);
 				break;
 			case 匱.숨:
-				state.WriteErrorValue(value.큌());
+				state.WriteErrorValue(value.GetErrorCode());
 				break;
 			default:
 				// An empty value (an empty cell, an omitted argument) is the number 0, as StoreTo keeps it.
@@ -393,14 +393,14 @@ internal partial class 壔
 					columns = System.Math.Max(columns, c);
 				}
 			}
-			剼 results = new 剼(rows, columns);
+			ValueTable results = new ValueTable(rows, columns);
 			bool wasJumping = state.IsJumping();
 			state.RestoreIsJumping(true);
 			for (int row = 0; row < rows; row++)
 			{
 				for (int column = 0; column < columns; column++)
 				{
-					匬 item = results.뽔(results.삾(row, column));
+					CalcValue item = results.GetItem(results.GetIndex(row, column));
 					int stackBase = state.SegmentIndex + 1;
 					bool outside = false;
 					for (int i = 0; i < count; i++)
@@ -485,7 +485,7 @@ internal partial class 壔
 				bool keepError = asArray && !whole && !state.HasError;
 				if (asArray && !whole)
 				{
-					spread |= EvaluateIntoSlot(ref state, 妉(i));
+					spread |= EvaluateIntoSlot(ref state, GetChild(i));
 				}
 				else if (whole)
 				{
@@ -495,7 +495,7 @@ internal partial class 壔
 				else
 				{
 					state.PushSlot();
-					妉(i).Calc(ref state, state.ActiveSegment);
+					GetChild(i).Calc(ref state, state.ActiveSegment);
 				}
 				if (keepError && state.HasError)
 				{
@@ -509,7 +509,7 @@ internal partial class 壔
 		/// <summary>An argument the function takes whole, evaluated for an array (SUBTOTAL: a union's first area).</summary>
 		internal virtual void CalcWhole(ref CalcEngine.CalcContext state, int index, 凇 target)
 		{
-			妉(index).CalcArray(ref state, target);
+			GetChild(index).CalcArray(ref state, target);
 		}
 	}
 
@@ -551,7 +551,7 @@ internal partial class 壔
 			return djj;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return dji[index];
 		}
@@ -589,11 +589,11 @@ internal partial class 壔
 			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), arguments, global::矰.뽔, context.욇()));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 			for (int i = 0; i < dji.Length; i++)
 			{
-				dji[i].浕(owner);
+				dji[i].Rebind(owner);
 			}
 		}
 
@@ -641,7 +641,7 @@ internal partial class 壔
 			}
 			for (int i = 0; i < node.ChildCount(); i++)
 			{
-				if (node.妉(i) != null && CanGiveArray(node.妉(i)))
+				if (node.GetChild(i) != null && CanGiveArray(node.GetChild(i)))
 				{
 					return true;
 				}
@@ -734,18 +734,18 @@ internal partial class 壔
 		}
 
 		/// <summary>The function's code (its BIFF function number).</summary>
-		internal abstract int 蓩();
+		internal abstract int GetFunctionNumber();
 
 		public override bool BaseEquals(Formula2 other)
 		{
 			窤 function = other as 窤;
-			if (function == null || function.GetType() != GetType() || function.턁() != 턁() || function.蓩() != 蓩())
+			if (function == null || function.GetType() != GetType() || function.턁() != 턁() || function.GetFunctionNumber() != GetFunctionNumber())
 			{
 				return false;
 			}
 			for (int i = 0; i < ChildCount(); i++)
 			{
-				if (function.妉(i) != 妉(i))
+				if (function.GetChild(i) != GetChild(i))
 				{
 					return false;
 				}
@@ -753,11 +753,11 @@ internal partial class 壔
 			return true;
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 			for (int i = 0; i < ChildCount(); i++)
 			{
-				妉(i).浕(owner);
+				GetChild(i).Rebind(owner);
 			}
 		}
 	}
@@ -773,7 +773,7 @@ internal partial class 壔
 			djk = operand;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return djk;
 		}
@@ -790,20 +790,20 @@ internal partial class 壔
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), operand, context.욇()));
+			return context.쓹(context.얱().CreateFunction(턁(), GetFunctionNumber(), operand, context.욇()));
 		}
 
 		/// <summary>Evaluates the function from its operand's slot (index) on the state's stack, through 柸.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
-			柸(ref state, state.SegmentArray[index], result);
+			CalcFromValue(ref state, state.SegmentArray[index], result);
 		}
 
 		/// <summary>
 		/// The function of an operand value already evaluated (V3 柸); a function with no such form
 		/// evaluates itself.
 		/// </summary>
-		internal virtual void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 result)
+		internal virtual void CalcFromValue(ref CalcEngine.CalcContext state, 凇 value, CalcValue result)
 		{
 			base.CalcFromStack(ref state, 0, result);
 		}
@@ -827,7 +827,7 @@ internal partial class 壔
 			this.right = right;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return index == 0 ? left : right;
 		}
@@ -845,20 +845,20 @@ internal partial class 壔
 		}
 	}
 
-	internal abstract partial class 伄 : 窤
+	internal abstract partial class BinaryFunction : 窤
 	{
 		protected Formula2 djn;
 
 		protected Formula2 djo;
 
-		internal 伄(儍.쀉 kind, NodeFlags flags, Formula2 left, Formula2 right)
+		internal BinaryFunction(儍.쀉 kind, NodeFlags flags, Formula2 left, Formula2 right)
 			: base(kind, flags, left.GetFlags() | right.GetFlags(), 2)
 		{
 			djn = left;
 			djo = right;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return index == 0 ? djn : djo;
 		}
@@ -883,20 +883,20 @@ internal partial class 壔
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(턁(), 蓩(), left, right, context.욇()));
+			return context.쓹(context.얱().CreateFunction(턁(), GetFunctionNumber(), left, right, context.욇()));
 		}
 
 		/// <summary>Evaluates the function from its operands' slots (index, index + 1) on the state's stack, through 搼.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
-			搼(ref state, state.SegmentArray[index], state.SegmentArray[index + 1], result);
+			CalcFromValues(ref state, state.SegmentArray[index], state.SegmentArray[index + 1], result);
 		}
 
 		/// <summary>
 		/// The function of two operand values already evaluated (V3 搼); a function with no such
 		/// form evaluates itself.
 		/// </summary>
-		internal virtual void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
+		internal virtual void CalcFromValues(ref CalcEngine.CalcContext state, 凇 left, 凇 right, CalcValue result)
 		{
 			base.CalcFromStack(ref state, 0, result);
 		}
@@ -927,7 +927,7 @@ internal partial class 壔
 			return 1;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			switch (index)
 			{
@@ -971,7 +971,7 @@ internal partial class 壔
 				for (int i = 1; i < ChildCount(); i++)
 				{
 					state.PushSlot();
-					妉(i).CalcArray(ref state, state.ActiveSegment);
+					GetChild(i).CalcArray(ref state, state.ActiveSegment);
 					if (state.HasError)
 					{
 						state.ActiveSegment.SetErrorFrom(ref state);
@@ -1002,7 +1002,7 @@ internal partial class 壔
 		}
 
 		/// <summary>IF on one place's items in the slots from index on: the condition's, the value when true and, when given, when false.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			bool condition = state.SegmentArray[index].ToBool(ref state);
 			if (!state.HasError && (condition || djt != null))
@@ -1021,13 +1021,13 @@ internal partial class 壔
 			return function != null && function.턁() == 턁() && function.djr == djr && function.djs == djs && function.djt == djt;
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			djr.浕(owner);
-			djs.浕(owner);
+			djr.Rebind(owner);
+			djs.Rebind(owner);
 			if (djt != null)
 			{
-				djt.浕(owner);
+				djt.Rebind(owner);
 			}
 		}
 	}

@@ -23,7 +23,7 @@ internal partial class 壔
 			SpreadsheetGear.CustomFunctions.Function function = name != null ? state.Owner.FindFunction(name) : null;
 			if (function == null)
 			{
-				((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Name);
+				((CalcValue)result).SetError(ref state, SpreadsheetGear.ValueError.Name);
 				return;
 			}
 			EvaluateCustomFunction(ref state, function, null, name, dji, result);

@@ -14,7 +14,7 @@ internal partial class 壔
 		{
 		}
 
-		protected abstract void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target);
+		protected abstract void Inspect(ref CalcEngine.CalcContext state, 凇 value, CalcValue target);
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
@@ -44,12 +44,12 @@ internal partial class 壔
 			}
 			else
 			{
-				柸(ref state, state.SegmentArray[first], target);
+				CalcFromValue(ref state, state.SegmentArray[first], target);
 			}
 			state.PopSlot();
 		}
 
-		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 result)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 value, CalcValue result)
 		{
 			value.쟐(ref state);
 			state.ResetStatus();
@@ -68,7 +68,7 @@ internal partial class 壔
 			this.functionId = functionId;
 		}
 
-		internal override int 蓩()
+		internal override int GetFunctionNumber()
 		{
 			return functionId;
 		}
@@ -79,7 +79,7 @@ internal partial class 壔
 			CalcItems(ref state, target);
 		}
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, CalcValue target)
 		{
 			target.SetValue(Test(value));
 		}
@@ -91,13 +91,13 @@ internal partial class 壔
 			switch (functionId)
 			{
 			case 2:
-				result = kind == 匱.숨 && value.큌() == ValueError.NA;
+				result = kind == 匱.숨 && value.GetErrorCode() == ValueError.NA;
 				break;
 			case 3:
 				result = kind == 匱.숨;
 				break;
 			case 126:
-				result = kind == 匱.숨 && value.큌() != ValueError.NA;
+				result = kind == 匱.숨 && value.GetErrorCode() != ValueError.NA;
 				break;
 			case 127:
 				result = kind == 匱.삾;
@@ -124,9 +124,9 @@ internal partial class 壔
 	{
 		internal TypeFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 
-		internal override int 蓩() { return 86; }
+		internal override int GetFunctionNumber() { return 86; }
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, CalcValue target)
 		{
 			double type;
 			switch (value.GetKind())
@@ -157,7 +157,7 @@ internal partial class 壔
 	{
 		internal ErrorTypeFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 
-		internal override int 蓩() { return 261; }
+		internal override int GetFunctionNumber() { return 261; }
 
 		/// <summary>As InfoTypeFunction, but spread over an array (CalcItems), as the IS functions.</summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
@@ -165,14 +165,14 @@ internal partial class 壔
 			CalcItems(ref state, target);
 		}
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, CalcValue target)
 		{
 			if (!value.IsError())
 			{
 				target.SetError(ref state, ValueError.NA);
 				return;
 			}
-			switch (value.큌())
+			switch (value.GetErrorCode())
 			{
 			case ValueError.Null:
 				target.SetNumber(ref state, 1.0);
@@ -204,9 +204,9 @@ internal partial class 壔
 	{
 		internal NFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 
-		internal override int 蓩() { return 131; }
+		internal override int GetFunctionNumber() { return 131; }
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, CalcValue target)
 		{
 			switch (value.GetKind())
 			{
@@ -214,10 +214,10 @@ internal partial class 壔
 				target.SetNumber(ref state, value.GetNumber());
 				break;
 			case 匱.셳:
-				target.SetNumber(ref state, value.줺() ? 1.0 : 0.0);
+				target.SetNumber(ref state, value.GetBool() ? 1.0 : 0.0);
 				break;
 			case 匱.숨:
-				target.SetError(ref state, value.큌());
+				target.SetError(ref state, value.GetErrorCode());
 				break;
 			default:
 				target.SetNumber(ref state, 0.0);
@@ -231,9 +231,9 @@ internal partial class 壔
 	{
 		internal TFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
 
-		internal override int 蓩() { return 130; }
+		internal override int GetFunctionNumber() { return 130; }
 
-		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
+		protected override void Inspect(ref CalcEngine.CalcContext state, 凇 value, CalcValue target)
 		{
 			switch (value.GetKind())
 			{
@@ -241,7 +241,7 @@ internal partial class 壔
 				target.CopyFrom(value);
 				break;
 			case 匱.숨:
-				target.SetError(ref state, value.큌());
+				target.SetError(ref state, value.GetErrorCode());
 				break;
 			default:
 				target.SetEmptyText();
@@ -267,11 +267,11 @@ internal partial class 壔
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
 			double size = 1.0;
-			娾 area = djk as 娾;
+			SheetAreaReference area = djk as SheetAreaReference;
 			宨 external = djk as 宨;
 			if (area != null)
 			{
-				size = columns ? Span(area.욇(), area.읎(), area.정(), area.죜(), state.currentCol, 16383) : Span(area.쬱(), area.첿(), area.춆(), area.칍(), state.currentRow, 1048575);
+				size = columns ? Span(area.GetFirstColumn(), area.IsFirstColumnRelative(), area.GetLastColumn(), area.IsLastColumnRelative(), state.currentCol, 16383) : Span(area.GetFirstRow(), area.IsFirstRowRelative(), area.GetLastRow(), area.IsLastRowRelative(), state.currentRow, 1048575);
 			}
 			else if (external != null)
 			{
@@ -309,13 +309,13 @@ internal partial class 壔
 	internal sealed class RowsFunction : AreaSizeFunction
 	{
 		internal RowsFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument, false) { }
-		internal override int 蓩() { return 76; }
+		internal override int GetFunctionNumber() { return 76; }
 	}
 
 	internal sealed class ColumnsFunction : AreaSizeFunction
 	{
 		internal ColumnsFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument, true) { }
-		internal override int 蓩() { return 77; }
+		internal override int GetFunctionNumber() { return 77; }
 	}
 
 	/// <summary>ISREF (105): TRUE when the argument is a reference to cells (an area or a cell of a sheet).</summary>
@@ -323,14 +323,14 @@ internal partial class 壔
 	{
 		internal IsRefFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
 
-		internal override int 蓩() { return 105; }
+		internal override int GetFunctionNumber() { return 105; }
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
 			// A reference of several areas (a union, a name of one) is one too (Formula2.CalcArea counts them).
 			int areas = int.MaxValue;
 			djk.CalcArea(ref state, target, ref areas, false);
-			if (djk is 娾 || djk is 宨 || djk is SheetCellReference || areas < int.MaxValue - 1)
+			if (djk is SheetAreaReference || djk is 宨 || djk is SheetCellReference || areas < int.MaxValue - 1)
 			{
 				target.SetValue(true);
 				return;

@@ -29,7 +29,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The item form: the value, the array and the type in the slots from index on.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			int matchType = ChildCount() > 2 ? state.TruncateToInt(state.SegmentArray[index + 2].ToNumber(ref state)) : 1;
 			int position = LookupFunctions.Find(ref state, state.SegmentArray[index], state.SegmentArray[index + 1], System.Math.Sign(matchType), 64);
@@ -72,12 +72,12 @@ internal partial class 壔
 		}
 
 		/// <summary>The item form: the value, the table, the index and the match kind in the slots from first on.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int first, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int first, CalcValue result)
 		{
 			bool vertical = 蓩() == 102;
 			凇 table = state.SegmentArray[first + 1];
 			int index = state.TruncateToInt(state.SegmentArray[first + 2].ToNumber(ref state));
-			bool approximate = ChildCount() <= 3 || state.SegmentArray[first + 3].ToBoolOr(ref state, 妉(3) is BlankNode);
+			bool approximate = ChildCount() <= 3 || state.SegmentArray[first + 3].ToBoolOr(ref state, GetChild(3) is BlankNode);
 			int rows = 1;
 			int columns = 1;
 			table.뽔(ref rows, ref columns);
@@ -140,7 +140,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The item form: the value, the vector and the result in the slots from first on.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int first, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int first, CalcValue result)
 		{
 			凇 vector = state.SegmentArray[first + 1];
 			state.PushSlot();
@@ -215,12 +215,12 @@ internal partial class 壔
 			int rows = 1;
 			int columns = 1;
 			source.뽔(ref rows, ref columns);
-			剼 values = result.삾(columns, rows);
+			ValueTable values = result.삾(columns, rows);
 			for (int row = 0; row < rows; row++)
 			{
 				for (int column = 0; column < columns; column++)
 				{
-					source.쀉(ref state, row, column, values.뽔(values.삾(column, row)));
+					source.쀉(ref state, row, column, values.GetItem(values.GetIndex(column, row)));
 				}
 			}
 			state.PopSlot();
@@ -235,7 +235,7 @@ internal partial class 壔
 	{
 		internal AreasFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
 
-		internal override int 蓩() { return 75; }
+		internal override int GetFunctionNumber() { return 75; }
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
@@ -293,7 +293,7 @@ internal partial class 壔
 					// Reading a cell's error reports it (ArrayGuard's copy of a value): here it is a
 					// cell that is not blank (the V3 walk, Worksheet.18.2.cs CountBlanks, reads no values).
 					state.ResetStatus();
-					if (item.IsEmpty() || (item.짯() && item.GetText().ToString().Length == 0))
+					if (item.IsEmpty() || (item.IsTextValue() && item.GetText().ToString().Length == 0))
 					{
 						count++;
 					}
@@ -347,10 +347,10 @@ internal partial class 壔
 						state.SegmentArray[first + i].쀉(ref state, row, column, item);
 						if (item.IsError())
 						{
-							state.Error = item.큌();
+							state.Error = item.GetErrorCode();
 							break;
 						}
-						product *= item.쵸() ? item.GetNumber() : 0.0;
+						product *= item.IsNumberValue() ? item.GetNumber() : 0.0;
 					}
 					sum += product;
 				}
@@ -394,7 +394,7 @@ internal partial class 壔
 				result.SetErrorFrom(ref state);
 				return;
 			}
-			剼 values = result.삾(a.GetLength(0), b.GetLength(1));
+			ValueTable values = result.삾(a.GetLength(0), b.GetLength(1));
 			for (int row = 0; row < a.GetLength(0); row++)
 			{
 				for (int column = 0; column < b.GetLength(1); column++)
@@ -404,7 +404,7 @@ internal partial class 壔
 					{
 						sum += a[row, k] * b[k, column];
 					}
-					values.뽔(values.삾(row, column)).SetValue(sum);
+					values.GetItem(values.GetIndex(row, column)).SetValue(sum);
 				}
 			}
 		}
@@ -428,9 +428,9 @@ internal partial class 壔
 					source.쀉(ref state, row, column, item);
 					if (item.IsError())
 					{
-						state.Error = item.큌();
+						state.Error = item.GetErrorCode();
 					}
-					else if (!item.쵸())
+					else if (!item.IsNumberValue())
 					{
 						state.Error = SpreadsheetGear.ValueError.Value;
 					}

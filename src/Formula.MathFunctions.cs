@@ -45,13 +45,13 @@ internal partial class 壔
 			}
 			else
 			{
-				柸(ref state, operand, target);
+				CalcFromValue(ref state, operand, target);
 			}
 			state.PopSlot();
 		}
 
 		/// <summary>The function of the operand's value, taken as a number.</summary>
-		internal override void 柸(ref CalcEngine.CalcContext state, 凇 operand, 匬 result)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 operand, CalcValue result)
 		{
 			double value = operand.ToNumber(ref state);
 			if (!state.HasError)
@@ -68,7 +68,7 @@ internal partial class 壔
 	}
 
 	/// <summary>A function of two numbers, as UnaryMathFunction.</summary>
-	internal abstract class BinaryMathFunction : 伄
+	internal abstract class BinaryMathFunction : BinaryFunction
 	{
 		internal BinaryMathFunction(儍.쀉 kind, Formula2 left, Formula2 right)
 			: base(kind, (NodeFlags)16512, left, right)
@@ -87,7 +87,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The function of the operands' values, taken as numbers.</summary>
-		internal override void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, 凇 left, 凇 right, CalcValue result)
 		{
 			double a = left.ToNumber(ref state);
 			double b = right.ToNumber(ref state);
@@ -122,56 +122,56 @@ internal partial class 壔
 	internal sealed class AbsFunction : UnaryMathFunction
 	{
 		internal AbsFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 24; }
+		internal override int GetFunctionNumber() { return 24; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Abs(value); }
 	}
 
 	internal sealed class AcosFunction : UnaryMathFunction
 	{
 		internal AcosFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 99; }
+		internal override int GetFunctionNumber() { return 99; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.SafeAcos(value); }
 	}
 
 	internal sealed class AcoshFunction : UnaryMathFunction
 	{
 		internal AcoshFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 233; }
+		internal override int GetFunctionNumber() { return 233; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.SafeAcosh(value); }
 	}
 
 	internal sealed class AsinFunction : UnaryMathFunction
 	{
 		internal AsinFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 98; }
+		internal override int GetFunctionNumber() { return 98; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.SafeAsin(value); }
 	}
 
 	internal sealed class AsinhFunction : UnaryMathFunction
 	{
 		internal AsinhFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 232; }
+		internal override int GetFunctionNumber() { return 232; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.SafeAsinh(value); }
 	}
 
 	internal sealed class AtanFunction : UnaryMathFunction
 	{
 		internal AtanFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 18; }
+		internal override int GetFunctionNumber() { return 18; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.SafeAtan(value); }
 	}
 
 	internal sealed class AtanhFunction : UnaryMathFunction
 	{
 		internal AtanhFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 234; }
+		internal override int GetFunctionNumber() { return 234; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Atanh(value); }
 	}
 
 	internal sealed class CosFunction : UnaryMathFunction
 	{
 		internal CosFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 16; }
+		internal override int GetFunctionNumber() { return 16; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value)
 		{
 			// Angles of 2^27 or more give #NUM!, as CalcContext's Sin, Tan and Sec do.
@@ -187,14 +187,14 @@ internal partial class 壔
 	internal sealed class CoshFunction : UnaryMathFunction
 	{
 		internal CoshFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 230; }
+		internal override int GetFunctionNumber() { return 230; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Cosh(value); }
 	}
 
 	internal sealed class DegreesFunction : UnaryMathFunction
 	{
 		internal DegreesFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 343; }
+		internal override int GetFunctionNumber() { return 343; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return value * (180.0 / Math.PI); }
 	}
 
@@ -202,7 +202,7 @@ internal partial class 壔
 	internal sealed class EvenFunction : UnaryMathFunction
 	{
 		internal EvenFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 279; }
+		internal override int GetFunctionNumber() { return 279; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value)
 		{
 			double result = Math.Ceiling(Math.Abs(value) / 2.0) * 2.0;
@@ -213,7 +213,7 @@ internal partial class 壔
 	internal sealed class ExpFunction : UnaryMathFunction
 	{
 		internal ExpFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 21; }
+		internal override int GetFunctionNumber() { return 21; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Exp(value); }
 	}
 
@@ -221,7 +221,7 @@ internal partial class 壔
 	internal sealed class FactFunction : UnaryMathFunction
 	{
 		internal FactFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 184; }
+		internal override int GetFunctionNumber() { return 184; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value)
 		{
 			// MathUtil.Factorial gives NaN below 0 and infinity past 170, both #NUM! as results.
@@ -233,7 +233,7 @@ internal partial class 壔
 	internal sealed class FisherFunction : UnaryMathFunction
 	{
 		internal FisherFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 283; }
+		internal override int GetFunctionNumber() { return 283; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value)
 		{
 			if (value <= -1.0 || value >= 1.0)
@@ -249,21 +249,21 @@ internal partial class 壔
 	internal sealed class FisherInvFunction : UnaryMathFunction
 	{
 		internal FisherInvFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 284; }
+		internal override int GetFunctionNumber() { return 284; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Tanh(value); }
 	}
 
 	internal sealed class LnFunction : UnaryMathFunction
 	{
 		internal LnFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 22; }
+		internal override int GetFunctionNumber() { return 22; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Log(value); }
 	}
 
 	internal sealed class Log10Function : UnaryMathFunction
 	{
 		internal Log10Function(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 23; }
+		internal override int GetFunctionNumber() { return 23; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Log10(value); }
 	}
 
@@ -271,56 +271,56 @@ internal partial class 壔
 	internal sealed class OddFunction : UnaryMathFunction
 	{
 		internal OddFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 298; }
+		internal override int GetFunctionNumber() { return 298; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.RoundToOdd(value); }
 	}
 
 	internal sealed class RadiansFunction : UnaryMathFunction
 	{
 		internal RadiansFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 342; }
+		internal override int GetFunctionNumber() { return 342; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.ToRadians(value); }
 	}
 
 	internal sealed class SignFunction : UnaryMathFunction
 	{
 		internal SignFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 26; }
+		internal override int GetFunctionNumber() { return 26; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.Sign(value); }
 	}
 
 	internal sealed class SinFunction : UnaryMathFunction
 	{
 		internal SinFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 15; }
+		internal override int GetFunctionNumber() { return 15; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.Sin(value); }
 	}
 
 	internal sealed class SinhFunction : UnaryMathFunction
 	{
 		internal SinhFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 229; }
+		internal override int GetFunctionNumber() { return 229; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.Sinh(value); }
 	}
 
 	internal sealed class SqrtFunction : UnaryMathFunction
 	{
 		internal SqrtFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 20; }
+		internal override int GetFunctionNumber() { return 20; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return Math.Sqrt(value); }
 	}
 
 	internal sealed class TanFunction : UnaryMathFunction
 	{
 		internal TanFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 17; }
+		internal override int GetFunctionNumber() { return 17; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.Tan(value); }
 	}
 
 	internal sealed class TanhFunction : UnaryMathFunction
 	{
 		internal TanhFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 231; }
+		internal override int GetFunctionNumber() { return 231; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double value) { return state.Tanh(value); }
 	}
 
@@ -328,7 +328,7 @@ internal partial class 壔
 	internal sealed class Atan2Function : BinaryMathFunction
 	{
 		internal Atan2Function(儍.쀉 kind, Formula2 x, Formula2 y) : base(kind, x, y) { }
-		internal override int 蓩() { return 97; }
+		internal override int GetFunctionNumber() { return 97; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double x, double y)
 		{
 			if (x == 0.0 && y == 0.0)
@@ -344,7 +344,7 @@ internal partial class 壔
 	internal sealed class ModFunction : BinaryMathFunction
 	{
 		internal ModFunction(儍.쀉 kind, Formula2 number, Formula2 divisor) : base(kind, number, divisor) { }
-		internal override int 蓩() { return 39; }
+		internal override int GetFunctionNumber() { return 39; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double divisor)
 		{
 			return state.Mod(number, divisor);
@@ -355,7 +355,7 @@ internal partial class 壔
 	internal sealed class PowerFunction : BinaryMathFunction
 	{
 		internal PowerFunction(儍.쀉 kind, Formula2 number, Formula2 power) : base(kind, number, power) { }
-		internal override int 蓩() { return 337; }
+		internal override int GetFunctionNumber() { return 337; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double power)
 		{
 			return state.Power(number, power);
@@ -366,7 +366,7 @@ internal partial class 壔
 	internal sealed class CombinFunction : BinaryMathFunction
 	{
 		internal CombinFunction(儍.쀉 kind, Formula2 number, Formula2 chosen) : base(kind, number, chosen) { }
-		internal override int 蓩() { return 276; }
+		internal override int GetFunctionNumber() { return 276; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double chosen)
 		{
 			number = Math.Floor(number);
@@ -384,7 +384,7 @@ internal partial class 壔
 	internal sealed class PermutFunction : BinaryMathFunction
 	{
 		internal PermutFunction(儍.쀉 kind, Formula2 number, Formula2 chosen) : base(kind, number, chosen) { }
-		internal override int 蓩() { return 299; }
+		internal override int GetFunctionNumber() { return 299; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double chosen)
 		{
 			return state.Permut(number, chosen);
@@ -394,35 +394,35 @@ internal partial class 壔
 	internal sealed class PiFunction : ConstantFunction
 	{
 		internal PiFunction(儍.쀉 kind) : base(kind) { }
-		internal override int 蓩() { return 19; }
+		internal override int GetFunctionNumber() { return 19; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetNumber(ref state, Math.PI); }
 	}
 
 	internal sealed class TrueFunction : ConstantFunction
 	{
 		internal TrueFunction(儍.쀉 kind) : base(kind) { }
-		internal override int 蓩() { return 34; }
+		internal override int GetFunctionNumber() { return 34; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetValue(true); }
 	}
 
 	internal sealed class FalseFunction : ConstantFunction
 	{
 		internal FalseFunction(儍.쀉 kind) : base(kind) { }
-		internal override int 蓩() { return 35; }
+		internal override int GetFunctionNumber() { return 35; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetValue(false); }
 	}
 
 	internal sealed class NaFunction : ConstantFunction
 	{
 		internal NaFunction(儍.쀉 kind) : base(kind) { }
-		internal override int 蓩() { return 10; }
+		internal override int GetFunctionNumber() { return 10; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target) { target.SetError(ref state, ValueError.NA); }
 	}
 	/// <summary>ROUND(x, digits) (CalcContext.Round).</summary>
 	internal sealed class RoundFunction : BinaryMathFunction
 	{
 		internal RoundFunction(儍.쀉 kind, Formula2 number, Formula2 digits) : base(kind, number, digits) { }
-		internal override int 蓩() { return 27; }
+		internal override int GetFunctionNumber() { return 27; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double digits)
 		{
 			return state.Round(number, digits);
@@ -439,7 +439,7 @@ internal partial class 壔
 			this.functionId = functionId;
 		}
 
-		internal override int 蓩() { return functionId; }
+		internal override int GetFunctionNumber() { return functionId; }
 
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double digits)
 		{
@@ -463,7 +463,7 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			double number = state.SegmentArray[index].ToNumber(ref state);
 			double digits = dji.Length > 1 ? state.SegmentArray[index + 1].ToNumber(ref state) : 0.0;
@@ -483,7 +483,7 @@ internal partial class 壔
 	internal sealed class FloorFunction : BinaryMathFunction
 	{
 		internal FloorFunction(儍.쀉 kind, Formula2 number, Formula2 significance) : base(kind, number, significance) { }
-		internal override int 蓩() { return 285; }
+		internal override int GetFunctionNumber() { return 285; }
 		protected override double Compute(ref CalcEngine.CalcContext state, double number, double significance)
 		{
 			if (significance == 0.0)
@@ -512,7 +512,7 @@ internal partial class 壔
 	internal sealed class NotFunction : uw
 	{
 		internal NotFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
-		internal override int 蓩() { return 38; }
+		internal override int GetFunctionNumber() { return 38; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
 			CalcFromArguments(ref state, false, target);
@@ -524,7 +524,7 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void 柸(ref CalcEngine.CalcContext state, 凇 operand, 匬 target)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 operand, CalcValue target)
 		{
 			bool value = operand.ToBool(ref state);
 			if (state.HasError)

@@ -63,12 +63,12 @@ internal partial class 壔
 			}
 			Matrix inverse = new Matrix(n, n);
 			matrix.LuInverse(permutation, inverse);
-			剼 values = result.삾(n, n);
+			ValueTable values = result.삾(n, n);
 			for (int row = 0; row < n; row++)
 			{
 				for (int column = 0; column < n; column++)
 				{
-					values.뽔(values.삾(row, column)).SetValue(inverse[row, column]);
+					values.GetItem(values.GetIndex(row, column)).SetValue(inverse[row, column]);
 				}
 			}
 		}

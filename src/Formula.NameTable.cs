@@ -382,7 +382,7 @@ internal partial class 壔
 			return dhu;
 		}
 
-		internal 壔.Formula2.qw 쐲(ref CalcEngine.CalcContext A_0, int A_1, 壔.叡 A_2, bool A_3)
+		internal 壔.Formula2.qw 쐲(ref CalcEngine.CalcContext A_0, int A_1, 壔.PrepareMode A_2, bool A_3)
 		{
 			if (dhr != null)
 			{
@@ -615,7 +615,7 @@ internal partial class 壔
 				A_0.UnmarkVisited((object) this, ref dhs, flag, num2);
 				return;
 			}
-			((壔.匬) A_1).SetError(ref A_0, this.엀());
+			((壔.CalcValue) A_1).SetError(ref A_0, this.엀());
 		}
 
 		/// <summary>
@@ -674,7 +674,7 @@ internal partial class 壔
 			{
 				A_0.PopToken();
 				A_0.PushSlot();
-				((壔.匬) A_0.ActiveSegment).SetError(ref A_0, this.엀());
+				((壔.CalcValue) A_0.ActiveSegment).SetError(ref A_0, this.엀());
 			}
 		}
 
@@ -818,7 +818,7 @@ internal partial class 壔
 
 		internal void 쐲(BiffRecordStream A_0, int A_1)
 		{
-			((詒<壔.䭥>)this).뽔(A_1);
+			((IndexedItem<壔.䭥>)this).SetSlotIndex(A_1);
 			A_0.BeginRecord(BiffRecordStream.RecordType.ExternName);
 			A_0.WriteUInt16((int) dhp);
 			// This writes the sheet 1-based, with 0 meaning no sheet or out of range, mirroring

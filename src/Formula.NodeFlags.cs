@@ -50,7 +50,7 @@ internal partial class 壔
 	/// <summary>
 	/// The mode a node is prepared in (Formula2.枭); modes compare by their order.
 	/// </summary>
-	internal enum 叡
+	internal enum PrepareMode
 	{
 		뽔,
 		쀉,

@@ -14,7 +14,7 @@ internal partial class 壔
 			Formula2 operand = node;
 			while (operand.code == 儍.쀉.츭 || operand.code == 儍.쀉.턁)
 			{
-				operand = operand.妉(0);
+				operand = operand.GetChild(0);
 				if (operand == null)
 				{
 					return;

@@ -42,7 +42,7 @@ internal partial class 壔
 			return operand;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return operand;
 		}
@@ -66,7 +66,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The operator applied to the operand's value in the slot index, taken as a number.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			double value = state.SegmentArray[index].ToNumber(ref state);
 			if (state.HasError)
@@ -87,9 +87,9 @@ internal partial class 壔
 			return context.쓹(Create(mapped));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			operand.浕(owner);
+			operand.Rebind(owner);
 		}
 	}
 
@@ -116,7 +116,7 @@ internal partial class 壔
 	{
 		internal UnaryPlusNode(Formula2 operand) : base(儍.쀉.찎, operand) { }
 		protected override double Apply(double value) { return value; }
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) { state.SegmentArray[index].CopyTo(ref state, result); }
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result) { state.SegmentArray[index].CopyTo(ref state, result); }
 		protected override UnaryNode Create(Formula2 operand) { return new UnaryPlusNode(operand); }
 	}
 
@@ -151,7 +151,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The operands' values in the slots index and index + 1, as text, joined.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			EscapedNameBuffer left = default(EscapedNameBuffer);
 			EscapedNameBuffer right = default(EscapedNameBuffer);
@@ -176,10 +176,10 @@ internal partial class 壔
 			return context.쓹(new ConcatNode(mappedLeft, mappedRight));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			left.浕(owner);
-			right.浕(owner);
+			left.Rebind(owner);
+			right.Rebind(owner);
 		}
 	}
 
@@ -224,7 +224,7 @@ internal partial class 壔
 			return this;
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 

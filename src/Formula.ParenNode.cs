@@ -18,7 +18,7 @@ internal partial class 壔
 			this.inner = inner;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return inner;
 		}
@@ -47,9 +47,9 @@ internal partial class 壔
 			return context.쓹(Wrap(mapped));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			inner.浕(owner);
+			inner.Rebind(owner);
 		}
 	}
 

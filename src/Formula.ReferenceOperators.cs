@@ -73,7 +73,7 @@ internal partial class 壔
 				}
 				break;
 			case 匱.숨:
-				target.SetError(ref state, value.큌());
+				target.SetError(ref state, value.GetErrorCode());
 				break;
 			default:
 				target.SetError(ref state, ValueError.Value);
@@ -113,7 +113,7 @@ internal partial class 壔
 			Calc(ref state, value);
 			if (value.GetKind() == 匱.숨)
 			{
-				state.Error = value.큌();
+				state.Error = value.GetErrorCode();
 			}
 			else
 			{
@@ -137,10 +137,10 @@ internal partial class 壔
 			return context.쓹(Create(mappedLeft, mappedRight));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			left.浕(owner);
-			right.浕(owner);
+			left.Rebind(owner);
+			right.Rebind(owner);
 		}
 	}
 

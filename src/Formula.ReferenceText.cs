@@ -29,7 +29,7 @@ internal partial class 壔
 			state.emitter.WriteToken(턁());
 			EmitSheet(ref state);
 			state.emitter.WriteUInt16(PlacedRow(ref state));
-			state.emitter.WriteUInt16(娾.ColumnField(PlacedColumn(ref state), rowRelative, columnRelative));
+			state.emitter.WriteUInt16(SheetAreaReference.ColumnField(PlacedColumn(ref state), rowRelative, columnRelative));
 		}
 
 		/// <summary>The sheet entry before the cell: none for a reference of this workbook's sheets.</summary>
@@ -75,7 +75,7 @@ internal partial class 壔
 		}
 	}
 
-	internal partial class 娾
+	internal partial class SheetAreaReference
 	{
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
@@ -129,7 +129,7 @@ internal partial class 壔
 		{
 			if (externalSheet.쐲(ref state, ref text))
 			{
-				娾.AppendArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, ref text);
+				SheetAreaReference.AppendArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative, ref text);
 			}
 		}
 
@@ -137,7 +137,7 @@ internal partial class 壔
 		{
 			state.emitter.WriteToken(턁());
 			state.emitter.뽔(externalSheet);
-			娾.EmitArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
+			SheetAreaReference.EmitArea(ref state, firstRow, firstRowRelative, firstColumn, firstColumnRelative, lastRow, lastRowRelative, lastColumn, lastColumnRelative);
 		}
 	}
 
@@ -282,7 +282,7 @@ internal partial class 壔
 		{
 			state.emitter.WriteToken(턁());
 			state.emitter.뽔(externalSheet);
-			state.emitter.WriteUInt16((externalName != null ? ((詒<䭥>)externalName).뽔() : System.Array.IndexOf(definedName.GetPool().GetSorted(), definedName)) + 1);
+			state.emitter.WriteUInt16((externalName != null ? ((IndexedItem<䭥>)externalName).GetSlotIndex() : System.Array.IndexOf(definedName.GetPool().GetSorted(), definedName)) + 1);
 			state.emitter.WriteUInt16(0);
 		}
 	}
@@ -336,10 +336,10 @@ internal partial class 壔
 			int code = (int)operand.턁();
 			if (Kind <= 1 && operand.ChildCount() == 2 && OperatorSymbol(ref state, code) != null)
 			{
-				operand.妉(0).AppendText(ref state, null, ref text);
+				operand.GetChild(0).AppendText(ref state, null, ref text);
 				AppendSpacing(ref text);
 				text.식(OperatorSymbol(ref state, code));
-				operand.妉(1).AppendText(ref state, null, ref text);
+				operand.GetChild(1).AppendText(ref state, null, ref text);
 				return;
 			}
 			AppendSpacing(ref text);

@@ -4,7 +4,7 @@ internal partial class 壔
 	/// An area reference on a sheet of this workbook (CalcEngine.CreateAreaReference): relative
 	/// rows and columns are held as offsets from the cell that holds the formula.
 	/// </summary>
-	internal partial class 娾 : Formula2
+	internal partial class SheetAreaReference : Formula2
 	{
 		private readonly Worksheet sheet;
 
@@ -26,7 +26,7 @@ internal partial class 壔
 
 		private readonly 矰 referenceMode;
 
-		internal 娾(儍.쀉 token, Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
+		internal SheetAreaReference(儍.쀉 token, Worksheet sheet, int firstRow, bool firstRowRelative, int firstColumn, bool firstColumnRelative, int lastRow, bool lastRowRelative, int lastColumn, bool lastColumnRelative, 矰 referenceMode)
 			: base(token, 0, 0)
 		{
 			this.sheet = sheet;
@@ -41,27 +41,27 @@ internal partial class 壔
 			this.referenceMode = referenceMode;
 		}
 
-		internal int 쬱() => firstRow;
+		internal int GetFirstRow() => firstRow;
 
-		internal int 욇() => firstColumn;
+		internal int GetFirstColumn() => firstColumn;
 
-		internal int 춆() => lastRow;
+		internal int GetLastRow() => lastRow;
 
-		internal int 정() => lastColumn;
+		internal int GetLastColumn() => lastColumn;
 
-		internal bool 첿() => firstRowRelative;
+		internal bool IsFirstRowRelative() => firstRowRelative;
 
-		internal bool 읎() => firstColumnRelative;
+		internal bool IsFirstColumnRelative() => firstColumnRelative;
 
-		internal bool 칍() => lastRowRelative;
+		internal bool IsLastRowRelative() => lastRowRelative;
 
-		internal bool 죜() => lastColumnRelative;
+		internal bool IsLastColumnRelative() => lastColumnRelative;
 
-		internal override bool 퉫() => firstRowRelative || firstColumnRelative || lastRowRelative || lastColumnRelative;
+		internal override bool HasRelativeReferences() => firstRowRelative || firstColumnRelative || lastRowRelative || lastColumnRelative;
 
 		public override bool BaseEquals(Formula2 other)
 		{
-			娾 area = other as 娾;
+			SheetAreaReference area = other as SheetAreaReference;
 			return area != null && area.GetType() == GetType() && area.턁() == 턁() && area.sheet == sheet && area.firstRow == firstRow && area.firstColumn == firstColumn && area.lastRow == lastRow && area.lastColumn == lastColumn && area.firstRowRelative == firstRowRelative && area.firstColumnRelative == firstColumnRelative && area.lastRowRelative == lastRowRelative && area.lastColumnRelative == lastColumnRelative && area.referenceMode == referenceMode;
 		}
 
@@ -111,7 +111,7 @@ internal partial class 壔
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
@@ -159,7 +159,7 @@ internal partial class 壔
 
 		internal 䰚 엀() => externalSheet;
 
-		internal override bool 퉫() => firstRowRelative || firstColumnRelative || lastRowRelative || lastColumnRelative;
+		internal override bool HasRelativeReferences() => firstRowRelative || firstColumnRelative || lastRowRelative || lastColumnRelative;
 
 		internal int 쬱() => firstRow;
 
@@ -267,7 +267,7 @@ internal partial class 壔
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
@@ -297,7 +297,7 @@ internal partial class 壔
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
@@ -358,7 +358,7 @@ internal partial class 壔
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 
@@ -444,7 +444,7 @@ internal partial class 壔
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 
@@ -497,7 +497,7 @@ internal partial class 壔
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
@@ -550,7 +550,7 @@ internal partial class 壔
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
@@ -604,7 +604,7 @@ internal partial class 壔
 		}
 
 		/// <summary>A reference holds its sheet, cells or name itself: there is nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
@@ -648,7 +648,7 @@ internal partial class 壔
 		}
 
 		/// <summary>A constant has nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
@@ -682,7 +682,7 @@ internal partial class 壔
 		}
 
 		/// <summary>A constant has nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
@@ -716,7 +716,7 @@ internal partial class 壔
 		}
 
 		/// <summary>A constant has nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 	}
@@ -752,7 +752,7 @@ internal partial class 壔
 		}
 
 		/// <summary>A constant has nothing to bind again.</summary>
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
 		}
 
@@ -782,7 +782,7 @@ internal partial class 壔
 			this.operand = operand;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			return operand;
 		}
@@ -810,9 +810,9 @@ internal partial class 壔
 			return mapped == operand ? this : context.쓹(new 悛(spacing, mapped));
 		}
 
-		internal override void 浕(CalcEngine owner)
+		internal override void Rebind(CalcEngine owner)
 		{
-			operand.浕(owner);
+			operand.Rebind(owner);
 		}
 	}
 }

@@ -123,7 +123,7 @@ internal partial class 壔
 				return;
 			}
 			int width = k + 1;
-			剼 values = result.삾(stats ? 5 : 1, width);
+			ValueTable values = result.삾(stats ? 5 : 1, width);
 			for (int j = 0; j < k; j++)
 			{
 				SetNumber(values, 0, k - 1 - j, logarithmic ? Math.Exp(coefficients[j]) : coefficients[j]);
@@ -154,7 +154,7 @@ internal partial class 壔
 			{
 				for (int column = 0; column < width; column++)
 				{
-					values.뽔(values.삾(row, column)).SetValue(SpreadsheetGear.ValueError.NA);
+					values.GetItem(values.GetIndex(row, column)).SetValue(SpreadsheetGear.ValueError.NA);
 				}
 			}
 			for (int j = 0; j < k; j++)
@@ -216,7 +216,7 @@ internal partial class 壔
 			double[,] design = Variables(points, k, turned);
 			int rows = k == 1 ? points.GetLength(0) : turned ? 1 : design.GetLength(0);
 			int columns = k == 1 ? points.GetLength(1) : turned ? design.GetLength(0) : 1;
-			剼 values = result.삾(rows, columns);
+			ValueTable values = result.삾(rows, columns);
 			for (int i = 0; i < design.GetLength(0); i++)
 			{
 				double sum = constant;
@@ -228,9 +228,9 @@ internal partial class 壔
 			}
 		}
 
-		private static void SetNumber(剼 values, int row, int column, double number)
+		private static void SetNumber(ValueTable values, int row, int column, double number)
 		{
-			匬 item = values.뽔(values.삾(row, column));
+			CalcValue item = values.GetItem(values.GetIndex(row, column));
 			if (global::MathUtil.IsNumber(number))
 			{
 				item.SetValue(number);

@@ -6,7 +6,7 @@ internal partial class 壔
 	/// (匱.쑇: first row drf, first column drb, 쑇() rows, 톶() columns), both on the cells 퉫(),
 	/// as V1's _.9.cs reads them; and an array of values (匱.윛, 뺑()).
 	/// </summary>
-	internal partial class 凇 : 匬
+	internal partial class 凇 : CalcValue
 	{
 		/// <summary>Column of a one-cell reference.</summary>
 		internal int dra;
@@ -26,7 +26,7 @@ internal partial class 壔
 
 		private 戅 source;
 
-		private 剼 array;
+		private ValueTable array;
 
 		internal 凇() : base(false)
 		{
@@ -77,7 +77,7 @@ internal partial class 壔
 		}
 
 		/// <summary>Makes the value an array of rows by columns (its items empty) and gives it.</summary>
-		internal 剼 삾(int rows, int columns)
+		internal ValueTable 삾(int rows, int columns)
 		{
 			빏(rows, columns);
 			return array;
@@ -86,14 +86,14 @@ internal partial class 壔
 		/// <summary>Makes the value an array of rows by columns, its items empty.</summary>
 		internal void 빏(int rows, int columns)
 		{
-			array = new 剼(rows, columns);
+			array = new ValueTable(rows, columns);
 			rowCount = rows;
 			columnCount = columns;
 			SetKind(匱.윛);
 		}
 
 		/// <summary>Makes the value the array values (results of a function spread over an array, 櫅.UpdateJumpOperators).</summary>
-		internal void SetTable(剼 values)
+		internal void SetTable(ValueTable values)
 		{
 			array = values;
 			rowCount = values.Rows;
@@ -102,7 +102,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The array the value holds.</summary>
-		internal 剼 뺑()
+		internal ValueTable 뺑()
 		{
 			return array;
 		}
@@ -134,7 +134,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The value at (row, column) of an array (past its size #N/A) or a reference into item; a simple value is its own only item.</summary>
-		internal void 쀉(ref CalcEngine.CalcContext state, int row, int column, 匬 item)
+		internal void 쀉(ref CalcEngine.CalcContext state, int row, int column, CalcValue item)
 		{
 			switch (GetKind())
 			{
@@ -148,7 +148,7 @@ internal partial class 壔
 					item.SetValue(SpreadsheetGear.ValueError.NA);
 					break;
 				}
-				item.CopyFrom(array.뽔(array.삾(row, column)));
+				item.CopyFrom(array.GetItem(array.GetIndex(row, column)));
 				break;
 			default:
 				item.CopyFrom(this);
@@ -156,7 +156,7 @@ internal partial class 壔
 			}
 		}
 
-		private void ReadCell(ref CalcEngine.CalcContext state, int row, int column, 匬 item)
+		private void ReadCell(ref CalcEngine.CalcContext state, int row, int column, CalcValue item)
 		{
 			if (source == null || column >= source.ckf.Length)
 			{
@@ -201,7 +201,7 @@ internal partial class 壔
 				ReadCell(ref state, row, column, this);
 				break;
 			case 匱.윛:
-				CopyFrom(array.뽔(0));
+				CopyFrom(array.GetItem(0));
 				break;
 			}
 		}
@@ -243,7 +243,7 @@ internal partial class 壔
 		/// <summary>Compares the value with the first value of other (an array's or a reference's first item).</summary>
 		internal int 식(ref CalcEngine.CalcContext state, 凇 other)
 		{
-			匬 first = new 匬(false);
+			CalcValue first = new CalcValue(false);
 			other.쀉(ref state, 0, 0, first);
 			return Compare(this, first);
 		}
@@ -315,10 +315,10 @@ internal partial class 壔
 		/// <summary>Compares the value with an error.</summary>
 		internal int 뽔(ref CalcEngine.CalcContext state, SpreadsheetGear.ValueError error)
 		{
-			return GetKind() != 匱.숨 ? (GetKind() < 匱.숨 ? -1 : 1) : ((int)큌()).CompareTo((int)error);
+			return GetKind() != 匱.숨 ? (GetKind() < 匱.숨 ? -1 : 1) : ((int)GetErrorCode()).CompareTo((int)error);
 		}
 
-		private static int Compare(匬 value, 匬 other)
+		private static int Compare(CalcValue value, CalcValue other)
 		{
 			if (value.GetKind() != other.GetKind())
 			{
@@ -333,7 +333,7 @@ internal partial class 壔
 			case 匱.셳:
 				return value.dnn.CompareTo(other.dnn);
 			case 匱.숨:
-				return ((int)value.큌()).CompareTo((int)other.큌());
+				return ((int)value.GetErrorCode()).CompareTo((int)other.GetErrorCode());
 			default:
 				return 0;
 			}
@@ -362,7 +362,7 @@ internal partial class 壔
 			case 匱.윛:
 				for (int i = 0; i < rowCount * columnCount; i++)
 				{
-					Hand(ref state, array.뽔(i));
+					Hand(ref state, array.GetItem(i));
 				}
 				break;
 			default:
@@ -435,7 +435,7 @@ internal partial class 壔
 					int across = levels - 1 - level;
 					int row = down ? point : across;
 					int column = down ? across : point;
-					匬 slot = cache.GetValue(level, p);
+					CalcValue slot = cache.GetValue(level, p);
 					if (slot != null)
 					{
 						쀉(ref state, row, column, slot);
@@ -462,12 +462,12 @@ internal partial class 壔
 			}
 			int rows = numbers.GetLength(0);
 			int columns = numbers.GetLength(1);
-			剼 table = 삾(rows, columns);
+			ValueTable table = 삾(rows, columns);
 			for (int row = 0; row < rows; row++)
 			{
 				for (int column = 0; column < columns; column++)
 				{
-					table.뽔(table.삾(row, column)).SetValueChecked(numbers[row, column]);
+					table.GetItem(table.GetIndex(row, column)).SetValueChecked(numbers[row, column]);
 				}
 			}
 		}
@@ -488,17 +488,17 @@ internal partial class 壔
 			}
 			int rows = values.GetLength(0);
 			int columns = values.GetLength(1);
-			剼 table = 삾(rows, columns);
+			ValueTable table = 삾(rows, columns);
 			for (int row = 0; row < rows; row++)
 			{
 				for (int column = 0; column < columns; column++)
 				{
-					SetArrayItem(table.뽔(table.삾(row, column)), values[row, column]);
+					SetArrayItem(table.GetItem(table.GetIndex(row, column)), values[row, column]);
 				}
 			}
 		}
 
-		private static void SetArrayItem(匬 item, object value)
+		private static void SetArrayItem(CalcValue item, object value)
 		{
 			switch (value)
 			{
@@ -592,10 +592,10 @@ internal partial class 壔
 				SetKind(height == 1 && width == 1 ? 匱.식 : 匱.쑇);
 				break;
 			case 匱.윛:
-				剼 whole = array;
+				ValueTable whole = array;
 				if (r != 0 && c != 0)
 				{
-					CopyFrom(whole.뽔(whole.삾(firstRow, firstColumn)));
+					CopyFrom(whole.GetItem(whole.GetIndex(firstRow, firstColumn)));
 					break;
 				}
 				빏(height, width);
@@ -603,7 +603,7 @@ internal partial class 壔
 				{
 					for (int j = 0; j < width; j++)
 					{
-						array.뽔(array.삾(i, j)).CopyFrom(whole.뽔(whole.삾(firstRow + i, firstColumn + j)));
+						array.GetItem(array.GetIndex(i, j)).CopyFrom(whole.GetItem(whole.GetIndex(firstRow + i, firstColumn + j)));
 					}
 				}
 				break;
@@ -635,7 +635,7 @@ internal partial class 壔
 			빏(rows ? count : 1, rows ? 1 : count);
 			for (int i = 0; i < count; i++)
 			{
-				array.뽔(i).SetValue((double)(first + i + 1));
+				array.GetItem(i).SetValue((double)(first + i + 1));
 			}
 		}
 
@@ -645,7 +645,7 @@ internal partial class 壔
 			CalcArrayValue(ref state);
 		}
 
-		private static void Hand(ref CalcEngine.CalcContext state, 匬 value)
+		private static void Hand(ref CalcEngine.CalcContext state, CalcValue value)
 		{
 			Formula2 function = state.Stats.CurrentFunction;
 			switch (value.GetKind())
@@ -654,10 +654,10 @@ internal partial class 壔
 				function.PostProcess(ref state, value.GetNumber());
 				break;
 			case 匱.셳:
-				function.AddBool(ref state, value.줺());
+				function.AddBool(ref state, value.GetBool());
 				break;
 			case 匱.숨:
-				state.Error = value.큌();
+				state.Error = value.GetErrorCode();
 				break;
 			case 匱.뽔:
 				break;

@@ -39,7 +39,7 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			double[] values = new double[dji.Length];
 			for (int i = 0; i < dji.Length; i++)
@@ -1001,10 +1001,10 @@ internal partial class 壔
 				xs.쀉(ref state, i / xColumns, i % xColumns, x);
 				if (y.IsError() || x.IsError())
 				{
-					state.Error = y.IsError() ? y.큌() : x.큌();
+					state.Error = y.IsError() ? y.GetErrorCode() : x.GetErrorCode();
 					break;
 				}
-				if (y.쵸() && x.쵸())
+				if (y.IsNumberValue() && x.IsNumberValue())
 				{
 					xValues[sums.Count] = x.GetNumber();
 					yValues[sums.Count] = y.GetNumber();
@@ -1036,7 +1036,7 @@ internal partial class 壔
 	/// (315) of two arrays (the first the y values where the function has any); a zero divisor
 	/// gives #DIV/0!.
 	/// </summary>
-	internal sealed class PairedStatisticFunction : 伄
+	internal sealed class PairedStatisticFunction : BinaryFunction
 	{
 		private readonly int functionId;
 
@@ -1046,7 +1046,7 @@ internal partial class 壔
 			this.functionId = functionId;
 		}
 
-		internal override int 蓩() { return functionId; }
+		internal override int GetFunctionNumber() { return functionId; }
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
@@ -1130,7 +1130,7 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			double x = state.SegmentArray[index].ToNumber(ref state);
 			PairedSums sums = PairedSums.Collect(ref state, state.SegmentArray[index + 1], state.SegmentArray[index + 2]);
@@ -1152,7 +1152,7 @@ internal partial class 壔
 	/// (else #N/A): the sum over the pairs of numbers of (x-y)^2, x^2-y^2 or x^2+y^2; an error item
 	/// gives its error.
 	/// </summary>
-	internal sealed class SumOfSquaresFunction : 伄
+	internal sealed class SumOfSquaresFunction : BinaryFunction
 	{
 		private readonly int functionId;
 
@@ -1162,7 +1162,7 @@ internal partial class 壔
 			this.functionId = functionId;
 		}
 
-		internal override int 蓩() { return functionId; }
+		internal override int GetFunctionNumber() { return functionId; }
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
@@ -1190,10 +1190,10 @@ internal partial class 壔
 				ys.쀉(ref state, i / yColumns, i % yColumns, y);
 				if (x.IsError() || y.IsError())
 				{
-					state.Error = x.IsError() ? x.큌() : y.큌();
+					state.Error = x.IsError() ? x.GetErrorCode() : y.GetErrorCode();
 					break;
 				}
-				if (x.쵸() && y.쵸())
+				if (x.IsNumberValue() && y.IsNumberValue())
 				{
 					double a = x.GetNumber();
 					double b = y.GetNumber();
@@ -1239,7 +1239,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The item form: the ranges and the limits in the slots from index on.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			凇 xs = state.SegmentArray[index];
 			凇 ps = state.SegmentArray[index + 1];
@@ -1264,10 +1264,10 @@ internal partial class 壔
 				ps.쀉(ref state, i / pColumns, i % pColumns, p);
 				if (x.IsError() || p.IsError())
 				{
-					state.Error = x.IsError() ? x.큌() : p.큌();
+					state.Error = x.IsError() ? x.GetErrorCode() : p.GetErrorCode();
 					break;
 				}
-				if (!x.쵸() || !p.쵸())
+				if (!x.IsNumberValue() || !p.IsNumberValue())
 				{
 					continue;
 				}
@@ -1327,9 +1327,9 @@ internal partial class 壔
 				bins.쀉(ref state, i / columns, i % columns, item);
 				if (item.IsError())
 				{
-					state.Error = item.큌();
+					state.Error = item.GetErrorCode();
 				}
-				else if (item.쵸())
+				else if (item.IsNumberValue())
 				{
 					binValues.Add(item.GetNumber());
 				}
@@ -1350,9 +1350,9 @@ internal partial class 壔
 				data.쀉(ref state, i / columns, i % columns, item);
 				if (item.IsError())
 				{
-					state.Error = item.큌();
+					state.Error = item.GetErrorCode();
 				}
-				else if (item.쵸())
+				else if (item.IsNumberValue())
 				{
 					int place = 0;
 					while (place < sorted.Length && item.GetNumber() > sorted[place])
@@ -1368,10 +1368,10 @@ internal partial class 壔
 				target.SetErrorFrom(ref state);
 				return;
 			}
-			剼 values = target.삾(counts.Length, 1);
+			ValueTable values = target.삾(counts.Length, 1);
 			for (int i = 0; i < counts.Length; i++)
 			{
-				values.뽔(values.삾(i, 0)).SetValue((double)counts[i]);
+				values.GetItem(values.GetIndex(i, 0)).SetValue((double)counts[i]);
 			}
 		}
 	}

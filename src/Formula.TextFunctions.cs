@@ -24,7 +24,7 @@ internal partial class 壔
 		{
 		}
 
-		protected abstract void Compute(ref CalcEngine.CalcContext state, string text, 匬 target);
+		protected abstract void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target);
 
 		/// <summary>
 		/// The argument goes into a slot of its own (EvaluateIntoSlot); its error is the result, an
@@ -38,7 +38,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The function of the operand's value, taken as text; an error of the state becomes the result.</summary>
-		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 result)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 value, CalcValue result)
 		{
 			EscapedNameBuffer text = default(EscapedNameBuffer);
 			value.ToText(ref state, ref text);
@@ -61,9 +61,9 @@ internal partial class 壔
 			this.functionId = functionId;
 		}
 
-		internal override int 蓩() { return functionId; }
+		internal override int GetFunctionNumber() { return functionId; }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target)
 		{
 			target.SetNumber(ref state, text.Length);
 		}
@@ -73,8 +73,8 @@ internal partial class 壔
 	internal sealed class CodeFunction : UnaryTextFunction
 	{
 		internal CodeFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 121; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target)
+		internal override int GetFunctionNumber() { return 121; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target)
 		{
 			if (text.Length == 0)
 			{
@@ -89,7 +89,7 @@ internal partial class 壔
 	internal sealed class CharFunction : uw
 	{
 		internal CharFunction(儍.쀉 kind, Formula2 argument) : base(kind, (NodeFlags)16512, argument) { }
-		internal override int 蓩() { return 111; }
+		internal override int GetFunctionNumber() { return 111; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
 			CalcFromArguments(ref state, false, target);
@@ -101,7 +101,7 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void 柸(ref CalcEngine.CalcContext state, 凇 operand, 匬 target)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 operand, CalcValue target)
 		{
 			double value = operand.ToNumber(ref state);
 			if (!state.HasError && (value < 1.0 || value >= 256.0))
@@ -120,23 +120,23 @@ internal partial class 壔
 	internal sealed class LowerFunction : UnaryTextFunction
 	{
 		internal LowerFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 112; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target) { target.SetValue(text.ToLowerInvariant()); }
+		internal override int GetFunctionNumber() { return 112; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target) { target.SetValue(text.ToLowerInvariant()); }
 	}
 
 	internal sealed class UpperFunction : UnaryTextFunction
 	{
 		internal UpperFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 113; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target) { target.SetValue(text.ToUpperInvariant()); }
+		internal override int GetFunctionNumber() { return 113; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target) { target.SetValue(text.ToUpperInvariant()); }
 	}
 
 	/// <summary>PROPER: a letter after a non-letter upper case, every other letter lower case.</summary>
 	internal sealed class ProperFunction : UnaryTextFunction
 	{
 		internal ProperFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 114; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target)
+		internal override int GetFunctionNumber() { return 114; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target)
 		{
 			StringBuilder result = new StringBuilder(text.Length);
 			bool afterLetter = false;
@@ -153,8 +153,8 @@ internal partial class 壔
 	internal sealed class TrimFunction : UnaryTextFunction
 	{
 		internal TrimFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 118; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target)
+		internal override int GetFunctionNumber() { return 118; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target)
 		{
 			StringBuilder result = new StringBuilder(text.Length);
 			foreach (char c in text)
@@ -176,8 +176,8 @@ internal partial class 壔
 	internal sealed class CleanFunction : UnaryTextFunction
 	{
 		internal CleanFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 162; }
-		protected override void Compute(ref CalcEngine.CalcContext state, string text, 匬 target)
+		internal override int GetFunctionNumber() { return 162; }
+		protected override void Compute(ref CalcEngine.CalcContext state, string text, CalcValue target)
 		{
 			StringBuilder result = new StringBuilder(text.Length);
 			foreach (char c in text)
@@ -192,10 +192,10 @@ internal partial class 壔
 	}
 
 	/// <summary>EXACT(text1, text2): equal texts, case counting.</summary>
-	internal sealed class ExactFunction : 伄
+	internal sealed class ExactFunction : BinaryFunction
 	{
 		internal ExactFunction(儍.쀉 kind, Formula2 left, Formula2 right) : base(kind, (NodeFlags)16512, left, right) { }
-		internal override int 蓩() { return 117; }
+		internal override int GetFunctionNumber() { return 117; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
 			CalcFromArguments(ref state, false, target);
@@ -207,7 +207,7 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void 搼(ref CalcEngine.CalcContext state, 凇 leftValue, 凇 rightValue, 匬 target)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, 凇 leftValue, 凇 rightValue, CalcValue target)
 		{
 			EscapedNameBuffer text = default(EscapedNameBuffer);
 			leftValue.ToText(ref state, ref text);
@@ -224,10 +224,10 @@ internal partial class 壔
 	}
 
 	/// <summary>REPT(text, count): the text repeated (CalcContext.RepeatText).</summary>
-	internal sealed class ReptFunction : 伄
+	internal sealed class ReptFunction : BinaryFunction
 	{
 		internal ReptFunction(儍.쀉 kind, Formula2 text, Formula2 count) : base(kind, (NodeFlags)16512, text, count) { }
-		internal override int 蓩() { return 30; }
+		internal override int GetFunctionNumber() { return 30; }
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
 			CalcFromArguments(ref state, false, target);
@@ -239,7 +239,7 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void 搼(ref CalcEngine.CalcContext state, 凇 textValue, 凇 countValue, 匬 target)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, 凇 textValue, 凇 countValue, CalcValue target)
 		{
 			EscapedNameBuffer text = default(EscapedNameBuffer);
 			textValue.ToText(ref state, ref text);
@@ -269,7 +269,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The result from the arguments' values in the slots from index on; an error it reports to the state becomes the result.</summary>
-		protected abstract void Compute(ref CalcEngine.CalcContext state, int index, 匬 target);
+		protected abstract void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target);
 
 		/// <summary>The value of argument (its slot index + argument) as text.</summary>
 		protected string Text(ref CalcEngine.CalcContext state, int index, int argument)
@@ -296,7 +296,7 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			Compute(ref state, index, result);
 			if (state.HasError)
@@ -316,7 +316,7 @@ internal partial class 壔
 	{
 		internal SubstringFunction(儍.쀉 kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			string text = Text(ref state, index, 0);
 			double count = Whole(ref state, index, 1, 1.0);
@@ -340,7 +340,7 @@ internal partial class 壔
 	{
 		internal MidFunction(儍.쀉 kind, Formula2 text, Formula2 start, Formula2 count, int functionId) : base(kind, new Formula2[] { text, start, count }, functionId, true) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			string text = Text(ref state, index, 0);
 			double start = Whole(ref state, index, 1, 1.0);
@@ -369,7 +369,7 @@ internal partial class 壔
 	{
 		internal ReplaceFunction(儍.쀉 kind, Formula2 text, Formula2 start, Formula2 count, Formula2 newText, int functionId) : base(kind, new Formula2[] { text, start, count, newText }, functionId, true) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			string text = Text(ref state, index, 0);
 			double start = Whole(ref state, index, 1, 1.0);
@@ -398,7 +398,7 @@ internal partial class 壔
 	{
 		internal SubstituteFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 120, false) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			string text = Text(ref state, index, 0);
 			string oldText = Text(ref state, index, 1);
@@ -447,7 +447,7 @@ internal partial class 壔
 	{
 		internal FindFunction(儍.쀉 kind, Formula2[] arguments, int functionId) : base(kind, arguments, functionId, false) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			string find = Text(ref state, index, 0);
 			string within = Text(ref state, index, 1);
@@ -512,7 +512,7 @@ internal partial class 壔
 	{
 		internal ConcatenateFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 336, false) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			StringBuilder result = new StringBuilder();
 			for (int i = 0; i < dji.Length && !state.HasError; i++)
@@ -533,7 +533,7 @@ internal partial class 壔
 	{
 		internal RomanFunction(儍.쀉 kind, Formula2[] arguments) : base(kind, arguments, 354, false) { }
 
-		protected override void Compute(ref CalcEngine.CalcContext state, int index, 匬 target)
+		protected override void Compute(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			double number = Whole(ref state, index, 0, 0.0);
 			double form = 0.0;
@@ -582,17 +582,17 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 target)
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 value, CalcValue target)
 		{
 			value.쟐(ref state);
 			double number = 0.0;
-			if (value.짯())
+			if (value.IsTextValue())
 			{
 				EscapedNameBuffer text = default(EscapedNameBuffer);
 				value.ToText(ref state, ref text);
 				number = Parse(ref state, ref text);
 			}
-			else if (value.IsBool() || 蓩() != 33 && !value.IsError())
+			else if (value.IsBool() || GetFunctionNumber() != 33 && !value.IsError())
 			{
 				state.Error = ValueError.Value;
 			}
@@ -614,14 +614,14 @@ internal partial class 壔
 	internal sealed class ValueFunction : ParseTextFunction
 	{
 		internal ValueFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 33; }
+		internal override int GetFunctionNumber() { return 33; }
 		protected override double Parse(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text) { return state.ParseNumber(ref text); }
 	}
 
 	internal sealed class DateValueFunction : ParseTextFunction
 	{
 		internal DateValueFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 140; }
+		internal override int GetFunctionNumber() { return 140; }
 		protected override double Parse(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
 			double serial = 0.0;
@@ -636,7 +636,7 @@ internal partial class 壔
 	internal sealed class TimeValueFunction : ParseTextFunction
 	{
 		internal TimeValueFunction(儍.쀉 kind, Formula2 argument) : base(kind, argument) { }
-		internal override int 蓩() { return 141; }
+		internal override int GetFunctionNumber() { return 141; }
 		protected override double Parse(ref CalcEngine.CalcContext state, ref EscapedNameBuffer text)
 		{
 			double fraction = 0.0;
@@ -664,11 +664,11 @@ internal partial class 壔
 	/// number format (CalcContext.SpareText) and applied as a cell's format would be (General with
 	/// up to 11 digits); a format text that does not parse gives #VALUE!.
 	/// </summary>
-	internal sealed class TextFunction : 伄
+	internal sealed class TextFunction : BinaryFunction
 	{
 		internal TextFunction(儍.쀉 kind, Formula2 value, Formula2 format) : base(kind, (NodeFlags)16512, value, format) { }
 
-		internal override int 蓩() { return 48; }
+		internal override int GetFunctionNumber() { return 48; }
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 target)
 		{
@@ -681,7 +681,7 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void 搼(ref CalcEngine.CalcContext state, 凇 value, 凇 formatValue, 匬 target)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, 凇 value, 凇 formatValue, CalcValue target)
 		{
 			value.CopyTo(ref state, target);
 			state.PushSlot();
@@ -731,14 +731,14 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			double number = state.SegmentArray[index].ToNumber(ref state);
 			double decimals = 2.0;
 			if (ChildCount() > 1)
 			{
 				凇 argument = state.SegmentArray[index + 1];
-				if (!(妉(1) is BlankNode))
+				if (!(GetChild(1) is BlankNode))
 				{
 					decimals = Math.Truncate(argument.ToNumber(ref state));
 				}
@@ -798,7 +798,7 @@ internal partial class 壔
 			CalcFromArguments(ref state, true, result);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target)
 		{
 			double row = Math.Truncate(state.SegmentArray[index].ToNumber(ref state));
 			double column = Math.Truncate(state.SegmentArray[index + 1].ToNumber(ref state));

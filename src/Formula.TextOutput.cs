@@ -18,9 +18,9 @@ internal partial class 壔
 			string symbol = OperatorSymbol(ref state, code);
 			if (symbol != null && ChildCount() == 2)
 			{
-				妉(0).AppendText(ref state, null, ref text);
+				GetChild(0).AppendText(ref state, null, ref text);
 				text.식(symbol);
-				妉(1).AppendText(ref state, null, ref text);
+				GetChild(1).AppendText(ref state, null, ref text);
 				return;
 			}
 			switch (code)
@@ -28,15 +28,15 @@ internal partial class 壔
 			case 0x12:
 			case 0x13:
 				text.삾(code == 0x12 ? '+' : '-');
-				妉(0).AppendText(ref state, null, ref text);
+				GetChild(0).AppendText(ref state, null, ref text);
 				return;
 			case 0x14:
-				妉(0).AppendText(ref state, null, ref text);
+				GetChild(0).AppendText(ref state, null, ref text);
 				text.삾('%');
 				return;
 			case 0x15:
 				text.삾('(');
-				妉(0).AppendText(ref state, tail, ref text);
+				GetChild(0).AppendText(ref state, tail, ref text);
 				text.삾(')');
 				return;
 			case 0x16:
@@ -91,7 +91,7 @@ internal partial class 壔
 				{
 					text.삾(separator);
 				}
-				Formula2 operand = 妉(i);
+				Formula2 operand = GetChild(i);
 				if (operand != null)
 				{
 					operand.AppendText(ref state, null, ref text);
@@ -113,7 +113,7 @@ internal partial class 壔
 	{
 		internal override void AppendText(ref CalcEngine.CalcContext state, ITokenTail tail, ref EscapedNameBuffer text)
 		{
-			AppendFunctionText(ref state, 蓩(), tail, ref text);
+			AppendFunctionText(ref state, GetFunctionNumber(), tail, ref text);
 		}
 	}
 

@@ -32,7 +32,7 @@ internal partial class 壔
 			int count = ChildCount();
 			for (int i = 0; i < count; i++)
 			{
-				Formula2 operand = 妉(i);
+				Formula2 operand = GetChild(i);
 				if (operand != null)
 				{
 					operand.Emit(ref state);
@@ -118,7 +118,7 @@ internal partial class 壔
 	{
 		internal override void EmitToken(ref CalcEngine.CalcContext state)
 		{
-			EmitFunctionToken(ref state, 蓩());
+			EmitFunctionToken(ref state, GetFunctionNumber());
 		}
 	}
 

@@ -5,7 +5,7 @@ internal partial class 壔
 	/// its items are 匬, kept column by column (CellColumn.WriteValues fills a run of rows of one
 	/// column from 삾(row, column) on).
 	/// </summary>
-	internal sealed class 剼
+	internal sealed class ValueTable
 	{
 		/// <summary>Set when the table is an array constant of a formula (Compiler, DependencyNode).</summary>
 		internal bool drv;
@@ -14,16 +14,16 @@ internal partial class 壔
 
 		private int columns;
 
-		private 匬[] items;
+		private CalcValue[] items;
 
-		internal 剼(int rows, int columns)
+		internal ValueTable(int rows, int columns)
 		{
 			this.rows = rows;
 			this.columns = columns;
-			items = new 匬[rows * columns];
+			items = new CalcValue[rows * columns];
 			for (int i = 0; i < items.Length; i++)
 			{
-				items[i] = new 匬(false);
+				items[i] = new CalcValue(false);
 			}
 		}
 
@@ -32,36 +32,36 @@ internal partial class 壔
 		internal int Columns => columns;
 
 		/// <summary>The item at a place counted column by column (삾(row, column) gives it).</summary>
-		internal 匬 뽔(int index)
+		internal CalcValue GetItem(int index)
 		{
 			return items[index];
 		}
 
 		/// <summary>The place of (row, column), counted column by column.</summary>
-		internal int 삾(int row, int column)
+		internal int GetIndex(int row, int column)
 		{
 			return column * rows + row;
 		}
 
 		/// <summary>The item at (row, column); the array-constant parser grows the table as it reads (쀉).</summary>
-		internal 匬 셳(int column, int row)
+		internal CalcValue GetItemAt(int column, int row)
 		{
 			return items[column * rows + row];
 		}
 
 		/// <summary>Gives the table columns by rows, keeping the items that stand in both sizes.</summary>
-		internal void 쀉(int columns, int rows)
+		internal void Resize(int columns, int rows)
 		{
 			if (columns == this.columns && rows == this.rows)
 			{
 				return;
 			}
-			匬[] resized = new 匬[rows * columns];
+			CalcValue[] resized = new CalcValue[rows * columns];
 			for (int row = 0; row < rows; row++)
 			{
 				for (int column = 0; column < columns; column++)
 				{
-					resized[column * rows + row] = row < this.rows && column < this.columns ? items[column * this.rows + row] : new 匬(false);
+					resized[column * rows + row] = row < this.rows && column < this.columns ? items[column * this.rows + row] : new CalcValue(false);
 				}
 			}
 			items = resized;
@@ -74,9 +74,9 @@ internal partial class 壔
 		/// a type byte, then 8 bytes: empty (0), a number (1), a logical (4) or an error code (16)
 		/// in the first byte; a text (2) is a BIFF8 string instead.
 		/// </summary>
-		internal void 뽔(int row, int column, BiffRecordStream record)
+		internal void ReadItem(int row, int column, BiffRecordStream record)
 		{
-			匬 item = items[column * rows + row];
+			CalcValue item = items[column * rows + row];
 			switch (((BiffStreamBase)record).ReadByte())
 			{
 			case 0x01:
@@ -92,7 +92,7 @@ internal partial class 壔
 				((BiffStreamBase)record).Skip(7);
 				break;
 			case 0x10:
-				item.SetValue(Worksheet.ToValueError((瑧)((BiffStreamBase)record).ReadByte()));
+				item.SetValue(Worksheet.ToValueError((CellErrorCode)((BiffStreamBase)record).ReadByte()));
 				((BiffStreamBase)record).Skip(7);
 				break;
 			default:
@@ -103,7 +103,7 @@ internal partial class 壔
 		}
 
 		/// <summary>Takes the values of the table's places from another table.</summary>
-		internal void 뽔(剼 source)
+		internal void CopyFrom(ValueTable source)
 		{
 			for (int row = 0; row < rows && row < source.rows; row++)
 			{

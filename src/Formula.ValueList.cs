@@ -115,7 +115,7 @@ internal partial class 壔
 				}
 				else
 				{
-					context.삾(CellColumn.ToValueError(codes[i]));
+					context.ReportError(CellColumn.ToValueError(codes[i]));
 				}
 			}
 		}
@@ -123,7 +123,7 @@ internal partial class 壔
 		/// <summary>Reports an error entry to the context.</summary>
 		internal void 뽔(ref CalcEngine.CalcContext context, SpreadsheetGear.ValueError error)
 		{
-			context.삾(error);
+			context.ReportError(error);
 		}
 
 		/// <summary>Counts entries that are text.</summary>

@@ -58,13 +58,13 @@ if (argument.IsEmpty()) {
 argument.SetValue(WeekendMasks[1]);
 return (int)WorkdaysPerWeek[1];
 }
-((匬)argument).SetError(ref state, ValueError.Num);
+((CalcValue)argument).SetError(ref state, ValueError.Num);
 return 0;
 case 匱.삾: {
 EscapedNameBuffer mask = argument.GetText();
 // A string mask must be exactly 7 characters, each '0' or '1'. Any other character yields #VALUE!.
 if (mask.GetLength() != 7) {
-((匬)argument).SetError(ref state, ValueError.Value);
+((CalcValue)argument).SetError(ref state, ValueError.Value);
 return 0;
 }
 int workdays = 0;
@@ -74,7 +74,7 @@ workdays++;
 }
 else {
 if (mask.CharAt(i) != '1') {
-((匬)argument).SetError(ref state, ValueError.Value);
+((CalcValue)argument).SetError(ref state, ValueError.Value);
 return 0;
 }
 }
@@ -82,7 +82,7 @@ return 0;
 return workdays;
 }
 case 匱.셳:
-((匬)argument).SetError(ref state, ValueError.Num);
+((CalcValue)argument).SetError(ref state, ValueError.Num);
 return 0;
 case 匱.쀉: {
 int code = (int)argument.GetNumber();
@@ -90,11 +90,11 @@ if (code > 0 && code < 18 && !string.IsNullOrEmpty(WeekendMasks[code])) {
 argument.SetValue(WeekendMasks[code]);
 return (int)WorkdaysPerWeek[code];
 }
-((匬)argument).SetError(ref state, ValueError.Num);
+((CalcValue)argument).SetError(ref state, ValueError.Num);
 return 0;
 }
 }
-((匬)argument).SetError(ref state, ValueError.Num);
+((CalcValue)argument).SetError(ref state, ValueError.Num);
 return 0;
 }
 /// <summary>
@@ -187,7 +187,7 @@ this.dji[3].Calc(ref state, result);
 }
 // When four arguments are given, the holidays argument is evaluated into result itself, which is
 // then used as the output.
-this.SetResult(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (匬)result);
+this.SetResult(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (CalcValue)result);
 if (this.ChildCount() > 2) {
 state.PopSlot();
 }
@@ -199,7 +199,7 @@ CalcFromItems(ref state, result);
 internal override bool SupportsOperator(int index) {
 return index == 3;
 }
-internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result) {
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() >= 3) {
@@ -274,7 +274,7 @@ double_ value = this.AddWorkdays(ref state, EvaluateDouble(ref state, this.dji[0
 state.PopSlots(this.ChildCount() - 2);
 return value;
 }
-private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays, 匬 result) {
+private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ days, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays, CalcValue result) {
 result.SetValue(this.AddWorkdays(ref state, startDate, days, weekend, workdaysPerWeek, holidays));
 }
 /// <summary>
@@ -480,7 +480,7 @@ this.dji[3].Calc(ref state, result);
 }
 }
 }
-this.SetResult(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (匬)result);
+this.SetResult(ref state, EvaluateDouble(ref state, this.dji[0]), EvaluateDouble(ref state, this.dji[1]), weekend, workdaysPerWeek, (this.ChildCount() == 4) ? result : null, (CalcValue)result);
 if (this.ChildCount() > 2) {
 state.PopSlot();
 }
@@ -492,7 +492,7 @@ CalcFromItems(ref state, result);
 internal override bool SupportsOperator(int index) {
 return index == 3;
 }
-internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result) {
 int workdaysPerWeek = 5;
 EscapedNameBuffer weekend = WorkdayBase.DefaultWeekend;
 if (this.ChildCount() >= 3) {
@@ -567,7 +567,7 @@ double_ value = this.CountWorkdays(ref state, EvaluateDouble(ref state, this.dji
 state.PopSlots(this.ChildCount() - 2);
 return value;
 }
-private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays, 匬 result) {
+private void SetResult(ref CalcEngine.CalcContext state, double_ startDate, double_ endDate, EscapedNameBuffer weekend, int workdaysPerWeek, 凇 holidays, CalcValue result) {
 result.SetValue(this.CountWorkdays(ref state, startDate, endDate, weekend, workdaysPerWeek, holidays));
 }
 /// <summary>
@@ -656,9 +656,9 @@ internal class FloorPreciseFunction : CustomFunctionCall {
 internal FloorPreciseFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, arguments, parent){
 }
 internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
-((匬)result).SetValue(this.EvaluateNumber(ref state));
+((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
 }
-internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result) {
 result.SetValue(this.RoundDown(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
 }
 /// <summary>The array form: FLOOR.PRECISE spread over an array or range argument (CalcFromStack for each place's items).</summary>
@@ -699,13 +699,13 @@ internal partial class CeilingPreciseFunction : CustomFunctionCall {
 internal CeilingPreciseFunction(CalcEngine owner, 儍.쀉 kind, Formula2[] arguments, Formula2 parent) : base(owner, kind, arguments, parent){
 }
 internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
-((匬)result).SetValue(this.EvaluateNumber(ref state));
+((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
 }
 /// <summary>The array form: CEILING.PRECISE spread over an array or range argument (CalcFromStack for each place's items).</summary>
 internal override void CalcArray(ref CalcEngine.CalcContext state, 凇 result) {
 CalcFromItems(ref state, result);
 }
-internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result) {
 if (!state.HasError) {
 result.SetValue(this.RoundToMultiple(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), (this.ChildCount() == 2) ? EvaluateDouble(ref state, state.SegmentArray[index + 1], 0.0) : 1.0));
 }

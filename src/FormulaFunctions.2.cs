@@ -41,11 +41,11 @@ internal partial class 壔
 
         internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         /// <summary>The item form: the arguments in the slots from index on, par 1000 where empty.</summary>
-        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
         {
             double par = (!state.SegmentArray[index + 4].IsEmpty()) ? EvaluateDouble(ref state, state.SegmentArray[index + 4]) : 1000.0;
             result.SetValue(this.ComputeAccruedInterest(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), par, EvaluateInt(ref state, state.SegmentArray[index + 5]), (this.ChildCount() <= 6) ? 0 : EvaluateInt(ref state, state.SegmentArray[index + 6]), this.ChildCount() <= 7 || EvaluateBool(ref state, state.SegmentArray[index + 7])));
@@ -335,10 +335,10 @@ internal partial class 壔
 
         internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
         {
             // Par defaults to 1000 when its argument is missing, and the basis defaults to 0
             // unless all five arguments are present.
@@ -391,7 +391,7 @@ internal partial class 壔
 
         internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         /// <summary>The array form: CUMIPMT spread over an array or range argument (CalcFromStack for each place's items).</summary>
@@ -400,7 +400,7 @@ internal partial class 壔
             CalcFromItems(ref state, result);
         }
 
-        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
         {
             result.SetValue(CumulativeInterestFunction.Compute(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), EvaluateDouble(ref state, state.SegmentArray[index + 1]), EvaluateDouble(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateDouble(ref state, state.SegmentArray[index + 5]), true));
         }
@@ -485,7 +485,7 @@ internal partial class 壔
 
         internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         /// <summary>The array form: CUMPRINC spread over an array or range argument (CalcFromStack for each place's items).</summary>
@@ -494,7 +494,7 @@ internal partial class 壔
             CalcFromItems(ref state, result);
         }
 
-        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
         {
             result.SetValue(CumulativeInterestFunction.Compute(ref state, EvaluateDouble(ref state, state.SegmentArray[index]), EvaluateDouble(ref state, state.SegmentArray[index + 1]), EvaluateDouble(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateDouble(ref state, state.SegmentArray[index + 5]), false));
         }
@@ -520,10 +520,10 @@ internal partial class 壔
 
         internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
         {
             result.SetValue(CouponDaysFromStartFunction.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
@@ -582,10 +582,10 @@ internal partial class 壔
 
         internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
         {
             result.SetValue(CouponPeriodDaysFunction.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
@@ -640,10 +640,10 @@ internal partial class 壔
 
         internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
         {
             result.SetValue(CouponDaysToNextFunction.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
@@ -699,10 +699,10 @@ internal partial class 壔
 
         internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
         {
             result.SetValue(NextCouponDateFunction.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
@@ -750,10 +750,10 @@ internal partial class 壔
 
         internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
         {
             result.SetValue(CouponCountFunction.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
@@ -820,10 +820,10 @@ internal partial class 壔
 
         internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
 
-        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+        internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
         {
             result.SetValue(PreviousCouponDateFunction.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), (this.ChildCount() != 4) ? 0 : EvaluateInt(ref state, state.SegmentArray[index + 3]), this.Use1904()));
         }
@@ -868,7 +868,7 @@ internal partial class 壔
 
         internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
         {
-            ((匬)result).SetValue(this.EvaluateNumber(ref state));
+            ((CalcValue)result).SetValue(this.EvaluateNumber(ref state));
         }
 
         internal override void CalcCell(ref CalcEngine.CalcContext state, ref Worksheet.ArrayGuard cell, ref double slot)

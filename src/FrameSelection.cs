@@ -25,7 +25,7 @@ internal class FrameSelection
 
 	internal bool IsSpecialKindSelected()
 	{
-		return this.GetSelectedKind() == 铲.셳;
+		return this.GetSelectedKind() == ChartElementKind.ChartArea;
 	}
 	internal bool HasSelectionChanged()
 	{
@@ -33,16 +33,16 @@ internal class FrameSelection
 	}
 	internal bool HasSelection()
 	{
-		return GetSelectedKind() != default(铲);
+		return GetSelectedKind() != default(ChartElementKind);
 	}
 	/// <summary>
 	/// No selection reports the kind 뽔.
 	/// </summary>
-	internal 铲 GetSelectedKind()
+	internal ChartElementKind GetSelectedKind()
 	{
 		if (selected == null)
 		{
-			return 铲.뽔;
+			return ChartElementKind.None;
 		}
 		return selected.쀉();
 	}
@@ -60,7 +60,7 @@ internal class FrameSelection
 		}
 		return false;
 	}
-	internal bool SelectIfKind(ISelectable frame, 铲 kind)
+	internal bool SelectIfKind(ISelectable frame, ChartElementKind kind)
 	{
 		if (frame.쀉() == kind)
 		{

@@ -518,10 +518,10 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(EvaluateNumber(ref state));
+			((CalcValue)result).SetValue(EvaluateNumber(ref state));
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			// The basis argument is optional; when only six arguments are given it defaults to 0.
 			result.SetValue(this.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateDouble(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateInt(ref state, state.SegmentArray[index + 5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, state.SegmentArray[index + 6]) : 0));
@@ -607,10 +607,10 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(EvaluateNumber(ref state));
+			((CalcValue)result).SetValue(EvaluateNumber(ref state));
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			result.SetValue(Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateDouble(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateInt(ref state, state.SegmentArray[index + 5]), (base.ChildCount() == 7) ? EvaluateInt(ref state, state.SegmentArray[index + 6]) : 0));
 		}
@@ -688,10 +688,10 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(EvaluateNumber(ref state));
+			((CalcValue)result).SetValue(EvaluateNumber(ref state));
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			result.SetValue(this.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), EvaluateInt(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateDouble(ref state, state.SegmentArray[index + 5]), EvaluateDouble(ref state, state.SegmentArray[index + 6]), EvaluateInt(ref state, state.SegmentArray[index + 7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, state.SegmentArray[index + 8]) : 0));
 		}
@@ -761,10 +761,10 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(EvaluateNumber(ref state));
+			((CalcValue)result).SetValue(EvaluateNumber(ref state));
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			result.SetValue(Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), EvaluateInt(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateDouble(ref state, state.SegmentArray[index + 5]), EvaluateDouble(ref state, state.SegmentArray[index + 6]), EvaluateInt(ref state, state.SegmentArray[index + 7]), (base.ChildCount() == 9) ? EvaluateInt(ref state, state.SegmentArray[index + 8]) : 0));
 		}
@@ -819,10 +819,10 @@ internal partial class 壔
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(EvaluateNumber(ref state));
+			((CalcValue)result).SetValue(EvaluateNumber(ref state));
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			result.SetValue(this.Compute(ref state, EvaluateInt(ref state, state.SegmentArray[index]), EvaluateInt(ref state, state.SegmentArray[index + 1]), EvaluateInt(ref state, state.SegmentArray[index + 2]), EvaluateDouble(ref state, state.SegmentArray[index + 3]), EvaluateDouble(ref state, state.SegmentArray[index + 4]), EvaluateDouble(ref state, state.SegmentArray[index + 5]), EvaluateInt(ref state, state.SegmentArray[index + 6]), (base.ChildCount() == 8) ? EvaluateInt(ref state, state.SegmentArray[index + 7]) : 0));
 		}

@@ -35,7 +35,7 @@ internal partial class 壔
 		}
 
 		/// <summary>The item form: the two ranges in the slots from index on, tails and type as whole numbers, then Process.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 壔.匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 壔.CalcValue result)
 		{
 			double tails = System.Math.Floor(state.SegmentArray[index + 2].ToNumber(ref state));
 			double type = System.Math.Floor(state.SegmentArray[index + 3].ToNumber(ref state));
@@ -49,7 +49,7 @@ internal partial class 壔
 			}
 		}
 
-		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, int A_3, int A_4, 壔.匬 A_5)
+		private void Process(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, int A_3, int A_4, 壔.CalcValue A_5)
 		{
 			// Only tails 1 and 2 and types 1 to 3 are accepted. Anything else is #NUM! before
 			// either range is read.
@@ -71,7 +71,7 @@ internal partial class 壔
 		/// Paired t-test over the element-wise differences. A single-cell first range never reaches
 		/// the loop and gives #DIV/0!.
 		/// </summary>
-		private static void ProcessPaired(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, int A_3, 壔.匬 A_4)
+		private static void ProcessPaired(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, int A_3, 壔.CalcValue A_4)
 		{
 			int num = 1;
 			int num2 = 1;
@@ -103,10 +103,10 @@ internal partial class 壔
 				{
 					for (int j = 0; j < num; j++)
 					{
-						A_1.쀉(ref A_0, j, i, (壔.匬)a_);
+						A_1.쀉(ref A_0, j, i, (壔.CalcValue)a_);
 						if (num5)
 						{
-							A_2.쀉(ref A_0, j, i, (壔.匬)a_2);
+							A_2.쀉(ref A_0, j, i, (壔.CalcValue)a_2);
 						}
 						else
 						{
@@ -116,11 +116,11 @@ internal partial class 壔
 							// second of 3 by 2, j=1 and i=2 give k=5. That reads row 2, column 1
 							// of the second range.
 							int num15 = j * num2 + i;
-							A_2.쀉(ref A_0, num15 / num4, num15 % num4, (壔.匬)a_2);
+							A_2.쀉(ref A_0, num15 / num4, num15 % num4, (壔.CalcValue)a_2);
 						}
 						// A pair is dropped unless both sides are numbers. Only kept pairs count
 						// toward n.
-						if (a_.쵸() && a_2.쵸())
+						if (a_.IsNumberValue() && a_2.IsNumberValue())
 						{
 							double num16 = a_.GetNumber();
 							double num17 = a_2.GetNumber();
@@ -150,7 +150,7 @@ internal partial class 壔
 		/// fields are saved here and restored at the end, so a nested or enclosing statistical
 		/// function keeps its running totals.
 		/// </summary>
-		private void ProcessTwoSample(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, int A_3, int A_4, 壔.匬 A_5)
+		private void ProcessTwoSample(ref CalcEngine.CalcContext A_0, 壔.凇 A_1, 壔.凇 A_2, int A_3, int A_4, 壔.CalcValue A_5)
 		{
 			壔.Formula2 currentFunction = A_0.Stats.CurrentFunction;
 			StatsContext.EvalMode evalMode = A_0.Stats.Mode;
@@ -259,12 +259,12 @@ internal partial class 壔
 		internal override void Calc(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			this.Process(ref A_0, false);
-			((壔.匬)A_1).SetValue(A_0.Accumulator);
+			((壔.CalcValue)A_1).SetValue(A_0.Accumulator);
 		}
 		internal override void CalcArray(ref CalcEngine.CalcContext A_0, 壔.凇 A_1)
 		{
 			this.Process(ref A_0, true);
-			((壔.匬)A_1).SetValue(A_0.Accumulator);
+			((壔.CalcValue)A_1).SetValue(A_0.Accumulator);
 		}
 		// No CalcCell override: an ArrayGuard holds no number of its own (V1 stores it in the cell's
 		// value slot), so Formula2's default (Calc into a scratch slot, then StoreTo) gives the same.
@@ -287,7 +287,7 @@ internal partial class 壔
 				A_0.Stats.CurrentFunction = this;
 				A_0.Stats.EvaluateCount = 0;
 				this.EvaluateJumpArguments(ref A_0, 1);
-				((壔.匬)A_0.ActiveSegment).SetValue(this.FindMode(ref A_0, evaluations));
+				((壔.CalcValue)A_0.ActiveSegment).SetValue(this.FindMode(ref A_0, evaluations));
 				A_0.Stats.EvaluateCount = evaluateCount;
 				A_0.Stats.SetFrequencyCount(frequencyCount);
 				A_0.Stats.SetEvaluations(evaluations);
@@ -459,7 +459,7 @@ internal partial class 壔
 			}
 			this.Calc(ref A_0, A_1);
 		}
-		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 壔.匬 A_2)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext A_0, int A_1, 壔.CalcValue A_2)
 		{
 			this.Process(ref A_0, A_2, A_0.SegmentArray[A_1], A_0.SegmentArray[A_1 + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_1 + 2] : null);
 		}
@@ -467,7 +467,7 @@ internal partial class 壔
 		{
 			if (this.IsJumpAble(ref A_0, true))
 			{
-				this.Process(ref A_0, (壔.匬)A_0.ActiveSegment, A_0.ActiveSegment, A_0.SegmentArray[A_0.SegmentIndex + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_0.SegmentIndex + 2] : null);
+				this.Process(ref A_0, (壔.CalcValue)A_0.ActiveSegment, A_0.ActiveSegment, A_0.SegmentArray[A_0.SegmentIndex + 1], (this.ChildCount() == 3) ? A_0.SegmentArray[A_0.SegmentIndex + 2] : null);
 			}
 		}
 		/// <summary>The array of numbers is taken whole; x and the significance are spread over (UpdateJumpOperators).</summary>
@@ -488,10 +488,10 @@ internal partial class 壔
 				a_ = A_0.ActiveSegment;
 				dji[2].Calc(ref A_0, a_);
 			}
-			this.Process(ref A_0, (壔.匬)A_1, A_1, value, a_);
+			this.Process(ref A_0, (壔.CalcValue)A_1, A_1, value, a_);
 			A_0.PopSlots(this.ChildCount() - 1);
 		}
-		private void Process(ref CalcEngine.CalcContext A_0, 壔.匬 A_1, 壔.凇 A_2, 壔.凇 A_3, 壔.凇 A_4)
+		private void Process(ref CalcEngine.CalcContext A_0, 壔.CalcValue A_1, 壔.凇 A_2, 壔.凇 A_3, 壔.凇 A_4)
 		{
 			if (A_0.HasError)
 			{

@@ -293,7 +293,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		// Headers are highlighted only when the sheet has a selection; the corner also needs the
 		// state's flag.
 		bool include = settings.HasAreas();
-		坯 sheetHeaders = (include ? settings.GetAreas() : null);
+		AreaList sheetHeaders = (include ? settings.GetAreas() : null);
 		bool include2 = include && settings.IsFlagged();
 		Render(A_0, hs, hs2, item, sheetHeaders, include2, true);
 	}
@@ -306,7 +306,7 @@ internal partial class HeaderLayout : UIElement.Appearance
 		qgm = A_3;
 	}
 
-	private void Render(RenderContext A_0, 더 A_1, 더 A_2, RenderPen A_3, 坯 A_4, bool A_5, bool A_6)
+	private void Render(RenderContext A_0, 더 A_1, 더 A_2, RenderPen A_3, AreaList A_4, bool A_5, bool A_6)
 	{
 		UpdateLayout(A_0);
 		SetSurface(A_0, true);
@@ -623,17 +623,17 @@ internal partial class HeaderLayout : UIElement.Appearance
 	/// <summary>
 	/// V6 놮.rbw(row) / V0 sg_칷.비(row): some area of the list meets the row.
 	/// </summary>
-	private static bool RowInAreas(坯 areas, int row)
+	private static bool RowInAreas(AreaList areas, int row)
 	{
-		return areas.뽔(row, 0, row, 16383);
+		return areas.Intersects(row, 0, row, 16383);
 	}
 
 	/// <summary>
 	/// V6 놮.rbz(column) / V0 sg_칷.빏(column): some area of the list meets the column.
 	/// </summary>
-	private static bool ColumnInAreas(坯 areas, int column)
+	private static bool ColumnInAreas(AreaList areas, int column)
 	{
-		return areas.뽔(0, column, 1048575, column);
+		return areas.Intersects(0, column, 1048575, column);
 	}
 
 	private SelectionState SheetSelection()

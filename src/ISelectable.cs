@@ -5,7 +5,7 @@
 /// </summary>
 internal interface ISelectable
 {
-	铲 쀉();
+	ChartElementKind 쀉();
 
 	bool 쀉(int x, int y);
 

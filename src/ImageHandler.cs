@@ -22,7 +22,7 @@ internal class ImageHandler
     
     internal virtual bool GetImageDimensions(byte[] data, out double left, out double top, out double right, out double bottom, out double dpiX, out double dpiY)
     {
-        return ShapeFactory.Blip.삾(data, out left, out top, out right, out bottom, out dpiX, out dpiY);
+        return ShapeFactory.Blip.ReadAnyMetafileSize(data, out left, out top, out right, out bottom, out dpiX, out dpiY);
     }
     
     /// <summary>
@@ -31,7 +31,7 @@ internal class ImageHandler
     /// </summary>
     internal void GetPictureSize(IPictureFormat pictureFormat, out double width, out double height, out double dpiX, out double dpiY)
     {
-        if (!(pictureFormat as ShapeFactory.ShapeImpl.PictureFormat2).식().뽔(out width, out height, out dpiX, out dpiY))
+        if (!(pictureFormat as ShapeFactory.ShapeImpl.PictureFormat2).GetBlip().ReadImageSize(out width, out height, out dpiX, out dpiY))
         {
             this.DeterminePictureSize(pictureFormat, out width, out height, out dpiX, out dpiY);
         }

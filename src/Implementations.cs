@@ -641,7 +641,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             }
         }
         private void MarkChanged() {
-            this.worksheet.OnSheetChanged(迺.Page);
+            this.worksheet.OnSheetChanged(SheetChangeKind.Page);
         }
         /// <summary>
         /// A null value is stored as an empty string. A change is raised only when the text
@@ -665,8 +665,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             }
             return new ShapeFactory.ShapeImpl.PictureGraphic(this.worksheet, shape, position);
         }
-        ShapeFactory.종 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.ClientType {
-            get { return ShapeFactory.종.쀉; }
+        ShapeFactory.ShapeClientKind ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.ClientType {
+            get { return ShapeFactory.ShapeClientKind.쀉; }
         }
         WorkbookFormat ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Format {
             get { return WorkbookFormat.OpenXml; }

@@ -6,15 +6,15 @@ using SpreadsheetGear;
 /// Collects changed cell areas until Resolve turns them into ranges and BuildRects into pixel
 /// rectangles. While suspended, added areas are ignored.
 /// </summary>
-internal class 咛
+internal class InvalidationTracker
 {
 	private AreaGrid pendingCells;
 
 	private AreaGrid pendingSecondary;
 
-	private 坯 invalidRanges;
+	private AreaList invalidRanges;
 
-	private 坯 secondaryRanges;
+	private AreaList secondaryRanges;
 
 	private List<헹> invalidRects;
 
@@ -105,13 +105,13 @@ internal class 咛
 	}
 
 	[SpecialName]
-	internal 坯 InvalidRanges()
+	internal AreaList InvalidRanges()
 	{
 		return invalidRanges;
 	}
 
 	[SpecialName]
-	internal 坯 SecondaryRanges()
+	internal AreaList SecondaryRanges()
 	{
 		return secondaryRanges;
 	}
@@ -122,14 +122,14 @@ internal class 咛
 		return invalidRects;
 	}
 
-	internal 咛()
+	internal InvalidationTracker()
 	{
 		// Capacity covers the full grid, 16384 columns by 1048576 rows; note the pending sets take
 		// column before row.
 		pendingCells = new AreaGrid(16383, 1048575);
 		pendingSecondary = new AreaGrid(16383, 1048575);
-		invalidRanges = new 坯(1);
-		secondaryRanges = new 坯(1);
+		invalidRanges = new AreaList(1);
+		secondaryRanges = new AreaList(1);
 		invalidRects = new List<헹>(1);
 		kind = PendingKind.None;
 		flags = RedrawFlags.None;
@@ -159,9 +159,9 @@ internal class 咛
 		}
 	}
 
-	internal void Resolve(另 context)
+	internal void Resolve(RenderPass context)
 	{
-		Resolve(context, context.윛());
+		Resolve(context, context.GetWorksheet());
 	}
 
 	internal void Resolve(IWorksheet worksheet)
@@ -169,7 +169,7 @@ internal class 咛
 		Resolve(null, worksheet);
 	}
 
-	private void Resolve(另 context, IWorksheet worksheet)
+	private void Resolve(RenderPass context, IWorksheet worksheet)
 	{
 		if (!HasPending())
 		{
@@ -180,7 +180,7 @@ internal class 咛
 			// Mapping is skipped when a context exists but its rows have no content; without a
 			// context the worksheet always maps.
 			bool map = context == null || context.RowsHaveContent();
-			invalidRanges.숨(1);
+			invalidRanges.Clear(1);
 			AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(pendingCells);
 			while (cursor.삾())
 			{
@@ -196,14 +196,14 @@ internal class 咛
 						context.MapRange(ref range);
 					}
 				}
-				invalidRanges.쀉(range);
+				invalidRanges.Add(range);
 			}
 		}
 		else
 		{
 			// Any pending state that is not partial resolves to the whole sheet.
-			invalidRanges.숨(1);
-			invalidRanges.쀉(0, 0, 1048575, 16383);
+			invalidRanges.Clear(1);
+			invalidRanges.Add(0, 0, 1048575, 16383);
 		}
 		// Pending work is consumed, so a second Resolve without new areas keeps the previous
 		// ranges.
@@ -216,12 +216,12 @@ internal class 咛
 		{
 			return;
 		}
-		secondaryRanges.숨(1);
+		secondaryRanges.Clear(1);
 		AreaGrid.AreaCursor cursor = new AreaGrid.AreaCursor(pendingSecondary);
 		while (cursor.삾())
 		{
 			cursor.뽔(out var range);
-			secondaryRanges.쀉(range);
+			secondaryRanges.Add(range);
 		}
 		hasPendingSecondary = false;
 	}
@@ -231,10 +231,10 @@ internal class 咛
 		if (!IsAllInvalid())
 		{
 			invalidRects.Clear();
-			int count = invalidRanges.쀉();
+			int count = invalidRanges.GetCount();
 			for (int i = 0; i < count; i++)
 			{
-				GridRect range = invalidRanges.셳(i);
+				GridRect range = invalidRanges.GetItem(i);
 				헹 rect = layout.GetBounds(range, false, SheetViewLayout.Axis.View);
 				// Ranges that map to an empty rectangle are dropped.
 				if (!rect.뽔())
@@ -264,14 +264,14 @@ internal class 咛
 		kind = PendingKind.None;
 		flags = RedrawFlags.None;
 		pendingCells.쀉();
-		invalidRanges.숨(1);
+		invalidRanges.Clear(1);
 		invalidRects.Clear();
 	}
 
 	internal void ClearSecondary()
 	{
 		pendingSecondary.쀉();
-		secondaryRanges.숨(1);
+		secondaryRanges.Clear(1);
 		hasPendingSecondary = false;
 	}
 

@@ -89,9 +89,9 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				return 샃.턁;
 			}
 
-			protected override 铲 SelectionKind
+			protected override ChartElementKind SelectionKind
 			{
-				get { return 铲.쭙; }
+				get { return ChartElementKind.LegendEntry; }
 			}
 		}
 
@@ -213,7 +213,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 				{
 					int contextWidth = context.InnerWidth;
 					int contextHeight = context.InnerHeight;
-					if (legend.쓼())
+					if (legend.IsVertical())
 					{
 						// A side legend may use at most 36% of the context width, e.g. 500 pixels
 						// wide gives 180 before symbol and padding are removed.
@@ -667,7 +667,7 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 			int availableHeight = context.InnerHeight;
 			if (availableWidth > 0 && availableHeight > 0)
 			{
-				if (GetChartLegend().쓼())
+				if (GetChartLegend().IsVertical())
 				{
 					// A side legend stacks one column, showing no more rows than fit in the
 					// available height.
@@ -761,9 +761,9 @@ internal class LegendPanel : UIElement.Appearance.AppearanceVariant, ISelectable
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	铲 ISelectable.쀉()
+	ChartElementKind ISelectable.쀉()
 	{
-		return 铲.쪤;
+		return ChartElementKind.Legend;
 	}
 
 	void ISelectable.쀉(RenderContext renderContext, SelectionHandles handles)

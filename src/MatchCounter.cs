@@ -1,7 +1,7 @@
 /// <summary>
 /// Counts cells in a range that equal the value read from one reference cell.
 /// </summary>
-internal class MatchCounter : 壔.匬, 捯
+internal class MatchCounter : 壔.CalcValue, 捯
 {
 	private int matchCount;
 
@@ -28,14 +28,14 @@ internal class MatchCounter : 壔.匬, 捯
 		bool flag = this.IsBool();
 		if (flag)
 		{
-			this.targetValue = CellColumn.EncodeBoolean(this.줺());
+			this.targetValue = CellColumn.EncodeBoolean(this.GetBool());
 		}
 		else
 		{
 			bool flag2 = this.IsError();
 			if (flag2)
 			{
-				this.targetValue = CellColumn.EncodeError(this.큌());
+				this.targetValue = CellColumn.EncodeError(this.GetErrorCode());
 			}
 		}
 	}
@@ -47,7 +47,7 @@ internal class MatchCounter : 壔.匬, 捯
 
 	public bool 繍()
 	{
-		return this.짯();
+		return this.IsTextValue();
 	}
 
 	public void 缂(int value)
@@ -61,7 +61,7 @@ internal class MatchCounter : 壔.匬, 捯
 
 	public void 羷(ref CellColumn.ItemRef itemRef)
 	{
-		bool flag = this.짯();
+		bool flag = this.IsTextValue();
 		if (flag)
 		{
 			bool flag2 = itemRef.뽔(ref this.dnp);
@@ -74,7 +74,7 @@ internal class MatchCounter : 壔.匬, 捯
 
 	public void 聬(ref EscapedNameBuffer buffer)
 	{
-		bool flag = this.짯();
+		bool flag = this.IsTextValue();
 		if (flag)
 		{
 			bool flag2 = buffer.뽔(ref this.dnp);

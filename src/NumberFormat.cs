@@ -796,7 +796,7 @@ internal class NumberFormat : 裨
 			text.윛(0);
 			CalcEngine.CompilerState compiler = ((戅)worksheet).뽔().GetFrame();
 			compiler.state.PushSlot();
-			壔.匬 value = compiler.state.ActiveSegment;
+			壔.CalcValue value = compiler.state.ActiveSegment;
 			bool result = true;
 			if (worksheet.뽔(row, column, value, true))
 			{
@@ -3846,12 +3846,12 @@ internal class NumberFormat : 裨
 		return 0;
 	}
 
-	internal bool FormatValue(坪 workbook, 壔.匬 value, ref FormatOutput output, int generalDigits, bool showZeros)
+	internal bool FormatValue(坪 workbook, 壔.CalcValue value, ref FormatOutput output, int generalDigits, bool showZeros)
 	{
 		return FormatValue(workbook, value, ref output, workbook.Date1904 ? FormatContext.Date1904 : default(FormatContext), generalDigits, showZeros);
 	}
 
-	internal bool FormatValue(坪 workbook, 壔.匬 value, ref FormatOutput output, FormatContext context, int generalDigits, bool showZeros)
+	internal bool FormatValue(坪 workbook, 壔.CalcValue value, ref FormatOutput output, FormatContext context, int generalDigits, bool showZeros)
 	{
 		꼖 workbookSet = workbook.workbookSet;
 		output.text.윛(0);
@@ -3859,7 +3859,7 @@ internal class NumberFormat : 裨
 		{
 			value.SetZero();
 		}
-		if (value.쵸())
+		if (value.IsNumberValue())
 		{
 			int index = 0;
 			bool first = true;
@@ -3890,7 +3890,7 @@ internal class NumberFormat : 裨
 				index++;
 			}
 		}
-		if (value.짯())
+		if (value.IsTextValue())
 		{
 			if ((sectionCount != 0 && sections[sectionCount - 1].IsText()) || (sectionCount == 4 && (sections[3].IsEmpty() || sections[3].IsGeneral())))
 			{
@@ -3905,17 +3905,17 @@ internal class NumberFormat : 裨
 		{
 			if ((sectionCount != 0 && sections[sectionCount - 1].IsText()) || (sectionCount == 4 && (sections[3].IsEmpty() || sections[3].IsGeneral())))
 			{
-				output.digits.숨(workbookSet.GetLocale().뽔(value.줺()));
+				output.digits.숨(workbookSet.GetLocale().뽔(value.GetBool()));
 				sections[sectionCount - 1].FormatText(workbook, ref output.digits, ref output, context);
 			}
 			else
 			{
-				output.text.숨(workbookSet.GetLocale().뽔(value.줺()));
+				output.text.숨(workbookSet.GetLocale().뽔(value.GetBool()));
 			}
 		}
 		else if (value.IsError())
 		{
-			output.text.숨(workbookSet.GetLocale().ErrorText(value.큌()));
+			output.text.숨(workbookSet.GetLocale().ErrorText(value.GetErrorCode()));
 		}
 		return true;
 	}

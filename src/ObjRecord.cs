@@ -529,12 +529,12 @@ internal class ObjRecord
 					{
 						if (this.IsInternal())
 						{
-							壔.匬[] itemValues = this.GetItemValues();
+							壔.CalcValue[] itemValues = this.GetItemValues();
 							if (itemValues != null)
 							{
 								// Internal lists write the item's stored value when it has one,
 								// and the item text otherwise.
-								壔.匬 itemValue = itemValues[current];
+								壔.CalcValue itemValue = itemValues[current];
 								cellValue = itemValue;
 								if (itemValue != null)
 								{
@@ -648,7 +648,7 @@ internal class ObjRecord
 				if (this.objType == ObjType.ComboBox)
 				{
 					EscapedNameBuffer cellText;
-					if (((壔.匬)reference).짯())
+					if (((壔.CalcValue)reference).IsTextValue())
 					{
 						cellText = reference.dnp;
 					}
@@ -660,12 +660,12 @@ internal class ObjRecord
 					string[] items = this.GetItems();
 					if (items != null)
 					{
-						壔.匬[] itemValues = this.GetItemValues();
+						壔.CalcValue[] itemValues = this.GetItemValues();
 						for (int i = 0; i < items.Length; i++)
 						{
 							// (Guess: the hidden compare/tests here (쀉 of a 凇 with an item, 컢(), 쳃()) have no
 							// twin; taken as: a non-empty cell value equal to the item's value.)
-							if ((itemValues != null && itemValues[i] != null && !((壔.匬)reference).IsEmpty() && reference.ValueEquals(itemValues[i])) || (items[i] != null && cellText.뽔(items[i])))
+							if ((itemValues != null && itemValues[i] != null && !((壔.CalcValue)reference).IsEmpty() && reference.ValueEquals(itemValues[i])) || (items[i] != null && cellText.뽔(items[i])))
 							{
 								newValue = (double)i;
 								break;
@@ -816,11 +816,11 @@ internal class ObjRecord
 	{
 		this.GetListRecord().SetItems(items);
 	}
-	internal 壔.匬[] GetItemValues()
+	internal 壔.CalcValue[] GetItemValues()
 	{
 		return this.GetListRecord().GetItemValues();
 	}
-	internal void SetItemValues(壔.匬[] values)
+	internal void SetItemValues(壔.CalcValue[] values)
 	{
 		this.GetListRecord().SetItemValues(values);
 	}
@@ -2202,7 +2202,7 @@ internal class ObjRecord
 			{
 				if (this.formula != null && this.formula.DependsOnContext())
 				{
-					this.formula.浕(((戅)sheet).뽔());
+					this.formula.Rebind(((戅)sheet).뽔());
 				}
 			}
 			/// <summary>
@@ -2313,7 +2313,7 @@ internal class ObjRecord
 			{
 				if (this.formula != null && this.formula.DependsOnContext())
 				{
-					this.formula.浕(((戅)this.worksheet).뽔());
+					this.formula.Rebind(((戅)this.worksheet).뽔());
 				}
 			}
 			internal 壔.凇 GetReference()
@@ -2377,7 +2377,7 @@ internal class ObjRecord
 			private ushort selection;
 			private int count;
 			private string[] items;
-			private 壔.匬[] itemValues;
+			private 壔.CalcValue[] itemValues;
 			private ObjRecord.ControlRecord.ListRecord.SelectionMode selectionMode;
 			private byte[] selectedFlags;
 			private bool noThreeD;
@@ -2539,11 +2539,11 @@ internal class ObjRecord
 				}
 				this.selectedFlags = null;
 			}
-			internal 壔.匬[] GetItemValues()
+			internal 壔.CalcValue[] GetItemValues()
 			{
 				return this.itemValues;
 			}
-			internal void SetItemValues(壔.匬[] values)
+			internal void SetItemValues(壔.CalcValue[] values)
 			{
 				this.itemValues = values;
 			}
@@ -2709,7 +2709,7 @@ internal class ObjRecord
 				int rows = 0;
 				int columns = 0;
 				壔.凇 reference = null;
-				壔.匬 cellValue = null;
+				壔.CalcValue cellValue = null;
 				꼖 workbookSet = this.worksheet.ckb;
 				CalcEngine engine = workbookSet.calcEngine;
 				CalcEngine.CompilerState compiler = engine.GetFrame();
@@ -2725,7 +2725,7 @@ internal class ObjRecord
 					{
 						reference.뽔(ref rows, ref columns);
 					}
-					cellValue = new 壔.匬(false);
+					cellValue = new 壔.CalcValue(false);
 				}
 				if (this.items == null || this.items.Length != rows)
 				{
@@ -2735,7 +2735,7 @@ internal class ObjRecord
 				{
 					reference.쀉(ref compiler.state, i, 0, cellValue);
 					string text = "";
-					if (cellValue.짯())
+					if (cellValue.IsTextValue())
 					{
 						text = cellValue.dnp.ToString();
 					}
@@ -2748,7 +2748,7 @@ internal class ObjRecord
 						}
 						else
 						{
-							text = workbookSet.GetLocale().ErrorText(cellValue.큌());
+							text = workbookSet.GetLocale().ErrorText(cellValue.GetErrorCode());
 						}
 					}
 					this.items[i] = text;

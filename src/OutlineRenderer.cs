@@ -173,7 +173,7 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	/// Rebuilds levels, groups and markers only when the owner's check passes. An axis with no size
 	/// is cleared instead of laid out.
 	/// </summary>
-	internal void Layout(另 view) {
+	internal void Layout(RenderPass view) {
 		if (this.owner.팠().쵸()) {
 			var context = view.GetSelection();
 			this.SetPaintPending(true);
@@ -195,14 +195,14 @@ class OutlineRenderer : UIElement.Appearance.AppearanceVariant {
 	/// <summary>
 	/// Layout runs first and sets paintPending. Without it nothing is painted.
 	/// </summary>
-	internal void Render(另 view) {
+	internal void Render(RenderPass view) {
 		this.Layout(view);
 		if (this.IsPaintPending()) {
 			var context = view.GetSelection();
 			this.SetSurface(context, true);
 			context.BeginGroup();
 			if (this.HasWidth() || this.HasHeight()) {
-				var textRenderer = view.쪤();
+				var textRenderer = view.GetScan();
 				this.SetBackgroundPen(context.GetBackgroundBrush(BackgroundKind.OutlineBackground));
 				this.SetButtonPen(context.GetBackgroundBrush(BackgroundKind.OutlineButton));
 				this.SetButtonBrush(context.GetBorderPen(뷯.뽔));

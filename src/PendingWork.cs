@@ -7,16 +7,16 @@ using System;
 /// </summary>
 internal struct PendingWork
 {
-	private 覝[] items;
+	private IReferenceCounted[] items;
 
 	private int count;
 
 	/// <summary>Holds the item (覝.뽔) until Reset.</summary>
-	internal void 뽔(覝 item)
+	internal void 뽔(IReferenceCounted item)
 	{
 		if (items == null)
 		{
-			items = new 覝[8];
+			items = new IReferenceCounted[8];
 		}
 		else if (count == items.Length)
 		{

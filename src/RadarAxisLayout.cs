@@ -116,11 +116,11 @@ internal abstract partial class AxisLayout
                 base.Draw(renderer, style);
             }
 
-            protected override 铲 SelectionKind
+            protected override ChartElementKind SelectionKind
             {
                 get
                 {
-                    return 铲.츭;
+                    return ChartElementKind.RadarAxisLabels;
                 }
             }
         }

@@ -11,7 +11,7 @@ internal interface IBaseEquatable<T>
 /// <summary>
 /// An item that counts the references held on it: 뽔 adds one, 쀉 releases one, 삾 gives the count.
 /// </summary>
-internal interface 覝
+internal interface IReferenceCounted
 {
     void 뽔();
     void 쀉();

@@ -370,10 +370,10 @@ internal abstract class RenderDevice
         {
             if (cached.뽔 == this.GetZoomScale() && cached.쀉 == this.GetDpiY())
             {
-                搩 fontCache = cached as 搩;
+                DeviceFontData fontCache = cached as DeviceFontData;
                 if (fontCache != null)
                 {
-                    FontInfo result = fontCache.뽔();
+                    FontInfo result = fontCache.GetFont();
                     if (result.Appearance == this.GetFontDescriptor().appearance)
                     {
                         return result;
@@ -382,9 +382,9 @@ internal abstract class RenderDevice
             }
             cached.뽙();
         }
-        搩 created = new 搩(this, font);
+        DeviceFontData created = new DeviceFontData(this, font);
         font.SetExtraData(created);
-        return created.뽔();
+        return created.GetFont();
     }
     
     internal FontInfo GetFont(얶 source)
@@ -430,12 +430,12 @@ internal abstract class RenderDevice
         CalcEngine.CompilerState compilerState = area.Calculator().GetFrame();
         // PushSlot and PopSlot bracket the measurement around the value taken from the compiler state.
         compilerState.state.PushSlot();
-        壔.匬 value = (壔.匬)compilerState.state.ActiveSegment;
+        壔.CalcValue value = (壔.CalcValue)compilerState.state.ActiveSegment;
         this.MeasureCell(area, ref cursor, format, formatter, value, wrapWidth, out width, out height, forDisplay);
         compilerState.state.PopSlot();
     }
     
-    internal virtual void MeasureCell(CellColumn area, ref CellColumn.CellCursor cursor, CellFormat format, NumberFormat formatter, 壔.匬 value, int wrapWidth, out double width, out double height, bool forDisplay)
+    internal virtual void MeasureCell(CellColumn area, ref CellColumn.CellCursor cursor, CellFormat format, NumberFormat formatter, 壔.CalcValue value, int wrapWidth, out double width, out double height, bool forDisplay)
     {
         FontRecord font = format.Font();
         Worksheet sheet = area.Context;
@@ -467,7 +467,7 @@ internal abstract class RenderDevice
             formatter.FormatValue(workbook, value, ref workbookSet.formatOutput, flags, 11, sheet.GetWindowInfo().DisplayZeros);
             // Rich-text runs are used only when the buffer check 뽔 accepts them. Otherwise they
             // are dropped and the formatted plain string is measured.
-            if (value.짯())
+            if (value.IsTextValue())
             {
                 runs = area.Segments.Storage[cursor.SegmentIndex].GetNameEntries(area, cursor.Row);
                 if (runs != null && !workbookSet.formatOutput.text.뽔(ref value.dnp))

@@ -9,7 +9,7 @@ using SpreadsheetGear.Advanced.Cells;
 /// them (_.16.cs, _.4.2.cs, ThisFileGetsRenamed.cs, WPFGridlinesDrawingBrush.cs, OutlineRenderer.cs);
 /// the readable copy is UpdateImageImpl.cs (Out).
 /// </summary>
-internal class 另
+internal class RenderPass
 {
 	private readonly 啐 owner;
 
@@ -69,7 +69,7 @@ internal class 另
 
 	private int sequence;
 
-	internal 另(啐 owner)
+	internal RenderPass(啐 owner)
 	{
 		this.owner = owner;
 		state = new 凇();
@@ -116,33 +116,33 @@ internal class 另
 	}
 
 	/// <summary>Formulas are shown instead of values (cells then ignore their formatting).</summary>
-	internal bool 횩()
+	internal bool ShowFormulas()
 	{
 		return showFormulas;
 	}
 
 	/// <summary>The second display option of the view, passed on to the cell formatting.</summary>
-	internal bool 헴()
+	internal bool ShowZeros()
 	{
 		return showZeros;
 	}
 
 	/// <summary>The surface draws only part of what it is given (V0: not both of its two flags).</summary>
-	internal bool 픿()
+	internal bool IsRestricted()
 	{
 		return restricted;
 	}
 
 	/// <summary>The item being drawn is drawn whole (everything flagged, or it meets an invalid area).</summary>
-	internal bool 풊()
+	internal bool IsFullRedraw()
 	{
 		return fullRedraw;
 	}
 
 	/// <summary>The areas that wait to be drawn again.</summary>
-	internal 坯 폕()
+	internal AreaList InvalidRanges()
 	{
-		return 쾗().InvalidRanges();
+		return GetInvalidationTracker().InvalidRanges();
 	}
 
 	internal 凇 GetState()
@@ -151,7 +151,7 @@ internal class 另
 	}
 
 	/// <summary>The overflow budget of unrotated text, in pixels.</summary>
-	internal int 톶()
+	internal int OverflowLimit()
 	{
 		return overflowLimit;
 	}
@@ -162,25 +162,25 @@ internal class 另
 	}
 
 	/// <summary>The sheet host the pass draws for.</summary>
-	internal 啐 큌()
+	internal 啐 GetOwner()
 	{
 		return owner;
 	}
 
 	/// <summary>The invalid areas of the pass state.</summary>
-	internal 咛 쾗()
+	internal InvalidationTracker GetInvalidationTracker()
 	{
 		return state.윛();
 	}
 
 	/// <summary>The layout of the view drawn.</summary>
-	internal SheetViewLayout 컢()
+	internal SheetViewLayout GetLayout()
 	{
 		return owner.종();
 	}
 
 	/// <summary>The column of the cell being drawn (set by BeginCell).</summary>
-	internal int 츭()
+	internal int CurrentColumn()
 	{
 		return currentColumn;
 	}
@@ -191,7 +191,7 @@ internal class 另
 	}
 
 	/// <summary>The next insertion index; BeginCell restarts it at 0.</summary>
-	internal int 쳃()
+	internal int NextSequence()
 	{
 		return sequence++;
 	}
@@ -207,7 +207,7 @@ internal class 另
 	}
 
 	/// <summary>The scan state that collects what the pass draws; kept across passes.</summary>
-	internal ScanContext 쪤()
+	internal ScanContext GetScan()
 	{
 		return scan;
 	}
@@ -223,13 +223,13 @@ internal class 另
 	}
 
 	/// <summary>The values of the worksheet drawn.</summary>
-	internal IValues 종()
+	internal IValues GetValues()
 	{
 		return values;
 	}
 
 	/// <summary>The worksheet drawn.</summary>
-	internal Worksheet 윛()
+	internal Worksheet GetWorksheet()
 	{
 		return worksheet;
 	}
@@ -259,9 +259,9 @@ internal class 另
 	}
 
 	/// <summary>The width of a column in pixels.</summary>
-	internal int 뽔(int column)
+	internal int GetColumnWidthPixels(int column)
 	{
-		return 윛().GetColumnWidthPixels(GetValueSet(), column);
+		return GetWorksheet().GetColumnWidthPixels(GetValueSet(), column);
 	}
 
 	/// <summary>
@@ -275,7 +275,7 @@ internal class 另
 		if (remaining > 0)
 		{
 			int used;
-			result = 윛().FindColumnWithinWidth(GetValueSet(), row, column, direction, remaining, out used);
+			result = GetWorksheet().FindColumnWithinWidth(GetValueSet(), row, column, direction, remaining, out used);
 			if (result != column)
 			{
 				if (direction < 0)
@@ -292,7 +292,7 @@ internal class 另
 	}
 
 	/// <summary>The reusable cell element, cleared on every call.</summary>
-	internal 䪵 쑇()
+	internal 䪵 GetPrimaryElement()
 	{
 		if (primaryElement == null)
 		{
@@ -304,7 +304,7 @@ internal class 另
 	}
 
 	/// <summary>The reusable spill element, cleared on every call.</summary>
-	internal CellEntry 쎒()
+	internal CellEntry GetSecondaryElement()
 	{
 		if (secondaryElement == null)
 		{
@@ -321,41 +321,41 @@ internal class 另
 	}
 
 	/// <summary>The spill element was handed on (kept by its list): the next 쎒() makes a new one.</summary>
-	internal void 셳()
+	internal void ReleaseSecondaryElement()
 	{
 		secondaryElement = null;
 	}
 
 	internal IRange ResolveRange(IRange range)
 	{
-		return 윛().ResolveRange(range);
+		return GetWorksheet().ResolveRange(range);
 	}
 
 	internal void AdjustPosition(ref int row, ref int column)
 	{
 		if (worksheet != null)
 		{
-			윛().AdjustPosition(ref row, ref column);
+			GetWorksheet().AdjustPosition(ref row, ref column);
 		}
 	}
 
 	/// <summary>Whether the cell stands in a merged area (the worksheet's merged-cell store).</summary>
-	internal bool 뽔(int row, int column)
+	internal bool IsInMergedArea(int row, int column)
 	{
-		return 윛().HasCell(row, column);
+		return GetWorksheet().HasCell(row, column);
 	}
 
 	/// <summary>Trims a cell area as the worksheet's cell store does for ranges (the ref twin of ResolveRange).</summary>
 	internal void MapRange(ref GridRect range)
 	{
-		윛().AdjustRange(ref range);
+		GetWorksheet().AdjustRange(ref range);
 	}
 
 	/// <summary>Whether the laid-out rows hold any cell, in any column (0 through 16383).</summary>
 	internal bool RowsHaveContent()
 	{
-		嚺.IntervalList rows = 컢().RowIntervals();
-		return 윛().HasCellsIn(rows.식(), 0, rows.셳(), 16383);
+		嚺.IntervalList rows = GetLayout().RowIntervals();
+		return GetWorksheet().HasCellsIn(rows.식(), 0, rows.셳(), 16383);
 	}
 
 	/// <summary>
@@ -391,7 +391,7 @@ internal class 另
 	/// </summary>
 	internal void Prepare(int rotation)
 	{
-		嚺.IntervalList columns = 컢().ColumnIntervals();
+		嚺.IntervalList columns = GetLayout().ColumnIntervals();
 		firstColumn = columns.식();
 		lastColumn = columns.셳();
 		hasColumns = !columns.뽔();
@@ -426,7 +426,7 @@ internal class 另
 		graphicsState = GetSelection().GetGraphicsState(activeItem);
 		scan.SetMode(graphicsState);
 		// V0 also tests the item's bounds against the invalid areas; the caller passes that test.
-		fullRedraw = 쾗().IsFullyFlagged() || invalid;
+		fullRedraw = GetInvalidationTracker().IsFullyFlagged() || invalid;
 		itemOpened = fullRedraw || graphicsState == 룼.셳;
 		if (itemOpened)
 		{

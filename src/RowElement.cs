@@ -17,7 +17,7 @@ internal class RowElement : UIElement.Appearance
 	private int height;
 
 	/// <summary>Starts the row at a top and height: its cells are laid out again.</summary>
-	internal void Begin(另 pass, int row, int top, int height)
+	internal void Begin(RenderPass pass, int row, int top, int height)
 	{
 		this.row = row;
 		this.top = top;
@@ -29,9 +29,9 @@ internal class RowElement : UIElement.Appearance
 	/// Lays out one cell of the row in its box, from its value and format, and measures it; a cell
 	/// that holds nothing has no text to lay out.
 	/// </summary>
-	internal void DrawCell(另 pass, IRange range, int column, ref 헹 bounds)
+	internal void DrawCell(RenderPass pass, IRange range, int column, ref 헹 bounds)
 	{
-		SpreadsheetGear.Advanced.Cells.IValue value = pass.종()[row, column];
+		SpreadsheetGear.Advanced.Cells.IValue value = pass.GetValues()[row, column];
 		if (value == null)
 		{
 			return;
@@ -45,15 +45,15 @@ internal class RowElement : UIElement.Appearance
 		cell.뽔(pass);
 	}
 
-	internal void End(另 pass)
+	internal void End(RenderPass pass)
 	{
 		((䔍)cells).찎();
 	}
 
 	/// <summary>Draws the row's cells as one item of the pass (drawn whole when it meets an invalid area).</summary>
-	internal void Paint(另 pass)
+	internal void Paint(RenderPass pass)
 	{
-		pass.BeginItem(this, pass.폕().뽔(row, 0, row, 16383));
+		pass.BeginItem(this, pass.InvalidRanges().Intersects(row, 0, row, 16383));
 		((䔍)cells).줺(pass, top, height);
 		pass.EndItem();
 	}
@@ -67,12 +67,12 @@ internal class RowElement : UIElement.Appearance
 		}
 
 		/// <summary>Starts a layout of the view's cells: one element for each visible row.</summary>
-		internal void BeginDraw(另 pass)
+		internal void BeginDraw(RenderPass pass)
 		{
-			Truncate(pass.컢().RowIntervals().쓼());
+			Truncate(pass.GetLayout().RowIntervals().쓼());
 		}
 
-		internal void Paint(另 pass)
+		internal void Paint(RenderPass pass)
 		{
 			for (int i = 0; i < Count(); i++)
 			{

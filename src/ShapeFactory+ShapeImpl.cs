@@ -25,7 +25,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				if (!this.TopResolved)
 				{
-					if (this.ClientType == ShapeFactory.종.뽔)
+					if (this.ClientType == ShapeFactory.ShapeClientKind.Chart)
 					{
 						this.Top2 = this.RowOffset * this.ScaleY();
 						this.TopResolved = true;
@@ -78,7 +78,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 				if (!this.LeftResolved)
 				{
-					if (this.ClientType == ShapeFactory.종.뽔)
+					if (this.ClientType == ShapeFactory.ShapeClientKind.Chart)
 					{
 						this.ResolveLeft();
 						this.Width2 = this.RightColumnOffset * this.ScaleX() - this.Left2;
@@ -146,7 +146,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				if (!this.RowAnchorResolved)
 				{
-					if (this.ClientType == ShapeFactory.종.뽔)
+					if (this.ClientType == ShapeFactory.ShapeClientKind.Chart)
 					{
 						// For charts the offset is a fraction of ScaleY. It is held at 0 or above,
 						// and a zero or negative scale gives 0 rather than a division by zero.
@@ -176,7 +176,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				if (!this.ColumnAnchorResolved)
 				{
-					if (this.ClientType == ShapeFactory.종.뽔)
+					if (this.ClientType == ShapeFactory.ShapeClientKind.Chart)
 					{
 						this.ColumnOffset = Math.Max(0.0, this.ScaleX() > 0.0 ? this.Left2 / this.ScaleX() : 0.0);
 					}
@@ -245,7 +245,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					this.ResolveTop(false);
 
-					if (this.ClientType == ShapeFactory.종.뽔)
+					if (this.ClientType == ShapeFactory.ShapeClientKind.Chart)
 					{
 						// The chart bottom is a fraction of ScaleY, capped at 1.0.
 						this.BottomRowOffset = this.ScaleY() > 0.0 ? Math.Min(1.0, (this.Top2 + this.Height2) / this.ScaleY()) : 0.0;
@@ -273,7 +273,7 @@ internal partial class ShapeFactory : IDrawingNode
 				if (!this.RightResolved)
 				{
 					this.ResolveLeft();
-					if (this.ClientType == ShapeFactory.종.뽔)
+					if (this.ClientType == ShapeFactory.ShapeClientKind.Chart)
 					{
 						this.RightColumnOffset = this.ScaleX() > 0.0 ? Math.Min(1.0, (this.Left2 + this.Width2) / this.ScaleX()) : 0.0;
 					}
@@ -304,7 +304,7 @@ internal partial class ShapeFactory : IDrawingNode
 				{
 					switch (this.ClientType)
 					{
-						case ShapeFactory.종.뽔:
+						case ShapeFactory.ShapeClientKind.Chart:
 							// Chart offsets are fractions, so they are held between 0 and 1 before
 							// they are ordered.
 							this.ColumnOffset = Math.Max(0.0, Math.Min(1.0, this.ColumnOffset));
@@ -324,7 +324,7 @@ internal partial class ShapeFactory : IDrawingNode
 								this.RightColumnOffset = columnOffset;
 							}
 							break;
-						case ShapeFactory.종.삾:
+						case ShapeFactory.ShapeClientKind.Worksheet:
 							// Worksheet anchors are ordered by row index first and then by offset
 							// within the same row. Index and offset are swapped together so each
 							// pair stays consistent.
@@ -356,7 +356,7 @@ internal partial class ShapeFactory : IDrawingNode
 				get { return this.shape.Client; }
 			}
 
-			private ShapeFactory.종 ClientType
+			private ShapeFactory.ShapeClientKind ClientType
 			{
 				get { return this.shape.ClientType; }
 			}
@@ -409,7 +409,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal bool HasGraphic()
 			{
-				return this.PictureFormat.식() != null;
+				return this.PictureFormat.GetBlip() != null;
 			}
 
 			void IGraphic.Add(string filename)

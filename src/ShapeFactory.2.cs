@@ -17,11 +17,11 @@ internal partial class ShapeFactory : IDrawingNode
 	{
 		DefaultOptionData = new byte[] { 13, 0, 0, 8, 12, 0, 0, 8, 23, 0, 0, 8, 247, 0, 0, 16 };
 		DefaultRecordB = new byte[] { 255, 255, 0, 0, 0, 0, 255, 0, 128, 128, 128, 0, 247, 0, 0, 16 };
-		ShapeTypes = new ShapeType[턁];
-		AutoShapeTypes = new AutoShapeType[턁];
-		PresetGeometryNames = new string[턁];
-		DisplayNames = new string[턁];
-		NameToId = new Dictionary<string, byte>(턁);
+		ShapeTypes = new ShapeType[ShapeCodeCount];
+		AutoShapeTypes = new AutoShapeType[ShapeCodeCount];
+		PresetGeometryNames = new string[ShapeCodeCount];
+		DisplayNames = new string[ShapeCodeCount];
+		NameToId = new Dictionary<string, byte>(ShapeCodeCount);
 		AutoShapeCodes = new ShapeCode[138];
 		// Indexed by the object type value, so the order of these 31 entries must match it
 		// position for position. Several distinct control kinds share FormControl, and drawn kinds
@@ -192,7 +192,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 	internal Blip.BlipCollection GetBlipStore() { return blipStore; }
 
-	internal 坪 GetWorkbook() { return this.context.숨(); }
+	internal 坪 GetWorkbook() { return this.context.GetSerializerContext(); }
 
 	ShapeStyle IDrawingNode.GetStyle() { return null; }
 	坪 IDrawingNode.GetWorkbook() { return this.GetWorkbook(); }
@@ -316,7 +316,7 @@ internal partial class ShapeFactory : IDrawingNode
 				case ShapeType.Picture:
 					var embedPictureProp = shape._properties[global::ShapeProperty.PropertyId.pib];
 					var image = embedPictureProp.Blip;
-					if (image == null || image.셳() == null)
+					if (image == null || image.GetPartName() == null)
 						return false;
 					break;
 				case ShapeType.Chart:
@@ -331,7 +331,7 @@ internal partial class ShapeFactory : IDrawingNode
 				case ShapeType.Comment:
 					return false;
 				case ShapeType.AutoShape:
-					if (shape._type == ShapeFactory.ShapeCode.쭙)
+					if (shape._type == ShapeFactory.ShapeCode.Balloon)
 						return false;
 					break;
 				case ShapeType.Canvas:
@@ -373,7 +373,7 @@ internal partial class ShapeFactory : IDrawingNode
 					{
 						var embedPictureProp = shape._properties[global::ShapeProperty.PropertyId.pib];
 						var image = embedPictureProp.Blip;
-						if (image != null && image.셳() != null)
+						if (image != null && image.GetPartName() != null)
 							return true;
 
 					}
@@ -458,7 +458,7 @@ internal partial class ShapeFactory : IDrawingNode
 						total += read;
 					}
 				}
-				blip.뽔(shape.Worksheet, data, format);
+				blip.SetImage(shape.Worksheet, data, format);
 				// The value returned by the collection replaces the local blip. Both the cache and
 				// the shape property use that returned instance.
 				blip = blips.Intern(blip);
@@ -466,7 +466,7 @@ internal partial class ShapeFactory : IDrawingNode
 			}
 			// This check also runs for cached blips, so a stored blip that fails it marks every
 			// shape that shares it.
-			if (blip.숨())
+			if (blip.MetricsUnavailable())
 			{
 				shape.MarkUnsupported();
 				return;

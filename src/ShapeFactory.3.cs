@@ -580,7 +580,7 @@ internal partial class ShapeFactory
 					_shape.ApplyControlFormat(_shape._obj.GetObjType(), true);
 					_shapes.AddShapeRefs(1);
 					_siblings.Add(_shape);
-					ShapeCollection.삾(_shape);
+					ShapeCollection.InvalidateGroupsOf(_shape);
 				} // void PrepareAndInsertIntoSiblings(...)
 				#endregion Reading
 
@@ -632,7 +632,7 @@ internal partial class ShapeFactory
 
 			internal interface ClientHandle
 			{
-				ShapeFactory.종 ClientType { get; }
+				ShapeFactory.ShapeClientKind ClientType { get; }
 				WorkbookFormat Format { get; }
 				ShapeCollection Owner { get; }
 				SpreadsheetGear.Shapes.IShapes Shapes { get; }
@@ -749,8 +749,8 @@ internal partial class ShapeFactory
 
 					switch (_shape.ClientType)
 					{
-						case ShapeFactory.종.뽔:
-						case ShapeFactory.종.삾:
+						case ShapeFactory.ShapeClientKind.Chart:
+						case ShapeFactory.ShapeClientKind.Worksheet:
 							if (_shape._clientData != null)
 								_shape._clientData.Write(xw);
 

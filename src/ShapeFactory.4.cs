@@ -346,7 +346,7 @@ internal partial class ShapeFactory
 					objType = ShapeFactory.GetObjType(ShapeFactory.GetAutoShapeType(kind));
 					break;
 				case ShapeFactory.ShapeCode.Line:
-				case ShapeFactory.ShapeCode.헴:
+				case ShapeFactory.ShapeCode.StraightConnector1:
 					objType = ObjRecord.ObjType.Line;
 					break;
 				}
@@ -361,10 +361,10 @@ internal partial class ShapeFactory
 				{
 					switch (shape.ClientType)
 					{
-					case ShapeFactory.종.뽔:
+					case ShapeFactory.ShapeClientKind.Chart:
 						writer.WriteStartElement("c", "userShapes", OpenXmlPackage.ChartNamespace);
 						break;
-					case ShapeFactory.종.삾:
+					case ShapeFactory.ShapeClientKind.Worksheet:
 						writer.WriteStartElement("xdr", "wsDr", OpenXmlPackage.SpreadsheetDrawingNamespace);
 						writer.WriteAttribute("xmlns", "a", null, OpenXmlPackage.DrawingNamespace);
 						break;
@@ -380,7 +380,7 @@ internal partial class ShapeFactory
 					{
 						switch (shape.ClientType)
 						{
-						case ShapeFactory.종.뽔:
+						case ShapeFactory.ShapeClientKind.Chart:
 							// In a chart, a group that holds a control is skipped as a whole
 							// element. Its children still get their own chance through the
 							// recursion after the switch.
@@ -395,7 +395,7 @@ internal partial class ShapeFactory
 								writer.WriteEndElement();
 							}
 							break;
-						case ShapeFactory.종.삾:
+						case ShapeFactory.ShapeClientKind.Worksheet:
 						{
 							bool isFormControl = shapeType == ShapeType.FormControl;
 							// A form control is wrapped in a compatibility choice that requires
@@ -512,17 +512,17 @@ internal partial class ShapeFactory
 				// Assumes every picture carries a PictureBlip property; a picture without one
 				// fails here before anything is written for its blip.
 				Blip blip = properties.Find(ShapeProperty.PropertyId.PictureBlip).Blip;
-				string relationshipId = blip.쀉();
+				string relationshipId = blip.GetRelationshipId();
 				// A new image relationship is made when the blip has none yet or when it was last
 				// related from another client. Its id and client are stored back on the blip, so
 				// later pictures in the same client that share this blip reuse the id and add no
 				// second relationship.
-				if (relationshipId == null || blip.뽔() != shape.Client)
+				if (relationshipId == null || blip.GetClientHandle() != shape.Client)
 				{
 					relationshipId = writer.NextRelationshipId();
-					writer.CreateRelationship(blip.셳(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", relationshipId);
-					blip.뽔(relationshipId);
-					blip.뽔(shape.Client);
+					writer.CreateRelationship(blip.GetPartName(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", relationshipId);
+					blip.SetRelationshipId(relationshipId);
+					blip.SetClientHandle(shape.Client);
 				}
 				// Must come after the relationship check, so the embed id always names a
 				// relationship added to this part.
@@ -701,7 +701,7 @@ internal partial class ShapeFactory
 				writer.WriteStartElement(prefix, "cNvGraphicFramePr", ns);
 				// The noGrp graphic-frame lock is written only for a worksheet-client frame on a
 				// chart sheet.
-				if (shape.Worksheet.Type == SheetType.Chart && shape.ClientType == ShapeFactory.종.삾)
+				if (shape.Worksheet.Type == SheetType.Chart && shape.ClientType == ShapeFactory.ShapeClientKind.Worksheet)
 				{
 					writer.WriteStartElement("a", "graphicFrameLocks", OpenXmlPackage.DrawingNamespace);
 					writer.WriteBoolAttribute("noGrp", true);

@@ -777,12 +777,12 @@ internal partial class ShapeFactory : IDrawingNode {
             writer.WriteGradientAttribute("colors", properties.Find((ShapeProperty.PropertyId) 407));
             switch (kind)
             {
-              case ShapeFactory.ErrorCode.쀉:
-              case ShapeFactory.ErrorCode.삾:
-              case ShapeFactory.ErrorCode.셳:
+              case ShapeFactory.ErrorCode.Pattern:
+              case ShapeFactory.ErrorCode.Texture:
+              case ShapeFactory.ErrorCode.Picture:
                 break;
-              case ShapeFactory.ErrorCode.숨:
-              case ShapeFactory.ErrorCode.쑇:
+              case ShapeFactory.ErrorCode.Shade:
+              case ShapeFactory.ErrorCode.ShadeScale:
                 double angle = properties[(ShapeProperty.PropertyId) 395].DoubleValue;
                 // A zero angle is not written; a non-zero angle is truncated to an integer.
                 if (angle != 0.0)
@@ -790,8 +790,8 @@ internal partial class ShapeFactory : IDrawingNode {
                 writer.WritePercentAttribute("focus", properties[(ShapeProperty.PropertyId) 396].IntValue);
                 writer.WriteAttribute("type", "gradient");
                 break;
-              case ShapeFactory.ErrorCode.식:
-              case ShapeFactory.ErrorCode.쎒:
+              case ShapeFactory.ErrorCode.ShadeCenter:
+              case ShapeFactory.ErrorCode.ShadeShape:
                 double left = properties[(ShapeProperty.PropertyId) 397].DoubleValue;
                 double top = properties[(ShapeProperty.PropertyId) 398].DoubleValue;
                 // Focus size is stored as right and bottom edges, so the width and height are edge
@@ -862,17 +862,17 @@ internal partial class ShapeFactory : IDrawingNode {
         string relationId;
         // A relationship is created again when the blip has no id yet or when the id belongs to a
         // different client; otherwise the stored id is reused.
-        if (blip.쀉() == null || blip.뽔() != shape.Client)
+        if (blip.GetRelationshipId() == null || blip.GetClientHandle() != shape.Client)
         {
           relationId = ((XmlPartWriter) writer).NextRelationshipId();
-          writer.CreateRelationship(blip.셳(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", relationId);
+          writer.CreateRelationship(blip.GetPartName(), "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image", relationId);
           // The new id and client are stored on the blip so that later writes for the same client
           // reuse one relationship.
-          blip.뽔(relationId);
-          blip.뽔(shape.Client);
+          blip.SetRelationshipId(relationId);
+          blip.SetClientHandle(shape.Client);
         }
         else
-          relationId = blip.쀉();
+          relationId = blip.GetRelationshipId();
         writer.WriteFixedAttribute("croptop", properties.Find((ShapeProperty.PropertyId) 256));
         writer.WriteFixedAttribute("cropbottom", properties.Find((ShapeProperty.PropertyId) 257));
         writer.WriteFixedAttribute("cropleft", properties.Find((ShapeProperty.PropertyId) 258));
@@ -1121,7 +1121,7 @@ internal partial class ShapeFactory : IDrawingNode {
         {
           // Groups of other client types write no group element of their own; their children are
           // flattened into the parent's output.
-          if (shape.ClientType != ShapeFactory.종.뽔)
+          if (shape.ClientType != ShapeFactory.ShapeClientKind.Chart)
           {
             for (ShapeImpl child = shape._childShapes.FirstShape; child != null; child = child.Next)
               ShapeImpl.ShapeAttributeMapper.WriteShape(collection, child, writer);

@@ -86,15 +86,15 @@ internal partial class ShapeFactory : IDrawingNode
 			{ 
 				var state = new PointReader();
 				state.Reader = reader;
-				state.쀉 = -1d;
-				state.삾 = -1d;
-				state.Reader.ReadChildren(new SimpleCallback(state.뽔));
-				if (state.쀉 == -1d || state.삾 == -1d)
+				state.X = -1d;
+				state.Y = -1d;
+				state.Reader.ReadChildren(new SimpleCallback(state.ReadElement));
+				if (state.X == -1d || state.Y == -1d)
 				{
 					state.Reader.ThrowCorrupt();
 				}
-				x = state.쀉;
-				y = state.삾;
+				x = state.X;
+				y = state.Y;
 				xResolved = yResolved = true;
 			}
 
@@ -224,7 +224,7 @@ internal partial class ShapeFactory : IDrawingNode
 			/// </summary>
 			internal void EnsureCurrent() 
 			{ 
-				if (ClientType != ShapeFactory.종.삾)
+				if (ClientType != ShapeFactory.ShapeClientKind.Worksheet)
 				{
 					return;
 				}
@@ -557,7 +557,7 @@ internal partial class ShapeFactory : IDrawingNode
 
 			internal void ApplyRangeChange(壔.䳏 change) 
 			{ 
-				if (change is 壔.丹 move && move.뽔() == Worksheet)
+				if (change is 壔.CellMoveChange move && move.GetSheet() == Worksheet)
 				{
 					GridRect rect;
 					Comment note = shape.Note;
@@ -566,7 +566,7 @@ internal partial class ShapeFactory : IDrawingNode
 						int noteRow = note.Row;
 						int noteColumn = note.Column;
 						rect = new GridRect(noteRow, noteColumn);
-						if (move.뽔(ref rect))
+						if (move.MoveRect(ref rect))
 						{
 							int rowDelta = rect.MinRow - noteRow;
 							// The note's shift is applied only when the new row or column is still
@@ -592,7 +592,7 @@ internal partial class ShapeFactory : IDrawingNode
 								rect = new GridRect(RowIndex, ColumnIndex, BottomRowIndex, RightColumnIndex);
 								bool topClipped, leftClipped, bottomClipped, rightClipped;
 								// Nothing is done when the move leaves the rectangle unchanged.
-								if (move.뽔(ref rect, out topClipped, out leftClipped, out bottomClipped, out rightClipped) && !rect.IsSameAs(RowIndex, ColumnIndex, BottomRowIndex, RightColumnIndex))
+								if (move.MoveRect(ref rect, out topClipped, out leftClipped, out bottomClipped, out rightClipped) && !rect.IsSameAs(RowIndex, ColumnIndex, BottomRowIndex, RightColumnIndex))
 								{
 									RowIndex = rect.MinRow;
 									ColumnIndex = (short)rect.MinColumn;
@@ -636,7 +636,7 @@ internal partial class ShapeFactory : IDrawingNode
 								ResolveHeight(false);
 								ResolveAnchors();
 								rect = new GridRect(RowIndex, ColumnIndex, RowIndex, ColumnIndex);
-								if (move.뽔(ref rect))
+								if (move.MoveRect(ref rect))
 								{
 									if (!rect.Min.삾(RowIndex, ColumnIndex))
 									{
@@ -730,14 +730,14 @@ internal partial class ShapeFactory : IDrawingNode
 			{ 
 				var state = new SheetProtectionReader();
 				state.Reader = reader;
-				state.쀉 = true;
-				state.삾 = true;
-				state.Reader.ForEachAttribute(new SimpleCallback(state.뽔));
+				state.LocksWithSheet = true;
+				state.PrintsWithSheet = true;
+				state.Reader.ForEachAttribute(new SimpleCallback(state.ReadAttribute));
 				ObjRecord obj = shape.Obj;
 				if (obj != null)
 				{
-					obj.SetLocked(state.쀉);
-					obj.SetPrintable(state.삾);
+					obj.SetLocked(state.LocksWithSheet);
+					obj.SetPrintable(state.PrintsWithSheet);
 				}
 				state.Reader.SkipElement();
 			}
@@ -770,21 +770,21 @@ internal partial class ShapeFactory : IDrawingNode
 			{ 
 				var state = new CellAnchorReader();
 				state.Reader = reader;
-				state.셳 = -1;
-				state.쀉 = -1;
-				state.숨 = 0d;
-				state.삾 = 0d;
-				state.Reader.ReadChildren(new SimpleCallback(state.뽔));
+				state.Row = -1;
+				state.Column = -1;
+				state.RowOffset = 0d;
+				state.ColumnOffset = 0d;
+				state.Reader.ReadChildren(new SimpleCallback(state.ReadElement));
 				// When the point is missing its row or column, the reader is finished with and the
 				// values stay at -1.
-				if (state.셳 == -1 || state.쀉 == -1)
+				if (state.Row == -1 || state.Column == -1)
 				{
 					state.Reader.ThrowCorrupt();
 				}
-				rowOffset = state.숨;
-				columnOffset = state.삾;
-				row = state.셳;
-				column = state.쀉;
+				rowOffset = state.RowOffset;
+				columnOffset = state.ColumnOffset;
+				row = state.Row;
+				column = state.Column;
 				rowResolved = columnResolved = true;
 			}
 
@@ -825,7 +825,7 @@ internal partial class ShapeFactory : IDrawingNode
 				ResolveAnchors();
 				EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
 				RenderDevice metrics = writer.GetSheet();
-				if (ClientType == ShapeFactory.종.뽔)
+				if (ClientType == ShapeFactory.ShapeClientKind.Chart)
 				{
 					for (int i = 0; i < 8; i++)
 					{
@@ -989,7 +989,7 @@ internal partial class ShapeFactory : IDrawingNode
 				var kind = ClientType;
 				switch (kind)
 				{
-					case ShapeFactory.종.뽔:
+					case ShapeFactory.ShapeClientKind.Chart:
 					{
 						// In this layout the four stored values are taken as the fractional corner
 						// positions and kept as integers, not as offsets inside a cell.
@@ -1001,7 +1001,7 @@ internal partial class ShapeFactory : IDrawingNode
 						RightResolved = BottomResolved = ColumnAnchorResolved = RowAnchorResolved = true;
 						break;
 					}
-					case ShapeFactory.종.쀉:
+					case ShapeFactory.ShapeClientKind.쀉:
 					{
 						flags = ShapeFactory.ShapeImpl.AnchorPlacement.FreeFloating;
 						RenderDevice metrics = Worksheet.getZoomState();
@@ -1104,7 +1104,7 @@ internal partial class ShapeFactory : IDrawingNode
 			[System.Runtime.CompilerServices.SpecialName]
 			internal bool FitsBinaryLimits() 
 			{ 
-				if (ClientType == ShapeFactory.종.삾)
+				if (ClientType == ShapeFactory.ShapeClientKind.Worksheet)
 				{
 					ResolveAnchors();
 					// The binary format can only hold rows below 65536 and columns below 256.
@@ -1154,12 +1154,12 @@ internal partial class ShapeFactory : IDrawingNode
 						// kinds without a listed case, flags stays unchanged.
 						switch (ClientType)
 						{
-							case ShapeFactory.종.뽔:
+							case ShapeFactory.ShapeClientKind.Chart:
 							{
 								flags = ShapeFactory.ShapeImpl.AnchorPlacement.DontSize;
 								break;
 							}
-							case ShapeFactory.종.삾:
+							case ShapeFactory.ShapeClientKind.Worksheet:
 							{
 								flags = ShapeFactory.ShapeImpl.AnchorPlacement.FreeFloating;
 								break;
@@ -1282,7 +1282,7 @@ internal partial class ShapeFactory : IDrawingNode
 				RenderDevice metrics = Worksheet.getZoomState();
 				switch (ClientType)
 				{
-					case ShapeFactory.종.뽔:
+					case ShapeFactory.ShapeClientKind.Chart:
 					{
 						ResolveAnchors();
 						writer.WriteInt16((int)(ushort)(short)flags);
@@ -1302,7 +1302,7 @@ internal partial class ShapeFactory : IDrawingNode
 						writer.WriteInt32((int)(BottomRowOffset * spanY - marginY));
 						break;
 					}
-					case ShapeFactory.종.쀉:
+					case ShapeFactory.ShapeClientKind.쀉:
 					{
 						writer.WriteUInt32((uint)metrics.PointsToPixelsX(Width2));
 						writer.WriteUInt32((uint)metrics.PointsToPixelsY(Height2));
@@ -1363,7 +1363,7 @@ internal partial class ShapeFactory : IDrawingNode
 				ResolveAutoSize();
 				if (!SizeResolved)
 				{
-					if (ClientType == ShapeFactory.종.뽔)
+					if (ClientType == ShapeFactory.ShapeClientKind.Chart)
 					{
 						ResolveTop(false);
 						Height2 = BottomRowOffset * ScaleY() - Top2;
@@ -1415,7 +1415,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{ 
 				if (!leftFixed)
 				{
-					if (ClientType == ShapeFactory.종.뽔)
+					if (ClientType == ShapeFactory.ShapeClientKind.Chart)
 					{
 						Left2 = ColumnOffset * ScaleX();
 						leftFixed = true;
@@ -1452,20 +1452,20 @@ internal partial class ShapeFactory : IDrawingNode
 			private sealed class SheetProtectionReader
 			{
 				public StyleElementReader Reader;
-				public bool 쀉;
-				public bool 삾;
+				public bool LocksWithSheet;
+				public bool PrintsWithSheet;
 
-				internal void 뽔()
+				internal void ReadAttribute()
 				{
 					switch (Reader.CurrentLocalName())
 					{
 						case "fLocksWithSheet":
 							// Only these two flags are read; other entries are skipped.
-							쀉 = Reader.ReadBoolean();
+							LocksWithSheet = Reader.ReadBoolean();
 							break;
 
 						case "fPrintsWithSheet":
-							삾 = Reader.ReadBoolean();
+							PrintsWithSheet = Reader.ReadBoolean();
 							break;
 
 						default:
@@ -1479,31 +1479,31 @@ internal partial class ShapeFactory : IDrawingNode
 			private sealed class CellAnchorReader
 			{
 				public StyleElementReader Reader;
-				public short 쀉;
-				public double 삾;
-				public int 셳;
-				public double 숨;
+				public short Column;
+				public double ColumnOffset;
+				public int Row;
+				public double RowOffset;
 
-				internal void 뽔()
+				internal void ReadElement()
 				{
 					switch (Reader.LocalName())
 					{
 						case "col":
 							// Column is limited to 0..16384 and row to 0..1048576; offsets below
 							// zero become zero.
-							쀉 = (short)Reader.ReadIntContent(0, 16384);
+							Column = (short)Reader.ReadIntContent(0, 16384);
 							break;
 
 						case "colOff":
-							삾 = Math.Max(Reader.ReadBoundedDouble(), 0.0);
+							ColumnOffset = Math.Max(Reader.ReadBoundedDouble(), 0.0);
 							break;
 
 						case "row":
-							셳 = Reader.ReadIntContent(0, 1048576);
+							Row = Reader.ReadIntContent(0, 1048576);
 							break;
 
 						case "rowOff":
-							숨 = Math.Max(Reader.ReadBoundedDouble(), 0.0);
+							RowOffset = Math.Max(Reader.ReadBoundedDouble(), 0.0);
 							break;
 
 						default:
@@ -1517,19 +1517,19 @@ internal partial class ShapeFactory : IDrawingNode
 			private sealed class PointReader
 			{
 				public StyleElementReader Reader;
-				public double 쀉;
-				public double 삾;
+				public double X;
+				public double Y;
 
-				internal void 뽔()
+				internal void ReadElement()
 				{
 					switch (Reader.LocalName())
 					{
 						case "x":
-							쀉 = Reader.ReadBoundedDouble();
+							X = Reader.ReadBoundedDouble();
 							break;
 
 						case "y":
-							삾 = Reader.ReadBoundedDouble();
+							Y = Reader.ReadBoundedDouble();
 							break;
 
 						default:

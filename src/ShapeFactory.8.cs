@@ -14,8 +14,8 @@ internal partial class ShapeFactory : IDrawingNode {
         internal byte flagByte3;
         internal byte[] headerBytes;
         internal byte[] imageBytes;
-        private string 종;
-        private ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle 줺;
+        private string relationshipId;
+        private ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle clientHandle;
         private System.Uri partName;
         private bool metricsUnavailable;
 
@@ -26,7 +26,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// Reads the size of a metafile picture from its header: data starting 1, 0, 0, 0 is an
         /// enhanced metafile, anything else is tried as a placeable or plain Windows metafile.
         /// </summary>
-        internal static bool 삾(byte[] data, out double left, out double top, out double width, out double height, out double dpiX, out double dpiY)
+        internal static bool ReadAnyMetafileSize(byte[] data, out double left, out double top, out double width, out double height, out double dpiX, out double dpiY)
         {
             if (data.Length >= 4 && data[0] == 1 && data[1] == 0 && data[2] == 0 && data[3] == 0)
             {
@@ -223,7 +223,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// headers, JPEG from the JFIF and start-of-frame segments, PNG from the IHDR and pHYs
         /// chunks. The resolution stays 96 dpi when the data gives none.
         /// </summary>
-        internal bool 뽔(out double width, out double height, out double dpiX, out double dpiY)
+        internal bool ReadImageSize(out double width, out double height, out double dpiX, out double dpiY)
         {
             int length = this.imageBytes.Length;
             width = height = 0d;
@@ -374,18 +374,18 @@ internal partial class ShapeFactory : IDrawingNode {
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal void 뽔(string value) {
-            this.종 = value;
+        internal void SetRelationshipId(string value) {
+            this.relationshipId = value;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle 뽔() {
-            return this.줺;
+        internal ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle GetClientHandle() {
+            return this.clientHandle;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal void 뽔(ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle value) {
-            this.줺 = value;
+        internal void SetClientHandle(ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle value) {
+            this.clientHandle = value;
         }
 
         internal override ShapeFactory.Blip GetSelf()
@@ -432,7 +432,7 @@ internal partial class ShapeFactory : IDrawingNode {
             return 繍.뽔(seed);
         }
 
-        internal bool 뽔(ShapeFactory.Blip other)
+        internal bool ContentEquals(ShapeFactory.Blip other)
         {
             return this.kindPrimary == other.kindPrimary && this.kindSecondary == other.kindSecondary && this.kindTertiary == other.kindTertiary && this.flagsWord == other.flagsWord && this.totalSize == other.totalSize && this.storageMode == other.storageMode && this.flagByte1 == other.flagByte1 && this.flagByte2 == other.flagByte2 && this.flagByte3 == other.flagByte3 && Utilities.AreEqual(this.keyBytes, other.keyBytes) && Utilities.AreEqual(this.headerBytes, other.headerBytes) && Utilities.AreEqual(this.imageBytes, other.imageBytes);
         }
@@ -442,7 +442,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// deflated behind a 58-byte header (when their size cannot be read the blip is marked, see
         /// 숨), JPEG and PNG keep their data behind a 25-byte header.
         /// </summary>
-        internal void 뽔(Worksheet worksheet, byte[] data, ShapeFactory.ImageFormat type)
+        internal void SetImage(Worksheet worksheet, byte[] data, ShapeFactory.ImageFormat type)
         {
             this.kindPrimary = this.kindSecondary = this.kindTertiary = type;
             this.flagsWord = 255;
@@ -543,7 +543,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// Writes the image to a media part of the package and keeps the part's name; blips whose
         /// data cannot be read or whose format has no part type are skipped. Returns the blip count.
         /// </summary>
-        internal int 뽔(OpenXmlPackage package, int blipCount, int imageNumber)
+        internal int WriteImagePart(OpenXmlPackage package, int blipCount, int imageNumber)
         {
             string contentType;
             string extension;
@@ -573,7 +573,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 default:
                     return blipCount;
             }
-            ((詒<ShapeFactory.Blip>)this).뽔(blipCount = blipCount + 1);
+            ((IndexedItem<ShapeFactory.Blip>)this).SetSlotIndex(blipCount = blipCount + 1);
             imageNumber = imageNumber + 1;
             string partName = string.Concat("/", OpenXmlPackage.xlDir, "media/image", imageNumber.ToString(), extension);
             SpreadsheetGear.IO.Packaging.IPackagePart part = package.CreatePart(partName, contentType);
@@ -590,28 +590,28 @@ internal partial class ShapeFactory : IDrawingNode {
         /// <summary>
         /// Forgets the media part and relationship of the last save.
         /// </summary>
-        internal void 식()
+        internal void ClearSavedPart()
         {
             this.partName = null;
-            this.종 = null;
+            this.relationshipId = null;
         }
 
         /// <summary>
         /// True when a metafile's size could not be read from its data.
         /// </summary>
-        internal bool 숨()
+        internal bool MetricsUnavailable()
         {
             return this.metricsUnavailable;
         }
 
-        internal System.Uri 셳()
+        internal System.Uri GetPartName()
         {
             return this.partName;
         }
 
-        internal string 쀉()
+        internal string GetRelationshipId()
         {
-            return this.종;
+            return this.relationshipId;
         }
 
         /// <summary>
@@ -627,7 +627,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// overload.
         /// </summary>
         bool IBaseEquatable<ShapeFactory.Blip>.BaseEquals(ShapeFactory.Blip other) {
-            return this.뽔(other);
+            return this.ContentEquals(other);
         }
 
         /// <summary>
@@ -641,7 +641,7 @@ internal partial class ShapeFactory : IDrawingNode {
             }
 
             [System.Runtime.CompilerServices.SpecialName]
-            internal WorkbookFormat 쀉() {
+            internal WorkbookFormat GetFormat() {
                 return childKey;
             }
 
@@ -657,29 +657,29 @@ internal partial class ShapeFactory : IDrawingNode {
             /// BaseSize plus the total so far; with baseSize 100 and blips adding 20 then 30, they
             /// start at 100 and 120 and the result is 150.
             /// </summary>
-            internal int 뽔(OpenXmlPackage part, int baseSize) {
+            internal int WriteImageParts(OpenXmlPackage part, int baseSize) {
                 SizeAccumulator accumulator = new SizeAccumulator();
-                accumulator.쀉 = part;
+                accumulator.Package = part;
                 accumulator.BaseSize = baseSize;
                 accumulator.RunningTotal = 0;
 
-                this.ForEachOrdered(new System.Action<ShapeFactory.Blip>(accumulator.뽔));
+                this.ForEachOrdered(new System.Action<ShapeFactory.Blip>(accumulator.WriteImagePart));
                 return accumulator.BaseSize + accumulator.RunningTotal;
             }
 
-            internal void 뽔() {
+            internal void ClearSavedParts() {
                 // The delegate is created once and cached in a static field, so repeated calls
                 // allocate nothing; ForEachUnordered visits blips in table order, not insertion
                 // order.
-                ForEachUnordered(ShapeFactory.Blip.BlipCollection.SectionFinalizer.쀉 ?? (ShapeFactory.Blip.BlipCollection.SectionFinalizer.쀉 = new System.Action<ShapeFactory.Blip>(ShapeFactory.Blip.BlipCollection.SectionFinalizer.Instance.뽔)));
+                ForEachUnordered(ShapeFactory.Blip.BlipCollection.SectionFinalizer.CachedAction ?? (ShapeFactory.Blip.BlipCollection.SectionFinalizer.CachedAction = new System.Action<ShapeFactory.Blip>(ShapeFactory.Blip.BlipCollection.SectionFinalizer.Instance.ClearSavedPart)));
             }
 
             internal class SectionSerializer {
-                internal static void 쀉(ShapeFactory.Blip.BlipCollection collection, DrawingRecords.DrawingStream reader) {
+                internal static void Read(ShapeFactory.Blip.BlipCollection collection, DrawingRecords.DrawingStream reader) {
                     // The blip is filled from the stream before it is added, because the add step
                     // may return an equal blip already pooled instead of this one.
                     ShapeFactory.Blip blip = collection.TakeSpare();
-                    ShapeFactory.Blip.SectionFieldCodec.쀉(blip, reader);
+                    ShapeFactory.Blip.SectionFieldCodec.Read(blip, reader);
                     blip = collection.Intern(blip);
                     ((BiffStreamBase)reader.Stream).GetBlipList(reader.Context).AddAndReference(blip);
                 }
@@ -689,46 +689,46 @@ internal partial class ShapeFactory : IDrawingNode {
                 /// restored afterwards, so records written after this section keep the caller's
                 /// type.
                 /// </summary>
-                internal static void 뽔(ShapeFactory.Blip.BlipCollection collection, DrawingRecords.DrawingStream writer) {
+                internal static void Write(ShapeFactory.Blip.BlipCollection collection, DrawingRecords.DrawingStream writer) {
                     ChildWriteState state = new ChildWriteState();
-                    state.쀉 = writer;
+                    state.Writer = writer;
                     state.Index = 0;
-                    BiffRecordStream.RecordType previous = state.쀉.Stream.ContinuationType;
+                    BiffRecordStream.RecordType previous = state.Writer.Stream.ContinuationType;
                     // A childKey whose low byte is zero selects record type 60; any other value
                     // selects 2150.
-                    state.쀉.Stream.ContinuationType = (BiffRecordStream.RecordType)((byte)collection.childKey == 0 ? 60 : 2150);
+                    state.Writer.Stream.ContinuationType = (BiffRecordStream.RecordType)((byte)collection.childKey == 0 ? 60 : 2150);
                     
-                    collection.ForEachOrdered(new System.Action<ShapeFactory.Blip>(state.뽔));
-                    state.쀉.Stream.ContinuationType = previous;
+                    collection.ForEachOrdered(new System.Action<ShapeFactory.Blip>(state.WriteBlip));
+                    state.Writer.Stream.ContinuationType = previous;
                 }
 
                 private sealed class ChildWriteState {
                     public int Index;
-                    public DrawingRecords.DrawingStream 쀉;
+                    public DrawingRecords.DrawingStream Writer;
 
                     /// <summary>
                     /// Hands each blip a zero-based index in the order the enumeration visits it,
                     /// then writes its fields.
                     /// </summary>
-                    internal void 뽔(ShapeFactory.Blip blip) {
+                    internal void WriteBlip(ShapeFactory.Blip blip) {
                         ShapeFactory.Blip item = blip;
                         int index = Index;
                         Index = index + 1;
-                        ((詒<ShapeFactory.Blip>)item).뽔(index);
-                        ShapeFactory.Blip.SectionFieldCodec.뽔(blip, this.쀉);
+                        ((IndexedItem<ShapeFactory.Blip>)item).SetSlotIndex(index);
+                        ShapeFactory.Blip.SectionFieldCodec.Write(blip, this.Writer);
                     }
                 }
             }
 
             [System.Serializable]
             private sealed class SectionFinalizer {
-                public static System.Action<ShapeFactory.Blip> 쀉;
+                public static System.Action<ShapeFactory.Blip> CachedAction;
                 public static readonly SectionFinalizer Instance = new SectionFinalizer();
                 /// <summary>
                 /// Clears the blip's media part and relationship from the last save.
                 /// </summary>
-                internal void 뽔(ShapeFactory.Blip blip) {
-                    blip.식();
+                internal void ClearSavedPart(ShapeFactory.Blip blip) {
+                    blip.ClearSavedPart();
                 }
             }
 
@@ -738,10 +738,10 @@ internal partial class ShapeFactory : IDrawingNode {
             /// </summary>
             private sealed class SizeAccumulator {
                 public int RunningTotal;
-                public OpenXmlPackage 쀉;
+                public OpenXmlPackage Package;
                 public int BaseSize;
-                internal void 뽔(ShapeFactory.Blip blip) {
-                    RunningTotal = blip.뽔(this.쀉, RunningTotal, BaseSize + RunningTotal);
+                internal void WriteImagePart(ShapeFactory.Blip blip) {
+                    RunningTotal = blip.WriteImagePart(this.Package, RunningTotal, BaseSize + RunningTotal);
                 }
             }
         }
@@ -751,7 +751,7 @@ internal partial class ShapeFactory : IDrawingNode {
             /// Field order here must match the writer below: format bytes, 16-byte key, flags,
             /// size, 8 skipped bytes, storage mode, three flag bytes, then header and image data.
             /// </summary>
-            internal static void 쀉(ShapeFactory.Blip blip, DrawingRecords.DrawingStream reader) {
+            internal static void Read(ShapeFactory.Blip blip, DrawingRecords.DrawingStream reader) {
                 blip.kindPrimary = (ShapeFactory.ImageFormat)(byte)reader.RecordInstance;
                 blip.kindSecondary = (ShapeFactory.ImageFormat)reader.ReadByte();
                 blip.kindTertiary = (ShapeFactory.ImageFormat)reader.ReadByte();
@@ -786,7 +786,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 ((SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>)blip).MarkModified();
             }
 
-            internal static void 뽔(ShapeFactory.Blip blip, DrawingRecords.DrawingStream writer) {
+            internal static void Write(ShapeFactory.Blip blip, DrawingRecords.DrawingStream writer) {
                 writer.BeginRecord(DrawingRecords.RecordType.Bse, 2, (int)(byte)blip.kindPrimary);
                 writer.WriteByte((int)(byte)blip.kindSecondary);
                 writer.WriteByte((int)(byte)blip.kindTertiary);
@@ -827,17 +827,17 @@ internal partial class ShapeFactory : IDrawingNode {
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal void 삾(int value) {
+        internal void SetDrawingId(int value) {
             this.startValue = value;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal int 뽔() {
+        internal int GetIdCount() {
             return this.endValue;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal void 쀉(int value) {
+        internal void SetIdCount(int value) {
             this.endValue = value;
         }
 
@@ -865,7 +865,7 @@ internal partial class ShapeFactory : IDrawingNode {
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal ShapeFactory 뽔(WorkbookFormat key) {
+        internal ShapeFactory GetFactory(WorkbookFormat key) {
             int index = ((byte)key);
             if (index >= this.쓼()) {
                 return null;
@@ -875,23 +875,23 @@ internal partial class ShapeFactory : IDrawingNode {
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal void 뽔(WorkbookFormat key, ShapeFactory value) {
+        internal void SetFactory(WorkbookFormat key, ShapeFactory value) {
             this.쀉((int)(byte)key, value);
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        internal 坪 숨() {
+        internal 坪 GetSerializerContext() {
             return this.serializerContext;
         }
 
-        internal void 셳() {
+        internal void CollectBlips() {
             for (int index = 0; index < this.쓼(); index++) {
                 ShapeFactory factory = this.셳(index);
                 if (factory != null) factory.CollectBlips();
             }
         }
 
-        internal void 삾() {
+        internal void PrepareForSave() {
             for (int index = 0; index < this.쓼(); index++) {
                 ShapeFactory factory = this.셳(index);
                 if (factory != null) factory.PrepareForSave();
@@ -902,7 +902,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// Pads the list with nulls up to the key's index, then creates the factory only if that
         /// slot is empty, so an existing one is reused and the flag is ignored.
         /// </summary>
-        internal ShapeFactory 뽔(WorkbookFormat key, bool flag) {
+        internal ShapeFactory GetOrCreateFactory(WorkbookFormat key, bool flag) {
             int index = ((byte)key);
             while (this.쓼() <= index) this.식((ShapeFactory)null);
             ShapeFactory factory = this.셳(index);
@@ -910,7 +910,7 @@ internal partial class ShapeFactory : IDrawingNode {
             return factory;
         }
 
-        internal void 쀉() {
+        internal void Complete() {
             for (int index = 0; index < this.쓼(); index++) {
                 ShapeFactory factory = this.셳(index);
                 if (factory != null) factory.Complete();
@@ -921,7 +921,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// Threads one running offset through the factories in index order; null slots are skipped
         /// without changing it.
         /// </summary>
-        internal void 뽔(OpenXmlPackage part) {
+        internal void WriteBlips(OpenXmlPackage part) {
             int offset = 0;
             for (int index = 0; index < this.쓼(); index++) {
                 ShapeFactory factory = this.셳(index);
@@ -929,7 +929,7 @@ internal partial class ShapeFactory : IDrawingNode {
             }
         }
 
-        internal void 뽔() {
+        internal void ResetBlips() {
             for (int index = 0; index < this.쓼(); index++) {
                 ShapeFactory factory = this.셳(index);
                 if (factory != null) factory.ResetBlips();
@@ -954,16 +954,16 @@ internal partial class ShapeFactory : IDrawingNode {
     }
 
     internal enum ErrorCode {
-        뽔 = 0,
-        쀉 = 1,
-        삾 = 2,
-        셳 = 3,
-        숨 = 4,
-        식 = 5,
-        쎒 = 6,
-        쑇 = 7,
-        쓼 = 8,
-        얱 = 9,
+        Solid = 0,
+        Pattern = 1,
+        Texture = 2,
+        Picture = 3,
+        Shade = 4,
+        ShadeCenter = 5,
+        ShadeShape = 6,
+        ShadeScale = 7,
+        ShadeTitle = 8,
+        Background = 9,
     }
 
     internal enum StatusCode {
@@ -1019,10 +1019,10 @@ internal partial class ShapeFactory : IDrawingNode {
         숨 = 4,
     }
 
-    internal enum 종 : byte {
-        뽔 = 0,
+    internal enum ShapeClientKind : byte {
+        Chart = 0,
         쀉 = 1,
-        삾 = 2,
+        Worksheet = 2,
     }
 
     /// <summary>
@@ -1054,29 +1054,29 @@ internal partial class ShapeFactory : IDrawingNode {
 
     internal enum ShapeCode : byte {
         NotPrimitive = 0,
-        쀉 = 1,
-        삾 = 2,
-        셳 = 3,
-        숨 = 4,
-        식 = 5,
-        쎒 = 6,
-        쑇 = 7,
-        쓼 = 8,
-        얱 = 9,
-        왦 = 10,
-        윛 = 11,
-        쟐 = 12,
-        종 = 13,
+        Rectangle = 1,
+        RoundedRectangle = 2,
+        Oval = 3,
+        Diamond = 4,
+        IsoscelesTriangle = 5,
+        RightTriangle = 6,
+        Parallelogram = 7,
+        Trapezoid = 8,
+        Hexagon = 9,
+        Octagon = 10,
+        Cross = 11,
+        Star5Point = 12,
+        RightArrow = 13,
         줺 = 14,
-        짯 = 15,
-        쪤 = 16,
-        쭙 = 17,
+        Pentagon = 15,
+        Cube = 16,
+        Balloon = 17,
         찎 = 18,
-        쳃 = 19,
+        Arc = 19,
         Line = 20,
-        츭 = 21,
-        컢 = 22,
-        쾗 = 23,
+        Plaque = 21,
+        Can = 22,
+        Donut = 23,
         큌 = 24,
         턁 = 25,
         톶 = 26,
@@ -1085,7 +1085,7 @@ internal partial class ShapeFactory : IDrawingNode {
         폕 = 29,
         풊 = 30,
         픿 = 31,
-        헴 = 32,
+        StraightConnector1 = 32,
         횩 = 33,
         흞 = 34,
         Code35 = 35,
@@ -1124,71 +1124,71 @@ internal partial class ShapeFactory : IDrawingNode {
         Code68 = 68,
         Code69 = 69,
         Code70 = 70,
-        ょ = 71,
-        ㄼ = 72,
-        ㇱ = 73,
+        Explosion1 = 71,
+        Explosion2 = 72,
+        LightningBolt = 73,
         Code74 = 74,
         PictureFrame = 75,
-        㐐 = 76,
-        㓅 = 77,
-        㕺 = 78,
-        㘯 = 79,
-        㛤 = 80,
-        㞙 = 81,
-        㡎 = 82,
-        㤃 = 83,
-        㦸 = 84,
-        㩭 = 85,
-        㬢 = 86,
-        㯗 = 87,
-        㲌 = 88,
-        㵁 = 89,
-        㷶 = 90,
-        㺫 = 91,
-        㽠 = 92,
-        䀕 = 93,
-        䃊 = 94,
-        䅿 = 95,
-        䈴 = 96,
-        䋩 = 97,
-        䎞 = 98,
-        䑓 = 99,
+        QuadArrow = 76,
+        LeftArrowCallout = 77,
+        RightArrowCallout = 78,
+        UpArrowCallout = 79,
+        DownArrowCallout = 80,
+        LeftRightArrowCallout = 81,
+        UpDownArrowCallout = 82,
+        QuadArrowCallout = 83,
+        Bevel = 84,
+        LeftBracket = 85,
+        RightBracket = 86,
+        LeftBrace = 87,
+        RightBrace = 88,
+        LeftUpArrow = 89,
+        BentUpArrow = 90,
+        BentArrow = 91,
+        Star24Point = 92,
+        StripedRightArrow = 93,
+        NotchedRightArrow = 94,
+        BlockArc = 95,
+        SmileyFace = 96,
+        VerticalScroll = 97,
+        HorizontalScroll = 98,
+        CircularArrow = 99,
         䔈 = 100,
-        䖽 = 101,
-        䙲 = 102,
-        䜧 = 103,
-        䟜 = 104,
-        䢑 = 105,
-        䥆 = 106,
-        䧻 = 107,
-        䪰 = 108,
-        䭥 = 109,
-        䰚 = 110,
-        䳏 = 111,
-        䶄 = 112,
-        丹 = 113,
-        仮 = 114,
-        侣 = 115,
-        偘 = 116,
-        儍 = 117,
-        凂 = 118,
-        剷 = 119,
-        匬 = 120,
-        叡 = 121,
-        咖 = 122,
-        啋 = 123,
-        嘀 = 124,
-        嚵 = 125,
-        坪 = 126,
-        堟 = 127,
-        壔 = 128,
+        UTurnArrow = 101,
+        CurvedRightArrow = 102,
+        CurvedLeftArrow = 103,
+        CurvedUpArrow = 104,
+        CurvedDownArrow = 105,
+        CloudCallout = 106,
+        CurvedDownRibbon = 107,
+        CurvedUpRibbon = 108,
+        FlowchartProcess = 109,
+        FlowchartDecision = 110,
+        FlowchartData = 111,
+        FlowchartPredefinedProcess = 112,
+        FlowchartInternalStorage = 113,
+        FlowchartDocument = 114,
+        FlowchartMultidocument = 115,
+        FlowchartTerminator = 116,
+        FlowchartPreparation = 117,
+        FlowchartManualInput = 118,
+        FlowchartManualOperation = 119,
+        FlowchartConnector = 120,
+        FlowchartCard = 121,
+        FlowchartPunchedTape = 122,
+        FlowchartSummingJunction = 123,
+        FlowchartOr = 124,
+        FlowchartCollate = 125,
+        FlowchartSort = 126,
+        FlowchartExtract = 127,
+        FlowchartMerge = 128,
         妉 = 129,
-        娾 = 130,
-        嫳 = 131,
-        宨 = 132,
-        屝 = 133,
-        崒 = 134,
-        巇 = 135,
+        FlowchartStoredData = 130,
+        FlowchartSequentialAccessStorage = 131,
+        FlowchartMagneticDisk = 132,
+        FlowchartDirectAccessStorage = 133,
+        FlowchartDisplay = 134,
+        FlowchartDelay = 135,
         幼 = 136,
         弱 = 137,
         忦 = 138,
@@ -1229,31 +1229,31 @@ internal partial class ShapeFactory : IDrawingNode {
         碥 = 173,
         祚 = 174,
         稏 = 175,
-        竄 = 176,
-        筹 = 177,
-        簮 = 178,
-        糣 = 179,
-        綘 = 180,
-        繍 = 181,
-        缂 = 182,
-        羷 = 183,
-        聬 = 184,
-        脡 = 185,
-        臖 = 186,
-        芋 = 187,
-        荀 = 188,
-        菵 = 189,
-        蒪 = 190,
-        蕟 = 191,
-        蘔 = 192,
-        蛉 = 193,
-        蝾 = 194,
-        蠳 = 195,
-        裨 = 196,
-        覝 = 197,
-        詒 = 198,
-        謇 = 199,
-        讼 = 200,
+        FlowchartAlternateProcess = 176,
+        FlowchartOffpageConnector = 177,
+        LineCallout1NoBorder = 178,
+        LineCallout1AccentBar = 179,
+        LineCallout1 = 180,
+        LineCallout1BorderandAccentBar = 181,
+        LeftRightUpArrow = 182,
+        Sun = 183,
+        Moon = 184,
+        DoubleBracket = 185,
+        DoubleBrace = 186,
+        Star4Point = 187,
+        DoubleWave = 188,
+        ActionButtonCustom = 189,
+        ActionButtonHome = 190,
+        ActionButtonHelp = 191,
+        ActionButtonInformation = 192,
+        ActionButtonForwardorNext = 193,
+        ActionButtonBackorPrevious = 194,
+        ActionButtonEnd = 195,
+        ActionButtonBeginning = 196,
+        ActionButtonReturn = 197,
+        ActionButtonDocument = 198,
+        ActionButtonSound = 199,
+        ActionButtonMovie = 200,
         HostControl = 201,
         TextBox = 202,
     }

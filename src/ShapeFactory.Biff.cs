@@ -20,13 +20,13 @@ internal partial class ShapeFactory
 		{
 			ShapeFactory.IdBlock block = this.idBlocks[index];
 			writer.WriteInt32(block != null ? block.GetDrawingId() : 0);
-			writer.WriteInt32(block != null ? block.뽔() : 0);
+			writer.WriteInt32(block != null ? block.GetIdCount() : 0);
 		}
 		writer.EndRecord();
 		int blipCount = 0;
 		this.blipStore.ForEachOrdered(blip => ++blipCount);
 		writer.BeginContainer(DrawingRecords.RecordType.BStoreContainer, blipCount);
-		ShapeFactory.Blip.BlipCollection.SectionSerializer.뽔(this.blipStore, writer);
+		ShapeFactory.Blip.BlipCollection.SectionSerializer.Write(this.blipStore, writer);
 		writer.EndContainer();
 		global::ShapeProperty.ShapePropertyList.PropertyListSerializer.Write(this.defaultProperties, writer);
 		if (this.defaultRecord != null)

@@ -528,7 +528,7 @@ internal partial class ShapeFactory : IDrawingNode
                 double result = this.Left;
                 // For a chart's shapes (종.뽔) the control's x offset is taken off on read and added
                 // back on write, so a value read and written back does not move the shape.
-                if (this.ClientType == ShapeFactory.종.뽔)
+                if (this.ClientType == ShapeFactory.ShapeClientKind.Chart)
                 {
                     float dummy, yOffset;
                     ShapeFactory.GetMargins(Obj, out dummy, out yOffset);
@@ -539,7 +539,7 @@ internal partial class ShapeFactory : IDrawingNode
             set 
             {
                 this.BeginChange(true);
-                if (this.ClientType == ShapeFactory.종.뽔)
+                if (this.ClientType == ShapeFactory.ShapeClientKind.Chart)
                 {
                     float dummy, yOffset;
                     ShapeFactory.GetMargins(Obj, out dummy, out yOffset);
@@ -1055,7 +1055,7 @@ internal partial class ShapeFactory : IDrawingNode
             {
                 this.CheckSheetValid();
                 double result = this.Top;
-                if (this.ClientType == ShapeFactory.종.뽔)
+                if (this.ClientType == ShapeFactory.ShapeClientKind.Chart)
                 {
                     float xOffset, dummy;
                     ShapeFactory.GetMargins(Obj, out xOffset, out dummy);
@@ -1066,7 +1066,7 @@ internal partial class ShapeFactory : IDrawingNode
             set 
             {
                 this.BeginChange(true);
-                if (this.ClientType == ShapeFactory.종.뽔)
+                if (this.ClientType == ShapeFactory.ShapeClientKind.Chart)
                 {
                     float xOffset, dummy;
                     ShapeFactory.GetMargins(Obj, out xOffset, out dummy);
@@ -1448,9 +1448,9 @@ internal partial class ShapeFactory : IDrawingNode
                     this._childShapes.RefreshBounds();
                     // Child bounds are adjusted for the default client only for nested groups, not
                     // for top-level groups.
-                    if (oldParentGroup != null && this.Client.ClientType == ShapeFactory.종.뽔)
+                    if (oldParentGroup != null && this.Client.ClientType == ShapeFactory.ShapeClientKind.Chart)
                     {
-                        this._childShapes.쑇();
+                        this._childShapes.RecomputeSortKeys();
                     }
                 }
 

@@ -14,7 +14,7 @@ internal partial class ShapeFactory : IDrawingNode
   internal const int EmusPerPoint = 12700;
   internal const bool ApplyDefaults = true;
   /// <summary>Size of the tables indexed by shape code: one past the highest code, TextBox (202).</summary>
-  private const int 턁 = 203;
+  private const int ShapeCodeCount = 203;
   private static readonly byte[] DefaultOptionData;
   private static readonly byte[] DefaultRecordB;
   private static readonly SpreadsheetGear.Shapes.ShapeType[] ShapeTypes;
@@ -40,7 +40,7 @@ internal partial class ShapeFactory : IDrawingNode
   {
     this.context = context;
     this.format = format;
-    this.blipStore = new ShapeFactory.Blip.BlipCollection(this.context.숨(), 0, this.format);
+    this.blipStore = new ShapeFactory.Blip.BlipCollection(this.context.GetSerializerContext(), 0, this.format);
     this.defaultProperties = new global::ShapeProperty.ShapePropertyList((IDrawingNode) this);
     // Without defaults the property list stays empty and defaultRecord stays null.
     if (!applyDefaults)
@@ -179,7 +179,7 @@ internal partial class ShapeFactory : IDrawingNode
   internal int WriteBlips(OpenXmlPackage package, int index)
   {
     if (this.blipStore != null)
-      index = this.blipStore.뽔(package, index);
+      index = this.blipStore.WriteImageParts(package, index);
     return index;
   }
 
@@ -187,7 +187,7 @@ internal partial class ShapeFactory : IDrawingNode
   {
     if (this.blipStore == null)
       return;
-    this.blipStore.뽔();
+    this.blipStore.ClearSavedParts();
   }
 
   /// <summary>

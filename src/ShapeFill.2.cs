@@ -228,7 +228,7 @@ internal class ShapeFill
 		return fill.GetScaled();
 	}
 
-	internal 뷴 GetTileRect()
+	internal RelativeInsets GetTileRect()
 	{
 		return fill.GetTileRect();
 	}
@@ -361,7 +361,7 @@ internal class ShapeFill
 		if (!properties.HasFlag(ShapeProperty.ShapeFillFlags.Filled, properties.IsLineApplicable(true)))
 		{
 			fill = new ShapeFill.NoFillStrategy(this);
-			fill.ReadProperties(ShapeFactory.ErrorCode.뽔, properties);
+			fill.ReadProperties(ShapeFactory.ErrorCode.Solid, properties);
 			return;
 		}
 		// The fill kind is read from property 384 before any strategy is chosen, because the kind
@@ -597,9 +597,9 @@ internal class ShapeFill
 			return false;
 		}
 
-		internal virtual 뷴 GetTileRect()
+		internal virtual RelativeInsets GetTileRect()
 		{
-			return new 뷴(0.0f, 0.0f, 1.0f, 1.0f);
+			return new RelativeInsets(0.0f, 0.0f, 1.0f, 1.0f);
 		}
 
 		internal virtual List<ShapeFill.GradientStop> GetStops()
@@ -687,8 +687,8 @@ internal class ShapeFill
 		private ShapeFill.GradientPathKind pathKind;
 		private float angle;
 		private bool scaled;
-		private 뷴 fillToRect;
-		private 뷴 tileRect;
+		private RelativeInsets fillToRect;
+		private RelativeInsets tileRect;
 		private bool rotateWithShape = true;
 
 		internal bool RotatesWithShape()
@@ -697,16 +697,16 @@ internal class ShapeFill
 		}
 		private readonly List<ShapeFill.GradientStop> stops = new List<ShapeFill.GradientStop>();
 
-		private static readonly 뷴 BottomRightFill = new 뷴(1f, 1f, 1f, 1f);
-		private static readonly 뷴 BottomRightTile = new 뷴(0f, 0f, 2f, 2f);
-		private static readonly 뷴 BottomLeftFill = new 뷴(0f, 1f, 0f, 1f);
-		private static readonly 뷴 BottomLeftTile = new 뷴(-1f, 0f, 1f, 2f);
-		private static readonly 뷴 TopRightFill = new 뷴(1f, 0f, 1f, 0f);
-		private static readonly 뷴 TopRightTile = new 뷴(0f, -1f, 2f, 1f);
-		private static readonly 뷴 TopLeftFill = new 뷴(0f, 0f, 0f, 0f);
-		private static readonly 뷴 TopLeftTile = new 뷴(-1f, -1f, 1f, 1f);
-		private static readonly 뷴 CenterFill = new 뷴(0.5f, 0.5f, 0.5f, 0.5f);
-		private static readonly 뷴 CenterTile = new 뷴(0f, 0f, 1f, 1f);
+		private static readonly RelativeInsets BottomRightFill = new RelativeInsets(1f, 1f, 1f, 1f);
+		private static readonly RelativeInsets BottomRightTile = new RelativeInsets(0f, 0f, 2f, 2f);
+		private static readonly RelativeInsets BottomLeftFill = new RelativeInsets(0f, 1f, 0f, 1f);
+		private static readonly RelativeInsets BottomLeftTile = new RelativeInsets(-1f, 0f, 1f, 2f);
+		private static readonly RelativeInsets TopRightFill = new RelativeInsets(1f, 0f, 1f, 0f);
+		private static readonly RelativeInsets TopRightTile = new RelativeInsets(0f, -1f, 2f, 1f);
+		private static readonly RelativeInsets TopLeftFill = new RelativeInsets(0f, 0f, 0f, 0f);
+		private static readonly RelativeInsets TopLeftTile = new RelativeInsets(-1f, -1f, 1f, 1f);
+		private static readonly RelativeInsets CenterFill = new RelativeInsets(0.5f, 0.5f, 0.5f, 0.5f);
+		private static readonly RelativeInsets CenterTile = new RelativeInsets(0f, 0f, 1f, 1f);
 
 		internal GradientFillStrategy(ShapeFill owner) : base(owner)
 		{
@@ -812,13 +812,13 @@ internal class ShapeFill
 		{
 			// The alignment is recognized only when both the fill-to and tile rectangles match one
 			// corner pair. Any other combination reports center.
-			if (뷴.쀉(this.fillToRect, BottomRightFill) && 뷴.쀉(this.tileRect, BottomRightTile))
+			if (RelativeInsets.AreEqual(this.fillToRect, BottomRightFill) && RelativeInsets.AreEqual(this.tileRect, BottomRightTile))
 				return ShapeFill.RectAlignment.BR;
-			if (뷴.쀉(this.fillToRect, BottomLeftFill) && 뷴.쀉(this.tileRect, BottomLeftTile))
+			if (RelativeInsets.AreEqual(this.fillToRect, BottomLeftFill) && RelativeInsets.AreEqual(this.tileRect, BottomLeftTile))
 				return ShapeFill.RectAlignment.BL;
-			if (뷴.쀉(this.fillToRect, TopRightFill) && 뷴.쀉(this.tileRect, TopRightTile))
+			if (RelativeInsets.AreEqual(this.fillToRect, TopRightFill) && RelativeInsets.AreEqual(this.tileRect, TopRightTile))
 				return ShapeFill.RectAlignment.TR;
-			if (뷴.쀉(this.fillToRect, TopLeftFill) && 뷴.쀉(this.tileRect, TopLeftTile))
+			if (RelativeInsets.AreEqual(this.fillToRect, TopLeftFill) && RelativeInsets.AreEqual(this.tileRect, TopLeftTile))
 				return ShapeFill.RectAlignment.TL;
 			return ShapeFill.RectAlignment.CTR;
 		}
@@ -877,7 +877,7 @@ internal class ShapeFill
 			return this.scaled;
 		}
 
-		internal override 뷴 GetTileRect()
+		internal override RelativeInsets GetTileRect()
 		{
 			return this.tileRect;
 		}
@@ -979,7 +979,7 @@ internal class ShapeFill
 
 		internal override void WriteProperties(ShapeProperty.ShapePropertyList properties, ThemeColor baseColor)
 		{
-			ShapeFactory.ErrorCode kind = ShapeFactory.ErrorCode.뽔;
+			ShapeFactory.ErrorCode kind = ShapeFactory.ErrorCode.Solid;
 			switch (this.pathKind)
 			{
 				case ShapeFill.GradientPathKind.LINEAR:
@@ -992,11 +992,11 @@ internal class ShapeFill
 
 				case ShapeFill.GradientPathKind.SHAPE:
 				case ShapeFill.GradientPathKind.CIRCLE:
-					kind = ShapeFactory.ErrorCode.쎒;
+					kind = ShapeFactory.ErrorCode.ShadeShape;
 					break;
 
 				case ShapeFill.GradientPathKind.RECT:
-					kind = ShapeFactory.ErrorCode.식;
+					kind = ShapeFactory.ErrorCode.ShadeCenter;
 					break;
 			}
 			properties.SetUInt((ShapeProperty.PropertyId)384, (uint)kind);
@@ -1017,7 +1017,7 @@ internal class ShapeFill
 			}
 			properties.SetUInt((ShapeProperty.PropertyId)396, 100u);
 			properties.SetFlag(ShapeProperty.ShapeFillFlags.Rotate, this.rotateWithShape);
-			if (!this.fillToRect.숨())
+			if (!this.fillToRect.IsZero())
 			{
 				properties.SetUInt((ShapeProperty.PropertyId)397, (uint)(ShapeProperty.FixedPoint)(this.fillToRect.iti));
 				properties.SetUInt((ShapeProperty.PropertyId)398, (uint)(ShapeProperty.FixedPoint)(this.fillToRect.itj));
@@ -1033,20 +1033,20 @@ internal class ShapeFill
 			this.scaled = false;
 			switch (kind)
 			{
-				case ShapeFactory.ErrorCode.쑇:
+				case ShapeFactory.ErrorCode.ShadeScale:
 					this.scaled = true;
 					this.pathKind = ShapeFill.GradientPathKind.LINEAR;
 					break;
 
-				case ShapeFactory.ErrorCode.숨:
+				case ShapeFactory.ErrorCode.Shade:
 					this.pathKind = ShapeFill.GradientPathKind.LINEAR;
 					break;
 
-				case ShapeFactory.ErrorCode.쎒:
+				case ShapeFactory.ErrorCode.ShadeShape:
 					this.pathKind = ShapeFill.GradientPathKind.SHAPE;
 					break;
 
-				case ShapeFactory.ErrorCode.식:
+				case ShapeFactory.ErrorCode.ShadeCenter:
 					this.pathKind = ShapeFill.GradientPathKind.RECT;
 					break;
 
@@ -1132,31 +1132,31 @@ internal class ShapeFill
 			}
 			// scaled is reassigned here because the same flag is also set in the switch above;
 			// both depend only on kind.
-			this.scaled = kind == ShapeFactory.ErrorCode.쑇;
+			this.scaled = kind == ShapeFactory.ErrorCode.ShadeScale;
 			this.rotateWithShape = properties.HasFlag(ShapeProperty.ShapeFillFlags.Rotate);
-			if (kind == ShapeFactory.ErrorCode.쑇)
+			if (kind == ShapeFactory.ErrorCode.ShadeScale)
 			{
 				// Scaled linear gradients carry no fill-to rectangle, so any stored rectangle
 				// values are ignored.
-				this.fillToRect = default(뷴);
+				this.fillToRect = default(RelativeInsets);
 			}
 			else
 			{
-				this.fillToRect = new 뷴((float)(ShapeProperty.FixedPoint)(properties[(ShapeProperty.PropertyId)397].UIntValue),
+				this.fillToRect = new RelativeInsets((float)(ShapeProperty.FixedPoint)(properties[(ShapeProperty.PropertyId)397].UIntValue),
 					(float)(ShapeProperty.FixedPoint)(properties[(ShapeProperty.PropertyId)398].UIntValue),
 					(float)(ShapeProperty.FixedPoint)(properties[(ShapeProperty.PropertyId)399].UIntValue),
 					(float)(ShapeProperty.FixedPoint)(properties[(ShapeProperty.PropertyId)400].UIntValue));
 				// tileRect is set only when the rectangle matches one of the five known
 				// alignments; otherwise it keeps its previous value.
-				if (뷴.쀉(this.fillToRect, BottomRightFill))
+				if (RelativeInsets.AreEqual(this.fillToRect, BottomRightFill))
 					this.tileRect = BottomRightTile;
-				else if (뷴.쀉(this.fillToRect, BottomLeftFill))
+				else if (RelativeInsets.AreEqual(this.fillToRect, BottomLeftFill))
 					this.tileRect = BottomLeftTile;
-				else if (뷴.쀉(this.fillToRect, TopRightFill))
+				else if (RelativeInsets.AreEqual(this.fillToRect, TopRightFill))
 					this.tileRect = TopRightTile;
-				else if (뷴.쀉(this.fillToRect, TopLeftFill))
+				else if (RelativeInsets.AreEqual(this.fillToRect, TopLeftFill))
 					this.tileRect = TopLeftTile;
-				else if (뷴.쀉(this.fillToRect, CenterFill))
+				else if (RelativeInsets.AreEqual(this.fillToRect, CenterFill))
 					this.tileRect = CenterTile;
 			}
 			return true;
@@ -1213,7 +1213,7 @@ internal class ShapeFill
 			writer.WriteEndElement();
 			// The tile rectangle element is omitted when it reports empty, and the same applies to
 			// fillToRect in WritePath.
-			if (!this.tileRect.숨())
+			if (!this.tileRect.IsZero())
 			{
 				writer.WriteStartElement("a", "tileRect");
 				writer.WriteInsets(this.tileRect);
@@ -1273,7 +1273,7 @@ internal class ShapeFill
 		internal void WritePath(XmlPartWriter writer)
 		{
 			writer.WriteAttribute("path", PathKindToString(this.pathKind));
-			if (!this.fillToRect.숨())
+			if (!this.fillToRect.IsZero())
 			{
 				writer.WriteStartElement("a", "fillToRect");
 				writer.WriteInsets(this.fillToRect);
@@ -1796,14 +1796,14 @@ internal class ShapeFill
 /// <summary>
 /// Left, top, right and bottom insets as fractions (a fill-to or tile rectangle, or text margins).
 /// </summary>
-internal struct 뷴
+internal struct RelativeInsets
 {
 	internal float iti;
 	internal float itj;
 	internal float itk;
 	internal float itl;
 
-	internal 뷴(float left, float top, float right, float bottom)
+	internal RelativeInsets(float left, float top, float right, float bottom)
 	{
 		iti = left;
 		itj = top;
@@ -1814,12 +1814,12 @@ internal struct 뷴
 	/// <summary>
 	/// True when all four insets are zero, the value that is not written out.
 	/// </summary>
-	internal bool 숨()
+	internal bool IsZero()
 	{
 		return iti == 0f && itj == 0f && itk == 0f && itl == 0f;
 	}
 
-	internal static bool 쀉(뷴 a, 뷴 b)
+	internal static bool AreEqual(RelativeInsets a, RelativeInsets b)
 	{
 		return a.iti == b.iti && a.itj == b.itj && a.itk == b.itk && a.itl == b.itl;
 	}

@@ -53,7 +53,7 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       return this.GetFill().RotatesWithShape();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal 뷴 GetTileInfo() {
+    internal RelativeInsets GetTileInfo() {
       this.CheckRead();
       return this.GetFill().GetTileRect();
     }
@@ -195,23 +195,23 @@ internal class ShapeFillFormat : IFillFormatInternal, SpreadsheetGear.Shapes.IFi
       // from the fill kind.
       if (properties.HasLegacyFill()) {
         switch ((ShapeFactory.ErrorCode)properties[ShapeProperty.PropertyId.FillType].IntValue) {
-          case ShapeFactory.ErrorCode.뽔: {
+          case ShapeFactory.ErrorCode.Solid: {
             return SpreadsheetGear.Shapes.FillType.Solid;
           }
-          case ShapeFactory.ErrorCode.쀉: {
+          case ShapeFactory.ErrorCode.Pattern: {
             return SpreadsheetGear.Shapes.FillType.Patterned;
           }
-          case ShapeFactory.ErrorCode.숨:
-          case ShapeFactory.ErrorCode.식:
-          case ShapeFactory.ErrorCode.쎒:
-          case ShapeFactory.ErrorCode.쑇:
-          case ShapeFactory.ErrorCode.쓼: {
+          case ShapeFactory.ErrorCode.Shade:
+          case ShapeFactory.ErrorCode.ShadeCenter:
+          case ShapeFactory.ErrorCode.ShadeShape:
+          case ShapeFactory.ErrorCode.ShadeScale:
+          case ShapeFactory.ErrorCode.ShadeTitle: {
             return SpreadsheetGear.Shapes.FillType.Gradient;
           }
-          case ShapeFactory.ErrorCode.셳: {
+          case ShapeFactory.ErrorCode.Picture: {
             return SpreadsheetGear.Shapes.FillType.Picture;
           }
-          case ShapeFactory.ErrorCode.삾: {
+          case ShapeFactory.ErrorCode.Texture: {
             return SpreadsheetGear.Shapes.FillType.Textured;
           }
           // Unknown legacy codes and group fills fall back to Solid.

@@ -14,13 +14,13 @@ internal partial class ShapeFactory
             }
 
             [System.Runtime.CompilerServices.SpecialName]
-            internal 沥 종()
+            internal 沥 GetChart()
             {
                 return GetContext() as 沥;
             }
 
             [System.Runtime.CompilerServices.SpecialName]
-            internal Worksheet 쟐()
+            internal Worksheet GetWorksheet()
             {
                 return GetContext().Worksheet;
             }
@@ -28,10 +28,10 @@ internal partial class ShapeFactory
             /// <summary>Workbook of the sheet that holds this layer.</summary>
             internal 坪 OwnerWorkbook()
             {
-                return 쟐().GetWorkbook();
+                return GetWorksheet().GetWorkbook();
             }
 
-            internal void 윛()
+            internal void PrepareShapesForSave()
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                 {
@@ -43,7 +43,7 @@ internal partial class ShapeFactory
             /// Reads a comment record: anchor cell, flags and owning shape id, then optional text.
             /// The record is applied only when the shape id resolves in the layer.
             /// </summary>
-            internal void 뽔(BiffRecordStream reader)
+            internal void ReadNote(BiffRecordStream reader)
             {
                 DrawingRecords.DrawingStream layer = reader.GetSheetDrawing();
                 int row = ((BiffStreamBase)reader).ReadUInt16();
@@ -98,8 +98,8 @@ internal partial class ShapeFactory
                 Count3++;
 
                 // Example: a group with 3 nested shapes raises the index by 4.
-                쀉((shape._childShapes == null ? 1 : shape._childShapes.CurrentIndex + 1));
-                뽔(shape, 1);
+                AdjustIndex((shape._childShapes == null ? 1 : shape._childShapes.CurrentIndex + 1));
+                UpdateCounts(shape, 1);
             }
 
             /// <summary>
@@ -124,7 +124,7 @@ internal partial class ShapeFactory
             {
                 ++Count3; // Increment number of shapes
 
-                쀉((shape._childShapes == null ? 1 : shape._childShapes.CurrentIndex + 1));
+                AdjustIndex((shape._childShapes == null ? 1 : shape._childShapes.CurrentIndex + 1));
 
                 // A group placed in front of a chart is put in the Deferred run and counted directly, so
                 // it is not passed through the per-key update that would also register its
@@ -135,9 +135,9 @@ internal partial class ShapeFactory
                     ++PendingChanges; // Increment number of charts
                 }
                 else
-                    뽔(shape, 1);
+                    UpdateCounts(shape, 1);
 
-                뽔(shape, nextShape);
+                InsertBefore(shape, nextShape);
             }
 
             /// <summary>
@@ -187,10 +187,10 @@ internal partial class ShapeFactory
                     ShapeImpl nextNext = next._next;
 
                     // Remove the shape from it's current position
-                    뽔(shape);
+                    Unlink(shape);
 
                     // Put it in it's new position
-                    뽔(shape, nextNext);
+                    InsertBefore(shape, nextNext);
                 }
             }
 
@@ -199,16 +199,16 @@ internal partial class ShapeFactory
                 if (shape._next != null)
                 {
                     // Remove the shape from it's current position
-                    뽔(shape);
+                    Unlink(shape);
 
                     // Put it at the end (position null)
-                    뽔(shape, null);
+                    InsertBefore(shape, null);
                 }
             }
 
             internal void 왦()
             {
-                쟐().cjl();
+                GetWorksheet().cjl();
             }
 
             /// <summary>
@@ -264,13 +264,13 @@ internal partial class ShapeFactory
             /// </summary>
             internal int IndexOf(ShapeImpl shape)
             {
-                ChildSortKey sortKey = 셳(shape);
+                ChildSortKey sortKey = ComputeSortKey(shape);
                 bool chart = (sortKey == ChildSortKey.Deferred);
                 int result = shape.IsChild ? IndexOf(shape._parentGroup) + 1 : 0;
 
                 while ((shape = shape._prev) != null)
                 {
-                    if (sortKey == 셳(shape))
+                    if (sortKey == ComputeSortKey(shape))
                     {
                         if (shape._childShapes != null)
                             result += shape._childShapes.CurrentIndex;
@@ -298,10 +298,10 @@ internal partial class ShapeFactory
                     ShapeImpl prev = shape._prev;
 
                     // Remove from current position
-                    뽔(shape);
+                    Unlink(shape);
 
                     // Insert at new position
-                    뽔(shape, prev);
+                    InsertBefore(shape, prev);
                 }
             }
 
@@ -310,14 +310,14 @@ internal partial class ShapeFactory
                 if (shape._prev != null)
                 {
                     // Remove from current position
-                    뽔(shape);
+                    Unlink(shape);
 
                     // Insert at new position
-                    뽔(shape, First);
+                    InsertBefore(shape, First);
                 }
             }
 
-            internal bool 숨(ShapeImpl shape)
+            internal bool Contains(ShapeImpl shape)
             {
                 return shape.ParentShapesList == this;
             }
@@ -343,7 +343,7 @@ internal partial class ShapeFactory
             /// Collects movers for each direct shape whose note lies in the range, with its
             /// position in this list.
             /// </summary>
-            internal void 뽔(int firstRow, int firstCol, int lastRow, int lastCol, ref List<ShapeGroupMover> founds)
+            internal void CollectNoteMovers(int firstRow, int firstCol, int lastRow, int lastCol, ref List<ShapeGroupMover> founds)
             {
                 int position = 0;
                 ShapeImpl shape = First;
@@ -352,7 +352,7 @@ internal partial class ShapeFactory
                     Comment note = shape.Note;
                     if (note != null && note.WithinBounds(firstRow, firstCol, lastRow, lastCol))
                     {
-                        ShapeImpl parentSheetShape = shape.Clone(쟐(), null, null);
+                        ShapeImpl parentSheetShape = shape.Clone(GetWorksheet(), null, null);
                         if (founds == null)
                             founds = new List<ShapeGroupMover>();
                         founds.Add(new ShapeGroupMover(shape, parentSheetShape, position));
@@ -366,7 +366,7 @@ internal partial class ShapeFactory
             /// Recomputes cached sort keys and the chart count from scratch; only chart controls
             /// are marked 쀉 here.
             /// </summary>
-            internal void 쑇()
+            internal void RecomputeSortKeys()
             {
                 int numCharts = 0;
                 for (ShapeImpl shape = First; shape != null; shape = shape.Next)
@@ -437,7 +437,7 @@ internal partial class ShapeFactory
                     shape.AdjustReferences(callback);
             }
 
-            internal void 식()
+            internal void AttachAll()
             {
                 for (ShapeImpl shape = First; shape != null; shape = shape._next)
                     shape.Attach();
@@ -533,7 +533,7 @@ internal partial class ShapeFactory
             /// <summary>
             /// Zero-based; throws when position is at or past the count.
             /// </summary>
-            internal ShapeImpl 삾(int position)
+            internal ShapeImpl GetShapeAt(int position)
             {
                 ShapeImpl shape = First;
                 while (shape != null)
@@ -559,20 +559,20 @@ internal partial class ShapeFactory
             /// <summary>
             /// Index changes propagate up through every parent list.
             /// </summary>
-            internal void 쀉(int delta)
+            internal void AdjustIndex(int delta)
             {
                 Index += delta;
                 if (Parent != null)
-                    Parent.쀉(delta);
+                    Parent.AdjustIndex(delta);
             }
 
             /// <summary>
             /// Keeps the per-key counters in step with a shape joining (delta +1) or leaving (delta
             /// -1); Deferred shapes also add or drop their comment.
             /// </summary>
-            internal void 뽔(ShapeImpl shape, int delta)
+            internal void UpdateCounts(ShapeImpl shape, int delta)
             {
-                ChildSortKey sortKey = shape._cachedSortedType = 셳(shape);
+                ChildSortKey sortKey = shape._cachedSortedType = ComputeSortKey(shape);
                 switch (sortKey)
                 {
                     case ChildSortKey.Deferred:
@@ -581,7 +581,7 @@ internal partial class ShapeFactory
                             UpdateComments(shape, delta > 0);
                             break;
                         }
-                    case ChildSortKey.삾:
+                    case ChildSortKey.ComboBox:
                         {
                             Flags += delta;
                             break;
@@ -670,7 +670,7 @@ internal partial class ShapeFactory
             /// Sort key rules: chart controls and comments go in the Deferred run; combo boxes split by
             /// value source kind; anything else is standard.
             /// </summary>
-            internal static ChildSortKey 셳(ShapeImpl shape)
+            internal static ChildSortKey ComputeSortKey(ShapeImpl shape)
             {
                 if (shape.HasChartControl)
                     return ChildSortKey.Deferred;
@@ -689,7 +689,7 @@ internal partial class ShapeFactory
                                     case ObjRecord.ValueSourceKind.DataValidation:
                                         return ChildSortKey.Deferred;
                                     default:
-                                        return ChildSortKey.삾;
+                                        return ChildSortKey.ComboBox;
                                 }
                             }
                         case ObjRecord.ObjType.Comment:
@@ -713,7 +713,7 @@ internal partial class ShapeFactory
             }
 
             [System.Runtime.CompilerServices.SpecialName]
-            internal CommentCollection 뽔()
+            internal CommentCollection GetComments()
             {
                 return Data;
             }
@@ -733,11 +733,11 @@ internal partial class ShapeFactory
                         {
                             if (Data == null)
                                 Data = new CommentCollection(this);
-                            Data.쀉(note);
+                            Data.AddNote(note);
                         }
                         else
                         {
-                            Data.뽔(note);
+                            Data.RemoveNote(note);
                             if (Data.Count == 0)
                                 Data = null;
                         }
@@ -751,17 +751,17 @@ internal partial class ShapeFactory
             /// </summary>
             internal void Remove(ShapeImpl child)
             {
-                뽔(child);
+                Unlink(child);
                 --Count3;
-                쀉(-(child._childShapes == null ? 1 : child._childShapes.CurrentIndex + 1));
-                뽔(child, -1);
+                AdjustIndex(-(child._childShapes == null ? 1 : child._childShapes.CurrentIndex + 1));
+                UpdateCounts(child, -1);
             }
 
             /// <summary>
             /// Unlinks the shape and clears its links; positional bookmarks become stale, so they
             /// are reset.
             /// </summary>
-            internal void 뽔(ShapeImpl shape)
+            internal void Unlink(ShapeImpl shape)
             {
                 if (First == shape)
                     First = shape._next;
@@ -780,7 +780,7 @@ internal partial class ShapeFactory
             /// <summary>
             /// A null nextShape means append at the end.
             /// </summary>
-            internal void 뽔(ShapeImpl shape, ShapeImpl nextShape)
+            internal void InsertBefore(ShapeImpl shape, ShapeImpl nextShape)
             {
                 if (nextShape == null)
                 {
@@ -812,7 +812,7 @@ internal partial class ShapeFactory
             {
                 Normal = 0,
                 Deferred = 1,
-                삾 = 2
+                ComboBox = 2
             }
 
             internal partial class CommentCollection : 綘<Comment>.뽔, IComparer<Comment>
@@ -838,7 +838,7 @@ internal partial class ShapeFactory
                     return sortedComments[index];
                 }
 
-                internal void 쀉(Comment note)
+                internal void AddNote(Comment note)
                 {
                     Add(note);
                     MarkDirty();
@@ -1060,7 +1060,7 @@ internal partial class ShapeFactory
                     return false;
                 }
 
-                internal void 뽔(Comment note)
+                internal void RemoveNote(Comment note)
                 {
                     Remove(note);
                     MarkDirty();
@@ -1087,7 +1087,7 @@ internal partial class ShapeFactory
                     }
                 }
 
-                internal void 뽔(StyleElementReader reader)
+                internal void ReadXml(StyleElementReader reader)
                 {
                     CommentsReadState state = new CommentsReadState();
                     state.Reader = reader;
@@ -1100,7 +1100,7 @@ internal partial class ShapeFactory
                 /// Authors are written once each in first-appearance order; each comment refers to
                 /// its author by that index.
                 /// </summary>
-                internal void 뽔(XmlPartWriter writer)
+                internal void WriteXml(XmlPartWriter writer)
                 {
                     EnsureSorted();
                     writer.GetXmlWriter().WriteStartElement("comments", OpenXmlPackage.CommentsNamespace);
@@ -1134,7 +1134,7 @@ internal partial class ShapeFactory
                     writer.WriteEndElement();
                 }
 
-                internal void 뽔(BiffRecordStream reader)
+                internal void SaveTexts(BiffRecordStream reader)
                 {
                     EnsureSorted();
                     for (int i = 0, count = sortedComments.Length; i < count; i++)
@@ -1226,7 +1226,7 @@ internal partial class ShapeFactory
                         {
                             state.Author = null;
                             state.Note = null;
-                            Reader.ForEachAttribute(new SimpleCallback(state.뽔));
+                            Reader.ForEachAttribute(new SimpleCallback(state.ReadAttribute));
                             if (state.Note != null)
                             {
                                 state.Note.Read(Reader, state.Author);
@@ -1249,7 +1249,7 @@ internal partial class ShapeFactory
                     /// Reads one attribute of a comment element. An authorId outside the author
                     /// list is not range-checked here.
                     /// </summary>
-                    internal void 뽔()
+                    internal void ReadAttribute()
                     {
                         StyleElementReader reader = Parent.Reader;
                         switch (reader.CurrentLocalName())
@@ -1295,7 +1295,7 @@ internal partial class ShapeFactory
             /// <summary>
             /// The undo record is dropped: the detached duplicate is deleted without notice.
             /// </summary>
-            internal void 쀉()
+            internal void DiscardDuplicate()
             {
                 this.duplicatedShape.Delete(false);
             }
@@ -1305,7 +1305,7 @@ internal partial class ShapeFactory
             /// which puts the duplicate back into the original's place. The sheet's shape collection is
             /// taken from the original before its delete clears it.
             /// </summary>
-            internal void 뽔()
+            internal void ReplaceOriginal()
             {
                 ShapeCollection shapes = this.originalShape._shapes;
                 this.originalShape.Delete();
@@ -1439,7 +1439,7 @@ internal partial class ShapeFactory
             }
 
             /// <summary>The picture's image, held by the shape's picture property.</summary>
-            internal ShapeFactory.Blip 식()
+            internal ShapeFactory.Blip GetBlip()
             {
                 return shape._properties[global::ShapeProperty.PropertyId.pib].Blip;
             }

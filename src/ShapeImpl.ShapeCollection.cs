@@ -18,7 +18,7 @@ internal partial class ShapeFactory
         ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
         if (children == null)
           return;
-        children.뽔(row1, column1, row2, column2, ref movers);
+        children.CollectNoteMovers(row1, column1, row2, column2, ref movers);
       }
 
       internal void ApplyRangeChange(ShapeBoundsSink range, RenderDevice change, bool flag, ref GridRect oldBounds, ref GridRect newBounds)
@@ -142,7 +142,7 @@ internal partial class ShapeFactory
         this.NormalizeImage(ref data, out format);
         ShapeFactory.Blip.BlipCollection blips = this.GetOwnerSheet().blipStore;
         ShapeFactory.Blip blip = blips.TakeSpare();
-        blip.뽔(this.GetWorkbook(), data, format);
+        blip.SetImage(this.GetWorkbook(), data, format);
         // The blip is passed back through the store, and the returned instance is the one used.
         // This lets the store hand back a blip it already holds instead of the new one.
         blip = blips.Intern(blip);
@@ -151,11 +151,11 @@ internal partial class ShapeFactory
         // clears the property list first, and the default case also sets the anchor placement.
         switch (this.GetOwnerKind())
         {
-          case ShapeFactory.종.뽔:
+          case ShapeFactory.ShapeClientKind.Chart:
             properties.AddOrMerge(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 127, 8388608U));
             properties.AddOrMerge(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 191, 524296U));
             break;
-          case ShapeFactory.종.쀉:
+          case ShapeFactory.ShapeClientKind.쀉:
             properties.Clear();
             properties.AddOrMerge(new global::ShapeProperty((global::ShapeProperty.PropertyId) (ushort) 127, 25166208U));
             shape._clientAnchor.SetPlacementFlags((ShapeImpl.AnchorPlacement) (short) 3);
@@ -239,7 +239,7 @@ internal partial class ShapeFactory
         return this.GetOwner() as 沥;
       }
 
-      internal ShapeFactory.종 GetOwnerKind()
+      internal ShapeFactory.ShapeClientKind GetOwnerKind()
       {
         return this.GetOwner().ClientType;
       }
@@ -257,7 +257,7 @@ internal partial class ShapeFactory
         ShapeImpl.ChildShapeCollection children = this.GetChildShapes();
         if (children == null)
           return (ShapeImpl.ChildShapeCollection.CommentCollection) null;
-        return children.뽔();
+        return children.GetComments();
       }
 
       internal int GetObjectIdBase()
@@ -431,7 +431,7 @@ internal partial class ShapeFactory
       /// Drops the refresh stamps of every shape, so controls and charts read their sources
       /// again (ShapeImpl.Detach).
       /// </summary>
-      internal void 풊()
+      internal void DetachAll()
       {
         if (this.RootShape == null)
           return;
@@ -737,7 +737,7 @@ internal partial class ShapeFactory
       {
         if (this.GetChildShapes() == null)
           return;
-        this.GetChildShapes().뽔(chart);
+        this.GetChildShapes().ReadNote(chart);
       }
 
       /// <summary>
@@ -747,7 +747,7 @@ internal partial class ShapeFactory
       internal void AttachChartObject(BiffRecordStream chart)
       {
         DrawingRecords.DrawingStream reader;
-        if (this.GetOwnerKind() == ShapeFactory.종.뽔)
+        if (this.GetOwnerKind() == ShapeFactory.ShapeClientKind.Chart)
           reader = chart.GetChartDrawing();
         else
           reader = chart.GetSheetDrawing();
@@ -757,7 +757,7 @@ internal partial class ShapeFactory
           shape._obj = new ObjRecord(chart, shape);
           ObjRecord.ObjType objType = shape._obj.GetObjType();
           shape.ApplyControlFormat(objType, true);
-          shape.ParentShapesList.뽔(shape, 1);
+          shape.ParentShapesList.UpdateCounts(shape, 1);
         }
         else
           chart.Skip(chart.RemainingLength());
@@ -766,7 +766,7 @@ internal partial class ShapeFactory
       internal void AttachChartText(BiffRecordStream chart)
       {
         DrawingRecords.DrawingStream reader;
-        if (this.GetOwnerKind() == ShapeFactory.종.뽔)
+        if (this.GetOwnerKind() == ShapeFactory.ShapeClientKind.Chart)
           reader = chart.GetChartDrawing();
         else
           reader = chart.GetSheetDrawing();
@@ -780,7 +780,7 @@ internal partial class ShapeFactory
       /// A control read from a file drops the cached groups of its collection, as a control made
       /// through CreateShape does.
       /// </summary>
-      internal static void 삾(ShapeImpl shape)
+      internal static void InvalidateGroupsOf(ShapeImpl shape)
       {
         shape.ParentShapes.InvalidateGroupsForShape(shape);
       }
@@ -917,7 +917,7 @@ internal partial class ShapeFactory
           writer.EndContainer();
           if (collection.GetCommentCount() == 0)
             return;
-          collection.GetComments().뽔(writer.Stream);
+          collection.GetComments().SaveTexts(writer.Stream);
         }
       }
 
@@ -1025,7 +1025,7 @@ internal partial class ShapeFactory
             ShapeImpl.ShapeXmlCodec.ReadControlProperties(state.Shape, state.RelationshipId, state.Reader);
             if (state.ShapeName != null)
               state.Shape._properties.SetString((global::ShapeProperty.PropertyId) (ushort) 896, state.ShapeName);
-            ShapeCollection.삾(state.Shape);
+            ShapeCollection.InvalidateGroupsOf(state.Shape);
           }
         }
 

@@ -237,7 +237,7 @@ internal partial class ShapeFactory : IDrawingNode
       private sealed class ClientDataParser
       {
         public DrawingPartReader Reader;
-        public ShapeFactory.종 Mode;
+        public ShapeFactory.ShapeClientKind Mode;
         public ShapeFactory.ShapeImpl.ClientAnchor Anchor;
         public ObjRecord Record;
         public int State;
@@ -329,7 +329,7 @@ internal partial class ShapeFactory : IDrawingNode
               // read and discarded.
               switch (this.Mode)
               {
-                case ShapeFactory.종.삾:
+                case ShapeFactory.ShapeClientKind.Worksheet:
                   this.Anchor.SetAnchor(leftColumn, leftOffset, topRow, topOffset, rightColumn, rightOffset, bottomRow, bottomOffset);
                   break;
               }
@@ -878,18 +878,18 @@ internal partial class ShapeFactory : IDrawingNode
               switch (this.Reader.GetValue())
               {
                 case "gradient":
-                  fillType = ShapeFactory.ErrorCode.숨;
+                  fillType = ShapeFactory.ErrorCode.Shade;
                   break;
                 case "gradientRadial":
-                  fillType = ShapeFactory.ErrorCode.식;
+                  fillType = ShapeFactory.ErrorCode.ShadeCenter;
                   break;
                 default:
-                  fillType = ShapeFactory.ErrorCode.뽔;
+                  fillType = ShapeFactory.ErrorCode.Solid;
                   break;
               }
               // A solid fill type is never written, so a missing FillType property means solid.
               // Unknown types also count as solid.
-              if (fillType == ShapeFactory.ErrorCode.뽔)
+              if (fillType == ShapeFactory.ErrorCode.Solid)
                 break;
               this.Properties.SetUInt(ShapeProperty.PropertyId.FillType, (uint) fillType);
               break;
@@ -1128,7 +1128,7 @@ internal partial class ShapeFactory : IDrawingNode
       /// </summary>
       internal void ComputeBounds()
       {
-        if (this.ClientType != ShapeFactory.종.뽔)
+        if (this.ClientType != ShapeFactory.ShapeClientKind.Chart)
           return;
         this.ResolveTop(false);
         this.ResolveHeight(false);
@@ -1162,7 +1162,7 @@ internal partial class ShapeFactory : IDrawingNode
       /// </summary>
       internal void ComputeRatios()
       {
-        if (this.ClientType != ShapeFactory.종.뽔 || (int) this.ColumnIndex == 0 && this.RowIndex == 0 && (int) this.RightColumnIndex == 0 && this.BottomRowIndex == 0)
+        if (this.ClientType != ShapeFactory.ShapeClientKind.Chart || (int) this.ColumnIndex == 0 && this.RowIndex == 0 && (int) this.RightColumnIndex == 0 && this.BottomRowIndex == 0)
           return;
         this.GetOffsetAdjustment(out float marginX, out float marginY);
         // The margin is turned into the same units as the indices. Example: a margin of 0 gives

@@ -446,7 +446,7 @@ internal class ShapeProperty
 		{
 			if ((object)target != (object)source)
 			{
-				blip = target.뽔(blip.GetPool().쀉(), true).GetBlipStore().Share(blip);
+				blip = target.뽔(blip.GetPool().GetFormat(), true).GetBlipStore().Share(blip);
 				clonedData = blip;
 			}
 			((SharedItem<ShapeFactory.Blip, ShapeFactory.Blip.BlipCollection>)blip).AddReference();
@@ -2733,7 +2733,7 @@ internal class ShapeProperty
 			fillState = ListState.Modified;
 		}
 
-		internal void GetLegacyLine(ref SpreadsheetGear.Color color, ref int colorIndex, ref 謌 style, ref ChartLineWeight weight)
+		internal void GetLegacyLine(ref SpreadsheetGear.Color color, ref int colorIndex, ref ChartLinePattern style, ref ChartLineWeight weight)
 		{
 			LineFormatImpl lineFormat = GetLine();
 			// The weight is bucketed in quarter points. For example, 0.75 pt gives 3 (Narrow), 2
@@ -2770,40 +2770,40 @@ internal class ShapeProperty
 				{
 				case LineDashStyle.Dash:
 				case LineDashStyle.LongDash:
-					style = 謌.쀉;
+					style = ChartLinePattern.Dash;
 					break;
 				case LineDashStyle.DashDot:
 				case LineDashStyle.LongDashDot:
 				case LineDashStyle.SysDashDot:
-					style = 謌.셳;
+					style = ChartLinePattern.DashDot;
 					break;
 				case LineDashStyle.DashDotDot:
 				case LineDashStyle.LongDashDotDot:
-					style = 謌.숨;
+					style = ChartLinePattern.DashDotDot;
 					break;
 				case LineDashStyle.SquareDot:
 				case LineDashStyle.RoundDot:
 				case LineDashStyle.SysDash:
 				case LineDashStyle.SysDot:
-					style = 謌.삾;
+					style = ChartLinePattern.Dot;
 					break;
 				default:
-					style = 謌.뽔;
+					style = ChartLinePattern.Solid;
 					break;
 				}
 			}
 			else
 			{
-				style = 謌.식;
+				style = ChartLinePattern.None;
 			}
 		}
 
-		internal void SetLegacyLine(SpreadsheetGear.Color color, 謌 style, ChartLineWeight weight)
+		internal void SetLegacyLine(SpreadsheetGear.Color color, ChartLinePattern style, ChartLineWeight weight)
 		{
 			LineFormatImpl lineFormat = new LineFormatImpl();
 			line = lineFormat;
 			double width = LineWeights.ToPoints(weight);
-			if (style == 謌.식)
+			if (style == ChartLinePattern.None)
 			{
 				// A "None" line still keeps its width. Only its fill is hidden.
 				lineFormat.SetWeight(width);
@@ -2814,16 +2814,16 @@ internal class ShapeProperty
 				LineDashStyle dashStyle = LineDashStyle.Solid;
 				switch (style)
 				{
-				case 謌.쀉:
+				case ChartLinePattern.Dash:
 					dashStyle = LineDashStyle.LongDash;
 					break;
-				case 謌.삾:
+				case ChartLinePattern.Dot:
 					dashStyle = LineDashStyle.SysDash;
 					break;
-				case 謌.셳:
+				case ChartLinePattern.DashDot:
 					dashStyle = LineDashStyle.LongDashDot;
 					break;
-				case 謌.숨:
+				case ChartLinePattern.DashDotDot:
 					dashStyle = LineDashStyle.LongDashDotDot;
 					break;
 				}

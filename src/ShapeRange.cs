@@ -166,7 +166,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     {
         get
         {
-            if (client.ClientType == ShapeFactory.종.뽔)
+            if (client.ClientType == ShapeFactory.ShapeClientKind.Chart)
             {
                 int count = Count;
                 IShapeList self = this;
@@ -680,7 +680,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     {
         this.client = client;
         this.shapes = new List<ShapeImpl>(items.Length);
-        bool noCharts = validate && items.Length > 1 && client.ClientType == ShapeFactory.종.뽔;
+        bool noCharts = validate && items.Length > 1 && client.ClientType == ShapeFactory.ShapeClientKind.Chart;
         for (int i = 0; i < items.Length; i++)
         {
             ShapeImpl shape = items[i] as ShapeImpl;
@@ -707,7 +707,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
     internal ShapeRange(ClientHandle client, List<ShapeImpl> items)
     {
         this.client = client;
-        bool noCharts = items.Count > 1 && client.ClientType == ShapeFactory.종.뽔;
+        bool noCharts = items.Count > 1 && client.ClientType == ShapeFactory.ShapeClientKind.Chart;
         foreach (ShapeImpl shape in items)
         {
             if (shape.Client != client || noCharts && shape.HasChart)
@@ -725,7 +725,7 @@ internal class ShapeRange : IShapeList, IShapePropertySource, IShapeRange, Syste
         ShapeRange a = Validation.ToImpl(first);
         ShapeRange b = Validation.ToImpl(second);
         client = a.client;
-        if (client.ClientType == ShapeFactory.종.뽔)
+        if (client.ClientType == ShapeFactory.ShapeClientKind.Chart)
         {
             if (a[0].HasChart || b[0].HasChart)
                 throw new InvalidOperationException(client.Worksheet.cjn().ShapeRangeInvalidShapes);

@@ -99,7 +99,7 @@ internal class ShapeSelection2 {
             ShapeFactory.ShapeImpl first = First() as ShapeFactory.ShapeImpl;
             // A shape of the default client type can never share the selection with a chart, nor
             // join a selection that holds one.
-            bool defaultClient = added.ClientType == ShapeFactory.종.뽔;
+            bool defaultClient = added.ClientType == ShapeFactory.ShapeClientKind.Chart;
             // A shape from another client or another parent group replaces the selection instead
             // of extending it.
             if (added.Client != first.Client || added.ParentGroup != first.ParentGroup || (defaultClient && (added.HasChart || first.HasChart))) {

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-internal abstract class SharedItem<TV, TRow> : 詒<TV>, 覝, 裨
-where TV : SharedItem<TV, TRow>, IBaseEquatable<TV>, 覝, 裨
+internal abstract class SharedItem<TV, TRow> : IndexedItem<TV>, IReferenceCounted, 裨
+where TV : SharedItem<TV, TRow>, IBaseEquatable<TV>, IReferenceCounted, 裨
 where TRow : SharedItem<TV, TRow>.Pool
 {
     private TRow pool;
@@ -51,11 +51,11 @@ where TRow : SharedItem<TV, TRow>.Pool
     }
     internal int GetIndex()
     {
-        return base.뽔();
+        return base.GetSlotIndex();
     }
     internal int GetIndexValue()
     {
-        return base.뽔();
+        return base.GetSlotIndex();
     }
     internal bool GetModified()
     {
@@ -67,7 +67,7 @@ where TRow : SharedItem<TV, TRow>.Pool
     }
     internal TV GetShared()
     {
-        return base.셳;
+        return base.SharedValue;
     }
     internal void SetShared(TV A_0)
     {
@@ -75,7 +75,7 @@ where TRow : SharedItem<TV, TRow>.Pool
         // reference. When the flag is clear, nothing is stored.
         if (GetWorkbookSet().IsFlagSet())
         {
-            base.셳 = A_0;
+            base.SharedValue = A_0;
             GetWorkbookSet().AddPendingItem((裨)this);
             A_0.AddReference();
         }
@@ -161,21 +161,21 @@ where TRow : SharedItem<TV, TRow>.Pool
     {
         // ushort.MaxValue marks an item with no index yet. Only such items get the next index and
         // are collected.
-        if (base.뽔() == ushort.MaxValue)
+        if (base.GetSlotIndex() == ushort.MaxValue)
         {
             GetPool().AssignIndex(GetSelf());
             A_0.Add(GetSelf());
         }
     }
-    void 覝.뽔()
+    void IReferenceCounted.뽔()
     {
         AddReference();
     }
-    void 覝.쀉()
+    void IReferenceCounted.쀉()
     {
         Release();
     }
-    uint 覝.삾()
+    uint IReferenceCounted.삾()
     {
         return GetRefCount();
     }
@@ -185,8 +185,8 @@ where TRow : SharedItem<TV, TRow>.Pool
     /// </summary>
     void 裨.뽔()
     {
-        ((SharedItem<TV, TRow>)(object)base.셳).Release();
-        ((詒<TV>)this).셳 = default(TV);
+        ((SharedItem<TV, TRow>)(object)base.SharedValue).Release();
+        ((IndexedItem<TV>)this).SharedValue = default(TV);
     }
     internal abstract class Pool : 綘<TV>.뽔
     {
@@ -265,7 +265,7 @@ where TRow : SharedItem<TV, TRow>.Pool
         {
             ForEachUnordered(delegate (TV A_0)
             {
-                ((詒<TV>)(object)A_0).삾 = ushort.MaxValue;
+                ((IndexedItem<TV>)(object)A_0).Index = ushort.MaxValue;
             });
             nextIndex = 0;
         }
@@ -342,10 +342,10 @@ where TRow : SharedItem<TV, TRow>.Pool
             // Numbers items from 0 in enumeration order, without sorting.
             ForEachUnordered(delegate (TV A_0)
             {
-                詒<TV> obj = (詒<TV>)(object)A_0;
+                IndexedItem<TV> obj = (IndexedItem<TV>)(object)A_0;
                 int num2 = num;
                 num = num2 + 1;
-                obj.뽔(num2);
+                obj.SetSlotIndex(num2);
             });
         }
 
@@ -356,12 +356,12 @@ where TRow : SharedItem<TV, TRow>.Pool
 
         internal void AssignIndex(TV A_0)
         {
-            詒<TV> obj = (詒<TV>)(object)A_0;
+            IndexedItem<TV> obj = (IndexedItem<TV>)(object)A_0;
             Pool pool = this;
             // Indexes are handed out in sequence from the counter that ResetIndexes sets to 0.
             ushort result = nextIndex;
             pool.nextIndex = (ushort)(result + 1);
-            obj.뽔(result);
+            obj.SetSlotIndex(result);
         }
 
         private class IndexComparer : IComparer<TV>

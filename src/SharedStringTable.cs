@@ -411,7 +411,7 @@ internal class SharedStringTable
     /// <summary>
     /// Set the computed value for the formula at the specified index.
     /// </summary>
-    internal void SetComputedValue(int index, 壔.匬 value)
+    internal void SetComputedValue(int index, 壔.CalcValue value)
     {
         var table = this[index];
         table.Records[GetLocalIndex(index)].LoadInto(table, value);
@@ -427,7 +427,7 @@ internal class SharedStringTable
     /// <summary>
     /// Set the computed value for the formula at the specified index but don't store the value to the string-table, just attach it to a cell.
     /// </summary>
-    internal void AttachComputedValue(int index, 壔.匬 value)
+    internal void AttachComputedValue(int index, 壔.CalcValue value)
     {
         var table = this[index];
         table.Records[GetLocalIndex(index)].CopyInto(table, value);

@@ -3,14 +3,14 @@
 /// The sheet's own setters pass bare values: 0 a refresh (selection enabled), 1 the name,
 /// 2 the tab colour, 3 a display option (automatic calculation, right to left), 4 the visibility.
 /// </summary>
-internal enum 迺
+internal enum SheetChangeKind
 {
 	/// <summary>The outline settings or the page breaks.</summary>
-	괓 = 5,
+	OutlineOrPageBreaks = 5,
 	/// <summary>The page setup.</summary>
 	Page = 6,
 	/// <summary>The outline's summary rows or columns (range outline setters).</summary>
-	沾 = 7,
+	OutlineSummary = 7,
 	/// <summary>Data was written into the sheet in bulk (copied from a data table).</summary>
 	DataLoaded = 8,
 }

@@ -23,7 +23,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 
 	private readonly 䢖 gridlines;
 
-	private readonly 另 pass;
+	private readonly RenderPass pass;
 
 	private readonly RowElement.ElementList rowElements;
 
@@ -59,7 +59,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 		layout = new SheetViewLayout(this);
 		header = new HeaderLayout(this);
 		gridlines = new 䢖(this);
-		pass = new 另(this);
+		pass = new RenderPass(this);
 		rowElements = new RowElement.ElementList();
 		shapes = new ShapeBase.ShapeCollection(this);
 		fills = new LayoutElement.GridCellList();
@@ -87,7 +87,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 	}
 
 	/// <summary>The cell areas that wait to be drawn again (the scroll state's).</summary>
-	internal 咛 큌()
+	internal InvalidationTracker 큌()
 	{
 		return scroller.윛();
 	}
@@ -183,7 +183,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 		availableWidth = width;
 		availableHeight = height;
 		shapes.SetBounds(left - x, top - y, left - x + width, top - y + height);
-		pass.쾗().InvalidateAll();
+		pass.GetInvalidationTracker().InvalidateAll();
 	}
 
 	/// <summary>
@@ -223,7 +223,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 	}
 
 	/// <summary>The drawing pass of the view.</summary>
-	internal 另 Pass()
+	internal RenderPass Pass()
 	{
 		return pass;
 	}
@@ -245,8 +245,8 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 		pass.Attach(context, null, worksheet.GetWindowInfo().DisplayFormulas, worksheet.GetWindowInfo().DisplayZeros);
 		layout.UpdateLayout(context.GetDevice());
 		pass.Prepare(0);
-		pass.쾗().Resolve(pass);
-		pass.쾗().BuildRects(layout);
+		pass.GetInvalidationTracker().Resolve(pass);
+		pass.GetInvalidationTracker().BuildRects(layout);
 		worksheet.ApplyAreaOperation(layout.FirstRow(), 0, layout.LastRow(), 16383, Worksheet.RuleComparer.AreaOperation.줺);
 		DrawCells(pass);
 		worksheet.resetFormatting();
@@ -266,7 +266,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 		rowElements.Paint(pass);
 		gridlines.Paint(context);
 		TaskHelpers.Wait(shapes.PaintAsync(null, context));
-		pass.쾗().Clear();
+		pass.GetInvalidationTracker().Clear();
 		pass.ReleaseSurface();
 	}
 
@@ -275,14 +275,14 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 	/// lays out each cell inside the invalid areas in its row, and draws each cell's solid fill
 	/// (readable copy: WorksheetRenderer.DrawCells, the cells that are not merged).
 	/// </summary>
-	private void DrawCells(另 pass)
+	private void DrawCells(RenderPass pass)
 	{
 		fills.Trim(0);
 		rowElements.BeginDraw(pass);
 		IRange visibleRange = pass.GetCellRange();
 		嚺.IntervalList rowSpans = layout.RowIntervals();
 		嚺.IntervalList columnSpans = layout.ColumnIntervals();
-		坯 mask = pass.폕();
+		AreaList mask = pass.InvalidRanges();
 		int rowCount = rowSpans.쓼();
 		int columnCount = columnSpans.쓼();
 		int top = layout.ViewTop();
@@ -302,7 +302,7 @@ internal class 啐 : ShapeBoundsSink, IViewHost
 				width = columnBounds.뽔();
 				IRange range = visibleRange[row, column];
 				// A cell inside a merged area is drawn with its merge, whose layer is not joined.
-				if (!pass.뽔(row, column) && mask.뽔(row, column))
+				if (!pass.IsInMergedArea(row, column) && mask.Contains(row, column))
 				{
 					헹 cellClientBounds = new 헹(left, top, width, height);
 					rowElement.DrawCell(pass, range, column, ref cellClientBounds);

@@ -681,7 +681,7 @@ internal class SheetViewLayout
 		return this.FirstShownColumn() <= lastColumn && !(this.LastShownColumn() < firstColumn);
 	}
 
-	internal bool ClipToVisible(咛 target, int firstRow, int firstColumn, int lastRow, int lastColumn, bool widen)
+	internal bool ClipToVisible(InvalidationTracker target, int firstRow, int firstColumn, int lastRow, int lastColumn, bool widen)
 	{
 		if (widen)
 		{
@@ -703,7 +703,7 @@ internal class SheetViewLayout
 		return false;
 	}
 
-	internal void ClipRowsToVisible(咛 target, int firstRow, int lastRow)
+	internal void ClipRowsToVisible(InvalidationTracker target, int firstRow, int lastRow)
 	{
 		if (!this.ColumnIntervals().뽔() && this.RowsIntersect(firstRow, lastRow, SheetViewLayout.Axis.View))
 		{

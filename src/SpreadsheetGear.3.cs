@@ -7,7 +7,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 {
     internal partial class CellRange : IRange, IEnumerable, IPrintable, IFactoryChild, IHyperlinks
     {
-        internal partial class FormatCondition : 荀, IFormatCondition, 菵, IInterior, 臖, IFont
+        internal partial class FormatCondition : 荀, IFormatCondition, 菵, IInterior, IStoredFontColor, IFont
         {
             /// <summary>
             /// Collects the edits of one setter call against a single conditional format entry. A
@@ -224,7 +224,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(formatCondition);
                         if (HasTop())
                         {
-                            幼 top = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().GetTopBorderStyle()));
+                            BorderLineStyle top = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().GetTopBorderStyle()));
                             if (!editor.Original().HasTopBorder() || editor.Original().GetTopBorderStyle() != top)
                             {
                                 editor.Edit().SetTopBorderStyle(top);
@@ -233,7 +233,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
                         if (HasLeft())
                         {
-                            幼 left = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().GetLeftBorderStyle()));
+                            BorderLineStyle left = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().GetLeftBorderStyle()));
                             if (!editor.Original().GetShowValue() || editor.Original().GetLeftBorderStyle() != left)
                             {
                                 editor.Edit().SetLeftBorderStyle(left);
@@ -242,7 +242,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
                         if (HasBottom())
                         {
-                            幼 bottom = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().GetBottomBorderStyle()));
+                            BorderLineStyle bottom = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().GetBottomBorderStyle()));
                             if (!editor.Original().HasBottomBorder() || editor.Original().GetBottomBorderStyle() != bottom)
                             {
                                 editor.Edit().SetBottomBorderStyle(bottom);
@@ -251,7 +251,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
                         if (HasRight())
                         {
-                            幼 right = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().GetRightBorderStyle()));
+                            BorderLineStyle right = BorderLine.FromLineStyle(value, BorderLine.ToBorderWeight(editor.Original().GetRightBorderStyle()));
                             if (!editor.Original().HasRightBorder() || editor.Original().GetRightBorderStyle() != right)
                             {
                                 editor.Edit().SetRightBorderStyle(right);
@@ -319,7 +319,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                         Worksheet.CellRange.FormatCondition.FormatEditor editor = new Worksheet.CellRange.FormatCondition.FormatEditor(formatCondition);
                         if (HasTop())
                         {
-                            幼 top = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().GetTopBorderStyle()));
+                            BorderLineStyle top = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().GetTopBorderStyle()));
                             if (!editor.Original().HasTopBorder() || editor.Original().GetTopBorderStyle() != top)
                             {
                                 editor.Edit().SetTopBorderStyle(top);
@@ -328,7 +328,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
                         if (HasLeft())
                         {
-                            幼 left = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().GetLeftBorderStyle()));
+                            BorderLineStyle left = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().GetLeftBorderStyle()));
                             if (!editor.Original().GetShowValue() || editor.Original().GetLeftBorderStyle() != left)
                             {
                                 editor.Edit().SetLeftBorderStyle(left);
@@ -337,7 +337,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
                         if (HasBottom())
                         {
-                            幼 bottom = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().GetBottomBorderStyle()));
+                            BorderLineStyle bottom = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().GetBottomBorderStyle()));
                             if (!editor.Original().HasBottomBorder() || editor.Original().GetBottomBorderStyle() != bottom)
                             {
                                 editor.Edit().SetBottomBorderStyle(bottom);
@@ -346,7 +346,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
                         if (HasRight())
                         {
-                            幼 right = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().GetRightBorderStyle()));
+                            BorderLineStyle right = BorderLine.FromBorderWeight(value, BorderLine.ToLineStyle(editor.Original().GetRightBorderStyle()));
                             if (!editor.Original().HasRightBorder() || editor.Original().GetRightBorderStyle() != right)
                             {
                                 editor.Edit().SetRightBorderStyle(right);
@@ -412,7 +412,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 /// <summary>
                 /// Top is the default branch, so with All the value reads report the top edge.
                 /// </summary>
-                private 幼 GetBorderStyle()
+                private BorderLineStyle GetBorderStyle()
                 {
                     Worksheet.RuleComparer.ConditionalFormat format = formatCondition.GetFormat();
                     switch (edge)
@@ -1596,12 +1596,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 }
             }
 
-            毫 臖.삾()
+            毫 IStoredFontColor.삾()
             {
                 return GetFormat().GetFontColor();
             }
 
-            void 臖.셳(毫 color)
+            void IStoredFontColor.셳(毫 color)
             {
                 SetFontColor(color);
             }

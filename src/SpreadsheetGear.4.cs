@@ -71,8 +71,8 @@ internal sealed partial class CalcEngine : 鲴 {
         private int FindEntryOfKind(CellColumn cache, 壔.凇 cell, int from, int to, int step, 壔.匱 kind) {
             for (int row = from; step > 0 ? row <= to : row >= to; row += step) {
                 ParseCursor.Row = row;
-                cache.CopyValueTo(ref this, (壔.匬)cell);
-                if (((壔.匬)cell).GetKind() == kind) {
+                cache.CopyValueTo(ref this, (壔.CalcValue)cell);
+                if (((壔.CalcValue)cell).GetKind() == kind) {
                     return row;
                 }
             }
@@ -92,16 +92,16 @@ internal sealed partial class CalcEngine : 鲴 {
             霌.ArgFlags flags = 0;
             // Text lookup values get their comparison flags worked out once here, so they are not
             // recomputed for each candidate.
-            if (((壔.匬)lookupValue).짯()) {
+            if (((壔.CalcValue)lookupValue).IsTextValue()) {
                 霌.뽔(ref lookupValue.dnp, ref flags);
             }
             壔.凇 candidate = this.ActiveSegment;
             if (vertical) {
                 for (int row = 0; row < rows; row++) {
-                    lookupArray.쀉(ref this, row, 0, (壔.匬)candidate);
+                    lookupArray.쀉(ref this, row, 0, (壔.CalcValue)candidate);
                     // Text is compared to text through the default context using those flags; a
                     // text candidate that differs is skipped without the general comparison.
-                    if (((壔.匬)candidate).짯() && ((壔.匬)lookupValue).짯()) {
+                    if (((壔.CalcValue)candidate).IsTextValue() && ((壔.CalcValue)lookupValue).IsTextValue()) {
                         if (DefaultContext.뽔(ref lookupValue.dnp, ref candidate.dnp, flags)) {
                             lastError = SpreadsheetGear.ValueError.None;
                             this.PopSlot();
@@ -111,7 +111,7 @@ internal sealed partial class CalcEngine : 鲴 {
                     }
                     // General comparison for the other kinds; a candidate that reports 컢 is never
                     // treated as a match, even when it compares equal.
-                    if (candidate.숨(ref this, lookupValue) == 0 && !((壔.匬)candidate).IsEmpty()) {
+                    if (candidate.숨(ref this, lookupValue) == 0 && !((壔.CalcValue)candidate).IsEmpty()) {
                         lastError = SpreadsheetGear.ValueError.None;
                         this.PopSlot();
                         return row;
@@ -120,15 +120,15 @@ internal sealed partial class CalcEngine : 鲴 {
             } else {
                 // For this array kind the reported column count is reduced by 삾(0) - 1 when that
                 // is positive. Example: 10 columns and 삾(0) of 3 leaves 8 columns to scan.
-                if (((壔.匬)lookupArray).GetKind() == 壔.匱.쑇) {
+                if (((壔.CalcValue)lookupArray).GetKind() == 壔.匱.쑇) {
                     int excess = lookupArray.삾(0) - 1;
                     if (excess > 0) {
                         columns -= excess;
                     }
                 }
                 for (int column = 0; column < columns; column++) {
-                    lookupArray.쀉(ref this, 0, column, (壔.匬)candidate);
-                    if (((壔.匬)candidate).짯() && ((壔.匬)lookupValue).짯()) {
+                    lookupArray.쀉(ref this, 0, column, (壔.CalcValue)candidate);
+                    if (((壔.CalcValue)candidate).IsTextValue() && ((壔.CalcValue)lookupValue).IsTextValue()) {
                         if (DefaultContext.뽔(ref lookupValue.dnp, ref candidate.dnp, flags)) {
                             lastError = SpreadsheetGear.ValueError.None;
                             this.PopSlot();
@@ -136,7 +136,7 @@ internal sealed partial class CalcEngine : 鲴 {
                         }
                         continue;
                     }
-                    if (candidate.숨(ref this, lookupValue) == 0 && !((壔.匬)candidate).IsEmpty()) {
+                    if (candidate.숨(ref this, lookupValue) == 0 && !((壔.CalcValue)candidate).IsEmpty()) {
                         lastError = SpreadsheetGear.ValueError.None;
                         this.PopSlot();
                         return column;
@@ -153,7 +153,7 @@ internal sealed partial class CalcEngine : 鲴 {
         /// item not above the lookup value (ascending data), with -1 the last item not below it
         /// (descending data); items of another kind are passed over. -1 with NA when none.
         /// </summary>
-        private int 뽔(壔.凇 lookupValue, 壔.凇 lookupArray, bool vertical, int matchType) {
+        private int ApproximateMatchLine(壔.凇 lookupValue, 壔.凇 lookupArray, bool vertical, int matchType) {
             int rows = 1;
             int columns = 1;
             lookupArray.뽔(ref rows, ref columns);
@@ -162,8 +162,8 @@ internal sealed partial class CalcEngine : 鲴 {
             壔.凇 candidate = this.ActiveSegment;
             int found = -1;
             for (int i = 0; i < count; i++) {
-                lookupArray.쀉(ref this, vertical ? i : 0, vertical ? 0 : i, (壔.匬)candidate);
-                if (((壔.匬)candidate).GetKind() != ((壔.匬)lookupValue).GetKind()) {
+                lookupArray.쀉(ref this, vertical ? i : 0, vertical ? 0 : i, (壔.CalcValue)candidate);
+                if (((壔.CalcValue)candidate).GetKind() != ((壔.CalcValue)lookupValue).GetKind()) {
                     continue;
                 }
                 if (candidate.숨(ref this, lookupValue) * matchType > 0) {
@@ -181,7 +181,7 @@ internal sealed partial class CalcEngine : 鲴 {
         /// index from the cache means no match; otherwise the result is relative to StartRow.
         /// </summary>
         private int CachedMatch(壔.凇 lookupValue, CellColumn cache) {
-            int index = ((壔.匬)lookupValue).짯() ? cache.FindMatch(ref this, ref lookupValue.dnp) : ((壔.匬)lookupValue).쵸() ? cache.FindValue(ref this, lookupValue.dno) : cache.FindMatch(ref this, lookupValue);
+            int index = ((壔.CalcValue)lookupValue).IsTextValue() ? cache.FindMatch(ref this, ref lookupValue.dnp) : ((壔.CalcValue)lookupValue).IsNumberValue() ? cache.FindValue(ref this, lookupValue.dno) : cache.FindMatch(ref this, lookupValue);
             if (index >= 0) {
                 lastError = SpreadsheetGear.ValueError.None;
                 return index - StartRow;
@@ -198,8 +198,8 @@ internal sealed partial class CalcEngine : 鲴 {
             lookupValue.쟐(ref this);
             // When the lookup value is itself an error, that error is propagated instead of
             // searching.
-            if (((壔.匬)lookupValue).IsError()) {
-                this.Error = ((壔.匬)lookupValue).큌();
+            if (((壔.CalcValue)lookupValue).IsError()) {
+                this.Error = ((壔.CalcValue)lookupValue).GetErrorCode();
                 return -1;
             }
             if (!IsSuccess()) {
@@ -207,8 +207,8 @@ internal sealed partial class CalcEngine : 鲴 {
             }
             // A lookup value reporting 컢 is converted before comparing, so it can match like an
             // ordinary value.
-            if (((壔.匬)lookupValue).IsEmpty()) {
-                ((壔.匬)lookupValue).SetZero();
+            if (((壔.CalcValue)lookupValue).IsEmpty()) {
+                ((壔.CalcValue)lookupValue).SetZero();
             }
             壔.匱 kind = lookupArray.쎒();
             // Vertical lookups on this array kind go through a per-column cache. EndRow is clamped
@@ -239,7 +239,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 if (matchType == 0) {
                     return this.ExactMatch(lookupValue, lookupArray, vertical);
                 }
-                return this.뽔(lookupValue, lookupArray, vertical, matchType);
+                return this.ApproximateMatchLine(lookupValue, lookupArray, vertical, matchType);
             default:
                 // For unsupported array kinds, function id 28 still matches a single value that
                 // compares equal, at position 0. Any other case fails with Value for text and NA
@@ -247,7 +247,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 if (functionId == 28 && lookupValue.식(ref this, lookupArray) == 0) {
                     return 0;
                 }
-                this.Error = ((壔.匬)lookupValue).짯() ? SpreadsheetGear.ValueError.Value : SpreadsheetGear.ValueError.NA;
+                this.Error = ((壔.CalcValue)lookupValue).IsTextValue() ? SpreadsheetGear.ValueError.Value : SpreadsheetGear.ValueError.NA;
                 return -1;
             }
         }
@@ -755,7 +755,7 @@ internal sealed partial class CalcEngine : 鲴 {
             }
             this.PopToken();
             this.PushSlot();
-            ((壔.匬)this.ActiveSegment).SetError(ref this, error);
+            ((壔.CalcValue)this.ActiveSegment).SetError(ref this, error);
         }
 
         internal bool ExchangeDateFlag() {
@@ -1213,7 +1213,7 @@ internal sealed partial class CalcEngine : 鲴 {
             int batchSize = links[linkIndex].GetTag();
             int passes = links[linkIndex].GetMode();
             long interval = batchSize != 0 ? StartMilliseconds / batchSize : long.MaxValue;
-            long previousTime = Clock.식();
+            long previousTime = Clock.GetTimestamp();
             while (true) {
                 int current = row;
                 currentRow = current;
@@ -1223,7 +1223,7 @@ internal sealed partial class CalcEngine : 鲴 {
                 remaining = remaining - 1;
                 passes++;
                 ChainHead.식();
-                long now = Clock.식();
+                long now = Clock.GetTimestamp();
                 long elapsed = now - previousTime;
                 if (elapsed >= interval) {
                     passes = 3;

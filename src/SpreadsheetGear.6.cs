@@ -290,7 +290,7 @@ internal interface IChartHost {
 }
 internal interface IHitTarget {
     [SpecialName]
-    铲 GetBounds();
+    ChartElementKind GetBounds();
     void Draw(RenderContext context, SelectionHandles handles);
     bool HitTest(int x, int y);
 }
@@ -324,7 +324,7 @@ internal interface 䗂 : 䑘 {
     [SpecialName]
     CellEntry 컢();
     헹 큌();
-    bool 쪤(另 state);
+    bool 쪤(RenderPass state);
     void 뽔(RenderContext context, ScanContext target);
 }
 /// <summary>
@@ -344,7 +344,7 @@ internal interface 䙷 {
     䗂 쑇(int index);
     [SpecialName]
     void 쑇(int index, 䗂 item);
-    CellEntry 쑇(另 state);
+    CellEntry 쑇(RenderPass state);
     void 쑇(int start, int delta);
     void Reset(int count);
 }

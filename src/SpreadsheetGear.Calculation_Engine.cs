@@ -12,7 +12,7 @@ internal sealed partial class CalcEngine : 鲴
     private static readonly char[] RomanNumeralSymbols = new char[] { 'M', 'D', 'C', 'L', 'X', 'V', 'I' };
     private static readonly short[] RomanNumeralValues = new short[] { 1000, 500, 100, 50, 10, 5, 1 };
 
-    internal static long StartMilliseconds = Clock.숨() / TimeSpan.TicksPerMillisecond;
+    internal static long StartMilliseconds = Clock.GetFrequency() / TimeSpan.TicksPerMillisecond;
 
     /// <summary>
     /// Recalculates the cells of a chain of links, starting at the given link. Returns true as soon
@@ -21,7 +21,7 @@ internal sealed partial class CalcEngine : 鲴
     internal bool CalculateChain(int link)
     {
       CellColumn.ChainLink[] links = this.Chains;
-      CalcChain root = this.㘯();
+      CalcChain root = this.GetCursor();
       if (this.HasExternalLinks())
         return true;
       // Depth tracking and the higher retry threshold of 6 apply unless calculation is on demand
@@ -48,7 +48,7 @@ internal sealed partial class CalcEngine : 鲴
         links[mark].SetState(玲.뽔);
         mark = links[mark].헴();
       } while (mark != 0);
-      壔.叡 mode = (壔.叡)(trackDepth ? 0 : 1);
+      壔.PrepareMode mode = (壔.PrepareMode)(trackDepth ? 0 : 1);
       while (true)
       {
         if (links[link].GetLevel() < threshold)
@@ -108,7 +108,7 @@ internal sealed partial class CalcEngine : 鲴
           {
             activeChain.MarkDirty();
             links[link].SetLevel(0);
-            this.㘯().Remove(link);
+            this.GetCursor().Remove(link);
             lock (activeChain)
             {
               if (pendingIndex != 0)
@@ -122,7 +122,7 @@ internal sealed partial class CalcEngine : 鲴
               }
             }
             if (!cursor.IsRoot())
-              this.㘯().MergeUpTo(activeChain, true);
+              this.GetCursor().MergeUpTo(activeChain, true);
             activeChain = null;
             hasDeferred = false;
             // Resumes after the matched link, or from the first link of the root when there is no
@@ -397,7 +397,7 @@ internal sealed partial class CalcEngine : 鲴
     /// </summary>
     internal void SetActiveChain(CalcChain chain, int index)
     {
-      CalcChain resolved = chain.FindCommon(activeChain == null ? this.㘯() : activeChain, ChainHead.톶());
+      CalcChain resolved = chain.FindCommon(activeChain == null ? this.GetCursor() : activeChain, ChainHead.톶());
       if (ReferenceEquals(activeChain, resolved))
       {
         pendingIndex = 0;
@@ -414,15 +414,15 @@ internal sealed partial class CalcEngine : 鲴
     /// </summary>
     internal 壔.Formula2.qw CheckChain(CalcChain chain)
     {
-      if (chain.GetKind() < this.㘯().GetKind())
+      if (chain.GetKind() < this.GetCursor().GetKind())
       {
-        if (chain.GetKindClass() > this.㘯().GetKindClass())
+        if (chain.GetKindClass() > this.GetCursor().GetKindClass())
         {
           SetActiveChain(chain, 0);
           return 壔.Formula2.qw.뽔;
         }
       }
-      else if (!ReferenceEquals(chain, this.㘯()))
+      else if (!ReferenceEquals(chain, this.GetCursor()))
       {
         SetActiveChain(chain, 0);
         return 壔.Formula2.qw.뽔;
@@ -508,7 +508,7 @@ internal sealed partial class CalcEngine : 鲴
 
     private void AttachChain(CalcChain chain)
     {
-      this.㘯().MergeUpTo(chain, false);
+      this.GetCursor().MergeUpTo(chain, false);
       CellColumn.Navigator start;
       if (!ReferenceEquals(chain, CurrentCell.얱()))
       {
@@ -582,7 +582,7 @@ internal sealed partial class CalcEngine : 鲴
 
     private CalcChain ResolveChain(CalcChain chain)
     {
-      CalcChain owner = this.㘯();
+      CalcChain owner = this.GetCursor();
       chain = chain.FindCommon(owner, ChainHead.톶());
       int next = iterationCount - 1;
       while (next >= 0)
@@ -729,7 +729,7 @@ internal sealed partial class CalcEngine : 鲴
 
       string IArguments.CurrentFunctionName
       {
-        get { return compiler.state.㬢 != null ? compiler.state.㬢.쐲(true) : compiler.state.customFunctionName; }
+        get { return compiler.state.FunctionEntry != null ? compiler.state.FunctionEntry.쐲(true) : compiler.state.customFunctionName; }
       }
 
       IWorksheet IArguments.CurrentWorksheet
@@ -783,7 +783,7 @@ internal sealed partial class CalcEngine : 鲴
           {
             compiler.state.PushSlot();
             壔.凇 result = compiler.state.ActiveSegment;
-            value.쀉(ref compiler.state, row, column, (壔.匬)result);
+            value.쀉(ref compiler.state, row, column, (壔.CalcValue)result);
             compiler.state.PopSlot();
             return result;
           }
@@ -815,7 +815,7 @@ internal sealed partial class CalcEngine : 鲴
           value.셳(ref compiler.state);
           compiler.state.PopSlot();
           // A value that is not text after conversion is returned as an empty string.
-          if (!((壔.匬)value).짯())
+          if (!((壔.CalcValue)value).IsTextValue())
             return "";
           return value.dnp.ToString();
         }
@@ -900,7 +900,7 @@ internal sealed partial class CalcEngine : 鲴
           }
           return 0d;
         }
-        evaluationContext.삾(ValueError.Num);
+        evaluationContext.ReportError(ValueError.Num);
         return 0d;
       }
 

@@ -79,7 +79,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 
 	private Formula2 formula;
 
-	private 壔.匬 extraValue;
+	private 壔.CalcValue extraValue;
 
 	private ChartCache cache;
 
@@ -127,7 +127,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	private static bool IsReferenceFormula(Formula2 node)
 	{
 		while (node != null && (node.턁() == 儍.쀉.츭 || node.턁() == 儍.쀉.턁))
-			node = node.妉(0);
+			node = node.GetChild(0);
 		if (node == null)
 			return false;
 		int code = (int)node.턁();
@@ -378,7 +378,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		// index. V1 binds again through the engine as 另.Relink does (guess: same step).
 		if (formula != null && formula.DependsOnContext())
 		{
-			formula.浕(GetFormulaContext());
+			formula.Rebind(GetFormulaContext());
 		}
 	}
 
@@ -956,7 +956,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		((BiffStreamBase)stream).ReadUInt16();
 		// The point index comes from the caller. Values that GetValue returns as null are skipped
 		// rather than set.
-		壔.匬 value = cache.GetValue(index);
+		壔.CalcValue value = cache.GetValue(index);
 		if (value != null)
 		{
 			value.SetEmpty();
@@ -970,7 +970,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 		// flag means bool, where 1 is true.
 		byte code = ((BiffStreamBase)stream).ReadByte();
 		byte isError = ((BiffStreamBase)stream).ReadByte();
-		壔.匬 value = cache.GetValue(index);
+		壔.CalcValue value = cache.GetValue(index);
 		if (value != null)
 		{
 			if (isError == 0)
@@ -979,7 +979,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			}
 			else
 			{
-				value.SetValue(Worksheet.ToValueError((瑧)code));
+				value.SetValue(Worksheet.ToValueError((CellErrorCode)code));
 			}
 		}
 	}
@@ -988,7 +988,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	{
 		((BiffStreamBase)stream).ReadUInt16();
 		stream.ReadString(ref stream.TextBuilder);
-		壔.匬 value = cache.GetValue(index);
+		壔.CalcValue value = cache.GetValue(index);
 		if (value != null)
 		{
 			value.SetValue(ref stream.TextBuilder);
@@ -998,7 +998,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	internal void ReadNumberPoint(BiffRecordStream stream, int index)
 	{
 		((BiffStreamBase)stream).ReadUInt16();
-		壔.匬 value = cache.GetValue(index);
+		壔.CalcValue value = cache.GetValue(index);
 		if (value != null)
 		{
 			value.ReadNumberFrom(stream, 0);
@@ -1082,7 +1082,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			int count = cache.Count();
 			for (int i = 0; i < count; i++)
 			{
-				壔.匬 value = cache.GetValue(i);
+				壔.CalcValue value = cache.GetValue(i);
 				NumberFormat format = cache.GetNumberFormat(i);
 				chart.뽔(value, format, ref buffer);
 				if (i < count - 1)
@@ -1558,7 +1558,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 	{
 		if (extraValue == null)
 		{
-			extraValue = new 壔.匬(false);
+			extraValue = new 壔.CalcValue(false);
 		}
 	}
 
@@ -1975,7 +1975,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 
 		private int count;
 
-		private 壔.匬[] values = new 壔.匬[0];
+		private 壔.CalcValue[] values = new 壔.CalcValue[0];
 
 		private NumberFormat[] formats = new NumberFormat[0];
 
@@ -2034,10 +2034,10 @@ internal class ChartSeries : 壔.IFormulaOwner
 		{
 			this.levels = levels;
 			this.count = count;
-			values = new 壔.匬[levels * count];
+			values = new 壔.CalcValue[levels * count];
 			for (int i = 0; i < values.Length; i++)
 			{
-				values[i] = new 壔.匬(false);
+				values[i] = new 壔.CalcValue(false);
 			}
 			formats = new NumberFormat[count];
 			numbers = new double[count];
@@ -2083,10 +2083,10 @@ internal class ChartSeries : 壔.IFormulaOwner
 			}
 			int oldLevels = levels;
 			int oldCount = count;
-			壔.匬[] old = values;
+			壔.CalcValue[] old = values;
 			levels = oldCount;
 			count = oldLevels;
-			values = new 壔.匬[levels * count];
+			values = new 壔.CalcValue[levels * count];
 			for (int level = 0; level < levels; level++)
 			{
 				for (int point = 0; point < count; point++)
@@ -2100,7 +2100,7 @@ internal class ChartSeries : 壔.IFormulaOwner
 			states = new 鈞[count];
 			for (int i = 0; i < count; i++)
 			{
-				壔.匬 value = values[i];
+				壔.CalcValue value = values[i];
 				switch (value.GetKind())
 				{
 				case 匱.쀉:
@@ -2120,12 +2120,12 @@ internal class ChartSeries : 壔.IFormulaOwner
 		}
 
 		/// <summary>The slot of point index on level 0, or null outside the cache.</summary>
-		internal 壔.匬 GetValue(int index)
+		internal 壔.CalcValue GetValue(int index)
 		{
 			return GetValue(0, index);
 		}
 
-		internal 壔.匬 GetValue(int level, int index)
+		internal 壔.CalcValue GetValue(int level, int index)
 		{
 			if (level < 0 || level >= levels || index < 0 || index >= count)
 			{
@@ -2185,10 +2185,10 @@ internal class ChartSeries : 壔.IFormulaOwner
 		{
 			for (int i = 0; i < count; i++)
 			{
-				壔.匬 value = values[i];
+				壔.CalcValue value = values[i];
 				if (!fromFormula && value.GetKind() == 匱.삾)
 				{
-					value.Parse(ref state, 壔.匬.ConvertFlags.Number);
+					value.Parse(ref state, 壔.CalcValue.ConvertFlags.Number);
 				}
 				numbers[i] = 0.0;
 				switch (value.GetKind())

@@ -197,7 +197,7 @@ internal partial class ShapeFactory : IDrawingNode {
                     return (object)Client as 沥;
                 }
             }
-        internal ShapeFactory.종 ClientType {
+        internal ShapeFactory.ShapeClientKind ClientType {
                 get {
                     return Client.ClientType;
                 }
@@ -249,7 +249,7 @@ internal partial class ShapeFactory : IDrawingNode {
         /// </summary>
         internal bool HasChartControl {
                 get {
-                    return Client.ClientType == ShapeFactory.종.뽔 && (ObjIsControl || GroupHasControl);
+                    return Client.ClientType == ShapeFactory.ShapeClientKind.Chart && (ObjIsControl || GroupHasControl);
                 }
             }
         private bool ObjIsControl {
@@ -427,7 +427,7 @@ internal partial class ShapeFactory : IDrawingNode {
             }
         }
         private void CheckWorksheetClient() {
-                if (ClientType != ShapeFactory.종.삾) {
+                if (ClientType != ShapeFactory.ShapeClientKind.Worksheet) {
                     throw new System.InvalidOperationException("Operation is only valid on worksheets.");
                 }
             }
@@ -496,7 +496,7 @@ internal partial class ShapeFactory : IDrawingNode {
                         // Ids for non-patriarch shapes depend on the object type, on the dropdown
                         // source and, for chart groups, on whether the group holds a control. This
                         // branch requires _obj to be non-null.
-                        bool groupHasControl = IsGroup && ClientType == ShapeFactory.종.뽔 && GroupHasControl;
+                        bool groupHasControl = IsGroup && ClientType == ShapeFactory.ShapeClientKind.Chart && GroupHasControl;
                         shapes.AllocateIds(_obj.GetObjType(), _obj.GetValueSource(), groupHasControl, out id, out shapeID, out objID);
                     }
                 } else {
@@ -843,7 +843,7 @@ internal partial class ShapeFactory : IDrawingNode {
                 if (!IsGroup) {
                     shapes.LayoutState.ShapeCount++;
                 }
-                if (ClientType == ShapeFactory.종.뽔) {
+                if (ClientType == ShapeFactory.ShapeClientKind.Chart) {
                     // Internal controls are not counted. Option buttons are counted both as
                     // controls and separately.
                     if (ObjIsControl && !_obj.IsInternal()) {

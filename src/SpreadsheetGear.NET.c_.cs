@@ -395,7 +395,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// When the owner is a chart that is not embedded in a shapes collection (a chart
 				// sheet), the chart is added to the parent drawing's shapes instead, and that call does
 				// its own checks. The edit check below runs only for the local path.
-				if (GetOwnerKind() == ShapeFactory.종.뽔 && !GetChartOwner().IsEmbeddedInShapes())
+				if (GetOwnerKind() == ShapeFactory.ShapeClientKind.Chart && !GetChartOwner().IsEmbeddedInShapes())
 					return GetOwner().Shapes.AddChart(left, top, width, height);
 				VerifyEditable();
 
@@ -515,7 +515,7 @@ internal partial class ShapeFactory : IDrawingNode
 			{
 				// Same redirect as AddChart: when the owner is a chart that is not embedded,
 				// form controls go to the parent shapes.
-				if (GetOwnerKind() == ShapeFactory.종.뽔 && !GetChartOwner().IsEmbeddedInShapes())
+				if (GetOwnerKind() == ShapeFactory.ShapeClientKind.Chart && !GetChartOwner().IsEmbeddedInShapes())
 					return GetOwner().Shapes.AddFormControl(type, left, top, width, height);
 
 				VerifyEditable();
@@ -616,7 +616,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// make) the text-box fill defaults and a 1-point line given in
 				// EMU apply. Elsewhere the theme Background1 fill and a 0.75-point line in
 				// Background1 shaded by 0.5.
-				if (GetOwnerKind() == ShapeFactory.종.뽔)
+				if (GetOwnerKind() == ShapeFactory.ShapeClientKind.Chart)
 				{
 					shapeImpl._properties.GetFill().ResetNoFill(ShapeFactory.ShapeCode.TextBox);
 					shapeImpl._properties.GetLine().SetDefault(ShapeFactory.ShapeCode.TextBox, (int)ShapeProperty.PointsToEmu(1.0));
@@ -649,7 +649,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// make), a group whose first member is a control is created as
 				// a control group, and this changes how NewShape allocates its ids. Only shapes[0]
 				// is examined.
-				bool flag = GetOwnerKind() == ShapeFactory.종.뽔 && count > 0 && shapes[0].ObjIsControl;
+				bool flag = GetOwnerKind() == ShapeFactory.ShapeClientKind.Chart && count > 0 && shapes[0].ObjIsControl;
 				ShapeImpl shapeImpl = NewShape(ShapeFactory.ShapeCode.NotPrimitive, ObjRecord.ObjType.Group, ObjRecord.ValueSourceKind.None, ObjRecord.ShapeFlags.Locked | ObjRecord.ShapeFlags.Printable | ObjRecord.ShapeFlags.AutoFill | ObjRecord.ShapeFlags.AutoLine, left, top, width, height, ensureRows, false, flag);
 				shapeImpl._flags |= ShapeFlags.Group;
 				// The group is inserted next to the last shape of the input before any members are
@@ -692,7 +692,7 @@ internal partial class ShapeFactory : IDrawingNode
 				// built (IShape.Left and Top take it off again). Only creation paths that pass
 				// adjustAnchor get this offset and the recomputed bounds below; comments and groups
 				// keep the coordinates they were given.
-				if (adjustAnchor && GetOwnerKind() == ShapeFactory.종.뽔)
+				if (adjustAnchor && GetOwnerKind() == ShapeFactory.ShapeClientKind.Chart)
 				{
 					float offsetX; float offsetY;
 					ShapeFactory.GetMargins(objType, out offsetX, out offsetY);

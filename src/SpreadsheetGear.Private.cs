@@ -1,4 +1,4 @@
-internal class 鸣
+internal class DateAxisScale
 {
   private ChartAxis axis;
 
@@ -30,11 +30,11 @@ internal class 鸣
 
   private double stepSize;
 
-  internal 鸣() => this.endDate = new 浕();
+  internal DateAxisScale() => this.endDate = new 浕();
 
-  internal ChartAxis.AxisOptions 쓼() => this.axis.GetOptions();
+  internal ChartAxis.AxisOptions GetAxisOptions() => this.axis.GetOptions();
 
-  internal SpreadsheetGear.Charts.TimeUnit 쑇() => this.baseUnit;
+  internal SpreadsheetGear.Charts.TimeUnit GetBaseUnit() => this.baseUnit;
 
   internal int 쎒() => this.unitCount + 1;
 
@@ -42,7 +42,7 @@ internal class 鸣
   /// Copies every field, including the date holders by reference, so the two instances share
   /// startDate and endDate.
   /// </summary>
-  internal void 뽔(鸣 A_0)
+  internal void CopyFrom(DateAxisScale A_0)
   {
     this.axis = A_0.axis;
     this.endDate = A_0.endDate;
@@ -61,40 +61,40 @@ internal class 鸣
     this.stepSize = A_0.stepSize;
   }
 
-  internal ChartSeries.ChartCache 식() => this.categoryData;
+  internal ChartSeries.ChartCache GetCategoryData() => this.categoryData;
 
-  internal int 숨() => this.식().Count();
+  internal int GetDataCount() => this.GetCategoryData().Count();
 
-  internal bool 셳() => this.식().IsSequence();
+  internal bool IsSequence() => this.GetCategoryData().IsSequence();
 
-  internal double 삾() => this.maximum;
+  internal double GetMaximum() => this.maximum;
 
-  internal double 쀉() => this.minimum;
+  internal double GetMinimum() => this.minimum;
 
   internal void 뽔(SortKey2 A_0)
   {
     if (!this.IsValidPoint(A_0.GetPrimaryKind()))
       return;
     double a = A_0.GetPrimaryB();
-    int b = this.쀉(a);
+    int b = this.GetUnitIndex(a);
     A_0.SetPrimaryA((double) b);
   }
 
-  internal int 쀉(double A_0) => this.CountUnits(this.minimum, A_0);
+  internal int GetUnitIndex(double A_0) => this.CountUnits(this.minimum, A_0);
 
   /// <summary>
   /// Maps a serial to a unit position along the axis; a zero-width range maps everything to 0.
   /// </summary>
-  internal double 뽔(double A_0)
+  internal double ToUnitPosition(double A_0)
   {
     double d = System.Math.Abs(this.maximum - this.minimum);
     double num = d > 0.0 ? (A_0 - this.minimum) / d : 0.0;
     return num * (double) this.unitCount;
   }
 
-  internal double 뽔(int A_0, out 鈞 A_1) => this.categoryData.GetNumber(A_0, out A_1);
+  internal double GetNumber(int A_0, out 鈞 A_1) => this.categoryData.GetNumber(A_0, out A_1);
 
-  internal void 뽔(int A_0, out double A_1, out double A_2)
+  internal void GetRange(int A_0, out double A_1, out double A_2)
   {
     A_1 = this.minimum;
     A_2 = this.maximum;
@@ -103,28 +103,28 @@ internal class 鸣
   /// <summary>
   /// Returns the serial reached after A_1 base units from A_0, truncated to the base unit.
   /// </summary>
-  internal double 셳(double A_0, double A_1)
+  internal double AddUnits(double A_0, double A_1)
   {
-    this.뽔(this.baseUnit, A_0, (int) A_1);
-    double value = this.뽔();
-    return this.뽔(this.baseUnit, value);
+    this.BeginSteps(this.baseUnit, A_0, (int) A_1);
+    double value = this.NextStep();
+    return this.TruncateToUnit(this.baseUnit, value);
   }
 
   /// <summary>
   /// Fills the list with one tick per step from minimum up to maximum inclusive. The loop stops
   /// when the next value does not grow, which ends it once the clamped maximum serial repeats.
   /// </summary>
-  internal void 뽔(咖<壔.匬> A_0, SpreadsheetGear.Charts.TimeUnit A_1, int A_2)
+  internal void FillTicks(咖<壔.CalcValue> A_0, SpreadsheetGear.Charts.TimeUnit A_1, int A_2)
   {
     A_0.식();
-    this.뽔(A_1, this.minimum, A_2);
+    this.BeginSteps(A_1, this.minimum, A_2);
     double value = this.minimum;
     while (value <= this.maximum)
     {
-      壔.匬 tick = new 壔.匬(false);
+      壔.CalcValue tick = new 壔.CalcValue(false);
       tick.SetValue(value);
       A_0.식(tick);
-      double next = this.뽔();
+      double next = this.NextStep();
       if (!(next > value))
         break;
       value = next;
@@ -136,7 +136,7 @@ internal class 鸣
   /// because stepIndex starts at 1, so index 1 maps exactly to the start date. For Years the scale
   /// is 12 months per step and the origin is still counted in months.
   /// </summary>
-  internal void 뽔(SpreadsheetGear.Charts.TimeUnit A_0, double A_1, int A_2)
+  internal void BeginSteps(SpreadsheetGear.Charts.TimeUnit A_0, double A_1, int A_2)
   {
     this.startDate.숨(A_1, this.date1904);
     this.stepSize = A_2;
@@ -149,11 +149,11 @@ internal class 鸣
         this.stepOrigin = (double) this.startDate.츭() - this.stepScale;
         break;
       case SpreadsheetGear.Charts.TimeUnit.Months:
-        this.stepOrigin = (double) 뽔(ref this.startDate) - this.stepScale;
+        this.stepOrigin = (double) GetMonthIndex(ref this.startDate) - this.stepScale;
         break;
       case SpreadsheetGear.Charts.TimeUnit.Years:
         this.stepScale *= 12.0;
-        this.stepOrigin = (double) 뽔(ref this.startDate) - this.stepScale;
+        this.stepOrigin = (double) GetMonthIndex(ref this.startDate) - this.stepScale;
         break;
     }
   }
@@ -164,7 +164,7 @@ internal class 鸣
   /// the position is a month count (year*12 + month-1); e.g. start March 2020 as Months with step 2
   /// gives origin 24242 and the first position 1+2+24242 = 24245, which is 2020*12+5, so June 2020.
   /// </summary>
-  internal double 뽔()
+  internal double NextStep()
   {
     this.stepIndex += this.stepSize;
     double value;
@@ -201,7 +201,7 @@ internal class 鸣
   /// Truncates a serial down to the start of its unit: the same day, the first of the month, or the
   /// first of January.
   /// </summary>
-  internal double 뽔(SpreadsheetGear.Charts.TimeUnit A_0, double A_1)
+  internal double TruncateToUnit(SpreadsheetGear.Charts.TimeUnit A_0, double A_1)
   {
     this.endDate.숨(A_1, this.date1904);
     double num;
@@ -229,22 +229,22 @@ internal class 鸣
   /// valid it stays 0..0. Returns false when the range is not a valid date or the axis would have
   /// more than 32760 units.
   /// </summary>
-  internal bool 뽔(ChartAxis A_0, ChartSeries A_1, int A_2)
+  internal bool Bind(ChartAxis A_0, ChartSeries A_1, int A_2)
   {
     this.axis = A_0;
     this.categoryData = A_1.GetCache();
     this.pointCount = A_2;
     this.date1904 = this.axis.GetChart().턁().Date1904;
-    double minValue = this.식().GetMinimum();
-    double maxValue = this.식().GetMaximum();
-    if (this.pointCount < this.숨())
+    double minValue = this.GetCategoryData().GetMinimum();
+    double maxValue = this.GetCategoryData().GetMaximum();
+    if (this.pointCount < this.GetDataCount())
     {
       minValue = 0.0;
       maxValue = 0.0;
       bool found = false;
       for (int index = 0; index < this.pointCount; ++index)
       {
-        double value = this.뽔(index, out 鈞 status);
+        double value = this.GetNumber(index, out 鈞 status);
         if (this.IsValidPoint(status))
         {
           if (found)
@@ -262,7 +262,7 @@ internal class 鸣
         }
       }
     }
-    if (this.쓼().GetBaseUnitIsAuto())
+    if (this.GetAxisOptions().GetBaseUnitIsAuto())
     {
       // An automatic base unit picks from the data interval in days: below 28 gives days, 28 up to
       // 365 gives months, and 365 or more gives years.
@@ -270,7 +270,7 @@ internal class 鸣
       this.baseUnit = interval >= 28.0 ? (interval >= 365.0 ? SpreadsheetGear.Charts.TimeUnit.Years : SpreadsheetGear.Charts.TimeUnit.Months) : SpreadsheetGear.Charts.TimeUnit.Days;
     }
     else
-      this.baseUnit = this.쓼().GetBaseUnit();
+      this.baseUnit = this.GetAxisOptions().GetBaseUnit();
     return this.SetRange(minValue, maxValue) && this.쎒() <= 32760;
   }
 
@@ -278,7 +278,7 @@ internal class 鸣
   /// Applies manual minimum and maximum where set. If only one end is automatic and the data would
   /// cross the fixed end, the automatic end is pulled onto it so the range never inverts.
   /// </summary>
-  internal void 삾(double A_0, double A_1)
+  internal void ApplyManualRange(double A_0, double A_1)
   {
     ChartAxis.AxisOptions scaling = this.axis.GetOptions();
     bool minAuto = scaling.GetMinimumScaleIsAuto();
@@ -295,7 +295,7 @@ internal class 鸣
     if (this.unitCount <= 2147483646)
       return;
     this.unitCount = 2147483646;
-    this.maximum = this.셳(this.minimum, (double) this.unitCount);
+    this.maximum = this.AddUnits(this.minimum, (double) this.unitCount);
   }
 
   /// <summary>
@@ -311,7 +311,7 @@ internal class 鸣
       default:
         return this.endDate.츭() - this.startDate.츭();
       case SpreadsheetGear.Charts.TimeUnit.Months:
-        return 뽔(ref this.endDate) - 뽔(ref this.startDate);
+        return GetMonthIndex(ref this.endDate) - GetMonthIndex(ref this.startDate);
       case SpreadsheetGear.Charts.TimeUnit.Years:
         return this.endDate.식() - this.startDate.식();
     }
@@ -320,7 +320,7 @@ internal class 鸣
   /// <summary>
   /// Months since year zero: year*12 + month - 1, e.g. March 2020 gives 24242.
   /// </summary>
-  internal static int 뽔(ref 浕 A_0) => A_0.식() * 12 + A_0.쟐() - 1;
+  internal static int GetMonthIndex(ref 浕 A_0) => A_0.식() * 12 + A_0.쟐() - 1;
 
   /// <summary>
   /// Rejects invalid date serials, swaps nothing but raises a maximum below the minimum to the
@@ -332,8 +332,8 @@ internal class 鸣
       return false;
     if (A_1 < A_0)
       A_1 = A_0;
-    this.minimum = this.뽔(this.baseUnit, A_0);
-    this.maximum = this.뽔(this.baseUnit, A_1);
+    this.minimum = this.TruncateToUnit(this.baseUnit, A_0);
+    this.maximum = this.TruncateToUnit(this.baseUnit, A_1);
     this.unitCount = this.CountUnits(this.minimum, this.maximum);
     return true;
   }
@@ -369,10 +369,10 @@ internal class 默 : ChartFormat.IFormatSource
     A_1 = 酩.쀉;
   }
 
-  void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color A_0, out 謌 A_1, out ChartLineWeight A_2)
+  void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color A_0, out ChartLinePattern A_1, out ChartLineWeight A_2)
   {
     A_0 = SpreadsheetGear.SystemColors.WindowText;
-    A_1 = 謌.뽔;
+    A_1 = ChartLinePattern.Solid;
     A_2 = ChartLineWeight.Hairline;
   }
 
@@ -395,7 +395,7 @@ internal class 默 : ChartFormat.IFormatSource
     }
   }
 
-  void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor A_0, out 謌 A_1, out float A_2)
+  void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor A_0, out ChartLinePattern A_1, out float A_2)
   {
     A_0 = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
     switch (this.쎒())
@@ -403,10 +403,10 @@ internal class 默 : ChartFormat.IFormatSource
       case 蠸.쀉:
       case 蠸.숨:
       case 蠸.셳:
-        A_1 = 謌.식;
+        A_1 = ChartLinePattern.None;
         break;
       default:
-        A_1 = 謌.뽔;
+        A_1 = ChartLinePattern.Solid;
         break;
     }
     A_2 = 0.75f;
@@ -536,7 +536,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   public SpreadsheetGear.IFont Font => this.text.Font;
 
-  public SpreadsheetGear.Charts.IChartFormat Format => (SpreadsheetGear.Charts.IChartFormat) this.쟐();
+  public SpreadsheetGear.Charts.IChartFormat Format => (SpreadsheetGear.Charts.IChartFormat) this.GetFormat();
 
   public double Height
   {
@@ -588,7 +588,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   int DataLabelFormat.IDataLabelOptions.DefaultRotation { get => 0; }
 
-  FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.윛().ḥ();
+  FontRecord DataLabelFormat.IDataLabelOptions.GetDefaultRunFormat(bool A_0) => this.GetChart().ḥ();
 
   string DataLabelFormat.IDataLabelOptions.GetAutoText() => (string) null;
 
@@ -600,7 +600,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
   void DataLabelFormat.IDataLabelOptions.OnTextChanged()
   {
-    this.윛().찎();
+    this.GetChart().찎();
     this.NotifyChanged(跛.Legend, 着.쀉 | 着.숨);
   }
 
@@ -608,31 +608,31 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
   {
   }
 
-  沥 ElementLayout.ILayoutHost.Chart => this.윛();
+  沥 ElementLayout.ILayoutHost.Chart => this.GetChart();
 
   bool ElementLayout.ILayoutHost.IsXlsLayoutNeeded => true;
 
   bool ElementLayout.ILayoutHost.IsSizeKnown => true;
 
-  internal ChartFormat 쟐() => this.area.쓼();
+  internal ChartFormat GetFormat() => this.area.쓼();
 
-  internal 沥 윛() => this.area.쑇();
+  internal 沥 GetChart() => this.area.쑇();
 
-  internal 默 왦() => this.area;
+  internal 默 GetArea() => this.area;
 
-  internal bool 쓼() => this.isVertical;
+  internal bool IsVertical() => this.isVertical;
 
   internal ElementLayout GetLayout() => this.layout;
 
   internal SpreadsheetGear.Charts.LegendPosition GetPosition() => this.position;
 
-  internal DataLabelFormat 식() => this.text;
+  internal DataLabelFormat GetText() => this.text;
 
-  internal void 뽔(FontRecord A_0) => this.text.ApplyRunFormat(A_0);
+  internal void ApplyRunFormat(FontRecord A_0) => this.text.ApplyRunFormat(A_0);
 
-  internal void 숨() => this.text.ResetText();
+  internal void ResetText() => this.text.ResetText();
 
-  internal void 뽔(Worksheet A_0)
+  internal void Release(Worksheet A_0)
   {
     this.area.셳();
     this.layout.Reset();
@@ -642,13 +642,13 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.layout = (ElementLayout) null;
   }
 
-  internal void 뽔(壔.䳏 A_0) => this.text.UpdateReferences(A_0);
+  internal void UpdateReferences(壔.䳏 A_0) => this.text.UpdateReferences(A_0);
 
-  internal void 셳() => this.text.ActivateSeries();
+  internal void ActivateSeries() => this.text.ActivateSeries();
 
-  internal void 삾() => this.text.DeactivateSeries();
+  internal void DeactivateSeries() => this.text.DeactivateSeries();
 
-  internal void 뽔(ChartLegend A_0, 壔.䶄 A_1)
+  internal void CopyFrom(ChartLegend A_0, 壔.䶄 A_1)
   {
     this.position = A_0.position;
     this.extraFlag = A_0.extraFlag;
@@ -658,7 +658,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.text.CopyFrom(A_0.text, A_1);
   }
 
-  internal void 쀉()
+  internal void SetDefaults()
   {
     this.position = SpreadsheetGear.Charts.LegendPosition.Right;
     this.isVertical = true;
@@ -668,7 +668,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.text.SetDefaults(true);
   }
 
-  internal void 뽔(StyleElementReader A_0)
+  internal void ReadXml(StyleElementReader A_0)
   {
     // Child elements of the XML legend; unknown ones and legend entries are skipped so reading
     // stays in step.
@@ -680,7 +680,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
           ((XmlPartReader) A_0).SkipElement();
           break;
         case "spPr":
-          this.쟐().ReadShapeProperties(A_0);
+          this.GetFormat().ReadShapeProperties(A_0);
           break;
         case "txPr":
           this.text.ReadTextProperties(A_0);
@@ -771,7 +771,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     }
   }
 
-  internal void 뽔(XmlPartWriter A_0)
+  internal void WriteXml(XmlPartWriter A_0)
   {
     A_0.WriteStartElement("c", "legend");
     // XML always writes Corner as "tr", since false is passed here.
@@ -779,7 +779,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     A_0.WriteValElement("c", "legendPos", code);
     this.GetLayout().WriteLayoutXML(A_0);
     this.GetLayout().SaveOverlayXML(A_0);
-    this.쟐().WriteShapeProperties(A_0, false);
+    this.GetFormat().WriteShapeProperties(A_0, false);
     this.text.WriteTextProperties(A_0, "txPr", false, false);
     A_0.WriteEndElement();
   }
@@ -788,7 +788,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
   /// The binary read skips one field after the position; flags carry the vertical bit, the extra
   /// bit and any of three automatic-size bits.
   /// </summary>
-  internal void 쀉(BiffRecordStream A_0)
+  internal void ReadBiff(BiffRecordStream A_0)
   {
     this.GetLayout().ReadInnerAutoXLS(A_0);
     this.position = (SpreadsheetGear.Charts.LegendPosition) ((BiffStreamBase) A_0).ReadByte();
@@ -799,7 +799,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     this.GetLayout().IsSpecialXY = (flags & (LegendFlags.AutoPosition | LegendFlags.AutoPositionX | LegendFlags.AutoPositionY)) != 0;
   }
 
-  internal void 뽔(BiffRecordStream A_0)
+  internal void WriteBiff(BiffRecordStream A_0)
   {
     A_0.BeginRecord(BiffRecordStream.RecordType.Legend);
     this.GetLayout().WriteInnerValuesXLS(A_0, this.extraFlag);
@@ -823,9 +823,9 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     A_0.WriteEnd();
   }
 
-  internal void 뽔() => this.윛().쪤();
+  internal void 뽔() => this.GetChart().쪤();
 
-  private void NotifyChanged(跛 A_0, 着 A_1) => this.윛().뽔(A_0, A_1);
+  private void NotifyChanged(跛 A_0, 着 A_1) => this.GetChart().뽔(A_0, A_1);
 
   /// <summary>
   /// Left, Right and Corner stack entries vertically; Top and Bottom lay them out horizontally.
@@ -884,13 +884,13 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     {
     }
 
-    internal bool 식() => this.marked;
+    internal bool IsDeleted() => this.marked;
 
-    internal bool 숨() => this.text != null;
+    internal bool HasText() => this.text != null;
 
-    internal DataLabelFormat 셳() => this.text;
+    internal DataLabelFormat GetText() => this.text;
 
-    internal void 뽔(FontRecord A_0)
+    internal void ApplyRunFormat(FontRecord A_0)
     {
       if (this.text == null)
         return;
@@ -899,27 +899,27 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
 
     internal void 삾(Worksheet A_0) => this.ReleaseText(A_0);
 
-    internal void 쀉(Worksheet A_0)
+    internal void Release(Worksheet A_0)
     {
       this.ReleaseText(A_0);
       this.chart = (沥) null;
     }
 
-    internal void 뽔(壔.䳏 A_0)
+    internal void UpdateReferences(壔.䳏 A_0)
     {
       if (this.text == null)
         return;
       this.text.UpdateReferences(A_0);
     }
 
-    internal void 삾()
+    internal void ActivateSeries()
     {
       if (this.text == null)
         return;
       this.text.ActivateSeries();
     }
 
-    internal void 쀉()
+    internal void DeactivateSeries()
     {
       if (this.text == null)
         return;
@@ -929,7 +929,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     /// <summary>
     /// Copies the source text, creating one if needed, or releases ours when the source has none.
     /// </summary>
-    internal void 뽔(ChartLegend.akv A_0, 壔.䶄 A_1)
+    internal void CopyFrom(ChartLegend.akv A_0, 壔.䶄 A_1)
     {
       DataLabelFormat source = A_0.text;
       if (source != null)
@@ -939,7 +939,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
       this.marked = A_0.marked;
     }
 
-    internal void 뽔()
+    internal void Reset()
     {
       this.marked = false;
       this.text = (DataLabelFormat) null;
@@ -949,7 +949,7 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     /// Bit 1 sets the marked flag and bit 2 means a text format follows, which is then created with
     /// defaults.
     /// </summary>
-    internal DataLabelFormat 뽔(BiffRecordStream A_0)
+    internal DataLabelFormat ReadBiff(BiffRecordStream A_0)
     {
       ushort num = ((BiffStreamBase) A_0).ReadUInt16();
       this.marked = ((int) num & 1) != 0;
@@ -962,18 +962,18 @@ internal class ChartLegend : SpreadsheetGear.Charts.ILegend, DataLabelFormat.IDa
     /// The flag word mirrors the one read in 븹(屝); the text block is written only when bit 2 is
     /// set.
     /// </summary>
-    internal void 뽔(BiffRecordStream A_0, int A_1)
+    internal void WriteBiff(BiffRecordStream A_0, int A_1)
     {
       A_0.BeginRecord(BiffRecordStream.RecordType.LegendException);
       ((BiffStreamBase) A_0).WriteUInt16(A_1);
       ushort num = 0;
       if (this.marked)
         num |= (ushort) 1;
-      if (this.숨())
+      if (this.HasText())
         num |= (ushort) 2;
       ((BiffStreamBase) A_0).WriteUInt16((int) num);
       A_0.EndRecord();
-      if (this.숨())
+      if (this.HasText())
       {
         A_0.WriteBegin();
         this.text.WriteBiff(A_0);
@@ -1028,10 +1028,10 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
     A_1 = 酩.쀉;
   }
 
-  void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color A_0, out 謌 A_1, out ChartLineWeight A_2)
+  void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color A_0, out ChartLinePattern A_1, out ChartLineWeight A_2)
   {
     A_0 = SpreadsheetGear.SystemColors.WindowText;
-    A_1 = 謌.뽔;
+    A_1 = ChartLinePattern.Solid;
     A_2 = ChartLineWeight.Hairline;
   }
 
@@ -1041,10 +1041,10 @@ internal class LinesFormat : SpreadsheetGear.Charts.IDropLines, SpreadsheetGear.
     A_1 = 酩.뽔;
   }
 
-  void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor A_0, out 謌 A_1, out float A_2)
+  void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor A_0, out ChartLinePattern A_1, out float A_2)
   {
     A_0 = new ThemeColor(ThemeColor.SystemColorKind.WindowText);
-    A_1 = 謌.뽔;
+    A_1 = ChartLinePattern.Solid;
     A_2 = 0.75f;
   }
 

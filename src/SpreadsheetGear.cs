@@ -298,7 +298,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// A shared scratch value from the sheet is filled with the cell value. It is
 					// dispatched by kind; when no value is read, the blank-cell rule applies.
 					壔.凇 value = sheet.뽔().GetFrame().state.ActiveSegment;
-					if (sheet.뽔(row, column, (壔.匬)value, true))
+					if (sheet.뽔(row, column, (壔.CalcValue)value, true))
 					{
 						switch (value.GetKind())
 						{
@@ -309,7 +309,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						case 壔.匱.셳:
 							return criteria.ḥ(row, column, value.dnn);
 						default:
-							return criteria.Ớ(row, column, ((壔.匬)value).큌());
+							return criteria.Ớ(row, column, ((壔.CalcValue)value).GetErrorCode());
 						}
 					}
 					return criteria.bmj(row, column);
@@ -369,10 +369,10 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				int firstLength;
 				bool hasBlanks = false;
 				CriteriaSide firstSide;
-				壔.匬 first = ReadCriterion(reader, false, out firstLength, ref hasBlanks, out firstSide, true);
+				壔.CalcValue first = ReadCriterion(reader, false, out firstLength, ref hasBlanks, out firstSide, true);
 				int secondLength;
 				CriteriaSide secondSide;
-				壔.匬 second = ReadCriterion(reader, false, out secondLength, ref hasBlanks, out secondSide, true);
+				壔.CalcValue second = ReadCriterion(reader, false, out secondLength, ref hasBlanks, out secondSide, true);
 				// Criterion strings follow both fixed 10-byte criterion blocks, so both headers
 				// must be read before either string.
 				ReadCriterionString(reader, first, firstLength);
@@ -383,7 +383,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				// becomes a custom filter with And as the inverse of joinWithOr.
 				if (firstSide == CriteriaSide.Equal && secondSide == CriteriaSide.Equal)
 				{
-					System.Collections.Generic.List<壔.匬> list = null;
+					System.Collections.Generic.List<壔.CalcValue> list = null;
 					// An equal blank, read as an empty text for a custom filter, is the list's blank entry.
 					if (second != null && second.GetKind() == 壔.匱.삾 && second.dnp.찎() == 0)
 					{
@@ -398,7 +398,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 					if (first != null)
 					{
-						list = new System.Collections.Generic.List<壔.匬>();
+						list = new System.Collections.Generic.List<壔.CalcValue>();
 						list.Add(first);
 						if (second != null)
 						{
@@ -414,7 +414,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				criteria = result;
 			}
 
-			private static void WriteCriterionString(BiffRecordStream writer, 壔.匬 criterion)
+			private static void WriteCriterionString(BiffRecordStream writer, 壔.CalcValue criterion)
 			{
 				// Only non-empty strings are written, each preceded by a flag byte that is 1 when
 				// the text cannot be stored compressed (one byte a character).
@@ -426,7 +426,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 
-			private static void ReadCriterionString(BiffRecordStream reader, 壔.匬 criterion, int length)
+			private static void ReadCriterionString(BiffRecordStream reader, 壔.CalcValue criterion, int length)
 			{
 				if (length > 0)
 				{
@@ -435,13 +435,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 			}
 
-			private static 壔.匬 ReadCriterion(BiffRecordStream reader, bool continued, out int stringLength, ref bool hasBlanks, out CriteriaSide side, bool blankAsCriterion)
+			private static 壔.CalcValue ReadCriterion(BiffRecordStream reader, bool continued, out int stringLength, ref bool hasBlanks, out CriteriaSide side, bool blankAsCriterion)
 			{
 				stringLength = 0;
 				CriteriaType type = (CriteriaType)((BiffStreamBase)reader).ReadByte();
 				CriteriaOperator comparison = (CriteriaOperator)((BiffStreamBase)reader).ReadByte();
 				side = CriteriaSide.Equal;
-				壔.匬 criterion = null;
+				壔.CalcValue criterion = null;
 				switch (type)
 				{
 				case CriteriaType.None:
@@ -451,12 +451,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					uint rk = ((BiffStreamBase)reader).ReadUInt32();
 					reader.Skip(4);
-					criterion = new 壔.匬(false);
+					criterion = new 壔.CalcValue(false);
 					criterion.SetValue(BiffStreamBase.RkNumber.Decode(rk));
 					break;
 				}
 				case CriteriaType.Double:
-					criterion = new 壔.匬(false);
+					criterion = new 壔.CalcValue(false);
 					if (((BiffStreamBase)reader).TryReadDouble())
 					{
 						criterion.SetValue(reader.DoubleValue);
@@ -470,7 +470,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						reader.Skip(4);
 					}
 					stringLength = ((BiffStreamBase)reader).ReadByte();
-					criterion = new 壔.匬(false);
+					criterion = new 壔.CalcValue(false);
 					reader.Skip(1);
 					reader.Skip(2);
 					if (continued)
@@ -482,11 +482,11 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					int num = ((BiffStreamBase)reader).ReadByte();
 					bool flag = ((BiffStreamBase)reader).ReadByte() != 0;
-					criterion = new 壔.匬(false);
+					criterion = new 壔.CalcValue(false);
 					reader.Skip(6);
 					if (flag)
 					{
-						criterion.SetValue(Worksheet.ToValueError((瑧)num));
+						criterion.SetValue(Worksheet.ToValueError((CellErrorCode)num));
 					}
 					else
 					{
@@ -503,13 +503,13 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 						reader.Skip(8);
 						break;
 					}
-					criterion = new 壔.匬(false);
+					criterion = new 壔.CalcValue(false);
 					criterion.SetEmptyText();
 					reader.Skip(8);
 					break;
 				case CriteriaType.식:
 				case CriteriaType.NonBlanks:
-					criterion = new 壔.匬(false);
+					criterion = new 壔.CalcValue(false);
 					criterion.SetEmptyText();
 					reader.Skip(8);
 					break;
@@ -541,7 +541,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				return criterion;
 			}
 
-			private static bool WriteCriterion(BiffRecordStream writer, 壔.匬 criterion, CriteriaOperator comparison, bool extended)
+			private static bool WriteCriterion(BiffRecordStream writer, 壔.CalcValue criterion, CriteriaOperator comparison, bool extended)
 			{
 				switch (criterion.Kind())
 				{
@@ -581,7 +581,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return !flag2;
 				case 壔.匱.셳:
 				{
-					bool num = criterion.줺();
+					bool num = criterion.GetBool();
 					writer.WriteByte(8);
 					writer.WriteByte((int)comparison);
 					writer.WriteByte(num ? 1 : 0);
@@ -592,7 +592,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				case 壔.匱.숨:
 					writer.WriteByte(8);
 					writer.WriteByte((int)comparison);
-					writer.WriteByte((int)Worksheet.ToErrorCode(criterion.큌()));
+					writer.WriteByte((int)Worksheet.ToErrorCode(criterion.GetErrorCode()));
 					writer.WriteByte(1);
 					((BiffStreamBase)writer).WriteZeros(6);
 					break;
@@ -612,7 +612,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				CompleteCriteria();
 			}
 
-			internal 壔.匬 ReadContinueCriterion(BiffRecordStream reader, out CriteriaSide side, ref bool hasBlanks, bool blankAsCriterion)
+			internal 壔.CalcValue ReadContinueCriterion(BiffRecordStream reader, out CriteriaSide side, ref bool hasBlanks, bool blankAsCriterion)
 			{
 				reader.ReadRecordHeader();
 				if (reader.CurrentRecordType != BiffRecordStream.RecordType.ContinueFrt12)
@@ -629,7 +629,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					reader.OnCorruptData();
 				}
 				int stringLength;
-				壔.匬 criterion = ReadCriterion(reader, true, out stringLength, ref hasBlanks, out side, blankAsCriterion);
+				壔.CalcValue criterion = ReadCriterion(reader, true, out stringLength, ref hasBlanks, out side, blankAsCriterion);
 				ReadCriterionString(reader, criterion, stringLength);
 				return criterion;
 			}
@@ -672,16 +672,16 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			internal void ReadValuesFilter(BiffRecordStream reader, bool hidden, int criteriaCount, int dateGroupCount)
 			{
 				hiddenButton = hidden;
-				System.Collections.Generic.List<壔.匬> values = null;
+				System.Collections.Generic.List<壔.CalcValue> values = null;
 				System.Collections.Generic.List<DateTimeGroupFilter.DateGroupItemWriter> dates = null;
 				bool hasBlanks = false;
 				if (criteriaCount != 0)
 				{
-					values = new System.Collections.Generic.List<壔.匬>(criteriaCount);
+					values = new System.Collections.Generic.List<壔.CalcValue>(criteriaCount);
 					for (int i = 0; i < criteriaCount; i++)
 					{
 						CriteriaSide side;
-						壔.匬 value = ReadContinueCriterion(reader, out side, ref hasBlanks, false);
+						壔.CalcValue value = ReadContinueCriterion(reader, out side, ref hasBlanks, false);
 						if (value != null)
 						{
 							values.Add(value);
@@ -708,8 +708,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			{
 				hiddenButton = hidden;
 				bool hasBlanks = false;
-				壔.匬 from = null;
-				壔.匬 to = null;
+				壔.CalcValue from = null;
+				壔.CalcValue to = null;
 				if (criteriaCount != 0)
 				{
 					CriteriaSide side;
@@ -774,14 +774,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					// criteria2 (AutoFilterDateTimeGroupItem) carry no members yet, so none pass.
 					// An empty text or "=" is the blank entry (as Criteria1 gives it back).
 					object[] items = criteria1 as object[];
-					System.Collections.Generic.List<壔.匬> values = null;
+					System.Collections.Generic.List<壔.CalcValue> values = null;
 					bool blanks = false;
 					if (items != null)
 					{
-						values = new System.Collections.Generic.List<壔.匬>(items.Length);
+						values = new System.Collections.Generic.List<壔.CalcValue>(items.Length);
 						for (int i = 0; i < items.Length; i++)
 						{
-							壔.匬 value = new 壔.匬(false);
+							壔.CalcValue value = new 壔.CalcValue(false);
 							if (items[i] as string == "" || items[i] as string == "=")
 							{
 								blanks = true;
@@ -969,7 +969,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					壔.凇 value = compiler.state.ActiveSegment;
 					for (int row = autoFilter.filterRange.MinRow + 1; row <= autoFilter.filterRange.MaxRow; row++)
 					{
-						if (((戅)sheet).뽔(row, column, (壔.匬)value, true) && value.GetKind() == 壔.匱.쀉)
+						if (((戅)sheet).뽔(row, column, (壔.CalcValue)value, true) && value.GetKind() == 壔.匱.쀉)
 						{
 							numbers.Add(value.dno);
 						}

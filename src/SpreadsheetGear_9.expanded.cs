@@ -545,7 +545,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
       }
 
       [SpecialName]
-      internal bool HasVolatileFormula() => this.formula1.뽔() != null && this.formula1.뽔().퉫() || this.formula2.뽔() != null && this.formula2.뽔().퉫();
+      internal bool HasVolatileFormula() => this.formula1.뽔() != null && this.formula1.뽔().HasRelativeReferences() || this.formula2.뽔() != null && this.formula2.뽔().HasRelativeReferences();
 
       [SpecialName]
       internal FormatConditionOperator FormatOperator() => this.formatOperator;
@@ -631,7 +631,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           case FormatConditionType.NoErrorsCondition:
             if (this.formula1.뽔() != null)
             {
-              壔.匬 condition = (壔.匬) engine.Evaluate(worksheet, this.formula1.뽔(), column, row, true);
+              壔.CalcValue condition = (壔.CalcValue) engine.Evaluate(worksheet, this.formula1.뽔(), column, row, true);
               bool passed = condition.ToBoolOr(ref compiler.state, false);
               flag = !condition.IsError() & passed;
             }
@@ -641,7 +641,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           case FormatConditionType.IconSets:
             if (this.formula1.뽔() != null)
             {
-              壔.匬 test = (壔.匬) engine.Evaluate(worksheet, this.formula1.뽔(), column, row, true);
+              壔.CalcValue test = (壔.CalcValue) engine.Evaluate(worksheet, this.formula1.뽔(), column, row, true);
               bool met = test.ToBoolOr(ref compiler.state, false);
               // A guard formula that errors or is false stops the check, and the result stays
               // false.
@@ -660,9 +660,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           default:
             compiler.state.PushSlot();
             壔.凇 cellValue = compiler.state.ActiveSegment;
-            ((戅) worksheet).삾(row).TryCopyAt(column, (壔.匬) cellValue, false);
+            ((戅) worksheet).삾(row).TryCopyAt(column, (壔.CalcValue) cellValue, false);
             // An error in the cell never matches.
-            if (!((壔.匬) cellValue).IsError())
+            if (!((壔.CalcValue) cellValue).IsError())
             {
               bool hasError = false;
               壔.凇 limit = this.EvaluateFormula(this.formula1.뽔(), column, row, ref hasError);

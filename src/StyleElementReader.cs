@@ -256,11 +256,11 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 		return color;
 	}
 
-	internal 뷴 ReadMargins()
+	internal RelativeInsets ReadMargins()
 	{
 		StyleElementReader.MarginParser parser = new StyleElementReader.MarginParser();
 		parser.reader = this;
-		parser.margins = default(뷴);
+		parser.margins = default(RelativeInsets);
 		this.ForEachAttribute(new SimpleCallback(parser.Parse));
 		return parser.margins;
 	}
@@ -851,7 +851,7 @@ internal class StyleElementReader : XmlPartReader, System.IDisposable
 	{
 		internal StyleElementReader reader;
 
-		internal 뷴 margins;
+		internal RelativeInsets margins;
 
 		internal void Parse()
 		{

@@ -1072,7 +1072,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					EnsureSingleColumn ();
 					worksheet .ShowDetail (ref worksheet .columnFlags ,area .MinColumn ,worksheet .dirtyState .ApplyStyles ,value );
 				}
-				worksheet .OnSheetChanged (迺 .沾 );
+				worksheet .OnSheetChanged (SheetChangeKind .OutlineSummary );
 			}
 		}
 		public bool ShrinkToFit {

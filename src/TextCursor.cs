@@ -2967,7 +2967,7 @@ internal struct TextCursor
 				return value;
 			}
 		}
-		context.삾(ValueError.Value);
+		context.ReportError(ValueError.Value);
 		return value;
 	}
 
@@ -3064,7 +3064,7 @@ internal struct TextCursor
 		}
 		if (decimalSeparator == groupSeparator)
 		{
-			context.삾(ValueError.Value);
+			context.ReportError(ValueError.Value);
 			return true;
 		}
 		while (true)
@@ -3219,7 +3219,7 @@ internal struct TextCursor
 		// date parse.
 		if (c == decimalSeparator)
 		{
-			context.삾(ValueError.Value);
+			context.ReportError(ValueError.Value);
 			return true;
 		}
 		if (TextCursor.IsExponentMarker(c))
@@ -3228,7 +3228,7 @@ internal struct TextCursor
 			c = this.AdvanceSkippingWhitespace();
 			if (c == decimalSeparator)
 			{
-				context.삾(ValueError.Value);
+				context.ReportError(ValueError.Value);
 				return true;
 			}
 			bool negativeExponent = false;
@@ -3255,7 +3255,7 @@ internal struct TextCursor
 					c = this.AdvanceSkippingWhitespace();
 					if (c == decimalSeparator)
 					{
-						context.삾(ValueError.Value);
+						context.ReportError(ValueError.Value);
 						return true;
 					}
 				}
@@ -3325,7 +3325,7 @@ internal struct TextCursor
 			}
 			else
 			{
-				context.삾(ValueError.Value);
+				context.ReportError(ValueError.Value);
 				return true;
 			}
 		}

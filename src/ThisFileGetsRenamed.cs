@@ -115,7 +115,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 		return new 헹(base.Left, 쀉(), base.Width, 뽔());
 	}
 
-	bool 䗂.쪤(另 state)
+	bool 䗂.쪤(RenderPass state)
 	{
 		return this.Refresh(state, this.숨(), 쀉(), this.뽔());
 	}
@@ -177,9 +177,9 @@ internal class 䟡 : 䋮, 䗂, 䑘
 		/// The owner is taken from the state and kept until the matching release call clears it, so
 		/// calls that use Owner() must fall between the two.
 		/// </summary>
-		internal 快 쀉(另 state)
+		internal 快 쀉(RenderPass state)
 		{
-			Owner(state.쪤());
+			Owner(state.GetScan());
 			return Owner().SwapPrimaryCollector((快)this);
 		}
 
@@ -189,7 +189,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 			Owner(null);
 		}
 
-		internal void 뽔(另 state, CellEntry entry)
+		internal void 뽔(RenderPass state, CellEntry entry)
 		{
 			((䪵)entry).뽔(state);
 			䗂 item;
@@ -197,7 +197,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 			// into a new segment, which is then handed back to the entry with the owner.
 			if (((䪵)entry).윛())
 			{
-				state.셳();
+				state.ReleaseSecondaryElement();
 				item = entry;
 			}
 			else
@@ -219,9 +219,9 @@ internal class 䟡 : 䋮, 䗂, 䑘
 			this.식(item);
 		}
 
-		internal CellEntry 뽔(另 state)
+		internal CellEntry 뽔(RenderPass state)
 		{
-			CellEntry entry = state.쎒();
+			CellEntry entry = state.GetSecondaryElement();
 			Owner().UseSource((䑘)entry);
 			return entry;
 		}
@@ -336,7 +336,7 @@ internal class 䟡 : 䋮, 䗂, 䑘
 			Owner().GetSource().쪤((快)this, items, position, count, ref written, first, last);
 		}
 
-		CellEntry 䙷.쑇(另 state)
+		CellEntry 䙷.쑇(RenderPass state)
 		{
 			return this.뽔(state);
 		}

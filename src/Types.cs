@@ -328,7 +328,7 @@ internal class SheetContext
 
   private 鎃 kindF;
 
-  private 迺 kindG;
+  private SheetChangeKind kindG;
 
   private 躐 kindH;
 
@@ -502,12 +502,12 @@ internal class SheetContext
     this.sheet = A_0;
   }
 
-  internal 迺 GetKindG()
+  internal SheetChangeKind GetKindG()
   {
     return this.kindG;
   }
 
-  internal void SetKindG(迺 A_0)
+  internal void SetKindG(SheetChangeKind A_0)
   {
     this.kindG = A_0;
   }

@@ -14,13 +14,13 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		rectangles = new LayoutElement.GridCellList();
 	}
 
-	internal void 뽔(另 state, 헹 bounds)
+	internal void 뽔(RenderPass state, 헹 bounds)
 	{
 		RenderDevice valueSet = state.GetValueSet();
-		SheetViewLayout view = state.컢();
+		SheetViewLayout view = state.GetLayout();
 		嚺.IntervalList rows = view.RowIntervals();
 		嚺.IntervalList columns = view.ColumnIntervals();
-		Worksheet sheet = state.윛();
+		Worksheet sheet = state.GetWorksheet();
 		int rowCount = rows.쓼() + 1;
 		int columnCount = columns.쓼() + 1;
 		int x = view.ViewLeft();
@@ -86,11 +86,11 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		}
 	}
 
-	internal void 뽔(另 state)
+	internal void 뽔(RenderPass state)
 	{
 		RenderContext context = state.GetSelection();
-		Worksheet sheet = state.윛();
-		SheetViewLayout view = state.컢();
+		Worksheet sheet = state.GetWorksheet();
+		SheetViewLayout view = state.GetLayout();
 		嚺.IntervalList rows = view.RowIntervals();
 		嚺.IntervalList columns = view.ColumnIntervals();
 		儒 settings = owner.줺();
@@ -125,7 +125,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		if (rowCount > 1 && columnCount > 1)
 		{
 			bool printing = context.AdjustsColors();
-			bool flag = state.픿();
+			bool flag = state.IsRestricted();
 			SpreadsheetGear.Color defaultColor = ChartUtil.DefaultLineColor;
 			int firstRowLimit;
 			int firstColumnLimit;
@@ -260,7 +260,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 					// A vertical run is extended down while the next edge has the same style and
 					// colour and no crossing edge outranks it. Double lines are never merged,
 					// because their corners need separate handling.
-					if (row + 2 >= rowCount || current.Style == 幼.쎒 || current.Style != after.Style || !(current.Color == after.Color) || current.Compare(ref endLeft) < 0 || current.Compare(ref endRight) < 0)
+					if (row + 2 >= rowCount || current.Style == BorderLineStyle.Double || current.Style != after.Style || !(current.Color == after.Color) || current.Compare(ref endLeft) < 0 || current.Compare(ref endRight) < 0)
 					{
 						break;
 					}
@@ -300,7 +300,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 					{
 						end += Math.Max(endLeft.GetOffset(thinX, thickX), endRight.GetOffset(thinX, thickX));
 					}
-					if (current.Style != 幼.쎒)
+					if (current.Style != BorderLineStyle.Double)
 					{
 						rectangles.AddCell(context, GetEdgeFill(context, current), lineLeft, start, lineRight - lineLeft + 1, end - start + 1);
 					}
@@ -312,23 +312,23 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 						int leftStart;
 						int gapStart;
 						int rightStart;
-						if (before.Style == 幼.쎒 || startLeft.Style == 幼.쎒 || startRight.Style == 幼.쎒)
+						if (before.Style == BorderLineStyle.Double || startLeft.Style == BorderLineStyle.Double || startRight.Style == BorderLineStyle.Double)
 						{
 							leftStart = rightStart = top;
 							gapStart = top - thickY;
-							if (startLeft.Style == 幼.쎒)
+							if (startLeft.Style == BorderLineStyle.Double)
 							{
 								leftStart += thickY;
 							}
-							else if (startRight.Style == 幼.쎒)
+							else if (startRight.Style == BorderLineStyle.Double)
 							{
 								leftStart -= thickY;
 							}
-							if (startRight.Style == 幼.쎒)
+							if (startRight.Style == BorderLineStyle.Double)
 							{
 								rightStart += thickY;
 							}
-							else if (startLeft.Style == 幼.쎒)
+							else if (startLeft.Style == BorderLineStyle.Double)
 							{
 								rightStart -= thickY;
 							}
@@ -340,22 +340,22 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 						int leftEnd;
 						int gapEnd;
 						int rightEnd;
-						if (after.Style == 幼.쎒 || endLeft.Style == 幼.쎒 || endRight.Style == 幼.쎒)
+						if (after.Style == BorderLineStyle.Double || endLeft.Style == BorderLineStyle.Double || endRight.Style == BorderLineStyle.Double)
 						{
 							rightEnd = gapEnd = leftEnd = bottom - 1;
-							if (endLeft.Style == 幼.쎒)
+							if (endLeft.Style == BorderLineStyle.Double)
 							{
 								leftEnd -= thickY;
 							}
-							else if (after.Style == 幼.쎒)
+							else if (after.Style == BorderLineStyle.Double)
 							{
 								leftEnd++;
 							}
-							if (endRight.Style == 幼.쎒)
+							if (endRight.Style == BorderLineStyle.Double)
 							{
 								rightEnd -= thickY;
 							}
-							else if (after.Style == 幼.쎒)
+							else if (after.Style == BorderLineStyle.Double)
 							{
 								rightEnd++;
 							}
@@ -415,7 +415,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 					GetHorizontal(row, column + 1, out endBelow);
 					// Horizontal runs use the same rules as vertical ones, with rows and columns
 					// swapped.
-					if (column + 2 >= columnCount || current.Style == 幼.쎒 || current.Style != next.Style || !(current.Color == next.Color) || current.Compare(ref endAbove) < 0 || current.Compare(ref endBelow) < 0)
+					if (column + 2 >= columnCount || current.Style == BorderLineStyle.Double || current.Style != next.Style || !(current.Color == next.Color) || current.Compare(ref endAbove) < 0 || current.Compare(ref endBelow) < 0)
 					{
 						break;
 					}
@@ -450,7 +450,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 					{
 						end += Math.Max(endAbove.GetOffset(thinX, thickX), endBelow.GetOffset(thinX, thickX));
 					}
-					if (current.Style != 幼.쎒)
+					if (current.Style != BorderLineStyle.Double)
 					{
 						rectangles.AddCell(context, GetEdgeFill(context, current), start, lineTop, end - start + 1, lineBottom - lineTop + 1);
 					}
@@ -459,19 +459,19 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 						int upperStart;
 						int gapStart;
 						int lowerStart;
-						if (previous.Style == 幼.쎒 || startAbove.Style == 幼.쎒 || startBelow.Style == 幼.쎒)
+						if (previous.Style == BorderLineStyle.Double || startAbove.Style == BorderLineStyle.Double || startBelow.Style == BorderLineStyle.Double)
 						{
 							upperStart = lowerStart = left;
 							gapStart = left - thickX;
-							if (startAbove.Style == 幼.쎒)
+							if (startAbove.Style == BorderLineStyle.Double)
 							{
 								upperStart += thickX;
 							}
-							else if (startBelow.Style == 幼.쎒)
+							else if (startBelow.Style == BorderLineStyle.Double)
 							{
 								upperStart -= thickX * 2;
 							}
-							if (startBelow.Style != 幼.쎒 && startAbove.Style == 幼.쎒)
+							if (startBelow.Style != BorderLineStyle.Double && startAbove.Style == BorderLineStyle.Double)
 							{
 								lowerStart -= thickX * 2;
 							}
@@ -483,30 +483,30 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 						int upperEnd;
 						int gapEnd;
 						int lowerEnd;
-						if (next.Style == 幼.쎒 || endAbove.Style == 幼.쎒 || endBelow.Style == 幼.쎒)
+						if (next.Style == BorderLineStyle.Double || endAbove.Style == BorderLineStyle.Double || endBelow.Style == BorderLineStyle.Double)
 						{
 							lowerEnd = gapEnd = upperEnd = right - 1;
-							if (endAbove.Style == 幼.쎒)
+							if (endAbove.Style == BorderLineStyle.Double)
 							{
 								upperEnd -= thickX;
 							}
-							else if (endBelow.Style == 幼.쎒)
+							else if (endBelow.Style == BorderLineStyle.Double)
 							{
 								upperEnd += thickX;
 							}
-							else if (next.Style == 幼.쎒)
+							else if (next.Style == BorderLineStyle.Double)
 							{
 								upperEnd++;
 							}
-							if (endBelow.Style == 幼.쎒)
+							if (endBelow.Style == BorderLineStyle.Double)
 							{
 								lowerEnd -= thickX;
 							}
-							else if (endAbove.Style == 幼.쎒)
+							else if (endAbove.Style == BorderLineStyle.Double)
 							{
 								lowerEnd += thickX;
 							}
-							else if (next.Style == 幼.쎒)
+							else if (next.Style == BorderLineStyle.Double)
 							{
 								lowerEnd++;
 							}
@@ -538,7 +538,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		SpreadsheetGear.Color color = edge.Color;
 		// Below 600 dpi on either axis this style is drawn with a pattern fill instead of a solid
 		// colour.
-		if (edge.Style == 幼.쑇 && (context.GetDpiX() < 600.0 || context.GetDpiY() < 600.0))
+		if (edge.Style == BorderLineStyle.Hair && (context.GetDpiX() < 600.0 || context.GetDpiY() < 600.0))
 		{
 			return context.CreatePatternBrush(깦.쎒, ChartUtil.DefaultInteriorColor, color);
 		}
@@ -561,40 +561,40 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		return true;
 	}
 
-	private static bool IsWideStyle(幼 style)
+	private static bool IsWideStyle(BorderLineStyle style)
 	{
 		switch (style)
 		{
-		case 幼.삾:
-		case 幼.식:
-		case 幼.쎒:
-		case 幼.쓼:
-		case 幼.왦:
-		case 幼.쟐:
+		case BorderLineStyle.Medium:
+		case BorderLineStyle.Thick:
+		case BorderLineStyle.Double:
+		case BorderLineStyle.MediumDashed:
+		case BorderLineStyle.MediumDashDot:
+		case BorderLineStyle.MediumDashDotDot:
 			return true;
 		default:
 			return false;
 		}
 	}
 
-	private static bool AtLeastTwoDouble(幼 first, 幼 second, 幼 third)
+	private static bool AtLeastTwoDouble(BorderLineStyle first, BorderLineStyle second, BorderLineStyle third)
 	{
-		if (first == 幼.쎒)
+		if (first == BorderLineStyle.Double)
 		{
-			if (second != 幼.쎒)
+			if (second != BorderLineStyle.Double)
 			{
-				return third == 幼.쎒;
+				return third == BorderLineStyle.Double;
 			}
 			return true;
 		}
-		if (second == 幼.쎒)
+		if (second == BorderLineStyle.Double)
 		{
-			return third == 幼.쎒;
+			return third == BorderLineStyle.Double;
 		}
 		return false;
 	}
 
-	private static bool IsOffsetStyle(幼 style)
+	private static bool IsOffsetStyle(BorderLineStyle style)
 	{
 		if ((uint)(style - 5) <= 1u)
 		{
@@ -615,18 +615,18 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		edge = edges[index].horizontal;
 	}
 
-	private static bool IsDoubleLike(幼 style)
+	private static bool IsDoubleLike(BorderLineStyle style)
 	{
-		if (style != 幼.식)
+		if (style != BorderLineStyle.Thick)
 		{
-			return style == 幼.쎒;
+			return style == BorderLineStyle.Double;
 		}
 		return true;
 	}
 
 	private struct BorderEdge
 	{
-		internal 幼 Style;
+		internal BorderLineStyle Style;
 
 		internal SpreadsheetGear.Color Color;
 
@@ -644,7 +644,7 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		/// </summary>
 		internal int GetOffset(int thin, int thick)
 		{
-			幼 style = Style;
+			BorderLineStyle style = Style;
 			if ((uint)(style - 5) <= 1u)
 			{
 				return thick;
@@ -656,29 +656,29 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 		{
 			switch (Style)
 			{
-			case 幼.쑇:
-			case 幼.줺:
+			case BorderLineStyle.Hair:
+			case BorderLineStyle.Gridline:
 				return thin;
-			case 幼.짯:
+			case BorderLineStyle.HiddenGridline:
 				// This style takes one pixel only when the end pixel is counted; otherwise it has
 				// no width.
 				return inclusive ? 1 : 0;
-			case 幼.뽔:
+			case BorderLineStyle.None:
 			default:
 				return 0;
-			case 幼.삾:
-			case 幼.식:
-			case 幼.쎒:
-			case 幼.쓼:
-			case 幼.왦:
-			case 幼.쟐:
+			case BorderLineStyle.Medium:
+			case BorderLineStyle.Thick:
+			case BorderLineStyle.Double:
+			case BorderLineStyle.MediumDashed:
+			case BorderLineStyle.MediumDashDot:
+			case BorderLineStyle.MediumDashDotDot:
 				return thick * 2;
-			case 幼.쀉:
-			case 幼.셳:
-			case 幼.숨:
-			case 幼.얱:
-			case 幼.윛:
-			case 幼.종:
+			case BorderLineStyle.Thin:
+			case BorderLineStyle.Dashed:
+			case BorderLineStyle.Dotted:
+			case BorderLineStyle.DashDot:
+			case BorderLineStyle.DashDotDot:
+			case BorderLineStyle.SlantedDashDot:
 				return thick;
 			}
 		}
@@ -708,12 +708,12 @@ internal class 䢖 : UIElement.Appearance.AppearanceVariant
 
 		internal void ClearHorizontal()
 		{
-			horizontal.Style = 幼.뽔;
+			horizontal.Style = BorderLineStyle.None;
 		}
 
 		internal void ClearVertical()
 		{
-			vertical.Style = 幼.뽔;
+			vertical.Style = BorderLineStyle.None;
 		}
 	}
 }

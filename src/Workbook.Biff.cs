@@ -290,7 +290,7 @@ internal partial class 坪
 				drawing.SaveState();
 				break;
 			case DrawingRecords.RecordType.Bse:
-				ShapeFactory.Blip.BlipCollection.SectionSerializer.쀉(blips, drawing);
+				ShapeFactory.Blip.BlipCollection.SectionSerializer.Read(blips, drawing);
 				break;
 			case DrawingRecords.RecordType.Dgg:
 				뽔(WorkbookFormat.Biff, true).ReadDrawingGroupIds(drawing);

@@ -13,8 +13,8 @@ internal partial class 坪
 	/// </summary>
 	internal void SaveBiff(Stream stream)
 	{
-		drawings.셳();
-		drawings.삾();
+		drawings.CollectBlips();
+		drawings.PrepareForSave();
 		CompoundFile store = CompoundFile.Create(stream);
 		CompoundFileStream workbookStream = store.CreateStream("Workbook", 4096);
 		BiffRecordStream writer = new BiffRecordStream();
@@ -59,7 +59,7 @@ internal partial class 坪
 			if (style.짯())
 			{
 				writer.BeginRecord(BiffRecordStream.RecordType.Style);
-				writer.WriteUInt16(((詒<CellFormat>)style.쑇()).뽔() | 32768);
+				writer.WriteUInt16(((IndexedItem<CellFormat>)style.쑇()).GetSlotIndex() | 32768);
 				writer.WriteByte(style.종());
 				writer.WriteByte(style.종() == 1 || style.종() == 2 ? style.쟐() : 255);
 				writer.EndRecord();
@@ -102,7 +102,7 @@ internal partial class 坪
 		// The defined names (Name), in their sorted order, which the Name tokens index; their
 		// formulas index the sheet references above.
 		GetDefinedNamesInternal().Save(writer);
-		ShapeFactory shapeFactory = drawings.뽔(WorkbookFormat.Biff);
+		ShapeFactory shapeFactory = drawings.GetFactory(WorkbookFormat.Biff);
 		if (shapeFactory != null)
 		{
 			// The sheets' shapes (ClientHandle.GetFactory) and their pictures.

@@ -352,7 +352,7 @@ internal partial class 坪 : 鲴, IWorkbook
 	/// </summary>
 	internal ShapeFactory 뽔(WorkbookFormat format, bool create)
 	{
-		return create ? drawings.뽔(format, true) : drawings.뽔(format);
+		return create ? drawings.GetOrCreateFactory(format, true) : drawings.GetFactory(format);
 	}
 
 	/// <summary>The workbook's windows; each worksheet keeps one window state per window.</summary>
@@ -827,16 +827,16 @@ internal partial class 坪 : 鲴, IWorkbook
 	/// </summary>
 	internal void BeginWrite(OpenXmlPackage package)
 	{
-		drawings.셳();
-		drawings.삾();
-		drawings.뽔(package);
+		drawings.CollectBlips();
+		drawings.PrepareForSave();
+		drawings.WriteBlips(package);
 	}
 
 	/// <summary>The save has ended, written or not: the pictures forget their package parts.</summary>
 	internal void EndWrite()
 	{
-		drawings.뽔();
-		drawings.쀉();
+		drawings.ResetBlips();
+		drawings.Complete();
 	}
 
 	/// <summary>
@@ -1173,7 +1173,7 @@ internal partial class 坪 : 鲴, IWorkbook
 	}
 
 	/// <summary>A sheet's settings changed (Worksheet.뽔(迺)); the command manager is told.</summary>
-	internal void 뽔(Worksheet sheet, 迺 change)
+	internal void 뽔(Worksheet sheet, SheetChangeKind change)
 	{
 		workbookSet.ResetUniqueId();
 		workbookSet.GetActiveCommandManager()?.OnSheetChanged(sheet, change);

@@ -12,7 +12,7 @@ internal interface 낀
 
 	void 쀉(bool value);
 
-	void 쀉(Action<꿋> action);
+	void 쀉(Action<BucketVisit> action);
 }
 
 /// <summary>
@@ -115,7 +115,7 @@ internal interface ᵰ
 	void OnWorkbookChanged(坪 workbook, 邯 change);
 
 	/// <summary>A sheet's settings have changed.</summary>
-	void OnSheetChanged(Worksheet sheet, 迺 change);
+	void OnSheetChanged(Worksheet sheet, SheetChangeKind change);
 
 	void OnRangeChanged(SpreadsheetGear.IRange range, 躐 change);
 
@@ -153,7 +153,7 @@ internal interface WorkbookCloseHandler
 /// The waiters of a workbook set's lock, first come first served: a ring of entries from the head
 /// (쑇) on; 뽔 adds an entry at the end and returns it to fill.
 /// </summary>
-internal struct 嘀<T> where T : class, new()
+internal struct WaiterQueue<T> where T : class, new()
 {
 	private T[] items;
 
@@ -161,35 +161,35 @@ internal struct 嘀<T> where T : class, new()
 
 	private int count;
 
-	internal void 식()
+	internal void Initialize()
 	{
 		items = new T[4];
 		head = 0;
 		count = 0;
 	}
 
-	internal bool 쎒()
+	internal bool IsEmpty()
 	{
 		return count == 0;
 	}
 
-	internal int 쑇()
+	internal int GetHead()
 	{
 		return head;
 	}
 
-	internal T[] 쓼()
+	internal T[] GetItems()
 	{
 		return items;
 	}
 
-	internal T 숨()
+	internal T GetFirst()
 	{
 		return items[head];
 	}
 
 	/// <summary>Adds a new entry at the end and returns it.</summary>
-	internal T 뽔()
+	internal T Enqueue()
 	{
 		if (count == items.Length)
 		{
@@ -208,14 +208,14 @@ internal struct 嘀<T> where T : class, new()
 	}
 
 	/// <summary>Moves index to the next entry; false once it passes the last.</summary>
-	internal bool 뽔(ref int index)
+	internal bool MoveNext(ref int index)
 	{
 		index = (index + 1) % items.Length;
 		return index != (head + count) % items.Length;
 	}
 
 	/// <summary>Removes the entry at index; the entries after it move up one place.</summary>
-	internal void 뽔(int index)
+	internal void RemoveAt(int index)
 	{
 		int last = (head + count - 1) % items.Length;
 		while (index != last)
@@ -229,7 +229,7 @@ internal struct 嘀<T> where T : class, new()
 	}
 
 	/// <summary>Removes the first entry.</summary>
-	internal void 쀉()
+	internal void RemoveFirst()
 	{
 		items[head] = null;
 		head = (head + 1) % items.Length;
@@ -240,13 +240,13 @@ internal struct 嘀<T> where T : class, new()
 /// <summary>
 /// What a visit of a worksheet's buckets hands its callback: the worksheet, and the buckets added.
 /// </summary>
-internal class 꿋
+internal class BucketVisit
 {
 	internal readonly Worksheet Sheet;
 
 	private readonly List<Worksheet.BucketRange> buckets = new List<Worksheet.BucketRange>();
 
-	internal 꿋(Worksheet sheet)
+	internal BucketVisit(Worksheet sheet)
 	{
 		Sheet = sheet;
 	}

@@ -952,7 +952,7 @@ internal partial class Worksheet {
 						return match != null;
 					}
 
-					internal void FillIconInfo(CellContext context, ref 땳 info, ref bool showText) {
+					internal void FillIconInfo(CellContext context, ref CellIconState info, ref bool showText) {
 						info.icon = context.Icon;
 						showText = (showText & showValue);
 					}

@@ -566,7 +566,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// is pushed for the whole loop and popped afterwards (the GetFrame/PushSlot pattern of
 			// Worksheet.3.cs GetCellText). An exception thrown inside the loop skips the PopSlot.
 			compiler.state.PushSlot();
-			壔.匬 value = (壔.匬)compiler.state.ActiveSegment;
+			壔.CalcValue value = (壔.CalcValue)compiler.state.ActiveSegment;
 			RenderDevice metrics = worksheet.getZoomState();
 			// The readable copies reset their measurer here. The device's ClearCache is not that
 			// reset: it nulls the shared device's measurer and fitted text (DrawingDevice.cs), so
@@ -663,7 +663,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									else
 									{
 										뒾 display = 뒾.Default;
-										땳 icon = 땳.Default;
+										CellIconState icon = CellIconState.Default;
 										bool visible = true;
 										bool fontChanged = false;
 										worksheet.ResolveBorders(row, i, ref display, ref icon, ref visible, ref fontChanged);
@@ -679,7 +679,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 												width += worksheet.GetClippedRowHeight(metrics, row, i, true);
 											}
 											// 땳.쀉() = an icon is shown (_.16.cs ApplyCellStyle).
-											if (icon.쀉())
+											if (icon.HasIcon())
 											{
 												width += worksheet.IconWidth(metrics, format.Font().GetSize());
 											}
@@ -864,7 +864,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				worksheet.ResetBlockFlags(ref worksheet.columnFlags, num2, num3, worksheet.dirtyState.ApplyStyles);
 				worksheet.dirtyState.MarkColumnsChanged(false);
 			}
-			worksheet.OnSheetChanged(迺.괓);
+			worksheet.OnSheetChanged(SheetChangeKind.OutlineOrPageBreaks);
 		}
 
 		internal void GetShapeFlags(out bool first, out bool second)

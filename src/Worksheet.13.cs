@@ -122,7 +122,7 @@ internal partial class Worksheet
                 worksheet.MarkColumnsChanged(area.MinColumn, area.MaxColumn, changed);
                 OnChanged(躐.쀉);
                 if (shapesMoved)
-                    worksheet.OnSheetChanged((迺)0);
+                    worksheet.OnSheetChanged((SheetChangeKind)0);
             }
             finally {
                 GetWorkbookSet().EndUpdate();
@@ -184,7 +184,7 @@ internal partial class Worksheet
             // remain inside the result block.
             worksheet.ClearRangeContents(firstRow, firstColumn, lastRow, lastColumn, false);
             worksheet.MarkColumnsChanged(firstColumn, lastColumn, true);
-            壔.Formula2 formula = ((戅)worksheet).뽔().뽔(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
+            壔.Formula2 formula = ((戅)worksheet).뽔().CreateTableFormula(worksheet, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, rowCell, columnCell, hasRowInput, hasColumnInput, false, false);
             worksheet.SetFormulaRange(formula, firstRow, firstColumn, firstRow, firstColumn, lastRow, lastColumn, true);
             OnChanged(躐.쀉);
         }

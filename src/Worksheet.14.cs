@@ -900,11 +900,11 @@ internal partial class Worksheet
 					// it a Thin line, so the colour shows.
 					if (color.쓼())
 					{
-						edge.Style = 幼.뽔;
+						edge.Style = BorderLineStyle.None;
 					}
-					else if (edge.Style == 幼.뽔)
+					else if (edge.Style == BorderLineStyle.None)
 					{
-						edge.Style = 幼.쀉;
+						edge.Style = BorderLineStyle.Thin;
 					}
 				}
 				else
@@ -920,7 +920,7 @@ internal partial class Worksheet
 					{
 						edge.Style = BorderLine.FromBorderWeight(weight, edge.LineStyle);
 					}
-					if (edge.Style != 幼.뽔)
+					if (edge.Style != BorderLineStyle.None)
 					{
 						if (edge.LineColor.쓼())
 						{

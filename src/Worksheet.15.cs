@@ -4,7 +4,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 {
     internal partial class CellRange : SpreadsheetGear.IRange, System.Collections.IEnumerable, SpreadsheetGear.IPrintable, SpreadsheetGear.IFactoryChild, SpreadsheetGear.IHyperlinks
     {
-        internal partial class FormatCondition : 荀, SpreadsheetGear.IFormatCondition, 菵, SpreadsheetGear.IInterior, 臖, SpreadsheetGear.IFont
+        internal partial class FormatCondition : 荀, SpreadsheetGear.IFormatCondition, 菵, SpreadsheetGear.IInterior, IStoredFontColor, SpreadsheetGear.IFont
         {
             internal abstract partial class GradientBase : SpreadsheetGear.IGradient, SpreadsheetGear.IColorStops
             {
@@ -643,22 +643,22 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                             // scratch state.
                             if (state == null)
                                 state = GetState();
-                            columnA.Segments.Storage[cursorA.SegmentIndex].WriteValue(columnA, cursorA.Row, (壔.匬)state.LeftKey, false);
-                            columnB.Segments.Storage[cursorB.SegmentIndex].WriteValue(columnB, cursorB.Row, (壔.匬)state.RightKey, false);
+                            columnA.Segments.Storage[cursorA.SegmentIndex].WriteValue(columnA, cursorA.Row, (壔.CalcValue)state.LeftKey, false);
+                            columnB.Segments.Storage[cursorB.SegmentIndex].WriteValue(columnB, cursorB.Row, (壔.CalcValue)state.RightKey, false);
                             // With the Normal data option, each value that passes the check above
                             // is evaluated in the locale with the workbook's 1904 date setting
                             // before the two are compared.
                             if (sortKey.DataOption == SpreadsheetGear.SortDataOption.Normal)
                             {
-                                if (((壔.匬)state.LeftKey).짯())
-                                    state.LeftKey.Parse(ws.cjn(), ws.ckd.Date1904, 壔.匬.ConvertFlags.Number, -1);
-                                if (((壔.匬)state.RightKey).짯())
-                                    state.RightKey.Parse(ws.cjn(), ws.ckd.Date1904, 壔.匬.ConvertFlags.Number, -1);
+                                if (((壔.CalcValue)state.LeftKey).IsTextValue())
+                                    state.LeftKey.Parse(ws.cjn(), ws.ckd.Date1904, 壔.CalcValue.ConvertFlags.Number, -1);
+                                if (((壔.CalcValue)state.RightKey).IsTextValue())
+                                    state.RightKey.Parse(ws.cjn(), ws.ckd.Date1904, 壔.CalcValue.ConvertFlags.Number, -1);
                             }
                             // The case-sensitive locale comparison is used only when matchCase is
                             // set and both values pass that check. Every other pair uses the
                             // general value comparison.
-                            if (!matchCase || !((壔.匬)state.LeftKey).짯() || !((壔.匬)state.RightKey).짯())
+                            if (!matchCase || !((壔.CalcValue)state.LeftKey).IsTextValue() || !((壔.CalcValue)state.RightKey).IsTextValue())
                                 result = state.LeftKey.식(ref engine.GetFrame().state, state.RightKey);
                             else
                                 result = ws.cjn().셳(ref state.LeftKey.dnp, ref state.RightKey.dnp);
@@ -901,7 +901,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             {
                                                 ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.GetComments();
                                                 foreach (Comment other in shapes.Values)
-                                                    collection.뽔(other);
+                                                    collection.RemoveNote(other);
                                             }
                                             shape.Row = target;
                                             shapesDetached = true;
@@ -998,7 +998,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                                             {
                                                 ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.GetComments();
                                                 foreach (Comment other in shapes.Values)
-                                                    collection.뽔(other);
+                                                    collection.RemoveNote(other);
                                             }
                                             shape.Column = target;
                                             shapesDetached = true;
@@ -1065,7 +1065,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                     // see that this happened.
                     ShapeFactory.ShapeImpl.ChildShapeCollection.CommentCollection collection = sheet.chartDrawing.GetComments();
                     foreach (Comment shape in shapes.Values)
-                        collection.쀉(shape);
+                        collection.AddNote(shape);
                 }
 
                 return moved;

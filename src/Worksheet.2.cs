@@ -51,11 +51,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		// is still empty, and otherwise the side is mixed and treated as empty.
 		if (!current.IsSameAs(ref candidate))
 		{
-			if (candidate.Style == 幼.뽔)
+			if (candidate.Style == BorderLineStyle.None)
 			{
 				empty = true;
 			}
-			else if (current.Style == 幼.뽔 || first)
+			else if (current.Style == BorderLineStyle.None || first)
 			{
 				current = candidate;
 			}
@@ -74,8 +74,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		BorderLine rightBorder = cell.Borders()[1];
 		BorderLine topBorder = cell.Borders()[2];
 		BorderLine bottomBorder = cell.Borders()[3];
-		bool leftEmpty = leftBorder.Style == 幼.뽔;
-		bool topEmpty = topBorder.Style == 幼.뽔;
+		bool leftEmpty = leftBorder.Style == BorderLineStyle.None;
+		bool topEmpty = topBorder.Style == BorderLineStyle.None;
 		bool rightEmpty = false;
 		bool bottomEmpty = false;
 		BorderLine border = default(BorderLine);
@@ -125,7 +125,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			leftBorder = BorderLine.Empty;
 		}
-		else if (leftBorder.Style == 幼.뽔)
+		else if (leftBorder.Style == BorderLineStyle.None)
 		{
 			leftEmpty = true;
 		}
@@ -133,7 +133,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			rightBorder = BorderLine.Empty;
 		}
-		else if (rightBorder.Style == 幼.뽔)
+		else if (rightBorder.Style == BorderLineStyle.None)
 		{
 			rightEmpty = true;
 		}
@@ -141,7 +141,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			topBorder = BorderLine.Empty;
 		}
-		else if (topBorder.Style == 幼.뽔)
+		else if (topBorder.Style == BorderLineStyle.None)
 		{
 			topEmpty = true;
 		}
@@ -149,7 +149,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			bottomBorder = BorderLine.Empty;
 		}
-		else if (bottomBorder.Style == 幼.뽔)
+		else if (bottomBorder.Style == BorderLineStyle.None)
 		{
 			bottomEmpty = true;
 		}
@@ -464,7 +464,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		{
 			autoFilter.DeleteCells(top, left, top + rowCount - 1, left + columnCount - 1, rowOffset, columnOffset);
 		}
-		new 壔.丹(this, top, left, bottom, right, rowOffset, columnOffset).쀉();
+		new 壔.CellMoveChange(this, top, left, bottom, right, rowOffset, columnOffset).Apply();
 		this.ClearRowHeightFlags(top, bottom);
 		MarkColumnsChanged(left, right, true);
 	}
@@ -488,17 +488,17 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return false;
 	}
 
-	internal static ValueError ToValueError(瑧 error)
+	internal static ValueError ToValueError(CellErrorCode error)
 	{
 		return error switch
 		{
-			瑧.쀉 => ValueError.Div0, 
-			瑧.쎒 => ValueError.NA, 
-			瑧.숨 => ValueError.Name, 
-			瑧.뽔 => ValueError.Null, 
-			瑧.식 => ValueError.Num, 
-			瑧.셳 => ValueError.Ref, 
-			瑧.삾 => ValueError.Value, 
+			CellErrorCode.Div0 => ValueError.Div0, 
+			CellErrorCode.NA => ValueError.NA, 
+			CellErrorCode.Name => ValueError.Name, 
+			CellErrorCode.Null => ValueError.Null, 
+			CellErrorCode.Num => ValueError.Num, 
+			CellErrorCode.Ref => ValueError.Ref, 
+			CellErrorCode.Value => ValueError.Value, 
 			_ => ValueError.NA, 
 		};
 	}
@@ -549,7 +549,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		return cellStore.Intersects(top, left, bottom, right);
 	}
 
-	internal void GetGridlineBorders(int row, int column, int rowAbove, int columnLeft, bool showGridlines, Color gridlineColor, Color automaticColor, bool hideUnderFill, out 幼 topStyle, out Color topColor, out 幼 leftStyle, out Color leftColor, ref bool resolved)
+	internal void GetGridlineBorders(int row, int column, int rowAbove, int columnLeft, bool showGridlines, Color gridlineColor, Color automaticColor, bool hideUnderFill, out BorderLineStyle topStyle, out Color topColor, out BorderLineStyle leftStyle, out Color leftColor, ref bool resolved)
 	{
 		bool topGrid = showGridlines;
 		bool leftGrid = showGridlines;
@@ -608,15 +608,15 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		topStyle = topBorder.Style;
 		// With gridlines on, a side with no border draws a gridline, or a hidden style where fill
 		// hides the grid.
-		if (topStyle == 幼.뽔 & showGridlines)
+		if (topStyle == BorderLineStyle.None & showGridlines)
 		{
-			topStyle = ((!topGrid) ? 幼.熷 : 幼.熶);
+			topStyle = ((!topGrid) ? BorderLineStyle.NoBorderHiddenGridline : BorderLineStyle.NoBorderGridline);
 			topColor = gridlineColor;
 		}
 		leftStyle = leftBorder.Style;
-		if (leftStyle == 幼.뽔 & showGridlines)
+		if (leftStyle == BorderLineStyle.None & showGridlines)
 		{
-			leftStyle = ((!leftGrid) ? 幼.熷 : 幼.熶);
+			leftStyle = ((!leftGrid) ? BorderLineStyle.NoBorderHiddenGridline : BorderLineStyle.NoBorderGridline);
 			leftColor = gridlineColor;
 		}
 	}
@@ -826,7 +826,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		}
 		CalcEngine.CompilerState compiler = base.뽔().GetFrame();
 		compiler.state.PushSlot();
-		壔.匬 operand = compiler.state.ActiveSegment;
+		壔.CalcValue operand = compiler.state.ActiveSegment;
 		operand.SetValue(value);
 		format.FormatValue(ckd, operand, ref ckb.formatOutput, 11, true);
 		// For date and time together, the date text is saved, two spaces are appended, then the

@@ -1348,7 +1348,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			// column to their left.
 			borderResolver.OffsetAreas(firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset);
 			comments.OffsetAreas(firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset);
-			new 壔.丹(this, firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset).쀉();
+			new 壔.CellMoveChange(this, firstRow, firstColumn, lastRow, 16383, rowOffset, columnOffset).Apply();
 			if (firstColumn > 0)
 			{
 				borderResolver.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);
@@ -1448,7 +1448,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 			borderResolver.OffsetAreas(firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset);
 			comments.OffsetAreas(firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset);
-			new 壔.丹(this, firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset).쀉();
+			new 壔.CellMoveChange(this, firstRow, firstColumn, 1048575, lastColumn, rowOffset, columnOffset).Apply();
 			if (firstRow > 0)
 			{
 				borderResolver.RemoveArea(firstRow, firstColumn, lastRow, lastColumn);

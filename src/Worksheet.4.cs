@@ -146,7 +146,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		}
 	}
 
-	internal void OnSheetChanged(迺 change)
+	internal void OnSheetChanged(SheetChangeKind change)
 	{
 		changeStamp = 0L;
 		dirty = true;

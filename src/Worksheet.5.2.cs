@@ -368,7 +368,7 @@ partial class Worksheet
 			guard.SetText(context.Engine, ref context.formulaText, ref value);
 		}
 
-		internal void LoadInto(SharedStringTable.StringBucket bucket, 壔.匬 target)
+		internal void LoadInto(SharedStringTable.StringBucket bucket, 壔.CalcValue target)
 		{
 			target.MarkText();
 			this.CopyTo(bucket, ref target.dnp);
@@ -385,7 +385,7 @@ partial class Worksheet
 			value = 0.0;
 			if (context.IsReadOnly)
 			{
-				context.삾(SpreadsheetGear.ValueError.Value);
+				context.ReportError(SpreadsheetGear.ValueError.Value);
 			}
 		}
 
@@ -516,7 +516,7 @@ partial class Worksheet
 			return engine.addressBuffer.ToString();
 		}
 
-		internal void CopyInto(SharedStringTable.StringBucket bucket, 壔.匬 target)
+		internal void CopyInto(SharedStringTable.StringBucket bucket, 壔.CalcValue target)
 		{
 			target.MarkText();
 			this.CopyTo(bucket, ref target.dnp);

@@ -14,7 +14,7 @@ internal partial class Worksheet
     FormulaKind formulaKind = FormulaKind.Normal;
     龈 r1Ref = default(龈);
     龈 r2Ref = default(龈);
-    匬 value = new 匬(false);
+    CalcValue value = new CalcValue(false);
     TextCursor formulaText = new TextCursor(reader.GetDefaultMode(), 31);
     List<Formula2> sharedFormulas = null;
     int sharedIndex = 0;
@@ -354,7 +354,7 @@ internal partial class Worksheet
                     {
                       if (!hasRef || row != refRange.MinRow || column != refRange.MinColumn)
                         reader.ThrowCorrupt();
-                      Formula2 tableFormula = base.뽔().뽔(this, row, column, row, column, refRange.MaxRow, refRange.MaxColumn, r1Ref, r2Ref, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) != 0, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) == 0, (formulaFlags & FormulaFlags.Deleted1) != 0, (formulaFlags & FormulaFlags.Deleted2) != 0);
+                      Formula2 tableFormula = base.뽔().CreateTableFormula(this, row, column, row, column, refRange.MaxRow, refRange.MaxColumn, r1Ref, r2Ref, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) != 0, (formulaFlags & FormulaFlags.DataTable2D) != 0 || (formulaFlags & FormulaFlags.DataTableRow) == 0, (formulaFlags & FormulaFlags.Deleted1) != 0, (formulaFlags & FormulaFlags.Deleted2) != 0);
                       this.SetFormulaRange(tableFormula, row, column, row, column, refRange.MaxRow, refRange.MaxColumn, true);
                     }
                     else if (!sharedAsRange && (formulaFlags & FormulaFlags.SharedIndex) != 0)
@@ -376,7 +376,7 @@ internal partial class Worksheet
                       switch (cellState)
                       {
                         case CellState.Number:
-                          if (value.쵸())
+                          if (value.IsNumberValue())
                             columnCells.SetNumber(row, value.dno, true);
                           break;
                         case CellState.Zero:
@@ -386,10 +386,10 @@ internal partial class Worksheet
                           base.뽔(row, column, reader.MapIndex(sharedStringIndex));
                           break;
                         case CellState.Boolean:
-                          columnCells.SetLogical(row, value.줺(), true);
+                          columnCells.SetLogical(row, value.GetBool(), true);
                           break;
                         case CellState.Error:
-                          columnCells.SetError(row, value.큌(), true);
+                          columnCells.SetError(row, value.GetErrorCode(), true);
                           break;
                         case CellState.String:
                           int textIndex = this.ckd.GetExternalLinksInternal().Add(ref value.dnp);
@@ -991,9 +991,9 @@ internal partial class Worksheet
     {
       base.쀉(row, column, (double) (byte) value, true);
     }
-    else if (value is 匬)
+    else if (value is CalcValue)
     {
-      匬 cellValue = (匬) value;
+      CalcValue cellValue = (CalcValue) value;
       switch (cellValue.Kind())
       {
         case 匱.쀉:
@@ -1003,10 +1003,10 @@ internal partial class Worksheet
           this.SetTextCell(row, column, ref cellValue.dnp);
           break;
         case 匱.셳:
-          base.뽔(row, column, cellValue.줺());
+          base.뽔(row, column, cellValue.GetBool());
           break;
         default:
-          base.뽔(row, column, cellValue.큌());
+          base.뽔(row, column, cellValue.GetErrorCode());
           break;
       }
     }

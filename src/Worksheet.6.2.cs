@@ -409,7 +409,7 @@ partial class Worksheet
                 if (array != null)
                     flag = !array.뽔();
                 else
-                    flag = formula is 壔.䶉 table && !table.뽔().IsSingleCell;
+                    flag = formula is 壔.DataTableFormula table && !table.GetResultRange().IsSingleCell;
                 return 矰.삾;
             }
             flag = false;

@@ -338,7 +338,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 							// The record buffer is reused as the value buffer. The value is read
 							// before any record data is written for this cell.
 							var value = writer.RecordBuffer;
-							columnData.Segments.Storage[cursor.SegmentIndex].WriteValue(columnData, row, (壔.匬)value, false);
+							columnData.Segments.Storage[cursor.SegmentIndex].WriteValue(columnData, row, (壔.CalcValue)value, false);
 							if (cursor.Kind == CellColumn.CellKind.Formula)
 							{
 								navigator.뽔(columnData, ref cursor);
@@ -509,8 +509,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 												writer.WriteUInt16(arrayRange.MaxRow);
 												writer.WriteByte(arrayRange.MinColumn);
 												writer.WriteByte(arrayRange.MaxColumn);
-												var table = (壔.䶉)(object)formula;
-												var input = table.쎒();
+												var table = (壔.DataTableFormula)(object)formula;
+												var input = table.GetFirstInput();
 												bits = 0;
 												if (formula.IsVolatile())
 													bits = 1;
@@ -520,9 +520,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 												// two inputs, 16 and 32 mark a deleted first or
 												// second input. A deleted input is written as
 												// 0xFFFF, 0xFFFF.
-												if (table.셳() & table.숨())
+												if (table.UsesFirstInput() & table.UsesSecondInput())
 													bits |= 12;
-												else if (table.셳())
+												else if (table.UsesFirstInput())
 													bits |= 4;
 												if (table.dqt)
 													bits |= 16;
@@ -539,7 +539,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 													writer.WriteUInt16(65535);
 													writer.WriteUInt16(65535);
 												}
-												input = table.식();
+												input = table.GetSecondInput();
 												if (!table.dqu)
 												{
 													writer.WriteUInt16(input.삾());
@@ -656,12 +656,12 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 										writer.WriteFormatIndex(format);
 										if (value.Kind() == 壔.匱.셳)
 										{
-											writer.WriteByte(((壔.匬)value).줺() ? 1 : 0);
+											writer.WriteByte(((壔.CalcValue)value).GetBool() ? 1 : 0);
 											writer.WriteByte(0);
 										}
 										else
 										{
-											writer.WriteByte((int)ToErrorCode(((壔.匬)value).큌()));
+											writer.WriteByte((int)ToErrorCode(((壔.CalcValue)value).GetErrorCode()));
 											writer.WriteByte(1);
 										}
 										break;
@@ -741,7 +741,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				for (int index1 = 0; index1 < shapeCount; index1++)
 				{
 					var shape = ((IShapeList)selectedShapes)[index1];
-					if (shape.ClientType == ShapeFactory.종.뽔)
+					if (shape.ClientType == ShapeFactory.ShapeClientKind.Chart)
 					{
 						formCount++;
 						lastForm = shape;
@@ -760,7 +760,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 					for (int index2 = 0; index2 < shapeCount; index2++)
 					{
 						var shape = ((IShapeList)selectedShapes)[index2];
-						if (shape.ClientType == ShapeFactory.종.뽔)
+						if (shape.ClientType == ShapeFactory.ShapeClientKind.Chart)
 							writer.WriteInt32(shape.MsoID);
 					}
 					writer.EndRecord();

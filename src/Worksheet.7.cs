@@ -97,7 +97,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				}
 				if (rowFormat != null)
 				{
-					if (((詒<CellFormat>)rowFormat).뽔() != 0)
+					if (((IndexedItem<CellFormat>)rowFormat).GetSlotIndex() != 0)
 					{
 						output.뽔(" s=\"");
 						writer.WriteToStream((uint)((SharedItem<CellFormat, CellFormat.CellFormatCollection>)rowFormat).GetIndex());
@@ -142,7 +142,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								writer.WriteToStream((uint)styleIndex);
 								output.뽔('"');
 							}
-							cells.Segments.Storage[cursor.SegmentIndex].WriteValue(cells, row, (壔.匬)value, false);
+							cells.Segments.Storage[cursor.SegmentIndex].WriteValue(cells, row, (壔.CalcValue)value, false);
 							switch (value.Kind())
 							{
 							case 壔.匱.삾:
@@ -194,8 +194,8 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								}
 								else if ((formulaFlags & 壔.Formula2.ArrayFormulaFlags.쀉) != 0)
 								{
-									壔.䶉 dataTable = (壔.䶉)(object)formula;
-									GridRect tableRange = dataTable.뽔();
+									壔.DataTableFormula dataTable = (壔.DataTableFormula)(object)formula;
+									GridRect tableRange = dataTable.GetResultRange();
 									int tableRow = tableRange.MinRow;
 									int tableColumn = tableRange.MinColumn;
 									if (tableRow == row && tableColumn == column)
@@ -208,9 +208,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										output.뽔(" ref=\"");
 										output.뽔(ckb.GetRangeAddress(tableRow, tableColumn, tableRange.MaxRow, tableRange.MaxColumn));
 										output.뽔('"');
-										bool twoDimensional = dataTable.셳() & dataTable.숨();
+										bool twoDimensional = dataTable.UsesFirstInput() & dataTable.UsesSecondInput();
 										output.뽔(twoDimensional ? " dt2D=\"1\"" : " dt2D=\"0\"");
-										output.뽔(dataTable.셳() ? " dtr=\"1\"" : " dtr=\"0\"");
+										output.뽔(dataTable.UsesFirstInput() ? " dtr=\"1\"" : " dtr=\"0\"");
 										if (dataTable.dqt)
 										{
 											output.뽔(" del1=\"1\"");
@@ -220,12 +220,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 											output.뽔(" del2=\"1\"");
 										}
 										output.뽔(" r1=\"");
-										output.뽔(ckb.GetCellAddress(dataTable.쎒()));
+										output.뽔(ckb.GetCellAddress(dataTable.GetFirstInput()));
 										output.뽔('"');
 										if (twoDimensional)
 										{
 											output.뽔(" r2=\"");
-											output.뽔(ckb.GetCellAddress(dataTable.식()));
+											output.뽔(ckb.GetCellAddress(dataTable.GetSecondInput()));
 											output.뽔('"');
 										}
 										if (volatileFormula)
@@ -272,7 +272,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									}
 								}
 							}
-							switch (((壔.匬)value).Kind())
+							switch (((壔.CalcValue)value).Kind())
 							{
 							case 壔.匱.쀉:
 								output.뽔("<v>");
@@ -301,12 +301,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								break;
 							case 壔.匱.셳:
 								output.뽔("<v>");
-								output.뽔(((壔.匬)value).줺() ? '1' : '0');
+								output.뽔(((壔.CalcValue)value).GetBool() ? '1' : '0');
 								output.뽔("</v>");
 								break;
 							case 壔.匱.숨:
 								output.뽔("<v>");
-								output.뽔(cjn().ErrorText(((壔.匬)value).큌()));
+								output.뽔(cjn().ErrorText(((壔.CalcValue)value).GetErrorCode()));
 								output.뽔("</v>");
 								break;
 							}
@@ -598,26 +598,26 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		SetCellFormat(row, column, ((object)format != (object)inherited) ? format : null);
 	}
 
-	internal static 瑧 ToErrorCode(SpreadsheetGear.ValueError error)
+	internal static CellErrorCode ToErrorCode(SpreadsheetGear.ValueError error)
 	{
 		switch (error)
 		{
 		case SpreadsheetGear.ValueError.Div0:
-			return 瑧.쀉;
+			return CellErrorCode.Div0;
 		case SpreadsheetGear.ValueError.NA:
-			return 瑧.쎒;
+			return CellErrorCode.NA;
 		case SpreadsheetGear.ValueError.Name:
-			return 瑧.숨;
+			return CellErrorCode.Name;
 		case SpreadsheetGear.ValueError.Null:
-			return 瑧.뽔;
+			return CellErrorCode.Null;
 		case SpreadsheetGear.ValueError.Num:
-			return 瑧.식;
+			return CellErrorCode.Num;
 		case SpreadsheetGear.ValueError.Ref:
-			return 瑧.셳;
+			return CellErrorCode.Ref;
 		case SpreadsheetGear.ValueError.Value:
-			return 瑧.삾;
+			return CellErrorCode.Value;
 		default:
-			return 瑧.쎒;
+			return CellErrorCode.NA;
 		}
 	}
 
@@ -838,7 +838,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	private void WriteShapeParts(XmlPartWriter writer)
 	{
-		chartDrawing.GetComments().뽔(writer);
+		chartDrawing.GetComments().WriteXml(writer);
 	}
 
 	private void WriteChartVmlShapes(VmlShapeWriter writer)
@@ -1091,7 +1091,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			compilerState.state.PushSlot();
 			try
 			{
-				壔.匬 scratch = compilerState.state.ActiveSegment;
+				壔.CalcValue scratch = compilerState.state.ActiveSegment;
 				do
 				{
 					int column = firstColumn;

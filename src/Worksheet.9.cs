@@ -678,7 +678,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			return result;
 		}
 
-		internal void ResolveDataBarAndIcon(int A_0, int A_1, ref 뒾 A_2, ref 땳 A_3, ref bool A_4, ref bool A_5)
+		internal void ResolveDataBarAndIcon(int A_0, int A_1, ref 뒾 A_2, ref CellIconState A_3, ref bool A_4, ref bool A_5)
 		{
 			if ((this.state.FoundOperations & (Worksheet.RuleComparer.AreaOperation.삾 | Worksheet.RuleComparer.AreaOperation.셳)) != 0)
 			{

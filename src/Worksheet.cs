@@ -492,13 +492,13 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	/// <summary>
 	/// Does nothing when no bucket was ever registered. The visiting order is not defined.
 	/// </summary>
-	internal void ForEachBucket(Action<꿋> action)
+	internal void ForEachBucket(Action<BucketVisit> action)
 	{
 		DeferredAction deferred = new DeferredAction();
 		deferred.Callback = action;
 		if (bucketMap != null)
 		{
-			deferred.Visit = new 꿋(this);
+			deferred.Visit = new BucketVisit(this);
 			bucketMap.ForEachUnordered(new Action<CellKey>(deferred.Run));
 		}
 	}
@@ -769,7 +769,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (autoCalc != value)
 			{
 				autoCalc = value;
-				OnSheetChanged((迺)3);
+				OnSheetChanged((SheetChangeKind)3);
 			}
 		}
 	}
@@ -806,7 +806,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			formatKey.셳(value);
 			NotifySheetRenamed();
 			base.뽔().Primary.Invalidate(true);
-			OnSheetChanged((迺)1);
+			OnSheetChanged((SheetChangeKind)1);
 		}
 	}
 
@@ -847,7 +847,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			formatKey.쀉(ref ckb.addressBuffer);
 			NotifySheetRenamed();
 			base.뽔().Primary.Invalidate(true);
-			OnSheetChanged((迺)1);
+			OnSheetChanged((SheetChangeKind)1);
 		}
 	}
 
@@ -889,7 +889,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (isRightToLeft != value)
 			{
 				isRightToLeft = value;
-				OnSheetChanged((迺)3);
+				OnSheetChanged((SheetChangeKind)3);
 			}
 		}
 	}
@@ -905,7 +905,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (showFormulas != value)
 			{
 				showFormulas = value;
-				OnSheetChanged((迺)3);
+				OnSheetChanged((SheetChangeKind)3);
 			}
 		}
 	}
@@ -986,7 +986,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				int width = getZoomState().CharactersToColumnUnits(value);
 				columnWidths.쪤(width);
 				hasCustomColumnWidth = true;
-				OnSheetChanged((迺)3);
+				OnSheetChanged((SheetChangeKind)3);
 			}
 		}
 	}
@@ -1039,7 +1039,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			{
 				visibility = value;
 				Select();
-				OnSheetChanged((迺)4);
+				OnSheetChanged((SheetChangeKind)4);
 				break;
 			}
 			case SheetVisibility.Hidden:
@@ -1053,7 +1053,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 						visibility = value;
 						ckd.퉫();
 						ckd.톶();
-						OnSheetChanged((迺)4);
+						OnSheetChanged((SheetChangeKind)4);
 						return;
 					}
 				}
@@ -1235,7 +1235,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (毫.뽔(tabColor, color))
 			{
 				tabColor = color;
-				OnSheetChanged((迺)2);
+				OnSheetChanged((SheetChangeKind)2);
 			}
 		}
 	}
@@ -1254,7 +1254,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (毫.뽔(tabColor, color))
 			{
 				tabColor = color;
-				OnSheetChanged((迺)2);
+				OnSheetChanged((SheetChangeKind)2);
 			}
 		}
 	}
@@ -1273,7 +1273,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			if (毫.뽔(color, tabColor))
 			{
 				tabColor = color;
-				OnSheetChanged((迺)2);
+				OnSheetChanged((SheetChangeKind)2);
 			}
 		}
 	}
@@ -1296,7 +1296,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 				if (毫.뽔(tabColor, color))
 				{
 					tabColor = color;
-					OnSheetChanged((迺)2);
+					OnSheetChanged((SheetChangeKind)2);
 				}
 			}
 		}
@@ -1316,7 +1316,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		if (毫.뽔(tabColor, color))
 		{
 			tabColor = color;
-			OnSheetChanged((迺)2);
+			OnSheetChanged((SheetChangeKind)2);
 		}
 	}
 	#endregion
@@ -1441,7 +1441,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 
 	internal void ResetDrawings()
 	{
-		chartDrawing?.풊();
+		chartDrawing?.DetachAll();
 		comments.InvalidateCaches();
 	}
 

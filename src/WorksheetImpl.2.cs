@@ -593,7 +593,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             // The part reader is disposed even if parsing throws.
             using (commentsReader)
             {
-                this.chartDrawing.GetComments().뽔(commentsReader);
+                this.chartDrawing.GetComments().ReadXml(commentsReader);
             }
         }
     }
@@ -873,7 +873,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
     /// This maps the cell type attribute. Single-letter codes are accepted only when the value is
     /// one character long. "str" and "inlineStr" make target empty text before returning.
     /// </summary>
-    private static CellState readCellType(StyleElementReader reader, 壔.匬 target)
+    private static CellState readCellType(StyleElementReader reader, 壔.CalcValue target)
     {
         reader.LoadParser(false);
         switch (reader.valueParser.Current)

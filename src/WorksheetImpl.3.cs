@@ -452,7 +452,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
                 {
                     Worksheet a=this.cmy.owner.owner;
                     뒾 b=뒾.Default;
-                    땳 c=땳.Default;
+                    CellIconState c=CellIconState.Default;
                     bool d=false;
                     bool flag2=false;
                     a.ResolveBorders(A_0,A_1,ref b,ref c,ref d,ref flag2);

@@ -1311,7 +1311,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 	private sealed partial class DeferredAction
 	{
-		public System.Action<꿋> Callback;
-		public 꿋 Visit;
+		public System.Action<BucketVisit> Callback;
+		public BucketVisit Visit;
 	}
 }

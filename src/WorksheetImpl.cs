@@ -347,9 +347,9 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		top -= activeSelection.RowToPoints(origin.MinRow);
 	}
 
-	ShapeFactory.종 ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.ClientType
+	ShapeFactory.ShapeClientKind ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.ClientType
 	{
-		get { return ShapeFactory.종.삾; }
+		get { return ShapeFactory.ShapeClientKind.Worksheet; }
 	}
 
 	WorkbookFormat ShapeFactory.ShapeImpl.ShapeCollection.ClientHandle.Format
@@ -580,7 +580,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 										changeStarted = true;
 									}
 									뒾 valueKind = 뒾.Default;
-									땳 displayKind = 땳.Default;
+									CellIconState displayKind = CellIconState.Default;
 									bool visible = true;
 									bool flag = false;
 									뽔(row, column, ref valueKind, ref displayKind, ref visible, ref flag);
@@ -860,8 +860,8 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 	{
 		if (!(formula is 壔.UnionNode))
 			return ToRange(parser.Evaluate(sheet, formula, row, column, false));
-		SpreadsheetGear.IRange first = ToRange(parser, sheet, formula.妉(0), row, column);
-		SpreadsheetGear.IRange second = ToRange(parser, sheet, formula.妉(1), row, column);
+		SpreadsheetGear.IRange first = ToRange(parser, sheet, formula.GetChild(0), row, column);
+		SpreadsheetGear.IRange second = ToRange(parser, sheet, formula.GetChild(1), row, column);
 		if (first == null || second == null || first.Worksheet != second.Worksheet)
 			return null;
 		System.Collections.Generic.List<GridRect> areas = new System.Collections.Generic.List<GridRect>();
@@ -885,11 +885,11 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 		int rows = 1;
 		int columns = 1;
 		value.뽔(ref rows, ref columns);
-		壔.匬 item = new 壔.匬(false);
+		壔.CalcValue item = new 壔.CalcValue(false);
 		if (rows == 1 && columns == 1)
 		{
 			value.쀉(ref state, 0, 0, item);
-			return item.IsEmpty() ? null : item.삾();
+			return item.IsEmpty() ? null : item.ToObject();
 		}
 		object[,] result = new object[rows, columns];
 		for (int r = 0; r < rows; r++)
@@ -897,7 +897,7 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
 			for (int c = 0; c < columns; c++)
 			{
 				value.쀉(ref state, r, c, item);
-				result[r, c] = item.IsEmpty() ? null : item.삾();
+				result[r, c] = item.IsEmpty() ? null : item.ToObject();
 			}
 		}
 		return result;

@@ -84,7 +84,7 @@ internal class WorksheetProtection : IProtection
       this.worksheet.NotifyListeners();
     if (!notify)
       return;
-    this.worksheet.OnSheetChanged(default(迺));
+    this.worksheet.OnSheetChanged(default(SheetChangeKind));
   }
 
   /// <summary>

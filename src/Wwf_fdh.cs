@@ -211,7 +211,7 @@ internal partial class 壔
         public override int GetHashCode()
         {
             int num = (this.엀() ? 3 : 5);
-            int num1 = this.diq.뽔();
+            int num1 = this.diq.GetSlotIndex();
             壔.AreaReferencePtg.AreaEndPtg xqVar = this.읎();
             int num2 = (xqVar != null ? xqVar.욇() : 7);
             壔.AreaReferencePtg.AreaEndPtg xqVar1 = this.욇();
@@ -377,7 +377,7 @@ internal partial class 壔
                 this.읎().쐲(ref A_0);
                 return;
             }
-            A_0.삾(SpreadsheetGear.ValueError.Ref);
+            A_0.ReportError(SpreadsheetGear.ValueError.Ref);
         }
 
         internal void 쓹(ref CalcEngine.CalcContext A_0)
@@ -392,7 +392,7 @@ internal partial class 壔
                 this.읎().쓹(ref A_0);
                 return;
             }
-            A_0.삾(SpreadsheetGear.ValueError.Ref);
+            A_0.ReportError(SpreadsheetGear.ValueError.Ref);
         }
 
         /// <summary>
@@ -535,14 +535,14 @@ internal partial class 壔
             {
                 if (this.읎() != this.욇())
                 {
-                    ((壔.匬)A_1).SetError(ref A_0, SpreadsheetGear.ValueError.Value);
+                    ((壔.CalcValue)A_1).SetError(ref A_0, SpreadsheetGear.ValueError.Value);
                     return;
                 }
                 this.읎().쐲(ref A_0, A_1);
                 return;
             }
-            A_0.삾(SpreadsheetGear.ValueError.Ref);
-            ((壔.匬)A_1).SetError(ref A_0, SpreadsheetGear.ValueError.Ref);
+            A_0.ReportError(SpreadsheetGear.ValueError.Ref);
+            ((壔.CalcValue)A_1).SetError(ref A_0, SpreadsheetGear.ValueError.Ref);
         }
 
         internal void 쐲(壔.AreaReferencePtg A_0, 壔.AreaReferencePtg.AreaEndPtg A_1, 壔.AreaReferencePtg.AreaEndPtg A_2, bool A_3)
@@ -612,7 +612,7 @@ internal partial class 壔
         /// asked (Worksheet.AdvanceChains). A single sheet that has no backing sheet object gives
         /// false and is never treated as an error value.
         /// </summary>
-        internal bool 쐲(ref CalcEngine.CalcContext A_0, 壔.Formula2 A_1, 壔.叡 A_2)
+        internal bool 쐲(ref CalcEngine.CalcContext A_0, 壔.Formula2 A_1, 壔.PrepareMode A_2)
         {
             if (this.읎() != null)
             {
@@ -637,7 +637,7 @@ internal partial class 壔
                 this.읎().욇(ref A_0);
                 return;
             }
-            A_0.삾(SpreadsheetGear.ValueError.Ref);
+            A_0.ReportError(SpreadsheetGear.ValueError.Ref);
         }
 
         internal bool 쐲(ref CalcEngine.CalcContext A_0, ref EscapedNameBuffer A_1)
@@ -1137,7 +1137,7 @@ internal partial class 壔
                     壔.䰚 墴 = A_0;
                     int num = this.diz;
                     this.diz = num + 1;
-                    ((詒<壔.䰚>)墴).뽔(num);
+                    ((IndexedItem<壔.䰚>)墴).SetSlotIndex(num);
                     this.쓹.쐲.WriteInt16(A_0.얱().GetLinkIndex());
                     ushort num1 = 0;
                     ushort num2 = 0;
@@ -1287,7 +1287,7 @@ internal partial class 壔
             return array;
         }
 
-        internal virtual 壔.Formula2 氣(壔.娾 A_0)
+        internal virtual 壔.Formula2 氣(壔.SheetAreaReference A_0)
         {
             return A_0;
         }
@@ -1450,16 +1450,16 @@ internal partial class 壔
             return A_0;
         }
 
-        internal override 壔.Formula2 氣(壔.娾 A_0)
+        internal override 壔.Formula2 氣(壔.SheetAreaReference A_0)
         {
-            int num = A_0.쬱();
-            int num1 = A_0.욇();
-            int num2 = A_0.춆();
-            int num3 = A_0.정();
-            bool flag = A_0.첿();
-            bool flag1 = A_0.읎();
-            bool flag2 = A_0.칍();
-            bool flag3 = A_0.죜();
+            int num = A_0.GetFirstRow();
+            int num1 = A_0.GetFirstColumn();
+            int num2 = A_0.GetLastRow();
+            int num3 = A_0.GetLastColumn();
+            bool flag = A_0.IsFirstRowRelative();
+            bool flag1 = A_0.IsFirstColumnRelative();
+            bool flag2 = A_0.IsLastRowRelative();
+            bool flag3 = A_0.IsLastColumnRelative();
             // A reference that cannot be shifted becomes a #REF!-style token with the same token
             // class (GetCategory), not a failure.
             if (!this.쐲(ref num, ref num1, ref num2, ref num3, ref flag, ref flag1, ref flag2, ref flag3))
@@ -1468,7 +1468,7 @@ internal partial class 壔
             }
             // A new reference is built whenever anything changed, including a book or sheet
             // change. Otherwise the original is reused.
-            if (this.읎() || this.targetSheet != this.sourceSheet || num != A_0.쬱() || num2 != A_0.춆() || num1 != A_0.욇() || num3 != A_0.정() || flag != A_0.첿() || flag2 != A_0.칍() || flag1 != A_0.읎() || flag3 != A_0.죜())
+            if (this.읎() || this.targetSheet != this.sourceSheet || num != A_0.GetFirstRow() || num2 != A_0.GetLastRow() || num1 != A_0.GetFirstColumn() || num3 != A_0.GetLastColumn() || flag != A_0.IsFirstRowRelative() || flag2 != A_0.IsLastRowRelative() || flag1 != A_0.IsFirstColumnRelative() || flag3 != A_0.IsLastColumnRelative())
             {
                 return this.쓹(this.얱().CreateAreaReference(A_0.턁(), this.targetSheet, num, flag, num1, flag1, num2, flag2, num3, flag3, this.djb));
             }

@@ -853,7 +853,7 @@ class XmlPartWriter : IDisposable
         this.writer.WriteEndElement();
     }
 
-    internal void WriteInsets(뷴 insets)
+    internal void WriteInsets(RelativeInsets insets)
     {
         this.WritePercentageAttribute("l", insets.iti);
         this.WritePercentageAttribute("t", insets.itj);

@@ -540,14 +540,14 @@ internal partial class Worksheet : 戅, IWorksheet, ISheet, IPrintable, IFactory
           this.toValue = double.NaN;
         }
 
-        internal DynamicFilter(AutoFilterColumn column, DynamicFilterCriteria criteria, 壔.匬 from, 壔.匬 to)
+        internal DynamicFilter(AutoFilterColumn column, DynamicFilterCriteria criteria, 壔.CalcValue from, 壔.CalcValue to)
           : this(column, criteria)
         {
           // A bound is taken only when the value is present and passes its check; otherwise it
           // stays NaN as set by the chained constructor.
-          if (from != null && from.쵸())
+          if (from != null && from.IsNumberValue())
             this.fromValue = from.GetNumber();
-          if (to == null || !to.쵸())
+          if (to == null || !to.IsNumberValue())
             return;
           this.toValue = to.GetNumber();
         }

@@ -27,7 +27,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 if (ApplyStyles != ((uint)(int)value != 0))
                 {
                     ApplyStyles = !ApplyStyles;
-                    this.owner.OnSheetChanged(迺.괓);
+                    this.owner.OnSheetChanged(SheetChangeKind.OutlineOrPageBreaks);
                 }
             }
         }
@@ -50,7 +50,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 if (SummaryBelow != ((uint)(int)value != 0))
                 {
                     SummaryBelow = !SummaryBelow;
-                    this.owner.OnSheetChanged(迺.괓);
+                    this.owner.OnSheetChanged(SheetChangeKind.OutlineOrPageBreaks);
                 }
             }
         }
@@ -69,7 +69,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             // first reports a change.
             if (this.owner.ApplyOutlineLevel(ref this.owner.rowFlags, rowLevels, this.owner.dirtyState.SummaryBelow) | this.owner.ApplyOutlineLevel(ref this.owner.columnFlags, columnLevels, this.owner.dirtyState.ApplyStyles))
             {
-                this.owner.OnSheetChanged(迺.괓);
+                this.owner.OnSheetChanged(SheetChangeKind.OutlineOrPageBreaks);
             }
         }
 
@@ -921,7 +921,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 		private void NotifyChanged()
 		{
-			worksheet.OnSheetChanged(迺.괓);
+			worksheet.OnSheetChanged(SheetChangeKind.OutlineOrPageBreaks);
 		}
     }
 

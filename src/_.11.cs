@@ -668,7 +668,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             /// is false when the overlapping runs disagree. Getters refresh from the owner first;
             /// setters write through to every run and cell font.
             /// </summary>
-            internal sealed class CharactersFont : 臖, SpreadsheetGear.IFont
+            internal sealed class CharactersFont : IStoredFontColor, SpreadsheetGear.IFont
             {
                 internal bool bold;
                 internal bool boldDefined;

@@ -433,15 +433,15 @@ internal abstract class 綘<T0> : 簮 where T0 : class, IBaseEquatable<T0> {
 /// A pooled item with its slot index (ushort.MaxValue while it has none) and the shared value that
 /// stands for it.
 /// </summary>
-internal abstract class 詒<T0> : 綘<T0> where T0 : class, IBaseEquatable<T0> {
-    internal ushort 삾 = ushort.MaxValue;
-    internal T0 셳;
+internal abstract class IndexedItem<T0> : 綘<T0> where T0 : class, IBaseEquatable<T0> {
+    internal ushort Index = ushort.MaxValue;
+    internal T0 SharedValue;
 
-    internal int 뽔() {
-        return 삾;
+    internal int GetSlotIndex() {
+        return Index;
     }
 
-    internal void 뽔(int index) {
-        삾 = (ushort)index;
+    internal void SetSlotIndex(int index) {
+        Index = (ushort)index;
     }
 }

@@ -351,7 +351,7 @@ internal class 潴 : SharedItem<潴, 潴.DifferentialFormatCollection>, IBaseEqu
 		int color = colors >> colorShift & 127;
 		if (color < 8 || color >= 64)
 			color = 64;
-		return new BorderLine((幼)(styles >> styleShift & 15), 毫.삾(color));
+		return new BorderLine((BorderLineStyle)(styles >> styleShift & 15), 毫.삾(color));
 	}
 
 	/// <summary>

@@ -763,7 +763,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		calcEngine.ApplyToAll(item);
 	}
 
-	internal void Schedule(곷 item)
+	internal void Schedule(ChainLinkVisitor item)
 	{
 		calcEngine.ApplyToAll(item);
 	}
@@ -1121,12 +1121,12 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 					if (waiter != null)
 					{
 						waiter.ClearCompletion();
-						waiters.쀉();
+						waiters.RemoveFirst();
 						lockCount = 1;
 						ownerThreadId = threadId;
 						return;
 					}
-					if (waiters.쎒())
+					if (waiters.IsEmpty())
 					{
 						if (retryDelay == 0)
 						{
@@ -1143,7 +1143,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 					return;
 				}
 				completion = CreateCompletionSource();
-				waiter = waiters.뽔();
+				waiter = waiters.Enqueue();
 				waiter.Set(completion, threadId, IsBlockingThread());
 				RequestCancel();
 			}
@@ -1243,7 +1243,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 					if (waiter != null)
 					{
 						waiter.ClearCompletion();
-						waiters.쀉();
+						waiters.RemoveFirst();
 						lockCount = 1;
 						ownerThreadId = threadId;
 						break;
@@ -1260,19 +1260,19 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 						{
 							forbidden = true;
 						}
-						if (!waiters.쎒())
+						if (!waiters.IsEmpty())
 						{
-							int index = waiters.쑇();
+							int index = waiters.GetHead();
 							do
 							{
-								LockWaiter queued = waiters.쓼()[index];
+								LockWaiter queued = waiters.GetItems()[index];
 								if (queued.threadId == threadId && queued.isBlocking)
 								{
 									forbidden = true;
 									break;
 								}
 							}
-							while (waiters.뽔(ref index));
+							while (waiters.MoveNext(ref index));
 						}
 						if (IsBlockingThread())
 						{
@@ -1286,7 +1286,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 					// With nobody queued the lock is free to take at once. If others are queued,
 					// this caller falls through and queues behind them, so a newcomer cannot jump
 					// the line.
-					if (waiters.쎒())
+					if (waiters.IsEmpty())
 					{
 						lockCount = 1;
 						ownerThreadId = threadId;
@@ -1301,10 +1301,10 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 				// Asks any running background calculation to stop, so the current holder releases
 				// the lock sooner.
 				RequestCancel();
-				waiter = waiters.뽔();
+				waiter = waiters.Enqueue();
 				waiter.Set(threadId, false);
-				int position = waiters.쑇();
-				LockWaiter[] queue = waiters.쓼();
+				int position = waiters.GetHead();
+				LockWaiter[] queue = waiters.GetItems();
 				do
 				{
 					LockWaiter queued = queue[position];
@@ -1317,11 +1317,11 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 					if (queued.threadId == threadId)
 					{
 						previous = queued;
-						waiters.뽔(position);
+						waiters.RemoveAt(position);
 						break;
 					}
 				}
-				while (waiters.뽔(ref position));
+				while (waiters.MoveNext(ref position));
 				if (previous != null && !previous.isWaiting)
 				{
 					previous.isWaiting = true;
@@ -1386,9 +1386,9 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		TaskCompletionSource<int> taskCompletionSource = null;
 		lock (this)
 		{
-			if (!waiters.쎒())
+			if (!waiters.IsEmpty())
 			{
-				LockWaiter next = waiters.숨();
+				LockWaiter next = waiters.GetFirst();
 				if (!IsCommandOwner() || (taskCompletionSource = next.completion) == null)
 				{
 					lock (next)
@@ -1525,7 +1525,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 	{
 		sheetRegistry = new CellColumn.ChainLink.FreeList(this);
 		deferredActions.쎒();
-		waiters.식();
+		waiters.Initialize();
 		localeInfo = locale;
 		localeId = locale.쑇();
 		primaryFontName = tertiaryFontName = "Tahoma";
@@ -2619,7 +2619,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	internal bool HasNoWaiters()
 	{
-		return waiters.쎒();
+		return waiters.IsEmpty();
 	}
 
 	/// <summary>The handler asked before all workbooks close; null when none is set.</summary>
@@ -2691,7 +2691,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 		interfaceFlag = value;
 	}
 
-	void 낀.쀉(Action<꿋> action)
+	void 낀.쀉(Action<BucketVisit> action)
 	{
 		for (int i = 0; i < workbookCount; i++)
 		{
@@ -2869,7 +2869,7 @@ internal class 꼖 : IWorkbookSet, IFactoryChild, IDisposable, 낀, IDisposableO
 
 	private bool hasPendingWork;
 
-	private 嘀<LockWaiter> waiters;
+	private WaiterQueue<LockWaiter> waiters;
 
 	private 叡<Action> deferredActions;
 

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using SpreadsheetGear;
 
-internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
+internal class 䪵 : TextBlock, CellDecoration.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 {
 	private int row;
 
@@ -11,7 +11,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 
 	private 䭪 flags;
 
-	private 䥋 alignment;
+	private CellDecoration alignment;
 
 	private 샃 kind = 샃.쾗;
 
@@ -38,24 +38,24 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 	}
 
 	[SpecialName]
-	䥋.AlignmentFlags 䥋.ICellAlignment.GetFlags()
+	CellDecoration.AlignmentFlags CellDecoration.ICellAlignment.GetFlags()
 	{
-		䥋.AlignmentFlags result = 䥋.AlignmentFlags.None;
+		CellDecoration.AlignmentFlags result = CellDecoration.AlignmentFlags.None;
 		if (뛝())
 		{
-			result |= 䥋.AlignmentFlags.VerticalOffset;
+			result |= CellDecoration.AlignmentFlags.VerticalOffset;
 		}
 		return result;
 	}
 
 	[SpecialName]
-	헹 䥋.ICellAlignment.GetBounds()
+	헹 CellDecoration.ICellAlignment.GetBounds()
 	{
 		return ((LayoutElement)this).윛();
 	}
 
 	[SpecialName]
-	HAlign 䥋.ICellAlignment.GetHorizontalAlign()
+	HAlign CellDecoration.ICellAlignment.GetHorizontalAlign()
 	{
 		// Cells that are not editable keep their own horizontal alignment. The others report Left.
 		if (!IsEditable())
@@ -66,7 +66,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 	}
 
 	[SpecialName]
-	VAlign 䥋.ICellAlignment.GetVerticalAlign()
+	VAlign CellDecoration.ICellAlignment.GetVerticalAlign()
 	{
 		return ((TextElement)this).VerticalAlignment();
 	}
@@ -125,11 +125,11 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		return this;
 	}
 
-	private 䥋 EnsureAlignment()
+	private CellDecoration EnsureAlignment()
 	{
 		if (alignment == null)
 		{
-			alignment = new 䥋(this);
+			alignment = new CellDecoration(this);
 		}
 		return alignment;
 	}
@@ -146,7 +146,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 	/// Repeats text to fill the cell, as used for fill alignment and the "#" marks. It must end
 	/// with measured text that fits within the available width, or height when vertical.
 	/// </summary>
-	private void FillWithText(另 context, string text, bool vertical, bool rotated)
+	private void FillWithText(RenderPass context, string text, bool vertical, bool rotated)
 	{
 		lineLayout.Reset();
 		double lastWidth = 0.0;
@@ -252,7 +252,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 	}
 
 	[SpecialName]
-	internal 䥋 퉫()
+	internal CellDecoration 퉫()
 	{
 		return alignment;
 	}
@@ -519,22 +519,22 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		return ((LayoutElement)this).윛();
 	}
 
-	bool 䑘.쪤(另 context, int first, int last, int count)
+	bool 䑘.쪤(RenderPass context, int first, int last, int count)
 	{
 		return 삾(context);
 	}
 
-	internal bool 삾(另 context)
+	internal bool 삾(RenderPass context)
 	{
 		// Only cells marked as formulas are re-evaluated. A scratch layout is built for the same
 		// cell, and the two texts are compared to detect a changed result.
 		if (턁())
 		{
-			SpreadsheetGear.Advanced.Cells.IValue value = context.종()[쟐(), 픿()];
+			SpreadsheetGear.Advanced.Cells.IValue value = context.GetValues()[쟐(), 픿()];
 			if (value != null && value.HasFormula)
 			{
 				IRange range = context.GetCellRange()[쟐(), 픿()];
-				䪵 other = context.쑇();
+				䪵 other = context.GetPrimaryElement();
 				other.뽔(쟐(), 픿());
 				other.뽔(((LayoutElement)this).윛());
 				other.뽔(context, range, value);
@@ -556,7 +556,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			}
 		}
 		// Falls back to the row's own dirty state when nothing differs.
-		return context.쾗().InBand(쟐());
+		return context.GetInvalidationTracker().InBand(쟐());
 	}
 
 	void 䑘.랒(int rowOffset, int columnOffset)
@@ -675,12 +675,12 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		kind = value;
 	}
 
-	internal void 뽔(另 context, IRange range, SpreadsheetGear.Advanced.Cells.IValue value)
+	internal void 뽔(RenderPass context, IRange range, SpreadsheetGear.Advanced.Cells.IValue value)
 	{
 		SpreadsheetGear.Advanced.Cells.ValueType type = value.Type;
 		bool flag = type == SpreadsheetGear.Advanced.Cells.ValueType.Text;
 		bool hasFormula = value.HasFormula;
-		bool flag2 = context.횩();
+		bool flag2 = context.ShowFormulas();
 		bool flag4;
 		bool flag5;
 		bool flag6;
@@ -717,7 +717,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 					// Unformatted general alignment: text goes left, other values go right unless
 					// the cell's number format id is 49 (text "@"; V0 range.뾯().뺲(), V1 the sheet's
 					// CellFormat.NumberFormat().GetFormatId()).
-					hAlign = ((!flag && context.윛().GetFormat(쟐(), 픿()).NumberFormat().GetFormatId() != 49) ? HAlign.Right : HAlign.Left);
+					hAlign = ((!flag && context.GetWorksheet().GetFormat(쟐(), 픿()).NumberFormat().GetFormatId() != 49) ? HAlign.Right : HAlign.Left);
 				}
 				else if (num == -90)
 				{
@@ -809,7 +809,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			}
 			// Overflow is cancelled when a neighbour blocks it and either the cell is horizontal
 			// with its own flag set, or the context reports the cell.
-			if ((flag9 || flag10) && (flag7 || flag8) && ((쾗() && num == 0) || context.뽔(쟐(), 픿())))
+			if ((flag9 || flag10) && (flag7 || flag8) && ((쾗() && num == 0) || context.IsInMergedArea(쟐(), 픿())))
 			{
 				flag7 = (flag8 = false);
 			}
@@ -834,12 +834,12 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		((TextElement)this).SetOptionN(enabled);
 	}
 
-	internal void 뽔(另 context, IRange range)
+	internal void 뽔(RenderPass context, IRange range)
 	{
 		context.GetSelection().GetDevice();
-		Worksheet styles = context.윛();
+		Worksheet styles = context.GetWorksheet();
 		this.ApplyFont(range.Font);
-		if (context.횩())
+		if (context.ShowFormulas())
 		{
 			ApplyCellStyle(context, false, out _);
 			ApplyFont(context, false);
@@ -860,7 +860,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		}
 		bool numeric = 쭙();
 		bool rowDirty = false;
-		bool formatted = lineLayout.FormatCell(styles, 쟐(), 픿(), context.헴(), autoRotation, ref rowDirty);
+		bool formatted = lineLayout.FormatCell(styles, 쟐(), 픿(), context.ShowZeros(), autoRotation, ref rowDirty);
 		if (rowDirty)
 		{
 			MarkRowDirty(context);
@@ -914,7 +914,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				// supplies.
 				if (폕() && fill)
 				{
-					maxWidth = Math.Min(maxWidth, context.뽔(픿()));
+					maxWidth = Math.Min(maxWidth, context.GetColumnWidthPixels(픿()));
 				}
 				double lastWidth = base.TextWidth();
 				double lastHeight = base.TextHeight();
@@ -1049,28 +1049,28 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		}
 	}
 
-	private void ApplyCellStyle(另 context, bool rotated, out bool visible)
+	private void ApplyCellStyle(RenderPass context, bool rotated, out bool visible)
 	{
 		뒾 style = 뒾.Default;
-		땳 overlay = 땳.Default;
+		CellIconState overlay = CellIconState.Default;
 		bool rowDirty = false;
 		RenderContext selection = context.GetSelection();
 		RenderDevice palette = selection.GetDevice();
-		Worksheet styles = context.윛();
+		Worksheet styles = context.GetWorksheet();
 		visible = true;
 		styles.뽔(쟐(), 픿(), ref style, ref overlay, ref visible, ref rowDirty);
 		// Rotated text drops the overlay style.
 		if (visible && rotated)
 		{
-			overlay = 땳.Default;
+			overlay = CellIconState.Default;
 		}
 		// The alignment block is created only when some style part is active and the context
 		// allows it. Otherwise it is cleared but kept for reuse.
-		if ((style.쀉() || overlay.쀉()) && context.픿())
+		if ((style.쀉() || overlay.HasIcon()) && context.IsRestricted())
 		{
-			if (overlay.쀉())
+			if (overlay.HasIcon())
 			{
-				overlay.삾 = styles.식(palette, palette.PointsToTwipsY(base.FontSize()));
+				overlay.width = styles.식(palette, palette.PointsToTwipsY(base.FontSize()));
 			}
 			EnsureAlignment().DrawStyle(selection, ref style, ref overlay);
 		}
@@ -1084,24 +1084,24 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		}
 	}
 
-	private void MarkRowDirty(另 context)
+	private void MarkRowDirty(RenderPass context)
 	{
-		context.쾗().ExtendBand(쟐());
+		context.GetInvalidationTracker().ExtendBand(쟐());
 		// A derived layout also marks the second row it spans.
 		if ((object)this is CellEntry derived)
 		{
-			context.쾗().ExtendBand(derived.FirstColumn);
+			context.GetInvalidationTracker().ExtendBand(derived.FirstColumn);
 		}
 	}
 
-	private void ApplyFont(另 context, bool useFormatColor)
+	private void ApplyFont(RenderPass context, bool useFormatColor)
 	{
 		SpreadsheetGear.Color color = FillColor();
 		if (useFormatColor && lineLayout.HasColor())
 		{
 			color = lineLayout.GetColor();
 		}
-		Worksheet styles = context.윛();
+		Worksheet styles = context.GetWorksheet();
 		FontStyleFlags style = base.FontStyle();
 		// Mask 11 selects the font flag bits that round-trip through the style lookup. The other
 		// bits of the style are preserved.
@@ -1127,7 +1127,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 		((TextElement)this).SetFillColor(color);
 	}
 
-	internal void 뽔(另 context)
+	internal void 뽔(RenderPass context)
 	{
 		// Measuring is skipped unless the element's own flag asks for it.
 		if (!base.IsEditablePending())
@@ -1178,11 +1178,11 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			}
 			else
 			{
-				num = context.톶();
+				num = context.OverflowLimit();
 			}
 			base.SetTopSpread(ChartUtil.ToFloat(num));
 		}
-		EnsureLayout(context.GetSelection(), context.쪤());
+		EnsureLayout(context.GetSelection(), context.GetScan());
 	}
 
 	void HeaderLayout.HeaderItem.삾(헹 value)
@@ -1254,9 +1254,9 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			return this[index];
 		}
 
-		internal void 뽔(另 context)
+		internal void 뽔(RenderPass context)
 		{
-			ViewTracker.AxisTracker tracker = context.컢().Tracker().GetColumnTracker();
+			ViewTracker.AxisTracker tracker = context.GetLayout().Tracker().GetColumnTracker();
 			if (!tracker.HasMoved())
 			{
 				return;
@@ -1318,19 +1318,19 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			return new 䪵();
 		}
 
-		internal 䪵 뽔(另 context, int columnIndex)
+		internal 䪵 뽔(RenderPass context, int columnIndex)
 		{
 			// Columns before the context's boundary are inserted at its index, keeping the list in
 			// column order. Later ones are appended.
-			if (columnIndex < context.츭())
+			if (columnIndex < context.CurrentColumn())
 			{
-				int index = context.쳃();
+				int index = context.NextSequence();
 				return Insert(index);
 			}
 			return Acquire();
 		}
 
-		internal bool 뽔(另 context, int first, int last, int count)
+		internal bool 뽔(RenderPass context, int first, int last, int count)
 		{
 			for (int i = 0; i < Count(); i++)
 			{
@@ -1342,13 +1342,13 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			return false;
 		}
 
-		internal void 뽔(另 context, int first, int last)
+		internal void 뽔(RenderPass context, int first, int last)
 		{
 			RenderContext selection = context.GetSelection();
-			ScanContext target = context.쪤();
-			䢖 overflow = context.큌().풊();
-			坯 region = context.폕();
-			bool render = context.풊();
+			ScanContext target = context.GetScan();
+			䢖 overflow = context.GetOwner().풊();
+			AreaList region = context.InvalidRanges();
+			bool render = context.IsFullRedraw();
 			룼 kind = context.GetSelectionKind();
 			bool renderAll = false;
 			if ((int)kind == 2 || (int)kind == 3)
@@ -1370,7 +1370,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 				}
 				else if (render)
 				{
-					if (renderAll || region.뽔(item.쟐(), item.픿()))
+					if (renderAll || region.Contains(item.쟐(), item.픿()))
 					{
 						item.Draw(selection, target);
 					}
@@ -1400,7 +1400,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			Trim(count);
 		}
 
-		void 䔍.줺(另 context)
+		void 䔍.줺(RenderPass context)
 		{
 			뽔(context);
 		}
@@ -1410,7 +1410,7 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			뽔();
 		}
 
-		䪵 䔍.줺(另 context, int columnIndex)
+		䪵 䔍.줺(RenderPass context, int columnIndex)
 		{
 			return 뽔(context, columnIndex);
 		}
@@ -1433,12 +1433,12 @@ internal class 䪵 : TextBlock, 䥋.ICellAlignment, 䑘, HeaderLayout.HeaderItem
 			Remove(rowOffset, columnOffset);
 		}
 
-		bool 䔍.줺(另 context, int first, int last, int count)
+		bool 䔍.줺(RenderPass context, int first, int last, int count)
 		{
 			return 뽔(context, first, last, count);
 		}
 
-		void 䔍.줺(另 context, int first, int last)
+		void 䔍.줺(RenderPass context, int first, int last)
 		{
 			뽔(context, first, last);
 		}
@@ -1485,7 +1485,7 @@ internal interface 䑘
 
 	헹 쪤(int rowIndex, int columnIndex);
 
-	bool 쪤(另 context, int first, int last, int count);
+	bool 쪤(RenderPass context, int first, int last, int count);
 
 	void 랒(int rowOffset, int columnOffset);
 
@@ -1514,11 +1514,11 @@ internal interface 䔍
 
 	void Reset(int count);
 
-	void 줺(另 context);
+	void 줺(RenderPass context);
 
 	void 찎();
 
-	䪵 줺(另 context, int columnIndex);
+	䪵 줺(RenderPass context, int columnIndex);
 
 	䪵.CellLayoutList 쳃();
 
@@ -1526,7 +1526,7 @@ internal interface 䔍
 
 	void 줺(int rowOffset, int columnOffset);
 
-	bool 줺(另 context, int first, int last, int count);
+	bool 줺(RenderPass context, int first, int last, int count);
 
-	void 줺(另 context, int first, int last);
+	void 줺(RenderPass context, int first, int last);
 }

@@ -739,45 +739,45 @@ internal class 沥 :
 
         internal void 뽔(FontRecord font)
         {
-            legendHolder.뽔(font);
+            legendHolder.ApplyRunFormat(font);
         }
 
         internal void 쎒()
         {
-            legendHolder.숨();
+            legendHolder.ResetText();
         }
 
         internal void 뽔(Worksheet sheet)
         {
-            legendHolder.뽔(sheet);
+            legendHolder.Release(sheet);
             legendHolder = null;
         }
 
         internal void 뽔(壔.䳏 context)
         {
-            legendHolder.뽔(context);
+            legendHolder.UpdateReferences(context);
         }
 
         internal void 식()
         {
-            legendHolder.셳();
+            legendHolder.ActivateSeries();
         }
 
         internal void 숨()
         {
-            legendHolder.삾();
+            legendHolder.DeactivateSeries();
         }
 
         internal void 뽔(DataTableImpl source, 壔.䶄 context)
         {
-            legendHolder.뽔(source.legendHolder, context);
+            legendHolder.CopyFrom(source.legendHolder, context);
             options = source.options;
         }
 
         internal void 셳()
         {
             options = 菺.식;
-            legendHolder.쀉();
+            legendHolder.SetDefaults();
         }
 
         /// <summary>
@@ -804,10 +804,10 @@ internal class 沥 :
                         SetOption(菺.숨, reader.ReadFlag());
                         break;
                     case "spPr":
-                        legendHolder.쟐().ReadShapeProperties(reader);
+                        legendHolder.GetFormat().ReadShapeProperties(reader);
                         break;
                     case "txPr":
-                        legendHolder.식().ReadTextProperties(reader);
+                        legendHolder.GetText().ReadTextProperties(reader);
                         break;
                     case "extLst":
                         reader.SkipElement();
@@ -830,8 +830,8 @@ internal class 沥 :
             writer.WriteExplicitBoolElement("c", "showVertBorder", HasBorderVertical);
             writer.WriteExplicitBoolElement("c", "showOutline", HasBorderOutline);
             writer.WriteExplicitBoolElement("c", "showKeys", ShowLegendKey);
-            legendHolder.쟐().WriteShapeProperties(writer, false);
-            legendHolder.식().WriteTextProperties(writer, "txPr", false, false);
+            legendHolder.GetFormat().WriteShapeProperties(writer, false);
+            legendHolder.GetText().WriteTextProperties(writer, "txPr", false, false);
             writer.WriteEndElement();
         }
 
@@ -850,18 +850,18 @@ internal class 沥 :
             ((BiffStreamBase)writer).WriteUInt16((int)options);
             writer.EndRecord();
             writer.WriteBegin();
-            legendHolder.뽔(writer);
+            legendHolder.WriteBiff(writer);
             writer.WriteEnd();
         }
 
         private 沥 GetChart()
         {
-            return legendHolder.윛();
+            return legendHolder.GetChart();
         }
 
         private ChartFormat GetFormat()
         {
-            return legendHolder.쟐();
+            return legendHolder.GetFormat();
         }
 
         private void CheckWritable()
@@ -1084,7 +1084,7 @@ internal class 沥 :
             return target.HasTarget();
         }
 
-        internal 铲 셳()
+        internal ChartElementKind 셳()
         {
             return target.GetKind();
         }
@@ -1101,10 +1101,10 @@ internal class 沥 :
 
         internal void 뽔()
         {
-            뽔(铲.셳);
+            뽔(ChartElementKind.ChartArea);
         }
 
-        internal void 뽔(铲 value)
+        internal void 뽔(ChartElementKind value)
         {
             target.Init(value);
         }
@@ -1165,10 +1165,10 @@ internal class 沥 :
             fill = 酩.쀉;
         }
 
-        void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color color, out 謌 line, out ChartLineWeight weight)
+        void ChartFormat.IFormatSource.GetLineColorDefaults(out SpreadsheetGear.Color color, out ChartLinePattern line, out ChartLineWeight weight)
         {
             color = SpreadsheetGear.SystemColors.WindowText;
-            line = 謌.뽔;
+            line = ChartLinePattern.Solid;
             weight = ChartLineWeight.Hairline;
         }
 
@@ -1178,16 +1178,16 @@ internal class 沥 :
             fill = 酩.뽔;
         }
 
-        void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor color, out 謌 line, out float weight)
+        void ChartFormat.IFormatSource.GetLineDefaults(out ThemeColor color, out ChartLinePattern line, out float weight)
         {
             color = new ThemeColor((ThemeColor.SystemColorKind)1);
             if ((int)GetKind() == 0)
             {
-                line = 謌.뽔;
+                line = ChartLinePattern.Solid;
             }
             else
             {
-                line = 謌.식;
+                line = ChartLinePattern.None;
             }
             weight = 0.75f;
         }
@@ -1950,7 +1950,7 @@ internal class 沥 :
 
     private DisplayBlanksAs displayBlanksAs;
 
-    private 稔 refreshFlags;
+    private ChartRefreshFlags refreshFlags;
 
     private bool plotVisibleOnly;
 
@@ -2953,7 +2953,7 @@ internal class 沥 :
 
     internal bool HasPendingFlag()
     {
-        return (refreshFlags & 稔.셳) != 0;
+        return (refreshFlags & ChartRefreshFlags.Suspended) != 0;
     }
 
     internal bool HasVisibleContent()
@@ -3062,14 +3062,14 @@ internal class 沥 :
         {
             case 竉.뽔:
                 숨(true);
-                if ((refreshFlags & 稔.쀉) != 0)
+                if ((refreshFlags & ChartRefreshFlags.쀉) != 0)
                 {
                     refresh = true;
                 }
                 break;
             case 竉.쀉:
                 숨(true);
-                if ((refreshFlags & 稔.삾) != 0)
+                if ((refreshFlags & ChartRefreshFlags.삾) != 0)
                 {
                     refresh = true;
                 }
@@ -3100,7 +3100,7 @@ internal class 沥 :
             }
             catch
             {
-                refreshFlags = 稔.뽔;
+                refreshFlags = ChartRefreshFlags.None;
             }
         }
     }
@@ -3133,7 +3133,7 @@ internal class 沥 :
         }
         if (legend != null)
         {
-            legend.뽔(font);
+            legend.ApplyRunFormat(font);
         }
         if (chartTitle != null)
         {
@@ -3151,7 +3151,7 @@ internal class 沥 :
         }
         if (legend != null)
         {
-            legend.숨();
+            legend.ResetText();
         }
         if (chartTitle != null)
         {
@@ -3276,7 +3276,7 @@ internal class 沥 :
         }
         if (legend != null)
         {
-            legend.뽔(context);
+            legend.UpdateReferences(context);
         }
         if (dataTable != null)
         {
@@ -3298,7 +3298,7 @@ internal class 沥 :
         }
         if (legend != null)
         {
-            legend.셳();
+            legend.ActivateSeries();
         }
         if (dataTable != null)
         {
@@ -3318,7 +3318,7 @@ internal class 沥 :
         }
         if (legend != null)
         {
-            legend.삾();
+            legend.DeactivateSeries();
         }
         if (dataTable != null)
         {
@@ -3352,7 +3352,7 @@ internal class 沥 :
         copy.floor.뽔(floor);
         if (legend != null)
         {
-            copy.GetOrCreateLegend(false).뽔(legend, context);
+            copy.GetOrCreateLegend(false).CopyFrom(legend, context);
         }
         else
         {
@@ -3455,11 +3455,11 @@ internal class 沥 :
         }
         if ((flags & 着.쀉) != 0 && !HasPendingFlag())
         {
-            refreshFlags |= 稔.쀉;
+            refreshFlags |= ChartRefreshFlags.쀉;
         }
         if ((flags & 着.숨) != 0 && !HasPendingFlag())
         {
-            refreshFlags |= 稔.삾;
+            refreshFlags |= ChartRefreshFlags.삾;
         }
     }
 
@@ -3472,7 +3472,7 @@ internal class 沥 :
         lastUniqueId = 0L;
     }
 
-    internal EscapedNameBuffer 뽔(壔.匬 value, NumberFormat numberFormat)
+    internal EscapedNameBuffer 뽔(壔.CalcValue value, NumberFormat numberFormat)
     {
         if (value != null && !value.IsEmpty())
         {
@@ -3483,7 +3483,7 @@ internal class 沥 :
         return EscapedNameBuffer.SharedScratch;
     }
 
-    internal void 뽔(壔.匬 value, NumberFormat numberFormat, ref EscapedNameBuffer result)
+    internal void 뽔(壔.CalcValue value, NumberFormat numberFormat, ref EscapedNameBuffer result)
     {
         if (value != null && !value.IsEmpty())
         {
@@ -3493,7 +3493,7 @@ internal class 沥 :
         }
     }
 
-    internal void 뽔(壔.匬 value, NumberFormat numberFormat, bool includeEmpty, ref EscapedNameBuffer result, ref SpreadsheetGear.Color color)
+    internal void 뽔(壔.CalcValue value, NumberFormat numberFormat, bool includeEmpty, ref EscapedNameBuffer result, ref SpreadsheetGear.Color color)
     {
         if (value == null)
         {
@@ -3521,7 +3521,7 @@ internal class 沥 :
         꼖 workbook = 큌();
         CalcEngine.CompilerState compilerState = workbook.calcEngine.GetFrame();
         compilerState.state.PushSlot();
-        壔.匬 number = (壔.匬)compilerState.state.ActiveSegment;
+        壔.CalcValue number = (壔.CalcValue)compilerState.state.ActiveSegment;
         number.SetValue(value);
         numberFormat.FormatValue(턁(), number, ref workbook.formatOutput, width, true);
         compilerState.state.PopSlot();
@@ -3618,12 +3618,12 @@ internal class 沥 :
     {
         쵸();
         츭();
-        refreshFlags = 稔.셳;
+        refreshFlags = ChartRefreshFlags.Suspended;
     }
 
     internal void 식()
     {
-        refreshFlags = 稔.뽔;
+        refreshFlags = ChartRefreshFlags.None;
     }
 
     internal void 쑇(StyleElementReader reader)
@@ -3752,7 +3752,7 @@ internal class 沥 :
                     ReadPlotArea(reader);
                     break;
                 case "legend":
-                    GetOrCreateLegend(true).뽔(reader);
+                    GetOrCreateLegend(true).ReadXml(reader);
                     break;
                 case "plotVisOnly":
                     plotVisibleOnly = reader.ReadFlag();
@@ -3809,7 +3809,7 @@ internal class 沥 :
         WritePlotArea(writer);
         if (legend != null)
         {
-            legend.뽔(writer);
+            legend.WriteXml(writer);
         }
         writer.WriteExplicitBoolElement("c", "plotVisOnly", GetPlotVisibleOnly());
         string text;
@@ -4164,7 +4164,7 @@ internal class 沥 :
                     {
                         if (legendObject != null)
                         {
-                            legendObject.GetLayout().IsSpecialWH = legendObject.왦().숨();
+                            legendObject.GetLayout().IsSpecialWH = legendObject.GetArea().숨();
                         }
                         legendObject = null;
                         legendDepth = 0;
@@ -4356,8 +4356,8 @@ internal class 沥 :
                             legendObject = GetOrCreateLegend(true);
                         }
                         legendDepth = depth;
-                        legendObject.왦().쀉();
-                        legendObject.쀉(reader);
+                        legendObject.GetArea().쀉();
+                        legendObject.ReadBiff(reader);
                         layout = legendObject.GetLayout();
                     }
                     else if (reader.CurrentRecordType == (BiffRecordStream.RecordType)21)
@@ -4380,7 +4380,7 @@ internal class 沥 :
                         {
                             entry = series.GetPoints().GetOrCreate((int)pointIndex).EnsureLegendEntry(true);
                         }
-                        label = entry.뽔(reader);
+                        label = entry.ReadBiff(reader);
                     }
                     break;
                 case 50:
@@ -4396,7 +4396,7 @@ internal class 沥 :
                             }
                             else if (legendObject != null)
                             {
-                                textFormat = legendObject.왦();
+                                textFormat = legendObject.GetArea();
                             }
                             else
                             {
@@ -4714,17 +4714,17 @@ internal class 沥 :
                 case 36:
                     if (reader.CurrentRecordType == BiffRecordStream.RecordType.DefaultText)
                     {
-                        蕤 textKind = (蕤)((BiffStreamBase)reader).ReadUInt16();
+                        DefaultTextKind textKind = (DefaultTextKind)((BiffStreamBase)reader).ReadUInt16();
                         switch (textKind)
                         {
-                            case 蕤.뽔:
-                            case 蕤.쀉:
+                            case DefaultTextKind.뽔:
+                            case DefaultTextKind.쀉:
                                 if (chartGroup != null)
                                 {
                                     label = chartGroup.GetLabels((DataLabelScope)textKind);
                                 }
                                 break;
-                            case 蕤.삾:
+                            case DefaultTextKind.AllText:
                                 label = chartArea.윛();
                                 break;
                         }
@@ -4738,7 +4738,7 @@ internal class 沥 :
                         {
                             if (legendObject != null)
                             {
-                                label = legendObject.식();
+                                label = legendObject.GetText();
                             }
                             else
                             {
@@ -4794,21 +4794,21 @@ internal class 沥 :
                         ushort linkType = ((BiffStreamBase)reader).ReadUInt16();
                         ushort linkSeries = ((BiffStreamBase)reader).ReadUInt16();
                         ushort linkPoint = ((BiffStreamBase)reader).ReadUInt16();
-                        switch ((邴)linkType)
+                        switch ((TextLinkTarget)linkType)
                         {
-                            case 邴.쀉:
+                            case TextLinkTarget.ChartTitle:
                                 CreateTitle(label);
                                 // The label counts as linked only when the title did not need a
                                 // default font.
                                 labelLinked = !chartTitle.삾();
                                 break;
-                            case 邴.삾:
+                            case TextLinkTarget.ValueAxisTitle:
                                 labelLinked = !axisGroup.GetAxis(AxisType.Value).CreateTitle(label).EnsureFont();
                                 break;
-                            case 邴.셳:
+                            case TextLinkTarget.CategoryAxisTitle:
                                 labelLinked = !axisGroup.GetAxis(AxisType.Category).CreateTitle(label).EnsureFont();
                                 break;
-                            case 邴.숨:
+                            case TextLinkTarget.DataLabel:
                                 // A series index past the list read so far leaves the label
                                 // unlinked.
                                 if (linkSeries >= seriesList.Count)
@@ -4826,7 +4826,7 @@ internal class 沥 :
                                 }
                                 labelLinked = true;
                                 break;
-                            case 邴.식:
+                            case TextLinkTarget.SeriesAxisTitle:
                                 labelLinked = !axisGroup.GetAxis(AxisType.Series).CreateTitle(label).EnsureFont();
                                 break;
                         }
@@ -5185,7 +5185,7 @@ internal class 沥 :
         if (chartTitle != null)
         {
             // The title is written as a linked label using link type 0,0.
-            chartTitle.얱().WriteBiff(writer, 邴.쀉, 0, 0);
+            chartTitle.얱().WriteBiff(writer, TextLinkTarget.ChartTitle, 0, 0);
         }
         seriesCollection.WriteLabelRecords(writer);
         writer.WriteEnd();
@@ -5279,7 +5279,7 @@ internal class 沥 :
             legend = new ChartLegend(this, 蠸.셳);
             if (initialize)
             {
-                legend.쀉();
+                legend.SetDefaults();
             }
         }
         return legend;
@@ -5289,7 +5289,7 @@ internal class 沥 :
     {
         if (legend != null)
         {
-            legend.뽔(sheet);
+            legend.Release(sheet);
             legend = null;
         }
     }
@@ -5356,9 +5356,9 @@ internal class 沥 :
         return text;
     }
 
-    ShapeFactory.종 ClientHandle.ClientType
+    ShapeFactory.ShapeClientKind ClientHandle.ClientType
     {
-        get { return ShapeFactory.종.뽔; }
+        get { return ShapeFactory.ShapeClientKind.Chart; }
     }
 
     WorkbookFormat ClientHandle.Format

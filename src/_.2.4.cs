@@ -1,6 +1,6 @@
-internal class 仳 : 셸
+internal class ApiHelper : 셸
 {
-	internal static string 쀉(SpreadsheetGear.IName A_0)
+	internal static string GetBareName(SpreadsheetGear.IName A_0)
 	{
 		string text = A_0.Name;
 		// Only the text after the first "!" is kept, so a sheet-qualified name yields its bare
@@ -13,15 +13,15 @@ internal class 仳 : 셸
 		return text;
 	}
 
-	internal static SpreadsheetGear.IRange 뽔(SpreadsheetGear.IRange A_0, string A_1)
+	internal static SpreadsheetGear.IRange EvaluateRange(SpreadsheetGear.IRange A_0, string A_1)
 	{
-		return 뽔((SpreadsheetGear.ISheet)A_0.Worksheet, A_1);
+		return EvaluateRange((SpreadsheetGear.ISheet)A_0.Worksheet, A_1);
 	}
 
 	/// <summary>
 	/// A null reference yields null rather than being evaluated.
 	/// </summary>
-	internal static SpreadsheetGear.IRange 뽔(SpreadsheetGear.ISheet A_0, string A_1)
+	internal static SpreadsheetGear.IRange EvaluateRange(SpreadsheetGear.ISheet A_0, string A_1)
 	{
 		if (A_1 == null)
 		{
@@ -35,7 +35,7 @@ internal class 仳 : 셸
 	/// This returns the first horizontal break whose row equals the range's top row, or null when
 	/// there is none. It does a linear scan over all breaks.
 	/// </summary>
-	internal static SpreadsheetGear.IHPageBreak 얱(SpreadsheetGear.IRange A_0)
+	internal static SpreadsheetGear.IHPageBreak FindHPageBreak(SpreadsheetGear.IRange A_0)
 	{
 		SpreadsheetGear.IHPageBreaks horizontalPageBreaks = A_0.Worksheet.HPageBreaks;
 		for (int i = 0; i < horizontalPageBreaks.Count; i++)
@@ -52,7 +52,7 @@ internal class 仳 : 셸
 	/// <summary>
 	/// This returns the first vertical break whose column equals the range's left column, or null.
 	/// </summary>
-	internal static SpreadsheetGear.IVPageBreak 쓼(SpreadsheetGear.IRange A_0)
+	internal static SpreadsheetGear.IVPageBreak FindVPageBreak(SpreadsheetGear.IRange A_0)
 	{
 		SpreadsheetGear.IVPageBreaks verticalPageBreaks = A_0.Worksheet.VPageBreaks;
 		for (int i = 0; i < verticalPageBreaks.Count; i++)
@@ -70,7 +70,7 @@ internal class 仳 : 셸
 	/// A null name yields null. When the flag is set, a workbook that is found is also checked by
 	/// the call below, and null is returned if that check fails.
 	/// </summary>
-	internal static SpreadsheetGear.IWorkbook 뽔(SpreadsheetGear.IWorkbooks A_0, string A_1, bool A_2)
+	internal static SpreadsheetGear.IWorkbook FindWorkbook(SpreadsheetGear.IWorkbooks A_0, string A_1, bool A_2)
 	{
 		SpreadsheetGear.IWorkbook workbook = ((A_1 == null) ? null : A_0[A_1]);
 		if (workbook == null || !A_2)
@@ -84,47 +84,47 @@ internal class 仳 : 셸
 		return workbook;
 	}
 
-	internal static string 뽔(SpreadsheetGear.IWorkbookSet A_0, SpreadsheetGear.ValueError A_1)
+	internal static string GetErrorText(SpreadsheetGear.IWorkbookSet A_0, SpreadsheetGear.ValueError A_1)
 	{
 		return ((꼖)A_0).GetLocale().ErrorText(A_1);
 	}
 
-	internal static string 뽔(SpreadsheetGear.IRange A_0, bool A_1)
+	internal static string GetCellText(SpreadsheetGear.IRange A_0, bool A_1)
 	{
-		return 뽔(A_0.Worksheet, A_0.Row, A_0.Column, A_1);
+		return GetCellText(A_0.Worksheet, A_0.Row, A_0.Column, A_1);
 	}
 
-	internal static string 뽔(SpreadsheetGear.IWorksheet A_0, int A_1, int A_2, bool A_3)
+	internal static string GetCellText(SpreadsheetGear.IWorksheet A_0, int A_1, int A_2, bool A_3)
 	{
 		return ((Worksheet)A_0).GetCellText(A_1, A_2, A_3);
 	}
 
-	internal static NumberFormat 쑇(SpreadsheetGear.IRange A_0)
+	internal static NumberFormat GetNumberFormat(SpreadsheetGear.IRange A_0)
 	{
-		return 쎒(A_0).NumberFormat();
+		return GetCellFormat(A_0).NumberFormat();
 	}
 
-	internal static CellFormat 쎒(SpreadsheetGear.IRange A_0)
+	internal static CellFormat GetCellFormat(SpreadsheetGear.IRange A_0)
 	{
 		return ((Worksheet)A_0.Worksheet).GetFormat(A_0.Row, A_0.Column);
 	}
 
-	internal static SpreadsheetGear.IPageSetup 뽔(SpreadsheetGear.IWorksheet A_0)
+	internal static SpreadsheetGear.IPageSetup GetPageSetup(SpreadsheetGear.IWorksheet A_0)
 	{
-		return 뽔(A_0.PageSetup);
+		return InitializePrinterDefaults(A_0.PageSetup);
 	}
 
 	/// <summary>
 	/// Casting requires that this be the engine's own page setup implementation; any other type
 	/// throws.
 	/// </summary>
-	internal static SpreadsheetGear.IPageSetup 뽔(SpreadsheetGear.IPageSetup A_0)
+	internal static SpreadsheetGear.IPageSetup InitializePrinterDefaults(SpreadsheetGear.IPageSetup A_0)
 	{
 		((Worksheet.PageSetup2)A_0).InitializePrinterDefaults(true);
 		return A_0;
 	}
 
-	internal static SpreadsheetGear.Advanced.Cells.IValue 식(SpreadsheetGear.IRange A_0)
+	internal static SpreadsheetGear.Advanced.Cells.IValue GetValue(SpreadsheetGear.IRange A_0)
 	{
 		SpreadsheetGear.Advanced.Cells.IValues values = (SpreadsheetGear.Advanced.Cells.IValues)A_0.Worksheet;
 		return values[A_0.Row, A_0.Column];
@@ -134,11 +134,11 @@ internal class 仳 : 셸
 	/// This counts non-null cells in the bounding rectangle row by row, so the cost is rows times
 	/// columns.
 	/// </summary>
-	internal static int 숨(SpreadsheetGear.IRange A_0)
+	internal static int CountValues(SpreadsheetGear.IRange A_0)
 	{
 		int num = 0;
 		SpreadsheetGear.Advanced.Cells.IValues values = (SpreadsheetGear.Advanced.Cells.IValues)A_0.Worksheet;
-		GridRect rect = 쀉(A_0);
+		GridRect rect = ToGridRect(A_0);
 		for (int i = rect.MinRow; i <= rect.MaxRow; i++)
 		{
 			for (int j = rect.MinColumn; j <= rect.MaxColumn; j++)
@@ -155,7 +155,7 @@ internal class 仳 : 셸
 	/// <summary>
 	/// Reference equality is used. The result is -1 when the workbook is not in the collection.
 	/// </summary>
-	internal static int 뽔(SpreadsheetGear.IWorkbooks A_0, SpreadsheetGear.IWorkbook A_1)
+	internal static int IndexOf(SpreadsheetGear.IWorkbooks A_0, SpreadsheetGear.IWorkbook A_1)
 	{
 		for (int i = 0; i < A_0.Count; i++)
 		{
@@ -172,7 +172,7 @@ internal class 仳 : 셸
 	/// has no existing name. The loop ends only when such a free name is found. It uses a shared
 	/// scratch buffer, so it is not reentrant.
 	/// </summary>
-	internal static string 뽔(SpreadsheetGear.INames A_0, bool A_1)
+	internal static string GetUnusedName(SpreadsheetGear.INames A_0, bool A_1)
 	{
 		EscapedNameBuffer buffer = EscapedNameBuffer.SharedScratch;
 		string text;
@@ -191,12 +191,12 @@ internal class 仳 : 셸
 		return text;
 	}
 
-	internal static bool 뽔(SpreadsheetGear.IWorkbook A_0)
+	internal static bool IsNewlyCreated(SpreadsheetGear.IWorkbook A_0)
 	{
 		return 関.뽔(A_0).IsNewlyCreatedInternal();
 	}
 
-	internal static bool 뽔(SpreadsheetGear.IName A_0)
+	internal static bool IsBuiltIn(SpreadsheetGear.IName A_0)
 	{
 		return ((壔.另)A_0).IsBuiltIn();
 	}
@@ -206,12 +206,12 @@ internal class 仳 : 셸
 		return (object)((壔.另)A_0).쭙() == (object)A_1;
 	}
 
-	internal static string 셳(SpreadsheetGear.IRange A_0)
+	internal static string GetRelativeAddress(SpreadsheetGear.IRange A_0)
 	{
 		return A_0.GetAddress(false, false, SpreadsheetGear.ReferenceStyle.A1, false, null);
 	}
 
-	internal static string 삾(SpreadsheetGear.IRange A_0)
+	internal static string GetExternalAddress(SpreadsheetGear.IRange A_0)
 	{
 		return A_0.GetAddress(true, true, SpreadsheetGear.ReferenceStyle.A1, true, null);
 	}
@@ -220,7 +220,7 @@ internal class 仳 : 셸
 	/// Ends are inclusive: a range at row 2, column 3 spanning 4 rows and 2 columns gives rows 2–5
 	/// and columns 3–4.
 	/// </summary>
-	internal static GridRect 쀉(SpreadsheetGear.IRange A_0)
+	internal static GridRect ToGridRect(SpreadsheetGear.IRange A_0)
 	{
 		GridRect result = new GridRect(A_0.Row, A_0.Column, A_0.Row + A_0.RowCount - 1, A_0.Column + A_0.ColumnCount - 1);
 		return result;
@@ -229,27 +229,27 @@ internal class 仳 : 셸
 	/// <summary>
 	/// Areas are added in order after the target has been given the area count.
 	/// </summary>
-	internal static void 뽔(SpreadsheetGear.IRange A_0, 坯 A_1)
+	internal static void GetAreas(SpreadsheetGear.IRange A_0, AreaList A_1)
 	{
 		int areaCount = A_0.AreaCount;
-		A_1.숨(areaCount);
+		A_1.Clear(areaCount);
 		for (int i = 0; i < areaCount; i++)
 		{
-			A_1.쀉(쀉(A_0.GetArea(i)));
+			A_1.Add(ToGridRect(A_0.GetArea(i)));
 		}
 	}
 
-	internal static bool 뽔(SpreadsheetGear.IRange A_0, SpreadsheetGear.IRange A_1)
+	internal static bool IsWithin(SpreadsheetGear.IRange A_0, SpreadsheetGear.IRange A_1)
 	{
-		GridRect first = 쀉(A_0);
-		GridRect second = 쀉(A_1);
+		GridRect first = ToGridRect(A_0);
+		GridRect second = ToGridRect(A_1);
 		return second.Contains(first);
 	}
 
 	/// <summary>
 	/// This is the bottom-right cell of the first area, using zero-based offsets.
 	/// </summary>
-	internal static SpreadsheetGear.IRange 뽔(SpreadsheetGear.IRange A_0)
+	internal static SpreadsheetGear.IRange GetBottomRightCell(SpreadsheetGear.IRange A_0)
 	{
 		SpreadsheetGear.IRange result = A_0[A_0.RowCount - 1, A_0.ColumnCount - 1];
 		return result;
@@ -259,29 +259,29 @@ internal class 仳 : 셸
 	/// Areas are joined with a separator obtained from the workbook set; no separator is placed
 	/// before the first area.
 	/// </summary>
-	internal static string 뽔(SpreadsheetGear.IWorkbookSet A_0, SpreadsheetGear.IWorksheet A_1, 坯 A_2, bool A_3, bool A_4, bool A_5)
+	internal static string GetAddress(SpreadsheetGear.IWorkbookSet A_0, SpreadsheetGear.IWorksheet A_1, AreaList A_2, bool A_3, bool A_4, bool A_5)
 	{
 		string text = "";
-		for (int i = 0; i < A_2.쀉(); i++)
+		for (int i = 0; i < A_2.GetCount(); i++)
 		{
 			if (i != 0)
 			{
 				text += 関.뽔(A_0).GetLocale().ListSeparator().ToString();
 			}
-			text += 뽔(A_0, A_1, A_2.셳(i), A_3, A_4, A_5);
+			text += GetAddress(A_0, A_1, A_2.GetItem(i), A_3, A_4, A_5);
 		}
 		return text;
 	}
 
-	internal static SpreadsheetGear.IRange 뽔(SpreadsheetGear.IWorksheet A_0, 坯 A_1)
+	internal static SpreadsheetGear.IRange GetRange(SpreadsheetGear.IWorksheet A_0, AreaList A_1)
 	{
 		// The address is built unqualified and with both absolute flags set to true, then resolved
 		// against the sheet's cells.
-		string address = 뽔(A_0.WorkbookSet, null, A_1, false, true, true);
+		string address = GetAddress(A_0.WorkbookSet, null, A_1, false, true, true);
 		return A_0.Cells[address];
 	}
 
-	internal static string 뽔(SpreadsheetGear.IWorkbookSet A_0, SpreadsheetGear.IWorksheet A_1, GridRect A_2, bool A_3, bool A_4, bool A_5)
+	internal static string GetAddress(SpreadsheetGear.IWorkbookSet A_0, SpreadsheetGear.IWorksheet A_1, GridRect A_2, bool A_3, bool A_4, bool A_5)
 	{
 		// The first flag applies to both rows and the second to both columns.
 		string text = A_0.GetAddress(A_2.MinRow, A_2.MinColumn, A_2.MaxRow, A_2.MaxColumn, 0, 0, A_4, A_5, A_4, A_5, false, SpreadsheetGear.ReferenceStyle.A1);
@@ -292,12 +292,12 @@ internal class 仳 : 셸
 		return text;
 	}
 
-	internal static SpreadsheetGear.IRange 뽔(SpreadsheetGear.IWorksheet A_0, 龈 A_1)
+	internal static SpreadsheetGear.IRange GetCell(SpreadsheetGear.IWorksheet A_0, 龈 A_1)
 	{
 		return A_0.Cells[A_1.삾(), A_1.쑇()];
 	}
 
-	internal static SpreadsheetGear.IRange 쀉(SpreadsheetGear.IWorksheet A_0, GridRect A_1)
+	internal static SpreadsheetGear.IRange GetRange(SpreadsheetGear.IWorksheet A_0, GridRect A_1)
 	{
 		return A_0.Cells[A_1.MinRow, A_1.MinColumn, A_1.MaxRow, A_1.MaxColumn];
 	}
@@ -305,10 +305,10 @@ internal class 仳 : 셸
 	/// <summary>
 	/// This expands the rectangle to the full merge area covering it.
 	/// </summary>
-	internal static GridRect 뽔(SpreadsheetGear.IWorksheet A_0, GridRect A_1)
+	internal static GridRect ExpandToMergeArea(SpreadsheetGear.IWorksheet A_0, GridRect A_1)
 	{
-		SpreadsheetGear.IRange range = 쀉(A_0, A_1).EntireMergeArea;
-		A_1 = 쀉(range);
+		SpreadsheetGear.IRange range = GetRange(A_0, A_1).EntireMergeArea;
+		A_1 = ToGridRect(range);
 		return A_1;
 	}
 }

@@ -1,6 +1,6 @@
 internal class 凇
 {
-	private readonly 咛 state;
+	private readonly InvalidationTracker state;
 
 	private 䶉 invalidateFlags;
 
@@ -179,7 +179,7 @@ internal class 凇
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 咛 윛()
+	internal InvalidationTracker 윛()
 	{
 		return state;
 	}
@@ -246,7 +246,7 @@ internal class 凇
 
 	internal 凇()
 	{
-		state = new 咛();
+		state = new InvalidationTracker();
 	}
 
 	[System.Diagnostics.Conditional("DEBUG")]

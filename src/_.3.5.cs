@@ -4,7 +4,7 @@ using SpreadsheetGear.CustomFunctions;
 
 internal partial class 壔
 {
-	internal partial class 匬 : SpreadsheetGear.CustomFunctions.IValue
+	internal partial class CalcValue : SpreadsheetGear.CustomFunctions.IValue
 	{
 		internal bool dnn;
 
@@ -22,7 +22,7 @@ internal partial class 壔
 		{
 			get
 			{
-				return 큌();
+				return GetErrorCode();
 			}
 			set
 			{
@@ -107,7 +107,7 @@ internal partial class 壔
 			SetKind(匱.뽔);
 		}
 
-		internal 匬(bool isFixed)
+		internal CalcValue(bool isFixed)
 		{
 			this.isFixed = isFixed;
 			dnp = new EscapedNameBuffer(0);
@@ -145,7 +145,7 @@ internal partial class 壔
 			return GetKind() == 匱.숨;
 		}
 
-		internal bool 쵸()
+		internal bool IsNumberValue()
 		{
 			return GetKind() == 匱.쀉;
 		}
@@ -162,7 +162,7 @@ internal partial class 壔
 			return (int)GetKind() <= 4;
 		}
 
-		internal bool 짯()
+		internal bool IsTextValue()
 		{
 			return GetKind() == 匱.삾;
 		}
@@ -191,7 +191,7 @@ internal partial class 壔
 			}
 		}
 
-		internal bool 줺()
+		internal bool GetBool()
 		{
 			return dnn;
 		}
@@ -233,7 +233,7 @@ internal partial class 壔
 			return GetKind();
 		}
 
-		internal void CopyFrom(匬 other)
+		internal void CopyFrom(CalcValue other)
 		{
 			switch (other.Kind())
 			{
@@ -241,13 +241,13 @@ internal partial class 壔
 				SetValue(other.GetNumber());
 				break;
 			case 匱.셳:
-				SetValue(other.줺());
+				SetValue(other.GetBool());
 				break;
 			case 匱.삾:
 				SetValue(ref other.dnp);
 				break;
 			case 匱.숨:
-				SetValue(other.큌());
+				SetValue(other.GetErrorCode());
 				break;
 			default:
 				SetEmpty();
@@ -259,20 +259,20 @@ internal partial class 壔
 		{
 			if (Kind() == 匱.쀉)
 			{
-				state.큌(dno);
+				state.AddNumber(dno);
 				return;
 			}
 			if (Kind() == 匱.숨)
 			{
-				state.삾(큌());
+				state.ReportError(GetErrorCode());
 			}
 			if (state.Values.쭙())
 			{
 				if (Kind() == 匱.셳)
 				{
-					if (줺())
+					if (GetBool())
 					{
-						state.큌(1.0);
+						state.AddNumber(1.0);
 					}
 					else
 					{
@@ -286,7 +286,7 @@ internal partial class 壔
 			}
 			else if (Kind() == 匱.셳)
 			{
-				state.삾(줺());
+				state.AddBool(GetBool());
 			}
 		}
 
@@ -304,7 +304,7 @@ internal partial class 壔
 				state.Values.얱();
 				break;
 			case 匱.숨:
-				state.Values.뽔(ref state, 큌());
+				state.Values.뽔(ref state, GetErrorCode());
 				break;
 			}
 		}
@@ -352,7 +352,7 @@ internal partial class 壔
 			}
 		}
 
-		internal bool ValueEquals(匬 other)
+		internal bool ValueEquals(CalcValue other)
 		{
 			if (Kind() != other.Kind())
 			{
@@ -381,7 +381,7 @@ internal partial class 壔
 				}
 				break;
 			case 匱.숨:
-				if (큌() != other.큌())
+				if (GetErrorCode() != other.GetErrorCode())
 				{
 					return false;
 				}
@@ -401,7 +401,7 @@ internal partial class 壔
 			case 匱.삾:
 				return 繍.뽔((int)GetKind(), dnp.GetHashCode());
 			case 匱.숨:
-				return 繍.뽔((int)GetKind(), (int)큌());
+				return 繍.뽔((int)GetKind(), (int)GetErrorCode());
 			default:
 				return 繍.뽔(0, 7);
 			}
@@ -421,7 +421,7 @@ internal partial class 壔
 			{
 				return value;
 			}
-			state.삾(ValueError.Value);
+			state.ReportError(ValueError.Value);
 			return minimum;
 		}
 
@@ -451,7 +451,7 @@ internal partial class 壔
 				case 匱.삾:
 					return state.ParseLogical(ref dnp);
 				case 匱.숨:
-					state.삾(큌());
+					state.ReportError(GetErrorCode());
 					return false;
 				case 匱.뽔:
 					return false;
@@ -514,7 +514,7 @@ internal partial class 壔
 				case 匱.삾:
 					return state.ParseNumber(ref dnp);
 				case 匱.숨:
-					state.삾(큌());
+					state.ReportError(GetErrorCode());
 					return 0.0;
 				case 匱.뽔:
 					return 0.0;
@@ -535,7 +535,7 @@ internal partial class 壔
 					text.쀉(ref dnp);
 					break;
 				case 匱.숨:
-					state.삾(큌());
+					state.ReportError(GetErrorCode());
 					text.윛(0);
 					break;
 				case 匱.뽔:
@@ -552,7 +552,7 @@ internal partial class 壔
 			}
 		}
 
-		internal void CopyTo(ref CalcEngine.CalcContext state, 匬 target)
+		internal void CopyTo(ref CalcEngine.CalcContext state, CalcValue target)
 		{
 			while (true)
 			{
@@ -562,13 +562,13 @@ internal partial class 壔
 					target.SetValue(dno);
 					break;
 				case 匱.셳:
-					target.SetValue(줺());
+					target.SetValue(GetBool());
 					break;
 				case 匱.삾:
 					target.SetValue(ref dnp);
 					break;
 				case 匱.숨:
-					target.SetError(ref state, 큌());
+					target.SetError(ref state, GetErrorCode());
 					break;
 				case 匱.뽔:
 					target.SetEmpty();
@@ -591,7 +591,7 @@ internal partial class 壔
 				// afterwards so converting in place leaves the state's error as it was.
 				ValueError savedError = state.Error;
 				SetValue(state.ParseNumber(ref dnp));
-				state.삾(savedError);
+				state.ReportError(savedError);
 				break;
 			}
 			case 匱.셳:
@@ -599,7 +599,7 @@ internal partial class 壔
 				break;
 			// An NA error is kept as it is; every other error becomes zero.
 			case 匱.숨:
-				if (큌() != ValueError.NA)
+				if (GetErrorCode() != ValueError.NA)
 				{
 					SetZero();
 				}
@@ -668,7 +668,7 @@ internal partial class 壔
 				break;
 			}
 			case 16:
-				SetValue(Worksheet.ToValueError((瑧)reader.ReadByte()));
+				SetValue(Worksheet.ToValueError((CellErrorCode)reader.ReadByte()));
 				reader.Skip(7);
 				break;
 			case 4:
@@ -716,7 +716,7 @@ internal partial class 壔
 		internal void SetError(ref CalcEngine.CalcContext state, ValueError error)
 		{
 			SetErrorCode(error);
-			state.삾(error);
+			state.ReportError(error);
 			SetKind(匱.숨);
 		}
 
@@ -732,13 +732,13 @@ internal partial class 壔
 				cell.SetNumber(ref state, ref value, dno);
 				break;
 			case 匱.셳:
-				cell.SetLogical(state.Engine, ref value, 줺());
+				cell.SetLogical(state.Engine, ref value, GetBool());
 				break;
 			case 匱.삾:
 				cell.SetText(state.Engine, ref dnp, ref value);
 				break;
 			case 匱.숨:
-				cell.SetError(state.Engine, ref value, 큌());
+				cell.SetError(state.Engine, ref value, GetErrorCode());
 				break;
 			default:
 				cell.ClearToNone(state.Engine, ref value);
@@ -781,7 +781,7 @@ internal partial class 壔
 			}
 		}
 
-		internal object 삾()
+		internal object ToObject()
 		{
 			switch (Kind())
 			{
@@ -793,7 +793,7 @@ internal partial class 壔
 				return dnp.ToString();
 			// Empty values fall into this branch too and return the stored error code.
 			default:
-				return 큌();
+				return GetErrorCode();
 			}
 		}
 
@@ -895,7 +895,7 @@ internal partial class 壔
 			}
 			else if (Kind() == 匱.숨)
 			{
-				state.삾(큌());
+				state.ReportError(GetErrorCode());
 			}
 		}
 
@@ -963,7 +963,7 @@ internal partial class 壔
 				text.AppendDouble(dno, 15, format);
 				break;
 			case 匱.셳:
-				text.숨(format.뽔(줺()));
+				text.숨(format.뽔(GetBool()));
 				break;
 			case 匱.삾:
 				// With shareText the existing text is reused; otherwise it is copied.
@@ -978,7 +978,7 @@ internal partial class 壔
 				}
 				break;
 			case 匱.숨:
-				text.숨(format.ErrorText(큌()));
+				text.숨(format.ErrorText(GetErrorCode()));
 				break;
 			}
 		}
@@ -993,7 +993,7 @@ internal partial class 壔
 				break;
 			case 匱.셳:
 				writer.WriteByte(4);
-				writer.WriteByte(줺() ? 1 : 0);
+				writer.WriteByte(GetBool() ? 1 : 0);
 				writer.쀉(7);
 				break;
 			case 匱.삾:
@@ -1004,13 +1004,13 @@ internal partial class 壔
 			// stored error code.
 			default:
 				writer.WriteByte(16);
-				writer.WriteByte((int)Worksheet.ToErrorCode(큌()));
+				writer.WriteByte((int)Worksheet.ToErrorCode(GetErrorCode()));
 				writer.쀉(7);
 				break;
 			}
 		}
 
-		internal ValueError 큌()
+		internal ValueError GetErrorCode()
 		{
 			return (ValueError)dnq;
 		}
@@ -1081,7 +1081,7 @@ internal partial class 壔
 		internal abstract Formula2 Clone(䳏 context);
 
 		/// <summary>Binds the node again to the engine's names and sheets (readable Rebind); callers first ask 흞.</summary>
-		internal abstract void 浕(CalcEngine owner);
+		internal abstract void Rebind(CalcEngine owner);
 
 		internal Formula2(儍.쀉 code, NodeFlags flags, int children)
 		{
@@ -1126,7 +1126,7 @@ internal partial class 壔
 			childCount = (byte)children;
 		}
 
-		internal virtual Formula2 妉(int index)
+		internal virtual Formula2 GetChild(int index)
 		{
 			return null;
 		}
@@ -1181,7 +1181,7 @@ internal partial class 壔
 			}
 			for (int i = 0; i < count; i++)
 			{
-				if (妉(i).HasMultiArgument())
+				if (GetChild(i).HasMultiArgument())
 				{
 					return true;
 				}
@@ -1198,7 +1198,7 @@ internal partial class 壔
 			}
 			for (int i = 0; i < count; i++)
 			{
-				if (妉(i).HasCompoundArgument())
+				if (GetChild(i).HasCompoundArgument())
 				{
 					return true;
 				}
@@ -1218,11 +1218,11 @@ internal partial class 壔
 			{
 				if (ChildCount() == 2 && this is BinaryNode)
 				{
-					return 妉(0).IsSimpleChain() && 妉(1).IsSimpleChain();
+					return GetChild(0).IsSimpleChain() && GetChild(1).IsSimpleChain();
 				}
 				if (ChildCount() == 1 && (this is UnaryNode || this is 㵆))
 				{
-					return 妉(0).IsSimpleChain();
+					return GetChild(0).IsSimpleChain();
 				}
 				return false;
 			}
@@ -1230,7 +1230,7 @@ internal partial class 壔
 			{
 				return true;
 			}
-			return 妉(0).IsSimpleChain();
+			return GetChild(0).IsSimpleChain();
 		}
 
 		/// <summary>
@@ -1238,11 +1238,11 @@ internal partial class 壔
 		/// reference (V1 퉫; the readable validation copy's HasRelativeReferences). References answer
 		/// for themselves, other nodes through their children.
 		/// </summary>
-		internal virtual bool 퉫()
+		internal virtual bool HasRelativeReferences()
 		{
 			for (int i = 0; i < ChildCount(); i++)
 			{
-				if (妉(i).퉫())
+				if (GetChild(i).HasRelativeReferences())
 				{
 					return true;
 				}
@@ -1262,7 +1262,7 @@ internal partial class 壔
 				// known for either): their children are asked like any other node's (guess).
 				for (int i = 0; i < ChildCount(); i++)
 				{
-					if (妉(i).DependsOnContext())
+					if (GetChild(i).DependsOnContext())
 					{
 						return true;
 					}
@@ -1299,7 +1299,7 @@ internal partial class 壔
 			{
 				return IsLowerCaseCode(턁());
 			}
-			return 妉(0).IsLowerCase();
+			return GetChild(0).IsLowerCase();
 		}
 
 		internal bool IsLetter()
@@ -1308,7 +1308,7 @@ internal partial class 壔
 			{
 				return IsLetterCode(턁());
 			}
-			return 妉(0).IsLetter();
+			return GetChild(0).IsLetter();
 		}
 
 		internal static bool HasState(NodeState state)
@@ -1366,7 +1366,7 @@ internal partial class 壔
 			return qw.쀉 | qw.삾;
 		}
 
-		internal virtual qw 枭(ref CalcEngine.CalcContext state, int index, 叡 context, bool force = false)
+		internal virtual qw 枭(ref CalcEngine.CalcContext state, int index, PrepareMode context, bool force = false)
 		{
 			// V3 answered 쀉 | 삾 for an array node (UsesArrays) before the line below; both answers
 			// are now the same, and the operands are checked for either.
@@ -1378,7 +1378,7 @@ internal partial class 壔
 			qw result = qw.쀉 | qw.삾;
 			for (int i = 0; i < ChildCount(); i++)
 			{
-				result &= 妉(i).枭(ref state, index, context, false);
+				result &= GetChild(i).枭(ref state, index, context, false);
 			}
 			return result;
 		}
@@ -1387,7 +1387,7 @@ internal partial class 壔
 		{
 			for (int i = 0; i < ChildCount(); i++)
 			{
-				if (妉(i).CanContain() && 妉(i).ContainsCore(row, column))
+				if (GetChild(i).CanContain() && GetChild(i).ContainsCore(row, column))
 				{
 					return true;
 				}
@@ -1402,7 +1402,7 @@ internal partial class 壔
 				// Operator and constant tokens have codes below 32 (V3 黌).
 				return IsLowRangeCode(턁());
 			}
-			return 妉(0).IsOperatorNode();
+			return GetChild(0).IsOperatorNode();
 		}
 
 		internal bool HasSecondaryState()
@@ -1462,7 +1462,7 @@ internal partial class 壔
 				{
 					break;
 				}
-				node = node.妉(0);
+				node = node.GetChild(0);
 			}
 			return false;
 		}
@@ -1479,11 +1479,11 @@ internal partial class 壔
 			case 儍.쀉.삾:
 				return null;
 			case 儍.쀉.쀉:
-				return 妉(0);
+				return GetChild(0);
 			default:
 				if (this is SingleValueNode)
 				{
-					return 妉(0);
+					return GetChild(0);
 				}
 				return this;
 			}
@@ -1510,7 +1510,7 @@ internal partial class 壔
 			{
 				for (int i = 0; i < ChildCount(); i++)
 				{
-					妉(i).啋();
+					GetChild(i).啋();
 				}
 			}
 		}
@@ -1525,7 +1525,7 @@ internal partial class 壔
 			{
 				for (int i = 0; i < ChildCount(); i++)
 				{
-					妉(i).堟(owner);
+					GetChild(i).堟(owner);
 				}
 				owner.RemoveDirtyCell(this);
 			}
@@ -1543,9 +1543,9 @@ internal partial class 壔
 			{
 				// Only children that carry the mark are refreshed; unmarked subtrees are skipped
 				// completely.
-				if (妉(i).IsMarked())
+				if (GetChild(i).IsMarked())
 				{
-					妉(i).Refresh();
+					GetChild(i).Refresh();
 				}
 			}
 		}
@@ -1586,7 +1586,7 @@ internal partial class 壔
 			PostProcess(ref state);
 		}
 
-		internal virtual void EvaluateInto(ref CalcEngine.CalcContext state, 凇 target, 匬 result)
+		internal virtual void EvaluateInto(ref CalcEngine.CalcContext state, 凇 target, CalcValue result)
 		{
 			凇 current = state.ActiveSegment;
 			// When the target is already the current one, evaluation goes straight into the result

@@ -42,7 +42,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				if (this.GetProtectContents())
 				{
 					this.NotifyListeners(); // V1 쳃() (V0 뼊(): every window restricts its selection)
-					this.OnSheetChanged(default(迺));
+					this.OnSheetChanged(default(SheetChangeKind));
 				}
 			}
 		}
@@ -275,7 +275,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		borderResolver.ResolveFill(row, column, ref pattern, ref color, ref patternColor, ref gradient, ref found);
 	}
 
-	internal void ResolveBorders(int row, int column, ref 뒾 borders, ref 땳 borderColors, ref bool hasBorders, ref bool found)
+	internal void ResolveBorders(int row, int column, ref 뒾 borders, ref CellIconState borderColors, ref bool hasBorders, ref bool found)
 	{
 		borderResolver.ResolveDataBarAndIcon(row, column, ref borders, ref borderColors, ref hasBorders, ref found);
 	}
@@ -287,7 +287,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 	}
 
 	/// V1 name of ResolveBorders (the cell's data bar and icon), as V1 callers use it
-	internal void 뽔(int row, int column, ref 뒾 borders, ref 땳 borderColors, ref bool hasBorders, ref bool found)
+	internal void 뽔(int row, int column, ref 뒾 borders, ref CellIconState borderColors, ref bool hasBorders, ref bool found)
 	{
 		ResolveBorders(row, column, ref borders, ref borderColors, ref hasBorders, ref found);
 	}
@@ -1124,9 +1124,9 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		// at pendingIndex 0.
 		if (context.activeChain == null)
 		{
-			if ((int)nodes.GetKind() > (int)context.㘯().GetKind())
+			if ((int)nodes.GetKind() > (int)context.GetCursor().GetKind())
 			{
-				context.activeChain = nodes.FindCommon(context.㘯(), context.ChainHead.톶());
+				context.activeChain = nodes.FindCommon(context.GetCursor(), context.ChainHead.톶());
 				context.pendingIndex = 0;
 				return true;
 			}
@@ -1140,7 +1140,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		return false;
 	}
 
-	internal bool AdvanceChains(ref CalcEngine.CalcContext context, 壔.Formula2 formula, 壔.叡 mode)
+	internal bool AdvanceChains(ref CalcEngine.CalcContext context, 壔.Formula2 formula, 壔.PrepareMode mode)
 	{
 		int endColumn = context.EndCol;
 		if (context.ActiveReferences == this && context.CurrentColumn() >= context.StartCol && context.CurrentColumn() <= endColumn)
@@ -1157,7 +1157,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			return true;
 		}
 		// In mode 삾, the per-column scan is skipped and the result is true.
-		if (mode == 壔.叡.삾)
+		if (mode == 壔.PrepareMode.삾)
 		{
 			return true;
 		}
@@ -1172,7 +1172,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 		{
 			if (ckf[i].CheckDependencies(ref context, formula, mode))
 			{
-				if (mode != 壔.叡.뽔)
+				if (mode != 壔.PrepareMode.뽔)
 				{
 					return true;
 				}

@@ -45,14 +45,14 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// <summary>
 	/// This returns true if the grid reported a change for at least one matching entry.
 	/// </summary>
-	internal bool 식(另 A_0)
+	internal bool 식(RenderPass A_0)
 	{
 		SheetViewLayout grid = owner.종();
-		咛 state = A_0.쾗();
+		InvalidationTracker state = A_0.GetInvalidationTracker();
 		ScanContext segments = null;
 		if (A_0.GetSelection().IsCompact())
 		{
-			segments = A_0.쪤();
+			segments = A_0.GetScan();
 			segments.UseSecondaryCollector((快)entries.쑇());
 		}
 		bool result = false;
@@ -97,14 +97,14 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// <summary>
 	/// The saved state is restored after scrolling or pruning, before the pass is closed.
 	/// </summary>
-	internal void 숨(另 A_0)
+	internal void 숨(RenderPass A_0)
 	{
 		RenderContext context = A_0.GetSelection();
 		this.SetSurface(context, false);
 		this.뽔(context.IsCompact());
 		䟡.SegmentCollection collection = entries.쑇();
 		快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
-		if (A_0.컢().Tracker().HasMoved())
+		if (A_0.GetLayout().Tracker().HasMoved())
 		{
 			this.ScrollEntries(A_0);
 		}
@@ -116,7 +116,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		this.ResetSurface(context, false);
 	}
 
-	internal void 셳(另 A_0)
+	internal void 셳(RenderPass A_0)
 	{
 		RenderContext context = A_0.GetSelection();
 		this.SetSurface(context, false);
@@ -131,14 +131,14 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// An entry already anchored at this row and column is left untouched, so duplicates are never
 	/// added. Content is filled in only for a non-null cell value.
 	/// </summary>
-	internal void 뽔(另 A_0, SpreadsheetGear.IRange A_1, int A_2, int A_3, int A_4, int A_5, ref 헹 A_6)
+	internal void 뽔(RenderPass A_0, SpreadsheetGear.IRange A_1, int A_2, int A_3, int A_4, int A_5, ref 헹 A_6)
 	{
 		if (this.FindEntry(A_2, A_3) == null)
 		{
 			A_0.GetSelection();
 			䟡.SegmentCollection collection = entries.쑇();
 			快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
-			SpreadsheetGear.Advanced.Cells.IValue value = A_0.종()[A_2, A_3];
+			SpreadsheetGear.Advanced.Cells.IValue value = A_0.GetValues()[A_2, A_3];
 			CellEntry entry = entries.쑇(A_0);
 			entry.뽔(A_2, A_3);
 			entry.쀉(A_4);
@@ -173,10 +173,10 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 		return null;
 	}
 
-	internal void 삾(另 A_0)
+	internal void 삾(RenderPass A_0)
 	{
 		RenderContext context = A_0.GetSelection();
-		ScanContext segments = A_0.쪤();
+		ScanContext segments = A_0.GetScan();
 		䢖 painter = owner.풊();
 		䟡.SegmentCollection collection = entries.쑇();
 		快 saved = ((!(collection != null)) ? null : collection.쀉(A_0));
@@ -196,9 +196,9 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// trimmed by the removal count. For example, with 5 entries where the 2nd and 4th are dropped,
 	/// 3 remain at indices 0 to 2.
 	/// </summary>
-	private void ScrollEntries(另 A_0)
+	private void ScrollEntries(RenderPass A_0)
 	{
-		ViewTracker scroll = A_0.컢().Tracker();
+		ViewTracker scroll = A_0.GetLayout().Tracker();
 		RenderContext context = A_0.GetSelection();
 		int num = scroll.GetRowTracker().GetOffset();
 		int num2 = scroll.GetColumnTracker().GetOffset();
@@ -240,17 +240,17 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 	/// When the dirty set is the whole sheet, all entries are dropped at once. Otherwise an entry is
 	/// removed if it lies outside the visible rectangle or overlaps a dirty region.
 	/// </summary>
-	private void RemoveStaleEntries(另 A_0)
+	private void RemoveStaleEntries(RenderPass A_0)
 	{
-		坯 dirty = A_0.쾗().InvalidRanges();
-		if (dirty.숨())
+		AreaList dirty = A_0.GetInvalidationTracker().InvalidRanges();
+		if (dirty.IsEntireSheet())
 		{
 			entries.Reset(0);
 			return;
 		}
 		RenderContext context = A_0.GetSelection();
 		GridRect result = default(GridRect);
-		A_0.컢().GetVisibleRange(ref result, SheetViewLayout.Axis.View);
+		A_0.GetLayout().GetVisibleRange(ref result, SheetViewLayout.Axis.View);
 		int num = 0;
 		int num2 = 0;
 		int i = entries.얱();
@@ -261,7 +261,7 @@ internal class 剼 : UIElement.Appearance.AppearanceVariant
 			int num4 = ((䑘)entry).쪤();
 			int num5 = entry.쵸();
 			int num6 = entry.츭();
-			if (!result.Intersects(num3, num4, num5, num6) || dirty.뽔(num3, num4, num5, num6))
+			if (!result.Intersects(num3, num4, num5, num6) || dirty.Intersects(num3, num4, num5, num6))
 			{
 				if (context.IsCompact())
 				{

@@ -642,7 +642,7 @@ internal partial class Worksheet
       }
     }
 
-    internal void WriteValue(꼖 workbookSet, int cell, 壔.匬 writer, bool refresh, ref double value)
+    internal void WriteValue(꼖 workbookSet, int cell, 壔.CalcValue writer, bool refresh, ref double value)
     {
       if (refresh)
       {
@@ -1113,7 +1113,7 @@ internal partial class Worksheet
         {
           if (this.GetValueKind() == Worksheet.CellAlignmentKind.Error)
           {
-            context.삾(this.GetErrorValue(ref value));
+            context.ReportError(this.GetErrorValue(ref value));
           }
           return;
         }
@@ -1132,7 +1132,7 @@ internal partial class Worksheet
         {
           if (this.GetValueKind() == Worksheet.CellAlignmentKind.Error)
           {
-            context.삾(this.GetErrorValue(ref value));
+            context.ReportError(this.GetErrorValue(ref value));
           }
           return false;
         }
@@ -1151,7 +1151,7 @@ internal partial class Worksheet
         {
           if (this.GetValueKind() == Worksheet.CellAlignmentKind.Error)
           {
-            context.삾(this.GetErrorValue(ref value));
+            context.ReportError(this.GetErrorValue(ref value));
           }
           return;
         }
@@ -1210,7 +1210,7 @@ internal partial class Worksheet
 
     internal void RefreshValue(ref CalcEngine.CalcContext context)
     {
-      if (context.얱())
+      if (context.SkipEvaluation())
       {
         return;
       }
@@ -1293,7 +1293,7 @@ internal partial class Worksheet
         {
           if (this.GetValueKind() == Worksheet.CellAlignmentKind.Error)
           {
-            context.삾(this.GetErrorValue(ref value));
+            context.ReportError(this.GetErrorValue(ref value));
           }
           return;
         }

@@ -859,7 +859,7 @@ internal partial class Worksheet
                 int index = colors >> colorShift & 127;
                 if (index < 8 || index >= 64)
                     index = 64;
-                return new BorderLine((幼)(styles >> styleShift & 15), 毫.삾(index));
+                return new BorderLine((BorderLineStyle)(styles >> styleShift & 15), 毫.삾(index));
             }
 
             private void GetFormulaTokens(out 壔.儍.셳 tokens, 壔.Formula2 formula, BiffRecordStream writer)

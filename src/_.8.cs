@@ -329,35 +329,35 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
             private void SetBorderColor(忦.BorderFlags flag, int index, 毫 color)
             {
                 忦 borders = this.GetOrCreateBorders();
-                幼 style = 幼.쀉;
+                BorderLineStyle style = BorderLineStyle.Thin;
                 忦.BorderFlags present = borders.쑇();
                 if ((present & flag) != 0)
                 {
                     style = borders[index].Style;
                     if (style == 0)
                     {
-                        style = 幼.쀉;
+                        style = BorderLineStyle.Thin;
                     }
                 }
                 borders[index] = new BorderLine(style, color);
                 borders.뽔(present | flag);
             }
 
-            private 幼 GetBorderStyle(忦.BorderFlags flag, int index)
+            private BorderLineStyle GetBorderStyle(忦.BorderFlags flag, int index)
             {
                 忦 borders = this.GetBorders();
                 if (borders != null && (borders.쑇() & flag) != 0)
                 {
                     return borders[index].Style;
                 }
-                return 幼.뽔;
+                return BorderLineStyle.None;
             }
 
             /// <summary>
             /// Setting a style keeps the side's existing color. If the side was absent, it uses the
             /// default color instead.
             /// </summary>
-            private void SetBorderStyle(忦.BorderFlags flag, int index, 幼 style)
+            private void SetBorderStyle(忦.BorderFlags flag, int index, BorderLineStyle style)
             {
                 忦 borders = this.GetOrCreateBorders();
                 毫 color = 毫.eei;
@@ -386,12 +386,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 this.SetBorderColor((忦.BorderFlags)8, 0, color);
             }
 
-            internal 幼 GetLeftBorderStyle()
+            internal BorderLineStyle GetLeftBorderStyle()
             {
                 return this.GetBorderStyle((忦.BorderFlags)8, 0);
             }
 
-            internal void SetLeftBorderStyle(幼 style)
+            internal void SetLeftBorderStyle(BorderLineStyle style)
             {
                 this.SetBorderStyle((忦.BorderFlags)8, 0, style);
             }
@@ -412,12 +412,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 this.SetBorderColor((忦.BorderFlags)32, 1, color);
             }
 
-            internal 幼 GetRightBorderStyle()
+            internal BorderLineStyle GetRightBorderStyle()
             {
                 return this.GetBorderStyle((忦.BorderFlags)32, 1);
             }
 
-            internal void SetRightBorderStyle(幼 style)
+            internal void SetRightBorderStyle(BorderLineStyle style)
             {
                 this.SetBorderStyle((忦.BorderFlags)32, 1, style);
             }
@@ -438,12 +438,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 this.SetBorderColor((忦.BorderFlags)16, 2, color);
             }
 
-            internal 幼 GetTopBorderStyle()
+            internal BorderLineStyle GetTopBorderStyle()
             {
                 return this.GetBorderStyle((忦.BorderFlags)16, 2);
             }
 
-            internal void SetTopBorderStyle(幼 style)
+            internal void SetTopBorderStyle(BorderLineStyle style)
             {
                 this.SetBorderStyle((忦.BorderFlags)16, 2, style);
             }
@@ -464,12 +464,12 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
                 this.SetBorderColor((忦.BorderFlags)64, 3, color);
             }
 
-            internal 幼 GetBottomBorderStyle()
+            internal BorderLineStyle GetBottomBorderStyle()
             {
                 return this.GetBorderStyle((忦.BorderFlags)64, 3);
             }
 
-            internal void SetBottomBorderStyle(幼 style)
+            internal void SetBottomBorderStyle(BorderLineStyle style)
             {
                 this.SetBorderStyle((忦.BorderFlags)64, 3, style);
             }

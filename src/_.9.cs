@@ -661,7 +661,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					return true;
 				}
 				SpreadsheetGear.ValidationType validationType = this.GetValidationType();
-				壔.匬 value = this.ValueCache;
+				壔.CalcValue value = this.ValueCache;
 				// Custom and InputOnly rules do not need the cell value, so the value is only
 				// loaded into the reused ValueCache for the other types.
 				bool flag2 = validationType != SpreadsheetGear.ValidationType.Custom && validationType != SpreadsheetGear.ValidationType.InputOnly;
@@ -670,7 +670,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					bool flag3 = value == null;
 					if (flag3)
 					{
-						this.ValueCache = (value = new 壔.匬(false));
+						this.ValueCache = (value = new 壔.CalcValue(false));
 					}
 					A_0.TryCopyAt(A_1, value, true);
 				}
@@ -695,7 +695,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 				case SpreadsheetGear.ValidationType.WholeNumber:
 					{
-						bool flag4 = !value.쵸();
+						bool flag4 = !value.IsNumberValue();
 						if (flag4)
 						{
 							return false;
@@ -712,7 +712,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					}
 				case SpreadsheetGear.ValidationType.Decimal:
 					{
-						bool flag6 = !value.쵸();
+						bool flag6 = !value.IsNumberValue();
 						if (flag6)
 						{
 							return false;
@@ -723,7 +723,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				case SpreadsheetGear.ValidationType.Date:
 				case SpreadsheetGear.ValidationType.Time:
 					{
-						bool flag7 = !value.쵸();
+						bool flag7 = !value.IsNumberValue();
 						if (flag7)
 						{
 							return false;
@@ -966,7 +966,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 									}
 								}
 								this.ErrorMessages = new string[System.Math.Max(num4, num5)];
-								壔.匬 cell = vm.state.NextSegment;
+								壔.CalcValue cell = vm.state.NextSegment;
 								int num8 = 0;
 								int num9 = 0;
 								for (A_0 = 0; A_0 < num4; A_0++)
@@ -994,14 +994,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 												bool flag21 = this.ItemCells == null;
 												if (flag21)
 												{
-													this.ItemCells = new 壔.匬[this.ErrorMessages.Length];
+													this.ItemCells = new 壔.CalcValue[this.ErrorMessages.Length];
 												}
 												// ItemCells keeps each evaluated cell so that
 												// IsInList can compare numbers exactly rather than
 												// parsing the displayed text.
-												壔.匬 idx = this.ItemCells[num8] = new 壔.匬(false);
+												壔.CalcValue idx = this.ItemCells[num8] = new 壔.CalcValue(false);
 												cell.CopyTo(ref vm.state, idx);
-												bool flag22 = idx.짯();
+												bool flag22 = idx.IsTextValue();
 												if (flag22)
 												{
 													bool flag23 = idx.dnp.IsEmpty();
@@ -1027,7 +1027,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 														this.HasBlankItems = true;
 														this.ErrorMessages[num8++] = "";
 													}
-													bool flag25 = !cell.짯();
+													bool flag25 = !cell.IsTextValue();
 													if (flag25)
 													{
 														cell.ToText(ref vm.state, ref cell.dnp);
@@ -1082,7 +1082,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 				{
 					if (kind == 壔.匱.셳)
 					{
-						this.ValueCache.dnp.숨(fju.Host.GetLocale().뽔(this.ValueCache.줺()));
+						this.ValueCache.dnp.숨(fju.Host.GetLocale().뽔(this.ValueCache.GetBool()));
 					}
 					for (int i = 0; i < array.Length; i++)
 					{
@@ -1115,14 +1115,14 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 					vm.state.SetSheet(this.Owner);
 					try
 					{
-						壔.匬[] cells = this.ItemCells;
+						壔.CalcValue[] cells = this.ItemCells;
 						bool flag6 = cells != null;
 						if (flag6)
 						{
 							for (int j = 0; j < cells.Length; j++)
 							{
-								壔.匬 itemCell = cells[j];
-								bool flag7 = itemCell != null && itemCell.쵸() && global::MathUtil.CompareApprox(itemCell.dno, this.ValueCache.dno) == 0;
+								壔.CalcValue itemCell = cells[j];
+								bool flag7 = itemCell != null && itemCell.IsNumberValue() && global::MathUtil.CompareApprox(itemCell.dno, this.ValueCache.dno) == 0;
 								if (flag7)
 								{
 									return true;

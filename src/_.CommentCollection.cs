@@ -562,7 +562,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			internal int CachedSheetVersion;
 			internal bool HasBlankItems;
 			internal string[] ErrorMessages;
-			internal 壔.匬[] ItemCells;
+			internal 壔.CalcValue[] ItemCells;
 			private uint Flags;
 			private string PromptTitle;
 			private string ErrorTitle2;
@@ -572,7 +572,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 			private 壔.凂 Formula22;
 			private AreaGrid Ranges;
 			private Worksheet Owner;
-			private 壔.匬 ValueCache;
+			private 壔.CalcValue ValueCache;
 
 			internal ChartEntry(Worksheet worksheet)
 			{
@@ -953,7 +953,7 @@ internal partial class Worksheet : 戅, IWorksheet, 豱
 				CalcEngine formatNumberProvider = ((戅)Owner).뽔();
 				// Formulas that 퉫 marks (a relative reference) are adjusted one block of context.dld
 				// rows at a time, and each block whose result differs is split into its own entry.
-				if ((first != null && first.퉫()) || (second != null && second.퉫()))
+				if ((first != null && first.HasRelativeReferences()) || (second != null && second.HasRelativeReferences()))
 				{
 					AreaGrid
 						pending = new AreaGrid(16383, 1048575);

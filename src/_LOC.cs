@@ -420,9 +420,9 @@ internal class SelectionState
 
 	private GridRect previousActiveCell;
 
-	private 坯 areas;
+	private AreaList areas;
 
-	private 坯 previousAreas;
+	private AreaList previousAreas;
 
 	private GridRect candidate;
 
@@ -434,8 +434,8 @@ internal class SelectionState
 
 	internal SelectionState()
 	{
-		this.areas = new 坯(1);
-		this.previousAreas = new 坯(1);
+		this.areas = new AreaList(1);
+		this.previousAreas = new AreaList(1);
 	}
 
 	internal GridRect GetActiveCell()
@@ -489,7 +489,7 @@ internal class SelectionState
 		{
 			if (index < this.GetAreaCount())
 			{
-				if (!this.areas.셳(index).IsSameAs(this.candidate))
+				if (!this.areas.GetItem(index).IsSameAs(this.candidate))
 				{
 					index++;
 					continue;
@@ -501,14 +501,14 @@ internal class SelectionState
 		return true;
 	}
 
-	internal 坯 GetAreas()
+	internal AreaList GetAreas()
 	{
 		return this.areas;
 	}
 
 	internal int GetAreaCount()
 	{
-		return this.areas.쀉();
+		return this.areas.GetCount();
 	}
 
 	internal void SetCandidate(GridRect range)
@@ -527,8 +527,8 @@ internal class SelectionState
 	/// </summary>
 	internal void AddArea(int row1, int column1, int row2, int column2)
 	{
-		this.previousAreas.뽔(this.areas);
-		this.areas.쀉(row1, column1, row2, column2);
+		this.previousAreas.CopyFrom(this.areas);
+		this.areas.Add(row1, column1, row2, column2);
 	}
 
 	/// <summary>
@@ -538,8 +538,8 @@ internal class SelectionState
 	internal bool Clear()
 	{
 		int count = this.GetAreaCount();
-		this.areas.숨(1);
-		this.previousAreas.숨(1);
+		this.areas.Clear(1);
+		this.previousAreas.Clear(1);
 		return count > 0;
 	}
 
@@ -578,7 +578,7 @@ internal class SelectionState
 		bool changed;
 		if (this.GetAreaCount() == 1)
 		{
-			changed = !this.areas.셳().IsSameAs(row1, column1, row2, column2);
+			changed = !this.areas.GetFirst().IsSameAs(row1, column1, row2, column2);
 		}
 		else
 		{
@@ -586,9 +586,9 @@ internal class SelectionState
 		}
 		if (changed)
 		{
-			this.previousAreas.뽔(this.areas);
-			this.areas.숨(1);
-			this.areas.쀉(row1, column1, row2, column2);
+			this.previousAreas.CopyFrom(this.areas);
+			this.areas.Clear(1);
+			this.areas.Add(row1, column1, row2, column2);
 		}
 		return changed;
 	}
@@ -604,9 +604,9 @@ internal class SelectionState
 		int areaCount = rangeSelection.AreaCount;
 		for (int i = 0; i < areaCount; i++)
 		{
-			this.AddArea(仳.쀉(rangeSelection.GetArea(i)));
+			this.AddArea(ApiHelper.ToGridRect(rangeSelection.GetArea(i)));
 		}
-		GridRect mergeArea = 仳.쀉(windowInfo.ActiveCell.MergeArea);
+		GridRect mergeArea = ApiHelper.ToGridRect(windowInfo.ActiveCell.MergeArea);
 		this.SetActiveCell(mergeArea);
 		this.SetActiveAreaIndex(windowInfo.ActiveCellAreaIndex);
 		this.SetActivePaneIndex(windowInfo.ActivePane.Index);
@@ -614,11 +614,11 @@ internal class SelectionState
 
 	internal bool SetArea(int index, int row1, int column1, int row2, int column2)
 	{
-		bool changed = !this.areas.셳(index).IsSameAs(row1, column1, row2, column2);
+		bool changed = !this.areas.GetItem(index).IsSameAs(row1, column1, row2, column2);
 		if (changed)
 		{
-			this.previousAreas.뽔(this.areas);
-			this.areas.뽔(index, row1, column1, row2, column2);
+			this.previousAreas.CopyFrom(this.areas);
+			this.areas.SetItem(index, row1, column1, row2, column2);
 		}
 		return changed;
 	}

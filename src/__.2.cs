@@ -561,7 +561,7 @@ internal partial class CellColumn : 㡎 {
         internal void 쪤() {
             this.폕()[this.퉫()].ClearEvaluating();
         }
-        internal void 뽔(壔.匬 value) {
+        internal void 뽔(壔.CalcValue value) {
             this.폕()[this.퉫()].StoreResult(this.찎(), value, this.턁(), ref this.팠()[this.퉫()]);
         }
         internal void 짯() {
@@ -714,7 +714,7 @@ internal partial class CellColumn : 㡎 {
             // This packs three signed differences into one OR. The result is negative when any of
             // them is negative, which means the cursor lags the parse row or the context is ahead
             // in either coordinate.
-            return (Cursor - context.ParseCursor.Row | (int)context.㘯().GetKind() - (int)this.폕().GetKind() | (int)context.㘯().GetKindClass() - (int)this.폕().GetKindClass()) < 0;
+            return (Cursor - context.ParseCursor.Row | (int)context.GetCursor().GetKind() - (int)this.폕().GetKind() | (int)context.GetCursor().GetKindClass() - (int)this.폕().GetKindClass()) < 0;
         }
         internal bool 쳃(int row) {
             return Cursor < row;
@@ -1010,7 +1010,7 @@ internal partial class CellColumn : 㡎 {
         }
         internal void 왦(int link) {
             if (this.폕() == null) {
-                this.쳃().쀉(link);
+                this.쳃().QueueNewFormulaLink(link);
             }
         }
         [System.Runtime.CompilerServices.SpecialName]

@@ -335,7 +335,7 @@ internal partial class CellColumn : 㡎
 		default:
 			return;
 		case CellKind.Number:
-			context.큌(DoubleValues.Items[context.ParseCursor.Column]);
+			context.AddNumber(DoubleValues.Items[context.ParseCursor.Column]);
 			return;
 		case CellKind.Formula:
 			Cells.Items[context.ParseCursor.Column].AddToAggregation(ref context, ref CellSlots.Items[context.ParseCursor.Column]);
@@ -368,7 +368,7 @@ internal partial class CellColumn : 㡎
 			{
 				if (isTrue)
 				{
-					context.큌(1.0);
+					context.AddNumber(1.0);
 				}
 				else
 				{
@@ -377,12 +377,12 @@ internal partial class CellColumn : 㡎
 			}
 			else
 			{
-				context.삾(isTrue);
+				context.AddBool(isTrue);
 			}
 		}
 		else
 		{
-			context.삾(ToValueError(code));
+			context.ReportError(ToValueError(code));
 			if (context.Values.쭙())
 			{
 				context.FlushState();
@@ -464,7 +464,7 @@ internal partial class CellColumn : 㡎
 	[MethodImpl(MethodImplOptions.AggressiveInlining)]
 	internal int CountReady(ref CalcEngine.CalcContext context, int count)
 	{
-		if (context.얱())
+		if (context.SkipEvaluation())
 		{
 			return CountReadyRows(Cells.Items, ChainLinks(), context.ParseCursor.Row, context.ParseCursor.Column, count);
 		}
@@ -569,7 +569,7 @@ internal partial class CellColumn : 㡎
 				}
 				continue;
 			}
-			if (context.얱())
+			if (context.SkipEvaluation())
 			{
 				if (!links[linkIndex].NeedsUpdate())
 				{
@@ -627,14 +627,14 @@ internal partial class CellColumn : 㡎
 			switch (context.ParseCursor.Kind)
 			{
 			case CellKind.Number:
-				context.삾(DoubleValues.Items, context.ParseCursor.Column, count);
+				context.AddNumbers(DoubleValues.Items, context.ParseCursor.Column, count);
 				break;
 			case CellKind.Formula:
 			{
 				int ready = CountReady(ref context, count);
 				if (ready != 0)
 				{
-					context.삾(CellSlots.Items, context.ParseCursor.Column, ready);
+					context.AddNumbers(CellSlots.Items, context.ParseCursor.Column, ready);
 				}
 				// Rows from ready onward are evaluated one at a time, after the bulk copy of the
 				// earlier ones.
@@ -858,7 +858,7 @@ internal partial class CellColumn : 㡎
 	/// When mode is nonzero it returns at the first hit; otherwise it records every hit and returns
 	/// whether any was found.
 	/// </summary>
-	internal bool CheckDependencies(ref CalcEngine.CalcContext context, 壔.Formula2 formula, 壔.叡 mode)
+	internal bool CheckDependencies(ref CalcEngine.CalcContext context, 壔.Formula2 formula, 壔.PrepareMode mode)
 	{
 		bool found = false;
 		ChainLink[] links = ChainLinks();
@@ -879,9 +879,9 @@ internal partial class CellColumn : 㡎
 				{
 					// A chain that is lower on the first measure but higher on the second is
 					// reported as a dependency.
-					if ((int)chain.GetKind() < (int)context.㘯().GetKind())
+					if ((int)chain.GetKind() < (int)context.GetCursor().GetKind())
 					{
-						if ((int)chain.GetKindClass() > (int)context.㘯().GetKindClass())
+						if ((int)chain.GetKindClass() > (int)context.GetCursor().GetKindClass())
 						{
 							context.SetActiveChain(chain, linkIndex);
 							if (mode != 0)
@@ -891,7 +891,7 @@ internal partial class CellColumn : 㡎
 							found = true;
 						}
 					}
-					else if ((object)chain == (object)context.㘯())
+					else if ((object)chain == (object)context.GetCursor())
 					{
 						if (context.activeChain == null)
 						{
@@ -935,7 +935,7 @@ internal partial class CellColumn : 㡎
 									if (link.GetState() != 玲.삾)
 									{
 										context.hasDeferred = true;
-										context.㘯().MoveBefore(head, linkIndex); // V1 뽔(int, int)
+										context.GetCursor().MoveBefore(head, linkIndex); // V1 뽔(int, int)
 										link.SetState(玲.삾);
 									}
 									if (mode != 0)
@@ -968,8 +968,8 @@ internal partial class CellColumn : 㡎
 											// area (V1 娾), placed from the run's first row, ends
 											// above it, so every row of the run reads rows the run
 											// has already evaluated (rangeEnd no longer needed).
-											壔.娾 pair = formula as 壔.娾;
-											if (pair != null && pair.칍() && ((pair.춆() + rangeStart) & 1048575) < rangeStart)
+											壔.SheetAreaReference pair = formula as 壔.SheetAreaReference;
+											if (pair != null && pair.IsLastRowRelative() && ((pair.GetLastRow() + rangeStart) & 1048575) < rangeStart)
 											{
 												context.isVolatileResult = true;
 												found = false;
@@ -1157,12 +1157,12 @@ internal partial class CellColumn : 㡎
 		{
 			if (context.IsReadOnly)
 			{
-				context.삾(SpreadsheetGear.ValueError.Value);
+				context.ReportError(SpreadsheetGear.ValueError.Value);
 			}
 		}
 		else
 		{
-			context.삾(ToValueError(code));
+			context.ReportError(ToValueError(code));
 		}
 	}
 
@@ -1188,18 +1188,18 @@ internal partial class CellColumn : 㡎
 	}
 #endif
 
-	internal void WriteValues(ref CalcEngine.CalcContext context, 壔.剼 target, int row, int column)
+	internal void WriteValues(ref CalcEngine.CalcContext context, 壔.ValueTable target, int row, int column)
 	{
 		for (int count = FirstSpan(ref context); count != 0; count = NextSpan(ref context))
 		{
-			int baseIndex = target.삾(row, column);
+			int baseIndex = target.GetIndex(row, column);
 			switch (context.ParseCursor.Kind)
 			{
 			case CellKind.Number:
 			{
 				for (int i = 0; i < count; i++)
 				{
-					target.뽔(baseIndex + i).SetValue(DoubleValues.Items[context.ParseCursor.Column + i]);
+					target.GetItem(baseIndex + i).SetValue(DoubleValues.Items[context.ParseCursor.Column + i]);
 				}
 				break;
 			}
@@ -1208,11 +1208,11 @@ internal partial class CellColumn : 㡎
 				int ready = CountReady(ref context, count);
 				for (int i = 0; i < ready; i++)
 				{
-					target.뽔(baseIndex + i).SetValue(CellSlots.Items[context.ParseCursor.Column + i]);
+					target.GetItem(baseIndex + i).SetValue(CellSlots.Items[context.ParseCursor.Column + i]);
 				}
 				for (int i = ready; i < count; i++)
 				{
-					Cells.Items[context.ParseCursor.Column + i].삾(ref context, target.뽔(baseIndex + i), ref CellSlots.Items[context.ParseCursor.Column + i]);
+					Cells.Items[context.ParseCursor.Column + i].삾(ref context, target.GetItem(baseIndex + i), ref CellSlots.Items[context.ParseCursor.Column + i]);
 				}
 				break;
 			}
@@ -1220,7 +1220,7 @@ internal partial class CellColumn : 㡎
 			{
 				for (int i = 0; i < count; i++)
 				{
-					StringTable().SetComputedValue(IntValues.Items[context.ParseCursor.Column + i], target.뽔(baseIndex + i));
+					StringTable().SetComputedValue(IntValues.Items[context.ParseCursor.Column + i], target.GetItem(baseIndex + i));
 				}
 				break;
 			}
@@ -1228,7 +1228,7 @@ internal partial class CellColumn : 㡎
 			{
 				for (int i = 0; i < count; i++)
 				{
-					target.뽔(baseIndex + i).SetFromCode(ref context, IntValues.Items[context.ParseCursor.Column + i]);
+					target.GetItem(baseIndex + i).SetFromCode(ref context, IntValues.Items[context.ParseCursor.Column + i]);
 				}
 				break;
 			}
@@ -1238,7 +1238,7 @@ internal partial class CellColumn : 㡎
 				// CalcContext blank fill that V1 calls here is not accessible; the same in place).
 				for (int i = 0; i < count; i++)
 				{
-					target.뽔(baseIndex + i).SetEmpty();
+					target.GetItem(baseIndex + i).SetEmpty();
 				}
 				break;
 			}
@@ -1292,7 +1292,7 @@ internal partial class CellColumn : 㡎
 				int done = 0;
 				while (done < count)
 				{
-					if (!context.얱())
+					if (!context.SkipEvaluation())
 					{
 						Cells.Items[context.ParseCursor.Column].RefreshValue(ref context);
 					}

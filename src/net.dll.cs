@@ -86,7 +86,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 								guards[position + k].쑇();
 							}
 
-							this.registry.쀉(navigator.GetNodeLink());
+							this.registry.QueueNewFormulaLink(navigator.GetNodeLink());
 							offset += length;
 						} else {
 							CellColumn.ChainLink[] links = navigator.GetNodes();
@@ -298,7 +298,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 					if (this.shapes != null) {
 						for (int i6 = 0; i6 < this.shapes.Count; i6++) {
-							this.shapes[i6].쀉();
+							this.shapes[i6].DiscardDuplicate();
 						}
 
 						this.shapes = null;
@@ -420,7 +420,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 										// The saved cells were copied from row 0 to baseRow, so the
 										// link moves down by baseRow (guess for the decompile's field).
 										guards[position].MoveLink(target, this.baseRow);
-										((戅)sheet).뽔().쀉(navigator.GetNodeLink());
+										((戅)sheet).뽔().QueueNewFormulaLink(navigator.GetNodeLink());
 									}
 								});
 							}
@@ -506,7 +506,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 
 				if (this.shapes != null) {
 					for (int i9 = 0; i9 < this.shapes.Count; i9++) {
-						this.shapes[i9].뽔();
+						this.shapes[i9].ReplaceOriginal();
 					}
 
 					this.shapes = null;
@@ -867,7 +867,7 @@ internal partial class Worksheet : 戅, SpreadsheetGear.IWorksheet, SpreadsheetG
 			}
 		}
 
-		internal partial class FormatCondition : 荀, IFormatCondition, 菵, IInterior, 臖, IFont
+		internal partial class FormatCondition : 荀, IFormatCondition, 菵, IInterior, IStoredFontColor, IFont
 		{
 			private bool isModifying;
 

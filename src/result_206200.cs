@@ -51,7 +51,7 @@ using SpreadsheetGear.Charts;
  return this.printableBounds;
  }
  internal SpreadsheetGear.IPageSetup GetPageSetup() {
- return 仳.뽔(this.GetRawPageSetup());
+ return ApiHelper.InitializePrinterDefaults(this.GetRawPageSetup());
  }
  internal PrintSection GetCurrentSection() {
  return this.currentSection;

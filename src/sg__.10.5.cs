@@ -73,12 +73,12 @@ else {
 this.Calc(ref state, result);
 }
 }
-internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result) {
+internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result) {
 this.FindPosition(ref state, result, state.SegmentArray[index], state.SegmentArray[index + 1], ((this.ChildCount() == 3) ? state.SegmentArray[index + 2] : null));
 }
 internal override void OnJump(ref CalcEngine.CalcContext state) {
 if (this.IsJumpAble(ref state, true)) {
-this.FindPosition(ref state, (匬)state.ActiveSegment, state.ActiveSegment, state.SegmentArray[state.SegmentIndex + 1], ((this.ChildCount() == 3) ? state.SegmentArray[state.SegmentIndex + 2] : null));
+this.FindPosition(ref state, (CalcValue)state.ActiveSegment, state.ActiveSegment, state.SegmentArray[state.SegmentIndex + 1], ((this.ChildCount() == 3) ? state.SegmentArray[state.SegmentIndex + 2] : null));
 }
 }
 internal override bool SupportsOperator(int index) {
@@ -95,7 +95,7 @@ state.PushSlot();
 order = state.ActiveSegment;
 this.dji[2].Calc(ref state, order);
 }
-this.FindPosition(ref state, (匬)result, result, values, order);
+this.FindPosition(ref state, (CalcValue)result, result, values, order);
 state.PopSlots(this.ChildCount() - 1);
 }
 /// <summary>
@@ -103,7 +103,7 @@ state.PopSlots(this.ChildCount() - 1);
 /// sorted in place on the Stats stack. A null or zero order counts from the largest value down; a
 /// non-zero order counts from the smallest value up.
 /// </summary>
-private void FindPosition(ref CalcEngine.CalcContext state, 匬 result, 凇 lookupValue, 凇 values, 凇 order) {
+private void FindPosition(ref CalcEngine.CalcContext state, CalcValue result, 凇 lookupValue, 凇 values, 凇 order) {
 if (state.HasError) {
 result.SetValue(state.Error);
 }

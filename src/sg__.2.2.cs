@@ -2,7 +2,7 @@
 /// Packs integer fields into 32 bits, with separate write and read cursors that both advance from
 /// bit 0 upward.
 /// </summary>
-internal struct sg_셜
+internal struct PackedBits
 {
 	private uint bits;
 
@@ -10,44 +10,44 @@ internal struct sg_셜
 
 	private int readPosition;
 
-	private sg_셜(uint value, int bitCount)
+	private PackedBits(uint value, int bitCount)
 	{
 		bits = value;
 		writePosition = bitCount;
 		readPosition = 0;
 	}
 
-	public static sg_셜 븹(uint value)
+	public static PackedBits Create(uint value)
 	{
-		return new sg_셜(value, 32);
+		return new PackedBits(value, 32);
 	}
 
-	public static sg_셜 븹(ushort value)
+	public static PackedBits Create(ushort value)
 	{
-		return new sg_셜(value, 16);
+		return new PackedBits(value, 16);
 	}
 
-	public static sg_셜 븹(byte value)
+	public static PackedBits Create(byte value)
 	{
-		return new sg_셜(value, 8);
+		return new PackedBits(value, 8);
 	}
 
-	public static uint 빏(sg_셜 value)
+	public static uint ToUInt32(PackedBits value)
 	{
 		return value.bits;
 	}
 
-	public static ushort 비(sg_셜 value)
+	public static ushort ToUInt16(PackedBits value)
 	{
 		return (ushort)value.bits;
 	}
 
-	public static byte 븹(sg_셜 value)
+	public static byte ToByte(PackedBits value)
 	{
 		return (byte)value.bits;
 	}
 
-	internal uint 뺆(int bitCount)
+	internal uint ReadBits(int bitCount)
 	{
 		// Unsigned read: mask of bitCount ones, so reading 4 bits from 0xAB at position 0 gives
 		// 0xB.
@@ -56,7 +56,7 @@ internal struct sg_셜
 		return (uint)result;
 	}
 
-	internal int 빻(int bitCount)
+	internal int ReadSignedBits(int bitCount)
 	{
 		// Signed read: shifts the field to the top bit, then an arithmetic shift sign-extends it,
 		// so 4 bits of 0xF give -1.
@@ -65,61 +65,61 @@ internal struct sg_셜
 		return result;
 	}
 
-	internal ushort 빰(int bitCount)
+	internal ushort ReadUInt16(int bitCount)
 	{
-		return (ushort)뺆(bitCount);
+		return (ushort)ReadBits(bitCount);
 	}
 
-	internal short 빥(int bitCount)
+	internal short ReadInt16(int bitCount)
 	{
-		return (short)빻(bitCount);
+		return (short)ReadSignedBits(bitCount);
 	}
 
-	internal byte 빚(int bitCount)
+	internal byte ReadByte(int bitCount)
 	{
-		return (byte)뺆(bitCount);
+		return (byte)ReadBits(bitCount);
 	}
 
-	internal bool 빏(int bitCount)
+	internal bool ReadBool(int bitCount)
 	{
-		return 뺆(bitCount) != 0;
+		return ReadBits(bitCount) != 0;
 	}
 
-	internal bool 빏()
+	internal bool ReadBit()
 	{
 		return (bits & (1 << readPosition++)) != 0;
 	}
 
-	internal void 비(int bitCount)
+	internal void SkipRead(int bitCount)
 	{
 		readPosition += bitCount;
 	}
 
-	internal void 비()
+	internal void ResetRead()
 	{
 		readPosition = 0;
 	}
 
-	internal void 븹(uint value, int bitCount)
+	internal void Write(uint value, int bitCount)
 	{
 		// The value is not masked; bits above bitCount spill into later fields.
 		bits |= value << writePosition;
 		writePosition += bitCount;
 	}
 
-	internal void 븹(int value, int bitCount)
+	internal void Write(int value, int bitCount)
 	{
 		// This overload masks the value to bitCount bits first, so negative values do not spill.
 		bits |= ((uint)value & (uint)(~(-1 << bitCount))) << writePosition;
 		writePosition += bitCount;
 	}
 
-	internal void 븹(bool value, int bitCount)
+	internal void Write(bool value, int bitCount)
 	{
-		븹(value ? 1u : 0u, bitCount);
+		Write(value ? 1u : 0u, bitCount);
 	}
 
-	internal void 븹(bool value)
+	internal void WriteBit(bool value)
 	{
 		if (value)
 		{
@@ -128,12 +128,12 @@ internal struct sg_셜
 		writePosition++;
 	}
 
-	internal void 븹(int bitCount)
+	internal void SkipWrite(int bitCount)
 	{
 		writePosition += bitCount;
 	}
 
-	internal void 븹()
+	internal void Clear()
 	{
 		bits = 0u;
 		writePosition = readPosition = 0;

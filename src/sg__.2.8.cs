@@ -4,7 +4,7 @@ using System;
 /// Holds the shared error for touching gradient stops when the selection has no common gradient
 /// fill.
 /// </summary>
-internal static class sg_펉
+internal static class GradientStopError
 {
 	/// <summary>
 	/// Throws rather than returns; the Exception return type only lets callers write "throw

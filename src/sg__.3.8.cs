@@ -10,19 +10,19 @@ internal class RecordCipher
 	private int gca;
 	private int gcb;
 	internal CipherKind Kind;
-	private byte[] 贩;
-	private StreamCipher 躏;
-	private RecordCipher 轂;
+	private byte[] header;
+	private StreamCipher cipher;
+	private RecordCipher seekCopy;
 	internal struct StreamPosition
 	{
-		internal readonly int 裷;
+		internal readonly int Position;
 		/// <summary>
 		/// Absolute stream position. For example, block 2, offset 100 and extra 4 give 2*1024+100+4
 		/// = 2152.
 		/// </summary>
 		internal StreamPosition(int A_0, int A_1, int A_2)
 		{
-			this.裷 = A_0 * 1024 + A_1 + A_2;
+			this.Position = A_0 * 1024 + A_1 + A_2;
 		}
 	}
 	internal StreamPosition GetPosition(int A_0)
@@ -35,12 +35,12 @@ internal class RecordCipher
 	/// </summary>
 	internal void EncryptAt(ref StreamPosition A_0, byte[] A_1, int A_2, int A_3)
 	{
-		if (this.轂 == null)
+		if (this.seekCopy == null)
 		{
-			this.轂 = this.Clone();
+			this.seekCopy = this.Clone();
 		}
-		RecordCipher copy = this.轂;
-		int num = A_0.裷;
+		RecordCipher copy = this.seekCopy;
+		int num = A_0.Position;
 		int num2;
 		int num3 = System.Math.DivRem(num, 1024, out num2);
 		copy.gca = num3;
@@ -50,48 +50,48 @@ internal class RecordCipher
 	}
 	private sealed class ans
 	{
-		public bool 裷;
-		public RecordCipher 親;
+		public bool Matched;
+		public RecordCipher Cipher;
 	}
 	/// <summary>
 	/// Default password, used when none is supplied.
 	/// </summary>
 	internal static readonly PasswordKey DefaultPassword = new PasswordKey("VelvetSweatshop");
-	private sealed class 謐
+	private sealed class XorPasswordCheck
 	{
 		public int gcc;
-		public int 親;
-		public RecordCipher.ans 詝;
+		public int Key;
+		public RecordCipher.ans Attempt;
 		/// <summary>
 		/// Checks the XOR verifier and key against the password. On a match it installs the XOR
 		/// cipher; otherwise it only marks the attempt failed.
 		/// </summary>
-		internal void 裷(byte[] A_0)
+		internal void TryPassword(byte[] A_0)
 		{
 			int verifier = XorPassword.GetVerifier(A_0, true);
 			int key = XorPassword.GetKey(A_0);
-			if (this.gcc == verifier && this.親 == key)
+			if (this.gcc == verifier && this.Key == key)
 			{
 				byte[] array = XorPassword.GetKeyArray(key, A_0);
-				this.詝.親.躏 = new XorCipher(array);
-				this.詝.親.NextBlock();
+				this.Attempt.Cipher.cipher = new XorCipher(array);
+				this.Attempt.Cipher.NextBlock();
 				return;
 			}
-			this.詝.裷 = false;
+			this.Attempt.Matched = false;
 		}
 	}
-	private sealed class 诃
+	private sealed class PasswordDigest
 	{
 		public byte[] gcd;
-		public Md5Hasher 親;
-		internal void 裷(byte[] A_0)
+		public Md5Hasher Hasher;
+		internal void HashPassword(byte[] A_0)
 		{
 			int num = A_0.Length;
 			// Buffer is sized for the hasher's padding, not just the data. Only the data part is
 			// cleared afterwards.
 			byte[] array = new byte[Md5Hasher.BufferSize(num)];
 			System.Array.Copy(A_0, array, num);
-			this.gcd = this.親.Hash(null, array, num);
+			this.gcd = this.Hasher.Hash(null, array, num);
 			System.Array.Clear(array, 0, num);
 		}
 	}
@@ -107,8 +107,8 @@ internal class RecordCipher
 		this.gca = A_0.gca;
 		this.gcb = A_0.gcb;
 		this.Kind = A_0.Kind;
-		this.跜 = new Md5Hasher();
-		this.躏 = A_0.躏.Clone();
+		this.hasher = new Md5Hasher();
+		this.cipher = A_0.cipher.Clone();
 	}
 	internal RecordCipher Clone()
 	{
@@ -122,7 +122,7 @@ internal class RecordCipher
 	private byte[] gbx = new byte[16];
 	protected byte[] gby = new byte[Md5Hasher.BufferSize(9)];
 	protected byte[] gbz = new byte[16];
-	private Md5Hasher 跜 = new Md5Hasher();
+	private Md5Hasher hasher = new Md5Hasher();
 	internal static void ThrowUnsupported()
 	{
 		throw new System.NotImplementedException("Unsupported encryption method.");
@@ -133,27 +133,27 @@ internal class RecordCipher
 		// skipped.
 		int num = (A_3 == 6) ? (A_2 + 2) : A_2;
 		int num2 = (A_3 == 6) ? (A_3 - 2) : A_3;
-		this.贩 = null;
+		this.header = null;
 		// First tries the given password, or the default when none is given. After a failure with
 		// a non-default password it retries once with the default; a failure with the default
 		// throws.
 		for (; ; )
 		{
 			RecordCipher.ans ans = new RecordCipher.ans();
-			ans.親 = this;
+			ans.Cipher = this;
 			if (PasswordKey.IsEqual(A_4, null))
 			{
 				A_4 = RecordCipher.DefaultPassword;
 			}
-			ans.裷 = true;
+			ans.Matched = true;
 			if (num2 == 4)
 			{
-				RecordCipher.謐 xorCheck = new RecordCipher.謐();
-				xorCheck.詝 = ans;
+				RecordCipher.XorPasswordCheck xorCheck = new RecordCipher.XorPasswordCheck();
+				xorCheck.Attempt = ans;
 				this.Kind = RecordCipher.CipherKind.Secondary;
-				xorCheck.親 = ((int)A_1[num]) + ((int)A_1[num + 1] << 8);
+				xorCheck.Key = ((int)A_1[num]) + ((int)A_1[num + 1] << 8);
 				xorCheck.gcc = ((int)A_1[num + 2] + ((int)A_1[num + 3] << 8));
-				A_4.GetSingleByteKeyData(new PasswordKey.KeyDataCallback(xorCheck.裷));
+				A_4.GetSingleByteKeyData(new PasswordKey.KeyDataCallback(xorCheck.TryPassword));
 			}
 			else
 			{
@@ -168,7 +168,7 @@ internal class RecordCipher
 					System.Array.Copy(A_1, num + 6, array3, 0, 16);
 					System.Array.Copy(A_1, num + 22, array2, 0, 16);
 					System.Array.Copy(A_1, num + 38, array, 0, 16);
-					byte[] array4 = RecordCipher.HashPassword(this.跜, A_4);
+					byte[] array4 = RecordCipher.HashPassword(this.hasher, A_4);
 					byte[] array5 = new byte[Md5Hasher.BufferSize(336)];
 					// Builds 16 repeats of 5 hash bytes plus the 16-byte salt, since 16*21 = 336.
 					// The loop advances 5 and then 16 per step.
@@ -178,7 +178,7 @@ internal class RecordCipher
 						i += 5;
 						System.Array.Copy(array3, 0, array5, i, 16);
 					}
-					this.跜.Hash(this.gbx, array5, 336);
+					this.hasher.Hash(this.gbx, array5, 336);
 					// Block key material is the first 5 derived bytes plus a 4-byte little-endian
 					// block number filled in by NextBlock.
 					System.Array.Copy(this.gbx, 0, this.gby, 0, 5);
@@ -186,23 +186,23 @@ internal class RecordCipher
 					{
 						this.gby[j] = 0;
 					}
-					this.躏 = new Rc4Cipher();
+					this.cipher = new Rc4Cipher();
 					this.gca = 0;
 					this.NextBlock();
 					// Verifier and hash are decrypted in order from block 0, so the keystream must
 					// stay continuous between them.
 					this.Decrypt(array2, 0, 16);
 					this.Decrypt(array, 0, 16);
-					byte[] array6 = this.跜.Hash(null, array2, 16);
+					byte[] array6 = this.hasher.Hash(null, array2, 16);
 					for (int k = 0; k < 16; k++)
 					{
 						if (array[k] != array6[k])
 						{
-							ans.裷 = false;
+							ans.Matched = false;
 							break;
 						}
 					}
-					if (ans.裷)
+					if (ans.Matched)
 					{
 						// Moves the stream to the position after the header, so later data lines
 						// up with the writer's keystream.
@@ -214,7 +214,7 @@ internal class RecordCipher
 					RecordCipher.ThrowUnsupported();
 				}
 			}
-			if (ans.裷)
+			if (ans.Matched)
 			{
 				break;
 			}
@@ -227,10 +227,10 @@ internal class RecordCipher
 	}
 	private static byte[] HashPassword(Md5Hasher A_0, PasswordKey A_1)
 	{
-		RecordCipher.诃 hasher = new RecordCipher.诃();
-		hasher.親 = A_0;
+		RecordCipher.PasswordDigest hasher = new RecordCipher.PasswordDigest();
+		hasher.Hasher = A_0;
 		hasher.gcd = null;
-		A_1.GetKeyData(new PasswordKey.KeyDataCallback(hasher.裷));
+		A_1.GetKeyData(new PasswordKey.KeyDataCallback(hasher.HashPassword));
 		return hasher.gcd;
 	}
 	/// <summary>
@@ -244,20 +244,20 @@ internal class RecordCipher
 		switch (anr)
 		{
 		case RecordCipher.CipherKind.Secondary:
-			A_3.GetSingleByteKeyData(new PasswordKey.KeyDataCallback(this.裷));
+			A_3.GetSingleByteKeyData(new PasswordKey.KeyDataCallback(this.SetXorPassword));
 			break;
 		case RecordCipher.CipherKind.Primary:
-			this.躏 = new Rc4Cipher();
-			this.贩 = new byte[54];
+			this.cipher = new Rc4Cipher();
+			this.header = new byte[54];
 			// The first six header bytes are written as 1,0,1,0,1,0.
-			this.贩[0] = this.贩[2] = this.贩[4] = 1;
-			this.贩[1] = this.贩[3] = this.贩[5] = 0;
-			byte[] array = RecordCipher.HashPassword(this.跜, A_3);
+			this.header[0] = this.header[2] = this.header[4] = 1;
+			this.header[1] = this.header[3] = this.header[5] = 0;
+			byte[] array = RecordCipher.HashPassword(this.hasher, A_3);
 			byte[] array2 = new byte[Md5Hasher.BufferSize(16)];
 			System.Array.Copy(array, 0, array2, 0, 16);
-			byte[] array3 = this.跜.Hash(null, array2, 16);
+			byte[] array3 = this.hasher.Hash(null, array2, 16);
 			System.Array.Copy(array3, 0, array2, 0, 16);
-			byte[] array4 = this.跜.Hash(null, array2, 16);
+			byte[] array4 = this.hasher.Hash(null, array2, 16);
 			System.Array.Copy(array4, 0, array2, 0, 16);
 			// The counter value replaces the last 4 bytes of the hashed value before the final
 			// hash. That final hash is used as the salt written at +6.
@@ -266,7 +266,7 @@ internal class RecordCipher
 			array2[13] = (byte)(num9 >> 8);
 			array2[14] = (byte)(num9 >> 16);
 			array2[15] = (byte)(num9 >> 24);
-			byte[] array5 = this.跜.Hash(null, array2, 16);
+			byte[] array5 = this.hasher.Hash(null, array2, 16);
 			byte[] array6 = new byte[Md5Hasher.BufferSize(336)];
 			for (int i = 0; i < 336; i += 16)
 			{
@@ -274,7 +274,7 @@ internal class RecordCipher
 				i += 5;
 				System.Array.Copy(array5, 0, array6, i, 16);
 			}
-			this.跜.Hash(this.gbx, array6, 336);
+			this.hasher.Hash(this.gbx, array6, 336);
 			System.Array.Copy(this.gbx, 0, this.gby, 0, 5);
 			for (int j = 5; j < 9; j++)
 			{
@@ -282,24 +282,24 @@ internal class RecordCipher
 			}
 			this.gca = 0;
 			this.NextBlock();
-			System.Array.Copy(array5, 0, this.贩, 6, 16);
-			System.Array.Copy(array3, 0, this.贩, 22, 16);
-			System.Array.Copy(array4, 0, this.贩, 38, 16);
+			System.Array.Copy(array5, 0, this.header, 6, 16);
+			System.Array.Copy(array3, 0, this.header, 22, 16);
+			System.Array.Copy(array4, 0, this.header, 38, 16);
 			// Only bytes 22..54, the verifier and its hash, are encrypted; the salt stays plain.
-			this.Encrypt(this.贩, 22, 54);
-			this.SkipBytes(A_2 + this.贩.Length - 32);
+			this.Encrypt(this.header, 22, 54);
+			this.SkipBytes(A_2 + this.header.Length - 32);
 			break;
 		}
 	}
 	internal void WriteHeader(BiffRecordStream A_0)
 	{
-		A_0.Write(this.贩);
+		A_0.Write(this.header);
 	}
 	/// <summary>
 	/// XOR writer. Passwords longer than 15 bytes are rejected. The header is two zero bytes, then
 	/// the key and the verifier, both little-endian.
 	/// </summary>
-	private void 裷(byte[] A_0)
+	private void SetXorPassword(byte[] A_0)
 	{
 		if (A_0.Length > 15)
 		{
@@ -308,15 +308,15 @@ internal class RecordCipher
 		int num = XorPassword.GetVerifier(A_0, true);
 		int num2 = XorPassword.GetKey(A_0);
 		int num3 = 0;
-		this.贩 = new byte[6];
-		this.贩[num3++] = 0;
-		this.贩[num3++] = 0;
-		this.贩[num3++] = (byte)num2;
-		this.贩[num3++] = (byte)(num2 >> 8);
-		this.贩[num3++] = (byte)num;
-		this.贩[num3++] = (byte)(num >> 8);
+		this.header = new byte[6];
+		this.header[num3++] = 0;
+		this.header[num3++] = 0;
+		this.header[num3++] = (byte)num2;
+		this.header[num3++] = (byte)(num2 >> 8);
+		this.header[num3++] = (byte)num;
+		this.header[num3++] = (byte)(num >> 8);
 		byte[] array = XorPassword.GetKeyArray(num2, A_0);
-		this.躏 = new XorCipher(array);
+		this.cipher = new XorCipher(array);
 		this.NextBlock();
 	}
 	/// <summary>
@@ -332,8 +332,8 @@ internal class RecordCipher
 			this.gby[6] = (byte)(this.gca >> 8);
 			this.gby[7] = (byte)(this.gca >> 16);
 			this.gby[8] = (byte)(this.gca >> 24);
-			this.跜.Hash(this.gbz, this.gby, 9);
-			this.躏.Rekey(this.gbz);
+			this.hasher.Hash(this.gbz, this.gby, 9);
+			this.cipher.Rekey(this.gbz);
 			this.gca++;
 		}
 	}
@@ -346,11 +346,11 @@ internal class RecordCipher
 		while (this.gcb + A_0 >= 1024)
 		{
 			int num = 1024 - this.gcb;
-			this.躏.Skip(num);
+			this.cipher.Skip(num);
 			this.NextBlock();
 			A_0 -= num;
 		}
-		this.躏.Skip(A_0);
+		this.cipher.Skip(A_0);
 		this.gcb += A_0;
 	}
 	/// <summary>
@@ -369,7 +369,7 @@ internal class RecordCipher
 		}
 		else
 		{
-			this.躏.SetPosition(A_0 + A_1 + 4);
+			this.cipher.SetPosition(A_0 + A_1 + 4);
 			return;
 		}
 	}
@@ -382,11 +382,11 @@ internal class RecordCipher
 		while (this.gcb + (A_2 - A_1) >= 1024)
 		{
 			int num = A_1 + (1024 - this.gcb);
-			this.躏.Encrypt(A_0, A_1, num);
+			this.cipher.Encrypt(A_0, A_1, num);
 			this.NextBlock();
 			A_1 = num;
 		}
-		this.躏.Encrypt(A_0, A_1, A_2);
+		this.cipher.Encrypt(A_0, A_1, A_2);
 		this.gcb += A_2 - A_1;
 	}
 	/// <summary>
@@ -397,11 +397,11 @@ internal class RecordCipher
 		while (this.gcb + (A_2 - A_1) >= 1024)
 		{
 			int num = A_1 + (1024 - this.gcb);
-			this.躏.Decrypt(A_0, A_1, num);
+			this.cipher.Decrypt(A_0, A_1, num);
 			this.NextBlock();
 			A_1 = num;
 		}
-		this.躏.Decrypt(A_0, A_1, A_2);
+		this.cipher.Decrypt(A_0, A_1, A_2);
 		this.gcb += A_2 - A_1;
 	}
 }

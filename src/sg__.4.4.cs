@@ -17,27 +17,27 @@ internal class HitTester
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool 빰()
+	internal bool IsChartAreaFound()
 	{
-		return this.빚() == 铲.셳;
+		return this.GetFoundKind() == ChartElementKind.ChartArea;
 	}
 
 	/// <summary>
 	/// returns true if the found presenter differs from the previous one
 	/// </summary>
 	[System.Runtime.CompilerServices.SpecialName]
-	internal bool 빥()
+	internal bool HasFoundChanged()
 	{
 		// Compares by reference, so finding the same presenter again counts as no change.
 		return this.current != this.previous;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal 铲 빚()
+	internal ChartElementKind GetFoundKind()
 	{
 		// With no presenter found the type is the default none value.
 		if (this.current == null)
-			return 铲.뽔;
+			return ChartElementKind.None;
 
 		return this.current.쀉();
 	}
@@ -46,17 +46,17 @@ internal class HitTester
 	{
 		if (presenter.쀉(index1, index2))
 		{
-			this.븹(presenter);
+			this.SetFound(presenter);
 			return true;
 		}
 		return false;
 	}
 
-	internal bool HitTest(ISelectable presenter, 铲 type)
+	internal bool HitTest(ISelectable presenter, ChartElementKind type)
 	{
 		if (presenter.쀉() == type)
 		{
-			this.븹(presenter);
+			this.SetFound(presenter);
 			return true;
 		}
 		return false;
@@ -73,7 +73,7 @@ internal class HitTester
 
 	internal bool 비()
 	{
-		return this.빥();
+		return this.HasFoundChanged();
 	}
 
 	internal void Reset()
@@ -87,10 +87,10 @@ internal class HitTester
 	/// presenter is held as previous. The selected type of the V0 painter state (ChartCanvas
 	/// SyncSelection); written from ChartRenderer's caller.
 	/// </summary>
-	internal 铲 GetSelectedKind()
+	internal ChartElementKind GetSelectedKind()
 	{
 		if (this.previous == null)
-			return 铲.뽔;
+			return ChartElementKind.None;
 		return this.previous.쀉();
 	}
 
@@ -101,7 +101,7 @@ internal class HitTester
 		this.previous = null;
 	}
 
-	private void 븹(ISelectable presenter)
+	private void SetFound(ISelectable presenter)
 	{
 		this.current = presenter;
 	}

@@ -233,7 +233,7 @@ internal partial class 壔
         return global::NormalDistribution.InverseCumulative(probability);
     }
 
-    internal static 叡 MaxOf(叡 first, 叡 second)
+    internal static PrepareMode MaxOf(PrepareMode first, PrepareMode second)
     {
         // This compares by underlying integer value. Ties return first.
         if ((int)first < (int)second)
@@ -253,7 +253,7 @@ internal partial class 壔
     /// navigator is left on that child. A node with no text child counts as empty. Empty text sets
     /// a Value error on the result, and that error also goes to state unless tolerateEmpty is set.
     /// </summary>
-    private static void ReadNodeValue(ref CalcEngine.CalcContext state, 匬 result, System.Xml.XPath.XPathNavigator navigator, bool tolerateEmpty)
+    private static void ReadNodeValue(ref CalcEngine.CalcContext state, CalcValue result, System.Xml.XPath.XPathNavigator navigator, bool tolerateEmpty)
     {
         XPathNodeType nodeType = navigator.NodeType;
         if (nodeType != System.Xml.XPath.XPathNodeType.Attribute && !navigator.MoveToChild(System.Xml.XPath.XPathNodeType.Text))

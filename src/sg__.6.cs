@@ -180,7 +180,7 @@ internal class 鲴
         삾.ForEachLink(action);
     }
 
-    internal void ApplyToAll(곷 action)
+    internal void ApplyToAll(ChainLinkVisitor action)
     {
         int itemCount = 짯();
         鲴[] childNodes = GetChildren();

@@ -77,7 +77,7 @@ internal partial class 壔
 		/// <summary>The value as 矰 computes it, into the result.</summary>
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(this.EvaluateBeta(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref DefaultScale) : 1.0));
+			((CalcValue)result).SetValue(this.EvaluateBeta(ref state, dji[0].EvaluateNumber(ref state), dji[1].EvaluateNumber(ref state), dji[2].EvaluateNumber(ref state), (this.ChildCount() > 3) ? dji[3].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 4) ? dji[4].菺(ref state, ref DefaultScale) : 1.0));
 		}
 
 		/// <summary>The array form: BETADIST or BETAINV spread over an array argument (CalcFromStack for each place's items).</summary>
@@ -87,10 +87,10 @@ internal partial class 壔
 		}
 
 		/// <summary>The value from the arguments' slots, an omitted upper bound 1 as 菺 gives it.</summary>
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			凇[] values = state.SegmentArray;
-			result.SetValue(this.EvaluateBeta(ref state, values[index].ToNumber(ref state), values[index + 1].ToNumber(ref state), values[index + 2].ToNumber(ref state), (this.ChildCount() > 3) ? values[index + 3].ToNumber(ref state) : 0.0, (this.ChildCount() > 4 && !(this.妉(4) is BlankNode)) ? values[index + 4].ToNumber(ref state) : 1.0));
+			result.SetValue(this.EvaluateBeta(ref state, values[index].ToNumber(ref state), values[index + 1].ToNumber(ref state), values[index + 2].ToNumber(ref state), (this.ChildCount() > 3) ? values[index + 3].ToNumber(ref state) : 0.0, (this.ChildCount() > 4 && !(this.GetChild(4) is BlankNode)) ? values[index + 4].ToNumber(ref state) : 1.0));
 		}
 		
 		internal override void 矰(ref CalcEngine.CalcContext state)
@@ -107,17 +107,17 @@ internal partial class 壔
 		{
 		}
 		
-		internal override int 蓩()
+		internal override int GetFunctionNumber()
 		{
 			return 273;
 		}
 		
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.EvaluateNumber(ref state), this.龻.敛(ref state)));
+			((CalcValue)result).SetValue(鳮(ref state, this.firstOperand.脭(ref state), this.鷝.脭(ref state), this.黌.EvaluateNumber(ref state), this.龻.敛(ref state)));
 		}
 		
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			result.SetValue(鳮(ref state, state.SegmentArray[index].ToInt(ref state), state.SegmentArray[(index + 1)].ToInt(ref state), state.SegmentArray[(index + 2)].ToNumber(ref state), state.SegmentArray[(index + 3)].ToBool(ref state)));
 		}
@@ -181,7 +181,7 @@ internal partial class 壔
 			this.龻 = fourth;
 		}
 
-		internal override Formula2 妉(int index)
+		internal override Formula2 GetChild(int index)
 		{
 			switch (index)
 			{
@@ -239,7 +239,7 @@ internal partial class 壔
 			}
 			if (!state.IsSuccess())
 			{
-				((匬)result).SetErrorFrom(ref state);
+				((CalcValue)result).SetErrorFrom(ref state);
 			}
 			else if (spread)
 			{
@@ -248,7 +248,7 @@ internal partial class 壔
 			}
 			else
 			{
-				this.CalcFromStack(ref state, stackBase + 1, (匬)result);
+				this.CalcFromStack(ref state, stackBase + 1, (CalcValue)result);
 			}
 			state.PopSlots(state.SegmentIndex - stackBase);
 			state.RestoreIsJumping(wasJumping);
@@ -266,10 +266,10 @@ internal partial class 壔
 			{
 				return this;
 			}
-			return context.쓹(context.얱().CreateFunction(this.턁(), this.蓩(), first, second, third, fourth, context.욇()));
+			return context.쓹(context.얱().CreateFunction(this.턁(), this.GetFunctionNumber(), first, second, third, fourth, context.욇()));
 		}
 		
-		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, 叡 context, bool flag = false)
+		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, PrepareMode context, bool flag = false)
 		{
 			return (Formula2.GetEvalResult(this.GetFlags()) & (this.firstOperand.枭(ref state, index, context, false) & this.鷝.枭(ref state, index, context, false))) & (this.黌.枭(ref state, index, context, false) & this.龻.枭(ref state, index, context, false));
 		}
@@ -291,23 +291,23 @@ internal partial class 壔
 		// 鄌 (V3: visit the operands): V1's Formula2 walks the children itself (妉(i)).
 	}
 
-	internal sealed class CeilingFunction : 伄
+	internal sealed class CeilingFunction : BinaryFunction
 	{
 		internal CeilingFunction(儍.쀉 functionId, Formula2 left, Formula2 right) : base(functionId, (NodeFlags)16512, left, right)
 		{
 		}
 		
-		internal override int 蓩()
+		internal override int GetFunctionNumber()
 		{
 			return 288;
 		}
 		
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(state.Ceiling(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state)));
+			((CalcValue)result).SetValue(state.Ceiling(this.djn.EvaluateNumber(ref state), this.djo.EvaluateNumber(ref state)));
 		}
 		
-		internal override void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, 凇 left, 凇 right, CalcValue result)
 		{
 			result.SetValue(state.Ceiling(left.ToNumber(ref state), right.ToNumber(ref state)));
 		}
@@ -387,18 +387,18 @@ internal partial class 壔
 				}
 				if (!reference.IsReference())
 				{
-					((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Value);
+					((CalcValue)result).SetError(ref state, SpreadsheetGear.ValueError.Value);
 				}
 			}
 			else
 			{
 				reference = null;
 			}
-			this.EvaluateInfo(ref state, infoType.GetText(), reference, (匬)result);
+			this.EvaluateInfo(ref state, infoType.GetText(), reference, (CalcValue)result);
 			state.PopPair();
 		}
 		
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			state.PushSlot();
 			凇 infoType = state.ActiveSegment;
@@ -420,7 +420,7 @@ internal partial class 壔
 		
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 		
-		private void EvaluateInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer infoType, 凇 reference, 匬 result)
+		private void EvaluateInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer infoType, 凇 reference, CalcValue result)
 		{
 			if (state.HasError)
 			{
@@ -660,23 +660,23 @@ internal partial class 壔
 		}
 	}
 
-	internal sealed class ChiDistFunction : 伄
+	internal sealed class ChiDistFunction : BinaryFunction
 	{
 		internal ChiDistFunction(儍.쀉 functionId, Formula2 left, Formula2 right) : base(functionId, (NodeFlags)16512, left, right)
 		{
 		}
 		
-		internal override int 蓩()
+		internal override int GetFunctionNumber()
 		{
 			return 274;
 		}
 		
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(state.ChiDist(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
+			((CalcValue)result).SetValue(state.ChiDist(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
 		}
 		
-		internal override void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, 凇 left, 凇 right, CalcValue result)
 		{
 			result.SetValue(state.ChiDist(left.ToNumber(ref state), state.DegreesOfFreedom(right.ToNumber(ref state))));
 		}
@@ -700,23 +700,23 @@ internal partial class 壔
 		}
 	}
 
-	internal sealed class ChiInvFunction : 伄
+	internal sealed class ChiInvFunction : BinaryFunction
 	{
 		internal ChiInvFunction(儍.쀉 functionId, Formula2 left, Formula2 right) : base(functionId, (NodeFlags)16512, left, right)
 		{
 		}
 		
-		internal override int 蓩()
+		internal override int GetFunctionNumber()
 		{
 			return 275;
 		}
 		
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result)
 		{
-			((匬)result).SetValue(state.ChiInv(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
+			((CalcValue)result).SetValue(state.ChiInv(this.djn.EvaluateNumber(ref state), state.DegreesOfFreedom(this.djo.EvaluateNumber(ref state))));
 		}
 		
-		internal override void 搼(ref CalcEngine.CalcContext state, 凇 left, 凇 right, 匬 result)
+		internal override void CalcFromValues(ref CalcEngine.CalcContext state, 凇 left, 凇 right, CalcValue result)
 		{
 			result.SetValue(state.ChiInv(left.ToNumber(ref state), state.DegreesOfFreedom(right.ToNumber(ref state))));
 		}
@@ -740,13 +740,13 @@ internal partial class 壔
 		}
 	}
 
-	internal sealed class ChiTestFunction : 伄
+	internal sealed class ChiTestFunction : BinaryFunction
 	{
 		internal ChiTestFunction(儍.쀉 functionId, Formula2 actual, Formula2 expected) : base(functionId, (NodeFlags)16512, actual, expected)
 		{
 		}
 		
-		internal override int 蓩()
+		internal override int GetFunctionNumber()
 		{
 			return 306;
 		}
@@ -757,7 +757,7 @@ internal partial class 壔
 			state.PushSlot();
 			凇 expected = state.ActiveSegment;
 			this.djo.Calc(ref state, expected);
-			((匬)result).SetValue(鳮(ref state, result, expected));
+			((CalcValue)result).SetValue(鳮(ref state, result, expected));
 			state.PopSlot();
 		}
 		
@@ -767,7 +767,7 @@ internal partial class 壔
 			state.PushSlot();
 			凇 expected = state.ActiveSegment;
 			this.djo.CalcArray(ref state, expected);
-			((匬)result).SetValue(鳮(ref state, result, expected));
+			((CalcValue)result).SetValue(鳮(ref state, result, expected));
 			state.PopSlot();
 		}
 		
@@ -777,7 +777,7 @@ internal partial class 壔
 			if (this.IsJumpAble(ref state, false))
 			{
 				actual = state.SegmentArray[state.SegmentIndex - 1];
-				((匬)actual).SetValue(鳮(ref state, actual, state.SegmentArray[state.SegmentIndex]));
+				((CalcValue)actual).SetValue(鳮(ref state, actual, state.SegmentArray[state.SegmentIndex]));
 				state.PopSlot();
 			}
 		}
@@ -806,10 +806,10 @@ internal partial class 壔
 					{
 						for (int row = 0; row < actualRows; row++)
 						{
-							actualRange.쀉(ref state, row, column, (匬)actualValue);
+							actualRange.쀉(ref state, row, column, (CalcValue)actualValue);
 							if (sameShape)
 							{
-								expectedRange.쀉(ref state, row, column, (匬)expectedValue);
+								expectedRange.쀉(ref state, row, column, (CalcValue)expectedValue);
 							}
 							else
 							{
@@ -818,9 +818,9 @@ internal partial class 壔
 								// against a 3x2 expected range maps row 1, column 0 to position 3,
 								// which is expected row 1, column 1.
 								int position = (row * actualColumns) + column;
-								expectedRange.쀉(ref state, position / expectedColumns, position % expectedColumns, (匬)expectedValue);
+								expectedRange.쀉(ref state, position / expectedColumns, position % expectedColumns, (CalcValue)expectedValue);
 							}
-							if (actualValue.쵸() && expectedValue.쵸())
+							if (actualValue.IsNumberValue() && expectedValue.IsNumberValue())
 							{
 								double expected = expectedValue.GetNumber();
 								// An expected value of zero raises #DIV/0! and is left out of the
@@ -845,11 +845,11 @@ internal partial class 壔
 						long degreesOfFreedom = (Math.Max(actualRows - 1, 1) * Math.Max(actualColumns - 1, 1));
 						return state.ChiDist(sum, degreesOfFreedom);
 					}
-					((匬)actualRange).SetError(ref state, SpreadsheetGear.ValueError.Div0);
+					((CalcValue)actualRange).SetError(ref state, SpreadsheetGear.ValueError.Div0);
 					return 0.0;
 				}
 			}
-			((匬)actualRange).SetError(ref state, SpreadsheetGear.ValueError.NA);
+			((CalcValue)actualRange).SetError(ref state, SpreadsheetGear.ValueError.NA);
 			return 0.0;
 		}
 	}
@@ -883,7 +883,7 @@ internal partial class 壔
 			}
 		}
 		
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 result)
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue result)
 		{
 			凇 selector = state.SegmentArray[index];
 			int choice = selector.ToIntInRange(ref state, 1, this.ChildCount() - 1);
@@ -1125,14 +1125,14 @@ internal partial class 壔
 						range = new GridRect(0, state.currentCol);
 					}
 					int rowCount = range.ColumnCount;
-					剼 values = result.삾(1, rowCount);
+					ValueTable values = result.삾(1, rowCount);
 					for (int i = 0; i < rowCount; i++)
 					{
-						values.뽔(values.삾(0, i)).SetValue((double) (range.MinColumn + i + 1));
+						values.GetItem(values.GetIndex(0, i)).SetValue((double) (range.MinColumn + i + 1));
 					}
 					return;
 				}
-				((匬) result).SetValue((double) (state.currentCol + 1));
+				((CalcValue) result).SetValue((double) (state.currentCol + 1));
 			}
 			else
 			{

@@ -61,7 +61,7 @@ internal partial class 壔 {
 			this.EvaluateArguments(ref state, result, false);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target) {
 			double row = 0.0;
 			double column = 0.0;
 			double area = 1.0;
@@ -98,10 +98,10 @@ internal partial class 壔 {
 		/// guess: the first argument, the array or reference INDEX reads, in at least mode 쀉, the
 		/// others in mode; the answer as ꝴ's 枭 combines its operands'.
 		/// </summary>
-		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool isArray = false) {
+		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, PrepareMode mode, bool isArray = false) {
 			Formula2.qw result = Formula2.GetEvalResult(this.GetFlags());
 			for (int i = 0; i < this.ChildCount(); i++) {
-				result &= this.dji[i].枭(ref state, index, i == 0 ? MaxOf(叡.쀉, mode) : mode, false);
+				result &= this.dji[i].枭(ref state, index, i == 0 ? MaxOf(PrepareMode.쀉, mode) : mode, false);
 			}
 			return result;
 		}
@@ -210,7 +210,7 @@ internal partial class 壔 {
 				}
 			}
 			if (!state.IsSuccess()) {
-				((匬)result).SetErrorFrom(ref state);
+				((CalcValue)result).SetErrorFrom(ref state);
 			}
 			else if (spread) {
 				this.UpdateJumpOperators(ref state, stackBase + 1, false);
@@ -226,7 +226,7 @@ internal partial class 壔 {
 			state.RestoreIsJumping(wasJumping);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target) {
 			凇 text = state.SegmentArray[index];
 			text.쟐(ref state);
 			bool a1Style = (this.ChildCount() > 1) ? state.SegmentArray[index + 1].ToBoolOr(ref state, true) : true;
@@ -239,7 +239,7 @@ internal partial class 壔 {
 			}
 			state.PushSlot();
 			凇 reference = state.ActiveSegment;
-			((匬)reference).SetValue(ref text.dnp);
+			((CalcValue)reference).SetValue(ref text.dnp);
 			if (state.IsSuccess()) {
 				EvaluateReference(ref state, reference, a1Style, true);
 				reference.CopyTo(ref state, target);
@@ -247,7 +247,7 @@ internal partial class 壔 {
 			state.PopSlot();
 		}
 
-		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, 叡 mode, bool isArray = false) {
+		internal override Formula2.qw 枭(ref CalcEngine.CalcContext state, int index, PrepareMode mode, bool isArray = false) {
 			// V3 also marked the chain's current entry as having references known only when it is
 			// calculated (state.ꂪ(state.ecj.cdr)) and called state.ꊈ(); no build shows those members.
 			// The result is a guess: the reference is known only by evaluating (쀉 | 삾).
@@ -365,7 +365,7 @@ internal partial class 壔 {
 					}
 					if (definedName != null) {
 						Formula2 formula = definedName.쪤();
-						if (formula is 娾 || formula is SheetCellReference) {
+						if (formula is SheetAreaReference || formula is SheetCellReference) {
 							if (asArray) {
 								formula.CalcArray(ref state, result);
 								return;
@@ -376,7 +376,7 @@ internal partial class 壔 {
 					}
 				}
 			}
-			((匬)result).SetError(ref state, SpreadsheetGear.ValueError.Ref);
+			((CalcValue)result).SetError(ref state, SpreadsheetGear.ValueError.Ref);
 		}
 	}
 
@@ -385,7 +385,7 @@ internal partial class 壔 {
 		}
 
 		[SpecialName]
-		internal override int 蓩() {
+		internal override int GetFunctionNumber() {
 			return 244;
 		}
 
@@ -398,7 +398,7 @@ internal partial class 壔 {
 			state.PopSlot();
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target) {
 			state.PushSlot();
 			凇 key = state.ActiveSegment;
 			key.MarkText();
@@ -409,7 +409,7 @@ internal partial class 壔 {
 
 		// CalcCell: Formula2's default (Calc, then StoreTo); V3 stored the number with ArrayGuard.鳮, which V1's ArrayGuard has only with the cell's value slot.
 
-		internal void ReturnInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer key, 匬 target) {
+		internal void ReturnInfo(ref CalcEngine.CalcContext state, EscapedNameBuffer key, CalcValue target) {
 			while (!state.HasError) {
 				int index = 12;
 				while (index-- > 0) {
@@ -514,15 +514,15 @@ internal partial class 壔 {
 		}
 
 		[SpecialName]
-		internal override int 蓩() {
+		internal override int GetFunctionNumber() {
 			return 25;
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
-			((匬)result).SetValue(state.Int(djk.EvaluateNumber(ref state)));
+			((CalcValue)result).SetValue(state.Int(djk.EvaluateNumber(ref state)));
 		}
 
-		internal override void 柸(ref CalcEngine.CalcContext state, 凇 value, 匬 target) {
+		internal override void CalcFromValue(ref CalcEngine.CalcContext state, 凇 value, CalcValue target) {
 			target.SetValue(state.Int(value.ToNumber(ref state)));
 		}
 
@@ -547,10 +547,10 @@ internal partial class 壔 {
 		}
 
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
-			((匬)result).SetValue(this.ComputePaymentPart(ref state, this.dji[0].EvaluateNumber(ref state), this.dji[1].EvaluateNumber(ref state), this.dji[2].EvaluateNumber(ref state), this.dji[3].EvaluateNumber(ref state), (this.ChildCount() > 4) ? this.dji[4].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].EvaluateNumber(ref state) : 0.0));
+			((CalcValue)result).SetValue(this.ComputePaymentPart(ref state, this.dji[0].EvaluateNumber(ref state), this.dji[1].EvaluateNumber(ref state), this.dji[2].EvaluateNumber(ref state), this.dji[3].EvaluateNumber(ref state), (this.ChildCount() > 4) ? this.dji[4].EvaluateNumber(ref state) : 0.0, (this.ChildCount() > 5) ? this.dji[5].EvaluateNumber(ref state) : 0.0));
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target) {
 			target.SetValue(this.ComputePaymentPart(ref state, state.SegmentArray[index].ToNumber(ref state), state.SegmentArray[index + 1].ToNumber(ref state), state.SegmentArray[index + 2].ToNumber(ref state), state.SegmentArray[index + 3].ToNumber(ref state), (this.ChildCount() > 4) ? state.SegmentArray[index + 4].ToNumber(ref state) : 0.0, (this.ChildCount() > 5) ? state.SegmentArray[index + 5].ToNumber(ref state) : 0.0));
 		}
 
@@ -622,10 +622,10 @@ internal partial class 壔 {
 		internal override void Calc(ref CalcEngine.CalcContext state, 凇 result) {
 			this.dji[0].Calc(ref state, result);
 			this.ComputeRate(ref state, result, (this.ChildCount() == 2) ? this.dji[1].EvaluateNumber(ref state) : 0.1);
-			((匬)result).SetValue(state.Accumulator);
+			((CalcValue)result).SetValue(state.Accumulator);
 		}
 
-		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, 匬 target) {
+		internal override void CalcFromStack(ref CalcEngine.CalcContext state, int index, CalcValue target) {
 			凇 values = state.SegmentArray[index];
 			this.ComputeRate(ref state, values, (this.ChildCount() == 2) ? state.SegmentArray[index + 1].ToNumber(ref state) : 0.1);
 			target.SetValue(state.Accumulator);
@@ -681,8 +681,8 @@ internal partial class 壔 {
 				凇 cell = state.ActiveSegment;
 				for (int row = 0; row < rows; row++) {
 					for (int column = 0; column < columns; column++) {
-						values.쀉(ref state, row, column, (匬)cell);
-						if (cell.쵸()) {
+						values.쀉(ref state, row, column, (CalcValue)cell);
+						if (cell.IsNumberValue()) {
 							state.Stats.NextStatistical(cell.dno);
 						}
 					}
@@ -694,7 +694,7 @@ internal partial class 壔 {
 			int index = start;
 			while (true) {
 				if (index == state.Stats.Evaluations()) {
-					state.Error = (SpreadsheetGear.ValueError)((!values.IsSimple() || values.쵸()) ? 6 : 3);
+					state.Error = (SpreadsheetGear.ValueError)((!values.IsSimple() || values.IsNumberValue()) ? 6 : 3);
 					break;
 				}
 				double value = state.Stats.EvaluationStack()[index];

@@ -165,7 +165,7 @@ internal partial class Worksheet
 		/// Writes a computed result into the cell only when the row is covered by this link. The
 		/// result is released at the end whether or not it was stored.
 		/// </summary>
-		internal void StoreResult(꼖 book, 壔.匬 result, int position, ref double value)
+		internal void StoreResult(꼖 book, 壔.CalcValue result, int position, ref double value)
 		{
 			if (this.숨(book, position))
 			{
@@ -181,13 +181,13 @@ internal partial class Worksheet
 					}
 					break;
 				case 壔.匱.셳:
-					this.SetLogical(book, ref value, result.줺());
+					this.SetLogical(book, ref value, result.GetBool());
 					break;
 				case 壔.匱.삾:
 					this.SetText(this.GetWorksheet(book), ref result.dnp, ref value);
 					break;
 				case 壔.匱.숨:
-					this.SetError(book, ref value, result.큌());
+					this.SetError(book, ref value, result.GetErrorCode());
 					break;
 				}
 				CalcChain link = this.GetCalcChain(book);
@@ -282,7 +282,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
-				context.삾(valueError);
+				context.ReportError(valueError);
 				return 壔.凇.뽔(valueError);
 			}
 			default:
@@ -311,7 +311,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
-				context.삾(valueError);
+				context.ReportError(valueError);
 				return 1;
 			}
 			default:
@@ -348,7 +348,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
-				context.삾(valueError);
+				context.ReportError(valueError);
 				return 3;
 			}
 			default:
@@ -388,7 +388,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
-				context.삾(valueError);
+				context.ReportError(valueError);
 				return 3;
 			}
 
@@ -419,7 +419,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
-				context.삾(valueError);
+				context.ReportError(valueError);
 				return 2;
 			}
 			default:
@@ -447,7 +447,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Logical:
 				return -formula.CompareValueWithLogical(ref context, this.ToLogical(ref value));
 			case Worksheet.CellAlignmentKind.Error:
-				context.삾(this.GetErrorValue(ref value));
+				context.ReportError(this.GetErrorValue(ref value));
 				return -1;
 			default:
 				return 0;
@@ -472,7 +472,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
-				context.삾(valueError);
+				context.ReportError(valueError);
 				return -operand.뽔(ref context, valueError);
 			}
 			default:
@@ -498,7 +498,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
-				context.삾(valueError);
+				context.ReportError(valueError);
 				return -operand.뽔(ref context, valueError);
 			}
 			default:
@@ -527,7 +527,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
-				context.삾(valueError);
+				context.ReportError(valueError);
 				return -operand.뽔(ref context, valueError);
 			}
 			default:
@@ -552,7 +552,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
-				context.삾(valueError);
+				context.ReportError(valueError);
 				return -operand.뽔(ref context, valueError);
 			}
 			default:
@@ -589,7 +589,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
-				context.삾(valueError);
+				context.ReportError(valueError);
 				return 3;
 			}
 			default:
@@ -619,7 +619,7 @@ internal partial class Worksheet
 			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				context.큌(value);
+				context.AddNumber(value);
 				return;
 			case Worksheet.CellAlignmentKind.None:
 				context.FlushState();
@@ -627,7 +627,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
-				context.삾(valueError);
+				context.ReportError(valueError);
 				if (context.Values.쭙())
 				{
 					context.FlushState();
@@ -648,7 +648,7 @@ internal partial class Worksheet
 				{
 					if (flag)
 					{
-						context.큌(1.0);
+						context.AddNumber(1.0);
 						return;
 					}
 					context.FlushState();
@@ -656,7 +656,7 @@ internal partial class Worksheet
 				}
 				else
 				{
-					context.삾(flag);
+					context.AddBool(flag);
 				}
 				break;
 			}
@@ -678,7 +678,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
-				context.삾(valueError);
+				context.ReportError(valueError);
 				if (context.Values.쭙())
 				{
 					context.FlushState();
@@ -687,8 +687,8 @@ internal partial class Worksheet
 			}
 			case Worksheet.CellAlignmentKind.Text:
 			case Worksheet.CellAlignmentKind.EmptyText:
-				this.쀉(ref context, (壔.匬)operand, ref value);
-				writer.PostProcess(ref context, ((壔.匬)operand).ToNumber(ref context));
+				this.쀉(ref context, (壔.CalcValue)operand, ref value);
+				writer.PostProcess(ref context, ((壔.CalcValue)operand).ToNumber(ref context));
 				return;
 			case Worksheet.CellAlignmentKind.Logical:
 				writer.AddBool(ref context, this.ToLogical(ref value));
@@ -736,7 +736,7 @@ internal partial class Worksheet
 			switch (this.GetValueKind())
 			{
 			case Worksheet.CellAlignmentKind.Number:
-				context.큌(value);
+				context.AddNumber(value);
 				return;
 			case Worksheet.CellAlignmentKind.None:
 				context.FlushState();
@@ -744,7 +744,7 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Error:
 			{
 				SpreadsheetGear.ValueError valueError = this.GetErrorValue(ref value);
-				context.삾(valueError);
+				context.ReportError(valueError);
 				if (context.Values.쭙())
 				{
 					context.FlushState();
@@ -765,7 +765,7 @@ internal partial class Worksheet
 				{
 					if (flag)
 					{
-						context.큌(1.0);
+						context.AddNumber(1.0);
 						return;
 					}
 					context.FlushState();
@@ -773,7 +773,7 @@ internal partial class Worksheet
 				}
 				else
 				{
-					context.삾(flag);
+					context.AddBool(flag);
 				}
 				break;
 			}
@@ -855,10 +855,10 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Text:
 				return context.ParseLogical(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
-				context.삾(SpreadsheetGear.ValueError.Value);
+				context.ReportError(SpreadsheetGear.ValueError.Value);
 				return false;
 			case Worksheet.CellAlignmentKind.Error:
-				context.삾(this.GetErrorValue(ref value));
+				context.ReportError(this.GetErrorValue(ref value));
 				return false;
 			default:
 				return false;
@@ -877,12 +877,12 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.Text:
 				return context.ParseNumber(ref this.GetEngineFormulas(context.Engine)[this.GetStringIndex(ref value)]);
 			case Worksheet.CellAlignmentKind.EmptyText:
-				context.삾(SpreadsheetGear.ValueError.Value);
+				context.ReportError(SpreadsheetGear.ValueError.Value);
 				return 0.0;
 			case Worksheet.CellAlignmentKind.Logical:
 				return value;
 			case Worksheet.CellAlignmentKind.Error:
-				context.삾(this.GetErrorValue(ref value));
+				context.ReportError(this.GetErrorValue(ref value));
 				return 0.0;
 			default:
 				return 0.0;
@@ -912,14 +912,14 @@ internal partial class Worksheet
 				return;
 			case Worksheet.CellAlignmentKind.Error:
 				text.윛(0);
-				context.삾(this.GetErrorValue(ref value));
+				context.ReportError(this.GetErrorValue(ref value));
 				return;
 			default:
 				return;
 			}
 		}
 
-		internal void 셳(ref CalcEngine.CalcContext context, 壔.匬 result, ref double value)
+		internal void 셳(ref CalcEngine.CalcContext context, 壔.CalcValue result, ref double value)
 		{
 			this.RefreshValue(ref context);
 			switch (this.GetValueKind())
@@ -947,7 +947,7 @@ internal partial class Worksheet
 			}
 		}
 
-		internal void 삾(ref CalcEngine.CalcContext context, 壔.匬 result, ref double value)
+		internal void 삾(ref CalcEngine.CalcContext context, 壔.CalcValue result, ref double value)
 		{
 			switch (this.GetValueKind())
 			{
@@ -974,7 +974,7 @@ internal partial class Worksheet
 			}
 		}
 
-		internal void 쀉(ref CalcEngine.CalcContext context, 壔.匬 result, ref double value)
+		internal void 쀉(ref CalcEngine.CalcContext context, 壔.CalcValue result, ref double value)
 		{
 			switch (this.GetValueKind())
 			{
@@ -1005,7 +1005,7 @@ internal partial class Worksheet
 		/// When recalculation grows the node count, the value is not settled yet, so false is
 		/// returned and result is left untouched.
 		/// </summary>
-		internal bool 뽔(ref CalcEngine.CalcContext context, 壔.匬 result, ref double value)
+		internal bool 뽔(ref CalcEngine.CalcContext context, 壔.CalcValue result, ref double value)
 		{
 			if (this.뽔(ref context))
 			{
@@ -1079,11 +1079,11 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.EmptyText:
 				if (context.IsReadOnly)
 				{
-					context.삾(SpreadsheetGear.ValueError.Value);
+					context.ReportError(SpreadsheetGear.ValueError.Value);
 				}
 				return 0.0;
 			case Worksheet.CellAlignmentKind.Error:
-				context.삾(this.GetErrorValue(ref value));
+				context.ReportError(this.GetErrorValue(ref value));
 				return 0.0;
 			default:
 				return 0.0;
@@ -1103,11 +1103,11 @@ internal partial class Worksheet
 			case Worksheet.CellAlignmentKind.EmptyText:
 				if (context.IsReadOnly)
 				{
-					context.삾(SpreadsheetGear.ValueError.Value);
+					context.ReportError(SpreadsheetGear.ValueError.Value);
 				}
 				return 0.0;
 			case Worksheet.CellAlignmentKind.Error:
-				context.삾(this.GetErrorValue(ref value));
+				context.ReportError(this.GetErrorValue(ref value));
 				return 0.0;
 			default:
 				return 0.0;
@@ -1244,7 +1244,7 @@ internal partial class Worksheet
 				int linkIndex = destination.CellIndex;
 				if (targetBook.GetChains()[linkIndex].폕() == null)
 				{
-					target.Calculator().쀉(linkIndex);
+					target.Calculator().QueueNewFormulaLink(linkIndex);
 				}
 			}
 			else

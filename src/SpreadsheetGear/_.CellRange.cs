@@ -322,7 +322,7 @@ using SpreadsheetGear;
                                 sheet.ClearCell(firstRow + r, firstCol + c);
                         }
                     }
-                    sheet.OnSheetChanged(迺.DataLoaded);
+                    sheet.OnSheetChanged(SheetChangeKind.DataLoaded);
 
                     // Stop once everything fits; otherwise carry on writing on a new sheet added
                     // after the current one.

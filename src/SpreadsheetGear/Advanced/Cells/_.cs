@@ -121,7 +121,7 @@ internal partial class 戅 : ChannelCollection
 	#endregion
 	#region 비
 	///<exclude/>
-	internal bool 뽔(int row, int column, 壔.匬 value, bool option)
+	internal bool 뽔(int row, int column, 壔.CalcValue value, bool option)
 	{
 		if (column < this.ckf.Length)
 			return this.ckf[column].TryCopyAt(row, value, option);
@@ -129,7 +129,7 @@ internal partial class 戅 : ChannelCollection
 		return false;
 	}//戅.븹(壔.匬)
 	///<exclude/>
-	internal void 뽔(int row, int column, 壔.匬 value)
+	internal void 뽔(int row, int column, 壔.CalcValue value)
 	{
 		if (column < this.ckf.Length)
 			this.ckf[column].CopyAt(row, value);
@@ -534,7 +534,7 @@ internal partial class 戅 : ChannelCollection
 #endif
 	#region 븹
 	///<exclude/>
-	internal void 뽔(ref CalcEngine.CalcContext range, 壔.剼 target, int targetRow, int targetColumn)
+	internal void 뽔(ref CalcEngine.CalcContext range, 壔.ValueTable target, int targetRow, int targetColumn)
 	{
 		while (range.EndCol >= ckf.Length && range.EndCol >= range.StartCol)
 		{
@@ -544,7 +544,7 @@ internal partial class 戅 : ChannelCollection
 			// column walk's empty case, CellColumn.WriteValues).
 			int emptyColumn = targetColumn + (range.EndCol - range.StartCol);
 			for (int i = 0, rows = range.EndRow - range.StartRow + 1; i < rows; i++)
-				target.뽔(target.삾(targetRow + i, emptyColumn)).SetEmpty();
+				target.GetItem(target.GetIndex(targetRow + i, emptyColumn)).SetEmpty();
 			range.EndCol--;
 		}
 		for (int column = range.StartCol; column <= range.EndCol; column++)
@@ -691,7 +691,7 @@ internal partial class 戅 : ChannelCollection
 								break;
 							case 壔.匱.숨:
 								writer.WriteByte(16);
-								writer.WriteByte((int)Worksheet.ToErrorCode(value.큌()));
+								writer.WriteByte((int)Worksheet.ToErrorCode(value.GetErrorCode()));
 								((BiffStreamBase)writer).WriteZeros(7);
 								break;
 							default:
@@ -764,7 +764,7 @@ internal partial class 戅 : ChannelCollection
 							break;
 						case 壔.匱.숨:
 							writer.WriteAttribute("t", "e");
-							writer.WriteTextElement("v", ckb.GetLocale().ErrorText(value.큌()));
+							writer.WriteTextElement("v", ckb.GetLocale().ErrorText(value.GetErrorCode()));
 							break;
 						default:
 							writer.WriteAttribute("t", "b");
